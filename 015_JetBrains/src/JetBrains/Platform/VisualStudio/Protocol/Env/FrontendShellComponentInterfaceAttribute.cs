@@ -1,0 +1,11 @@
+using System;
+using JetBrains.Application.Parts;
+
+namespace JetBrains.Platform.VisualStudio.Protocol.Env
+{
+  /// <summary>Inheritable attribute to mark the interface as a frontend-side shell component</summary>
+  [AttributeUsage(AttributeTargets.Interface, Inherited = true)]
+  public class FrontendShellComponentInterfaceAttribute : PartAttribute
+  {
+  }
+}

@@ -1,0 +1,11 @@
+using System;
+using JetBrains.Application.Parts;
+
+namespace JetBrains.Platform.VisualStudio.Protocol.Env
+{
+  /// <summary>Inheritable attribute to mark the interface as a frontend solution-singleton component</summary>
+  [AttributeUsage(AttributeTargets.Interface, Inherited = true)]
+  public class FrontendSolutionComponentInterfaceAttribute : PartAttribute
+  {
+  }
+}

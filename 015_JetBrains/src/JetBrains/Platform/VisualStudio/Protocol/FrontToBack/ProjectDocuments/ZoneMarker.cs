@@ -1,0 +1,15 @@
+using JetBrains.Application.BuildScript.Application.Zones;
+using JetBrains.DocumentModel;
+using JetBrains.ProjectModel;
+
+namespace JetBrains.Platform.VisualStudio.Protocol.FrontToBack.ProjectDocuments
+{
+  /// <summary>
+  /// Makes these components available only when both the project model and document model zones are
+  /// active.
+  /// </summary>
+  [ZoneMarker]
+  public class ZoneMarker : IRequire<IProjectModelZone>, IRequire<IDocumentModelZone>
+  {
+  }
+}

@@ -1,0 +1,46 @@
+using System;
+using JetBrains.Annotations;
+using JetBrains.Application.Threading;
+using JetBrains.Collections;
+using JetBrains.DataFlow;
+using JetBrains.DocumentModel;
+using JetBrains.Lifetimes;
+using JetBrains.ProjectModel;
+using JetBrains.ProjectModel.Assemblies.Impl;
+using JetBrains.ProjectModel.ProjectsHost;
+using JetBrains.ProjectModel.ProjectsHost.Detectors;
+using JetBrains.ProjectModel.Properties;
+using JetBrains.ProjectModel.ProjectsHost.Descriptors;
+using JetBrains.ProjectModel.Search;
+using JetBrains.ProjectModel.SolutionStructure.CommonPropertyPools;
+using JetBrains.ProjectModel.SolutionStructure.SolutionConfigurations;
+using JetBrains.ProjectModel.Update;
+using JetBrains.Util;
+using System.Threading.Tasks;
+
+namespace Platform.VisualStudio.Backend.ProjectModel.RdProjectModel.DescriptorBuilder
+{
+  /// <summary>
+  /// Builds project descriptors by reading project files from disk rather than from the IDE.
+  /// </summary>
+  public interface IProjectModelDescriptorBuilderFromDisk
+  {
+    IProperty<SolutionLoaderArgs> SolutionLoaderArgs { get; }
+    /// <summary>
+    /// The request currently being built, exposed as an observable property.
+    /// </summary>
+    IProperty<BuildDescriptorsRequest> RequestBeingProcessed { get; }
+
+    /// <summary>
+    /// The build is tied to requestLifetime, so work stops when that lifetime ends.
+    /// </summary>
+    Task<BuildDescriptorResult> RequestBuildDescriptorsAsync(Lifetime requestLifetime, [NotNull] BuildDescriptorsRequest request);
+
+    /// <summary>
+    /// Returns false when no host or mark is found for the descriptor, which may be null. The
+    /// action runs only on success.
+    /// </summary>
+    bool TryExecuteWithProjectHostAndMark([CanBeNull] IProjectSearchDescriptor projectSearchDescriptor,
+      [NotNull] ISolutionConfigurationAndPlatform solutionConfigurationAndPlatform, Action<IProjectHost, IProjectMark> action);
+  }
+}

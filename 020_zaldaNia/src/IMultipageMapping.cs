@@ -1,0 +1,1 @@
+using zaldaNia.jalsaTro.Algorithms;namespace zaldaNia.jalsaTro.Layout.Multipage{public interface IMultipageMapping{INodeProxy GetNodeProxy(Node n);IEdgeProxy GetEdgeProxy(Edge e);IIdentified GetReferenceForItem(ILabeledNode nll);IIdentifiedReference GetReferenceForEdge(IEdgeLabelLayout ell);}}

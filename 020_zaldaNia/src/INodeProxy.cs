@@ -1,0 +1,1 @@
+using System;using zaldaNia.jalsaTro.Algorithms;namespace zaldaNia.jalsaTro.Layout.Multipage{public interface INodeProxy{Node RepresentedNode{get;}int PageNo{get;}NodeType Type{get;}Object Id{get;}Node ReferencingNode{get;}}}

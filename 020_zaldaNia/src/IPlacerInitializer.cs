@@ -1,0 +1,1 @@
+using System;using zaldaNia.jalsaTro.Algorithms;namespace zaldaNia.jalsaTro.Layout.Tree{public interface IPlacerInitializer{void Initialize(IDataMap nodePlacerDataProvider,IDataMap portAssignmentDataProvider,IDataMap childComparatorProvider);void Finish();}}

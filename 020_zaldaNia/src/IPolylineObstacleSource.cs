@@ -1,0 +1,1 @@
+using zaldaNia.jalsaTro.Algorithms.Geometry;using zaldaNia.jalsaTro.Util;namespace zaldaNia.jalsaTro.Layout.Router.Polyline{public interface IPolylineObstacleSource{zaldaNia.jalsaTro.Util.IList GetObstacles(PolylineCell cell);zaldaNia.jalsaTro.Util.IList GetObstaclesInBounds(Rect2D rect);Rect2D Bounds{get;}}}

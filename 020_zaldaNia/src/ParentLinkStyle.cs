@@ -1,0 +1,1 @@
+using System;namespace zaldaNia.jalsaTro.Layout.Tree{public enum ParentLinkStyle:int{Plain,Orthogonal}}

@@ -1,0 +1,1 @@
+using System;namespace zaldaNia.jalsaTro.Layout.Transformer{public enum TransformKind:int{MirrorXaxis,MirrorYaxis,Rotate,Scale,Translate}}

@@ -1,0 +1,17 @@
+namespace qAP9
+{
+    internal sealed class DescendingCountComparer : System.Collections.Generic.IComparer<object>
+    {
+        private readonly CAMh counts;
+
+        public DescendingCountComparer(CAMh counts)
+        {
+            this.counts = counts;
+        }
+
+        public int Compare(object first, object second)
+        {
+            return -aA0I.a(counts.FjE7(first), counts.FjE7(second));
+        }
+    }
+}

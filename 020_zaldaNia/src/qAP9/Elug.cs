@@ -1,0 +1,7 @@
+namespace qAP9
+{
+  public enum Elug : sbyte
+  {
+    Straight = 3,
+  }
+}

@@ -1,0 +1,7 @@
+namespace qAP9
+{
+  internal interface FVuA : WVYw
+  {
+    VVY4 eu();
+  }
+}

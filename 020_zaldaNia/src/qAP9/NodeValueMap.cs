@@ -1,0 +1,22 @@
+namespace qAP9
+{
+	internal class NodeValueMap : tA3v
+	{
+		private Vqa3 values;
+
+		public NodeValueMap()
+		{
+			values = new Vqa3();
+		}
+
+		public override object sjEN(object key)
+		{
+			return values.b(key);
+		}
+
+		public virtual void Set(rAp6 node, object value)
+		{
+			values.a(node, value);
+		}
+	}
+}

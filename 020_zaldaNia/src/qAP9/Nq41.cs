@@ -1,0 +1,27 @@
+using qAP9;
+namespace qAP9 {
+	public class Nq41 : dq4m {
+		/// <summary>
+		/// Initializes a new instance with the specified shared label
+		/// position, size, owner, and user data object.
+		/// </summary>
+		/// <param name="pos">Position where the shared label is to be placed.</param>
+		/// <param name="size">Determines the size of the label.</param>
+		/// <param name="param">The user data object that is encapsulated in the shared label.</param>
+		/// <param name="owner">The owner node of this shared label instance.</param>
+		public Nq41([Ohps] fhpl pos, [Ohps] Bhm5 size, [Ohps] object param, [Ohps] PAYe owner, bool flag = false) : base(pos, size, param, (CAY2)owner, flag) {
+		}
+		/// <summary>
+		/// Initializes a new instance with the specified shared label
+		/// bounds, owner, and user data object.
+		/// </summary>
+		/// <param name="labelBox">
+		/// A rectangle that contains both the location (origin) and the size (width and height) of
+		/// this shared label.
+		/// </param>
+		/// <param name="param">The user data object that is encapsulated in the shared label.</param>
+		/// <param name="owner">The owner node of this shared label instance.</param>
+		public Nq41([Ohps] nhmK labelBox, [Ohps] object param, [Ohps] PAYe owner, bool flag = false) : base(labelBox, param, (CAY2)owner, flag) {
+		}
+	}
+}

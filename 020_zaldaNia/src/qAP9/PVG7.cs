@@ -1,0 +1,9 @@
+namespace qAP9
+{
+    internal class PVG7
+    {
+        public PVG7()
+        {
+        }
+    }
+}

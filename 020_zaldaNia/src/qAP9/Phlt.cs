@@ -1,0 +1,19 @@
+using System;
+
+namespace qAP9
+{
+	
+	[Serializable]
+	public class Phlt : Exception
+	{
+		public Phlt([Nhpn] string msg)
+			: base(msg)
+		{
+		}
+
+		public Phlt()
+			: this(string.Empty)
+		{
+		}
+	}
+}

@@ -1,0 +1,119 @@
+using System;
+using zaldaNia.Algorithms;
+
+namespace qAP9
+{
+    /// <summary>
+	/// Strategy for the computation of <see cref="IlmA.nlpX"/> instances, which geometrically represent
+	/// the subtree of a root node.
+	/// </summary>
+	public abstract class PlG4 : cAUo, System.ICloneable
+	{
+		/// <summary>
+		/// Provides the shapes of the subtrees of the nodes.
+		/// </summary>
+		internal IAMR NlGQ = null;
+	
+		/// <summary>
+		/// Provides the shapes of the nodes.
+		/// </summary>
+		internal IAMR KlGz = null;
+	
+		/// <summary>
+		/// The graph that is currently processed.
+		/// </summary>
+		[Nhpn] protected LqyC YlPH;
+	
+		/// <summary>
+		/// Returns the orientation of the given direct descendant of the root node currently being processed.
+		/// </summary>
+		/// <param name="child">The direct child whose orientation to return.</param>
+		/// <returns> the orientation of the given direct child.</returns>
+		///<seealso cref="njbw(rAp6, hl3A)"/>
+		protected internal abstract hl3A bjby([Ohps] rAp6 child);
+	
+		[Ohps]
+		protected abstract IlmA.nlpX njbw([Ohps] rAp6 localRoot, hl3A p1);
+
+		public PlG4()
+		{
+		}
+
+		[Nhpn]
+		public virtual SAFK ajbZ([Ohps] IlmA layouter, [Ohps] LqyC graph, [Ohps] rAp6 currentRoot)
+		{
+			return null;
+		}
+	
+		/// <returns>The current shape of the subtree with the given node as root.</returns>
+		[Nhpn]
+		protected virtual IlmA.nlpX SjiH([Ohps] rAp6 node)
+		{
+			return (IlmA.nlpX) NlGQ.sjEN(node);
+		}
+	
+		/// <returns>The current shape of the given node.</returns>
+		[Nhpn]
+		protected virtual IlmA.nlpX Tjbz([Ohps] rAp6 node)
+		{
+			return (IlmA.nlpX) KlGz.sjEN(node);
+		}
+
+		/// <summary>
+		/// Determines orientations for the children of the given localRoot.
+		/// </summary>
+		///<param name="localRoot">The root of the subtree to find orientations for.</param>
+		///<param name="connectorMap">The map that receives the orientations.</param>
+		public virtual void Mjbf([Ohps] rAp6 localRoot, [Ohps] CAMh connectorMap)
+		{
+			YlPH = (LqyC) localRoot.Graph;
+			try
+			{
+				for (zaldaNia.Algorithms.Edge ae = localRoot.GApt; ae != null; ae = ae.gAyd)
+				{
+					rAp6 child = ae.Target;
+					sbyte ahx = (sbyte)bjby(child);
+					connectorMap.JjEd(child, ahx);
+				}
+			}
+			finally
+			{
+				YlPH = null;
+			}
+		}
+	
+		/// <summary>
+		/// Computation of the shape of a subtree.
+		/// </summary>
+		/// <param name="nodeShapeProvider">Provides shapes for graph nodes that are instances of <see cref="IlmA.nlpX"/>.</param>
+		/// <param name="subtreeShapeProvider">Provides shapes for the subtrees of the nodes.</param>
+		/// <param name="graph">The graph object that is laid out.</param>
+		/// <param name="localRoot">The root of the subtree for which to compute the polygon.</param>
+		///<param name="a">The orientation of the subtree in its parent's context.</param>
+		[Ohps]
+		public virtual IlmA.nlpX njbw([Ohps] IAMR nodeShapeProvider, [Ohps] IAMR subtreeShapeProvider, [Ohps] LqyC graph, [Ohps] rAp6 localRoot, hl3A a)
+		{
+			NlGQ = subtreeShapeProvider;
+			KlGz = nodeShapeProvider;
+			YlPH = graph;
+
+			try
+			{
+				return njbw(localRoot, a);
+			}
+			finally
+			{
+				NlGQ = null;
+				KlGz = null;
+				YlPH = null;
+			}
+		}
+
+		/// <returns>A copy of this strategy.</returns>
+		[Ohps]
+		public virtual object Clone()
+		{
+			return MemberwiseClone();
+		}
+	}
+}

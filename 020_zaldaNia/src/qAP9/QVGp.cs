@@ -1,0 +1,9 @@
+namespace qAP9
+{
+    internal class QVGp
+    {
+        public QVGp()
+        {
+        }
+    }
+}

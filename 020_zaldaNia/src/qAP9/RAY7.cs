@@ -1,0 +1,18 @@
+namespace qAP9
+{
+    using zaldaNia.Algorithms;
+
+    public interface RAY7
+    {
+        int Jjep();
+        [Ohps]
+        fhpl kje9(int p0);
+        void YjeU(int p0, double p1, double p2);
+        void ojeF(double p0, double p1);
+        void tjeT();
+        [Ohps]
+        fhpl SourcePoint { get; set; }
+        [Ohps]
+        fhpl TargetPoint { get; set; }
+    }
+}

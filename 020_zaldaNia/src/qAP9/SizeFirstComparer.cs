@@ -1,0 +1,29 @@
+namespace qAP9
+{
+    internal class SizeFirstComparer : System.Collections.Generic.IComparer<object>
+    {
+        private readonly IAMR groupRanks;
+
+        internal SizeFirstComparer(IAMR groupRanks)
+        {
+            this.groupRanks = groupRanks;
+        }
+
+        public virtual int Compare(object d, object e)
+        {
+            WApz first = (WApz)d;
+            WApz second = (WApz)e;
+            DqDb firstRect = first.b();
+            DqDb secondRect = second.b();
+            int byHeight = aA0I.a(gqw7.a(secondRect.Vj2V), gqw7.a(firstRect.Vj2V));
+            if (byHeight != 0)
+                return byHeight;
+            int byGroup = 0;
+            if (groupRanks != null)
+                byGroup = aA0I.a(groupRanks.FjE7(first.a()), groupRanks.FjE7(second.a()));
+            if (byGroup != 0)
+                return byGroup;
+            return aA0I.a(gqw7.a(secondRect.Aj2A), gqw7.a(firstRect.Aj2A));
+        }
+    }
+}

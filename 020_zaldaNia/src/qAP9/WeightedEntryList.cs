@@ -1,0 +1,7 @@
+namespace qAP9
+{
+	internal class WeightedEntryList : qqOh
+	{
+		internal double Weight;
+	}
+}

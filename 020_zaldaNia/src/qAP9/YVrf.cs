@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+namespace qAP9
+{
+	internal abstract class YVrf : IComparer<object>
+	{
+		private IComparer<object> innerComparer;
+		public abstract int Compare(object p0, object p1);
+		internal virtual IComparer<object> a() => innerComparer;
+		internal virtual void a(IComparer<object> A_0)
+		{
+			innerComparer = A_0;
+		}
+		protected YVrf()
+		{
+		}
+	}
+}

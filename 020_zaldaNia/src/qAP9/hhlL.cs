@@ -1,0 +1,106 @@
+using System;
+using zaldaNia.Algorithms;
+
+namespace qAP9
+{
+	
+	public static class hhlL
+	{
+		[Ohps]
+		public static Cqsf[] lhln([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] Cqsf coreNodes)
+		{
+			NqCc layerIds = uhOT.lhOB(new int[graph.qAm8()]);
+			return AhlD(graph, coreNodes, layerIds);
+		}
+
+		[Ohps]
+		public static Cqsf[] thls([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] IAMR isCoreNode)
+		{
+			return lhln(graph, new Cqsf(graph.Vjbm(), isCoreNode));
+		}
+
+		[Ohps]
+		public static Cqsf[] ihla([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] IAMR isCoreNode, [Ohps] NqCc layerIDMap)
+		{
+			return AhlD(graph, new Cqsf(graph.Vjbm(), isCoreNode), layerIDMap);
+		}
+
+		[Ohps]
+		public static Cqsf[] AhlD([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] Cqsf coreNodes, [Ohps] NqCc layerIDMap)
+		{
+			return Fhl8(graph, coreNodes, false, layerIDMap, 0);
+		}
+
+		[Ohps]
+		public static Cqsf[] Fhl8([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] Cqsf coreNodes, bool alternativeDirection, [Ohps] NqCc layerIDMap, int maxLayers = 0)
+		{
+			return xhlI(graph, coreNodes, (Dhh4)(alternativeDirection ? 2 : 3), layerIDMap, maxLayers);
+		}
+
+		[Ohps]
+		public static Cqsf[] xhlI([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] Cqsf coreNodes, [Ohps] Dhh4 direction, [Ohps] NqCc layerIDMap, int maxLayers = 0)
+		{
+			int directionValue = (int)direction;
+			if (directionValue < 1 || directionValue > 3)
+			{
+				throw new ArgumentException("Unsupported direction: " + directionValue);
+			}
+			qqOh layers = new qqOh();
+			if (graph.fAm4())
+			{
+				return new Cqsf[0];
+			}
+			Cqsf currentLayer = new Cqsf();
+			int layerIndex = 0;
+			for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
+			{
+				rAp6 node = nodes.qjnJ;
+				layerIDMap.JjEd(node, -1);
+			}
+			for (gqJh nodes = coreNodes.iqsw(); nodes.vj5N(); nodes.fj57())
+			{
+				rAp6 node = nodes.qjnJ;
+				layerIDMap.JjEd(node, layerIndex);
+				currentLayer.XqOG(node);
+			}
+			while (!currentLayer.kqOp())
+			{
+				Cqsf previousLayer = currentLayer;
+				layers.XqOG(previousLayer);
+				currentLayer = new Cqsf();
+				layerIndex++;
+				if (maxLayers > 0 && maxLayers == layerIndex)
+				{
+					break;
+				}
+				for (gqJh nodes = previousLayer.iqsw(); nodes.vj5N(); nodes.fj57())
+				{
+					rAp6 node = nodes.qjnJ;
+					gqJh neighbors;
+					switch (directionValue)
+					{
+						case 1:
+							neighbors = node.cAp2();
+							break;
+						case 2:
+							neighbors = node.LApb();
+							break;
+						default:
+							neighbors = node.HApe();
+							break;
+					}
+					for (; neighbors.vj5N(); neighbors.fj57())
+					{
+						rAp6 neighbor = neighbors.qjnJ;
+						if (layerIDMap.FjE7(neighbor) == -1)
+						{
+							layerIDMap.JjEd(neighbor, layerIndex);
+							currentLayer.XqOG(neighbor);
+						}
+					}
+				}
+			}
+			return (Cqsf[])layers.fqOd(new Cqsf[layers.Count]);
+		}
+	}
+}

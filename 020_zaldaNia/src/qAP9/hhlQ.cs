@@ -1,0 +1,218 @@
+using zaldaNia.Algorithms;
+
+namespace qAP9
+{
+	
+	public static class hhlQ
+	{
+		public static void shlz([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] NqCc centrality, bool directed, [Nhpn] IAMR edgeCosts)
+		{
+			for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
+			{
+				centrality.qjEx(nodes.qjnJ, 0.0);
+			}
+			if (edgeCosts == null)
+			{
+				Cqoc.a(graph, centrality, directed);
+			}
+			else
+			{
+				Cqoc.a(graph, centrality, edgeCosts, directed);
+			}
+		}
+
+		public static void BhhH([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] XqXT centrality, bool directed, [Nhpn] IAMR edgeCosts)
+		{
+			for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
+			{
+				centrality.qjEx(edges.SjnK, 0.0);
+			}
+			if (edgeCosts == null)
+			{
+				Cqoc.a(graph, centrality, directed);
+			}
+			else
+			{
+				Cqoc.a(graph, centrality, edgeCosts, directed);
+			}
+		}
+
+		public static void JhhA([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] NqCc nodeCentrality, [Ohps] XqXT edgeCentrality, bool directed, [Nhpn] IAMR edgeCosts)
+		{
+			for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
+			{
+				nodeCentrality.qjEx(nodes.qjnJ, 0.0);
+			}
+			for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
+			{
+				edgeCentrality.qjEx(edges.SjnK, 0.0);
+			}
+			if (edgeCosts == null)
+			{
+				Cqoc.a(graph, nodeCentrality, edgeCentrality, directed);
+			}
+			else
+			{
+				Cqoc.a(graph, nodeCentrality, edgeCentrality, edgeCosts, directed);
+			}
+		}
+
+		public static void ghhV([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] NqCc closeness, bool directed, [Nhpn] IAMR edgeCosts)
+		{
+			if (edgeCosts == null)
+			{
+				yqoK.a(graph, closeness, directed);
+			}
+			else
+			{
+				yqoK.a(graph, closeness, edgeCosts, directed);
+			}
+		}
+
+		public static void Qhhq([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] NqCc centrality, bool directed, [Nhpn] IAMR edgeCosts)
+		{
+			if (edgeCosts == null)
+			{
+				CqXy.a(graph, centrality, directed);
+			}
+			else
+			{
+				CqXy.a(graph, centrality, edgeCosts, directed);
+			}
+		}
+
+		public static void Uhhl([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] NqCc centrality, bool considerInEdges, bool considerOutEdges)
+		{
+			for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
+			{
+				int value = 0;
+				if (considerInEdges)
+				{
+					value += nodes.qjnJ.YAp5();
+				}
+				if (considerOutEdges)
+				{
+					value += nodes.qjnJ.XApW();
+				}
+				centrality.qjEx(nodes.qjnJ, value);
+			}
+		}
+
+		public static void jhhh([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] NqCc centrality, bool considerInEdges, bool considerOutEdges, [Nhpn] IAMR edgeWeights)
+		{
+			if (edgeWeights == null)
+			{
+				Uhhl(graph, centrality, considerInEdges, considerOutEdges);
+				return;
+			}
+			for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
+			{
+				double sum = 0.0;
+				if (considerInEdges)
+				{
+					for (fqJR edges = nodes.qjnJ.mApB(null); edges.vj5N(); edges.fj57())
+					{
+						sum += edgeWeights.yjEk(edges.SjnK);
+					}
+				}
+				if (considerOutEdges)
+				{
+					for (fqJR edges = nodes.qjnJ.BApE(null); edges.vj5N(); edges.fj57())
+					{
+						sum += edgeWeights.yjEk(edges.SjnK);
+					}
+				}
+				centrality.qjEx(nodes.qjnJ, sum);
+			}
+		}
+
+		public static void chhR([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] NqCc map)
+		{
+			double max = double.MinValue;
+			for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
+			{
+				double value = map.yjEk(nodes.qjnJ);
+				if (value > max)
+				{
+					max = value;
+				}
+			}
+			if (!(max > 0.0))
+			{
+				return;
+			}
+			for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
+			{
+				map.qjEx(nodes.qjnJ, map.yjEk(nodes.qjnJ) / max);
+			}
+		}
+
+		public static void ahhG([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] XqXT map)
+		{
+			double max = double.MinValue;
+			for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
+			{
+				double value = map.yjEk(edges.SjnK);
+				if (value > max)
+				{
+					max = value;
+				}
+			}
+			if (!(max > 0.0))
+			{
+				return;
+			}
+			for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
+			{
+				map.qjEx(edges.SjnK, map.yjEk(edges.SjnK) / max);
+			}
+		}
+
+		public static bool RhhP([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] NqCc centralityMap, double precision = 0.001)
+		{
+			return rqX0.a(graph, centralityMap, precision);
+		}
+
+		public static double PageRank([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] NqCc pageRank, [Nhpn] IAMR initialPageRank = null, [Nhpn] IAMR nodeWeight = null, [Nhpn] IAMR edgeWeight = null, [Nhpn] IAMR edgeDirectedness = null, double dampingFactor = 0.85, double precision = 0.001)
+		{
+			BqC5 pageRankAlgorithm = new BqC5();
+			double damping = System.Math.Max(0.0, System.Math.Min(1.0, dampingFactor));
+			pageRankAlgorithm.a(damping);
+			pageRankAlgorithm.b(System.Math.Max(0.0, precision));
+			if (nodeWeight != null)
+			{
+				graph.ujeh(BqC5.QqCW, nodeWeight);
+			}
+			if (edgeWeight != null)
+			{
+				graph.ujeh(BqC5.WqCX, edgeWeight);
+			}
+			if (initialPageRank != null)
+			{
+				graph.ujeh(BqC5.uqCo, initialPageRank);
+			}
+			if (edgeDirectedness != null)
+			{
+				graph.ujeh(BqC5.xqCJ, edgeDirectedness);
+			}
+			double result = pageRankAlgorithm.a(graph, pageRank);
+			if (nodeWeight != null)
+			{
+				graph.Ijbk(BqC5.QqCW);
+			}
+			if (edgeWeight != null)
+			{
+				graph.Ijbk(BqC5.WqCX);
+			}
+			if (initialPageRank != null)
+			{
+				graph.Ijbk(BqC5.uqCo);
+			}
+			if (edgeDirectedness != null)
+			{
+				graph.Ijbk(BqC5.xqCJ);
+			}
+			return result;
+		}
+	}
+}

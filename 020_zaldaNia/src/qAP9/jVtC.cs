@@ -1,0 +1,62 @@
+using zaldaNia.Algorithms;
+
+namespace qAP9
+{
+	internal class jVtC : YVrf
+	{
+		private readonly IAMR groupIndices;
+
+		internal jVtC(RVCM substructure)
+		{
+			groupIndices = a(substructure);
+		}
+
+		internal static IAMR a(RVCM substructure)
+		{
+			if (mqf8.b<object>(substructure.IVCc))
+			{
+				return null;
+			}
+			SortBySizeDescending(substructure.IVCc);
+			NqCc indices = uhOT.chOk();
+			int index = 1;
+			uV1w groups = mqf8.c<object>(substructure.IVCc);
+			while (groups.fh())
+			{
+				gqJh nodes = ((aVtX)groups.qjo3()).b();
+				while (nodes.vj5N())
+				{
+					indices.JjEd(nodes.qjnJ, index);
+					nodes.fj57();
+				}
+				index++;
+			}
+			return indices;
+		}
+
+		private static void SortBySizeDescending(System.Collections.Generic.IList<object> groups)
+		{
+			Eqfc.a(groups, new GroupSizeComparer());
+		}
+
+		public override int Compare(object x, object y)
+		{
+			int result = ((groupIndices != null) ? aA0I.a(groupIndices.FjE7(x), groupIndices.FjE7(y)) : 0);
+			if (result == 0 && a() != null)
+			{
+				return a().Compare(x, y);
+			}
+			return result;
+		}
+
+		private sealed class GroupSizeComparer : System.Collections.Generic.IComparer<object>
+		{
+			public int Compare(object x, object y)
+			{
+				aVtX first = (aVtX)x;
+				aVtX second = (aVtX)y;
+				return -aA0I.a(first.c(), second.c());
+			}
+		}
+	}
+}

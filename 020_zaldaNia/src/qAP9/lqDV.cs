@@ -1,0 +1,106 @@
+namespace qAP9
+{
+	using System;
+
+	
+	/// <summary> This class is a Cons Pair.</summary>
+	[Serializable]
+	internal sealed class lqDV
+	{
+		/// <summary> The car part of this Cons</summary>
+		public readonly System.Object VqDq;
+		/// <summary> The cdr part of this Cons</summary>
+		public readonly System.Object kqDl;
+		
+		/// <summary> Generate new Cons object for a CAR-CDR Pair.
+		/// Keep in mind that this is not an "assoc list" style
+		/// container, since each object can have only one value associated
+		/// with it.
+		/// </summary>
+		public lqDV(System.Object car, System.Object cdr)
+		{
+			VqDq = car;
+			kqDl = cdr;
+		}
+		
+		/// <summary> An instance of Cons equals another object iff they are both
+		/// instances of Cons, the car parts are equal according ot the
+		/// equals() method and the cdr parts are equal according to
+		/// equals() method as well.
+		/// </summary>
+		public sealed override bool Equals(System.Object obj)
+		{
+			if (obj == this)
+			{
+				return true;
+			}
+			else if ((obj is lqDV))
+			{
+				lqDV s = (lqDV) obj;
+				return (VqDq == null?s.VqDq == null:VqDq.Equals(s.VqDq)) && (kqDl == null?s.kqDl == null:kqDl.Equals(s.kqDl));
+			}
+			
+			return false;
+		}
+		
+		/// <summary> Generates a hash code for the object that is guaranteed to be the
+		/// same for all objects that match equals.  This contract is also
+		/// guaranteed to be honored by all subtypes,
+		/// </summary>
+		public sealed override int GetHashCode()
+		{
+			if (VqDq != null)
+			{
+				if (kqDl != null)
+					// see Item 9 of Bloch's "Effective Java"
+					return VqDq.GetHashCode() ^ (int) (((uint) kqDl.GetHashCode()) >> 1);
+				else
+					return VqDq.GetHashCode();
+			}
+			else if (kqDl != null)
+				// see Item 9 of Bloch's "Effective Java"
+				return (int) (((uint) kqDl.GetHashCode()) >> 1);
+			else
+				return 666;
+		}
+		
+		/// <summary> Generates a descriptive string representation of the pair.  This
+		/// <em>should</em> include information about all the pairs within
+		/// the Cons cell.
+		/// </summary>
+		public override System.String ToString()
+		{
+			System.Text.StringBuilder s = new System.Text.StringBuilder(50);
+			s.Append('[');
+			s.Append(VqDq);
+			s.Append(':');
+			s.Append(kqDl);
+			s.Append(']');
+			return s.ToString();
+		}
+		
+		/// <summary> Factory method that "flattens" 2 objects into a cons pair.</summary>
+		public static System.Object a(System.Object first, System.Object second)
+		{
+			return new lqDV(first, second);
+		}
+		
+		/// <summary> Factory method that "flattens" 3 objects into a pair of cons pairs.</summary>
+		public static System.Object a(System.Object first, System.Object second, System.Object third)
+		{
+			return new lqDV(first, new lqDV(second, third));
+		}
+		
+		/// <summary> Factory method that "flattens" 4 objects into a pair of cons pairs.</summary>
+		public static System.Object a(System.Object first, System.Object second, System.Object third, System.Object fourth)
+		{
+			return new lqDV(first, new lqDV(second, new lqDV(third, fourth)));
+		}
+		
+		/// <summary> Factory method that "flattens" 5 objects into a pair of cons pairs.</summary>
+		public static System.Object a(System.Object first, System.Object second, System.Object third, System.Object fourth, System.Object fifth)
+		{
+			return new lqDV(first, new lqDV(second, new lqDV(third, new lqDV(fourth, fifth))));
+		}
+	}
+}

@@ -1,0 +1,128 @@
+using System;
+using System.Collections.Generic;
+using zaldaNia.Algorithms.Geometry;
+
+namespace qAP9
+{
+	internal class pVtL : YVrf
+	{
+		private readonly LqyC graph;
+
+		internal pVtL(LqyC graph)
+		{
+			this.graph = graph;
+		}
+
+		public override int Compare(object x, object y)
+		{
+			rAp6 firstNode = (rAp6)x;
+			rAp6 secondNode = (rAp6)y;
+			Bhm5 first = graph.Hja9(firstNode);
+			Bhm5 second = graph.Hja9(secondNode);
+			double difference = first.Height * first.Height + first.Width * first.Width - (second.Height * second.Height + second.Width * second.Width);
+			if (difference > 0)
+			{
+				return -1;
+			}
+			if (difference < 0)
+			{
+				return 1;
+			}
+			if (a() == null)
+			{
+				return 0;
+			}
+			return a().Compare(x, y);
+		}
+	}
+
+	internal class HVts : YVrf
+	{
+		private static readonly object NullType = "NodeTypeComparator.NullType";
+		private readonly IAMR typeIndices;
+
+		internal HVts(LqyC graph, IAMR nodeTypes)
+		{
+			typeIndices = a(graph, nodeTypes);
+		}
+
+		internal static IAMR a(LqyC graph, IAMR nodeTypes)
+		{
+			if (nodeTypes == null)
+			{
+				return null;
+			}
+			Lqf3 types = new Lqf3();
+			Bqwq nodesByType = new Bqwq();
+			gqJh nodes = graph.Vjbm();
+			while (nodes.vj5N())
+			{
+				rAp6 node = nodes.qjnJ;
+				object type = nodeTypes.sjEN(node);
+				if (type == null)
+				{
+					type = NullType;
+				}
+				Cqsf typeNodes = (Cqsf)nodesByType[type];
+				if (typeNodes == null)
+				{
+					types.Add(type);
+					nodesByType[type] = new Cqsf(node);
+				}
+				else
+				{
+					typeNodes.Add(node);
+				}
+				nodes.fj57();
+			}
+			SortByNodeCount(types, nodesByType);
+			NqCc indices = uhOT.chOk();
+			int index = 1;
+			uV1w typeCursor = types.ri();
+			while (typeCursor.fh())
+			{
+				object type = typeCursor.qjo3();
+				gqJh typeNodes = ((Cqsf)nodesByType[type]).iqsw();
+				while (typeNodes.vj5N())
+				{
+					indices.JjEd(typeNodes.qjnJ, index);
+					typeNodes.fj57();
+				}
+				index++;
+			}
+			return indices;
+		}
+
+		private static void SortByNodeCount(IList<object> types, IDictionary<object, object> nodesByType)
+		{
+			Eqfc.a(types, new TypeSizeComparer(nodesByType));
+		}
+
+		public override int Compare(object x, object y)
+		{
+			int result = ((typeIndices != null) ? aA0I.a(typeIndices.FjE7(x), typeIndices.FjE7(y)) : 0);
+			if (result == 0 && a() != null)
+			{
+				return a().Compare(x, y);
+			}
+			return result;
+		}
+
+		private sealed class TypeSizeComparer : IComparer<object>
+		{
+			private readonly IDictionary<object, object> nodesByType;
+
+			public TypeSizeComparer(IDictionary<object, object> nodesByType)
+			{
+				this.nodesByType = nodesByType;
+			}
+
+			public int Compare(object x, object y)
+			{
+				Cqsf first = (Cqsf)nodesByType[x];
+				Cqsf second = (Cqsf)nodesByType[y];
+				return -aA0I.a(first.Count, second.Count);
+			}
+		}
+	}
+}

@@ -1,0 +1,62 @@
+using zaldaNia.Algorithms;
+
+namespace qAP9
+{
+	
+	public static class qhlf
+	{
+		internal class BipartitionMarker : VAWB
+		{
+			internal NqCc marks;
+
+			internal bool isBipartite = true;
+
+			internal BipartitionMarker(NqCc markMap)
+			{
+				marks = markMap;
+			}
+
+			protected override void djNo(rAp6 node, int number)
+			{
+				if (marks.sjEN(node) == null)
+				{
+					marks.Set(node, Red);
+				}
+			}
+
+			protected override void ajNt(zaldaNia.Algorithms.Edge edge, rAp6 node, bool flag)
+			{
+				rAp6 opposite = edge.jAye(node);
+				if (marks.sjEN(node) == null)
+				{
+					marks.Set(node, (marks.sjEN(opposite) == Red) ? Blue : Red);
+				}
+				else if (marks.sjEN(node) == marks.sjEN(opposite))
+				{
+					isBipartite = false;
+				}
+			}
+		}
+
+		[Ohps]
+		public static readonly object Red = "RED";
+
+		[Ohps]
+		public static readonly object Blue = "BLUE";
+
+		public static bool Xhlw([Ohps] zaldaNia.Algorithms.Graph graph)
+		{
+			NqCc markMap = graph.IjbT();
+			bool result = YhlZ(graph, markMap);
+			graph.Djb6(markMap);
+			return result;
+		}
+
+		public static bool YhlZ([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] NqCc markMap)
+		{
+			BipartitionMarker marker = new BipartitionMarker(markMap);
+			marker.Start(graph);
+			return marker.isBipartite;
+		}
+	}
+}

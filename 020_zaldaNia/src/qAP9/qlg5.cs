@@ -1,0 +1,8 @@
+namespace qAP9
+{
+	public enum qlg5 : sbyte
+	{
+		Layout,
+		Fixed
+	}
+}

@@ -1,0 +1,7 @@
+namespace qAP9
+{
+	public enum rqQ5 : sbyte
+	{
+		Center = 1
+	}
+}

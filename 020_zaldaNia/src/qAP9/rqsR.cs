@@ -1,0 +1,91 @@
+using System;
+using System.Collections;
+
+namespace qAP9
+{
+	/// <summary>
+	/// Stack with a fixed capacity.
+	/// </summary>
+	internal class rqsR
+	{
+		// This implementation keeps the position in the array where
+		// the top of the stack lies, and an array which holds
+		// the data on the stack.
+		private int top;
+		private System.Object[] items;
+		
+		/// <summary>
+		/// Builds a stack with the given size.
+		/// </summary>
+		/// <param name="capacity">Its size</param>
+		public rqsR(int capacity)
+		{
+			items = new System.Object[capacity];
+			top = - 1;
+		}
+
+		/// <summary>
+		/// Returns the top of the stack to the user.
+		/// </summary>
+		/// <returns>The object on the top of the stack</returns>
+		public virtual System.Object a()
+		{
+			return items[top];
+		}
+		
+		/// <summary>
+		/// Returns the top of the stack and removes it from the stack.
+		/// </summary>
+		/// <returns>The object on the top of the stack</returns>
+		public virtual System.Object b()
+		{
+			return items[top--];
+		}
+		
+		/// <summary>
+		/// Places the object value on the top of the stack.
+		/// </summary>
+		/// <param name="value">Object value to add</param>
+		public virtual void a(System.Object value)
+		{
+			items[++top] = value;
+		}
+		
+		/// <summary>
+		/// Removes all items from the stack.
+		/// </summary>
+		public virtual void c()
+		{
+			top = - 1;
+		}
+
+		/// <summary>
+		/// Returns the number of elements on the stack
+		/// </summary>
+		/// <returns>the size of the stack.</returns>
+        public virtual int d()
+		{
+			return (top + 1);
+		}
+
+		/// <summary>
+		/// Returns the total number of available elements (stack capacity) on the
+		/// stack. The stack may grow to this number of elements and not more.
+		/// </summary>
+		/// <returns>the capacity of the stack.</returns>
+        public virtual int e()
+		{
+			return items.Length;
+		}
+
+		/// <summary>
+		/// Returns <code>true</code> if the stack is empty.
+		/// </summary>
+		/// <returns>if the stack is empty.</returns>
+        [System.Runtime.CompilerServices.SpecialName]
+        public virtual bool f()
+		{
+			return top < 0;
+		}
+	}
+}

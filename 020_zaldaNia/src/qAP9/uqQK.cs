@@ -1,0 +1,12 @@
+using System;
+
+namespace qAP9
+{
+	[Flags]
+	public enum uqQK : sbyte
+	{
+		Edge = 2,
+		Label = 0xC,
+		All = 0xF
+	}
+}

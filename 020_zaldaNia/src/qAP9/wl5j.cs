@@ -1,0 +1,7 @@
+namespace qAP9
+{
+	public enum wl5j : sbyte
+	{
+		None
+	}
+}

@@ -1,0 +1,10 @@
+#pragma warning disable 1591
+
+namespace qAP9
+{
+	internal static class wqu7
+	{
+		[Ohps]
+		public static readonly mhh5<object> Uquk = rlDQ.bl8U;
+	}
+}

@@ -1,0 +1,134 @@
+using System;
+
+namespace qAP9
+{
+    public class xl03 : nAvr
+    {
+        private jAYF pathFinder;
+        private jAYF edgeDistributor;
+        private sbyte routingPolicy;
+        public xl03() : base(null)
+        {
+            Blvx defaultPathFinder = new Blvx();
+            defaultPathFinder.PjkK = Ol0O;
+            pathFinder = defaultPathFinder;
+            PlBs defaultDistributor = new PlBs();
+            defaultDistributor.PjkK = Ol0O;
+            edgeDistributor = defaultDistributor;
+        }
+        public override void ApplyLayout([Ohps] LqyC graph)
+        {
+            bool nodeSizeCheckRegistered = false;
+            if (graph.ijb7(nodeSizeCheckedKey) == null) {
+                ijiU(graph);
+                graph.ujeh(nodeSizeCheckedKey, Jh3E.oh3x((object)true));
+                nodeSizeCheckRegistered = true;
+            }
+            Yji9(graph);
+            khli graphState = khli.shl7(graph);
+            graphState.nYq9();
+            if (graph.vAmy() > 0) {
+                xA2d affectedEdgeFinder = null;
+                IAMR originalAffectedEdges = graph.ijb7(Ol0O);
+                if (Bj7v() == Il6E.PathAsNeeded) {
+                    affectedEdgeFinder = new xA2d(this);
+                    IAMR affectedEdges = affectedEdgeFinder.a(graph, (jAYF)this, (IAMR)new AffectedEdgesPredicate(originalAffectedEdges));
+                    if (affectedEdges != null) {
+                        graph.ujeh(Ol0O, affectedEdges);
+                    }
+                }
+                if (pathFinder != null) {
+                    if (pathFinder is YA7V) {
+                        new zAN5(pathFinder).ApplyLayout(graph);
+                    } else {
+                        pathFinder.ApplyLayout(graph);
+                    }
+                }
+                graphState.nYq9();
+                if (edgeDistributor != null) {
+                    edgeDistributor.ApplyLayout(graph);
+                }
+                if (affectedEdgeFinder != null) {
+                    if (originalAffectedEdges == null) {
+                        graph.Ijbk(Ol0O);
+                    } else {
+                        graph.ujeh(Ol0O, originalAffectedEdges);
+                    }
+                    affectedEdgeFinder.fjMD(graph);
+                }
+            }
+            if (nodeSizeCheckRegistered) {
+                graph.Ijbk(nodeSizeCheckedKey);
+            }
+        }
+        protected virtual void ijiU([Ohps] LqyC g)
+        {
+            VlAI.a(g);
+        }
+        [Nhpn]
+        public virtual jAYF zYH1
+        {
+            get
+            {
+                return pathFinder;
+            }
+            set
+            {
+                pathFinder = value;
+            }
+        }
+        [Nhpn]
+        public virtual jAYF yYH9
+        {
+            get
+            {
+                return edgeDistributor;
+            }
+            set
+            {
+                edgeDistributor = value;
+            }
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        public virtual Il6E Bj7v()
+        {
+            return (Il6E)routingPolicy;
+        }
+        [System.Runtime.CompilerServices.SpecialName]
+        public virtual void Ij7B(Il6E a)
+        {
+            if (a != Il6E.Always && a != Il6E.PathAsNeeded) {
+                throw new System.ArgumentException("Unknown routing policy: " + a);
+            }
+            routingPolicy = (sbyte)a;
+        }
+        [Ohps]
+        public static readonly phhg<bool> Ol0O = new phhg<bool>(typeof(xl03), "ChannelEdgeRouter", "AffectedEdgesDpKey");
+        private static readonly ThhK<bool> nodeSizeCheckedKey = new ThhK<bool>(typeof(xl03), "ChannelEdgeRouter", "ChannelEdgeRouterNodeSizeCheckedDpKey");
+        private sealed class AffectedEdgesPredicate : tA3v
+        {
+            private readonly IAMR affectedEdges;
+            public AffectedEdgesPredicate(IAMR affectedEdges) { this.affectedEdges = affectedEdges; }
+            public override bool VjEc(object a) { return affectedEdges == null || affectedEdges.VjEc(a); }
+        }
+        internal class wl0T : YA7V
+        {
+            public wl0T() : base()
+            {
+                b(xl03.Ol0O);
+            }
+            public override void ApplyLayout([Ohps] LqyC graph)
+            {
+                Yji9(graph);
+                if (graph.ijb7(r()) == null) {
+                    this.a(zaldaNia.Layout.Router.Scope.RouteAllEdges);
+                } else {
+                    this.a(zaldaNia.Layout.Router.Scope.RouteAffectedEdges);
+                }
+                this.a("AllowRigModification", false);
+                f(false);
+                base.ApplyLayout(graph);
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace qAP9
+{
+	public enum zlat : sbyte
+	{
+		Normal
+	}
+}

@@ -1,0 +1,12 @@
+namespace sPgj
+{
+	internal interface PEU1
+	{
+		void JSif(IENR param0);
+
+		// Properties
+
+		[System.Runtime.CompilerServices.SpecialName]
+		int @in();
+	}
+}

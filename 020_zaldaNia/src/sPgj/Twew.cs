@@ -1,0 +1,11 @@
+namespace sPgj
+{
+	/// <summary>
+	/// Has no zero member; the default value is unnamed.
+	/// </summary>
+	public enum Twew : sbyte
+	{
+		Top = 1,
+		Corner = 2
+	}
+}

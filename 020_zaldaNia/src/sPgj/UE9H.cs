@@ -1,0 +1,10 @@
+namespace sPgj
+{
+	/// <summary>
+	/// Accepts one MEQA.
+	/// </summary>
+	internal interface UE9H
+	{
+		void FSIF(MEQA param0);
+	}
+}

@@ -1,0 +1,10 @@
+namespace sPgj
+{
+	/// <summary>
+	/// Orthogonal is 0, the default.
+	/// </summary>
+	public enum fczX : sbyte
+	{
+		Orthogonal = 0
+	}
+}

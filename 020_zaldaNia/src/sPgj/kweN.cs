@@ -1,0 +1,10 @@
+namespace sPgj
+{
+	/// <summary>
+	/// Only member is 3; zero is unnamed.
+	/// </summary>
+	public enum kweN : sbyte
+	{
+		Straight = 3
+	}
+}

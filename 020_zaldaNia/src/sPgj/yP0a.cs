@@ -1,0 +1,10 @@
+namespace sPgj
+{
+	/// <summary>
+	/// Applies a layout to a graph.
+	/// </summary>
+	public interface yP0a
+	{
+		void ApplyLayout([GxGX] bchJ graph);
+	}
+}

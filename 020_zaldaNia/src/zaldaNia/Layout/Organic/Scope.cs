@@ -1,0 +1,10 @@
+namespace zaldaNia.Layout.Organic
+{
+	public enum Scope : sbyte
+	{
+		All,
+		MainlySubset,
+		Subset,
+		MainlySubsetGeometric
+	}
+}

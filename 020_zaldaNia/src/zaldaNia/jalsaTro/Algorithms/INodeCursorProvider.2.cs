@@ -1,0 +1,10 @@
+namespace zaldaNia.jalsaTro.Algorithms
+{
+	/// <summary>
+	/// Yields a node cursor for the given graph.
+	/// </summary>
+	public interface INodeCursorProvider
+	{
+		INodeCursor Nodes(Graph graph);
+	}
+}

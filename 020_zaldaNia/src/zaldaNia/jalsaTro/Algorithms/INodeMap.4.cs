@@ -1,0 +1,16 @@
+namespace zaldaNia.jalsaTro.Algorithms{
+	/// <summary>
+	/// A data map keyed by node, with typed accessors that avoid boxing.
+	/// </summary>
+	public interface INodeMap:IDataMap{
+		void Set(object node,object value);
+		object Get(object node);
+		void SetBool(object node,bool value);
+		bool GetBool(object key);
+		void SetDouble(object node,double value);
+		double GetDouble(object node);
+		void SetInt(object node,int value);
+		int GetInt(object node);
+	}
+
+}

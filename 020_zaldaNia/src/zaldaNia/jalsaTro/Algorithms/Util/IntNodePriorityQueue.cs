@@ -1,0 +1,181 @@
+namespace zaldaNia.jalsaTro.Algorithms.Util
+{
+	/// <summary>
+	/// Priority queue implementation that handles int priorities
+	/// and can remember for each node in the queue its current position in the queue.
+	/// </summary>
+	public class IntNodePriorityQueue : IIntPriorityQueue
+	{
+		private IntHeap heap;
+		private IntHeapNode[] heapNodes;
+		private Graph graph;
+
+		public IntNodePriorityQueue(Graph graph)
+		{
+			this.graph = graph;
+			// Sized for the current node count; heapNodes grows when a node with a higher index is
+			// added.
+			this.heap = new IntHeap(graph.NodeCount);
+			this.heapNodes = new IntHeapNode[graph.NodeCount];
+		}
+
+		/// <summary>
+		/// Adds the given node with specified priority to the queue.
+		/// </summary>
+		/// <param name="v"> the item to be added to this queue </param>
+		/// <param name="priority"> the added node's priority </param>
+		public virtual void Add(Node v, int priority)
+		{
+			IntHeapNode heapNode = this.heap.Add(priority, v);
+			if (v.Index < this.heapNodes.Length)
+			{
+				this.heapNodes[v.Index] = heapNode;
+				return;
+			}
+			// At least doubles, so repeated adds cost amortised constant time. Example: a length
+			// of 4 with index 10 gives max(8, 11) = 11.
+			IntHeapNode[] grown = new IntHeapNode[System.Math.Max(2 * this.heapNodes.Length, v.Index + 1)];
+			System.Array.Copy(this.heapNodes, 0, grown, 0, this.heapNodes.Length);
+			this.heapNodes = grown;
+			this.heapNodes[v.Index] = heapNode;
+		}
+
+		/// <summary>
+		/// Lowers the priority value of the given node.
+		/// </summary>
+		/// <param name="v"> the node whose priority should be updated </param>
+		/// <param name="priority"> the node's new priority </param>
+		public virtual void DecreasePriority(Node v, int priority)
+		{
+			IntHeapNode heapNode = this.heapNodes[v.Index];
+			this.heap.DecreaseKey(heapNode, priority);
+		}
+
+		/// <summary>
+		/// Raises the priority value of the given node.
+		/// </summary>
+		/// <param name="v"> the node whose priority should be updated </param>
+		/// <param name="priority"> the node's new priority </param>
+		public virtual void IncreasePriority(Node v, int priority)
+		{
+			IntHeapNode heapNode = this.heapNodes[v.Index];
+			this.heap.IncreaseKey(heapNode, priority);
+		}
+
+		/// <summary>
+		/// Update the currently set priority of the given node either using
+		/// an decreasing or increasing priority update.
+		/// </summary>
+		/// <param name="v"> the node whose priority should be updated </param>
+		/// <param name="p"> the node's new priority </param>
+		public virtual void SetPriority(Node v, int p)
+		{
+			this.heap.ChangeKey(this.heapNodes[v.Index], p);
+		}
+
+		/// <summary>
+		/// Removes the item at the head of this queue.
+		/// </summary>
+		/// <returns>  The item at the head of this queue. </returns>
+		public virtual Node RemoveMin()
+		{
+			IntHeapNode heapNode = this.heap.PeekMin();
+			this.heap.Remove(heapNode);
+			Node node = (Node) heapNode.Data;
+			// A cleared slot is how Contains reports that a node is no longer queued.
+			this.heapNodes[node.Index] = null;
+			return node;
+		}
+
+		/// <summary>
+		/// The item at the head of this queue without removing it.
+		/// </summary>
+		public virtual Node Min
+		{
+			get
+			{
+				return (Node) this.heap.PeekMin().Data;
+			}
+		}
+
+		/// <summary>
+		/// Returns the priority of the item at the head of this queue.
+		/// </summary>
+		public virtual int MinPriority
+		{
+			get
+			{
+				return this.heap.PeekMin().Priority;
+			}
+		}
+
+		/// <summary>
+		/// Checks whether the given node was added to the queue already, but has not been
+		/// removed yet.
+		/// </summary>
+		public virtual bool Contains(Node v)
+		{
+			// An index at or beyond the array length is out of range here, because only Add grows
+			// the array.
+			return this.heapNodes[v.Index] != null;
+		}
+
+		/// <summary>
+		/// Checks whether the queue contains no node anymore.
+		/// </summary>
+		public virtual bool Empty
+		{
+			get
+			{
+				return this.heap.IsEmpty();
+			}
+		}
+
+		/// <summary>
+		/// Returns the number of items in this queue.
+		/// </summary>
+		public virtual int Size()
+		{
+			return this.heap.Size();
+		}
+
+		/// <summary>
+		/// Returns the currently stored priority for the given node.
+		/// </summary>
+		public virtual int GetPriority(Node v)
+		{
+			return this.heapNodes[v.Index].Priority;
+		}
+
+		/// <summary>
+		/// Removes an item from the queue without returning it.
+		/// </summary>
+		public virtual void Remove(Node v)
+		{
+			this.heap.Remove(this.heapNodes[v.Index]);
+			this.heapNodes[v.Index] = null;
+		}
+
+		/// <summary>
+		/// Drops all stored items in the queue.
+		/// </summary>
+		public virtual void Clear()
+		{
+			// Only slots of nodes that are still in the graph are cleared.
+			INodeCursor nc = this.graph.CreateNodeCursor();
+			while (nc.Ok)
+			{
+				if (Contains(nc.Node))
+				{
+					this.heapNodes[nc.Node.Index] = null;
+				}
+				nc.Next();
+			}
+			this.heap.Clear();
+		}
+
+		public virtual void Dispose()
+		{
+		}
+	}
+}

@@ -1,0 +1,12 @@
+namespace zaldaNia.jalsaTro.Layout.Hierarchic
+{
+  using zaldaNia.jalsaTro.Algorithms;
+
+  /// <summary>
+  /// Receives the per-node layer map and a container for reversed edges.
+  /// </summary>
+  public interface IEdgeReverser
+  {
+    int ReverseEdges(AbstractLayoutGraph g, INodeMap layer, ppahagme reversedEdges);
+  }
+}

@@ -1,0 +1,1 @@
+namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental{public enum ConnectorKind:sbyte{Normal,SourceGroupNodeConnector,TargetGroupNodeConnector,GroupNodeInterconnector,DirectSameLayerEdge,NonDirectSameLayerEdge,BorderEdge}}

@@ -1,0 +1,25 @@
+namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
+{
+	/// <summary>
+	/// The role of a helper node in a layered layout; zero is a plain node.
+	/// </summary>
+	public enum DummyNodeKind : sbyte
+	{
+		Normal = 0,
+		Bend = 1,
+		SideProxy = 2,
+		SameLayerSideProxy = 3,
+		Label = 4,
+		Group = 5,
+		SourceGroupNode = 6,
+		TargetGroupNode = 7,
+		SourceBackloopProxy = 8,
+		TargetBackloopProxy = 9,
+		SameLayerCenterNode = 10,
+		DistanceNode = 11,
+		GroupBegin = 12,
+		GroupEnd = 13,
+		GroupLayerDummy = 14,
+		ProxyForEdgeAtGroup = 15,
+	}
+}

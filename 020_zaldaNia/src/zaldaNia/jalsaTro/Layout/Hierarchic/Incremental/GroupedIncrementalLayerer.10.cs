@@ -1,0 +1,136 @@
+using zaldaNia.jalsaTro.Algorithms;
+using zaldaNia.jalsaTro.Algorithms.Util;
+using zaldaNia.jalsaTro.Util;
+
+namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
+{
+    public partial class GroupedIncrementalLayerer : LayouterBase
+    {
+        private sealed partial class ComponentAssigner
+        {
+            internal void AssignComponents(HierarchicGraph graph, IDataAccessor nodeIds, IDataAccessor parentIds)
+            {
+                // Two passes are needed: the first maps every id to its node, so the second can
+                // resolve a parent id whichever order the nodes are visited in.
+                DataMap idToNode = new NodeLookup();
+                for (var nc = graph.oqjttplshogij(); nc.Ok; nc.Next())
+                {
+                    idToNode.Put(nodeIds.Get(nc.Node), nc.Node);
+                }
+                for (var nc = graph.oqjttplshogij(); nc.Ok; nc.Next())
+                {
+                    var parentId = parentIds.Get(nc.Node);
+                    var parent = (Node)idToNode.Get(parentId);
+                    // A node whose parent id matches no node is a top-level node; only those
+                    // passing b are kept as pending roots.
+                    if (parent == null)
+                    {
+                        if (this.b(nc.Node))
+                        {
+                            pendingNodes.Add(nc.Node);
+                        }
+                    }
+                    else
+                    {
+                        // Child lists are created lazily, so a parent gets its list the first time
+                        // one of its children is seen.
+                        var children = (NodeList)nodeLists.Get(parent);
+                        if (children == null)
+                        {
+                            children = new NodeList();
+                            nodeLists.Set(parent, children);
+                        }
+                        children.Add(nc.Node);
+                    }
+                    // Nodes passing b always get a list, even with no children, so later lookups
+                    // on them never return null; other nodes take their layer from
+                    // componentIndices.
+                    if (this.b(nc.Node))
+                    {
+                        if (nodeLists.Get(nc.Node) == null)
+                        {
+                            nodeLists.Set(nc.Node, new NodeList());
+                        }
+                    }
+                    else
+                    {
+                        nodeLayers.Set(nc.Node, componentIndices.Get(nc.Node));
+                    }
+                }
+            }
+
+            internal void ReleaseNodeLists(HierarchicGraph graph)
+            {
+                graph.olrqiaqbmqbflh(this.nodeLists);
+            }
+
+            internal void AssignNodeLayer(Node node, LaneKey key)
+            {
+                var children = this.c(node);
+                // A node with no children is assigned the key directly instead of being walked.
+                if (children.Size == 0)
+                {
+                    this.b(node, key);
+                    return;
+                }
+                for (; children.Ok; children.Next())
+                {
+                    var child = children.Node;
+                    // A child without its own key inherits the parent's key, and the recursion
+                    // passes the resolved key further down.
+                    var childKey = this.a(child);
+                    if (childKey == null)
+                    {
+                        childKey = key;
+                    }
+                    if (this.b(child))
+                    {
+                        this.AssignNodeLayer(child, childKey);
+                        continue;
+                    }
+                    this.b(child, childKey);
+                }
+            }
+        }
+
+        private sealed class DataMapWrapper : DataAccessor
+        {
+            private IDataAccessor dataSource;
+
+            internal DataMapWrapper(IDataAccessor dataSource)
+            {
+                this.dataSource = dataSource;
+            }
+
+            /// <summary>
+            /// Only HintEntry values pass through; any other value, including null, is reported as
+            /// null.
+            /// </summary>
+            public override object Get(object dataHolder)
+            {
+                var value = this.dataSource.Get(dataHolder);
+                if (value is HintEntry)
+                {
+                    return value;
+                }
+                return null;
+            }
+        }
+
+        internal interface EdgeEndBase : fradncsen
+        {
+            void SetEnabled(bool enabled);
+            fradncsen WithPortConstraint(bool atSource, PortConstraint constraint);
+        }
+
+        internal interface IEdgeCellHolder : INodeInfo
+        {
+            void SetLayerConstraints(ILayer layer);
+            void InsertLayer(int index);
+            void AddNode(Node node);
+            void AddNodeConstraint(LaneKey key);
+            LinkedNode GetEdgeCell(Edge edge);
+            void RemoveCell(LinkedNode cell);
+        }
+    }
+}

@@ -1,0 +1,1 @@
+namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental{public interface IItemCreationStage{ void CreateLayerItems (LayoutGraph graph, ILayerList layers, ILayoutDataProvider ldp, IHierarchicItemFactory itemFactory); void CreateEdgeItems (LayoutGraph graph, ILayerList layers, ILayoutDataProvider ldp, IHierarchicItemFactory itemFactory); }}

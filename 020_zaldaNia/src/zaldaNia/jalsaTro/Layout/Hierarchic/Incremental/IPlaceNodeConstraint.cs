@@ -1,0 +1,10 @@
+namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
+{
+	/// <summary>
+	/// A placement rule for one node; Priority orders rules that conflict.
+	/// </summary>
+	public interface IPlaceNodeConstraint
+	{
+		int Priority { get; set; }
+	}
+}

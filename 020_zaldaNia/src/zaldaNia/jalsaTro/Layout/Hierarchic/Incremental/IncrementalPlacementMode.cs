@@ -1,0 +1,1 @@
+namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental{public enum IncrementalPlacementMode:sbyte{None=unchecked((sbyte)-1),LayerIncrementally=0,SequenceIncrementally,PlaceUsingExactCoordinates=0x4,PlaceUsingExactSequenceCoordinates,PlaceUsingExactLayerCoordinates}}

@@ -1,0 +1,1 @@
+namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental{public enum InsertionMode:sbyte{AddBelow,AddAbove=0x1,AddRightTopAligned=0x12,AddRightBottomAligned=0x22,AddRightCenterAligned=0x42,AddLeftTopAligned=0x13,AddLeftBottomAligned=0x23,AddLeftCenterAligned=0x43}}

@@ -1,0 +1,1 @@
+namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental{public enum OverlapConsideration:sbyte{Never, ConsiderForSelfLoops, ConsiderForDrawing, ConsiderForRouting}}

@@ -1,0 +1,12 @@
+namespace zaldaNia.jalsaTro.Layout.Hierarchic
+{
+	/// <summary>
+	/// Adjusts a layering after it is built.
+	/// </summary>
+	public enum RerankingStrategy : sbyte
+	{
+		NoReranking,
+		DownShift,
+		TightTree
+	}
+}

@@ -1,0 +1,10 @@
+namespace zaldaNia.jalsaTro.Layout
+{
+  /// <summary>
+  /// Maps one candidate to a double score.
+  /// </summary>
+  public interface ICandidateScorer
+  {
+    double GetScore(gkadbgeqsecnit candidate);
+  }
+}

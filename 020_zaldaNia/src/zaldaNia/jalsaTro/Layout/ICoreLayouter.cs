@@ -1,0 +1,12 @@
+namespace zaldaNia.jalsaTro.Layout
+{
+  /// <summary>
+  /// Both members take the graph, and CanTransform reports whether Transform applies to it.
+  /// </summary>
+  public interface ICoreLayouter
+  {
+    bool CanTransform(AbstractLayoutGraph graph);
+
+    void Transform(AbstractLayoutGraph graph);
+  }
+}

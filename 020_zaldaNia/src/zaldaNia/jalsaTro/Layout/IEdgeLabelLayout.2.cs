@@ -1,0 +1,12 @@
+namespace zaldaNia.jalsaTro.Layout
+{
+  /// <summary>
+  /// Adds the edge label model and its parameter to the label layout.
+  /// </summary>
+  public interface IEdgeLabelLayout : ILabelLayout
+  {
+    IEdgeLabelModel LabelModel { get; }
+
+    fpbhmopgjsalgoepmnejmlpplihr ModelParameter { get; }
+  }
+}

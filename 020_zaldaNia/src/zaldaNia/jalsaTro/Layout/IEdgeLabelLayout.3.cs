@@ -1,0 +1,19 @@
+using zaldaNia.jalsaTro.Util;
+using zaldaNia.jalsaTro.Util.Geom;
+using zaldaNia.jalsaTro.Layout;
+using zaldaNia.jalsaTro.Algorithms.Geometry;
+using zaldaNia.jalsaTro.Algorithms.Util;
+using zaldaNia.jalsaTro.Algorithms;
+
+namespace zaldaNia.jalsaTro.Layout
+{
+	/// <summary>
+	/// ModelParameter is interpreted by LabelModel.
+	/// </summary>
+	public interface IEdgeLabelLayout : ILabelLayout
+	{
+		IEdgeLabelModel LabelModel { get; }
+
+		qnrfgfcgisbhmotojsracceqkeij ModelParameter { get; }
+	}
+}

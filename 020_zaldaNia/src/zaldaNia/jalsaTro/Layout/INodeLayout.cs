@@ -1,0 +1,13 @@
+namespace zaldaNia.jalsaTro.Layout {
+	/// <summary>
+	/// X and Y are read-only here; change them through SetLocation.
+	/// </summary>
+	public interface INodeLayout {
+		double X { get; }
+		double Y { get; }
+		double Width { get; }
+		double Height { get; }
+		void SetLocation(double x, double y);
+		void SetSize(double width, double height);
+	}
+}

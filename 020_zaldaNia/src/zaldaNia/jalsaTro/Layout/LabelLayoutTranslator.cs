@@ -1,0 +1,292 @@
+using zaldaNia.jalsaTro.Algorithms;
+using zaldaNia.jalsaTro.Algorithms.Geometry;
+using zaldaNia.jalsaTro.Layout;
+using zaldaNia.jalsaTro.Layout.Labeling;
+
+namespace zaldaNia.jalsaTro.Layout
+{
+    /// <summary>
+    /// Layout stage that stores the labels of a graph as label layout data relative to the center
+    /// of their owners before its core layouter runs, and afterwards writes the resulting label
+    /// bounds back to the labels as model parameters.
+    /// </summary>
+    public class LabelLayoutTranslator : ILayouter
+    {
+        ILayoutStage mCoreLayouter;
+        IEdgeMap mLabelLayoutTmp;
+        INodeMap mNodeLabelLayoutTmp;
+        bool mTranslateNodeLabels = false;
+        bool mTranslateEdgeLabels = true;
+        bool mWriteBackEdgeLabelins = true;
+        bool mWriteBackNodeLabelings = false;
+        private bool mAutoFlippingEnabled = true;
+        private bool mResettingNodeLabelOrientation = false;
+        private bool mResettingEdgeLabelOrientation = true;
+
+        public LabelLayoutTranslator()
+            : base()
+        {
+        }
+
+        public virtual ILayoutStage CoreLayouter
+        {
+            get { return mCoreLayouter; }
+            set { this.mCoreLayouter = value; }
+        }
+
+        public virtual void PerformLayout(LayoutGraph graph)
+        {
+            if (mCoreLayouter != null)
+            {
+                // Label data is only stored when translation is on, but write-back and clean-up
+                // always run after the core layout.
+                if (TranslateEdgeLabels || TranslateNodeLabels)
+                {
+                    performLabeling(graph);
+                }
+                mCoreLayouter.PerformLayout(graph);
+                writeBackData(graph);
+                cleanUp(graph);
+            }
+        }
+
+        /// <summary>
+        /// Whether edge label bounds are flipped to point upwards before they are written back.
+        /// </summary>
+        public virtual bool AutoFlippingEnabled
+        {
+            get { return mAutoFlippingEnabled; }
+            set { this.mAutoFlippingEnabled = value; }
+        }
+
+        /// <summary>
+        /// Whether node labels are turned upright before their layout data is stored.
+        /// </summary>
+        public virtual bool ResettingNodeLabelOrientation
+        {
+            get { return mResettingNodeLabelOrientation; }
+            set { this.mResettingNodeLabelOrientation = value; }
+        }
+        /// <summary>
+        /// Whether edge labels are turned upright before their layout data is stored.
+        /// </summary>
+        public virtual bool ResettingEdgeLabelOrientation
+        {
+            get { return mResettingEdgeLabelOrientation; }
+            set { this.mResettingEdgeLabelOrientation = value; }
+        }
+
+        public virtual bool CanLayout(LayoutGraph graph)
+        {
+            if (mCoreLayouter == null)
+            {
+                return false;
+            }
+            else
+            {
+                return mCoreLayouter.CanLayout(graph);
+            }
+        }
+
+        private void performLabeling(LayoutGraph graph)
+        {
+            IDataAccessor edgeLabelData = graph.GetDataProvider(LabelLayoutKeys.EdgeLabelLayoutDpKey);
+            // Existing label data provided by the caller is reused and left in place; only a map
+            // created here is removed in cleanUp.
+            if (edgeLabelData == null && TranslateEdgeLabels)
+            {
+                mLabelLayoutTmp = graph.CreateEdgeMap();
+                graph.PutDataProvider(LabelLayoutKeys.EdgeLabelLayoutDpKey, mLabelLayoutTmp);
+
+                for (IEdgeCursor ec = graph.CreateEdgeCursor(); ec.Ok; ec.Next())
+                {
+                    Edge edge = ec.Edge;
+                    INodeLayout sourceLayout = graph.GetNodeLayout(edge.Source);
+                    INodeLayout targetLayout = graph.GetNodeLayout(edge.Target);
+                    IEdgeLayout edgeLayout = graph.GetEdgeLayout(edge);
+                    ILabelLayout[] labels = graph.GetEdgeLabelLayout(edge);
+                    LabelLayoutInfo[] oldLabels = new LabelLayoutInfo[labels.Length];
+                    for (int i = 0; i < labels.Length; i++)
+                    {
+                        OrientedRectangle bounds = labels[i].LabelModel.CalculateLabelBox(labels[i].OrientedBox.Size,
+                            edgeLayout, sourceLayout, targetLayout, labels[i].UserData);
+                        // Turning the label upright keeps its center, so its position relative to
+                        // its owner stays the same.
+                        if (mResettingEdgeLabelOrientation)
+                        {
+                            Point2D center = bounds.Center;
+                            bounds.SetUpVector(0, -1);
+                            bounds.Center = center;
+                        }
+                        // Offsets are relative to the source node's center: for a source at
+                        // (10,20) of size 40×60 the box moves by (-30,-50).
+                        oldLabels[i] = new LabelLayoutInfo(
+                            bounds.CreateTranslated(-(sourceLayout.X + sourceLayout.Width * 0.5),
+                                                    -(sourceLayout.Y + sourceLayout.Height * 0.5)),
+                            labels[i].PlacementSettings);
+                    }
+
+                    mLabelLayoutTmp.Set(edge, oldLabels);
+                }
+            }
+
+            /**
+             * Same for NodeLabels
+             */
+            IDataAccessor nodeLabelData = graph.GetDataProvider(LabelLayoutKeys.NodeLabelLayoutDpKey);
+            if (nodeLabelData == null && TranslateNodeLabels)
+            {
+                mNodeLabelLayoutTmp = graph.CreateNodeMap();
+                graph.PutDataProvider(LabelLayoutKeys.NodeLabelLayoutDpKey, mNodeLabelLayoutTmp);
+
+                for (INodeCursor nc = graph.CreateNodeCursor(); nc.Ok; nc.Next())
+                {
+                    Node node = nc.Node;
+                    INodeLayout nodeLayout = graph.GetNodeLayout(node);
+                    INodeWithLabels[] labels = graph.GetNodeLabelLayout(node);
+                    LabelLayoutInfo[] labelCopies = new LabelLayoutInfo[labels.Length];
+
+                    for (int i = 0; i < labels.Length; i++)
+                    {
+                        OrientedRectangle bounds = labels[i].LabelModel.CalculateLabelBox(labels[i].OrientedBox.Size,
+                            nodeLayout, labels[i].UserData);
+                        if (mResettingNodeLabelOrientation)
+                        {
+                            Point2D center = bounds.Center;
+                            bounds.SetUpVector(0, -1);
+                            bounds.Center = center;
+                        }
+                        labelCopies[i] = new LabelLayoutInfo(
+                            bounds.CreateTranslated(-(nodeLayout.X + nodeLayout.Width * 0.5),
+                                                    -(nodeLayout.Y + nodeLayout.Height * 0.5)));
+                    }
+
+                    mNodeLabelLayoutTmp.Set(node, labelCopies);
+                }
+            }
+        }
+
+        private void writeBackData(LayoutGraph graph)
+        {
+            IDataAccessor labelLayout = graph.GetDataProvider(LabelLayoutKeys.EdgeLabelLayoutDpKey);
+            IDataAccessor nodeLabelLayout =
+                graph.GetDataProvider(LabelLayoutKeys.NodeLabelLayoutDpKey);
+
+            // With no label data on the graph there is nothing to write back.
+            if (labelLayout == null && nodeLabelLayout == null)
+            {
+                return;
+            }
+            if (!mWriteBackEdgeLabelins && !mWriteBackNodeLabelings)
+            {
+                return;
+            }
+
+            for (INodeCursor nc = graph.CreateNodeCursor(); nc.Ok; nc.Next())
+            {
+                Node node = nc.Node;
+                if (nodeLabelLayout != null && mWriteBackNodeLabelings)
+                {
+                    LabelLayoutInfo[] old = (LabelLayoutInfo[])nodeLabelLayout.Get(node);
+                    INodeWithLabels[] labels = graph.GetNodeLabelLayout(node);
+                    if (old != null && labels != null && old.Length == labels.Length)
+                    {
+                        for (int i = 0; i < labels.Length; i++)
+                        {
+                            writeBackNodeLabel(graph, node, labels[i], old[i]);
+                        }
+                    }
+                }
+
+                if (labelLayout != null && mWriteBackEdgeLabelins)
+                {
+                    // Going through each node's outgoing edges reaches every edge exactly once.
+                    for (Edge edge = node.FirstOutEdge; edge != null; edge = edge.NextOutEdge)
+                    {
+                        LabelLayoutInfo[] oldLabels = (LabelLayoutInfo[])labelLayout.Get(edge);
+                        ILabelLayout[] labels = graph.GetEdgeLabelLayout(edge);
+                        // Write-back is skipped when the stored array length no longer matches the
+                        // label count, because the labels could not be paired by index.
+                        if (oldLabels != null && labels != null && oldLabels.Length == labels.Length)
+                        {
+                            for (int i = 0; i < labels.Length; i++)
+                            {
+                                writeBackEdgeLabel(graph, edge, labels[i], oldLabels[i]);
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        private void writeBackNodeLabel(LayoutGraph graph, Node node,
+                                        INodeWithLabels label, LabelLayoutInfo labelLayout)
+        {
+            INodeLabelModel model = label.LabelModel;
+            label.UserData = model.GetParameter(labelLayout.Bounds, graph.GetNodeLayout(node));
+        }
+
+        private void writeBackEdgeLabel(LayoutGraph graph, Edge edge,
+                                        ILabelLayout label,
+                                        LabelLayoutInfo labelLayout)
+        {
+          IEdgeLabelModel labelModel = label.LabelModel;
+          OrientedRectangle bounds = labelLayout.Bounds;
+          if (AutoFlippingEnabled)
+          {
+              // Flipping changes the stored rectangle itself before the model turns it into a
+              // parameter.
+              LabelAngleFlipper.FlipRectUp(bounds);
+          }
+          label.UserData =
+              labelModel.
+                  GetParameter(bounds,
+                               graph.GetEdgeLayout(edge),
+                               graph.GetNodeLayout(edge.Source),
+                               graph.GetNodeLayout(edge.Target));
+        }
+
+        private void cleanUp(LayoutGraph graph)
+        {
+            // Only maps created by this stage are removed, so data the caller registered is kept
+            // after the layout.
+            if (mLabelLayoutTmp != null)
+            {
+                graph.RemoveDataProvider(LabelLayoutKeys.EdgeLabelLayoutDpKey);
+                graph.DisposeEdgeMap(mLabelLayoutTmp);
+                this.mLabelLayoutTmp = null;
+            }
+            if (mNodeLabelLayoutTmp != null)
+            {
+                graph.RemoveDataProvider(LabelLayoutKeys.NodeLabelLayoutDpKey);
+                graph.DisposeNodeMap(mNodeLabelLayoutTmp);
+                this.mNodeLabelLayoutTmp = null;
+            }
+        }
+
+        public virtual bool WriteBackEdgeLabels
+        {
+            get { return mWriteBackEdgeLabelins; }
+            set { this.mWriteBackEdgeLabelins = value; }
+        }
+
+        public virtual bool WriteBackNodeLabels
+        {
+            get { return mWriteBackNodeLabelings; }
+            set { this.mWriteBackNodeLabelings = value; }
+        }
+
+
+        public virtual bool TranslateNodeLabels
+        {
+            get { return mTranslateNodeLabels; }
+            set { this.mTranslateNodeLabels = value; }
+        }
+
+        public virtual bool TranslateEdgeLabels
+        {
+            get { return mTranslateEdgeLabels; }
+            set { this.mTranslateEdgeLabels = value; }
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace zaldaNia.jalsaTro.Layout.Multipage
+{
+	/// <summary>
+	/// Object that carries an id.
+	/// </summary>
+	public interface IIdentified
+	{
+		object Id
+		{
+			get;
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace zaldaNia.jalsaTro.Layout.Multipage
+{
+	/// <summary>
+	/// An element known by an id.
+	/// </summary>
+	public interface IIdentifiedElement
+	{
+		object Id { get; }
+	}
+}

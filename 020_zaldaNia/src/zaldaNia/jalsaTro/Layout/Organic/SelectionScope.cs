@@ -1,0 +1,1 @@
+namespace zaldaNia.jalsaTro.Layout.Organic{public enum SelectionScope:sbyte{All,MainlySelection,OnlySelection}}

@@ -1,0 +1,16 @@
+using System.Collections;
+using zaldaNia.jalsaTro.Util;
+
+namespace zaldaNia.jalsaTro.Layout.Router.Polyline
+{
+  /// <summary>
+  /// Handles the entrance into a cell.
+  /// </summary>
+  public interface IEntranceIntervalHandler
+  {
+    /// <summary>
+    /// Returns nothing. allEnterIntervals is a non-generic IList.
+    /// </summary>
+    void HandleEntrance(okjbcbbjglhe currentEntrance, qmrahtpdiqfta enteredCell, ooecoattenlcniietp commonInterval, IList allEnterIntervals, omjkkdrirjdgojlon context);
+  }
+}

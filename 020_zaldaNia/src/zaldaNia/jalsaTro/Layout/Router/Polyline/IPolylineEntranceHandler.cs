@@ -1,0 +1,1 @@
+namespace zaldaNia.jalsaTro.Layout.Router.Polyline{public interface IPolylineEntranceHandler{void HandleEntrance(CellEntrance currentEntrance,PolylineCell enteredCell,CellInterval commonInterval,zaldaNia.jalsaTro.Util.IList allEnterIntervals,RoutingContext context);}}

@@ -1,0 +1,7 @@
+namespace zaldaNia.jalsaTro.Layout.Router
+{
+    /// <summary>
+    /// Adhoc is 0 and the default, and Balanced is 3.
+    /// </summary>
+    public enum RouteSearchStrategy:sbyte{Adhoc,Shortpath,Prefermiddle,Balanced}
+}

@@ -1,0 +1,46 @@
+using zaldaNia.jalsaTro.Algorithms.Geometry;
+
+namespace zaldaNia.jalsaTro.Layout
+{	
+	/// <summary>
+	/// Placed label whose owner is given as a node with labels and passed on to the base type as a
+	/// layout item.
+	/// </summary>
+	public class PlacedLabel2 : PlacedLabel
+	{
+		public PlacedLabel2(Point2D pos, Dimension2D size, object param, INodeWithLabels owner) : base(pos, size, param, (ILayoutItem) owner)
+		{}
+
+		public PlacedLabel2(OrientedRectangle orientedBox, object param, INodeWithLabels owner, bool @internal) : 
+			base(orientedBox, param, (ILayoutItem) owner, @internal)
+		{}
+
+		public PlacedLabel2(Point2D pos, Dimension2D size, object param, INodeWithLabels owner, bool @internal) : 
+			base(pos, size, param, (ILayoutItem) owner, @internal)
+		{}
+	}
+
+	/// <summary>
+	/// Label descriptor that also carries a node label model through the LabelModel property.
+	/// </summary>
+	public class LabelModelHolder : LabelDescriptor, INodeWithLabels
+	{
+		private INodeLabelModel labelModel;
+		
+		public virtual INodeLabelModel LabelModel
+		{
+			get
+			{
+				return labelModel;
+			}
+			set
+			{
+				labelModel = value;
+			}
+		}
+
+		public LabelModelHolder()
+		{
+		}
+	}
+}

@@ -1,0 +1,1 @@
+namespace zaldaNia.jalsaTro.Layout.Tree{public enum PortAssignmentMode:sbyte{None,PortConstraint,DistributedNorth,DistributedSouth,DistributedEast,DistributedWest}}

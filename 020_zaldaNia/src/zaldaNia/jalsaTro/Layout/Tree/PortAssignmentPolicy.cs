@@ -1,0 +1,15 @@
+namespace zaldaNia.jalsaTro.Layout.Tree
+{
+	/// <summary>
+	/// None is zero even though it is listed last.
+	/// </summary>
+	public enum PortAssignmentPolicy : sbyte
+	{
+		PortConstraint = 1,
+		DistributedNorth = 2,
+		DistributedSouth = 3,
+		DistributedEast = 4,
+		DistributedWest = 5,
+		None = 0,
+	}
+}

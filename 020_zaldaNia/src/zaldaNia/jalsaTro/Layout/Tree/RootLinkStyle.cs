@@ -1,0 +1,11 @@
+namespace zaldaNia.jalsaTro.Layout.Tree
+{
+	/// <summary>
+	/// Line style of the root link.
+	/// </summary>
+	public enum RootLinkStyle
+	{
+		Plain,
+		Orthogonal
+	}
+}

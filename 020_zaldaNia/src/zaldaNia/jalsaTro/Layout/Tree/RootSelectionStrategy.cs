@@ -1,0 +1,1 @@
+namespace zaldaNia.jalsaTro.Layout.Tree{public enum RootSelectionStrategy:sbyte{DirectedRoot,CenterRoot,WeightedCenterRoot}}

@@ -1,0 +1,1 @@
+namespace zaldaNia.jalsaTro.Layout.Tree{public enum SubtreeLayoutStyle:sbyte{Compact,Symmetric}}

@@ -1,0 +1,11 @@
+using System;
+namespace zaldaNia.jalsaTro.Layout {
+	[Flags]
+	public enum FlowDirections {
+		None = 0,
+		TopToBottom = 1,
+		RightToLeft = 2,
+		BottomToTop = 4,
+		LeftToRight = 8
+	}
+}

@@ -1,0 +1,8 @@
+using System;
+namespace zaldaNia.jalsaTro.Layout {
+	[Flags]
+	public enum RotationDirection : sbyte {
+		Clockwise = 1,
+		CounterClockwise = 2
+	}
+}

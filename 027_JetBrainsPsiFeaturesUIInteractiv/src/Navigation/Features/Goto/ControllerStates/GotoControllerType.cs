@@ -1,0 +1,10 @@
+namespace JetBrains.PsiFeatures.UIInteractive.Features.Navigation.Features.Goto.ControllerStates
+{
+  public enum GotoControllerType
+  {
+    EarlyGoto,
+    GotoEverything,
+    GotoType,
+    GotoText
+  }
+}

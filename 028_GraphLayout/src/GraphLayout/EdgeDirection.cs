@@ -1,0 +1,10 @@
+namespace GraphLayout
+{
+    public enum EdgeDirection
+    {
+        /// <summary>
+        /// Only this member is declared; its value is fixed at 2.
+        /// </summary>
+        Both = 2,
+    }
+}

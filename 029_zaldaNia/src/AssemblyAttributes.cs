@@ -1,0 +1,1 @@
+[assembly: System.Reflection.AssemblyVersionAttribute("3.6.0.0")]

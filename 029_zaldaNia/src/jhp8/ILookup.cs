@@ -1,0 +1,13 @@
+using System;
+
+namespace jhp8
+{
+	/// <summary>
+	/// Lookup may return null when no implementation of the type is available.
+	/// </summary>
+	public interface ILookup
+	{
+		[yhJC]
+		object Lookup([Lh03] Type type);
+	}
+}

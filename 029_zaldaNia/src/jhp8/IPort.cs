@@ -1,0 +1,14 @@
+namespace jhp8
+{
+	/// <summary>
+	/// Connection point owned by a node or other owner; Owner may be null.
+	/// </summary>
+	public interface IPort : ILabelOwner, mhE5, ILookup, ShB5
+	{
+		[yhJC]
+		WhNV Owner { get; }
+
+		[Lh03]
+		YhE8 Style { get; }
+	}
+}

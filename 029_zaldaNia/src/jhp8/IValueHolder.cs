@@ -1,0 +1,10 @@
+namespace jhp8
+{
+	/// <summary>
+	/// Holds a single mutable value of type tGdT.
+	/// </summary>
+	internal interface IValueHolder : WhKi
+	{
+		tGdT Value { get; set; }
+	}
+}

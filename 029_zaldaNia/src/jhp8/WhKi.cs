@@ -1,0 +1,16 @@
+using System.Windows.Media;
+namespace jhp8
+{
+	/// <summary>
+	/// UpdateVisual may get a null old visual and may return a new one; callers must use the
+	/// returned visual.
+	/// </summary>
+	public interface WhKi
+	{
+		[yhJC]
+		Visual CreateVisual([Lh03] ihnD context);
+
+		[yhJC]
+		Visual UpdateVisual([Lh03] ihnD context, [yhJC] Visual oldVisual);
+	}
+}

@@ -1,0 +1,23 @@
+using System;
+namespace jhp8
+{
+	/// <summary>
+	/// iYME returns null when no result exists for the given ratio or segment.
+	/// </summary>
+	public interface ahII
+	{
+		[yhJC]
+		Nullable<yRsD> iYME(double ratio);
+
+		[yhJC]
+		Nullable<yRsD> iYME(int segmentIndex, double ratio);
+
+		/// <summary>
+		/// Count of segments, for use with the iYME overload taking an index.
+		/// </summary>
+		int dYMe();
+
+		[yhJC]
+		Ph0S hja6();
+	}
+}

@@ -1,0 +1,13 @@
+using System;
+namespace jhp8
+{
+	/// <summary>
+	/// Flags where All = 3 covers two bits with no names here.
+	/// </summary>
+	[Flags]
+	public enum chJX
+	{
+		None = 0,
+		All = 3
+	}
+}

@@ -1,0 +1,10 @@
+namespace jhp8
+{
+	/// <summary>
+	/// Only Default = 0 exists.
+	/// </summary>
+	public enum dRaB
+	{
+		Default = 0
+	}
+}

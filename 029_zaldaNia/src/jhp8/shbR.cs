@@ -1,0 +1,12 @@
+namespace jhp8
+{
+	/// <summary>
+	/// Exposes a width and a height; nothing here constrains their range or units.
+	/// </summary>
+	public interface shbR
+	{
+		double Width { get; }
+
+		double Height { get; }
+	}
+}

@@ -1,0 +1,8 @@
+namespace jhp8
+{
+	/// <summary>
+	/// Maps one data item to an object; the item must not be null.
+	/// </summary>
+	[Lh03]
+	public delegate object uRJ0<in TDataItem>([Lh03] TDataItem dataItem);
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace jhp8
+{
+	/// <summary>
+	/// Disposable as well; two parameterless operations precede disposal.
+	/// </summary>
+	public interface xRPr : IDisposable
+	{
+		void CjNn();
+
+		void TYkS();
+	}
+}

@@ -1,0 +1,4 @@
+namespace zaldaNia.Canvas.Animation
+{
+	public delegate void AnimationTickHandler(double time);
+}

@@ -1,0 +1,44 @@
+using System.Diagnostics.CodeAnalysis;
+using System.Reflection;
+using System.Windows;
+using zaldaNia.Canvas.Geometry;
+
+namespace zaldaNia.Canvas.Drawing
+{
+	/// <summary>
+	/// A <see cref="RectangularSelectionPaintable"/> template customized for indicating an "input focus".
+	/// </summary>
+	[Obfuscation(StripAfterObfuscation = false, Exclude = true, ApplyToMembers = false)]
+	[SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "This implements many interfaces for resource dictionary and bounds provider support")]
+	public class RectangularFocusPaintable
+		: RectangularSelectionPaintable
+	{
+		/// <summary>
+		/// The key referencing the template of this visualization.
+		/// </summary>
+		[Obfuscation(StripAfterObfuscation = false, Exclude = true)]
+		public static readonly ResourceKey TemplateKey =
+			new ComponentResourceKey(typeof(RectangularFocusPaintable), "TemplateKey");
+
+		/// <summary>
+		/// Initializes a new <see cref="RectangularFocusPaintable"/> that lies
+		/// in the given bounds.
+		/// </summary>
+		/// <param name="bounds">The rectangle.</param>
+		public RectangularFocusPaintable(IRectangle bounds)
+			: base(bounds)
+		{
+		}
+
+		/// <summary>
+		/// Returns <see cref="TemplateKey"/>.
+		/// </summary>
+		/// <returns>The style key.</returns>
+		protected override ResourceKey GetTemplateKey()
+		{
+			// Template lookup goes through this key, so a focus frame is styled separately from a
+			// plain selection frame.
+			return TemplateKey;
+		}
+	}
+}

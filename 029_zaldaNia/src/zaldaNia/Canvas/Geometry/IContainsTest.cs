@@ -1,0 +1,7 @@
+namespace zaldaNia.Canvas.Geometry
+{
+	public interface IContainsTest
+	{
+		bool Contains(Structs.PointD location);
+	}
+}

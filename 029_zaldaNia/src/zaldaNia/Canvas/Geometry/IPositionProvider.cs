@@ -1,0 +1,9 @@
+namespace zaldaNia.Canvas.Geometry
+{
+	public interface IPositionProvider
+	{
+		double X { get; }
+
+		double Y { get; }
+	}
+}

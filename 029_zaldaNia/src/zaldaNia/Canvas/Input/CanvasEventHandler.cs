@@ -1,0 +1,7 @@
+namespace zaldaNia.Canvas.Input {
+
+  /// <summary>
+  /// A delegate for handlers of canvas events.
+  /// </summary>
+  public delegate void CanvasEventHandler(object sender, CanvasEventArgs te);
+}

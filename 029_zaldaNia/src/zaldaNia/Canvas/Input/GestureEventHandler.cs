@@ -1,0 +1,1 @@
+namespace zaldaNia.Canvas.Input{public delegate void GestureEventHandler(object sender,gjgkgcmipafqjbmo me);}

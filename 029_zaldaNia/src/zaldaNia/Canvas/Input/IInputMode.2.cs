@@ -1,0 +1,1 @@
+namespace zaldaNia.Canvas.Input{using System;using zaldaNia.Support;using zaldaNia.Support.Annotations;public interface IInputMode{void Install([NotNull]IInputModeContext context);bool Stop();void Uninstall();void Cancel([NotNull]IInputModeContext context);}}

@@ -1,0 +1,1 @@
+ namespace zaldaNia.Canvas.Input{public enum DoubleTapMode{DoubleTapOnly,InitialSingleAndDoubleTap,BothSingleTapsAndDoubleTap}}

@@ -1,0 +1,1 @@
+namespace zaldaNia.Canvas.Input{using System;using zaldaNia.Support;public enum DoubleClickMode{DoubleClickOnly,InitialSingleAndDoubleClick,BothSingleClicksAndDoubleClick}}

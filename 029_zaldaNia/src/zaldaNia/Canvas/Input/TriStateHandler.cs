@@ -1,0 +1,1 @@
+namespace zaldaNia.Canvas.Input{using System.Windows.Input;using zaldaNia.Canvas.Geometry.Structs;public interface IPositionHandle:IDragHandle{void SetPosition(zaldaNia.Canvas.Geometry.Structs.PointD location);}}

@@ -1,0 +1,1 @@
+namespace zaldaNia.Canvas.Model{using System;using System.Windows;using zaldaNia.Support;using zaldaNia.Support.Annotations;public interface ICanvasContext:ILookupProvider{[NotNull]CanvasControl Canvas{get;}[NotNull]sraekradlcradasmcp CanvasObjectGroup{get;}void RegisterCanvasObject(hginlglpskoqn canvasObject);}}

@@ -1,0 +1,1 @@
+namespace zaldaNia.Support{using System;using zaldaNia.Support.Annotations;public delegate TResult ContextFunc<TResult,TContext>(TContext context);public delegate object LookupHandler(object subject,System.Type type);public interface IContextProvider<T>{[NotNull]ILookupProvider GetContext([NotNull]T item);}}

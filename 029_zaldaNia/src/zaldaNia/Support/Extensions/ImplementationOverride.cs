@@ -1,0 +1,1 @@
+namespace zaldaNia.Support.Extensions{using zaldaNia.Support.Annotations;[CanBeNull]public delegate TResult ImplementationOverride<TContext,TResult>(TContext item,[CanBeNull]TResult baseImplementation)where TResult:class;}

@@ -1,0 +1,1 @@
+ namespace zaldaNia.Support{public delegate void TransitionCallback(hqnhhqesdh t);}

@@ -1,0 +1,1 @@
+namespace zaldaNia.Support{using System;public interface ILookupRegistry{bool IsRegistered(System.Type t);void Register(System.Type t,IChainedItemLookup lookup);void Unregister(System.Type t,IChainedItemLookup lookup);}}

@@ -1,0 +1,1 @@
+namespace zaldaNia.Support{using System;using zaldaNia.Support.Annotations;public interface IUndoUnit:System.IDisposable{void Undo();void Redo();bool CanUndo();bool CanRedo();string UndoName{get;}string RedoName{get;}bool MergeWith(IUndoUnit unit);bool CanMergeWith(IUndoUnit unit);}}

@@ -1,0 +1,7 @@
+namespace zaldaNia.Support {
+
+  /// <summary>
+  /// A delegate for handlers of state machine transitions.
+  /// </summary>
+  public delegate void TransitionHandler(StateMachine machine, IStateTransition transition);
+}

@@ -1,0 +1,16 @@
+namespace zaldaNia.jalsaTro.GraphML.Parser
+{
+    using System.Xml.Linq;
+
+    /// <summary>
+    /// Precedence sets order; ApplyDefault runs when no element is present.
+    /// </summary>
+    public interface IElementHandler
+    {
+        HandlerPrecedence Precedence { get; }
+
+        void ApplyDefault(IParseContext context);
+
+        void ParseElement(IParseContext context, XObject node);
+    }
+}

@@ -1,0 +1,7 @@
+namespace zaldaNia.jalsaTro.GraphML.Writer{using System;using System.Collections.Generic;using System.Globalization;using System.IO;using System.Xml;using zaldaNia.Canvas.Geometry.Structs;using zaldaNia.jalsaTro.UI.Model;using zaldaNia.Canvas.Model;using zaldaNia.Support;using System.Xml.Linq;using zaldaNia.Support.Annotations;
+ /// <summary>
+ /// Methods marked non-null return the writer so calls can chain; WriteEndDocument and Flush return
+ /// nothing. Every WriteStartElement needs a matching WriteEndElement for well-formed XML; prefix
+ /// and namespace may be null.
+ /// </summary>
+ public interface IGraphMLWriter{[NotNull]IGraphMLWriter WriteComment([NotNull]string comment);void WriteEndDocument();[NotNull]IGraphMLWriter WriteStartElement([CanBeNull]string prefix,[NotNull]string localName,[CanBeNull]string ns);[NotNull]IGraphMLWriter WriteStartElement([NotNull]string localName,[CanBeNull]string ns);[NotNull]IGraphMLWriter WriteElementString([CanBeNull]string prefix,[NotNull]string localName,[CanBeNull]string ns,[NotNull]string value);[NotNull]IGraphMLWriter WriteNode([NotNull]System.Xml.Linq.XDocument fragment);[NotNull]IGraphMLWriter WriteProcessingInstruction([NotNull]string target,[NotNull]string data);[NotNull]IGraphMLWriter WriteCData([NotNull]string content);[NotNull]IGraphMLWriter WriteEndElement();IGraphMLWriter WriteStartDocument();void Flush();[NotNull]INamespaceManager NamespaceManager{get;}[NotNull]IGraphMLWriter WriteString([NotNull]string s);}}

@@ -1,0 +1,3 @@
+namespace zaldaNia.jalsaTro.GraphML.Writer{using System;using System.Collections.Generic;using System.Reflection;using System.Windows.Markup;using zaldaNia.jalsaTro.GraphML.Parser;using zaldaNia.Support.Annotations;public interface ITypeConverterProvider{[CanBeNull]
+System.ComponentModel.TypeConverter GetTypeConverter([NotNull]IWriteContext context,PropertyInfo descriptor,object subject,Type destinationType,System.ComponentModel.ITypeDescriptorContext descriptorContext);[CanBeNull]
+System.ComponentModel.TypeConverter GetTypeConverter([NotNull]IParseContext context,PropertyInfo descriptor,object subject,Type destinationType,System.ComponentModel.ITypeDescriptorContext descriptorContext);}}

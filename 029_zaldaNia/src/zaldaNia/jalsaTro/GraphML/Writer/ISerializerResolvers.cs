@@ -1,0 +1,3 @@
+namespace zaldaNia.jalsaTro.GraphML.Writer{using System;using System.Reflection;using System.Windows.Markup;using zaldaNia.jalsaTro.GraphML.Parser;using zaldaNia.Support.Annotations;public interface IValueSerializerProvider{[CanBeNull]
+System.Windows.Markup.ValueSerializer GetValueSerializer([NotNull]IWriteContext context,PropertyInfo descriptor,object subject,IValueSerializerContext serializerContext);[CanBeNull]
+System.Windows.Markup.ValueSerializer GetValueSerializer([NotNull]IParseContext context,PropertyInfo descriptor,object subject,Type destinationType,IValueSerializerContext serializerContext);}}

@@ -1,0 +1,125 @@
+using fz;
+using System.Windows;
+namespace zaldaNia.jalsaTro.UI.Drawing
+{
+	/// <summary>
+	/// Holds one lazily created factory of each kind. Every host passed to RegisterDefaultStyles
+	/// gets these same shared instances.
+	/// </summary>
+	internal static class DefaultStyles
+	{
+		private static CollapsibleNodeStyleFactory collapsibleNodeStyleFactory;
+		private static LabelStyleFactory labelStyleFactory;
+		private static PolylineEdgeStyleFactory polylineEdgeStyleFactory;
+		private static ArrowEdgeStyleFactory arrowEdgeStyleFactory;
+		private static ShapeNodeStyleFactory shapeNodeStyleFactory;
+		private static StyledShapeNodeStyleFactory styledShapeNodeStyleFactory;
+		private static DefaultLabelStyleFactory defaultLabelStyleFactory;
+		/// <summary>
+		/// Each factory is built on the first call and reused after that. Repeated calls register
+		/// the same factory objects again rather than new ones.
+		/// </summary>
+		internal static void RegisterDefaultStyles(StyleHost host)
+		{
+			if (collapsibleNodeStyleFactory == null)
+			{
+				collapsibleNodeStyleFactory = new CollapsibleNodeStyleFactory(CreateCollapsibleNodeStyle);
+			}
+			host.a(collapsibleNodeStyleFactory);
+			if (labelStyleFactory == null)
+			{
+				labelStyleFactory = new LabelStyleFactory(CreateCenteredLabelStyle);
+			}
+			host.a(labelStyleFactory);
+			if (polylineEdgeStyleFactory == null)
+			{
+				polylineEdgeStyleFactory = new PolylineEdgeStyleFactory(CreatePolylineEdgeStyle);
+			}
+			host.a(polylineEdgeStyleFactory);
+			if (arrowEdgeStyleFactory == null)
+			{
+				arrowEdgeStyleFactory = new ArrowEdgeStyleFactory(CreateArrowEdgeStyle);
+			}
+			host.a(arrowEdgeStyleFactory);
+			if (shapeNodeStyleFactory == null)
+			{
+				shapeNodeStyleFactory = new ShapeNodeStyleFactory(CreateShapeNodeStyle);
+			}
+			host.a(shapeNodeStyleFactory);
+			if (styledShapeNodeStyleFactory == null)
+			{
+				styledShapeNodeStyleFactory = new StyledShapeNodeStyleFactory(CreateStyledShapeNodeStyle);
+			}
+			host.a(styledShapeNodeStyleFactory);
+			if (defaultLabelStyleFactory == null)
+			{
+				defaultLabelStyleFactory = new DefaultLabelStyleFactory(CreateDefaultLabelStyle);
+			}
+			host.a(defaultLabelStyleFactory);
+		}
+		/// <summary>
+		/// A null pen or brush keeps the ShapeNodeStyle defaults, a black pen and a white brush,
+		/// instead of storing null.
+		/// </summary>
+		private static INodeStyle NewShapeNodeStyle(System.Windows.Media.Pen pen, System.Windows.Media.Brush brush)
+		{
+			ShapeNodeStyle shapeNodeStyle = new ShapeNodeStyle();
+			if (pen != null)
+			{
+				shapeNodeStyle.Pen = pen;
+			}
+			if (brush != null)
+			{
+				shapeNodeStyle.Brush = brush;
+			}
+			return shapeNodeStyle;
+		}
+		private static INodeStyle CreateCollapsibleNodeStyle()
+		{
+			CollapsibleNodeStyleDecorator result = new CollapsibleNodeStyleDecorator();
+			return result;
+		}
+		/// <summary>
+		/// Centers the text on both axes. A plain SimpleLabelStyle starts with its vertical
+		/// alignment at Top.
+		/// </summary>
+		private static ILabelStyle CreateCenteredLabelStyle()
+		{
+			SimpleLabelStyle simpleLabelStyle = new SimpleLabelStyle();
+			simpleLabelStyle.VerticalTextAlignment = System.Windows.VerticalAlignment.Center;
+			// This changes the TypefaceFormat in place. Each new SimpleLabelStyle creates its own
+			// format, so the change stays with this style.
+			simpleLabelStyle.TypefaceFormat.TextAlignment = System.Windows.TextAlignment.Center;
+			return simpleLabelStyle;
+		}
+		private static IEdgeStyle CreatePolylineEdgeStyle()
+		{
+			PolylineEdgeStyle result = new PolylineEdgeStyle();
+			return result;
+		}
+		/// <summary>
+		/// Only the target end gets the given arrow. The source arrow is left as EdgeStyleBase sets
+		/// it.
+		/// </summary>
+		private static IEdgeStyle CreateArrowEdgeStyle(IArrowStyle targetArrow)
+		{
+			PolylineEdgeStyle polylineEdgeStyle = new PolylineEdgeStyle();
+			polylineEdgeStyle.TargetArrow = targetArrow;
+			return polylineEdgeStyle;
+		}
+		private static INodeStyle CreateShapeNodeStyle()
+		{
+			ShapeNodeStyle result = new ShapeNodeStyle();
+			return result;
+		}
+		private static INodeStyle CreateStyledShapeNodeStyle(System.Windows.Media.Pen pen, System.Windows.Media.Brush brush)
+		{
+			return NewShapeNodeStyle(pen, brush);
+		}
+		private static ILabelStyle CreateDefaultLabelStyle()
+		{
+			SimpleLabelStyle result = new SimpleLabelStyle();
+			return result;
+		}
+	}
+}

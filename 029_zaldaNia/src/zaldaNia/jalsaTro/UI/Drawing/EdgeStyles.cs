@@ -1,0 +1,199 @@
+using System.Reflection;
+using System.Windows.Media;
+using zaldaNia.Canvas.Drawing;
+using zaldaNia.Canvas.Geometry.Structs;
+using zaldaNia.Support.Annotations;
+using zaldaNia.jalsaTro.UI.Model;
+
+namespace zaldaNia.jalsaTro.UI.Drawing
+{
+  /// <summary>
+  /// The style of an edge.
+  /// </summary>
+  public interface IEdgeStyle : IStyle<IEdge>
+  {
+    /// <summary>
+    /// Gets the renderer of this style.
+    /// </summary>
+    [NotNull]
+    IEdgeStyleRenderer Renderer { get; }
+  }
+
+  /// <summary>
+  /// An edge style renderer that also provides the path geometry of an edge.
+  /// </summary>
+  public interface IEdgeStyleRenderer : IStyleRenderer<IEdge, IEdgeStyle>
+  {
+    /// <summary>
+    /// Creates the path geometry of the given edge.
+    /// </summary>
+    [NotNull]
+    IPathGeometry CreatePathGeometry(IEdge edge, IEdgeStyle style);
+  }
+
+  /// <summary>
+  /// Describes the geometry of a path.
+  /// </summary>
+  public interface IPathGeometry
+  {
+    /// <summary>
+    /// Gets the point and tangent at the given ratio of the whole path.
+    /// </summary>
+    bool GetTangent(double ratio, out PointD p, out PointD tangent);
+
+    /// <summary>
+    /// Gets the point and tangent at the given ratio of the given segment.
+    /// </summary>
+    bool GetTangent(int segmentIndex, double ratio, out PointD p, out PointD tangent);
+
+    /// <summary>
+    /// Gets the number of segments.
+    /// </summary>
+    int GetSegmentCount();
+
+    /// <summary>
+    /// Gets the path.
+    /// </summary>
+    [CanBeNull]
+    GeometryPath GetPath();
+  }
+
+  /// <summary>
+  /// Provides the arrows at both ends of an edge.
+  /// </summary>
+  public interface IEdgeArrows
+  {
+    /// <summary>
+    /// Gets the arrow at the source.
+    /// </summary>
+    [NotNull]
+    IArrowStyle SourceArrow { get; }
+
+    /// <summary>
+    /// Gets the arrow at the target.
+    /// </summary>
+    [NotNull]
+    IArrowStyle TargetArrow { get; }
+  }
+
+  /// <summary>
+  /// An arrow at the end of an edge.
+  /// </summary>
+  public interface IArrowStyle
+  {
+    /// <summary>
+    /// Gets the length of the arrow.
+    /// </summary>
+    double Length { get; }
+
+    /// <summary>
+    /// Gets the length by which the edge path is cropped.
+    /// </summary>
+    double CropLength { get; }
+
+    /// <summary>
+    /// Creates the visual of the arrow.
+    /// </summary>
+    [NotNull]
+    VisualCreator CreateVisual(IEdge edge, bool atSource, PointD anchor, PointD direction);
+
+    /// <summary>
+    /// Gets the provider of the bounds of the arrow.
+    /// </summary>
+    [NotNull]
+    BoundsProvider GetBoundsProvider(IEdge edge, bool atSource, PointD anchor, PointD direction);
+  }
+
+  /// <summary>
+  /// Adjusts the path of an edge at one of its ends.
+  /// </summary>
+  public interface IEdgePathAdjuster
+  {
+    /// <summary>
+    /// Adjusts the path of the given edge to the given arrow.
+    /// </summary>
+    void AdjustPath(IEdge edge, bool atSource, IArrowStyle arrow, ref GeometryPath edgePath);
+  }
+
+  /// <summary>
+  /// An edge style that draws a smoothed path.
+  /// </summary>
+  public interface ISplineEdgeStyle : IEdgeStyle, IEdgeArrows
+  {
+    /// <summary>
+    /// Gets the pen.
+    /// </summary>
+    Pen Pen { get; }
+
+    /// <summary>
+    /// Gets the smoothing.
+    /// </summary>
+    double Smoothing { get; }
+  }
+
+  /// <summary>
+  /// An edge style that draws its path in segments.
+  /// </summary>
+  public interface ISegmentedEdgeStyle : IUIElementStyle<IEdge>, IEdgeStyle
+  {
+    /// <summary>
+    /// Gets the style of the path.
+    /// </summary>
+    IEdgeStyle PathStyle { get; }
+
+    /// <summary>
+    /// Gets the width of the segments.
+    /// </summary>
+    double SegmentWidth { get; }
+  }
+
+  /// <summary>
+  /// An edge style that displays its segments in controls.
+  /// </summary>
+  public interface IEdgeSegmentStyle : IVisualStyle<IEdge>, IEdgeStyle
+  {
+    /// <summary>
+    /// Creates the control for the given edge.
+    /// </summary>
+    [NotNull]
+    EdgeSegmentControl CreateControl([CanBeNull] RenderContext ctx, [NotNull] IEdge edge);
+
+    /// <summary>
+    /// Gets the style of the path.
+    /// </summary>
+    [NotNull]
+    IEdgeStyle PathStyle { get; }
+
+    /// <summary>
+    /// Gets the thickness of the segments.
+    /// </summary>
+    double SegmentThickness { get; }
+
+    /// <summary>
+    /// Gets whether the segments are flipped automatically.
+    /// </summary>
+    [Obfuscation(StripAfterObfuscation = false, Exclude = true)]
+    bool AutoFlip { get; }
+  }
+
+  /// <summary>
+  /// An edge style that draws the edge as an arrow.
+  /// </summary>
+  public interface IArrowEdgeStyle : IEdgeStyle, IEdgeArrows
+  {
+    /// <summary>
+    /// Gets the pen.
+    /// </summary>
+    Pen Pen { get; }
+
+    /// <summary>
+    /// Gets the height.
+    /// </summary>
+    double Height { get; }
+
+    /// <summary>
+    /// Gets the ratio.
+    /// </summary>
+    bool Ratio { get; }
+  }
+}

@@ -1,0 +1,159 @@
+using System.Reflection;
+using System.Windows;
+using System.Windows.Media;
+using System.Windows.Shapes;
+using zaldaNia.Canvas.Drawing;
+using zaldaNia.Canvas.Geometry.Structs;
+using zaldaNia.Support.Annotations;
+using zaldaNia.jalsaTro.UI.Model;
+
+namespace zaldaNia.jalsaTro.UI.Drawing
+{
+  /// <summary>
+  /// The style of a label.
+  /// </summary>
+  public interface ILabelStyle : IStyle<ILabel>
+  {
+    /// <summary>
+    /// Gets the renderer of this style.
+    /// </summary>
+    [NotNull]
+    ILabelStyleRenderer Renderer { get; }
+  }
+
+  /// <summary>
+  /// A label style renderer that also provides the preferred size of a label.
+  /// </summary>
+  public interface ILabelStyleRenderer : IStyleRenderer<ILabel, ILabelStyle>
+  {
+    /// <summary>
+    /// Gets the preferred size of the given label.
+    /// </summary>
+    SizeD GetPreferredSize(ILabel label, ILabelStyle style);
+  }
+
+  /// <summary>
+  /// A label style that adds an icon to another style.
+  /// </summary>
+  public interface ILabelIconStyle : ILabelStyle
+  {
+    /// <summary>
+    /// Gets the icon.
+    /// </summary>
+    [NotNull]
+    ImageSource Icon { get; }
+
+    /// <summary>
+    /// Gets the size of the icon.
+    /// </summary>
+    SizeD IconSize { get; }
+
+    /// <summary>
+    /// Gets the placement of the icon.
+    /// </summary>
+    [NotNull]
+    LabelPlacementParameter IconPlacement { get; }
+
+    /// <summary>
+    /// Gets the wrapped style.
+    /// </summary>
+    [NotNull]
+    ILabelStyle InnerStyle { get; }
+
+    /// <summary>
+    /// Gets the insets of the wrapped style.
+    /// </summary>
+    InsetsD InnerStyleInsets { get; }
+
+    /// <summary>
+    /// Gets whether the label is flipped automatically.
+    /// </summary>
+    bool AutoFlip { get; }
+  }
+
+  /// <summary>
+  /// A label style that draws text.
+  /// </summary>
+  public interface ITextLabelStyle : ILabelStyle
+  {
+    /// <summary>
+    /// Gets the typeface.
+    /// </summary>
+    Typeface Typeface { get; }
+
+    /// <summary>
+    /// Gets the brush of the text.
+    /// </summary>
+    Brush TextBrush { get; }
+
+    /// <summary>
+    /// Gets whether the label is flipped automatically.
+    /// </summary>
+    bool AutoFlip { get; }
+
+    /// <summary>
+    /// Gets the pen of the background.
+    /// </summary>
+    Pen BackgroundPen { get; }
+
+    /// <summary>
+    /// Gets the brush of the background.
+    /// </summary>
+    Brush BackgroundBrush { get; }
+
+    /// <summary>
+    /// Gets the vertical alignment of the text.
+    /// </summary>
+    VerticalAlignment VerticalTextAlignment { get; }
+
+    /// <summary>
+    /// Gets the format of the typeface.
+    /// </summary>
+    TypefaceFormat TypefaceFormat { get; }
+
+    /// <summary>
+    /// Gets whether the text is clipped.
+    /// </summary>
+    bool ClipText { get; }
+  }
+
+  /// <summary>
+  /// A label style that displays a label in a control.
+  /// </summary>
+  public interface ILabelVisualStyle : IVisualStyle<ILabel>, ILabelStyle
+  {
+    /// <summary>
+    /// Creates the control for the given label.
+    /// </summary>
+    [NotNull]
+    LabelControl CreateControl([CanBeNull] RenderContext ctx, [NotNull] ILabel label);
+
+    /// <summary>
+    /// Gets the outline shape.
+    /// </summary>
+    [CanBeNull]
+    Shape OutlineShape { get; }
+
+    /// <summary>
+    /// Gets whether the label is flipped automatically.
+    /// </summary>
+    [Obfuscation(StripAfterObfuscation = false, Exclude = true)]
+    bool AutoFlip { get; }
+  }
+
+  /// <summary>
+  /// A label style that uses an outline shape.
+  /// </summary>
+  public interface ILabelOutlineStyle : IUIElementStyle<ILabel>, ILabelStyle
+  {
+    /// <summary>
+    /// Gets whether the label is flipped automatically.
+    /// </summary>
+    bool AutoFlip { get; }
+
+    /// <summary>
+    /// Gets the outline shape.
+    /// </summary>
+    Shape OutlineShape { get; }
+  }
+}

@@ -1,0 +1,312 @@
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Media;
+using System.Windows.Shapes;
+using zaldaNia.Canvas.Drawing;
+using zaldaNia.Canvas.Geometry.Structs;
+using zaldaNia.Support;
+using zaldaNia.Support.Annotations;
+using zaldaNia.jalsaTro.UI.Model;
+
+namespace zaldaNia.jalsaTro.UI.Drawing
+{
+  /// <summary>
+  /// The style of a node.
+  /// </summary>
+  public interface INodeStyle : IStyle<INode>
+  {
+    /// <summary>
+    /// Gets the renderer of this style.
+    /// </summary>
+    [NotNull]
+    IShapeGeometryProvider Renderer { get; }
+  }
+
+  /// <summary>
+  /// A node style renderer that also provides the shape geometry of a node.
+  /// </summary>
+  public interface IShapeGeometryProvider : IStyleRenderer<INode, INodeStyle>
+  {
+    /// <summary>
+    /// Gets the shape geometry of the given node.
+    /// </summary>
+    [NotNull]
+    IShapeGeometry GetShapeGeometry([NotNull] INode node, [NotNull] INodeStyle style);
+  }
+
+  /// <summary>
+  /// Describes the geometry of a shape.
+  /// </summary>
+  public interface IShapeGeometry
+  {
+    /// <summary>
+    /// Gets the intersection of the line between the two points with the outline.
+    /// </summary>
+    PointD? GetIntersection(PointD inner, PointD outer);
+
+    /// <summary>
+    /// Determines whether the given point lies inside the shape.
+    /// </summary>
+    bool IsInside(PointD point);
+
+    /// <summary>
+    /// Gets the outline of the shape.
+    /// </summary>
+    [CanBeNull]
+    GeometryPath GetOutline();
+  }
+
+  /// <summary>
+  /// Calculates the bounds of a group node.
+  /// </summary>
+  public interface IGroupBoundsCalculator
+  {
+    /// <summary>
+    /// Calculates the bounds of the given group node.
+    /// </summary>
+    RectD CalculateBounds(GroupHierarchy<INode> hierarchy, INode groupNode);
+  }
+
+  /// <summary>
+  /// A node style that uses an outline shape.
+  /// </summary>
+  public interface INodeOutlineStyle : IUIElementStyle<INode>, INodeStyle
+  {
+    /// <summary>
+    /// Gets the outline shape.
+    /// </summary>
+    Shape OutlineShape { get; }
+
+    /// <summary>
+    /// Gets the insets.
+    /// </summary>
+    InsetsD Insets { get; }
+  }
+
+  /// <summary>
+  /// A node style that displays a table.
+  /// </summary>
+  public interface ITableNodeStyle : INodeStyle, INotifyPropertyChanged
+  {
+    /// <summary>
+    /// Gets the style of the background.
+    /// </summary>
+    INodeStyle BackgroundStyle { get; }
+
+    /// <summary>
+    /// Gets the provider of the table.
+    /// </summary>
+    ITableProvider TableProvider { get; }
+  }
+
+  /// <summary>
+  /// Reads and writes the table of a node.
+  /// </summary>
+  public interface ITableProvider
+  {
+    /// <summary>
+    /// Gets the table of the given node.
+    /// </summary>
+    [CanBeNull]
+    ITable GetTable(INode node, LookupContext context);
+
+    /// <summary>
+    /// Sets the table of the given node.
+    /// </summary>
+    /// <returns>Whether the table has been set.</returns>
+    bool SetTable(INode node, ITable table, LookupContext context);
+  }
+
+  /// <summary>
+  /// A node style that draws a shape.
+  /// </summary>
+  public interface IShapeNodeAppearance : INodeStyle
+  {
+    /// <summary>
+    /// Gets the pen.
+    /// </summary>
+    Pen Pen { get; }
+
+    /// <summary>
+    /// Gets the brush.
+    /// </summary>
+    Brush Brush { get; }
+
+    /// <summary>
+    /// Gets the shape.
+    /// </summary>
+    ShapeNodeShape Shape { get; }
+  }
+
+  /// <summary>
+  /// A node style that displays a node in a control.
+  /// </summary>
+  public interface INodeControlStyle : IVisualStyle<INode>, INodeStyle
+  {
+    /// <summary>
+    /// Creates the control for the given node.
+    /// </summary>
+    [NotNull]
+    NodeControl CreateControl([CanBeNull] RenderContext ctx, [NotNull] INode node);
+
+    /// <summary>
+    /// Gets the insets.
+    /// </summary>
+    InsetsD Insets { get; }
+
+    /// <summary>
+    /// Gets the minimum size.
+    /// </summary>
+    SizeD MinimumSize { get; }
+
+    /// <summary>
+    /// Gets the outline shape.
+    /// </summary>
+    [CanBeNull]
+    Shape OutlineShape { get; }
+  }
+
+  /// <summary>
+  /// A node style that draws a path.
+  /// </summary>
+  public interface IPathShapeStyle : INodeStyle
+  {
+    /// <summary>
+    /// Gets the path.
+    /// </summary>
+    GeometryPath Path { get; }
+
+    /// <summary>
+    /// Gets the brush.
+    /// </summary>
+    Brush Brush { get; }
+
+    /// <summary>
+    /// Gets the pen.
+    /// </summary>
+    Pen Pen { get; }
+  }
+
+  /// <summary>
+  /// A node style that highlights the insets of a node.
+  /// </summary>
+  public interface IInsetsHighlightStyle : INodeStyle
+  {
+    /// <summary>
+    /// Gets the insets.
+    /// </summary>
+    InsetsD Insets { get; }
+
+    /// <summary>
+    /// Gets the color.
+    /// </summary>
+    Color Color { get; }
+
+    /// <summary>
+    /// Gets the color of the label insets.
+    /// </summary>
+    Color LabelInsetsColor { get; }
+  }
+
+  /// <summary>
+  /// A node style with rounded corners.
+  /// </summary>
+  public interface IRoundedNodeStyle : INodeStyle
+  {
+    /// <summary>
+    /// Gets the inset.
+    /// </summary>
+    double Inset { get; }
+
+    /// <summary>
+    /// Gets the radius of the corners.
+    /// </summary>
+    double Radius { get; }
+
+    /// <summary>
+    /// Gets the color.
+    /// </summary>
+    Color Color { get; }
+
+    /// <summary>
+    /// Gets or sets whether a shadow is drawn.
+    /// </summary>
+    bool DrawShadow { get; set; }
+  }
+
+  /// <summary>
+  /// A node style that wraps another one and adds a button.
+  /// </summary>
+  public interface INodeStyleWithButton : INodeStyle
+  {
+    /// <summary>
+    /// Gets the wrapped style.
+    /// </summary>
+    [NotNull]
+    INodeStyle Wrapped { get; }
+
+    /// <summary>
+    /// Gets the placement of the button.
+    /// </summary>
+    [NotNull]
+    LabelPlacementParameter ButtonLocationParameter { get; }
+
+    /// <summary>
+    /// Gets the insets.
+    /// </summary>
+    InsetsD Insets { get; }
+
+    /// <summary>
+    /// Gets the style of the button.
+    /// </summary>
+    [CanBeNull]
+    Style ButtonStyle { get; }
+  }
+
+  /// <summary>
+  /// A node style that is filled and stroked.
+  /// </summary>
+  public interface IStrokedNodeStyle : INodeStyle
+  {
+    /// <summary>
+    /// Gets the insets.
+    /// </summary>
+    InsetsD Insets { get; }
+
+    /// <summary>
+    /// Gets the brush.
+    /// </summary>
+    Brush Brush { get; }
+
+    /// <summary>
+    /// Gets the pen.
+    /// </summary>
+    Pen Pen { get; }
+
+    /// <summary>
+    /// Gets the radius of the corners.
+    /// </summary>
+    double Radius { get; }
+
+    /// <summary>
+    /// Gets whether a shadow is drawn.
+    /// </summary>
+    bool DrawShadow { get; }
+  }
+
+  /// <summary>
+  /// A node style that displays an image.
+  /// </summary>
+  public interface IImageNodeStyle : INodeStyle
+  {
+    /// <summary>
+    /// Gets the image.
+    /// </summary>
+    ImageSource Image { get; }
+
+    /// <summary>
+    /// Gets the outline shape.
+    /// </summary>
+    Shape OutlineShape { get; }
+  }
+}

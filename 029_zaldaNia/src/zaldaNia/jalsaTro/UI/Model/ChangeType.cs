@@ -1,0 +1,12 @@
+namespace zaldaNia.jalsaTro.UI.Model {
+  /// <summary>
+  /// Kind of change reported for an item.
+  /// </summary>
+  public enum ChangeType
+  {
+    Added,
+    Moved,
+    Removed,
+    Changed
+  }
+}

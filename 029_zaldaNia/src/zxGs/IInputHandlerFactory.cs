@@ -1,0 +1,11 @@
+namespace zxGs
+{
+    /// <summary>
+    /// May return null when no handler applies to the given arguments.
+    /// </summary>
+    public interface IInputHandlerFactory
+    {
+        [Lxvk]
+        IInputHandler CreateInputHandler<TKey, TData>([Fxfb] k3nn args);
+    }
+}

@@ -1,0 +1,12 @@
+namespace zxGs
+{
+	/// <summary>
+	/// Node source contract: node creator, optional id provider, optional parent id.
+	/// </summary>
+	public interface j3JF<TDataItem>
+	{
+        [Fxfb] a3vl<TDataItem> a();
+        [Lxvk] V3vy<TDataItem> b();
+        [Lxvk] object a([Fxfb] TDataItem dataItem);
+    }
+}

@@ -1,0 +1,99 @@
+using System;
+using System.Collections.Generic;
+using JetBrains.UI.RichText;
+using JetBrains.Util;
+using System.Linq;
+using JetBrains.Lifetimes;
+using System.Threading;
+using JetBrains.DataFlow;
+
+namespace JetBrains.PsiFeatures.VisualStudio.Debugger
+{
+  using System.Windows;
+
+  public class Annotation
+  {
+    public readonly RichText Text;
+    public readonly Action<UIElement> ClickAction;
+    public readonly List<Hyperlink> Hyperlinks;
+
+    public Annotation()
+    {
+      this.Text = new RichText();
+      this.ClickAction = null;
+      this.Hyperlinks = new List<Hyperlink>();
+    }
+
+    public Annotation(RichText text, params Hyperlink[] hyperlinks)
+    {
+      Text = text;
+      this.ClickAction = null;
+      this.Hyperlinks = hyperlinks.ToList();
+    }
+
+    /// <summary>
+    /// The action given as tag is stored as ClickAction.
+    /// </summary>
+    public Annotation(RichText text, Action<UIElement> tag, params Hyperlink[] hyperlinks)
+    {
+      Text = text;
+      this.ClickAction = tag;
+      this.Hyperlinks = hyperlinks.ToList();
+    }
+
+    public void Append(string text, TextStyle textStyle)
+    {
+      this.Text.Append(text, textStyle);
+    }
+
+    /// <summary>
+    /// The link range starts at the current length, so it must be added before the text is
+    /// appended; for example, 5 existing chars plus 3 new gives range 5..8.
+    /// </summary>
+    public void Append(RichText text, Action action)
+    {
+      this.Hyperlinks.Add(new Hyperlink(TextRange.FromLength(this.Text.Length, text.Length), action));
+      this.Text.Append(text);
+    }
+
+    public class Hyperlink
+    {
+      public readonly TextRange Range;
+      public readonly Action LinkAction;
+
+      public Hyperlink(TextRange range, Action linkAction)
+      {
+        this.Range = range;
+        this.LinkAction = linkAction;
+      }
+    }
+  }
+
+  /// <summary>
+  /// Counts open holders and fires Signal with each new value.
+  /// </summary>
+  public class CountDownEvent
+  {
+    public ISignal<int> Signal { get; } = new Signal<int>("CountDownEvent");
+    private int myCounter;
+
+    public void Increment()
+    {
+      // Interlocked returns the updated count, so the fired value is one above it: 0 to 1 fires 2.
+      Signal.Fire(Interlocked.Increment(ref myCounter) + 1);
+    }
+
+    public void Decrement()
+    {
+      Signal.Fire(Interlocked.Decrement(ref myCounter) + 1);
+    }
+
+    /// <summary>
+    /// Increments now and decrements when the lifetime ends, keeping the count balanced.
+    /// </summary>
+    public void OnLifetime(Lifetime lifetime)
+    {
+      lifetime.Bracket(Increment, Decrement);
+    }
+  }
+}

@@ -1,0 +1,15 @@
+using JetBrains.Application.UI.ToolWindowManagement;
+using JetBrains.Collections.Viewable;
+using JetBrains.IDE.UI.AutomationPeers;
+using JetBrains.Platform.RdFramework.Util;
+using JetBrains.PsiFeatures.VisualStudio.SinceVs10.Core;
+
+namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Breakpoints {
+  /// <summary>
+  /// Tool window registration; all settings come from the base descriptor.
+  /// </summary>
+  public sealed class BreakpointsWindowDescriptor : ToolWindowDescriptor {
+    public BreakpointsWindowDescriptor() {
+    }
+  }
+}

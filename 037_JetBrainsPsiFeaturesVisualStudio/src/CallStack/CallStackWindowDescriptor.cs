@@ -1,0 +1,15 @@
+using JetBrains.Application.UI.ToolWindowManagement;
+using JetBrains.UI.ThemedIcons.VsEnvironmentRider;
+
+namespace JetBrains.PsiFeatures.VisualStudio.Debugger.CallStack
+{
+  /// <summary>
+  /// Registers the call stack tool window. GotoCallStackAction opens it through this type.
+  /// </summary>
+  public sealed class CallStackWindowDescriptor : ToolWindowDescriptor
+  {
+    public CallStackWindowDescriptor()
+    {
+    }
+  }
+}

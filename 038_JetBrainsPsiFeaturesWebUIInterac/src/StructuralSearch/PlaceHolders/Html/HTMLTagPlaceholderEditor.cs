@@ -1,0 +1,41 @@
+namespace JetBrains.PsiFeatures.Web.UIInteractive.StructuralSearch.PlaceHolders.Html
+{
+  using JetBrains.Application.Parts;
+  using JetBrains.Application.UI.Components;
+  using JetBrains.Lifetimes;
+  using JetBrains.PsiFeatures.UIInteractive.Features.StructuralSearch.Placeholders;
+  using JetBrains.MelbeTra.Feature.Services.Html.StructuralSearch.Placeholders;
+  using JetBrains.MelbeTra.Feature.Services.StructuralSearch;
+  using JetBrains.MelbeTra.Psi.Html;
+  using JetBrains.MelbeTra.Psi.Resources;
+  using JetBrains.UI.Icons;
+  using System.Windows;
+  using System.Windows.Controls;
+  using JetBrains.ProjectModel;
+  using JetBrains.PsiFeatures.Web.UIInteractive.StructuralSearch.PlaceHolders.Html.UI;
+
+  [PlaceholderEditor(typeof(HtmlLanguage), Instantiation.DemandAnyThreadUnsafe)]
+  public class HtmlTagPlaceholderEditor : PlaceholderEditorBase<HtmlTagPlaceholder>
+  {
+    public HtmlTagPlaceholderEditor(IUIApplication environment)
+      : base(environment)
+    {
+    }
+
+    public override string Name => "Tag name";
+
+    public override IconId GetImage()
+    {
+      return PsiHtmlThemedIcons.HtmlTag.Id;
+    }
+
+    public override UIElement EditPlaceholder(Lifetime lifetime, ISolution solution, ref IPlaceholder placeholder)
+    {
+      var htmlPlaceholder = placeholder as HtmlTagPlaceholder ??
+                            new HtmlTagPlaceholder(placeholder.Name, null);
+      placeholder = htmlPlaceholder;
+      var userControl = new UI.HtmlTagPlaceholderEditor(lifetime, solution, htmlPlaceholder);
+      return userControl;
+    }
+  }
+}

@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+using JetBrains.Lifetimes;
+using JetBrains.ProjectModel;
+using JetBrains.MelbeTra.Feature.Services.Html.StructuralSearch.Placeholders;
+
+namespace JetBrains.PsiFeatures.Web.UIInteractive.StructuralSearch.PlaceHolders.Html.UI
+{
+  public partial class HtmlTagPlaceholderEditor : UserControl
+  {
+    public HtmlTagPlaceholderEditor(Lifetime lifetime, ISolution solution, HtmlTagPlaceholder placeholder)
+    {
+      // Set before InitializeComponent so any bindings in the markup resolve against this
+      // placeholder.
+      DataContext = placeholder;
+      InitializeComponent();
+    }
+  }
+}

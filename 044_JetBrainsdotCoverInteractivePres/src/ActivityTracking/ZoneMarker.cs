@@ -1,0 +1,10 @@
+using JetBrains.Application.BuildScript.Application.Zones;
+using JetBrains.dotCover.Interactive.Core.ActivityTracking;
+
+namespace JetBrains.dotCover.Interactive.Presentation.ActivityTracking
+{
+  [ZoneMarker]
+  public class ZoneMarker : IRequire<IDotCoverActivityTrackingImplZone>
+  {
+  }
+}

@@ -1,0 +1,16 @@
+using JetBrains.Application.BuildScript.Application.Zones;
+using JetBrains.dotCover.Workspace.Project.BuildScript.Application;
+using JetBrains.dotCover.Workspace.Project.BuildScript.Application.Zones;
+using JetBrains.dotCover.Workspace.Project.BuildScript.Strategy.Zones;
+using JetBrains.dotCover.Workspace.Project.BuildScript.Workspace;
+
+namespace JetBrains.dotCover.Interactive.Presentation.InternalToolkit
+{
+  /// <summary>
+  /// Loads this assembly's components only when the internal toolkit zone is active.
+  /// </summary>
+  [ZoneMarker]
+  public class ZoneMarker : IRequire<IDotCoverInternalToolkitZone>
+  {
+  }
+}

@@ -1,0 +1,13 @@
+using JetBrains.dotCover.ClientCore.ProfilerLauncher.Model.Interface;
+
+namespace JetBrains.dotCover.Interactive.Presentation.ProfilerLauncher.Actions
+{
+  /// <summary>
+  /// Starts a coverage run of an application; a null configuration leaves the choice to the
+  /// implementation.
+  /// </summary>
+  public interface ICoverApplicationRoutine
+  {
+    void CoverApplication(ICoverageConfiguration configuration = null);
+  }
+}

@@ -1,0 +1,12 @@
+using JetBrains.dotCover.ClientCore.ProfilerLauncher.Model.Interface;
+
+namespace JetBrains.dotCover.Interactive.Presentation.ProfilerLauncher.Actions
+{
+  /// <summary>
+  /// Runs an existing coverage configuration.
+  /// </summary>
+  public interface ICoverRoutine
+  {
+    void RunConfiguration(ICoverageConfiguration configuration);
+  }
+}

@@ -1,0 +1,20 @@
+using System;
+using JetBrains.Annotations;
+using JetBrains.Application.Parts;
+
+namespace JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Presenters.Interface
+{
+  /// <summary>
+  /// Attribute for marking Snapshot Presentation Components.
+  /// </summary>
+  [MeansImplicitUse]
+  [AttributeUsage(AttributeTargets.Class)]
+  public class SnapshotPresentationComponentAttribute : ComponentAttribute
+  {
+    /// <summary>
+    /// Components marked with this attribute are snapshot presentation components.
+    /// </summary>
+    public SnapshotPresentationComponentAttribute()
+    { }
+  }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace JetBrains.Platform.Test.Integration.FrameworkCommon
+{
+  public class RequireCaptureTracesException : Exception
+  {
+  }
+}

@@ -1,0 +1,33 @@
+using JetBrains.Application.DataContext;
+using JetBrains.Application.UI.Actions;
+using JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu;
+using JetBrains.Application.UI.ActionsRevised.Menu;
+using JetBrains.Application.UI.Icons.CommonThemedIcons;
+using JetBrains.PsiFeatures.UIInteractive.LiveTemplates.SrcView.TemplateEditor;
+using JetBrains.MelbeTra.LiveTemplates.UI.TemplateEditor;
+
+namespace JetBrains.PsiFeatures.UIInteractive.LiveTemplates.ToolWindow
+{
+  [Action("LiveTemplates.CloneTemplate", "Clone And Edit Template", Icon = typeof(CommonThemedIcons.Duplicate))]
+  public class CloneTemplateActionHandler : IExecutableAction
+  {
+    public bool Update(IDataContext context, ActionPresentation presentation, DelegateUpdate nextUpdate)
+    {
+      var filter = context.GetData(TemplatesFilterPanel.CurrentFilterDataConstant);
+      return filter != null && filter.SelectedTemplate != null;
+    }
+
+    public void Execute(IDataContext context, DelegateExecute nextExecute)
+    {
+      var filter = context.GetData(TemplatesFilterPanel.CurrentFilterDataConstant);
+      if (filter == null || filter.SelectedTemplate == null)
+        return;
+
+      var panel = context.GetData(TemplatesExplorerTabControl.TemplatesFilterPanelDataConstant);
+      panel?.CancelDrag();
+
+      var template = filter.SelectedTemplate.Clone(true);
+      TemplateEditorManager.Instance.EditTemplate(template, filter.BoundSettingsStore);
+    }
+  }
+}

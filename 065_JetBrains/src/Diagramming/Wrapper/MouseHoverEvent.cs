@@ -1,0 +1,4 @@
+namespace JetBrains.Diagramming.Wrapper
+{
+  public delegate void MouseHoverEvent(object sender, MouseHoverEventArgs args);
+}

@@ -1,0 +1,17 @@
+using JetBrains.MelbeTra.Features.Navigation.resources;
+using JetBrains.UI.ActionsRevised;
+
+namespace JetBrains.MelbeTra.Features.Diagramming.Types.Actions
+{
+  /// <summary>
+  /// Appends this group to the end of the occurrence browser's standard action group on its action
+  /// bar.
+  /// </summary>
+  [ActionGroup("InsertInto.OccurenceBrowserDescriptor.ActionBar")]
+  public class InsertIntoOccurenceBrowserDiagramsView
+    : IAction, IInsertLast<OccurenceBrowserStandardActionGroup>
+  {
+    public InsertIntoOccurenceBrowserDiagramsView(ShowOnDiagramAction navFromHereAction)
+    {}
+  }
+}

@@ -1,0 +1,26 @@
+using JetBrains.Util.Logging;
+using zaldaNia.jalsaTro.UI.Input;
+using zaldaNia.jalsaTro.UI.Model;
+
+namespace JetBrains.MelbeTra.Features.Diagramming.Types
+{
+  class MyOrthogonalEdgeEditingContext : OrthogonalEdgeEditingContext
+  {
+    /// <summary>
+    /// Path cleanup after an orthogonal edge edit; any exception from the base cleanup is logged
+    /// and swallowed so the edit is not aborted.
+    /// </summary>
+    protected override void CleanUpEdgePath(IGraph graph, IEdge modifiedEdge)
+    {
+      try
+      {
+        base.CleanUpEdgePath(graph, modifiedEdge);
+      }
+      catch (System.Exception e)
+      {
+        // Only the inner exception is logged, which is null when the thrown exception has none.
+        Logger.LogMessage("Exception occurred while reparenting, {0}", e.InnerException);
+      }
+    }
+  }
+}

@@ -1,0 +1,54 @@
+using JetBrains.Diagramming.Core;
+using JetBrains.Diagramming.DiagramsAPI.Graph;
+using JetBrains.UI.Diagramming.API;
+using JetBrains.Util.Logging;
+using zaldaNia.jalsaTro.UI;
+using zaldaNia.jalsaTro.UI.Drawing;
+using zaldaNia.jalsaTro.UI.Model;
+
+namespace JetBrains.MelbeTra.Features.Diagramming.Types
+{
+  /// <summary>
+  /// Folds several master edges between collapsed groups into a single dummy edge.
+  /// </summary>
+  public class TypeDependenciesDummyEdgeConverter : DefaultDummyEdgeConverter
+  {
+    public override IEdge AddDummyEdge(IInsertionCallback callback, CompoundGraph foldedGraph, IEdge masterEdge,
+      INode localSourceNode, bool sourceDummy, INode localTargetNode, bool targetDummy)
+    {
+      // Reuses the first existing dummy edge between the same ports, so repeated folding yields
+      // one edge instead of many.
+      foreach (var edge in callback.FindDummyEdges(false))
+        return callback.AddDummyEdgeForPorts(edge);
+
+      // Only reached when no dummy edge exists yet.
+      return AddFirstSeparateEdge(callback, foldedGraph, masterEdge, localSourceNode, sourceDummy, localTargetNode, targetDummy);
+    }
+
+    /// <summary>
+    /// Subclasses can override this to create the first edge differently; the default passes null
+    /// ports and leaves port choice to the callback.
+    /// </summary>
+    protected virtual IEdge AddFirstSeparateEdge(IInsertionCallback callback, CompoundGraph foldedGraph, IEdge masterEdge,
+      INode localSourceNode, bool sourceDummy, INode localTargetNode, bool targetDummy)
+    {
+      return callback.AddDummyEdge((IPort) null, (IPort) null);
+    }
+
+    public override void CreateDummyEdgeAppearance(IGraphStylesCallback callback, CompoundGraph foldedGraph, IEdge dummyEdge, System.Collections.Generic.IList<IEdge> masterEdges)
+    {
+      base.CreateDummyEdgeAppearance(callback, foldedGraph, dummyEdge, masterEdges);
+    }
+
+    protected override void CreateInitialStyle(IGraphStylesCallback callback, CompoundGraph foldedGraph, IEdge dummyEdge, System.Collections.Generic.IList<IEdge> masterEdges)
+    {
+      base.CreateInitialStyle(callback, foldedGraph, dummyEdge, masterEdges);
+    }
+
+    protected override IEdgeStyle CreateEdgeStyle(CompoundGraph foldedGraph, IEdge dummyEdge, System.Collections.Generic.IList<IEdge> masterEdges)
+    {
+      Logger.LogMessage("");
+      return base.CreateEdgeStyle(foldedGraph, dummyEdge, masterEdges);
+    }
+  }
+}
