@@ -253,7 +253,7 @@ namespace JetBrains.MelbeTra.Host.IconGenerator
             streamReader = stream =>
               StructuredStorages.OpenStream(stream, storage =>
               {
-                Lifetimes.Using(lifetime =>
+                DataFlow.Lifetimes.Using(lifetime =>
                 {
                   Func<ApplicationPackageFile, FileSystemPath> bg = file => folder.Location / file.LocalInstallPath;
                   // Only package files that carry an assembly name are treated as assemblies to

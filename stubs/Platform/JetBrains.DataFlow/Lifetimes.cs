@@ -1,0 +1,44 @@
+// Stand-in for the platform's lifetime helpers: runs code within a lifetime that ends when the code returns.
+using System;
+using JetBrains.Lifetimes;
+
+namespace JetBrains.DataFlow
+{
+  public static class Lifetimes
+  {
+    /// <summary>A lifetime nested in the given one: it ends on Terminate or when the outer one ends.</summary>
+    public static LifetimeDefinition Define(Lifetime lifetime, string id = null)
+    {
+      var definition = new LifetimeDefinition();
+      lifetime.OnTermination(definition.Terminate);
+      return definition;
+    }
+
+    public static void Using(Action<Lifetime> action)
+    {
+      var definition = new LifetimeDefinition();
+      try
+      {
+        action(definition.Lifetime);
+      }
+      finally
+      {
+        definition.Terminate();
+      }
+    }
+
+    /// <summary>Runs the function within a lifetime that ends when it returns, and hands back its result.</summary>
+    public static T Using<T>(Func<Lifetime, T> function)
+    {
+      var definition = new LifetimeDefinition();
+      try
+      {
+        return function(definition.Lifetime);
+      }
+      finally
+      {
+        definition.Terminate();
+      }
+    }
+  }
+}

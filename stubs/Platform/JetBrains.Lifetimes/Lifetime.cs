@@ -1,0 +1,29 @@
+// Stand-in for the platform's lifetime: what is registered on it is undone when its definition terminates; the eternal lifetime never does.
+using System;
+
+namespace JetBrains.Lifetimes
+{
+  public readonly struct Lifetime
+  {
+    private readonly LifetimeDefinition myDefinition;
+
+    internal Lifetime(LifetimeDefinition definition)
+    {
+      myDefinition = definition;
+    }
+
+    public static Lifetime Eternal => default;
+
+    public bool IsAlive => myDefinition == null || myDefinition.IsAlive;
+
+    public void OnTermination(Action action)
+    {
+      myDefinition?.OnTermination(action);
+    }
+
+    public bool IsTerminated => !IsAlive;
+
+    /// <summary>Runs the action when the lifetime ends, or at once when it has ended already.</summary>
+    public void AddAction(Action action) => OnTermination(action);
+  }
+}

@@ -1,0 +1,26 @@
+// Stand-in for the platform's exception renderer: turns an exception, its inner exceptions and stacks into text.
+using System;
+
+namespace JetBrains.Util
+{
+  public static class ExceptionRenderer
+  {
+    /// <summary>Set by programs that may show data the renderer would otherwise leave out; this renderer leaves nothing out.</summary>
+    public static bool ForceRenderSensitiveData;
+
+    public static RenderedException RenderException(Exception exception, object context, bool full)
+    {
+      return new RenderedException(exception.ToString());
+    }
+
+    public sealed class RenderedException
+    {
+      internal RenderedException(string fullText)
+      {
+        FullText = fullText;
+      }
+
+      public string FullText { get; }
+    }
+  }
+}

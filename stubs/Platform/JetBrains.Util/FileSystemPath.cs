@@ -1,0 +1,144 @@
+// Stand-in for the platform's file system path: an absolute path to a file or folder.
+using System.IO;
+
+namespace JetBrains.Util
+{
+  public class FileSystemPath : IPath
+  {
+    /// <summary>The text as given; a relative path keeps it to be combined with a folder later.</summary>
+    private readonly string myText;
+
+    private FileSystemPath(string fullPath, string text = null)
+    {
+      FullPath = fullPath;
+      myText = text ?? fullPath;
+    }
+
+    public string FullPath { get; }
+
+    public static readonly FileSystemPath Empty = new FileSystemPath("");
+
+    public bool IsEmpty => FullPath.Length == 0;
+
+    /// <summary>False for a path parsed from relative text.</summary>
+    public bool IsAbsolute => Path.IsPathRooted(myText);
+
+    public static FileSystemPath Parse(string path)
+    {
+      return new FileSystemPath(Path.GetFullPath(path), path);
+    }
+
+    /// <summary>Empty for null, empty or malformed text.</summary>
+    public static FileSystemPath TryParse(string path)
+    {
+      if (string.IsNullOrEmpty(path) || path.IndexOfAny(Path.GetInvalidPathChars()) >= 0)
+        return Empty;
+      try
+      {
+        return Parse(path);
+      }
+      catch (System.Exception)
+      {
+        return Empty;
+      }
+    }
+
+    /// <summary>The folder that holds the file or folder; Empty for a root.</summary>
+    public FileSystemPath Directory => TryParse(Path.GetDirectoryName(FullPath));
+
+    public FileSystemPath Combine(FileSystemPath relative) => Combine(relative.myText);
+
+    public FileSystemPath Combine(RelativePath relative) => Combine(relative.ToString());
+
+    public enum Existence
+    {
+      Missing,
+      File,
+      Directory
+    }
+
+    public Existence Exists => File.Exists(FullPath) ? Existence.File : System.IO.Directory.Exists(FullPath) ? Existence.Directory : Existence.Missing;
+
+    public override string ToString() => FullPath;
+
+    public override bool Equals(object obj) => obj is FileSystemPath other && other.FullPath == FullPath;
+
+    public override int GetHashCode() => FullPath.GetHashCode();
+
+    public string NameWithoutExtension => Path.GetFileNameWithoutExtension(FullPath);
+
+    public string Name => Path.GetFileName(FullPath);
+
+    public bool ExistsFile => File.Exists(FullPath);
+
+    public bool ExistsDirectory => System.IO.Directory.Exists(FullPath);
+
+    /// <summary>The last write time of the file or folder, in whole microseconds: the precision at which
+    /// Mono sets it, so that a time read from one path and set on another reads back equal.</summary>
+    public System.DateTime FileModificationTimeUtc
+    {
+      get
+      {
+        var time = ExistsDirectory ? System.IO.Directory.GetLastWriteTimeUtc(FullPath) : File.GetLastWriteTimeUtc(FullPath);
+        return new System.DateTime(time.Ticks - time.Ticks % 10, System.DateTimeKind.Utc);
+      }
+      set
+      {
+        if (ExistsDirectory)
+          System.IO.Directory.SetLastWriteTimeUtc(FullPath, value);
+        else
+          File.SetLastWriteTimeUtc(FullPath, value);
+      }
+    }
+
+    public FileSystemPath Combine(string name) => Parse(Path.Combine(FullPath, name));
+
+    public static FileSystemPath operator /(FileSystemPath path, RelativePath relative) => path.Combine(relative.ToString());
+
+    public static FileSystemPath operator /(FileSystemPath path, string name) => path.Combine(name);
+
+    /// <summary>The same path with the text appended to its last name.</summary>
+    public FileSystemPath AddSuffix(string suffix) => Parse(FullPath + suffix);
+
+    /// <summary>The folder's own files that match the mask; none when the folder does not exist.</summary>
+    public System.Collections.Generic.IList<FileSystemPath> GetChildFiles(string mask, PathSearchFlags flags)
+    {
+      if (!ExistsDirectory)
+        return new FileSystemPath[0];
+      return System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(System.IO.Directory.GetFiles(FullPath, mask), Parse));
+    }
+
+    /// <summary>Creates the folder and the folders above it that are missing.</summary>
+    public void CreateDirectory() => System.IO.Directory.CreateDirectory(FullPath);
+
+    /// <summary>Moves the file or folder to the new path.</summary>
+    public void Move(FileSystemPath destination)
+    {
+      if (ExistsDirectory)
+        System.IO.Directory.Move(FullPath, destination.FullPath);
+      else
+        File.Move(FullPath, destination.FullPath);
+    }
+
+    /// <summary>Deletes the file, or the folder with all it holds; nothing when neither exists.</summary>
+    public void Delete()
+    {
+      if (ExistsDirectory)
+        System.IO.Directory.Delete(FullPath, true);
+      else if (ExistsFile)
+        File.Delete(FullPath);
+    }
+
+    public byte[] ReadAllBytes() => File.ReadAllBytes(FullPath);
+
+    public void ReadStream(System.Action<Stream> action)
+    {
+      using (var stream = File.OpenRead(FullPath))
+        action(stream);
+    }
+
+    public void WriteAllBytes(byte[] bytes) => File.WriteAllBytes(FullPath, bytes);
+
+    public void WriteAllText(string text) => File.WriteAllText(FullPath, text);
+  }
+}

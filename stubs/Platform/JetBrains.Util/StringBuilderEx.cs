@@ -1,0 +1,14 @@
+// Stand-in for the platform's StringBuilder helpers.
+using System.Text;
+
+namespace JetBrains.Util
+{
+  public static class StringBuilderEx
+  {
+    /// <summary>Appends the formatted text and a line break.</summary>
+    public static StringBuilder AppendLine(this StringBuilder builder, string format, params object[] args)
+    {
+      return builder.AppendFormat(format, args).AppendLine();
+    }
+  }
+}
