@@ -1,0 +1,24 @@
+using System;
+using System.Linq.Expressions;
+using JetBrains.Application;
+using JetBrains.Application.Settings;
+using JetBrains.dotCover.Interactive.Core.Settings.Model.Interface;
+
+namespace JetBrains.dotCover.Interactive.Core.Settings.Model
+{
+  [ShellComponent]
+  internal class GlobalSettingsProvider : IGlobalSettingsProvider
+  {
+    private readonly ISettingsStore mySettingsStore;
+
+    public GlobalSettingsProvider(ISettingsStore settingsStore)
+    {
+      mySettingsStore = settingsStore;
+    }
+
+    public TValue GetValue<TKey, TValue>(Expression<Func<TKey, TValue>> entry)
+    {
+      return mySettingsStore.BindToContextTransient(ContextRange.ApplicationWide).GetValue(entry);
+    }
+  }
+}

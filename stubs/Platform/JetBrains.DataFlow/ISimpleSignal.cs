@@ -1,0 +1,7 @@
+// Stand-in for the platform's signal that carries no value; the parts only name the type.
+namespace JetBrains.DataFlow
+{
+  public interface ISimpleSignal
+  {
+  }
+}

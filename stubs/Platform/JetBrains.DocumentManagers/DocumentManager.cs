@@ -1,0 +1,42 @@
+// Stand-in for the platform's document manager: opens a file as a document, with the encoding its byte order mark names, and reports each edit of it to the change manager.
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using JetBrains.Application.changes;
+using JetBrains.DocumentManagers.impl;
+using JetBrains.DocumentModel;
+using JetBrains.Util;
+
+namespace JetBrains.DocumentManagers
+{
+  public class DocumentManager : IChangeProvider
+  {
+    private readonly ChangeManager myChangeManager;
+    private readonly Dictionary<string, IDocument> myDocuments = new Dictionary<string, IDocument>();
+
+    public DocumentManager(ChangeManager changeManager)
+    {
+      myChangeManager = changeManager;
+    }
+
+    public IChangeProvider ChangeProvider => this;
+
+    public IDocument GetOrCreateDocument(FileSystemPath path)
+    {
+      lock (myDocuments)
+      {
+        IDocument document;
+        if (myDocuments.TryGetValue(path.FullPath, out document))
+          return document;
+        using (var reader = new StreamReader(path.FullPath, new UTF8Encoding(false), true))
+        {
+          var text = reader.ReadToEnd();
+          document = new Document(text, reader.CurrentEncoding);
+        }
+        document.DocumentChanged += (sender, args) => myChangeManager.OnProviderChanged(this, new ProjectFileDocumentChange(args.Value.Document));
+        myDocuments.Add(path.FullPath, document);
+        return document;
+      }
+    }
+  }
+}

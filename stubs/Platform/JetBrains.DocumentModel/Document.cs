@@ -1,0 +1,29 @@
+// Stand-in for the platform's document implementation: holds the text in a buffer and tells the DocumentChanged handlers of each edit.
+using System;
+using System.Text;
+using JetBrains.Text;
+using JetBrains.Util;
+
+namespace JetBrains.DocumentModel
+{
+  public class Document : IDocument
+  {
+    public Document(string text, Encoding encoding)
+    {
+      Buffer = new StringBuffer(text);
+      Encoding = encoding;
+    }
+
+    public IBuffer Buffer { get; private set; }
+
+    public Encoding Encoding { get; }
+
+    public void SetText(string text)
+    {
+      Buffer = new StringBuffer(text);
+      DocumentChanged?.Invoke(this, new EventArgs<DocumentChange>(new DocumentChange(this)));
+    }
+
+    public event EventHandler<EventArgs<DocumentChange>> DocumentChanged;
+  }
+}

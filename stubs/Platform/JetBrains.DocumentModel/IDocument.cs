@@ -1,0 +1,20 @@
+// Stand-in for the platform's document: the text of a file being edited, with the encoding it is saved in.
+using System;
+using System.Text;
+using JetBrains.Text;
+using JetBrains.Util;
+
+namespace JetBrains.DocumentModel
+{
+  public interface IDocument
+  {
+    IBuffer Buffer { get; }
+
+    /// <summary>Null when the document's encoding is not known.</summary>
+    Encoding Encoding { get; }
+
+    void SetText(string text);
+
+    event EventHandler<EventArgs<DocumentChange>> DocumentChanged;
+  }
+}
