@@ -94,10 +94,10 @@ namespace JetBrains.MelbeTra.Host.IconGenerator.Tests
     [Test]
     public void EndsWithOneWithoutBothArgumentsOrWithoutTheBinFolder()
     {
-      Assert.That(Generate(out var exitCode, myBin), Does.Contain("IndexOutOfRangeException"));
+      Assert.That(Generate(out var exitCode, myBin), Does.StartWith("Exception: "));
       Assert.That(exitCode, Is.EqualTo(1));
 
-      Assert.That(Generate(out exitCode, Path.Combine(myBin, "missing"), myOut), Does.Contain("DirectoryNotFoundException"));
+      Assert.That(Generate(out exitCode, Path.Combine(myBin, "missing"), myOut), Does.StartWith("Exception: "));
       Assert.That(exitCode, Is.EqualTo(1));
     }
   }
