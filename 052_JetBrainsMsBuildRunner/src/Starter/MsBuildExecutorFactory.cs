@@ -98,7 +98,7 @@ namespace JetBrains.MsBuildRunner.Starter
       
       // Ends when the session ends, the process exits or Release is called; ending it kills the
       // process and tears down the executor subscriptions.
-      var lifetimeDefinition = Lifetimes.Define(acquiringContext.SessionLifetime, "ExternalMsBuildLogger");
+      var lifetimeDefinition = JetBrains.DataFlow.Lifetimes.Define(acquiringContext.SessionLifetime, "ExternalMsBuildLogger");
 
       //for this process processMainNode.HasExited have delay at set value to true, so we need this property 
       var processState = new ProcessState(lifetimeDefinition.Lifetime);

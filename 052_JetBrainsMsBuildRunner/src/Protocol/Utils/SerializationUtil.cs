@@ -10,7 +10,7 @@ namespace JetBrains.MsBuildRunner.Protocol.Utils
     public static class SerializationUtil
     {
         [NotNull]
-        public static string Serialize<T>([NotNull] T obj)
+        public static string Serialize<T>([NotNull] this T obj)
         {
             var jsonStr = JsonConvert.SerializeObject(obj);
             // Quotes are replaced before spaces, and Deserialize undoes the same two markers, so

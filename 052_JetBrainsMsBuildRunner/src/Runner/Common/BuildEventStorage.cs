@@ -6,6 +6,7 @@ using JetBrains.MsBuildRunner.Runner.SolutionBuilder.BuildEvents;
 using JetBrains.Util;
 using JetBrains.Util.Logging;
 using Microsoft.Build.Framework;
+using ILogger = JetBrains.Util.ILogger;
 
 namespace JetBrains.MsBuildRunner.Runner.Common
 {

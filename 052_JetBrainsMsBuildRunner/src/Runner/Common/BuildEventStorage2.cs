@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using JetBrains.MsBuildRunner.Runner.SolutionBuilder.BuildEvents;
 using Microsoft.Build.Framework;
+using ILogger = JetBrains.Util.ILogger;
 using JetBrains.Util;
 using JetBrains.Util.Logging;
 

@@ -8,6 +8,7 @@ using JetBrains.MsBuildRunner.Runner.SolutionBuilder.BuildEvents;
 using JetBrains.Util;
 using JetBrains.Util.Logging;
 using Microsoft.Build.Utilities;
+using Logger = JetBrains.Util.Logging.Logger;
 
 namespace JetBrains.MsBuildRunner.Runner.Common
 {
@@ -41,7 +42,7 @@ namespace JetBrains.MsBuildRunner.Runner.Common
         public ControllerTask()
         {
             myLogger = Logger.GetLogger(GetType());
-            var controllerTaskLifetimeDefinition = Lifetimes.Define(EternalLifetime.Instance, "ExternalMsBuildLogger");
+            var controllerTaskLifetimeDefinition = JetBrains.DataFlow.Lifetimes.Define(EternalLifetime.Instance, "ExternalMsBuildLogger");
             controllerTaskLifetimeDefinition.Lifetime.AddAction(() => {});
 
             myBuildEventStorage = new BuildEventStorage();
@@ -63,7 +64,7 @@ namespace JetBrains.MsBuildRunner.Runner.Common
                         // message processor can observe it instead of the failure being lost on a
                         // background thread.
                         if (t.IsFaulted)
-                              myRunnerExceptionHolder.SetException(t.Exception ??
+                              myRunnerExceptionHolder.SetException((Exception) t.Exception ??
                                                                    new ArgumentException(
                                                                        "msbuild task is dead with unknown exception. please run build again."));
 

@@ -59,7 +59,7 @@ namespace JetBrains.MsBuildRunner.Runner.Common
 
       myLogger.Verbose("loggerParams: " + loggerParams);
 
-      myMyLifetimeDefinition = Lifetimes.Define(EternalLifetime.Instance, "ExternalMsBuildLogger");
+      myMyLifetimeDefinition = JetBrains.DataFlow.Lifetimes.Define(EternalLifetime.Instance, "ExternalMsBuildLogger");
       myMyLifetimeDefinition.Lifetime.AddAction(() => { });
       // Processor choice depends on the runner type, which decides how events are filtered.
       myBuildEventProcessor = MessageProcessorsFactory.Instance.GetBuildEventProcessor(loggerParams.MsBuilderRunnerType);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using JetBrains.Build.Protocol.UI;
 using JetBrains.MsBuildRunner.Protocol.TransmittingData.Common;
 using JetBrains.MsBuildRunner.Protocol.TransmittingData.SolutionBuilder;
 using JetBrains.MsBuildRunner.Runner.Common;
@@ -11,6 +10,7 @@ using JetBrains.MsBuildRunner.Runner.SolutionBuilder.BuildEvents;
 using JetBrains.Util;
 using JetBrains.Util.Logging;
 using Microsoft.Build.Framework;
+using ILogger = JetBrains.Util.ILogger;
 using MessageImportance = JetBrains.MsBuildRunner.Runner.Common.MessageImportance;
 
 namespace JetBrains.MsBuildRunner.Runner.SolutionBuilder

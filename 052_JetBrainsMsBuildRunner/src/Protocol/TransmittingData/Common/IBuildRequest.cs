@@ -20,4 +20,11 @@ namespace JetBrains.MsBuildRunner.Protocol.TransmittingData.Common
     /// </summary>
     int TimeoutForFinishProjectEvents { get; }
   }
+
+  /// <summary>
+  /// Ends the controller task in the build process, and with it the build process.
+  /// </summary>
+  public interface IStopRequest : IBuildRequest
+  {
+  }
 }

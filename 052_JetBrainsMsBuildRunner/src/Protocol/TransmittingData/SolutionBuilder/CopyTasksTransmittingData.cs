@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using JetBrains.Debug;
 using JetBrains.Util;
 using JetBrains.Util.PersistentMap;
 

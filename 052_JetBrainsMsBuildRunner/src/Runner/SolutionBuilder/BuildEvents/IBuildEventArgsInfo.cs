@@ -14,4 +14,11 @@ namespace JetBrains.MsBuildRunner.Runner.SolutionBuilder.BuildEvents
   {
     BuildEventArgs BuildEventArgs { get; }
   }
+
+  /// <summary>
+  /// An event shown to the user: a warning, an error, a status or a message of the applicable importance.
+  /// </summary>
+  public interface IBuildEventArgsInfoForUser : IBuildEventArgsInfoWithMsBuildEvent
+  {
+  }
 }

@@ -156,6 +156,21 @@ namespace JetBrains.MsBuildRunner.Protocol.TransmittingData.ProjectModel.Util
       data.ReferencedAssemblies[key2] = item.GetProjectReferenceProperties(isProjectReference: false);
     }
 
+    /// <summary>
+    /// Adds the evaluated items of the given types to the compile items, as paths resolved against
+    /// the project location; items whose path can't be parsed are skipped.
+    /// </summary>
+    public static void FillFromProjectInstance(ICollection<string> itemTypes, ProjectInstance projectInstance, FileSystemPath projectLocation, IMsBuildDataTransmittingData result)
+    {
+      foreach (var itemType in itemTypes)
+      foreach (var item in projectInstance.GetItems(itemType))
+      {
+        var path = StringToAbsolutePath(GetEvaluatedInclude(item), projectLocation);
+        if (!FileSystemPathEx.IsNullOrEmpty(path))
+          result.CompileItems.Add(path.FullPath);
+      }
+    }
+
     private static string GetEvaluatedInclude(ProjectItemInstance item)
     {
       return item.EvaluatedInclude;

@@ -1,0 +1,10 @@
+// Stand-in for the platform's eternal lifetime: the lifetime that never ends.
+using JetBrains.Lifetimes;
+
+namespace JetBrains.DataFlow
+{
+  public static class EternalLifetime
+  {
+    public static Lifetime Instance => Lifetime.Eternal;
+  }
+}

@@ -1,0 +1,36 @@
+// Stand-in for the platform's logger entry point: loggers per category and the log folder.
+using System;
+using System.IO;
+
+namespace JetBrains.Util.Logging
+{
+  public static class Logger
+  {
+    private static readonly ILogger ourRoot = GetLogger("Logger");
+
+    public static ILogger GetLogger(Type type) => GetLogger(type.FullName);
+
+    public static ILogger GetLogger(string category) => LogManager.Instance.GetLogger(category);
+
+    /// <summary>The folder that file logs go to: JetLogs in the temporary folder.</summary>
+    public static FileSystemPath LogFolderPath => FileSystemPath.Parse(Path.Combine(Path.GetTempPath(), "JetLogs"));
+
+    /// <summary>Runs the action; an exception it throws is logged and goes no further.</summary>
+    public static void CatchIgnore(Action action)
+    {
+      try
+      {
+        action();
+      }
+      catch (Exception exception)
+      {
+        LogExceptionSilently(exception);
+      }
+    }
+
+    public static void LogError(string message) => ourRoot.Error(message);
+
+    /// <summary>Logs the exception without raising it further.</summary>
+    public static void LogExceptionSilently(Exception exception) => ourRoot.Log(LoggingLevel.ERROR, exception.Message, exception);
+  }
+}

@@ -1,0 +1,13 @@
+// Stand-in for the platform's assertions: a failed one is logged as an error.
+using JetBrains.Util.Logging;
+
+namespace JetBrains.Util
+{
+  public static class Assertion
+  {
+    /// <summary>The value itself; throws when it is null.</summary>
+    public static T NotNull<T>(this T value) where T : class => value ?? throw new System.InvalidOperationException("Value of " + typeof(T).Name + " is null");
+
+    public static void Fail(string message) => Logger.LogError("Assertion failed: " + message);
+  }
+}

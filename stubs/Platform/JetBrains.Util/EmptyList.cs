@@ -1,0 +1,10 @@
+// Stand-in for the platform's shared empty list.
+using System.Collections.Generic;
+
+namespace JetBrains.Util
+{
+  public static class EmptyList<T>
+  {
+    public static readonly IList<T> InstanceList = new T[0];
+  }
+}

@@ -1,0 +1,13 @@
+// Stand-in for the platform's file system path helpers.
+using System.Reflection;
+
+namespace JetBrains.Util
+{
+  public static class FileSystemPathEx
+  {
+    public static bool IsNullOrEmpty(this FileSystemPath path) => path == null || path.IsEmpty;
+
+    /// <summary>The file the assembly was loaded from.</summary>
+    public static FileSystemPath GetPath(this Assembly assembly) => FileSystemPath.Parse(assembly.Location);
+  }
+}

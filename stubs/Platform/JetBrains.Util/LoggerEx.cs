@@ -1,0 +1,26 @@
+// Stand-in for the platform's logger helpers: messages and exceptions at a level.
+using System;
+
+namespace JetBrains.Util
+{
+  public static class LoggerEx
+  {
+    public static void Verbose(this ILogger logger, string message) => logger.Log(LoggingLevel.VERBOSE, message);
+
+    public static void Verbose(this ILogger logger, string format, params object[] args)
+    {
+      if (logger.IsEnabled(LoggingLevel.VERBOSE))
+        logger.Log(LoggingLevel.VERBOSE, string.Format(format, args));
+    }
+
+    public static void Error(this ILogger logger, string message) => logger.Log(LoggingLevel.ERROR, message);
+
+    public static void Error(this ILogger logger, string format, params object[] args) => logger.Log(LoggingLevel.ERROR, string.Format(format, args));
+
+    public static void Error(this ILogger logger, Exception exception) => logger.Log(LoggingLevel.ERROR, exception.Message, exception);
+
+    public static void Error(this ILogger logger, Exception exception, string message) => logger.Log(LoggingLevel.ERROR, message, exception);
+
+    public static void LogException(this ILogger logger, LoggingLevel level, Exception exception, ExceptionOrigin origin) => logger.Log(level, origin + ": " + exception.Message, exception);
+  }
+}
