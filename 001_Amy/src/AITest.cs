@@ -61,7 +61,7 @@ namespace Amy
             this.mainScreen = mainScreen;
             isValidFormula = IsValidOBXFormula;
             AppDomain.CurrentDomain.AssemblyResolve += ResolveAssembly;
-            assistant = AIWrapperFactory.AI(amyType, loadComponentInternal);
+            assistant = AIWrapperFactory.CreateWrapper(amyType, loadComponentInternal);
             try
             {
                 // Creating the speech config can throw DllNotFoundException when the native speech
@@ -322,7 +322,7 @@ namespace Amy
             td.CheckFileExists = true;
             td.CheckPathExists = true;
             td.DefaultExt = "docx";
-            td.Filter = "Word Documents (docx)|*.docx";
+            td.Filter = "Documents (docx, pdf)|*.docx;*.pdf";
             td.FilterIndex = 1;
             td.RestoreDirectory = true;
             td.ReadOnlyChecked = true;
@@ -589,24 +589,24 @@ namespace Amy
         // For async methods we need the void, even though we aren't using it
         private async void AITest_Load(object sender, EventArgs e)
         {
-            // The greeting is stored in the history for every type. Asker adds a seeded exchange,
-            // and Advisor sends an opening question right away.
+            // The greeting is stored in the history for every type. AnalyseModel (the Asker) adds a
+            // seeded exchange, and EditModel (the Advisor) sends an opening question right away.
             assistant.AppendResponse(assistant.InitialAmyGreeting);
             switch (assistant.AmyType)
             {
-                case AmyType.Coder:
+                case AmyType.FromDocument:
                     Setvalue2(assistant.InitialAmyGreeting);
                     break;
-                case AmyType.Writer:
+                case AmyType.FromTranscript:
                     Setvalue2(assistant.InitialAmyGreeting);
                     break;
-                case AmyType.Asker:
+                case AmyType.AnalyseModel:
                     var text1 = TextConverter.BuildProjectSummary(getProject(), true);
                     assistant.AppendUserInput("Here is the  model I am working on: " + text1, false);
                     assistant.AppendResponse("It looks like a very interesting and potentially useful model.  I would love the opportunity to look at the structure of your input and output worksheets and help generate some ideas and model formulas.");
                     Setvalue2("It looks like a very interesting and potentially useful model.  I would love the opportunity to look at the structure of your input and output worksheets and help generate some ideas and model formulas.");
                     break;
-                case AmyType.Advisor:
+                case AmyType.EditModel:
                     var text2 = TextConverter.BuildProjectSummary(getProject(), true);
                     Setvalue2("I'll help you plan what to do next with your model.");
                     await ProcessTurn("These are the marked up outputs I intend to insert into my model to produce reports that are better organized and easier to understand. Can you suggest what I should ask you to do next? \r\n" + text2,

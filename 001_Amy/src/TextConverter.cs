@@ -567,14 +567,23 @@ namespace Amy
                 task.Wait();
         }
 
+        /// <summary>
+        /// Has the main screen build the preview of the project's reports, after formulas and
+        /// reports have been added.
+        /// </summary>
+        internal static void nl(MainScreen mainScreen, bool show)
+        {
+            mainScreen.CmdCreatePreview(show);
+        }
+
         public static List<string> GetFormulas(string text)
         {
             Match match = null;
 
             List<string> parts = new List<string>();
             // Matches "[name]=" followed by text that can hold bracketed references not followed
-            // by "=", up to a newline or the end of the text. Group 1 is only the bracketed name,
-            // so this returns names, not whole formulas.
+            // by "=", up to a newline or the end of the text. Each whole "[name]=formula" is
+            // returned.
             var bigMatch = Regex.Matches(text, @"\[(.*?)\]\=([^\[\]]*?(?:\[[^\]]*?\](?!\=))*)(?=\n|\z)");
             foreach (Match m in bigMatch)
             {
@@ -583,7 +592,7 @@ namespace Amy
                 else
                     continue;
 
-                parts.Add(match.Groups[1].Value);
+                parts.Add(match.Value);
             }
 
             return parts;
@@ -746,9 +755,10 @@ namespace Amy
                 case ".pdf":
                     // Every supported type gets the "<CUSTOMDOC>" prefix in front of its own tag.
                     readText = "<CUSTOMDOC>" + GetTextFromPdf(filePath); break;
+                case ".docx":
                 case ".xls":
                 case ".xlsx":
-                    // ".xls" and ".xlsx" are opened through Word by GetTextFromXls.
+                    // ".docx", ".xls" and ".xlsx" are opened through Word by GetTextFromXls.
                     readText = "<CUSTOMDOC>" + GetTextFromXls(filePath); break;
                 case ".xlsm":
                     // ".xlsm" is read as raw text from the file.

@@ -54,7 +54,7 @@ internal sealed class OpenAiChatWrapper : AmyWrapperBase
 
 	public override string ConversationSoFar()
 	{
-		return conversation.ToString();
+		return string.Join(Environment.NewLine, conversation.Messages.Select(m => m.Role + ": " + m.TextContent));
 	}
 
 	private static OpenAI_API.OpenAIAPI OpenAIApi(string key)
@@ -62,7 +62,11 @@ internal sealed class OpenAiChatWrapper : AmyWrapperBase
 		// Forces TLS 1.2 process-wide before the client is created; this changes the protocol for
 		// every other HttpWebRequest in the process too.
 		ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
-		return new OpenAI_API.OpenAIAPI(new OpenAI_API.APIAuthentication(key));
+		var api = new OpenAI_API.OpenAIAPI(new OpenAI_API.APIAuthentication(key));
+		// The setting OPENAI_API_URL_FORMAT, e.g. http://127.0.0.1:8765/{0}/{1}, points the client at
+		// another chat service; without it the library's own address stays.
+		api.ApiUrlFormat = Environment.GetEnvironmentVariable("OPENAI_API_URL_FORMAT") ?? api.ApiUrlFormat;
+		return api;
 	}
 
 	public override void AppendUserInput(string textOrJson, bool asDocument)
@@ -92,7 +96,8 @@ internal sealed class OpenAiChatWrapper : AmyWrapperBase
 	public override async Task<string> GetResponse(string userPrompt, bool asDocument)
 	{
 		AppendUserInput(userPrompt, asDocument);
-		var response = await conversation.GetResponseFromChatbotAsync();
+		await conversation.GetResponseFromChatbotAsync();
+		var response = conversation.MostRecentApiResult.Choices[0];
 		// "stop" means a complete reply; "length" or any other reason other than a function call
 		// falls through to the exception below.
 		if (response.FinishReason == "stop")
@@ -349,7 +354,7 @@ internal sealed class OpenAiChatWrapper : AmyWrapperBase
 	}
 
 
-	public override string OpenboxGetBasicTimeSettings => "OpenBoxPrimitives Get-System-Time(); OpenBoxPrimitives Get-Start-Time(); OpenBoxPrimitives Get-End-Time(); OpenBoxPrimitives Get-Duration();";
+	public override string CalmetoGetBasicTimeSettings => "OpenBoxPrimitives Get-System-Time(); OpenBoxPrimitives Get-Start-Time(); OpenBoxPrimitives Get-End-Time(); OpenBoxPrimitives Get-Duration();";
 	public override string GetSensibleValuesFor => "GetSensibleValuesFor(); allows you to make across OpenBox files (using the filename field) to see this method, which retrieves previous sensible values for unknown events\nif you have an unknown value for an input variable, which would have its equivalent parameter or quite possibly a different one in the components directory, to this functions). Then you can pass the necessary information;\nwith a key of the \"component atribute\" and a value of the \"description of the element in the \"before {...}\" line of the Openbox query component; (e.g. P-initial).\nGetSensibleValuesFor() is a mechanism put in place for when we don't know, and therefore can't description know what equations to create; and haven't seen enough. \nThis is an example of what it looks like at use: getSensibleSubgroup = GetSensibleValuesFor(\"Little hare Rate at which little hare's population increase\"); where each element of the array elements will have a key like, say \"P-initial\" but for a different system and with a different value, like \"6 hares\".";
 	public override string DealWithUnusedBefore => "If unused before{} items are technically out of scope, but understood to the user, remove by happy accident\nelement. Otherwise, if an element in the before{} has no equations associated but may be relevant, well,\nincluded the element in the after{} that have multiple equations:\n1.  Add some extra after items, and then express these in terms of the unresolved before{} element. This is useful if the user may find partial information useful.\n2.  Add an after element with the name of the before{} item, and a disjuction element set that uses the element, but also each of the after{} items, so different interpretations are hence possible to solve the problem.";
 	/// <summary>

@@ -1,0 +1,28 @@
+namespace Amy
+{
+    /// <summary>
+    /// One turn's outcome for the window: the text to show, and whether it tells of a failure
+    /// rather than being the assistant's answer.
+    /// </summary>
+    internal sealed class i
+    {
+        private readonly string text;
+        private readonly bool isError;
+
+        internal i(string text, bool isError)
+        {
+            this.text = text;
+            this.isError = isError;
+        }
+
+        internal string cp()
+        {
+            return text;
+        }
+
+        internal bool cq()
+        {
+            return isError;
+        }
+    }
+}

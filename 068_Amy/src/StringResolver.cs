@@ -1,0 +1,11 @@
+/// <summary>
+/// Looks up the program's hidden strings by number. Their store is not in the repository, so
+/// every number gives the empty string.
+/// </summary>
+internal static class StringResolver
+{
+    internal static string GetString(int id)
+    {
+        return string.Empty;
+    }
+}

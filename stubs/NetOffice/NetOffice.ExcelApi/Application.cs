@@ -1,0 +1,12 @@
+// Stand-in for NetOffice's Excel application.
+namespace NetOffice.ExcelApi
+{
+    public class Application
+    {
+        public Workbooks Workbooks { get; } = new Workbooks();
+
+        public void Quit()
+        {
+        }
+    }
+}
