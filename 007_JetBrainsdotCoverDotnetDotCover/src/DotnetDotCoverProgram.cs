@@ -44,7 +44,7 @@ namespace JetBrains.dotCover.DotnetDotCover
         private static int Execute([NotNull, ItemNotNull] string[] args, [NotNull] DotnetDotCoverAssemblyResolver resolver)
         {
             var startupDirectory = FileSystemUtil.GetCurrentDirectory();
-            return Lifetimes.Using(lifetime =>
+            return DataFlow.Lifetimes.Using(lifetime =>
             {
                 var parser = new DotnetDotCoverArgumentsParser(args);
                 var context = ConsoleRunnerBackend.InitializeAndCreateContext(EntryPointName, startupDirectory, parser.DotCoverArguments, lifetime);

@@ -64,8 +64,9 @@ namespace JetBrains.dotCover.DotnetDotCover
             var executableName = Path.GetFileName(mainModule.FileName);
 
             // Matches the file name only, ignoring case; a runtime host with any other name is not
-            // recognised.
-            if (!executableName.Equals("dotnet.exe", StringComparison.OrdinalIgnoreCase))
+            // recognised. It is dotnet.exe on Windows and dotnet elsewhere.
+            var dotnetExeName = Path.DirectorySeparatorChar == '\\' ? "dotnet.exe" : "dotnet";
+            if (!executableName.Equals(dotnetExeName, StringComparison.OrdinalIgnoreCase))
             {
                 return Maybe<FileSystemPath>.None;
             }

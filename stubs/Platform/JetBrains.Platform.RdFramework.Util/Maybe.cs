@@ -1,0 +1,18 @@
+// Stand-in for the protocol framework's optional value: a value, or None.
+namespace JetBrains.Platform.RdFramework.Util
+{
+  public struct Maybe<T>
+  {
+    public static readonly Maybe<T> None = default;
+
+    public Maybe(T value)
+    {
+      Value = value;
+      HasValue = true;
+    }
+
+    public bool HasValue { get; }
+
+    public T Value { get; }
+  }
+}
