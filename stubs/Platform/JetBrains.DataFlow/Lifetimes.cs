@@ -14,6 +14,9 @@ namespace JetBrains.DataFlow
       return definition;
     }
 
+    /// <summary>A lifetime of its own that ends only on Terminate; the id and logger are for reading only.</summary>
+    public static LifetimeDefinition Define(string id, JetBrains.Util.ILogger logger) => new LifetimeDefinition();
+
     public static void Using(Action<Lifetime> action)
     {
       var definition = new LifetimeDefinition();

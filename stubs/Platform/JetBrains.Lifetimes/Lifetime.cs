@@ -25,5 +25,8 @@ namespace JetBrains.Lifetimes
 
     /// <summary>Runs the action when the lifetime ends, or at once when it has ended already.</summary>
     public void AddAction(Action action) => OnTermination(action);
+
+    /// <summary>Disposes the object when the lifetime ends.</summary>
+    public void AddDispose(IDisposable disposable) => OnTermination(disposable.Dispose);
   }
 }

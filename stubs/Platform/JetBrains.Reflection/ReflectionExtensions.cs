@@ -6,6 +6,62 @@ namespace JetBrains.Reflection
 {
   public static class ReflectionExtensions
   {
+    private const System.Reflection.BindingFlags AnyInstance = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+
+    /// <summary>The value of the instance field or property of that name, public or not; null when the type has none.</summary>
+    public static object GetFieldOrPropertyValue(this object target, string name)
+    {
+      for (var type = target.GetType(); type != null; type = type.BaseType)
+      {
+        var field = type.GetField(name, AnyInstance);
+        if (field != null)
+          return field.GetValue(target);
+        var property = type.GetProperty(name, AnyInstance);
+        if (property != null)
+          return property.GetValue(target, null);
+      }
+      return null;
+    }
+
+    /// <summary>Sets the instance field or property of that name, public or not; throws InvalidOperationException when there is none.</summary>
+    public static void SetDynamicFieldOrProperty(this object target, string name, object value)
+    {
+      for (var type = target.GetType(); type != null; type = type.BaseType)
+      {
+        var field = type.GetField(name, AnyInstance);
+        if (field != null)
+        {
+          field.SetValue(target, value);
+          return;
+        }
+        var property = type.GetProperty(name, AnyInstance);
+        if (property != null)
+        {
+          property.SetValue(target, value, null);
+          return;
+        }
+      }
+      throw new InvalidOperationException($"{target.GetType().Name} has no field or property {name}");
+    }
+
+    /// <summary>Calls the instance method of that name whose parameters take the arguments, public or not.</summary>
+    public static object InvokeDynamicMethod(this object target, string name, params object[] args)
+    {
+      for (var type = target.GetType(); type != null; type = type.BaseType)
+        foreach (var method in type.GetMethods(AnyInstance))
+        {
+          var parameters = method.GetParameters();
+          if (method.Name != name || parameters.Length != args.Length)
+            continue;
+          var fits = true;
+          for (var i = 0; i < args.Length; i++)
+            fits &= args[i] == null ? !parameters[i].ParameterType.IsValueType : parameters[i].ParameterType.IsInstanceOfType(args[i]);
+          if (fits)
+            return method.Invoke(target, args);
+        }
+      throw new MissingMethodException(target.GetType().Name, name);
+    }
+
     /// <summary>The name of the field or property that the expression reads from its parameter.</summary>
     public static string GetInstanceMemberName<T>(Expression<Func<T, object>> expression)
     {

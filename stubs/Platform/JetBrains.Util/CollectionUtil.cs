@@ -26,6 +26,34 @@ namespace JetBrains.Util
       return value;
     }
 
+    /// <summary>The value under the key, or the default when there is none.</summary>
+    public static TValue GetValueSafe<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key)
+    {
+      TValue value;
+      return dictionary.TryGetValue(key, out value) ? value : default(TValue);
+    }
+
+    /// <summary>The value under the key, or the default when there is none.</summary>
+    public static TValue TryGetValue<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key) => dictionary.GetValueSafe(key);
+
+    /// <summary>The results of the selector that are not null.</summary>
+    public static IEnumerable<TResult> SelectNotNull<T, TResult>(this IEnumerable<T> items, System.Func<T, TResult> selector) where TResult : class
+    {
+      foreach (var item in items)
+      {
+        var result = selector(item);
+        if (result != null)
+          yield return result;
+      }
+    }
+
+    /// <summary>The only item, or the default when there are none or more than one.</summary>
+    public static T SingleItem<T>(this IEnumerable<T> items)
+    {
+      var list = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Take(items, 2));
+      return list.Count == 1 ? list[0] : default(T);
+    }
+
     public static bool IsEmpty<T>(this IEnumerable<T> items) => !System.Linq.Enumerable.Any(items);
 
     public static void ForEach<T>(this IEnumerable<T> items, System.Action<T> action)

@@ -69,6 +69,9 @@ namespace JetBrains.Util
 
     public string Name => Path.GetFileName(FullPath);
 
+    /// <summary>The extension without its dot: "csproj" for "a.csproj".</summary>
+    public string ExtensionNoDot => Path.GetExtension(FullPath).TrimStart('.');
+
     public bool ExistsFile => File.Exists(FullPath);
 
     public bool ExistsDirectory => System.IO.Directory.Exists(FullPath);

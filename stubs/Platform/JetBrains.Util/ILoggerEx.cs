@@ -1,0 +1,32 @@
+// Stand-in for the platform's logger helpers named ILoggerEx: messages at a level, formatted when the level is on.
+using System;
+
+namespace JetBrains.Util
+{
+  public static class ILoggerEx
+  {
+    public static void LogMessage(this ILogger logger, LoggingLevel level, string message) => logger.Log(level, message);
+
+    public static bool IsTraceEnabled(this ILogger logger) => logger.IsEnabled(LoggingLevel.TRACE);
+
+    public static void Trace(this ILogger logger, string message) => logger.Log(LoggingLevel.TRACE, message);
+
+    public static void Trace(this ILogger logger, string format, params object[] args) => Write(logger, LoggingLevel.TRACE, format, args);
+
+    public static void Info(this ILogger logger, string format, params object[] args) => Write(logger, LoggingLevel.INFO, format, args);
+
+    public static void Warn(this ILogger logger, string format, params object[] args) => Write(logger, LoggingLevel.WARN, format, args);
+
+    /// <summary>Called by its class name only, beside LoggerEx.Verbose.</summary>
+    public static void Verbose(ILogger logger, string format, params object[] args) => Write(logger, LoggingLevel.VERBOSE, format, args);
+
+    /// <summary>Called by its class name only, beside LoggerEx.Error.</summary>
+    public static void Error(ILogger logger, Exception exception) => logger.Log(LoggingLevel.ERROR, exception.Message, exception);
+
+    private static void Write(ILogger logger, LoggingLevel level, string format, object[] args)
+    {
+      if (logger.IsEnabled(level))
+        logger.Log(level, args.Length == 0 ? format : string.Format(format, args));
+    }
+  }
+}

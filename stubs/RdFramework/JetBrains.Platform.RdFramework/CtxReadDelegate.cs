@@ -1,0 +1,5 @@
+// Stand-in for the protocol framework's reader of one value.
+namespace JetBrains.Platform.RdFramework
+{
+  public delegate T CtxReadDelegate<T>(SerializationCtx ctx, System.IO.BinaryReader reader);
+}
