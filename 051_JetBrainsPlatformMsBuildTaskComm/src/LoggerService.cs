@@ -10,6 +10,8 @@ using ILogger = Microsoft.Build.Framework.ILogger;
 
 namespace JetBrains.Platform.MsBuild.TaskCommon
 {
+  using Lifetimes = JetBrains.DataFlow.Lifetimes;
+
   /// <summary>
   /// Process-wide logging state for the build host: one main log file plus extra log files keyed by
   /// id.

@@ -10,6 +10,7 @@ using JetBrains.Platform.MsBuildModel;
 using JetBrains.Platform.RdFramework.Util;
 using JetBrains.Util;
 using Microsoft.Build.Framework;
+using ILogger = JetBrains.Util.ILogger;
 
 namespace JetBrains.Platform.MsBuild.TaskCommon.Build
 {

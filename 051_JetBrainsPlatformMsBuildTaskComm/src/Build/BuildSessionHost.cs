@@ -19,6 +19,7 @@ using JetBrains.Util.Logging;
 using Microsoft.Build.Execution;
 using Microsoft.Build.Framework;
 using Microsoft.Build.Logging;
+using ILogger = Microsoft.Build.Framework.ILogger;
 
 namespace JetBrains.Platform.MsBuild.TaskCommon.Build
 {
@@ -28,7 +29,7 @@ namespace JetBrains.Platform.MsBuild.TaskCommon.Build
   /// </summary>
   public class BuildSessionHost : MsBuildSession
   {
-    [NotNull] private readonly ILogger myLogger;
+    [NotNull] private readonly JetBrains.Util.ILogger myLogger;
     [NotNull] private readonly ProjectsManager myProjectManager;
     [NotNull] private readonly RdBuildSessionContext myContext;
     [NotNull] private readonly BuildEventStorage myBuildEventStorage;

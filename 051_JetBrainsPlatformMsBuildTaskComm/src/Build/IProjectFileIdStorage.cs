@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using JetBrains.Util;
 
 namespace JetBrains.Platform.MsBuild.TaskCommon.Build
 {

@@ -5,6 +5,7 @@ using JetBrains.Platform.MsBuildModel;
 using JetBrains.Util;
 using Microsoft.Build.Evaluation;
 using Microsoft.Build.Execution;
+using Project = Microsoft.Build.Evaluation.Project;
 
 namespace JetBrains.Platform.MsBuild.TaskCommon.Build
 {

@@ -9,6 +9,7 @@ using Microsoft.Build.Evaluation;
 using Microsoft.Build.Execution;
 using Microsoft.Build.Framework;
 using Path = System.IO.Path;
+using Project = Microsoft.Build.Evaluation.Project;
 
 
 namespace JetBrains.Platform.MsBuild.TaskCommon.ProjectModel

@@ -11,6 +11,7 @@ using JetBrains.Util;
 using JetBrains.Util.Logging;
 using Microsoft.Build.Execution;
 using Microsoft.Build.Evaluation;
+using Project = Microsoft.Build.Evaluation.Project;
 
 namespace JetBrains.Platform.MsBuild.TaskCommon.ProjectModel
 {

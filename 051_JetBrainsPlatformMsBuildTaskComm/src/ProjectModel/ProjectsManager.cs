@@ -14,6 +14,7 @@ using Microsoft.Build.Execution;
 using Microsoft.Build.Exceptions;
 using Microsoft.Build.Framework;
 using ILogger = Microsoft.Build.Framework.ILogger;
+using Project = Microsoft.Build.Evaluation.Project;
 
 namespace JetBrains.Platform.MsBuild.TaskCommon.ProjectModel
 {  

@@ -1,4 +1,6 @@
+extern alias MsBuildRunner;
 using JetBrains.Platform.MsBuild.TaskCommon.Build.Impl;
+using MsBuildRunner::JetBrains.MsBuildRunner.Runner.Common;
 using Microsoft.Build.Framework;
 
 namespace JetBrains.Platform.MsBuild.TaskCommon.Build.BuildEvents

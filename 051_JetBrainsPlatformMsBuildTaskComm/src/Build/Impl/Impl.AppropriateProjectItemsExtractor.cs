@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using JetBrains.Platform.MsBuildModel;
+using JetBrains.Util;
 
 namespace JetBrains.Platform.MsBuild.TaskCommon.Build.Impl
 {

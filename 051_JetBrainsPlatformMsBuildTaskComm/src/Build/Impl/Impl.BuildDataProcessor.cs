@@ -5,6 +5,7 @@ using JetBrains.Platform.MsBuild.TaskCommon.Build.BuildEvents;
 using JetBrains.Platform.MsBuildModel;
 using JetBrains.Util;
 using Microsoft.Build.Framework;
+using ILogger = JetBrains.Util.ILogger;
 
 namespace JetBrains.Platform.MsBuild.TaskCommon.Build.Impl
 {

@@ -3,6 +3,7 @@ using JetBrains.Platform.MsBuildModel;
 using JetBrains.Util;
 using Microsoft.Build.Construction;
 using Microsoft.Build.Evaluation;
+using Project = Microsoft.Build.Evaluation.Project;
 
 namespace JetBrains.Platform.MsBuild.TaskCommon.ProjectModel.Editing
 {

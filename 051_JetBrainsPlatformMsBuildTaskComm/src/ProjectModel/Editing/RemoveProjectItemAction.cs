@@ -2,6 +2,7 @@ using System.Linq;
 using JetBrains.Platform.MsBuildModel;
 using JetBrains.Util;
 using Microsoft.Build.Evaluation;
+using Project = Microsoft.Build.Evaluation.Project;
 
 namespace JetBrains.Platform.MsBuild.TaskCommon.ProjectModel.Editing
 {

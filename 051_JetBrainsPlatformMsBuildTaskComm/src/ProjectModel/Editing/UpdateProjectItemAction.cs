@@ -4,6 +4,7 @@ using JetBrains.Annotations;
 using JetBrains.Platform.MsBuildModel;
 using JetBrains.Util;
 using Microsoft.Build.Evaluation;
+using Project = Microsoft.Build.Evaluation.Project;
 
 namespace JetBrains.Platform.MsBuild.TaskCommon.ProjectModel.Editing
 {

@@ -5,7 +5,7 @@ namespace JetBrains.MsBuildRunner.Runner.Common
   /// <summary>
   /// Turns build events into one-line "Key=Value; ..." text for logs; never throws on a null event.
   /// </summary>
-  internal static class BuildEventArgsToStringConverter
+  public static class BuildEventArgsToStringConverter
   {
     /// <summary>
     /// Order matters only where types derive from one another; each branch tests a distinct event

@@ -106,7 +106,7 @@ namespace JetBrains.MsBuildRunner.Runner.SolutionBuilder
     /// <summary>
     /// Each value is null when its property is unset or empty.
     /// </summary>
-    private CopyTaskGlobalProperties GetCopyTaskGlobalProperties(Microsoft.Build.Execution.ProjectInstance projectInstance)
+    public CopyTaskGlobalProperties GetCopyTaskGlobalProperties(Microsoft.Build.Execution.ProjectInstance projectInstance)
     {
       return new CopyTaskGlobalProperties
                {

@@ -150,7 +150,7 @@ namespace JetBrains.MsBuildRunner.Runner.SolutionBuilder
     /// Returns null when no pattern matches. Throws ArgumentException when a matching line names a
     /// file that does not exist.
     /// </summary>
-    private CopyTasksResult ParseFromCopyTaskMessage(string message, FileSystemPath projectFilePath)
+    public CopyTasksResult ParseFromCopyTaskMessage(string message, FileSystemPath projectFilePath)
     {
       myLogger.Verbose("try parse: {0}", message);
 
