@@ -1,7 +1,11 @@
-// Stand-in for the platform's signal that carries no value; the parts only name the type.
+// Stand-in for the platform's signal that carries no value: handlers advised for a lifetime are called on each fire.
+using System;
+using JetBrains.Lifetimes;
+
 namespace JetBrains.DataFlow
 {
   public interface ISimpleSignal
   {
+    void Advise(Lifetime lifetime, Action handler);
   }
 }

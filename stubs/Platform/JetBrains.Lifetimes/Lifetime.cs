@@ -28,5 +28,19 @@ namespace JetBrains.Lifetimes
 
     /// <summary>Disposes the object when the lifetime ends.</summary>
     public void AddDispose(IDisposable disposable) => OnTermination(disposable.Dispose);
+
+    /// <summary>Runs the function within a lifetime that ends when it returns, and hands back its result.</summary>
+    public static T Using<T>(Func<Lifetime, T> function)
+    {
+      var definition = new LifetimeDefinition();
+      try
+      {
+        return function(definition.Lifetime);
+      }
+      finally
+      {
+        definition.Terminate();
+      }
+    }
   }
 }

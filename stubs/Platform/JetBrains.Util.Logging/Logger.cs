@@ -10,6 +10,15 @@ namespace JetBrains.Util.Logging
 
     public static ILogger GetLogger(Type type) => GetLogger(type.FullName);
 
+    public static ILogger GetLogger<T>() => GetLogger(typeof(T));
+
+    /// <summary>A verbose message of the root logger, formatted when verbose records are listened to.</summary>
+    public static void LogMessage(string format, params object[] args)
+    {
+      if (ourRoot.IsEnabled(LoggingLevel.VERBOSE))
+        ourRoot.Log(LoggingLevel.VERBOSE, args.Length == 0 ? format : string.Format(format, args));
+    }
+
     public static ILogger GetLogger(string category) => LogManager.Instance.GetLogger(category);
 
     /// <summary>The folder that file logs go to: JetLogs in the temporary folder.</summary>

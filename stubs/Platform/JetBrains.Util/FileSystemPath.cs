@@ -28,6 +28,12 @@ namespace JetBrains.Util
       return new FileSystemPath(Path.GetFullPath(path), path);
     }
 
+    /// <summary>The strategy only decides how the text is shared in memory; the path is the same.</summary>
+    public static FileSystemPath Parse(string path, FileSystemPathInternStrategy internStrategy) => Parse(path);
+
+    /// <summary>The text the path was parsed from, relative when it was given so.</summary>
+    internal string Text => myText;
+
     /// <summary>Empty for null, empty or malformed text.</summary>
     public static FileSystemPath TryParse(string path)
     {
@@ -133,6 +139,19 @@ namespace JetBrains.Util
     }
 
     public byte[] ReadAllBytes() => File.ReadAllBytes(FullPath);
+
+    public Stream OpenStream(FileMode mode, FileAccess access, FileShare share) => new FileStream(FullPath, mode, access, share);
+
+    public void DeleteFile() => File.Delete(FullPath);
+
+    /// <summary>Creates a new empty file with a random name in this folder; it is deleted when the lifetime ends.</summary>
+    public FileSystemPath CreateTemporaryFile(JetBrains.Lifetimes.Lifetime lifetime, string extensionWithDot, string prefix)
+    {
+      var path = Combine(prefix + Path.GetFileNameWithoutExtension(Path.GetRandomFileName()) + extensionWithDot);
+      using (new FileStream(path.FullPath, FileMode.CreateNew)) { }
+      lifetime.OnTermination(path.DeleteFile);
+      return path;
+    }
 
     public void ReadStream(System.Action<Stream> action)
     {

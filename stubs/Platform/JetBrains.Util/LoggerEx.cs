@@ -22,5 +22,11 @@ namespace JetBrains.Util
     public static void Error(this ILogger logger, Exception exception, string message) => logger.Log(LoggingLevel.ERROR, message, exception);
 
     public static void LogException(this ILogger logger, LoggingLevel level, Exception exception, ExceptionOrigin origin) => logger.Log(level, origin + ": " + exception.Message, exception);
+
+    /// <summary>An error caused by the world outside the program, such as a wrong argument or a missing process.</summary>
+    public static void ErrorOuterWorld(this ILogger logger, string format, params object[] args) => logger.Log(LoggingLevel.ERROR, args.Length == 0 ? format : string.Format(format, args));
+
+    /// <summary>An exception caused by data from outside the program: logged as an error with its message.</summary>
+    public static void LogOuterDataException(this ILogger logger, Exception exception) => logger.Log(LoggingLevel.ERROR, exception.Message, exception);
   }
 }

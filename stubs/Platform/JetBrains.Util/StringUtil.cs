@@ -5,6 +5,23 @@ namespace JetBrains.Util
   {
     public static bool IsNullOrEmpty(this string text) => string.IsNullOrEmpty(text);
 
+    public static bool Contains(this string text, char character) => text.IndexOf(character) >= 0;
+
+    /// <summary>The lines of the text, split at CR LF, LF or CR.</summary>
+    public static string[] SplitByNewLine(string text) => text.Split(new[] {"\r\n", "\n", "\r"}, System.StringSplitOptions.None);
+
+    /// <summary>The enum member named by the text; the enum's default for null or empty text.</summary>
+    public static T ToEnum<T>(this string text, bool ignoreCase = true) where T : struct
+    {
+      return string.IsNullOrEmpty(text) ? default(T) : (T) System.Enum.Parse(typeof(T), text, ignoreCase);
+    }
+
+    /// <summary>The enum member named by the text; null for null or empty text.</summary>
+    public static T? ToEnumNullable<T>(this string text) where T : struct
+    {
+      return string.IsNullOrEmpty(text) ? (T?) null : text.ToEnum<T>();
+    }
+
     public static string FormatWith(this string format, params object[] args)
     {
       return string.Format(format, args);

@@ -1,0 +1,131 @@
+// Stand-in for the platform's component catalog: it finds the product's assemblies, works out which zones are active
+// (the environment zone, the zones it requires or extends, and those that enabled zone activators turn on), and lists
+// the components ([ShellComponent]) and main methods ([PublicStaticIntMain]) whose namespace's zone marker requires
+// active zones only.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using JetBrains.Application.BuildScript.Application.Zones;
+using JetBrains.Application.Environment;
+using JetBrains.Util;
+
+namespace JetBrains.Application.Components
+{
+  public sealed class ComponentCatalog
+  {
+    private readonly Dictionary<string, Type[]> myZoneRequirements = new Dictionary<string, Type[]>();
+    private readonly HashSet<Type> myActiveZones = new HashSet<Type>();
+
+    private ComponentCatalog(IList<Type> types, Type environmentZone)
+    {
+      foreach (var marker in types.Where(t => t.IsDefined(typeof(ZoneMarkerAttribute), false) && t.Namespace != null))
+        myZoneRequirements[marker.Namespace] = marker.GetInterfaces()
+          .Where(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IRequire<>))
+          .Select(i => i.GetGenericArguments()[0]).ToArray();
+
+      Activate(environmentZone);
+      var activators = types.Where(t => t.IsDefined(typeof(ZoneActivatorAttribute), false) && !t.IsAbstract).ToList();
+      // An activator counts once its own zones are active, and what it turns on may let further activators count.
+      for (var found = true; found;)
+      {
+        found = false;
+        foreach (var activator in activators.Where(IsInActiveZones).ToList())
+        {
+          activators.Remove(activator);
+          found = true;
+          var instance = Activator.CreateInstance(activator);
+          foreach (var contract in activator.GetInterfaces().Where(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IActivate<>)))
+            if ((bool) contract.GetMethod(nameof(IActivate<object>.ActivatorEnabled)).Invoke(instance, null))
+              Activate(contract.GetGenericArguments()[0]);
+        }
+      }
+
+      var included = types.Where(IsInActiveZones).ToList();
+      ComponentTypes = included.Where(t => t.IsDefined(typeof(ShellComponentAttribute), false) && !t.IsAbstract).ToList();
+      MainMethods = included.SelectMany(t => t.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.DeclaredOnly))
+        .Where(m => m.IsDefined(typeof(PublicStaticIntMainAttribute), false)).ToList();
+    }
+
+    public IList<Type> ComponentTypes { get; }
+
+    public IList<MethodInfo> MainMethods { get; }
+
+    public ICollection<Type> ActiveZones => myActiveZones;
+
+    /// <summary>The catalog of the product whose assemblies lie in the folder, plus the extra assembly when given.</summary>
+    public static ComponentCatalog Create(FileSystemPath folder, Assembly extraAssembly, Type environmentZone)
+    {
+      var assemblies = ProductAssemblies(folder).ToList();
+      if (extraAssembly != null && !assemblies.Contains(extraAssembly))
+        assemblies.Add(extraAssembly);
+      var types = assemblies.SelectMany(LoadableTypes).ToList();
+      return new ComponentCatalog(types, environmentZone);
+    }
+
+    /// <summary>The assemblies in the folder that are built on the platform: this one and those that refer to it. The
+    /// others are only inspected, not loaded.</summary>
+    private static IEnumerable<Assembly> ProductAssemblies(FileSystemPath folder)
+    {
+      var platform = typeof(ComponentCatalog).Assembly;
+      var platformName = platform.GetName().Name;
+      var loaded = AppDomain.CurrentDomain.GetAssemblies();
+      foreach (var file in Directory.GetFiles(folder.FullPath, "*.dll").Concat(Directory.GetFiles(folder.FullPath, "*.exe")).OrderBy(f => f, StringComparer.Ordinal))
+      {
+        Assembly assembly;
+        try
+        {
+          var name = AssemblyName.GetAssemblyName(file);
+          assembly = loaded.FirstOrDefault(a => a.FullName == name.FullName);
+          if (assembly == null)
+          {
+            if (!Assembly.ReflectionOnlyLoadFrom(file).GetReferencedAssemblies().Any(r => r.Name == platformName))
+              continue;
+            assembly = Assembly.LoadFrom(file);
+          }
+        }
+        catch (Exception)
+        {
+          continue; // no managed assembly, or one that can't be loaded here
+        }
+        if (assembly == platform || assembly.GetReferencedAssemblies().Any(r => r.Name == platformName))
+          yield return assembly;
+      }
+    }
+
+    private static IEnumerable<Type> LoadableTypes(Assembly assembly)
+    {
+      try
+      {
+        return assembly.GetTypes();
+      }
+      catch (ReflectionTypeLoadException exception)
+      {
+        return exception.Types.Where(t => t != null);
+      }
+    }
+
+    private void Activate(Type zone)
+    {
+      if (!myActiveZones.Add(zone))
+        return;
+      foreach (var contract in zone.GetInterfaces())
+      {
+        if (contract.IsGenericType && contract.GetGenericTypeDefinition() == typeof(IRequire<>))
+          Activate(contract.GetGenericArguments()[0]);
+        else if (typeof(IZone).IsAssignableFrom(contract))
+          Activate(contract);
+      }
+    }
+
+    /// <summary>True when the nearest zone marker of the type's namespace, or of a namespace above, requires active zones only.</summary>
+    private bool IsInActiveZones(Type type)
+    {
+      for (var ns = type.Namespace; ns != null; ns = ns.Contains('.') ? ns.Substring(0, ns.LastIndexOf('.')) : null)
+        if (myZoneRequirements.TryGetValue(ns, out var zones))
+          return zones.All(myActiveZones.Contains);
+      return true;
+    }
+  }
+}

@@ -1,0 +1,20 @@
+// Stand-in for the platform's short lifetime that ends when it is disposed.
+using System;
+using JetBrains.Lifetimes;
+
+namespace JetBrains.Common.Util
+{
+  public sealed class TransientLifetime : IDisposable
+  {
+    private readonly LifetimeDefinition myDefinition = new LifetimeDefinition();
+
+    /// <summary>The name is for reading only.</summary>
+    public TransientLifetime(string name)
+    {
+    }
+
+    public static explicit operator Lifetime(TransientLifetime lifetime) => lifetime.myDefinition.Lifetime;
+
+    public void Dispose() => myDefinition.Terminate();
+  }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the Windows dialog box command ids (ID*): the button that closed a message box.
+namespace JetBrains.Interop.WinApi
+{
+  public enum DialogBoxCommandId
+  {
+    IdOk = 1
+  }
+}

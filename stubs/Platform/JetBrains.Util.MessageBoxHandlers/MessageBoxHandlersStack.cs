@@ -1,0 +1,27 @@
+// Stand-in for the platform's stack of message box handlers: the handler added last answers a message box in place of
+// the user, for as long as its lifetime lives. Nothing shows message boxes in a console run, so none is asked here.
+using System;
+using System.Collections.Generic;
+using JetBrains.Interop.WinApi;
+using JetBrains.Lifetimes;
+
+namespace JetBrains.Util.MessageBoxHandlers
+{
+  public static class MessageBoxHandlersStack
+  {
+    private static readonly List<Func<IntPtr, string, string, MessageBoxFlags, DialogBoxCommandId?>> ourHandlers =
+      new List<Func<IntPtr, string, string, MessageBoxFlags, DialogBoxCommandId?>>();
+
+    /// <summary>The handler gets the owner window, text, caption and flags, and answers with the button or null.</summary>
+    public static void Add(Lifetime lifetime, Func<IntPtr, string, string, MessageBoxFlags, DialogBoxCommandId?> handler)
+    {
+      lock (ourHandlers)
+        ourHandlers.Add(handler);
+      lifetime.OnTermination(() =>
+      {
+        lock (ourHandlers)
+          ourHandlers.Remove(handler);
+      });
+    }
+  }
+}

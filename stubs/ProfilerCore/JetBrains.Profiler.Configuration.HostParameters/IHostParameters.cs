@@ -1,0 +1,7 @@
+// Stand-in for the profiler's parameters of the host that runs a configuration.
+namespace JetBrains.Profiler.Configuration.HostParameters
+{
+  public interface IHostParameters
+  {
+  }
+}

@@ -1,0 +1,9 @@
+// Stand-in for the profiler's ways to control a session: Programmatic is by the profiled application through the API.
+namespace JetBrains.Profiler.Configuration.Options
+{
+  public enum ControlKind
+  {
+    Unknown,
+    Programmatic
+  }
+}

@@ -1,0 +1,13 @@
+// Stand-in for the profiler's options of the host: how its event tracing (ETW) helper is run.
+using JetBrains.Etw;
+using JetBrains.Profiler.Configuration.Options;
+
+namespace JetBrains.Profiler.Windows.Options
+{
+  public class HostOptions : IHostOptions
+  {
+    public EtwControllerApi.HostLaunchMode EtwHostMode { get; set; }
+
+    public bool UseEtwHostShadowCopy { get; set; }
+  }
+}
