@@ -45,8 +45,8 @@ namespace JetBrains.dotTrace.ConsoleProfiler.ProfileOptions.DeprecatedOptions
     readonly bool myNoCheckForUpdates;
 
     /// <summary>
-    /// Builds a new command object on every read; the trailing false passed to each command is
-    /// fixed for this style.
+    /// Builds a new command object on every read; each command gets this style's update check
+    /// setting.
     /// </summary>
     public IBaseMode Command
     {
@@ -55,7 +55,7 @@ namespace JetBrains.dotTrace.ConsoleProfiler.ProfileOptions.DeprecatedOptions
         // The XML style keeps its own snapshot location and ignores profile type and API settings.
         if (myCommand is XmlMode xmlMode)
           return new XmlFileCommand(xmlMode.ConfigPath, xmlMode.StoreSnapshotLocation,
-            TimeSpan.FromSeconds(myTakeSnapshotTimeout), myTransparentExitCodeOption, false);
+            TimeSpan.FromSeconds(myTakeSnapshotTimeout), myTransparentExitCodeOption, myNoCheckForUpdates);
 
         if (myCommand is CommandLineMode h)
         {
@@ -68,14 +68,14 @@ namespace JetBrains.dotTrace.ConsoleProfiler.ProfileOptions.DeprecatedOptions
               h.UseApi,
               TimeSpan.FromSeconds(myTakeSnapshotTimeout),
               myTransparentExitCodeOption,
-              false,
+              myNoCheckForUpdates,
               ProfileRuntime.Any);
 
           if (h.ImplicitCommand is AttachImplicitCommand attachCommand)
             return new AttachCommand(h.StoreSnapshotLocation, h.ProfileTypeOption, attachCommand.Pid,
               h.UseApi,
               TimeSpan.FromSeconds(myTakeSnapshotTimeout),
-              myTransparentExitCodeOption, false, ProfileRuntime.Any);
+              myTransparentExitCodeOption, myNoCheckForUpdates, ProfileRuntime.Any);
         }
 
         // Reached only if the parsed mode or its implicit command is a type not handled above.
