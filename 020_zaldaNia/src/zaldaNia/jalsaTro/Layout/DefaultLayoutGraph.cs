@@ -6,7 +6,7 @@ namespace zaldaNia.jalsaTro.Layout
     /// Keeps layouts and label layouts in graph maps. A reverse lookup goes from each label layout
     /// back to its owner.
     /// </summary>
-    public class DefaultLayoutGraph : AbstractLayoutGraph
+    public class DefaultLayoutGraph : LayoutGraph
     {
         /// <summary>
         /// nlm and elm hold the node and edge layouts. They are filled lazily by GetLayout.
@@ -30,14 +30,14 @@ namespace zaldaNia.jalsaTro.Layout
             this.elm = CreateEdgeMap();
             edgeLabelMap = CreateEdgeMap();
         }
-        public DefaultLayoutGraph(AbstractLayoutGraph argGraph) : this(argGraph, (ICursor)argGraph.GetNodeCursor())
+        public DefaultLayoutGraph(LayoutGraph argGraph) : this(argGraph, (ICursor)argGraph.GetNodeCursor())
         {
         }
         /// <summary>
         /// The maps start empty, so no layouts or labels are copied from the source graph. The
         /// first read makes fresh default layouts.
         /// </summary>
-        public DefaultLayoutGraph(AbstractLayoutGraph graph, ICursor nodeSubset) : base(graph, nodeSubset)
+        public DefaultLayoutGraph(LayoutGraph graph, ICursor nodeSubset) : base(graph, nodeSubset)
         {
             nodeLabelFeatureMap = new HashFeatureMap();
             edgeLabelFeatureMap = new HashFeatureMap();
@@ -50,7 +50,7 @@ namespace zaldaNia.jalsaTro.Layout
         {
             return new LayoutAdapters.GenericLayoutDataProviderAdapter();
         }
-        public DefaultLayoutGraph(DefaultLayoutGraph graph, ICursor nodeSubset) : this((AbstractLayoutGraph)graph, nodeSubset)
+        public DefaultLayoutGraph(DefaultLayoutGraph graph, ICursor nodeSubset) : this((LayoutGraph)graph, nodeSubset)
         {
         }
         /// <summary>

@@ -5,8 +5,8 @@ namespace zaldaNia.jalsaTro.Layout
   /// </summary>
   public interface ICoreLayouter
   {
-    bool CanTransform(AbstractLayoutGraph graph);
+    bool CanTransform(LayoutGraph graph);
 
-    void Transform(AbstractLayoutGraph graph);
+    void Transform(LayoutGraph graph);
   }
 }

@@ -8,6 +8,6 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
   /// </summary>
   public interface IGroupBoundsCalculator
   {
-    ndegocmqfas CalculateBounds(AbstractLayoutGraph graph, Node groupNode, kkqhsnat children);
+    ndegocmqfas CalculateBounds(LayoutGraph graph, Node groupNode, kkqhsnat children);
   }
 }

@@ -60,7 +60,7 @@ public class RecursiveGroupLayouter : GroupingLayouterBase
 		
 	}
 	
-	private AbstractLayoutGraph layoutGraph;
+	private LayoutGraph layoutGraph;
 	
 	private INodeMap groupOrigins;
 	
@@ -132,7 +132,7 @@ public class RecursiveGroupLayouter : GroupingLayouterBase
 		
 	}
 	
-	public override bool CanLayout ( AbstractLayoutGraph graph )
+	public override bool CanLayout ( LayoutGraph graph )
 	{
 		return !(graph == null);
 	}
@@ -151,12 +151,12 @@ public class RecursiveGroupLayouter : GroupingLayouterBase
 	public static readonly ICoreLayouter NullLayouterField0 = new RecursiveGroupLayouter.NullLayouter ();
 	private class NullLayouter : ICoreLayouter
 	{
-		public virtual bool CanTransform ( AbstractLayoutGraph graph )
+		public virtual bool CanTransform ( LayoutGraph graph )
 		{
 			return true;
 		}
 		
-		public virtual void Transform ( AbstractLayoutGraph graph )
+		public virtual void Transform ( LayoutGraph graph )
 		{
 		}
 		
@@ -330,7 +330,7 @@ public class RecursiveGroupLayouter : GroupingLayouterBase
 		layoutGraph.DisposeEdgeMap ( sourceCandidates );
 		layoutGraph.DisposeEdgeMap ( targetCandidates );
 	}
-	public override void DoLayout ( AbstractLayoutGraph graph )
+	public override void DoLayout ( LayoutGraph graph )
 	{
 		layoutGraph = graph;
 		// A graph without grouping gets just the core layouter, and none of the maps below are
@@ -553,7 +553,7 @@ public class RecursiveGroupLayouter : GroupingLayouterBase
 	/// Keeps an inter-edge's path only when both its end points still lie on their node's bounds,
 	/// within Epsilon. Otherwise the path is reset.
 	/// </summary>
-	protected virtual void RouteInterEdges ( AbstractLayoutGraph graph, EdgeList interEdges )
+	protected virtual void RouteInterEdges ( LayoutGraph graph, EdgeList interEdges )
 	{
 		IEdgeCursor edges = interEdges.Edges ();
 		while ( edges.Ok )

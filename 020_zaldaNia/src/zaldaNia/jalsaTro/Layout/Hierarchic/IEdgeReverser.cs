@@ -7,6 +7,6 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
   /// </summary>
   public interface IEdgeReverser
   {
-    int ReverseEdges(AbstractLayoutGraph g, INodeMap layer, ppahagme reversedEdges);
+    int ReverseEdges(LayoutGraph g, INodeMap layer, ppahagme reversedEdges);
   }
 }

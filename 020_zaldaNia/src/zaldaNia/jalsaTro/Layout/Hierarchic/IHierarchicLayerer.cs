@@ -7,7 +7,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
   /// </summary>
   public interface IHierarchicLayerer
   {
-    void AssignLayers(AbstractLayoutGraph g, kkqhsnat[] layerLists, IDataHolderReader layerID);
+    void AssignLayers(LayoutGraph g, kkqhsnat[] layerLists, IDataHolderReader layerID);
 
     INodeMap DummyMap { set; }
 

@@ -7,6 +7,6 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
   /// </summary>
   public interface ILayerBuilder
   {
-    kkqhsnat[] CreateLayers(AbstractLayoutGraph g, INodeMap layerID, int maxLayer);
+    kkqhsnat[] CreateLayers(LayoutGraph g, INodeMap layerID, int maxLayer);
   }
 }

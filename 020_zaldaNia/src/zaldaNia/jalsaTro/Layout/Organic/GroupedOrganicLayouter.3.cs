@@ -11,7 +11,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 			this.recursiveGroupLayouter = new zaldaNia.jalsaTro.Layout.Grouping.RecursiveGroupLayouter();
 			DefaultCoreLayouter = core;
 		}
-		public override bool CanLayout(AbstractLayoutGraph graph)
+		public override bool CanLayout(LayoutGraph graph)
 		{
 			// Null graphs are rejected; the preprocessing layouter is optional, but when set it
 			// must accept the graph, and an inner layouter must exist for each group.
@@ -21,7 +21,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 			}
 			return false;
 		}
-		public override void DoLayout(AbstractLayoutGraph graph)
+		public override void DoLayout(LayoutGraph graph)
 		{
 			ICoreLayouter d = CoreLayouter;
 			if (d != null)

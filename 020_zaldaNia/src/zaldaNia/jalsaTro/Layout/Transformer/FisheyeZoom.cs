@@ -29,7 +29,7 @@ namespace zaldaNia.jalsaTro.Layout.Transformer
       zoomFunctions.Add(new ElongatedZoomFunction(center, innerRadius, outerRadius, ratio, zoomFactor));
     }
 
-    public virtual bool CanTransform(AbstractLayoutGraph graph)
+    public virtual bool CanTransform(LayoutGraph graph)
     {
       return true;
     }
@@ -38,7 +38,7 @@ namespace zaldaNia.jalsaTro.Layout.Transformer
     /// Each function sees the position the previous one produced, so the order of the Add calls
     /// changes the result.
     /// </summary>
-    public virtual void Transform(AbstractLayoutGraph graph)
+    public virtual void Transform(LayoutGraph graph)
     {
       // One position object serves all nodes, so it is reloaded from each node before the
       // functions run.
@@ -70,12 +70,12 @@ namespace zaldaNia.jalsaTro.Layout.Transformer
       void Apply(eoakkoi.Double position);
     }
 
-    public static void ApplyRadialZoom(AbstractLayoutGraph graph, double centerX, double centerY, double innerRadius, double outerRadius, double zoomFactor)
+    public static void ApplyRadialZoom(LayoutGraph graph, double centerX, double centerY, double innerRadius, double outerRadius, double zoomFactor)
     {
       Zoom(graph, new RadialZoomFunction(new jsnpsb(centerX, centerY), innerRadius, outerRadius, zoomFactor));
     }
 
-    public static void ApplyElongatedZoom(AbstractLayoutGraph graph, double centerX, double centerY, double innerRadius, double outerRadius, double ratio, double zoomFactor)
+    public static void ApplyElongatedZoom(LayoutGraph graph, double centerX, double centerY, double innerRadius, double outerRadius, double ratio, double zoomFactor)
     {
       Zoom(graph, new ElongatedZoomFunction(new jsnpsb(centerX, centerY), innerRadius, outerRadius, ratio, zoomFactor));
     }
@@ -83,7 +83,7 @@ namespace zaldaNia.jalsaTro.Layout.Transformer
     /// <summary>
     /// Applies a single function to every node center, with no FisheyeZoom instance needed.
     /// </summary>
-    public static void Zoom(AbstractLayoutGraph graph, IZoomFunction zoom)
+    public static void Zoom(LayoutGraph graph, IZoomFunction zoom)
     {
       eoakkoi.Double position = new eoakkoi.Double();
       INodeCursor nodes = graph.kmcggqbbcppas();

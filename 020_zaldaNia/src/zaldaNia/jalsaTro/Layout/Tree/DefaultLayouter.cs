@@ -19,12 +19,12 @@ namespace zaldaNia.jalsaTro.Layout.Tree
     /// <summary>
     /// Computes the layout of the subtree of the given local root.
     /// </summary>
-    kssdotggjmpamerpims.ibktjgfqsdho ComputeConnectorLayout(IDataHolderReader nodeShapeProvider, IDataHolderReader subtreeShapeProvider, AbstractLayoutGraph graph, Node localRoot, ConnectorDirection parentConnectorDirection);
+    kssdotggjmpamerpims.ibktjgfqsdho ComputeConnectorLayout(IDataHolderReader nodeShapeProvider, IDataHolderReader subtreeShapeProvider, LayoutGraph graph, Node localRoot, ConnectorDirection parentConnectorDirection);
 
     /// <summary>
     /// Creates a configurator for the given root.
     /// </summary>
-    ITreeLayoutConfigurator CreateConfigurator(kssdotggjmpamerpims layouter, AbstractLayoutGraph graph, Node currentRoot);
+    ITreeLayoutConfigurator CreateConfigurator(kssdotggjmpamerpims layouter, LayoutGraph graph, Node currentRoot);
   }
 
 

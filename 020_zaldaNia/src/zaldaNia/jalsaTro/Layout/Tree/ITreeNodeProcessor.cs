@@ -10,6 +10,6 @@ namespace zaldaNia.jalsaTro.Layout.Tree
     /// <summary>
     /// Takes one node of the graph and returns nothing.
     /// </summary>
-    void ProcessNode(AbstractLayoutGraph graph, Node node);
+    void ProcessNode(LayoutGraph graph, Node node);
   }
 }

@@ -11,10 +11,10 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     /// PrepareGraph and RestoreGraph take the same graph and data provider. Reverse also takes a
     /// single edge.
     /// </summary>
-    void PrepareGraph(AbstractLayoutGraph graph, IIncrementalDataProvider ldp);
+    void PrepareGraph(LayoutGraph graph, IIncrementalDataProvider ldp);
 
-    void Reverse(AbstractLayoutGraph graph, IIncrementalDataProvider ldp, Edge edge);
+    void Reverse(LayoutGraph graph, IIncrementalDataProvider ldp, Edge edge);
 
-    void RestoreGraph(AbstractLayoutGraph graph, IIncrementalDataProvider ldp);
+    void RestoreGraph(LayoutGraph graph, IIncrementalDataProvider ldp);
   }
 }

@@ -5,6 +5,6 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
   /// </summary>
   public interface IIncrementalBuilder
   {
-    void Build(AbstractLayoutGraph graph, ILayerList layers, IIncrementalDataProvider ldp, IHierarchicItemFactory itemFactory);
+    void Build(LayoutGraph graph, ILayerList layers, IIncrementalDataProvider ldp, IHierarchicItemFactory itemFactory);
   }
 }

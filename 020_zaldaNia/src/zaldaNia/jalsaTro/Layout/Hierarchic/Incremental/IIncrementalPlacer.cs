@@ -5,8 +5,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
   /// </summary>
   public interface IIncrementalPlacer
   {
-    void Place(AbstractLayoutGraph graph, IIncrementalDataProvider layoutDataProvider, ILayerList layers);
+    void Place(LayoutGraph graph, IIncrementalDataProvider layoutDataProvider, ILayerList layers);
 
-    void AssignSequenceCoordinates(AbstractLayoutGraph graph, IIncrementalDataProvider layoutDataProvider, ILayerList layers, INodeCostCalculator drawingDistanceCalculator);
+    void AssignSequenceCoordinates(LayoutGraph graph, IIncrementalDataProvider layoutDataProvider, ILayerList layers, INodeCostCalculator drawingDistanceCalculator);
   }
 }

@@ -8,6 +8,6 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     /// <summary>
     /// Receives a source and a target layer list, with one data provider for both.
     /// </summary>
-    void Process(AbstractLayoutGraph graph, IIncrementalDataProvider ldp, ILayerList srcLayers, ILayerList targetLayers);
+    void Process(LayoutGraph graph, IIncrementalDataProvider ldp, ILayerList srcLayers, ILayerList targetLayers);
   }
 }

@@ -9,8 +9,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     /// InsertItems and RemoveItems take the same four arguments, so a processor sees the same
     /// layers and factory in both.
     /// </summary>
-    void InsertItems(AbstractLayoutGraph graph, ILayerList layers, IIncrementalDataProvider ldp, IHierarchicItemFactory itemFactory);
+    void InsertItems(LayoutGraph graph, ILayerList layers, IIncrementalDataProvider ldp, IHierarchicItemFactory itemFactory);
 
-    void RemoveItems(AbstractLayoutGraph graph, ILayerList layers, IIncrementalDataProvider ldp, IHierarchicItemFactory itemFactory);
+    void RemoveItems(LayoutGraph graph, ILayerList layers, IIncrementalDataProvider ldp, IHierarchicItemFactory itemFactory);
   }
 }

@@ -8,6 +8,6 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     /// <summary>
     /// Returns nothing, so its results can only go into the graph, the layers or the data provider.
     /// </summary>
-    void PostProcess(AbstractLayoutGraph graph, ILayerList layers, IIncrementalDataProvider ldp);
+    void PostProcess(LayoutGraph graph, ILayerList layers, IIncrementalDataProvider ldp);
   }
 }

@@ -8,6 +8,6 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     /// <summary>
     /// Receives the whole layer list and the item factory along with the graph.
     /// </summary>
-    void ApplyToLayers(AbstractLayoutGraph graph, ILayerList layers, IIncrementalDataProvider ldp, IHierarchicItemFactory itemFactory);
+    void ApplyToLayers(LayoutGraph graph, ILayerList layers, IIncrementalDataProvider ldp, IHierarchicItemFactory itemFactory);
   }
 }

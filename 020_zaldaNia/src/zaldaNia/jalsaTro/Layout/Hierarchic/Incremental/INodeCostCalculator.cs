@@ -7,14 +7,14 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
   /// </summary>
   public interface INodeCostCalculator
   {
-    void Initialize(AbstractLayoutGraph graph, ILayerList layers, IIncrementalDataProvider ldp);
+    void Initialize(LayoutGraph graph, ILayerList layers, IIncrementalDataProvider ldp);
 
     /// <summary>
     /// The cost is a double for a left and a right node of one layer. Initialize and Dispose take
     /// the whole layer list instead.
     /// </summary>
-    double GetCost(AbstractLayoutGraph graph, ILayer layer, IIncrementalDataProvider ldp, Node left, Node right);
+    double GetCost(LayoutGraph graph, ILayer layer, IIncrementalDataProvider ldp, Node left, Node right);
 
-    void Dispose(AbstractLayoutGraph graph, ILayerList layers, IIncrementalDataProvider ldp);
+    void Dispose(LayoutGraph graph, ILayerList layers, IIncrementalDataProvider ldp);
   }
 }

@@ -6,7 +6,7 @@ namespace zaldaNia.jalsaTro.Layout
     /// Base for graphs that carry geometry: each node has a box, each edge has bend points plus end
     /// points stored relative to the centers of its end nodes.
     /// </summary>
-    public abstract class AbstractLayoutGraph : Graph, ILayoutDataProvider
+    public abstract class LayoutGraph : Graph, ILayoutDataProvider
     {
         protected abstract override Algorithms.Util.DataProviderAdapters.AdapterBase CreateAdapter();
         public abstract INodeLayout GetLayout(Node node);
@@ -15,14 +15,14 @@ namespace zaldaNia.jalsaTro.Layout
         public abstract IEdgeLabelLayout[] GetEdgeLabelLayouts(Edge edge);
         public abstract Node GetNodeForLabelLayout(INodeLabelLayout labelLayout);
         public abstract Edge GetEdgeForLabelLayout(IEdgeLabelLayout labelLayout);
-        public AbstractLayoutGraph()
+        public LayoutGraph()
         {
         }
-        public AbstractLayoutGraph(AbstractLayoutGraph argGraph)
+        public LayoutGraph(LayoutGraph argGraph)
             : this(argGraph, (ICursor)argGraph.GetNodeCursor())
         {
         }
-        public AbstractLayoutGraph(AbstractLayoutGraph graph, ICursor nodeSubset)
+        public LayoutGraph(LayoutGraph graph, ICursor nodeSubset)
             : base(graph, nodeSubset)
         {
         }
