@@ -34,6 +34,9 @@ namespace JetBrains.Platform.RdFramework.Impl
     {
       set
       {
+        // A bindable value gets its ids before it is written, so that both sides name its members alike.
+        if (IsBound)
+          (value as IRdBindable).IdentifyEx(Protocol.Identities);
         Send((ctx, writer) =>
         {
           writer.Write(true);
