@@ -250,10 +250,13 @@ namespace JetBrains.MsBuildRunner.Starter
                    };
       string serializedArgs = args.Serialize();
       // Serialized controller-task parameters travel as an ordinary global property named Params.
-      cmd.AppendSwitchIfNotNull("/p:", "Params=" + serializedArgs);
+      // MSBuild splits /p: values at commas where no quotes reach it, so they go escaped.
+      cmd.AppendSwitchIfNotNull("/p:", "Params=" + serializedArgs.Replace(",", "%2C"));
 
       string loggerString = GetLoggerString(context);
-      cmd.AppendFileNameIfNotNull(loggerString);
+      // Quoted where needed like a file name, but its backslashes kept: a file name's become slashes
+      // on this OS.
+      cmd.AppendSwitchIfNotNull(string.Empty, loggerString);
 
       string toolchainJob = cmd.ToString();
       return toolchainJob;

@@ -71,6 +71,12 @@ namespace JetBrains.Util.Threading.Mmf
       myView.SafeMemoryMappedViewHandle.ReleasePointer();
       myView.Dispose();
       myFile.Dispose();
+      Unlink();
+    }
+
+    /// <summary>Removes the name; both sides keep the memory that they have mapped.</summary>
+    public void Unlink()
+    {
       try
       {
         File.Delete(myPath);

@@ -23,6 +23,8 @@ namespace JetBrains.Util.Threading.Mmf
             Thread.Sleep(1);
             continue;
           }
+          // Once a message has come, both sides have the channel mapped and no longer need its name.
+          channel.Unlink();
           try
           {
             handler(SharedMemoryMessageSerializer.Deserialize<T>(bytes));
