@@ -181,5 +181,32 @@ namespace JetBrains.Platform.MsBuild.TaskEntryPoint.Tests
         Assert.That(release.Properties.Single(x => x.Name == "Greeting").EvaluatedValue, Is.EqualTo("release hello"));
       }
     }
+
+    [Test]
+    public void BrokenProjectsAndPathsComeBackAsErrors()
+    {
+      var folder = IdePeer.MakeFolder("broken.csproj", "<Project><PropertyGroup></Project>");
+      using (var peer = new IdePeer(Path.Combine(folder, "host.log")))
+      {
+        var projectModel = new ProjectModelSession(IdePeer.Toolset);
+        peer.Model.Session.Value = projectModel;
+        var project = new Project(Path.Combine(folder, "broken.csproj"));
+        projectModel.Projects[new RdProjectId("broken")] = project;
+
+        var loaded = project.Load.Start(new RdProjectLoadContext(new List<RdInputProperty>(), new List<string>())).Wait(IdePeer.Timeout);
+
+        Assert.That(loaded.Projects, Is.Empty);
+        Assert.That(loaded.Description, Is.Null);
+        Assert.That(loaded.FatalError.PresentableTest, Does.Match(@" at \(\d+:\d+\)$"));
+
+        var build = new BuildSession(IdePeer.Toolset, new RdBuildSessionContext("Build", new List<RdInputProperty>(), new List<string>(), RdMessageImportance.None, false, 1, false, null, RdVerbosityLevel.Quiet));
+        peer.Model.Session.Value = build;
+
+        var built = build.BeginBuild.Start(new RdBuildRequest(new RdProjectId("none"), "", new List<RdInputProperty>())).Wait(IdePeer.Timeout);
+
+        Assert.That(built.Succeeded, Is.False);
+        Assert.That(built.ErrorMessage, Is.EqualTo("Can't parse project file path ''"));
+      }
+    }
   }
 }
