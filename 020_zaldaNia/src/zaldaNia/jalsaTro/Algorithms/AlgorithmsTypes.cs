@@ -68,7 +68,7 @@ namespace zaldaNia.jalsaTro.Algorithms
 		Both = 3,
 	}
 
-	public interface IEdgeMap : DoubleDataProvider
+	public interface IEdgeMap : IDataAccessor
 	{
 		void Set(object edge, object value);
 		object Get(object edge);
@@ -112,7 +112,7 @@ namespace zaldaNia.jalsaTro.Algorithms
 		void PreviousCyclic();
 	}
 
-	public interface INodeMap : DoubleDataProvider
+	public interface INodeMap : IDataAccessor
 	{
 		void Set(object node, object value);
 		object Get(object node);

@@ -77,7 +77,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
 			}
 			
 			private void CheckForModification() {
-				if(this.expectedModificationCount != this.owner.modificationCount) throw new ConcurrentModificationException();
+				if(this.expectedModificationCount != this.owner.modificationCount) throw new qAP9.ConcurrentModificationException();
 			}
 			
 			public bool HasNext2 { get {
@@ -132,7 +132,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
 			}
 			
 			private void CheckForModification() {
-				if(this.expectedModificationCount != this.owner.modificationCount) throw new ConcurrentModificationException();
+				if(this.expectedModificationCount != this.owner.modificationCount) throw new qAP9.ConcurrentModificationException();
 			}
 			
 			public void Set(object o) {
@@ -223,6 +223,8 @@ namespace zaldaNia.jalsaTro.Algorithms {
 			} }
 			
 			bool IIterator.HasNext { get { return this.HasNext3; } }
+			
+			bool IListIterator.HasPrevious { get { return this.HasPrevious2; } }
 		}
 		
 		static DoublyLinkedList() {
