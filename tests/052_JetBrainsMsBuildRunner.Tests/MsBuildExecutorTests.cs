@@ -52,10 +52,10 @@ namespace JetBrains.MsBuildRunner.Tests
       }
     }
 
-    // The build processes this test process started, with their command lines.
-    private static Dictionary<int, string> BuildProcesses()
+    // The command lines of the build processes that this test process started.
+    private static List<string> BuildProcesses()
     {
-      var result = new Dictionary<int, string>();
+      var result = new List<string>();
       foreach (var dir in Directory.GetDirectories("/proc").Where(d => Path.GetFileName(d).All(char.IsDigit)))
       {
         try
@@ -64,7 +64,7 @@ namespace JetBrains.MsBuildRunner.Tests
           var fields = stat.Substring(stat.LastIndexOf(')') + 2).Split(' ');
           var commandLine = File.ReadAllText(dir + "/cmdline").Replace('\0', ' ');
           if (fields[0] != "Z" && int.Parse(fields[1]) == Process.GetCurrentProcess().Id && commandLine.Contains("msbuild"))
-            result[int.Parse(Path.GetFileName(dir))] = commandLine;
+            result.Add(commandLine);
         }
         catch (IOException)
         {
@@ -114,7 +114,6 @@ namespace JetBrains.MsBuildRunner.Tests
         TargetsToBuild = {"ResolveAssemblyReferences", "ResolveProjectReferences"},
         BuildRequestContext = new BuildRequestContext {ItemTypes = {new BuildActionWithAlias {Alias = "Compile"}}, AssemblyTargets = {"ResolveAssemblyReferences"}}
       });
-      Console.WriteLine(result);
       Assert.That(result.Suceeded, Is.True, result.ErrorMessage);
       var forA = result.ProjectBuildResults.Single(x => x.ProjectFileName == a);
       var targetData = ((TargetOutputProcessingResult) forA.TargetBuildResult.TargetOutputProcessingResults).MsBuildDataTransmittingData;
@@ -129,15 +128,15 @@ namespace JetBrains.MsBuildRunner.Tests
     public void AcquireWritesTheControllerProjectAndTheBuildProcessTakesTheInitRequest()
     {
       var project = Write("C/C.proj", "<Project><Target Name=\"Build\" /></Project>");
-      var logsBefore = Directory.GetFiles(Path.Combine(Path.GetTempPath(), "JetLogs/SolutionBuilder"), "*.log").Length;
 
       var executor = Acquire(MsBuilderRunnerType.SolutionBuilder, false, 1, project);
 
-      var commandLine = BuildProcesses().Values.Single();
+      var commandLine = BuildProcesses().Single();
       var controllerProject = commandLine.Split(' ').Single(x => x.EndsWith(".csproj"));
       Assert.That(File.ReadAllText(controllerProject), Does.Contain("TaskName='JetBrains.MsBuildRunner.Runner.Common.ControllerTask'"));
-      WaitFor(() => Directory.GetFiles(Path.Combine(Path.GetTempPath(), "JetLogs/SolutionBuilder"), "*.log")
-                      .Select(File.ReadAllText).Any(x => x.Contains("Proceed InitRequest") && x.Contains("received projects count 1\n" + project)));
+      var logs = Path.Combine(Path.GetTempPath(), "JetLogs/SolutionBuilder");
+      WaitFor(() => Directory.Exists(logs) && Directory.GetFiles(logs, "*.log").Select(File.ReadAllText)
+                      .Any(x => x.Contains("Proceed InitRequest") && x.Contains("received projects count 1\n" + project)));
       myFactory.Release(executor);
     }
 
