@@ -4,6 +4,8 @@ namespace JetBrains.Profiler.Configuration.Options
   public enum ControlKind
   {
     Unknown,
-    Programmatic
+    Programmatic,
+    /// <summary>A remote controller tells the core when to measure and when to save a snapshot.</summary>
+    Measure
   }
 }
