@@ -1,4 +1,7 @@
-// Stand-in for the platform's range of contexts that settings are read and written in; the stand-in has the application-wide one.
+// Stand-in for the platform's range of contexts that settings are read and written in; the stand-in has the application-wide one
+// and ranges over data contexts, which its store keeps in the same one layer.
+using JetBrains.Application.DataContext;
+
 namespace JetBrains.Application.Settings
 {
   public sealed class ContextRange
@@ -8,5 +11,8 @@ namespace JetBrains.Application.Settings
     }
 
     public static ContextRange ApplicationWide { get; } = new ContextRange();
+
+    /// <summary>The range from one data context to another, e.g. a solution's.</summary>
+    public static ContextRange Custom(IDataContext first, IDataContext last) => new ContextRange();
   }
 }

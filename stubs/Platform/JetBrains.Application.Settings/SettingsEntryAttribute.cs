@@ -3,7 +3,7 @@ using System;
 
 namespace JetBrains.Application.Settings
 {
-  [AttributeUsage(AttributeTargets.Property)]
+  [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
   public sealed class SettingsEntryAttribute : Attribute
   {
     public SettingsEntryAttribute(object defaultValue, string description)

@@ -1,4 +1,4 @@
-// Stand-in for the platform's settings store: keeps the values set in memory, one layer for every context; an entry never set has the default of its SettingsEntry attribute.
+// Stand-in for the platform's settings store: keeps the values set in memory, one layer for every context; an entry never set has the default of its SettingsEntry attribute. An entry is a property or a field of its key class.
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
@@ -8,7 +8,7 @@ namespace JetBrains.Application.Settings
 {
   public class SettingsStore : ISettingsStore, IContextBoundSettingsStore
   {
-    private readonly Dictionary<PropertyInfo, object> myValues = new Dictionary<PropertyInfo, object>();
+    private readonly Dictionary<MemberInfo, object> myValues = new Dictionary<MemberInfo, object>();
 
     public IContextBoundSettingsStore BindToContextTransient(ContextRange contextRange) => this;
 
@@ -31,10 +31,10 @@ namespace JetBrains.Application.Settings
         myValues[property] = value;
     }
 
-    private static PropertyInfo GetEntry(LambdaExpression entry)
+    private static MemberInfo GetEntry(LambdaExpression entry)
     {
-      var property = (entry.Body as MemberExpression)?.Member as PropertyInfo;
-      if (property == null || property.GetCustomAttribute<SettingsEntryAttribute>() == null)
+      var property = (entry.Body as MemberExpression)?.Member;
+      if (!(property is PropertyInfo || property is FieldInfo) || property.GetCustomAttribute<SettingsEntryAttribute>() == null)
         throw new ArgumentException("Not a settings entry: " + entry);
       return property;
     }

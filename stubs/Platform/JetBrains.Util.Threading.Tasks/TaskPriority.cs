@@ -1,0 +1,8 @@
+// Stand-in for the platform's priority of a queued task.
+namespace JetBrains.Util.Threading.Tasks
+{
+  public enum TaskPriority
+  {
+    Highest
+  }
+}
