@@ -332,7 +332,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
             return new System.IndexOutOfRangeException("Array index out of range: " + index);
         }
 
-        private sealed class NaturalComparer : ComparerBase
+        private sealed class NaturalComparer : IComparer
         {
             public NaturalComparer()
             {
