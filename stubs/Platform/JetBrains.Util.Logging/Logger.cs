@@ -39,6 +39,15 @@ namespace JetBrains.Util.Logging
 
     public static void LogError(string message) => ourRoot.Error(message);
 
+    /// <summary>Runs the action; an exception it throws is logged and goes no further.</summary>
+    public static void CatchSilent(Action action) => CatchIgnore(action);
+
+    /// <summary>Runs the action; an exception it throws is logged as an error and goes no further.</summary>
+    public static void Catch(Action action) => ourRoot.Catch(action);
+
+    /// <summary>Logs the exception as an error of the root logger.</summary>
+    public static void LogException(Exception exception) => LogExceptionSilently(exception);
+
     /// <summary>Logs the exception without raising it further.</summary>
     public static void LogExceptionSilently(Exception exception) => ourRoot.Log(LoggingLevel.ERROR, exception.Message, exception);
   }

@@ -16,5 +16,23 @@ namespace JetBrains.Util
       File.WriteAllText(path, content ?? "", encoding ?? new UTF8Encoding(false));
       return FileSystemPath.Parse(path);
     }
+  
+    /// <summary>How paths of this file system compare: by case on Unix, without it on Windows.</summary>
+    public static StringComparison PathStringComparison => Path.DirectorySeparatorChar == '/' ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
+
+    public static FileSystemPath GetTempPath() => FileSystemPath.Parse(Path.GetTempPath());
+
+    /// <summary>Makes a new empty folder with a unique name in the folder (the temporary folder when null).</summary>
+    public static FileSystemPath CreateTemporaryDirectory(FileSystemPath folder)
+    {
+      var directory = folder == null || folder.IsEmpty ? Path.GetTempPath() : folder.FullPath;
+      var path = Path.Combine(directory, "tmp" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(path);
+      return FileSystemPath.Parse(path);
+    }
+
+    /// <summary>Makes a new empty file with a unique name and the extension in the folder.</summary>
+    public static FileSystemPath CreateTemporaryFile(FileSystemPath folder, string extension) => CreateTemporaryFile(folder, extension, "", null);
   }
+
 }

@@ -117,8 +117,12 @@ namespace JetBrains.Util
       return System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(System.IO.Directory.GetFiles(FullPath, mask), Parse));
     }
 
-    /// <summary>Creates the folder and the folders above it that are missing.</summary>
-    public void CreateDirectory() => System.IO.Directory.CreateDirectory(FullPath);
+    /// <summary>Creates the folder and the folders above it that are missing; returns the folder.</summary>
+    public FileSystemPath CreateDirectory()
+    {
+      System.IO.Directory.CreateDirectory(FullPath);
+      return this;
+    }
 
     /// <summary>Moves the file or folder to the new path.</summary>
     public void Move(FileSystemPath destination)
@@ -162,5 +166,50 @@ namespace JetBrains.Util
     public void WriteAllBytes(byte[] bytes) => File.WriteAllBytes(FullPath, bytes);
 
     public void WriteAllText(string text) => File.WriteAllText(FullPath, text);
+
+    public static bool operator ==(FileSystemPath left, FileSystemPath right) => ReferenceEquals(left, right) || (!ReferenceEquals(left, null) && left.Equals(right));
+
+    public static bool operator !=(FileSystemPath left, FileSystemPath right) => !(left == right);
+
+    /// <summary>The extension with its dot: ".csproj" for "a.csproj"; empty when there is none.</summary>
+    public string ExtensionWithDot => Path.GetExtension(FullPath);
+
+    /// <summary>The same path with the extension (given with its dot) in place of its own.</summary>
+    public FileSystemPath ChangeExtension(string extensionWithDot) => Parse(Path.ChangeExtension(FullPath, extensionWithDot));
+
+    /// <summary>The folder's own files that match the mask; none when the folder does not exist.</summary>
+    public System.Collections.Generic.IList<FileSystemPath> GetChildFiles(string mask) => GetChildFiles(mask, default(PathSearchFlags));
+
+    /// <summary>The folder's own subfolders that match the mask; none when the folder does not exist.</summary>
+    public System.Collections.Generic.IList<FileSystemPath> GetChildDirectories(string mask)
+    {
+      if (!ExistsDirectory)
+        return new FileSystemPath[0];
+      return System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(System.IO.Directory.GetDirectories(FullPath, mask), Parse));
+    }
+
+    /// <summary>The files and folders in the folder.</summary>
+    public System.Collections.Generic.IList<FileSystemPath> GetDirectoryEntries() =>
+      System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(System.IO.Directory.GetFileSystemEntries(FullPath), Parse));
+
+    /// <summary>Deletes the folder, which must be empty.</summary>
+    public void DeleteDirectoryNonRecursive() => System.IO.Directory.Delete(FullPath, false);
+
+    public System.DateTime FileCreationTimeUtc => ExistsDirectory ? System.IO.Directory.GetCreationTimeUtc(FullPath) : File.GetCreationTimeUtc(FullPath);
+
+    public long GetFileLength() => new FileInfo(FullPath).Length;
+
+    public void WriteAllText(string text, System.Text.Encoding encoding) => File.WriteAllText(FullPath, text, encoding);
+
+    /// <summary>Creates or truncates the file, for writing, shared with no one.</summary>
+    public Stream OpenFileForWritingExclusive() => new FileStream(FullPath, FileMode.Create, FileAccess.Write, FileShare.None);
+
+    /// <summary>Moves the file; with forceOverwrite a file at the target is replaced.</summary>
+    public void MoveFile(FileSystemPath destination, bool forceOverwrite)
+    {
+      if (forceOverwrite && File.Exists(destination.FullPath))
+        File.Delete(destination.FullPath);
+      File.Move(FullPath, destination.FullPath);
+    }
   }
 }

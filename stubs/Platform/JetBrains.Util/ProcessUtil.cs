@@ -6,6 +6,8 @@ namespace JetBrains.Util
 {
   public static class ProcessUtil
   {
+    public static Process GetProcessById(uint processId) => Process.GetProcessById((int) processId);
+
     /// <summary>The process that started the given one, read from /proc; null where that is not known or the parent is gone.</summary>
     public static Process GetParent(Process process)
     {

@@ -22,6 +22,9 @@ namespace JetBrains.Util
       return new RelativePath(path);
     }
 
+    /// <summary>The path as text.</summary>
+    public string FullPath => myPath;
+
     public override string ToString() => myPath;
   }
 }

@@ -5,6 +5,13 @@ namespace JetBrains.Util
   {
     public static bool IsNullOrEmpty(this string text) => string.IsNullOrEmpty(text);
 
+    public static bool IsEmpty(this string text) => string.IsNullOrEmpty(text);
+
+    public static bool IsNullOrWhitespace(string text) => string.IsNullOrWhiteSpace(text);
+
+    /// <summary>A new random name of letters and digits, fit for a file.</summary>
+    public static string GenerateRandomName() => System.Guid.NewGuid().ToString("N").Substring(0, 12);
+
     public static bool Contains(this string text, char character) => text.IndexOf(character) >= 0;
 
     /// <summary>The lines of the text, split at CR LF, LF or CR.</summary>
