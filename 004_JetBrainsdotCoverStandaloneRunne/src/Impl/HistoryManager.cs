@@ -446,35 +446,35 @@ namespace JetBrains.dotCover.StandaloneRunner.History.Impl
           throw new IndexOutOfRangeException();
 
         ProfileConfiguration[] configurations = elements.Select(x => x.Configuration).ToArray();
-        var hostParameters = new DescriptionPropertyCollector(configurations.Select(x => x.HostParameters), x =>
+        var hostParameters = new DescriptionPropertyCollector(configurations.Select(x => x.HostParameters).Select(x =>
                                                                                                             {
                                                                                                               IHostParametersFactory factory = hostManager.GetHostParametersFactory(x.GetType());
                                                                                                               return new Pair<string, IEnumerable<DescriptionProperty>>(factory.DisplayName, hostParametersPresentation(factory, x));
-                                                                                                            });
-        var argument = new DescriptionPropertyCollector(configurations.Select(x => x.Argument), x =>
+                                                                                                            }));
+        var argument = new DescriptionPropertyCollector(configurations.Select(x => x.Argument).Select(x =>
                                                                                                 {
                                                                                                   IArgumentFactory factory = hostManager.GetArgumentFactory(x.GetType());
                                                                                                   return new Pair<string, IEnumerable<DescriptionProperty>>(factory.DisplayName, argumentTitlePresentation(x));
-                                                                                                });
-        var info = new DescriptionPropertyCollector(configurations.Select(x => x.Info), x =>
+                                                                                                }));
+        var info = new DescriptionPropertyCollector(configurations.Select(x => x.Info).Select(x =>
                                                                                         {
                                                                                           IInfoFactory factory = hostManager.GetInfoFactory(x.GetType());
                                                                                           return new Pair<string, IEnumerable<DescriptionProperty>>(factory.DisplayName, infoPresentation(x));
-                                                                                        });
-        var coreOptions = new DescriptionPropertyCollector(configurations.Select(x => x.CoreOptions), x =>
+                                                                                        }));
+        var coreOptions = new DescriptionPropertyCollector(configurations.Select(x => x.CoreOptions).Select(x =>
                                                                                                       {
                                                                                                         if (x == null)
                                                                                                           return new Pair<string, IEnumerable<DescriptionProperty>>("Core options", EmptyArray<DescriptionProperty>.Instance);
                                                                                                         ICoreOptionsFactory factory = hostManager.GetCoreOptionsFactory(x.GetType());
                                                                                                         return new Pair<string, IEnumerable<DescriptionProperty>>(factory.DisplayName, coreOptionsPresentation(x));
-                                                                                                      });
-        var hostOptions = new DescriptionPropertyCollector(configurations.Select(x => x.HostOptions), x =>
+                                                                                                      }));
+        var hostOptions = new DescriptionPropertyCollector(configurations.Select(x => x.HostOptions).Select(x =>
                                                                                                       {
                                                                                                         if (x == null)
                                                                                                           return new Pair<string, IEnumerable<DescriptionProperty>>("Host options", EmptyArray<DescriptionProperty>.Instance);
                                                                                                         IHostOptionsFactory factory = hostManager.GetHostOptionsFactory(x.GetType());
                                                                                                         return new Pair<string, IEnumerable<DescriptionProperty>>(factory.DisplayName, hostOptionsPresentation(x));
-                                                                                                      });
+                                                                                                      }));
 
         IHistorySet[] differences = EmptyArray<IHistorySet>.Instance;
         bool notOne = elements.Count > 1;

@@ -10,7 +10,7 @@ namespace JetBrains.dotCover.StandaloneRunner.History.ViewModel
   /// Start screen state; IsEmpty selects the empty-screen menu and background.
   /// </summary>
   public interface IWelcomeScreenVM :
-    INotifyPropertyChanged, ViewModelUtil.ICommandSink
+    INotifyPropertyChanged, JetBrains.Application.UI.Utils.ViewModelUtil.ICommandSink
   {
     IEnumerable<IMainMenuItem> MainMenuItems { get; }
     IEnumerable<IMainMenuItem> EmptyScreenMenuItems { get; }

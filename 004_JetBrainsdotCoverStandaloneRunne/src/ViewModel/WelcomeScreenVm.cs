@@ -17,7 +17,6 @@ namespace JetBrains.dotCover.StandaloneRunner.History.ViewModel
   using JetBrains.Profiler.History;
   using JetBrains.Profiler.History.WPF;
   using JetBrains.UI.Icons;
-  using JetBrains.UI.SrcView;
   using JetBrains.Util;
   using JetBrains.Util.Logging;
 
@@ -39,7 +38,7 @@ namespace JetBrains.dotCover.StandaloneRunner.History.ViewModel
     private readonly IMainMenuItem myProfileMenuItem;
     private readonly IMainMenuItem myAttachMenuItem;
 
-    public WelcomeScreenVm(Lifetimes.Lifetime lifetime,
+    public WelcomeScreenVm(JetBrains.Lifetimes.Lifetime lifetime,
       [NotNull] IHistoryManager historyManager,
       [NotNull] IWelcomeScreenActionsExecutor actionsExecutor,
       WelcomeData welcomeData,

@@ -1,4 +1,5 @@
-// Stand-in for the platform's description of the program that hosts the product: its name.
+// Stand-in for the platform's description of the program that hosts the product: its name, the family of products it
+// shares settings with (the hive), the product version (the wave) and whether versions install side by side.
 namespace JetBrains.Application.BuildScript.Application
 {
   public class HostInfo
@@ -8,7 +9,23 @@ namespace JetBrains.Application.BuildScript.Application
       Name = name;
     }
 
+    public HostInfo(string shortName, string hive, uint wave, bool supportsSideBySide)
+    {
+      Name = shortName;
+      Hive = hive;
+      Wave = wave;
+      SupportsSideBySide = supportsSideBySide;
+    }
+
     public string Name { get; }
+
+    public string ShortName => Name;
+
+    public string Hive { get; }
+
+    public uint Wave { get; }
+
+    public bool SupportsSideBySide { get; }
 
     /// <summary>The host of the given name, of the product version that runs.</summary>
     public static HostInfo CreateForCurrentWave(string name) => new HostInfo(name);

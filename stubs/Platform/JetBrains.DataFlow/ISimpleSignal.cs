@@ -1,10 +1,10 @@
-// Stand-in for the platform's signal that carries no value: handlers advised for a lifetime are called on each fire.
+// Stand-in for the platform's signal that carries no value of interest: handlers advised for a lifetime are called on each fire.
 using System;
 using JetBrains.Lifetimes;
 
 namespace JetBrains.DataFlow
 {
-  public interface ISimpleSignal
+  public interface ISimpleSignal : ISignal<bool>
   {
     void Advise(Lifetime lifetime, Action handler);
   }

@@ -1,4 +1,5 @@
 // Stand-in for the platform's signal implementation: calls the handlers advised and still alive, in the order they were advised.
+// A signal made read-only is fired only by the owner of its token.
 using System;
 using System.Collections.Generic;
 using JetBrains.Lifetimes;
@@ -8,6 +9,7 @@ namespace JetBrains.DataFlow
   public class Signal<T> : ISignal<T>
   {
     private readonly List<Action<T>> myHandlers = new List<Action<T>>();
+    private StandardPreconditions.ReadonlyToken myReadonlyToken;
 
     public Signal()
     {
@@ -40,6 +42,28 @@ namespace JetBrains.DataFlow
     public void Advise_NoAcknowledgement(Lifetime lifetime, Action handler) => Advise(lifetime, _ => handler());
 
     public void Fire(T value)
+    {
+      if (myReadonlyToken != null)
+        throw new InvalidOperationException("Only the owner of the signal fires it");
+      FireHandlers(value);
+    }
+
+    /// <summary>Lets the signal be fired only with the token, until the lifetime ends.</summary>
+    internal void EnsureReadonly(Lifetime lifetime, StandardPreconditions.ReadonlyToken token)
+    {
+      myReadonlyToken = token;
+      lifetime.OnTermination(() => myReadonlyToken = null);
+    }
+
+    /// <summary>Fires the value, given the token that the signal was made read-only with.</summary>
+    internal void Fire(T value, StandardPreconditions.ReadonlyToken token)
+    {
+      if (myReadonlyToken != null && myReadonlyToken != token)
+        throw new InvalidOperationException("Not the token of the signal's owner");
+      FireHandlers(value);
+    }
+
+    private void FireHandlers(T value)
     {
       Action<T>[] handlers;
       lock (myHandlers)

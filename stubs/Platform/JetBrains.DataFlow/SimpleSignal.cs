@@ -11,6 +11,11 @@ namespace JetBrains.DataFlow
     {
     }
 
+    /// <summary>A signal that drops its handlers when the lifetime ends; the name is for reading only.</summary>
+    public SimpleSignal(Lifetime lifetime, string name) : base(lifetime, name)
+    {
+    }
+
     public void Advise(Lifetime lifetime, Action handler) => Advise(lifetime, _ => handler());
   }
 }

@@ -80,5 +80,15 @@ namespace JetBrains.Util
 
     /// <summary>The items' texts joined by the separator.</summary>
     public static string ObjectsToString<T>(this IEnumerable<T> items, string separator) => string.Join(separator, items);
+
+    /// <summary>The items that are not null.</summary>
+    public static IEnumerable<T> WhereNotNull<T>(this IEnumerable<T> items) where T : class => System.Linq.Enumerable.Where(items, item => item != null);
+
+    public static JetHashSet<T> ToJetHashSet<T>(this IEnumerable<T> items)
+    {
+      var set = new JetHashSet<T>();
+      set.AddRange(items);
+      return set;
+    }
   }
 }

@@ -144,7 +144,7 @@ namespace JetBrains.Util
 
     public byte[] ReadAllBytes() => File.ReadAllBytes(FullPath);
 
-    public Stream OpenStream(FileMode mode, FileAccess access, FileShare share) => new FileStream(FullPath, mode, access, share);
+    public FileStream OpenStream(FileMode mode, FileAccess access, FileShare share) => new FileStream(FullPath, mode, access, share);
 
     public void DeleteFile() => File.Delete(FullPath);
 

@@ -1,17 +1,33 @@
-// Stand-in for the platform's one-to-many map: each key holds a list of values.
+// Stand-in for the platform's one-to-many map: each key holds a list of values; the keys are compared by the given
+// comparer, and the map lists its keys with their values in the order the keys were first added.
+using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace JetBrains.Util
 {
-  public class OneToListMap<TKey, TValue>
+  public class OneToListMap<TKey, TValue> : IEnumerable<KeyValuePair<TKey, IList<TValue>>>
   {
-    private readonly Dictionary<TKey, List<TValue>> myMap = new Dictionary<TKey, List<TValue>>();
+    private readonly Dictionary<TKey, List<TValue>> myMap;
+    private readonly List<TKey> myKeys = new List<TKey>();
+
+    public OneToListMap() : this(EqualityComparer<TKey>.Default)
+    {
+    }
+
+    public OneToListMap(IEqualityComparer<TKey> comparer)
+    {
+      myMap = new Dictionary<TKey, List<TValue>>(comparer);
+    }
 
     public void Add(TKey key, TValue value)
     {
       List<TValue> values;
       if (!myMap.TryGetValue(key, out values))
+      {
         myMap[key] = values = new List<TValue>();
+        myKeys.Add(key);
+      }
       values.Add(value);
     }
 
@@ -24,5 +40,10 @@ namespace JetBrains.Util
         return myMap.TryGetValue(key, out values) ? values : (IList<TValue>) new TValue[0];
       }
     }
+
+    public IEnumerator<KeyValuePair<TKey, IList<TValue>>> GetEnumerator() =>
+      myKeys.Select(key => new KeyValuePair<TKey, IList<TValue>>(key, myMap[key])).GetEnumerator();
+
+    IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
   }
 }

@@ -1,7 +1,9 @@
-// Stand-in for the platform's options of a folder listing; the callers pass the default (the folder's own children).
+// Stand-in for the platform's options of a folder listing; a listing has the folder's own children, and
+// files only where the caller asks for files.
 namespace JetBrains.Util
 {
   public enum PathSearchFlags
   {
+    IncludeFiles = 1
   }
 }

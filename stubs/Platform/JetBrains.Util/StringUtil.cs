@@ -41,5 +41,9 @@ namespace JetBrains.Util
         return text;
       return "\"" + text.Replace("\"", "\\\"") + "\"";
     }
+
+    /// <summary>The text with the first letter of each word in upper case.</summary>
+    public static string CapitalizeWords(this string text) =>
+      System.Text.RegularExpressions.Regex.Replace(text, @"\b\p{Ll}", match => match.Value.ToUpperInvariant());
   }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the profiler's profiling configuration: the target, the kind of measurement, and the host's and core's
 // options. Read back from XML in the stand-in's own plain form: each child element of the given element names a
-// property, its "type" attribute the class to make, and its other attributes that object's plain properties.
+// property, its "type" attribute the class to make, and its other attributes that object's plain properties; it is
+// written so too. Two configurations are equal when they are written alike; a copy has copies of the parts.
 using System;
 using System.Xml;
 using JetBrains.Profiler.Configuration.HostParameters;
@@ -10,7 +11,7 @@ using JetBrains.Profiler.Factories;
 
 namespace JetBrains.Profiler.Configuration
 {
-  public class ProfileConfiguration
+  public class ProfileConfiguration : IEquatable<ProfileConfiguration>, IHostXmlExternalizable
   {
     public IArgument Argument { get; set; }
 
@@ -39,6 +40,46 @@ namespace JetBrains.Profiler.Configuration
         }
         property.SetValue(this, part);
       }
+    }
+
+    public void WriteToXml(XmlElement element)
+    {
+      foreach (var property in GetType().GetProperties())
+      {
+        var part = property.GetValue(this);
+        if (part == null)
+          continue;
+        var child = (XmlElement) element.AppendChild(element.OwnerDocument.CreateElement(property.Name));
+        child.SetAttribute("type", part.GetType().Name);
+        foreach (var setting in ConfigurationParts.PlainSettings(part))
+        {
+          var value = setting.GetValue(part);
+          if (value != null)
+            child.SetAttribute(setting.Name, ConfigurationParts.ToText(value));
+        }
+      }
+    }
+
+    public ProfileConfiguration Clone() => new ProfileConfiguration
+    {
+      Argument = ConfigurationParts.Copy(Argument),
+      Info = ConfigurationParts.Copy(Info),
+      HostParameters = ConfigurationParts.Copy(HostParameters),
+      HostOptions = ConfigurationParts.Copy(HostOptions),
+      CoreOptions = ConfigurationParts.Copy(CoreOptions)
+    };
+
+    public bool Equals(ProfileConfiguration other) => other != null && other.ToXmlText() == ToXmlText();
+
+    public override bool Equals(object obj) => Equals(obj as ProfileConfiguration);
+
+    public override int GetHashCode() => ToXmlText().GetHashCode();
+
+    private string ToXmlText()
+    {
+      var element = new XmlDocument().CreateElement("Configuration");
+      WriteToXml(element);
+      return element.OuterXml;
     }
   }
 }

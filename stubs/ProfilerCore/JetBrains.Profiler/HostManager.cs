@@ -1,13 +1,20 @@
-// Stand-in for the profiler's host manager: one local host, which knows the configuration types of this core and
-// makes them from their names when a configuration is read back.
+// Stand-in for the profiler's host manager: one local host, which knows the configuration types of this core, has a
+// factory for each (launch a program or any .NET process, attach to a process; performance or timeline measurement)
+// and makes them from their names when a configuration is read back.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using JetBrains.Application;
 using JetBrains.Profiler.Configuration;
 using JetBrains.Profiler.Configuration.HostParameters;
 using JetBrains.Profiler.Configuration.Info;
 using JetBrains.Profiler.Configuration.Options;
+using JetBrains.Profiler.Configuration.Argument;
 using JetBrains.Profiler.Factories;
+using JetBrains.Profiler.Windows.Argument;
+using JetBrains.Profiler.Windows.HostParameters;
+using JetBrains.Profiler.Windows.Info;
+using JetBrains.Profiler.Windows.Options;
 
 namespace JetBrains.Profiler
 {
@@ -15,6 +22,37 @@ namespace JetBrains.Profiler
   public class HostManager : IHostManager, IHostXmlResurrector
   {
     private static readonly Type[] ourParts = {typeof(IArgument), typeof(IInfo), typeof(IHostOptions), typeof(ICoreOptions), typeof(IHostParameters)};
+
+    private static readonly ConfigurationPartFactory[] ourFactories =
+    {
+      new ConfigurationPartFactory(typeof(StandaloneArgument), "Standalone application"),
+      new ConfigurationPartFactory(typeof(EverythingArgument), "Any .NET process"),
+      new ConfigurationPartFactory(typeof(AttachArgument), "Attach to process", ProfileMode.Attach),
+      new ConfigurationPartFactory(typeof(LocalHostParameters), "Local computer"),
+      new ConfigurationPartFactory(typeof(PerformanceInfo), "Performance"),
+      new ConfigurationPartFactory(typeof(TimelineInfo), "Timeline"),
+      new ConfigurationPartFactory(typeof(CoreOptions), "Core options"),
+      new ConfigurationPartFactory(typeof(HostOptions), "Host options")
+    };
+
+    public IEnumerable<IHostParametersFactory> HostParametersFactories => ourFactories.Where(f => typeof(IHostParameters).IsAssignableFrom(f.RelatedType));
+
+    public IEnumerable<IArgumentFactory> ArgumentFactories => ourFactories.Where(f => typeof(IArgument).IsAssignableFrom(f.RelatedType));
+
+    public IArgumentFactory GetArgumentFactory(Type type) => GetFactory(type);
+
+    public IHostParametersFactory GetHostParametersFactory(Type type) => GetFactory(type);
+
+    public IHostParametersFactoryGroup GetHostParametersFactoryGroup(Type hostParametersType) => GetFactory(hostParametersType);
+
+    public IInfoFactory GetInfoFactory(Type type) => GetFactory(type);
+
+    public ICoreOptionsFactory GetCoreOptionsFactory(Type type) => GetFactory(type);
+
+    public IHostOptionsFactory GetHostOptionsFactory(Type type) => GetFactory(type);
+
+    private static ConfigurationPartFactory GetFactory(Type type) =>
+      ourFactories.FirstOrDefault(f => f.RelatedType == type) ?? throw new FactoryNotFoundException(type.Name);
 
     public object Resurrect(string typeName)
     {

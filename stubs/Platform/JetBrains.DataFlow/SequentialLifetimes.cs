@@ -1,0 +1,45 @@
+// Stand-in for the platform's lifetimes that follow one another: each next one ends the one before, and all end with
+// the outer lifetime.
+using System;
+using JetBrains.Lifetimes;
+
+namespace JetBrains.DataFlow
+{
+  public sealed class SequentialLifetimes
+  {
+    private readonly object myLock = new object();
+    private readonly Lifetime myOuter;
+    private LifetimeDefinition myCurrent;
+
+    public SequentialLifetimes(Lifetime lifetime)
+    {
+      myOuter = lifetime;
+      lifetime.OnTermination(TerminateCurrent);
+    }
+
+    /// <summary>Ends the current lifetime and runs the action within a new one.</summary>
+    public void Next(Action<Lifetime> action)
+    {
+      var next = Lifetimes.Define(myOuter);
+      LifetimeDefinition previous;
+      lock (myLock)
+      {
+        previous = myCurrent;
+        myCurrent = next;
+      }
+      previous?.Terminate();
+      action(next.Lifetime);
+    }
+
+    public void TerminateCurrent()
+    {
+      LifetimeDefinition current;
+      lock (myLock)
+      {
+        current = myCurrent;
+        myCurrent = null;
+      }
+      current?.Terminate();
+    }
+  }
+}
