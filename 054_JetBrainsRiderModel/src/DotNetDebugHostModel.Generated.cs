@@ -11,8 +11,6 @@ namespace JetBrains.Rider.Model {
   using JetBrains.Platform.RdFramework.Tasks;
   using JetBrains.Platform.RdFramework.Tasks.Impl;
   using JetBrains.Util;
-  using JetBrains.Util.Concurrency;
-  using JetBrains.Util.NetFramework;
   using JetBrains.Util.PersistentMap;
   
   /// <summary>

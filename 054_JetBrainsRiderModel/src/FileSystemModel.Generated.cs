@@ -213,5 +213,29 @@ namespace JetBrains.Rider.Model {
 			
 			Bind(lifetime, protocol, GetType().Name);
 		}
+		
+		/// <summary>
+		/// The model as a member of the solution model: its members get their ids with the solution's.
+		/// </summary>
+		public FileSystemModel() : this(new RdCall<FromTo, System.Boolean>(), new RdCall<FromTo, System.Boolean>(), new RdCall<System.String, System.Boolean>(), new RdCall<System.String, System.Boolean>(), new RdCall<System.String, System.Boolean>(), new RdCall<FilesToSave, System.Boolean>(), new RdCall<System.String, System.Boolean>(), new RdSignal<RdDeltaBatch>(), string.Empty, new RdMap<System.String, System.String>())
+		{
+		}
+		
+		public static FileSystemModel Read(SerializationCtx ctx, UnsafeReader reader) {
+			return new FileSystemModel(RdCall<FromTo, System.Boolean>.Read(ctx, reader), RdCall<FromTo, System.Boolean>.Read(ctx, reader), RdCall<System.String, System.Boolean>.Read(ctx, reader), RdCall<System.String, System.Boolean>.Read(ctx, reader), RdCall<System.String, System.Boolean>.Read(ctx, reader), RdCall<FilesToSave, System.Boolean>.Read(ctx, reader), RdCall<System.String, System.Boolean>.Read(ctx, reader), RdSignal<RdDeltaBatch>.Read(ctx, reader), reader.ReadString(), RdMap<System.String, System.String>.Read(ctx, reader));
+		}
+		
+		public static void Write(SerializationCtx ctx, UnsafeWriter writer, FileSystemModel value) {
+			RdCall<FromTo, System.Boolean>.Write(ctx, writer, value._move);
+			RdCall<FromTo, System.Boolean>.Write(ctx, writer, value._copy);
+			RdCall<System.String, System.Boolean>.Write(ctx, writer, value._delete);
+			RdCall<System.String, System.Boolean>.Write(ctx, writer, value._createDirectory);
+			RdCall<System.String, System.Boolean>.Write(ctx, writer, value._refreshPath);
+			RdCall<FilesToSave, System.Boolean>.Write(ctx, writer, value._refreshFiles);
+			RdCall<System.String, System.Boolean>.Write(ctx, writer, value._addToVcs);
+			RdSignal<RdDeltaBatch>.Write(ctx, writer, value._change);
+			writer.Write(value.Root);
+			RdMap<System.String, System.String>.Write(ctx, writer, value._externalRoots);
+		}
 	}
 }

@@ -53,7 +53,7 @@ namespace JetBrains.Rider.Model
 		[JetBrains.Annotations.CanBeNull]
 		public string Message { get; private set; }
 		//custom init
-		protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+		protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
 		{
 		}
 		//custom identify

@@ -38,7 +38,7 @@ namespace JetBrains.Rider.Model
 		[JetBrains.Annotations.NotNull]
 		public System.Collections.Generic.List<string> StaticallyRegisteredHighlighters { get; private set; }
 		//custom init
-		protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+		protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
 		{
 			// Binding gives the map its place in the protocol under the name
 			// "dynamicallyRegisteredHighlighters"; renaming this string on one side only breaks

@@ -45,7 +45,7 @@ namespace JetBrains.Rider.Model {
 		
 		
 		//initializer
-		protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+		protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
 		{
 			// The names given here identify each signal on the protocol and must match on both
 			// ends; renaming one breaks the link without any compile error.

@@ -51,7 +51,7 @@ namespace JetBrains.Rider.Model {
 		) {}
 		
 		//initializer
-		protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+		protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
 		{
 			// Binding order and names must match the peer; each name is the key the other side
 			// uses to reach that member.

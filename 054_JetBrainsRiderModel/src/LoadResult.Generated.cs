@@ -17,7 +17,7 @@ namespace JetBrains.Rider.Model {
 		}
 		
 		//initializer
-		protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+		protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
 		{
 		}
 		

@@ -10,8 +10,6 @@ namespace JetBrains.Rider.Model {
   using JetBrains.Platform.RdFramework.Util;
   using JetBrains.Platform.RdFramework.Tasks;
   using JetBrains.Util;
-  using JetBrains.Util.Concurrency;
-  using JetBrains.Util.NetFramework;
   using JetBrains.Util.PersistentMap;
   
   /// <summary>

@@ -21,7 +21,7 @@ namespace JetBrains.Rider.Model
     /// This model has no reactive members, so there is nothing to bind when it is attached to a
     /// lifetime.
     /// </summary>
-    protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+    protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
     {
     }
     

@@ -35,7 +35,7 @@ namespace JetBrains.Rider.Model
     [NotNull]
     public JetBrains.Platform.RdFramework.Util.IRdProperty<JetBrains.Rider.Model.ParameterInfoContext> Context {get {return _Context;}}
     
-    protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+    protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
     {
       // The property must be bound under the name "context" for updates to reach it. The name has
       // to match on both sides.

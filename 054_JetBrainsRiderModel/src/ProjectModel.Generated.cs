@@ -25,7 +25,7 @@ namespace JetBrains.Rider.Model
     [NotNull]
     public JetBrains.Platform.RdFramework.Util.IRdProperty<JetBrains.Rider.Model.ProjectPropertiesModel> Properties {get {return _Properties;}}
     
-    protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+    protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
     {
       // The property is bound under the name "properties". The peer must use the same name.
       _Properties.BindEx(lifetime, this, "properties");

@@ -77,7 +77,7 @@ namespace JetBrains.Rider.Model
     /// The names given to BindEx identify each member under this model. Renaming one on only one
     /// side breaks the pairing with its peer.
     /// </summary>
-    protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+    protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
     {
       JetBrains.Platform.RdFramework.Base.RdBindableEx.BindEx(_ItemTemplates, lifetime, this, "itemTemplates");
       JetBrains.Platform.RdFramework.Base.RdBindableEx.BindEx(_GetTemplates, lifetime, this, "getTemplates");

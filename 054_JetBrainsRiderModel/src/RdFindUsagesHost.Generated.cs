@@ -73,7 +73,7 @@ namespace JetBrains.Rider.Model
     /// These bind names are how each side finds the peer member. They must stay identical across
     /// processes.
     /// </summary>
-    protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+    protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
     {
       JetBrains.Platform.RdFramework.Base.RdBindableEx.BindEx(_Highlights, lifetime, this, "highlights");
       JetBrains.Platform.RdFramework.Base.RdBindableEx.BindEx(_Sessions, lifetime, this, "sessions");

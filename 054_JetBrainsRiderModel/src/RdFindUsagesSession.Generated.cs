@@ -36,7 +36,7 @@ namespace JetBrains.Rider.Model
     /// Title is a plain string, so it is neither bound nor identified. Only the two nested lists
     /// are.
     /// </summary>
-    protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+    protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
     {
       JetBrains.Platform.RdFramework.Base.RdBindableEx.BindEx(Usages, lifetime, this, "usages");
       JetBrains.Platform.RdFramework.Base.RdBindableEx.BindEx(Targets, lifetime, this, "targets");

@@ -24,7 +24,7 @@ namespace JetBrains.Rider.Model
 			CollectionCount = collectionCount;
 		}
     
-    protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+    protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
     {
     }
     

@@ -29,7 +29,7 @@ namespace JetBrains.Rider.Model
 		[JetBrains.Annotations.NotNull]
 		public string SourceName { get; private set; }
 		//custom init
-		protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+		protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
 		{
 		}
 		//custom identify

@@ -23,7 +23,7 @@ namespace JetBrains.Rider.Model
 			Path = path;
 		}
     
-    protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+    protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
     {
     }
     

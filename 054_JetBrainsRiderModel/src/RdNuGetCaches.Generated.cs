@@ -38,7 +38,7 @@ namespace JetBrains.Rider.Model
     /// <summary>
     /// Both children are bound under fixed names; the peer matches them by these names.
     /// </summary>
-    protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+    protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
     {
       JetBrains.Platform.RdFramework.Base.RdBindableEx.BindEx(_Reload, lifetime, this, "reload");
       JetBrains.Platform.RdFramework.Base.RdBindableEx.BindEx(_Folders, lifetime, this, "folders");

@@ -20,7 +20,7 @@ namespace JetBrains.Rider.Model
 		[JetBrains.Annotations.NotNull]
 		public System.Collections.Generic.List<string> ChosenPackageVersions { get; private set; }
 		//custom init
-		protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+		protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
 		{
 		}
 		//custom identify

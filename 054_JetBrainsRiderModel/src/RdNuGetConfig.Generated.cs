@@ -26,7 +26,7 @@ namespace JetBrains.Rider.Model
 			Sources = sources;
 		}
     
-    protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+    protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
     {
     }
     

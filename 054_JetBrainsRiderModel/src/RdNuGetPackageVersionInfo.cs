@@ -19,7 +19,7 @@ namespace JetBrains.Rider.Model
 		[JetBrains.Annotations.CanBeNull]
 		public long?  DownloadCount { get; private set; }
 		//custom init
-		protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+		protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
 		{
 		}
 		//custom identify

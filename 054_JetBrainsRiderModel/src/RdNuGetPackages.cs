@@ -16,7 +16,7 @@ namespace JetBrains.Rider.Model
 		[JetBrains.Annotations.NotNull]
 		public System.Collections.Generic.List<JetBrains.Rider.Model.RdNuGetBriefMetadata> Items { get; private set; }
 		//custom init
-		protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+		protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
 		{
 			// Items is bound and identified under the name "items", so its entries take part in
 			// the protocol as child members and need ids before binding.

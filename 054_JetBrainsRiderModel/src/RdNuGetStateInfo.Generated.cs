@@ -194,7 +194,7 @@ namespace JetBrains.Rider.Model
     /// Binding names are the protocol keys for each member, so renaming one breaks the link with
     /// the other side while the Print labels are unaffected.
     /// </summary>
-    protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+    protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
     {
       _IsRestoring.BindEx(lifetime, this, "isRestoring");
       _IsFetching.BindEx(lifetime, this, "isFetching");

@@ -33,7 +33,7 @@ namespace JetBrains.Rider.Model
     /// No reactive members here, so there is nothing to bind and nothing to identify; both values
     /// are plain data.
     /// </summary>
-    protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+    protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
     {
     }
     

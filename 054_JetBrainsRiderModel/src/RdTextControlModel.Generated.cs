@@ -61,7 +61,7 @@ namespace JetBrains.Rider.Model
     /// Binds each child under a fixed name within this object's lifetime. The names "input" and
     /// "getItemsTask" must match the peer's, or the two sides will not pair the same signal.
     /// </summary>
-    protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+    protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
     {
       (Input).BindEx(lifetime, this, @"input");
       (_GetItemsTask).BindEx(lifetime, this, @"getItemsTask");
@@ -138,7 +138,7 @@ namespace JetBrains.Rider.Model
     /// The single child is bound as "leftClick". Renaming the string breaks pairing with the peer
     /// even if the C# name stays the same.
     /// </summary>
-    protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+    protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
     {
       (_LeftClick).BindEx(lifetime, this, @"leftClick");
     }

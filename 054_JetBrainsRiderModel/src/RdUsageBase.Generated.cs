@@ -77,7 +77,7 @@ namespace JetBrains.Rider.Model
     /// Binds every bindable child under this object with a fixed name; the names identify the
     /// children on both sides, so renaming one breaks the pairing with the peer.
     /// </summary>
-    protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+    protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
     {
       JetBrains.Platform.RdFramework.Base.RdBindableEx.BindEx(_Position, lifetime, this, "position");
       JetBrains.Platform.RdFramework.Base.RdBindableEx.BindEx(AccessType, lifetime, this, "accessType");

@@ -90,7 +90,7 @@ namespace JetBrains.Rider.Model
     {
     }
 
-    protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+    protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
     {
       // The name "enabled" must match on both sides; only this member is bound, since the
       // remaining fields are plain values sent once.

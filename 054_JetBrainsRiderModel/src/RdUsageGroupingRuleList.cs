@@ -16,7 +16,7 @@ namespace JetBrains.Rider.Model
       Items = items;
     }
 
-    protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+    protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
     {
       // Binds each rule in the list so every rule's Enabled property gets its own identity under
       // this parent.

@@ -67,7 +67,7 @@ namespace JetBrains.Rider.Model
     /// Binding names must match the other side exactly, since calls are routed by them; items are
     /// bound first, then the three endpoints.
     /// </summary>
-    protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+    protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
     {
       JetBrains.Platform.RdFramework.Base.RdBindableEx.BindEx(Items, lifetime, this, "items");
       JetBrains.Platform.RdFramework.Base.RdBindableEx.BindEx(_NavigateTo, lifetime, this, "navigateTo");

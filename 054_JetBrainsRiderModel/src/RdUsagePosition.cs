@@ -49,7 +49,7 @@ namespace JetBrains.Rider.Model
     /// <summary>
     /// Nothing to bind or identify: the type holds no reactive members.
     /// </summary>
-    protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+    protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
     {
     }
 

@@ -1,12 +1,10 @@
 using JetBrains.Annotations;
-using JetBrains.Collections;
 using JetBrains.DataFlow;
 using JetBrains.Platform.RdFramework;
 using JetBrains.Platform.RdFramework.Base;
 using JetBrains.Platform.RdFramework.Impl;
 using JetBrains.Platform.RdFramework.Util;
 using JetBrains.Platform.RdFramework.Tasks;
-using JetBrains.Platform.RdFramework.Text;
 using JetBrains.Util;
 using JetBrains.Util.Logging;
 using System;
@@ -47,14 +45,14 @@ namespace JetBrains.Rider.Model
     /// map, signal and property instances here must match the ones Read passes for the same
     /// members, or a locally built instance and a received one would encode values differently.
     /// </summary>
-    public Solution([NotNull] JetBrains.Rider.Model.SolutionOpenStrategy solutionOpenStrategy) : this(new JetBrains.Rider.Model.SolutionProperties(), solutionOpenStrategy, new JetBrains.Rider.Model.RdProjectModelView(), new JetBrains.Rider.Model.ProjectModelTasks(), new JetBrains.Rider.Model.RdFileTemplateModel(), new JetBrains.Rider.Model.ProjectPropertiesHostModel(), new JetBrains.Rider.Model.SolutionLifecycle(), new JetBrains.Platform.RdFramework.Impl.RdMap<JetBrains.Rider.Model.GotoKind, JetBrains.Rider.Model.SearchPopup>(JetBrains.Rider.Model.Solution.ReadGotoKind, JetBrains.Rider.Model.Solution.WriteGotoKind, JetBrains.Rider.Model.SearchPopup.Read, JetBrains.Rider.Model.SearchPopup.Write), new JetBrains.Rider.Model.EditableEntityCollection(), new JetBrains.Rider.Model.RunnableProjectsModel(), new JetBrains.Rider.Model.RdTypingAssistHost(), new JetBrains.Rider.Model.ActionPopupSession(), new JetBrains.Rider.Model.RdFindUsagesHost(), new JetBrains.Rider.Model.CodeStructureTree(), new JetBrains.Rider.Model.RdNuGetHost(), new JetBrains.Rider.Model.RdUnitTestHost(), new JetBrains.Rider.Model.QuickDocHostModel(), new JetBrains.Rider.Model.SolutionAnalysisModel(), new JetBrains.Platform.RdFramework.Impl.RdSignal<JetBrains.Rider.Model.Navigation>(JetBrains.Rider.Model.Navigation.Read, JetBrains.Rider.Model.Navigation.Write), new JetBrains.Rider.Model.StackTraceFilterProvider(), new JetBrains.Rider.Model.BreakpointHelperHost(), new JetBrains.Rider.Model.DebuggerWorkerConnectionHelperModel(), new JetBrains.Rider.Model.PsiDebuggerHostModel(), new JetBrains.Rider.Model.DebuggerSessionsHostModel(), new JetBrains.Rider.Model.TodoModel(), new JetBrains.Rider.Model.RdPsiElementRangeProvider(), new JetBrains.Rider.Model.RdEnsureWritableHandler(), new JetBrains.Rider.Model.DebugCompletionProvider(), new JetBrains.Rider.Model.RdDiagnosticsHost(), new JetBrains.Rider.Model.RdFileSystemModel(), new JetBrains.Rider.Model.RdLiveTemplateHost(), new JetBrains.Rider.Model.RdTextEditingGateway(), new JetBrains.Platform.RdFramework.Impl.RdMap<System.Int32, System.String>(JetBrains.Platform.RdFramework.Impl.Serializers.ReadInt, JetBrains.Platform.RdFramework.Impl.Serializers.WriteInt, JetBrains.Platform.RdFramework.Impl.Serializers.ReadString, JetBrains.Platform.RdFramework.Impl.Serializers.WriteString), new JetBrains.Platform.RdFramework.Impl.RdProperty<System.Boolean>(JetBrains.Platform.RdFramework.Impl.Serializers.ReadBool, JetBrains.Platform.RdFramework.Impl.Serializers.WriteBool), new JetBrains.Platform.RdFramework.Impl.RdProperty<System.Boolean>(JetBrains.Platform.RdFramework.Impl.Serializers.ReadBool, JetBrains.Platform.RdFramework.Impl.Serializers.WriteBool), new JetBrains.Platform.RdFramework.Impl.RdProperty<System.Boolean>(JetBrains.Platform.RdFramework.Impl.Serializers.ReadBool, JetBrains.Platform.RdFramework.Impl.Serializers.WriteBool), new JetBrains.Platform.RdFramework.Impl.RdSignal<System.Boolean>(JetBrains.Platform.RdFramework.Impl.Serializers.ReadBool, JetBrains.Platform.RdFramework.Impl.Serializers.WriteBool))
+    public Solution([NotNull] JetBrains.Rider.Model.SolutionOpenStrategy solutionOpenStrategy) : this(new JetBrains.Rider.Model.SolutionProperties(), solutionOpenStrategy, new JetBrains.Rider.Model.ProjectModelView(), new JetBrains.Rider.Model.ProjectModelTasks(), new JetBrains.Rider.Model.RdFileTemplateModel(), new JetBrains.Rider.Model.ProjectPropertiesHostModel(), new JetBrains.Rider.Model.SolutionLifecycle(), new JetBrains.Platform.RdFramework.Impl.RdMap<JetBrains.Rider.Model.GotoKind, JetBrains.Rider.Model.SearchPopup>(JetBrains.Rider.Model.Solution.ReadGotoKind, JetBrains.Rider.Model.Solution.WriteGotoKind, JetBrains.Rider.Model.SearchPopup.Read, JetBrains.Rider.Model.SearchPopup.Write), new JetBrains.Rider.Model.EditableEntityCollection(), new JetBrains.Rider.Model.RunnableProjectsModel(), new JetBrains.Rider.Model.RdTypingAssistHost(), new JetBrains.Rider.Model.ActionPopupSession(), new JetBrains.Rider.Model.RdFindUsagesHost(), new JetBrains.Rider.Model.CodeStructureTree(), new JetBrains.Rider.Model.RdNuGetHost(), new JetBrains.Rider.Model.RdUnitTestHost(), new JetBrains.Rider.Model.QuickDocHostModel(), new JetBrains.Rider.Model.SolutionAnalysisModel(), new JetBrains.Platform.RdFramework.Impl.RdSignal<JetBrains.Rider.Model.Navigation>(JetBrains.Rider.Model.Navigation.Read, JetBrains.Rider.Model.Navigation.Write), new JetBrains.Rider.Model.StackTraceFilterProvider(), new JetBrains.Rider.Model.BreakpointHelperHost(), new JetBrains.Rider.Model.DebuggerWorkerConnectionHelperModel(), new JetBrains.Rider.Model.PsiDebuggerHostModel(), new JetBrains.Rider.Model.DebuggerSessionsHostModel(), new JetBrains.Rider.Model.TodoModel(), new JetBrains.Rider.Model.RdPsiElementRangeProvider(), new JetBrains.Rider.Model.RdFrontendEnsureWritableHandler(), new JetBrains.Rider.Model.DebugCompletionProvider(), new JetBrains.Rider.Model.RdDiagnosticsHost(), new JetBrains.Rider.Model.FileSystemModel(), new JetBrains.Rider.Model.RdLiveTemplateHost(), new JetBrains.Rider.Model.RdTextEditingGateway(), new JetBrains.Platform.RdFramework.Impl.RdMap<System.Int32, System.String>(JetBrains.Platform.RdFramework.Impl.Serializers.ReadInt, JetBrains.Platform.RdFramework.Impl.Serializers.WriteInt, JetBrains.Platform.RdFramework.Impl.Serializers.ReadString, JetBrains.Platform.RdFramework.Impl.Serializers.WriteString), new JetBrains.Platform.RdFramework.Impl.RdProperty<System.Boolean>(JetBrains.Platform.RdFramework.Impl.Serializers.ReadBool, JetBrains.Platform.RdFramework.Impl.Serializers.WriteBool), new JetBrains.Platform.RdFramework.Impl.RdProperty<System.Boolean>(JetBrains.Platform.RdFramework.Impl.Serializers.ReadBool, JetBrains.Platform.RdFramework.Impl.Serializers.WriteBool), new JetBrains.Platform.RdFramework.Impl.RdProperty<System.Boolean>(JetBrains.Platform.RdFramework.Impl.Serializers.ReadBool, JetBrains.Platform.RdFramework.Impl.Serializers.WriteBool), new JetBrains.Platform.RdFramework.Impl.RdSignal<System.Boolean>(JetBrains.Platform.RdFramework.Impl.Serializers.ReadBool, JetBrains.Platform.RdFramework.Impl.Serializers.WriteBool))
     {
     }
     /// <summary>
     /// Full constructor used by Read. The parameter order matches the order of fields on the wire,
     /// in Init, in Identify and in Print; keep all five lists aligned when adding a member.
     /// </summary>
-    private Solution([NotNull] JetBrains.Rider.Model.SolutionProperties solutionProperties, [NotNull] JetBrains.Rider.Model.SolutionOpenStrategy solutionOpenStrategy, [NotNull] JetBrains.Rider.Model.RdProjectModelView projectModelView, [NotNull] JetBrains.Rider.Model.ProjectModelTasks projectModelTasks, [NotNull] JetBrains.Rider.Model.RdFileTemplateModel fileTemplateModel, [NotNull] JetBrains.Rider.Model.ProjectPropertiesHostModel projectPropertiesHostModel, [NotNull] JetBrains.Rider.Model.SolutionLifecycle solutionLifecycle, [NotNull] JetBrains.Platform.RdFramework.Impl.RdMap<JetBrains.Rider.Model.GotoKind, JetBrains.Rider.Model.SearchPopup> searchPopups, [NotNull] JetBrains.Rider.Model.EditableEntityCollection editors, [NotNull] JetBrains.Rider.Model.RunnableProjectsModel runnableProjectsModel, [NotNull] JetBrains.Rider.Model.RdTypingAssistHost typingAssistHost, [NotNull] JetBrains.Rider.Model.ActionPopupSession actionPopupSession, [NotNull] JetBrains.Rider.Model.RdFindUsagesHost findUsagesHost, [NotNull] JetBrains.Rider.Model.CodeStructureTree codeStructureTree, [NotNull] JetBrains.Rider.Model.RdNuGetHost nuGetHost, [NotNull] JetBrains.Rider.Model.RdUnitTestHost unitTestHost, [NotNull] JetBrains.Rider.Model.QuickDocHostModel quickDocHost, [NotNull] JetBrains.Rider.Model.SolutionAnalysisModel solutionAnalysisModel, [NotNull] JetBrains.Platform.RdFramework.Impl.RdSignal<JetBrains.Rider.Model.Navigation> navigate, [NotNull] JetBrains.Rider.Model.StackTraceFilterProvider stackTraceFilterProvider, [NotNull] JetBrains.Rider.Model.BreakpointHelperHost breakpointHelperHost, [NotNull] JetBrains.Rider.Model.DebuggerWorkerConnectionHelperModel debuggerWorkerConnectionHelper, [NotNull] JetBrains.Rider.Model.PsiDebuggerHostModel psiDebuggerHost, [NotNull] JetBrains.Rider.Model.DebuggerSessionsHostModel debuggerSessionsHost, [NotNull] JetBrains.Rider.Model.TodoModel todoModel, [NotNull] JetBrains.Rider.Model.RdPsiElementRangeProvider psiElementRangeProvider, [NotNull] JetBrains.Rider.Model.RdEnsureWritableHandler frontendEnsureWritableHandler, [NotNull] JetBrains.Rider.Model.DebugCompletionProvider debugCompletionProvider, [NotNull] JetBrains.Rider.Model.RdDiagnosticsHost diagnosticsHost, [NotNull] JetBrains.Rider.Model.RdFileSystemModel fileSystemModel, [NotNull] JetBrains.Rider.Model.RdLiveTemplateHost liveTemplateHost, [NotNull] JetBrains.Rider.Model.RdTextEditingGateway textEditingGateway, [NotNull] JetBrains.Platform.RdFramework.Impl.RdMap<System.Int32, System.String> iconStrings, [NotNull] JetBrains.Platform.RdFramework.Impl.RdProperty<System.Boolean> isLoaded, [NotNull] JetBrains.Platform.RdFramework.Impl.RdProperty<System.Boolean> isLoading, [NotNull] JetBrains.Platform.RdFramework.Impl.RdProperty<System.Boolean> isDotNetCoreReady, [NotNull] JetBrains.Platform.RdFramework.Impl.RdSignal<System.Boolean> invalidateCaches)
+    private Solution([NotNull] JetBrains.Rider.Model.SolutionProperties solutionProperties, [NotNull] JetBrains.Rider.Model.SolutionOpenStrategy solutionOpenStrategy, [NotNull] JetBrains.Rider.Model.ProjectModelView projectModelView, [NotNull] JetBrains.Rider.Model.ProjectModelTasks projectModelTasks, [NotNull] JetBrains.Rider.Model.RdFileTemplateModel fileTemplateModel, [NotNull] JetBrains.Rider.Model.ProjectPropertiesHostModel projectPropertiesHostModel, [NotNull] JetBrains.Rider.Model.SolutionLifecycle solutionLifecycle, [NotNull] JetBrains.Platform.RdFramework.Impl.RdMap<JetBrains.Rider.Model.GotoKind, JetBrains.Rider.Model.SearchPopup> searchPopups, [NotNull] JetBrains.Rider.Model.EditableEntityCollection editors, [NotNull] JetBrains.Rider.Model.RunnableProjectsModel runnableProjectsModel, [NotNull] JetBrains.Rider.Model.RdTypingAssistHost typingAssistHost, [NotNull] JetBrains.Rider.Model.ActionPopupSession actionPopupSession, [NotNull] JetBrains.Rider.Model.RdFindUsagesHost findUsagesHost, [NotNull] JetBrains.Rider.Model.CodeStructureTree codeStructureTree, [NotNull] JetBrains.Rider.Model.RdNuGetHost nuGetHost, [NotNull] JetBrains.Rider.Model.RdUnitTestHost unitTestHost, [NotNull] JetBrains.Rider.Model.QuickDocHostModel quickDocHost, [NotNull] JetBrains.Rider.Model.SolutionAnalysisModel solutionAnalysisModel, [NotNull] JetBrains.Platform.RdFramework.Impl.RdSignal<JetBrains.Rider.Model.Navigation> navigate, [NotNull] JetBrains.Rider.Model.StackTraceFilterProvider stackTraceFilterProvider, [NotNull] JetBrains.Rider.Model.BreakpointHelperHost breakpointHelperHost, [NotNull] JetBrains.Rider.Model.DebuggerWorkerConnectionHelperModel debuggerWorkerConnectionHelper, [NotNull] JetBrains.Rider.Model.PsiDebuggerHostModel psiDebuggerHost, [NotNull] JetBrains.Rider.Model.DebuggerSessionsHostModel debuggerSessionsHost, [NotNull] JetBrains.Rider.Model.TodoModel todoModel, [NotNull] JetBrains.Rider.Model.RdPsiElementRangeProvider psiElementRangeProvider, [NotNull] JetBrains.Rider.Model.RdFrontendEnsureWritableHandler frontendEnsureWritableHandler, [NotNull] JetBrains.Rider.Model.DebugCompletionProvider debugCompletionProvider, [NotNull] JetBrains.Rider.Model.RdDiagnosticsHost diagnosticsHost, [NotNull] JetBrains.Rider.Model.FileSystemModel fileSystemModel, [NotNull] JetBrains.Rider.Model.RdLiveTemplateHost liveTemplateHost, [NotNull] JetBrains.Rider.Model.RdTextEditingGateway textEditingGateway, [NotNull] JetBrains.Platform.RdFramework.Impl.RdMap<System.Int32, System.String> iconStrings, [NotNull] JetBrains.Platform.RdFramework.Impl.RdProperty<System.Boolean> isLoaded, [NotNull] JetBrains.Platform.RdFramework.Impl.RdProperty<System.Boolean> isLoading, [NotNull] JetBrains.Platform.RdFramework.Impl.RdProperty<System.Boolean> isDotNetCoreReady, [NotNull] JetBrains.Platform.RdFramework.Impl.RdSignal<System.Boolean> invalidateCaches)
     {
       // All arguments are checked for null before any of them is assigned, so a failed check
       // leaves no partly filled instance.
@@ -146,7 +144,7 @@ namespace JetBrains.Rider.Model
     /// </summary>
     [NotNull] public JetBrains.Rider.Model.SolutionProperties SolutionProperties { get; private set; }
     [NotNull] public JetBrains.Rider.Model.SolutionOpenStrategy SolutionOpenStrategy { get; private set; }
-    [NotNull] public JetBrains.Rider.Model.RdProjectModelView ProjectModelView { get; private set; }
+    [NotNull] public JetBrains.Rider.Model.ProjectModelView ProjectModelView { get; private set; }
     [NotNull] public JetBrains.Rider.Model.ProjectModelTasks ProjectModelTasks { get; private set; }
     [NotNull] public JetBrains.Rider.Model.RdFileTemplateModel FileTemplateModel { get; private set; }
     [NotNull] public JetBrains.Rider.Model.ProjectPropertiesHostModel ProjectPropertiesHostModel { get; private set; }
@@ -192,10 +190,10 @@ namespace JetBrains.Rider.Model
     [NotNull] public JetBrains.Rider.Model.DebuggerSessionsHostModel DebuggerSessionsHost { get; private set; }
     [NotNull] public JetBrains.Rider.Model.TodoModel TodoModel { get; private set; }
     [NotNull] public JetBrains.Rider.Model.RdPsiElementRangeProvider PsiElementRangeProvider { get; private set; }
-    [NotNull] public JetBrains.Rider.Model.RdEnsureWritableHandler FrontendEnsureWritableHandler { get; private set; }
+    [NotNull] public JetBrains.Rider.Model.RdFrontendEnsureWritableHandler FrontendEnsureWritableHandler { get; private set; }
     [NotNull] public JetBrains.Rider.Model.DebugCompletionProvider DebugCompletionProvider { get; private set; }
     [NotNull] public JetBrains.Rider.Model.RdDiagnosticsHost DiagnosticsHost { get; private set; }
-    [NotNull] public JetBrains.Rider.Model.RdFileSystemModel FileSystemModel { get; private set; }
+    [NotNull] public JetBrains.Rider.Model.FileSystemModel FileSystemModel { get; private set; }
     [NotNull] public JetBrains.Rider.Model.RdLiveTemplateHost LiveTemplateHost { get; private set; }
     [NotNull] public JetBrains.Rider.Model.RdTextEditingGateway TextEditingGateway { get; private set; }
     /// <summary>
@@ -255,13 +253,13 @@ namespace JetBrains.Rider.Model
     /// the members; renaming one breaks the match with the other side even if the C# property name
     /// stays the same.
     /// </summary>
-    protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+    protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
     {
       // Some lines use the this. qualifier and some do not; the difference is only in style and
       // has no effect on behavior.
       this.SolutionProperties.BindEx<JetBrains.Rider.Model.SolutionProperties>(lifetime, this, "solutionProperties");
       this.SolutionOpenStrategy.BindEx<JetBrains.Rider.Model.SolutionOpenStrategy>(lifetime, this, "solutionOpenStrategy");
-      ProjectModelView.BindEx<JetBrains.Rider.Model.RdProjectModelView>(lifetime, this, "projectModelView");
+      ProjectModelView.BindEx<JetBrains.Rider.Model.ProjectModelView>(lifetime, this, "projectModelView");
       this.ProjectModelTasks.BindEx<JetBrains.Rider.Model.ProjectModelTasks>(lifetime, this, "projectModelTasks");
       FileTemplateModel.BindEx<JetBrains.Rider.Model.RdFileTemplateModel>(lifetime, this, "fileTemplateModel");
       this.ProjectPropertiesHostModel.BindEx<JetBrains.Rider.Model.ProjectPropertiesHostModel>(lifetime, this, "projectPropertiesHostModel");
@@ -287,10 +285,10 @@ namespace JetBrains.Rider.Model
       DebuggerSessionsHost.BindEx<JetBrains.Rider.Model.DebuggerSessionsHostModel>(lifetime, this, "debuggerSessionsHost");
       this.TodoModel.BindEx<JetBrains.Rider.Model.TodoModel>(lifetime, this, "todoModel");
       PsiElementRangeProvider.BindEx<JetBrains.Rider.Model.RdPsiElementRangeProvider>(lifetime, this, "psiElementRangeProvider");
-      FrontendEnsureWritableHandler.BindEx<JetBrains.Rider.Model.RdEnsureWritableHandler>(lifetime, this, "frontendEnsureWritableHandler");
+      FrontendEnsureWritableHandler.BindEx<JetBrains.Rider.Model.RdFrontendEnsureWritableHandler>(lifetime, this, "frontendEnsureWritableHandler");
       this.DebugCompletionProvider.BindEx<JetBrains.Rider.Model.DebugCompletionProvider>(lifetime, this, "debugCompletionProvider");
       DiagnosticsHost.BindEx<JetBrains.Rider.Model.RdDiagnosticsHost>(lifetime, this, "diagnosticsHost");
-      FileSystemModel.BindEx<JetBrains.Rider.Model.RdFileSystemModel>(lifetime, this, "fileSystemModel");
+      FileSystemModel.BindEx<JetBrains.Rider.Model.FileSystemModel>(lifetime, this, "fileSystemModel");
       LiveTemplateHost.BindEx<JetBrains.Rider.Model.RdLiveTemplateHost>(lifetime, this, "liveTemplateHost");
       TextEditingGateway.BindEx<JetBrains.Rider.Model.RdTextEditingGateway>(lifetime, this, "textEditingGateway");
       _IconStrings.BindEx<JetBrains.Platform.RdFramework.Impl.RdMap<System.Int32, System.String>>(lifetime, this, "iconStrings");
@@ -307,7 +305,7 @@ namespace JetBrains.Rider.Model
     {
       SolutionProperties.IdentifyEx<JetBrains.Rider.Model.SolutionProperties>(ids);
       SolutionOpenStrategy.IdentifyEx<JetBrains.Rider.Model.SolutionOpenStrategy>(ids);
-      ProjectModelView.IdentifyEx<JetBrains.Rider.Model.RdProjectModelView>(ids);
+      ProjectModelView.IdentifyEx<JetBrains.Rider.Model.ProjectModelView>(ids);
       ProjectModelTasks.IdentifyEx<JetBrains.Rider.Model.ProjectModelTasks>(ids);
       FileTemplateModel.IdentifyEx<JetBrains.Rider.Model.RdFileTemplateModel>(ids);
       ProjectPropertiesHostModel.IdentifyEx<JetBrains.Rider.Model.ProjectPropertiesHostModel>(ids);
@@ -331,10 +329,10 @@ namespace JetBrains.Rider.Model
       DebuggerSessionsHost.IdentifyEx<JetBrains.Rider.Model.DebuggerSessionsHostModel>(ids);
       TodoModel.IdentifyEx<JetBrains.Rider.Model.TodoModel>(ids);
       PsiElementRangeProvider.IdentifyEx<JetBrains.Rider.Model.RdPsiElementRangeProvider>(ids);
-      FrontendEnsureWritableHandler.IdentifyEx<JetBrains.Rider.Model.RdEnsureWritableHandler>(ids);
+      FrontendEnsureWritableHandler.IdentifyEx<JetBrains.Rider.Model.RdFrontendEnsureWritableHandler>(ids);
       DebugCompletionProvider.IdentifyEx<JetBrains.Rider.Model.DebugCompletionProvider>(ids);
       DiagnosticsHost.IdentifyEx<JetBrains.Rider.Model.RdDiagnosticsHost>(ids);
-      FileSystemModel.IdentifyEx<JetBrains.Rider.Model.RdFileSystemModel>(ids);
+      FileSystemModel.IdentifyEx<JetBrains.Rider.Model.FileSystemModel>(ids);
       LiveTemplateHost.IdentifyEx<JetBrains.Rider.Model.RdLiveTemplateHost>(ids);
       TextEditingGateway.IdentifyEx<JetBrains.Rider.Model.RdTextEditingGateway>(ids);
       _IconStrings.IdentifyEx<JetBrains.Platform.RdFramework.Impl.RdMap<System.Int32, System.String>>(ids);
@@ -434,7 +432,7 @@ namespace JetBrains.Rider.Model
     {
       var _solutionProperties = JetBrains.Rider.Model.SolutionProperties.Read(ctx, reader);
       var _solutionOpenStrategy = JetBrains.Rider.Model.SolutionOpenStrategy.Read(ctx, reader);
-      var _projectModelView = JetBrains.Rider.Model.RdProjectModelView.Read(ctx, reader);
+      var _projectModelView = JetBrains.Rider.Model.ProjectModelView.Read(ctx, reader);
       var _projectModelTasks = JetBrains.Rider.Model.ProjectModelTasks.Read(ctx, reader);
       var _fileTemplateModel = JetBrains.Rider.Model.RdFileTemplateModel.Read(ctx, reader);
       var _projectPropertiesHostModel = JetBrains.Rider.Model.ProjectPropertiesHostModel.Read(ctx, reader);
@@ -460,10 +458,10 @@ namespace JetBrains.Rider.Model
       var _debuggerSessionsHost = JetBrains.Rider.Model.DebuggerSessionsHostModel.Read(ctx, reader);
       var _todoModel = JetBrains.Rider.Model.TodoModel.Read(ctx, reader);
       var _psiElementRangeProvider = JetBrains.Rider.Model.RdPsiElementRangeProvider.Read(ctx, reader);
-      var _frontendEnsureWritableHandler = JetBrains.Rider.Model.RdEnsureWritableHandler.Read(ctx, reader);
+      var _frontendEnsureWritableHandler = JetBrains.Rider.Model.RdFrontendEnsureWritableHandler.Read(ctx, reader);
       var _debugCompletionProvider = JetBrains.Rider.Model.DebugCompletionProvider.Read(ctx, reader);
       var _diagnosticsHost = JetBrains.Rider.Model.RdDiagnosticsHost.Read(ctx, reader);
-      var _fileSystemModel = JetBrains.Rider.Model.RdFileSystemModel.Read(ctx, reader);
+      var _fileSystemModel = JetBrains.Rider.Model.FileSystemModel.Read(ctx, reader);
       var _liveTemplateHost = JetBrains.Rider.Model.RdLiveTemplateHost.Read(ctx, reader);
       var _textEditingGateway = JetBrains.Rider.Model.RdTextEditingGateway.Read(ctx, reader);
       // Icon strings are keyed by Int32 and use the framework's int and string serializers on both
@@ -490,7 +488,7 @@ namespace JetBrains.Rider.Model
     {
       JetBrains.Rider.Model.SolutionProperties.Write(ctx, writer, value.SolutionProperties);
       JetBrains.Rider.Model.SolutionOpenStrategy.Write(ctx, writer, value.SolutionOpenStrategy);
-      JetBrains.Rider.Model.RdProjectModelView.Write(ctx, writer, value.ProjectModelView);
+      JetBrains.Rider.Model.ProjectModelView.Write(ctx, writer, value.ProjectModelView);
       JetBrains.Rider.Model.ProjectModelTasks.Write(ctx, writer, value.ProjectModelTasks);
       JetBrains.Rider.Model.RdFileTemplateModel.Write(ctx, writer, value.FileTemplateModel);
       JetBrains.Rider.Model.ProjectPropertiesHostModel.Write(ctx, writer, value.ProjectPropertiesHostModel);
@@ -514,10 +512,10 @@ namespace JetBrains.Rider.Model
       JetBrains.Rider.Model.DebuggerSessionsHostModel.Write(ctx, writer, value.DebuggerSessionsHost);
       JetBrains.Rider.Model.TodoModel.Write(ctx, writer, value.TodoModel);
       JetBrains.Rider.Model.RdPsiElementRangeProvider.Write(ctx, writer, value.PsiElementRangeProvider);
-      JetBrains.Rider.Model.RdEnsureWritableHandler.Write(ctx, writer, value.FrontendEnsureWritableHandler);
+      JetBrains.Rider.Model.RdFrontendEnsureWritableHandler.Write(ctx, writer, value.FrontendEnsureWritableHandler);
       JetBrains.Rider.Model.DebugCompletionProvider.Write(ctx, writer, value.DebugCompletionProvider);
       JetBrains.Rider.Model.RdDiagnosticsHost.Write(ctx, writer, value.DiagnosticsHost);
-      JetBrains.Rider.Model.RdFileSystemModel.Write(ctx, writer, value.FileSystemModel);
+      JetBrains.Rider.Model.FileSystemModel.Write(ctx, writer, value.FileSystemModel);
       JetBrains.Rider.Model.RdLiveTemplateHost.Write(ctx, writer, value.LiveTemplateHost);
       JetBrains.Rider.Model.RdTextEditingGateway.Write(ctx, writer, value.TextEditingGateway);
       JetBrains.Platform.RdFramework.Impl.RdMap<System.Int32, System.String>.Write(ctx, writer, value._IconStrings);

@@ -32,7 +32,7 @@ namespace JetBrains.Rider.Model.HighlighterRegistration
       if (cachedAttributesIds == null) throw new ArgumentNullException("cachedAttributesIds");
       CachedAttributesIds = cachedAttributesIds;
     }
-    protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+    protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
     {
     }
     public override void Identify(JetBrains.Platform.RdFramework.IIdentities ids)

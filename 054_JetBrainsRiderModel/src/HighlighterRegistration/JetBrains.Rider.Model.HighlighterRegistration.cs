@@ -73,7 +73,7 @@ namespace JetBrains.Rider.Model.HighlighterRegistration
     /// The two properties get the fixed static ids 1010 and 1011, so the other side must use the
     /// same ids for these members.
     /// </summary>
-    public HighlighterRegistrationHostModel(JetBrains.DataFlow.Lifetime lifetime, JetBrains.Platform.RdFramework.IProtocol protocol) : this(
+    public HighlighterRegistrationHostModel(JetBrains.Lifetimes.Lifetime lifetime, JetBrains.Platform.RdFramework.IProtocol protocol) : this(
       JetBrains.Platform.RdFramework.Base.RdReactiveEx.Static<JetBrains.Platform.RdFramework.Impl.RdProperty<bool>>(new JetBrains.Platform.RdFramework.Impl.RdProperty<bool>(JetBrains.Platform.RdFramework.Impl.Serializers.ReadBool, JetBrains.Platform.RdFramework.Impl.Serializers.WriteBool), 1010),
       JetBrains.Platform.RdFramework.Base.RdReactiveEx.Static<JetBrains.Platform.RdFramework.Impl.RdProperty<JetBrains.Rider.Model.HighlighterRegistration.AbstractRegistryModel>>(new JetBrains.Platform.RdFramework.Impl.RdProperty<JetBrains.Rider.Model.HighlighterRegistration.AbstractRegistryModel>(JetBrains.Rider.Model.HighlighterRegistration.AbstractRegistryModel.Read, JetBrains.Rider.Model.HighlighterRegistration.AbstractRegistryModel.Write), 1011)
     )
@@ -87,7 +87,7 @@ namespace JetBrains.Rider.Model.HighlighterRegistration
       Bind(lifetime, protocol, GetType().Name);
     }
     
-    protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+    protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
     {
       // The names here must match the other side's member names.
       _BackendReady.BindEx(lifetime, this, "backendReady");

@@ -168,7 +168,7 @@ namespace JetBrains.Rider.Model.MsBuildLogger
       _buildDone = buildDone;
     }
     
-    protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+    protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
     {
       _initialized.Bind(lifetime, this, "initialized");
       _projectList.Bind(lifetime, this, "projectList");

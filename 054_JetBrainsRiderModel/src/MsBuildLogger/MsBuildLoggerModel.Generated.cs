@@ -74,7 +74,7 @@ namespace JetBrains.Rider.Model.MsBuildLogger {
       get {return _ProjectStarted;}
     }
     
-    protected override void Init(JetBrains.DataFlow.Lifetime lifetime) {
+    protected override void Init(JetBrains.Lifetimes.Lifetime lifetime) {
       _Events.BindEx(lifetime, this, "events");
       _Output.BindEx(lifetime, this, "output");
       _BuildDone.BindEx(lifetime, this, "buildDone");

@@ -153,7 +153,7 @@ namespace JetBrains.Rider.Model.Notifications {
     /// "description", "progress" and "cancel" must stay the same on both ends for values and cancel
     /// signals to reach the right member.
     /// </summary>
-    protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+    protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
     {
       JetBrains.Platform.RdFramework.Base.RdBindableEx.BindEx(_Header, lifetime, this, "header");
       JetBrains.Platform.RdFramework.Base.RdBindableEx.BindEx(_Description, lifetime, this, "description");

@@ -30,7 +30,7 @@ namespace JetBrains.Rider.Model.Popups {
       serializers.Register<JetBrains.Rider.Model.Popups.RdPopupMenuModel>(JetBrains.Rider.Model.Popups.RdPopupMenuModel.Read, JetBrains.Rider.Model.Popups.RdPopupMenuModel.Write);
     }
     
-    public PopupInteractionModel(JetBrains.DataFlow.Lifetime lifetime, JetBrains.Platform.RdFramework.IProtocol protocol) : this(JetBrains.Platform.RdFramework.Base.RdReactiveEx.Static(new JetBrains.Platform.RdFramework.Impl.RdMap<int, RdPopupMenuModel>(JetBrains.Platform.RdFramework.Impl.Serializers.ReadInt, JetBrains.Platform.RdFramework.Impl.Serializers.WriteInt, JetBrains.Rider.Model.Popups.RdPopupMenuModel.Read, JetBrains.Rider.Model.Popups.RdPopupMenuModel.Write), 1019)) {
+    public PopupInteractionModel(JetBrains.Lifetimes.Lifetime lifetime, JetBrains.Platform.RdFramework.IProtocol protocol) : this(JetBrains.Platform.RdFramework.Base.RdReactiveEx.Static(new JetBrains.Platform.RdFramework.Impl.RdMap<int, RdPopupMenuModel>(JetBrains.Platform.RdFramework.Impl.Serializers.ReadInt, JetBrains.Platform.RdFramework.Impl.Serializers.WriteInt, JetBrains.Rider.Model.Popups.RdPopupMenuModel.Read, JetBrains.Rider.Model.Popups.RdPopupMenuModel.Write), 1019)) {
       Register(protocol.Serializers);
       Bind(lifetime, protocol, GetType().Name);
     }
@@ -41,7 +41,7 @@ namespace JetBrains.Rider.Model.Popups {
       get {return _Popups;}
     }
     
-    protected override void Init(JetBrains.DataFlow.Lifetime lifetime) {
+    protected override void Init(JetBrains.Lifetimes.Lifetime lifetime) {
       _Popups.BindEx(lifetime, this, "popups");
     }
     

@@ -182,7 +182,7 @@ namespace JetBrains.Rider.Model.Refactorings {
       title,
       description,
       new RdProperty<System.Boolean>(Serializers.ReadBool, Serializers.WriteBool),
-      new RdSignal<ValidationResult>(ValidationResult.Read, ValidationResult.Write)
+      new RdSignal<ValidationResult>(JetBrains.Rider.Model.Refactorings.ValidationResult.Read, JetBrains.Rider.Model.Refactorings.ValidationResult.Write)
     ) {}
     
     /// <summary>
@@ -278,7 +278,7 @@ namespace JetBrains.Rider.Model.Refactorings {
       System.String title = reader.ReadString();
       System.String description = reader.ReadString();
       RdProperty<System.Boolean> continueEnabled = RdProperty<System.Boolean>.Read(ctx, reader, Serializers.ReadBool, Serializers.WriteBool);
-      RdSignal<ValidationResult> validationResult = RdSignal<ValidationResult>.Read(ctx, reader, ValidationResult.Read, ValidationResult.Write);
+      RdSignal<ValidationResult> validationResult = RdSignal<ValidationResult>.Read(ctx, reader, JetBrains.Rider.Model.Refactorings.ValidationResult.Read, JetBrains.Rider.Model.Refactorings.ValidationResult.Write);
       // Goes through the private constructor, so the null checks and the OptimizeNested flags
       // apply to deserialized models too.
       EncapsulateFieldModel result = new EncapsulateFieldModel(existingProperties, availableAccessRights, selectedExistingListItem, selectedAccessRights, newName, toAuto, transformReads, transformWrites, updateLocalUsages, makeFieldPrivate, textFieldEnabled, autoEnabled, readEnabled, writeEnabled, localUsagesEnabled, makePrivateEnabled, title, description, continueEnabled, validationResult);

@@ -94,7 +94,7 @@ namespace JetBrains.Rider.Model.Refactorings
     /// the two sides will not pair up. Elements, grouping objects and options are bound ahead of
     /// the signals.
     /// </summary>
-    protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+    protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
     {
       Elements.BindEx(lifetime, this, "elements");
       GroupingObjects.BindEx(lifetime, this, "groupingObjects");

@@ -36,7 +36,7 @@ namespace JetBrains.Rider.Model.Refactorings
     /// Read passes.
     /// </summary>
     public GenerateWindowTextOptionModel([JetBrains.Annotations.NotNull] string label) : this(new JetBrains.Platform.RdFramework.Impl.RdProperty<string>(JetBrains.Platform.RdFramework.Impl.Serializers.ReadString, JetBrains.Platform.RdFramework.Impl.Serializers.WriteString), label){}
-    protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+    protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
     {
       _Value.BindEx(lifetime, this, "value");
     }

@@ -29,7 +29,7 @@ namespace JetBrains.Rider.Model.Refactorings
     /// <summary>
     /// Binds the elements list too, so any bindable elements become live under this page.
     /// </summary>
-    protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+    protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
     {
       // Member names given here must match the other side's names.
       JetBrains.Platform.RdFramework.Base.RdBindableEx.BindEx(Elements, lifetime, this, "elements");

@@ -180,7 +180,7 @@ namespace JetBrains.Rider.Model.Refactorings
     /// protocol address the same entities without negotiating ids. Changing an id on one side only
     /// breaks the link.
     /// </summary>
-    public RefactoringInteractionModel(JetBrains.DataFlow.Lifetime lifetime, JetBrains.Platform.RdFramework.IProtocol protocol) : this(
+    public RefactoringInteractionModel(JetBrains.Lifetimes.Lifetime lifetime, JetBrains.Platform.RdFramework.IProtocol protocol) : this(
       JetBrains.Platform.RdFramework.Base.RdReactiveEx.Static<JetBrains.Platform.RdFramework.Impl.RdProperty<JetBrains.Rider.Model.Refactorings.RefactoringInteraction>>(new JetBrains.Platform.RdFramework.Impl.RdProperty<JetBrains.Rider.Model.Refactorings.RefactoringInteraction>(ReadRefactoringInteractionNullable, WriteRefactoringInteractionNullable), 1044), 
       JetBrains.Platform.RdFramework.Base.RdReactiveEx.Static<JetBrains.Platform.RdFramework.Impl.RdMap<System.Int32, JetBrains.Rider.Model.Refactorings.PullToolSessionModel>>(new JetBrains.Platform.RdFramework.Impl.RdMap<System.Int32, JetBrains.Rider.Model.Refactorings.PullToolSessionModel>(JetBrains.Platform.RdFramework.Impl.Serializers.ReadInt, JetBrains.Platform.RdFramework.Impl.Serializers.WriteInt, JetBrains.Rider.Model.Refactorings.PullToolSessionModel.Read, JetBrains.Rider.Model.Refactorings.PullToolSessionModel.Write), 1045), 
       JetBrains.Platform.RdFramework.Base.RdReactiveEx.Static<JetBrains.Platform.RdFramework.Impl.RdVoidSignal>(new JetBrains.Platform.RdFramework.Impl.RdVoidSignal(), 1046)
@@ -197,7 +197,7 @@ namespace JetBrains.Rider.Model.Refactorings
     /// Binds each member under a fixed camelCase name; these names form the member paths and must
     /// match the other side.
     /// </summary>
-    protected override void Init(JetBrains.DataFlow.Lifetime lifetime)
+    protected override void Init(JetBrains.Lifetimes.Lifetime lifetime)
     {
       JetBrains.Platform.RdFramework.Base.RdBindableEx.BindEx(_CurrentRefactoring, lifetime, this, "currentRefactoring");
       JetBrains.Platform.RdFramework.Base.RdBindableEx.BindEx(_PullToolSessions, lifetime, this, "pullToolSessions");

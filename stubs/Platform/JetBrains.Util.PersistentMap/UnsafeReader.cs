@@ -5,27 +5,27 @@ using System.Text;
 
 namespace JetBrains.Util.PersistentMap
 {
-  public class UnsafeReader
+  public class UnsafeReader : BinaryReader
   {
-    private readonly BinaryReader myReader;
-
-    public UnsafeReader(Stream stream)
+    public UnsafeReader(Stream stream) : base(stream, Encoding.UTF8, true)
     {
-      myReader = new BinaryReader(stream, Encoding.UTF8, true);
     }
 
-    public bool ReadBool() => myReader.ReadBoolean();
+    public bool ReadBool() => ReadBoolean();
 
-    public byte ReadByte() => myReader.ReadByte();
+    public int ReadInt() => ReadInt32();
 
-    public int ReadInt() => myReader.ReadInt32();
+    public long ReadLong() => ReadInt64();
 
-    public string ReadString()
+    /// <summary>Whether a value follows (what UnsafeWriter.WriteNullness wrote).</summary>
+    public bool ReadNullness() => ReadBoolean();
+
+    public override string ReadString()
     {
-      var length = myReader.ReadInt32();
-      return length < 0 ? null : Encoding.UTF8.GetString(myReader.ReadBytes(length));
+      var length = ReadInt32();
+      return length < 0 ? null : Encoding.UTF8.GetString(ReadBytes(length));
     }
 
-    public DateTime ReadDateTime() => DateTime.FromBinary(myReader.ReadInt64());
+    public DateTime ReadDateTime() => DateTime.FromBinary(ReadInt64());
   }
 }

@@ -5,34 +5,32 @@ using System.Text;
 
 namespace JetBrains.Util.PersistentMap
 {
-  public class UnsafeWriter
+  public class UnsafeWriter : BinaryWriter
   {
-    private readonly BinaryWriter myWriter;
-
-    public UnsafeWriter(Stream stream)
+    public UnsafeWriter(Stream stream) : base(stream, Encoding.UTF8, true)
     {
-      myWriter = new BinaryWriter(stream, Encoding.UTF8, true);
     }
 
-    public void Write(bool value) => myWriter.Write(value);
-
-    public void Write(byte value) => myWriter.Write(value);
-
-    public void Write(int value) => myWriter.Write(value);
-
     /// <summary>The length (-1 for null), then the text.</summary>
-    public void Write(string value)
+    public override void Write(string value)
     {
       if (value == null)
       {
-        myWriter.Write(-1);
+        Write(-1);
         return;
       }
       var bytes = Encoding.UTF8.GetBytes(value);
-      myWriter.Write(bytes.Length);
-      myWriter.Write(bytes);
+      Write(bytes.Length);
+      Write(bytes);
     }
 
-    public void Write(DateTime value) => myWriter.Write(value.ToBinary());
+    public void Write(DateTime value) => Write(value.ToBinary());
+
+    /// <summary>Whether a value follows; true when the value is not null.</summary>
+    public bool WriteNullness<T>(T value)
+    {
+      Write(value != null);
+      return value != null;
+    }
   }
 }

@@ -90,5 +90,17 @@ namespace JetBrains.Util
       set.AddRange(items);
       return set;
     }
+
+    /// <summary>A hash of the items in their order, so that lists with equal items hash alike.</summary>
+    public static int GetHashCode<T>(IEnumerable<T> items)
+    {
+      unchecked
+      {
+        var hash = 0;
+        foreach (var item in items)
+          hash = hash * 31 + (item == null ? 0 : item.GetHashCode());
+        return hash;
+      }
+    }
   }
 }

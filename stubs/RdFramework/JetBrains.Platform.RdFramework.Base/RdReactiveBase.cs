@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using JetBrains.Lifetimes;
 using JetBrains.Rd.Base;
+using JetBrains.Util.PersistentMap;
 
 namespace JetBrains.Platform.RdFramework.Base
 {
@@ -12,6 +13,9 @@ namespace JetBrains.Platform.RdFramework.Base
     public long RdId { get; set; }
 
     protected Lifetime BindLifetime { get; private set; }
+
+    /// <summary>Kept for the model's sake: every message is handled in order on the wire's one thread.</summary>
+    public bool Async { get; set; }
 
     protected override void Init(Lifetime lifetime)
     {
@@ -25,12 +29,12 @@ namespace JetBrains.Platform.RdFramework.Base
         RdId = ids.Next();
     }
 
-    public abstract void OnWireReceived(BinaryReader reader);
+    public abstract void OnWireReceived(UnsafeReader reader);
 
     protected SerializationCtx Ctx => new SerializationCtx(Protocol.Serializers);
 
     /// <summary>Sends to the same entity on the other side; nothing while unbound.</summary>
-    protected void Send(Action<SerializationCtx, BinaryWriter> write)
+    protected void Send(Action<SerializationCtx, UnsafeWriter> write)
     {
       var protocol = Protocol;
       if (protocol != null)

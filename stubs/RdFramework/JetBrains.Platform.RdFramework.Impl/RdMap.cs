@@ -7,6 +7,7 @@ using JetBrains.DataFlow;
 using JetBrains.Lifetimes;
 using JetBrains.Platform.RdFramework.Base;
 using JetBrains.Platform.RdFramework.Util;
+using JetBrains.Util.PersistentMap;
 
 namespace JetBrains.Platform.RdFramework.Impl
 {
@@ -27,6 +28,19 @@ namespace JetBrains.Platform.RdFramework.Impl
       myReadValue = readValue;
       myWriteValue = writeValue;
     }
+
+    /// <summary>Keys and values through the registry of the protocol's serializers.</summary>
+    public RdMap() : this(Polymorphic<TKey>.Read, Polymorphic<TKey>.Write, Polymorphic<TValue>.Read, Polymorphic<TValue>.Write)
+    {
+    }
+
+    /// <summary>A map inside a value: its id is what is written; its entries come over the wire once bound.</summary>
+    public static RdMap<TKey, TValue> Read(SerializationCtx ctx, UnsafeReader reader) => Read(ctx, reader, Polymorphic<TKey>.Read, Polymorphic<TKey>.Write, Polymorphic<TValue>.Read, Polymorphic<TValue>.Write);
+
+    public static RdMap<TKey, TValue> Read(SerializationCtx ctx, UnsafeReader reader, CtxReadDelegate<TKey> readKey, CtxWriteDelegate<TKey> writeKey, CtxReadDelegate<TValue> readValue, CtxWriteDelegate<TValue> writeValue) =>
+      new RdMap<TKey, TValue>(readKey, writeKey, readValue, writeValue).Static(reader.ReadInt64());
+
+    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RdMap<TKey, TValue> value) => writer.Write(value.RdId);
 
     public bool OptimizeNested { get; set; }
 
@@ -69,7 +83,7 @@ namespace JetBrains.Platform.RdFramework.Impl
         Show(lifetime, handler, entry.Key, entry.Value);
     }
 
-    public override void OnWireReceived(BinaryReader reader)
+    public override void OnWireReceived(UnsafeReader reader)
     {
       var ctx = Ctx;
       var put = reader.ReadBoolean();

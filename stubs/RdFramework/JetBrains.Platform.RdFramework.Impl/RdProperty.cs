@@ -6,6 +6,7 @@ using JetBrains.DataFlow;
 using JetBrains.Lifetimes;
 using JetBrains.Platform.RdFramework.Base;
 using JetBrains.Platform.RdFramework.Util;
+using JetBrains.Util.PersistentMap;
 
 namespace JetBrains.Platform.RdFramework.Impl
 {
@@ -24,6 +25,18 @@ namespace JetBrains.Platform.RdFramework.Impl
       myRead = read;
       myWrite = write;
     }
+
+    /// <summary>Values through the registry of the protocol's serializers.</summary>
+    public RdProperty() : this(Polymorphic<T>.Read, Polymorphic<T>.Write)
+    {
+    }
+
+    /// <summary>A property inside a value: its id is what is written; its value comes over the wire once bound.</summary>
+    public static RdProperty<T> Read(SerializationCtx ctx, UnsafeReader reader) => Read(ctx, reader, Polymorphic<T>.Read, Polymorphic<T>.Write);
+
+    public static RdProperty<T> Read(SerializationCtx ctx, UnsafeReader reader, CtxReadDelegate<T> read, CtxWriteDelegate<T> write) => new RdProperty<T>(read, write).Static(reader.ReadInt64());
+
+    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RdProperty<T> value) => writer.Write(value.RdId);
 
     /// <summary>Kept for the model's sake; every value is sent whole.</summary>
     public bool OptimizeNested { get; set; }
@@ -67,7 +80,7 @@ namespace JetBrains.Platform.RdFramework.Impl
       (myValue as IRdBindable).IdentifyEx(ids);
     }
 
-    public override void OnWireReceived(BinaryReader reader) => Set(myRead(Ctx, reader), false);
+    public override void OnWireReceived(UnsafeReader reader) => Set(myRead(Ctx, reader), false);
 
     private void Set(T value, bool local)
     {

@@ -6,11 +6,13 @@ using System.IO;
 using System.Threading;
 using JetBrains.Lifetimes;
 using JetBrains.Platform.RdFramework.Base;
+using JetBrains.Platform.RdFramework.Impl;
 using JetBrains.Platform.RdFramework.Util;
+using JetBrains.Util.PersistentMap;
 
 namespace JetBrains.Platform.RdFramework.Tasks
 {
-  public class RdCall<TReq, TRes> : RdReactiveBase
+  public class RdCall<TReq, TRes> : RdReactiveBase, IRdCall<TReq, TRes>
   {
     private readonly CtxReadDelegate<TReq> myReadRequest;
     private readonly CtxWriteDelegate<TReq> myWriteRequest;
@@ -27,6 +29,16 @@ namespace JetBrains.Platform.RdFramework.Tasks
       myReadResponse = readResponse;
       myWriteResponse = writeResponse;
     }
+
+    /// <summary>Requests and responses through the registry of the protocol's serializers.</summary>
+    public RdCall() : this(Polymorphic<TReq>.Read, Polymorphic<TReq>.Write, Polymorphic<TRes>.Read, Polymorphic<TRes>.Write)
+    {
+    }
+
+    /// <summary>A call inside a value: its id is what is written.</summary>
+    public static RdCall<TReq, TRes> Read(SerializationCtx ctx, UnsafeReader reader) => new RdCall<TReq, TRes>().Static(reader.ReadInt64());
+
+    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RdCall<TReq, TRes> value) => writer.Write(value.RdId);
 
     /// <summary>Answers the requests from the other side; a handler that throws answers with a fault.</summary>
     public void Set(Func<Lifetime, TReq, RdTask<TRes>> handler) => myHandler = handler;
@@ -54,7 +66,7 @@ namespace JetBrains.Platform.RdFramework.Tasks
       return task;
     }
 
-    public override void OnWireReceived(BinaryReader reader)
+    public override void OnWireReceived(UnsafeReader reader)
     {
       var isRequest = reader.ReadBoolean();
       var call = reader.ReadInt64();

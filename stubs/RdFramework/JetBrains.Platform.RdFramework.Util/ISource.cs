@@ -1,13 +1,8 @@
 // Stand-in for the protocol framework's source of values: what is fired goes to the handlers advised.
-using System;
-using JetBrains.Lifetimes;
-
 namespace JetBrains.Platform.RdFramework.Util
 {
-  public interface ISource<T>
+  public interface ISource<T> : ISink<T>
   {
     void Fire(T value);
-
-    void Advise(Lifetime lifetime, Action<T> handler);
   }
 }

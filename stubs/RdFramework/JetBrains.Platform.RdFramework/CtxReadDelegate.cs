@@ -1,5 +1,5 @@
 // Stand-in for the protocol framework's reader of one value.
 namespace JetBrains.Platform.RdFramework
 {
-  public delegate T CtxReadDelegate<T>(SerializationCtx ctx, System.IO.BinaryReader reader);
+  public delegate T CtxReadDelegate<T>(SerializationCtx ctx, JetBrains.Util.PersistentMap.UnsafeReader reader);
 }

@@ -1,5 +1,5 @@
 // Stand-in for the protocol framework's writer of one value.
 namespace JetBrains.Platform.RdFramework
 {
-  public delegate void CtxWriteDelegate<T>(SerializationCtx ctx, System.IO.BinaryWriter writer, T value);
+  public delegate void CtxWriteDelegate<T>(SerializationCtx ctx, JetBrains.Util.PersistentMap.UnsafeWriter writer, T value);
 }

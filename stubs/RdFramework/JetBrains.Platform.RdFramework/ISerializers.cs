@@ -8,8 +8,8 @@ namespace JetBrains.Platform.RdFramework
     void RegisterEnum<T>() where T : struct;
 
     /// <summary>A value written by Write: null, or the name of its registered class and its fields.</summary>
-    T Read<T>(SerializationCtx ctx, System.IO.BinaryReader reader);
+    T Read<T>(SerializationCtx ctx, JetBrains.Util.PersistentMap.UnsafeReader reader);
 
-    void Write<T>(SerializationCtx ctx, System.IO.BinaryWriter writer, T value);
+    void Write<T>(SerializationCtx ctx, JetBrains.Util.PersistentMap.UnsafeWriter writer, T value);
   }
 }

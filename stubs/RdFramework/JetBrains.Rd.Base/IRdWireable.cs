@@ -1,5 +1,6 @@
 // Stand-in for the protocol framework's wire endpoint: an entity with an id that messages are sent to.
 using System.IO;
+using JetBrains.Util.PersistentMap;
 
 namespace JetBrains.Rd.Base
 {
@@ -7,6 +8,6 @@ namespace JetBrains.Rd.Base
   {
     long RdId { get; }
 
-    void OnWireReceived(BinaryReader reader);
+    void OnWireReceived(UnsafeReader reader);
   }
 }

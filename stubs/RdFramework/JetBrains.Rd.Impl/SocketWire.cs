@@ -9,6 +9,7 @@ using System.Threading;
 using JetBrains.Lifetimes;
 using JetBrains.Rd.Base;
 using JetBrains.Threading;
+using JetBrains.Util.PersistentMap;
 
 namespace JetBrains.Rd.Impl
 {
@@ -43,10 +44,10 @@ namespace JetBrains.Rd.Impl
     /// <summary>Ends when the connection closes.</summary>
     public Lifetime Connection => myConnection.Lifetime;
 
-    public void Send(long id, Action<BinaryWriter> write)
+    public void Send(long id, Action<UnsafeWriter> write)
     {
       var payload = new MemoryStream();
-      using (var writer = new BinaryWriter(payload))
+      using (var writer = new UnsafeWriter(payload))
       {
         writer.Write(id);
         write(writer);
@@ -116,7 +117,7 @@ namespace JetBrains.Rd.Impl
 
     private void Deliver(byte[] message)
     {
-      var reader = new BinaryReader(new MemoryStream(message));
+      var reader = new UnsafeReader(new MemoryStream(message));
       var id = reader.ReadInt64();
       IRdWireable entity;
       lock (myEntities)

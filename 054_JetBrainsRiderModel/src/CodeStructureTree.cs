@@ -1,0 +1,19 @@
+using JetBrains.Platform.RdFramework;
+using JetBrains.Platform.RdFramework.Base;
+using JetBrains.Util.PersistentMap;
+
+namespace JetBrains.Rider.Model
+{
+  /// <summary>
+  /// The code structure tree of the current file: a submodel of the solution model (member "codeStructureTree"). No file of the program names its
+  /// members, so it is bound with the solution and carries nothing of its own.
+  /// </summary>
+  public class CodeStructureTree : RdBindableBase
+  {
+    public static CodeStructureTree Read(SerializationCtx ctx, UnsafeReader reader) => new CodeStructureTree();
+
+    public static void Write(SerializationCtx ctx, UnsafeWriter writer, CodeStructureTree value)
+    {
+    }
+  }
+}

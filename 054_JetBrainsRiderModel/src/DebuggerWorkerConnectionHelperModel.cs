@@ -1,0 +1,19 @@
+using JetBrains.Platform.RdFramework;
+using JetBrains.Platform.RdFramework.Base;
+using JetBrains.Util.PersistentMap;
+
+namespace JetBrains.Rider.Model
+{
+  /// <summary>
+  /// The helper that connects the debugger worker: a submodel of the solution model (member "debuggerWorkerConnectionHelper"). No file of the program names its
+  /// members, so it is bound with the solution and carries nothing of its own.
+  /// </summary>
+  public class DebuggerWorkerConnectionHelperModel : RdBindableBase
+  {
+    public static DebuggerWorkerConnectionHelperModel Read(SerializationCtx ctx, UnsafeReader reader) => new DebuggerWorkerConnectionHelperModel();
+
+    public static void Write(SerializationCtx ctx, UnsafeWriter writer, DebuggerWorkerConnectionHelperModel value)
+    {
+    }
+  }
+}

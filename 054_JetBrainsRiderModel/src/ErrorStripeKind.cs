@@ -1,0 +1,10 @@
+namespace JetBrains.Rider.Model
+{
+  /// <summary>
+  /// The error stripe mark of a highlighter description; it travels as its number. No file of the program names its
+  /// members.
+  /// </summary>
+  public enum ErrorStripeKind
+  {
+  }
+}

@@ -1,0 +1,205 @@
+using JetBrains.Platform.RdFramework;
+using JetBrains.Platform.RdFramework.Base;
+using JetBrains.Platform.RdFramework.Util;
+using JetBrains.Util.PersistentMap;
+
+// The values that PopupInteractionModel registers for popup menus, which no other file of the program holds: no
+// file names their fields, so each carries none and travels as its class name. Captions, buttons and window
+// contexts derive from the bases that PopupInteractionModel.Generated.cs holds.
+namespace JetBrains.Rider.Model.Popups
+{
+  public class RdPopupMenuModelItem : IPrintable
+  {
+    public static RdPopupMenuModelItem Read(SerializationCtx ctx, UnsafeReader reader) => new RdPopupMenuModelItem();
+
+    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RdPopupMenuModelItem value)
+    {
+    }
+
+    public void Print(PrettyPrinter printer) => printer.Print("RdPopupMenuModelItem ()");
+
+    public override bool Equals(object obj) => obj is RdPopupMenuModelItem;
+
+    public override int GetHashCode() => 0;
+  }
+
+  public class RdDefaultPopupWindowContext : RdPopupWindowContextBase
+  {
+    public static RdDefaultPopupWindowContext Read(SerializationCtx ctx, UnsafeReader reader) => new RdDefaultPopupWindowContext();
+
+    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RdDefaultPopupWindowContext value)
+    {
+    }
+
+    public void Print(PrettyPrinter printer) => printer.Print("RdDefaultPopupWindowContext ()");
+
+    public override bool Equals(object obj) => obj is RdDefaultPopupWindowContext;
+
+    public override int GetHashCode() => 0;
+  }
+
+  public class RdMainWindowCenteredPopupWindowContext : RdPopupWindowContextBase
+  {
+    public static RdMainWindowCenteredPopupWindowContext Read(SerializationCtx ctx, UnsafeReader reader) => new RdMainWindowCenteredPopupWindowContext();
+
+    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RdMainWindowCenteredPopupWindowContext value)
+    {
+    }
+
+    public void Print(PrettyPrinter printer) => printer.Print("RdMainWindowCenteredPopupWindowContext ()");
+
+    public override bool Equals(object obj) => obj is RdMainWindowCenteredPopupWindowContext;
+
+    public override int GetHashCode() => 0;
+  }
+
+  public class RdGutterMarkPopupWindowContext : RdPopupWindowContextBase
+  {
+    public static RdGutterMarkPopupWindowContext Read(SerializationCtx ctx, UnsafeReader reader) => new RdGutterMarkPopupWindowContext();
+
+    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RdGutterMarkPopupWindowContext value)
+    {
+    }
+
+    public void Print(PrettyPrinter printer) => printer.Print("RdGutterMarkPopupWindowContext ()");
+
+    public override bool Equals(object obj) => obj is RdGutterMarkPopupWindowContext;
+
+    public override int GetHashCode() => 0;
+  }
+
+  public class RdRichTextCaptionModel : RdCaptionModelBase
+  {
+    public static new RdRichTextCaptionModel Read(SerializationCtx ctx, UnsafeReader reader) => new RdRichTextCaptionModel();
+
+    public static new void Write(SerializationCtx ctx, UnsafeWriter writer, RdRichTextCaptionModel value)
+    {
+    }
+  }
+
+  public class RdIconCaptionModel : RdCaptionModelBase
+  {
+    public static new RdIconCaptionModel Read(SerializationCtx ctx, UnsafeReader reader) => new RdIconCaptionModel();
+
+    public static new void Write(SerializationCtx ctx, UnsafeWriter writer, RdIconCaptionModel value)
+    {
+    }
+  }
+
+  public class RdPresentableItemCaptionModel : RdCaptionModelBase
+  {
+    public static new RdPresentableItemCaptionModel Read(SerializationCtx ctx, UnsafeReader reader) => new RdPresentableItemCaptionModel();
+
+    public static new void Write(SerializationCtx ctx, UnsafeWriter writer, RdPresentableItemCaptionModel value)
+    {
+    }
+  }
+
+  public class RdRichTextWithProgressCaptionModel : RdCaptionModelBase
+  {
+    public static new RdRichTextWithProgressCaptionModel Read(SerializationCtx ctx, UnsafeReader reader) => new RdRichTextWithProgressCaptionModel();
+
+    public static new void Write(SerializationCtx ctx, UnsafeWriter writer, RdRichTextWithProgressCaptionModel value)
+    {
+    }
+  }
+
+  public class RdPinButtonModel : RdButtonModel
+  {
+    public static new RdPinButtonModel Read(SerializationCtx ctx, UnsafeReader reader) => new RdPinButtonModel();
+
+    public static new void Write(SerializationCtx ctx, UnsafeWriter writer, RdPinButtonModel value)
+    {
+    }
+  }
+
+  public class RdToolBarModel : IPrintable
+  {
+    public static RdToolBarModel Read(SerializationCtx ctx, UnsafeReader reader) => new RdToolBarModel();
+
+    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RdToolBarModel value)
+    {
+    }
+
+    public void Print(PrettyPrinter printer) => printer.Print("RdToolBarModel ()");
+
+    public override bool Equals(object obj) => obj is RdToolBarModel;
+
+    public override int GetHashCode() => 0;
+  }
+
+  public class RdFilterModel : IPrintable
+  {
+    public static RdFilterModel Read(SerializationCtx ctx, UnsafeReader reader) => new RdFilterModel();
+
+    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RdFilterModel value)
+    {
+    }
+
+    public void Print(PrettyPrinter printer) => printer.Print("RdFilterModel ()");
+
+    public override bool Equals(object obj) => obj is RdFilterModel;
+
+    public override int GetHashCode() => 0;
+  }
+
+  public class RdPopupSelection : IPrintable
+  {
+    public static RdPopupSelection Read(SerializationCtx ctx, UnsafeReader reader) => new RdPopupSelection();
+
+    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RdPopupSelection value)
+    {
+    }
+
+    public void Print(PrettyPrinter printer) => printer.Print("RdPopupSelection ()");
+
+    public override bool Equals(object obj) => obj is RdPopupSelection;
+
+    public override int GetHashCode() => 0;
+  }
+
+  public class RdPopupMenuModelItems : IPrintable
+  {
+    public static RdPopupMenuModelItems Read(SerializationCtx ctx, UnsafeReader reader) => new RdPopupMenuModelItems();
+
+    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RdPopupMenuModelItems value)
+    {
+    }
+
+    public void Print(PrettyPrinter printer) => printer.Print("RdPopupMenuModelItems ()");
+
+    public override bool Equals(object obj) => obj is RdPopupMenuModelItems;
+
+    public override int GetHashCode() => 0;
+  }
+
+  public class RdExpandSubmenuRequest : IPrintable
+  {
+    public static RdExpandSubmenuRequest Read(SerializationCtx ctx, UnsafeReader reader) => new RdExpandSubmenuRequest();
+
+    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RdExpandSubmenuRequest value)
+    {
+    }
+
+    public void Print(PrettyPrinter printer) => printer.Print("RdExpandSubmenuRequest ()");
+
+    public override bool Equals(object obj) => obj is RdExpandSubmenuRequest;
+
+    public override int GetHashCode() => 0;
+  }
+
+  public class RdPopupSubmenuModel : IPrintable
+  {
+    public static RdPopupSubmenuModel Read(SerializationCtx ctx, UnsafeReader reader) => new RdPopupSubmenuModel();
+
+    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RdPopupSubmenuModel value)
+    {
+    }
+
+    public void Print(PrettyPrinter printer) => printer.Print("RdPopupSubmenuModel ()");
+
+    public override bool Equals(object obj) => obj is RdPopupSubmenuModel;
+
+    public override int GetHashCode() => 0;
+  }
+}

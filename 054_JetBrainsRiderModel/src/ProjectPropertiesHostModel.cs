@@ -1,0 +1,19 @@
+using JetBrains.Platform.RdFramework;
+using JetBrains.Platform.RdFramework.Base;
+using JetBrains.Util.PersistentMap;
+
+namespace JetBrains.Rider.Model
+{
+  /// <summary>
+  /// The host of the projects' property pages: a submodel of the solution model (member "projectPropertiesHostModel"). No file of the program names its
+  /// members, so it is bound with the solution and carries nothing of its own.
+  /// </summary>
+  public class ProjectPropertiesHostModel : RdBindableBase
+  {
+    public static ProjectPropertiesHostModel Read(SerializationCtx ctx, UnsafeReader reader) => new ProjectPropertiesHostModel();
+
+    public static void Write(SerializationCtx ctx, UnsafeWriter writer, ProjectPropertiesHostModel value)
+    {
+    }
+  }
+}

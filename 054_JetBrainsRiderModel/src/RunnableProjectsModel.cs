@@ -1,0 +1,19 @@
+using JetBrains.Platform.RdFramework;
+using JetBrains.Platform.RdFramework.Base;
+using JetBrains.Util.PersistentMap;
+
+namespace JetBrains.Rider.Model
+{
+  /// <summary>
+  /// The projects that can be run: a submodel of the solution model (member "runnableProjectsModel"). No file of the program names its
+  /// members, so it is bound with the solution and carries nothing of its own.
+  /// </summary>
+  public class RunnableProjectsModel : RdBindableBase
+  {
+    public static RunnableProjectsModel Read(SerializationCtx ctx, UnsafeReader reader) => new RunnableProjectsModel();
+
+    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RunnableProjectsModel value)
+    {
+    }
+  }
+}

@@ -1,0 +1,19 @@
+using JetBrains.Platform.RdFramework;
+using JetBrains.Platform.RdFramework.Base;
+using JetBrains.Util.PersistentMap;
+
+namespace JetBrains.Rider.Model
+{
+  /// <summary>
+  /// The opened solution's properties: a submodel of the solution model (member "solutionProperties"). No file of the program names its
+  /// members, so it is bound with the solution and carries nothing of its own.
+  /// </summary>
+  public class SolutionProperties : RdBindableBase
+  {
+    public static SolutionProperties Read(SerializationCtx ctx, UnsafeReader reader) => new SolutionProperties();
+
+    public static void Write(SerializationCtx ctx, UnsafeWriter writer, SolutionProperties value)
+    {
+    }
+  }
+}

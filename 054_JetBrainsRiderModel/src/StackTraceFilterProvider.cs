@@ -1,0 +1,19 @@
+using JetBrains.Platform.RdFramework;
+using JetBrains.Platform.RdFramework.Base;
+using JetBrains.Util.PersistentMap;
+
+namespace JetBrains.Rider.Model
+{
+  /// <summary>
+  /// The provider of stack trace filters: a submodel of the solution model (member "stackTraceFilterProvider"). No file of the program names its
+  /// members, so it is bound with the solution and carries nothing of its own.
+  /// </summary>
+  public class StackTraceFilterProvider : RdBindableBase
+  {
+    public static StackTraceFilterProvider Read(SerializationCtx ctx, UnsafeReader reader) => new StackTraceFilterProvider();
+
+    public static void Write(SerializationCtx ctx, UnsafeWriter writer, StackTraceFilterProvider value)
+    {
+    }
+  }
+}

@@ -1,0 +1,19 @@
+using JetBrains.Platform.RdFramework;
+using JetBrains.Platform.RdFramework.Base;
+using JetBrains.Util.PersistentMap;
+
+namespace JetBrains.Rider.Model
+{
+  /// <summary>
+  /// The TODO items: a submodel of the solution model (member "todoModel"). No file of the program names its
+  /// members, so it is bound with the solution and carries nothing of its own.
+  /// </summary>
+  public class TodoModel : RdBindableBase
+  {
+    public static TodoModel Read(SerializationCtx ctx, UnsafeReader reader) => new TodoModel();
+
+    public static void Write(SerializationCtx ctx, UnsafeWriter writer, TodoModel value)
+    {
+    }
+  }
+}

@@ -1,0 +1,10 @@
+// Stand-in for the protocol framework's empty value of the older models, for signals and calls that carry nothing.
+namespace JetBrains.Platform.RdFramework
+{
+  public sealed class RdVoid
+  {
+    public static readonly RdVoid Instance = new RdVoid();
+
+    public override string ToString() => "void";
+  }
+}
