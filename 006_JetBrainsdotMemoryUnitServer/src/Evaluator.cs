@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using JetBrains.Annotations;
 using JetBrains.Application.Progress;
 using JetBrains.Collections;
 using JetBrains.Common.Util;

@@ -20,6 +20,7 @@ using JetBrains.Profiler.Host;
 using JetBrains.Profiler.Identities;
 using JetBrains.Profiler.Launcher;
 using JetBrains.Profiler.Profile;
+using JetBrains.Profiler.Profile.Bridge;
 using JetBrains.Profiler.Windows;
 using JetBrains.Profiler.Windows.Argument;
 using JetBrains.Profiler.Windows.HostParameters;

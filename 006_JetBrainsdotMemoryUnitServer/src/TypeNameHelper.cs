@@ -10,17 +10,17 @@ namespace JetBrains.dotMemoryUnit.Server
   /// </summary>
   public static class TypeNameHelper
   {
-    public static string GetTypeName(IEitherType type)
+    public static string GetTypeName(this IEitherType type)
     {
       return TruncateGlobalPrefix(ourFullTypeNameRenderer.Render(type).Text);
     }
     
-    public static string GetTypeName(IMetadataService metadataService, TypeId typeId)
+    public static string GetTypeName(this IMetadataService metadataService, TypeId typeId)
     {
       return GetTypeName(metadataService.GetRuntimeType(typeId));
     }
 
-    public static string GetGenericTypeName(IRuntimeType type)
+    public static string GetGenericTypeName(this IRuntimeType type)
     {
       return TruncateGlobalPrefix(ourOpenGenericTypeNameRenderer.Render(type).Text);
     }

@@ -1,6 +1,9 @@
-// Stand-in for the platform's command line of the host process: the arguments and the folder they are relative to.
+// Stand-in for the platform's command line of the host process: the arguments and the folder they are relative to. An
+// argument that starts with '/' or '-' is a key, up to a ':' or '=' that starts its value; the others are without a key.
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using JetBrains.Util;
-using JetBrains.Util.CommandLineMapper;
 
 namespace JetBrains.Application.Hosting
 {
@@ -11,6 +14,23 @@ namespace JetBrains.Application.Hosting
       RootPath = rootPath;
       Arguments = arguments;
       CommandLine = commandLine;
+      foreach (var argument in arguments)
+      {
+        if (argument.Length > 1 && (argument[0] == '/' || argument[0] == '-'))
+        {
+          var body = argument.TrimStart('-').TrimStart('/');
+          var separator = body.IndexOfAny(new[] {':', '='});
+          Parameters.Add(separator < 0
+            ? new KeyValuePair<string, string>(body, null)
+            : new KeyValuePair<string, string>(body.Substring(0, separator), body.Substring(separator + 1)));
+        }
+        else
+          NonKeyedParameters.Add(argument);
+      }
+    }
+
+    public HostCommandLine(FileSystemPath rootPath, string[] arguments) : this(rootPath, arguments, System.Environment.CommandLine)
+    {
     }
 
     public FileSystemPath RootPath { get; }
@@ -19,5 +39,15 @@ namespace JetBrains.Application.Hosting
 
     /// <summary>The whole command line of the process, as the system gave it.</summary>
     public string CommandLine { get; }
+
+    public IList<KeyValuePair<string, string>> Parameters { get; } = new List<KeyValuePair<string, string>>();
+
+    public IList<string> NonKeyedParameters { get; } = new List<string>();
+
+    public ICollection<string> Keys => Parameters.Select(p => p.Key).ToList();
+
+    public bool IsKeyDefined(string key) => Parameters.Any(p => string.Equals(p.Key, key, StringComparison.OrdinalIgnoreCase));
+
+    public string TryGetKeyValue(string key) => Parameters.LastOrDefault(p => string.Equals(p.Key, key, StringComparison.OrdinalIgnoreCase)).Value;
   }
 }

@@ -13,7 +13,9 @@ namespace JetBrains.Common.Util
     {
     }
 
-    public static explicit operator Lifetime(TransientLifetime lifetime) => lifetime.myDefinition.Lifetime;
+    public Lifetime Lifetime => myDefinition.Lifetime;
+
+    public static implicit operator Lifetime(TransientLifetime lifetime) => lifetime.myDefinition.Lifetime;
 
     public void Dispose() => myDefinition.Terminate();
   }

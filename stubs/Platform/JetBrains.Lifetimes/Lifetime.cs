@@ -14,6 +14,15 @@ namespace JetBrains.Lifetimes
 
     public static Lifetime Eternal => default;
 
+    /// <summary>A definition of a lifetime nested in the given one: it ends on Terminate or when that one ends. The name is
+    /// for reading only.</summary>
+    public static LifetimeDefinition Define(Lifetime lifetime, string name)
+    {
+      var definition = new LifetimeDefinition();
+      lifetime.OnTermination(definition.Terminate);
+      return definition;
+    }
+
     public bool IsAlive => myDefinition == null || myDefinition.IsAlive;
 
     public void OnTermination(Action action)
@@ -25,6 +34,25 @@ namespace JetBrains.Lifetimes
 
     /// <summary>Runs the action when the lifetime ends, or at once when it has ended already.</summary>
     public void AddAction(Action action) => OnTermination(action);
+
+    /// <summary>Runs the opening now and the closing when the lifetime ends.</summary>
+    public void Bracket(Action opening, Action closing)
+    {
+      opening();
+      OnTermination(closing);
+    }
+
+    /// <summary>A definition of a lifetime nested in this one: it ends on Terminate or when this one ends. The name is for
+    /// reading only.</summary>
+    public LifetimeDefinition CreateSubLifetimeDefinition(string name)
+    {
+      var definition = new LifetimeDefinition();
+      OnTermination(definition.Terminate);
+      return definition;
+    }
+
+    /// <summary>A lifetime nested in this one, which ends with it.</summary>
+    public Lifetime CreateSubLifetime(string name) => CreateSubLifetimeDefinition(name).Lifetime;
 
     /// <summary>Disposes the object when the lifetime ends.</summary>
     public void AddDispose(IDisposable disposable) => OnTermination(disposable.Dispose);

@@ -17,6 +17,33 @@ namespace JetBrains.Util.CommandLineMapper
       return version == null || version == new Version(0, 0, 0, 0) ? productName : $"{productName} {version}";
     }
 
+    public static class Mapper
+    {
+      /// <summary>A mapper of the option class with the settings.</summary>
+      public static ICommandLineMapper<T> Custom<T>(System.Action<MapperConfig> configure)
+      {
+        var config = new MapperConfig();
+        configure(config);
+        return new CommandLineMapper<T>(config);
+      }
+    }
+
+    public static class Parser
+    {
+      /// <summary>A parser of the whole command line, the program's name first.</summary>
+      public static ICommandLineParser Universal(string commandLine, System.Action<ParserConfig> configure = null)
+      {
+        var config = new ParserConfig();
+        configure?.Invoke(config);
+        return new UniversalParser(commandLine, config);
+      }
+    }
+
+    public static class Builder
+    {
+      public static ArgumentsBuilder<T> UnixStyle<T>() => new ArgumentsBuilder<T>();
+    }
+
     /// <summary>The path for the text, relative to the startup folder; null when the text is no path.</summary>
     internal static FileSystemPath ResolvePath(string text)
     {

@@ -180,7 +180,7 @@ namespace JetBrains.Util.CommandLineMapper
         .Where(m => m.IsDefined(typeof(TAttribute), false));
 
     /// <summary>The options object written back as arguments: command words, keyed options, then the others.</summary>
-    private static string CommandLineOf(object options)
+    internal static string CommandLineOf(object options)
     {
       var words = new List<string>();
       var keyed = new List<string>();

@@ -102,5 +102,16 @@ namespace JetBrains.Util
         return hash;
       }
     }
+  
+    public static bool IsNullOrEmpty<T>(ICollection<T> items) => items == null || items.Count == 0;
+
+    /// <summary>The value of the key; when there is none, the factory makes it from the key and it is added.</summary>
+    public static TValue GetOrCreateValue<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, System.Func<TKey, TValue> factory)
+    {
+      if (!dictionary.TryGetValue(key, out var value))
+        dictionary[key] = value = factory(key);
+      return value;
+    }
   }
+
 }

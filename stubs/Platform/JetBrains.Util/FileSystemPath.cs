@@ -167,6 +167,14 @@ namespace JetBrains.Util
 
     public void WriteAllText(string text) => File.WriteAllText(FullPath, text);
 
+    /// <summary>The path of the text, taken relative to the folder when it is not absolute; Empty for malformed text.</summary>
+    public static FileSystemPath ParseRelativelyTo(string path, FileSystemPath folder)
+    {
+      if (string.IsNullOrEmpty(path) || path.IndexOfAny(Path.GetInvalidPathChars()) >= 0)
+        return Empty;
+      return Path.IsPathRooted(path) ? Parse(path) : folder.Combine(path);
+    }
+
     public static bool operator ==(FileSystemPath left, FileSystemPath right) => ReferenceEquals(left, right) || (!ReferenceEquals(left, null) && left.Equals(right));
 
     public static bool operator !=(FileSystemPath left, FileSystemPath right) => !(left == right);

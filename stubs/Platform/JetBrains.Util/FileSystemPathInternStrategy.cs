@@ -3,6 +3,7 @@ namespace JetBrains.Util
 {
   public enum FileSystemPathInternStrategy
   {
-    Default
+    Default,
+    INTERN
   }
 }

@@ -14,5 +14,8 @@ namespace JetBrains.Profiler.Windows.Argument
     public ScopeArgument Scope { get; set; }
 
     public bool ProfileChildProcesses { get; set; }
+
+    /// <summary>Whether the program is started without a console window of its own.</summary>
+    public bool CreateNoWindow { get; set; }
   }
 }

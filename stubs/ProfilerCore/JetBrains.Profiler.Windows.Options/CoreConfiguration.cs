@@ -3,5 +3,7 @@ namespace JetBrains.Profiler.Windows.Options
 {
   public enum CoreConfiguration
   {
+    Release,
+    Debug
   }
 }

@@ -1,0 +1,11 @@
+// Stand-in for the memory unit-testing framework's query of objects or traffic: a line of queries narrows, each step,
+// the set that the first one selects.
+using System;
+
+namespace JetBrains.dotMemoryUnit.Client.Interface
+{
+  [Serializable]
+  public abstract class Query
+  {
+  }
+}

@@ -1,0 +1,15 @@
+// Stand-in for the profilers' makers of data pipes.
+namespace JetBrains.Common.Util.DataPipes
+{
+  public static class DataProviders
+  {
+    /// <summary>A pipe to put values into.</summary>
+    public static IDataController<T> Create<T>() => new DataController<T>();
+
+    /// <summary>A pipe that holds the one value.</summary>
+    public static IDataProvider<T> Create<T>(T value) => new DataController<T>(value);
+
+    public static IDataProvider<T> AsDataProvider<T>(this T value) => Create(value);
+
+  }
+}

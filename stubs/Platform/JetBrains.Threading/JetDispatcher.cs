@@ -1,0 +1,131 @@
+// Stand-in for the platform's dispatcher of a thread: actions queued to it from any thread run on its thread, one after
+// another in the order queued, while that thread runs the dispatcher (the application host does so on its main thread).
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using JetBrains.Util.Logging;
+using JetBrains.Util.Threading.Tasks;
+
+namespace JetBrains.Threading
+{
+  public sealed class JetDispatcher
+  {
+    [ThreadStatic] private static JetDispatcher ourCurrent;
+
+    private readonly Thread myThread = Thread.CurrentThread;
+    private readonly Queue<Action> myQueue = new Queue<Action>();
+    private readonly AutoResetEvent myQueued = new AutoResetEvent(false);
+
+    /// <summary>The dispatcher of the calling thread.</summary>
+    public JetDispatcher()
+    {
+      ourCurrent = this;
+    }
+
+    /// <summary>The dispatcher last made on the calling thread; null when none was.</summary>
+    public static JetDispatcher Current => ourCurrent;
+
+    public bool CheckAccess() => Thread.CurrentThread == myThread;
+
+    public void AssertAccess()
+    {
+      if (!CheckAccess())
+        throw new InvalidOperationException($"This must run on the thread {myThread.ManagedThreadId}, not {Thread.CurrentThread.ManagedThreadId}.");
+    }
+
+    /// <summary>Queues the action; the name is for reading only.</summary>
+    public void BeginInvoke(string name, Action action)
+    {
+      lock (myQueue)
+        myQueue.Enqueue(action);
+      myQueued.Set();
+    }
+
+    /// <summary>Runs the action on the dispatcher's thread and waits for it; what it throws is thrown here.</summary>
+    public void Invoke(string name, Action action, TaskPriority priority)
+    {
+      if (CheckAccess())
+      {
+        action();
+        return;
+      }
+      Exception error = null;
+      using (var done = new ManualResetEvent(false))
+      {
+        BeginInvoke(name, () =>
+        {
+          try
+          {
+            action();
+          }
+          catch (Exception exception)
+          {
+            error = exception;
+          }
+          finally
+          {
+            done.Set();
+          }
+        });
+        done.WaitOne();
+      }
+      if (error != null)
+        throw new InvalidOperationException($"{name} failed: {error.Message}", error);
+    }
+
+    /// <summary>Runs the queued actions on this thread until the handle is set; what an action throws is logged.</summary>
+    public void RunUntil(WaitHandle stop)
+    {
+      AssertAccess();
+      while (!stop.WaitOne(0))
+      {
+        Action next = null;
+        lock (myQueue)
+          if (myQueue.Count > 0)
+            next = myQueue.Dequeue();
+        if (next == null)
+        {
+          WaitHandle.WaitAny(new[] {stop, myQueued});
+          continue;
+        }
+        try
+        {
+          next();
+        }
+        catch (Exception exception)
+        {
+          Logger.LogExceptionSilently(exception);
+        }
+      }
+    }
+  
+    /// <summary>Runs the queued actions of the calling thread's dispatcher while the condition holds, at most for the
+    /// time; the condition is checked after each action.</summary>
+    public static void Run(Func<bool> condition, TimeSpan timeout)
+    {
+      var dispatcher = ourCurrent ?? new JetDispatcher();
+      var end = timeout == TimeSpan.MaxValue ? DateTime.MaxValue : DateTime.UtcNow + timeout;
+      while (condition() && DateTime.UtcNow < end)
+      {
+        Action next = null;
+        lock (dispatcher.myQueue)
+          if (dispatcher.myQueue.Count > 0)
+            next = dispatcher.myQueue.Dequeue();
+        if (next == null)
+        {
+          dispatcher.myQueued.WaitOne(TimeSpan.FromMilliseconds(100));
+          continue;
+        }
+        try
+        {
+          next();
+        }
+        catch (Exception exception)
+        {
+          Logger.LogExceptionSilently(exception);
+        }
+      }
+    }
+  }
+
+}
