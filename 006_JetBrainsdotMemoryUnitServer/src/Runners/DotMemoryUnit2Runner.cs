@@ -86,6 +86,6 @@ namespace JetBrains.dotMemoryUnit.Server.Runners
       return Logger.GetLogger("dotMemoryUnit");
     }
 
-    private static ILogger ourLogger;
+    private static ILogger ourLogger = Logger.GetLogger("dotMemoryUnit");
   }
 }
