@@ -7,7 +7,8 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// The result of an auto-popup of the last focused text control. No file of the program names its fields, so it carries none.
+  /// The result of an auto-popup of the last focused text control. No file of this part names its fields, so
+  /// it carries none.
   /// </summary>
   public class AutoPopupResult : IEquatable<AutoPopupResult>, IPrintable
   {

@@ -5,8 +5,8 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// A breakpoint of a debugger session. No file of the program names its members, so it is bound with its owner and carries nothing
-  /// of its own.
+  /// A breakpoint of a debugger session. No file of this part names its members, so it is bound with its
+  /// owner and carries nothing of its own.
   /// </summary>
   public class BreakpointModel : RdBindableBase
   {

@@ -7,7 +7,7 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// The advanced items of completion. No file of the program names its fields, so it carries none.
+  /// The advanced items of completion. No file of this part names its fields, so it carries none.
   /// </summary>
   public class CompletionList : IEquatable<CompletionList>, IPrintable
   {

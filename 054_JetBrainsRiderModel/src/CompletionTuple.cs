@@ -7,7 +7,8 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// The completion session that the last focused text control holds. No file of the program names its fields, so it carries none.
+  /// The completion session that the last focused text control holds. No file of this part names its fields,
+  /// so it carries none.
   /// </summary>
   public class CompletionTuple : IEquatable<CompletionTuple>, IPrintable
   {

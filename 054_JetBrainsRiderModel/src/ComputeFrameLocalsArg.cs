@@ -7,7 +7,7 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// The request for the locals of a frame. No file of the program names its fields, so it carries none.
+  /// The request for the locals of a frame. No file of this part names its fields, so it carries none.
   /// </summary>
   public class ComputeFrameLocalsArg : IEquatable<ComputeFrameLocalsArg>, IPrintable
   {

@@ -7,7 +7,7 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// The locals of a frame. No file of the program names its fields, so it carries none.
+  /// The locals of a frame. No file of this part names its fields, so it carries none.
   /// </summary>
   public class ComputeFrameLocalsResult : IEquatable<ComputeFrameLocalsResult>, IPrintable
   {

@@ -7,7 +7,8 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// The request for the frames of a debugger execution context. No file of the program names its fields, so it carries none.
+  /// The request for the frames of a debugger execution context. No file of this part names its fields, so it
+  /// carries none.
   /// </summary>
   public class ComputeFramesArg : IEquatable<ComputeFramesArg>, IPrintable
   {

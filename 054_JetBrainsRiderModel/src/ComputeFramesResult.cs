@@ -7,7 +7,7 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// The frames of a debugger execution context. No file of the program names its fields, so it carries none.
+  /// The frames of a debugger execution context. No file of this part names its fields, so it carries none.
   /// </summary>
   public class ComputeFramesResult : IEquatable<ComputeFramesResult>, IPrintable
   {

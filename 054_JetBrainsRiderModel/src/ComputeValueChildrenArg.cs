@@ -7,7 +7,8 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// The request for the children of a value in the debugger. No file of the program names its fields, so it carries none.
+  /// The request for the children of a value in the debugger. No file of this part names its fields, so it
+  /// carries none.
   /// </summary>
   public class ComputeValueChildrenArg : IEquatable<ComputeValueChildrenArg>, IPrintable
   {

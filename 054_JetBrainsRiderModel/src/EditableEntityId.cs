@@ -7,7 +7,8 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// The id of an editable entity (a document), which writability requests carry. No file of the program names its fields, so it carries none.
+  /// The id of an editable entity (a document), which writability requests carry. No file of this part names
+  /// its fields, so it carries none.
   /// </summary>
   public class EditableEntityId : IEquatable<EditableEntityId>, IPrintable
   {

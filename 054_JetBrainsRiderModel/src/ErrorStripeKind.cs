@@ -1,8 +1,8 @@
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// The error stripe mark of a highlighter description; it travels as its number. No file of the program names its
-  /// members.
+  /// The error stripe mark of a highlighter description; it travels as its number. No file of this part names
+  /// its members.
   /// </summary>
   public enum ErrorStripeKind
   {

@@ -7,7 +7,8 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// The request of an evaluation in a debugger execution context. No file of the program names its fields, so it carries none.
+  /// The request of an evaluation in a debugger execution context. No file of this part names its fields, so
+  /// it carries none.
   /// </summary>
   public class EvaluateArg : IEquatable<EvaluateArg>, IPrintable
   {

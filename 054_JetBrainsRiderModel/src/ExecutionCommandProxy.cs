@@ -7,7 +7,8 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// A command (step, resume) that a debugger session is given. No file of the program names its fields, so it carries none.
+  /// A command (step, resume) that a debugger session is given. No file of this part names its fields, so it
+  /// carries none.
   /// </summary>
   public class ExecutionCommandProxy : IEquatable<ExecutionCommandProxy>, IPrintable
   {

@@ -7,7 +7,8 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// A file to open, and reformat, with an existing solution. No file of the program names its fields, so it carries none.
+  /// A file to open, and reformat, with an existing solution. No file of this part names its fields, so it
+  /// carries none.
   /// </summary>
   public class FileToOpen : IEquatable<FileToOpen>, IPrintable
   {

@@ -7,7 +7,7 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// What a goto search session is given. No file of the program names its fields, so it carries none.
+  /// What a goto search session is given. No file of this part names its fields, so it carries none.
   /// </summary>
   public class GotoInput : IEquatable<GotoInput>, IPrintable
   {

@@ -7,7 +7,7 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// The results of a goto search. No file of the program names its fields, so it carries none.
+  /// The results of a goto search. No file of this part names its fields, so it carries none.
   /// </summary>
   public class GotoResultList : IEquatable<GotoResultList>, IPrintable
   {

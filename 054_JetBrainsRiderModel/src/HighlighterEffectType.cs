@@ -1,7 +1,8 @@
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// The effect of a highlighter description; it travels as its number. No file of the program names its members.
+  /// The effect of a highlighter description; it travels as its number. No file of this part names its
+  /// members.
   /// </summary>
   public enum HighlighterEffectType
   {

@@ -7,8 +7,9 @@ using JetBrains.Platform.RdFramework.Util;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// A highlighter of a text control: its layer, range and text, and the document version it was made for. Each
-  /// kind of highlighter (such as GutterMarkHighlighterModel) travels as its own class through the registry.
+  /// A highlighter of a text control: its layer, range and text, and the document version it was made for.
+  /// Each kind of highlighter (such as GutterMarkHighlighterModel) travels as its own class through the
+  /// registry.
   /// </summary>
   public abstract class HighlighterModel : IPrintable
   {

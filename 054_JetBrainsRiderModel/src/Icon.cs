@@ -7,7 +7,7 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// An icon that the model's views show. No file of the program names its fields, so it carries none.
+  /// An icon that the model's views show. No file of this part names its fields, so it carries none.
   /// </summary>
   public class Icon : IEquatable<Icon>, IPrintable
   {

@@ -7,8 +7,8 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// A navigation that the solution model's signal "navigate" carries. No file of the program names its
-  /// fields, so it carries none.
+  /// A navigation that the solution model's signal "navigate" carries. No file of this part names its fields,
+  /// so it carries none.
   /// </summary>
   public class Navigation : IEquatable<Navigation>, IPrintable
   {

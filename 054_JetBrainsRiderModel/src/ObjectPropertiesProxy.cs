@@ -7,7 +7,7 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// The properties of an object in the debugger. No file of the program names its fields, so it carries none.
+  /// The properties of an object in the debugger. No file of this part names its fields, so it carries none.
   /// </summary>
   public class ObjectPropertiesProxy : IEquatable<ObjectPropertiesProxy>, IPrintable
   {

@@ -7,7 +7,7 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// A process that the debugger can attach to. No file of the program names its fields, so it carries none.
+  /// A process that the debugger can attach to. No file of this part names its fields, so it carries none.
   /// </summary>
   public class ProcessInfo : IEquatable<ProcessInfo>, IPrintable
   {

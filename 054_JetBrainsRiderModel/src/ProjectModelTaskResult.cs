@@ -7,7 +7,7 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// The result of a project model task. No file of the program names its fields, so it carries none.
+  /// The result of a project model task. No file of this part names its fields, so it carries none.
   /// </summary>
   public class ProjectModelTaskResult : IEquatable<ProjectModelTaskResult>, IPrintable
   {

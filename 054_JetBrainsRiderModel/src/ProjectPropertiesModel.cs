@@ -7,7 +7,7 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// The properties of a project. No file of the program names its fields, so it carries none.
+  /// The properties of a project. No file of this part names its fields, so it carries none.
   /// </summary>
   public class ProjectPropertiesModel : IEquatable<ProjectPropertiesModel>, IPrintable
   {

@@ -7,7 +7,7 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// A text range of the parameter info context. No file of the program names its fields, so it carries none.
+  /// A text range of the parameter info context. No file of this part names its fields, so it carries none.
   /// </summary>
   public class Range : IEquatable<Range>, IPrintable
   {

@@ -7,7 +7,7 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// The request to create a file from a template. No file of the program names its fields, so it carries none.
+  /// The request to create a file from a template. No file of this part names its fields, so it carries none.
   /// </summary>
   public class RdCreateFromTemplateCommand : IEquatable<RdCreateFromTemplateCommand>, IPrintable
   {

@@ -7,7 +7,7 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// A file template. No file of the program names its fields, so it carries none.
+  /// A file template. No file of this part names its fields, so it carries none.
   /// </summary>
   public class RdFileTemplate : IEquatable<RdFileTemplate>, IPrintable
   {

@@ -7,7 +7,7 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// The file templates found. No file of the program names its fields, so it carries none.
+  /// The file templates found. No file of this part names its fields, so it carries none.
   /// </summary>
   public class RdGeTemplatesResult : IEquatable<RdGeTemplatesResult>, IPrintable
   {

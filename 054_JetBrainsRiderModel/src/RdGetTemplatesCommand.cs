@@ -7,7 +7,7 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// The request for the file templates. No file of the program names its fields, so it carries none.
+  /// The request for the file templates. No file of this part names its fields, so it carries none.
   /// </summary>
   public class RdGetTemplatesCommand : IEquatable<RdGetTemplatesCommand>, IPrintable
   {

@@ -7,7 +7,8 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// The highlights of the usages that find usages found. No file of the program names its fields, so it carries none.
+  /// The highlights of the usages that find usages found. No file of this part names its fields, so it
+  /// carries none.
   /// </summary>
   public class RdHighlights : IEquatable<RdHighlights>, IPrintable
   {

@@ -7,7 +7,8 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// The language that a code style setting is for. No file of the program names its fields, so it carries none.
+  /// The language that a code style setting is for. No file of this part names its fields, so it carries
+  /// none.
   /// </summary>
   public class RdLanguage : IEquatable<RdLanguage>, IPrintable
   {

@@ -7,7 +7,7 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// The metadata of a NuGet package. No file of the program names its fields, so it carries none.
+  /// The metadata of a NuGet package. No file of this part names its fields, so it carries none.
   /// </summary>
   public class RdNuGetPackageMetadata : IEquatable<RdNuGetPackageMetadata>, IPrintable
   {

@@ -7,7 +7,7 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// A package source of a NuGet config. No file of the program names its fields, so it carries none.
+  /// A package source of a NuGet config. No file of this part names its fields, so it carries none.
   /// </summary>
   public class RdNuGetPackageSource : IEquatable<RdNuGetPackageSource>, IPrintable
   {

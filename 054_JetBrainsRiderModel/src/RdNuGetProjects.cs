@@ -7,7 +7,8 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// The projects that a NuGet uninstall request is for. No file of the program names its fields, so it carries none.
+  /// The projects that a NuGet uninstall request is for. No file of this part names its fields, so it carries
+  /// none.
   /// </summary>
   public class RdNuGetProjects : IEquatable<RdNuGetProjects>, IPrintable
   {

@@ -7,7 +7,8 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// The metadata of a NuGet package read from the package feed. No file of the program names its fields, so it carries none.
+  /// The metadata of a NuGet package read from the package feed. No file of this part names its fields, so it
+  /// carries none.
   /// </summary>
   public class RdNuGetSmartMetadata : IEquatable<RdNuGetSmartMetadata>, IPrintable
   {

@@ -5,8 +5,8 @@ using JetBrains.Platform.RdFramework.Impl;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// A project model item by its name and location (such as RdFrameworkFolderDescriptor); each kind travels as its
-  /// own class through the registry.
+  /// A project model item by its name and location (such as RdFrameworkFolderDescriptor); each kind travels
+  /// as its own class through the registry.
   /// </summary>
   public abstract class RdProjectModelItemDescriptor
   {

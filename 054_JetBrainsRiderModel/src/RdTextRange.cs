@@ -7,7 +7,7 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// A text range of a hyperlink highlighting. No file of the program names its fields, so it carries none.
+  /// A text range of a hyperlink highlighting. No file of this part names its fields, so it carries none.
   /// </summary>
   public class RdTextRange : IEquatable<RdTextRange>, IPrintable
   {

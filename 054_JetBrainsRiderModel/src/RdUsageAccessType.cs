@@ -7,7 +7,8 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// The access type (read, write) of a usage that find usages shows. No file of the program names its fields, so it carries none.
+  /// The access type (read, write) of a usage that find usages shows. No file of this part names its fields,
+  /// so it carries none.
   /// </summary>
   public class RdUsageAccessType : IEquatable<RdUsageAccessType>, IPrintable
   {

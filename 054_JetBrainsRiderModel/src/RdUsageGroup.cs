@@ -7,7 +7,7 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// A group that a usage of find usages falls in. No file of the program names its fields, so it carries none.
+  /// A group that a usage of find usages falls in. No file of this part names its fields, so it carries none.
   /// </summary>
   public class RdUsageGroup : IEquatable<RdUsageGroup>, IPrintable
   {

@@ -7,7 +7,7 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// Where a group of usages navigates to. No file of the program names its fields, so it carries none.
+  /// Where a group of usages navigates to. No file of this part names its fields, so it carries none.
   /// </summary>
   public class RdUsageGroupNavigationData : IEquatable<RdUsageGroupNavigationData>, IPrintable
   {

@@ -7,7 +7,8 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// The targets that a find usages session looks for. No file of the program names its fields, so it carries none.
+  /// The targets that a find usages session looks for. No file of this part names its fields, so it carries
+  /// none.
   /// </summary>
   public class RdUsageTargetList : IEquatable<RdUsageTargetList>, IPrintable
   {

@@ -7,7 +7,7 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// What a debugger session is started with. No file of the program names its fields, so it carries none.
+  /// What a debugger session is started with. No file of this part names its fields, so it carries none.
   /// </summary>
   public class SessionStartDescriptor : IEquatable<SessionStartDescriptor>, IPrintable
   {

@@ -7,7 +7,7 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// One signature that parameter info shows. No file of the program names its fields, so it carries none.
+  /// One signature that parameter info shows. No file of this part names its fields, so it carries none.
   /// </summary>
   public class SignatureItem : IEquatable<SignatureItem>, IPrintable
   {

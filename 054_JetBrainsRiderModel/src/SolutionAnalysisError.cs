@@ -7,7 +7,7 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// An error that solution-wide analysis found. No file of the program names its fields, so it carries none.
+  /// An error that solution-wide analysis found. No file of this part names its fields, so it carries none.
   /// </summary>
   public class SolutionAnalysisError : IEquatable<SolutionAnalysisError>, IPrintable
   {

@@ -6,9 +6,9 @@ using JetBrains.Platform.RdFramework.Impl;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// How the solution model's solution is opened: the solution file and whether its packages are restored. Each
-  /// way (an existing solution, a new one with a new or an existing project) travels as its own class through the
-  /// registry.
+  /// How the solution model's solution is opened: the solution file and whether its packages are restored.
+  /// Each way (an existing solution, a new one with a new or an existing project) travels as its own class
+  /// through the registry.
   /// </summary>
   public abstract class SolutionOpenStrategy : RdBindableBase
   {

@@ -7,7 +7,7 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// A stack of a debugger execution context. No file of the program names its fields, so it carries none.
+  /// A stack of a debugger execution context. No file of this part names its fields, so it carries none.
   /// </summary>
   public class StackProxy : IEquatable<StackProxy>, IPrintable
   {

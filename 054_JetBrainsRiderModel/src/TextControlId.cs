@@ -7,7 +7,8 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// The id of a text control, which editor models and data keys carry. No file of the program names its fields, so it carries none.
+  /// The id of a text control, which editor models and data keys carry. No file of this part names its
+  /// fields, so it carries none.
   /// </summary>
   public class TextControlId : IEquatable<TextControlId>, IPrintable
   {

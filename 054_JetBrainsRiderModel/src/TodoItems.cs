@@ -7,7 +7,7 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model
 {
   /// <summary>
-  /// The TODO items of one file. No file of the program names its fields, so it carries none.
+  /// The TODO items of one file. No file of this part names its fields, so it carries none.
   /// </summary>
   public class TodoItems : IEquatable<TodoItems>, IPrintable
   {

@@ -7,8 +7,8 @@ using JetBrains.Platform.RdFramework.Impl;
 namespace JetBrains.Rider.Model.ExampleModel
 {
   /// <summary>
-  /// The example model's bindable base of Baz: a property y and a plain value x. Each kind travels as its own class
-  /// through the registry.
+  /// The example model's bindable base of Baz: a property y and a plain value x. Each kind travels as its own
+  /// class through the registry.
   /// </summary>
   public abstract class Bar : RdBindableBase
   {

@@ -5,8 +5,8 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model.ExampleModel
 {
   /// <summary>
-  /// A bindable value of the example model. No file of the program names its members, so it is bound with its owner and carries nothing
-  /// of its own.
+  /// A bindable value of the example model. No file of this part names its members, so it is bound with its
+  /// owner and carries nothing of its own.
   /// </summary>
   public class Foo : RdBindableBase
   {

@@ -7,7 +7,7 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model.ExampleModel
 {
   /// <summary>
-  /// A selection in a text control. No file of the program names its fields, so it carries none.
+  /// A selection in a text control. No file of this part names its fields, so it carries none.
   /// </summary>
   public class Selection : IEquatable<Selection>, IPrintable
   {

@@ -3,9 +3,9 @@ using JetBrains.Platform.RdFramework.Base;
 using JetBrains.Platform.RdFramework.Util;
 using JetBrains.Util.PersistentMap;
 
-// The values that HighlighterRegistrationHostModel registers for the highlighters' registry, which no other file of
-// the program holds: no file names their fields, so each carries none and travels as its class name.
-// DefaultRegistryModel is a registry beside CachedRegistryModel.
+// The values that HighlighterRegistrationHostModel registers for the highlighters' registry, which no file of
+// the program holds: no file of this part names their fields, so each carries none and travels as its class
+// name. DefaultRegistryModel is a registry beside CachedRegistryModel.
 namespace JetBrains.Rider.Model.HighlighterRegistration
 {
   public class IdeaTextAttributes : IPrintable

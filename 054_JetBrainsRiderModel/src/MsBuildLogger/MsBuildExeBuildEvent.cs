@@ -7,7 +7,7 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model.MsBuildLogger
 {
   /// <summary>
-  /// An event of an MSBuild build. No file of the program names its fields, so it carries none.
+  /// An event of an MSBuild build. No file of this part names its fields, so it carries none.
   /// </summary>
   public class MsBuildExeBuildEvent : IEquatable<MsBuildExeBuildEvent>, IPrintable
   {

@@ -3,9 +3,9 @@ using JetBrains.Platform.RdFramework.Base;
 using JetBrains.Platform.RdFramework.Util;
 using JetBrains.Util.PersistentMap;
 
-// The values that PopupInteractionModel registers for popup menus, which no other file of the program holds: no
-// file names their fields, so each carries none and travels as its class name. Captions, buttons and window
-// contexts derive from the bases that PopupInteractionModel.Generated.cs holds.
+// The values that PopupInteractionModel registers for popup menus, which no file of the program holds: no file
+// of this part names their fields, so each carries none and travels as its class name. Captions, buttons and
+// window contexts derive from the bases that PopupInteractionModel.Generated.cs holds.
 namespace JetBrains.Rider.Model.Popups
 {
   public class RdPopupMenuModelItem : IPrintable

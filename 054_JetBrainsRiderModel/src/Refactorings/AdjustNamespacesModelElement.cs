@@ -7,7 +7,8 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model.Refactorings
 {
   /// <summary>
-  /// An element of the adjust namespaces refactoring. No file of the program names its fields, so it carries none.
+  /// An element of the adjust namespaces refactoring. No file of this part names its fields, so it carries
+  /// none.
   /// </summary>
   public class AdjustNamespacesModelElement : IEquatable<AdjustNamespacesModelElement>, IPrintable
   {

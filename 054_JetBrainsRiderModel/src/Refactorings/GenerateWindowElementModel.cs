@@ -7,7 +7,7 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model.Refactorings
 {
   /// <summary>
-  /// An element of the generate window. No file of the program names its fields, so it carries none.
+  /// An element of the generate window. No file of this part names its fields, so it carries none.
   /// </summary>
   public class GenerateWindowElementModel : IEquatable<GenerateWindowElementModel>, IPrintable
   {

@@ -7,7 +7,7 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model.Refactorings
 {
   /// <summary>
-  /// A grouping object of the generate window. No file of the program names its fields, so it carries none.
+  /// A grouping object of the generate window. No file of this part names its fields, so it carries none.
   /// </summary>
   public class GenerateWindowGroupingObjectModel : IEquatable<GenerateWindowGroupingObjectModel>, IPrintable
   {

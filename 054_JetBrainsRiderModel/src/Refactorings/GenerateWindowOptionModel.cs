@@ -6,8 +6,8 @@ using JetBrains.Platform.RdFramework.Impl;
 namespace JetBrains.Rider.Model.Refactorings
 {
   /// <summary>
-  /// An option of the generate window, shown with its label (such as GenerateWindowTextOptionModel); each kind
-  /// travels as its own class through the registry.
+  /// An option of the generate window, shown with its label (such as GenerateWindowTextOptionModel); each
+  /// kind travels as its own class through the registry.
   /// </summary>
   public abstract class GenerateWindowOptionModel : RdBindableBase
   {

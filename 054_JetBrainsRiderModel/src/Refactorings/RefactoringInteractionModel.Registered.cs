@@ -3,8 +3,9 @@ using JetBrains.Platform.RdFramework.Base;
 using JetBrains.Platform.RdFramework.Util;
 using JetBrains.Util.PersistentMap;
 
-// The values that RefactoringInteractionModel registers for the refactorings' pages and dialogs, which no other
-// file of the program holds: no file names their fields, so each carries none and travels as its class name.
+// The values that RefactoringInteractionModel registers for the refactorings' pages and dialogs, which no file
+// of the program holds: no file of this part names their fields, so each carries none and travels as its class
+// name.
 namespace JetBrains.Rider.Model.Refactorings
 {
   public class AnonymousToDeclaredTypeModel : IPrintable

@@ -7,7 +7,7 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model.Refactorings
 {
   /// <summary>
-  /// A text with an icon in a refactoring dialog. No file of the program names its fields, so it carries none.
+  /// A text with an icon in a refactoring dialog. No file of this part names its fields, so it carries none.
   /// </summary>
   public class TextWithIconModel : IEquatable<TextWithIconModel>, IPrintable
   {

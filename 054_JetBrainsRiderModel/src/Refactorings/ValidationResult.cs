@@ -7,7 +7,7 @@ using JetBrains.Util.PersistentMap;
 namespace JetBrains.Rider.Model.Refactorings
 {
   /// <summary>
-  /// The result of validating a refactoring page. No file of the program names its fields, so it carries none.
+  /// The result of validating a refactoring page. No file of this part names its fields, so it carries none.
   /// </summary>
   public class ValidationResult : IEquatable<ValidationResult>, IPrintable
   {
