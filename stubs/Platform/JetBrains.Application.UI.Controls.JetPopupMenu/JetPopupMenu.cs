@@ -1,0 +1,17 @@
+// Stand-in for the platform's popup menu: what a caller fills in before it is shown; no window here.
+using JetBrains.Application.UI.Controls;
+
+namespace JetBrains.Application.UI.Controls.JetPopupMenu
+{
+  public class JetPopupMenu
+  {
+    public enum ShowWhen
+    {
+      /// <summary>Shown with its items, or with the no-items banner when it has none.</summary>
+      NoItemsBannerIfNoItems
+    }
+
+    /// <summary>What the menu shows when it has no items.</summary>
+    public WindowlessControlAutomation NoItemsBanner { get; set; }
+  }
+}
