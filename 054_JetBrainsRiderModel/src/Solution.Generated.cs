@@ -1,4 +1,5 @@
 using JetBrains.Annotations;
+using JetBrains.Collections;
 using JetBrains.DataFlow;
 using JetBrains.Platform.RdFramework;
 using JetBrains.Platform.RdFramework.Base;
