@@ -1,0 +1,7 @@
+// Stand-in for the platform's a tool window of the docking area (UI of the host, not rebuilt; only named here).
+namespace JetBrains.Application.UI.ToolWindowManagement
+{
+  public class FramedToolWindow : FramedWindowBase
+  {
+  }
+}
