@@ -1,6 +1,7 @@
 namespace JetBrains.TestFramework.Utils
 {
   using System;
+  using JetBrains.Annotations;
   using System.Diagnostics;
   using System.IO;
   using System.Linq;
@@ -11,7 +12,6 @@ namespace JetBrains.TestFramework.Utils
   using Interop.WinApi;
   using JetBrains.Metadata.Utils;
   using JetBrains.Util;
-  using JetBrains.Util.Dotnet.TargetFrameworkIds;
   using JetBrains.Util.Logging;
   using JetBrains.Util.Special;
   using JetBrains.Util.Text;

@@ -10,6 +10,8 @@ namespace JetBrains.Application.Environment.HostParameters
   {
     private int myErrors;
 
+    public void OnLogEvent(LogEvent logEvent) => OnLogEvent(logEvent.Level, logEvent.Category, logEvent.Message, logEvent.OriginalException);
+
     public void OnLogEvent(LoggingLevel level, string category, string message, Exception exception)
     {
       if (level <= LoggingLevel.ERROR)

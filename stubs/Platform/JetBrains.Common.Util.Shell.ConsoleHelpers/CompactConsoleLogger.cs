@@ -18,6 +18,8 @@ namespace JetBrains.Common.Util.Shell.ConsoleHelpers
 
     public bool Debug { get; set; }
 
+    public void OnLogEvent(LogEvent logEvent) => OnLogEvent(logEvent.Level, logEvent.Category, logEvent.Message, logEvent.OriginalException);
+
     public void OnLogEvent(LoggingLevel level, string category, string message, Exception exception)
     {
       if (level > LoggingLevel.INFO && !Debug)

@@ -14,5 +14,7 @@ namespace JetBrains.Extension
         return memory.ToArray();
       }
     }
-  }
+      /// <summary>Writes the whole array.</summary>
+    public static void Write(this Stream stream, byte[] buffer) => stream.Write(buffer, 0, buffer.Length);
+}
 }

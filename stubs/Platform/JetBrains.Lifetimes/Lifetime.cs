@@ -14,6 +14,9 @@ namespace JetBrains.Lifetimes
 
     public static Lifetime Eternal => default;
 
+    /// <summary>A definition of a lifetime of its own, which ends on Terminate or Dispose.</summary>
+    public static LifetimeDefinition Define() => new LifetimeDefinition();
+
     /// <summary>A definition of a lifetime nested in the given one: it ends on Terminate or when that one ends. The name is
     /// for reading only.</summary>
     public static LifetimeDefinition Define(Lifetime lifetime, string name)
@@ -56,6 +59,21 @@ namespace JetBrains.Lifetimes
 
     /// <summary>Disposes the object when the lifetime ends.</summary>
     public void AddDispose(IDisposable disposable) => OnTermination(disposable.Dispose);
+
+    /// <summary>Runs the function within a lifetime nested in this one that ends when it returns (or when this one
+    /// ends), and hands back its result.</summary>
+    public T UsingNested<T>(Func<Lifetime, T> function)
+    {
+      var definition = CreateSubLifetimeDefinition("UsingNested");
+      try
+      {
+        return function(definition.Lifetime);
+      }
+      finally
+      {
+        definition.Terminate();
+      }
+    }
 
     /// <summary>Runs the function within a lifetime that ends when it returns, and hands back its result.</summary>
     public static T Using<T>(Func<Lifetime, T> function)

@@ -17,6 +17,8 @@ namespace JetBrains.Util.Logging
     /// <summary>The layout of a record; without one, a line of time, level, category and message.</summary>
     public PatternLayout Layout { get; set; }
 
+    public void OnLogEvent(LogEvent logEvent) => OnLogEvent(logEvent.Level, logEvent.Category, logEvent.Message, logEvent.OriginalException);
+
     public void OnLogEvent(LoggingLevel level, string category, string message, Exception exception)
     {
       var line = Layout != null ? Layout.Format(level, category, message, exception) : $"{DateTime.Now:HH:mm:ss.fff} |{level}| {category} | {message}{(exception == null ? "" : Environment.NewLine + exception)}{Environment.NewLine}";

@@ -59,7 +59,7 @@ namespace JetBrains.Util.Logging
       public void Log(LoggingLevel level, string message, Exception exception = null)
       {
         foreach (var listener in myManager.ListenersFor(level))
-          listener.Key.OnLogEvent(level, myCategory, message, exception);
+          listener.Key.OnLogEvent(new LogEvent(level, myCategory, message, exception));
       }
     }
   }

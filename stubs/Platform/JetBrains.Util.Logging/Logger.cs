@@ -49,6 +49,22 @@ namespace JetBrains.Util.Logging
     public static void LogException(Exception exception) => LogExceptionSilently(exception);
 
     /// <summary>Logs the exception without raising it further.</summary>
+    /// <summary>An exception that is let go on purpose: kept in the log at the lowest level.</summary>
+    public static void DropException(Exception exception) => ourRoot.Log(LoggingLevel.TRACE, exception.Message, exception);
+
     public static void LogExceptionSilently(Exception exception) => ourRoot.Log(LoggingLevel.ERROR, exception.Message, exception);
+
+    /// <summary>A message of the root logger at the level, formatted when that level is listened to.</summary>
+    public static void LogMessage(LoggingLevel level, string format, params object[] args)
+    {
+      if (ourRoot.IsEnabled(level))
+        ourRoot.Log(level, args.Length == 0 ? format : string.Format(format, args));
+    }
+
+    /// <summary>A failed assertion of the code: logged as an error.</summary>
+    public static void Fail(string format, params object[] args) => ourRoot.Error("Assertion failed: " + (args.Length == 0 ? format : string.Format(format, args)));
+
+    /// <summary>Logs the exception as an error, with the message.</summary>
+    public static void LogException(string message, Exception exception) => ourRoot.Log(LoggingLevel.ERROR, message, exception);
   }
 }

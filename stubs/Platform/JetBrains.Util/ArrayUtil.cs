@@ -28,5 +28,17 @@ namespace JetBrains.Util
           return false;
       return true;
     }
-  }
+  
+    /// <summary>A hash of the items, in their order.</summary>
+    public static int GetHashCode<T>(T[] items)
+    {
+      unchecked
+      {
+        var hash = 17;
+        foreach (var item in items)
+          hash = hash * 31 + (item == null ? 0 : item.GetHashCode());
+        return hash;
+      }
+    }
+}
 }

@@ -84,6 +84,17 @@ namespace JetBrains.Util
     /// <summary>The items that are not null.</summary>
     public static IEnumerable<T> WhereNotNull<T>(this IEnumerable<T> items) where T : class => System.Linq.Enumerable.Where(items, item => item != null);
 
+    /// <summary>The items that are not null and that fit the condition.</summary>
+    public static IEnumerable<T> WhereNotNull<T>(this IEnumerable<T> items, System.Func<T, bool> condition) where T : class =>
+      System.Linq.Enumerable.Where(items, item => item != null && condition(item));
+
+    /// <summary>The items, the first of each key only. (A selector of a typed key takes JetBrains.Collections'.)</summary>
+    public static IEnumerable<T> Distinct<T>(this IEnumerable<T> items, System.Func<T, object> key) =>
+      System.Linq.Enumerable.Select(System.Linq.Enumerable.GroupBy(items, key), group => System.Linq.Enumerable.First(group));
+
+    /// <summary>True when there is exactly one item.</summary>
+    public static bool IsSingle<T>(this IEnumerable<T> items) => System.Linq.Enumerable.Count(System.Linq.Enumerable.Take(items, 2)) == 1;
+
     public static JetHashSet<T> ToJetHashSet<T>(this IEnumerable<T> items)
     {
       var set = new JetHashSet<T>();
@@ -112,6 +123,52 @@ namespace JetBrains.Util
         dictionary[key] = value = factory(key);
       return value;
     }
-  }
 
+    /// <summary>True when there are two items or more.</summary>
+    public static bool HasMultiple<T>(this IEnumerable<T> items) => System.Linq.Enumerable.Count(System.Linq.Enumerable.Take(items, 2)) == 2;
+
+    /// <summary>The items, each quoted where needed, in braces: {a, "b c"}; "(null)" for no collection.</summary>
+    public static string QuoteSetIfNeeded<T>(this IEnumerable<T> items) =>
+      items == null ? "(null)" : "{" + string.Join(", ", System.Linq.Enumerable.Select(items, item => item == null ? "null" : item.ToString().QuoteIfNeeded())) + "}";
+
+    /// <summary>The items, each quoted where needed, separated by commas.</summary>
+    public static string QuoteListIfNeeded<T>(this IEnumerable<T> items) =>
+      string.Join(", ", System.Linq.Enumerable.Select(items, item => item == null ? "null" : item.ToString().QuoteIfNeeded()));
+
+    /// <summary>The items written by the appender, separated.</summary>
+    public static string AggregateString<T>(this IEnumerable<T> items, string separator, System.Func<System.Text.StringBuilder, T, System.Text.StringBuilder> append) =>
+      items.AggregateString("", separator, append);
+
+    /// <summary>The header, then the items as the function appends them, with the separator between them.</summary>
+    public static string AggregateString<T>(this IEnumerable<T> items, string header, string separator, System.Func<System.Text.StringBuilder, T, System.Text.StringBuilder> append)
+    {
+      var builder = new System.Text.StringBuilder(header);
+      var first = true;
+      foreach (var item in items)
+      {
+        if (!first)
+          builder.Append(separator);
+        first = false;
+        append(builder, item);
+      }
+      return builder.ToString();
+    }
+
+    /// <summary>The only item, else the first; fails with the message when there is none.</summary>
+    public static T SingleOrFirstOrDefaultErr<T>(this IEnumerable<T> items, string message)
+    {
+      foreach (var item in items)
+        return item;
+      throw new System.InvalidOperationException(message);
+    }
+
+    /// <summary>The first item, or the given value when there is none.</summary>
+    public static T FirstOrDefault<T>(this IEnumerable<T> items, T defaultValue)
+    {
+      foreach (var item in items)
+        return item;
+      return defaultValue;
+    }
+      public static bool IsNullOrEmpty<T>(this T[] items) => items == null || items.Length == 0;
+}
 }

@@ -10,5 +10,8 @@ namespace JetBrains.Util
         return argument;
       return "\"" + argument.Replace("\"", "\\\"") + "\"";
     }
-  }
+      /// <summary>The arguments as one command line, each quoted where needed.</summary>
+    public static string ToString(System.Collections.Generic.IEnumerable<string> arguments) =>
+      string.Join(" ", System.Linq.Enumerable.Select(arguments, QuoteIfNeeded));
+}
 }

@@ -13,6 +13,9 @@ namespace JetBrains.Util
       return new RenderedException(exception.ToString());
     }
 
+    /// <summary>The exception with its inner exceptions and stacks, as text.</summary>
+    public static RenderedException RenderException(this Exception exception) => RenderException(exception, null, true);
+
     public sealed class RenderedException
     {
       internal RenderedException(string fullText)
@@ -21,6 +24,9 @@ namespace JetBrains.Util
       }
 
       public string FullText { get; }
+
+      /// <summary>The first line of the text: the type and message of the exception.</summary>
+      public string Message => FullText.Split(new[] {'\r', '\n'}, 2)[0];
     }
   }
 }

@@ -33,6 +33,33 @@ namespace JetBrains.Util
 
     /// <summary>Makes a new empty file with a unique name and the extension in the folder.</summary>
     public static FileSystemPath CreateTemporaryFile(FileSystemPath folder, string extension) => CreateTemporaryFile(folder, extension, "", null);
-  }
+      /// <summary>Makes a new empty file, named by the prefix and a unique part, with the extension, in the folder (the
+    /// temporary folder when null).</summary>
+    public static FileSystemPath CreateTemporaryFile(FileSystemPath folder, string extension, string prefix)
+    {
+      var directory = folder == null || folder.IsEmpty ? Path.GetTempPath() : folder.FullPath;
+      var path = Path.Combine(directory, (prefix ?? "tmp") + Guid.NewGuid().ToString("N") + extension);
+      File.WriteAllBytes(path, new byte[0]);
+      return FileSystemPath.Parse(path);
+    }
+
+    /// <summary>A new empty file as above, deleted when the lifetime ends.</summary>
+    public static FileSystemPath CreateTemporaryFile(JetBrains.Lifetimes.Lifetime lifetime, FileSystemPath folder, string extension, string prefix = null)
+    {
+      var file = CreateTemporaryFile(folder, extension, prefix);
+      lifetime.OnTermination(file.Delete);
+      return file;
+    }
+
+    /// <summary>A new empty folder, named by the prefix and a unique part, in the folder (the temporary folder when
+    /// null), deleted with what it holds when the lifetime ends.</summary>
+    public static FileSystemPath CreateTemporaryDirectory(JetBrains.Lifetimes.Lifetime lifetime, FileSystemPath folder, string prefix)
+    {
+      var directory = folder == null || folder.IsEmpty ? Path.GetTempPath() : folder.FullPath;
+      var path = FileSystemPath.Parse(Path.Combine(directory, (prefix ?? "tmp") + Guid.NewGuid().ToString("N"))).CreateDirectory();
+      lifetime.OnTermination(path.Delete);
+      return path;
+    }
+}
 
 }

@@ -49,8 +49,14 @@ namespace JetBrains.Util
       }
     }
 
-    /// <summary>The folder that holds the file or folder; Empty for a root.</summary>
-    public FileSystemPath Directory => TryParse(Path.GetDirectoryName(FullPath));
+    /// <summary>The folder that holds the file or folder; Empty for a root, and for a single name parsed from relative text.</summary>
+    public FileSystemPath Directory => TryParse(Path.GetDirectoryName(IsAbsolute ? FullPath : myText));
+
+    /// <summary>The same as Directory.</summary>
+    public FileSystemPath Parent => Directory;
+
+    /// <summary>The path as the file system APIs take it.</summary>
+    public string FileAccessPath => FullPath;
 
     public FileSystemPath Combine(FileSystemPath relative) => Combine(relative.myText);
 
@@ -114,7 +120,8 @@ namespace JetBrains.Util
     {
       if (!ExistsDirectory)
         return new FileSystemPath[0];
-      return System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(System.IO.Directory.GetFiles(FullPath, mask), Parse));
+      var option = (flags & PathSearchFlags.RecurseIntoSubdirectories) != 0 ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly;
+      return System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(System.IO.Directory.GetFiles(FullPath, mask, option), Parse));
     }
 
     /// <summary>Creates the folder and the folders above it that are missing; returns the folder.</summary>
@@ -203,6 +210,8 @@ namespace JetBrains.Util
     /// <summary>Deletes the folder, which must be empty.</summary>
     public void DeleteDirectoryNonRecursive() => System.IO.Directory.Delete(FullPath, false);
 
+    public System.DateTime FileLastAccessedTimeUtc => ExistsDirectory ? System.IO.Directory.GetLastAccessTimeUtc(FullPath) : File.GetLastAccessTimeUtc(FullPath);
+
     public System.DateTime FileCreationTimeUtc => ExistsDirectory ? System.IO.Directory.GetCreationTimeUtc(FullPath) : File.GetCreationTimeUtc(FullPath);
 
     public long GetFileLength() => new FileInfo(FullPath).Length;
@@ -219,5 +228,31 @@ namespace JetBrains.Util
         File.Delete(destination.FullPath);
       File.Move(FullPath, destination.FullPath);
     }
+
+    /// <summary>True when this folder holds the path, however deep; a path holds itself.</summary>
+    public bool IsPrefixOf(FileSystemPath path)
+    {
+      var folder = FullPath.TrimEnd(Path.DirectorySeparatorChar);
+      return path.FullPath == folder || path.FullPath.StartsWith(folder + Path.DirectorySeparatorChar);
+    }
+
+    /// <summary>The path from the folder to this one, with ".." where it leaves the folder; a path parsed from relative
+    /// text is relative already, and stays as it was written.</summary>
+    public RelativePath ConvertToRelativePath(FileSystemPath folder)
+    {
+      if (!IsAbsolute)
+        return RelativePath.Parse(myText);
+      var from = folder.FullPath.Split(new[] {Path.DirectorySeparatorChar}, System.StringSplitOptions.RemoveEmptyEntries);
+      var to = FullPath.Split(new[] {Path.DirectorySeparatorChar}, System.StringSplitOptions.RemoveEmptyEntries);
+      var common = 0;
+      while (common < from.Length && common < to.Length && from[common] == to[common])
+        common++;
+      var names = System.Linq.Enumerable.Concat(System.Linq.Enumerable.Repeat("..", from.Length - common), System.Linq.Enumerable.Skip(to, common));
+      return RelativePath.Parse(string.Join(Path.DirectorySeparatorChar.ToString(), names));
+    }
+
+    /// <summary>True for text rooted at the current drive but naming none ("\folder" on Windows); never elsewhere.</summary>
+    public bool IsRelativeToDriveRoot() =>
+      Path.DirectorySeparatorChar == '\\' && myText.Length > 0 && (myText[0] == '\\' || myText[0] == '/') && !myText.StartsWith(@"\\");
   }
 }

@@ -44,5 +44,22 @@ namespace JetBrains.Util
         logger.Log(LoggingLevel.WARN, exception.Message, exception);
       }
     }
+
+    /// <summary>The function's result; when it throws, the exception is logged as a warning and the result is the default.</summary>
+    public static T CatchSilent<T>(this ILogger logger, Func<T> function)
+    {
+      try
+      {
+        return function();
+      }
+      catch (Exception exception)
+      {
+        logger.Log(LoggingLevel.WARN, exception.Message, exception);
+        return default(T);
+      }
+    }
+
+    /// <summary>As CatchSilent: the function's result, or the default when it throws.</summary>
+    public static T CatchIgnore<T>(this ILogger logger, Func<T> function) => logger.CatchSilent(function);
   }
 }

@@ -23,6 +23,12 @@ namespace JetBrains.Util
 
     public static void LogException(this ILogger logger, LoggingLevel level, Exception exception, ExceptionOrigin origin) => logger.Log(level, origin + ": " + exception.Message, exception);
 
+    /// <summary>Logs the exception as an error with its message.</summary>
+    public static void LogException(this ILogger logger, Exception exception) => logger.Log(LoggingLevel.ERROR, exception.Message, exception);
+
+    /// <summary>Logs the exception as an error, without raising it further.</summary>
+    public static void LogExceptionSilently(this ILogger logger, Exception exception) => logger.Log(LoggingLevel.ERROR, exception.Message, exception);
+
     /// <summary>An error caused by the world outside the program, such as a wrong argument or a missing process.</summary>
     public static void ErrorOuterWorld(this ILogger logger, string format, params object[] args) => logger.Log(LoggingLevel.ERROR, args.Length == 0 ? format : string.Format(format, args));
 

@@ -2,8 +2,12 @@
 // files only where the caller asks for files.
 namespace JetBrains.Util
 {
+  [System.Flags]
   public enum PathSearchFlags
   {
-    IncludeFiles = 1
+    IncludeFiles = 1,
+    RecurseIntoSubdirectories = 2,
+    ExcludeDirectories = 4,
+    ExcludeHidden = 8
   }
 }

@@ -6,5 +6,7 @@ namespace JetBrains.Util
   public static class PlatformUtil
   {
     public static bool IsRunningUnderWindows => Environment.OSVersion.Platform == PlatformID.Win32NT;
-  }
+      /// <summary>True when the process runs on Mono.</summary>
+    public static bool IsRunningOnMono => Type.GetType("Mono.Runtime") != null;
+}
 }

@@ -9,7 +9,7 @@ namespace JetBrains.Util
     public static Process GetProcessById(uint processId) => Process.GetProcessById((int) processId);
 
     /// <summary>The process that started the given one, read from /proc; null where that is not known or the parent is gone.</summary>
-    public static Process GetParent(Process process)
+    public static Process GetParent(this Process process)
     {
       var stat = "/proc/" + process.Id + "/stat";
       if (!File.Exists(stat))

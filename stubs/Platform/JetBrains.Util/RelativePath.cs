@@ -26,5 +26,35 @@ namespace JetBrains.Util
     public string FullPath => myPath;
 
     public override string ToString() => myPath;
+
+    public bool IsEmpty => myPath.Length == 0;
+
+    /// <summary>The path without its last name; Empty for a single name.</summary>
+    public RelativePath Parent
+    {
+      get
+      {
+        var cut = myPath.TrimEnd('/', '\\').LastIndexOfAny(new[] {'/', '\\'});
+        return cut < 0 ? Empty : new RelativePath(myPath.Substring(0, cut));
+      }
+    }
+
+    /// <summary>The last name of the path.</summary>
+    public string Name => System.IO.Path.GetFileName(myPath.TrimEnd('/', '\\'));
+
+    /// <summary>Equal when the names are, with either separator.</summary>
+    public override bool Equals(object obj) => obj is RelativePath other && Normalized == other.Normalized;
+
+    public override int GetHashCode() => Normalized.GetHashCode();
+
+    private string Normalized => myPath.Replace('\\', '/').Trim('/');
+
+    public static explicit operator RelativePath(string path) => Parse(path);
+
+    /// <summary>The path with the name added under it.</summary>
+    public static RelativePath operator /(RelativePath path, string name) => Parse(System.IO.Path.Combine(path.myPath, name));
+
+    /// <summary>The names of the path, in order.</summary>
+    public string[] GetPathComponents() => myPath.Split(new[] {'/', '\\'}, System.StringSplitOptions.RemoveEmptyEntries);
   }
 }

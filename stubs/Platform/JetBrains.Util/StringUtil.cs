@@ -45,5 +45,25 @@ namespace JetBrains.Util
     /// <summary>The text with the first letter of each word in upper case.</summary>
     public static string CapitalizeWords(this string text) =>
       System.Text.RegularExpressions.Regex.Replace(text, @"\b\p{Ll}", match => match.Value.ToUpperInvariant());
-  }
+
+    public static string FormatEx(this string format, params object[] args) => args == null || args.Length == 0 ? format : string.Format(format, args);
+
+    /// <summary>The text itself when it is at most the length, else its start and end around an ellipsis, within the length.</summary>
+    public static string DropMiddleIfLong(this string text, int maxLength)
+    {
+      if (text == null || text.Length <= maxLength)
+        return text;
+      const string ellipsis = "…";
+      var head = (maxLength - ellipsis.Length + 1) / 2;
+      var tail = maxLength - ellipsis.Length - head;
+      return text.Substring(0, head) + ellipsis + text.Substring(text.Length - tail);
+    }
+
+    /// <summary>The boolean the text reads as ("true", "False", ...); null for other text.</summary>
+    public static bool? ToBool(this string text) => bool.TryParse(text, out var value) ? value : (bool?) null;
+
+    /// <summary>The member of the enum that the text names, in any case; the enum's default for other text.</summary>
+    public static T ToEnumSafe<T>(this string text) where T : struct => System.Enum.TryParse(text, true, out T value) ? value : default(T);
+      public static string Join(System.Collections.Generic.IEnumerable<string> items, string separator) => string.Join(separator, items);
+}
 }

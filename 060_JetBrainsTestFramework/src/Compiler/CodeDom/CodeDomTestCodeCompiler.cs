@@ -7,7 +7,6 @@ using System.Text;
 using System.Xml;
 using JetBrains.Annotations;
 using JetBrains.Application;
-using JetBrains.Build.BuildInterfaces;
 using JetBrains.Lifetimes;
 using JetBrains.TestFramework.Compiler;
 using JetBrains.TestFramework.Compiler.MsNetCompilers;

@@ -1,7 +1,6 @@
 using System;
 using JetBrains.Annotations;
 using JetBrains.Application;
-using JetBrains.Build.BuildInterfaces;
 using JetBrains.Diagnostics;
 using JetBrains.Lifetimes;
 using JetBrains.TestFramework.Compiler.MsNetCompilers;
