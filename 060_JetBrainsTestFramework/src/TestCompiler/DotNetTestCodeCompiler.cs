@@ -15,7 +15,6 @@ using JetBrains.TestFramework.Utils;
 using JetBrains.Util;
 using JetBrains.Util.dataStructures;
 using JetBrains.Util.Logging;
-using JetBrains.Util.Special.GeneralUtil;
 using NuGet.Configuration;
 using NuGet.Packaging;
 using NuGet.Packaging.Core;

@@ -2,7 +2,6 @@ using System;
 using JetBrains.Annotations;
 using JetBrains.Interop.WinApi;
 using JetBrains.Util;
-using JetBrains.Util.dataStructures.Sequential;
 using JetBrains.Util.Extension;
 
 namespace JetBrains.TestFramework.TestCompiler

@@ -75,6 +75,13 @@ namespace JetBrains.Lifetimes
       }
     }
 
+    /// <summary>Runs the action within a lifetime that ends when it returns.</summary>
+    public static void Using(Action<Lifetime> action) => Using<object>(lifetime =>
+    {
+      action(lifetime);
+      return null;
+    });
+
     /// <summary>Runs the function within a lifetime that ends when it returns, and hands back its result.</summary>
     public static T Using<T>(Func<Lifetime, T> function)
     {

@@ -65,5 +65,6 @@ namespace JetBrains.Util
     /// <summary>The member of the enum that the text names, in any case; the enum's default for other text.</summary>
     public static T ToEnumSafe<T>(this string text) where T : struct => System.Enum.TryParse(text, true, out T value) ? value : default(T);
       public static string Join(System.Collections.Generic.IEnumerable<string> items, string separator) => string.Join(separator, items);
+    public static string ToHexString(byte[] bytes) => ArrayUtil.ToHexString(bytes);
 }
 }
