@@ -21,6 +21,9 @@ namespace JetBrains.Application.BuildScript.Application
 
     public string ShortName => Name;
 
+    /// <summary>The name with the product version, which tells this host from the others installed.</summary>
+    public string FullIdentifierName => Name + Wave;
+
     public string Hive { get; }
 
     public uint Wave { get; }

@@ -1,10 +1,11 @@
-// Stand-in for the platform's lifetime definition: owns a lifetime and, on Terminate, runs the actions registered on it in reverse order.
+// Stand-in for the platform's lifetime definition: owns a lifetime and, on Terminate (or Dispose), runs the actions registered on it in
+// reverse order.
 using System;
 using System.Collections.Generic;
 
 namespace JetBrains.Lifetimes
 {
-  public class LifetimeDefinition
+  public class LifetimeDefinition : IDisposable
   {
     private readonly List<Action> myTerminationActions = new List<Action>();
 
@@ -24,6 +25,8 @@ namespace JetBrains.Lifetimes
       }
       action();
     }
+
+    public void Dispose() => Terminate();
 
     public void Terminate()
     {
