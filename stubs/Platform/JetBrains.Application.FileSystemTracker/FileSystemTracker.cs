@@ -28,13 +28,19 @@ namespace JetBrains.Application.FileSystemTracker
 
     public ISignal<FileSystemChange> Changed => myChanged;
 
+    public bool Enabled { get; set; } = true;
+
     public FileSystemTrackerRequestCookie AdviseFileChanges(FileSystemPath path)
     {
       var cookie = new FileSystemTrackerRequestCookie(path);
       if (!path.Directory.ExistsDirectory)
         return cookie;
       var watcher = new FileSystemWatcher(path.Directory.FullPath, path.Name);
-      FileSystemEventHandler changed = (sender, args) => myChanged.Fire(new FileSystemChange(new[] {new FileSystemChangeDelta(FileSystemPath.Parse(args.FullPath))}));
+      FileSystemEventHandler changed = (sender, args) =>
+      {
+        if (Enabled)
+          myChanged.Fire(new FileSystemChange(new[] {new FileSystemChangeDelta(FileSystemPath.Parse(args.FullPath))}));
+      };
       watcher.Changed += changed;
       watcher.Created += changed;
       watcher.Deleted += changed;

@@ -14,5 +14,8 @@ namespace JetBrains.Application.FileSystemTracker
     FileSystemTrackerRequestCookie AdviseFileChanges(FileSystemPath path);
 
     void UnadviseChanges(IEnumerable<FileSystemTrackerRequestCookie> cookies);
+
+    /// <summary>Whether the changes are reported; a disabled tracker reports none.</summary>
+    bool Enabled { get; set; }
   }
 }

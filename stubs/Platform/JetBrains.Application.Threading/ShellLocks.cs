@@ -1,12 +1,39 @@
-// Stand-in for the platform's shell locks: reading is allowed on the main thread, the one that created the locks.
+// Stand-in for the platform's shell locks: reading is allowed on the main thread, the one that created the locks; the
+// model's read lock is a reader-writer lock that a thread may take again while it holds it.
 using System;
 using System.Threading;
+using JetBrains.Threading;
 
 namespace JetBrains.Application.Threading
 {
   public class ShellLocks : IShellLocks
   {
     private readonly Thread myMainThread = Thread.CurrentThread;
+    private readonly ReaderWriterLockSlim myLock = new ReaderWriterLockSlim(LockRecursionPolicy.SupportsRecursion);
+
+    public ReentrancyGuard ReentrancyGuard { get; } = new ReentrancyGuard();
+
+    public IDisposable UsingReadLock()
+    {
+      myLock.EnterReadLock();
+      return new Cookie(myLock.ExitReadLock);
+    }
+
+    private sealed class Cookie : IDisposable
+    {
+      private Action myRelease;
+
+      public Cookie(Action release)
+      {
+        myRelease = release;
+      }
+
+      public void Dispose()
+      {
+        myRelease?.Invoke();
+        myRelease = null;
+      }
+    }
 
     public void AssertReadAccessAllowed()
     {

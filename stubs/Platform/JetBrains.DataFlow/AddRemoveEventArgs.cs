@@ -9,7 +9,17 @@ namespace JetBrains.DataFlow
       IsAdding = isAdding;
     }
 
+    /// <summary>The news of a change made with a cookie, which tells its maker's changes from others.</summary>
+    public AddRemoveEventArgs(T value, bool isAdding, object cookie) : this(value, isAdding)
+    {
+      Cookie = cookie;
+    }
+
     public T Value { get; }
+
+    public AddRemove Action => IsAdding ? AddRemove.Add : AddRemove.Remove;
+
+    public object Cookie { get; }
 
     public bool IsAdding { get; }
   }

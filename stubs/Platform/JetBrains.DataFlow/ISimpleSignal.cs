@@ -7,5 +7,8 @@ namespace JetBrains.DataFlow
   public interface ISimpleSignal : ISignal<bool>
   {
     void Advise(Lifetime lifetime, Action handler);
+
+    /// <summary>Calls the handlers.</summary>
+    void Fire();
   }
 }

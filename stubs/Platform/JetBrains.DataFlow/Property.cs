@@ -1,17 +1,33 @@
-// Stand-in for the platform's property: a value whose changes are fired on Change.
+// Stand-in for the platform's property: a value whose changes are fired on Change. A property made read-only with a
+// token (StandardPreconditions.EnsureReadonly) takes new values only through that token.
+using System;
 using System.Collections.Generic;
 using JetBrains.Lifetimes;
 
 namespace JetBrains.DataFlow
 {
-  public class Property<T>
+  public class Property<T> : IProperty<T>
   {
     private readonly object myLock = new object();
+    private readonly string myName;
     private T myValue;
+    private StandardPreconditions.ReadonlyToken myReadonlyToken;
 
     public Property(Lifetime lifetime, string name)
     {
+      myName = name;
       Change = new Signal<T>(lifetime, name);
+    }
+
+    public Property(string name)
+    {
+      myName = name;
+      Change = new Signal<T>();
+    }
+
+    public Property(string name, T value) : this(name)
+    {
+      myValue = value;
     }
 
     /// <summary>Fires the new value each time it differs from the old one.</summary>
@@ -26,14 +42,36 @@ namespace JetBrains.DataFlow
       }
       set
       {
-        lock (myLock)
-        {
-          if (EqualityComparer<T>.Default.Equals(myValue, value))
-            return;
-          myValue = value;
-        }
-        Change.Fire(value);
+        if (myReadonlyToken != null)
+          throw new InvalidOperationException($"The property {myName} is read-only; {myReadonlyToken} sets it.");
+        SetValue(value);
       }
+    }
+
+    /// <summary>Only the token given may set the value from now on.</summary>
+    internal void MakeReadonly(StandardPreconditions.ReadonlyToken token)
+    {
+      if (myReadonlyToken != null && myReadonlyToken != token)
+        throw new InvalidOperationException($"The property {myName} is read-only already; {myReadonlyToken} sets it.");
+      myReadonlyToken = token;
+    }
+
+    internal void SetValue(T value, StandardPreconditions.ReadonlyToken token)
+    {
+      if (myReadonlyToken != null && myReadonlyToken != token)
+        throw new InvalidOperationException($"The property {myName} is read-only; {myReadonlyToken} sets it, not {token}.");
+      SetValue(value);
+    }
+
+    private void SetValue(T value)
+    {
+      lock (myLock)
+      {
+        if (EqualityComparer<T>.Default.Equals(myValue, value))
+          return;
+        myValue = value;
+      }
+      Change.Fire(value);
     }
   }
 }

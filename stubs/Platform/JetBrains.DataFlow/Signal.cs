@@ -15,6 +15,11 @@ namespace JetBrains.DataFlow
     {
     }
 
+    /// <summary>The name is for reading only.</summary>
+    public Signal(string name)
+    {
+    }
+
     /// <summary>A signal that drops its handlers when the lifetime ends; the name is for reading only.</summary>
     public Signal(Lifetime lifetime, string name)
     {

@@ -17,5 +17,7 @@ namespace JetBrains.DataFlow
     }
 
     public void Advise(Lifetime lifetime, Action handler) => Advise(lifetime, _ => handler());
+
+    public void Fire() => Fire(true);
   }
 }

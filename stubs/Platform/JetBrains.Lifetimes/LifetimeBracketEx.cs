@@ -18,5 +18,11 @@ namespace JetBrains.Lifetimes
       var value = opening();
       lifetime.OnTermination(() => closing(value));
     }
-  }
+      /// <summary>Fails for a lifetime that never ends (the eternal one): what is tied to it must end some time.</summary>
+    public static void AssertEverTerminated(this Lifetime lifetime, string comment)
+    {
+      if (lifetime.Equals(Lifetime.Eternal))
+        throw new InvalidOperationException($"The lifetime must end some time: {comment}.");
+    }
+}
 }

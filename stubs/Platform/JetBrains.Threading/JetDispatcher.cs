@@ -126,6 +126,8 @@ namespace JetBrains.Threading
         }
       }
     }
-  }
+      /// <summary>Whether code may wait for the dispatcher asynchronously (tests turn it off).</summary>
+    public JetBrains.DataFlow.IProperty<bool> AsyncBehaviorAllowed { get; } = new JetBrains.DataFlow.Property<bool>("JetDispatcher.AsyncBehaviorAllowed", true);
+}
 
 }

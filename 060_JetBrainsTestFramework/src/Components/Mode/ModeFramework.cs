@@ -5,7 +5,6 @@ using System.Reflection;
 using JetBrains.Annotations;
 using JetBrains.Application.Environment;
 using JetBrains.Application.Threading;
-using JetBrains.Application.Threading.Dispatcher;
 using JetBrains.Collections;
 using JetBrains.DataFlow;
 using JetBrains.Lifetimes;

@@ -3,6 +3,7 @@ using JetBrains.Annotations;
 using JetBrains.Application;
 using JetBrains.Application.Threading;
 using JetBrains.Application.UI.Components;
+using Clipboard = JetBrains.Application.UI.Components.Clipboard;
 using JetBrains.Lifetimes;
 
 namespace JetBrains.TestFramework.UI.Components

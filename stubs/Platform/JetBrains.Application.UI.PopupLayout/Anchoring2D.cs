@@ -1,0 +1,8 @@
+// Stand-in for the platform's anchoring of a popup to its anchor, both ways.
+
+namespace JetBrains.Application.UI.PopupLayout
+{
+  public class Anchoring2D
+  {
+  }
+}

@@ -1,0 +1,12 @@
+// Stand-in for the IDE's reasons to hide a popup window.
+namespace JetBrains.Application.UI.PopupLayout
+{
+  [System.Flags]
+  public enum HideFlags
+  {
+    None = 0,
+    Escape = 1,
+    Deactivated = 2,
+    Scrolling = 4
+  }
+}

@@ -1,0 +1,49 @@
+// Stand-in for the platform's helpers of properties.
+using System;
+using JetBrains.Lifetimes;
+
+namespace JetBrains.DataFlow
+{
+  public static class PropertyEx
+  {
+    /// <summary>Calls the handler for the value now and for each later value that is not null, with a lifetime that
+    /// ends when the value changes or the given lifetime ends.</summary>
+    public static void WhenNotNull<T>(this IProperty<T> property, Lifetime lifetime, Action<Lifetime, T> handler) where T : class
+    {
+      var valueLifetimes = new SequentialLifetimes(lifetime);
+      void OnValue(T value)
+      {
+        if (value == null)
+          valueLifetimes.TerminateCurrent();
+        else
+          valueLifetimes.Next(valueLifetime => handler(valueLifetime, value));
+      }
+      property.Change.Advise(lifetime, OnValue);
+      if (property.Value != null)
+        OnValue(property.Value);
+    }
+      /// <summary>Sets the value while the lifetime lasts; the value before comes back when it ends.</summary>
+    public static void SetValue<T>(this IProperty<T> property, Lifetime lifetime, T value)
+    {
+      var before = property.Value;
+      property.Value = value;
+      lifetime.OnTermination(() => property.Value = before);
+    }
+    /// <summary>Calls the handler each time the value becomes true (now too, if it is), with a lifetime that ends when
+    /// it becomes false again or the given lifetime ends.</summary>
+    public static void WhenTrue(this IProperty<bool> property, Lifetime lifetime, Action<Lifetime> handler)
+    {
+      var trueLifetimes = new SequentialLifetimes(lifetime);
+      void OnValue(bool value)
+      {
+        if (value)
+          trueLifetimes.Next(handler);
+        else
+          trueLifetimes.TerminateCurrent();
+      }
+      property.Change.Advise(lifetime, OnValue);
+      if (property.Value)
+        OnValue(true);
+    }
+}
+}

@@ -1,0 +1,51 @@
+// Stand-in for the platform's reentrancy guard: actions that change the model run one at a time, never inside one
+// another; an action asked for while another runs on the thread is queued and runs when that one has finished.
+using System;
+using System.Collections.Generic;
+using System.Threading;
+
+namespace JetBrains.Threading
+{
+  public class ReentrancyGuard
+  {
+    private readonly ThreadLocal<bool> myExecuting = new ThreadLocal<bool>();
+    private readonly ThreadLocal<Queue<Action>> myQueue = new ThreadLocal<Queue<Action>>(() => new Queue<Action>());
+
+    /// <summary>Runs the action now, or after the guarded action that runs on this thread. The name is for reading only.</summary>
+    public void ExecuteOrQueue(string name, Action action)
+    {
+      if (myExecuting.Value)
+      {
+        myQueue.Value.Enqueue(action);
+        return;
+      }
+      myExecuting.Value = true;
+      try
+      {
+        action();
+        while (myQueue.Value.Count > 0)
+          myQueue.Value.Dequeue()();
+      }
+      finally
+      {
+        myQueue.Value.Clear();
+        myExecuting.Value = false;
+      }
+    }
+
+    /// <summary>Throws unless a guarded action runs on this thread.</summary>
+    public void AssertGuarded()
+    {
+      if (!myExecuting.Value)
+        throw new InvalidOperationException("This must run under the reentrancy guard.");
+    }
+      /// <summary>Runs the action under the guard now; asking for it while another action runs under the guard on this
+    /// thread is a reentrancy error.</summary>
+    public void Execute(string name, Action action)
+    {
+      if (myExecuting.Value)
+        throw new InvalidOperationException($"Reentrancy: {name} asked to run under the guard while another action runs under it.");
+      ExecuteOrQueue(name, action);
+    }
+}
+}

@@ -1,0 +1,10 @@
+// Stand-in for the platform's reentrancy guard contracts: how a method may be called with respect to the guard.
+namespace JetBrains.Threading
+{
+  public enum Rgc
+  {
+    Guarded,
+    Unguarded,
+    Invariant
+  }
+}
