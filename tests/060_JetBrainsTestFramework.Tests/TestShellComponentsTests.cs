@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using JetBrains.Application.FileSystemTracker;
+using JetBrains.Application.Shell;
 using JetBrains.Application.Threading;
 using JetBrains.Lifetimes;
 using JetBrains.TestFramework.Components;
@@ -77,6 +78,22 @@ namespace JetBrains.TestFramework.Tests
         Assert.That(threading.Dispatcher.AsyncBehaviorAllowed.Value, Is.False);
         Assert.That(() => mode.SetAsyncBehaviorAllowed(Lifetime.Eternal), Throws.InvalidOperationException);
       });
+    }
+
+    private class FirstRunHandler : IOneTimeInitializationHandler
+    {
+      public int Runs;
+
+      public void OneTimeInitialize(Lifetime lifetime) => Runs++;
+    }
+
+    [Test]
+    public void TestShellNeverRunsTheFirstRunHandlers()
+    {
+      var handler = new FirstRunHandler();
+      Lifetime.Using(lifetime => new TestOneTimeInitializationManager(lifetime, new[] {handler}, null, null, null));
+
+      Assert.That(handler.Runs, Is.EqualTo(0));
     }
 
     [Test]
