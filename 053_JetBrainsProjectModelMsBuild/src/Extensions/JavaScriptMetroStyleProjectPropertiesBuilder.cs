@@ -1,4 +1,5 @@
 using JetBrains.ProjectModel.Properties;
+using JetBrains.ProjectModel.MsBuild.Internal;
 using JetBrains.ProjectModel.Properties.JavaScriptMetroStyle;
 
 namespace JetBrains.ProjectModel.MsBuild.Extensions

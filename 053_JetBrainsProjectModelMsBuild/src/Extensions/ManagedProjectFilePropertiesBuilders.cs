@@ -5,11 +5,11 @@ using JetBrains.Application;
 using JetBrains.Metadata.Reader.API;
 using JetBrains.ProjectModel.Impl.Build;
 using JetBrains.ProjectModel.MSBuild;
+using JetBrains.ProjectModel.MsBuild.Internal;
 using JetBrains.ProjectModel.Properties;
 using JetBrains.ProjectModel.Properties.CSharp;
 using JetBrains.ProjectModel.Properties.Managed;
 using JetBrains.ProjectModel.Properties.VB;
-using JetBrains.ProjectModel.Propoerties;
 using JetBrains.Util;
 
 

@@ -28,7 +28,7 @@ namespace JetBrains.ProjectModel.MsBuild.Extensions
   /// <summary>
   /// Default updater; it accepts every project and builds it from MSBuild descriptors.
   /// </summary>
-  [MsBuildProjectLoader]
+  [MsBuildProjectLoaderAttribute]
   internal class MsBuildProjectUpdater : IMsBuildProjectUpdater
   {
     [NotNull]private readonly ProjectModelUpdater myProjectModelUpdater;
@@ -117,7 +117,7 @@ namespace JetBrains.ProjectModel.MsBuild.Extensions
   /// Loads web sites from their solution entry and a scan of their folder, not from an MSBuild
   /// project file.
   /// </summary>
-  [MsBuildProjectLoader]
+  [MsBuildProjectLoaderAttribute]
   internal class WebSiteProjectUpdater : MsBuildProjectUpdater
   {
     private readonly PlatformManager myPlatformManager;

@@ -10,17 +10,14 @@ using JetBrains.ProjectModel.MsBuild.Diagnostics;
 using JetBrains.ProjectModel.MSBuild;
 using JetBrains.ProjectModel.Properties;
 using JetBrains.ProjectModel.Properties.CSharp;
-using JetBrains.ProjectModel.Properties.FSharp;
 using JetBrains.ProjectModel.Properties.Managed;
 using JetBrains.ProjectModel.Properties.VB;
-using JetBrains.ProjectModel.Resolver;
 using JetBrains.ProjectModel.Update;
 using JetBrains.ProjectModel.Update.SdkReferences;
 using JetBrains.ProjectModel.References;
 using JetBrains.ProjectModel.References.Impl;
 using JetBrains.Util;
 using JetBrains.Util.Logging;
-using JetBrains.Util.Reflection;
 using Microsoft.Build.Execution;
 using JetBrains.ProjectModel.MsBuild.Internal;
 using Microsoft.Build.Exceptions;
@@ -176,13 +173,12 @@ namespace JetBrains.ProjectModel.MsBuild.Extensions
 		}
 
 		/// <summary>
-		/// Copy-local is true unless Private is exactly "True" in any case; an absent or "False"
-		/// value gives true.
+		/// Copy-local is true unless Private is "False" in any case; an absent value gives true.
 		/// </summary>
 		private static bool GetCopyLocal(ITaskItem item)
 		{
 			string privateProperty = item.GetMetadata("Private");
-			return !"True".Equals(privateProperty, StringComparison.OrdinalIgnoreCase);
+			return !"False".Equals(privateProperty, StringComparison.OrdinalIgnoreCase);
 		}
 
 		private static bool GetEmbedInteropTypes(ITaskItem item)

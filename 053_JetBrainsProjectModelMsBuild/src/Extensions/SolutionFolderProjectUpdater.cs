@@ -14,7 +14,7 @@ namespace JetBrains.ProjectModel.MsBuild.Extensions
     /// <summary>
     /// Loads entries whose type GUID marks a solution folder; they carry no project file.
     /// </summary>
-    [MsBuildProjectLoader]
+    [MsBuildProjectLoaderAttribute]
     internal class SolutionFolderProjectUpdater : MsBuildProjectUpdater
     {
         public SolutionFolderProjectUpdater(ProjectModelUpdater projectModelUpdater, ProjectPropertiesFactory projectPropertiesFactory, ProjectFilePropertiesFactory projectFilePropertiesFactory, MsBuildDescriptorBuilderService descriptorBuilderService, SdkReferenceFactory sdkReferenceFactory) : base(projectModelUpdater, projectPropertiesFactory, projectFilePropertiesFactory, descriptorBuilderService, sdkReferenceFactory)

@@ -14,7 +14,7 @@ namespace JetBrains.ProjectModel.MsBuild.Internal
   internal static class MsBuildProjectExtensions
   {
     [NotNull]
-    public static FileSystemPath GetProjectOutput(Project project, FileSystemPath baseLocation, BuildManager buildManager)
+    public static FileSystemPath GetProjectOutput(this Project project, FileSystemPath baseLocation, BuildManager buildManager)
     {
       // Evaluated properties come from the build manager's instance for the project, not from the
       // Project object itself.
@@ -44,7 +44,7 @@ namespace JetBrains.ProjectModel.MsBuild.Internal
     /// Returns false only when LoadProject throws InvalidProjectFileException, which goes to
     /// loadError. Other exceptions from loading are not caught here.
     /// </summary>
-    internal static bool LoadProject(ProjectCollection projectCollection, FileSystemPath path,
+    internal static bool LoadProject(this ProjectCollection projectCollection, FileSystemPath path,
                                      [InstantHandle] Action<Project> projectLoaded,
                                      [InstantHandle] Action<InvalidProjectFileException> loadError,
                                      IDictionary<string, string> globalProperties = null,

@@ -59,7 +59,7 @@ namespace JetBrains.ProjectModel.MsBuild.Internal
                                   "GenerateAdditionalFileItems",
                                   "GenerateInternalsVisibleToFile"
                               }
-                .Concat(myTargetsProviders.SelectMany(x => x.TargetsForReferences))
+                .Concat(myTargetsProviders.SelectMany(x => x.TargetsForItems))
                 .Where(x => myProjectInstance.Targets.ContainsKey(x))
                 .ToArray();
             

@@ -6,6 +6,10 @@ namespace JetBrains.Annotations
   [AttributeUsage(AttributeTargets.All)]
   public sealed class MeansImplicitUseAttribute : Attribute
   {
+    public MeansImplicitUseAttribute()
+    {
+    }
+
     public MeansImplicitUseAttribute(ImplicitUseTargetFlags targetFlags)
     {
     }

@@ -1,7 +1,7 @@
 // Stand-in for the platform's component catalog: it finds the product's assemblies, works out which zones are active
 // (the environment zone, the zones it requires or extends, and those that enabled zone activators turn on), and lists
 // the components ([ShellComponent]) and main methods ([PublicStaticIntMain]) whose namespace's zone marker requires
-// active zones only.
+// active zones only, and that need active zones only when they name zones of their own ([ZoneMarker(zones)]).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -20,7 +20,7 @@ namespace JetBrains.Application.Components
 
     private ComponentCatalog(IList<Type> types, Type environmentZone)
     {
-      foreach (var marker in types.Where(t => t.IsDefined(typeof(ZoneMarkerAttribute), false) && t.Namespace != null))
+      foreach (var marker in types.Where(t => t.GetCustomAttribute<ZoneMarkerAttribute>(false) is { Zones.Length: 0 } && t.Namespace != null))
         myZoneRequirements[marker.Namespace] = marker.GetInterfaces()
           .Where(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IRequire<>))
           .Select(i => i.GetGenericArguments()[0]).ToArray();
@@ -43,12 +43,16 @@ namespace JetBrains.Application.Components
       }
 
       var included = types.Where(IsInActiveZones).ToList();
+      PartTypes = included;
       ComponentTypes = included.Where(t => t.IsDefined(typeof(ShellComponentAttribute), false) && !t.IsAbstract).ToList();
       MainMethods = included.SelectMany(t => t.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.DeclaredOnly))
         .Where(m => m.IsDefined(typeof(PublicStaticIntMainAttribute), false)).ToList();
     }
 
     public IList<Type> ComponentTypes { get; }
+
+    /// <summary>All types of the product's assemblies in the active zones.</summary>
+    public IList<Type> PartTypes { get; }
 
     public IList<MethodInfo> MainMethods { get; }
 
@@ -60,6 +64,9 @@ namespace JetBrains.Application.Components
       var assemblies = ProductAssemblies(folder).ToList();
       if (extraAssembly != null && !assemblies.Contains(extraAssembly))
         assemblies.Add(extraAssembly);
+      // The platform's own components come first, so that its services (such as the console log) stand before the
+      // product's components start their work.
+      assemblies = assemblies.OrderBy(assembly => assembly != typeof(ComponentCatalog).Assembly).ToList();
       var types = assemblies.SelectMany(LoadableTypes).ToList();
       return new ComponentCatalog(types, environmentZone);
     }
@@ -119,9 +126,12 @@ namespace JetBrains.Application.Components
       }
     }
 
-    /// <summary>True when the nearest zone marker of the type's namespace, or of a namespace above, requires active zones only.</summary>
+    /// <summary>True when the type's own zones, if it names any, are active, and the nearest zone marker of its namespace, or of a
+    /// namespace above, requires active zones only.</summary>
     private bool IsInActiveZones(Type type)
     {
+      if (type.GetCustomAttribute<ZoneMarkerAttribute>(false) is { } own && !own.Zones.All(myActiveZones.Contains))
+        return false;
       for (var ns = type.Namespace; ns != null; ns = ns.Contains('.') ? ns.Substring(0, ns.LastIndexOf('.')) : null)
         if (myZoneRequirements.TryGetValue(ns, out var zones))
           return zones.All(myActiveZones.Contains);

@@ -1,21 +1,28 @@
 // Stand-in for the platform's component container: it creates the components of a catalog through their constructors,
 // taking each parameter from the container (the lifetime, a logger for the component, an object put in, or another
-// component that is of the parameter's type, created first), and calls the catalog's main methods the same way.
+// component that is of the parameter's type, created first), and calls the catalog's main methods the same way. A
+// component created on demand is created only when a parameter takes it. A container may instead take the parts of a
+// catalog set that bear an attribute, and be chained to a parent container that gives what it doesn't hold; a parameter
+// of IEnumerable<T> takes all that fit T, here and above.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
+using JetBrains.Application.Catalogs;
 using JetBrains.Lifetimes;
 using JetBrains.Util;
 using JetBrains.Util.Logging;
 
 namespace JetBrains.Application.Components
 {
-  public sealed class ComponentContainer
+  public sealed class ComponentContainer : IComponentContainer
   {
     private readonly Lifetime myLifetime;
     private readonly ComponentCatalog myCatalog;
+    private readonly List<Type> myTypes = new List<Type>();
+    private ComponentContainer myParent;
+    private ShellPartCatalogSet myCatalogSet;
     private readonly List<object> myObjects = new List<object>();
     private readonly Dictionary<Type, object> myComponents = new Dictionary<Type, object>();
     private readonly HashSet<Type> myCreating = new HashSet<Type>();
@@ -24,15 +31,48 @@ namespace JetBrains.Application.Components
     {
       myLifetime = lifetime;
       myCatalog = catalog;
+      myTypes.AddRange(catalog.ComponentTypes);
     }
+
+    /// <summary>A container that holds the parts of the catalog sets registered; the name is for reading only.</summary>
+    public ComponentContainer(Lifetime lifetime, string name)
+    {
+      myLifetime = lifetime;
+    }
+
+    /// <summary>Takes the parts that bear the attribute as components.</summary>
+    public ComponentContainer RegisterCatalog<TAttribute>(ShellPartCatalogSet catalogSet) where TAttribute : Attribute
+    {
+      myTypes.AddRange(catalogSet.GetPartTypes(typeof(TAttribute)));
+      return this;
+    }
+
+    /// <summary>What this container doesn't hold, the parent gives.</summary>
+    public ComponentContainer ChainTo(IComponentContainer parent)
+    {
+      myParent = (ComponentContainer) parent;
+      return this;
+    }
+
+    /// <summary>Creates every component.</summary>
+    public ComponentContainer Compose()
+    {
+      foreach (var type in myTypes.ToList())
+        GetComponent(type);
+      return this;
+    }
+
+    /// <summary>The objects put in and the components created that are of the type, here and in the parents.</summary>
+    public IEnumerable<T> GetComponents<T>() =>
+      myObjects.OfType<T>().Concat(myComponents.Values.OfType<T>()).Concat(myParent?.GetComponents<T>() ?? new T[0]).ToList();
 
     /// <summary>Puts a ready-made object in, to be taken by the parameters of its types.</summary>
     public void Register(object instance) => myObjects.Add(instance);
 
-    /// <summary>Creates every component of the catalog.</summary>
+    /// <summary>Creates every component of the catalog but those created on demand.</summary>
     public void ComposeAll()
     {
-      foreach (var type in myCatalog.ComponentTypes)
+      foreach (var type in myCatalog.ComponentTypes.Where(t => t.GetCustomAttribute<ShellComponentAttribute>().Instantiation == null))
         GetComponent(type);
     }
 
@@ -59,18 +99,40 @@ namespace JetBrains.Application.Components
         return myLifetime;
       if (type == typeof(ILogger))
         return Logger.GetLogger(requester);
+      if (type == typeof(IComponentContainer))
+        return this;
+      if (type == typeof(ShellPartCatalogSet) && myCatalog != null)
+        return myCatalogSet ?? (myCatalogSet = new ShellPartCatalogSet(myCatalog));
 
       var objects = myObjects.Where(type.IsInstanceOfType).ToList();
-      var components = myCatalog.ComponentTypes.Where(type.IsAssignableFrom).ToList();
+      var components = myTypes.Where(type.IsAssignableFrom).ToList();
+      if (objects.Count + components.Count == 0 && type.IsGenericType && type.GetGenericTypeDefinition() == typeof(IEnumerable<>))
+      {
+        var all = AllOf(type.GetGenericArguments()[0]);
+        var array = Array.CreateInstance(type.GetGenericArguments()[0], all.Count);
+        ((System.Collections.IList) all).CopyTo(array, 0);
+        return array;
+      }
       if (objects.Count + components.Count > 1)
         throw new InvalidOperationException($"More than one component fits {type.Name} of {requester.Name}");
       if (objects.Count == 1)
         return objects[0];
       if (components.Count == 1)
         return GetComponent(components[0]);
+      if (myParent != null)
+        return myParent.ResolveParameter(parameter, requester);
       if (parameter.IsDefined(typeof(OptionalAttribute), false) || parameter.HasDefaultValue)
         return parameter.HasDefaultValue ? parameter.DefaultValue : null;
       throw new InvalidOperationException($"No component fits {type.Name} of {requester.Name}");
+    }
+
+    /// <summary>The objects and components of the type here, then those of the parent.</summary>
+    private List<object> AllOf(Type type)
+    {
+      var all = myObjects.Where(type.IsInstanceOfType).Concat(myTypes.Where(type.IsAssignableFrom).Select(GetComponent)).ToList();
+      if (myParent != null)
+        all.AddRange(myParent.AllOf(type));
+      return all;
     }
 
     private object GetComponent(Type type)
@@ -95,5 +157,7 @@ namespace JetBrains.Application.Components
         myLifetime.AddDispose(disposable);
       return component;
     }
+
+    public JetBrains.Application.Threading.IThreading Threading => GetComponents<JetBrains.Application.Threading.IThreading>().FirstOrDefault();
   }
 }

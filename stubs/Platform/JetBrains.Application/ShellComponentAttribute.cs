@@ -1,10 +1,23 @@
-// Stand-in for the platform's mark of a component that lives as long as the application.
+// Stand-in for the platform's mark of a component that lives as long as the application; by default it is created
+// with the container.
 using System;
+using JetBrains.Application.Parts;
 
 namespace JetBrains.Application
 {
   [AttributeUsage(AttributeTargets.Class)]
   public sealed class ShellComponentAttribute : Attribute
   {
+    public ShellComponentAttribute()
+    {
+    }
+
+    public ShellComponentAttribute(Instantiation instantiation)
+    {
+      Instantiation = instantiation;
+    }
+
+    /// <summary>Null for a component created with the container.</summary>
+    public Instantiation? Instantiation { get; }
   }
 }

@@ -45,5 +45,28 @@ namespace JetBrains.DataFlow
       if (property.Value)
         OnValue(true);
     }
+
+    /// <summary>The target takes the source's value now and on each change, while the lifetime lives.</summary>
+    public static void FlowInto<T>(this IProperty<T> source, Lifetime lifetime, IProperty<T> target) => source.FlowInto(lifetime, target, value => value);
+
+    /// <summary>The target takes the source's value, converted, now and on each change, while the lifetime lives.</summary>
+    public static void FlowInto<TSource, TTarget>(this IProperty<TSource> source, Lifetime lifetime, IProperty<TTarget> target, Func<TSource, TTarget> convert)
+    {
+      target.Value = convert(source.Value);
+      source.Change.Advise(lifetime, value => target.Value = convert(value));
+    }
+
+    /// <summary>Calls the handler with the value now and with each new one, with a lifetime that ends when the value
+    /// changes or the given lifetime ends.</summary>
+    public static void ForEachValue<T>(this IProperty<T> property, Lifetime lifetime, Action<Lifetime, T> handler)
+    {
+      var valueLifetimes = new SequentialLifetimes(lifetime);
+      property.Change.Advise(lifetime, value => valueLifetimes.Next(valueLifetime => handler(valueLifetime, value)));
+      valueLifetimes.Next(valueLifetime => handler(valueLifetime, property.Value));
+    }
+
+    /// <summary>As WhenNotNull, under the name that other callers use.</summary>
+    public static void ForEachValue_NotNull<T>(this IProperty<T> property, Lifetime lifetime, Action<Lifetime, T> handler) where T : class =>
+      property.WhenNotNull(lifetime, handler);
 }
 }

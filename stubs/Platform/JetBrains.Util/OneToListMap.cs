@@ -45,5 +45,15 @@ namespace JetBrains.Util
       myKeys.Select(key => new KeyValuePair<TKey, IList<TValue>>(key, myMap[key])).GetEnumerator();
 
     IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+
+    /// <summary>The values of all keys, key by key.</summary>
+    public IEnumerable<TValue> Values => myKeys.SelectMany(key => myMap[key]);
+
+    /// <summary>Drops the key with its values.</summary>
+    public void RemoveKey(TKey key)
+    {
+      if (myMap.Remove(key))
+        myKeys.RemoveAll(k => myMap.Comparer.Equals(k, key));
+    }
   }
 }

@@ -1,0 +1,24 @@
+// Stand-in for the platform's catalog of the product's parts.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using JetBrains.Application.Catalogs.Filtering;
+
+namespace JetBrains.Application.Catalogs
+{
+  /// <summary>The part types, interfaces included.</summary>
+  public sealed class PartCatalog
+  {
+    private readonly IList<Type> myTypes;
+
+    public PartCatalog(IList<Type> types)
+    {
+      myTypes = types;
+    }
+
+    public IEnumerable<PartCatalogType> AllPartTypes => myTypes.Select(type => new PartCatalogType(type));
+
+    /// <summary>The catalog of the parts that the filter takes.</summary>
+    public PartCatalog ApplyFilter(IPartCatalogFilter filter) => new PartCatalog(myTypes.Where(filter.Accepts).ToList());
+  }
+}

@@ -1,0 +1,22 @@
+// Stand-in for the platform's choice of when a component is created: on demand means when a component or a main
+// method first takes it, not with the container.
+namespace JetBrains.Application.Parts
+{
+  public enum Instantiation
+  {
+    DemandAnyThreadSafe,
+
+    /// <summary>Created with the shell's main container.</summary>
+    ShellMainContainer,
+
+    DemandAnyThread,
+    DemandAnyThreadUnsafe,
+    DemandAnyThreadSupportDispatcher,
+    ContainerAsyncAnyThreadSafe,
+    ContainerAsyncAnyThreadUnsafe,
+    ContainerAsyncPrimaryThread,
+
+    /// <summary>Created under the read lock.</summary>
+    ReadLockAutomatic
+  }
+}

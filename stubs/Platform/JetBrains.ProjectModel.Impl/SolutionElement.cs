@@ -1,0 +1,26 @@
+// Stand-in for the platform's open solution: its file and the projects of its project model.
+using System.Collections.Generic;
+using JetBrains.Application.changes;
+using JetBrains.Application.platforms;
+using JetBrains.Application.Threading;
+using JetBrains.Util;
+
+namespace JetBrains.ProjectModel.Impl
+{
+  public class SolutionElement : ISolution
+  {
+    public SolutionElement(FileSystemPath location, SolutionManagerBase solutionManager, ChangeManager changeManager, IShellLocks locks,
+      PlatformManager platformManager)
+    {
+      Location = location;
+      SolutionManager = solutionManager;
+    }
+
+    public FileSystemPath Location { get; }
+
+    public SolutionManagerBase SolutionManager { get; }
+
+    /// <summary>The projects in the order they were created; nested ones name the project they nest in.</summary>
+    public IList<IProject> Projects { get; } = new List<IProject>();
+  }
+}

@@ -1,0 +1,16 @@
+// Stand-in for the platform's factory of Visual Basic project properties, with the Visual Basic project type GUID.
+using System;
+using System.Collections.Generic;
+using PlatformID = JetBrains.Application.platforms.PlatformID;
+using JetBrains.ProjectModel.Properties.CPP;
+
+namespace JetBrains.ProjectModel.Properties.VB
+{
+  public static class VBProjectPropertiesFactory
+  {
+    public static readonly Guid VBProjectTypeGuid = new Guid("F184B08F-C81C-45F6-A57F-5ABD9991F28F");
+
+    public static IProjectProperties CreateVBProjectProperties(ICollection<Guid> projectTypeGuids, PlatformID platformId,
+      TargetPlatformData targetPlatformData) => new VBProjectProperties(projectTypeGuids, platformId, targetPlatformData);
+  }
+}

@@ -1,0 +1,18 @@
+// Stand-in for the platform's section of a solution file (ProjectSection or GlobalSection): its name and its
+// "key = value" lines.
+using JetBrains.Util;
+
+namespace JetBrains.ProjectModel.SolutionFileParser
+{
+  public class SlnFileSection
+  {
+    public SlnFileSection(string name)
+    {
+      Name = name;
+    }
+
+    public string Name { get; }
+
+    public OneToListMap<string, string> Properties { get; } = new OneToListMap<string, string>();
+  }
+}

@@ -1,0 +1,9 @@
+// Stand-in for the platform's phases of loading a solution that a load task runs in.
+namespace JetBrains.ProjectModel.Tasks
+{
+  public enum SolutionLoadTaskKinds
+  {
+    /// <summary>As the solution opens: its projects are read into the project model.</summary>
+    Open
+  }
+}

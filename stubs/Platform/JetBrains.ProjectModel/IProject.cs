@@ -1,0 +1,22 @@
+// Stand-in for the platform's project in the project model: what a project descriptor made of it.
+using System;
+using JetBrains.ProjectModel.Properties;
+using JetBrains.Util;
+
+namespace JetBrains.ProjectModel
+{
+  public interface IProject
+  {
+    string Name { get; }
+
+    Guid Guid { get; }
+
+    /// <summary>The project file, or the project's folder for a project without a file.</summary>
+    FileSystemPath Location { get; }
+
+    IProjectProperties ProjectProperties { get; }
+
+    /// <summary>A component of the solution that holds the project.</summary>
+    T GetComponent<T>() where T : class;
+  }
+}
