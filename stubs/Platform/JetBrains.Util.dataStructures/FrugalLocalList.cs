@@ -1,0 +1,17 @@
+// Stand-in for the platform's frugal list kept in a local variable: a struct list that makes its storage only once an
+// item is added.
+using System.Collections.Generic;
+
+namespace JetBrains.Util.dataStructures
+{
+  public struct FrugalLocalList<T>
+  {
+    private List<T> myItems;
+
+    public int Count => myItems?.Count ?? 0;
+
+    public void Add(T item) => (myItems ?? (myItems = new List<T>())).Add(item);
+
+    public List<T>.Enumerator GetEnumerator() => (myItems ?? new List<T>()).GetEnumerator();
+  }
+}
