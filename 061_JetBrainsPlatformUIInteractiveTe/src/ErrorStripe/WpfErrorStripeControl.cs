@@ -229,7 +229,7 @@ namespace JetBrains.Platform.UIInteractive.Text.TextControl.ErrorStripe
 
       protected override void OnRender(DrawingContext dc)
       {
-        Logger.Catch(() => Lifetimes.Using(lifetime =>
+        Logger.Catch(() => DataFlow.Lifetimes.Using(lifetime =>
         {
           var trans = new ScaleTransform(1.0d, myScaleRatio);
           // The transform is pushed and then popped when the lifetime ends, so the drawing context

@@ -14,6 +14,12 @@ namespace JetBrains.Lifetimes
 
     public static Lifetime Eternal => default;
 
+    /// <summary>Two lifetimes are equal when they end together (one definition, or both eternal). A lifetime is a value
+    /// and never equals null.</summary>
+    public static bool operator ==(Lifetime left, Lifetime right) => left.myDefinition == right.myDefinition;
+
+    public static bool operator !=(Lifetime left, Lifetime right) => !(left == right);
+
     /// <summary>A definition of a lifetime of its own, which ends on Terminate or Dispose.</summary>
     public static LifetimeDefinition Define() => new LifetimeDefinition();
 

@@ -1,0 +1,13 @@
+// Stand-in for the platform's factory of grouping events on the application's threading.
+using System;
+using JetBrains.Lifetimes;
+using JetBrains.Threading;
+
+namespace JetBrains.Application.Threading
+{
+  public static class GroupingEventThreadingEx
+  {
+    public static GroupingEvent CreateGroupingEvent(this IThreading threading, Lifetime lifetime, string name, TimeSpan interval, Action action) =>
+      new GroupingEvent(lifetime, threading, name, interval, action);
+  }
+}

@@ -1,0 +1,37 @@
+// Stand-in for the platform's helpers of signals: advising with change arguments or on a rising edge, one signal
+// flowing into another, and in-out firing.
+using System;
+using JetBrains.Lifetimes;
+using JetBrains.Util;
+
+namespace JetBrains.DataFlow
+{
+  public static class SignalEx
+  {
+    /// <summary>Calls the handler with the arguments of each later change.</summary>
+    public static void Advise_NoAcknowledgement<T>(this Signal<T> signal, Lifetime lifetime, Action<PropertyChangedEventArgs<T>> handler) =>
+      signal.Advise(lifetime, value => handler(new PropertyChangedEventArgs<T>(value)));
+
+    /// <summary>Calls the handler with the arguments of each later change, each of which has a new value.</summary>
+    public static void Advise_HasNew<T>(this Signal<T> signal, Lifetime lifetime, Action<PropertyChangedEventArgs<T>> handler) =>
+      signal.Advise(lifetime, value => handler(new PropertyChangedEventArgs<T>(value)));
+
+    /// <summary>Calls the handler each time the value becomes true.</summary>
+    public static void Advise_RaisingFront(this Signal<bool> signal, Lifetime lifetime, Action handler) =>
+      signal.Advise(lifetime, value =>
+      {
+        if (value) handler();
+      });
+
+    /// <summary>Fires each value of the source on the target, while the lifetime lives.</summary>
+    public static void FlowInto<T>(this ISignal<T> source, Lifetime lifetime, ISignal<T> target) => source.Advise(lifetime, target.Fire);
+
+    /// <summary>Fires the input and gives back the output that the handlers set.</summary>
+    public static TOut FireInOut<TIn, TOut>(this ISignal<InOutEventArgs<TIn, TOut>> signal, TIn input)
+    {
+      var args = new InOutEventArgs<TIn, TOut>(input);
+      signal.Fire(args);
+      return args.Out;
+    }
+  }
+}

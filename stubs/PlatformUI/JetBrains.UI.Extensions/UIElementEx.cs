@@ -1,0 +1,31 @@
+// Stand-in for the platform's helpers of WPF elements: docking in a dock panel and finding a descendant.
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+
+namespace JetBrains.UI.Extensions
+{
+  public static class UIElementEx
+  {
+    /// <summary>Docks the element to the side in its dock panel.</summary>
+    public static T Dock<T>(this T element, System.Windows.Controls.Dock dock) where T : UIElement
+    {
+      DockPanel.SetDock(element, dock);
+      return element;
+    }
+
+    /// <summary>The first descendant in the visual tree, depth first, that the predicate takes; null when none.</summary>
+    public static DependencyObject FindDescendant(this DependencyObject element, Func<DependencyObject, bool> predicate)
+    {
+      for (var i = 0; i < VisualTreeHelper.GetChildrenCount(element); i++)
+      {
+        var child = VisualTreeHelper.GetChild(element, i);
+        if (predicate(child)) return child;
+        var found = child.FindDescendant(predicate);
+        if (found != null) return found;
+      }
+      return null;
+    }
+  }
+}

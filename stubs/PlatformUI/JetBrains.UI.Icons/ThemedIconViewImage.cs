@@ -1,0 +1,15 @@
+// Stand-in for the platform's WPF element that shows a themed icon: the stand-in keeps the icon's id and draws nothing.
+using System.Windows;
+
+namespace JetBrains.UI.Icons
+{
+  public class ThemedIconViewImage : FrameworkElement
+  {
+    public ThemedIconViewImage(IconId iconId)
+    {
+      IconId = iconId;
+    }
+
+    public IconId IconId { get; set; }
+  }
+}
