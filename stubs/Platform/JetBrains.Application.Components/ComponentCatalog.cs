@@ -45,8 +45,20 @@ namespace JetBrains.Application.Components
       var included = types.Where(IsInActiveZones).ToList();
       PartTypes = included;
       ComponentTypes = included.Where(t => t.IsDefined(typeof(ShellComponentAttribute), false) && !t.IsAbstract).ToList();
-      MainMethods = included.SelectMany(t => t.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.DeclaredOnly))
-        .Where(m => m.IsDefined(typeof(PublicStaticIntMainAttribute), false)).ToList();
+      MainMethods = included.SelectMany(StaticMethods).Where(m => m.IsDefined(typeof(PublicStaticIntMainAttribute), false)).ToList();
+    }
+
+    /// <summary>The type's own static methods; none when they name types that this runtime lacks (WPF's, under Mono).</summary>
+    private static MethodInfo[] StaticMethods(Type type)
+    {
+      try
+      {
+        return type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.DeclaredOnly);
+      }
+      catch (TypeLoadException)
+      {
+        return new MethodInfo[0];
+      }
     }
 
     public IList<Type> ComponentTypes { get; }

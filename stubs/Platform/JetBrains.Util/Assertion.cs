@@ -9,5 +9,12 @@ namespace JetBrains.Util
     public static T NotNull<T>(this T value) where T : class => value ?? throw new System.InvalidOperationException("Value of " + typeof(T).Name + " is null");
 
     public static void Fail(string message) => Logger.LogError("Assertion failed: " + message);
+
+    /// <summary>Logs the failure when the condition is false.</summary>
+    public static void Assert(bool condition, string message)
+    {
+      if (!condition)
+        Fail(message);
+    }
   }
 }

@@ -1,0 +1,12 @@
+// Stand-in for the platform diagramming API's node of a diagram graph, with the edges that end and start at it.
+using System.Collections.Generic;
+
+namespace JetBrains.UI.Diagramming.API
+{
+  public interface IDiagramGraphNode : IDiagramGraphElement
+  {
+    ICollection<IDiagramGraphEdge> Incoming { get; }
+
+    ICollection<IDiagramGraphEdge> Outcoming { get; }
+  }
+}
