@@ -5,6 +5,9 @@ namespace JetBrains.DataFlow
   {
     T Value { get; set; }
 
+    /// <summary>The name the property was made with.</summary>
+    string Id { get; }
+
     /// <summary>Fires the new value each time it differs from the old one.</summary>
     Signal<T> Change { get; }
   }

@@ -33,6 +33,8 @@ namespace JetBrains.DataFlow
     /// <summary>Fires the new value each time it differs from the old one.</summary>
     public Signal<T> Change { get; }
 
+    public string Id => myName;
+
     public T Value
     {
       get

@@ -65,6 +65,31 @@ namespace JetBrains.DataFlow
       valueLifetimes.Next(valueLifetime => handler(valueLifetime, property.Value));
     }
 
+    /// <summary>The property, whose changes from now on, while the lifetime lives, must come on the calling thread.</summary>
+    public static Property<T> EnsureThisThread<T>(this Property<T> property, Lifetime lifetime)
+    {
+      var thread = System.Threading.Thread.CurrentThread;
+      property.Change.Advise(lifetime, _ =>
+      {
+        if (System.Threading.Thread.CurrentThread != thread)
+          throw new InvalidOperationException($"The property {property.Id} changes only on the thread {thread.ManagedThreadId}.");
+      });
+      return property;
+    }
+
+    /// <summary>The target takes the source's value now and on each change, later on the dispatcher's thread, while the
+    /// lifetime lives.</summary>
+    public static void FlowDeferredInto<T>(this IProperty<T> source, Lifetime lifetime, JetBrains.Threading.JetDispatcher dispatcher, IProperty<T> target)
+    {
+      void Defer(T value) => dispatcher.BeginInvoke("FlowDeferredInto " + target.Id, () =>
+      {
+        if (lifetime.IsAlive)
+          target.Value = value;
+      });
+      source.Change.Advise(lifetime, Defer);
+      Defer(source.Value);
+    }
+
     /// <summary>As WhenNotNull, under the name that other callers use.</summary>
     public static void ForEachValue_NotNull<T>(this IProperty<T> property, Lifetime lifetime, Action<Lifetime, T> handler) where T : class =>
       property.WhenNotNull(lifetime, handler);

@@ -1,5 +1,6 @@
 // Stand-in for the platform's lifetime: what is registered on it is undone when its definition terminates; the eternal lifetime never does.
 using System;
+using System.Threading;
 
 namespace JetBrains.Lifetimes
 {
@@ -25,7 +26,7 @@ namespace JetBrains.Lifetimes
 
     /// <summary>A definition of a lifetime nested in the given one: it ends on Terminate or when that one ends. The name is
     /// for reading only.</summary>
-    public static LifetimeDefinition Define(Lifetime lifetime, string name)
+    public static LifetimeDefinition Define(Lifetime lifetime, string name = null)
     {
       var definition = new LifetimeDefinition();
       lifetime.OnTermination(definition.Terminate);
@@ -33,6 +34,16 @@ namespace JetBrains.Lifetimes
     }
 
     public bool IsAlive => myDefinition == null || myDefinition.IsAlive;
+
+    /// <summary>A token cancelled when the lifetime ends (never, for the eternal lifetime).</summary>
+    public static implicit operator CancellationToken(Lifetime lifetime)
+    {
+      if (lifetime.myDefinition == null)
+        return CancellationToken.None;
+      var source = new CancellationTokenSource();
+      lifetime.OnTermination(source.Cancel);
+      return source.Token;
+    }
 
     public void OnTermination(Action action)
     {
@@ -101,5 +112,8 @@ namespace JetBrains.Lifetimes
         definition.Terminate();
       }
     }
+
+    /// <summary>A definition of a lifetime nested in this one.</summary>
+    public LifetimeDefinition CreateNested() => CreateSubLifetimeDefinition("nested");
   }
 }

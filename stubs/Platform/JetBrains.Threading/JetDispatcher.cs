@@ -25,6 +25,9 @@ namespace JetBrains.Threading
     /// <summary>The dispatcher last made on the calling thread; null when none was.</summary>
     public static JetDispatcher Current => ourCurrent;
 
+    /// <summary>The dispatcher of the calling thread, made now when it has none.</summary>
+    public static JetDispatcher CurrentDispatcher => ourCurrent ?? new JetDispatcher();
+
     public bool CheckAccess() => Thread.CurrentThread == myThread;
 
     public void AssertAccess()

@@ -66,5 +66,8 @@ namespace JetBrains.Util.Logging
 
     /// <summary>Logs the exception as an error, with the message.</summary>
     public static void LogException(string message, Exception exception) => ourRoot.Log(LoggingLevel.ERROR, message, exception);
+
+    /// <summary>Logs the formatted message as an error.</summary>
+    public static void LogError(string format, params object[] args) => ourRoot.Error(string.Format(format, args));
   }
 }

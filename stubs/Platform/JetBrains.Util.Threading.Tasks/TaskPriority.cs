@@ -3,6 +3,9 @@ namespace JetBrains.Util.Threading.Tasks
 {
   public enum TaskPriority
   {
-    Highest
+    Highest,
+    Default,
+    Normal,
+    High
   }
 }

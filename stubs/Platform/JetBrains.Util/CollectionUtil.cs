@@ -170,5 +170,8 @@ namespace JetBrains.Util
       return defaultValue;
     }
       public static bool IsNullOrEmpty<T>(this T[] items) => items == null || items.Length == 0;
+
+    /// <summary>The items, then the one more.</summary>
+    public static IEnumerable<T> Concat<T>(this IEnumerable<T> items, T item) => System.Linq.Enumerable.Concat(items, new[] {item});
 }
 }

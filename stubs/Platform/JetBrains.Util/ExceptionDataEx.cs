@@ -11,5 +11,20 @@ namespace JetBrains.Util
     {
       exception.Data[key] = value == null || value.GetType().IsSerializable ? value : value.ToString();
     }
+
+    /// <summary>As AddDataUnsafe, with the value that the function gives now; when it throws, its exception's text.</summary>
+    public static void AddData(this Exception exception, string key, Func<object> value)
+    {
+      object data;
+      try
+      {
+        data = value();
+      }
+      catch (Exception error)
+      {
+        data = error.ToString();
+      }
+      exception.AddDataUnsafe(key, data);
+    }
   }
 }

@@ -9,7 +9,6 @@ using JetBrains.Application.UI.WindowManagement;
 using JetBrains.DataFlow;
 using JetBrains.Interop.WinApi;
 using JetBrains.Lifetimes;
-using JetBrains.UI.MainWindow;
 using JetBrains.Util;
 using JetBrains.Util.Logging;
 

@@ -7,7 +7,6 @@ using JetBrains.Application.StdApplicationUI;
 using JetBrains.DataFlow;
 using JetBrains.Lifetimes;
 using JetBrains.Threading;
-using JetBrains.UI.StdApplicationUI;
 using JetBrains.Util;
 using JetBrains.Util.Logging;
 

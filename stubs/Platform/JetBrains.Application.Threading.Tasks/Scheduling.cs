@@ -1,0 +1,18 @@
+// Stand-in for the platform's choice of where a task of the application's task host runs.
+namespace JetBrains.Application.Threading.Tasks
+{
+  public enum Scheduling
+  {
+    /// <summary>On the main thread's dispatcher.</summary>
+    MainDispatcher,
+
+    /// <summary>On the main thread's dispatcher.</summary>
+    MainThreadDispatcher,
+
+    /// <summary>On the main thread, under the guard of the model's changes.</summary>
+    MainGuard,
+
+    /// <summary>On a pool thread.</summary>
+    FreeThreaded
+  }
+}
