@@ -7,8 +7,8 @@ namespace JetBrains.TestFramework.Utils
   using System.Linq;
   using System.Reflection;
   using System.Text;
-  using Application.BuildScript;
-  using Application.BuildScript.Solution;
+  using JetBrains.Application.BuildScript;
+  using JetBrains.Application.BuildScript.Solution;
   using Interop.WinApi;
   using JetBrains.Metadata.Utils;
   using JetBrains.Util;

@@ -16,7 +16,7 @@ namespace JetBrains.TestFramework.UI.Tooltips
   {
     public static readonly ISignal<IAutomation> TooltipShown = new Signal<IAutomation>("TooltipShown");
 
-    public TestImplTooltipManagerComponent(Application.UI.Components.IUIApplication uiapp) : base(uiapp)
+    public TestImplTooltipManagerComponent(JetBrains.Application.UI.Components.IUIApplication uiapp) : base(uiapp)
     {
     }
 
