@@ -1,6 +1,4 @@
 // Stand-in for the platform diagramming API's element of a diagram graph: a node, an edge or a group of them.
-using System.IO;
-
 namespace JetBrains.UI.Diagramming.API
 {
   public interface IDiagramGraphElement
@@ -8,8 +6,5 @@ namespace JetBrains.UI.Diagramming.API
     string Name { get; }
 
     bool IsValid { get; set; }
-
-    /// <summary>Writes the element for reading.</summary>
-    void Dump(TextWriter writer);
   }
 }
