@@ -1,8 +1,13 @@
 // Stand-in for the platform's settings store.
+using JetBrains.Lifetimes;
+
 namespace JetBrains.Application.Settings
 {
   public interface ISettingsStore
   {
     IContextBoundSettingsStore BindToContextTransient(ContextRange contextRange);
+
+    /// <summary>The store bound to the context, whose values can be followed while the lifetime lives.</summary>
+    IContextBoundSettingsStoreLive BindToContextLive(Lifetime lifetime, ContextRange contextRange);
   }
 }

@@ -12,7 +12,17 @@ namespace JetBrains.Application.Settings
       Description = description;
     }
 
+    /// <summary>The description is the resource of the given name in the resource class.</summary>
+    public SettingsEntryAttribute(object defaultValue, Type resourceType, string descriptionResourceName)
+    {
+      DefaultValue = defaultValue;
+      DescriptionResourceType = resourceType;
+      DescriptionResourceName = descriptionResourceName;
+    }
+
     public object DefaultValue { get; }
     public string Description { get; }
+    public Type DescriptionResourceType { get; }
+    public string DescriptionResourceName { get; }
   }
 }

@@ -12,6 +12,13 @@ namespace JetBrains.Application.Settings
       Description = description;
     }
 
+    /// <summary>A key whose description is a localized resource: the resource class's property of that name. The
+    /// description is not read here (Description stays null), since the resources follow the culture.</summary>
+    public SettingsKeyAttribute(Type parent, Type resourceType, string resourceName)
+    {
+      Parent = parent;
+    }
+
     public Type Parent { get; }
     public string Description { get; }
   }

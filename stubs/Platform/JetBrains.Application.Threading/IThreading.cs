@@ -28,5 +28,8 @@ namespace JetBrains.Application.Threading
 
     /// <summary>Throws off the main thread.</summary>
     void AssertMainThread();
+
+    /// <summary>The guard that the model's changes run under, one at a time.</summary>
+    ReentrancyGuard ReentrancyGuard { get; }
   }
 }

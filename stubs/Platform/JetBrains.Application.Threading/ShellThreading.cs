@@ -55,5 +55,7 @@ namespace JetBrains.Application.Threading
             action();
         });
     }
+
+    public ReentrancyGuard ReentrancyGuard { get; } = new ReentrancyGuard();
   }
 }

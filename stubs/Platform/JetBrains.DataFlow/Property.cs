@@ -25,6 +25,11 @@ namespace JetBrains.DataFlow
       Change = new Signal<T>();
     }
 
+    /// <summary>A property named by its id.</summary>
+    public Property(PropertyId<T> id) : this(id.ToString())
+    {
+    }
+
     public Property(string name, T value) : this(name)
     {
       myValue = value;

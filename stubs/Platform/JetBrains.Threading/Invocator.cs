@@ -41,5 +41,7 @@ namespace JetBrains.Threading
     }
 
     public void AssertMainThread() => Dispatcher.AssertAccess();
+
+    public ReentrancyGuard ReentrancyGuard { get; } = new ReentrancyGuard();
   }
 }

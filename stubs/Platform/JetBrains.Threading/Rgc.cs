@@ -5,6 +5,9 @@ namespace JetBrains.Threading
   {
     Guarded,
     Unguarded,
-    Invariant
+    Invariant,
+
+    /// <summary>Called under the read lock.</summary>
+    NeedsRead
   }
 }

@@ -34,5 +34,13 @@ namespace JetBrains.Util
 
     /// <summary>An exception caused by data from outside the program: logged as an error with its message.</summary>
     public static void LogOuterDataException(this ILogger logger, Exception exception) => logger.Log(LoggingLevel.ERROR, exception.Message, exception);
+
+    /// <summary>Logs the formatted message now and again, marked as ended, when the lifetime ends.</summary>
+    public static void LogBracket(this ILogger logger, JetBrains.Lifetimes.Lifetime lifetime, LoggingLevel level, string format, params object[] args)
+    {
+      var message = args.Length == 0 ? format : string.Format(format, args);
+      logger.Log(level, message);
+      lifetime.OnTermination(() => logger.Log(level, message + " (ended)"));
+    }
   }
 }

@@ -66,5 +66,23 @@ namespace JetBrains.Util
     public static T ToEnumSafe<T>(this string text) where T : struct => System.Enum.TryParse(text, true, out T value) ? value : default(T);
       public static string Join(System.Collections.Generic.IEnumerable<string> items, string separator) => string.Join(separator, items);
     public static string ToHexString(byte[] bytes) => ArrayUtil.ToHexString(bytes);
+
+    /// <summary>The type's full name, quoted when it has spaces.</summary>
+    public static string QuoteIfNeeded(this System.Type type) => type.FullName.QuoteIfNeeded();
+
+    public static bool IsNotEmpty(this string text) => !string.IsNullOrEmpty(text);
+
+    /// <summary>The text with the characters that are not allowed in a URL escaped.</summary>
+    public static string UrlEncode(string text) => System.Uri.EscapeDataString(text);
+
+    /// <summary>A hash of the text's characters that is the same on every platform and run (FNV-1a), of the characters
+    /// as they are or, when ignoring case, in upper case.</summary>
+    public static int GetPlatformIndependentHashCode(this string text, bool ignoreCase)
+    {
+      var hash = 2166136261u;
+      foreach (var character in text)
+        hash = (hash ^ (ignoreCase ? char.ToUpperInvariant(character) : character)) * 16777619u;
+      return (int) hash;
+    }
 }
 }

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using JetBrains.Annotations;
 using JetBrains.DataFlow;
 using JetBrains.ProjectModel;
-using JetBrains.ProjectModel.Assemblies.Interfaces;
 using JetBrains.ProjectModel.Interop;
 using JetBrains.ProjectModel.Properties;
 using JetBrains.ProjectModel.Properties.VCXProj;

@@ -33,7 +33,7 @@ namespace JetBrains.Platform.VisualStudio.Protocol.Env
     
     protected virtual void DoInit()
     {
-      IProtocol protocol = myRdShell.Protocol;
+      JetBrains.Platform.RdFramework.IProtocol protocol = myRdShell.Protocol;
       var typeName = ReflectionRdActivator.GetTypeName(GetType());
       // The id comes from the type name, so both processes must use the same type name for this to
       // match.

@@ -15,7 +15,7 @@ namespace JetBrains.Platform.VisualStudio.Protocol.Frontend
       return ReflectionRdActivator.GetTypeName(type);
     }
 
-    public static async Task<IEnumerable<RdExtReflectionBindableBase>> GetAllExtsAsync(ISolution solution)
+    public static async Task<IEnumerable<RdExtReflectionBindableBase>> GetAllExtsAsync(this ISolution solution)
     {
       // Extensions registered directly in the solution container.
       var components = await solution.GetComponentsAsync<RdExtReflectionBindableBase>();

@@ -4,7 +4,6 @@ using JetBrains.Rd.Reflection;
 using JetBrains.Serialization;
 using JetBrains.Serialization.Impl;
 using JetBrains.Util;
-using JetBrains.Util.PersistentMap;
 
 namespace JetBrains.Platform.VisualStudio.Protocol.Marshallers
 {

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Diagnostics;
 using JetBrains.Application.I18n;
-using JetBrains.Application.I18n.Plurals;
 using JetBrains.Util.Logging;
 
 namespace JetBrains.Platform.VisualStudio.Protocol.Resources
@@ -13,7 +12,7 @@ namespace JetBrains.Platform.VisualStudio.Protocol.Resources
   [DebuggerNonUserCode]
   public static class Strings
   {
-    private static readonly ILogger ourLog = Logger.GetLogger(typeof(Strings));
+    private static readonly JetBrains.Util.ILogger ourLog = Logger.GetLogger(typeof(Strings));
 
     static Strings()
     {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using JetBrains.Annotations;
 using JetBrains.DataFlow;
+using JetBrains.ProjectModel.Properties;
 using JetBrains.ProjectModel.Search;
 using JetBrains.ProjectModel.Update;
 using JetBrains.Util;

@@ -3,7 +3,6 @@ using JetBrains.Application.Threading;
 using JetBrains.Collections;
 using JetBrains.Collections.Viewable;
 using JetBrains.DocumentModel;
-using JetBrains.DocumentModel.Impl;
 using JetBrains.Lifetimes;
 using JetBrains.ProjectModel;
 using JetBrains.ProjectModel.Properties;
@@ -13,7 +12,6 @@ using JetBrains.Util.Collections;
 using JetBrains.Util.DataStructures;
 using JetBrains.Util.Logging;
 using JetBrains.Util.Media;
-using JetBrains.Util.Text;
 using Codingea = System.Text.Encoding;
 
 namespace JetBrains.Platform.VisualStudio.Protocol.BackToFront.DocumentModel

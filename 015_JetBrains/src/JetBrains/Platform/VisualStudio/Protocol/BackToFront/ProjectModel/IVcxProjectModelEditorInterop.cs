@@ -4,7 +4,6 @@ using JetBrains.ProjectModel;
 using JetBrains.ProjectModel.Impl;
 using JetBrains.ProjectModel.Properties.VCXProj;
 using JetBrains.ProjectModel.Search;
-using JetBrains.ProjectModel.Transaction;
 using JetBrains.ProjectModel.Update;
 using JetBrains.Util;
 

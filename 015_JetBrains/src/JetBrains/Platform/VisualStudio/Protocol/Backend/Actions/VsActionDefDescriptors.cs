@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using JetBrains.Annotations;
 using JetBrains.Application.UI.ActionsRevised.Loader;
-using JetBrains.Application.UI.ActionSystem.ActionsRevised.Loader;
 using JetBrains.Util;
 
 namespace JetBrains.Platform.VisualStudio.Protocol.Backend.Actions

@@ -1,3 +1,4 @@
+using JetBrains.Application;
 using JetBrains.Application.Alter;
 using JetBrains.Application.BuildScript.Application.Zones;
 using JetBrains.Application.Parts;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using JetBrains.Annotations;
 using JetBrains.ProjectModel;
-using JetBrains.ProjectModel.BuildAction;
+using JetBrains.Platform.VisualStudio.Protocol.Env;
 using JetBrains.ProjectModel.Search;
 using JetBrains.Rd.Reflection;
 using JetBrains.Util.Dotnet.TargetFrameworkIds;

@@ -105,8 +105,8 @@ namespace JetBrains.Platform.VisualStudio.Protocol.Backend.ProjectModel {
         /// Each signal carries a dictionary keyed by project Guid. One firing can cover many
         /// projects, one reference pair per key.
         /// </summary>
-        USignal<Dictionary<Guid, Pair<JetBrains.ProjectModel.Update.IProjectReferenceDescriptor, JetBrains.ProjectModel.Update.IProjectReferenceProperties>>> ReferencesToAdd { get; }
-        USignal<Dictionary<Guid, Pair<JetBrains.ProjectModel.Update.IProjectReferenceDescriptor, JetBrains.ProjectModel.Update.IProjectReferenceProperties>>> ReferencesToRemove { get; }
+        USignal<Dictionary<Guid, Pair<JetBrains.ProjectModel.Update.IProjectReferenceDescriptor, JetBrains.ProjectModel.Properties.IProjectReferenceProperties>>> ReferencesToAdd { get; }
+        USignal<Dictionary<Guid, Pair<JetBrains.ProjectModel.Update.IProjectReferenceDescriptor, JetBrains.ProjectModel.Properties.IProjectReferenceProperties>>> ReferencesToRemove { get; }
         USignal<Guid> BeforeProjectUnloadedSignal { get; }
         USignal<Guid> AfterProjectReloadedSignal { get; }
     }
@@ -126,7 +126,7 @@ namespace JetBrains.Platform.VisualStudio.Protocol.Backend.ProjectModel {
         /// The notifyChangeManager flag is passed on with the whole batch, so one call cannot mix
         /// notifying and silent updates.
         /// </summary>
-        Task UpdateProjectReferencesAsync([NotNull] IList<Pair<JetBrains.ProjectModel.Search.IProjectSearchDescriptor, IList<Pair<JetBrains.ProjectModel.Update.IProjectReferenceDescriptor, JetBrains.ProjectModel.Update.IProjectReferenceProperties>>>> descriptors, Boolean notifyChangeManager);
+        Task UpdateProjectReferencesAsync([NotNull] IList<Pair<JetBrains.ProjectModel.Search.IProjectSearchDescriptor, IList<Pair<JetBrains.ProjectModel.Update.IProjectReferenceDescriptor, JetBrains.ProjectModel.Properties.IProjectReferenceProperties>>>> descriptors, Boolean notifyChangeManager);
         Task AddReferenceAsync([NotNull] JetBrains.ProjectModel.SolutionStructure.SolutionConfigurations.ISolutionConfigurationAndPlatform solutionConfigurationAndPlatform, [NotNull] JetBrains.ProjectModel.Search.IProjectToModuleReferenceSearchDescriptor referenceSearchDescriptor);
         Task RemoveReferenceAsync([NotNull] JetBrains.ProjectModel.SolutionStructure.SolutionConfigurations.ISolutionConfigurationAndPlatform solutionConfigurationAndPlatform, [NotNull] JetBrains.ProjectModel.Search.IProjectToModuleReferenceSearchDescriptor referenceDescriptor);
         /// <summary>

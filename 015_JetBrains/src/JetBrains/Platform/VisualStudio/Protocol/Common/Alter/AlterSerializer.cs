@@ -15,7 +15,7 @@ namespace JetBrains.Platform.VisualStudio.Protocol.Common.Alter
     private readonly CtxWriteDelegate<IAlterRequest> myAlterRequestSerializer;
     private readonly SerializationCtx mySerializationCtx;
 
-    public AlterSerializer(RdShell rd, IProtocol protocol)
+    public AlterSerializer(RdShell rd, JetBrains.Platform.RdFramework.IProtocol protocol)
     {
       var serializers = rd.RdReflection.Serializers;
       myAlterRequestSerializer = serializers.GetOrRegisterSerializerPair(typeof(IAlterRequest), true).GetWriter<IAlterRequest>();

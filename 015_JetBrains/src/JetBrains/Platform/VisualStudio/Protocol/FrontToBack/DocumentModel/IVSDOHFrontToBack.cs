@@ -1,5 +1,4 @@
 using JetBrains.DocumentModel;
-using JetBrains.DocumentModel.Impl;
 using JetBrains.Util;
 
 namespace JetBrains.Platform.VisualStudio.Protocol.FrontToBack.DocumentModel

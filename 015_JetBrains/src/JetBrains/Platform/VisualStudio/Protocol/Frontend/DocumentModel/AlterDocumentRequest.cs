@@ -4,9 +4,7 @@ using System.Text;
 using JetBrains.Application.Alter;
 using JetBrains.Application.ComponentModel;
 using JetBrains.DocumentModel;
-using JetBrains.DocumentModel.PsiManager.StagingArea;
 using JetBrains.DocumentModel.Transactions;
-using JetBrains.Rd.Util;
 using JetBrains.Util;
 using JetBrains.Util.Logging;
 using JetBrains.Diagnostics;
@@ -116,7 +114,7 @@ namespace JetBrains.Platform.VisualStudio.Protocol.Frontend.DocumentModel
       if (bad)
       {
         result.Append("#");
-        result.Append((uint)(text.GetPlatformIndependentHashCode(true) & 0xffff) .ToString("X4"));
+        result.Append(((uint)(text.GetPlatformIndependentHashCode(true) & 0xffff)).ToString("X4"));
       }
 
       return result.ToString();

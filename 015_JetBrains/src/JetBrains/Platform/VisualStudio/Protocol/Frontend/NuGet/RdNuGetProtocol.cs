@@ -1,9 +1,6 @@
 using JetBrains.Annotations;
 using JetBrains.Lifetimes;
 using JetBrains.Platform.RdFramework.RdVerification;
-using JetBrains.ProjectModel.NuGet.Model;
-using JetBrains.ProjectModel.NuGet.Model.Impl;
-using JetBrains.Rd.Util;
 using JetBrains.Rd.Reflection;
 namespace JetBrains.Platform.VisualStudio.Protocol.Frontend.NuGet
 {

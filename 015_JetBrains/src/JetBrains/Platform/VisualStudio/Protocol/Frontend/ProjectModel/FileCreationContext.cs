@@ -1,7 +1,6 @@
 using JetBrains.Application.DataContext;
 using JetBrains.ProjectModel;
 using JetBrains.DocumentManagers.Transactions;
-using JetBrains.ProjectModel.Model2.Assemblies.Interfaces;
 using JetBrains.Annotations;
 using JetBrains.ProjectModel.DataContext;
 using JetBrains.Util;

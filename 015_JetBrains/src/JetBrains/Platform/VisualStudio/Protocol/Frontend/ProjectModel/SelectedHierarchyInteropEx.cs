@@ -1,4 +1,3 @@
-using JetBrains.Application.UI.ActionSystem.ActionsCore;
 using JetBrains.ProjectModel;
 using JetBrains.Annotations;
 namespace JetBrains.Platform.VisualStudio.Protocol.Frontend.ProjectModel

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using JetBrains.Annotations;
-using JetBrains.Platform.RdFramework.Text;
-using JetBrains.TextControl.DocumentMarkup.Adornments;
 using JetBrains.Util;
 
 namespace JetBrains.Platform.VisualStudio.Protocol.Frontend.TypeBrowser

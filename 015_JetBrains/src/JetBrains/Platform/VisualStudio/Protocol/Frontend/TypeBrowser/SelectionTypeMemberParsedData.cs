@@ -2,7 +2,6 @@ using System.Diagnostics;
 using System.Linq;
 using JetBrains.Annotations;
 using JetBrains.Application.ComponentModel;
-using JetBrains.UI.Services.TypeBrowser.Implementation.Data;
 using JetBrains.Util;
 
 namespace JetBrains.Platform.VisualStudio.Protocol.Frontend.TypeBrowser

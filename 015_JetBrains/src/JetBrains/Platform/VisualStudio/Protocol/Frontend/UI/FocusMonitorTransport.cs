@@ -9,7 +9,6 @@ using JetBrains.Platform.RdFramework.Impl;
 using JetBrains.Platform.RdFramework.RdVerification;
 using JetBrains.Platform.RdFramework.Util;
 using JetBrains.Platform.Services.Visualizers.Focuses.DataFlow;
-using JetBrains.Platform.VisualStudio.Protocol.Rd.Model.UI;
 using JetBrains.Platform.VisualStudio.Protocol.Zones;
 using JetBrains.Rd.Reflection;
 using JetBrains.Util;

@@ -1,5 +1,4 @@
 using JetBrains.Application.Help;
-using JetBrains.Application.UI.Windows;
 using JetBrains.Application.UI.ToolWindowManagement;
 
 namespace JetBrains.Platform.VisualStudio.Protocol.Frontend.UI {

@@ -4,24 +4,19 @@ using JetBrains.Application.BuildScript.Application.Zones;
 using JetBrains.Application.Parts;
 using JetBrains.Application.Threading;
 using JetBrains.Application.UI.UIAutomation;
-using JetBrains.Application.UI.Windows;
 using JetBrains.Collections.Viewable;
 using JetBrains.DataFlow;
 using JetBrains.IDE.UI.Extensions;
-using JetBrains.IDE.UI.Extensions.BindableElements;
 using JetBrains.Lifetimes;
-using JetBrains.Platform.PatchedMicrosoftWindowsShellInterop;
 using JetBrains.Platform.RdFramework;
 using JetBrains.Platform.RdFramework.RdVerification;
 using JetBrains.Platform.RdFramework.Util;
-using JetBrains.Platform.VisualStudio.Protocol.Rd.Model.TypeBrowser;
 using JetBrains.Platform.VisualStudio.Protocol.Zones;
 using JetBrains.Rd.Impl;
 using System.Windows;
 using JetBrains.Rd.Reflection;
 using JetBrains.UI.CrossFramework;
 using JetBrains.UI.CrossFramework.WPF;
-using JetBrains.UI.ToolWindowManagement;
 using JetBrains.Application.UI.ToolWindowManagement;
 using IWin32Window = System.Windows.Forms.IWin32Window;
 
@@ -119,7 +114,7 @@ namespace JetBrains.Platform.VisualStudio.Protocol.Frontend.UI
     public IViewableProperty<bool> Active { get; }
     public IViewableProperty<bool> Visible { get; }
 
-    public ISignal<bool> Show { get;  }
-    public ISignal<Core.Unit> Close { get; }
+    public JetBrains.Collections.Viewable.ISignal<bool> Show { get;  }
+    public JetBrains.Collections.Viewable.ISignal<Core.Unit> Close { get; }
   }
 }

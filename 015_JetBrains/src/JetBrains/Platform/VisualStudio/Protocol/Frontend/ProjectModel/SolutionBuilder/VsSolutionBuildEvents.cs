@@ -25,7 +25,7 @@ namespace JetBrains.Platform.VisualStudio.Protocol.Frontend.ProjectModel.Solutio
     }
 
     public ISignal<IBuildSessionTarget> OnBuildBegin { get; }
-    public ISignal<Unit> OnBuildDone { get; }
+    public ISignal<JetBrains.Core.Unit> OnBuildDone { get; }
     public ISignal<string> OnBuildProjConfigBegin { get; }
     /// <summary>
     /// Receives the project configuration name and a bool for that step.

@@ -1,6 +1,5 @@
 using JetBrains.Application.UI.PopupLayout;
 using JetBrains.Lifetimes;
-using JetBrains.Platform.UIInteractive.Shell.Interop;
 
 namespace JetBrains.Platform.VisualStudio.Protocol.Frontend.Shell.WindowManagement
 {

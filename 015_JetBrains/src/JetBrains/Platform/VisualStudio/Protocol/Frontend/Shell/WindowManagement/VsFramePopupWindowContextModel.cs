@@ -9,7 +9,6 @@ using JetBrains.Rd.Impl;
 using JetBrains.Rd.Reflection;
 using JetBrains.Util;
 using JetBrains.UI;
-using JetBrains.UI.FlowModel;
 using JetBrains.Util.Media;
 namespace JetBrains.Platform.VisualStudio.Protocol.Frontend.Shell.WindowManagement
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using JetBrains.Collections.Generic;
 using JetBrains.DataFlow;
 using JetBrains.Lifetimes;
 using JetBrains.ProjectModel.Tasks;

@@ -1,0 +1,25 @@
+// Stand-in for the platform's commit of an alter request to the alters' history.
+
+namespace JetBrains.Application.Alter
+{
+  /// <summary>A request committed on top of its parent revision, as the revision it makes.</summary>
+  public sealed class AlterCommit
+  {
+    public AlterCommit(AlterRevisionId id, AlterRevisionId parent, IAlterRequest request, string message)
+    {
+      Id = id;
+      Parent = parent;
+      Request = request;
+      Message = message;
+    }
+
+    public AlterRevisionId Id { get; }
+
+    public AlterRevisionId Parent { get; }
+
+    public IAlterRequest Request { get; }
+
+    /// <summary>May be null.</summary>
+    public string Message { get; }
+  }
+}

@@ -1,0 +1,26 @@
+// Stand-in for the platform's merger of the callbacks that run outside the reentrancy guard, for the guard given.
+using System;
+using JetBrains.Lifetimes;
+using JetBrains.Threading;
+
+namespace JetBrains.Application.Threading
+{
+  public sealed class UnguardedCallbackMerger
+  {
+    public UnguardedCallbackMerger(Lifetime lifetime, ReentrancyGuard guard, BehaviorFlags flags)
+    {
+      Guard = guard;
+      Flags = flags;
+    }
+
+    public ReentrancyGuard Guard { get; }
+
+    public BehaviorFlags Flags { get; }
+
+    [Flags]
+    public enum BehaviorFlags
+    {
+      RecordInterfaceInvocationTrace = 1
+    }
+  }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the platform's custom presentation of an action that can be executed.
+
+namespace JetBrains.Application.UI.ActionSystem.ActionsRevised.Handlers
+{
+  public class ExecutableCustomActionPresentation
+  {
+  }
+}

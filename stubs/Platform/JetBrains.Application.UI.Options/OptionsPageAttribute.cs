@@ -1,0 +1,29 @@
+// Stand-in for the platform's mark of an options page of the options dialog.
+using System;
+
+namespace JetBrains.Application.UI.Options
+{
+  /// <summary>Marks an options page: its id, its name, its icon, and where it stands among the pages.</summary>
+  [AttributeUsage(AttributeTargets.Class)]
+  public sealed class OptionsPageAttribute : Attribute
+  {
+    public OptionsPageAttribute(string id, string name, Type icon)
+    {
+      Id = id;
+      Name = name;
+      Icon = icon;
+    }
+
+    public string Id { get; }
+
+    public string Name { get; }
+
+    public Type Icon { get; }
+
+    public string ParentId { get; set; }
+
+    public OptionPageNestingType NestingType { get; set; }
+
+    public double Sequence { get; set; }
+  }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the platform's record of an action that can be undone.
+
+namespace JetBrains.DocumentModel
+{
+  public interface IUndoableActionRecord
+  {
+  }
+}

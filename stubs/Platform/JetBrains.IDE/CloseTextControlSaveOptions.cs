@@ -1,0 +1,8 @@
+// Stand-in for the platform's choice of saving when a text control is closed.
+
+namespace JetBrains.IDE
+{
+  public enum CloseTextControlSaveOptions
+  {
+  }
+}

@@ -1,0 +1,11 @@
+// Stand-in for the platform's icons of the project model (marks of icons: the images are the host's).
+
+namespace JetBrains.ProjectModel.Resources
+{
+  public static class ProjectModelThemedIcons
+  {
+    public sealed class ProjectInProgress
+    {
+    }
+  }
+}

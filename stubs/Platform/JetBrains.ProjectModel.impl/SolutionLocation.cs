@@ -1,0 +1,8 @@
+// Stand-in for the platform's location of a solution.
+
+namespace JetBrains.ProjectModel.impl
+{
+  public class SolutionLocation
+  {
+  }
+}

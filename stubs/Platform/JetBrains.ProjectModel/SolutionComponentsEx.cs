@@ -1,0 +1,15 @@
+// Stand-in for the platform's access to the components of a solution.
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using JetBrains.Application.Components;
+
+namespace JetBrains.ProjectModel
+{
+  public static class SolutionComponentsEx
+  {
+    /// <summary>The solution's components of the type: those of its container, for a solution that is one.</summary>
+    public static Task<IEnumerable<T>> GetComponentsAsync<T>(this ISolution solution) =>
+      Task.FromResult((solution as IComponentContainer)?.GetComponents<T>() ?? Enumerable.Empty<T>());
+  }
+}

@@ -1,0 +1,40 @@
+// Stand-in for the platform's range of offsets in a text.
+using System;
+
+namespace JetBrains.Util
+{
+  /// <summary>The offsets from StartOffset up to, not including, EndOffset.</summary>
+  public readonly struct TextRange : IEquatable<TextRange>
+  {
+    public TextRange(int startOffset, int endOffset)
+    {
+      StartOffset = startOffset;
+      EndOffset = endOffset;
+    }
+
+    public int StartOffset { get; }
+
+    public int EndOffset { get; }
+
+    public int Length => EndOffset - StartOffset;
+
+    public static TextRange FromLength(int startOffset, int length) => new TextRange(startOffset, startOffset + length);
+
+    public bool Equals(TextRange other) => StartOffset == other.StartOffset && EndOffset == other.EndOffset;
+
+    public override bool Equals(object obj) => obj is TextRange other && Equals(other);
+
+    public override int GetHashCode() => StartOffset * 397 ^ EndOffset;
+
+    public override string ToString() => "(" + StartOffset + " - " + EndOffset + ")";
+
+  /// <summary>The range with its end moved right by the count (left, for a negative count).</summary>
+  public TextRange ExtendRight(int count) => new TextRange(StartOffset, EndOffset + count);
+
+  /// <summary>The range without its first count offsets.</summary>
+  public TextRange TrimLeft(int count) => new TextRange(StartOffset + count, EndOffset);
+
+  /// <summary>The range without its last count offsets.</summary>
+  public TextRange TrimRight(int count) => new TextRange(StartOffset, EndOffset - count);
+  }
+}
