@@ -4,12 +4,10 @@ using JetBrains.UI.TreeView;
 using JetBrains.Application;
 using JetBrains.Application.DataContext;
 using JetBrains.Annotations;
-using JetBrains.Application.UI.TreeModel;
-using JetBrains.IDE.ResultList;
 using JetBrains.IDE.TreeBrowser;
 using JetBrains.Util;
 using JetBrains.UI;
-using JetBrains.ActionManagement;
+using JetBrains.Application.UI.Actions.ActionManager;
 using JetBrains.DataFlow;
 using JetBrains.TreeModels;
 

@@ -1,12 +1,73 @@
-// Stand-in for the platform's maker of data contexts: here only the empty context, which holds nothing.
+// Stand-in for the platform's maker of data contexts: the empty context, which holds nothing of its own and answers
+// each key through the data rules registered while their lifetimes last (the last registered first).
+using System;
+using System.Collections.Generic;
+using JetBrains.Lifetimes;
+
 namespace JetBrains.Application.DataContext
 {
   public class DataContexts
   {
-    private sealed class EmptyDataContext : IDataContext
+    private readonly List<KeyValuePair<object, Func<IDataContext, object>>> myRules = new List<KeyValuePair<object, Func<IDataContext, object>>>();
+
+    public DataContexts()
     {
+      Empty = new EmptyDataContext(this);
     }
 
-    public IDataContext Empty { get; } = new EmptyDataContext();
+    private sealed class EmptyDataContext : IDataContext
+    {
+      private readonly DataContexts myOwner;
+      [ThreadStatic] private static HashSet<object> ourKeysInProgress;
+
+      public EmptyDataContext(DataContexts owner)
+      {
+        myOwner = owner;
+      }
+
+      public T GetData<T>(DataConstant<T> key) where T : class
+      {
+        var inProgress = ourKeysInProgress ?? (ourKeysInProgress = new HashSet<object>());
+        // A rule that asks for its own key again gets nothing rather than recursing.
+        if (!inProgress.Add(key)) return null;
+        try
+        {
+          foreach (var rule in myOwner.RulesFor(key))
+            if (rule(this) is T value)
+              return value;
+          return null;
+        }
+        finally
+        {
+          inProgress.Remove(key);
+        }
+      }
+    }
+
+    public IDataContext Empty { get; }
+
+    /// <summary>Lets the rule give the key's value in the contexts made here, while the lifetime lasts; the name is
+    /// for reading only.</summary>
+    public void RegisterDataRule<T>(Lifetime lifetime, string name, DataConstant<T> key, Func<IDataContext, T> rule) where T : class
+    {
+      var entry = new KeyValuePair<object, Func<IDataContext, object>>(key, context => rule(context));
+      lock (myRules)
+        myRules.Add(entry);
+      lifetime.OnTermination(() =>
+      {
+        lock (myRules)
+          myRules.Remove(entry);
+      });
+    }
+
+    private List<Func<IDataContext, object>> RulesFor(object key)
+    {
+      var rules = new List<Func<IDataContext, object>>();
+      lock (myRules)
+        for (var i = myRules.Count - 1; i >= 0; i--)
+          if (myRules[i].Key == key)
+            rules.Add(myRules[i].Value);
+      return rules;
+    }
   }
 }

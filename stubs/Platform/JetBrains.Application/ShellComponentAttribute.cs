@@ -19,5 +19,8 @@ namespace JetBrains.Application
 
     /// <summary>Null for a component created with the container.</summary>
     public Instantiation? Instantiation { get; }
+
+    /// <summary>What the process must have for the component to be created there.</summary>
+    public InstantiationRequirement Requirement { get; set; }
   }
 }

@@ -15,6 +15,9 @@ namespace JetBrains.ProjectModel.DataContext
       }
 
       public ISolution Solution { get; }
+
+      /// <summary>The context holds no value by key.</summary>
+      public T GetData<T>(DataConstant<T> key) where T : class => null;
     }
   }
 }

@@ -28,6 +28,10 @@ namespace JetBrains.ProjectModel.Impl
 
     public IProjectProperties ProjectProperties { get; private set; }
 
+    public IProjectFile ProjectFile { get; private set; }
+
+    public FileSystemPath ProjectFileLocation => Location;
+
     /// <summary>Null for a project at the top of the solution.</summary>
     public IProject ParentProject { get; private set; }
 
@@ -44,6 +48,7 @@ namespace JetBrains.ProjectModel.Impl
       Guid = descriptor.ProjectGuid;
       Location = descriptor.ProjectFile?.Location ?? descriptor.Location;
       ProjectProperties = descriptor.ProjectProperties;
+      ProjectFile = descriptor.ProjectFile == null ? null : new ProjectFileImpl(descriptor.ProjectFile.Location);
       ParentProject = descriptor.ParentProjectPointer?.Project;
       Items = descriptor.Items.ToList();
     }

@@ -9,5 +9,7 @@ namespace JetBrains.ProjectModel.Properties.Common
     public SolutionFolderProjectProperties(ICollection<Guid> projectTypeGuids) : base(projectTypeGuids, null, null, null)
     {
     }
+
+    public override ProjectKind ProjectKind => ProjectKind.SOLUTION_FOLDER;
   }
 }

@@ -14,5 +14,7 @@ namespace JetBrains.ProjectModel.Properties.WebSite
     }
 
     public ProjectLanguage Language { get; }
+
+    public override ProjectKind ProjectKind => ProjectKind.WEB_SITE;
   }
 }

@@ -11,6 +11,8 @@ namespace JetBrains.ProjectModel.Properties
 
     PlatformID PlatformId { get; }
 
+    ProjectKind ProjectKind { get; }
+
     /// <summary>The configurations that the project is built in now, of the given kind.</summary>
     IEnumerable<T> GetActiveConfigurations<T>();
 

@@ -26,6 +26,9 @@ namespace JetBrains.ProjectModel.Properties
 
     public PlatformID PlatformId { get; }
 
+    /// <summary>A regular project, unless the kind of properties says otherwise.</summary>
+    public virtual ProjectKind ProjectKind => ProjectKind.REGULAR;
+
     public TargetPlatformData TargetPlatformData { get; }
 
     public IBuildSettings BuildSettings { get; }

@@ -16,6 +16,12 @@ namespace JetBrains.ProjectModel
 
     IProjectProperties ProjectProperties { get; }
 
+    /// <summary>Null for a project without a project file.</summary>
+    IProjectFile ProjectFile { get; }
+
+    /// <summary>The project file, or the project's folder for a project without a file.</summary>
+    FileSystemPath ProjectFileLocation { get; }
+
     /// <summary>A component of the solution that holds the project.</summary>
     T GetComponent<T>() where T : class;
   }

@@ -1,0 +1,13 @@
+// Stand-in for the platform's kinds of projects in a solution.
+namespace JetBrains.ProjectModel
+{
+  public enum ProjectKind
+  {
+    /// <summary>A project with a project file that is built.</summary>
+    REGULAR,
+
+    SOLUTION_FOLDER,
+
+    WEB_SITE
+  }
+}

@@ -1,0 +1,96 @@
+using System;
+using System.Collections.Generic;
+using DevExpress.LookAndFeel;
+using DevExpress.Utils.WXPaint;
+using JetBrains.Application.DataContext;
+using JetBrains.Application.UI.Actions.ActionManager;
+using JetBrains.IDE.TreeBrowser;
+using JetBrains.Ide.TreeBrowser;
+using JetBrains.Lifetimes;
+using JetBrains.ProjectModel;
+using JetBrains.ProjectModel.Impl;
+using JetBrains.ProjectModel.Properties;
+using JetBrains.ProjectModel.Properties.Common;
+using JetBrains.ProjectModel.Update;
+using JetBrains.Psi.Features.UI.SolutionTree;
+using JetBrains.TreeModels;
+using JetBrains.UI.TreeView;
+using JetBrains.Util;
+using NUnit.Framework;
+
+namespace JetBrains.Psi.Features.UI.Tests
+{
+  [TestFixture]
+  public class PsiFeaturesUITests
+  {
+    private sealed class ActionManager : IActionManager
+    {
+      public DataContexts DataContexts { get; } = new DataContexts();
+    }
+
+    // The shell's container creates the part's components, internal ones too.
+    private static object CreateComponent(string typeName, params object[] args) =>
+      Activator.CreateInstance(typeof(ProjectFilter).Assembly.GetType(typeName, true), System.Reflection.BindingFlags.Instance |
+        System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, args, null);
+
+    [Test]
+    public void TreeBrowserRulesGiveTheOneSelectedNodeAndNothingForOtherSelections()
+    {
+      var definition = Lifetime.Define();
+      var actionManager = new ActionManager();
+      CreateComponent("JetBrains.Psi.Features.UI.DevExpressTreeView.TreeModelBrowserRules", definition.Lifetime, actionManager);
+
+      // A browser panel gives its selected nodes; the rules derive the single node from them.
+      IList<TreeModelViewNode> viewNodes = null;
+      IList<TreeModelNode> modelNodes = null;
+      actionManager.DataContexts.RegisterDataRule(definition.Lifetime, "panel", TreeModelBrowserX.TREE_MODEL_VIEW_NODES, _ => viewNodes);
+      actionManager.DataContexts.RegisterDataRule(definition.Lifetime, "panel", TreeModelBrowser.TREE_MODEL_NODES, _ => modelNodes);
+      var context = actionManager.DataContexts.Empty;
+
+      var node = new TreeModelNode("Project");
+      var viewNode = new TreeModelViewNode(node);
+      viewNodes = new[] { viewNode };
+      modelNodes = new[] { node };
+      Assert.That(context.GetData(TreeModelBrowserX.TREE_MODEL_VIEW_NODE), Is.SameAs(viewNode));
+      Assert.That(context.GetData(TreeModelBrowser.TREE_MODEL_NODE), Is.SameAs(node));
+
+      viewNodes = new[] { viewNode, new TreeModelViewNode(node) };
+      modelNodes = new TreeModelNode[0];
+      Assert.That(context.GetData(TreeModelBrowserX.TREE_MODEL_VIEW_NODE), Is.Null);
+      Assert.That(context.GetData(TreeModelBrowser.TREE_MODEL_NODE), Is.Null);
+
+      viewNodes = null;
+      Assert.That(context.GetData(TreeModelBrowserX.TREE_MODEL_VIEW_NODE), Is.Null);
+
+      // The rules last as long as the component's lifetime.
+      viewNodes = new[] { viewNode };
+      definition.Terminate();
+      Assert.That(context.GetData(TreeModelBrowserX.TREE_MODEL_VIEW_NODE), Is.Null);
+    }
+
+    private static IProject Project(IProjectProperties properties, string projectFile)
+    {
+      var descriptor = projectFile == null
+        ? ProjectDescriptor.CreateByProjectName(Guid.NewGuid(), properties, null, "Folder")
+        : ProjectDescriptor.CreateByProjectFile(Guid.NewGuid(), properties, null, new ProjectFileDescriptor(FileSystemPath.Parse(projectFile), null));
+      return new ProjectImpl(descriptor, null);
+    }
+
+    [Test]
+    public void SolutionProjectsTreeTakesProjectsWithFilesButNoSharedProjectsNorSolutionFolders()
+    {
+      var regular = new UnknownProjectProperties(new[] { Guid.NewGuid() }, null, null);
+      Assert.That(ProjectFilter.IsAcceptable(Project(regular, "/src/App/App.csproj")), Is.True);
+      Assert.That(ProjectFilter.IsAcceptable(Project(regular, "/src/Shared/Shared.SHPROJ")), Is.False);
+      Assert.That(ProjectFilter.IsAcceptable(Project(new SolutionFolderProjectProperties(new[] { Guid.NewGuid() }), null)), Is.False);
+      Assert.That(ProjectFilter.IsAcceptable(null), Is.False);
+    }
+
+    [Test]
+    public void LookAndFeelIsFlatWithVisualThemesElse3D()
+    {
+      CreateComponent("JetBrains.Psi.Features.UI.DevExpressLookAndFeelSetup");
+      Assert.That(UserLookAndFeel.Default.Style, Is.EqualTo(Painter.ThemesEnabled ? LookAndFeelStyle.Flat : LookAndFeelStyle.Style3D));
+    }
+  }
+}
