@@ -1,7 +1,6 @@
 using JetBrains.Annotations;
 using JetBrains.Application;
 using JetBrains.Application.Settings;
-using JetBrains.Application.Settings.Implementation;
 using JetBrains.DataFlow;
 using JetBrains.Lifetimes;
 using JetBrains.TextControl.GutterMargin;

@@ -7,7 +7,7 @@ using JetBrains.Lifetimes;
 
 namespace JetBrains.DataFlow
 {
-  public class ListEvents<T> : ICollectionEvents<T>
+  public class ListEvents<T> : IListEvents<T>
   {
     private readonly List<T> myItems = new List<T>();
 
@@ -52,6 +52,70 @@ namespace JetBrains.DataFlow
           return false;
       AddRemove.Fire(new AddRemoveEventArgs<T>(item, false));
       return true;
+    }
+
+    public int Count
+    {
+      get
+      {
+        lock (myItems)
+          return myItems.Count;
+      }
+    }
+
+    public bool IsReadOnly => false;
+
+    public T this[int index]
+    {
+      get
+      {
+        lock (myItems)
+          return myItems[index];
+      }
+      set
+      {
+        RemoveAt(index);
+        Insert(index, value);
+      }
+    }
+
+    public int IndexOf(T item)
+    {
+      lock (myItems)
+        return myItems.IndexOf(item);
+    }
+
+    public bool Contains(T item) => IndexOf(item) >= 0;
+
+    public void CopyTo(T[] array, int arrayIndex)
+    {
+      lock (myItems)
+        myItems.CopyTo(array, arrayIndex);
+    }
+
+    public void Insert(int index, T item)
+    {
+      lock (myItems)
+        myItems.Insert(index, item);
+      AddRemove.Fire(new AddRemoveEventArgs<T>(item, true));
+    }
+
+    public void RemoveAt(int index)
+    {
+      T item;
+      lock (myItems)
+      {
+        item = myItems[index];
+        myItems.RemoveAt(index);
+      }
+      AddRemove.Fire(new AddRemoveEventArgs<T>(item, false));
+    }
+
+    /// <summary>Removes the items one by one, last first.</summary>
+    public void Clear()
+    {
+      while (Count > 0)
+        RemoveAt(Count - 1);
     }
 
     public void ForEachItem(Lifetime lifetime, Action<Lifetime, T> handler)

@@ -3,6 +3,9 @@ namespace JetBrains.Util
 {
   public enum ExceptionOrigin
   {
-    OuterWorld
+    OuterWorld,
+
+    /// <summary>A fault of the product itself.</summary>
+    ProductBug
   }
 }

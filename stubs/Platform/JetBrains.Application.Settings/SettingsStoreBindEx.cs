@@ -1,0 +1,21 @@
+// Stand-in for the platform's helpers of the settings store: binding with options, and a live property of an entry
+// that follows the values set.
+using System;
+using System.Linq.Expressions;
+using JetBrains.DataFlow;
+using JetBrains.Lifetimes;
+
+namespace JetBrains.Application.Settings
+{
+  public static class SettingsStoreBindEx
+  {
+    /// <summary>The store bound to the context, whose values can be followed while the lifetime lives; the stand-in's
+    /// store has one layer for every context and takes no options.</summary>
+    public static IContextBoundSettingsStoreLive BindToContextLive(this ISettingsStore store, Lifetime lifetime, ContextRange contextRange, BindToContextFlags flags) =>
+      store.BindToContextLive(lifetime, contextRange);
+
+    /// <summary>A property that has the entry's value and follows each value set, while the lifetime lives.</summary>
+    public static IProperty<TValue> GetValueProperty<TKey, TValue>(this IContextBoundSettingsStoreLive store, Lifetime lifetime, Expression<Func<TKey, TValue>> entry) =>
+      store.GetValueProperty2(lifetime, entry, ApartmentForNotifications.Mta());
+  }
+}

@@ -1,0 +1,27 @@
+// Stand-in for the platform's text control of a document in a window: it runs (is in the running text controls) from its creation
+// until it is disposed.
+using System;
+using JetBrains.DocumentModel;
+using JetBrains.TextControl.TextControlsManagement;
+
+namespace JetBrains.TextControl.WinFormsImpl
+{
+  public class TextControlImpl : ITextControl, IDisposable
+  {
+    private readonly RunningTextControls myRunningTextControls;
+
+    public TextControlImpl(RunningTextControls runningTextControls, ITextControlWindow window, IDocument document = null)
+    {
+      myRunningTextControls = runningTextControls;
+      Window = window;
+      Document = document;
+      runningTextControls.TextControls.Add(this);
+    }
+
+    public ITextControlWindow Window { get; }
+
+    public IDocument Document { get; }
+
+    public void Dispose() => myRunningTextControls.TextControls.Remove(this);
+  }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the platform's colour scheme of the text editor (colours and fonts, the host's).
+namespace JetBrains.TextControl
+{
+  public interface ITextControlScheme
+  {
+  }
+}
