@@ -7,7 +7,6 @@ using JetBrains.DocumentManagers;
 using JetBrains.DocumentManagers.Transactions;
 using JetBrains.DocumentModel;
 using JetBrains.DocumentModel.CommandProcessing;
-using JetBrains.DocumentModel.Impl;
 using JetBrains.DocumentModel.Storage;
 using JetBrains.Lifetimes;
 using JetBrains.ProjectModel;

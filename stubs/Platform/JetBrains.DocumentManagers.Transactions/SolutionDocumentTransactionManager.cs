@@ -1,0 +1,33 @@
+// Stand-in for the IDE's manager of a solution's document transactions (the IDE's, not rebuilt): the IDE saves a
+// document after a transaction modifies it, when its project file is to be saved; no transaction runs here, so
+// nothing calls the two steps, and the IDE's save writes nothing.
+using JetBrains.Application.CommandProcessing;
+using JetBrains.Application.Environment.RunsProducts;
+using JetBrains.Application.Threading;
+using JetBrains.DocumentModel;
+using JetBrains.DocumentModel.CommandProcessing;
+using JetBrains.DocumentModel.Storage;
+using JetBrains.Lifetimes;
+using JetBrains.ProjectModel;
+using JetBrains.ProjectModel.Model2.Transaction;
+
+namespace JetBrains.DocumentManagers.Transactions
+{
+  public class SolutionDocumentTransactionManager
+  {
+    public SolutionDocumentTransactionManager(Lifetime lifetime, IDocumentStorageHelpers documentOperations, IShellLocks locks,
+                                              IProjectModelTransactionManager projectModelTransactionManager, DocumentSettings documentSettings,
+                                              DocumentChangeManager documentChangeManager, IEnsureWritableHandler ensureWritableHandler,
+                                              DocumentToProjectFileMappingStorage documentToProjectFileMappingStorage,
+                                              ProductConfigurations productConfigurations, ICommandProcessor commandProcessor,
+                                              DocumentCommandProcessor documentCommandProcessor)
+    {
+    }
+
+    protected virtual void SaveDocumentAfterModification(IDocument document, bool forceSaveOpenDocuments)
+    {
+    }
+
+    protected virtual bool ShouldSaveProjectFile(IProjectFile projectFile) => !projectFile.IsMissing;
+  }
+}
