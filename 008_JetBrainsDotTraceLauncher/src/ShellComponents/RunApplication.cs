@@ -64,13 +64,13 @@ namespace JetBrains.DotTraceLauncher.ShellComponents
         try
         {
           var options = commandLine.ParseOptions<ProfileOptions>(out helpMessage);
-          // A null result with no exception means help was requested; no session is started and no
-          // shutdown is requested here.
+          // A null result with no exception means help was requested; no session is started.
           if (options == null)
           {
             if (!helpMessage.IsEmpty())
               ShowDialog("Help", helpMessage);
 
+            shutdown.ShutdownRequested(ApplicationShutdownRequests.ShutdownErrorStatus.Normal);
             return;
           }
 

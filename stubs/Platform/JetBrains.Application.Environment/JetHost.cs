@@ -1,6 +1,7 @@
 // Stand-in for the platform's application host: it gathers how the program starts (command line, product folder,
 // environment zone, objects to put in), then creates the components of the active zones in a container, calls the
-// main methods and hands back a verdict that tells whether errors were logged meanwhile.
+// main methods and hands back a verdict that tells whether errors were logged meanwhile. A program without main methods
+// runs until a component requests the shutdown, its main thread meanwhile running what is queued to its dispatcher.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -11,6 +12,7 @@ using JetBrains.Application.Environment.HostParameters;
 using JetBrains.Application.Hosting;
 using JetBrains.Common.Util.Shell.ConsoleHelpers;
 using JetBrains.Lifetimes;
+using JetBrains.Threading;
 using JetBrains.Util;
 using JetBrains.Util.Logging;
 
@@ -63,10 +65,12 @@ namespace JetBrains.Application.Environment
       return this;
     }
 
-    /// <summary>Runs the product until its main methods return; what fails to start is thrown.</summary>
+    /// <summary>Runs the product until its main methods return, or without them until the shutdown is requested; what
+    /// fails to start is thrown.</summary>
     public HostRunVerdict CreateAndRun()
     {
       var verdict = new HostRunVerdict();
+      var shutdown = new ApplicationShutdownRequests();
       var definition = new LifetimeDefinition();
       try
       {
@@ -75,10 +79,18 @@ namespace JetBrains.Application.Environment
         var container = new ComponentContainer(definition.Lifetime, catalog);
         container.Register(new HostCommandLine(FileSystemUtil.GetCurrentDirectory(), myArguments, System.Environment.CommandLine));
         container.Register(myHostInfo);
+        container.Register(shutdown);
         foreach (var instance in myObjects)
           container.Register(instance);
         container.ComposeAll();
         container.RunMains();
+        if (catalog.MainMethods.Count == 0)
+        {
+          if (JetDispatcher.Current is { } dispatcher)
+            dispatcher.RunUntil(shutdown.Requested);
+          else
+            shutdown.Requested.WaitOne();
+        }
       }
       finally
       {

@@ -11,5 +11,10 @@ namespace JetBrains.Common.Util.DataPipes
 
     public static IDataProvider<T> AsDataProvider<T>(this T value) => Create(value);
 
+    /// <summary>Always false.</summary>
+    public static readonly IDataProvider<bool> False = Create(false);
+
+    /// <summary>A source whose each Raise makes the pipes that start from it compute anew.</summary>
+    public static SignalController CreateSignal() => new SignalController();
   }
 }

@@ -7,6 +7,18 @@ namespace JetBrains.Util.CommandLineMapper
   public static class CommandLineEx
   {
     /// <summary>
+    /// The options; null when help is asked for, and the help message is then the help. The help message is the usage
+    /// otherwise, also when the command line does not fit and the error is thrown.
+    /// </summary>
+    public static TOptions ParseOptions<TOptions>(this ICommandLine commandLine, out string helpMessage) where TOptions : class
+    {
+      var arguments = commandLine.Arguments;
+      var isHelpRequest = HelpWriter.IsHelpRequest(typeof(TOptions), arguments, out var topic);
+      helpMessage = HelpWriter.Write(topic, typeof(TOptions));
+      return isHelpRequest ? null : (TOptions) OptionsParser.Parse(typeof(TOptions), arguments);
+    }
+
+    /// <summary>
     /// The options of the first kind, or, when the command line doesn't fit them, of the second. Help, or the error of
     /// the kind that fitted the command line further, goes to the output, and the result is then null.
     /// </summary>

@@ -12,5 +12,8 @@ namespace JetBrains.Profiler.Host
     public int ProcessId { get; }
 
     public string Name { get; }
+
+    /// <summary>The executable that the process runs, by its name.</summary>
+    public string Executable => Name;
   }
 }

@@ -13,5 +13,17 @@ namespace JetBrains.Profiler.Snapshot.Storage
         target.DeleteFile();
       indexFile.Move(target);
     }
+
+    /// <summary>Copies the snapshot, replacing one at the target.</summary>
+    public static void Copy(IProgressIndicator progress, FileSystemPath indexFile, FileSystemPath target) =>
+      System.IO.File.Copy(indexFile.FullPath, target.FullPath, true);
+
+    /// <summary>Deletes the snapshot; with its folder, when that is left empty and deleteEmptyFolder is set.</summary>
+    public static void Delete(IProgressIndicator progress, FileSystemPath indexFile, bool deleteEmptyFolder)
+    {
+      indexFile.DeleteFile();
+      if (deleteEmptyFolder && indexFile.Directory.GetDirectoryEntries().Count == 0)
+        indexFile.Directory.DeleteDirectoryNonRecursive();
+    }
   }
 }

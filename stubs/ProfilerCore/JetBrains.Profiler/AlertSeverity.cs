@@ -4,6 +4,7 @@ namespace JetBrains.Profiler
   public enum AlertSeverity
   {
     Warning,
+    Error,
     Fatal
   }
 }

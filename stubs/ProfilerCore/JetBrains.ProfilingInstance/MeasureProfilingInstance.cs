@@ -3,7 +3,7 @@
 // filters include (where /proc lists the processes), and when a followed process ends, or measuring stops, it writes
 // that process's snapshot as a plain text record (process, times, kind of measurement) into the snapshot folder and
 // hands it to the results handler. The session finishes when no followed process is left, or when the cores exit or
-// are killed.
+// are killed. The product's viewers are told before profiling starts, with a lifetime that ends when it has finished.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -14,6 +14,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using JetBrains.Application.Progress;
 using JetBrains.Application.Threading;
+using JetBrains.Lifetimes;
 using JetBrains.Profiler;
 using JetBrains.Profiler.Configuration;
 using JetBrains.Profiler.Host;
@@ -27,7 +28,7 @@ using JetBrains.Util;
 
 namespace JetBrains.ProfilingInstance
 {
-  public class MeasureProfilingInstance
+  public class MeasureProfilingInstance : IHostProfileSubscription
   {
     private readonly object myLock = new object();
     private readonly ProfileConfiguration myConfiguration;
@@ -38,6 +39,7 @@ namespace JetBrains.ProfilingInstance
     private readonly Regex myChildFilter;
     private readonly List<Profilee> myProfilees = new List<Profilee>();
     private readonly ManualResetEvent myFinished = new ManualResetEvent(false);
+    private readonly LifetimeDefinition myProfilerLifetime = new LifetimeDefinition();
     private bool myMeasuring = true;
     private bool myDetached;
     private bool myCompleted;
@@ -50,42 +52,52 @@ namespace JetBrains.ProfilingInstance
       myHandler = handler;
       mySnapshotsDirectory = viewers.OfType<CustomSnapshotDirectoriesController>().FirstOrDefault()?.SnapshotsDirectory
                              ?? FileSystemPath.Parse(Path.GetTempPath());
-      string name;
-      if (isAttach)
+      foreach (var viewer in viewers)
+        viewer.BeforeProfilingStarted(myProfilerLifetime.Lifetime, this);
+      try
       {
-        var argument = (AttachArgument) configuration.Argument;
-        try
+        string name;
+        if (isAttach)
         {
-          myRoot = Process.GetProcessById(argument.ProcessId);
+          var argument = (AttachArgument) configuration.Argument;
+          try
+          {
+            myRoot = Process.GetProcessById(argument.ProcessId);
+          }
+          catch (ArgumentException exception)
+          {
+            throw new LauncherException($"Unable to attach to the process {argument.ProcessId}: it is not running", exception);
+          }
+          name = myRoot.ProcessName;
         }
-        catch (ArgumentException exception)
+        else
         {
-          throw new LauncherException($"Unable to attach to the process {argument.ProcessId}: it is not running", exception);
+          var argument = (StandaloneArgument) configuration.Argument;
+          var startInfo = new ProcessStartInfo(argument.FileName, argument.Arguments ?? "")
+          {
+            UseShellExecute = false,
+            WorkingDirectory = argument.WorkingDirectory ?? Environment.CurrentDirectory
+          };
+          try
+          {
+            myRoot = Process.Start(startInfo);
+          }
+          catch (Win32Exception exception)
+          {
+            throw new LauncherException($"Unable to start {argument.FileName}: {exception.Message}", exception);
+          }
+          myLaunched = true;
+          name = Path.GetFileName(argument.FileName);
+          if (argument.ProfileChildProcesses)
+            myChildFilter = ChildFilter(argument.Scope?.ProcessFilters);
         }
-        name = myRoot.ProcessName;
+        Follow(myRoot.Id, name);
       }
-      else
+      catch (LauncherException)
       {
-        var argument = (StandaloneArgument) configuration.Argument;
-        var startInfo = new ProcessStartInfo(argument.FileName, argument.Arguments ?? "")
-        {
-          UseShellExecute = false,
-          WorkingDirectory = argument.WorkingDirectory ?? Environment.CurrentDirectory
-        };
-        try
-        {
-          myRoot = Process.Start(startInfo);
-        }
-        catch (Win32Exception exception)
-        {
-          throw new LauncherException($"Unable to start {argument.FileName}: {exception.Message}", exception);
-        }
-        myLaunched = true;
-        name = Path.GetFileName(argument.FileName);
-        if (argument.ProfileChildProcesses)
-          myChildFilter = ChildFilter(argument.Scope?.ProcessFilters);
+        myProfilerLifetime.Terminate();
+        throw;
       }
-      Follow(myRoot.Id, name);
       new Thread(Watch) {IsBackground = true, Name = "Profiled processes"}.Start();
     }
 
@@ -266,6 +278,7 @@ namespace JetBrains.ProfilingInstance
       myHandler.OnProfilingFinished(timeout =>
         myLaunched && myRoot.WaitForExit(timeout.TotalMilliseconds >= int.MaxValue ? -1 : (int) timeout.TotalMilliseconds) ? myRoot.ExitCode : (int?) null);
       myFinished.Set();
+      myProfilerLifetime.Terminate();
     }
 
     private sealed class Profilee

@@ -1,8 +1,7 @@
 // Stand-in for the platform's logger helper that runs code whose failures come from outside data.
 using System;
-using JetBrains.Util;
 
-namespace JetBrains.Diagnostics
+namespace JetBrains.Util
 {
   public static class OuterDataLoggerEx
   {
