@@ -16,7 +16,6 @@ using JetBrains.IDE;
 using JetBrains.Lifetimes;
 using JetBrains.ProjectModel;
 using JetBrains.TextControl;
-using JetBrains.TextControl.BaseImpl.UselessTextControl;
 using JetBrains.Util;
 using JetBrains.Util.dataStructures;
 using JetBrains.Util.Special;

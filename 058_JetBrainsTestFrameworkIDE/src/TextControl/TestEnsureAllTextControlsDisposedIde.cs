@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using JetBrains.Annotations;
 using JetBrains.Application;
 using JetBrains.ProjectModel;
+using JetBrains.ProjectModel.Impl;
 using JetBrains.TestFramework.IDE.EditorManager;
 using JetBrains.TestFramework.TextControl;
 using JetBrains.TextControl;

@@ -21,6 +21,9 @@ namespace JetBrains.DocumentManagers
 
     public IChangeProvider ChangeProvider => this;
 
+    /// <summary>The document of the project file's file.</summary>
+    public IDocument GetOrCreateDocument(JetBrains.ProjectModel.IProjectFile projectFile) => GetOrCreateDocument(projectFile.Location);
+
     public IDocument GetOrCreateDocument(FileSystemPath path)
     {
       lock (myDocuments)

@@ -19,6 +19,7 @@ namespace JetBrains.ProjectModel.Impl
       myContainer = new ComponentContainer(myLifetime.Lifetime, "SolutionInstance")
         .RegisterCatalog<SolutionInstanceComponentAttribute>(catalogSet).ChainTo(shellContainer);
       myContainer.Register(solution);
+      SolutionModelEx.AttachComponentContainer(solution, myContainer);
     }
 
     public SolutionElement Solution { get; }

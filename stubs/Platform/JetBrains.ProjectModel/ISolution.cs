@@ -1,7 +1,9 @@
-// Stand-in for the platform's open solution; the parts only hand it on.
+// Stand-in for the platform's open solution, which reports the changes of its project model.
+using JetBrains.Application.changes;
+
 namespace JetBrains.ProjectModel
 {
-  public interface ISolution
+  public interface ISolution : IChangeProvider
   {
   }
 }

@@ -12,6 +12,13 @@ namespace JetBrains.Util.dataStructures
 
     public void Add(T item) => (myItems ?? (myItems = new List<T>())).Add(item);
 
+    /// <summary>Calls the action with the state for each item.</summary>
+    public void ForEach<TState>(TState state, System.Action<TState, T> action)
+    {
+      foreach (var item in this)
+        action(state, item);
+    }
+
     public List<T>.Enumerator GetEnumerator() => (myItems ?? new List<T>()).GetEnumerator();
   }
 }

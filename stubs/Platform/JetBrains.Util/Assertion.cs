@@ -8,6 +8,9 @@ namespace JetBrains.Util
     /// <summary>The value itself; throws when it is null.</summary>
     public static T NotNull<T>(this T value) where T : class => value ?? throw new System.InvalidOperationException("Value of " + typeof(T).Name + " is null");
 
+    /// <summary>The value itself; throws with the message when it is null.</summary>
+    public static T NotNull<T>(this T value, string message) where T : class => value ?? throw new System.InvalidOperationException(message);
+
     public static void Fail(string message) => Logger.LogError("Assertion failed: " + message);
 
     /// <summary>Logs the failure when the condition is false.</summary>

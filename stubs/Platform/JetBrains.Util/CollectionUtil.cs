@@ -162,6 +162,16 @@ namespace JetBrains.Util
       throw new System.InvalidOperationException(message);
     }
 
+    /// <summary>The only item; the first one, with the formatted message logged as an error, when there are more; the
+    /// default when there is none.</summary>
+    public static T SingleOrFirstOrDefaultErr<T>(this IEnumerable<T> items, string format, params object[] args)
+    {
+      var two = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Take(items, 2));
+      if (two.Count > 1)
+        JetBrains.Util.Logging.Logger.LogError(format, args);
+      return two.Count > 0 ? two[0] : default;
+    }
+
     /// <summary>The first item, or the given value when there is none.</summary>
     public static T FirstOrDefault<T>(this IEnumerable<T> items, T defaultValue)
     {

@@ -10,7 +10,6 @@ using JetBrains.DataFlow;
 using JetBrains.Lifetimes;
 using JetBrains.Threading;
 using JetBrains.Util;
-using JetBrains.Util.DataStructures.Collections;
 using JetBrains.Util.Threading;
 
 namespace JetBrains.TestFramework.Components.Mode

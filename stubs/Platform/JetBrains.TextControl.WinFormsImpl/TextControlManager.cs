@@ -1,0 +1,25 @@
+// Stand-in for the platform's manager of the text controls: each one is a text control of a window model, in the
+// running text controls until the lifetime of its parameters ends.
+using JetBrains.Application;
+using JetBrains.TextControl.TextControlsManagement;
+
+namespace JetBrains.TextControl.WinFormsImpl
+{
+  [ShellComponent]
+  public class TextControlManager : ITextControlManager
+  {
+    private readonly RunningTextControls myRunningTextControls;
+
+    public TextControlManager(RunningTextControls runningTextControls)
+    {
+      myRunningTextControls = runningTextControls;
+    }
+
+    public T CreateTextControl<T>(CreateParams createParams) where T : class, ITextControl
+    {
+      var textControl = new TextControlImpl(myRunningTextControls, new WindowModelImpl(), createParams.Document);
+      createParams.Lifetime.OnTermination(textControl.Dispose);
+      return textControl as T;
+    }
+  }
+}
