@@ -9,7 +9,7 @@ namespace JetBrains.Platform.MsBuild.TaskCommon.ProjectModel
 {
   public static class LoggingHelper
   {
-    public static readonly ILogger Logger = Util.Logging.Logger.GetLogger("ProjectModel");
+    public static readonly ILogger Logger = JetBrains.Util.Logging.Logger.GetLogger("ProjectModel");
 
     /// <summary>
     /// Builds the "Id:{...}" text for log lines by dispatching on the concrete item id type.

@@ -31,7 +31,7 @@ namespace JetBrains.Platform.MsBuild.TaskCommon.ProjectModel
     public MsBuildEditProjectPropertiesHost(IProjectCollectionFactory projectCollectionFactory)
     {
       myProjectCollectionFactory = projectCollectionFactory;
-      myLogger = Util.Logging.Logger.GetLogger("Properties");
+      myLogger = JetBrains.Util.Logging.Logger.GetLogger("Properties");
     }
 
     /// <summary>

@@ -23,7 +23,7 @@ namespace JetBrains.Platform.MsBuild.TaskCommon.ProjectModel
 
     public ProjectCollection Create()
     {
-      var logger = Util.Logging.Logger.GetLogger("Core");
+      var logger = JetBrains.Util.Logging.Logger.GetLogger("Core");
       var collection = new ProjectCollection();
       if (myToolsetContext.UseDefaultProjectCollection) return collection;
 

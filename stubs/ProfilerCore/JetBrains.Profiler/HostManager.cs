@@ -21,7 +21,6 @@ namespace JetBrains.Profiler
   [ShellComponent]
   public class HostManager : IHostManager, IHostXmlResurrector
   {
-    private static readonly Type[] ourParts = {typeof(IArgument), typeof(IInfo), typeof(IHostOptions), typeof(ICoreOptions), typeof(IHostParameters)};
 
     private static readonly ConfigurationPartFactory[] ourFactories =
     {
@@ -56,8 +55,8 @@ namespace JetBrains.Profiler
 
     public object Resurrect(string typeName)
     {
-      var type = typeof(HostManager).Assembly.GetTypes()
-        .FirstOrDefault(t => t.Name == typeName && !t.IsAbstract && ourParts.Any(p => p.IsAssignableFrom(t)));
+      // Only the parts this host has a factory for come back; any other name is unknown to it.
+      var type = ourFactories.Select(f => f.RelatedType).FirstOrDefault(t => t.Name == typeName);
       return type != null ? Activator.CreateInstance(type) : throw new FactoryNotFoundException(typeName);
     }
   }
