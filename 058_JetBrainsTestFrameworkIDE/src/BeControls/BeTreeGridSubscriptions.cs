@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using JetBrains.DataFlow;
 using JetBrains.IDE.UI.Extensions;
-using JetBrains.IDE.UI.Extensions.Properties;
 using JetBrains.Lifetimes;
 using JetBrains.Rider.Model.UIAutomation;
 using NUnit.Framework;

@@ -7,5 +7,7 @@ namespace JetBrains.dotMemoryUnit.Client.Interface
   [Serializable]
   public abstract class Query
   {
+    /// <summary>What either query keeps.</summary>
+    public static Query operator |(Query left, Query right) => new Union(left, right);
   }
 }

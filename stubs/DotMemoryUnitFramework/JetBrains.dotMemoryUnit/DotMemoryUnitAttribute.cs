@@ -19,6 +19,10 @@ namespace JetBrains.dotMemoryUnit
     /// <summary>At most this many bytes of workspaces; -1 when not set.</summary>
     public long DiskSpaceLimit { get; set; } = -1;
 
+    /// <summary>Whether a memory check fails when the test does not run under the framework's profiler (else it is
+    /// skipped).</summary>
+    public bool FailIfRunWithoutSupport { get; set; } = true;
+
     /// <summary>The folder to save workspaces in; null when not set.</summary>
     public string Directory { get; set; }
 

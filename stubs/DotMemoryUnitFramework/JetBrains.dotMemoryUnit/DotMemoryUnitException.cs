@@ -7,6 +7,10 @@ namespace JetBrains.dotMemoryUnit
   [Serializable]
   public class DotMemoryUnitException : Exception
   {
+    public DotMemoryUnitException(string message) : base(message)
+    {
+    }
+
     public DotMemoryUnitException(Exception innerException) : base(innerException.Message, innerException)
     {
     }

@@ -1,0 +1,7 @@
+// Stand-in for the IDE's model of a control of its UI, which the frontend shows (the IDE's UI, not rebuilt).
+namespace JetBrains.Rider.Model.UIAutomation
+{
+  public class BeControl
+  {
+  }
+}
