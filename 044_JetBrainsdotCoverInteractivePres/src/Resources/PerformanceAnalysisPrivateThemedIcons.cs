@@ -1,5 +1,4 @@
 using JetBrains.UI.Icons;
-using JetBrains.UI.Icons.ColorPersonalization;
 using JetBrains.UI.Icons.CompiledIcons;
 
 namespace JetBrains.dotCover.Interactive.Presentation.Resources

@@ -6,11 +6,18 @@ namespace JetBrains.Common.Util
 {
   public sealed class TransientLifetime : IDisposable
   {
-    private readonly LifetimeDefinition myDefinition = new LifetimeDefinition();
+    private readonly LifetimeDefinition myDefinition;
 
     /// <summary>The name is for reading only.</summary>
     public TransientLifetime(string name)
     {
+      myDefinition = new LifetimeDefinition();
+    }
+
+    /// <summary>A lifetime that also ends with the parent.</summary>
+    public TransientLifetime(Lifetime parent)
+    {
+      myDefinition = Lifetime.Define(parent);
     }
 
     public Lifetime Lifetime => myDefinition.Lifetime;

@@ -18,6 +18,12 @@ namespace JetBrains.DataFlow
     {
     }
 
+    /// <summary>A collection kept in the given storage (a list), with the items it holds already; it is emptied when
+    /// the lifetime ends. The name is for reading only.</summary>
+    public CollectionEvents(Lifetime lifetime, string name, ICollection<T> storage) : base(lifetime, name, storage as IList<T> ?? new List<T>(storage))
+    {
+    }
+
     /// <summary>True while the collection holds an item, for the lifetime.</summary>
     public IProperty<bool> CreateIsNotEmpty(Lifetime lifetime)
     {

@@ -3,13 +3,14 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using JetBrains.Lifetimes;
 
 namespace JetBrains.DataFlow
 {
   public class ListEvents<T> : IListEvents<T>
   {
-    private readonly List<T> myItems = new List<T>();
+    private readonly IList<T> myItems;
 
     /// <summary>A list for as long as the application runs; the name is for reading only.</summary>
     public ListEvents(string name) : this(Lifetime.Eternal, name)
@@ -17,13 +18,19 @@ namespace JetBrains.DataFlow
     }
 
     /// <summary>The name is for reading only.</summary>
-    public ListEvents(Lifetime lifetime, string name)
+    public ListEvents(Lifetime lifetime, string name) : this(lifetime, name, new List<T>())
     {
+    }
+
+    /// <summary>A list kept in the given storage, with the items it holds already; the name is for reading only.</summary>
+    protected ListEvents(Lifetime lifetime, string name, IList<T> storage)
+    {
+      myItems = storage;
       lifetime.OnTermination(() =>
       {
         T[] items;
         lock (myItems)
-          items = myItems.ToArray();
+          items = new List<T>(myItems).ToArray();
         foreach (var item in items)
           Remove(item);
       });
@@ -31,11 +38,19 @@ namespace JetBrains.DataFlow
 
     public AddRemoveSignal<T> AddRemove { get; } = new AddRemoveSignal<T>();
 
+    /// <summary>Each item added or removed, with its index.</summary>
+    public event NotifyCollectionChangedEventHandler CollectionChanged;
+
     public void Add(T item)
     {
+      int index;
       lock (myItems)
+      {
+        index = myItems.Count;
         myItems.Add(item);
+      }
       AddRemove.Fire(new AddRemoveEventArgs<T>(item, true));
+      CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, item, index));
     }
 
     /// <summary>Adds the item until the lifetime ends.</summary>
@@ -47,10 +62,16 @@ namespace JetBrains.DataFlow
 
     public bool Remove(T item)
     {
+      int index;
       lock (myItems)
-        if (!myItems.Remove(item))
+      {
+        index = myItems.IndexOf(item);
+        if (index < 0)
           return false;
+        myItems.RemoveAt(index);
+      }
       AddRemove.Fire(new AddRemoveEventArgs<T>(item, false));
+      CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, item, index));
       return true;
     }
 
@@ -98,6 +119,7 @@ namespace JetBrains.DataFlow
       lock (myItems)
         myItems.Insert(index, item);
       AddRemove.Fire(new AddRemoveEventArgs<T>(item, true));
+      CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, item, index));
     }
 
     public void RemoveAt(int index)
@@ -109,6 +131,7 @@ namespace JetBrains.DataFlow
         myItems.RemoveAt(index);
       }
       AddRemove.Fire(new AddRemoveEventArgs<T>(item, false));
+      CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, item, index));
     }
 
     /// <summary>Removes the items one by one, last first.</summary>
@@ -131,7 +154,7 @@ namespace JetBrains.DataFlow
       }
       T[] items;
       lock (myItems)
-        items = myItems.ToArray();
+        items = new List<T>(myItems).ToArray();
       AddRemove.Advise(lifetime, args =>
       {
         if (args.IsAdding)

@@ -26,6 +26,9 @@ namespace JetBrains.DataFlow
     /// <summary>Fires each value of the source on the target, while the lifetime lives.</summary>
     public static void FlowInto<T>(this ISignal<T> source, Lifetime lifetime, ISignal<T> target) => source.Advise(lifetime, target.Fire);
 
+    /// <summary>Fires the simple target on each value of the source, while the lifetime lives.</summary>
+    public static void FlowInto<T>(this ISignal<T> source, Lifetime lifetime, ISimpleSignal target) => source.Advise(lifetime, value => target.Fire());
+
     /// <summary>Fires the input and gives back the output that the handlers set.</summary>
     public static TOut FireInOut<TIn, TOut>(this ISignal<InOutEventArgs<TIn, TOut>> signal, TIn input)
     {

@@ -1,5 +1,6 @@
-// Stand-in for the platform's dictionary helper that gives a default for a missing key.
+// Stand-in for the platform's dictionary helpers: a default for a missing key, and an entry kept for a lifetime.
 using System.Collections.Generic;
+using JetBrains.Lifetimes;
 
 namespace JetBrains.Util
 {
@@ -8,5 +9,12 @@ namespace JetBrains.Util
     /// <summary>The value of the key; the default given when there is none.</summary>
     public static TValue GetValueSafe<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, TValue defaultValue) =>
       dictionary.TryGetValue(key, out var value) ? value : defaultValue;
+
+    /// <summary>Adds the entry (throwing when the key is there already) and removes it when the lifetime ends.</summary>
+    public static void Add<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, Lifetime lifetime, TKey key, TValue value)
+    {
+      dictionary.Add(key, value);
+      lifetime.OnTermination(() => dictionary.Remove(key));
+    }
   }
 }

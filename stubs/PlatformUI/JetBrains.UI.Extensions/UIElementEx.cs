@@ -1,8 +1,10 @@
-// Stand-in for the platform's helpers of WPF elements: docking in a dock panel and finding a descendant.
+// Stand-in for the platform's helpers of WPF elements: docking in a dock panel, finding a descendant and a lifetime
+// for each time an element is loaded.
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
+using JetBrains.Lifetimes;
 
 namespace JetBrains.UI.Extensions
 {
@@ -26,6 +28,19 @@ namespace JetBrains.UI.Extensions
         if (found != null) return found;
       }
       return null;
+    }
+
+    /// <summary>Calls the handler each time the element is loaded, with a lifetime that ends when it is unloaded.</summary>
+    public static void WhenLoaded(this FrameworkElement element, Action<Lifetime> handler)
+    {
+      LifetimeDefinition loaded = null;
+      element.Loaded += (sender, args) =>
+      {
+        loaded?.Terminate();
+        loaded = new LifetimeDefinition();
+        handler(loaded.Lifetime);
+      };
+      element.Unloaded += (sender, args) => loaded?.Terminate();
     }
   }
 }

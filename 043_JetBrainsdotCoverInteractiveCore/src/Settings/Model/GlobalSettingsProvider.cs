@@ -20,5 +20,10 @@ namespace JetBrains.dotCover.Interactive.Core.Settings.Model
     {
       return mySettingsStore.BindToContextTransient(ContextRange.ApplicationWide).GetValue(entry);
     }
+
+    public void SetValue<TKey, TValue>(Expression<Func<TKey, TValue>> entry, TValue value)
+    {
+      mySettingsStore.BindToContextTransient(ContextRange.ApplicationWide).SetValue(entry, value);
+    }
   }
 }

@@ -6,14 +6,10 @@ using System.ComponentModel;
 using System.Linq;
 using JetBrains.Annotations;
 using JetBrains.Application.UI.Components;
-using JetBrains.Application.UI.Icons.CommonThemedIcons;
-using JetBrains.Application.UI.Windows;
 using JetBrains.Common.Util;
 using JetBrains.DataFlow;
 using JetBrains.dotCover.Interactive.Core.FilterManagement.Model.Interface;
-using JetBrains.dotCover.Interactive.Core.Resources;
 using JetBrains.dotCover.Interactive.Presentation.FilterManagement.Presenters.Interface;
-using JetBrains.dotCover.Interactive.Presentation.TimeLine.ViewModel;
 using JetBrains.Lifetimes;
 
 namespace JetBrains.dotCover.Interactive.Presentation.FilterManagement.Presenters
@@ -135,8 +131,8 @@ namespace JetBrains.dotCover.Interactive.Presentation.FilterManagement.Presenter
     }
 
     /// <summary>
-    /// Recursion ends when the index drops below zero. At that point the filters themselves become
-    /// the group's contents.
+    /// Recursion ends at index zero. At that point the filters themselves become the group's
+    /// contents.
     /// </summary>
     private ICollection<IFiltersGroupPresenterBase> BuildGroupsRec(IEnumerable<IFilterPresenter> filterPresenters, IReadOnlyList<FiltersGroupingProperty> groupingProperties, int groupingPropertyIndex)
     {
@@ -152,11 +148,16 @@ namespace JetBrains.dotCover.Interactive.Presentation.FilterManagement.Presenter
                  })
         .Select(group =>
                 {
-                  var filtersGroupPresenter = new FiltersGroupPresenter(myLifetime,
+                  if (groupingPropertyIndex > 0)
+                    return (IFiltersGroupPresenterBase) new FiltersMetagroupPresenter(groupingProperties[groupingPropertyIndex],
                                                                  group.Key,
                                                                  BuildGroupsRec(group.ToList(),
                                                                                 groupingProperties,
                                                                                 groupingPropertyIndex - 1));
+
+                  var filtersGroupPresenter = new FiltersGroupPresenter(groupingProperties[groupingPropertyIndex],
+                                                                 group.Key,
+                                                                 group.ToList());
 
                   // Subscriptions last for the whole presenter lifetime, so each rebuild adds
                   // handlers to new group objects that stay attached until that lifetime ends.

@@ -5,6 +5,7 @@ using JetBrains.Application.UI.Progress;
 using JetBrains.dotCover.Interactive.Presentation.Reporting.Presenters.Interface;
 using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Presenters;
 using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Presenters.Interface;
+using JetBrains.dotCover.Workspace.Contract.Infrastructure;
 using JetBrains.dotCover.Workspace.Contract.Reporting;
 
 namespace JetBrains.dotCover.Interactive.Presentation.Reporting.Presenters
@@ -26,6 +27,16 @@ namespace JetBrains.dotCover.Interactive.Presentation.Reporting.Presenters
       myStrategy = strategy ?? throw new System.ArgumentNullException(nameof(strategy));
     }
     
+    public override void Build()
+    {
+      myStrategy.PerformBuild(this, BuildReport);
+    }
+
+    private void BuildReport(string fileName, bool includeEnvironmentSpecificInfo, ProgressId progressId)
+    {
+      myBuilder.BuildReport(fileName, includeEnvironmentSpecificInfo, progressId);
+    }
+
     public override IEnumerable<IDataRule> GetDataRules()
     {
       // Registers this presenter under its data constant so the matching export action can find

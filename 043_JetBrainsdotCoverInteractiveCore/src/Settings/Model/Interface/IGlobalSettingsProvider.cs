@@ -4,10 +4,12 @@ using System.Linq.Expressions;
 namespace JetBrains.dotCover.Interactive.Core.Settings.Model.Interface
 {
   /// <summary>
-  /// Reads the application-wide value of the settings entry that the lambda names.
+  /// Reads and writes the application-wide value of the settings entry that the lambda names.
   /// </summary>
   public interface IGlobalSettingsProvider
   {
     TValue GetValue<TKey, TValue>(Expression<Func<TKey, TValue>> entry);
+
+    void SetValue<TKey, TValue>(Expression<Func<TKey, TValue>> entry, TValue value);
   }
 }

@@ -40,10 +40,10 @@ namespace JetBrains.dotCover.Interactive.Presentation.FilterManagement.Views.Con
         case FiltersGroupingProperty.Scope:
           switch ((FilterScope) groupPresenter.GroupingPropertyValue)
           {
-            case FilterScope.AllSolutions:
+            case FilterScope.Global:
               return "All solutions";
 
-            case FilterScope.SingleSolution:
+            case FilterScope.Solution:
               return "Current solution";
           }
           break;

@@ -1,5 +1,5 @@
 using JetBrains.Application.Progress;
-using JetBrains.dotCover.ClientCore.ProfilerLauncher.Model.Interface;
+using JetBrains.dotCover.Core.ProfilerLauncher.Model.Interface;
 using JetBrains.dotCover.Workspace;
 using JetBrains.Lifetimes;
 

@@ -1,0 +1,10 @@
+// Stand-in for the coverage workspace's builder of the DetailedXml coverage report of the open snapshot.
+using JetBrains.dotCover.Workspace.Contract.Infrastructure;
+
+namespace JetBrains.dotCover.Workspace.Contract.Reporting
+{
+  public interface IDetailedXmlReportBuilder
+  {
+    void BuildReport(string fileName, bool includeEnvironmentSpecificInfo, ProgressId progressId);
+  }
+}

@@ -1,0 +1,20 @@
+// Stand-in for the coverage workspace's id of one open workspace (one snapshot or session view); equal by its value.
+using System;
+
+namespace JetBrains.dotCover.Workspace
+{
+  public sealed class WorkspaceId : IEquatable<WorkspaceId>
+  {
+    public WorkspaceId(Guid id)
+    {
+      Id = id;
+    }
+
+    public Guid Id { get; }
+
+    public bool Equals(WorkspaceId other) => other != null && other.Id == Id;
+    public override bool Equals(object obj) => Equals(obj as WorkspaceId);
+    public override int GetHashCode() => Id.GetHashCode();
+    public override string ToString() => Id.ToString();
+  }
+}

@@ -1,0 +1,22 @@
+// Stand-in for the IDE's help system, which opens a product's help topic by its keyword. There is no help viewer
+// here: the topic asked for is kept as the last one shown.
+namespace JetBrains.Application.UI.Help
+{
+  [ShellComponent]
+  public class HelpSystem
+  {
+    public enum HelpKind
+    {
+      Web,
+      Local
+    }
+
+    /// <summary>The keyword of the last topic shown; null before any.</summary>
+    public string LastShownKeyword { get; private set; }
+
+    public void ShowHelp(string keyword, HelpKind kind, string product)
+    {
+      LastShownKeyword = keyword;
+    }
+  }
+}

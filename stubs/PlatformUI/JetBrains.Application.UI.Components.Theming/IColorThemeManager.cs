@@ -1,0 +1,13 @@
+// Stand-in for the platform's color theme manager: whether the theme is dark and the live value of a named colour.
+using JetBrains.DataFlow;
+using JetBrains.Lifetimes;
+
+namespace JetBrains.Application.UI.Components.Theming
+{
+  public interface IColorThemeManager
+  {
+    IProperty<bool> IsDarkTheme(Lifetime lifetime);
+
+    IProperty<EitherColor> CreateLiveColor(Lifetime lifetime, ThemeColor color);
+  }
+}
