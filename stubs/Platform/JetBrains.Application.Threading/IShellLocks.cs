@@ -13,5 +13,8 @@ namespace JetBrains.Application.Threading
 
     /// <summary>Takes the read lock of the model until the cookie is disposed; writers wait meanwhile.</summary>
     System.IDisposable UsingReadLock();
+
+    /// <summary>The dispatcher of the main thread.</summary>
+    JetDispatcher Dispatcher { get; }
   }
 }

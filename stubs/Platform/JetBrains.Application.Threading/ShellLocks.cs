@@ -13,6 +13,9 @@ namespace JetBrains.Application.Threading
 
     public ReentrancyGuard ReentrancyGuard { get; } = new ReentrancyGuard();
 
+    /// <summary>The dispatcher of the thread that created the locks.</summary>
+    public JetDispatcher Dispatcher { get; } = JetDispatcher.Current ?? new JetDispatcher();
+
     public IDisposable UsingReadLock()
     {
       myLock.EnterReadLock();

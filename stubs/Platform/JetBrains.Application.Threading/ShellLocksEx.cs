@@ -1,4 +1,4 @@
-// Stand-in for the platform's helpers of the shell locks.
+// Stand-in for the platform's helpers of the shell locks: actions under the read lock, or on the main thread.
 using System;
 using JetBrains.Lifetimes;
 
@@ -20,5 +20,38 @@ namespace JetBrains.Application.Threading
       if (lifetime.IsAlive)
         locks.ExecuteWithReadLock(action);
     }
+
+    public static void ExecuteOrQueueReadLock(this IShellLocks locks, string name, Action action) =>
+      locks.ExecuteOrQueueReadLock(Lifetime.Eternal, name, action);
+
+    /// <summary>Runs the action under the reentrancy guard, now or after the guarded action that runs; not once the lifetime
+    /// has ended.</summary>
+    public static void ExecuteOrQueueWhenNotGuarded(this IShellLocks locks, Lifetime lifetime, string name, Action action) =>
+      locks.ReentrancyGuard.ExecuteOrQueue(name, () =>
+      {
+        if (lifetime.IsAlive)
+          action();
+      });
+
+    /// <summary>Runs the action now on the main thread, else queues it there, while the lifetime lasts.</summary>
+    public static void ExecuteOrQueue(this IShellLocks locks, Lifetime lifetime, string name, Action action)
+    {
+      if (locks.Dispatcher.CheckAccess())
+      {
+        if (lifetime.IsAlive)
+          action();
+      }
+      else
+        locks.Dispatcher.BeginInvoke(name, () =>
+        {
+          if (lifetime.IsAlive)
+            action();
+        });
+    }
+
+    /// <summary>Runs the action under the read lock once it can be had (the stand-ins' read lock is taken at once, or
+    /// waited for while a writer holds it), while the lifetime lasts.</summary>
+    public static void ExecuteOrQueueWithReadLockWhenReadLockAvailable(this IShellLocks locks, Lifetime lifetime, string name, TimeSpan retry, Action action) =>
+      locks.ExecuteOrQueueReadLock(lifetime, name, action);
   }
 }

@@ -9,5 +9,10 @@ namespace JetBrains.DataFlow
     public DictionaryEvents(string name)
     {
     }
+
+    /// <summary>The name is for reading only.</summary>
+    public DictionaryEvents(JetBrains.Lifetimes.Lifetime lifetime, string name)
+    {
+    }
   }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the platform's project of the project model: what the last descriptor of it gave (properties, files
-// and folders, the project it nests in) and its references.
+// and folders, the project it nests in) and its references; the tree of its files and folders as the descriptor gave it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -42,6 +42,53 @@ namespace JetBrains.ProjectModel.Impl
 
     public T GetComponent<T>() where T : class => mySolutionContainer.GetComponents<T>().Single();
 
+    private List<IProjectItem> myItems = new List<IProjectItem>();
+
+    public IProjectFolder ParentFolder => null;
+    public IProject GetProject() => this;
+    public bool IsLinked => false;
+    public bool IsValid() => true;
+    public IEnumerable<IProjectFile> Files => GetSubItems().OfType<IProjectFile>();
+
+    public IEnumerable<IProjectItem> GetSubItems()
+    {
+      lock (myItems)
+        return myItems.ToArray();
+    }
+
+    public void Add(IProjectFile file) => Add((IProjectItem) file);
+    public void Remove(IProjectFile file) => Remove((IProjectItem) file);
+
+    public void Add(IProjectItem item)
+    {
+      lock (myItems)
+        myItems.Add(item);
+    }
+
+    public void Remove(IProjectItem item)
+    {
+      lock (myItems)
+        myItems.Remove(item);
+    }
+
+    public void DoRename(string newName) => Name = newName;
+    public void DoMove(IProjectFolder newParent) => throw new InvalidOperationException("A project is not moved into a folder");
+    public void Accept(RecursiveProjectVisitor visitor) => visitor.VisitProjectFolder(this);
+
+    /// <summary>The files and folders that the descriptors name, in the folder.</summary>
+    private static void AddItems(IProject project, IProjectFolder folder, IEnumerable<IProjectItemDescriptor> descriptors)
+    {
+      foreach (var descriptor in descriptors)
+        if (descriptor is ProjectFileDescriptor file)
+          folder.Add(new ProjectFileImpl(folder, file.Location) {Properties = file.Properties ?? new ProjectFileProperties()});
+        else if (descriptor is ProjectFolderDescriptor folderDescriptor)
+        {
+          var subFolder = new ProjectFolderImpl(project, folder, folderDescriptor.Location);
+          folder.Add(subFolder);
+          AddItems(project, subFolder, folderDescriptor.Items);
+        }
+    }
+
     internal void Update(IProjectDescriptor descriptor)
     {
       Name = descriptor.Name;
@@ -51,6 +98,9 @@ namespace JetBrains.ProjectModel.Impl
       ProjectFile = descriptor.ProjectFile == null ? null : new ProjectFileImpl(descriptor.ProjectFile.Location);
       ParentProject = descriptor.ParentProjectPointer?.Project;
       Items = descriptor.Items.ToList();
+      lock (myItems)
+        myItems = new List<IProjectItem>();
+      AddItems(this, this, Items);
     }
   }
 }

@@ -14,7 +14,10 @@ namespace JetBrains.ProjectModel.Impl
     {
       Location = location;
       SolutionManager = solutionManager;
+      SolutionFile = new ProjectFileImpl(location);
     }
+
+    public IProjectFile SolutionFile { get; }
 
     public FileSystemPath Location { get; }
 

@@ -1,18 +1,19 @@
-// Stand-in for the platform's project in the project model: what a project descriptor made of it.
+// Stand-in for the platform's project in the project model: what a project descriptor made of it; the project is the
+// folder at the top of its tree.
 using System;
 using JetBrains.ProjectModel.Properties;
 using JetBrains.Util;
 
 namespace JetBrains.ProjectModel
 {
-  public interface IProject
+  public interface IProject : IProjectFolder
   {
-    string Name { get; }
+    new string Name { get; }
 
     Guid Guid { get; }
 
     /// <summary>The project file, or the project's folder for a project without a file.</summary>
-    FileSystemPath Location { get; }
+    new FileSystemPath Location { get; }
 
     IProjectProperties ProjectProperties { get; }
 

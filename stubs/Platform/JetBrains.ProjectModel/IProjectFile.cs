@@ -1,10 +1,8 @@
-// Stand-in for the platform's file of a project in the project model: where it is.
-using JetBrains.Util;
-
+// Stand-in for the platform's file of a project in the project model: where it is (as an item), its properties.
 namespace JetBrains.ProjectModel
 {
-  public interface IProjectFile
+  public interface IProjectFile : IProjectItem
   {
-    FileSystemPath Location { get; }
+    JetBrains.ProjectModel.Properties.IProjectFileProperties Properties { get; }
   }
 }

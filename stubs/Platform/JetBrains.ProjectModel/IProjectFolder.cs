@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace JetBrains.ProjectModel
 {
-  public interface IProjectFolder
+  public interface IProjectFolder : IProjectItem
   {
     IEnumerable<IProjectFile> Files { get; }
 
@@ -11,5 +11,13 @@ namespace JetBrains.ProjectModel
     void Add(IProjectFile file);
 
     void Remove(IProjectFile file);
+
+    /// <summary>The files and folders in the folder.</summary>
+    IEnumerable<IProjectItem> GetSubItems();
+
+    /// <summary>Puts the item into the folder.</summary>
+    void Add(IProjectItem item);
+
+    void Remove(IProjectItem item);
   }
 }

@@ -81,6 +81,9 @@ namespace JetBrains.Util
     /// <summary>The items' texts joined by the separator.</summary>
     public static string ObjectsToString<T>(this IEnumerable<T> items, string separator) => string.Join(separator, items);
 
+    /// <summary>The first item that is not null; null when there is none.</summary>
+    public static T FirstNotNull<T>(this IEnumerable<T> items) where T : class => System.Linq.Enumerable.FirstOrDefault(items, item => item != null);
+
     /// <summary>The items that are not null.</summary>
     public static IEnumerable<T> WhereNotNull<T>(this IEnumerable<T> items) where T : class => System.Linq.Enumerable.Where(items, item => item != null);
 

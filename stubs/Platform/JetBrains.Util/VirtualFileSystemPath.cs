@@ -20,5 +20,22 @@ namespace JetBrains.Util
     public override int GetHashCode() => FullPath.GetHashCode();
 
     public override string ToString() => FullPath;
+
+    /// <summary>The same path on this machine's file system, where both processes run.</summary>
+    public FileSystemPath ToNativeFileSystemPath() => FileSystemPath.Parse(FullPath);
+
+    public static implicit operator VirtualFileSystemPath(FileSystemPath path) => path == null ? null : new VirtualFileSystemPath(path.FullPath);
+
+    public static implicit operator FileSystemPath(VirtualFileSystemPath path) => path?.ToNativeFileSystemPath();
+
+    public string Name => ToNativeFileSystemPath().Name;
+
+    public VirtualFileSystemPath Directory => ToNativeFileSystemPath().Directory;
+
+    public VirtualFileSystemPath Combine(string name) => ToNativeFileSystemPath().Combine(name);
+
+    public bool ExistsFile => ToNativeFileSystemPath().ExistsFile;
+
+    public void Delete() => ToNativeFileSystemPath().Delete();
   }
 }

@@ -1,4 +1,7 @@
-// Stand-in for the protocol framework's helpers of its viewable collections: an item added for a lifetime.
+// Stand-in for the protocol framework's helpers of its viewable collections: an item added for a lifetime, a map's
+// entries viewed as pairs.
+using System;
+using System.Collections.Generic;
 using JetBrains.Lifetimes;
 
 namespace JetBrains.Collections.Viewable
@@ -11,5 +14,9 @@ namespace JetBrains.Collections.Viewable
       set.Add(item);
       lifetime.OnTermination(() => set.Remove(item));
     }
+
+    /// <summary>Views each entry of the map as a pair.</summary>
+    public static void View<TKey, TValue>(this IViewableMap<TKey, TValue> map, Lifetime lifetime, Action<Lifetime, KeyValuePair<TKey, TValue>> handler) =>
+      map.View(lifetime, (entryLifetime, key, value) => handler(entryLifetime, new KeyValuePair<TKey, TValue>(key, value)));
   }
 }

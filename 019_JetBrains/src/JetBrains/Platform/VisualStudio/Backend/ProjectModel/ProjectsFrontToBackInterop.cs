@@ -6,7 +6,6 @@ using JetBrains.Lifetimes;
 using JetBrains.Platform.RdFramework.RdVerification;
 using JetBrains.Platform.RdFramework.Util;
 using JetBrains.Platform.VisualStudio.Protocol.Backend.ProjectModel;
-using JetBrains.Platform.VisualStudio.Util;
 using JetBrains.ProjectModel;
 using JetBrains.ProjectModel.Update;
 using JetBrains.Rd.Reflection;

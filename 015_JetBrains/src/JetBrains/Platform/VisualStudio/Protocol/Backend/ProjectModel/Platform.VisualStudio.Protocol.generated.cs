@@ -176,7 +176,9 @@ namespace JetBrains.Platform.VisualStudio.Protocol.Backend.ProjectModel {
     public enum ProjectUpdateReason {
         OnProjectAdd,
         OnActiveConfigurationChange,
-        OnTargetFrameworkChange
+        OnTargetFrameworkChange,
+        REQUEST,
+        FilesChange
     }
 }
 namespace JetBrains.Platform.VisualStudio.Protocol.Backend.ProjectModel.PropertiesExtender {

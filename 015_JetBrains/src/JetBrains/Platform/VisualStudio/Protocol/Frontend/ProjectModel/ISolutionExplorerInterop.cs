@@ -17,7 +17,7 @@ namespace JetBrains.Platform.VisualStudio.Protocol.Frontend.ProjectModel
     /// <summary>
     /// The item may be null; activate chooses whether the window is brought forward.
     /// </summary>
-    bool ShowInSolutionExplorer([CanBeNull]IProjectModelElementSearchDescriptor projectItem, bool activate);
+    bool ShowInSolutionExplorer([CanBeNull]IProjectModelElementSearchDescriptor projectItem, bool activate = false);
 
     bool CollapseInSolutionExplorer(IEnumerable<CollapseRequest> collapseRequests);
   }

@@ -5,7 +5,6 @@ using JetBrains.DocumentManagers.Transactions.Actions;
 using JetBrains.DocumentModel.Storage;
 using JetBrains.Platform.VisualStudio.Protocol.Frontend.ProjectDocuments;
 using JetBrains.ProjectModel;
-using JetBrains.ProjectModel.ProjectsHost.Impl;
 using JetBrains.ProjectModel.Search;
 using JetBrains.Util;
 using JetBrains.Util.Dotnet.TargetFrameworkIds;
