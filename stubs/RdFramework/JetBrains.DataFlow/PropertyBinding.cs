@@ -1,12 +1,15 @@
-// Stand-in for the platform's binding of a platform property to a protocol property.
+// Stand-in for the platform's helpers of bound properties: a property bound to nothing, and a platform property bound
+// both ways to a protocol property.
 using JetBrains.Collections.Viewable;
-using JetBrains.DataFlow;
 using JetBrains.Lifetimes;
 
-namespace JetBrains.Platform.RdFramework.Util
+namespace JetBrains.DataFlow
 {
   public static class PropertyBinding
   {
+    /// <summary>A property bound to nothing: it keeps its default value.</summary>
+    public static IProperty<T> Null<T>() => new Property<T>(Lifetime.Eternal, "PropertyBinding.Null");
+
     /// <summary>Each property takes the other's new values while the lifetime lives; the protocol property takes the
     /// platform property's value first.</summary>
     public static void CreateBidirectional<T>(Lifetime lifetime, IProperty<T> property, IViewableProperty<T> rdProperty)
