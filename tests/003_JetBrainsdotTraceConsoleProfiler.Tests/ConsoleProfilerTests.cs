@@ -179,11 +179,12 @@ namespace JetBrains.dotTrace.ConsoleProfiler.Tests
     public void OldStyleAttachesToARunningDotNetProcessAndRefusesOthers()
     {
       var self = Process.GetCurrentProcess().Id.ToString();
-      var native = Process.Start("sleep", "10");
+      var native = Process.Start("sleep", "120");
 
       Assert.That(Run(out var attached, Path.Combine(myDir, "att.dtp"), "/pid=" + self, "/timeout=1", "/no-updates"), Is.EqualTo(0));
       Assert.That(Run(out var refused, Path.Combine(myDir, "none.dtp"), "/pid=" + native.Id, "/no-updates"), Is.EqualTo(1024));
-      native.Kill();
+      if (!native.HasExited)
+        native.Kill();
 
       Assert.That(Snapshots(myDir), Is.EqualTo(new[] {"att.dtp"}), attached);
       Assert.That(refused, Does.Contain($"Unable to find the process with the PID {native.Id}").And.Contain(self + " - "));
