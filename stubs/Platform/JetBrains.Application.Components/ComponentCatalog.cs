@@ -44,8 +44,24 @@ namespace JetBrains.Application.Components
 
       var included = types.Where(IsInActiveZones).ToList();
       PartTypes = included;
-      ComponentTypes = included.Where(t => t.IsDefined(typeof(ShellComponentAttribute), false) && !t.IsAbstract).ToList();
+      ComponentTypes = included.Where(t => t.IsDefined(typeof(ShellComponentAttribute), false) && !t.IsAbstract && Loads(t)).ToList();
       MainMethods = included.SelectMany(StaticMethods).Where(m => m.IsDefined(typeof(PublicStaticIntMainAttribute), false)).ToList();
+    }
+
+    /// <summary>False for a type that this runtime can't make, since its members name types that the runtime lacks (WPF's,
+    /// under Mono).</summary>
+    private static bool Loads(Type type)
+    {
+      try
+      {
+        // Readying the type to run makes the runtime lay it out, which fails for such a type.
+        System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+        return true;
+      }
+      catch (TypeLoadException)
+      {
+        return false;
+      }
     }
 
     /// <summary>The type's own static methods; none when they name types that this runtime lacks (WPF's, under Mono).</summary>

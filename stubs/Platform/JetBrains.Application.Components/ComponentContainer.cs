@@ -67,7 +67,13 @@ namespace JetBrains.Application.Components
       myObjects.OfType<T>().Concat(myComponents.Values.OfType<T>()).Concat(myParent?.GetComponents<T>() ?? new T[0]).ToList();
 
     /// <summary>Puts a ready-made object in, to be taken by the parameters of its types.</summary>
-    public void Register(object instance) => myObjects.Add(instance);
+    public ComponentContainer Register(object instance)
+    {
+      myObjects.Add(instance);
+      return this;
+    }
+
+    void IComponentContainer.Register(object instance) => Register(instance);
 
     /// <summary>Creates every component of the catalog but those created on demand.</summary>
     public void ComposeAll()

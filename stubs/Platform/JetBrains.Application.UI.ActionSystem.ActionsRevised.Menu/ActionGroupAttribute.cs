@@ -1,4 +1,5 @@
-// Stand-in for the platform's declaration of an action group: its id, how it is inserted, its text and icon.
+// Stand-in for the platform's declaration of an action group: its id (as text, and as a number), how it is inserted, its
+// text and icon.
 using System;
 
 namespace JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu
@@ -10,13 +11,14 @@ namespace JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu
     {
     }
 
-    public ActionGroupAttribute(string id, ActionGroupInsertStyles insertStyles = ActionGroupInsertStyles.None)
+    public ActionGroupAttribute(string actionId, ActionGroupInsertStyles insertStyles = ActionGroupInsertStyles.None)
     {
-      Id = id;
+      ActionId = actionId;
       InsertStyles = insertStyles;
     }
 
-    public string Id { get; }
+    public string ActionId { get; }
+    public int Id { get; set; }
     public ActionGroupInsertStyles InsertStyles { get; }
     public string Text { get; set; }
     public Type Icon { get; set; }

@@ -9,6 +9,8 @@ namespace JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu
     None = 0,
     Separated = 1,
     Submenu = 2,
-    Inline = 4
+    Inline = 4,
+    Embedded = 8,
+    VisualElements = 16
   }
 }

@@ -6,8 +6,8 @@ namespace JetBrains.Common.Util.DataPipes
     /// <summary>A pipe to put values into.</summary>
     public static IDataController<T> Create<T>() => new DataController<T>();
 
-    /// <summary>A pipe that holds the one value.</summary>
-    public static IDataProvider<T> Create<T>(T value) => new DataController<T>(value);
+    /// <summary>A pipe that holds the value, until another is put in.</summary>
+    public static IDataController<T> Create<T>(T value) => new DataController<T>(value);
 
     public static IDataProvider<T> AsDataProvider<T>(this T value) => Create(value);
 

@@ -221,6 +221,9 @@ namespace JetBrains.Util
     /// <summary>Creates or truncates the file, for writing, shared with no one.</summary>
     public Stream OpenFileForWritingExclusive() => new FileStream(FullPath, FileMode.Create, FileAccess.Write, FileShare.None);
 
+    /// <summary>Creates or truncates the file, for writing.</summary>
+    public Stream OpenFileForWriting() => new FileStream(FullPath, FileMode.Create, FileAccess.Write, FileShare.Read);
+
     /// <summary>Moves the file; with forceOverwrite a file at the target is replaced.</summary>
     public void MoveFile(FileSystemPath destination, bool forceOverwrite)
     {

@@ -3,5 +3,17 @@ namespace JetBrains.Application.UI.ToolWindowManagement
 {
   public class FramedDocumentWindow : FramedWindowBase
   {
+    /// <summary>The tab's caption.</summary>
+    public string Title { get; set; }
+
+    public string ToolTip { get; set; }
+
+    /// <summary>What the window shows.</summary>
+    public object Content { get; set; }
+
+    /// <summary>Makes it the active window of the docking area, which is the host's: nothing is shown here.</summary>
+    public void Activate(bool focus)
+    {
+    }
   }
 }

@@ -1,3 +1,4 @@
+using JetBrains.Application.UI.ToolWindowManagement;
 using JetBrains.Common.Util.DataPipes;
 using JetBrains.Standalone.TabWell.StdApplicationUI.Docking;
 

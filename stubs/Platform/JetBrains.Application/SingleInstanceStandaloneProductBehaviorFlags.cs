@@ -1,0 +1,9 @@
+// Stand-in for the platform's choices of what starting a standalone application again does.
+namespace JetBrains.Application
+{
+  public enum SingleInstanceStandaloneProductBehaviorFlags
+  {
+    None,
+    BringOwnerWindowToFrontIfStarted
+  }
+}
