@@ -70,7 +70,7 @@ namespace JetBrains.IntegrationTestsServer.Server
       IComponentContainer componentContainer,
       ShellExceptionReportComponent requiredToStartAfterIt,
       ISettingsStore settingsStore,
-      [CanBeNull] StdApplicationUI.IMainWindow mainWindow = null)
+      [CanBeNull] JetBrains.Application.StdApplicationUI.IMainWindow mainWindow = null)
     {
 
       myInvocator = invocator;
@@ -91,7 +91,7 @@ namespace JetBrains.IntegrationTestsServer.Server
 
       
       // A main window is required; the assertion fails when the host runs without one.
-      myMainWindowDecal = new MainWindowDecalInTest(lifetime, JetBrains.Diagnostics.Assertion.NotNull(mainWindow), windowsHookManager);
+      myMainWindowDecal = new MainWindowDecalInTest(lifetime, JetBrains.Util.Assertion.NotNull(mainWindow), windowsHookManager);
 
       Init_Exceptions(lifetime);
 
@@ -140,7 +140,7 @@ namespace JetBrains.IntegrationTestsServer.Server
       // reported.
       lifetime.AddAction(() => myExceptionTrap.LoggedExceptions.Exceptions.Clear());
       // Any logged exception marks the main window decal at once, from whatever thread logged it.
-      myExceptionTrap.ExceptionLogged += (a, _) => { myMainWindowDecal.CurrentStateFreeThreaded.Value |= MainWindowDecalInTest.States.HasLoggerException; };
+      myExceptionTrap.ExceptionLogged += (a, _) => { myMainWindowDecal.CurrentStateFreeThreaded.Value |= MainWindowDecalInTest.States.IsWithErrors; };
 
       if (myIsRunningInVm)
       {
@@ -268,8 +268,7 @@ namespace JetBrains.IntegrationTestsServer.Server
                               TestClassInfo classInfo,
                               TestMethodInfo methodInfo,
                               TestRunFlags flags,
-                              TimeSpan timeoutForTest,
-                              LoggingLevel? loggingLevel)
+                              TimeSpan timeoutForTest)
     {
       if (classInfo == null)
       {
@@ -295,7 +294,7 @@ namespace JetBrains.IntegrationTestsServer.Server
         sTestName.QuoteIfNeeded(), classInfo, methodInfo, basedir), () => Logger.Verbose("Done with {0} from {1}. RunPart is {2}.",
           sTestName.QuoteIfNeeded(), classInfo, methodInfo));
 
-        myMainWindowDecal.CurrentStateFreeThreaded.Value = MainWindowDecalInTest.States.KeepCombination;
+        myMainWindowDecal.CurrentStateFreeThreaded.Value = MainWindowDecalInTest.States.IsBusy;
         myRunningTestName.SetValue(lifetime, sTestName);
         myRunningTestMethodInfo.SetValue(lifetime, methodInfo);
         myRunningTestTimeout.SetValue(lifetime, timeoutForTest);
@@ -308,7 +307,7 @@ namespace JetBrains.IntegrationTestsServer.Server
           var className = IntegrationTestsServerStub.ReplaceInvalidChars(sTestName.Substring(sTestName.IndexOf(".", StringComparison.Ordinal) + 1) + testParams);
           LogManager.Instance.AddOmnipresentLogger(
             lifetime, new FileLogEventListener(JetBrains.Util.Logging.Logger.GetDefaultLogFile(className), false),
-            loggingLevel ?? JetBrains.Util.Logging.Logger.FileLoggingLevel ?? LoggingLevel.INFO);
+            JetBrains.Util.Logging.Logger.FileLoggingLevel ?? LoggingLevel.INFO);
           
           var method = IntegrationClassHelpers.BuildMethodInfo(methodInfo, basedir);
           var type = IntegrationClassHelpers.BuildType(classInfo, basedir);
@@ -323,7 +322,7 @@ namespace JetBrains.IntegrationTestsServer.Server
             // keys would be replaced by an ArgumentException.
             e.Data.Add("Type", type);
             e.Data.Add("ClassInfo", classInfo);
-            e.Data.Add("Description", methodInfo.Description);
+            e.Data.Add("Description", methodInfo);
             throw;
           }
           myRunningTestMethod.SetValue(lifetime,method);
@@ -404,8 +403,8 @@ namespace JetBrains.IntegrationTestsServer.Server
         taskResult.SetException(caughtExceptions);
       }
       myMainWindowDecal.CurrentStateFreeThreaded.Value = caughtExceptions.Exceptions.Count > 0
-        ? MainWindowDecalInTest.States.HasLoggerException
-        : MainWindowDecalInTest.States.HasNone;
+        ? MainWindowDecalInTest.States.IsWithErrors
+        : 0;
 
       Logger.Verbose("{0} had {1} exceptions.", sTestName.QuoteIfNeeded(), caughtExceptions.Exceptions.Count);
       return taskResult;
@@ -482,8 +481,8 @@ namespace JetBrains.IntegrationTestsServer.Server
         throw new ArgumentNullException("paramvalues");
       }
 
-      bool isMainThreadTest = (flags & TestRunFlags.RunInMainThread) != 0;
-      // Tests flagged RunInMainThread must run on the dispatcher thread itself, and the assertion
+      bool isMainThreadTest = (flags & TestRunFlags.RunOnMainThread) != 0;
+      // Tests flagged RunOnMainThread must run on the dispatcher thread itself, and the assertion
       // below checks that; the rest run under the main guard, which need not be that thread.
       var runScheduling = isMainThreadTest ? Scheduling.MainDispatcher : Scheduling.MainGuard;
 

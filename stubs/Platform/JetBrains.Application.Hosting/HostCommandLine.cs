@@ -7,7 +7,7 @@ using JetBrains.Util;
 
 namespace JetBrains.Application.Hosting
 {
-  public class HostCommandLine : ICommandLine
+  public class HostCommandLine : ICommandLine, IProductCommandLine
   {
     public HostCommandLine(FileSystemPath rootPath, string[] arguments, string commandLine)
     {
@@ -47,6 +47,9 @@ namespace JetBrains.Application.Hosting
     public ICollection<string> Keys => Parameters.Select(p => p.Key).ToList();
 
     public bool IsKeyDefined(string key) => Parameters.Any(p => string.Equals(p.Key, key, StringComparison.OrdinalIgnoreCase));
+
+    public bool IsKeyDefined(string key, bool caseSensitive) =>
+      Parameters.Any(p => string.Equals(p.Key, key, caseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase));
 
     public string TryGetKeyValue(string key) => Parameters.LastOrDefault(p => string.Equals(p.Key, key, StringComparison.OrdinalIgnoreCase)).Value;
   }

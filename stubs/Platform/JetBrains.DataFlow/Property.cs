@@ -6,7 +6,7 @@ using JetBrains.Lifetimes;
 
 namespace JetBrains.DataFlow
 {
-  public class Property<T> : IProperty<T>
+  public class Property<T> : IProperty<T>, IDisposable
   {
     private readonly object myLock = new object();
     private readonly string myName;
@@ -39,6 +39,9 @@ namespace JetBrains.DataFlow
     public Signal<T> Change { get; }
 
     public string Id => myName;
+
+    /// <summary>Ends the property: the handlers of its changes are dropped.</summary>
+    public void Dispose() => Change.ClearHandlers();
 
     public T Value
     {

@@ -90,6 +90,13 @@ namespace JetBrains.DataFlow
       Defer(source.Value);
     }
 
+    /// <summary>Logs each change of the property, as verbose records of the owner's category, while the lifetime lives.</summary>
+    public static void LogChanges<T>(this IProperty<T> property, Lifetime lifetime, object owner)
+    {
+      var logger = JetBrains.Util.Logging.Logger.GetLogger(owner.GetType());
+      property.Change.Advise(lifetime, value => JetBrains.Util.LoggerEx.Verbose(logger, "{0} = {1}", property.Id, value));
+    }
+
     /// <summary>As WhenNotNull, under the name that other callers use.</summary>
     public static void ForEachValue_NotNull<T>(this IProperty<T> property, Lifetime lifetime, Action<Lifetime, T> handler) where T : class =>
       property.WhenNotNull(lifetime, handler);

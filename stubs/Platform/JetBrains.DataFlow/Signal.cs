@@ -46,6 +46,13 @@ namespace JetBrains.DataFlow
     /// <summary>Calls the handler on each later fire, without the value.</summary>
     public void Advise_NoAcknowledgement(Lifetime lifetime, Action handler) => Advise(lifetime, _ => handler());
 
+    /// <summary>Drops the handlers advised.</summary>
+    internal void ClearHandlers()
+    {
+      lock (myHandlers)
+        myHandlers.Clear();
+    }
+
     public void Fire(T value)
     {
       if (myReadonlyToken != null)

@@ -25,6 +25,28 @@ namespace JetBrains.Threading
     /// <summary>The dispatcher last made on the calling thread; null when none was.</summary>
     public static JetDispatcher Current => ourCurrent;
 
+    /// <summary>A dispatcher of a thread of its own, which runs it until the lifetime ends; the name is the thread's.</summary>
+    public static JetDispatcher CreateDispatcherThread(JetBrains.Lifetimes.Lifetime lifetime, string name)
+    {
+      JetDispatcher dispatcher = null;
+      var stop = new ManualResetEvent(false);
+      using (var made = new ManualResetEvent(false))
+      {
+        new Thread(() =>
+        {
+          dispatcher = new JetDispatcher();
+          made.Set();
+          dispatcher.RunUntil(stop);
+        }) {Name = name, IsBackground = true}.Start();
+        made.WaitOne();
+      }
+      lifetime.OnTermination(() => stop.Set());
+      return dispatcher;
+    }
+
+    /// <summary>A task scheduler whose tasks run on this dispatcher.</summary>
+    public JetBrains.Application.Threading.Tasks.JetDispatcherTaskScheduler GetTaskScheduler() => new JetBrains.Application.Threading.Tasks.JetDispatcherTaskScheduler(this);
+
     /// <summary>The dispatcher of the calling thread, made now when it has none.</summary>
     public static JetDispatcher CurrentDispatcher => ourCurrent ?? new JetDispatcher();
 
@@ -43,6 +65,13 @@ namespace JetBrains.Threading
         myQueue.Enqueue(action);
       myQueued.Set();
     }
+
+    /// <summary>Queues the action, which runs only if the lifetime has not ended by then; the name is for reading only.</summary>
+    public void BeginInvoke(JetBrains.Lifetimes.Lifetime lifetime, string name, Action action) => BeginInvoke(name, () =>
+    {
+      if (lifetime.IsAlive)
+        action();
+    });
 
     /// <summary>Runs the action on the dispatcher's thread and waits for it; what it throws is thrown here.</summary>
     public void Invoke(string name, Action action, TaskPriority priority)
@@ -102,6 +131,9 @@ namespace JetBrains.Threading
       }
     }
   
+    /// <summary>Runs the queued actions of the calling thread's dispatcher for the time.</summary>
+    public static void Run(TimeSpan time) => Run(() => true, time);
+
     /// <summary>Runs the queued actions of the calling thread's dispatcher while the condition holds, at most for the
     /// time; the condition is checked after each action.</summary>
     public static void Run(Func<bool> condition, TimeSpan timeout)

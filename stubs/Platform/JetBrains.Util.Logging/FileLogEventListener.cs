@@ -14,6 +14,13 @@ namespace JetBrains.Util.Logging
       Directory.CreateDirectory(Path.GetDirectoryName(path.FullPath));
     }
 
+    /// <summary>A log that appends to the file, or starts it anew.</summary>
+    public FileLogEventListener(FileSystemPath path, bool append) : this(path)
+    {
+      if (!append)
+        File.WriteAllText(path.FullPath, "");
+    }
+
     /// <summary>The layout of a record; without one, a line of time, level, category and message.</summary>
     public PatternLayout Layout { get; set; }
 

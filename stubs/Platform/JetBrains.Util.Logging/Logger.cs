@@ -24,6 +24,15 @@ namespace JetBrains.Util.Logging
     /// <summary>The folder that file logs go to: JetLogs in the temporary folder.</summary>
     public static FileSystemPath LogFolderPath => FileSystemPath.Parse(Path.Combine(Path.GetTempPath(), "JetLogs"));
 
+    /// <summary>The log file of the name in the log folder.</summary>
+    public static FileSystemPath GetDefaultLogFile(string name) => LogFolderPath.Combine(name + ".log");
+
+    /// <summary>Whether the product writes its log to files.</summary>
+    public static bool IsFileLoggingEnabled { get; set; }
+
+    /// <summary>The level of the file logs when one is set; null for the default.</summary>
+    public static LoggingLevel? FileLoggingLevel { get; set; }
+
     /// <summary>Runs the action; an exception it throws is logged and goes no further.</summary>
     public static void CatchIgnore(Action action)
     {

@@ -1,5 +1,6 @@
 // Stand-in for the platform's trap of logged errors in tests: from its making until it is disposed, each error logged
-// (as a LoggerException with the logged exception inside) is kept, and ThrowLoggedExceptions throws those kept as one.
+// (as a LoggerException with the logged exception inside) is kept and told to ExceptionLogged, and ThrowLoggedExceptions
+// throws those kept as one.
 using System;
 using JetBrains.Lifetimes;
 using JetBrains.Util.Logging;
@@ -11,6 +12,11 @@ namespace JetBrains.Util.Tests
     private readonly Func<CompoundException> myFactory;
     private readonly LifetimeDefinition myLifetime = new LifetimeDefinition();
     private CompoundException myLogged;
+
+    /// <summary>A trap that keeps the errors in a plain compound exception.</summary>
+    public ThrowsAccumulatedLoggerExceptions() : this(() => new CompoundException())
+    {
+    }
 
     public ThrowsAccumulatedLoggerExceptions(Func<CompoundException> factory)
     {
@@ -33,8 +39,23 @@ namespace JetBrains.Util.Tests
     {
       if (!LoggingLevelEx.IsSeriousError(logEvent.Level))
         return;
+      var exception = new LoggerException(logEvent.Message, logEvent.OriginalException);
       lock (this)
-        myLogged.Add(new LoggerException(logEvent.Message, logEvent.OriginalException));
+        myLogged.Add(exception);
+      ExceptionLogged?.Invoke(this, new ExceptionEventArgs(exception));
+    }
+
+    /// <summary>Told of each error kept, on the thread that logged it.</summary>
+    public event EventHandler<ExceptionEventArgs> ExceptionLogged;
+
+    public sealed class ExceptionEventArgs : EventArgs
+    {
+      public ExceptionEventArgs(Exception exception)
+      {
+        Exception = exception;
+      }
+
+      public Exception Exception { get; }
     }
 
     /// <summary>Takes the errors kept so far and starts anew.</summary>

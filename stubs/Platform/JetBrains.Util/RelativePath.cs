@@ -42,6 +42,8 @@ namespace JetBrains.Util
     /// <summary>The last name of the path.</summary>
     public string Name => System.IO.Path.GetFileName(myPath.TrimEnd('/', '\\'));
 
+    public string NameWithoutExtension => System.IO.Path.GetFileNameWithoutExtension(Name);
+
     /// <summary>Equal when the names are, with either separator.</summary>
     public override bool Equals(object obj) => obj is RelativePath other && Normalized == other.Normalized;
 
