@@ -1,4 +1,5 @@
 // Stand-in for the platform's settings store.
+using JetBrains.DataFlow;
 using JetBrains.Lifetimes;
 
 namespace JetBrains.Application.Settings
@@ -9,5 +10,8 @@ namespace JetBrains.Application.Settings
 
     /// <summary>The store bound to the context, whose values can be followed while the lifetime lives.</summary>
     IContextBoundSettingsStoreLive BindToContextLive(Lifetime lifetime, ContextRange contextRange);
+
+    /// <summary>Fired after each change of a setting or of the instances of an indexed key.</summary>
+    ISignal<SettingsStoreChangeArgs> Changed { get; }
   }
 }

@@ -1,10 +1,13 @@
 // Stand-in for the platform's settings store: keeps the values set in memory, one layer for every context; an entry never set has the default of its SettingsEntry attribute; a live property of an entry follows the values set. An entry is a property or a field of its key class.
+// Indexed keys have instances, each under its index with the entries set on it; each change is told on Changed.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
 using JetBrains.DataFlow;
 using JetBrains.Lifetimes;
+using JetBrains.Util;
 
 namespace JetBrains.Application.Settings
 {
@@ -57,7 +60,106 @@ namespace JetBrains.Application.Settings
       foreach (var follower in followers)
         if (follower.Key == property)
           follower.Value(value);
+      Fire(property.DeclaringType, SettingsChangeType.Update, null, property.Name);
     }
+
+    private readonly Signal<SettingsStoreChangeArgs> myChanged = new Signal<SettingsStoreChangeArgs>();
+
+    // The instances of each indexed key class, in the order defined: the index and the entries set on the instance.
+    private readonly Dictionary<Type, List<KeyValuePair<object, Dictionary<MemberInfo, object>>>> myInstances =
+      new Dictionary<Type, List<KeyValuePair<object, Dictionary<MemberInfo, object>>>>();
+
+    public ISignal<SettingsStoreChangeArgs> Changed => myChanged;
+
+    public SettingsSchema Schema { get; } = new SettingsSchema();
+
+    public TKeyClass GetKey<TKeyClass>(SettingsOptimization optimization, IDictionary<SettingsKey, object> keyIndices)
+    {
+      lock (myValues)
+        return Materialize<TKeyClass>(Find(typeof(TKeyClass), IndexOf(typeof(TKeyClass), keyIndices)));
+    }
+
+    public void SetKey<TKeyClass>(SettingsKey key, TKeyClass value, IDictionary<SettingsKey, object> keyIndices, SettingsOptimization optimization)
+    {
+      var index = IndexOf(key.SettingsKeyClassClrType, keyIndices);
+      lock (myValues)
+      {
+        var entries = Find(key.SettingsKeyClassClrType, index) ?? Define(key.SettingsKeyClassClrType, index);
+        foreach (var entry in Entries(key.SettingsKeyClassClrType))
+          entries[entry] = entry is FieldInfo field ? field.GetValue(value) : ((PropertyInfo) entry).GetValue(value);
+      }
+      Fire(key.SettingsKeyClassClrType, SettingsChangeType.Update, index, null);
+    }
+
+    public void CreateIndexedKey(SettingsIndexedKey key, IDictionary<SettingsKey, object> keyIndices)
+    {
+      var index = IndexOf(key.SettingsKeyClassClrType, keyIndices);
+      lock (myValues)
+      {
+        if (Find(key.SettingsKeyClassClrType, index) != null)
+          return;
+        Define(key.SettingsKeyClassClrType, index);
+      }
+      Fire(key.SettingsKeyClassClrType, SettingsChangeType.Add, index, null);
+    }
+
+    public void DeleteIndexedKey(SettingsIndexedKey key, IDictionary<SettingsKey, object> keyIndices)
+    {
+      var index = IndexOf(key.SettingsKeyClassClrType, keyIndices);
+      lock (myValues)
+        if (!myInstances.TryGetValue(key.SettingsKeyClassClrType, out var instances) || instances.RemoveAll(instance => Equals(instance.Key, index)) == 0)
+          return;
+      Fire(key.SettingsKeyClassClrType, SettingsChangeType.Delete, index, null);
+    }
+
+    public IEnumerable<Pair<TIndex, TKeyClass>> EnumIndexedKeys<TIndex, TKeyClass>(IDictionary<SettingsKey, object> parentKeyIndices, SettingsOptimization optimization)
+    {
+      lock (myValues)
+        return myInstances.TryGetValue(typeof(TKeyClass), out var instances)
+          ? instances.Select(instance => new Pair<TIndex, TKeyClass>((TIndex) instance.Key, Materialize<TKeyClass>(instance.Value))).ToList()
+          : new List<Pair<TIndex, TKeyClass>>();
+    }
+
+    private static object IndexOf(Type keyClass, IDictionary<SettingsKey, object> keyIndices) =>
+      keyIndices.First(pair => pair.Key.SettingsKeyClassClrType == keyClass).Value;
+
+    private Dictionary<MemberInfo, object> Find(Type keyClass, object index) =>
+      myInstances.TryGetValue(keyClass, out var instances) ? instances.FirstOrDefault(instance => Equals(instance.Key, index)).Value : null;
+
+    private Dictionary<MemberInfo, object> Define(Type keyClass, object index)
+    {
+      if (!myInstances.TryGetValue(keyClass, out var instances))
+        myInstances[keyClass] = instances = new List<KeyValuePair<object, Dictionary<MemberInfo, object>>>();
+      var entries = new Dictionary<MemberInfo, object>();
+      instances.Add(new KeyValuePair<object, Dictionary<MemberInfo, object>>(index, entries));
+      return entries;
+    }
+
+    private static IEnumerable<MemberInfo> Entries(Type keyClass) =>
+      keyClass.GetMembers(BindingFlags.Public | BindingFlags.Instance).Where(member => (member is FieldInfo || member is PropertyInfo) && member.IsDefined(typeof(SettingsEntryAttribute), false));
+
+    /// <summary>An object of the key class with the entries set, and the defaults of the others.</summary>
+    private static TKeyClass Materialize<TKeyClass>(Dictionary<MemberInfo, object> entries)
+    {
+      var key = Activator.CreateInstance<TKeyClass>();
+      foreach (var entry in Entries(typeof(TKeyClass)))
+      {
+        object value = null;
+        if (entries == null || !entries.TryGetValue(entry, out value))
+          value = entry.GetCustomAttribute<SettingsEntryAttribute>().DefaultValue;
+        if (entry is FieldInfo field)
+          field.SetValue(key, value);
+        else
+          ((PropertyInfo) entry).SetValue(key, value);
+      }
+      return key;
+    }
+
+    private void Fire(Type keyClass, SettingsChangeType changeType, object index, string entry) =>
+      myChanged.Fire(new SettingsStoreChangeArgs(
+        new[] {new SettingsStoreChangeArgs.TypeWiseChange(keyClass, new SettingsStoreChangeArgs.SettingsKeyInstance(changeType, index,
+          entry == null ? new SettingsStoreChangeArgs.EntryChange[0] : new[] {new SettingsStoreChangeArgs.EntryChange(new SettingsStoreChangeArgs.SettingsEntryName(entry))}))},
+        changeType == SettingsChangeType.Delete ? new[] {index.ToString()} : new string[0]));
 
     private static MemberInfo GetEntry(LambdaExpression entry)
     {

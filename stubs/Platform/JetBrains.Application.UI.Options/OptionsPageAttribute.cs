@@ -25,5 +25,10 @@ namespace JetBrains.Application.UI.Options
     public OptionPageNestingType NestingType { get; set; }
 
     public double Sequence { get; set; }
+
+    public string HelpKeyword { get; set; }
+
+    /// <summary>Words that find the page in the options dialog's search.</summary>
+    public string[] SearchTags { get; set; }
   }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Reflection;
 using JetBrains.Annotations;
 using JetBrains.Application.Settings;
-using JetBrains.Platform.ClientServer.Settings;
 using JetBrains.Profiler.ProfilingSessions.Resources;
 using JetBrains.Util;
 

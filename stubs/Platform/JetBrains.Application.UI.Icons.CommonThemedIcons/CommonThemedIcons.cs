@@ -1,0 +1,28 @@
+// Stand-in for the platform's common icons (the icons are not drawn here: each is its name).
+using JetBrains.UI.Icons;
+
+namespace JetBrains.Application.UI.Icons.CommonThemedIcons
+{
+  public static class CommonThemedIcons
+  {
+    public sealed class Create
+    {
+      public static IconId Id { get; } = new IconId(nameof(Create));
+    }
+
+    public sealed class Duplicate
+    {
+      public static IconId Id { get; } = new IconId(nameof(Duplicate));
+    }
+
+    public sealed class Edit
+    {
+      public static IconId Id { get; } = new IconId(nameof(Edit));
+    }
+
+    public sealed class Remove
+    {
+      public static IconId Id { get; } = new IconId(nameof(Remove));
+    }
+  }
+}
