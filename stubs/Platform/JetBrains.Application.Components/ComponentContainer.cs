@@ -3,7 +3,7 @@
 // component that is of the parameter's type, created first), and calls the catalog's main methods the same way. A
 // component created on demand is created only when a parameter takes it. A container may instead take the parts of a
 // catalog set that bear an attribute, and be chained to a parent container that gives what it doesn't hold; a parameter
-// of IEnumerable<T> takes all that fit T, here and above.
+// of IEnumerable<T> takes all that fit T, here and above. A component that hides another is created in its place.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -32,6 +32,7 @@ namespace JetBrains.Application.Components
       myLifetime = lifetime;
       myCatalog = catalog;
       myTypes.AddRange(catalog.ComponentTypes);
+      DropHidden();
     }
 
     /// <summary>A container that holds the parts of the catalog sets registered; the name is for reading only.</summary>
@@ -44,7 +45,17 @@ namespace JetBrains.Application.Components
     public ComponentContainer RegisterCatalog<TAttribute>(ShellPartCatalogSet catalogSet) where TAttribute : Attribute
     {
       myTypes.AddRange(catalogSet.GetPartTypes(typeof(TAttribute)));
+      DropHidden();
       return this;
+    }
+
+    /// <summary>A component that hides another (IHideImplementation) takes its place: the hidden one is not created.</summary>
+    private void DropHidden()
+    {
+      var hidden = myTypes.SelectMany(type => type.GetInterfaces())
+        .Where(contract => contract.IsGenericType && contract.GetGenericTypeDefinition() == typeof(IHideImplementation<>))
+        .Select(contract => contract.GetGenericArguments()[0]).ToList();
+      myTypes.RemoveAll(hidden.Contains);
     }
 
     /// <summary>What this container doesn't hold, the parent gives.</summary>
@@ -78,7 +89,7 @@ namespace JetBrains.Application.Components
     /// <summary>Creates every component of the catalog but those created on demand.</summary>
     public void ComposeAll()
     {
-      foreach (var type in myCatalog.ComponentTypes.Where(t => t.GetCustomAttribute<ShellComponentAttribute>().Instantiation == null))
+      foreach (var type in myTypes.Where(t => t.GetCustomAttribute<ShellComponentAttribute>()?.Instantiation == null))
         GetComponent(type);
     }
 

@@ -16,6 +16,9 @@ namespace JetBrains.Application.Parts
     ContainerAsyncAnyThreadUnsafe,
     ContainerAsyncPrimaryThread,
 
+    /// <summary>Created with the container, on the primary thread.</summary>
+    ContainerSyncPrimaryThread,
+
     /// <summary>Created under the read lock.</summary>
     ReadLockAutomatic
   }

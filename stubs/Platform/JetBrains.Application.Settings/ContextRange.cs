@@ -14,5 +14,8 @@ namespace JetBrains.Application.Settings
 
     /// <summary>The range from one data context to another, e.g. a solution's.</summary>
     public static ContextRange Custom(IDataContext first, IDataContext last) => new ContextRange();
+
+    /// <summary>The range of the data context's settings layers, e.g. a project's.</summary>
+    public static ContextRange Smart(IDataContext context) => new ContextRange();
   }
 }

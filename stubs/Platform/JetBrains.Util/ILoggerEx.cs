@@ -17,6 +17,8 @@ namespace JetBrains.Util
 
     public static void Warn(this ILogger logger, string format, params object[] args) => Write(logger, LoggingLevel.WARN, format, args);
 
+    public static void Warn(this ILogger logger, Exception exception, string message) => logger.Log(LoggingLevel.WARN, message, exception);
+
     /// <summary>Called by its class name only, beside LoggerEx.Verbose.</summary>
     public static void Verbose(ILogger logger, string format, params object[] args) => Write(logger, LoggingLevel.VERBOSE, format, args);
 

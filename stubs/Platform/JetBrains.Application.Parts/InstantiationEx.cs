@@ -1,0 +1,10 @@
+// Stand-in for the platform's named ways of creating components.
+namespace JetBrains.Application.Parts
+{
+  public static class InstantiationEx
+  {
+    /// <summary>How components were created before they could be made asynchronously: with the container, on the
+    /// primary thread.</summary>
+    public const Instantiation LegacyDefault = Instantiation.ContainerSyncPrimaryThread;
+  }
+}
