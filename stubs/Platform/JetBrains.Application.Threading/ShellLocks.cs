@@ -11,6 +11,14 @@ namespace JetBrains.Application.Threading
     private readonly Thread myMainThread = Thread.CurrentThread;
     private readonly ReaderWriterLockSlim myLock = new ReaderWriterLockSlim(LockRecursionPolicy.SupportsRecursion);
 
+    public ShellLocks()
+    {
+      Shell = this;
+    }
+
+    /// <summary>The shell's locks: the process has one shell, whose locks are those made last.</summary>
+    internal static ShellLocks Shell { get; private set; }
+
     public ReentrancyGuard ReentrancyGuard { get; } = new ReentrancyGuard();
 
     /// <summary>The dispatcher of the thread that created the locks.</summary>

@@ -21,6 +21,10 @@ namespace JetBrains.Application.Threading
         locks.ExecuteWithReadLock(action);
     }
 
+    /// <summary>Runs the action under the read lock, now or when it can be had, while the lifetime lasts.</summary>
+    public static void ExecuteOrQueueReadLockEx(this IShellLocks locks, Lifetime lifetime, string name, Action action) =>
+      locks.ExecuteOrQueueReadLock(lifetime, name, action);
+
     public static void ExecuteOrQueueReadLock(this IShellLocks locks, string name, Action action) =>
       locks.ExecuteOrQueueReadLock(Lifetime.Eternal, name, action);
 

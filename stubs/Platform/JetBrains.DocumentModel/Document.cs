@@ -1,6 +1,7 @@
 // Stand-in for the platform's document implementation: holds the text in a buffer and tells the DocumentChanged handlers of each edit.
 using System;
 using System.Text;
+using JetBrains.DataFlow;
 using JetBrains.Text;
 using JetBrains.Util;
 

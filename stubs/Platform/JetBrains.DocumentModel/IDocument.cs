@@ -1,6 +1,7 @@
 // Stand-in for the platform's document: the text of a file being edited, with the encoding it is saved in.
 using System;
 using System.Text;
+using JetBrains.DataFlow;
 using JetBrains.Text;
 using JetBrains.Util;
 

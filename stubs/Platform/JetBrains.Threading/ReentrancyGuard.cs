@@ -41,6 +41,15 @@ namespace JetBrains.Threading
     }
       /// <summary>Runs the action under the guard now; asking for it while another action runs under the guard on this
     /// thread is a reentrancy error.</summary>
+    /// <summary>Runs the function under the guard now, as Execute does, and gives its result; the number names the
+    /// message of a reentrancy error.</summary>
+    public T Execute<T>(string name, int messageNumber, Func<ReentrancyGuard, T> function)
+    {
+      var result = default(T);
+      Execute(name, () => result = function(this));
+      return result;
+    }
+
     public void Execute(string name, Action action)
     {
       if (myExecuting.Value)

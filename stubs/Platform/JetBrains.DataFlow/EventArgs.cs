@@ -1,5 +1,5 @@
 // Stand-in for the platform's event arguments that carry one value.
-namespace JetBrains.Util
+namespace JetBrains.DataFlow
 {
   public class EventArgs<T> : System.EventArgs
   {
