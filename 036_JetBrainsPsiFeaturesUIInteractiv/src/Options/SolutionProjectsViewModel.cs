@@ -10,7 +10,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Options
     /// </summary>
     public class SolutionProjectsViewModel : AAutomation
     {
-        public SolutionProjectsViewModel(ISolution solution, System.Collections.Generic.JetHashSet<Guid> selectedProjects)
+        public SolutionProjectsViewModel(ISolution solution, JetBrains.Util.JetHashSet<Guid> selectedProjects)
         {
             Solution = solution;
             SelectedProjects = selectedProjects;
@@ -18,7 +18,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Options
 
         public ISolution Solution { get; }
 
-        public System.Collections.Generic.JetHashSet<Guid> SelectedProjects { get; }
+        public JetBrains.Util.JetHashSet<Guid> SelectedProjects { get; }
 
         /// <summary>
         /// Settable callback holding one handler at a time; a second += combines delegates.

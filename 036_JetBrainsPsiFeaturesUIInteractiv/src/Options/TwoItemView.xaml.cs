@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using JetBrains.Application.UI.Automation;
-using JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Resources;
-using JetBrains.UI.PluginSupport;
 using JetBrains.UI.RichText;
 
 namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Options

@@ -24,6 +24,10 @@ namespace JetBrains.DataFlow
     {
     }
 
+    /// <summary>Whether adding an item held already, or removing one not held, is passed over rather than reported as an
+    /// error; the stand-in reports neither.</summary>
+    public bool SuppressItemErrors { get; set; }
+
     /// <summary>True while the collection holds an item, for the lifetime.</summary>
     public IProperty<bool> CreateIsNotEmpty(Lifetime lifetime)
     {

@@ -16,6 +16,10 @@ namespace JetBrains.DataFlow
     public static void Advise_HasNew<T>(this Signal<T> signal, Lifetime lifetime, Action<PropertyChangedEventArgs<T>> handler) =>
       signal.Advise(lifetime, value => handler(new PropertyChangedEventArgs<T>(value)));
 
+    /// <summary>Calls the handler on each later change, each of which has a new value.</summary>
+    public static void Advise_HasNew<T>(this Signal<T> signal, Lifetime lifetime, Action handler) =>
+      signal.Advise(lifetime, value => handler());
+
     /// <summary>Calls the handler each time the value becomes true.</summary>
     public static void Advise_RaisingFront(this Signal<bool> signal, Lifetime lifetime, Action handler) =>
       signal.Advise(lifetime, value =>
@@ -35,6 +39,29 @@ namespace JetBrains.DataFlow
       var args = new InOutEventArgs<TIn, TOut>(input);
       signal.Fire(args);
       return args.Out;
+    }
+
+    /// <summary>Each firing of the source fires the target later, on the dispatcher of the thread that set up the flow;
+    /// firings before the target has fired come out as one.</summary>
+    public static void FlowDeferredInto(this ISimpleSignal source, Lifetime lifetime, ISimpleSignal target)
+    {
+      var dispatcher = JetBrains.Threading.JetDispatcher.CurrentDispatcher;
+      var pending = false;
+      source.Advise(lifetime, () =>
+      {
+        lock (target)
+        {
+          if (pending)
+            return;
+          pending = true;
+        }
+        dispatcher.BeginInvoke(lifetime, "FlowDeferredInto", () =>
+        {
+          lock (target)
+            pending = false;
+          target.Fire();
+        });
+      });
     }
   }
 }

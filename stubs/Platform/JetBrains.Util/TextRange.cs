@@ -18,6 +18,9 @@ namespace JetBrains.Util
 
     public int Length => EndOffset - StartOffset;
 
+    /// <summary>No range: the offsets of a thing that has none.</summary>
+    public static readonly TextRange InvalidRange = new TextRange(-1, -1);
+
     public static TextRange FromLength(int startOffset, int length) => new TextRange(startOffset, startOffset + length);
 
     public bool Equals(TextRange other) => StartOffset == other.StartOffset && EndOffset == other.EndOffset;

@@ -8,6 +8,9 @@ namespace JetBrains.Application.UI.Components.Theming
   {
     IProperty<bool> IsDarkTheme(Lifetime lifetime);
 
+    /// <summary>Whether the theme is dark, live for as long as the manager lives.</summary>
+    IProperty<bool> IsDarkTheme();
+
     IProperty<EitherColor> CreateLiveColor(Lifetime lifetime, ThemeColor color);
   }
 }

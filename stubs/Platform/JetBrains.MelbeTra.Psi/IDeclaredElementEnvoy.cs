@@ -1,0 +1,7 @@
+// Stand-in for the product's handle of a declared element (a type, member or namespace) that outlives the code model.
+namespace JetBrains.MelbeTra.Psi
+{
+  public interface IDeclaredElementEnvoy
+  {
+  }
+}
