@@ -57,5 +57,13 @@ namespace JetBrains.Application.Threading
     /// waited for while a writer holds it), while the lifetime lasts.</summary>
     public static void ExecuteOrQueueWithReadLockWhenReadLockAvailable(this IShellLocks locks, Lifetime lifetime, string name, TimeSpan retry, Action action) =>
       locks.ExecuteOrQueueReadLock(lifetime, name, action);
+
+    /// <summary>Queues the action on the main thread, to run later while the lifetime lasts.</summary>
+    public static void Queue(this IShellLocks locks, Lifetime lifetime, string name, Action action) =>
+      locks.Dispatcher.BeginInvoke(name, () =>
+      {
+        if (lifetime.IsAlive)
+          action();
+      });
   }
 }

@@ -4,6 +4,7 @@ namespace JetBrains.Application.UI.Options
 {
   public enum OptionPageNestingType
   {
-    INNER_PAGE
+    INNER_PAGE,
+    DIALOG
   }
 }

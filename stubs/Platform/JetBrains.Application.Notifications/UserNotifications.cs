@@ -1,0 +1,36 @@
+// Stand-in for the platform's notifications to the user (the balloons that show them are the host's): each notification
+// is kept while its lifetime lasts.
+using System.Collections.Generic;
+using JetBrains.Lifetimes;
+
+namespace JetBrains.Application.Notifications
+{
+  public class UserNotifications
+  {
+    private readonly List<UserNotification> myNotifications = new List<UserNotification>();
+
+    /// <summary>The notifications whose lifetimes last, in the order created.</summary>
+    public IList<UserNotification> Notifications
+    {
+      get
+      {
+        lock (myNotifications)
+          return myNotifications.ToArray();
+      }
+    }
+
+    public UserNotification CreateNotification(Lifetime lifetime, NotificationSeverity severity, string title, string body = null,
+      UserNotificationCommand userLifetimeCommand = null)
+    {
+      var notification = new UserNotification(severity, title, body, userLifetimeCommand);
+      lock (myNotifications)
+        myNotifications.Add(notification);
+      lifetime.OnTermination(() =>
+      {
+        lock (myNotifications)
+          myNotifications.Remove(notification);
+      });
+      return notification;
+    }
+  }
+}

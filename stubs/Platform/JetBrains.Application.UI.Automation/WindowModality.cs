@@ -1,0 +1,9 @@
+// Stand-in for the platform's modality of a window that a view owner shows.
+
+namespace JetBrains.Application.UI.Automation
+{
+  public enum WindowModality
+  {
+    TaskModal
+  }
+}

@@ -1,0 +1,24 @@
+// Stand-in for the platform's options page that lists its headers and options one under another (the options dialog
+// that shows them is the host's).
+using System;
+using System.Collections.Generic;
+using System.Linq.Expressions;
+using JetBrains.Lifetimes;
+
+namespace JetBrains.Application.UI.Options.OptionsDialog
+{
+  public abstract class SimpleOptionsPage
+  {
+    protected SimpleOptionsPage(Lifetime lifetime, OptionsSettingsSmartContext optionsSettingsSmartContext)
+    {
+    }
+
+    /// <summary>The page's lines, headers and options, in the order added.</summary>
+    public List<string> Lines { get; } = new List<string>();
+
+    protected void AddHeader(string text) => Lines.Add(text);
+
+    /// <summary>A check box of the settings entry that the expression names.</summary>
+    protected void AddBoolOption<TKey>(Expression<Func<TKey, bool>> entry, string text) => Lines.Add(text);
+  }
+}
