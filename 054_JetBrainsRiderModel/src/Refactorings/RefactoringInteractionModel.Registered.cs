@@ -1,11 +1,15 @@
+using System.Collections.Generic;
+using JetBrains.Application.UI.UIAutomation;
 using JetBrains.Platform.RdFramework;
 using JetBrains.Platform.RdFramework.Base;
+using JetBrains.Platform.RdFramework.Impl;
 using JetBrains.Platform.RdFramework.Util;
 using JetBrains.Util.PersistentMap;
 
 // The values that RefactoringInteractionModel registers for the refactorings' pages and dialogs, which no file
 // of the program holds: no file of this part names their fields, so each carries none and travels as its class
-// name.
+// name, except those whose members part 064's pages and views name (the inline method and safe delete pages, the
+// change signature view's signatures).
 namespace JetBrains.Rider.Model.Refactorings
 {
   public class AnonymousToDeclaredTypeModel : IPrintable
@@ -23,19 +27,35 @@ namespace JetBrains.Rider.Model.Refactorings
     public override int GetHashCode() => 0;
   }
 
-  public class ApplyChangeSignatureModel : IPrintable
+  /// <summary>What the change signature view shows: the old and the new signature, each a list of items whose last is the
+  /// whole signature, and the arrows from the old items to where they went.</summary>
+  public class ApplyChangeSignatureModel : IPrintable, IAutomation
   {
-    public static ApplyChangeSignatureModel Read(SerializationCtx ctx, UnsafeReader reader) => new ApplyChangeSignatureModel();
+    public ApplyChangeSignatureModel(List<ChangeSignatureItem> oldItems, List<ChangeSignatureItem> newItems, List<ChangeSignatureArrows> arrows)
+    {
+      OldItems = oldItems;
+      NewItems = newItems;
+      Arrows = arrows;
+    }
+
+    public List<ChangeSignatureItem> OldItems { get; }
+
+    public List<ChangeSignatureItem> NewItems { get; }
+
+    public List<ChangeSignatureArrows> Arrows { get; }
+
+    public static ApplyChangeSignatureModel Read(SerializationCtx ctx, UnsafeReader reader) => new ApplyChangeSignatureModel(
+      Serializers.ReadList(ctx, reader, ChangeSignatureItem.Read), Serializers.ReadList(ctx, reader, ChangeSignatureItem.Read),
+      Serializers.ReadList(ctx, reader, ChangeSignatureArrows.Read));
 
     public static void Write(SerializationCtx ctx, UnsafeWriter writer, ApplyChangeSignatureModel value)
     {
+      Serializers.WriteList(ctx, writer, value.OldItems, ChangeSignatureItem.Write);
+      Serializers.WriteList(ctx, writer, value.NewItems, ChangeSignatureItem.Write);
+      Serializers.WriteList(ctx, writer, value.Arrows, ChangeSignatureArrows.Write);
     }
 
-    public void Print(PrettyPrinter printer) => printer.Print("ApplyChangeSignatureModel ()");
-
-    public override bool Equals(object obj) => obj is ApplyChangeSignatureModel;
-
-    public override int GetHashCode() => 0;
+    public void Print(PrettyPrinter printer) => printer.Print("ApplyChangeSignatureModel (" + OldItems.Count + " -> " + NewItems.Count + ")");
   }
 
   public class BulkRenameModel : IPrintable
@@ -53,34 +73,70 @@ namespace JetBrains.Rider.Model.Refactorings
     public override int GetHashCode() => 0;
   }
 
+  /// <summary>An arrow of the change signature view: from an item of the old signature to one of the new (indices).</summary>
   public class ChangeSignatureArrows : IPrintable
   {
-    public static ChangeSignatureArrows Read(SerializationCtx ctx, UnsafeReader reader) => new ChangeSignatureArrows();
+    public ChangeSignatureArrows(int from, int to)
+    {
+      From = from;
+      To = to;
+    }
+
+    public int From { get; }
+
+    public int To { get; }
+
+    public static ChangeSignatureArrows Read(SerializationCtx ctx, UnsafeReader reader) => new ChangeSignatureArrows(reader.ReadInt32(), reader.ReadInt32());
 
     public static void Write(SerializationCtx ctx, UnsafeWriter writer, ChangeSignatureArrows value)
     {
+      writer.Write(value.From);
+      writer.Write(value.To);
     }
 
-    public void Print(PrettyPrinter printer) => printer.Print("ChangeSignatureArrows ()");
+    public void Print(PrettyPrinter printer) => printer.Print("ChangeSignatureArrows (" + From + " -> " + To + ")");
 
-    public override bool Equals(object obj) => obj is ChangeSignatureArrows;
+    public override bool Equals(object obj) => obj is ChangeSignatureArrows other && other.From == From && other.To == To;
 
-    public override int GetHashCode() => 0;
+    public override int GetHashCode() => From * 397 ^ To;
   }
 
+  /// <summary>A piece of a signature as the change signature view draws it: a leaf's text, or the indices of its children
+  /// in its signature's list. Items are told apart by reference, as the view keeps their outlines.</summary>
   public class ChangeSignatureItem : IPrintable
   {
-    public static ChangeSignatureItem Read(SerializationCtx ctx, UnsafeReader reader) => new ChangeSignatureItem();
+    public ChangeSignatureItem(string text, ChangeSignatureState state, bool isChanged, bool isBold, List<int> children)
+    {
+      Text = text;
+      State = state;
+      IsChanged = isChanged;
+      IsBold = isBold;
+      Children = children;
+    }
+
+    public string Text { get; }
+
+    public ChangeSignatureState State { get; }
+
+    public bool IsChanged { get; }
+
+    public bool IsBold { get; }
+
+    public List<int> Children { get; }
+
+    public static ChangeSignatureItem Read(SerializationCtx ctx, UnsafeReader reader) => new ChangeSignatureItem(Serializers.ReadString(ctx, reader),
+      Serializers.ReadEnum<ChangeSignatureState>(ctx, reader), reader.ReadBoolean(), reader.ReadBoolean(), Serializers.ReadList(ctx, reader, Serializers.ReadInt));
 
     public static void Write(SerializationCtx ctx, UnsafeWriter writer, ChangeSignatureItem value)
     {
+      Serializers.WriteString(ctx, writer, value.Text);
+      Serializers.WriteEnum(ctx, writer, value.State);
+      writer.Write(value.IsChanged);
+      writer.Write(value.IsBold);
+      Serializers.WriteList(ctx, writer, value.Children, Serializers.WriteInt);
     }
 
-    public void Print(PrettyPrinter printer) => printer.Print("ChangeSignatureItem ()");
-
-    public override bool Equals(object obj) => obj is ChangeSignatureItem;
-
-    public override int GetHashCode() => 0;
+    public void Print(PrettyPrinter printer) => printer.Print("ChangeSignatureItem (" + Text + ")");
   }
 
   public class ChangeSignatureParametersModel : IPrintable
@@ -428,19 +484,48 @@ namespace JetBrains.Rider.Model.Refactorings
     public override int GetHashCode() => 0;
   }
 
-  public class InlineMethodPageModel : IPrintable
+  /// <summary>The inline method page: whether all usages are inlined and whether the declaration is removed (the names of its view's check boxes).</summary>
+  public class InlineMethodPageModel : RdBindableBase, IAutomation
   {
-    public static InlineMethodPageModel Read(SerializationCtx ctx, UnsafeReader reader) => new InlineMethodPageModel();
+    private readonly RdProperty<bool> _InlineAllUsages;
+    private readonly RdProperty<bool> _RemoveDeclaration;
 
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, InlineMethodPageModel value)
+    public IRdProperty<bool> InlineAllUsages => _InlineAllUsages;
+    public IRdProperty<bool> RemoveDeclaration => _RemoveDeclaration;
+
+    private InlineMethodPageModel(RdProperty<bool> inlineAllUsages, RdProperty<bool> removeDeclaration)
+    {
+      _InlineAllUsages = inlineAllUsages;
+      _RemoveDeclaration = removeDeclaration;
+    }
+
+    public InlineMethodPageModel() : this(NewBool(), NewBool())
     {
     }
 
-    public void Print(PrettyPrinter printer) => printer.Print("InlineMethodPageModel ()");
+    protected override void Init(Lifetime lifetime)
+    {
+      _InlineAllUsages.BindEx(lifetime, this, "inlineAllUsages");
+      _RemoveDeclaration.BindEx(lifetime, this, "removeDeclaration");
+    }
 
-    public override bool Equals(object obj) => obj is InlineMethodPageModel;
+    public override void Identify(IIdentities ids)
+    {
+      _InlineAllUsages.IdentifyEx(ids);
+      _RemoveDeclaration.IdentifyEx(ids);
+    }
 
-    public override int GetHashCode() => 0;
+    private static RdProperty<bool> NewBool() => new RdProperty<bool>(Serializers.ReadBool, Serializers.WriteBool);
+
+    private static RdProperty<bool> ReadBool(SerializationCtx ctx, UnsafeReader reader) => RdProperty<bool>.Read(ctx, reader, Serializers.ReadBool, Serializers.WriteBool);
+
+    public static InlineMethodPageModel Read(SerializationCtx ctx, UnsafeReader reader) => new InlineMethodPageModel(ReadBool(ctx, reader), ReadBool(ctx, reader));
+
+    public static void Write(SerializationCtx ctx, UnsafeWriter writer, InlineMethodPageModel value)
+    {
+      RdProperty<bool>.Write(ctx, writer, value._InlineAllUsages);
+      RdProperty<bool>.Write(ctx, writer, value._RemoveDeclaration);
+    }
   }
 
   public class InlineParameterInvocationsModel : IPrintable
@@ -668,7 +753,7 @@ namespace JetBrains.Rider.Model.Refactorings
     public override int GetHashCode() => 0;
   }
 
-  public class MoveIntoMatchingFilesModel : IPrintable
+  public class MoveIntoMatchingFilesModel : IPrintable, IAutomation
   {
     public static MoveIntoMatchingFilesModel Read(SerializationCtx ctx, UnsafeReader reader) => new MoveIntoMatchingFilesModel();
 
@@ -953,49 +1038,117 @@ namespace JetBrains.Rider.Model.Refactorings
     public override int GetHashCode() => 0;
   }
 
-  public class SafeDeleteDeleteFilesModel : IPrintable
+  /// <summary>The safe delete page that asks whether the files left empty are deleted (the name of its view's check box).</summary>
+  public class SafeDeleteDeleteFilesModel : RdBindableBase, IAutomation
   {
-    public static SafeDeleteDeleteFilesModel Read(SerializationCtx ctx, UnsafeReader reader) => new SafeDeleteDeleteFilesModel();
+    private readonly RdProperty<bool> _DeleteFiles;
+
+    public IRdProperty<bool> DeleteFiles => _DeleteFiles;
+
+    private SafeDeleteDeleteFilesModel(RdProperty<bool> deleteFiles)
+    {
+      _DeleteFiles = deleteFiles;
+    }
+
+    public SafeDeleteDeleteFilesModel() : this(NewBool())
+    {
+    }
+
+    protected override void Init(Lifetime lifetime)
+    {
+      _DeleteFiles.BindEx(lifetime, this, "deleteFiles");
+    }
+
+    public override void Identify(IIdentities ids)
+    {
+      _DeleteFiles.IdentifyEx(ids);
+    }
+
+    private static RdProperty<bool> NewBool() => new RdProperty<bool>(Serializers.ReadBool, Serializers.WriteBool);
+
+    private static RdProperty<bool> ReadBool(SerializationCtx ctx, UnsafeReader reader) => RdProperty<bool>.Read(ctx, reader, Serializers.ReadBool, Serializers.WriteBool);
+
+    public static SafeDeleteDeleteFilesModel Read(SerializationCtx ctx, UnsafeReader reader) => new SafeDeleteDeleteFilesModel(ReadBool(ctx, reader));
 
     public static void Write(SerializationCtx ctx, UnsafeWriter writer, SafeDeleteDeleteFilesModel value)
     {
+      RdProperty<bool>.Write(ctx, writer, value._DeleteFiles);
     }
-
-    public void Print(PrettyPrinter printer) => printer.Print("SafeDeleteDeleteFilesModel ()");
-
-    public override bool Equals(object obj) => obj is SafeDeleteDeleteFilesModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class SafeDeleteInheritorsPageModel : IPrintable
+  /// <summary>The safe delete page that asks whether a type's inheritors are deleted too (the name of its view's choice).</summary>
+  public class SafeDeleteInheritorsPageModel : RdBindableBase, IAutomation
   {
-    public static SafeDeleteInheritorsPageModel Read(SerializationCtx ctx, UnsafeReader reader) => new SafeDeleteInheritorsPageModel();
+    private readonly RdProperty<bool> _DeleteInheritors;
+
+    public IRdProperty<bool> DeleteInheritors => _DeleteInheritors;
+
+    private SafeDeleteInheritorsPageModel(RdProperty<bool> deleteInheritors)
+    {
+      _DeleteInheritors = deleteInheritors;
+    }
+
+    public SafeDeleteInheritorsPageModel() : this(NewBool())
+    {
+    }
+
+    protected override void Init(Lifetime lifetime)
+    {
+      _DeleteInheritors.BindEx(lifetime, this, "deleteInheritors");
+    }
+
+    public override void Identify(IIdentities ids)
+    {
+      _DeleteInheritors.IdentifyEx(ids);
+    }
+
+    private static RdProperty<bool> NewBool() => new RdProperty<bool>(Serializers.ReadBool, Serializers.WriteBool);
+
+    private static RdProperty<bool> ReadBool(SerializationCtx ctx, UnsafeReader reader) => RdProperty<bool>.Read(ctx, reader, Serializers.ReadBool, Serializers.WriteBool);
+
+    public static SafeDeleteInheritorsPageModel Read(SerializationCtx ctx, UnsafeReader reader) => new SafeDeleteInheritorsPageModel(ReadBool(ctx, reader));
 
     public static void Write(SerializationCtx ctx, UnsafeWriter writer, SafeDeleteInheritorsPageModel value)
     {
+      RdProperty<bool>.Write(ctx, writer, value._DeleteInheritors);
     }
-
-    public void Print(PrettyPrinter printer) => printer.Print("SafeDeleteInheritorsPageModel ()");
-
-    public override bool Equals(object obj) => obj is SafeDeleteInheritorsPageModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class SafeDeleteOverridableMemberModel : IPrintable
+  /// <summary>The safe delete page of an overridable member: what of its hierarchy is deleted, the base member's name shown, and whether its inheritors may be chosen.</summary>
+  public class SafeDeleteOverridableMemberModel : RdBindableBase
   {
-    public static SafeDeleteOverridableMemberModel Read(SerializationCtx ctx, UnsafeReader reader) => new SafeDeleteOverridableMemberModel();
+    private readonly RdProperty<SafeDeleteOverridableMemberEnum> _ReplaceType;
 
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, SafeDeleteOverridableMemberModel value)
+    public string BaseName {get; private set;}
+
+    public bool EnableInheritor {get; private set;}
+
+    public IRdProperty<SafeDeleteOverridableMemberEnum> ReplaceType => _ReplaceType;
+
+    private SafeDeleteOverridableMemberModel(string baseName, bool enableInheritor, RdProperty<SafeDeleteOverridableMemberEnum> replaceType)
+    {
+      BaseName = baseName;
+      EnableInheritor = enableInheritor;
+      _ReplaceType = replaceType;
+    }
+
+    public SafeDeleteOverridableMemberModel(string baseName, bool enableInheritor) : this(baseName, enableInheritor, new RdProperty<SafeDeleteOverridableMemberEnum>(Serializers.ReadEnum<SafeDeleteOverridableMemberEnum>, Serializers.WriteEnum))
     {
     }
 
-    public void Print(PrettyPrinter printer) => printer.Print("SafeDeleteOverridableMemberModel ()");
+    protected override void Init(Lifetime lifetime) => _ReplaceType.BindEx(lifetime, this, "replaceType");
 
-    public override bool Equals(object obj) => obj is SafeDeleteOverridableMemberModel;
+    public override void Identify(IIdentities ids) => _ReplaceType.IdentifyEx(ids);
 
-    public override int GetHashCode() => 0;
+    public static SafeDeleteOverridableMemberModel Read(SerializationCtx ctx, UnsafeReader reader) =>
+      new SafeDeleteOverridableMemberModel(reader.ReadString(), reader.ReadBoolean(), RdProperty<SafeDeleteOverridableMemberEnum>.Read(ctx, reader, Serializers.ReadEnum<SafeDeleteOverridableMemberEnum>, Serializers.WriteEnum));
+
+    public static void Write(SerializationCtx ctx, UnsafeWriter writer, SafeDeleteOverridableMemberModel value)
+    {
+      writer.Write(value.BaseName);
+      writer.Write(value.EnableInheritor);
+      RdProperty<SafeDeleteOverridableMemberEnum>.Write(ctx, writer, value._ReplaceType);
+    }
   }
 
   public class SafeDeleteReferenceUsagesModel : IPrintable
@@ -1013,19 +1166,41 @@ namespace JetBrains.Rider.Model.Refactorings
     public override int GetHashCode() => 0;
   }
 
-  public class SafeDeleteReplaceTypeUsagesModel : IPrintable
+  /// <summary>The safe delete page of a type's usages: what replaces them, with the names of the base and derived types that may (empty: none).</summary>
+  public class SafeDeleteReplaceTypeUsagesModel : RdBindableBase
   {
-    public static SafeDeleteReplaceTypeUsagesModel Read(SerializationCtx ctx, UnsafeReader reader) => new SafeDeleteReplaceTypeUsagesModel();
+    private readonly RdProperty<SafeDeleteReplaceTypeUsagesEnum> _ReplaceType;
 
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, SafeDeleteReplaceTypeUsagesModel value)
+    public string BaseName {get; private set;}
+
+    public string InheritorName {get; private set;}
+
+    public IRdProperty<SafeDeleteReplaceTypeUsagesEnum> ReplaceType => _ReplaceType;
+
+    private SafeDeleteReplaceTypeUsagesModel(string baseName, string inheritorName, RdProperty<SafeDeleteReplaceTypeUsagesEnum> replaceType)
+    {
+      BaseName = baseName;
+      InheritorName = inheritorName;
+      _ReplaceType = replaceType;
+    }
+
+    public SafeDeleteReplaceTypeUsagesModel(string baseName, string inheritorName) : this(baseName, inheritorName, new RdProperty<SafeDeleteReplaceTypeUsagesEnum>(Serializers.ReadEnum<SafeDeleteReplaceTypeUsagesEnum>, Serializers.WriteEnum))
     {
     }
 
-    public void Print(PrettyPrinter printer) => printer.Print("SafeDeleteReplaceTypeUsagesModel ()");
+    protected override void Init(Lifetime lifetime) => _ReplaceType.BindEx(lifetime, this, "replaceType");
 
-    public override bool Equals(object obj) => obj is SafeDeleteReplaceTypeUsagesModel;
+    public override void Identify(IIdentities ids) => _ReplaceType.IdentifyEx(ids);
 
-    public override int GetHashCode() => 0;
+    public static SafeDeleteReplaceTypeUsagesModel Read(SerializationCtx ctx, UnsafeReader reader) =>
+      new SafeDeleteReplaceTypeUsagesModel(reader.ReadString(), reader.ReadString(), RdProperty<SafeDeleteReplaceTypeUsagesEnum>.Read(ctx, reader, Serializers.ReadEnum<SafeDeleteReplaceTypeUsagesEnum>, Serializers.WriteEnum));
+
+    public static void Write(SerializationCtx ctx, UnsafeWriter writer, SafeDeleteReplaceTypeUsagesModel value)
+    {
+      writer.Write(value.BaseName);
+      writer.Write(value.InheritorName);
+      RdProperty<SafeDeleteReplaceTypeUsagesEnum>.Write(ctx, writer, value._ReplaceType);
+    }
   }
 
   public class SelectTypePartModel : IPrintable

@@ -28,6 +28,9 @@ namespace JetBrains.Platform.RdFramework.Base
     {
     }
 
+    /// <summary>The newer framework's form: the entity takes the id given, its members get theirs from the ids.</summary>
+    public virtual void Identify(IIdentities ids, RdId id) => Identify(ids);
+
     /// <summary>The class name and the public properties that it and its subclasses declare.</summary>
     public virtual void Print(PrettyPrinter printer) => printer.PrintFields(this);
   }

@@ -29,6 +29,12 @@ namespace JetBrains.Platform.RdFramework.Base
         RdId = ids.Next();
     }
 
+    public override void Identify(IIdentities ids, RdFramework.RdId id)
+    {
+      RdId = id.Value;
+      Identify(ids);
+    }
+
     public abstract void OnWireReceived(UnsafeReader reader);
 
     protected SerializationCtx Ctx => new SerializationCtx(Protocol.Serializers);

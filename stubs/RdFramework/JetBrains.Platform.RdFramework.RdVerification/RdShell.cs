@@ -29,7 +29,7 @@ namespace JetBrains.Platform.RdFramework.RdVerification
     {
       RdReflection.Activator.ReflectionInit(bindable);
       var name = ReflectionRdActivator.GetTypeName(bindable.GetType());
-      bindable.Identify(Protocol.Identities, RdId.Root.Mix(name));
+      bindable.Identify(Protocol.Identities, JetBrains.Rd.RdId.Root.Mix(name));
       bindable.BindTopLevel(lifetime, Protocol, name);
     }
 

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using JetBrains.Application.UI.Automation;
 using JetBrains.MelbeTra.Feature.Services.Refactorings;
-using JetBrains.MelbeTra.Refactorings.SafeDelete;
 using JetBrains.MelbeTra.Refactorings.SafeDeleteTheSecond;
 using JetBrains.Rider.Model.Refactorings;
 
@@ -25,7 +24,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.RefactoringW
     {
     }
 
-    public SafeDeletePageOverridableMember(SafeDeleteOverridableMemberModel model, JetBrains.DataFlow.Lifetime lifetime, JetBrains.Application.UI.Components.IUIApplication application)
+    public SafeDeletePageOverridableMember(SafeDeleteOverridableMemberModel model, JetBrains.Lifetimes.Lifetime lifetime, JetBrains.Application.UI.Components.IUIApplication application)
     {
       myModel = model;
       var protocol = new JetBrains.Platform.RdFramework.LocalProtocolStub(application.ShellLocks);
@@ -45,15 +44,15 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.RefactoringW
     {
       if (myRemoveAllInheritors.Checked)
       {
-        myModel.ReplaceType.Value = SafeDeleteOverridableMemberEnum.REMOVE_ALL_INHERITORS;
+        myModel.ReplaceType.Value = SafeDeleteOverridableMemberEnum.Inheritors;
       }
       else if (myRemoveAllRadio.Checked)
       {
-        myModel.ReplaceType.Value = SafeDeleteOverridableMemberEnum.REMOVE_WHOLE_HIERARCHY;
+        myModel.ReplaceType.Value = SafeDeleteOverridableMemberEnum.All;
       }
       else if (myRemoveSingle.Checked)
       {
-        myModel.ReplaceType.Value = SafeDeleteOverridableMemberEnum.REMOVE_SINGLE_MEMBER;
+        myModel.ReplaceType.Value = SafeDeleteOverridableMemberEnum.Single;
       }
     }
 

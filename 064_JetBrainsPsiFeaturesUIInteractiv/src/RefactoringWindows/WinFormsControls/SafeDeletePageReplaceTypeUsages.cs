@@ -5,9 +5,7 @@ using JetBrains.Annotations;
 using JetBrains.Application.UI.Automation;
 using JetBrains.DataFlow;
 using JetBrains.MelbeTra.Feature.Services.Refactorings;
-using JetBrains.MelbeTra.Refactorings.SafeDelete;
 using JetBrains.MelbeTra.Refactorings.SafeDeleteTheSecond;
-using JetBrains.MelbeTra.Refactorings.Util;
 using JetBrains.Rider.Model.Refactorings;
 using JetBrains.Util;
 
@@ -49,15 +47,15 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.RefactoringW
 
     private void RadioOnCheckedChanged(object sender, EventArgs eventArgs)
     {
-      var which = SafeDeleteReplaceTypeUsagesEnum.REPORT_CONFLICTS;
+      var which = SafeDeleteReplaceTypeUsagesEnum.None;
       if (myRadioInheritor.Checked)
       {
-        which = SafeDeleteReplaceTypeUsagesEnum.PULL_UP_TO_INHERITOR;
+        which = SafeDeleteReplaceTypeUsagesEnum.Inheritor;
       }
 
       if (myRadionBaseType.Checked)
       {
-        which = SafeDeleteReplaceTypeUsagesEnum.PUSH_DOWN_TO_BASE;
+        which = SafeDeleteReplaceTypeUsagesEnum.Base;
       }
       myModel.ReplaceType.Value = which;
     }
