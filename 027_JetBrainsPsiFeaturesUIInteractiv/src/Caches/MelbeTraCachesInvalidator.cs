@@ -4,6 +4,7 @@ using JetBrains.Application.Notifications;
 using JetBrains.Application.PersistentMap;
 using JetBrains.Application.UI.Components;
 using JetBrains.Diagnostics;
+using JetBrains.Util;
 using JetBrains.PsiFeatures.UIInteractive.Features.Resources;
 using JetBrains.Util.Logging;
 

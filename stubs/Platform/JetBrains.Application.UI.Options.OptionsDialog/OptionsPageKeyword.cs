@@ -1,7 +1,7 @@
 // Stand-in for the platform's word that finds an options page in the options dialog's search.
 namespace JetBrains.Application.UI.Options.OptionsDialog
 {
-  public sealed class OptionsPageKeyword
+  public class OptionsPageKeyword
   {
     public OptionsPageKeyword(string text)
     {

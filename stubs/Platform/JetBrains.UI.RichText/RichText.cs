@@ -13,5 +13,8 @@ namespace JetBrains.UI.RichText
     public static implicit operator RichText(string text) => new RichText(text);
 
     public override string ToString() => Text;
+
+    /// <summary>The plain text; the flag asks for its formatting too, which plain text hasn't.</summary>
+    public string ToString(bool withFormatting) => Text;
   }
 }

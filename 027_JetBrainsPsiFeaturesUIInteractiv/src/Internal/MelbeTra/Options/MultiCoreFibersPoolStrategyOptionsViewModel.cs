@@ -7,6 +7,7 @@ using System.Text;
 using JetBrains.Application.Threading;
 using JetBrains.Application.UI.Automation;
 using JetBrains.Application.UI.Options;
+using JetBrains.Application.UI.Options.OptionsDialog;
 using JetBrains.Application.UI.UIAutomation;
 using JetBrains.DataFlow;
 using JetBrains.Lifetimes;

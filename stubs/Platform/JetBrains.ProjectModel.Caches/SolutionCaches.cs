@@ -1,0 +1,15 @@
+// Stand-in for the platform's caches of a solution, kept in one key-value database per solution.
+using JetBrains.Application.PersistentMap;
+
+namespace JetBrains.ProjectModel.Caches
+{
+  public class SolutionCaches
+  {
+    public SolutionCaches(IKeyValueDb db)
+    {
+      Db = db;
+    }
+
+    public IKeyValueDb Db { get; }
+  }
+}
