@@ -58,7 +58,7 @@ namespace JetBrains.dotCover.Vs.Core.UnitTesting.Model.RemoteCoverage
     public RemoteCoverageServerAccessManager([NotNull] ILogger logger, [NotNull] Lifetime lifetime, [NotNull] IRemoteCoverageSettingsProvider remoteCoverageSettingsProvider, [NotNull] IRemoteCoverageServerVersioningStrategy remoteCoverageServerVersioningStrategy, [NotNull] IRemoteTaskRunnerPacketsPreprocessor remoteTaskRunnerPacketsPreprocessor, [NotNull] ISolutionStateTracker solutionStateTracker, [NotNull] IThreading threading)
     {
       myLogger = logger ?? throw new ArgumentNullException(nameof(logger));
-      myLifetime = lifetime ?? throw new ArgumentNullException(nameof(lifetime));
+      myLifetime = lifetime;
       myRemoteCoverageSettingsProvider = remoteCoverageSettingsProvider ?? throw new ArgumentNullException(nameof(remoteCoverageSettingsProvider));
       myRemoteCoverageServerVersioningStrategy = remoteCoverageServerVersioningStrategy ?? throw new ArgumentNullException(nameof(remoteCoverageServerVersioningStrategy));
       myRemoteTaskRunnerPacketsPreprocessor = remoteTaskRunnerPacketsPreprocessor ?? throw new ArgumentNullException(nameof(remoteTaskRunnerPacketsPreprocessor));

@@ -28,5 +28,12 @@ namespace JetBrains.Application.Settings
 
     /// <summary>The instances of the indexed key class, with their indexes, in the order they were defined.</summary>
     IEnumerable<Pair<TIndex, TKeyClass>> EnumIndexedKeys<TIndex, TKeyClass>(IDictionary<SettingsKey, object> parentKeyIndices, SettingsOptimization optimization);
+
+    /// <summary>The values of the indexed entry under their keys.</summary>
+    IDictionary<object, object> EnumIndexedValues(SettingsIndexedEntry entry);
+
+    void SetIndexedValue(SettingsIndexedEntry entry, object index, object value);
+
+    void RemoveIndexedValue(SettingsIndexedEntry entry, object index);
   }
 }

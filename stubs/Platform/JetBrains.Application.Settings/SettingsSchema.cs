@@ -1,9 +1,11 @@
 // Stand-in for the platform's settings schema: the description of a settings key class, by its class.
 using System;
+using System.Linq.Expressions;
+using System.Reflection;
 
 namespace JetBrains.Application.Settings
 {
-  public class SettingsSchema
+  public class SettingsSchema : ISettingsSchema
   {
     /// <summary>The indexed key of the class; throws when the class is not marked as an indexed settings key.</summary>
     public SettingsIndexedKey GetIndexedKey<TKeyClass>()
@@ -11,6 +13,15 @@ namespace JetBrains.Application.Settings
       if (!typeof(TKeyClass).IsDefined(typeof(SettingsIndexedKeyAttribute), false))
         throw new ArgumentException(typeof(TKeyClass).FullName + " is not an indexed settings key");
       return new SettingsIndexedKey(typeof(TKeyClass));
+    }
+
+    /// <summary>The indexed entry that the lambda names; throws when the member is not marked as one.</summary>
+    public SettingsIndexedEntry GetIndexedEntry<TKeyClass, TEntry>(Expression<Func<TKeyClass, TEntry>> entry)
+    {
+      var member = (entry.Body as MemberExpression)?.Member;
+      if (member == null || member.GetCustomAttribute<SettingsIndexedEntryAttribute>() == null)
+        throw new ArgumentException("Not an indexed settings entry: " + entry);
+      return new SettingsIndexedEntry(member);
     }
   }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the platform's settings store: keeps the values set in memory, one layer for every context; an entry never set has the default of its SettingsEntry attribute; a live property of an entry follows the values set. An entry is a property or a field of its key class.
-// Indexed keys have instances, each under its index with the entries set on it; each change is told on Changed.
+// Indexed entries keep their values under their keys. Indexed keys have instances, each under its index with the entries set on it; each change is told on Changed.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -118,6 +118,34 @@ namespace JetBrains.Application.Settings
         return myInstances.TryGetValue(typeof(TKeyClass), out var instances)
           ? instances.Select(instance => new Pair<TIndex, TKeyClass>((TIndex) instance.Key, Materialize<TKeyClass>(instance.Value))).ToList()
           : new List<Pair<TIndex, TKeyClass>>();
+    }
+
+    // The values of each indexed entry under their keys, in the order written.
+    private readonly Dictionary<MemberInfo, Dictionary<object, object>> myIndexedValues = new Dictionary<MemberInfo, Dictionary<object, object>>();
+
+    public IDictionary<object, object> EnumIndexedValues(SettingsIndexedEntry entry)
+    {
+      lock (myValues)
+        return myIndexedValues.TryGetValue(entry.Member, out var values) ? new Dictionary<object, object>(values) : new Dictionary<object, object>();
+    }
+
+    public void SetIndexedValue(SettingsIndexedEntry entry, object index, object value)
+    {
+      lock (myValues)
+      {
+        if (!myIndexedValues.TryGetValue(entry.Member, out var values))
+          myIndexedValues[entry.Member] = values = new Dictionary<object, object>();
+        values[index] = value;
+      }
+      Fire(entry.Member.DeclaringType, SettingsChangeType.Update, null, entry.Member.Name);
+    }
+
+    public void RemoveIndexedValue(SettingsIndexedEntry entry, object index)
+    {
+      lock (myValues)
+        if (!myIndexedValues.TryGetValue(entry.Member, out var values) || !values.Remove(index))
+          return;
+      Fire(entry.Member.DeclaringType, SettingsChangeType.Update, null, entry.Member.Name);
     }
 
     private static object IndexOf(Type keyClass, IDictionary<SettingsKey, object> keyIndices) =>

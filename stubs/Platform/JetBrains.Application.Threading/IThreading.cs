@@ -31,5 +31,8 @@ namespace JetBrains.Application.Threading
 
     /// <summary>The guard that the model's changes run under, one at a time.</summary>
     ReentrancyGuard ReentrancyGuard { get; }
+
+    /// <summary>Runs tasks on threads of their own.</summary>
+    ThreadManager ThreadManager { get; }
   }
 }

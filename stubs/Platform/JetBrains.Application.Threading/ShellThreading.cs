@@ -57,5 +57,7 @@ namespace JetBrains.Application.Threading
     }
 
     public ReentrancyGuard ReentrancyGuard { get; } = new ReentrancyGuard();
+
+    public ThreadManager ThreadManager { get; } = new ThreadManager();
   }
 }

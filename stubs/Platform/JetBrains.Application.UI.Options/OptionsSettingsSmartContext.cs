@@ -39,5 +39,11 @@ namespace JetBrains.Application.UI.Options
 
     public IEnumerable<Pair<TIndex, TKeyClass>> EnumIndexedKeys<TIndex, TKeyClass>(IDictionary<SettingsKey, object> parentKeyIndices, SettingsOptimization optimization) =>
       myStore.EnumIndexedKeys<TIndex, TKeyClass>(parentKeyIndices, optimization);
+
+    public IDictionary<object, object> EnumIndexedValues(SettingsIndexedEntry entry) => myStore.EnumIndexedValues(entry);
+
+    public void SetIndexedValue(SettingsIndexedEntry entry, object index, object value) => myStore.SetIndexedValue(entry, index, value);
+
+    public void RemoveIndexedValue(SettingsIndexedEntry entry, object index) => myStore.RemoveIndexedValue(entry, index);
   }
 }

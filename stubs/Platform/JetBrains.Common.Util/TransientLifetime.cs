@@ -8,6 +8,11 @@ namespace JetBrains.Common.Util
   {
     private readonly LifetimeDefinition myDefinition;
 
+    public TransientLifetime()
+    {
+      myDefinition = new LifetimeDefinition();
+    }
+
     /// <summary>The name is for reading only.</summary>
     public TransientLifetime(string name)
     {

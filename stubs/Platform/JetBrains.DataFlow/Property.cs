@@ -19,6 +19,11 @@ namespace JetBrains.DataFlow
       Change = new Signal<T>(lifetime, name);
     }
 
+    public Property(Lifetime lifetime, string name, T value) : this(lifetime, name)
+    {
+      Value = value;
+    }
+
     public Property(string name)
     {
       myName = name;

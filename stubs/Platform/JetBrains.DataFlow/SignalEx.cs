@@ -41,6 +41,9 @@ namespace JetBrains.DataFlow
       return args.Out;
     }
 
+    /// <summary>Calls the handler on each firing, whatever its value.</summary>
+    public static void Advise<T>(this ISignal<T> signal, Lifetime lifetime, Action handler) => signal.Advise(lifetime, _ => handler());
+
     /// <summary>Each firing of the source fires the target later, on the dispatcher of the thread that set up the flow;
     /// firings before the target has fired come out as one.</summary>
     public static void FlowDeferredInto(this ISimpleSignal source, Lifetime lifetime, ISimpleSignal target)

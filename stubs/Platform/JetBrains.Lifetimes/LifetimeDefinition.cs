@@ -13,6 +13,8 @@ namespace JetBrains.Lifetimes
 
     public bool IsAlive { get; private set; } = true;
 
+    public bool IsTerminated => !IsAlive;
+
     internal void OnTermination(Action action)
     {
       lock (myTerminationActions)

@@ -16,5 +16,10 @@ namespace JetBrains.MelbeTra.TaskRunnerFramework
     public string Id { get; }
 
     public bool IsMeaningfulTask { get; }
+
+    /// <summary>Replaces each path the task holds by what the function gives for it; this task holds none.</summary>
+    public virtual void SubstitutePaths(Func<string, string> substitute)
+    {
+    }
   }
 }

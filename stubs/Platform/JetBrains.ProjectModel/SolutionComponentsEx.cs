@@ -11,5 +11,9 @@ namespace JetBrains.ProjectModel
     /// <summary>The solution's components of the type: those of its container, for a solution that is one.</summary>
     public static Task<IEnumerable<T>> GetComponentsAsync<T>(this ISolution solution) =>
       Task.FromResult((solution as IComponentContainer)?.GetComponents<T>() ?? Enumerable.Empty<T>());
+
+    /// <summary>The solution's components of the type: those of its container, for a solution that is one.</summary>
+    public static IEnumerable<T> GetComponents<T>(this ISolution solution) =>
+      (solution as IComponentContainer)?.GetComponents<T>() ?? Enumerable.Empty<T>();
   }
 }

@@ -43,5 +43,7 @@ namespace JetBrains.Threading
     public void AssertMainThread() => Dispatcher.AssertAccess();
 
     public ReentrancyGuard ReentrancyGuard { get; } = new ReentrancyGuard();
+
+    public ThreadManager ThreadManager { get; } = new ThreadManager();
   }
 }

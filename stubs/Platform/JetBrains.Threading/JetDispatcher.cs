@@ -73,6 +73,15 @@ namespace JetBrains.Threading
         action();
     });
 
+    /// <summary>Runs the action now on the dispatcher's thread, else queues it; the name is for reading only.</summary>
+    public void BeginOrInvoke(string name, Action action)
+    {
+      if (CheckAccess())
+        action();
+      else
+        BeginInvoke(name, action);
+    }
+
     /// <summary>Runs the action on the dispatcher's thread and waits for it; what it throws is thrown here.</summary>
     public void Invoke(string name, Action action, TaskPriority priority)
     {

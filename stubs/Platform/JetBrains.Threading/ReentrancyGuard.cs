@@ -33,6 +33,16 @@ namespace JetBrains.Threading
       }
     }
 
+    /// <summary>Runs the action under the guard now and tells true; false, without running it, while another action runs
+    /// under the guard on this thread. The name is for reading only.</summary>
+    public bool TryExecute(string name, Action action)
+    {
+      if (myExecuting.Value)
+        return false;
+      ExecuteOrQueue(name, action);
+      return true;
+    }
+
     /// <summary>Throws unless a guarded action runs on this thread.</summary>
     public void AssertGuarded()
     {

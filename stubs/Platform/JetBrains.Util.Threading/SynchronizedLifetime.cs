@@ -11,6 +11,16 @@ namespace JetBrains.Util.Threading
     private readonly Lifetime myLifetime;
     private bool myTerminated;
 
+    /// <summary>From which threads the lifetime may end; the stand-in lets it end from any.</summary>
+    public enum TerminationThreadAffinity
+    {
+      AnyThread
+    }
+
+    public SynchronizedLifetime(Lifetime lifetime, TerminationThreadAffinity affinity) : this(lifetime)
+    {
+    }
+
     public SynchronizedLifetime(Lifetime lifetime)
     {
       myLifetime = lifetime;
@@ -21,15 +31,28 @@ namespace JetBrains.Util.Threading
       });
     }
 
+    public Lifetime Lifetime => myLifetime;
+
+    public bool IsTerminated
+    {
+      get
+      {
+        lock (myLock)
+          return myTerminated;
+      }
+    }
+
     public static implicit operator Lifetime(SynchronizedLifetime lifetime) => lifetime.myLifetime;
 
-    /// <summary>Runs the action unless the lifetime has ended; the lifetime's end waits for it.</summary>
-    public void ExecuteIfNotTerminated(Action action)
+    /// <summary>Runs the action unless the lifetime has ended, and tells whether it ran; the lifetime's end waits for it.</summary>
+    public bool ExecuteIfNotTerminated(Action action)
     {
       lock (myLock)
       {
-        if (!myTerminated)
-          action();
+        if (myTerminated)
+          return false;
+        action();
+        return true;
       }
     }
   }

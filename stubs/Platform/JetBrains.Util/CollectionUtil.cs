@@ -5,6 +5,9 @@ namespace JetBrains.Util
 {
   public static class CollectionUtil
   {
+    /// <summary>The items as a list: the sequence itself when it is one, else a new list of them.</summary>
+    public static IList<T> AsList<T>(this IEnumerable<T> items) => items as IList<T> ?? new List<T>(items);
+
     /// <summary>Returns the value under the key, first adding the given value when there is none.</summary>
     public static TValue GetOrCreateValue<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, TValue value)
     {

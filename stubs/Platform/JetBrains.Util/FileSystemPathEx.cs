@@ -130,5 +130,8 @@ namespace JetBrains.Util
     }
 
     public static void CopyFile(this FileSystemPath source, FileSystemPath target, bool overwrite) => System.IO.File.Copy(source.FullPath, target.FullPath, overwrite);
+
+    /// <summary>The path from the folder to this one.</summary>
+    public static RelativePath MakeRelativeTo(this FileSystemPath path, FileSystemPath folder) => path.ConvertToRelativePath(folder);
 }
 }

@@ -4,6 +4,7 @@ namespace JetBrains.Util
   public enum FileSystemPathInternStrategy
   {
     Default,
-    INTERN
+    INTERN,
+    DontIntern
   }
 }

@@ -53,6 +53,9 @@ namespace JetBrains.Util
 
     public static explicit operator RelativePath(string path) => Parse(path);
 
+    /// <summary>The path as text, where text is asked for.</summary>
+    public static implicit operator string(RelativePath path) => path.myPath;
+
     /// <summary>The path with the name added under it.</summary>
     public static RelativePath operator /(RelativePath path, string name) => Parse(System.IO.Path.Combine(path.myPath, name));
 

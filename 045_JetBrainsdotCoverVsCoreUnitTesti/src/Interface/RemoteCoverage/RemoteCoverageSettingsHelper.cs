@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using JetBrains.Application.Settings;
 using JetBrains.DataFlow;
-using JetBrains.MelbeTra.Feature.Services.LiveTemplates.Settings;
 
 namespace JetBrains.dotCover.Vs.Core.UnitTesting.Model.Interface.RemoteCoverage
 {

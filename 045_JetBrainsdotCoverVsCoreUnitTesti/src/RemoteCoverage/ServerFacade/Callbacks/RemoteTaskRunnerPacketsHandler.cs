@@ -28,8 +28,8 @@ namespace JetBrains.dotCover.Vs.Core.UnitTesting.Model.RemoteCoverage.ServerFaca
 
     private readonly ISolutionStateTracker mySolutionStateTracker;
 
-    private readonly IDictionary<string, IRemoteChannel>
-      myRemoteChannels = new Dictionary<string, IRemoteChannel>();
+    private readonly IDictionary<string, RemoteChannel>
+      myRemoteChannels = new Dictionary<string, RemoteChannel>();
 
     protected RemoteTaskRunnerPacketsHandler(
       IRemoteTaskRunnerPacketsPreprocessor remoteTaskRunnerPacketsPreprocessor,
@@ -87,11 +87,11 @@ namespace JetBrains.dotCover.Vs.Core.UnitTesting.Model.RemoteCoverage.ServerFaca
     /// Returns one channel per run id, created on first use and removed from the map when the
     /// server reports the run's task runner stopped.
     /// </summary>
-    private IRemoteChannel GetOrCreateRemoteChannel(string runId)
+    private RemoteChannel GetOrCreateRemoteChannel(string runId)
     {
       lock (myRemoteChannels)
       {
-        IRemoteChannel remoteChannel;
+        RemoteChannel remoteChannel;
         if (myRemoteChannels.TryGetValue(runId, out remoteChannel))
         {
           return remoteChannel;
@@ -156,6 +156,8 @@ namespace JetBrains.dotCover.Vs.Core.UnitTesting.Model.RemoteCoverage.ServerFaca
       }
 
       public bool IsActive { get; private set; }
+
+      public MessageListener MessageListener { get; } = new MessageListener();
       
       /// <summary>
       /// The finish action runs even if EndWait throws, so the channel is always removed from the

@@ -3,6 +3,7 @@ using System.ServiceModel;
 using JetBrains.dotCover.Ide.Core.SolutionInfrastructure.Model.Interface;
 using JetBrains.dotCover.Ide.Core.UnitTesting.Model.Interface;
 using JetBrains.dotCover.Ide.Core.UnitTesting.Model.Interface.SolutionCoverage;
+using JetBrains.dotCover.RemoteCoverageServer.Api;
 using JetBrains.dotCover.RemoteCoverageServer.Api.Callbacks;
 using JetBrains.ProjectModel;
 using JetBrains.MelbeTra.TaskRunnerFramework;
@@ -112,7 +113,7 @@ namespace JetBrains.dotCover.Vs.Core.UnitTesting.Model.RemoteCoverage.ServerFaca
         case LaunchOutputSeverity.Info:
           unitTestLaunch.Output.Info(finalMessage);
           break;
-        case LaunchOutputSeverity.Warn:
+        case LaunchOutputSeverity.Warning:
           unitTestLaunch.Output.Warn(finalMessage);
           break;
         case LaunchOutputSeverity.Error:

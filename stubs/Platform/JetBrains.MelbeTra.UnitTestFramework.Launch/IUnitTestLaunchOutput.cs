@@ -1,0 +1,12 @@
+// Stand-in for the unit test framework's output of a launch, as the session's window shows it.
+namespace JetBrains.MelbeTra.UnitTestFramework.Launch
+{
+  public interface IUnitTestLaunchOutput
+  {
+    void Info(string message);
+
+    void Warn(string message);
+
+    void Error(string message);
+  }
+}
