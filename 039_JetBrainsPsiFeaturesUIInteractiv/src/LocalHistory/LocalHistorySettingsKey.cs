@@ -1,5 +1,5 @@
 using JetBrains.Application.Settings;
-using JetBrains.Application.Settings.WellKnownRootKeys;
+using static JetBrains.Application.Settings.WellKnownRootKeys;
 
 namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory
 {

@@ -4,6 +4,9 @@ namespace JetBrains.ProjectModel.Tasks
   public enum SolutionLoadTaskKinds
   {
     /// <summary>As the solution opens: its projects are read into the project model.</summary>
-    Open
+    Open,
+
+    /// <summary>Once the projects are loaded: the code model is prepared.</summary>
+    PreparePsi
   }
 }
