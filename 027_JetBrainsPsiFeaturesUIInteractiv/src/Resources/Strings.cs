@@ -13,5 +13,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Resources
       new ResourceManager("JetBrains.PsiFeatures.UIInteractive.Features.Resources.Strings", typeof(Strings).Assembly));
 
     public static string _CachesSeemsToBeCorrupted_Text => ourResourceManager.GetString("_CachesSeemsToBeCorrupted_Text");
+
+    public static string CreateTracepoint_Caption => ourResourceManager.GetString("CreateTracepoint_Caption");
   }
 }

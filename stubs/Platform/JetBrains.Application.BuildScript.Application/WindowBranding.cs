@@ -12,5 +12,9 @@ namespace JetBrains.Application.BuildScript.Application
     }
 
     public string ProductDisplayName { get; }
+
+    public JetBrains.DataFlow.IProperty<System.Drawing.Icon> WindowIcon { get; } = new JetBrains.DataFlow.Property<System.Drawing.Icon>("WindowIcon");
+
+    public string MakeWindowCaption(string caption) => string.IsNullOrEmpty(caption) ? ProductDisplayName : caption + " - " + ProductDisplayName;
   }
 }

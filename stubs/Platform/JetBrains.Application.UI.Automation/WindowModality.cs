@@ -4,6 +4,9 @@ namespace JetBrains.Application.UI.Automation
 {
   public enum WindowModality
   {
-    TaskModal
+    TaskModal,
+
+    /// <summary>Modal, owned by the main window.</summary>
+    FixedToMainWindow
   }
 }
