@@ -169,7 +169,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
             mySyncEvaluator.Locks.AssertMainThread();
             for (int i = 0; i < rawChildren.Fetched; i++)
             {
-                DEBUG_PROPERTY_INFO info = rawChildren[i];
+                DEBUG_PROPERTY_INFO info = rawChildren[myStart + i];
                 // The index passed is relative to this block (i), not the absolute element index
                 // myStart + i.
                 var prop = new DebugProperty2(info.pProperty, info, i, this, null, myDebugExpressionContextHolder, myAllowImplicitFunctionEvaluation, myBoundSettingsStore);

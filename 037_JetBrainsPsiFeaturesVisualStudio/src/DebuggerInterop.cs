@@ -5,6 +5,7 @@ using JetBrains.Application.Parts;
 using JetBrains.Application.Settings;
 using JetBrains.DataFlow;
 using JetBrains.Diagnostics;
+using JetBrains.Interop.WinApi;
 using JetBrains.Lifetimes;
 using JetBrains.Platform.RdFramework.RdVerification;
 using JetBrains.Platform.VisualStudio.Protocol.Env;
@@ -123,7 +124,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
                     "Unable to evaluate expression.");
 
                 var debugPropertyInfo = new DEBUG_PROPERTY_INFO[1];
-                HResults.AssertSucceeded(debugProperty.GetPropertyInfo(enum_DEBUGPROP_INFO_FLAGS.DBGPROP_INFO_TYPE, 10, DebuggerQueryTimeout, null, 0, debugPropertyInfo),
+                HResults.AssertSucceeded(debugProperty.GetPropertyInfo(enum_DEBUGPROP_INFO_FLAGS.DEBUGPROP_INFO_TYPE, 10, DebuggerQueryTimeout, null, 0, debugPropertyInfo),
                     "Unable to query property info");
 
                 string type = debugPropertyInfo[0].bstrType;

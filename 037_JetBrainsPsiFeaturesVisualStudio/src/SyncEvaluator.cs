@@ -9,9 +9,9 @@ using JetBrains.Application.Threading.Tasks;
 using JetBrains.Interop.WinApi;
 using JetBrains.Lifetimes;
 using JetBrains.PsiFeatures.VisualStudio.SinceVs10.Debugger;
-using JetBrains.MelbeTra.Feature.Services.Tooltips;
 using JetBrains.UI.Interop;
 using JetBrains.Util.Threading.Tasks;
+using SequentialLifetimes = JetBrains.DataFlow.SequentialLifetimes;
 using Microsoft.VisualStudio.Debugger.Interop;
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger

@@ -7,7 +7,6 @@ using JetBrains.DataFlow;
 using JetBrains.Lifetimes;
 using JetBrains.Util;
 using JetBrains.Util.Logging;
-using JetBrains.Util.Reflection;
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Resources
 {

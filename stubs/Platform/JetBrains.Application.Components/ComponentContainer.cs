@@ -121,6 +121,11 @@ namespace JetBrains.Application.Components
       if (type == typeof(ShellPartCatalogSet) && myCatalog != null)
         return myCatalogSet ?? (myCatalogSet = new ShellPartCatalogSet(myCatalog));
 
+      if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(IOptional<>))
+      {
+        var optionalType = typeof(Optional<>).MakeGenericType(type.GetGenericArguments());
+        return Activator.CreateInstance(optionalType, new[] {AllOf(type.GetGenericArguments()[0]).FirstOrDefault()});
+      }
       var objects = myObjects.Where(type.IsInstanceOfType).ToList();
       var components = myTypes.Where(type.IsAssignableFrom).ToList();
       if (objects.Count + components.Count == 0 && type.IsGenericType && type.GetGenericTypeDefinition() == typeof(IEnumerable<>))
@@ -176,5 +181,13 @@ namespace JetBrains.Application.Components
     }
 
     public JetBrains.Application.Threading.IThreading Threading => GetComponents<JetBrains.Application.Threading.IThreading>().FirstOrDefault();
+
+    /// <summary>An optional dependency: the component found, or null.</summary>
+    private sealed class Optional<T> : IOptional<T> where T : class
+    {
+      public Optional(T component) => CanBeNull = component;
+
+      public T CanBeNull { get; }
+    }
   }
 }

@@ -37,8 +37,18 @@ namespace JetBrains.Application.Threading.Tasks
       Start(host, lifetime, scheduling, function);
 
     /// <summary>Awaiting it goes on where the scheduling says, after what is queued there already.</summary>
-    public static SchedulerAwaiter YieldTo(this ITaskHost host, Lifetime lifetime, Scheduling scheduling, TaskPriority priority = TaskPriority.Normal) =>
+    public static SchedulerAwaiter YieldTo(this ITaskHost host, Lifetime lifetime, Scheduling scheduling = Scheduling.MainDispatcher, TaskPriority priority = TaskPriority.Normal) =>
       new SchedulerAwaiter(lifetime, GetScheduler(host, scheduling), null, host);
+
+    /// <summary>As YieldTo, but goes on at once when the caller already runs where the scheduling says.</summary>
+    public static SchedulerAwaiter YieldToIfNeeded(this ITaskHost host, Lifetime lifetime, Scheduling scheduling = Scheduling.MainDispatcher)
+    {
+      var scheduler = GetScheduler(host, scheduling);
+      var here = scheduling == Scheduling.FreeThreaded
+        ? Thread.CurrentThread.IsThreadPoolThread
+        : GetDispatcher(host).CheckAccess();
+      return new SchedulerAwaiter(lifetime, scheduler, here);
+    }
 
     /// <summary>Awaiting it goes on on the main thread after what is queued there already.</summary>
     public static SchedulerAwaiter Yield(this ITaskHost host, Lifetime lifetime) => YieldTo(host, lifetime, Scheduling.MainDispatcher);
@@ -51,12 +61,17 @@ namespace JetBrains.Application.Threading.Tasks
         return function();
       }, CancellationToken.None, TaskCreationOptions.DenyChildAttach, GetScheduler(host, scheduling));
 
-    private static TaskScheduler GetScheduler(ITaskHost host, Scheduling scheduling)
+    internal static TaskScheduler GetScheduler(ITaskHost host, Scheduling scheduling)
     {
       if (scheduling == Scheduling.FreeThreaded)
         return TaskScheduler.Default;
-      var threading = host as IThreading ?? throw new NotSupportedException("This task host has no main thread.");
-      return new JetDispatcherTaskScheduler(threading.Dispatcher);
+      return new JetDispatcherTaskScheduler(GetDispatcher(host));
+    }
+
+    private static JetDispatcher GetDispatcher(ITaskHost host)
+    {
+      return (host as IThreading)?.Dispatcher ?? (host as ShellLocks.MainThreadTasks)?.Dispatcher ??
+             throw new NotSupportedException("This task host has no main thread.");
     }
 
     /// <summary>An awaitable that goes on with the awaiting code as a task of the scheduler; when the lifetime has
@@ -73,7 +88,16 @@ namespace JetBrains.Application.Threading.Tasks
         myScheduler = scheduler;
       }
 
-      public bool IsCompleted => false;
+      private readonly bool myCompleted;
+
+      internal SchedulerAwaiter(Lifetime lifetime, TaskScheduler scheduler, bool completed)
+      {
+        myLifetime = lifetime;
+        myScheduler = scheduler;
+        myCompleted = completed;
+      }
+
+      public bool IsCompleted => myCompleted;
 
       public SchedulerAwaiter GetAwaiter() => this;
 

@@ -14,6 +14,12 @@ namespace JetBrains.Application.Threading
     /// <summary>Takes the read lock of the model until the cookie is disposed; writers wait meanwhile.</summary>
     System.IDisposable UsingReadLock();
 
+    /// <summary>Throws off the main thread.</summary>
+    void AssertMainThread();
+
+    /// <summary>The host of tasks, whose main thread is the locks' one.</summary>
+    JetBrains.Util.Threading.Tasks.ITaskHost Tasks { get; }
+
     /// <summary>The dispatcher of the main thread.</summary>
     JetDispatcher Dispatcher { get; }
   }

@@ -2,7 +2,9 @@
 // model's read lock is a reader-writer lock that a thread may take again while it holds it.
 using System;
 using System.Threading;
+using JetBrains.Lifetimes;
 using JetBrains.Threading;
+using JetBrains.Util.Threading.Tasks;
 
 namespace JetBrains.Application.Threading
 {
@@ -44,6 +46,23 @@ namespace JetBrains.Application.Threading
         myRelease?.Invoke();
         myRelease = null;
       }
+    }
+
+    public void AssertMainThread() => Dispatcher.AssertAccess();
+
+    /// <summary>The host of tasks whose main thread is the locks' one.</summary>
+    public ITaskHost Tasks => myTasks ?? (myTasks = new MainThreadTasks(Dispatcher));
+
+    private ITaskHost myTasks;
+
+    /// <summary>Tasks queued on the main thread's dispatcher, each run unless its lifetime has ended by then.</summary>
+    internal sealed class MainThreadTasks : ITaskHost
+    {
+      public MainThreadTasks(JetDispatcher dispatcher) => Dispatcher = dispatcher;
+
+      public JetDispatcher Dispatcher { get; }
+
+      public void Queue(Lifetime lifetime, Action action, TaskPriority priority) => Dispatcher.BeginInvoke(lifetime, "Task", action);
     }
 
     public void AssertReadAccessAllowed()

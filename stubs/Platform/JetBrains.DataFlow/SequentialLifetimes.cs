@@ -31,6 +31,24 @@ namespace JetBrains.DataFlow
       action(next.Lifetime);
     }
 
+    /// <summary>Ends the current lifetime and gives a new one.</summary>
+    public Lifetime Next()
+    {
+      Lifetime next = default;
+      Next(lifetime => next = lifetime);
+      return next;
+    }
+
+    /// <summary>Whether no current lifetime lives.</summary>
+    public bool IsCurrentTerminated
+    {
+      get
+      {
+        lock (myLock)
+          return myCurrent == null || !myCurrent.Lifetime.IsAlive;
+      }
+    }
+
     public void TerminateCurrent()
     {
       LifetimeDefinition current;

@@ -50,6 +50,9 @@ namespace JetBrains.Lifetimes
       myDefinition?.OnTermination(action);
     }
 
+    /// <summary>Disposes the object when the lifetime ends.</summary>
+    public void OnTermination(IDisposable disposable) => OnTermination(disposable.Dispose);
+
     public bool IsTerminated => !IsAlive;
 
     /// <summary>Runs the action when the lifetime ends, or at once when it has ended already.</summary>

@@ -24,5 +24,7 @@ namespace JetBrains.MelbeTra.Resources.Shell
     public static void Start(IComponentContainer container) => ourInstance = new Shell(container);
 
     public T GetComponent<T>() => myContainer.GetComponents<T>().First();
+
+    public JetBrains.Application.Threading.IShellLocks Locks => GetComponent<JetBrains.Application.Threading.IShellLocks>();
   }
 }

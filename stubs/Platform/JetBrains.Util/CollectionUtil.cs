@@ -8,6 +8,13 @@ namespace JetBrains.Util
     /// <summary>The items as a list: the sequence itself when it is one, else a new list of them.</summary>
     public static IList<T> AsList<T>(this IEnumerable<T> items) => items as IList<T> ?? new List<T>(items);
 
+    /// <summary>The item, then what the step gives from it, and so on, until the step gives null.</summary>
+    public static IEnumerable<T> TraverseAcross<T>(this T item, System.Func<T, T> step) where T : class
+    {
+      for (var current = item; current != null; current = step(current))
+        yield return current;
+    }
+
     /// <summary>Returns the value under the key, first adding the given value when there is none.</summary>
     public static TValue GetOrCreateValue<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, TValue value)
     {

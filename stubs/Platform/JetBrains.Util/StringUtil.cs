@@ -9,6 +9,9 @@ namespace JetBrains.Util
 
     public static bool IsNullOrWhitespace(string text) => string.IsNullOrWhiteSpace(text);
 
+    /// <summary>Whether the text is null, empty or only white space.</summary>
+    public static bool IsWhitespace(this string text) => string.IsNullOrWhiteSpace(text);
+
     /// <summary>A new random name of letters and digits, fit for a file.</summary>
     public static string GenerateRandomName() => System.Guid.NewGuid().ToString("N").Substring(0, 12);
 

@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.VisualStudio.Debugger.Interop;
+using Microsoft.VisualStudio.Debugger.Interop.Internal;
+using Microsoft.VisualStudio.Shell.Interop;
+
+namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
+{
+  /// <summary>Visual Studio as the host: its service provider, whose shell debugger is stopped in one frame.</summary>
+  public sealed class VisualStudio : IServiceProvider, IDebuggerInternal
+  {
+    public Frame Frame;
+
+    public object GetService(Type serviceType) => serviceType == typeof(SVsShellDebugger) ? this : null;
+
+    public IDebugStackFrame2 CurrentStackFrame => Frame;
+    public IBreakpointManager BreakpointManager => null;
+    public IEnumDebugFrameInfo2 CurrentStack => null;
+    public IDebugProgram2 CurrentProgram => null;
+    public int GetDebuggerStringOption(DEBUGGER_STRING_OPTIONS option, out string value) { value = null; return 1; }
+    public int SetDebuggerStringOption(DEBUGGER_STRING_OPTIONS option, string value) => 1;
+    public int GetDebuggerOption(DEBUGGER_OPTIONS option, out uint value) { value = 0; return 1; }
+    public int SetDebuggerOption(DEBUGGER_OPTIONS option, uint value) => 1;
+    public int ShowVisualizer(DEBUG_PROPERTY_INFO[] data, uint visualizerId) => 1;
+  }
+
+  /// <summary>A stack frame of a method in a file: its locals, and the values of the expressions it can evaluate.</summary>
+  public sealed class Frame : IDebugStackFrame2, IDebugExpressionContext2, IDebugDocumentContext2
+  {
+    public readonly string Method;
+    public readonly string File;
+    public readonly Value Locals = new Value("", "");
+    public readonly Dictionary<string, Value> Expressions = new Dictionary<string, Value>();
+    public readonly List<enum_EVALFLAGS> Evaluations = new List<enum_EVALFLAGS>();
+
+    public Frame(string method, string file, params Value[] locals)
+    {
+      Method = method;
+      File = file;
+      Locals.Children.AddRange(locals);
+    }
+
+    public int GetDebugProperty(out IDebugProperty2 ppProperty) { ppProperty = Locals; return 0; }
+    public int GetName(out string pbstrName) { pbstrName = Method; return 0; }
+    public int GetExpressionContext(out IDebugExpressionContext2 ppExprCxt) { ppExprCxt = this; return 0; }
+    public int GetDocumentContext(out IDebugDocumentContext2 ppCxt) { ppCxt = this; return 0; }
+    public int GetName(enum_GETNAME_TYPE gnType, out string pbstrFileName) { pbstrFileName = File; return 0; }
+
+    public int ParseText(string pszCode, enum_PARSEFLAGS dwFlags, uint nRadix, out IDebugExpression2 ppExpr, out string pbstrError, out uint pichError)
+    {
+      pichError = 0;
+      pbstrError = Expressions.ContainsKey(pszCode) ? null : "unknown";
+      ppExpr = Expressions.TryGetValue(pszCode, out var value) ? new Expression(this, value) : null;
+      return ppExpr == null ? unchecked((int) 0x80004005) : 0;
+    }
+
+    private sealed class Expression : IDebugExpression2
+    {
+      private readonly Frame myFrame;
+      private readonly Value myValue;
+
+      public Expression(Frame frame, Value value)
+      {
+        myFrame = frame;
+        myValue = value;
+      }
+
+      public int EvaluateSync(enum_EVALFLAGS dwFlags, uint dwTimeout, IDebugEventCallback2 pExprCallback, out IDebugProperty2 ppResult)
+      {
+        myFrame.Evaluations.Add(dwFlags);
+        ppResult = myValue;
+        return 0;
+      }
+
+      public int EvaluateAsync(enum_EVALFLAGS dwFlags, IDebugEventCallback2 pExprCallback) => throw new NotImplementedException();
+      public int Abort() => throw new NotImplementedException();
+    }
+
+    public int GetCodeContext(out IDebugCodeContext2 ppCodeCxt) => throw new NotImplementedException();
+    public int GetInfo(enum_FRAMEINFO_FLAGS dwFieldSpec, uint nRadix, FRAMEINFO[] pFrameInfo) => throw new NotImplementedException();
+    public int GetPhysicalStackRange(out ulong paddrMin, out ulong paddrMax) => throw new NotImplementedException();
+    public int GetLanguageInfo(ref string pbstrLanguage, ref Guid pguidLanguage) => throw new NotImplementedException();
+    public int EnumProperties(enum_DEBUGPROP_INFO_FLAGS dwFields, uint nRadix, ref Guid guidFilter, uint dwTimeout, out uint pcelt, out IEnumDebugPropertyInfo2 ppEnum) => throw new NotImplementedException();
+    public int GetThread(out IDebugThread2 ppThread) => throw new NotImplementedException();
+    public int GetDocument(out IDebugDocument2 ppDocument) => throw new NotImplementedException();
+    public int EnumCodeContexts(out IEnumDebugCodeContexts2 ppEnumCodeCxts) => throw new NotImplementedException();
+    public int GetStatementRange(TEXT_POSITION[] pBegPosition, TEXT_POSITION[] pEndPosition) => throw new NotImplementedException();
+    public int GetSourceRange(TEXT_POSITION[] pBegPosition, TEXT_POSITION[] pEndPosition) => throw new NotImplementedException();
+    public int Compare(enum_DOCCONTEXT_COMPARE Compare, IDebugDocumentContext2[] rgpDocContextSet, uint dwDocContextSetLen, out uint pdwDocContext) => throw new NotImplementedException();
+    public int Seek(int nCount, out IDebugDocumentContext2 ppDocContext) => throw new NotImplementedException();
+  }
+
+  /// <summary>A value the debugger shows: its name, type and text, and its children.</summary>
+  public sealed class Value : IDebugProperty2
+  {
+    public readonly List<Value> Children = new List<Value>();
+    private readonly string myName;
+    private readonly string myType;
+
+    public Value(string name, string type, params Value[] children)
+    {
+      myName = name;
+      myType = type;
+      Children.AddRange(children);
+    }
+
+    private DEBUG_PROPERTY_INFO Info => new DEBUG_PROPERTY_INFO
+    {
+      bstrName = myName, bstrFullName = myName, bstrType = myType, bstrValue = "", pProperty = this,
+      dwAttrib = Children.Count > 0 ? enum_DBG_ATTRIB_FLAGS.DBG_ATTRIB_OBJ_IS_EXPANDABLE : 0
+    };
+
+    public int GetPropertyInfo(enum_DEBUGPROP_INFO_FLAGS dwFields, uint dwRadix, uint dwTimeout, IDebugReference2[] rgpArgs, uint dwArgCount, DEBUG_PROPERTY_INFO[] pPropertyInfo)
+    {
+      pPropertyInfo[0] = Info;
+      return 0;
+    }
+
+    public int EnumChildren(enum_DEBUGPROP_INFO_FLAGS dwFields, uint dwRadix, ref Guid guidFilter, enum_DBG_ATTRIB_FLAGS dwAttribFilter, string pszNameFilter, uint dwTimeout, out IEnumDebugPropertyInfo2 ppEnum)
+    {
+      ppEnum = new Enumerator(Children.Select(child => child.Info).ToArray());
+      return 0;
+    }
+
+    private sealed class Enumerator : IEnumDebugPropertyInfo2
+    {
+      private readonly DEBUG_PROPERTY_INFO[] myItems;
+      private int myNext;
+
+      public Enumerator(DEBUG_PROPERTY_INFO[] items) => myItems = items;
+
+      public int GetCount(out uint pcelt) { pcelt = (uint) myItems.Length; return 0; }
+      public int Skip(uint celt) { myNext += (int) celt; return myNext <= myItems.Length ? 0 : 1; }
+      public int Reset() { myNext = 0; return 0; }
+
+      public int Next(uint celt, DEBUG_PROPERTY_INFO[] rgelt, out uint pceltFetched)
+      {
+        pceltFetched = 0;
+        while (pceltFetched < celt && myNext < myItems.Length)
+          rgelt[pceltFetched++] = myItems[myNext++];
+        return pceltFetched == celt ? 0 : 1;
+      }
+
+      public int Clone(out IEnumDebugPropertyInfo2 ppEnum) => throw new NotImplementedException();
+    }
+
+    public int GetMemoryContext(out IDebugMemoryContext2 ppMemory) { ppMemory = null; return 1; }
+    public int SetValueAsString(string pszValue, uint dwRadix, uint dwTimeout) => throw new NotImplementedException();
+    public int SetValueAsReference(IDebugReference2[] rgpArgs, uint dwArgCount, IDebugReference2 pValue, uint dwTimeout) => throw new NotImplementedException();
+    public int GetParent(out IDebugProperty2 ppParent) => throw new NotImplementedException();
+    public int GetDerivedMostProperty(out IDebugProperty2 ppDerivedMost) => throw new NotImplementedException();
+    public int GetMemoryBytes(out IDebugMemoryBytes2 ppMemoryBytes) => throw new NotImplementedException();
+    public int GetSize(out uint pdwSize) => throw new NotImplementedException();
+    public int GetReference(out IDebugReference2 ppReference) => throw new NotImplementedException();
+    public int GetExtendedInfo(ref Guid guidExtendedInfo, out object pExtendedInfo) => throw new NotImplementedException();
+  }
+}
