@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using JetBrains.MelbeTra.Psi.Pointers;
+using JetBrains.Util;
 
 namespace JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.View.ErrorsView.New
 {
