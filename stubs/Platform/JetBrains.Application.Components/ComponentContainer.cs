@@ -126,6 +126,9 @@ namespace JetBrains.Application.Components
         var optionalType = typeof(Optional<>).MakeGenericType(type.GetGenericArguments());
         return Activator.CreateInstance(optionalType, new[] {AllOf(type.GetGenericArguments()[0]).FirstOrDefault()});
       }
+      if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Lazy<>))
+        return typeof(ComponentContainer).GetMethod(nameof(Later), BindingFlags.NonPublic | BindingFlags.Instance)
+          .MakeGenericMethod(type.GetGenericArguments()).Invoke(this, new object[] {parameter, requester});
       var objects = myObjects.Where(type.IsInstanceOfType).ToList();
       var components = myTypes.Where(type.IsAssignableFrom).ToList();
       if (objects.Count + components.Count == 0 && type.IsGenericType && type.GetGenericTypeDefinition() == typeof(IEnumerable<>))
@@ -181,6 +184,29 @@ namespace JetBrains.Application.Components
     }
 
     public JetBrains.Application.Threading.IThreading Threading => GetComponents<JetBrains.Application.Threading.IThreading>().FirstOrDefault();
+
+    /// <summary>A dependency taken when first asked for.</summary>
+    private Lazy<T> Later<T>(ParameterInfo parameter, Type requester) =>
+      new Lazy<T>(() => (T) ResolveParameter(new LaterParameter(parameter, typeof(T)), requester));
+
+    /// <summary>The parameter of a lazy dependency as the type that it is lazy of.</summary>
+    private sealed class LaterParameter : ParameterInfo
+    {
+      private readonly ParameterInfo myParameter;
+      private readonly Type myType;
+
+      public LaterParameter(ParameterInfo parameter, Type type)
+      {
+        myParameter = parameter;
+        myType = type;
+      }
+
+      public override Type ParameterType => myType;
+
+      public override bool IsDefined(Type attributeType, bool inherit) => myParameter.IsDefined(attributeType, inherit);
+
+      public override bool HasDefaultValue => false;
+    }
 
     /// <summary>An optional dependency: the component found, or null.</summary>
     private sealed class Optional<T> : IOptional<T> where T : class

@@ -13,6 +13,9 @@ namespace JetBrains.Application.Threading.Tasks
     MainGuard,
 
     /// <summary>On a pool thread.</summary>
-    FreeThreaded
+    FreeThreaded,
+
+    /// <summary>On the main thread's dispatcher, when it has nothing more urgent to do (here: in the order queued).</summary>
+    MainThreadIdleInteractive
   }
 }

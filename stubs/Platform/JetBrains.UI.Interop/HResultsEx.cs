@@ -10,6 +10,9 @@ namespace JetBrains.UI.Interop
 
     public static bool Succeeded(this HResults hr) => (int) hr >= 0;
 
+    /// <summary>Throws when the code is a failure.</summary>
+    public static void AssertSucceeded(this int hr) => HResults.AssertSucceeded(hr, "The call failed");
+
     extension(HResults)
     {
       /// <summary>Throws with the message when the code is a failure.</summary>

@@ -20,6 +20,9 @@ namespace JetBrains.Util
 
     public static IReadOnlyCollection<T> AsReadonlyCollection<T>(this T[] array) => array;
 
+    /// <summary>The length items of the array from the start, not copied.</summary>
+    public static ArraySegment<T> Slice<T>(this T[] array, int start, int length) => new ArraySegment<T>(array, start, length);
+
     /// <summary>True when the handle is set within the time.</summary>
     public static bool WaitOneWithTimeout(this WaitHandle handle, TimeSpan timeout) => handle.WaitOne(timeout);
 

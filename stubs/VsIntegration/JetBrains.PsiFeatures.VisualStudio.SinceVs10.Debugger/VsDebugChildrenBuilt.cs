@@ -13,7 +13,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.SinceVs10.Debugger
     public VsDebugChildrenBuilt(IEnumDebugPropertyInfo2 enumerator, int offset, int length)
     {
       myOffset = offset;
-      if (enumerator.GetCount(out var total) < 0 || offset > total || (offset > 0 && enumerator.Skip((uint) offset) < 0))
+      if (enumerator == null || enumerator.GetCount(out var total) < 0 || offset > total || (offset > 0 && enumerator.Skip((uint) offset) < 0))
         return;
       var wanted = (int) Math.Min((long) length, (long) total - offset);
       var items = new DEBUG_PROPERTY_INFO[wanted];
