@@ -9,7 +9,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
   [Order(After="MelbeTra Analysis Priority", Before="MelbeTra Highlight Priority")]
   [Export(typeof(EditorFormatDefinition))]
   [Name("MelbeTra Debugger DataTip")]
-  [DisplayName("MelbeTra Debugger DataTip")]
+  [System.ComponentModel.DisplayName("MelbeTra Debugger DataTip")]
   [UserVisible(true)]
   internal class DebuggerDataTipClassificationDefinition : ClassificationFormatDefinition
   {

@@ -1,8 +1,6 @@
 using JetBrains.Application.UI.ToolWindowManagement;
 using JetBrains.Collections.Viewable;
-using JetBrains.IDE.UI.AutomationPeers;
 using JetBrains.Platform.RdFramework.Util;
-using JetBrains.PsiFeatures.VisualStudio.SinceVs10.Core;
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Breakpoints {
   /// <summary>

@@ -1,5 +1,4 @@
 using JetBrains.Application.UI.ToolWindowManagement;
-using JetBrains.UI.ThemedIcons.VsEnvironmentRider;
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger.CallStack
 {

@@ -5,6 +5,11 @@ namespace JetBrains.Application.UI.Icons.CommonThemedIcons
 {
   public static class CommonThemedIcons
   {
+    public sealed class Debug
+    {
+      public static IconId Id { get; } = new IconId(nameof(Debug));
+    }
+
     public sealed class Create
     {
       public static IconId Id { get; } = new IconId(nameof(Create));

@@ -20,5 +20,10 @@ namespace JetBrains.Application.UI.Options.OptionsDialog
 
     /// <summary>A check box of the settings entry that the expression names.</summary>
     protected void AddBoolOption<TKey>(Expression<Func<TKey, bool>> entry, string text) => Lines.Add(text);
+
+    /// <summary>Radio buttons of the settings entry that the expression names, one per point (a null one is none), under
+    /// the caption.</summary>
+    protected void AddRadioOption<TKey, TValue>(Expression<Func<TKey, TValue>> entry, string caption, string toolTip,
+      params SimpleOptions.ViewModel.RadioOptionPoint[] points) => Lines.Add(caption);
   }
 }

@@ -5,6 +5,7 @@ namespace JetBrains.Application.UI.Options
   public enum OptionPageNestingType
   {
     INNER_PAGE,
-    DIALOG
+    DIALOG,
+    INHERITABLE
   }
 }

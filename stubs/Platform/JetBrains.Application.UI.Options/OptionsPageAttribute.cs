@@ -28,6 +28,14 @@ namespace JetBrains.Application.UI.Options
 
     public string HelpKeyword { get; set; }
 
+    /// <summary>The resource class and the name of its string that give the page's name in the current culture.</summary>
+    public Type NameResourceType { get; set; }
+
+    public string NameResourceName { get; set; }
+
+    /// <summary>Whether the page is shown only in the product's internal mode.</summary>
+    public bool Internal { get; set; }
+
     /// <summary>Words that find the page in the options dialog's search.</summary>
     public string[] SearchTags { get; set; }
   }
