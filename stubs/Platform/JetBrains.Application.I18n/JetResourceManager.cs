@@ -15,7 +15,7 @@ namespace JetBrains.Application.I18n
     }
 
     /// <summary>Formats the strings of choices (plurals); null where the resources hold no rules for them.</summary>
-    public IFormatProvider ChoiceFormatter => null;
+    public JetBrains.Application.I18n.Plurals.ChoiceFormatter ChoiceFormatter => null;
 
     /// <summary>The string of the name; null when the resources have none.</summary>
     public virtual string GetString(string name)
@@ -23,6 +23,22 @@ namespace JetBrains.Application.I18n
       try
       {
         return myResources?.GetString(name);
+      }
+      catch (MissingManifestResourceException)
+      {
+        return null;
+      }
+    }
+
+    /// <summary>The string of the name in the culture (without one, the current culture's); null when the resources
+    /// have none.</summary>
+    public string GetString(string name, System.Globalization.CultureInfo culture)
+    {
+      if (culture == null)
+        return GetString(name);
+      try
+      {
+        return myResources?.GetString(name, culture);
       }
       catch (MissingManifestResourceException)
       {

@@ -11,5 +11,8 @@ namespace JetBrains.Application.Settings
 
     /// <summary>Any thread of the multi-threaded apartment.</summary>
     public static ApartmentForNotifications Mta() => new ApartmentForNotifications();
+
+    /// <summary>The primary (main) thread of the threading service.</summary>
+    public static ApartmentForNotifications Primary(JetBrains.Application.Threading.IThreading threading) => new ApartmentForNotifications();
   }
 }

@@ -8,7 +8,15 @@ namespace JetBrains.UI.RichText
       Text = text;
     }
 
+    public RichText(string text, TextStyle style) : this(text)
+    {
+      Style = style;
+    }
+
     public string Text { get; }
+
+    /// <summary>The style of the whole text; null for the default.</summary>
+    public TextStyle Style { get; }
 
     public static implicit operator RichText(string text) => new RichText(text);
 

@@ -1,0 +1,12 @@
+// Stand-in for the product's settings of code highlighting: here whether the solution-wide analysis shows warnings.
+using JetBrains.Application.Settings;
+
+namespace JetBrains.MelbeTra.Feature.Services.Daemon
+{
+  [SettingsKey(typeof(WellKnownRootKeys.EnvironmentSettings), "Code highlighting")]
+  public class HighlightingSettings
+  {
+    [SettingsEntry(SweaWarningsMode.ErrorsOnly, "Whether the solution-wide analysis shows warnings besides errors")]
+    public SweaWarningsMode SweaWarningsMode;
+  }
+}

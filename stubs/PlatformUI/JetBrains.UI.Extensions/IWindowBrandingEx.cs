@@ -1,0 +1,16 @@
+// Stand-in for the platform's helpers of the window branding on WPF windows: the product's icon and caption.
+using System.Windows;
+using JetBrains.Application.BuildScript.Application;
+using JetBrains.UI.CrossFramework;
+
+namespace JetBrains.UI.Extensions
+{
+  public static class IWindowBrandingEx
+  {
+    public static void SetIconAndCaption(this IWindowBranding branding, Window window, string caption)
+    {
+      window.Icon = branding.WindowIcon.Value.ToAvalonImageSource();
+      window.Title = branding.MakeWindowCaption(caption);
+    }
+  }
+}
