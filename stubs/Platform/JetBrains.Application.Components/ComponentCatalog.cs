@@ -45,7 +45,7 @@ namespace JetBrains.Application.Components
       var included = types.Where(IsInActiveZones).ToList();
       PartTypes = included;
       ComponentTypes = included.Where(t => t.IsDefined(typeof(ShellComponentAttribute), false) && !t.IsAbstract && Loads(t)).ToList();
-      MainMethods = included.SelectMany(StaticMethods).Where(m => m.IsDefined(typeof(PublicStaticIntMainAttribute), false)).ToList();
+      MainMethods = included.SelectMany(StaticMethods).Where(IsMainMethod).ToList();
     }
 
     /// <summary>False for a type that this runtime can't make, since its members name types that the runtime lacks (WPF's,
@@ -74,6 +74,19 @@ namespace JetBrains.Application.Components
       catch (TypeLoadException)
       {
         return new MethodInfo[0];
+      }
+    }
+
+    /// <summary>False also for a method whose signature names an assembly that this runtime lacks (WPF's, under Mono).</summary>
+    private static bool IsMainMethod(MethodInfo method)
+    {
+      try
+      {
+        return method.IsDefined(typeof(PublicStaticIntMainAttribute), false);
+      }
+      catch (System.IO.FileNotFoundException)
+      {
+        return false;
       }
     }
 
