@@ -6,5 +6,13 @@ namespace JetBrains.Application.Environment
   [AttributeUsage(AttributeTargets.Class)]
   public sealed class ZoneActivatorAttribute : Attribute
   {
+    public ZoneActivatorAttribute()
+    {
+    }
+
+    /// <summary>An activator that the container creates as a component, as the instantiation says.</summary>
+    public ZoneActivatorAttribute(JetBrains.Application.Parts.Instantiation instantiation)
+    {
+    }
   }
 }
