@@ -4,7 +4,6 @@ using JetBrains.Application.DataContext;
 using JetBrains.dotCover.Interactive.Presentation.Reporting.Presenters.Interface;
 using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Presenters;
 using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Presenters.Interface;
-using JetBrains.dotCover.Workspace.Contract.Infrastructure;
 using JetBrains.dotCover.Workspace.Contract.Reporting;
 
 namespace JetBrains.dotCover.Interactive.Presentation.Reporting.Presenters
@@ -28,12 +27,7 @@ namespace JetBrains.dotCover.Interactive.Presentation.Reporting.Presenters
     
     public override void Build()
     {
-      myStrategy.PerformBuild(this, BuildReport);
-    }
-
-    private void BuildReport(string fileName, bool includeEnvironmentSpecificInfo, ProgressId progressId)
-    {
-      myBuilder.BuildReport(fileName, includeEnvironmentSpecificInfo, progressId);
+      myStrategy.PerformBuild(this, myBuilder.BuildReport);
     }
 
     public override IEnumerable<IDataRule> GetDataRules()
