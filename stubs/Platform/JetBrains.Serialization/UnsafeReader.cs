@@ -2,37 +2,21 @@
 // from a stream.
 using System;
 using System.IO;
-using System.Text;
 
 using JetBrains.Util.PersistentMap;
 
 namespace JetBrains.Serialization
 {
-  public class UnsafeReader : BinaryReader
+  /// <summary>The older namespace's reader, with what the newer one adds.</summary>
+  public class UnsafeReader : JetBrains.Util.PersistentMap.UnsafeReader
   {
-    public UnsafeReader(Stream stream) : base(stream, Encoding.UTF8, true)
+    public UnsafeReader(Stream stream) : base(stream)
     {
     }
-
-    public bool ReadBool() => ReadBoolean();
-
-    public int ReadInt() => ReadInt32();
 
     public uint ReadUInt() => ReadUInt32();
 
-    public long ReadLong() => ReadInt64();
-
     public ulong ReadULong() => ReadUInt64();
-
-    /// <summary>Whether a value follows (what UnsafeWriter.WriteNullness wrote).</summary>
-    public bool ReadNullness() => ReadBoolean();
-
-    /// <summary>The length (-1 for null), then the text.</summary>
-    public override string ReadString()
-    {
-      var length = ReadInt32();
-      return length < 0 ? null : Encoding.UTF8.GetString(ReadBytes(length));
-    }
 
     public Guid ReadGuid() => new Guid(ReadBytes(16));
 

@@ -4,39 +4,19 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
-using System.Text;
 
 using JetBrains.Util.PersistentMap;
 
 namespace JetBrains.Serialization
 {
-  public class UnsafeWriter : BinaryWriter
+  /// <summary>The older namespace's writer, with what the newer one adds.</summary>
+  public class UnsafeWriter : JetBrains.Util.PersistentMap.UnsafeWriter
   {
-    public UnsafeWriter(Stream stream) : base(stream, Encoding.UTF8, true)
+    public UnsafeWriter(Stream stream) : base(stream)
     {
-    }
-
-    /// <summary>The length (-1 for null), then the text.</summary>
-    public override void Write(string value)
-    {
-      if (value == null)
-      {
-        Write(-1);
-        return;
-      }
-      var bytes = Encoding.UTF8.GetBytes(value);
-      Write(bytes.Length);
-      Write(bytes);
     }
 
     public void Write(Guid value) => Write(value.ToByteArray());
-
-    /// <summary>Whether a value follows; true when the value is not null.</summary>
-    public bool WriteNullness<T>(T value)
-    {
-      Write(value != null);
-      return value != null;
-    }
 
     /// <summary>The count (-1 for null), then each item as the item writer writes it.</summary>
     public void WriteCollection<T, TContext>(ICollection<T> items, TContext context, UnsafeReaderWriterEx.WriteDelegate<T, TContext> writeItem)
