@@ -161,11 +161,16 @@ namespace JetBrains.Platform.MsBuild.TaskEntryPoint.Tests
     }
 
     [Test]
-    public void EditProjectPropertiesSessionGivesPropertiesPerConfigurationAndTheImportedFiles()
+    public void EditProjectPropertiesSessionGivesPropertiesPerConfigurationAndTheImportedFilesAfterAMissingProjectIsLogged()
     {
       var folder = MakeProject();
-      using (var peer = new IdePeer(Path.Combine(folder, "host.log")))
+      var log = Path.Combine(folder, "host.log");
+      using (var peer = new IdePeer(log))
       {
+        var missing = Path.Combine(folder, "missing.csproj");
+        peer.Model.Session.Value = new RdEditProjectPropertiesSession(IdePeer.Toolset, missing, new List<RdInputProperty>());
+        IdePeer.WaitFor(() => File.ReadAllText(log).Split('\n').Any(x => x.Contains("|ERROR|") && x.Contains(missing)), "the missing project is not logged as an error");
+
         var session = new RdEditProjectPropertiesSession(IdePeer.Toolset, Path.Combine(folder, "p.csproj"), new List<RdInputProperty>());
         var results = new List<RdEditProjectProperties>();
         session.EvaluatedResult.Advise(Lifetime.Eternal, x => { lock (results) results.Add(x); });

@@ -3,6 +3,8 @@ using System;
 using System.Collections.Concurrent;
 using System.Threading;
 using JetBrains.Lifetimes;
+using JetBrains.Util;
+using JetBrains.Util.Logging;
 
 namespace JetBrains.Threading
 {
@@ -10,13 +12,24 @@ namespace JetBrains.Threading
   {
     private readonly BlockingCollection<Action> myQueue = new BlockingCollection<Action>();
 
-    /// <summary>The thread stops taking actions when the lifetime ends.</summary>
+    /// <summary>The thread stops taking actions when the lifetime ends; an action that throws is logged as an error
+    /// under the scheduler's name, and the next one runs.</summary>
     public SingleThreadScheduler(Lifetime lifetime, string name)
     {
+      var logger = Logger.GetLogger(name);
       new Thread(() =>
       {
         foreach (var action in myQueue.GetConsumingEnumerable())
-          action();
+        {
+          try
+          {
+            action();
+          }
+          catch (Exception exception)
+          {
+            ILoggerEx.Error(logger, exception);
+          }
+        }
       }) {IsBackground = true, Name = name}.Start();
       lifetime.OnTermination(myQueue.CompleteAdding);
     }
