@@ -20,6 +20,8 @@ namespace JetBrains.Application.UI.Automation
     MainView,
     Overlay,
     PictureView,
-    SettingsPage
+    SettingsPage,
+    Document,
+    ChildView
   }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the platform's helpers of WPF elements: docking in a dock panel, finding a descendant and a lifetime
+// Stand-in for the platform's helpers of WPF elements: adding a panel's child, docking in a dock panel, finding a descendant and a lifetime
 // for each time an element is loaded.
 using System;
 using System.Windows;
@@ -10,6 +10,9 @@ namespace JetBrains.UI.Extensions
 {
   public static class UIElementEx
   {
+    /// <summary>Adds the element to the panel's children.</summary>
+    public static void AddChild(this Panel panel, UIElement child) => panel.Children.Add(child);
+
     /// <summary>Docks the element to the side in its dock panel.</summary>
     public static T Dock<T>(this T element, System.Windows.Controls.Dock dock) where T : UIElement
     {

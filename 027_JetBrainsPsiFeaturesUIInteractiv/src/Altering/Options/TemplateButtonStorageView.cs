@@ -4,9 +4,6 @@ using JetBrains.Application.UI.Automation;
 using JetBrains.Application.UI.UIAutomation;
 using JetBrains.Lifetimes;
 using JetBrains.MelbeTra.Features.Altering.Options.ViewModel;
-using JetBrains.MelbeTra.Features.Altering.Options.UI;
-using WpfContrib.PropertyGrid;
-using JetBrains.MelbeTra.Features.Altering.Options.Description;
 using JetBrains.UI.Extensions;
 using JetBrains.UI.SrcView.Automation;
 
