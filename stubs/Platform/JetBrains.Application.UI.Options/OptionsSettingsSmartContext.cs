@@ -1,5 +1,5 @@
 // Stand-in for the platform's settings that an options page edits (the dialog that gives them is the host's): the
-// settings of the store it is made over, or of a store of its own.
+// settings of the store it is made over, or of a store of its own; a property bound to an entry.
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
@@ -45,5 +45,18 @@ namespace JetBrains.Application.UI.Options
     public void SetIndexedValue(SettingsIndexedEntry entry, object index, object value) => myStore.SetIndexedValue(entry, index, value);
 
     public void RemoveIndexedValue(SettingsIndexedEntry entry, object index) => myStore.RemoveIndexedValue(entry, index);
+
+    /// <summary>The property takes the entry's value, and each value set on it is written to the entry, while the
+    /// lifetime lives.</summary>
+    public void SetBinding<TValue>(JetBrains.Lifetimes.Lifetime lifetime, SettingsScalarEntry entry, JetBrains.DataFlow.IProperty<TValue> property)
+    {
+      var key = entry.Member.DeclaringType;
+      var parameter = Expression.Parameter(key, "key");
+      var lambda = Expression.Lambda(typeof(Func<,>).MakeGenericType(key, typeof(TValue)), Expression.MakeMemberAccess(parameter, entry.Member), parameter);
+      var get = typeof(OptionsSettingsSmartContext).GetMethod(nameof(GetValue)).MakeGenericMethod(key, typeof(TValue));
+      var set = typeof(OptionsSettingsSmartContext).GetMethod(nameof(SetValue)).MakeGenericMethod(key, typeof(TValue));
+      property.Value = (TValue) get.Invoke(this, new object[] {lambda});
+      property.Change.Advise(lifetime, value => set.Invoke(this, new object[] {lambda, value}));
+    }
   }
 }

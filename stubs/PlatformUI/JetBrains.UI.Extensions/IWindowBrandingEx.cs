@@ -1,4 +1,4 @@
-// Stand-in for the platform's helpers of the window branding on WPF windows: the product's icon and caption.
+// Stand-in for the platform's helpers of the window branding on WPF windows and WinForms forms: the product's icon and caption.
 using System.Windows;
 using JetBrains.Application.BuildScript.Application;
 using JetBrains.UI.CrossFramework;
@@ -11,6 +11,13 @@ namespace JetBrains.UI.Extensions
     {
       window.Icon = branding.WindowIcon.Value.ToAvalonImageSource();
       window.Title = branding.MakeWindowCaption(caption);
+    }
+
+    public static void SetIconAndCaption(this IWindowBranding branding, System.Windows.Forms.Form form, string caption)
+    {
+      if (branding.WindowIcon.Value != null)
+        form.Icon = branding.WindowIcon.Value;
+      form.Text = branding.MakeWindowCaption(caption);
     }
   }
 }

@@ -11,6 +11,7 @@ using JetBrains.ProjectModel;
 using JetBrains.MelbeTra.Feature.Services.CodeCompletion.Settings;
 using JetBrains.UI.Components;
 using JetBrains.UI.CrossFramework;
+using JetBrains.UI.CrossFramework.WPF;
 using JetBrains.UI.Extensions;
 using JetBrains.Util;
 
