@@ -25,6 +25,8 @@ namespace JetBrains.MelbeTra.Resources.Shell
 
     public T GetComponent<T>() => myContainer.GetComponents<T>().First();
 
+    public System.Collections.Generic.IEnumerable<T> GetComponents<T>() => myContainer.GetComponents<T>();
+
     public JetBrains.Application.Threading.IShellLocks Locks => GetComponent<JetBrains.Application.Threading.IShellLocks>();
   }
 }
