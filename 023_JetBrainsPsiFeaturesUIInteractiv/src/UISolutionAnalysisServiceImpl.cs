@@ -1,6 +1,7 @@
 using System.Windows.Forms;
 using JetBrains.Annotations;
 using JetBrains.Application.BuildScript.Application;
+using JetBrains.Application.Catalogs;
 using JetBrains.Application.Components;
 using JetBrains.Application.Environment;
 using JetBrains.Application.Parts;

@@ -1,4 +1,5 @@
 using JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu;
+using JetBrains.Application.UI.Actions.MenuGroups;
 using JetBrains.Application.UI.TreeBrowser;
 using JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.Explanatory;
 using JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.View.RunInspection;

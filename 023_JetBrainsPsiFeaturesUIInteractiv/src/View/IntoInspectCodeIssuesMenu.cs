@@ -1,4 +1,5 @@
 using JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu;
+using JetBrains.Application.UI.Actions.MenuGroups;
 using JetBrains.MelbeTra.Daemon.SolutionAnalysis.RunInspection;
 using JetBrains.MelbeTra.Feature.Services.Menu;
 using JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.IssuesReport;

@@ -11,7 +11,34 @@ namespace JetBrains.Application.UI.ActionsRevised.Menu
       Text = text;
     }
 
+    /// <summary>An action with an id of its own, beside its numeric id.</summary>
+    public ActionAttribute(string actionId, string text)
+    {
+      ActionId = actionId;
+      Text = text;
+    }
+
+    /// <summary>An action whose text is the resource of that name in the resource class; its id is its class's name
+    /// less "Action".</summary>
+    public ActionAttribute(Type resourceType, string textResourceName)
+    {
+      ResourceType = resourceType;
+      TextResourceName = textResourceName;
+    }
+
+    /// <summary>An action with its id, whose text is the resource of that name in the resource class.</summary>
+    public ActionAttribute(string actionId, Type resourceType, string textResourceName) : this(resourceType, textResourceName)
+    {
+      ActionId = actionId;
+    }
+
     public string Text { get; }
+
+    /// <summary>Null for an action whose id is its class's name less "Action".</summary>
+    public string ActionId { get; }
+
+    public Type ResourceType { get; }
+    public string TextResourceName { get; }
     public int Id { get; set; }
     public string[] VsShortcuts { get; set; }
     public string[] IdeaShortcuts { get; set; }

@@ -29,5 +29,30 @@ namespace JetBrains.Application.UI.Icons.CommonThemedIcons
     {
       public static IconId Id { get; } = new IconId(nameof(Remove));
     }
+
+    public sealed class MenuItemCheck
+    {
+      public static IconId Id { get; } = new IconId(nameof(MenuItemCheck));
+    }
+
+    public sealed class Question
+    {
+      public static IconId Id { get; } = new IconId(nameof(Question));
+    }
+
+    public sealed class Save
+    {
+      public static IconId Id { get; } = new IconId(nameof(Save));
+    }
+
+    public sealed class Filter
+    {
+      public static IconId Id { get; } = new IconId(nameof(Filter));
+    }
+
+    public sealed class DotCoverExecute
+    {
+      public static IconId Id { get; } = new IconId(nameof(DotCoverExecute));
+    }
   }
 }

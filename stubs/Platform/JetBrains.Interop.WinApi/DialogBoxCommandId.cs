@@ -3,6 +3,8 @@ namespace JetBrains.Interop.WinApi
 {
   public enum DialogBoxCommandId
   {
-    IdOk = 1
+    IdOk = 1,
+    IdYes = 6,
+    IdNo = 7
   }
 }

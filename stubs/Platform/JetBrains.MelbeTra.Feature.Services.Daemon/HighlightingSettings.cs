@@ -1,4 +1,4 @@
-// Stand-in for the product's settings of code highlighting: here whether the solution-wide analysis shows warnings.
+// Stand-in for the product's settings of code highlighting: here whether the solution-wide analysis is on and shows warnings.
 using JetBrains.Application.Settings;
 
 namespace JetBrains.MelbeTra.Feature.Services.Daemon
@@ -8,5 +8,8 @@ namespace JetBrains.MelbeTra.Feature.Services.Daemon
   {
     [SettingsEntry(SweaWarningsMode.ErrorsOnly, "Whether the solution-wide analysis shows warnings besides errors")]
     public SweaWarningsMode SweaWarningsMode;
+
+    [SettingsEntry(AnalysisScope.FILE, "Whether code is analysed file by file or solution-wide")]
+    public AnalysisScope AnalysisEnabled;
   }
 }

@@ -4,6 +4,12 @@ namespace JetBrains.MelbeTra.Feature.Services.Daemon
   public enum SweaWarningsMode
   {
     ErrorsOnly,
-    Warning
+    Warning,
+    /// <summary>Warnings are not followed.</summary>
+    Disabled,
+    /// <summary>Warnings are followed but not shown.</summary>
+    Unaware,
+    /// <summary>Warnings are followed and shown.</summary>
+    Aware
   }
 }

@@ -15,5 +15,11 @@ namespace JetBrains.ProjectModel
     /// <summary>The solution's components of the type: those of its container, for a solution that is one.</summary>
     public static IEnumerable<T> GetComponents<T>(this ISolution solution) =>
       (solution as IComponentContainer)?.GetComponents<T>() ?? Enumerable.Empty<T>();
+
+    public static SolutionLifetimes GetSolutionLifetimes(this ISolution solution) => solution.GetComponent<SolutionLifetimes>();
+
+    /// <summary>A solution stands until its lifetime ends.</summary>
+    public static bool IsValid(this ISolution solution) =>
+      solution.TryGetComponent<SolutionLifetimes>()?.UntilSolutionCloseLifetime.IsAlive ?? true;
   }
 }

@@ -32,6 +32,10 @@ namespace JetBrains.ProjectModel
         return container.GetComponents<T>().Single();
       }
 
+      /// <summary>The one component of the type in the solution's container; null when it has none or no container.</summary>
+      public T TryGetComponent<T>() where T : class =>
+        ourContainers.TryGetValue(solution, out var container) ? container.GetComponents<T>().SingleOrDefault() : null;
+
       /// <summary>The project of the files outside the solution's projects.</summary>
       public IProjectFolder MiscFilesProject => ourMiscFiles.GetValue(solution, _ => new MiscFilesProjectFolder());
 

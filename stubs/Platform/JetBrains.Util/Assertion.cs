@@ -13,6 +13,8 @@ namespace JetBrains.Util
 
     public static void Fail(string message) => Logger.LogError("Assertion failed: " + message);
 
+    public static void Fail(string format, params object[] args) => Fail(string.Format(format, args));
+
     /// <summary>Logs the failure when the condition is false.</summary>
     public static void Assert(bool condition, string message)
     {

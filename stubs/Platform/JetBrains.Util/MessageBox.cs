@@ -5,6 +5,15 @@ namespace JetBrains.Util
 {
   public static class MessageBox
   {
+    /// <summary>The question is written; the message box handler added last answers it, and with none the default
+    /// button (yes when defaultYes) is taken.</summary>
+    public static bool ShowYesNo(string text, string caption, bool defaultYes)
+    {
+      System.Console.Error.WriteLine(caption + ": " + text);
+      var answer = JetBrains.Util.MessageBoxHandlers.MessageBoxHandlersStack.TryAnswer(text, caption, JetBrains.Interop.WinApi.MessageBoxFlags.YesNo);
+      return answer == null ? defaultYes : answer == JetBrains.Interop.WinApi.DialogBoxCommandId.IdYes;
+    }
+
     public static void ShowError(string text, string caption) => System.Console.Error.WriteLine(caption + ": " + text);
 
     public static void ShowError(string text) => System.Console.Error.WriteLine(text);

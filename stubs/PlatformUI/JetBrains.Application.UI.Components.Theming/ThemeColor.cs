@@ -1,7 +1,7 @@
 // Stand-in for the platform's named colours of the color theme.
 namespace JetBrains.Application.UI.Components.Theming
 {
-  public sealed class ThemeColor
+  public class ThemeColor
   {
     public static readonly ThemeColor ToolWindowBackground = new ThemeColor("ToolWindowBackground", System.Drawing.SystemColors.Window);
 
@@ -11,7 +11,15 @@ namespace JetBrains.Application.UI.Components.Theming
       LightColor = lightColor;
     }
 
+    /// <summary>A colour of the theme; the stand-in has the light theme only, so the flags change nothing here.</summary>
+    protected ThemeColor(string name, System.Drawing.Color lightColor, bool isSystemColor, bool isOverridable) : this(name, lightColor)
+    {
+    }
+
     public string Name { get; }
+
+    /// <summary>The key of the colour's brush among a WPF element's resources.</summary>
+    public object BrushKey => "ThemeColor.Brush." + Name;
 
     /// <summary>The colour in the light theme, the only theme here.</summary>
     public System.Drawing.Color LightColor { get; }

@@ -1,0 +1,11 @@
+// Stand-in for the platform's keys of the project model in a data context.
+using JetBrains.Application.DataContext;
+
+namespace JetBrains.ProjectModel.DataContext
+{
+  public static class ProjectModelDataConstants
+  {
+    public static readonly DataConstant<ISolution> SOLUTION = new DataConstant<ISolution>("SOLUTION");
+    public static readonly DataConstant<IProjectModelElement> PROJECT_MODEL_ELEMENT = new DataConstant<IProjectModelElement>("PROJECT_MODEL_ELEMENT");
+  }
+}

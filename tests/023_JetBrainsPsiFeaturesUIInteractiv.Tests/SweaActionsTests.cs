@@ -1,0 +1,111 @@
+using System.IO;
+using JetBrains.Application.BuildScript.Application.Zones;
+using JetBrains.Application.Catalogs;
+using JetBrains.Application.Components;
+using JetBrains.Application.DataContext;
+using JetBrains.Application.Settings;
+using JetBrains.Application.UI.Actions;
+using JetBrains.Application.UI.Icons.CommonThemedIcons;
+using JetBrains.Lifetimes;
+using JetBrains.MelbeTra.Daemon;
+using JetBrains.MelbeTra.Daemon.SolutionAnalysis;
+using JetBrains.MelbeTra.Daemon.SolutionAnalysis.Resources;
+using JetBrains.ProjectModel;
+using JetBrains.ProjectModel.DataContext;
+using JetBrains.ProjectModel.Impl;
+using JetBrains.ProjectModel.Settings.Store;
+using JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.View.Actions;
+using JetBrains.Util;
+using NUnit.Framework;
+
+namespace JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.Tests
+{
+  /// <summary>The IDE with the solution-wide analysis and WPF UI.</summary>
+  public interface ISweaTestZone : SweaZone, IWpfUIEnvZone
+  {
+  }
+
+  /// <summary>An open solution whose components the container makes, as the IDE does, and the data context that the
+  /// IDE runs the actions in.</summary>
+  public sealed class SweaSolution : System.IDisposable
+  {
+    private readonly LifetimeDefinition myLifetime = new LifetimeDefinition();
+
+    public SweaSolution()
+    {
+      Settings = new SettingsStore();
+      var catalog = ComponentCatalog.Create(FileSystemPath.Parse(TestContext.CurrentContext.TestDirectory), null, typeof(ISweaTestZone));
+      Solution = new SolutionElement(FileSystemPath.Parse(Path.Combine(Path.GetTempPath(), "swea.sln")), null, null, null, null);
+      Container = new ComponentContainer(myLifetime.Lifetime, "Solution").RegisterCatalog<SolutionComponentAttribute>(new ShellPartCatalogSet(catalog))
+        .Register(Solution).Register(Settings).Register(new SolutionSettings(Settings));
+      SolutionModelEx.AttachComponentContainer(Solution, Container);
+      Container.Compose();
+      var dataContexts = new DataContexts();
+      dataContexts.RegisterDataRule(myLifetime.Lifetime, "Solution", ProjectModelDataConstants.SOLUTION, _ => (ISolution) Solution);
+      Context = dataContexts.Empty;
+    }
+
+    public SettingsStore Settings { get; }
+    public SolutionElement Solution { get; }
+    public ComponentContainer Container { get; }
+    public IDataContext Context { get; }
+    public Lifetime Lifetime => myLifetime.Lifetime;
+
+    public T Get<T>() where T : class => Solution.GetComponent<T>();
+
+    public void Dispose() => myLifetime.Terminate();
+  }
+
+  public class SweaActionsTests
+  {
+    [Test]
+    public void PauseContinueFollowsTheConfiguration()
+    {
+      using var swea = new SweaSolution();
+      var configuration = swea.Get<SolutionAnalysisConfiguration>();
+      var action = new PauseContinueAction();
+      var presentation = new ActionPresentation();
+
+      // Off: unavailable, with the pause's caption.
+      Assert.That(action.Update(swea.Context, presentation, null), Is.False);
+      Assert.That(presentation.Image, Is.SameAs(SolutionAnalysisThemedIcons.SolutionAnalysisPause.Id));
+
+      configuration.Enabled.Value = true;
+      Assert.That(action.Update(swea.Context, presentation, null), Is.True);
+      action.Execute(swea.Context, null);
+      Assert.That(configuration.PausedByUser.Value, Is.True);
+      Assert.That(action.Update(swea.Context, presentation, null), Is.True);
+      Assert.That(presentation.Image, Is.SameAs(SolutionAnalysisThemedIcons.SolutionAnalysisContinue.Id));
+
+      // While the system holds the analysis, the user's pause can't be switched.
+      configuration.PausedBySystem.Value = true;
+      Assert.That(action.Update(swea.Context, presentation, null), Is.False);
+    }
+
+    [Test]
+    public void ResourceUtilizationModesAndHighUntilFinished()
+    {
+      using var swea = new SweaSolution();
+      var configuration = swea.Get<SolutionAnalysisConfiguration>();
+      var low = new SetResourceUtilizationLowAction();
+      var untilFinished = new SetResourceUtilizationHighUntilFinishedAction();
+      var presentation = new ActionPresentation();
+
+      untilFinished.Execute(swea.Context, null);
+      Assert.That(configuration.ResourcesUtilization.Value, Is.EqualTo(SolutionAnalysisResourcesUtilization.High));
+      Assert.That(configuration.ResourcesUtilizationHighEnabledUntilFinished.Value, Is.True);
+      untilFinished.Update(swea.Context, presentation, null);
+      Assert.That(presentation.Image, Is.SameAs(CommonThemedIcons.MenuItemCheck.Id));
+      // The mode isn't checked while the temporary one is on, even when it is the one in force.
+      new SetResourceUtilizationHighAction().Update(swea.Context, presentation, null);
+      Assert.That(presentation.Image, Is.Null);
+
+      // Choosing a mode ends the temporary one.
+      low.Execute(swea.Context, null);
+      Assert.That(configuration.ResourcesUtilization.Value, Is.EqualTo(SolutionAnalysisResourcesUtilization.OneCore));
+      Assert.That(configuration.ResourcesUtilizationHighEnabledUntilFinished.Value, Is.False);
+      Assert.That(low.Update(swea.Context, presentation, null), Is.True);
+      Assert.That(presentation.Image, Is.SameAs(CommonThemedIcons.MenuItemCheck.Id));
+    }
+  }
+}
