@@ -78,6 +78,49 @@ namespace JetBrains.dotTrace.Configuration2Xml.Tests
       Assert.That(window.Title, Is.EqualTo("app.xml"));
     }
 
+    /// <summary>The console profiler's Main, in this process, with its output captured.</summary>
+    private static string[] Profile(string folder, params string[] args)
+    {
+      Directory.CreateDirectory(folder);
+      var stdout = Console.Out;
+      var output = new StringWriter();
+      Console.SetOut(output);
+      try
+      {
+        Assert.That(JetBrains.dotTrace.ConsoleProfiler.Descriptors.Program.Main(args), Is.EqualTo(0), output.ToString);
+      }
+      finally
+      {
+        Console.SetOut(stdout);
+      }
+      return Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(x => x, StringComparer.Ordinal).ToArray();
+    }
+
+    [Test]
+    public void SavedChildProcessMaskProfilesTheSameProcessesAsTheConsoleProfilersStart()
+    {
+      var app = Path.Combine(myFolder, "app.sh");
+      File.WriteAllText(app, "#!/bin/sh\ntimeout 5 sleep 0.5 &\nsleep 0.5\nwait\n");
+      System.Diagnostics.Process.Start("chmod", "+x " + app).WaitForExit();
+      var file = FileSystemPath.Parse(Path.Combine(myFolder, "masked.xml"));
+      var filter = new ProcessFilterArgument {ProcessNameFilter = "timeout", Type = FilterType.Include};
+      Get<ConfigurationSerializer>().SaveConfiguration(file, new ProfileConfiguration
+      {
+        Argument = new StandaloneArgument {FileName = app, Scope = new ScopeArgument {ProcessFilters = new[] {filter}}, ProfileChildProcesses = true},
+        Info = new PerformanceInfo()
+      });
+
+      var read = (StandaloneArgument) Get<ConfigurationSerializer>().ReadConfigurationFromXml(file).Argument;
+      Assert.That(read.Scope.ProcessFilters.Single().ProcessNameFilter, Is.EqualTo("timeout"));
+
+      var started = Profile(Path.Combine(myFolder, "started"), "start", "--no-updates", "--framework=NetCore", "--profile-child=timeout",
+        "--save-to=" + Path.Combine(myFolder, "started", "s.dtp"), app);
+      var fromXml = Profile(Path.Combine(myFolder, "xml"), file.FullPath, Path.Combine(myFolder, "xml", "s.dtp"), "/no-updates");
+
+      Assert.That(started, Is.EqualTo(new[] {"s-2.dtp", "s.dtp"}));
+      Assert.That(fromXml, Is.EqualTo(started));
+    }
+
     [Test]
     public void FileWithoutRootOpensNothing()
     {

@@ -1,5 +1,6 @@
 // Stand-in for the profiler's handling of the parts of a configuration (target, measurement, host and core options):
-// their plain settings (text, numbers, flags, enums, versions) are what is written, compared, copied and described.
+// their settings are written and read back (plain ones, nested parts and lists of parts), compared and copied; the
+// plain settings (text, numbers, flags, enums, versions) are described.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -8,6 +9,7 @@ using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Xml;
 
 namespace JetBrains.Profiler.Configuration
 {
@@ -19,6 +21,63 @@ namespace JetBrains.Profiler.Configuration
     private static bool IsPlain(Type type) => type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(Version);
 
     public static string ToText(object value) => Convert.ToString(value, CultureInfo.InvariantCulture);
+
+    /// <summary>Writes the part's settings that have a value to the element: a plain one as an attribute, a nested part
+    /// as a child element of the setting's name with its own settings, a list of parts as a child element of the
+    /// setting's name with an element of each item's class name.</summary>
+    public static void Write(XmlElement element, object part)
+    {
+      foreach (var setting in part.GetType().GetProperties().Where(p => p.CanRead && p.CanWrite))
+      {
+        var value = setting.GetValue(part);
+        if (value == null)
+          continue;
+        if (IsPlain(Nullable.GetUnderlyingType(setting.PropertyType) ?? setting.PropertyType))
+        {
+          element.SetAttribute(setting.Name, ToText(value));
+          continue;
+        }
+        var child = AppendElement(element, setting.Name);
+        if (value is Array items)
+          foreach (var item in items)
+            Write(AppendElement(child, item.GetType().Name), item);
+        else
+          Write(child, value);
+      }
+    }
+
+    /// <summary>Sets the part's settings from the element as Write writes them, and gives the part back; attributes and
+    /// elements that name no setting are passed over.</summary>
+    public static object Read(XmlElement element, object part)
+    {
+      foreach (XmlAttribute attribute in element.Attributes)
+      {
+        var setting = part.GetType().GetProperty(attribute.Name);
+        if (setting == null)
+          continue;
+        var type = Nullable.GetUnderlyingType(setting.PropertyType) ?? setting.PropertyType;
+        setting.SetValue(part, type.IsEnum ? Enum.Parse(type, attribute.Value) : type == typeof(Version) ? Version.Parse(attribute.Value) : Convert.ChangeType(attribute.Value, type, CultureInfo.InvariantCulture));
+      }
+      foreach (var child in element.ChildNodes.OfType<XmlElement>())
+      {
+        var setting = part.GetType().GetProperty(child.Name);
+        if (setting == null)
+          continue;
+        var itemType = setting.PropertyType.GetElementType();
+        if (itemType == null)
+        {
+          setting.SetValue(part, Read(child, Activator.CreateInstance(setting.PropertyType)));
+          continue;
+        }
+        var items = child.ChildNodes.OfType<XmlElement>().Select(item => Read(item, Activator.CreateInstance(itemType))).ToArray();
+        var array = Array.CreateInstance(itemType, items.Length);
+        Array.Copy(items, array, items.Length);
+        setting.SetValue(part, array);
+      }
+      return part;
+    }
+
+    private static XmlElement AppendElement(XmlElement parent, string name) => (XmlElement) parent.AppendChild(parent.OwnerDocument.CreateElement(name));
 
     /// <summary>A new part of the same kind with the same settings.</summary>
     public static T Copy<T>(T part) where T : class

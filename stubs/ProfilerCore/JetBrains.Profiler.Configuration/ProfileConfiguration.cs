@@ -1,7 +1,8 @@
 // Stand-in for the profiler's profiling configuration: the target, the kind of measurement, and the host's and core's
 // options. Read back from XML in the stand-in's own plain form: each child element of the given element names a
-// property, its "type" attribute the class to make, and its other attributes that object's plain properties; it is
-// written so too. Two configurations are equal when they are written alike; a copy has copies of the parts.
+// property, its "type" attribute the class to make, and its other attributes and child elements that object's
+// settings (ConfigurationParts); it is written so too. Two configurations are equal when they are written alike; a
+// copy has copies of the parts.
 using System;
 using System.Xml;
 using JetBrains.Profiler.Configuration.HostParameters;
@@ -29,16 +30,7 @@ namespace JetBrains.Profiler.Configuration
       {
         if (!(node is XmlElement child) || GetType().GetProperty(child.Name) is not { } property)
           continue;
-        var part = resurrector.Resurrect(child.GetAttribute("type"));
-        foreach (XmlAttribute attribute in child.Attributes)
-        {
-          var partProperty = part.GetType().GetProperty(attribute.Name);
-          if (partProperty == null)
-            continue;
-          var type = Nullable.GetUnderlyingType(partProperty.PropertyType) ?? partProperty.PropertyType;
-          partProperty.SetValue(part, type.IsEnum ? Enum.Parse(type, attribute.Value) : type == typeof(Version) ? Version.Parse(attribute.Value) : Convert.ChangeType(attribute.Value, type));
-        }
-        property.SetValue(this, part);
+        property.SetValue(this, ConfigurationParts.Read(child, resurrector.Resurrect(child.GetAttribute("type"))));
       }
     }
 
@@ -51,12 +43,7 @@ namespace JetBrains.Profiler.Configuration
           continue;
         var child = (XmlElement) element.AppendChild(element.OwnerDocument.CreateElement(property.Name));
         child.SetAttribute("type", part.GetType().Name);
-        foreach (var setting in ConfigurationParts.PlainSettings(part))
-        {
-          var value = setting.GetValue(part);
-          if (value != null)
-            child.SetAttribute(setting.Name, ConfigurationParts.ToText(value));
-        }
+        ConfigurationParts.Write(child, part);
       }
     }
 
