@@ -19,7 +19,8 @@ namespace JetBrains.ProjectModel.MsBuild.Tests
 
   /// <summary>
   /// The IDE's side: the shell's components of the assemblies beside the tests, in the IDE's zone, with the locks, the
-  /// change manager and the description of the host that the IDE makes. MSBuild runs in process, told where it is as the IDE tells it.
+  /// change manager and the description of the host that the IDE makes. MSBuild runs in process, told where it is as the IDE tells it,
+  /// with the .NET SDK's folder as its toolset's (the README's settings for SDK-style projects).
   /// </summary>
   public sealed class IdeHost : IDisposable
   {
@@ -28,7 +29,22 @@ namespace JetBrains.ProjectModel.MsBuild.Tests
 
     public IdeHost()
     {
-      Environment.SetEnvironmentVariable("MSBUILD_EXE_PATH", typeof(Microsoft.Build.Evaluation.Project).Assembly.Location);
+      var msbuild = typeof(Microsoft.Build.Evaluation.Project).Assembly.Location;
+      Environment.SetEnvironmentVariable("MSBUILD_EXE_PATH", msbuild);
+      var sdk = FindSdk();
+      Environment.SetEnvironmentVariable("MSBuildSDKsPath", Path.Combine(sdk, "Sdks"));
+      Environment.SetEnvironmentVariable("MSBuildEnableWorkloadResolver", "false");
+      File.WriteAllText(msbuild + ".config", @"<configuration>
+  <configSections>
+    <section name=""msbuildToolsets"" type=""Microsoft.Build.Evaluation.ToolsetConfigurationSection, Microsoft.Build"" />
+  </configSections>
+  <msbuildToolsets default=""Current"">
+    <toolset toolsVersion=""Current"">
+      <property name=""MSBuildToolsPath"" value=""" + sdk + @""" />
+      <property name=""RoslynTargetsPath"" value=""" + Path.Combine(sdk, "Roslyn") + @""" />
+    </toolset>
+  </msbuildToolsets>
+</configuration>");
       var catalog = ComponentCatalog.Create(FileSystemPath.Parse(TestContext.CurrentContext.TestDirectory), null, typeof(IIdeZone));
       myContainer = new ComponentContainer(myLifetime.Lifetime, catalog);
       myContainer.Register(Locks);
@@ -42,6 +58,15 @@ namespace JetBrains.ProjectModel.MsBuild.Tests
     public T Get<T>() => myContainer.GetComponents<T>().Single();
 
     public void Dispose() => Locks.ReentrancyGuard.ExecuteOrQueue("Shutdown", myLifetime.Terminate);
+
+    /// <summary>The newest .NET SDK's folder.</summary>
+    private static string FindSdk()
+    {
+      var info = new System.Diagnostics.ProcessStartInfo("dotnet", "--list-sdks") {UseShellExecute = false, RedirectStandardOutput = true};
+      var line = System.Diagnostics.Process.Start(info).StandardOutput.ReadToEnd().Split('\n').Last(x => x.Contains("["));
+      var version = line.Substring(0, line.IndexOf(' '));
+      return Path.Combine(line.Substring(line.IndexOf('[') + 1).TrimEnd(']', '\r'), version);
+    }
   }
 
   /// <summary>Files of a solution in a new temporary folder.</summary>

@@ -87,6 +87,19 @@ namespace JetBrains.ProjectModel.MsBuild.Tests
     }
 
     [Test]
+    public void AnSdkStyleProjectIsReadWithTheSdksDefaultItems()
+    {
+      myFolder.Write("Lib/Lib.csproj", "<Project Sdk=\"Microsoft.NET.Sdk\"><PropertyGroup><TargetFramework>net48</TargetFramework></PropertyGroup></Project>");
+      myFolder.Write("Lib/Class1.cs", "class Class1 {}");
+      var solution = Open(myFolder.Write("S.sln", SampleSolution.Solution(SampleSolution.Project(SampleSolution.CSharp, "Lib", @"Lib\Lib.csproj", SampleSolution.LibGuid))));
+
+      var lib = Project(solution, "Lib");
+      Assert.That(lib.ProjectProperties, Is.TypeOf<CSharpProjectProperties>());
+      Assert.That(lib.ProjectProperties.PlatformId.ToString(), Is.EqualTo(".NETFramework,Version=v4.8"));
+      Assert.That(((ProjectFileDescriptor) lib.Items.Single(i => i.Name == "Class1.cs")).Properties.BuildAction.ToString(), Is.EqualTo("COMPILE"));
+    }
+
+    [Test]
     public void AReferenceToAProjectThatIsNotLoadedIsToItsOutputAssembly()
     {
       var solution = Open(SampleSolution.Write(myFolder), new MsBuildDefaultUserProfile(p => p.ProjectName != "Lib"));
