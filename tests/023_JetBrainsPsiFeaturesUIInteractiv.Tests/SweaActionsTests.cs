@@ -31,23 +31,34 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.Tests
   {
     private readonly LifetimeDefinition myLifetime = new LifetimeDefinition();
 
-    public SweaSolution()
+    /// <summary>The host's parts (e.g. its editors) go in the solution's container beside the components.</summary>
+    public SweaSolution(params object[] hostParts)
     {
       Settings = new SettingsStore();
       var catalog = ComponentCatalog.Create(FileSystemPath.Parse(TestContext.CurrentContext.TestDirectory), null, typeof(ISweaTestZone));
       Solution = new SolutionElement(FileSystemPath.Parse(Path.Combine(Path.GetTempPath(), "swea.sln")), null, null, null, null);
       Container = new ComponentContainer(myLifetime.Lifetime, "Solution").RegisterCatalog<SolutionComponentAttribute>(new ShellPartCatalogSet(catalog))
-        .Register(Solution).Register(Settings).Register(new SolutionSettings(Settings));
+        .Register(Solution).Register(Settings).Register(new SolutionSettings(Settings))
+        .Register(new JetBrains.Application.Threading.ShellThreading()).Register(new Theming());
+      foreach (var part in hostParts)
+        Container.Register(part);
       SolutionModelEx.AttachComponentContainer(Solution, Container);
       Container.Compose();
-      var dataContexts = new DataContexts();
-      dataContexts.RegisterDataRule(myLifetime.Lifetime, "Solution", ProjectModelDataConstants.SOLUTION, _ => (ISolution) Solution);
-      Context = dataContexts.Empty;
+      DataContexts = new DataContexts();
+      DataContexts.RegisterDataRule(myLifetime.Lifetime, "Solution", ProjectModelDataConstants.SOLUTION, _ => (ISolution) Solution);
+      DataContexts.RegisterDataRule(myLifetime.Lifetime, "Components", DataContextComponentsEx.ComponentContainer, _ => (IComponentContainer) Container);
+      Context = DataContexts.Empty;
+    }
+
+    /// <summary>The IDE's theming, carried to the views.</summary>
+    private sealed class Theming : JetBrains.Application.UI.Components.Theming.ITheming
+    {
     }
 
     public SettingsStore Settings { get; }
     public SolutionElement Solution { get; }
     public ComponentContainer Container { get; }
+    public DataContexts DataContexts { get; }
     public IDataContext Context { get; }
     public Lifetime Lifetime => myLifetime.Lifetime;
 

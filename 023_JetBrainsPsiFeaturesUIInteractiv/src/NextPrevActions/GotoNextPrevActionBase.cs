@@ -21,7 +21,6 @@ using JetBrains.MelbeTra.Resources.Shell;
 using JetBrains.TextControl;
 using JetBrains.TextControl.DataContext;
 using JetBrains.UI.Controls;
-using JetBrains.UI.PopupLayout;
 using JetBrains.UI.StdApplicationUI;
 using JetBrains.UI.SrcView.Tooltips;
 

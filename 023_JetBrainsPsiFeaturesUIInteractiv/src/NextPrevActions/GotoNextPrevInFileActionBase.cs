@@ -2,6 +2,7 @@ using System;
 using JetBrains.Application.DataContext;
 using JetBrains.Application.StdApplicationUI;
 using JetBrains.Application.UI.Actions;
+using JetBrains.Application.UI.ActionsRevised.Menu;
 using JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu;
 using JetBrains.Lifetimes;
 using JetBrains.ProjectModel;

@@ -7,6 +7,7 @@ namespace JetBrains.Application.UI.PopupLayout
     None = 0,
     Escape = 1,
     Deactivated = 2,
-    Scrolling = 4
+    Scrolling = 4,
+    All = Escape | Deactivated | Scrolling
   }
 }

@@ -3,5 +3,7 @@ namespace JetBrains.Application.UI.PopupLayout
 {
   public class PopupWindowContextSource
   {
+    /// <summary>The popup's context, for as long as the lifetime lives.</summary>
+    public virtual PopupWindowContext Create(JetBrains.Lifetimes.Lifetime lifetime) => new PopupWindowContext(lifetime);
   }
 }

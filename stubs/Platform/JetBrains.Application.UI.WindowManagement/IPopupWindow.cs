@@ -3,5 +3,11 @@ namespace JetBrains.Application.UI.WindowManagement
 {
   public interface IPopupWindow
   {
+    void ShowWindow();
+
+    /// <summary>Hides and closes it.</summary>
+    void HideWindow();
+
+    event System.EventHandler Closed;
   }
 }

@@ -4,5 +4,12 @@ namespace JetBrains.IDE
 {
   public class OpenFileOptions
   {
+    /// <summary>Opens the file's editor and activates it.</summary>
+    public static OpenFileOptions DefaultActivate { get; } = new OpenFileOptions();
+
+    /// <summary>Null when the caret stays where the editor has it.</summary>
+    public int? CaretPosition { get; private set; }
+
+    public OpenFileOptions WithCaretPosition(int offset) => new OpenFileOptions {CaretPosition = offset};
   }
 }

@@ -33,6 +33,10 @@ namespace JetBrains.Lifetimes
       return definition;
     }
 
+    /// <summary>Runs the action with a definition nested in the given lifetime, which the action terminates when it is done
+    /// with it. The name is for reading only.</summary>
+    public static void Define(Lifetime lifetime, string name, Action<LifetimeDefinition> action) => action(Define(lifetime, name));
+
     public bool IsAlive => myDefinition == null || myDefinition.IsAlive;
 
     /// <summary>A token cancelled when the lifetime ends (never, for the eternal lifetime).</summary>

@@ -4,7 +4,7 @@ using JetBrains.Application.BuildScript.Application;
 using JetBrains.MelbeTra.Psi;
 using JetBrains.ProjectModel;
 
-namespace JetBrains.MelbeTra.Daemon.SolutionAnalysis
+namespace JetBrains.MelbeTra.Daemon
 {
   public abstract class SolutionAnalysisService
   {

@@ -1,0 +1,19 @@
+// Stand-in for the platform's control drawn by its owner (no window of its own): its size, bounds and painting.
+using System.Drawing;
+using JetBrains.DataFlow;
+using JetBrains.Util.NetFX.Interop.GraphicsContainers;
+
+namespace JetBrains.Application.UI.Controls
+{
+  public interface IWindowlessControl
+  {
+    /// <summary>Fired when it must be painted again.</summary>
+    ISimpleSignal GottenDirty { get; }
+
+    Size GetDesiredSize(IGraphicsContainer container, Size limit);
+
+    void SetBounds(IGraphicsContainer container, Rectangle bounds);
+
+    void Paint(IGraphicsContainer container);
+  }
+}

@@ -1,0 +1,28 @@
+// Stand-in for the platform's caret and document of a text control: a text control made by the stand-ins has a caret of
+// its own, kept here, and its document.
+using System.Runtime.CompilerServices;
+using JetBrains.DocumentModel;
+
+namespace JetBrains.TextControl
+{
+  public static class TextControlCaretEx
+  {
+    private static readonly ConditionalWeakTable<ITextControl, ITextControlCaret> ourCarets = new ConditionalWeakTable<ITextControl, ITextControlCaret>();
+
+    extension(ITextControl textControl)
+    {
+      public ITextControlCaret Caret => textControl as ITextControlCaret ?? ourCarets.GetValue(textControl, _ => new Caret());
+
+      public IDocument Document => (textControl as WinFormsImpl.TextControlImpl)?.Document;
+    }
+
+    private sealed class Caret : ITextControlCaret
+    {
+      private int myOffset;
+
+      public int Offset() => myOffset;
+
+      public void MoveTo(int offset, CaretVisualPlacement placement) => myOffset = offset;
+    }
+  }
+}

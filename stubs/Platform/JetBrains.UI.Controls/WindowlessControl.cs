@@ -1,0 +1,35 @@
+// Stand-in for the platform's windowless controls: one of plain text, measured and painted with the control font.
+using System.Drawing;
+using System.Windows.Forms;
+using JetBrains.Application.UI.Controls;
+using JetBrains.DataFlow;
+using JetBrains.Util.NetFX.Interop.GraphicsContainers;
+
+namespace JetBrains.UI.Controls
+{
+  public static class WindowlessControl
+  {
+    public static IWindowlessControl Create(string text) => new TextControl(text);
+
+    private sealed class TextControl : IWindowlessControl
+    {
+      private readonly string myText;
+      private Rectangle myBounds;
+
+      public TextControl(string text)
+      {
+        myText = text;
+      }
+
+      public ISimpleSignal GottenDirty { get; } = new SimpleSignal("WindowlessControl.GottenDirty");
+
+      public Size GetDesiredSize(IGraphicsContainer container, Size limit) => TextRenderer.MeasureText(container.Graphics, myText, SystemFonts.DefaultFont, limit);
+
+      public void SetBounds(IGraphicsContainer container, Rectangle bounds) => myBounds = bounds;
+
+      public void Paint(IGraphicsContainer container) => TextRenderer.DrawText(container.Graphics, myText, SystemFonts.DefaultFont, myBounds, SystemColors.InfoText);
+
+      public override string ToString() => myText;
+    }
+  }
+}
