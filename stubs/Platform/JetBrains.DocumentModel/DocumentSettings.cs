@@ -1,7 +1,13 @@
-// Stand-in for the platform's settings of documents (a host service, not rebuilt); the parts only hand it on.
+// Stand-in for the platform's settings of documents (a host service, not rebuilt): whether a file changed by a command
+// over many files is opened for editing.
 namespace JetBrains.DocumentModel
 {
   public class DocumentSettings
   {
+    public bool GetOpenDocumentAfterModification(JetBrains.Application.Settings.IContextBoundSettingsStore store) =>
+      store.GetValue((DocumentSettingsKey key) => key.OpenDocumentAfterModification);
+
+    public void SetOpenDocumentAfterModification(JetBrains.Application.Settings.IContextBoundSettingsStore store, bool value) =>
+      store.SetValue((DocumentSettingsKey key) => key.OpenDocumentAfterModification, value);
   }
 }

@@ -1,0 +1,33 @@
+// Stand-in for the platform's range of offsets in a document; a range of no document is invalid.
+using JetBrains.Util;
+
+namespace JetBrains.DocumentModel
+{
+  public readonly struct DocumentRange
+  {
+    public DocumentRange(IDocument document, TextRange textRange)
+    {
+      Document = document;
+      TextRange = textRange;
+    }
+
+    /// <summary>The empty range at the offset.</summary>
+    public DocumentRange(DocumentOffset offset) : this(offset.Document, new TextRange(offset.Offset, offset.Offset))
+    {
+    }
+
+    public static readonly DocumentRange InvalidRange = new DocumentRange(null, TextRange.InvalidRange);
+
+    public IDocument Document { get; }
+
+    public TextRange TextRange { get; }
+
+    public DocumentOffset StartOffset => new DocumentOffset(Document, TextRange.StartOffset);
+
+    public DocumentOffset EndOffset => new DocumentOffset(Document, TextRange.EndOffset);
+
+    public bool IsValid() => Document != null && TextRange.StartOffset >= 0 && TextRange.StartOffset <= TextRange.EndOffset;
+
+    public override string ToString() => TextRange.ToString();
+  }
+}

@@ -1,0 +1,14 @@
+// Stand-in for the platform's offset in a text control's document, with the virtual spaces after a line's end (none
+// here).
+namespace JetBrains.TextControl
+{
+  public readonly struct DocOffsetAndVirtual
+  {
+    public DocOffsetAndVirtual(int offset)
+    {
+      Offset = offset;
+    }
+
+    public int Offset { get; }
+  }
+}

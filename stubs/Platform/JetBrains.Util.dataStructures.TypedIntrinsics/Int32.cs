@@ -1,0 +1,52 @@
+// Stand-in for the platform's integer typed by its unit (a document's line, a text control's column, ...), so that
+// numbers of different units are not mixed up.
+using System;
+
+namespace JetBrains.Util.dataStructures.TypedIntrinsics
+{
+  public readonly struct Int32<TUnit> : IEquatable<Int32<TUnit>>, IComparable<Int32<TUnit>>
+  {
+    private readonly int myValue;
+
+    private Int32(int value)
+    {
+      myValue = value;
+    }
+
+    /// <summary>Zero.</summary>
+    public static readonly Int32<TUnit> O = new Int32<TUnit>(0);
+
+    public static explicit operator Int32<TUnit>(int value) => new Int32<TUnit>(value);
+
+    public static implicit operator int(Int32<TUnit> value) => value.myValue;
+
+    public static Int32<TUnit> operator +(Int32<TUnit> left, int right) => new Int32<TUnit>(left.myValue + right);
+
+    public static Int32<TUnit> operator -(Int32<TUnit> left, int right) => new Int32<TUnit>(left.myValue - right);
+
+    public static bool operator ==(Int32<TUnit> left, Int32<TUnit> right) => left.myValue == right.myValue;
+
+    public static bool operator !=(Int32<TUnit> left, Int32<TUnit> right) => left.myValue != right.myValue;
+
+    public static bool operator <(Int32<TUnit> left, Int32<TUnit> right) => left.myValue < right.myValue;
+
+    public static bool operator >(Int32<TUnit> left, Int32<TUnit> right) => left.myValue > right.myValue;
+
+    public static bool operator <=(Int32<TUnit> left, Int32<TUnit> right) => left.myValue <= right.myValue;
+
+    public static bool operator >=(Int32<TUnit> left, Int32<TUnit> right) => left.myValue >= right.myValue;
+
+    /// <summary>The value kept between the two bounds, both included.</summary>
+    public Int32<TUnit> Limited(Int32<TUnit> min, Int32<TUnit> max) => new Int32<TUnit>(Math.Max(min.myValue, Math.Min(max.myValue, myValue)));
+
+    public bool Equals(Int32<TUnit> other) => myValue == other.myValue;
+
+    public int CompareTo(Int32<TUnit> other) => myValue.CompareTo(other.myValue);
+
+    public override bool Equals(object obj) => obj is Int32<TUnit> other && Equals(other);
+
+    public override int GetHashCode() => myValue;
+
+    public override string ToString() => myValue.ToString();
+  }
+}
