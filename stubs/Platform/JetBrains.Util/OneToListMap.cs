@@ -31,6 +31,11 @@ namespace JetBrains.Util
       values.Add(value);
     }
 
+    public void AddValue(TKey key, TValue value) => Add(key, value);
+
+    /// <summary>The keys, in the order they were first added.</summary>
+    public IEnumerable<TKey> Keys => myKeys.ToList();
+
     /// <summary>The values under the key, in the order added; empty when there are none.</summary>
     public IList<TValue> this[TKey key]
     {

@@ -1,8 +1,12 @@
-// Stand-in for the platform's setting of a named colour in a color theme (the theme keeps it by the colour's name).
+// Stand-in for the platform's named colours of a color theme (the theme keeps them by the colours' names): set, and read
+// (a colour the theme doesn't set has its light colour).
 namespace JetBrains.Application.UI.Components.Theming
 {
   public static class ColorThemeEx
   {
     public static void SetGDIColor(this ColorTheme theme, ThemeColor color, System.Drawing.Color value) => theme.Colors[color.Name] = value;
+
+    public static System.Drawing.Color GetGDIColor(this ColorTheme theme, ThemeColor color) =>
+      theme.Colors.TryGetValue(color.Name, out var value) ? value : color.LightColor;
   }
 }

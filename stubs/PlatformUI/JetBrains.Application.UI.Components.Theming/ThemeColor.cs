@@ -4,6 +4,10 @@ namespace JetBrains.Application.UI.Components.Theming
   public class ThemeColor
   {
     public static readonly ThemeColor ToolWindowBackground = new ThemeColor("ToolWindowBackground", System.Drawing.SystemColors.Window);
+    public static readonly ThemeColor ToolWindowForeground = new ThemeColor("ToolWindowForeground", System.Drawing.SystemColors.WindowText);
+    public static readonly ThemeColor ControlLinkText = new ThemeColor("ControlLinkText", System.Drawing.SystemColors.HotTrack);
+    public static readonly ThemeColor DialogFooterBackground = new ThemeColor("DialogFooterBackground", System.Drawing.SystemColors.Control);
+    public static readonly ThemeColor DialogFooterForeground = new ThemeColor("DialogFooterForeground", System.Drawing.SystemColors.ControlText);
 
     public ThemeColor(string name, System.Drawing.Color lightColor)
     {

@@ -1,5 +1,5 @@
-// Stand-in for the platform's lifetimes of WinForms controls: a lifetime nested in the given one that also ends when
-// the control is disposed.
+// Stand-in for the platform's lifetimes of WinForms controls: a lifetime nested in the given one (or none) that
+// also ends when the control is disposed.
 using System.Windows.Forms;
 using JetBrains.Lifetimes;
 
@@ -13,5 +13,8 @@ namespace JetBrains.DataFlow
       control.Disposed += (sender, args) => definition.Terminate();
       return definition.Lifetime;
     }
+
+    /// <summary>A lifetime that ends when the control is disposed.</summary>
+    public static Lifetime DefineWinFormsLifetime(Control control) => DefineWinFormsLifetime(control, Lifetime.Eternal);
   }
 }
