@@ -65,7 +65,8 @@ namespace JetBrains.dotTrace.ConsoleProfiler.Tests
         .And.Contain("--framework=<Mono|NetCore>").And.Contain("--profiling-type=<Timeline|Sampling>")
         .And.Contain("<old-options-style>").And.Contain("--app=<file>")
         .And.Contain("dotTrace.sh start --framework=NetCore --save-to=snapshot.dtp --profiling-type=Sampling MyApp")
-        .And.Contain("1024 = Failure"));
+        .And.Contain("1024 = Failure")
+        .And.Contain("its own exit codes: 0 for success and 1024 for failure").And.Contain("returns 1024 even if --propagate-exit-code was specified"));
       Assert.That(help, Does.Not.Contain("attach [options]").And.Not.Contain("xmlfile"));
     }
 

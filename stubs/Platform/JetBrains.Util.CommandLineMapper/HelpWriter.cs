@@ -1,12 +1,15 @@
 // Stand-in for the command-line mapper's help: for each option class, its usage and its options, commands and groups
 // with their help texts, then the usage examples written back as command lines, then the closing texts. Filtered
-// options, commands and examples are left out.
+// options, commands and examples are left out. Help texts have ${FormattedKey}, ${DefaultValue} and ${Type.Member}
+// (a constant of a class of the options' assembly) filled in.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using JetBrains.Util.CommandLineMapper.Attributes;
 
 namespace JetBrains.Util.CommandLineMapper
@@ -14,6 +17,7 @@ namespace JetBrains.Util.CommandLineMapper
   internal sealed class HelpWriter
   {
     private static readonly string[] ourHelpKeys = {"-h", "--help", "-?", "/?"};
+    private static readonly Regex ourConstantReference = new Regex(@"\$\{(?<type>\w+)\.(?<member>\w+)\}");
     private readonly StringBuilder myText = new StringBuilder();
     private readonly List<OptionsType> myAdvanced = new List<OptionsType>();
 
@@ -102,7 +106,7 @@ namespace JetBrains.Util.CommandLineMapper
       {
         var option = member.Option;
         if (option != null)
-          Line(indent, Syntax(option), Expand(option.HelpText, option.Name, option.Default));
+          Line(indent, Syntax(option), Expand(option.HelpText, option.Name, option.Default, member.Field.DeclaringType));
         else if (member.IsSubOptions)
         {
           var nested = member.Alternatives[0];
@@ -126,7 +130,7 @@ namespace JetBrains.Util.CommandLineMapper
         {
           var values = member.Alternatives.Select(a => a.Attribute<ExplicitGroupDefinitionAttribute>()).ToList();
           var key = "--" + member.ExplicitKey;
-          Line(indent, key + "=<" + string.Join("|", values.Select(v => v.Value)) + ">", Expand(member.Group.HelpText, key, values.FirstOrDefault(v => v.IsDefault)?.Value));
+          Line(indent, key + "=<" + string.Join("|", values.Select(v => v.Value)) + ">", Expand(member.Group.HelpText, key, values.FirstOrDefault(v => v.IsDefault)?.Value, type.Type));
           foreach (var alternative in member.Alternatives)
           {
             var definition = alternative.Attribute<ExplicitGroupDefinitionAttribute>();
@@ -156,8 +160,27 @@ namespace JetBrains.Util.CommandLineMapper
       return option.Alias != null ? syntax + ", --" + option.Alias : syntax;
     }
 
-    private static string Expand(string text, string key, object defaultValue) =>
-      text?.Replace("${FormattedKey}", key).Replace("${DefaultValue}", defaultValue?.ToString() ?? "none");
+    /// <summary>A ${Type.Member} reference that names no constant of a class of the context's assembly stays as it is.</summary>
+    private static string Expand(string text, string key, object defaultValue, Type context) =>
+      text == null ? null : ourConstantReference.Replace(text.Replace("${FormattedKey}", key).Replace("${DefaultValue}", defaultValue?.ToString() ?? "none"),
+        match => ConstantValue(context.Assembly, match.Groups["type"].Value, match.Groups["member"].Value) ?? match.Value);
+
+    private static string ConstantValue(Assembly assembly, string typeName, string memberName)
+    {
+      Type[] types;
+      try
+      {
+        types = assembly.GetTypes();
+      }
+      catch (ReflectionTypeLoadException exception)
+      {
+        types = exception.Types.Where(t => t != null).ToArray();
+      }
+      var constant = types.Where(t => t.Name == typeName)
+        .Select(t => t.GetField(memberName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
+        .FirstOrDefault(f => f != null && f.IsLiteral);
+      return constant == null ? null : Convert.ToString(constant.GetRawConstantValue(), CultureInfo.InvariantCulture);
+    }
 
     private void Examples(Type type, OptionsType root)
     {
