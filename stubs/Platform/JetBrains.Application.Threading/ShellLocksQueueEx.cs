@@ -10,5 +10,12 @@ namespace JetBrains.Application.Threading
       using (locks.UsingReadLock())
         action();
     }
+
+    /// <summary>Runs the action under the read lock, while the lifetime lasts.</summary>
+    public static void QueueReadLock(this IShellLocks locks, JetBrains.Lifetimes.Lifetime lifetime, string name, Action action)
+    {
+      if (lifetime.IsAlive)
+        locks.QueueReadLock(name, action);
+    }
   }
 }

@@ -22,6 +22,9 @@ namespace JetBrains.TextControl.WinFormsImpl
 
     public IDocument Document { get; }
 
+    /// <summary>Lives while the text control runs: the lifetime of its parameters, for a text control that the manager makes.</summary>
+    public JetBrains.Lifetimes.Lifetime Lifetime { get; internal set; } = JetBrains.Lifetimes.Lifetime.Eternal;
+
     public void Dispose() => myRunningTextControls.TextControls.Remove(this);
   }
 }

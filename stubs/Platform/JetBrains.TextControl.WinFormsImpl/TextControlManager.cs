@@ -18,6 +18,7 @@ namespace JetBrains.TextControl.WinFormsImpl
     public T CreateTextControl<T>(CreateParams createParams) where T : class, ITextControl
     {
       var textControl = new TextControlImpl(myRunningTextControls, new WindowModelImpl(), createParams.Document);
+      textControl.Lifetime = createParams.Lifetime;
       createParams.Lifetime.OnTermination(textControl.Dispose);
       return textControl as T;
     }

@@ -18,6 +18,10 @@ namespace JetBrains.Util
 
     public static void ShowError(string text) => System.Console.Error.WriteLine(text);
 
+    public static void ShowInfo(string text, string caption) => System.Console.Error.WriteLine(caption + ": " + text);
+
+    public static void ShowInfo(string text) => System.Console.Error.WriteLine(text);
+
     /// <summary>No one is there to answer: the question is written and taken as answered no.</summary>
     public static bool ShowYesNo(string text, string caption)
     {

@@ -1,4 +1,4 @@
-// Stand-in for the platform's helpers of WPF elements: adding a panel's child, docking in a dock panel, finding a descendant and a lifetime
+// Stand-in for the platform's helpers of WPF elements: a routed event's handler for a lifetime, adding a panel's child, docking in a dock panel, finding a descendant and a lifetime
 // for each time an element is loaded.
 using System;
 using System.Windows;
@@ -10,6 +10,14 @@ namespace JetBrains.UI.Extensions
 {
   public static class UIElementEx
   {
+    /// <summary>Handles the routed event on the element while the lifetime lasts.</summary>
+    public static void PushHandler<THandler>(this UIElement element, Lifetime lifetime, RoutedEvent routedEvent, THandler handler,
+      bool handledEventsToo) where THandler : Delegate
+    {
+      element.AddHandler(routedEvent, handler, handledEventsToo);
+      lifetime.OnTermination(() => element.RemoveHandler(routedEvent, handler));
+    }
+
     /// <summary>Adds the element to the panel's children.</summary>
     public static void AddChild(this Panel panel, UIElement child) => panel.Children.Add(child);
 
