@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -178,6 +179,35 @@ namespace Amy.Tests
 
             Assert.That(Assistant.ConversationSoFar(), Does.Contain("user: <CUSTOMDOC><PDF>").And.Contain("Sales grow by five percent a year"));
             Assert.That(Messages.Last(), Does.StartWith("(5 messages,"));
+        }
+
+        [Test]
+        public void AnUploadedDocxGoesIntoTheConversation()
+        {
+            Open(AmyType.FromDocument);
+            var docx = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".docx");
+            // A Word document of one paragraph: its parts' content types, the package's link to the main part, the main part.
+            using (var zip = new ZipArchive(File.Create(docx), ZipArchiveMode.Create))
+            {
+                void Add(string name, string xml)
+                {
+                    using (var writer = new StreamWriter(zip.CreateEntry(name).Open()))
+                        writer.Write(xml);
+                }
+                Add("[Content_Types].xml", "<Types xmlns='http://schemas.openxmlformats.org/package/2006/content-types'>" +
+                    "<Default Extension='rels' ContentType='application/vnd.openxmlformats-package.relationships+xml'/>" +
+                    "<Override PartName='/word/document.xml' ContentType='application/vnd.openxmlformats-officedocument.wordprocessingml.document.main+xml'/></Types>");
+                Add("_rels/.rels", "<Relationships xmlns='http://schemas.openxmlformats.org/package/2006/relationships'>" +
+                    "<Relationship Id='R1' Type='http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument' Target='word/document.xml'/></Relationships>");
+                Add("word/document.xml", "<w:document xmlns:w='http://schemas.openxmlformats.org/wordprocessingml/2006/main'>" +
+                    "<w:body><w:p><w:r><w:t>Costs fall by two percent a year</w:t></w:r></w:p></w:body></w:document>");
+            }
+
+            ChooseFile(docx);
+            Click("EventHandlerUploadFile_Click");
+            WaitUntil(() => Messages.Count == 3 && Input.Enabled);
+
+            Assert.That(Assistant.ConversationSoFar(), Does.Contain("user: <CUSTOMDOC><WORD>Costs fall by two percent a year"));
         }
 
         [Test]

@@ -1,5 +1,8 @@
-// Stand-in for NetOffice's Word documents: no office suite here, so opening fails.
-using System;
+// Stand-in for NetOffice's Word documents: no office suite here, so a document is read with the Open XML SDK, which
+// gives a .docx's text (its paragraphs, one a line); a file that is no Word document fails to open.
+using System.Linq;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Wordprocessing;
 
 namespace NetOffice.WordApi
 {
@@ -7,7 +10,11 @@ namespace NetOffice.WordApi
     {
         public Document Open(string fileName, object confirmConversions, object readOnly)
         {
-            throw new NotSupportedException("No office suite is on this machine to open " + fileName);
+            using (var document = WordprocessingDocument.Open(fileName, false))
+            {
+                var paragraphs = document.MainDocumentPart?.Document?.Body?.Descendants<Paragraph>().Select(p => p.InnerText) ?? Enumerable.Empty<string>();
+                return new Document(new Range(string.Join("\n", paragraphs)));
+            }
         }
     }
 }

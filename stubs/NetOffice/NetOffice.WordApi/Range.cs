@@ -3,6 +3,11 @@ namespace NetOffice.WordApi
 {
     public class Range
     {
+        internal Range(string text)
+        {
+            Text = text;
+        }
+
         public string Text { get; }
     }
 }
