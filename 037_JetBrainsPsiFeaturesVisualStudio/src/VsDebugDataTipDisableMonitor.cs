@@ -1,3 +1,4 @@
+using JetBrains.Application;
 using JetBrains.Application.Settings;
 using JetBrains.Application.Threading;
 using JetBrains.Collections.Viewable;
@@ -8,6 +9,7 @@ using JetBrains.PsiFeatures.VisualStudio.Debugger.Options;
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger
 {
+  [ShellComponent]
   public class VsDebugDataTipDisableMonitor
   {
     private readonly Lifetime myLifetime;

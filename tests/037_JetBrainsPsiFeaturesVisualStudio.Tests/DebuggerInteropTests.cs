@@ -41,7 +41,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
       Directory.CreateDirectory(folder);
       foreach (var assembly in new[] {typeof(DebuggerInterop), typeof(VsDebuggerSettings), typeof(JustVs10.Debugger.VsDebuggerInternalWrapperJustVs10)})
         File.Copy(assembly.Assembly.Location, Path.Combine(folder, Path.GetFileName(assembly.Assembly.Location)));
-      var catalog = ComponentCatalog.Create(FileSystemPath.Parse(folder), null, typeof(IVsDebuggerZone));
+      var catalog = ComponentCatalog.Create(FileSystemPath.Parse(folder), null, typeof(IVisualStudioHostZone));
       // The frontend's end of its connection with the backend.
       var listener = new TcpListener(IPAddress.Loopback, 0);
       listener.Start();
@@ -50,7 +50,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
       var protocol = new JetBrains.Rd.Protocol(new Serializers(), new Identities(true), new SocketWire(myLifetime.Lifetime, accepted.Result));
       listener.Stop();
       var container = new ComponentContainer(myLifetime.Lifetime, "Shell").RegisterCatalog<ShellComponentAttribute>(new ShellPartCatalogSet(catalog))
-        .Register(new ShellLocks()).Register(new SettingsStore()).Register(new RawVsServiceProvider(myVisualStudio))
+        .Register(new ShellLocks()).Register(new ShellThreading()).Register(new SettingsStore()).Register(new RawVsServiceProvider(myVisualStudio))
         .Register(new RdShell(protocol, new IRdConfigurator[0]));
       container.Compose();
       Shell.Start(container);

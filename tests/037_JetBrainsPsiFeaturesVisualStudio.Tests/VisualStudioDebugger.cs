@@ -1,18 +1,58 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using JetBrains.IDE.Debugger;
+using JetBrains.MelbeTra.Feature.Services.DebuggerVs;
+using JetBrains.MelbeTra.Feature.Services.Navigation;
+using JetBrains.MelbeTra.Resources.Shell;
+using JetBrains.Platform.VisualStudio.SinceVs10.Zones;
+using JetBrains.VsIntegration.Zones;
 using Microsoft.VisualStudio.Debugger.Interop;
 using Microsoft.VisualStudio.Debugger.Interop.Internal;
 using Microsoft.VisualStudio.Shell.Interop;
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
 {
+  /// <summary>The zones that Visual Studio as the host turns on: its text controls, debugger, navigation and features.</summary>
+  public interface IVisualStudioHostZone : IVsTextControlsZone, IDebuggerZone, IVsDebuggerZone, ISinceVs10FrontEnvZone, NavigationZone, PsiFeaturesImplZone
+  {
+  }
+
   /// <summary>Visual Studio as the host: its service provider, whose shell debugger is stopped in one frame.</summary>
-  public sealed class VisualStudio : IServiceProvider, IDebuggerInternal
+  public sealed class VisualStudio : IServiceProvider, IDebuggerInternal, IVsDebugger
   {
     public Frame Frame;
+    private readonly List<IDebugEventCallback2> myCallbacks = new List<IDebugEventCallback2>();
 
     public object GetService(Type serviceType) => serviceType == typeof(SVsShellDebugger) ? this : null;
+
+    /// <summary>The debugger stops in the frame at an event (an exception, a breakpoint): each callback advised is told.</summary>
+    public void Stop(IDebugEvent2 debugEvent, Frame frame)
+    {
+      Frame = frame;
+      var iid = typeof(IDebugEvent2).GUID;
+      foreach (var callback in myCallbacks.ToList())
+        callback.Event(null, null, null, new Thread(frame), debugEvent, ref iid, (uint) enum_EVENTATTRIBUTES.EVENT_SYNC_STOP);
+    }
+
+    public int AdviseDebugEventCallback(object punkDebuggerEvents) { myCallbacks.Add((IDebugEventCallback2) punkDebuggerEvents); return 0; }
+    public int UnadviseDebugEventCallback(object punkDebuggerEvents) { myCallbacks.Remove((IDebugEventCallback2) punkDebuggerEvents); return 0; }
+    public int GetMode(DBGMODE[] pdbgmode) => throw new NotImplementedException();
+    public int AdviseDebuggerEvents(IVsDebuggerEvents pSink, out uint pdwCookie) => throw new NotImplementedException();
+    public int UnadviseDebuggerEvents(uint dwCookie) => throw new NotImplementedException();
+    public int GetDataTipValue(Microsoft.VisualStudio.TextManager.Interop.IVsTextLines pTextBuf, Microsoft.VisualStudio.TextManager.Interop.TextSpan[] pTS, string pszExpression, out string pbstrValue) => throw new NotImplementedException();
+    public int QueryDebugTargetCommands(ref Guid guidCmdGroup, uint dwCmdId, out object punkDebuggerCmdTarget) => throw new NotImplementedException();
+    public int InsertBreakpointByName(ref Guid guidLanguage, string pszCodeLocationText) => throw new NotImplementedException();
+    public int RemoveBreakpointsByName(ref Guid guidLanguage, string pszCodeLocationText) => throw new NotImplementedException();
+    public int ToggleBreakpointByName(ref Guid guidLanguage, string pszCodeLocationText) => throw new NotImplementedException();
+    public int IsBreakpointOnName(ref Guid guidLanguage, string pszCodeLocationText, out int pfIsBreakpoint) => throw new NotImplementedException();
+    public int ParseFileRedirection(string pszArgs, out string pbstrArgsProcessed, out IntPtr phStdInput, out IntPtr phStdOutput, out IntPtr phStdError) => throw new NotImplementedException();
+    public int LaunchDebugTargets(uint cTargets, IntPtr rgDebugTargetInfo) => throw new NotImplementedException();
+    public int GetSymbolPath(out string pbstrSymbolPath, out string pbstrSymbolCachePath) => throw new NotImplementedException();
+    public int GetENCUpdate(out object ppUpdate) => throw new NotImplementedException();
+    public int AllowEditsWhileDebugging(ref Guid guidLanguageService) => throw new NotImplementedException();
+    public int QueryStatusForTextPos(VsTextPos[] pTextPos, ref Guid pguidCmdGroup, uint cCmds, Microsoft.VisualStudio.OLE.Interop.OLECMD[] prgCmds, IntPtr pCmdText) => throw new NotImplementedException();
+    public int ExecCmdForTextPos(VsTextPos[] pTextPos, ref Guid pguidCmdGroup, uint nCmdID, uint nCmdexecopt, IntPtr pvaIn, IntPtr pvaOut) => throw new NotImplementedException();
 
     public IDebugStackFrame2 CurrentStackFrame => Frame;
     public IBreakpointManager BreakpointManager => null;
@@ -91,6 +131,64 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
     public int Seek(int nCount, out IDebugDocumentContext2 ppDocContext) => throw new NotImplementedException();
   }
 
+  /// <summary>A thread stopped in a frame, its top one.</summary>
+  public sealed class Thread : IDebugThread2
+  {
+    private readonly Frame myFrame;
+
+    public Thread(Frame frame) => myFrame = frame;
+
+    public int EnumFrameInfo(enum_FRAMEINFO_FLAGS dwFieldSpec, uint nRadix, out IEnumDebugFrameInfo2 ppEnum)
+    {
+      ppEnum = new Frames(new FRAMEINFO {m_pFrame = myFrame, m_bstrFuncName = myFrame.Method});
+      return 0;
+    }
+
+    public int GetName(out string pbstrName) { pbstrName = "Main Thread"; return 0; }
+    public int SetThreadName(string pszName) => throw new NotImplementedException();
+    public int GetProgram(out IDebugProgram2 ppProgram) => throw new NotImplementedException();
+    public int CanSetNextStatement(IDebugStackFrame2 pStackFrame, IDebugCodeContext2 pCodeContext) => throw new NotImplementedException();
+    public int SetNextStatement(IDebugStackFrame2 pStackFrame, IDebugCodeContext2 pCodeContext) => throw new NotImplementedException();
+    public int GetThreadId(out uint pdwThreadId) => throw new NotImplementedException();
+    public int Suspend(out uint pdwSuspendCount) => throw new NotImplementedException();
+    public int Resume(out uint pdwSuspendCount) => throw new NotImplementedException();
+    public int GetThreadProperties(enum_THREADPROPERTY_FIELDS dwFields, THREADPROPERTIES[] ptp) => throw new NotImplementedException();
+    public int GetLogicalThread(IDebugStackFrame2 pStackFrame, out IDebugLogicalThread2 ppLogicalThread) => throw new NotImplementedException();
+  }
+
+  /// <summary>The frames of a call stack, the innermost first.</summary>
+  public sealed class Frames : IEnumDebugFrameInfo2
+  {
+    private readonly FRAMEINFO[] myFrames;
+    private int myNext;
+
+    public Frames(params FRAMEINFO[] frames) => myFrames = frames;
+
+    public int GetCount(out uint pcelt) { pcelt = (uint) myFrames.Length; return 0; }
+    public int Reset() { myNext = 0; return 0; }
+    public int Skip(uint celt) { myNext += (int) celt; return 0; }
+
+    public int Next(uint celt, FRAMEINFO[] rgelt, ref uint pceltFetched)
+    {
+      pceltFetched = 0;
+      while (pceltFetched < celt && myNext < myFrames.Length)
+        rgelt[pceltFetched++] = myFrames[myNext++];
+      return pceltFetched == celt ? 0 : 1;
+    }
+
+    public int Clone(out IEnumDebugFrameInfo2 ppEnum) => throw new NotImplementedException();
+  }
+
+  /// <summary>An exception that the debugger stops at.</summary>
+  public sealed class ExceptionEvent : IDebugEvent2, IDebugExceptionEvent2
+  {
+    public int GetAttributes(out uint pdwAttrib) { pdwAttrib = (uint) enum_EVENTATTRIBUTES.EVENT_SYNC_STOP; return 0; }
+    public int GetException(EXCEPTION_INFO[] pExceptionInfo) => throw new NotImplementedException();
+    public int GetExceptionDescription(out string pbstrDescription) => throw new NotImplementedException();
+    public int CanPassToDebuggee() => throw new NotImplementedException();
+    public int PassToDebuggee(int fPass) => throw new NotImplementedException();
+  }
+
   /// <summary>A value the debugger shows: its name, type and text, and its children.</summary>
   public sealed class Value : IDebugProperty2
   {
@@ -105,9 +203,12 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
       Children.AddRange(children);
     }
 
+    /// <summary>The value's text, as the debugger shows it.</summary>
+    public string Text = "";
+
     private DEBUG_PROPERTY_INFO Info => new DEBUG_PROPERTY_INFO
     {
-      bstrName = myName, bstrFullName = myName, bstrType = myType, bstrValue = "", pProperty = this,
+      bstrName = myName, bstrFullName = myName, bstrType = myType, bstrValue = Text, pProperty = this,
       dwAttrib = Children.Count > 0 ? enum_DBG_ATTRIB_FLAGS.DBG_ATTRIB_OBJ_IS_EXPANDABLE : 0
     };
 

@@ -82,7 +82,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Internal
                             Logger.CatchSilent<string>(() =>
                             {
                                 HResultHelpers.Assert(frame.GetDocumentContext(out docContext), "frame.GetDocumentContext");
-                                HResultHelpers.Assert(docContext.GetName(enum_GETNAME_TYPE.GN_FILENAME, out var filePath), "docContext.GetName");
+                                HResultHelpers.Assert(docContext.GetName(Microsoft.VisualStudio.Debugger.Interop.enum_GETNAME_TYPE.GN_FILENAME, out var filePath), "docContext.GetName");
                                 return filePath;
                             }, "error"));
                         // Logger.Catch logs a code-context failure without stopping the rest of
@@ -109,7 +109,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Internal
                             docContext.GetDocument(out var doc);
                             if (doc == null)
                                 return "debug document null";
-                            doc.GetName(enum_GETNAME_TYPE.GN_FILENAME, out name);
+                            doc.GetName(Microsoft.VisualStudio.Debugger.Interop.enum_GETNAME_TYPE.GN_FILENAME, out name);
                             return name;
                         }, "error"));
                         w.WriteLine("  * source range: {0}", Logger.CatchIgnore(() =>

@@ -1,6 +1,7 @@
 using JetBrains.Application.DataContext;
 using JetBrains.Application.Diagnostics;
 using JetBrains.Application.UI.Actions;
+using JetBrains.Application.UI.Actions.InternalMenu;
 using JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu;
 using JetBrains.Application.UI.ActionsRevised.Menu;
 using JetBrains.Diagnostics;
@@ -18,7 +19,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Internal
   /// Markdown dump.
   /// </summary>
   [Action("DumpDebuggerVariables", "Dump current callstack variables")]
-  public class DumpDebuggerVariablesAction : IExecutableAction, IInsertLast<InternalMenu.InternalDumpMenu>
+  public class DumpDebuggerVariablesAction : IExecutableAction, IInsertLast<InternalDumpMenu>
   {
     public bool Update(IDataContext context, ActionPresentation presentation,
       DelegateUpdate nextUpdate)
@@ -46,7 +47,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Internal
 
           // Get the locals. Ask for 1000 of them (that should be enough)
           const enum_DEBUGPROP_INFO_FLAGS dwFields =
-            enum_DEBUGPROP_INFO_FLAGS.PROP_INFO_NAME | enum_DEBUGPROP_INFO_FLAGS.PROP_INFO_TYPE;
+            enum_DEBUGPROP_INFO_FLAGS.DEBUGPROP_INFO_NAME | enum_DEBUGPROP_INFO_FLAGS.DEBUGPROP_INFO_TYPE;
           // The filter GUID is passed by ref to the COM call, so it must be a local variable
           // rather than the static field.
           var guid = EnumChildrenFiltersGuids.GuidFilterLocals;
@@ -80,7 +81,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Internal
           stackFrame.GetDocumentContext(out var documentContext).AssertSucceeded("unable to ask for document context");
 
           // The HRESULT is ignored here; on failure the path line simply prints without a name.
-          documentContext.GetName(enum_GETNAME_TYPE.GN_FILENAME, out var fp);
+          documentContext.GetName(Microsoft.VisualStudio.Debugger.Interop.enum_GETNAME_TYPE.GN_FILENAME, out var fp);
 
           writer.WriteLine("Document filepath: " + fp);
         },

@@ -6,5 +6,9 @@ namespace JetBrains.Application.Parts
     /// <summary>How components were created before they could be made asynchronously: with the container, on the
     /// primary thread.</summary>
     public const Instantiation LegacyDefault = Instantiation.ContainerSyncPrimaryThread;
+
+    /// <summary>How components are created that work with the file system bypassing its caches: as the legacy
+    /// default.</summary>
+    public const Instantiation FileSystemProcessBypassingCachesAware = Instantiation.ContainerSyncPrimaryThread;
   }
 }

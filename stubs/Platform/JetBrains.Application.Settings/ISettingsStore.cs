@@ -13,5 +13,8 @@ namespace JetBrains.Application.Settings
 
     /// <summary>Fired after each change of a setting or of the instances of an indexed key.</summary>
     ISignal<SettingsStoreChangeArgs> Changed { get; }
+
+    /// <summary>The descriptions of the settings keys and entries.</summary>
+    SettingsSchema Schema { get; }
   }
 }

@@ -15,6 +15,15 @@ namespace JetBrains.Application.Settings
       return new SettingsIndexedKey(typeof(TKeyClass));
     }
 
+    /// <summary>The scalar entry that the lambda names; throws when the member is not marked as one.</summary>
+    public SettingsScalarEntry<TEntry> GetScalarEntry<TKeyClass, TEntry>(Expression<Func<TKeyClass, TEntry>> entry)
+    {
+      var member = (entry.Body as MemberExpression)?.Member;
+      if (member == null || member.GetCustomAttribute<SettingsEntryAttribute>() == null)
+        throw new ArgumentException("Not a scalar settings entry: " + entry);
+      return new SettingsScalarEntry<TEntry>(member, entry);
+    }
+
     /// <summary>The indexed entry that the lambda names; throws when the member is not marked as one.</summary>
     public SettingsIndexedEntry GetIndexedEntry<TKeyClass, TEntry>(Expression<Func<TKeyClass, TEntry>> entry)
     {

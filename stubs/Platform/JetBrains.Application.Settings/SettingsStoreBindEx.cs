@@ -17,5 +17,13 @@ namespace JetBrains.Application.Settings
     /// <summary>A property that has the entry's value and follows each value set, while the lifetime lives.</summary>
     public static IProperty<TValue> GetValueProperty<TKey, TValue>(this IContextBoundSettingsStoreLive store, Lifetime lifetime, Expression<Func<TKey, TValue>> entry) =>
       store.GetValueProperty2(lifetime, entry, ApartmentForNotifications.Mta());
+
+    /// <summary>A property that has the scalar entry's value and follows each value set, while the lifetime lives; the
+    /// stand-in's entries have no indices.</summary>
+    public static IProperty<TValue> GetValueProperty<TValue>(this IContextBoundSettingsStoreLive store, Lifetime lifetime, SettingsScalarEntry<TValue> entry,
+      System.Collections.Generic.IDictionary<SettingsKey, object> keyIndices) =>
+      (IProperty<TValue>) typeof(IContextBoundSettingsStoreLive).GetMethod(nameof(IContextBoundSettingsStoreLive.GetValueProperty2))
+        .MakeGenericMethod(entry.Lambda.Parameters[0].Type, typeof(TValue))
+        .Invoke(store, new object[] {lifetime, entry.Lambda, ApartmentForNotifications.Mta()});
   }
 }

@@ -37,6 +37,31 @@ namespace JetBrains.Application.Threading
           action();
       });
 
+    /// <summary>The function's result, made under the read lock on the main thread (now there, else queued there); cancelled
+    /// when the lifetime has ended first.</summary>
+    public static System.Threading.Tasks.Task<T> ExecuteOrQueueReadLockAsync<T>(this IShellLocks locks, Lifetime lifetime, string name, Func<T> function)
+    {
+      var result = new System.Threading.Tasks.TaskCompletionSource<T>();
+      locks.ExecuteOrQueue(lifetime, name, () =>
+      {
+        try
+        {
+          using (locks.UsingReadLock())
+            result.TrySetResult(function());
+        }
+        catch (Exception exception)
+        {
+          result.TrySetException(exception);
+        }
+      });
+      lifetime.OnTermination(() => result.TrySetCanceled());
+      return result.Task;
+    }
+
+    /// <summary>As ExecuteOrQueue: now on the main thread, else queued there, while the lifetime lasts.</summary>
+    public static void ExecuteOrQueueEx(this IShellLocks locks, Lifetime lifetime, string name, Action action) =>
+      locks.ExecuteOrQueue(lifetime, name, action);
+
     /// <summary>Runs the action now on the main thread, else queues it there, while the lifetime lasts.</summary>
     public static void ExecuteOrQueue(this IShellLocks locks, Lifetime lifetime, string name, Action action)
     {

@@ -9,6 +9,9 @@ namespace JetBrains.Interop.WinApi
     [DllImport("kernel32.dll")]
     public static extern void* GetCurrentProcess();
 
+    [DllImport("kernel32.dll")]
+    public static extern uint GetCurrentThreadId();
+
     [DllImport("kernel32.dll", SetLastError = true)]
     private static extern int IsWow64Process(void* hProcess, out int wow64Process);
 

@@ -16,5 +16,35 @@ namespace JetBrains.Interop.WinApi
 
     [DllImport("user32.dll")]
     public static extern int InvalidateRect(void* hWnd, void* lpRect, int bErase);
+
+    /// <summary>The window of this thread that has the keyboard focus; null when none has.</summary>
+    [DllImport("user32.dll")]
+    public static extern void* GetFocus();
+
+    [DllImport("user32.dll", SetLastError = true)]
+    public static extern void* SetWindowsHookExW(int idHook, Functions.HOOKPROC lpfn, void* hmod, uint dwThreadId);
+
+    [DllImport("user32.dll", SetLastError = true)]
+    public static extern int UnhookWindowsHookEx(void* hhk);
+
+    [DllImport("user32.dll")]
+    public static extern nint CallNextHookEx(void* hhk, int nCode, nint wParam, nint lParam);
+
+    [DllImport("user32.dll")]
+    public static extern nint SendMessageW(void* hWnd, uint msg, nint wParam, nint lParam);
+
+    [DllImport("user32.dll", CharSet = CharSet.Unicode)]
+    private static extern int GetClassNameW(nint hWnd, char* lpClassName, int nMaxCount);
+
+    public static class Helpers
+    {
+      /// <summary>The name of the window's class; empty when it can't be read.</summary>
+      public static string GetWindowClassName(nint hWnd)
+      {
+        var buffer = stackalloc char[257];
+        var length = GetClassNameW(hWnd, buffer, 257);
+        return length > 0 ? new string(buffer, 0, length) : "";
+      }
+    }
   }
 }

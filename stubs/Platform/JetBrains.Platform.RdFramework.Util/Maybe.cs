@@ -14,5 +14,8 @@ namespace JetBrains.Platform.RdFramework.Util
     public bool HasValue { get; }
 
     public T Value { get; }
+
+    /// <summary>The value; the default when there is none.</summary>
+    public T ValueOrDefault => HasValue ? Value : default;
   }
 }

@@ -8,5 +8,8 @@ namespace JetBrains.ProjectModel
   {
     public static IContextBoundSettingsStore GetSettingsStore(this ISolution solution) =>
       solution.GetComponent<ISettingsStore>().BindToContextTransient(ContextRange.ApplicationWide);
+
+    /// <summary>The solution's settings store, bound when it is first read (as GetSettingsStore).</summary>
+    public static IContextBoundSettingsStore GetLazySettingsStore(this ISolution solution) => solution.GetSettingsStore();
   }
 }

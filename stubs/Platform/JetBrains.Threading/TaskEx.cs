@@ -7,6 +7,6 @@ namespace JetBrains.Threading
   public static class TaskEx
   {
     /// <summary>Lets the task run on without waiting for it; a fault it ends with is logged.</summary>
-    public static void NoAwait(Task task) => task.ContinueWith(done => Logger.LogException(done.Exception), TaskContinuationOptions.OnlyOnFaulted);
+    public static void NoAwait(this Task task) => task.ContinueWith(done => Logger.LogException(done.Exception), TaskContinuationOptions.OnlyOnFaulted);
   }
 }

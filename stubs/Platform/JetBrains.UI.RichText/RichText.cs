@@ -1,11 +1,21 @@
-// Stand-in for the platform's rich text: here its plain text only.
+// Stand-in for the platform's rich text: its plain text, made of parts that each may have a style.
+using System.Collections.Generic;
+using System.Linq;
+
 namespace JetBrains.UI.RichText
 {
   public class RichText
   {
+    private readonly List<KeyValuePair<string, TextStyle>> myParts = new List<KeyValuePair<string, TextStyle>>();
+
+    /// <summary>An empty text, to be appended to.</summary>
+    public RichText()
+    {
+    }
+
     public RichText(string text)
     {
-      Text = text;
+      myParts.Add(new KeyValuePair<string, TextStyle>(text, null));
     }
 
     public RichText(string text, TextStyle style) : this(text)
@@ -13,10 +23,30 @@ namespace JetBrains.UI.RichText
       Style = style;
     }
 
-    public string Text { get; }
+    public string Text => myParts.Count == 1 ? myParts[0].Key : string.Concat(myParts.Select(part => part.Key));
 
     /// <summary>The style of the whole text; null for the default.</summary>
     public TextStyle Style { get; }
+
+    public int Length => myParts.Sum(part => part.Key?.Length ?? 0);
+
+    /// <summary>Adds the text, in the style, at the end; gives this text.</summary>
+    public RichText Append(string text, TextStyle style)
+    {
+      myParts.Add(new KeyValuePair<string, TextStyle>(text, style));
+      return this;
+    }
+
+    /// <summary>Adds the text, in the default style, at the end; gives this text.</summary>
+    public RichText Append(string text) => Append(text, null);
+
+    /// <summary>Adds the parts of the other text at the end; gives this text.</summary>
+    public RichText Append(RichText text)
+    {
+      foreach (var part in text.myParts)
+        myParts.Add(new KeyValuePair<string, TextStyle>(part.Key, part.Value ?? text.Style));
+      return this;
+    }
 
     public static implicit operator RichText(string text) => new RichText(text);
 

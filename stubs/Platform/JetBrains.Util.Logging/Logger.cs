@@ -54,6 +54,24 @@ namespace JetBrains.Util.Logging
     /// <summary>Runs the action; an exception it throws is logged as an error and goes no further.</summary>
     public static void Catch(Action action) => ourRoot.Catch(action);
 
+    /// <summary>The function's result; when it throws, the exception is logged, goes no further, and the fallback is
+    /// given.</summary>
+    public static T CatchSilent<T>(Func<T> function, T fallback = default)
+    {
+      try
+      {
+        return function();
+      }
+      catch (Exception exception)
+      {
+        LogExceptionSilently(exception);
+        return fallback;
+      }
+    }
+
+    /// <summary>As CatchSilent: the function's result, or the fallback when it throws.</summary>
+    public static T CatchIgnore<T>(Func<T> function, T fallback = default) => CatchSilent(function, fallback);
+
     /// <summary>Logs the exception as an error of the root logger.</summary>
     public static void LogException(Exception exception) => LogExceptionSilently(exception);
 

@@ -7,6 +7,8 @@ namespace JetBrains.Util
   {
     public static void LogMessage(this ILogger logger, LoggingLevel level, string message) => logger.Log(level, message);
 
+    public static void LogMessage(this ILogger logger, LoggingLevel level, string format, params object[] args) => Write(logger, level, format, args);
+
     public static bool IsTraceEnabled(this ILogger logger) => logger.IsEnabled(LoggingLevel.TRACE);
 
     public static void Trace(this ILogger logger, string message) => logger.Log(LoggingLevel.TRACE, message);

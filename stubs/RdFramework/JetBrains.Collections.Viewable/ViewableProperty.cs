@@ -5,7 +5,7 @@ using JetBrains.Lifetimes;
 
 namespace JetBrains.Collections.Viewable
 {
-  public class ViewableProperty<T> : IViewableProperty<T>
+  public class ViewableProperty<T> : IViewableProperty<T>, IReadonlyProperty<T>
   {
     private readonly Signal<T> myChange = new Signal<T>();
     private readonly object myLock = new object();
@@ -24,6 +24,15 @@ namespace JetBrains.Collections.Viewable
     public ISource<T> Change => myChange;
 
     public bool HasValue { get; private set; }
+
+    public JetBrains.Platform.RdFramework.Util.Maybe<T> Maybe
+    {
+      get
+      {
+        lock (myLock)
+          return HasValue ? new JetBrains.Platform.RdFramework.Util.Maybe<T>(myValue) : default;
+      }
+    }
 
     public T Value
     {

@@ -18,5 +18,10 @@ namespace JetBrains.VsIntegration.Shell
           logger?.Log(LoggingLevel.WARN, $"No service {typeof(TService).Name} as {typeof(TInterface).Name}");
         return service;
       });
+
+    /// <summary>The service, asked for on first use; null when Visual Studio has none of that type or it isn't of the
+    /// interface.</summary>
+    public static Lazy<TInterface> TryGetServiceLazy<TService, TInterface>(this RawVsServiceProvider provider) where TInterface : class =>
+      provider.TryGetServiceLazy<TService, TInterface>(null);
   }
 }

@@ -1,0 +1,58 @@
+using System;
+using System.IO;
+using System.Linq;
+using JetBrains.Application.Catalogs;
+using JetBrains.Application.Components;
+using JetBrains.Application.DataContext;
+using JetBrains.Application.Settings;
+using JetBrains.Application.Threading;
+using JetBrains.Lifetimes;
+using JetBrains.MelbeTra.Feature.Services.ExternalSource;
+using JetBrains.ProjectModel;
+using JetBrains.ProjectModel.DataContext;
+using JetBrains.ProjectModel.Impl;
+using JetBrains.PsiFeatures.VisualStudio.SinceVs10.Debugger;
+using JetBrains.Util;
+using JetBrains.VsIntegration.Util;
+
+namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
+{
+  /// <summary>A solution open in Visual Studio, whose components the container makes from this part's catalog, over the
+  /// shell's parts that the host and the integration give; and the data context that the IDE runs actions in.</summary>
+  public sealed class DebuggerSolution : IDisposable
+  {
+    private readonly LifetimeDefinition myLifetime = new LifetimeDefinition();
+
+    public DebuggerSolution(VisualStudio visualStudio, params object[] hostParts)
+    {
+      var folder = Path.Combine(Path.GetTempPath(), "037-solution-" + Path.GetRandomFileName());
+      Directory.CreateDirectory(folder);
+      foreach (var assembly in new[] {typeof(DebuggerInterop), typeof(VsDebuggerSettings), typeof(JustVs10.Debugger.VsDebuggerInternalWrapperJustVs10)})
+        File.Copy(assembly.Assembly.Location, Path.Combine(folder, Path.GetFileName(assembly.Assembly.Location)));
+      var catalog = ComponentCatalog.Create(FileSystemPath.Parse(folder), null, typeof(IVisualStudioHostZone));
+      var provider = new RawVsServiceProvider(visualStudio);
+      var shell = new ComponentContainer(Lifetime, "Shell").Register(new ShellLocks()).Register(new ShellThreading()).Register(new SettingsStore())
+        .Register(provider).Register(new VsDebuggerSettings(provider)).Register(new JustVs10.Debugger.VsDebuggerInternalWrapperJustVs10(Lifetime, provider));
+      Solution = new SolutionElement(FileSystemPath.Parse(Path.Combine(folder, "Debugged.sln")), null, null, null, null);
+      Container = new ComponentContainer(Lifetime, "Solution").RegisterCatalog<SolutionComponentAttribute>(new ShellPartCatalogSet(catalog))
+        .Register(Solution).Register(new ExternalSourcesPdbGenerator()).ChainTo(shell);
+      foreach (var part in hostParts)
+        Container.Register(part);
+      SolutionModelEx.AttachComponentContainer(Solution, Container);
+      Container.Compose();
+      DataContexts = new DataContexts();
+      DataContexts.RegisterDataRule(Lifetime, "Solution", ProjectModelDataConstants.SOLUTION, _ => (ISolution) Solution);
+      DataContexts.RegisterDataRule(Lifetime, "Components", DataContextComponentsEx.ComponentContainer, _ => (IComponentContainer) Container);
+    }
+
+    public Lifetime Lifetime => myLifetime.Lifetime;
+    public SolutionElement Solution { get; }
+    public ComponentContainer Container { get; }
+    public DataContexts DataContexts { get; }
+    public IDataContext Context => DataContexts.Empty;
+
+    public T Get<T>() where T : class => Container.GetComponents<T>().First();
+
+    public void Dispose() => myLifetime.Terminate();
+  }
+}
