@@ -8,5 +8,8 @@ namespace JetBrains.MelbeTra.Feature.Services.Daemon
   {
     public static readonly Expression<Func<HighlightingSettings, SweaWarningsMode>> SweaWarningsMode = s => s.SweaWarningsMode;
     public static readonly Expression<Func<HighlightingSettings, AnalysisScope>> AnalysisEnabled = s => s.AnalysisEnabled;
+
+    public static readonly JetBrains.Application.Settings.SettingsIndexedEntry InspectionSeverities =
+      new JetBrains.Application.Settings.SettingsIndexedEntry(typeof(HighlightingSettings).GetField(nameof(HighlightingSettings.InspectionSeverities)));
   }
 }

@@ -18,6 +18,9 @@ namespace JetBrains.ProjectModel
 
     public static SolutionLifetimes GetSolutionLifetimes(this ISolution solution) => solution.GetComponent<SolutionLifetimes>();
 
+    /// <summary>Lives until the solution closes.</summary>
+    public static JetBrains.Lifetimes.Lifetime GetLifetime(this ISolution solution) => solution.GetSolutionLifetimes().UntilSolutionCloseLifetime;
+
     /// <summary>A solution stands until its lifetime ends.</summary>
     public static bool IsValid(this ISolution solution) =>
       solution.TryGetComponent<SolutionLifetimes>()?.UntilSolutionCloseLifetime.IsAlive ?? true;

@@ -30,7 +30,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Inspections.WebLinters
       {
         // A nested lifetime scoped to the dialog; the finally block ends it on every path,
         // including early return and exceptions.
-        var lifetime = Lifetimes.Define(solution.GetLifetime());
+        var lifetime = DataFlow.Lifetimes.Define(solution.GetLifetime());
         try
         {
           // Hint and suggestion are disabled so only severities a linter rule can take are
