@@ -1,4 +1,5 @@
-// Stand-in for the platform's property: a value whose changes are fired on Change. A property made read-only with a
+// Stand-in for the platform's property: a value whose changes are fired on Change (the arguments made by a handler then
+// have the old value too), after BeforeChange, whose handlers may cancel a change. A property made read-only with a
 // token (StandardPreconditions.EnsureReadonly) takes new values only through that token.
 using System;
 using System.Collections.Generic;
@@ -43,6 +44,9 @@ namespace JetBrains.DataFlow
     /// <summary>Fires the new value each time it differs from the old one.</summary>
     public Signal<T> Change { get; }
 
+    /// <summary>Fires before each change; a handler that sets Cancel keeps the old value.</summary>
+    public Signal<BeforePropertyChangedEventArgs<T>> BeforeChange { get; } = new Signal<BeforePropertyChangedEventArgs<T>>("BeforeChange");
+
     public string Id => myName;
 
     /// <summary>Ends the property: the handlers of its changes are dropped.</summary>
@@ -80,13 +84,20 @@ namespace JetBrains.DataFlow
 
     private void SetValue(T value)
     {
+      T old;
       lock (myLock)
       {
         if (EqualityComparer<T>.Default.Equals(myValue, value))
           return;
-        myValue = value;
+        old = myValue;
       }
-      Change.Fire(value);
+      var before = new BeforePropertyChangedEventArgs<T>(old, value);
+      BeforeChange.Fire(before);
+      if (before.Cancel)
+        return;
+      lock (myLock)
+        myValue = value;
+      PropertyChangedEventArgs<T>.Firing(old, () => Change.Fire(value));
     }
   }
 }
