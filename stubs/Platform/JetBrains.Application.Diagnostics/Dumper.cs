@@ -9,6 +9,9 @@ namespace JetBrains.Application.Diagnostics
   public static class Dumper
   {
     /// <summary>Writes the dump to a new temporary file with the extension (".md", ".txt") and opens it.</summary>
+    /// <summary>Writes the dump to a new temporary text file and opens it.</summary>
+    public static void DumpToNotepad(Action<StreamWriter> write) => DumpToNotepad(write, ".txt");
+
     public static void DumpToNotepad(Action<StreamWriter> write, string extension)
     {
       var path = Path.Combine(Path.GetTempPath(), "Dump-" + DateTime.Now.ToString("yyyyMMdd-HHmmss-fff") + "-" + Guid.NewGuid().ToString("N").Substring(0, 8) + extension);

@@ -10,5 +10,8 @@ namespace JetBrains.Application.Parts
     /// <summary>How components are created that work with the file system bypassing its caches: as the legacy
     /// default.</summary>
     public const Instantiation FileSystemProcessBypassingCachesAware = Instantiation.ContainerSyncPrimaryThread;
+
+    /// <summary>How components are created that work on the file system's thread: with the container, on any thread.</summary>
+    public const Instantiation FileSystemThread = Instantiation.ContainerAsyncAnyThreadSafe;
   }
 }

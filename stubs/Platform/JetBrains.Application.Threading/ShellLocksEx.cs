@@ -58,6 +58,15 @@ namespace JetBrains.Application.Threading
       return result.Task;
     }
 
+    /// <summary>Runs the action on the main thread under the reentrancy guard after each interval, the next interval
+    /// counted from the end of the last run, until the lifetime ends.</summary>
+    public static void QueueRecurring(this IShellLocks locks, Lifetime lifetime, string name, TimeSpan interval, Action action) =>
+      System.Threading.Tasks.Task.Delay(interval).ContinueWith(_ => locks.ExecuteOrQueue(lifetime, name, () =>
+      {
+        locks.ReentrancyGuard.ExecuteOrQueue(name, action);
+        locks.QueueRecurring(lifetime, name, interval, action);
+      }));
+
     /// <summary>As ExecuteOrQueue: now on the main thread, else queued there, while the lifetime lasts.</summary>
     public static void ExecuteOrQueueEx(this IShellLocks locks, Lifetime lifetime, string name, Action action) =>
       locks.ExecuteOrQueue(lifetime, name, action);

@@ -1,7 +1,8 @@
-// Stand-in for the platform's grouping event: incoming firings close together run the action once, the interval after
-// the first of them, on the threading's main thread, while the lifetime lives.
+// Stand-in for the platform's grouping event: incoming firings close together run the action once (and fire Outgoing),
+// the interval after the first of them, on the threading's main thread, while the lifetime lives.
 using System;
 using JetBrains.Application.Threading;
+using JetBrains.DataFlow;
 using JetBrains.Lifetimes;
 
 namespace JetBrains.Threading
@@ -14,6 +15,7 @@ namespace JetBrains.Threading
     private readonly string myName;
     private readonly TimeSpan myInterval;
     private readonly Action myAction;
+    private readonly Action<Action> mySchedule;
     private bool myPending;
 
     public GroupingEvent(Lifetime lifetime, IThreading threading, string name, TimeSpan interval, Action action)
@@ -23,7 +25,55 @@ namespace JetBrains.Threading
       myName = name;
       myInterval = interval;
       myAction = action;
+      mySchedule = run => myThreading.QueueAt(myLifetime, myName, myInterval, () => myThreading.ExecuteOrQueue(myLifetime, myName, run));
+      Incoming.Advise(lifetime, FireIncomingDontProlongate);
     }
+
+    /// <summary>An event of the shell locks: the action, then Outgoing, run on their main thread the interval after the
+    /// first incoming firing; under the reentrancy guard when the event is guarded.</summary>
+    public GroupingEvent(Lifetime lifetime, IShellLocks locks, string name, TimeSpan interval, Rgc contract, Action action)
+    {
+      myLifetime = lifetime;
+      myName = name;
+      myInterval = interval;
+      myAction = action ?? (() => { });
+      mySchedule = run => System.Threading.Tasks.Task.Delay(interval).ContinueWith(_ => locks.ExecuteOrQueue(lifetime, name, () =>
+      {
+        if (contract == Rgc.Guarded)
+          locks.ReentrancyGuard.ExecuteOrQueue(name, run);
+        else
+          run();
+      }));
+      Incoming.Advise(lifetime, FireIncomingDontProlongate);
+    }
+
+    /// <summary>Firing it fires the event.</summary>
+    public SimpleSignal Incoming { get; } = new SimpleSignal("GroupingEvent.Incoming");
+
+    /// <summary>Fired once for each group of incoming firings, after the action.</summary>
+    public SimpleSignal Outgoing { get; } = new SimpleSignal("GroupingEvent.Outgoing");
+
+    /// <summary>Firing it is FireIncomingDontProlongate.</summary>
+    public SimpleSignal IncomingDontProlongate
+    {
+      get
+      {
+        lock (myLock)
+        {
+          if (myIncomingDontProlongate == null)
+          {
+            myIncomingDontProlongate = new SimpleSignal("GroupingEvent.IncomingDontProlongate");
+            myIncomingDontProlongate.Advise(myLifetime, FireIncomingDontProlongate);
+          }
+          return myIncomingDontProlongate;
+        }
+      }
+    }
+
+    private SimpleSignal myIncomingDontProlongate;
+
+    /// <summary>As FireIncomingDontProlongate.</summary>
+    public void FireIncoming() => FireIncomingDontProlongate();
 
     /// <summary>Runs the action once the interval has passed since the first firing not yet handled; later firings
     /// within it do not put it off.</summary>
@@ -34,12 +84,13 @@ namespace JetBrains.Threading
         if (myPending) return;
         myPending = true;
       }
-      myThreading.QueueAt(myLifetime, myName, myInterval, () => myThreading.ExecuteOrQueue(myLifetime, myName, () =>
+      mySchedule(() =>
       {
         lock (myLock)
           myPending = false;
         myAction();
-      }));
+        Outgoing.Fire();
+      });
     }
   }
 }

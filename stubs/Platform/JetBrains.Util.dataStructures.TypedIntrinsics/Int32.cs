@@ -37,6 +37,11 @@ namespace JetBrains.Util.dataStructures.TypedIntrinsics
     public static bool operator >=(Int32<TUnit> left, Int32<TUnit> right) => left.myValue >= right.myValue;
 
     /// <summary>The value kept between the two bounds, both included.</summary>
+    /// <summary>The value one more: a number from 0 as a number from 1.</summary>
+    public Int32<TUnit> Plus1() => new Int32<TUnit>(myValue + 1);
+
+    public static Int32<TUnit> Min(Int32<TUnit> first, Int32<TUnit> second) => first.myValue <= second.myValue ? first : second;
+
     public Int32<TUnit> Limited(Int32<TUnit> min, Int32<TUnit> max) => new Int32<TUnit>(Math.Max(min.myValue, Math.Min(max.myValue, myValue)));
 
     public bool Equals(Int32<TUnit> other) => myValue == other.myValue;

@@ -1,15 +1,10 @@
 // Stand-in for the platform's typed key of user data.
 namespace JetBrains.Util
 {
-  public class Key<T>
+  public class Key<T> : Key
   {
-    public Key(string name)
+    public Key(string name) : base(name)
     {
-      Name = name;
     }
-
-    public string Name { get; }
-
-    public override string ToString() => Name;
   }
 }

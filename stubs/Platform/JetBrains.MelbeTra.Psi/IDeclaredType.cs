@@ -1,0 +1,7 @@
+// Stand-in for the product's type of the code model that a declared type element stands for.
+namespace JetBrains.MelbeTra.Psi
+{
+  public interface IDeclaredType : IType
+  {
+  }
+}

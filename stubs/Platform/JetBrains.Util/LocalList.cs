@@ -1,0 +1,20 @@
+// Stand-in for the platform's list kept on the stack until its first item: a list that makes no storage while empty.
+using System.Collections.Generic;
+
+namespace JetBrains.Util
+{
+  public struct LocalList<T>
+  {
+    private List<T> myItems;
+
+    public int Count => myItems?.Count ?? 0;
+
+    public T this[int index] => myItems[index];
+
+    public void Add(T item) => (myItems ??= new List<T>()).Add(item);
+
+    public List<T>.Enumerator GetEnumerator() => (myItems ?? new List<T>()).GetEnumerator();
+
+    public List<T> ToList() => myItems == null ? new List<T>() : new List<T>(myItems);
+  }
+}
