@@ -21,6 +21,8 @@ namespace JetBrains.dotCover.Interactive.Presentation.Tests
     {
       public Exception Failure;
       public string GetPresentableName() => "Tests.dll coverage";
+      public void SetExplicitPresentableName(string name) => throw new NotSupportedException();
+      public SignalId GetPresentableNameChangedSignalId() => throw new NotSupportedException();
       public ProgressId CreateProgressId(Lifetime lifetime, IProgressIndicator progress) => new ProgressId(1);
 
       public void BuildReport(string fileName, bool includeEnvironmentSpecificInfo, ProgressId progressId)

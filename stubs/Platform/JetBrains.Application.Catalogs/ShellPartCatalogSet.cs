@@ -6,7 +6,7 @@ using JetBrains.Application.Components;
 
 namespace JetBrains.Application.Catalogs
 {
-  public class ShellPartCatalogSet
+  public class ShellPartCatalogSet : IPartCatalogSet
   {
     private readonly IList<Type> myTypes;
 
@@ -14,6 +14,17 @@ namespace JetBrains.Application.Catalogs
     {
       myTypes = catalog.PartTypes;
     }
+
+    private ShellPartCatalogSet(IList<Type> types)
+    {
+      myTypes = types;
+    }
+
+    public PartCatalog Catalog => new PartCatalog(myTypes);
+
+    /// <summary>The set of the parts that every filter takes.</summary>
+    internal ShellPartCatalogSet Filter(IEnumerable<JetBrains.Application.Catalogs.Filtering.IPartCatalogFilter> filters) =>
+      new ShellPartCatalogSet(myTypes.Where(type => filters.All(filter => filter.Accepts(type))).ToList());
 
     /// <summary>The concrete types that bear the attribute itself.</summary>
     public IEnumerable<Type> GetPartTypes(Type attribute) => myTypes.Where(type => !type.IsAbstract && type.IsDefined(attribute, false));

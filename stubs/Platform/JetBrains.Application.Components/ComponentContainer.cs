@@ -41,6 +41,12 @@ namespace JetBrains.Application.Components
       myLifetime = lifetime;
     }
 
+    /// <summary>As the container of that name; it creates its components as the one without a strategy or a policy does.</summary>
+    public ComponentContainer(Lifetime lifetime, string name, IInitializationStrategy initializationStrategy, IComponentAccessPolicy accessPolicy)
+      : this(lifetime, name)
+    {
+    }
+
     /// <summary>Takes the parts that bear the attribute as components.</summary>
     public ComponentContainer RegisterCatalog<TAttribute>(ShellPartCatalogSet catalogSet) where TAttribute : Attribute
     {

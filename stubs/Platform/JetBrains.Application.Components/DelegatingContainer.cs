@@ -4,5 +4,7 @@ namespace JetBrains.Application.Components
   public static class DelegatingContainer
   {
     public static void ChainTo(ComponentContainer container, IComponentContainer parent) => container.ChainTo(parent);
+
+    public static void ChainTo(IComponentContainer container, IComponentContainer parent) => ((ComponentContainer) container).ChainTo(parent);
   }
 }

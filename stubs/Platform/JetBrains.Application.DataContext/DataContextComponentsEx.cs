@@ -13,5 +13,9 @@ namespace JetBrains.Application.DataContext
     /// component.</summary>
     public static T TryGetComponent<T>(this IDataContext context) where T : class =>
       context.GetData(ComponentContainer)?.GetComponents<T>().FirstOrDefault();
+
+    /// <summary>The component of the type in the context's container; throws when there is none.</summary>
+    public static T GetComponent<T>(this IDataContext context) where T : class =>
+      context.TryGetComponent<T>() ?? throw new System.InvalidOperationException("No component of " + typeof(T).FullName + " in the data context");
   }
 }

@@ -1,25 +1,29 @@
-// Stand-in for the platform's builder of data rule lists: AddRule starts a list or adds to one.
+// Stand-in for the platform's builder of data rule lists: AddRule starts a list or adds to one (a new list each time).
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace JetBrains.Application.DataContext
 {
   public static class DataRules
   {
-    public static IEnumerable<IDataRule> AddRule<T>(string name, DataConstant<T> dataConstant, T value)
+    public static List<IDataRule> AddRule<T>(string name, DataConstant<T> dataConstant, T value)
     {
       return AddRule(name, dataConstant, context => value);
     }
 
-    public static IEnumerable<IDataRule> AddRule<T>(string name, DataConstant<T> dataConstant, Func<IDataContext, T> getValue)
+    public static List<IDataRule> AddRule<T>(string name, DataConstant<T> dataConstant, Func<IDataContext, T> getValue)
     {
-      return new IDataRule[] {new DataRule<T>(name, dataConstant, getValue)};
+      return new List<IDataRule> {new DataRule<T>(name, dataConstant, getValue)};
     }
 
-    public static IEnumerable<IDataRule> AddRule<T>(this IEnumerable<IDataRule> rules, string name, DataConstant<T> dataConstant, Func<IDataContext, T> getValue)
+    public static List<IDataRule> AddRule<T>(this IEnumerable<IDataRule> rules, string name, DataConstant<T> dataConstant, Func<IDataContext, T> getValue)
     {
-      return rules.Concat(AddRule(name, dataConstant, getValue)).ToArray();
+      return new List<IDataRule>(rules) {new DataRule<T>(name, dataConstant, getValue)};
+    }
+
+    public static List<IDataRule> AddRule<T>(this IEnumerable<IDataRule> rules, string name, DataConstant<T> dataConstant, T value)
+    {
+      return rules.AddRule(name, dataConstant, context => value);
     }
   }
 }

@@ -8,5 +8,15 @@ namespace JetBrains.Application.Progress
     }
 
     public static IProgressIndicator Create() => new NullProgressIndicator();
+
+    public string TaskName { get; set; }
+
+    public void Start(int totalWorkUnits)
+    {
+    }
+
+    public void Advance(double workUnits = 1)
+    {
+    }
   }
 }

@@ -22,6 +22,21 @@ namespace JetBrains.Application.Settings
         store.SetIndexedValue(indexedEntry, pair.Key, pair.Value);
     }
 
+    /// <summary>The keys under which the indexed entry holds values.</summary>
+    public static IEnumerable<TIndex> EnumEntryIndices<TKeyClass, TIndex, TValue>(this IContextBoundSettingsStore store,
+      Expression<Func<TKeyClass, IIndexedEntry<TIndex, TValue>>> entry) =>
+      store.EnumIndexedValues(store.Schema.GetIndexedEntry(entry)).Keys.Cast<TIndex>().ToList();
+
+    /// <summary>Makes the indexed entry hold just these values under their keys.</summary>
+    public static void SetIndexedValues<TKeyClass, TIndex, TValue>(this IContextBoundSettingsStore store,
+      Expression<Func<TKeyClass, IIndexedEntry<TIndex, TValue>>> entry, IEnumerable<JetBrains.Util.Pair<TIndex, TValue>> values)
+    {
+      var dictionary = new Dictionary<TIndex, TValue>();
+      foreach (var pair in values)
+        dictionary[pair.First] = pair.Second;
+      store.UpdateIndexedEntry(entry, dictionary);
+    }
+
     /// <summary>Whether the instance of the indexed key under its index in keyIndices is defined.</summary>
     public static bool IsIndexedKeyDefined<TKeyClass>(this IContextBoundSettingsStore store, IDictionary<SettingsKey, object> keyIndices)
     {

@@ -13,6 +13,9 @@ namespace JetBrains.Application.UI.Components
       Init(lifetime, invocator, appactive, logger);
     }
 
+    /// <summary>Fired when the user switches to another context of work; never here.</summary>
+    public JetBrains.DataFlow.ISignal<bool> UserContextSwitch { get; } = new JetBrains.DataFlow.Signal<bool>();
+
     protected virtual void Init(Lifetime lifetime, IThreading invocator, IIsApplicationActiveState appactive, ILogger logger)
     {
     }

@@ -1,7 +1,13 @@
 // Stand-in for the platform's options page that shows the view models of its own options, one under another (the
-// options dialog that shows them is the host's); it has no search words of its own.
+// options dialog that shows them is the host's); its search words are those it registers; an entry may follow a
+// setting.
+using System;
 using System.Collections.Generic;
+using System.Linq.Expressions;
+using System.Windows.Input;
+using JetBrains.Application.Settings;
 using JetBrains.Application.UI.Options;
+using JetBrains.Application.UI.Options.OptionsDialog.SimpleOptions;
 using JetBrains.Lifetimes;
 
 namespace JetBrains.Application.UI.Options.OptionsDialog
@@ -9,16 +15,56 @@ namespace JetBrains.Application.UI.Options.OptionsDialog
   public abstract class CustomSimpleOptionsPage
   {
     private readonly List<object> myOptions = new List<object>();
+    private readonly List<OptionsPageKeyword> myKeywords = new List<OptionsPageKeyword>();
+    private readonly OptionsSettingsSmartContext mySettings;
+
+    /// <summary>The lifetime of the page.</summary>
+    protected readonly Lifetime myLifetime;
 
     protected CustomSimpleOptionsPage(Lifetime lifetime, OptionsSettingsSmartContext optionsSettingsSmartContext)
     {
+      myLifetime = lifetime;
+      mySettings = optionsSettingsSmartContext;
     }
 
-    /// <summary>The view models of the page's options, in the order added.</summary>
+    /// <summary>The page's options in the order added: the view models of custom options, the texts of the others.</summary>
     public IList<object> Options => myOptions.AsReadOnly();
 
-    protected void AddCustomOption(object viewModel) => myOptions.Add(viewModel);
+    /// <summary>The entry of the view model, which may be disabled.</summary>
+    protected IOptionEntity AddCustomOption(object viewModel)
+    {
+      myOptions.Add(viewModel);
+      return new CustomOptionEntity(viewModel);
+    }
 
-    public virtual OptionsPageKeywords GetKeywords() => new OptionsPageKeywords(new List<OptionsPageKeyword>());
+    /// <summary>A word that finds the page in the options dialog's search.</summary>
+    protected void RegisterWord(string word) => myKeywords.Add(new OptionsPageKeyword(word));
+
+    /// <summary>The entry is enabled when the setting's value, as the page opens, passes the test.</summary>
+    protected void AddBinding<TKey, TValue>(IOptionEntity entity, BindingStyle style, Expression<Func<TKey, TValue>> entry,
+      Func<TValue, bool> test)
+    {
+      if (!(entity is IOptionCanBeEnabled enabled))
+        return;
+      enabled.IsEnabled = test(mySettings.GetValue(entry));
+    }
+
+    protected void AddHeader(string text) => myOptions.Add(text);
+
+    protected void AddText(string text) => myOptions.Add(text);
+
+    protected void AddEmptyLine() => myOptions.Add(string.Empty);
+
+    /// <summary>A check box of the settings entry that the expression names.</summary>
+    protected void AddBoolOption<TKey>(Expression<Func<TKey, bool>> entry, string text) => myOptions.Add(text);
+
+    /// <summary>Radio buttons of the settings entry that the expression names, one per point, under the caption.</summary>
+    protected void AddRadioOption<TKey, TValue>(Expression<Func<TKey, TValue>> entry, string caption, string toolTip,
+      params SimpleOptions.ViewModel.RadioOptionPoint[] points) => myOptions.Add(caption);
+
+    /// <summary>A button that runs the command when pressed.</summary>
+    protected void AddButton(string text, ICommand command) => myOptions.Add(text);
+
+    public virtual OptionsPageKeywords GetKeywords() => new OptionsPageKeywords(new List<OptionsPageKeyword>(myKeywords));
   }
 }

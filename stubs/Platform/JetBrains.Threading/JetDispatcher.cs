@@ -67,6 +67,9 @@ namespace JetBrains.Threading
     }
 
     /// <summary>Queues the action, which runs only if the lifetime has not ended by then; the name is for reading only.</summary>
+    /// <summary>As BeginInvoke; the priority is the queue's, which the stand-in keeps in order.</summary>
+    public void BeginInvoke(string name, Action action, TaskPriority priority) => BeginInvoke(name, action);
+
     public void BeginInvoke(JetBrains.Lifetimes.Lifetime lifetime, string name, Action action) => BeginInvoke(name, () =>
     {
       if (lifetime.IsAlive)
@@ -81,6 +84,9 @@ namespace JetBrains.Threading
       else
         BeginInvoke(name, action);
     }
+
+    /// <summary>Runs the action on the dispatcher's thread and waits for it, at the default priority.</summary>
+    public void Invoke(string name, Action action) => Invoke(name, action, TaskPriority.Default);
 
     /// <summary>Runs the action on the dispatcher's thread and waits for it; what it throws is thrown here.</summary>
     public void Invoke(string name, Action action, TaskPriority priority)

@@ -1,4 +1,5 @@
-// Stand-in for the platform's styles of WPF windows: whether a window offers to be maximized or minimized.
+// Stand-in for the platform's styles of WPF windows: whether a window offers to be maximized or minimized, shows an icon
+// or a close button (the last two through the window's Win32 styles, once it has a handle).
 using System.Windows;
 
 namespace JetBrains.UI.Extensions
@@ -16,5 +17,27 @@ namespace JetBrains.UI.Extensions
       if (!canMinimize && window.ResizeMode == ResizeMode.CanMinimize)
         window.ResizeMode = ResizeMode.NoResize;
     }
+
+    private const int GWL_STYLE = -16;
+    private const int GWL_EXSTYLE = -20;
+    private const int WS_SYSMENU = 0x80000;
+    private const int WS_EX_DLGMODALFRAME = 0x1;
+
+    [System.Runtime.InteropServices.DllImport("user32.dll")]
+    private static extern int GetWindowLong(System.IntPtr hwnd, int index);
+
+    [System.Runtime.InteropServices.DllImport("user32.dll")]
+    private static extern int SetWindowLong(System.IntPtr hwnd, int index, int value);
+
+    /// <summary>The window shows no icon in its caption.</summary>
+    public static void HideIcon(this Window window) => WhenHandled(window, hwnd =>
+      SetWindowLong(hwnd, GWL_EXSTYLE, GetWindowLong(hwnd, GWL_EXSTYLE) | WS_EX_DLGMODALFRAME));
+
+    /// <summary>The window has no close button (nor system menu) in its caption.</summary>
+    public static void DisableCloseButton(this Window window) => WhenHandled(window, hwnd =>
+      SetWindowLong(hwnd, GWL_STYLE, GetWindowLong(hwnd, GWL_STYLE) & ~WS_SYSMENU));
+
+    private static void WhenHandled(Window window, System.Action<System.IntPtr> action) =>
+      window.SourceInitialized += (sender, args) => action(new System.Windows.Interop.WindowInteropHelper(window).Handle);
   }
 }

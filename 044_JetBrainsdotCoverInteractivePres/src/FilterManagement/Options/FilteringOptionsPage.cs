@@ -4,6 +4,7 @@ using JetBrains.Application.UI.Options;
 using JetBrains.Application.UI.Options.OptionsDialog;
 using JetBrains.Application.UI.Options.OptionsDialog.SimpleOptions.ViewModel;
 using JetBrains.DataFlow;
+using JetBrains.Lifetimes;
 using JetBrains.dotCover.Interactive.Presentation.FilterManagement.Actions;
 using JetBrains.dotCover.Interactive.Presentation.Infrastructure.Options;
 using JetBrains.dotCover.Interactive.Core.Filtering.Model.Interface;

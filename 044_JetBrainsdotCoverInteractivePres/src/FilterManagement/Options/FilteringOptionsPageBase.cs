@@ -6,7 +6,6 @@ using JetBrains.Application.UI.Controls.StringCollectionEdit.Impl;
 using JetBrains.Application.UI.Controls.StringCollectionEdit.Impl.Buttons;
 using JetBrains.Application.UI.Controls.StringCollectionEdit.Impl.Items;
 using JetBrains.Application.UI.Options;
-using JetBrains.Application.UI.Options.DialogEx;
 using JetBrains.Application.UI.Options.OptionsDialog;
 using JetBrains.Application.UI.UIAutomation;
 using JetBrains.dotCover.Interactive.Core.Filtering.Model.Interface;

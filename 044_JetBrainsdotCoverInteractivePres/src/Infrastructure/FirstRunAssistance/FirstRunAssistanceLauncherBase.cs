@@ -2,13 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using JetBrains.Annotations;
+using JetBrains.Application.StdApplicationUI;
 using JetBrains.Application.UI.Components;
 using JetBrains.Application.UI.WindowManagement;
 using JetBrains.Common.Util;
 using JetBrains.DataFlow;
+using JetBrains.Lifetimes;
 using JetBrains.dotCover.Interactive.Presentation.Infrastructure.FirstRunAssistance.Views;
 using JetBrains.UI.StdApplicationUI;
-using JetBrains.UI.Theming;
 using JetBrains.Util;
 
 namespace JetBrains.dotCover.Interactive.Presentation.Infrastructure.FirstRunAssistance
@@ -42,7 +43,7 @@ namespace JetBrains.dotCover.Interactive.Presentation.Infrastructure.FirstRunAss
 
       // A nested lifetime lets the subscription end after the first notification while the outer
       // lifetime lives on.
-      var oneTimeLifetime = Lifetimes.Define(lifetime);
+      var oneTimeLifetime = Lifetime.Define(lifetime);
       userActivityMonitor.UserContextSwitch.Advise(oneTimeLifetime.Lifetime, b =>
       {
         // Only the RequiresUserAction flag gates the dialog; when no provider needs it, the

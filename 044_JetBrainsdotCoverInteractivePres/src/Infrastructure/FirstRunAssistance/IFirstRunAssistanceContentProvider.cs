@@ -1,5 +1,6 @@
 using System.Windows;
 using JetBrains.DataFlow;
+using JetBrains.Lifetimes;
 
 namespace JetBrains.dotCover.Interactive.Presentation.Infrastructure.FirstRunAssistance
 {

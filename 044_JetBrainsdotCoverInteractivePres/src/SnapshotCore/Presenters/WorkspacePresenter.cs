@@ -40,6 +40,7 @@ namespace JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Presenters
     private readonly IWorkspaceHealthTracker myWorkspaceHealthTracker;
     private readonly ISimpleSignal myActivationRequested;
     private readonly ISimpleSignal myPresentableNameChanged;
+    private readonly ISnapshotPresentationProvider mySnapshotPresentationProvider;
 
     public WorkspacePresenter(
       Lifetime lifetime,
@@ -78,6 +79,7 @@ namespace JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Presenters
       myWorkspaceId = workspaceId ?? throw new ArgumentNullException("workspaceId");
       myPresentableNameManager = presentableNameManager ?? throw new ArgumentNullException("presentableNameManager");
       myWorkspaceHealthTracker = workspaceHealthTracker ?? throw new ArgumentNullException("workspaceHealthTracker");
+      mySnapshotPresentationProvider = snapshotPresentationProvider;
 
       // Copied once, so the workspace presenters are fixed for this presenter's lifetime, unlike
       // the snapshot presenters, which are rebuilt whenever the container changes.
@@ -232,7 +234,7 @@ namespace JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Presenters
     public IProperty<Notification> CommunicationIssueNotification { get; }
 
     /// <summary>
-    /// Workspace presenter rules are added before snapshot presenter rules, after the three
+    /// Workspace presenter rules are added before snapshot presenter rules, after the four
     /// built-in rules.
     /// </summary>
     public IEnumerable<IDataRule> GetDataRules()
@@ -240,7 +242,8 @@ namespace JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Presenters
       var dataRules = DataRules
         .AddRule("ActiveWorkspaceId", WorkspaceDataConstants.ActiveWorkspaceId, context => myWorkspaceId)
         .AddRule("WorkspacePresenter", WorkspaceDataConstants.WorkspacePresenter, (IWorkspacePresenter)this)
-        .AddRule("WorkspaceHealthTracker", WorkspaceDataConstants.WorkspaceHealthTracker, context => myWorkspaceHealthTracker);
+        .AddRule("WorkspaceHealthTracker", WorkspaceDataConstants.WorkspaceHealthTracker, context => myWorkspaceHealthTracker)
+        .AddRule("SnapshotPresentationContainer", WorkspaceDataConstants.SnapshotPresentationContainer, context => mySnapshotPresentationProvider.SnapshotPresentationContainer.Value);
 
       foreach (var dataRulesProvider in myWorkspacePresenters.OfType<IDataRulesProvidingFeaturePresenter>())
         dataRules.AddRange(dataRulesProvider.GetDataRules());

@@ -1,5 +1,7 @@
 using System;
 using JetBrains.Annotations;
+using JetBrains.Application.StdApplicationUI;
+using JetBrains.Application.UI.Components;
 using JetBrains.Application.UI.WindowManagement;
 using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Presenters.Interface;
 using JetBrains.Lifetimes;

@@ -36,9 +36,9 @@ namespace JetBrains.dotCover.Interactive.Presentation.FilterManagement.Options.V
     /// Only the prefix text is offered as a search keyword, so options search matches the label but
     /// not the button caption.
     /// </summary>
-    public override IEnumerable<Application.UI.Options.OptionsPageKeyword> GetKeywords()
+    public override IEnumerable<Application.UI.Options.OptionsDialog.OptionsPageKeyword> GetKeywords()
     {
-      yield return new Application.UI.Options.OptionsPageKeyword(PrefixText);
+      yield return new Application.UI.Options.OptionsDialog.OptionsPageKeyword(PrefixText);
     }
   }
 }

@@ -3,6 +3,7 @@ using JetBrains.Annotations;
 using JetBrains.Application.DataContext;
 using JetBrains.Application.Parts;
 using JetBrains.dotCover.ClientCore.Workspaces.Model.Interface;
+using JetBrains.dotCover.Shared.LightContainer;
 using JetBrains.dotCover.Workspace;
 
 namespace JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Presenters.Interface
@@ -20,6 +21,8 @@ namespace JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Presenters.In
     public static readonly DataConstant<IWorkspacePresenter> WorkspacePresenter = new DataConstant<IWorkspacePresenter>("WorkspacePresenter");
 
     public static readonly DataConstant<ISaveFeaturePresenter> SaveFeaturePresenter = new DataConstant<ISaveFeaturePresenter>("SaveFeaturePresenter");
+
+    public static readonly DataConstant<ILightContainer> SnapshotPresentationContainer = new DataConstant<ILightContainer>("SnapshotPresentationContainer");
   }
 
   /// <summary>

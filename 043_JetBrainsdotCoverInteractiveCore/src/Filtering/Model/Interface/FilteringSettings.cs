@@ -1,0 +1,18 @@
+using System.Reflection;
+using JetBrains.Application.Settings;
+
+namespace JetBrains.dotCover.Interactive.Core.Filtering.Model.Interface
+{
+  /// <summary>
+  /// The settings of the filters applied to coverage results; the runtime filters are kept under it.
+  /// </summary>
+  [SettingsKey(typeof(Missing), "Coverage filtering settings")]
+  public class FilteringSettings
+  {
+    [SettingsEntry(true, "Exclude auto-properties from coverage results")]
+    public bool HideAutoProperties { get; set; }
+
+    [SettingsIndexedEntry("Masks of the files excluded from coverage results")]
+    public IIndexedEntry<string, bool> FileMasksToExclude { get; set; }
+  }
+}

@@ -1,0 +1,63 @@
+// Stand-in for the coverage engine's snapshot: the members of the covered code with the statements that were run. Its
+// file holds a header line, then a line a member: assembly, namespace, type, member and its statements ('1' run, '0'
+// not), tab-separated.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using JetBrains.Profiler.Snapshot.Interface;
+
+namespace JetBrains.dotCover.Workspace.Local
+{
+  public sealed class CoverageSnapshot
+  {
+    private const string Header = "Coverage snapshot";
+    private const int Version = 1;
+
+    public CoverageSnapshot(IEnumerable<CoveredMember> members)
+    {
+      Members = members.ToList();
+    }
+
+    public IReadOnlyList<CoveredMember> Members { get; }
+
+    public static CoverageSnapshot Read(string fileName)
+    {
+      var lines = File.ReadAllLines(fileName);
+      var header = lines.FirstOrDefault()?.Split(' ');
+      if (header == null || header.Length != 3 || header[0] + " " + header[1] != Header || !int.TryParse(header[2], out var version))
+        throw new UnsupportedFormatException($"{fileName} is not a coverage snapshot");
+      if (version != Version)
+        throw new VersionMismatchException($"{fileName} is a coverage snapshot of version {version}");
+      return new CoverageSnapshot(lines.Skip(1).Where(line => line.Length > 0).Select(line =>
+      {
+        var fields = line.Split('\t');
+        if (fields.Length != 5)
+          throw new UnsupportedFormatException($"{fileName} has a malformed line: {line}");
+        return new CoveredMember(fields[0], fields[1], fields[2], fields[3], fields[4].Select(c => c == '1').ToArray());
+      }));
+    }
+
+    public void Write(string fileName)
+    {
+      File.WriteAllLines(fileName, new[] {Header + " " + Version}.Concat(Members.Select(member => string.Join("\t",
+        member.Assembly, member.Namespace, member.Type, member.Member, new string(member.Statements.Select(run => run ? '1' : '0').ToArray())))));
+    }
+
+    /// <summary>The members of all the snapshots, each once; a statement is run when it was in any of them.</summary>
+    public static CoverageSnapshot Merge(IEnumerable<CoverageSnapshot> snapshots)
+    {
+      var merged = new List<CoveredMember>();
+      foreach (var group in snapshots.SelectMany(snapshot => snapshot.Members)
+                 .GroupBy(member => Tuple.Create(member.Assembly, member.Namespace, member.Type, member.Member)))
+      {
+        var statements = new bool[group.Max(member => member.Statements.Length)];
+        foreach (var member in group)
+          for (var i = 0; i < member.Statements.Length; i++)
+            statements[i] |= member.Statements[i];
+        merged.Add(new CoveredMember(group.Key.Item1, group.Key.Item2, group.Key.Item3, group.Key.Item4, statements));
+      }
+      return new CoverageSnapshot(merged);
+    }
+  }
+}

@@ -1,0 +1,75 @@
+// Stand-in for the snapshot manager of a workspace that runs in this process: opening a snapshot reads its file and gives
+// the workspace a new snapshot container (chained to the workspace's) with the snapshot's components, in place of the
+// last one. As from a workspace in another process, the container comes later, on the shell's main thread (at once
+// where the shell has no threading).
+using System;
+using System.Threading.Tasks;
+using JetBrains.Application.Components;
+using JetBrains.Application.Threading;
+using JetBrains.DataFlow;
+using JetBrains.dotCover.Shared.LightContainer;
+using JetBrains.dotCover.Workspace.Contract.Infrastructure;
+using JetBrains.dotCover.Workspace.Contract.SnapshotCore;
+using JetBrains.Lifetimes;
+
+namespace JetBrains.dotCover.Workspace.Local
+{
+  public sealed class WorkspaceSnapshotManager : IWorkspaceSnapshotManager
+  {
+    private readonly Lifetime myLifetime;
+    private readonly ComponentContainer myWorkspaceContainer;
+    private readonly IProperty<ILightContainer> mySnapshotContainer;
+    private readonly WorkspaceProgressTracker myProgressTracker;
+    private readonly IThreading myThreading;
+    private LifetimeDefinition mySnapshotLifetime;
+    private SnapshotPersistenceMode myMode = SnapshotPersistenceMode.DirectWriteToTargetLocation;
+
+    public WorkspaceSnapshotManager(Lifetime lifetime, ComponentContainer workspaceContainer, IProperty<ILightContainer> snapshotContainer,
+      WorkspaceProgressTracker progressTracker, IThreading threading)
+    {
+      myThreading = threading;
+      myLifetime = lifetime;
+      myWorkspaceContainer = workspaceContainer;
+      mySnapshotContainer = snapshotContainer;
+      myProgressTracker = progressTracker;
+    }
+
+    /// <summary>The file of the snapshot held; null while none is.</summary>
+    public string Location { get; private set; }
+
+    public Task OpenSnapshotAsync(string fileName, bool flag, ProgressId progressId)
+    {
+      try
+      {
+        var progress = myProgressTracker.GetIndicator(progressId);
+        progress.Start(1);
+        var snapshot = CoverageSnapshot.Read(fileName);
+        Location = fileName;
+
+        mySnapshotLifetime?.Terminate();
+        mySnapshotLifetime = Lifetime.Define(myLifetime);
+        var container = new ComponentContainer(mySnapshotLifetime.Lifetime, "Snapshot").ChainTo(myWorkspaceContainer);
+        container.Register(snapshot);
+        container.Register(new SnapshotSaver(snapshot, this, myProgressTracker));
+        container.Register(new SnapshotReportBuilder(snapshot, myProgressTracker));
+        var snapshotContainer = new ShellBasedContainer(container);
+        if (myThreading == null)
+          mySnapshotContainer.Value = snapshotContainer;
+        else
+          myThreading.Dispatcher.BeginInvoke(mySnapshotLifetime.Lifetime, "WorkspaceSnapshotManager.SnapshotContainer", () => mySnapshotContainer.Value = snapshotContainer);
+        progress.Advance();
+        return Task.FromResult(true);
+      }
+      catch (Exception exception)
+      {
+        var failed = new TaskCompletionSource<bool>();
+        failed.SetException(exception);
+        return failed.Task;
+      }
+    }
+
+    public SnapshotPersistenceMode GetSnapshotPersistenceMode() => myMode;
+
+    public void SetSnapshotPersistenceMode(SnapshotPersistenceMode mode) => myMode = mode;
+  }
+}
