@@ -3,7 +3,7 @@
 // component that is of the parameter's type, created first), and calls the catalog's main methods the same way. A
 // component created on demand is created only when a parameter takes it. A container may instead take the parts of a
 // catalog set that bear an attribute, and be chained to a parent container that gives what it doesn't hold; a parameter
-// of IEnumerable<T> takes all that fit T, here and above. A component that hides another is created in its place.
+// of IEnumerable<T> (or IImmutableEnumerable<T>) takes all that fit T, here and above. A component that hides another is created in its place.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -39,12 +39,6 @@ namespace JetBrains.Application.Components
     public ComponentContainer(Lifetime lifetime, string name)
     {
       myLifetime = lifetime;
-    }
-
-    /// <summary>As the container of that name; it creates its components as the one without a strategy or a policy does.</summary>
-    public ComponentContainer(Lifetime lifetime, string name, IInitializationStrategy initializationStrategy, IComponentAccessPolicy accessPolicy)
-      : this(lifetime, name)
-    {
     }
 
     /// <summary>Takes the parts that bear the attribute as components.</summary>
@@ -131,6 +125,14 @@ namespace JetBrains.Application.Components
       {
         var optionalType = typeof(Optional<>).MakeGenericType(type.GetGenericArguments());
         return Activator.CreateInstance(optionalType, new[] {AllOf(type.GetGenericArguments()[0]).FirstOrDefault()});
+      }
+      if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(IImmutableEnumerable<>))
+      {
+        var itemType = type.GetGenericArguments()[0];
+        var items = (System.Collections.IList) Activator.CreateInstance(typeof(List<>).MakeGenericType(itemType));
+        foreach (var item in AllOf(itemType))
+          items.Add(item);
+        return Activator.CreateInstance(typeof(ImmutableEnumerable<>).MakeGenericType(itemType), items);
       }
       if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Lazy<>))
         return typeof(ComponentContainer).GetMethod(nameof(Later), BindingFlags.NonPublic | BindingFlags.Instance)

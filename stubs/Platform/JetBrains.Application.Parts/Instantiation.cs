@@ -19,7 +19,13 @@ namespace JetBrains.Application.Parts
     /// <summary>Created with the container, on the primary thread.</summary>
     ContainerSyncPrimaryThread,
 
+    /// <summary>As components were created before they could be made asynchronously (InstantiationEx.LegacyDefault).</summary>
+    LegacyDefault = ContainerSyncPrimaryThread,
+
     /// <summary>Created under the read lock.</summary>
-    ReadLockAutomatic
+    ReadLockAutomatic,
+
+    /// <summary>Created anew each time a solution is loaded in the shell's own process.</summary>
+    OnEveryShellLocalSolutionLoad
   }
 }

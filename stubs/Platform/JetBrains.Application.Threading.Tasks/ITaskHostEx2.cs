@@ -25,6 +25,10 @@ namespace JetBrains.Application.Threading.Tasks
     public static Task StartNew(this ITaskHost host, Lifetime lifetime, Scheduling scheduling, Func<Task> action) =>
       Start(host, lifetime, scheduling, action).Unwrap();
 
+    /// <summary>Runs the function; the task returned ends with its result.</summary>
+    public static Task<T> StartNew<T>(this ITaskHost host, Lifetime lifetime, Scheduling scheduling, Func<T> function) =>
+      Start(host, lifetime, scheduling, function);
+
     /// <summary>Runs the asynchronous function; the task returned ends with the one the function gives.</summary>
     public static Task<T> StartNew<T>(this ITaskHost host, Lifetime lifetime, Scheduling scheduling, Func<Task<T>> action) =>
       Start(host, lifetime, scheduling, action).Unwrap();

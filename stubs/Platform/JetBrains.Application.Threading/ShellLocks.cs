@@ -50,6 +50,16 @@ namespace JetBrains.Application.Threading
 
     public void AssertMainThread() => Dispatcher.AssertAccess();
 
+    /// <summary>Takes the write lock until the cookie is disposed; a thread that holds the read lock keeps it instead (the
+    /// lock is not upgraded), which keeps the other threads' writers out.</summary>
+    public IDisposable UsingWriteLock()
+    {
+      if (myLock.IsReadLockHeld)
+        return new Cookie(null);
+      myLock.EnterWriteLock();
+      return new Cookie(myLock.ExitWriteLock);
+    }
+
     /// <summary>The host of tasks whose main thread is the locks' one.</summary>
     public ITaskHost Tasks => myTasks ?? (myTasks = new MainThreadTasks(Dispatcher));
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace JetBrains.Application.changes
 {
-  public class ChangeMap
+  public class ChangeMap : IChangeMap
   {
     private readonly Dictionary<IChangeProvider, object> myChanges = new Dictionary<IChangeProvider, object>();
 
@@ -18,5 +18,7 @@ namespace JetBrains.Application.changes
       object change;
       return myChanges.TryGetValue(provider, out change) ? change as T : null;
     }
+
+    public object GetChange(IChangeProvider provider) => GetChange<object>(provider);
   }
 }

@@ -22,5 +22,7 @@ namespace JetBrains.DataFlow
     public object Cookie { get; }
 
     public bool IsAdding { get; }
+
+    public bool IsRemoving => !IsAdding;
   }
 }

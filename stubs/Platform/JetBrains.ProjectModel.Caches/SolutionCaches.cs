@@ -3,7 +3,7 @@ using JetBrains.Application.PersistentMap;
 
 namespace JetBrains.ProjectModel.Caches
 {
-  public class SolutionCaches
+  public class SolutionCaches : ISolutionCaches
   {
     public SolutionCaches(IKeyValueDb db)
     {

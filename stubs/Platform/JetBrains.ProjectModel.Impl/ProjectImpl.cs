@@ -47,10 +47,23 @@ namespace JetBrains.ProjectModel.Impl
     public IProjectFolder ParentFolder => null;
     public IProject GetProject() => this;
     public bool IsLinked => false;
-    public bool IsValid() => true;
+    /// <summary>False once the project is removed from the solution it was made for.</summary>
+    public bool IsValid() => Solution == null || Solution.Projects.Contains(this);
+
+    /// <summary>The solution whose updater made the project; null for one made otherwise.</summary>
+    internal SolutionElement Solution { get; set; }
+
+    /// <summary>The last description of the project.</summary>
+    internal IProjectDescriptor Descriptor { get; private set; }
+
+    /// <summary>False for a project that is unloaded.</summary>
+    public bool IsOpened { get; set; } = true;
+
+    /// <summary>Whether the IDE reads the project's references through Roslyn.</summary>
+    public bool IsRoslynUsedToObtainReferences { get; set; }
     public IEnumerable<IProjectFile> Files => GetSubItems().OfType<IProjectFile>();
 
-    public IEnumerable<IProjectItem> GetSubItems()
+    public IList<IProjectItem> GetSubItems()
     {
       lock (myItems)
         return myItems.ToArray();
@@ -72,6 +85,9 @@ namespace JetBrains.ProjectModel.Impl
     }
 
     public void DoRename(string newName) => Name = newName;
+
+    /// <summary>Nests the project in another one; null puts it at the top of the solution.</summary>
+    internal void MoveTo(IProject parent) => ParentProject = parent;
     public void DoMove(IProjectFolder newParent) => throw new InvalidOperationException("A project is not moved into a folder");
     public void Accept(RecursiveProjectVisitor visitor) => visitor.VisitProjectFolder(this);
 
@@ -91,6 +107,7 @@ namespace JetBrains.ProjectModel.Impl
 
     internal void Update(IProjectDescriptor descriptor)
     {
+      Descriptor = descriptor;
       Name = descriptor.Name;
       Guid = descriptor.ProjectGuid;
       Location = descriptor.ProjectFile?.Location ?? descriptor.Location;

@@ -23,7 +23,8 @@ namespace JetBrains.ProjectModel.Impl
 
     public SolutionManagerBase SolutionManager { get; }
 
-    /// <summary>The projects in the order they were created; nested ones name the project they nest in.</summary>
-    public IList<IProject> Projects { get; } = new List<IProject>();
+    /// <summary>The projects in the order they were created, telling when one is added or removed; nested ones name the
+    /// project they nest in.</summary>
+    public IList<IProject> Projects { get; } = new JetBrains.DataFlow.ListEvents<IProject>("Projects");
   }
 }

@@ -18,5 +18,11 @@ namespace JetBrains.ProjectModel.Properties.VCXProj
     public string ExecutablePath { get; set; }
 
     public VCCompilerToolProperties Properties { get; } = new VCCompilerToolProperties();
+
+    private VcxDebuggerProperties myDebuggerProperties = new VcxDebuggerProperties();
+
+    public VcxDebuggerProperties ExportDebuggerProperties() => myDebuggerProperties;
+
+    public void ImportDebuggerProperties(VcxDebuggerProperties debuggerProperties) => myDebuggerProperties = debuggerProperties;
   }
 }

@@ -13,6 +13,9 @@ namespace JetBrains.ProjectModel.Properties
 
     ProjectKind ProjectKind { get; }
 
+    /// <summary>The language of the project's code.</summary>
+    ProjectLanguage DefaultLanguage { get; }
+
     /// <summary>The configurations that the project is built in now, of the given kind.</summary>
     IEnumerable<T> GetActiveConfigurations<T>();
 

@@ -31,9 +31,24 @@ namespace JetBrains.ProjectModel.Properties
 
     public TargetPlatformData TargetPlatformData { get; }
 
+    /// <summary>Unknown, unless the kind of properties says otherwise.</summary>
+    public virtual ProjectLanguage DefaultLanguage => this is VCXProj.VCXProjectProperties ? ProjectLanguage.CPP : ProjectLanguage.UNKNOWN;
+
     public IBuildSettings BuildSettings { get; }
 
     public IEnumerable<T> GetActiveConfigurations<T>() => myConfigurations.OfType<T>();
+
+    /// <summary>The active configurations by target framework: the one configuration, whatever the framework.</summary>
+    public IProjectConfigurations ActiveConfigurations => new SingleConfiguration(myConfigurations.FirstOrDefault());
+
+    private sealed class SingleConfiguration : IProjectConfigurations
+    {
+      private readonly object myConfiguration;
+
+      public SingleConfiguration(object configuration) => myConfiguration = configuration;
+
+      public object TryGetConfiguration(JetBrains.Util.Dotnet.TargetFrameworkIds.TargetFrameworkId targetFrameworkId) => myConfiguration;
+    }
 
     /// <summary>The project's first type GUID, the one the factory chooses the kind of properties by.</summary>
     public Guid OwnerFactoryGuid => ProjectTypeGuids.FirstOrDefault();

@@ -1,5 +1,6 @@
 // Stand-in for the platform's locator of the backend's project model: the project by its GUID among the solution's
 // projects, then the file or folder of the place in its tree.
+using System.Collections.Generic;
 using System.Linq;
 using JetBrains.ProjectModel.Impl;
 using JetBrains.Util;
@@ -32,6 +33,17 @@ namespace JetBrains.ProjectModel.Search
     }
 
     public IProjectFile TryFindProjectFile(IProjectFileSearchDescriptor descriptor) => TryFindProjectItem(descriptor) as IProjectFile;
+
+    /// <summary>Unloaded projects stay in the stand-ins' model, so the preferences change nothing.</summary>
+    public IProject TryFindProject(IProjectSearchDescriptor descriptor, ProjectSearchPreferences preferences) => TryFindProject(descriptor);
+
+    public IList<IProjectItem> TryFindProjectItems(IProjectFileOrFolderSearchDescriptor descriptor) =>
+      TryFindProjectItem(descriptor) is IProjectItem item ? new[] {item} : new IProjectItem[0];
+
+    public IList<IProjectModelElement> TryFindProjectModelElements(IProjectModelElementSearchDescriptor descriptor) =>
+      descriptor is IProjectSearchDescriptor project
+        ? (TryFindProject(project) is IProject found ? new IProjectModelElement[] {found} : new IProjectModelElement[0])
+        : descriptor is IProjectFileOrFolderSearchDescriptor item ? TryFindProjectItems(item).Cast<IProjectModelElement>().ToList() : new IProjectModelElement[0];
 
     private static IProjectItem Find(IProjectFolder folder, VirtualFileSystemPath location, bool file)
     {

@@ -1,5 +1,7 @@
 // Stand-in for the platform's locator of the backend's project model: the item that a descriptor from the other
 // process names.
+using System.Collections.Generic;
+
 namespace JetBrains.ProjectModel.Search
 {
   public interface IBackendProjectModelLocator
@@ -9,5 +11,17 @@ namespace JetBrains.ProjectModel.Search
 
     /// <summary>Null when the model has no such file.</summary>
     IProjectFile TryFindProjectFile(IProjectFileSearchDescriptor descriptor);
+
+    /// <summary>Null when the model has no such project.</summary>
+    IProject TryFindProject(IProjectSearchDescriptor descriptor);
+
+    /// <summary>Null when the model has no such project; the preferences say where else to look.</summary>
+    IProject TryFindProject(IProjectSearchDescriptor descriptor, ProjectSearchPreferences preferences);
+
+    /// <summary>The items that the descriptor names; none when the model has no such item.</summary>
+    IList<IProjectItem> TryFindProjectItems(IProjectFileOrFolderSearchDescriptor descriptor);
+
+    /// <summary>The elements that the descriptor names (a project, a file or a folder); none when the model has none.</summary>
+    IList<IProjectModelElement> TryFindProjectModelElements(IProjectModelElementSearchDescriptor descriptor);
   }
 }

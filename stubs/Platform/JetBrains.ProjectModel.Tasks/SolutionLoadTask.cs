@@ -12,6 +12,11 @@ namespace JetBrains.ProjectModel.Tasks
       Action = action;
     }
 
+    /// <summary>The owner is for reading only.</summary>
+    public SolutionLoadTask(Type owner, string name, SolutionLoadTaskKinds kind, Action action) : this(name, kind, action)
+    {
+    }
+
     public string Name { get; }
 
     public SolutionLoadTaskKinds Kind { get; }

@@ -7,6 +7,18 @@ namespace JetBrains.ProjectModel.Tasks
     Open,
 
     /// <summary>Once the projects are loaded: the code model is prepared.</summary>
-    PreparePsi
+    PreparePsi,
+
+    /// <summary>Once the project model read from the caches is loaded.</summary>
+    AfterProjectModelLoadedFromCache,
+
+    /// <summary>Once the IDE tells that the project model is ready and open.</summary>
+    AfterInteropIsProjectModelReadyAndOpen,
+
+    /// <summary>The solution is loaded.</summary>
+    Done,
+
+    /// <summary>After the solution is loaded.</summary>
+    AfterDone
   }
 }

@@ -1,10 +1,11 @@
-// Stand-in for the platform's description of a project, from which the project model creates or updates it.
+// Stand-in for the platform's description of a project, from which the project model creates or updates it; it finds
+// the project it describes, by its GUID.
 using System;
 using JetBrains.ProjectModel.Properties;
 
 namespace JetBrains.ProjectModel.Update
 {
-  public interface IProjectDescriptor : IProjectFolderDescriptor
+  public interface IProjectDescriptor : IProjectFolderDescriptor, Search.IProjectSearchDescriptor
   {
     Guid ProjectGuid { get; }
 

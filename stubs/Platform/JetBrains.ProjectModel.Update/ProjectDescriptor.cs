@@ -35,6 +35,11 @@ namespace JetBrains.ProjectModel.Update
       string name) =>
       new ProjectDescriptor(projectGuid, projectProperties, parent, name, FileSystemPath.Empty, null);
 
+    /// <summary>A copy of the description without its files and folders.</summary>
+    public static ProjectDescriptor CreateWithoutItemsByProjectDescriptor(IProjectDescriptor descriptor) =>
+      new ProjectDescriptor(descriptor.ProjectGuid, descriptor.ProjectProperties, descriptor.ParentProjectPointer, descriptor.Name,
+        descriptor.Location, descriptor.ProjectFile);
+
     public Guid ProjectGuid { get; }
 
     public IProjectProperties ProjectProperties { get; }

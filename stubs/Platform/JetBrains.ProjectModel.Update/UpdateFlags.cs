@@ -8,6 +8,24 @@ namespace JetBrains.ProjectModel.Update
   {
     Default = 0,
     /// <summary>The update reads a project as the solution loads.</summary>
-    IsLoadUpdate = 1
+    IsLoadUpdate = 1,
+
+    /// <summary>The names of the project's files are read again.</summary>
+    UpdateFileNames = 2,
+
+    /// <summary>The update after the solution's layout is known.</summary>
+    AfterLayout = 4,
+
+    /// <summary>The update starts the background update of many projects.</summary>
+    StartBackgroundBulkUpdate = 8,
+
+    /// <summary>The project's files and folders are synchronized in full.</summary>
+    FinalSynchronization = 16,
+
+    /// <summary>The project's files and folders are read again from the disk.</summary>
+    SynchronizeFilesAndFolders = 32,
+
+    /// <summary>Statistics of the references waiting to be resolved are collected.</summary>
+    CollectPendingReferencesResolvingStatistics = 64
   }
 }

@@ -13,7 +13,7 @@ namespace JetBrains.ProjectModel
     void Remove(IProjectFile file);
 
     /// <summary>The files and folders in the folder.</summary>
-    IEnumerable<IProjectItem> GetSubItems();
+    IList<IProjectItem> GetSubItems();
 
     /// <summary>Puts the item into the folder.</summary>
     void Add(IProjectItem item);

@@ -1,8 +1,9 @@
-// Stand-in for the platform's reference of a project to a module.
+// Stand-in for the platform's reference of a project to a module: the module's name.
 
 namespace JetBrains.ProjectModel
 {
   public interface IProjectToModuleReference
   {
+    string Name { get; }
   }
 }

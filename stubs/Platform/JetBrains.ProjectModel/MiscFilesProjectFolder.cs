@@ -34,7 +34,7 @@ namespace JetBrains.ProjectModel
     public IProject GetProject() => null;
     public bool IsLinked => false;
     public bool IsValid() => true;
-    public IEnumerable<IProjectItem> GetSubItems() => Files;
+    public IList<IProjectItem> GetSubItems() => System.Linq.Enumerable.ToList(System.Linq.Enumerable.Cast<IProjectItem>(Files));
     public void Add(IProjectItem item) => Add((IProjectFile) item);
     public void Remove(IProjectItem item) => Remove((IProjectFile) item);
     public void DoRename(string newName) => throw new System.InvalidOperationException("The miscellaneous files are not renamed");

@@ -27,7 +27,7 @@ namespace JetBrains.ProjectModel
 
     public IEnumerable<IProjectFile> Files => GetSubItems().OfType<IProjectFile>();
 
-    public IEnumerable<IProjectItem> GetSubItems()
+    public IList<IProjectItem> GetSubItems()
     {
       lock (myItems)
         return myItems.ToArray();

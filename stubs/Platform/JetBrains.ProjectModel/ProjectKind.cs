@@ -8,6 +8,9 @@ namespace JetBrains.ProjectModel
 
     SOLUTION_FOLDER,
 
-    WEB_SITE
+    WEB_SITE,
+
+    /// <summary>A project that could not be read.</summary>
+    INVALID
   }
 }

@@ -5,6 +5,7 @@ namespace JetBrains.ProjectModel
   {
     UNKNOWN,
     CSHARP,
-    VBASIC
+    VBASIC,
+    CPP
   }
 }

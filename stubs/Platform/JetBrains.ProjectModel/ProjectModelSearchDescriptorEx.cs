@@ -7,6 +7,10 @@ namespace JetBrains.ProjectModel
   {
     public static IProjectSearchDescriptor ToProjectSearchDescriptor(this IProject project) => new ProjectSearchDescriptor(project.Guid);
 
+    public static IProjectSearchDescriptor ToProjectSearchDescriptor(this Update.IProjectDescriptor descriptor) => new ProjectSearchDescriptor(descriptor.ProjectGuid);
+
+    public static IProjectSearchDescriptor ToProjectSearchDescriptor(this ProjectsHost.IProjectMark mark) => new ProjectSearchDescriptor(mark.Guid);
+
     public static IProjectFileSearchDescriptor ToProjectFileSearchDescriptor(this IProjectFile file) =>
       new ProjectFileSearchDescriptor(file.GetProject().ToProjectSearchDescriptor(), file.Location);
 

@@ -22,6 +22,10 @@ namespace JetBrains.ProjectModel
       ourContainers.Add(solution, container);
     }
 
+    /// <summary>The container of the solution's components; null when it has none.</summary>
+    public static IComponentContainer TryGetComponentContainer(ISolution solution) =>
+      ourContainers.TryGetValue(solution, out var container) ? container : null;
+
     extension(ISolution solution)
     {
       /// <summary>The one component of the type in the solution's container.</summary>

@@ -5,6 +5,9 @@ namespace JetBrains.Util
 {
   public static class CollectionUtil
   {
+    /// <summary>The items as a read-only list: the sequence itself when it is one, else a new list of them.</summary>
+    public static IReadOnlyList<T> ToIReadOnlyList<T>(this IEnumerable<T> items) => items as IReadOnlyList<T> ?? new List<T>(items);
+
     /// <summary>The items as a list: the sequence itself when it is one, else a new list of them.</summary>
     public static IList<T> AsList<T>(this IEnumerable<T> items) => items as IList<T> ?? new List<T>(items);
 

@@ -7,6 +7,8 @@ namespace JetBrains.Util
   {
     public static readonly IList<T> InstanceList = new T[0];
 
+    public static readonly T[] Instance = new T[0];
+
     public static readonly IReadOnlyList<T> ReadOnly = new T[0];
   }
 }

@@ -13,6 +13,13 @@ namespace JetBrains.Util
     {
     }
 
+    public JetHashSet(IEnumerable<T> items) : base(items)
+    {
+    }
+
+    /// <summary>A set with nothing in it (a new one each time, as the platform's must not be changed).</summary>
+    public static JetHashSet<T> Empty => new JetHashSet<T>();
+
     public void AddRange(IEnumerable<T> items)
     {
       UnionWith(items);

@@ -12,5 +12,11 @@ namespace JetBrains.Util
     public TFirst First { get; }
 
     public TSecond Second { get; }
+
+    public void Deconstruct(out TFirst first, out TSecond second)
+    {
+      first = First;
+      second = Second;
+    }
   }
 }

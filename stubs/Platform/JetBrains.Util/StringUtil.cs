@@ -18,7 +18,7 @@ namespace JetBrains.Util
     public static bool Contains(this string text, char character) => text.IndexOf(character) >= 0;
 
     /// <summary>The lines of the text, split at CR LF, LF or CR.</summary>
-    public static string[] SplitByNewLine(string text) => text.Split(new[] {"\r\n", "\n", "\r"}, System.StringSplitOptions.None);
+    public static string[] SplitByNewLine(this string text) => text.Split(new[] {"\r\n", "\n", "\r"}, System.StringSplitOptions.None);
 
     /// <summary>The enum member named by the text; the enum's default for null or empty text.</summary>
     public static T ToEnum<T>(this string text, bool ignoreCase = true) where T : struct

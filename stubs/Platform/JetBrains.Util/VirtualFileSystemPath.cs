@@ -13,6 +13,16 @@ namespace JetBrains.Util
 
     public string FullPath { get; }
 
+    /// <summary>The empty path, of what has no place on disk.</summary>
+    public static readonly VirtualFileSystemPath Empty = new VirtualFileSystemPath("");
+
+    /// <summary>The empty path of the context: there is one file system here, so the same for all.</summary>
+    public static VirtualFileSystemPath GetEmptyPathFor(InteractionContext context) => Empty;
+
+    /// <summary>Whether the path is this one or below it.</summary>
+    public bool IsPrefixOf(VirtualFileSystemPath path) =>
+      path != null && (path.FullPath == FullPath || path.FullPath.StartsWith(FullPath.TrimEnd(System.IO.Path.DirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar));
+
     public bool Equals(VirtualFileSystemPath other) => other != null && FullPath == other.FullPath;
 
     public override bool Equals(object obj) => Equals(obj as VirtualFileSystemPath);
@@ -29,6 +39,13 @@ namespace JetBrains.Util
     public static implicit operator FileSystemPath(VirtualFileSystemPath path) => path?.ToNativeFileSystemPath();
 
     public string Name => ToNativeFileSystemPath().Name;
+
+    /// <summary>The extension with its dot; empty without one.</summary>
+    public string ExtensionWithDot => System.IO.Path.GetExtension(FullPath);
+
+    public string ExtensionNoDot => ExtensionWithDot.TrimStart('.');
+
+    public string NameWithoutExtension => System.IO.Path.GetFileNameWithoutExtension(FullPath);
 
     public VirtualFileSystemPath Directory => ToNativeFileSystemPath().Directory;
 

@@ -9,5 +9,8 @@ namespace JetBrains.Collections.Viewable
   public interface IViewableSet<T> : ICollection<T>
   {
     void View(Lifetime lifetime, Action<Lifetime, T> handler);
+
+    /// <summary>Adds the item; false when the set holds it already.</summary>
+    new bool Add(T item);
   }
 }

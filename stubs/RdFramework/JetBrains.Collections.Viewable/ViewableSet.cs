@@ -15,13 +15,16 @@ namespace JetBrains.Collections.Viewable
 
     public bool IsReadOnly => false;
 
-    public void Add(T item)
+    public bool Add(T item)
     {
       lock (myItems.Lock)
         if (myItems.IndexOfKey(item) >= 0)
-          return;
+          return false;
       myItems.Insert(-1, item, item);
+      return true;
     }
+
+    void ICollection<T>.Add(T item) => Add(item);
 
     public bool Remove(T item)
     {

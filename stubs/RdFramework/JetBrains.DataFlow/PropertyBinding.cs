@@ -18,5 +18,14 @@ namespace JetBrains.DataFlow
       property.Change.Advise(lifetime, value => rdProperty.Value = value);
       rdProperty.Change.Advise(lifetime, value => property.Value = value);
     }
+
+    /// <summary>Each property takes the other's new values while the lifetime lives; the platform property takes the
+    /// protocol property's value first.</summary>
+    public static void CreateBidirectional<T>(Lifetime lifetime, IViewableProperty<T> rdProperty, IProperty<T> property)
+    {
+      property.Value = rdProperty.Value;
+      property.Change.Advise(lifetime, value => rdProperty.Value = value);
+      rdProperty.Change.Advise(lifetime, value => property.Value = value);
+    }
   }
 }

@@ -13,6 +13,11 @@ namespace JetBrains.Platform.RdFramework.Impl
       myLast = listeningSide ? 1000000 : 1000001;
     }
 
+    /// <summary>The ids of the side given: the server is the listening side.</summary>
+    public Identities(JetBrains.Rd.IdKind kind) : this(kind == JetBrains.Rd.IdKind.Server)
+    {
+    }
+
     public long Next() => Interlocked.Add(ref myLast, 2);
   }
 }

@@ -24,6 +24,15 @@ namespace JetBrains.Platform.RdFramework.Impl
       Register(ReadByteArray, WriteByteArray);
     }
 
+    /// <summary>Serializers made with the reflection facade's catalog of the classes that values are read as.</summary>
+    public Serializers(JetBrains.Rd.Reflection.TypesCatalog registrar) : this()
+    {
+      Registrar = registrar;
+    }
+
+    /// <summary>Null for serializers made without a catalog.</summary>
+    public JetBrains.Rd.Reflection.TypesCatalog Registrar { get; }
+
     public void Register<T>(CtxReadDelegate<T> read, CtxWriteDelegate<T> write)
     {
       lock (myReaders)

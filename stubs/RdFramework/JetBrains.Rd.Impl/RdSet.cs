@@ -24,15 +24,19 @@ namespace JetBrains.Rd.Impl
 
     public bool IsReadOnly => false;
 
-    public void Add(T item)
+    public bool Add(T item)
     {
-      if (Put(item))
-        Send((ctx, writer) =>
-        {
-          writer.Write(true);
-          WriteValue(ctx, writer, item);
-        });
+      if (!Put(item))
+        return false;
+      Send((ctx, writer) =>
+      {
+        writer.Write(true);
+        WriteValue(ctx, writer, item);
+      });
+      return true;
     }
+
+    void ICollection<T>.Add(T item) => Add(item);
 
     public bool Remove(T item)
     {

@@ -41,6 +41,21 @@ namespace JetBrains.Rd.Impl
       return new SocketWire(lifetime, socket);
     }
 
+    /// <summary>The connecting side of a wire: connects to the endpoint at once.</summary>
+    public class Client : SocketWire
+    {
+      public Client(Lifetime lifetime, JetBrains.Collections.Viewable.IScheduler scheduler, IPEndPoint endpoint) : base(lifetime, ConnectTo(endpoint))
+      {
+      }
+
+      private static Socket ConnectTo(IPEndPoint endpoint)
+      {
+        var socket = new Socket(endpoint.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
+        socket.Connect(endpoint);
+        return socket;
+      }
+    }
+
     /// <summary>Ends when the connection closes.</summary>
     public Lifetime Connection => myConnection.Lifetime;
 

@@ -13,6 +13,19 @@ namespace JetBrains.Rd
       Wire = wire;
     }
 
+    /// <summary>A protocol of the name, whose work the host runs on the scheduler; it ends with the lifetime given.</summary>
+    public Protocol(string name, ISerializers serializers, IIdentities identities, JetBrains.Collections.Viewable.IScheduler scheduler, IWire wire,
+      JetBrains.Lifetimes.Lifetime lifetime) : this(serializers, identities, wire)
+    {
+      Name = name;
+      Scheduler = scheduler;
+    }
+
+    /// <summary>Null for a protocol made without one.</summary>
+    public string Name { get; }
+
+    public JetBrains.Collections.Viewable.IScheduler Scheduler { get; }
+
     public ISerializers Serializers { get; }
 
     public IIdentities Identities { get; }

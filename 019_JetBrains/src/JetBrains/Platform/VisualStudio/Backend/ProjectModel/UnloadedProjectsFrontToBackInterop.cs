@@ -13,6 +13,7 @@ using JetBrains.Platform.RdFramework.Util;
 using JetBrains.Platform.VisualStudio.Protocol.Backend.ProjectModel;
 using JetBrains.ProjectModel;
 using JetBrains.ProjectModel.Caches;
+using JetBrains.ProjectModel.Properties;
 using JetBrains.ProjectModel.Search;
 using JetBrains.ProjectModel.Update;
 using JetBrains.Rd.Reflection;

@@ -22,9 +22,11 @@ using JetBrains.ProjectModel.Properties.Common;
 using JetBrains.ProjectModel.Properties.VCXProj;
 using JetBrains.ProjectModel.Search;
 using JetBrains.ProjectModel.Tasks;
+using JetBrains.ProjectModel.SolutionStructure.SolutionConfigurations;
 using JetBrains.ProjectModel.Transaction;
 using JetBrains.ProjectModel.Update;
 using JetBrains.Rd.Reflection;
+using JetBrains.Threading;
 using JetBrains.Util;
 using JetBrains.Util.Dotnet.TargetFrameworkIds;
 using JetBrains.Util.Logging;
@@ -103,7 +105,7 @@ namespace JetBrains.Platform.VisualStudio.Backend.ProjectModel
 
       // With SynchronizeFilesAndFolders set, the update already covers files and folders, so there
       // is no need to detect a framework change.
-      if (!flags.SynchronizeFilesAndFolders())
+      if (!flags.HasFlag(UpdateFlags.SynchronizeFilesAndFolders))
       {
         myShellLocks.ExecuteWithReadLock(() =>
         {

@@ -8,11 +8,12 @@ using JetBrains.Application.Threading;
 using JetBrains.Collections.Viewable;
 using JetBrains.DataFlow;
 using JetBrains.Lifetimes;
+using JetBrains.Platform.RdFramework.Impl;
 using JetBrains.Platform.VisualStudio.Protocol.FrontToBack.Wire;
 using JetBrains.Rd;
 using JetBrains.Rd.Base;
 using JetBrains.Rd.Impl;
-using JetBrains.Rd.Impl.SocketWire;
+using static JetBrains.Rd.Impl.SocketWire;
 using JetBrains.Rd.Reflection;
 using JetBrains.Util;
 
@@ -28,7 +29,7 @@ namespace JetBrains.Platform.VisualStudio.Backend.Wire
     public IViewableProperty<bool> IsBackendConnected { get; private set; }
 
     [CanBeNull]
-    public ISignal<bool> IsAlive { get; private set; }
+    public JetBrains.Collections.Viewable.ISignal<bool> IsAlive { get; private set; }
 
     public FrontToBackWireInterop(Lifetime lifetime, ILogger logger, IProductCommandLine commandLine, IThreading threading)
     {
@@ -60,7 +61,7 @@ namespace JetBrains.Platform.VisualStudio.Backend.Wire
 
       var serializersFacade = new ReflectionSerializersFacade();
       var serializers = new Serializers(serializersFacade.Registrar);
-      var protocol = new Rd.Impl.Protocol("Backend", serializers, new Identities(IdKind.Client), synchronizeWith, wire, lifetime);
+      var protocol = new Rd.Protocol("Backend", serializers, new Identities(IdKind.Client), synchronizeWith, wire, lifetime);
 
       var frontToBackWireInteropRdExt = serializersFacade.InitBind<FrontToBackWireInterop>(this, lifetime, protocol);
 

@@ -178,7 +178,10 @@ namespace JetBrains.Platform.VisualStudio.Protocol.Backend.ProjectModel {
         OnActiveConfigurationChange,
         OnTargetFrameworkChange,
         REQUEST,
-        FilesChange
+        FilesChange,
+        Projectfilechange,
+        VcxCompilationAssemblyPropertyModified,
+        Folderschange
     }
 }
 namespace JetBrains.Platform.VisualStudio.Protocol.Backend.ProjectModel.PropertiesExtender {

@@ -1,6 +1,7 @@
 using System;
 using JetBrains.Annotations;
 using JetBrains.Application;
+using JetBrains.Application.Parts;
 using JetBrains.ProjectModel;
 
 namespace JetBrains.Platform.VisualStudio.Backend.ProjectModel.FileTypes

@@ -7,13 +7,13 @@ using JetBrains.Application.Parts;
 using JetBrains.Application.Threading;
 using JetBrains.Collections.Viewable;
 using JetBrains.DataFlow;
-using JetBrains.Diagnostics.StringInterpolation;
 using JetBrains.Lifetimes;
 using JetBrains.Platform.RdFramework.RdVerification;
 using JetBrains.Platform.VisualStudio.Backend.ProjectModel.RdProjectModel.DescriptorBuilder;
 using JetBrains.Platform.VisualStudio.Protocol.Backend.ProjectModel;
 using JetBrains.ProjectModel;
 using JetBrains.ProjectModel.ProjectsHost;
+using JetBrains.ProjectModel.Properties;
 using JetBrains.ProjectModel.Search;
 using JetBrains.ProjectModel.Tasks;
 using JetBrains.ProjectModel.Update;
@@ -22,8 +22,6 @@ using JetBrains.Threading;
 using JetBrains.Util;
 using JetBrains.Util.DataFlow;
 using JetBrains.Util.Logging;
-using JetBrains.Util.NetFX.Pipes;
-using JetBrains.Util.Special.GeneralUtil;
 
 namespace JetBrains.Platform.VisualStudio.Backend.ProjectModel.RdProjectModel
 {
@@ -501,7 +499,7 @@ namespace JetBrains.Platform.VisualStudio.Backend.ProjectModel.RdProjectModel
     /// Projects updated from the disk in the initial synchronization process or as a response to environment file changes.
     /// <see cref="SynchronizeProjectsAsync"/> request will not be completed until the handlers executed.
     /// </summary>
-    public ISignal<IReadOnlyList<IProjectSearchDescriptor>> ProjectsUpdatedFromDisk { get; }
+    public JetBrains.Collections.Viewable.ISignal<IReadOnlyList<IProjectSearchDescriptor>> ProjectsUpdatedFromDisk { get; }
 
     public Task<bool> PauseSyncAsync(Lifetime lifetime, string reason)
     {

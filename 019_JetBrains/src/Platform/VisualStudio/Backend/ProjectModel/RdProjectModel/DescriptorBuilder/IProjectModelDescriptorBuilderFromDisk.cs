@@ -6,19 +6,15 @@ using JetBrains.DataFlow;
 using JetBrains.DocumentModel;
 using JetBrains.Lifetimes;
 using JetBrains.ProjectModel;
-using JetBrains.ProjectModel.Assemblies.Impl;
 using JetBrains.ProjectModel.ProjectsHost;
-using JetBrains.ProjectModel.ProjectsHost.Detectors;
 using JetBrains.ProjectModel.Properties;
-using JetBrains.ProjectModel.ProjectsHost.Descriptors;
 using JetBrains.ProjectModel.Search;
-using JetBrains.ProjectModel.SolutionStructure.CommonPropertyPools;
 using JetBrains.ProjectModel.SolutionStructure.SolutionConfigurations;
 using JetBrains.ProjectModel.Update;
 using JetBrains.Util;
 using System.Threading.Tasks;
 
-namespace Platform.VisualStudio.Backend.ProjectModel.RdProjectModel.DescriptorBuilder
+namespace JetBrains.Platform.VisualStudio.Backend.ProjectModel.RdProjectModel.DescriptorBuilder
 {
   /// <summary>
   /// Builds project descriptors by reading project files from disk rather than from the IDE.

@@ -33,7 +33,7 @@ namespace JetBrains.Platform.VisualStudio.Backend.ProjectModel.RdProjectModel.De
     }
 
     public BuildDescriptorsRequest(ISolutionConfigurationAndPlatform solutionConfigurationAndPlatform,
-      JetHashSet<Guid> unloadedProjectsGuids, [CanBeNull]Func<IProjectMark, bool> projectFilter, [CanBeNull] FileSystemPath logFilePath)
+      JetHashSet<Guid> unloadedProjectsGuids, [CanBeNull]Func<IProjectMark, bool> projectFilter, [CanBeNull] FileSystemPath logFilePath = null)
     {
       SolutionConfigurationAndPlatform = solutionConfigurationAndPlatform;
       ProjectFilter = projectFilter;

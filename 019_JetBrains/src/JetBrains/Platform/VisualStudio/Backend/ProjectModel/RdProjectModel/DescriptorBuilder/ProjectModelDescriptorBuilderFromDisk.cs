@@ -3,6 +3,7 @@ using System.Text;
 using System.Threading.Tasks;
 using JetBrains.Annotations;
 using JetBrains.Application;
+using JetBrains.Application.Catalogs;
 using JetBrains.Application.Environment;
 using JetBrains.Application.Parts;
 using JetBrains.Application.Threading;

@@ -1,0 +1,17 @@
+// Stand-in for the platform's running of an action only while a lifetime lives.
+using System;
+
+namespace JetBrains.Lifetimes
+{
+  public static class LifetimeTryExecuteEx
+  {
+    /// <summary>Runs the action unless the lifetime has ended; whether it ran.</summary>
+    public static bool TryExecute(this Lifetime lifetime, Action action)
+    {
+      if (!lifetime.IsAlive)
+        return false;
+      action();
+      return true;
+    }
+  }
+}

@@ -1,0 +1,19 @@
+// Stand-in for the platform's reference of a project to a module, made from the description of the reference.
+using JetBrains.ProjectModel.Update;
+
+namespace JetBrains.ProjectModel
+{
+  public sealed class ProjectToModuleReference : IProjectToModuleReference
+  {
+    public ProjectToModuleReference(IProjectReferenceDescriptor descriptor)
+    {
+      Descriptor = descriptor;
+    }
+
+    public IProjectReferenceDescriptor Descriptor { get; }
+
+    public string Name => Descriptor.Name;
+
+    public override string ToString() => Name;
+  }
+}

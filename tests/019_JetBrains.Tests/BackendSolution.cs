@@ -1,0 +1,103 @@
+using System;
+using System.IO;
+using JetBrains.Application.BuildScript.Application.Zones;
+using JetBrains.Application.Catalogs;
+using JetBrains.Application.Components;
+using JetBrains.Application.Environment.RunsProducts;
+using JetBrains.Application.PersistentMap;
+using JetBrains.Application.Threading;
+using JetBrains.DataFlow;
+using JetBrains.DocumentModel;
+using JetBrains.Lifetimes;
+using JetBrains.Platform.RdFramework;
+using JetBrains.Platform.VisualStudio.Protocol.Zones;
+using JetBrains.ProjectModel;
+using JetBrains.ProjectModel.Caches;
+using JetBrains.ProjectModel.Impl;
+using JetBrains.ProjectModel.Search;
+using JetBrains.ProjectModel.Settings;
+using JetBrains.ProjectModel.Tasks;
+using JetBrains.ProjectModel.Update;
+using JetBrains.Util;
+
+namespace VisualStudioBackend.Tests
+{
+  /// <summary>The zones that the backend's process runs its project model in.</summary>
+  [ZoneDefinition]
+  public interface IBackendProjectModelTestZone : IZone, IRequire<IVisualStudioBackendZone>, IRequire<IProjectModelZone>, IRequire<IRdFrameworkZone>,
+    IRequire<ISinceClr4HostZone>, IRequire<IDocumentModelZone>
+  {
+  }
+
+  /// <summary>
+  /// The backend's host opening a solution: its shell holds the locks, the load tasks' scheduler and the protocol's shell;
+  /// the solution's instance container creates the backend's solution components over the platform's project model.
+  /// </summary>
+  public sealed class BackendSolution : SolutionManagerBase
+  {
+    private BackendSolution(IShellLocks locks, ShellPartCatalogSet catalogSet, IComponentContainer shell, ISolutionLoadTasksScheduler scheduler)
+      : base(locks, catalogSet, shell, new ProductConfigurations(), scheduler)
+    {
+    }
+
+    public SolutionElement Solution { get; private set; }
+
+    public IComponentContainer Components { get; private set; }
+
+    public static BackendSolution Open(Lifetime lifetime, ShellEnds ends, FileSystemPath solutionFile)
+    {
+      var locks = new ShellLocks();
+      var scheduler = new SolutionLoadTasksScheduler();
+      var catalogSet = new ShellPartCatalogSet(BackendCatalog.Create(typeof(IBackendProjectModelTestZone)));
+      var shell = new ComponentContainer(lifetime, "Shell").Register(locks).Register(scheduler).Register(ends.Backend).Register(catalogSet);
+      var host = new BackendSolution(locks, catalogSet, shell, scheduler);
+      var solution = new SolutionElement(solutionFile, host, null, locks, null);
+      var instance = new SolutionInstance(catalogSet, shell, solution, new ProductConfigurations());
+      var components = instance.InstanceComponentContainer;
+      var updater = new ProjectModelUpdater(solution, components);
+      var locator = new BackendProjectModelLocator(solution);
+      foreach (var platformComponent in new object[]
+               {
+                 updater, new TargetFrameworkIdDetector(lifetime, updater), locator, new ViewableProjectsCollection(solution),
+                 new UnloadedProjectSupportManager(solution), new SolutionCaches(new CachesDb()), new ProjectSyncSettingsComponent(lifetime),
+                 new FrontendChangeHandler(locator)
+               })
+        components.Register(platformComponent);
+      host.Solution = solution;
+      host.Components = components;
+      locks.ReentrancyGuard.ExecuteOrQueue("Open solution", () => host.CreateSolutionInstance(solution, instance));
+      return host;
+    }
+
+    public override bool IsRealSolutionOwner => true;
+
+    /// <summary>The solution's caches, kept in memory.</summary>
+    private sealed class CachesDb : IKeyValueDb
+    {
+      public ISignal<KeyValueDbStatus> Status { get; } = new Signal<KeyValueDbStatus>();
+
+      public bool RemoveOnClose { get; set; }
+    }
+
+    /// <summary>Writes the files of a solution under a new folder; the first is the solution file.</summary>
+    public static FileSystemPath WriteFiles(params (string Path, string Text)[] files)
+    {
+      var folder = Path.Combine(Path.GetTempPath(), "019-solution-" + Path.GetRandomFileName());
+      foreach (var (path, text) in files)
+      {
+        var full = Path.Combine(folder, path.Replace('/', Path.DirectorySeparatorChar));
+        Directory.CreateDirectory(Path.GetDirectoryName(full));
+        File.WriteAllText(full, text);
+      }
+      return FileSystemPath.Parse(Path.Combine(folder, files[0].Path));
+    }
+
+    public static string SolutionText(params (string Name, string Path, Guid Guid)[] projects)
+    {
+      var text = "Microsoft Visual Studio Solution File, Format Version 12.00\n";
+      foreach (var (name, path, guid) in projects)
+        text += $"Project(\"{{9A19103F-16F7-4668-BE54-9A1E7A4F7556}}\") = \"{name}\", \"{path}\", \"{{{guid}}}\"\nEndProject\n";
+      return text + "Global\nEndGlobal\n";
+    }
+  }
+}

@@ -1,0 +1,62 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using JetBrains.Lifetimes;
+using JetBrains.Platform.VisualStudio.Protocol.Backend.ProjectModel;
+using JetBrains.ProjectModel;
+using JetBrains.ProjectModel.Properties;
+using JetBrains.ProjectModel.Search;
+using JetBrains.ProjectModel.Settings;
+using JetBrains.Threading;
+using NUnit.Framework;
+
+namespace VisualStudioBackend.Tests
+{
+  [TestFixture]
+  public class ProjectModelFromDiskTests
+  {
+    private static readonly Guid ourAppGuid = Guid.NewGuid();
+
+    /// <summary>
+    /// The IDE lets the backend read the solution's projects from disk: the backend reads the project file (its files
+    /// in their folders, their build actions), creates the project in its model and tells the IDE which projects it
+    /// updated.
+    /// </summary>
+    [Test]
+    public void TheIdeTurnsOnReadingFromDiskAndTheBackendLoadsTheProjects()
+    {
+      var solutionFile = BackendSolution.WriteFiles(
+        ("App.sln", BackendSolution.SolutionText(("App", @"App\App.csproj", ourAppGuid))),
+        ("App/App.csproj", "<Project Sdk=\"Microsoft.NET.Sdk\"><PropertyGroup><TargetFramework>net8.0</TargetFramework></PropertyGroup>" +
+                           "<ItemGroup><None Include=\"readme.txt\" /></ItemGroup></Project>"),
+        ("App/Program.cs", "class Program {}"),
+        ("App/Util/Helper.cs", "class Helper {}"),
+        ("App/obj/Generated.cs", "class Generated {}"),
+        ("App/readme.txt", "read me"));
+      using (var lifetime = new LifetimeDefinition())
+      using (var ends = new ShellEnds())
+      {
+        var backend = BackendSolution.Open(lifetime.Lifetime, ends, solutionFile);
+        var settings = ends.Frontend.ActivateBindProxy<IProjectModelSynchronizerFromDiskSettingsFrontToBackInterop>(lifetime.Lifetime);
+        var synchronizer = ends.Frontend.ActivateBindProxy<IProjectModelSynchronizerFromDiskFrontToBackInterop>(lifetime.Lifetime);
+        var updated = new List<Guid>();
+        synchronizer.ProjectsUpdatedFromDisk.Advise(lifetime.Lifetime, projects => updated.AddRange(projects.Select(project => project.ProjectGuid)));
+
+        settings.ProjectSynchronizationSettings.Value = new ProjectSyncSettings {IsBackendCapableOfSync = true, UseVisualStudioByDefault = false};
+        JetDispatcher.Run(() => updated.Count == 0, ShellEnds.Timeout);
+
+        Assert.That(updated, Is.EqualTo(new[] {ourAppGuid}));
+        var project = backend.Solution.Projects.Single();
+        Assert.That(project.Name, Is.EqualTo("App"));
+        var root = project.Location.Directory.FullPath;
+        var items = Flatten(project).ToDictionary(item => item.Location.FullPath.Substring(root.Length + 1).Replace('\\', '/'));
+        Assert.That(items.Keys, Is.EquivalentTo(new[] {"Program.cs", "Util", "Util/Helper.cs", "readme.txt"}));
+        Assert.That(((IProjectFile) items["Util/Helper.cs"]).Properties.BuildAction, Is.EqualTo(BuildAction.COMPILE));
+        Assert.That(((IProjectFile) items["readme.txt"]).Properties.BuildAction, Is.EqualTo(BuildAction.NONE));
+      }
+    }
+
+    private static IEnumerable<IProjectItem> Flatten(IProjectFolder folder) =>
+      folder.GetSubItems().SelectMany(item => new[] {item}.Concat(item is IProjectFolder sub ? Flatten(sub) : Enumerable.Empty<IProjectItem>()));
+  }
+}
