@@ -60,6 +60,10 @@ namespace JetBrains.Application.DataContext
       });
     }
 
+    /// <summary>Lets the rule give its key's value in the contexts made here, while the lifetime lasts.</summary>
+    public void RegisterDataRule<T>(Lifetime lifetime, DataRule<T> rule) where T : class =>
+      RegisterDataRule(lifetime, rule.Name, rule.Constant, rule.GetValue);
+
     private List<Func<IDataContext, object>> RulesFor(object key)
     {
       var rules = new List<Func<IDataContext, object>>();

@@ -14,6 +14,11 @@ namespace JetBrains.Application.DataContext
       myGetValue = getValue;
     }
 
+    /// <summary>A rule of a fixed value.</summary>
+    public DataRule(string name, DataConstant<T> dataConstant, T value) : this(name, dataConstant, context => value)
+    {
+    }
+
     public string Name { get; }
     public DataConstant<T> Constant { get; }
     object IDataRule.DataConstant => Constant;

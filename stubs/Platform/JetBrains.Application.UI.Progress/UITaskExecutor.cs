@@ -10,6 +10,9 @@ namespace JetBrains.Application.UI.Progress
   {
     public IUITaskExecutor FreeThreaded { get; } = new Executor();
 
+    /// <summary>Runs a task on the main thread, as every task runs here.</summary>
+    public IUITaskExecutor SingleThreaded => FreeThreaded;
+
     private sealed class Executor : IUITaskExecutor
     {
       public bool ExecuteTask(string title, TaskCancelable cancelable, Action<IProgressIndicator> task)
