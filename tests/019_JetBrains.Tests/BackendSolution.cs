@@ -4,9 +4,12 @@ using JetBrains.Application.BuildScript.Application.Zones;
 using JetBrains.Application.Catalogs;
 using JetBrains.Application.Components;
 using JetBrains.Application.Environment.RunsProducts;
+using JetBrains.Application.FileSystemTracker;
+using JetBrains.Application.Infra;
 using JetBrains.Application.PersistentMap;
 using JetBrains.Application.Threading;
 using JetBrains.DataFlow;
+using JetBrains.DocumentManagers.LiveTracking;
 using JetBrains.DocumentModel;
 using JetBrains.Lifetimes;
 using JetBrains.Platform.RdFramework;
@@ -49,7 +52,9 @@ namespace VisualStudioBackend.Tests
       var locks = new ShellLocks();
       var scheduler = new SolutionLoadTasksScheduler();
       var catalogSet = new ShellPartCatalogSet(BackendCatalog.Create(typeof(IBackendProjectModelTestZone)));
-      var shell = new ComponentContainer(lifetime, "Shell").Register(locks).Register(scheduler).Register(ends.Backend).Register(catalogSet);
+      var fileSystemTracker = new FileSystemTracker(lifetime);
+      var shell = new ComponentContainer(lifetime, "Shell").Register(locks).Register(scheduler).Register(ends.Backend).Register(catalogSet)
+        .Register(fileSystemTracker).Register(new FileContentTracker()).Register(new AssemblyExistsService(lifetime, fileSystemTracker, false));
       var host = new BackendSolution(locks, catalogSet, shell, scheduler);
       var solution = new SolutionElement(solutionFile, host, null, locks, null);
       var instance = new SolutionInstance(catalogSet, shell, solution, new ProductConfigurations());

@@ -19,8 +19,8 @@ namespace VisualStudioBackend.Tests
 
     /// <summary>
     /// The IDE lets the backend read the solution's projects from disk: the backend reads the project file (its files
-    /// in their folders, their build actions), creates the project in its model and tells the IDE which projects it
-    /// updated.
+    /// in their folders, their build actions; node modules left out by the projects host's filter), creates the project
+    /// in its model and tells the IDE which projects it updated.
     /// </summary>
     [Test]
     public void TheIdeTurnsOnReadingFromDiskAndTheBackendLoadsTheProjects()
@@ -32,6 +32,7 @@ namespace VisualStudioBackend.Tests
         ("App/Program.cs", "class Program {}"),
         ("App/Util/Helper.cs", "class Helper {}"),
         ("App/obj/Generated.cs", "class Generated {}"),
+        ("App/node_modules/lib/Module.cs", "class Module {}"),
         ("App/readme.txt", "read me"));
       using (var lifetime = new LifetimeDefinition())
       using (var ends = new ShellEnds())

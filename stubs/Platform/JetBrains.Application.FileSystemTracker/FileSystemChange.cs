@@ -11,5 +11,11 @@ namespace JetBrains.Application.FileSystemTracker
     }
 
     public IList<FileSystemChangeDelta> Deltas { get; }
+
+    public void VisitDeltasRecursively(System.Action<FileSystemChangeDelta> visitor)
+    {
+      foreach (var delta in Deltas)
+        visitor(delta);
+    }
   }
 }

@@ -12,6 +12,9 @@ namespace JetBrains.Application.FileSystemTracker
 
     public FileSystemPath Path { get; }
 
+    /// <summary>The path as it is after the change.</summary>
+    public FileSystemPath NewPath => Path;
+
     /// <summary>This delta when it is the change of the path, else null.</summary>
     public FileSystemChangeDelta FindChangeDelta(FileSystemPath path) => path == Path ? this : null;
   }

@@ -11,6 +11,9 @@ namespace JetBrains.Application.Threading
     {
       /// <summary>The scheduler of the main thread, whose tasks run under the guard of the model's changes.</summary>
       public TaskScheduler GuardedMainThreadScheduler => ITaskHostEx2.GetScheduler(host, Scheduling.MainGuard);
+
+      /// <summary>The scheduler of the host's tasks off the main thread.</summary>
+      public TaskScheduler Scheduler => ITaskHostEx2.GetScheduler(host, Scheduling.FreeThreaded);
     }
   }
 }

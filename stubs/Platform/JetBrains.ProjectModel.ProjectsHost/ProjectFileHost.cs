@@ -1,7 +1,7 @@
 // Stand-in for the platform's host of MSBuild projects, in its plainest form: a project file is read as XML, not
 // evaluated. Its files are the Compile, None, Content, EmbeddedResource and Page items (a pattern's files found on
-// disk), and for a project of an SDK also the .cs files under its folder (but bin and obj); each file's folders come
-// with it. Its references to other projects are its ProjectReference items. References are written back as
+// disk), and for a project of an SDK also the .cs files under its folder (but bin and obj), less those that the
+// projects host's modificators filter out; each file's folders come with it. Its references to other projects are its ProjectReference items. References are written back as
 // Reference items.
 using System;
 using System.Collections.Generic;
@@ -50,7 +50,9 @@ namespace JetBrains.ProjectModel.ProjectsHost
                       ?? (string) project.Descendants().FirstOrDefault(element => element.Name.LocalName == "TargetFrameworkVersion");
       var properties = new UnknownProjectProperties(new List<Guid>(), PlatformOf(framework), null);
       var descriptor = ProjectDescriptor.CreateByProjectFile(mark.Guid, properties, null, new ProjectFileDescriptor(path, new ProjectFileProperties()));
-      foreach (var file in files.OrderBy(pair => pair.Key, StringComparer.Ordinal))
+      var modificators = args.ProjectsHostContainer.GetComponents<MsBuild.IMsBuildDescriptorStructureModificator>().ToList();
+      foreach (var file in files.Where(file => !modificators.Any(modificator => modificator.Filter(new VirtualFileSystemPath(file.Key), new VirtualFileSystemPath(file.Key))))
+                 .OrderBy(pair => pair.Key, StringComparer.Ordinal))
         Add(descriptor.Items, folder, FileSystemPath.Parse(file.Key), new ProjectFileProperties {BuildAction = file.Value});
 
       var references = new List<Pair<IProjectReferenceDescriptor, IProjectReferenceProperties>>();

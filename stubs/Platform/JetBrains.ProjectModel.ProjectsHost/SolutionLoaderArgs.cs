@@ -1,6 +1,7 @@
 // Stand-in for the platform's arguments of loading a solution from disk: the projects of the solution file (read with
 // the stand-ins' parser of solution files) and the host that reads their project files, the consumer of the
-// diagnostics of loading (the solution's component), and the container of the projects host's components.
+// diagnostics of loading (the solution's component), and the container of the projects host's components, made with
+// the arguments (it holds the solution's mark).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -33,11 +34,12 @@ namespace JetBrains.ProjectModel.ProjectsHost
       else
         ProjectMarks = new List<IProjectMark>();
       var container = new ComponentContainer(lifetime, "ProjectsHost");
+      container.Register(new SolutionMark(location == null ? VirtualFileSystemPath.Empty : new VirtualFileSystemPath(location.FullPath), ProjectMarks));
       if (catalogSet != null)
         container.RegisterCatalog<ProjectsHostComponentAttribute>(catalogSet);
       if (SolutionModelEx.TryGetComponentContainer(solution) is IComponentContainer solutionContainer)
         container.ChainTo(solutionContainer);
-      ProjectsHostContainer = container;
+      ProjectsHostContainer = container.Compose();
     }
 
     public static SolutionLoaderArgs Create(Lifetime lifetime, ISolution solution, ShellPartCatalogSet catalogSet) =>

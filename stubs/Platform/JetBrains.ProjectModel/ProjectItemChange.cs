@@ -10,6 +10,17 @@ namespace JetBrains.ProjectModel
       ProjectItem = projectItem;
     }
 
+    /// <summary>A change of the kind, with the changes inside it; the old folder and the persistent id are for reading only.</summary>
+    public ProjectItemChange(ProjectModelChange[] deltas, IProjectItem projectItem, IProjectFolder oldParentFolder, ProjectModelChangeType type,
+      JetBrains.Util.FileSystemPath oldLocation, object persistentId) : base(projectItem, type == ProjectModelChangeType.REMOVED, deltas)
+    {
+      ProjectItem = projectItem;
+      ChangeType = type;
+      myOldLocation = oldLocation;
+    }
+
+    public ProjectModelChangeType ChangeType { get; }
+
     /// <summary>Where the item was before the change; its location when it didn't move.</summary>
     public JetBrains.Util.FileSystemPath OldLocation
     {

@@ -60,6 +60,12 @@ namespace JetBrains.Util
       }
     }
 
+    /// <summary>Whether there is an item (not an extension, beside LINQ's).</summary>
+    public static bool Any<T>(IEnumerable<T> items) => System.Linq.Enumerable.Any(items);
+
+    /// <summary>The only item that matches, or the default when none or more than one does.</summary>
+    public static T SingleItem<T>(this IEnumerable<T> items, System.Func<T, bool> predicate) => System.Linq.Enumerable.Where(items, predicate).SingleItem();
+
     /// <summary>The only item, or the default when there are none or more than one.</summary>
     public static T SingleItem<T>(this IEnumerable<T> items)
     {

@@ -38,5 +38,14 @@ namespace JetBrains.Util
     }
 
     public void Clear() => myMap.Clear();
+
+    public void AddRange(TKey key, IEnumerable<TValue> values)
+    {
+      foreach (var value in values)
+        Add(key, value);
+    }
+
+    /// <summary>Removes the key with its values; false when it had none.</summary>
+    public bool RemoveKey(TKey key) => myMap.Remove(key);
   }
 }

@@ -40,10 +40,22 @@ namespace JetBrains.Util
 
     public string Name => ToNativeFileSystemPath().Name;
 
+    /// <summary>The path of the text in the context; the empty path when the text is none.</summary>
+    public static VirtualFileSystemPath ParseVirtualPathSafe(string path, InteractionContext context) => path.ParseVirtualPathSafe(context);
+
     /// <summary>The extension with its dot; empty without one.</summary>
     public string ExtensionWithDot => System.IO.Path.GetExtension(FullPath);
 
     public string ExtensionNoDot => ExtensionWithDot.TrimStart('.');
+
+    public bool IsNullOrEmpty() => FullPath.Length == 0;
+
+    /// <summary>The folder of the path, its folder, and so on up to the root.</summary>
+    public System.Collections.Generic.IEnumerable<VirtualFileSystemPath> GetParentDirectories()
+    {
+      for (var directory = System.IO.Path.GetDirectoryName(FullPath); !string.IsNullOrEmpty(directory); directory = System.IO.Path.GetDirectoryName(directory))
+        yield return new VirtualFileSystemPath(directory);
+    }
 
     public string NameWithoutExtension => System.IO.Path.GetFileNameWithoutExtension(FullPath);
 

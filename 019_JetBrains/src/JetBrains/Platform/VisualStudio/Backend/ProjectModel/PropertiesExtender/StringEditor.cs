@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing.Design;
 using System.Windows.Controls;
 using JetBrains.Application;
+using JetBrains.Application.StdApplicationUI;
 using JetBrains.Application.Threading;
 using JetBrains.Application.UI.Commands;
 using JetBrains.Application.UI.Components;

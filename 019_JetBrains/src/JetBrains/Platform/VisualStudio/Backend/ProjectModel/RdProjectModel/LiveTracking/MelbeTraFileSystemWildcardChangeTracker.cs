@@ -66,7 +66,7 @@ namespace JetBrains.Platform.VisualStudio.Backend.ProjectModel.RdProjectModel.Li
         var projects = from projectMark in projectMarks
           let project = TryFindProject(projectMark)
           where project != null
-          let path = project.ProjectFileLocation
+          let path = (VirtualFileSystemPath) project.ProjectFileLocation
           where !path.IsNullOrEmpty()
           select path;
 
