@@ -26,27 +26,14 @@ namespace JetBrains.dotCover.Vs.Core.UnitTesting.Tests
   [TestFixture]
   public class RemoteCoverageTests
   {
-    /// <summary>The IDE's tracker of the open solution: none is open.</summary>
-    private class NoSolution : ISolutionStateTracker
-    {
-      public ISolution Solution => null;
-    }
-
     [Test]
     public void ServerThatDoesNotAnswerLeavesConnectionDisconnectedUntilRemoteCoverageIsTurnedOff()
     {
       using var lifetime = new LifetimeDefinition();
-      var settings = new SettingsStore();
-      settings.SetValue((RemoteCoverageSettings key) => key.Enabled, true);
-      settings.SetValue((RemoteCoverageSettings key) => key.IpAddressOrHostName, "127.0.0.1");
-      settings.SetValue((RemoteCoverageSettings key) => key.Port, ClosedPort());
-
-      var catalog = ComponentCatalog.Create(FileSystemPath.Parse(TestContext.CurrentContext.TestDirectory), null, typeof(ICoverageUnitTestingIdeZone));
-      var shell = new ComponentContainer(lifetime.Lifetime, catalog);
-      shell.Register(settings);
-      shell.Register(new NoSolution());
-      shell.Register(new HostInfo("dotCover", "dotCoverTests", 1, false));
-      shell.ComposeAll();
+      var ide = new CoverageIde(lifetime.Lifetime);
+      ide.TurnRemoteCoverageOnWithoutServer();
+      var settings = ide.Settings;
+      var shell = ide.Shell;
 
       var status = shell.GetComponent<IRemoteCoverageServerConnectionStatusProvider>().ConnectionStatus;
       Assert.That(status.Value, Is.EqualTo(RemoteCoverageServerConnectionStatus.Connecting));
@@ -93,15 +80,6 @@ namespace JetBrains.dotCover.Vs.Core.UnitTesting.Tests
       items.Remove(0);
       RemoteCoverageSettingsHelper.UpdateDeploymentItems(settings, items);
       Assert.That(RemoteCoverageSettingsHelper.GetDeploymentItems(settings).Keys, Is.EquivalentTo(new[] {1}));
-    }
-
-    private static int ClosedPort()
-    {
-      var listener = new TcpListener(IPAddress.Loopback, 0);
-      listener.Start();
-      var port = ((IPEndPoint) listener.LocalEndpoint).Port;
-      listener.Stop();
-      return port;
     }
   }
 }

@@ -2,7 +2,7 @@ using System;
 using JetBrains.Annotations;
 using JetBrains.Application.FileSystemTracker;
 using JetBrains.Common.Ide.Core.DocumentsMarkup;
-using JetBrains.dotCover.Ide.Core.DocumentsMarkup.Model.StatementRangesBuilders.SolutionCoverage;
+using JetBrains.dotCover.Ide.Core.DocumentsMarkup.Model;
 using JetBrains.DocumentManagers;
 using JetBrains.DocumentModel.Storage;
 using JetBrains.Lifetimes;

@@ -10,6 +10,11 @@ namespace JetBrains.dotCover.Workspace
       Id = id;
     }
 
+    /// <summary>The id that a workspace's host gives as text.</summary>
+    public WorkspaceId(string id) : this(Guid.Parse(id))
+    {
+    }
+
     public Guid Id { get; }
 
     public bool Equals(WorkspaceId other) => other != null && other.Id == Id;

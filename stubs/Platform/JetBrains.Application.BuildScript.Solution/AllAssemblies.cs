@@ -15,6 +15,9 @@ namespace JetBrains.Application.BuildScript.Solution
 
     public IList<Subplatform> Subplatforms { get; }
 
+    /// <summary>Whether the sources hold the subplatform.</summary>
+    public bool Has(SubplatformName name) => Subplatforms.Any(subplatform => Equals(subplatform.Name, name));
+
     /// <summary>The subplatform that holds an assembly of the name; null when none does. An assembly in several
     /// subplatforms is an error, handled as told (when not thrown: the first of them).</summary>
     public Subplatform FindSubplatformOfAssembly(AssemblyNameInfo assembly, OnError onError)

@@ -1,5 +1,6 @@
 // Stand-in for the platform's component catalog: it finds the product's assemblies, works out which zones are active
-// (the environment zone, the zones it requires or extends, and those that enabled zone activators turn on), and lists
+// (the environment zone, the zones it requires or extends, and those that enabled zone activators turn on; an activator
+// that takes parameters gets each one made by its own constructor without parameters), and lists
 // the components ([ShellComponent]) and main methods ([PublicStaticIntMain]) whose namespace's zone marker requires
 // active zones only, and that need active zones only when they name zones of their own ([ZoneMarker(zones)]).
 using System;
@@ -35,7 +36,7 @@ namespace JetBrains.Application.Components
         {
           activators.Remove(activator);
           found = true;
-          var instance = Activator.CreateInstance(activator);
+          var instance = CreateActivator(activator);
           foreach (var contract in activator.GetInterfaces().Where(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IActivate<>)))
             if ((bool) contract.GetMethod(nameof(IActivate<object>.ActivatorEnabled)).Invoke(instance, null))
               Activate(contract.GetGenericArguments()[0]);
@@ -46,6 +47,15 @@ namespace JetBrains.Application.Components
       PartTypes = included;
       ComponentTypes = included.Where(t => t.IsDefined(typeof(ShellComponentAttribute), false) && !t.IsAbstract && Loads(t)).ToList();
       MainMethods = included.SelectMany(StaticMethods).Where(IsMainMethod).ToList();
+    }
+
+    /// <summary>An activator made with its constructor of the most parameters, each of them made by its own constructor
+    /// without parameters.</summary>
+    private static object CreateActivator(Type activator)
+    {
+      var constructor = activator.GetConstructors()
+        .OrderByDescending(c => c.GetParameters().Length).First();
+      return constructor.Invoke(constructor.GetParameters().Select(p => Activator.CreateInstance(p.ParameterType)).ToArray());
     }
 
     /// <summary>False for a type that this runtime can't make, since its members name types that the runtime lacks (WPF's,

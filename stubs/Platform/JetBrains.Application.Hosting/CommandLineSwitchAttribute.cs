@@ -12,6 +12,11 @@ namespace JetBrains.Application.Hosting
       Category = category;
     }
 
+    public CommandLineSwitchAttribute(string name)
+    {
+      Name = name;
+    }
+
     public string Name { get; }
 
     public CommandLineInfoCategory Category { get; }

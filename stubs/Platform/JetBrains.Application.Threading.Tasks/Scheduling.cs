@@ -12,6 +12,9 @@ namespace JetBrains.Application.Threading.Tasks
     /// <summary>On the main thread, under the guard of the model's changes.</summary>
     MainGuard,
 
+    /// <summary>As MainGuard, under the name that other callers use.</summary>
+    MainGuarded,
+
     /// <summary>On a pool thread.</summary>
     FreeThreaded,
 

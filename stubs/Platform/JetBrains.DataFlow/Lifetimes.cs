@@ -17,6 +17,15 @@ namespace JetBrains.DataFlow
     /// <summary>A lifetime of its own that ends only on Terminate; the id and logger are for reading only.</summary>
     public static LifetimeDefinition Define(string id, JetBrains.Util.ILogger logger) => new LifetimeDefinition();
 
+    /// <summary>A lifetime that ends when either of the two ends.</summary>
+    public static LifetimeDefinition CreateIntersection2(Lifetime first, Lifetime second)
+    {
+      var definition = new LifetimeDefinition();
+      first.OnTermination(definition.Terminate);
+      second.OnTermination(definition.Terminate);
+      return definition;
+    }
+
     public static void Using(Action<Lifetime> action)
     {
       var definition = new LifetimeDefinition();

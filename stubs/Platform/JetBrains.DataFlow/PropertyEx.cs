@@ -97,6 +97,23 @@ namespace JetBrains.DataFlow
       property.Change.Advise(lifetime, value => JetBrains.Util.LoggerEx.Verbose(logger, "{0} = {1}", property.Id, value));
     }
 
+    /// <summary>Calls the handler each time the property takes the value (now too, if it has it), with a lifetime that
+    /// ends when it takes another value or the given lifetime ends.</summary>
+    public static void When<T>(this IProperty<T> property, Lifetime lifetime, T value, Action<Lifetime> handler)
+    {
+      var valueLifetimes = new SequentialLifetimes(lifetime);
+      void OnValue(T newValue)
+      {
+        if (Equals(newValue, value))
+          valueLifetimes.Next(handler);
+        else
+          valueLifetimes.TerminateCurrent();
+      }
+      property.Change.Advise(lifetime, OnValue);
+      if (Equals(property.Value, value))
+        OnValue(value);
+    }
+
     /// <summary>As WhenNotNull, under the name that other callers use.</summary>
     public static void ForEachValue_NotNull<T>(this IProperty<T> property, Lifetime lifetime, Action<Lifetime, T> handler) where T : class =>
       property.WhenNotNull(lifetime, handler);

@@ -41,6 +41,10 @@ namespace JetBrains.DataFlow
       return args.Out;
     }
 
+    /// <summary>Logs each firing of the signal, as a verbose record, while the lifetime lives.</summary>
+    public static void LogFirings<T>(this ISignal<T> signal, Lifetime lifetime, JetBrains.Util.ILogger logger) =>
+      signal.Advise(lifetime, value => JetBrains.Util.LoggerEx.Verbose(logger, "Fired: {0}", value));
+
     /// <summary>Calls the handler on each firing, whatever its value.</summary>
     public static void Advise<T>(this ISignal<T> signal, Lifetime lifetime, Action handler) => signal.Advise(lifetime, _ => handler());
 

@@ -13,6 +13,7 @@ namespace JetBrains.DocumentManagers
   {
     private readonly ChangeManager myChangeManager;
     private readonly Dictionary<string, IDocument> myDocuments = new Dictionary<string, IDocument>();
+    private readonly Dictionary<IDocument, JetBrains.ProjectModel.IProjectFile> myProjectFiles = new Dictionary<IDocument, JetBrains.ProjectModel.IProjectFile>();
 
     public DocumentManager(ChangeManager changeManager)
     {
@@ -22,7 +23,20 @@ namespace JetBrains.DocumentManagers
     public IChangeProvider ChangeProvider => this;
 
     /// <summary>The document of the project file's file.</summary>
-    public IDocument GetOrCreateDocument(JetBrains.ProjectModel.IProjectFile projectFile) => GetOrCreateDocument(projectFile.Location);
+    public IDocument GetOrCreateDocument(JetBrains.ProjectModel.IProjectFile projectFile)
+    {
+      var document = GetOrCreateDocument(projectFile.Location);
+      lock (myDocuments)
+        myProjectFiles[document] = projectFile;
+      return document;
+    }
+
+    /// <summary>The project file whose document it is; null for a document opened by its path only.</summary>
+    public JetBrains.ProjectModel.IProjectFile TryGetProjectFile(IDocument document)
+    {
+      lock (myDocuments)
+        return myProjectFiles.TryGetValue(document, out var projectFile) ? projectFile : null;
+    }
 
     public IDocument GetOrCreateDocument(FileSystemPath path)
     {

@@ -5,5 +5,8 @@ namespace JetBrains.DocumentModel.Storage
   {
     /// <summary>Writes the document's text to its file.</summary>
     void SaveDocument(IDocument document);
+
+    /// <summary>Fired after a document is saved to its file.</summary>
+    JetBrains.DataFlow.ISignal<DocumentSavedEventArgs> AfterDocumentSaved { get; }
   }
 }

@@ -6,5 +6,16 @@ namespace JetBrains.MelbeTra.UnitTestFramework.Launch
     IUnitTestSession Session { get; }
 
     IUnitTestLaunchOutput Output { get; }
+
+    string Id { get; }
+
+    /// <summary>The solution whose tests the launch runs.</summary>
+    JetBrains.ProjectModel.ISolution Solution { get; }
+
+    /// <summary>Ends when the launch ends.</summary>
+    JetBrains.Lifetimes.Lifetime Lifetime { get; }
+
+    /// <summary>Stops the launch's runs.</summary>
+    void Abort();
   }
 }

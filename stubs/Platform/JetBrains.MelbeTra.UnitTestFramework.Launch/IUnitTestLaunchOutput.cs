@@ -3,6 +3,8 @@ namespace JetBrains.MelbeTra.UnitTestFramework.Launch
 {
   public interface IUnitTestLaunchOutput
   {
+    void Trace(string message);
+
     void Info(string message);
 
     void Warn(string message);

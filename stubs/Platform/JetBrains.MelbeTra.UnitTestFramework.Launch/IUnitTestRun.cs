@@ -7,6 +7,8 @@ namespace JetBrains.MelbeTra.UnitTestFramework.Launch
   {
     string Id { get; }
 
+    IUnitTestLaunch Launch { get; }
+
     IEnumerable<IUnitTestElement> Elements { get; }
   }
 }

@@ -6,5 +6,10 @@ namespace JetBrains.MelbeTra.UnitTestFramework
   public interface IUnitTestSession
   {
     IEnumerable<IUnitTestElement> Elements { get; }
+
+    string Id { get; }
+
+    /// <summary>Ends when the session is closed.</summary>
+    JetBrains.Lifetimes.Lifetime Lifetime { get; }
   }
 }

@@ -14,7 +14,9 @@ namespace JetBrains.Util.Threading
     /// <summary>From which threads the lifetime may end; the stand-in lets it end from any.</summary>
     public enum TerminationThreadAffinity
     {
-      AnyThread
+      AnyThread,
+      Any = AnyThread,
+      MainThread
     }
 
     public SynchronizedLifetime(Lifetime lifetime, TerminationThreadAffinity affinity) : this(lifetime)

@@ -49,6 +49,12 @@ namespace JetBrains.Util
     /// <summary>The folder's own files.</summary>
     public static IList<FileSystemPath> GetChildFiles(this FileSystemPath path) => path.GetChildFiles("*");
 
+    /// <summary>The path of the file or folder of the short name (no folders in it) in this folder.</summary>
+    public static FileSystemPath CombineWithShortName(this FileSystemPath path, string shortName) =>
+      shortName.IndexOfAny(new[] {System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar}) < 0
+        ? path.Combine(shortName)
+        : throw new ArgumentException($"{shortName} is not a short name.", nameof(shortName));
+
     /// <summary>Clears the read-only attribute of a file that exists.</summary>
     public static void EnsureWritable(this FileSystemPath path)
     {

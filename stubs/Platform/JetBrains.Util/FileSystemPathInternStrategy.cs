@@ -5,6 +5,7 @@ namespace JetBrains.Util
   {
     Default,
     INTERN,
-    DontIntern
+    DontIntern,
+    None
   }
 }

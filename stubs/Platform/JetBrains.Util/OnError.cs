@@ -23,6 +23,9 @@ namespace JetBrains.Util
     /// <summary>Logs an error to the logger.</summary>
     public static OnError Error(ILogger logger) => new OnError(logger, LoggingLevel.ERROR);
 
+    /// <summary>Logs an error of the code's own logic to the logger.</summary>
+    public static OnError LogAlgorithmError(ILogger logger) => new OnError(logger, LoggingLevel.ERROR);
+
     /// <summary>Logs a warning to the logger.</summary>
     public static OnError Warn(ILogger logger) => new OnError(logger, LoggingLevel.WARN);
 

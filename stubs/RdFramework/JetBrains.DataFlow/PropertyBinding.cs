@@ -1,5 +1,5 @@
-// Stand-in for the platform's helpers of bound properties: a property bound to nothing, and a platform property bound
-// both ways to a protocol property.
+// Stand-in for the platform's helpers of bound properties: a property bound to nothing, a property bound to the
+// negation of another, and a platform property bound both ways to a protocol property.
 using JetBrains.Collections.Viewable;
 using JetBrains.Lifetimes;
 
@@ -9,6 +9,15 @@ namespace JetBrains.DataFlow
   {
     /// <summary>A property bound to nothing: it keeps its default value.</summary>
     public static IProperty<T> Null<T>() => new Property<T>(Lifetime.Eternal, "PropertyBinding.Null");
+
+    /// <summary>A property that is the negation of the source, now and on each change while the lifetime lives; the name
+    /// is for reading only.</summary>
+    public static IProperty<bool> CreateNot(IProperty<bool> source, Lifetime lifetime, string name)
+    {
+      var result = new Property<bool>(lifetime, name ?? "Not " + source.Id, !source.Value);
+      source.Change.Advise(lifetime, value => result.Value = !value);
+      return result;
+    }
 
     /// <summary>Each property takes the other's new values while the lifetime lives; the protocol property takes the
     /// platform property's value first.</summary>

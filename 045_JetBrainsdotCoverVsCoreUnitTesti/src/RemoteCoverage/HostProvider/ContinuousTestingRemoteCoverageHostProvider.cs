@@ -7,6 +7,7 @@ using JetBrains.dotCover.Core.Workspaces.Model.Interface;
 using JetBrains.dotCover.DataAccess.SnapshotCore.Dal.Interface;
 using JetBrains.dotCover.Ide.Core.EvaluationTracker.Model.Interface;
 using JetBrains.dotCover.Ide.Core.UnitTesting.Model.ContinuousTesting.HostProvider;
+using JetBrains.MelbeTra.TaskRunnerFramework;
 using JetBrains.MelbeTra.UnitTestFramework;
 using JetBrains.MelbeTra.UnitTestFramework.Launch;
 

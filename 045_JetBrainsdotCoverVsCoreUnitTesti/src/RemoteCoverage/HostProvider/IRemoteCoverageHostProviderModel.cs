@@ -1,3 +1,4 @@
+using JetBrains.MelbeTra.TaskRunnerFramework;
 using JetBrains.MelbeTra.UnitTestFramework;
 using JetBrains.MelbeTra.UnitTestFramework.Launch;
 

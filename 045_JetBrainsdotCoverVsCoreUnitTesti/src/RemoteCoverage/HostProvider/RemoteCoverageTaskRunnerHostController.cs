@@ -18,7 +18,7 @@ using JetBrains.dotCover.Ide.Core.UnitTesting.Model.Interface;
 using JetBrains.dotCover.Ide.Core.UnitTesting.Model.Interface.SolutionCoverage;
 using JetBrains.dotCover.Shared.LightContainer;
 using JetBrains.dotCover.Shared.Logging;
-using JetBrains.dotCover.UnitTesting.ClientController;
+using JetBrains.dotCover.UnitTesting.ClientController.New;
 using JetBrains.dotCover.Vs.Core.UnitTesting.Model.RemoteCoverage.ServerFacade;
 using JetBrains.dotCover.Vs.Core.UnitTesting.Model.RemoteCoverage.Workspace;
 using JetBrains.dotCover.Workspace;
@@ -119,7 +119,7 @@ namespace JetBrains.dotCover.Vs.Core.UnitTesting.Model.RemoteCoverage.HostProvid
 
       // The intersection ends when either the session or the launch ends; the check inside tells
       // these apart and aborts only when the session itself was ended.
-      var consolidatedLifetime = Lifetimes.CreateIntersection2(launch.Session.Lifetime, launch.Lifetime).Lifetime;
+      var consolidatedLifetime = DataFlow.Lifetimes.CreateIntersection2(launch.Session.Lifetime, launch.Lifetime).Lifetime;
       consolidatedLifetime.AddAction(() =>
       {
         if (launch.Session.Lifetime.IsTerminated)
@@ -137,7 +137,7 @@ namespace JetBrains.dotCover.Vs.Core.UnitTesting.Model.RemoteCoverage.HostProvid
 
     public override TaskRunnerClientControllerInfo ClientControllerInfo
     {
-      get { return new TaskRunnerClientControllerInfo(typeof(CoverageTaskRunnerClientController)); }
+      get { return new TaskRunnerClientControllerInfo(typeof(CoverageTaskRunnerClientControllerNew)); }
     }
 
 

@@ -1,6 +1,7 @@
 using System;
 using System.ServiceModel;
 using JetBrains.Common.WCF;
+using JetBrains.dotCover.ClientCore.Workspaces.Model.Interface;
 using JetBrains.dotCover.Core.Workspaces.Model.External;
 using JetBrains.dotCover.Core.Workspaces.Model.Interface;
 using JetBrains.dotCover.Vs.Core.UnitTesting.Model.RemoteCoverage.ServerFacade;

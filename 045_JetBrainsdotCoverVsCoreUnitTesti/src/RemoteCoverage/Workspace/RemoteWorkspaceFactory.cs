@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using JetBrains.Application.Threading;
 using JetBrains.DataFlow;
+using JetBrains.dotCover.ClientCore.Workspaces.Model.Interface;
 using JetBrains.dotCover.Core.Workspaces.Model.External;
 using JetBrains.dotCover.Core.Workspaces.Model.Interface;
 using JetBrains.dotCover.Shared.LightContainer;
@@ -82,7 +83,7 @@ namespace JetBrains.dotCover.Vs.Core.UnitTesting.Model.RemoteCoverage.Workspace
 
                     // The flow must stop when either the server facade or this workspace ends, so
                     // the intersection of both lifetimes is used.
-                    var lifetime = Lifetimes.CreateIntersection2(myRemoteCoverageServerFacade.SynchronizedLifetime.Lifetime, remoteWorkspaceLifetime).Lifetime;
+                    var lifetime = DataFlow.Lifetimes.CreateIntersection2(myRemoteCoverageServerFacade.SynchronizedLifetime.Lifetime, remoteWorkspaceLifetime).Lifetime;
                     // Server-level communication issues are forwarded to this workspace's health
                     // tracker.
                     myRemoteCoverageServerFacade.CommunicationIssueOccured.FlowInto(lifetime, remoteWorkspace.GetComponent<IWorkspaceHealthTracker>().CommunicationIssueOccurred);

@@ -22,7 +22,7 @@ namespace JetBrains.dotCover.Vs.Core.UnitTesting.Model.RemoteCoverage.Workspace
         {
             // The definition is rooted in the eternal lifetime, so only a settings change or an
             // explicit Terminate ends it.
-            var result = Lifetimes.Define(EternalLifetime.Instance);
+            var result = DataFlow.Lifetimes.Define(EternalLifetime.Instance);
             // The subscription is bound to the lifetime it terminates, so it is removed along with
             // it and never fires twice.
             myRemoteCoverageSettingsProvider.RemoteServerAccessSettingsChanged.Advise(result.Lifetime, _ => result.Terminate());

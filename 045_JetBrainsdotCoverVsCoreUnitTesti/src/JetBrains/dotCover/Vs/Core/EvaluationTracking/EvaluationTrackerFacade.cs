@@ -1,5 +1,6 @@
 using System;
 using JetBrains.Annotations;
+using JetBrains.Application;
 using JetBrains.Application.Components;
 using JetBrains.Application.License2.Evaluation;
 using JetBrains.dotCover.Ide.Core.EvaluationTracker.Model.Interface;
