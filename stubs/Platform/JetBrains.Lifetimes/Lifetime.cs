@@ -37,6 +37,19 @@ namespace JetBrains.Lifetimes
     /// with it. The name is for reading only.</summary>
     public static void Define(Lifetime lifetime, string name, Action<LifetimeDefinition> action) => action(Define(lifetime, name));
 
+    /// <summary>Runs the action with a definition nested in the given lifetime, which the action terminates when it is done
+    /// with it.</summary>
+    public static void Define(Lifetime lifetime, Action<LifetimeDefinition> action) => action(Define(lifetime));
+
+    /// <summary>Runs the action in a lifetime nested in the given one, and hands back the definition, for the caller to
+    /// terminate. The name is for reading only.</summary>
+    public static LifetimeDefinition Define(Lifetime lifetime, string name, Action<Lifetime> action)
+    {
+      var definition = Define(lifetime, name);
+      action(definition.Lifetime);
+      return definition;
+    }
+
     public bool IsAlive => myDefinition == null || myDefinition.IsAlive;
 
     /// <summary>A token cancelled when the lifetime ends (never, for the eternal lifetime).</summary>
