@@ -1,4 +1,5 @@
-// Stand-in for the platform's catalog of the product's parts: the types of the product's assemblies in the active zones.
+// Stand-in for the platform's catalog of the product's parts: the types of the product's assemblies in the active zones
+// (but those that this runtime can't make: WPF's, under Mono).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -27,6 +28,25 @@ namespace JetBrains.Application.Catalogs
       new ShellPartCatalogSet(myTypes.Where(type => filters.All(filter => filter.Accepts(type))).ToList());
 
     /// <summary>The concrete types that bear the attribute itself.</summary>
-    public IEnumerable<Type> GetPartTypes(Type attribute) => myTypes.Where(type => !type.IsAbstract && type.IsDefined(attribute, false));
+    public IEnumerable<Type> GetPartTypes(Type attribute) => myTypes.Where(type => !type.IsAbstract && type.IsDefined(attribute, false) && Loads(type));
+
+    /// <summary>False for a type whose members name types that the runtime lacks; readying it to run makes the runtime lay
+    /// it out, which fails for such a type.</summary>
+    private static bool Loads(Type type)
+    {
+      try
+      {
+        System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+        return true;
+      }
+      catch (TypeLoadException)
+      {
+        return false;
+      }
+      catch (System.IO.FileNotFoundException)
+      {
+        return false;
+      }
+    }
   }
 }

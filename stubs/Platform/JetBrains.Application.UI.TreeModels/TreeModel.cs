@@ -1,4 +1,4 @@
-// Stand-in for the platform's model of a tree that a tree browser shows: its root nodes.
+// Stand-in for the platform's model of a tree that a tree browser shows: its root nodes (in no particular order too).
 using System.Collections.Generic;
 
 namespace JetBrains.Application.UI.TreeModels
@@ -6,5 +6,8 @@ namespace JetBrains.Application.UI.TreeModels
   public abstract class TreeModel
   {
     public abstract IEnumerable<JetBrains.TreeModels.TreeModelNode> Roots { get; }
+
+    /// <summary>The root nodes, in no particular order.</summary>
+    public virtual IEnumerable<TreeModelNode> RootsUnsorted => System.Linq.Enumerable.OfType<TreeModelNode>(Roots);
   }
 }

@@ -5,6 +5,9 @@ namespace JetBrains.Util
   {
     public static bool IsNullOrEmpty(this string text) => string.IsNullOrEmpty(text);
 
+    /// <summary>The text's last character; throws for an empty text.</summary>
+    public static char Last(string text) => text[text.Length - 1];
+
     public static bool IsEmpty(this string text) => string.IsNullOrEmpty(text);
 
     public static bool IsNullOrWhitespace(string text) => string.IsNullOrWhiteSpace(text);

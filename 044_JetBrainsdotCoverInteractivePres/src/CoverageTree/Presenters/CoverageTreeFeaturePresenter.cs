@@ -16,7 +16,6 @@ using JetBrains.dotCover.Interactive.Core.CoverageTree.Model.Interface;
 using JetBrains.dotCover.Interactive.Presentation.CoverageTree.Presenters.Interface;
 using JetBrains.dotCover.Interactive.Presentation.CoverageTree.Presenters.Interface.ExtensionPoints;
 using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Presenters.Interface;
-using JetBrains.dotCover.Shared.CoverageTree;
 using JetBrains.dotCover.Shared.Logging;
 using JetBrains.dotCover.Workspace.Contract.CoverageTree;
 using JetBrains.dotCover.Workspace.Contract.CoverageTreeQuickSearch;
@@ -99,7 +98,7 @@ namespace JetBrains.dotCover.Interactive.Presentation.CoverageTree.Presenters
     }
 
     [NotNull]
-    public CoverageNodeId[] ActiveNodeIds { private get; set; }
+    public CoverageNodeId[] ActiveNodeIds { get; set; }
 
     public Action<IReadOnlyList<CoverageNodeId>> SelectCoverageNode { private get; set; }
 

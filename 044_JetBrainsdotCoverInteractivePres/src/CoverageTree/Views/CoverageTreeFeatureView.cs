@@ -9,7 +9,6 @@ using JetBrains.Annotations;
 using JetBrains.Application.DataContext;
 using JetBrains.Application.Interop.NativeHook;
 using JetBrains.Application.UI.ActionSystem.ActionBar;
-using JetBrains.Application.UI.ActionSystem.Text;
 using JetBrains.Application.UI.Actions.ActionManager;
 using JetBrains.Application.UI.Components;
 using JetBrains.Application.UI.Components.Theming;
@@ -20,7 +19,6 @@ using JetBrains.Common.Util.ViewModel.Sorting;
 using JetBrains.dotCover.Interactive.Presentation.CoverageTree.Presenters.Interface;
 using JetBrains.dotCover.Interactive.Presentation.CoverageTree.Views.Interface;
 using JetBrains.Lifetimes;
-using JetBrains.Presentation.LinqToVisualTree;
 using JetBrains.TextControl;
 using JetBrains.UI.Controls.TreeGrid;
 using JetBrains.Util;
@@ -124,7 +122,7 @@ namespace JetBrains.dotCover.Interactive.Presentation.CoverageTree.Views
         () =>
       {
         var nodeIndex = nodePath.Count - 1;
-        IEnumerable<TreeModelNode> nodeCollection = myTreeView.Model.Roots;
+        IEnumerable<TreeModelNode> nodeCollection = myTreeView.Model.RootsUnsorted;
         TreeModelNode node;
         // With a path of 3 ids, the root list is searched for nodePath[2], then its children for
         // nodePath[1], then for nodePath[0]; if any step finds nothing, nothing is selected.

@@ -1,0 +1,164 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using JetBrains.Application.BuildScript.Application.Zones;
+using JetBrains.Application.Catalogs;
+using JetBrains.Application.Components;
+using JetBrains.Application.DataContext;
+using JetBrains.Application.Settings;
+using JetBrains.Application.Threading;
+using JetBrains.Application.UI.Components;
+using JetBrains.Application.UI.Progress;
+using JetBrains.DataFlow;
+using JetBrains.dotCover.Interactive.Core.ActivityTracking;
+using JetBrains.dotCover.Interactive.Core.ActivityTracking.Model.Interface;
+using JetBrains.dotCover.Interactive.Core.Infrastructure.Model;
+using JetBrains.dotCover.Interactive.Core.Settings.Model.Interface;
+using JetBrains.dotCover.Interactive.Presentation.Infrastructure.Actions;
+using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Actions;
+using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Actions.Interface;
+using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Presenters.Interface;
+using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Services.Interface;
+using JetBrains.dotCover.Workspace;
+using JetBrains.dotCover.Workspace.Local;
+using JetBrains.Lifetimes;
+using JetBrains.Threading;
+using JetBrains.Util;
+using JetBrains.Util.Logging;
+using NUnit.Framework;
+
+namespace JetBrains.dotCover.Interactive.Presentation.Tests
+{
+  /// <summary>The IDE with the coverage tool's interactive UI.</summary>
+  public interface ICoverageUIZone : IDotCoverInteractiveUIZone, IDotCoverActivityTrackingImplZone
+  {
+  }
+
+  /// <summary>The host's side of snapshots' presentations: its shell, dialogs and tool windows, and the open routine.</summary>
+  public abstract class SnapshotPresentationFixture
+  {
+    // The host's file dialogs: they answer with the files the user picks.
+    protected sealed class Dialogs : ISnapshotDialogManager
+    {
+      public string Open, SaveAs, MergeTarget, SuggestedName;
+      public string[] MergeSources;
+
+      public bool SelectSourceSnapshotForOpening(out string fileName) => (fileName = Open) != null;
+
+      public bool SelectTargetSnapshotForSaving(string suggestedName, out string fileName)
+      {
+        SuggestedName = suggestedName;
+        return (fileName = SaveAs) != null;
+      }
+
+      public bool SelectSourceSnapshotsForMerging(out string[] fileNames) => (fileNames = MergeSources) != null;
+
+      public bool SelectTargetSnapshotForMerging(string suggestedName, out string fileName)
+      {
+        SuggestedName = suggestedName;
+        return (fileName = MergeTarget) != null;
+      }
+    }
+
+    // The host's tool windows: each shows the presentation it is given, until it is closed.
+    protected sealed class ToolWindows : IWorkspaceToolWindowManager
+    {
+      public readonly List<KeyValuePair<LifetimeDefinition, IWorkspacePresentation>> Shown = new List<KeyValuePair<LifetimeDefinition, IWorkspacePresentation>>();
+
+      public void ShowWorkspaceToolWindow(WorkspaceId workspaceId, Func<Lifetime, IWorkspacePresentation> createContent)
+      {
+        var window = new LifetimeDefinition();
+        Shown.Add(new KeyValuePair<LifetimeDefinition, IWorkspacePresentation>(window, createContent(window.Lifetime)));
+      }
+
+      public IProperty<WorkspaceId> ActiveWorkspaceId => null;
+    }
+
+    private sealed class UIApplication : IUIApplication
+    {
+      public IShellLocks ShellLocks => null;
+      public IThreading Threading => null;
+      public ISettingsStore Settings => null;
+    }
+
+    protected sealed class ActivityTracker : IActivityTracker
+    {
+      public readonly List<string> Actions = new List<string>();
+      public void TrackAction(string actionId, string parameter) => Actions.Add(actionId);
+    }
+
+    protected LifetimeDefinition myLifetime;
+    protected string myFolder;
+    protected Dialogs myDialogs;
+    protected ToolWindows myToolWindows;
+    protected ComponentContainer myShell;
+    protected IOpenSnapshotRoutine myOpenRoutine;
+
+    [SetUp]
+    public void SetUp()
+    {
+      myLifetime = new LifetimeDefinition();
+      myFolder = Path.Combine(Path.GetTempPath(), "044-" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(myFolder);
+      myDialogs = new Dialogs();
+      myToolWindows = new ToolWindows();
+
+      // The shell's components, as the host's container holds them; the presentations' containers take the parts of the
+      // catalog, and chain to the workspace's container, which chains to the shell's.
+      var lifetime = myLifetime.Lifetime;
+      var threading = new ShellLocks();
+      myShell = new ComponentContainer(lifetime, "Shell");
+      var settings = new SettingsStore();
+      myShell.Register(settings).Register(threading).Register(new UITaskExecutor()).Register(myDialogs).Register(new UIApplication())
+        .Register(Activator.CreateInstance(typeof(IGlobalSettingsProvider).Assembly.GetType("JetBrains.dotCover.Interactive.Core.Settings.Model.GlobalSettingsProvider"), settings))
+        .Register(new CustomWebProxySettingsProvider());
+      var catalog = new ShellPartCatalogSet(ComponentCatalog.Create(FileSystemPath.Parse(TestContext.CurrentContext.TestDirectory), null, typeof(ICoverageUIZone)));
+      var assembly = typeof(IOpenSnapshotRoutine).Assembly;
+      var containersFactory = Activator.CreateInstance(assembly.GetType("JetBrains.dotCover.Interactive.Presentation.ContainersFactory.ShellBasedPresentationContainersFactory"), threading, catalog);
+      var registry = Activator.CreateInstance(assembly.GetType("JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Services.WorkspacePresentationsRegistry"));
+      var presentationFactory = Activator.CreateInstance(assembly.GetType("JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Services.WorkspacePresentationFactory"), containersFactory, registry);
+      myOpenRoutine = (IOpenSnapshotRoutine) Activator.CreateInstance(assembly.GetType("JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Actions.OpenSnapshotRoutine"),
+        lifetime, Logger.GetLogger("OpenSnapshotRoutine"), myDialogs, new LocalWorkspaceFactory(lifetime, myShell), presentationFactory, myToolWindows, threading, new UITaskExecutor(), null, null);
+      myShell.Register(myOpenRoutine);
+    }
+
+    [TearDown]
+    public void TearDown()
+    {
+      myLifetime.Terminate();
+      Directory.Delete(myFolder, true);
+    }
+
+    protected string WriteSnapshot(string name, params CoveredMember[] members)
+    {
+      var fileName = Path.Combine(myFolder, name + ".dcvr");
+      new CoverageSnapshot(members).Write(fileName);
+      return fileName;
+    }
+
+    protected static CoveredMember Member(string type, string member, string statements) =>
+      new CoveredMember("Tests.dll", "My.Tests", type, member, statements.Select(c => c == '1').ToArray());
+
+    protected IWorkspacePresentation LastShown => myToolWindows.Shown.Last().Value;
+
+    /// <summary>The presentation of the snapshot opened last.</summary>
+    protected IWorkspacePresentation Presentation => LastShown;
+
+    /// <summary>Opens a snapshot of these members and waits until it is shown.</summary>
+    protected void OpenForTest(params CoveredMember[] members)
+    {
+      myOpenRoutine.OpenSnapshot(WriteSnapshot("Test", members));
+      RunUntilSnapshotShown();
+    }
+
+    // The snapshot's container comes to the workspace on the shell's main thread, whose queue the test runs.
+    protected static void RunUntil(Func<bool> condition)
+    {
+      JetDispatcher.Run(() => !condition(), TimeSpan.FromSeconds(10));
+      Assert.That(condition(), Is.True);
+    }
+
+    protected void RunUntilSnapshotShown() => RunUntil(() => LastShown.TryGetComponent<ISaveFeaturePresenter>() != null);
+  }
+}
