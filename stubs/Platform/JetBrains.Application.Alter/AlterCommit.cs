@@ -3,7 +3,7 @@
 namespace JetBrains.Application.Alter
 {
   /// <summary>A request committed on top of its parent revision, as the revision it makes.</summary>
-  public sealed class AlterCommit
+  public sealed class AlterCommit : IAlterRunnable
   {
     public AlterCommit(AlterRevisionId id, AlterRevisionId parent, IAlterRequest request, string message)
     {
@@ -18,6 +18,10 @@ namespace JetBrains.Application.Alter
     public AlterRevisionId Parent { get; }
 
     public IAlterRequest Request { get; }
+
+    public IAlterRequest AlterRequest => Request;
+
+    public void Accept(IAlterRunnableVisitor visitor) => visitor.Visit(this);
 
     /// <summary>May be null.</summary>
     public string Message { get; }

@@ -23,6 +23,10 @@ namespace JetBrains.Application.Alter
 
     public override int GetHashCode() => Id.GetHashCode();
 
+    public static bool operator ==(AlterRevisionId left, AlterRevisionId right) => left.Equals(right);
+
+    public static bool operator !=(AlterRevisionId left, AlterRevisionId right) => !left.Equals(right);
+
     public override string ToString() => Id.ToString();
   }
 }

@@ -15,6 +15,9 @@ namespace JetBrains.Application.Threading.Tasks
     /// <summary>As MainGuard, under the name that other callers use.</summary>
     MainGuarded,
 
+    /// <summary>On the main thread's dispatcher, free of the guard, in the background of other work (here: in the order
+    /// queued).</summary>
+    MainDispatcherFreeBackground,
     /// <summary>On a pool thread.</summary>
     FreeThreaded,
 

@@ -8,6 +8,9 @@ namespace JetBrains.DataFlow
     /// <summary>Runs the action when disposed (once).</summary>
     public static IDisposable CreateAction(Action action) => new ActionDisposable(action);
 
+    /// <summary>A disposable that does nothing.</summary>
+    public static IDisposable Empty => new ActionDisposable(() => { });
+
     private sealed class ActionDisposable : IDisposable
     {
       private Action myAction;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using JetBrains.Application.Alter;
 using JetBrains.Application.DataContext;
-using JetBrains.Application.UI.ActionSystem.Action;
 using JetBrains.Application.UI.Actions;
 using JetBrains.Application.UI.ActionsRevised.Handlers;
 using JetBrains.Platform.VisualStudio.Protocol.Frontend.Shell.AlterRequests;
