@@ -21,6 +21,7 @@ using JetBrains.MelbeTra.Feature.Services.Tree;
 using JetBrains.MelbeTra.Feature.Services.Tree.Async;
 using JetBrains.MelbeTra.Feature.Services.UI.AsyncTreeBrowser;
 using JetBrains.MelbeTra.Psi.Tree;
+using JetBrains.Util.Concurrency;
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger;
 

@@ -8,6 +8,7 @@ using JetBrains.ProjectModel;
 using JetBrains.PsiFeatures.VisualStudio.SinceVs10.Debugger;
 using JetBrains.Util;
 using JetBrains.Util.Logging;
+using JetBrains.DataFlow;
 using Microsoft.VisualStudio.Debugger.Interop;
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger;

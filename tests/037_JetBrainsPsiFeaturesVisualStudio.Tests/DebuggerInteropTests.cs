@@ -49,9 +49,14 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
       SocketWire.Connect(myLifetime.Lifetime, ((IPEndPoint) listener.LocalEndpoint).Port);
       var protocol = new JetBrains.Rd.Protocol(new Serializers(), new Identities(true), new SocketWire(myLifetime.Lifetime, accepted.Result));
       listener.Stop();
+      // The shell's threading is made first: the locks take its dispatcher, that of this thread.
+      var threading = new ShellThreading();
       var container = new ComponentContainer(myLifetime.Lifetime, "Shell").RegisterCatalog<ShellComponentAttribute>(new ShellPartCatalogSet(catalog))
-        .Register(new ShellLocks()).Register(new ShellThreading()).Register(new SettingsStore()).Register(new RawVsServiceProvider(myVisualStudio))
+        .Register(new ShellLocks()).Register(new SettingsStore()).Register(new RawVsServiceProvider(myVisualStudio))
         .Register(new RdShell(protocol, new IRdConfigurator[0]));
+      // The shell's threading, where its locks aren't it.
+      if (!container.GetComponents<IThreading>().Any())
+        container.Register(threading);
       container.Compose();
       Shell.Start(container);
       myInterop = container.GetComponents<IVsDebuggerInterop>().Single();

@@ -2,10 +2,12 @@ using System;
 using System.IO;
 using System.Linq;
 using JetBrains.Application.Catalogs;
+using JetBrains.Application.changes;
 using JetBrains.Application.Components;
 using JetBrains.Application.DataContext;
 using JetBrains.Application.Settings;
 using JetBrains.Application.Threading;
+using JetBrains.DocumentManagers;
 using JetBrains.Lifetimes;
 using JetBrains.MelbeTra.Feature.Services.ExternalSource;
 using JetBrains.ProjectModel;
@@ -13,6 +15,7 @@ using JetBrains.ProjectModel.DataContext;
 using JetBrains.ProjectModel.Impl;
 using JetBrains.PsiFeatures.VisualStudio.SinceVs10.Debugger;
 using JetBrains.Util;
+using JetBrains.VsIntegration.Shell.EnvDte;
 using JetBrains.VsIntegration.Util;
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
@@ -31,13 +34,26 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
         File.Copy(assembly.Assembly.Location, Path.Combine(folder, Path.GetFileName(assembly.Assembly.Location)));
       var catalog = ComponentCatalog.Create(FileSystemPath.Parse(folder), null, typeof(IVisualStudioHostZone));
       var provider = new RawVsServiceProvider(visualStudio);
-      var shell = new ComponentContainer(Lifetime, "Shell").Register(new ShellLocks()).Register(new ShellThreading()).Register(new SettingsStore())
+      // The shell's threading is made first: the locks take its dispatcher, that of this thread.
+      var threading = new ShellThreading();
+      var shell = new ComponentContainer(Lifetime, "Shell").Register(new ShellLocks()).Register(new SettingsStore())
         .Register(provider).Register(new VsDebuggerSettings(provider)).Register(new JustVs10.Debugger.VsDebuggerInternalWrapperJustVs10(Lifetime, provider));
+      // The shell's threading, where its locks aren't it.
+      if (!shell.GetComponents<IThreading>().Any())
+        shell.Register(threading);
       Solution = new SolutionElement(FileSystemPath.Parse(Path.Combine(folder, "Debugged.sln")), null, null, null, null);
       Container = new ComponentContainer(Lifetime, "Solution").RegisterCatalog<SolutionComponentAttribute>(new ShellPartCatalogSet(catalog))
         .Register(Solution).Register(new ExternalSourcesPdbGenerator()).ChainTo(shell);
       foreach (var part in hostParts)
         Container.Register(part);
+      // The solution's changes and documents, and Visual Studio's automation model, unless the host gives its own.
+      if (!hostParts.OfType<ChangeManager>().Any())
+      {
+        var changeManager = new ChangeManager();
+        Container.Register(changeManager).Register(new DocumentManager(changeManager));
+      }
+      if (!hostParts.OfType<IEnvDteWrapper>().Any())
+        Container.Register(new EnvDte());
       SolutionModelEx.AttachComponentContainer(Solution, Container);
       Container.Compose();
       DataContexts = new DataContexts();

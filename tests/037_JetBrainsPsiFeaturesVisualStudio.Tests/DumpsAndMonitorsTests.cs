@@ -7,7 +7,7 @@ using JetBrains.Application.UI.Actions;
 using JetBrains.MelbeTra.Feature.Services.DebuggerVs;
 using JetBrains.PsiFeatures.VisualStudio.Debugger.Internal;
 using JetBrains.Threading;
-using JetBrains.VsIntegration.Shell.EnvDte;
+
 using NUnit.Framework;
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
@@ -62,57 +62,6 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
       Assert.That(current.HasInnerExceptions, Is.False);
       Assert.That(current.StackTrace.Select(info => (info.Method, info.File, info.Line)),
         Is.EqualTo(new (string, string, int?)[] {("Shop.Orders.First()", @"C:\src\Orders.cs", 42), ("Shop.Program.Main()", null, null)}));
-    }
-
-    private sealed class EnvDte : IEnvDteWrapper, IEnvDteDebugger, IEnvDteBreakpoints
-    {
-      private readonly List<IEnvDteBreakpoint> myBreakpoints;
-
-      public EnvDte(params IEnvDteBreakpoint[] breakpoints) => myBreakpoints = breakpoints.ToList();
-
-      public IEnvDteDebugger Debugger => this;
-      public IEnvDteBreakpoints Breakpoints => this;
-      public void Add(string function, string file, int line, int column) => myBreakpoints.Add(new Breakpoint(file + ", line " + line, file, line));
-      public IEnumerator<IEnvDteBreakpoint> GetEnumerator() => myBreakpoints.GetEnumerator();
-      System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
-    }
-
-    /// <summary>A breakpoint of Visual Studio's automation model at a line of a file.</summary>
-    private sealed class Breakpoint : IEnvDteBreakpoint
-    {
-      public Breakpoint(string name, string file, int line, params IEnvDteBreakpoint[] children)
-      {
-        Name = name;
-        File = file;
-        FileLine = line;
-        Children = children;
-      }
-
-      public string Name { get; }
-      public int Type => 1;
-      public int LocationType => 1;
-      public string FunctionName => "";
-      public int FunctionLineOffset => 0;
-      public int FunctionColumnOffset => 0;
-      public string File { get; }
-      public int FileLine { get; }
-      public int FileColumn => 1;
-      public int ConditionType => Condition == null ? 0 : 1;
-      public string Condition { get; set; }
-      public string Language => "C#";
-      public int HitCountType => 0;
-      public int HitCountTarget => 0;
-      public bool Enabled { get; set; } = true;
-      public string Tag { get; set; } = "";
-      public int CurrentHits => 0;
-      public string Program => throw new InvalidOperationException("No program is debugged.");
-      public string Process => throw new InvalidOperationException("No process is debugged.");
-      public bool BreakWhenHit { get; set; } = true;
-      public string Message { get; set; } = "";
-      public string Macro => "";
-      public string FilterBy => "";
-      public IEnumerable<IEnvDteBreakpoint> Children { get; }
-      public void Delete() => throw new NotSupportedException();
     }
   }
 }

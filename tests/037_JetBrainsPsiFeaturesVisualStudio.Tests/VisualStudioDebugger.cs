@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using JetBrains.VsIntegration.Shell.EnvDte;
 using JetBrains.IDE.Debugger;
 using JetBrains.MelbeTra.Feature.Services.DebuggerVs;
 using JetBrains.MelbeTra.Feature.Services.Navigation;
@@ -19,8 +20,20 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
   }
 
   /// <summary>Visual Studio as the host: its service provider, whose shell debugger is stopped in one frame.</summary>
-  public sealed class VisualStudio : IServiceProvider, IDebuggerInternal, IVsDebugger
+  public sealed class VisualStudio : IServiceProvider, IDebuggerInternal, IVsDebugger, IBreakpointManager
   {
+    private readonly List<IBreakpointEvents> myBreakpointEvents = new List<IBreakpointEvents>();
+
+    public void AdviseEvents(IBreakpointEvents events) => myBreakpointEvents.Add(events);
+    public void UnadviseEvents(IBreakpointEvents events) => myBreakpointEvents.Remove(events);
+
+    /// <summary>The breakpoints changed: each listener advised is told.</summary>
+    public void ChangeBreakpoints()
+    {
+      foreach (var events in myBreakpointEvents.ToList())
+        events.Changed();
+    }
+
     public Frame Frame;
     private readonly List<IDebugEventCallback2> myCallbacks = new List<IDebugEventCallback2>();
 
@@ -55,7 +68,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
     public int ExecCmdForTextPos(VsTextPos[] pTextPos, ref Guid pguidCmdGroup, uint nCmdID, uint nCmdexecopt, IntPtr pvaIn, IntPtr pvaOut) => throw new NotImplementedException();
 
     public IDebugStackFrame2 CurrentStackFrame => Frame;
-    public IBreakpointManager BreakpointManager => null;
+    public IBreakpointManager BreakpointManager => this;
     public IEnumDebugFrameInfo2 CurrentStack => null;
     public IDebugProgram2 CurrentProgram => null;
     public int GetDebuggerStringOption(DEBUGGER_STRING_OPTIONS option, out string value) { value = null; return 1; }
@@ -255,5 +268,57 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
     public int GetSize(out uint pdwSize) => throw new NotImplementedException();
     public int GetReference(out IDebugReference2 ppReference) => throw new NotImplementedException();
     public int GetExtendedInfo(ref Guid guidExtendedInfo, out object pExtendedInfo) => throw new NotImplementedException();
+  }
+
+  /// <summary>Visual Studio's automation model as the integration wraps it: its debugger's breakpoints.</summary>
+  public sealed class EnvDte : IEnvDteWrapper, IEnvDteDebugger, IEnvDteBreakpoints
+  {
+    private readonly List<IEnvDteBreakpoint> myBreakpoints;
+
+    public EnvDte(params IEnvDteBreakpoint[] breakpoints) => myBreakpoints = breakpoints.ToList();
+
+    public IEnvDteDebugger Debugger => this;
+    public IEnvDteBreakpoints Breakpoints => this;
+    public void Add(string function, string file, int line, int column) => myBreakpoints.Add(new Breakpoint(file + ", line " + line, file, line));
+    public IEnumerator<IEnvDteBreakpoint> GetEnumerator() => myBreakpoints.GetEnumerator();
+    System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+  }
+
+  /// <summary>A breakpoint of Visual Studio's automation model at a line of a file.</summary>
+  public sealed class Breakpoint : IEnvDteBreakpoint
+  {
+    public Breakpoint(string name, string file, int line, params IEnvDteBreakpoint[] children)
+    {
+      Name = name;
+      File = file;
+      FileLine = line;
+      Children = children;
+    }
+
+    public string Name { get; }
+    public int Type => 1;
+    public int LocationType => 1;
+    public string FunctionName => "";
+    public int FunctionLineOffset => 0;
+    public int FunctionColumnOffset => 0;
+    public string File { get; }
+    public int FileLine { get; }
+    public int FileColumn => 1;
+    public int ConditionType => Condition == null ? 0 : 1;
+    public string Condition { get; set; }
+    public string Language => "C#";
+    public int HitCountType => 0;
+    public int HitCountTarget => 0;
+    public bool Enabled { get; set; } = true;
+    public string Tag { get; set; } = "";
+    public int CurrentHits => 0;
+    public string Program => throw new InvalidOperationException("No program is debugged.");
+    public string Process => throw new InvalidOperationException("No process is debugged.");
+    public bool BreakWhenHit { get; set; } = true;
+    public string Message { get; set; } = "";
+    public string Macro => "";
+    public string FilterBy => "";
+    public IEnumerable<IEnvDteBreakpoint> Children { get; }
+    public void Delete() => throw new NotSupportedException();
   }
 }

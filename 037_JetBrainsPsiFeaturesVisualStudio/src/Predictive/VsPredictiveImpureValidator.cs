@@ -1,3 +1,4 @@
+using JetBrains.Application.Threading;
 using JetBrains.Metadata.Reader.API;
 using JetBrains.MelbeTra.Feature.Services.CSharp.PredictiveDebugger;
 using JetBrains.MelbeTra.Psi;

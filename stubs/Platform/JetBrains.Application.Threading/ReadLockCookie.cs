@@ -8,5 +8,19 @@ namespace JetBrains.Application.Threading
     /// <summary>Takes the read lock of the shell's locks; throws when no shell has made its locks.</summary>
     public static IDisposable Create() =>
       (ShellLocks.Shell ?? throw new InvalidOperationException("The shell has no locks.")).UsingReadLock();
+
+    /// <summary>Runs the action under the shell's read lock.</summary>
+    public static void Execute(Action action)
+    {
+      using (Create())
+        action();
+    }
+
+    /// <summary>The function's result, made under the shell's read lock.</summary>
+    public static T Execute<T>(Func<T> function)
+    {
+      using (Create())
+        return function();
+    }
   }
 }

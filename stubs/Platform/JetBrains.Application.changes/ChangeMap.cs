@@ -20,5 +20,15 @@ namespace JetBrains.Application.changes
     }
 
     public object GetChange(IChangeProvider provider) => GetChange<object>(provider);
+
+    /// <summary>The changes that are T, whichever provider made them; null when there are none.</summary>
+    public IList<T> GetChanges<T>() where T : class
+    {
+      var changes = new List<T>();
+      foreach (var change in myChanges.Values)
+        if (change is T typed)
+          changes.Add(typed);
+      return changes.Count == 0 ? null : changes;
+    }
   }
 }

@@ -3,5 +3,6 @@ namespace JetBrains.MelbeTra.Psi
 {
   public interface IFunction : ITypeMember
   {
+    IType ReturnType { get; }
   }
 }

@@ -3,5 +3,7 @@ namespace JetBrains.MelbeTra.Psi
 {
   public interface IOperator : IFunction
   {
+    /// <summary>Whether the language defines it (not a user-defined operator).</summary>
+    bool IsPredefined { get; }
   }
 }

@@ -3,5 +3,7 @@ namespace JetBrains.MelbeTra.Psi
 {
   public interface ITypeMember : IClrDeclaredElement
   {
+    /// <summary>The type it belongs to; null for none.</summary>
+    ITypeElement ContainingType { get; }
   }
 }

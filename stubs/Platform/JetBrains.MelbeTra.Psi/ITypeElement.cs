@@ -1,0 +1,10 @@
+// Stand-in for the product's element of a .NET type (a class, struct, interface), by its CLR name.
+using JetBrains.Metadata.Reader.API;
+
+namespace JetBrains.MelbeTra.Psi
+{
+  public interface ITypeElement : IClrDeclaredElement
+  {
+    IClrTypeName GetClrName();
+  }
+}

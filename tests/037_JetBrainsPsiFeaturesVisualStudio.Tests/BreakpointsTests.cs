@@ -1,0 +1,45 @@
+using System;
+using System.Linq;
+using JetBrains.Application.changes;
+using JetBrains.DocumentManagers;
+using JetBrains.MelbeTra.Feature.Services.DebuggerVs;
+using JetBrains.PsiFeatures.VisualStudio.Debugger.Breakpoints;
+using JetBrains.Threading;
+using NUnit.Framework;
+
+namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
+{
+  [TestFixture]
+  public class BreakpointsTests
+  {
+    /// <summary>Visual Studio's breakpoints as the solution's mirror of them follows their changes.</summary>
+    [Test]
+    public void FollowsABreakpointsConditionAndTurnsItOffInVisualStudio()
+    {
+      var visualStudio = new VisualStudio();
+      var breakpoint = new Breakpoint("Program.cs, line 12", @"C:\src\Program.cs", 12);
+      var changeManager = new ChangeManager();
+      using var solution = new DebuggerSolution(visualStudio, new EnvDte(breakpoint), changeManager, new DocumentManager(changeManager));
+      var synchronizer = solution.Get<IBreakpointsSynchronizer>();
+
+      IVsBreakpointDescriptor Synchronized(Func<IVsBreakpointDescriptor, bool> done)
+      {
+        visualStudio.ChangeBreakpoints();
+        JetDispatcher.Run(() => !synchronizer.All.Any(done), TimeSpan.FromSeconds(10));
+        return synchronizer.All.Single();
+      }
+
+      var first = Synchronized(descriptor => true);
+      Assert.That((first.Location.FullPath, (int) first.DocCoords.Line, first.Condition, first.Enabled), Is.EqualTo((@"C:\src\Program.cs", 11, (string) null, true)));
+
+      breakpoint.Condition = "i > 3";
+      var changed = Synchronized(descriptor => descriptor.Condition == "i > 3");
+      Assert.That(changed, Is.Not.SameAs(first), "a changed breakpoint gets a new description");
+      Assert.That(synchronizer.GetValidFullBreakpoint(changed).ConditionType, Is.EqualTo(VsBreakpointConditionType.WhenTrue));
+
+      synchronizer.SetEnabled(changed, false);
+      Assert.That(breakpoint.Enabled, Is.False);
+      Assert.That(Synchronized(descriptor => !descriptor.Enabled).Condition, Is.EqualTo("i > 3"));
+    }
+  }
+}

@@ -1,0 +1,139 @@
+using JetBrains.Lifetimes;
+using JetBrains.DocumentModel;
+using JetBrains.Metadata.Reader.API;
+using JetBrains.Metadata.Reader.Impl;
+using JetBrains.MelbeTra.Psi;
+using JetBrains.MelbeTra.Psi.CodeAnnotations;
+using JetBrains.MelbeTra.Psi.Tree;
+using JetBrains.PsiFeatures.VisualStudio.Debugger.Predictive;
+using JetBrains.PsiFeatures.VisualStudio.Debugger.Predictive.Button;
+using NUnit.Framework;
+
+namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
+{
+  /// <summary>The predictive debugger's rules of its button's states, and of what it may evaluate ahead.</summary>
+  [TestFixture]
+  public class PredictiveRulesTests
+  {
+    [Test]
+    public void TheButtonTurnsPredictionOnOncePerRunAndRemembersEachMethodsChoice()
+    {
+      var button = new Button();
+      button.SetMethod(new Declaration("Main"));
+      Assert.That(button.PredictionEnabled.Value, Is.EqualTo(PredictiveDebuggerState.Disabled));
+
+      button.Reset(true);
+      Assert.That(button.PredictionEnabled.Value, Is.EqualTo(PredictiveDebuggerState.Called));
+      button.SetMethod(new Declaration("Other"));
+      Assert.That(button.PredictionEnabled.Value, Is.EqualTo(PredictiveDebuggerState.Finished), "a further method moves the run on");
+
+      button.Toggle();
+      Assert.That(button.PredictionEnabled.Value, Is.EqualTo(PredictiveDebuggerState.Disabled), "toggled off for Other");
+      button.SetMethod(new Declaration("Main"));
+      Assert.That(button.PredictionEnabled.Value, Is.EqualTo(PredictiveDebuggerState.Called), "Main takes the default, on");
+      button.SetMethod(new Declaration("Other"));
+      Assert.That(button.PredictionEnabled.Value, Is.EqualTo(PredictiveDebuggerState.Called), "a run that was called stays so");
+    }
+
+    private sealed class Button : PredictiveButtonBase
+    {
+      public Button() : base(Lifetime.Eternal)
+      {
+      }
+
+      protected override void DrawImpl(Lifetime lifetime, DocumentRange range)
+      {
+      }
+    }
+
+    private sealed class Modules : IModuleReferenceResolveContext
+    {
+    }
+
+    private sealed class Declaration : IDeclaration
+    {
+      private readonly string myName;
+      public Declaration(string name) => myName = name;
+      public IDeclaredElement DeclaredElement => new Method("System.Void");
+      public ITreeNode Parent => null;
+      public string GetText() => myName;
+      public override string ToString() => myName;
+    }
+
+    private class Element : IClrDeclaredElement
+    {
+      public string ShortName => GetType().Name;
+    }
+
+    private sealed class Local : Element, ILocalVariable
+    {
+    }
+
+    private sealed class TypeElement : Element, ITypeElement
+    {
+      public TypeElement(string name = "Shop.Orders") => Name = new ClrTypeName(name);
+      public ClrTypeName Name { get; }
+      public IClrTypeName GetClrName() => Name;
+    }
+
+    private class Member : Element, ITypeMember
+    {
+      public ITypeElement ContainingType { get; protected set; } = new TypeElement();
+    }
+
+    private sealed class Field : Member, IField
+    {
+    }
+
+    private sealed class ClrType : IType
+    {
+      private readonly string myName;
+      public ClrType(string name) => myName = name;
+      public bool IsResolved => true;
+      public IClrTypeName GetClrName() => new ClrTypeName(myName);
+    }
+
+    private class Method : Member, IMethod
+    {
+      public Method(string returnType) => ReturnType = new ClrType(returnType);
+      public IType ReturnType { get; }
+    }
+
+    private sealed class Operator : Method, IOperator
+    {
+      public Operator(bool predefined) : base("System.Boolean") => IsPredefined = predefined;
+      public bool IsPredefined { get; }
+    }
+
+    private sealed class Constructor : Method, IConstructor
+    {
+      public Constructor(bool isDefault, bool isPrimary) : base("System.Void")
+      {
+        IsDefault = isDefault;
+        IsPrimary = isPrimary;
+      }
+
+      public bool IsDefault { get; }
+      public bool IsPrimary { get; }
+    }
+
+    private sealed class Property : Member, IProperty
+    {
+      public Property(bool isAuto, bool isIndexer = false, string containingType = "Shop.Orders")
+      {
+        IsAuto = isAuto;
+        IsIndexer = isIndexer;
+        ContainingType = new TypeElement(containingType);
+      }
+
+      public bool IsAuto { get; }
+      public bool IsIndexer { get; }
+    }
+
+    private sealed class Accessor : Method, IAccessor
+    {
+      public Accessor(IClrDeclaredElement owner) : base("System.Int32") => OwnerMember = owner;
+      public IClrDeclaredElement OwnerMember { get; }
+    }
+  }
+}
