@@ -20,7 +20,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.Tests
   public class NextPrevActionsTests
   {
     /// <summary>The IDE's editors: one text control for each file opened; the last one opened has the focus.</summary>
-    private sealed class Editors : IEditorManager
+    internal sealed class Editors : IEditorManager
     {
       private readonly Dictionary<IProjectFile, ITextControl> myOpen = new Dictionary<IProjectFile, ITextControl>();
 
@@ -46,7 +46,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.Tests
       }
     }
 
-    private static ProjectFileImpl AddFile(ProjectFolderImpl folder, string name)
+    internal static ProjectFileImpl AddFile(ProjectFolderImpl folder, string name)
     {
       var file = new ProjectFileImpl(folder, folder.Location.Combine(name));
       System.IO.File.WriteAllText(file.Location.FullPath, "class C {}");
@@ -54,7 +54,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.Tests
       return file;
     }
 
-    private static string Place(Editors editors) => editors.Current.Name + ":" + editors.CurrentTextControl.Caret.Offset();
+    internal static string Place(Editors editors) => editors.Current.Name + ":" + editors.CurrentTextControl.Caret.Offset();
 
     [Test]
     public void NextAndPreviousErrorGoThroughTheSolutionsErrorsInTurn()

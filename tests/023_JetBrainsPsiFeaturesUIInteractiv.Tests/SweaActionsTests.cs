@@ -4,7 +4,15 @@ using JetBrains.Application.Catalogs;
 using JetBrains.Application.Components;
 using JetBrains.Application.DataContext;
 using JetBrains.Application.Settings;
+using JetBrains.Application.StdApplicationUI.StatusBars;
+using JetBrains.Application.Threading;
+using JetBrains.Application.Threading.GroupingEvents;
 using JetBrains.Application.UI.Actions;
+using JetBrains.Application.UI.Actions.ActionManager;
+using JetBrains.Application.UI.ActionSystem.ActionBar;
+using JetBrains.Application.UI.Components;
+using JetBrains.Application.UI.ToolWindowManagement;
+using JetBrains.MelbeTra.Feature.Services.Tree.GroupingManagement;
 using JetBrains.Application.UI.Icons.CommonThemedIcons;
 using JetBrains.Lifetimes;
 using JetBrains.MelbeTra.Daemon;
@@ -37,24 +45,48 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.Tests
       Settings = new SettingsStore();
       var catalog = ComponentCatalog.Create(FileSystemPath.Parse(TestContext.CurrentContext.TestDirectory), null, typeof(ISweaTestZone));
       Solution = new SolutionElement(FileSystemPath.Parse(Path.Combine(Path.GetTempPath(), "swea.sln")), null, null, null, null);
-      Container = new ComponentContainer(myLifetime.Lifetime, "Solution").RegisterCatalog<SolutionComponentAttribute>(new ShellPartCatalogSet(catalog))
-        .Register(Solution).Register(Settings).Register(new SolutionSettings(Settings))
-        .Register(new JetBrains.Application.Threading.ShellThreading()).Register(new Theming());
+      var catalogSet = new ShellPartCatalogSet(catalog);
+      var locks = new JetBrains.Application.Threading.ShellLocks();
+      ActionManager = new ActionManager();
+      Host = new IdeHost(locks, Settings, ActionManager);
+      Container = new ComponentContainer(myLifetime.Lifetime, "Solution").RegisterCatalog<SolutionComponentAttribute>(catalogSet)
+        .Register(catalogSet).Register(Solution).Register(Settings).Register(new SolutionSettings(Settings)).Register(locks)
+        .Register(Host).Register(ActionManager).Register(new ToolWindowManager()).Register(new GroupingEventFactory(locks))
+        .Register(JetBrains.Application.UI.Components.Theming.LightTheming.Instance).Register(new ProjectModelElementPresentationService());
+      Container.Register(new GroupingManager(Container));
       foreach (var part in hostParts)
         Container.Register(part);
       SolutionModelEx.AttachComponentContainer(Solution, Container);
+      JetBrains.MelbeTra.Resources.Shell.Shell.Start(Container);
       Container.Compose();
-      DataContexts = new DataContexts();
+      DataContexts = ActionManager.DataContexts;
       DataContexts.RegisterDataRule(myLifetime.Lifetime, "Solution", ProjectModelDataConstants.SOLUTION, _ => (ISolution) Solution);
       DataContexts.RegisterDataRule(myLifetime.Lifetime, "Components", DataContextComponentsEx.ComponentContainer, _ => (IComponentContainer) Container);
       Context = DataContexts.Empty;
     }
 
-    /// <summary>The IDE's theming, carried to the views.</summary>
-    private sealed class Theming : JetBrains.Application.UI.Components.Theming.ITheming
+    /// <summary>The IDE's parts that the solution's components take: its UI application, status bar, action bars and
+    /// the composing of components.</summary>
+    public sealed class IdeHost : IUIApplication, IStatusBar, IActionBarManager, IAsyncComposeManager
     {
+      public IdeHost(IShellLocks locks, ISettingsStore settings, IActionManager actionManager)
+      {
+        ShellLocks = locks;
+        Settings = settings;
+        ActionManager = actionManager;
+      }
+
+      public IShellLocks ShellLocks { get; }
+      public IThreading Threading => ShellLocks;
+      public ISettingsStore Settings { get; }
+      public IActionManager ActionManager { get; }
+      public string StatusText { get; private set; }
+      public void ClearText() => StatusText = null;
+      public void SetText(string text, bool important) => StatusText = text;
     }
 
+    public IdeHost Host { get; }
+    public ActionManager ActionManager { get; }
     public SettingsStore Settings { get; }
     public SolutionElement Solution { get; }
     public ComponentContainer Container { get; }

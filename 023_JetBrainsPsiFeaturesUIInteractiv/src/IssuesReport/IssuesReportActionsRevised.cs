@@ -21,7 +21,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.IssuesReport
   using JetBrains.ProjectModel;
   using JetBrains.ProjectModel.DataContext;
   using JetBrains.MelbeTra.Feature.Services.InspectThis;
-  using JetBrains.PsiFeatures.UIInteractive.Core.DevExpressTreeView;
+  using JetBrains.Ide.TreeBrowser;
   using JetBrains.PsiFeatures.UIInteractive.Core.InspectThis;
   using JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.Resources;
   using JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.RunInspection;

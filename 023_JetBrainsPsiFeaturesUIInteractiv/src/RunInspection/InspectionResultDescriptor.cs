@@ -8,7 +8,6 @@ using JetBrains.Diagnostics;
 using JetBrains.IDE.TreeBrowser;
 using JetBrains.Lifetimes;
 using JetBrains.ProjectModel;
-using JetBrains.ProjectModel.Model2.Assemblies.Interfaces;
 using JetBrains.MelbeTra.Daemon.Impl.ProjectModelWrapper;
 using JetBrains.MelbeTra.Daemon.SolutionAnalysis;
 using JetBrains.MelbeTra.Daemon.SolutionAnalysis.RunInspection;

@@ -22,6 +22,10 @@ namespace JetBrains.Application.UI.Automation
     PictureView,
     SettingsPage,
     Document,
-    ChildView
+    ChildView,
+    Embedded,
+    Self,
+    WindowlessControl,
+    MultipleInstance
   }
 }

@@ -11,6 +11,11 @@ namespace JetBrains.Application.UI.Controls.JetPopupMenu
       NoItemsBannerIfNoItems
     }
 
+    /// <summary>The items set, in order.</summary>
+    public System.Collections.Generic.IList<SimpleMenuItem> Items { get; private set; } = new SimpleMenuItem[0];
+
+    public void SetItems(params SimpleMenuItem[] items) => Items = items;
+
     /// <summary>What the menu shows when it has no items.</summary>
     public WindowlessControlAutomation NoItemsBanner { get; set; }
   }

@@ -15,6 +15,10 @@ namespace JetBrains.Application.UI.TreeModels
 
     public IList<TreeModelNode> Children { get; } = new List<TreeModelNode>();
 
+    protected override JetBrains.Application.UI.TreeModels.New.ITreeModelNode ParentNode => Parent;
+
+    protected override IEnumerable<JetBrains.Application.UI.TreeModels.New.ITreeModelNode> ChildNodes => Children;
+
     /// <summary>The children, in no particular order.</summary>
     public IEnumerable<TreeModelNode> ChildrenUnsorted => Children;
 

@@ -7,6 +7,18 @@ namespace JetBrains.IDE
     /// <summary>Opens the file's editor and activates it.</summary>
     public static OpenFileOptions DefaultActivate { get; } = new OpenFileOptions();
 
+    public OpenFileOptions()
+    {
+    }
+
+    /// <summary>Options of how the tab is activated, the target framework of the file, the tab and the view.</summary>
+    public OpenFileOptions(TabActivation activation, JetBrains.Util.Dotnet.TargetFrameworkIds.TargetFrameworkId targetFrameworkId, TabOptions tabOptions, FileView view)
+    {
+      Activation = activation;
+    }
+
+    public TabActivation Activation { get; }
+
     /// <summary>Null when the caret stays where the editor has it.</summary>
     public int? CaretPosition { get; private set; }
 

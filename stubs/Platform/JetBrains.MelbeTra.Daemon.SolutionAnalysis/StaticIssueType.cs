@@ -14,5 +14,13 @@ namespace JetBrains.MelbeTra.Daemon.SolutionAnalysis
     public string ConfigurableSeverityId { get; }
 
     public Severity Severity { get; }
+
+    public string GroupId { get; set; }
+
+    public string LeafPresentation { get; set; }
+
+    public string CompoundItemName { get; set; }
+
+    public SolutionAnalysisMode SolutionAnalysisMode { get; set; }
   }
 }

@@ -6,6 +6,8 @@ namespace JetBrains.MelbeTra.Feature.Services.Daemon
   {
     LocalInspection,
     GlobalInspection,
-    On
+    On,
+    /// <summary>The name of GlobalInspection in another version: solution-wide only.</summary>
+    WholeSolution = GlobalInspection
   }
 }

@@ -23,6 +23,14 @@ namespace JetBrains.UI.Controls
 
       public ISimpleSignal GottenDirty { get; } = new SimpleSignal("WindowlessControl.GottenDirty");
 
+      public ISimpleSignal WantsResize { get; } = new SimpleSignal("WindowlessControl.WantsResize");
+
+      public bool AutoActivate { get; set; }
+
+      public Rectangle Bounds => myBounds;
+
+      public void SetLayout(JetBrains.Application.UI.PopupLayout.LayoutResult layout) => myBounds = layout.Bounds;
+
       public Size GetDesiredSize(IGraphicsContainer container, Size limit) => TextRenderer.MeasureText(container.Graphics, myText, SystemFonts.DefaultFont, limit);
 
       public void SetBounds(IGraphicsContainer container, Rectangle bounds) => myBounds = bounds;

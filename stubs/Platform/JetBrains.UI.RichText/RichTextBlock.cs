@@ -18,6 +18,14 @@ namespace JetBrains.UI.RichText
       myLines.AddRange(block.myLines);
     }
 
+    /// <summary>A block of the one line.</summary>
+    public static implicit operator RichTextBlock(string text)
+    {
+      var block = new RichTextBlock();
+      block.Add(text);
+      return block;
+    }
+
     public void Add(RichText line) => myLines.Add(line);
 
     /// <summary>The plain text of the lines, one under the other.</summary>

@@ -21,5 +21,13 @@ namespace JetBrains.Util.Colors
       int Move(int channel) => (int) Math.Max(0, Math.Min(255, Math.Round(channel + factor * 255)));
       return Color.FromArgb(foreground.A, Move(foreground.R), Move(foreground.G), Move(foreground.B));
     }
+
+    /// <summary>As above, of colours of red, green, blue and opacity.</summary>
+    public static JetBrains.Util.Media.JetRgbaColor GetContrastedForeground(JetBrains.Util.Media.JetRgbaColor background,
+      JetBrains.Util.Media.JetRgbaColor foreground, double minContrast, double step, double maxShift)
+    {
+      var color = GetContrastedForeground(background.ToColor(), foreground.ToColor(), minContrast, step, maxShift);
+      return new JetBrains.Util.Media.JetRgbaColor(color.R, color.G, color.B, color.A);
+    }
   }
 }

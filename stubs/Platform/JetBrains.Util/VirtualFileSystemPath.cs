@@ -40,6 +40,9 @@ namespace JetBrains.Util
 
     public string Name => ToNativeFileSystemPath().Name;
 
+    /// <summary>The path of the text in the context; the empty path when the text is none.</summary>
+    public static VirtualFileSystemPath ParseVirtualPathSafe(string path, InteractionContext context) => path.ParseVirtualPathSafe(context);
+
     /// <summary>The extension with its dot; empty without one.</summary>
     public string ExtensionWithDot => System.IO.Path.GetExtension(FullPath);
 

@@ -21,6 +21,13 @@ namespace JetBrains.UI.Extensions
     /// <summary>Adds the element to the panel's children.</summary>
     public static void AddChild(this Panel panel, UIElement child) => panel.Children.Add(child);
 
+    /// <summary>Adds the element to the panel's children; gives the panel.</summary>
+    public static TPanel AddChild<TPanel>(this TPanel panel, UIElement child) where TPanel : Panel
+    {
+      panel.Children.Add(child);
+      return panel;
+    }
+
     /// <summary>Docks the element to the side in its dock panel.</summary>
     public static T Dock<T>(this T element, System.Windows.Controls.Dock dock) where T : UIElement
     {

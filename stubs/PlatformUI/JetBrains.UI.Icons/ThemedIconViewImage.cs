@@ -5,6 +5,12 @@ namespace JetBrains.UI.Icons
 {
   public class ThemedIconViewImage : FrameworkElement
   {
+    /// <summary>An element whose icon is its data context's (an icon id).</summary>
+    public ThemedIconViewImage()
+    {
+      DataContextChanged += (sender, args) => IconId = args.NewValue as IconId;
+    }
+
     public ThemedIconViewImage(IconId iconId)
     {
       IconId = iconId;

@@ -19,6 +19,44 @@ namespace JetBrains.DataFlow
       return result;
     }
 
+    /// <summary>The target takes the function of the two sources' values, now and on each change of either, while the
+    /// lifetime lives.</summary>
+    public static void Create2<T1, T2, TResult>(Lifetime lifetime, IProperty<T1> source1, IProperty<T2> source2,
+      IProperty<TResult> target, System.Func<T1, T2, TResult> function)
+    {
+      void Update() => target.Value = function(source1.Value, source2.Value);
+      source1.Change.Advise(lifetime, _ => Update());
+      source2.Change.Advise(lifetime, _ => Update());
+      Update();
+    }
+
+    /// <summary>As Create2, of three sources.</summary>
+    public static void Create3<T1, T2, T3, TResult>(Lifetime lifetime, IProperty<T1> source1, IProperty<T2> source2,
+      IProperty<T3> source3, IProperty<TResult> target, System.Func<T1, T2, T3, TResult> function)
+    {
+      void Update() => target.Value = function(source1.Value, source2.Value, source3.Value);
+      source1.Change.Advise(lifetime, _ => Update());
+      source2.Change.Advise(lifetime, _ => Update());
+      source3.Change.Advise(lifetime, _ => Update());
+      Update();
+    }
+
+    /// <summary>A property that is true while both sources are, while the lifetime lives.</summary>
+    public static IProperty<bool> CreateAnd(Lifetime lifetime, IProperty<bool> source1, IProperty<bool> source2)
+    {
+      var result = new Property<bool>(lifetime, source1.Id + " and " + source2.Id);
+      Create2(lifetime, source1, source2, result, (value1, value2) => value1 && value2);
+      return result;
+    }
+
+    /// <summary>A property that is true while either source is, while the lifetime lives.</summary>
+    public static IProperty<bool> CreateOr(Lifetime lifetime, IProperty<bool> source1, IProperty<bool> source2)
+    {
+      var result = new Property<bool>(lifetime, source1.Id + " or " + source2.Id);
+      Create2(lifetime, source1, source2, result, (value1, value2) => value1 || value2);
+      return result;
+    }
+
     /// <summary>Each property takes the other's new values while the lifetime lives; the protocol property takes the
     /// platform property's value first.</summary>
     public static void CreateBidirectional<T>(Lifetime lifetime, IProperty<T> property, IViewableProperty<T> rdProperty)

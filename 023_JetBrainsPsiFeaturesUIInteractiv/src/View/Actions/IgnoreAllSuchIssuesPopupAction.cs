@@ -7,7 +7,6 @@ using JetBrains.Diagnostics;
 using JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.Resources;
 using JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.View.ErrorsView.Common;
 using JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.View.ErrorsView.New;
-using JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.View.Views.DataModels.Group;
 using JetBrains.ProjectModel;
 using JetBrains.ProjectModel.DataContext;
 using JetBrains.MelbeTra.Daemon.SolutionAnalysis;
@@ -15,10 +14,8 @@ using JetBrains.MelbeTra.Daemon.SolutionAnalysis.ErrorsView;
 using JetBrains.MelbeTra.Daemon.SolutionAnalysis.Issues;
 using JetBrains.MelbeTra.Daemon.SolutionAnalysis.Resources;
 using JetBrains.MelbeTra.Daemon.SolutionAnalysis.UI;
-using JetBrains.MelbeTra.Daemon.SolutionAnalysis.VSP;
 using JetBrains.MelbeTra.Feature.Services.Daemon;
 using JetBrains.MelbeTra.Resources.Shell;
-using JetBrains.UI.Messages;
 using JetBrains.UI.StdApplicationUI;
 using JetBrains.Util;
 

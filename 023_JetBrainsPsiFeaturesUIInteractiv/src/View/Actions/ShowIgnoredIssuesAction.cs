@@ -10,9 +10,9 @@ using JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.View.ErrorsView.New;
 using JetBrains.MelbeTra.Feature.Services.Daemon;
 using JetBrains.MelbeTra.Daemon.SolutionAnalysis.Resources;
 using JetBrains.MelbeTra.Daemon.SolutionAnalysis.UI;
-using JetBrains.MelbeTra.Daemon.SolutionAnalysis.UI.New;
 using JetBrains.MelbeTra.Resources.Shell;
 using JetBrains.ProjectModel.DataContext;
+using JetBrains.Util;
 
 namespace JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.View.Actions
 {

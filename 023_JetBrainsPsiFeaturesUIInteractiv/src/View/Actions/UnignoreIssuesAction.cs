@@ -1,5 +1,4 @@
 using JetBrains.Application.UI.ActionsRevised.Menu;
-using JetBrains.Application.UI.TreeView;
 using JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.Resources;
 using JetBrains.MelbeTra.Daemon.SolutionAnalysis.Resources;
 

@@ -37,10 +37,10 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.View.ErrorsView
           ProjectModelElementEnvoy envoy = sourceFileElement.GetEnvoy();
           if (envoy != null)
           {
-            mySweaTreeItemsPresenter.PresentProjectFile(envoy, node.PresentableItem, showErrorsCounter:true);
+            mySweaTreeItemsPresenter.PresentProjectFile(envoy, node.PresentableItem, applyStyle:true);
             break;
           }
-          mySweaTreeItemsPresenter.PresentProjectFile(sourceFileElement.GetSourceFilePtr() ?? SourceFilePtr.Fake, node.PresentableItem, showErrorsCounter:true);
+          mySweaTreeItemsPresenter.PresentProjectFile(sourceFileElement.GetSourceFilePtr() ?? SourceFilePtr.Fake, node.PresentableItem, applyStyle:true);
           break;
       }
     }

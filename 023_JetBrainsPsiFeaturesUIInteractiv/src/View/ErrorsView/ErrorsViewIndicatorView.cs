@@ -5,10 +5,10 @@ using JetBrains.Application.UI.Components.Theming;
 using JetBrains.Application.UI.UIAutomation;
 using JetBrains.DataFlow;
 using JetBrains.Lifetimes;
+using JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.View.Theming;
 using JetBrains.UI.Controls;
 using JetBrains.UI.DataFlow;
 using JetBrains.UI.Extensions;
-using JetBrains.UI.Extensions.CustomResources;
 using JetBrains.UI.SrcView.Automation;
 using JetBrains.Util.Special;
 

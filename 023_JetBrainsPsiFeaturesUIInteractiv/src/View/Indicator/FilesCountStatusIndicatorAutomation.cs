@@ -3,6 +3,7 @@ using JetBrains.Application.UI.Components;
 using JetBrains.Application.UI.UIAutomation;
 using JetBrains.DataFlow;
 using JetBrains.Lifetimes;
+using JetBrains.Util.Colors;
 using JetBrains.Util.Media;
 using JetBrains.Util.RichText;
 

@@ -170,6 +170,8 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.View.Indicator
 
     ISimpleSignal IWindowlessControl.GottenDirty { get { return myGottenDirty; } }
 
+    private void FireGottenDirty() => myGottenDirty.Fire();
+
     ISimpleSignal IConstrainableControl.WantsResize { get { return myWantsResize; } }
     bool IConstrainableControl.AutoActivate { get; set; }
 

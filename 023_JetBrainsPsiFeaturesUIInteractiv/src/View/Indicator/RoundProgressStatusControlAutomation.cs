@@ -55,9 +55,9 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.View.Indicator
     {
       var AnimationPhase = new Property<byte>(lifetime, "AnimationPhase");
 
-      // The low three bits mark the animated states; the phase timer runs only while one of them
-      // is set and the state is not interrupted, and it stops with that lifetime.
-      state.Select(lifetime, "IsAnimating", st => ((st & (IndicatorState) 0b111) != 0) && !st.Has(IndicatorState.Interrupted)).WhenTrue(lifetime,
+      // The phase timer runs only while the main state is an animated one (loading, analyzing,
+      // analyzing changes) and the state is not interrupted, and it stops with that lifetime.
+      state.Select(lifetime, "IsAnimating", st => (st & IndicatorState.Mask) is IndicatorState.LoadingProjects or IndicatorState.Analyzing or IndicatorState.AnalyzingChanges && !st.Has(IndicatorState.Interrupted)).WhenTrue(lifetime,
         lifeAnimating =>
         {
           const double roundTime = 1;

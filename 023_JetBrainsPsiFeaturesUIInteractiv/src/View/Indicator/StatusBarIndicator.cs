@@ -5,6 +5,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.View.Indicator
   using JetBrains.Annotations;
   using JetBrains.Application.DataContext;
   using JetBrains.Application.Settings;
+  using JetBrains.Application.StdApplicationUI;
   using JetBrains.Application.StdApplicationUI.StatusBars;
   using JetBrains.Application.Threading;
   using JetBrains.Application.UI.Actions.ActionManager;
@@ -14,7 +15,6 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.View.Indicator
   using JetBrains.Application.UI.ActionsRevised.Loader;
   using JetBrains.Application.UI.Components;
   using JetBrains.Application.UI.Controls.JetPopupMenu;
-  using JetBrains.Application.UI.Icons.InternedIcons;
   using JetBrains.Application.UI.Options.OptionsDialog;
   using JetBrains.Application.UI.UIAutomation;
   using JetBrains.DataFlow;
@@ -32,7 +32,6 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.View.Indicator
   using JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.Resources;
   using JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.View.Actions;
   using JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.View.ErrorsView;
-  using JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.View.Indicator.Automation;
   using JetBrains.UI.StdApplicationUI;
   using JetBrains.Util;
 

@@ -44,6 +44,8 @@ using JetBrains.UI.Icons;
 using JetBrains.UI.RichText;
 using JetBrains.Util;
 using JetBrains.Util.Concurrency;
+using JetBrains.MelbeTra.Feature.Services.BrowserCommon;
+using Key = System.Windows.Input.Key;
 
 namespace JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.View.RunInspection
 {

@@ -1,7 +1,6 @@
 using JetBrains.MelbeTra.Daemon.SolutionAnalysis.Resources;
 using JetBrains.UI.Icons;
 using JetBrains.UI.RichText;
-using JetBrains.UI.RichText.Util;
 using JetBrains.Util.Media;
 using JetBrains.Util.NetFX.Media.Colors;
 

@@ -23,6 +23,8 @@ using JetBrains.MelbeTra.Daemon.SolutionAnalysis.UI;
 using JetBrains.MelbeTra.Resources.Shell;
 using JetBrains.Util;
 using JetBrains.Util.Concurrency;
+using JetBrains.MelbeTra.Feature.Services.BrowserCommon;
+using Key = System.Windows.Input.Key;
 
 namespace JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.View.ErrorsView.New
 {

@@ -17,7 +17,7 @@ using JetBrains.MelbeTra.Daemon.SolutionAnalysis;
 using JetBrains.MelbeTra.Daemon.SolutionAnalysis.UI;
 using JetBrains.MelbeTra.Feature.Services.Daemon;
 using JetBrains.MelbeTra.Feature.Services.Tree.GroupingManagement;
-using JetBrains.MelbeTra.Feature.Services.Tree.NewGroupingTree;
+using JetBrains.MelbeTra.Feature.Services.Tree;
 using JetBrains.MelbeTra.Resources.Shell;
 using JetBrains.Util.Concurrency;
 
@@ -113,8 +113,10 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.View.ErrorsView.N
 
     public void Activate()
     {
-      // Shows the tool window registered under the old descriptor class.
-      myToolWindowManager.GetValueSync().Classes.GetItem<ErrorsViewToolWindowOldDescriptor>().Show(true);
+      // Shows the tool window registered under the old descriptor class, whose content is this tree.
+      var toolWindowClass = myToolWindowManager.GetValueSync().Classes.GetItem<ErrorsViewToolWindowOldDescriptor>();
+      toolWindowClass.RegisterEmptyContent(Lifetime.Eternal, _ => new ErrorsViewToolWindowOldContent(this));
+      toolWindowClass.Show(true);
     }
   }
 }

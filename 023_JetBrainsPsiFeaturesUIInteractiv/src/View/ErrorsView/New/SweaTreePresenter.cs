@@ -3,7 +3,6 @@ using JetBrains.Application.Parts;
 using JetBrains.Application.UI.Controls.TreeView;
 using JetBrains.Application.UI.Controls.Utils;
 using JetBrains.Application.UI.TreeModels;
-using JetBrains.ComponentModel;
 using JetBrains.Diagnostics;
 using JetBrains.IDE.TreeBrowser;
 using JetBrains.PsiFeatures.UIInteractive.Core.Tree.NewGroupingTree;
@@ -15,6 +14,7 @@ using JetBrains.MelbeTra.Daemon.SolutionAnalysis.UI;
 using JetBrains.MelbeTra.Feature.Services.Tree;
 using JetBrains.UI.Icons;
 using JetBrains.UI.RichText;
+using JetBrains.Util;
 
 namespace JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.View.ErrorsView.New
 {

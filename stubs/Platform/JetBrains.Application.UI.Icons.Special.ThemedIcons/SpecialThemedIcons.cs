@@ -1,0 +1,13 @@
+// Stand-in for the platform's special icons (the icons are not drawn here: each is its name).
+using JetBrains.UI.Icons;
+
+namespace JetBrains.Application.UI.Icons.Special.ThemedIcons
+{
+  public static class SpecialThemedIcons
+  {
+    public sealed class InvalidIcon
+    {
+      public static IconId Id { get; } = new IconId(nameof(InvalidIcon));
+    }
+  }
+}

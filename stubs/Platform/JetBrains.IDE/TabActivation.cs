@@ -1,0 +1,9 @@
+// Stand-in for the IDE's ways a tab that a navigation opens is activated.
+namespace JetBrains.IDE
+{
+  public enum TabActivation
+  {
+    Activate,
+    Background
+  }
+}

@@ -1,0 +1,14 @@
+// Stand-in for the platform's presentation of project model elements (the icons are not drawn here: each is its name):
+// a file's icon is that of its extension.
+using JetBrains.Application;
+using JetBrains.UI.Icons;
+
+namespace JetBrains.ProjectModel
+{
+  [ShellComponent]
+  public class ProjectModelElementPresentationService
+  {
+    public IconId GetIcon(IProjectItem item) =>
+      new IconId(item is IProjectFile ? "ProjectFile" + item.Location?.ExtensionWithDot : "ProjectFolder");
+  }
+}

@@ -1,0 +1,19 @@
+// Stand-in for the platform's parameters of painting rich text: the colours, the font in place of the control's and
+// the effect drawn under or through the text.
+using JetBrains.Util.Media;
+using JetBrains.Util.RichText;
+
+namespace JetBrains.UI.RichText
+{
+  public class RenderParams
+  {
+    public JetRgbaColor NeutralForegroundColor { get; set; }
+
+    public JetRgbaColor EffectColor { get; set; }
+
+    /// <summary>Null for the control's font.</summary>
+    public JetFont FontOverride { get; set; }
+
+    public TextStyle.EffectStyle Effect { get; set; }
+  }
+}

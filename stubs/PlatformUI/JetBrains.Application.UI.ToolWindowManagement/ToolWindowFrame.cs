@@ -1,0 +1,10 @@
+// Stand-in for the platform's frame of a tool window's tab: its content.
+using JetBrains.DataFlow;
+
+namespace JetBrains.Application.UI.ToolWindowManagement
+{
+  public class ToolWindowFrame
+  {
+    public IProperty<ToolWindowFrameContent> Content { get; } = new Property<ToolWindowFrameContent>("ToolWindowFrame.Content");
+  }
+}
