@@ -29,14 +29,6 @@ namespace JetBrains.dotCover.Interactive.Presentation.Tests
         myRules.Where(rule => rule.DataConstant == (object) key).Select(rule => rule.Evaluate(this) as T).FirstOrDefault(value => value != null);
     }
 
-    // The UI thread's context, as the host has: what is posted to it runs on the main thread's dispatcher.
-    private sealed class DispatcherContext : SynchronizationContext
-    {
-      private readonly JetDispatcher myDispatcher = JetDispatcher.Current;
-
-      public override void Post(SendOrPostCallback callback, object state) => myDispatcher.BeginInvoke("Post", () => callback(state));
-    }
-
     private static string Describe(TreeModelNode node)
     {
       var cell = (SymbolCellData) ((CoverageTreeModelNodeData) node.DataValue).CellsData["Symbol"];
@@ -86,7 +78,6 @@ namespace JetBrains.dotCover.Interactive.Presentation.Tests
       var nodes = tree.TreeModel.RootsUnsorted.SelectMany(root => root.GetSelfAndDescendants()).ToDictionary(node =>
         ((SymbolCellData) ((CoverageTreeModelNodeData) node.DataValue).CellsData["Symbol"]).Text);
 
-      SynchronizationContext.SetSynchronizationContext(new DispatcherContext());
       var prepared = tree.PrepareQuickSearch("clt");
       RunUntil(() => prepared.IsCompleted);
       Assert.That(prepared.Result, Is.True);
@@ -102,7 +93,6 @@ namespace JetBrains.dotCover.Interactive.Presentation.Tests
       // An empty search matches everything.
       Assert.That(tree.PrepareQuickSearch("").Result, Is.True);
       Assert.That(tree.NodeMatchesQuickSearch(nodes["Parser"]), Is.True);
-      SynchronizationContext.SetSynchronizationContext(null);
     }
   }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using JetBrains.Application.BuildScript.Application.Zones;
 using JetBrains.Application.Catalogs;
 using JetBrains.Application.Components;
@@ -88,6 +89,14 @@ namespace JetBrains.dotCover.Interactive.Presentation.Tests
       public void TrackAction(string actionId, string parameter) => Actions.Add(actionId);
     }
 
+    // The UI thread's context, as the host has: what is posted to it runs on the main thread's dispatcher.
+    private sealed class DispatcherContext : SynchronizationContext
+    {
+      private readonly JetDispatcher myDispatcher = JetDispatcher.Current;
+
+      public override void Post(SendOrPostCallback callback, object state) => myDispatcher.BeginInvoke("Post", () => callback(state));
+    }
+
     protected LifetimeDefinition myLifetime;
     protected string myFolder;
     protected Dialogs myDialogs;
@@ -108,6 +117,7 @@ namespace JetBrains.dotCover.Interactive.Presentation.Tests
       // catalog, and chain to the workspace's container, which chains to the shell's.
       var lifetime = myLifetime.Lifetime;
       var threading = new ShellLocks();
+      SynchronizationContext.SetSynchronizationContext(new DispatcherContext());
       myShell = new ComponentContainer(lifetime, "Shell");
       var settings = new SettingsStore();
       myShell.Register(settings).Register(threading).Register(new UITaskExecutor()).Register(myDialogs).Register(new UIApplication())
@@ -117,6 +127,7 @@ namespace JetBrains.dotCover.Interactive.Presentation.Tests
       var assembly = typeof(IOpenSnapshotRoutine).Assembly;
       var containersFactory = Activator.CreateInstance(assembly.GetType("JetBrains.dotCover.Interactive.Presentation.ContainersFactory.ShellBasedPresentationContainersFactory"), threading, catalog);
       var registry = Activator.CreateInstance(assembly.GetType("JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Services.WorkspacePresentationsRegistry"));
+      myShell.Register(registry);
       var presentationFactory = Activator.CreateInstance(assembly.GetType("JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Services.WorkspacePresentationFactory"), containersFactory, registry);
       myOpenRoutine = (IOpenSnapshotRoutine) Activator.CreateInstance(assembly.GetType("JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Actions.OpenSnapshotRoutine"),
         lifetime, Logger.GetLogger("OpenSnapshotRoutine"), myDialogs, new LocalWorkspaceFactory(lifetime, myShell), presentationFactory, myToolWindows, threading, new UITaskExecutor(), null, null);
@@ -127,6 +138,7 @@ namespace JetBrains.dotCover.Interactive.Presentation.Tests
     public void TearDown()
     {
       myLifetime.Terminate();
+      SynchronizationContext.SetSynchronizationContext(null);
       Directory.Delete(myFolder, true);
     }
 

@@ -10,6 +10,14 @@ namespace JetBrains.Application.UI.PopupLayout
       Lifetime = lifetime;
     }
 
+    /// <summary>A context of the action manager's popups.</summary>
+    public PopupWindowContext(Lifetime lifetime, JetBrains.Application.UI.Actions.ActionManager.IActionManager actionManager) : this(lifetime)
+    {
+    }
+
     public Lifetime Lifetime { get; }
+
+    /// <summary>The layouter of the popups of the context; none here, where the host places them.</summary>
+    public virtual IPopupLayouter CreateLayouter(Lifetime lifetime) => null;
   }
 }

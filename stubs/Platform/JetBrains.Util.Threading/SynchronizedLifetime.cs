@@ -57,5 +57,12 @@ namespace JetBrains.Util.Threading
         return true;
       }
     }
+
+    /// <summary>What the function gives unless the lifetime has ended (then the default); the lifetime's end waits for it.</summary>
+    public T ExecuteIfNotTerminated<T>(Func<T> function)
+    {
+      lock (myLock)
+        return myTerminated ? default(T) : function();
+    }
   }
 }

@@ -111,6 +111,31 @@ namespace JetBrains.dotCover.Interactive.Presentation.HotSpots.Views
       });
     }
 
+    /// <summary>
+    /// The hot spots' control: their tag cloud, whose tags follow the presenter's hot spots; a click locates the clicked
+    /// hot spot's riskiest method in the code, a right click opens the hot spots' context menu.
+    /// </summary>
+    private UIElement CreateHotSpotsView()
+    {
+      var hotSpotsControl = new HotSpotsControl {MinimumRiskTagsFontSize = 11, MaximumRiskTagsFontSize = 28};
+      hotSpotsControl.ApplyColorTheme(myColorThemeManager.IsDarkTheme(myLifetime).Value ? HotSpotsControlColorTheme.Dark : HotSpotsControlColorTheme.Light);
+      var tagCloud = new TagCloudControl.TagCloudControl
+      {
+        ItemsSource = new HotSpotTagsCollection(myPresenter.HotSpots, hotSpot => new HotSpotTag(hotSpot, myPresenter.HotSpotDetailsGetter(hotSpot.TypeNodeId),
+          myPresenter.NormalRiskMetric, myPresenter.CriticalRiskMetric, hotSpotsControl.MinimumRiskTagsFontSize, hotSpotsControl.MaximumRiskTagsFontSize,
+          hotSpotsControl.MinimumRiskTagsColor, hotSpotsControl.MaximumRiskTagsColor)),
+        HighlightColor = hotSpotsControl.HighlightColor,
+        TagClickCommand = myPresenter.LocateHotSpotInCode,
+        ShowTooltips = true
+      };
+      var lastClicked = System.ComponentModel.DependencyPropertyDescriptor.FromProperty(TagCloudControl.TagCloudControl.LastClickedTagIndexProperty, typeof(TagCloudControl.TagCloudControl));
+      lastClicked.AddValueChanged(tagCloud, (sender, args) => myPresenter.LastClickedHotSpotIndex = tagCloud.LastClickedTagIndex);
+      hotSpotsControl.Content = tagCloud;
+      hotSpotsControl.ContextMenuOpening += OnHotSpotsContextMenuOpening;
+      myPresenter.WindowContext = hotSpotsControl.GetWindowContextSource(myActionManager);
+      return hotSpotsControl;
+    }
+
     #region MainControlContributingFeatureView
 
     public SnapshotViewMode ViewMode

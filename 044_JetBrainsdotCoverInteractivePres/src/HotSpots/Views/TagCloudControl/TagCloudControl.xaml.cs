@@ -8,7 +8,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using JetBrains.dotCover.Interactive.Presentation.HotSpots.Views.TagCloudControl.Automation;
 using JetBrains.UI.Extensions;
-using JetBrains.UI.Resources;
 using JetBrains.UI.SrcView.Tooltips;
 using JetBrains.UI.SrcView.Tooltips.Avalon;
 

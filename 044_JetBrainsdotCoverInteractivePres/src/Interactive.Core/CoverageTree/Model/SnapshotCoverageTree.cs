@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using JetBrains.DataFlow;
 using JetBrains.dotCover.ClientCore.Workspaces.Model.Interface;
 using JetBrains.dotCover.Interactive.Core.CoverageTree.Model.Interface;
 using JetBrains.dotCover.Interactive.Core.PresentationState.Model.Interface;
@@ -22,7 +21,7 @@ namespace JetBrains.dotCover.Interactive.Core.CoverageTree.Model
   /// changed signal tells of.
   /// </summary>
   [SnapshotPresentationComponent]
-  public class SnapshotCoverageTree : ICoverageTreeStructureProvider, ICoverageNodesSelector, ICoverageTreeQuickSearchService
+  public class SnapshotCoverageTree : ICoverageTreeStructureProvider, ICoverageTreeQuickSearchService
   {
     private static readonly SignalId ourStructureChangedSignalId = new SignalId("CoverageTreeStructureChanged");
 
@@ -46,7 +45,6 @@ namespace JetBrains.dotCover.Interactive.Core.CoverageTree.Model
       mySnapshot = snapshot;
       myPresentationState = presentationState;
       mySignalReceiver = signalReceiver;
-      SelectCoverageNodeRequested = new Signal<CoverageNodeId>(lifetime, "SnapshotCoverageTree.SelectCoverageNodeRequested");
       Build();
       presentationState.FlattenNamespaces.Change.Advise(lifetime, flatten => Rebuild());
     }
@@ -150,10 +148,6 @@ namespace JetBrains.dotCover.Interactive.Core.CoverageTree.Model
           parents.Add(parent.Info.Id);
       return parents;
     }
-
-    public ISignal<CoverageNodeId> SelectCoverageNodeRequested { get; }
-
-    public void SelectCoverageNode(CoverageNodeId nodeId) => SelectCoverageNodeRequested.Fire(nodeId);
 
     /// <summary>A node matches when its name has the filter's characters in their order, whatever their case; the
     /// indices are those of the first such characters.</summary>

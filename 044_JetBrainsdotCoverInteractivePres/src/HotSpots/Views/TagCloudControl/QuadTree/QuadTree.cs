@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using JetBrains.Annotations;
 using JetBrains.UI.Extensions;
@@ -64,6 +65,67 @@ namespace JetBrains.dotCover.Interactive.Presentation.HotSpots.Views.TagCloudCon
             while (queue.Count > 0);
         }
 
+
+        /// <summary>Puts the item in the deepest node of which exactly one child's region it meets; a node that holds more
+        /// items than its capacity is split in four, its items moved down where they meet one quarter only.</summary>
+        public void Insert(T item)
+        {
+            myIntersectionsCache = default(KeyValuePair<T, IList<T>>);
+            var node = myRootNode;
+            while (node.Children != null)
+            {
+                var children = node.Children.Where(child => item.IntersectsWith(child.BoundingRect)).ToList();
+                if (children.Count != 1)
+                    break;
+                node = children[0];
+            }
+            (node.Items ?? (node.Items = new List<T>())).Add(item);
+            if (node.Children == null && node.Items.Count > myNodeCapacity)
+                Split(node);
+        }
+
+        private void Split(QuadTreeNode<T> node)
+        {
+            var rect = node.BoundingRect;
+            var half = new Size(rect.Width / 2, rect.Height / 2);
+            node.Children = new List<QuadTreeNode<T>>
+            {
+                new QuadTreeNode<T>(new Rect(rect.TopLeft, half)),
+                new QuadTreeNode<T>(new Rect(new Point(rect.Left + half.Width, rect.Top), half)),
+                new QuadTreeNode<T>(new Rect(new Point(rect.Left, rect.Top + half.Height), half)),
+                new QuadTreeNode<T>(new Rect(new Point(rect.Left + half.Width, rect.Top + half.Height), half))
+            };
+            var items = node.Items;
+            node.Items = null;
+            foreach (var item in items)
+            {
+                var children = node.Children.Where(child => item.IntersectsWith(child.BoundingRect)).ToList();
+                var target = children.Count == 1 ? children[0] : node;
+                (target.Items ?? (target.Items = new List<T>())).Add(item);
+            }
+        }
+
+        /// <summary>The items that the item meets, from the nodes whose regions it meets; the last answer is kept until the
+        /// tree changes.</summary>
+        public IList<T> GetIntersections(T item)
+        {
+            if (myIntersectionsCache.Value != null && Equals(myIntersectionsCache.Key, item))
+                return myIntersectionsCache.Value;
+            var intersections = new List<T>();
+            var queue = new Queue<QuadTreeNode<T>>();
+            queue.Enqueue(myRootNode);
+            while (queue.Count > 0)
+            {
+                var node = queue.Dequeue();
+                if (node.Items != null)
+                    intersections.AddRange(node.Items.Where(other => !Equals(other, item) && item.IntersectsWith(other)));
+                if (node.Children != null)
+                    foreach (var child in node.Children.Where(child => item.IntersectsWith(child.BoundingRect)))
+                        queue.Enqueue(child);
+            }
+            myIntersectionsCache = new KeyValuePair<T, IList<T>>(item, intersections);
+            return intersections;
+        }
 
         public void Clear()
         {

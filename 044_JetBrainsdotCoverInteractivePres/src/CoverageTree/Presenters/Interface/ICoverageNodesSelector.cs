@@ -1,7 +1,7 @@
 using JetBrains.DataFlow;
 using JetBrains.dotCover.Workspace.Contract.CoverageTree;
 
-namespace JetBrains.dotCover.Interactive.Core.CoverageTree.Model.Interface
+namespace JetBrains.dotCover.Interactive.Presentation.CoverageTree.Presenters.Interface
 {
   /// <summary>
   /// Asks the coverage tree to show a node: what another feature (the hot spots) locates in it.

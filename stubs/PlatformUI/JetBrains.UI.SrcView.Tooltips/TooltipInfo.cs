@@ -1,0 +1,19 @@
+// Stand-in for the platform's tooltip that an element asks the IDE's tooltip manager to show: its content and the
+// element's area it belongs to.
+using System.Windows;
+
+namespace JetBrains.UI.SrcView.Tooltips
+{
+  public class TooltipInfo
+  {
+    public TooltipInfo(object tooltip, Rect bounds)
+    {
+      Tooltip = tooltip;
+      Bounds = bounds;
+    }
+
+    public object Tooltip { get; }
+
+    public Rect Bounds { get; }
+  }
+}
