@@ -97,5 +97,32 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.Tests
       report.LifetimeDefinition.Terminate();
       Assert.That(swea.Get<InspectionWindowRegistrar>().Contents, Is.Empty);
     }
+    private sealed class Wiki : JetBrains.MelbeTra.Feature.Services.Explanatory.ICodeInspectionWikiDataProvider
+    {
+      public bool TryGetValue(string severityId, out string url)
+      {
+        url = severityId == "CS0103" ? "https://help.example/CS0103" : null;
+        return url != null;
+      }
+    }
+
+    [Test]
+    public void TheInspectionsHelpIsOfferedForOneIssueWhoseTypeHasAPage()
+    {
+      using var swea = new SweaSolution(new Wiki());
+      var a = AddFile(swea, "A.cs");
+      var selection = new List<TreeModelNode>();
+      swea.DataContexts.RegisterDataRule(swea.Lifetime, "Selection", TreeModelBrowser.TREE_MODEL_NODES, _ => selection);
+      var help = new JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.Explanatory.ShowInspectionHelpAction();
+      var presentation = new ActionPresentation();
+
+      selection.Add(new TreeModelNode(null, Occurrence(a, ourUnused, "a1", 10)));
+      Assert.That(help.Update(swea.Context, presentation, null), Is.False);
+      Assert.That(presentation.Visible, Is.False);
+      selection[0] = new TreeModelNode(null, Occurrence(a, ourUndefined, "a2", 20));
+      Assert.That(help.Update(swea.Context, presentation, null), Is.True);
+      selection.Add(new TreeModelNode(null, Occurrence(a, ourUndefined, "a3", 30)));
+      Assert.That(help.Update(swea.Context, presentation, null), Is.False, "one issue at a time");
+    }
   }
 }

@@ -52,13 +52,14 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.Tests
       Container = new ComponentContainer(myLifetime.Lifetime, "Solution").RegisterCatalog<SolutionComponentAttribute>(catalogSet)
         .Register(catalogSet).Register(Solution).Register(Settings).Register(new SolutionSettings(Settings)).Register(locks)
         .Register(Host).Register(ActionManager).Register(new ToolWindowManager()).Register(new GroupingEventFactory(locks))
-        .Register(JetBrains.Application.UI.Components.Theming.LightTheming.Instance).Register(new ProjectModelElementPresentationService());
+        .Register(JetBrains.Application.UI.Components.Theming.LightTheming.Instance).Register(new ProjectModelElementPresentationService())
+        .Register(new SolutionLifetimes(myLifetime.Lifetime));
       Container.Register(new GroupingManager(Container));
       foreach (var part in hostParts)
         Container.Register(part);
       SolutionModelEx.AttachComponentContainer(Solution, Container);
+      // The components are made as they are asked for (the IDE's own engine parts that no test needs are not made).
       JetBrains.MelbeTra.Resources.Shell.Shell.Start(Container);
-      Container.Compose();
       DataContexts = ActionManager.DataContexts;
       DataContexts.RegisterDataRule(myLifetime.Lifetime, "Solution", ProjectModelDataConstants.SOLUTION, _ => (ISolution) Solution);
       DataContexts.RegisterDataRule(myLifetime.Lifetime, "Components", DataContextComponentsEx.ComponentContainer, _ => (IComponentContainer) Container);
@@ -149,6 +150,47 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.Tests
       Assert.That(configuration.ResourcesUtilizationHighEnabledUntilFinished.Value, Is.False);
       Assert.That(low.Update(swea.Context, presentation, null), Is.True);
       Assert.That(presentation.Image, Is.SameAs(CommonThemedIcons.MenuItemCheck.Id));
+    }
+    [Test]
+    public void ReanalysingAllFilesAsksFirstAndFollowingWarningsSwitchesTheMode()
+    {
+      using var swea = new SweaSolution();
+      var configuration = swea.Get<SolutionAnalysisConfiguration>();
+      var manager = swea.Get<SolutionAnalysisManager>();
+      var requests = 0;
+      manager.ReanalyzeAllRequested += () => requests++;
+      var reanalyze = new ReanalyzeAllFilesAction();
+
+      Assert.That(reanalyze.Update(swea.Context, new ActionPresentation(), null), Is.False, "the analysis is off");
+      configuration.Enabled.Value = true;
+      configuration.Loaded.Value = true;
+      Assert.That(reanalyze.Update(swea.Context, new ActionPresentation(), null), Is.True);
+      var answer = JetBrains.Interop.WinApi.DialogBoxCommandId.IdNo;
+      JetBrains.Util.MessageBoxHandlers.MessageBoxHandlersStack.Add(swea.Lifetime, (owner, text, caption, flags) => answer);
+      reanalyze.Execute(swea.Context, null);
+      Assert.That(requests, Is.EqualTo(0));
+      answer = JetBrains.Interop.WinApi.DialogBoxCommandId.IdYes;
+      reanalyze.Execute(swea.Context, null);
+      Assert.That(requests, Is.EqualTo(1));
+
+      // Warnings: followed and shown, then hidden but followed; a confirmation first when the host asks for one.
+      var warnings = new IncludeWarningsInSweaAction();
+      var presentation = new CheckedActionPresentation();
+      Assert.That(warnings.Update(swea.Context, presentation), Is.True);
+      Assert.That(presentation.Checked, Is.False);
+      warnings.Execute(swea.Context);
+      warnings.Update(swea.Context, presentation);
+      Assert.That(presentation.Checked, Is.True);
+      var confirmation = swea.Get<JetBrains.MelbeTra.Daemon.SolutionAnalysis.UI.SolutionAnalysisWarningsModeConfirmation>();
+      confirmation.ConfirmationRequired = true;
+      System.Action confirm = null;
+      confirmation.ConfirmationRequested += (ok, cancel) => confirm = ok;
+      warnings.Execute(swea.Context);
+      warnings.Update(swea.Context, presentation);
+      Assert.That(presentation.Checked, Is.True, "not before it is confirmed");
+      confirm();
+      warnings.Update(swea.Context, presentation);
+      Assert.That(presentation.Checked, Is.False);
     }
   }
 }
