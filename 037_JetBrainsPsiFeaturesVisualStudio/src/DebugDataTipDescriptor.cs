@@ -10,6 +10,7 @@ using JetBrains.Application.Threading;
 using JetBrains.Application.UI.ActionSystem.ActionBar;
 using JetBrains.Application.UI.BindableLinq.Aggregators;
 using JetBrains.Application.UI.Controls.TreeView;
+using JetBrains.IDE.TreeBrowser;
 using JetBrains.Application.UI.Controls.Utils;
 using JetBrains.Application.UI.TreeModels;
 using JetBrains.Application.UI.TreeModels.New;

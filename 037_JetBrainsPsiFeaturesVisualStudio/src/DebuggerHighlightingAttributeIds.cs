@@ -10,7 +10,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
   [RegisterHighlighter(
     DebuggerHighlightingAttributeIds.DEBUGGER_DATA_TIP_ATTRIBUTE,
     FallbackAttributeId = "MelbeTra Text",
-    Layer = (HighlighterLayer)5999,
+    Layer = 5999,
     VsGenerateClassificationDefinition = (VsGenerateDefinition)1,
     EffectType = (EffectType)3,
     FontStyle = System.Drawing.FontStyle.Regular,
@@ -21,7 +21,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
   [RegisterHighlighter(
     DebuggerHighlightingAttributeIds.PREDICTIVE_DATA_TIP_ATTRIBUTE,
     FallbackAttributeId = "MelbeTra Text",
-    Layer = (HighlighterLayer)5999,
+    Layer = 5999,
     VsGenerateClassificationDefinition = (VsGenerateDefinition)1,
     EffectType = (EffectType)3,
     FontStyle = System.Drawing.FontStyle.Regular,
@@ -31,33 +31,33 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
     DarkBackgroundColor = "CornflowerBlue")]
   [RegisterHighlighter(
     DebuggerHighlightingAttributeIds.PREDICTIVE_CONDITION_TRUE,
-    Layer = (HighlighterLayer)2000,
+    Layer = 2000,
     EffectType = (EffectType)1,
     BackgroundColor = "#a8ff57",
     DarkBackgroundColor = "#1c8e3e",
     VsGenerateClassificationDefinition = (VsGenerateDefinition)1)]
   [RegisterHighlighter(
     DebuggerHighlightingAttributeIds.PREDICTIVE_CONDITION_FALSE,
-    Layer = (HighlighterLayer)2000,
+    Layer = 2000,
     EffectType = (EffectType)1,
     BackgroundColor = "#ff6a57",
     DarkBackgroundColor = "#762c2c",
     VsGenerateClassificationDefinition = (VsGenerateDefinition)1)]
   [RegisterHighlighter(
     DebuggerHighlightingAttributeIds.PREDICTIVE_RUN_BUTTON,
-    Layer = (HighlighterLayer)2001,
+    Layer = 2001,
     EffectType = (EffectType)9,
     GutterMarkType = typeof(PredictiveButtonGutterMark),
     VsGenerateClassificationDefinition = (VsGenerateDefinition)1)]
   [RegisterHighlighter(
     DebuggerHighlightingAttributeIds.PREDICTIVE_DEAD_CODE,
-    Layer = (HighlighterLayer)5000,
+    Layer = 5000,
     EffectType = (EffectType)3,
     ForegroundColor = "DarkGray",
     VsGenerateClassificationDefinition = (VsGenerateDefinition)1)]
   [RegisterHighlighter(
     DebuggerHighlightingAttributeIds.PREDICTIVE_WARN,
-    Layer = (HighlighterLayer)4000,
+    Layer = 4000,
     EffectType = (EffectType)5,
     ForegroundColor = "Gold",
     DarkForegroundColor = "Goldenrod",
@@ -65,7 +65,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
     VsGenerateClassificationDefinition = (VsGenerateDefinition)1)]
   [RegisterHighlighter(
     DebuggerHighlightingAttributeIds.PREDICTIVE_IMPURE,
-    Layer = (HighlighterLayer)4000,
+    Layer = 4000,
     EffectType = (EffectType)5,
     ForegroundColor = "Gold",
     DarkForegroundColor = "Goldenrod",
@@ -73,7 +73,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
     VsGenerateClassificationDefinition = (VsGenerateDefinition)1)]
   [RegisterHighlighter(
     DebuggerHighlightingAttributeIds.PREDICTIVE_HALT,
-    Layer = (HighlighterLayer)4000,
+    Layer = 4000,
     EffectType = (EffectType)5,
     ForegroundColor = "Tomato",
     DarkForegroundColor = "Firebrick",

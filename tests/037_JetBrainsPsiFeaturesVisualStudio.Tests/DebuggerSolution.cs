@@ -9,6 +9,7 @@ using JetBrains.Application.Settings;
 using JetBrains.Application.Threading;
 using JetBrains.DocumentManagers;
 using JetBrains.Lifetimes;
+using JetBrains.MelbeTra.Resources.Shell;
 using JetBrains.MelbeTra.Feature.Services.ExternalSource;
 using JetBrains.ProjectModel;
 using JetBrains.ProjectModel.DataContext;
@@ -36,11 +37,14 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
       var provider = new RawVsServiceProvider(visualStudio);
       // The shell's threading is made first: the locks take its dispatcher, that of this thread.
       var threading = new ShellThreading();
-      var shell = new ComponentContainer(Lifetime, "Shell").Register(new ShellLocks()).Register(new SettingsStore())
+      var locks = new ShellLocks();
+      var shell = new ComponentContainer(Lifetime, "Shell").Register(locks).Register(new SettingsStore())
+        .Register(new SyncEvaluator(locks, new NoAsynchronousChildren()))
         .Register(provider).Register(new VsDebuggerSettings(provider)).Register(new JustVs10.Debugger.VsDebuggerInternalWrapperJustVs10(Lifetime, provider));
       // The shell's threading, where its locks aren't it.
       if (!shell.GetComponents<IThreading>().Any())
         shell.Register(threading);
+      Shell.Start(shell);
       Solution = new SolutionElement(FileSystemPath.Parse(Path.Combine(folder, "Debugged.sln")), null, null, null, null);
       Container = new ComponentContainer(Lifetime, "Solution").RegisterCatalog<SolutionComponentAttribute>(new ShellPartCatalogSet(catalog))
         .Register(Solution).Register(new ExternalSourcesPdbGenerator()).ChainTo(shell);
@@ -70,5 +74,12 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
     public T Get<T>() where T : class => Container.GetComponents<T>().First();
 
     public void Dispose() => myLifetime.Terminate();
+
+    /// <summary>The Visual Studio of these tests has no asynchronous children builder: values read their children
+    /// through the synchronous enumerator.</summary>
+    private sealed class NoAsynchronousChildren : IOptional<IAsyncVsDebugChildrenBuilder>
+    {
+      public IAsyncVsDebugChildrenBuilder CanBeNull => null;
+    }
   }
 }

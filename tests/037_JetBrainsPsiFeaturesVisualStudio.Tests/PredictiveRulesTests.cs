@@ -8,6 +8,7 @@ using JetBrains.MelbeTra.Psi.Tree;
 using JetBrains.PsiFeatures.VisualStudio.Debugger.Predictive;
 using JetBrains.PsiFeatures.VisualStudio.Debugger.Predictive.Button;
 using NUnit.Framework;
+using Pureness = JetBrains.MelbeTra.Feature.Services.CSharp.PredictiveDebugger.PredictiveImpureValidator.Pureness;
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
 {
@@ -15,6 +16,33 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
   [TestFixture]
   public class PredictiveRulesTests
   {
+    private static Pureness Of(IDeclaredElement element) =>
+      new VsPredictiveImpureValidator(new CodeAnnotationsCache(), new Modules()).ValidatePureness(element);
+
+    [Test]
+    public void ValuesAndBuiltInOperatorsArePureCallsThatMayChangeStateAreNot()
+    {
+      Assert.That(Of(new Local()), Is.EqualTo(Pureness.Pure));
+      Assert.That(Of(new Field()), Is.EqualTo(Pureness.Pure));
+      Assert.That(Of(new Operator(true)), Is.EqualTo(Pureness.Pure));
+      Assert.That(Of(new Operator(false)), Is.EqualTo(Pureness.Impure));
+      Assert.That(Of(new Method("System.Void")), Is.EqualTo(Pureness.Impure), "a void method only has side effects");
+      Assert.That(Of(new Method("System.Int32")), Is.EqualTo(Pureness.Impure), "not annotated as pure");
+      Assert.That(Of(new TypeElement()), Is.EqualTo(Pureness.Unknown));
+    }
+
+    [Test]
+    public void ConstructorsAndPropertiesArePureOnlyWhenTheyCannotRunCode()
+    {
+      Assert.That(Of(new Constructor(isDefault: true, isPrimary: false)), Is.EqualTo(Pureness.Pure));
+      Assert.That(Of(new Constructor(isDefault: false, isPrimary: true)), Is.EqualTo(Pureness.Pure));
+      Assert.That(Of(new Constructor(isDefault: false, isPrimary: false)), Is.EqualTo(Pureness.Impure));
+      Assert.That(Of(new Property(isAuto: true)), Is.EqualTo(Pureness.Pure));
+      Assert.That(Of(new Property(isAuto: false, isIndexer: true, containingType: "System.Array")), Is.EqualTo(Pureness.Pure));
+      Assert.That(Of(new Property(isAuto: false, isIndexer: true, containingType: "Shop.Orders")), Is.EqualTo(Pureness.Impure));
+      Assert.That(Of(new Accessor(new Property(isAuto: true))), Is.EqualTo(Pureness.Pure), "an accessor is as pure as its property");
+    }
+
     [Test]
     public void TheButtonTurnsPredictionOnOncePerRunAndRemembersEachMethodsChoice()
     {

@@ -1,4 +1,5 @@
 using JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu;
+using JetBrains.Application.UI.Actions.MenuGroups;
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Actions
 {

@@ -1,4 +1,5 @@
 using JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu;
+using JetBrains.Application.UI.Actions.MenuGroups;
 using JetBrains.MelbeTra.Feature.Services.resources;
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Navigation

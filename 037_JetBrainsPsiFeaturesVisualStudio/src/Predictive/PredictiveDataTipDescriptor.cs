@@ -9,6 +9,7 @@ using JetBrains.MelbeTra.Feature.Services.UI.AsyncTreeBrowser;
 using JetBrains.Application.UI.BindableLinq.Aggregators;
 using JetBrains.Application.UI.Components;
 using JetBrains.Application.UI.Controls.TreeView;
+using JetBrains.IDE.TreeBrowser;
 using JetBrains.Application.UI.Controls.Utils;
 using JetBrains.DataFlow;
 using JetBrains.IDE;

@@ -43,5 +43,11 @@ namespace JetBrains.Application.UI.ActionsRevised.Menu
     public string[] VsShortcuts { get; set; }
     public string[] IdeaShortcuts { get; set; }
     public Type Icon { get; set; }
+
+    /// <summary>The resource of the action's description in the resource class.</summary>
+    public string DescriptionResourceName { get; set; }
+
+    /// <summary>How many command ids the action takes, for the items it shows (one each); 0 for one.</summary>
+    public int IdRangeLength { get; set; }
   }
 }

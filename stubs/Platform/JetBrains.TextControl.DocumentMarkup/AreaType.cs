@@ -1,0 +1,10 @@
+// Stand-in for the platform's kinds of area that a highlighter covers: its exact range, or whole lines.
+namespace JetBrains.TextControl.DocumentMarkup
+{
+  public enum AreaType
+  {
+    EXACT_RANGE,
+    LINES_IN_RANGE,
+    CARET_LINE
+  }
+}
