@@ -61,7 +61,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder
           var cache = new BuildEventOccurrence.DocumentForFileCache();
           // No feature flags are requested, so the occurrence is used only to reach its source
           // location.
-          var occurrence = new BuildEventOccurrence(solBuildEvent, project, cache, BuildEventOccurrence.FeatureFlags.Zero);
+          var occurrence = new BuildEventOccurrence(solBuildEvent, project, cache, 0);
           // Focuses the editor and opens the file in the preview tab rather than a permanent one.
           occurrence.Navigate(project.GetSolution(), myMainWindowPopupWindowContext.Source, true, TabOptions.FocusSource | TabOptions.UsePreviewTab);
         }

@@ -2,7 +2,6 @@ using System.Text;
 using JetBrains.Application.UI.Automation;
 using JetBrains.Application.UI.ToolWindowManagement;
 using JetBrains.Application.UI.UIAutomation;
-using JetBrains.Application.UI.Windows.BuildResultsBrowser.ViewModel;
 using JetBrains.Lifetimes;
 using JetBrains.UI.Wpf;
 

@@ -125,7 +125,7 @@ using JetBrains.Util;
       if (mySolution == null) return;
 
       // Mode NONE with an empty project set asks for the state without resetting anything.
-      var dirtyState = myProjectChangeTracker.GetDirtyState(SolutionDirtyStateResetMode.NONE, EmptySet<IProject>.Instance);
+      var dirtyState = myProjectChangeTracker.GetDirtyState(SolutionDirtyStateResetMode.DontReset, EmptySet<IProject>.Instance);
       
       var resultStringBuilder = new StringBuilder();
       var solutionName = mySolution.Name;

@@ -26,6 +26,8 @@ namespace JetBrains.Psi.Features.UI.Tests
     private sealed class ActionManager : IActionManager
     {
       public DataContexts DataContexts { get; } = new DataContexts();
+
+      public JetBrains.Application.UI.ActionsRevised.Loader.IActionDefs Defs => null;
     }
 
     // The shell's container creates the part's components, internal ones too.

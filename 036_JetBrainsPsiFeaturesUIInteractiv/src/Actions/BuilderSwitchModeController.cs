@@ -9,6 +9,7 @@ using JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu;
 using JetBrains.DataFlow;
 using JetBrains.Diagnostics;
 using JetBrains.Lifetimes;
+using JetBrains.Util;
 using JetBrains.ProjectModel;
 using JetBrains.ProjectModel.Features.SolutionBuilders.Prototype;
 using JetBrains.ProjectModel.Features.SolutionBuilders.Prototype.Actions;

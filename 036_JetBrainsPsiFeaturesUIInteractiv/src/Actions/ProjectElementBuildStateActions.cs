@@ -21,7 +21,6 @@ using JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.View;
 using JetBrains.MelbeTra.Features.SolBuilderDuo.Services;
 using JetBrains.MelbeTra.Features.SolBuilderDuo.Src;
 using JetBrains.Util;
-using JetBrains.Util.DataStructures.Collections;
 using JetBrains.Lifetimes;
 
 namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Actions {

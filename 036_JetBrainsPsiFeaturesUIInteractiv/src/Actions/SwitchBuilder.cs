@@ -3,6 +3,7 @@ using JetBrains.Application.DataContext;
 using JetBrains.Application.I18n;
 using JetBrains.Application.UI.Actions;
 using JetBrains.Application.UI.ActionsRevised.Menu;
+using JetBrains.Application.UI.Actions.MenuGroups;
 using JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu;
 using JetBrains.ProjectModel.Features.SolutionBuilders.Prototype;
 using JetBrains.ProjectModel.Features.SolutionBuilders.Prototype.Actions;
@@ -47,7 +48,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Actions
 
       var providers = context.GetComponents<IBuilderModeProvider>();
 
-      var mode = buildSettingsManager.MelbeTraBuildIsUsed.Value ? UseMsbuildSolutionBuilderFlag.OnSharedIndex : UseMsbuildSolutionBuilderFlag.OnLocalIndex;
+      var mode = buildSettingsManager.MelbeTraBuildIsUsed.Value ? UseMsbuildSolutionBuilderFlag.No : UseMsbuildSolutionBuilderFlag.UseVisualStudioSolutionBuilders;
       var currentMode = providers.FirstOrDefault(x => x.Mode == mode);
 
       // Falls back to the unknown text when no provider reports the current mode.

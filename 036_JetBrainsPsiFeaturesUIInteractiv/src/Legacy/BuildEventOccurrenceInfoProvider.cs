@@ -1,3 +1,4 @@
+using JetBrains.Application.Parts;
 using JetBrains.ProjectModel;
 using JetBrains.MelbeTra.Feature.Services.Occurrences;
 using JetBrains.MelbeTra.Feature.Services.Occurrences.OccurrenceInformation;

@@ -1,5 +1,6 @@
 using JetBrains.Annotations;
 using JetBrains.Application.UI.Components;
+using JetBrains.DataFlow;
 using JetBrains.Lifetimes;
 using JetBrains.PsiFeatures.UIInteractive.Core.Presentation;
 using JetBrains.MelbeTra.Feature.Services.Tree;

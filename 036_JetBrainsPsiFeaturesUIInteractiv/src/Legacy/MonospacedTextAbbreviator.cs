@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using JetBrains.Annotations;
 using JetBrains.Util;
-using JetBrains.Util.NetFX.Images;
 using JetBrains.Util.Special;
 using JetBrains.Util.Text;
 
@@ -47,7 +46,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Legacy
 			// Hit-testing at half the font size vertically stays inside the first line; the
 			// characters before that point are those that fit in pixelwidth.
 			var pos = renderer.GetPositionFromPoint(new Point(pixelwidth, renderer.FontSize / 2), true);
-			var range = new TextRange(renderer.ContentStart, pos);
+			var range = new System.Windows.Documents.TextRange(renderer.ContentStart, pos);
 			return range.Text.Length;
 		}
 	}

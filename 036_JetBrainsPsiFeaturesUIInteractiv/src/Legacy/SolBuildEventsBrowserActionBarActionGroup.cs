@@ -1,12 +1,9 @@
 using JetBrains.Annotations;
-using JetBrains.Application.Resources.BuildingBlocks;
-using JetBrains.Application.Resources.BuildingBlocks.BuiltInCommands;
 using JetBrains.Application.UI.ActionSystem.ActionsRevised;
+using JetBrains.Application.UI.Actions.MenuGroups;
 using JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu;
-using JetBrains.Application.UI.Actions.DataManagement;
 using JetBrains.Application.UI.Icons.CommonThemedIcons;
 using JetBrains.Application.UI.TreeBrowser;
-using JetBrains.UI.AutomationStrings;
 using JetBrains.MelbeTra.Feature.Services.Resources;
 
 namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Legacy

@@ -7,18 +7,12 @@ using JetBrains.Application.Icons.Animation;
 using JetBrains.Application.Progress;
 using JetBrains.Application.Settings;
 using JetBrains.Application.Threading;
-using JetBrains.Application.UI.Actions.ActionManaged;
-using JetBrains.Application.UI.Actions.Updating;
 using JetBrains.Application.UI.Controls.Utils;
 using JetBrains.Application.UI.Controls.TreeView;
-using JetBrains.Application.UI.Controls.TreeView.Updating;
 using JetBrains.Application.UI.Icons.CommonThemedIcons;
-using JetBrains.Application.UI.JumpTargets.Remembering;
 using JetBrains.Application.UI.Progress;
 using JetBrains.Application.UI.TreeModels;
 using JetBrains.DataFlow;
-using JetBrains.IDE.Navigation;
-using JetBrains.IDE.Scoped;
 using JetBrains.IDE.TreeBrowser;
 using JetBrains.Lifetimes;
 using JetBrains.ProjectModel;
@@ -29,12 +23,10 @@ using JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Resources;
 using JetBrains.MelbeTra.Feature.Services.Navigation.Descriptors;
 using JetBrains.MelbeTra.Feature.Services.Navigation.Requests;
 using JetBrains.MelbeTra.Feature.Services.Occurrences;
-using JetBrains.MelbeTra.Feature.Services.Occurrences.Formatting;
 using JetBrains.MelbeTra.Feature.Services.Resources;
 using JetBrains.MelbeTra.Feature.Services.Tree;
 using JetBrains.MelbeTra.Feature.Services.Tree.SectionsManagement;
 using JetBrains.MelbeTra.Psi;
-using JetBrains.MelbeTra.Psi.Build;
 using JetBrains.MelbeTra.Psi.Files;
 using JetBrains.MelbeTra.Resources.Shell;
 using JetBrains.Threading;
@@ -237,8 +229,8 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Legacy
           var documentForFileCache = new BuildEventOccurrence.DocumentForFileCache();
           var membersMode = settings.GetValue(solution.ToDataContext(),
             (BuildResultsBrowserSettings s) => s.GroupBuildResultsByMembers)
-            ? BuildEventOccurrence.FeatureFlags.GroupBySectionName
-            : BuildEventOccurrence.FeatureFlags.None;
+            ? BuildEventOccurrence.FeatureFlags.GroupBuildResultsByMembers
+            : 0;
           var filteredEvents = GetEventsFilteredButKind().ToList();
           var source = !ShowWarnings
             ? (IEnumerable<EventWithContext>) filteredEvents.Where(x => x.Event.Kind == SolBuildEventKind.Error)

@@ -11,7 +11,6 @@ using JetBrains.Util.Logging;
 using JetBrains.MelbeTra.Psi;
 using JetBrains.MelbeTra.Feature.Services.Occurrences;
 using JetBrains.ProjectModel.Features.SolutionBuilders;
-using JetBrains.MelbeTra.Feature.Services.SolutionBuilders.SolBuildEventsHolder;
 
 namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Legacy
 {

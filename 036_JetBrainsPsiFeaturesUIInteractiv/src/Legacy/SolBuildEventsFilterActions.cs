@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using JetBrains.Annotations;
 using JetBrains.Application.DataContext;
 using JetBrains.Application.UI.Actions;
+using JetBrains.Application.UI.Actions.MenuGroups;
 using JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu;
 using JetBrains.Application.UI.ActionsRevised.Menu;
 using JetBrains.Application.UI.Controls.TreeView;
@@ -43,8 +44,8 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Legacy
 			{ Everything, TogglingFilter<SolBuildEventKind>.EverythingInEnum },
 			{ OnlyErrors, new[] { SolBuildEventKind.Error } },
 			{ OnlyErrorsWarnings, new[] { SolBuildEventKind.Error, SolBuildEventKind.Warning } },
-			{ Output, new[] { SolBuildEventKind.Message } },
-			{ Service, new[] { SolBuildEventKind.StatusMessage } },
+			{ Output, new[] { SolBuildEventKind.Output } },
+			{ Service, new[] { SolBuildEventKind.Status } },
 			{ Warnings, new[] { SolBuildEventKind.Warning } }
 		};
 

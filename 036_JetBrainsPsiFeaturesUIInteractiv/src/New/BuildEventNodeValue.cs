@@ -4,7 +4,7 @@ using JetBrains.ProjectModel;
 using JetBrains.MelbeTra.Feature.Services.Occurrences;
 using JetBrains.UI.RichText;
 using JetBrains.UI.Icons;
-using JetBrains.UI.Icons.CommonThemedIcons;
+using JetBrains.IDE;
 using JetBrains.Util;
 
 

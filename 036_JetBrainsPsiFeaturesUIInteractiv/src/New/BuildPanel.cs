@@ -9,7 +9,6 @@ using JetBrains.IDE.TreeBrowser;
 using JetBrains.Lifetimes;
 using JetBrains.Platform.UIInteractive.Ide.TreeGridBrowser.Revised;
 using JetBrains.MelbeTra.Feature.Services.BrowserCommon;
-using JetBrains.MelbeTra.Feature.Services.ComponentModel;
 using JetBrains.MelbeTra.Psi;
 using JetBrains.MelbeTra.Resources.Shell;
 using JetBrains.MelbeTra.Features.SolBuilderDuo.Services;

@@ -1,8 +1,6 @@
-using JetBrains.Application.UI.ActionSystem.Text;
 using JetBrains.Application.UI.Actions;
 using JetBrains.Application.UI.ToolWindowManagement;
 using JetBrains.DocumentModel;
-using JetBrains.MelbeTra.Resources.Resources;
 using JetBrains.UI.Icons;
 
 namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.New

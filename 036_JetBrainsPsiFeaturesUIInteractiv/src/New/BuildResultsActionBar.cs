@@ -1,4 +1,5 @@
 using JetBrains.ProjectModel.Features.SolutionBuilders.Prototype.Actions;
+using JetBrains.Application.UI.Actions.MenuGroups;
 using JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu;
 using JetBrains.Application.UI.TreeBrowser;
 using JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.New.Actions;

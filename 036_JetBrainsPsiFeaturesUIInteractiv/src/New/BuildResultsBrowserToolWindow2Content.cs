@@ -2,30 +2,24 @@ using JetBrains.Annotations;
 using JetBrains.Application.Components;
 using JetBrains.Application.Settings;
 using JetBrains.Application.Threading;
-using JetBrains.Application.UI.Controls.BindableLinq.Controls;
 using JetBrains.Application.UI.ToolWindowManagement;
 using JetBrains.Application.UI.UIAutomation;
 using JetBrains.Application.UI.BindableLinq.Aggregators;
 using JetBrains.Application.Threading.GroupingEvents;
 using JetBrains.DocumentManagers;
 using JetBrains.DocumentModel;
-using JetBrains.IDE.ErrorStripe;
 using JetBrains.Lifetimes;
 using JetBrains.ProjectModel;
-using JetBrains.LsAbstractions.Features;
+using JetBrains.ProjectModel.Features.SolutionBuilders.Prototype;
 using JetBrains.MelbeTra.Feature.Services.Tree.GroupingManagement;
 using JetBrains.MelbeTra.Features.SolBuilderDuo.Model;
 using JetBrains.MelbeTra.Features.SolBuilderDuo.Services;
 using JetBrains.MelbeTra.Psi;
-using JetBrains.MelbeTra.Resources.Resources;
 using JetBrains.UI.Icons;
 using JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.New.ViewModel;
 using JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.View;
 using JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.ViewModel;
-using JetBrains.Application.UI.Actions.ActionsCustomization;
 using JetBrains.Application.UI.ActionSystem.ActionBar;
-using JetBrains.Platform.Interop.WinApi;
-using JetBrains.Platform.Kernel;
 using JetBrains.TextControl;
 using JetBrains.TextControl.DocumentMarkup;
 using JetBrains.Util;
@@ -81,11 +75,11 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.New
           runningDocuments: runningDocuments, 
           documentMarkupManager: documentMarkupManager,
           actionBarManager: actionBarManager, groupingManager: groupingManager,
-          messages: viewableProjectMesssages, projectIdFactory: projectIdFactory,
-          builderTreeFilterStorage: builderTreeFilterStorage, refresh: solutionBuildViewModel.OnRefresh,
+          viewableProjectMesssages: viewableProjectMesssages, projectIdFactory: projectIdFactory,
+          builderTreeFilterStorage: builderTreeFilterStorage, onRefresh: solutionBuildViewModel.OnRefresh,
           solutionExplorer: solutionExplorer,
           builderFolderIconsManager: builderFolderIconsManager,
-          bilderTreeChangeTracker: changeTracker, onNavigateFollow: () => twi.Show(true)));
+          changeTracker: changeTracker, showAction: () => twi.Show(true)));
 
       var buildResultsViewModel = new BuildResultsViewModel(buildResultsTreeViewModel, solutionBuildViewModel, locks);
 

@@ -1,6 +1,5 @@
 #region
 
-using JetBrains.Application.UI.Controls.BulbMenu.Header;
 using JetBrains.UI.RichText;
 
 #endregion

@@ -3,7 +3,6 @@
 using JetBrains.Annotations;
 using JetBrains.Application.UI.Actions;
 using JetBrains.Application.UI.BindableLinq.Aggregators;
-using JetBrains.Application.UI.Controls.BulbMenu.Header;
 using JetBrains.Application.UI.TreeModels;
 using JetBrains.Application.UI.TreeModels.New;
 using JetBrains.MelbeTra.Feature.Services.Tree;

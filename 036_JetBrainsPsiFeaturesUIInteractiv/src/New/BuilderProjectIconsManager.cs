@@ -5,6 +5,7 @@ using JetBrains.Diagnostics;
 using JetBrains.Lifetimes;
 using JetBrains.ProjectModel;
 using JetBrains.Threading;
+using JetBrains.Util;
 
 namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.New
 {

@@ -4,7 +4,6 @@ using JetBrains.Application.Threading;
 using JetBrains.DataFlow;
 using JetBrains.Lifetimes;
 using JetBrains.ProjectModel;
-using JetBrains.ProjectModel.model2.Assemblies.Interfaces;
 using JetBrains.Threading;
 using JetBrains.Util;
 

@@ -26,7 +26,6 @@ using JetBrains.MelbeTra.Feature.Services.Navigation;
 using JetBrains.MelbeTra.Feature.Services.Navigation.NavigationExtensions;
 using JetBrains.MelbeTra.Feature.Services.Tree;
 using JetBrains.MelbeTra.Feature.Services.Tree.GroupingManagement;
-using JetBrains.MelbeTra.Feature.Services.Tree.NewGroupingTree;
 using JetBrains.MelbeTra.Features.SolBuilderDuo.Model;
 using JetBrains.MelbeTra.Features.SolBuilderDuo.Services;
 using JetBrains.MelbeTra.Psi;

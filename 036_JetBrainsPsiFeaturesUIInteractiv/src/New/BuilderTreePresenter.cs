@@ -46,7 +46,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.New
       }
 
       var buildIcon = presentableData.Icon;
-      if (buildIcon != BuildIcon.Hidden)
+      if (buildIcon != BuildIcon.None)
         item.Images.Add(Convert(buildIcon));
       if (presentableData.Dirty)
         item.Images.Add(CommonThemedIcons.Edit.Id);
@@ -119,7 +119,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.New
       }
 
       var buildIcon = data.Icon;
-      if (buildIcon != BuildIcon.Hidden)
+      if (buildIcon != BuildIcon.None)
         item.Images.Add(Convert(buildIcon));
       if (data.Dirty)
         item.Images.Add(CommonThemedIcons.Edit.Id);

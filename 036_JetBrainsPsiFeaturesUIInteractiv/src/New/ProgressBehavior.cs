@@ -1,6 +1,7 @@
 using JetBrains.Diagnostics;
 using JetBrains.Lifetimes;
 using JetBrains.UI.SrcView.Behavior;
+using JetBrains.Util;
 using System.Windows;
 
 namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.New

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using JetBrains.Application.UI.TreeModels;
+using JetBrains.Application.Threading;
 using JetBrains.Lifetimes;
 using JetBrains.ProjectModel;
 using JetBrains.MelbeTra.Resources.Shell;

@@ -4,7 +4,7 @@ using JetBrains.Annotations;
 using JetBrains.ProjectModel;
 using JetBrains.ProjectModel.Features.SolutionBuilders.Prototype;
 using JetBrains.MelbeTra.Features.SolBuilderDuo.Model;
-using JetBrains.MelbeTra.Features.SolBuilderDuo.Src.SolBuilderDuoThemedIcons;
+using static JetBrains.MelbeTra.Features.SolBuilderDuo.Src.SolBuilderDuoThemedIcons;
 using JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Resources;
 using JetBrains.Application.Help;
 using JetBrains.Application.Settings;

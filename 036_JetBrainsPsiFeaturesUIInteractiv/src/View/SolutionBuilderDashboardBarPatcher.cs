@@ -5,7 +5,6 @@ using JetBrains.Application.BuildScript.Application.Zones;
 using JetBrains.Application.Parts;
 using JetBrains.Application.UI.Actions;
 using JetBrains.Application.UI.ActionsRevised.Loader;
-using JetBrains.Application.UI.ActionSystem.ActionsRevised.Loader;
 using JetBrains.Application.UI.ActionSystem.ActionBar;
 using JetBrains.Application.Components;
 using JetBrains.Lifetimes;

@@ -3,7 +3,7 @@
 // component that is of the parameter's type, created first), and calls the catalog's main methods the same way. A
 // component created on demand is created only when a parameter takes it. A container may instead take the parts of a
 // catalog set that bear an attribute, and be chained to a parent container that gives what it doesn't hold; a parameter
-// of IEnumerable<T> (or IImmutableEnumerable<T>) takes all that fit T, here and above. A component that hides another is created in its place.
+// of IEnumerable<T> (or IImmutableEnumerable<T>, IReadyImmutableList<T>) takes all that fit T, here and above. A component that hides another is created in its place.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -41,6 +41,12 @@ namespace JetBrains.Application.Components
       myLifetime = lifetime;
     }
 
+    /// <summary>As the container of that name; it creates its components as the one without a strategy or a policy does.</summary>
+    public ComponentContainer(Lifetime lifetime, string name, IInitializationStrategy initializationStrategy, IComponentAccessPolicy accessPolicy)
+      : this(lifetime, name)
+    {
+    }
+
     /// <summary>Takes the parts that bear the attribute as components.</summary>
     public ComponentContainer RegisterCatalog<TAttribute>(ShellPartCatalogSet catalogSet) where TAttribute : Attribute
     {
@@ -73,9 +79,16 @@ namespace JetBrains.Application.Components
       return this;
     }
 
-    /// <summary>The objects put in and the components created that are of the type, here and in the parents.</summary>
+    /// <summary>The objects put in and the components that are of the type (created now when they are not yet), here and
+    /// in the parents.</summary>
     public IEnumerable<T> GetComponents<T>() =>
-      myObjects.OfType<T>().Concat(myComponents.Values.OfType<T>()).Concat(myParent?.GetComponents<T>() ?? new T[0]).ToList();
+      myObjects.OfType<T>().Concat(myComponents.Values.OfType<T>()).Concat(ToCreate<T>()).Concat(myParent?.GetComponents<T>() ?? new T[0]).ToList();
+
+    /// <summary>This container's components of the type that are not created yet, created now (while one of them is being
+    /// created, it is not among them).</summary>
+    private IEnumerable<T> ToCreate<T>() =>
+      myTypes.Where(type => typeof(T).IsAssignableFrom(type) && !myComponents.ContainsKey(type) && !myCreating.Contains(type))
+        .ToList().Select(GetComponent).OfType<T>();
 
     /// <summary>Puts a ready-made object in, to be taken by the parameters of its types.</summary>
     public ComponentContainer Register(object instance)
@@ -126,14 +139,18 @@ namespace JetBrains.Application.Components
         var optionalType = typeof(Optional<>).MakeGenericType(type.GetGenericArguments());
         return Activator.CreateInstance(optionalType, new[] {AllOf(type.GetGenericArguments()[0]).FirstOrDefault()});
       }
-      if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(IImmutableEnumerable<>))
+      if (type.IsGenericType && (type.GetGenericTypeDefinition() == typeof(IImmutableEnumerable<>) || type.GetGenericTypeDefinition() == typeof(IReadyImmutableList<>)))
       {
         var itemType = type.GetGenericArguments()[0];
         var items = (System.Collections.IList) Activator.CreateInstance(typeof(List<>).MakeGenericType(itemType));
         foreach (var item in AllOf(itemType))
           items.Add(item);
-        return Activator.CreateInstance(typeof(ImmutableEnumerable<>).MakeGenericType(itemType), items);
+        var collection = type.GetGenericTypeDefinition() == typeof(IImmutableEnumerable<>) ? typeof(ImmutableEnumerable<>) : typeof(ReadyImmutableList<>);
+        return Activator.CreateInstance(collection.MakeGenericType(itemType), items);
       }
+      if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(ILazy<>))
+        return typeof(ComponentContainer).GetMethod(nameof(LaterComponent), BindingFlags.NonPublic | BindingFlags.Instance)
+          .MakeGenericMethod(type.GetGenericArguments()).Invoke(this, new object[] {parameter, requester});
       if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Lazy<>))
         return typeof(ComponentContainer).GetMethod(nameof(Later), BindingFlags.NonPublic | BindingFlags.Instance)
           .MakeGenericMethod(type.GetGenericArguments()).Invoke(this, new object[] {parameter, requester});
@@ -182,7 +199,7 @@ namespace JetBrains.Application.Components
       }
       catch (TargetInvocationException exception)
       {
-        throw exception.InnerException;
+        System.Console.WriteLine("DEBUG " + type + ": " + exception.InnerException); throw exception.InnerException;
       }
       myCreating.Remove(type);
       myComponents[type] = component;
@@ -192,6 +209,9 @@ namespace JetBrains.Application.Components
     }
 
     public JetBrains.Application.Threading.IThreading Threading => GetComponents<JetBrains.Application.Threading.IThreading>().FirstOrDefault();
+
+    /// <summary>A dependency on a component taken when first asked for.</summary>
+    private ILazy<T> LaterComponent<T>(ParameterInfo parameter, Type requester) => new LazyComponent<T>(() => Later<T>(parameter, requester).Value);
 
     /// <summary>A dependency taken when first asked for.</summary>
     private Lazy<T> Later<T>(ParameterInfo parameter, Type requester) =>

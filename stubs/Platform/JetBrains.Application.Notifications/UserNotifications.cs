@@ -19,6 +19,12 @@ namespace JetBrains.Application.Notifications
       }
     }
 
+    /// <summary>As the notification with the command; the closing command is the platform's, which the stand-in leaves to the
+    /// lifetime.</summary>
+    public UserNotification CreateNotification(Lifetime lifetime, NotificationSeverity severity, string title, string body,
+      UserNotificationCommand closeCommand, UserNotificationCommand userLifetimeCommand) =>
+      CreateNotification(lifetime, severity, title, body, userLifetimeCommand);
+
     public UserNotification CreateNotification(Lifetime lifetime, NotificationSeverity severity, string title, string body = null,
       UserNotificationCommand userLifetimeCommand = null)
     {

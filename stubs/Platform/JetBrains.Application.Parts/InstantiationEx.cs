@@ -7,6 +7,9 @@ namespace JetBrains.Application.Parts
     /// primary thread.</summary>
     public const Instantiation LegacyDefault = Instantiation.ContainerSyncPrimaryThread;
 
+    /// <summary>How a component is created that others may not take: on demand, by its own container.</summary>
+    public const Instantiation PrivateComponent = Instantiation.DemandAnyThreadSafe;
+
     /// <summary>How components are created that work with the file system bypassing its caches: as the legacy
     /// default.</summary>
     public const Instantiation FileSystemProcessBypassingCachesAware = Instantiation.ContainerSyncPrimaryThread;

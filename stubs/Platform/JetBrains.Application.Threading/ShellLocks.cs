@@ -1,5 +1,6 @@
 // Stand-in for the platform's shell locks: reading is allowed on the main thread, the one that created the locks; the
-// model's read lock is a reader-writer lock that a thread may take again while it holds it.
+// model's read lock is a reader-writer lock that a thread may take again while it holds it. They are the shell's threading
+// too: actions run or queued on their main thread, while their lifetimes last.
 using System;
 using System.Threading;
 using JetBrains.Lifetimes;
@@ -49,6 +50,34 @@ namespace JetBrains.Application.Threading
     }
 
     public void AssertMainThread() => Dispatcher.AssertAccess();
+
+    /// <summary>Runs the action on the main thread the delay after now, while the lifetime lasts.</summary>
+    public void QueueAt(Lifetime lifetime, string name, TimeSpan delay, Action action) =>
+      System.Threading.Tasks.Task.Delay(delay).ContinueWith(_ => Queue(lifetime, name, action));
+
+    /// <summary>Queues the action on the main thread, to run later while the lifetime lasts.</summary>
+    public void Queue(Lifetime lifetime, string name, Action action) => Dispatcher.BeginInvoke(name, () =>
+    {
+      if (lifetime.IsAlive)
+        action();
+    });
+
+    /// <summary>Runs the action now on the main thread, else queues it there.</summary>
+    public void ExecuteOrQueue(string name, Action action) => ExecuteOrQueue(Lifetime.Eternal, name, action);
+
+    /// <summary>Runs the action now on the main thread, else queues it there, while the lifetime lasts.</summary>
+    public void ExecuteOrQueue(Lifetime lifetime, string name, Action action)
+    {
+      if (Dispatcher.CheckAccess())
+      {
+        if (lifetime.IsAlive)
+          action();
+      }
+      else
+        Queue(lifetime, name, action);
+    }
+
+    public ThreadManager ThreadManager { get; } = new ThreadManager();
 
     /// <summary>Takes the write lock until the cookie is disposed; a thread that holds the read lock keeps it instead (the
     /// lock is not upgraded), which keeps the other threads' writers out.</summary>

@@ -7,6 +7,11 @@ namespace JetBrains.Application.UI.Automation
     TaskModal,
 
     /// <summary>Modal, owned by the main window.</summary>
-    FixedToMainWindow
+    FixedToMainWindow,
+
+    Modal,
+
+    /// <summary>Not modal: the rest of the IDE stays usable.</summary>
+    None
   }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the parts of the IDE's UI application (a host, not rebuilt) that are the shell's components: its main
-// window (whose active window is its frame) and its branding; an address opens in the system's browser.
+// window (whose active window is its frame) and its branding; an address opens in the system's browser. Its windows run on
+// the threading of its shell locks, and its settings are the shell's settings store.
 using JetBrains.Application.BuildScript.Application;
 using JetBrains.Application.StdApplicationUI;
 
@@ -14,6 +15,10 @@ namespace JetBrains.Application.UI.Components
       public IWindowBranding WindowBranding => application as IWindowBranding ?? ShellComponent<IWindowBranding>();
 
       public void OpenUri(string uri) => System.Diagnostics.Process.Start(uri);
+
+      public JetBrains.Application.Threading.IThreading Threading => application.ShellLocks;
+
+      public JetBrains.Application.Settings.ISettingsStore Settings => ShellComponent<JetBrains.Application.Settings.ISettingsStore>();
     }
 
     extension(IMainWindow window)

@@ -54,5 +54,60 @@ namespace JetBrains.Application.UI.Icons.CommonThemedIcons
     {
       public static IconId Id { get; } = new IconId(nameof(DotCoverExecute));
     }
+
+    public sealed class Bulb
+    {
+      public static IconId Id { get; } = new IconId(nameof(Bulb));
+    }
+
+    public sealed class Copy16x16
+    {
+      public static IconId Id { get; } = new IconId(nameof(Copy16x16));
+    }
+
+    public sealed class QuickSearch
+    {
+      public static IconId Id { get; } = new IconId(nameof(QuickSearch));
+    }
+
+    public sealed class Document
+    {
+      public static IconId Id { get; } = new IconId(nameof(Document));
+    }
+
+    public sealed class Error
+    {
+      public static IconId Id { get; } = new IconId(nameof(Error));
+    }
+
+    public sealed class ErrorOn
+    {
+      public static IconId Id { get; } = new IconId(nameof(ErrorOn));
+    }
+
+    public sealed class Hourglass
+    {
+      public static IconId Id { get; } = new IconId(nameof(Hourglass));
+    }
+
+    public sealed class ProgressIndefinite
+    {
+      public static IconId Id { get; } = new IconId(nameof(ProgressIndefinite));
+    }
+
+    public sealed class Refresh
+    {
+      public static IconId Id { get; } = new IconId(nameof(Refresh));
+    }
+
+    public sealed class Success
+    {
+      public static IconId Id { get; } = new IconId(nameof(Success));
+    }
+
+    public sealed class Warning
+    {
+      public static IconId Id { get; } = new IconId(nameof(Warning));
+    }
   }
 }

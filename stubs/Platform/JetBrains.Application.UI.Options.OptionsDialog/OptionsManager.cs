@@ -12,5 +12,8 @@ namespace JetBrains.Application.UI.Options.OptionsDialog
     public Signal<string> PageShowRequested { get; } = new Signal<string>("OptionsManager.PageShowRequested");
 
     public void ShowOptionsModal(string pageId) => PageShowRequested.Fire(pageId);
+
+    /// <summary>Asks for the options to show at the page, later.</summary>
+    public void BeginShowOptions(string pageId) => PageShowRequested.Fire(pageId);
   }
 }

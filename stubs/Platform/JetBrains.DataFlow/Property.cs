@@ -25,6 +25,16 @@ namespace JetBrains.DataFlow
       Value = value;
     }
 
+    /// <summary>The flag is the platform's; the stand-in fires each change alike.</summary>
+    public Property(Lifetime lifetime, string name, T value, bool flag) : this(lifetime, name, value)
+    {
+    }
+
+    /// <summary>The flag is the platform's; the stand-in fires each change alike.</summary>
+    public Property(string name, T value, bool flag) : this(name, value)
+    {
+    }
+
     public Property(string name)
     {
       myName = name;

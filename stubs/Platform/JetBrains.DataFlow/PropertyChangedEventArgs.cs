@@ -28,6 +28,9 @@ namespace JetBrains.DataFlow
 
     public T New { get; }
 
+    /// <summary>The arguments of a change always carry the new value.</summary>
+    public bool HasNew => true;
+
     /// <summary>The value before the change; the default when there is none.</summary>
     public T Old { get; }
 

@@ -22,6 +22,9 @@ namespace JetBrains.DocumentManagers
 
     public IChangeProvider ChangeProvider => this;
 
+    /// <summary>The document manager of the solution: its component.</summary>
+    public static DocumentManager GetInstance(JetBrains.ProjectModel.ISolution solution) => JetBrains.ProjectModel.SolutionModelEx.GetComponent<DocumentManager>(solution);
+
     /// <summary>The document of the project file's file.</summary>
     public IDocument GetOrCreateDocument(JetBrains.ProjectModel.IProjectFile projectFile)
     {

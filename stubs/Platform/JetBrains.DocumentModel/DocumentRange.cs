@@ -16,6 +16,11 @@ namespace JetBrains.DocumentModel
     {
     }
 
+    /// <summary>The range between the offsets of the same document.</summary>
+    public DocumentRange(DocumentOffset start, DocumentOffset end) : this(start.Document, new TextRange(start.Offset, end.Offset))
+    {
+    }
+
     public static readonly DocumentRange InvalidRange = new DocumentRange(null, TextRange.InvalidRange);
 
     public IDocument Document { get; }

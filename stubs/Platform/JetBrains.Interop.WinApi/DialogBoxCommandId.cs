@@ -5,6 +5,7 @@ namespace JetBrains.Interop.WinApi
   {
     IdOk = 1,
     IdYes = 6,
-    IdNo = 7
+    IdNo = 7,
+    IDYES = IdYes
   }
 }

@@ -13,6 +13,8 @@ namespace JetBrains.Interop.WinApi
     YesNo = 0x4,
     RetryCancel = 0x5,
     CancelTryContinue = 0x6,
-    TypesMask = 0xF
+    TypesMask = 0xF,
+    MB_YESNO = YesNo,
+    MB_ICONHAND = 0x10
   }
 }

@@ -16,6 +16,8 @@ namespace JetBrains.MelbeTra.Resources.Shell
     }
 
     /// <summary>The running shell; throws before the host has started one.</summary>
+    public static bool HasInstance => ourInstance != null;
+
     public static Shell Instance => ourInstance ?? throw new InvalidOperationException("No shell runs.");
 
     private static Shell ourInstance;

@@ -7,5 +7,6 @@ namespace JetBrains.ProjectModel.DataContext
   {
     public static readonly DataConstant<ISolution> SOLUTION = new DataConstant<ISolution>("SOLUTION");
     public static readonly DataConstant<IProjectModelElement> PROJECT_MODEL_ELEMENT = new DataConstant<IProjectModelElement>("PROJECT_MODEL_ELEMENT");
+    public static readonly DataConstant<IProjectModelElement[]> PROJECT_MODEL_ELEMENTS = new DataConstant<IProjectModelElement[]>("PROJECT_MODEL_ELEMENTS");
   }
 }

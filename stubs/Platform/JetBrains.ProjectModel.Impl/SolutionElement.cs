@@ -1,4 +1,4 @@
-// Stand-in for the platform's open solution: its file and the projects of its project model.
+// Stand-in for the platform's open solution: its file and the projects of its project model, a collection of projects.
 using System.Collections.Generic;
 using JetBrains.Application.changes;
 using JetBrains.Application.platforms;
@@ -7,7 +7,7 @@ using JetBrains.Util;
 
 namespace JetBrains.ProjectModel.Impl
 {
-  public class SolutionElement : ISolution
+  public class SolutionElement : ISolution, IProjectCollection
   {
     public SolutionElement(FileSystemPath location, SolutionManagerBase solutionManager, ChangeManager changeManager, IShellLocks locks,
       PlatformManager platformManager)
@@ -26,5 +26,7 @@ namespace JetBrains.ProjectModel.Impl
     /// <summary>The projects in the order they were created, telling when one is added or removed; nested ones name the
     /// project they nest in.</summary>
     public IList<IProject> Projects { get; } = new JetBrains.DataFlow.ListEvents<IProject>("Projects");
+
+    public IList<IProject> GetAllProjects() => Projects;
   }
 }

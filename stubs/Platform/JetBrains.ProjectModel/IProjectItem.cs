@@ -4,7 +4,7 @@ using JetBrains.Util;
 
 namespace JetBrains.ProjectModel
 {
-  public interface IProjectItem : IProjectModelElement
+  public interface IProjectItem : IProjectElement
   {
     string Name { get; }
 

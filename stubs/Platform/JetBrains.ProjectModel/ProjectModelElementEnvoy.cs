@@ -1,4 +1,5 @@
-// Stand-in for the platform's handle of a project model element that outlives the element's instance.
+// Stand-in for the platform's handle of a project model element that outlives the element's instance; handles of the same
+// element are equal.
 namespace JetBrains.ProjectModel
 {
   public class ProjectModelElementEnvoy
@@ -24,6 +25,11 @@ namespace JetBrains.ProjectModel
     public JetBrains.Util.Dotnet.TargetFrameworkIds.TargetFrameworkId TargetFrameworkId { get; }
 
     /// <summary>The element while it stands in the project model; null after it has gone.</summary>
+    /// <summary>Envoys of the same element are equal.</summary>
+    public override bool Equals(object obj) => obj is ProjectModelElementEnvoy other && Equals(myElement, other.myElement);
+
+    public override int GetHashCode() => myElement?.GetHashCode() ?? 0;
+
     public IProjectModelElement GetValidProjectElement() => myElement is IProjectItem item && !item.IsValid() ? null : myElement;
   }
 }

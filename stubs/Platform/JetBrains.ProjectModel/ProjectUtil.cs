@@ -6,5 +6,14 @@ namespace JetBrains.ProjectModel
     /// <summary>Whether the user sees the project as one of the solution's projects: any project but a solution
     /// folder, which only groups them.</summary>
     public static bool IsProjectFromUserView(IProject project) => project.ProjectProperties.ProjectKind != ProjectKind.SOLUTION_FOLDER;
+
+    /// <summary>The chain of the folder and the folders above it, the outermost first, each by its envoy.</summary>
+    public static JetBrains.Application.UI.TreeModels.CascadeGroup CreateCascade(IProjectFolder folder)
+    {
+      var chain = new System.Collections.Generic.List<object>();
+      for (var current = folder; current != null; current = current.ParentFolder)
+        chain.Insert(0, new ProjectModelElementEnvoy(current));
+      return new JetBrains.Application.UI.TreeModels.CascadeGroup(chain);
+    }
   }
 }

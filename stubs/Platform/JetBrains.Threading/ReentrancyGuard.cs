@@ -35,6 +35,18 @@ namespace JetBrains.Threading
 
     /// <summary>Runs the action under the guard now and tells true; false, without running it, while another action runs
     /// under the guard on this thread. The name is for reading only.</summary>
+    /// <summary>As ExecuteOrQueue; the priority is the queue's, which the stand-in keeps in order.</summary>
+    public void ExecuteOrQueue(string name, Action action, JetBrains.Util.Threading.Tasks.TaskPriority priority) => ExecuteOrQueue(name, action);
+
+    /// <summary>Runs the action after the guarded action that runs on the thread; at once when none runs.</summary>
+    public void Queue(string name, Action action) => ExecuteOrQueue(name, action);
+
+    /// <summary>Whether a guarded action runs on the thread.</summary>
+    public bool IsExecuting => myExecuting.Value;
+
+    /// <summary>The guard of the application.</summary>
+    public static ReentrancyGuard Current { get; } = new ReentrancyGuard();
+
     public bool TryExecute(string name, Action action)
     {
       if (myExecuting.Value)

@@ -48,6 +48,57 @@ namespace JetBrains.UI.RichText
       return this;
     }
 
+    /// <summary>A copy of the text, part by part.</summary>
+    public RichText Clone() => new RichText().Append(this);
+
+    /// <summary>Removes every part.</summary>
+    public void Clear() => myParts.Clear();
+
+    /// <summary>Sets the effect and the colour on every part.</summary>
+    public void SetStyle(TextStyle.EffectStyle effect, JetBrains.Util.Media.JetRgbaColor color)
+    {
+      for (var i = 0; i < myParts.Count; i++)
+        myParts[i] = new KeyValuePair<string, TextStyle>(myParts[i].Key, new TextStyle(effect, color));
+    }
+
+    /// <summary>Sets the style on every part.</summary>
+    public void SetStyle(TextStyle style)
+    {
+      for (var i = 0; i < myParts.Count; i++)
+        myParts[i] = new KeyValuePair<string, TextStyle>(myParts[i].Key, style);
+    }
+
+    /// <summary>Sets the font style on every part, with the part's colour.</summary>
+    public void SetStyle(JetFontStyles fontStyle)
+    {
+      for (var i = 0; i < myParts.Count; i++)
+      {
+        var old = myParts[i].Value ?? Style;
+        myParts[i] = new KeyValuePair<string, TextStyle>(myParts[i].Key,
+          new TextStyle((System.Drawing.FontStyle) fontStyle, old?.ForegroundColor ?? System.Drawing.Color.Empty));
+      }
+    }
+
+    /// <summary>The style of each part, in order (null: the default).</summary>
+    public IList<TextStyle> PartStyles => myParts.Select(part => part.Value ?? Style).ToList();
+
+    /// <summary>The format's text with each placeholder {n} replaced by the n-th text, its parts kept.</summary>
+    public static RichText Format(RichText format, params RichText[] args)
+    {
+      var result = new RichText();
+      var text = format.Text ?? string.Empty;
+      var start = 0;
+      var match = System.Text.RegularExpressions.Regex.Match(text, @"\{(\d+)\}");
+      for (; match.Success; match = match.NextMatch())
+      {
+        result.Append(text.Substring(start, match.Index - start), format.Style);
+        result.Append(args[int.Parse(match.Groups[1].Value)]);
+        start = match.Index + match.Length;
+      }
+      result.Append(text.Substring(start), format.Style);
+      return result;
+    }
+
     public static implicit operator RichText(string text) => new RichText(text);
 
     public override string ToString() => Text;

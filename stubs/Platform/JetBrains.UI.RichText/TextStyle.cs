@@ -17,9 +17,51 @@ namespace JetBrains.UI.RichText
       ForegroundColor = foregroundColor;
     }
 
-    public JetFontStyles FontStyle { get; }
+    /// <summary>The style of the text's effect and colour.</summary>
+    public TextStyle(EffectStyle effect, JetBrains.Util.Media.JetRgbaColor foregroundColor) : this(effect == EffectStyle.Italic ? JetFontStyles.Italic : JetFontStyles.Regular)
+    {
+      Effect = effect;
+      ForegroundColor = foregroundColor.ToColor();
+    }
+
+    /// <summary>The style of the font style, colours of the text and its background, and the effect in its colour; the
+    /// tooltip is kept only.</summary>
+    public TextStyle(JetFontStyles fontStyle, JetBrains.Util.Media.JetRgbaColor foregroundColor, JetBrains.Util.Media.JetRgbaColor backgroundColor,
+      EffectStyle effect, JetBrains.Util.Media.JetRgbaColor effectColor, string toolTip) : this(fontStyle)
+    {
+      ForegroundColor = foregroundColor.ToColor();
+      BackgroundColor = backgroundColor.ToColor();
+      Effect = effect;
+      EffectColor = effectColor.ToColor();
+    }
+
+    /// <summary>The text's background; empty for the control's.</summary>
+    public System.Drawing.Color BackgroundColor { get; }
+
+    /// <summary>The colour of the effect.</summary>
+    public System.Drawing.Color EffectColor { get; }
+
+    /// <summary>The style of no font style and no colour of its own.</summary>
+    public static readonly TextStyle Default = new TextStyle(JetFontStyles.Regular);
+
+    public static TextStyle FromForeColor(JetBrains.Util.Media.JetRgbaColor color) => new TextStyle(EffectStyle.None, color);
+
+    public static TextStyle FromForeColor(System.Drawing.Color color) => new TextStyle(System.Drawing.FontStyle.Regular, color);
+
+    /// <summary>The effects drawn on a text.</summary>
+    public enum EffectStyle
+    {
+      None,
+      Italic,
+      Underline,
+      Strikeout
+    }
+
+    public EffectStyle Effect { get; }
+
+    public JetFontStyles FontStyle { get; set; }
 
     /// <summary>The text's colour; empty for the colour of the control.</summary>
-    public System.Drawing.Color ForegroundColor { get; }
+    public System.Drawing.Color ForegroundColor { get; set; }
   }
 }

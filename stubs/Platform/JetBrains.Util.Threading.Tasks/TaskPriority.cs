@@ -6,6 +6,7 @@ namespace JetBrains.Util.Threading.Tasks
     Highest,
     Default,
     Normal,
-    High
+    High,
+    Low
   }
 }

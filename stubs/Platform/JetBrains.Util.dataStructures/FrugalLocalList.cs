@@ -12,6 +12,17 @@ namespace JetBrains.Util.dataStructures
 
     public void Add(T item) => (myItems ?? (myItems = new List<T>())).Add(item);
 
+    public void AddRange(IEnumerable<T> items)
+    {
+      foreach (var item in items)
+        Add(item);
+    }
+
+    public bool IsEmpty => Count == 0;
+
+    /// <summary>The first item; throws when there is none.</summary>
+    public T First() => myItems != null && myItems.Count > 0 ? myItems[0] : throw new System.InvalidOperationException("The list is empty.");
+
     /// <summary>Calls the action with the state for each item.</summary>
     public void ForEach<TState>(TState state, System.Action<TState, T> action)
     {

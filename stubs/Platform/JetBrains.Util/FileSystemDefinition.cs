@@ -1,4 +1,4 @@
-// Stand-in for the platform's file system helpers that make files.
+// Stand-in for the platform's file system helpers that read paths and make files.
 using System;
 using System.IO;
 using System.Text;
@@ -7,6 +7,12 @@ namespace JetBrains.Util
 {
   public static class FileSystemDefinition
   {
+    /// <summary>The path of the text, absolute or relative.</summary>
+    public static FileSystemPath Parse(string path) => FileSystemPath.Parse(path);
+
+    /// <summary>The path of the text; empty for a text that is no path.</summary>
+    public static FileSystemPath TryParse(string path) => FileSystemPath.TryParse(path) ?? FileSystemPath.Empty;
+
     /// <summary>Makes a new file with a unique name and the extension in the folder (the temporary
     /// folder when null), writes the content into it, and returns its path.</summary>
     public static FileSystemPath CreateTemporaryFile(FileSystemPath folder, string extension, string content, Encoding encoding)

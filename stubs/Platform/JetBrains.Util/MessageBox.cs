@@ -18,9 +18,22 @@ namespace JetBrains.Util
 
     public static void ShowError(string text) => System.Console.Error.WriteLine(text);
 
+    /// <summary>As ShowYesNo with no caption, no taken as the default.</summary>
+    public static bool ShowYesNo(string text) => ShowYesNo(text, null, false);
+
+    /// <summary>Asks the question with the buttons of the flags: the message box handler added last answers it, and with
+    /// none no is taken.</summary>
+    public static JetBrains.Interop.WinApi.DialogBoxCommandId ShowCore(string text, string caption, JetBrains.Interop.WinApi.MessageBoxFlags flags)
+    {
+      System.Console.Error.WriteLine(caption + ": " + text);
+      return JetBrains.Util.MessageBoxHandlers.MessageBoxHandlersStack.TryAnswer(text, caption, flags) ?? JetBrains.Interop.WinApi.DialogBoxCommandId.IdNo;
+    }
+
     public static void ShowInfo(string text, string caption) => System.Console.Error.WriteLine(caption + ": " + text);
 
     public static void ShowInfo(string text) => System.Console.Error.WriteLine(text);
+
+    public static void ShowExclamation(string text, string caption) => System.Console.Error.WriteLine(caption + ": " + text);
 
     /// <summary>No one is there to answer: the question is written and taken as answered no.</summary>
     public static bool ShowYesNo(string text, string caption)

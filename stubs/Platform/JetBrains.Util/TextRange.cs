@@ -12,6 +12,14 @@ namespace JetBrains.Util
       EndOffset = endOffset;
     }
 
+    /// <summary>The empty range at the offset (at 0: the empty range at the start).</summary>
+    public TextRange(int offset) : this(offset, offset)
+    {
+    }
+
+    /// <summary>Whether the range is not the invalid one: it starts at an offset and ends not before it.</summary>
+    public bool IsValid => StartOffset >= 0 && StartOffset <= EndOffset;
+
     public int StartOffset { get; }
 
     public int EndOffset { get; }
@@ -39,5 +47,8 @@ namespace JetBrains.Util
 
   /// <summary>The range without its last count offsets.</summary>
   public TextRange TrimRight(int count) => new TextRange(StartOffset, EndOffset - count);
+
+  /// <summary>Whether the ranges share an offset or one ends where the other starts.</summary>
+  public bool IntersectsOrContacts(TextRange other) => StartOffset <= other.EndOffset && other.StartOffset <= EndOffset;
   }
 }

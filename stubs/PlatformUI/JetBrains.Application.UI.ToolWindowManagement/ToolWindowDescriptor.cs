@@ -3,5 +3,18 @@ namespace JetBrains.Application.UI.ToolWindowManagement
 {
   public class ToolWindowDescriptor
   {
+    public ToolWindowDescriptor()
+    {
+    }
+
+    /// <summary>A descriptor of the application's host.</summary>
+    public ToolWindowDescriptor(IApplicationHost host)
+    {
+    }
+
+    /// <summary>A descriptor of the application's host, with the host's branding.</summary>
+    public ToolWindowDescriptor(IApplicationHost host, JetBrains.Application.BuildScript.Application.IWindowBranding branding)
+    {
+    }
   }
 }

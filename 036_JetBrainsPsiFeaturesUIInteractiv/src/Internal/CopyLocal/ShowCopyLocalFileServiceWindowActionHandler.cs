@@ -3,6 +3,7 @@ using JetBrains.Application.BuildScript.Application.Zones;
 using JetBrains.Application.DataContext;
 using JetBrains.Application.UI.Actions;
 using JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu;
+using JetBrains.Application.UI.ActionsRevised.Menu;
 using JetBrains.Application.UI.Icons.CommonThemedIcons;
 using JetBrains.Application.UI.ToolWindowManagement;
 using JetBrains.ProjectModel;

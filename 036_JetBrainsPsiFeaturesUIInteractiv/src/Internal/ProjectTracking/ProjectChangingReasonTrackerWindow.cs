@@ -1,6 +1,7 @@
 using JetBrains.Annotations;
 using JetBrains.Application.Threading;
 using JetBrains.Application.UI.ToolWindowManagement;
+using JetBrains.Application.UI.UIAutomation;
 using JetBrains.Diagnostics;
 using JetBrains.Lifetimes;
 using JetBrains.ProjectModel;

@@ -41,7 +41,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Internal.TimeTrack
   /// <summary>
   /// Opens the build-time window; it is limited to the WPF UI environment zone.
   /// </summary>
-  [Action("Build Times", Icon = typeof (CommonThemedIcons.CommonThemedIcons.Hourglass))]
+  [Action("Build Times", Icon = typeof (CommonThemedIcons.Hourglass))]
   [ZoneMarker]
   public class ShowBuildTimeWindowActionHandler
     : ActivateToolWindowActionHandler<BuildTimeWindowDescriptor>, IRequire<IWpfUIEnvZone>

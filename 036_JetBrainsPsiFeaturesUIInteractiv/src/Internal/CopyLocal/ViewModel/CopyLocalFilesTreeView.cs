@@ -11,10 +11,7 @@ using JetBrains.UI.Wpf;
 using JetBrains.UI.SrcView.Automation;
 using JetBrains.IDE.TreeBrowser;
 using JetBrains.Application.UI.ActionSystem.ActionBar;
-using JetBrains.Application.UI.GridControls;
 using JetBrains.IDE.ResultList;
-using JetBrains.IDE.TreeBrowser.SearchControl;
-using JetBrains.IDE.UI.Properties;
 using JetBrains.Application.Interop.NativeHook;
 
 namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Internal.CopyLocal.ViewModel

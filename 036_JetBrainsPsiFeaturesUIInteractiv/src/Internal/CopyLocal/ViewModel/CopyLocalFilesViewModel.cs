@@ -171,7 +171,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Internal.CopyLocal
                 var copyTaskGlobalPropertiesModel = copyTasksInfoForConfig.CopyTasksInfo.CopyTaskGlobalProperties;
                 // The flag is true only when SkipCopyUnchangedFiles is set and true; null
                 // properties or an unset value count as false.
-                var skipCopyToOutDirItemsWithIdenticalItemInSrcDir = copyTaskGlobalPropertiesModel is { SkipCopyUnchangedFiles.HasValue: true }
+                var skipCopyToOutDirItemsWithIdenticalItemInSrcDir = copyTaskGlobalPropertiesModel is { SkipCopyUnchangedFiles: not null }
                                                                      && copyTaskGlobalPropertiesModel.SkipCopyUnchangedFiles.Value;
 
                 foreach (var copyTaskResultModel in copyTasksInfoForConfig.CopyTasksInfo.CopyTaskResults)

@@ -13,7 +13,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Internal.CopyLocal
   /// </summary>
   [Action("CopyLocalFilesTreeDescriptor.Recalculate",
     "Recalculate",
-    Icon = typeof(CommonThemedIcons.CommonThemedIcons.Refresh),
+    Icon = typeof(CommonThemedIcons.Refresh),
     Id = 3746)]
   public class RecalculateCopyLocalAction : IExecutableAction
   {

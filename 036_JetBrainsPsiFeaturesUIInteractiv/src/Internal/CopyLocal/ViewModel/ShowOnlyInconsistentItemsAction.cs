@@ -1,5 +1,4 @@
 using JetBrains.Application.DataContext;
-using JetBrains.Application.UI.ActionsRevised.Adapters;
 using JetBrains.Application.UI.ActionsRevised.Handlers;
 using JetBrains.Application.UI.ActionsRevised.Menu;
 using JetBrains.Application.UI.Actions;
@@ -14,7 +13,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Internal.CopyLocal
   /// </summary>
   [Action("CopyLocalFilesTreeDescriptor. ShowOnlyInconsistentItems",
     "Show only inconsistent",
-    Icon = typeof(CommonThemedIcons.CommonThemedIcons.Error))]
+    Icon = typeof(CommonThemedIcons.Error))]
   public class ShowOnlyInconsistentItemsAction : ICheckableAction
   {
     public bool Update(IDataContext context, CheckedActionPresentation presentation)

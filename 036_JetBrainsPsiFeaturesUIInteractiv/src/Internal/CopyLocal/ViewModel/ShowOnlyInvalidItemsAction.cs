@@ -1,5 +1,4 @@
 using JetBrains.Application.DataContext;
-using JetBrains.Application.UI.ActionsRevised.Adapters;
 using JetBrains.Application.UI.ActionsRevised.Handlers;
 using JetBrains.Application.UI.ActionsRevised.Menu;
 using JetBrains.Application.UI.Actions;
@@ -13,7 +12,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Internal.CopyLocal
   /// </summary>
   [Action("CopyLocalFilesTreeDescriptor.ShowOnlyInvalidItems",
     "Show only invalid items",
-    Icon = typeof(CommonThemedIcons.CommonThemedIcons.ErrorOn))]
+    Icon = typeof(CommonThemedIcons.ErrorOn))]
   public class ShowOnlyInvalidItemsAction : ICheckableAction
   {
 

@@ -1,5 +1,4 @@
 using JetBrains.Application.DataContext;
-using JetBrains.Application.UI.ActionsRevised.Adapters;
 using JetBrains.Application.UI.ActionsRevised.Handlers;
 using JetBrains.Application.UI.ActionsRevised.Menu;
 using JetBrains.Application.UI.Actions;
@@ -13,7 +12,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Internal.CopyLocal
   /// </summary>
   [Action("CopyLocalFilesTreeDescriptor. ShowShowOnlyRedundantAction",
     "Show only redundant",
-    Icon = typeof(CommonThemedIcons.CommonThemedIcons.Bulb))]
+    Icon = typeof(CommonThemedIcons.Bulb))]
   public class ShowShowOnlyRedundantAction : ICheckableAction
   {
 

@@ -1,16 +1,11 @@
 using JetBrains.Application.UI.Actions.ActionManager;
 using JetBrains.Application.UI.ActionsRevised.Loader;
-using JetBrains.Application.UI.ActionsRevised.Updater;
 using JetBrains.Application.UI.ActionSystem.ActionBar;
 using JetBrains.Application.UI.Automation;
 using JetBrains.Application.UI.Components;
 using JetBrains.IDE.TreeBrowser;
-using JetBrains.IDE.UI.Automation;
 using JetBrains.IDE.UI.Extensions;
-using JetBrains.IDE.UI.Services;
-using JetBrains.IDE.UI.Services.Presenters;
 using JetBrains.Lifetimes;
-using JetBrains.Platform.UIInteractive.CommonUpdaters.Automation;
 using JetBrains.Platform.UIInteractive.Ide.TreeGridBrowser;
 using JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Internal.ProjectTracking.ViewModel;
 using JetBrains.MelbeTra.Resources.Shell;

@@ -1,0 +1,10 @@
+// Stand-in for the platform's definition of an action group: its entries, in order.
+using System.Collections.Generic;
+
+namespace JetBrains.Application.UI.ActionsRevised.Loader
+{
+  public interface IActionGroupDef : IActionDefWithId
+  {
+    IList<IActionNodeDef> RawChildren { get; }
+  }
+}

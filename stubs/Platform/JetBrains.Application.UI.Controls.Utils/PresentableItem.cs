@@ -1,0 +1,13 @@
+// Stand-in for the platform's presentation of an item: an empty text and no images, until a presenter fills them.
+using System.Collections.Generic;
+using JetBrains.UI.RichText;
+
+namespace JetBrains.Application.UI.Controls.Utils
+{
+  public class PresentableItem : IPresentableItem
+  {
+    public RichText RichText { get; set; } = new RichText();
+
+    public IList<PresentableItemImage> Images { get; } = new List<PresentableItemImage>();
+  }
+}

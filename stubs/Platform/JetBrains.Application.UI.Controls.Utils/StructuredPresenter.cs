@@ -1,0 +1,31 @@
+// Stand-in for the platform's presenter that presents each value by the handler of its type (the latest registered of
+// the types the value is of).
+using System;
+using System.Collections.Generic;
+using JetBrains.Application.UI.Controls.TreeView;
+
+namespace JetBrains.Application.UI.Controls.Utils
+{
+  public class StructuredPresenter<TNode, TItem>
+  {
+    private readonly List<KeyValuePair<Type, Action<object, TItem, TNode, PresentationState>>> myHandlers =
+      new List<KeyValuePair<Type, Action<object, TItem, TNode, PresentationState>>>();
+
+    public void Present<TValue>(Action<TValue, TItem, TNode, PresentationState> handler) =>
+      myHandlers.Add(new KeyValuePair<Type, Action<object, TItem, TNode, PresentationState>>(typeof(TValue),
+        (value, item, node, state) => handler((TValue) value, item, node, state)));
+
+    /// <summary>Presents the value into the item; false when no handler takes its type.</summary>
+    public bool PresentObject(object value, TItem item, TNode node, PresentationState state)
+    {
+      for (var i = myHandlers.Count - 1; i >= 0; i--)
+      {
+        if (!myHandlers[i].Key.IsInstanceOfType(value))
+          continue;
+        myHandlers[i].Value(value, item, node, state);
+        return true;
+      }
+      return false;
+    }
+  }
+}

@@ -1,0 +1,17 @@
+// Stand-in for the platform's offset in a document's text, as a number of its own kind.
+namespace JetBrains.DocumentModel
+{
+  public readonly struct DocOffset
+  {
+    private readonly int myValue;
+
+    private DocOffset(int value)
+    {
+      myValue = value;
+    }
+
+    public static explicit operator DocOffset(int value) => new DocOffset(value);
+
+    public static implicit operator int(DocOffset offset) => offset.myValue;
+  }
+}

@@ -1,0 +1,18 @@
+// Stand-in for the platform's text of a document's line, and its offsets by line and column.
+using JetBrains.Util.dataStructures.TypedIntrinsics;
+
+namespace JetBrains.DocumentModel
+{
+  public static class DocumentLineTextEx
+  {
+    /// <summary>The line's text, without its line break.</summary>
+    public static string GetLineText(this IDocument document, Int32<DocLine> line)
+    {
+      var start = document.GetLineStartOffset(line);
+      return document.GetText().Substring(start, document.GetLineEndOffsetNoLineBreak(line) - start);
+    }
+
+    public static DocumentOffset GetDocumentOffsetByCoords(this IDocument document, DocumentCoords coords) =>
+      new DocumentOffset(document, document.GetOffsetByCoords(coords));
+  }
+}

@@ -1,0 +1,74 @@
+// Stand-in for the platform's descriptor of a tree browser: the model it shows and how, its actions, its navigation and
+// its preview; it lives until its lifetime definition is ended; an update tells its views to show it again.
+using System;
+using JetBrains.Application.UI.Controls.TreeView;
+using JetBrains.Application.UI.Controls.Utils;
+using JetBrains.Application.UI.PopupLayout;
+using JetBrains.Application.UI.TreeModels;
+using JetBrains.Lifetimes;
+using JetBrains.ProjectModel;
+using JetBrains.UI.PreviewControls.EventsBased;
+
+namespace JetBrains.IDE.TreeBrowser
+{
+  public abstract class TreeModelBrowserDescriptorBase
+  {
+    protected readonly ISolution mySolution;
+    protected readonly Lifetime myLifetime;
+
+    protected TreeModelBrowserDescriptorBase(ISolution solution)
+    {
+      mySolution = solution;
+      myLifetime = LifetimeDefinition.Lifetime;
+    }
+
+    public LifetimeDefinition LifetimeDefinition { get; } = new LifetimeDefinition();
+
+    public virtual ISolution Solution => mySolution;
+
+    public abstract TreeModel Model { get; }
+
+    public virtual StructuredPresenter<TreeModelNode, IPresentableItem> Presenter => null;
+
+    public virtual string ActionBarID => null;
+
+    public virtual string ContextMenuID => null;
+
+    public virtual bool QuickSearchSupported => false;
+
+    /// <summary>When its views show the quick search box.</summary>
+    public virtual QuickSearchVisibilityBehavior QuickSearchVisibilityBehavior => QuickSearchVisibilityBehavior.Always;
+
+    /// <summary>Whether its views preview the code of the node selected.</summary>
+    public virtual PreviewSupport PreviewSupport => PreviewSupport.Enabled;
+
+    /// <summary>Lets the descriptor fill its views' action bar; false: the bar is not shown.</summary>
+    public virtual bool CustomizeActionBar(JetBrains.Application.UI.ActionSystem.ActionBar.IActionBar bar) => true;
+
+    /// <summary>The view model shown above its tree (e.g. a summary of the results); null for none.</summary>
+    public virtual JetBrains.Application.UI.UIAutomation.IAutomation SummaryAutomation => null;
+
+    /// <summary>True for a node that the filter matches; null for one that doesn't, whose children are searched; false for
+    /// one that is not searched.</summary>
+    public virtual bool? IsQuickSearchAccepted(TreeModelNode modelNode, string filter) => false;
+
+    /// <summary>Fires with each update asked for.</summary>
+    public event Action<UpdateKind> Updated;
+
+    public void Update(UpdateKind kind) => Updated?.Invoke(kind);
+
+    public void RequestUpdate(UpdateKind kind, bool immediate) => Update(kind);
+
+    /// <summary>Navigates to a node's value that can be navigated to.</summary>
+    public virtual bool Navigate(TreeModelNode node, PopupWindowContextSource windowContext, bool transferFocus,
+      TabOptions options = TabOptions.Default) =>
+      node.DataValue is INavigatable navigatable && navigatable.Navigate(mySolution, windowContext, transferFocus, options);
+
+    /// <summary>Null for no preview.</summary>
+    public virtual IPreviewControl PreviewCreateControl(Lifetime lifetime) => null;
+
+    public virtual void PreviewUpdate(IPreviewControl previewControl, TreeModelNode modelNode)
+    {
+    }
+  }
+}

@@ -1,0 +1,11 @@
+// Stand-in for the platform's kinds of update of a tree browser: of the presentations only, or of the tree's structure.
+namespace JetBrains.IDE.TreeBrowser
+{
+  public enum UpdateKind
+  {
+    Presentation,
+    Structure,
+    /// <summary>Of the model itself, built again.</summary>
+    FullUpdate
+  }
+}

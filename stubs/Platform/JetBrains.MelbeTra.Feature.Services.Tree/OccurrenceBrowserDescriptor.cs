@@ -1,0 +1,45 @@
+// Stand-in for the platform's descriptor of a browser of occurrences (search results): its title, the presenter of its
+// occurrences, the sections of the results set, the progress of a search, and the grouping chosen among its groupings.
+using System.Collections.Generic;
+using JetBrains.Application.Progress;
+using JetBrains.Application.UI.Controls.Utils;
+using JetBrains.Application.UI.TreeModels;
+using JetBrains.DataFlow;
+using JetBrains.IDE.TreeBrowser;
+using JetBrains.MelbeTra.Feature.Services.Occurrences;
+using JetBrains.ProjectModel;
+
+namespace JetBrains.MelbeTra.Feature.Services.Tree
+{
+  public abstract class OccurrenceBrowserDescriptor : TreeModelBrowserDescriptorBase
+  {
+    private readonly StructuredPresenter<TreeModelNode, IPresentableItem> myPresenter = new StructuredPresenter<TreeModelNode, IPresentableItem>();
+
+    protected OccurrenceBrowserDescriptor(ISolution solution) : base(solution)
+    {
+      Title = new Property<string>(myLifetime, "OccurrenceBrowserDescriptor.Title");
+      Progress = new Property<double?>(myLifetime, "OccurrenceBrowserDescriptor.Progress");
+    }
+
+    public IProperty<string> Title { get; }
+
+    /// <summary>The search's progress, from 0 to 1; null while it is not known.</summary>
+    public IProperty<double?> Progress { get; }
+
+    public override StructuredPresenter<TreeModelNode, IPresentableItem> Presenter => myPresenter;
+
+    /// <summary>The names of the groupings of the results, the plain list first.</summary>
+    public IList<string> Groupings { get; } = new List<string> {"None"};
+
+    protected virtual int DefaultGroupingIndex { get; set; }
+
+    /// <summary>The sections of the results set last.</summary>
+    public IList<OccurrenceSection> OccurrenceSections { get; private set; } = new List<OccurrenceSection>();
+
+    /// <summary>The results, one section of them.</summary>
+    protected virtual void SetResults(ICollection<IOccurrence> items, IProgressIndicator indicator = null, bool mergeKinds = true)
+    {
+      OccurrenceSections = new List<OccurrenceSection> {new OccurrenceSection(items)};
+    }
+  }
+}

@@ -1,0 +1,21 @@
+// Stand-in for the platform's cookie of the context that the PSI resolves in while it is held; the stand-ins resolve in
+// no context, so the cookie holds nothing.
+using System;
+
+namespace JetBrains.MelbeTra.Psi
+{
+  public sealed class CompilationContextCookie : IDisposable
+  {
+    private CompilationContextCookie()
+    {
+    }
+
+    public static CompilationContextCookie GetOrCreate(object resolveContext) => new CompilationContextCookie();
+
+    public static CompilationContextCookie GetExplicitUniversalContextIfNotSet() => new CompilationContextCookie();
+
+    public void Dispose()
+    {
+    }
+  }
+}

@@ -1,0 +1,13 @@
+// Stand-in for the platform's helpers of any element of the project model: whether it still stands, and the solution it
+// is in (a solution is its own).
+namespace JetBrains.ProjectModel
+{
+  public static class ProjectModelElementSolutionEx
+  {
+    public static bool IsValid(this IProjectModelElement element) =>
+      element is IProjectItem item ? item.IsValid() : !(element is ISolution solution) || solution.IsValid();
+
+    public static ISolution GetSolution(this IProjectModelElement element) =>
+      element as ISolution ?? (element as IProjectItem)?.GetSolution();
+  }
+}

@@ -1,0 +1,11 @@
+// Stand-in for the platform's named colours.
+namespace JetBrains.Util.Media
+{
+  public static class JetRgbaColors
+  {
+    public static readonly JetRgbaColor Navy = new JetRgbaColor(0, 0, 128);
+    public static readonly JetRgbaColor Olive = new JetRgbaColor(128, 128, 0);
+    public static readonly JetRgbaColor Red = new JetRgbaColor(255, 0, 0);
+    public static readonly JetRgbaColor DarkRed = new JetRgbaColor(139, 0, 0);
+  }
+}

@@ -1,0 +1,46 @@
+// Stand-in for the platform's tree grid of a model's nodes, presented by its presenter, whose nodes may be checked (the
+// host draws the grid): the checked state of each node, told when it changes.
+using System;
+using System.Collections.Generic;
+using System.Windows.Controls;
+using JetBrains.Application.Interop.NativeHook;
+using JetBrains.Application.UI.Actions.ActionManager;
+using JetBrains.Application.UI.Components;
+using JetBrains.Application.UI.Controls.Utils;
+using JetBrains.Application.UI.TreeModels;
+using JetBrains.IDE.TreeBrowser;
+using JetBrains.Lifetimes;
+using JetBrains.Platform.UIInteractive.Ide.TreeGridBrowser;
+
+namespace JetBrains.Application.UI.Controls.TreeGrid
+{
+  public class TreeGridPresentableView : UserControl
+  {
+    private readonly Dictionary<TreeModelNode, bool?> myCheckedStates = new Dictionary<TreeModelNode, bool?>();
+
+    public TreeGridPresentableView(Lifetime lifetime, ReentrancyGuardedActionInvocator invocator, TreeModelBrowserDescriptorBase descriptor,
+      IUIApplication environment, IActionManager actionManager, IWindowsHookManager windowsHookManager)
+    {
+    }
+
+    public StructuredPresenter<TreeModelNode, IPresentableItem> Presenter { get; set; }
+
+    public TreeModel Model { get; set; }
+
+    public bool IsCheckable { get; set; }
+
+    public bool? DefaultCheckedState { get; set; }
+
+    public event EventHandler CheckedStateChanged;
+
+    public bool? GetCheckedState(TreeModelNode node) => myCheckedStates.TryGetValue(node, out var state) ? state : DefaultCheckedState;
+
+    public void SetCheckedState(TreeModelNode node, bool? state)
+    {
+      if (GetCheckedState(node) == state)
+        return;
+      myCheckedStates[node] = state;
+      CheckedStateChanged?.Invoke(this, EventArgs.Empty);
+    }
+  }
+}

@@ -1,0 +1,67 @@
+// Stand-in for the platform's class of a tool window: showing it makes its instance (the host draws no window), whose
+// content is made by the content factory registered, for as long as the instance is open; closing it ends the instance.
+using System;
+using JetBrains.Lifetimes;
+
+namespace JetBrains.Application.UI.ToolWindowManagement
+{
+  public class ToolWindowClass
+  {
+    private Func<Lifetime, object> myEmptyContent;
+    private Func<Lifetime, ToolWindowInstance, object> myInstanceContent;
+
+    public ToolWindowClass(Type descriptorType)
+    {
+      DescriptorType = descriptorType;
+    }
+
+    public Type DescriptorType { get; }
+
+    /// <summary>The open instance, or null.</summary>
+    public ToolWindowInstance Instance { get; private set; }
+
+    /// <summary>Makes the content of each instance opened while the lifetime lasts.</summary>
+    public void RegisterEmptyContent(Lifetime lifetime, Func<Lifetime, object> createContent)
+    {
+      myEmptyContent = createContent;
+      lifetime.OnTermination(() =>
+      {
+        if (myEmptyContent == createContent)
+          myEmptyContent = null;
+      });
+    }
+
+    /// <summary>Makes the content of each instance opened while the lifetime lasts, given the instance; the title and
+    /// the icon are the descriptor's when null.</summary>
+    public void RegisterInstance(Lifetime lifetime, string title, JetBrains.UI.Icons.IconId icon,
+      Func<Lifetime, ToolWindowInstance, object> createContent)
+    {
+      myInstanceContent = createContent;
+      lifetime.OnTermination(() =>
+      {
+        if (myInstanceContent == createContent)
+          myInstanceContent = null;
+      });
+    }
+
+    public ToolWindowInstance Show(bool activate = false)
+    {
+      if (Instance == null)
+      {
+        Instance = new ToolWindowInstance(this);
+        if (myInstanceContent != null)
+          Instance.Content = myInstanceContent(Instance.Lifetime, Instance);
+        else if (myEmptyContent != null)
+          Instance.Content = myEmptyContent(Instance.Lifetime);
+      }
+      Instance.Show(activate);
+      return Instance;
+    }
+
+    public void Close()
+    {
+      Instance?.Close();
+      Instance = null;
+    }
+  }
+}

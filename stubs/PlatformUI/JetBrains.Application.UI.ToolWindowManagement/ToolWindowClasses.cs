@@ -1,0 +1,25 @@
+// Stand-in for the platform's classes of tool windows, one a descriptor.
+using System;
+using System.Collections.Generic;
+
+namespace JetBrains.Application.UI.ToolWindowManagement
+{
+  public class ToolWindowClasses
+  {
+    private readonly Dictionary<Type, ToolWindowClass> myClasses = new Dictionary<Type, ToolWindowClass>();
+
+    public ToolWindowClass this[ToolWindowDescriptor descriptor] => Get(descriptor.GetType());
+
+    public ToolWindowClass GetItem<TDescriptor>() where TDescriptor : ToolWindowDescriptor => Get(typeof(TDescriptor));
+
+    private ToolWindowClass Get(Type descriptorType)
+    {
+      lock (myClasses)
+      {
+        if (!myClasses.TryGetValue(descriptorType, out var toolWindowClass))
+          myClasses[descriptorType] = toolWindowClass = new ToolWindowClass(descriptorType);
+        return toolWindowClass;
+      }
+    }
+  }
+}

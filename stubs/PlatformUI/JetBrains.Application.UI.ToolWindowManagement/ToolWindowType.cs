@@ -1,0 +1,10 @@
+// Stand-in for the platform's types of tool windows.
+namespace JetBrains.Application.UI.ToolWindowManagement
+{
+  public enum ToolWindowType
+  {
+    SingletonToolWindow,
+    Output,
+    MultiInstance
+  }
+}

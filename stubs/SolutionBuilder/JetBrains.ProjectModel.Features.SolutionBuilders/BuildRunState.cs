@@ -1,0 +1,15 @@
+// Stand-in for the platform's state of a build request: a failed build is finished too.
+using System;
+
+namespace JetBrains.ProjectModel.Features.SolutionBuilders
+{
+  [Flags]
+  public enum BuildRunState
+  {
+    NotRunning = 0,
+    Running = 1,
+    Started = Running,
+    Finished = 2,
+    Failed = Finished | 4
+  }
+}

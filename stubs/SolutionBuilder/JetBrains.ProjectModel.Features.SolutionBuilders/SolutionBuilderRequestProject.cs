@@ -1,0 +1,23 @@
+// Stand-in for the platform's project of a build request, with the state of its build and the events it logged.
+using JetBrains.DataFlow;
+using JetBrains.Lifetimes;
+using JetBrains.Platform.BuildEvents;
+
+namespace JetBrains.ProjectModel.Features.SolutionBuilders
+{
+  public class SolutionBuilderRequestProject
+  {
+    public SolutionBuilderRequestProject(Lifetime lifetime, IProject project)
+    {
+      Project = project;
+      State = new Property<BuildRunState>(lifetime, "SolutionBuilderRequestProject.State");
+      BuildEvents = new ListEvents<BuildEvent>(lifetime, "SolutionBuilderRequestProject.BuildEvents");
+    }
+
+    public IProject Project { get; }
+
+    public IProperty<BuildRunState> State { get; }
+
+    public ListEvents<BuildEvent> BuildEvents { get; }
+  }
+}

@@ -1,0 +1,84 @@
+using System.Collections.Generic;
+using System.IO;
+using JetBrains.Application;
+using JetBrains.Application.BuildScript.Application.Zones;
+using JetBrains.Application.Catalogs;
+using JetBrains.Application.Components;
+using JetBrains.Application.DataContext;
+using JetBrains.Application.Settings;
+using JetBrains.Application.UI.Actions.ActionManager;
+using JetBrains.Application.UI.Progress;
+using JetBrains.Application.UI.ToolWindowManagement;
+using JetBrains.Application.platforms;
+using JetBrains.Lifetimes;
+using JetBrains.MelbeTra.Psi;
+using JetBrains.MelbeTra.Psi.Files;
+using JetBrains.ProjectModel;
+using JetBrains.ProjectModel.DataContext;
+using JetBrains.ProjectModel.Impl;
+using JetBrains.ProjectModel.Properties;
+using JetBrains.ProjectModel.Update;
+using JetBrains.Util;
+using NUnit.Framework;
+
+namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Tests
+{
+  /// <summary>The IDE with its internal tools and WPF UI.</summary>
+  public interface IBuilderTestZone : IInternalVisibilityZone, IWpfUIEnvZone
+  {
+  }
+
+  /// <summary>The shell's components and an open solution's, which the containers make as the IDE does (each when it is
+  /// first asked for: WPF's views can't be made under Mono), and the data context that the IDE runs the actions in.</summary>
+  public sealed class BuilderSolution : System.IDisposable
+  {
+    private readonly LifetimeDefinition myLifetime = new LifetimeDefinition();
+
+    public BuilderSolution(params object[] hostParts)
+    {
+      Settings = new SettingsStore();
+      // The catalog of the product: the part and the solution builder; the platform's parts are put in by hand.
+      var folder = Path.Combine(Path.GetTempPath(), "036-ide-" + Path.GetRandomFileName());
+      Directory.CreateDirectory(folder);
+      foreach (var type in new[] {typeof(Actions.SwitchBuilder), typeof(ProjectModel.Features.SolutionBuilders.SolutionBuilder)})
+        File.Copy(type.Assembly.Location, Path.Combine(folder, Path.GetFileName(type.Assembly.Location)));
+      var catalog = ComponentCatalog.Create(FileSystemPath.Parse(folder), null, typeof(IBuilderTestZone));
+      var catalogSet = new ShellPartCatalogSet(catalog);
+      Shell = new ComponentContainer(myLifetime.Lifetime, "Shell").RegisterCatalog<ShellComponentAttribute>(catalogSet)
+        .Register(Settings).Register(new JetBrains.Application.Threading.ShellLocks()).Register(new ActionManager())
+        .Register(new ToolWindowManager()).Register(new UITaskExecutor());
+      foreach (var part in hostParts)
+        Shell.Register(part);
+      Solution = new SolutionElement(FileSystemPath.Parse(Path.Combine(Path.GetTempPath(), "builder.sln")), null, null, null, null);
+      Container = new ComponentContainer(myLifetime.Lifetime, "Solution").RegisterCatalog<SolutionComponentAttribute>(catalogSet)
+        .Register(Solution).Register(new SolutionOwner()).Register(new PsiServices(new PsiFiles())).ChainTo(Shell);
+      SolutionModelEx.AttachComponentContainer(Solution, Container);
+      DataContexts = new DataContexts();
+      DataContexts.RegisterDataRule(myLifetime.Lifetime, "Solution", ProjectModelDataConstants.SOLUTION, _ => (ISolution) Solution);
+      DataContexts.RegisterDataRule(myLifetime.Lifetime, "Components", DataContextComponentsEx.ComponentContainer, _ => (IComponentContainer) Container);
+    }
+
+    public SettingsStore Settings { get; }
+    public ComponentContainer Shell { get; }
+    public SolutionElement Solution { get; }
+    public ComponentContainer Container { get; }
+    public DataContexts DataContexts { get; }
+    public IDataContext Context => DataContexts.Empty;
+    public Lifetime Lifetime => myLifetime.Lifetime;
+
+    public T Get<T>() where T : class => Solution.GetComponent<T>();
+
+    /// <summary>A project of the solution, whose file is in the solution's folder.</summary>
+    public IProject AddProject(string name)
+    {
+      var descriptor = ProjectDescriptor.CreateByProjectFile(System.Guid.NewGuid(),
+        new UnknownProjectProperties(new List<System.Guid>(), PlatformID.CreateFromName(".NETFramework", new System.Version(4, 8)), null), null,
+        new ProjectFileDescriptor(Solution.Location.Directory.Combine(name + ".csproj"), null));
+      var project = new ProjectImpl(descriptor, Container);
+      Solution.Projects.Add(project);
+      return project;
+    }
+
+    public void Dispose() => myLifetime.Terminate();
+  }
+}
