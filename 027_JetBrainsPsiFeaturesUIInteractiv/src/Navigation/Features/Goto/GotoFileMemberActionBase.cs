@@ -3,6 +3,7 @@ using JetBrains.Annotations;
 using JetBrains.Application;
 using JetBrains.Application.ActivityTrackingNew;
 using JetBrains.Application.DataContext;
+using JetBrains.Application.StdApplicationUI;
 using JetBrains.Application.UI.ActionSystem;
 using JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu;
 using JetBrains.Application.UI.Actions;
@@ -51,7 +52,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Navigation.Features.Goto
       var myController = context.GetData(FileMemberController);
       if (myController != null)
       {
-        context.TryGetComponent<UsageStatistics>()?.TrackAction("GotoClassMember.Twice");
+        context.TryGetComponent<Application.ActivityTrackingNew.UsageStatistics>()?.TrackAction("GotoClassMember.Twice");
         myController.Model.IsCheckBoxChecked.Value = !myController.Model.IsCheckBoxChecked.Value;
         return;
       }

@@ -1,5 +1,6 @@
 using System;
 using JetBrains.Application.DataContext;
+using JetBrains.Application.StdApplicationUI;
 using JetBrains.Application.UI.ActionSystem;
 using JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu;
 using JetBrains.Application.UI.Actions;

@@ -1,5 +1,6 @@
 using System;
 using JetBrains.Application.DataContext;
+using JetBrains.Application.StdApplicationUI;
 using JetBrains.Application.UI.ActionSystem;
 using JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu;
 using JetBrains.Application.UI.Actions;
@@ -14,7 +15,6 @@ using JetBrains.ProjectModel.DataContext;
 using JetBrains.MelbeTra.Daemon;
 using JetBrains.MelbeTra.Feature.Services.Navigation.Goto.Controllers;
 using JetBrains.MelbeTra.Feature.Services.Navigation.Goto.ItemProviders;
-using JetBrains.MelbeTra.Feature.Services.Navigation.Goto.Misc;
 using JetBrains.MelbeTra.Feature.Services.Navigation.Goto.ProvidersAPI;
 using JetBrains.MelbeTra.Features.Navigation.Features.FindResultsBrowser;
 using JetBrains.MelbeTra.Features.Navigation.Features.GoToHierarchy;

@@ -63,7 +63,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Navigation.Features.Goto
       {
         // Null when no search popup is open; then the cycle starts at everything search.
         var gotoByNameController = context?.GetData(GotoController);
-        var tracking = Shell.Instance.GetComponent<UsageStatistics>();
+        var tracking = Shell.Instance.GetComponent<Application.ActivityTrackingNew.UsageStatistics>();
         // Each press moves one step along the cycle: everything, then type, then text, then back
         // to everything. A text controller leads back to everything.
         if (gotoByNameController == null || gotoByNameController is GotoTextController)
