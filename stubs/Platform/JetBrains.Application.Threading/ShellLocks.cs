@@ -33,6 +33,23 @@ namespace JetBrains.Application.Threading
       return new Cookie(myLock.ExitReadLock);
     }
 
+    /// <summary>Whether the calling thread holds the write lock.</summary>
+    public bool IsWriteLockHeld() => myLock.IsWriteLockHeld;
+
+    /// <summary>Lets go of the read locks that the calling thread holds, and takes them again when the lifetime ends, so
+    /// that writers may work meanwhile (e.g. while the thread waits in a nested message loop).</summary>
+    public void HideReadLocks(JetBrains.Lifetimes.Lifetime lifetime)
+    {
+      var count = myLock.RecursiveReadCount;
+      for (var i = 0; i < count; i++)
+        myLock.ExitReadLock();
+      lifetime.OnTermination(() =>
+      {
+        for (var i = 0; i < count; i++)
+          myLock.EnterReadLock();
+      });
+    }
+
     private sealed class Cookie : IDisposable
     {
       private Action myRelease;

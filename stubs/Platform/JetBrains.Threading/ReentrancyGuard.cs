@@ -41,6 +41,25 @@ namespace JetBrains.Threading
     /// <summary>Runs the action after the guarded action that runs on the thread; at once when none runs.</summary>
     public void Queue(string name, Action action) => ExecuteOrQueue(name, action);
 
+    /// <summary>Runs the action, inside which guarded actions run at once rather than after the guarded action that runs
+    /// on the thread; those queued before stay queued.</summary>
+    public void AllowNestedExecution(string name, Action action)
+    {
+      var executing = myExecuting.Value;
+      var queue = myQueue.Value;
+      myExecuting.Value = false;
+      myQueue.Value = new Queue<Action>();
+      try
+      {
+        action();
+      }
+      finally
+      {
+        myExecuting.Value = executing;
+        myQueue.Value = queue;
+      }
+    }
+
     /// <summary>Whether a guarded action runs on the thread.</summary>
     public bool IsExecuting => myExecuting.Value;
 

@@ -49,6 +49,10 @@ namespace JetBrains.DataFlow
       return result;
     }
 
+    /// <summary>The target is true while both sources are, now and on each change while the lifetime lives.</summary>
+    public static void CreateAndMultibinding(Lifetime lifetime, IProperty<bool> source1, IProperty<bool> source2, IProperty<bool> target) =>
+      Create2(lifetime, source1, source2, target, (value1, value2) => value1 && value2);
+
     /// <summary>A property that is true while either source is, while the lifetime lives.</summary>
     public static IProperty<bool> CreateOr(Lifetime lifetime, IProperty<bool> source1, IProperty<bool> source2)
     {

@@ -6,6 +6,7 @@ using JetBrains.Application.I18n;
 using JetBrains.Application.Interruption;
 using JetBrains.Application.Parts;
 using JetBrains.Application.Progress;
+using JetBrains.Application.StdApplicationUI;
 using JetBrains.Application.StdApplicationUI.StatusBars;
 using JetBrains.Application.Threading;
 using JetBrains.Application.UI.Components;
@@ -21,7 +22,7 @@ using JetBrains.Application.Interop.NativeHook;
 using JetBrains.Diagnostics;
 using JetBrains.ProjectModel;
 using JetBrains.Threading;
-using JetBrains.UI.PopupLayout;
+using JetBrains.Application.UI.WindowManagement;
 using JetBrains.UI.StdApplicationUI;
 
 namespace JetBrains.PsiFeatures.UIInteractive.Features.Environment.PsiCacheNotifier

@@ -55,7 +55,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.ExternalSources.Pdb.Folde
     {
       var folderDialog = new FolderBrowserDialog
       {
-        RootFolder = Environment.SpecialFolder.MyComputer
+        RootFolder = System.Environment.SpecialFolder.MyComputer
       };
 
       if (myTargetFolderTextBox.Text != "")
@@ -78,7 +78,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.ExternalSources.Pdb.Folde
     {
       var folderDialog = new FolderBrowserDialog
       {
-        RootFolder = Environment.SpecialFolder.MyComputer
+        RootFolder = System.Environment.SpecialFolder.MyComputer
       };
 
       if (mySourceFolderTextBox.Text != "")
