@@ -1,6 +1,9 @@
 using System;
 using System.Linq;
 using JetBrains.Application.changes;
+using JetBrains.Application.DataContext;
+using JetBrains.Application.UI.Actions;
+using JetBrains.Application.UI.ToolWindowManagement;
 using JetBrains.DocumentManagers;
 using JetBrains.MelbeTra.Feature.Services.DebuggerVs;
 using JetBrains.PsiFeatures.VisualStudio.Debugger.Breakpoints;
@@ -40,6 +43,20 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
       synchronizer.SetEnabled(changed, false);
       Assert.That(breakpoint.Enabled, Is.False);
       Assert.That(Synchronized(descriptor => !descriptor.Enabled).Condition, Is.EqualTo("i > 3"));
+    }
+
+    /// <summary>The Windows menu's command of the breakpoints window, run in the IDE's data context.</summary>
+    [Test]
+    public void ShowsTheBreakpointsWindowWhenASolutionIsOpen()
+    {
+      var windows = new ToolWindowManager();
+      using var solution = new DebuggerSolution(new VisualStudio(), windows);
+      var action = new BreakpointsStackWindowActionHandler();
+      Assert.That(action.Update(new DataContexts().Empty, new ActionPresentation(), null), Is.False, "no solution");
+      Assert.That(action.Update(solution.Context, new ActionPresentation(), null), Is.True);
+
+      action.Execute(solution.Context, null);
+      Assert.That(windows.Classes.GetItem<BreakpointsWindowDescriptor>().Instance.Visible.Value, Is.True);
     }
   }
 }
