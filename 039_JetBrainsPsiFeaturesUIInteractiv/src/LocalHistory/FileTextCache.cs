@@ -8,7 +8,6 @@ using JetBrains.Application.changes;
 using JetBrains.Application.PersistentMap;
 using JetBrains.Application.Progress;
 using JetBrains.Application.Settings;
-using JetBrains.Application.Settings.Implementation;
 using JetBrains.Application.Threading;
 using JetBrains.DataFlow;
 using JetBrains.DocumentManagers;

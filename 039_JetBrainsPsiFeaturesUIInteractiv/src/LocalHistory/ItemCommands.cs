@@ -1,6 +1,7 @@
 using System.Collections.ObjectModel;
 using System.Windows.Controls;
 using JetBrains.Application.UI.Commands;
+using JetBrains.ProjectModel;
 
 namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory
 {

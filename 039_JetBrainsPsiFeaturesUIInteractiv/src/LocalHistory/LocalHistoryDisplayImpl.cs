@@ -16,7 +16,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory
   /// </summary>
   [SolutionComponent]
   [ZoneMarker(typeof(IUIInteractiveEnvZone))]
-  internal class LocalHistoryDisplayImpl : LocalHistoryDisplay
+  internal class LocalHistoryDisplayImpl : LocalHistoryDisplay, JetBrains.Application.Components.IHideImplementation<LocalHistoryDisplay>
   {
     public LocalHistoryDisplayImpl(Lifetime lifetime, ISolution solution, ISettingsStore store, ThemeManager themeManager, FontsManager fontsManager)
       : base(lifetime, solution, store, themeManager, fontsManager)

@@ -18,20 +18,14 @@ using JetBrains.Application.Threading;
 using JetBrains.DataFlow;
 using JetBrains.DocumentModel;
 using JetBrains.DocumentModel.Transactions;
-using JetBrains.DocumentModel.Transactions.Changes;
 using JetBrains.DocumentManagers;
 
 using JetBrains.IDE.ResultList;
 using JetBrains.ProjectModel;
 using JetBrains.ProjectModel.DataContext;
-using JetBrains.ProjectModel.Features.Indices.FileViewer.ModelViewers;
-using JetBrains.MelbeTra.Feature.Services.Protocol;
 using JetBrains.MelbeTra.Psi.Caches;
 using JetBrains.MelbeTra.Resources.Shell;
 using JetBrains.Threading;
-using JetBrains.UI.ActionsRevised.Legacy;
-using JetBrains.UI.Application.PluginSupport;
-using JetBrains.UI.PopupWindowManager;
 using JetBrains.Util;
 using JetBrains.Util.PersistentMap;
 

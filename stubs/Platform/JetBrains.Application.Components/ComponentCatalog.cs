@@ -87,7 +87,8 @@ namespace JetBrains.Application.Components
       }
     }
 
-    /// <summary>False also for a method whose signature names an assembly that this runtime lacks (WPF's, under Mono).</summary>
+    /// <summary>False also for a method whose signature names an assembly, or a type of one, that this runtime lacks
+    /// (WPF's, under Mono, or a stand-in of WPF's that has only some of its types).</summary>
     private static bool IsMainMethod(MethodInfo method)
     {
       try
@@ -95,6 +96,10 @@ namespace JetBrains.Application.Components
         return method.IsDefined(typeof(PublicStaticIntMainAttribute), false);
       }
       catch (System.IO.FileNotFoundException)
+      {
+        return false;
+      }
+      catch (TypeLoadException)
       {
         return false;
       }

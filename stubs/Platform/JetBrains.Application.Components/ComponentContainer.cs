@@ -199,7 +199,7 @@ namespace JetBrains.Application.Components
       }
       catch (TargetInvocationException exception)
       {
-        System.Console.WriteLine("DEBUG " + type + ": " + exception.InnerException); throw exception.InnerException;
+        throw exception.InnerException;
       }
       myCreating.Remove(type);
       myComponents[type] = component;
@@ -209,6 +209,21 @@ namespace JetBrains.Application.Components
     }
 
     public JetBrains.Application.Threading.IThreading Threading => GetComponents<JetBrains.Application.Threading.IThreading>().FirstOrDefault();
+
+    /// <summary>Makes an object of the type, not kept as a component, with its constructor's parameters taken from the
+    /// container.</summary>
+    public object Create(Type type)
+    {
+      var constructor = type.GetConstructors().OrderByDescending(c => c.GetParameters().Length).First();
+      try
+      {
+        return constructor.Invoke(constructor.GetParameters().Select(p => ResolveParameter(p, type)).ToArray());
+      }
+      catch (TargetInvocationException exception)
+      {
+        throw exception.InnerException;
+      }
+    }
 
     /// <summary>A dependency on a component taken when first asked for.</summary>
     private ILazy<T> LaterComponent<T>(ParameterInfo parameter, Type requester) => new LazyComponent<T>(() => Later<T>(parameter, requester).Value);

@@ -45,7 +45,8 @@ namespace JetBrains.Application.Settings
         if (myValues.TryGetValue(property, out value))
           return (TValue) value;
       }
-      return (TValue) property.GetCustomAttribute<SettingsEntryAttribute>().DefaultValue;
+      // A null default of a value type is the type's default value.
+      return property.GetCustomAttribute<SettingsEntryAttribute>().DefaultValue is TValue defaultValue ? defaultValue : default(TValue);
     }
 
     public void SetValue<TKey, TValue>(Expression<Func<TKey, TValue>> entry, TValue value)

@@ -4,5 +4,17 @@ namespace JetBrains.Application.UI.UIAutomation
 {
   public class EitherControl
   {
+    public EitherControl()
+    {
+    }
+
+    /// <summary>Holds the control (a WinForms control or a WPF element) while the lifetime lasts.</summary>
+    public EitherControl(JetBrains.Lifetimes.Lifetime lifetime, object control)
+    {
+      Control = control;
+      lifetime.OnTermination(() => Control = null);
+    }
+
+    public object Control { get; private set; }
   }
 }

@@ -12,9 +12,10 @@ namespace JetBrains.ProjectModel
     public static Task<IEnumerable<T>> GetComponentsAsync<T>(this ISolution solution) =>
       Task.FromResult((solution as IComponentContainer)?.GetComponents<T>() ?? Enumerable.Empty<T>());
 
-    /// <summary>The solution's components of the type: those of its container, for a solution that is one.</summary>
+    /// <summary>The solution's components of the type: those of its container, for a solution that is one, else those of
+    /// the container attached to it.</summary>
     public static IEnumerable<T> GetComponents<T>(this ISolution solution) =>
-      (solution as IComponentContainer)?.GetComponents<T>() ?? Enumerable.Empty<T>();
+      (solution as IComponentContainer ?? SolutionModelEx.TryGetComponentContainer(solution))?.GetComponents<T>() ?? Enumerable.Empty<T>();
 
     public static SolutionLifetimes GetSolutionLifetimes(this ISolution solution) => solution.GetComponent<SolutionLifetimes>();
 

@@ -43,11 +43,13 @@ namespace JetBrains.ProjectModel
       /// <summary>The project of the files outside the solution's projects.</summary>
       public IProjectFolder MiscFilesProject => ourMiscFiles.GetValue(solution, _ => new MiscFilesProjectFolder());
 
-      /// <summary>The project files of the location: the projects' own files and the miscellaneous files.</summary>
+      /// <summary>The project files of the location: the projects' own files, the files in their folders and the
+      /// miscellaneous files.</summary>
       public IEnumerable<IProjectFile> FindProjectItemsByLocation(FileSystemPath location)
       {
         var projects = (solution as Impl.SolutionElement)?.Projects ?? (IEnumerable<IProject>) Array.Empty<IProject>();
-        return projects.Select(project => project.ProjectFile).Concat(solution.MiscFilesProject.Files)
+        return projects.Select(project => project.ProjectFile).Concat(projects.SelectMany(project => project.GetAllProjectFiles()))
+          .Concat(solution.MiscFilesProject.Files)
           .Where(file => file != null && file.Location.Equals(location)).ToList();
       }
 

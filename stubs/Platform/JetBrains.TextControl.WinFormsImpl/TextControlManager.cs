@@ -13,7 +13,20 @@ namespace JetBrains.TextControl.WinFormsImpl
     public TextControlManager(RunningTextControls runningTextControls)
     {
       myRunningTextControls = runningTextControls;
+      FocusedTextControl.Change.Advise(JetBrains.Lifetimes.Lifetime.Eternal, textControl =>
+      {
+        if (textControl != null)
+          LastFocusedTextControl.Value = textControl;
+      });
     }
+
+    public JetBrains.DataFlow.IProperty<ITextControl> FocusedTextControl { get; } =
+      new JetBrains.DataFlow.Property<ITextControl>("TextControlManager.FocusedTextControl");
+
+    public JetBrains.DataFlow.IProperty<ITextControl> LastFocusedTextControl { get; } =
+      new JetBrains.DataFlow.Property<ITextControl>("TextControlManager.LastFocusedTextControl");
+
+    public System.Collections.Generic.ICollection<ITextControl> VisibleTextControls => myRunningTextControls.TextControls;
 
     public T CreateTextControl<T>(CreateParams createParams) where T : class, ITextControl
     {

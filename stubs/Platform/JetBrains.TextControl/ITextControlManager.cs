@@ -5,5 +5,14 @@ namespace JetBrains.TextControl
   {
     /// <summary>A text control of the parameters' document, which runs until their lifetime ends.</summary>
     T CreateTextControl<T>(CreateParams createParams) where T : class, ITextControl;
+
+    /// <summary>The text control that has the keyboard, as the host sets it; null when none has.</summary>
+    JetBrains.DataFlow.IProperty<ITextControl> FocusedTextControl { get; }
+
+    /// <summary>The text control that had the keyboard last.</summary>
+    JetBrains.DataFlow.IProperty<ITextControl> LastFocusedTextControl { get; }
+
+    /// <summary>The text controls that run.</summary>
+    System.Collections.Generic.ICollection<ITextControl> VisibleTextControls { get; }
   }
 }

@@ -21,6 +21,13 @@ namespace JetBrains.Util.Logging
 
     public static ILogger GetLogger(string category) => LogManager.Instance.GetLogger(category);
 
+    /// <summary>Logs the message as an error of the root logger when the condition is false.</summary>
+    public static void Assert(bool condition, string message)
+    {
+      if (!condition)
+        ourRoot.Log(LoggingLevel.ERROR, message);
+    }
+
     /// <summary>The folder that file logs go to: JetLogs in the temporary folder.</summary>
     public static FileSystemPath LogFolderPath => FileSystemPath.Parse(Path.Combine(Path.GetTempPath(), "JetLogs"));
 

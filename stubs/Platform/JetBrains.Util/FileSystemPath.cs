@@ -34,6 +34,9 @@ namespace JetBrains.Util
     /// <summary>The text the path was parsed from, relative when it was given so.</summary>
     internal string Text => myText;
 
+    /// <summary>As TryParse; the strategy only decides how the text is shared in memory.</summary>
+    public static FileSystemPath TryParse(string path, FileSystemPathInternStrategy internStrategy) => TryParse(path);
+
     /// <summary>Empty for null, empty or malformed text.</summary>
     public static FileSystemPath TryParse(string path)
     {

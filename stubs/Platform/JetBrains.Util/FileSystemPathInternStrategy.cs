@@ -6,6 +6,7 @@ namespace JetBrains.Util
     Default,
     INTERN,
     DontIntern,
-    None
+    None,
+    GENERAL
   }
 }

@@ -23,6 +23,9 @@ namespace JetBrains.Util
     /// <summary>The lines of the text, split at CR LF, LF or CR.</summary>
     public static string[] SplitByNewLine(this string text) => text.Split(new[] {"\r\n", "\n", "\r"}, System.StringSplitOptions.None);
 
+    /// <summary>The lines of the text, at most so many: the last holds the rest of the text.</summary>
+    public static string[] SplitByNewLine(this string text, int maxCount) => text.Split(new[] {"\r\n", "\n", "\r"}, maxCount, System.StringSplitOptions.None);
+
     /// <summary>The enum member named by the text; the enum's default for null or empty text.</summary>
     public static T ToEnum<T>(this string text, bool ignoreCase = true) where T : struct
     {

@@ -7,6 +7,10 @@ namespace JetBrains.Application.UI.Components.Fonts
   [ShellComponent]
   public class FontsManager
   {
+    /// <summary>The font of code in the editor.</summary>
+    public JetBrains.DataFlow.IProperty<EitherFont> DefaultCodeFont { get; } =
+      new JetBrains.DataFlow.Property<EitherFont>("FontsManager.DefaultCodeFont", new EitherFont("Consolas", 10));
+
     public void AllowFormAutoScaling(Form form)
     {
       form.AutoScaleMode = AutoScaleMode.Font;

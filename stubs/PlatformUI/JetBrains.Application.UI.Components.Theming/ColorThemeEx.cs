@@ -8,5 +8,11 @@ namespace JetBrains.Application.UI.Components.Theming
 
     public static System.Drawing.Color GetGDIColor(this ColorTheme theme, ThemeColor color) =>
       theme.Colors.TryGetValue(color.Name, out var value) ? value : color.LightColor;
+
+    public static System.Windows.Media.Color GetWPFColor(this ColorTheme theme, ThemeColor color)
+    {
+      var value = theme.GetGDIColor(color);
+      return System.Windows.Media.Color.FromArgb(value.A, value.R, value.G, value.B);
+    }
   }
 }

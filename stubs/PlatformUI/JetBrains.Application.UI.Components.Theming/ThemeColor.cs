@@ -6,7 +6,14 @@ namespace JetBrains.Application.UI.Components.Theming
     public static readonly ThemeColor ToolWindowBackground = new ThemeColor("ToolWindowBackground", System.Drawing.SystemColors.Window);
     public static readonly ThemeColor ToolWindowForeground = new ThemeColor("ToolWindowForeground", System.Drawing.SystemColors.WindowText);
     public static readonly ThemeColor ControlLinkText = new ThemeColor("ControlLinkText", System.Drawing.SystemColors.HotTrack);
+    public static readonly ThemeColor ControlLinkTextPressed = new ThemeColor("ControlLinkTextPressed", System.Drawing.SystemColors.Highlight);
     public static readonly ThemeColor DialogFooterBackground = new ThemeColor("DialogFooterBackground", System.Drawing.SystemColors.Control);
+    public static readonly ThemeColor ScrollBarTrack = new ThemeColor("ScrollBarTrack", System.Drawing.SystemColors.ScrollBar);
+    public static readonly ThemeColor WindowText = new ThemeColor("WindowText", System.Drawing.SystemColors.WindowText);
+    public static readonly ThemeColor TextBoxBackground = new ThemeColor("TextBoxBackground", System.Drawing.SystemColors.Window);
+    public static readonly ThemeColor SearchHighlightForeground = new ThemeColor("SearchHighlightForeground", System.Drawing.SystemColors.HighlightText);
+    public static readonly ThemeColor SearchHighlightBackground = new ThemeColor("SearchHighlightBackground", System.Drawing.SystemColors.Highlight);
+    public static readonly ThemeColor Control = new ThemeColor("Control", System.Drawing.SystemColors.Control);
     public static readonly ThemeColor DialogFooterForeground = new ThemeColor("DialogFooterForeground", System.Drawing.SystemColors.ControlText);
 
     public ThemeColor(string name, System.Drawing.Color lightColor)

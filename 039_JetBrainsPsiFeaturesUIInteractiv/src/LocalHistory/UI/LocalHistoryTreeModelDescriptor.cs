@@ -23,6 +23,8 @@ using JetBrains.PsiFeatures.UIInteractive.Core.Tree.TreePsiBrowser;
 using JetBrains.MelbeTra.Feature.Services.Tree;
 using JetBrains.ProjectModel;
 using JetBrains.Util;
+using JetBrains.UI.PreviewControls.EventsBased;
+using TreeModelBrowserDescriptorPsi = JetBrains.PsiFeatures.UIInteractive.Core.Tree.TreePsiBrowser.TreeModelBrowserDescriptorPsi;
 
 
 namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory.UI
@@ -56,7 +58,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory.UI
       var grouping = groupings.Groupings.First();
       myTreeModel = new TreeGroupModel<ILocalHistoryItem>
       {
-        GroupProviders = grouping.Groups,
+        GroupProviders = grouping.GroupProviders,
         Items = filteredHistory.FilteredHistory,
         Comparer = DelegatingComparer<TreeModelNode, object>.Create(source => source.DataValue,
           new TimeStampEqualityComparer())

@@ -11,7 +11,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory.Providers.Bracke
     protected override Control BuildView(LocalHistoryBracketItem item, ILocalHistoryDisplay display)
     {
       // The name is drawn in bold with the display's text brush on a transparent background.
-      var textBlock = new TextBlock(new Bold(new Run(item.DisplayName)))
+      var textBlock = new TextBlock(new Bold(new Run(item.DisplayName.Text)))
       {
         Foreground = display.TextBrush,
         Background = new SolidColorBrush(Colors.Transparent)

@@ -6,7 +6,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory.Providers.Bracke
   /// <summary>
   /// Always created with isValid false and shown with the reset icon.
   /// </summary>
-  public class RevertedLocalHistoryBracketItem : LocalHistoryBracketItem
+  public class RevertedLocalHistoryBracketItem : LocalHistoryBracketItem, IRevertedHistoryItem
   {
     public RevertedLocalHistoryBracketItem(string itemId, string name, int numFilesAffected, DateTime timeStamp,
       ILocalHistoryProvider originatingProvider, string customDisplayName = null)

@@ -2,7 +2,6 @@ using System.Linq.Expressions;
 using JetBrains.Application.UI.ActionsRevised.Menu;
 using JetBrains.Application.changes;
 using JetBrains.Application.UI.Icons.CommonThemedIcons;
-using JetBrains.Application.UI.MainWindow;
 using JetBrains.Application.UI.Tooltips;
 using JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory.Actions;
 using JetBrains.MelbeTra.Resources.Shell;

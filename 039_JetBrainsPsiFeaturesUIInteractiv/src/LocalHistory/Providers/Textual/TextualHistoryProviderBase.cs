@@ -117,7 +117,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory.Providers.Textua
       for (var i = 0; i < diffFragments.Length; i++)
       {
         var fragment = diffFragments[i];
-        if (fragment.Type != DiffFragmentType.UNCHANGED)
+        if (fragment.Type != DiffFragmentType.NotChanged)
         {
           var oldText = new string[fragment.RangeOld.Length];
           Array.Copy(oldLines, fragment.RangeOld.StartOffset, oldText, 0, fragment.RangeOld.Length);
@@ -130,7 +130,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory.Providers.Textua
           // The context taken from before a change is the last three or fewer lines of the
           // unchanged run just ahead of it. If that run has 10 lines starting at old offset 20,
           // lines 27 to 29 are copied.
-          if (i > 0 && diffFragments[i - 1].Type == DiffFragmentType.UNCHANGED)
+          if (i > 0 && diffFragments[i - 1].Type == DiffFragmentType.NotChanged)
           {
             var before = diffFragments[i - 1];
             var count = before.RangeOld.Length;
@@ -150,7 +150,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory.Providers.Textua
           // The context taken from after a change is the first three or fewer lines of the
           // unchanged run that follows. Both context blocks are read from oldLines, since an
           // unchanged run is the same text in old and new.
-          if (i < diffFragments.Length - 1 && diffFragments[i + 1].Type == DiffFragmentType.UNCHANGED)
+          if (i < diffFragments.Length - 1 && diffFragments[i + 1].Type == DiffFragmentType.NotChanged)
           {
             var after = diffFragments[i + 1];
             var count = after.RangeOld.Length;
@@ -201,7 +201,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory.Providers.Textua
     /// <summary>
     /// Same as a normal text item, but shown with the reset icon.
     /// </summary>
-    private class RevertedTextHistoryItem : TextHistoryItem
+    private class RevertedTextHistoryItem : TextHistoryItem, IRevertedHistoryItem
     {
       public RevertedTextHistoryItem(string itemId, FileSystemPath pathToFile, TextDiffFragment[] fragments,
         DateTime timeStamp,

@@ -5,7 +5,6 @@ using System.Linq;
 using JetBrains.Annotations;
 using JetBrains.Application.Threading;
 using JetBrains.Application.UI.Icons.CommonThemedIcons;
-using JetBrains.Application.UI.Icons.ComponentThemedIcons;
 using JetBrains.DataFlow;
 using JetBrains.DocumentManagers.impl;
 using JetBrains.DocumentModel;
@@ -255,9 +254,9 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory.Providers.Textua
       myDocumentManagerOperations.SaveDocument(document);
 
       var textualHistoryProvider = (TextualHistoryProviderBase) item.OriginatingProvider;
-      // The revert becomes its own history item, marked invalid, so that it can itself be reverted
+      // The revert becomes its own history item, marked as a revert, so that it can itself be reverted
       // back.
-      var undoItem = textualHistoryProvider.CreateTextHistoryItem(document, previousDocumentLines, projectFile, LocalHistoryUtil.RevertDisplayName(item), isValid: false);
+      var undoItem = textualHistoryProvider.CreateTextHistoryItem(document, previousDocumentLines, projectFile, LocalHistoryUtil.RevertDisplayName(item), reverted: true);
 
       // Entries that were undone to reach this revision no longer match the file, so they are
       // invalidated.
@@ -414,18 +413,20 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory.Providers.Textua
             // nothing to do really
             continue;
 
-          case DiffFragmentType.OldLinesRemoved:
-            // Undoes an insertion by cutting out the NewRange lines. For 10 lines and NewRange
-            // 3..5, the result has 8 lines, where lines 0-2 stay and lines 5-9 move down to 3-7.
-            string[] restoredFileLinesArray1 = new string[documentLines.Length - fragment.NewRange.Length];
+          case DiffFragmentType.Inserted:
+            // Undoes an insertion by cutting out the inserted lines, which stand where the old text
+            // has its place now that the earlier fragments are undone. For 10 lines and 2 lines
+            // inserted at 3, the result has 8 lines, where lines 0-2 stay and lines 5-9 move down to 3-7.
+            var inserted = TextRange.FromLength(fragment.OldRange.StartOffset, fragment.NewRange.Length);
+            string[] restoredFileLinesArray1 = new string[documentLines.Length - inserted.Length];
             for (int i = 0; i < documentLines.Length; i++)
             {
-              if (i < fragment.NewRange.StartOffset)
+              if (i < inserted.StartOffset)
                 restoredFileLinesArray1[i] = documentLines[i];
-              else if (i >= fragment.NewRange.StartOffset && i < fragment.NewRange.EndOffset)
+              else if (i >= inserted.StartOffset && i < inserted.EndOffset)
                 continue;
               else
-                restoredFileLinesArray1[i - fragment.NewRange.Length] = documentLines[i];
+                restoredFileLinesArray1[i - inserted.Length] = documentLines[i];
             }
             // This running total of length changes is only accumulated here and is not read
             // anywhere in this method.
@@ -435,7 +436,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory.Providers.Textua
           
           // Undoes a deletion by putting OldLines back at OldRange. For 8 lines and OldRange 3..5,
           // the result has 10 lines, where OldLines fill 3-4 and old lines 3-7 move to 5-9.
-          case DiffFragmentType.NewLinesAdded:
+          case DiffFragmentType.Deleted:
             string[] restoredFileLinesArray2 = new string[documentLines.Length + fragment.OldRange.Length];
             for (int i = 0; i < restoredFileLinesArray2.Length; i++)
             {
@@ -450,20 +451,20 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory.Providers.Textua
             documentLines = restoredFileLinesArray2;
             continue;
 
-          // Swaps the NewRange lines back for OldLines. The array size changes by the difference
-          // in line counts, so 3 new lines replaced by 1 old line shrinks 10 lines to 8.
-          case DiffFragmentType.LinesReplaced:
+          // Swaps the new lines, at the old text's place, back for OldLines. The array size changes by
+          // the difference in line counts, so 3 new lines replaced by 1 old line shrinks 10 lines to 8.
+          case DiffFragmentType.Modified:
             var newFragmentLinesCount = fragment.NewLines.Length;
             var oldFragmentLinesCount = fragment.OldLines.Length;
             var numberOfChangedLines = newFragmentLinesCount - oldFragmentLinesCount;
             // This assumes NewLines.Length equals NewRange.Length. If they differ, the copies
             // below would overrun or leave gaps.
             var previousLineArray = new string[documentLines.Length - numberOfChangedLines];
-            var index1 = fragment.NewRange.StartOffset;
+            var index1 = fragment.OldRange.StartOffset;
             Array.Copy(documentLines, 0, previousLineArray, 0, index1);
             var index2 = index1 + oldFragmentLinesCount;
             Array.Copy(fragment.OldLines, 0, previousLineArray, index1, oldFragmentLinesCount);
-            Array.Copy(documentLines, fragment.NewRange.EndOffset, previousLineArray, index2, documentLines.Length - fragment.NewRange.EndOffset);
+            Array.Copy(documentLines, index1 + newFragmentLinesCount, previousLineArray, index2, documentLines.Length - index1 - newFragmentLinesCount);
             maxLengthDiffDueToRevertForItem += previousLineArray.Length - documentLines.Length;
             documentLines = previousLineArray;
             continue;

@@ -4,8 +4,6 @@ using System.Linq.Expressions;
 using System.Windows;
 using System.Windows.Controls;
 using JetBrains.Application.UI.Components.Fonts;
-using JetBrains.Application.UI.Controls.GeneralContainer;
-using JetBrains.Application.UI.Windows.Extension;
 using JetBrains.DataFlow;
 using JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory.Providers.Brackets;
 using JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory.UI;
@@ -14,7 +12,6 @@ using JetBrains.UI.Icons;
 using JetBrains.Util;
 using JetBrains.Util.Diff;
 using JetBrains.Util.PersistentMap;
-using JetBrains.UI.PopupLayout;
 using JetBrains.Application.UI.Icons;
 using Orientation = System.Windows.Controls.Orientation;
 

@@ -1,0 +1,33 @@
+using System.Windows;
+using System.Windows.Controls;
+using JetBrains.Application.changes;
+using JetBrains.Application.Interop.NativeHook;
+using JetBrains.Application.UI.ActionSystem.ActionBar;
+using JetBrains.Application.UI.Components;
+using JetBrains.IDE.ResultList;
+using JetBrains.IDE.TreeBrowser;
+using JetBrains.Platform.UIInteractive.Ide.TreeGridBrowser;
+using JetBrains.UI.Extensions;
+
+namespace JetBrains.PsiFeatures.UIInteractive.Core.Tree.TreePsiBrowser
+{
+  /// <summary>
+  /// The panel of a tree browser of the solution's code: a row for the browser's bars over the tree grid of its
+  /// descriptor; the tree is shown again with each change of the solution.
+  /// </summary>
+  public class TreeGridBrowserPanelPsi : Grid
+  {
+    public TreeGridBrowserPanelPsi(Lifetime lifetime, TreeModelBrowserDescriptorBase descriptor, IUIApplication environment,
+      IActionBarManager actionBarManager, ChangeManager changeManager, ResultListManager resultListManager,
+      IWindowsHookManager windowsHookManager)
+    {
+      RowDefinitions.Add(new RowDefinition {Height = GridLength.Auto});
+      RowDefinitions.Add(new RowDefinition {Height = new GridLength(1, GridUnitType.Star)});
+      for (var column = 0; column < 4; column++)
+        ColumnDefinitions.Add(new ColumnDefinition {Width = column == 0 ? GridLength.Auto : new GridLength(1, GridUnitType.Star)});
+      Children.Add(new TreeGridBrowserPanel(lifetime, descriptor, environment, actionBarManager, resultListManager,
+        windowsHookManager, null).InGrid(1, 0, columnSpan: 4));
+      changeManager.Changed2.Advise(lifetime, args => descriptor.RequestUpdate(UpdateKind.Structure, false));
+    }
+  }
+}

@@ -1,0 +1,13 @@
+// Stand-in for the product's icons of the feature services (the icons are not drawn here: each is its name).
+using JetBrains.UI.Icons;
+
+namespace JetBrains.MelbeTra.Feature.Services.Resources
+{
+  public static class ServicesThemedIcons
+  {
+    public sealed class ScopeGlobal
+    {
+      public static IconId Id { get; } = new IconId(nameof(ScopeGlobal));
+    }
+  }
+}

@@ -1,0 +1,13 @@
+// Stand-in for WPF's font style (PresentationCore): normal, oblique or italic.
+namespace System.Windows
+{
+  public struct FontStyle
+  {
+    internal FontStyle(int style)
+    {
+      Style = style;
+    }
+
+    internal int Style { get; }
+  }
+}
