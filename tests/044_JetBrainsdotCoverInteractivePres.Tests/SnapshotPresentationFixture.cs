@@ -14,6 +14,8 @@ using JetBrains.Application.UI.Progress;
 using JetBrains.DataFlow;
 using JetBrains.dotCover.Interactive.Core.ActivityTracking;
 using JetBrains.dotCover.Interactive.Core.ActivityTracking.Model.Interface;
+using JetBrains.Application.UI.Actions.ActionManager;
+using JetBrains.dotCover.Interactive.Core.FilterManagement.Model;
 using JetBrains.dotCover.Interactive.Core.Infrastructure.Model;
 using JetBrains.dotCover.Interactive.Core.Settings.Model.Interface;
 using JetBrains.dotCover.Interactive.Presentation.Infrastructure.Actions;
@@ -122,7 +124,7 @@ namespace JetBrains.dotCover.Interactive.Presentation.Tests
       var settings = new SettingsStore();
       myShell.Register(settings).Register(threading).Register(new UITaskExecutor()).Register(myDialogs).Register(new UIApplication())
         .Register(Activator.CreateInstance(typeof(IGlobalSettingsProvider).Assembly.GetType("JetBrains.dotCover.Interactive.Core.Settings.Model.GlobalSettingsProvider"), settings))
-        .Register(new CustomWebProxySettingsProvider());
+        .Register(new CustomWebProxySettingsProvider()).Register(new FilterSettingsManager(settings)).Register(new ActionManager());
       var catalog = new ShellPartCatalogSet(ComponentCatalog.Create(FileSystemPath.Parse(TestContext.CurrentContext.TestDirectory), null, typeof(ICoverageUIZone)));
       var assembly = typeof(IOpenSnapshotRoutine).Assembly;
       var containersFactory = Activator.CreateInstance(assembly.GetType("JetBrains.dotCover.Interactive.Presentation.ContainersFactory.ShellBasedPresentationContainersFactory"), threading, catalog);

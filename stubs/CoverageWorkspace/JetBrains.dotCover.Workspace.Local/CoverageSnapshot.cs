@@ -1,6 +1,6 @@
 // Stand-in for the coverage engine's snapshot: the members of the covered code with the statements that were run. Its
-// file holds a header line, then a line a member: assembly, namespace, type, member and its statements ('1' run, '0'
-// not), tab-separated.
+// file holds a header line, then a line a member: assembly, namespace, type, member, its statements ('1' run, '0'
+// not), its source file and, for an auto-property's accessor, "auto"; tab-separated, the last two where there are any.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -32,16 +32,18 @@ namespace JetBrains.dotCover.Workspace.Local
       return new CoverageSnapshot(lines.Skip(1).Where(line => line.Length > 0).Select(line =>
       {
         var fields = line.Split('\t');
-        if (fields.Length != 5)
+        if (fields.Length < 5 || fields.Length > 7)
           throw new UnsupportedFormatException($"{fileName} has a malformed line: {line}");
-        return new CoveredMember(fields[0], fields[1], fields[2], fields[3], fields[4].Select(c => c == '1').ToArray());
+        return new CoveredMember(fields[0], fields[1], fields[2], fields[3], fields[4].Select(c => c == '1').ToArray(),
+          fields.Length > 5 ? fields[5] : "", fields.Length > 6 && fields[6] == "auto");
       }));
     }
 
     public void Write(string fileName)
     {
       File.WriteAllLines(fileName, new[] {Header + " " + Version}.Concat(Members.Select(member => string.Join("\t",
-        member.Assembly, member.Namespace, member.Type, member.Member, new string(member.Statements.Select(run => run ? '1' : '0').ToArray())))));
+        member.Assembly, member.Namespace, member.Type, member.Member, new string(member.Statements.Select(run => run ? '1' : '0').ToArray()),
+        member.Document, member.IsAutoProperty ? "auto" : ""))));
     }
 
     /// <summary>The members of all the snapshots, each once; a statement is run when it was in any of them.</summary>
@@ -55,7 +57,8 @@ namespace JetBrains.dotCover.Workspace.Local
         foreach (var member in group)
           for (var i = 0; i < member.Statements.Length; i++)
             statements[i] |= member.Statements[i];
-        merged.Add(new CoveredMember(group.Key.Item1, group.Key.Item2, group.Key.Item3, group.Key.Item4, statements));
+        merged.Add(new CoveredMember(group.Key.Item1, group.Key.Item2, group.Key.Item3, group.Key.Item4, statements,
+          group.First().Document, group.First().IsAutoProperty));
       }
       return new CoverageSnapshot(merged);
     }

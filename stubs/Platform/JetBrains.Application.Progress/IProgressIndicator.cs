@@ -1,7 +1,8 @@
-// Stand-in for the platform's progress indicator of a long operation: its work's name, its units of work, and those done.
+// Stand-in for the platform's progress indicator of a long operation: its work's name, its units of work, and those done;
+// disposing it ends the work.
 namespace JetBrains.Application.Progress
 {
-  public interface IProgressIndicator
+  public interface IProgressIndicator : System.IDisposable
   {
     string TaskName { get; set; }
 

@@ -18,5 +18,9 @@ namespace JetBrains.Application.Progress
     public void Advance(double workUnits = 1)
     {
     }
+
+    public void Dispose()
+    {
+    }
   }
 }

@@ -28,6 +28,10 @@ namespace JetBrains.Application.Progress
       public void Start(int totalWorkUnits) => myTotalWorkUnits = totalWorkUnits > 0 ? totalWorkUnits : 1;
 
       public void Advance(double workUnits = 1) => myParent.Advance(myParentWorkUnits * workUnits / myTotalWorkUnits);
+
+      public void Dispose()
+      {
+      }
     }
   }
 }

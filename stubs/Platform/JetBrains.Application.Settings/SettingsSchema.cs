@@ -8,6 +8,8 @@ namespace JetBrains.Application.Settings
   public class SettingsSchema : ISettingsSchema
   {
     /// <summary>The indexed key of the class; throws when the class is not marked as an indexed settings key.</summary>
+    public SettingsKey GetKey<TKeyClass>() => new SettingsKey(typeof(TKeyClass));
+
     public SettingsIndexedKey GetIndexedKey<TKeyClass>()
     {
       if (!typeof(TKeyClass).IsDefined(typeof(SettingsIndexedKeyAttribute), false))

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using JetBrains.dotCover.Interactive.Core.CoverageTree.Model.Interface;
+using JetBrains.dotCover.Workspace.Contract.CoverageTree;
 using JetBrains.dotCover.Interactive.Presentation.CoverageTree.Presenters.Interface;
 
 namespace JetBrains.dotCover.Interactive.Presentation.CoverageTree.Presenters

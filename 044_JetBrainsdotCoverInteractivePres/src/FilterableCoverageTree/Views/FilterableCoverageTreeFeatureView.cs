@@ -92,6 +92,17 @@ namespace JetBrains.dotCover.Interactive.Presentation.FilterableCoverageTree.Vie
     }
 
     /// <summary>
+    /// The banner of the excluded nodes stands above the main control.
+    /// </summary>
+    public UIElement WrapMainControl(UIElement control)
+    {
+      var panel = new DockPanel {LastChildFill = true};
+      panel.Children.Add(myExcludedNodesLabel);
+      panel.Children.Add(control);
+      return panel;
+    }
+
+    /// <summary>
     /// This fixes the order in which feature views wrap the main control relative to other wrapping
     /// features.
     /// </summary>

@@ -158,6 +158,9 @@ namespace JetBrains.dotCover.Interactive.Presentation.HotSpots.Presenters
     /// myHotSpots.Count.
     /// </summary>
     public int LastClickedHotSpotIndex { private get; set; }
+
+    public CoverageNodeId ActiveTypeNodeId =>
+      LastClickedHotSpotIndex >= 0 && LastClickedHotSpotIndex < myHotSpots.Count ? myHotSpots[LastClickedHotSpotIndex].TypeNodeId : null;
     public Func<CoverageNodeId, TypeRiskMetricPresentableDetails> HotSpotDetailsGetter { get; }
 
     public int NormalRiskMetric

@@ -1,5 +1,5 @@
 using System.Collections;
-using JetBrains.dotCover.Interactive.Core.CoverageTree.Model.Interface;
+using JetBrains.dotCover.Workspace.Contract.CoverageTree;
 
 namespace JetBrains.dotCover.Interactive.Presentation.CoverageTree.Presenters.Interface
 {

@@ -30,6 +30,9 @@ namespace JetBrains.dotCover.Interactive.Presentation.HotSpots.Presenters.Interf
     /// </summary>
     int LastClickedHotSpotIndex { set; }
 
+    /// <summary>The type of the hot spot clicked last; null while there is none.</summary>
+    CoverageNodeId ActiveTypeNodeId { get; }
+
     /// <summary>
     /// Builds tooltip details for one hot spot on demand rather than for all at once.
     /// </summary>

@@ -1,4 +1,5 @@
 using JetBrains.dotCover.Interactive.Core.CoverageTree.Model.Interface;
+using JetBrains.dotCover.Workspace.Contract.CoverageTree;
 using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Presenters.Interface;
 using JetBrains.UI.Icons;
 

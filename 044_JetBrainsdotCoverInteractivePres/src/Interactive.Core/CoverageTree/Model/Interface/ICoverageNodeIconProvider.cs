@@ -1,3 +1,4 @@
+using JetBrains.dotCover.Workspace.Contract.CoverageTree;
 using JetBrains.UI.Icons;
 
 namespace JetBrains.dotCover.Interactive.Core.CoverageTree.Model.Interface

@@ -1,6 +1,6 @@
-using JetBrains.dotCover.Workspace.Contract.CoverageTree;
+// Stand-in for the coverage workspace's node of the coverage tree: what it stands for, its name, and its statements.
 
-namespace JetBrains.dotCover.Interactive.Core.CoverageTree.Model.Interface
+namespace JetBrains.dotCover.Workspace.Contract.CoverageTree
 {
   /// <summary>
   /// A node of the coverage tree: what it stands for, its name, and the statements under it that ran.

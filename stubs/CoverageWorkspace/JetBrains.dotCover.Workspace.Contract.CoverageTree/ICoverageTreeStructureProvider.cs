@@ -1,8 +1,8 @@
+// Stand-in for the coverage workspace's structure of a snapshot's coverage tree, with its namespaces nested or flattened.
 using System.Collections.Generic;
-using JetBrains.dotCover.Workspace.Contract.CoverageTree;
 using JetBrains.dotCover.Workspace.Contract.Infrastructure;
 
-namespace JetBrains.dotCover.Interactive.Core.CoverageTree.Model.Interface
+namespace JetBrains.dotCover.Workspace.Contract.CoverageTree
 {
   /// <summary>
   /// The structure of a snapshot's coverage tree, which the signal tells of each change of.
@@ -19,5 +19,8 @@ namespace JetBrains.dotCover.Interactive.Core.CoverageTree.Model.Interface
 
     /// <summary>The node's parent, its parent's parent and so on up to the root.</summary>
     IList<CoverageNodeId> GetParentIds(CoverageNodeId nodeId);
+
+    /// <summary>Shows each namespace as one node under its assembly, or nests namespaces by their parts.</summary>
+    void SetNamespacesFlattened(bool flattened);
   }
 }

@@ -1,4 +1,5 @@
-namespace JetBrains.dotCover.Interactive.Core.CoverageTree.Model.Interface
+// Stand-in for the coverage workspace's kinds of the coverage tree's nodes.
+namespace JetBrains.dotCover.Workspace.Contract.CoverageTree
 {
   /// <summary>
   /// What a node of the coverage tree stands for.
