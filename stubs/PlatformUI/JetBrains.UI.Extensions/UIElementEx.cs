@@ -10,6 +10,10 @@ namespace JetBrains.UI.Extensions
 {
   public static class UIElementEx
   {
+    /// <summary>Handles the routed event on the element while the lifetime lasts, unless handled already.</summary>
+    public static void PushHandler<THandler>(this UIElement element, Lifetime lifetime, RoutedEvent routedEvent, THandler handler)
+      where THandler : Delegate => element.PushHandler(lifetime, routedEvent, handler, false);
+
     /// <summary>Handles the routed event on the element while the lifetime lasts.</summary>
     public static void PushHandler<THandler>(this UIElement element, Lifetime lifetime, RoutedEvent routedEvent, THandler handler,
       bool handledEventsToo) where THandler : Delegate
