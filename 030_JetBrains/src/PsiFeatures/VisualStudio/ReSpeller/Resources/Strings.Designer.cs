@@ -1,5 +1,6 @@
 namespace JetBrains.PsiFeatures.VisualStudio.ReSpeller.Resources {
     using System;
+    using JetBrains.Application.I18n;
     
     
     /// <summary>
