@@ -6,5 +6,12 @@ namespace JetBrains.Annotations
   [AttributeUsage(AttributeTargets.All)]
   public sealed class UsedImplicitlyAttribute : Attribute
   {
+    public UsedImplicitlyAttribute()
+    {
+    }
+
+    public UsedImplicitlyAttribute(ImplicitUseTargetFlags targetFlags)
+    {
+    }
   }
 }

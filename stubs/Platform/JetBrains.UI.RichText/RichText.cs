@@ -79,6 +79,36 @@ namespace JetBrains.UI.RichText
       }
     }
 
+    /// <summary>Sets the font style on every part, with the part's colour: bold and italic as the part's font style, a
+    /// strikeout or underline as its effect.</summary>
+    public void SetStyle(System.Drawing.FontStyle fontStyle)
+    {
+      for (var i = 0; i < myParts.Count; i++)
+      {
+        var old = myParts[i].Value ?? Style ?? TextStyle.Default;
+        var effect = (fontStyle & System.Drawing.FontStyle.Strikeout) != 0 ? TextStyle.EffectStyle.Strikeout
+          : (fontStyle & System.Drawing.FontStyle.Underline) != 0 ? TextStyle.EffectStyle.Underline : old.Effect;
+        var font = old.FontStyle | (JetFontStyles) (fontStyle & (System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
+        myParts[i] = new KeyValuePair<string, TextStyle>(myParts[i].Key, Restyled(font, old.ForegroundColor, effect));
+      }
+    }
+
+    /// <summary>Sets the colour on every part, with the part's font style and effect.</summary>
+    public void SetForeColor(System.Drawing.Color color)
+    {
+      for (var i = 0; i < myParts.Count; i++)
+      {
+        var old = myParts[i].Value ?? Style ?? TextStyle.Default;
+        myParts[i] = new KeyValuePair<string, TextStyle>(myParts[i].Key, Restyled(old.FontStyle, color, old.Effect));
+      }
+    }
+
+    private static TextStyle Restyled(JetFontStyles font, System.Drawing.Color foreground, TextStyle.EffectStyle effect) =>
+      new TextStyle(font, default, default, effect, default, null) {ForegroundColor = foreground};
+
+    /// <summary>The parts of the left text, then those of the right one.</summary>
+    public static RichText operator +(RichText left, RichText right) => left.Clone().Append(right);
+
     /// <summary>The style of each part, in order (null: the default).</summary>
     public IList<TextStyle> PartStyles => myParts.Select(part => part.Value ?? Style).ToList();
 

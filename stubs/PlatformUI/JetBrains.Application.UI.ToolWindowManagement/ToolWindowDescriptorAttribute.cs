@@ -1,5 +1,5 @@
-// Stand-in for the platform's declaration of a tool window on its descriptor: its persisted id, text, icon, docking and
-// type.
+// Stand-in for the platform's declaration of a tool window on its descriptor: its persisted id, text, icon, docking, type
+// and the view model of its first instance.
 using System;
 
 namespace JetBrains.Application.UI.ToolWindowManagement
@@ -7,6 +7,15 @@ namespace JetBrains.Application.UI.ToolWindowManagement
   [AttributeUsage(AttributeTargets.Class)]
   public sealed class ToolWindowDescriptorAttribute : Attribute
   {
+    public ToolWindowDescriptorAttribute()
+    {
+    }
+
+    /// <summary>A descriptor made as the instantiation says.</summary>
+    public ToolWindowDescriptorAttribute(JetBrains.Application.Parts.Instantiation instantiation)
+    {
+    }
+
     public string ProductNeutralId { get; set; }
 
     public string Text { get; set; }
@@ -18,5 +27,8 @@ namespace JetBrains.Application.UI.ToolWindowManagement
     public ToolWindowInitialDocking InitialDocking { get; set; }
 
     public ToolWindowType Type { get; set; }
+
+    /// <summary>The view model of the first instance, for UI automation.</summary>
+    public Type FirstInstanceAutomation { get; set; }
   }
 }

@@ -11,6 +11,7 @@ using JetBrains.MelbeTra.Feature.Services.Tree;
 using JetBrains.MelbeTra.Psi.Resolve;
 using JetBrains.MelbeTra.Psi.Tree;
 using JetBrains.UI.RichText;
+using JetBrains.Util;
 
 namespace JetBrains.PsiFeatures.UIInteractive.Features.Internal.PsiViewer
 {

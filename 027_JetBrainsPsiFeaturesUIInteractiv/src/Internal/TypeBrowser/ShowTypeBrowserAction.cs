@@ -1,6 +1,7 @@
 using JetBrains.Application.UI.ActionsRevised.Menu;
 using JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu;
 using JetBrains.Application.UI.ToolWindowManagement;
+using JetBrains.IDE.Internal;
 using JetBrains.MelbeTra.Features.Internal.Resources;
 
 namespace JetBrains.PsiFeatures.UIInteractive.Features.Internal.TypeBrowser

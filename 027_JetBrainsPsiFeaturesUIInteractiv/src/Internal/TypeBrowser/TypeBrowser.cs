@@ -1,10 +1,8 @@
 using JetBrains.Application.Components;
-using JetBrains.Application.CommonUI.ActionManagement.ActionBar;
 using JetBrains.Application.DataContext;
 using JetBrains.Application.Interop.NativeHook;
 using JetBrains.Application.UI.ActionSystem.ActionBar;
 using JetBrains.Application.UI.Components;
-using JetBrains.Application.UI.GotoTypeMember;
 using JetBrains.DataFlow;
 using JetBrains.IDE.ResultList;
 using JetBrains.IDE.TreeBrowser;
