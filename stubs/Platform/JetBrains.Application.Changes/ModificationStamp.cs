@@ -19,6 +19,10 @@ namespace JetBrains.Application.Changes
 
     public override int GetHashCode() => Value.GetHashCode();
 
+    public static bool operator ==(ModificationStamp left, ModificationStamp right) => left.Equals(right);
+
+    public static bool operator !=(ModificationStamp left, ModificationStamp right) => !left.Equals(right);
+
     public override string ToString() => "Stamp " + Value;
   }
 }

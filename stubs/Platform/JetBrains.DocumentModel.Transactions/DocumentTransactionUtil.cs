@@ -19,5 +19,17 @@ namespace JetBrains.DocumentModel.Transactions
         end++;
       return new TextRange(start, newText.Length - end);
     }
+
+    /// <summary>The change narrowed to the span where its new text differs from the old text of the range it
+    /// replaces.</summary>
+    public static DocumentChange GetOptimizedChange(DocumentChange change, string oldText)
+    {
+      var replaced = oldText.Substring(change.StartOffset, change.OldLength);
+      var newText = change.NewText ?? "";
+      var differing = GetRootRange(newText, replaced);
+      var oldLength = replaced.Length - (newText.Length - differing.Length);
+      return new DocumentChange(change.Document, change.StartOffset + differing.StartOffset, oldLength,
+        newText.Substring(differing.StartOffset, differing.Length), change.OldModificationStamp, change.ModificationSide);
+    }
   }
 }

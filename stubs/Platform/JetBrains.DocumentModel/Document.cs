@@ -13,7 +13,12 @@ namespace JetBrains.DocumentModel
     {
       Buffer = new StringBuffer(text);
       Encoding = encoding;
+      LastModificationStamp = TimeStamp.NextValue;
     }
+
+    public JetBrains.Application.Changes.ModificationStamp LastModificationStamp { get; private set; }
+
+    public string Moniker => GetType().Name;
 
     public IBuffer Buffer { get; private set; }
 
@@ -22,9 +27,10 @@ namespace JetBrains.DocumentModel
     public void SetText(string text)
     {
       Buffer = new StringBuffer(text);
+      LastModificationStamp = TimeStamp.NextValue;
       DocumentChanged?.Invoke(this, new EventArgs<DocumentChange>(new DocumentChange(this)));
     }
 
-    public event EventHandler<EventArgs<DocumentChange>> DocumentChanged;
+    public event DocumentChangedEventHandler DocumentChanged;
   }
 }

@@ -19,7 +19,22 @@ namespace JetBrains.DocumentModel
       ModificationSide = modificationSide;
     }
 
+    /// <summary>An edit of the document at the stamp that replaced the old length of text at the start by the new text.</summary>
+    public DocumentChange(IDocument document, int startOffset, int oldLength, string newText, JetBrains.Application.Changes.ModificationStamp oldModificationStamp,
+      TextModificationSide modificationSide = TextModificationSide.NotSpecified)
+      : this(document, new TextRange(startOffset, startOffset + oldLength), null, newText, modificationSide)
+    {
+      OldModificationStamp = oldModificationStamp;
+    }
+
     public IDocument Document { get; }
+
+    public int StartOffset => OldExtent.StartOffset;
+
+    public int NewLength => NewText?.Length ?? 0;
+
+    /// <summary>The stamp of the document before the edit.</summary>
+    public JetBrains.Application.Changes.ModificationStamp OldModificationStamp { get; }
 
     /// <summary>The range of the old text that was replaced.</summary>
     public TextRange OldExtent { get; }

@@ -16,6 +16,12 @@ namespace JetBrains.DocumentModel
 
     void SetText(string text);
 
-    event EventHandler<EventArgs<DocumentChange>> DocumentChanged;
+    /// <summary>The stamp of the document's last change.</summary>
+    JetBrains.Application.Changes.ModificationStamp LastModificationStamp { get; }
+
+    /// <summary>What the document is named by (its file, say).</summary>
+    string Moniker { get; }
+
+    event DocumentChangedEventHandler DocumentChanged;
   }
 }

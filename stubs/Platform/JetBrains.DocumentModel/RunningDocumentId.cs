@@ -15,6 +15,9 @@ namespace JetBrains.DocumentModel
 
     public int Id { get; }
 
+    /// <summary>Whether the id names no document.</summary>
+    public bool IsInvalid() => Id == Invalid.Id;
+
     public bool Equals(RunningDocumentId other) => Id == other.Id;
 
     public override bool Equals(object obj) => obj is RunningDocumentId other && Equals(other);

@@ -15,7 +15,7 @@ namespace JetBrains.MelbeTra.Features.RegExp.Editor.Sessions
     {
       PatternDocument = new Document("", null);
       IsPatternValid = new Property<bool>(lifetime, "RegExpEditorSession.IsPatternValid");
-      EventHandler<EventArgs<DocumentChange>> validate = (_, __) => IsPatternValid.Value = IsValid(PatternDocument.GetText());
+      DocumentChangedEventHandler validate = (_, __) => IsPatternValid.Value = IsValid(PatternDocument.GetText());
       lifetime.AddBracket(() => PatternDocument.DocumentChanged += validate, () => PatternDocument.DocumentChanged -= validate);
     }
 

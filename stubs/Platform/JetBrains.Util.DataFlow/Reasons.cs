@@ -24,6 +24,13 @@ namespace JetBrains.Util.DataFlow
     /// <summary>The reason that has stood longest; the default when there is none.</summary>
     public IProperty<T> FirstReason { get; }
 
+    /// <summary>The reasons that stand now.</summary>
+    public T[] ToArray()
+    {
+      lock (myReasons)
+        return myReasons.ToArray();
+    }
+
     public void AddReason(Lifetime lifetime, T reason)
     {
       lock (myReasons)

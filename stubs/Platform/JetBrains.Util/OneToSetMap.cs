@@ -16,6 +16,9 @@ namespace JetBrains.Util
 
     public bool ContainsKey(TKey key) => myMap.ContainsKey(key);
 
+    /// <summary>Whether the key holds the value.</summary>
+    public bool ContainsPair(TKey key, TValue value) => myMap.TryGetValue(key, out var values) && values.Contains(value);
+
     public IReadOnlyCollection<TValue> GetReadOnlyValues(TKey key) =>
       myMap.TryGetValue(key, out var values) ? values.ToList() : (IReadOnlyCollection<TValue>) new TValue[0];
 

@@ -31,7 +31,7 @@ namespace JetBrains.Platform.VisualStudio.Backend.DocumentModel
     }
 
     public IViewableProperty<bool> IsLongLivingUnitOpen { get; }
-    public ISignal<Unit> OnLongLivingCloseRequest { get; }
+    public JetBrains.Collections.Viewable.ISignal<Unit> OnLongLivingCloseRequest { get; }
 
     /// <summary>
     /// Passes the unit id and the undo-or-redo direction on to the manager unchanged.

@@ -415,7 +415,7 @@ namespace JetBrains.Platform.VisualStudio.Backend.IDE
                 FileSystemDocumentOperationsHandler)
             {
               vsDocumentWhidbey.SetDocumentOperationsHandler(
-                DocumentOperationHandlerType.TRANSITIONAL,
+                DocumentOperationHandlerType.Transitional,
                 keepCurrent: false);
             }
           },
@@ -430,7 +430,7 @@ namespace JetBrains.Platform.VisualStudio.Backend.IDE
               myLifetime.TryExecute(
                 () => myLocks.ExecuteOrQueueReadLock(myLifetime, "SetDocumentOperationsHandler",
                   () => vsDocumentWhidbey.SetDocumentOperationsHandler(
-                    DocumentOperationHandlerType.FILE_SYSTEM,
+                    DocumentOperationHandlerType.FileSystem,
                     keepCurrent: true)));
             }
           });

@@ -11,6 +11,7 @@ using JetBrains.DocumentManagers;
 using JetBrains.DocumentModel;
 using JetBrains.DocumentModel.Impl;
 using JetBrains.DocumentModel.Storage;
+using JetBrains.DocumentModel.Transactions;
 using JetBrains.Lifetimes;
 using JetBrains.Util;
 using JetBrains.Util.dataStructures.TypedIntrinsics;
@@ -59,6 +60,33 @@ namespace JetBrains.Platform.VisualStudio.Backend.DocumentModel.Whidbey
     public readonly IProperty<bool> TextBufferChanging;
 
     private readonly ICollectionEvents<object> myReadOnlyLockRequests;
+
+    /// <summary>
+    /// The document starts with the text and encoding of the handler given, which stays its active
+    /// handler until another is set.
+    /// </summary>
+    public VsDocumentWhidbey([NotNull] IDocumentOperationsHandler documentOperationsHandler,
+      [NotNull] IDocumentTransactionManager transactionManager,
+      [NotNull] Func<IDocument, ModificationCookie> ensureWritableHandler, [NotNull] IShellLocks locks,
+      [NotNull] DocumentChangeManager documentChangeManager, [NotNull] IDocumentOwner owner,
+      [NotNull] IDocumentStorageHelpers documentStorageHelpers,
+      [NotNull] IVsDocumentWhidbeyBackToFront vsDocumentWhidbeyBackToFront,
+      [NotNull] VSDOHBackCreator vsdohBackCreator, [NotNull] IVsDocumentReadOnlyRegions vsDocumentReadOnlyRegions,
+      [NotNull] IVSDOHBackToFront vsdohBackToFront)
+      : base(transactionManager, documentOperationsHandler.GetText(out var encoding), ensureWritableHandler, locks,
+        documentChangeManager, owner)
+    {
+      myDocumentOperationsHandler = documentOperationsHandler;
+      myDocumentStorageHelpers = documentStorageHelpers;
+      myVsDocumentWhidbeyBackToFront = vsDocumentWhidbeyBackToFront;
+      myVSDOHBackCreator = vsdohBackCreator;
+      myVsDocumentReadOnlyRegions = vsDocumentReadOnlyRegions;
+      myVsdohBackToFront = vsdohBackToFront;
+      myVsdohLifetimes = new SequentialLifetimes(Lifetime.Eternal);
+      TextBufferChanging = new Property<bool>("VsDocumentWhidbey.TextBufferChanging", false);
+      myReadOnlyLockRequests = new CollectionEvents<object>("VsDocumentWhidbey.ReadOnlyLockRequests");
+      Encoding = encoding;
+    }
 
     public override string Moniker
     {
@@ -366,7 +394,7 @@ namespace JetBrains.Platform.VisualStudio.Backend.DocumentModel.Whidbey
     {
       switch (handlerType)
       {
-        case DocumentOperationHandlerType.FSDOH:
+        case DocumentOperationHandlerType.FileSystem:
           {
             VirtualFileSystemPath path = this.TryGetFilePath();
             if (!FileSystemPathEx.IsNullOrEmpty(path))
@@ -380,14 +408,14 @@ namespace JetBrains.Platform.VisualStudio.Backend.DocumentModel.Whidbey
             SetOperationsHandler(new TextDocumentOperationsHandler(GetText(), myLocks), sync);
             break;
           }
-        case DocumentOperationHandlerType.VSDOH:
+        case DocumentOperationHandlerType.VisualStudio:
           // myVsdoh may be null here if no buffer is attached; SetOperationsHandler then throws.
           SetOperationsHandler(myVsdoh, sync);
           break;
-        case DocumentOperationHandlerType.TransitionalDOH:
+        case DocumentOperationHandlerType.Transitional:
           SetOperationsHandler(new TransitionalDocumentOperationsHandler(this, this.TryGetFilePath(), myLocks), sync);
           break;
-        case DocumentOperationHandlerType.TextDOH:
+        case DocumentOperationHandlerType.Text:
           SetOperationsHandler(new TextDocumentOperationsHandler(GetText(), myLocks), sync);
           break;
         default:

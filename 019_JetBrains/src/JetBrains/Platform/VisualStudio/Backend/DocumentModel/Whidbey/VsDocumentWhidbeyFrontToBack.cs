@@ -97,15 +97,15 @@ namespace JetBrains.Platform.VisualStudio.Backend.DocumentModel.Whidbey
         switch (runningDocument.GetDocumentOperationsHandler())
         {
           case FileSystemDocumentOperationsHandler _:
-            return DocumentOperationHandlerType.File;
+            return DocumentOperationHandlerType.FileSystem;
           case IVsDocumentOperationsHandlerWhidbey _:
-            return DocumentOperationHandlerType.Vs;
+            return DocumentOperationHandlerType.VisualStudio;
           case TransitionalDocumentOperationsHandler _:
             return DocumentOperationHandlerType.Transitional;
           case TextDocumentOperationsHandler _:
             return DocumentOperationHandlerType.Text;
           default:
-            return DocumentOperationHandlerType.File;
+            return DocumentOperationHandlerType.FileSystem;
         }
       });
     }
@@ -225,7 +225,7 @@ namespace JetBrains.Platform.VisualStudio.Backend.DocumentModel.Whidbey
       {
         if (!myExpectCallbacksFromUnderlyingStore.TryGetValue(documentId, out var expectation))
         {
-          expectation = Pair.Of(0, Lifetime.Define(myLifetime, null));
+          expectation = Pair.Of(0, Lifetime.Define(myLifetime));
           (myRunningDocuments.TryFindRunningDocument(documentId) as VsDocumentWhidbey)?.ExpectCallbacksFromUnderlyingStore(expectation.Second.Lifetime);
         }
 

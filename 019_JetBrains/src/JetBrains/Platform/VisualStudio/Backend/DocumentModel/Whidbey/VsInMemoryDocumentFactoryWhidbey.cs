@@ -22,7 +22,7 @@ namespace JetBrains.Platform.VisualStudio.Backend.DocumentModel.Whidbey
 	public class VsInMemoryDocumentFactoryWhidbey : IdeInMemoryDocumentFactory
 	{
 		[NotNull] private readonly IShellLocks myLocks;
-		[NotNull] private readonly JetBrains.DocumentModel.Impl.DocumentChangeManager myDocumentChangeManager;
+		[NotNull] private readonly JetBrains.DocumentModel.DocumentChangeManager myDocumentChangeManager;
 		[NotNull] private readonly IVsDocumentReadOnlyRegions myVsDocumentReadOnlyRegions;
 		[NotNull] private readonly IRunningDocuments myRunningDocuments;
 		[NotNull] private readonly IVsDocumentWhidbeyBackToFront myVsDocumentWhidbeyBackToFront;
@@ -31,7 +31,7 @@ namespace JetBrains.Platform.VisualStudio.Backend.DocumentModel.Whidbey
 		private const string DocumentOwner = nameof(VsInMemoryDocumentFactoryWhidbey);
 
 		public VsInMemoryDocumentFactoryWhidbey(IShellLocks locks,
-		                                        JetBrains.DocumentModel.Impl.DocumentChangeManager documentChangeManager,
+		                                        JetBrains.DocumentModel.DocumentChangeManager documentChangeManager,
 		                                        IVsDocumentReadOnlyRegions vsDocumentReadOnlyRegions,
 		                                        IRunningDocuments runningDocuments,
 		                                        IVsDocumentWhidbeyBackToFront vsDocumentWhidbeyBackToFront,

@@ -7,7 +7,6 @@ using JetBrains.Platform.VisualStudio.Backend.Shell;
 using JetBrains.Platform.VisualStudio.Protocol.Frontend.DocumentModel;
 using JetBrains.Platform.VisualStudio.Backend.Shell.Alter;
 using JetBrains.ProjectModel;
-using JetBrains.MelbeTra.Shell.Settings;
 using JetBrains.Util;
 using JetBrains.Util.Concurrency;
 using JetBrains.Util.Logging;

@@ -8,7 +8,6 @@ using JetBrains.Platform.VisualStudio.Protocol.Frontend.DocumentModel;
 using JetBrains.Platform.VisualStudio.Backend.Shell;
 using JetBrains.Platform.VisualStudio.Backend.Shell.Alter;
 using JetBrains.ProjectModel;
-using JetBrains.MelbeTra.Shell.Settings;
 using JetBrains.Util;
 using JetBrains.Util.Logging;
 using static System.StringComparer;
@@ -54,7 +53,7 @@ namespace JetBrains.Platform.VisualStudio.Backend.DocumentModel.Whidbey.Alter
           $"Applying document reset request to the backend document (id:{req.DocumentId}, backend length: {doc.Buffer.Length}, frontend length: {req.Text.Length})");
         // The whole-document replacement is narrowed by Optimize before applying, so only the
         // differing span is edited, e.g. "abcX" over "abcY" touches one character.
-        var change = new AlterDocumentRequest(req.DocumentId, doc.DocumentRange, doc.GetText(), req.Text, req.Text.Length).Optimize(0);
+        var change = new AlterDocumentRequest(req.DocumentId, doc.DocumentRange, doc.GetText(), req.Text, req.Text.Length, TextModificationSide.NotSpecified).Optimize(0);
         myDocumentChangeExecutor.Do(alter, change);
       }
     }

@@ -7,7 +7,6 @@ using JetBrains.Lifetimes;
 using JetBrains.Platform.VisualStudio.Backend.Shell.Alter;
 using JetBrains.Platform.VisualStudio.Protocol.Frontend.DocumentModel;
 using JetBrains.ProjectModel;
-using JetBrains.MelbeTra.Shell.Settings;
 
 namespace JetBrains.Platform.VisualStudio.Backend.DocumentModel.Whidbey.Alter
 {

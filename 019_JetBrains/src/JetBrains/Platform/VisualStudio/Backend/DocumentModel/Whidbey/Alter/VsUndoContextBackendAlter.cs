@@ -77,12 +77,12 @@ namespace JetBrains.Platform.VisualStudio.Backend.DocumentModel.Whidbey.Alter
         return Disposable.Empty;
       }
 
-      var request = new AlterUndoActionRequest(changeName, docId, AlterUndoActionRequest.ActionType.OpenUndo);
+      var request = new AlterUndoActionRequest(changeName, docId, AlterUndoActionRequest.ActionType.OpenLocal);
       myBackendAlter.ExecuteAlterAction("Open per-document undo unit for " + document.Moniker, request);
 
       return Disposable.CreateAction(() =>
       {
-        var request = new AlterUndoActionRequest(changeName, docId, AlterUndoActionRequest.ActionType.CloseUndo);
+        var request = new AlterUndoActionRequest(changeName, docId, AlterUndoActionRequest.ActionType.CloseLocal);
         myBackendAlter.ExecuteAlterAction("Close per-document undo unit for " + document.Moniker, request);
       });
     }
@@ -93,13 +93,13 @@ namespace JetBrains.Platform.VisualStudio.Backend.DocumentModel.Whidbey.Alter
       // Unlike the per-document scope, an invalid document id is not rejected here and is sent as
       // is.
       var docId = myRunningDocuments.TryGetRunningDocumentId(document);
-      var request = new AlterUndoActionRequest(changeName, docId, AlterUndoActionRequest.ActionType.OpenGlobalUndo);
+      var request = new AlterUndoActionRequest(changeName, docId, AlterUndoActionRequest.ActionType.OpenGlobal);
 
       myBackendAlter.ExecuteAlterAction("Open global undo unit for " + document.Moniker, request);
 
       return Disposable.CreateAction(() =>
       {
-        var request = new AlterUndoActionRequest(changeName, docId, AlterUndoActionRequest.ActionType.CloseGlobalUndo);
+        var request = new AlterUndoActionRequest(changeName, docId, AlterUndoActionRequest.ActionType.CloseGlobal);
         myBackendAlter.ExecuteAlterAction("Close global undo unit for " + document.Moniker, request);
         // In synchronous close mode pending alter work is pumped at once, so the close takes
         // effect before the caller goes on.
@@ -112,7 +112,7 @@ namespace JetBrains.Platform.VisualStudio.Backend.DocumentModel.Whidbey.Alter
 
     public override void OnActionExecuted(IUndoableActionRecord actionRecord)
     {
-      var request = new AlterUndoActionRequest(AlterUndoActionRequest.ActionType.ExecuteUndo, actionRecord);
+      var request = new AlterUndoActionRequest(AlterUndoActionRequest.ActionType.ActionRecord, actionRecord);
       myBackendAlter.ExecuteAlterAction(String.Format("Execute undo record {0}", actionRecord), request);
     }
 

@@ -10,7 +10,6 @@ using JetBrains.Lifetimes;
 using JetBrains.Platform.VisualStudio.Protocol.Backend.DocumentModel;
 using JetBrains.Platform.VisualStudio.Protocol.Frontend.DocumentModel;
 using JetBrains.ProjectModel;
-using JetBrains.MelbeTra.Shell.Settings;
 using JetBrains.Util;
 
 namespace JetBrains.Platform.VisualStudio.Backend.DocumentModel.Whidbey.Doh

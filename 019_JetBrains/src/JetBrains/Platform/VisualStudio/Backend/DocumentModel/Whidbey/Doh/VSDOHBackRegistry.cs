@@ -6,7 +6,6 @@ using JetBrains.Lifetimes;
 using JetBrains.Platform.VisualStudio.Protocol.Backend.DocumentModel;
 using JetBrains.Platform.VisualStudio.Protocol.Common.DocumentModel;
 using JetBrains.ProjectModel;
-using JetBrains.MelbeTra.Shell.Settings;
 using JetBrains.Util;
 
 namespace JetBrains.Platform.VisualStudio.Backend.DocumentModel.Whidbey.Doh

@@ -7,7 +7,6 @@ using JetBrains.Platform.VisualStudio.Protocol.Backend.DocumentModel;
 using JetBrains.Rd.Reflection;
 using JetBrains.Lifetimes;
 using JetBrains.ProjectModel;
-using JetBrains.MelbeTra.Shell.Settings;
 using JetBrains.Platform.RdFramework.RdVerification;
 using JetBrains.DocumentModel;
 

@@ -4,7 +4,6 @@ using JetBrains.Application.CommandProcessing;
 using JetBrains.Application.Infra;
 using JetBrains.Application.Threading;
 using JetBrains.Diagnostics;
-using JetBrains.DocumentLayout;
 using JetBrains.DocumentManagers;
 using JetBrains.DocumentModel;
 using JetBrains.DocumentModel.Storage;

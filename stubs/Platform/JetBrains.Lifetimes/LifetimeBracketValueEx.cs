@@ -1,0 +1,16 @@
+// Stand-in for the platform's lifetime bracket of a value: the value opened now, handed back, and closed when the
+// lifetime ends.
+using System;
+
+namespace JetBrains.Lifetimes
+{
+  public static class LifetimeBracketValueEx
+  {
+    public static T Bracket<T>(this Lifetime lifetime, Func<T> opening, Action<T> closing)
+    {
+      var value = opening();
+      lifetime.OnTermination(() => closing(value));
+      return value;
+    }
+  }
+}
