@@ -1,3 +1,4 @@
+using JetBrains.Application.Settings;
 using JetBrains.Lifetimes;
 using JetBrains.DocumentModel;
 using JetBrains.Metadata.Reader.API;
@@ -63,6 +64,39 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
       Assert.That(button.PredictionEnabled.Value, Is.EqualTo(PredictiveDebuggerState.Called), "a run that was called stays so");
     }
 
+    [Test]
+    public void TheDebuggersTypeNamesBecomeTypesOfTheCodeModel()
+    {
+      var module = new Module();
+      IType Type(string name) => TypeUtils.ToDeclaredType(name, module);
+      Assert.That(Type("int").GetClrName().FullName, Is.EqualTo("System.Int32"));
+      Assert.That(Type("int[,]"), Is.EqualTo(ClrType.Array(Type("int"), 2)));
+      Assert.That(Type("int?"), Is.EqualTo(TypeFactory.CreateNullableType(Type("int"), module)));
+      Assert.That(Type("(int count, string)").ToString(), Is.EqualTo("System.ValueTuple`2<System.Int32, System.String>"));
+      Assert.That(TypeUtils.IsNested("object", out _, out _), Is.False);
+    }
+
+    [Test]
+    public void AnEvaluationsTextIsShortenedAndAnExceptionLosesItsName()
+    {
+      using var solution = new DebuggerSolution(new VisualStudio());
+      var settings = solution.Get<ISettingsStore>().BindToContextTransient(ContextRange.ApplicationWide);
+      string Text(Value value, bool shorten = false) =>
+        new VSPredictiveEvaluation(DebugProperty2.CreateFromProperty(value, null, null, null, true, settings), new Module(), null, null, shorten).Value;
+
+      Assert.That(Text(new Value("list", "int[]") {Text = "{Count = 3 [1, 2, 3]}"}, shorten: true), Is.EqualTo("{Count = 3 [...]}"));
+      Assert.That(Text(new Value("list", "int[]") {Text = "{Count = 3 [1, 2, 3]}"}), Is.EqualTo("{Count = 3 [1, 2, 3]}"));
+      Assert.That(Text(new Value("pair", "int[]") {Text = "{A = {X = 1}}"}), Is.EqualTo("{A = {...}}"));
+      Assert.That(Text(new Value("ex", "int") {Text = "'ex' threw an exception", IsError = true}), Is.EqualTo("threw an exception"));
+      Assert.That(Text(new Value("ex", "") {Text = "'ex' threw an exception", IsError = true}), Is.EqualTo("'ex' threw an exception"),
+        "no type, no exception");
+    }
+
+    private sealed class Module : IPsiModule
+    {
+      public JetBrains.Util.Dotnet.TargetFrameworkIds.TargetFrameworkId TargetFrameworkId => null;
+    }
+
     private sealed class Button : PredictiveButtonBase
     {
       public Button() : base(Lifetime.Eternal)
@@ -113,17 +147,9 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
     {
     }
 
-    private sealed class ClrType : IType
-    {
-      private readonly string myName;
-      public ClrType(string name) => myName = name;
-      public bool IsResolved => true;
-      public IClrTypeName GetClrName() => new ClrTypeName(myName);
-    }
-
     private class Method : Member, IMethod
     {
-      public Method(string returnType) => ReturnType = new ClrType(returnType);
+      public Method(string returnType) => ReturnType = new ClrType(new ClrTypeName(returnType), null, true);
       public IType ReturnType { get; }
     }
 

@@ -219,10 +219,13 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
     /// <summary>The value's text, as the debugger shows it.</summary>
     public string Text = "";
 
+    /// <summary>Whether the value's text is the error of its evaluation.</summary>
+    public bool IsError;
+
     private DEBUG_PROPERTY_INFO Info => new DEBUG_PROPERTY_INFO
     {
       bstrName = myName, bstrFullName = myName, bstrType = myType, bstrValue = Text, pProperty = this,
-      dwAttrib = Children.Count > 0 ? enum_DBG_ATTRIB_FLAGS.DBG_ATTRIB_OBJ_IS_EXPANDABLE : 0
+      dwAttrib = (Children.Count > 0 ? enum_DBG_ATTRIB_FLAGS.DBG_ATTRIB_OBJ_IS_EXPANDABLE : 0) | (IsError ? enum_DBG_ATTRIB_FLAGS.DBG_ATTRIB_VALUE_ERROR : 0)
     };
 
     public int GetPropertyInfo(enum_DEBUGPROP_INFO_FLAGS dwFields, uint dwRadix, uint dwTimeout, IDebugReference2[] rgpArgs, uint dwArgCount, DEBUG_PROPERTY_INFO[] pPropertyInfo)

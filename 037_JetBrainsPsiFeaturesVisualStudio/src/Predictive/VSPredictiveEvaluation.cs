@@ -2,13 +2,11 @@ using System;
 using System.Linq;
 using JetBrains.Annotations;
 using JetBrains.Diagnostics;
-using JetBrains.PsiFeatures.VisualStudio.Debugger.Evaluation;
 using JetBrains.MelbeTra.Feature.Services.CSharp.PredictiveDebugger.Evaluation;
 using JetBrains.MelbeTra.Psi;
 using JetBrains.MelbeTra.Psi.Modules;
 using JetBrains.ProjectModel;
 using JetBrains.Util;
-using Microsoft.VisualStudio.Debugger.InteropA;
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Predictive
 {

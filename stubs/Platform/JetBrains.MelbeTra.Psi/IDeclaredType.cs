@@ -3,5 +3,7 @@ namespace JetBrains.MelbeTra.Psi
 {
   public interface IDeclaredType : IType
   {
+    /// <summary>The type's element; null for a type not found.</summary>
+    ITypeElement GetTypeElement();
   }
 }

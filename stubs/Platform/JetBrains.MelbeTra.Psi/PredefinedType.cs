@@ -1,4 +1,4 @@
-// Stand-in for the product's .NET types that the language predefines, by their CLR names.
+// Stand-in for the product's .NET types that the language predefines, by their CLR names, for a module.
 using JetBrains.Metadata.Reader.Impl;
 
 namespace JetBrains.MelbeTra.Psi
@@ -7,5 +7,29 @@ namespace JetBrains.MelbeTra.Psi
   {
     /// <summary>The name of System.Array.</summary>
     public static readonly ClrTypeName ARRAY_FQN = new ClrTypeName("System.Array");
+
+    public PredefinedType(IPsiModule module) => Module = module;
+
+    public IPsiModule Module { get; }
+
+    public IDeclaredType Bool => Of("System.Boolean");
+    public IDeclaredType Object => Of("System.Object");
+    public IDeclaredType Byte => Of("System.Byte");
+    public IDeclaredType Sbyte => Of("System.SByte");
+    public IDeclaredType Short => Of("System.Int16");
+    public IDeclaredType Ushort => Of("System.UInt16");
+    public IDeclaredType Int => Of("System.Int32");
+    public IDeclaredType Uint => Of("System.UInt32");
+    public IDeclaredType Long => Of("System.Int64");
+    public IDeclaredType Ulong => Of("System.UInt64");
+    public IDeclaredType Decimal => Of("System.Decimal");
+    public IDeclaredType Float => Of("System.Single");
+    public IDeclaredType Double => Of("System.Double");
+    public IDeclaredType String => Of("System.String");
+    public IDeclaredType Char => Of("System.Char");
+    public IDeclaredType Void => Of("System.Void");
+
+    /// <summary>A predefined type, resolved as the runtime always knows it.</summary>
+    private static IDeclaredType Of(string clrName) => new ClrType(new ClrTypeName(clrName), null, true);
   }
 }

@@ -16,6 +16,13 @@ namespace JetBrains.Util
     public static void Fail(string format, params object[] args) => Fail(string.Format(format, args));
 
     /// <summary>Logs the failure when the condition is false.</summary>
+    /// <summary>Throws with the message when the condition doesn't hold.</summary>
+    public static void Require(bool condition, string message)
+    {
+      if (!condition)
+        throw new System.InvalidOperationException("Requirement failed: " + message);
+    }
+
     public static void Assert(bool condition, string message)
     {
       if (!condition)
