@@ -4,8 +4,6 @@ using JetBrains.Application.UI.UIAutomation;
 using JetBrains.DataFlow;
 using JetBrains.MelbeTra.Features.Inspections.CodeStructure;
 using System;
-using JetBrains.MelbeTra.Features.Inspections.Caches;
-using JetBrains.Util.PerformanceCounters;
 
 namespace JetBrains.PsiFeatures.UIInteractive.Features.Inspections.CodeStructure
 {
