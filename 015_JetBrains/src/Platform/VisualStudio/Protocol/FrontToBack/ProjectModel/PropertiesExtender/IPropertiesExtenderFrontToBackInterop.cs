@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using JetBrains.Annotations;
 using JetBrains.ProjectModel.Search;
-using JetBrains.Util.Reflection;
+using JetBrains.Util.NetFX.Reflection;
 
 namespace Platform.VisualStudio.Protocol.FrontToBack.ProjectModel.PropertiesExtender
 {
