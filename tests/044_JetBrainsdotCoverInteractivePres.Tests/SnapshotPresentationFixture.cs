@@ -25,6 +25,7 @@ using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Presenters.Interf
 using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Services.Interface;
 using JetBrains.dotCover.Workspace;
 using JetBrains.dotCover.Workspace.Local;
+using JetBrains.dotCover.Workspace.Project.BuildScript.Application.Zones;
 using JetBrains.Lifetimes;
 using JetBrains.Threading;
 using JetBrains.Util;
@@ -33,8 +34,8 @@ using NUnit.Framework;
 
 namespace JetBrains.dotCover.Interactive.Presentation.Tests
 {
-  /// <summary>The IDE with the coverage tool's interactive UI.</summary>
-  public interface ICoverageUIZone : IDotCoverInteractiveUIZone, IDotCoverActivityTrackingImplZone
+  /// <summary>The IDE with the coverage tool's interactive UI, in the maker's own builds (with the internal toolkit).</summary>
+  public interface ICoverageUIZone : IDotCoverInteractiveUIZone, IDotCoverActivityTrackingImplZone, IDotCoverInternalToolkitZone
   {
   }
 

@@ -1,8 +1,5 @@
 using JetBrains.Application.BuildScript.Application.Zones;
-using JetBrains.dotCover.Workspace.Project.BuildScript.Application;
 using JetBrains.dotCover.Workspace.Project.BuildScript.Application.Zones;
-using JetBrains.dotCover.Workspace.Project.BuildScript.Strategy.Zones;
-using JetBrains.dotCover.Workspace.Project.BuildScript.Workspace;
 
 namespace JetBrains.dotCover.Interactive.Presentation.InternalToolkit
 {

@@ -52,6 +52,7 @@ namespace JetBrains.dotCover.Workspace.Local
         container.Register(snapshot);
         container.Register(new SnapshotSaver(snapshot, this, myProgressTracker));
         container.Register(new SnapshotReportBuilder(snapshot, myProgressTracker));
+        container.Register(new SnapshotSections(snapshot, fileName));
         container.Register(new SnapshotCoverageTree(snapshot, myWorkspaceContainer.GetComponent<WorkspaceSignals>()));
         var snapshotContainer = new ShellBasedContainer(container);
         if (myThreading == null)

@@ -53,7 +53,7 @@ namespace JetBrains.dotCover.Interactive.Presentation.InternalToolkit.Presenters
       ReorderAssembliesCommand = new DelegateCommand(() =>
         {
           myAssemblyListSortOrder = myAssemblyListSortOrder == AssemblyListSortOrder.FullName
-            ? AssemblyListSortOrder.Index
+            ? AssemblyListSortOrder.MetadataIndex
             : AssemblyListSortOrder.FullName;
           ReorderAssemblies(myAssemblyListSortOrder);
         });
