@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 using JetBrains.Annotations;
 using JetBrains.Application.Components;
 using JetBrains.Application.Extensibility;
+using JetBrains.Application.Parts;
 using JetBrains.Application.Progress;
 using JetBrains.Application.SynchronizationPoint;
 using JetBrains.Application.Threading;
@@ -30,14 +31,13 @@ using JetBrains.ProjectModel.Search;
 using JetBrains.ProjectModel.Tasks;
 using JetBrains.Rd.Reflection;
 using JetBrains.Threading;
-using JetBrains.TextControl.TemplateManager;
 using JetBrains.Util;
 using JetBrains.Util.DataStructures.Collections;
 using JetBrains.Util.Logging;
 
 namespace JetBrains.Platform.VisualStudio.Backend.SinceVs15
 {
-  [SolutionComponent(Instantiation = InstantiationEx.LegacyDefault)]
+  [SolutionComponent(InstantiationEx.LegacyDefault)]
   [RdExt]
   public class CppIntelliSenseInfoProvider : RdExtReflectionBindableBase,
                                              ICppIntelliSenseInfoProvider, IChangeProvider,
