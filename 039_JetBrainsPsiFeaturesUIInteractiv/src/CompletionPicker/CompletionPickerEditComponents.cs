@@ -6,7 +6,7 @@ using JetBrains.Application.UI.Components;
 using JetBrains.Application.UI.PopupLayout;
 using JetBrains.Application.UI.Tooltips;
 using JetBrains.IDE.UI;
-using JetBrains.UI.PopupLayout;
+using JetBrains.Application.UI.WindowManagement;
 #pragma warning disable 612
 
 namespace JetBrains.PsiFeatures.UIInteractive.Core.CompletionPicker

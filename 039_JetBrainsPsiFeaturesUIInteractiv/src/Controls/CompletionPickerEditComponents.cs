@@ -4,7 +4,7 @@ using JetBrains.Application.Interop.NativeHook;
 using JetBrains.Application.UI.Components;
 using JetBrains.Application.UI.PopupLayout;
 using JetBrains.Application.UI.Tooltips;
-using JetBrains.UI.PopupLayout;
+using JetBrains.Application.UI.WindowManagement;
 
 namespace JetBrains.PsiFeatures.UIInteractive.Core.Controls
 {

@@ -9,6 +9,14 @@ namespace JetBrains.Application.UI.Components.Theming
     public static System.Drawing.Color GetGDIColor(this ColorTheme theme, ThemeColor color) =>
       theme.Colors.TryGetValue(color.Name, out var value) ? value : color.LightColor;
 
+    /// <summary>Puts a brush of each colour that the theme sets into the resources, under its colour's brush key.</summary>
+    public static void PopulateResourceDictionary(this ColorTheme theme, System.Windows.ResourceDictionary resources)
+    {
+      foreach (var color in theme.Colors)
+        resources["ThemeColor.Brush." + color.Key] =
+          new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromArgb(color.Value.A, color.Value.R, color.Value.G, color.Value.B));
+    }
+
     public static System.Windows.Media.Color GetWPFColor(this ColorTheme theme, ThemeColor color)
     {
       var value = theme.GetGDIColor(color);
