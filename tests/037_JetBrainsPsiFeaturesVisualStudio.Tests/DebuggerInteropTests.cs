@@ -1,21 +1,27 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using JetBrains.Application;
 using JetBrains.Application.Components;
 using JetBrains.Application.Catalogs;
 using JetBrains.Application.Settings;
 using JetBrains.Application.Threading;
+using JetBrains.DocumentModel;
 using JetBrains.Lifetimes;
 using JetBrains.MelbeTra.Feature.Services.DebuggerVs;
 using JetBrains.MelbeTra.Resources.Shell;
 using JetBrains.Platform.RdFramework.Impl;
 using JetBrains.Platform.RdFramework.RdVerification;
+using JetBrains.PsiFeatures.VisualStudio.Debugger.Predictive.Button;
 using JetBrains.PsiFeatures.VisualStudio.Protocol.Frontend.Debugger;
 using JetBrains.PsiFeatures.VisualStudio.SinceVs10.Debugger;
 using JetBrains.Rd;
 using JetBrains.Rd.Impl;
+using JetBrains.TextControl.DocumentMarkup;
+using JetBrains.Threading;
 using JetBrains.Util;
 using JetBrains.VsIntegration.Util;
 using Microsoft.VisualStudio.Debugger.Interop;
@@ -29,6 +35,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
     private LifetimeDefinition myLifetime;
     private VisualStudio myVisualStudio;
     private IVsDebuggerInterop myInterop;
+    private ComponentContainer myContainer;
 
     /// <summary>The IDE's shell as its container makes it in Visual Studio: the debugger's components of this part and of
     /// Visual Studio's integration, over Visual Studio's services and the protocol's shell of the frontend.</summary>
@@ -53,13 +60,14 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
       var threading = new ShellThreading();
       var container = new ComponentContainer(myLifetime.Lifetime, "Shell").RegisterCatalog<ShellComponentAttribute>(new ShellPartCatalogSet(catalog))
         .Register(new ShellLocks()).Register(new SettingsStore()).Register(new RawVsServiceProvider(myVisualStudio))
-        .Register(new RdShell(protocol, new IRdConfigurator[0]));
+        .Register(new RdShell(protocol, new IRdConfigurator[0])).Register(new DocumentMarkupManager());
       // The shell's threading, where its locks aren't it.
       if (!container.GetComponents<IThreading>().Any())
         container.Register(threading);
       container.Compose();
       Shell.Start(container);
       myInterop = container.GetComponents<IVsDebuggerInterop>().Single();
+      myContainer = container;
     }
 
     [TearDown]
@@ -95,6 +103,23 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
       ranges[2].BuildChildren();
       Assert.That(ranges[2].GetChildren().Cast<DebugProperty2>().Select(child => child.GetName()),
         Is.EqualTo(Enumerable.Range(200, 50).Select(i => $"[{i}]")));
+    }
+
+    /// <summary>The predictive debugger's button, drawn on a method's line, highlights the line until the drawing ends.</summary>
+    [Test]
+    public void ThePredictiveButtonHighlightsItsLineUntilItsDrawingEnds()
+    {
+      var button = myContainer.GetComponents<IPredictiveDebuggerRunner>().OfType<PredictiveButtonHighlighting>().Single();
+      var document = new Document("void Main()\n{\n}\n", Encoding.UTF8);
+      var markup = myContainer.GetComponents<IDocumentMarkupManager>().Single().GetMarkupModel(document);
+      var drawing = new LifetimeDefinition();
+
+      button.Draw(drawing.Lifetime, new DocumentRange(document, new TextRange(0, 11)));
+      Assert.That(markup.GetHighlightersEnumerable().Select(highlighter => highlighter.Range), Is.EqualTo(new[] {new TextRange(0, 11)}));
+      drawing.Terminate();
+      JetDispatcher.Run(() => markup.GetHighlightersEnumerable().Any(), TimeSpan.FromSeconds(10));
+      Assert.That(markup.GetHighlightersEnumerable(), Is.Empty);
+      Assert.That(button.CurrentRange.IsValid(), Is.False);
     }
   }
 }

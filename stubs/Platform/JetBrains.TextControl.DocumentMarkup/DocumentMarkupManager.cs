@@ -27,6 +27,21 @@ namespace JetBrains.TextControl.DocumentMarkup
         return highlighter;
       }
 
+      public IHighlighter AddHighlighterRegistered(object key, TextRange range, AreaType areaType, int layer, string attributeId,
+        ErrorStripeAttributes errorStripeAttributes = null, object tooltip = null, object gutterMark = null, UserDataWrapper userData = null)
+      {
+        var highlighter = new Highlighter(attributeId, range) {AreaType = areaType, Layer = layer, UserData = userData};
+        lock (myHighlighters)
+          myHighlighters.Add(highlighter);
+        return highlighter;
+      }
+
+      public void RemoveHighlighter(IHighlighter highlighter)
+      {
+        lock (myHighlighters)
+          myHighlighters.Remove(highlighter);
+      }
+
       public void RemoveAllHighlighters()
       {
         lock (myHighlighters)
@@ -51,6 +66,12 @@ namespace JetBrains.TextControl.DocumentMarkup
       public string AttributeId { get; }
 
       public TextRange Range { get; }
+
+      public AreaType AreaType { get; set; }
+
+      public int Layer { get; set; }
+
+      public UserDataWrapper UserData { get; set; }
     }
   }
 }

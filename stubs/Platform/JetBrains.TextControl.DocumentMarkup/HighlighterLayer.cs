@@ -3,6 +3,8 @@ namespace JetBrains.TextControl.DocumentMarkup
 {
   public static class HighlighterLayer
   {
+    public const int SOLUTION = 1000;
+
     public const int ERROR = 3000;
   }
 }

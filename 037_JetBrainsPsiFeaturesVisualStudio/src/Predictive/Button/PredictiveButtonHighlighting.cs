@@ -5,7 +5,6 @@ using JetBrains.DocumentModel;
 using JetBrains.Lifetimes;
 using JetBrains.MelbeTra.Feature.Services.Daemon;
 using JetBrains.TextControl.DocumentMarkup;
-using JetBrains.TextControl.DocumentMarkup.Adornments;
 using JetBrains.Util;
 using JetBrains.Util.DataStructures;
 
