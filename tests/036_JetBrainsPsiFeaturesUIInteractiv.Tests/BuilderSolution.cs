@@ -37,22 +37,25 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Tests
     public BuilderSolution(params object[] hostParts)
     {
       Settings = new SettingsStore();
-      // The catalog of the product: the part and the solution builder; the platform's parts are put in by hand.
+      // The catalog of the product: the part, the solution builder and the platform's UI; the platform's other parts are
+      // put in by hand.
       var folder = Path.Combine(Path.GetTempPath(), "036-ide-" + Path.GetRandomFileName());
       Directory.CreateDirectory(folder);
-      foreach (var type in new[] {typeof(Actions.SwitchBuilder), typeof(ProjectModel.Features.SolutionBuilders.SolutionBuilder)})
+      foreach (var type in new[] {typeof(Actions.SwitchBuilder), typeof(ProjectModel.Features.SolutionBuilders.SolutionBuilder), typeof(ToolWindowManager)})
         File.Copy(type.Assembly.Location, Path.Combine(folder, Path.GetFileName(type.Assembly.Location)));
       var catalog = ComponentCatalog.Create(FileSystemPath.Parse(folder), null, typeof(IBuilderTestZone));
       var catalogSet = new ShellPartCatalogSet(catalog);
       Shell = new ComponentContainer(myLifetime.Lifetime, "Shell").RegisterCatalog<ShellComponentAttribute>(catalogSet)
         .Register(Settings).Register(new JetBrains.Application.Threading.ShellLocks()).Register(new ActionManager())
-        .Register(new ToolWindowManager()).Register(new UITaskExecutor());
+        .Register(new UITaskExecutor()).Register(new JetBrains.Application.UI.Options.OptionsDialog.OptionsManager());
       foreach (var part in hostParts)
         Shell.Register(part);
       Solution = new SolutionElement(FileSystemPath.Parse(Path.Combine(Path.GetTempPath(), "builder.sln")), null, null, null, null);
       Container = new ComponentContainer(myLifetime.Lifetime, "Solution").RegisterCatalog<SolutionComponentAttribute>(catalogSet)
-        .Register(Solution).Register(new SolutionOwner()).Register(new PsiServices(new PsiFiles())).ChainTo(Shell);
+        .Register(Solution).Register(new SolutionOwner()).Register(new PsiServices(new PsiFiles()))
+        .Register(new ViewableProjectsCollection(Solution)).ChainTo(Shell);
       SolutionModelEx.AttachComponentContainer(Solution, Container);
+      JetBrains.MelbeTra.Resources.Shell.Shell.Start(Shell);
       DataContexts = new DataContexts();
       DataContexts.RegisterDataRule(myLifetime.Lifetime, "Solution", ProjectModelDataConstants.SOLUTION, _ => (ISolution) Solution);
       DataContexts.RegisterDataRule(myLifetime.Lifetime, "Components", DataContextComponentsEx.ComponentContainer, _ => (IComponentContainer) Container);
@@ -69,10 +72,9 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Tests
     public T Get<T>() where T : class => Solution.GetComponent<T>();
 
     /// <summary>A project of the solution, whose file is in the solution's folder.</summary>
-    public IProject AddProject(string name)
+    public IProject AddProject(string name, ProjectLanguage? language = null)
     {
-      var descriptor = ProjectDescriptor.CreateByProjectFile(System.Guid.NewGuid(),
-        new UnknownProjectProperties(new List<System.Guid>(), PlatformID.CreateFromName(".NETFramework", new System.Version(4, 8)), null), null,
+      var descriptor = ProjectDescriptor.CreateByProjectFile(System.Guid.NewGuid(), new Properties(language), null,
         new ProjectFileDescriptor(Solution.Location.Directory.Combine(name + ".csproj"), null));
       var project = new ProjectImpl(descriptor, Container);
       Solution.Projects.Add(project);
@@ -80,5 +82,19 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Tests
     }
 
     public void Dispose() => myLifetime.Terminate();
+
+    /// <summary>The properties of a project in its language.</summary>
+    private sealed class Properties : UnknownProjectProperties
+    {
+      private readonly ProjectLanguage? myLanguage;
+
+      public Properties(ProjectLanguage? language)
+        : base(new List<System.Guid>(), PlatformID.CreateFromName(".NETFramework", new System.Version(4, 8)), null)
+      {
+        myLanguage = language;
+      }
+
+      public override ProjectLanguage DefaultLanguage => myLanguage ?? base.DefaultLanguage;
+    }
   }
 }

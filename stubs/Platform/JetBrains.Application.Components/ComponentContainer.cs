@@ -1,5 +1,6 @@
 // Stand-in for the platform's component container: it creates the components of a catalog through their constructors,
-// taking each parameter from the container (the lifetime, a logger for the component, an object put in, or another
+// taking each parameter from the container (the lifetime, a logger for the component, an object put in (taken before the
+// components of its types), or another
 // component that is of the parameter's type, created first), and calls the catalog's main methods the same way. A
 // component created on demand is created only when a parameter takes it. A container may instead take the parts of a
 // catalog set that bear an attribute, and be chained to a parent container that gives what it doesn't hold; a parameter
@@ -99,12 +100,16 @@ namespace JetBrains.Application.Components
 
     void IComponentContainer.Register(object instance) => Register(instance);
 
-    /// <summary>Creates every component of the catalog but those created on demand.</summary>
+    /// <summary>Creates every component of the catalog but those created on demand (a solution's too).</summary>
     public void ComposeAll()
     {
-      foreach (var type in myTypes.Where(t => t.GetCustomAttribute<ShellComponentAttribute>()?.Instantiation == null))
+      foreach (var type in myTypes.Where(t => t.GetCustomAttribute<ShellComponentAttribute>()?.Instantiation == null &&
+                                              !IsOnDemand(t.GetCustomAttribute<JetBrains.ProjectModel.SolutionComponentAttribute>()?.Instantiation)))
         GetComponent(type);
     }
+
+    private static bool IsOnDemand(JetBrains.Application.Parts.Instantiation? instantiation) =>
+      instantiation?.ToString().StartsWith("Demand") == true;
 
     /// <summary>Calls each main method of the catalog with its parameters taken from the container.</summary>
     public void RunMains()
@@ -163,10 +168,12 @@ namespace JetBrains.Application.Components
         ((System.Collections.IList) all).CopyTo(array, 0);
         return array;
       }
-      if (objects.Count + components.Count > 1)
-        throw new InvalidOperationException($"More than one component fits {type.Name} of {requester.Name}");
+      // An object put in is taken before the components of its types (the host's shell locks before the threading
+      // component, say).
       if (objects.Count == 1)
         return objects[0];
+      if (objects.Count + components.Count > 1)
+        throw new InvalidOperationException($"More than one component fits {type.Name} of {requester.Name}");
       if (components.Count == 1)
         return GetComponent(components[0]);
       if (myParent != null)

@@ -12,6 +12,9 @@ namespace JetBrains.Application.UI.ToolWindowManagement
 
     public ToolWindowClass GetItem<TDescriptor>() where TDescriptor : ToolWindowDescriptor => Get(typeof(TDescriptor));
 
+    /// <summary>The class of the descriptor's type.</summary>
+    public ToolWindowClass GetItem(Type descriptorType) => Get(descriptorType);
+
     private ToolWindowClass Get(Type descriptorType)
     {
       lock (myClasses)

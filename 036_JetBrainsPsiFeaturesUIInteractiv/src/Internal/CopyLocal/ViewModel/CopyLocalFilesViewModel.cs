@@ -130,6 +130,9 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Internal.CopyLocal
           if (myModel == null)
           {
             myModel = new TreeSimpleCleanableModel();
+            myDescr = new CopyLocalFilesTreeDescriptor(myLifetime, mySolution, myModel);
+            myDescr.RefreshRequested.Advise(myLifetime, Refresh);
+            myData = new CopyLocalFilesTreeViewModel(myDescr);
           }
 
           bool showOnlyInconsistentItems =
@@ -218,8 +221,8 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Internal.CopyLocal
     }
 
     // text in project model key is combined with {solution path}:{project guid}:{platform}:{configuration}
-    // but solution path could contain any chars, so it isn't possible to split it well
-    private static readonly Regex ourProjectKeyRegex = new(@"(?<projectGuid>[^""|<>?*]*):(?<platform>[^""|<>?*]*):(?<configuration>[^""|<>?*]*)");
+    // but solution path could contain any chars, so the three parts are read from its end
+    private static readonly Regex ourProjectKeyRegex = new(@"(?<projectGuid>[^""|<>?*:]*):(?<platform>[^""|<>?*:]*):(?<configuration>[^""|<>?*:]*)$");
 
     /// <summary>
     /// Groups cache entries by project; keys that fail to match, whose Guid does not parse, or
