@@ -14,7 +14,7 @@ using JetBrains.Util;
 
 namespace JetBrains.PsiFeatures.UIInteractive.Features.RegExp.Editor.ContextAction
 {
-  [ContextAction(Group = "C#", Name = "Validate regular expression", Description = "Open manager to validate regular expression")]
+  [ContextActionAttribute(Group = "C#", Name = "Validate regular expression", Description = "Open manager to validate regular expression")]
   public class ValidateRegularExpressionAction : ContextActionBase
   {
     [NotNull] private readonly ICSharpContextActionDataProvider myProvider;
