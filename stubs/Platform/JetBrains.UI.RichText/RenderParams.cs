@@ -15,5 +15,11 @@ namespace JetBrains.UI.RichText
     public JetFont FontOverride { get; set; }
 
     public TextStyle.EffectStyle Effect { get; set; }
+
+    /// <summary>The font of a WinForms control's text.</summary>
+    public System.Drawing.Font Font { get; set; }
+
+    /// <summary>The colour in place of every part's own.</summary>
+    public System.Drawing.Color OverrideForegroundColor { get; set; }
   }
 }

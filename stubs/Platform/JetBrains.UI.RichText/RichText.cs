@@ -109,6 +109,33 @@ namespace JetBrains.UI.RichText
     /// <summary>The parts of the left text, then those of the right one.</summary>
     public static RichText operator +(RichText left, RichText right) => left.Clone().Append(right);
 
+    /// <summary>Sets the colour on the characters of the range, with their parts' font style and effect; the parts are
+    /// split where the range starts and ends.</summary>
+    public void SetForeColor(JetBrains.Util.Media.JetRgbaColor color, int startOffset, int length)
+    {
+      var parts = new List<KeyValuePair<string, TextStyle>>();
+      var offset = 0;
+      foreach (var part in myParts)
+      {
+        var text = part.Key ?? string.Empty;
+        var style = part.Value ?? Style ?? TextStyle.Default;
+        var start = System.Math.Max(0, System.Math.Min(text.Length, startOffset - offset));
+        var end = System.Math.Max(start, System.Math.Min(text.Length, startOffset + length - offset));
+        if (start > 0)
+          parts.Add(new KeyValuePair<string, TextStyle>(text.Substring(0, start), part.Value));
+        if (end > start)
+          parts.Add(new KeyValuePair<string, TextStyle>(text.Substring(start, end - start), Restyled(style.FontStyle, color.ToColor(), style.Effect)));
+        if (end < text.Length || text.Length == 0)
+          parts.Add(new KeyValuePair<string, TextStyle>(text.Substring(end), part.Value));
+        offset += text.Length;
+      }
+      myParts.Clear();
+      myParts.AddRange(parts);
+    }
+
+    /// <summary>The text of each part, in order.</summary>
+    public IList<string> PartTexts => myParts.Select(part => part.Key).ToList();
+
     /// <summary>The style of each part, in order (null: the default).</summary>
     public IList<TextStyle> PartStyles => myParts.Select(part => part.Value ?? Style).ToList();
 

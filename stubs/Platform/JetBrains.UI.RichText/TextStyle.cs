@@ -17,6 +17,12 @@ namespace JetBrains.UI.RichText
       ForegroundColor = foregroundColor;
     }
 
+    /// <summary>The style of the font style and the text's colour.</summary>
+    public TextStyle(JetFontStyles fontStyle, System.Drawing.Color foregroundColor) : this(fontStyle)
+    {
+      ForegroundColor = foregroundColor;
+    }
+
     /// <summary>The style of the text's effect and colour.</summary>
     public TextStyle(EffectStyle effect, JetBrains.Util.Media.JetRgbaColor foregroundColor) : this(effect == EffectStyle.Italic ? JetFontStyles.Italic : JetFontStyles.Regular)
     {

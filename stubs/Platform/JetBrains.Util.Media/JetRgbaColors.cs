@@ -3,6 +3,7 @@ namespace JetBrains.Util.Media
 {
   public static class JetRgbaColors
   {
+    public static readonly JetRgbaColor Blue = new JetRgbaColor(0, 0, 255);
     public static readonly JetRgbaColor Navy = new JetRgbaColor(0, 0, 128);
     public static readonly JetRgbaColor Olive = new JetRgbaColor(128, 128, 0);
     public static readonly JetRgbaColor Red = new JetRgbaColor(255, 0, 0);

@@ -48,6 +48,9 @@ namespace JetBrains.Util
   /// <summary>The range without its last count offsets.</summary>
   public TextRange TrimRight(int count) => new TextRange(StartOffset, EndOffset - count);
 
+  /// <summary>Whether the offset is in the range (from its start up to, not including, its end).</summary>
+  public bool Contains(int offset) => StartOffset <= offset && offset < EndOffset;
+
   /// <summary>Whether the ranges share an offset or one ends where the other starts.</summary>
   public bool IntersectsOrContacts(TextRange other) => StartOffset <= other.EndOffset && other.StartOffset <= EndOffset;
   }

@@ -165,7 +165,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.CodeCompletion.Lookup
             var newInd = index;
             foreach (var fragment in diff)
             {
-              if (fragment.Type == DiffFragmentType.Equal)
+              if (fragment.Type == DiffFragmentType.NotChanged)
               {
                 if (!fragment.RangeOld.Contains(newInd)) continue;
                 newInd += substitutionsAccum;
@@ -173,7 +173,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.CodeCompletion.Lookup
               }
               // We don't need to touch this if any of the parts is insertion part of the diff
               // But we need to compensate index shift if any of the parts is substitution part of the diff
-              if (fragment.Type == DiffFragmentType.Substitution)
+              if (fragment.Type == DiffFragmentType.Inserted)
                 substitutionsAccum += fragment.RangeNew.Length;
             }
             // If no equal fragment contains the index, the original index is coloured with the

@@ -10,6 +10,7 @@ using JetBrains.Interop.WinApi;
 using JetBrains.MelbeTra.Feature.Services.CodeCompletion.Infrastructure.LookupSessionOptions;
 using JetBrains.MelbeTra.Feature.Services.Refactorings;
 using JetBrains.UI;
+using JetBrains.UI.RichText;
 using JetBrains.Util;
 
 namespace JetBrains.PsiFeatures.UIInteractive.Core.CodeCompletion.Lookup
@@ -81,10 +82,10 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.CodeCompletion.Lookup
       {
         // Options whose type GetInfo does not recognise are dropped here, so myOptionInfo can be
         // shorter than LookupOptions.
-        myOptionInfo = LookupOptions.Select(OptionInfo.GetInfo).WhereNotNull().AsList();
+        myOptionInfo = LookupOptions.Select(OptionInfo.GetInfo).WhereNotNull().ToList();
         LoadOptions();
       };
-      myOptionInfo = LookupOptions.Select(OptionInfo.GetInfo).WhereNotNull().AsList();
+      myOptionInfo = LookupOptions.Select(OptionInfo.GetInfo).WhereNotNull().ToList();
       LoadOptions();
     }
 
