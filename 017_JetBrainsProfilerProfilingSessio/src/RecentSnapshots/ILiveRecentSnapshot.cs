@@ -1,3 +1,5 @@
+using JetBrains.DataFlow;
+
 namespace JetBrains.Profiler.ProfilingSessions.RecentSnapshots
 {
   /// <summary>
@@ -5,5 +7,9 @@ namespace JetBrains.Profiler.ProfilingSessions.RecentSnapshots
   /// </summary>
   public interface ILiveRecentSnapshot : IRecentSnapshot
   {
+    /// <summary>
+    /// True once its size has been worked out the first time.
+    /// </summary>
+    IProperty<bool> IsInitialized { get; }
   }
 }

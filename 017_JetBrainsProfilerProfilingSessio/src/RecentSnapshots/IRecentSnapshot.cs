@@ -1,3 +1,4 @@
+using System;
 using JetBrains.DataFlow;
 using JetBrains.Util;
 
@@ -21,5 +22,7 @@ namespace JetBrains.Profiler.ProfilingSessions.RecentSnapshots
     IProperty<bool> ShouldBeRemoved { get; }
 
     IProperty<bool> IsTemporary { get; }
+
+    DateTime StartTimeUtc { get; }
   }
 }

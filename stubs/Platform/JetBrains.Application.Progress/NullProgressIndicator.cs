@@ -9,6 +9,9 @@ namespace JetBrains.Application.Progress
 
     public static IProgressIndicator Create() => new NullProgressIndicator();
 
+    /// <summary>One indicator for all who show nothing.</summary>
+    public static readonly IProgressIndicator Instance = new NullProgressIndicator();
+
     public string TaskName { get; set; }
 
     public void Start(int totalWorkUnits)

@@ -1,6 +1,6 @@
 // Stand-in for the platform's live settings file: instances of indexed settings keys, each under its index and below
 // the instance of its parent key or at the root, holding the settings (the properties marked SettingsEntry) set on them.
-// Each change is told on Changed. The file is plain XML: one Key element per instance with one Entry element per
+// Each change is told on Changed (a handler's failure is logged). The file is plain XML: one Key element per instance with one Entry element per
 // setting set; it is read when opened, and written on Flush, on each change with ForceLiveFileFlush, and at the end.
 using System;
 using System.Collections.Generic;
@@ -33,7 +33,8 @@ namespace JetBrains.Application.Settings
       lifetime.OnTermination(Flush);
     }
 
-    public ISignal<SettingsStoreChangeArgs> Changed => myChanged;
+    /// <summary>Each change; what a handler throws is logged, and the change is told to the other handlers all the same.</summary>
+    public ISignal<SettingsStoreChangeArgs> Changed => new ListenersSignal(myChanged);
 
     /// <summary>The root instance of the key under the index, defined or not.</summary>
     public IIndexedKey<TKey> GetKey<TKey>(string index) => new IndexedKey<TKey>(this, null, index);
@@ -146,6 +147,18 @@ namespace JetBrains.Application.Settings
       if (myFlushEachChange)
         Flush();
       myChanged.Fire(new SettingsStoreChangeArgs(changes, removedKeys));
+    }
+
+    private sealed class ListenersSignal : ISignal<SettingsStoreChangeArgs>
+    {
+      private readonly Signal<SettingsStoreChangeArgs> mySignal;
+
+      public ListenersSignal(Signal<SettingsStoreChangeArgs> signal) => mySignal = signal;
+
+      public void Advise(Lifetime lifetime, Action<SettingsStoreChangeArgs> handler) =>
+        mySignal.Advise(lifetime, change => JetBrains.Util.Logging.Logger.Catch(() => handler(change)));
+
+      public void Fire(SettingsStoreChangeArgs value) => mySignal.Fire(value);
     }
 
     private Instance Find(string id) => myInstances.FirstOrDefault(instance => instance.Id == id);

@@ -28,6 +28,19 @@ namespace JetBrains.Common.Util.DataPipes
       });
     }
 
+    /// <summary>The handler gets each value; those that the source has when subscribed to (pushed at once) only when
+    /// handleCurrent is set.</summary>
+    public static void Subscribe<T>(this IDataProvider<T> source, Lifetime lifetime, Action<T> handler, bool handleCurrent)
+    {
+      var subscribing = true;
+      source.Subscribe(lifetime, value =>
+      {
+        if (handleCurrent || !subscribing)
+          handler(value);
+      });
+      subscribing = false;
+    }
+
     /// <summary>The function of the latest values of the three, once each has one, anew on each value of any of them.</summary>
     public static IDataProvider<TResult> Combine<T1, T2, T3, TResult>(this IDataProvider<T1> first, IDataProvider<T2> second,
       IDataProvider<T3> third, Func<T1, T2, T3, TResult> combine) => new DataPipe<TResult>((lifetime, push) =>

@@ -1,5 +1,6 @@
 // Stand-in for the platform's list whose changes can be followed: items are added for good or for a lifetime, and
-// removed when it ends; the list is emptied when its own lifetime ends.
+// removed when it ends; the list is emptied when its own lifetime ends. A list made read-only with a token changes only
+// through it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -32,8 +33,42 @@ namespace JetBrains.DataFlow
         lock (myItems)
           items = new List<T>(myItems).ToArray();
         foreach (var item in items)
-          Remove(item);
+          RemoveItem(item);
       });
+    }
+
+    private StandardPreconditions.ReadonlyToken myReadonlyToken;
+
+    /// <summary>Whether adding an item held already, or removing one not held, is passed over rather than reported as an
+    /// error; the stand-in reports neither.</summary>
+    public bool SuppressItemErrors { get; set; }
+
+    /// <summary>Only the token given may change the list from now on.</summary>
+    internal void MakeReadonly(StandardPreconditions.ReadonlyToken token)
+    {
+      if (myReadonlyToken != null && myReadonlyToken != token)
+        throw new InvalidOperationException($"The list is read-only already; {myReadonlyToken} changes it.");
+      myReadonlyToken = token;
+    }
+
+    private void CheckToken(StandardPreconditions.ReadonlyToken token)
+    {
+      if (myReadonlyToken != null && myReadonlyToken != token)
+        throw new InvalidOperationException($"The list is read-only; {myReadonlyToken} changes it.");
+    }
+
+    /// <summary>Adds the item through the token that the list was made read-only with.</summary>
+    public void Add(T item, StandardPreconditions.ReadonlyToken token)
+    {
+      CheckToken(token);
+      AddItem(item);
+    }
+
+    /// <summary>Removes the item through the token that the list was made read-only with.</summary>
+    public bool Remove(T item, StandardPreconditions.ReadonlyToken token)
+    {
+      CheckToken(token);
+      return RemoveItem(item);
     }
 
     public AddRemoveSignal<T> AddRemove { get; } = new AddRemoveSignal<T>();
@@ -42,6 +77,12 @@ namespace JetBrains.DataFlow
     public event NotifyCollectionChangedEventHandler CollectionChanged;
 
     public void Add(T item)
+    {
+      CheckToken(null);
+      AddItem(item);
+    }
+
+    private void AddItem(T item)
     {
       int index;
       lock (myItems)
@@ -57,10 +98,16 @@ namespace JetBrains.DataFlow
     public void Add(Lifetime lifetime, T item)
     {
       Add(item);
-      lifetime.OnTermination(() => Remove(item));
+      lifetime.OnTermination(() => RemoveItem(item));
     }
 
     public bool Remove(T item)
+    {
+      CheckToken(null);
+      return RemoveItem(item);
+    }
+
+    private bool RemoveItem(T item)
     {
       int index;
       lock (myItems)
@@ -116,6 +163,7 @@ namespace JetBrains.DataFlow
 
     public void Insert(int index, T item)
     {
+      CheckToken(null);
       lock (myItems)
         myItems.Insert(index, item);
       AddRemove.Fire(new AddRemoveEventArgs<T>(item, true));
@@ -124,6 +172,7 @@ namespace JetBrains.DataFlow
 
     public void RemoveAt(int index)
     {
+      CheckToken(null);
       T item;
       lock (myItems)
       {

@@ -14,6 +14,13 @@ namespace JetBrains.DataFlow
       return property;
     }
 
+    /// <summary>Turns the list read-only for all but the token; returns the list.</summary>
+    public static ListEvents<T> EnsureReadonly<T>(this ListEvents<T> list, ReadonlyToken token)
+    {
+      list.MakeReadonly(token);
+      return list;
+    }
+
     /// <summary>Sets the value through the token that the property was made read-only with.</summary>
     public static void SetValue<T>(this IProperty<T> property, T value, ReadonlyToken token) => AsProperty(property).SetValue(value, token);
 

@@ -18,6 +18,10 @@ namespace JetBrains.Profiler.Snapshot.Storage
     public static void Copy(IProgressIndicator progress, FileSystemPath indexFile, FileSystemPath target) =>
       System.IO.File.Copy(indexFile.FullPath, target.FullPath, true);
 
+    /// <summary>Opens the snapshot's storage (see <see cref="SnapshotFileStorage"/> for its layout).</summary>
+    public static ISnapshotStorage Open(FileSystemPath indexFile, System.IO.FileShare share, StreamType streamType) =>
+      new SnapshotFileStorage(indexFile.FullPath, share);
+
     /// <summary>Deletes the snapshot; with its folder, when that is left empty and deleteEmptyFolder is set.</summary>
     public static void Delete(IProgressIndicator progress, FileSystemPath indexFile, bool deleteEmptyFolder)
     {

@@ -9,22 +9,18 @@ using JetBrains.Application.Threading;
 using JetBrains.Application.Threading.Tasks;
 using JetBrains.Application.UI.Components;
 using JetBrains.Application.Progress;
-using JetBrains.Application.Progress.UI;
 using JetBrains.Common.Util.DataPipes;
 using JetBrains.DataFlow;
 using JetBrains.Diagnostics;
 using JetBrains.Lifetimes;
-using JetBrains.Profiler.Common;
 using JetBrains.Profiler.ProfilingSessions.RecentSnapshots;
 using JetBrains.Profiler.ProfilingSessions.Resources;
 using JetBrains.Profiler.ProfilingSessions.Sessions;
 using JetBrains.Profiler.ProfilingSessions.ShellComponents.RecentSnapshots.Storage;
 using JetBrains.Util;
-using JetBrains.Util.DataFlow.Extension;
 using JetBrains.Util.Logging;
 using JetBrains.Util.DataStructures;
 using JetBrains.Util.Dotnet.TargetFrameworkIds;
-using JetBrains.Util.Storages.Impl;
 
 namespace JetBrains.Profiler.ProfilingSessions.ShellComponents.RecentSnapshots.LiveCollection
 {
