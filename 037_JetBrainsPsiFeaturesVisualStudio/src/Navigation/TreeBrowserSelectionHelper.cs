@@ -5,6 +5,8 @@ using JetBrains.Application.DataContext;
 using JetBrains.Application.UI.TreeBrowser;
 using JetBrains.Application.UI.TreeModels;
 using JetBrains.Collections;
+using JetBrains.Util;
+using JetBrains.Util.DataStructures.Collections;
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Navigation
 {
