@@ -52,7 +52,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Tests
         Shell.Register(part);
       Solution = new SolutionElement(FileSystemPath.Parse(Path.Combine(Path.GetTempPath(), "builder.sln")), null, null, null, null);
       Container = new ComponentContainer(myLifetime.Lifetime, "Solution").RegisterCatalog<SolutionComponentAttribute>(catalogSet)
-        .Register(Solution).Register(new SolutionOwner()).Register(new PsiServices(new PsiFiles()))
+        .Register(Solution).Register(new SolutionOwner()).Register(new PsiServices(new PsiFiles())).Register(new AsyncCommitService())
         .Register(new ViewableProjectsCollection(Solution)).ChainTo(Shell);
       SolutionModelEx.AttachComponentContainer(Solution, Container);
       JetBrains.MelbeTra.Resources.Shell.Shell.Start(Shell);

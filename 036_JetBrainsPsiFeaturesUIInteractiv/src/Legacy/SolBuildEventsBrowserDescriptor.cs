@@ -71,10 +71,8 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Legacy
       {
         if (myShowWarnings == value)
           return;
-        // Refresh only fires a signal, and the rebuild it triggers runs later under a read lock,
-        // so it sees the new value assigned on the next line.
-        Refresh();
         myShowWarnings = value;
+        Refresh();
       }
     }
 
