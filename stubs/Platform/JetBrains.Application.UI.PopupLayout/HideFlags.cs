@@ -8,6 +8,9 @@ namespace JetBrains.Application.UI.PopupLayout
     Escape = 1,
     Deactivated = 2,
     Scrolling = 4,
-    All = Escape | Deactivated | Scrolling
+    All = Escape | Deactivated | Scrolling,
+    FadeAnimation = 8,
+    DeactiveOwnerOnClose = 16,
+    Default = All | FadeAnimation
   }
 }

@@ -12,6 +12,15 @@ namespace JetBrains.Application.UI.WindowManagement
     public IPopupWindow CreatePopupWindow(LifetimeDefinition lifetime, Control control, PopupWindowContext context, HideFlags hideFlags, bool takeFocus, object layouter) =>
       new PopupWindow(lifetime, control);
 
+    /// <summary>A popup of the control in the context that the function makes, shown now, closed when the lifetime ends.</summary>
+    public IPopupWindow ShowPopupWindow(Lifetime lifetime, Control control, Func<Lifetime, IPopupWindowContext> context, HideFlags hideFlags)
+    {
+      context(lifetime);
+      var window = new PopupWindow(Lifetime.Define(lifetime), control);
+      window.ShowWindow();
+      return window;
+    }
+
     private sealed class PopupWindow : IPopupWindow
     {
       private readonly LifetimeDefinition myLifetime;

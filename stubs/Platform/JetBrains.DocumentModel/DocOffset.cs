@@ -10,6 +10,11 @@ namespace JetBrains.DocumentModel
       myValue = value;
     }
 
+    /// <summary>The offset of the text's start.</summary>
+    public static readonly DocOffset O = new DocOffset(0);
+
+    public static DocOffset operator -(DocOffset offset, int count) => new DocOffset(offset.myValue - count);
+
     public static explicit operator DocOffset(int value) => new DocOffset(value);
 
     public static implicit operator int(DocOffset offset) => offset.myValue;

@@ -5,6 +5,9 @@ namespace JetBrains.Interop.WinApi
 {
   public static unsafe class User32Dll
   {
+    [DllImport("user32.dll")]
+    public static extern int SetWindowRgn(void* hWnd, void* hRgn, int bRedraw);
+
     [DllImport("user32.dll", SetLastError = true)]
     public static extern int SetWindowPos(void* hWnd, void* hWndInsertAfter, int x, int y, int cx, int cy, uint uFlags);
 

@@ -24,6 +24,14 @@ namespace JetBrains.Lifetimes
     /// <summary>A definition of a lifetime of its own, which ends on Terminate or Dispose.</summary>
     public static LifetimeDefinition Define() => new LifetimeDefinition();
 
+    /// <summary>A lifetime that ends when either of the two ends.</summary>
+    public static LifetimeDefinition DefineIntersection(Lifetime first, Lifetime second)
+    {
+      var definition = Define(first);
+      second.OnTermination(definition.Terminate);
+      return definition;
+    }
+
     /// <summary>A definition of a lifetime nested in the given one: it ends on Terminate or when that one ends. The name is
     /// for reading only.</summary>
     public static LifetimeDefinition Define(Lifetime lifetime, string name = null)

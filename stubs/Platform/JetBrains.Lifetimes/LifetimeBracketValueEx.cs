@@ -6,6 +6,13 @@ namespace JetBrains.Lifetimes
 {
   public static class LifetimeBracketValueEx
   {
+    /// <summary>Runs the opening now and the closing when the lifetime ends.</summary>
+    public static void Bracket(this Lifetime lifetime, Action opening, Action closing)
+    {
+      opening();
+      lifetime.OnTermination(closing);
+    }
+
     public static T Bracket<T>(this Lifetime lifetime, Func<T> opening, Action<T> closing)
     {
       var value = opening();

@@ -7,5 +7,8 @@ namespace JetBrains.MelbeTra.Feature.Services.Lookup
     public System.Drawing.Font LookupFont { get; set; }
 
     public LookupWindowRenderOptions RenderOptions { get; set; }
+
+    /// <summary>How many times the session was asked for more items (items that came with the last ask are new).</summary>
+    public int Multiplier { get; set; } = 1;
   }
 }

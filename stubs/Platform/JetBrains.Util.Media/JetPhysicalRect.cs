@@ -1,8 +1,19 @@
-// Stand-in for the platform's rectangle in physical pixels of the screen.
-
+// Stand-in for the platform's rectangle in physical pixels of the screen: its left, top, width and height.
 namespace JetBrains.Util.Media
 {
-  public class JetPhysicalRect
+  public readonly struct JetPhysicalRect
   {
+    public JetPhysicalRect(int x, int y, int width, int height)
+    {
+      X = x;
+      Y = y;
+      Width = width;
+      Height = height;
+    }
+
+    public int X { get; }
+    public int Y { get; }
+    public int Width { get; }
+    public int Height { get; }
   }
 }

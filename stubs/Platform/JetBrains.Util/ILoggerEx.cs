@@ -25,6 +25,9 @@ namespace JetBrains.Util
     public static void Verbose(ILogger logger, string format, params object[] args) => Write(logger, LoggingLevel.VERBOSE, format, args);
 
     /// <summary>Called by its class name only, beside LoggerEx.Error.</summary>
+    /// <summary>Logs the exception as a failed assertion (an error).</summary>
+    public static void LogAssertion(ILogger logger, Exception exception) => logger.Log(LoggingLevel.ERROR, exception.Message, exception);
+
     public static void Error(ILogger logger, Exception exception) => logger.Log(LoggingLevel.ERROR, exception.Message, exception);
 
     private static void Write(ILogger logger, LoggingLevel level, string format, object[] args)

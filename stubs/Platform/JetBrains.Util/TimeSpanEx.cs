@@ -6,5 +6,7 @@ namespace JetBrains.Util
   public static class TimeSpanEx
   {
     public static TimeSpan Seconds(this int seconds) => TimeSpan.FromSeconds(seconds);
+
+    public static TimeSpan Seconds(this double seconds) => TimeSpan.FromSeconds(seconds);
   }
 }

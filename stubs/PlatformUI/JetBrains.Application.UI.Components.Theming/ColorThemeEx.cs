@@ -17,6 +17,12 @@ namespace JetBrains.Application.UI.Components.Theming
           new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromArgb(color.Value.A, color.Value.R, color.Value.G, color.Value.B));
     }
 
+    public static JetBrains.Util.Media.JetRgbaColor GetColor(this ColorTheme theme, ThemeColor color)
+    {
+      var value = theme.GetGDIColor(color);
+      return new JetBrains.Util.Media.JetRgbaColor(value.R, value.G, value.B, value.A);
+    }
+
     public static System.Windows.Media.Color GetWPFColor(this ColorTheme theme, ThemeColor color)
     {
       var value = theme.GetGDIColor(color);

@@ -19,6 +19,7 @@ using JetBrains.Application.UI.Extensions;
 using JetBrains.Application.UI.PopupLayout;
 using JetBrains.Application.UI.WindowManagement;
 using JetBrains.DataFlow;
+using JetBrains.DocumentModel;
 using JetBrains.Interop.WinApi;
 using JetBrains.Lifetimes;
 using JetBrains.ProjectModel;
@@ -39,7 +40,6 @@ using JetBrains.Threading;
 using JetBrains.UI.Controls;
 using JetBrains.UI.Controls.Automation;
 using JetBrains.UI.Extensions;
-using JetBrains.UI.PopupLayout;
 using JetBrains.UI.RichText;
 using JetBrains.UI.SrcView.Controls;
 using JetBrains.UI.Utils;
@@ -52,6 +52,7 @@ using JetBrains.Util.NetFX.Interop.GraphicsContainers;
 using JetBrains.Util.NetFX.Media.Colors;
 using AvalonAndWinFormsInterop=JetBrains.Util.NetFX.Interop.AvalonAndWinFormsInterop;
 using Size=System.Drawing.Size;
+using CreateParams=System.Windows.Forms.CreateParams;
 using Point=System.Drawing.Point;
 
 namespace JetBrains.PsiFeatures.UIInteractive.Core.CodeCompletion.Lookup

@@ -1,0 +1,9 @@
+// Stand-in for the platform's conversions between WPF's and WinForms' geometry: a WinForms rectangle in physical pixels.
+namespace JetBrains.Util.NetFX.Interop
+{
+  public static class AvalonAndWinFormsInterop
+  {
+    public static JetBrains.Util.Media.JetPhysicalRect ToJetPhysicalRect(System.Drawing.Rectangle rectangle) =>
+      new JetBrains.Util.Media.JetPhysicalRect(rectangle.X, rectangle.Y, rectangle.Width, rectangle.Height);
+  }
+}

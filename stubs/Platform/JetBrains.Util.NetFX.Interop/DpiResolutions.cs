@@ -1,0 +1,21 @@
+// Stand-in for the platform's resolution of a WinForms control's screen: that of its graphics, and, for a form, the
+// resolution while the lifetime lasts (the stand-ins' forms don't move between screens, so it keeps its first value).
+using System.Windows.Forms;
+using JetBrains.DataFlow;
+using JetBrains.Lifetimes;
+using JetBrains.Util.Interop;
+
+namespace JetBrains.Util.NetFX.Interop
+{
+  public static class DpiResolutions
+  {
+    public static DpiResolution FromWindowsFormsControl(Control control)
+    {
+      using (var graphics = control.CreateGraphics())
+        return new DpiResolution(graphics.DpiX, graphics.DpiY);
+    }
+
+    public static IProperty<DpiResolution> FromWindowsFormsFormLive(Lifetime lifetime, Form form) =>
+      new Property<DpiResolution>(lifetime, "DpiResolutions.Form", FromWindowsFormsControl(form));
+  }
+}
