@@ -17,8 +17,10 @@ using JetBrains.dotCover.Core.ProfilerLauncher.Model.Interface;
 using JetBrains.dotCover.Core.Workspaces.Model.Interface;
 using JetBrains.dotCover.DataAccess.SnapshotCore.Dal.Interface;
 using JetBrains.dotCover.Ide.Core.Filtering.Model.Interface;
+using JetBrains.dotCover.Ide.Core.UnitTesting.Model.ContinuousTesting.HostProvider;
 using JetBrains.dotCover.Ide.Core.SolutionInfrastructure.Model.Interface;
 using JetBrains.dotCover.Ide.Core.UnitTesting.Model.Interface;
+using JetBrains.dotCover.Ide.Core.UnitTesting.Model.Interface.ContinuousTesting;
 using JetBrains.dotCover.Ide.Core.UnitTesting.Model.Interface.SolutionCoverage;
 using JetBrains.dotCover.Shared.License;
 using JetBrains.dotCover.Shared.LightContainer;
@@ -29,6 +31,7 @@ using JetBrains.dotCover.Workspace.Contract.Filtering;
 using JetBrains.Lifetimes;
 using JetBrains.MelbeTra.UnitTestFramework;
 using JetBrains.ProjectModel;
+using JetBrains.ProjectModel.Features.SolutionBuilders;
 using JetBrains.ProjectModel.Impl;
 using JetBrains.Threading;
 using JetBrains.Util;
@@ -55,6 +58,8 @@ namespace JetBrains.dotCover.Vs.Core.UnitTesting.Tests
     public readonly Notifications SolutionNotifications = new Notifications();
     public readonly Notifications SessionNotifications = new Notifications();
     public readonly DotCoverLicensedEntity LicensedEntity = new VisualStudioLicensedEntity();
+    public readonly EnvDTE.DTE VisualStudio = new Mock<EnvDTE.DTE> {DefaultValue = DefaultValue.Mock}.Object;
+    public bool ContinuousTestingSuspended;
 
     public CoverageIde(Lifetime lifetime, params string[] commandLine)
     {
@@ -72,6 +77,10 @@ namespace JetBrains.dotCover.Vs.Core.UnitTesting.Tests
       documentStorage.Setup(s => s.AfterDocumentSaved).Returns(DocumentSaved);
       var filters = new Mock<ISolutionFiltersProvider>();
       filters.Setup(f => f.GetCoverageFilters()).Returns(new CoverageFilterSet(new CoverageFilter[0], new CoverageFilter[0]));
+      var suspender = new Mock<IContinuousTestingTriggerSuspender>();
+      suspender.Setup(s => s.IsSuspended()).Returns(() => ContinuousTestingSuspended);
+      var solutionBuilder = new Mock<ISolutionBuilder>();
+      solutionBuilder.Setup(b => b.RunningRequest).Returns(new Property<SolutionBuilderRequest>("SolutionBuilder.RunningRequest"));
       var sessionSinks = new Mock<IUnitTestSessionNotificationSinksRegistry>();
       sessionSinks.Setup(r => r.GetOrCreateNotificationsSink(It.IsAny<IUnitTestSession>())).Returns(SessionNotifications);
 
@@ -80,9 +89,12 @@ namespace JetBrains.dotCover.Vs.Core.UnitTesting.Tests
       Solution = new ComponentContainer(lifetime, "Solution").RegisterCatalog<SolutionComponentAttribute>(parts).ChainTo(Shell)
         .Register(SolutionElement).Register(WorkspaceController.Object).Register(LocalWorkspaceFactory).Register(SolutionNotifications)
         .Register(Mock.Of<ISolutionCoverageDataLocationProvider>()).Register(sessionSinks.Object).Register(filters.Object)
-        .Register(documentStorage.Object).Register(changeManager).Register(new DocumentManager(changeManager));
+        .Register(documentStorage.Object).Register(changeManager).Register(new DocumentManager(changeManager))
+        .Register(VisualStudio).Register(suspender.Object).Register(solutionBuilder.Object)
+        .Register(Mock.Of<IContinuousTestingFiltersProvider>()).Register(Mock.Of<IUnitTestSessionRepository>())
+        .Register(Mock.Of<ISolutionCoverageThreading>()).Register(Mock.Of<JetBrains.ProjectModel.Tasks.ISolutionLoadTasksScheduler>());
       SolutionModelEx.AttachComponentContainer(SolutionElement, Solution);
-      Solution.Compose();
+      Solution.ComposeAll();
 
       HostProviders = new ComponentContainer(lifetime, "UnitTestHostProviders").RegisterCatalog<UnitTestHostProviderAttribute>(parts)
         .ChainTo(Shell).Register(LocalWorkspaceFactory).Register(Mock.Of<IConfigurationFactory>()).Register(Mock.Of<IConfiguratorFacade>())

@@ -22,7 +22,8 @@ namespace JetBrains.Application.Threading
     public void QueueAt(Lifetime lifetime, string name, TimeSpan delay, Action action) =>
       Task.Delay(delay).ContinueWith(_ => Enqueue(lifetime, action));
 
-    public JetDispatcher Dispatcher { get; } = new JetDispatcher();
+    /// <summary>The main thread's dispatcher: the one it has already (the shell locks', say), else a new one.</summary>
+    public JetDispatcher Dispatcher { get; } = JetDispatcher.Current ?? new JetDispatcher();
 
     public void Queue(Lifetime lifetime, string name, Action action) => Dispatcher.BeginInvoke(name, () =>
     {

@@ -1,5 +1,6 @@
 // Stand-in for the platform's grouping event: incoming firings close together run the action once (and fire Outgoing),
-// the interval after the first of them, on the threading's main thread, while the lifetime lives.
+// the interval after the first of them, on the threading's main thread, while the lifetime lives, unless they are
+// cancelled before.
 using System;
 using JetBrains.Application.Threading;
 using JetBrains.DataFlow;
@@ -17,6 +18,7 @@ namespace JetBrains.Threading
     private readonly Action myAction;
     private readonly Action<Action> mySchedule;
     private bool myPending;
+    private int myGeneration;
 
     public GroupingEvent(Lifetime lifetime, IThreading threading, string name, TimeSpan interval, Action action)
     {
@@ -72,6 +74,16 @@ namespace JetBrains.Threading
 
     private SimpleSignal myIncomingDontProlongate;
 
+    /// <summary>Drops the firings not yet handled: the action doesn't run for them.</summary>
+    public void CancelIncoming()
+    {
+      lock (myLock)
+      {
+        myPending = false;
+        myGeneration++;
+      }
+    }
+
     /// <summary>As FireIncomingDontProlongate.</summary>
     public void FireIncoming() => FireIncomingDontProlongate();
 
@@ -79,15 +91,21 @@ namespace JetBrains.Threading
     /// within it do not put it off.</summary>
     public void FireIncomingDontProlongate()
     {
+      int generation;
       lock (myLock)
       {
         if (myPending) return;
         myPending = true;
+        generation = myGeneration;
       }
       mySchedule(() =>
       {
         lock (myLock)
+        {
+          if (generation != myGeneration)
+            return;
           myPending = false;
+        }
         myAction();
         Outgoing.Fire();
       });
