@@ -1,0 +1,70 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading.Tasks;
+using JetBrains.Application.Components;
+using JetBrains.Application.DataContext;
+using JetBrains.Application.UI.Actions;
+using JetBrains.Application.UI.ActionsRevised.Menu;
+using JetBrains.Platform.VisualStudio.Backend.ProjectDocumentsNuget.Internal;
+using JetBrains.Platform.VisualStudio.Protocol.Frontend.NuGet.Internal;
+using JetBrains.Platform.VisualStudio.Protocol.OopCommon;
+using JetBrains.ProjectModel;
+using JetBrains.ProjectModel.DataContext;
+using JetBrains.ProjectModel.Impl;
+using JetBrains.ProjectModel.Properties;
+using JetBrains.ProjectModel.Search;
+using JetBrains.ProjectModel.Update;
+using JetBrains.Rd.Reflection;
+using JetBrains.Util;
+using NUnit.Framework;
+
+namespace VisualStudioBackend.Tests
+{
+  [TestFixture]
+  public class NuGetActionTests
+  {
+    /// <summary>
+    /// The internal action that dumps Visual Studio's NuGet packages of a project: offered where a project is in the
+    /// context, it asks the IDE's NuGet interop, published into the solution's container, to dump those of the project.
+    /// </summary>
+    [Test]
+    public void TheDumpActionAsksTheIdeForTheProjectsPackages()
+    {
+      using (var ends = new ShellEnds())
+      {
+        var ide = new IdeNuGet();
+        ends.Frontend.InitBind(ide, ends.Lifetime);
+        var container = new ComponentContainer(ends.Lifetime, "SolutionInstance");
+        PublishComponent.InjectProxyToContainer<IBackendToVisualStudioNuGetActionsInterop>(ends.Lifetime, ends.Backend, container);
+        var guid = Guid.NewGuid();
+        var root = FileSystemPath.Parse(Path.Combine(Path.GetTempPath(), "backend-nuget"));
+        var project = new ProjectImpl(ProjectDescriptor.CreateByProjectFile(guid,
+          new UnknownProjectProperties(new List<Guid>(), null, null), null, new ProjectFileDescriptor(root / "App.csproj", null)), null);
+        var contexts = new DataContexts();
+        contexts.RegisterDataRule(ends.Lifetime, "Components", DataContextComponentsEx.ComponentContainer, _ => (IComponentContainer) container);
+        IExecutableAction action = new DumpNuGetVsPackages();
+        Assert.That(action.Update(contexts.Empty, new ActionPresentation(), null), Is.False);
+
+        contexts.RegisterDataRule(ends.Lifetime, "Project", ProjectModelDataConstants.PROJECT, _ => (IProject) project);
+        Assert.That(action.Update(contexts.Empty, new ActionPresentation(), null), Is.True);
+        action.Execute(contexts.Empty, null);
+        ShellEnds.WaitFor(() => ide.Dumped.Count == 1, "the IDE was not asked");
+        Assert.That(ide.Dumped[0].ProjectGuid, Is.EqualTo(guid));
+      }
+    }
+
+    /// <summary>The IDE's NuGet interop: it notes each project whose packages it dumps.</summary>
+    private sealed class IdeNuGet : RdExtReflectionBindableBase, IBackendToVisualStudioNuGetActionsInterop
+    {
+      public readonly List<IProjectSearchDescriptor> Dumped = new List<IProjectSearchDescriptor>();
+
+      public Task DumpNuGetVsPackages(IProjectSearchDescriptor project)
+      {
+        lock (Dumped)
+          Dumped.Add(project);
+        return Task.CompletedTask;
+      }
+    }
+  }
+}
