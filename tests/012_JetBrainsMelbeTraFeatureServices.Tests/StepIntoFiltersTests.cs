@@ -95,7 +95,10 @@ namespace JetBrains.MelbeTra.Feature.Services.Cpp.DkmDebugger.Tests
 
     /// <summary>Opens a solution with its components over the IDE's settings, and the options dialog's page of the C++
     /// debugger over the same settings, as the dialog makes its pages.</summary>
-    private static CustomSimpleOptionsPage OpenSolutionAndOptionsPage(Lifetime lifetime)
+    internal static CustomSimpleOptionsPage OpenSolutionAndOptionsPage(Lifetime lifetime) =>
+      OpenSolutionAndOptionsPage(lifetime, new VisualStudioDebugger(), out _);
+
+    internal static CustomSimpleOptionsPage OpenSolutionAndOptionsPage(Lifetime lifetime, VisualStudioDebugger visualStudio, out ISolution opened)
     {
       var catalog = ComponentCatalog.Create(FileSystemPath.Parse(TestContext.CurrentContext.TestDirectory), null, typeof(ICppDebuggerIdeZone));
       var settings = new SettingsStore();
@@ -103,14 +106,20 @@ namespace JetBrains.MelbeTra.Feature.Services.Cpp.DkmDebugger.Tests
       var solutionContainer = new ComponentContainer(lifetime, "Solution").RegisterCatalog<SolutionComponentAttribute>(new ShellPartCatalogSet(catalog));
       solutionContainer.Register(solution);
       solutionContainer.Register(settings);
+      solutionContainer.Register(visualStudio.Dte);
+      solutionContainer.Register(visualStudio.Settings);
+      solutionContainer.Register(new JetBrains.DocumentManagers.DocumentManager(new JetBrains.Application.changes.ChangeManager()));
       SolutionModelEx.AttachComponentContainer(solution, solutionContainer);
-      solutionContainer.Compose();
+      // The part's own solution components are made, with what they take (the platform's are made as they are asked for).
+      foreach (var type in catalog.PartTypes.Where(type => type.Assembly == typeof(CppStepIntoFilter).Assembly && type.IsDefined(typeof(SolutionComponentAttribute), false)))
+        typeof(ComponentContainer).GetMethod(nameof(ComponentContainer.GetComponents)).MakeGenericMethod(type).Invoke(solutionContainer, null);
+      opened = solution;
 
       var pageType = catalog.PartTypes.Single(type => type.IsDefined(typeof(OptionsPageAttribute), false) && typeof(CustomSimpleOptionsPage).IsAssignableFrom(type));
       return (CustomSimpleOptionsPage) System.Activator.CreateInstance(pageType, lifetime, new OptionsSettingsSmartContext(settings));
     }
 
-    private static DkmLanguageInstructionAddress At(DkmProcess process, ulong address) =>
+    internal static DkmLanguageInstructionAddress At(DkmProcess process, ulong address) =>
       DkmLanguageInstructionAddress.Create(DkmLanguage.Create("C++", default), process.CreateNativeInstructionAddress(address));
   }
 }

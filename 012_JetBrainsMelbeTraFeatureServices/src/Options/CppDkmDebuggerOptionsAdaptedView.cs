@@ -1,5 +1,4 @@
 using JetBrains.Application.UI.Automation;
-using JetBrains.MelbeTra.Feature.Services.Cpp.Options;
 using JetBrains.Lifetimes;
 using JetBrains.UI.SrcView.Automation;
 using System.Windows;

@@ -1,5 +1,7 @@
 // Stand-in for the platform's settings store: keeps the values set in memory, one layer for every context; an entry never set has the default of its SettingsEntry attribute; a live property of an entry follows the values set. An entry is a property or a field of its key class.
 // Indexed entries keep their values under their keys. Indexed keys have instances, each under its index with the entries set on it; each change is told on Changed.
+// A nested transaction is a store that starts as a copy; a diff script of two stores replays the changes between them
+// onto another store.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -147,6 +149,109 @@ namespace JetBrains.Application.Settings
         if (!myIndexedValues.TryGetValue(entry.Member, out var values) || !values.Remove(index))
           return;
       Fire(entry.Member.DeclaringType, SettingsChangeType.Update, null, entry.Member.Name);
+    }
+
+    /// <summary>The object that the steps of a diff script are run under.</summary>
+    public SettingsMountingPointsTransaction MountingPointsTransaction { get; } = new SettingsMountingPointsTransaction();
+
+    /// <summary>A store of its own that starts with the values of this one (a nested transaction's).</summary>
+    internal SettingsStore Copy()
+    {
+      var copy = new SettingsStore();
+      lock (myValues)
+      {
+        foreach (var value in myValues)
+          copy.myValues[value.Key] = value.Value;
+        foreach (var instances in myInstances)
+          copy.myInstances[instances.Key] = instances.Value
+            .Select(instance => new KeyValuePair<object, Dictionary<MemberInfo, object>>(instance.Key, new Dictionary<MemberInfo, object>(instance.Value))).ToList();
+        foreach (var values in myIndexedValues)
+          copy.myIndexedValues[values.Key] = new Dictionary<object, object>(values.Value);
+      }
+      return copy;
+    }
+
+    /// <summary>The steps that make a store of the clean one's values into one of the dirty one's: each writes or removes
+    /// one value, or defines, rewrites or deletes one instance of an indexed key, in the store it is run on.</summary>
+    internal static List<Action<SettingsStore, bool>> Diff(SettingsStore clean, SettingsStore dirty)
+    {
+      var steps = new List<Action<SettingsStore, bool>>();
+      lock (clean.myValues)
+      lock (dirty.myValues)
+      {
+        foreach (var value in dirty.myValues.Where(value => !clean.myValues.TryGetValue(value.Key, out var old) || !Equals(old, value.Value)).ToList())
+          steps.Add((store, notify) => store.WriteValue(value.Key, value.Value, notify));
+        foreach (var member in clean.myValues.Keys.Where(member => !dirty.myValues.ContainsKey(member)).ToList())
+          steps.Add((store, notify) => store.WriteValue(member, null, notify, true));
+        foreach (var keyClass in clean.myInstances.Keys.Union(dirty.myInstances.Keys).ToList())
+        {
+          var before = clean.myInstances.TryGetValue(keyClass, out var b) ? b : new List<KeyValuePair<object, Dictionary<MemberInfo, object>>>();
+          var after = dirty.myInstances.TryGetValue(keyClass, out var a) ? a : new List<KeyValuePair<object, Dictionary<MemberInfo, object>>>();
+          foreach (var instance in after)
+          {
+            var old = before.FirstOrDefault(o => Equals(o.Key, instance.Key)).Value;
+            if (old == null || old.Count != instance.Value.Count || old.Any(entry => !instance.Value.TryGetValue(entry.Key, out var v) || !Equals(v, entry.Value)))
+            {
+              var entries = new Dictionary<MemberInfo, object>(instance.Value);
+              steps.Add((store, notify) => store.WriteInstance(keyClass, instance.Key, entries, notify));
+            }
+          }
+          foreach (var instance in before.Where(o => after.All(n => !Equals(n.Key, o.Key))).ToList())
+            steps.Add((store, notify) => store.WriteInstance(keyClass, instance.Key, null, notify));
+        }
+        foreach (var member in clean.myIndexedValues.Keys.Union(dirty.myIndexedValues.Keys).ToList())
+        {
+          var before = clean.myIndexedValues.TryGetValue(member, out var b) ? b : new Dictionary<object, object>();
+          var after = dirty.myIndexedValues.TryGetValue(member, out var a) ? new Dictionary<object, object>(a) : new Dictionary<object, object>();
+          if (before.Count != after.Count || before.Any(value => !after.TryGetValue(value.Key, out var v) || !Equals(v, value.Value)))
+            steps.Add((store, notify) => store.WriteIndexedValues(member, after, notify));
+        }
+      }
+      return steps;
+    }
+
+    private void WriteValue(MemberInfo member, object value, bool notify, bool remove = false)
+    {
+      KeyValuePair<MemberInfo, Action<object>>[] followers;
+      lock (myValues)
+      {
+        if (remove)
+          myValues.Remove(member);
+        else
+          myValues[member] = value;
+        followers = myFollowers.ToArray();
+      }
+      if (!notify)
+        return;
+      var current = remove ? member.GetCustomAttribute<SettingsEntryAttribute>().DefaultValue : value;
+      foreach (var follower in followers)
+        if (follower.Key == member)
+          follower.Value(current);
+      Fire(member.DeclaringType, SettingsChangeType.Update, null, member.Name);
+    }
+
+    private void WriteInstance(Type keyClass, object index, Dictionary<MemberInfo, object> entries, bool notify)
+    {
+      SettingsChangeType change;
+      lock (myValues)
+      {
+        if (!myInstances.TryGetValue(keyClass, out var instances))
+          myInstances[keyClass] = instances = new List<KeyValuePair<object, Dictionary<MemberInfo, object>>>();
+        var existing = instances.RemoveAll(instance => Equals(instance.Key, index)) > 0;
+        if (entries != null)
+          instances.Add(new KeyValuePair<object, Dictionary<MemberInfo, object>>(index, new Dictionary<MemberInfo, object>(entries)));
+        change = entries == null ? SettingsChangeType.Delete : existing ? SettingsChangeType.Update : SettingsChangeType.Add;
+      }
+      if (notify)
+        Fire(keyClass, change, index, null);
+    }
+
+    private void WriteIndexedValues(MemberInfo member, Dictionary<object, object> values, bool notify)
+    {
+      lock (myValues)
+        myIndexedValues[member] = new Dictionary<object, object>(values);
+      if (notify)
+        Fire(member.DeclaringType, SettingsChangeType.Update, null, member.Name);
     }
 
     private static object IndexOf(Type keyClass, IDictionary<SettingsKey, object> keyIndices) =>

@@ -26,6 +26,8 @@ namespace JetBrains.Application.UI.Automation
     Embedded,
     Self,
     WindowlessControl,
-    MultipleInstance
+    MultipleInstance,
+    Popup,
+    Class
   }
 }

@@ -12,5 +12,8 @@ namespace JetBrains.MelbeTra.Feature.Services.ContextActions
     public string Name { get; set; }
 
     public string Description { get; set; }
+
+    /// <summary>Whether it is offered in files that are not the user's own (e.g. of a library).</summary>
+    public bool AllowedInNonUserFiles { get; set; }
   }
 }

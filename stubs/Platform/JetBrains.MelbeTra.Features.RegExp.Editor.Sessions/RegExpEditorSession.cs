@@ -23,6 +23,16 @@ namespace JetBrains.MelbeTra.Features.RegExp.Editor.Sessions
 
     public IProperty<bool> IsPatternValid { get; }
 
+    /// <summary>Sets the pattern's text once a solution is there to edit it in (the stand-in's session needs none: at
+    /// once), then calls back, while the lifetime lasts.</summary>
+    public void SetPatternTextWhenSolutionAvailable(Lifetime lifetime, string pattern, Action onSet)
+    {
+      if (!lifetime.IsAlive)
+        return;
+      PatternDocument.SetText(pattern);
+      onSet();
+    }
+
     private static bool IsValid(string pattern)
     {
       try

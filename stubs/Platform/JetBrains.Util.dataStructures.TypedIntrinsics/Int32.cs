@@ -18,6 +18,9 @@ namespace JetBrains.Util.dataStructures.TypedIntrinsics
 
     public static explicit operator Int32<TUnit>(int value) => new Int32<TUnit>(value);
 
+    /// <summary>The count of the unit from an unsigned number (one that fits an int).</summary>
+    public static explicit operator Int32<TUnit>(uint value) => new Int32<TUnit>(checked((int) value));
+
     public static implicit operator int(Int32<TUnit> value) => value.myValue;
 
     public static Int32<TUnit> operator +(Int32<TUnit> left, int right) => new Int32<TUnit>(left.myValue + right);

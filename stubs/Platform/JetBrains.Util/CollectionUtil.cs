@@ -11,6 +11,14 @@ namespace JetBrains.Util
     /// <summary>The items as a list: the sequence itself when it is one, else a new list of them.</summary>
     public static IList<T> AsList<T>(this IEnumerable<T> items) => items as IList<T> ?? new List<T>(items);
 
+    /// <summary>The item, then the items.</summary>
+    public static IEnumerable<T> Prepend<T>(IEnumerable<T> items, T item)
+    {
+      yield return item;
+      foreach (var other in items)
+        yield return other;
+    }
+
     /// <summary>The item, then what the step gives from it, and so on, until the step gives null.</summary>
     public static IEnumerable<T> TraverseAcross<T>(this T item, System.Func<T, T> step) where T : class
     {

@@ -4,10 +4,12 @@ using JetBrains.Application.Threading;
 using JetBrains.Application.UI.Components;
 using JetBrains.Application.UI.Help;
 using JetBrains.Diagnostics;
+using JetBrains.DocumentModel;
 using JetBrains.Lifetimes;
 using JetBrains.MelbeTra.Resources.Shell;
 using JetBrains.UI.StdApplicationUI;
 using JetBrains.UI.Theming.Helpers;
+using JetBrains.Util;
 using Window = System.Windows.Window;
 
 namespace JetBrains.MelbeTra.Feature.Services.Cpp.DkmDebugger.Options.Dialog

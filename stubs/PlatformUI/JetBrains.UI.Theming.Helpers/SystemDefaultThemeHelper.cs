@@ -1,0 +1,13 @@
+// Stand-in for the platform's theming of a WPF window in the system's default look (the IDE's themes are a host's, not
+// rebuilt): the window keeps the system's look it has.
+using System.Windows;
+
+namespace JetBrains.UI.Theming.Helpers
+{
+  public static class SystemDefaultThemeHelper
+  {
+    public static void Apply(Window window)
+    {
+    }
+  }
+}
