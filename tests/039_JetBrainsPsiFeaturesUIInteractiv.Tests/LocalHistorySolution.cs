@@ -48,7 +48,8 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.Tests
   }
 
   /// <summary>The parts of the IDE's host that the local history's window takes and that draw nothing here.</summary>
-  public sealed class Host : IApplicationHost, IWindowsHookManager, ITooltipManager, IActionBarManager, IUIApplication
+  public sealed class Host : IApplicationHost, IWindowsHookManager, ITooltipManager, IActionBarManager, IUIApplication,
+    JetBrains.Application.UI.PopupLayout.IMainWindowPopupWindowContext
   {
     public Host(IShellLocks locks, ISettingsStore settings, IActionManager actionManager)
     {
@@ -61,6 +62,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.Tests
     public IShellLocks ShellLocks { get; }
     public IThreading Threading => ShellLocks;
     public ISettingsStore Settings { get; }
+    public JetBrains.Application.UI.PopupLayout.PopupWindowContextSource Source => null;
   }
 
   /// <summary>The IDE with its project model and the local history.</summary>

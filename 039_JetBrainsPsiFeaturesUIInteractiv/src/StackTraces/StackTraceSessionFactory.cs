@@ -9,6 +9,7 @@ using JetBrains.Application.UI.Actions.ActionManager;
 using JetBrains.Application.UI.PopupLayout;
 using JetBrains.Application.UI.WindowManagement;
 using JetBrains.DataFlow;
+using JetBrains.DocumentManagers;
 using JetBrains.DocumentModel;
 using JetBrains.IDE.ResultList;
 using JetBrains.IDE.StackTrace;
@@ -198,7 +199,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.StackTraces
       }
 
       // Nested in the caller's lifetime, so the registration also ends when the whole view closes.
-      myListLifetimeDefinition = Lifetimes.Define(lifetime);
+      myListLifetimeDefinition = DataFlow.Lifetimes.Define(lifetime);
       resultListManager.PublishResultList(myListLifetimeDefinition, session);
       // Exposes the session as the occurrence provider so navigation commands work on its entries.
       Shell.Instance.GetComponent<JetBrains.Application.DataContext.DataContexts>().RegisterDataRule<IResultListHandler>(myListLifetimeDefinition.Lifetime, "StackTraceSession as an Occurrence Provider", JetBrains.Application.UI.TreeBrowser.TreeModelBrowser.NAVIGATE_OCCURRENCE_PROVIDER, (IDataContext context) => session);
@@ -211,7 +212,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.StackTraces
         myTextControlActivationLifetimeDefinition.Terminate();
       }
 
-      myTextControlActivationLifetimeDefinition = Lifetimes.Define(lifetime);
+      myTextControlActivationLifetimeDefinition = DataFlow.Lifetimes.Define(lifetime);
 
       // Registers the editor under the active stack-trace key for actions that read that data
       // rule.

@@ -6,6 +6,7 @@ using JetBrains.Application.UI.ActionSystem.ActionBar;
 using JetBrains.DataFlow;
 using JetBrains.IDE.ResultList;
 using JetBrains.MelbeTra.Feature.Services.StackTraces.StackTrace;
+using JetBrains.UI.Components;
 using JetBrains.UI.Extensions;
 using JetBrains.Util;
 

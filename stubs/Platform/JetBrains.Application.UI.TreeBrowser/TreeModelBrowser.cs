@@ -7,6 +7,10 @@ namespace JetBrains.Application.UI.TreeBrowser
 {
   public static class TreeModelBrowser
   {
+    /// <summary>The list of results that the navigation to the next or previous occurrence goes through.</summary>
+    public static readonly DataConstant<JetBrains.Application.ResultList.IResultListHandler> NAVIGATE_OCCURRENCE_PROVIDER =
+      new DataConstant<JetBrains.Application.ResultList.IResultListHandler>("NAVIGATE_OCCURRENCE_PROVIDER");
+
     public static readonly DataConstant<TreeModelBrowserDescriptorBase> TREE_MODEL_DESCRIPTOR =
       new DataConstant<TreeModelBrowserDescriptorBase>("TREE_MODEL_DESCRIPTOR");
 

@@ -5,6 +5,8 @@ namespace JetBrains.DocumentModel
   public enum EnsureWritableResult
   {
     SUCCESS,
-    FAILURE
+    FAILURE,
+    /// <summary>Nothing was to be done: the document is writable as it is.</summary>
+    NOP
   }
 }
