@@ -3,11 +3,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using JetBrains.Application.BuildScript.Application;
 using JetBrains.Application.BuildScript.Application.Zones;
 using JetBrains.Application.Catalogs;
 using JetBrains.Application.Components;
 using JetBrains.Application.DataContext;
 using JetBrains.Application.Settings;
+using JetBrains.Application.StdApplicationUI;
 using JetBrains.Application.Threading;
 using JetBrains.Application.UI.Components;
 using JetBrains.Application.UI.Progress;
@@ -79,11 +81,16 @@ namespace JetBrains.dotCover.Interactive.Presentation.Tests
       public IProperty<WorkspaceId> ActiveWorkspaceId => null;
     }
 
-    private sealed class UIApplication : IUIApplication
+    // The IDE's frame, with its branding and main window.
+    private sealed class UIApplication : IUIApplication, IWindowBranding, IMainWindow
     {
       public IShellLocks ShellLocks => null;
       public IThreading Threading => null;
       public ISettingsStore Settings => null;
+      public string ProductDisplayName => "Coverage";
+      public IProperty<System.Drawing.Icon> WindowIcon => null;
+      public string MakeWindowCaption(string caption) => caption + " - " + ProductDisplayName;
+      public System.Windows.Forms.IWin32Window GetPrimaryWindow() => null;
     }
 
     protected sealed class ActivityTracker : IActivityTracker

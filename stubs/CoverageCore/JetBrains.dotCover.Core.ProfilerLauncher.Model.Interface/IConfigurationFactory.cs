@@ -1,7 +1,8 @@
-// Stand-in for the coverage tool's factory of profiling configurations; the host providers only hand it on.
+// Stand-in for the coverage tool's factory of coverage configurations.
 namespace JetBrains.dotCover.Core.ProfilerLauncher.Model.Interface
 {
   public interface IConfigurationFactory
   {
+    ICoverageConfiguration CreateConfiguration(ConfigurationContext context);
   }
 }

@@ -1,4 +1,6 @@
-// Stand-in for the coverage core's run configuration: what to start, how it is driven and where the result goes.
+// Stand-in for the coverage core's run configuration: what to start, how it is driven, where the result goes, and the
+// filters of the code it covers.
+using JetBrains.dotCover.Workspace.Contract.Filtering;
 using JetBrains.Profiler.Configuration.Options;
 
 namespace JetBrains.dotCover.Core.ProfilerLauncher.Model.Interface
@@ -13,5 +15,11 @@ namespace JetBrains.dotCover.Core.ProfilerLauncher.Model.Interface
 
     /// <summary>The file to write; reportType null for a snapshot, else the name of a report kind.</summary>
     void SetOutput(string path, string reportType);
+
+    void SetUseNGenImages(bool useNGenImages);
+
+    void SetFilters(CoverageFilterSet filters);
+
+    void SetAttributeFilters(AttributeFilterSet filters);
   }
 }

@@ -1,12 +1,34 @@
-// Stand-in for the coverage core's run configuration.
+// Stand-in for the coverage core's run configuration; one that the configurator accepted holds the profiler's
+// configuration it was made from, and its target.
 using System.Collections.Generic;
 using JetBrains.dotCover.Core.ProfilerLauncher.Model.Interface;
+using JetBrains.dotCover.Workspace.Contract.Filtering;
+using JetBrains.Profiler.Configuration;
 using JetBrains.Profiler.Configuration.Options;
+using JetBrains.Profiler.Windows.Argument;
 
 namespace JetBrains.dotCover.Core.ProfilerLauncher
 {
   public class CoverageConfiguration : ICoverageConfiguration
   {
+    public CoverageConfiguration()
+    {
+    }
+
+    public CoverageConfiguration(ProfileConfiguration profileConfiguration, ConfigurationContext context)
+    {
+      ProfileConfiguration = profileConfiguration;
+      Context = context;
+      if (profileConfiguration.Argument is StandaloneArgument argument)
+        SetStandaloneTarget(argument.FileName, argument.Arguments, argument.WorkingDirectory);
+    }
+
+    /// <summary>The profiler's configuration this one was made from; null for one made empty.</summary>
+    public ProfileConfiguration ProfileConfiguration { get; }
+    public ConfigurationContext Context { get; }
+    public bool UseNGenImages { get; private set; }
+    public CoverageFilterSet Filters { get; private set; }
+    public AttributeFilterSet AttributeFilters { get; private set; }
     public ControlKind? ControlKind { get; private set; }
     public string ConnectionString { get; private set; }
     public string Executable { get; private set; }
@@ -36,5 +58,11 @@ namespace JetBrains.dotCover.Core.ProfilerLauncher
       OutputPath = path;
       ReportType = reportType;
     }
+
+    public void SetUseNGenImages(bool useNGenImages) => UseNGenImages = useNGenImages;
+
+    public void SetFilters(CoverageFilterSet filters) => Filters = filters;
+
+    public void SetAttributeFilters(AttributeFilterSet filters) => AttributeFilters = filters;
   }
 }

@@ -35,6 +35,8 @@ namespace JetBrains.Util
 
     public static void ShowExclamation(string text, string caption) => System.Console.Error.WriteLine(caption + ": " + text);
 
+    public static void ShowExclamation(string text) => System.Console.Error.WriteLine(text);
+
     /// <summary>No one is there to answer: the question is written and taken as answered no.</summary>
     public static bool ShowYesNo(string text, string caption)
     {

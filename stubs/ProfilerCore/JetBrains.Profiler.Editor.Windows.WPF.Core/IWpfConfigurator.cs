@@ -11,6 +11,10 @@ namespace JetBrains.Profiler.Editor.Windows.WPF.Core
     object BuildNewLocalConfigurationViewModel(Lifetime lifetime, ConfiguratorProfilationType profilationType,
       AcceptConfigurationAction acceptAction, INamingProvider namingProvider);
 
+    /// <summary>As BuildNewLocalConfigurationViewModel; the pipe sets the parts of the new configuration.</summary>
+    object BuildNewLocalConfiguration(Lifetime lifetime, ConfiguratorProfilationType profilationType,
+      AcceptConfigurationAction acceptAction, out ConfiguratorPipe pipe, INamingProvider namingProvider);
+
     object BuildExistingConfigurationViewModel(Lifetime lifetime, ConfiguratorProfilationType profilationType,
       ProfileConfiguration configuration, AcceptConfigurationAction acceptAction, INamingProvider namingProvider);
   }

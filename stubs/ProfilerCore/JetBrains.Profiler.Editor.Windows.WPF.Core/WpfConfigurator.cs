@@ -14,6 +14,14 @@ namespace JetBrains.Profiler.Editor.Windows.WPF.Core
       AcceptConfigurationAction acceptAction, INamingProvider namingProvider) =>
       new ConfiguratorViewModel(new ProfileConfiguration(), acceptAction);
 
+    public object BuildNewLocalConfiguration(Lifetime lifetime, ConfiguratorProfilationType profilationType,
+      AcceptConfigurationAction acceptAction, out ConfiguratorPipe pipe, INamingProvider namingProvider)
+    {
+      var configuration = new ProfileConfiguration();
+      pipe = new ConfiguratorPipe(lifetime, configuration);
+      return new ConfiguratorViewModel(configuration, acceptAction);
+    }
+
     public object BuildExistingConfigurationViewModel(Lifetime lifetime, ConfiguratorProfilationType profilationType,
       ProfileConfiguration configuration, AcceptConfigurationAction acceptAction, INamingProvider namingProvider) =>
       new ConfiguratorViewModel(configuration.Clone(), acceptAction);

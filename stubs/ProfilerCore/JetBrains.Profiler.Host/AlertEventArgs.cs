@@ -1,4 +1,8 @@
-// Stand-in for the profiler's alert from the host or the core: a message and how grave it is.
+// Stand-in for the profiler's alert from the host or the core: a message, how grave it is, when it came and the result
+// code of the failure it tells of.
+using System;
+using JetBrains.Interop.WinApi;
+
 namespace JetBrains.Profiler.Host
 {
   public class AlertEventArgs
@@ -12,5 +16,11 @@ namespace JetBrains.Profiler.Host
     public AlertSeverity Severity { get; }
 
     public string Message { get; }
+
+    /// <summary>When the alert was made.</summary>
+    public DateTime DateTime { get; } = DateTime.Now;
+
+    /// <summary>The result code of the failure; none (0) here, as this core reports no result codes.</summary>
+    public HResults HResult { get; }
   }
 }

@@ -1,8 +1,9 @@
-// Stand-in for the profiler's kinds of process filter.
+// Stand-in for the profiler's kinds of filter: one that includes, one that excludes.
 namespace JetBrains.Profiler.Windows.Argument
 {
   public enum FilterType
   {
-    Include
+    Include,
+    Exclude
   }
 }

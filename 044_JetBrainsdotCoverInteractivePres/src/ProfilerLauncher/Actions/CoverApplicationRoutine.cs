@@ -1,7 +1,7 @@
 using System;
 using JetBrains.Annotations;
 using JetBrains.Application;
-using JetBrains.dotCover.ClientCore.ProfilerLauncher.Model.Interface;
+using JetBrains.dotCover.Core.ProfilerLauncher.Model.Interface;
 using JetBrains.dotCover.Interactive.Core.Filtering.Model.Interface;
 using JetBrains.dotCover.Workspace.Contract.Filtering;
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.InteropServices;
 using JetBrains.Annotations;
 using JetBrains.Application;
@@ -8,8 +9,7 @@ using JetBrains.Application.Settings;
 using JetBrains.Application.Threading;
 using JetBrains.Application.Threading.Tasks;
 using JetBrains.Application.UI.Components;
-using JetBrains.dotCover.ClientCore.ProfilerLauncher.Controller.Interface;
-using JetBrains.dotCover.ClientCore.ProfilerLauncher.Model.Interface;
+using JetBrains.dotCover.Core.ProfilerLauncher.Model.Interface;
 using JetBrains.dotCover.Interactive.Core.Settings.Model.Interface;
 using JetBrains.dotCover.Interactive.Presentation.ProfilerLauncher.Controller;
 using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Actions.Interface;

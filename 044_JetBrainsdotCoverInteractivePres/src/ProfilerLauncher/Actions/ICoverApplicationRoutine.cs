@@ -1,4 +1,4 @@
-using JetBrains.dotCover.ClientCore.ProfilerLauncher.Model.Interface;
+using JetBrains.dotCover.Core.ProfilerLauncher.Model.Interface;
 
 namespace JetBrains.dotCover.Interactive.Presentation.ProfilerLauncher.Actions
 {

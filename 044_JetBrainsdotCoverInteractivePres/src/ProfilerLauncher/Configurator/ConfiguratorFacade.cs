@@ -7,15 +7,17 @@ using JetBrains.Annotations;
 using JetBrains.Application;
 using JetBrains.Application.Components;
 using JetBrains.DataFlow;
-using JetBrains.dotCover.ClientCore.ProfilerLauncher.Model;
-using JetBrains.dotCover.ClientCore.ProfilerLauncher.Model.Interface;
+using JetBrains.dotCover.Core.ProfilerLauncher;
+using JetBrains.dotCover.Core.ProfilerLauncher.Model.Interface;
 using JetBrains.dotCover.Workspace.Contract.Filtering;
+using JetBrains.Profiler.Configuration;
 using JetBrains.Profiler.Configuration.Argument;
 using JetBrains.Profiler.Editor.Windows.WPF.Core;
 using JetBrains.Profiler.Windows.Info;
 using JetBrains.Util;
 using JetBrains.Common.Util;
 using JetBrains.Common.Util.ViewModel.ModalWindows;
+using Key = System.Windows.Input.Key;
 
 // MelbeTra disable PossibleMultipleEnumeration
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using JetBrains.Profiler.Configuration;
 using JetBrains.Profiler.Configuration.Argument;
 using JetBrains.Profiler.Configuration.Info;
 
