@@ -1,4 +1,6 @@
-// Stand-in for the platform's change of one path in the file system.
+// Stand-in for the platform's change of one path in the file system: its kind, the path before and after it, and the
+// changes below it (none here: the stand-ins report each path on its own).
+using System.Collections.Generic;
 using JetBrains.Util;
 
 namespace JetBrains.Application.FileSystemTracker
@@ -8,7 +10,22 @@ namespace JetBrains.Application.FileSystemTracker
     public FileSystemChangeDelta(FileSystemPath path)
     {
       Path = path;
+      OldPath = path;
     }
+
+    public FileSystemChangeDelta(FileSystemChangeType changeType, FileSystemPath oldPath, FileSystemPath newPath)
+    {
+      ChangeType = changeType;
+      OldPath = oldPath;
+      Path = newPath;
+    }
+
+    public FileSystemChangeType ChangeType { get; } = FileSystemChangeType.CHANGED;
+
+    /// <summary>The path as it was before the change.</summary>
+    public FileSystemPath OldPath { get; }
+
+    public IList<FileSystemChangeDelta> GetChildren() => new FileSystemChangeDelta[0];
 
     public FileSystemPath Path { get; }
 

@@ -13,8 +13,15 @@ namespace JetBrains.Application.Threading
 
     extension(JetDispatcher dispatcher)
     {
-      /// <summary>True while asynchronous behaviour is turned off (tests turn it off).</summary>
-      public bool IsAsyncBehaviorProhibited => !dispatcher.AsyncBehaviorAllowed.Value;
+      /// <summary>True while asynchronous behaviour is turned off (tests turn it off); setting it turns it off or on.</summary>
+      public bool IsAsyncBehaviorProhibited
+      {
+        get => !dispatcher.AsyncBehaviorAllowed.Value;
+        set => dispatcher.AsyncBehaviorAllowed.Value = !value;
+      }
+
+      /// <summary>Whether asynchronous behaviour is allowed, as a property to follow and set.</summary>
+      public JetBrains.DataFlow.IProperty<bool> IsAsyncBehaviorAllowed => dispatcher.AsyncBehaviorAllowed;
     }
   }
 }

@@ -11,5 +11,9 @@ namespace JetBrains.DataFlow
       {
         if (!value) handler();
       });
+
+    /// <summary>As Advise_FallingFront: each new value false calls the handler.</summary>
+    public static void Advise_FallingFrontHasNew(this Signal<bool> signal, Lifetime lifetime, Action handler) =>
+      signal.Advise_FallingFront(lifetime, handler);
   }
 }

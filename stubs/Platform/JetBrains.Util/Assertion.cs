@@ -23,6 +23,13 @@ namespace JetBrains.Util
         throw new System.InvalidOperationException("Requirement failed: " + message);
     }
 
+    /// <summary>Throws with the message when the value is null.</summary>
+    public static void AssertNotNull(object value, string message)
+    {
+      if (value == null)
+        throw new System.InvalidOperationException(message);
+    }
+
     public static void Assert(bool condition, string message)
     {
       if (!condition)

@@ -139,5 +139,8 @@ namespace JetBrains.Util
 
     /// <summary>The path from the folder to this one.</summary>
     public static RelativePath MakeRelativeTo(this FileSystemPath path, FileSystemPath folder) => path.ConvertToRelativePath(folder);
+
+    /// <summary>The path relative to the folder; null for a null path.</summary>
+    public static RelativePath TryMakeRelativeTo(this FileSystemPath path, FileSystemPath folder) => path?.ConvertToRelativePath(folder);
 }
 }

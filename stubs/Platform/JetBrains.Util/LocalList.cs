@@ -15,6 +15,8 @@ namespace JetBrains.Util
 
     public List<T>.Enumerator GetEnumerator() => (myItems ?? new List<T>()).GetEnumerator();
 
+    public T[] ToArray() => myItems == null ? new T[0] : myItems.ToArray();
+
     public List<T> ToList() => myItems == null ? new List<T>() : new List<T>(myItems);
   }
 }

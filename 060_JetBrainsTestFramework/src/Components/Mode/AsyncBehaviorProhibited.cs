@@ -4,6 +4,7 @@ using JetBrains.Annotations;
 using JetBrains.Application.Environment;
 using JetBrains.Application.Threading;
 using JetBrains.DataFlow;
+using JetBrains.Lifetimes;
 using JetBrains.Threading;
 
 namespace JetBrains.TestFramework.Components.Mode
