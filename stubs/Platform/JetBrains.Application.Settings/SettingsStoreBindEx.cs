@@ -14,6 +14,10 @@ namespace JetBrains.Application.Settings
     public static IContextBoundSettingsStoreLive BindToContextLive(this ISettingsStore store, Lifetime lifetime, ContextRange contextRange, BindToContextFlags flags) =>
       store.BindToContextLive(lifetime, contextRange);
 
+    /// <summary>The store bound to the context; the stand-in's store takes no options.</summary>
+    public static IContextBoundSettingsStore BindToContextTransient(this ISettingsStore store, ContextRange contextRange, BindToContextFlags flags) =>
+      store.BindToContextTransient(contextRange);
+
     /// <summary>A property that has the entry's value and follows each value set, while the lifetime lives.</summary>
     public static IProperty<TValue> GetValueProperty<TKey, TValue>(this IContextBoundSettingsStoreLive store, Lifetime lifetime, Expression<Func<TKey, TValue>> entry) =>
       store.GetValueProperty2(lifetime, entry, ApartmentForNotifications.Mta());

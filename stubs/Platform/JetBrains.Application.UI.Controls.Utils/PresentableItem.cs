@@ -6,6 +6,18 @@ namespace JetBrains.Application.UI.Controls.Utils
 {
   public class PresentableItem : IPresentableItem
   {
+    public PresentableItem()
+    {
+    }
+
+    /// <summary>An item of the text, shown with the icon.</summary>
+    public PresentableItem(JetBrains.UI.Icons.IconId icon, RichText text)
+    {
+      RichText = text;
+      if (icon != null)
+        Images.Add(icon);
+    }
+
     public RichText RichText { get; set; } = new RichText();
 
     public IList<PresentableItemImage> Images { get; } = new List<PresentableItemImage>();

@@ -12,7 +12,16 @@ namespace JetBrains.Application.UI.PopupLayout
       Anchoring = anchoring;
     }
 
+    /// <summary>A layouter that docks to an anchor whose rectangle moves, e.g. an offset of a text control.</summary>
+    public DockingLayouter(Lifetime lifetime, IPopupAnchor anchor, Anchoring2D anchoring, double offset, bool flag)
+    {
+      MovingAnchor = anchor;
+      Anchoring = anchoring;
+    }
+
     public StaticAnchoringRect Anchor { get; }
+
+    public IPopupAnchor MovingAnchor { get; }
 
     public Anchoring2D Anchoring { get; }
   }

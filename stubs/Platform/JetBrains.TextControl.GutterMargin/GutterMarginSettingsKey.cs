@@ -8,5 +8,8 @@ namespace JetBrains.TextControl.GutterMargin
   {
     [SettingsEntry(true, "Whether the editor shows the gutter margin")]
     public bool UseGutterMargin;
+
+    [SettingsEntry(ContextActionsIndication.Gutter, "How the editor shows that context actions are available")]
+    public ContextActionsIndication ContextActionsIndication;
   }
 }

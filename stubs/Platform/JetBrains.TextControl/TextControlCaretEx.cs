@@ -1,5 +1,5 @@
 // Stand-in for the platform's caret and document of a text control: a text control made by the stand-ins has a caret of
-// its own, kept here, and its document.
+// its own, kept here, and its document; the caret's offset in that document; the host scrolls the caret into view.
 using System.Runtime.CompilerServices;
 using JetBrains.DocumentModel;
 
@@ -11,14 +11,30 @@ namespace JetBrains.TextControl
 
     extension(ITextControl textControl)
     {
-      public ITextControlCaret Caret => textControl as ITextControlCaret ?? ourCarets.GetValue(textControl, _ => new Caret());
+      public ITextControlCaret Caret => textControl as ITextControlCaret ?? ourCarets.GetValue(textControl, _ => new Caret(textControl));
 
       public IDocument Document => (textControl as WinFormsImpl.TextControlImpl)?.Document;
+    }
+
+    extension(ITextControlCaret caret)
+    {
+      public DocumentOffset DocumentOffset() => new DocumentOffset(((caret as Caret)?.TextControl ?? caret as ITextControl)?.Document, caret.Offset());
+
+      public void EnsureVisible()
+      {
+      }
     }
 
     private sealed class Caret : ITextControlCaret
     {
       private int myOffset;
+
+      public Caret(ITextControl textControl)
+      {
+        TextControl = textControl;
+      }
+
+      public ITextControl TextControl { get; }
 
       public int Offset() => myOffset;
 

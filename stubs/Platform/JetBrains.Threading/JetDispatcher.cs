@@ -149,6 +149,9 @@ namespace JetBrains.Threading
     /// <summary>Runs the queued actions of the calling thread's dispatcher for the time.</summary>
     public static void Run(TimeSpan time) => Run(() => true, time);
 
+    /// <summary>As below; the stand-in's dispatcher has no Windows messages of its own to pump.</summary>
+    public static void Run(Func<bool> condition, TimeSpan timeout, bool pumpWindowsMessages) => Run(condition, timeout);
+
     /// <summary>Runs the queued actions of the calling thread's dispatcher while the condition holds, at most for the
     /// time; the condition is checked after each action.</summary>
     public static void Run(Func<bool> condition, TimeSpan timeout)

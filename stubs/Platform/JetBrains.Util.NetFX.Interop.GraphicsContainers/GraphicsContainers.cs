@@ -13,6 +13,9 @@ namespace JetBrains.Util.NetFX.Interop.GraphicsContainers
     public static IGraphicsContainer FromGraphicsOrControl(Graphics graphics, Control control) =>
       graphics != null ? new Container(graphics, false) : FromControl(control);
 
+    /// <summary>A surface of the graphics, not disposed with it; the resolution is the graphics' own.</summary>
+    public static IGraphicsContainer FromGraphics(Graphics graphics, JetBrains.Util.Interop.DpiResolution dpi) => new Container(graphics, false);
+
     public static void SetHighQuality(Graphics graphics)
     {
       graphics.SmoothingMode = SmoothingMode.HighQuality;

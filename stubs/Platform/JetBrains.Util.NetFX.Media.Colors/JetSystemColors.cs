@@ -8,5 +8,9 @@ namespace JetBrains.Util.NetFX.Media.Colors
     public static JetRgbaColor GrayText => new JetRgbaColor(109, 109, 109);
 
     public static JetRgbaColor HotTrack => new JetRgbaColor(0, 102, 204);
+
+    public static JetRgbaColor Highlight => new JetRgbaColor(0, 120, 215);
+
+    public static JetRgbaColor HighlightText => new JetRgbaColor(255, 255, 255);
   }
 }

@@ -14,9 +14,7 @@ using JetBrains.Application.StdApplicationUI;
 using JetBrains.Application.Threading;
 using JetBrains.DocumentModel;
 using JetBrains.Lifetimes;
-using JetBrains.MelbeTra.Feature.Services.Intentions;
 using JetBrains.MelbeTra.Feature.Services.Navigation.Goto.Controllers;
-using JetBrains.MelbeTra.Feature.Services.Navigation.Goto.Models;
 using JetBrains.MelbeTra.Intentions.Bulbs;
 using JetBrains.MelbeTra.Resources.Shell;
 using JetBrains.ProjectModel;
@@ -24,6 +22,7 @@ using JetBrains.ProjectModel.DataContext;
 using JetBrains.TextControl;
 using JetBrains.TextControl.DataContext;
 using JetBrains.TextControl.DocumentMarkup;
+using JetBrains.TextControl.GutterMargin;
 using JetBrains.TextControl.JetActionMargin;
 using JetBrains.Threading;
 using JetBrains.UI.Controls.GotoByName;
@@ -32,8 +31,6 @@ using JetBrains.Util;
 using JetBrains.Util.Media;
 using JetBrains.Util.NetFX.Interop;
 using JetBrains.Util.NetFX.Media.Colors;
-using JetBrains.Views;
-using JetBrains.WindowManagement;
 using JetBrains.Diagnostics;
 
 namespace JetBrains.PsiFeatures.UIInteractive.Features.Intentions.Bulb
@@ -42,6 +39,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Intentions.Bulb
   /// Shows the bulb hint next to the caret when intention items are ready, and runs it on the
   /// shortcut; the base class decides when each override is called.
   /// </summary>
+  [SolutionComponent]
   public class BulbIndicatorController : IndicatorControllerBase
   {
     [NotNull] private readonly ISolution mySolution;

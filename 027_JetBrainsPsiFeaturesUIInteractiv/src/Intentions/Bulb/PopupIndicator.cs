@@ -9,8 +9,10 @@ using JetBrains.Application.UI.Actions.ActionManager;
 using JetBrains.Application.UI.Components.Fonts;
 using JetBrains.Application.UI.Components.Theming;
 using JetBrains.Application.UI.Controls.Utils;
+using JetBrains.Application.UI.Extensions;
 using JetBrains.Application.UI.PopupLayout;
 using JetBrains.Application.UI.Automation;
+using JetBrains.Application.StdApplicationUI;
 using JetBrains.Application.Threading;
 using JetBrains.DataFlow;
 using JetBrains.Lifetimes;
@@ -24,7 +26,6 @@ using JetBrains.UI.Extensions;
 using JetBrains.UI.Extensions.WindowsFormsIntegration;
 using JetBrains.UI.RichText;
 using JetBrains.UI.RichText.Extensions;
-using JetBrains.UI.SrcView.CrossFramework;
 using JetBrains.UI.StdApplicationUI;
 using JetBrains.UI.Utils;
 using JetBrains.Util;
@@ -34,8 +35,6 @@ using JetBrains.Util.Media;
 using JetBrains.Util.NetFX.Interop;
 using JetBrains.Util.NetFX.Interop.GraphicsContainers;
 using JetBrains.Util.NetFX.Media.Colors;
-using JetBrains.Views;
-using JetBrains.WindowManagement;
 using JetBrains.Diagnostics;
 
 namespace JetBrains.PsiFeatures.UIInteractive.Features.Intentions.Bulb

@@ -1,0 +1,62 @@
+// Stand-in for the platform's painting of a presented item with GDI+: its text parts one after another, each in its
+// style's colour and font style over the params' font, underlined or struck out as the params' effect asks; the host's
+// icons are not drawn here, so an image only keeps its room before the text.
+using System.Drawing;
+using System.Windows.Forms;
+using JetBrains.Application.UI.Components.Theming;
+using JetBrains.Application.UI.Controls.Utils;
+using JetBrains.UI.RichText;
+using JetBrains.Util.NetFX.Interop.GraphicsContainers;
+
+namespace JetBrains.UI.Controls.Utils
+{
+  public static class PresentableItemRenderer
+  {
+    private const int IconSize = 16;
+    private const TextFormatFlags Flags = TextFormatFlags.NoPadding | TextFormatFlags.NoPrefix | TextFormatFlags.SingleLine;
+
+    public static void Render(IGraphicsContainer gc, IPresentableItem item, Rectangle rectangle, RenderParams renderParams, ITheming theming)
+    {
+      var x = rectangle.Left + ImagesWidth(item);
+      var texts = item.RichText.PartTexts;
+      var styles = item.RichText.PartStyles;
+      for (var i = 0; i < texts.Count; i++)
+        using (var font = PartFont(renderParams, styles[i]))
+        {
+          var size = TextRenderer.MeasureText(gc.Graphics, texts[i], font, rectangle.Size, Flags);
+          var color = !renderParams.OverrideForegroundColor.IsEmpty ? renderParams.OverrideForegroundColor
+            : styles[i] != null && !styles[i].ForegroundColor.IsEmpty ? styles[i].ForegroundColor : SystemColors.ControlText;
+          TextRenderer.DrawText(gc.Graphics, texts[i], font, new Rectangle(x, rectangle.Top, rectangle.Right - x, rectangle.Height), color, Flags);
+          x += size.Width;
+        }
+    }
+
+    public static Size Measure(IGraphicsContainer gc, IPresentableItem item, RenderParams renderParams, ITheming theming)
+    {
+      var width = ImagesWidth(item);
+      var height = item.Images.Count > 0 ? IconSize : 0;
+      var texts = item.RichText.PartTexts;
+      var styles = item.RichText.PartStyles;
+      for (var i = 0; i < texts.Count; i++)
+        using (var font = PartFont(renderParams, styles[i]))
+        {
+          var size = TextRenderer.MeasureText(gc.Graphics, texts[i], font, new Size(int.MaxValue, int.MaxValue), Flags);
+          width += size.Width;
+          height = System.Math.Max(height, size.Height);
+        }
+      return new Size(width, height);
+    }
+
+    private static int ImagesWidth(IPresentableItem item) => item.Images.Count * (IconSize + 2);
+
+    private static Font PartFont(RenderParams renderParams, TextStyle style)
+    {
+      var fontStyle = style == null ? FontStyle.Regular : (FontStyle) (int) style.FontStyle;
+      if (renderParams.Effect == TextStyle.EffectStyle.Underline)
+        fontStyle |= FontStyle.Underline;
+      if (renderParams.Effect == TextStyle.EffectStyle.Strikeout)
+        fontStyle |= FontStyle.Strikeout;
+      return new Font(renderParams.Font ?? SystemFonts.DefaultFont, fontStyle);
+    }
+  }
+}
