@@ -23,8 +23,8 @@ using NUnit.Framework;
 
 namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Tests
 {
-  /// <summary>The IDE with its internal tools and WPF UI.</summary>
-  public interface IBuilderTestZone : IInternalVisibilityZone, IWpfUIEnvZone
+  /// <summary>The IDE with its project model, internal tools and WPF UI.</summary>
+  public interface IBuilderTestZone : IInternalVisibilityZone, IWpfUIEnvZone, JetBrains.ProjectModel.IProjectModelZone
   {
   }
 
@@ -37,23 +37,22 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Tests
     public BuilderSolution(params object[] hostParts)
     {
       Settings = new SettingsStore();
-      // The catalog of the product: the part, the solution builder and the platform's UI; the platform's other parts are
-      // put in by hand.
+      // The catalog of the product: the part, the solution builder and the platform; the host's parts are put in by hand.
       var folder = Path.Combine(Path.GetTempPath(), "036-ide-" + Path.GetRandomFileName());
       Directory.CreateDirectory(folder);
-      foreach (var type in new[] {typeof(Actions.SwitchBuilder), typeof(ProjectModel.Features.SolutionBuilders.SolutionBuilder), typeof(ToolWindowManager)})
+      foreach (var type in new[] {typeof(Actions.SwitchBuilder), typeof(ProjectModel.Features.SolutionBuilders.SolutionBuilder), typeof(ToolWindowManager), typeof(ActionManager)})
         File.Copy(type.Assembly.Location, Path.Combine(folder, Path.GetFileName(type.Assembly.Location)));
       var catalog = ComponentCatalog.Create(FileSystemPath.Parse(folder), null, typeof(IBuilderTestZone));
       var catalogSet = new ShellPartCatalogSet(catalog);
       Shell = new ComponentContainer(myLifetime.Lifetime, "Shell").RegisterCatalog<ShellComponentAttribute>(catalogSet)
-        .Register(Settings).Register(new JetBrains.Application.Threading.ShellLocks()).Register(new ActionManager())
-        .Register(new UITaskExecutor()).Register(new JetBrains.Application.UI.Options.OptionsDialog.OptionsManager());
+        .Register(Settings).Register(new JetBrains.Application.Threading.ShellLocks()).Register(ChangeManager);
       foreach (var part in hostParts)
         Shell.Register(part);
       Solution = new SolutionElement(FileSystemPath.Parse(Path.Combine(Path.GetTempPath(), "builder.sln")), null, null, null, null);
       Container = new ComponentContainer(myLifetime.Lifetime, "Solution").RegisterCatalog<SolutionComponentAttribute>(catalogSet)
-        .Register(Solution).Register(new SolutionOwner()).Register(new PsiServices(new PsiFiles())).Register(new AsyncCommitService())
-        .Register(new ViewableProjectsCollection(Solution)).ChainTo(Shell);
+        .Register(Solution)
+        .Register(new ViewableProjectsCollection(Solution)).Register(new JetBrains.DocumentManagers.DocumentManager(ChangeManager))
+        .Register(new JetBrains.DocumentModel.DocumentChangeManager()).ChainTo(Shell);
       SolutionModelEx.AttachComponentContainer(Solution, Container);
       JetBrains.MelbeTra.Resources.Shell.Shell.Start(Shell);
       DataContexts = new DataContexts();
@@ -62,6 +61,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Tests
     }
 
     public SettingsStore Settings { get; }
+    public JetBrains.Application.changes.ChangeManager ChangeManager { get; } = new JetBrains.Application.changes.ChangeManager();
     public ComponentContainer Shell { get; }
     public SolutionElement Solution { get; }
     public ComponentContainer Container { get; }

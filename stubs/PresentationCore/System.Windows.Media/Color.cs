@@ -9,5 +9,8 @@ namespace System.Windows.Media
     public byte B { get; set; }
 
     public static Color FromArgb(byte a, byte r, byte g, byte b) => new Color {A = a, R = r, G = g, B = b};
+
+    /// <summary>The opaque colour.</summary>
+    public static Color FromRgb(byte r, byte g, byte b) => FromArgb(255, r, g, b);
   }
 }
