@@ -87,7 +87,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.Tests
       var parts = new ShellPartCatalogSet(catalog);
       var shell = new ComponentContainer(myLifetime.Lifetime, "Shell").RegisterCatalog<ShellComponentAttribute>(parts)
         .RegisterCatalog<ToolWindowDescriptorAttribute>(parts)
-        .Register(settings).Register(new JetBrains.Application.BuildScript.Application.HostInfo("IDE", "Tests", 1, false));
+        .Register(parts).Register(settings).Register(new JetBrains.Application.BuildScript.Application.HostInfo("IDE", "Tests", 1, false));
       shell.Register(new Host(locks, settings, shell.GetComponents<IActionManager>().Single()));
       Solution = new SolutionElement(folder.Combine("History.sln"), null, changeManager, locks, null);
       Container = new ComponentContainer(myLifetime.Lifetime, "Solution").RegisterCatalog<SolutionComponentAttribute>(parts)

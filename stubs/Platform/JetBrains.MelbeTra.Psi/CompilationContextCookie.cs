@@ -10,6 +10,9 @@ namespace JetBrains.MelbeTra.Psi
     {
     }
 
+    /// <summary>The context held on this thread: none here.</summary>
+    public static object GetContext() => null;
+
     public static CompilationContextCookie GetOrCreate(object resolveContext) => new CompilationContextCookie();
 
     public static CompilationContextCookie GetExplicitUniversalContextIfNotSet() => new CompilationContextCookie();

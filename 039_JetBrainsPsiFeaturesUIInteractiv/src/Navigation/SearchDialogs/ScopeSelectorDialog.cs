@@ -2,6 +2,7 @@ using System.Windows.Forms;
 using JetBrains.Application.UI.Components;
 using JetBrains.MelbeTra.Feature.Services.Navigation.ContextNavigation;
 using JetBrains.UI.Components;
+using JetBrains.UI.Extensions;
 
 namespace JetBrains.PsiFeatures.UIInteractive.Core.Navigation.SearchDialogs
 {

@@ -5,9 +5,9 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.Navigation.SearchDialogs
   using System.Linq;
   using JetBrains.Annotations;
   using JetBrains.Application.Progress;
+  using JetBrains.Application.Threading;
   using JetBrains.Application.UI.Progress;
   using JetBrains.MelbeTra.Psi;
-  using JetBrains.MelbeTra.Psi.ExtensionsAPI;
   using JetBrains.MelbeTra.Psi.Resolve;
   using JetBrains.MelbeTra.Psi.Search;
   using JetBrains.MelbeTra.Psi.Util;
@@ -126,7 +126,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.Navigation.SearchDialogs
           {
             // Cancelling interrupts the walk, and the dialog continues with whatever bases have
             // been collected so far.
-            using (new JetBrains.Application.InterruptableActivityCookie(() => progressIndicator.IsCanceled))
+            using (new InterruptableActivityCookie(() => progressIndicator.IsCanceled))
             {
               progressIndicator.TaskName = "Searching for quasi implementations...";
               progressIndicator.CurrentItemText = "Press 'Cancel' to continue search without quasi implementations";
@@ -182,11 +182,11 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.Navigation.SearchDialogs
         if (flag.Value && flag.Enabled)
         {
           if (flag.Expression == USAGES_KEY)
-            result |= SearchPattern.REFERENCES | SearchPattern.FIND_USAGES;
+            result |= SearchPattern.FIND_REFERENCES | SearchPattern.FIND_USAGES;
           else if (flag.Expression == TEXTUAL_OCCURRENCES_KEY)
-            result |= SearchPattern.TEXT_OCCURRENCES;
+            result |= SearchPattern.FIND_TEXT_OCCURRENCES;
           else if (flag.Expression == LATE_BOUND_KEY)
-            result |= SearchPattern.NULLABLE_LATE_BOUND;
+            result |= SearchPattern.FIND_LATE_BOUND_USAGES;
           else if (flag.Expression == INHERITED_MEMBERS_KEY)
             result |= SearchPattern.INHERITORS;
         }

@@ -1,0 +1,13 @@
+// Stand-in for the platform's WinForms user control of the IDE's UI application.
+using System.Windows.Forms;
+using JetBrains.Application.UI.Components;
+
+namespace JetBrains.Application.UI.Controls
+{
+  public class SafeUserControl : UserControl
+  {
+    public SafeUserControl(IUIApplication environment)
+    {
+    }
+  }
+}

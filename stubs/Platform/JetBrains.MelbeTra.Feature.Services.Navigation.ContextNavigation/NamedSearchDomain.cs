@@ -1,0 +1,18 @@
+// Stand-in for the product's search domain with the name the user sees for it.
+using JetBrains.MelbeTra.Psi.Search;
+
+namespace JetBrains.MelbeTra.Feature.Services.Navigation.ContextNavigation
+{
+  public class NamedSearchDomain
+  {
+    public NamedSearchDomain(string presentableName, ISearchDomain searchDomain)
+    {
+      PresentableName = presentableName;
+      SearchDomain = searchDomain;
+    }
+
+    public string PresentableName { get; }
+
+    public ISearchDomain SearchDomain { get; }
+  }
+}

@@ -1,0 +1,44 @@
+// Stand-in for the product's presentation of a declared element (the language is not looked at): its kind, where the
+// style shows it, then its name in the style's form.
+using JetBrains.Util;
+
+namespace JetBrains.MelbeTra.Psi
+{
+  public static class DeclaredElementPresenter
+  {
+    public static string Format(PsiLanguageType language, DeclaredElementPresenterStyle style, DeclaredElementInstance<IDeclaredElement> instance)
+    {
+      var element = instance.Element;
+      var name = element.ShortName;
+      var containingType = (element as ITypeMember)?.ContainingType;
+      if (containingType != null && style.ShowName == NameStyle.QUALIFIED)
+        name = containingType.ShortName + "." + name;
+      else if (containingType != null && style.ShowName == NameStyle.FULL)
+        name = containingType.GetClrName().FullName + "." + name;
+      if (style.ShowEntityKind == EntityKindForm.NONE)
+        return name;
+      var kind = GetEntityKind(element);
+      return (style.ShowEntityKind == EntityKindForm.PLURAL ? NounUtil.GetPlural(kind) : kind) + " " + name;
+    }
+
+    private static string GetEntityKind(IDeclaredElement element)
+    {
+      switch (element)
+      {
+        case IConstructor _: return "constructor";
+        case IOperator _: return "operator";
+        case IAccessor _: return "accessor";
+        case IMethod _: return "method";
+        case IProperty property: return property.IsIndexer ? "indexer" : "property";
+        case IEvent _: return "event";
+        case IField _: return "field";
+        case IInterface _: return "interface";
+        case IClass _: return "class";
+        case ITypeElement _: return "type";
+        case IParameter _: return "parameter";
+        case ILocalVariable _: return "local variable";
+        default: return "element";
+      }
+    }
+  }
+}

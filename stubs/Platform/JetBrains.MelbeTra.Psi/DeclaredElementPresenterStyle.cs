@@ -1,0 +1,15 @@
+// Stand-in for the product's style of an element's presentation: the form of its name and of its kind.
+namespace JetBrains.MelbeTra.Psi
+{
+  public class DeclaredElementPresenterStyle
+  {
+    public DeclaredElementPresenterStyle(NameStyle nameStyle)
+    {
+      ShowName = nameStyle;
+    }
+
+    public NameStyle ShowName { get; }
+
+    public EntityKindForm ShowEntityKind { get; set; }
+  }
+}
