@@ -12,6 +12,14 @@ using JetBrains.MelbeTra.Features.SolBuilderDuo.Services.CopyLocalHandling;
 using JetBrains.Platform.MsBuildHost.Models;
 using JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Internal.CopyLocal;
 using JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Internal.CopyLocal.ViewModel;
+using JetBrains.ProjectModel;
+using JetBrains.ProjectModel.Features.SolutionBuilders;
+using JetBrains.ProjectModel.Features.SolutionBuilders.Reasons;
+using JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Actions.Internal;
+using JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Internal.ProjectTracking;
+using JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Internal.ProjectTracking.ViewModel;
+using JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Internal.TimeTracking;
+using JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Internal.TimeTracking.ViewModel;
 using JetBrains.Threading;
 using NUnit.Framework;
 
@@ -55,6 +63,42 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Tests
       ((ICheckableAction) new ShowOnlyInvalidItemsAction()).Execute(ide.Context);
       JetDispatcher.Run(() => !Dump(descriptor.Model).Contains("Lib.dll"), TimeSpan.FromSeconds(5));
       Assert.That(Dump(descriptor.Model), Does.StartWith("App (Debug (").And.Contains("Lib.dll").And.Not.Contains("App.dll"));
+    }
+
+    [Test]
+    public void TheProjectChangesWindowShowsWhyProjectsAreBuiltAndTheBuildTimesWindowHowLongTheyTook()
+    {
+      using var ide = new BuilderSolution(new UIApplication());
+      var app = ide.AddProject("App");
+      ide.AddProject("Lib");
+      ide.Get<ToolWindowContents>();
+      var windows = ide.Get<ToolWindowManager>().Classes;
+
+      new SetAllProjectsAsDirtyForSolutionBuilderAction().Execute(ide.Context, () => { });
+      new ShowProjectChangingReasonTrackerWindowActionHandler().Execute(ide.Context, () => { });
+      var changes = (ProjectChangingReasonTrackerViewModel) ((NestedAutomationWrapper) windows.GetItem<ProjectChangingReasonTrackerWindowDescriptor>().Instance.Content).Content.Value;
+      Assert.That(changes.TreeViewModel, Is.Null);
+      JetDispatcher.Run(() => changes.TreeViewModel == null, TimeSpan.FromSeconds(5));
+      Assert.That(changes.TreeViewModel.Descriptor.Model.Roots.Cast<TreeModelNode>()
+        .Select(node => ((IProject) node.DataValue).Name + ": " + string.Join(", ", node.Children.Select(reason => ((ProjectChangingInfo) reason.DataValue).ChangingType))),
+        Is.EqualTo(new[] {"App: Forced", "Lib: Forced"}));
+
+      // App is built; Lib is not. The builder's map of build times follows the builds from the solution's opening.
+      ide.Get<JetBrains.MelbeTra.Features.SolBuilderDuo.Services.IProjectBuildTimeMap>();
+      var builder = ide.Get<ISolutionBuilder>();
+      var request = builder.CreateBuildRequest(BuildSessionTarget.Build, new[] {app});
+      builder.ExecuteBuildRequest(request);
+      request.GetProject(app).State.Value = BuildRunState.Running;
+      System.Threading.Thread.Sleep(20);
+      request.GetProject(app).State.Value = BuildRunState.Finished;
+      new ShowBuildTimeWindowActionHandler().Execute(ide.Context, () => { });
+      var times = ((NestedAutomationWrapper) windows.GetItem<BuildTimeWindowDescriptor>().Instance.Content).Content.Value;
+      var descriptor = ((BuildTimeTreeViewModel) times.GetType().GetProperty("Tree").GetValue(times)).Descriptor;
+      ide.DataContexts.RegisterDataRule(ide.Lifetime, "Tree", TreeModelBrowser.TREE_MODEL_DESCRIPTOR, _ => descriptor);
+      new RecalculateBuildTimeTreeAction().Execute(ide.Context, () => { });
+      var rows = descriptor.Model.Roots.Cast<TreeModelNode>().Select(node => node.DataValue).ToList();
+      Assert.That(rows.Select(row => ((IProject) row.GetType().GetProperty("Project").GetValue(row)).Name), Is.EqualTo(new[] {"App"}));
+      Assert.That((TimeSpan) rows[0].GetType().GetProperty("BuildTime").GetValue(rows[0]), Is.GreaterThanOrEqualTo(TimeSpan.FromMilliseconds(15)));
     }
   }
 }

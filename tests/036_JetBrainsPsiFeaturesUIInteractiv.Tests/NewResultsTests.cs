@@ -79,6 +79,10 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Tests
       ide.Settings.SetValue((BuildResultsFilterSettings key) => key.ShowSuccededProjects, false);
       JetDispatcher.Run(() => Rows().Length == 3, TimeSpan.FromSeconds(5));
       Assert.That(Rows(), Is.EqualTo(new[] {"App", @"App: Warning C:\App\A.cs (3,5)->(3,9)  CS0168: The variable is never used"}));
+
+      // With the IDE's builder chosen, the window says the incremental one is off.
+      ide.Get<IMelbeTraBuildSettingsManager>().MelbeTraBuildIsUsed.Value = false;
+      Assert.That(dashboard.Content.Value, Is.InstanceOf<SolutionBuilderSwitchedOffViewModel>());
     }
   }
 }
