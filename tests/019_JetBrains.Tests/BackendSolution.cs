@@ -22,6 +22,18 @@ using JetBrains.ProjectModel.Settings;
 using JetBrains.ProjectModel.Tasks;
 using JetBrains.ProjectModel.Update;
 using JetBrains.Util;
+using JetBrains.Application.CommandProcessing;
+using JetBrains.DocumentManagers;
+using JetBrains.DocumentModel.CommandProcessing;
+using JetBrains.DocumentModel.Storage;
+using JetBrains.Platform.VisualStudio.Protocol.Frontend.ProjectDocuments;
+using JetBrains.Platform.VisualStudio.Protocol.Frontend.ProjectModel;
+using JetBrains.Platform.VisualStudio.Protocol.OopCommon;
+using JetBrains.ProjectModel.Model2.Assemblies.Interfaces;
+using JetBrains.ProjectModel.Model2.Transaction;
+using JetBrains.ProjectModel.References;
+using JetBrains.ProjectModel.Resolver;
+using JetBrains.Application.changes;
 
 namespace VisualStudioBackend.Tests
 {
@@ -75,6 +87,31 @@ namespace VisualStudioBackend.Tests
     }
 
     public override bool IsRealSolutionOwner => true;
+
+    /// <summary>
+    /// The solution's components as the host makes them once the solution is open: the backend's solution components
+    /// over the instance's, with the platform's document manager, document storage, NuGet and project model services
+    /// and extensions, and the IDE's solution components that the backend calls, published as proxies.
+    /// </summary>
+    public ComponentContainer SolutionComponents(ShellEnds ends)
+    {
+      var catalogSet = new ShellPartCatalogSet(BackendCatalog.Create(typeof(IBackendProjectModelTestZone)));
+      var container = new ComponentContainer(ends.Lifetime, "Solution").RegisterCatalog<SolutionComponentAttribute>(catalogSet).ChainTo(Components);
+      container.Register(new DocumentManager(new ChangeManager())).Register(EmptyDocumentStorageHelpers.Default).Register(new Host())
+        .Register(new NuGetPackageManager(Solution)).Register(new NugetPackageResolver()).Register(new DocumentSettings())
+        .Register(new DocumentToProjectFileMappingStorage()).Register(new DocumentCommandProcessor()).Register(new DocumentChangeManager())
+        .Register(new ProductConfigurations())
+        .Register(new SolutionProjectModelExtensionsContainer(ends.Lifetime, catalogSet, container));
+      PublishComponent.InjectProxyToContainer<IVsProjectModelEditorInterop>(ends.Lifetime, ends.Backend, container);
+      PublishComponent.InjectProxyToContainer<ISolutionExplorerInterop>(ends.Lifetime, ends.Backend, container);
+      SolutionModelEx.AttachComponentContainer(Solution, container);
+      return container;
+    }
+
+    /// <summary>The host's services that the project model's transactions take: they only hand them on.</summary>
+    private sealed class Host : IProjectModelTransactionManager, IModuleReferenceResolveManager, IEnsureWritableHandler, ICommandProcessor
+    {
+    }
 
     /// <summary>The solution's caches, kept in memory.</summary>
     private sealed class CachesDb : IKeyValueDb

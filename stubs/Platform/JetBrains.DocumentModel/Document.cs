@@ -24,6 +24,17 @@ namespace JetBrains.DocumentModel
 
     public Encoding Encoding { get; }
 
+    public string GetText()
+    {
+      var chars = new char[Buffer.Length];
+      Buffer.CopyTo(0, chars, 0, chars.Length);
+      return new string(chars);
+    }
+
+    public int GetTextLength() => Buffer.Length;
+
+    public void InsertText(int offset, string text) => SetText(GetText().Insert(offset, text));
+
     public void SetText(string text)
     {
       Buffer = new StringBuffer(text);

@@ -16,6 +16,12 @@ namespace JetBrains.DocumentModel
 
     void SetText(string text);
 
+    string GetText();
+
+    int GetTextLength();
+
+    void InsertText(int offset, string text);
+
     /// <summary>The stamp of the document's last change.</summary>
     JetBrains.Application.Changes.ModificationStamp LastModificationStamp { get; }
 

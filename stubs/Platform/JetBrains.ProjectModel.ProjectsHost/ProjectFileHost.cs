@@ -135,6 +135,59 @@ namespace JetBrains.ProjectModel.ProjectsHost
       project.Descendants().Where(element => element.Name.LocalName == "Reference" && (string) element.Attribute("Include") == reference.Name).ToList()
         .ForEach(element => element.Remove()));
 
+    /// <summary>A file that the project doesn't take by its patterns (an SDK project's .cs files) gets an item of its build
+    /// action.</summary>
+    public void AddItem(IProjectMark projectMark, IProjectItem projectItem) => Edit(projectMark, project =>
+    {
+      var compiled = (projectItem as IProjectFile)?.Properties.BuildAction == BuildAction.COMPILE;
+      if (!(projectItem is IProjectFile) || compiled && project.Attribute("Sdk") != null && projectItem.Location.ExtensionNoDot == "cs")
+        return;
+      project.Add(new XElement(project.Name.Namespace + "ItemGroup",
+        new XElement(project.Name.Namespace + (compiled ? "Compile" : "None"), new XAttribute("Include", Relative(projectMark, projectItem.Location)))));
+    });
+
+    /// <summary>The items of the file, or of the folder and what it holds, are removed.</summary>
+    public IProjectHostEditItemSession RemoveItem(IProjectMark projectMark, IProjectItem projectItem)
+    {
+      var relative = Relative(projectMark, projectItem.Location);
+      return new EditItemSession(() => Edit(projectMark, project => Includes(project, relative).ToList().ForEach(pair => pair.Item.Remove())));
+    }
+
+    /// <summary>The items of the file, or of the folder and what it holds, name its new place.</summary>
+    public IProjectHostEditItemSession UpdateItem(IProjectMark projectMark, IProjectItem projectItem)
+    {
+      var oldRelative = Relative(projectMark, projectItem.Location);
+      return new EditItemSession(() =>
+      {
+        var newRelative = Relative(projectMark, projectItem.Location);
+        Edit(projectMark, project =>
+        {
+          foreach (var (item, include) in Includes(project, oldRelative).ToList())
+            item.SetAttributeValue("Include", newRelative + include.Substring(oldRelative.Length));
+        });
+      });
+    }
+
+    private static string Relative(IProjectMark projectMark, VirtualFileSystemPath location) =>
+      location.FullPath.Substring(projectMark.Location.Directory.FullPath.Length).TrimStart('/', '\\').Replace('/', '\\');
+
+    /// <summary>The file items that name the place or what is below it, with the place they name.</summary>
+    private static IEnumerable<(XElement Item, string Include)> Includes(XElement project, string relative) =>
+      project.Descendants().Where(element => element.Parent?.Name.LocalName == "ItemGroup" && ourFileItems.Contains(element.Name.LocalName))
+        .Select(element => (element, include: ((string) element.Attribute("Include") ?? "").Replace('/', '\\')))
+        .Where(pair => pair.include.Equals(relative, StringComparison.OrdinalIgnoreCase) ||
+                       pair.include.StartsWith(relative + "\\", StringComparison.OrdinalIgnoreCase));
+
+    /// <summary>An edit of the project file, made when it commits.</summary>
+    private sealed class EditItemSession : IProjectHostEditItemSession
+    {
+      private readonly Action myEdit;
+
+      public EditItemSession(Action edit) => myEdit = edit;
+
+      public void Commit() => myEdit();
+    }
+
     private static void Edit(IProjectMark projectMark, Action<XElement> edit)
     {
       var document = XDocument.Load(projectMark.Location.FullPath);

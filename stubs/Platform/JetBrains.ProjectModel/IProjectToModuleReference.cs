@@ -5,5 +5,8 @@ namespace JetBrains.ProjectModel
   public interface IProjectToModuleReference
   {
     string Name { get; }
+
+    /// <summary>The project that holds the reference; null where it is not known.</summary>
+    IProject OwnerModule { get; }
   }
 }

@@ -49,7 +49,7 @@ namespace JetBrains.ProjectModel
     /// <summary>The project's reference to the module of the name; null when it has none.</summary>
     public static IProjectToModuleReference TryFindModuleReference(this IProject project, string name) =>
       (project as Impl.ProjectImpl)?.References.Where(reference => reference.First.Name == name)
-        .Select(reference => (IProjectToModuleReference) new ProjectToModuleReference(reference.First)).FirstOrDefault();
+        .Select(reference => (IProjectToModuleReference) new ProjectToModuleReference(reference.First, project)).FirstOrDefault();
 
     /// <summary>The project's reference that the descriptor names; null when it has none.</summary>
     public static IProjectToModuleReference TryFindModuleReference(this IProject project, Search.IProjectToModuleReferenceSearchDescriptor descriptor) =>

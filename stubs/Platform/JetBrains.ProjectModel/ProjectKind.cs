@@ -11,6 +11,9 @@ namespace JetBrains.ProjectModel
     WEB_SITE,
 
     /// <summary>A project that could not be read.</summary>
-    INVALID
+    INVALID,
+
+    /// <summary>A folder on the disk opened as a project, with no project file.</summary>
+    OPEN_FOLDER
   }
 }

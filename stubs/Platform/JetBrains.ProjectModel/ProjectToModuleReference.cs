@@ -10,7 +10,15 @@ namespace JetBrains.ProjectModel
       Descriptor = descriptor;
     }
 
+    /// <summary>The reference that the project holds.</summary>
+    public ProjectToModuleReference(IProjectReferenceDescriptor descriptor, IProject ownerModule) : this(descriptor)
+    {
+      OwnerModule = ownerModule;
+    }
+
     public IProjectReferenceDescriptor Descriptor { get; }
+
+    public IProject OwnerModule { get; }
 
     public string Name => Descriptor.Name;
 

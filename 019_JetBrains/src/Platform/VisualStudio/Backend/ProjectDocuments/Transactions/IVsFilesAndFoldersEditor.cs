@@ -5,7 +5,7 @@ using JetBrains.ProjectModel;
 using JetBrains.ProjectModel.Properties;
 using JetBrains.Util;
 
-namespace Platform.VisualStudio.Backend.ProjectDocuments.Transactions
+namespace JetBrains.Platform.VisualStudio.Backend.ProjectDocuments.Transactions
 {
   /// <summary>
   /// A project-system-specific editor that builds the transaction actions for file and folder
@@ -14,13 +14,13 @@ namespace Platform.VisualStudio.Backend.ProjectDocuments.Transactions
   public interface IVsFilesAndFoldersEditor
   {
     bool IsApplicable(IProjectProperties projectProperties);
-    AddFileAction CreateAddFileAction(IProjectFolder parentFolder, FileSystemPath location, FileCreationParameters parameters, IFileCreationContext context);
+    AddFileAction CreateAddFileAction(IProjectFolder parentFolder, VirtualFileSystemPath location, FileCreationParameters parameters, IFileCreationContext context);
     /// <summary>
     /// A null folderPath is allowed.
     /// </summary>
-    AddFolderAction CreateAddFolderAction(IProjectFolder parentFolder, string name, [CanBeNull] FileSystemPath folderPath);
+    AddFolderAction CreateAddFolderAction(IProjectFolder parentFolder, string name, [CanBeNull] VirtualFileSystemPath folderPath);
   
-    RenameAction CreateRenameAction(IProjectItem projectItem, string newName);
+    RenameAction CreateRenameAction(IProjectItem projectItem, string newName, bool renameDependant);
     CopyAction CreateCopyAction(IProjectItem projectItem, IProjectFolder newParentItem);
     MoveAction CreateMoveAction(IProjectItem projectItem, IProjectFolder newParentItem);
     /// <summary>

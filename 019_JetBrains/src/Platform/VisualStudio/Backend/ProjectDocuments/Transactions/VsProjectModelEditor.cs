@@ -19,13 +19,13 @@ using JetBrains.ProjectModel.Search;
 using JetBrains.Util;
 using JetBrains.Util.Dotnet.TargetFrameworkIds;
 using JetBrains.Util.Logging;
-using Platform.VisualStudio.Backend.ProjectDocuments.Transactions.Actions;
-using Platform.VisualStudio.Backend.ProjectModel.RdProjectModel.DescriptorBuilder;
-using Platform.VisualStudio.Protocol.BackToFront.ProjectModel;
-using Platform.VisualStudio.Protocol.FrontToBack;
-using Platform.VisualStudio.Protocol.FrontToBack.ProjectModel;
+using JetBrains.Platform.VisualStudio.Backend.ProjectDocuments.Transactions.Actions;
+using JetBrains.Platform.VisualStudio.Backend.ProjectModel.RdProjectModel.DescriptorBuilder;
+using JetBrains.Platform.VisualStudio.Protocol.Frontend.ProjectDocuments;
+using JetBrains.Platform.VisualStudio.Protocol.Frontend.ProjectModel;
+using JetBrains.Platform.VisualStudio.Protocol.Backend.ProjectModel;
 
-namespace Platform.VisualStudio.Backend.ProjectDocuments.Transactions
+namespace JetBrains.Platform.VisualStudio.Backend.ProjectDocuments.Transactions
 {
   [SolutionComponent]
   public class VsProjectModelEditor : StandaloneProjectModelEditor
@@ -37,7 +37,7 @@ namespace Platform.VisualStudio.Backend.ProjectDocuments.Transactions
     private readonly SolutionProjectModelExtensionsContainer myExtensionsContainer;
     private readonly NuGetPackageManager myNuGetPackageManager;
     private readonly NugetPackageResolver myPackageResolver;
-    private readonly ISolutionExplorer mySolutionExplorer;
+    private readonly ISolutionExplorerInterop mySolutionExplorer;
     private readonly IProjectModelSynchronizerFromDiskSettingsFrontToBackInterop mySyncSettings;
     private readonly IProjectModelDescriptorBuilderFromDisk myProjectModelDescriptorBuilderFromDisk;
 
@@ -52,7 +52,7 @@ namespace Platform.VisualStudio.Backend.ProjectDocuments.Transactions
       [NotNull] NugetPackageResolver packageResolver,
       [NotNull] IVsProjectModelEditorInterop projectModelEditorInterop,
       [NotNull] IVisualStudioToBackendInterop backendInterop,
-      [NotNull] ISolutionExplorer solutionExplorer,
+      [NotNull] ISolutionExplorerInterop solutionExplorer,
       [NotNull] IProjectModelSynchronizerFromDiskSettingsFrontToBackInterop syncSettings,
       [NotNull] IProjectModelDescriptorBuilderFromDisk projectModelDescriptorBuilderFromDisk,
       [NotNull] ILogger logger)
@@ -69,7 +69,7 @@ namespace Platform.VisualStudio.Backend.ProjectDocuments.Transactions
       myLogger = logger;
     }
 
-    public override bool CanAddFolder(IProjectFolder parentFolder, string name, FileSystemPath folderPath, out string reason)
+    public override bool CanAddFolder(IProjectFolder parentFolder, string name, VirtualFileSystemPath folderPath, out string reason)
     {
       myLogger.Trace("CanAddFolder parent: {0}, name: {1}, path: {2}", parentFolder, name, folderPath);
 
@@ -97,7 +97,7 @@ namespace Platform.VisualStudio.Backend.ProjectDocuments.Transactions
       return editors.Single();
     }
 
-    protected override AddFileAction CreateAddFileAction(IProjectFolder parentFolder, FileSystemPath location,
+    protected override AddFileAction CreateAddFileAction(IProjectFolder parentFolder, VirtualFileSystemPath location,
       FileCreationParameters parameters, IFileCreationContext context)
     {
       myLogger.Trace("CreateAddFileAction parent: {0}, location: {1}", parentFolder, location);
@@ -122,7 +122,7 @@ namespace Platform.VisualStudio.Backend.ProjectDocuments.Transactions
 
     private bool IsDeferredProject(IProject project)
     {
-      return mySyncSettings.DeferredProjectFilePaths.Value.Contains(project.ProjectFileLocation);
+      return mySyncSettings.DeferredProjectFilePaths.Contains(project.ProjectFileLocation);
     }
 
     protected override EditFilePropertiesAction CreateEditFilePropertiesAction([NotNull] IProjectFile projectFile, System.Action<IProjectFileProperties> editPropertiesAction)
@@ -138,7 +138,7 @@ namespace Platform.VisualStudio.Backend.ProjectDocuments.Transactions
       return editor.CreateEditFilePropertiesAction(projectFile, editPropertiesAction);
     }
 
-    protected override AddFolderAction CreateAddFolderAction(IProjectFolder parentFolder, string name, FileSystemPath folderPath, IFolderCreationContext context)
+    protected override AddFolderAction CreateAddFolderAction(IProjectFolder parentFolder, string name, VirtualFileSystemPath folderPath, IFolderCreationContext context)
     {
       myLogger.Trace("CreateAddFolderAction parent: {0}, name: {1}, path: {2}", parentFolder, name, folderPath);
 
@@ -151,7 +151,7 @@ namespace Platform.VisualStudio.Backend.ProjectDocuments.Transactions
       return editor.CreateAddFolderAction(parentFolder, name, folderPath);
     }
 
-    protected override RenameAction CreateRenameAction(IProjectItem projectItem, string newName)
+    protected override RenameAction CreateRenameAction(IProjectItem projectItem, string newName, bool renameDependant)
     {
       myLogger.Trace("CreateRenameAction projectItem: {0}, newName: {1}", projectItem, newName);
 
@@ -160,16 +160,16 @@ namespace Platform.VisualStudio.Backend.ProjectDocuments.Transactions
 
       if (IsDeferredProject(project))
       {
-        return new DeferredProjectRenameProjectItemAction(projectItem, newName, Locks, myProjectModelDescriptorBuilderFromDisk, Manager, mySyncSettings.GetSolutionConfigurationAndPlatform());
+        return new DeferredProjectRenameProjectItemAction(projectItem, newName, myProjectModelDescriptorBuilderFromDisk, Manager, mySyncSettings.GetSolutionConfigurationAndPlatform(), renameDependant);
       }
 
       if (project.GetProjectKind() == ProjectKind.OPEN_FOLDER)
       {
-        return new OpenFolderRenameAction(projectItem, newName, Locks, mySolutionExplorer);
+        return new OpenFolderRenameAction(projectItem, newName, mySolutionExplorer, renameDependant);
       }
 
       var editor = GetFilesAndFoldersEditor(projectItem);
-      return editor.CreateRenameAction(projectItem, newName);
+      return editor.CreateRenameAction(projectItem, newName, renameDependant);
     }
 
     protected override CopyAction CreateCopyAction(IProjectItem projectItem, IProjectFolder newParentItem, IItemModificationContext context)
@@ -275,7 +275,7 @@ namespace Platform.VisualStudio.Backend.ProjectDocuments.Transactions
       return new VsAddReferenceAction(project, referenceToAdd, Locks, ModuleReferenceResolveManager, targetFrameworkId, myProjectModelEditorInterop);
     }
 
-    protected override AddReferenceAction2 CreateAddReferenceAction2(IProject project, FileSystemPath fullPathToReferencedLibrary,
+    protected override AddReferenceAction2 CreateAddReferenceAction2(IProject project, VirtualFileSystemPath fullPathToReferencedLibrary,
       TargetFrameworkId targetFrameworkId, IReferenceCreationContext context)
     {
       myLogger.Trace("CreateAddReferenceAction2 project: {0}, path: {1}, targetFramework: {2}", project, fullPathToReferencedLibrary, targetFrameworkId);

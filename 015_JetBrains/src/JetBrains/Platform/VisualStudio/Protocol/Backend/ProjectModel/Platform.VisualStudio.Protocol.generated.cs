@@ -181,7 +181,8 @@ namespace JetBrains.Platform.VisualStudio.Protocol.Backend.ProjectModel {
         FilesChange,
         Projectfilechange,
         VcxCompilationAssemblyPropertyModified,
-        Folderschange
+        Folderschange,
+        NonAutoUpdatePath
     }
 }
 namespace JetBrains.Platform.VisualStudio.Protocol.Backend.ProjectModel.PropertiesExtender {

@@ -6,6 +6,8 @@ using JetBrains.Diagnostics;
 using JetBrains.DocumentManagers;
 using JetBrains.DocumentManagers.Transactions;
 using JetBrains.DocumentManagers.Transactions.Actions;
+using JetBrains.DocumentModel;
+using JetBrains.DocumentModel.Storage;
 using JetBrains.Platform.VisualStudio.Backend.DocumentModel.Whidbey;
 using JetBrains.Platform.VisualStudio.Protocol.Frontend.ProjectDocuments;
 using JetBrains.ProjectModel;

@@ -1,0 +1,172 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using JetBrains.Application.Components;
+using JetBrains.DocumentManagers.Transactions;
+using JetBrains.Lifetimes;
+using JetBrains.Platform.VisualStudio.Backend.ProjectDocuments.Transactions;
+using JetBrains.Platform.VisualStudio.Protocol.Backend.ProjectModel;
+using JetBrains.Platform.VisualStudio.Protocol.Frontend.ProjectDocuments;
+using JetBrains.Platform.VisualStudio.Protocol.Frontend.ProjectModel;
+using JetBrains.ProjectModel;
+using JetBrains.ProjectModel.Interop;
+using JetBrains.ProjectModel.Resolver;
+using JetBrains.ProjectModel.Search;
+using JetBrains.ProjectModel.Settings;
+using JetBrains.Rd.Reflection;
+using JetBrains.Threading;
+using JetBrains.Util;
+using NUnit.Framework;
+
+namespace VisualStudioBackend.Tests
+{
+  [TestFixture]
+  public class ProjectDocumentsTests
+  {
+    /// <summary>
+    /// A file of a project loaded from disk is renamed through the backend's project model editor: the default editor of
+    /// files and folders makes the rename action, which asks the IDE's project system to rename the file and leaves the
+    /// model to the IDE's change; the IDE's change of the project, applied, gives the file its new name.
+    /// </summary>
+    [Test]
+    public void AFileRenamedThroughTheDefaultEditorIsRenamedByTheIde()
+    {
+      using (var lifetime = new LifetimeDefinition())
+      using (var ends = new ShellEnds())
+      {
+        var (backend, _, editor, ide) = Open(lifetime.Lifetime, ends, new[] {"App"}, ("App/App.csproj", "<Project Sdk=\"Microsoft.NET.Sdk\"></Project>"),
+          ("App/A.cs", "class A {}"));
+        var project = backend.Solution.Projects.Single();
+        var file = (IProjectFile) project.GetSubItems().Single(item => item.Name == "A.cs");
+        var oldLocation = file.Location;
+        var descriptor = file.ToProjectModelElementSearchDescriptor();
+
+        editor.Rename(file, "B.cs", false);
+
+        Assert.That(ide.Calls, Is.EqualTo(new[] {"Rename " + oldLocation.FullPath + " -> " + oldLocation.Directory.Combine("B.cs").FullPath}));
+        Assert.That(File.Exists(oldLocation.Directory.Combine("B.cs").FullPath), Is.True);
+        var ideChange = ends.Frontend.ActivateBindProxy<IVisualStudioToBackendInterop>(lifetime.Lifetime)
+          .HandleRenameAsync(new List<RenameRequest> {new RenameRequest(descriptor, "B.cs")});
+        JetDispatcher.Run(() => !ideChange.IsCompleted, ShellEnds.Timeout);
+        Assert.That(ideChange.Result, Is.Empty);
+        Assert.That(project.GetSubItems().Select(item => item.Name), Is.EquivalentTo(new[] {"B.cs"}));
+      }
+    }
+
+    /// <summary>A project's reference to another project, removed through the editor, leaves the model and the IDE's
+    /// project.</summary>
+    [Test]
+    public void AReferenceRemovedThroughTheEditorLeavesTheIdesProject()
+    {
+      using (var lifetime = new LifetimeDefinition())
+      using (var ends = new ShellEnds())
+      {
+        var (backend, _, editor, ide) = Open(lifetime.Lifetime, ends, new[] {"App", "Lib"},
+          ("App/App.csproj", "<Project Sdk=\"Microsoft.NET.Sdk\"><ItemGroup><ProjectReference Include=\"..\\Lib\\Lib.csproj\" /></ItemGroup></Project>"),
+          ("Lib/Lib.csproj", "<Project Sdk=\"Microsoft.NET.Sdk\"></Project>"));
+        var project = backend.Solution.Projects.Single(candidate => candidate.Name == "App");
+        JetDispatcher.Run(() => project.TryFindModuleReference("Lib") == null, ShellEnds.Timeout);
+        var reference = project.TryFindModuleReference("Lib");
+
+        editor.RemoveReference(reference);
+
+        Assert.That(project.TryFindModuleReference("Lib"), Is.Null);
+        Assert.That(ide.Calls, Is.EqualTo(new[] {"RemoveReference Lib of " + project.Guid}));
+      }
+    }
+
+    /// <summary>A NuGet package removed through the editor leaves the project file's package references, and the
+    /// package resolver is told.</summary>
+    [Test]
+    public void APackageRemovedThroughTheEditorLeavesTheProjectFile()
+    {
+      using (var lifetime = new LifetimeDefinition())
+      using (var ends = new ShellEnds())
+      {
+        var (backend, components, editor, _) = Open(lifetime.Lifetime, ends, new[] {"App"}, ("App/App.csproj",
+          "<Project Sdk=\"Microsoft.NET.Sdk\"><ItemGroup><PackageReference Include=\"Newtonsoft.Json\" Version=\"13.0.1\" /><PackageReference Include=\"NUnit\" Version=\"3.14.0\" /></ItemGroup></Project>"));
+        var project = backend.Solution.Projects.Single();
+        var removed = new List<IProjectToPackageReferenceSearchDescriptor>();
+        components.GetComponents<NugetPackageResolver>().Single().OnPackageRemoved.Advise(lifetime.Lifetime, removed.Add);
+        var package = new ProjectToPackageReferenceSearchDescriptor(project.ToProjectSearchDescriptor(), new NugetId("Newtonsoft.Json"));
+
+        editor.RemoveNugetPackage(package);
+
+        Assert.That(removed, Is.EqualTo(new[] {package}));
+        var text = File.ReadAllText(project.ProjectFileLocation.FullPath);
+        Assert.That(text, Does.Not.Contain("Newtonsoft.Json"));
+        Assert.That(text, Does.Contain("NUnit"));
+      }
+    }
+
+    /// <summary>The backend's solution of the projects (each in its folder), read from disk, with the solution's container
+    /// and the editor of its project model as it makes them, and the IDE's project system.</summary>
+    private static (BackendSolution Backend, ComponentContainer Components, VsProjectModelEditor Editor, IdeProjectSystem Ide) Open(Lifetime lifetime,
+      ShellEnds ends, string[] projects, params (string Path, string Text)[] files)
+    {
+      var solution = BackendSolution.SolutionText(projects.Select(name => (name, name + @"\" + name + ".csproj", Guid.NewGuid())).ToArray());
+      var solutionFile = BackendSolution.WriteFiles(new[] {("App.sln", solution)}.Concat(files).ToArray());
+      var backend = BackendSolution.Open(lifetime, ends, solutionFile);
+      var ide = new IdeProjectSystem();
+      ends.Frontend.InitBind(ide, ends.Lifetime);
+      ends.Frontend.InitBind(new IdeSolutionExplorer(), ends.Lifetime);
+      ends.Frontend.ActivateBindProxy<IProjectModelSynchronizerFromDiskSettingsFrontToBackInterop>(lifetime).ProjectSynchronizationSettings.Value =
+        new ProjectSyncSettings {IsBackendCapableOfSync = true, UseVisualStudioByDefault = false};
+      JetDispatcher.Run(() => backend.Solution.Projects.Count < projects.Length, ShellEnds.Timeout);
+      var components = backend.SolutionComponents(ends);
+      return (backend, components, components.GetComponents<VsProjectModelEditor>().Single(), ide);
+    }
+
+    /// <summary>The IDE's project system: it renames a file on the disk, and notes each rename and reference removed.</summary>
+    private sealed class IdeProjectSystem : RdExtReflectionBindableBase, IVsProjectModelEditorInterop
+    {
+      public readonly List<string> Calls = new List<string>();
+
+      public string Rename(IProjectSearchDescriptor projectSearchDescriptor, IProjectModelElementSearchDescriptor projectItem, VirtualFileSystemPath location,
+        VirtualFileSystemPath oldLocation, string newName)
+      {
+        File.Move(oldLocation.FullPath, location.FullPath);
+        Calls.Add("Rename " + oldLocation.FullPath + " -> " + location.FullPath);
+        return location.FullPath;
+      }
+
+      public void CommitAddFile(IProjectFileSearchDescriptor addedFileDescriptor, IProjectFolderSearchDescriptor parentFolderDescriptor,
+        FileCreationParameters parameters, BuildAction expectedBuildAction) => throw new NotSupportedException();
+
+      public void CommitAddFolder(IProjectFolderSearchDescriptor parentFolderDescriptor, IProjectFolderSearchDescriptor folderDescriptor, bool isWinJsProjectKind,
+        string folderName) => throw new NotSupportedException();
+
+      public void CommitDeleteElement(VirtualFileSystemPath location, IEnumerable<IProjectSearchDescriptor> projects) => throw new NotSupportedException();
+
+      public void SetBuildAction(IProjectFileSearchDescriptor projectFileDescriptor, BuildAction buildAction) => throw new NotSupportedException();
+
+      public void SetCustomTool(IProjectFileSearchDescriptor projectFileDescriptor, string customTool, string customToolNamespace) =>
+        throw new NotSupportedException();
+
+      public void AddProjectReference(IProjectToProjectReferenceSearchDescriptor referencesDescriptor) => throw new NotSupportedException();
+
+      public void AddAssemblyReference(IProjectToModuleReferenceSearchDescriptor referenceDescriptor, VirtualFileSystemPath assemblyPath) =>
+        throw new NotSupportedException();
+
+      public void RemoveReference(IProjectToModuleReferenceSearchDescriptor referenceDescriptor) =>
+        Calls.Add("RemoveReference " + referenceDescriptor.Reference + " of " + referenceDescriptor.OwnerProject.ProjectGuid);
+
+      public IMsBuildPropertiesEditor GetPropertiesEditor(Lifetime lifetime, IProjectSearchDescriptor projectDescriptor, string configurationName) => null;
+
+      public void DragAndDrop(IProjectFileOrFolderSearchDescriptor item, IProjectFolderSearchDescriptor targetFolder, uint keyModifier) =>
+        throw new NotSupportedException();
+
+      public string AddProjectFromExistingFile(VirtualFileSystemPath projectFilePath, IProjectSearchDescriptor parentProjectSearchDescriptor) =>
+        throw new NotSupportedException();
+    }
+
+    /// <summary>The IDE's solution explorer, which the rename leaves alone.</summary>
+    private sealed class IdeSolutionExplorer : RdExtReflectionBindableBase, ISolutionExplorerInterop
+    {
+      public bool ShowInSolutionExplorer(IProjectModelElementSearchDescriptor projectItem, bool activate = false) => false;
+
+      public bool CollapseInSolutionExplorer(IEnumerable<CollapseRequest> collapseRequests) => false;
+    }
+  }
+}
