@@ -8,6 +8,13 @@ namespace JetBrains.DataFlow
     /// <summary>Runs the action when disposed (once).</summary>
     public static IDisposable CreateAction(Action action) => new ActionDisposable(action);
 
+    /// <summary>Runs the opening now and the closing when disposed (once); the flag is not used here.</summary>
+    public static IDisposable CreateBracket(Action opening, Action closing, bool flag)
+    {
+      opening();
+      return new ActionDisposable(closing);
+    }
+
     /// <summary>A disposable that does nothing.</summary>
     public static IDisposable Empty => new ActionDisposable(() => { });
 

@@ -4,6 +4,7 @@ namespace JetBrains.ProjectModel
   public enum DefaultAction
   {
     Commit,
-    Rollback
+    Rollback,
+    None
   }
 }

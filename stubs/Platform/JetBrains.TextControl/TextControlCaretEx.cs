@@ -11,7 +11,7 @@ namespace JetBrains.TextControl
 
     extension(ITextControl textControl)
     {
-      public ITextControlCaret Caret => textControl as ITextControlCaret ?? ourCarets.GetValue(textControl, _ => new Caret(textControl));
+      public ITextControlCaret Caret => textControl as ITextControlCaret ?? ourCarets.GetValue(textControl, _ => NewCaret(textControl));
 
       public IDocument Document => (textControl as WinFormsImpl.TextControlImpl)?.Document;
     }
@@ -23,6 +23,21 @@ namespace JetBrains.TextControl
       public void EnsureVisible()
       {
       }
+
+      /// <summary>Moves the caret to the position, which its position property then has.</summary>
+      public void MoveTo(Coords.ITextControlPos position, CaretVisualPlacement placement)
+      {
+        caret.MoveTo(position.ToDocOffset(), placement);
+        caret.Position.Value = position;
+      }
+    }
+
+    /// <summary>A caret at the text's start, its position set there.</summary>
+    private static Caret NewCaret(ITextControl textControl)
+    {
+      var caret = new Caret(textControl);
+      caret.Position.Value = textControl.Coords.FromDocOffset(0);
+      return caret;
     }
 
     private sealed class Caret : ITextControlCaret
