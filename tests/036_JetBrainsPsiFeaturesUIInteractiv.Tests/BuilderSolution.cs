@@ -71,11 +71,13 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Tests
 
     public T Get<T>() where T : class => Solution.GetComponent<T>();
 
-    /// <summary>A project of the solution, whose file is in the solution's folder.</summary>
-    public IProject AddProject(string name, ProjectLanguage? language = null)
+    /// <summary>A project of the solution, whose file is in the solution's folder, with the files of the folder named.</summary>
+    public IProject AddProject(string name, ProjectLanguage? language = null, params string[] files)
     {
       var descriptor = ProjectDescriptor.CreateByProjectFile(System.Guid.NewGuid(), new Properties(language), null,
         new ProjectFileDescriptor(Solution.Location.Directory.Combine(name + ".csproj"), null));
+      foreach (var file in files)
+        descriptor.Items.Add(new ProjectFileDescriptor(Solution.Location.Directory.Combine(file), new ProjectFileProperties()));
       var project = new ProjectImpl(descriptor, Container);
       Solution.Projects.Add(project);
       return project;
