@@ -84,5 +84,45 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Tests
       ide.Get<IMelbeTraBuildSettingsManager>().MelbeTraBuildIsUsed.Value = false;
       Assert.That(dashboard.Content.Value, Is.InstanceOf<SolutionBuilderSwitchedOffViewModel>());
     }
+
+    [Test]
+    public void TheProgressWindowsBarHasASegmentForEachStateSizedByItsProjectsAndTheBuildsProgressLeavesTheSkippedOut()
+    {
+      using var ide = new BuilderSolution(new Host());
+      var projects = new[] {"App", "Lib", "Tool", "Test"}.Select(name => ide.AddProject(name)).ToArray();
+      ide.Get<IMelbeTraBuildSettingsManager>().MelbeTraBuildIsUsed.Value = true;
+      ide.Get<ToolWindowContents>();
+      var window = ide.Get<ToolWindowManager>().Classes.GetItem<BuildProgressToolWindowDescriptor>().Show();
+      var dashboard = (SolutionBuilderDashboardViewModel) ((NestedAutomationWrapper) window.Content).Content.Value;
+      var bar = (SmartProgressViewModel) dashboard.Content.Value;
+
+      var states = projects.Select(project => new ProjectStateViewModel(ide.Lifetime, project)).ToList();
+      var builder = ide.Get<ISolutionBuilder>();
+      var request = builder.CreateBuildRequest(BuildSessionTarget.Build, projects);
+      builder.ExecuteBuildRequest(request);
+      var graph = ide.Get<SolutionBuilderControllerPrototype>().GraphState;
+      graph.Value = new ProjectsGraphState(states);
+      JetDispatcher.Run(TimeSpan.FromMilliseconds(400));
+      // The engine's next graph gives the projects view models of their own, which the bar follows.
+      graph.Value = new ProjectsGraphState(states);
+      JetDispatcher.Run(TimeSpan.FromMilliseconds(400));
+      states[0].BuildingState.Value = ProjectBuildingState.Failed;
+      states[1].BuildingState.Value = ProjectBuildingState.Succeeded_BuildOK;
+      states[2].BuildingState.Value = ProjectBuildingState.Skipped;
+      states[3].BuildingState.Value = ProjectBuildingState.Running;
+      request.GetProject(projects[0]).State.Value = BuildRunState.Failed;
+      request.GetProject(projects[1]).State.Value = BuildRunState.Finished;
+      request.GetProject(projects[3]).State.Value = BuildRunState.Running;
+      JetDispatcher.Run(() => bar.SmartProgress.Value?.Items.Count != 4, TimeSpan.FromSeconds(5));
+
+      // Drawn running first, then failed, succeeded and skipped, a quarter each.
+      var colours = ide.Get<ProjectStateColorHolder>();
+      Assert.That(bar.SmartProgress.Value.Items.Select(item => (item.Color, item.Fraction, item.IsRunning)), Is.EqualTo(new[]
+      {
+        (colours.White.Value, 0.25, true), (colours.Failed.Value, 0.25, false), (colours.Green.Value, 0.25, false), (colours.Skipped.Value, 0.25, false)
+      }));
+      // Two of the three projects that are built have finished.
+      Assert.That(bar.Progress.Value, Is.EqualTo(2m / 3));
+    }
   }
 }
