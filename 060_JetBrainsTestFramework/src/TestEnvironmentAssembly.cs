@@ -101,7 +101,7 @@ namespace JetBrains.TestFramework
 #pragma warning restore 618
 
 
-    protected virtual JetBrains.Application.Environment.JetHostItems.Engine CreateJetHostEngine(Empty empty)
+    protected virtual JetBrains.Application.Environment.JetHostItems.Engine CreateJetHostEngine(JetBrains.Application.Environment.JetHostItems.Empty empty)
     {
       return WindowsApplicationHost.OnWindowsNonInteractiveEngine(empty);
     }

@@ -34,6 +34,7 @@ namespace JetBrains.dotTrace.Configuration2Xml.Tests
       var catalog = ComponentCatalog.Create(FileSystemPath.Parse(TestContext.CurrentContext.TestDirectory), null, typeof(IConfiguration2XmlEnvironmentZone));
       myShell = new ComponentContainer(myLifetime.Lifetime, catalog);
       myShell.Register(new HostInfo("Configuration2Xml", "Configuration2Xml", 1, false));
+      myShell.Register(new JetBrains.Application.Threading.ShellLocks());
       myShell.ComposeAll();
       myFolder = Path.Combine(Path.GetTempPath(), "c2x-" + Guid.NewGuid().ToString("N"));
       Directory.CreateDirectory(myFolder);

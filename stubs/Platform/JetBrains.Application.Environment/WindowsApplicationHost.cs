@@ -18,5 +18,17 @@ namespace JetBrains.Application.Environment
     public static JetHost Hosted(JetHost host, HostInfo hostInfo) => host.Hosted(hostInfo);
 
     public static JetHost InEnvironmentZone<TZone>(JetHost host) => host.InEnvironmentZone<TZone>();
+
+    /// <summary>An engine without a console or windows of its own (as tests run it).</summary>
+    public static JetHostItems.Engine OnWindowsNonInteractiveEngine(JetHostItems.Empty host) => (JetHost) host;
+
+    public static JetHostItems.Packages OnPackagesInFlatFolder(JetHostItems.Engine host, Lazy<ProductBinariesDirArtifact> binaries, Assembly extraAssembly) =>
+      ((JetHost) host).OnPackagesInFlatFolder(binaries, extraAssembly);
+
+    /// <summary>The product's description; the logging's subconfiguration is the stand-in's one log.</summary>
+    public static JetHostItems.ProductInfo Hosted(JetHostItems.Packages host, HostInfo hostInfo, HostParameters.LogSubconfiguration logSubconfiguration) =>
+      ((JetHost) host).Hosted(hostInfo);
+
+    public static JetHostItems.Full InEnvironmentZone<TZone>(JetHostItems.ProductInfo host) => ((JetHost) host).InEnvironmentZone<TZone>();
   }
 }

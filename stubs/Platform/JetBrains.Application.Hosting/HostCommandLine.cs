@@ -7,7 +7,7 @@ using JetBrains.Util;
 
 namespace JetBrains.Application.Hosting
 {
-  public class HostCommandLine : ICommandLine, IProductCommandLine
+  public class HostCommandLine : ICommandLine, IProductCommandLine, IHostCommandLine
   {
     public HostCommandLine(FileSystemPath rootPath, string[] arguments, string commandLine)
     {
@@ -33,7 +33,15 @@ namespace JetBrains.Application.Hosting
     {
     }
 
+    /// <summary>A command line of no arguments, relative to the folder.</summary>
+    public HostCommandLine(FileSystemPath rootPath) : this(rootPath, new string[0])
+    {
+    }
+
     public FileSystemPath RootPath { get; }
+
+    /// <summary>The folder that the program was started in: the one the arguments are relative to.</summary>
+    public FileSystemPath StartupDirectory => RootPath;
 
     public string[] Arguments { get; }
 

@@ -7,7 +7,7 @@ using JetBrains.Util;
 
 namespace JetBrains.Application.Settings.Logging
 {
-  public class SettingsLogging
+  public class SettingsLogging : ISettingsLogger
   {
     public SettingsLogging(Lifetime lifetime, ILogger logger, IThreading threading, ProductConfigurations configurations)
     {

@@ -24,6 +24,13 @@ namespace JetBrains.DataFlow
     /// <summary>Sets the value through the token that the property was made read-only with.</summary>
     public static void SetValue<T>(this IProperty<T> property, T value, ReadonlyToken token) => AsProperty(property).SetValue(value, token);
 
+    /// <summary>Sets the value through the token for the lifetime: the property takes its default back when it ends.</summary>
+    public static void SetValue<T>(this IProperty<T> property, Lifetime lifetime, T value, ReadonlyToken token)
+    {
+      property.SetValue(value, token);
+      lifetime.OnTermination(() => property.SetValue(default(T), token));
+    }
+
     /// <summary>Turns the signal read-only for all but the token, for the lifetime; returns the signal.</summary>
     public static SimpleSignal EnsureReadonly(this SimpleSignal signal, Lifetime lifetime, ReadonlyToken token)
     {

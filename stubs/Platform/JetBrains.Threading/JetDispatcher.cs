@@ -146,6 +146,9 @@ namespace JetBrains.Threading
       }
     }
   
+    /// <summary>How long, in milliseconds, a run waits for an action to be queued before it looks at its condition again.</summary>
+    private static uint RunThreadWaitTimeout = 100;
+
     /// <summary>Runs the queued actions of the calling thread's dispatcher for the time.</summary>
     public static void Run(TimeSpan time) => Run(() => true, time);
 
@@ -166,7 +169,7 @@ namespace JetBrains.Threading
             next = dispatcher.myQueue.Dequeue();
         if (next == null)
         {
-          dispatcher.myQueued.WaitOne(TimeSpan.FromMilliseconds(100));
+          dispatcher.myQueued.WaitOne(TimeSpan.FromMilliseconds(RunThreadWaitTimeout));
           continue;
         }
         try

@@ -61,6 +61,9 @@ namespace JetBrains.Util.Logging
     /// <summary>Runs the action; an exception it throws is logged as an error and goes no further.</summary>
     public static void Catch(Action action) => ourRoot.Catch(action);
 
+    /// <summary>The function's result; what it throws is logged, and then the default is given.</summary>
+    public static T Catch<T>(Func<T> function) => ourRoot.Catch(function);
+
     /// <summary>The function's result; when it throws, the exception is logged, goes no further, and the fallback is
     /// given.</summary>
     public static T CatchSilent<T>(Func<T> function, T fallback = default)

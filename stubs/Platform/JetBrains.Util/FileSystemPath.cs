@@ -210,6 +210,10 @@ namespace JetBrains.Util
     public System.Collections.Generic.IList<FileSystemPath> GetDirectoryEntries() =>
       System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(System.IO.Directory.GetFileSystemEntries(FullPath), Parse));
 
+    /// <summary>The files and folders in the folder whose names match the mask.</summary>
+    public System.Collections.Generic.IList<FileSystemPath> GetDirectoryEntries(string mask) =>
+      System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(System.IO.Directory.GetFileSystemEntries(FullPath, mask), Parse));
+
     /// <summary>Deletes the folder, which must be empty.</summary>
     public void DeleteDirectoryNonRecursive() => System.IO.Directory.Delete(FullPath, false);
 

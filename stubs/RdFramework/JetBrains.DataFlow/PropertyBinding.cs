@@ -1,5 +1,5 @@
 // Stand-in for the platform's helpers of bound properties: a property bound to nothing, a property bound to the
-// negation of another, and a platform property bound both ways to a protocol property.
+// negation of another or to whether another is null, and a platform property bound both ways to a protocol property.
 using JetBrains.Collections.Viewable;
 using JetBrains.Lifetimes;
 
@@ -9,6 +9,14 @@ namespace JetBrains.DataFlow
   {
     /// <summary>A property bound to nothing: it keeps its default value.</summary>
     public static IProperty<T> Null<T>() => new Property<T>(Lifetime.Eternal, "PropertyBinding.Null");
+
+    /// <summary>A property that is true while the source's value is null, now and on each change while the lifetime lives.</summary>
+    public static IProperty<bool> CreateIsNull<T>(IProperty<T> source, Lifetime lifetime) where T : class
+    {
+      var result = new Property<bool>(lifetime, "IsNull " + source.Id, source.Value == null);
+      source.Change.Advise(lifetime, value => result.Value = value == null);
+      return result;
+    }
 
     /// <summary>A property that is the negation of the source, now and on each change while the lifetime lives; the name
     /// is for reading only.</summary>
