@@ -20,7 +20,8 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Tests
     {
       using var ide = new BuilderSolution(new UIApplication());
       var app = ide.AddProject("App");
-      ide.Get<BuildResultsBrowser>();
+      var browser = ide.Get<BuildResultsBrowser>();
+      ide.Get<ToolWindowContents>();
       var builder = ide.Get<ISolutionBuilder>();
       var window = ide.Get<ToolWindowManager>().Classes.GetItem<BuildResultsBrowserDescriptor>();
 
@@ -38,6 +39,8 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Tests
       Assert.That(window.Instance, Is.Null);
       Build(BuildEventKind.Warning);
       Assert.That(window.Instance.Visible.Value, Is.True);
+      // The window shows the browser's pane.
+      Assert.That(((BuildResultsBrowserContent) window.Instance.Content).BuildResultsBrowser, Is.SameAs(browser));
       window.Close();
       Build(null, succeeded: false);
       Assert.That(window.Instance?.Visible.Value, Is.True);

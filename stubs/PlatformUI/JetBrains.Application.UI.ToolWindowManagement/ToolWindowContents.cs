@@ -1,6 +1,7 @@
 // Stand-in for the platform's making of the tool windows' contents in a solution: the content of a descriptor's window
-// is the nested automation named as the descriptor with Content for Descriptor, made for each instance opened, for its
-// lifetime, with the solution's components, the instance and (when it asks for it) its descriptor.
+// is the automation (a view model, such as a nested one) named as the descriptor with Content for Descriptor, made for
+// each instance opened, for its lifetime, with the solution's components, the instance and (when it asks for it) its
+// descriptor.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -20,7 +21,7 @@ namespace JetBrains.Application.UI.ToolWindowManagement
                  .Where(IsDescriptor))
       {
         var content = descriptor.Assembly.GetType(descriptor.FullName.Substring(0, descriptor.FullName.Length - "Descriptor".Length) + "Content");
-        if (content == null || !typeof(NestedAutomationWrapper).IsAssignableFrom(content))
+        if (content == null || !typeof(IAutomation).IsAssignableFrom(content))
           continue;
         toolWindowManager.Classes.GetItem(descriptor).RegisterInstance(lifetime, null, null, (instanceLifetime, instance) =>
         {
