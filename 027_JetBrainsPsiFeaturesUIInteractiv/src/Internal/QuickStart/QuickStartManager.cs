@@ -27,6 +27,8 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Internal.QuickStart
   using JetBrains.UI.Extensions;
   using JetBrains.Util;
   using JetBrains.Application.UI.Actions.ActionManager;
+  using JetBrains.Application.UI.ActionsRevised.Loader;
+  using JetBrains.Lifetimes;
   using JetBrains.MelbeTra.Features.Internal.QuickStart;
   using Lifetimes = JetBrains.Lifetimes.Lifetime;
 
