@@ -1,6 +1,6 @@
 using JetBrains.Application;
 using JetBrains.Application.BuildScript.Application;
-using JetBrains.Application.UI.Icons.CommonThemedIcons.CommonThemedIcons;
+using static JetBrains.Application.UI.Icons.CommonThemedIcons.CommonThemedIcons;
 using JetBrains.Application.UI.ToolWindowManagement;
 
 namespace JetBrains.dotCover.Vs.Presentation.CoverageResultsBrowser

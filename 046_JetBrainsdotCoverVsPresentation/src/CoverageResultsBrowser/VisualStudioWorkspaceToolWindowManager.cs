@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using JetBrains.Application.Components;
-using JetBrains.Application.ShellComponent;
+using JetBrains.Application;
 using JetBrains.Application.Threading;
 using JetBrains.Application.UI.Actions.ActionManager;
 using JetBrains.Application.UI.Components;
@@ -88,7 +88,7 @@ namespace JetBrains.dotCover.Vs.Presentation.CoverageResultsBrowser
       {
         // The content lifetime is separate from the tab so that presenter cleanup runs before the
         // content is torn down.
-        var contentLifetimeDefinition = Lifetimes.Define(myShellLifetime);
+        var contentLifetimeDefinition = DataFlow.Lifetimes.Define(myShellLifetime);
         var presentation = createContent(contentLifetimeDefinition.Lifetime);
         var presenter = presentation.GetComponent<IWorkspacePresenter>();
         var view = presentation.GetComponent<IWorkspaceView>();

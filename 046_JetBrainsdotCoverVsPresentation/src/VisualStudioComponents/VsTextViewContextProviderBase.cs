@@ -1,5 +1,5 @@
 using JetBrains.DataFlow;
-using JetBrains.DataFlow.StandardPreconditions;
+using static JetBrains.DataFlow.StandardPreconditions;
 using JetBrains.Platform.VisualStudio.SinceVs10.IDE.TextControl;
 using JetBrains.TextControl;
 using Microsoft.VisualStudio.Text;

@@ -21,5 +21,8 @@ namespace JetBrains.dotCover.Core.ProfilerLauncher.Model.Interface
     void SetFilters(CoverageFilterSet filters);
 
     void SetAttributeFilters(AttributeFilterSet filters);
+
+    /// <summary>True when the configuration can't run before the user completes it.</summary>
+    bool RequiresExplicitConfiguration { get; }
   }
 }

@@ -15,6 +15,11 @@ namespace JetBrains.dotCover.Core.ProfilerLauncher
     {
     }
 
+    /// <summary>Made from the profiler's configuration in the common context.</summary>
+    public CoverageConfiguration(ProfileConfiguration profileConfiguration) : this(profileConfiguration, ConfigurationContext.Common)
+    {
+    }
+
     public CoverageConfiguration(ProfileConfiguration profileConfiguration, ConfigurationContext context)
     {
       ProfileConfiguration = profileConfiguration;
@@ -23,8 +28,16 @@ namespace JetBrains.dotCover.Core.ProfilerLauncher
         SetStandaloneTarget(argument.FileName, argument.Arguments, argument.WorkingDirectory);
     }
 
-    /// <summary>The profiler's configuration this one was made from; null for one made empty.</summary>
-    public ProfileConfiguration ProfileConfiguration { get; }
+    /// <summary>The profiler's configuration this one was made from; null for one made empty, until Configuration is
+    /// filled in.</summary>
+    public ProfileConfiguration ProfileConfiguration { get; private set; }
+
+    /// <summary>The profiler's configuration to run: the one this was made from, or a new one for the caller to fill in
+    /// (its target, say).</summary>
+    public ProfileConfiguration Configuration => ProfileConfiguration ??= new ProfileConfiguration();
+
+    /// <summary>True while the configuration has no target to run, so that the user has to give one.</summary>
+    public bool RequiresExplicitConfiguration => ProfileConfiguration?.Argument == null && Executable == null;
     public ConfigurationContext Context { get; }
     public bool UseNGenImages { get; private set; }
     public CoverageFilterSet Filters { get; private set; }

@@ -1,4 +1,5 @@
-// Stand-in for the coverage workspace's id of one open workspace (one snapshot or session view); equal by its value.
+// Stand-in for the coverage workspace's id of one open workspace (one snapshot or session view); equal by its value, also
+// with == and !=.
 using System;
 
 namespace JetBrains.dotCover.Workspace
@@ -21,5 +22,8 @@ namespace JetBrains.dotCover.Workspace
     public override bool Equals(object obj) => Equals(obj as WorkspaceId);
     public override int GetHashCode() => Id.GetHashCode();
     public override string ToString() => Id.ToString();
+
+    public static bool operator ==(WorkspaceId left, WorkspaceId right) => left?.Equals(right) ?? ReferenceEquals(right, null);
+    public static bool operator !=(WorkspaceId left, WorkspaceId right) => !(left == right);
   }
 }

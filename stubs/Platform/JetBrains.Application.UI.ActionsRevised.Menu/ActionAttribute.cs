@@ -49,5 +49,8 @@ namespace JetBrains.Application.UI.ActionsRevised.Menu
 
     /// <summary>How many command ids the action takes, for the items it shows (one each); 0 for one.</summary>
     public int IdRangeLength { get; set; }
+
+    /// <summary>Where the action's shortcuts work.</summary>
+    public JetBrains.Application.Shortcuts.ShortcutManager.ShortcutScope ShortcutScope { get; set; }
   }
 }

@@ -51,15 +51,34 @@ namespace JetBrains.Application.UI.Options.OptionsDialog
 
     protected void AddHeader(string text) => myOptions.Add(text);
 
-    protected void AddText(string text) => myOptions.Add(text);
+    protected IOptionEntity AddText(string text)
+    {
+      myOptions.Add(text);
+      return new CustomOptionEntity(text);
+    }
+
+    /// <summary>A text of formatted lines.</summary>
+    protected void AddRichText(JetBrains.UI.RichText.RichText text) => myOptions.Add(text.Text);
+
+    /// <summary>Shows the entry indented by the levels given.</summary>
+    protected void SetIndent(IOptionEntity entity, int indent)
+    {
+    }
 
     protected void AddEmptyLine() => myOptions.Add(string.Empty);
 
     /// <summary>A check box of the settings entry that the expression names.</summary>
     protected void AddBoolOption<TKey>(Expression<Func<TKey, bool>> entry, string text) => myOptions.Add(text);
 
+    /// <summary>A check box of the settings entry that the expression names, with formatted text.</summary>
+    protected void AddBoolOption<TKey>(Expression<Func<TKey, bool>> entry, JetBrains.UI.RichText.RichText text) => myOptions.Add(text.Text);
+
     /// <summary>Radio buttons of the settings entry that the expression names, one per point, under the caption.</summary>
     protected void AddRadioOption<TKey, TValue>(Expression<Func<TKey, TValue>> entry, string caption, string toolTip,
+      params SimpleOptions.ViewModel.RadioOptionPoint[] points) => myOptions.Add(caption);
+
+    /// <summary>A drop-down list of the settings entry that the expression names, one item per point, after the caption.</summary>
+    protected void AddComboOption<TKey, TValue>(Expression<Func<TKey, TValue>> entry, string caption,
       params SimpleOptions.ViewModel.RadioOptionPoint[] points) => myOptions.Add(caption);
 
     /// <summary>A button that runs the command when pressed.</summary>

@@ -6,6 +6,8 @@ namespace JetBrains.Application.UI.Options
   {
     INNER_PAGE,
     DIALOG,
-    INHERITABLE
+    INHERITABLE,
+    Inline,
+    ParentPageContent
   }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the platform's block of rich text (lines of formatted text), as a tool tip shows it.
+// Stand-in for the platform's block of rich text (lines of formatted text), as a tool tip shows it, with its layout.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -26,7 +26,21 @@ namespace JetBrains.UI.RichText
       return block;
     }
 
+    /// <summary>A block of the one line.</summary>
+    public static implicit operator RichTextBlock(RichText line)
+    {
+      var block = new RichTextBlock();
+      block.Add(line);
+      return block;
+    }
+
     public void Add(RichText line) => myLines.Add(line);
+
+    /// <summary>The lines, in order.</summary>
+    public IList<RichText> Lines => myLines;
+
+    /// <summary>How the block is laid out where it is drawn.</summary>
+    public RichTextBlockParameters Parameters { get; set; }
 
     /// <summary>The plain text of the lines, one under the other.</summary>
     public string Text => string.Join("\n", myLines.Select(line => line?.Text));

@@ -20,9 +20,15 @@ namespace JetBrains.Application.UI.ToolWindowManagement
       lock (myClasses)
       {
         if (!myClasses.TryGetValue(descriptorType, out var toolWindowClass))
-          myClasses[descriptorType] = toolWindowClass = new ToolWindowClass(descriptorType);
+          myClasses[descriptorType] = toolWindowClass = IsTabbed(descriptorType)
+            ? new TabbedToolWindowClass(descriptorType)
+            : new ToolWindowClass(descriptorType);
         return toolWindowClass;
       }
     }
+
+    /// <summary>A descriptor whose attribute declares a window of tabs gets a class of tabs.</summary>
+    private static bool IsTabbed(Type descriptorType) =>
+      ((ToolWindowDescriptorAttribute) Attribute.GetCustomAttribute(descriptorType, typeof(ToolWindowDescriptorAttribute)))?.Type == ToolWindowType.Tab;
   }
 }

@@ -1,4 +1,7 @@
-// Stand-in for the platform's open instance of a tool window: whether it is visible or active, and its content.
+// Stand-in for the platform's open instance of a tool window: whether it is visible or active, its title and content. A
+// tab of a tabbed class makes its content when its control is first needed, and when it asks before closing
+// (QueryClose), its class's handlers may keep it open.
+using System;
 using JetBrains.DataFlow;
 using JetBrains.Lifetimes;
 
@@ -7,12 +10,22 @@ namespace JetBrains.Application.UI.ToolWindowManagement
   public class ToolWindowInstance
   {
     private readonly LifetimeDefinition myDefinition = new LifetimeDefinition();
+    private readonly Func<Lifetime, ToolWindowInstance, object> myCreateContent;
 
     public ToolWindowInstance(ToolWindowClass toolWindowClass)
     {
       Class = toolWindowClass;
       Visible = new Property<bool>(Lifetime, "ToolWindowInstance.Visible");
       Active = new Property<bool>(Lifetime, "ToolWindowInstance.Active");
+      Title = new Property<string>(Lifetime, "ToolWindowInstance.Title");
+      QueryClose = new Property<bool>(Lifetime, "ToolWindowInstance.QueryClose");
+    }
+
+    /// <summary>A tab whose content the function makes when its control is first needed.</summary>
+    public ToolWindowInstance(ToolWindowClass toolWindowClass, Func<Lifetime, ToolWindowInstance, object> createContent)
+      : this(toolWindowClass)
+    {
+      myCreateContent = createContent;
     }
 
     public ToolWindowClass Class { get; }
@@ -26,6 +39,22 @@ namespace JetBrains.Application.UI.ToolWindowManagement
 
     public IProperty<bool> Active { get; }
 
+    public IProperty<string> Title { get; }
+
+    /// <summary>True when the instance's class is asked before it closes.</summary>
+    public IProperty<bool> QueryClose { get; }
+
+    /// <summary>Makes the content, when it is not made yet.</summary>
+    public ToolWindowInstance EnsureControlCreated()
+    {
+      if (Content == null && myCreateContent != null && Lifetime.IsAlive)
+        Content = myCreateContent(Lifetime, this);
+      return this;
+    }
+
+    /// <summary>Shows and activates the instance.</summary>
+    public void Show() => Show(true);
+
     public void Show(bool activate)
     {
       Visible.Value = true;
@@ -35,6 +64,10 @@ namespace JetBrains.Application.UI.ToolWindowManagement
 
     public void Close()
     {
+      if (!Lifetime.IsAlive)
+        return;
+      if (QueryClose.Value && Class is TabbedToolWindowClass tabbed && !tabbed.QueryCloseInstance(this))
+        return;
       Visible.Value = false;
       Active.Value = false;
       myDefinition.Terminate();

@@ -5,6 +5,7 @@ namespace JetBrains.Application.UI.ToolWindowManagement
   {
     SingletonToolWindow,
     Output,
-    MultiInstance
+    MultiInstance,
+    Tab
   }
 }

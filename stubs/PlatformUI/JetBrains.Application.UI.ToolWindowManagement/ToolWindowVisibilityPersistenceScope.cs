@@ -4,6 +4,7 @@ namespace JetBrains.Application.UI.ToolWindowManagement
   public enum ToolWindowVisibilityPersistenceScope
   {
     Solution,
-    Global
+    Global,
+    Layout
   }
 }

@@ -28,6 +28,7 @@ namespace JetBrains.ProjectModel.Features.SolutionBuilders
       HasErrors = new Property<bool>(Lifetime, "SolutionBuilderRequest.HasErrors");
       HasCancelled = new Property<bool>(Lifetime, "SolutionBuilderRequest.HasCancelled");
       Suceeded = new Property<bool>(Lifetime, "SolutionBuilderRequest.Suceeded");
+      Skipped = new Property<bool>(Lifetime, "SolutionBuilderRequest.Skipped");
       Projects = new ListEvents<SolutionBuilderRequestProject>(Lifetime, "SolutionBuilderRequest.Projects");
       foreach (var project in projects ?? AllProjectsInSolution.ToArray())
         Projects.Add(new SolutionBuilderRequestProject(Lifetime, project));
@@ -58,6 +59,9 @@ namespace JetBrains.ProjectModel.Features.SolutionBuilders
     public IProperty<bool> HasCancelled { get; }
 
     public IProperty<bool> Suceeded { get; }
+
+    /// <summary>True when the build could not start.</summary>
+    public IProperty<bool> Skipped { get; }
 
     /// <summary>Each build event reported, as it is logged.</summary>
     public Signal<BuildEventReference> AllEventSignal { get; } = new Signal<BuildEventReference>();

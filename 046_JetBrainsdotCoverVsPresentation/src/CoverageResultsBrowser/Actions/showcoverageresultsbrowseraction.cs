@@ -3,7 +3,6 @@ using JetBrains.Application;
 using JetBrains.Application.UI.Icons.CommonThemedIcons;
 using JetBrains.Application.UI.ActionsRevised.Menu;
 using JetBrains.dotCover.Interactive.Presentation.Infrastructure.Actions.Groups;
-using JetBrains.dotCover.Interactive.Presentation.Infrastructure.ToolWindows;
 using JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu;
 using JetBrains.Application.UI.Icons;
 using JetBrains.Application.UI.ToolWindowManagement;

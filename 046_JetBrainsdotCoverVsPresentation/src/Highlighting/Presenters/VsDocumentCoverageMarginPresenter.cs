@@ -4,7 +4,7 @@ using JetBrains.Application.UI.UIAutomation;
 using JetBrains.Application.UI.Utils;
 using JetBrains.Common.Util.ViewModel;
 using JetBrains.DataFlow;
-using JetBrains.DataFlow.StandardPreconditions;
+using static JetBrains.DataFlow.StandardPreconditions;
 using JetBrains.dotCover.Ide.Core.DocumentsMarkup.Model.Interface;
 using JetBrains.dotCover.Vs.Presentation.Highlighting.Model.Interface;
 using JetBrains.dotCover.Vs.Presentation.Highlighting.Presenters.Interface;

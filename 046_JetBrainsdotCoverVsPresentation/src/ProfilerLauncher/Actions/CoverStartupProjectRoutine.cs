@@ -5,6 +5,7 @@ using JetBrains.Annotations;
 using JetBrains.Application;
 using JetBrains.Application.Threading;
 using JetBrains.DataFlow;
+using JetBrains.dotCover.Core.ProfilerLauncher;
 using JetBrains.dotCover.Core.ProfilerLauncher.Model;
 using JetBrains.dotCover.Core.ProfilerLauncher.Model.Interface;
 using JetBrains.dotCover.Interactive.Core.ActivityTracking.Model.Interface;
@@ -43,7 +44,7 @@ namespace JetBrains.dotCover.Vs.Presentation.ProfilerLauncher.Actions
       myConfigurationBuilderManager = configurationBuilderManager ?? throw new ArgumentNullException(nameof(configurationBuilderManager));
       myActivityTracker = activityTracker ?? throw new ArgumentNullException(nameof(activityTracker));
       myThreading = threading ?? throw new ArgumentNullException(nameof(threading));
-      myLifetime = lifetime ?? throw new ArgumentNullException(nameof(lifetime));
+      myLifetime = lifetime;
     }
 
     public void CoverStartupProject(ISolution solution)
@@ -63,7 +64,7 @@ namespace JetBrains.dotCover.Vs.Presentation.ProfilerLauncher.Actions
 
       // This lifetime times the build; it is always ended, either by abort-and-terminate on a
       // failed build or by terminate afterwards.
-      var buildLifetimeDefinition = Lifetimes.Define(EternalLifetime.Instance);
+      var buildLifetimeDefinition = DataFlow.Lifetimes.Define(EternalLifetime.Instance);
       myActivityTracker.TrackLifetimeDuration(buildLifetimeDefinition.Lifetime, @"SolutionBuildTime", ParameterValuesQuantizers.SharedParameterValuesQuantizers.ExponentialWithInitialStepHundred, ParameterValuesPresenters.SharedParameterValuesPresenters.MillisecondsToSeconds);
 
       var buildRequest = solutionBuilder.GetOrCreateBuildRequest();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using JetBrains.Application;
 using JetBrains.dotCover.Interactive.Presentation.ProfilerLauncher.Configurator;
+using JetBrains.Profiler.Configuration;
 using JetBrains.Profiler.Configuration.Argument;
 using JetBrains.Profiler.Configuration.Info;
 

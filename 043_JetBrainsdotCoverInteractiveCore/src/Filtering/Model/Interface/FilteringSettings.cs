@@ -12,6 +12,12 @@ namespace JetBrains.dotCover.Interactive.Core.Filtering.Model.Interface
     [SettingsEntry(true, "Exclude auto-properties from coverage results")]
     public bool HideAutoProperties { get; set; }
 
+    [SettingsEntry(true, "Exclude system assemblies from the coverage of an application or a startup project")]
+    public bool ExcludeSystemAssemblies { get; set; }
+
+    [SettingsEntry(false, "Exclude assemblies that are not the solution's from the coverage of an application or a startup project")]
+    public bool ExcludeNonSolutionAssemblies { get; set; }
+
     [SettingsIndexedEntry("Masks of the files excluded from coverage results")]
     public IIndexedEntry<string, bool> FileMasksToExclude { get; set; }
   }

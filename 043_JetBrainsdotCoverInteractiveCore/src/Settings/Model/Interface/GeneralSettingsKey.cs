@@ -25,6 +25,9 @@ namespace JetBrains.dotCover.Interactive.Core.Settings.Model.Interface
     [SettingsEntry(PredefinedFiltersType.AllAssemblies, "Predefined coverage filter")]
     public PredefinedFiltersType PredefinedFiltersType { get; set; }
 
+    [SettingsEntry(true, "Use the coverage's unit test runners loaded before they are needed")]
+    public bool UsePreloadedCoverageTaskRunners { get; set; }
+
     [SettingsEntry(true, "Hide auto properties in coverage report")]
     public bool HideAutoProperties { get; set; }
   }

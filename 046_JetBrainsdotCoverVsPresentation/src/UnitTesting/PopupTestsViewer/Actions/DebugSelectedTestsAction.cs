@@ -1,5 +1,5 @@
 using JetBrains.Application.UI.ActionsRevised.Menu;
-using JetBrains.Application.UI.Icons.CommonThemedIcons.CommonThemedIcons;
+using static JetBrains.Application.UI.Icons.CommonThemedIcons.CommonThemedIcons;
 using JetBrains.MelbeTra.UnitTestFramework;
 
 namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.PopupTestsViewer.Actions

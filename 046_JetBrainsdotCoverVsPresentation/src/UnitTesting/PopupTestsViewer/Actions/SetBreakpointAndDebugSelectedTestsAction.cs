@@ -1,7 +1,7 @@
 using EnvDTE;
 using JetBrains.Application.DataContext;
 using JetBrains.Application.UI.ActionsRevised.Menu;
-using JetBrains.Application.UI.Icons.CommonThemedIcons.CommonThemedIcons;
+using static JetBrains.Application.UI.Icons.CommonThemedIcons.CommonThemedIcons;
 using JetBrains.dotCover.Ide.Core.Resources;
 using JetBrains.dotCover.Vs.Presentation.UnitTesting.PopupTestsViewer.DataContext;
 using JetBrains.Util;
