@@ -5,6 +5,7 @@ using System.Text;
 using JetBrains.Annotations;
 using JetBrains.Application.platforms;
 using JetBrains.Lifetimes;
+using JetBrains.Metadata.Utils;
 using JetBrains.Util.Dotnet.TargetFrameworkIds;
 using JetBrains.Util.Logging;
 

@@ -9,8 +9,12 @@ using JetBrains.Util;
 namespace JetBrains.Application.platforms
 {
   [ShellComponent]
-  public class PlatformManager
+  public class PlatformManager : IPlatformManager
   {
+    /// <summary>The platform of a target framework made of a framework and version (others are none).</summary>
+    public PlatformInfo GetPlatformInfo(JetBrains.Util.Dotnet.TargetFrameworkIds.TargetFrameworkId targetFrameworkId) =>
+      targetFrameworkId?.Identifier == null ? null : GetPlatformInfo(PlatformID.CreateFromName(targetFrameworkId.Identifier, targetFrameworkId.Version));
+
     private static readonly string ourRuntimeFolder = Path.GetDirectoryName(typeof(object).Assembly.Location);
 
     /// <summary>Null when the platform is not installed.</summary>

@@ -11,6 +11,16 @@ namespace JetBrains.Util.Dotnet.TargetFrameworkIds
     public static TargetFrameworkId Create(string name) =>
       string.IsNullOrEmpty(name) ? throw new System.ArgumentException("No target framework name.", nameof(name)) : new TargetFrameworkId {myName = name};
 
+    /// <summary>The id of the framework in the version, e.g. ".NETFramework,Version=v4.0".</summary>
+    public static TargetFrameworkId Create(JetBrains.Metadata.Utils.FrameworkIdentifier identifier, System.Version version) =>
+      new TargetFrameworkId {myName = identifier + ",Version=v" + version, Identifier = identifier, Version = version};
+
+    /// <summary>The framework, when the id was made of it; else null.</summary>
+    public JetBrains.Metadata.Utils.FrameworkIdentifier Identifier { get; private set; }
+
+    /// <summary>The framework's version, when the id was made of it; else null.</summary>
+    public System.Version Version { get; private set; }
+
     public override string ToString() => myName;
 
     public override bool Equals(object obj) => obj is TargetFrameworkId other && string.Equals(other.myName, myName, System.StringComparison.OrdinalIgnoreCase);

@@ -10,5 +10,9 @@ namespace JetBrains.Util
     public static readonly T[] Instance = new T[0];
 
     public static readonly IReadOnlyList<T> ReadOnly = new T[0];
+
+    public static readonly IEnumerable<T> Enumerable = new T[0];
+
+    public static readonly IReadOnlyCollection<T> Collection = new T[0];
   }
 }

@@ -1,6 +1,7 @@
 #nullable enable
 using System.Collections.Generic;
 using JetBrains.Application.Infra;
+using JetBrains.Application.platforms;
 using JetBrains.Metadata.Utils;
 using JetBrains.ProjectModel;
 using JetBrains.ProjectModel.model2.Assemblies;
