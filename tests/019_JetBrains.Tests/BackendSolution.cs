@@ -34,6 +34,11 @@ using JetBrains.ProjectModel.Model2.Transaction;
 using JetBrains.ProjectModel.References;
 using JetBrains.ProjectModel.Resolver;
 using JetBrains.Application.changes;
+using JetBrains.Platform.VisualStudio.Protocol.Frontend.DocumentModel;
+using JetBrains.ProjectModel.model2.Interfaces;
+using System.Linq;
+using JetBrains.Application;
+using JetBrains.Application.UI.Actions.ActionManager;
 
 namespace VisualStudioBackend.Tests
 {
@@ -59,14 +64,24 @@ namespace VisualStudioBackend.Tests
 
     public IComponentContainer Components { get; private set; }
 
-    public static BackendSolution Open(Lifetime lifetime, ShellEnds ends, FileSystemPath solutionFile)
+    /// <summary>The solution's components; those of the types given are created before the solution's load runs, as the
+    /// container composes them.</summary>
+    public ComponentContainer SolutionComponents { get; private set; }
+
+    public static BackendSolution Open(Lifetime lifetime, ShellEnds ends, FileSystemPath solutionFile, params Type[] composedSolutionComponents)
     {
       var locks = new ShellLocks();
       var scheduler = new SolutionLoadTasksScheduler();
       var catalogSet = new ShellPartCatalogSet(BackendCatalog.Create(typeof(IBackendProjectModelTestZone)));
       var fileSystemTracker = new FileSystemTracker(lifetime);
-      var shell = new ComponentContainer(lifetime, "Shell").Register(locks).Register(scheduler).Register(ends.Backend).Register(catalogSet)
-        .Register(fileSystemTracker).Register(new FileContentTracker()).Register(new AssemblyExistsService(lifetime, fileSystemTracker, false));
+      var shell = new ComponentContainer(lifetime, "Shell").RegisterCatalog<ShellComponentAttribute>(catalogSet).Register(locks).Register(scheduler)
+        .Register(ends.Backend).Register(catalogSet).Register(fileSystemTracker).Register(new FileContentTracker())
+        .Register(new AssemblyExistsService(lifetime, fileSystemTracker, false)).Register(new RunningDocuments()).Register(new DocumentChangeManager())
+        .Register(new Host()).Register(new ActionManager());
+      PublishComponent.InjectProxyToContainer<IVSDOHBackToFront>(lifetime, ends.Backend, shell);
+      PublishComponent.InjectProxyToContainer<IVsDocumentWhidbeyBackToFront>(lifetime, ends.Backend, shell);
+      PublishComponent.InjectProxyToContainer<IVsDocumentReadOnlyRegions>(lifetime, ends.Backend, shell);
+      PublishComponent.InjectProxyToContainer<IUndoManagerBackToFrontInterop>(lifetime, ends.Backend, shell);
       var host = new BackendSolution(locks, catalogSet, shell, scheduler);
       var solution = new SolutionElement(solutionFile, host, null, locks, null);
       var instance = new SolutionInstance(catalogSet, shell, solution, new ProductConfigurations());
@@ -82,6 +97,10 @@ namespace VisualStudioBackend.Tests
         components.Register(platformComponent);
       host.Solution = solution;
       host.Components = components;
+      host.SolutionComponents = host.CreateSolutionComponents(ends, catalogSet);
+      var getComponents = typeof(ComponentContainer).GetMethod(nameof(ComponentContainer.GetComponents));
+      foreach (var type in composedSolutionComponents)
+        getComponents.MakeGenericMethod(type).Invoke(host.SolutionComponents, new object[0]);
       locks.ReentrancyGuard.ExecuteOrQueue("Open solution", () => host.CreateSolutionInstance(solution, instance));
       return host;
     }
@@ -89,22 +108,26 @@ namespace VisualStudioBackend.Tests
     public override bool IsRealSolutionOwner => true;
 
     /// <summary>
-    /// The solution's components as the host makes them once the solution is open: the backend's solution components
-    /// over the instance's, with the platform's document manager, document storage, NuGet and project model services
-    /// and extensions, and the IDE's solution components that the backend calls, published as proxies.
+    /// The solution's components as the host makes them: the backend's solution components over the instance's, with the
+    /// platform's change manager, documents, NuGet and project model services and extensions, and the IDE's solution
+    /// components that the backend calls, published as proxies.
     /// </summary>
-    public ComponentContainer SolutionComponents(ShellEnds ends)
+    private ComponentContainer CreateSolutionComponents(ShellEnds ends, ShellPartCatalogSet catalogSet)
     {
-      var catalogSet = new ShellPartCatalogSet(BackendCatalog.Create(typeof(IBackendProjectModelTestZone)));
       var container = new ComponentContainer(ends.Lifetime, "Solution").RegisterCatalog<SolutionComponentAttribute>(catalogSet).ChainTo(Components);
-      container.Register(new DocumentManager(new ChangeManager())).Register(EmptyDocumentStorageHelpers.Default).Register(new Host())
+      var changeManager = new ChangeManager();
+      var storage = new DocumentToProjectFileMappingStorage();
+      container.Register(changeManager).Register(new DocumentManager(changeManager)).Register(storage).Register(new SharedProjectContext())
         .Register(new NuGetPackageManager(Solution)).Register(new NugetPackageResolver()).Register(new DocumentSettings())
-        .Register(new DocumentToProjectFileMappingStorage()).Register(new DocumentCommandProcessor()).Register(new DocumentChangeManager())
-        .Register(new ProductConfigurations())
+        .Register(new DocumentCommandProcessor()).Register(new ProductConfigurations())
         .Register(new SolutionProjectModelExtensionsContainer(ends.Lifetime, catalogSet, container));
       PublishComponent.InjectProxyToContainer<IVsProjectModelEditorInterop>(ends.Lifetime, ends.Backend, container);
       PublishComponent.InjectProxyToContainer<ISolutionExplorerInterop>(ends.Lifetime, ends.Backend, container);
+      PublishComponent.InjectProxyToContainer<IVsDocumentOperationsWhidbeyBackToFrontInterop>(ends.Lifetime, ends.Backend, container);
+      PublishComponent.InjectProxyToContainer<ISelectedHierarchyInterop>(ends.Lifetime, ends.Backend, container);
       SolutionModelEx.AttachComponentContainer(Solution, container);
+      container.Register(new DocumentsOnProjectFiles(ends.Lifetime, Solution, changeManager, storage,
+        container.GetComponents<StandaloneDocumentManagerDocumentFactory>().Single()));
       return container;
     }
 

@@ -3,17 +3,27 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using JetBrains.Application.Components;
+using JetBrains.Application.UI.Actions.ActionManager;
+using JetBrains.Collections.Viewable;
 using JetBrains.DocumentManagers.Transactions;
+using JetBrains.DocumentModel;
+using JetBrains.Platform.VisualStudio.Backend.DocumentModel.Whidbey;
+using JetBrains.Platform.VisualStudio.Backend.ProjectDocuments;
+using JetBrains.Platform.VisualStudio.Backend.ProjectDocuments.DataContexts;
+using JetBrains.Platform.VisualStudio.Protocol.Backend.DocumentModel;
+using JetBrains.Platform.VisualStudio.Protocol.Backend.ProjectDocuments;
 using JetBrains.Lifetimes;
 using JetBrains.Platform.VisualStudio.Backend.ProjectDocuments.Transactions;
 using JetBrains.Platform.VisualStudio.Protocol.Backend.ProjectModel;
 using JetBrains.Platform.VisualStudio.Protocol.Frontend.ProjectDocuments;
 using JetBrains.Platform.VisualStudio.Protocol.Frontend.ProjectModel;
 using JetBrains.ProjectModel;
+using JetBrains.ProjectModel.DataContext;
 using JetBrains.ProjectModel.Interop;
 using JetBrains.ProjectModel.Resolver;
 using JetBrains.ProjectModel.Search;
 using JetBrains.ProjectModel.Settings;
+using JetBrains.Rd.Impl;
 using JetBrains.Rd.Reflection;
 using JetBrains.Threading;
 using JetBrains.Util;
@@ -100,6 +110,75 @@ namespace VisualStudioBackend.Tests
       }
     }
 
+    /// <summary>
+    /// The IDE opens a project file in its editor: the backend's document of the file, running under the IDE's id, holds
+    /// its text; once the IDE's text buffer is attached, the backend's save of it goes to the IDE's editor, and the IDE's
+    /// save of the file is told to the backend's document operations.
+    /// </summary>
+    [Test]
+    public void TheIdeOpensAProjectFilesDocumentAndSavesIt()
+    {
+      using (var lifetime = new LifetimeDefinition())
+      using (var ends = new ShellEnds())
+      {
+        var (backend, components, _, _) = Open(lifetime.Lifetime, ends, new[] {"App"}, ("App/App.csproj", "<Project Sdk=\"Microsoft.NET.Sdk\"></Project>"),
+          ("App/A.cs", "class A {}"));
+        var ide = new IdeDocumentOperations();
+        ends.Frontend.InitBind(ide, ends.Lifetime);
+        components.GetComponents<IVisualStudioToBackendInteropDocuments>();
+        components.GetComponents<IVsDocumentOperationsWhidbeyFrontToBackInterop>();
+        var operations = components.GetComponents<VsDocumentOperationsWhidbey>().Single();
+        var saved = new List<IDocument>();
+        operations.AfterDocumentSaved.Advise(lifetime.Lifetime, args => saved.Add(args.Document));
+        var file = (IProjectFile) backend.Solution.Projects.Single().GetSubItems().Single(item => item.Name == "A.cs");
+        var descriptor = (IProjectFileSearchDescriptor) file.ToProjectModelElementSearchDescriptor();
+
+        var opened = ends.Frontend.ActivateBindProxy<IVisualStudioToBackendInteropDocuments>(lifetime.Lifetime).GetOrCreateDocumentIdAsync(descriptor, "Editor");
+        JetDispatcher.Run(() => !opened.IsCompleted, ShellEnds.Timeout);
+        var document = (VsDocumentWhidbey) components.GetComponents<IRunningDocuments>().Single().TryFindRunningDocument(opened.Result);
+        Assert.That(document.GetText(), Is.EqualTo("class A {}"));
+        components.GetComponents<IVsDocumentWhidbeyFrontToBack>();
+        ends.Frontend.ActivateBindProxy<IVsDocumentWhidbeyFrontToBack>(lifetime.Lifetime).RegisterAttachToVsTextBuffer(opened.Result, false);
+
+        operations.SaveDocument(document);
+        Assert.That(ide.Saved, Is.EqualTo(new[] {opened.Result}));
+
+        var told = ends.Frontend.ActivateBindProxy<IVsDocumentOperationsWhidbeyFrontToBackInterop>(lifetime.Lifetime).OnProjectFileSavedAsync(descriptor);
+        JetDispatcher.Run(() => !told.IsCompleted, ShellEnds.Timeout);
+        Assert.That(saved, Is.EqualTo(new[] {document}));
+      }
+    }
+
+    /// <summary>
+    /// Once the solution is loaded, the data context of the actions holds the solution and the project model elements that
+    /// the IDE's selection names.
+    /// </summary>
+    [Test]
+    public void TheIdesSelectionIsInTheActionsDataContext()
+    {
+      var solutionFile = BackendSolution.WriteFiles(("App.sln", BackendSolution.SolutionText(("App", @"App\App.csproj", Guid.NewGuid()))),
+        ("App/App.csproj", "<Project Sdk=\"Microsoft.NET.Sdk\"></Project>"), ("App/A.cs", "class A {}"));
+      using (var lifetime = new LifetimeDefinition())
+      using (var ends = new ShellEnds())
+      {
+        var backend = BackendSolution.Open(lifetime.Lifetime, ends, solutionFile, typeof(ProjectModelDataRulesSolution));
+        var ide = new IdeSelection();
+        ends.Frontend.InitBind(ide, ends.Lifetime);
+        var components = backend.SolutionComponents;
+        ends.Frontend.ActivateBindProxy<IProjectModelSynchronizerFromDiskSettingsFrontToBackInterop>(lifetime.Lifetime).ProjectSynchronizationSettings.Value =
+          new ProjectSyncSettings {IsBackendCapableOfSync = true, UseVisualStudioByDefault = false};
+        JetDispatcher.Run(() => backend.Solution.Projects.Count == 0, ShellEnds.Timeout);
+        var file = backend.Solution.Projects.Single().GetSubItems().Single(item => item.Name == "A.cs");
+        var context = components.GetComponents<IActionManager>().Single().DataContexts.Empty;
+        Assert.That(context.GetData(ProjectModelDataConstants.SOLUTION), Is.SameAs(backend.Solution));
+        Assert.That(context.GetData(ProjectModelDataConstants.PROJECT_MODEL_ELEMENTS), Is.Null);
+
+        ide.SelectedProjectModelElements.Value = new[] {file.ToProjectModelElementSearchDescriptor()};
+        ShellEnds.WaitFor(() => context.GetData(ProjectModelDataConstants.PROJECT_MODEL_ELEMENTS) != null, "the IDE's selection did not reach the backend");
+        Assert.That(context.GetData(ProjectModelDataConstants.PROJECT_MODEL_ELEMENTS), Is.EqualTo(new[] {file}));
+      }
+    }
+
     /// <summary>The backend's solution of the projects (each in its folder), read from disk, with the solution's container
     /// and the editor of its project model as it makes them, and the IDE's project system.</summary>
     private static (BackendSolution Backend, ComponentContainer Components, VsProjectModelEditor Editor, IdeProjectSystem Ide) Open(Lifetime lifetime,
@@ -114,7 +193,7 @@ namespace VisualStudioBackend.Tests
       ends.Frontend.ActivateBindProxy<IProjectModelSynchronizerFromDiskSettingsFrontToBackInterop>(lifetime).ProjectSynchronizationSettings.Value =
         new ProjectSyncSettings {IsBackendCapableOfSync = true, UseVisualStudioByDefault = false};
       JetDispatcher.Run(() => backend.Solution.Projects.Count < projects.Length, ShellEnds.Timeout);
-      var components = backend.SolutionComponents(ends);
+      var components = backend.SolutionComponents;
       return (backend, components, components.GetComponents<VsProjectModelEditor>().Single(), ide);
     }
 
@@ -159,6 +238,28 @@ namespace VisualStudioBackend.Tests
 
       public string AddProjectFromExistingFile(VirtualFileSystemPath projectFilePath, IProjectSearchDescriptor parentProjectSearchDescriptor) =>
         throw new NotSupportedException();
+    }
+
+    /// <summary>The IDE's operations of documents: its editors save what they hold open, and note it.</summary>
+    private sealed class IdeDocumentOperations : RdExtReflectionBindableBase, IVsDocumentOperationsWhidbeyBackToFrontInterop
+    {
+      public readonly List<RunningDocumentId> Saved = new List<RunningDocumentId>();
+
+      public bool TrySaveDocument(RunningDocumentId documentId)
+      {
+        Saved.Add(documentId);
+        return true;
+      }
+
+      public bool IsDocumentOpened(RunningDocumentId documentId) => true;
+    }
+
+    /// <summary>The IDE's selection in its hierarchy of the solution.</summary>
+    private sealed class IdeSelection : RdExtReflectionBindableBase, ISelectedHierarchyInterop
+    {
+      public IViewableProperty<IProjectModelElementSearchDescriptor[]> SelectedProjectModelElements { get; }
+
+      public RdProperty<IReferencesFolderDescriptor> SelectedReferencesFolder { get; }
     }
 
     /// <summary>The IDE's solution explorer, which the rename leaves alone.</summary>

@@ -15,6 +15,7 @@ namespace JetBrains.Application.Parts
     ContainerAsyncAnyThreadSafe,
     ContainerAsyncAnyThreadUnsafe,
     ContainerAsyncPrimaryThread,
+    ContainerSyncAnyThreadUnsafe,
 
     /// <summary>Created with the container, on the primary thread.</summary>
     ContainerSyncPrimaryThread,

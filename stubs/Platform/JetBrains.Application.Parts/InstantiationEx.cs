@@ -16,5 +16,9 @@ namespace JetBrains.Application.Parts
 
     /// <summary>How components are created that work on the file system's thread: with the container, on any thread.</summary>
     public const Instantiation FileSystemThread = Instantiation.ContainerAsyncAnyThreadSafe;
+
+    /// <summary>How components of the file system's thread are created that are made at once when first taken: on
+    /// demand.</summary>
+    public const Instantiation FileSystemThreadDynamicImmediate = Instantiation.DemandAnyThreadSafe;
   }
 }

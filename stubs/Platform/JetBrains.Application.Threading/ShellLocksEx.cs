@@ -88,9 +88,18 @@ namespace JetBrains.Application.Threading
     }
 
     /// <summary>Runs the action under the read lock once it can be had (the stand-ins' read lock is taken at once, or
-    /// waited for while a writer holds it), while the lifetime lasts.</summary>
-    public static void ExecuteOrQueueWithReadLockWhenReadLockAvailable(this IShellLocks locks, Lifetime lifetime, string name, TimeSpan retry, Action action) =>
-      locks.ExecuteOrQueueReadLock(lifetime, name, action);
+    /// waited for while a writer holds it), while the lifetime lasts; the task ends when it ran.</summary>
+    public static System.Threading.Tasks.Task ExecuteOrQueueWithReadLockWhenReadLockAvailable(this IShellLocks locks, Lifetime lifetime, string name,
+      TimeSpan retry, Action action) =>
+      locks.ExecuteOrQueueWithReadLockWhenReadLockAvailable(lifetime, name, retry, () =>
+      {
+        action();
+        return true;
+      });
+
+    /// <summary>As the action's, with the function's value as the task's.</summary>
+    public static System.Threading.Tasks.Task<T> ExecuteOrQueueWithReadLockWhenReadLockAvailable<T>(this IShellLocks locks, Lifetime lifetime, string name,
+      TimeSpan retry, Func<T> function) => locks.ExecuteOrQueueReadLockAsync(lifetime, name, function);
 
     /// <summary>Queues the action on the main thread, to run later while the lifetime lasts.</summary>
     public static void Queue(this IShellLocks locks, Lifetime lifetime, string name, Action action) =>

@@ -13,7 +13,7 @@ using JetBrains.ProjectModel.Model2.Transaction;
 
 namespace JetBrains.DocumentManagers.Transactions
 {
-  public class SolutionDocumentTransactionManager
+  public class SolutionDocumentTransactionManager : JetBrains.DocumentModel.Transactions.IDocumentTransactionManager
   {
     public SolutionDocumentTransactionManager(Lifetime lifetime, IDocumentStorageHelpers documentOperations, IShellLocks locks,
                                               IProjectModelTransactionManager projectModelTransactionManager, DocumentSettings documentSettings,

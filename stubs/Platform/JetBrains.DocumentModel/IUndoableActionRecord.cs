@@ -4,5 +4,7 @@ namespace JetBrains.DocumentModel
 {
   public interface IUndoableActionRecord
   {
+    /// <summary>The running document whose action it is.</summary>
+    RunningDocumentId DocumentId { get; }
   }
 }

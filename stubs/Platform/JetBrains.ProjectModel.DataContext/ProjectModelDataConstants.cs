@@ -7,6 +7,7 @@ namespace JetBrains.ProjectModel.DataContext
   {
     public static readonly DataConstant<ISolution> SOLUTION = new DataConstant<ISolution>("SOLUTION");
     public static readonly DataConstant<IProject> PROJECT = new DataConstant<IProject>("PROJECT");
+    public static readonly DataConstant<model2.References.ReferencesFolder> REFERENCES_FOLDER = new DataConstant<model2.References.ReferencesFolder>("REFERENCES_FOLDER");
     public static readonly DataConstant<IProjectModelElement> PROJECT_MODEL_ELEMENT = new DataConstant<IProjectModelElement>("PROJECT_MODEL_ELEMENT");
     public static readonly DataConstant<IProjectModelElement[]> PROJECT_MODEL_ELEMENTS = new DataConstant<IProjectModelElement[]>("PROJECT_MODEL_ELEMENTS");
   }

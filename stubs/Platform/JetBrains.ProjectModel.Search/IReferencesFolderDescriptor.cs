@@ -4,5 +4,9 @@ namespace JetBrains.ProjectModel.Search
 {
   public interface IReferencesFolderDescriptor
   {
+    IProjectSearchDescriptor OwnerProject { get; }
+
+    /// <summary>The kind of the folder (its references, dependencies, analyzers).</summary>
+    string Kind { get; }
   }
 }

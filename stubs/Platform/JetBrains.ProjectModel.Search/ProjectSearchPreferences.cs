@@ -7,6 +7,7 @@ namespace JetBrains.ProjectModel.Search
   public enum ProjectSearchPreferences
   {
     None = 0,
+    NoPreferences = None,
     IncludeUnloaded = 1,
     Any = IncludeUnloaded
   }

@@ -7,6 +7,12 @@ namespace JetBrains.Util
   {
     private List<T> myItems;
 
+    /// <summary>A list that makes room for the number of items when it gets its first.</summary>
+    public LocalList(int capacity)
+    {
+      myItems = null;
+    }
+
     public int Count => myItems?.Count ?? 0;
 
     public T this[int index] => myItems[index];

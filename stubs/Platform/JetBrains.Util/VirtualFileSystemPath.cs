@@ -50,6 +50,9 @@ namespace JetBrains.Util
 
     public bool IsNullOrEmpty() => FullPath.Length == 0;
 
+    /// <summary>Whether the path is rooted (not relative to a folder).</summary>
+    public bool IsAbsolute => System.IO.Path.IsPathRooted(FullPath);
+
     /// <summary>The folder of the path, its folder, and so on up to the root.</summary>
     public System.Collections.Generic.IEnumerable<VirtualFileSystemPath> GetParentDirectories()
     {

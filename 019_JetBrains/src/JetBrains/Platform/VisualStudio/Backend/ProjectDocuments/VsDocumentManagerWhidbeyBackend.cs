@@ -17,7 +17,6 @@ using JetBrains.Platform.VisualStudio.Protocol.Backend.ProjectDocuments;
 using JetBrains.ProjectModel;
 using JetBrains.Rd;
 using JetBrains.Rd.Reflection;
-using JetBrains.Rd.Util;
 using JetBrains.Util;
 using JetBrains.Util.Special;
 

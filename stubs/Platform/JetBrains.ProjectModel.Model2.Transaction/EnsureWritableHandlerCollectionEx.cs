@@ -1,0 +1,8 @@
+// Stand-in for the platform's collections of the handler of making files writable.
+namespace JetBrains.ProjectModel.Model2.Transaction
+{
+  public static class EnsureWritableHandlerCollectionEx
+  {
+    public static EnsureWritableCollection CreateCollection(this IEnsureWritableHandler handler) => new EnsureWritableCollection();
+  }
+}
