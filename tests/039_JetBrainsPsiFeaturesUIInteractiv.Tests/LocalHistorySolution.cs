@@ -99,7 +99,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.Tests
         project.Items.Add(new ProjectFileDescriptor(folder.Combine(name), null));
       Solution.Projects.Add(new ProjectImpl(project, Container));
       SolutionModelEx.AttachComponentContainer(Solution, Container);
-      Container.Compose();
+      Container.ComposeAll();
     }
 
     public SolutionElement Solution { get; }

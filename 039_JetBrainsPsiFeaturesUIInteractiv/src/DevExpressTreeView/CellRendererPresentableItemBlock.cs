@@ -10,6 +10,7 @@ using JetBrains.UI;
 using JetBrains.UI.Controls.Utils;
 using JetBrains.UI.Extensions;
 using JetBrains.UI.Icons;
+using JetBrains.UI.RichText;
 using JetBrains.Util.NetFX.Interop.GraphicsContainers;
 using JetBrains.Util.NetFX.Interop;
 

@@ -21,6 +21,10 @@ namespace JetBrains.DocumentModel
     {
     }
 
+    public DocumentRange(ref DocumentOffset start, ref DocumentOffset end) : this(start, end)
+    {
+    }
+
     public static readonly DocumentRange InvalidRange = new DocumentRange(null, TextRange.InvalidRange);
 
     public IDocument Document { get; }
@@ -32,6 +36,10 @@ namespace JetBrains.DocumentModel
     public DocumentOffset EndOffset => new DocumentOffset(Document, TextRange.EndOffset);
 
     public bool IsValid() => Document != null && TextRange.StartOffset >= 0 && TextRange.StartOffset <= TextRange.EndOffset;
+
+    /// <summary>Whether the other range is of the same document and within this one.</summary>
+    public bool Contains(ref DocumentRange other) =>
+      Document == other.Document && TextRange.StartOffset <= other.TextRange.StartOffset && other.TextRange.EndOffset <= TextRange.EndOffset;
 
     public override string ToString() => TextRange.ToString();
   }

@@ -19,6 +19,9 @@ namespace JetBrains.MelbeTra.Psi.Files
       ourTrees.Add(sourceFile, tree);
     }
 
+    /// <summary>The tree attached to the source file; null where none is.</summary>
+    public static ISourceFileTree GetAttachedTree(IPsiSourceFile sourceFile) => ourTrees.TryGetValue(sourceFile, out var tree) ? tree : null;
+
     /// <summary>The tree of the language (its kind's Instance) over the range; null where none is injected.</summary>
     public static IFile GetPsiFile<TLanguage>(this IPsiSourceFile sourceFile, DocumentRange range) where TLanguage : PsiLanguageType
     {

@@ -21,5 +21,7 @@ namespace JetBrains.UI.RichText
 
     /// <summary>The colour in place of every part's own.</summary>
     public System.Drawing.Color OverrideForegroundColor { get; set; }
+
+    public RenderParams Clone() => (RenderParams) MemberwiseClone();
   }
 }

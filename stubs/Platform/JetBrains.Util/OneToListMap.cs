@@ -33,6 +33,8 @@ namespace JetBrains.Util
 
     public void AddValue(TKey key, TValue value) => Add(key, value);
 
+    public bool ContainsKey(TKey key) => myMap.ContainsKey(key);
+
     /// <summary>The keys, in the order they were first added.</summary>
     public IEnumerable<TKey> Keys => myKeys.ToList();
 

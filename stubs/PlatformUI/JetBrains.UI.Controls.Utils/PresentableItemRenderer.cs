@@ -1,6 +1,7 @@
 // Stand-in for the platform's painting of a presented item with GDI+: its text parts one after another, each in its
 // style's colour and font style over the params' font, underlined or struck out as the params' effect asks; the host's
-// icons are not drawn here, so an image only keeps its room before the text.
+// icons are not drawn here, so an image only keeps its room before the text (and nothing moves: an animated frame is the
+// still one).
 using System.Drawing;
 using System.Windows.Forms;
 using JetBrains.Application.UI.Components.Theming;
@@ -45,6 +46,42 @@ namespace JetBrains.UI.Controls.Utils
           height = System.Math.Max(height, size.Height);
         }
       return new Size(width, height);
+    }
+
+    /// <summary>The room between an item's images and its text.</summary>
+    public static readonly System.Windows.Size Gap = new System.Windows.Size(2, 0);
+
+    public static void RenderAnimatedFrame(IGraphicsContainer gc, IPresentableItem item, Rectangle rectangle, RenderParams renderParams, ITheming theming,
+      double time) => Render(gc, item, rectangle, renderParams, theming);
+
+    /// <summary>The text's room in the bounds: after the images, as wide as the text.</summary>
+    public static Rectangle GetTextBounds(IGraphicsContainer gc, Rectangle bounds, IPresentableItem item, RenderParams renderParams, ITheming theming) =>
+      new Rectangle(bounds.Left + ImagesWidth(item), bounds.Top, Measure(gc, item, renderParams, theming).Width - ImagesWidth(item), bounds.Height);
+
+    /// <summary>Where the text is drawn: after the images, to the bounds' right edge, or as wide as the text where the
+    /// rectangle is not to be clipped to the bounds.</summary>
+    public static Rectangle GetRichTextRectangle(IGraphicsContainer gc, Rectangle bounds, IPresentableItem item, RenderParams renderParams, ITheming theming,
+      bool clipToBounds)
+    {
+      var text = GetTextBounds(gc, bounds, item, renderParams, theming);
+      return clipToBounds ? Rectangle.FromLTRB(text.Left, bounds.Top, bounds.Right, bounds.Bottom) : text;
+    }
+
+    /// <summary>The image under the point, else the text there; null elsewhere.</summary>
+    public static object HitTest(IGraphicsContainer gc, Point point, Rectangle bounds, IPresentableItem item, RenderParams renderParams, ITheming theming,
+      out Rectangle hitRect)
+    {
+      for (var i = 0; i < item.Images.Count; i++)
+      {
+        hitRect = new Rectangle(bounds.Left + i * (IconSize + 2), bounds.Top, IconSize, IconSize);
+        if (hitRect.Contains(point))
+          return item.Images[i];
+      }
+      hitRect = GetTextBounds(gc, bounds, item, renderParams, theming);
+      if (hitRect.Contains(point))
+        return item.RichText;
+      hitRect = Rectangle.Empty;
+      return null;
     }
 
     private static int ImagesWidth(IPresentableItem item) => item.Images.Count * (IconSize + 2);

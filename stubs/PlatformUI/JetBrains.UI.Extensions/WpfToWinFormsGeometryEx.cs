@@ -4,7 +4,7 @@ using System;
 using System.Windows;
 using JetBrains.Util.Interop;
 
-namespace JetBrains.Application.UI.Extensions
+namespace JetBrains.UI.Extensions
 {
   public static class WpfToWinFormsGeometryEx
   {

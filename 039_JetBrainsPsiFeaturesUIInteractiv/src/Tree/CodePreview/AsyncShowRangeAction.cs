@@ -105,7 +105,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.Tree.CodePreview
                         break;
                     }
 
-                    if(founded.IsValid)
+                    if(founded.IsValid())
                         break;
                 }
 
