@@ -1,4 +1,4 @@
-using JetBrains.TreeModels;
+using JetBrains.Application.UI.TreeModels;
 using JetBrains.ProjectModel;
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger

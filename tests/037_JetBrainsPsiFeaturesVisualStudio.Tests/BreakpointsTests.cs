@@ -9,6 +9,7 @@ using JetBrains.Application.UI.TreeModels;
 using JetBrains.DocumentManagers;
 using JetBrains.MelbeTra.Feature.Services.DebuggerVs;
 using JetBrains.Lifetimes;
+using JetBrains.ProjectModel;
 using JetBrains.PsiFeatures.VisualStudio.Debugger.Breakpoints;
 using JetBrains.PsiFeatures.VisualStudio.Debugger.Navigation;
 using JetBrains.Threading;
@@ -54,13 +55,19 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
     public void ShowsTheBreakpointsWindowWhenASolutionIsOpen()
     {
       var windows = new ToolWindowManager();
-      using var solution = new DebuggerSolution(new VisualStudio(), windows);
+      // Another process owns the solution, so this one registers no content of the window (a WPF panel, not run here).
+      using var solution = new DebuggerSolution(new VisualStudio(), windows, new AnotherOwner());
       var action = new BreakpointsStackWindowActionHandler();
       Assert.That(action.Update(new DataContexts().Empty, new ActionPresentation(), null), Is.False, "no solution");
       Assert.That(action.Update(solution.Context, new ActionPresentation(), null), Is.True);
 
       action.Execute(solution.Context, null);
       Assert.That(windows.Classes.GetItem<BreakpointsWindowDescriptor>().Instance.Visible.Value, Is.True);
+    }
+
+    private sealed class AnotherOwner : ISolutionOwner
+    {
+      public bool IsRealSolutionOwner => false;
     }
 
     /// <summary>The breakpoints' actions act on the models of the selected rows and all below them, each model once.</summary>

@@ -6,7 +6,18 @@ using JetBrains.Application.changes;
 using JetBrains.Application.Components;
 using JetBrains.Application.DataContext;
 using JetBrains.Application.Settings;
+using JetBrains.Application.Interop.NativeHook;
 using JetBrains.Application.Threading;
+using JetBrains.Application.UI.Actions.ActionManager;
+using JetBrains.Application.UI.ActionSystem.ActionBar;
+using JetBrains.Application.UI.BindableLinq.Aggregators;
+using JetBrains.Application.UI.Components;
+using JetBrains.Application.UI.Components.Theming;
+using JetBrains.Application.UI.ToolWindowManagement;
+using JetBrains.IDE.ResultList;
+using JetBrains.MelbeTra.Feature.Services.BrowserCommon;
+using JetBrains.MelbeTra.Feature.Services.Navigation.Descriptors;
+using JetBrains.MelbeTra.Feature.Services.Occurrences.OccurrenceInformation;
 using JetBrains.DocumentManagers;
 using JetBrains.Lifetimes;
 using JetBrains.MelbeTra.Resources.Shell;
@@ -27,19 +38,24 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
   {
     private readonly LifetimeDefinition myLifetime = new LifetimeDefinition();
 
-    public DebuggerSolution(VisualStudio visualStudio, params object[] hostParts)
+    public DebuggerSolution(VisualStudio visualStudio, params object[] hostParts) : this(typeof(IVisualStudioHostZone), visualStudio, hostParts)
+    {
+    }
+
+    /// <summary>As above, in the zone the host turns on.</summary>
+    public DebuggerSolution(Type hostZone, VisualStudio visualStudio, params object[] hostParts)
     {
       var folder = Path.Combine(Path.GetTempPath(), "037-solution-" + Path.GetRandomFileName());
       Directory.CreateDirectory(folder);
       foreach (var assembly in new[] {typeof(DebuggerInterop), typeof(VsDebuggerSettings), typeof(JustVs10.Debugger.VsDebuggerInternalWrapperJustVs10)})
         File.Copy(assembly.Assembly.Location, Path.Combine(folder, Path.GetFileName(assembly.Assembly.Location)));
-      var catalog = ComponentCatalog.Create(FileSystemPath.Parse(folder), null, typeof(IVisualStudioHostZone));
+      var catalog = ComponentCatalog.Create(FileSystemPath.Parse(folder), null, hostZone);
       var provider = new RawVsServiceProvider(visualStudio);
       // The shell's threading is made first: the locks take its dispatcher, that of this thread.
       var threading = new ShellThreading();
       var locks = new ShellLocks();
       var shell = new ComponentContainer(Lifetime, "Shell").Register(locks).Register(new SettingsStore())
-        .Register(new SyncEvaluator(locks, new NoAsynchronousChildren()))
+        .Register(new SyncEvaluator(locks, new NoAsynchronousChildren())).Register(new FreeThreadedThrottlingGroupingEventFactory())
         .Register(provider).Register(new VsDebuggerSettings(provider)).Register(new JustVs10.Debugger.VsDebuggerInternalWrapperJustVs10(Lifetime, provider));
       // The shell's threading, where its locks aren't it.
       if (!shell.GetComponents<IThreading>().Any())
@@ -58,6 +74,15 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
       }
       if (!hostParts.OfType<IEnvDteWrapper>().Any())
         Container.Register(new EnvDte());
+      // Visual Studio's shell debugger, the IDE's windows (the descriptors of this part's), their owner and the browsers' registrations, unless the host
+      // gives its own.
+      if (!hostParts.OfType<ToolWindowManager>().Any())
+        Container.Register(new ToolWindowManager());
+      if (!hostParts.OfType<ISolutionOwner>().Any())
+        Container.Register(new SolutionOwner());
+      Container.Register(visualStudio).Register(new Breakpoints.BreakpointsWindowDescriptor()).Register(new CallStack.CallStackWindowDescriptor())
+        .Register(new Ide()).Register(LightTheming.Instance).Register(new ResultListManager()).Register(new SearchDescriptorRegistrations())
+        .Register(new OccurrenceInformationManager(new IOccurrenceInformationProvider[0]));
       SolutionModelEx.AttachComponentContainer(Solution, Container);
       Container.Compose();
       DataContexts = new DataContexts();
@@ -74,6 +99,13 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
     public T Get<T>() where T : class => Container.GetComponents<T>().First();
 
     public void Dispose() => myLifetime.Terminate();
+
+    /// <summary>The IDE's windows as the host draws them (none here).</summary>
+    private sealed class Ide : IUIApplication, IActionBarManager, IWindowsHookManager, IFrameFocusHelper
+    {
+      public IShellLocks ShellLocks => Shell.Instance.GetComponent<IShellLocks>();
+      public IActionManager ActionManager => null;
+    }
 
     /// <summary>The Visual Studio of these tests has no asynchronous children builder: values read their children
     /// through the synchronous enumerator.</summary>

@@ -8,6 +8,7 @@ using JetBrains.MelbeTra.Feature.Services.Navigation;
 using JetBrains.MelbeTra.Resources.Shell;
 using JetBrains.Platform.VisualStudio.SinceVs10.Zones;
 using JetBrains.VsIntegration.Zones;
+using JetBrains.Application.BuildScript.Application.Zones;
 using Microsoft.VisualStudio.Debugger.Interop;
 using Microsoft.VisualStudio.Debugger.Interop.Internal;
 using Microsoft.VisualStudio.Shell.Interop;
@@ -19,9 +20,26 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
   {
   }
 
+  /// <summary>The zones of Visual Studio as the host of the product's internal mode: its internal windows too.</summary>
+  public interface IInternalVisualStudioHostZone : IVisualStudioHostZone, IInternalVisibilityZone
+  {
+  }
+
   /// <summary>Visual Studio as the host: its service provider, whose shell debugger is stopped in one frame.</summary>
   public sealed class VisualStudio : IServiceProvider, IDebuggerInternal, IVsDebugger, IBreakpointManager
   {
+    private readonly List<IVsDebuggerEvents> myModeEvents = new List<IVsDebuggerEvents>();
+
+    /// <summary>The debugger's mode changes: each listener advised is told.</summary>
+    public void ChangeMode(DBGMODE mode)
+    {
+      foreach (var events in myModeEvents.ToList())
+        events.OnModeChange(mode);
+    }
+
+    /// <summary>The frames of the call stack of the thread stopped in, the innermost first; null when not stopped.</summary>
+    public IEnumDebugFrameInfo2 Stack;
+
     private readonly List<IBreakpointEvents> myBreakpointEvents = new List<IBreakpointEvents>();
 
     public void AdviseEvents(IBreakpointEvents events) => myBreakpointEvents.Add(events);
@@ -51,8 +69,14 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
     public int AdviseDebugEventCallback(object punkDebuggerEvents) { myCallbacks.Add((IDebugEventCallback2) punkDebuggerEvents); return 0; }
     public int UnadviseDebugEventCallback(object punkDebuggerEvents) { myCallbacks.Remove((IDebugEventCallback2) punkDebuggerEvents); return 0; }
     public int GetMode(DBGMODE[] pdbgmode) => throw new NotImplementedException();
-    public int AdviseDebuggerEvents(IVsDebuggerEvents pSink, out uint pdwCookie) => throw new NotImplementedException();
-    public int UnadviseDebuggerEvents(uint dwCookie) => throw new NotImplementedException();
+    public int AdviseDebuggerEvents(IVsDebuggerEvents pSink, out uint pdwCookie)
+    {
+      myModeEvents.Add(pSink);
+      pdwCookie = (uint) myModeEvents.Count;
+      return 0;
+    }
+
+    public int UnadviseDebuggerEvents(uint dwCookie) => 0;
     public int GetDataTipValue(Microsoft.VisualStudio.TextManager.Interop.IVsTextLines pTextBuf, Microsoft.VisualStudio.TextManager.Interop.TextSpan[] pTS, string pszExpression, out string pbstrValue) => throw new NotImplementedException();
     public int QueryDebugTargetCommands(ref Guid guidCmdGroup, uint dwCmdId, out object punkDebuggerCmdTarget) => throw new NotImplementedException();
     public int InsertBreakpointByName(ref Guid guidLanguage, string pszCodeLocationText) => throw new NotImplementedException();
@@ -69,7 +93,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
 
     public IDebugStackFrame2 CurrentStackFrame => Frame;
     public IBreakpointManager BreakpointManager => this;
-    public IEnumDebugFrameInfo2 CurrentStack => null;
+    public IEnumDebugFrameInfo2 CurrentStack => Stack;
     public IDebugProgram2 CurrentProgram => null;
     public int GetDebuggerStringOption(DEBUGGER_STRING_OPTIONS option, out string value) { value = null; return 1; }
     public int SetDebuggerStringOption(DEBUGGER_STRING_OPTIONS option, string value) => 1;
@@ -130,7 +154,35 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
       public int Abort() => throw new NotImplementedException();
     }
 
-    public int GetCodeContext(out IDebugCodeContext2 ppCodeCxt) => throw new NotImplementedException();
+    /// <summary>The module of the frame's code; null for a frame of no code the debugger knows.</summary>
+    public string Module;
+
+    public int GetCodeContext(out IDebugCodeContext2 ppCodeCxt)
+    {
+      ppCodeCxt = Module == null ? null : new CodeContext(this);
+      return Module == null ? unchecked((int) 0x80004005) : 0;
+    }
+
+    /// <summary>The place of the frame's code: its function and module.</summary>
+    private sealed class CodeContext : IDebugCodeContext2
+    {
+      private readonly Frame myFrame;
+
+      public CodeContext(Frame frame) => myFrame = frame;
+
+      public int GetInfo(enum_CONTEXT_INFO_FIELDS dwFields, CONTEXT_INFO[] pinfo)
+      {
+        pinfo[0] = new CONTEXT_INFO {bstrFunction = myFrame.Method, bstrModuleUrl = myFrame.Module};
+        return 0;
+      }
+
+      public int GetDocumentContext(out IDebugDocumentContext2 ppSrcCxt) => throw new NotImplementedException();
+      public int GetLanguageInfo(ref string pbstrLanguage, ref Guid pguidLanguage) => throw new NotImplementedException();
+      public int GetName(out string pbstrName) => throw new NotImplementedException();
+      public int Add(ulong dwCount, out IDebugMemoryContext2 ppMemCxt) => throw new NotImplementedException();
+      public int Subtract(ulong dwCount, out IDebugMemoryContext2 ppMemCxt) => throw new NotImplementedException();
+      public int Compare(enum_CONTEXT_COMPARE Compare, IDebugMemoryContext2[] rgpMemoryContextSet, uint dwMemoryContextSetLen, out uint pdwMemoryContext) => throw new NotImplementedException();
+    }
     public int GetInfo(enum_FRAMEINFO_FLAGS dwFieldSpec, uint nRadix, FRAMEINFO[] pFrameInfo) => throw new NotImplementedException();
     public int GetPhysicalStackRange(out ulong paddrMin, out ulong paddrMax) => throw new NotImplementedException();
     public int GetLanguageInfo(ref string pbstrLanguage, ref Guid pguidLanguage) => throw new NotImplementedException();

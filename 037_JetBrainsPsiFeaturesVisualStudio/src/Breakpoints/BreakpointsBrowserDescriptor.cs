@@ -10,6 +10,7 @@ using JetBrains.Application.UI.Controls.Utils;
 using JetBrains.Application.UI.TreeModels;
 using JetBrains.Application.UI.TreeModels.New;
 using JetBrains.Collections;
+using JetBrains.Util.DataStructures.Collections;
 using JetBrains.DataFlow;
 using JetBrains.DocumentManagers;
 using JetBrains.DocumentModel;

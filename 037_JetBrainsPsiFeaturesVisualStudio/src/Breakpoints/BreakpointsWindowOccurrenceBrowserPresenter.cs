@@ -1,6 +1,5 @@
 using JetBrains.Annotations;
 using JetBrains.Application.Threading;
-using JetBrains.Application.UI.Controls.BulbMenu.Anchoring;
 using JetBrains.Application.UI.Controls.TreeView;
 using JetBrains.Application.UI.Controls.Utils;
 using JetBrains.Application.UI.TreeModels;
@@ -12,7 +11,6 @@ using JetBrains.MelbeTra.Feature.Services.Resources;
 using JetBrains.MelbeTra.Feature.Services.Tree;
 using JetBrains.MelbeTra.Features.Navigation.Debugger;
 using JetBrains.UI.RichText;
-using JetBrains.ActionManagement;
 using JetBrains.IDE;
 using JetBrains.ProjectModel;
 

@@ -8,6 +8,7 @@ using JetBrains.IDE.ResultList;
 using JetBrains.Application.Interop.NativeHook;
 using JetBrains.DataFlow;
 using JetBrains.Lifetimes;
+using JetBrains.MelbeTra.Feature.Services.BrowserCommon;
 using JetBrains.ProjectModel;
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Breakpoints
@@ -17,7 +18,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Breakpoints
   {
     public BreakpointsWindowRegistar([NotNull] Lifetime lifetime, [NotNull] ToolWindowManager manager, BreakpointsWindowDescriptor descriptor,
                                      IUIApplication application, IActionBarManager actionBarManager, ResultListManager resultListManager,
-                                     IWindowsHookManager windowsHookManager, ISolution solution)
+                                     IWindowsHookManager windowsHookManager, ISolution solution, IFrameFocusHelper frameFocusHelper)
     {
       // Only the real solution owner registers the breakpoints window; other owners return without
       // registering.
@@ -34,7 +35,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Breakpoints
           // Terminating the descriptor's lifetime with the window's ends its browser state when
           // the window instance is disposed.
           lt.AddAction(viewDescriptor.LifetimeDefinition.Terminate);
-          return new BreakpointsViewPanel(lt, viewDescriptor, application, actionBarManager, resultListManager, windowsHookManager);
+          return new BreakpointsViewPanel(lt, viewDescriptor, application, actionBarManager, resultListManager, windowsHookManager, frameFocusHelper);
         });
     }
   }

@@ -17,6 +17,7 @@ using JetBrains.MelbeTra.Feature.Services.Menu;
 using JetBrains.MelbeTra.Feature.Services.Occurrences;
 using JetBrains.MelbeTra.Resources.Shell;
 using JetBrains.Application.UI.Components;
+using JetBrains.Application.Threading;
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Breakpoints
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using JetBrains.Application.Threading;
-using JetBrains.Application.UI.Application;
+using JetBrains.UI.PreviewControls.EventsBased;
 using JetBrains.Application.UI.BindableLinq.Aggregators;
 using JetBrains.Application.UI.BindableLinq.Collections;
 using JetBrains.Application.UI.BindableLinq.Extensions;
@@ -13,6 +13,7 @@ using JetBrains.Application.UI.PopupLayout;
 using JetBrains.Application.UI.TreeModels;
 using JetBrains.Application.UI.TreeModels.New;
 using JetBrains.Collections;
+using JetBrains.Util.DataStructures.Collections;
 using JetBrains.DataFlow;
 using JetBrains.DocumentModel;
 using JetBrains.IDE;

@@ -2,6 +2,7 @@ using JetBrains.Application.Interop.NativeHook;
 using JetBrains.Application.UI.ActionSystem.ActionBar;
 using JetBrains.Application.UI.Components;
 using JetBrains.Application.UI.WindowManagement;
+using JetBrains.MelbeTra.Feature.Services.BrowserCommon;
 using JetBrains.IDE.ResultList;
 using JetBrains.IDE.TreeBrowser;
 using JetBrains.Lifetimes;

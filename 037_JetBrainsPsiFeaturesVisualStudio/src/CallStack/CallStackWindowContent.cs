@@ -6,6 +6,7 @@ using JetBrains.Application.UI.Components;
 using JetBrains.Application.UI.ToolWindowManagement;
 using JetBrains.Application.UI.UIAutomation;
 using JetBrains.Application.UI.WindowManagement;
+using JetBrains.MelbeTra.Feature.Services.BrowserCommon;
 using JetBrains.ProjectModel;
 using JetBrains.IDE.ResultList;
 using JetBrains.Lifetimes;

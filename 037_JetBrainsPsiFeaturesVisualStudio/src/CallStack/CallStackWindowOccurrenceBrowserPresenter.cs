@@ -1,5 +1,6 @@
 using JetBrains.Annotations;
 using JetBrains.Application.Navigation.Goto;
+using GotoAction = JetBrains.Application.Navigation.Goto.GotoAction;
 using JetBrains.Application.UI.Controls.TreeView;
 using JetBrains.Application.UI.Controls.Utils;
 using JetBrains.Application.UI.TreeModels;

@@ -8,6 +8,7 @@ using JetBrains.Application.UI.ToolWindowManagement;
 using JetBrains.Application.UI.UIAutomation;
 using JetBrains.IDE.ResultList;
 using JetBrains.Lifetimes;
+using JetBrains.MelbeTra.Feature.Services.BrowserCommon;
 using JetBrains.ProjectModel;
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger.CallStack
@@ -17,7 +18,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.CallStack
   {
     public CallStackWindowRegistar([NotNull] Lifetime lifetime, [NotNull] ToolWindowManager manager, CallStackWindowDescriptor descriptor,
       IUIApplication application, IActionBarManager actionBarManager, ResultListManager resultListManager,
-      IWindowsHookManager windowsHookManager, ISolution solution)
+      IWindowsHookManager windowsHookManager, ISolution solution, IFrameFocusHelper frameFocusHelper)
     {
       // Only the real solution owner registers the window, so any other owner gets no call stack
       // tool window.
@@ -33,7 +34,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.CallStack
           // The descriptor's own lifetime is terminated with the instance lifetime, so the browser
           // is torn down with the window.
           lt.AddAction(viewDescriptor.LifetimeDefinition.Terminate);
-          return new CallStackViewPanel(lt, viewDescriptor, application, actionBarManager, resultListManager, windowsHookManager);
+          return new CallStackViewPanel(lt, viewDescriptor, application, actionBarManager, resultListManager, windowsHookManager, frameFocusHelper);
         });
     }
   }

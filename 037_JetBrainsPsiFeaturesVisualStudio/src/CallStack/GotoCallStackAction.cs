@@ -5,7 +5,7 @@ using JetBrains.Application.UI.Actions;
 using JetBrains.Application.UI.Components;
 using JetBrains.Application.UI.Controls.GotoByName;
 using JetBrains.Application.UI.PopupLayout;
-using JetBrains.Application.UI.StdApplicationUI;
+using JetBrains.Application.StdApplicationUI;
 using JetBrains.DataFlow;
 using JetBrains.Diagnostics;
 using JetBrains.Lifetimes;
@@ -15,7 +15,6 @@ using JetBrains.UI.Controls.GotoByName;
 using JetBrains.ProjectModel;
 using JetBrains.ProjectModel.DataContext;
 using JetBrains.PsiFeatures.VisualStudio.Debugger.Breakpoints;
-using JetBrains.UI.StdApplicationUI;
 using static JetBrains.PsiFeatures.VisualStudio.Debugger.Resources.Strings;
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger.CallStack

@@ -13,10 +13,10 @@ using Microsoft.VisualStudio.Shell.Interop;
 using JetBrains.Interop.WinApi;
 using JetBrains.Util.Logging;
 using JetBrains.VsIntegration.Shell.EnvDte;
-using DebuggerInterop = Microsoft.VisualStudio.Debugger.Interop;
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger.CallStack
 {
+  using DebuggerInterop = Microsoft.VisualStudio.Debugger.Interop;
   /// <summary>
   /// Physical stack address range of a frame. It is compared by value to find the active frame.
   /// </summary>

@@ -1,6 +1,7 @@
 using Microsoft.VisualStudio.Debugger.Interop;
 using JetBrains.Annotations;
 using JetBrains.ProjectModel;
+using JetBrains.IDE;
 using JetBrains.PsiFeatures.VisualStudio.SinceVs10.Debugger;
 using JetBrains.MelbeTra.Feature.Services.Occurrences;
 

@@ -1,5 +1,6 @@
 using JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu;
 using JetBrains.Application.UI.Actions.MenuGroups;
+using JetBrains.MelbeTra.Feature.Services.Occurrences.OccurrenceInformation.Actions;
 using JetBrains.MelbeTra.Feature.Services.resources;
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Navigation

@@ -7,6 +7,7 @@ using JetBrains.Lifetimes;
 using JetBrains.PsiFeatures.VisualStudio.Debugger.Resources;
 using JetBrains.MelbeTra.Feature.Services.DebuggerVs;
 using JetBrains.MelbeTra.Feature.Services.Navigation.Options;
+using JetBrains.MelbeTra.Feature.Services.Navigation.Settings;
 using JetBrains.MelbeTra.Features.Navigation.Resources;
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Navigation

@@ -4,6 +4,7 @@ using JetBrains.Application.Threading;
 using JetBrains.Application.UI.Components.Theming;
 using JetBrains.Application.UI.Controls;
 using JetBrains.Application.UI.Controls.BulbMenu;
+using JetBrains.MelbeTra.Intentions.Bulbs;
 using JetBrains.Application.UI.Controls.BulbMenu.Anchors;
 using JetBrains.Application.UI.Controls.BulbMenu.Items;
 using JetBrains.Application.UI.Controls.GotoByName;
@@ -77,7 +78,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Predictive
         [NotNull] private readonly IProperty<bool> myIsDarkTheme;
         [NotNull] private readonly ClrTypeElementPainter myColorCache;
         [NotNull] private readonly ILogger myTreeModelLogger;
-        [NotNull] private readonly ISignal<VsDebugVisualizerComponent.CalculateAdornmentsMode> myUpdateAdornmentsSignal;
+        [NotNull] private readonly JetBrains.DataFlow.ISignal<VsDebugVisualizerComponent.CalculateAdornmentsMode> myUpdateAdornmentsSignal;
         [NotNull] private readonly PredictiveDebuggerContainer.CurrentCodeContainer myCurrentCodeContainer;
 
         internal PredictiveAdornmentFactory(Lifetime componentLifetime, [NotNull] ITheming theming,
@@ -86,7 +87,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Predictive
                                             [NotNull] JetBrains.Platform.VisualStudio.SinceVs10.TextControl.
                                                 MapTextControlIdsToTextViews
                                                 backendFrontendMapping, [NotNull] BulbMenuComponent bulbMenu,
-                                            [NotNull] ISignal<VsDebugVisualizerComponent.CalculateAdornmentsMode>
+                                            [NotNull] JetBrains.DataFlow.ISignal<VsDebugVisualizerComponent.CalculateAdornmentsMode>
                                                 updateAdornmentsSignal,
                                                 PredictiveDebuggerContainer.CurrentCodeContainer currentCodeContainer,
                                                 ITextControlManager textControlManager, ClrTypeElementPainter colorCache)

@@ -1,11 +1,12 @@
 // Stand-in for the platform's mark of a class that names the zones its namespace needs (IRequire): the component catalog
 // takes a namespace's components only when those zones are active. On a component, with zones given, it names the zones
-// that the component alone needs; on an interface of the other process's components, the zones of its proxy.
+// that the component alone needs (each of its marks); on an interface of the other process's components, the zones of
+// its proxy.
 using System;
 
 namespace JetBrains.Application.BuildScript.Application.Zones
 {
-  [AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface)]
+  [AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface, AllowMultiple = true)]
   public sealed class ZoneMarkerAttribute : Attribute
   {
     public ZoneMarkerAttribute(params Type[] zones)

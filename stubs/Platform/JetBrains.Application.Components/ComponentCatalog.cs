@@ -21,7 +21,7 @@ namespace JetBrains.Application.Components
 
     private ComponentCatalog(IList<Type> types, Type environmentZone)
     {
-      foreach (var marker in types.Where(t => t.GetCustomAttribute<ZoneMarkerAttribute>(false) is { Zones.Length: 0 } && t.Namespace != null))
+      foreach (var marker in types.Where(t => t.GetCustomAttributes<ZoneMarkerAttribute>(false).Any(m => m.Zones.Length == 0) && t.Namespace != null))
         myZoneRequirements[marker.Namespace] = marker.GetInterfaces()
           .Where(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IRequire<>))
           .Select(i => i.GetGenericArguments()[0]).ToArray();
@@ -186,7 +186,7 @@ namespace JetBrains.Application.Components
     /// namespace above, requires active zones only.</summary>
     private bool IsInActiveZones(Type type)
     {
-      if (type.GetCustomAttribute<ZoneMarkerAttribute>(false) is { } own && !own.Zones.All(myActiveZones.Contains))
+      if (type.GetCustomAttributes<ZoneMarkerAttribute>(false).Any(own => !own.Zones.All(myActiveZones.Contains)))
         return false;
       for (var ns = type.Namespace; ns != null; ns = ns.Contains('.') ? ns.Substring(0, ns.LastIndexOf('.')) : null)
         if (myZoneRequirements.TryGetValue(ns, out var zones))

@@ -9,5 +9,10 @@ namespace JetBrains.Application.Resources
     {
       public static IconId Id { get; } = new IconId(nameof(InternalPage));
     }
+
+    public sealed class SearchResults
+    {
+      public static JetBrains.UI.Icons.IconId Id { get; } = new JetBrains.UI.Icons.IconId(nameof(SearchResults));
+    }
   }
 }

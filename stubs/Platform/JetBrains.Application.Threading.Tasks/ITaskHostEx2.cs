@@ -21,6 +21,10 @@ namespace JetBrains.Application.Threading.Tasks
         return true;
       });
 
+    /// <summary>As above: the priority orders no task here.</summary>
+    public static Task StartNew(this ITaskHost host, Lifetime lifetime, Scheduling scheduling, TaskPriority priority, Action action) =>
+      StartNew(host, lifetime, scheduling, action);
+
     /// <summary>Runs the asynchronous function; the task returned ends with the one the function gives.</summary>
     public static Task StartNew(this ITaskHost host, Lifetime lifetime, Scheduling scheduling, Func<Task> action) =>
       Start(host, lifetime, scheduling, action).Unwrap();

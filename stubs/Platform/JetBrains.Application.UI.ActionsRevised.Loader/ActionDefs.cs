@@ -32,6 +32,8 @@ namespace JetBrains.Application.UI.ActionsRevised.Loader
       return type != null ? GetActionDef(type) : throw new InvalidOperationException($"No action has the id {actionId}");
     }
 
+    IActionDefWithId IActionDefs.GetActionDef(Type actionType) => GetActionDef(actionType);
+
     public ActionDef GetActionDef(Type type)
     {
       lock (myDefs)

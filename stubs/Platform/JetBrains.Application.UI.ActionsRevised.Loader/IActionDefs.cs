@@ -8,6 +8,9 @@ namespace JetBrains.Application.UI.ActionsRevised.Loader
     /// <summary>Throws when no action has the type.</summary>
     IActionDefWithId GetActionDef<TAction>() where TAction : IAction;
 
+    /// <summary>Throws when no action has the type.</summary>
+    IActionDefWithId GetActionDef(System.Type actionType);
+
     /// <summary>Null when no action has the type.</summary>
     IActionDefWithId TryGetActionDef<TAction>() where TAction : IAction;
 

@@ -28,6 +28,8 @@ namespace JetBrains.Application.UI.Automation
     WindowlessControl,
     MultipleInstance,
     Popup,
-    Class
+    Class,
+    Content,
+    ToolWindow
   }
 }

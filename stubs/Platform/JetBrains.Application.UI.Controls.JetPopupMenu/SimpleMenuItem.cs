@@ -1,12 +1,13 @@
-// Stand-in for the platform's item of a popup menu: its text, icon, style and what choosing it does; a submenu's items
-// are filled when it expands.
+// Stand-in for the platform's item of a popup menu: its text, icon, style, the text and icon at its right, and what
+// choosing it does; a submenu's items are filled when it expands.
 using System;
 using JetBrains.DataFlow;
 using JetBrains.UI.Icons;
+using JetBrains.UI.RichText;
 
 namespace JetBrains.Application.UI.Controls.JetPopupMenu
 {
-  public class SimpleMenuItem
+  public class SimpleMenuItem : IMenuItemDescriptor
   {
     private readonly Action myExecute;
 
@@ -17,11 +18,33 @@ namespace JetBrains.Application.UI.Controls.JetPopupMenu
       myExecute = execute;
     }
 
+    /// <summary>An item of the rich text, with no icon, that runs nothing.</summary>
+    public SimpleMenuItem(RichText text) : this(text?.Text, null, null)
+    {
+      myRichText = text;
+    }
+
+    private RichText myRichText;
+
+    RichText IMenuItemDescriptor.Text
+    {
+      get => myRichText ?? (Text == null ? null : new RichText(Text));
+      set
+      {
+        myRichText = value;
+        Text = value?.Text;
+      }
+    }
+
+    public RichText ShortcutText { get; set; }
+
+    public IconId TailGlyph { get; set; }
+
     public static SimpleMenuItem CreateSeparator() => new SimpleMenuItem(null, null, null) {Style = MenuItemStyle.Separator};
 
-    public string Text { get; }
+    public string Text { get; private set; }
 
-    public IconId Icon { get; }
+    public IconId Icon { get; set; }
 
     public MenuItemStyle Style { get; set; } = MenuItemStyle.Enabled | MenuItemStyle.ActionEnabled;
 

@@ -10,6 +10,11 @@ namespace JetBrains.Application.UI.Controls.Utils
     {
     }
 
+    /// <summary>An item of no text, shown with the icon.</summary>
+    public PresentableItem(JetBrains.UI.Icons.IconId icon) : this(icon, new RichText())
+    {
+    }
+
     /// <summary>An item of the text, shown with the icon.</summary>
     public PresentableItem(JetBrains.UI.Icons.IconId icon, RichText text)
     {

@@ -17,6 +17,8 @@ namespace JetBrains.Application.UI.Controls.Utils
 
     public static PresentableItemImage Create(IconId icon, string toolTip) => new PresentableItemImage(icon, toolTip);
 
+    public static PresentableItemImage Create(IconId icon) => new PresentableItemImage(icon, null);
+
     public static implicit operator PresentableItemImage(IconId icon) => new PresentableItemImage(icon, null);
   }
 }

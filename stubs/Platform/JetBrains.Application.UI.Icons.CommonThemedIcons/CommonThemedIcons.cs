@@ -109,5 +109,10 @@ namespace JetBrains.Application.UI.Icons.CommonThemedIcons
     {
       public static IconId Id { get; } = new IconId(nameof(Warning));
     }
+
+    public sealed class Right
+    {
+      public static JetBrains.UI.Icons.IconId Id { get; } = new JetBrains.UI.Icons.IconId(nameof(Right));
+    }
   }
 }

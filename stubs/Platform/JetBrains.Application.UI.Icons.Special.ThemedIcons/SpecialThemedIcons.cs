@@ -9,5 +9,10 @@ namespace JetBrains.Application.UI.Icons.Special.ThemedIcons
     {
       public static IconId Id { get; } = new IconId(nameof(InvalidIcon));
     }
+
+    public sealed class Placeholder
+    {
+      public static JetBrains.UI.Icons.IconId Id { get; } = new JetBrains.UI.Icons.IconId(nameof(Placeholder));
+    }
   }
 }

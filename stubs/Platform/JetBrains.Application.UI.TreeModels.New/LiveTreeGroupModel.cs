@@ -82,7 +82,7 @@ namespace JetBrains.Application.UI.TreeModels.New
     protected void ForceRegrouping() => NodesChanged?.Invoke(null);
 
     /// <summary>Presents the node again.</summary>
-    protected void UpdateItem(ITreeModelNode node) => NodesChanged?.Invoke(node);
+    public void UpdateItem(ITreeModelNode node) => NodesChanged?.Invoke(node);
 
     private void OnItemsChanged(object sender, NotifyCollectionChangedEventArgs args)
     {

@@ -1,4 +1,4 @@
-// Stand-in for the platform's node of a tree model: its value, its parent and its children.
+// Stand-in for the platform's node of a tree model: its value, its parent and its children, and how views treat it.
 using System.Collections.Generic;
 
 namespace JetBrains.Application.UI.TreeModels
@@ -11,7 +11,10 @@ namespace JetBrains.Application.UI.TreeModels
     }
 
     /// <summary>Null for a root node.</summary>
-    public TreeModelNode Parent { get; }
+    public TreeModelNode Parent { get; internal set; }
+
+    /// <summary>How the views treat the node.</summary>
+    public TreeModelNodeModifiers Modifiers { get; set; }
 
     public IList<TreeModelNode> Children { get; } = new List<TreeModelNode>();
 

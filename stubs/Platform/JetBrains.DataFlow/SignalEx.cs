@@ -1,4 +1,4 @@
-// Stand-in for the platform's helpers of signals: advising with change arguments or on a rising edge, one signal
+// Stand-in for the platform's helpers of signals: advising with change arguments, on a rising edge or on a value, one signal
 // flowing into another, and in-out firing.
 using System;
 using JetBrains.Lifetimes;
@@ -19,6 +19,13 @@ namespace JetBrains.DataFlow
     /// <summary>Calls the handler on each later change, each of which has a new value.</summary>
     public static void Advise_HasNew<T>(this Signal<T> signal, Lifetime lifetime, Action handler) =>
       signal.Advise(lifetime, value => handler());
+
+    /// <summary>Calls the handler each time the value becomes the one given.</summary>
+    public static void Advise_When<T>(this Signal<T> signal, Lifetime lifetime, T value, Action handler) =>
+      signal.Advise(lifetime, newValue =>
+      {
+        if (System.Collections.Generic.EqualityComparer<T>.Default.Equals(newValue, value)) handler();
+      });
 
     /// <summary>Calls the handler each time the value becomes true.</summary>
     public static void Advise_RaisingFront(this Signal<bool> signal, Lifetime lifetime, Action handler) =>

@@ -14,5 +14,11 @@ namespace JetBrains.DocumentModel
 
     public static DocumentOffset GetDocumentOffsetByCoords(this IDocument document, DocumentCoords coords) =>
       new DocumentOffset(document, document.GetOffsetByCoords(coords));
+
+    public static DocumentOffset GetLineStartDocumentOffset(this IDocument document, Int32<DocLine> line) =>
+      new DocumentOffset(document, document.GetLineStartOffset(line));
+
+    public static DocumentOffset GetLineEndDocumentOffsetNoLineBreak(this IDocument document, Int32<DocLine> line) =>
+      new DocumentOffset(document, document.GetLineEndOffsetNoLineBreak(line));
   }
 }

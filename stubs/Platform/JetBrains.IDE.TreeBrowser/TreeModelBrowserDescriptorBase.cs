@@ -52,6 +52,9 @@ namespace JetBrains.IDE.TreeBrowser
     /// one that is not searched.</summary>
     public virtual bool? IsQuickSearchAccepted(TreeModelNode modelNode, string filter) => false;
 
+    /// <summary>Whether its views show the node expanded at first.</summary>
+    public virtual bool ExpandNodeInitially(TreeModelNode modelNode) => false;
+
     /// <summary>Fires with each update asked for.</summary>
     public event Action<UpdateKind> Updated;
 

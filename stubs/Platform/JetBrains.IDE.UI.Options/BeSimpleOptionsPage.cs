@@ -14,13 +14,17 @@ namespace JetBrains.IDE.UI.Options
   {
     public const string PID = "BeSimpleOptionsPage";
 
-    protected BeSimpleOptionsPage(Lifetime lifetime, OptionsPageContext context, OptionsSettingsSmartContext settings, bool reloadSettingsOnlyManually)
+    protected BeSimpleOptionsPage(Lifetime lifetime, OptionsPageContext context, OptionsSettingsSmartContext settings, bool reloadSettingsOnlyManually = false)
     {
     }
 
     public List<string> Lines { get; } = new List<string>();
 
     protected void AddHeader(string text) => Lines.Add(text);
+
+    /// <summary>An option of one of the enum's values, of the settings entry that the expression names.</summary>
+    protected void AddComboEnum<TKey, TEnum>(Expression<Func<TKey, TEnum>> entry, string caption) where TEnum : Enum =>
+      Lines.Add(caption + " [" + string.Join(", ", Enum.GetNames(typeof(TEnum))) + "]");
 
     /// <summary>An option of a whole number from min to max, of the settings entry that the expression names.</summary>
     protected void AddIntOption<TKey>(Expression<Func<TKey, int>> entry, string text, string toolTip, int indent, int min, int max) =>

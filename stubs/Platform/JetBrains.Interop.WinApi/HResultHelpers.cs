@@ -5,7 +5,9 @@ namespace JetBrains.Interop.WinApi
 {
   public static class HResultHelpers
   {
-    public static bool FAILED(int hr) => hr < 0;
+    public static bool FAILED(this int hr) => hr < 0;
+
+    public static bool SUCCEEDED(this int hr) => hr >= 0;
 
     /// <summary>Throws when the code is a failure.</summary>
     public static void Assert(int hr) => Assert(hr, "The call failed");

@@ -5,6 +5,10 @@ namespace JetBrains.MelbeTra.Feature.Services.Resources
   {
     public static string None => "None";
 
+    public static string File => "File";
+
+    public static string DirectoryAndFile => "Directory and file";
+
     public static string ProjectStructure => "Project structure";
   }
 }

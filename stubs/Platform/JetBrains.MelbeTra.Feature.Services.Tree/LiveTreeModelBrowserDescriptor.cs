@@ -34,8 +34,12 @@ namespace JetBrains.MelbeTra.Feature.Services.Tree
     /// <summary>The lock of the model's items.</summary>
     public NoContentLockInsideReadWriteLock RwLock { get; } = new NoContentLockInsideReadWriteLock();
 
-    protected abstract LiveTreeModelGrouping<object>[] Groupings { get; }
+    /// <summary>The groupings the browser offers; none by default.</summary>
+    protected virtual LiveTreeModelGrouping<object>[] Groupings => new LiveTreeModelGrouping<object>[0];
 
     public abstract LiveTreeGroupModel<object> TreeModel { get; }
+
+    /// <summary>The model shown: the live tree model, unless a browser shows another.</summary>
+    public override JetBrains.Application.UI.TreeModels.TreeModel Model => TreeModel;
   }
 }

@@ -11,11 +11,12 @@ using JetBrains.Util.Concurrency;
 
 namespace JetBrains.MelbeTra.Feature.Services.Tree
 {
-  public abstract class RichTextLiveTreeModel : LiveTreeGroupModel<object>
+  public class RichTextLiveTreeModel : LiveTreeGroupModel<object>
   {
-    protected RichTextLiveTreeModel(Lifetime lifetime, ReadWriteLock @lock, IThreading threading,
+    /// <summary>The item comparer tells which items are the same (null: by their equality).</summary>
+    public RichTextLiveTreeModel(Lifetime lifetime, ReadWriteLock @lock, IThreading threading,
       IFreeThreadedThrottlingGroupingEventFactory throttlingGroupingEventFactory,
-      StructuredPresenter<TreeModelNode, IPresentableItem> presenter, IEnumerable<LiveTreeModelGrouping<object>> groupings,
+      StructuredPresenter<TreeModelNode, IPresentableItem> presenter, IEqualityComparer<object> itemComparer,
       ILiveTreeModelComparer comparer, ILiveTreeModelFilter filter, Func<object, bool> takesItem,
       INodeChildrenUpdaterFactory nodeChildrenUpdaterFactory)
       : base(lifetime, @lock, threading, filter, takesItem)

@@ -3,6 +3,7 @@
 using JetBrains.Application.UI.Controls.TreeView;
 using JetBrains.Application.UI.Controls.Utils;
 using JetBrains.Application.UI.TreeModels;
+using JetBrains.MelbeTra.Psi;
 using JetBrains.ProjectModel;
 using JetBrains.UI.RichText;
 
@@ -12,6 +13,9 @@ namespace JetBrains.MelbeTra.Feature.Services.Tree
   {
     /// <summary>The style of a node's text where nothing stands out.</summary>
     public static readonly TextStyle DefaultTextStyle = TextStyle.Default;
+
+    /// <summary>The style of a type member's name: after its containing type's full name.</summary>
+    public static readonly DeclaredElementPresenterStyle TypeMemberStyleWithFqContainer = new DeclaredElementPresenterStyle(NameStyle.FULL);
 
     /// <summary>The style of a node's text that stands out.</summary>
     public static readonly TextStyle BoldTextStyle = new TextStyle(JetFontStyles.Bold);

@@ -5,6 +5,7 @@ namespace JetBrains.MelbeTra.Psi.Caches
   {
     NONE,
     REFERENCED,
-    FULL
+    FULL,
+    BOTH
   }
 }

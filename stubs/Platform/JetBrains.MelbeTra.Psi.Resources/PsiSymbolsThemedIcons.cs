@@ -6,5 +6,10 @@ namespace JetBrains.MelbeTra.Psi.Resources
     public sealed class CppSource
     {
     }
+
+    public sealed class Method
+    {
+      public static JetBrains.UI.Icons.IconId Id { get; } = new JetBrains.UI.Icons.IconId(nameof(Method));
+    }
   }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the product's presentation of a declared element (the language is not looked at): its kind, where the
-// style shows it, then its name in the style's form.
+// style shows it, then its name in the style's form (and where its container's name stands in it).
+using System;
 using JetBrains.Util;
 
 namespace JetBrains.MelbeTra.Psi
@@ -19,6 +20,24 @@ namespace JetBrains.MelbeTra.Psi
         return name;
       var kind = GetEntityKind(element);
       return (style.ShowEntityKind == EntityKindForm.PLURAL ? NounUtil.GetPlural(kind) : kind) + " " + name;
+    }
+
+    /// <summary>As above, of the element with the substitution; the marking points at the containing type's name, where it
+    /// is shown.</summary>
+    public static string Format(PsiLanguageType language, DeclaredElementPresenterStyle style, IDeclaredElement element,
+      JetBrains.MelbeTra.Psi.Resolve.ISubstitution substitution, out DeclaredElementPresenterMarking marking)
+    {
+      marking = new DeclaredElementPresenterMarking();
+      var text = Format(language, style, new DeclaredElementInstance<IDeclaredElement>(element, substitution));
+      var containingType = (element as ITypeMember)?.ContainingType;
+      if (containingType != null && style.ShowName != NameStyle.PLAIN)
+      {
+        var container = style.ShowName == NameStyle.FULL ? containingType.GetClrName().FullName : containingType.ShortName;
+        var start = text.LastIndexOf(container + "." + element.ShortName, StringComparison.Ordinal);
+        if (start >= 0)
+          marking.ContainerRange = new TextRange(start, start + container.Length);
+      }
+      return text;
     }
 
     private static string GetEntityKind(IDeclaredElement element)

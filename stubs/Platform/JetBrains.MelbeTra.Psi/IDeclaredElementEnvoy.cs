@@ -3,5 +3,7 @@ namespace JetBrains.MelbeTra.Psi
 {
   public interface IDeclaredElementEnvoy
   {
+    /// <summary>The element while it stands; null after it has gone.</summary>
+    IDeclaredElement GetValidDeclaredElement();
   }
 }

@@ -7,5 +7,10 @@ namespace JetBrains.ProjectModel.Resources
     public sealed class ProjectInProgress
     {
     }
+
+    public sealed class Assembly
+    {
+      public static JetBrains.UI.Icons.IconId Id { get; } = new JetBrains.UI.Icons.IconId(nameof(Assembly));
+    }
   }
 }

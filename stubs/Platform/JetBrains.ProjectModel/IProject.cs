@@ -6,7 +6,7 @@ using JetBrains.Util;
 
 namespace JetBrains.ProjectModel
 {
-  public interface IProject : IProjectFolder
+  public interface IProject : IProjectFolder, IModule
   {
     new string Name { get; }
 

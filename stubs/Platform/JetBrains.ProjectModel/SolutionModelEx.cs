@@ -1,5 +1,5 @@
 // Stand-in for the platform's project model of an open solution as its components use it: the components of the
-// solution's instance, its project of miscellaneous files, its files by location, and its transactions.
+// solution's instance, its project of miscellaneous files, its files and projects by location, and its transactions.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -52,6 +52,11 @@ namespace JetBrains.ProjectModel
           .Concat(solution.MiscFilesProject.Files)
           .Where(file => file != null && file.Location.Equals(location)).ToList();
       }
+
+      /// <summary>The project whose project file is at the location; null for none.</summary>
+      public IProject FindProjectByProjectFilePath(VirtualFileSystemPath location) =>
+        ((solution as Impl.SolutionElement)?.Projects ?? (IEnumerable<IProject>) Array.Empty<IProject>())
+        .FirstOrDefault(project => Equals((VirtualFileSystemPath) project.ProjectFileLocation, location));
 
       /// <summary>A transaction of the solution's project model; the name is for reading only.</summary>
       public ProjectModelTransactionCookie CreateTransactionCookie(DefaultAction defaultAction, string name, IProgressIndicator progress) =>

@@ -133,6 +133,28 @@ namespace JetBrains.UI.RichText
       myParts.AddRange(parts);
     }
 
+    /// <summary>Sets the style on the characters of the range; the parts are split where the range starts and ends.</summary>
+    public void SetStyle(TextStyle style, int startOffset, int length)
+    {
+      var parts = new List<KeyValuePair<string, TextStyle>>();
+      var offset = 0;
+      foreach (var part in myParts)
+      {
+        var text = part.Key ?? string.Empty;
+        var start = System.Math.Max(0, System.Math.Min(text.Length, startOffset - offset));
+        var end = System.Math.Max(start, System.Math.Min(text.Length, startOffset + length - offset));
+        if (start > 0)
+          parts.Add(new KeyValuePair<string, TextStyle>(text.Substring(0, start), part.Value));
+        if (end > start)
+          parts.Add(new KeyValuePair<string, TextStyle>(text.Substring(start, end - start), style));
+        if (end < text.Length || text.Length == 0)
+          parts.Add(new KeyValuePair<string, TextStyle>(text.Substring(end), part.Value));
+        offset += text.Length;
+      }
+      myParts.Clear();
+      myParts.AddRange(parts);
+    }
+
     /// <summary>The text of each part, in order.</summary>
     public IList<string> PartTexts => myParts.Select(part => part.Key).ToList();
 
@@ -157,6 +179,9 @@ namespace JetBrains.UI.RichText
     }
 
     public static implicit operator RichText(string text) => new RichText(text);
+
+    /// <summary>A new empty text.</summary>
+    public static RichText Empty => new RichText();
 
     public override string ToString() => Text;
 

@@ -23,6 +23,7 @@ namespace JetBrains.Platform.UIInteractive.Ide.TreeGridBrowser.Revised
       IFrameFocusHelper frameFocusHelper)
     {
       Descriptor = descriptor;
+      UIApplication = environment;
       myLifetime = lifetime;
       myActionBarManager = actionBarManager;
       GridView = new JetBrains.UI.Controls.TreeGrid.TreeGridView {ItemsSource = descriptor.Model?.Roots};
@@ -58,5 +59,7 @@ namespace JetBrains.Platform.UIInteractive.Ide.TreeGridBrowser.Revised
       };
 
     public TreeModelBrowserDescriptorBase Descriptor { get; }
+
+    protected IUIApplication UIApplication { get; }
   }
 }

@@ -15,5 +15,8 @@ namespace JetBrains.PsiFeatures.VisualStudio.SinceVs10.Debugger
     public abstract int GetDebuggerOption(int debuggerOptions, out uint debuggerOption);
     public abstract int SetDebuggerOption(int debuggerOptions, uint value);
     public abstract int ShowVisualizer(DEBUG_PROPERTY_INFO[] data, uint visualizerId);
+
+    /// <summary>Makes the frame the debugger's current one; false where this Visual Studio's wrapper can't.</summary>
+    public virtual bool TrySetDebugStackFrame(IDebugStackFrame2 frame) => false;
   }
 }

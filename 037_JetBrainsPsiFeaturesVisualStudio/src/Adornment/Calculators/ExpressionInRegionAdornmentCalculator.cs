@@ -10,7 +10,7 @@ using JetBrains.DocumentModel;
 using JetBrains.Lifetimes;
 using JetBrains.ProjectModel;
 using JetBrains.PsiFeatures.VisualStudio.Core;
-using JetBrains.PsiFeatures.VisualStudio.Debugger.DebugDataTipDescriptor;
+using static JetBrains.PsiFeatures.VisualStudio.Debugger.DebugDataTipDescriptor;
 using JetBrains.PsiFeatures.VisualStudio.SinceVs10.Debugger;
 using JetBrains.MelbeTra.Feature.Services.Debugger;
 using JetBrains.MelbeTra.Psi;

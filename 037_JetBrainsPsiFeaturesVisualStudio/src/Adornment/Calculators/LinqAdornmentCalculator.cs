@@ -9,6 +9,7 @@ using JetBrains.Application.UI.Components.Theming;
 using JetBrains.Application.UI.Controls;
 using JetBrains.Application.UI.Controls.BulbMenu.Anchors;
 using JetBrains.Application.UI.Controls.BulbMenu.Items;
+using JetBrains.MelbeTra.Intentions.Bulbs;
 using JetBrains.Application.UI.Controls.GotoByName;
 using JetBrains.Application.UI.Icons.CommonThemedIcons;
 using JetBrains.Application.UI.PopupLayout;

@@ -1,0 +1,9 @@
+// Stand-in for the platform's action of a tree browser that shows or hides its preview (run by the host's browser).
+using JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu;
+
+namespace JetBrains.Application.UI.TreeBrowser
+{
+  public class TogglePreviewAction : IAction
+  {
+  }
+}

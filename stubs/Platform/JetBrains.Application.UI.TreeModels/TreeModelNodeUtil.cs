@@ -1,0 +1,9 @@
+// Stand-in for the platform's helpers of tree nodes: the value a node stands for, once its wrapper is taken off.
+namespace JetBrains.Application.UI.TreeModels
+{
+  public static class TreeModelNodeUtil
+  {
+    public static object GetMeaningfulDataValue(JetBrains.TreeModels.TreeModelNode node) =>
+      node?.DataValue is IMeaningfulDataValueWrapper wrapper ? wrapper.OriginalValue : node?.DataValue;
+  }
+}
