@@ -7,6 +7,7 @@ using JetBrains.Application.Threading;
 using JetBrains.DocumentModel;
 using JetBrains.Platform.VisualStudio.Protocol.Backend.DocumentModel;
 using JetBrains.Platform.VisualStudio.Protocol.Frontend.DocumentModel;
+using JetBrains.Platform.VisualStudio.Protocol.Frontend.Shell.Actions;
 using JetBrains.Platform.VisualStudio.Protocol.OopCommon;
 
 namespace VisualStudioBackend.Tests
@@ -28,6 +29,7 @@ namespace VisualStudioBackend.Tests
       PublishComponent.InjectProxyToContainer<IVsDocumentWhidbeyBackToFront>(ends.Lifetime, ends.Backend, container);
       PublishComponent.InjectProxyToContainer<IVsDocumentReadOnlyRegions>(ends.Lifetime, ends.Backend, container);
       PublishComponent.InjectProxyToContainer<IUndoManagerBackToFrontInterop>(ends.Lifetime, ends.Backend, container);
+      PublishComponent.InjectProxyToContainer<IBackendToVisualStudioShellActionsInterop>(ends.Lifetime, ends.Backend, container);
       container.Get<IVsDocumentWhidbeyFrontToBack>();
       container.Get<IVSDOHFrontToBack>();
       container.Get<IUndoManagerFrontToBackInterop>();

@@ -22,6 +22,7 @@ using JetBrains.ProjectModel.Settings;
 using JetBrains.ProjectModel.Tasks;
 using JetBrains.ProjectModel.Update;
 using JetBrains.Util;
+using JetBrains.TextControl;
 using JetBrains.Application.CommandProcessing;
 using JetBrains.DocumentManagers;
 using JetBrains.DocumentModel.CommandProcessing;
@@ -45,7 +46,7 @@ namespace VisualStudioBackend.Tests
   /// <summary>The zones that the backend's process runs its project model in.</summary>
   [ZoneDefinition]
   public interface IBackendProjectModelTestZone : IZone, IRequire<IVisualStudioBackendZone>, IRequire<IProjectModelZone>, IRequire<IRdFrameworkZone>,
-    IRequire<ISinceClr4HostZone>, IRequire<IDocumentModelZone>
+    IRequire<ISinceClr4HostZone>, IRequire<IDocumentModelZone>, IRequire<ITextControlsZone>
   {
   }
 

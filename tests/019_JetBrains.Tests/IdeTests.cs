@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Threading.Tasks;
+using JetBrains.IDE;
+using JetBrains.Platform.VisualStudio.Protocol.Frontend.Shell.Actions;
+using JetBrains.Rd.Reflection;
+using JetBrains.Threading;
+using JetBrains.Util;
+using NUnit.Framework;
+
+namespace VisualStudioBackend.Tests
+{
+  [TestFixture]
+  public class IdeTests
+  {
+    /// <summary>The shell's editor manager opens a file that no solution holds in the IDE's editor.</summary>
+    [Test]
+    public void TheShellOpensAFileInTheIdesEditor()
+    {
+      using (var ends = new ShellEnds())
+      {
+        var ide = new IdeShellActions();
+        ends.Frontend.InitBind(ide, ends.Lifetime);
+        var shell = BackendShell.Create(ends);
+        var file = new VirtualFileSystemPath(Path.Combine(Path.GetTempPath(), "notes.txt"));
+
+        var opened = shell.Get<ShellEditorManager>().OpenFileAsync(file);
+        JetDispatcher.Run(() => !opened.IsCompleted, ShellEnds.Timeout);
+
+        Assert.That(ide.Opened, Is.EqualTo(new[] {file}));
+      }
+    }
+
+    /// <summary>The IDE's actions of the shell: it notes each file it opens.</summary>
+    private sealed class IdeShellActions : RdExtReflectionBindableBase, IBackendToVisualStudioShellActionsInterop
+    {
+      public readonly List<VirtualFileSystemPath> Opened = new List<VirtualFileSystemPath>();
+
+      public Task ExecuteVsCloseAllAction() => Task.CompletedTask;
+
+      public Task ExecuteVsFileOpen(VirtualFileSystemPath path)
+      {
+        Opened.Add(path);
+        return Task.CompletedTask;
+      }
+
+      public Task ExecuteClipboardPaste() => Task.CompletedTask;
+    }
+  }
+}
