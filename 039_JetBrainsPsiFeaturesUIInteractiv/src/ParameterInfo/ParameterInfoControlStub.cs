@@ -13,7 +13,6 @@ using JetBrains.Application.UI.Tooltips;
 using JetBrains.Lifetimes;
 using JetBrains.MelbeTra.Feature.Services.ParameterInfo;
 using JetBrains.MelbeTra.Resources.Shell;
-using JetBrains.Services;
 using JetBrains.Threading;
 using JetBrains.UI.Controls.Utils;
 using JetBrains.UI.Extensions;

@@ -13,7 +13,6 @@ using JetBrains.Util.Interop;
 using JetBrains.Util.NetFX.Interop;
 using JetBrains.Util.NetFX.Interop.GraphicsContainers;
 using JetBrains.Util.NetFX.Media.Colors;
-using JetBrains.Util.NetFX.Media.Kernel;
 
 namespace JetBrains.PsiFeatures.UIInteractive.Core.ParameterInfo
 {

@@ -9,7 +9,6 @@ using JetBrains.Application.UI.Components.Theming;
 using JetBrains.Application.UI.Controls;
 using JetBrains.MelbeTra.Feature.Services.ParameterInfo;
 using JetBrains.MelbeTra.Resources.Shell;
-using JetBrains.UI.Application;
 using JetBrains.UI.Controls.Utils;
 using JetBrains.UI.Extensions;
 using JetBrains.Util.NetFX.Interop.GraphicsContainers;

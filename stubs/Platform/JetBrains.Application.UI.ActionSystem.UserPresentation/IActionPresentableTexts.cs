@@ -7,7 +7,11 @@ namespace JetBrains.Application.UI.ActionSystem.UserPresentation
     public enum Decoration
     {
       English,
-      Symbols
+      Symbols,
+      ShortcutKeyName
     }
+
+    /// <summary>The text of the action's shortcut, decorated so; null where it has none.</summary>
+    string GetShortcutText(JetBrains.Application.UI.ActionsRevised.Loader.IActionDefWithId actionDef, Decoration decoration);
   }
 }

@@ -9,5 +9,15 @@ namespace JetBrains.MelbeTra.Feature.Services.Resources
     {
       public static IconId Id { get; } = new IconId(nameof(ScopeGlobal));
     }
+
+    public sealed class ScrollUp
+    {
+      public static IconId Id { get; } = new IconId(nameof(ScrollUp));
+    }
+
+    public sealed class ScrollDown
+    {
+      public static IconId Id { get; } = new IconId(nameof(ScrollDown));
+    }
   }
 }

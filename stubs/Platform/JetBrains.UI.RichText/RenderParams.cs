@@ -22,6 +22,9 @@ namespace JetBrains.UI.RichText
     /// <summary>The colour in place of every part's own.</summary>
     public System.Drawing.Color OverrideForegroundColor { get; set; }
 
+    /// <summary>The background the text is drawn on, so that its colours can be told apart from it.</summary>
+    public JetRgbaColor ExpectedBackgroundColorHint { get; set; }
+
     public RenderParams Clone() => (RenderParams) MemberwiseClone();
   }
 }

@@ -18,6 +18,25 @@ namespace JetBrains.UI.RichText
       myLines.AddRange(block.myLines);
     }
 
+    /// <summary>An empty block of the layout.</summary>
+    public RichTextBlock(RichTextBlockParameters parameters)
+    {
+      Parameters = parameters;
+    }
+
+    /// <summary>Whether the block is null or has no text.</summary>
+    public static bool IsNullOrEmpty(RichTextBlock block) => block == null || block.myLines.All(line => line == null || line.Length == 0);
+
+    /// <summary>Adds the other's lines at the end.</summary>
+    public void AddLines(RichTextBlock block) => myLines.AddRange(block.myLines);
+
+    /// <summary>Adds copies of the other's lines at the end (none for no block).</summary>
+    public void AddLinesCloned(RichTextBlock block)
+    {
+      if (block != null)
+        myLines.AddRange(block.myLines.Select(line => line.Clone()));
+    }
+
     /// <summary>A block of the one line.</summary>
     public static implicit operator RichTextBlock(string text)
     {

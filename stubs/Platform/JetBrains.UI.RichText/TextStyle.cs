@@ -23,6 +23,11 @@ namespace JetBrains.UI.RichText
       ForegroundColor = foregroundColor;
     }
 
+    /// <summary>The style of the font style and the text's colour.</summary>
+    public TextStyle(JetFontStyles fontStyle, JetBrains.Util.Media.JetRgbaColor foregroundColor) : this(fontStyle, foregroundColor.ToColor())
+    {
+    }
+
     /// <summary>The style of the text's effect and colour.</summary>
     public TextStyle(EffectStyle effect, JetBrains.Util.Media.JetRgbaColor foregroundColor) : this(effect == EffectStyle.Italic ? JetFontStyles.Italic : JetFontStyles.Regular)
     {
@@ -60,7 +65,8 @@ namespace JetBrains.UI.RichText
       None,
       Italic,
       Underline,
-      Strikeout
+      Strikeout,
+      Strikethrough = Strikeout
     }
 
     public EffectStyle Effect { get; }

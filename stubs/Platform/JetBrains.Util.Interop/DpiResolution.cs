@@ -12,5 +12,13 @@ namespace JetBrains.Util.Interop
     public double DpiX { get; }
 
     public double DpiY { get; }
+
+    public static bool operator ==(DpiResolution left, DpiResolution right) => left.DpiX == right.DpiX && left.DpiY == right.DpiY;
+
+    public static bool operator !=(DpiResolution left, DpiResolution right) => !(left == right);
+
+    public override bool Equals(object obj) => obj is DpiResolution other && this == other;
+
+    public override int GetHashCode() => DpiX.GetHashCode() ^ DpiY.GetHashCode();
   }
 }

@@ -8,5 +8,6 @@ namespace JetBrains.Util.Media
     public static readonly JetRgbaColor Olive = new JetRgbaColor(128, 128, 0);
     public static readonly JetRgbaColor Red = new JetRgbaColor(255, 0, 0);
     public static readonly JetRgbaColor DarkRed = new JetRgbaColor(139, 0, 0);
+    public static readonly JetRgbaColor Gray = new JetRgbaColor(128, 128, 128);
   }
 }
