@@ -5,6 +5,7 @@ using System.Linq;
 using JetBrains.Application;
 using JetBrains.Application.DataContext;
 using JetBrains.Application.Settings;
+using JetBrains.Application.Shortcuts;
 using JetBrains.Application.Threading;
 using JetBrains.Application.UI.Actions.ActionManager;
 using JetBrains.Application.UI.Controls;
@@ -17,6 +18,7 @@ using JetBrains.dotCover.Vs.Presentation.DocumentSummary.Actions;
 using JetBrains.ProjectModel;
 using JetBrains.TextControl;
 using JetBrains.TextControl.ErrorStripe;
+using JetBrains.UI;
 using JetBrains.UI.Icons;
 using JetBrains.UI.RichText;
 using JetBrains.Util;
@@ -61,7 +63,7 @@ namespace JetBrains.dotCover.Vs.Presentation.DocumentSummary
 
     public IProperty<string> IndicatorPopupActionGroupId { get; private set; }
 
-    public ISimpleSignal IndicatorClicked { get; private set; }
+    public ISignal<KeyboardModifiers?> IndicatorClicked { get; private set; }
 
     public ISignal<InOutEventArgs<object, ErrorStripeTooltip>> IndicatorTooltipInquiry { get; private set; }
 
@@ -84,7 +86,7 @@ namespace JetBrains.dotCover.Vs.Presentation.DocumentSummary
         "DocumentCoverageErrorStripeIndicator.IndicatorIconOpacity", 1);
       IndicatorPopupActionGroupId = new Property<string>(lifetime,
         "DocumentCoverageErrorStripeIndicator.IndicatorPopupActionGroupId");
-      IndicatorClicked = new SimpleSignal(lifetime, "DocumentCoverageErrorStripeIndicator.IndicatorClicked");
+      IndicatorClicked = new Signal<KeyboardModifiers?>(lifetime, "DocumentCoverageErrorStripeIndicator.IndicatorClicked");
       IndicatorTooltipInquiry =
         new Signal<InOutEventArgs<object, ErrorStripeTooltip>>(lifetime,
           "DocumentCoverageErrorStripeIndicator.IndicatorTooltipInquiry");
@@ -111,7 +113,7 @@ namespace JetBrains.dotCover.Vs.Presentation.DocumentSummary
 
       IndicatorTooltipInquiry.Advise(lifetime, OnIndicatorTooltipInquiry);
 
-      IndicatorClicked.Advise(lifetime, OnIndicatorClicked);
+      IndicatorClicked.Advise(lifetime, _ => OnIndicatorClicked());
 
       // Documents outside a solution, or without coverage markup, keep an indicator that is never
       // shown, since nothing ever sets a presentation.

@@ -43,7 +43,7 @@ namespace JetBrains.dotCover.Vs.Presentation.Highlighting
 
         var textViewContext = new TextViewContextImpl(textControl, globalHighlightingState,
           documentCoverageMarkerPresentationFactories, documentCoverageAdornmentPresentationFactories,
-          mainWindow, mainWindowPopupWindowContext, settingsStore, threading);
+          mainWindow, mainWindowPopupWindowContext, settingsStore, threading, documentCoverageMarkupProvider);
         // The view context is tied to the control's lifetime, so it is removed when the control is
         // hidden or closed.
         textView.GetOrCreateLiveProperty<IVsTextViewContext>().SetValue(textControlLifetime, textViewContext);
@@ -112,7 +112,8 @@ namespace JetBrains.dotCover.Vs.Presentation.Highlighting
       public TextViewContextImpl(ITextControl textControl, IGlobalHighlightingState globalHighlightingState, 
         IEnumerable<IVsDocumentCoverageMarkerPresentationFactory> documentCoverageMarkerPresentationFactories, 
         IEnumerable<IVsDocumentCoverageAdornmentPresentationFactory> documentCoverageAdornmentPresentationFactories,
-        IMainWindow mainWindow, IMainWindowPopupWindowContext mainWindowPopupWindowContext, ISettingsStore settingsStore, IThreading threading)
+        IMainWindow mainWindow, IMainWindowPopupWindowContext mainWindowPopupWindowContext, ISettingsStore settingsStore, IThreading threading,
+        IDocumentCoverageMarkupProvider documentCoverageMarkupProvider)
       {
         TextControl = textControl;
         GlobalHighlightingState = globalHighlightingState;
@@ -122,7 +123,10 @@ namespace JetBrains.dotCover.Vs.Presentation.Highlighting
         MainWindowPopupWindowContext = mainWindowPopupWindowContext;
         SettingsStore = settingsStore;
         Threading = threading;
+        DocumentCoverageMarkupProvider = documentCoverageMarkupProvider;
       }
+
+      public IDocumentCoverageMarkupProvider DocumentCoverageMarkupProvider { get; }
     }
 
     /// <summary>

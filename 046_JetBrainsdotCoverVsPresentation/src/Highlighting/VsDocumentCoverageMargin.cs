@@ -44,7 +44,7 @@ namespace JetBrains.dotCover.Vs.Presentation.Highlighting
         {
             // Every subscription below hangs off this definition, so Dispose ends all of them
             // together.
-            myLifetimeDefinition = Lifetimes.Define(EternalLifetime.Instance);
+            myLifetimeDefinition = DataFlow.Lifetimes.Define(EternalLifetime.Instance);
             myEnabled = new Property<bool>(myLifetimeDefinition.Lifetime, "VsDocumentCoverageMargin.Enabled");
             ActiveTags = new Property<IEnumerable<IMappingTagSpan<VsStatementCoverageTag>>>(myLifetimeDefinition.Lifetime, "VsDocumentCoverageMargin.ActiveTags");
             ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });

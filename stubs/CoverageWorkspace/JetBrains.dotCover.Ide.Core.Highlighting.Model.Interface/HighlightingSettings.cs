@@ -7,6 +7,9 @@ namespace JetBrains.dotCover.Ide.Core.Highlighting.Model.Interface
   [SettingsKey(typeof(Missing), "Coverage highlighting settings")]
   public class HighlightingSettings
   {
+    [SettingsEntry(true, "Whether a snapshot's coverage is highlighted as it opens")]
+    public bool HighlightingEnabledByDefault;
+
     [SettingsEntry(HighlightingMode.Markers, "How coverage is highlighted")]
     public HighlightingMode HighlightingMode;
 

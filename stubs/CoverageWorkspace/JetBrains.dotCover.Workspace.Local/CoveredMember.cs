@@ -1,15 +1,17 @@
 // Stand-in for the coverage engine's record of one member of the covered code: where it stands (assembly, namespace,
 // type), for each of its statements whether it was run, the source file it is in (none where unknown), and whether it is
-// an accessor of an auto-property.
+// an accessor of an auto-property, and where each statement stands in the source file (where known).
 using System.Linq;
+using JetBrains.Util;
 
 namespace JetBrains.dotCover.Workspace.Local
 {
   public sealed class CoveredMember
   {
     public CoveredMember(string assembly, string @namespace, string type, string member, bool[] statements, string document = "",
-      bool isAutoProperty = false)
+      bool isAutoProperty = false, TextRange[] statementRanges = null)
     {
+      StatementRanges = statementRanges;
       Document = document;
       IsAutoProperty = isAutoProperty;
       Assembly = assembly;
@@ -26,6 +28,9 @@ namespace JetBrains.dotCover.Workspace.Local
     public bool[] Statements { get; }
     public string Document { get; }
     public bool IsAutoProperty { get; }
+
+    /// <summary>The range of each statement in the source file, in the order of the statements; null where unknown.</summary>
+    public TextRange[] StatementRanges { get; }
 
     public int CoveredStatements => Statements.Count(covered => covered);
   }

@@ -23,8 +23,16 @@ namespace JetBrains.dotCover.Workspace.Local
   /// node stands for), "T:" its type, "M:" its member, as far as it goes.
   /// </summary>
   public sealed class SnapshotCoverageTree : ICoverageTreeStructureProvider, ICoverageTreeQuickSearchService, IAutoPropertiesFilterConfigurator,
-    IDocumentsFilterConfigurator, IManualNodesFilterConfigurator
+    IDocumentsFilterConfigurator, IManualNodesFilterConfigurator, JetBrains.dotCover.Workspace.Contract.SolutionBasedCoverageTree.ISolutionBasedCoverageTreeConfigurator
   {
+    private bool mySolutionStructureMatchingEnabled;
+
+    /// <summary>Whether the tree is to be matched with the solution's structure; the engine's regrouping by projects is
+    /// not rebuilt, so the tree keeps the assemblies' namespaces.</summary>
+    public bool GetSolutionStructureMatchingEnabled() => mySolutionStructureMatchingEnabled;
+
+    public void SetSolutionStructureMatchingEnabled(bool enabled) => mySolutionStructureMatchingEnabled = enabled;
+
     private static readonly SignalId ourStructureChangedSignalId = new SignalId("CoverageTreeStructureChanged");
 
     private readonly CoverageSnapshot mySnapshot;

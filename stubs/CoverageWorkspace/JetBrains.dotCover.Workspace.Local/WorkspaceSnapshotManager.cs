@@ -1,7 +1,7 @@
 // Stand-in for the snapshot manager of a workspace that runs in this process: opening a snapshot reads its file and gives
 // the workspace a new snapshot container (chained to the workspace's) with the snapshot's components, in place of the
 // last one. As from a workspace in another process, the container comes later, on the shell's main thread (at once
-// where the shell has no threading).
+// where the shell has no threading). The snapshot's highlighting in the IDE starts as the IDE's settings say.
 using System;
 using System.Threading.Tasks;
 using JetBrains.Application.Components;
@@ -54,6 +54,7 @@ namespace JetBrains.dotCover.Workspace.Local
         container.Register(new SnapshotReportBuilder(snapshot, myProgressTracker));
         container.Register(new SnapshotSections(snapshot, fileName));
         container.Register(new SnapshotCoverageTree(snapshot, myWorkspaceContainer.GetComponent<WorkspaceSignals>()));
+        container.Register(new JetBrains.dotCover.Ide.Core.Highlighting.Model.SnapshotHighlightingState(mySnapshotLifetime.Lifetime, HighlightingEnabledByDefault()));
         var snapshotContainer = new ShellBasedContainer(container);
         if (myThreading == null)
           mySnapshotContainer.Value = snapshotContainer;
@@ -68,6 +69,14 @@ namespace JetBrains.dotCover.Workspace.Local
         failed.SetException(exception);
         return failed.Task;
       }
+    }
+
+    /// <summary>Whether the IDE highlights a snapshot's coverage as it opens: as its settings say, where it has any.</summary>
+    private bool HighlightingEnabledByDefault()
+    {
+      var settings = System.Linq.Enumerable.FirstOrDefault(myWorkspaceContainer.GetComponents<JetBrains.Application.Settings.ISettingsStore>());
+      return settings == null || settings.BindToContextTransient(JetBrains.Application.Settings.ContextRange.ApplicationWide)
+        .GetValue((JetBrains.dotCover.Ide.Core.Highlighting.Model.Interface.HighlightingSettings s) => s.HighlightingEnabledByDefault);
     }
 
     public SnapshotPersistenceMode GetSnapshotPersistenceMode() => myMode;

@@ -12,6 +12,12 @@ namespace JetBrains.Application.UI.PopupLayout
       Anchoring = anchoring;
     }
 
+    /// <summary>A layouter that docks to the anchor, the host's way.</summary>
+    public DockingLayouter(Lifetime lifetime, StaticAnchoringRect anchor)
+    {
+      Anchor = anchor;
+    }
+
     /// <summary>A layouter that docks to an anchor whose rectangle moves, e.g. an offset of a text control.</summary>
     public DockingLayouter(Lifetime lifetime, IPopupAnchor anchor, Anchoring2D anchoring, double offset, bool flag)
     {

@@ -11,5 +11,12 @@ namespace JetBrains.Application.UI.PopupLayout
     }
 
     public Rect Rect { get; }
+
+    /// <summary>An anchor where the mouse pointer is now, on the screen.</summary>
+    public static StaticAnchoringRect FromCurrentMousePosition(JetBrains.Lifetimes.Lifetime lifetime)
+    {
+      var position = System.Windows.Forms.Control.MousePosition;
+      return new StaticAnchoringRect(new Point(position.X, position.Y));
+    }
   }
 }

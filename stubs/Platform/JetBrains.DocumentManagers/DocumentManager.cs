@@ -31,6 +31,7 @@ namespace JetBrains.DocumentManagers
       var document = GetOrCreateDocument(projectFile.Location);
       lock (myDocuments)
         myProjectFiles[document] = projectFile;
+      DocumentSolutionEx.Attach(document, projectFile);
       return document;
     }
 

@@ -33,6 +33,8 @@ namespace JetBrains.DocumentModel
 
     public int GetTextLength() => Buffer.Length;
 
+    public TextRange DocumentRange => new TextRange(0, GetTextLength());
+
     public void InsertText(int offset, string text) => SetText(GetText().Insert(offset, text));
 
     public void SetText(string text)

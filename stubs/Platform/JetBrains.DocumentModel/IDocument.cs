@@ -20,6 +20,9 @@ namespace JetBrains.DocumentModel
 
     int GetTextLength();
 
+    /// <summary>The range of the whole text.</summary>
+    TextRange DocumentRange { get; }
+
     void InsertText(int offset, string text);
 
     /// <summary>The stamp of the document's last change.</summary>

@@ -24,6 +24,9 @@ namespace JetBrains.TextControl
       {
       }
 
+      /// <summary>Moves the caret to the offset of its document.</summary>
+      public void MoveTo(DocumentOffset offset, CaretVisualPlacement placement) => caret.MoveTo(offset.Offset, placement);
+
       /// <summary>Moves the caret to the position, which its position property then has.</summary>
       public void MoveTo(Coords.ITextControlPos position, CaretVisualPlacement placement)
       {

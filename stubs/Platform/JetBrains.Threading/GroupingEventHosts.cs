@@ -14,5 +14,8 @@ namespace JetBrains.Threading
 
     /// <summary>The maker of events that run on the thread of the contract.</summary>
     public GroupingEventHost this[ExecutionRgc rgc] => myUIHost;
+
+    /// <summary>The maker of events under the reentrancy contract: the stand-in's events run on the main thread alike.</summary>
+    public GroupingEventHost this[Rgc contract] => myUIHost;
   }
 }

@@ -91,6 +91,14 @@ namespace JetBrains.Threading
       return result;
     }
 
+    /// <summary>Runs the function of the argument under the guard now, as Execute does, and gives its result.</summary>
+    public TResult Execute<TArg, TResult>(string name, TArg argument, Func<TArg, TResult> function)
+    {
+      var result = default(TResult);
+      Execute(name, () => result = function(argument));
+      return result;
+    }
+
     public void Execute(string name, Action action)
     {
       if (myExecuting.Value)

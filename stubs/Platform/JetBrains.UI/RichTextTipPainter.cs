@@ -23,6 +23,12 @@ namespace JetBrains.UI
       RenderParams.Change.Advise(Lifetime.Eternal, _ => Repaint());
     }
 
+    /// <summary>A painter of the block's lines.</summary>
+    public RichTextTipPainter(RichTextBlock block) : this(block.Text)
+    {
+      RichTextBlock.Value = block;
+    }
+
     public IProperty<RichTextBlock> RichTextBlock { get; }
 
     public IProperty<RenderParams> RenderParams { get; }

@@ -53,5 +53,18 @@ namespace JetBrains.Util
 
   /// <summary>Whether the ranges share an offset or one ends where the other starts.</summary>
   public bool IntersectsOrContacts(TextRange other) => StartOffset <= other.EndOffset && other.StartOffset <= EndOffset;
+
+  /// <summary>A range from 0 of the length.</summary>
+  public static TextRange FromLength(int length) => new TextRange(0, length);
+
+  /// <summary>Whether the range lies within the other.</summary>
+  public bool ContainedIn(ref TextRange other) => other.StartOffset <= StartOffset && EndOffset <= other.EndOffset;
+
+  /// <summary>The part that the ranges share (an empty range at the later start when they share none).</summary>
+  public TextRange Intersect(ref TextRange other)
+  {
+    var start = System.Math.Max(StartOffset, other.StartOffset);
+    return new TextRange(start, System.Math.Max(start, System.Math.Min(EndOffset, other.EndOffset)));
+  }
   }
 }

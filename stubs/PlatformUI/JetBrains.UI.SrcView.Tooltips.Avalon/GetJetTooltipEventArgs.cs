@@ -20,6 +20,9 @@ namespace JetBrains.UI.SrcView.Tooltips.Avalon
 
     public TooltipInfo Tooltip { get; private set; }
 
+    /// <summary>Lives while the tooltip asked for may show.</summary>
+    public JetBrains.Lifetimes.Lifetime Lifetime { get; set; } = JetBrains.Lifetimes.Lifetime.Eternal;
+
     public void SetTooltip(UIElement owner, TooltipInfo tooltip)
     {
       Owner = owner;

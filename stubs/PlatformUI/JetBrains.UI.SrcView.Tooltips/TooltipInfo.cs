@@ -15,5 +15,8 @@ namespace JetBrains.UI.SrcView.Tooltips
     public object Tooltip { get; }
 
     public Rect Bounds { get; }
+
+    /// <summary>Where the tooltip shows; null for the host's place.</summary>
+    public JetBrains.Application.UI.PopupLayout.PopupWindowContext PopupWindowContext { get; set; }
   }
 }

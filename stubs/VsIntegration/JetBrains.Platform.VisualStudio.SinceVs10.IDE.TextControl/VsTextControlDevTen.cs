@@ -1,5 +1,5 @@
 // Stand-in for the IDE integration's text control shown in a text view of Visual Studio's editor: a text control of
-// the document, with the view that shows it.
+// the document, with the view that shows it (which knows it as its text control).
 using JetBrains.DocumentModel;
 using JetBrains.TextControl;
 using JetBrains.TextControl.TextControlsManagement;
@@ -14,6 +14,8 @@ namespace JetBrains.Platform.VisualStudio.SinceVs10.IDE.TextControl
       : base(runningTextControls, window, document)
     {
       VsTextView = vsTextView;
+      if (vsTextView != null)
+        JetBrains.Platform.VisualStudio.SinceVs10.Interop.Extension.TextControl.TextViewTextControlEx.JetTextControl(vsTextView).Value = this;
     }
 
     public IWpfTextView VsTextView { get; }

@@ -1,4 +1,5 @@
 using JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu;
+using JetBrains.Application.UI.Actions.MenuGroups;
 using JetBrains.dotCover.Vs.Presentation.Highlighting.Actions;
 
 namespace JetBrains.dotCover.Vs.Presentation.DocumentSummary.Actions

@@ -6,7 +6,6 @@ using JetBrains.Common.Util.ViewModel;
 using JetBrains.DataFlow;
 using static JetBrains.DataFlow.StandardPreconditions;
 using JetBrains.dotCover.Ide.Core.DocumentsMarkup.Model.Interface;
-using JetBrains.dotCover.Vs.Presentation.Highlighting.Model.Interface;
 using JetBrains.dotCover.Vs.Presentation.Highlighting.Presenters.Interface;
 using JetBrains.dotCover.Workspace.Contract.DocumentsMarkup;
 using JetBrains.Platform.VisualStudio.SinceVs10.Interop.Extension.Documents;

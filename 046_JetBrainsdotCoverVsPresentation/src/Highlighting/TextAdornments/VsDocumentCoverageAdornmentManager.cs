@@ -32,7 +32,7 @@ namespace JetBrains.dotCover.Vs.Presentation.Highlighting.TextAdornments
 
             // Root lifetime owned by this manager; Dispose ends it, which disposes the tag
             // aggregator and tears down every nested subscription below.
-            myLifetimeDefinition = Lifetimes.Define(EternalLifetime.Instance);
+            myLifetimeDefinition = DataFlow.Lifetimes.Define(EternalLifetime.Instance);
             myTagAggregator = tagAggregatorFactoryService.CreateTagAggregator<VsStatementCoverageTag>(textView);
             myLifetimeDefinition.Lifetime.AddDispose(myTagAggregator);
 
@@ -120,7 +120,7 @@ namespace JetBrains.dotCover.Vs.Presentation.Highlighting.TextAdornments
 
                 // Separate lifetime so Dispose detaches events and clears the layer independently
                 // of the owner's lifetime.
-                myLifetimeDefinition = Lifetimes.Define(EternalLifetime.Instance);
+                myLifetimeDefinition = DataFlow.Lifetimes.Define(EternalLifetime.Instance);
 
                 myTextView.LayoutChanged += OnLayoutChanged;
                 myTagAggregator.TagsChanged += OnTagsChanged;

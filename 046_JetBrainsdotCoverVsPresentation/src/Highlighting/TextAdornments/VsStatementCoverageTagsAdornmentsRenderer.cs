@@ -46,7 +46,7 @@ namespace JetBrains.dotCover.Vs.Presentation.Highlighting.TextAdornments
         if (tag.StatementCoverageInfo.StatementInfo.RangeStatus == StatementRangeStatus.NullRange)
           continue;
 
-        var presentationLifetimeDef = Lifetimes.Define(EternalLifetime.Instance);
+        var presentationLifetimeDef = DataFlow.Lifetimes.Define(EternalLifetime.Instance);
 
         IVsDocumentCoverageAdornmentPresentation presentation = null;
         // The factory that last succeeded is tried first, and the full list is searched only if it

@@ -15,6 +15,7 @@ using JetBrains.UI.StdApplicationUI;
 using Microsoft.VisualStudio.Text.Editor;
 using System.Windows;
 using JetBrains.Platform.VisualStudio.SinceVs10.Interop.Extension.TextControl;
+using JetBrains.TextControl;
 
 namespace JetBrains.dotCover.Vs.Presentation.Highlighting.Views
 {

@@ -72,7 +72,7 @@ public class PopupTestsViewer
     {
         // Without a caller lifetime the popup lives until something terminates this one, such as
         // the form controller on hide.
-        lifetimeDefinition ??= Lifetimes.Define(EternalLifetime.Definition);
+        lifetimeDefinition ??= DataFlow.Lifetimes.Define(EternalLifetime.Definition);
 
         var popupWindowContext = popupWindowContextSource.Create(lifetimeDefinition.Lifetime);
         // Every data context built for the popup adds POPUP_WINDOW_CONTEXT on top of the caller's
@@ -85,7 +85,7 @@ public class PopupTestsViewer
 
         // A separate short lifetime for the delay logic, so the timer and the collecting watcher
         // stop once the popup is shown.
-        var showPopupWindowLifetimeDefinition = Lifetimes.Define(EternalLifetime.Definition);
+        var showPopupWindowLifetimeDefinition = DataFlow.Lifetimes.Define(EternalLifetime.Definition);
         var canShowPopupWindow =
             new Property<bool>(showPopupWindowLifetimeDefinition.Lifetime, "PopupTestsViewer.CanShowPopupWindow");
         // The popup opens after 500 ms or when data collection ends, whichever is first.

@@ -83,7 +83,7 @@ public partial class TestsView : IView<TestsViewModel>
         var view = this;
         // The child window's lifetime; it is terminated right away if the command will not run, so
         // nothing is left open.
-        var lifetimeDefinition = Lifetimes.Define(EternalLifetime.Instance);
+        var lifetimeDefinition = DataFlow.Lifetimes.Define(EternalLifetime.Instance);
         // use boundsOnScreen as a new form boundsOnScreen - (LeftTop, window.RightBottom)
         var anchorElementBoundsInScreenPixels = anchorElement.GetElementBoundsInScreenPixels();
         // Spans from the item's top-left to this view's right edge at the item's bottom, so the

@@ -47,7 +47,7 @@ public class CoveringTestsViewer
     {
         // Passed down as the popup's own lifetime, so closing the popup terminates it and runs the
         // HideHighlighting half of the bracket.
-        var statementHighlightingLifetimeDefinition = Lifetimes.Define(EternalLifetime.Instance);
+        var statementHighlightingLifetimeDefinition = DataFlow.Lifetimes.Define(EternalLifetime.Instance);
         statementHighlightingLifetimeDefinition.Lifetime.AddBracket(
             () => myCoveredStatementHighlighter.HighlightStatement(statementDocumentRange),
             () => myCoveredStatementHighlighter.HideHighlighting());

@@ -44,7 +44,7 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.SolutionCoverageBrowser
         var lifetimeIntersection = Lifetimes.CreateIntersection2(new[] { lifetime, workspaceLifetime }).Lifetime;
         // Nested lifetime owning the presentation and its subscriptions; terminating it clears
         // WorkspacePresentation through the action registered below.
-        var lifetimeDefinition1 = Lifetimes.Define(lifetimeIntersection);
+        var lifetimeDefinition1 = DataFlow.Lifetimes.Define(lifetimeIntersection);
 
         var parentLifetime = lifetimeDefinition1.Lifetime;
 
@@ -53,7 +53,7 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.SolutionCoverageBrowser
         workspacePresenter.ActivationRequested.FlowInto(parentLifetime, ActivationRequested);
         // Separate sibling lifetime so OnBeforeClosed runs on its own termination, not inside the
         // presentation's lifetime teardown.
-        var lifetimeDefinition2 = Lifetimes.Define(lifetimeIntersection);
+        var lifetimeDefinition2 = DataFlow.Lifetimes.Define(lifetimeIntersection);
 
         lifetimeDefinition2.Lifetime.AddAction(() => workspacePresenter.OnBeforeClosed());
         parentLifetime.AddAction(() => WorkspacePresentation.Value = null);

@@ -555,7 +555,7 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.ContinuousTesting.Indic
         {
           // Each project owns its own lifetime, ended in Dispose, because the enumerator
           // subscribes to the dictionary's change events for as long as that lifetime lives.
-          myLifetimeDefinition = Lifetimes.Define(EternalLifetime.Instance);
+          myLifetimeDefinition = DataFlow.Lifetimes.Define(EternalLifetime.Instance);
           myTestsContainersDictionary = new SynchronizedDictionaryEvents<UnitTestElementId, TestsContainer>(myLifetimeDefinition.Lifetime, "Project.TestsContainersDictionary");
           myTestContainersEnumerator = new LiveCollectionEnumerator<KeyValuePair<UnitTestElementId, TestsContainer>, TestsContainer>(myLifetimeDefinition.Lifetime, myTestsContainersDictionary, pair => pair.Value);
         }
@@ -619,7 +619,7 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.ContinuousTesting.Indic
 
         public TestsContainer()
         {
-          myLifetimeDefinition = Lifetimes.Define(EternalLifetime.Instance);
+          myLifetimeDefinition = DataFlow.Lifetimes.Define(EternalLifetime.Instance);
           myUnsortedTests = new SynchronizedSetEvents<TestKey>();
           mySortedTestsEnumerator = new LiveCollectionEnumerator<TestKey, TestKey>(myLifetimeDefinition.Lifetime, myUnsortedTests, test => test, CompareTests);
         }

@@ -39,7 +39,7 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.ContinuousTesting.Indic
     {
       // The lifetime is rooted in the eternal one, so the grouping event, properties and theme
       // subscription stay alive until Dispose terminates it.
-      myLifetimeDefinition = Lifetimes.Define(EternalLifetime.Instance);
+      myLifetimeDefinition = DataFlow.Lifetimes.Define(EternalLifetime.Instance);
 
       mySolutionBuilderEventNavigationService = solutionBuilderEventNavigationService;
       myActionManager = actionManager;

@@ -61,7 +61,7 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.RemoteCoverage.Options.
     {
       // Each item gets a child lifetime so its handlers are detached when it is removed, not only
       // when the whole page closes.
-      var lifetimeDefinition = Lifetimes.Define(myLifetime);
+      var lifetimeDefinition = DataFlow.Lifetimes.Define(myLifetime);
       // Only the first item is created with false here, so the initial row differs from rows added
       // later.
       var item = new DeploymentItemViewModel(lifetimeDefinition.Lifetime, id, sourcePath, DeploymentItems.Count > 0);
