@@ -1,7 +1,6 @@
 using JetBrains.Application.Catalogs;
 using JetBrains.Application.Components;
 using JetBrains.Application.Extensibility;
-using JetBrains.Diagramming;
 using JetBrains.Diagramming.DiagramsAPI.GraphGrouping;
 using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams.Loading;
 using JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams;
@@ -18,7 +17,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Tests
     public void NoneGroupingLeavesDiagramUngrouped()
     {
       // The shell's feature parts of the assemblies beside the tests, as the grouping manager is handed them.
-      var catalog = ComponentCatalog.Create(FileSystemPath.Parse(TestContext.CurrentContext.TestDirectory), null, typeof(DiagrammingZone));
+      var catalog = ComponentCatalog.Create(FileSystemPath.Parse(TestContext.CurrentContext.TestDirectory), null, typeof(IDiagramsTestZone));
       var featureParts = new ShellFeaturePartsContainer(new ShellPartCatalogSet(catalog));
       var manager = new GraphGroupingManager(featureParts);
       var graph = new DiagramGraphBase();

@@ -14,7 +14,7 @@ namespace JetBrains.Application.Extensibility
 
     public ShellFeaturePartsContainer(ShellPartCatalogSet catalogSet)
     {
-      myParts = new Lazy<List<object>>(() => catalogSet.GetPartTypes(typeof(ShellFeaturePartAttribute)).Select(Activator.CreateInstance).ToList());
+      myParts = new Lazy<List<object>>(() => catalogSet.GetPartTypes(typeof(ComponentModel.ShellFeaturePartAttribute)).Select(Activator.CreateInstance).ToList());
     }
 
     public IEnumerable<T> GetFeatureParts<T>(Func<T, bool> condition) where T : class => myParts.Value.OfType<T>().Where(condition);

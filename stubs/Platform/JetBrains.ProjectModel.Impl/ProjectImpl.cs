@@ -89,7 +89,7 @@ namespace JetBrains.ProjectModel.Impl
     /// <summary>Nests the project in another one; null puts it at the top of the solution.</summary>
     internal void MoveTo(IProject parent) => ParentProject = parent;
     public void DoMove(IProjectFolder newParent) => throw new InvalidOperationException("A project is not moved into a folder");
-    public void Accept(RecursiveProjectVisitor visitor) => visitor.VisitProjectFolder(this);
+    public void Accept(RecursiveProjectVisitor visitor) => visitor.VisitProject(this);
 
     /// <summary>The files and folders that the descriptors name, in the folder.</summary>
     private static void AddItems(IProject project, IProjectFolder folder, IEnumerable<IProjectItemDescriptor> descriptors)

@@ -1,8 +1,8 @@
-// Stand-in for the platform's reference of a project to a module: the module's name.
+// Stand-in for the platform's reference of a project to a module: the module's name; an element of its project.
 
 namespace JetBrains.ProjectModel
 {
-  public interface IProjectToModuleReference
+  public interface IProjectToModuleReference : IProjectElement
   {
     string Name { get; }
 

@@ -6,6 +6,9 @@ namespace JetBrains.ProjectModel
     /// <summary>A project with a project file that is built.</summary>
     REGULAR,
 
+    /// <summary>This version's name of a regular project.</summary>
+    PHYSICAL_PROJECT = REGULAR,
+
     SOLUTION_FOLDER,
 
     WEB_SITE,
@@ -14,6 +17,9 @@ namespace JetBrains.ProjectModel
     INVALID,
 
     /// <summary>A folder on the disk opened as a project, with no project file.</summary>
-    OPEN_FOLDER
+    OPEN_FOLDER,
+
+    /// <summary>A project whose project file is not there.</summary>
+    MISSING_PROJECT
   }
 }

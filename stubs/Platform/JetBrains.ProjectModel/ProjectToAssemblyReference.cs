@@ -17,6 +17,8 @@ namespace JetBrains.ProjectModel
 
     public string Name => Descriptor.Name;
 
+    public IProject GetProject() => OwnerModule;
+
     public override string ToString() => Name;
   }
 }

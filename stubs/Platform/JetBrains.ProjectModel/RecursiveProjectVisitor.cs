@@ -1,8 +1,12 @@
-// Stand-in for the platform's visitor of a project's tree: it goes into each folder and visits each file.
+// Stand-in for the platform's visitor of a project's tree: it goes into each folder (a project is the folder at the top
+// of its tree) and visits each file.
 namespace JetBrains.ProjectModel
 {
   public class RecursiveProjectVisitor
   {
+    /// <summary>A project is visited as the folder at the top of its tree.</summary>
+    public virtual void VisitProject(IProject project) => VisitProjectFolder(project);
+
     public virtual void VisitProjectFolder(IProjectFolder projectFolder)
     {
       foreach (var item in projectFolder.GetSubItems())

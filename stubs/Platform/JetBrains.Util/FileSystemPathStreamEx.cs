@@ -1,4 +1,5 @@
-// Stand-in for the platform's writing of a file through a stream that no one else may open while it is written.
+// Stand-in for the platform's writing of a file through a stream that no one else may open while it is written, or
+// through a text writer (UTF-8).
 using System;
 using System.IO;
 
@@ -10,6 +11,12 @@ namespace JetBrains.Util
     {
       using (var stream = new FileStream(path.FullPath, FileMode.Create, FileAccess.Write, FileShare.None))
         write(stream);
+    }
+
+    public static void WriteTextStream(this FileSystemPath path, Action<StreamWriter> write)
+    {
+      using (var writer = new StreamWriter(path.FullPath))
+        write(writer);
     }
   }
 }

@@ -24,5 +24,10 @@ namespace JetBrains.Util
     {
       UnionWith(items);
     }
+
+    public static JetHashSet<T> NewInstance() => new JetHashSet<T>();
+
+    /// <summary>Adds the item; false when the set already held it.</summary>
+    public bool AddCheck(T item) => Add(item);
   }
 }

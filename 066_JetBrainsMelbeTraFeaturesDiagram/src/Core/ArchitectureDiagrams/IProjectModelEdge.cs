@@ -4,7 +4,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams
   using JetBrains.UI.Diagramming.API;
 
   /// <summary> The ProjectModelEdge interface. </summary>
-  public interface IProjectModelEdge : IProjectModelGraphElement
+  public interface IProjectModelEdge : IProjectModelGraphElement, IDiagramGraphEdge
   {
     /// <summary>Gets or sets the type.   </summary>
     DependencyType Type { get; set; }

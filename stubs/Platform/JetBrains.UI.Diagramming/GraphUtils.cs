@@ -1,0 +1,64 @@
+// Stand-in for the platform diagramming API's graph algorithms: a depth-first walk along a graph's edges, whether a graph
+// holds a node, and the transitive edges of a graph (those whose target their source reaches through other edges).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using JetBrains.UI.Diagramming.API;
+
+namespace JetBrains.UI.Diagramming
+{
+  public static class GraphUtils
+  {
+    /// <summary>Walks from the node: a node that <paramref name="enterNode"/> refuses is not walked on; from one it
+    /// takes, each outgoing edge of the graph that <paramref name="followEdge"/> takes leads to its target, and then
+    /// <paramref name="leaveNode"/> is told that the node is done. The caller keeps the walk from going round a
+    /// cycle.</summary>
+    public static void GraphDfs(IDiagramGraphNode node, IDiagramGraph graph, Func<IDiagramGraphNode, bool> enterNode,
+      Func<IDiagramGraphEdge, bool> followEdge, Action<IDiagramGraphNode> leaveNode)
+    {
+      if (!enterNode(node))
+        return;
+      foreach (var edge in node.Outcoming.ToList())
+        if (edge.Target != null && graph.Edges.Contains(edge) && followEdge(edge))
+          GraphDfs(edge.Target, graph, enterNode, followEdge, leaveNode);
+      leaveNode(node);
+    }
+
+    public static bool ContainsNode(IDiagramGraph graph, IDiagramGraphNode node) => graph.Nodes.Contains(node);
+
+    /// <summary>Each edge that <paramref name="shouldProcessEdge"/> takes and whose target its source also reaches
+    /// through two or more such edges of the graph is handed to <paramref name="processTransitiveEdge"/>, and, unless
+    /// transitive edges are included, taken out of the graph.</summary>
+    public static void ProcessTransitiveEdges(IDiagramGraph graph, bool includeTransitive, Func<IDiagramGraphEdge, bool> shouldProcessEdge,
+      Action<IDiagramGraphEdge> processTransitiveEdge)
+    {
+      var edges = graph.Edges.Where(edge => edge.Target != null && shouldProcessEdge(edge)).ToList();
+      var transitive = edges.Where(edge => ReachesOtherwise(edge, edges)).ToList();
+      foreach (var edge in transitive)
+      {
+        processTransitiveEdge(edge);
+        if (!includeTransitive)
+          graph.RemoveElement(edge);
+      }
+    }
+
+    private static bool ReachesOtherwise(IDiagramGraphEdge direct, ICollection<IDiagramGraphEdge> edges)
+    {
+      var visited = new HashSet<IDiagramGraphNode> {direct.Source};
+      var stack = new Stack<IDiagramGraphNode>();
+      foreach (var edge in direct.Source.Outcoming.Where(edge => edge != direct && edges.Contains(edge)))
+        stack.Push(edge.Target);
+      while (stack.Count > 0)
+      {
+        var node = stack.Pop();
+        if (node.Equals(direct.Target))
+          return true;
+        if (!visited.Add(node))
+          continue;
+        foreach (var edge in node.Outcoming.Where(edges.Contains))
+          stack.Push(edge.Target);
+      }
+      return false;
+    }
+  }
+}

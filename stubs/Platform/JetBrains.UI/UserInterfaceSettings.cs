@@ -1,0 +1,10 @@
+// Stand-in for the platform's settings key of the user interface, under which the features keep their views' settings.
+using JetBrains.Application.Settings;
+
+namespace JetBrains.UI
+{
+  [SettingsKey(typeof(WellKnownRootKeys.EnvironmentSettings), "User interface")]
+  public class UserInterfaceSettings
+  {
+  }
+}

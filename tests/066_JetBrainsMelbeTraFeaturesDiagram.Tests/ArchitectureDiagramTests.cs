@@ -1,0 +1,56 @@
+using System.Linq;
+using System.Xml;
+using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams;
+using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams.Loading;
+using JetBrains.ProjectModel;
+using JetBrains.UI.Diagramming.API;
+using NUnit.Framework;
+
+namespace JetBrains.MelbeTra.Features.Diagramming.Tests
+{
+  [TestFixture]
+  public class ArchitectureDiagramTests
+  {
+    /// <summary>The project dependency diagram of a solution whose folder "Src" holds App, which refers to Core, and Core.</summary>
+    [Test]
+    public void DiagramOfSolutionGroupsProjectsBySolutionFolderAndIsSavedAndReadBack()
+    {
+      using (var ide = new DiagramSolution())
+      {
+        var src = ide.AddSolutionFolder("Src");
+        var app = ide.AddProject("App", src);
+        var core = ide.AddProject("Core", src);
+        ide.AddReference(app, core);
+        var manager = ide.Solution.GetComponent<IArchitectureGraphManager>();
+
+        var persistentGraph = manager.BuildFromSolution(ide.Solution);
+        var view = manager.GetViewModel(persistentGraph, new GraphInputSettings(new[] {app, core}, false, false));
+
+        Assert.That(view.Nodes.Select(node => node.Name), Is.EquivalentTo(new[] {"App", "Core"}));
+        var edge = view.Edges.Single();
+        Assert.That((edge.Source.Name, edge.Target.Name), Is.EqualTo(("App", "Core")));
+        var folder = view.GroupNodes.Single();
+        Assert.That(folder.Name, Is.EqualTo("Src"));
+        Assert.That(folder.NestedElements, Is.EquivalentTo(view.Nodes));
+        Assert.That(view.GetImmediateParent(view.Nodes.First()), Is.SameAs(folder));
+        Assert.That(view.GroupingDepth, Is.EqualTo(2));
+
+        var persistence = ide.Shell.GetComponents<IGraphPersistence>().Single();
+        var file = ide.Folder.Combine("Shop.architecture.xml");
+        persistence.WriteToXml(file, persistentGraph);
+        var document = new XmlDocument();
+        document.Load(file.FullPath);
+        var readGraph = persistence.ReadGraphFromXml(document);
+
+        Assert.That(readGraph.Nodes.Cast<IProjectModelNode>().Select(node => (node.SolutionIdentifier, node.Name)),
+          Is.EquivalentTo(persistentGraph.Nodes.Cast<IProjectModelNode>().Select(node => (node.SolutionIdentifier, node.Name))));
+        var readEdge = (IProjectModelEdge) readGraph.Edges.Single();
+        Assert.That((readEdge.SolutionIdentifier, readEdge.Source.Name, readEdge.Target.Name),
+          Is.EqualTo((((IProjectModelEdge) persistentGraph.Edges.Single()).SolutionIdentifier, "App", "Core")));
+        readGraph.BindToCurrentSolution(ide.Solution);
+        Assert.That(readGraph.DiffToCurrentSolution.IsEmpty(), Is.True);
+        Assert.That(readEdge.GetProjectModelElement(ide.Solution), Is.InstanceOf<IProjectToProjectReference>());
+      }
+    }
+  }
+}
