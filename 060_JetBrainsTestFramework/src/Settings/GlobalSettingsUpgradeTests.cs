@@ -1,6 +1,5 @@
 using JetBrains.Application;
 using JetBrains.Application.Components;
-using JetBrains.Application.Configuration.LoadSave;
 using JetBrains.Application.Configuration.Upgrade;
 
 namespace JetBrains.TestFramework.Settings

@@ -18,6 +18,10 @@ namespace JetBrains.Application.Catalogs
 
     public IEnumerable<PartCatalogType> AllPartTypes => myTypes.Select(type => new PartCatalogType(type));
 
+    /// <summary>The parts that bear the attribute themselves.</summary>
+    public IEnumerable<PartCatalogType> GetPartsWithAttribute<TAttribute>() where TAttribute : Attribute =>
+      myTypes.Where(type => type.IsDefined(typeof(TAttribute), false)).Select(type => new PartCatalogType(type));
+
     /// <summary>The catalog of the parts that the filter takes.</summary>
     public PartCatalog ApplyFilter(IPartCatalogFilter filter) => new PartCatalog(myTypes.Where(filter.Accepts).ToList());
   }

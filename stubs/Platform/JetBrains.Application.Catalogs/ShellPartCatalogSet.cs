@@ -23,6 +23,9 @@ namespace JetBrains.Application.Catalogs
 
     public PartCatalog Catalog => new PartCatalog(myTypes);
 
+    /// <summary>The set's catalogs as they come and go (the stand-in's set is one catalog, for good).</summary>
+    public PartCatalogsView Catalogs => new PartCatalogsView(Catalog);
+
     /// <summary>The set of the parts that every filter takes.</summary>
     internal ShellPartCatalogSet Filter(IEnumerable<JetBrains.Application.Catalogs.Filtering.IPartCatalogFilter> filters) =>
       new ShellPartCatalogSet(myTypes.Where(type => filters.All(filter => filter.Accepts(type))).ToList());

@@ -66,6 +66,7 @@ namespace JetBrains.Application.Environment
       var shell = new ComponentContainer(lifetime, catalog).ChainTo(environment);
       shell.Register(new JetBrains.Application.Settings.Implementation.SettingsChangeDispatch(
         new JetBrains.Util.Threading.SynchronizedLifetime(lifetime), null, locks));
+      shell.Register(new JetBrains.Application.Settings.Logging.SettingsLogging(lifetime, JetBrains.Util.Logging.Logger.GetLogger(typeof(JetEnvironment)), locks, null));
       shell.Register(new JetBrains.Application.Settings.SettingsStore()).Register(new JetBrains.Application.DataContext.DataContexts())
         .Register(new JetBrains.Application.Communication.WebProxySettingsReader()).Register(new WindowsHookManager());
       JetBrains.MelbeTra.Resources.Shell.Shell.Start(shell);

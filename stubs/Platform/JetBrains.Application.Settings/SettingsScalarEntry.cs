@@ -13,6 +13,11 @@ namespace JetBrains.Application.Settings
 
     public MemberInfo Member { get; }
 
+    /// <summary>The entry's default (the store keeps no defaults of its own, so with a store or without it is the entry's
+    /// attribute's, of the entry's type).</summary>
+    public static TValue GetDefaultValue<TKey, TValue>(ISettingsStore store, System.Linq.Expressions.Expression<System.Func<TKey, TValue>> entry) =>
+      (TValue) SettingsStore.DefaultOf(((System.Linq.Expressions.MemberExpression) entry.Body).Member);
+
     public override bool Equals(object obj) => obj is SettingsScalarEntry other && Equals(other.Member, Member);
 
     public override int GetHashCode() => Member.GetHashCode();

@@ -7,8 +7,9 @@ namespace JetBrains.Application.Settings
 {
   public class SettingsSchema : ISettingsSchema
   {
-    /// <summary>The indexed key of the class; throws when the class is not marked as an indexed settings key.</summary>
-    public SettingsKey GetKey<TKeyClass>() => new SettingsKey(typeof(TKeyClass));
+    /// <summary>The key of the class (an indexed key when the class is marked as one).</summary>
+    public SettingsKey GetKey<TKeyClass>() =>
+      typeof(TKeyClass).IsDefined(typeof(SettingsIndexedKeyAttribute), false) ? new SettingsIndexedKey(typeof(TKeyClass)) : new SettingsKey(typeof(TKeyClass));
 
     public SettingsIndexedKey GetIndexedKey<TKeyClass>()
     {

@@ -1,7 +1,7 @@
 // Stand-in for the platform's mount point of a settings layer: the store that holds the layer's values, and its kind.
 namespace JetBrains.Application.Settings
 {
-  public sealed class SettingsStorageMountPoint
+  public sealed class SettingsStorageMountPoint : ISettingsStorageMountPoint
   {
     public SettingsStorageMountPoint(SettingsStore store, SettingsStorageMountPointFlags flags)
     {

@@ -47,8 +47,8 @@ namespace JetBrains.Application.Settings
         if (myValues.TryGetValue(property, out value))
           return (TValue) value;
       }
-      // A null default of a value type is the type's default value.
-      return property.GetCustomAttribute<SettingsEntryAttribute>().DefaultValue is TValue defaultValue ? defaultValue : default(TValue);
+      // A null default of a value type is the type's default value; an enum's default may be given as its number.
+      return (TValue) DefaultOf(property);
     }
 
     public void SetValue<TKey, TValue>(Expression<Func<TKey, TValue>> entry, TValue value)
@@ -280,13 +280,44 @@ namespace JetBrains.Application.Settings
       {
         object value = null;
         if (entries == null || !entries.TryGetValue(entry, out value))
-          value = entry.GetCustomAttribute<SettingsEntryAttribute>().DefaultValue;
+          value = DefaultOf(entry);
         if (entry is FieldInfo field)
           field.SetValue(key, value);
         else
           ((PropertyInfo) entry).SetValue(key, value);
       }
       return key;
+    }
+
+    /// <summary>The default of the entry, of the entry's type: a null default of a value type is the type's default, and an
+    /// enum's default may be given as its number.</summary>
+    internal static object DefaultOf(MemberInfo entry)
+    {
+      var type = entry is FieldInfo field ? field.FieldType : ((PropertyInfo) entry).PropertyType;
+      var value = entry.GetCustomAttribute<SettingsEntryAttribute>()?.DefaultValue;
+      var underlying = Nullable.GetUnderlyingType(type) ?? type;
+      if (value == null)
+        return type.IsValueType && Nullable.GetUnderlyingType(type) == null ? Activator.CreateInstance(type) : null;
+      if (underlying.IsEnum && !underlying.IsInstanceOfType(value))
+        return Enum.ToObject(underlying, value);
+      return value;
+    }
+
+    /// <summary>The settings of a plain key (no index): those set, and the defaults of the others.</summary>
+    internal TKeyClass GetPlainKey<TKeyClass>()
+    {
+      lock (myValues)
+        return Materialize<TKeyClass>(Entries(typeof(TKeyClass)).Where(myValues.ContainsKey).ToDictionary(entry => entry, entry => myValues[entry]));
+    }
+
+    /// <summary>Takes the entry back to its default.</summary>
+    internal void ResetValue(LambdaExpression entry) => WriteValue(GetEntry(entry), null, true, true);
+
+    /// <summary>The indices of the instances of the indexed key class, in the order defined.</summary>
+    internal IList<object> EnumIndices(Type keyClass)
+    {
+      lock (myValues)
+        return myInstances.TryGetValue(keyClass, out var instances) ? instances.Select(instance => instance.Key).ToList() : new List<object>();
     }
 
     private void Fire(Type keyClass, SettingsChangeType changeType, object index, string entry) =>

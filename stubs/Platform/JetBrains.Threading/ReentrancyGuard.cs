@@ -91,8 +91,9 @@ namespace JetBrains.Threading
       return result;
     }
 
-    /// <summary>Runs the function of the argument under the guard now, as Execute does, and gives its result.</summary>
-    public TResult Execute<TArg, TResult>(string name, TArg argument, Func<TArg, TResult> function)
+    /// <summary>Runs the function of the argument (an object: a number is a message's, above) under the guard now, as
+    /// Execute does, and gives its result.</summary>
+    public TResult Execute<TArg, TResult>(string name, TArg argument, Func<TArg, TResult> function) where TArg : class
     {
       var result = default(TResult);
       Execute(name, () => result = function(argument));

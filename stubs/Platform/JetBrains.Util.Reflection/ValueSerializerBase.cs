@@ -1,4 +1,5 @@
-// Stand-in for the platform's XAML value serializer between a type and text, made of the two conversions.
+// Stand-in for the platform's XAML value serializer between a type and text, made of the two conversions (given the
+// serializer's context, or a logger).
 using System;
 using System.Windows.Markup;
 
@@ -13,6 +14,12 @@ namespace JetBrains.Util.Reflection
     {
       myToString = toString;
       myFromString = fromString;
+    }
+
+    /// <summary>Made of the two conversions that report to a logger.</summary>
+    public ValueSerializerBase(Func<T, ILogger, string> toString, Func<string, ILogger, T> fromString)
+      : this((context, value) => toString(value, Logging.Logger.GetLogger(typeof(T))), (context, text) => fromString(text, Logging.Logger.GetLogger(typeof(T))))
+    {
     }
 
     public override bool CanConvertToString(object value, IValueSerializerContext context) => value is T;

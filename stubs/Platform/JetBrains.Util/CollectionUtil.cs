@@ -22,6 +22,23 @@ namespace JetBrains.Util
           yield return other;
     }
 
+    /// <summary>Throws unless the two hold the same items, each as many times, in any order.</summary>
+    public static void AssertEquivalentTo<T>(IEnumerable<T> actual, IEnumerable<T> expected)
+    {
+      var counts = new Dictionary<T, int>();
+      foreach (var item in expected)
+        counts[item] = counts.TryGetValue(item, out var count) ? count + 1 : 1;
+      foreach (var item in actual)
+      {
+        if (!counts.TryGetValue(item, out var count) || count == 0)
+          throw new System.InvalidOperationException("Unexpected item " + item);
+        counts[item] = count - 1;
+      }
+      foreach (var left in counts)
+        if (left.Value > 0)
+          throw new System.InvalidOperationException("Missing item " + left.Key);
+    }
+
     /// <summary>The item, then the items.</summary>
     public static IEnumerable<T> Prepend<T>(IEnumerable<T> items, T item)
     {
