@@ -35,6 +35,9 @@ namespace JetBrains.Rider.Model
     public int Start { get; private set; }
     public int End { get; private set; }
 
+    /// <summary>The look of the highlighter (its attributes), where it is given one.</summary>
+    [JetBrains.Annotations.CanBeNull] public HighlighterDescription Properties { get; set; }
+
     public static CtxReadDelegate<HighlighterModel> Read = Polymorphic<HighlighterModel>.Read;
 
     public static CtxWriteDelegate<HighlighterModel> Write = Polymorphic<HighlighterModel>.Write;

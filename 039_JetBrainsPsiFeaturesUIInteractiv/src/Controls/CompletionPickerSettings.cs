@@ -7,6 +7,7 @@ using JetBrains.Application.UI.Controls.TreeView;
 using JetBrains.Application.UI.Controls.Utils;
 using JetBrains.Application.UI.TreeModels;
 using JetBrains.DataFlow;
+using JetBrains.Util;
 
 namespace JetBrains.PsiFeatures.UIInteractive.Core.Controls
 {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using JetBrains.Application.Threading;
 using System.Windows;
 using System.Windows.Controls;
@@ -7,6 +8,7 @@ using System.Windows.Media;
 using JetBrains.Application.UI.Automation;
 using JetBrains.Application.UI.WindowManagement;
 using JetBrains.Collections.Viewable;
+using JetBrains.DocumentManagers;
 using JetBrains.DocumentModel;
 using JetBrains.DocumentModel.Impl;
 using JetBrains.Platform.UIInteractive.Ide.Controls;

@@ -18,6 +18,7 @@ using JetBrains.Rider.Model.UIAutomation;
 using JetBrains.Util;
 using Border = System.Windows.Controls.Border;
 using IconLocalStub = JetBrains.IDE.UI.IconHostBase.IconLocalStub;
+using Key = System.Windows.Input.Key;
 
 namespace JetBrains.PsiFeatures.UIInteractive.Core.Controls
 {

@@ -24,6 +24,12 @@ namespace JetBrains.Application.UI.Controls.JetPopupMenu
       myRichText = text;
     }
 
+    /// <summary>An item of the rich text and icon that runs nothing.</summary>
+    public SimpleMenuItem(RichText text, IconId icon) : this(text?.Text, icon, null)
+    {
+      myRichText = text;
+    }
+
     private RichText myRichText;
 
     RichText IMenuItemDescriptor.Text

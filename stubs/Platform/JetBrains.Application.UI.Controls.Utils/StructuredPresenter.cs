@@ -11,6 +11,9 @@ namespace JetBrains.Application.UI.Controls.Utils
     private readonly List<KeyValuePair<Type, Action<object, TItem, TNode, PresentationState>>> myHandlers =
       new List<KeyValuePair<Type, Action<object, TItem, TNode, PresentationState>>>();
 
+    /// <summary>A presenter of no types (each picker's own presenter is put in its place).</summary>
+    public static StructuredPresenter<TNode, TItem> Default { get; } = new StructuredPresenter<TNode, TItem>();
+
     public void Present<TValue>(Action<TValue, TItem, TNode, PresentationState> handler) =>
       myHandlers.Add(new KeyValuePair<Type, Action<object, TItem, TNode, PresentationState>>(typeof(TValue),
         (value, item, node, state) => handler((TValue) value, item, node, state)));

@@ -1,4 +1,5 @@
-// Stand-in for the platform's lifetime helpers: runs code within a lifetime that ends when the code returns.
+// Stand-in for the platform's lifetime helpers: runs code within a lifetime that ends when the code returns; a nested
+// lifetime is defined as the older definition that is its lifetime at the same time.
 using System;
 using JetBrains.Lifetimes;
 
@@ -9,7 +10,7 @@ namespace JetBrains.DataFlow
     /// <summary>A lifetime nested in the given one: it ends on Terminate or when the outer one ends.</summary>
     public static LifetimeDefinition Define(Lifetime lifetime, string id = null)
     {
-      var definition = new LifetimeDefinition();
+      var definition = new ObsoleteLifetimeAndDefinitionAtTheSameTime();
       lifetime.OnTermination(definition.Terminate);
       return definition;
     }

@@ -6,7 +6,7 @@ using JetBrains.Lifetimes;
 
 namespace JetBrains.DataFlow
 {
-  public class Signal<T> : ISignal<T>
+  public class Signal<T> : ISignal<T>, IDisposable
   {
     private readonly List<Action<T>> myHandlers = new List<Action<T>>();
     private StandardPreconditions.ReadonlyToken myReadonlyToken;
@@ -45,6 +45,9 @@ namespace JetBrains.DataFlow
 
     /// <summary>Calls the handler on each later fire, without the value.</summary>
     public void Advise_NoAcknowledgement(Lifetime lifetime, Action handler) => Advise(lifetime, _ => handler());
+
+    /// <summary>Drops the handlers advised.</summary>
+    public void Dispose() => ClearHandlers();
 
     /// <summary>Drops the handlers advised.</summary>
     internal void ClearHandlers()

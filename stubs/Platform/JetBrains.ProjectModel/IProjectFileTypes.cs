@@ -3,5 +3,7 @@ namespace JetBrains.ProjectModel
 {
   public interface IProjectFileTypes
   {
+    /// <summary>The kind of the name; null for none.</summary>
+    ProjectFileType GetFileType(string name);
   }
 }

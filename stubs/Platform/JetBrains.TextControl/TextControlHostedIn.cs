@@ -4,6 +4,7 @@ namespace JetBrains.TextControl
   public enum TextControlHostedIn
   {
     Default,
-    CommentsRendering
+    CommentsRendering,
+    EmbeddedControl
   }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the platform's placing of a WPF element in a cell of the grid that holds it.
+// Stand-in for the platform's placing of a WPF element in a cell of the grid that holds it, or in a new row of it.
 using System.Windows;
 using System.Windows.Controls;
 
@@ -14,6 +14,14 @@ namespace JetBrains.UI.Extensions
       Grid.SetRowSpan(element, rowSpan);
       Grid.SetColumnSpan(element, columnSpan);
       return element;
+    }
+
+    /// <summary>Adds the child in a new row of the length given in the unit (a star's share, pixels, or auto).</summary>
+    public static void AddRowChild(this Grid grid, GridUnitType unitType, UIElement child, double length)
+    {
+      grid.RowDefinitions.Add(new RowDefinition {Height = new GridLength(length, unitType)});
+      Grid.SetRow(child, grid.RowDefinitions.Count - 1);
+      grid.Children.Add(child);
     }
   }
 }

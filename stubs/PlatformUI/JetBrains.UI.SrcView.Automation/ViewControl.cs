@@ -60,6 +60,10 @@ namespace JetBrains.UI.SrcView.Automation
       public static Renderer From<T1>(Func<Lifetime, TViewModel, T1, UIElement> render) where T1 : class =>
         new Renderer((lifetime, viewModel) => render(lifetime, viewModel, Component<T1>()));
 
+      public static Renderer From<T1, T2, T3, T4>(Func<Lifetime, TViewModel, T1, T2, T3, T4, UIElement> render)
+        where T1 : class where T2 : class where T3 : class where T4 : class =>
+        new Renderer((lifetime, viewModel) => render(lifetime, viewModel, Component<T1>(), Component<T2>(), Component<T3>(), Component<T4>()));
+
       public static Renderer From<T1, T2, T3, T4, T5>(Func<Lifetime, TViewModel, T1, T2, T3, T4, T5, UIElement> render)
         where T1 : class where T2 : class where T3 : class where T4 : class where T5 : class =>
         new Renderer((lifetime, viewModel) => render(lifetime, viewModel, Component<T1>(), Component<T2>(), Component<T3>(),
