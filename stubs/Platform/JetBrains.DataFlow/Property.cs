@@ -92,7 +92,7 @@ namespace JetBrains.DataFlow
       SetValue(value);
     }
 
-    private void SetValue(T value)
+    public void SetValue(T value)
     {
       T old;
       lock (myLock)
