@@ -7,11 +7,11 @@ namespace JetBrains.Util.Collections
   {
     private readonly Dictionary<T, int> myCounts = new Dictionary<T, int>();
 
-    /// <summary>Adds the item once more; the count it had before.</summary>
+    /// <summary>Adds the item once more; the count it has after.</summary>
     public int Add(T item)
     {
       myCounts.TryGetValue(item, out var count);
-      myCounts[item] = count + 1;
+      myCounts[item] = ++count;
       return count;
     }
 

@@ -30,8 +30,7 @@ namespace JetBrains.Platform.VisualStudio.Backend.Shell.Alter
       events.AdviseAddHandler(lifetime,
         t =>
         {
-          // Add returns the count before adding, so only the first handler for an id (0) is
-          // skipped by this test; every later handler re-adds an id that is already disabled.
+          // Every suppressing handler adds its id; a later one re-adds an id that is already disabled.
           if (IsApplicable(t) && count.Add(t.Item2.ActionId) != 0)
           {
             ourLog.WhenTrace()?.Log(
