@@ -1,0 +1,359 @@
+using System.ComponentModel;
+using qAP9;
+
+namespace zaldaNia.jalsaTro.Algorithms
+{
+	/// <summary>
+	/// A directed graph: the nodes and edges that it creates, each kept in the order of creation.
+	/// A node keeps its incoming and outgoing edges itself; the graph keeps the lists of all nodes
+	/// and all edges and numbers them (<see cref="Node.Index"/>, <see cref="Edge.Index"/>) from 0
+	/// in list order, renumbering lazily after a removal. Like the library's graph, it validates a licence
+	/// when it is created; a graph without a valid licence lists none of the nodes and edges it creates.
+	/// </summary>
+	[LicenseProvider(typeof(thpC))]
+	public class Graph
+	{
+		private ListCell firstNode;
+		private ListCell lastNode;
+		private ListCell firstEdge;
+		private ListCell lastEdge;
+		private int nodeCount;
+		private int edgeCount;
+
+		/// <summary>Set when node indices are out of date; <see cref="updateIndices"/> clears it.</summary>
+		internal bool omitIndices;
+
+		/// <summary>Set when edge indices are out of date; <see cref="ReindexEdges"/> clears it.</summary>
+		internal bool edgeIndicesDirty;
+
+		/// <summary>Set when the licence did not validate; the graph then takes no node and no edge.</summary>
+		private readonly bool unlicensed;
+
+		public Graph()
+		{
+			// The licence is checked as the library's graph checks it: the status store says whether it can
+			// validate, the provider looks up the key, and the store tells the key's status.
+			bool restricted = true;
+			try
+			{
+				yq8w.Fq8y licenseStatus;
+				if (yq8w.a())
+				{
+					try
+					{
+						License license = LicenseManager.Validate(typeof(Graph), this);
+						if (license != null)
+						{
+							licenseStatus = yq8w.b(license.ToString());
+							license.Dispose();
+						}
+						else
+						{
+							licenseStatus = yq8w.b(null);
+						}
+					}
+					catch (LicenseException)
+					{
+						licenseStatus = yq8w.b(null);
+					}
+				}
+				else
+				{
+					licenseStatus = yq8w.b(null);
+				}
+				restricted = licenseStatus.a() != yq8w.oqIu.Licensed;
+			}
+			catch (LicenseException)
+			{
+			}
+			unlicensed = restricted;
+		}
+
+		/// <summary>The number of nodes.</summary>
+		public virtual int N
+		{
+			get { return nodeCount; }
+		}
+
+		/// <summary>The number of edges.</summary>
+		public virtual int E
+		{
+			get { return edgeCount; }
+		}
+
+		public virtual int NodeCount
+		{
+			get { return nodeCount; }
+		}
+
+		public virtual int EdgeCount
+		{
+			get { return edgeCount; }
+		}
+
+		/// <summary>Whether the graph has no nodes.</summary>
+		public virtual bool Empty
+		{
+			get { return nodeCount == 0; }
+		}
+
+		public virtual Node CreateNode()
+		{
+			return new Node(this);
+		}
+
+		/// <summary>Creates an edge from v to w, last in v's outgoing and w's incoming edges.</summary>
+		public virtual Edge CreateEdge(Node v, Node w)
+		{
+			return new Edge(this, v, null, w, null, RelativePlacement.After, RelativePlacement.After);
+		}
+
+		/// <summary>Registers a node that is being created for this graph.</summary>
+		internal virtual void AddNode(Node v)
+		{
+			v.Initialize(this, 0);
+			if (unlicensed)
+			{
+				return;
+			}
+			Append(v, ref firstNode, ref lastNode);
+			v.IndexValue = nodeCount++;
+		}
+
+		/// <summary>
+		/// Registers an edge that is being created for this graph: from v, placed before (d1 non-zero)
+		/// or behind e1 among v's outgoing edges, to w, placed likewise by d2 and e2 among w's incoming
+		/// edges; a null e1 or e2 appends.
+		/// </summary>
+		internal virtual void AddEdge(Edge e, Node v, Edge e1, Node w, Edge e2, int d1, int d2)
+		{
+			e.Initialize(this, v, w, 0);
+			if (unlicensed)
+			{
+				return;
+			}
+			v.InsertOutEdge(e, e1, d1);
+			w.InsertInEdge(e, e2, d2);
+			Append(e, ref firstEdge, ref lastEdge);
+			e.index = edgeCount++;
+		}
+
+		public virtual bool Contains(Node v)
+		{
+			return v != null && v.OwnerGraph == this;
+		}
+
+		public virtual bool Contains(Edge e)
+		{
+			return e != null && e.graph == this;
+		}
+
+		/// <summary>Removes e from the graph and from the edge lists of its end nodes.</summary>
+		public virtual void RemoveEdge(Edge e)
+		{
+			e.source.RemoveOutEdge(e);
+			e.target.RemoveInEdge(e);
+			Unlink(e, ref firstEdge, ref lastEdge);
+			e.Unlink();
+			e.AssignGraph(null);
+			edgeCount--;
+			edgeIndicesDirty = true;
+		}
+
+		/// <summary>Removes v with all its edges.</summary>
+		public virtual void RemoveNode(Node v)
+		{
+			while (v.OutHead != null)
+			{
+				RemoveEdge(v.OutHead);
+			}
+			while (v.InHead != null)
+			{
+				RemoveEdge(v.InHead);
+			}
+			Unlink(v, ref firstNode, ref lastNode);
+			v.SetGraph(null);
+			nodeCount--;
+			omitIndices = true;
+		}
+
+		public virtual INodeCursor CreateNodeCursor()
+		{
+			return new NodeCursor(this);
+		}
+
+		public virtual IEdgeCursor CreateEdgeCursor()
+		{
+			return new EdgeCursor(this);
+		}
+
+		/// <summary>Numbers the nodes from 0 in list order.</summary>
+		internal virtual void updateIndices()
+		{
+			int i = 0;
+			for (ListCell c = firstNode; c != null; c = c.nextCell)
+			{
+				((Node) c).IndexValue = i++;
+			}
+			omitIndices = false;
+		}
+
+		/// <summary>Numbers the edges from 0 in list order.</summary>
+		internal virtual void ReindexEdges()
+		{
+			int i = 0;
+			for (ListCell c = firstEdge; c != null; c = c.nextCell)
+			{
+				((Edge) c).index = i++;
+			}
+			edgeIndicesDirty = false;
+		}
+
+		private static void Append(ListCell cell, ref ListCell first, ref ListCell last)
+		{
+			cell.previousCell = last;
+			cell.nextCell = null;
+			if (last != null)
+			{
+				last.nextCell = cell;
+			}
+			else
+			{
+				first = cell;
+			}
+			last = cell;
+		}
+
+		private static void Unlink(ListCell cell, ref ListCell first, ref ListCell last)
+		{
+			if (cell.previousCell != null)
+			{
+				cell.previousCell.nextCell = cell.nextCell;
+			}
+			else
+			{
+				first = cell.nextCell;
+			}
+			if (cell.nextCell != null)
+			{
+				cell.nextCell.previousCell = cell.previousCell;
+			}
+			else
+			{
+				last = cell.previousCell;
+			}
+			cell.previousCell = cell.nextCell = null;
+		}
+
+		/// <summary>Walks the cells of one of the graph's lists.</summary>
+		private abstract class CellCursor : ICursor
+		{
+			protected readonly Graph owner;
+			protected ListCell cell;
+
+			protected CellCursor(Graph owner)
+			{
+				this.owner = owner;
+				Reset2();
+			}
+
+			public virtual bool Ok
+			{
+				get { return cell != null; }
+			}
+
+			public virtual void Next()
+			{
+				cell = cell.nextCell;
+			}
+
+			public virtual void Previous2()
+			{
+				cell = cell.previousCell;
+			}
+
+			public virtual void NextCyclic()
+			{
+				Next();
+				if (cell == null)
+				{
+					Reset2();
+				}
+			}
+
+			public virtual void PreviousCyclic()
+			{
+				Previous2();
+				if (cell == null)
+				{
+					SeekToEnd();
+				}
+			}
+
+			public abstract void Reset2();
+
+			public abstract void SeekToEnd();
+
+			public abstract int Size { get; }
+
+			public virtual object Current
+			{
+				get { return cell; }
+			}
+		}
+
+		private sealed class NodeCursor : CellCursor, INodeCursor
+		{
+			internal NodeCursor(Graph owner) : base(owner)
+			{
+			}
+
+			public override void Reset2()
+			{
+				cell = owner.firstNode;
+			}
+
+			public override void SeekToEnd()
+			{
+				cell = owner.lastNode;
+			}
+
+			public override int Size
+			{
+				get { return owner.nodeCount; }
+			}
+
+			public Node Node
+			{
+				get { return (Node) cell; }
+			}
+		}
+
+		private sealed class EdgeCursor : CellCursor, IEdgeCursor
+		{
+			internal EdgeCursor(Graph owner) : base(owner)
+			{
+			}
+
+			public override void Reset2()
+			{
+				cell = owner.firstEdge;
+			}
+
+			public override void SeekToEnd()
+			{
+				cell = owner.lastEdge;
+			}
+
+			public override int Size
+			{
+				get { return owner.edgeCount; }
+			}
+
+			public Edge Edge
+			{
+				get { return (Edge) cell; }
+			}
+		}
+	}
+}

@@ -1,0 +1,22 @@
+using System;
+using System.Collections;
+
+namespace zaldaNia.jalsaTro.Algorithms.Util
+{
+	/// <summary>
+	/// The sort of <see cref="SortHelper"/> for lists whose comparer is not stable.
+	/// </summary>
+	internal static class ListSorter
+	{
+		/// <summary>Sorts the list; a null comparer uses the items' own ordering.</summary>
+		internal static void a(zaldaNia.jalsaTro.Util.IList data, IComparer c)
+		{
+			object[] items = data.ToArray();
+			Array.Sort(items, c);
+			for (int i = 0; i < items.Length; i++)
+			{
+				data.Set(i, items[i]);
+			}
+		}
+	}
+}

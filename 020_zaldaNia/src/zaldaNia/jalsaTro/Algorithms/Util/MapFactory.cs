@@ -1,0 +1,69 @@
+using System;
+
+namespace zaldaNia.jalsaTro.Algorithms.Util
+{
+	/// <summary>
+	/// Creates node maps for the algorithms of this namespace.
+	/// </summary>
+	public static class MapFactory
+	{
+		/// <summary>
+		/// A node map backed by the given array: a node's value is the element at its index, so the
+		/// array must be as long as the graph has nodes.
+		/// </summary>
+		public static INodeMap CreateIndexNodeMap(int[] data)
+		{
+			return new IntIndexNodeMap(data);
+		}
+
+		private sealed class IntIndexNodeMap : INodeMap
+		{
+			private readonly int[] data;
+
+			internal IntIndexNodeMap(int[] data)
+			{
+				this.data = data;
+			}
+
+			public object Get(object node)
+			{
+				return data[((Node) node).Index];
+			}
+
+			public void Set(object node, object value)
+			{
+				data[((Node) node).Index] = (int) value;
+			}
+
+			public int GetInt(object node)
+			{
+				return data[((Node) node).Index];
+			}
+
+			public void SetInt(object node, int value)
+			{
+				data[((Node) node).Index] = value;
+			}
+
+			public double GetDouble(object node)
+			{
+				throw new NotSupportedException();
+			}
+
+			public void SetDouble(object node, double value)
+			{
+				throw new NotSupportedException();
+			}
+
+			public bool GetBool(object node)
+			{
+				throw new NotSupportedException();
+			}
+
+			public void SetBool(object node, bool value)
+			{
+				throw new NotSupportedException();
+			}
+		}
+	}
+}
