@@ -32,10 +32,6 @@ namespace zaldaNia.Support
     /// </summary>
     public delegate TResult ContextFactory<TResult, TContext>(TContext context);
 
-    /// <summary>
-    /// Called when machine enters state.
-    /// </summary>
-    public delegate void StateEntryHandler(StateMachine machine, State state);
 
     /// <summary>
     /// Looks up implementations of a type for an item.
@@ -109,10 +105,6 @@ namespace zaldaNia.Support
         object Lookup([NotNull] Type type);
     }
 
-    /// <summary>
-    /// Called after the state has changed, with the new and the previous state.
-    /// </summary>
-    public delegate void StateChangedHandler(State newState, State lastState);
 
     /// <summary>
     /// A scope of undoable changes that is either ended or cancelled.
@@ -127,15 +119,7 @@ namespace zaldaNia.Support
         void End();
     }
 
-    /// <summary>
-    /// Called before the state changes, with the new and the current state.
-    /// </summary>
-    public delegate void StateChangingHandler(State newState, State lastState);
 
-    /// <summary>
-    /// Called when machine takes transition.
-    /// </summary>
-    public delegate void TransitionEventHandler(StateMachine machine, Transition transition);
 
     /// <summary>
     /// An object that carries a tag.

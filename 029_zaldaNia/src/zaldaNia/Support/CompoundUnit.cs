@@ -93,7 +93,7 @@ namespace zaldaNia.Support
       }
     }
 
-    bool IUndoUnit.CanMergeFollowing(IUndoUnit unit)
+    bool IUndoUnit.TryMerge(IUndoUnit unit)
     {
       return false;
     }
@@ -159,7 +159,7 @@ namespace zaldaNia.Support
       // The merge attempts run in a fixed order. First the last entry may take in the new unit,
       // then the new unit may replace the last entry. At most one entry is touched, and a merged
       // unit is disposed exactly once.
-      if (lastValue.CanMergeFollowing(newUnit))
+      if (lastValue.TryMerge(newUnit))
       {
         // newUnit has been merged into the last entry and is not needed anymore
         newUnit.Dispose();

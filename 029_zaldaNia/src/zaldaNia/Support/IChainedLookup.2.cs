@@ -4,12 +4,12 @@ namespace zaldaNia.Support {
   /// <summary>
   /// An item lookup that can be chained to a next lookup.
   /// </summary>
-  public interface IChainedLookup : IItemLookup {
+  public interface IChainedLookup : ITypeLookup {
     /// <summary>
     /// Sets the next lookup in the chain.
     /// </summary>
     /// <param name="next">The next lookup.</param>
-    void SetNext([NotNull] IItemLookup next);
+    void SetNext([NotNull] ITypeLookup next);
   }
 
   /// <summary>
@@ -24,12 +24,12 @@ namespace zaldaNia.Support {
     /// <summary>
     /// Adds a lookup for the given type.
     /// </summary>
-    void AddLookup(System.Type t, IChainedLookup lookup);
+    void RegisterLookup(System.Type t, IChainedLookup lookup);
 
     /// <summary>
     /// Removes a lookup for the given type.
     /// </summary>
-    void RemoveLookup(System.Type t, IChainedLookup lookup);
+    void UnregisterLookup(System.Type t, IChainedLookup lookup);
   }
 
   /// <summary>

@@ -3,7 +3,7 @@ namespace zaldaNia.Support
     using System;
 
     /// <summary>
-    /// TryMerge and TryReplace return true when they absorb the given unit.
+    /// TryMerge and TryAbsorb return true when they absorb the given unit.
     /// </summary>
     public interface IUndoUnit : IDisposable
     {
@@ -21,6 +21,6 @@ namespace zaldaNia.Support
 
         bool TryMerge(IUndoUnit unit);
 
-        bool TryReplace(IUndoUnit unit);
+        bool TryAbsorb(IUndoUnit unit);
     }
 }

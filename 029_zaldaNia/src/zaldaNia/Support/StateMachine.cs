@@ -303,13 +303,13 @@ namespace zaldaNia.Support {
     /// Creates a transition from the given source state to the given target state.
     /// </summary>
     public Transition AddTransition(State source, State target) {
-      return AddTransition(source, target, (EventPredicate)null, null);
+      return AddTransition(source, target, (EventFilterPredicate)null, null);
     }
 
     /// <summary>
     /// Creates a transition from the given source state to the given target state that will fired if the recognizer yields <code>true</code> on a given event.
     /// </summary>
-    public Transition AddTransition(State source, State target, EventPredicate er) {
+    public Transition AddTransition(State source, State target, EventFilterPredicate er) {
       return AddTransition(source, target, er, null);
     }
 
@@ -320,11 +320,11 @@ namespace zaldaNia.Support {
     public Transition AddTransition(State source, State target, IEventFilter er) {
       State s = source;
       State t = target;
-      EventPredicate e;
+      EventFilterPredicate e;
       // The filter's method is bound as the predicate. A null filter gives a transition that
       // matches every event.
       if (er != null)
-        e = new EventPredicate(er.rgilopbtefca);
+        e = new EventFilterPredicate(er.Accepts);
       else e = null;
       return AddTransition(s, t, e, null);
     }
@@ -335,9 +335,9 @@ namespace zaldaNia.Support {
     public Transition AddTransition(State source, State target, IEventFilter er, TransitionHandler te) {
       State s = source;
       State t = target;
-      EventPredicate e;
+      EventFilterPredicate e;
       if (er != null)
-        e = new EventPredicate(er.rgilopbtefca);
+        e = new EventFilterPredicate(er.Accepts);
       else e = null;
       return AddTransition(s, t, e, te);
     }
@@ -345,7 +345,7 @@ namespace zaldaNia.Support {
     /// <summary>
     /// Creates a transition from the given source state to the given target state that will fired if the recognizer yields <code>true</code> on a given event.
     /// </summary>
-    public Transition AddTransition(State source, State target, EventPredicate er, TransitionHandler te) {
+    public Transition AddTransition(State source, State target, EventFilterPredicate er, TransitionHandler te) {
       // Both states must belong to this machine. Otherwise the state and machine lists would mix
       // nodes from different machines.
       if (source.bxp != this) {

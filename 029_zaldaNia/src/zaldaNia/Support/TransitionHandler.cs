@@ -3,5 +3,5 @@ namespace zaldaNia.Support {
   /// <summary>
   /// A delegate for handlers of state machine transitions.
   /// </summary>
-  public delegate void TransitionHandler(StateMachine machine, IStateTransition transition);
+  public delegate void TransitionHandler(Transition t);
 }

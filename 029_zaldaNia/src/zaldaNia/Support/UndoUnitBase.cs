@@ -84,7 +84,7 @@ namespace zaldaNia.Support
         /// <summary>
         /// By default a unit never merges with another one; subclasses may override this.
         /// </summary>
-        public virtual bool TryReplace(IUndoUnit unit) {
+        public virtual bool TryMerge(IUndoUnit unit) {
             return false;
         }
 

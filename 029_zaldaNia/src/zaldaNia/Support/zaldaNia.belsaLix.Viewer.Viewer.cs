@@ -25,15 +25,6 @@ namespace zaldaNia.Support
 {
     public delegate void StateTransitionHandler(StateMachine machine, Transition transition);
 
-    /// <summary>
-    /// The type must not be null, but the result may be. Callers must handle a null result for any
-    /// item and type pair.
-    /// </summary>
-    public interface ITypeLookup
-    {
-        [CanBeNull]
-        object Lookup(object item, [NotNull] Type type);
-    }
 
     /// <summary>
     /// This has the same signature as StateChangedCallback, but the two are distinct delegate
@@ -55,11 +46,6 @@ namespace zaldaNia.Support
 
     public delegate void StateEnterHandler(StateMachine machine, State state);
 
-    /// <summary>
-    /// The parameters match ITypeLookup.Lookup, but the delegate carries no null annotations. Check
-    /// both the arguments and the result.
-    /// </summary>
-    public delegate object LookupHandler(object subject, Type type);
 
     /// <summary>
     /// The next link must not be null, so a chain cannot be cut by passing null here.
@@ -69,27 +55,8 @@ namespace zaldaNia.Support
         void SetNext([NotNull] ITypeLookup next);
     }
 
-    /// <summary>
-    /// The result type comes first and the context type second, the reverse of Func&lt;TContext,
-    /// TResult&gt;. Type arguments copied in Func order will not match.
-    /// </summary>
-    public delegate TResult ContextResolver<TResult, TContext>(TContext context);
 
-    /// <summary>
-    /// This is IDisposable as well as having Cancel and End, so it can be scoped with a using
-    /// block. Call End or Cancel explicitly to choose the outcome.
-    /// </summary>
-    public interface ITransaction : IDisposable
-    {
-        void Cancel();
-        void End();
-    }
 
-    /// <summary>
-    /// This is a separate type from StateChangedHandler despite the identical parameters, so
-    /// handlers written for one need wrapping to be stored as the other.
-    /// </summary>
-    public delegate void StateChangedCallback(State newState, State lastState);
 
     /// <summary>
     /// Both the item and the returned context are non-null, so an implementation must always return
@@ -153,15 +120,6 @@ namespace zaldaNia.Support
         bool StatesEqual(object state1, object state2);
     }
 
-    /// <summary>
-    /// The type argument must not be null. The result may be null, so every caller needs a
-    /// fallback.
-    /// </summary>
-    public interface ILookupSource
-    {
-        [CanBeNull]
-        object Lookup([NotNull] Type type);
-    }
 }
 
 namespace zaldaNia.Support.Extensions
@@ -177,95 +135,9 @@ namespace zaldaNia.Support.Extensions
 
 namespace zaldaNia.jalsaTro.GraphML
 {
-	/// <summary>
-	/// Specifies the type of element a declared key is valid for.
-	/// </summary>
-	[System.Reflection.Obfuscation(StripAfterObfuscation = false, Exclude = true)]
-	public enum KeyScope : byte
-	{
-		/// <summary>
-		/// This value indicates that the corresponding key declaration is valid for all GraphML 
-		/// elements: node, edge, graph, port, and GraphML.
-		/// </summary>
-		All = 0,
-		/// <summary>
-		/// This value indicates that the corresponding key declaration is valid only for node elements.
-		/// </summary>
-		Node = 1,
-		/// <summary>
-		/// This value indicates that the corresponding key declaration is valid only for edge elements.
-		/// </summary>
-		Edge = 2,
-		/// <summary>
-		/// This value indicates that the corresponding key declaration is valid only for graph elements.
-		/// </summary>
-		Graph = 3,
-		/// <summary>
-		/// This value indicates that the corresponding key declaration is valid only for port elements.
-		/// </summary>
-		Port = 4,
-		/// <summary>
-		/// This value indicates that the corresponding key declaration is valid only for the top-level
-		/// GraphML element.
-		/// </summary>
-		Graphml = 5
-	}
-
-	/// <summary>
-	/// Contains constants for the data types of GraphML attributes.
-	/// </summary>
-	[System.Reflection.Obfuscation(StripAfterObfuscation = false, Exclude = true)]
-	public enum KeyType : byte
-	{
-		/// <summary>
-		/// This value indicates that the corresponding attribute encodes
-		/// a simple 32-bit integer value.
-		/// </summary>
-		Int = 0,
-		/// <summary>
-		/// This value indicates that the corresponding attribute encodes
-		/// a simple 64-bit integer value.
-		/// </summary>
-		Long = 1,
-		/// <summary>
-		/// This value indicates that the corresponding attribute encodes
-		/// a simple single precision floating point value.
-		/// </summary>
-		Float = 2,
-		/// <summary>
-		/// This value indicates that the corresponding attribute encodes
-		/// a simple double precision floating point value.
-		/// </summary>
-		Double = 3,
-		/// <summary>
-		/// This value indicates that the corresponding attribute encodes
-		/// a string value.
-		/// </summary>
-		String = 4,
-		/// <summary>
-		/// This value indicates that the corresponding attribute encodes
-		/// a boolean value.
-		/// </summary>
-		Boolean = 5,
-		/// <summary>
-		/// This value indicates that the corresponding attribute encodes
-		/// an arbitrary object.
-		/// </summary>
-		Complex = 6
-	}
 
 
-	/// <summary>
-	/// Creates the handlers for the data of keys while a GraphML document is read.
-	/// </summary>
-	public interface IHandlerFactory
-	{
-		/// <summary>
-		/// Gets a handler for the data of the particular key and type.
-		/// </summary>
-		[CanBeNull]
-		zaldaNia.jalsaTro.GraphML.Parser.IElementHandler CreateHandler<TKey, TValue>([NotNull] zaldaNia.jalsaTro.GraphML.Parser.QueryInputEventArgs args);
-	}
+
 
 	/// <summary>
 	/// Contains constants for well-known strings that are used in the GraphML document format.
@@ -528,40 +400,6 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
 		T Deserialize<T>([NotNull] IParseContext context, [NotNull] XObject targetNode);
 	}
 
-	/// <summary>
-	/// An enumeration that specifies the precedence among several handlers for the same or matching (including inheritance) target type.
-	/// </summary>
-	public enum ProcessingPrecedence
-	{
-		/// <summary>
-		/// The lowest possible precedence value.
-		/// </summary>
-		First = Int32.MinValue,
-		/// <summary>
-		/// This precedence setting specifies that a serializer should be applied before its matching target type owner.
-		/// </summary>
-		BeforeOwner = -20,
-		/// <summary>
-		/// This precedence setting specifies that a serializer should be applied before its matching target type children.
-		/// </summary>
-		BeforeChildren = -10,
-		/// <summary>
-		/// This is the normal precedence of serializers.
-		/// </summary>
-		Default = 0,
-		/// <summary>
-		/// This precedence setting specifies that a serializer should be applied after its matching target type children.
-		/// </summary>
-		AfterChildren = 10,
-		/// <summary>
-		/// This precedence setting specifies that a serializer should be applied after its matching target type owner.
-		/// </summary>
-		AfterOwner = 20,
-		/// <summary>
-		/// The highest possible precedence value.
-		/// </summary>
-		Last = Int32.MaxValue
-	}
 
 	/// <summary>
 	/// Creates the graph elements while a GraphML document is parsed.

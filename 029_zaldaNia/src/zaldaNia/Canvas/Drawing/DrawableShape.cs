@@ -5,6 +5,7 @@ using zaldaNia.Canvas.Geometry;
 using zaldaNia.Canvas.Geometry.Structs;
 using zaldaNia.Canvas.Model;
 using zaldaNia.Support.Extensions;
+using Point = System.Windows.Point;
 using Rectangle = zaldaNia.Canvas.Geometry.Rectangle;
 
 namespace zaldaNia.Canvas.Drawing

@@ -9,6 +9,8 @@ namespace zaldaNia.Canvas.Drawing
   using zaldaNia.Canvas.Geometry.Structs;
   using zaldaNia.Support.Extensions;
   using zaldaNia.Support.Windows;
+  using Point = System.Windows.Point;
+  using Rectangle = System.Windows.Shapes.Rectangle;
 
   /// <summary>
   /// Defines a geometric object or graphic figure from primitive lines and curves.

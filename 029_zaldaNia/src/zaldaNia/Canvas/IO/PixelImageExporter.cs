@@ -8,6 +8,7 @@ using zaldaNia.Canvas.Drawing;
 using zaldaNia.Canvas.Geometry.Structs;
 using zaldaNia.Canvas.Model;
 using zaldaNia.Support;
+using FlowDirection = System.Windows.FlowDirection;
 using Rectangle = System.Windows.Shapes.Rectangle;
 
 namespace zaldaNia.Canvas.IO {

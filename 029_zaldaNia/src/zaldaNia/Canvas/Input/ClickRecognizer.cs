@@ -125,14 +125,14 @@ namespace zaldaNia.Canvas.Input
         /// <summary>
         /// Gets or sets if the mode listens for left clicks.
         /// </summary>
-        /// <remarks>If <see cref="ActiveButtons"/> contains <see cref="MouseButtons.Left"/>, this property returns
+        /// <remarks>If <see cref="ActiveButtons"/> contains <see cref="MouseButtonFlags.Left"/>, this property returns
         /// <c>true</c> on read. On write access the ActiveButtons are set to the left button or, for <c>false</c>,
         /// to the right button.</remarks>
         [System.ComponentModel.DefaultValue(true)]
         public bool LeftClick
         {
-            get { return (ActiveButtons & MouseButtons.Left) == MouseButtons.Left; }
-            set { ActiveButtons = value ? MouseButtons.Left : MouseButtons.Right; }
+            get { return (ActiveButtons & MouseButtonFlags.Left) == MouseButtonFlags.Left; }
+            set { ActiveButtons = value ? MouseButtonFlags.Left : MouseButtonFlags.Right; }
         }
 
         ///<summary>
@@ -164,7 +164,7 @@ namespace zaldaNia.Canvas.Input
         /// Gets or sets the buttons that are currently active to be further processed by subclasses.
         /// Subclasses should only work for the currently active buttons.
         /// </summary>
-        public MouseButtons ActiveButtons
+        public MouseButtonFlags ActiveButtons
         {
             get { return activeButtons; }
             set { activeButtons = value; }
@@ -680,11 +680,11 @@ namespace zaldaNia.Canvas.Input
             }
 
             // Left takes precedence, so a change of both buttons at once raises only LeftClicked.
-            if ((eventArgs.MouseButton & MouseButtons.Left) == MouseButtons.Left)
+            if ((eventArgs.MouseButton & MouseButtonFlags.Left) == MouseButtonFlags.Left)
             {
                 OnLeftClicked(eventArgs);
             }
-            else if ((eventArgs.MouseButton & MouseButtons.Right) == MouseButtons.Right)
+            else if ((eventArgs.MouseButton & MouseButtonFlags.Right) == MouseButtonFlags.Right)
             {
                 OnRightClicked(eventArgs);
             }
@@ -742,11 +742,11 @@ namespace zaldaNia.Canvas.Input
                 }
             }
 
-            if ((eventArgs.MouseButton & MouseButtons.Left) == MouseButtons.Left)
+            if ((eventArgs.MouseButton & MouseButtonFlags.Left) == MouseButtonFlags.Left)
             {
                 OnLeftDoubleClicked(eventArgs);
             }
-            else if ((eventArgs.MouseButton & MouseButtons.Right) == MouseButtons.Right)
+            else if ((eventArgs.MouseButton & MouseButtonFlags.Right) == MouseButtonFlags.Right)
             {
                 OnRightDoubleClicked(eventArgs);
             }
@@ -791,7 +791,7 @@ namespace zaldaNia.Canvas.Input
         /// <param name="et">Filters for events of the given <see cref="MouseEventKind"/>.</param>
         /// <param name="buttons">Filters for specific mouse buttons; at least one of them must have changed.</param>
         /// <returns>Returns if the given button event has been true.</returns>
-        private static bool ConsumeMouseEvent(EventArgs arg, MouseEventKind et, MouseButtons buttons)
+        private static bool ConsumeMouseEvent(EventArgs arg, MouseEventKind et, MouseButtonFlags buttons)
         {
             MouseInputEventArgs m2dArgs = arg as MouseInputEventArgs;
             if (m2dArgs != null && m2dArgs.EventType == et)
@@ -852,6 +852,6 @@ namespace zaldaNia.Canvas.Input
         private static readonly EventArgs emptyEventArgs = new EventArgs();
         private ModifierKeys modifierState;
         private bool swallowFocusClick;
-        private MouseButtons activeButtons = MouseButtons.Left;
+        private MouseButtonFlags activeButtons = MouseButtonFlags.Left;
     }
 }

@@ -60,7 +60,7 @@ namespace zaldaNia.Canvas.Input
         /// <summary>
         /// An event recognizer that recognizes mouse clicks with the left mouse button.
         /// </summary>
-        public static readonly IEventFilter MouseLeftClicked = new ButtonEventRecognizer(MouseEventKind.Clicked, MouseButtons.Left);
+        public static readonly IEventFilter MouseLeftClicked = new ButtonEventRecognizer(MouseEventKind.Clicked, MouseButtonFlags.Left);
 
         /// <summary>
         /// An event recognizer that recognizes mouse clicks of arbitrary mouse buttons.
@@ -76,27 +76,27 @@ namespace zaldaNia.Canvas.Input
         /// <summary>
         /// An event recognizer that recognizes mouse clicks with the right mouse button.
         /// </summary>
-        public static readonly IEventFilter MouseRightClicked = new ButtonEventRecognizer(MouseEventKind.Clicked, MouseButtons.Right);
+        public static readonly IEventFilter MouseRightClicked = new ButtonEventRecognizer(MouseEventKind.Clicked, MouseButtonFlags.Right);
 
         /// <summary>
         /// An event recognizer that recognizes mouse clicks with the middle mouse button.
         /// </summary>
-        public static readonly IEventFilter MouseMiddleClicked = new ButtonEventRecognizer(MouseEventKind.Clicked, MouseButtons.Middle);
+        public static readonly IEventFilter MouseMiddleClicked = new ButtonEventRecognizer(MouseEventKind.Clicked, MouseButtonFlags.Middle);
 
         /// <summary>
         /// An event recognizer that recognizes the second click of mouse left button double clicks.
         /// </summary>
-        public static readonly IEventFilter MouseLeftDoubleClicked = new DoubleClickRecognizer(MouseButtons.Left);
+        public static readonly IEventFilter MouseLeftDoubleClicked = new DoubleClickRecognizer(MouseButtonFlags.Left);
 
         /// <summary>
         /// An event recognizer that recognizes the second click of mouse right button double clicks.
         /// </summary>
-        public static readonly IEventFilter MouseRightDoubleClicked = new DoubleClickRecognizer(MouseButtons.Right);
+        public static readonly IEventFilter MouseRightDoubleClicked = new DoubleClickRecognizer(MouseButtonFlags.Right);
 
         /// <summary>
         /// An event recognizer that recognizes the second click of mouse middle button double clicks.
         /// </summary>
-        public static readonly IEventFilter MouseMiddleDoubleClicked = new DoubleClickRecognizer(MouseButtons.Middle);
+        public static readonly IEventFilter MouseMiddleDoubleClicked = new DoubleClickRecognizer(MouseButtonFlags.Middle);
 
         /// <summary>
         /// An event recognizer that recognizes preview/bubbling mouse down events with the left
@@ -104,7 +104,7 @@ namespace zaldaNia.Canvas.Input
         /// </summary>
         /// <seealso cref="System.Windows.Input.Mouse.PreviewMouseDownEvent"/>
         /// <seealso cref="System.Windows.UIElement.MouseDownEvent"/>
-        public static readonly IEventFilter MouseLeftPressed = new ButtonEventRecognizer(MouseEventKind.Pressed, MouseButtons.Left);
+        public static readonly IEventFilter MouseLeftPressed = new ButtonEventRecognizer(MouseEventKind.Pressed, MouseButtonFlags.Left);
 
         /// <summary>
         /// An event recognizer that recognizes preview/bubbling mouse up events with the left
@@ -112,7 +112,7 @@ namespace zaldaNia.Canvas.Input
         /// </summary>
         /// <seealso cref="System.Windows.Input.Mouse.PreviewMouseUpEvent"/>
         /// <seealso cref="System.Windows.UIElement.MouseUpEvent"/>
-        public static readonly IEventFilter MouseLeftReleased = new ButtonEventRecognizer(MouseEventKind.Released, MouseButtons.Left);
+        public static readonly IEventFilter MouseLeftReleased = new ButtonEventRecognizer(MouseEventKind.Released, MouseButtonFlags.Left);
 
         /// <summary>
         /// An event recognizer that recognizes preview/bubbling mouse down events with the right
@@ -120,7 +120,7 @@ namespace zaldaNia.Canvas.Input
         /// </summary>
         /// <seealso cref="System.Windows.Input.Mouse.PreviewMouseDownEvent"/>
         /// <seealso cref="System.Windows.UIElement.MouseDownEvent"/>
-        public static readonly IEventFilter MouseRightPressed = new ButtonEventRecognizer(MouseEventKind.Pressed, MouseButtons.Right);
+        public static readonly IEventFilter MouseRightPressed = new ButtonEventRecognizer(MouseEventKind.Pressed, MouseButtonFlags.Right);
 
         /// <summary>
         /// An event recognizer that recognizes preview/bubbling mouse up events with the right
@@ -128,7 +128,7 @@ namespace zaldaNia.Canvas.Input
         /// </summary>
         /// <seealso cref="System.Windows.Input.Mouse.PreviewMouseUpEvent"/>
         /// <seealso cref="System.Windows.UIElement.MouseUpEvent"/>
-        public static readonly IEventFilter MouseRightReleased = new ButtonEventRecognizer(MouseEventKind.Released, MouseButtons.Right);
+        public static readonly IEventFilter MouseRightReleased = new ButtonEventRecognizer(MouseEventKind.Released, MouseButtonFlags.Right);
 
         /// <summary>
         /// An event recognizer that recognizes the mouse drag event
@@ -141,7 +141,7 @@ namespace zaldaNia.Canvas.Input
         /// An event recognizer that recognizes the mouse drag event while the left mouse
         /// button is pressed.
         /// </summary>
-        public static readonly IEventFilter MouseLeftDragged = new ButtonDragRecognizer(MouseEventKind.Dragged, MouseButtons.Left);
+        public static readonly IEventFilter MouseLeftDragged = new ButtonDragRecognizer(MouseEventKind.Dragged, MouseButtonFlags.Left);
 
         /// <summary>
         /// An event recognizer that recognizes the mouse exited event.
@@ -159,13 +159,13 @@ namespace zaldaNia.Canvas.Input
         /// An event recognizer that recognizes the mouse drag event while the right mouse
         /// button is pressed.
         /// </summary>
-        public static readonly IEventFilter MouseRightDragged = new ButtonDragRecognizer(MouseEventKind.Dragged, MouseButtons.Right);
+        public static readonly IEventFilter MouseRightDragged = new ButtonDragRecognizer(MouseEventKind.Dragged, MouseButtonFlags.Right);
 
         /// <summary>
         /// An event recognizer that recognizes the mouse drag event while the middle mouse
         /// button is pressed.
         /// </summary>
-        public static readonly IEventFilter MouseMiddleDragged = new ButtonDragRecognizer(MouseEventKind.Dragged, MouseButtons.Middle);
+        public static readonly IEventFilter MouseMiddleDragged = new ButtonDragRecognizer(MouseEventKind.Dragged, MouseButtonFlags.Middle);
 
         /// <summary>
         /// Event recognizer for repeated mouse clicks (a click count greater than one) of exactly
@@ -173,9 +173,9 @@ namespace zaldaNia.Canvas.Input
         /// </summary>
         internal class DoubleClickRecognizer : IEventFilter
         {
-            private readonly MouseButtons button;
+            private readonly MouseButtonFlags button;
 
-            public DoubleClickRecognizer(MouseButtons button)
+            public DoubleClickRecognizer(MouseButtonFlags button)
             {
                 this.button = button;
             }
@@ -257,7 +257,7 @@ namespace zaldaNia.Canvas.Input
             {
                 // A lost capture only counts as "during a drag" when the event reports changed
                 // buttons. A capture lost with no buttons involved is ignored.
-                return args.EventType == MouseEventKind.LostCapture && args.ChangedButtons != MouseButtons.None;
+                return args.EventType == MouseEventKind.LostCapture && args.ChangedButtons != MouseButtonFlags.None;
             }
 
             public bool Filter(object eventSource, EventArgs eventArgs)
@@ -301,17 +301,17 @@ namespace zaldaNia.Canvas.Input
         /// </summary>
         private class ButtonEventRecognizer : IEventFilter
         {
-            private readonly MouseButtons requiredButtons;
-            private readonly MouseButtons excludedButtons;
+            private readonly MouseButtonFlags requiredButtons;
+            private readonly MouseButtonFlags excludedButtons;
             private readonly MouseEventKind eventType;
 
 
-            public ButtonEventRecognizer(MouseEventKind eventType, MouseButtons requiredButtons)
-                : this(eventType, requiredButtons, MouseButtons.None)
+            public ButtonEventRecognizer(MouseEventKind eventType, MouseButtonFlags requiredButtons)
+                : this(eventType, requiredButtons, MouseButtonFlags.None)
             {
             }
 
-            public ButtonEventRecognizer(MouseEventKind eventType, MouseButtons requiredButtons, MouseButtons excludedButtons)
+            public ButtonEventRecognizer(MouseEventKind eventType, MouseButtonFlags requiredButtons, MouseButtonFlags excludedButtons)
             {
                 this.eventType = eventType;
                 this.requiredButtons = requiredButtons;
@@ -346,17 +346,17 @@ namespace zaldaNia.Canvas.Input
         /// </summary>
         private class ButtonDragRecognizer : IEventFilter
         {
-            private readonly MouseButtons requiredButtons;
-            private readonly MouseButtons excludedButtons;
+            private readonly MouseButtonFlags requiredButtons;
+            private readonly MouseButtonFlags excludedButtons;
             private readonly MouseEventKind eventType;
 
 
-            public ButtonDragRecognizer(MouseEventKind eventType, MouseButtons requiredButtons)
-                : this(eventType, requiredButtons, MouseButtons.None)
+            public ButtonDragRecognizer(MouseEventKind eventType, MouseButtonFlags requiredButtons)
+                : this(eventType, requiredButtons, MouseButtonFlags.None)
             {
             }
 
-            public ButtonDragRecognizer(MouseEventKind eventType, MouseButtons requiredButtons, MouseButtons excludedButtons)
+            public ButtonDragRecognizer(MouseEventKind eventType, MouseButtonFlags requiredButtons, MouseButtonFlags excludedButtons)
             {
                 this.eventType = eventType;
                 this.requiredButtons = requiredButtons;
@@ -662,7 +662,7 @@ namespace zaldaNia.Canvas.Input
         {
             // This returns a delegate bound to the given instance, so later calls go to that same
             // filter object. A null instance throws here instead of when the delegate is invoked.
-            return instance.Filter;
+            return instance.Accepts;
         }
 
         /// <summary>

@@ -6,7 +6,7 @@ namespace zaldaNia.Canvas.Input {
   /// <summary>
   /// Provides the data an event handler needs to determine how an input event is to be interpreted.
   /// </summary>
-  public class InputEventArgs2 {
+  public class InputEventArgs {
     /// <summary>
     /// All fields are immutable after construction.
     /// </summary>
@@ -15,7 +15,7 @@ namespace zaldaNia.Canvas.Input {
     /// A null location means the event has no position, as when the shorter constructor is used.
     /// </summary>
     private readonly PointD? location;
-    private readonly InputPhase type;
+    private readonly FeedbackType type;
     private readonly object tag;
 
     /// <summary>
@@ -25,7 +25,7 @@ namespace zaldaNia.Canvas.Input {
     /// <param name="location">See <see cref="Location">Location</see>.</param>
     /// <param name="context">See <see cref="Context">Context</see>.</param>
     /// <param name="tag">See <see cref="Tag"/>.</param>
-    public InputEventArgs2([CanBeNull] IInputModeContext context, InputPhase type, PointD? location, [CanBeNull] object tag) {
+    public InputEventArgs([CanBeNull] IInputModeContext context, FeedbackType type, PointD? location, [CanBeNull] object tag) {
       // Context and tag may each be null. No argument is validated.
       this.context = context;
       this.type = type;
@@ -39,7 +39,7 @@ namespace zaldaNia.Canvas.Input {
     /// <param name="type">See <see cref="Type">Type</see>.</param>
     /// <param name="context">See <see cref="Context">Context</see>.</param>
     /// <param name="tag">See <see cref="Tag"/>.</param>
-    public InputEventArgs2([CanBeNull] IInputModeContext context, InputPhase type, [CanBeNull] object tag) : this(context, type, null, tag) { }
+    public InputEventArgs([CanBeNull] IInputModeContext context, FeedbackType type, [CanBeNull] object tag) : this(context, type, null, tag) { }
     
     /// <summary>
     /// Gets the context if there is one, if not <code>null</code> is returned.
@@ -59,7 +59,7 @@ namespace zaldaNia.Canvas.Input {
     /// <summary>
     /// Gets the type of the object to be interpreted.
     /// </summary>
-    public InputPhase Type {
+    public FeedbackType Type {
       get { return type; }
     }
 
@@ -74,7 +74,7 @@ namespace zaldaNia.Canvas.Input {
     /// <summary>
     /// Defines in which phase of an action an input event occurs.
     /// </summary>
-    public enum InputPhase {
+    public enum FeedbackType {
       /// <summary>
       /// Not yet defined.
       /// </summary>

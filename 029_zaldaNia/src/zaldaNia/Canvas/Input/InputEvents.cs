@@ -106,7 +106,7 @@ namespace zaldaNia.Canvas.Input
   /// <summary>
   /// A delegate for pointer events.
   /// </summary>
-  public delegate void PointerEventHandler( object sender, PointerEventArgs me );
+  public delegate void PointerEventHandler( object sender, MouseInputEventArgs me );
 
   /// <summary>
   /// A delegate for events concerning an item.

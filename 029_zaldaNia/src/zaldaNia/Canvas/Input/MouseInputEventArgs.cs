@@ -15,9 +15,9 @@ namespace zaldaNia.Canvas.Input
         private readonly MouseEventKind eventType;
         private readonly PointD location;
 		private readonly int clickCount;
-		private readonly MouseButtons buttonChanged;
+		private readonly MouseButtonFlags buttonChanged;
         private readonly ModifierKeys modifierChanged;
-        private readonly MouseButtons buttonState;
+        private readonly MouseButtonFlags buttonState;
         /// <summary>
         /// ModifierKeys is a flags enum, so the state can hold several keys at once, for example
         /// Control and Shift together.
@@ -35,7 +35,7 @@ namespace zaldaNia.Canvas.Input
 		///<param name = "buttonState">The mouse button state after processing this event.</param>
 		///<param name = "modifierState">Modifier key state after processing this event.</param>
 		public MouseInputEventArgs(MouseEventKind eventType, PointD location,
-			MouseButtons buttonChanged, ModifierKeys modifierChanged, MouseButtons buttonState, ModifierKeys modifierState)
+			MouseButtonFlags buttonChanged, ModifierKeys modifierChanged, MouseButtonFlags buttonState, ModifierKeys modifierState)
 		{
             // Events built through this constructor report a ClickCount and a WheelDelta of 0.
             this.eventType = eventType;
@@ -60,7 +60,7 @@ namespace zaldaNia.Canvas.Input
 		///<param name = "mouseWheelDelta">The mouse wheel rotation since the last event.</param>
 		///<param name = "clickCount">The number of successive mouse clicks.</param>
 		public MouseInputEventArgs(MouseEventKind eventType, PointD location, 
-            MouseButtons buttonChanged, ModifierKeys modifierChanged, MouseButtons buttonState, ModifierKeys modifierState, int mouseWheelDelta, int clickCount)
+            MouseButtonFlags buttonChanged, ModifierKeys modifierChanged, MouseButtonFlags buttonState, ModifierKeys modifierState, int mouseWheelDelta, int clickCount)
 		{
             // mouseWheelDelta comes before clickCount. Both are int, so arguments passed in
             // swapped order still compile.
@@ -126,7 +126,7 @@ namespace zaldaNia.Canvas.Input
 		/// Getter for the ChangedButtons property.
 		///</summary>
 		///<value> All mouse buttons changed as of this event.</value>
-        public MouseButtons ChangedButtons
+        public MouseButtonFlags ChangedButtons
 		{
 			get { return buttonChanged; }
 		}
@@ -143,8 +143,8 @@ namespace zaldaNia.Canvas.Input
 		///<summary>
 		/// Getter for the ButtonPressedState property.
 		///</summary>
-		///<value> The set of <see cref="MouseButtons"/> that were pressed at the time this event occurred.</value>
-        public MouseButtons ButtonPressedState
+		///<value> The set of <see cref="MouseButtonFlags"/> that were pressed at the time this event occurred.</value>
+        public MouseButtonFlags ButtonPressedState
 		{
 			get { return buttonState; }
 		}

@@ -16,7 +16,7 @@ namespace zaldaNia.Canvas.Input
     /// It supplies a state machine and pre-configured input event recognizers to base subsequent recognizers on.
     /// It handles queued input events and cursor changes automatically.
     /// </remarks>
-    public class StateMachineInputMode : InputMode
+    public class StateMachineInputMode : InputModeBase
     {
         #region Additional Events
 
@@ -48,7 +48,7 @@ namespace zaldaNia.Canvas.Input
         /// <summary>
         /// The last mouse event that has been processed.
         /// </summary>
-        public Mouse2DEventArgs LastMouse2DEventArgs
+        public MouseInputEventArgs LastMouse2DEventArgs
         {
             get
             {
@@ -69,7 +69,7 @@ namespace zaldaNia.Canvas.Input
 
         /// <summary>
         /// The global Location of the last received event.
-        /// If the last event was of type Mouse2DEventArgs/Touch2DEventArgs this property returns the value of the events Location Property.
+        /// If the last event was of type MouseInputEventArgs/Touch2DEventArgs this property returns the value of the events Location Property.
         /// In all other cases, the default is the last recorded one.
         /// </summary>
         public PointD LastEventLocation
@@ -106,7 +106,7 @@ namespace zaldaNia.Canvas.Input
         /// <summary>
         /// Recognizer that determines which mouse and touch events update <see cref="LastPrimaryLocation"/>.
         /// </summary>
-        public IEventRecognizer PrimaryMoveEventRecognizer
+        public IEventFilter PrimaryMoveEventRecognizer
         {
             get
             {
@@ -181,66 +181,66 @@ namespace zaldaNia.Canvas.Input
         /// The cursor to set when the transition is fired
         /// </param>
         /// <returns>The action for the transition</returns>
-        protected InputAction CreatePreferredCursorTransition(System.Windows.Input.Cursor cursor)
+        protected TransitionHandler CreatePreferredCursorTransition(System.Windows.Input.Cursor cursor)
         {
             // The cursor is captured when the action is created, so each transition keeps its own
             // cursor.
-            return new InputAction(transition => { PreferredCursor = cursor; });
+            return new TransitionHandler(transition => { PreferredCursor = cursor; });
         }
 
-        protected InputAction ResetPreferredCursorTransition
+        protected TransitionHandler ResetPreferredCursorTransition
         {
             get
             {
-                return new InputAction(OnResetPreferredCursor);
+                return new TransitionHandler(OnResetPreferredCursor);
             }
         }
 
-        protected InputAction RequestMouseTransition
+        protected TransitionHandler RequestMouseTransition
         {
             get
             {
-                return new InputAction(OnRequestMouse);
+                return new TransitionHandler(OnRequestMouse);
             }
         }
 
-        protected InputAction RequestKeyboardTransition
+        protected TransitionHandler RequestKeyboardTransition
         {
             get
             {
-                return new InputAction(OnRequestKeyboard);
+                return new TransitionHandler(OnRequestKeyboard);
             }
         }
 
-        protected InputAction RequestTouchTransition
+        protected TransitionHandler RequestTouchTransition
         {
             get
             {
-                return new InputAction(OnRequestTouch);
+                return new TransitionHandler(OnRequestTouch);
             }
         }
 
-        protected InputAction ReleaseMouseTransition
+        protected TransitionHandler ReleaseMouseTransition
         {
             get
             {
-                return new InputAction(OnReleaseMouse);
+                return new TransitionHandler(OnReleaseMouse);
             }
         }
 
-        protected InputAction ReleaseKeyboardTransition
+        protected TransitionHandler ReleaseKeyboardTransition
         {
             get
             {
-                return new InputAction(OnReleaseKeyboard);
+                return new TransitionHandler(OnReleaseKeyboard);
             }
         }
 
-        protected InputAction ReleaseTouchTransition
+        protected TransitionHandler ReleaseTouchTransition
         {
             get
             {
-                return new InputAction(OnReleaseTouch);
+                return new TransitionHandler(OnReleaseTouch);
             }
         }
 
@@ -360,75 +360,75 @@ namespace zaldaNia.Canvas.Input
             return u;
         }
 
-        protected EventPredicate CancelEventRecognizer
+        protected EventFilterPredicate CancelEventRecognizer
         {
             get
             {
-                return new EventPredicate(IsCancelEvent);
+                return new EventFilterPredicate(IsCancelEvent);
             }
         }
 
-        protected EventPredicate EnabledEventRecognizer
+        protected EventFilterPredicate EnabledEventRecognizer
         {
             get
             {
-                return new EventPredicate(IsEnabledEvent);
+                return new EventFilterPredicate(IsEnabledEvent);
             }
         }
 
-        protected EventPredicate DisabledEventRecognizer
+        protected EventFilterPredicate DisabledEventRecognizer
         {
             get
             {
-                return new EventPredicate(IsDisabledEvent);
+                return new EventFilterPredicate(IsDisabledEvent);
             }
         }
 
-        protected EventPredicate StopEventRecognizer
+        protected EventFilterPredicate StopEventRecognizer
         {
             get
             {
-                return new EventPredicate(IsStopEvent);
+                return new EventFilterPredicate(IsStopEvent);
             }
         }
 
-        protected EventPredicate CanRequestMutexRecognizer
+        protected EventFilterPredicate CanRequestMutexRecognizer
         {
             get
             {
-                return new EventPredicate(IsMutexRequestable);
+                return new EventFilterPredicate(IsMutexRequestable);
             }
         }
 
-        protected EventPredicate MutexLostRecognizer
+        protected EventFilterPredicate MutexLostRecognizer
         {
             get
             {
-                return new EventPredicate(IsMutexLostEvent);
+                return new EventFilterPredicate(IsMutexLostEvent);
             }
         }
 
-        protected EventPredicate MutexAcquiredRecognizer
+        protected EventFilterPredicate MutexAcquiredRecognizer
         {
             get
             {
-                return new EventPredicate(IsMutexAcquiredEvent);
+                return new EventFilterPredicate(IsMutexAcquiredEvent);
             }
         }
 
-        protected EventPredicate CanvasEditableEnabledRecognizer
+        protected EventFilterPredicate CanvasEditableEnabledRecognizer
         {
             get
             {
-                return new EventPredicate(IsCanvasEditableEnabled);
+                return new EventFilterPredicate(IsCanvasEditableEnabled);
             }
         }
 
-        protected EventPredicate CanvasEditableDisabledRecognizer
+        protected EventFilterPredicate CanvasEditableDisabledRecognizer
         {
             get
             {
-                return new EventPredicate(IsCanvasEditableDisabled);
+                return new EventFilterPredicate(IsCanvasEditableDisabled);
             }
         }
 
@@ -464,30 +464,30 @@ namespace zaldaNia.Canvas.Input
             return false;
         }
 
-        protected InputAction RequestMutexTransition
+        protected TransitionHandler RequestMutexTransition
         {
             get
             {
-                return new InputAction(OnRequestMutex);
+                return new TransitionHandler(OnRequestMutex);
             }
         }
 
-        protected InputAction ReleaseMutexTransition
+        protected TransitionHandler ReleaseMutexTransition
         {
             get
             {
-                return new InputAction(OnReleaseMutex);
+                return new TransitionHandler(OnReleaseMutex);
             }
         }
 
-        public InputAction CreateInputFeedbackTransition(InputActionInfo.InputActionType actionType, object tag)
+        public TransitionHandler CreateInputFeedbackTransition(InputEventArgs.FeedbackType actionType, object tag)
         {
-            return new InputAction(
+            return new TransitionHandler(
                 transition =>
                     {
                         // LastEventLocation is read when the transition fires, not when it is
                         // created, so the feedback marks the most recent event position.
-                        CanvasControl.InputFeedbackCommand.Execute(new InputActionInfo(InputModeContext,
+                        CanvasControl.InputFeedbackCommand.Execute(new InputEventArgs(InputModeContext,
                                                                                                       actionType,
                                                                                                       LastEventLocation,
                                                                                                       tag),
@@ -496,9 +496,9 @@ namespace zaldaNia.Canvas.Input
         }
 
         [NotNull]
-        protected InputAction CreateTimerStartTransition(TimeSpan ellapseDuration, int timerId)
+        protected TransitionHandler CreateTimerStartTransition(TimeSpan ellapseDuration, int timerId)
         {
-            return new InputAction(
+            return new TransitionHandler(
                 transition =>
                     {
                         // Starting a timer again with the same id reuses and restarts the existing
@@ -539,10 +539,10 @@ namespace zaldaNia.Canvas.Input
         }
 
         [NotNull]
-        protected InputAction CreateTimerStopTransition(int timerId)
+        protected TransitionHandler CreateTimerStopTransition(int timerId)
         {
             // Stopping an id that has no running timer does nothing.
-            return new InputAction(transition =>
+            return new TransitionHandler(transition =>
                     {
                         DispatcherTimer timer;
                         if (timers.TryGetValue(timerId, out timer))
@@ -554,9 +554,9 @@ namespace zaldaNia.Canvas.Input
         }
 
         [NotNull]
-        protected EventPredicate CreateTimerEventRecognizer(int timerId)
+        protected EventFilterPredicate CreateTimerEventRecognizer(int timerId)
         {
-            return new EventPredicate((source, ea) =>
+            return new EventFilterPredicate((source, ea) =>
                                                    {
                                                        // Only timer events that this mode feeds to itself
                                                        // match. A TimerEventArgs from any other source is
@@ -607,16 +607,16 @@ namespace zaldaNia.Canvas.Input
         /// Override point for adding transitions. The base machine has no transitions of its own
         /// apart from the ones leading out of the stopped and canceled states.
         /// </summary>
-        protected virtual void ConfigureStateMachine(StateMachine machine, State startState, State canceledState, State stoppedState, State finishedState)
+        protected virtual void ConfigureMachine(StateMachine machine, State startState, State canceledState, State stoppedState, State finishedState)
         {
         }
 
-        private void OnMouse2DEvent(object source, Mouse2DEventArgs eventArgs)
+        private void OnMouse2DEvent(object source, MouseInputEventArgs eventArgs)
         {
             // The primary location is recorded when the event arrives, before it is queued. A
             // transition that reads it while earlier events are still queued therefore already
             // sees the newer position.
-            if (PrimaryMoveEventRecognizer.IsRecognized(source, eventArgs))
+            if (PrimaryMoveEventRecognizer.Accepts(source, eventArgs))
             {
                 LastPrimaryLocation = eventArgs.Location;
             }
@@ -625,14 +625,14 @@ namespace zaldaNia.Canvas.Input
 
         private void OnTouch2DEvent(object source, Touch2DEventArgs eventArgs)
         {
-            if (PrimaryMoveEventRecognizer.IsRecognized(source, eventArgs))
+            if (PrimaryMoveEventRecognizer.Accepts(source, eventArgs))
             {
                 LastPrimaryLocation = eventArgs.Location;
             }
             Run(source, eventArgs);
         }
 
-        private void OnCompoundKeyEvent(object source, CompoundKeyEventArgs eventArgs)
+        private void OnCompoundKeyEvent(object source, CanvasKeyEventArgs eventArgs)
         {
             Run(source, eventArgs);
         }
@@ -694,7 +694,7 @@ namespace zaldaNia.Canvas.Input
         private bool running;
         private int generation;
         private PointD lastPrimaryLocation;
-        private IEventRecognizer primaryMoveEventRecognizer;
+        private IEventFilter primaryMoveEventRecognizer;
 
         /// <summary>
         /// Starts at the origin, and only mouse and touch events change it.
@@ -706,15 +706,15 @@ namespace zaldaNia.Canvas.Input
         /// the first mouse event.
         /// </summary>
         [Obsolete("Use corresponding property instead")]
-        protected Mouse2DEventArgs lastMouse2DEventArgs = new Mouse2DEventArgs(MouseAction.None, new PointD(-1, -1), MouseButton.None, System.Windows.Input.ModifierKeys.None, MouseButton.None, System.Windows.Input.ModifierKeys.None);
+        protected MouseInputEventArgs lastMouse2DEventArgs = new MouseInputEventArgs(MouseEventKind.None, new PointD(-1, -1), MouseButtonFlags.None, System.Windows.Input.ModifierKeys.None, MouseButtonFlags.None, System.Windows.Input.ModifierKeys.None);
 
         /// <summary>
         /// A touch placeholder at (-1, -1) so that the property returns a value before the first
         /// touch event.
         /// </summary>
-        private Touch2DEventArgs lastTouch2DEventArgs = new Touch2DEventArgs(TouchAction.None, new PointD(-1, -1), new TouchContact(0, null));
+        private Touch2DEventArgs lastTouch2DEventArgs = new Touch2DEventArgs(PointerEventKind.None, new PointD(-1, -1), new TouchContact(0, null));
         [Obsolete]
-        protected System.EventArgs lastEventArgs = new Mouse2DEventArgs(MouseAction.None, new PointD(-1, -1), MouseButton.None, System.Windows.Input.ModifierKeys.None, MouseButton.None, System.Windows.Input.ModifierKeys.None);
+        protected System.EventArgs lastEventArgs = new MouseInputEventArgs(MouseEventKind.None, new PointD(-1, -1), MouseButtonFlags.None, System.Windows.Input.ModifierKeys.None, MouseButtonFlags.None, System.Windows.Input.ModifierKeys.None);
         /// <summary>
         /// FIFO queue. Events raised while the queue is being processed, for example from
         /// transition actions or StateEntered handlers, are appended here and handled after the
@@ -745,10 +745,10 @@ namespace zaldaNia.Canvas.Input
             // By default, mouse moves and primary touch down, move, up and enter update
             // LastPrimaryLocation. A mouse drag does not.
             PrimaryMoveEventRecognizer =
-                EventRecognizers.Or(new IEventRecognizer[] { MouseEvents.MouseMoved, TouchEvents.TouchDownPrimary,
-                                                                TouchEvents.TouchMovedPrimary,
-                                                                TouchEvents.TouchUpPrimary,
-                                                                TouchEvents.TouchEnteredPrimary });
+                RecognizerFactory.AnyOf(new IEventFilter[] { MouseRecognizers.MouseMoved, TouchRecognizers.TouchDownPrimary,
+                                                                TouchRecognizers.TouchMovedPrimary,
+                                                                TouchRecognizers.TouchUpPrimary,
+                                                                TouchRecognizers.TouchEnteredPrimary });
         }
 
         #endregion
@@ -785,7 +785,7 @@ namespace zaldaNia.Canvas.Input
 
                             // The last event and its location are recorded before the machine
                             // runs, so transitions for this event already see it.
-                            Mouse2DEventArgs me2da = ea as Mouse2DEventArgs;
+                            MouseInputEventArgs me2da = ea as MouseInputEventArgs;
                             if (me2da != null)
                             {
                                 lastMouse2DEventArgs = me2da;
@@ -868,7 +868,7 @@ namespace zaldaNia.Canvas.Input
                     machineConfigured = true;
                     // The start state is passed as the finished state as well, so finishing brings
                     // the machine back to its start.
-                    ConfigureStateMachine(machine, StartState, CanceledState, StoppedState, StartState);
+                    ConfigureMachine(machine, StartState, CanceledState, StoppedState, StartState);
                     CanceledState.StateEntered += OnCanceledStateEntered;
                     StoppedState.StateEntered += OnStoppedStateEntered;
                 }
@@ -879,19 +879,19 @@ namespace zaldaNia.Canvas.Input
 
         #region Arc 12
 
-        private readonly Mouse2DEventHandler mouseHandler;
-        private readonly Touch2DEventHandler touchHandler;
-        private readonly CompoundKeyEventHandler keyHandler;
+        private readonly PointerEventHandler mouseHandler;
+        private readonly TapEventHandler touchHandler;
+        private readonly CanvasInputEventHandler keyHandler;
         private readonly RoutedPropertyChangedEventHandler<bool> editableChangedHandler;
 
         /// <summary>
         /// Binds this input mode to its canvas.
         /// </summary>
-        public override void Install(InputModeContext2 context)
+        public override void Install(IInputModeContext context)
         {
             base.Install(context);
             // Subscribing needs Canvas, so base.Install has to run first.
-            SubscribeCanvasEvents();
+            RegisterCanvasEvents();
         }
 
         /// <summary>
@@ -968,16 +968,16 @@ namespace zaldaNia.Canvas.Input
         /// <summary>
         /// Unbinds this input mode from its current canvas.
         /// </summary>
-        public override void Uninstall(InputModeContext2 context)
+        public override void Uninstall(IInputModeContext context)
         {
             // Timers are invalidated before unsubscribing, so a tick that fires later does not
             // drive the machine of an uninstalled mode.
             generation++;
-            UnsubscribeCanvasEvents();
+            UnregisterCanvasEvents();
             base.Uninstall(context);
         }
 
-        protected virtual void SubscribeCanvasEvents()
+        protected virtual void RegisterCanvasEvents()
         {
             // Requires an installed mode, because Canvas is used without a null check. The event
             // list must stay identical to the one in UnsubscribeCanvasEvents.
@@ -1020,7 +1020,7 @@ namespace zaldaNia.Canvas.Input
             Run(source, eventArgs);
         }
 
-        protected virtual void UnsubscribeCanvasEvents()
+        protected virtual void UnregisterCanvasEvents()
         {
             // These removals must mirror SubscribeCanvasEvents exactly. Any handler left attached
             // would keep feeding events after uninstall.

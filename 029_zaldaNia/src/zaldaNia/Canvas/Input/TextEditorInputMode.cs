@@ -12,6 +12,7 @@ using System.Windows.Media;
 using zaldaNia.Support.Annotations;
 using zaldaNia.Canvas.Geometry;
 using zaldaNia.Canvas.Geometry.Structs;
+using Size = System.Windows.Size;
 
 namespace zaldaNia.Canvas.Input
 {

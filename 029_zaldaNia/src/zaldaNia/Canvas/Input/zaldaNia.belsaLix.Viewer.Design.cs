@@ -143,7 +143,6 @@ namespace zaldaNia.Canvas.Input
         bool Filter(object eventSource, EventArgs eventArg);
     }
 
-    public delegate void TapEventHandler(object sender, Touch2DEventArgs te);
 
     /// <summary>
     /// The result is never null, so return an empty collection when there are no handles.
@@ -189,18 +188,6 @@ namespace zaldaNia.Canvas.Input
         bool SnapToGrid([NotNull] IInputModeContext context, T item, [NotNull] IMutablePoint point, SnapPolicy xSnapPolicy, SnapPolicy ySnapPolicy);
     }
 
-    /// <summary>
-    /// Every callback after InitializeResize receives the original bounds again, so an
-    /// implementation does not have to keep them between calls.
-    /// </summary>
-    public interface IResizeGesture
-    {
-        global::zaldaNia.Canvas.Geometry.IRectangle Bounds { get; }
-        void InitializeResize([NotNull] IInputModeContext inputModeContext);
-        bool HandleResize([NotNull] IInputModeContext inputModeContext, RectD originalBounds, RectD newBounds);
-        void CancelResize([NotNull] IInputModeContext inputModeContext, RectD originalBounds);
-        void ResizeFinished([NotNull] IInputModeContext inputModeContext, RectD originalBounds, RectD newBounds);
-    }
 
     /// <summary>
     /// Both members may be null, so check them before use.
@@ -213,19 +200,6 @@ namespace zaldaNia.Canvas.Input
         IInputMode ParentInputMode { get; }
     }
 
-    /// <summary>
-    /// As with resizing, each call after InitializeDrag carries the original location, so
-    /// cancelling can restore it without cached state.
-    /// </summary>
-    public interface IDragGesture
-    {
-        [NotNull]
-        IPoint Location { get; }
-        void InitializeDrag([NotNull] IInputModeContext inputModeContext);
-        bool HandleMove([NotNull] IInputModeContext inputModeContext, PointD originalLocation, PointD newLocation);
-        void CancelDrag([NotNull] IInputModeContext inputModeContext, PointD originalLocation);
-        void DragFinished([NotNull] IInputModeContext inputModeContext, PointD originalLocation, PointD newLocation);
-    }
 
     public interface IHandle : IDragGesture
     {
@@ -236,51 +210,13 @@ namespace zaldaNia.Canvas.Input
 
     public delegate bool EventFilterPredicate(object eventSource, EventArgs eventArg);
 
-    /// <summary>
-    /// Controller can only be set, so a mode cannot hand back the controller it was given.
-    /// PreferredCursor may be null.
-    /// </summary>
-    public interface IToggleableInputMode : IInputMode
-    {
-        bool Enabled { get; set; }
-        [CanBeNull]
-        Cursor PreferredCursor { get; }
-        MutexController Controller { set; }
-    }
 
-    public delegate void CanvasInputEventHandler(object sender, CanvasKeyEventArgs args);
 }
 
 namespace zaldaNia.Canvas.Model
 {
-    /// <summary>
-    /// Count and the indexer let callers read entries at random, not only enumerate them in order.
-    /// </summary>
-    [System.Reflection.Obfuscation(StripAfterObfuscation = false, Exclude = true, ApplyToMembers = true)]
-    public interface IListEnumerable<T> : IEnumerable<T>
-    {
-        int Count { get; }
-        T this[int i] { get; }
-    }
 
-    public enum ShowFocusPolicy
-    {
-        Always = 0,
-        WhenFocused = 1
-    }
 
-    /// <summary>
-    /// Every value is queried with the paint context, so gap shape, direction, offset and spacing
-    /// may differ from one paint to the next.
-    /// </summary>
-    public interface IPathGapStrategy
-    {
-        GapShape GetGapShape(IPaintContext context);
-        FlowOrientation GetFlowDirection(IPaintContext context);
-        double GetGapOffset(IPaintContext context);
-        double GetGapSpacing(IPaintContext context);
-        void ApplyGap(IPaintContext context, GeometryPath path, PointD startPoint, PointD endPoint, double gapLength);
-    }
 
     /// <summary>
     /// Removal is a separate call from assigning through the indexer.
@@ -293,11 +229,6 @@ namespace zaldaNia.Canvas.Model
 
     public delegate V KeyValueMapper<K, V>(K key);
 
-    public interface ICanvasObjectWrapper<T>
-    {
-        T Item { get; }
-        IList<CanvasObject> CanvasObjects { get; }
-    }
 
     public interface ICanvasInstallContext : ILookupSource
     {

@@ -3,5 +3,5 @@ namespace zaldaNia.Canvas.Model {
   /// <summary>
   /// A delegate for handlers of selection changes.
   /// </summary>
-  public delegate void SelectionChangedHandler<T>(object source, SelectionEventArgs<T> evt);
+  public delegate void SelectionChangedHandler<T>(object source, ItemEventArgs<T> evt);
 }

@@ -1,6 +1,6 @@
 using System.Reflection;
 
-namespace zaldaNia.Graph.Styles
+namespace zaldaNia.jalsaTro.UI.Drawing
 {
     /// <summary>
     /// Represents possible arrow heads.

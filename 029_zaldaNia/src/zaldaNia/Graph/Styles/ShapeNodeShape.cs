@@ -1,6 +1,6 @@
 using System.Reflection;
 
-namespace zaldaNia.Graph.Styles;
+namespace zaldaNia.jalsaTro.UI.Drawing;
 
 /// <summary>
 /// Specifies the default shape of a shape node.

@@ -10,6 +10,7 @@ using zaldaNia.Support;
 using zaldaNia.Support.Extensions;
 using zaldaNia.Support.Windows;
 using System.Windows.Shapes;
+using Rectangle = System.Windows.Shapes.Rectangle;
 
 namespace zaldaNia.jalsaTro.UI.Drawing
 {

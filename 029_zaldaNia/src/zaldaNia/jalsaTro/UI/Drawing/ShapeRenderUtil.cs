@@ -7,6 +7,7 @@ using zaldaNia.Canvas.Geometry;
 using zaldaNia.Canvas.Geometry.Structs;
 using zaldaNia.Support.Extensions;
 using zaldaNia.Support.Windows;
+using Rectangle = System.Windows.Shapes.Rectangle;
 using Shape = System.Windows.Shapes.Shape;
 
 namespace zaldaNia.jalsaTro.UI.Drawing

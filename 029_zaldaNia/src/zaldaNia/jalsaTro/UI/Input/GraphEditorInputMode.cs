@@ -1061,7 +1061,7 @@ namespace zaldaNia.jalsaTro.UI.Input
       SizeD size;
 
       if (parameter is Size)
-        size = SizeD.FromWpfSize((Size)parameter);
+        size = SizeD.ConvertFrom((Size)parameter);
       else if (parameter is SizeD)
         size = (SizeD)parameter;
       else

@@ -12,6 +12,7 @@ using zaldaNia.Support;
 using zaldaNia.Support.Annotations;
 using zaldaNia.Support.Extensions;
 using zaldaNia.jalsaTro.UI.Model;
+using InputEventArgs = zaldaNia.Canvas.Input.InputEventArgs;
 
 namespace zaldaNia.jalsaTro.UI.Input
 {

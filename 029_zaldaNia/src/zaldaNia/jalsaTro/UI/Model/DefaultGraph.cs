@@ -7,9 +7,9 @@ namespace zaldaNia.jalsaTro.UI.Model
 {
   // <summary>
   // Default implementation of the graph model. It delegates the structure to an
-  // IGraph instance, raises change events, supports undo and manages defaults.
+  // IGraphModel instance, raises change events, supports undo and manages defaults.
   // </summary>
-  public class DefaultGraph : IGraphModel
+  public class DefaultGraph : IGraph
   {
     // Tag of nodes and ports that are created automatically to keep edges at edges alive.
     private static readonly object AutoCreatedTag;
@@ -17,7 +17,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// The structure owns all items. Every collection view built in the constructor wraps one of
     /// its collections, so changes made directly on it raise none of this class's events.
     /// </summary>
-    private readonly IGraph graphStructure;
+    private readonly IGraphModel graphStructure;
     private readonly zaldaNia.Canvas.Model.IObservableCollection<zaldaNia.Canvas.Model.IModelItem> collectionModel;
     private readonly DefaultGraph.CollectionView<INode, INode> nodes;
     private readonly DefaultGraph.CollectionView<IEdge, IEdge> edges;
@@ -59,14 +59,14 @@ namespace zaldaNia.jalsaTro.UI.Model
     // Creates a new DefaultGraph with all features activated but with an initially
     // empty graph structure.
     // </summary>
-    public DefaultGraph() : this((IGraph)new DefaultGraphStructure())
+    public DefaultGraph() : this((IGraphModel)new DefaultGraphStructure())
     {
     }
 
     // <summary>
     // Creates a new DefaultGraph that uses the given graph structure.
     // </summary>
-    public DefaultGraph(IGraph graphStructure)
+    public DefaultGraph(IGraphModel graphStructure)
     {
       // Checked before any view is built, because every view below reads from the structure's
       // collections.
@@ -207,7 +207,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     // <summary>
     // The graph structure that is used to maintain the structure of the graph.
     // </summary>
-    protected IGraph GraphStructure
+    protected IGraphModel GraphStructure
     {
       get { return graphStructure; }
     }
@@ -581,7 +581,7 @@ namespace zaldaNia.jalsaTro.UI.Model
       }
       // When no candidate is found, a fresh port is added using the owner's default location
       // parameter and style. The added port is recorded for undo by AddPort.
-      return port ?? AddPort(target, GraphExtensions.GetPortLocationParameter((IGraphModel)this, target), GraphExtensions.GetPortStyle(this, target), null);
+      return port ?? AddPort(target, GraphExtensions.GetPortLocationParameter((IGraph)this, target), GraphExtensions.GetPortStyle(this, target), null);
     }
 
     // <summary>
@@ -609,7 +609,7 @@ namespace zaldaNia.jalsaTro.UI.Model
         }
       }
       // Same fallback as for the target: a new port with the defaults for this owner kind.
-      return port ?? AddPort(source, GraphExtensions.GetPortLocationParameter((IGraphModel)this, source), GraphExtensions.GetPortStyle(this, source), null);
+      return port ?? AddPort(source, GraphExtensions.GetPortLocationParameter((IGraph)this, source), GraphExtensions.GetPortStyle(this, source), null);
     }
 
     // <summary>
@@ -1400,7 +1400,7 @@ namespace zaldaNia.jalsaTro.UI.Model
             // An edge that itself has edges attached to its ports is removed with its attached
             // edges moved to a surviving port. The port being removed is passed as the preferred
             // survivor.
-            if (GraphExtensions.GetDegree((IGraphModel)this, (IPortOwner) e) > 0)
+            if (GraphExtensions.GetDegree((IGraph)this, (IPortOwner) e) > 0)
             {
               survivor = this.RemoveEdgeKeepingPorts(e, port);
             } else
@@ -2073,7 +2073,7 @@ namespace zaldaNia.jalsaTro.UI.Model
         IPort sourcePort = edge.SourcePort, targetPort = edge.TargetPort;
         // Edges that carry edges on their own ports need the tree removal, which moves those edges
         // to a survivor instead of leaving them dangling.
-        if (GraphExtensions.GetDegree((IGraphModel)this, (IPortOwner) edge) > 0)
+        if (GraphExtensions.GetDegree((IGraph)this, (IPortOwner) edge) > 0)
         {
           this.RemoveEdgeKeepingPorts(edge, null);
         } else
@@ -2124,7 +2124,7 @@ namespace zaldaNia.jalsaTro.UI.Model
       {
         // Still in use, so the survivor is returned. The caller is expected to remove the helper
         // node once its own work is done.
-        if (GraphExtensions.GetDegree((IGraphModel)this, survivor) != 0)
+        if (GraphExtensions.GetDegree((IGraph)this, survivor) != 0)
           return survivor;
 
         INode owner = (INode) survivor.Owner;
@@ -2648,9 +2648,9 @@ namespace zaldaNia.jalsaTro.UI.Model
 
       public bool HasLookup(System.Type t)
       {
-        // IGraphModel is always decoratable, because those decorations go to the graph's own
+        // IGraph is always decoratable, because those decorations go to the graph's own
         // chain.
-        if (t == typeof(IGraphModel))
+        if (t == typeof(IGraph))
         {
           return true;
         } else
@@ -2669,12 +2669,12 @@ namespace zaldaNia.jalsaTro.UI.Model
 
       public void RegisterLookup(System.Type t, zaldaNia.Support.IChainedLookup lookup)
       {
-        if (t == typeof(IGraphModel))
+        if (t == typeof(IGraph))
         {
           graph.AddLookup(lookup);
         } else
         {
-          // Without a registry further down, only IGraphModel can be decorated. Other types are
+          // Without a registry further down, only IGraph can be decorated. Other types are
           // rejected.
           if (registry == null)
           {
@@ -2688,7 +2688,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 
       public void UnregisterLookup(System.Type t, zaldaNia.Support.IChainedLookup lookup)
       {
-        if (t == typeof(IGraphModel))
+        if (t == typeof(IGraph))
         {
           graph.RemoveLookup(lookup);
         } else

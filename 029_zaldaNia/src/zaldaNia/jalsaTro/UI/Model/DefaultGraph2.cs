@@ -9,21 +9,21 @@ using zaldaNia.Canvas.Geometry.Structs;
 namespace zaldaNia.jalsaTro.UI.Model
 {
   /// <summary>
-  /// Default implementation of an <see cref="IGraph"/>.
+  /// Default implementation of an <see cref="IGraphModel"/>.
   /// </summary>
   /// <remarks>
   /// This class creates and holds the structural elements of the graph, namely <see cref="INode">nodes</see>, <see cref="IEdge">edges</see>, as well as
   /// <see cref="ILabel">labels</see>, <see cref="IPort">ports</see>, and <see cref="IBend">bends</see>.
   /// </remarks>
-  public class DefaultGraph2 : IGraph
+  public class DefaultGraphStructure : IGraphModel
   {
     private readonly IObservableCollection<IEdge> edgesCollection;
     private readonly IObservableCollection<INode> nodesCollection;
 
     /// <summary>
-    /// Creates a new instance of <see cref="DefaultGraph2"/>.
+    /// Creates a new instance of <see cref="DefaultGraphStructure"/>.
     /// </summary>
-    public DefaultGraph2()
+    public DefaultGraphStructure()
     {
       edgesCollection = new DefaultCollectionModel<IEdge>();
       nodesCollection = new DefaultCollectionModel<INode>();

@@ -8,7 +8,7 @@ namespace zaldaNia.jalsaTro.UI.Model
   /// <summary>
   /// A graph of nodes, edges, ports, bends and labels.
   /// </summary>
-  public interface IGraph
+  public interface IGraphModel
   {
     /// <summary>
     /// Gets the nodes.
