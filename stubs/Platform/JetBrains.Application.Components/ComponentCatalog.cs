@@ -1,6 +1,6 @@
 // Stand-in for the platform's component catalog: it finds the product's assemblies, works out which zones are active
 // (the environment zone, the zones it requires or extends, and those that enabled zone activators turn on; an activator
-// that takes parameters gets each one made by its own constructor without parameters), and lists
+// that takes parameters gets each one made the same way, a logger its own), and lists
 // the components ([ShellComponent]) and main methods ([PublicStaticIntMain]) whose namespace's zone marker requires
 // active zones only, and that need active zones only when they name zones of their own ([ZoneMarker(zones)]).
 using System;
@@ -49,13 +49,14 @@ namespace JetBrains.Application.Components
       MainMethods = included.SelectMany(StaticMethods).Where(IsMainMethod).ToList();
     }
 
-    /// <summary>An activator made with its constructor of the most parameters, each of them made by its own constructor
-    /// without parameters.</summary>
+    /// <summary>An activator made with its constructor of the most parameters, each of them made the same way (a logger
+    /// is the activator's).</summary>
     private static object CreateActivator(Type activator)
     {
       var constructor = activator.GetConstructors()
         .OrderByDescending(c => c.GetParameters().Length).First();
-      return constructor.Invoke(constructor.GetParameters().Select(p => Activator.CreateInstance(p.ParameterType)).ToArray());
+      return constructor.Invoke(constructor.GetParameters().Select(p => p.ParameterType == typeof(ILogger)
+        ? JetBrains.Util.Logging.Logger.GetLogger(activator) : CreateActivator(p.ParameterType)).ToArray());
     }
 
     /// <summary>False for a type that this runtime can't make, since its members name types that the runtime lacks (WPF's,

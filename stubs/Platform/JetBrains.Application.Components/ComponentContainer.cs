@@ -4,7 +4,8 @@
 // component that is of the parameter's type, created first), and calls the catalog's main methods the same way. A
 // component created on demand is created only when a parameter takes it. A container may instead take the parts of a
 // catalog set that bear an attribute, and be chained to a parent container that gives what it doesn't hold; a parameter
-// of IEnumerable<T> (or IImmutableEnumerable<T>, IReadyImmutableList<T>) takes all that fit T, here and above. A component that hides another is created in its place.
+// of IEnumerable<T> (or IImmutableEnumerable<T>, IReadyImmutableList<T>) takes all that fit T, here and above; an optional one
+// (IOptional<T>, Optional<T>) the first, or none. A component that hides another is created in its place.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -139,6 +140,8 @@ namespace JetBrains.Application.Components
       if (type == typeof(ShellPartCatalogSet) && myCatalog != null)
         return myCatalogSet ?? (myCatalogSet = new ShellPartCatalogSet(myCatalog));
 
+      if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(global::JetBrains.Application.Components.Optional<>))
+        return Activator.CreateInstance(type, new[] {AllOf(type.GetGenericArguments()[0]).FirstOrDefault()});
       if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(IOptional<>))
       {
         var optionalType = typeof(Optional<>).MakeGenericType(type.GetGenericArguments());

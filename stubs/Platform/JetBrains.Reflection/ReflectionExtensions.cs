@@ -23,6 +23,17 @@ namespace JetBrains.Reflection
       return null;
     }
 
+    /// <summary>As GetFieldOrPropertyValue; when the type has none, or reading it fails, what happens is as the choice
+    /// on an error says (thrown when none is given; else null).</summary>
+    public static object GetDynamicFieldOrProperty(this object target, string name, JetBrains.Util.OnError onError = null) =>
+      (onError ?? JetBrains.Util.OnError.Throw).Catch(() =>
+      {
+        for (var type = target.GetType(); type != null; type = type.BaseType)
+          if (type.GetField(name, AnyInstance) != null || type.GetProperty(name, AnyInstance) != null)
+            return target.GetFieldOrPropertyValue(name);
+        throw new InvalidOperationException($"{target.GetType().Name} has no field or property {name}");
+      });
+
     /// <summary>Sets the instance field or property of that name, public or not; throws InvalidOperationException when there is none.</summary>
     public static void SetDynamicFieldOrProperty(this object target, string name, object value)
     {

@@ -3,5 +3,16 @@ namespace JetBrains.TextControl.Transport
 {
   public struct DocOffsetAndVirtualRange
   {
+    public DocOffsetAndVirtualRange(DocOffsetAndVirtual start, DocOffsetAndVirtual end)
+    {
+      Start = start;
+      End = end;
+    }
+
+    /// <summary>Where the range starts (its anchor).</summary>
+    public DocOffsetAndVirtual Start { get; }
+
+    /// <summary>Where it ends (the caret's side).</summary>
+    public DocOffsetAndVirtual End { get; }
   }
 }

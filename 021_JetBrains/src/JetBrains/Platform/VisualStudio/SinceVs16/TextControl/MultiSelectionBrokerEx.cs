@@ -25,7 +25,7 @@ namespace JetBrains.Platform.VisualStudio.SinceVs16.TextControl
     )
     {
       // Snapshot taken before adding, so we can tell which old selections must be dropped.
-      var existingVsSelections = new System.Collections.Generic.JetHashSet<Selection>(broker.AllSelections);
+      var existingVsSelections = new System.Collections.Generic.HashSet<Selection>(broker.AllSelections);
       
       var newVsSelections = ranges
         .Select(range =>

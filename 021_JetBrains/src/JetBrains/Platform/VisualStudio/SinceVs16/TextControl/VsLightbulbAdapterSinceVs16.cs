@@ -20,7 +20,7 @@ namespace JetBrains.Platform.VisualStudio.SinceVs16.TextControl
   [ShellComponent]
   public class VsLightbulbAdapterSinceVs16 : VsLightbulbAdapter
   {
-    public VsLightbulbAdapterSinceVs16([NotNull] VsTextControlCreatorDevTen.TmpTextControlBackendFrontendMapping tmpTextControlBackendFrontendMapping,
+    public VsLightbulbAdapterSinceVs16([NotNull] SinceVs10.TextControl.VsTextControlCreatorDevTen.TmpTextControlBackendFrontendMapping tmpTextControlBackendFrontendMapping,
       [NotNull] Lazy<Optional<ISuggestedActionCategoryRegistryService>> suggestedActionCategoryRegistryService,
       [NotNull] Lazy<Optional<ILightBulbBroker>> lightBulbBroker,
       [NotNull] ILogger logger)

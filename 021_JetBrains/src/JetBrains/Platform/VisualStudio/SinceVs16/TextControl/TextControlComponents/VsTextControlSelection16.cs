@@ -26,7 +26,7 @@ namespace JetBrains.Platform.VisualStudio.SinceVs16.TextControl.TextControlCompo
       // single-selection handling.
       if (ranges.Length > 1 && envoy.VsTextView is ITextView2 textView)
       {
-        textView.MultiSelectionBroker.TrySetSelections(ranges);
+        textView.MultiSelectionBroker.TrySetSelections(ranges, null, null, null);
         // The broker is updated directly here, so a sync is requested afterwards to bring the rest
         // of the editor state in line.
         sync.RequestSyncIfAliveGuarded();
