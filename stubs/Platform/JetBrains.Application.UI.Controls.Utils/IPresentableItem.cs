@@ -8,6 +8,6 @@ namespace JetBrains.Application.UI.Controls.Utils
   {
     RichText RichText { get; set; }
 
-    IList<PresentableItemImage> Images { get; }
+    PresentableItemImageCollection Images { get; }
   }
 }

@@ -25,6 +25,6 @@ namespace JetBrains.Application.UI.Controls.Utils
 
     public RichText RichText { get; set; } = new RichText();
 
-    public IList<PresentableItemImage> Images { get; } = new List<PresentableItemImage>();
+    public PresentableItemImageCollection Images { get; } = new PresentableItemImageCollection();
   }
 }

@@ -13,6 +13,6 @@ namespace JetBrains.Application.UI.Controls.Utils
 
     public RichTextBlock RichText { get; }
 
-    public IList<PresentableItemImage> Images { get; } = new List<PresentableItemImage>();
+    public PresentableItemImageCollection Images { get; } = new PresentableItemImageCollection();
   }
 }

@@ -18,6 +18,9 @@ namespace JetBrains.Application.UI.Controls.Utils
       myHandlers.Add(new KeyValuePair<Type, Action<object, TItem, TNode, PresentationState>>(typeof(TValue),
         (value, item, node, state) => handler((TValue) value, item, node, state)));
 
+    /// <summary>Presents the value of the node into the item.</summary>
+    public void UpdateItem(object value, TNode node, TItem item, PresentationState state) => PresentObject(value, item, node, state);
+
     /// <summary>Presents the value into the item; false when no handler takes its type.</summary>
     public bool PresentObject(object value, TItem item, TNode node, PresentationState state)
     {

@@ -1,6 +1,8 @@
 // Stand-in for the platform's live tree model of items grouped by groupings: a node is made for each item that it takes,
 // and dropped (disposed) with the item; the filter, evaluated again each time one of its dependencies changes, tells which
-// nodes are shown; the items are guarded by the model's lock.
+// nodes are shown; the items are guarded by the model's lock. Each batch of changes to the items (the first fill too)
+// runs between BeforeInitialize and AfterInitialize, each node added or removed told as a child of the root; the
+// model may be suspended (nested) around changes.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -34,6 +36,58 @@ namespace JetBrains.Application.UI.TreeModels.New
 
     public Lifetime Lifetime { get; }
 
+    /// <summary>The node above the items' nodes.</summary>
+    public ITreeModelNode Root { get; } = new LiveTreeModelNode(null);
+
+    private int mySuspended;
+
+    public void Suspend()
+    {
+      if (++mySuspended == 1)
+        OnSuspended();
+    }
+
+    public void Resume()
+    {
+      if (--mySuspended == 0)
+        OnResumed();
+    }
+
+    protected virtual void OnSuspended()
+    {
+    }
+
+    protected virtual void OnResumed()
+    {
+    }
+
+    protected virtual void BeforeInitialize()
+    {
+    }
+
+    protected virtual void AfterInitialize()
+    {
+    }
+
+    protected virtual void OnChildAdded(ITreeModelNode parent, ITreeModelNode child)
+    {
+    }
+
+    protected virtual void OnChildRemoved(ITreeModelNode parent, ITreeModelNode child)
+    {
+    }
+
+    /// <summary>Drops (disposes) every node, telling of none.</summary>
+    public virtual void CleanAll()
+    {
+      lock (myNodes)
+      {
+        foreach (var node in myNodes.Values)
+          node.IsDisposed = true;
+        myNodes.Clear();
+      }
+    }
+
     public override ReadWriteLock Lock { get; }
 
     public override IEnumerable<JetBrains.TreeModels.TreeModelNode> Roots => new JetBrains.TreeModels.TreeModelNode[0];
@@ -52,9 +106,18 @@ namespace JetBrains.Application.UI.TreeModels.New
         myItems = value;
         if (value is INotifyCollectionChanged changing)
           changing.CollectionChanged += OnItemsChanged;
-        if (value != null)
+        if (value == null)
+          return;
+        BeforeInitialize();
+        try
+        {
           foreach (var item in value)
             AddNode(item);
+        }
+        finally
+        {
+          AfterInitialize();
+        }
       }
     }
 
@@ -86,10 +149,18 @@ namespace JetBrains.Application.UI.TreeModels.New
 
     private void OnItemsChanged(object sender, NotifyCollectionChangedEventArgs args)
     {
-      foreach (var item in args.OldItems ?? new object[0])
-        RemoveNode(item);
-      foreach (var item in args.NewItems ?? new object[0])
-        AddNode(item);
+      BeforeInitialize();
+      try
+      {
+        foreach (var item in args.OldItems ?? new object[0])
+          RemoveNode(item);
+        foreach (var item in args.NewItems ?? new object[0])
+          AddNode(item);
+      }
+      finally
+      {
+        AfterInitialize();
+      }
     }
 
     private int myNextIndex;
@@ -104,17 +175,20 @@ namespace JetBrains.Application.UI.TreeModels.New
         node.Index = myNextIndex++;
         myNodes[item] = node;
       }
+      OnChildAdded(Root, node);
     }
 
     private void RemoveNode(object item)
     {
+      LiveTreeModelNode node;
       lock (myNodes)
       {
-        if (!myNodes.TryGetValue(item, out var node))
+        if (!myNodes.TryGetValue(item, out node))
           return;
         node.IsDisposed = true;
         myNodes.Remove(item);
       }
+      OnChildRemoved(Root, node);
     }
   }
 }

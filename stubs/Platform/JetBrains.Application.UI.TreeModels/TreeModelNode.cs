@@ -10,6 +10,11 @@ namespace JetBrains.Application.UI.TreeModels
       Parent = parent;
     }
 
+    /// <summary>A node of no value and no parent, as a derived node that holds its own makes it.</summary>
+    protected TreeModelNode() : base(null)
+    {
+    }
+
     /// <summary>Null for a root node.</summary>
     public TreeModelNode Parent { get; internal set; }
 

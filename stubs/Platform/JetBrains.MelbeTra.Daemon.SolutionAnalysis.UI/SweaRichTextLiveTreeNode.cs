@@ -44,7 +44,7 @@ namespace JetBrains.MelbeTra.Daemon.SolutionAnalysis.UI
         set => myViewModel.RichText.Value = value;
       }
 
-      public IList<PresentableItemImage> Images { get; } = new List<PresentableItemImage>();
+      public PresentableItemImageCollection Images { get; } = new PresentableItemImageCollection();
     }
   }
 }

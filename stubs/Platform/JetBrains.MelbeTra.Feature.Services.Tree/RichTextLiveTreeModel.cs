@@ -25,6 +25,17 @@ namespace JetBrains.MelbeTra.Feature.Services.Tree
       Comparer = comparer;
     }
 
+    /// <summary>As above; the controller of regrouping in the background is not looked at (the stand-in model regroups at
+    /// once).</summary>
+    public RichTextLiveTreeModel(Lifetime lifetime, ReadWriteLock @lock, IThreading threading,
+      IFreeThreadedThrottlingGroupingEventFactory throttlingGroupingEventFactory,
+      StructuredPresenter<TreeModelNode, IPresentableItem> presenter, IEqualityComparer<object> itemComparer,
+      ILiveTreeModelComparer comparer, ILiveTreeModelFilter filter, Func<object, bool> takesItem,
+      IAsyncRegroupingController<object> regroupingController, INodeChildrenUpdaterFactory nodeChildrenUpdaterFactory)
+      : this(lifetime, @lock, threading, throttlingGroupingEventFactory, presenter, itemComparer, comparer, filter, takesItem, nodeChildrenUpdaterFactory)
+    {
+    }
+
     public StructuredPresenter<TreeModelNode, IPresentableItem> Presenter { get; }
 
     public ILiveTreeModelComparer Comparer { get; }

@@ -17,6 +17,6 @@ namespace JetBrains.MelbeTra.Feature.Services.Tree
       set => RichText.Value = value;
     }
 
-    public IList<PresentableItemImage> Images { get; } = new List<PresentableItemImage>();
+    public PresentableItemImageCollection Images { get; } = new PresentableItemImageCollection();
   }
 }

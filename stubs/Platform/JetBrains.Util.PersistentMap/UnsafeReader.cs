@@ -15,6 +15,8 @@ namespace JetBrains.Util.PersistentMap
 
     public int ReadInt() => ReadInt32();
 
+    public Guid ReadGuid() => new Guid(ReadBytes(16));
+
     public long ReadLong() => ReadInt64();
 
     /// <summary>Whether a value follows (what UnsafeWriter.WriteNullness wrote).</summary>

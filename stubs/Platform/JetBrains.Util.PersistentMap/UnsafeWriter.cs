@@ -26,6 +26,8 @@ namespace JetBrains.Util.PersistentMap
 
     public void Write(DateTime value) => Write(value.ToBinary());
 
+    public void Write(Guid value) => Write(value.ToByteArray());
+
     /// <summary>Whether a value follows; true when the value is not null.</summary>
     public bool WriteNullness<T>(T value)
     {

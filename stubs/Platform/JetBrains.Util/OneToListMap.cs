@@ -35,6 +35,21 @@ namespace JetBrains.Util
 
     public bool ContainsKey(TKey key) => myMap.ContainsKey(key);
 
+    /// <summary>Takes the value from the key's list; the key goes with its last value.</summary>
+    public void Remove(TKey key, TValue value)
+    {
+      if (!myMap.TryGetValue(key, out var values) || !values.Remove(value) || values.Count > 0)
+        return;
+      myMap.Remove(key);
+      myKeys.Remove(key);
+    }
+
+    public void Clear()
+    {
+      myMap.Clear();
+      myKeys.Clear();
+    }
+
     /// <summary>The keys, in the order they were first added.</summary>
     public IEnumerable<TKey> Keys => myKeys.ToList();
 

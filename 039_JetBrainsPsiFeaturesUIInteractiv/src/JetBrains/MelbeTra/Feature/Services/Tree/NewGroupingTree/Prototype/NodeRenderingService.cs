@@ -12,6 +12,7 @@ using JetBrains.DataFlow;
 using JetBrains.MelbeTra.Psi;
 using JetBrains.UI.Extensions;
 using JetBrains.UI.RichText;
+using JetBrains.Util;
 using JetBrains.Util.Collections;
 using JetBrains.Util.Concurrency;
 

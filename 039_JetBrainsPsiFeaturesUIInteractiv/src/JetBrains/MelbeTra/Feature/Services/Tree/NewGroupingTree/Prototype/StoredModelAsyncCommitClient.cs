@@ -1,5 +1,6 @@
 using System.Collections.Concurrent;
 using JetBrains.Application;
+using JetBrains.Application.Threading;
 using JetBrains.Application.Threading.GroupingEvents;
 using JetBrains.DataFlow;
 using JetBrains.Util.Concurrency;
