@@ -27,6 +27,15 @@ namespace JetBrains.Application.Parts
     ReadLockAutomatic,
 
     /// <summary>Created anew each time a solution is loaded in the shell's own process.</summary>
-    OnEveryShellLocalSolutionLoad
+    OnEveryShellLocalSolutionLoad,
+
+    /// <summary>Created with the container, at a fixed place among those of the user's scope.</summary>
+    FixedPriorityUserLoadScope,
+
+    /// <summary>Created with the container, at a fixed place among those made as a solution loads.</summary>
+    FixedPriorityActivateOnSolutionLoad,
+
+    /// <summary>Created once a solution is activated with its projects loaded.</summary>
+    ActivatedSolutionWithLoadedProjects
   }
 }

@@ -24,6 +24,9 @@ namespace JetBrains.Lifetimes
     /// <summary>A definition of a lifetime of its own, which ends on Terminate or Dispose.</summary>
     public static LifetimeDefinition Define() => new LifetimeDefinition();
 
+    /// <summary>A lifetime that ends when either ends.</summary>
+    public static Lifetime Intersect(Lifetime first, Lifetime second) => DefineIntersection(first, second).Lifetime;
+
     /// <summary>A lifetime that ends when either of the two ends.</summary>
     public static LifetimeDefinition DefineIntersection(Lifetime first, Lifetime second)
     {
@@ -42,8 +45,13 @@ namespace JetBrains.Lifetimes
     }
 
     /// <summary>Runs the action with a definition nested in the given lifetime, which the action terminates when it is done
-    /// with it. The name is for reading only.</summary>
-    public static void Define(Lifetime lifetime, string name, Action<LifetimeDefinition> action) => action(Define(lifetime, name));
+    /// with it, and hands the definition back. The name is for reading only.</summary>
+    public static LifetimeDefinition Define(Lifetime lifetime, string name, Action<LifetimeDefinition> action)
+    {
+      var definition = Define(lifetime, name);
+      action(definition);
+      return definition;
+    }
 
     /// <summary>Runs the action with a definition nested in the given lifetime, which the action terminates when it is done
     /// with it.</summary>

@@ -59,6 +59,18 @@ namespace JetBrains.Util
       }
     }
 
+    /// <summary>Runs the action; an exception it throws goes no further, unlogged.</summary>
+    public static void CatchIgnore(this ILogger logger, Action action)
+    {
+      try
+      {
+        action();
+      }
+      catch (Exception)
+      {
+      }
+    }
+
     /// <summary>As CatchSilent: the function's result, or the default when it throws.</summary>
     public static T CatchIgnore<T>(this ILogger logger, Func<T> function) => logger.CatchSilent(function);
   }

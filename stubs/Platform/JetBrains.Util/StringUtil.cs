@@ -15,6 +15,23 @@ namespace JetBrains.Util
     /// <summary>Whether the text is null, empty or only white space.</summary>
     public static bool IsWhitespace(this string text) => string.IsNullOrWhiteSpace(text);
 
+    /// <summary>The text of what the function gives ("null" for null); when it throws, the exception's type and message.</summary>
+    public static string GetStringOrErrorMessage(System.Func<object> function)
+    {
+      try
+      {
+        return function()?.ToString() ?? "null";
+      }
+      catch (System.Exception exception)
+      {
+        return $"<{exception.GetType().Name}: {exception.Message}>";
+      }
+    }
+
+    /// <summary>A name of the object for logs: its type's name and a number that stays the same for the object.</summary>
+    public static string GenerateRandomNameForObject(object instance) =>
+      instance == null ? "null" : $"{instance.GetType().Name}#{System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(instance):X}";
+
     /// <summary>A new random name of letters and digits, fit for a file.</summary>
     public static string GenerateRandomName() => System.Guid.NewGuid().ToString("N").Substring(0, 12);
 
