@@ -1,6 +1,6 @@
 using JetBrains.Application.BuildScript.Application.Zones;
 
-namespace JetBrains.dotCover.Interactive
+namespace JetBrains.dotCover.Interactive.Presentation
 {
   /// <summary>
   /// The zone of the coverage tool's interactive user interface, which the presentation's

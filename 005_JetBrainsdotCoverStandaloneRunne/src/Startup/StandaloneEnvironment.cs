@@ -23,6 +23,7 @@ using JetBrains.dotCover.Interactive.Presentation.InternalToolkit;
 using JetBrains.dotCover.Shared;
 using JetBrains.dotCover.Shared.License;
 using JetBrains.dotCover.Shared.ProductInfo;
+using JetBrains.dotCover.Workspace.Project.BuildScript.Application.Zones;
 using JetBrains.Lifetimes;
 using JetBrains.Profiler.History.Zones;
 using JetBrains.Standalone.Shell.License;

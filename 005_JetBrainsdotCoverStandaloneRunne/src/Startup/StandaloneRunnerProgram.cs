@@ -40,7 +40,7 @@ namespace JetBrains.dotCover.StandaloneRunner.Startup
 
     private static void ShowMessage(string text)
     {
-      MessageBox.Show(text, "Examplesoft dotCover", MessageBoxButton.OK, MessageBoxImage.Asterisk);
+      System.Windows.MessageBox.Show(text, "Examplesoft dotCover", MessageBoxButton.OK, MessageBoxImage.Asterisk);
     }
   }
 }

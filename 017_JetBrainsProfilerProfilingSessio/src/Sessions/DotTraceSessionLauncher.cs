@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using JetBrains.Annotations;
 using JetBrains.Application;
+using JetBrains.Application.BuildScript.Application.Zones;
 using JetBrains.Application.Threading;
 using JetBrains.Common.Util.Snapshot.Recent;
 using JetBrains.Lifetimes;
@@ -18,9 +19,11 @@ namespace JetBrains.Profiler.ProfilingSessions.Sessions
   /// <summary>
   /// Starts a profiling session of a configuration. The core profiles into a folder of the session; the session
   /// tracker moves each snapshot from there into the snapshot store and adds it to the recent snapshots. The session
-  /// stays in the session collection from the first connected core until profiling ends.
+  /// stays in the session collection from the first connected core until profiling ends. A product of profiling
+  /// sessions has it (with its errors handler); the coverage runner's shell has neither.
   /// </summary>
   [ShellComponent]
+  [ZoneMarker(typeof(IPerformanceSnapshotManagementZone))]
   public class DotTraceSessionLauncher
   {
     private readonly Lifetime myLifetime;

@@ -7,5 +7,8 @@ namespace JetBrains.dotCover.Shared.BuildScript
   public static class DotCoverBuildConstants
   {
     public static Version ProductVersion => typeof(DotCoverBuildConstants).Assembly.GetName().Version;
+
+    /// <summary>The product's version as major, minor and patch numbers.</summary>
+    public static string ProductSemanticVersion => ProductVersion.ToString(3);
   }
 }

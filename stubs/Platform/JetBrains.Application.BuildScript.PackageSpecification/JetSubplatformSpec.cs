@@ -7,5 +7,8 @@ namespace JetBrains.Application.BuildScript.PackageSpecification
     public string ComplementedProductName { get; set; }
 
     public string[] VsHosts { get; set; }
+
+    /// <summary>The name of the host program that the package runs in.</summary>
+    public string HostName { get; set; }
   }
 }

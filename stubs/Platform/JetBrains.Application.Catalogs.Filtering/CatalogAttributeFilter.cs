@@ -1,13 +1,10 @@
-// Stand-in for the platform's filter of a catalog's parts by an attribute.
+// Stand-in for the platform's filter of a catalog's parts by an attribute, whichever the attribute is.
 using System;
 
 namespace JetBrains.Application.Catalogs.Filtering
 {
-  /// <summary>Takes the parts that bear the attribute themselves.</summary>
-  public sealed class CatalogAttributeFilter<TAttribute> : IPartCatalogFilter where TAttribute : Attribute
+  public abstract class CatalogAttributeFilter : IPartCatalogFilter
   {
-    public static readonly CatalogAttributeFilter<TAttribute> Instance = new CatalogAttributeFilter<TAttribute>();
-
-    public bool Accepts(Type type) => type.IsDefined(typeof(TAttribute), false);
+    public abstract bool Accepts(Type type);
   }
 }

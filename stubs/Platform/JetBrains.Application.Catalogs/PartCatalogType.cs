@@ -16,5 +16,8 @@ namespace JetBrains.Application.Catalogs
     public PartCatalogAssembly Assembly => new PartCatalogAssembly(myType.Assembly);
 
     public StringSource FullName => myType.FullName;
+
+    /// <summary>The part's type itself, for the platform's own lists of parts.</summary>
+    internal Type Type => myType;
   }
 }

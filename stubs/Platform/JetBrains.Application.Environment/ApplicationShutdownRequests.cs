@@ -17,5 +17,8 @@ namespace JetBrains.Application.Environment
     public WaitHandle Requested => myRequested;
 
     public void ShutdownRequested(ShutdownErrorStatus status) => myRequested.Set();
+
+    /// <summary>Requests a normal shutdown.</summary>
+    public void ShutdownRequested() => ShutdownRequested(ShutdownErrorStatus.Normal);
   }
 }

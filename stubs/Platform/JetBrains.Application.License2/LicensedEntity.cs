@@ -9,5 +9,8 @@ namespace JetBrains.Application.License2
     public abstract string ProductGuid { get; }
 
     public abstract IEnumerable<string> Signatures { get; }
+
+    /// <summary>How the product may be used while it is evaluated.</summary>
+    public virtual EvaluationUsageMode Mode => EvaluationUsageMode.Limited;
   }
 }

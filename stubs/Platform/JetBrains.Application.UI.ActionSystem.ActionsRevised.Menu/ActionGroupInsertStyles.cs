@@ -11,6 +11,10 @@ namespace JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu
     Submenu = 2,
     Inline = 4,
     Embedded = 8,
-    VisualElements = 16
+    VisualElements = 16,
+    /// <summary>Put first among the parent's entries.</summary>
+    First = 32,
+    /// <summary>Put with the group that it names, before it.</summary>
+    BeforeWith = 64
   }
 }

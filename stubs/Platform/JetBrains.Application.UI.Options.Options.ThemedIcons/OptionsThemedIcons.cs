@@ -14,5 +14,10 @@ namespace JetBrains.Application.UI.Options.Options.ThemedIcons
     {
       public static IconId Id { get; } = new IconId(nameof(ResetLayer));
     }
+
+    public sealed class ConnectionSettings
+    {
+      public static IconId Id { get; } = new IconId(nameof(ConnectionSettings));
+    }
   }
 }

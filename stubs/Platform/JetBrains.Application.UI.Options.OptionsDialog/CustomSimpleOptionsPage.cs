@@ -81,6 +81,10 @@ namespace JetBrains.Application.UI.Options.OptionsDialog
     protected void AddComboOption<TKey, TValue>(Expression<Func<TKey, TValue>> entry, string caption,
       params SimpleOptions.ViewModel.RadioOptionPoint[] points) => myOptions.Add(caption);
 
+    /// <summary>A drop-down list of the settings entry that the expression names, one item per point, after the caption.</summary>
+    protected void AddComboOption<TKey, TValue>(Expression<Func<TKey, TValue>> entry, string caption,
+      params SimpleOptions.ViewModel.RadioOptionPoint[] points) => myOptions.Add(caption);
+
     /// <summary>A button that runs the command when pressed.</summary>
     protected void AddButton(string text, ICommand command) => myOptions.Add(text);
 

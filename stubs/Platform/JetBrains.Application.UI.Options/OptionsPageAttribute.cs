@@ -5,7 +5,7 @@ namespace JetBrains.Application.UI.Options
 {
   /// <summary>Marks an options page: its id, its name, its icon, and where it stands among the pages.</summary>
   [AttributeUsage(AttributeTargets.Class)]
-  public sealed class OptionsPageAttribute : Attribute
+  public class OptionsPageAttribute : Attribute
   {
     public OptionsPageAttribute(string id, string name, Type icon)
     {
@@ -23,6 +23,9 @@ namespace JetBrains.Application.UI.Options
     public string ParentId { get; set; }
 
     public OptionPageNestingType NestingType { get; set; }
+
+    /// <summary>Whether an inline page lines its options up with its parent's.</summary>
+    public bool IsAlignedWithParent { get; set; }
 
     public double Sequence { get; set; }
 

@@ -46,6 +46,15 @@ namespace JetBrains.Application.UI.Options
 
     public void RemoveIndexedValue(SettingsIndexedEntry entry, object index) => myStore.RemoveIndexedValue(entry, index);
 
+    /// <summary>A property of the entry's value; each value set on it is written to the entry while the lifetime
+    /// lives.</summary>
+    public JetBrains.DataFlow.IProperty<TValue> GetValueProperty<TKey, TValue>(JetBrains.Lifetimes.Lifetime lifetime, Expression<Func<TKey, TValue>> entry)
+    {
+      var property = new JetBrains.DataFlow.Property<TValue>(lifetime, "OptionsSettingsSmartContext.ValueProperty", GetValue(entry));
+      property.Change.Advise(lifetime, value => SetValue(entry, value));
+      return property;
+    }
+
     /// <summary>The property takes the entry's value, and each value set on it is written to the entry, while the
     /// lifetime lives.</summary>
     public void SetBinding<TValue>(JetBrains.Lifetimes.Lifetime lifetime, SettingsScalarEntry entry, JetBrains.DataFlow.IProperty<TValue> property)

@@ -15,6 +15,12 @@ namespace JetBrains.Application.UI.UIAutomation
       lifetime.OnTermination(() => Control = null);
     }
 
+    /// <summary>Holds the control (a WinForms control or a WPF element).</summary>
+    public EitherControl(object control)
+    {
+      Control = control;
+    }
+
     public object Control { get; private set; }
   }
 }

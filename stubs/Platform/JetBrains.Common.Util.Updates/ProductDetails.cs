@@ -17,6 +17,9 @@ namespace JetBrains.Common.Util.Updates
     /// <summary>The coverage tool inside Visual Studio.</summary>
     public static readonly ProductDetails DotCoverVisualStudio = new ProductDetails("Coverage in Visual Studio", "VisualStudio");
 
+    /// <summary>The coverage tool's standalone runner.</summary>
+    public static readonly ProductDetails DotCoverStandalone = new ProductDetails("Coverage Standalone Runner", "Standalone");
+
     public static readonly ProductDetails DotTraceConsoleProfiler = new ProductDetails("dotTrace Console Profiler");
 
     /// <summary>The memory unit-testing product of the version, used in the mode.</summary>

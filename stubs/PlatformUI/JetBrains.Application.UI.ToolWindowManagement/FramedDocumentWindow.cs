@@ -11,9 +11,8 @@ namespace JetBrains.Application.UI.ToolWindowManagement
     /// <summary>What the window shows.</summary>
     public object Content { get; set; }
 
-    /// <summary>Makes it the active window of the docking area, which is the host's: nothing is shown here.</summary>
-    public void Activate(bool focus)
-    {
-    }
+    /// <summary>Makes it the active window of the docking area, which is the host's: nothing is shown here, the
+    /// activation is only told.</summary>
+    public void Activate(bool focus) => Activated.Fire();
   }
 }

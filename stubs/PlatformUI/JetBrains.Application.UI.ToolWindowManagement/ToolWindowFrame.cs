@@ -6,5 +6,8 @@ namespace JetBrains.Application.UI.ToolWindowManagement
   public class ToolWindowFrame
   {
     public IProperty<ToolWindowFrameContent> Content { get; } = new Property<ToolWindowFrameContent>("ToolWindowFrame.Content");
+
+    /// <summary>Fires when the user closes the window's tab.</summary>
+    public ISimpleSignal Closed { get; } = new SimpleSignal("ToolWindowFrame.Closed");
   }
 }

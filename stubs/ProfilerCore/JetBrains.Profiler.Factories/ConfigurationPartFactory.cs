@@ -26,6 +26,9 @@ namespace JetBrains.Profiler.Factories
 
     public ProfileMode ProfileMode { get; }
 
+    /// <summary>A part of the kind made by its constructor without parameters.</summary>
+    public IArgument CreateEmpty() => (IArgument) Activator.CreateInstance(RelatedType);
+
     public IEnumerable<DescriptionProperty> CreateDefaultPresentation(IHostParameters hostParameters) => ConfigurationParts.Describe(hostParameters);
   }
 }

@@ -13,5 +13,8 @@ namespace JetBrains.Profiler.Factories
     IconId DisplayImage { get; }
 
     ProfileMode ProfileMode { get; }
+
+    /// <summary>A target of this kind with nothing filled in, for the user to fill.</summary>
+    JetBrains.Profiler.Configuration.IArgument CreateEmpty();
   }
 }

@@ -30,6 +30,7 @@ namespace JetBrains.Profiler
       new ConfigurationPartFactory(typeof(LocalHostParameters), "Local computer"),
       new ConfigurationPartFactory(typeof(PerformanceInfo), "Performance"),
       new ConfigurationPartFactory(typeof(TimelineInfo), "Timeline"),
+      new ConfigurationPartFactory(typeof(CoverageInfo), "Coverage"),
       new ConfigurationPartFactory(typeof(CoreOptions), "Core options"),
       new ConfigurationPartFactory(typeof(HostOptions), "Host options")
     };

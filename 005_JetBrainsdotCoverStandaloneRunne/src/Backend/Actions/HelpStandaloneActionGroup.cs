@@ -1,6 +1,7 @@
 using JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu;
 using JetBrains.Application.UI.ActionSystem.Actions;
 using JetBrains.Application.UI.Actions;
+using JetBrains.Application.UI.Actions.MenuGroups;
 using JetBrains.UI.ActionSystem.Actions;
 using JetBrains.UI.StdApplicationUI;
 

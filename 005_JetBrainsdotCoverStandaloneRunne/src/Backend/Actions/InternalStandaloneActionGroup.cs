@@ -2,6 +2,7 @@ using JetBrains.Application.BuildScript.Application.Zones;
 using JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu;
 using JetBrains.dotCover.Interactive.Presentation.Infrastructure.Actions.Groups;
 using JetBrains.dotCover.Interactive.Presentation.InternalToolkit;
+using JetBrains.dotCover.Workspace.Project.BuildScript.Application.Zones;
 
 namespace JetBrains.dotCover.StandaloneRunner.Backend.Actions
 {

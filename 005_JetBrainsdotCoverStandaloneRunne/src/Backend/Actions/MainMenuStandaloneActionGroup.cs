@@ -1,3 +1,4 @@
+using JetBrains.Application.UI.Actions.MenuGroups;
 using JetBrains.Application.UI.ActionsRevised.Menu;
 using JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu;
 using JetBrains.dotCover.Interactive.Presentation.Infrastructure.Actions.Groups;

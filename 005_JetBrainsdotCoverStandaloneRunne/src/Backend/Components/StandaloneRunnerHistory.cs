@@ -1,10 +1,10 @@
 using System;
 using JetBrains.Annotations;
 using JetBrains.Application;
-using JetBrains.dotCover.ClientCore.ProfilerLauncher.Model.Interface;
+using JetBrains.dotCover.Core.ProfilerLauncher.Model.Interface;
 using JetBrains.dotCover.Interactive.Presentation.ProfilerLauncher.Actions;
 using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Actions.Interface;
-using JetBrains.Profiler.History;
+using JetBrains.dotCover.StandaloneRunner.History;
 
 namespace JetBrains.dotCover.StandaloneRunner.Backend.Components
 {
@@ -25,8 +25,8 @@ namespace JetBrains.dotCover.StandaloneRunner.Backend.Components
     {
       myHistoryManager.UpdateConfiguartion(myConverter.Convert(configuration),
                                            myConverter.Convert(configuration),
-                                           UpdateConfigurationFlags.LaunchedApplication |
-                                           UpdateConfigurationFlags.Profiled);
+                                           UpdateConfigurationFlags.UpdateEditTime |
+                                           UpdateConfigurationFlags.UpdateLaunchTime);
     }
 
     public void HandleConfigurationChanged(ICoverageConfiguration configuration,
@@ -34,21 +34,21 @@ namespace JetBrains.dotCover.StandaloneRunner.Backend.Components
     {
       myHistoryManager.UpdateConfiguartion(myConverter.Convert(configuration),
                                            myConverter.Convert(newConfiguration),
-                                           UpdateConfigurationFlags.LaunchedApplication |
-                                           UpdateConfigurationFlags.Profiled);
+                                           UpdateConfigurationFlags.UpdateEditTime |
+                                           UpdateConfigurationFlags.UpdateLaunchTime);
     }
 
     public void HandleConfigurationSnapshotOpened(ICoverageConfiguration configuration, string snapshot)
     {
       myHistoryManager.UpdateSnapshot(null, JetBrains.Util.FileSystemPath.Parse(snapshot),
-                                      UpdateSnapshotFlags.OpenedPerformed | UpdateSnapshotFlags.ExecutionPerformed,
+                                      UpdateSnapshotFlags.UpdateLastOpenTime | UpdateSnapshotFlags.UpdateConfiguration,
                                       myConverter.Convert(configuration));
     }
 
     public void HandleSnapshotOpened(string snapshot)
     {
       myHistoryManager.UpdateSnapshot(null, JetBrains.Util.FileSystemPath.Parse(snapshot),
-                                      UpdateSnapshotFlags.OpenedPerformed);
+                                      UpdateSnapshotFlags.UpdateLastOpenTime, null);
     }
   }
 }

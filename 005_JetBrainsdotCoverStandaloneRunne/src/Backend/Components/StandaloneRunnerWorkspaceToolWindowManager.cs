@@ -4,7 +4,7 @@ using JetBrains.Annotations;
 using JetBrains.Application;
 using JetBrains.Application.Components;
 using JetBrains.Application.UI.Components;
-using JetBrains.Application.UI.Components.Utils.DataContextBinding;
+using JetBrains.Application.UI.ToolWindowManagement;
 using JetBrains.Application.UI.UIAutomation;
 using JetBrains.Application.UI.Windows;
 using JetBrains.DataFlow;
@@ -14,6 +14,7 @@ using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Views.Interface;
 using JetBrains.dotCover.Workspace;
 using JetBrains.Lifetimes;
 using JetBrains.Standalone.TabWell.StdApplicationUI.Docking;
+using JetBrains.Util;
 
 
 namespace JetBrains.dotCover.StandaloneRunner.Backend.Components

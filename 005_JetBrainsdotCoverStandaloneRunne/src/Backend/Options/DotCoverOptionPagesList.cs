@@ -1,6 +1,7 @@
 using JetBrains.Application;
 using JetBrains.Application.UI.Options;
 using JetBrains.Annotations;
+using JetBrains.Application.Catalogs;
 using JetBrains.Application.Catalogs.Filtering;
 using JetBrains.Application.Environment;
 using JetBrains.Application.Environment.RunsProducts;

@@ -3,7 +3,6 @@ using System.Linq;
 using JetBrains.Lifetimes;
 using JetBrains.Annotations;
 using JetBrains.Application.Icons.Settings;
-using JetBrains.Application.Icons.ThemedIconManager;
 using JetBrains.Application.Settings;
 using JetBrains.Application.UI.Icons;
 using JetBrains.Application.UI.Icons.Settings;

@@ -1,0 +1,11 @@
+// Stand-in for the platform's action that opens the form of feedback to the maker (the host's own, not rebuilt: only an entry of the menus here).
+using JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu;
+using JetBrains.Application.UI.ActionsRevised.Menu;
+
+namespace JetBrains.UI.ActionSystem.Actions
+{
+  [Action("Submit &Feedback...")]
+  public class SubmitFeedbackAction : IAction
+  {
+  }
+}

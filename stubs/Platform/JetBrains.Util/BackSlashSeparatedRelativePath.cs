@@ -1,0 +1,21 @@
+// Stand-in for the platform's relative path whose parts are joined by backslashes, as the registry's keys are.
+namespace JetBrains.Util
+{
+  public sealed class BackSlashSeparatedRelativePath
+  {
+    public BackSlashSeparatedRelativePath(string path)
+    {
+      FullPath = path.Trim('\\');
+    }
+
+    public string FullPath { get; }
+
+    public static BackSlashSeparatedRelativePath operator /(BackSlashSeparatedRelativePath path, string part) =>
+      new BackSlashSeparatedRelativePath(path.FullPath + "\\" + part);
+
+    public static BackSlashSeparatedRelativePath operator /(BackSlashSeparatedRelativePath path, BackSlashSeparatedRelativePath part) =>
+      path / part.FullPath;
+
+    public override string ToString() => FullPath;
+  }
+}
