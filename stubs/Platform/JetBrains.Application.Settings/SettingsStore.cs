@@ -35,6 +35,12 @@ namespace JetBrains.Application.Settings
         lock (myValues)
           myFollowers.Remove(follower);
       });
+      // A value set on the property is the entry's from then on.
+      property.Change.Advise(lifetime, (TValue value) =>
+      {
+        if (!Equals(GetValue(entry), value))
+          SetValue(entry, value);
+      });
       return property;
     }
 

@@ -8,11 +8,16 @@ namespace JetBrains.Application.UI.Help
     public enum HelpKind
     {
       Web,
-      Local
+      Local,
+      Default
     }
 
     /// <summary>The keyword of the last topic shown; null before any.</summary>
     public string LastShownKeyword { get; private set; }
+
+    public void ShowHelp(string keyword) => ShowHelp(keyword, HelpKind.Default, null);
+
+    public void ShowHelp(string keyword, HelpKind kind) => ShowHelp(keyword, kind, null);
 
     public void ShowHelp(string keyword, HelpKind kind, string product)
     {

@@ -3,6 +3,8 @@ namespace JetBrains.Application.UI.Options.OptionsDialog.SimpleOptions
 {
   public enum BindingStyle
   {
-    IsChecked
+    IsChecked,
+    IsEnabledProperty,
+    IsVisibleProperty
   }
 }

@@ -1,7 +1,9 @@
-// Stand-in for the platform's entry of an options page that shows a custom view model; it can be disabled.
+// Stand-in for the platform's entry of an options page that shows a custom view model; it can be disabled or hidden.
+using JetBrains.DataFlow;
+
 namespace JetBrains.Application.UI.Options.OptionsDialog.SimpleOptions
 {
-  public class CustomOptionEntity : IOptionCanBeEnabled
+  public class CustomOptionEntity : IOptionCanBeEnabled, IOptionCanBeVisible
   {
     public CustomOptionEntity(object viewModel)
     {
@@ -10,6 +12,8 @@ namespace JetBrains.Application.UI.Options.OptionsDialog.SimpleOptions
 
     public object ViewModel { get; }
 
-    public bool IsEnabled { get; set; } = true;
+    public IProperty<bool> IsEnabledProperty { get; } = new Property<bool>("CustomOptionEntity.IsEnabled", true);
+
+    public IProperty<bool> IsVisibleProperty { get; } = new Property<bool>("CustomOptionEntity.IsVisible", true);
   }
 }

@@ -1,8 +1,10 @@
-// Stand-in for the platform's entry of an options page that can be disabled.
+// Stand-in for the platform's entry of an options page that can be disabled: whether it is enabled, followed by its view.
+using JetBrains.DataFlow;
+
 namespace JetBrains.Application.UI.Options.OptionsDialog.SimpleOptions
 {
   public interface IOptionCanBeEnabled : IOptionEntity
   {
-    bool IsEnabled { get; set; }
+    IProperty<bool> IsEnabledProperty { get; }
   }
 }

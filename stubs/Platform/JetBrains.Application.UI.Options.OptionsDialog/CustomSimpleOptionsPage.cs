@@ -49,7 +49,37 @@ namespace JetBrains.Application.UI.Options.OptionsDialog
       enabled.IsEnabled = test(mySettings.GetValue(entry));
     }
 
+    /// <summary>The entry follows the property: its enabled state or visibility (that of its view model, when the view
+    /// model has one) is the test of the property's value, while the page lives.</summary>
+    protected void AddBinding<TValue>(IOptionEntity entity, BindingStyle style, JetBrains.DataFlow.IProperty<TValue> source, Func<TValue, bool> test)
+    {
+      var viewModel = (entity as CustomOptionEntity)?.ViewModel;
+      var target = style == BindingStyle.IsEnabledProperty ? (viewModel as IOptionCanBeEnabled ?? entity as IOptionCanBeEnabled)?.IsEnabledProperty
+        : style == BindingStyle.IsVisibleProperty ? (viewModel as IOptionCanBeVisible ?? entity as IOptionCanBeVisible)?.IsVisibleProperty
+        : null;
+      if (target == null)
+        return;
+      target.Value = test(source.Value);
+      source.Change.Advise(myLifetime, (TValue value) => target.Value = test(value));
+    }
+
+    /// <summary>The settings that the page edits.</summary>
+    protected OptionsSettingsSmartContext OptionsSettingsSmartContext => mySettings;
+
+    /// <summary>Called as the dialog's changes are saved; false keeps the dialog open.</summary>
+    public virtual bool OnOk() => true;
+
     protected void AddHeader(string text) => myOptions.Add(text);
+
+    /// <summary>A header with its help text.</summary>
+    protected void AddHeader(string text, string helpText) => myOptions.Add(text);
+
+    /// <summary>A check box of the property.</summary>
+    protected IOptionEntity AddBoolOption(JetBrains.DataFlow.IProperty<bool> property, string text)
+    {
+      myOptions.Add(text);
+      return new CustomOptionEntity(property);
+    }
 
     protected IOptionEntity AddText(string text)
     {
@@ -75,10 +105,6 @@ namespace JetBrains.Application.UI.Options.OptionsDialog
 
     /// <summary>Radio buttons of the settings entry that the expression names, one per point, under the caption.</summary>
     protected void AddRadioOption<TKey, TValue>(Expression<Func<TKey, TValue>> entry, string caption, string toolTip,
-      params SimpleOptions.ViewModel.RadioOptionPoint[] points) => myOptions.Add(caption);
-
-    /// <summary>A drop-down list of the settings entry that the expression names, one item per point, after the caption.</summary>
-    protected void AddComboOption<TKey, TValue>(Expression<Func<TKey, TValue>> entry, string caption,
       params SimpleOptions.ViewModel.RadioOptionPoint[] points) => myOptions.Add(caption);
 
     /// <summary>A drop-down list of the settings entry that the expression names, one item per point, after the caption.</summary>

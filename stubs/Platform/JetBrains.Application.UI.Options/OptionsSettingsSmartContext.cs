@@ -8,9 +8,10 @@ using JetBrains.Util;
 
 namespace JetBrains.Application.UI.Options
 {
-  public class OptionsSettingsSmartContext : IContextBoundSettingsStore
+  public class OptionsSettingsSmartContext : IContextBoundSettingsStoreLive
   {
     private readonly IContextBoundSettingsStore myStore;
+    private readonly ISettingsStore mySettingsStore;
 
     public OptionsSettingsSmartContext() : this(new SettingsStore())
     {
@@ -18,6 +19,7 @@ namespace JetBrains.Application.UI.Options
 
     public OptionsSettingsSmartContext(ISettingsStore store)
     {
+      mySettingsStore = store;
       myStore = store.BindToContextTransient(ContextRange.ApplicationWide);
     }
 
@@ -54,6 +56,12 @@ namespace JetBrains.Application.UI.Options
       property.Change.Advise(lifetime, value => SetValue(entry, value));
       return property;
     }
+
+    /// <summary>A property of the entry's value that follows each value set, by the page or elsewhere, while the lifetime
+    /// lives; each value set on it is written to the entry.</summary>
+    public JetBrains.DataFlow.IProperty<TValue> GetValueProperty2<TKey, TValue>(JetBrains.Lifetimes.Lifetime lifetime, Expression<Func<TKey, TValue>> entry,
+      ApartmentForNotifications apartment) =>
+      mySettingsStore.BindToContextLive(lifetime, ContextRange.ApplicationWide).GetValueProperty2(lifetime, entry, apartment);
 
     /// <summary>The property takes the entry's value, and each value set on it is written to the entry, while the
     /// lifetime lives.</summary>

@@ -11,6 +11,9 @@ namespace JetBrains.Application.UI.Progress
   {
     public IUITaskExecutor CreateExecutor(object owner = null) => new Executor();
 
+    /// <summary>An executor of tasks on the thread named; the stand-in runs each task at once, where it is asked for.</summary>
+    public IUITaskExecutor CreateExecutor(TaskThreadAffinity affinity, object owner) => new Executor();
+
     private sealed class Executor : IUITaskExecutor
     {
       public bool ExecuteTask(string title, TaskCancelable cancelable, Action<IProgressIndicator> task)

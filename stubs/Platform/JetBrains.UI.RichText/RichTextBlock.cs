@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace JetBrains.UI.RichText
 {
-  public class RichTextBlock
+  public class RichTextBlock : IEnumerable<RichText>
   {
     private readonly List<RichText> myLines = new List<RichText>();
 
@@ -54,6 +54,10 @@ namespace JetBrains.UI.RichText
     }
 
     public void Add(RichText line) => myLines.Add(line);
+
+    public IEnumerator<RichText> GetEnumerator() => myLines.GetEnumerator();
+
+    System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
 
     /// <summary>The lines, in order.</summary>
     public IList<RichText> Lines => myLines;

@@ -27,6 +27,31 @@ namespace JetBrains.DataFlow
       return result;
     }
 
+    /// <summary>Binds the two properties both ways, through the conversions: the second takes the first's value now, and each
+    /// takes the other's changes while the lifetime lives.</summary>
+    public static void CreateBidirectional<T1, T2>(Lifetime lifetime, IProperty<T1> first, IProperty<T2> second,
+      System.Func<T1, T2> convert, System.Func<T2, T1> convertBack)
+    {
+      var updating = false;
+      void Update(System.Action action)
+      {
+        if (updating)
+          return;
+        updating = true;
+        try
+        {
+          action();
+        }
+        finally
+        {
+          updating = false;
+        }
+      }
+      second.Value = convert(first.Value);
+      first.Change.Advise(lifetime, value => Update(() => second.Value = convert(value)));
+      second.Change.Advise(lifetime, value => Update(() => first.Value = convertBack(value)));
+    }
+
     /// <summary>The target takes the function of the two sources' values, now and on each change of either, while the
     /// lifetime lives.</summary>
     public static void Create2<T1, T2, TResult>(Lifetime lifetime, IProperty<T1> source1, IProperty<T2> source2,

@@ -10,7 +10,10 @@ namespace JetBrains.dotCover.Vs.Core.UnitTesting.Model.Interface.RemoteCoverage
     None,
     Disconnected,
     Connecting,
-    Connected
+    Connected,
+
+    /// <summary>The name that the status bar's icon gives None: remote coverage is off.</summary>
+    NotConfigured = None
   }
 
   public interface IRemoteCoverageServerConnectionStatusProvider

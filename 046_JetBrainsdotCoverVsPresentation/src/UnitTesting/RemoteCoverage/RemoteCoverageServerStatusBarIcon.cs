@@ -41,7 +41,7 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.RemoteCoverage
       [NotNull] IOptionsDialogViewOwner optionsDialogOwner,
       [NotNull] IThreading threading)
     {
-      myLifetime = lifetime ?? throw new ArgumentNullException(nameof(lifetime));
+      myLifetime = lifetime;
       myRemoteCoverageServerConnectionStatusProvider = remoteCoverageServerConnectionStatusProvider ?? throw new ArgumentNullException(nameof(remoteCoverageServerConnectionStatusProvider));
       myStatusBar = statusBar ?? throw new ArgumentNullException(nameof(statusBar));
       myOptionsDialogOwner = optionsDialogOwner ?? throw new ArgumentNullException(nameof(optionsDialogOwner));

@@ -1,0 +1,9 @@
+// Stand-in for the platform's threads that a task of the UI may run on.
+namespace JetBrains.Application.UI.Progress
+{
+  public enum TaskThreadAffinity
+  {
+    UIThread,
+    BackgroundThread
+  }
+}
