@@ -1,6 +1,7 @@
 // Stand-in for the canvas library's hidden resource store (Resources), which is not in the repository. It holds no
-// resource: its dictionary is empty.
+// resource: its dictionary is empty, a text is the key it is asked for, and a command has no input gesture.
 using System.Windows;
+using System.Windows.Input;
 
 internal static class Resources
 {
@@ -9,5 +10,20 @@ internal static class Resources
   internal static ResourceDictionary a()
   {
     return resources;
+  }
+
+  internal static string GetString(string key)
+  {
+    return key;
+  }
+
+  internal static string GetCommandText(string command)
+  {
+    return command;
+  }
+
+  internal static InputGestureCollection GetInputGestures(string command)
+  {
+    return new InputGestureCollection();
   }
 }

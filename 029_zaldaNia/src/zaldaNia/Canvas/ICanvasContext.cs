@@ -7,7 +7,7 @@ namespace zaldaNia.Canvas
 	/// <summary>
 	/// Zoom and HitTestRadius are values that hit tests and drawing read from the context.
 	/// </summary>
-	public interface ICanvasContext : IContextLookup
+	public interface ICanvasContext : ILookupSource
 	{
         double Zoom { get; }
 

@@ -5,10 +5,10 @@ namespace zaldaNia.Support {
   /// <summary>
   /// An item lookup that delegates to a next lookup.
   /// </summary>
-  public interface IChainedItemLookup : IItemLookup {
+  public interface IChainedItemLookup : ITypeLookup {
     /// <summary>
     /// Sets the lookup that requests are passed on to; it must not be null.
     /// </summary>
-    void SetNext([NotNull] IItemLookup next);
+    void SetNext([NotNull] ITypeLookup next);
   }
 }

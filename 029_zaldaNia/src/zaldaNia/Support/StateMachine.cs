@@ -126,7 +126,7 @@ namespace zaldaNia.Support {
     public void Remove(State state) {
       // The ownership check comes first, so a state that was already removed (owner null) throws
       // instead of being unlinked a second time.
-      if (state.bxp != this) {
+      if (state.Machine != this) {
         throw new ArgumentException("Not owner!");
       }
       if (state == startState) {
@@ -138,31 +138,31 @@ namespace zaldaNia.Support {
       // The next link is read before removing, because Remove(Transition) relinks the list that is
       // being walked. A self-loop is removed through the incoming list, so it is gone before the
       // outgoing pass starts.
-      for (Transition t = state.f; t != null; t = next) {
+      for (Transition t = state.FirstIncoming; t != null; t = next) {
         next = t.NextIncoming;
         Remove(t);
       }
-      for (Transition t = state.d; t != null; t = next) {
+      for (Transition t = state.FirstOutgoing; t != null; t = next) {
         next = t.NextOutgoing;
         Remove(t);
       }
 
       // unlink from machine
       if (state == first) {
-        first = state.bxq;
+        first = state.NextState;
       }
       if (state == last) {
-        last = state.c;
+        last = state.PreviousState;
       }
-      if (state.c != null) {
-        state.c.bxq = state.bxq;
+      if (state.PreviousState != null) {
+        state.PreviousState.NextState = state.NextState;
       }
-      if (state.bxq != null) {
-        state.bxq.c = state.c;
+      if (state.NextState != null) {
+        state.NextState.PreviousState = state.PreviousState;
       }
       // A null owner marks the state as detached, so later Remove or AddTransition calls on it
       // throw.
-      state.bxp = null;
+      state.Machine = null;
 
       count--;
       if (stateRemovedHandler != null) {
@@ -187,17 +187,17 @@ namespace zaldaNia.Support {
       }
 
       // unlink incoming/outgoing
-      if (transition.SourceState.d == transition) {
-        transition.SourceState.d = transition.NextOutgoing;
+      if (transition.SourceState.FirstOutgoing == transition) {
+        transition.SourceState.FirstOutgoing = transition.NextOutgoing;
       }
-      if (transition.SourceState.e == transition) {
-        transition.SourceState.e = transition.PreviousOutgoing;
+      if (transition.SourceState.LastOutgoing == transition) {
+        transition.SourceState.LastOutgoing = transition.PreviousOutgoing;
       }
-      if (transition.TargetState.f == transition) {
-        transition.TargetState.f = transition.NextIncoming;
+      if (transition.TargetState.FirstIncoming == transition) {
+        transition.TargetState.FirstIncoming = transition.NextIncoming;
       }
-      if (transition.TargetState.g == transition) {
-        transition.TargetState.g = transition.PreviousIncoming;
+      if (transition.TargetState.LastIncoming == transition) {
+        transition.TargetState.LastIncoming = transition.PreviousIncoming;
       }
       if (transition.PreviousIncoming != null) {
         transition.PreviousIncoming.NextIncoming = transition.NextIncoming;
@@ -242,7 +242,7 @@ namespace zaldaNia.Support {
         // A snapshot copy lets callers add or remove states while they enumerate.
         State[] ret = new State[count];
         int i = 0;
-        for (State s = first; s != null; s = s.bxq) {
+        for (State s = first; s != null; s = s.NextState) {
           ret[i++] = s;
         }
         return ret;
@@ -288,8 +288,8 @@ namespace zaldaNia.Support {
       if (first == null) {
         last = first = ret;
       } else {
-        last.bxq = ret;
-        ret.c = last;
+        last.NextState = ret;
+        ret.PreviousState = last;
         last = ret;
       }
       count++;
@@ -324,7 +324,7 @@ namespace zaldaNia.Support {
       // The filter's method is bound as the predicate. A null filter gives a transition that
       // matches every event.
       if (er != null)
-        e = new EventFilterPredicate(er.Accepts);
+        e = new EventFilterPredicate(er.Filter);
       else e = null;
       return AddTransition(s, t, e, null);
     }
@@ -337,7 +337,7 @@ namespace zaldaNia.Support {
       State t = target;
       EventFilterPredicate e;
       if (er != null)
-        e = new EventFilterPredicate(er.Accepts);
+        e = new EventFilterPredicate(er.Filter);
       else e = null;
       return AddTransition(s, t, e, te);
     }
@@ -348,10 +348,10 @@ namespace zaldaNia.Support {
     public Transition AddTransition(State source, State target, EventFilterPredicate er, TransitionHandler te) {
       // Both states must belong to this machine. Otherwise the state and machine lists would mix
       // nodes from different machines.
-      if (source.bxp != this) {
+      if (source.Machine != this) {
         throw new ArgumentOutOfRangeException("source", "Not in this machine!");
       }
-      if (target.bxp != this) {
+      if (target.Machine != this) {
         throw new ArgumentOutOfRangeException("target", "Not in this machine!");
       }
       Transition ret = new Transition(this, source, target, er, te);
@@ -390,7 +390,7 @@ namespace zaldaNia.Support {
             if (cs != null) {
               // Only the first enabled transition, in creation order, whose target is enabled and
               // whose recognizer accepts the event fires.
-              for (Transition t = cs.d; t != null; t = t.NextOutgoing) {
+              for (Transition t = cs.FirstOutgoing; t != null; t = t.NextOutgoing) {
                 if (t.Enabled) {
                   if (t.Target.Enabled && t.Recognize(sd, ea)) {
                     TakeTransition(t);
@@ -433,13 +433,13 @@ namespace zaldaNia.Support {
       // Callback order is: the old state's exit, the machine's StateExited, the new state's entry,
       // then the machine's StateEntered.
       if (oldState != null) {
-        oldState.a(s);
+        oldState.RaiseStateExited(s);
       }
       if (stateExitedHandler != null) {
         stateExitedHandler(s, oldState);
       }
       if (s != null) {
-        s.b(oldState);
+        s.RaiseStateEntered(oldState);
       }
       if (stateEnteredHandler != null) {
         stateEnteredHandler(s, oldState);

@@ -1,6 +1,3 @@
-using System;
-using System.Collections.Generic;
-using zaldaNia.Support.Annotations;
 
 namespace zaldaNia.Support
 {

@@ -38,7 +38,7 @@ namespace zaldaNia.Support
         /// </summary>
         internal Transition(StateMachine machine, State source, State target, EventFilterPredicate recognizer, TransitionHandler transitionDone)
         {
-            this.Machine = machine;
+            this.Owner = machine;
             Recognizer = recognizer;
             if (transitionDone != null)
             {
@@ -55,8 +55,8 @@ namespace zaldaNia.Support
             {
                 // The old tail must point forward to this transition before the tail is replaced,
                 // or the forward chain would lose it.
-                source.LastOutgoing.NextOnSource = this;
-                PreviousOnSource = source.LastOutgoing;
+                source.LastOutgoing.NextOutgoing = this;
+                PreviousOutgoing = source.LastOutgoing;
                 source.LastOutgoing = this;
             }
             this.TargetState = target;
@@ -68,8 +68,8 @@ namespace zaldaNia.Support
             }
             else
             {
-                target.LastIncoming.NextOnTarget = this;
-                this.PreviousOnTarget = target.LastIncoming;
+                target.LastIncoming.NextIncoming = this;
+                this.PreviousIncoming = target.LastIncoming;
                 target.LastIncoming = this;
             }
         }
@@ -125,15 +125,15 @@ namespace zaldaNia.Support
         /// </summary>
         private bool enabled = true;
 
-        internal Transition NextOnTarget;
-        internal Transition NextOnSource;
+        internal Transition NextIncoming;
+        internal Transition NextOutgoing;
         internal State SourceState;
-        internal Transition PreviousOnTarget;
-        internal Transition PreviousOnSource;
+        internal Transition PreviousIncoming;
+        internal Transition PreviousOutgoing;
         internal State TargetState;
-        internal Transition FirstTransition;
-        internal Transition LastTransition;
-        internal StateMachine Machine;
+        internal Transition PreviousTransition;
+        internal Transition NextTransition;
+        internal StateMachine Owner;
         internal EventFilterPredicate Recognizer;
 
         /// <summary>

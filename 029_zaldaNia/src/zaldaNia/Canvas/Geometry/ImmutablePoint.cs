@@ -104,7 +104,7 @@ namespace zaldaNia.Canvas.Geometry
 		/// <param name="size">point to create coordinates from</param>
 		/// <returns>point with width and height of the given dimensions</returns>
 		/// <see cref="IPoint"/>
-		public static IPoint FromSize(kapnt size) {
+		public static IPoint FromSize(ISize size) {
 			if (size == null) 
 				throw new ArgumentNullException("size", "size cannot be null!");
 			// Width and Height are read live from size on each access, so the result follows later
@@ -147,9 +147,9 @@ namespace zaldaNia.Canvas.Geometry
 
 		#region Nested type: SizePoint
 		class SizePoint : IPoint {
-			readonly kapnt size;
+			readonly ISize size;
 			
-			public SizePoint(kapnt size) {
+			public SizePoint(ISize size) {
 				this.size = size;
 			}
 

@@ -1,7 +1,7 @@
 namespace zaldaNia.Canvas.Geometry {
 	using System;
 	using System.Windows;
-	using zaldaNia.Support.Lists;
+
 	using zaldaNia.Support;
 	
 	/// <summary>

@@ -10,7 +10,7 @@ namespace zaldaNia.Canvas.Geometry {
 	/// convenience functions.
 	/// <see cref="ImmutablePoint"/>
 	/// </summary>
-	public class Point : IMutablePoint, cojfdeen, ICloneable {
+	public class Point : IMutablePoint, IMovable, ICloneable {
 
 		private double x;
 

@@ -662,7 +662,7 @@ namespace zaldaNia.Canvas.Input
         {
             // This returns a delegate bound to the given instance, so later calls go to that same
             // filter object. A null instance throws here instead of when the delegate is invoked.
-            return instance.Accepts;
+            return instance.Filter;
         }
 
         /// <summary>

@@ -6,7 +6,7 @@ namespace zaldaNia.Canvas.Input
     /// <summary>
     /// Both properties may be null, so callers must test before use.
     /// </summary>
-    public interface IInputModeContext : ILookupable
+    public interface IInputModeContext : ILookupSource
     {
         [CanBeNull]
         CanvasControl CanvasControl { get; }

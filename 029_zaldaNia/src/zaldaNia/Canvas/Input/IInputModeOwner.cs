@@ -604,7 +604,7 @@ namespace zaldaNia.Canvas.Input
         }
       }
 
-      public IInputMode ParentInputMode6
+      public IInputMode ParentInputMode
       {
         get
         {
@@ -689,7 +689,7 @@ namespace zaldaNia.Canvas.Input
         }
       }
 
-      public IInputMode ParentInputMode7
+      public IInputMode ParentInputMode
       {
         get
         {

@@ -100,7 +100,7 @@ namespace zaldaNia.Canvas.Input
     /// <summary>
     /// Returns whether the given event is accepted.
     /// </summary>
-    bool Accepts( object eventSource, EventArgs eventArg );
+    bool Filter( object eventSource, EventArgs eventArg );
   }
 
   /// <summary>

@@ -160,7 +160,7 @@ namespace zaldaNia.Canvas.Input
       /// <summary>
       /// The parent input mode of this context.
       /// </summary>
-      public IInputMode ParentInputMode3
+      public IInputMode ParentInputMode
       {
         get { return parent; }
       }
@@ -222,7 +222,7 @@ namespace zaldaNia.Canvas.Input
       /// <summary>
       /// The parent input mode of this context.
       /// </summary>
-      public IInputMode ParentInputMode2
+      public IInputMode ParentInputMode
       {
         get { return parent; }
       }

@@ -19,7 +19,7 @@ namespace zaldaNia.Canvas.Input {
   /// Describes which coordinates have been snapped.
   /// </summary>
   [Flags]
-  public enum SnapState {
+  public enum SnapTypes {
     /// <summary>The x coordinate has been snapped.</summary>
     SnappedX = 1,
     /// <summary>The y coordinate has been snapped.</summary>

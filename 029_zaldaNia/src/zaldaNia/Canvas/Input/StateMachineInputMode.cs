@@ -616,7 +616,7 @@ namespace zaldaNia.Canvas.Input
             // The primary location is recorded when the event arrives, before it is queued. A
             // transition that reads it while earlier events are still queued therefore already
             // sees the newer position.
-            if (PrimaryMoveEventRecognizer.Accepts(source, eventArgs))
+            if (PrimaryMoveEventRecognizer.Filter(source, eventArgs))
             {
                 LastPrimaryLocation = eventArgs.Location;
             }
@@ -625,7 +625,7 @@ namespace zaldaNia.Canvas.Input
 
         private void OnTouch2DEvent(object source, Touch2DEventArgs eventArgs)
         {
-            if (PrimaryMoveEventRecognizer.Accepts(source, eventArgs))
+            if (PrimaryMoveEventRecognizer.Filter(source, eventArgs))
             {
                 LastPrimaryLocation = eventArgs.Location;
             }

@@ -510,7 +510,7 @@ namespace zaldaNia.Canvas.Input {
 				get { return parentContext.CanvasControl; }
 			}
 
-			public IInputMode ParentInputMode4
+			public IInputMode ParentInputMode
 			{
 				get { return parentContext.ParentInputMode; }
 			}

@@ -26,18 +26,6 @@ namespace zaldaNia.Canvas.Input
         RectD GetMinimumEnclosedArea(T item);
     }
 
-    /// <summary>
-    /// Always is Mouse | Touch (1 | 2 = 3), so test a single kind with a bitwise AND rather than
-    /// equality. Never is zero and matches no kind.
-    /// </summary>
-    [Flags]
-    public enum AutoScrollInputKinds
-    {
-        Never = 0,
-        Mouse = 1,
-        Touch = 2,
-        Always = 3
-    }
 
     public interface IInputMode
     {
@@ -239,31 +227,9 @@ namespace zaldaNia.Canvas.Model
         void RegisterCanvasObject(CanvasObject canvasObject);
     }
 
-    public enum FlowOrientation
-    {
-        FlowRight = 0,
-        FlowLeft = 1,
-        Positive = 2,
-        Negative = 3,
-        Left = 4,
-        Right = 5,
-        Up = 6,
-        Down = 7
-    }
 
     public delegate void SelectionChangedHandler<T>(object source, ItemEventArgs<T> evt);
 
-    public enum GapShape
-    {
-        Gap = 0,
-        Rectangle = 1,
-        RectangleScaled = 2,
-        TwoSides = 3,
-        TwoSidesScaled = 4,
-        Arc = 5,
-        ArcScaled = 6,
-        Custom = 7
-    }
 
     /// <summary>
     /// The returned path may be null; callers must check.

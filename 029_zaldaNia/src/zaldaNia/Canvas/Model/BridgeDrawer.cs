@@ -1211,12 +1211,12 @@ namespace zaldaNia.Canvas.Model
         get { return clip; }
       }
 
-      public Transform ViewTransform3
+      public Transform ViewTransform
       {
         get { return context.ViewTransform; }
       }
 
-      public Transform WorldTransform3
+      public Transform WorldTransform
       {
         get { return context.WorldTransform; }
       }
@@ -1286,12 +1286,12 @@ namespace zaldaNia.Canvas.Model
         get { return context.Clip; }
       }
 
-      public Transform ViewTransform2
+      public Transform ViewTransform
       {
         get { return context.ViewTransform; }
       }
 
-      public Transform WorldTransform2
+      public Transform WorldTransform
       {
         get { return context.WorldTransform; }
       }

@@ -6,7 +6,7 @@ namespace zaldaNia.Canvas.Model {
   /// <summary>
   /// Provides services for installing canvas objects.
   /// </summary>
-  public interface ICanvasInstallContext : ILookup {
+  public interface ICanvasInstallContext : ILookupSource {
     /// <summary>
     /// A property to access the associated <see cref="CanvasControl">canvas</see>.
     /// </summary>

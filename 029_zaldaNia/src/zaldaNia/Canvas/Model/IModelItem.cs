@@ -8,7 +8,7 @@ namespace zaldaNia.Canvas.Model
   /// looked up for its behaviour and carries a tag of the application.
   /// </summary>
   [Obfuscation(StripAfterObfuscation = false, Exclude = true, ApplyToMembers = true)]
-  public interface IModelItem : ILookup, ITaggable
+  public interface IModelItem : ILookupSource, ITaggable
   {
   }
 }

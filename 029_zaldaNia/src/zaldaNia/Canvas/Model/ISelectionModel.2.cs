@@ -41,5 +41,5 @@ namespace zaldaNia.Canvas.Model
   /// <summary>
   /// A delegate for selection changes.
   /// </summary>
-  public delegate void SelectionChangedHandler<T>(object source, ItemSelectionEventArgs<T> evt);
+  public delegate void SelectionChangedHandler<T>(object source, ItemEventArgs<T> evt);
 }

@@ -72,7 +72,7 @@ namespace zaldaNia.Support.Extensions
           IChainedLookup inner = new FactoryLookup<TContext, TResult>(factory, nullIsFallback);
           // The new lookup is prepended, so it is asked before any decorators already registered
           // for TContext.
-          decorator.PrependDecorator(typeof (TContext), inner);
+          decorator.RegisterLookup(typeof (TContext), inner);
           return inner;
         }
       }
@@ -109,7 +109,7 @@ namespace zaldaNia.Support.Extensions
         while (decorator.HasLookup(typeof (TContext)))
         {
           IChainedLookup inner = new WrapperDecorator<TContext, TResult>(wrapperFactory, decorateNull);
-          decorator.PrependDecorator(typeof (TContext), inner);
+          decorator.RegisterLookup(typeof (TContext), inner);
           return inner;
         }
       }
@@ -151,7 +151,7 @@ namespace zaldaNia.Support.Extensions
         while (decorator.HasLookup(typeof (TContext)))
         {
           IChainedLookup inner = new TypeLookup(typeof (TResult), result);
-          decorator.PrependDecorator(typeof (TContext), inner);
+          decorator.RegisterLookup(typeof (TContext), inner);
           return inner;
         }
       }

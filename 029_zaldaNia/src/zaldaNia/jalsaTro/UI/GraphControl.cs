@@ -239,11 +239,11 @@ namespace zaldaNia.jalsaTro.UI
 
       // Commands are bound per class, so every instance handles them without per-instance
       // bindings. The sender identifies the instance.
-      SetCurrentItemCommand = CommandFactory.a("SetCurrentItem", typeof(GraphControl));
+      SetCurrentItemCommand = CommandFactory.Create("SetCurrentItem", typeof(GraphControl));
       CommandManager.RegisterClassCommandBinding(typeof(GraphControl), new CommandBinding(SetCurrentItemCommand, OnSetCurrentItemExecuted));
-      FitGraphBoundsCommand = CommandFactory.a("FitGraphBounds", typeof(GraphControl));
+      FitGraphBoundsCommand = CommandFactory.Create("FitGraphBounds", typeof(GraphControl));
       CommandManager.RegisterClassCommandBinding(typeof(GraphControl), new CommandBinding(FitGraphBoundsCommand, OnFitGraphBoundsExecuted));
-      ZoomToCurrentItemCommand = CommandFactory.a("ZoomToCurrentItem", typeof(GraphControl));
+      ZoomToCurrentItemCommand = CommandFactory.Create("ZoomToCurrentItem", typeof(GraphControl));
       CommandManager.RegisterClassCommandBinding(typeof(GraphControl), new CommandBinding(ZoomToCurrentItemCommand, OnZoomToCurrentItemExecuted, CanExecuteZoomToCurrentItem));
       CommandManager.RegisterClassCommandBinding(typeof(GraphControl), new CommandBinding(ApplicationCommands.Open, OnOpenExecuted, CanExecuteFileCommand));
       CommandManager.RegisterClassCommandBinding(typeof(GraphControl), new CommandBinding(ApplicationCommands.Save, OnSaveExecuted, CanExecuteFileCommand));
@@ -346,7 +346,7 @@ namespace zaldaNia.jalsaTro.UI
         catch (Exception exception)
         {
           Console.WriteLine(exception);
-          ShowErrorMessage(CommandFactory.b("OpenFileFailed.Message"), CommandFactory.b("OpenFileFailed.Caption"));
+          ShowErrorMessage(CommandFactory.GetString("OpenFileFailed.Message"), CommandFactory.GetString("OpenFileFailed.Caption"));
         }
       }
       return false;
@@ -463,7 +463,7 @@ namespace zaldaNia.jalsaTro.UI
       catch (Exception exception)
       {
         Console.WriteLine(exception);
-        ShowErrorMessage(CommandFactory.b("SaveFileFailed.Message") + ": " + exception.Message, CommandFactory.b("SaveFileFailed.Caption"));
+        ShowErrorMessage(CommandFactory.GetString("SaveFileFailed.Message") + ": " + exception.Message, CommandFactory.GetString("SaveFileFailed.Caption"));
         return false;
       }
       return ShowSaveFileDialog();
@@ -490,22 +490,22 @@ namespace zaldaNia.jalsaTro.UI
       catch (Exception exception)
       {
         Console.WriteLine(exception);
-        ShowErrorMessage(CommandFactory.b("SaveFileFailed.Message") + ": " + exception.Message, CommandFactory.b("SaveFileFailed.Caption"));
+        ShowErrorMessage(CommandFactory.GetString("SaveFileFailed.Message") + ": " + exception.Message, CommandFactory.GetString("SaveFileFailed.Caption"));
       }
       return false;
     }
 
     protected virtual OpenFileDialog CreateOpenFileDialog()
     {
-      return new OpenFileDialog { Filter = CommandFactory.b("GraphControl.OpenFileDialog.Filter") };
+      return new OpenFileDialog { Filter = CommandFactory.GetString("GraphControl.OpenFileDialog.Filter") };
     }
 
     protected virtual SaveFileDialog CreateSaveFileDialog()
     {
       return new SaveFileDialog
       {
-        DefaultExt = CommandFactory.b("GraphControl.SaveFileDialog.DefaultExt"),
-        Filter = CommandFactory.b("GraphControl.SaveFileDialog.Filter")
+        DefaultExt = CommandFactory.GetString("GraphControl.SaveFileDialog.DefaultExt"),
+        Filter = CommandFactory.GetString("GraphControl.SaveFileDialog.Filter")
       };
     }
 

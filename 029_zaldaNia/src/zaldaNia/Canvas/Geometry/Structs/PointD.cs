@@ -5,15 +5,15 @@ using System.Reflection;
 namespace zaldaNia.Canvas.Geometry.Structs
 {
   /// <summary>
-  /// An immutable point, or vector, with double precision coordinates.
+  /// A point, or vector, with double precision coordinates.
   /// </summary>
   [Obfuscation(StripAfterObfuscation = false, Exclude = true, ApplyToMembers = true)]
   public struct PointD : IPoint, IEquatable<PointD>
   {
     public static readonly PointD Origin = new PointD(0, 0);
 
-    private readonly double x;
-    private readonly double y;
+    private double x;
+    private double y;
 
     public PointD(double x, double y)
     {
@@ -28,11 +28,13 @@ namespace zaldaNia.Canvas.Geometry.Structs
     public double X
     {
       get { return x; }
+      set { x = value; }
     }
 
     public double Y
     {
       get { return y; }
+      set { y = value; }
     }
 
     public double VectorLength
@@ -43,6 +45,18 @@ namespace zaldaNia.Canvas.Geometry.Structs
     public double SquaredVectorLength
     {
       get { return x * x + y * y; }
+    }
+
+    /// <summary>
+    /// This vector scaled to length 1; the zero vector has no direction and gives (1, 0).
+    /// </summary>
+    public PointD Normalized
+    {
+      get
+      {
+        double length = VectorLength;
+        return length > 0 ? new PointD(x / length, y / length) : new PointD(1, 0);
+      }
     }
 
     public static PointD From(System.Windows.Point point)

@@ -5,7 +5,7 @@ using System.Reflection;
 namespace zaldaNia.Canvas.Geometry.Structs
 {
   /// <summary>
-  /// An immutable axis-parallel rectangle with double precision coordinates; a negative width or
+  /// An axis-parallel rectangle with double precision coordinates; a negative width or
   /// height makes it empty.
   /// </summary>
   [Obfuscation(StripAfterObfuscation = false, Exclude = true, ApplyToMembers = true)]
@@ -16,10 +16,10 @@ namespace zaldaNia.Canvas.Geometry.Structs
     public static readonly RectD Infinite = new RectD(double.NegativeInfinity, double.NegativeInfinity,
                                                       double.PositiveInfinity, double.PositiveInfinity);
 
-    private readonly double x;
-    private readonly double y;
-    private readonly double width;
-    private readonly double height;
+    private double x;
+    private double y;
+    private double width;
+    private double height;
 
     public RectD(double x, double y, double width, double height)
     {
@@ -36,21 +36,25 @@ namespace zaldaNia.Canvas.Geometry.Structs
     public double X
     {
       get { return x; }
+      set { x = value; }
     }
 
     public double Y
     {
       get { return y; }
+      set { y = value; }
     }
 
     public double Width
     {
       get { return width; }
+      set { width = value; }
     }
 
     public double Height
     {
       get { return height; }
+      set { height = value; }
     }
 
     public double MinX

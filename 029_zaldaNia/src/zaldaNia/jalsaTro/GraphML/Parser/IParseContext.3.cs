@@ -27,7 +27,7 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
   /// <summary>
   /// The context of a parse process.
   /// </summary>
-  public interface IParseContext : ILookup
+  public interface IParseContext : ILookupSource
   {
     /// <summary>
     /// Gets the stack of the objects being parsed.

@@ -527,7 +527,7 @@ namespace zaldaNia.jalsaTro.GraphML.Writer
 				owner.Serialize(context, item);
 			}
 
-			public  zaldaNia.Canvas.Model.IListEnumerable<object> ObjectStack2
+			public  zaldaNia.Canvas.Model.IListEnumerable<object> ObjectStack
 			{
 				get
 				{
@@ -553,7 +553,7 @@ namespace zaldaNia.jalsaTro.GraphML.Writer
 				}
 			}
 
-			public  zaldaNia.jalsaTro.GraphML.Writer.IGraphMLWriter Writer2
+			public  zaldaNia.jalsaTro.GraphML.Writer.IGraphMLWriter Writer
 			{
 				get
 				{

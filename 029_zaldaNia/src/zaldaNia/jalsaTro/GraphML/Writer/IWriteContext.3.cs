@@ -87,7 +87,7 @@ namespace zaldaNia.jalsaTro.GraphML.Writer
   /// <summary>
   /// The context of a write process.
   /// </summary>
-  public interface IWriteContext : ILookup
+  public interface IWriteContext : ILookupSource
   {
     /// <summary>
     /// The stack holds the objects being written from outermost to innermost; CurrentObject is its

@@ -238,13 +238,13 @@ namespace zaldaNia.jalsaTro.UI.Input {
                 }
             }
 
-            public object CandidateTag2 {
+            public object CandidateTag {
                 get {
                     return candidate.CandidateTag;
                 }
             }
 
-            public CandidateValidity Validity2 {
+            public CandidateValidity Validity {
                 get { return validity; }
             }
 

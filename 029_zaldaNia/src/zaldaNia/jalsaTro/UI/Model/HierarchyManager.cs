@@ -1432,7 +1432,7 @@ namespace zaldaNia.jalsaTro.UI.Model
                         }
                     }
 
-                    public IInputMode ParentInputMode5
+                    public IInputMode ParentInputMode
                     {
                         get
                         {
@@ -1814,7 +1814,7 @@ namespace zaldaNia.jalsaTro.UI.Model
                     return false;
                 }
 
-                public string UndoName2
+                public string UndoName
                 {
                     get
                     {
@@ -1822,7 +1822,7 @@ namespace zaldaNia.jalsaTro.UI.Model
                     }
                 }
 
-                public string RedoName2
+                public string RedoName
                 {
                     get
                     {
@@ -1895,7 +1895,7 @@ namespace zaldaNia.jalsaTro.UI.Model
                     return false;
                 }
 
-                public string UndoName3
+                public string UndoName
                 {
                     get
                     {
@@ -1903,7 +1903,7 @@ namespace zaldaNia.jalsaTro.UI.Model
                     }
                 }
 
-                public string RedoName3
+                public string RedoName
                 {
                     get
                     {

@@ -14,7 +14,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
   /// </summary>
   /// <seealso cref="Expand(INode)"/>
   /// <seealso cref="Collapse(INode)"/>
-  public interface IFoldedGraph : zaldaNia.Support.ILookup,  INotifyPropertyChanged {
+  public interface IFoldedGraph : zaldaNia.Support.ILookupSource,  INotifyPropertyChanged {
 
     /// <summary>
     /// Returns whether the given node is a valid group node.

@@ -7,7 +7,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 	/// <summary>
 	/// Defines the minimum public signature of the local-global navigation capable graph view.
 	/// </summary>
-	public interface IFoldingView : zaldaNia.Support.IContextLookup, System.ComponentModel.INotifyPropertyChanged {
+	public interface IFoldingView : zaldaNia.Support.ITypeLookup, System.ComponentModel.INotifyPropertyChanged {
 
 		/// <summary>
 		/// Expects a node of the master graph, as the parameter name states.

@@ -7,7 +7,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 	/// A tree of class-typed items; null is used as "no parent", so a null item cannot be a node in
 	/// the tree.
 	/// </summary>
-	public interface IHierarchy<T> : ILookup where T : class
+	public interface IHierarchy<T> : ILookupSource where T : class
 	{
 		/// <summary>
 		/// Returns the root item of this instance.

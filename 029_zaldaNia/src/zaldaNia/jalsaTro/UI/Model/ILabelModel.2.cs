@@ -13,7 +13,7 @@ namespace zaldaNia.jalsaTro.UI.Model
   /// calculate the actual geometry of the label.
   /// </remarks>
   /// <seealso cref="ILabelModelParameter">Interface ILabelModelParameter</seealso>
-  public interface ILabelModel : IContextLookup
+  public interface ILabelModel : ITypeLookup
   {
     /// <summary>
     /// Calculates the geometry of the given label for the given parameter.
@@ -38,6 +38,6 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="parameter">The parameter.</param>
     /// <returns>A context lookup.</returns>
     [NotNull]
-    IContextLookup GetContext([NotNull] ILabel label, [NotNull] ILabelModelParameter parameter);
+    ITypeLookup GetContext([NotNull] ILabel label, [NotNull] ILabelModelParameter parameter);
   }
 }

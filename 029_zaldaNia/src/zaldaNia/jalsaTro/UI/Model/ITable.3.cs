@@ -12,7 +12,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 	/// <summary>
 	/// An <see cref="ITable"/> assembles a complete table that hosts tabular data.
 	/// </summary>
-	public interface ITable : ILookup
+	public interface ITable : ILookupSource
 	{ 
 		/// <summary>
 		/// Gets access to the insets of this table instance.

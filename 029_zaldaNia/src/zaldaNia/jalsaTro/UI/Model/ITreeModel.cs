@@ -6,7 +6,7 @@ namespace zaldaNia.jalsaTro.UI.Model
   /// <summary>
   /// A model of a tree of items.
   /// </summary>
-  public interface ITreeModel<T> : IContextLookup where T : class
+  public interface ITreeModel<T> : ITypeLookup where T : class
   {
     /// <summary>
     /// The single top item; it has no parent.
