@@ -34,6 +34,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Tests
       Container = new ComponentContainer(myLifetime.Lifetime, "Solution").RegisterCatalog<SolutionComponentAttribute>(catalogSet)
         .Register(Solution).ChainTo(Shell);
       SolutionModelEx.AttachComponentContainer(Solution, Container);
+      JetBrains.MelbeTra.Resources.Shell.Shell.Start(Shell);
     }
 
     public ComponentContainer Shell { get; }

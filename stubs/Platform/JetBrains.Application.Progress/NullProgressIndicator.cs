@@ -22,6 +22,15 @@ namespace JetBrains.Application.Progress
     {
     }
 
+    public string CurrentItemText { get; set; }
+
+    /// <summary>Nothing shows it, so no one cancels it.</summary>
+    public bool IsCanceled => false;
+
+    public void Stop()
+    {
+    }
+
     public void Dispose()
     {
     }

@@ -29,6 +29,19 @@ namespace JetBrains.Application.Progress
 
       public void Advance(double workUnits = 1) => myParent.Advance(myParentWorkUnits * workUnits / myTotalWorkUnits);
 
+      public string CurrentItemText
+      {
+        get => myParent.CurrentItemText;
+        set => myParent.CurrentItemText = value;
+      }
+
+      public bool IsCanceled => myParent.IsCanceled;
+
+      /// <summary>Ends the part's work; the parent's goes on.</summary>
+      public void Stop()
+      {
+      }
+
       public void Dispose()
       {
       }

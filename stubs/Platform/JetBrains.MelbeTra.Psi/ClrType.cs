@@ -40,7 +40,18 @@ namespace JetBrains.MelbeTra.Psi
 
     /// <summary>An array of the element type of the rank (its dimensions).</summary>
     public static ClrType Array(IType elementType, int rank) =>
-      new ClrType(new ClrTypeName("System.Array"), null, elementType?.IsResolved ?? false, new[] {elementType}) {Rank = rank};
+      new ArrayType(elementType, rank);
+
+    /// <summary>An array of a type, of a rank.</summary>
+    private sealed class ArrayType : ClrType, IArrayType
+    {
+      public ArrayType(IType elementType, int rank) : base(new ClrTypeName("System.Array"), null, elementType?.IsResolved ?? false, new[] {elementType})
+      {
+        Rank = rank;
+      }
+
+      public IType ElementType => TypeArguments[0];
+    }
 
     /// <summary>The rank of an array; 0 for a type that is none.</summary>
     public int Rank { get; private set; }

@@ -1,7 +1,8 @@
-// Stand-in for the product's parameter of a function.
+// Stand-in for the product's parameter of a function, and its type.
 namespace JetBrains.MelbeTra.Psi
 {
   public interface IParameter : IClrDeclaredElement
   {
+    IType Type { get; }
   }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the platform's services of the PSI of a solution: its files.
+// Stand-in for the platform's services of the PSI of a solution: its files, its search engine and search domains.
 using JetBrains.MelbeTra.Psi.Files;
 
 namespace JetBrains.MelbeTra.Psi
@@ -6,5 +6,9 @@ namespace JetBrains.MelbeTra.Psi
   public interface IPsiServices
   {
     IPsiFiles Files { get; }
+
+    JetBrains.MelbeTra.Psi.Search.IFinder AsyncFinder { get; }
+
+    JetBrains.MelbeTra.Psi.Search.SearchDomainFactory SearchDomainFactory { get; }
   }
 }

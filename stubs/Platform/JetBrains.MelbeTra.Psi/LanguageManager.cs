@@ -10,6 +10,13 @@ namespace JetBrains.MelbeTra.Psi
   {
     private readonly Dictionary<(PsiLanguageType, Type), object> myServices = new Dictionary<(PsiLanguageType, Type), object>();
 
+    /// <summary>The running shell's.</summary>
+    public static LanguageManager Instance => JetBrains.MelbeTra.Resources.Shell.Shell.Instance.GetComponent<LanguageManager>();
+
+    /// <summary>The service that the language of the type (one known language for all) has; null where it has none.</summary>
+    public TService GetService<TService, TLanguage>() where TService : class where TLanguage : PsiLanguageType =>
+      TryGetService<TService>(KnownLanguage.ANY);
+
     public void Register<T>(PsiLanguageType language, T service) where T : class => myServices[(language, typeof(T))] = service;
 
     public T TryGetService<T>(PsiLanguageType language) where T : class =>

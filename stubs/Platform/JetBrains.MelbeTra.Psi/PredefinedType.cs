@@ -8,6 +8,9 @@ namespace JetBrains.MelbeTra.Psi
     /// <summary>The name of System.Array.</summary>
     public static readonly ClrTypeName ARRAY_FQN = new ClrTypeName("System.Array");
 
+    /// <summary>The name of the attribute that marks what the compiler made.</summary>
+    public static readonly ClrTypeName COMPILER_GENERATED_ATTRIBUTE_CLASS = new ClrTypeName("System.Runtime.CompilerServices.CompilerGeneratedAttribute");
+
     public PredefinedType(IPsiModule module) => Module = module;
 
     public IPsiModule Module { get; }
@@ -28,6 +31,7 @@ namespace JetBrains.MelbeTra.Psi
     public IDeclaredType String => Of("System.String");
     public IDeclaredType Char => Of("System.Char");
     public IDeclaredType Void => Of("System.Void");
+    public IDeclaredType IEnumerable => Of("System.Collections.IEnumerable");
 
     /// <summary>A predefined type, resolved as the runtime always knows it.</summary>
     private static IDeclaredType Of(string clrName) => new ClrType(new ClrTypeName(clrName), null, true);

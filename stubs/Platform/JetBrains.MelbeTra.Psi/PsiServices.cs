@@ -14,5 +14,9 @@ namespace JetBrains.MelbeTra.Psi
     }
 
     public IPsiFiles Files { get; }
+
+    public JetBrains.MelbeTra.Psi.Search.IFinder AsyncFinder { get; } = new JetBrains.MelbeTra.Psi.Search.Finder();
+
+    public JetBrains.MelbeTra.Psi.Search.SearchDomainFactory SearchDomainFactory { get; } = new JetBrains.MelbeTra.Psi.Search.SearchDomainFactory();
   }
 }

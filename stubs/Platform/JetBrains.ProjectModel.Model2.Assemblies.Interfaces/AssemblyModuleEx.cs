@@ -1,5 +1,6 @@
 // Stand-in for the platform's helpers of an assembly module: its name, the version id of its module read from its file
-// (empty for an assembly of no file or one that can't be read), its solution and a pointer to it, as for any element.
+// (empty for an assembly of no file or one that can't be read), its solution, a pointer to it and whether it stands, as
+// for any element.
 using System;
 
 namespace JetBrains.ProjectModel.Model2.Assemblies.Interfaces
@@ -32,5 +33,7 @@ namespace JetBrains.ProjectModel.Model2.Assemblies.Interfaces
     public static ISolution GetSolution(this IAssembly assembly) => ProjectModelElementSolutionEx.GetSolution(assembly);
 
     public static IProjectModelElementPointer CreatePointer(this IAssembly assembly) => ProjectModelElementPointerEx.CreatePointer(assembly);
+
+    public static bool IsValid(this IAssembly assembly) => ProjectModelElementSolutionEx.IsValid(assembly);
   }
 }

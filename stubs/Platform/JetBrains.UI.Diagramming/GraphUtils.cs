@@ -1,5 +1,5 @@
 // Stand-in for the platform diagramming API's graph algorithms: a depth-first walk along a graph's edges, whether a graph
-// holds a node, and the transitive edges of a graph (those whose target their source reaches through other edges).
+// holds a node, its elements, and the transitive edges of a graph (those whose target their source reaches through other edges).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,6 +25,10 @@ namespace JetBrains.UI.Diagramming
     }
 
     public static bool ContainsNode(IDiagramGraph graph, IDiagramGraphNode node) => graph.Nodes.Contains(node);
+
+    /// <summary>The graph's nodes, group nodes and edges, each once.</summary>
+    public static IEnumerable<IDiagramGraphElement> Elements(IDiagramGraph graph) =>
+      graph.Nodes.Cast<IDiagramGraphElement>().Concat(graph.GroupNodes).Concat(graph.Edges).Distinct().ToList();
 
     /// <summary>Each edge that <paramref name="shouldProcessEdge"/> takes and whose target its source also reaches
     /// through two or more such edges of the graph is handed to <paramref name="processTransitiveEdge"/>, and, unless

@@ -6,7 +6,6 @@ using JetBrains.Diagramming.DiagramsAPI.GraphGrouping;
 using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams.Loading;
 using JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams.Graph;
 using JetBrains.MelbeTra.Psi;
-using JetBrains.MelbeTra.Psi.Impl;
 using JetBrains.UI.Diagramming.API;
 using JetBrains.Util;
 

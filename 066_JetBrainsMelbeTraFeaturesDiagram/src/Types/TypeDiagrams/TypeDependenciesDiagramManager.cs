@@ -5,7 +5,6 @@ using JetBrains.UI.Diagramming.API;
 using JetBrains.ProjectModel;
 using JetBrains.MelbeTra.Feature.Services.Diagrams;
 using JetBrains.MelbeTra.Psi;
-using JetBrains.MelbeTra.Psi.Impl;
 using JetBrains.MelbeTra.Psi.Util;
 using JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams.Graph;
 using JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams.Graph.Impl;

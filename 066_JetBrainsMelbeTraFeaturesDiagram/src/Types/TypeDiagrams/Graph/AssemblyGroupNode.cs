@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using JetBrains.ProjectModel.Model2.Assemblies.Interfaces;
-using JetBrains.MelbeTra.Feature.Services.UI.Diagram;
 using JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams.Graph.Impl;
 using JetBrains.UI.Diagramming.API;
 using JetBrains.Util;

@@ -4,7 +4,6 @@ using JetBrains.MelbeTra.Features.Diagramming.Types.TypeElementsDependencies;
 using JetBrains.MelbeTra.Psi;
 using JetBrains.UI.Diagramming;
 using JetBrains.UI.Diagramming.API;
-using JetBrains.UI.Diagramming.DiagramGeneration;
 using JetBrains.Util;
 
 namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams.Graph

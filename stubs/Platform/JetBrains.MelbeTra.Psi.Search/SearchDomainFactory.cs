@@ -1,0 +1,18 @@
+// Stand-in for the product's factory of the domains that searches look in: the whole of a solution.
+using JetBrains.ProjectModel;
+
+namespace JetBrains.MelbeTra.Psi.Search
+{
+  public class SearchDomainFactory
+  {
+    /// <summary>The flag (whether libraries are in) is for reading only.</summary>
+    public ISearchDomain CreateSearchDomain(ISolution solution, bool includeLibraries) => new SolutionDomain(solution);
+
+    internal sealed class SolutionDomain : ISearchDomain
+    {
+      public SolutionDomain(ISolution solution) => Solution = solution;
+
+      public ISolution Solution { get; }
+    }
+  }
+}

@@ -1,0 +1,17 @@
+// Stand-in for the product's holder of a declared element that gives it again while it stands.
+namespace JetBrains.MelbeTra.Psi
+{
+  public class DeclaredElementEnvoy<T> where T : class, IDeclaredElement
+  {
+    private readonly T myElement;
+
+    /// <summary>The substitution, if any, is for reading only.</summary>
+    public DeclaredElementEnvoy(T element, object substitution)
+    {
+      myElement = element;
+    }
+
+    /// <summary>Null once the element is no longer valid.</summary>
+    public T GetValidDeclaredElement() => myElement != null && myElement.IsValid() ? myElement : null;
+  }
+}

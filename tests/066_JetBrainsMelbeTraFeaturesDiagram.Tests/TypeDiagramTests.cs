@@ -1,0 +1,66 @@
+using System.Linq;
+using JetBrains.Application.Progress;
+using JetBrains.Diagramming.DiagramsAPI.GraphGrouping;
+using JetBrains.MelbeTra.Feature.Services.Diagrams;
+using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams.Loading;
+using JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams;
+using JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams.Graph;
+using JetBrains.MelbeTra.Psi;
+using JetBrains.ProjectModel;
+using NUnit.Framework;
+
+namespace Shop.Orders
+{
+  public class Order
+  {
+    public Customer Customer;
+
+    public Shop.Catalog.Product[] Lines() => new Shop.Catalog.Product[0];
+  }
+
+  public class Customer
+  {
+  }
+}
+
+namespace Shop.Catalog
+{
+  public class Product
+  {
+  }
+}
+
+namespace JetBrains.MelbeTra.Features.Diagramming.Tests
+{
+  [TestFixture]
+  public class TypeDiagramTests
+  {
+    /// <summary>The type dependency diagram of three compiled types, grouped by namespace.</summary>
+    [Test]
+    public void TypeDiagramShowsDependenciesAndGroupsTypesByNamespace()
+    {
+      using (var ide = new DiagramSolution())
+      {
+        var elements = ide.Solution.GetComponent<CompiledTypeElements>();
+        var types = new[] {typeof(Shop.Orders.Order), typeof(Shop.Orders.Customer), typeof(Shop.Catalog.Product)}.Select(elements.GetTypeElement).ToList();
+
+        TypesDependenciesGraph graph;
+        using (JetBrains.Application.Threading.ReadLockCookie.Create())
+          graph = ide.Solution.GetComponent<TypeDependenciesDiagramManager>().BuildTypesDiagramGraph(types, NullProgressIndicator.Instance);
+        ide.Shell.GetComponents<GraphGroupingManager>().Single().GroupGraph(graph, ArchitectureGroupings.Namespaces);
+
+        Assert.That(graph.Nodes.Select(node => node.Name), Is.EquivalentTo(new[] {"Order", "Customer", "Product"}));
+        Assert.That(graph.Edges.Cast<ITypesRelationEdge>().Select(edge => (edge.Source.Name, edge.Target.Name, edge.Type)), Is.EquivalentTo(new[]
+        {
+          ("Order", "Customer", TypeElementDependencyType.Aggregation),
+          ("Order", "Product", TypeElementDependencyType.ReturnType)
+        }));
+        var groups = graph.GroupNodes.ToDictionary(group => group.Name);
+        Assert.That(groups.Keys, Is.EquivalentTo(new[] {"Shop", "Shop.Orders", "Shop.Catalog"}));
+        Assert.That(groups["Shop.Orders"].NestedElements.Select(node => node.Name), Is.EquivalentTo(new[] {"Order", "Customer"}));
+        Assert.That(groups["Shop"].NestedElements, Is.EquivalentTo(new[] {groups["Shop.Orders"], groups["Shop.Catalog"]}));
+        Assert.That(graph.GroupingDepth, Is.EqualTo(3));
+      }
+    }
+  }
+}
