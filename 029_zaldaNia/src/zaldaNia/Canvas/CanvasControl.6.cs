@@ -512,7 +512,7 @@ namespace zaldaNia.Canvas
         // The view transform is the inverse of the viewport transform, so it maps view coordinates
         // back to world coordinates. Zoom and clip keep their defaults until UpdateFromCanvas
         // runs.
-        Matrix inv = canvas.viewportTransform.Transform.Value;
+        Matrix inv = canvas.canvasVisual.Transform.Value;
         inv.Invert();
         this.viewTransform.Matrix = inv;
       }
@@ -522,7 +522,7 @@ namespace zaldaNia.Canvas
       {
         zoom = canvas.Zoom;
         clip = canvas.Viewport;
-        Matrix inv = canvas.viewportTransform.Transform.Value;
+        Matrix inv = canvas.canvasVisual.Transform.Value;
         inv.Invert();
         this.viewTransform.Matrix = inv;
       }
@@ -552,7 +552,7 @@ namespace zaldaNia.Canvas
       {
         get
         {
-          return canvas.viewportTransform.Transform;
+          return canvas.canvasVisual.Transform;
         }
       }
 

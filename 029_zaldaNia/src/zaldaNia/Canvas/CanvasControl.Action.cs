@@ -164,7 +164,7 @@ namespace zaldaNia.Canvas {
       // itself is written only by the change callback, which keeps it equal to the property value.
       internal set {
         if (viewWidth != value) {
-          SetValue(ViewportWidthPropertyKey, value);
+          SetValue(viewportWidthPropertyKey, value);
         }
       }
     }
@@ -194,7 +194,7 @@ namespace zaldaNia.Canvas {
       // The internal setters write through the read-only property keys. Outside the assembly these
       // values can only be read.
       internal set {
-        SetValue(SmallHorizontalChangePropertyKey, value);
+        SetValue(smallHorizontalChangePropertyKey, value);
       }
     }
 
@@ -208,7 +208,7 @@ namespace zaldaNia.Canvas {
         return (double) GetValue(LargeHorizontalChangeProperty);
       }
       internal set {
-        SetValue(LargeHorizontalChangePropertyKey, value);
+        SetValue(largeHorizontalChangePropertyKey, value);
       }
     }
 
@@ -222,7 +222,7 @@ namespace zaldaNia.Canvas {
         return (double) GetValue(SmallVerticalChangeProperty);
       }
       internal set {
-        SetValue(SmallVerticalChangePropertyKey, value);
+        SetValue(smallVerticalChangePropertyKey, value);
       }
     }
 
@@ -236,7 +236,7 @@ namespace zaldaNia.Canvas {
         return (double) GetValue(LargeVerticalChangeProperty);
       }
       internal set {
-        SetValue(LargeVerticalChangePropertyKey, value);
+        SetValue(largeVerticalChangePropertyKey, value);
       }
     }
 
@@ -298,7 +298,7 @@ namespace zaldaNia.Canvas {
         return (Visibility) GetValue(ComputedHorizontalScrollBarVisibilityProperty);
       }
       internal set {
-        SetValue(ComputedHorizontalScrollBarVisibilityPropertyKey, value);
+        SetValue(computedHorizontalScrollBarVisibilityPropertyKey, value);
       }
     }
 
@@ -311,7 +311,7 @@ namespace zaldaNia.Canvas {
         return (Visibility) GetValue(ComputedVerticalScrollBarVisibilityProperty);
       }
       internal set {
-        SetValue(ComputedVerticalScrollBarVisibilityPropertyKey, value);
+        SetValue(computedVerticalScrollBarVisibilityPropertyKey, value);
       }
     }
 
@@ -325,7 +325,7 @@ namespace zaldaNia.Canvas {
       }
       internal set {
         if (MinimumHorizontalOffsetValue != value) {
-          SetValue(MinimumHorizontalOffsetPropertyKey, value);
+          SetValue(minimumHorizontalOffsetPropertyKey, value);
         }
       }
     }
@@ -365,7 +365,7 @@ namespace zaldaNia.Canvas {
       }
       internal set {
         if (viewHeight != value) {
-          SetValue(MaximumHorizontalOffsetPropertyKey, value);
+          SetValue(maximumHorizontalOffsetPropertyKey, value);
         }
       }
     }
@@ -389,7 +389,7 @@ namespace zaldaNia.Canvas {
       }
       internal set {
         if (extentWidth != value) {
-          SetValue(ViewportHeightPropertyKey, value);
+          SetValue(viewportHeightPropertyKey, value);
         }
       }
     }
@@ -454,7 +454,7 @@ namespace zaldaNia.Canvas {
       }
       internal set {
         if (MinimumVerticalOffsetValue != value) {
-          SetValue(MinimumVerticalOffsetPropertyKey, value);
+          SetValue(minimumVerticalOffsetPropertyKey, value);
         }
       }
     }
@@ -490,7 +490,7 @@ namespace zaldaNia.Canvas {
       }
       internal set {
         if (extentHeight != value) {
-          SetValue(MaximumVerticalOffsetPropertyKey, value);
+          SetValue(maximumVerticalOffsetPropertyKey, value);
         }
       }
     }

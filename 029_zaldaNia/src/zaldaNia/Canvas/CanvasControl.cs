@@ -8,6 +8,7 @@ using zaldaNia.Canvas.Geometry.Structs;
 using zaldaNia.Canvas.Input;
 using zaldaNia.Support;
 using zaldaNia.Support.Extensions;
+using PropertyMetadataFactory = zxGs.PropertyMetadataFactory;
 
 namespace zaldaNia.Canvas
 {
@@ -189,7 +190,7 @@ namespace zaldaNia.Canvas
           // The target viewport is limited before animating, so the animation never heads for a
           // region the limiter would reject.
           RectD targetRect = new RectD(newViewPoint, canvasControl.Size/canvasControl.Zoom);
-          targetRect = canvasControl.Limiter.LimitViewport(canvasControl, targetRect);
+          targetRect = canvasControl.Limiter.FitViewport(canvasControl, targetRect);
           // The limiter may shrink or grow the rectangle; the larger of the two ratios gives the
           // zoom at which the limited rectangle fits the view.
           double newZoom = Math.Max(canvasControl.GetViewWidth()/targetRect.Width, canvasControl.GetViewHeight()/targetRect.Height);
@@ -207,7 +208,7 @@ namespace zaldaNia.Canvas
           // Without animation the zoom is kept and only the view point moves, clamped by the
           // limiter.
           RectD rectD = new RectD(newViewPoint, canvasControl.Viewport.Size);
-          rectD = canvasControl.Limiter.LimitViewport(canvasControl, rectD);
+          rectD = canvasControl.Limiter.FitViewport(canvasControl, rectD);
           canvasControl.ViewPoint = rectD.TopLeft;
           PointD viewPoint2 = canvasControl.ViewPoint;
           // The command counts as handled when a handler already marked it or the limiter changed
@@ -253,7 +254,7 @@ namespace zaldaNia.Canvas
         // The host gets the control before the visual, and receives the current capture flags,
         // because a new template must reflect property values set before it was applied.
         this.contentHost.CanvasControl = this;
-        this.contentHost.Visual       = this.visual;
+        this.contentHost.Visual       = this.canvasVisual;
         this.contentHost.InterceptKeyEvents   = CaptureAllKeyboardInput;
         this.contentHost.InterceptMouseEvents = CaptureAllMouseInput;
         this.contentHost.InterceptTouchEvents = CaptureAllTouchInput;
