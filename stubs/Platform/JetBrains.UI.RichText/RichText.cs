@@ -180,6 +180,9 @@ namespace JetBrains.UI.RichText
 
     public static implicit operator RichText(string text) => new RichText(text);
 
+    /// <summary>The plain text.</summary>
+    public static explicit operator string(RichText text) => text?.Text;
+
     /// <summary>A new empty text.</summary>
     public static RichText Empty => new RichText();
 
