@@ -4,7 +4,6 @@
 // </auto-generated>
 using System.Windows;
 using JetBrains.UI.ThemedIcons;
-using EX = JetBrains.UI.Icons.IconExtensions;
 using JetBrains.UI.Icons.CompiledIcons;
 using Icons = JetBrains.UI.Icons;
 namespace JetBrains.MelbeTra.Features.Diagramming.Resources

@@ -1,0 +1,13 @@
+// Stand-in for the product's icons of its code features (the icons are not drawn here: each is its name).
+using JetBrains.UI.Icons;
+
+namespace JetBrains.MelbeTra.Resources.Resources.Icons
+{
+  public static class PsiFeaturesUnsortedThemedIcons
+  {
+    public sealed class AnalyzeReferences
+    {
+      public static IconId Id { get; } = new IconId(nameof(AnalyzeReferences));
+    }
+  }
+}
