@@ -7,6 +7,7 @@ namespace JetBrains.Application.BuildScript.Application
     private HostInfo(string name)
     {
       Name = name;
+      Wave = 1;
     }
 
     public HostInfo(string shortName, string hive, uint wave, bool supportsSideBySide)
@@ -30,7 +31,8 @@ namespace JetBrains.Application.BuildScript.Application
 
     public bool SupportsSideBySide { get; }
 
-    /// <summary>The host of the given name, of the product version that runs.</summary>
+    /// <summary>The host of the given name, of the product version that runs: the first, as no version is numbered here
+    /// (a wave is never 0; the settings of the waves before it are looked for from it downwards).</summary>
     public static HostInfo CreateForCurrentWave(string name) => new HostInfo(name);
   }
 }
