@@ -73,10 +73,10 @@ namespace JetBrains.Application.Components
       return this;
     }
 
-    /// <summary>Creates every component.</summary>
+    /// <summary>Creates every component but a solution's that is made on demand.</summary>
     public ComponentContainer Compose()
     {
-      foreach (var type in myTypes.ToList())
+      foreach (var type in myTypes.Where(t => !IsOnDemand(t.GetCustomAttribute<JetBrains.ProjectModel.SolutionComponentAttribute>()?.Instantiation)).ToList())
         GetComponent(type);
       return this;
     }

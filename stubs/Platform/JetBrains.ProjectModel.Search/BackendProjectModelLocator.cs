@@ -7,7 +7,7 @@ using JetBrains.Util;
 
 namespace JetBrains.ProjectModel.Search
 {
-  [SolutionComponent]
+  [SolutionInstanceComponent]
   public class BackendProjectModelLocator : IBackendProjectModelLocator
   {
     private readonly ISolution mySolution;
