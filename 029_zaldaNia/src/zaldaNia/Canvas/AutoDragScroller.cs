@@ -93,7 +93,7 @@ namespace zaldaNia.Canvas {
       if(dX != 0 || dY != 0) {
         RectD r = new RectD(canvas.GetViewOffset() + new PointD(dX, dY),
                             canvas.Size / canvas.Zoom);
-        RectD ar = canvas.Limiter.bqmptqgciontl(canvas, r);
+        RectD ar = canvas.Limiter.FitViewport(canvas, r);
         // If the limiter adjusted the new viewport, that adjusted rectangle is applied instead of
         // panning freely.
         if(ar != r) {

@@ -10,7 +10,7 @@ namespace zaldaNia.Canvas
 	/// Owns one root group for its whole life; every node keeps a reference back to the tree that
 	/// created it, and the public operations reject nodes of another tree.
 	/// </summary>
-	internal class CanvasObjectTree : ICanvasObjectTree
+	internal class CanvasObjectTree
 	{
 		private readonly CanvasObjectGroup root;
 
@@ -607,7 +607,7 @@ namespace zaldaNia.Canvas
 			/// Moves this object one position towards the start of its group's children list.
 			/// </summary>
 			/// <returns>This object</returns>
-			public virtual ICanvasObject GetBottommost()
+			public virtual ICanvasObject MoveUp()
 			{
 				if (group == null)
 					throw new InvalidOperationException("Child not currently inserted");
@@ -626,7 +626,7 @@ namespace zaldaNia.Canvas
 			/// Moves this object one position towards the end of its group's children list.
 			/// </summary>
 			/// <returns>This object</returns>
-			public virtual ICanvasObject GetTopmost()
+			public virtual ICanvasObject MoveDown()
 			{
 				if (group == null)
 					throw new InvalidOperationException("Child not currently inserted");
@@ -644,7 +644,7 @@ namespace zaldaNia.Canvas
 			/// Moves this object to the start of its group's children list.
 			/// </summary>
 			/// <returns>This object</returns>
-			public virtual ICanvasObject GetLeaf()
+			public virtual ICanvasObject SendToBack()
 			{
 				if (group != null)
 				{
@@ -665,7 +665,7 @@ namespace zaldaNia.Canvas
 			/// Moves this object to the end of its group's children list.
 			/// </summary>
 			/// <returns>This object</returns>
-			public virtual ICanvasObject ToFront()
+			public virtual ICanvasObject BringToFront()
 			{
 				if (group != null)
 				{
@@ -1390,15 +1390,15 @@ namespace zaldaNia.Canvas
 				get { return null; }	// root has no parent
 				set { throw new InvalidOperationException("The root cannot be moved!"); }
 			}
-			public override ICanvasObject GetBottommost()
+			public override ICanvasObject MoveUp()
 			{
 				throw new InvalidOperationException("The root cannot be moved!");
 			}
-			public override ICanvasObject GetLeaf()
+			public override ICanvasObject SendToBack()
 			{
 				throw new InvalidOperationException("The root cannot be moved!");
 			}
-			public override ICanvasObject ToFront()
+			public override ICanvasObject BringToFront()
 			{
 				throw new InvalidOperationException("The root cannot be moved!");
 			}
@@ -1416,7 +1416,7 @@ namespace zaldaNia.Canvas
 					return null;	// so there is no predecessor
 				}
 			}
-			public override ICanvasObject GetTopmost()
+			public override ICanvasObject MoveDown()
 			{
 				throw new InvalidOperationException("The root cannot be moved!");
 			}

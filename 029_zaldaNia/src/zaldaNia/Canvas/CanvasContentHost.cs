@@ -335,7 +335,7 @@ namespace zaldaNia.Canvas
 
       if (null != contentVisual)
       {
-        var bounds = zaldaNia.Canvas.CanvasControl.spcfroonjsjpmislfadgnjltffg(contentVisual);
+        var bounds = zaldaNia.Canvas.CanvasControl.GetElementBounds(contentVisual);
         contentVisual.Arrange(bounds);
       }
       else if (showPopup)
@@ -996,7 +996,7 @@ namespace zaldaNia.Canvas
       var logicalLocation = canvasControl.ViewToWorld(lastMousePosition);
       var ctrlShiftAlt = Keyboard.Modifiers;
       var mod2 = modifiers ^ ctrlShiftAlt;
-      canvasControl.grtiftppodobink(new MouseInputEventArgs(MouseEventKind.Exited, logicalLocation, MouseButtonFlags.None, mod2, pressedButtons, modifiers = ctrlShiftAlt));
+      canvasControl.OnMouse2DExited(new MouseInputEventArgs(MouseEventKind.Exited, logicalLocation, MouseButtonFlags.None, mod2, pressedButtons, modifiers = ctrlShiftAlt));
     }
 
     private bool mouseInside;

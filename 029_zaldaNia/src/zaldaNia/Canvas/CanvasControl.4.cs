@@ -437,12 +437,12 @@ namespace zaldaNia.Canvas
 			}
 		}
 
-		private void OnObjectRemoving(object sender, ICanvasObject canvasObject)
+		private void OnObjectRemoving(object sender, ICanvasObject canvasObject, ICanvasObjectGroup group)
 		{
 			this.InvalidateCanvasObject(canvasObject);
 		}
 
-		private void OnObjectInvalidated(object sender, ICanvasObject canvasObject, ICanvasObjectGroup group)
+		private void OnObjectInvalidated(object sender, ICanvasObject canvasObject)
 		{
 			this.Invalidate();
 		}

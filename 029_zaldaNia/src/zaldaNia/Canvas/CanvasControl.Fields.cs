@@ -140,5 +140,38 @@ namespace zaldaNia.Canvas
         parent.InvalidateArrange();
       }
     }
+
+    /// <summary>
+    /// Sets the rectangle, in the coordinates of its parent, that a child element of the canvas is
+    /// arranged in.
+    /// </summary>
+    public static void SetElementBounds(UIElement element, Rect bounds)
+    {
+      element.SetValue(CanvasControlArrangeRectProperty, bounds);
+    }
+
+    /// <summary>
+    /// The rectangle that a child element of the canvas is arranged in.
+    /// </summary>
+    public static Rect GetElementBounds(UIElement element)
+    {
+      return (Rect)element.GetValue(CanvasControlArrangeRectProperty);
+    }
+
+    /// <summary>
+    /// Keeps the given information on a visual of the canvas.
+    /// </summary>
+    public static void SetData(Visual element, object data)
+    {
+      element.SetValue(RenderDataCacheProperty, data);
+    }
+
+    /// <summary>
+    /// The information kept on a visual of the canvas.
+    /// </summary>
+    public static object GetData(Visual element)
+    {
+      return element.GetValue(RenderDataCacheProperty);
+    }
   }
 }

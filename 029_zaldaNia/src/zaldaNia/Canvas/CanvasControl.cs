@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Xml;
+using zaldaNia.Canvas.Animation;
 using zaldaNia.Canvas.Geometry.Structs;
 using zaldaNia.Canvas.Input;
 using zaldaNia.Support;

@@ -4,14 +4,14 @@ namespace zaldaNia.Canvas
 	using zaldaNia.Canvas.Drawing;
 
 	/// <summary>
-	/// Contains several singleton implementations of <see cref="IDescriptor"/>
+	/// Contains several singleton implementations of <see cref="ICanvasObjectDescriptor"/>
 	/// which are relevant for the most basic style implementations.
 	/// </summary>
-	/// <seealso cref="IDescriptor"/>
+	/// <seealso cref="ICanvasObjectDescriptor"/>
 	/// <seealso cref="IPaintable"/>
 	/// <seealso cref="IHitTestable"/>
 	/// <seealso cref="IVisibilityTest"/>
-	public class CanvasStyleDescriptor : IDescriptor
+	public class CanvasStyleDescriptor : ICanvasObjectDescriptor
 	{
 		/// <summary>
 		/// When true, Accepts reports every object as dirty, forcing a redraw on each pass; when
@@ -67,9 +67,9 @@ namespace zaldaNia.Canvas
 		/// that doesn't fulfil any request.
 		/// Only reports the canvas object's own dirty state.
 		/// </summary>
-		/// <seealso cref="IDescriptor"/>
+		/// <seealso cref="ICanvasObjectDescriptor"/>
 		/// <seealso cref="DynamicDirtyLookup"/>
-        public static readonly IDescriptor DynamicDirtyInstance = new CanvasStyleDescriptor(false);
+        public static readonly ICanvasObjectDescriptor DynamicDirtyInstance = new CanvasStyleDescriptor(false);
 		/// <summary>
 		/// A descriptor that serves as a singleton instance.
 		/// Always returns <see langword="true"/> for dirty checks.
@@ -77,42 +77,42 @@ namespace zaldaNia.Canvas
 		/// when it is of the appropriate type, otherwise a default
 		/// that doesn't fulfil any request.
 		/// </summary>
-		/// <seealso cref="IDescriptor"/>
-		public static readonly IDescriptor Instance = new CanvasStyleDescriptor(true);
+		/// <seealso cref="ICanvasObjectDescriptor"/>
+		public static readonly ICanvasObjectDescriptor Instance = new CanvasStyleDescriptor(true);
 
 		/// <summary>
 		/// A <see cref="DefaultDescriptor"/> instance created without the dirty flag.
 		/// </summary>
-		public static readonly IDescriptor DynamicDirtyLookup = new DefaultDescriptor(false);
+		public static readonly ICanvasObjectDescriptor DynamicDirtyLookup = new DefaultDescriptor(false);
 
 		/// <summary>
 		/// A <see cref="DefaultDescriptor"/> instance created with the dirty flag.
 		/// </summary>
-		public static readonly IDescriptor Lookup = new DefaultDescriptor(true);
+		public static readonly ICanvasObjectDescriptor Lookup = new DefaultDescriptor(true);
 
 		/// <summary>
 		/// A descriptor that uses the user object itself as the visual, if it is one.
 		/// </summary>
 		/// <seealso cref="IVisualCreator"/>
-		public static readonly IDescriptor Visual = new VisualDescriptor();
+		public static readonly ICanvasObjectDescriptor Visual = new VisualDescriptor();
 
 		/// <summary>
-		/// A generic <see cref="IDescriptor"/> instance that is based on
+		/// A generic <see cref="ICanvasObjectDescriptor"/> instance that is based on
 		/// <see cref="IPaintable"/> as the provider of geometry information.
 		/// Always returns <see langword="true"/> for dirty checks.
 		/// </summary>
-		/// <seealso cref="IDescriptor"/>
+		/// <seealso cref="ICanvasObjectDescriptor"/>
 		/// <seealso cref="IPaintable"/>
-		public static readonly IDescriptor Paintable = new PaintableDescriptor(true);
+		public static readonly ICanvasObjectDescriptor Paintable = new PaintableDescriptor(true);
 
 		/// <summary>
-		/// A generic <see cref="IDescriptor"/> instance that is based on
+		/// A generic <see cref="ICanvasObjectDescriptor"/> instance that is based on
 		/// <see cref="IPaintable"/> as the provider of geometry information.
 		/// Only reports the canvas object's own dirty state.
 		/// </summary>
-		/// <seealso cref="IDescriptor"/>
+		/// <seealso cref="ICanvasObjectDescriptor"/>
 		/// <seealso cref="IPaintable"/>
-		public static readonly IDescriptor DynamicDirtyPaintable = new PaintableDescriptor(false);
+		public static readonly ICanvasObjectDescriptor DynamicDirtyPaintable = new PaintableDescriptor(false);
 
 		/// <summary>
 		/// A dummy creator that will not have any effect.
@@ -146,7 +146,7 @@ namespace zaldaNia.Canvas
         /// <summary>
         /// Descriptor that paints <see cref="IPaintable"/> user objects into a <see cref="DrawingVisual"/>.
         /// </summary>
-        internal sealed class PaintableDescriptor : IDescriptor, IVisualCreator
+        internal sealed class PaintableDescriptor : ICanvasObjectDescriptor, IVisualCreator
 		{
             public PaintableDescriptor(bool isDirty)
 			{
@@ -228,7 +228,7 @@ namespace zaldaNia.Canvas
         /// <summary>
         /// Descriptor that uses the user object itself as the visual, if it is one.
         /// </summary>
-        internal sealed class VisualDescriptor : IDescriptor
+        internal sealed class VisualDescriptor : ICanvasObjectDescriptor
         {
             public IVisualCreator GetVisualCreator(object forUserObject)
 		    {

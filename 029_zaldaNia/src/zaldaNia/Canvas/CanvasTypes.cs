@@ -19,13 +19,11 @@ namespace zaldaNia.Canvas
     double HitTestRadius { get; }
   }
 
-  public delegate void CanvasObjectAddedHandler(object sender, ICanvasObject co, ICanvasObjectGroup parent);
 
   public delegate void CanvasObjectEventHandler(object sender, ICanvasObject co);
 
   public delegate void CanvasObjectMovedHandler(object sender, ICanvasObject co, ICanvasObjectGroup oldParent, ICanvasObject oldPredecessor);
 
-  public delegate void CanvasObjectChangedHandler(object sender, ICanvasObject canvasObject);
 
   /// <summary>
   /// Values are powers of two, so several pressed buttons combine with bitwise OR.

@@ -75,12 +75,12 @@ namespace zaldaNia.Canvas
   public interface IGroupAction
   {
     /// <summary>
-    /// Expand and Collapse get the group and the canvas context so one action can serve several
-    /// groups.
+    /// The canvas's renderer calls EnterGroup before it walks the group's children and ExitGroup
+    /// after; both get the group and the canvas context so one action can serve several groups.
     /// </summary>
-    void Expand(ICanvasObjectGroup group, ICanvasContext canvasContext);
+    void EnterGroup(ICanvasObjectGroup group, ICanvasContext canvasContext);
 
-    void Collapse(ICanvasObjectGroup group, ICanvasContext canvasContext);
+    void ExitGroup(ICanvasObjectGroup group, ICanvasContext canvasContext);
   }
 
   /// <summary>
@@ -117,11 +117,12 @@ namespace zaldaNia.Canvas
     IVisualCreator GetVisualCreator(object forUserObject);
 
     /// <summary>
-    /// Determines whether the given canvas object is selectable in the given context.
+    /// Determines whether the given canvas object is drawn in the given context, even when it is
+    /// neither visible nor dirty.
     /// </summary>
     /// <param name="canvasObject">The canvas object to check.</param>
     /// <param name="context">The context of the current canvas.</param>
-    bool IsSelectable([NotNull] ICanvasObject canvasObject, [NotNull] ICanvasContext context);
+    bool Accepts([NotNull] ICanvasObject canvasObject, [NotNull] ICanvasContext context);
 
     /// <summary>
     /// Returns the bounds provider for the given user object.

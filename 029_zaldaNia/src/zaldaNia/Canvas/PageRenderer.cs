@@ -151,7 +151,7 @@ namespace zaldaNia.Canvas {
     /// <returns>A new canvas rendering context that maps the draw commands to the configured drawing visual</returns>
     /// 
     [NotNull]
-    public virtual IPaintContext CreateRenderContext( [NotNull] CanvasControl canvas, [NotNull] out Transform transform, [NotNull] out Geometry clip ) {
+    public virtual IPaintContext CreateRenderContext( [NotNull] CanvasControl canvas, [NotNull] out Transform transform, [NotNull] out System.Windows.Media.Geometry clip ) {
       TransformGroup transformGroup = new TransformGroup();
       // TransformGroup applies its children in order: margin shift, then world origin shift, then
       // scale. The margin is divided by scale so that it lands at exactly Margin pixels after

@@ -145,10 +145,6 @@ namespace zaldaNia.Canvas {
   /// </summary>
   public delegate void CanvasObjectChangedHandler(object sender, ICanvasObject co);
 
-  /// <summary>
-  /// Event handler for updated <see cref="ICanvasObject"/> instances.
-  /// </summary>
-  public delegate void CanvasObjectUpdateHandler(object sender, ICanvasObject canvasObject);
 
   /// <summary>
   /// Actions for a group.
@@ -164,11 +160,6 @@ namespace zaldaNia.Canvas {
   /// </summary>
   public delegate void CanvasObjectAddedHandler(object sender, ICanvasObject co, IGroup parent);
 
-  /// <summary>
-  /// Event handler for events informing about a changed parent.
-  /// </summary>
-  public delegate void CanvasObjectReparentedHandler(object sender, ICanvasObject co, IGroup oldParent,
-                                                     ICanvasObject oldPredecessor);
 
   /// <summary>
   /// Predicate for canvas objects.

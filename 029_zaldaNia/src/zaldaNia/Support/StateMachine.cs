@@ -74,7 +74,7 @@ namespace zaldaNia.Support {
     public StateMachine(TransitionHandler td, StateChangedHandler se, State startState) {
       State ss = startState;
       if (startState == null) {
-        ss = AddState();
+        ss = CreateState();
       }
       var oss = ss;
       this.cs = ss;
@@ -275,15 +275,15 @@ namespace zaldaNia.Support {
     /// <summary>
     /// Creates a new state.
     /// </summary>
-    public State AddState() {
-      return AddState(null);
+    public State CreateState() {
+      return CreateState(null);
     }
 
     /// <summary>
     /// Creates a new <see cref="State"/>.
     /// </summary>
     /// <param name="stateEntered">Callback that is invoked when the state has been entered.</param>
-    public State AddState(StateChangedHandler stateEntered) {
+    public State CreateState(StateChangedHandler stateEntered) {
       State ret = new State(this, stateEntered);
       if (first == null) {
         last = first = ret;

@@ -12,13 +12,13 @@ namespace zaldaNia.Canvas.IO
     /// </summary>
     public interface ICanvasSerializer
     {
-	    CanvasIOConfiguration Configuration { get; }
+	    PageRenderer Configuration { get; }
 
         /// <summary>
         /// Callers run under the SecurityCritical transparency rules because this member is marked
         /// with that attribute.
         /// </summary>
         [SecurityCritical]
-        void Write(CanvasControl canvas, Stream stream);
+        void Export(CanvasControl canvas, Stream stream);
     }
 }

@@ -341,7 +341,7 @@ namespace zaldaNia.Canvas.IO {
 
       // Contains the actual canvas rendering
       Transform transform;
-      Geometry clip;
+      System.Windows.Media.Geometry clip;
       IPaintContext context = configuration.CreateRenderContext( canvas, out transform, out clip );
       Visual contentVisual = canvas.CreateRenderVisual( context );
 

@@ -101,7 +101,7 @@ namespace zaldaNia.Canvas.IO {
 
 			// the actual canvas rendering.
 			Transform transform;
-			Geometry clip;
+			System.Windows.Media.Geometry clip;
 			IPaintContext canvasContext = configuration.CreateRenderContext( canvas, out transform, out clip );
 			Visual canvasVisual = canvas.CreateRenderVisual( canvasContext );
 

@@ -3,5 +3,5 @@ namespace zaldaNia.Canvas.Input {
   /// <summary>
   /// A delegate for handlers of canvas events.
   /// </summary>
-  public delegate void CanvasEventHandler(object sender, CanvasEventArgs te);
+  public delegate void CanvasEventHandler(object sender, DrawingContextEventArgs te);
 }

@@ -209,7 +209,7 @@ namespace zaldaNia.Canvas.Input
             // Timer 1 firing, or any mouse move, ends the swallow window and recognition resumes
             // from the start state.
             Machine.AddTransition(focusClick, Machine.StartState,
-                CreateTimerMatchPredicate(1), (TransitionHandler)null);
+                CreateTimerEventRecognizer(1), (TransitionHandler)null);
             Machine.AddTransition(focusClick, Machine.StartState, MouseRecognizers.MouseMovedOrDragged);
             Machine.AddTransition(focusClick, canceledState, CancelEventRecognizer, new TransitionHandler(Cancel));
 
@@ -235,7 +235,7 @@ namespace zaldaNia.Canvas.Input
             // Each of these exits (timer 2 firing, a drag, moving too far, a stop event) raises
             // the held-back single click, because no second click of the same button can follow
             // any more.
-            Machine.AddTransition(waitingForDoubleClick, Machine.StartState, CreateTimerMatchPredicate(2),
+            Machine.AddTransition(waitingForDoubleClick, Machine.StartState, CreateTimerEventRecognizer(2),
                 new TransitionHandler(DoubleClickScheduled));
             Machine.AddTransition(waitingForDoubleClick, Machine.StartState, MouseRecognizers.MouseDragged,
                 new TransitionHandler(DoubleClickScheduled));

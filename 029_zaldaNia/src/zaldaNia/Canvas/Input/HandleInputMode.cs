@@ -851,12 +851,12 @@ namespace zaldaNia.Canvas.Input {
     protected override void ConfigureMachine( StateMachine machine, State startState,
                                               State canceledState, State stoppedState, State finishedState ) {
 
-      armedState = StateMachine.CreateInputState( Arm );
-      StateMachine.StartState.StateEntered += ClearPreferredCursor;
+      armedState = machine.CreateState( Arm );
+      machine.StartState.StateEntered += ClearPreferredCursor;
 
-      allowedState = StateMachine.CreateInputState();
-      State deniedState = StateMachine.CreateInputState();
-      draggingState = StateMachine.CreateInputState();
+      allowedState = machine.CreateState();
+      State deniedState = machine.CreateState();
+      draggingState = machine.CreateState();
 
       IEventFilter pressedOrHit = RecognizerFactory.AnyOf( new IEventFilter[] {
         RecognizerFactory.Create( new EventFilterPredicate( PressedTouch ) ),
@@ -865,48 +865,48 @@ namespace zaldaNia.Canvas.Input {
 
       // A touch long-press or a press already over a handle starts the drag directly from the
       // start state, with no hover needed first.
-      StateMachine.AddTransition( StateMachine.StartState, draggingState, pressedOrHit,
+      machine.AddTransition( machine.StartState, draggingState, pressedOrHit,
         CreateActionChain( CreateInputFeedbackTransition( InputEventArgs.FeedbackType.ActionStarted, null ),
                            CreateInputFeedbackTransition( InputEventArgs.FeedbackType.IntermediateAction, null ), StartDrag ) );
       // Mouse hover over a handle arms the mode, which sets the handle's cursor through Arm.
-      StateMachine.AddTransition( StateMachine.StartState, armedState, IsOverHandle );
-      StateMachine.AddTransition( armedState, draggingState, Pressed,
+      machine.AddTransition( machine.StartState, armedState, IsOverHandle );
+      machine.AddTransition( armedState, draggingState, Pressed,
         CreateActionChain( CreateInputFeedbackTransition( InputEventArgs.FeedbackType.ActionStarted, null ),
                            CreateInputFeedbackTransition( InputEventArgs.FeedbackType.IntermediateAction, null ), StartDrag ) );
-      StateMachine.AddTransition( armedState, draggingState, pressedOrHit,
+      machine.AddTransition( armedState, draggingState, pressedOrHit,
         CreateActionChain( CreateInputFeedbackTransition( InputEventArgs.FeedbackType.ActionStarted, null ),
                            CreateInputFeedbackTransition( InputEventArgs.FeedbackType.IntermediateAction, null ), StartDrag ) );
-      StateMachine.AddTransition( armedState, armedState, IsOverHandle );
+      machine.AddTransition( armedState, armedState, IsOverHandle );
       // Any event that matches no earlier transition from armed returns to start, so leaving a
       // handle clears the armed state.
-      StateMachine.AddTransition( armedState, StateMachine.StartState, RecognizerFactory.Always );
+      machine.AddTransition( armedState, machine.StartState, RecognizerFactory.Always );
 
-      StateMachine.AddTransition( draggingState, allowedState, IsDragged, HandleDragUpdate );
-      StateMachine.AddTransition( draggingState, allowedState, DraggedTouch, HandleDragUpdate );
+      machine.AddTransition( draggingState, allowedState, IsDragged, HandleDragUpdate );
+      machine.AddTransition( draggingState, allowedState, DraggedTouch, HandleDragUpdate );
       // Releasing before any movement cancels the drag, so a click alone never changes the
       // handle's location.
-      StateMachine.AddTransition( draggingState, armedState, Released, CancelDrag );
-      StateMachine.AddTransition( draggingState, StateMachine.StartState, ReleasedTouch, CancelDrag );
-      StateMachine.AddTransition( draggingState, StateMachine.StartState, Canceled, CancelDrag );
-      StateMachine.AddTransition( draggingState, StateMachine.StartState, CancelEventRecognizer, CancelDrag );
+      machine.AddTransition( draggingState, armedState, Released, CancelDrag );
+      machine.AddTransition( draggingState, machine.StartState, ReleasedTouch, CancelDrag );
+      machine.AddTransition( draggingState, machine.StartState, Canceled, CancelDrag );
+      machine.AddTransition( draggingState, machine.StartState, CancelEventRecognizer, CancelDrag );
 
       // Pressing the disable gesture while snapping moves to denied; it is only looked for once
       // the drag has moved into allowed.
-      StateMachine.AddTransition( allowedState, deniedState, DisableSnapping, SnappingDisabled );
-      StateMachine.AddTransition( allowedState, allowedState, IsDragged, HandleDragUpdate );
-      StateMachine.AddTransition( allowedState, allowedState, DraggedTouch, HandleDragUpdate );
-      StateMachine.AddTransition( allowedState, StateMachine.StartState, ReleasedTouch, FinishDrag );
-      StateMachine.AddTransition( allowedState, StateMachine.StartState, Canceled, CancelDrag );
-      StateMachine.AddTransition( allowedState, StateMachine.StartState, CancelEventRecognizer, CancelDrag );
-      StateMachine.AddTransition( allowedState, armedState, Released, FinishDrag );
+      machine.AddTransition( allowedState, deniedState, DisableSnapping, SnappingDisabled );
+      machine.AddTransition( allowedState, allowedState, IsDragged, HandleDragUpdate );
+      machine.AddTransition( allowedState, allowedState, DraggedTouch, HandleDragUpdate );
+      machine.AddTransition( allowedState, machine.StartState, ReleasedTouch, FinishDrag );
+      machine.AddTransition( allowedState, machine.StartState, Canceled, CancelDrag );
+      machine.AddTransition( allowedState, machine.StartState, CancelEventRecognizer, CancelDrag );
+      machine.AddTransition( allowedState, armedState, Released, FinishDrag );
 
       // In denied, touch move and touch release have no transitions, only mouse drag, release and
       // cancel.
-      StateMachine.AddTransition( deniedState, allowedState, EnableSnapping, SnappingEnabled );
-      StateMachine.AddTransition( deniedState, deniedState, IsDragged, HandleDragUpdate );
-      StateMachine.AddTransition( deniedState, StateMachine.StartState, Canceled, CancelDrag );
-      StateMachine.AddTransition( deniedState, StateMachine.StartState, Canceled, CancelDrag );
-      StateMachine.AddTransition( deniedState, armedState, Released, FinishDrag );
+      machine.AddTransition( deniedState, allowedState, EnableSnapping, SnappingEnabled );
+      machine.AddTransition( deniedState, deniedState, IsDragged, HandleDragUpdate );
+      machine.AddTransition( deniedState, machine.StartState, Canceled, CancelDrag );
+      machine.AddTransition( deniedState, machine.StartState, Canceled, CancelDrag );
+      machine.AddTransition( deniedState, armedState, Released, FinishDrag );
     }
 
     /// <summary>
@@ -983,14 +983,14 @@ namespace zaldaNia.Canvas.Input {
           this.handle = handle;
           // The last event location is moved onto the handle so hover and press checks hit it.
           LastEventLocation = handle.Location.ToPointD();
-          machine.DoTransition( machine.FindTransition( state, armedState ) );
+          machine.TakeTransition( machine.FindTransition( state, armedState ) );
           this.handle = handle;
         }
         state = machine.CurrentState;
         if ( state == armedState ) {
           this.handle = handle;
           LastEventLocation = handle.Location.ToPointD();
-          machine.DoTransition( machine.FindTransition( state, draggingState ) );
+          machine.TakeTransition( machine.FindTransition( state, draggingState ) );
           this.handle = handle;
         }
         state = machine.CurrentState;
@@ -999,7 +999,7 @@ namespace zaldaNia.Canvas.Input {
           // The pointer location saved at the start is restored before the first move, so the drag
           // offset counts from the handle's location to the real pointer.
           LastEventLocation = location;
-          machine.DoTransition( machine.FindTransition( state, allowedState ) );
+          machine.TakeTransition( machine.FindTransition( state, allowedState ) );
           this.handle = handle;
         }
         state = machine.CurrentState;

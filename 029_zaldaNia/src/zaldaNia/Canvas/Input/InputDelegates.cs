@@ -16,8 +16,4 @@ namespace zaldaNia.Canvas.Input {
   /// </summary>
   public delegate void GestureEventHandler(object sender, CanvasGestureEventArgs me);
 
-  /// <summary>
-  /// Predicate that decides whether an event should be handled.
-  /// </summary>
-  public delegate bool EventFilterPredicate(object eventSource, EventArgs eventArg);
 }

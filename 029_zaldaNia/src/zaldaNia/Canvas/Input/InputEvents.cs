@@ -108,8 +108,4 @@ namespace zaldaNia.Canvas.Input
   /// </summary>
   public delegate void PointerEventHandler( object sender, MouseInputEventArgs me );
 
-  /// <summary>
-  /// A delegate for events concerning an item.
-  /// </summary>
-  public delegate void ItemEventHandler( object sender, ItemArgs args );
 }

@@ -13,7 +13,7 @@ namespace zaldaNia.Canvas.Input
     /// <summary>
     /// Specifies user input gestures for the basic user interactions with the diagram. 
     /// </summary>
-    public class SelectionInputMode : ParentInputMode
+    public class SelectionInputMode : CompositeInputMode
     {
         private int ClickModePriority_ = 10;
         private int TapModePriority_ = 20;
@@ -723,7 +723,7 @@ namespace zaldaNia.Canvas.Input
             }
         }
 
-        public CanvasObjectGroup InputModeCanvasGroup
+        public ICanvasObjectGroup InputModeCanvasGroup
         {
             get { return inputModeCanvasGroup_; }
             set
@@ -753,7 +753,7 @@ namespace zaldaNia.Canvas.Input
 
             #region Implementation of ICanvasObjectGroupProvider<T>
 
-            public CanvasObjectGroup GetCanvasObjectGroup(CanvasControl canvas, T forItem)
+            public ICanvasObjectGroup GetCanvasObjectGroup(CanvasControl canvas, T forItem)
             {
                 // The canvas and item are ignored. Every provider created by this instance returns
                 // whatever group is current at call time, so it follows changes made by Install
@@ -764,7 +764,7 @@ namespace zaldaNia.Canvas.Input
             #endregion
         }
 
-        protected virtual void OnCanvasGroupChanged(CanvasObjectGroup oldGroup, CanvasObjectGroup newGroup)
+        protected virtual void OnCanvasGroupChanged(ICanvasObjectGroup oldGroup, ICanvasObjectGroup newGroup)
         {
         }
 
@@ -1348,7 +1348,7 @@ namespace zaldaNia.Canvas.Input
         /// <summary>
         /// group that contains the canvas objects of the input modes
         /// </summary>
-        private CanvasObjectGroup inputModeCanvasGroup_;
+        private ICanvasObjectGroup inputModeCanvasGroup_;
 
         /// <summary>
         /// The input mode to show tooltips.

@@ -260,8 +260,8 @@ namespace zaldaNia.Canvas.Input
                     captureInputWithMutex = value;
                     if (!value)
                     {
-                        ReleaseMouse();
-                        ReleaseKeyboard();
+                        ReleaseMouseInput();
+                        ReleaseKeyboardInput();
                     }
                 }
             }
@@ -274,47 +274,47 @@ namespace zaldaNia.Canvas.Input
 
         private bool IsMutexRequestable(object source, EventArgs eventArgs)
         {
-            return CanRequestMutex();
+            return CanStop();
         }
 
         private void OnRequestMutex(Transition transition)
         {
-            RequestMutex();
+            RequestOwnership();
         }
 
         private void OnReleaseMutex(Transition transition)
         {
-            ReleaseMutex();
+            ReleaseOwnership();
         }
 
         private void OnRequestMouse(Transition transition)
         {
-            RequestMouse();
+            CaptureMouseInput();
         }
 
         private void OnRequestKeyboard(Transition transition)
         {
-            RequestKeyboard();
+            CaptureKeyboardInput();
         }
 
         private void OnRequestTouch(Transition transition)
         {
-            RequestTouch();
+            CaptureTouchInput();
         }
 
         private void OnReleaseMouse(Transition transition)
         {
-            ReleaseMouse();
+            ReleaseMouseInput();
         }
 
         private void OnReleaseKeyboard(Transition transition)
         {
-            ReleaseKeyboard();
+            ReleaseKeyboardInput();
         }
 
         private void OnReleaseTouch(Transition transition)
         {
-            ReleaseTouch();
+            ReleaseTouchInput();
         }
         #endregion
 
@@ -344,7 +344,7 @@ namespace zaldaNia.Canvas.Input
             // The unconditional transition back to StartState means the machine leaves the stopped
             // state on the next event it handles.
             State u = machine.CreateState();
-            machine.CreateTransition(u, StartState);
+            machine.AddTransition(u, StartState);
             return u;
         }
 
@@ -356,7 +356,7 @@ namespace zaldaNia.Canvas.Input
             // The unconditional transition back to StartState means the machine leaves the
             // canceled state on the next event it handles.
             State u = machine.CreateState();
-            machine.CreateTransition(u, StartState);
+            machine.AddTransition(u, StartState);
             return u;
         }
 
@@ -650,33 +650,33 @@ namespace zaldaNia.Canvas.Input
             RaiseReset();
         }
 
-        protected override void OnInputModeUpdated()
+        protected override void OnOwnershipChanged()
         {
-            base.OnInputModeUpdated();
+            base.OnOwnershipChanged();
             // MutexAcquired is only reported if this mode actually holds the mutex after the
             // update.
-            if (HasMutex())
+            if (IsOwnershipHeld())
             {
                 Run(this, StateMachineEventArgs.MutexAcquiredEvent);
             }
             if (captureInputWithMutex)
             {
-                RequestKeyboard();
-                RequestMouse();
+                CaptureKeyboardInput();
+                CaptureMouseInput();
             }
         }
 
-        protected override void OnMutexLost()
+        protected override void OnOwnershipReleased()
         {
-            base.OnMutexLost();
+            base.OnOwnershipReleased();
             // Losing the mutex invalidates all pending timers before the loss is reported to the
             // machine.
             generation++;
             Run(this, StateMachineEventArgs.MutexLostEvent);
             if (captureInputWithMutex)
             {
-                ReleaseKeyboard();
-                ReleaseMouse();
+                ReleaseKeyboardInput();
+                ReleaseMouseInput();
             }
         }
         #endregion
@@ -916,7 +916,7 @@ namespace zaldaNia.Canvas.Input
             Run(this, StateMachineEventArgs.StateChangedEvent);
             generation++;
             PreferredCursor = null;
-            ReleaseMutex();
+            ReleaseOwnership();
         }
 
         protected virtual void OnStoppedStateEntered(State newState, State oldState)
@@ -939,7 +939,7 @@ namespace zaldaNia.Canvas.Input
             if (u)
             {
                 generation++;
-                ReleaseMutex();
+                ReleaseOwnership();
             }
             // The non-short-circuit & makes base.Stop run even when the machine did not reach the
             // start state.
@@ -958,10 +958,10 @@ namespace zaldaNia.Canvas.Input
             // The reset that follows brings the machine back to start if it is still elsewhere.
             Run(this, StateMachineEventArgs.CancelEvent);
             Run(this, StateMachineEventArgs.ResetEvent);
-            ReleaseMutex();
-            ReleaseKeyboard();
-            ReleaseMouse();
-            ReleaseTouch();
+            ReleaseOwnership();
+            ReleaseKeyboardInput();
+            ReleaseMouseInput();
+            ReleaseTouchInput();
             base.Cancel();
         }
 

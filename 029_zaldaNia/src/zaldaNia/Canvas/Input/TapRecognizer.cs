@@ -172,41 +172,41 @@ namespace zaldaNia.Canvas.Input
 			// When SwallowFocusTap is set, a focus event moves into a state that waits 100 ms on
 			// timer 1. During that wait, no touch down can start a tap, so the tap that gave the
 			// canvas focus is dropped.
-			machine.CreateTransition(machine.StartState, focusState, new EventFilterPredicate(IsFocusTap), 
+			machine.AddTransition(machine.StartState, focusState, new EventFilterPredicate(IsFocusTap), 
 				                         CreateTimerStartTransition(TimeSpan.FromMilliseconds(100.0), 1));
-			machine.CreateTransition(focusState, machine.StartState, CreateTimerMatchPredicate(1), (TransitionHandler) null);
+			machine.AddTransition(focusState, machine.StartState, CreateTimerEventRecognizer(1), (TransitionHandler) null);
 			// Moving the primary touch while waiting after focus also ends the swallow period.
-			machine.CreateTransition(focusState, machine.StartState, TouchRecognizers.TouchMovedPrimary);
-			machine.CreateTransition(focusState, canceledState, CancelEventRecognizer, OnCancelRecognized);
+			machine.AddTransition(focusState, machine.StartState, TouchRecognizers.TouchMovedPrimary);
+			machine.AddTransition(focusState, canceledState, CancelEventRecognizer, OnCancelRecognized);
 
 			// Begin resets the tap location on every valid touch down, including repeated downs in
 			// afterFocusReceived and firstDown.
-			machine.CreateTransition(machine.StartState, afterFocusReceived, b_firstDown, Begin);
-			machine.CreateTransition(afterFocusReceived, firstDown, b_up);
-			machine.CreateTransition(afterFocusReceived, afterFocusReceived, b_firstDown, Begin);
-			machine.CreateTransition(afterFocusReceived, machine.StartState, 
+			machine.AddTransition(machine.StartState, afterFocusReceived, b_firstDown, Begin);
+			machine.AddTransition(afterFocusReceived, firstDown, b_up);
+			machine.AddTransition(afterFocusReceived, afterFocusReceived, b_firstDown, Begin);
+			machine.AddTransition(afterFocusReceived, machine.StartState, 
 				                      TouchRecognizers.TouchMovedPrimary);
 			
 			// The three transitions out of firstDown are chosen by the current TapHandlingMode, so
 			// exactly one of them can match a tap.
-			machine.CreateTransition(firstDown, release, 
+			machine.AddTransition(firstDown, release, 
 				                         new EventFilterPredicate((source, args) => tapRecognizer.Filter(source, args) && TapHandlingMode == DoubleTapMode.DoubleTapOnly), 
 				                         StartDoubleTapTimer);
-			machine.CreateTransition(release, machine.StartState, CreateTimerMatchPredicate(DoubleTapTimerId), End);
-			machine.CreateTransition(release, machine.StartState, TouchRecognizers.TouchMovedPrimary, End);
-			machine.CreateTransition(release, machine.StartState, new EventFilterPredicate(IsMovedBeyondDoubleTapSize), End);
-			machine.CreateTransition(release, machine.StartState, StopEventRecognizer, End);
-			machine.CreateTransition(release, canceledState, CancelEventRecognizer, OnCancelRecognized);
+			machine.AddTransition(release, machine.StartState, CreateTimerEventRecognizer(DoubleTapTimerId), End);
+			machine.AddTransition(release, machine.StartState, TouchRecognizers.TouchMovedPrimary, End);
+			machine.AddTransition(release, machine.StartState, new EventFilterPredicate(IsMovedBeyondDoubleTapSize), End);
+			machine.AddTransition(release, machine.StartState, StopEventRecognizer, End);
+			machine.AddTransition(release, canceledState, CancelEventRecognizer, OnCancelRecognized);
 			
 			// A second tap before the timer or a move ends the wait raises only DoubleTapped. The
 			// first tap is not reported in that case.
-			machine.CreateTransition(release, machine.StartState, tapRecognizer, FireDoubleTap);
+			machine.AddTransition(release, machine.StartState, tapRecognizer, FireDoubleTap);
 			var afterInitialMultiTap = machine.CreateState();
-			machine.CreateTransition(firstDown, afterInitialMultiTap, 
+			machine.AddTransition(firstDown, afterInitialMultiTap, 
 				                         new EventFilterPredicate((source, args) => tapRecognizer.Filter(source, args) && TapHandlingMode == DoubleTapMode.BothSingleTapsAndDoubleTap), 
 				                         FireTap);
 			var afterTappedState = machine.CreateState();
-			machine.CreateTransition(firstDown, afterTappedState, 
+			machine.AddTransition(firstDown, afterTappedState, 
 				                         new EventFilterPredicate((source, args) => tapRecognizer.Filter(source, args) && TapHandlingMode == DoubleTapMode.InitialSingleAndDoubleTap), 
 				                         FireTap);
 			
@@ -214,47 +214,47 @@ namespace zaldaNia.Canvas.Input
 			// area leaves the state without raising anything.
 			IEventFilter filter = RecognizerFactory.Create(new EventFilterPredicate(IsTouchDownOutsideHit));
 
-			machine.CreateTransition(firstDown, afterFocusReceived, b_firstDown, Begin);
-			machine.CreateTransition(firstDown, machine.StartState, TouchRecognizers.TouchMovedPrimary);
+			machine.AddTransition(firstDown, afterFocusReceived, b_firstDown, Begin);
+			machine.AddTransition(firstDown, machine.StartState, TouchRecognizers.TouchMovedPrimary);
 			
 			// The outer startState parameter is used here, while most other transitions use
 			// machine.StartState.
-			machine.CreateTransition(afterInitialMultiTap, startState, 
+			machine.AddTransition(afterInitialMultiTap, startState, 
 				                      EventRecognizerExtensions.And(tapRecognizer, 
 				                                                   TouchRecognizers.TouchMultiTappedPrimary), 
 				                      FireTapAndDoubleTap);
-			machine.CreateTransition(afterInitialMultiTap, afterInitialMultiTap, 
+			machine.AddTransition(afterInitialMultiTap, afterInitialMultiTap, 
 				                      EventRecognizerExtensions.And(tapRecognizer, TouchRecognizers.TouchTappedPrimary),
 				                      FireTap);
-			machine.CreateTransition(afterInitialMultiTap, machine.StartState, 
+			machine.AddTransition(afterInitialMultiTap, machine.StartState, 
 			                          TouchRecognizers.TouchMovedPrimary, (TransitionHandler) null);
-			machine.CreateTransition(afterInitialMultiTap, afterInitialMultiTap, b_firstDown, Begin);
+			machine.AddTransition(afterInitialMultiTap, afterInitialMultiTap, b_firstDown, Begin);
 			
-			machine.CreateTransition(afterInitialMultiTap, startState, filter, (TransitionHandler) null);
+			machine.AddTransition(afterInitialMultiTap, startState, filter, (TransitionHandler) null);
 			
-			machine.CreateTransition(afterInitialMultiTap, machine.StartState, CancelEventRecognizer, 
+			machine.AddTransition(afterInitialMultiTap, machine.StartState, CancelEventRecognizer, 
 				                      OnCancelRecognized);
-			machine.CreateTransition(afterInitialMultiTap, machine.StartState, StopEventRecognizer, (TransitionHandler) null);
+			machine.AddTransition(afterInitialMultiTap, machine.StartState, StopEventRecognizer, (TransitionHandler) null);
 
 			// In InitialSingleAndDoubleTap mode, a multi-tap raises only DoubleTapped, because the
 			// first tap was already reported when entering this state.
-			machine.CreateTransition(afterTappedState, startState, 
+			machine.AddTransition(afterTappedState, startState, 
 				                      EventRecognizerExtensions.And(tapRecognizer, 
 				                                                   TouchRecognizers.TouchMultiTappedPrimary), 
 				                      FireDoubleTap);
-			machine.CreateTransition(afterTappedState,
+			machine.AddTransition(afterTappedState,
 				                      afterTappedState, 
 				                      EventRecognizerExtensions.And(tapRecognizer, 
 				                                                   TouchRecognizers.TouchTappedPrimary), 
 				                      FireTap);
-			machine.CreateTransition(afterTappedState, machine.StartState, 
+			machine.AddTransition(afterTappedState, machine.StartState, 
 			                          TouchRecognizers.TouchMovedPrimary, (TransitionHandler) null);
-			machine.CreateTransition(afterTappedState, afterTappedState, b_firstDown, Begin);
+			machine.AddTransition(afterTappedState, afterTappedState, b_firstDown, Begin);
 			
-			machine.CreateTransition(afterTappedState, machine.StartState, filter, (TransitionHandler) null);
+			machine.AddTransition(afterTappedState, machine.StartState, filter, (TransitionHandler) null);
 			
-			machine.CreateTransition(afterTappedState, machine.StartState, CancelEventRecognizer, OnCancelRecognized);
-			machine.CreateTransition(afterTappedState, machine.StartState, StopEventRecognizer, (TransitionHandler) null);
+			machine.AddTransition(afterTappedState, machine.StartState, CancelEventRecognizer, OnCancelRecognized);
+			machine.AddTransition(afterTappedState, machine.StartState, StopEventRecognizer, (TransitionHandler) null);
 		}
 
 		private void OnCancelRecognized(Transition transition)

@@ -11,18 +11,18 @@ namespace zaldaNia.Canvas.Model
     #region Predefined ICanvasObjectGroupProviders
 
     /// <summary>
-    /// Creates a new group provider that always provides the given <see cref="CanvasObjectGroup"/>.
+    /// Creates a new group provider that always provides the given <see cref="ICanvasObjectGroup"/>.
     /// </summary>
     /// <typeparam name="T">The type of the items.</typeparam>
     /// <param name="group">the group to be provided</param>
-    public static ICanvasObjectGroupProvider<T> ForGroup<T>(CanvasObjectGroup group)
+    public static ICanvasObjectGroupProvider<T> ForGroup<T>(ICanvasObjectGroup group)
     {
       // Every canvas and item gets the same group; forItem is ignored.
       return new FixedGroupProvider<T>(group);
     }
 
     /// <summary>
-    /// Static group provider which uses the root as CanvasObjectGroup.
+    /// Static group provider which uses the root as ICanvasObjectGroup.
     /// </summary>
     public static ICanvasObjectGroupProvider<T> ForRoot<T>()
     {
@@ -30,7 +30,7 @@ namespace zaldaNia.Canvas.Model
     }
 
     /// <summary>
-    /// Static group provider which uses the root's last group as CanvasObjectGroup.
+    /// Static group provider which uses the root's last group as ICanvasObjectGroup.
     /// </summary>
     public static ICanvasObjectGroupProvider<T> ForLastGroup<T>()
     {
@@ -38,7 +38,7 @@ namespace zaldaNia.Canvas.Model
     }
 
     /// <summary>
-    /// Static group provider which uses the root's first group as CanvasObjectGroup.
+    /// Static group provider which uses the root's first group as ICanvasObjectGroup.
     /// </summary>
     public static ICanvasObjectGroupProvider<T> ForFirstGroup<T>()
     {
@@ -51,16 +51,16 @@ namespace zaldaNia.Canvas.Model
 
     private class FixedGroupProvider<T> : ICanvasObjectGroupProvider<T>
     {
-      private readonly CanvasObjectGroup group;
+      private readonly ICanvasObjectGroup group;
 
-      public FixedGroupProvider(CanvasObjectGroup group)
+      public FixedGroupProvider(ICanvasObjectGroup group)
       {
         this.group = group;
       }
 
       #region ICanvasObjectGroupProvider<T> Members
 
-      public CanvasObjectGroup GetCanvasObjectGroup(CanvasControl canvas, T forItem)
+      public ICanvasObjectGroup GetCanvasObjectGroup(CanvasControl canvas, T forItem)
       {
         return group;
       }
@@ -72,7 +72,7 @@ namespace zaldaNia.Canvas.Model
     {
       #region ICanvasObjectGroupProvider<T> Members
 
-      public CanvasObjectGroup GetCanvasObjectGroup(CanvasControl canvas, T forItem)
+      public ICanvasObjectGroup GetCanvasObjectGroup(CanvasControl canvas, T forItem)
       {
         // Returns the root of whichever canvas is passed, so one provider serves several canvases.
         return canvas.Root;
@@ -85,18 +85,18 @@ namespace zaldaNia.Canvas.Model
     {
       #region ICanvasObjectGroupProvider<T> Members
 
-      public CanvasObjectGroup GetCanvasObjectGroup(CanvasControl canvas, T forItem)
+      public ICanvasObjectGroup GetCanvasObjectGroup(CanvasControl canvas, T forItem)
       {
         // Only direct children of the root are scanned, from last to first. The first group found
         // is returned; if there is none, the root itself is returned.
-        CanvasObjectGroup root = canvas.Root;
-        CanvasObjectGroup aboveNodes = root;
-        CanvasObject co = root.Last;
+        ICanvasObjectGroup root = canvas.Root;
+        ICanvasObjectGroup aboveNodes = root;
+        ICanvasObject co = root.Last;
         while (co != null)
         {
-          if (co is CanvasObjectGroup)
+          if (co is ICanvasObjectGroup)
           {
-            aboveNodes = (CanvasObjectGroup)co;
+            aboveNodes = (ICanvasObjectGroup)co;
             break;
           }
           co = co.Previous;
@@ -112,18 +112,18 @@ namespace zaldaNia.Canvas.Model
     {
       #region ICanvasObjectGroupProvider<T> Members
 
-      public CanvasObjectGroup GetCanvasObjectGroup(CanvasControl canvas, T forItem)
+      public ICanvasObjectGroup GetCanvasObjectGroup(CanvasControl canvas, T forItem)
       {
         // Same rule as LastGroupProvider, but scanning from the first child forward; without any
         // child group the root is returned.
-        CanvasObjectGroup root = canvas.Root;
-        CanvasObjectGroup firstNodeGroup = root;
-        CanvasObject co = root.First;
+        ICanvasObjectGroup root = canvas.Root;
+        ICanvasObjectGroup firstNodeGroup = root;
+        ICanvasObject co = root.First;
         while (co != null)
         {
-          if (co is CanvasObjectGroup)
+          if (co is ICanvasObjectGroup)
           {
-            firstNodeGroup = (CanvasObjectGroup)co;
+            firstNodeGroup = (ICanvasObjectGroup)co;
             break;
           }
           co = co.Next;

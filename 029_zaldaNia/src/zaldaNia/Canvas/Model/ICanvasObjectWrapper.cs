@@ -5,6 +5,6 @@ namespace zaldaNia.Canvas.Model
   public interface ICanvasObjectWrapper<T>
   {
       T Item { get; }
-      IList<CanvasObject> CanvasObjects { get; }
+      IList<ICanvasObject> CanvasObjects { get; }
   }
 }

@@ -130,7 +130,7 @@ namespace zaldaNia.Support.Windows
         /// <param name="rect">The rectangle to use as bounds</param>
         public static void SetBounds(this UIElement element, Rect rect)
         {
-            zaldaNia.Canvas.CanvasControl.ArrangeInternal(element, rect);
+            zaldaNia.Canvas.CanvasControl.SetElementBounds(element, rect);
         }
 
         /// <summary>

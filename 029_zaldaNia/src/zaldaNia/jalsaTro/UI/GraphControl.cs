@@ -1170,7 +1170,7 @@ namespace zaldaNia.jalsaTro.UI
     protected virtual ICanvasObjectGroup CreateBackgroundGroup()
     {
       ICanvasObjectGroup group = cootjeea();
-      group.GetLeaf();
+      group.SendToBack();
       return group;
     }
 

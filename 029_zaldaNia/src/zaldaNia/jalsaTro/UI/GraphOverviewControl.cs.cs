@@ -80,7 +80,7 @@ namespace zaldaNia.jalsaTro.UI {
                     canvasObject =
                         Add(paintable,
                             zaldaNia.Canvas.CanvasStyleDescriptor.
-                                DynamicDirtyInstance).GetLeaf();
+                                DynamicDirtyInstance).SendToBack();
                 }
             }
         }
@@ -108,7 +108,7 @@ namespace zaldaNia.jalsaTro.UI {
                         paintable = CreatePaintable(graph);
                         canvasObject =
                             Add(paintable,
-                                zaldaNia.Canvas.CanvasStyleDescriptor.DynamicDirtyInstance).GetLeaf();
+                                zaldaNia.Canvas.CanvasStyleDescriptor.DynamicDirtyInstance).SendToBack();
                     }
                 }
             }

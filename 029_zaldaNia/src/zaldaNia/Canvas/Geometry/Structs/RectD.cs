@@ -309,6 +309,64 @@ namespace zaldaNia.Canvas.Geometry.Structs
       return new PointD(inner.X + dx * t, inner.Y + dy * t);
     }
 
+    /// <summary>
+    /// The smallest rectangle that holds the rectangle and the point; an empty rectangle gives a
+    /// rectangle of no size at the point.
+    /// </summary>
+    public static RectD operator +(RectD rectangle, PointD point)
+    {
+      if (rectangle.width < 0 || rectangle.height < 0)
+      {
+        return new RectD(point.X, point.Y, 0, 0);
+      }
+      var x = Math.Min(rectangle.X, point.X);
+      var y = Math.Min(rectangle.Y, point.Y);
+      var x2 = Math.Max(rectangle.MaxX, point.X);
+      var y2 = Math.Max(rectangle.MaxY, point.Y);
+      return new RectD(x, y, x2 - x, y2 - y);
+    }
+
+    /// <summary>
+    /// The rectangle grown by the insets on each side; an empty rectangle stays empty.
+    /// </summary>
+    public static RectD operator +(RectD rectangle, InsetsD inset)
+    {
+      if (rectangle.width < 0 || rectangle.height < 0)
+      {
+        return rectangle;
+      }
+      var left = rectangle.X - inset.Left;
+      var top = rectangle.Y - inset.Top;
+      var right = rectangle.MaxX + inset.Right;
+      var bottom = rectangle.MaxY + inset.Bottom;
+      return new RectD(left, top, right - left, bottom - top);
+    }
+
+    /// <summary>
+    /// The union of the two rectangles; an empty one adds nothing.
+    /// </summary>
+    public static RectD operator +(RectD first, RectD second)
+    {
+      if (first.width < 0 || first.height < 0)
+      {
+        return second;
+      }
+      if (second.width < 0 || second.height < 0)
+      {
+        return first;
+      }
+      var x = Math.Min(first.X, second.X);
+      var y = Math.Min(first.Y, second.Y);
+      var x2 = Math.Max(first.MaxX, second.MaxX);
+      var y2 = Math.Max(first.MaxY, second.MaxY);
+      return new RectD(x, y, x2 - x, y2 - y);
+    }
+
+    public static explicit operator RectD(System.Windows.Rect rectangle)
+    {
+      return FromWpfRect(rectangle);
+    }
+
     public static bool operator ==(RectD rectangle1, RectD rectangle2)
     {
       return rectangle1.x == rectangle2.x && rectangle1.y == rectangle2.y && rectangle1.width == rectangle2.width &&

@@ -102,7 +102,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
         // If even the first object sorts after the item, the item becomes the very first one.
         if (comparer.Compare((TItem) group.First.UserObject, item) > 0)
         {
-          canvasObject.GetLeaf();
+          canvasObject.SendToBack();
           return;
         }
         // Otherwise the object is placed before the first member that sorts strictly after it,
@@ -132,7 +132,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
       // order, which is the end of the group.
       if (comparer.Compare((TItem) group.Last.UserObject, item) < 0)
       {
-        canvasObject.ToFront();
+        canvasObject.BringToFront();
         return;
       }
       // Otherwise it goes right after the last member, scanning backward, that sorts strictly
