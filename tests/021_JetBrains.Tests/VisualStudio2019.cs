@@ -37,7 +37,8 @@ namespace JetBrains.Platform.VisualStudio.SinceVs16.Tests
         File.Copy(type.Assembly.Location, Path.Combine(folder, Path.GetFileName(type.Assembly.Location)));
       lifetime.OnTermination(() => Directory.Delete(folder, true));
       myCatalogSet = new ShellPartCatalogSet(ComponentCatalog.Create(FileSystemPath.Parse(folder), null, typeof(IVisualStudio2019Zone)));
-      Shell = new ComponentContainer(lifetime, "Shell").RegisterCatalog<ShellComponentAttribute>(myCatalogSet).Register(new ShellLocks()).Register(new SettingsStore());
+      Shell = new ComponentContainer(lifetime, "Shell").RegisterCatalog<ShellComponentAttribute>(myCatalogSet).Register(new ShellLocks()).Register(new SettingsStore())
+        .Register(myCatalogSet);
       foreach (var service in services)
         Shell.Register(service);
     }
@@ -47,7 +48,8 @@ namespace JetBrains.Platform.VisualStudio.SinceVs16.Tests
 
     /// <summary>The components of a solution that Visual Studio opens, made while it stays open.</summary>
     public ComponentContainer OpenSolution(Lifetime lifetime) =>
-      new ComponentContainer(lifetime, "Solution").RegisterCatalog<SolutionComponentAttribute>(myCatalogSet).ChainTo(Shell);
+      new ComponentContainer(lifetime, "Solution").RegisterCatalog<SolutionComponentAttribute>(myCatalogSet)
+        .RegisterCatalog<SolutionInstanceComponentAttribute>(myCatalogSet).ChainTo(Shell);
 
     /// <summary>The components of a text control that Visual Studio opens in the view, made while it lives.</summary>
     public ComponentContainer OpenTextControl(Lifetime lifetime, VsTextControlDevTenEnvoy envoy, params object[] objects)

@@ -26,6 +26,18 @@ namespace JetBrains.ProjectModel.Update
     SynchronizeFilesAndFolders = 32,
 
     /// <summary>Statistics of the references waiting to be resolved are collected.</summary>
-    CollectPendingReferencesResolvingStatistics = 64
+    CollectPendingReferencesResolvingStatistics = 64,
+
+    /// <summary>The project's model is read again from the host.</summary>
+    UpdateProjectModel = 128,
+
+    /// <summary>The project's output properties and its references are read again.</summary>
+    UpdateOutputPropertiesAndReferences = 256,
+
+    /// <summary>The items excluded from the project are read again.</summary>
+    UpdateExcludeFromProject = 512,
+
+    /// <summary>Whether the project is of another kind now is checked.</summary>
+    UpdateCheckProjectKind = 1024
   }
 }
