@@ -1,11 +1,17 @@
 using System;
 using System.Linq;
-using JetBrains.Application.Progress;
+using JetBrains.Application.Components;
+using JetBrains.Application.DataContext;
+using JetBrains.Application.UI.Actions;
+using JetBrains.Application.UI.ActionsRevised.Menu;
+using JetBrains.Lifetimes;
 using JetBrains.MelbeTra.Features.Diagramming.Assemblies;
+using JetBrains.MelbeTra.Feature.Services.Diagrams;
 using JetBrains.ProjectModel;
-using JetBrains.ProjectModel.Assemblies.AssemblyToAssemblyResolvers;
 using JetBrains.ProjectModel.Assemblies.Impl;
 using JetBrains.ProjectModel.Model2.Assemblies.Interfaces;
+using JetBrains.ProjectModel.DataContext;
+using JetBrains.UI.Diagramming.API;
 using JetBrains.Util;
 using NUnit.Framework;
 
@@ -14,23 +20,50 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Tests
   [TestFixture]
   public class AssemblyDiagramTests
   {
-    /// <summary>The assembly dependency graph of this test assembly: its node, and one edge to a node of each assembly its
-    /// metadata refers to (unresolved: the stand-ins' project model resolves no references between assemblies).</summary>
+    /// <summary>The viewer of the diagrams in the hierarchy window, in place of 066's (a WPF window on 050's viewer of the
+    /// canvas, which does not run under Mono): it keeps the title and graph it is given.</summary>
+    [SolutionComponent]
+    public sealed class Viewer : IServicesGraphViewer, IHideImplementation<ServicesGraphViewer>
+    {
+      public string Title;
+      public IDiagramGraph Graph;
+
+      public void ShowDiagramInToolwindow(string name, IDiagramGraph graph, Lifetime lifetime)
+      {
+        Title = name;
+        Graph = graph;
+      }
+    }
+
+    /// <summary>The action on this test assembly, selected in the IDE, shows in the hierarchy window the assembly's node and
+    /// one edge to a node of each assembly its metadata refers to (unresolved: the stand-ins' project model resolves no
+    /// references between assemblies).</summary>
     [Test]
-    public void AssemblyGraphHasAnEdgeToEachReferencedAssembly()
+    public void ShowingTheDependenciesOfASelectedAssemblyShowsAnEdgeToEachReferencedAssembly()
     {
       using (var ide = new DiagramSolution())
       {
         var file = FileSystemPath.Parse(GetType().Assembly.Location);
         var assembly = ide.Solution.GetComponent<AssemblyFactory>().GetOrCreateAssemblyFile(file.ToAssemblyLocation()).Assembly;
+        var dataContexts = new DataContexts();
+        dataContexts.RegisterDataRule(Lifetime.Eternal, "Solution", ProjectModelDataConstants.SOLUTION, _ => ide.Solution);
+        var context = dataContexts.Empty;
+        IExecutableAction action = new ShowAssemblyDependenciesGraphAction();
 
-        var graph = AssemblyGraphBuilder.Build(new[] {assembly}, NullProgressIndicator.Instance,
-          ide.Solution.GetComponent<AssemblyToAssemblyReferencesResolveManager>());
+        Assert.That(action.Update(context, new ActionPresentation(), null), Is.False);
+        dataContexts.RegisterDataRule(Lifetime.Eternal, "Selection", ProjectModelDataConstants.PROJECT_MODEL_ELEMENTS, _ => new IProjectModelElement[] {assembly});
+        Assert.That(action.Update(context, new ActionPresentation(), null), Is.True);
+        action.Execute(context, null);
 
-        var root = graph.Nodes.Single(node => node.Name.StartsWith("066_JetBrainsMelbeTraFeaturesDiagram.Tests" + Environment.NewLine));
+        var viewer = ide.Solution.GetComponent<Viewer>();
+
+        const string name = "066_JetBrainsMelbeTraFeaturesDiagram.Tests";
+        Assert.That(viewer.Title, Is.EqualTo("Assembly Dependencies Graph for " + name));
+        var graph = viewer.Graph;
+        var root = graph.Nodes.Single(node => node.Name.StartsWith(name + Environment.NewLine));
         Assert.That(root.Name, Does.Not.Contain("(unresolved)"));
         var referenced = GetType().Assembly.GetReferencedAssemblies()
-          .Select(name => name.Name + Environment.NewLine + name.Version + Environment.NewLine + "(unresolved)");
+          .Select(reference => reference.Name + Environment.NewLine + reference.Version + Environment.NewLine + "(unresolved)");
         Assert.That(graph.Edges.Select(edge => edge.Target.Name), Is.EquivalentTo(referenced));
         Assert.That(graph.Edges.Select(edge => edge.Source), Has.All.SameAs(root));
       }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using JetBrains.ActionManagement;
 using JetBrains.Annotations;
 using JetBrains.Application;
 using JetBrains.Application.DataContext;
@@ -16,8 +15,6 @@ using JetBrains.MelbeTra.Feature.Services.Diagrams;
 using JetBrains.MelbeTra.Feature.Services.Util;
 using JetBrains.MelbeTra.Features.Inspections.ReferencesHierarchy;
 using JetBrains.MelbeTra.Psi;
-using JetBrains.UI.ActionsRevised;
-using JetBrains.UI.Application.Progress;
 
 namespace JetBrains.MelbeTra.Features.Diagramming.Assemblies
 {

@@ -10,5 +10,6 @@ namespace JetBrains.ProjectModel.DataContext
     public static readonly DataConstant<model2.References.ReferencesFolder> REFERENCES_FOLDER = new DataConstant<model2.References.ReferencesFolder>("REFERENCES_FOLDER");
     public static readonly DataConstant<IProjectModelElement> PROJECT_MODEL_ELEMENT = new DataConstant<IProjectModelElement>("PROJECT_MODEL_ELEMENT");
     public static readonly DataConstant<IProjectModelElement[]> PROJECT_MODEL_ELEMENTS = new DataConstant<IProjectModelElement[]>("PROJECT_MODEL_ELEMENTS");
+    public static readonly DataConstant<Model2.Assemblies.Interfaces.IAssemblyToAssemblyReference[]> ASSEMBLY_TO_ASSEMBLY_REFERENCES = new DataConstant<Model2.Assemblies.Interfaces.IAssemblyToAssemblyReference[]>("ASSEMBLY_TO_ASSEMBLY_REFERENCES");
   }
 }

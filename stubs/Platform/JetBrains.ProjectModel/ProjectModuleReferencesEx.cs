@@ -30,5 +30,11 @@ namespace JetBrains.ProjectModel
       (reference as ProjectToAssemblyReference)?.Descriptor.Location is JetBrains.Util.FileSystemPath location && !location.IsEmpty
         ? reference.OwnerModule?.GetSolution()?.TryGetComponent<AssemblyFactory>()?.GetOrCreateAssemblyFile(location.ToAssemblyLocation()).Assembly
         : null;
+
+    /// <summary>What a reference to a project or to an assembly file resolves to; null for any other reference.</summary>
+    public static IModule ResolveResult(this IProjectToModuleReference reference) =>
+      reference is IProjectToProjectReference toProject ? toProject.ResolveResult()
+        : reference is IProjectToAssemblyReference toAssembly ? toAssembly.ResolveResult()
+        : null;
   }
 }

@@ -7,14 +7,16 @@ namespace JetBrains.ProjectModel
     /// <summary>A project is visited as the folder at the top of its tree.</summary>
     public virtual void VisitProject(IProject project) => VisitProjectFolder(project);
 
-    public virtual void VisitProjectFolder(IProjectFolder projectFolder)
-    {
-      foreach (var item in projectFolder.GetSubItems())
-        item.Accept(this);
-    }
+    public virtual void VisitProjectFolder(IProjectFolder projectFolder) => VisitProjectItem(projectFolder);
 
-    public virtual void VisitProjectFile(IProjectFile projectFile)
+    public virtual void VisitProjectFile(IProjectFile projectFile) => VisitProjectItem(projectFile);
+
+    /// <summary>Each folder and file comes here from its own visit; a folder's items are visited in turn.</summary>
+    public virtual void VisitProjectItem(IProjectItem projectItem)
     {
+      if (projectItem is IProjectFolder projectFolder)
+        foreach (var item in projectFolder.GetSubItems())
+          item.Accept(this);
     }
   }
 }

@@ -1,6 +1,5 @@
 using JetBrains.Annotations;
 using JetBrains.ProjectModel;
-using JetBrains.MelbeTra.Features.Diagramming.Architecture.Graph;
 using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams;
 using JetBrains.UI.Diagramming.API;
 
