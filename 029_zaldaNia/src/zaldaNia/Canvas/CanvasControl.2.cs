@@ -214,7 +214,7 @@ namespace zaldaNia.Canvas
 				var oldZoom = Zoom;
 				// The recognizer decides per event whether to zoom around the view centre or
 				// around the pointer.
-				var centerZoom = CenterZoomEventRecognizer.IsCenterZoom(this, e);
+				var centerZoom = CenterZoomEventRecognizer.Filter(this, e);
 
 				// The exponent is always positive, so the factor is at least 1 whenever
 				// MouseWheelZoomFactor is at least 1. The sign of the wheel delta picks the

@@ -749,7 +749,7 @@ namespace zaldaNia.Canvas
 		/// </summary>
 		/// <returns></returns>
 		[NotNull]
-		public ICanvasObject Add([CanBeNull] object userObject, [NotNull] CanvasObjectDescriptor descriptor)
+		public ICanvasObject Add([CanBeNull] object userObject, [NotNull] ICanvasObjectDescriptor descriptor)
 		{
 			ICanvasObject canvasObject = this.depthComparer.AddItemToRoot(userObject, descriptor);
 			// A new item is invalidated right away, so it appears on the next render.
@@ -857,7 +857,7 @@ namespace zaldaNia.Canvas
 		/// <param name="group">the group in which the new created object is registered</param>
 		/// <returns></returns>
 		[NotNull]
-		public ICanvasObject Add([CanBeNull] object userObject, [NotNull] CanvasObjectDescriptor descriptor, [NotNull] ICanvasObjectGroup group)
+		public ICanvasObject Add([CanBeNull] object userObject, [NotNull] ICanvasObjectDescriptor descriptor, [NotNull] ICanvasObjectGroup group)
 		{
 			ICanvasObject canvasObject = this.depthComparer.AddItem(userObject, descriptor, group);
 			// A new item is invalidated right away, so it appears on the next render.

@@ -1,8 +1,10 @@
+using System;
 using System.ComponentModel;
 using System.Printing;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
+using zaldaNia.Canvas.Geometry.Structs;
 using zaldaNia.Canvas.Input;
 using zaldaNia.Support;
 
@@ -138,6 +140,57 @@ namespace zaldaNia.Canvas
       if (parent != null)
       {
         parent.InvalidateArrange();
+      }
+    }
+
+    /// <summary>
+    /// The content bounds that a fit of the view to the content was computed for.
+    /// </summary>
+    private sealed class ContentBoundsState
+    {
+      internal CanvasControl canvas;
+      internal RectD bounds;
+    }
+
+    /// <summary>
+    /// Runs after the layout that collapsing the scroll bars causes: when the view has changed its
+    /// size since the fit, the content is fitted again into the new size.
+    /// </summary>
+    private sealed class FitContentHandler
+    {
+      internal ContentBoundsState state;
+      internal SizeD lastSize;
+
+      internal void OnSizeChanged(object sender, EventArgs e)
+      {
+        CanvasControl canvas = state.canvas;
+        SizeD size = canvas.Size;
+        if (size.Width == lastSize.Width && size.Height == lastSize.Height)
+        {
+          return;
+        }
+        double width = Math.Max(state.bounds.Width, 0.1);
+        double height = Math.Max(state.bounds.Height, 0.1);
+        double zoom = Math.Min(1d, canvas.GetFitZoom(new SizeD(width, height), size, canvas.FitContentViewMargins));
+        canvas.SetZoomAndCenter(new PointD(state.bounds.X + width * 0.5, state.bounds.Y + height * 0.5), zoom);
+      }
+    }
+
+    /// <summary>
+    /// The print preview's window; when it closes, the canvas forgets the queue and ticket that
+    /// the preview printed to.
+    /// </summary>
+    private sealed class PrintPreviewState
+    {
+      internal CanvasControl canvas;
+      internal Window window;
+      internal EventHandler closedHandler;
+
+      internal void OnWindowClosed(object sender, EventArgs e)
+      {
+        window.Closed -= closedHandler;
+        canvas.printQueue = null;
+        canvas.printTicket = null;
       }
     }
 

@@ -200,7 +200,7 @@ namespace zaldaNia.Canvas
     public void OnTouchMove(System.Windows.Input.TouchEventArgs args, CanvasControl control)
     {
       FlushPendingTouch(control);
-      TouchPointer existingDevice = GetPointer(PointD.From(args.GetTouchPoint(control.GetInputElement()).Position), args.TouchDevice, control);
+      TouchPointer existingDevice = GetPointer(PointD.From(args.GetTouchPoint(control.GetContentHost()).Position), args.TouchDevice, control);
       existingDevice.HandleTouchMove(args);
     }
 
@@ -230,7 +230,7 @@ namespace zaldaNia.Canvas
     public void OnTouchCancel(System.Windows.Input.TouchEventArgs args, CanvasControl control)
     {
       FlushPendingTouch(control);
-      TouchPointer existingDevice = GetPointer(PointD.From(args.GetTouchPoint(control.GetInputElement()).Position), args.TouchDevice, control);
+      TouchPointer existingDevice = GetPointer(PointD.From(args.GetTouchPoint(control.GetContentHost()).Position), args.TouchDevice, control);
       existingDevice.HandleTouchCancel(args);
       this.RetirePointer(existingDevice);
     }

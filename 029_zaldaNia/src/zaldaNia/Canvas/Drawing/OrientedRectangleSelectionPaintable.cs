@@ -152,7 +152,7 @@ namespace zaldaNia.Canvas.Drawing {
 			}
 
 			public Visual CreateVisual(IPaintContext ctx) {
-				VisualContainer container = new VisualContainer();
+				CanvasLayer container = new CanvasLayer();
 				FrameworkElement rectangle = CanvasControl.CreatePresenter(_template, new PointD(0, 0));
 				if (rectangle != null) {
 					container.Children.Add(rectangle);
@@ -235,7 +235,7 @@ namespace zaldaNia.Canvas.Drawing {
 			}
 
 			public Visual UpdateVisual(IPaintContext ctx, Visual oldVisual) {
-				var visual1 = oldVisual as VisualContainer;
+				var visual1 = oldVisual as CanvasLayer;
 				// Only a container holding exactly one presenter is reused; anything else is
 				// rebuilt through CreateVisual.
 				if(visual1 != null && visual1.Children.Count == 1) {

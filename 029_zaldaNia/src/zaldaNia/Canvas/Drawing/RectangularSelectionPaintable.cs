@@ -146,7 +146,7 @@ namespace zaldaNia.Canvas.Drawing
 
             public System.Windows.Media.Visual CreateVisual(IPaintContext ctx)
             {
-                VisualContainer result = new VisualContainer();
+                CanvasLayer result = new CanvasLayer();
                 System.Windows.FrameworkElement child = CanvasControl.CreateTemplateElement(template, new zaldaNia.Canvas.Geometry.Structs.PointD(0.0D, 0.0D));
                 result.Children.Add(child);
                 // Only a top-level Control or Shape loses its fill; other root element types keep
@@ -167,7 +167,7 @@ namespace zaldaNia.Canvas.Drawing
 
             public System.Windows.Media.Visual UpdateVisual(IPaintContext ctx, System.Windows.Media.Visual oldVisual)
             {
-                VisualContainer rrv = oldVisual as VisualContainer;
+                CanvasLayer rrv = oldVisual as CanvasLayer;
                 if (rrv != null)
                 {
                     // A container holding anything other than a single child is returned

@@ -6,7 +6,7 @@ namespace zaldaNia.Canvas.Drawing
     /// <summary>
     /// This simple visual container only consists of a single visual.
     /// </summary>
-    public class SingleVisualHost : VisualContainer
+    public class SingleVisualHost : CanvasLayer
     {
         /// <summary>
         /// The visual.

@@ -95,7 +95,7 @@ namespace zaldaNia.Canvas.Input {
   /// <summary>
   /// Describes a draggable handle that has a type and a cursor.
   /// </summary>
-  public interface IHandle : IDragHandle {
+  public interface IHandle : IDragGesture {
     /// <summary>
     /// Gets the type of this handle.
     /// </summary>

@@ -231,9 +231,9 @@ namespace zaldaNia.Canvas.Input
 
             public bool MatchesEventType(MouseInputEventArgs args)
             {
-                // Unknown never matches, even if the event reports Unknown. A recognizer built
-                // with Unknown therefore rejects every event.
-                if (eventType != MouseEventKind.Unknown)
+                // None never matches, even if the event reports None. A recognizer built
+                // with None therefore rejects every event.
+                if (eventType != MouseEventKind.None)
                 {
                     if (args.EventType == eventType)
                     {
@@ -555,9 +555,9 @@ namespace zaldaNia.Canvas.Input
 
             public bool MatchesTouch(Touch2DEventArgs args)
             {
-                // Unknown is treated as "match nothing", even when the event itself also reports
-                // Unknown.
-                if (eventType == PointerEventKind.Unknown)
+                // None is treated as "match nothing", even when the event itself also reports
+                // None.
+                if (eventType == PointerEventKind.None)
                 {
                     return false;
                 }

@@ -14,7 +14,7 @@ namespace zaldaNia.Canvas.Input
     /// Gets the current location of this instance.
     /// </summary>
     [NotNull]
-    HandleLocation Location { get; }
+    IPoint Location { get; }
 
     /// <summary>
     /// Initializes the dragging of the handle.

@@ -410,7 +410,7 @@ namespace zaldaNia.Canvas.Input
     /// Returns a cached context instance for this mode.
     /// </summary>
     [NotNull]
-    protected virtual CanvasObjectContext GetContextLookup()
+    protected virtual ICanvasContext GetCanvasContext()
     {
       if (contextLookup == null)
       {
@@ -445,13 +445,13 @@ namespace zaldaNia.Canvas.Input
       return IInputModeOwner.EnumerateHits(enumerator, location, context.ParentInputMode, context);
     }
 
-    internal static CanvasObjectContext WrapContext(IInputMode mode, IInputModeContext context)
+    internal static ICanvasContext WrapContext(IInputMode mode, IInputModeContext context)
     {
       // The context is reused only when it already reports the requested mode as its parent;
       // otherwise a wrapper makes lookups of IInputMode answer with that mode.
-      if (context is CanvasObjectContext && mode == context.ParentInputMode)
+      if (context is ICanvasContext && mode == context.ParentInputMode)
       {
-        return (CanvasObjectContext)context;
+        return (ICanvasContext)context;
       }
       return new IInputModeOwner.ParentedModeContext(mode, context);
     }
@@ -528,7 +528,7 @@ namespace zaldaNia.Canvas.Input
     /// One instance per mode, created on demand; it reads the owner's current state on each call,
     /// so it stays usable across install and uninstall.
     /// </summary>
-    private sealed class ContextLookup : CanvasObjectContext, IInputModeContext
+    private sealed class ContextLookup : ICanvasContext, IInputModeContext
     {
       private readonly IInputModeOwner owner;
 
@@ -617,7 +617,7 @@ namespace zaldaNia.Canvas.Input
     /// Presents the given mode as the parent while delegating everything else to the wrapped
     /// context, which must not be null.
     /// </summary>
-    private sealed class ParentedModeContext : CanvasObjectContext, IInputModeContext
+    private sealed class ParentedModeContext : ICanvasContext, IInputModeContext
     {
       private readonly IInputMode parentMode;
 

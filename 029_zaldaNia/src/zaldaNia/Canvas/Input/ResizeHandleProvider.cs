@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using zaldaNia.Canvas.Geometry;
 
@@ -81,5 +82,27 @@ namespace zaldaNia.Canvas.Input
 		/// Returns the handle for the given position.
 		/// </summary>
 		public abstract IHandle GetHandle(IInputModeContext inputModeContext, HandlePositions position);
+
+		/// <summary>
+		/// Returns a handle for each of the positions that <see cref="GetHandlePositions"/> sets,
+		/// from north-west to south-east; a position without a handle is left out.
+		/// </summary>
+		public virtual ICollection<IHandle> GetHandles(IInputModeContext inputModeContext)
+		{
+			HandlePositions positions = GetHandlePositions(inputModeContext);
+			List<IHandle> handles = new List<IHandle>();
+			for (int bit = (int)HandlePositions.NorthWest; bit <= (int)HandlePositions.SouthEast; bit <<= 1)
+			{
+				if (((int)positions & bit) != 0)
+				{
+					IHandle handle = GetHandle(inputModeContext, (HandlePositions)bit);
+					if (handle != null)
+					{
+						handles.Add(handle);
+					}
+				}
+			}
+			return handles;
+		}
 	}
 }

@@ -86,7 +86,7 @@ namespace zaldaNia.Canvas.Input
 		{
 			// Capture goes to the content host, not to the control itself, with SubTree mode so
 			// child elements still get the events.
-			CanvasContentHost canvasContentHost = canvasControl.GetCanvasContentHost();
+			CanvasContentHost canvasContentHost = canvasControl.GetContentHost();
 			// Capturing only when not already captured avoids repeated capture calls during a
 			// drag.
 			if (originalDevice.Captured != canvasContentHost)
@@ -97,7 +97,7 @@ namespace zaldaNia.Canvas.Input
 
 		internal void ReleaseCapture(CanvasControl canvasControl)
 		{
-			CanvasContentHost canvasContentHost = canvasControl.GetCanvasContentHost();
+			CanvasContentHost canvasContentHost = canvasControl.GetContentHost();
 			// Release only when this host holds the capture, so a capture taken by another element
 			// is left untouched.
 			if (originalDevice.Captured == canvasContentHost)

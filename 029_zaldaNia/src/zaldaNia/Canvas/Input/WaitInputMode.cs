@@ -51,8 +51,7 @@ namespace zaldaNia.Canvas.Input {
                                 this.Canvas.Editable = this.wasEditable;
                         }
                         this.wasEditable = false;
-                        this.OnStopping();
-                        this.OnStopped();
+                        this.OnStopped(this.CreateEventArgs());
                 }
                 protected virtual void RaiseWaitingEnded([NotNull] InputContextEventArgs inputModeEventArgs) {
                         if (this.waitingEnded != null) {
@@ -68,7 +67,7 @@ namespace zaldaNia.Canvas.Input {
                         if (!this.Installed) {
                                 throw new InvalidOperationException("This mode is not installed, currently.");
                         }
-                        ModeController controller = this.LookupModeController();
+                        CompositeInputMode controller = this.LookupCompositeInputMode();
                         if (controller != null) {
                                 IToggleableInputMode owner = controller.GetCurrentOwner();
                                 // If the owner cannot be stopped, it is cancelled, so that the
@@ -86,8 +85,6 @@ namespace zaldaNia.Canvas.Input {
                                 if (this.Canvas != null) {
                                         this.Canvas.Editable = false;
                                 }
-                                this.OnStarting();
-                                this.OnStarted();
                         } else {
                                 throw new InvalidOperationException("Could not request mutex!");
                         }
@@ -141,8 +138,8 @@ namespace zaldaNia.Canvas.Input {
                                 } while (handler != handler2);
                         }
                 }
-                protected virtual ModeController LookupModeController() {
-                        return (this.InputModeContext == null) ? null : (this.InputModeContext.Lookup(typeof(ModeController)) as ModeController);
+                protected virtual CompositeInputMode LookupCompositeInputMode() {
+                        return (this.InputModeContext == null) ? null : (this.InputModeContext.Lookup(typeof(CompositeInputMode)) as CompositeInputMode);
                 }
                 public Cursor WaitCursor {
                         get { return this.waitCursor; }

@@ -1925,7 +1925,7 @@ namespace zaldaNia.jalsaTro.UI.Input
         ClearSelection();
       }
 
-      ICanvasContext context = GetContextLookup();
+      ICanvasContext context = GetCanvasContext();
       GraphItemTypes marqueeTestItems = MarqueeSelectableItems & SelectableItems;
 
       if ((marqueeTestItems & GraphItemTypes.Node) != 0)

@@ -675,7 +675,7 @@ namespace zaldaNia.jalsaTro.UI.Input
 			if (MarqueeSelectableItems != GraphItemTypes.None)
 			{
 				var graph = Graph;
-				var canvasContext = GetContextLookup();
+				var canvasContext = GetCanvasContext();
 				if (graph == null || canvasContext == null)
 					return;
 

@@ -1,0 +1,26 @@
+using zaldaNia.Canvas.Geometry;
+using zaldaNia.Canvas.Geometry.Structs;
+namespace zaldaNia.Support.Extensions
+{
+  /// <summary>
+  /// Extension methods for points.
+  /// </summary>
+  public static class PointExtensions
+  {
+    /// <summary>
+    /// Converts the supplied <see cref="IPoint"/> to its <see cref="PointD"/> representation.
+    /// </summary>
+    public static PointD ToPointD(this IPoint point)
+    {
+      return new PointD(point.X, point.Y);
+    }
+
+    /// <summary>
+    /// The euclidean distance between the supplied point and the other one.
+    /// </summary>
+    public static double DistanceTo(this IPoint point, PointD other)
+    {
+      return ToPointD(point).DistanceTo(other);
+    }
+  }
+}
