@@ -1,7 +1,6 @@
 using JetBrains.ProjectModel;
 using JetBrains.MelbeTra.Psi;
 using JetBrains.MelbeTra.Psi.Files;
-using JetBrains.MelbeTra.Psi.Impl;
 using JetBrains.MelbeTra.Psi.Tree;
 
 namespace JetBrains.MelbeTra.Features.Diagramming.Types.Actions

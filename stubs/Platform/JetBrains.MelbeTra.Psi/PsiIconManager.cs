@@ -1,0 +1,15 @@
+// Stand-in for the language engine's icons of code elements (an engine and the IDE's icon renderer, not rebuilt): an
+// element's icon id is named after the kind of element it is; no icon is drawn here.
+using JetBrains.ProjectModel;
+using JetBrains.UI.Icons;
+
+namespace JetBrains.MelbeTra.Psi
+{
+  [SolutionComponent]
+  public class PsiIconManager
+  {
+    /// <summary>The icon of the element as the language shows it; whether it is marked as used does not change it here.</summary>
+    public IconId GetImage(IDeclaredElement element, PsiLanguageType language, bool markAsUsed) =>
+      new IconId(element is ITypeElement ? nameof(ITypeElement) : nameof(IDeclaredElement));
+  }
+}
