@@ -4559,11 +4559,11 @@ namespace zaldaNia.Canvas.Drawing
                 // move by the centre, stretch by the ellipse size, then undo the rotation.
                 control = control * radius + center;
                 control = new zaldaNia.Canvas.Geometry.Structs.PointD(control.X * width, control.Y * height);
-                control = backRotation * control;
+                control = backRotation.Transform(control);
 
                 next = next * radius + center;
                 next = new zaldaNia.Canvas.Geometry.Structs.PointD(next.X * width, next.Y * height);
-                next = backRotation * next;
+                next = backRotation.Transform(next);
 
                 pth.QuadTo(control, next);
               }

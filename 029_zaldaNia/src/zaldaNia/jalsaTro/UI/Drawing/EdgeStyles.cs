@@ -7,56 +7,8 @@ using zaldaNia.jalsaTro.UI.Model;
 
 namespace zaldaNia.jalsaTro.UI.Drawing
 {
-  /// <summary>
-  /// The style of an edge.
-  /// </summary>
-  public interface IEdgeStyle : IStyle<IEdge>
-  {
-    /// <summary>
-    /// Gets the renderer of this style.
-    /// </summary>
-    [NotNull]
-    IEdgeStyleRenderer Renderer { get; }
-  }
 
-  /// <summary>
-  /// An edge style renderer that also provides the path geometry of an edge.
-  /// </summary>
-  public interface IEdgeStyleRenderer : IStyleRenderer<IEdge, IEdgeStyle>
-  {
-    /// <summary>
-    /// Creates the path geometry of the given edge.
-    /// </summary>
-    [NotNull]
-    IPathGeometry CreatePathGeometry(IEdge edge, IEdgeStyle style);
-  }
 
-  /// <summary>
-  /// Describes the geometry of a path.
-  /// </summary>
-  public interface IPathGeometry
-  {
-    /// <summary>
-    /// Gets the point and tangent at the given ratio of the whole path.
-    /// </summary>
-    bool GetTangent(double ratio, out PointD p, out PointD tangent);
-
-    /// <summary>
-    /// Gets the point and tangent at the given ratio of the given segment.
-    /// </summary>
-    bool GetTangent(int segmentIndex, double ratio, out PointD p, out PointD tangent);
-
-    /// <summary>
-    /// Gets the number of segments.
-    /// </summary>
-    int GetSegmentCount();
-
-    /// <summary>
-    /// Gets the path.
-    /// </summary>
-    [CanBeNull]
-    GeometryPath GetPath();
-  }
 
   /// <summary>
   /// Provides the arrows at both ends of an edge.

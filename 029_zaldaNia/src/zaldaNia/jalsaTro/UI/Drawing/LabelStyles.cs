@@ -9,28 +9,7 @@ using zaldaNia.jalsaTro.UI.Model;
 
 namespace zaldaNia.jalsaTro.UI.Drawing
 {
-  /// <summary>
-  /// The style of a label.
-  /// </summary>
-  public interface ILabelStyle : IStyle<ILabel>
-  {
-    /// <summary>
-    /// Gets the renderer of this style.
-    /// </summary>
-    [NotNull]
-    ILabelStyleRenderer Renderer { get; }
-  }
 
-  /// <summary>
-  /// A label style renderer that also provides the preferred size of a label.
-  /// </summary>
-  public interface ILabelStyleRenderer : IStyleRenderer<ILabel, ILabelStyle>
-  {
-    /// <summary>
-    /// Gets the preferred size of the given label.
-    /// </summary>
-    SizeD GetPreferredSize(ILabel label, ILabelStyle style);
-  }
 
   /// <summary>
   /// A label style that adds an icon to another style.

@@ -10,51 +10,8 @@ using zaldaNia.jalsaTro.UI.Model;
 
 namespace zaldaNia.jalsaTro.UI.Drawing
 {
-  /// <summary>
-  /// The style of a node.
-  /// </summary>
-  public interface INodeStyle : IStyle<INode>
-  {
-    /// <summary>
-    /// Gets the renderer of this style.
-    /// </summary>
-    [NotNull]
-    IShapeGeometryProvider Renderer { get; }
-  }
 
-  /// <summary>
-  /// A node style renderer that also provides the shape geometry of a node.
-  /// </summary>
-  public interface IShapeGeometryProvider : IStyleRenderer<INode, INodeStyle>
-  {
-    /// <summary>
-    /// Gets the shape geometry of the given node.
-    /// </summary>
-    [NotNull]
-    IShapeGeometry GetShapeGeometry([NotNull] INode node, [NotNull] INodeStyle style);
-  }
 
-  /// <summary>
-  /// Describes the geometry of a shape.
-  /// </summary>
-  public interface IShapeGeometry
-  {
-    /// <summary>
-    /// Gets the intersection of the line between the two points with the outline.
-    /// </summary>
-    PointD? GetIntersection(PointD inner, PointD outer);
-
-    /// <summary>
-    /// Determines whether the given point lies inside the shape.
-    /// </summary>
-    bool IsInside(PointD point);
-
-    /// <summary>
-    /// Gets the outline of the shape.
-    /// </summary>
-    [CanBeNull]
-    GeometryPath GetOutline();
-  }
 
   /// <summary>
   /// Calculates the bounds of a group node.

@@ -8,17 +8,6 @@ using zaldaNia.jalsaTro.UI.Model;
 
 namespace zaldaNia.jalsaTro.UI.Drawing
 {
-  /// <summary>
-  /// The style of a port.
-  /// </summary>
-  public interface IPortStyle : IStyle<IPort>
-  {
-    /// <summary>
-    /// Gets the renderer of this style.
-    /// </summary>
-    [NotNull]
-    IPortStyleRenderer Renderer { get; }
-  }
 
   /// <summary>
   /// A port style that fills the port.

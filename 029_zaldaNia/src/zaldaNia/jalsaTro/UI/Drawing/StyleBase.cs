@@ -29,7 +29,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     /// Gets the lookup that provides additional context.
     /// </summary>
     [NotNull]
-    ContextLookupSource ContextLookup { get; }
+    ITypeLookup ContextLookup { get; }
   }
 
   /// <summary>
@@ -46,42 +46,42 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     /// </summary>
     [Obfuscation(StripAfterObfuscation = false, Exclude = true)]
     [NotNull]
-    VisualCreator GetVisualCreator(TModelItem item, TStyle style);
+    IVisualCreator GetVisualCreator(TModelItem item, TStyle style);
 
     /// <summary>
     /// Gets the provider of the bounds for the given item and style.
     /// </summary>
     [NotNull]
     [Obfuscation(StripAfterObfuscation = false, Exclude = true)]
-    BoundsProvider GetBoundsProvider(TModelItem item, TStyle style);
+    IBoundsProvider GetBoundsProvider(TModelItem item, TStyle style);
 
     /// <summary>
     /// Gets the visibility test for the given item and style.
     /// </summary>
     [Obfuscation(StripAfterObfuscation = false, Exclude = true)]
     [NotNull]
-    VisibilityTest GetVisibilityTest(TModelItem item, TStyle style);
+    IVisibilityTest GetVisibilityTest(TModelItem item, TStyle style);
 
     /// <summary>
     /// Gets the hit test for the given item and style.
     /// </summary>
     [Obfuscation(StripAfterObfuscation = false, Exclude = true)]
     [NotNull]
-    HitTestable GetHitTestable(TModelItem item, TStyle style);
+    IHitTestable GetHitTestable(TModelItem item, TStyle style);
 
     /// <summary>
     /// Gets the marquee test for the given item and style.
     /// </summary>
     [NotNull]
     [Obfuscation(StripAfterObfuscation = false, Exclude = true)]
-    MarqueeTestable GetMarqueeTestable(TModelItem item, TStyle style);
+    IBoxHitTester GetMarqueeTestable(TModelItem item, TStyle style);
 
     /// <summary>
     /// Gets the lookup context for the given item and style.
     /// </summary>
     [Obfuscation(StripAfterObfuscation = false, Exclude = true)]
     [NotNull]
-    LookupContext GetContext(TModelItem item, TStyle style);
+    ILookupSource GetContext(TModelItem item, TStyle style);
   }
 
   /// <summary>
@@ -93,13 +93,13 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     /// Gets the user tag of the given item.
     /// </summary>
     [CanBeNull]
-    object GetUserTag(IModelItem forItem, LookupContext context);
+    object GetUserTag(IModelItem forItem, ILookupSource context);
 
     /// <summary>
     /// Sets the user tag of the given item.
     /// </summary>
     /// <returns>Whether the tag has been set.</returns>
-    bool SetUserTag(IModelItem forItem, object newTag, LookupContext context);
+    bool SetUserTag(IModelItem forItem, object newTag, ILookupSource context);
   }
 
   /// <summary>

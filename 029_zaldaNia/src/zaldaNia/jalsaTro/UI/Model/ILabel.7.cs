@@ -35,7 +35,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 	public interface ILabel : IModelItem
 	{
 		[NotNull]
-		IOrientedRectangle Layout
+		IOrientedAnchor Layout
 		{
 			get;
 		}

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Media;
 using zaldaNia.Support;
 using zaldaNia.Canvas.Geometry;
-using zaldaNia.Canvas.Geometry.Labels;
 using zaldaNia.Canvas.Geometry.Structs;
 using zaldaNia.Support.Annotations;
 

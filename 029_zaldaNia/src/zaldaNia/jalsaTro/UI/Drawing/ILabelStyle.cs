@@ -1,0 +1,23 @@
+using System.Reflection;
+using System.Windows;
+using System.Windows.Media;
+using System.Windows.Shapes;
+using zaldaNia.Canvas.Drawing;
+using zaldaNia.Canvas.Geometry.Structs;
+using zaldaNia.Support.Annotations;
+using zaldaNia.jalsaTro.UI.Model;
+
+namespace zaldaNia.jalsaTro.UI.Drawing
+{
+  /// <summary>
+  /// The style of a label.
+  /// </summary>
+  public interface ILabelStyle : IStyle<ILabel>
+  {
+    /// <summary>
+    /// Gets the renderer of this style.
+    /// </summary>
+    [NotNull]
+    ILabelStyleRenderer Renderer { get; }
+  }
+}

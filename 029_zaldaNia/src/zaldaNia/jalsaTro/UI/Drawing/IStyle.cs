@@ -1,0 +1,12 @@
+using System;
+using zaldaNia.Canvas.Model;
+
+namespace zaldaNia.jalsaTro.UI.Drawing
+{
+  /// <summary>
+  /// The style of a model item; the defaults of the graph hand out clones of their styles.
+  /// </summary>
+  public interface IStyle<TModelItem> : ICloneable
+  {
+  }
+}
