@@ -1,0 +1,36 @@
+using System;
+using NUnit.Framework;
+using zaldaNia.Canvas.Input;
+using zaldaNia.Support;
+
+namespace zaldaNia.Tests
+{
+  /// <summary>
+  /// The canvas's input modes run on the state machine: an event takes the first transition out of the current state
+  /// whose filter accepts it, its handler runs and the target is entered; an event that no transition accepts leaves the
+  /// machine where it is.
+  /// </summary>
+  public class StateMachineTests
+  {
+    [Test]
+    public void AnAcceptedEventTakesItsTransitionAndOthersAreIgnored()
+    {
+      var machine = new StateMachine();
+      State pressed = machine.CreateState();
+      int handled = 0;
+      machine.AddTransition(machine.StartState, pressed, (source, args) => args is PressArgs, t => handled++);
+
+      machine.Run(this, EventArgs.Empty);
+      Assert.That(machine.CurrentState, Is.SameAs(machine.StartState));
+      Assert.That(handled, Is.EqualTo(0));
+
+      machine.Run(this, new PressArgs());
+      Assert.That(machine.CurrentState, Is.SameAs(pressed));
+      Assert.That(handled, Is.EqualTo(1));
+    }
+
+    private sealed class PressArgs : EventArgs
+    {
+    }
+  }
+}
