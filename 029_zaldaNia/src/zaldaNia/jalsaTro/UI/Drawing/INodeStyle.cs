@@ -19,6 +19,6 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     /// Gets the renderer of this style.
     /// </summary>
     [NotNull]
-    IShapeGeometryProvider Renderer { get; }
+    INodeStyleRenderer Renderer { get; }
   }
 }

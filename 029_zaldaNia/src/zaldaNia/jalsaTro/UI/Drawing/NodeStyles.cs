@@ -74,26 +74,6 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     bool SetTable(INode node, ITable table, LookupContext context);
   }
 
-  /// <summary>
-  /// A node style that draws a shape.
-  /// </summary>
-  public interface IShapeNodeAppearance : INodeStyle
-  {
-    /// <summary>
-    /// Gets the pen.
-    /// </summary>
-    Pen Pen { get; }
-
-    /// <summary>
-    /// Gets the brush.
-    /// </summary>
-    Brush Brush { get; }
-
-    /// <summary>
-    /// Gets the shape.
-    /// </summary>
-    ShapeNodeShape Shape { get; }
-  }
 
   /// <summary>
   /// A node style that displays a node in a control.

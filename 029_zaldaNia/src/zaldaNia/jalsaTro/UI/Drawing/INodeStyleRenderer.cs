@@ -13,7 +13,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
   /// <summary>
   /// A node style renderer that also provides the shape geometry of a node.
   /// </summary>
-  public interface IShapeGeometryProvider : IStyleRenderer<INode, INodeStyle>
+  public interface INodeStyleRenderer : IStyleRenderer<INode, INodeStyle>
   {
     /// <summary>
     /// Gets the shape geometry of the given node.
