@@ -11,6 +11,9 @@ using JetBrains.Lifetimes;
 using JetBrains.Rider.Model.UIAutomation;
 using JetBrains.UI;
 using JetBrains.UI.Controls;
+using JetBrains.UI.SrcView.Controls;
+using JetBrains.Util.NetFX.Interop;
+using JetBrains.Util.NetFX.Interop.GraphicsContainers;
 using JetBrains.Util;
 
 namespace JetBrains.Platform.UIInteractive.Ide.Controls

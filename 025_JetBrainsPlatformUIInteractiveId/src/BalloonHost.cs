@@ -8,7 +8,6 @@ using JetBrains.Application.UI.Components.UIApplication;
 using JetBrains.Application.UI.PopupLayout;
 using JetBrains.Application.UI.Tooltips;
 using JetBrains.Application.UI.UIAutomation;
-using JetBrains.Application.UI.UIAutomation.Data;
 using JetBrains.CommonControls;
 using JetBrains.Diagnostics;
 using JetBrains.UI;
@@ -20,11 +19,8 @@ using JetBrains.Lifetimes;
 using JetBrains.TextControl;
 using JetBrains.TextControl.Layout;
 using JetBrains.Threading;
-using JetBrains.UI.PopupLayout;
 using JetBrains.UI.RichText;
 using JetBrains.Util;
-using static JetBrains.Application.UI.PopupLayout.IPopupWindowContextEx;
-using IPopupWindow = JetBrains.Application.UI.PopupLayout.IPopupWindow;
 
 namespace JetBrains.Platform.UIInteractive.Ide.Controls
 {

@@ -1,7 +1,6 @@
 using System.Windows.Input;
 using JetBrains.Annotations;
 using JetBrains.Application.UI.Actions.Automations;
-using JetBrains.Application.UI.Behaviors;
 using JetBrains.Application.UI.Commands;
 using JetBrains.DataFlow;
 using JetBrains.IDE.UI;

@@ -5,7 +5,7 @@ using JetBrains.Application.UI.Components;
 using JetBrains.Application.UI.Components.Fonts;
 using JetBrains.Application.UI.Tooltips;
 using JetBrains.Application.UI.PopupLayout;
-using JetBrains.UI.PopupLayout;
+using JetBrains.Application.UI.WindowManagement;
 
 namespace JetBrains.Platform.UIInteractive.Ide.Controls
 {

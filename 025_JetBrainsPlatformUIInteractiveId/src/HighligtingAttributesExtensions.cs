@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using JetBrains.Application;
 using JetBrains.Application.UI.Components.UIApplication;
+using JetBrains.Application.UI.Components.Theming;
 using JetBrains.TextControl.DocumentMarkup;
 using JetBrains.UI.RichText;
 
@@ -20,7 +21,7 @@ namespace JetBrains.Platform.UIInteractive.Ide.Controls
 
       var (textStyleEffect, fontStyle) = attributes.ToStyleEffect();
       textStyle.Effect = textStyleEffect;
-      textStyle.FontStyle = fontStyle;
+      textStyle.FontStyle = (JetFontStyles) fontStyle;
       textStyle.EffectColor = attributes.Effect.Color;
       textStyle.BackgroundColor = isDarkTheme ? attributes.DarkBackgroundColor : attributes.BackgroundColor;
       textStyle.ForegroundColor = isDarkTheme ? attributes.DarkColor : attributes.Color;

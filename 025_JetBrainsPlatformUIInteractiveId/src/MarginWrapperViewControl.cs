@@ -14,7 +14,7 @@ namespace JetBrains.Platform.UIInteractive.Ide.Controls
     /// Wraps the contents in a ContentControl whose margin is looked up from the automation's
     /// margin type.
     /// </summary>
-    protected override UIElement OnRenderView(global::JetBrains.DataFlow.Lifetime lifetime, BeMarginWrapper automation)
+    protected override UIElement OnRenderView(Lifetime lifetime, BeMarginWrapper automation)
     {
       return new ContentControl
       {

@@ -1,5 +1,4 @@
 using JetBrains.Rider.Model.UIAutomation;
-using JetBrains.UI.Services.Theming;
 using JetBrains.Util;
 using System.Windows;
 using System.Windows.Controls;

@@ -7,20 +7,15 @@ using System.Windows.Media;
 using JetBrains.Application.Icons;
 using JetBrains.Application.Threading;
 using JetBrains.Application.UI.Controls.GotoByName;
-using JetBrains.Application.UI.Controls.GotoByName.Modes;
 using JetBrains.Application.UI.Controls.JetPopupMenu;
 using JetBrains.Application.UI.Controls.JetPopupMenu.Detail;
 using JetBrains.Application.UI.Controls.PickerDialog;
-using JetBrains.Application.UI.Controls.PickerDialog.Editor;
 using JetBrains.DataFlow;
 using JetBrains.IDE.UI;
 using JetBrains.IDE.UI.Extensions;
-using JetBrains.IDE.UI.Extensions.Validation;
 using JetBrains.Platform.RdFramework.Util;
 using JetBrains.Platform.UIInteractive.Ide.Controls.Utils;
-using JetBrains.Platform.UIInteractive.Ide.Controls.Utils.FontsAndSizesManager;
 using JetBrains.Rider.Model.UIAutomation;
-using JetBrains.MelbeTra.Refactorings.SphereRefactorings.InplaceRename;
 
 namespace JetBrains.Platform.UIInteractive.Ide.Controls
 {

@@ -9,6 +9,7 @@ using JetBrains.Application.UI.PopupLayout;
 using JetBrains.Application.UI.Tooltips;
 using JetBrains.Application.UI.WindowManagement;
 using JetBrains.Collections.Viewable;
+using JetBrains.DataFlow;
 using JetBrains.IDE.UI.Extensions;
 using JetBrains.Lifetimes;
 using JetBrains.Rd.Base;
@@ -16,7 +17,6 @@ using JetBrains.Rider.Model.UIAutomation;
 using JetBrains.TextControl;
 using JetBrains.TextControl.Layout;
 using JetBrains.UI;
-using JetBrains.UI.PopupLayout;
 using JetBrains.Util;
 
 namespace JetBrains.Platform.UIInteractive.Ide.Controls

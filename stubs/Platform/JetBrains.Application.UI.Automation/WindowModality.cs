@@ -12,6 +12,9 @@ namespace JetBrains.Application.UI.Automation
     Modal,
 
     /// <summary>Not modal: the rest of the IDE stays usable.</summary>
-    None
+    None,
+
+    /// <summary>Modal to the whole application.</summary>
+    Application
   }
 }

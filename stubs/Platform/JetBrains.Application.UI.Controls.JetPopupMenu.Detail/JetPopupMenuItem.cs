@@ -12,6 +12,11 @@ namespace JetBrains.Application.UI.Controls.JetPopupMenu.Detail
       Descriptor = descriptor;
     }
 
+    /// <summary>An item of the key, described by the first of the descriptors.</summary>
+    public JetPopupMenuItem(object key, IMenuItemDescriptor[] descriptors) : this(key, descriptors.Length > 0 ? descriptors[0] : null)
+    {
+    }
+
     public object Key { get; }
 
     public IMenuItemDescriptor Descriptor { get; }

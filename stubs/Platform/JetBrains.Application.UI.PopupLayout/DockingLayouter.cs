@@ -25,6 +25,22 @@ namespace JetBrains.Application.UI.PopupLayout
       Anchoring = anchoring;
     }
 
+    public DockingLayouter(Lifetime lifetime, IPopupAnchor anchor, Anchoring2D anchoring)
+    {
+      MovingAnchor = anchor;
+      Anchoring = anchoring;
+    }
+
+    /// <summary>A layouter that docks to the anchor on the first of the sides given that fits.</summary>
+    public DockingLayouter(Lifetime lifetime, IAnchoringRect anchor, Anchoring2D[] dispositions, double offset, bool flag)
+    {
+      Anchor = anchor as StaticAnchoringRect;
+      Dispositions = dispositions;
+      Anchoring = dispositions.Length > 0 ? dispositions[0] : null;
+    }
+
+    public Anchoring2D[] Dispositions { get; }
+
     public StaticAnchoringRect Anchor { get; }
 
     public IPopupAnchor MovingAnchor { get; }

@@ -11,6 +11,7 @@ namespace JetBrains.Application.UI.PopupLayout
     All = Escape | Deactivated | Scrolling,
     FadeAnimation = 8,
     DeactiveOwnerOnClose = 16,
-    Default = All | FadeAnimation
+    Default = All | FadeAnimation,
+    HideOnApplicationDeactivation = 32
   }
 }

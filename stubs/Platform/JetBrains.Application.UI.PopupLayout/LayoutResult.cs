@@ -11,5 +11,7 @@ namespace JetBrains.Application.UI.PopupLayout
     }
 
     public Rectangle Bounds { get; }
+
+    public Point Location => Bounds.Location;
   }
 }

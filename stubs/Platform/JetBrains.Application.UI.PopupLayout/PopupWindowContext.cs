@@ -3,7 +3,7 @@ using JetBrains.Lifetimes;
 
 namespace JetBrains.Application.UI.PopupLayout
 {
-  public class PopupWindowContext
+  public class PopupWindowContext : IPopupWindowContext
   {
     public PopupWindowContext(Lifetime lifetime)
     {

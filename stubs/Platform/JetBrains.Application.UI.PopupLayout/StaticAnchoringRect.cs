@@ -3,11 +3,17 @@ using System.Windows;
 
 namespace JetBrains.Application.UI.PopupLayout
 {
-  public class StaticAnchoringRect
+  public class StaticAnchoringRect : IAnchoringRect
   {
     public StaticAnchoringRect(Point point)
     {
       Rect = new Rect(point, new Size(0, 0));
+    }
+
+    /// <summary>An anchor at a fixed rectangle of the screen, for as long as the lifetime lasts.</summary>
+    public StaticAnchoringRect(JetBrains.Lifetimes.Lifetime lifetime, Rect rect)
+    {
+      Rect = rect;
     }
 
     public Rect Rect { get; }

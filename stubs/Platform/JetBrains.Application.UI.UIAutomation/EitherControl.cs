@@ -22,5 +22,10 @@ namespace JetBrains.Application.UI.UIAutomation
     }
 
     public object Control { get; private set; }
+
+    /// <summary>The WPF element it holds; else a content control that shows what it holds (a model of the UI
+    /// automation, through the view that the IDE's registry makes for it).</summary>
+    public static implicit operator System.Windows.FrameworkElement(EitherControl control) =>
+      control.Control as System.Windows.FrameworkElement ?? new System.Windows.Controls.ContentControl {Content = control.Control};
   }
 }

@@ -12,6 +12,13 @@ namespace JetBrains.Application.UI.WindowManagement
     public IPopupWindow CreatePopupWindow(LifetimeDefinition lifetime, Control control, PopupWindowContext context, HideFlags hideFlags, bool takeFocus, object layouter) =>
       new PopupWindow(lifetime, control);
 
+    /// <summary>A popup of the control in the context, closed when the lifetime ends.</summary>
+    public IPopupWindow CreatePopupWindow(LifetimeDefinition lifetime, Control control, IPopupWindowContext context, HideFlags hideFlags) =>
+      new PopupWindow(lifetime, control);
+
+    public IPopupWindow CreatePopupWindow(LifetimeDefinition lifetime, Control control, IPopupWindowContext context, HideFlags hideFlags, bool takeFocus, object layouter) =>
+      new PopupWindow(lifetime, control);
+
     /// <summary>A popup of the control in the context that the function makes, shown now, closed when the lifetime ends.</summary>
     public IPopupWindow ShowPopupWindow(Lifetime lifetime, Control control, Func<Lifetime, IPopupWindowContext> context, HideFlags hideFlags)
     {

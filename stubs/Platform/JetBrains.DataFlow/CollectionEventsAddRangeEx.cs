@@ -6,6 +6,13 @@ namespace JetBrains.DataFlow
 {
   public static class CollectionEventsAddRangeEx
   {
+    /// <summary>Each item is added.</summary>
+    public static void AddRange<T>(this ICollectionEvents<T> collection, IEnumerable<T> items)
+    {
+      foreach (var item in items)
+        collection.Add(item);
+    }
+
     /// <summary>Each item is added now and removed when the lifetime ends.</summary>
     public static void AddRange<T>(this ICollectionEvents<T> collection, Lifetime lifetime, IEnumerable<T> items)
     {

@@ -31,6 +31,20 @@ namespace JetBrains.DataFlow
       action(next.Lifetime);
     }
 
+    /// <summary>Ends the current lifetime and runs the action with the definition of a new one.</summary>
+    public void DefineNext(Action<LifetimeDefinition> action)
+    {
+      var next = Lifetimes.Define(myOuter);
+      LifetimeDefinition previous;
+      lock (myLock)
+      {
+        previous = myCurrent;
+        myCurrent = next;
+      }
+      previous?.Terminate();
+      action(next);
+    }
+
     /// <summary>Ends the current lifetime and gives a new one.</summary>
     public Lifetime Next()
     {

@@ -3,5 +3,7 @@ namespace JetBrains.Rider.Model.UIAutomation
 {
   public class BeControl
   {
+    /// <summary>Whether it is bound to a protocol, so that its values reach the other side.</summary>
+    public bool IsBound { get; set; }
   }
 }

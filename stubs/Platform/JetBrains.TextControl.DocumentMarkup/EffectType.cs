@@ -4,6 +4,16 @@ namespace JetBrains.TextControl.DocumentMarkup
   public enum EffectType
   {
     NONE,
-    BOLD_LINE_UNDERSCORE
+    BOLD_LINE_UNDERSCORE,
+    None,
+    Roundedbox,
+    Boxed,
+    Strikeout,
+    Bold_Line,
+    Bold_Dottedline,
+    Dashed,
+    Waved,
+    Underscored,
+    Dotted
   }
 }

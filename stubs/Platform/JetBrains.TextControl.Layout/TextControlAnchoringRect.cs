@@ -17,5 +17,13 @@ namespace JetBrains.TextControl.Layout
     }
 
     public IProperty<JetPhysicalRect> Rectangle { get; }
+
+    /// <summary>The anchor at the text control's caret.</summary>
+    public static TextControlAnchoringRect CreateFromCaretStatic(Lifetime lifetime, ITextControl textControl, IShellLocks locks) =>
+      new TextControlAnchoringRect(lifetime, textControl, (DocOffset) textControl.Caret.Offset(), locks);
+
+    /// <summary>The anchor at the start of the range of the text control's text.</summary>
+    public static TextControlAnchoringRect CreateFromRangeStatic(Lifetime lifetime, ITextControl textControl, JetBrains.Util.TextRange range, IShellLocks locks) =>
+      new TextControlAnchoringRect(lifetime, textControl, (DocOffset) range.StartOffset, locks);
   }
 }

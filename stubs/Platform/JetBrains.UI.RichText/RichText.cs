@@ -37,6 +37,9 @@ namespace JetBrains.UI.RichText
       return this;
     }
 
+    /// <summary>Adds the character, in the style, at the end; gives this text.</summary>
+    public RichText Append(char c, TextStyle style) => Append(c.ToString(), style);
+
     /// <summary>Adds the text, in the default style, at the end; gives this text.</summary>
     public RichText Append(string text) => Append(text, null);
 
@@ -153,6 +156,45 @@ namespace JetBrains.UI.RichText
       }
       myParts.Clear();
       myParts.AddRange(parts);
+    }
+
+    /// <summary>The parts, in order: a part's text and its style (its style set anew changes the part).</summary>
+    public IList<RichString> GetFormattedParts() => Enumerable.Range(0, myParts.Count).Select(index => new RichString(this, index)).ToList();
+
+    /// <summary>The background of the first part; transparent for none.</summary>
+    public JetBrains.Util.Media.JetRgbaColor BackgroundColor =>
+      myParts.Count == 0 ? default : (JetBrains.Util.Media.JetRgbaColor) (myParts[0].Value ?? Style ?? TextStyle.Default).BackgroundColor;
+
+    /// <summary>Sets the background on every part, with the part's font style, colours and effect.</summary>
+    public void SetBackColor(JetBrains.Util.Media.JetRgbaColor color)
+    {
+      for (var i = 0; i < myParts.Count; i++)
+      {
+        var old = myParts[i].Value ?? Style ?? TextStyle.Default;
+        myParts[i] = new KeyValuePair<string, TextStyle>(myParts[i].Key,
+          new TextStyle(old.FontStyle, old.ForegroundColor, color.ToColor()) {Effect = old.Effect, EffectColor = old.EffectColor});
+      }
+    }
+
+    /// <summary>A part of a rich text: its text and style.</summary>
+    public sealed class RichString
+    {
+      private readonly RichText myOwner;
+      private readonly int myIndex;
+
+      internal RichString(RichText owner, int index)
+      {
+        myOwner = owner;
+        myIndex = index;
+      }
+
+      public string Text => myOwner.myParts[myIndex].Key;
+
+      public TextStyle Style
+      {
+        get => myOwner.myParts[myIndex].Value ?? myOwner.Style ?? TextStyle.Default;
+        set => myOwner.myParts[myIndex] = new KeyValuePair<string, TextStyle>(Text, value);
+      }
     }
 
     /// <summary>The text of each part, in order.</summary>

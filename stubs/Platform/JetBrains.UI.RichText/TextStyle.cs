@@ -3,6 +3,11 @@ namespace JetBrains.UI.RichText
 {
   public class TextStyle
   {
+    /// <summary>The plain style: no font style, effect or colour of its own.</summary>
+    public TextStyle()
+    {
+    }
+
     public TextStyle(JetFontStyles fontStyle)
     {
       FontStyle = fontStyle;
@@ -46,11 +51,18 @@ namespace JetBrains.UI.RichText
       EffectColor = effectColor.ToColor();
     }
 
+    /// <summary>The style of the font style and the colours of the text and of its background.</summary>
+    public TextStyle(JetFontStyles fontStyle, System.Drawing.Color foregroundColor, System.Drawing.Color backgroundColor) : this(fontStyle)
+    {
+      ForegroundColor = foregroundColor;
+      BackgroundColor = backgroundColor;
+    }
+
     /// <summary>The text's background; empty for the control's.</summary>
-    public System.Drawing.Color BackgroundColor { get; }
+    public System.Drawing.Color BackgroundColor { get; set; }
 
     /// <summary>The colour of the effect.</summary>
-    public System.Drawing.Color EffectColor { get; }
+    public System.Drawing.Color EffectColor { get; set; }
 
     /// <summary>The style of no font style and no colour of its own.</summary>
     public static readonly TextStyle Default = new TextStyle(JetFontStyles.Regular);
@@ -66,10 +78,12 @@ namespace JetBrains.UI.RichText
       Italic,
       Underline,
       Strikeout,
-      Strikethrough = Strikeout
+      Strikethrough = Strikeout,
+      Underscore,
+      Dotted
     }
 
-    public EffectStyle Effect { get; }
+    public EffectStyle Effect { get; set; }
 
     public JetFontStyles FontStyle { get; set; }
 

@@ -5,7 +5,7 @@ using JetBrains.Application;
 namespace JetBrains.Application.UI.Components.Fonts
 {
   [ShellComponent]
-  public class FontsManager
+  public class FontsManager : IFontsManager
   {
     /// <summary>The font of code in the editor.</summary>
     public JetBrains.DataFlow.IProperty<EitherFont> DefaultCodeFont { get; } =

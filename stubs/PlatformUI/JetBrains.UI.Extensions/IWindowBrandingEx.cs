@@ -13,6 +13,14 @@ namespace JetBrains.UI.Extensions
       window.Title = branding.MakeWindowCaption(caption);
     }
 
+    /// <summary>The window's F1 opens the help topic.</summary>
+    public static void SetHelpButton(JetBrains.Application.UI.Help.HelpSystem helpSystem, Window window, string helpTopicId) =>
+      window.KeyDown += (sender, args) =>
+      {
+        if (args.Key == System.Windows.Input.Key.F1)
+          helpSystem.ShowHelp(helpTopicId);
+      };
+
     public static void SetIconAndCaption(this IWindowBranding branding, System.Windows.Forms.Form form, string caption)
     {
       if (branding.WindowIcon.Value != null)

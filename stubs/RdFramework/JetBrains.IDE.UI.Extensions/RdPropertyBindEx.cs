@@ -8,6 +8,12 @@ namespace JetBrains.IDE.UI.Extensions
 {
   public static class RdPropertyBindEx
   {
+    public static void Bind<T>(this IProperty<T> property, Lifetime lifetime, JetBrains.Platform.RdFramework.Util.IRdProperty<T> other)
+    {
+      other.Advise(lifetime, value => property.Value = value);
+      property.Change.Advise(lifetime, value => other.Value = value);
+    }
+
     public static void Bind<T>(this IProperty<T> property, Lifetime lifetime, IViewableProperty<T> other)
     {
       other.Advise(lifetime, value => property.Value = value);

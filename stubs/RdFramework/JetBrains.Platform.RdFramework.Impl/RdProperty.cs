@@ -51,6 +51,16 @@ namespace JetBrains.Platform.RdFramework.Impl
       set => Set(value, true);
     }
 
+    /// <summary>The value, or none while it has none.</summary>
+    public Maybe<T> Maybe
+    {
+      get
+      {
+        lock (myLock)
+          return myHasValue ? new Maybe<T>(myValue) : default;
+      }
+    }
+
     public void Advise(Lifetime lifetime, Action<T> handler)
     {
       myChange.Advise(lifetime, handler);

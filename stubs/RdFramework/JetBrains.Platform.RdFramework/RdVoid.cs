@@ -6,5 +6,8 @@ namespace JetBrains.Platform.RdFramework
     public static readonly RdVoid Instance = new RdVoid();
 
     public override string ToString() => "void";
+
+    /// <summary>The newer models' empty value.</summary>
+    public static implicit operator JetBrains.Core.Unit(RdVoid value) => JetBrains.Core.Unit.Instance;
   }
 }

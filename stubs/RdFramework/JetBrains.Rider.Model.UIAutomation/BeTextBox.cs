@@ -5,8 +5,20 @@ using JetBrains.Collections.Viewable;
 
 namespace JetBrains.Rider.Model.UIAutomation
 {
-  public class BeTextBox : BeControl, JetBrains.Application.UI.UIAutomation.IAutomation
+  public class BeTextBox : BeControl, JetBrains.Application.UI.UIAutomation.IAutomation, BeControlWithValidation
   {
+    public BeTextBoxSettings Settings { get; } = new BeTextBoxSettings();
+
+    public IViewableProperty<ValidationStyle> ValidationStyle { get; } = new ViewableProperty<ValidationStyle>(UIAutomation.ValidationStyle.Icon);
+
+    /// <summary>The caret's offset in the text.</summary>
+    public IViewableProperty<int> Caret { get; } = new ViewableProperty<int>(0);
+
+    public IViewableProperty<int> SelectionLength { get; } = new ViewableProperty<int>(0);
+
+    /// <summary>Fired to have the text validated again.</summary>
+    public JetBrains.DataFlow.ISimpleSignal Revalidate { get; } = new JetBrains.DataFlow.SimpleSignal("BeTextBox.Revalidate");
+
     public IViewableProperty<string> Text { get; } = new ViewableProperty<string>(string.Empty);
 
     public IViewableProperty<bool> Readonly { get; } = new ViewableProperty<bool>(false);

@@ -1,0 +1,7 @@
+// Stand-in for the platform's rectangle that a popup is anchored to.
+namespace JetBrains.Application.UI.PopupLayout
+{
+  public interface IAnchoringRect
+  {
+  }
+}

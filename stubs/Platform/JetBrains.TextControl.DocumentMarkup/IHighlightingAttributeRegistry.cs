@@ -1,0 +1,8 @@
+// Stand-in for the IDE's registry of highlighting attributes by their id (the IDE hands it in; not rebuilt).
+namespace JetBrains.TextControl.DocumentMarkup
+{
+  public interface IHighlightingAttributeRegistry
+  {
+    HighlighterAttributes GetAttributes(string attributeId);
+  }
+}
