@@ -7,5 +7,6 @@ namespace JetBrains.Diagnostics
     void Info(string format, params object[] args);
     void Warn(string format, params object[] args);
     void Error(string format, params object[] args);
+    void Trace(string format, params object[] args);
   }
 }

@@ -16,6 +16,8 @@ namespace JetBrains.Util
     public static BackSlashSeparatedRelativePath operator /(BackSlashSeparatedRelativePath path, BackSlashSeparatedRelativePath part) =>
       path / part.FullPath;
 
+    public static explicit operator BackSlashSeparatedRelativePath(string path) => new BackSlashSeparatedRelativePath(path);
+
     public override string ToString() => FullPath;
   }
 }

@@ -80,7 +80,7 @@ namespace JetBrains.Platform.VisualStudio.SinceVs16.Shell.Package
         }
       }
       
-      return JoinableTaskFactory.RunAsyncAsVsTask (VsTaskRunContext.UIThreadBackgroundPriority, async token =>
+      return JoinableTaskFactory.RunAsyncAsVsTask<object> (VsTaskRunContext.UIThreadBackgroundPriority, async token =>
       {
         try
         {
