@@ -79,7 +79,7 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
         /// The label layout.
         /// A layout with a negative width and height is returned if the owner of the label is not a node.
         /// </returns>
-        public IOrientedAnchor GetLabelLayout(ILabelModelParameter parameter, ILabel label)
+        public IOrientedAnchor GetGeometry(ILabelModelParameter parameter, ILabel label)
         {
             // The 10 by 10 box is only a starting value; ApplyLayout overwrites anchor, size and
             // up vector, or sets width and height to -1 when the owner is not a node.

@@ -84,13 +84,13 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
             return result;
         }
 
-        IOrientedAnchor ILabelModel.GetLabelLayout(ILabelModelParameter parameter, ILabel label)
+        IOrientedAnchor ILabelModel.GetGeometry(ILabelModelParameter parameter, ILabel label)
         {
             var par = (GenericModelParameter)parameter;
             // Layout is delegated to the model that owns the wrapped parameter, with the wrapped
             // parameter itself; a parameter that is not a GenericModelParameter throws an
             // InvalidCastException.
-            return par.wrappedParameter.Model.GetLabelLayout(par.wrappedParameter, label);
+            return par.wrappedParameter.Model.GetGeometry(par.wrappedParameter, label);
         }
 
         /// <summary>

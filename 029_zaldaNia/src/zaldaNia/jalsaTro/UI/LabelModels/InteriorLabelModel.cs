@@ -148,7 +148,7 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
         /// by <see cref="InteriorLabelModel.North"/>, <see cref="InteriorLabelModel.East"/>, etc. </param>
         /// <param name="label">Label to calculate the layout for.</param>
         /// <returns>The layout of the label.</returns>
-        public IOrientedAnchor GetLabelLayout(ILabelModelParameter parameter, ILabel label)
+        public IOrientedAnchor GetGeometry(ILabelModelParameter parameter, ILabel label)
         {
             // The cast throws for any parameter that is not a PositionParameter, so only
             // parameters created by this model are accepted.
@@ -191,7 +191,7 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
             }
             // The layout is computed by the FreeNodeLabelModel that owns freeParameter, not by
             // this model.
-            return freeParameter.Model.GetLabelLayout(freeParameter, label);
+            return freeParameter.Model.GetGeometry(freeParameter, label);
         }
 
         /// <summary>
@@ -456,7 +456,7 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
                 return ParameterPosition.ToString();
             }
 
-            public MarkupExtension CreateMarkupExtension(ITypeDescriptorContext context)
+            public MarkupExtension ProvideExtension(ITypeDescriptorContext context)
             {
                 return new InteriorLabelModelParameterExtension(ParameterPosition, model);
             }

@@ -533,7 +533,7 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
 
       #region Implementation of IMarkupProvider
 
-      MarkupExtension IMarkupProvider.GetMarkupExtension(ITypeDescriptorContext context) {
+      MarkupExtension IMarkupProvider.ProvideExtension(ITypeDescriptorContext context) {
         var position = this.position;
         // Comparing with the shared model's identity means a parameter of the frozen static model
         // is written as a null model, which selects the static instance. A parameter from any

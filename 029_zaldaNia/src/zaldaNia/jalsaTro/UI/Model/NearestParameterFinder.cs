@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using zaldaNia.Canvas.Geometry;
 using zaldaNia.Support.Annotations;
-using zaldaNia.jalsaTro.Algorithms;
 using zaldaNia.Support;
 using zaldaNia.Support.Extensions;
 
