@@ -3,7 +3,6 @@ namespace JetBrains.Psi.Features.UI.SolutionTree
   using System.Collections.Generic;
   using System.Linq;
   using JetBrains.Annotations;
-  using JetBrains.Application.Threading;
   using JetBrains.ProjectModel;
   using JetBrains.MelbeTra.Resources.Shell;
   using JetBrains.TreeModels;
