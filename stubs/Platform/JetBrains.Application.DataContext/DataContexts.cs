@@ -9,6 +9,7 @@ namespace JetBrains.Application.DataContext
   public class DataContexts
   {
     private readonly List<KeyValuePair<object, Func<IDataContext, object>>> myRules = new List<KeyValuePair<object, Func<IDataContext, object>>>();
+    private readonly Dictionary<KeyValuePair<object, Func<IDataContext, object>>, string> myNames = new Dictionary<KeyValuePair<object, Func<IDataContext, object>>, string>();
 
     public DataContexts()
     {
@@ -52,12 +53,44 @@ namespace JetBrains.Application.DataContext
     {
       var entry = new KeyValuePair<object, Func<IDataContext, object>>(key, context => rule(context));
       lock (myRules)
+      {
         myRules.Add(entry);
+        myNames[entry] = name;
+      }
       lifetime.OnTermination(() =>
       {
         lock (myRules)
+        {
           myRules.Remove(entry);
+          myNames.Remove(entry);
+        }
       });
+    }
+
+    /// <summary>The rules registered that are in force, the last registered first.</summary>
+    internal List<IDataRule> RegisteredRules()
+    {
+      var rules = new List<IDataRule>();
+      lock (myRules)
+        for (var i = myRules.Count - 1; i >= 0; i--)
+          rules.Add(new RegisteredRule(myNames[myRules[i]], myRules[i].Key, myRules[i].Value));
+      return rules;
+    }
+
+    private sealed class RegisteredRule : IDataRule
+    {
+      private readonly Func<IDataContext, object> myRule;
+
+      public RegisteredRule(string name, object dataConstant, Func<IDataContext, object> rule)
+      {
+        Name = name;
+        DataConstant = dataConstant;
+        myRule = rule;
+      }
+
+      public string Name { get; }
+      public object DataConstant { get; }
+      public object Evaluate(IDataContext context) => myRule(context);
     }
 
     /// <summary>Lets the rule give its key's value in the contexts made here, while the lifetime lasts.</summary>

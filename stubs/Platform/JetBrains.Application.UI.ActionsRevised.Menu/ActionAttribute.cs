@@ -44,6 +44,9 @@ namespace JetBrains.Application.UI.ActionsRevised.Menu
     public string[] IdeaShortcuts { get; set; }
     public Type Icon { get; set; }
 
+    /// <summary>The action's description, as text.</summary>
+    public string Description { get; set; }
+
     /// <summary>The resource of the action's description in the resource class.</summary>
     public string DescriptionResourceName { get; set; }
 

@@ -20,9 +20,24 @@ namespace JetBrains.Application.UI.Icons.CommonThemedIcons
       public static IconId Id { get; } = new IconId(nameof(Duplicate));
     }
 
+    public sealed class Up
+    {
+      public static IconId Id { get; } = new IconId(nameof(Up));
+    }
+
+    public sealed class Down
+    {
+      public static IconId Id { get; } = new IconId(nameof(Down));
+    }
+
     public sealed class Edit
     {
       public static IconId Id { get; } = new IconId(nameof(Edit));
+    }
+
+    public sealed class Close
+    {
+      public static IconId Id { get; } = new IconId(nameof(Close));
     }
 
     public sealed class Remove
@@ -113,6 +128,11 @@ namespace JetBrains.Application.UI.Icons.CommonThemedIcons
     public sealed class Right
     {
       public static JetBrains.UI.Icons.IconId Id { get; } = new JetBrains.UI.Icons.IconId(nameof(Right));
+    }
+
+    public sealed class Delete
+    {
+      public static IconId Id { get; } = new IconId(nameof(Delete));
     }
   }
 }
