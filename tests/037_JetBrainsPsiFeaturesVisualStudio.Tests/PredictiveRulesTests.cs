@@ -95,6 +95,8 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
     private sealed class Module : IPsiModule
     {
       public JetBrains.Util.Dotnet.TargetFrameworkIds.TargetFrameworkId TargetFrameworkId => null;
+
+      public string DisplayName => null;
     }
 
     private sealed class Button : PredictiveButtonBase

@@ -30,6 +30,10 @@ namespace JetBrains.Application.UI.Automation
     Popup,
     Class,
     Content,
-    ToolWindow
+    ToolWindow,
+    Generic,
+    ScrollContent,
+    Internal,
+    Custom
   }
 }

@@ -10,6 +10,8 @@ namespace JetBrains.IDE
     DoNotTransferFocus = 2,
     FocusSource = 4,
     UsePreviewTab = 8,
-    SelectNewOrExisting = 16
+    SelectNewOrExisting = 16,
+    PreviewIfPossible = 32,
+    PreviewTab = 64
   }
 }
