@@ -56,6 +56,36 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
       this.Text.Append(text);
     }
 
+    /// <summary>
+    /// Appends the text in its own styles, with no link.
+    /// </summary>
+    public void Append(RichText text)
+    {
+      this.Text.Append(text);
+    }
+
+    /// <summary>
+    /// Appends the other annotation's text and its links, which move along with the text.
+    /// </summary>
+    public void Append(Annotation other)
+    {
+      var offset = this.Text.Length;
+      foreach (var link in other.Hyperlinks)
+        this.Hyperlinks.Add(new Hyperlink(TextRange.FromLength(offset + link.Range.StartOffset, link.Range.Length), link.LinkAction));
+      this.Text.Append(other.Text);
+    }
+
+    /// <summary>
+    /// Appends the other annotation's plain text in the style, and its links, which move along with the text.
+    /// </summary>
+    public void Append(Annotation other, TextStyle textStyle)
+    {
+      var offset = this.Text.Length;
+      foreach (var link in other.Hyperlinks)
+        this.Hyperlinks.Add(new Hyperlink(TextRange.FromLength(offset + link.Range.StartOffset, link.Range.Length), link.LinkAction));
+      this.Text.Append(other.Text.Text, textStyle);
+    }
+
     public class Hyperlink
     {
       public readonly TextRange Range;

@@ -15,13 +15,11 @@ using JetBrains.MelbeTra.Psi.Pointers;
 using JetBrains.MelbeTra.Psi.Tree;
 using JetBrains.TextControl;
 using JetBrains.UI.ActionSystem.ActionBar;
-using JetBrains.UI.Application;
 using JetBrains.UI.Avalon;
 using JetBrains.UI.Controls;
 using JetBrains.UI.Extensions;
 using JetBrains.UI.MsoComponentManager;
 using JetBrains.UI.MsoComponentManager.JetComponentManager;
-using JetBrains.UI.Properties;
 using JetBrains.Util;
 using JetBrains.Util.Interop;
 using JetBrains.Util.Media;
@@ -34,14 +32,13 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
 using JetBrains.Interop.WinApi;
-using JetBrains.Platform.UIInteractive.Features.CallHierarchy.New;
 using JetBrains.Platform.VisualStudio.SinceVs10.TextControl;
-using JetBrains.PsiFeatures.UIInteractive.Features.CallHierarchy.New;
 using JetBrains.PsiFeatures.VisualStudio.Core;
 using JetBrains.PsiFeatures.VisualStudio.Debugger.Actions;
 using JetBrains.UI.Extensions.Avalon;
 using JetBrains.Util.NetFX.Interop;
 using Constants = JetBrains.Interop.WinApi.Constants;
+using Key = System.Windows.Input.Key;
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger
 {

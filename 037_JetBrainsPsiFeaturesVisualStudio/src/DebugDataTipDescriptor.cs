@@ -213,7 +213,7 @@ public partial class DebugDataTipDescriptor : AsyncLiveTreeModelBrowserDescripto
         // The root is rebuilt from the current frame, and the single existing tree root is given
         // the new value, so expanded nodes stay open and are not recreated.
         myTreeModelAdapter.UpdateRoot();
-        var node = Model.Roots.Single();
+        var node = (TreeModelNode) Model.Roots.Single();
         if (myTreeModelAdapter.RootNode is DebugProperty2 root)
           UpdateNode(node, root);
       }

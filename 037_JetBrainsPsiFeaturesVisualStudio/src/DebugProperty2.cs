@@ -173,7 +173,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
       return new DebugProperty2(DebugPropertyOrStackFrame.CreateAsStackFrameRoot(property, frame2), debugPropertyInfo, 0, null, null, context, allowImplicitFunctionEvaluation, boundSettingsStore);
     }
 
-    public static Task<DebugProperty2> CreateFromStackFrameAsync(Lifetime lifetime, [NotNull] IDebugStackFrame2 frame2, bool allowImplicitFunctionEvaluation, IContextBoundSettingsStore boundSettingsStore) => TaskUtil.ExecuteWithDefaultScheduler(() => CreateFromStackFrame(lifetime, frame2, allowImplicitFunctionEvaluation, boundSettingsStore));
+    public static Task<DebugProperty2> CreateFromStackFrameAsync(Lifetime lifetime, [NotNull] IDebugStackFrame2 frame2, bool lightly, IContextBoundSettingsStore boundSettingsStore) => TaskUtil.ExecuteWithDefaultScheduler(() => CreateFromStackFrame(lifetime, frame2, lightly, boundSettingsStore));
 
     [NotNull]
     public EvaluationExpressionInfo Expression => myExpression;

@@ -43,6 +43,7 @@ using JetBrains.PsiFeatures.VisualStudio.Debugger.Actions;
 using JetBrains.PsiFeatures.VisualStudio.Debugger.Resources;
 using JetBrains.MelbeTra.Resources.Shell;
 using Microsoft.VisualStudio.Debugger.Interop;
+using JetBrains.Application.UI.Components.Theming;
 
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger
@@ -55,8 +56,8 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
   {
     public DebugPropertyNodeViewModel()
     {
-      ValueRichText = new BindableProperty<RichText>(RichText.Empty);
-      NameAndTypeTooltip = new BindableProperty<RichText>(RichText.Empty);
+      ValueRichText = new BindableProperty<RichText>(JetBrains.UI.RichText.RichText.Empty);
+      NameAndTypeTooltip = new BindableProperty<RichText>(JetBrains.UI.RichText.RichText.Empty);
 
       EditingMode = new Property<bool>("EditingMode", false);
       EditingFinishedRequest = new Signal<string>("EditingFinishedRequest");

@@ -16,6 +16,19 @@ using JetBrains.PsiFeatures.VisualStudio.Debugger.Options;
 using JetBrains.TextControl;
 using JetBrains.Util;
 using JetBrains.Util.Logging;
+using JetBrains.Threading;
+using JetBrains.MelbeTra.Psi.Tree;
+using JetBrains.Platform.VisualStudio.SinceVs10.TextControl;
+using JetBrains.PsiFeatures.VisualStudio.SinceVs10.Debugger;
+using JetBrains.PsiFeatures.VisualStudio.Debugger.Predictive;
+using JetBrains.PsiFeatures.VisualStudio.Debugger.Predictive.Button;
+using JetBrains.MelbeTra.Feature.Services.Debugger;
+using JetBrains.MelbeTra.Intentions.Bulbs;
+using JetBrains.MelbeTra.Psi.CodeAnnotations;
+using JetBrains.Application.UI.Components.Theming;
+using JetBrains.TextControl.DocumentMarkup;
+using JetBrains.Util.dataStructures;
+using JetBrains.VsIntegration.Shell.EnvDte;
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger
 {
@@ -42,6 +55,9 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
     private static readonly ILogger ourLog = Logger.GetLogger<VsDebugVisualizerComponent>();
 
     private readonly ISolution mySolution;
+    private readonly Lifetime myLifetime;
+    private readonly MapTextControlIdsToTextViews myTextViews;
+    private readonly ITextControlManager myTextControls;
     private readonly IContextBoundSettingsStore mySettings;
     private readonly SequentialLifetimes myCalculations;
     private readonly List<(Lifetime Lifetime, ITextControl Editor, DebugAdornmentsContainer Container)> myEditors =
@@ -50,13 +66,46 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
       new List<(AdornmentCalculatorBase, System.Linq.Expressions.Expression<System.Func<DebuggerSettings, bool>>)>();
     private int myIgnoreStackFrameChanges;
 
-    public VsDebugVisualizerComponent(Lifetime lifetime, ISolution solution, ISettingsStore settingsStore)
+    public VsDebugVisualizerComponent(Lifetime lifetime, ISolution solution, ISettingsStore settingsStore, ShellLocks locks,
+      VsDebuggerSettings debuggerSettings, MapTextControlIdsToTextViews textViews, ITextControlManager textControls,
+      SyncEvaluator evaluator, IEnvDteWrapper envDte)
     {
       mySolution = solution;
+      myLifetime = lifetime;
+      myTextViews = textViews;
+      myTextControls = textControls;
       mySettings = settingsStore.BindToContextTransient(ContextRange.ApplicationWide);
       myCalculations = new SequentialLifetimes(lifetime);
       UpdateAdornmentsSignal = new Signal<CalculateAdornmentsMode>(lifetime, "VsDebugVisualizerComponent.UpdateAdornments");
       UpdateAdornmentsSignal.Advise(lifetime, UpdateAnnotations);
+
+      // The hints of each kind that the settings turn on, and the predictive debugger's.
+      var tracker = new Boxed<VSDebuggerCallStackTracker>(new VSDebuggerCallStackTracker(lifetime, debuggerSettings));
+      AddCalculator(lifetime, new LocalValuesAdornmentCalculator(locks, solution, solution.GetComponent<DebuggerLocalSymbolProvider>(),
+        debuggerSettings, textViews, this, textControls), s => s.LocalVariablesEditorAdornmentsEnabled);
+      AddCalculator(lifetime, new ExpressionInRegionAdornmentCalculator(locks, solution, solution.GetComponent<IExpressionEvaluationInfoManager>(),
+        debuggerSettings, textViews, this, evaluator, textControls), s => s.TrivialExpressionsEditorAdornmentsEnabled);
+      AddCalculator(lifetime, new ReturnValuesAdornmentCalculator(locks, solution, debuggerSettings, textViews, tracker, this, textControls),
+        s => s.ReturnValuesEditorAdornmentsEnabled);
+      var bulbMenu = solution.GetComponent<BulbMenuComponent>();
+      AddCalculator(lifetime, new LinqAdornmentCalculator(locks, solution, debuggerSettings, textViews, this, evaluator, textControls, bulbMenu,
+        UpdateAdornmentsSignal), s => s.LinqDebugAdornmentsEnabled);
+      AddCalculator(lifetime, new AI.ExceptionExplanationAdornmentCalculator(solution, locks));
+      var currentCode = new PredictiveDebuggerContainer.CurrentCodeContainer();
+      var factory = new PredictiveAdornmentFactory(lifetime, solution.GetComponent<ITheming>(), locks, solution, this, textViews, bulbMenu,
+        UpdateAdornmentsSignal, currentCode, textControls, solution.GetComponent<ClrTypeElementPainter>());
+      var predictiveDebugger = new PredictiveDebugger(solution, solution.GetComponent<CodeAnnotationsCache>(), locks, UpdateAdornmentsSignal,
+        factory, currentCode);
+      AddCalculator(lifetime, new PredictiveCalculator(lifetime, locks, evaluator, predictiveDebugger,
+        solution.GetComponent<PredictiveButtonHighlighting>(), solution.GetComponent<IDocumentMarkupManager>(), ourLog,
+        settingsStore.BindToContextLive(lifetime, ContextRange.ApplicationWide)
+          .GetValueProperty(lifetime, (DebuggerSettings s) => s.AsyncPredictiveDebuggerAdornments)));
+
+      // The hints follow the frame that the debugger stops in.
+      tracker.Value.CurrentStackFrame.Change.Advise(lifetime, frame =>
+        OnStackFrameChanged(frame == null || envDte.Debugger?.CurrentStackFrame == null
+          ? null
+          : new FramePosition(envDte.Debugger.CurrentStackFrame, frame, CurrentFrame)));
     }
 
     /// <summary>Asked to calculate the hints again, in a mode.</summary>
@@ -107,6 +156,10 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
     {
       var lifetime = myCalculations.Next();
       var frame = CurrentFrame;
+      // Each editor that Visual Studio shows gets a container of hints in its view, the first time it is seen.
+      foreach (var textControl in myTextControls.VisibleTextControls.Where(textControl => myEditors.All(entry => entry.Editor != textControl)))
+        if (myTextViews.TryGetTextView(textControl.Id) is { } view)
+          AddEditor(myLifetime, textControl, new DebugAdornmentsContainer(myLifetime, mySolution, textControl, view));
       foreach (var editor in myEditors.ToList())
       {
         editor.Container.RemoveAllAdornments();
@@ -149,7 +202,9 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
                  .Where(pair => pair.node != null)
                  .GroupBy(pair => pair.node.GetDocumentRange().StartOffset.ToDocumentCoords().Line))
       {
-        var range = line.Select(pair => pair.node.GetDocumentRange()).Aggregate((a, b) => a.Join(b));
+        var ranges = line.Select(pair => pair.node.GetDocumentRange()).ToList();
+        var range = new DocumentRange(ranges[0].Document,
+          new TextRange(ranges.Min(r => r.TextRange.StartOffset), ranges.Max(r => r.TextRange.EndOffset)));
         var annotations = line.Select(pair => pair.adornment.ToAnnotation(lifetime, mySolution)).ToList();
         var lineControls = controls.Where(control => control.Range.IsValid() &&
                                                      control.Range.StartOffset.ToDocumentCoords().Line == line.Key).ToList();

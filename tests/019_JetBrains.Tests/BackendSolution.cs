@@ -38,7 +38,6 @@ using JetBrains.Application.changes;
 using JetBrains.Platform.VisualStudio.Protocol.Frontend.DocumentModel;
 using JetBrains.ProjectModel.model2.Interfaces;
 using System.Linq;
-using JetBrains.Platform.RdFramework.Actions.Backend;
 using JetBrains.Application;
 using JetBrains.Application.UI.Actions.ActionManager;
 
@@ -47,7 +46,7 @@ namespace VisualStudioBackend.Tests
   /// <summary>The zones that the backend's process runs its project model in.</summary>
   [ZoneDefinition]
   public interface IBackendProjectModelTestZone : IZone, IRequire<IVisualStudioBackendZone>, IRequire<IProjectModelZone>, IRequire<IRdFrameworkZone>,
-    IRequire<ISinceClr4HostZone>, IRequire<IDocumentModelZone>, IRequire<ITextControlsZone>, IRequire<IRdActionsBackendZone>
+    IRequire<ISinceClr4HostZone>, IRequire<IDocumentModelZone>, IRequire<ITextControlsZone>
   {
   }
 

@@ -58,8 +58,9 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
       listener.Stop();
       // The shell's threading is made first: the locks take its dispatcher, that of this thread.
       var threading = new ShellThreading();
-      var container = new ComponentContainer(myLifetime.Lifetime, "Shell").RegisterCatalog<ShellComponentAttribute>(new ShellPartCatalogSet(catalog))
-        .Register(new ShellLocks()).Register(new SettingsStore()).Register(new RawVsServiceProvider(myVisualStudio))
+      var catalogSet = new ShellPartCatalogSet(catalog);
+      var container = new ComponentContainer(myLifetime.Lifetime, "Shell").RegisterCatalog<ShellComponentAttribute>(catalogSet)
+        .Register(catalogSet).Register(new ShellLocks()).Register(new SettingsStore()).Register(new RawVsServiceProvider(myVisualStudio))
         .Register(new RdShell(protocol, new IRdConfigurator[0])).Register(new DocumentMarkupManager());
       // The shell's threading, where its locks aren't it.
       if (!container.GetComponents<IThreading>().Any())

@@ -25,6 +25,13 @@ using JetBrains.MelbeTra.Feature.Services.ExternalSource;
 using JetBrains.ProjectModel;
 using JetBrains.ProjectModel.DataContext;
 using JetBrains.ProjectModel.Impl;
+using JetBrains.MelbeTra.Feature.Services.Debugger;
+using JetBrains.MelbeTra.Intentions.Bulbs;
+using JetBrains.MelbeTra.Psi.CodeAnnotations;
+using JetBrains.TextControl.DocumentMarkup;
+using JetBrains.Platform.VisualStudio.SinceVs10.TextControl;
+using JetBrains.TextControl.TextControlsManagement;
+using JetBrains.TextControl.WinFormsImpl;
 using JetBrains.PsiFeatures.VisualStudio.SinceVs10.Debugger;
 using JetBrains.Util;
 using JetBrains.VsIntegration.Shell.EnvDte;
@@ -54,9 +61,12 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
       // The shell's threading is made first: the locks take its dispatcher, that of this thread.
       var threading = new ShellThreading();
       var locks = new ShellLocks();
+      var markups = new DocumentMarkupManager();
       var shell = new ComponentContainer(Lifetime, "Shell").Register(locks).Register(new SettingsStore())
         .Register(new SyncEvaluator(locks, new NoAsynchronousChildren())).Register(new FreeThreadedThrottlingGroupingEventFactory())
-        .Register(provider).Register(new VsDebuggerSettings(provider)).Register(new JustVs10.Debugger.VsDebuggerInternalWrapperJustVs10(Lifetime, provider));
+        .Register(provider).Register(new VsDebuggerSettings(provider)).Register(new JustVs10.Debugger.VsDebuggerInternalWrapperJustVs10(Lifetime, provider))
+        .Register(new MapTextControlIdsToTextViews()).Register(new TextControlManager(new RunningTextControls()))
+        .Register(markups).Register(new Predictive.Button.PredictiveButtonHighlighting(Lifetime, markups, locks));
       // The shell's threading, where its locks aren't it.
       if (!shell.GetComponents<IThreading>().Any())
         shell.Register(threading);
@@ -82,7 +92,10 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
         Container.Register(new SolutionOwner());
       Container.Register(visualStudio).Register(new Breakpoints.BreakpointsWindowDescriptor()).Register(new CallStack.CallStackWindowDescriptor())
         .Register(new Ide()).Register(LightTheming.Instance).Register(new ResultListManager()).Register(new SearchDescriptorRegistrations())
-        .Register(new OccurrenceInformationManager(new IOccurrenceInformationProvider[0]));
+        .Register(new OccurrenceInformationManager(new IOccurrenceInformationProvider[0]))
+        // The code model's finders and annotations, and the bulb menu's host, that the value hints take.
+        .Register(new DebuggerLocalSymbolProvider()).Register(new ExpressionEvaluationInfoManager()).Register(new CodeAnnotationsCache())
+        .Register(new BulbMenuComponent());
       SolutionModelEx.AttachComponentContainer(Solution, Container);
       Container.Compose();
       DataContexts = new DataContexts();

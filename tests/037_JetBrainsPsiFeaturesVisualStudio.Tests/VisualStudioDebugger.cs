@@ -325,7 +325,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
     public int GetExtendedInfo(ref Guid guidExtendedInfo, out object pExtendedInfo) => throw new NotImplementedException();
   }
 
-  /// <summary>Visual Studio's automation model as the integration wraps it: its debugger's breakpoints.</summary>
+  /// <summary>Visual Studio's automation model as the integration wraps it: its debugger's breakpoints and frame.</summary>
   public sealed class EnvDte : IEnvDteWrapper, IEnvDteDebugger, IEnvDteBreakpoints
   {
     private readonly List<IEnvDteBreakpoint> myBreakpoints;
@@ -334,7 +334,13 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
 
     public IEnvDteDebugger Debugger => this;
     public IEnvDteBreakpoints Breakpoints => this;
+    public IEnvDteStackFrame2 CurrentStackFrame { get; set; }
     public void Add(string function, string file, int line, int column) => myBreakpoints.Add(new Breakpoint(file + ", line " + line, file, line));
+
+    /// <summary>The commands run, with their arguments.</summary>
+    public readonly List<string> Commands = new List<string>();
+
+    public void ExecuteCommand(string commandName, string commandArgs) => Commands.Add(commandName + " " + commandArgs);
     public IEnumerator<IEnvDteBreakpoint> GetEnumerator() => myBreakpoints.GetEnumerator();
     System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
   }

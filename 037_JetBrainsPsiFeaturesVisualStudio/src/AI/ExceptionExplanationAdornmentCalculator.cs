@@ -23,6 +23,8 @@ using JetBrains.MelbeTra.Resources.Shell;
 using JetBrains.TextControl;
 using JetBrains.Util.Logging;
 using JetBrains.Util.Threading.Tasks;
+using JetBrains.MelbeTra.Feature.Services.DebuggerVs;
+using JetBrains.Util;
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger.AI
 {
@@ -36,7 +38,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.AI
     private readonly ISolution mySolution;
     [NotNull]
     private readonly ShellLocks myShellLocks;
-    private readonly ILog myLogger = Logger.GetLogger<ExceptionExplanationAdornmentCalculator>();
+    private readonly ILog myLogger = Log.GetLog<ExceptionExplanationAdornmentCalculator>();
 
     [CanBeNull]
     private readonly IExplainExceptionAdornmentFactory myExplainExceptionAdornmentFactory;

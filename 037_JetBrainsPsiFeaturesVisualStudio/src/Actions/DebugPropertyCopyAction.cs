@@ -1,5 +1,4 @@
 using JetBrains.Application.UI.Actions;
-using JetBrains.Application.UI.ActionsRevised.Loc;
 using JetBrains.Application.UI.ActionsRevised.Menu;
 using JetBrains.Application.UI.Icons.CommonThemedIcons;
 using JetBrains.MelbeTra.Feature.Services.Tree.Async;

@@ -2,7 +2,6 @@ using System.Linq;
 using JetBrains.Application.Threading;
 using JetBrains.Application.UI.ActionsRevised.Menu;
 using JetBrains.Application.UI.Controls.TreeView;
-using JetBrains.Application.UI.Dialogs;
 using JetBrains.Application.UI.TreeBrowser;
 using JetBrains.Application.UI.TreeModels;
 using JetBrains.PsiFeatures.VisualStudio.Debugger.Options;

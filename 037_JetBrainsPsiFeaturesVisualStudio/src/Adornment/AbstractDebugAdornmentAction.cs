@@ -12,7 +12,6 @@ using JetBrains.MelbeTra.Psi;
 using JetBrains.MelbeTra.Psi.Tree;
 using JetBrains.TextControl;
 using JetBrains.UI.Extensions;
-using JetBrains.UI.Extensions.Controls;
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Adornment
 {

@@ -55,7 +55,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Adornment
     {
       // The node is resolved once, when the presenter is created, and may be null if it has gone.
       var presenter = new DebugPropertyPresenter(lifetime, solution, TreeNodePointer.GetTreeNode(),
-        new DebugPropertyPresenterColors(solution, isWordWrapEnabled: true));
+        new DebugPropertyPresenterColors(solution, true));
       return ToAnnotation(presenter);
     }
   }

@@ -1,5 +1,4 @@
 using JetBrains.Application.UI.Components.Theming;
-using JetBrains.Debugger.Model.LcidSpecific;
 using JetBrains.DocumentModel;
 using JetBrains.MelbeTra.Psi;
 using JetBrains.MelbeTra.Psi.Tree;

@@ -7,6 +7,7 @@ using JetBrains.MelbeTra.Resources.Shell;
 using JetBrains.UI.RichText;
 using System;
 using System.Windows;
+using JetBrains.Application.Threading;
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Adornment
 {

@@ -28,7 +28,6 @@ using JetBrains.MelbeTra.Psi.Util;
 using JetBrains.MelbeTra.Resources.Shell;
 using JetBrains.TextControl;
 using JetBrains.TextControl.DocumentMarkup;
-using JetBrains.UI.Application;
 using JetBrains.UI.Icons;
 using JetBrains.Util;
 using JetBrains.Util.DataStructures;
@@ -74,7 +73,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Predictive
 
         private ITextControlManager myTextControlManager;
         [NotNull] private readonly BulbMenuComponent myBulbMenu;
-        [NotNull] private readonly IReadonlyProperty<ColorTheme> myTheme;
+        [NotNull] private readonly IProperty<ColorTheme> myTheme;
         [NotNull] private readonly IProperty<bool> myIsDarkTheme;
         [NotNull] private readonly ClrTypeElementPainter myColorCache;
         [NotNull] private readonly ILogger myTreeModelLogger;

@@ -14,13 +14,9 @@ using JetBrains.Application.UI.Controls.Utils;
 using JetBrains.DataFlow;
 using JetBrains.IDE;
 using JetBrains.Platform.VisualStudio.SinceVs10.Interop;
-using JetBrains.UI.Components.Menu;
-using JetBrains.UI.Shell;
 using JetBrains.Application.UI.ActionSystem.ActionBar;
 using JetBrains.Util;
-using JetBrains.UI.Application;
 using JetBrains.Lifetimes;
-using JetBrains.Application.UI.Controls.TreeView.Columns;
 using JetBrains.Util.Logging;
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Predictive

@@ -12,6 +12,7 @@ using JetBrains.MelbeTra.Psi.Tree;
 using JetBrains.MelbeTra.Psi.Util;
 using JetBrains.TextControl.DocumentMarkup;
 using JetBrains.Util;
+using System.Linq;
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Predictive
 {

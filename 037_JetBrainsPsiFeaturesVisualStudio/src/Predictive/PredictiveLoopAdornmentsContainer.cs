@@ -14,6 +14,8 @@ using JetBrains.MelbeTra.Psi.Pointers;
 using JetBrains.MelbeTra.Resources.Shell;
 using JetBrains.TextControl.DocumentMarkup;
 using JetBrains.Util;
+using JetBrains.Application.Threading;
+using JetBrains.MelbeTra.Psi.Tree;
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Predictive
 {

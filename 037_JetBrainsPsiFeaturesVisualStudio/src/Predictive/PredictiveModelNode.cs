@@ -39,7 +39,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Predictive
         /// </summary>
         public IPredictiveEvaluation GetImplementation()
         {
-            if (!(DataValue is SavedEdge { Evaluation: { } evaluation }))
+            if (!(DataValue is SavedEdge { Evaluation: IPredictiveEvaluation evaluation }))
                 return null;
 
             // Decorators may wrap each other, so unwrap until a non-decorator implementation is

@@ -10,6 +10,7 @@ using JetBrains.MelbeTra.Psi.CSharp;
 using JetBrains.MelbeTra.Psi.Resources;
 using JetBrains.UI.RichText;
 using JetBrains.Util;
+using System.Linq;
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Predictive
 {

@@ -3,20 +3,17 @@ using System.Text;
 using System.Threading.Tasks;
 using JetBrains.Metadata.Reader.API;
 using JetBrains.ProjectModel;
-using JetBrains.PsiFeatures.VisualStudio.Debugger.Evaluation;
 using JetBrains.MelbeTra.Feature.Services.CSharp.PredictiveDebugger.Accumulator;
 using JetBrains.MelbeTra.Feature.Services.CSharp.PredictiveDebugger.Evaluation;
 using JetBrains.MelbeTra.Psi;
 using JetBrains.MelbeTra.Psi.CSharp;
-using JetBrains.MelbeTra.Psi.CSharp.Impl.Resolve;
 using JetBrains.MelbeTra.Psi.CSharp.Tree;
-using JetBrains.MelbeTra.Psi.CSharp.Types;
 using JetBrains.MelbeTra.Psi.CSharp.Util;
 using JetBrains.MelbeTra.Psi.Modules;
 using JetBrains.MelbeTra.Psi.Tree;
 using JetBrains.MelbeTra.Resources.Shell;
 using JetBrains.Util;
-using Microsoft.VisualStudio.Debugger.InteropA;
+using JetBrains.Application.Threading;
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Predictive
 {

@@ -7,5 +7,12 @@ namespace JetBrains.Application.DataContext
   public static class DataContextsActiveControlEx
   {
     public static IDataContext CreateOnActiveControl(this DataContexts dataContexts, Lifetime lifetime) => dataContexts.Empty;
+
+    /// <summary>The context of the focused control (none here), over the first context, with the second's rules: the
+    /// second context.</summary>
+    public static IDataContext CreateOnActiveControl(this DataContexts dataContexts, Lifetime lifetime, IDataContext global, IDataContext withRules) => withRules;
+
+    /// <summary>The application-wide context: the one of no rules but the contexts'.</summary>
+    public static IDataContext CreateGlobal(this DataContexts dataContexts) => dataContexts.Empty;
   }
 }

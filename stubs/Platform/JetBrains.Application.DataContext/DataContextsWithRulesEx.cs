@@ -11,6 +11,9 @@ namespace JetBrains.Application.DataContext
     public static IDataContext CreateWithDataRules(this DataContexts dataContexts, Lifetime lifetime, IEnumerable<IDataRule> rules) =>
       new RulesDataContext(rules.ToList(), dataContexts.Empty);
 
+    public static IDataContext CreateWithDataRules(this DataContexts dataContexts, Lifetime lifetime, params IDataRule[] rules) =>
+      dataContexts.CreateWithDataRules(lifetime, (IEnumerable<IDataRule>) rules);
+
     private sealed class RulesDataContext : IDataContext
     {
       private readonly IList<IDataRule> myRules;

@@ -10,10 +10,7 @@ namespace JetBrains.Application.Environment
 
     public enum ShutdownErrorStatus
     {
-      Normal,
-
-      /// <summary>The user asked for it.</summary>
-      UserRequest
+      Normal
     }
 
     /// <summary>Set once the shutdown is requested.</summary>

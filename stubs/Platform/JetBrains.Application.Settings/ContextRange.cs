@@ -17,5 +17,8 @@ namespace JetBrains.Application.Settings
 
     /// <summary>The range of the data context's settings layers, e.g. a project's.</summary>
     public static ContextRange Smart(IDataContext context) => new ContextRange();
+
+    /// <summary>The smart range of the context that the function gives.</summary>
+    public static ContextRange Smart(System.Func<JetBrains.Lifetimes.Lifetime, DataContexts, IDataContext> context) => new ContextRange();
   }
 }

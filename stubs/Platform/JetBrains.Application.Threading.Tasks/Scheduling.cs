@@ -22,6 +22,21 @@ namespace JetBrains.Application.Threading.Tasks
     FreeThreaded,
 
     /// <summary>On the main thread's dispatcher, when it has nothing more urgent to do (here: in the order queued).</summary>
-    MainThreadIdleInteractive
+    MainThreadIdleInteractive,
+
+    /// <summary>On the main thread's dispatcher.</summary>
+    MainThread,
+
+    /// <summary>On the main thread's dispatcher, affinitized to it (here: as MainThread).</summary>
+    MainThreadAffinitized,
+
+    /// <summary>On the UI dispatcher, at a low priority (here: in the order queued).</summary>
+    UIDispatcherAsyncLowPrio,
+
+    /// <summary>On the main thread's dispatcher, reentering it where it runs already (here: as MainThread).</summary>
+    Reentrant,
+
+    /// <summary>Where the host runs tasks by default: on a pool thread.</summary>
+    Default = FreeThreaded
   }
 }

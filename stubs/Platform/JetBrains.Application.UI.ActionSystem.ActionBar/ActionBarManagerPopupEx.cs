@@ -10,5 +10,10 @@ namespace JetBrains.Application.UI.ActionSystem.ActionBar
     public static void ShowPopupMenuInAvalonElement(this IActionBarManager manager, LifetimeDefinition menuLifetime, IShellLocks locks,
       System.Windows.DependencyObject element, string actionGroupId, System.Windows.Point point) =>
       menuLifetime.Terminate();
+
+    /// <summary>As above, at a point of the screen.</summary>
+    public static void ShowPopupMenuInAvalonElementAtAbsolutePosition(this IActionBarManager manager, LifetimeDefinition menuLifetime, IShellLocks locks,
+      System.Windows.DependencyObject element, string actionGroupId, System.Drawing.Point screenPoint) =>
+      menuLifetime.Terminate();
   }
 }

@@ -1,5 +1,5 @@
-// Stand-in for the platform's action evaluated in a data context: its handlers' updates (each handing on to the next)
-// gave its text, icon and whether it is available; executing it runs the handlers there, in turn, when it is.
+// Stand-in for the platform's action evaluated in a data context: its handler's update gave its text, icon and whether
+// it is available; executing it runs the handler there when it is.
 using System;
 using JetBrains.Application.DataContext;
 using JetBrains.Application.UI.Actions;
@@ -10,38 +10,25 @@ namespace JetBrains.Application.UI.ActionsRevised.Handlers
 {
   public class EvaluatedAction
   {
-    private readonly System.Collections.Generic.IReadOnlyList<object> myHandlers;
+    private readonly object myHandler;
     private readonly IDataContext myContext;
 
-    public EvaluatedAction(object handler, IDataContext context) : this(new[] {handler}, context)
+    public EvaluatedAction(object handler, IDataContext context)
     {
-    }
-
-    /// <summary>The handlers in the order they run: each one's next update and next execution are those of the one after
-    /// it; the last one's next update is unavailable, its next execution does nothing.</summary>
-    public EvaluatedAction(System.Collections.Generic.IReadOnlyList<object> handlers, IDataContext context)
-    {
-      myHandlers = handlers;
+      myHandler = handler;
       myContext = context;
-      var presentation = handlers.Count > 0 && handlers[0] is ICheckableAction ? new CheckedActionPresentation() : new ActionPresentation();
-      IsAvailable = Update(0, presentation);
-      Text = presentation.Text;
-      Icon = presentation.Image;
-    }
-
-    private bool Update(int index, ActionPresentation presentation)
-    {
-      if (index >= myHandlers.Count)
-        return false;
-      switch (myHandlers[index])
+      var presentation = handler is ICheckableAction ? new CheckedActionPresentation() : new ActionPresentation();
+      switch (handler)
       {
         case IExecutableAction executable:
-          return executable.Update(myContext, presentation, () => Update(index + 1, presentation));
+          IsAvailable = executable.Update(context, presentation, () => false);
+          break;
         case ICheckableAction checkable:
-          return checkable.Update(myContext, presentation as CheckedActionPresentation ?? new CheckedActionPresentation());
-        default:
-          return false;
+          IsAvailable = checkable.Update(context, (CheckedActionPresentation) presentation);
+          break;
       }
+      Text = presentation.Text;
+      Icon = presentation.Image;
     }
 
     public string Text { get; }
@@ -55,24 +42,16 @@ namespace JetBrains.Application.UI.ActionsRevised.Handlers
     {
       if (!IsAvailable)
         return false;
-      Execute(0);
-      return true;
-    }
-
-    private void Execute(int index)
-    {
-      if (index >= myHandlers.Count)
-        return;
-      switch (myHandlers[index])
+      switch (myHandler)
       {
         case IExecutableAction executable:
-          executable.Execute(myContext, () => Execute(index + 1));
-          break;
+          executable.Execute(myContext, () => { });
+          return true;
         case ICheckableAction checkable:
           checkable.Execute(myContext);
-          break;
+          return true;
         default:
-          throw new InvalidOperationException($"{myHandlers[index]} is not an action that runs");
+          throw new InvalidOperationException($"{myHandler} is not an action that runs");
       }
     }
   }

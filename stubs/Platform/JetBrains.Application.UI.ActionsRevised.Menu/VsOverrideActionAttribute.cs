@@ -6,9 +6,9 @@ namespace JetBrains.Application.UI.ActionsRevised.Menu
   [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
   public sealed class VsOverrideActionAttribute : Attribute
   {
-    public VsOverrideActionAttribute(string vsOverriddenAction)
+    public VsOverrideActionAttribute(string commandId)
     {
-      CommandId = vsOverriddenAction;
+      CommandId = commandId;
     }
 
     public string CommandId { get; }

@@ -1,5 +1,5 @@
-// Stand-in for the platform's marks of how views treat a tree node: with no notifications of its changes, or always with
-// its expander.
+// Stand-in for the platform's marks of how views treat a tree node: with no notifications of its changes, always with
+// its expander, or marked as repeating a node above it.
 using System;
 
 namespace JetBrains.Application.UI.TreeModels
@@ -9,6 +9,7 @@ namespace JetBrains.Application.UI.TreeModels
   {
     None = 0,
     DisableNotifications = 1,
-    ExpandCollapseIcon = 2
+    ExpandCollapseIcon = 2,
+    RecursionIndicator = 4
   }
 }

@@ -3,7 +3,7 @@ namespace JetBrains.Application.UI.TreeModels
 {
   public static class TreeModelNodeUtil
   {
-    public static object GetMeaningfulDataValue(JetBrains.TreeModels.TreeModelNode node) =>
+    public static object GetMeaningfulDataValue(this JetBrains.TreeModels.TreeModelNode node) =>
       node?.DataValue is IMeaningfulDataValueWrapper wrapper ? wrapper.OriginalValue : node?.DataValue;
   }
 }

@@ -18,6 +18,12 @@ namespace JetBrains.DocumentModel
     public static DocumentOffset GetLineStartDocumentOffset(this IDocument document, Int32<DocLine> line) =>
       new DocumentOffset(document, document.GetLineStartOffset(line));
 
+    /// <summary>The offset after the line's line break (the end of the text for the last line).</summary>
+    public static DocumentOffset GetLineEndDocumentOffsetWithLineBreak(this IDocument document, Int32<DocLine> line) =>
+      (int) line + 1 < (int) document.GetLineCount()
+        ? new DocumentOffset(document, document.GetLineStartOffset((Int32<DocLine>) ((int) line + 1)))
+        : new DocumentOffset(document, document.GetTextLength());
+
     public static DocumentOffset GetLineEndDocumentOffsetNoLineBreak(this IDocument document, Int32<DocLine> line) =>
       new DocumentOffset(document, document.GetLineEndOffsetNoLineBreak(line));
   }

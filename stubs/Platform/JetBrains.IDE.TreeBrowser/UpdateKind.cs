@@ -6,9 +6,6 @@ namespace JetBrains.IDE.TreeBrowser
     Presentation,
     Structure,
     /// <summary>Of the model itself, built again.</summary>
-    FullUpdate,
-
-    /// <summary>Of the table of nodes shown.</summary>
-    Table
+    FullUpdate
   }
 }

@@ -49,5 +49,8 @@ namespace JetBrains.Interop.WinApi
         return length > 0 ? new string(buffer, 0, length) : "";
       }
     }
+
+    [DllImport("user32.dll")]
+    public static extern int SystemParametersInfoW(Constants.SPI uiAction, uint uiParam, void* pvParam, uint fWinIni);
   }
 }

@@ -35,5 +35,9 @@ namespace JetBrains.MelbeTra.Feature.Services.Debugger
 
     /// <summary>Null to evaluate the code's text.</summary>
     public string ActualExpression { get; }
+
+    /// <summary>The texts of the expression evaluated and those shown in their place.</summary>
+    public System.Collections.Generic.IDictionary<string, string> ActualToDisplayExpressionMapping { get; } =
+      new System.Collections.Generic.Dictionary<string, string>();
   }
 }

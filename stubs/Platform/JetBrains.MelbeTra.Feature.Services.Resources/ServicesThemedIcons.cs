@@ -19,5 +19,10 @@ namespace JetBrains.MelbeTra.Feature.Services.Resources
     {
       public static IconId Id { get; } = new IconId(nameof(ScrollDown));
     }
+
+    public sealed class RecursionInFeatures
+    {
+      public static JetBrains.UI.Icons.IconId Id { get; } = new JetBrains.UI.Icons.IconId(nameof(RecursionInFeatures));
+    }
   }
 }

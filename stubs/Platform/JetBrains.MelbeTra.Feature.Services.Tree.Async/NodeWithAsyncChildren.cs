@@ -1,11 +1,12 @@
-// Stand-in for the platform's node of an asynchronous live tree: its view model (that its value is presented into), and
-// its children, which its model builds when the node is expanded.
+// Stand-in for the platform's node of an asynchronous live tree, a view model that views show: its view model (that its
+// value is presented into), and its children, which its model builds when the node is expanded.
 using JetBrains.Application.UI.BindableLinq.Aggregators;
 using JetBrains.Application.UI.TreeModels.New;
+using JetBrains.Application.UI.UIAutomation;
 
 namespace JetBrains.MelbeTra.Feature.Services.Tree.Async
 {
-  public class NodeWithAsyncChildren : LiveTreeNode<IRichTextLiveTreeNode>
+  public class NodeWithAsyncChildren : LiveTreeNode<IRichTextLiveTreeNode>, IAutomation
   {
     private IRichTextTreeNodeViewModel myViewModel;
 

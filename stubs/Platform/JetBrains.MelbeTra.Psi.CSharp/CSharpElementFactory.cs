@@ -27,5 +27,8 @@ namespace JetBrains.MelbeTra.Psi.CSharp
     public ICSharpExpression CreateReferenceExpression(string format, params object[] args) => throw NoParser(format);
 
     public ITreeNode CreateStatement(string format, params object[] args) => throw NoParser(format);
+
+    /// <summary>The reference name of the text: none can be made with no parser, which the factory's failure tells.</summary>
+    public IReferenceName CreateReferenceName(string text) => throw new ElementFactoryException("No C# parser is here to make a reference name of: " + text);
   }
 }

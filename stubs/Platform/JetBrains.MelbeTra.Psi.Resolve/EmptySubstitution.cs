@@ -16,6 +16,8 @@ namespace JetBrains.MelbeTra.Psi.Resolve
     public IType Apply(IType type) =>
       type != null && myMap.Keys.FirstOrDefault(parameter => parameter.ShortName == type.ToString()) is { } parameter ? myMap[parameter] : type;
 
+    public IDeclaredType Apply(IDeclaredType type) => Apply((IType) type) as IDeclaredType;
+
     /// <summary>A substitution of the map's type parameters too.</summary>
     public ISubstitution Extend(IDictionary<ITypeParameter, IType> map)
     {

@@ -1,5 +1,5 @@
 // Stand-in for the platform's description of a highlighter to add: its registered attributes' id, range, area, layer
-// and the data it carries.
+// and the data it carries; the highlighter it adds to a document's markup.
 using JetBrains.DocumentModel;
 
 namespace JetBrains.TextControl.DocumentMarkup
@@ -20,5 +20,9 @@ namespace JetBrains.TextControl.DocumentMarkup
     public AreaType AreaType { get; }
     public int Layer { get; }
     public UserDataWrapper UserData { get; }
+    public DocumentRange DocumentRange => Range;
+
+    public IHighlighter CreateHighlighter(IDocumentMarkup markup) =>
+      markup.AddHighlighterRegistered(this, Range.TextRange, AreaType, Layer, AttributeId, userData: UserData);
   }
 }

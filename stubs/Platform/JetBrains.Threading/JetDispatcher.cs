@@ -50,6 +50,9 @@ namespace JetBrains.Threading
     /// <summary>The dispatcher of the calling thread, made now when it has none.</summary>
     public static JetDispatcher CurrentDispatcher => ourCurrent ?? new JetDispatcher();
 
+    /// <summary>The thread whose queue the dispatcher runs.</summary>
+    public Thread Thread => myThread;
+
     public bool CheckAccess() => Thread.CurrentThread == myThread;
 
     public void AssertAccess()

@@ -18,5 +18,10 @@ namespace JetBrains.UI.ThemedIcons
     {
       public static JetBrains.UI.Icons.IconId Id { get; } = new JetBrains.UI.Icons.IconId(nameof(CallStackActiveFrame));
     }
+
+    public sealed class PredictiveDebugger
+    {
+      public static JetBrains.UI.Icons.IconId Id { get; } = new JetBrains.UI.Icons.IconId(nameof(PredictiveDebugger));
+    }
   }
 }

@@ -8,7 +8,7 @@ namespace JetBrains.Util.dataStructures.TypedIntrinsics
   {
     private readonly int myValue;
 
-    private Int32(int value)
+    public Int32(int value)
     {
       myValue = value;
     }

@@ -21,6 +21,8 @@ namespace JetBrains.Util
 
     public static void Warn(this ILogger logger, Exception exception, string message) => logger.Log(LoggingLevel.WARN, message, exception);
 
+    public static void Warn(this ILogger logger, Exception exception) => logger.Log(LoggingLevel.WARN, exception.Message, exception);
+
     /// <summary>Called by its class name only, beside LoggerEx.Verbose.</summary>
     public static void Verbose(ILogger logger, string format, params object[] args) => Write(logger, LoggingLevel.VERBOSE, format, args);
 

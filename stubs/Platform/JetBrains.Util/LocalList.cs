@@ -24,5 +24,8 @@ namespace JetBrains.Util
     public T[] ToArray() => myItems == null ? new T[0] : myItems.ToArray();
 
     public List<T> ToList() => myItems == null ? new List<T>() : new List<T>(myItems);
+
+    /// <summary>The items, in the order added.</summary>
+    public IList<T> ResultingList() => ToList();
   }
 }

@@ -21,6 +21,10 @@ namespace JetBrains.PsiFeatures.VisualStudio.SinceVs10.Debugger
     public bool AllowImplicitFunctionEvaluation { get; set; } = true;
 
     /// <summary>Visual Studio's debugger; null without the host's service provider or its debugger.</summary>
+    /// <summary>Visual Studio's internal debugger; null where there is none.</summary>
+    public Microsoft.VisualStudio.Debugger.Interop.Internal.IDebuggerInternal DebuggerInternal =>
+      myServiceProvider?.Value?.GetService(typeof(SVsShellDebugger)) as Microsoft.VisualStudio.Debugger.Interop.Internal.IDebuggerInternal;
+
     public IVsDebugger VsDebugger => myServiceProvider?.Value?.GetService(typeof(SVsShellDebugger)) as IVsDebugger;
   }
 }

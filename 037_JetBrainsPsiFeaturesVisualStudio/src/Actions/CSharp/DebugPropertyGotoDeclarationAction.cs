@@ -10,7 +10,6 @@ using JetBrains.Application.UI.TreeBrowser;
 using JetBrains.Diagnostics;
 using JetBrains.IDE;
 using JetBrains.MelbeTra.Feature.Services.Navigation;
-using JetBrains.MelbeTra.Feature.Services.Navigation.Enums;
 using JetBrains.MelbeTra.Psi;
 using JetBrains.MelbeTra.Psi.CSharp;
 using JetBrains.MelbeTra.Psi.CSharp.Tree;

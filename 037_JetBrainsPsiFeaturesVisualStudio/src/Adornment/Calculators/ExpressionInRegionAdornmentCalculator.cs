@@ -20,6 +20,7 @@ using JetBrains.Platform.VisualStudio.SinceVs10.TextControl;
 using JetBrains.TextControl;
 using JetBrains.Util.dataStructures.TypedIntrinsics;
 using Microsoft.VisualStudio.Debugger.Interop;
+using JetBrains.MelbeTra.Psi.Tree;
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Adornment.Calculators
 {

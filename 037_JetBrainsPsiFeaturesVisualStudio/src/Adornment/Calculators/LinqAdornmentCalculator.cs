@@ -22,8 +22,6 @@ using JetBrains.PsiFeatures.VisualStudio.Core;
 using JetBrains.PsiFeatures.VisualStudio.SinceVs10.Debugger;
 using JetBrains.Platform.VisualStudio.SinceVs10.TextControl;
 using JetBrains.ProjectModel;
-using JetBrains.ProjectModel.RdFramework;
-using JetBrains.MelbeTra.Feature.Services.CSharp.Debugger;
 using JetBrains.MelbeTra.Feature.Services.Debugger;
 using JetBrains.MelbeTra.Psi;
 using JetBrains.MelbeTra.Psi.CSharp.Tree;
@@ -343,10 +341,10 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Adornment.Calculators
     private static IDebugExpression2 ParseExpression(Lifetime lifetime, SafeDebugExpressionContextHolder debugExpressionContextHolder,
                                                      [NotNull] string actualExpression)
     {
-      // The parse waits at most 10 (the timeout argument). The COM expression is released when the
+      // The expression is parsed with numbers in radix 10. The COM expression is released when the
       // lifetime ends, even when parsing reported an error and null is returned.
       var hr = (HResults) debugExpressionContextHolder.Instance.ParseText(actualExpression, enum_PARSEFLAGS.PARSE_EXPRESSION,
-                                                                          timeout: 10, out var debugExpression,
+                                                                          nRadix: 10, out var debugExpression,
                                                                           out _, out var error);
 
       if (debugExpression != null)

@@ -17,6 +17,8 @@ using JetBrains.MelbeTra.Resources.Shell;
 using JetBrains.Util.dataStructures;
 using JetBrains.Util.dataStructures.TypedIntrinsics;
 using Microsoft.VisualStudio.Debugger.Interop;
+using JetBrains.Application.UI.Components.Theming;
+using JetBrains.TextControl;
 
 namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Adornment.Calculators
 {

@@ -1,6 +1,5 @@
 using JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu;
 using JetBrains.Application.UI.TreeBrowser;
-using JetBrains.Application.UI.Actions.MenuGroups;
 
 namespace JetBrains.PsiFeatures.Web.UIInteractive.Internal.EndpointsViewer
 {

@@ -119,11 +119,11 @@ namespace JetBrains.Platform.VisualStudio.Backend.Actions
         // bypassed, or drop the event; any other value does nothing.
         switch (myInterop.OnConflictingAction(myAction.ActionId))
         {
-          case ShortcutConflictHandlerContinuation.NextExecute:
+          case ShortcutConflictHandlerContinuation.HandleEvent:
             nextExecute();
             break;
 
-          case ShortcutConflictHandlerContinuation.ExecuteAction:
+          case ShortcutConflictHandlerContinuation.PassToVisualStudio:
             // The flag is reset in finally so an exception from the nested execution cannot leave
             // this handler permanently bypassed.
             try
@@ -137,7 +137,7 @@ namespace JetBrains.Platform.VisualStudio.Backend.Actions
             }
             break;
 
-          case ShortcutConflictHandlerContinuation.Stop:
+          case ShortcutConflictHandlerContinuation.SuppressEvent:
             break;
         }
       }
