@@ -38,6 +38,7 @@ using JetBrains.Application.changes;
 using JetBrains.Platform.VisualStudio.Protocol.Frontend.DocumentModel;
 using JetBrains.ProjectModel.model2.Interfaces;
 using System.Linq;
+using JetBrains.Platform.RdFramework.Actions.Backend;
 using JetBrains.Application;
 using JetBrains.Application.UI.Actions.ActionManager;
 
@@ -46,7 +47,7 @@ namespace VisualStudioBackend.Tests
   /// <summary>The zones that the backend's process runs its project model in.</summary>
   [ZoneDefinition]
   public interface IBackendProjectModelTestZone : IZone, IRequire<IVisualStudioBackendZone>, IRequire<IProjectModelZone>, IRequire<IRdFrameworkZone>,
-    IRequire<ISinceClr4HostZone>, IRequire<IDocumentModelZone>, IRequire<ITextControlsZone>
+    IRequire<ISinceClr4HostZone>, IRequire<IDocumentModelZone>, IRequire<ITextControlsZone>, IRequire<IRdActionsBackendZone>
   {
   }
 

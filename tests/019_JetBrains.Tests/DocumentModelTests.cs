@@ -195,9 +195,9 @@ namespace VisualStudioBackend.Tests
 
       public Task CreateAndAttachTextBufferForTheDocumentFromTextAsync(RunningDocumentId documentId, string moniker, string text)
       {
+        myIde.Buffers.Monikers[documentId] = moniker;
         lock (myIde.Texts)
           myIde.Texts[documentId] = new StringBuilder(text);
-        myIde.Buffers.Monikers[documentId] = moniker;
         return Task.CompletedTask;
       }
 

@@ -52,5 +52,37 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Tests
         Assert.That(readEdge.GetProjectModelElement(ide.Solution), Is.InstanceOf<IProjectToProjectReference>());
       }
     }
+
+    /// <summary>A diagram saved before App stopped referring to Core and Web, referring to Core, came: bound to the solution
+    /// again, its reference of App is one to remove, and Web and its reference are new.</summary>
+    [Test]
+    public void DiagramReadBackTellsTheProjectsAndReferencesThatCameOrWentSince()
+    {
+      using (var ide = new DiagramSolution())
+      {
+        var src = ide.AddSolutionFolder("Src");
+        var app = ide.AddProject("App", src);
+        var core = ide.AddProject("Core", src);
+        ide.AddReference(app, core);
+        var persistence = ide.Shell.GetComponents<IGraphPersistence>().Single();
+        var file = ide.Folder.Combine("Shop.architecture.xml");
+        persistence.WriteToXml(file, ide.Solution.GetComponent<IArchitectureGraphManager>().BuildFromSolution(ide.Solution));
+
+        ((JetBrains.ProjectModel.Impl.ProjectImpl) app).References.Clear();
+        var web = ide.AddProject("Web", src);
+        ide.AddReference(web, core);
+        var document = new XmlDocument();
+        document.Load(file.FullPath);
+        var readGraph = persistence.ReadGraphFromXml(document);
+        readGraph.BindToCurrentSolution(ide.Solution);
+
+        var diff = readGraph.DiffToCurrentSolution;
+        var removed = diff.ElementsToRemove.Cast<IProjectModelEdge>().Single();
+        Assert.That((removed.Source.Name, removed.Target.Name), Is.EqualTo(("App", "Core")));
+        Assert.That(diff.NewElements.OfType<IProjectModelNode>().Select(node => node.Name), Is.EqualTo(new[] {"Web"}));
+        var added = diff.NewElements.OfType<IProjectModelEdge>().Single();
+        Assert.That((added.Source.Name, added.Target.Name), Is.EqualTo(("Web", "Core")));
+      }
+    }
   }
 }

@@ -10,7 +10,10 @@ namespace JetBrains.Application.Environment
 
     public enum ShutdownErrorStatus
     {
-      Normal
+      Normal,
+
+      /// <summary>The user asked for it.</summary>
+      UserRequest
     }
 
     /// <summary>Set once the shutdown is requested.</summary>

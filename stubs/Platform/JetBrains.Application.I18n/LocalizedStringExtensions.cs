@@ -7,6 +7,9 @@ namespace JetBrains.Application.I18n
     /// <summary>The text as it is, marked as not to be localized.</summary>
     public static string NON_LOCALIZABLE(this string text) => text;
 
+    /// <summary>The text as it is, marked as not localized yet.</summary>
+    public static string TODO(this string text) => text;
+
     public static string Format(this string format, params object[] args) => format == null ? null : string.Format(format, args);
   }
 }

@@ -36,6 +36,9 @@ namespace JetBrains.Application.Parts
     FixedPriorityActivateOnSolutionLoad,
 
     /// <summary>Created once a solution is activated with its projects loaded.</summary>
-    ActivatedSolutionWithLoadedProjects
+    ActivatedSolutionWithLoadedProjects,
+
+    /// <summary>Every exported part made with the container (the older attributes' default).</summary>
+    ActivateAllExported
   }
 }

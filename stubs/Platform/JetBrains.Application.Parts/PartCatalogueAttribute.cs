@@ -17,6 +17,10 @@ namespace JetBrains.Application.Parts
 
     public PartCatalogueType Type => new PartCatalogueType(myData.AttributeType);
 
+    public PartCatalogueAttributeArguments Arguments => new PartCatalogueAttributeArguments(myData, false);
+
+    public PartCatalogueAttributeArguments ArgumentsOptional => new PartCatalogueAttributeArguments(myData, true);
+
     public IList<PartCatalogueAttributeProperty> GetProperties()
     {
       var parameters = myData.Constructor.GetParameters();

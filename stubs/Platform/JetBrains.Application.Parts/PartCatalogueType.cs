@@ -20,11 +20,18 @@ namespace JetBrains.Application.Parts
 
     public string AssemblyQualifiedName => myType.AssemblyQualifiedName;
 
+    /// <summary>The runtime's type itself.</summary>
+    public Type Bind() => myType;
+
     public IEnumerable<PartCatalogueType> BaseTypes =>
       (myType.BaseType == null || myType.BaseType == typeof(object) ? new Type[0] : new[] {myType.BaseType})
       .Concat(myType.GetInterfaces()).Select(type => new PartCatalogueType(type));
 
     public IEnumerable<PartCatalogueAttribute> GetAttributes() => myType.GetCustomAttributesData().Select(data => new PartCatalogueAttribute(data));
+
+    /// <summary>The type's attributes of the attribute's class.</summary>
+    public IEnumerable<PartCatalogueAttribute> GetPartAttributes(Type attributeType) =>
+      myType.GetCustomAttributesData().Where(data => data.AttributeType == attributeType).Select(data => new PartCatalogueAttribute(data));
 
     /// <summary>The public members the type declares: constructors, fields, properties and methods (but accessors).</summary>
     public IEnumerable<PartCatalogueTypeMember> GetMembers() =>

@@ -5,6 +5,11 @@ namespace JetBrains.Application.Resources
 {
   public static class IdeThemedIcons
   {
+    public sealed class HtmlDocument
+    {
+      public static JetBrains.UI.Icons.IconId Id { get; } = new JetBrains.UI.Icons.IconId(nameof(HtmlDocument));
+    }
+
     public sealed class InternalPage
     {
       public static IconId Id { get; } = new IconId(nameof(InternalPage));

@@ -1,5 +1,5 @@
-// Stand-in for the platform's action evaluated in a data context: its handler's update gave its text, icon and whether
-// it is available; executing it runs the handler there when it is.
+// Stand-in for the platform's action evaluated in a data context: its handlers' updates (each handing on to the next)
+// gave its text, icon and whether it is available; executing it runs the handlers there, in turn, when it is.
 using System;
 using JetBrains.Application.DataContext;
 using JetBrains.Application.UI.Actions;
@@ -10,25 +10,38 @@ namespace JetBrains.Application.UI.ActionsRevised.Handlers
 {
   public class EvaluatedAction
   {
-    private readonly object myHandler;
+    private readonly System.Collections.Generic.IReadOnlyList<object> myHandlers;
     private readonly IDataContext myContext;
 
-    public EvaluatedAction(object handler, IDataContext context)
+    public EvaluatedAction(object handler, IDataContext context) : this(new[] {handler}, context)
     {
-      myHandler = handler;
+    }
+
+    /// <summary>The handlers in the order they run: each one's next update and next execution are those of the one after
+    /// it; the last one's next update is unavailable, its next execution does nothing.</summary>
+    public EvaluatedAction(System.Collections.Generic.IReadOnlyList<object> handlers, IDataContext context)
+    {
+      myHandlers = handlers;
       myContext = context;
-      var presentation = handler is ICheckableAction ? new CheckedActionPresentation() : new ActionPresentation();
-      switch (handler)
-      {
-        case IExecutableAction executable:
-          IsAvailable = executable.Update(context, presentation, () => false);
-          break;
-        case ICheckableAction checkable:
-          IsAvailable = checkable.Update(context, (CheckedActionPresentation) presentation);
-          break;
-      }
+      var presentation = handlers.Count > 0 && handlers[0] is ICheckableAction ? new CheckedActionPresentation() : new ActionPresentation();
+      IsAvailable = Update(0, presentation);
       Text = presentation.Text;
       Icon = presentation.Image;
+    }
+
+    private bool Update(int index, ActionPresentation presentation)
+    {
+      if (index >= myHandlers.Count)
+        return false;
+      switch (myHandlers[index])
+      {
+        case IExecutableAction executable:
+          return executable.Update(myContext, presentation, () => Update(index + 1, presentation));
+        case ICheckableAction checkable:
+          return checkable.Update(myContext, presentation as CheckedActionPresentation ?? new CheckedActionPresentation());
+        default:
+          return false;
+      }
     }
 
     public string Text { get; }
@@ -42,16 +55,24 @@ namespace JetBrains.Application.UI.ActionsRevised.Handlers
     {
       if (!IsAvailable)
         return false;
-      switch (myHandler)
+      Execute(0);
+      return true;
+    }
+
+    private void Execute(int index)
+    {
+      if (index >= myHandlers.Count)
+        return;
+      switch (myHandlers[index])
       {
         case IExecutableAction executable:
-          executable.Execute(myContext, () => { });
-          return true;
+          executable.Execute(myContext, () => Execute(index + 1));
+          break;
         case ICheckableAction checkable:
           checkable.Execute(myContext);
-          return true;
+          break;
         default:
-          throw new InvalidOperationException($"{myHandler} is not an action that runs");
+          throw new InvalidOperationException($"{myHandlers[index]} is not an action that runs");
       }
     }
   }

@@ -1,4 +1,5 @@
-// Stand-in for the platform's loader of action definitions: an action's definition is made from its handler's class. Its
+// Stand-in for the platform's loader of action definitions: an action's definition is made from its handler's class
+// (all of them: from the actions of the loaded assemblies). Its
 // id is the one its attribute gives, else the class's name less "Action"; a class that neither executes nor is checked,
 // or whose constructor takes other actions, is a group, whose entries are its constructor's actions in order (each
 // separator an entry of its own). Ids are looked up among the definitions made, then among the loaded assemblies' actions.
@@ -28,7 +29,7 @@ namespace JetBrains.Application.UI.ActionsRevised.Loader
           return made;
       }
       var type = AppDomain.CurrentDomain.GetAssemblies().Where(assembly => !assembly.IsDynamic).SelectMany(TypesOf)
-        .FirstOrDefault(t => typeof(IAction).IsAssignableFrom(t) && !t.IsAbstract && IdOf(t) == actionId);
+        .FirstOrDefault(t => IsAction(t) && IdOf(t) == actionId);
       return type != null ? GetActionDef(type) : throw new InvalidOperationException($"No action has the id {actionId}");
     }
 
@@ -42,13 +43,31 @@ namespace JetBrains.Application.UI.ActionsRevised.Loader
       var constructor = type.GetConstructors().OrderByDescending(c => c.GetParameters().Length).FirstOrDefault();
       var entries = constructor?.GetParameters().Where(p => typeof(IAction).IsAssignableFrom(p.ParameterType)).ToList() ?? new List<ParameterInfo>();
       var isGroup = entries.Count > 0 || !(typeof(IExecutableAction).IsAssignableFrom(type) || typeof(ICheckableAction).IsAssignableFrom(type));
-      var def = isGroup ? new ActionGroupDef(type, IdOf(type)) : new ActionDef(type, IdOf(type));
+      var def = isGroup ? new ActionGroupDef(type, IdOf(type)) : (ActionDef) new ExecutableActionDef(type, IdOf(type));
       lock (myDefs)
         myDefs[type] = def;
       if (def is ActionGroupDef group)
         foreach (var entry in entries)
           group.RawChildren.Add(GetActionDef(entry.ParameterType));
       return def;
+    }
+
+    /// <summary>The definitions of all the actions and groups of the loaded assemblies.</summary>
+    public IEnumerable<ActionDef> GetAllActionDefs() =>
+      AppDomain.CurrentDomain.GetAssemblies().Where(assembly => !assembly.IsDynamic).SelectMany(TypesOf)
+        .Where(t => IsAction(t) && !t.IsInterface && !t.ContainsGenericParameters).Select(GetActionDef).ToList();
+
+    /// <summary>A class of an action; one whose members name an assembly that can't be loaded here is none.</summary>
+    private static bool IsAction(Type type)
+    {
+      try
+      {
+        return typeof(IAction).IsAssignableFrom(type) && !type.IsAbstract;
+      }
+      catch (TypeLoadException)
+      {
+        return false;
+      }
     }
 
     private static IEnumerable<Type> TypesOf(Assembly assembly)
@@ -84,7 +103,18 @@ namespace JetBrains.Application.UI.ActionsRevised.Loader
 
       public string ActionId { get; }
 
+      /// <summary>The handler's class as the parts catalogue has it.</summary>
+      public JetBrains.Application.Parts.PartCatalogueType Part => new JetBrains.Application.Parts.PartCatalogueType(HandlerType);
+
       public override string ToString() => ActionId;
+    }
+
+    /// <summary>The definition of an action that runs.</summary>
+    public class ExecutableActionDef : ActionDef, IActionDef
+    {
+      public ExecutableActionDef(Type handlerType, string actionId) : base(handlerType, actionId)
+      {
+      }
     }
 
     /// <summary>The definition of an action group.</summary>

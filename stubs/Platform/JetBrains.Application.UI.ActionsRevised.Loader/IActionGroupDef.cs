@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace JetBrains.Application.UI.ActionsRevised.Loader
 {
-  public interface IActionGroupDef : IActionDefWithId
+  public interface IActionGroupDef : IActionDefWithId, IActionGroupDefDescriptor
   {
     IList<IActionNodeDef> RawChildren { get; }
   }

@@ -6,9 +6,9 @@ namespace JetBrains.Application.UI.ActionsRevised.Menu
   [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
   public sealed class VsOverrideActionAttribute : Attribute
   {
-    public VsOverrideActionAttribute(string commandId)
+    public VsOverrideActionAttribute(string vsOverriddenAction)
     {
-      CommandId = commandId;
+      CommandId = vsOverriddenAction;
     }
 
     public string CommandId { get; }

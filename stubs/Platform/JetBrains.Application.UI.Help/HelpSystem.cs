@@ -15,6 +15,9 @@ namespace JetBrains.Application.UI.Help
     /// <summary>The keyword of the last topic shown; null before any.</summary>
     public string LastShownKeyword { get; private set; }
 
+    /// <summary>Shows the product's help topic of the keyword (the host opens it).</summary>
+    public void ShowProductHelp(string keyword, string product) => ShowHelp(keyword, HelpKind.Default, product);
+
     public void ShowHelp(string keyword) => ShowHelp(keyword, HelpKind.Default, null);
 
     public void ShowHelp(string keyword, HelpKind kind) => ShowHelp(keyword, kind, null);

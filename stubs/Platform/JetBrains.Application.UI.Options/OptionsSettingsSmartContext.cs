@@ -42,6 +42,10 @@ namespace JetBrains.Application.UI.Options
     public IEnumerable<Pair<TIndex, TKeyClass>> EnumIndexedKeys<TIndex, TKeyClass>(IDictionary<SettingsKey, object> parentKeyIndices, SettingsOptimization optimization) =>
       myStore.EnumIndexedKeys<TIndex, TKeyClass>(parentKeyIndices, optimization);
 
+    /// <summary>The instances of the indexed key, as with the default optimization.</summary>
+    public IEnumerable<Pair<TIndex, TKeyClass>> EnumIndexedKeys<TIndex, TKeyClass>(IDictionary<SettingsKey, object> parentKeyIndices, ISettingsOptimization optimization) =>
+      myStore.EnumIndexedKeys<TIndex, TKeyClass>(parentKeyIndices, SettingsOptimization.OptimizeDefault);
+
     public IDictionary<object, object> EnumIndexedValues(SettingsIndexedEntry entry) => myStore.EnumIndexedValues(entry);
 
     public void SetIndexedValue(SettingsIndexedEntry entry, object index, object value) => myStore.SetIndexedValue(entry, index, value);

@@ -9,5 +9,9 @@ namespace JetBrains.Application.UI.TreeModels
 
     /// <summary>The root nodes, in no particular order.</summary>
     public virtual IEnumerable<TreeModelNode> RootsUnsorted => System.Linq.Enumerable.OfType<TreeModelNode>(Roots);
+
+    /// <summary>The nodes of the value, found through the model's nodes.</summary>
+    public virtual IList<TreeModelNode> GetNodes(object value) => System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(
+      System.Linq.Enumerable.SelectMany(RootsUnsorted, root => root.GetSelfAndDescendants()), node => Equals(node.DataValue, value)));
   }
 }

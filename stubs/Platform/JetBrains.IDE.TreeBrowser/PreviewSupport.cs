@@ -6,6 +6,9 @@ namespace JetBrains.IDE.TreeBrowser
     Enabled,
     Disabled,
     /// <summary>The preview's editor beside the tree, on its right, with a grip between them.</summary>
-    EditorOnLeftGripEditorOnRight
+    EditorOnLeftGripEditorOnRight,
+
+    /// <summary>The preview shows the view model of the control made for it.</summary>
+    Automation
   }
 }

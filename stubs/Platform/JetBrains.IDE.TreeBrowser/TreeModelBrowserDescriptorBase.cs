@@ -60,7 +60,7 @@ namespace JetBrains.IDE.TreeBrowser
 
     public void Update(UpdateKind kind) => Updated?.Invoke(kind);
 
-    public void RequestUpdate(UpdateKind kind, bool immediate) => Update(kind);
+    public void RequestUpdate(UpdateKind kind, bool isExpand) => Update(kind);
 
     /// <summary>Navigates to a node's value that can be navigated to.</summary>
     public virtual bool Navigate(TreeModelNode node, PopupWindowContextSource windowContext, bool transferFocus,

@@ -6,6 +6,9 @@ namespace JetBrains.IDE.TreeBrowser
     Presentation,
     Structure,
     /// <summary>Of the model itself, built again.</summary>
-    FullUpdate
+    FullUpdate,
+
+    /// <summary>Of the table of nodes shown.</summary>
+    Table
   }
 }

@@ -135,6 +135,20 @@ namespace JetBrains.Lifetimes
       return null;
     });
 
+    /// <summary>Runs the function within a lifetime that ends when the task it gives ends, and hands back its result.</summary>
+    public static async System.Threading.Tasks.Task<T> UsingAsync<T>(Func<Lifetime, System.Threading.Tasks.Task<T>> function)
+    {
+      var definition = new LifetimeDefinition();
+      try
+      {
+        return await function(definition.Lifetime);
+      }
+      finally
+      {
+        definition.Terminate();
+      }
+    }
+
     /// <summary>Runs the function within a lifetime that ends when it returns, and hands back its result.</summary>
     public static T Using<T>(Func<Lifetime, T> function)
     {

@@ -10,6 +10,11 @@ namespace JetBrains.MelbeTra.Feature.Services.Tree.SectionsManagement
     public IList<TreeSection> Sections { get; set; } = new List<TreeSection>();
 
     /// <summary>The roots of each section's model, section after section.</summary>
+    /// <summary>Fires when the model asks its views to show it again.</summary>
+    public event System.EventHandler Updated;
+
+    public void Update() => Updated?.Invoke(this, System.EventArgs.Empty);
+
     public override IEnumerable<JetBrains.TreeModels.TreeModelNode> Roots => Sections.SelectMany(section => section.Model.Roots);
   }
 }

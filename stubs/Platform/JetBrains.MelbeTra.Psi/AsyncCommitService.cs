@@ -13,5 +13,15 @@ namespace JetBrains.MelbeTra.Psi
     /// <summary>As RequestCommit; the delay, in milliseconds, lets more requests come first, which the stand-ins don't wait
     /// for, having nothing to commit.</summary>
     public void RequestCommit(IAsyncCommitClient client, int delay) => RequestCommit(client);
+
+    /// <summary>As RequestCommit; no delay is the default one.</summary>
+    public void RequestCommit(IAsyncCommitClient client, int? delay) => RequestCommit(client);
+
+    /// <summary>Drops the client's request that waits for the commit; here none waits, each having run at once.</summary>
+    public void DropRequest(IAsyncCommitClient client)
+    {
+    }
+
+    public static AsyncCommitService GetInstance(ISolution solution) => solution.GetComponent<AsyncCommitService>();
   }
 }

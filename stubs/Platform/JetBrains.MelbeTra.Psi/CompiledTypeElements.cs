@@ -118,6 +118,8 @@ namespace JetBrains.MelbeTra.Psi
       public IAssembly Assembly { get; }
 
       public JetBrains.Util.Dotnet.TargetFrameworkIds.TargetFrameworkId TargetFrameworkId => Assembly?.TargetFrameworkId;
+
+      public string DisplayName => Assembly?.AssemblyName?.ToString();
     }
 
     /// <summary>An element of compiled code, with the attributes that its metadata gives it.</summary>

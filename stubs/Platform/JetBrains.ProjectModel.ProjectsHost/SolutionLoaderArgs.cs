@@ -58,6 +58,9 @@ namespace JetBrains.ProjectModel.ProjectsHost
     /// <summary>The projects of the solution file, in its order.</summary>
     public IList<IProjectMark> ProjectMarks { get; }
 
+    /// <summary>The wildcard items of the solution's projects.</summary>
+    public WildcardContainer WildcardContainer => new WildcardContainer(ProjectMarks);
+
     /// <summary>Null when the solution file was read without errors.</summary>
     public string SolutionError { get; }
 

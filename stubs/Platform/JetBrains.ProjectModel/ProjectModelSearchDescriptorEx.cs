@@ -23,5 +23,9 @@ namespace JetBrains.ProjectModel
     /// <summary>A project's own descriptor for a project, else the item's.</summary>
     public static IProjectModelElementSearchDescriptor ToProjectModelElementSearchDescriptor(this IProjectItem item) =>
       item is IProject project ? project.ToProjectSearchDescriptor() : item.ToFileOrFolderSearchDescriptor();
+
+    /// <summary>As above for a project's item; null for another element (the solution, a reference).</summary>
+    public static IProjectModelElementSearchDescriptor ToProjectModelElementSearchDescriptor(this IProjectModelElement element) =>
+      (element as IProjectItem)?.ToProjectModelElementSearchDescriptor();
   }
 }

@@ -28,6 +28,10 @@ namespace JetBrains.TextControl.WinFormsImpl
 
     public System.Collections.Generic.ICollection<ITextControl> VisibleTextControls => myRunningTextControls.TextControls;
 
+    public System.Collections.Generic.ICollection<ITextControl> TextControls => myRunningTextControls.TextControls;
+
+    public JetBrains.DataFlow.IProperty<ITextControl> CurrentFrameTextControl => LastFocusedTextControl;
+
     public T CreateTextControl<T>(CreateParams createParams) where T : class, ITextControl
     {
       var textControl = new TextControlImpl(myRunningTextControls, new WindowModelImpl(), createParams.Document);

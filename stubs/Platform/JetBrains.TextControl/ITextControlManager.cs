@@ -14,5 +14,11 @@ namespace JetBrains.TextControl
 
     /// <summary>The text controls that run.</summary>
     System.Collections.Generic.ICollection<ITextControl> VisibleTextControls { get; }
+
+    /// <summary>All the text controls that run, shown or not.</summary>
+    System.Collections.Generic.ICollection<ITextControl> TextControls { get; }
+
+    /// <summary>The text control of the frame that is current: the one that had the keyboard last.</summary>
+    JetBrains.DataFlow.IProperty<ITextControl> CurrentFrameTextControl { get; }
   }
 }

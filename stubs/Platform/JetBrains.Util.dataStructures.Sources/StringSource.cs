@@ -22,5 +22,8 @@ namespace JetBrains.Util.dataStructures.Sources
     public override int GetHashCode() => myText?.GetHashCode() ?? 0;
 
     public override string ToString() => myText;
+
+    /// <summary>The text itself.</summary>
+    public string ToRuntimeString() => myText;
   }
 }

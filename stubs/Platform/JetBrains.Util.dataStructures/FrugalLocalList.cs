@@ -30,6 +30,9 @@ namespace JetBrains.Util.dataStructures
         action(state, item);
     }
 
+    /// <summary>The items, as they are now.</summary>
+    public IEnumerable<T> AsEnumerable() => myItems == null ? new List<T>() : new List<T>(myItems);
+
     public List<T>.Enumerator GetEnumerator() => (myItems ?? new List<T>()).GetEnumerator();
   }
 }

@@ -23,6 +23,22 @@ namespace JetBrains.Application.UI.Controls.TreeGrid
     {
     }
 
+    /// <summary>A grid that its controller tunes.</summary>
+    public TreeGridPresentableView(Lifetime lifetime, ReentrancyGuardedActionInvocator invocator,
+      JetBrains.Application.UI.Controls.TreeView.TreeViewController controller, IUIApplication environment, IActionManager actionManager,
+      IWindowsHookManager windowsHookManager)
+    {
+      Controller = controller;
+    }
+
+    public JetBrains.Application.UI.Controls.TreeView.TreeViewController Controller { get; }
+
+    /// <summary>Whether the grid keeps its expanded and selected nodes when its model is shown again.</summary>
+    public bool PreserveState { get; set; } = true;
+
+    /// <summary>The node the user has selected (null for none).</summary>
+    public TreeModelNode SelectedNode { get; set; }
+
     public StructuredPresenter<TreeModelNode, IPresentableItem> Presenter { get; set; }
 
     public TreeModel Model { get; set; }

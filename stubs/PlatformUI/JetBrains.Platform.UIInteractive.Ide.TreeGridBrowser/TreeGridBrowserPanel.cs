@@ -1,5 +1,5 @@
 // Stand-in for the platform's panel of a tree browser's descriptor as a tree grid (the host draws the grid; the panel
-// holds what it shows).
+// holds what it shows): the grid, and the node that has the focus.
 using System.Windows.Controls;
 using JetBrains.Application.Interop.NativeHook;
 using JetBrains.Application.UI.ActionSystem.ActionBar;
@@ -17,8 +17,33 @@ namespace JetBrains.Platform.UIInteractive.Ide.TreeGridBrowser
       IActionsAvailabilityService actionsAvailabilityService)
     {
       Descriptor = descriptor;
+      myTreeGridPresentableView = new JetBrains.Application.UI.Controls.TreeGrid.TreeGridPresentableView(lifetime, null, descriptor, environment, null,
+        windowsHookManager);
+      Content = myTreeGridPresentableView;
     }
 
     public TreeModelBrowserDescriptorBase Descriptor { get; }
+
+    /// <summary>The grid that shows the descriptor's model.</summary>
+    protected readonly JetBrains.Application.UI.Controls.TreeGrid.TreeGridPresentableView myTreeGridPresentableView;
+
+    /// <summary>The node that has the focus (null for none).</summary>
+    public JetBrains.Application.UI.TreeModels.TreeModelNode SelectedNode => myTreeGridPresentableView.SelectedNode;
+
+    /// <summary>Fires when another node takes the focus.</summary>
+    public event System.EventHandler FocusedNodeChanged;
+
+    /// <summary>Gives the node of the model the focus (and the keyboard's, if asked).</summary>
+    public void FocusOn(JetBrains.TreeModels.TreeModelNode node, bool focusKeyboard) =>
+      FocusOn(node as JetBrains.Application.UI.TreeModels.TreeModelNode, focusKeyboard);
+
+    /// <summary>Gives the node the focus (and the keyboard's, if asked).</summary>
+    public void FocusOn(JetBrains.Application.UI.TreeModels.TreeModelNode node, bool focusKeyboard)
+    {
+      if (ReferenceEquals(myTreeGridPresentableView.SelectedNode, node))
+        return;
+      myTreeGridPresentableView.SelectedNode = node;
+      FocusedNodeChanged?.Invoke(this, System.EventArgs.Empty);
+    }
   }
 }

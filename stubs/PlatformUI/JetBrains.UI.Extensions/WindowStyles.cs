@@ -1,5 +1,5 @@
 // Stand-in for the platform's styles of WPF windows: whether a window offers to be maximized or minimized, shows an icon
-// or a close button (the last two through the window's Win32 styles, once it has a handle).
+// or a close button (the last two through the window's Win32 styles, once it has a handle), and its help handler.
 using System.Windows;
 
 namespace JetBrains.UI.Extensions
@@ -17,6 +17,13 @@ namespace JetBrains.UI.Extensions
       if (!canMinimize && window.ResizeMode == ResizeMode.CanMinimize)
         window.ResizeMode = ResizeMode.NoResize;
     }
+
+    /// <summary>The window shows a help button in its caption, as <see cref="WindowHelpEx"/> sets it.</summary>
+    public static void SetHasHelpButton(Window window, bool hasHelpButton) => WindowHelpEx.SetHasHelpButton(window, hasHelpButton);
+
+    /// <summary>The handler runs when the user asks the window for help (its help button or F1).</summary>
+    public static void AddHelpRequestedHandler(Window window, RoutedEventHandler handler) =>
+      WindowHelpEx.AddHelpRequestedHandler(window, (sender, args) => handler(sender, new RoutedEventArgs()));
 
     private const int GWL_STYLE = -16;
     private const int GWL_EXSTYLE = -20;

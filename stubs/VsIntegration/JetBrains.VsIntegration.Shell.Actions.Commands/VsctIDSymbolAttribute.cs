@@ -12,6 +12,14 @@ namespace JetBrains.VsIntegration.Shell.Actions.Commands
       Id = id;
     }
 
+    /// <summary>An id of the kind given (one relative to the guid symbol of its parent, say).</summary>
+    public VsctIDSymbolAttribute(int id, JetBrains.VsIntegration.Shell.Actions.Revised.Menu.VsctIDSymbolType type) : this(id)
+    {
+      Type = type;
+    }
+
     public int Id { get; }
+
+    public JetBrains.VsIntegration.Shell.Actions.Revised.Menu.VsctIDSymbolType Type { get; }
   }
 }

@@ -1,5 +1,6 @@
 using JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu;
 using JetBrains.Application.UI.TreeBrowser;
+using JetBrains.Application.UI.Actions.MenuGroups;
 
 namespace JetBrains.PsiFeatures.Web.UIInteractive.Internal.EndpointsViewer
 {

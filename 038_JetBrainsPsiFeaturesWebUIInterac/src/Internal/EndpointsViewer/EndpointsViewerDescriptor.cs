@@ -14,6 +14,7 @@ namespace JetBrains.PsiFeatures.Web.UIInteractive.Internal.EndpointsViewer
   using JetBrains.IDE.TreeBrowser;
   using JetBrains.Lifetimes;
   using JetBrains.MelbeTra.Feature.Services.Tree;
+  using JetBrains.MelbeTra.Feature.Services.Tree.SectionsManagement;
   using JetBrains.MelbeTra.Feature.Services.Web.AspRouteTemplates.EndpointsProvider;
   using JetBrains.MelbeTra.Psi;
   using JetBrains.MelbeTra.Psi.Files;
@@ -21,6 +22,7 @@ namespace JetBrains.PsiFeatures.Web.UIInteractive.Internal.EndpointsViewer
   using JetBrains.ProjectModel;
   using JetBrains.MelbeTra.Resources.Shell;
   using JetBrains.UI.RichText;
+  using JetBrains.UI.PreviewControls.EventsBased;
 
   /// <summary>
   /// Tree browser for the endpoints tool window; it supplies the model, the presenter and the

@@ -11,7 +11,9 @@ namespace JetBrains.PsiFeatures.Web.UIInteractive.Internal.EndpointsViewer
   using JetBrains.Application.UI.TreeModels;
   using JetBrains.Application.UI.UIAutomation;
   using JetBrains.Lifetimes;
+  using JetBrains.MelbeTra.Feature.Services.Tree.SectionsManagement;
   using JetBrains.Platform.UIInteractive.Ide.TreeGridBrowser;
+  using JetBrains.UI.PreviewControls.EventsBased;
   using JetBrains.Application.Interop.NativeHook;
   using JetBrains.MelbeTra.Resources.Shell;
 

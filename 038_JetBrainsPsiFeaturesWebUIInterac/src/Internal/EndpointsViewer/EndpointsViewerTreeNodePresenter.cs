@@ -6,6 +6,7 @@ namespace JetBrains.PsiFeatures.Web.UIInteractive.Internal.EndpointsViewer
   using JetBrains.Application.UI.TreeModels;
   using JetBrains.MelbeTra.Feature.Services.Web.AspRouteTemplates.EndpointsProvider;
   using JetBrains.MelbeTra.Psi.Modules;
+  using JetBrains.MelbeTra.Psi;
   using JetBrains.UI.RichText;
 
   /// <summary>

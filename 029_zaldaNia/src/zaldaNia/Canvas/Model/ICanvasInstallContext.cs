@@ -23,6 +23,6 @@ namespace zaldaNia.Canvas.Model {
     /// Adds the given <paramref name="canvasObject"/> to this context.
     /// </summary>
     /// <param name="canvasObject"> The given canvas object that should be added</param>
-    void AddCanvasObject(ICanvasObject canvasObject);
+    void RegisterCanvasObject(ICanvasObject canvasObject);
   }
 }

@@ -22,5 +22,14 @@ namespace zaldaNia.Support.Extensions
     {
       return ToPointD(point).DistanceTo(other);
     }
+
+    /// <summary>
+    /// Moves the supplied point to the given location.
+    /// </summary>
+    public static void Set(this IMutablePoint point, PointD location)
+    {
+      point.X = location.X;
+      point.Y = location.Y;
+    }
   }
 }

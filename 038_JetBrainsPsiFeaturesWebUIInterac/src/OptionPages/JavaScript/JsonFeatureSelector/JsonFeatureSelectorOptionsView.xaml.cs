@@ -17,6 +17,7 @@ using JetBrains.MelbeTra.Psi.JavaScript.Services.Json;
 using JetBrains.Threading;
 using JetBrains.UI.Icons;
 using JetBrains.Util;
+using Key = System.Windows.Input.Key;
 
 namespace JetBrains.PsiFeatures.Web.UIInteractive.OptionPages.JavaScript.JsonFeatureSelector
 {

@@ -5,7 +5,6 @@ using JetBrains.Lifetimes;
 using JetBrains.ProjectModel;
 using JetBrains.UI.Icons;
 using System.Windows;
-using JetBrains.PsiFeatures.UIInteractive.Features.Core.UI.Composable;
 using JetBrains.PsiFeatures.UIInteractive.Features.StructuralSearch.Placeholders;
 using JetBrains.PsiFeatures.Web.UIInteractive.StructuralSearch.PlaceHolders.JavaScript.UI;
 using JetBrains.MelbeTra.Feature.Services.JavaScript.StructuralSearch.Placeholders;

@@ -159,6 +159,14 @@ namespace zaldaNia.Canvas.Geometry.Structs
       return !IsEmpty && point.X >= x && point.Y >= y && point.X <= MaxX && point.Y <= MaxY;
     }
 
+    /// <summary>
+    /// Whether the point lies in the rectangle grown by the given distance on each side.
+    /// </summary>
+    public bool Contains(PointD point, double eps)
+    {
+      return !IsEmpty && point.X >= x - eps && point.Y >= y - eps && point.X <= MaxX + eps && point.Y <= MaxY + eps;
+    }
+
     public bool Intersects(RectD other)
     {
       if (IsEmpty || other.IsEmpty)

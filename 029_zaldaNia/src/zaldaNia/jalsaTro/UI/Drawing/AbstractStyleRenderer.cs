@@ -25,7 +25,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     public abstract class AbstractStyleRenderer<TModelItem,TModelStyle,TStyle>
         : IBoundsProvider, IVisibilityTest, IBoxHitTester,IHitTestable,ILookupSource,IVisualCreator,IStyleRenderer<TModelItem,TModelStyle>,ICanvasObjectInstaller<TModelItem>
           where TModelItem : class,IModelItem
-          where TModelStyle : class,IItemStyle<TModelItem> where TStyle:class, TModelStyle
+          where TModelStyle : class,IStyle<TModelItem> where TStyle:class, TModelStyle
     {
         /// <summary>
         /// The style instance that has been set with <see cref="SetStyle"/>, also implicitly by the query methods.

@@ -103,26 +103,6 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     Shape OutlineShape { get; }
   }
 
-  /// <summary>
-  /// A node style that draws a path.
-  /// </summary>
-  public interface IPathShapeStyle : INodeStyle
-  {
-    /// <summary>
-    /// Gets the path.
-    /// </summary>
-    GeometryPath Path { get; }
-
-    /// <summary>
-    /// Gets the brush.
-    /// </summary>
-    Brush Brush { get; }
-
-    /// <summary>
-    /// Gets the pen.
-    /// </summary>
-    Pen Pen { get; }
-  }
 
   /// <summary>
   /// A node style that highlights the insets of a node.

@@ -113,7 +113,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
       // larger side converts it, e.g. a radius of 3 on a node 300 wide becomes 0.01.
       double tolerance = 1 / Math.Max(Layout.Width, Layout.Height);
       return outline.Contains(p, ctx.HitTestRadius * tolerance) ||
-          outline.ContainsPointOnOutline(p, ctx.HitTestRadius * tolerance);
+          outline.OutlineContains(p, ctx.HitTestRadius * tolerance);
     }
 
     public override bool IsInBox(RectD box, ICanvasContext ctx)

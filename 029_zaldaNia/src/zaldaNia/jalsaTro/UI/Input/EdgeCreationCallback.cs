@@ -15,6 +15,6 @@ namespace zaldaNia.jalsaTro.UI.Input
 	/// <param name="style">A style suggestion by the input mode.</param>
 	/// <returns>A <see cref="zaldaNia.jalsaTro.UI.Model.IEdge"/> instance linking the two specified ports or <see langword="null"/>.</returns>
 	[CanBeNull]
-	public delegate IEdge EdgeCreationCallback([NotNull] IInputModeContext ctx, [NotNull] IEditableGraph graph,
+	public delegate IEdge EdgeCreationCallback([NotNull] IInputModeContext ctx, [NotNull] IGraph graph,
 		[NotNull] IPort sourcePort, [NotNull] IPort targetPort, [NotNull] IEdgeStyle style);
 }

@@ -17,6 +17,6 @@ namespace zaldaNia.jalsaTro.UI.Input
 		/// <param name="graph">The graph.</param>
 		/// <param name="edge">The edge.</param>
 		/// <param name="location">The location.</param>
-		int GetInsertionIndex(IInputModeContext context, IEditableGraph graph, IEdge edge, PointD location);
+		int GetInsertionIndex(IInputModeContext context, IGraph graph, IEdge edge, PointD location);
 	}
 }

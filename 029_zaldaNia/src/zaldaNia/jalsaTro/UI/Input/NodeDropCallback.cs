@@ -24,5 +24,5 @@ namespace zaldaNia.jalsaTro.UI.Input
     /// <returns>
     ///   the new parent node (i.e. new drop target)
     /// </returns>
-    public delegate INode NodeDropCallback([NotNull] IInputModeContext context, [NotNull] IEditableGraph graph, [NotNull] INode draggedNode, RectD newNodeLayout);
+    public delegate INode NodeDropCallback([NotNull] IInputModeContext context, [NotNull] IGraph graph, [NotNull] INode draggedNode, RectD newNodeLayout);
 }

@@ -24,7 +24,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// Gets the graph.
     /// </summary>
     [NotNull]
-    IEditableGraph Graph { get; }
+    IGraph Graph { get; }
 
     /// <summary>
     /// Gets or sets the defaults for group nodes.

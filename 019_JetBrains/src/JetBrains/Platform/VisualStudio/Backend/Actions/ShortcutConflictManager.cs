@@ -119,11 +119,11 @@ namespace JetBrains.Platform.VisualStudio.Backend.Actions
         // bypassed, or drop the event; any other value does nothing.
         switch (myInterop.OnConflictingAction(myAction.ActionId))
         {
-          case ShortcutConflictHandlerContinuation.HandleEvent:
+          case ShortcutConflictHandlerContinuation.NextExecute:
             nextExecute();
             break;
 
-          case ShortcutConflictHandlerContinuation.PassToVisualStudio:
+          case ShortcutConflictHandlerContinuation.ExecuteAction:
             // The flag is reset in finally so an exception from the nested execution cannot leave
             // this handler permanently bypassed.
             try
@@ -137,7 +137,7 @@ namespace JetBrains.Platform.VisualStudio.Backend.Actions
             }
             break;
 
-          case ShortcutConflictHandlerContinuation.SuppressEvent:
+          case ShortcutConflictHandlerContinuation.Stop:
             break;
         }
       }

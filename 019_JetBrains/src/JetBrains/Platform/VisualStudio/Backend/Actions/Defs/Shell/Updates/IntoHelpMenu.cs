@@ -10,5 +10,5 @@ namespace JetBrains.Platform.VisualStudio.Backend.Actions.Defs.Shell.Updates
   /// Places the manual update check in the Help menu just before the About box action.
   /// </summary>
   internal class IntoHelpMenu(
-    CheckUpdatesManuallyAction checkUpdates) : ActionsRevised.Menu.IAction, IInsertBefore<HelpMenu, AboutBoxAction>;
+    CheckUpdatesManuallyAction checkUpdates) : IAction, IInsertBefore<HelpMenu, AboutBoxAction>;
 }

@@ -2,6 +2,7 @@ using JetBrains.Application.UI.Actions.MenuGroups;
 using JetBrains.Application.UI.ActionSystem;
 using JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu;
 using JetBrains.Platform.VisualStudio.Backend.Actions.Defs.Shell.Package;
+using JetBrains.VsIntegration.Shell.Actions.Commands;
 using JetBrains.VsIntegration.Shell.Actions.Revised.Menu;
 using JetBrains.VsIntegration.Shell.Actions.Revised.MenuDef;
 using static JetBrains.VsIntegration.Shell.Actions.Revised.Menu.VsctIDSymbolType;
@@ -19,7 +20,7 @@ public class IDG_VS_MM_TOOLSADDINS : IVsctParentGuidSymbol<VsctGuidShlMainMenu>;
 /// this menu.
 /// </summary>
 public class VsMelbeTraMenu(PackageStartShell startShell, VsMainMenuGroup melbeTra) :
-	ActionsRevised.Menu.IAction,
+	IAction,
 	IVsctInsert<IDG_VS_MM_TOOLSADDINS>
 {
 	public const string MenuText = "&MelbeTra";
