@@ -107,7 +107,7 @@ namespace zaldaNia.Canvas.Input
                     clickHandlingMode = value;
                     // Restarting drops any half recognized click, because the new mode needs
                     // different states.
-                    RaiseStart();
+                    RaiseReset();
                 }
             }
         }
@@ -179,7 +179,7 @@ namespace zaldaNia.Canvas.Input
         /// <param name="stoppedState">The outgoing state upon stop events</param>
         /// <param name="finishedState">The top level finish state</param>
         protected override void ConfigureMachine(
-            Machine machine,
+            StateMachine machine,
             State startState,
             State canceledState,
             State stoppedState,
@@ -305,7 +305,7 @@ namespace zaldaNia.Canvas.Input
         /// <param name="o">The current transition.</param>
         private void Cancel(Transition o)
         {
-            OnCanceled(CreateInputModeEventArgs());
+            OnCanceled(CreateEventArgs());
         }
 
         private bool TouchIsOutOfTouchSensitiveArea(object src, EventArgs args)
@@ -315,7 +315,7 @@ namespace zaldaNia.Canvas.Input
                 // Offset between the event location and the press location. Scaling by zoom turns
                 // it into view units before comparing with DoubleClickSize. Example: an offset of
                 // 4 at zoom 3 gives 12, which is more than the default limit of 10.
-                PointD offset = ((MouseInputEventArgs)args).Location - heapPosition;
+                PointD offset = ((MouseInputEventArgs)args).Location - heapPosition.ToPointD();
 
                 // Without a canvas the zoom is 1 and the limit is 10 by 10.
                 double zoom = Canvas == null ? 1d : Canvas.Zoom;
@@ -449,7 +449,7 @@ namespace zaldaNia.Canvas.Input
                 // focusClick.
                 if (!value)
                 {
-                    RaiseStart();
+                    RaiseReset();
                 }
             }
         }

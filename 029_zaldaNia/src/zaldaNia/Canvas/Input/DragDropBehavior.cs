@@ -240,13 +240,13 @@ namespace zaldaNia.Canvas.Input
         {
             CanvasControl canvasControl = context.CanvasControl;
             // is absolutely critical as Install occurs before the CanvasContentHost has been created during OnApplyTemplate.
-            CanvasContentHost canvasContentHost = canvasControl.GetCanvasContentHost();
+            CanvasContentHost canvasContentHost = canvasControl.GetContentHost();
             if(canvasContentHost == null)
             {
                 // Still null after this means the template holds no host, and the caller then
                 // wires nothing.
                 canvasControl.ApplyTemplate();
-                canvasContentHost = canvasControl.GetCanvasContentHost();
+                canvasContentHost = canvasControl.GetContentHost();
             }
             return canvasContentHost;
         }
@@ -268,7 +268,7 @@ namespace zaldaNia.Canvas.Input
             ReleaseMouseCapture();
             if (canvasControl != null)
             {
-                CanvasContentHost canvasContentHost = canvasControl.GetCanvasContentHost();
+                CanvasContentHost canvasContentHost = canvasControl.GetContentHost();
                 if (canvasContentHost != null)
                 {
                     // RemoveHandler matches on the method and target of the delegate, so a fresh
@@ -295,7 +295,7 @@ namespace zaldaNia.Canvas.Input
             base.OnDisabled();
             if (Canvas != null)
             {
-                CanvasContentHost canvasContentHost = Canvas.GetCanvasContentHost();
+                CanvasContentHost canvasContentHost = Canvas.GetContentHost();
                 if (canvasContentHost != null)
                 {
                     // drop events are routed to the CanvasContentHost instance, so we have to handle them at that place and not
@@ -492,7 +492,7 @@ namespace zaldaNia.Canvas.Input
 
             // Positions are taken relative to the content host, the element the drag events are
             // routed to, and then mapped from view to world.
-            System.Windows.Point dragMousePosition = drag.GetPosition(Canvas.GetCanvasContentHost());
+            System.Windows.Point dragMousePosition = drag.GetPosition(Canvas.GetContentHost());
 
             PointD worldCoordinates = Canvas.ViewToWorld(PointD.From(dragMousePosition));
 

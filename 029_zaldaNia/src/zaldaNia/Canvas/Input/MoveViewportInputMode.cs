@@ -233,7 +233,7 @@ namespace zaldaNia.Canvas.Input
     /// <summary>
     /// Initializes the transitions for the state machine.
     /// </summary>
-    protected override void ConfigureMachine(Machine machine, State startState, State canceledState,
+    protected override void ConfigureMachine(StateMachine machine, State startState, State canceledState,
                                              State stoppedState, State finishedState)
     {
       //call base
@@ -529,16 +529,16 @@ namespace zaldaNia.Canvas.Input
 
     private void Canceled(Transition transition)
     {
-      OnDragCanceling(CreateInputModeEventArgs());
+      OnDragCanceling(CreateEventArgs());
       OnCleanUp();
-      OnDragCanceled(CreateInputModeEventArgs());
+      OnDragCanceled(CreateEventArgs());
     }
 
     private void InertiaCanceled(Transition transition)
     {
       // A cancelled glide is ended like a normal drag first, then the canceled event is raised.
       EndInertia(transition);
-      OnCanceled(CreateInputModeEventArgs());
+      OnCanceled(CreateEventArgs());
     }
 
     /// <summary>
@@ -824,9 +824,9 @@ namespace zaldaNia.Canvas.Input
           newViewport.Y += distanceSinceLastTest.Y;
           // If the constraint changed the viewport, the clamped rectangle is applied; otherwise
           // the plain view point shift is used.
-          RectD appliedViewport = Canvas.ConstrainingStrategy.ConstrainNewViewport(Canvas, newViewport);
+          RectD appliedViewport = Canvas.Limiter.FitViewport(Canvas, newViewport);
           if (appliedViewport != newViewport)
-            Canvas.SetViewport(appliedViewport);
+            Canvas.ZoomToRectangle(appliedViewport);
           else
             Canvas.ViewPoint += distanceSinceLastTest;
         }
@@ -893,9 +893,9 @@ namespace zaldaNia.Canvas.Input
         RectD newViewport = new RectD(Canvas.ViewPoint + distanceFinal, Canvas.Viewport.Size);
         // The constraining strategy may clamp the viewport. A clamped result is applied whole;
         // otherwise only the view point shifts, which keeps the new zoom.
-        RectD appliedViewport = Canvas.ConstrainingStrategy.ConstrainNewViewport(Canvas, newViewport);
+        RectD appliedViewport = Canvas.Limiter.FitViewport(Canvas, newViewport);
         if (appliedViewport != newViewport)
-          Canvas.SetViewport(appliedViewport);
+          Canvas.ZoomToRectangle(appliedViewport);
         else
           Canvas.ViewPoint += distanceFinal;
       }
@@ -919,7 +919,7 @@ namespace zaldaNia.Canvas.Input
 
       // With inertia disabled the velocity stays zero, so the threshold check always reports that
       // it has been crossed.
-      if (Inertia == AutoScrollInputKinds.None)
+      if (Inertia == AutoScrollInputKinds.Never)
       {
         lastVelocity.X = 0;
         lastVelocity.Y = 0;
@@ -976,12 +976,12 @@ namespace zaldaNia.Canvas.Input
     /// </summary>
     private void DragStart()
     {
-      OnDragStarting(CreateInputModeEventArgs());
+      OnDragStarting(CreateEventArgs());
       RequestOwnership();
       autoDrag = Canvas.AutoDrag;
       autoDragChanged = true;
       Canvas.AutoDrag = false;
-      OnDragStarted(CreateInputModeEventArgs());
+      OnDragStarted(CreateEventArgs());
     }
 
     private void SetDragCursor()
@@ -1015,10 +1015,10 @@ namespace zaldaNia.Canvas.Input
     /// </summary>
     protected virtual void ContinueDrag(Transition transition)
     {
-      OnDragging(CreateInputModeEventArgs());
+      OnDragging(CreateEventArgs());
       DragByMouse();
       ComputeInertia();
-      OnDragged(CreateInputModeEventArgs());
+      OnDragged(CreateEventArgs());
     }
     #endregion
 
@@ -1155,9 +1155,9 @@ namespace zaldaNia.Canvas.Input
     {
       // The order is Finishing event, then cleanup (cursor, ownership, glide, AutoDrag), then
       // Finished.
-      OnDragFinishing(CreateInputModeEventArgs());
+      OnDragFinishing(CreateEventArgs());
       OnCleanUp();
-      OnDragFinished(CreateInputModeEventArgs());
+      OnDragFinished(CreateEventArgs());
     }
 
     /// <summary>

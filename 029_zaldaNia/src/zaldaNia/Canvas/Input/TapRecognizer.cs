@@ -103,7 +103,7 @@ namespace zaldaNia.Canvas.Input
 					this.tapHandlingMode = value;
 					// The machine restarts only when the mode really changes, so a state built for
 					// the old mode is dropped.
-					RaiseStart();
+					RaiseReset();
 				}
 			}
 		}
@@ -267,7 +267,7 @@ namespace zaldaNia.Canvas.Input
 			if (args is Touch2DEventArgs)
 			{
 				var lastTouch2DEventArgs = (Touch2DEventArgs) args;
-				var pointD = lastTouch2DEventArgs.Location - (zaldaNia.Canvas.Geometry.IPoint) this.tapStart;
+				var pointD = lastTouch2DEventArgs.Location - this.tapStart.ToPointD();
 				// Without a canvas, a 10 by 10 area and a zoom of 1 are used as fallbacks.
 				var sizeD = this.Canvas != null ? this.Canvas.DoubleTapSize : new SizeD(10, 10);
 				var num = this.Canvas != null ? this.Canvas.Zoom : 1.0d;
@@ -335,7 +335,7 @@ namespace zaldaNia.Canvas.Input
 				}
 				// Turning swallowing off restarts the machine, which leaves any pending focus-wait
 				// state. Turning it on takes effect with the next focus event.
-				this.RaiseStart();
+				this.RaiseReset();
 			}
 		}
 
