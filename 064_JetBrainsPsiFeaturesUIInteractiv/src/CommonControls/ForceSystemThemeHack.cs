@@ -1,11 +1,8 @@
 using JetBrains.Application.Threading;
 using JetBrains.Application.UI.Components.Theming;
-using JetBrains.Application.UI.Controls.ThemesSelectionPanel;
 using JetBrains.DataFlow;
-using JetBrains.IDE.SinceVersion2020_2.UI.Options;
 using JetBrains.IDE.UI;
 using JetBrains.MelbeTra.Resources.Shell;
-using JetBrains.UI.Theming;
 using System.Windows;
 
 namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.CommonControls

@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using JetBrains.Util;
+using Key = System.Windows.Input.Key;
 
 namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.CommonControls
 {

@@ -3,8 +3,8 @@ using System.Windows;
 using System.Windows.Forms;
 using JetBrains.Application.UI.Components;
 using JetBrains.Application.UI.CrossFramework;
-using JetBrains.Application.UI.UIAutomation;
 using JetBrains.Util.Interop;
+using JetBrains.UI.Extensions;
 
 namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.CommonControls
 {

@@ -13,6 +13,23 @@ namespace JetBrains.Util.Interop
 
     public double DpiY { get; }
 
+    /// <summary>The resolution of the screen now; the standard one where the screen tells none.</summary>
+    public static DpiResolution CurrentScreenDpi
+    {
+      get
+      {
+        try
+        {
+          using (var graphics = System.Drawing.Graphics.FromHwnd(System.IntPtr.Zero))
+            return new DpiResolution(graphics.DpiX, graphics.DpiY);
+        }
+        catch (System.Exception)
+        {
+          return new DpiResolution(96, 96);
+        }
+      }
+    }
+
     public static bool operator ==(DpiResolution left, DpiResolution right) => left.DpiX == right.DpiX && left.DpiY == right.DpiY;
 
     public static bool operator !=(DpiResolution left, DpiResolution right) => !(left == right);

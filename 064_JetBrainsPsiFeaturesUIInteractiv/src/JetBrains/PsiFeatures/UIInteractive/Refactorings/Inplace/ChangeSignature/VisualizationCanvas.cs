@@ -17,6 +17,7 @@ using JetBrains.UI.StdApplicationUI;
 using JetBrains.Util;
 using JetBrains.Util.Logging;
 using JetBrains.Application.UI.Components;
+using JetBrains.Application.UI.Windows;
 using JetBrains.MelbeTra.Resources.Shell;
 using ColorTranslator = System.Drawing.ColorTranslator;
 
