@@ -1,6 +1,3 @@
-using JetBrains.DocumentManagers.Actions;
-using JetBrains.UI.ActionsRevised;
-using JetBrains.UI.Resources.CommonThemedIcons;
 
 namespace JetBrains.Diagramming.Actions
 {
@@ -40,7 +37,7 @@ namespace JetBrains.Diagramming.Actions
   [Action("Export To PNG...", Id = 2552, Icon = typeof(Export))]
 public class ExportToPictureAction : IExecutableAction
 {
-  public bool Update(JetBrains.Application.DataContext.IDataContext context, JetBrains.ActionManagement.ActionPresentation presentation, JetBrains.ActionManagement.DelegateUpdate nextUpdate)
+  public bool Update(JetBrains.Application.DataContext.IDataContext context, JetBrains.Application.UI.Actions.ActionPresentation presentation, JetBrains.Application.UI.Actions.DelegateUpdate nextUpdate)
   {
     var diagramDescriptor = context.GetData(JetBrains.Diagramming.DefaultImpl.DefaultPlatformGraphViewer.DiagramDescriptor);
 
@@ -49,7 +46,7 @@ public class ExportToPictureAction : IExecutableAction
     return diagramDescriptor != null;
   }
 
-  public void Execute(JetBrains.Application.DataContext.IDataContext context, JetBrains.ActionManagement.DelegateExecute nextExecute)
+  public void Execute(JetBrains.Application.DataContext.IDataContext context, JetBrains.Application.UI.Actions.DelegateExecute nextExecute)
   {
     var diagramDescriptor = context.GetData(JetBrains.Diagramming.DefaultImpl.DefaultPlatformGraphViewer.DiagramDescriptor);
     // The context can change between update and execute, so the descriptor is checked again here.
@@ -77,7 +74,7 @@ public class ExportToPictureAction : IExecutableAction
 [Action("RedoGraph", "Redo (Ctrl+Y)", Id=2556, Icon = typeof(Redo))]
 public class RedoActionHandler : IExecutableAction
 {
-  public bool Update(JetBrains.Application.DataContext.IDataContext context, JetBrains.ActionManagement.ActionPresentation presentation, JetBrains.ActionManagement.DelegateUpdate nextUpdate)
+  public bool Update(JetBrains.Application.DataContext.IDataContext context, JetBrains.Application.UI.Actions.ActionPresentation presentation, JetBrains.Application.UI.Actions.DelegateUpdate nextUpdate)
   {
     var diagramDescriptor = context.GetData(JetBrains.Diagramming.DefaultImpl.DefaultPlatformGraphViewer.DiagramDescriptor);
 
@@ -86,7 +83,7 @@ public class RedoActionHandler : IExecutableAction
     return diagramDescriptor != null && diagramDescriptor.UndoHelper.CanRedo;
   }
 
-  public void Execute(JetBrains.Application.DataContext.IDataContext context, JetBrains.ActionManagement.DelegateExecute nextExecute)
+  public void Execute(JetBrains.Application.DataContext.IDataContext context, JetBrains.Application.UI.Actions.DelegateExecute nextExecute)
   {
     var diagramDescriptor = context.GetData(JetBrains.Diagramming.DefaultImpl.DefaultPlatformGraphViewer.DiagramDescriptor);
     if (diagramDescriptor == null)
@@ -100,7 +97,7 @@ public class RedoActionHandler : IExecutableAction
 [Action("UndoGraph", "Undo (Ctrl+Z)", Id=2555, Icon = typeof(Undo))]
 public class UndoActionHandler : IExecutableAction
 {
-  public bool Update(JetBrains.Application.DataContext.IDataContext context, JetBrains.ActionManagement.ActionPresentation presentation, JetBrains.ActionManagement.DelegateUpdate nextUpdate)
+  public bool Update(JetBrains.Application.DataContext.IDataContext context, JetBrains.Application.UI.Actions.ActionPresentation presentation, JetBrains.Application.UI.Actions.DelegateUpdate nextUpdate)
   {
     var diagramDescriptor = context.GetData(JetBrains.Diagramming.DefaultImpl.DefaultPlatformGraphViewer.DiagramDescriptor);
 
@@ -108,7 +105,7 @@ public class UndoActionHandler : IExecutableAction
     return diagramDescriptor != null && diagramDescriptor.UndoHelper.CanUndo;
   }
 
-  public void Execute(JetBrains.Application.DataContext.IDataContext context, JetBrains.ActionManagement.DelegateExecute nextExecute)
+  public void Execute(JetBrains.Application.DataContext.IDataContext context, JetBrains.Application.UI.Actions.DelegateExecute nextExecute)
   {
     var diagramDescriptor = context.GetData(JetBrains.Diagramming.DefaultImpl.DefaultPlatformGraphViewer.DiagramDescriptor);
     if (diagramDescriptor == null)

@@ -1,5 +1,4 @@
 using JetBrains.DataFlow;
-using JetBrains.UI.ActionSystem.ActionBar;
 using JetBrains.Application;
 
 namespace JetBrains.Diagramming.DefaultImpl

@@ -1,7 +1,4 @@
 using JetBrains.DataFlow;
-using JetBrains.UI.ActionSystem.ActionBar;
-using JetBrains.UI.Application;
-using JetBrains.UI.Components.Theming;
 using JetBrains.UI.Diagramming.API;
 using JetBrains.Diagramming.Wrapper;
 

@@ -1,15 +1,10 @@
 using System.Windows;
 using System.Windows.Controls;
-using JetBrains.ActionManagement;
 using JetBrains.Application;
 using JetBrains.Application.DataContext;
 using JetBrains.DataFlow;
 using JetBrains.Threading;
-using JetBrains.UI.ActionSystem.ActionBar;
-using JetBrains.UI.Application;
 using JetBrains.UI.Avalon;
-using JetBrains.UI.Avalon.DataContext;
-using JetBrains.UI.Components.Theming;
 using JetBrains.UI.Diagramming;
 using JetBrains.UI.Diagramming.API;
 using zaldaNia.Canvas.Model;

@@ -1,5 +1,4 @@
 using JetBrains.Annotations;
-using JetBrains.UI.Application;
 using zaldaNia.Canvas.Input;
 using zaldaNia.Canvas.Geometry.Structs;
 using Rect = System.Windows.Rect;

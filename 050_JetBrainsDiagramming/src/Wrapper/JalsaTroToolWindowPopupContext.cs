@@ -1,9 +1,7 @@
 using zaldaNia.Canvas.Geometry.Structs;
 using JetBrains.DataFlow;
 using zaldaNia.jalsaTro.UI;
-using JetBrains.UI.PopupWindowManager;
 using JetBrains.Annotations;
-using JetBrains.ActionManagement;
 using JetBrains.UI;
 using JetBrains.UI.Avalon;
 

@@ -134,5 +134,17 @@ namespace JetBrains.Application.UI.Icons.CommonThemedIcons
     {
       public static IconId Id { get; } = new IconId(nameof(Delete));
     }
+
+    public sealed class Export
+    {
+    }
+
+    public sealed class Undo
+    {
+    }
+
+    public sealed class Redo
+    {
+    }
   }
 }
