@@ -12,6 +12,16 @@ internal static class Resources
     return resources;
   }
 
+  internal static ResourceDictionary GetResourceDictionary()
+  {
+    return resources;
+  }
+
+  internal static ResourceDictionary GetDictionary()
+  {
+    return resources;
+  }
+
   internal static string GetString(string key)
   {
     return key;

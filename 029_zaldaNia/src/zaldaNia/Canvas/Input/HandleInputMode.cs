@@ -605,7 +605,7 @@ namespace zaldaNia.Canvas.Input {
       }
 
       private System.Windows.Media.Drawing GetFallbackDrawingForHandleType( HandleType handleType ) {
-        return DrawingResources.GetDictionary()[ "HandleInputMode.Drawing" ] as System.Windows.Media.Drawing;
+        return Resources.GetDictionary()[ "HandleInputMode.Drawing" ] as System.Windows.Media.Drawing;
       }
 
       public void Draw( DrawingContext context, IHandle handle ) {
@@ -700,7 +700,7 @@ namespace zaldaNia.Canvas.Input {
            // The offset flags shift the visual a few view pixels, for example 2 east or 3 west,
            // and IsHandleHit applies the same shifts so the hit area follows the drawn position.
            HandleType t = current.Type & HandleType.OffsetMask;
-           PointD pointD = rtx.WorldToView( PointD.From( current.Location ) );
+           PointD pointD = rtx.WorldToView( current.Location.ToPointD() );
            if ( ( t & HandleType.OffsetEast ) == HandleType.OffsetEast ) {
              pointD.X += 2;
            }
@@ -946,7 +946,7 @@ namespace zaldaNia.Canvas.Input {
     /// removal of that handle does not cancel twice.
     /// </summary>
     protected virtual void CancelDrag( Transition t ) {
-      OnDragCanceling( CreateInputContextEventArgs() );
+      OnDragCanceling( CreateEventArgs() );
       ReleaseOwnership();
       IHandle _handle = draggedHandle;
       draggedHandle = null;
@@ -959,8 +959,8 @@ namespace zaldaNia.Canvas.Input {
         activeSnapContext.CancelDrag();
         activeSnapContext = null;
       }
-      OnDragCanceled( CreateInputContextEventArgs() );
-      OnCanceled( CreateInputContextEventArgs() );
+      OnDragCanceled( CreateEventArgs() );
+      OnCanceled( CreateEventArgs() );
     }
 
     /// <summary>
@@ -970,7 +970,7 @@ namespace zaldaNia.Canvas.Input {
     public virtual void ActivateHandle( [NotNull] IHandle handle ) {
       activatingHandle = true;
       try {
-        StateMachine machine = StateMachine;
+        StateMachine machine = Machine;
         // Reset puts the machine back in the start state so the chain of transitions below begins
         // from a known state.
         machine.Reset();
@@ -1063,7 +1063,7 @@ namespace zaldaNia.Canvas.Input {
       // an instance here.
       activeSnapContext = SnapContext.FindHandler( SnapContext, InputModeContext );
       dragContext = CreateDragContext();
-      OnDragStarting( CreateInputContextEventArgs() );
+      OnDragStarting( CreateEventArgs() );
       if ( handle != null ) {
         draggedHandle = handle;
         dragStartLocation = LastEventLocation;
@@ -1080,7 +1080,7 @@ namespace zaldaNia.Canvas.Input {
         dragStartLocation = originalHandleLocation = LastEventLocation;
         activeSnapContext.InitializeDrag( dragContext, originalHandleLocation );
       }
-      OnDragStarted( CreateInputContextEventArgs() );
+      OnDragStarted( CreateEventArgs() );
       activeSnapContext.FinishInitialization();
     }
 
@@ -1097,14 +1097,14 @@ namespace zaldaNia.Canvas.Input {
     /// arguments.
     /// </summary>
     protected virtual void HandleDragUpdate( Transition t ) {
-      InputContextEventArgs _em = CreateInputContextEventArgs();
+      InputContextEventArgs _em = CreateEventArgs();
       OnDragging( _em );
       UpdateDrag();
       OnDragged( _em );
     }
 
     protected virtual void FinishDrag( Transition t ) {
-      OnDragFinishing( CreateInputContextEventArgs() );
+      OnDragFinishing( CreateEventArgs() );
 
       UpdateDrag();
 
@@ -1126,7 +1126,7 @@ namespace zaldaNia.Canvas.Input {
         PreferredCursor = _handle.Cursor;
       }
       ReleaseOwnership();
-      OnDragFinished( CreateInputContextEventArgs() );
+      OnDragFinished( CreateEventArgs() );
     }
     #endregion
 
@@ -1167,7 +1167,7 @@ namespace zaldaNia.Canvas.Input {
     /// </summary>
     protected virtual bool IsHandleHit( IHandle handle, PointD location, out double distance ) {
       PointD _csl = Canvas.WorldToView( location );
-      PointD _csm = Canvas.WorldToView( PointD.From( handle.Location ) );
+      PointD _csm = Canvas.WorldToView( handle.Location.ToPointD() );
       HandleType t = handle.Type;
       t &= HandleType.OffsetMask;
       if ( ( t & HandleType.OffsetEast ) == HandleType.OffsetEast ) {
@@ -1203,7 +1203,7 @@ namespace zaldaNia.Canvas.Input {
     /// </summary>
     protected virtual bool IsHandleHitCoarse( IHandle handle, PointD location, out double distance ) {
       PointD _csl = Canvas.WorldToView( location );
-      PointD _csm = Canvas.WorldToView( PointD.From( handle.Location ) );
+      PointD _csm = Canvas.WorldToView( handle.Location.ToPointD() );
       double _diameter = Canvas != null ? Canvas.HitTestRadius + 3 : 6;
       double _height = _diameter;
       HandleType t = handle.Type;
@@ -1273,7 +1273,7 @@ namespace zaldaNia.Canvas.Input {
     public virtual IHandle AddHandle( IMutablePoint p ) {
       // The point serves as both the location and the target of the handle; a null cursor is
       // passed as is.
-      HandleImpl _handle = HandleImpl.Create( p, p, null, HandleType.Default );
+      PointHandle _handle = PointHandle.Create( p, p, null, HandleType.Default );
       AddHandle( _handle );
       return _handle;
     }
@@ -1289,7 +1289,7 @@ namespace zaldaNia.Canvas.Input {
     /// <seealso cref="AddHandle(IMutablePoint)"/>
     /// <seealso cref="AddHandle(IHandle)"/>
     public IHandle AddHandle( IMutablePoint p, Cursor cursor, HandleType handleType ) {
-      HandleImpl _handle = HandleImpl.Create( p, p, cursor, handleType );
+      PointHandle _handle = PointHandle.Create( p, p, cursor, handleType );
       AddHandle( _handle);
       return _handle;
     }

@@ -697,7 +697,7 @@ namespace zaldaNia.Canvas.Input
       if (!Installed || !Enabled) {
         throw new InvalidOperationException("Cannot start move in uninstalled or disabled mode!");
       }
-      Reset();
+      RaiseReset();
       // Reset runs first, so the mode is back at its start state before it checks whether it may
       // stop and take over.
       if (!CanStop()) {
