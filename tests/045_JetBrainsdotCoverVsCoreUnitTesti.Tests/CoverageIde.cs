@@ -69,7 +69,7 @@ namespace JetBrains.dotCover.Vs.Core.UnitTesting.Tests
         .Register(Settings).Register(new NoSolution()).Register(new HostInfo("dotCover", "dotCoverTests", 1, false))
         .Register(new HostCommandLine(FileSystemPath.Parse(TestContext.CurrentContext.TestDirectory), commandLine))
         .Register(new JetBrains.Application.Threading.ShellLocks()).Register(new SettingsSchema()).Register(LicensedEntity).Register(Mock.Of<ILightContainer>()).Register(Mock.Of<IWorkspaceContainersFactory>())
-        .Register(Mock.Of<IWorkspacesRegistry>());
+        .Register(Mock.Of<IWorkspacesRegistry>()).Register(new JetBrains.VsIntegration.Util.RawVsServiceProvider(Mock.Of<IServiceProvider>()));
       Shell.ComposeAll();
 
       WorkspaceController.Setup(c => c.BindToWorkspaceAsync(It.IsAny<IWorkspaceFactory<IWorkspace>>())).Returns(Task.FromResult(0));

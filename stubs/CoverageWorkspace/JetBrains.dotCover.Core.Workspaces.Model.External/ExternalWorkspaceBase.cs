@@ -31,6 +31,7 @@ namespace JetBrains.dotCover.Core.Workspaces.Model.External
       IWorkspaceHostLauncher hostLauncher, IWorkspaceCommunicationExceptionHandlerFactory communicationExceptionHandlerFactory,
       IThreading threading)
     {
+      SynchronizedLifetime = new JetBrains.Util.Threading.SynchronizedLifetime(lifetime);
       hostLauncher.LaunchWorkspaceHost(lifetime, false, HostInitializationTimeout, out _, out var servicesBaseAddress, out var workspaceId);
       myContainer = new Container(lifetime, workspaceId, servicesBaseAddress, contextComponents, parentContainer, communicationExceptionHandlerFactory);
     }
@@ -41,6 +42,7 @@ namespace JetBrains.dotCover.Core.Workspaces.Model.External
       IEnumerable<IServiceDescriptor> serviceDescriptors, IWorkspaceCommunicationExceptionHandlerFactory communicationExceptionHandlerFactory,
       IThreading threading)
     {
+      SynchronizedLifetime = new JetBrains.Util.Threading.SynchronizedLifetime(lifetime);
       myContainer = new Container(lifetime, workspaceId, workspaceHostServicesBaseAddress, contextComponents, parentContainer, communicationExceptionHandlerFactory);
     }
 
@@ -50,6 +52,8 @@ namespace JetBrains.dotCover.Core.Workspaces.Model.External
     public IProperty<ILightContainer> SnapshotContainer { get; } = new Property<ILightContainer>("ExternalWorkspace.SnapshotContainer");
 
     public T GetComponent<T>() where T : class => myContainer.GetComponent<T>();
+
+    public JetBrains.Util.Threading.SynchronizedLifetime SynchronizedLifetime { get; }
 
     private sealed class Container : ILightContainer
     {

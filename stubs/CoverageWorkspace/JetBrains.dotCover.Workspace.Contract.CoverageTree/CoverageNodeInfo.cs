@@ -19,6 +19,9 @@ namespace JetBrains.dotCover.Workspace.Contract.CoverageTree
     public CoverageNodeId Id { get; }
     public CoverageNodeKind Kind { get; }
     public string Name { get; }
+
+    /// <summary>The name shown for the node: its own name, without its container's.</summary>
+    public string ShortPresentableName => Name;
     public int CoveredStatements { get; }
     public int TotalStatements { get; }
 

@@ -9,6 +9,14 @@ namespace JetBrains.dotCover.Workspace.Contract.CoverageTree
     Assembly,
     Namespace,
     Type,
-    Member
+    Member,
+    /// <summary>The statements of a method that are its own, not its nested functions'.</summary>
+    OwnCoverage,
+    AnonymousMethod,
+    Property,
+    Event,
+    /// <summary>The solution's projects and folders, where the tree follows the solution's structure.</summary>
+    Project,
+    SolutionFolder
   }
 }

@@ -14,6 +14,7 @@ namespace JetBrains.dotCover.Workspace.Local
     public LocalWorkspace(Lifetime lifetime, IComponentContainer shellContainer, IEnumerable<object> contextComponents)
     {
       SnapshotContainer = new Property<ILightContainer>(lifetime, "LocalWorkspace.SnapshotContainer");
+      SynchronizedLifetime = new JetBrains.Util.Threading.SynchronizedLifetime(lifetime);
       var container = new ComponentContainer(lifetime, "Workspace").ChainTo(shellContainer);
       foreach (var component in contextComponents)
         container.Register(component);
@@ -36,5 +37,7 @@ namespace JetBrains.dotCover.Workspace.Local
     public IProperty<ILightContainer> SnapshotContainer { get; }
 
     public T GetComponent<T>() where T : class => WorkspaceContainer.GetComponent<T>();
+
+    public JetBrains.Util.Threading.SynchronizedLifetime SynchronizedLifetime { get; }
   }
 }

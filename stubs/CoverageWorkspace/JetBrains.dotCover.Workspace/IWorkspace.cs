@@ -12,5 +12,8 @@ namespace JetBrains.dotCover.Workspace
     IProperty<ILightContainer> SnapshotContainer { get; }
 
     T GetComponent<T>() where T : class;
+
+    /// <summary>The workspace's lifetime, whose end waits for the work running within it.</summary>
+    JetBrains.Util.Threading.SynchronizedLifetime SynchronizedLifetime { get; }
   }
 }

@@ -25,6 +25,13 @@ namespace JetBrains.Common.Util.ViewModel
       CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
     }
 
+    /// <summary>Lets the action change the list, then tells the views what changed.</summary>
+    public void ChangeCollection(Action<IList<T>> change, NotifyCollectionChangedEventArgs args)
+    {
+      change(myList);
+      CollectionChanged?.Invoke(this, args);
+    }
+
     public int Count => myList.Count;
 
     public T this[int index] => myList[index];

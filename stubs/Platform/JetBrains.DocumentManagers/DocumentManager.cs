@@ -42,6 +42,16 @@ namespace JetBrains.DocumentManagers
         return myProjectFiles.TryGetValue(document, out var projectFile) ? projectFile : null;
     }
 
+    /// <summary>The path of the file the document was opened from; null for a document of no file.</summary>
+    public FileSystemPath TryGetDocumentFilePath(IDocument document)
+    {
+      lock (myDocuments)
+        foreach (var pair in myDocuments)
+          if (pair.Value == document)
+            return FileSystemPath.Parse(pair.Key);
+      return null;
+    }
+
     public IDocument GetOrCreateDocument(FileSystemPath path)
     {
       lock (myDocuments)

@@ -14,6 +14,12 @@ namespace JetBrains.MelbeTra.Feature.Services.Navigation.ContextNavigation
       Execute = execute;
     }
 
+    /// <summary>A navigation with its description and its shortcut's text, if any.</summary>
+    public ContextNavigation(string text, IconId icon, NavigationActionGroup group, Action execute, string description, string shortcut)
+      : this(text, icon, group, execute)
+    {
+    }
+
     public string Text { get; }
 
     public IconId Icon { get; }

@@ -3,5 +3,7 @@ namespace JetBrains.MelbeTra.UnitTestFramework
 {
   public interface IUnitTestSessionRepository
   {
+    /// <summary>The open session of the id; null when none is.</summary>
+    IUnitTestSession Get(string sessionId);
   }
 }

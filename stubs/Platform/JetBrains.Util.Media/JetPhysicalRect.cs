@@ -15,5 +15,11 @@ namespace JetBrains.Util.Media
     public int Y { get; }
     public int Width { get; }
     public int Height { get; }
+
+    public System.Windows.Point TopLeft => new System.Windows.Point(X, Y);
+
+    public int Right => X + Width;
+
+    public int Bottom => Y + Height;
   }
 }

@@ -6,5 +6,7 @@ namespace JetBrains.Util
   public static class CollectionNullOrEmptyEx
   {
     public static bool IsNullOrEmpty<T>(this ICollection<T> items) => items == null || items.Count == 0;
+
+    public static bool IsNullOrEmpty<T>(this IEnumerable<T> items) => items == null || !System.Linq.Enumerable.Any(items);
   }
 }

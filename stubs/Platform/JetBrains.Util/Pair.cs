@@ -13,6 +13,9 @@ namespace JetBrains.Util
 
     public TSecond Second { get; }
 
+    /// <summary>Whether neither value is given, as in a pair not found.</summary>
+    public bool IsEmpty() => Equals(First, default(TFirst)) && Equals(Second, default(TSecond));
+
     public void Deconstruct(out TFirst first, out TSecond second)
     {
       first = First;

@@ -60,6 +60,10 @@ namespace JetBrains.Util
   /// <summary>Whether the range lies within the other.</summary>
   public bool ContainedIn(ref TextRange other) => other.StartOffset <= StartOffset && EndOffset <= other.EndOffset;
 
+  public bool ContainedIn(TextRange other) => ContainedIn(ref other);
+
+  public TextRange Intersect(TextRange other) => Intersect(ref other);
+
   /// <summary>The part that the ranges share (an empty range at the later start when they share none).</summary>
   public TextRange Intersect(ref TextRange other)
   {

@@ -15,6 +15,15 @@ namespace JetBrains.UI.Extensions
       return textBlock;
     }
 
+    /// <summary>The text block takes the WPF font's family, size, style and weight.</summary>
+    public static void ApplyTo(this JetBrains.Application.UI.Components.Fonts.AvalonFont font, TextBlock textBlock)
+    {
+      textBlock.FontFamily = font.FontFamily;
+      textBlock.FontSize = font.Size;
+      textBlock.FontStyle = font.Style;
+      textBlock.FontWeight = font.Weight;
+    }
+
     /// <summary>The text block takes the font's family, size and style.</summary>
     public static void ApplyTo(this JetFont font, TextBlock textBlock)
     {

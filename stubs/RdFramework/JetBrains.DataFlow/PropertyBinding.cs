@@ -10,6 +10,9 @@ namespace JetBrains.DataFlow
     /// <summary>A property bound to nothing: it keeps its default value.</summary>
     public static IProperty<T> Null<T>() => new Property<T>(Lifetime.Eternal, "PropertyBinding.Null");
 
+    /// <summary>A property bound to nothing that is true.</summary>
+    public static IProperty<bool> True => new Property<bool>(Lifetime.Eternal, "PropertyBinding.True", true);
+
     /// <summary>A property that is true while the source's value is null, now and on each change while the lifetime lives.</summary>
     public static IProperty<bool> CreateIsNull<T>(IProperty<T> source, Lifetime lifetime) where T : class
     {

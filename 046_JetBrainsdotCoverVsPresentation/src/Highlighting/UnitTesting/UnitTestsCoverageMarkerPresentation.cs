@@ -63,7 +63,7 @@ namespace JetBrains.dotCover.Vs.Presentation.Highlighting.UnitTesting
       myLogger = logger;
       myDocumentFileName = documentFileName;
       myStartLineNumber = startLineNumber;
-      myStatementsCoverageInfo = statementsCoverageInfo.AsList();
+      myStatementsCoverageInfo = statementsCoverageInfo.ToList();
       myCoveringTestsViewer = coveringTestsViewer;
       myColorsProvider = colorsProvider;
       myTooltipBuilder = tooltipBuilder;

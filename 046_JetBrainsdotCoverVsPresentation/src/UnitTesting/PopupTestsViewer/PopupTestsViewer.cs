@@ -20,7 +20,6 @@ using JetBrains.ProjectModel;
 using JetBrains.PsiFeatures.UIInteractive.Core.StackTraces;
 using JetBrains.MelbeTra.UnitTestFramework;
 using JetBrains.MelbeTra.UnitTestFramework.Session;
-using JetBrains.UI.PopupLayout;
 using JetBrains.Util;
 using JetBrains.Util.Logging;
 using Form = System.Windows.Forms.Form;

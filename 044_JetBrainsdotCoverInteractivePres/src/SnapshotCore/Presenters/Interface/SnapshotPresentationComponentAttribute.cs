@@ -16,5 +16,10 @@ namespace JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Presenters.In
     /// </summary>
     public SnapshotPresentationComponentAttribute()
     { }
+
+    /// <summary>
+    /// Whether the component is made for workspaces of this process too, not only for those of a remote server's.
+    /// </summary>
+    public bool SupportsLocalWorkspaces { get; set; } = true;
   }
 }

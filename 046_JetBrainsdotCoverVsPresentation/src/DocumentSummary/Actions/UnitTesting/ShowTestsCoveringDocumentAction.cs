@@ -20,6 +20,7 @@ using JetBrains.dotCover.Ide.Core.DocumentsMarkup.Model.Interface.UnitTesting;
 using JetBrains.dotCover.Vs.Presentation.UnitTesting.PopupTestsViewer.ViewModels;
 using JetBrains.dotCover.Vs.Presentation.UnitTesting.ReverseCoverage;
 using JetBrains.dotCover.Vs.Presentation.UnitTesting.ReverseCoverage.CoveringTestsViewer;
+using JetBrains.MelbeTra.Daemon;
 using JetBrains.MelbeTra.Psi.Files;
 using JetBrains.MelbeTra.UnitTestFramework;
 using JetBrains.MelbeTra.UnitTestFramework.Session;
@@ -83,7 +84,7 @@ namespace JetBrains.dotCover.Vs.Presentation.DocumentSummary.Actions.UnitTesting
                 delegate(Lifetime lt, ICollection<Pair<IUnitTestElement, IUnitTestSession>> testsSink)
                 {
                     return CollectTestsCoveringStatements(lt, statementCoverageDetailsList, testsSink, shellLocks);
-                }, popupWindowContext: popupWindowContextSource);
+                }, null, popupWindowContextSource);
         }
 
         private static Task CollectTestsCoveringStatements(

@@ -1,6 +1,7 @@
 using JetBrains.Application.DataContext;
 using JetBrains.Application.UI.Actions;
 using JetBrains.Application.UI.ActionsRevised.Menu;
+using JetBrains.Application.UI.PopupLayout;
 using static JetBrains.Application.UI.Icons.CommonThemedIcons.CommonThemedIcons;
 using JetBrains.dotCover.Vs.Presentation.UnitTesting.PopupTestsViewer.DataContext;
 using JetBrains.MelbeTra.UnitTestFramework;

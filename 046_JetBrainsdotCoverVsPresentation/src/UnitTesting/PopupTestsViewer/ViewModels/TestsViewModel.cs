@@ -26,7 +26,6 @@ using JetBrains.PsiFeatures.UIInteractive.Core.StackTraces;
 using JetBrains.MelbeTra.UnitTestFramework;
 using JetBrains.MelbeTra.UnitTestFramework.Criteria;
 using JetBrains.MelbeTra.UnitTestFramework.Session;
-using JetBrains.MelbeTra.UnitTestFramework.UI;
 using JetBrains.Text;
 using JetBrains.Threading;
 using JetBrains.UI;

@@ -7,6 +7,9 @@ using JetBrains.DataFlow;
 using JetBrains.UI;
 using JetBrains.UI.Controls;
 using JetBrains.UI.CrossFramework;
+using JetBrains.UI.CrossFramework.WPF;
+using JetBrains.UI.SrcView.Controls;
+using JetBrains.Util.NetFX.Interop.GraphicsContainers;
 using JetBrains.Util;
 using Framework = System.Windows;
 using WinForms = System.Windows.Forms;
@@ -20,6 +23,24 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.PopupTestsViewer.Views
   internal class PopupForm : OwnedForm, IConstrainableControl
   {
     private readonly JetElementHost myContentContainer;
+
+    /// <summary>
+    /// A pop-up owned by the window given that shows the view model's view; Escape closes it, and it
+    /// closes when the lifetime ends.
+    /// </summary>
+    public PopupForm(Lifetime lifetime, object viewModel, WinForms.IWin32Window owner,
+      JetBrains.Application.UI.Components.Theming.IColorThemeManager colorThemeManager)
+      : base(owner)
+    {
+      var presenter = new ContentPresenterWithNotifications(lifetime) {Content = viewModel};
+      WantsResize = presenter.WantsResize;
+      presenter.EscapePressed.Advise(lifetime, Close);
+      myContentContainer = new JetElementHost(presenter) {Dock = WinForms.DockStyle.Fill};
+      FormBorderStyle = WinForms.FormBorderStyle.None;
+      ShowInTaskbar = false;
+      Controls.Add(myContentContainer);
+      lifetime.OnTermination(Close);
+    }
 
     public bool AutoActivate { get; set; }
 
@@ -58,7 +79,7 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.PopupTestsViewer.Views
       protected override void OnKeyDown(KeyEventArgs e)
       {
         base.OnKeyDown(e);
-        if (e.Key == Key.Escape) EscapePressed.Fire();
+        if (e.Key == System.Windows.Input.Key.Escape) EscapePressed.Fire();
       }
 
       public ISimpleSignal WantsResize { get; private set; }

@@ -11,8 +11,7 @@ using JetBrains.DataFlow;
 using JetBrains.dotCover.Vs.Presentation.UnitTesting.PopupTestsViewer.ViewModels;
 using JetBrains.UI.Controls.Misc;
 using JetBrains.UI.Extensions;
-using Anchoring = JetBrains.UI.Anchoring;
-using Anchoring2D = JetBrains.UI.Anchoring2D;
+using Anchoring = JetBrains.Application.UI.PopupLayout.Anchoring;
 
 namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.PopupTestsViewer.Views;
 

@@ -16,13 +16,11 @@ using JetBrains.dotCover.Core.Workspaces.Model.Interface;
 using JetBrains.dotCover.Interactive.Presentation.CoverageTree.Actions;
 using JetBrains.dotCover.Interactive.Presentation.CoverageTree.Presenters.Interface;
 using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Presenters.Interface;
-using JetBrains.dotCover.Shared.CoverageTree;
 using JetBrains.dotCover.Vs.Presentation.UnitTesting.PopupTestsViewer.ViewModels;
 using JetBrains.dotCover.Vs.Presentation.UnitTesting.ReverseCoverage.CoveringTestsViewer;
 using JetBrains.dotCover.Workspace;
 using JetBrains.dotCover.Workspace.Contract.CoverageTree;
 using JetBrains.dotCover.Workspace.Contract.CoverageTreeReverseCoverage;
-using JetBrains.dotCover.Workspace.Contract.UnitTesting;
 using JetBrains.MelbeTra.TaskRunnerFramework;
 using JetBrains.MelbeTra.UnitTestFramework;
 using JetBrains.MelbeTra.UnitTestFramework.Elements;
@@ -150,7 +148,7 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.ReverseCoverage.Actions
     /// <summary>
     /// Maps a node kind to the caption shown in the viewer; returns null for any other kind.
     /// </summary>
-    private static CoveredEntityInfo GetCoveredEntityInfo(NodeInfo coverageNodeInfo)
+    private static CoveredEntityInfo GetCoveredEntityInfo(CoverageNodeInfo coverageNodeInfo)
     {
       if (coverageNodeInfo.Kind.IsFunction)
       {

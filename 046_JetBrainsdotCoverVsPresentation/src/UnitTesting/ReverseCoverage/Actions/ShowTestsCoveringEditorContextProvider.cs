@@ -193,7 +193,7 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.ReverseCoverage.Actions
     VsShortcuts = new[] {"Control+Alt+K T", "Control+Alt+K Control+Alt+T"},
     IdeaShortcuts = new[] { "Control+Alt+K T", "Control+Alt+K Control+Alt+T" })]
   public class ShowTestsCoveringEditorContextAction : ContextNavigationActionBase<ShowTestsCoveringEditorContextProvider>, 
-    JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu.INeedMainThreadToUpdateAction,
+    INeedMainThreadToUpdateAction,
     IInsertLast<CoverageExplorerActionGroup>,
     IInsertAfter<VsCodeWindow2ActionGroup, UnitTestContextMenuActionGroup>,
     IInsertLast<ContextNavigateOpenInGroup>

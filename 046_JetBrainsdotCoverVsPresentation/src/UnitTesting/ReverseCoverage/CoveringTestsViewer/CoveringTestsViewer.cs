@@ -119,7 +119,7 @@ public class CoveringTestsViewer
         [CanBeNull] CoveredEntityInfo coveredEntity, int totalTestsCount, int failedTestsCount, int outdatedTestsCount)
     {
         RichText resultCaption;
-        var boldStyle = new TextStyle {FontStyle = System.Drawing.FontStyle.Bold};
+        var boldStyle = new TextStyle {FontStyle = JetFontStyles.Bold};
         if (coveredEntity == null)
         {
             resultCaption = new RichText("Code is ");
@@ -182,7 +182,7 @@ public class CoveringTestsViewer
     /// </summary>
     private static RichText BuildTestsCountString(int count)
     {
-        var richText = new RichText(count.ToString(), new TextStyle {FontStyle = System.Drawing.FontStyle.Bold});
+        var richText = new RichText(count.ToString(), new TextStyle {FontStyle = JetFontStyles.Bold});
         richText.Append($" test{(count == 1 ? "" : "s")}", TextStyle.Default);
         return richText;
     }

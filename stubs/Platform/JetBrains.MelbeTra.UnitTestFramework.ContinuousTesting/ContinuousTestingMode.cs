@@ -1,0 +1,18 @@
+// Stand-in for the unit test framework's way continuous testing runs the tests of a session (all, the new and outdated, with coverage, ...).
+namespace JetBrains.MelbeTra.UnitTestFramework.ContinuousTesting
+{
+  public sealed class ContinuousTestingMode
+  {
+    public ContinuousTestingMode(string id, string presentableName)
+    {
+      Id = id;
+      PresentableName = presentableName;
+    }
+
+    public string Id { get; }
+
+    public string PresentableName { get; }
+
+    public override string ToString() => PresentableName;
+  }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the unit test framework's evaluator of criteria over the tests (a component).
+namespace JetBrains.MelbeTra.UnitTestFramework
+{
+  public interface IUnitTestElementCriterionEvaluator
+  {
+  }
+}
