@@ -172,12 +172,12 @@ namespace zaldaNia.Canvas.Input {
 		readonly Model.IObservableCollection<SnapResult> results;
 		IInputModeContext inputModeContext;
 		bool visualizeSnapResults;
-		readonly Support.FilteredCollection<SnapResult> filteredResults;
+		readonly Support.FilteredCollectionView<SnapResult> filteredResults;
 		EventHandler<SnapSearchEventArgs> snapSearchingHandler;
 		EventHandler<EventArgs> cleanedUpHandler;
 		EventHandler<EventArgs> initializedHandler;
 		EventHandler<EventArgs> initializingHandler;
-		IList<SnapResult> currentResults = Support.EmptyList<SnapResult>.Instance;
+		IList<SnapResult> currentResults = new SnapResult[0];
 		bool isInitializing;
 		public
  event EventHandler<SnapSearchEventArgs> SnapSearching
@@ -222,7 +222,7 @@ namespace zaldaNia.Canvas.Input {
 		public SnapContext() : base()
 		{
 			results = new Model.DefaultCollectionModel<SnapResult>(); 
-			filteredResults = new Support.FilteredCollection<SnapResult>(SnapResults, IsResultVisible);
+			filteredResults = new Support.FilteredCollectionView<SnapResult>(SnapResults, IsResultVisible);
 			// Both fields are assigned before this setter runs, because it calls PredicateChanged
 			// on filteredResults.
 			VisualizeSnapResults = true;
@@ -263,7 +263,7 @@ namespace zaldaNia.Canvas.Input {
 		void Reset()
 		{
 			results.Clear();
-			currentResults = Support.EmptyList<SnapResult>.Instance;
+			currentResults = new SnapResult[0];
 			CleanUp();
 			// CleanedUp fires while IsInitialized is still true and inputModeContext is still set,
 			// so handlers can still read the context.
@@ -317,7 +317,7 @@ namespace zaldaNia.Canvas.Input {
 		}
 		public virtual void ClearSnapResults()
 		{
-			currentResults = Support.EmptyList<SnapResult>.Instance;
+			currentResults = new SnapResult[0];
 			results.Clear();
 		}
 		public virtual SnapState HandleMove(PointD newLocation)
@@ -349,7 +349,7 @@ namespace zaldaNia.Canvas.Input {
 
 				return snapState;
 			} else {
-				currentResults = Support.EmptyList<SnapResult>.Instance;
+				currentResults = new SnapResult[0];
 
 				return new SnapState(newLocation);
 			}
@@ -437,7 +437,7 @@ namespace zaldaNia.Canvas.Input {
 		internal static SnapContext FindHandler([CanBeNull] SnapContext snapContext, [CanBeNull] IInputModeContext context)
 		{
 			var handler =
-				snapContext ?? (context == null ? null : Support.Extensions.LookupExtensions.Get<SnapContext>(context));
+				snapContext ?? (context == null ? null : context.Lookup(typeof(SnapContext)) as SnapContext);
 
 			// A disabled or missing handler is replaced by VoidInstance, so callers never receive
 			// null.
