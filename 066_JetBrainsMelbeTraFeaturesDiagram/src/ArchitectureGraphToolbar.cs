@@ -1,6 +1,5 @@
 using JetBrains.Diagramming.Actions;
 using JetBrains.MelbeTra.Features.Diagramming.Architecture.Actions;
-using JetBrains.UI.ActionsRevised;
 
 namespace JetBrains.MelbeTra.Features.Diagramming 
 {

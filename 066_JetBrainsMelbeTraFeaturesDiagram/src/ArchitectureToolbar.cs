@@ -1,4 +1,3 @@
-using JetBrains.UI.ActionsRevised;
 
 namespace JetBrains.MelbeTra.Features.Diagramming {
     [ActionGroup("ArchitectureToolbar", ActionGroupInsertStyles.TopLevelBeforeFirstNonTopLevel, Id = 4078, Text = "ArchitectureToolbar")]

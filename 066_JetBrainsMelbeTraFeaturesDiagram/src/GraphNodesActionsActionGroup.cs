@@ -1,5 +1,4 @@
 using JetBrains.MelbeTra.Features.Diagramming.Architecture.Actions;
-using JetBrains.UI.ActionsRevised;
 
 namespace JetBrains.MelbeTra.Features.Diagramming {
     [ActionGroup("GraphNodesActions", ActionGroupInsertStyles.TopLevelBeforeFirstNonTopLevel, Id = 3076, Text = "Selection")]

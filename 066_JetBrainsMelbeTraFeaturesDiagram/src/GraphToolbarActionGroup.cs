@@ -1,7 +1,6 @@
 using JetBrains.Diagramming.Actions;
 using JetBrains.MelbeTra.Features.Diagramming.Architecture.Actions;
 using JetBrains.MelbeTra.Resources.Shell;
-using JetBrains.UI.ActionsRevised;
 
 namespace JetBrains.MelbeTra.Features.Diagramming {
     /// <summary>

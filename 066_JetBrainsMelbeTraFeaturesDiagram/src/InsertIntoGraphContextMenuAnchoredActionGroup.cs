@@ -2,7 +2,6 @@ using JetBrains.MelbeTra.Feature.Services.resources;
 using JetBrains.MelbeTra.Features.Diagramming.Architecture.Actions;
 using JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics;
 using JetBrains.MelbeTra.Features.Diagramming.Types.Actions;
-using JetBrains.UI.ActionsRevised;
 
 namespace JetBrains.MelbeTra.Features.Diagramming {
     [ActionGroup("InsertInto.GraphContextMenu.Anchored.")]

@@ -1,4 +1,3 @@
-using JetBrains.UI.ActionsRevised;
 using JetBrains.MelbeTra.Feature.Services.resources;
 using JetBrains.MelbeTra.Resources;
 

@@ -2,7 +2,6 @@ using JetBrains.Application.BuildScript.Application.Zones;
 using JetBrains.MelbeTra.Feature.Services;
 using JetBrains.MelbeTra.Feature.Services.resources;
 using JetBrains.MelbeTra.Features.Inspections.AnalyzeReferences;
-using JetBrains.UI.ActionsRevised;
 
 namespace JetBrains.MelbeTra.Features.Diagramming {
     /// <summary>

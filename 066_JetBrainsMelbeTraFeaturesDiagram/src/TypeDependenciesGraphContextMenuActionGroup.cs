@@ -1,6 +1,5 @@
 using JetBrains.MelbeTra.Feature.Services.resources;
 using JetBrains.MelbeTra.Features.Diagramming.Types.Actions;
-using JetBrains.UI.ActionsRevised;
 
 namespace JetBrains.MelbeTra.Features.Diagramming {
     [ActionGroup("TypeDependenciesGraphContextMenu")]

@@ -1,6 +1,5 @@
 using JetBrains.Diagramming.Actions;
 using JetBrains.MelbeTra.Features.Diagramming.Types.Actions;
-using JetBrains.UI.ActionsRevised;
 
 namespace JetBrains.MelbeTra.Features.Diagramming {
     [ActionGroup("TypesDependenciesGraphToolbar", ActionGroupInsertStyles.TopLevelBeforeFirstNonTopLevel, Id = 4076, Text = "TypesDependenciesGraphToolbar")]

@@ -11,7 +11,6 @@ using zaldaNia.Canvas.Geometry;
 using zaldaNia.Layout;
 using zaldaNia.Support.Extensions;
 using zaldaNia.jalsaTro.UI.Model;
-using JetBrains.ActionManagement;
 using JetBrains.Annotations;
 using JetBrains.Application;
 using JetBrains.Application.DataContext;

@@ -1,13 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
-using JetBrains.ActionManagement;
 using JetBrains.Application.DataContext;
 using JetBrains.Diagramming.DefaultImpl;
 using JetBrains.ProjectModel;
 using JetBrains.ProjectModel.DataContext;
 using JetBrains.MelbeTra.Features.Diagramming.Architecture.Graph;
 using JetBrains.MelbeTra.Features.Diagramming.Architecture.Util;
-using JetBrains.UI.ActionsRevised;
 using JetBrains.Util;
 
 namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Actions

@@ -1,9 +1,7 @@
-using JetBrains.ActionManagement;
 using JetBrains.Diagramming.DefaultImpl;
 using JetBrains.MelbeTra.Features.Diagramming.Architecture.Graph;
 using JetBrains.Application.DataContext;
 using JetBrains.Diagramming.Resources;
-using JetBrains.UI.ActionsRevised;
 
 namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Actions
 {

@@ -1,14 +1,12 @@
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
-using JetBrains.ActionManagement;
 using JetBrains.Application.DataContext;
 using JetBrains.ProjectModel;
 using JetBrains.ProjectModel.DataContext;
 using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams;
 using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams.Loading;
 using JetBrains.MelbeTra.Resources.Shell;
-using JetBrains.UI.ActionsRevised;
 using JetBrains.Util;
 
 namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Actions

@@ -1,11 +1,9 @@
 using System.Windows.Forms;
-using JetBrains.ActionManagement;
 using JetBrains.Application.DataContext;
 using JetBrains.ProjectModel.DataContext;
 using JetBrains.Diagramming.Resources;
 using JetBrains.MelbeTra.Features.Diagramming.Architecture.Graph;
 using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams.Loading;
-using JetBrains.UI.ActionsRevised;
 using JetBrains.Util;
 using JetBrains.Diagramming.DefaultImpl;
 

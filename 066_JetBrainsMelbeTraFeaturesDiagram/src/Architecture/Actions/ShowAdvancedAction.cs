@@ -1,9 +1,7 @@
-using JetBrains.ActionManagement;
 using JetBrains.Application.DataContext;
 using JetBrains.Diagramming.Resources;
 using JetBrains.MelbeTra.Features.Diagramming.Architecture.Graph;
 using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams.Graph;
-using JetBrains.UI.ActionsRevised;
 using JetBrains.Diagramming.DefaultImpl;
 
 namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Actions

@@ -1,11 +1,9 @@
 using System.Linq;
-using JetBrains.ActionManagement;
 using JetBrains.Application.DataContext;
 using JetBrains.ProjectModel;
 using JetBrains.ProjectModel.DataContext;
 using JetBrains.MelbeTra.Features.Diagramming.Architecture.Graph;
 using JetBrains.MelbeTra.Features.Diagramming.Architecture.Util;
-using JetBrains.UI.ActionsRevised;
 using JetBrains.Util;
 using JetBrains.Diagramming.DefaultImpl;
 

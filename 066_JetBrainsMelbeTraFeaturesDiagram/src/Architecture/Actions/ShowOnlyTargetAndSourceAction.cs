@@ -1,8 +1,6 @@
-using JetBrains.ActionManagement;
 using JetBrains.Application.DataContext;
 using JetBrains.ProjectModel.DataContext;
 using JetBrains.MelbeTra.Features.Diagramming.Architecture.Graph;
-using JetBrains.UI.ActionsRevised;
 using JetBrains.UI.Diagramming.API;
 using JetBrains.Util;
 using JetBrains.Diagramming.DefaultImpl;

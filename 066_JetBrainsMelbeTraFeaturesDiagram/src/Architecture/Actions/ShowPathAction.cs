@@ -1,9 +1,7 @@
-using JetBrains.ActionManagement;
 using JetBrains.Application.DataContext;
 using JetBrains.ProjectModel.DataContext;
 using JetBrains.MelbeTra.Features.Diagramming.Architecture.Graph;
 using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams;
-using JetBrains.UI.ActionsRevised;
 using JetBrains.Diagramming.DefaultImpl;
 using System.Linq;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using JetBrains.ActionManagement;
 using JetBrains.Application.DataContext;
 using JetBrains.ProjectModel;
 using JetBrains.ProjectModel.DataContext;
@@ -10,7 +9,6 @@ using JetBrains.MelbeTra.Feature.Services.Actions;
 using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams.Loading;
 using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams.Utils;
 using JetBrains.MelbeTra.Resources.Shell;
-using JetBrains.UI.ActionsRevised;
 using JetBrains.Util;
 
 namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Actions

@@ -1,10 +1,8 @@
-using JetBrains.ActionManagement;
 using JetBrains.Application.DataContext;
 using JetBrains.ProjectModel;
 using JetBrains.ProjectModel.DataContext;
 using JetBrains.MelbeTra.Features.Diagramming.Architecture.Graph;
 using JetBrains.MelbeTra.Features.Diagramming.Architecture.Util;
-using JetBrains.UI.ActionsRevised;
 using System.Linq;
 using JetBrains.Diagramming.DefaultImpl;
 

@@ -1,10 +1,8 @@
-using JetBrains.ActionManagement;
 using JetBrains.Application.DataContext;
 using JetBrains.Diagramming.DefaultImpl;
 using JetBrains.ProjectModel;
 using JetBrains.ProjectModel.DataContext;
 using JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams.Graph;
-using JetBrains.UI.ActionsRevised;
 using System.Linq;
 using zaldaNia.jalsaTro.UI.Model;
 

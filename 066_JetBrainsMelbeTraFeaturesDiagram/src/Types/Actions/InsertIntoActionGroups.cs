@@ -1,7 +1,6 @@
 using JetBrains.MelbeTra.Feature.Services.Menu;
 using JetBrains.MelbeTra.Features.Inspections.Actions;
 using JetBrains.MelbeTra.Features.Navigation.resources;
-using JetBrains.UI.ActionsRevised;
 
 namespace JetBrains.MelbeTra.Features.Diagramming.Types.Actions
 {

@@ -1,5 +1,4 @@
 using JetBrains.MelbeTra.Features.Inspections.Actions;
-using JetBrains.UI.ActionsRevised;
 
 namespace JetBrains.MelbeTra.Features.Diagramming.Types.Actions
 {

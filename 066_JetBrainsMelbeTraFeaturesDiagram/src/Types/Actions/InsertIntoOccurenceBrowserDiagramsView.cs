@@ -1,5 +1,4 @@
 using JetBrains.MelbeTra.Features.Navigation.resources;
-using JetBrains.UI.ActionsRevised;
 
 namespace JetBrains.MelbeTra.Features.Diagramming.Types.Actions
 {

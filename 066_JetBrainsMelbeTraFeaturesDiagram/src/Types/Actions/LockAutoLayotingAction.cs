@@ -1,7 +1,5 @@
-using JetBrains.ActionManagement;
 using JetBrains.Application.DataContext;
 using JetBrains.Diagramming.DefaultImpl;
-using JetBrains.UI.ActionsRevised;
 
 namespace JetBrains.MelbeTra.Features.Diagramming.Types.Actions
 {

@@ -2,8 +2,6 @@ using JetBrains.Application.DataContext;
 using JetBrains.ProjectModel.DataContext;
 using JetBrains.UI.Resources;
 using JetBrains.Diagramming.DefaultImpl;
-using JetBrains.ActionManagement;
-using JetBrains.UI.ActionsRevised;
 
 namespace JetBrains.MelbeTra.Features.Diagramming.Types.Actions
 {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using JetBrains.ActionManagement;
 using JetBrains.ProjectModel;
 using JetBrains.ProjectModel.Model2.Assemblies.Interfaces;
-using JetBrains.UI.ActionsRevised;
 using JetBrains.UI.Icons;
 using JetBrains.Application.DataContext;
 using JetBrains.ProjectModel.DataContext;

@@ -1,7 +1,5 @@
 using JetBrains.MelbeTra.Feature.Services.Diagrams;
-using JetBrains.UI.ActionsRevised;
 using JetBrains.UI.Resources;
-using JetBrains.ActionManagement;
 
 namespace JetBrains.MelbeTra.Features.Diagramming.Types.Actions
 {

@@ -7,10 +7,8 @@ using JetBrains.MelbeTra.Feature.Services.Diagrams;
 using JetBrains.MelbeTra.Feature.Services.Navigation.Descriptors;
 using JetBrains.MelbeTra.Feature.Services.Resources;
 using JetBrains.MelbeTra.Psi;
-using JetBrains.UI.ActionsRevised;
 using JetBrains.UI.TreeView;
 using JetBrains.Util;
-using JetBrains.ActionManagement;
 
 namespace JetBrains.MelbeTra.Features.Diagramming.Types.Actions
 {

@@ -1,4 +1,3 @@
-using JetBrains.ActionManagement;
 using JetBrains.Application.DataContext;
 using JetBrains.Diagramming.DefaultImpl;
 using JetBrains.ProjectModel;
@@ -6,7 +5,6 @@ using JetBrains.ProjectModel.DataContext;
 using JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams.Graph;
 using JetBrains.MelbeTra.Psi;
 using JetBrains.MelbeTra.Psi.DataContext;
-using JetBrains.UI.ActionsRevised;
 using System.Linq;
 using JetBrains.Util;
 

@@ -1,7 +1,5 @@
 using JetBrains.MelbeTra.Feature.Services.Diagrams;
 using JetBrains.MelbeTra.Features.Diagramming.Resources;
-using JetBrains.UI.ActionsRevised;
-using JetBrains.ActionManagement;
 
 namespace JetBrains.MelbeTra.Features.Diagramming.Types.Actions
 {

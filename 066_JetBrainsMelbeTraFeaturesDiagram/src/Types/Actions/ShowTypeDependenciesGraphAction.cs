@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using JetBrains.ActionManagement;
 using JetBrains.Application.DataContext;
 using JetBrains.ProjectModel;
 using JetBrains.ProjectModel.DataContext;
@@ -14,7 +13,6 @@ using JetBrains.MelbeTra.Psi;
 using JetBrains.MelbeTra.Psi.DataContext;
 using JetBrains.MelbeTra.Psi.Files;
 using JetBrains.MelbeTra.Psi.Tree;
-using JetBrains.UI.ActionsRevised;
 using JetBrains.UI.Diagramming.API;
 using JetBrains.Util;
 

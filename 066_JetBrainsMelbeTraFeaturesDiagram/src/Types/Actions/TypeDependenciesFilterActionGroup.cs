@@ -1,4 +1,3 @@
-using JetBrains.UI.ActionsRevised;
 using JetBrains.UI.Resources;
 
 namespace JetBrains.MelbeTra.Features.Diagramming.Types.Actions

@@ -1,7 +1,5 @@
 using JetBrains.Application.DataContext;
 using JetBrains.MelbeTra.Feature.Services.Diagrams;
-using JetBrains.UI.ActionsRevised;
-using JetBrains.ActionManagement;
 using JetBrains.Diagramming.DefaultImpl;
 
 namespace JetBrains.MelbeTra.Features.Diagramming.Types.Actions

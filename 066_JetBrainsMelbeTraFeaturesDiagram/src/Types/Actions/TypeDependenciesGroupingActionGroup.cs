@@ -1,10 +1,8 @@
-using JetBrains.ActionManagement;
 using JetBrains.Application.DataContext;
 using JetBrains.Diagramming.DefaultImpl;
 using JetBrains.Diagramming.DiagramsAPI.GraphGrouping;
 using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams.Loading;
 using JetBrains.MelbeTra.Features.Diagramming.Resources;
-using JetBrains.UI.ActionsRevised;
 using JetBrains.UI.Resources.SpecialThemedIcons;
 
 namespace JetBrains.MelbeTra.Features.Diagramming.Types.Actions

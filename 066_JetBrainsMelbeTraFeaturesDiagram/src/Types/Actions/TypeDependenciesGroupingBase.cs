@@ -1,8 +1,6 @@
 using JetBrains.Application.DataContext;
 using JetBrains.Diagramming.DefaultImpl;
 using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams.Loading;
-using JetBrains.UI.ActionsRevised;
-using JetBrains.ActionManagement;
 
 namespace JetBrains.MelbeTra.Features.Diagramming.Types.Actions
 {
