@@ -53,6 +53,30 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Tests
       }
     }
 
+    /// <summary>Grouped by the folders on the disk, the projects of the folder "src" below the solution's share its group, and
+    /// the project in the solution's own folder stays at the top.</summary>
+    [Test]
+    public void DiagramGroupedByFileStructureGroupsProjectsByTheirFolderBelowTheSolutions()
+    {
+      using (var ide = new DiagramSolution())
+      {
+        var src = ide.AddSolutionFolder("Src");
+        var app = ide.AddProject("App", src, "src");
+        var core = ide.AddProject("Core", src, "src");
+        var build = ide.AddProject("Build", src, ".");
+        ide.AddReference(app, core);
+        var manager = ide.Solution.GetComponent<IArchitectureGraphManager>();
+
+        var view = manager.GetViewModel(manager.BuildFromSolution(ide.Solution),
+          new GraphInputSettings(new[] {app, core, build}, true, ArchitectureGroupings.FileStructure, false, false));
+
+        var folder = view.GroupNodes.Single();
+        Assert.That(folder.Name, Is.EqualTo("src"));
+        Assert.That(folder.NestedElements.Cast<IDiagramGraphNode>().Select(node => node.Name), Is.EquivalentTo(new[] {"App", "Core"}));
+        Assert.That(view.GetImmediateParent(view.Nodes.Single(node => node.Name == "Build")), Is.Null);
+      }
+    }
+
     /// <summary>A diagram saved before App stopped referring to Core and Web, referring to Core, came: bound to the solution
     /// again, its reference of App is one to remove, and Web and its reference are new.</summary>
     [Test]

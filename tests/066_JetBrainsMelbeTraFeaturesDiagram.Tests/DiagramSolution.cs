@@ -46,11 +46,12 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Tests
     public IProject AddSolutionFolder(string name) =>
       Add(new ProjectImpl(ProjectDescriptor.CreateByProjectName(Guid.NewGuid(), new SolutionFolderProjectProperties(new List<Guid>()), null, name), Container));
 
-    /// <summary>A C# project of a file in its own folder of the solution's folder, in the solution folder given.</summary>
-    public IProject AddProject(string name, IProject solutionFolder) =>
+    /// <summary>A C# project of a file in its own folder of the solution's folder (or in the folder given), in the solution
+    /// folder given.</summary>
+    public IProject AddProject(string name, IProject solutionFolder, string directory = null) =>
       Add(new ProjectInSolutionFolder(ProjectDescriptor.CreateByProjectFile(Guid.NewGuid(), new JetBrains.ProjectModel.Properties.CSharp.CSharpProjectProperties(
           new List<Guid>(), null, null), new ProjectPointer(solutionFolder),
-        new ProjectFileDescriptor(Folder.Combine(name).Combine(name + ".csproj"), null)), Container));
+        new ProjectFileDescriptor(Folder.Combine(directory ?? name).Combine(name + ".csproj"), null)), Container));
 
     /// <summary>The project refers to the other one.</summary>
     public void AddReference(IProject project, IProject referenced) =>
