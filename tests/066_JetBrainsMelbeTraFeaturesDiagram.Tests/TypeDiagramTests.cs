@@ -62,5 +62,25 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Tests
         Assert.That(graph.GroupingDepth, Is.EqualTo(3));
       }
     }
+
+    /// <summary>Grouped by project structure, compiled types stand in the group of their assembly.</summary>
+    [Test]
+    public void TypeDiagramGroupedByProjectStructureGroupsCompiledTypesByAssembly()
+    {
+      using (var ide = new DiagramSolution())
+      {
+        var elements = ide.Solution.GetComponent<CompiledTypeElements>();
+        var types = new[] {typeof(Shop.Orders.Order), typeof(Shop.Catalog.Product)}.Select(elements.GetTypeElement).ToList();
+
+        TypesDependenciesGraph graph;
+        using (JetBrains.Application.Threading.ReadLockCookie.Create())
+          graph = ide.Solution.GetComponent<TypeDependenciesDiagramManager>().BuildTypesDiagramGraph(types, NullProgressIndicator.Instance);
+        ide.Shell.GetComponents<GraphGroupingManager>().Single().GroupGraph(graph, ArchitectureGroupings.ProjectStructure);
+
+        var assembly = graph.GroupNodes.Single();
+        Assert.That(assembly.Name, Is.EqualTo(GetType().Assembly.GetName().Name));
+        Assert.That(assembly.NestedElements.Select(node => node.Name), Is.EquivalentTo(new[] {"Order", "Product"}));
+      }
+    }
   }
 }
