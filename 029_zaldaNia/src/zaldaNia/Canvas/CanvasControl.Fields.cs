@@ -195,6 +195,21 @@ namespace zaldaNia.Canvas
     }
 
     /// <summary>
+    /// Creates an element that shows the given template, placed at the given location; null
+    /// without a template.
+    /// </summary>
+    public static FrameworkElement CreateTemplateElement(DataTemplate template, PointD location)
+    {
+      if (template == null)
+      {
+        return null;
+      }
+      var presenter = new System.Windows.Controls.ContentPresenter { ContentTemplate = template };
+      SetElementBounds(presenter, new Rect(location.X, location.Y, 0, 0));
+      return presenter;
+    }
+
+    /// <summary>
     /// Sets the rectangle, in the coordinates of its parent, that a child element of the canvas is
     /// arranged in.
     /// </summary>

@@ -373,7 +373,7 @@ namespace zaldaNia.Canvas.Drawing
 			public override bool IsHit(PointD p, ICanvasContext ctx) {
 				if(pen != null) {
 					Update();
-					return path.IsOnStroke(p, ctx.HitTestRadius);
+					return path.OutlineContains(p, ctx.HitTestRadius);
 				}
 				return false;
 			}
@@ -495,7 +495,7 @@ namespace zaldaNia.Canvas.Drawing
 
 			public override void Paint(DrawingContext g, IPaintContext ctx) {
 				if(ctx.Canvas != null) {
-					PointD locInView = ctx.WorldToView(PointD.From(this.location));
+					PointD locInView = ctx.WorldToView(this.location.ToPointD());
 					// The location is taken into view coordinates and drawn under the view
 					// transform. Width and height are therefore view units, and the marker keeps
 					// its screen size at any zoom.
@@ -673,7 +673,7 @@ namespace zaldaNia.Canvas.Drawing
 				Update();
 				// The tolerance is 3 divided by zoom, which stays a constant three view units at
 				// any zoom level.
-				return path.IsOnStroke(p, 3d/ctx.Zoom);
+				return path.OutlineContains(p, 3d/ctx.Zoom);
 			}
 
 			public override bool IsInBox(RectD box, ICanvasContext ctx) {
@@ -781,11 +781,11 @@ namespace zaldaNia.Canvas.Drawing
 					// Points are converted to view coordinates here, and the view transform is
 					// pushed before drawing. The pen thickness is therefore applied in view units
 					// and does not scale with zoom.
-					PointD p = ctx.WorldToView(PointD.From(points[0]));
+					PointD p = ctx.WorldToView(points[0].ToPointD());
 					gc.BeginFigure(p.ToWindowsPoint(), false, false);
 					for(int i = 1; i < count; ++i) {
 						IPoint point = points[i];
-						PointD p2 = ctx.WorldToView(PointD.From(point));
+						PointD p2 = ctx.WorldToView(point.ToPointD());
 						gc.LineTo(p2.ToWindowsPoint(), true, true);
 					}
 				}
@@ -1358,7 +1358,7 @@ namespace zaldaNia.Canvas.Drawing
 			public override bool IsHit(PointD p, ICanvasContext ctx) {
 				// The stroke is hit within half the pen thickness plus the hit radius. A filled
 				// interior is then tested with a tolerance of half a view unit.
-				if(pen != null && xpath.IsOnStroke(p, pen.Thickness*0.5 + ctx.HitTestRadius)) {
+				if(pen != null && xpath.OutlineContains(p, pen.Thickness*0.5 + ctx.HitTestRadius)) {
 					return true;
 				}
 				return brush != null && xpath.Contains(p, 0.5 / ctx.Zoom);

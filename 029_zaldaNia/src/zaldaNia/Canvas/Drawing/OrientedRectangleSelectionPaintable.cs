@@ -153,7 +153,7 @@ namespace zaldaNia.Canvas.Drawing {
 
 			public Visual CreateVisual(IPaintContext ctx) {
 				CanvasLayer container = new CanvasLayer();
-				FrameworkElement rectangle = CanvasControl.CreatePresenter(_template, new PointD(0, 0));
+				FrameworkElement rectangle = CanvasControl.CreateTemplateElement(_template, new PointD(0, 0));
 				if (rectangle != null) {
 					container.Children.Add(rectangle);
 					return UpdateVisual(ctx, container);

@@ -40,7 +40,7 @@ namespace zaldaNia.Canvas.Model
         get { return owner.canvas; }
       }
 
-      public IInputMode InputMode
+      public IInputMode ParentInputMode
       {
         get { return null; }
       }
@@ -70,7 +70,7 @@ namespace zaldaNia.Canvas.Model
         get { return inputMode.Canvas; }
       }
 
-      public IInputMode InputMode
+      public IInputMode ParentInputMode
       {
         get { return inputMode; }
       }

@@ -354,7 +354,7 @@ namespace zaldaNia.Canvas.Model
                 get { return parent.canvas; }
             }
 
-            public IInputMode Owner
+            public IInputMode ParentInputMode
             {
                 get { return null; }
             }
@@ -382,7 +382,7 @@ namespace zaldaNia.Canvas.Model
                 get { return inputMode.Canvas; }
             }
 
-            public IInputMode Owner
+            public IInputMode ParentInputMode
             {
                 get { return inputMode; }
             }
