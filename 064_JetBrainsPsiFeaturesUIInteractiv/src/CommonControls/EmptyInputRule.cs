@@ -1,6 +1,7 @@
 using System.Globalization;
 using System.Windows.Controls;
 using JetBrains.MelbeTra.Psi.Naming.Impl;
+using JetBrains.Util.Extension;
 
 namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.CommonControls
 {

@@ -1,4 +1,5 @@
 using JetBrains.Application.BuildScript.Application.Zones;
+using JetBrains.Application.Threading;
 using JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.CommonControls;
 using JetBrains.Rider.Model.Refactorings;
 using System.Windows;

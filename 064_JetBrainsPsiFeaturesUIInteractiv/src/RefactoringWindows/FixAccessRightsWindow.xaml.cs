@@ -1,15 +1,11 @@
-using JetBrains.ActionManagement;
 using JetBrains.Application.UI.Automation;
 using JetBrains.Application.UI.Components;
 using JetBrains.Application.UI.Components.Theming;
 using JetBrains.ProjectModel;
 using JetBrains.ProjectModel.DataContext;
-using JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.CommonControls.Binding;
 using JetBrains.Rider.Model.Refactorings;
 using JetBrains.MelbeTra.Feature.Services.Refactorings;
-using JetBrains.MelbeTra.Feature.Services.Refactorings.Specific.MakeElementMorePublic;
 using JetBrains.MelbeTra.Psi;
-using JetBrains.MelbeTra.Psi.ExpectedTypes;
 using JetBrains.Util;
 using JetBrains.Util.Extension;
 

@@ -7,6 +7,7 @@ using JetBrains.DataFlow;
 using JetBrains.Rider.Model.Refactorings;
 using JetBrains.UI.SrcView.Automation;
 using JetBrains.Util;
+using ValidationResult = System.Windows.Controls.ValidationResult;
 
 namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.RefactoringWindows
 {

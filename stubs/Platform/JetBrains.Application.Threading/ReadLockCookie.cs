@@ -16,6 +16,19 @@ namespace JetBrains.Application.Threading
         action();
     }
 
+    /// <summary>Runs the action under the shell's read lock; what it throws is logged, not thrown on.</summary>
+    public static void GuardedExecute(Action action)
+    {
+      try
+      {
+        Execute(action);
+      }
+      catch (Exception exception)
+      {
+        JetBrains.Util.Logging.Logger.LogException(exception);
+      }
+    }
+
     /// <summary>The function's result, made under the shell's read lock.</summary>
     public static T Execute<T>(Func<T> function)
     {

@@ -44,6 +44,9 @@ namespace JetBrains.Util
 
     public string NameWithoutExtension => System.IO.Path.GetFileNameWithoutExtension(Name);
 
+    /// <summary>The name's extension without its dot; empty for none.</summary>
+    public string ExtensionNoDot => System.IO.Path.GetExtension(Name).TrimStart('.');
+
     /// <summary>Equal when the names are, with either separator.</summary>
     public override bool Equals(object obj) => obj is RelativePath other && Normalized == other.Normalized;
 

@@ -9,5 +9,10 @@ namespace JetBrains.UI.Theming.Helpers
     public static void Apply(Window window)
     {
     }
+
+    /// <summary>The element takes the system's default theme (the theming is the host's: nothing changes here).</summary>
+    public static void Apply(FrameworkElement element)
+    {
+    }
   }
 }
