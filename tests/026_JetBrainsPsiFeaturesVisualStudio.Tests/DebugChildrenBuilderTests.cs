@@ -26,7 +26,9 @@ namespace JetBrains.PsiFeatures.VisualStudio.SinceVs16.Tests
 {
   /// <summary>Visual Studio 2019 and later with its text controls and debugger, as the host's environment.</summary>
   public interface IVisualStudio2019Zone : IZone, IRequire<ISinceVs16FrontEnvZone>, IRequire<PsiFeaturesImplZone>,
-    IRequire<IVsTextControlsZone>, IRequire<IRdFrameworkZone>, IRequire<IVsDebuggerZone>
+    IRequire<IVsTextControlsZone>, IRequire<IRdFrameworkZone>, IRequire<IVsDebuggerZone>,
+    IRequire<IDE.Debugger.IDebuggerZone>, IRequire<MelbeTra.Feature.Services.Navigation.NavigationZone>,
+    IRequire<Platform.VisualStudio.SinceVs10.Zones.ISinceVs10FrontEnvZone>
   {
   }
 
@@ -42,13 +44,13 @@ namespace JetBrains.PsiFeatures.VisualStudio.SinceVs16.Tests
       var locks = new ShellLocks();
       var folder = Path.Combine(Path.GetTempPath(), "026-shell-" + Path.GetRandomFileName());
       Directory.CreateDirectory(folder);
+      lifetime.Lifetime.OnTermination(() => Directory.Delete(folder, true));
       foreach (var type in new[] {typeof(SinceVs16AsyncDebugChildrenBuilder), typeof(SyncEvaluator), typeof(VsDebuggerSettings), typeof(JustVs10.Debugger.VsDebuggerInternalWrapperJustVs10)})
         File.Copy(type.Assembly.Location, Path.Combine(folder, Path.GetFileName(type.Assembly.Location)));
       var catalog = ComponentCatalog.Create(FileSystemPath.Parse(folder), null, typeof(IVisualStudio2019Zone));
       var container = new ComponentContainer(lifetime.Lifetime, "Shell").RegisterCatalog<ShellComponentAttribute>(new ShellPartCatalogSet(catalog))
         .Register(locks).Register(new SettingsStore()).Register(new RawVsServiceProvider(new ServiceProvider()))
         .Register(new RdShell(new LocalProtocolStub(locks), new IRdConfigurator[0]));
-      container.Compose();
       Shell.Start(container);
       Assert.That(Shell.Instance.GetComponent<SyncEvaluator>().ChildrenBuilder, Is.InstanceOf<SinceVs16AsyncDebugChildrenBuilder>());
 

@@ -47,6 +47,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.SinceVs16.Tests
       var visualStudio = new FeatureService();
       var folder = Path.Combine(Path.GetTempPath(), "026-solution-" + Path.GetRandomFileName());
       Directory.CreateDirectory(folder);
+      solution.Lifetime.OnTermination(() => Directory.Delete(folder, true));
       File.Copy(typeof(VsGlobalFeatureStateSinceVs16).Assembly.Location, Path.Combine(folder, Path.GetFileName(typeof(VsGlobalFeatureStateSinceVs16).Assembly.Location)));
       var catalog = ComponentCatalog.Create(FileSystemPath.Parse(folder), null, typeof(IVisualStudio2019Zone));
       var container = new ComponentContainer(solution.Lifetime, "Solution").RegisterCatalog<SolutionComponentAttribute>(new ShellPartCatalogSet(catalog))

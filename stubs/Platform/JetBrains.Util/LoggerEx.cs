@@ -21,6 +21,9 @@ namespace JetBrains.Util
 
     public static void Error(this ILogger logger, Exception exception, string message) => logger.Log(LoggingLevel.ERROR, message, exception);
 
+    public static void Error(this ILogger logger, Exception exception, string format, params object[] args) =>
+      logger.Log(LoggingLevel.ERROR, string.Format(format, args), exception);
+
     public static void LogException(this ILogger logger, LoggingLevel level, Exception exception, ExceptionOrigin origin) => logger.Log(level, origin + ": " + exception.Message, exception);
 
     /// <summary>Logs the exception as an error with its message.</summary>

@@ -60,9 +60,11 @@ namespace JetBrains.Util
       return string.Format(format, args);
     }
 
-    /// <summary>The text in double quotes when it holds a space or a quote, else as it is.</summary>
+    /// <summary>The text in double quotes when it holds a space or a quote, else as it is; "null" for none.</summary>
     public static string QuoteIfNeeded(this string text)
     {
+      if (text == null)
+        return "null";
       if (text.IndexOf(' ') < 0 && text.IndexOf('\t') < 0 && text.IndexOf('"') < 0)
         return text;
       return "\"" + text.Replace("\"", "\\\"") + "\"";

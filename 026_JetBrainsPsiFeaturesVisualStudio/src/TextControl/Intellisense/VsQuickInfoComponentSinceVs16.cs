@@ -13,7 +13,6 @@ using JetBrains.Lifetimes;
 using JetBrains.Platform.VisualStudio.SinceVs10.DocumentModel;
 using JetBrains.ProjectModel;
 using JetBrains.PsiFeatures.VisualStudio.SinceVs10.TextControl.Intellisense;
-using JetBrains.PsiFeatures.VisualStudio.SinceVs14.TextControl.Intellisense;
 using JetBrains.PsiFeatures.VisualStudio.SinceVs15.TextControl.Intellisense;
 using JetBrains.MelbeTra.Feature.Services;
 using JetBrains.Reflection;
@@ -22,7 +21,6 @@ using JetBrains.TextControl.DocumentMarkup;
 using JetBrains.UI.RichText;
 using JetBrains.Util;
 using JetBrains.VsIntegration.TextControl;
-using JetBrains.VsIntegration.Utils;
 using JetBrains.Util.Special;
 
 namespace JetBrains.PsiFeatures.VisualStudio.SinceVs16.TextControl.Intellisense
