@@ -15,6 +15,8 @@ namespace JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu
     /// <summary>Put first among the parent's entries.</summary>
     First = 32,
     /// <summary>Put with the group that it names, before it.</summary>
-    BeforeWith = 64
+    BeforeWith = 64,
+    /// <summary>A group of its own, not put in a parent.</summary>
+    Standalone = 128
   }
 }

@@ -1,0 +1,13 @@
+// Stand-in for the commercial code editor's document of code: its properties (where taggers and providers are kept) and
+// its language.
+using ActiproSoftware.Text.Utility;
+
+namespace ActiproSoftware.Text
+{
+  public interface ICodeDocument
+  {
+    PropertyDictionary Properties { get; }
+
+    ISyntaxLanguage Language { get; }
+  }
+}
