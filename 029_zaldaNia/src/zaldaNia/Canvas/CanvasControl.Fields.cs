@@ -210,6 +210,23 @@ namespace zaldaNia.Canvas
     }
 
     /// <summary>
+    /// A visual that draws the given drawing, moved to the given location.
+    /// </summary>
+    public static ContainerVisual PrepareChildTemplate(System.Windows.Media.Drawing drawing, PointD location)
+    {
+      var visual = new DrawingVisual();
+      using (DrawingContext context = visual.RenderOpen())
+      {
+        if (drawing != null)
+        {
+          context.DrawDrawing(drawing);
+        }
+      }
+      visual.Transform = new TranslateTransform(location.X, location.Y);
+      return visual;
+    }
+
+    /// <summary>
     /// Sets the rectangle, in the coordinates of its parent, that a child element of the canvas is
     /// arranged in.
     /// </summary>

@@ -184,7 +184,7 @@ namespace zaldaNia.Canvas.Input
                 {
                     // Only turning editing off raises the base cancel event. This comes on top of
                     // the EditingCanceled event that CancelEditing raises.
-                    OnCanceled(CreateInputModeEventArgs());
+                    OnCanceled(CreateEventArgs());
                 }
             }
         }
@@ -227,7 +227,7 @@ namespace zaldaNia.Canvas.Input
             // handlers see the mode already closed.
             RemoveAdorner();
             ReleaseOwnership();
-            OnEditingCanceled(CreateInputModeEventArgs());
+            OnEditingCanceled(CreateEventArgs());
         }
 
         /// <summary>
@@ -260,7 +260,7 @@ namespace zaldaNia.Canvas.Input
             // measured, so handlers can still set the text, Location or Anchor and have them used
             // by the first layout.
             RequestOwnership();
-            OnEditingStarted(CreateInputModeEventArgs());
+            OnEditingStarted(CreateEventArgs());
             InstallAdorner();
             MeasureTextBox();
             UpdateTextBoxLayout();
@@ -334,7 +334,7 @@ namespace zaldaNia.Canvas.Input
                 // this point.
                 try
                 {
-                    Canvas.GetCanvasComponent().Focus();
+                    Canvas.GetContentHost().Focus();
                 }
                 catch
                 {
@@ -361,7 +361,7 @@ namespace zaldaNia.Canvas.Input
         {
             // TextEdited is raised while the text box is still shown and Editing is still true.
             // Stop clears the flag only afterwards.
-            OnTextEdited(CreateInputModeEventArgs());
+            OnTextEdited(CreateEventArgs());
             RemoveAdorner();
             ReleaseOwnership();
         }
@@ -558,7 +558,7 @@ namespace zaldaNia.Canvas.Input
             if (FitsWithinCanvas(new SizeD(textBoxWidth, textBoxHeight)))
             {
                 TextBox.Arrange(new Rect(0, 0, textBoxWidth, textBoxHeight));
-                CanvasControl.SetLeftTop(TextBox, new Rect(0, 0, textBoxWidth, textBoxHeight));
+                CanvasControl.SetElementBounds(TextBox, new Rect(0, 0, textBoxWidth, textBoxHeight));
                 TransformGroup renderTransform = new TransformGroup();
                 renderTransform.Children.Add(new TranslateTransform(
                                                     -textBoxWidth + Anchor.X * textBoxWidth,
@@ -580,7 +580,7 @@ namespace zaldaNia.Canvas.Input
 
                 // Sets the text box position.
                 TextBox.Arrange(rect);
-                CanvasControl.SetLeftTop(TextBox, rect);
+                CanvasControl.SetElementBounds(TextBox, rect);
                 TextBox.RenderTransform = Transform.Identity;
             }
             else
@@ -590,7 +590,7 @@ namespace zaldaNia.Canvas.Input
                 var flipToUp = AutoFlipTextBox && UpVector.Y > 0;
 
                 TextBox.Arrange(new Rect(0, 0, textBoxWidth, textBoxHeight));
-                CanvasControl.SetLeftTop(TextBox, new Rect(0, 0, textBoxWidth, textBoxHeight));
+                CanvasControl.SetElementBounds(TextBox, new Rect(0, 0, textBoxWidth, textBoxHeight));
                 // The default up vector (0, -1) gives -90 degrees, and adding 90 gives no
                 // rotation. An up vector of (0, 1) gives 90 degrees: with flipping this becomes
                 // 270 + 90 = 360, which is upright, and without flipping it becomes 180.

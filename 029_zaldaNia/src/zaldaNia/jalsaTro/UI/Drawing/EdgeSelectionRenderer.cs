@@ -141,7 +141,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
         // measure's path does not pass through them.
         foreach (IBend bend in edge.Bends)
         {
-          result += PointD.From(bend.Location);
+          result += bend.Location.ToPointD();
         }
         // The extra 3 px screen margin leaves room for the bend markers; at zoom 0.5 this is 6
         // world units.
@@ -215,7 +215,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
       {
         // A path measure, when present, supplies the exact geometry, such as curves; otherwise a
         // polyline is built.
-        IPathMeasure pathMeasure = edge.Get<IPathMeasure>();
+        IPathGeometry pathMeasure = edge.Get<IPathGeometry>();
         if (pathMeasure != null)
         {
           return pathMeasure.GetPath();
@@ -275,7 +275,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
             RenderTransform = ctx.ViewTransform;
           }
           GeometryPath path = GetCachedVisual(edge);
-          Matrix2D transform = ctx.Transform;
+          Matrix2D transform = (Matrix2D)ctx.Transform;
 
           // A null path compared with the non-null initial oldPath counts as changed, so stale
           // geometry is cleared once.
