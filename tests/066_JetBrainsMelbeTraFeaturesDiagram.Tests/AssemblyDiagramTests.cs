@@ -2,10 +2,9 @@ using System;
 using System.Linq;
 using JetBrains.Application.Components;
 using JetBrains.Application.DataContext;
-using JetBrains.Application.UI.Actions;
-using JetBrains.Application.UI.ActionsRevised.Menu;
+using JetBrains.Application.UI.ActionsRevised.Handlers;
+using JetBrains.Application.UI.ActionsRevised.Loader;
 using JetBrains.Lifetimes;
-using JetBrains.MelbeTra.Features.Diagramming.Assemblies;
 using JetBrains.MelbeTra.Feature.Services.Diagrams;
 using JetBrains.ProjectModel;
 using JetBrains.ProjectModel.Assemblies.Impl;
@@ -35,9 +34,9 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Tests
       }
     }
 
-    /// <summary>The action on this test assembly, selected in the IDE, shows in the hierarchy window the assembly's node and
-    /// one edge to a node of each assembly its metadata refers to (unresolved: the stand-ins' project model resolves no
-    /// references between assemblies).</summary>
+    /// <summary>The action, run by its id through the action system on this test assembly selected in the IDE, hands the
+    /// diagrams' viewer the assembly's node and one edge to a node of each assembly its metadata refers to (unresolved: the
+    /// stand-ins' project model resolves no references between assemblies); with no assembly selected it is not enabled.</summary>
     [Test]
     public void ShowingTheDependenciesOfASelectedAssemblyShowsAnEdgeToEachReferencedAssembly()
     {
@@ -48,12 +47,11 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Tests
         var dataContexts = new DataContexts();
         dataContexts.RegisterDataRule(Lifetime.Eternal, "Solution", ProjectModelDataConstants.SOLUTION, _ => ide.Solution);
         var context = dataContexts.Empty;
-        IExecutableAction action = new ShowAssemblyDependenciesGraphAction();
+        var action = new ActionDefs().GetActionDefById("ShowAssemblyDependenciesGraph");
 
-        Assert.That(action.Update(context, new ActionPresentation(), null), Is.False);
+        Assert.That(action.EvaluateAndExecute(null, context), Is.False);
         dataContexts.RegisterDataRule(Lifetime.Eternal, "Selection", ProjectModelDataConstants.PROJECT_MODEL_ELEMENTS, _ => new IProjectModelElement[] {assembly});
-        Assert.That(action.Update(context, new ActionPresentation(), null), Is.True);
-        action.Execute(context, null);
+        Assert.That(action.EvaluateAndExecute(null, context), Is.True);
 
         var viewer = ide.Solution.GetComponent<Viewer>();
 
