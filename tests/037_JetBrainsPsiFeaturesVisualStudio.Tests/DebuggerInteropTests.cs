@@ -46,6 +46,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
       myVisualStudio = new VisualStudio();
       var folder = Path.Combine(Path.GetTempPath(), "037-shell-" + Path.GetRandomFileName());
       Directory.CreateDirectory(folder);
+      myLifetime.Lifetime.OnTermination(() => Directory.Delete(folder, true));
       foreach (var assembly in new[] {typeof(DebuggerInterop), typeof(VsDebuggerSettings), typeof(JustVs10.Debugger.VsDebuggerInternalWrapperJustVs10)})
         File.Copy(assembly.Assembly.Location, Path.Combine(folder, Path.GetFileName(assembly.Assembly.Location)));
       var catalog = ComponentCatalog.Create(FileSystemPath.Parse(folder), null, typeof(IVisualStudioHostZone));

@@ -54,6 +54,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
     {
       var folder = Path.Combine(Path.GetTempPath(), "037-solution-" + Path.GetRandomFileName());
       Directory.CreateDirectory(folder);
+      Lifetime.OnTermination(() => Directory.Delete(folder, true));
       foreach (var assembly in new[] {typeof(DebuggerInterop), typeof(VsDebuggerSettings), typeof(JustVs10.Debugger.VsDebuggerInternalWrapperJustVs10)})
         File.Copy(assembly.Assembly.Location, Path.Combine(folder, Path.GetFileName(assembly.Assembly.Location)));
       var catalog = ComponentCatalog.Create(FileSystemPath.Parse(folder), null, hostZone);

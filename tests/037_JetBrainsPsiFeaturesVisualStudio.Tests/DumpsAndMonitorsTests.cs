@@ -32,6 +32,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
       var dump = new DirectoryInfo(Path.GetTempPath()).GetFiles("Dump-*.md").Where(file => file.LastWriteTime >= before)
         .OrderBy(file => file.LastWriteTime).Last();
       var lines = File.ReadAllLines(dump.FullName);
+      dump.Delete();
       Assert.That(lines.Where(line => line.TrimStart().StartsWith("#")), Is.EqualTo(new[]
       {
         "# Breakpoint #0 Program.cs, line 12", "##Children: ", "    # Breakpoint #0 Program.cs, line 12 (bound)", "##Children: None",
