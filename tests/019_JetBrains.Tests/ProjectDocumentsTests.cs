@@ -8,6 +8,9 @@ using JetBrains.Collections.Viewable;
 using JetBrains.DocumentManagers.Transactions;
 using JetBrains.DocumentModel;
 using JetBrains.Platform.VisualStudio.Backend.DocumentModel.Whidbey;
+using JetBrains.Platform.VisualStudio.Backend.IDE;
+using JetBrains.Platform.VisualStudio.Protocol.Backend.IDE;
+using JetBrains.DocumentManagers;
 using JetBrains.Platform.VisualStudio.Backend.ProjectDocuments;
 using JetBrains.Platform.VisualStudio.Backend.ProjectDocuments.DataContexts;
 using JetBrains.Platform.VisualStudio.Protocol.Backend.DocumentModel;
@@ -61,6 +64,33 @@ namespace VisualStudioBackend.Tests
         JetDispatcher.Run(() => !ideChange.IsCompleted, ShellEnds.Timeout);
         Assert.That(ideChange.Result, Is.Empty);
         Assert.That(project.GetSubItems().Select(item => item.Name), Is.EquivalentTo(new[] {"B.cs"}));
+      }
+    }
+
+    /// <summary>The IDE asks whether its editor of a running document shows a project's file: the backend's document of
+    /// the file does, and that of another file, with no path to fall back on, does not.</summary>
+    [Test]
+    public void TheIdeFindsWhetherItsEditorShowsAProjectFile()
+    {
+      using (var lifetime = new LifetimeDefinition())
+      using (var ends = new ShellEnds())
+      {
+        var (backend, components, _, _) = Open(lifetime.Lifetime, ends, new[] {"App"}, ("App/App.csproj", "<Project Sdk=\"Microsoft.NET.Sdk\"></Project>"),
+          ("App/A.cs", "class A {}"), ("App/B.cs", "class B {}"));
+        components.GetComponents<VsEditorManagerFrontToBackInterop>();
+        var files = backend.Solution.Projects.Single().GetSubItems().OfType<IProjectFile>().ToList();
+        var document = components.GetComponents<DocumentManager>().Single().GetOrCreateDocument(files.Single(file => file.Name == "A.cs"));
+        var id = components.GetComponents<IRunningDocuments>().Single().LockDocument(document, "IDE");
+        var editor = ends.Frontend.ActivateBindProxy<IVsEditorManagerFrontToBackInterop>(lifetime.Lifetime);
+
+        bool Shows(string name)
+        {
+          var shows = editor.TextControlMatchesProjectFileAsync(id, files.Single(file => file.Name == name).ToProjectFileSearchDescriptor(), VirtualFileSystemPath.Empty);
+          JetDispatcher.Run(() => !shows.IsCompleted, ShellEnds.Timeout);
+          return shows.Result;
+        }
+
+        Assert.That(new[] {Shows("A.cs"), Shows("B.cs")}, Is.EqualTo(new[] {true, false}));
       }
     }
 

@@ -73,12 +73,43 @@ namespace JetBrains.Application.Components
       return this;
     }
 
-    /// <summary>Creates every component but a solution's that is made on demand.</summary>
+    /// <summary>Creates every component but a solution's that is made on demand; a static method of a part that is marked
+    /// as a solution's component is a component too, called once with its parameters from the container.</summary>
     public ComponentContainer Compose()
     {
       foreach (var type in myTypes.Where(t => !IsOnDemand(t.GetCustomAttribute<JetBrains.ProjectModel.SolutionComponentAttribute>()?.Instantiation)).ToList())
         GetComponent(type);
+      foreach (var method in myTypes.SelectMany(ComponentMethods).ToList())
+      {
+        try
+        {
+          method.Invoke(null, method.GetParameters().Select(p => ResolveParameter(p, method.DeclaringType)).ToArray());
+        }
+        catch (TargetInvocationException exception)
+        {
+          throw exception.InnerException;
+        }
+      }
       return this;
+    }
+
+    /// <summary>The type's static methods that are solution's components; none when they name types that this runtime lacks
+    /// (WPF's, under Mono).</summary>
+    private static IEnumerable<MethodInfo> ComponentMethods(Type type)
+    {
+      try
+      {
+        return type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.DeclaredOnly)
+          .Where(m => m.IsDefined(typeof(JetBrains.ProjectModel.SolutionComponentAttribute), false)).ToList();
+      }
+      catch (TypeLoadException)
+      {
+        return new MethodInfo[0];
+      }
+      catch (System.IO.FileNotFoundException)
+      {
+        return new MethodInfo[0];
+      }
     }
 
     /// <summary>The objects put in and the components that are of the type (created now when they are not yet), here and

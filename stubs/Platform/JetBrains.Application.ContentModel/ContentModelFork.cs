@@ -3,6 +3,8 @@ namespace JetBrains.Application.ContentModel
 {
   public static class ContentModelFork
   {
+    public static bool IsCurrentlyForked => false;
+
     public static void AssertNotForked()
     {
     }

@@ -1,6 +1,6 @@
 // Stand-in for the IDE's manager of a solution's document transactions (the IDE's, not rebuilt): the IDE saves a
 // document after a transaction modifies it, when its project file is to be saved; no transaction runs here, so
-// nothing calls the two steps, and the IDE's save writes nothing.
+// nothing calls the two steps, nothing fires the start of a transaction, and the IDE's save writes nothing.
 using JetBrains.Application.CommandProcessing;
 using JetBrains.Application.Environment.RunsProducts;
 using JetBrains.Application.Threading;
@@ -23,6 +23,12 @@ namespace JetBrains.DocumentManagers.Transactions
                                               DocumentCommandProcessor documentCommandProcessor)
     {
     }
+
+    /// <summary>Fired when a transaction starts (an inner one too).</summary>
+    public JetBrains.DataFlow.ISimpleSignal TransactionStarted { get; } = new JetBrains.DataFlow.SimpleSignal("TransactionStarted");
+
+    /// <summary>Whether the transaction running is the outermost one.</summary>
+    public bool IsOuterCurrentTransaction => true;
 
     protected virtual void SaveDocumentAfterModification(IDocument document, bool forceSaveOpenDocuments)
     {

@@ -40,6 +40,9 @@ namespace JetBrains.ProjectModel.Search
     public IList<IProjectItem> TryFindProjectItems(IProjectFileOrFolderSearchDescriptor descriptor) =>
       TryFindProjectItem(descriptor) is IProjectItem item ? new[] {item} : new IProjectItem[0];
 
+    public IList<IProjectFile> TryFindProjectFiles(IProjectFileSearchDescriptor descriptor) =>
+      TryFindProjectFile(descriptor) is IProjectFile file ? new[] {file} : new IProjectFile[0];
+
     public IList<IProjectModelElement> TryFindProjectModelElements(IProjectModelElementSearchDescriptor descriptor) =>
       descriptor is IProjectSearchDescriptor project
         ? (TryFindProject(project) is IProject found ? new IProjectModelElement[] {found} : new IProjectModelElement[0])

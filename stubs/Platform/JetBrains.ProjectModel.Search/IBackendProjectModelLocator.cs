@@ -21,6 +21,9 @@ namespace JetBrains.ProjectModel.Search
     /// <summary>The items that the descriptor names; none when the model has no such item.</summary>
     IList<IProjectItem> TryFindProjectItems(IProjectFileOrFolderSearchDescriptor descriptor);
 
+    /// <summary>The files that the descriptor names; none when the model has no such file.</summary>
+    IList<IProjectFile> TryFindProjectFiles(IProjectFileSearchDescriptor descriptor);
+
     /// <summary>The elements that the descriptor names (a project, a file or a folder); none when the model has none.</summary>
     IList<IProjectModelElement> TryFindProjectModelElements(IProjectModelElementSearchDescriptor descriptor);
   }

@@ -8,6 +8,9 @@ namespace JetBrains.Threading
     Invariant,
 
     /// <summary>Called under the read lock.</summary>
-    NeedsRead
+    NeedsRead,
+
+    /// <summary>Called in any state of the guard.</summary>
+    Any
   }
 }
