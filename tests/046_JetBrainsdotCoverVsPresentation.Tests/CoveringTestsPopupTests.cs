@@ -1,0 +1,50 @@
+using System.Linq;
+using System.Threading.Tasks;
+using JetBrains.Application.Threading;
+using JetBrains.dotCover.Vs.Presentation.UnitTesting.PopupTestsViewer.ViewModels;
+using JetBrains.MelbeTra.UnitTestFramework;
+using JetBrains.MelbeTra.UnitTestFramework.Session;
+using JetBrains.UI.RichText;
+using JetBrains.Util;
+using Moq;
+using NUnit.Framework;
+
+namespace JetBrains.dotCover.Vs.Presentation.Tests
+{
+  [TestFixture]
+  public class CoveringTestsPopupTests
+  {
+    private static IUnitTestElement Test(string name) =>
+      Mock.Of<IUnitTestElement>(t => t.GetNamespace() == new UnitTestNamespace("App.Tests") && t.GetPresentation() == name);
+
+    [Test]
+    public void ThePopupListsTheCoveringTestsFailedFirstWithTheirSessionsAndCountsThem()
+    {
+      using var ide = new VsCoverageIde("class Calculator {}");
+      var session = Mock.Of<IUnitTestSession>(s => s.Id == "Nightly");
+      var adds = Test("AddsNumbers");
+      var divides = Test("DividesByZero");
+      var results = new Mock<IUnitTestResultManager>();
+      results.Setup(r => r.GetResult(adds, session)).Returns(new UnitTestResult(UnitTestStatus.Success, false, null));
+      results.Setup(r => r.GetResult(divides, session)).Returns(new UnitTestResult(UnitTestStatus.Failed, true, "Divided by zero"));
+      results.Setup(r => r.GetResultData(It.IsAny<IUnitTestElement>(), session))
+        .Returns(new UnitTestResultData("", new[] {"System.DivideByZeroException", " at Calculator.Divide"}));
+
+      // As the popup of a statement's covering tests makes it: the tests are gathered off the main thread.
+      var popup = new TestsViewModel(ide.Lifetime,
+        (lifetime, sink) => Task.Run(() =>
+        {
+          sink.Add(Pair.Of(adds, session));
+          sink.Add(Pair.Of(divides, session));
+        }),
+        (total, failed, outdated) => new RichText($"{total} tests, {failed} failed, {outdated} outdated"),
+        () => new JetBrains.Application.DataContext.IDataRule[0], "PopupTestsViewer.Toolbar", null, results.Object, null, null,
+        ide.Get<IShellLocks>());
+
+      VsCoverageIde.RunUntil(() => popup.Caption.Value.Text == "2 tests, 1 failed, 1 outdated");
+      Assert.That(popup.Tests.Select(t => t.Presentation.Value.Text),
+        Is.EqualTo(new[] {"App.Tests.DividesByZero [Nightly]", "App.Tests.AddsNumbers [Nightly]"}));
+      Assert.That(popup.Tests.First().ShortMessage, Is.EqualTo("Divided by zero"));
+    }
+  }
+}
