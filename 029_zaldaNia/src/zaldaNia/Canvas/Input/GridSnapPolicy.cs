@@ -101,7 +101,7 @@ namespace zaldaNia.Canvas.Input
 
             var adjustedX = false;
             double nx;
-            if (xSnapPolicy == SnapPolicy.None)
+            if (xSnapPolicy == SnapPolicy.NoSnapping)
             {
                 nx = x;
             }
@@ -157,7 +157,7 @@ namespace zaldaNia.Canvas.Input
 
             bool adjustedY;
             double ny;
-            if (ySnapPolicy == SnapPolicy.None)
+            if (ySnapPolicy == SnapPolicy.NoSnapping)
             {
                 adjustedY = false;
                 ny = y;
