@@ -1,0 +1,79 @@
+using System;
+using NUnit.Framework;
+using zaldaNia.Canvas.Geometry;
+using zaldaNia.Canvas.Geometry.Structs;
+using zaldaNia.Canvas.Model;
+using zaldaNia.jalsaTro.UI.Drawing;
+using zaldaNia.jalsaTro.UI.LabelModels;
+using zaldaNia.jalsaTro.UI.Model;
+
+namespace zaldaNia.Tests
+{
+  /// <summary>
+  /// The diagrams place a node's label inside the node with the interior label model: a label at the north east sits in
+  /// the node's top right corner, one at the center is centered on the node, whatever the node's position.
+  /// </summary>
+  public class InteriorLabelModelTests
+  {
+    [Test]
+    public void ALabelIsPlacedInsideItsNodeAtItsPosition()
+    {
+      var node = new Node(new RectD(100, 200, 80, 40));
+
+      RectD northEast = Bounds(InteriorLabelModel.NorthEast, new Label(node, new SizeD(20, 10)));
+      Assert.That(northEast.X, Is.EqualTo(160).Within(1e-9));
+      Assert.That(northEast.Y, Is.EqualTo(200).Within(1e-9));
+      Assert.That(northEast.Width, Is.EqualTo(20).Within(1e-9));
+      Assert.That(northEast.Height, Is.EqualTo(10).Within(1e-9));
+
+      RectD center = Bounds(InteriorLabelModel.Center, new Label(node, new SizeD(20, 10)));
+      Assert.That(center.CenterX, Is.EqualTo(140).Within(1e-9));
+      Assert.That(center.CenterY, Is.EqualTo(220).Within(1e-9));
+    }
+
+    // The label's box, read from its oriented layout (anchor at the lower left, upright).
+    private static RectD Bounds(ILabelModelParameter parameter, ILabel label)
+    {
+      IOrientedAnchor layout = parameter.Model.GetGeometry(parameter, label);
+      return new RectD(layout.AnchorX, layout.AnchorY - layout.Height, layout.Width, layout.Height);
+    }
+
+    private sealed class Node : INode
+    {
+      private readonly RectD layout;
+
+      public Node(RectD layout)
+      {
+        this.layout = layout;
+      }
+
+      public IRectangle Layout { get { return layout; } }
+      public INodeStyle Style { get { return null; } }
+      public IListEnumerable<IPort> Ports { get { return null; } }
+      public IListEnumerable<ILabel> Labels { get { return null; } }
+      public object Tag { get; set; }
+      public object Lookup(Type type) { return null; }
+    }
+
+    private sealed class Label : ILabel
+    {
+      private readonly INode owner;
+      private readonly SizeD size;
+
+      public Label(INode owner, SizeD size)
+      {
+        this.owner = owner;
+        this.size = size;
+      }
+
+      public IOrientedAnchor Layout { get { return null; } }
+      public ILabelStyle Style { get { return null; } }
+      public SizeD PreferredSize { get { return size; } }
+      public ILabelOwner Owner { get { return owner; } }
+      public string Text { get { return "label"; } }
+      public ILabelModelParameter LabelModelParameter { get { return null; } }
+      public object Tag { get; set; }
+      public object Lookup(Type type) { return null; }
+    }
+  }
+}
