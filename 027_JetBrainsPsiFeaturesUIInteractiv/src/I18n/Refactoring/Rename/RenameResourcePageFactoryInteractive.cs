@@ -2,7 +2,6 @@ using JetBrains.Application;
 using JetBrains.ProjectModel;
 using JetBrains.MelbeTra.Feature.Services.Refactorings;
 using JetBrains.MelbeTra.I18n.Services.Refactoring.Rename;
-using JetBrains.MelbeTra.Psi.Resx.Parsing;
 
 namespace JetBrains.PsiFeatures.UIInteractive.Features.I18n.Refactoring.Rename
 {
