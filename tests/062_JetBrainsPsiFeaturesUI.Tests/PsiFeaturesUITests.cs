@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using DevExpress.LookAndFeel;
 using DevExpress.Utils.WXPaint;
 using JetBrains.Application.DataContext;
@@ -86,6 +87,27 @@ namespace JetBrains.Psi.Features.UI.Tests
       Assert.That(ProjectFilter.IsAcceptable(Project(regular, "/src/Shared/Shared.SHPROJ")), Is.False);
       Assert.That(ProjectFilter.IsAcceptable(Project(new SolutionFolderProjectProperties(new[] { Guid.NewGuid() }), null)), Is.False);
       Assert.That(ProjectFilter.IsAcceptable(null), Is.False);
+    }
+
+    [Test]
+    public void ProjectsTreeOfASolutionHasTheSolutionAtItsRootAndItsProjectsUnderIt()
+    {
+      var regular = new UnknownProjectProperties(new[] { Guid.NewGuid() }, null, null);
+      var solution = new SolutionElement(FileSystemPath.Parse("/src/App.sln"), null, null, null, null);
+      solution.Projects.Add(Project(regular, "/src/App/App.csproj"));
+      solution.Projects.Add(Project(regular, "/src/Shared/Shared.shproj"));
+      solution.Projects.Add(Project(new SolutionFolderProjectProperties(new[] { Guid.NewGuid() }), null));
+      solution.Projects.Add(Project(regular, "/src/Tests/Tests.csproj"));
+
+      new JetBrains.Application.Threading.ShellLocks(); // the shell's locks, which the tree reads the solution under
+      var model = new SolutionProjectsModel(solution);
+      var root = (SolutionProjectsModel.ProjectNode) model.RootsUnsorted.Single();
+      Assert.That(root.Element, Is.SameAs(solution));
+      var projects = root.ChildrenUnsorted.Cast<SolutionProjectsModel.ProjectNode>().ToList();
+      Assert.That(projects.Select(node => ((IProject) node.Element).ProjectFileLocation.FullPath),
+        Is.EqualTo(new[] { "/src/App/App.csproj", "/src/Tests/Tests.csproj" }));
+      Assert.That(projects.All(node => node.Parent == root && node.ChildrenUnsorted.Count() == 0), Is.True);
+      Assert.That(root.ChildrenUnsorted, Is.SameAs(root.ChildrenUnsorted));
     }
 
     [Test]

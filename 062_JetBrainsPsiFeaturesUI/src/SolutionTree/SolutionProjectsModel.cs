@@ -3,6 +3,7 @@ namespace JetBrains.Psi.Features.UI.SolutionTree
   using System.Collections.Generic;
   using System.Linq;
   using JetBrains.Annotations;
+  using JetBrains.Application.Threading;
   using JetBrains.ProjectModel;
   using JetBrains.MelbeTra.Resources.Shell;
   using JetBrains.TreeModels;

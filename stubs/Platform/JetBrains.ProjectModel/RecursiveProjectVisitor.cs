@@ -4,6 +4,13 @@ namespace JetBrains.ProjectModel
 {
   public class RecursiveProjectVisitor
   {
+    /// <summary>Each project of the solution is visited.</summary>
+    public virtual void VisitSolution(ISolution solution)
+    {
+      foreach (var project in solution.GetAllProjects())
+        project.Accept(this);
+    }
+
     /// <summary>A project is visited as the folder at the top of its tree.</summary>
     public virtual void VisitProject(IProject project) => VisitProjectFolder(project);
 
