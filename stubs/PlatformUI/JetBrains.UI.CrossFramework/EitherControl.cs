@@ -1,5 +1,5 @@
 // Stand-in for the platform's WinForms control that holds either a WinForms control or a WPF element (the hosting is
-// the host's windows: the control only holds the element).
+// the host's windows: the control only holds the element, or has the WinForms control as its child).
 using System.Windows;
 using JetBrains.UI.CrossFramework.WPF;
 
@@ -9,6 +9,12 @@ namespace JetBrains.UI.CrossFramework
   {
     public EitherControl(UIElement element) : base(element)
     {
+    }
+
+    /// <summary>A control that holds a WinForms control.</summary>
+    public EitherControl(System.Windows.Forms.Control control) : base(null)
+    {
+      Controls.Add(control);
     }
   }
 }
