@@ -25,6 +25,7 @@ using System.Windows;
 using System.Windows.Media;
 using JetBrains.MelbeTra.Resources.Shell;
 using Key = System.Windows.Input.Key;
+using ValidationStates = JetBrains.Rider.Model.Refactorings.ValidationStates;
 
 namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.CommonControls
 {
@@ -172,19 +173,19 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.CommonContro
       myCurrentAdorners.Clear();
       switch (validationStates)
       {
-        case ValidationStates.UNACCEPTABLE:
+        case ValidationStates.validationError:
           border.BorderBrush = new SolidColorBrush(System.Windows.Media.Color.FromRgb(255, 0, 0));
           var adornerErr = new ImageAdorner(this, myError);
           myCurrentAdorners.Add(adornerErr);
           AdornerLayer.GetAdornerLayer(this).Add(adornerErr);
           return;
-        case ValidationStates.ACCEPTABLE_BUT_WARNING:
+        case ValidationStates.validationWarning:
           border.BorderBrush = new SolidColorBrush(System.Windows.Media.Color.FromRgb(255, 202, 1));
           var adornerWarn = new ImageAdorner(this, myWarning);
           myCurrentAdorners.Add(adornerWarn);
           AdornerLayer.GetAdornerLayer(this).Add(adornerWarn);
           return;
-        case ValidationStates.ACCEPTABLE:
+        case ValidationStates.validationPassed:
           border.BorderBrush = new SolidColorBrush(System.Windows.Media.Color.FromRgb(0, 0, 0));
           return;
         default:

@@ -15,6 +15,7 @@ namespace JetBrains.Application.UI.Controls.GotoByName
       FilterText = new Property<string>(lifetime, "GotoByNameModel.FilterText", "");
       Items = new ListEvents<JetBrains.Application.UI.Controls.JetPopupMenu.Detail.JetPopupMenuItem>(lifetime, "GotoByNameModel.Items");
       SelectedIndex = new Property<int>(lifetime, "GotoByNameModel.SelectedIndex", -1);
+      AutoselectFirstItem = new Property<bool>(lifetime, "GotoByNameModel.AutoselectFirstItem");
       ToolbarButtons = new ListEvents<JetBrains.Application.UI.Controls.JetPopupMenu.ToolbarItemInfo>(lifetime, "GotoByNameModel.ToolbarButtons");
     }
 
@@ -30,5 +31,8 @@ namespace JetBrains.Application.UI.Controls.GotoByName
     public IProperty<string> CaptionText { get; }
 
     public IProperty<bool> IsCheckBoxChecked { get; }
+
+    /// <summary>Whether the first item is chosen as soon as the items are there.</summary>
+    public IProperty<bool> AutoselectFirstItem { get; }
   }
 }

@@ -18,6 +18,11 @@ namespace JetBrains.Application.UI.Controls.JetPopupMenu
       myExecute = execute;
     }
 
+    /// <summary>An item whose icon is an icon of this side (an icon id; another kind is not drawn).</summary>
+    public SimpleMenuItem(string text, object icon, Action execute) : this(text, icon as IconId, execute)
+    {
+    }
+
     /// <summary>An item of the rich text, with no icon, that runs nothing.</summary>
     public SimpleMenuItem(RichText text) : this(text?.Text, null, null)
     {

@@ -1,0 +1,7 @@
+// Stand-in for the refactoring engine's view model of the move static members refactoring's page (the engine is not rebuilt): the model its view shows.
+namespace JetBrains.Rider.Model.Refactorings
+{
+  public class RdMoveStaticViewModel : JetBrains.Application.UI.UIAutomation.IAutomation
+  {
+  }
+}
