@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using zaldaNia.Canvas;
 using zaldaNia.Canvas.Model;
-using zaldaNia.Support.Utilities;
 
 namespace zaldaNia.jalsaTro.UI.Drawing
 {
@@ -14,7 +13,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
   /// If a <see cref="Comparer"/> is set, a single freshly installed canvas object is moved within its
   /// canvas object group so that the group stays ordered according to the comparer.</remarks>
   public class StyleInstaller<TItem, TVisualStyle> : ICanvasObjectInstaller<TItem> where TItem : class, IModelItem
-    where TVisualStyle : class, IItemStyle<TItem>
+    where TVisualStyle : class, IStyle<TItem>
   {
     /// <summary>
     /// By default the style's objects go into the root group, not into the group chosen by the
