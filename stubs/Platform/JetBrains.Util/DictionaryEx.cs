@@ -10,6 +10,11 @@ namespace JetBrains.Util
     public static TValue GetValueSafe<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, TValue defaultValue) =>
       dictionary.TryGetValue(key, out var value) ? value : defaultValue;
 
+    /// <summary>The same for a dictionary itself, which is also read-only's (so the call is not ambiguous beside the
+    /// read-only dictionaries' helper).</summary>
+    public static TValue GetValueSafe<TKey, TValue>(this Dictionary<TKey, TValue> dictionary, TKey key, TValue defaultValue) =>
+      dictionary.TryGetValue(key, out var value) ? value : defaultValue;
+
     /// <summary>Adds the entry (throwing when the key is there already) and removes it when the lifetime ends.</summary>
     public static void Add<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, Lifetime lifetime, TKey key, TValue value)
     {
