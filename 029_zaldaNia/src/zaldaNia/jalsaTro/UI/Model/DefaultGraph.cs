@@ -1657,7 +1657,7 @@ namespace zaldaNia.jalsaTro.UI.Model
       zaldaNia.Support.IUndoManager um = GetUndoManager();
       if (um != null)
       {
-        // Successive text changes of one label may be merged into one unit through TryReplace and
+        // Successive text changes of one label may be merged into one unit through TryMerge and
         // TryAbsorb.
         um.AddUnit(new DefaultGraph.SetLabelTextUnit(this, label, oldText));
       }
@@ -3139,7 +3139,7 @@ namespace zaldaNia.jalsaTro.UI.Model
         this.graph.SetPortLocationParameterCore(this.port, hold);
       }
 
-      public override bool TryReplace(zaldaNia.Support.IUndoUnit unit)
+      public override bool TryMerge(zaldaNia.Support.IUndoUnit unit)
       {
         DefaultGraph.SetPortLocationParameterUnit change = unit as DefaultGraph.SetPortLocationParameterUnit;
         if (change != null)
@@ -3308,7 +3308,7 @@ namespace zaldaNia.jalsaTro.UI.Model
         this.graph.SetLabelTextCore(this.label, this.newText);
       }
 
-      public override bool TryReplace(zaldaNia.Support.IUndoUnit unit)
+      public override bool TryMerge(zaldaNia.Support.IUndoUnit unit)
       {
         DefaultGraph.SetLabelTextUnit change = unit as DefaultGraph.SetLabelTextUnit;
         if (change != null)
@@ -3320,7 +3320,7 @@ namespace zaldaNia.jalsaTro.UI.Model
             return true;
           }
         }
-        return base.TryReplace(unit);
+        return base.TryMerge(unit);
       }
 
       public override bool TryAbsorb(zaldaNia.Support.IUndoUnit unit)
@@ -3336,7 +3336,7 @@ namespace zaldaNia.jalsaTro.UI.Model
             return true;
           }
         }
-        return base.TryReplace(unit);
+        return base.TryMerge(unit);
       }
     }
 
@@ -3413,7 +3413,7 @@ namespace zaldaNia.jalsaTro.UI.Model
         this.UndoCore();
       }
 
-      public override bool TryReplace(zaldaNia.Support.IUndoUnit unit)
+      public override bool TryMerge(zaldaNia.Support.IUndoUnit unit)
       {
         DefaultGraph.SetLabelPreferredSizeUnit change = unit as DefaultGraph.SetLabelPreferredSizeUnit;
         if (change != null)
@@ -3423,7 +3423,7 @@ namespace zaldaNia.jalsaTro.UI.Model
             return true;
           }
         }
-        return base.TryReplace(unit);
+        return base.TryMerge(unit);
       }
 
       public override bool TryAbsorb(zaldaNia.Support.IUndoUnit unit)
@@ -3438,7 +3438,7 @@ namespace zaldaNia.jalsaTro.UI.Model
             return true;
           }
         }
-        return base.TryReplace(unit);
+        return base.TryMerge(unit);
       }
     }
 
@@ -3470,7 +3470,7 @@ namespace zaldaNia.jalsaTro.UI.Model
         this.graph.SetLabelModelParameterCore(this.label, this.newParameter);
       }
 
-      public override bool TryReplace(zaldaNia.Support.IUndoUnit unit)
+      public override bool TryMerge(zaldaNia.Support.IUndoUnit unit)
       {
         DefaultGraph.SetLabelModelParameterUnit change = unit as DefaultGraph.SetLabelModelParameterUnit;
         if (change != null)
@@ -3483,7 +3483,7 @@ namespace zaldaNia.jalsaTro.UI.Model
             return true;
           }
         }
-        return base.TryReplace(unit);
+        return base.TryMerge(unit);
       }
 
       public override bool TryAbsorb(zaldaNia.Support.IUndoUnit unit)
@@ -3499,7 +3499,7 @@ namespace zaldaNia.jalsaTro.UI.Model
             return true;
           }
         }
-        return base.TryReplace(unit);
+        return base.TryMerge(unit);
       }
     }
 
