@@ -1,7 +1,14 @@
+using System;
 using System.Linq;
 using System.Threading.Tasks;
 using JetBrains.Application.Threading;
+using JetBrains.Application.UI.ActionsRevised.Menu;
+using JetBrains.dotCover.Interactive.Presentation.CoverageTree.Presenters.Interface;
+using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Presenters.Interface;
 using JetBrains.dotCover.Vs.Presentation.UnitTesting.PopupTestsViewer.ViewModels;
+using JetBrains.dotCover.Workspace.Contract.CoverageTree;
+using JetBrains.dotCover.Workspace;
+using JetBrains.dotCover.Workspace.Local;
 using JetBrains.MelbeTra.UnitTestFramework;
 using JetBrains.MelbeTra.UnitTestFramework.Session;
 using JetBrains.UI.RichText;
@@ -45,6 +52,24 @@ namespace JetBrains.dotCover.Vs.Presentation.Tests
       Assert.That(popup.Tests.Select(t => t.Presentation.Value.Text),
         Is.EqualTo(new[] {"App.Tests.DividesByZero [Nightly]", "App.Tests.AddsNumbers [Nightly]"}));
       Assert.That(popup.Tests.First().ShortMessage, Is.EqualTo("Divided by zero"));
+    }
+
+    [Test]
+    public void ANodesCoveringTestsAreOfferedOnlyWhereTheSnapshotHoldsCoverageByTest()
+    {
+      using var ide = new VsCoverageIde("class Calculator {}");
+      var workspace = ide.ShowSnapshot(new CoveredMember("App", "", "Calculator", "Add", new[] {true}));
+      var node = new CoverageNodeId(1);
+      ide.DataContexts.RegisterDataRule(ide.Lifetime, "Coverage tree", CoverageTreeDataConstants.ActiveNodeIdsConstant, _ => new[] {node});
+      var showCoveringTests = (IExecutableAction) Activator.CreateInstance(typeof(TestsViewModel).Assembly
+        .GetType("JetBrains.dotCover.Vs.Presentation.UnitTesting.ReverseCoverage.Actions.ShowTestsCoveringCoverageTreeNodeAction"), true);
+
+      // Outside a workspace's view there is nothing to show.
+      Assert.That(showCoveringTests.Update(ide.Context, null, () => true), Is.False);
+
+      // In the snapshot's view: this snapshot's file holds no coverage by test.
+      ide.DataContexts.RegisterDataRule(ide.Lifetime, "Workspace", WorkspaceDataConstants.ActiveWorkspaceId, _ => workspace.GetComponent<WorkspaceId>());
+      Assert.That(showCoveringTests.Update(ide.Context, null, () => true), Is.False);
     }
   }
 }

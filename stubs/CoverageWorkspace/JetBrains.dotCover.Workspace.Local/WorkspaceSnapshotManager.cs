@@ -54,6 +54,7 @@ namespace JetBrains.dotCover.Workspace.Local
         container.Register(new SnapshotReportBuilder(snapshot, myProgressTracker));
         container.Register(new SnapshotSections(snapshot, fileName));
         container.Register(new SnapshotCoverageTree(snapshot, myWorkspaceContainer.GetComponent<WorkspaceSignals>()));
+        container.Register(new SnapshotReverseCoverage());
         container.Register(new JetBrains.dotCover.Ide.Core.Highlighting.Model.SnapshotHighlightingState(mySnapshotLifetime.Lifetime, HighlightingEnabledByDefault()));
         var snapshotContainer = new ShellBasedContainer(container);
         if (myThreading == null)
