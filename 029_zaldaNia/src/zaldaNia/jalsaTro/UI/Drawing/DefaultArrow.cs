@@ -383,10 +383,10 @@ namespace zaldaNia.jalsaTro.UI.Drawing
         {
             // The template is instantiated at the origin; all placement, rotation and scaling
             // comes from the RenderTransform.
-            FrameworkElement element = CanvasControl.GetElement(this.template, PointD.Origin);
+            FrameworkElement element = CanvasControl.CreateTemplateElement(this.template, PointD.Origin);
             if (element != null)
             {
-                element.RenderTransform = new MatrixTransform { Matrix = createArrowTransform() };
+                element.RenderTransform = new MatrixTransform { Matrix = (Matrix)createArrowTransform() };
                 Shape shape = element as Shape;
                 // Only Shape elements get this arrow's brush and pen; other elements keep the
                 // colors defined in their template.
@@ -449,7 +449,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
                 if (element.RenderTransform is MatrixTransform)
                 {
                     MatrixTransform transform = (MatrixTransform)element.RenderTransform;
-                    transform.Matrix = createArrowTransform();
+                    transform.Matrix = (Matrix)createArrowTransform();
                     element.RenderTransform = transform;
                 }
                 return element;
@@ -479,7 +479,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
         /// <summary>
         /// Returns a markup extension that describes this arrow.
         /// </summary>
-        public MarkupExtension ProvideValue(ITypeDescriptorContext descriptorContext)
+        public MarkupExtension ProvideExtension(ITypeDescriptorContext descriptorContext)
         {
             // Serialization writes the arrow as its type, pen, brush, scale and crop length, not
             // as the template.

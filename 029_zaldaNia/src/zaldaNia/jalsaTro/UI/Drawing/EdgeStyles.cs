@@ -28,33 +28,6 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     IArrowStyle TargetArrow { get; }
   }
 
-  /// <summary>
-  /// An arrow at the end of an edge.
-  /// </summary>
-  public interface IArrowStyle
-  {
-    /// <summary>
-    /// Gets the length of the arrow.
-    /// </summary>
-    double Length { get; }
-
-    /// <summary>
-    /// Gets the length by which the edge path is cropped.
-    /// </summary>
-    double CropLength { get; }
-
-    /// <summary>
-    /// Creates the visual of the arrow.
-    /// </summary>
-    [NotNull]
-    VisualCreator CreateVisual(IEdge edge, bool atSource, PointD anchor, PointD direction);
-
-    /// <summary>
-    /// Gets the provider of the bounds of the arrow.
-    /// </summary>
-    [NotNull]
-    BoundsProvider GetBoundsProvider(IEdge edge, bool atSource, PointD anchor, PointD direction);
-  }
 
   /// <summary>
   /// Adjusts the path of an edge at one of its ends.
