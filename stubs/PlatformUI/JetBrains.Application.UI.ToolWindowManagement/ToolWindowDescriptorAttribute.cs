@@ -28,6 +28,9 @@ namespace JetBrains.Application.UI.ToolWindowManagement
 
     public ToolWindowType Type { get; set; }
 
+    /// <summary>Whether a window of several instances stays once its last tab is closed.</summary>
+    public bool MultiInstanceStayAfterClosingLastTab { get; set; }
+
     /// <summary>The view model of the first instance, for UI automation.</summary>
     public Type FirstInstanceAutomation { get; set; }
   }

@@ -5,6 +5,7 @@ namespace JetBrains.Application.UI.ToolWindowManagement
   {
     NotSpecified,
     DockableInMainWindowInRestOfScreen,
-    DockedInMainWindowAtRightToLeftCompletely
+    DockedInMainWindowAtRightToLeftCompletely,
+    Bottom
   }
 }
