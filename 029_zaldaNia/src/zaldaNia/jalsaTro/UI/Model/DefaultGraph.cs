@@ -445,7 +445,7 @@ namespace zaldaNia.jalsaTro.UI.Model
       foreach (INode node in Nodes)
       {
         // Node labels are included because they may extend beyond the node layout.
-        m += node.Layout;
+        m += zaldaNia.Canvas.Geometry.Structs.RectD.FromRectangle(node.Layout);
         foreach (ILabel label in node.Labels)
         {
           m += zaldaNia.Support.Extensions.OrientedRectangleExtensions.GetBounds(label.Layout);
@@ -455,12 +455,12 @@ namespace zaldaNia.jalsaTro.UI.Model
       {
         // Edges add their port locations and bend points. The stroke width and arrow geometry are
         // not taken into account.
-        m += edge.SourcePort.Location;
+        m += zaldaNia.Support.Extensions.PointExtensions.ToPointD(edge.SourcePort.Location);
         foreach (IBend bend in edge.Bends)
         {
-          m += bend.Location;
+          m += zaldaNia.Support.Extensions.PointExtensions.ToPointD(bend.Location);
         }
-        m += edge.TargetPort.Location;
+        m += zaldaNia.Support.Extensions.PointExtensions.ToPointD(edge.TargetPort.Location);
         foreach (ILabel label in edge.Labels)
         {
           m += zaldaNia.Support.Extensions.OrientedRectangleExtensions.GetBounds(label.Layout);
