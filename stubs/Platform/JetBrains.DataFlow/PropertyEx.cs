@@ -29,6 +29,10 @@ namespace JetBrains.DataFlow
       property.Value = value;
       lifetime.OnTermination(() => property.Value = before);
     }
+
+    /// <summary>As above; the change's context (who sets it) is not kept.</summary>
+    public static void SetValue<T>(this IProperty<T> property, Lifetime lifetime, T value, object context) =>
+      property.SetValue(lifetime, value);
     /// <summary>Calls the handler each time the value becomes true (now too, if it is), with a lifetime that ends when
     /// it becomes false again or the given lifetime ends.</summary>
     public static void WhenTrue(this IProperty<bool> property, Lifetime lifetime, Action<Lifetime> handler)
