@@ -23,6 +23,6 @@ namespace JetBrains.Application.Catalogs
       myTypes.Where(type => type.IsDefined(typeof(TAttribute), false)).Select(type => new PartCatalogType(type));
 
     /// <summary>The catalog of the parts that the filter takes.</summary>
-    public PartCatalog ApplyFilter(IPartCatalogFilter filter) => new PartCatalog(myTypes.Where(filter.Accepts).ToList());
+    public PartCatalog ApplyFilter(IPartCatalogFilter filter) => new PartCatalog(myTypes.Where(type => filter.IsPassing(new PartCatalogType(type))).ToList());
   }
 }

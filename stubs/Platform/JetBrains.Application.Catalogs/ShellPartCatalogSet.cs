@@ -28,7 +28,7 @@ namespace JetBrains.Application.Catalogs
 
     /// <summary>The set of the parts that every filter takes.</summary>
     internal ShellPartCatalogSet Filter(IEnumerable<JetBrains.Application.Catalogs.Filtering.IPartCatalogFilter> filters) =>
-      new ShellPartCatalogSet(myTypes.Where(type => filters.All(filter => filter.Accepts(type))).ToList());
+      new ShellPartCatalogSet(myTypes.Where(type => filters.All(filter => filter.IsPassing(new PartCatalogType(type)))).ToList());
 
     /// <summary>The concrete types that bear the attribute itself.</summary>
     public IEnumerable<Type> GetPartTypes(Type attribute) => myTypes.Where(type => !type.IsAbstract && type.IsDefined(attribute, false) && Loads(type));
