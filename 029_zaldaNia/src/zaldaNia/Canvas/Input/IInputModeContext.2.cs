@@ -1,1 +1,1 @@
-namespace zaldaNia.Canvas.Input{using zaldaNia.Support;using zaldaNia.Support.Annotations;public interface IInputModeContext:ILookupProvider{[CanBeNull]CanvasControl CanvasControl{get;}[CanBeNull]IInputMode ParentInputMode{get;}}}
+namespace zaldaNia.Canvas.Input{using zaldaNia.Support;using zaldaNia.Support.Annotations;public interface IInputModeContext:ILookupSource{[CanBeNull]CanvasControl CanvasControl{get;}[CanBeNull]IInputMode ParentInputMode{get;}}}

@@ -1,4 +1,5 @@
 using System.Reflection;
+using zaldaNia.jalsaTro.UI.Drawing;
 
 namespace zaldaNia.Graph.Styles;
 
