@@ -9,7 +9,6 @@ using JetBrains.MelbeTra.Feature.Services.Tree;
 using JetBrains.MelbeTra.Feature.Services.Tree.SectionsManagement;
 using JetBrains.ProjectModel;
 using JetBrains.Util;
-using OccurrenceSection = JetBrains.MelbeTra.Feature.Services.Tree.SectionsManagement.OccurrenceSection;
 
 namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.RefactoringWindows
 {

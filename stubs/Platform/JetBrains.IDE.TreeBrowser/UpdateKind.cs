@@ -9,6 +9,9 @@ namespace JetBrains.IDE.TreeBrowser
     FullUpdate,
 
     /// <summary>Of the table of nodes shown.</summary>
-    Table
+    Table,
+
+    /// <summary>Of the results, collected again, and of what shows them.</summary>
+    CollectAndUpdate
   }
 }

@@ -33,6 +33,12 @@ namespace JetBrains.MelbeTra.Feature.Services.Tree
 
     protected virtual int DefaultGroupingIndex { get; set; }
 
+    /// <summary>Whether the browser's view lets the root nodes collapse.</summary>
+    public bool RootNodesCollapsable { get; protected set; }
+
+    /// <summary>Whether occurrences of one place are shown as one.</summary>
+    public bool MergeOccurrences { get; protected set; }
+
     /// <summary>The sections of the results set last.</summary>
     public IList<OccurrenceSection> OccurrenceSections { get; private set; } = new List<OccurrenceSection>();
 
