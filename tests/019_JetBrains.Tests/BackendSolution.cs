@@ -38,6 +38,10 @@ using JetBrains.Application.changes;
 using JetBrains.Platform.VisualStudio.Protocol.Frontend.DocumentModel;
 using JetBrains.ProjectModel.model2.Interfaces;
 using System.Linq;
+using JetBrains.Application.Communication;
+using JetBrains.Application.Notifications;
+using JetBrains.Application.Settings;
+using JetBrains.Application.StdApplicationUI.StatusBars;
 using JetBrains.Platform.RdFramework.Actions.Backend;
 using JetBrains.Application;
 using JetBrains.Application.UI.Actions.ActionManager;
@@ -79,7 +83,8 @@ namespace VisualStudioBackend.Tests
       var shell = new ComponentContainer(lifetime, "Shell").RegisterCatalog<ShellComponentAttribute>(catalogSet).Register(locks).Register(scheduler)
         .Register(ends.Backend).Register(catalogSet).Register(fileSystemTracker).Register(new FileContentTracker())
         .Register(new AssemblyExistsService(lifetime, fileSystemTracker, false)).Register(new RunningDocuments()).Register(new DocumentChangeManager())
-        .Register(new Host()).Register(new ActionManager());
+        .Register(new Host()).Register(new ActionManager()).Register(new UserNotifications()).Register(new OpensUri()).Register(new SettingsStore())
+        .Register(new StatusBar()).Register(new JetBrainsResourceMappingAccessor());
       PublishComponent.InjectProxyToContainer<IVSDOHBackToFront>(lifetime, ends.Backend, shell);
       PublishComponent.InjectProxyToContainer<IVsDocumentWhidbeyBackToFront>(lifetime, ends.Backend, shell);
       PublishComponent.InjectProxyToContainer<IVsDocumentReadOnlyRegions>(lifetime, ends.Backend, shell);
@@ -136,6 +141,18 @@ namespace VisualStudioBackend.Tests
     /// <summary>The host's services that the project model's transactions take: they only hand them on.</summary>
     private sealed class Host : IProjectModelTransactionManager, IModuleReferenceResolveManager, IEnsureWritableHandler, ICommandProcessor
     {
+    }
+
+    /// <summary>The host's status bar: its text is not shown.</summary>
+    private sealed class StatusBar : IStatusBar
+    {
+      public void ClearText()
+      {
+      }
+
+      public void SetText(string text, bool important)
+      {
+      }
     }
 
     /// <summary>The solution's caches, kept in memory.</summary>

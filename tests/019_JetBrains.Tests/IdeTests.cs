@@ -1,5 +1,11 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using JetBrains.Application.UI.Options;
+using JetBrains.Application.UI.Options.OptionsDialog;
+using JetBrains.Lifetimes;
+using JetBrains.Platform.VisualStudio.Backend.UI.OptionPages;
+using JetBrains.UI;
 using System.Threading.Tasks;
 using JetBrains.IDE;
 using JetBrains.Platform.VisualStudio.Protocol.Frontend.Shell.Actions;
@@ -28,6 +34,24 @@ namespace VisualStudioBackend.Tests
         JetDispatcher.Run(() => !opened.IsCompleted, ShellEnds.Timeout);
 
         Assert.That(ide.Opened, Is.EqualTo(new[] {file}));
+      }
+    }
+
+    /// <summary>The page of Visual Studio's features: a check box for each setting, checked as the settings have it, each
+    /// with its explanation indented under it.</summary>
+    [Test]
+    public void TheFeaturesPageShowsTheSettingsOfVisualStudiosCommands()
+    {
+      using (var lifetime = new LifetimeDefinition())
+      {
+        var settings = new OptionsSettingsSmartContext();
+        settings.SetValue((UserInterfaceSettings s) => s.OverrideVsRefactorings, false);
+        settings.SetValue((UserInterfaceSettings s) => s.HideVsMenus, true);
+
+        var lines = new VsIntegrationOptionsPage(lifetime.Lifetime, new OptionsPageContext(), settings).Lines;
+
+        Assert.That(lines.Select(line => (line ?? "").StartsWith("[ ] ") ? "off" : (line ?? "").StartsWith("[x] ") ? "on" : (line ?? "").StartsWith("  ") ? "under" : "header"),
+          Is.EqualTo(new[] {"header", "off", "under", "under", "on", "under"}));
       }
     }
 

@@ -50,7 +50,8 @@ namespace VisualStudioBackend.Tests
         Assert.That(action.Update(contexts.Empty, new ActionPresentation(), null), Is.True);
         action.Execute(contexts.Empty, null);
         ShellEnds.WaitFor(() => ide.Dumped.Count == 1, "the IDE was not asked");
-        Assert.That(ide.Dumped[0].ProjectGuid, Is.EqualTo(guid));
+        lock (ide.Dumped)
+          Assert.That(ide.Dumped[0].ProjectGuid, Is.EqualTo(guid));
       }
     }
 

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using JetBrains.Application.Notifications;
+using JetBrains.Application.Components;
 using JetBrains.Lifetimes;
 using JetBrains.Platform.VisualStudio.Protocol.Backend.ProjectModel;
 using JetBrains.ProjectModel;
@@ -54,6 +56,29 @@ namespace VisualStudioBackend.Tests
         Assert.That(items.Keys, Is.EquivalentTo(new[] {"Program.cs", "Util", "Util/Helper.cs", "readme.txt"}));
         Assert.That(((IProjectFile) items["Util/Helper.cs"]).Properties.BuildAction, Is.EqualTo(BuildAction.COMPILE));
         Assert.That(((IProjectFile) items["readme.txt"]).Properties.BuildAction, Is.EqualTo(BuildAction.NONE));
+      }
+    }
+
+    /// <summary>A project file that can't be read is an error of the project model's load, which the user is told of with
+    /// the commands to read more and to stop reading this solution from the disk.</summary>
+    [Test]
+    public void AProjectThatFailsToLoadIsToldToTheUser()
+    {
+      var solutionFile = BackendSolution.WriteFiles(("App.sln", BackendSolution.SolutionText(("App", @"App\App.csproj", ourAppGuid))),
+        ("App/App.csproj", "<Project"));
+      using (var lifetime = new LifetimeDefinition())
+      using (var ends = new ShellEnds())
+      {
+        var backend = BackendSolution.Open(lifetime.Lifetime, ends, solutionFile);
+        var notifications = backend.Components.GetComponent<UserNotifications>();
+
+        ends.Frontend.ActivateBindProxy<IProjectModelSynchronizerFromDiskSettingsFrontToBackInterop>(lifetime.Lifetime).ProjectSynchronizationSettings.Value =
+          new ProjectSyncSettings {IsBackendCapableOfSync = true, UseVisualStudioByDefault = false};
+        JetDispatcher.Run(() => notifications.Notifications.Count == 0, ShellEnds.Timeout);
+
+        var notification = notifications.Notifications.Single();
+        Assert.That(new object[] {notification.Severity, notification.Title, notification.Commands.Count},
+          Is.EqualTo(new object[] {NotificationSeverity.ERROR, "Project load failed", 2}));
       }
     }
 

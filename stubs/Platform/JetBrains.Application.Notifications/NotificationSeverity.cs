@@ -5,6 +5,7 @@ namespace JetBrains.Application.Notifications
   public enum NotificationSeverity
   {
     INFORMATION,
-    WARNING
+    WARNING,
+    ERROR
   }
 }

@@ -26,9 +26,16 @@ namespace JetBrains.Application.Notifications
       CreateNotification(lifetime, severity, title, body, userLifetimeCommand);
 
     public UserNotification CreateNotification(Lifetime lifetime, NotificationSeverity severity, string title, string body = null,
-      UserNotificationCommand userLifetimeCommand = null)
+      UserNotificationCommand userLifetimeCommand = null) =>
+      Keep(lifetime, new UserNotification(severity, title, body, userLifetimeCommand));
+
+    /// <summary>As the notification with the commands offered.</summary>
+    public UserNotification CreateNotification(Lifetime lifetime, NotificationSeverity severity, string title, string body,
+      IList<UserNotificationCommand> commands) =>
+      Keep(lifetime, new UserNotification(severity, title, body, commands));
+
+    private UserNotification Keep(Lifetime lifetime, UserNotification notification)
     {
-      var notification = new UserNotification(severity, title, body, userLifetimeCommand);
       lock (myNotifications)
         myNotifications.Add(notification);
       lifetime.OnTermination(() =>

@@ -8,6 +8,11 @@ namespace JetBrains.ProjectModel.Resources
     {
     }
 
+    public sealed class SolutionFolder
+    {
+      public static JetBrains.UI.Icons.IconId Id { get; } = new JetBrains.UI.Icons.IconId(nameof(SolutionFolder));
+    }
+
     public sealed class Assembly
     {
       public static JetBrains.UI.Icons.IconId Id { get; } = new JetBrains.UI.Icons.IconId(nameof(Assembly));

@@ -49,6 +49,18 @@ namespace JetBrains.Threading
       Incoming.Advise(lifetime, FireIncomingDontProlongate);
     }
 
+    /// <summary>An event of the dispatcher: the action, then Outgoing, run on its thread the interval after the first
+    /// incoming firing, from whichever thread it came.</summary>
+    public GroupingEvent(Lifetime lifetime, JetDispatcher dispatcher, string name, TimeSpan interval, Action action)
+    {
+      myLifetime = lifetime;
+      myName = name;
+      myInterval = interval;
+      myAction = action;
+      mySchedule = run => System.Threading.Tasks.Task.Delay(interval).ContinueWith(_ => dispatcher.BeginInvoke(lifetime, name, run));
+      Incoming.Advise(lifetime, FireIncomingDontProlongate);
+    }
+
     /// <summary>Firing it fires the event.</summary>
     public SimpleSignal Incoming { get; } = new SimpleSignal("GroupingEvent.Incoming");
 

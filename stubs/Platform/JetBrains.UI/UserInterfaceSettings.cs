@@ -6,5 +6,10 @@ namespace JetBrains.UI
   [SettingsKey(typeof(WellKnownRootKeys.EnvironmentSettings), "User interface")]
   public class UserInterfaceSettings
   {
+    [SettingsEntry(true, "Override Visual Studio's refactorings")]
+    public bool OverrideVsRefactorings;
+
+    [SettingsEntry(false, "Hide Visual Studio's menus that the product overrides")]
+    public bool HideVsMenus;
   }
 }

@@ -3,9 +3,6 @@ using JetBrains.Application.BuildScript.Application.Zones;
 using JetBrains.Application.Help;
 using JetBrains.Application.UI.Options;
 using JetBrains.Application.UI.Options.OptionsDialog;
-using JetBrains.Application.UI.Options.OptionsPages;
-using JetBrains.Application.UI.Options.Shortcuts.OptionPages;
-using JetBrains.Application.UI.Options.UserInterface;
 using JetBrains.Application.UI.Resources.Icons;
 using JetBrains.Application.UI.Utils;
 using JetBrains.Lifetimes;
@@ -13,6 +10,7 @@ using JetBrains.Platform.VisualStudio.Backend.Resources;
 using JetBrains.ProjectModel;
 using JetBrains.IDE.UI.Options;
 using JetBrains.TextControl;
+using JetBrains.UI;
 using JetBrains.UI.RichText;
 using JetBrains.Util.RichText;
 
