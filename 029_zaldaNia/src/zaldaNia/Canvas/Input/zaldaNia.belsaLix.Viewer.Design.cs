@@ -231,14 +231,6 @@ namespace zaldaNia.Canvas.Model
     public delegate void SelectionChangedHandler<T>(object source, ItemEventArgs<T> evt);
 
 
-    /// <summary>
-    /// The returned path may be null; callers must check.
-    /// </summary>
-    public interface IGapPathProvider
-    {
-        [CanBeNull]
-        GeometryPath GetGapPath(IPaintContext canvasContext);
-    }
 
     public interface ICanvasObjectInstaller<T>
     {

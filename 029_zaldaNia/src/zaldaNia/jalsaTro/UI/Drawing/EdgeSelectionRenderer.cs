@@ -215,7 +215,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
       {
         // A path measure, when present, supplies the exact geometry, such as curves; otherwise a
         // polyline is built.
-        IPathGeometry pathMeasure = edge.Get<IPathGeometry>();
+        IPathMeasure pathMeasure = edge.Get<IPathMeasure>();
         if (pathMeasure != null)
         {
           return pathMeasure.GetPath();

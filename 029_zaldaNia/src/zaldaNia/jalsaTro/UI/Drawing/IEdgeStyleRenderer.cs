@@ -16,6 +16,6 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     /// Creates the path geometry of the given edge.
     /// </summary>
     [NotNull]
-    IPathGeometry CreatePathGeometry(IEdge edge, IEdgeStyle style);
+    IPathMeasure CreatePathMeasure(IEdge edge, IEdgeStyle style);
   }
 }

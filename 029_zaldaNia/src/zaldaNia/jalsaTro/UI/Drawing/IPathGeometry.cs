@@ -10,7 +10,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
   /// <summary>
   /// Describes the geometry of a path.
   /// </summary>
-  public interface IPathGeometry
+  public interface IPathMeasure
   {
     /// <summary>
     /// Gets the point and tangent at the given ratio of the whole path.

@@ -513,7 +513,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
       {
         // The tolerance is half the stroke width plus the hit radius, measured from the center
         // line.
-        return pen != null && path.IsInside(p, pen.Thickness * 0.5 + ctx.HitTestRadius);
+        return pen != null && path.OutlineContains(p, pen.Thickness * 0.5 + ctx.HitTestRadius);
       }
 
       public bool IsInBox(RectD b, ICanvasContext ctx)
