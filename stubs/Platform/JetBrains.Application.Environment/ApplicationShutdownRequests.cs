@@ -13,10 +13,7 @@ namespace JetBrains.Application.Environment
       Normal,
 
       /// <summary>The user asked for it.</summary>
-      UserRequest,
-
-      /// <summary>The application is to start again once it has shut down.</summary>
-      Restart
+      UserRequest
     }
 
     /// <summary>Set once the shutdown is requested.</summary>

@@ -10,23 +10,6 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 
 
 
-  /// <summary>
-  /// Provides the arrows at both ends of an edge.
-  /// </summary>
-  public interface IEdgeArrows
-  {
-    /// <summary>
-    /// Gets the arrow at the source.
-    /// </summary>
-    [NotNull]
-    IArrowStyle SourceArrow { get; }
-
-    /// <summary>
-    /// Gets the arrow at the target.
-    /// </summary>
-    [NotNull]
-    IArrowStyle TargetArrow { get; }
-  }
 
 
   /// <summary>

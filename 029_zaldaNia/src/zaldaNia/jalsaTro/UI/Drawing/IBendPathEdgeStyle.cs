@@ -6,18 +6,12 @@ namespace zaldaNia.jalsaTro.UI.Drawing
   /// An edge style whose path runs from the source port through the bends to the target port, as the
   /// <see cref="BendPathEdgeRenderer"/> draws it: with a pen, smoothed corners and an arrow at each end.
   /// </summary>
-  public interface IBendPathEdgeStyle : IEdgeStyle
+  public interface IBendPathEdgeStyle : IEdgeStyle, IEdgeArrows
   {
     /// <summary>The pen the path is drawn with; null draws no line.</summary>
     Pen Pen { get; }
 
     /// <summary>How far the corners at the bends are rounded; 0 keeps sharp corners.</summary>
     double Smoothing { get; }
-
-    /// <summary>The arrow at the source end.</summary>
-    IArrowStyle SourceArrow { get; }
-
-    /// <summary>The arrow at the target end.</summary>
-    IArrowStyle TargetArrow { get; }
   }
 }
