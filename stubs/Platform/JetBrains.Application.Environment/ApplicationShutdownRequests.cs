@@ -13,7 +13,10 @@ namespace JetBrains.Application.Environment
       Normal,
 
       /// <summary>The user asked for it.</summary>
-      UserRequest
+      UserRequest,
+
+      /// <summary>The application is to start again once it has shut down.</summary>
+      Restart
     }
 
     /// <summary>Set once the shutdown is requested.</summary>

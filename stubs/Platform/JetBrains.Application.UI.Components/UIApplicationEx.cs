@@ -19,6 +19,9 @@ namespace JetBrains.Application.UI.Components
       public JetBrains.Application.Threading.IThreading Threading => application.ShellLocks;
 
       public JetBrains.Application.Settings.ISettingsStore Settings => ShellComponent<JetBrains.Application.Settings.ISettingsStore>();
+
+      /// <summary>The handle of the window that owns the IDE's dialogs: its main window's frame.</summary>
+      public System.IntPtr GetDialogOwnerHandle() => application.MainWindow.GetPrimaryWindow()?.Handle ?? System.IntPtr.Zero;
     }
 
     extension(IMainWindow window)

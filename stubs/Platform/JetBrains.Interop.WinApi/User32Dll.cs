@@ -48,7 +48,58 @@ namespace JetBrains.Interop.WinApi
         var length = GetClassNameW(hWnd, buffer, 257);
         return length > 0 ? new string(buffer, 0, length) : "";
       }
+
+      /// <summary>The calling thread's DPI hosting behaviour; null where Windows has none (before Windows 10 1803, or
+      /// off Windows).</summary>
+      public static Declarations.Constants.DPI_HOSTING_BEHAVIOR? GetThreadDpiHostingBehavior()
+      {
+        try
+        {
+          return GetThreadDpiHostingBehaviorNative();
+        }
+        catch (System.Exception exception) when (exception is System.EntryPointNotFoundException || exception is System.DllNotFoundException)
+        {
+          return null;
+        }
+      }
+
+      /// <summary>The calling thread's DPI awareness context; none where Windows has none.</summary>
+      public static nint GetThreadDpiAwarenessContext()
+      {
+        try
+        {
+          return GetThreadDpiAwarenessContextNative();
+        }
+        catch (System.Exception exception) when (exception is System.EntryPointNotFoundException || exception is System.DllNotFoundException)
+        {
+          return 0;
+        }
+      }
+
+      /// <summary>The awareness of a DPI awareness context; invalid for none.</summary>
+      public static Declarations.Constants.DPI_AWARENESS GetAwarenessFromDpiAwarenessContext(nint context)
+      {
+        if (context == 0)
+          return Declarations.Constants.DPI_AWARENESS.DPI_AWARENESS_INVALID;
+        try
+        {
+          return GetAwarenessFromDpiAwarenessContextNative(context);
+        }
+        catch (System.Exception exception) when (exception is System.EntryPointNotFoundException || exception is System.DllNotFoundException)
+        {
+          return Declarations.Constants.DPI_AWARENESS.DPI_AWARENESS_INVALID;
+        }
+      }
     }
+
+    [DllImport("user32.dll", EntryPoint = "GetThreadDpiHostingBehavior")]
+    private static extern Declarations.Constants.DPI_HOSTING_BEHAVIOR GetThreadDpiHostingBehaviorNative();
+
+    [DllImport("user32.dll", EntryPoint = "GetThreadDpiAwarenessContext")]
+    private static extern nint GetThreadDpiAwarenessContextNative();
+
+    [DllImport("user32.dll", EntryPoint = "GetAwarenessFromDpiAwarenessContext")]
+    private static extern Declarations.Constants.DPI_AWARENESS GetAwarenessFromDpiAwarenessContextNative(nint context);
 
     [DllImport("user32.dll")]
     public static extern int SystemParametersInfoW(Constants.SPI uiAction, uint uiParam, void* pvParam, uint fWinIni);

@@ -62,6 +62,9 @@ namespace JetBrains.Util
     /// <summary>The function's result; when it throws, the exception is logged as a warning and the result is the default.</summary>
     public static T CatchWarn<T>(this ILogger logger, Func<T> function) => logger.CatchSilent(function);
 
+    /// <summary>Runs the action; an exception it throws is logged as a warning and goes no further.</summary>
+    public static void CatchWarn(this ILogger logger, Action action) => logger.CatchSilent(action);
+
     /// <summary>Runs the action; an exception it throws goes no further, unlogged.</summary>
     public static void CatchIgnore(this ILogger logger, Action action)
     {
