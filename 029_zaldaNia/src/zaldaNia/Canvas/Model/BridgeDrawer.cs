@@ -1076,7 +1076,7 @@ namespace zaldaNia.Canvas.Model
       canvas.PrepareRenderContext += canvas_PrepareRenderContext;
     }
 
-    private void canvas_PrepareRenderContext(object sender, RenderContextEventArgs e)
+    private void canvas_PrepareRenderContext(object sender, DrawingContextEventArgs e)
     {
       IPaintContext context = e.Context;
       // Below the threshold no state context is installed. Every lookup of BridgeState then fails,

@@ -261,11 +261,11 @@ namespace zaldaNia.jalsaTro.UI.Drawing {
     public override bool GetTangent(int segmentIndex, double ratio, out PointD p, out PointD tangent) {
       GeometryPath path = this.CreatePath();
       this.CropPath(ref path);
-      path = path.ampphsr(2.0);
+      path = path.Flatten(2.0);
       return path.GetTangent(ratio, out p, out tangent);
     }
     protected override void CropPath(ref GeometryPath pathToCrop) {
-      pathToCrop = pathToCrop.ampphsr(1.0);
+      pathToCrop = pathToCrop.Flatten(1.0);
       base.CropPath(ref pathToCrop);
     }
     /// <summary>

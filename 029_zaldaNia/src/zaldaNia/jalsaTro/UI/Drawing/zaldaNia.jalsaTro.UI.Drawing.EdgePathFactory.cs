@@ -173,7 +173,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 			EdgePathFactory.AppendArc(path, centerX, centerY, radius, firstX, firstY, apexX, apexY);
 			EdgePathFactory.AppendArc(path, centerX, centerY, radius, apexX, apexY, secondX, secondY);
 			EdgePathFactory.AppendArc(path, centerX, centerY, radius, secondX, secondY, targetX, targetY);
-			path = path.ampphsr(0.7);
+			path = path.Flatten(0.7);
 			return path;
 		}
 
