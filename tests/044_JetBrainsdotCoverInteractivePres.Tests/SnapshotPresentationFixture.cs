@@ -17,6 +17,7 @@ using JetBrains.DataFlow;
 using JetBrains.dotCover.Interactive.Core.ActivityTracking;
 using JetBrains.dotCover.Interactive.Core.ActivityTracking.Model.Interface;
 using JetBrains.Application.UI.Actions.ActionManager;
+using JetBrains.Application.UI.Components.Theming;
 using JetBrains.dotCover.Interactive.Core.FilterManagement.Model;
 using JetBrains.dotCover.Interactive.Core.Infrastructure.Model;
 using JetBrains.dotCover.Interactive.Core.Settings.Model.Interface;
@@ -99,6 +100,27 @@ namespace JetBrains.dotCover.Interactive.Presentation.Tests
       public void TrackAction(string actionId, string parameter) => Actions.Add(actionId);
     }
 
+    // The host's action bars, over its action manager.
+    private sealed class ActionBars : JetBrains.Application.UI.ActionSystem.ActionBar.IActionBarManager
+    {
+      public ActionBars(IActionManager actionManager) => ActionManager = actionManager;
+
+      public IActionManager ActionManager { get; }
+    }
+
+    // The host's colour theme: the light one.
+    private sealed class LightColors : IColorThemeManager
+    {
+      private readonly IProperty<bool> myDark = new Property<bool>("LightColors.IsDarkTheme", false);
+
+      public IProperty<bool> IsDarkTheme(Lifetime lifetime) => myDark;
+
+      public IProperty<bool> IsDarkTheme() => myDark;
+
+      public IProperty<EitherColor> CreateLiveColor(Lifetime lifetime, ThemeColor color) =>
+        new Property<EitherColor>(lifetime, "LightColors." + color.Name, new EitherColor(color.LightColor));
+    }
+
     // The UI thread's context, as the host has: what is posted to it runs on the main thread's dispatcher.
     private sealed class DispatcherContext : SynchronizationContext
     {
@@ -130,14 +152,17 @@ namespace JetBrains.dotCover.Interactive.Presentation.Tests
       SynchronizationContext.SetSynchronizationContext(new DispatcherContext());
       myShell = new ComponentContainer(lifetime, "Shell");
       var settings = new SettingsStore();
+      var actions = new ActionManager();
       myShell.Register(settings).Register(threading).Register(new UITaskExecutor()).Register(myDialogs).Register(new UIApplication())
         .Register(Activator.CreateInstance(typeof(IGlobalSettingsProvider).Assembly.GetType("JetBrains.dotCover.Interactive.Core.Settings.Model.GlobalSettingsProvider"), settings))
-        .Register(new CustomWebProxySettingsProvider()).Register(new FilterSettingsManager(settings)).Register(new ActionManager());
+        .Register(new CustomWebProxySettingsProvider()).Register(new FilterSettingsManager(settings)).Register(actions).Register(new ActionBars(actions))
+        .Register(new LightColors());
       var catalog = new ShellPartCatalogSet(ComponentCatalog.Create(FileSystemPath.Parse(TestContext.CurrentContext.TestDirectory), null, typeof(ICoverageUIZone)));
       var assembly = typeof(IOpenSnapshotRoutine).Assembly;
       var containersFactory = Activator.CreateInstance(assembly.GetType("JetBrains.dotCover.Interactive.Presentation.ContainersFactory.ShellBasedPresentationContainersFactory"), threading, catalog);
       var registry = Activator.CreateInstance(assembly.GetType("JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Services.WorkspacePresentationsRegistry"));
-      myShell.Register(registry);
+      // The internal toolkit's switch, a shell component of its zone.
+      myShell.Register(registry).Register(Activator.CreateInstance(assembly.GetType("JetBrains.dotCover.Interactive.Presentation.InternalToolkit.Presenters.InternalToolkitAvailabilityTracker"), lifetime));
       var presentationFactory = Activator.CreateInstance(assembly.GetType("JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Services.WorkspacePresentationFactory"), containersFactory, registry);
       myOpenRoutine = (IOpenSnapshotRoutine) Activator.CreateInstance(assembly.GetType("JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Actions.OpenSnapshotRoutine"),
         lifetime, Logger.GetLogger("OpenSnapshotRoutine"), myDialogs, new LocalWorkspaceFactory(lifetime, myShell), presentationFactory, myToolWindows, threading, new UITaskExecutor(), null, null);
