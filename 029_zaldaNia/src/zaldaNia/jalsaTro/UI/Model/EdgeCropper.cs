@@ -66,7 +66,7 @@ namespace zaldaNia.jalsaTro.UI.Model
                     {
                         // Elements before the cursor are dropped first. The cut point is computed
                         // from x1/y1 and vx/vy, which were saved before the removal.
-                        edgePath.RemovePrecedingElements( eIter );
+                        edgePath.TruncateBefore( eIter );
                         var r = cropLength - remainingLength;
                         var croppedX = x1 + r * vx / length;
                         var croppedY = y1 + r * vy / length;
@@ -184,7 +184,7 @@ namespace zaldaNia.jalsaTro.UI.Model
                         y1 = y2;
                         continue;
                     }
-                    edgePath.RemovePrecedingElements( eIter );
+                    edgePath.TruncateBefore( eIter );
                     PointD? ispt;
                     // This branch handles a missing shape geometry. The protected overload falls
                     // back to bisection against the node layout rectangle.
@@ -406,7 +406,7 @@ namespace zaldaNia.jalsaTro.UI.Model
                     }
                     // This mirrors the node case: drop the inner prefix, start a new path at the
                     // port border, and then apply the length crop.
-                    edgePath.RemovePrecedingElements( eIter );
+                    edgePath.TruncateBefore( eIter );
                     PointD? ispt = portGeometry.GetIntersection( new PointD( x1, y1 ), new PointD( x2, y2 ) );
                     var croppedPath = new GeometryPath( edgePath.Length );
                     if ( !ispt.HasValue )
