@@ -8,7 +8,7 @@ using Microsoft.VisualStudio.Shell.Interop;
 
 namespace JetBrains.VsIntegration.Interop.Shim.VsShell.Shell.Hierarchy
 {
-  public readonly struct VsHierarchyItem
+  public sealed class VsHierarchyItem
   {
     /// <summary>No item (Visual Studio's VSITEMID_NIL).</summary>
     public const uint Nil = 0xFFFFFFFF;
