@@ -220,7 +220,7 @@ namespace zaldaNia.jalsaTro.UI.Input
 			foreach (var param in GetLabelParameters(graph, label))
 			{
 				LabelCandidate candidate = new LabelCandidate();
-				OrientedRectangle2 rect = OrientedRectangle2.Create(param.Model.CreateLabelLayout(param, label));
+				OrientedRectangle2 rect = OrientedRectangle2.Create(param.Model.GetGeometry(param, label));
 				candidate.Parameter = param;
 				candidate.Bounds = rect;
 				candidate.CanvasHandle = canvasControl != null && canvasGroup != null ? canvasControl.Add(rect, selectableItemFactory, canvasGroup) : null;
@@ -252,7 +252,7 @@ namespace zaldaNia.jalsaTro.UI.Input
 		/// <summary>
 		/// Creates a factory which is used to display the candidate positions or the current position.
 		/// </summary>
-		protected virtual SelectableItemFactory CreateHandlePaintable(IInputModeContext context,
+		protected virtual ICanvasObjectDescriptor CreateHandlePaintable(IInputModeContext context,
 																	  bool highlight)
 		{
 			if (!highlightTemplateSet)
@@ -265,7 +265,7 @@ namespace zaldaNia.jalsaTro.UI.Input
 				CandidateTemplate = context.CanvasControl.TryGetResource(CandidateTemplateKey) as DataTemplate ?? defaultCandidateTemplate;
 			}
 			OrientedRectangleSelectionPaintable paintable = new OrientedRectangleSelectionPaintable();
-			SelectableItemFactory factory = paintable.CreateVisualCreator(highlight ? HighlightTemplate : CandidateTemplate);
+			ICanvasObjectDescriptor factory = paintable.CreateVisualCreator(highlight ? HighlightTemplate : CandidateTemplate);
 			return factory;
 		}
 
@@ -311,7 +311,7 @@ namespace zaldaNia.jalsaTro.UI.Input
 
 					selectablePosition = new LabelCandidate();
 					selectablePosition.Parameter = param;
-					selectablePosition.Bounds = OrientedRectangle2.Create(label.LabelModelParameter.Model.CreateLabelLayout(param, label));
+					selectablePosition.Bounds = OrientedRectangle2.Create(label.LabelModelParameter.Model.GetGeometry(param, label));
 				}
 			}
 
