@@ -16,6 +16,8 @@ using JetBrains.MelbeTra.LiveTemplates.Resources;
 using JetBrains.MelbeTra.Resources.Shell;
 using JetBrains.UI.Controls.Dialogs;
 using JetBrains.UI.StdApplicationUI;
+using JetBrains.Application.StdApplicationUI;
+using JetBrains.Util;
 
 namespace JetBrains.PsiFeatures.UIInteractive.LiveTemplates.ToolWindow
 {

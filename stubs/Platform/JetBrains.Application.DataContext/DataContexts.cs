@@ -47,6 +47,9 @@ namespace JetBrains.Application.DataContext
 
     public IDataContext Empty { get; }
 
+    /// <summary>The finder of the rules in force, those of the data rule providers among the controls too.</summary>
+    public FindDataRules FindDataRules => new FindDataRules(this);
+
     /// <summary>Lets the rule give the key's value in the contexts made here, while the lifetime lasts; the name is
     /// for reading only.</summary>
     public void RegisterDataRule<T>(Lifetime lifetime, string name, DataConstant<T> key, Func<IDataContext, T> rule) where T : class

@@ -14,5 +14,16 @@ namespace JetBrains.Application.DataContext
 
     /// <summary>The last registered first.</summary>
     public IEnumerable<IDataRule> FindActiveDataRules() => myDataContexts.RegisteredRules();
+
+    /// <summary>The rules of the control and of the controls that hold it that provide data rules, the control's
+    /// own first.</summary>
+    public IEnumerable<IDataRule> FindDataRulesInControl(System.Windows.Forms.Control control)
+    {
+      var rules = new List<IDataRule>();
+      for (var current = control; current != null; current = current.Parent)
+        if (current is IDataRuleProvider provider)
+          rules.AddRange(provider.GetDataRules());
+      return rules;
+    }
   }
 }

@@ -27,5 +27,8 @@ namespace JetBrains.Application.UI.UIAutomation
     /// automation, through the view that the IDE's registry makes for it).</summary>
     public static implicit operator System.Windows.FrameworkElement(EitherControl control) =>
       control.Control as System.Windows.FrameworkElement ?? new System.Windows.Controls.ContentControl {Content = control.Control};
+
+    /// <summary>The WinForms control it holds; none when it holds a WPF element.</summary>
+    public static implicit operator System.Windows.Forms.Control(EitherControl control) => control.Control as System.Windows.Forms.Control;
   }
 }

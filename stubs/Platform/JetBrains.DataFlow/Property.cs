@@ -20,9 +20,9 @@ namespace JetBrains.DataFlow
       Change = new Signal<T>(lifetime, name);
     }
 
-    public Property(Lifetime lifetime, string name, T value) : this(lifetime, name)
+    public Property(Lifetime lifetime, string name, T initialValue) : this(lifetime, name)
     {
-      Value = value;
+      Value = initialValue;
     }
 
     /// <summary>The flag is the platform's; the stand-in fires each change alike.</summary>

@@ -5,7 +5,7 @@ using JetBrains.MelbeTra.Psi.VB.Impl;
 
 namespace JetBrains.MelbeTra.LiveTemplates.VB.Context
 {
-  public class InVBFile : ITemplateScopePoint
+  public class InVBFile : TemplateScopePoint
   {
     public InVBFile(VBLanguageLevel languageLevel)
     {

@@ -5,6 +5,7 @@ namespace JetBrains.TextControl
   {
     Default,
     CommentsRendering,
-    EmbeddedControl
+    EmbeddedControl,
+    WithinPanel
   }
 }

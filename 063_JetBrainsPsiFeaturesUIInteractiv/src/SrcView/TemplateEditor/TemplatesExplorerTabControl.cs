@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
-using DevExpress.XtraEditors.ViewInfo;
 using JetBrains.Annotations;
 using JetBrains.Application.DataContext;
 using JetBrains.Application.Settings;
@@ -16,8 +15,8 @@ using JetBrains.Application.Threading;
 using JetBrains.Application.UI.Actions;
 using JetBrains.Application.UI.ActionsRevised.Loader;
 using JetBrains.Application.UI.ActionSystem.ActionBar;
-using JetBrains.Application.UI.ActionSystem.ActionList;
 using JetBrains.Application.UI.Components;
+using JetBrains.Application.UI.Components.Theming;
 using JetBrains.Application.UI.Controls;
 using JetBrains.Application.UI.UIAutomation;
 using JetBrains.Application.UI.WindowManagement;
@@ -27,7 +26,6 @@ using JetBrains.MelbeTra.Feature.Services.LiveTemplates.Settings;
 using JetBrains.MelbeTra.Feature.Services.LiveTemplates.Templates;
 using JetBrains.MelbeTra.LiveTemplates.UI;
 using JetBrains.MelbeTra.Resources.Shell;
-using JetBrains.Rider.LiveTemplates.Controls.ActionControls.TemplateActions;
 using JetBrains.TextControl;
 using JetBrains.UI.Icons;
 using JetBrains.UI.ThemedIcons;
@@ -130,7 +128,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.LiveTemplates.SrcView.TemplateEdit
       // Until the control handle is created, the data-rule provider yields an empty set, so
       // toolbar actions cannot query a panel that is not yet in a live control tree.
       myActionBar = barman.CreateActionBar(myLifetime, (IActionGroupDef) barman.ActionManager.Defs
-        .GetActionDefById("TemplatesExplorerToolWindow.Toolbar") , true,
+        .GetActionDefById("LiveTemplatesToolWindow.Toolbar") , true,
           () => Created
             ? barman.ActionManager.DataContexts.FindDataRules.FindDataRulesInControl(ProvideActionBarOwner())
             : EmptyArray<IDataRule>.Instance);

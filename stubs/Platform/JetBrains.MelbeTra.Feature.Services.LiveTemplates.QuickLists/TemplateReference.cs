@@ -1,0 +1,15 @@
+// Stand-in for the live templates engine's reference of a quick list to a template (an engine, not rebuilt).
+using System;
+
+namespace JetBrains.MelbeTra.Feature.Services.LiveTemplates.QuickLists
+{
+  public class TemplateReference
+  {
+    public TemplateReference(Guid uid)
+    {
+      UID = uid;
+    }
+
+    public Guid UID { get; }
+  }
+}

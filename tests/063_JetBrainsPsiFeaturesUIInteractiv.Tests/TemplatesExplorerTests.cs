@@ -1,0 +1,118 @@
+using System.Linq;
+using System.Windows.Forms;
+using JetBrains.Application.Components;
+using JetBrains.Application.DataContext;
+using JetBrains.Application.Settings;
+using JetBrains.Application.Settings.UserInterface;
+using JetBrains.Application.Threading;
+using JetBrains.Application.UI.Actions;
+using JetBrains.Application.UI.Actions.ActionManager;
+using JetBrains.Application.UI.ActionsRevised.Loader;
+using JetBrains.Application.UI.ActionsRevised.Menu;
+using JetBrains.Application.UI.ActionSystem.ActionBar;
+using JetBrains.Application.UI.Components.Theming;
+using JetBrains.Application.UI.Components.UIApplication;
+using JetBrains.Application.UI.WindowManagement;
+using JetBrains.DataFlow;
+using JetBrains.Lifetimes;
+using JetBrains.MelbeTra.Feature.Services.LiveTemplates.Settings;
+using JetBrains.MelbeTra.Feature.Services.LiveTemplates.Storages;
+using JetBrains.MelbeTra.LiveTemplates.UI.TemplateEditor;
+using JetBrains.MelbeTra.LiveTemplates.VB.Context;
+using JetBrains.PsiFeatures.UIInteractive.LiveTemplates.SrcView.TemplateEditor;
+using JetBrains.PsiFeatures.UIInteractive.LiveTemplates.ToolWindow;
+using JetBrains.PsiFeatures.UIInteractive.LiveTemplates.VB;
+using NUnit.Framework;
+
+namespace JetBrains.PsiFeatures.UIInteractive.LiveTemplates.Tests
+{
+  /// <summary>The templates' explorer tab with its filter panel, its tool bar's actions run in the tab's data rules.</summary>
+  [TestFixture]
+  public class TemplatesExplorerTests
+  {
+    private LifetimeDefinition myLifetime;
+    private ActionManager myActionManager;
+    private TemplatesExplorerTabControl myTab;
+    private TemplatesFilterPanel myPanel;
+    private IDataContext myContext;
+
+    [SetUp]
+    public void SetUp()
+    {
+      myLifetime = new LifetimeDefinition();
+      myActionManager = new ActionManager();
+      var shellLocks = new ShellLocks();
+      var shell = new ComponentContainer(myLifetime.Lifetime, "Shell").Register(myActionManager)
+        .Register(new ActionBarManager(myActionManager)).Register(new StoragesLegacyHacks()).Register(shellLocks);
+      MelbeTra.Resources.Shell.Shell.Start(shell);
+      var layers = new UserFriendlySettingsLayers(new SettingsStore());
+      myTab = new TemplatesExplorerTabControl(myLifetime.Lifetime, WindowFrame.CreateDummyFrame(shellLocks), TemplateApplicability.NORMAL,
+        layers, new Property<bool>("IsVisible", true), new UIApplication(shellLocks, LightTheming.Instance, new UIApplicationMainWindow()));
+      myContext = myActionManager.DataContexts.CreateWithDataRules(myLifetime.Lifetime, myTab.GetDataRules());
+      myPanel = myContext.GetData(TemplatesExplorerTabControl.TemplatesFilterPanelDataConstant);
+    }
+
+    [TearDown]
+    public void TearDown()
+    {
+      myTab.Dispose();
+      myLifetime.Terminate();
+    }
+
+    /// <summary>The tool bar's handler of the type, as the action system makes it from the tool bar group.</summary>
+    private IExecutableAction ToolbarAction<T>()
+    {
+      var toolbar = (IActionGroupDef) myActionManager.Defs.GetActionDefById("LiveTemplatesToolWindow.Toolbar");
+      var def = ((ActionDefs.ActionGroupDef) toolbar).RawChildren.Cast<ActionDefs.ActionDef>().Single(child => child.HandlerType == typeof(T));
+      return (IExecutableAction) System.Activator.CreateInstance(def.HandlerType);
+    }
+
+    private bool Run(IExecutableAction action)
+    {
+      if (!action.Update(myContext, new ActionPresentation(), () => false))
+        return false;
+      action.Execute(myContext, () => { });
+      return true;
+    }
+
+    [Test]
+    public void NewTemplateOfTheScopeCategoryIsEditedInTheCategoryAndListed()
+    {
+      myPanel.ScopeCategoryUIProvider = new VBScopeCategoryUIProvider();
+      myPanel.Category = "Loops";
+
+      Assert.That(Run(ToolbarAction<CreateTemplateActionHandler>()), Is.True);
+
+      var template = TemplateEditorManager.Instance.EditedTemplate;
+      Assert.That(template.Applicability, Is.EqualTo(new[] {TemplateApplicability.NORMAL}));
+      Assert.That(template.Categories, Is.EqualTo(new[] {"Loops"}));
+      Assert.That(template.ScopePoints.Single(), Is.InstanceOf<InVBFile>());
+      Assert.That(((ListView) myPanel.Controls[0]).Items.Cast<ListViewItem>().Select(item => item.Tag), Is.EqualTo(new[] {template}));
+    }
+
+    [Test]
+    public void NewTemplateNeedsAScopeCategory()
+    {
+      Assert.That(Run(ToolbarAction<CreateTemplateActionHandler>()), Is.False);
+    }
+
+    [Test]
+    public void ClonedTemplateIsACopyUnderANewIdStoredBesideTheOriginal()
+    {
+      myPanel.ScopeCategoryUIProvider = new VBScopeCategoryUIProvider();
+      Run(ToolbarAction<CreateTemplateActionHandler>());
+      var original = TemplateEditorManager.Instance.EditedTemplate;
+      original.Shortcut = "for";
+      var list = (ListView) myPanel.Controls[0];
+      list.Handle.ToString();
+      list.Items[0].Selected = true;
+
+      Assert.That(Run(new CloneTemplateActionHandler()), Is.True);
+
+      var clone = TemplateEditorManager.Instance.EditedTemplate;
+      Assert.That(clone.UID, Is.Not.EqualTo(original.UID));
+      Assert.That(clone.Shortcut, Is.EqualTo("for"));
+      Assert.That(StoredTemplatesProvider.Instance.EnumerateTemplates(myPanel.BoundSettingsStore), Is.EquivalentTo(new[] {original, clone}));
+    }
+  }
+}
