@@ -9,6 +9,7 @@ using JetBrains.PsiFeatures.VisualStudio.SinceVs12.TextControl.Json;
 using JetBrains.MelbeTra.Psi.JavaScript;
 using JetBrains.MelbeTra.Psi.JavaScript.Services.Json;
 using JetBrains.TextControl.TextControlsManagement;
+using JetBrains.TextControl.WinFormsImpl;
 using JetBrains.Util;
 using Microsoft.VisualStudio.Editor;
 
