@@ -1,5 +1,6 @@
 using JetBrains.Application.UI.Automation;
 using JetBrains.Application.UI.UIAutomation;
+using JetBrains.Application.Threading;
 using JetBrains.Application.UI.WindowManagement;
 using JetBrains.DataFlow;
 using JetBrains.DocumentModel;

@@ -12,6 +12,12 @@ namespace JetBrains.Application.UI.WindowManagement
     /// <summary>True for a frame that shows no window.</summary>
     public bool IsDummy { get; private set; }
 
+    /// <summary>Lives while the frame does; a dummy frame, shown in no window, is never closed.</summary>
+    public JetBrains.Lifetimes.Lifetime Lifetime { get; } = JetBrains.Lifetimes.Lifetime.Eternal;
+
     public static WindowFrame CreateDummyFrame(IThreading threading) => new WindowFrame {IsDummy = true};
+
+    /// <summary>A frame inside this one, shown where it is.</summary>
+    public WindowFrame CreateChildFrame() => new WindowFrame {IsDummy = IsDummy};
   }
 }
