@@ -12,7 +12,10 @@ using JetBrains.Application.UI.ActionsRevised.Menu;
 using JetBrains.Application.UI.ActionSystem.ActionBar;
 using JetBrains.Application.UI.Components.Theming;
 using JetBrains.Application.UI.Components.UIApplication;
+using JetBrains.Application.UI.ToolWindowManagement;
+using JetBrains.Application.UI.UIAutomation;
 using JetBrains.Application.UI.WindowManagement;
+using JetBrains.UI.Controls.TabStripView;
 using JetBrains.DataFlow;
 using JetBrains.Lifetimes;
 using JetBrains.MelbeTra.Feature.Services.LiveTemplates.Settings;
@@ -35,6 +38,8 @@ namespace JetBrains.PsiFeatures.UIInteractive.LiveTemplates.Tests
     private TemplatesExplorerTabControl myTab;
     private TemplatesFilterPanel myPanel;
     private IDataContext myContext;
+    private ComponentContainer myShell;
+    private UIApplication myApplication;
 
     [SetUp]
     public void SetUp()
@@ -42,12 +47,13 @@ namespace JetBrains.PsiFeatures.UIInteractive.LiveTemplates.Tests
       myLifetime = new LifetimeDefinition();
       myActionManager = new ActionManager();
       var shellLocks = new ShellLocks();
-      var shell = new ComponentContainer(myLifetime.Lifetime, "Shell").Register(myActionManager)
+      myApplication = new UIApplication(shellLocks, LightTheming.Instance, new UIApplicationMainWindow());
+      myShell = new ComponentContainer(myLifetime.Lifetime, "Shell").Register(myActionManager)
         .Register(new ActionBarManager(myActionManager)).Register(new StoragesLegacyHacks()).Register(shellLocks);
-      MelbeTra.Resources.Shell.Shell.Start(shell);
+      MelbeTra.Resources.Shell.Shell.Start(myShell);
       var layers = new UserFriendlySettingsLayers(new SettingsStore());
       myTab = new TemplatesExplorerTabControl(myLifetime.Lifetime, WindowFrame.CreateDummyFrame(shellLocks), TemplateApplicability.NORMAL,
-        layers, new Property<bool>("IsVisible", true), new UIApplication(shellLocks, LightTheming.Instance, new UIApplicationMainWindow()));
+        layers, new Property<bool>("IsVisible", true), myApplication);
       myContext = myActionManager.DataContexts.CreateWithDataRules(myLifetime.Lifetime, myTab.GetDataRules());
       myPanel = myContext.GetData(TemplatesExplorerTabControl.TemplatesFilterPanelDataConstant);
     }
@@ -113,6 +119,22 @@ namespace JetBrains.PsiFeatures.UIInteractive.LiveTemplates.Tests
       Assert.That(clone.UID, Is.Not.EqualTo(original.UID));
       Assert.That(clone.Shortcut, Is.EqualTo("for"));
       Assert.That(StoredTemplatesProvider.Instance.EnumerateTemplates(myPanel.BoundSettingsStore), Is.EquivalentTo(new[] {original, clone}));
+    }
+
+    [Test]
+    public void ToolWindowShowsTheLiveSurroundAndFileTemplatesTabs()
+    {
+      var manager = new ToolWindowManager();
+      var descriptor = new LiveTemplatesToolWindowDescriptor();
+      myShell.Register(manager).Register(descriptor).Register(new SettingsStore()).Register(myApplication);
+      myShell.Create(typeof(LiveTemplatesToolWindowDescriptor).Assembly.GetType("JetBrains.PsiFeatures.UIInteractive.LiveTemplates.ToolWindow.LiveTemplatesToolWindow"));
+
+      var instance = manager.Classes[descriptor].Show(true);
+
+      var strip = (TabStripView) ((EitherControl) instance.Content).Control;
+      Assert.That(strip.ViewModel.Items.Select(item => item.Header), Is.EqualTo(new[] {"Live Templates", "Surround Templates", "File Templates"}));
+      Assert.That(strip.ViewModel.SelectedItem, Is.SameAs(strip.ViewModel.Items.First()));
+      Assert.That(strip.ViewModel.Items.Select(item => item.Content), Is.All.InstanceOf<TemplatesExplorerTabControl>());
     }
   }
 }

@@ -18,6 +18,11 @@ namespace JetBrains.Application.Settings.UserInterface
       UserEditableLayers = new[] {DefaultLayer};
     }
 
+    /// <summary>The layers of the store; the lifetime is the platform's.</summary>
+    public UserFriendlySettingsLayers(JetBrains.Lifetimes.Lifetime lifetime, ISettingsStore settingsStore) : this(settingsStore)
+    {
+    }
+
     public UserFriendlySettingsLayer DefaultLayer { get; }
 
     public IEnumerable<UserFriendlySettingsLayer> UserEditableLayers { get; } = new UserFriendlySettingsLayer[0];

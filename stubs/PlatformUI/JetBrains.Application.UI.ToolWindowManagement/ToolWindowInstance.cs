@@ -30,6 +30,9 @@ namespace JetBrains.Application.UI.ToolWindowManagement
 
     public ToolWindowClass Class { get; }
 
+    /// <summary>The frame the instance is shown in; the host's, a frame of no window here.</summary>
+    public JetBrains.Application.UI.WindowManagement.WindowFrame WindowFrame { get; } = JetBrains.Application.UI.WindowManagement.WindowFrame.CreateDummyFrame(null);
+
     /// <summary>Lives while the instance is open.</summary>
     public Lifetime Lifetime => myDefinition.Lifetime;
 
