@@ -292,7 +292,7 @@ namespace zaldaNia.jalsaTro.UI.Animation
       pseudoNode.Layout = layout;
       pseudoNode.Style = owner.Style;
       pseudoNode.Tag = owner.Tag;
-      DefaultPort pseudoPort = new DefaultPort(parameter, pseudoNode);
+      Port pseudoPort = new Port(parameter, pseudoNode);
       pseudoPort.Style = port.Style;
       pseudoPort.Tag = port.Tag;
       pseudoNode.Ports = new SingleItemCollection<IPort>(pseudoPort);
@@ -321,9 +321,9 @@ namespace zaldaNia.jalsaTro.UI.Animation
       ((GeometryBase) targetPseudoNode.Layout).SetBounds(targetPort.X, targetPort.Y, 0, 0);
       sourcePseudoNode.Style = VoidNodeStyle.Instance;
 
-      DefaultPort sourcePseudoPort = new DefaultPort(NodeScaledPortLocationModel.NodeCenterAnchored,
+      Port sourcePseudoPort = new Port(NodeScaledPortLocationModel.NodeCenterAnchored,
         sourcePseudoNode) {Style = owner.SourcePort.Style, Tag = owner.SourcePort.Tag};
-      DefaultPort targetPseudoPort = new DefaultPort(NodeScaledPortLocationModel.NodeCenterAnchored,
+      Port targetPseudoPort = new Port(NodeScaledPortLocationModel.NodeCenterAnchored,
         targetPseudoNode) {Style = owner.TargetPort.Style, Tag = owner.TargetPort.Tag};
 
       sourcePseudoNode.Ports = new SingleItemCollection<IPort>(sourcePseudoPort);
@@ -336,7 +336,7 @@ namespace zaldaNia.jalsaTro.UI.Animation
       for(int i = 0; i < bends.Count; i++)
         ((IBendList) pseudoEdge.Bends).Add(0, new OwnedLocation(pseudoEdge, bends[i]));
       
-      DefaultPort pseudoPort = new DefaultPort(parameter, pseudoEdge);
+      Port pseudoPort = new Port(parameter, pseudoEdge);
       return parameter.Model.GetLocation(pseudoPort, parameter);
     }
 

@@ -141,8 +141,8 @@ namespace zaldaNia.jalsaTro.UI.Model
       // Only the concrete types made by this graph are accepted. Other implementations throw
       // InvalidCastException here, before any state is changed.
       var e = (FoldedEdge) edge;
-      var s = (DefaultPort) sourcePort;
-      var t = (DefaultPort) targetPort;
+      var s = (Port) sourcePort;
+      var t = (Port) targetPort;
       e.SourcePort = s;
       e.TargetPort = t;
       // The ports are set before the edge is added, so ItemAdded listeners see a connected edge.
@@ -213,7 +213,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <inheritdoc/>
     public void SetStyle(IPort port, IPortStyle style)
     {
-      ((DefaultPort) port).Style = style;
+      ((Port) port).Style = style;
     }
 
     /// <inheritdoc/>
@@ -237,12 +237,12 @@ namespace zaldaNia.jalsaTro.UI.Model
     }
 
     /// <summary>
-    /// Creates a <see cref="DefaultPort"/> instance that is owned by the specified <paramref name="owner"/>.
+    /// Creates a <see cref="Port"/> instance that is owned by the specified <paramref name="owner"/>.
     /// </summary>
-    protected virtual DefaultPort CreatePortInstance(IPortOwner owner)
+    protected virtual Port CreatePortInstance(IPortOwner owner)
     {
       // A new port is anchored at the origin until AddPort assigns the real parameter.
-      return new DefaultPort(AnchoredPortLocationModel.Instance.CreateParameter(PointD.Origin), owner);
+      return new Port(AnchoredPortLocationModel.Instance.CreateParameter(PointD.Origin), owner);
     }
 
     /// <inheritdoc/>
@@ -250,7 +250,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     {
       // The port goes into the owner's collection before its Owner is set. The owner's Ports must
       // be a NodePortCollection or the cast throws.
-      var defaultPort = (DefaultPort) port;
+      var defaultPort = (Port) port;
 
       ((NodePortCollection) portOwner.Ports).Add(port);
       defaultPort.Owner = portOwner;
@@ -260,7 +260,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <inheritdoc/>
     public virtual void RemovePort(IPort port)
     {
-      var defaultPort = (DefaultPort) port;
+      var defaultPort = (Port) port;
 
       ((NodePortCollection) port.Owner.Ports).Remove(port);
       // With Owner cleared, Contains(IPort) reports the removed port as not in the graph.
@@ -423,7 +423,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <inheritdoc/>
     public void SetPortLocationParameter(IPort port, IPortLocationModelParameter locationModelParameter)
     {
-      ((DefaultPort)port).LocationModelParameter = locationModelParameter;
+      ((Port)port).LocationModelParameter = locationModelParameter;
     }
 
     /// <inheritdoc/>
@@ -432,12 +432,12 @@ namespace zaldaNia.jalsaTro.UI.Model
       var de = (FoldedEdge) edge;
       // The "as" cast yields null for ports of other types, so such a port is always treated as
       // different and assigned. A null port clears that end.
-      var dp = sourcePort as DefaultPort;
+      var dp = sourcePort as Port;
 
       if (dp != de.SourcePort)
         de.SourcePort = sourcePort;
 
-      dp = targetPort as DefaultPort;
+      dp = targetPort as Port;
       if (dp != de.TargetPort)
         de.TargetPort = targetPort;
     }

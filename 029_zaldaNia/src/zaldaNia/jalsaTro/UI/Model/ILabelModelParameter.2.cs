@@ -33,7 +33,7 @@ namespace zaldaNia.jalsaTro.UI.Model
   /// Places a port relative to its owner through a model parameter. The port's location comes from
   /// the model and parameter, so moving the owner moves the port.
   /// </summary>
-  public interface IPortLocationModel : ITypeLookup
+  public interface IPortLocationModel : ILookupSource
   {
     /// <summary>
     /// Computes the absolute location of the port for the given parameter.
@@ -51,7 +51,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// Provides a lookup context for the given port and parameter.
     /// </summary>
     [NotNull]
-    ITypeLookup GetContext([NotNull] IPort port, [NotNull] IPortLocationModelParameter parameter);
+    ILookupSource GetContext([NotNull] IPort port, [NotNull] IPortLocationModelParameter parameter);
   }
 
   /// <summary>
