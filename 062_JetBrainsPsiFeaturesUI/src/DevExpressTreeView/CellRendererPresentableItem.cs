@@ -6,7 +6,7 @@ namespace JetBrains.Psi.Features.UI.DevExpressTreeView
 
   using JetBrains.CommonControls;
   using JetBrains.UI;
-  using JetBrains.UI.Application;
+  using JetBrains.Application.UI.Components;
   using JetBrains.UI.Icons;
 
   /// <summary>

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using JetBrains.CommonControls;
 using JetBrains.UI;
-using JetBrains.UI.Application;
+using JetBrains.Application.UI.Components;
 using JetBrains.UI.Icons;
 
 namespace JetBrains.Psi.Features.UI.DevExpressTreeView

@@ -5,7 +5,7 @@ using System.Linq;
 using DevExpress.XtraTreeList.Nodes;
 using JetBrains.Annotations;
 using JetBrains.CommonControls;
-using JetBrains.UI.AbstractTreeBuilder;
+using JetBrains.Application.AbstractTreeBuilder;
 using JetBrains.UI.RichText;
 using JetBrains.Util;
 
@@ -174,7 +174,7 @@ namespace JetBrains.Psi.Features.UI.DevExpressTreeView
       RichText = RichText.Empty;
     }
 
-    public Size GetRichTextSize(Graphics graphics, JetBrains.UI.RenderParams renderParams)
+    public Size GetRichTextSize(Graphics graphics, JetBrains.UI.RichText.RenderParams renderParams)
     {
       if (graphics == null)
         throw new System.ArgumentNullException("graphics");

@@ -11,7 +11,7 @@ namespace JetBrains.Psi.Features.UI.DevExpressTreeView
 
   using JetBrains.MelbeTra.Resources.Shell;
   using JetBrains.Threading;
-  using JetBrains.UI.Automation;
+  using JetBrains.Application.UI.Automation;
 
   public abstract partial class DevExpressTreeViewHelperBase
   {

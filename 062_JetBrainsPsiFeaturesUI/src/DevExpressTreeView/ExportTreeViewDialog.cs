@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using JetBrains.Application.BuildScript.Application;
 using JetBrains.IDE.TreeBrowser;
-using JetBrains.UI.Application;
 using JetBrains.Util;
 
 namespace JetBrains.Psi.Features.UI.DevExpressTreeView

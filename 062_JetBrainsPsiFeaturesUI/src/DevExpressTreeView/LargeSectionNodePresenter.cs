@@ -4,8 +4,8 @@ using System.Drawing.Drawing2D;
 using JetBrains.CommonControls;
 using JetBrains.TreeModels;
 using JetBrains.UI;
-using JetBrains.UI.Application;
-using JetBrains.UI.Components.Theming;
+using JetBrains.Application.UI.Components;
+using JetBrains.Application.UI.Components.Theming;
 using JetBrains.UI.RichText;
 
 namespace JetBrains.Psi.Features.UI.DevExpressTreeView

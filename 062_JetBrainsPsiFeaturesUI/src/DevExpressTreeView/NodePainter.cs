@@ -6,7 +6,7 @@ using DevExpress.XtraTreeList.Nodes;
 using JetBrains.Annotations;
 using JetBrains.CommonControls;
 using JetBrains.UI;
-using JetBrains.UI.Application;
+using JetBrains.Application.UI.Components;
 using JetBrains.UI.Icons;
 using JetBrains.Util;
 

@@ -1,8 +1,8 @@
 using System.Windows.Forms;
 using DevExpress.XtraTreeList;
 using JetBrains.Annotations;
-using JetBrains.UI.Application;
-using JetBrains.UI.CommonControls;
+using JetBrains.Application.UI.Components;
+using JetBrains.CommonControls;
 
 namespace JetBrains.Psi.Features.UI.DevExpressTreeView
 {

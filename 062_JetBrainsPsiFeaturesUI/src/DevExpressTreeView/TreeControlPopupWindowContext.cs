@@ -1,12 +1,12 @@
 using System;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
-using JetBrains.ActionManagement;
+using JetBrains.Application.UI.Actions.ActionManager;
 using JetBrains.Application.Interop.NativeHook;
 using JetBrains.DataFlow;
-using JetBrains.Interop.WinApi.DataStructures;
+using JetBrains.Interop.WinApi;
 using JetBrains.UI;
-using JetBrains.UI.PopupWindowManager;
+using JetBrains.Application.UI.PopupLayout;
 
 namespace JetBrains.Psi.Features.UI.DevExpressTreeView
 {

@@ -1,13 +1,13 @@
 namespace JetBrains.Psi.Features.UI.DevExpressTreeView
 {
-  using JetBrains.ActionManagement;
+  using JetBrains.Application.UI.Actions.ActionManager;
   using JetBrains.Annotations;
   using JetBrains.Application.Interop.NativeHook;
   using JetBrains.IDE.TreeBrowser;
   using JetBrains.ProjectModel;
   using JetBrains.TreeModels;
-  using JetBrains.UI.Application;
-  using JetBrains.UI.Tooltips;
+  using JetBrains.Application.UI.Components;
+  using JetBrains.Application.UI.Tooltips;
   using JetBrains.UI.TreeView;
 
   /// <summary>

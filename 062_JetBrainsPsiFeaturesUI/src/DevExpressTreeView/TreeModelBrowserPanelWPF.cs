@@ -10,7 +10,7 @@ using JetBrains.IDE.TreeBrowser;
 using JetBrains.TreeModels;
 using JetBrains.UI;
 using JetBrains.UI.ActionSystem.ActionBar;
-using JetBrains.UI.Application;
+using JetBrains.Application.UI.Components;
 using JetBrains.UI.Avalon.TreeListView;
 using JetBrains.UI.CrossFramework;
 using JetBrains.Util;

@@ -6,12 +6,12 @@ using JetBrains.Application;
 using JetBrains.Application.Settings;
 using JetBrains.CommonControls;
 using JetBrains.DataFlow;
-using JetBrains.UI.Application;
-using JetBrains.UI.CommonControls;
-using JetBrains.UI.Components.Theming;
-using JetBrains.UI.Controls.TreeView;
+using JetBrains.Application.UI.Components;
+using JetBrains.CommonControls;
+using JetBrains.Application.UI.Components.Theming;
+using JetBrains.Application.UI.Controls.TreeView;
 using JetBrains.UI.Icons;
-using JetBrains.UI.Resources;
+using JetBrains.Application.UI.Icons.CommonThemedIcons;
 using JetBrains.Util;
 
 namespace JetBrains.Psi.Features.UI.Shell

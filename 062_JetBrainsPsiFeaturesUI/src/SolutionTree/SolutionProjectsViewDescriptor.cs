@@ -1,6 +1,6 @@
 namespace JetBrains.Psi.Features.UI.SolutionTree
 {
-  using JetBrains.ActionManagement;
+  using JetBrains.Application.UI.Actions.ActionManager;
   using JetBrains.Annotations;
   using JetBrains.Application.BuildScript.Application.Zones;
   using JetBrains.Application.Interop.NativeHook;
@@ -10,8 +10,8 @@ namespace JetBrains.Psi.Features.UI.SolutionTree
   using JetBrains.ProjectModel.Resources;
   using JetBrains.MelbeTra.Resources.Shell;
   using JetBrains.TreeModels;
-  using JetBrains.UI.Application;
-  using JetBrains.UI.Tooltips;
+  using JetBrains.Application.UI.Components;
+  using JetBrains.Application.UI.Tooltips;
   using JetBrains.UI.TreeView;
 
   /// <summary>

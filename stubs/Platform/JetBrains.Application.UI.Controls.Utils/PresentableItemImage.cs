@@ -15,6 +15,12 @@ namespace JetBrains.Application.UI.Controls.Utils
 
     public string ToolTip { get; }
 
+    /// <summary>The tool tip, under its older name.</summary>
+    public string ToolTipText => ToolTip;
+
+    /// <summary>Which side of the text the image is drawn on; left unless set.</summary>
+    public ImagePlacement Placement { get; set; }
+
     public static PresentableItemImage Create(IconId icon, string toolTip) => new PresentableItemImage(icon, toolTip);
 
     public static PresentableItemImage Create(IconId icon) => new PresentableItemImage(icon, null);

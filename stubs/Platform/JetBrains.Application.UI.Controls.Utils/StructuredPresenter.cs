@@ -21,6 +21,10 @@ namespace JetBrains.Application.UI.Controls.Utils
     /// <summary>Presents the value of the node into the item.</summary>
     public void UpdateItem(object value, TNode node, TItem item, PresentationState state) => PresentObject(value, item, node, state);
 
+    /// <summary>Presents the node's value into the item (a node of the older tree models; else the node itself).</summary>
+    public void UpdateItem(TNode node, TItem item, PresentationState state) =>
+      PresentObject((node as JetBrains.TreeModels.TreeModelNode)?.DataValue ?? node, item, node, state);
+
     /// <summary>Presents the value into the item; false when no handler takes its type.</summary>
     public bool PresentObject(object value, TItem item, TNode node, PresentationState state)
     {

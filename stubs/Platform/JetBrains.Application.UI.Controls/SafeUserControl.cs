@@ -8,6 +8,10 @@ namespace JetBrains.Application.UI.Controls
   {
     public SafeUserControl(IUIApplication environment)
     {
+      Environment = environment;
     }
+
+    /// <summary>The IDE's UI application the control was made for.</summary>
+    public IUIApplication Environment { get; }
   }
 }

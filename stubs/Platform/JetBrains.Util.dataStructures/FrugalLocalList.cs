@@ -10,6 +10,8 @@ namespace JetBrains.Util.dataStructures
 
     public int Count => myItems?.Count ?? 0;
 
+    public T this[int index] => myItems != null ? myItems[index] : throw new System.ArgumentOutOfRangeException(nameof(index));
+
     public void Add(T item) => (myItems ?? (myItems = new List<T>())).Add(item);
 
     public void AddRange(IEnumerable<T> items)

@@ -26,6 +26,9 @@ namespace JetBrains.Util
     /// <summary>How paths of this file system compare: by case on Unix, without it on Windows.</summary>
     public static StringComparison PathStringComparison => Path.DirectorySeparatorChar == '/' ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
 
+    /// <summary>The characters that no path may hold.</summary>
+    public static char[] InvalidPathChars => Path.GetInvalidPathChars();
+
     public static FileSystemPath GetTempPath() => FileSystemPath.Parse(Path.GetTempPath());
 
     /// <summary>Makes a new empty folder with a unique name in the folder (the temporary folder when null).</summary>

@@ -87,6 +87,9 @@ namespace JetBrains.Util
     public static Uri ToUri(this FileSystemPath path) => path.IsAbsolute ? new Uri(path.FullPath, UriKind.Absolute) : new Uri(path.FullPath, UriKind.Relative);
 
     /// <summary>The file's text, in the encoding its byte order mark tells, else in the given one (UTF-8 when none).</summary>
+    /// <summary>The file's whole text, its encoding found from its byte order mark (UTF-8 without one).</summary>
+    public static string ReadAllText(this FileSystemPath path) => System.IO.File.ReadAllText(path.FullPath);
+
     public static ReadTextResult ReadAllText2(this FileSystemPath path, System.Text.Encoding encoding = null)
     {
       using (var reader = new System.IO.StreamReader(path.FullPath, encoding ?? System.Text.Encoding.UTF8, true))

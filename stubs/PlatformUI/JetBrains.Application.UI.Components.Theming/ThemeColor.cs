@@ -17,6 +17,9 @@ namespace JetBrains.Application.UI.Components.Theming
     public static readonly ThemeColor DialogFooterForeground = new ThemeColor("DialogFooterForeground", System.Drawing.SystemColors.ControlText);
     public static readonly ThemeColor ActiProDockSiteBackground = new ThemeColor("ActiProDockSiteBackground", System.Drawing.SystemColors.AppWorkspace);
     public static readonly ThemeColor StatusBarBackground = new ThemeColor("StatusBarBackground", System.Drawing.SystemColors.Highlight);
+    public static readonly ThemeColor ToolbarBackgroundGradientMiddle = new ThemeColor("ToolbarBackgroundGradientMiddle", System.Drawing.SystemColors.Control);
+    public static readonly ThemeColor ToolbarForeground = new ThemeColor("ToolbarForeground", System.Drawing.SystemColors.ControlText);
+    public static readonly ThemeColor ToolbarBorder = new ThemeColor("ToolbarBorder", System.Drawing.SystemColors.ControlDark);
     public static readonly ThemeColor StatusBarForeground = new ThemeColor("StatusBarForeground", System.Drawing.SystemColors.HighlightText);
 
     public ThemeColor(string name, System.Drawing.Color lightColor)

@@ -7,5 +7,8 @@ namespace JetBrains.DataFlow
   public static class WinFormsLifetimeEx
   {
     public static Lifetime DefineWinFormsLifetime(this Control control, Lifetime parent) => DataFlowEx.DefineWinFormsLifetime(control, parent);
+
+    /// <summary>The control's lifetime, not nested in another.</summary>
+    public static Lifetime DefineWinFormsLifetime(this Control control) => DataFlowEx.DefineWinFormsLifetime(control);
   }
 }

@@ -7,6 +7,15 @@ namespace JetBrains.UI.Controls
 {
   public class RichTextPresenter : TextBlock
   {
+    public RichTextPresenter()
+    {
+    }
+
+    public RichTextPresenter(RichText.RichText richText)
+    {
+      RichText = richText;
+    }
+
     public static readonly DependencyProperty RichTextProperty = DependencyProperty.Register(nameof(RichText),
       typeof(RichText.RichText), typeof(RichTextPresenter),
       new PropertyMetadata(null, (element, args) => ((RichTextPresenter) element).Text = (args.NewValue as RichText.RichText)?.Text));
