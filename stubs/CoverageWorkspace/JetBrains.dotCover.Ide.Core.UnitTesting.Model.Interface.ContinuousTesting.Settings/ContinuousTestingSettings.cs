@@ -9,5 +9,14 @@ namespace JetBrains.dotCover.Ide.Core.UnitTesting.Model.Interface.ContinuousTest
   {
     [SettingsEntry(ContinuousTestingTriggerMode.SaveDocument, "What starts continuous testing")]
     public ContinuousTestingTriggerMode TriggerMode;
+
+    [SettingsEntry(true, "Whether the status bar shows continuous testing's indicator")]
+    public bool ShowStatusBarIndicator;
+
+    [SettingsEntry(false, "Whether all files of the tests' folder are shadow-copied, not only assemblies and symbol files")]
+    public bool ShadowCopyAllFiles;
+
+    [SettingsEntry(false, "Whether changes are detected from the code model")]
+    public bool UsePsiBasedChangesDetection;
   }
 }

@@ -3,6 +3,12 @@ namespace JetBrains.dotCover.Ide.Core.UnitTesting.Model.Interface.ContinuousTest
 {
   public enum ContinuousTestingTriggerMode
   {
-    SaveDocument
+    SaveDocument,
+    /// <summary>A build of the solution starts the tests.</summary>
+    Build,
+    /// <summary>The name that the options page and the session's action give to SaveDocument.</summary>
+    Save = SaveDocument,
+    /// <summary>The name that the session's action gives to Build.</summary>
+    OnBuild = Build
   }
 }

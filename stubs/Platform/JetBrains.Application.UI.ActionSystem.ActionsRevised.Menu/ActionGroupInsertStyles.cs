@@ -17,6 +17,8 @@ namespace JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu
     /// <summary>Put with the group that it names, before it.</summary>
     BeforeWith = 64,
     /// <summary>A group of its own, not put in a parent.</summary>
-    Standalone = 128
+    Standalone = 128,
+    /// <summary>Shown in each of the parent's forms, its menu and its bar.</summary>
+    All = 256
   }
 }

@@ -103,6 +103,10 @@ namespace JetBrains.Application.UI.Options.OptionsDialog
     /// <summary>A check box of the settings entry that the expression names, with formatted text.</summary>
     protected void AddBoolOption<TKey>(Expression<Func<TKey, bool>> entry, JetBrains.UI.RichText.RichText text) => myOptions.Add(text.Text);
 
+    /// <summary>A check box of the settings entry that the expression names, with formatted text, its value's type named.</summary>
+    protected void AddBoolOption<TKey, TValue>(Expression<Func<TKey, TValue>> entry, JetBrains.UI.RichText.RichText text) =>
+      myOptions.Add(text.Text);
+
     /// <summary>Radio buttons of the settings entry that the expression names, one per point, under the caption.</summary>
     protected void AddRadioOption<TKey, TValue>(Expression<Func<TKey, TValue>> entry, string caption, string toolTip,
       params SimpleOptions.ViewModel.RadioOptionPoint[] points) => myOptions.Add(caption);

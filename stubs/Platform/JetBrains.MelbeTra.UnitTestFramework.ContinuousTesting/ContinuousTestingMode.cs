@@ -9,6 +9,9 @@ namespace JetBrains.MelbeTra.UnitTestFramework.ContinuousTesting
       PresentableName = presentableName;
     }
 
+    /// <summary>Continuous testing runs nothing.</summary>
+    public static readonly ContinuousTestingMode Off = new ContinuousTestingMode("Off", "Off");
+
     public string Id { get; }
 
     public string PresentableName { get; }

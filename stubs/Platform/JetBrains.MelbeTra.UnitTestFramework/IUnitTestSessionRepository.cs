@@ -5,5 +5,8 @@ namespace JetBrains.MelbeTra.UnitTestFramework
   {
     /// <summary>The open session of the id; null when none is.</summary>
     IUnitTestSession Get(string sessionId);
+
+    /// <summary>Fires each session opened.</summary>
+    JetBrains.DataFlow.ISignal<IUnitTestSession> SessionCreated { get; }
   }
 }

@@ -1,8 +1,9 @@
-// Stand-in for the unit test framework's state of a session: its name (its id), whether it runs nothing now, and the
-// tests excluded from it.
+// Stand-in for the unit test framework's state of a session: its name (its id), whether it runs nothing now, its
+// continuous testing, and the tests excluded from it.
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using JetBrains.DataFlow;
+using JetBrains.MelbeTra.UnitTestFramework.ContinuousTesting;
 using JetBrains.MelbeTra.UnitTestFramework.Criteria;
 
 namespace JetBrains.MelbeTra.UnitTestFramework
@@ -12,6 +13,9 @@ namespace JetBrains.MelbeTra.UnitTestFramework
     private sealed class State
     {
       public readonly IProperty<bool> IsIdle = new Property<bool>("UnitTestSession.IsIdle", true);
+      public readonly IProperty<bool> ContinuousTestingIsOn = new Property<bool>("UnitTestSession.ContinuousTestingIsOn", false);
+      public readonly IProperty<ContinuousTestingMode> ContinuousTestingMode =
+        new Property<ContinuousTestingMode>("UnitTestSession.ContinuousTestingMode", UnitTestFramework.ContinuousTesting.ContinuousTestingMode.Off);
       public readonly List<IUnitTestElementCriterion> Excluded = new List<IUnitTestElementCriterion>();
     }
 
@@ -23,6 +27,12 @@ namespace JetBrains.MelbeTra.UnitTestFramework
 
       /// <summary>True while the session runs no tests.</summary>
       public IProperty<bool> IsIdle => ourStates.GetOrCreateValue(session).IsIdle;
+
+      /// <summary>True while continuous testing runs the session's tests.</summary>
+      public IProperty<bool> ContinuousTestingIsOn => ourStates.GetOrCreateValue(session).ContinuousTestingIsOn;
+
+      /// <summary>How continuous testing runs the session's tests; Off by default.</summary>
+      public IProperty<ContinuousTestingMode> ContinuousTestingMode => ourStates.GetOrCreateValue(session).ContinuousTestingMode;
 
       /// <summary>Takes the tests that the criterion picks out of the session.</summary>
       public void ExcludeElementsMatching(IUnitTestElementCriterion criterion, IUnitTestElementCriterionEvaluator evaluator) =>

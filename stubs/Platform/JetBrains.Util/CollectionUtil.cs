@@ -14,6 +14,15 @@ namespace JetBrains.Util
     /// <summary>The items as a list: the sequence itself when it is one, else a new list of them.</summary>
     public static IList<T> AsIList<T>(this IEnumerable<T> items) => items as IList<T> ?? new List<T>(items);
 
+    /// <summary>Whether one of the items equals the one given.</summary>
+    public static bool Contains<T>(IEnumerable<T> items, T item)
+    {
+      foreach (var other in items)
+        if (EqualityComparer<T>.Default.Equals(other, item))
+          return true;
+      return false;
+    }
+
     /// <summary>The items but those equal to the one given.</summary>
     public static IEnumerable<T> Except<T>(this IEnumerable<T> items, T item)
     {

@@ -6,7 +6,7 @@ using JetBrains.Application.UI.Options.OptionsDialog;
 using JetBrains.Application.UI.Options.OptionsDialog.SimpleOptions.ViewModel;
 using JetBrains.DataFlow;
 using JetBrains.dotCover.Ide.Core.UnitTesting.Model.Interface.ContinuousTesting.Settings;
-using JetBrains.dotCover.Ide.Core.UnitTesting.Model.Interface.ContinuousTesting.Stats;
+
 using JetBrains.dotCover.Vs.Presentation.Resources;
 using JetBrains.UI.RichText;
 
@@ -39,7 +39,7 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.ContinuousTesting.Optio
       // symbol files, true copies the whole tests start folder.
       AddRadioOption((ContinuousTestingSettings s) => s.ShadowCopyAllFiles, "Shadow-copy:", null,
         new RadioOptionPoint(false, "Assemblies and symbol files"), new RadioOptionPoint(true, "All files from tests start folder"));
-      int noteId = AddText(ShadowCopyingNote);
+      var noteId = AddText(ShadowCopyingNote);
       // Indenting by one level ties the note visually to the shadow-copy choice above it.
       this.SetIndent(noteId, 1);
       // Internal options are added only when the product runs in internal mode; in other

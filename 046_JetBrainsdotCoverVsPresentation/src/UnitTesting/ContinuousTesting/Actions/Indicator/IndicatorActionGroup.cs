@@ -1,4 +1,5 @@
 using JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu;
+using JetBrains.Application.UI.Actions.MenuGroups;
 using JetBrains.MelbeTra.UnitTestExplorer.Actions;
 
 namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.ContinuousTesting.Actions.Indicator
