@@ -3,6 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using JetBrains.Annotations;
 using JetBrains.Application.UI.Automation;
+using JetBrains.Application.Threading;
 using JetBrains.Application.UI.Controls;
 using JetBrains.DataFlow;
 using JetBrains.Diagnostics;

@@ -25,5 +25,8 @@ namespace JetBrains.MelbeTra.Feature.Services.Refactorings
     public string DumpToString() => myText;
 
     public OccurrencePresentationOptions PresentationOptions { get; set; }
+
+    /// <summary>Whether the rename changes this occurrence too.</summary>
+    public bool Included { get; set; } = true;
   }
 }

@@ -11,11 +11,11 @@ using JetBrains.ProjectModel;
 
 namespace JetBrains.MelbeTra.Feature.Services.Tree
 {
-  public abstract class OccurrenceBrowserDescriptor : TreeModelBrowserDescriptorBase
+  public abstract class OccurrenceBrowserDescriptor : TreeModelBrowserDescriptor
   {
     private readonly StructuredPresenter<TreeModelNode, IPresentableItem> myPresenter = new StructuredPresenter<TreeModelNode, IPresentableItem>();
 
-    protected OccurrenceBrowserDescriptor(ISolution solution) : base(solution)
+    protected OccurrenceBrowserDescriptor(ISolution solution) : base(solution, null, null)
     {
       Title = new Property<string>(myLifetime, "OccurrenceBrowserDescriptor.Title");
       Progress = new Property<double?>(myLifetime, "OccurrenceBrowserDescriptor.Progress");

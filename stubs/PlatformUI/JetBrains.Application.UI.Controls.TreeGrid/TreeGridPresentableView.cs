@@ -49,14 +49,19 @@ namespace JetBrains.Application.UI.Controls.TreeGrid
 
     public event EventHandler CheckedStateChanged;
 
+    /// <summary>Fires with the node whose checked state changed, and its states before and now.</summary>
+    public event NodeCheckedStateChangedEventHandler NodeCheckedStateChanged;
+
     public bool? GetCheckedState(TreeModelNode node) => myCheckedStates.TryGetValue(node, out var state) ? state : DefaultCheckedState;
 
     public void SetCheckedState(TreeModelNode node, bool? state)
     {
-      if (GetCheckedState(node) == state)
+      var previous = GetCheckedState(node);
+      if (previous == state)
         return;
       myCheckedStates[node] = state;
       CheckedStateChanged?.Invoke(this, EventArgs.Empty);
+      NodeCheckedStateChanged?.Invoke(this, new NodeCheckedStateChangedEventArgs(node, previous, state));
     }
   }
 }

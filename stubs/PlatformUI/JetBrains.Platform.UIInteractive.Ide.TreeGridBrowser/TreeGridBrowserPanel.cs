@@ -27,6 +27,9 @@ namespace JetBrains.Platform.UIInteractive.Ide.TreeGridBrowser
     /// <summary>The grid that shows the descriptor's model.</summary>
     protected readonly JetBrains.Application.UI.Controls.TreeGrid.TreeGridPresentableView myTreeGridPresentableView;
 
+    /// <summary>The grid that shows the descriptor's model, as a panel that holds this one reaches it.</summary>
+    public JetBrains.Application.UI.Controls.TreeGrid.TreeGridPresentableView PresentableView => myTreeGridPresentableView;
+
     /// <summary>The node that has the focus (null for none).</summary>
     public JetBrains.Application.UI.TreeModels.TreeModelNode SelectedNode => myTreeGridPresentableView.SelectedNode;
 

@@ -25,9 +25,34 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.Tree.TreePsiBrowser
       RowDefinitions.Add(new RowDefinition {Height = new GridLength(1, GridUnitType.Star)});
       for (var column = 0; column < 4; column++)
         ColumnDefinitions.Add(new ColumnDefinition {Width = column == 0 ? GridLength.Auto : new GridLength(1, GridUnitType.Star)});
-      Children.Add(new TreeGridBrowserPanel(lifetime, descriptor, environment, actionBarManager, resultListManager,
-        windowsHookManager, null).InGrid(1, 0, columnSpan: 4));
+      myDescriptor = descriptor;
+      var panel = new TreeGridBrowserPanel(lifetime, descriptor, environment, actionBarManager, resultListManager,
+        windowsHookManager, null);
+      myTreeGridPresentableView = panel.PresentableView;
+      myTreeGridPresentableView.NodeCheckedStateChanged += (sender, args) => CheckedStateChanged?.Invoke(this, args);
+      Children.Add(panel.InGrid(1, 0, columnSpan: 4));
       changeManager.Changed2.Advise(lifetime, args => descriptor.RequestUpdate(UpdateKind.Structure, false));
     }
+
+    private readonly TreeModelBrowserDescriptorBase myDescriptor;
+
+    /// <summary>The tree grid of the descriptor's model.</summary>
+    protected readonly JetBrains.Application.UI.Controls.TreeGrid.TreeGridPresentableView myTreeGridPresentableView;
+
+    /// <summary>The descriptor's model that the tree grid shows.</summary>
+    public JetBrains.Application.UI.TreeModels.TreeModel Model => myTreeGridPresentableView.Model ?? myDescriptor.Model;
+
+    /// <summary>Whether the tree grid's nodes have check boxes.</summary>
+    public bool IsCheckable
+    {
+      get => myTreeGridPresentableView.IsCheckable;
+      set => myTreeGridPresentableView.IsCheckable = value;
+    }
+
+    /// <summary>Fires with the node whose checked state changed.</summary>
+    public event NodeCheckedStateChangedEventHandler CheckedStateChanged;
+
+    public void SetCheckedState(JetBrains.Application.UI.TreeModels.TreeModelNode node, bool? state) =>
+      myTreeGridPresentableView.SetCheckedState(node, state);
   }
 }

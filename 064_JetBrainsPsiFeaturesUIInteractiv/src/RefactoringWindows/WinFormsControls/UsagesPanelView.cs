@@ -12,7 +12,6 @@ using JetBrains.IDE.TreeBrowser;
 using JetBrains.Platform.UIInteractive.Ide.TreeGridBrowser;
 using JetBrains.PsiFeatures.UIInteractive.Core.Tree.TreePsiBrowser;
 using JetBrains.MelbeTra.Feature.Services.Occurrences;
-using JetBrains.MelbeTra.Feature.Services.UI.Automation;
 using JetBrains.MelbeTra.Resources.Shell;
 using JetBrains.Rider.Model.Refactorings;
 using JetBrains.Rider.Model.UIAutomation;
