@@ -132,7 +132,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// </summary>
     protected virtual IListEnumerable<IBend> CreateBends()
     {
-      return new DefaultBendCollection();
+      return new Bends();
     }
 
     /// <inheritdoc/>
@@ -354,7 +354,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <inheritdoc/>
     public void AddBend(IEdge forEdge, int index, IBend bend)
     {
-      var bends = (DefaultBendCollection) forEdge.Bends;
+      var bends = (Bends) forEdge.Bends;
       // The index is passed to the bend collection, which determines how a position outside the
       // current range is handled.
       bends.Add(index, bend);
@@ -363,7 +363,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <inheritdoc/>
     public void RemoveBend(IBend bend)
     {
-      ((DefaultBendCollection) bend.Owner.Bends).Remove(bend);
+      ((Bends) bend.Owner.Bends).Remove(bend);
     }
 
     /// <inheritdoc/>

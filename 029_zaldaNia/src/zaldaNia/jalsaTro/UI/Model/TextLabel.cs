@@ -1,0 +1,72 @@
+using System;
+using zaldaNia.Canvas.Geometry;
+using zaldaNia.Canvas.Geometry.Structs;
+using zaldaNia.jalsaTro.UI.Drawing;
+using zaldaNia.jalsaTro.UI.Drawing.Common;
+
+namespace zaldaNia.jalsaTro.UI.Model
+{
+  /// <summary>
+  /// The graph's own label: a text placed by its label model parameter, drawn with its style (one
+  /// that draws nothing until set); the rest of its lookup is the label's lookup holder.
+  /// </summary>
+  public class TextLabel : TaggedLookupBase, ILabel
+  {
+    private ILabelModelParameter labelModelParameter;
+    private string text;
+    private ILabelStyle style = VoidLabelStyle.Instance;
+
+    public TextLabel(ILabelModelParameter labelModelParameter, string text) : base(null)
+    {
+      if (labelModelParameter == null)
+      {
+        throw new ArgumentNullException("labelModelParameter");
+      }
+      this.labelModelParameter = labelModelParameter;
+      this.text = text ?? string.Empty;
+      SetLookup(new LabelLookupHolder(this));
+    }
+
+    public ILabelOwner Owner { get; set; }
+
+    public SizeD PreferredSize { get; set; }
+
+    public string Text
+    {
+      get { return text; }
+      set { text = value ?? string.Empty; }
+    }
+
+    public ILabelModelParameter LabelModelParameter
+    {
+      get { return labelModelParameter; }
+      set
+      {
+        if (value == null)
+        {
+          throw new ArgumentNullException();
+        }
+        labelModelParameter = value;
+      }
+    }
+
+    public ILabelStyle Style
+    {
+      get { return style; }
+      set
+      {
+        if (value == null)
+        {
+          throw new ArgumentNullException();
+        }
+        style = value;
+      }
+    }
+
+    /// <summary>Where the label lies: its model places it by its parameter.</summary>
+    public IOrientedAnchor Layout
+    {
+      get { return labelModelParameter.Model.GetGeometry(labelModelParameter, this); }
+    }
+  }
+}
