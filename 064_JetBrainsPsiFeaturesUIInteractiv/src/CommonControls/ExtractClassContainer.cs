@@ -7,6 +7,7 @@ using System.Windows.Media;
 using JetBrains.MelbeTra.Refactorings.Common.ViewModels;
 using JetBrains.Rider.Model.Refactorings;
 using JetBrains.Util;
+using Key = System.Windows.Input.Key;
 
 namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.CommonControls
 {

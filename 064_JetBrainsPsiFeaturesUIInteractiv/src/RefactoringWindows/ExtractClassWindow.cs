@@ -8,7 +8,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using JetBrains.UI.Avalon.Utils;
 using JetBrains.Platform.RdFramework.Util;
 using JetBrains.Rider.Model.Refactorings;
 using JetBrains.MelbeTra.Resources.Shell;
