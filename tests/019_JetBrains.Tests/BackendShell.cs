@@ -17,6 +17,7 @@ using JetBrains.Platform.VisualStudio.Protocol.Frontend.DocumentModel;
 using JetBrains.Platform.VisualStudio.Protocol.Frontend.Shell.Actions;
 using JetBrains.Platform.VisualStudio.Protocol.Frontend.Actions;
 using JetBrains.Platform.VisualStudio.Protocol.Frontend.UI.WindowManagement;
+using JetBrains.Platform.VisualStudio.Protocol.Frontend.Shell.WindowManagement;
 using JetBrains.Platform.VisualStudio.Protocol.OopCommon;
 using JetBrains.TextControl.TextControlsManagement;
 using JetBrains.TextControl.WinFormsImpl;
@@ -49,6 +50,7 @@ namespace VisualStudioBackend.Tests
       PublishComponent.InjectProxyToContainer<IBackendToVisualStudioShellActionsInterop>(ends.Lifetime, ends.Backend, container);
       PublishComponent.InjectProxyToContainer<IHackFixWindowFrameGenericPaneHwndDestroy>(ends.Lifetime, ends.Backend, container);
       PublishComponent.InjectProxyToContainer<IShortcutConflictHandlerInterop>(ends.Lifetime, ends.Backend, container);
+      PublishComponent.InjectProxyToContainer<IVsPopupWindowContextInterop>(ends.Lifetime, ends.Backend, container);
       container.Get<IVsDocumentWhidbeyFrontToBack>();
       container.Get<IVSDOHFrontToBack>();
       container.Get<IUndoManagerFrontToBackInterop>();

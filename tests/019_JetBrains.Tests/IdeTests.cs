@@ -8,6 +8,14 @@ using JetBrains.Platform.VisualStudio.Backend.UI.OptionPages;
 using JetBrains.UI;
 using System.Threading.Tasks;
 using JetBrains.IDE;
+using JetBrains.Application.UI.Actions.ActionManager;
+using JetBrains.Application.UI.PopupLayout;
+using JetBrains.Application.UI.DataContext;
+using JetBrains.Application.DataContext;
+using JetBrains.Collections.Viewable;
+using JetBrains.Platform.VisualStudio.Backend.Shell.WindowManagement;
+using JetBrains.Platform.VisualStudio.Protocol.Frontend.Shell.WindowManagement;
+using JetBrains.Platform.VisualStudio.Protocol.OopCommon;
 using JetBrains.Platform.VisualStudio.Protocol.Frontend.Shell.Actions;
 using JetBrains.Rd.Reflection;
 using JetBrains.Threading;
@@ -53,6 +61,35 @@ namespace VisualStudioBackend.Tests
         Assert.That(lines.Select(line => (line ?? "").StartsWith("[ ] ") ? "off" : (line ?? "").StartsWith("[x] ") ? "on" : (line ?? "").StartsWith("  ") ? "under" : "header"),
           Is.EqualTo(new[] {"header", "off", "under", "under", "on", "under"}));
       }
+    }
+
+    /// <summary>The popups of the actions are placed in the IDE's frame: the data rule offers a source of their context
+    /// while the IDE has a frame's context, and none before.</summary>
+    [Test]
+    public void ThePopupsContextIsOfferedWhileTheIdeHasAFrame()
+    {
+      using (var ends = new ShellEnds())
+      {
+        var ide = new IdePopups();
+        ends.Frontend.InitBind(ide, ends.Lifetime);
+        var shell = BackendShell.Create(ends);
+        var actionManager = new ActionManager();
+        shell.Register(actionManager);
+        shell.Get<VsPopupWindowContextDataRules>();
+        PopupWindowContextSource Source() => actionManager.DataContexts.Empty.GetData(UIDataConstants.PopupWindowContextSource);
+        Assert.That(Source(), Is.Null);
+
+        ide.VsPopupWindowContextAvailable.Value = true;
+        ShellEnds.WaitFor(() => Source() != null, "no source of the popups' context");
+      }
+    }
+
+    /// <summary>The IDE's frame that popups are placed in: it tells whether it has one.</summary>
+    private sealed class IdePopups : RdExtReflectionBindableBase, IVsPopupWindowContextInterop
+    {
+      public IViewableProperty<bool> VsPopupWindowContextAvailable { get; }
+
+      public VsFramePopupWindowContextModel GetVsPopupWindowContextModel(Lifetime lifetime) => null;
     }
 
     /// <summary>The IDE's actions of the shell: it notes each file it opens.</summary>

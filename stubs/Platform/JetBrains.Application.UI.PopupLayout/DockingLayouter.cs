@@ -31,6 +31,14 @@ namespace JetBrains.Application.UI.PopupLayout
       Anchoring = anchoring;
     }
 
+    /// <summary>A layouter that docks to an anchor whose rectangle moves, on the first of the sides given that fits.</summary>
+    public DockingLayouter(Lifetime lifetime, IPopupAnchor anchor, Anchoring2D[] dispositions, double offset, bool flag)
+    {
+      MovingAnchor = anchor;
+      Dispositions = dispositions;
+      Anchoring = dispositions.Length > 0 ? dispositions[0] : null;
+    }
+
     /// <summary>A layouter that docks to the anchor on the first of the sides given that fits.</summary>
     public DockingLayouter(Lifetime lifetime, IAnchoringRect anchor, Anchoring2D[] dispositions, double offset, bool flag)
     {

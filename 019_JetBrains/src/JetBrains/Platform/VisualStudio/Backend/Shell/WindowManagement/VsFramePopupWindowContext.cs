@@ -4,6 +4,7 @@ using JetBrains.Application.UI.Actions.ActionManager;
 using JetBrains.Application.UI.PopupLayout;
 using JetBrains.DataFlow;
 using JetBrains.Diagnostics;
+using JetBrains.IDE.UI.Extensions;
 using JetBrains.Lifetimes;
 using JetBrains.Platform.RdFramework.Util;
 using JetBrains.Platform.VisualStudio.Protocol.Frontend.Shell.WindowManagement;
