@@ -1,5 +1,6 @@
 using JetBrains.Application;
 using JetBrains.Application.Threading;
+using JetBrains.Application.UI.ToolWindowManagement;
 using JetBrains.DataFlow;
 using JetBrains.Lifetimes;
 using JetBrains.Standalone.TabWell.StdApplicationUI.Docking;

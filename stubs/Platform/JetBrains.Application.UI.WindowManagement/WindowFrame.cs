@@ -5,7 +5,7 @@ namespace JetBrains.Application.UI.WindowManagement
 {
   public class WindowFrame
   {
-    private WindowFrame()
+    protected WindowFrame()
     {
     }
 

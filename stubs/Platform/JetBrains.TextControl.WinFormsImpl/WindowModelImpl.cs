@@ -14,6 +14,8 @@ namespace JetBrains.TextControl.WinFormsImpl
 
     public void Focus() => FocusRequested.Fire();
 
+    public JetBrains.Application.UI.WindowManagement.WindowFrame Frame { get; set; }
+
     /// <summary>Gives this window the focus, as the host does when its window is focused, and takes it from the other
     /// running text controls' windows.</summary>
     public void EmulateTextControlFocusForTests(RunningTextControls runningTextControls)

@@ -3,7 +3,7 @@ using JetBrains.DataFlow;
 
 namespace JetBrains.Application.UI.ToolWindowManagement
 {
-  public class ToolWindowFrame
+  public class ToolWindowFrame : JetBrains.Application.UI.WindowManagement.WindowFrame
   {
     public IProperty<ToolWindowFrameContent> Content { get; } = new Property<ToolWindowFrameContent>("ToolWindowFrame.Content");
 
