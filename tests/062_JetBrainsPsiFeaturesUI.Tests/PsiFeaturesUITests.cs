@@ -8,11 +8,13 @@ using JetBrains.Application.UI.Actions.ActionManager;
 using JetBrains.IDE.TreeBrowser;
 using JetBrains.Ide.TreeBrowser;
 using JetBrains.Lifetimes;
+using JetBrains.UI.AbstractTreeBuilder;
 using JetBrains.ProjectModel;
 using JetBrains.ProjectModel.Impl;
 using JetBrains.ProjectModel.Properties;
 using JetBrains.ProjectModel.Properties.Common;
 using JetBrains.ProjectModel.Update;
+using JetBrains.Psi.Features.UI.DevExpressTreeView;
 using JetBrains.Psi.Features.UI.SolutionTree;
 using JetBrains.TreeModels;
 using JetBrains.UI.TreeView;
@@ -108,6 +110,59 @@ namespace JetBrains.Psi.Features.UI.Tests
         Is.EqualTo(new[] { "/src/App/App.csproj", "/src/Tests/Tests.csproj" }));
       Assert.That(projects.All(node => node.Parent == root && node.ChildrenUnsorted.Count() == 0), Is.True);
       Assert.That(root.ChildrenUnsorted, Is.SameAs(root.ChildrenUnsorted));
+    }
+
+    // A tree control of two top-level nodes, the first with two children: a (a1, a2), b.
+    private static IAbstractTreeNode[] Tree(DevExpressTreeControl control)
+    {
+      var a = control.Root.AddChild();
+      var a1 = a.AddChild();
+      var a2 = a.AddChild();
+      var b = control.Root.AddChild();
+      return new[] { a, a1, a2, b };
+    }
+
+    [Test]
+    public void TreeControlNodesAreWalkedDepthFirstForwardAndBackward()
+    {
+      var control = new DevExpressTreeControl();
+      var nodes = Tree(control);
+      Assert.That(nodes[0].Parent, Is.SameAs(control.Root));
+      Assert.That(nodes[1].Parent, Is.SameAs(nodes[0]));
+
+      Assert.That(new TreeControlNodeIterator(control).ToList(), Is.EqualTo(new[] { control.Root, nodes[0], nodes[1], nodes[2], nodes[3] }));
+
+      // Backwards from the last node, the hidden root (never valid) left out.
+      var backwards = new TreeControlNodeIterator(control, node => node.IsValid).GetEnumerator(nodes[3], true, false);
+      var visited = new List<IAbstractTreeNode>();
+      while (backwards.MoveNext())
+        visited.Add(backwards.Current);
+      Assert.That(visited, Is.EqualTo(new[] { nodes[2], nodes[1], nodes[0] }));
+    }
+
+    [Test]
+    public void TreeControlReusesNodesRemovedDuringATransferAndDropsTheRestAtItsEnd()
+    {
+      var control = new DevExpressTreeControl();
+      var nodes = Tree(control);
+      control.BeginTransaction();
+      ((IAbstractTreeNode) control.Root).RemoveChild(nodes[3]);
+      nodes[0].RemoveChild(nodes[2]);
+      // Removed nodes wait in the pool, out of their parents' children.
+      Assert.That(control.Root.Children, Is.EqualTo(new[] { nodes[0] }));
+      Assert.That(nodes[0].Children, Is.EqualTo(new[] { nodes[1] }));
+      Assert.That(nodes[3].IsValid, Is.False);
+
+      // A child added where one was removed is the removed node, blank again.
+      ((DevExpressTreeNode) nodes[2]).RichText = "a2";
+      Assert.That(nodes[0].AddChild(), Is.SameAs(nodes[2]));
+      Assert.That(nodes[2].PresentableItem.RichText.Text, Is.Empty);
+      Assert.That(nodes[2].IsValid, Is.True);
+
+      control.EndTransaction();
+      Assert.That(control.Nodes.Cast<object>(), Is.EqualTo(new[] { nodes[0] }));
+      Assert.That(nodes[0].Children, Is.EqualTo(new[] { nodes[1], nodes[2] }));
+      Assert.That(control.Root.AddChild(), Is.Not.SameAs(nodes[3]));
     }
 
     [Test]

@@ -5,7 +5,7 @@ using System.Linq;
 using DevExpress.XtraTreeList.Nodes;
 using JetBrains.Annotations;
 using JetBrains.CommonControls;
-using JetBrains.Application.AbstractTreeBuilder;
+using JetBrains.UI.AbstractTreeBuilder;
 using JetBrains.UI.RichText;
 using JetBrains.Util;
 

@@ -5,7 +5,7 @@ using System.Reflection;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
 using JetBrains.Annotations;
-using JetBrains.Application.AbstractTreeBuilder;
+using JetBrains.UI.AbstractTreeBuilder;
 using JetBrains.Util;
 
 namespace JetBrains.Psi.Features.UI.DevExpressTreeView

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using JetBrains.Application.AbstractTreeBuilder;
+using JetBrains.UI.AbstractTreeBuilder;
 
 namespace JetBrains.Psi.Features.UI.DevExpressTreeView
 {

@@ -16,6 +16,9 @@ namespace JetBrains.Util
 
     public bool ContainsKey(TKey key) => myMap.ContainsKey(key);
 
+    /// <summary>The keys that have values.</summary>
+    public ICollection<TKey> Keys => myMap.Keys;
+
     /// <summary>Whether the key holds the value.</summary>
     public bool ContainsPair(TKey key, TValue value) => myMap.TryGetValue(key, out var values) && values.Contains(value);
 

@@ -1,0 +1,41 @@
+// Stand-in for DevExpress's node of a tree list (not served): its place among its parent's nodes, its child nodes,
+// whether it is expanded, its images' indices and tag.
+namespace DevExpress.XtraTreeList.Nodes
+{
+  public class TreeListNode
+  {
+    private readonly TreeListNodes myOwner;
+    private bool myHasChildren;
+
+    public TreeListNode(int id, TreeListNodes owner)
+    {
+      Id = id;
+      myOwner = owner;
+      Nodes = new TreeListNodes(owner?.TreeList, this);
+    }
+
+    public int Id { get; }
+
+    public TreeList TreeList => myOwner?.TreeList;
+
+    /// <summary>Null for a top-level node.</summary>
+    public TreeListNode ParentNode => myOwner?.ParentNode;
+
+    public TreeListNodes Nodes { get; }
+
+    public virtual bool Expanded { get; set; }
+
+    /// <summary>Whether the node shows an expand button: it has child nodes, or is said to have them.</summary>
+    public bool HasChildren
+    {
+      get => myHasChildren || Nodes.Count > 0;
+      set => myHasChildren = value;
+    }
+
+    public int ImageIndex { get; set; } = -1;
+
+    public int StateImageIndex { get; set; } = -1;
+
+    public object Tag { get; set; }
+  }
+}

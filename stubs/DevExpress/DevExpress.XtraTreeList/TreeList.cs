@@ -1,0 +1,48 @@
+// Stand-in for DevExpress's tree list (not served): a WinForms control that holds a tree of nodes; a node is appended
+// under its parent (at the top level for none), made by CreateNode, which a derived tree list overrides to make its own
+// nodes; updates are batched between BeginUpdate and EndUpdate. It draws nothing.
+using System.Windows.Forms;
+using DevExpress.XtraTreeList.Nodes;
+
+namespace DevExpress.XtraTreeList
+{
+  public class TreeList : Control
+  {
+    private int myNextId;
+
+    public TreeList()
+    {
+      Nodes = new TreeListNodes(this, null);
+    }
+
+    /// <summary>The top-level nodes.</summary>
+    public TreeListNodes Nodes { get; }
+
+    /// <summary>How many BeginUpdate calls wait for their EndUpdate.</summary>
+    protected int UpdateLockCount { get; private set; }
+
+    /// <summary>Makes a node under the parent (at the top level for null) and appends it after the parent's others; the
+    /// data are the values of its cells, which the stand-in doesn't show.</summary>
+    public TreeListNode AppendNode(object nodeData, TreeListNode parentNode)
+    {
+      var owner = parentNode?.Nodes ?? Nodes;
+      var node = CreateNode(myNextId++, owner);
+      owner.Add(node);
+      return node;
+    }
+
+    /// <summary>Makes a node of the owner's list.</summary>
+    protected virtual TreeListNode CreateNode(int nodeId, TreeListNodes owner) => new TreeListNode(nodeId, owner);
+
+    public void BeginUpdate() => UpdateLockCount++;
+
+    public void EndUpdate()
+    {
+      if (UpdateLockCount > 0 && --UpdateLockCount == 0)
+        LayoutChanged();
+    }
+
+    /// <summary>Lays the rows out again after the nodes changed.</summary>
+    public virtual void LayoutChanged() => Invalidate();
+  }
+}
