@@ -11,12 +11,12 @@ namespace zaldaNia.Support {
     /// <param name="undoName">The name to use for the undo part.</param>
     /// <param name="redoName">The name to use for the redo part.</param>
     /// <param name="items">The items that are changed.</param>
-    /// <returns>An <see cref="IUndoScope"/> encapsuling the edit.</returns>
+    /// <returns>An <see cref="ITransaction"/> encapsuling the edit.</returns>
     /// <remarks>
     /// The returned scope must be ended or disposed when the changes are complete.
     /// </remarks>
     [NotNull]
-    IUndoScope StartCompoundEdit<T>(string undoName, string redoName, System.Collections.Generic.IEnumerable<T> items);
+    ITransaction BeginTransaction<T>(string undoName, string redoName, System.Collections.Generic.IEnumerable<T> items);
 
     /// <summary>
     /// Adds a <see cref="IUndoUnit"/> to the unit of work which is currently being worked on property.
@@ -31,6 +31,6 @@ namespace zaldaNia.Support {
     /// <param name="redoName">The name to use for the redo part</param>
     /// <returns>The scope of the edit.</returns>
     [NotNull]
-    IUndoScope StartCompoundEdit(string undoName, string redoName);
+    ITransaction BeginTransaction(string undoName, string redoName);
   }
 }

@@ -80,7 +80,7 @@ namespace zaldaNia.Support
         object currentState;
         currentState = mementoSupport.GetState(memento.subject);
         // small check: only do it if the memento has changed
-        if (mementoSupport.StatesEqual(currentState, memento.state))
+        if (mementoSupport.AreStatesEqual(currentState, memento.state))
         {
           continue;
         }

@@ -605,7 +605,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 			// Without an undo manager, nothing is recorded. Neither action is run by this call.
 			if (undoManager != null)
 			{
-				undoManager.QueueUndoUnit(new DelegateUndoUnit(undoName, redoName, undoAction, redoAction));
+				undoManager.AddUnit(new DelegateUndoUnit(undoName, redoName, undoAction, redoAction));
 			}
 		}
 
