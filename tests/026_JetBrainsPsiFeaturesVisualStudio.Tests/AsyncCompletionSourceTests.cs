@@ -4,10 +4,13 @@ using System.Linq;
 using System.Threading;
 using JetBrains.Application.Catalogs;
 using JetBrains.Application.Components;
+using JetBrains.Application.Environment.RunsProducts;
+using JetBrains.Application.Threading;
 using JetBrains.Lifetimes;
 using JetBrains.Platform.VisualStudio.SinceVs10.TextControl;
 using JetBrains.PsiFeatures.VisualStudio.SinceVs10.TextControl.Intellisense;
 using JetBrains.PsiFeatures.VisualStudio.SinceVs16.TextControl.Intellisense;
+using JetBrains.TextControl.Transport;
 using JetBrains.Util;
 using JetBrains.Util.Logging;
 using Microsoft.VisualStudio.Language.Intellisense.AsyncCompletion;
@@ -38,7 +41,8 @@ namespace JetBrains.PsiFeatures.VisualStudio.SinceVs16.Tests
       File.Copy(typeof(VsIntellisenseHostSinceVs16).Assembly.Location, Path.Combine(folder, Path.GetFileName(typeof(VsIntellisenseHostSinceVs16).Assembly.Location)));
       var catalog = ComponentCatalog.Create(FileSystemPath.Parse(folder), null, typeof(IVisualStudio2019EditingZone));
       var textControl = new ComponentContainer(lifetime.Lifetime, "TextControl").RegisterCatalog<VsTextControlComponentAttribute>(new ShellPartCatalogSet(catalog))
-        .Register(new VsTextControlDevTenEnvoy(view.Object)).Register(Logger.GetLogger("TextControl"));
+        .Register(new VsTextControlDevTenEnvoy(view.Object)).Register(Logger.GetLogger("TextControl"))
+        .Register(new TransportTextControl()).Register(new ShellThreading()).Register(new ProductConfigurations());
       textControl.Compose();
       var sources = typeof(VsIntellisenseHostSinceVs16).Assembly.GetTypes().Where(type => typeof(IAsyncCompletionSourceProvider).IsAssignableFrom(type));
       var source = new CompositionContainer(new TypeCatalog(sources)).GetExportedValues<IAsyncCompletionSourceProvider>().Single().GetOrCreate(view.Object);

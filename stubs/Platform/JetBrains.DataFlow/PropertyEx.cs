@@ -101,6 +101,10 @@ namespace JetBrains.DataFlow
       property.Change.Advise(lifetime, value => JetBrains.Util.LoggerEx.Verbose(logger, "{0} = {1}", property.Id, value));
     }
 
+    /// <summary>Logs each change of the property to the logger at the level, while the lifetime lives.</summary>
+    public static void LogChanges<T>(this IProperty<T> property, Lifetime lifetime, JetBrains.Util.ILogger logger, JetBrains.Util.LoggingLevel level) =>
+      property.Change.Advise(lifetime, value => logger.Log(level, $"{property.Id} = {value}"));
+
     /// <summary>Calls the handler each time the property takes the value (now too, if it has it), with a lifetime that
     /// ends when it takes another value or the given lifetime ends.</summary>
     public static void When<T>(this IProperty<T> property, Lifetime lifetime, T value, Action<Lifetime> handler)

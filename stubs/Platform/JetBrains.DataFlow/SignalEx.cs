@@ -34,6 +34,13 @@ namespace JetBrains.DataFlow
         if (value) handler();
       });
 
+    /// <summary>Calls the handler with the value each time the value becomes true.</summary>
+    public static void Advise_RaisingFront(this Signal<bool> signal, Lifetime lifetime, Action<bool> handler) =>
+      signal.Advise(lifetime, value =>
+      {
+        if (value) handler(value);
+      });
+
     /// <summary>Fires each value of the source on the target, while the lifetime lives.</summary>
     public static void FlowInto<T>(this ISignal<T> source, Lifetime lifetime, ISignal<T> target) => source.Advise(lifetime, target.Fire);
 

@@ -34,6 +34,12 @@ namespace JetBrains.Reflection
         throw new InvalidOperationException($"{target.GetType().Name} has no field or property {name}");
       });
 
+    /// <summary>The type's instance field of that name, public or not; null when it has none.</summary>
+    public static System.Reflection.FieldInfo TryGetField(this Type type, string name) => type.GetField(name, AnyInstance);
+
+    /// <summary>The type's instance property of that name, public or not; null when it has none.</summary>
+    public static System.Reflection.PropertyInfo TryGetProperty(this Type type, string name) => type.GetProperty(name, AnyInstance);
+
     /// <summary>Sets the instance field or property of that name, public or not; throws InvalidOperationException when there is none.</summary>
     public static void SetDynamicFieldOrProperty(this object target, string name, object value)
     {

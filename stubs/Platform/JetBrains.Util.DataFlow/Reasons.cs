@@ -19,6 +19,11 @@ namespace JetBrains.Util.DataFlow
       FirstReason = new Property<T>(lifetime, name + "::FirstReason");
     }
 
+    /// <summary>Reasons that stand for as long as the program runs.</summary>
+    public Reasons(string name) : this(Lifetime.Eternal, name, null)
+    {
+    }
+
     public IProperty<bool> AreEmpty { get; }
 
     /// <summary>The reason that has stood longest; the default when there is none.</summary>
