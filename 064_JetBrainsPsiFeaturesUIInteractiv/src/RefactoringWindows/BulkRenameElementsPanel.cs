@@ -8,27 +8,18 @@ using JetBrains.PsiFeatures.UIInteractive.Core.Tree.TreePsiBrowser;
 using JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.CommonControls;
 using JetBrains.MelbeTra.Refactorings.Rename.Fixes;
 using JetBrains.UI.Controls.TreeGrid;
-using JetBrains.UI.Core.Actions;
 using JetBrains.UI.Extensions;
 using JetBrains.Application.UI.Components;
 using JetBrains.Application.UI.ActionSystem.ActionBar;
 using JetBrains.Application.UI.ActionsRevised;
-using JetBrains.Application.UI.ActionsRevised.Anchors;
 using JetBrains.Application.UI.ActionsRevised.Loader;
 using JetBrains.IDE;
 using JetBrains.IDE.TreeBrowser;
 using JetBrains.MelbeTra.Resources.Shell;
 using JetBrains.TextControl;
-using JetBrains.UI.CommonControls;
-using JetBrains.UI.Controls.TreeGrid.Helpers;
-using JetBrains.UI.Extensions.Icons;
 using JetBrains.UI.Icons;
-using JetBrains.UI.PopupWindowManager;
 using JetBrains.Util;
-using JetBrains.UI.Controls.TreeView;
 using JetBrains.Application.UI.Icons;
-using JetBrains.UI.Icons.CommonThemedIcons;
-using JetBrains.Application.UI.Controls.BulbMenu.Impl;
 
 namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.RefactoringWindows
 {

@@ -45,6 +45,13 @@ namespace JetBrains.Application.UI.Controls.TreeGrid
 
     public bool IsCheckable { get; set; }
 
+    /// <summary>The grid's columns after the first, the tree's.</summary>
+    public System.Collections.ObjectModel.ObservableCollection<JetBrains.UI.Controls.TreeGrid.TreeGridColumnDefinition> ColumnsDefinitions { get; } =
+      new System.Collections.ObjectModel.ObservableCollection<JetBrains.UI.Controls.TreeGrid.TreeGridColumnDefinition>();
+
+    /// <summary>Runs the grid's actions on its thread.</summary>
+    public IActionInvocator ActionInvocator => new JetBrains.UI.Controls.TreeGrid.DefaultActionInvocator(Dispatcher);
+
     public bool? DefaultCheckedState { get; set; }
 
     public event EventHandler CheckedStateChanged;

@@ -29,6 +29,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.Tree.TreePsiBrowser
       var panel = new TreeGridBrowserPanel(lifetime, descriptor, environment, actionBarManager, resultListManager,
         windowsHookManager, null);
       myTreeGridPresentableView = panel.PresentableView;
+      myTreeGridPresentableView.Presenter = GetStructuredPresenter();
       myTreeGridPresentableView.NodeCheckedStateChanged += (sender, args) => CheckedStateChanged?.Invoke(this, args);
       Children.Add(panel.InGrid(1, 0, columnSpan: 4));
       changeManager.Changed2.Advise(lifetime, args => descriptor.RequestUpdate(UpdateKind.Structure, false));
@@ -38,6 +39,18 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.Tree.TreePsiBrowser
 
     /// <summary>The tree grid of the descriptor's model.</summary>
     protected readonly JetBrains.Application.UI.Controls.TreeGrid.TreeGridPresentableView myTreeGridPresentableView;
+
+    /// <summary>The descriptor of what the panel shows.</summary>
+    public TreeModelBrowserDescriptorBase Controller => myDescriptor;
+
+    /// <summary>The presenter of the tree grid's nodes: the descriptor's.</summary>
+    protected virtual JetBrains.Application.UI.Controls.Utils.StructuredPresenter<JetBrains.Application.UI.TreeModels.TreeModelNode, JetBrains.Application.UI.Controls.Utils.IPresentableItem> GetStructuredPresenter() =>
+      myDescriptor.Presenter;
+
+    /// <summary>Goes to the node's element, as the descriptor does; false when it does not.</summary>
+    protected virtual bool Navigate(JetBrains.Application.UI.TreeModels.TreeModelNode node, bool transferFocus,
+      JetBrains.IDE.TabOptions options = JetBrains.IDE.TabOptions.Default) =>
+      myDescriptor.Navigate(node, null, transferFocus, options);
 
     /// <summary>The descriptor's model that the tree grid shows.</summary>
     public JetBrains.Application.UI.TreeModels.TreeModel Model => myTreeGridPresentableView.Model ?? myDescriptor.Model;
