@@ -5,6 +5,7 @@ using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
 using JetBrains.Annotations;
 using JetBrains.MelbeTra.Resources.Shell;
+using JetBrains.Application.Threading;
 using JetBrains.Threading;
 
 namespace JetBrains.Psi.Features.UI.DevExpressTreeView
@@ -81,7 +82,7 @@ namespace JetBrains.Psi.Features.UI.DevExpressTreeView
       {
         // Expansion of an async tree runs under the reentrancy guard, then one message pump lets
         // the new child nodes appear before they are enumerated.
-        Shell.Instance.GetComponent<IThreading>().ReentrancyGuard.Execute("GuardedExecute", () =>
+        JetBrains.MelbeTra.Resources.Shell.Shell.Instance.GetComponent<IThreading>().ReentrancyGuard.Execute("GuardedExecute", () =>
         {
           node.ExpandAll();
         });

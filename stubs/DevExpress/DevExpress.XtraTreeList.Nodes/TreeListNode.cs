@@ -1,5 +1,5 @@
 // Stand-in for DevExpress's node of a tree list (not served): its place among its parent's nodes, its child nodes,
-// whether it is expanded, its images' indices and tag.
+// whether it is expanded and shown, its images' indices and tag.
 namespace DevExpress.XtraTreeList.Nodes
 {
   public class TreeListNode
@@ -30,6 +30,17 @@ namespace DevExpress.XtraTreeList.Nodes
     {
       get => myHasChildren || Nodes.Count > 0;
       set => myHasChildren = value;
+    }
+
+    /// <summary>Whether the node's row is shown (its filter may hide it).</summary>
+    public bool Visible { get; set; } = true;
+
+    /// <summary>Expands the node and all the nodes under it.</summary>
+    public void ExpandAll()
+    {
+      Expanded = true;
+      foreach (TreeListNode node in Nodes)
+        node.ExpandAll();
     }
 
     public int ImageIndex { get; set; } = -1;

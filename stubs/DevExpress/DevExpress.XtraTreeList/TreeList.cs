@@ -1,6 +1,6 @@
 // Stand-in for DevExpress's tree list (not served): a WinForms control that holds a tree of nodes; a node is appended
 // under its parent (at the top level for none), made by CreateNode, which a derived tree list overrides to make its own
-// nodes; updates are batched between BeginUpdate and EndUpdate. It draws nothing.
+// nodes; updates are batched between BeginUpdate and EndUpdate; the focus is on one node or none. It draws nothing.
 using System.Windows.Forms;
 using DevExpress.XtraTreeList.Nodes;
 
@@ -17,6 +17,24 @@ namespace DevExpress.XtraTreeList
 
     /// <summary>The top-level nodes.</summary>
     public TreeListNodes Nodes { get; }
+
+    private TreeListNode myFocusedNode;
+
+    /// <summary>The node that has the focus; null for none. Setting another tells FocusedNodeChanged.</summary>
+    public TreeListNode FocusedNode
+    {
+      get => myFocusedNode;
+      set
+      {
+        if (myFocusedNode == value)
+          return;
+        var oldNode = myFocusedNode;
+        myFocusedNode = value;
+        FocusedNodeChanged?.Invoke(this, new FocusedNodeChangedEventArgs(oldNode, value));
+      }
+    }
+
+    public event FocusedNodeChangedEventHandler FocusedNodeChanged;
 
     /// <summary>How many BeginUpdate calls wait for their EndUpdate.</summary>
     protected int UpdateLockCount { get; private set; }
