@@ -19,5 +19,13 @@ namespace JetBrains.Application.UI.Actions.ActionManager
       action.Execute(context, () => { });
       return true;
     }
+
+    /// <summary>Runs the action by its type as <see cref="ExecuteAction{TAction}(IActionManager)"/>, unless the lifetime
+    /// has ended.</summary>
+    public static void ExecuteActionGuarded<TAction>(this IActionManager actionManager, Lifetime lifetime) where TAction : IExecutableAction
+    {
+      if (lifetime.IsAlive)
+        actionManager.ExecuteAction<TAction>();
+    }
   }
 }

@@ -21,5 +21,10 @@ namespace JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Presenters.In
     /// Whether the component is made for workspaces of this process too, not only for those of a remote server's.
     /// </summary>
     public bool SupportsLocalWorkspaces { get; set; } = true;
+
+    /// <summary>
+    /// Whether the component is made for the workspaces of a remote server's too.
+    /// </summary>
+    public bool SupportsRemoteWorkspaces { get; set; } = true;
   }
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using JetBrains.Application.DataContext;
 using JetBrains.Application.Progress;
 using JetBrains.Application.UI.Progress;
-using JetBrains.Application.UI.Tasks;
+using JetBrains.dotCover.Workspace.Contract.WorkspaceCore;
 using JetBrains.Common.Util;
 using JetBrains.DataFlow;
 using JetBrains.dotCover.Core.Workspaces.Model.Interface;

@@ -1,0 +1,72 @@
+using System;
+using System.Threading.Tasks;
+using JetBrains.Application.UI.Progress;
+using JetBrains.dotCover.Core.Workspaces.Model.Interface;
+using JetBrains.dotCover.Ide.Core.UnitTesting.Model.Interface.SolutionCoverage;
+using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Presenters.Interface;
+using JetBrains.dotCover.Vs.Presentation.UnitTesting.SolutionCoverageBrowser.Actions.WorkspaceView;
+using JetBrains.dotCover.Vs.Presentation.UnitTesting.SolutionCoverageBrowser.Presenters.Interface;
+using JetBrains.dotCover.Workspace.Contract.Infrastructure;
+using JetBrains.dotCover.Workspace.Contract.UnitTesting;
+using JetBrains.dotCover.Workspace.Contract.WorkspaceCore;
+using JetBrains.Application.DataContext;
+using JetBrains.Application.UI.Actions;
+using Moq;
+using NUnit.Framework;
+
+namespace JetBrains.dotCover.Vs.Presentation.Tests
+{
+  [TestFixture]
+  public class SolutionCoverageBrowserTests
+  {
+    [Test]
+    public void DropDataActionOfTheSolutionsCoverageAsksAndThenDropsItsData()
+    {
+      using var ide = new VsCoverageIde("class A { }");
+      var updater = new Mock<ICumulativeSnapshotUpdater>();
+      updater.Setup(u => u.ClearAsync(It.IsAny<ProgressId>())).Returns(Task.CompletedTask);
+      var presenter = ManagementPresenter(ide, updater.Object, isSolutionCoverage: true);
+      string question = null;
+      var answer = false;
+      presenter.ShowYesNoDialog = text => { question = text; return answer; };
+      var context = ide.DataContexts.CreateWithDataRules(ide.Lifetime, presenter.GetDataRules());
+      var drop = new SolutionCoverageDropDataAction();
+
+      Assert.That(drop.Update(context, new ActionPresentation(), () => true), Is.True);
+      drop.Execute(context, () => { });
+      Assert.That(question, Is.EqualTo("Are you sure you want to drop coverage data?"));
+      updater.Verify(u => u.ClearAsync(It.IsAny<ProgressId>()), Times.Never);
+
+      answer = true;
+      drop.Execute(context, () => { });
+      updater.Verify(u => u.ClearAsync(It.IsAny<ProgressId>()), Times.Once);
+    }
+
+    [Test]
+    public void DropDataActionIsHiddenOutsideTheSolutionsCoverage()
+    {
+      using var ide = new VsCoverageIde("class A { }");
+      var presenter = ManagementPresenter(ide, Mock.Of<ICumulativeSnapshotUpdater>(), isSolutionCoverage: false);
+      var context = ide.DataContexts.CreateWithDataRules(ide.Lifetime, presenter.GetDataRules());
+      var presentation = new ActionPresentation();
+
+      Assert.That(new SolutionCoverageDropDataAction().Update(context, presentation, () => true), Is.False);
+      Assert.That(presentation.Visible, Is.False);
+    }
+
+    /// <summary>The snapshot management of a workspace's view, made as the workspace's presentation container makes it.</summary>
+    private static ISolutionCoverageSnapshotManagementFeaturePresenter ManagementPresenter(VsCoverageIde ide,
+      ICumulativeSnapshotUpdater updater, bool isSolutionCoverage)
+    {
+      var workspaceContext = new Mock<IWorkspaceContext>();
+      var controller = Mock.Of<ISolutionCoverageWorkspaceController>();
+      workspaceContext.Setup(c => c.TryGetValue(out controller)).Returns(isSolutionCoverage);
+      var progress = Mock.Of<IWorkspaceProgressTracker>(t =>
+        t.CreateProgressId(It.IsAny<Lifetimes.Lifetime>(), It.IsAny<Application.Progress.IProgressIndicator>()) == new ProgressId(1));
+      var type = typeof(ISolutionCoverageSnapshotManagementFeaturePresenter).Assembly
+        .GetType("JetBrains.dotCover.Vs.Presentation.UnitTesting.SolutionCoverageBrowser.Presenters.SolutionCoverageSnapshotManagementFeaturePresenter");
+      return (ISolutionCoverageSnapshotManagementFeaturePresenter) Activator.CreateInstance(type, ide.Lifetime, workspaceContext.Object,
+        Mock.Of<ISnapshotDialogManager>(), updater, progress, ide.Get<UITaskExecutor>());
+    }
+  }
+}
