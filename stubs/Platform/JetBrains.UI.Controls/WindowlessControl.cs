@@ -11,6 +11,13 @@ namespace JetBrains.UI.Controls
   {
     public static IWindowlessControl Create(string text) => new TextControl(text);
 
+    /// <summary>One of the rich text's plain text (the params' styles are not drawn).</summary>
+    public static IWindowlessControl Create(JetBrains.UI.RichText.RichText text, JetBrains.UI.RichText.RenderParams renderParams) => new TextControl(text.Text);
+
+    /// <summary>One of the block's lines' plain text, a line each.</summary>
+    public static IWindowlessControl Create(JetBrains.UI.RichText.RichTextBlock text, JetBrains.UI.RichText.RenderParams renderParams) =>
+      new TextControl(string.Join(System.Environment.NewLine, System.Linq.Enumerable.Select(text, line => line.Text)));
+
     private sealed class TextControl : IWindowlessControl
     {
       private readonly string myText;

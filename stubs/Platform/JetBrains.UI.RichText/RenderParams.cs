@@ -25,6 +25,9 @@ namespace JetBrains.UI.RichText
     /// <summary>The background the text is drawn on, so that its colours can be told apart from it.</summary>
     public JetRgbaColor ExpectedBackgroundColorHint { get; set; }
 
+    /// <summary>The room, in pixels, left around a cell's text (half on each side).</summary>
+    public int Padding { get; set; }
+
     public RenderParams Clone() => (RenderParams) MemberwiseClone();
   }
 }

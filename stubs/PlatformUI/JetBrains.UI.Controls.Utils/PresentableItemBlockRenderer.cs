@@ -21,6 +21,37 @@ namespace JetBrains.UI.Controls.Utils
       return new Size(ImagesWidth(item) + size.Width, System.Math.Max(item.Images.Count > 0 ? IconSize : 0, size.Height));
     }
 
+    // The older painting on a GDI+ graphics, as on its surface.
+    public static void Render(Graphics graphics, PresentableItemBlock item, Rectangle bounds, RenderParams renderParams, ITheming theming)
+    {
+      using (var gc = GraphicsContainers.FromGraphicsOrControl(graphics, null))
+        Render(gc, item, bounds, renderParams, theming);
+    }
+
+    public static Size Measure(Graphics graphics, PresentableItemBlock item, RenderParams renderParams, ITheming theming)
+    {
+      using (var gc = GraphicsContainers.FromGraphicsOrControl(graphics, null))
+        return Measure(gc, item, renderParams, theming);
+    }
+
+    public static Rectangle GetTextBounds(Graphics graphics, Rectangle bounds, PresentableItemBlock item, RenderParams renderParams, ITheming theming)
+    {
+      using (var gc = GraphicsContainers.FromGraphicsOrControl(graphics, null))
+        return GetTextBounds(gc, bounds, item, renderParams, theming);
+    }
+
+    public static Rectangle GetRichTextRectangle(Graphics graphics, Rectangle bounds, PresentableItemBlock item, RenderParams renderParams, ITheming theming)
+    {
+      using (var gc = GraphicsContainers.FromGraphicsOrControl(graphics, null))
+        return GetRichTextRectangle(gc, bounds, item, renderParams, theming);
+    }
+
+    public static object HitTest(Graphics graphics, Point point, Rectangle bounds, PresentableItemBlock item, RenderParams renderParams, ITheming theming, out Rectangle hitRect)
+    {
+      using (var gc = GraphicsContainers.FromGraphicsOrControl(graphics, null))
+        return HitTest(gc, point, bounds, item, renderParams, theming, out hitRect);
+    }
+
     /// <summary>The text's room in the bounds: after the images, as wide as the text.</summary>
     public static Rectangle GetTextBounds(IGraphicsContainer gc, Rectangle bounds, PresentableItemBlock item, RenderParams renderParams, ITheming theming) =>
       new Rectangle(bounds.Left + ImagesWidth(item), bounds.Top, RichTextBlockPainter.GetSize(item.RichText, gc, renderParams).Width, bounds.Height);

@@ -48,6 +48,47 @@ namespace JetBrains.UI.Controls.Utils
       return new Size(width, height);
     }
 
+    // The older painting on a GDI+ graphics, as on its surface.
+    public static void Render(Graphics graphics, IPresentableItem item, Rectangle rectangle, RenderParams renderParams, ITheming theming)
+    {
+      using (var gc = GraphicsContainers.FromGraphicsOrControl(graphics, null))
+        Render(gc, item, rectangle, renderParams, theming);
+    }
+
+    public static Size Measure(Graphics graphics, IPresentableItem item, RenderParams renderParams, ITheming theming)
+    {
+      using (var gc = GraphicsContainers.FromGraphicsOrControl(graphics, null))
+        return Measure(gc, item, renderParams, theming);
+    }
+
+    public static void RenderAnimatedFrame(Graphics graphics, IPresentableItem item, Rectangle rectangle, RenderParams renderParams, ITheming theming,
+      double time)
+    {
+      using (var gc = GraphicsContainers.FromGraphicsOrControl(graphics, null))
+        RenderAnimatedFrame(gc, item, rectangle, renderParams, theming, time);
+    }
+
+    public static Rectangle GetTextBounds(Graphics graphics, Rectangle bounds, IPresentableItem item, RenderParams renderParams, ITheming theming)
+    {
+      using (var gc = GraphicsContainers.FromGraphicsOrControl(graphics, null))
+        return GetTextBounds(gc, bounds, item, renderParams, theming);
+    }
+
+    /// <summary>Where the text is drawn: to the bounds' right edge when forced to the full width, else as wide as the text.</summary>
+    public static Rectangle GetRichTextRectangle(Graphics graphics, Rectangle bounds, IPresentableItem item, RenderParams renderParams, ITheming theming,
+      bool forceFullWidth)
+    {
+      using (var gc = GraphicsContainers.FromGraphicsOrControl(graphics, null))
+        return GetRichTextRectangle(gc, bounds, item, renderParams, theming, forceFullWidth);
+    }
+
+    public static object HitTest(Graphics graphics, Point point, Rectangle bounds, IPresentableItem item, RenderParams renderParams, ITheming theming,
+      out Rectangle hitRect)
+    {
+      using (var gc = GraphicsContainers.FromGraphicsOrControl(graphics, null))
+        return HitTest(gc, point, bounds, item, renderParams, theming, out hitRect);
+    }
+
     /// <summary>The room between an item's images and its text.</summary>
     public static readonly System.Windows.Size Gap = new System.Windows.Size(2, 0);
 
