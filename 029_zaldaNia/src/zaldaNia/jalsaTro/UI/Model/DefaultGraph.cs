@@ -571,7 +571,7 @@ namespace zaldaNia.jalsaTro.UI.Model
           {
             // Only the first valid candidate is used, in the order the provider returns them.
             // Invalid and dynamic candidates are skipped.
-            if (desc.Validity == zaldaNia.jalsaTro.UI.Input.PortCandidateValidity.Valid)
+            if (desc.Validity == zaldaNia.jalsaTro.UI.Input.CandidateValidity.Valid)
             {
               port = desc.CreateInstance(ot);
               break;
@@ -600,7 +600,7 @@ namespace zaldaNia.jalsaTro.UI.Model
           // Incoming candidates are asked for here, although the port serves as the source.
           foreach (zaldaNia.jalsaTro.UI.Input.IPortCandidate desc in fpd.GetIncomingCandidates(ot))
           {
-            if (desc.Validity == zaldaNia.jalsaTro.UI.Input.PortCandidateValidity.Valid)
+            if (desc.Validity == zaldaNia.jalsaTro.UI.Input.CandidateValidity.Valid)
             {
               port = desc.CreateInstance(ot);
               break;
