@@ -207,7 +207,7 @@ namespace zaldaNia.jalsaTro.UI.Input
         [NotNull]
         protected virtual IEdgeStyle CreateDefaultEdgeStyle()
         {
-            return EdgeStyle ?? Graph.EdgeDefaults.GetStyle();
+            return EdgeStyle ?? Graph.EdgeDefaults.CloneStyle();
         }
 
         /// <summary>
@@ -496,7 +496,7 @@ namespace zaldaNia.jalsaTro.UI.Input
                 }
                 if (Graph != null)
                 {
-                    return Graph.EdgeDefaults.GetStyle();
+                    return Graph.EdgeDefaults.CloneStyle();
                 }
                 return ServiceLocator.GetInstance().GetEdgeStyleFactory().Invoke();
             }

@@ -920,7 +920,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 		public static IPort CreatePort(this IGraph graph, IPortOwner portOwner, PointD location, IPortStyle style)
 		{
 			// The default location model of the owner is used, not the model of any existing port.
-			return graph.CreatePort(portOwner, GetPortLocationParameter(graph, portOwner, location), style, null);
+			return graph.AddPort(portOwner, GetPortLocationParameter(graph, portOwner, location), style, null);
 		}
 
 		/// <summary>
@@ -1210,7 +1210,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 		[NotNull]
 		public static IPort CreatePort([NotNull] this IGraph graph, [NotNull] IPortOwner owner, [NotNull] IPortLocationModelParameter locationModelParameter)
 		{
-			return graph.CreatePort(owner, locationModelParameter, GetPortStyle(graph, owner), null);
+			return graph.AddPort(owner, locationModelParameter, GetPortStyle(graph, owner), null);
 		}
 
 		/// <summary>
@@ -1223,7 +1223,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 		[NotNull]
 		public static IPort CreatePort([NotNull] this IGraph graph, [NotNull] IPortOwner owner, [NotNull] IPortLocationModelParameter locationModelParameter, [NotNull] IPortStyle portStyle)
 		{
-			return graph.CreatePort(owner, locationModelParameter, portStyle, null);
+			return graph.AddPort(owner, locationModelParameter, portStyle, null);
 		}
 
 		#endregion
@@ -1302,7 +1302,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 		[NotNull]
 		public static IEdgeStyle CreateEdgeStyle([NotNull] this IGraph graph)
 		{
-			return graph.EdgeDefaults.GetStyle();
+			return graph.EdgeDefaults.CloneStyle();
 		}
 
 		/// <summary>
@@ -1394,7 +1394,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 		[NotNull]
 		public static INodeStyle GetDefaultNodeStyle([NotNull] this IGraph graph)
 		{
-			return graph.NodeDefaults.GetStyle();
+			return graph.NodeDefaults.CloneStyle();
 		}
 
 		/// <summary>
@@ -1514,7 +1514,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 		[NotNull]
 		public static ILabelStyle GetLabelStyle([NotNull] this IGraph graph, [NotNull] ILabelOwner item)
 		{
-			return GetLabelDefaults(graph, item).CreateStyle(item);
+			return GetLabelDefaults(graph, item).CreateLabelStyle(item);
 		}
 
 		/// <summary>

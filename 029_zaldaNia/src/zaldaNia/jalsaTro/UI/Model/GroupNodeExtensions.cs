@@ -254,7 +254,7 @@ namespace zaldaNia.jalsaTro.UI.Model
         ///</summary>
         [NotNull]
         public static INodeStyle GetDefaultGroupNodeStyle([NotNull] this IGroupingSupport groupedGraph) {
-            return groupedGraph.GroupNodeDefaults.GetStyleInstance();
+            return groupedGraph.GroupNodeDefaults.CloneStyle();
         }
 
         ///<summary>

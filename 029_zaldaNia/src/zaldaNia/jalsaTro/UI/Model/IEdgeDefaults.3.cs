@@ -29,7 +29,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
     /// Creates the style for a new edge.
     /// </summary>
     [NotNull]
-    zaldaNia.jalsaTro.UI.Drawing.IEdgeStyle CreateEdgeStyle();
+    zaldaNia.jalsaTro.UI.Drawing.IEdgeStyle CloneStyle();
 
     /// <summary>
     /// Gets/Sets whether the style is shared by all new edges.

@@ -17,7 +17,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 		/// </summary>
 		/// <returns>the resulting style</returns>
 		[NotNull]
-		INodeStyle CreateNodeStyle();
+		INodeStyle CloneStyle();
 
 		/// <summary>
 		/// Allows control over style instance sharing capabilities.
