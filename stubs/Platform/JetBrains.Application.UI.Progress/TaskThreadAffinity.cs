@@ -4,6 +4,9 @@ namespace JetBrains.Application.UI.Progress
   public enum TaskThreadAffinity
   {
     UIThread,
-    BackgroundThread
+    BackgroundThread,
+
+    /// <summary>The UI thread, as newer callers name it.</summary>
+    UI = UIThread
   }
 }

@@ -8,7 +8,7 @@ namespace JetBrains.DataFlow
   public static class Lifetimes
   {
     /// <summary>A lifetime nested in the given one: it ends on Terminate or when the outer one ends.</summary>
-    public static LifetimeDefinition Define(Lifetime lifetime, string id = null)
+    public static ObsoleteLifetimeAndDefinitionAtTheSameTime Define(Lifetime lifetime, string id = null)
     {
       var definition = new ObsoleteLifetimeAndDefinitionAtTheSameTime();
       lifetime.OnTermination(definition.Terminate);

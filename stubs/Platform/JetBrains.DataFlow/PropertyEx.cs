@@ -69,6 +69,9 @@ namespace JetBrains.DataFlow
       valueLifetimes.Next(valueLifetime => handler(valueLifetime, property.Value));
     }
 
+    /// <summary>The property, whose changes from now on must come on the calling thread.</summary>
+    public static Property<T> EnsureThisThread<T>(this Property<T> property) => property.EnsureThisThread(Lifetime.Eternal);
+
     /// <summary>The property, whose changes from now on, while the lifetime lives, must come on the calling thread.</summary>
     public static Property<T> EnsureThisThread<T>(this Property<T> property, Lifetime lifetime)
     {

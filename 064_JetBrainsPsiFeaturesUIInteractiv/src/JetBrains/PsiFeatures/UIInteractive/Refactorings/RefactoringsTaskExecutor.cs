@@ -1,12 +1,12 @@
 using System;
 using JetBrains.Annotations;
 using JetBrains.Application.Progress;
+using JetBrains.Application.StdApplicationUI;
 using JetBrains.Application.Threading;
 using JetBrains.Application.UI.Components;
 using JetBrains.Application.UI.Progress;
 using JetBrains.DataFlow;
 using JetBrains.MelbeTra.Resources.Shell;
-using JetBrains.UI.SrcView.Progress;
 using JetBrains.UI.StdApplicationUI;
 
 namespace JetBrains.PsiFeatures.UIInteractive.Refactorings
@@ -20,7 +20,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings
     private readonly Func<Lifetime, IProgressIndicatorModel, IntPtr> myFuncAttachUi;
     private readonly TaskThreadAffinity myThreading;
     
-    public readonly ObsoleteLifetimeAndDefinitionAtTheSameTime DisposablesGlobal = Lifetimes.Define(EternalLifetime.Instance);
+    public readonly ObsoleteLifetimeAndDefinitionAtTheSameTime DisposablesGlobal = JetBrains.DataFlow.Lifetimes.Define(EternalLifetime.Instance);
 
     /// <summary>
     /// Moves only forward, Unstarted to Running to Finished; termination of the lifetime forces
