@@ -165,6 +165,35 @@ namespace JetBrains.Psi.Features.UI.Tests
       Assert.That(control.Root.AddChild(), Is.Not.SameAs(nodes[3]));
     }
 
+    private sealed class UIApplication : JetBrains.Application.UI.Components.IUIApplication
+    {
+      public JetBrains.Application.Threading.IShellLocks ShellLocks => null;
+    }
+
+    [Test]
+    public void NodePainterDrawsANodesTextCellInTheSelectionsColourAndHitTestsItsText()
+    {
+      var control = new DevExpressTreeControl();
+      var node = (DevExpressTreeNode) control.Root.AddChild();
+      node.RichText = "App";
+      var painter = new NodePainter(control, new UIApplication());
+      var cell = new System.Drawing.Rectangle(0, 0, 200, 24);
+      using (var bitmap = new System.Drawing.Bitmap(cell.Width, cell.Height))
+      using (var graphics = System.Drawing.Graphics.FromImage(bitmap))
+      {
+        // No images: the text starts at the cell's left and is as wide as the cell is measured.
+        Assert.That(painter.TextRectangleHitTest(node, cell, new System.Drawing.Point(1, 12), out var textRect), Is.True);
+        Assert.That(textRect.Left, Is.EqualTo(0));
+        Assert.That(textRect.Width, Is.EqualTo(painter.GetCellWidth(node, graphics)));
+        Assert.That(painter.TextRectangleHitTest(node, cell, new System.Drawing.Point(199, 12), out _), Is.False);
+
+        // Selected in a tree list without the focus: the text's cell in the hidden selection's colour, the rest of the row in the row's.
+        Assert.That(painter.Paint(node, true, false, new DevExpress.XtraTreeList.CustomDrawNodeCellEventArgs(graphics, cell, node)), Is.True);
+        Assert.That(bitmap.GetPixel(textRect.Left + 1, 1).ToArgb(), Is.EqualTo(control.Appearance.HideSelectionRow.BackColor.ToArgb()));
+        Assert.That(bitmap.GetPixel(textRect.Right + 5, 1).ToArgb(), Is.EqualTo(control.Appearance.Row.BackColor.ToArgb()));
+      }
+    }
+
     [Test]
     public void LookAndFeelIsFlatWithVisualThemesElse3D()
     {

@@ -24,6 +24,9 @@ namespace JetBrains.Psi.Features.UI.DevExpressTreeView
     /// <summary>While the nodes are transferred, removed nodes wait in the pool and are not among their parents' children.</summary>
     public bool InsideTransaction { get; private set; }
 
+    /// <summary>Whether a selected row is drawn across the whole row, in its row's look.</summary>
+    public bool FullRowSelect { get; set; }
+
     /// <summary>A node was expanded or collapsed.</summary>
     public event Action<DevExpressTreeNode> ExpandedChanged;
 

@@ -1,6 +1,7 @@
 // Stand-in for DevExpress's tree list (not served): a WinForms control that holds a tree of nodes; a node is appended
 // under its parent (at the top level for none), made by CreateNode, which a derived tree list overrides to make its own
-// nodes; updates are batched between BeginUpdate and EndUpdate; the focus is on one node or none. It draws nothing.
+// nodes; updates are batched between BeginUpdate and EndUpdate; the focus is on one node or none; its looks and the
+// layout of its rows are kept. It draws nothing.
 using System.Windows.Forms;
 using DevExpress.XtraTreeList.Nodes;
 
@@ -13,7 +14,20 @@ namespace DevExpress.XtraTreeList
     public TreeList()
     {
       Nodes = new TreeListNodes(this, null);
+      ViewInfo = new ViewInfo.TreeListViewInfo(this);
     }
+
+    /// <summary>The looks of the tree list's parts.</summary>
+    public TreeListAppearanceCollection Appearance { get; } = new TreeListAppearanceCollection();
+
+    /// <summary>The layout of the rows.</summary>
+    public ViewInfo.TreeListViewInfo ViewInfo { get; }
+
+    /// <summary>The height of a row, in pixels.</summary>
+    public int RowHeight { get; set; } = 18;
+
+    /// <summary>Whether the tree list has the focus.</summary>
+    public bool HasFocus => Focused;
 
     /// <summary>The top-level nodes.</summary>
     public TreeListNodes Nodes { get; }

@@ -25,5 +25,11 @@ namespace JetBrains.Application.Icons
     public Bitmap CurrentGdipBitmapNotSure() => LiveGdipBitmapScreenDpi.Value;
 
     public System.Drawing.Size MeasureGdip() => LiveGdipBitmapScreenDpi.Value.Size;
+
+    /// <summary>The bitmap at the screen's resolution now.</summary>
+    public Bitmap CurrentGdipBitmapScreenDpi => LiveGdipBitmapScreenDpi.Value;
+
+    /// <summary>The bitmap's size at the resolution (the screen's, the only one here).</summary>
+    public System.Drawing.Size MeasureGdip(RasterizationResolution resolution) => MeasureGdip();
   }
 }

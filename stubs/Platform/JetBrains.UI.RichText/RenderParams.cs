@@ -25,6 +25,21 @@ namespace JetBrains.UI.RichText
     /// <summary>The background the text is drawn on, so that its colours can be told apart from it.</summary>
     public JetRgbaColor ExpectedBackgroundColorHint { get; set; }
 
+    public JetRgbaColor NeutralBackgroundColor { get; set; }
+
+    /// <summary>How the background hint is taken.</summary>
+    public ExpectedBackgroundColorHintMode ExpectedBackgroundColorHintMode { get; set; }
+
+    /// <summary>Takes back every colour set: the neutral, effect, overriding and background hint ones.</summary>
+    public void ResetColors()
+    {
+      NeutralForegroundColor = default(JetRgbaColor);
+      NeutralBackgroundColor = default(JetRgbaColor);
+      EffectColor = default(JetRgbaColor);
+      OverrideForegroundColor = System.Drawing.Color.Empty;
+      ExpectedBackgroundColorHint = default(JetRgbaColor);
+    }
+
     /// <summary>The room, in pixels, left around a cell's text (half on each side).</summary>
     public int Padding { get; set; }
 
