@@ -16,7 +16,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 		/// port location model and the default edge style.
 		/// </remarks>
 		public EdgeDefaults() : this(ServiceRegistry.h().ar().Invoke(), 
-			new LabelDefaults(new zaldaNia.jalsaTro.UI.LabelModels.RotatingEdgeLabelModel().haprejjderddbtrrkeptfj()),
+			new LabelDefaults(new zaldaNia.jalsaTro.UI.LabelModels.RotatingEdgeLabelModel().CreateParameter2()),
 			new PortDefaults(zaldaNia.jalsaTro.UI.PortLocationModels.BendAnchoredPortLocationModel.FirstBend))
 		{
 		}

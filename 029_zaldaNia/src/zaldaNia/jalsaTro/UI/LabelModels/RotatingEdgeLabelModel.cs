@@ -1,0 +1,102 @@
+using System;
+using zaldaNia.Canvas.Geometry;
+using zaldaNia.Canvas.Geometry.Structs;
+using zaldaNia.Support;
+using zaldaNia.Support.Extensions;
+using zaldaNia.jalsaTro.UI.Drawing;
+using zaldaNia.jalsaTro.UI.Model;
+
+namespace zaldaNia.jalsaTro.UI.LabelModels
+{
+  /// <summary>
+  /// Places an edge's label centered on the edge's path at a ratio of its length (0 at the source, 1 at the
+  /// target), turned along the path there. Without a path the label lies upright between the edge's ports.
+  /// </summary>
+  public class RotatingEdgeLabelModel : ILabelModel
+  {
+    /// <summary>A parameter placing the label at <paramref name="ratio"/> of the edge's path.</summary>
+    public ILabelModelParameter CreateRatioParameter(double ratio)
+    {
+      return new RatioParameter(this, ratio);
+    }
+
+    /// <summary>The middle of the edge's path.</summary>
+    public ILabelModelParameter CreateParameter2()
+    {
+      return CreateRatioParameter(0.5);
+    }
+
+    /// <inheritdoc />
+    public IOrientedAnchor GetGeometry(ILabelModelParameter parameter, ILabel label)
+    {
+      double ratio = ((RatioParameter) parameter).Ratio;
+      SizeD size = label.PreferredSize;
+      PointD center = PointD.Origin;
+      double upX = 0, upY = -1;
+      var edge = label.Owner as IEdge;
+      if (edge != null)
+      {
+        var path = edge.Lookup(typeof(IPathMeasure)) as IPathMeasure;
+        PointD point, tangent;
+        if (path != null && path.GetTangent(ratio, out point, out tangent) && (tangent.X != 0 || tangent.Y != 0))
+        {
+          double length = Math.Sqrt(tangent.X * tangent.X + tangent.Y * tangent.Y);
+          center = point;
+          upX = tangent.Y / length;
+          upY = -tangent.X / length;
+        }
+        else
+        {
+          PointD source = edge.SourcePort.Location.ToPointD();
+          PointD target = edge.TargetPort.Location.ToPointD();
+          center = new PointD(source.X + (target.X - source.X) * ratio, source.Y + (target.Y - source.Y) * ratio);
+        }
+      }
+      // The anchor is the lower left corner: half the width against the reading direction and half the
+      // height against the up direction from the center.
+      double rightX = -upY, rightY = upX;
+      double anchorX = center.X - rightX * size.Width * 0.5 - upX * size.Height * 0.5;
+      double anchorY = center.Y - rightY * size.Width * 0.5 - upY * size.Height * 0.5;
+      return OrientedRectangle2.Create(anchorX, anchorY, size.Width, size.Height, upX, upY);
+    }
+
+    /// <inheritdoc />
+    public ILookupSource GetContext(ILabel label, ILabelModelParameter parameter)
+    {
+      return Lookups.Empty;
+    }
+
+    /// <inheritdoc />
+    public object Lookup(Type type)
+    {
+      return null;
+    }
+
+    private sealed class RatioParameter : ILabelModelParameter
+    {
+      private readonly ILabelModel model;
+      internal readonly double Ratio;
+
+      internal RatioParameter(ILabelModel model, double ratio)
+      {
+        this.model = model;
+        Ratio = ratio;
+      }
+
+      public ILabelModel Model
+      {
+        get { return model; }
+      }
+
+      public bool Supports(ILabel label)
+      {
+        return label.Owner is IEdge;
+      }
+
+      public object Clone()
+      {
+        return this;
+      }
+    }
+  }
+}
