@@ -1,4 +1,8 @@
 using System;
+using System.Linq;
+using JetBrains.dotCover.Ide.Core.UnitTesting.Model.Interface;
+using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Services.Interface;
+using JetBrains.dotCover.Vs.Presentation.UnitTesting.SolutionCoverageBrowser.Presenters;
 using System.Threading.Tasks;
 using JetBrains.Application.UI.Progress;
 using JetBrains.dotCover.Core.Workspaces.Model.Interface;
@@ -52,6 +56,26 @@ namespace JetBrains.dotCover.Vs.Presentation.Tests
 
       Assert.That(new SolutionCoverageDropDataAction().Update(context, presentation, () => true), Is.False);
       Assert.That(presentation.Visible, Is.False);
+    }
+
+    [Test]
+    public void BrowserShowsTheSinksNotificationsByKindWhileTheyLast()
+    {
+      using var ide = new VsCoverageIde("class A { }");
+      var sink = Mock.Of<ISolutionCoverageNotificationsSink>();
+      var controller = new Mock<ISolutionCoverageWorkspaceController>();
+      sink.Notifications.Add(JetBrains.Util.Pair.Of(NotificationType.Warning, "Coverage data is outdated"));
+      var presenter = new SolutionCoverageBrowserPresenter(ide.Lifetime, sink, controller.Object,
+        Mock.Of<IWorkspacePresentationFactory>(), new object[0]);
+
+      Assert.That(presenter.Notifications.Select(n => (n.Type, n.Message)),
+        Is.EqualTo(new[] {(Interactive.Presentation.Controls.Notifications.NotificationType.Warning, "Coverage data is outdated")}));
+      sink.Notifications.Add(JetBrains.Util.Pair.Of(NotificationType.Information, "Covering tests"));
+      Assert.That(presenter.Notifications.Last().Type, Is.EqualTo(Interactive.Presentation.Controls.Notifications.NotificationType.Info));
+      sink.Notifications.RemoveAt(0);
+      Assert.That(presenter.Notifications.Select(n => n.Message), Is.EqualTo(new[] {"Covering tests"}));
+
+      Assert.That(presenter.WorkspacePresentation.Value, Is.Null);
     }
 
     /// <summary>The snapshot management of a workspace's view, made as the workspace's presentation container makes it.</summary>

@@ -13,6 +13,9 @@ namespace JetBrains.dotCover.Ide.Core.UnitTesting.Model.Interface.SolutionCovera
     /// <summary>Done when the controller is bound to the workspace that the factory made.</summary>
     Task BindToWorkspaceAsync<TWorkspace>(IWorkspaceFactory<TWorkspace> workspaceFactory) where TWorkspace : class, IWorkspace;
 
+    /// <summary>Calls the action with each workspace bound from now on and its lifetime, while the lifetime lasts.</summary>
+    void AdviseBoundToWorkspace(Lifetime lifetime, Action<IWorkspace, Lifetime> action);
+
     /// <summary>Runs the action with the workspace bound and its lifetime, when one of the type is bound; tells whether it ran.</summary>
     bool TryExecuteWithWorkspace<TWorkspace>(Action<TWorkspace, Lifetime> action) where TWorkspace : class, IWorkspace;
   }

@@ -7,6 +7,7 @@ using JetBrains.DataFlow;
 using JetBrains.Application.Threading;
 using JetBrains.ProjectModel;
 using JetBrains.MelbeTra.UnitTestFramework;
+using JetBrains.MelbeTra.UnitTestFramework.Session;
 using JetBrains.Application.UI.Actions.ActionManager;
 using JetBrains.Application.UI.ActionSystem.ActionManager;
 using JetBrains.dotCover.Vs.Presentation.UnitTesting.SolutionCoverageBrowser.Presenters;
@@ -46,8 +47,7 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.SolutionCoverageBrowser
 
       // The factory runs when the control is first needed. Presenter and view live on the content
       // lifetime lt, not the component lifetime.
-      var instance =
-        toolWindowClass.RegisterInstance(lifetime, null, null, (lt, twi) =>
+      toolWindowClass.RegisterInstance(lifetime, null, null, (lt, twi) =>
         {
           // solutionCoverageNotificationsSink is passed for two separate parameters.
           var presenter = new SolutionCoverageBrowserPresenter(
@@ -55,11 +55,14 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.SolutionCoverageBrowser
             solutionCoverageNotificationsSink,
             solutionCoverageWorkspaceController,
             workspacePresentationFactory,
-            unitTestSessionRepository,
-            unitTestSessionConductor,
-            solutionCoverageMissingCoverageInfoTracker,
-            popupTestsViewer,
-            solutionCoverageNotificationsSink);
+            new object[]
+            {
+              unitTestSessionRepository,
+              unitTestSessionConductor,
+              solutionCoverageMissingCoverageInfoTracker,
+              popupTestsViewer,
+              solutionCoverageNotificationsSink
+            });
           var view = new SolutionCoverageBrowserView(lt, presenter, actionManager, uiApplication);
 
           // Lets the presenter bring its own window to the front, for the life of its content
@@ -75,7 +78,7 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.SolutionCoverageBrowser
           // Activation may be requested off the UI thread; ExecuteOrQueue moves it there.
           // EnsureControlCreated builds the content first if the window was never opened.
           uiApplication.Threading.ExecuteOrQueue(lifetime, "SolutionCoverageBrowser.ActivationRequested",
-            () => instance.EnsureControlCreated().Show(true));
+            () => toolWindowClass.Show(true));
         });
     }
   }

@@ -41,7 +41,7 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.SolutionCoverageBrowser
       {
         // The workspace view must end as soon as either the presenter or the workspace ends, so
         // both lifetimes are intersected.
-        var lifetimeIntersection = Lifetimes.CreateIntersection2(new[] { lifetime, workspaceLifetime }).Lifetime;
+        var lifetimeIntersection = DataFlow.Lifetimes.CreateIntersection2(lifetime, workspaceLifetime).Lifetime;
         // Nested lifetime owning the presentation and its subscriptions; terminating it clears
         // WorkspacePresentation through the action registered below.
         var lifetimeDefinition1 = DataFlow.Lifetimes.Define(lifetimeIntersection);
@@ -77,7 +77,7 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.SolutionCoverageBrowser
       switch (type)
       {
         case NotificationSeverity.Information:
-          return NotificationType.Information;
+          return NotificationType.Info;
         case NotificationSeverity.Warning:
           return NotificationType.Warning;
         case NotificationSeverity.Error:

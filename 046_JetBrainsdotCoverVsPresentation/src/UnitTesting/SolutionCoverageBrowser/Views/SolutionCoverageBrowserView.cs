@@ -110,10 +110,10 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.SolutionCoverageBrowser
         Orientation = Orientation.Vertical,
         Margin = new Thickness(2, 0, 0, 4)
       };
-      contentGrid.Children.Add(myNotificationsContainer.InGrid(row: 1));
+      contentGrid.Children.Add(myNotificationsContainer.InGrid(row: 1, column: 0));
 
       myWorkspacePresentationContainer = new DockPanel();
-      contentGrid.Children.Add(myWorkspacePresentationContainer.InGrid(row: 0));
+      contentGrid.Children.Add(myWorkspacePresentationContainer.InGrid(row: 0, column: 0));
 
       // Bound to the view's own lifetime, not the per-value one, so each rebuild of the grid adds
       // another subscription that lives as long as the view.
