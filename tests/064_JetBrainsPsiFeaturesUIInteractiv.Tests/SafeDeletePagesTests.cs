@@ -26,6 +26,8 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.Tests
       public Lifetime WorkflowExecuterLifetime => Definition.Lifetime;
 
       public IUIApplication Environment => this;
+
+      public JetBrains.ProjectModel.ISolution Solution => null;
     }
 
     private static RadioButton Radio(Control page, string name) => (RadioButton) page.Controls[name];

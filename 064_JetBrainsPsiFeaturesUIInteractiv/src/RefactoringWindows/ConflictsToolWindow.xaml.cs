@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
 using JetBrains.Annotations;
-using JetBrains.Application.Concurrency;
 using JetBrains.Application.Progress;
 using JetBrains.Application.Threading;
 using JetBrains.Application.UI.UIAutomation;
 using JetBrains.DataFlow;
+using JetBrains.IDE;
 using JetBrains.ProjectModel;
 using JetBrains.MelbeTra.Feature.Services.Occurrences;
 using JetBrains.MelbeTra.Feature.Services.Occurrences.OccurrenceInformation;
@@ -180,6 +180,12 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.RefactoringW
     public bool IsApplicable(IOccurrence occurrence)
     {
       return occurrence is ConflictInfo;
+    }
+
+    public JetBrains.MelbeTra.Psi.Pointers.SourceFilePtr GetSourceFilePtr(IOccurrence occurrence)
+    {
+      // A conflict lies in no source file of its own.
+      return JetBrains.MelbeTra.Psi.Pointers.SourceFilePtr.Fake;
     }
   }
 

@@ -62,6 +62,9 @@ namespace JetBrains.IDE.TreeBrowser
 
     public void RequestUpdate(UpdateKind kind, bool isExpand) => Update(kind);
 
+    /// <summary>Collects the results again and shows them.</summary>
+    public void RequestUpdate() => Update(UpdateKind.CollectAndUpdate);
+
     /// <summary>Navigates to a node's value that can be navigated to.</summary>
     public virtual bool Navigate(TreeModelNode node, PopupWindowContextSource windowContext, bool transferFocus,
       TabOptions options = TabOptions.Default) =>

@@ -16,6 +16,10 @@ namespace JetBrains.MelbeTra.Feature.Services.Occurrences.OccurrenceInformation
       myProviders = providers.ToList();
     }
 
+    /// <summary>The first provider that applies to the occurrence; null for none.</summary>
+    public IOccurrenceInformationProvider GetProvider(IOccurrence occurrence) =>
+      myProviders.FirstOrDefault(provider => provider.IsApplicable(occurrence));
+
     /// <summary>The project element that the occurrence lies in; null when no provider applies.</summary>
     public ProjectModelElementEnvoy GetProjectModelElementEnvoy(IOccurrence occurrence) =>
       myProviders.FirstOrDefault(provider => provider.IsApplicable(occurrence))?.GetProjectModelElementEnvoy(occurrence);

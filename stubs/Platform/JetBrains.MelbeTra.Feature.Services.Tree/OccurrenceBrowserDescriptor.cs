@@ -42,6 +42,18 @@ namespace JetBrains.MelbeTra.Feature.Services.Tree
     /// <summary>The sections of the results set last.</summary>
     public IList<OccurrenceSection> OccurrenceSections { get; private set; } = new List<OccurrenceSection>();
 
+    /// <summary>Whether the user may hide nodes of the results.</summary>
+    public virtual bool IgnoreNodesSupported => false;
+
+    /// <summary>The nodes the user has hidden.</summary>
+    public ICollection<TreeModelNode> IgnoredNodes { get; } = new HashSet<TreeModelNode>();
+
+    /// <summary>Whether the node is shown.</summary>
+    public virtual bool VisibilityState(TreeModelNode modelNode) => true;
+
+    /// <summary>Whether the node is shown: it is not hidden, or nodes may not be hidden.</summary>
+    protected bool IsVisible(TreeModelNode modelNode) => !IgnoreNodesSupported || !IgnoredNodes.Contains(modelNode);
+
     /// <summary>The results, one section of them.</summary>
     protected virtual void SetResults(ICollection<IOccurrence> items, IProgressIndicator indicator = null, bool mergeKinds = true)
     {

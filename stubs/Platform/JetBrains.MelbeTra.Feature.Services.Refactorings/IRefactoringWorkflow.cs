@@ -1,12 +1,11 @@
+// Stand-in for the refactoring engine's workflow of a refactoring (the engine is not rebuilt), which it runs and hands to
+// its pages: its solution, the lifetime of its executer's run and the UI application it runs in.
 using JetBrains.Application.UI.Components;
 using JetBrains.Lifetimes;
+using JetBrains.ProjectModel;
 
 namespace JetBrains.MelbeTra.Feature.Services.Refactorings
 {
-  /// <summary>
-  /// A refactoring's workflow, which the refactoring engine (not in this repository) runs and hands to its pages:
-  /// what the pages of this part use of it.
-  /// </summary>
   public interface IRefactoringWorkflow
   {
     /// <summary>Lasts while the workflow's executer runs it.</summary>
@@ -14,5 +13,8 @@ namespace JetBrains.MelbeTra.Feature.Services.Refactorings
 
     /// <summary>The UI application the workflow runs in.</summary>
     IUIApplication Environment { get; }
+
+    /// <summary>The solution it refactors.</summary>
+    ISolution Solution { get; }
   }
 }
