@@ -39,7 +39,7 @@ namespace zaldaNia.jalsaTro.UI.PortLocationModels
 	public sealed class BendAnchoredPortLocationModel : IPortLocationModel
 	{
 		[global::zaldaNia.jalsaTro.GraphML.Writer.SingletonSerialization(ContainerTypes = new []{typeof(BendAnchoredPortLocationModel)})]
-		internal sealed class BendParameter : IPortLocationModelParameter, IMarkupExtensionProvider {
+		internal sealed class BendParameter : IPortLocationModelParameter, IMarkupProvider {
 			readonly IPortLocationModel model;
 			internal readonly int bendIndex;
 
@@ -63,7 +63,7 @@ namespace zaldaNia.jalsaTro.UI.PortLocationModels
 				return portOwner is IEdge;
 			}
 
-			MarkupExtension IMarkupExtensionProvider.aa(ITypeDescriptorContext context)
+			MarkupExtension IMarkupProvider.ProvideExtension(ITypeDescriptorContext context)
 			{
 				int convertedBendIndex = bendIndex < 0 ? (-bendIndex - 1) : bendIndex;
 				return new BendAnchoredParameterExtension(convertedBendIndex, bendIndex >= 0);
@@ -117,8 +117,8 @@ namespace zaldaNia.jalsaTro.UI.PortLocationModels
 						{
 							portsInProgress = new HashSet<IPort>();
 							portsInProgress.Add(port);
-							return (edge.SourcePort.Location.pgpkgnn() +
-							        edge.TargetPort.Location.pgpkgnn()) * 0.5;
+							return (edge.SourcePort.Location.ToPointD() +
+							        edge.TargetPort.Location.ToPointD()) * 0.5;
 						}
 						finally
 						{
@@ -139,8 +139,8 @@ namespace zaldaNia.jalsaTro.UI.PortLocationModels
 							portsInProgress.Add(port);
 							try
 							{
-								return (edge.SourcePort.Location.pgpkgnn() +
-								        edge.TargetPort.Location.pgpkgnn()) * 0.5;
+								return (edge.SourcePort.Location.ToPointD() +
+								        edge.TargetPort.Location.ToPointD()) * 0.5;
 							}
 							finally
 							{
@@ -163,7 +163,7 @@ namespace zaldaNia.jalsaTro.UI.PortLocationModels
 				} else {
 					index = Math.Max(0, bends.Count + index);
 				}
-				return bends[index].Location.pgpkgnn();
+				return bends[index].Location.ToPointD();
 			}
 			return PointD.Origin;
 		}
@@ -208,7 +208,7 @@ namespace zaldaNia.jalsaTro.UI.PortLocationModels
 					double minDist = double.MaxValue;
 					int idx = 0, minIndex = 0;
 					foreach (IBend bend in bends) {
-						double d = (location - bend.Location.pgpkgnn()).SquaredVectorLength;
+						double d = (location - bend.Location.ToPointD()).SquaredVectorLength;
 						if (d < minDist) {
 							minDist = d;
 							minIndex = idx;
