@@ -14,6 +14,7 @@ namespace JetBrains.Application.CommandProcessing
     {
       public readonly Property<bool> IsExecutingCommand = new Property<bool>("CommandProcessor.IsExecutingCommand", false);
       public CommandInfo CurrentCommand;
+      public readonly Property<string> CurrentBatchChangeName = new Property<string>("CommandProcessor.CurrentBatchChangeName");
     }
 
     public sealed class CommandInfo
@@ -29,6 +30,9 @@ namespace JetBrains.Application.CommandProcessing
 
       /// <summary>Null while no command runs.</summary>
       public CommandInfo CurrentCommand => ourStates.GetOrCreateValue(processor).CurrentCommand;
+
+      /// <summary>The name of the batch change that runs (a change of many documents as one), null while none does.</summary>
+      public IProperty<string> CurrentBatchChangeName => ourStates.GetOrCreateValue(processor).CurrentBatchChangeName;
 
       /// <summary>Runs the action as the command of the name; a command run inside another is part of it.</summary>
       public void WithCommand(string name, Action action)

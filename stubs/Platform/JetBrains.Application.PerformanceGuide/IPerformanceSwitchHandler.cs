@@ -7,5 +7,11 @@ namespace JetBrains.Application.PerformanceGuide
     string Id { get; }
 
     string Name { get; }
+
+    /// <summary>Reads the setting's value and tells whether it is the recommended one.</summary>
+    System.Threading.Tasks.Task<PerformanceSwitchValue> UpdateStateAsync(JetBrains.Lifetimes.Lifetime lifetime);
+
+    /// <summary>Sets the setting to the value of the state asked for (the recommended one for Correct).</summary>
+    System.Threading.Tasks.Task<PerformanceSwitchValue> SetStateAsync(JetBrains.Lifetimes.Lifetime lifetime, PerformanceSwitchState state);
   }
 }

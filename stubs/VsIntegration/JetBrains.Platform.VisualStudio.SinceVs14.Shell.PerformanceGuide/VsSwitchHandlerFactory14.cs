@@ -46,6 +46,21 @@ namespace JetBrains.Platform.VisualStudio.SinceVs14.Shell.PerformanceGuide
 
       /// <summary>The text of one of the setting's options.</summary>
       public string OptionText(int option) => myOptionsToString(option);
+
+      /// <summary>The setting's option in Visual Studio (the host's; none until it tells one).</summary>
+      public int? VsValue { get; set; }
+
+      public System.Threading.Tasks.Task<PerformanceSwitchValue> UpdateStateAsync(JetBrains.Lifetimes.Lifetime lifetime) =>
+        System.Threading.Tasks.Task.FromResult(new PerformanceSwitchValue(
+          VsValue == null ? PerformanceSwitchState.Unknown : VsValue == Option ? PerformanceSwitchState.Correct : PerformanceSwitchState.Incorrect,
+          VsValue == null ? null : OptionText(VsValue.Value)));
+
+      public System.Threading.Tasks.Task<PerformanceSwitchValue> SetStateAsync(JetBrains.Lifetimes.Lifetime lifetime, PerformanceSwitchState state)
+      {
+        if (state == PerformanceSwitchState.Correct)
+          VsValue = Option;
+        return UpdateStateAsync(lifetime);
+      }
     }
   }
 }

@@ -29,6 +29,8 @@ namespace JetBrains.Platform.VisualStudio.Backend.Resources
     [EditorBrowsable(EditorBrowsableState.Advanced)]
     public static JetResourceManager ResourceManager => ourResourceManager == null ? ErrorJetResourceManager.Instance : ourResourceManager.Value;
 
+    public static string AttachActionText => ResourceManager.GetString(@"AttachActionText", null);
+
     public static string CloseAllActionText => ResourceManager.GetString(@"CloseAllActionText", null);
 
     public static string CollapseAllActionText => ResourceManager.GetString(@"CollapseAllActionText", null);
