@@ -13,7 +13,15 @@ namespace JetBrains.IDE.TreeBrowser
     {
       Environment = environment;
       myActionManager = actionManager;
+      Title = new JetBrains.DataFlow.Property<string>(myLifetime, "TreeModelBrowserDescriptor.Title");
+      Image = new JetBrains.DataFlow.Property<JetBrains.UI.Icons.IconId>(myLifetime, "TreeModelBrowserDescriptor.Image");
     }
+
+    /// <summary>The title of the browser's window.</summary>
+    public JetBrains.DataFlow.IProperty<string> Title { get; }
+
+    /// <summary>The icon of the browser's window.</summary>
+    public JetBrains.DataFlow.IProperty<JetBrains.UI.Icons.IconId> Image { get; }
 
     public IUIApplication Environment { get; }
   }

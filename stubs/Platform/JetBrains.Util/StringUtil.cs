@@ -101,6 +101,10 @@ namespace JetBrains.Util
     public static bool IsNotEmpty(this string text) => !string.IsNullOrEmpty(text);
 
     /// <summary>The text with the characters that are not allowed in a URL escaped.</summary>
+    /// <summary>The text as a window's title: on one line, without the spaces around it; empty for null.</summary>
+    public static string MakeTitle(string text) =>
+      string.Join(" ", (text ?? "").Split(new[] {"\r\n", "\n", "\r"}, System.StringSplitOptions.RemoveEmptyEntries)).Trim();
+
     public static string UrlEncode(string text) => System.Uri.EscapeDataString(text);
 
     /// <summary>A hash of the text's characters that is the same on every platform and run (FNV-1a), of the characters

@@ -32,16 +32,22 @@ namespace JetBrains.Application.UI.ToolWindowManagement
     }
 
     /// <summary>Makes the content of each instance opened while the lifetime lasts, given the instance; the title and
-    /// the icon are the descriptor's when null.</summary>
-    public void RegisterInstance(Lifetime lifetime, string title, JetBrains.UI.Icons.IconId icon,
+    /// the icon are the descriptor's when null. Gives an instance of its own too, not shown yet, whose content the
+    /// function makes when its control is created.</summary>
+    public ToolWindowInstance RegisterInstance(Lifetime lifetime, string title, JetBrains.UI.Icons.IconId icon,
       Func<Lifetime, ToolWindowInstance, object> createContent)
     {
+      var instance = new ToolWindowInstance(this, createContent);
+      instance.Title.Value = title;
+      instance.Icon.Value = icon;
+      lifetime.OnTermination(instance.Close);
       myInstanceContent = createContent;
       lifetime.OnTermination(() =>
       {
         if (myInstanceContent == createContent)
           myInstanceContent = null;
       });
+      return instance;
     }
 
     public ToolWindowInstance Show(bool activate = false)

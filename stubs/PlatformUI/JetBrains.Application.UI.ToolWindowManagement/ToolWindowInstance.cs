@@ -19,6 +19,7 @@ namespace JetBrains.Application.UI.ToolWindowManagement
       Active = new Property<bool>(Lifetime, "ToolWindowInstance.Active");
       Title = new Property<string>(Lifetime, "ToolWindowInstance.Title");
       QueryClose = new Property<bool>(Lifetime, "ToolWindowInstance.QueryClose");
+      Icon = new Property<JetBrains.UI.Icons.IconId>(Lifetime, "ToolWindowInstance.Icon");
     }
 
     /// <summary>A tab whose content the function makes when its control is first needed.</summary>
@@ -43,6 +44,8 @@ namespace JetBrains.Application.UI.ToolWindowManagement
     public IProperty<bool> Active { get; }
 
     public IProperty<string> Title { get; }
+
+    public IProperty<JetBrains.UI.Icons.IconId> Icon { get; }
 
     /// <summary>True when the instance's class is asked before it closes.</summary>
     public IProperty<bool> QueryClose { get; }
