@@ -5,5 +5,8 @@ namespace JetBrains.MelbeTra.UnitTestFramework.Initialization
   public interface ILoadCachesTask
   {
     IProperty<bool> Loaded { get; }
+
+    /// <summary>Done when the caches are loaded.</summary>
+    System.Threading.Tasks.Task Task { get; }
   }
 }

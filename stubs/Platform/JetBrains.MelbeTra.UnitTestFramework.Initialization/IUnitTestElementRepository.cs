@@ -5,5 +5,8 @@ namespace JetBrains.MelbeTra.UnitTestFramework.Initialization
   public interface IUnitTestElementRepository
   {
     IEnumerable<IUnitTestElement> Query();
+
+    /// <summary>The tests known, followed as they change.</summary>
+    JetBrains.Application.UI.BindableLinq.Interfaces.IBindableCollection<IUnitTestElement> Elements { get; }
   }
 }
