@@ -8,11 +8,8 @@ using JetBrains.Application.UI.Help;
 using JetBrains.Application.UI.Progress;
 using JetBrains.Application.UI.UIAutomation;
 using JetBrains.Application.UI.Validation;
-using JetBrains.Application.UI.WindowsOS;
 using JetBrains.Application.BuildScript.Application;
-using JetBrains.UI.SrcView.Progress;
 using JetBrains.Application.UI.Components;
-using JetBrains.Application.UI.Components.ActionsRevised.Menu;
 using JetBrains.Application.UI.Components.Theming;
 using JetBrains.DataFlow;
 using JetBrains.DocumentModel;
@@ -24,12 +21,11 @@ using JetBrains.Application.Environment;
 using System;
 using System.Windows.Forms;
 using JetBrains.Application.Interop.NativeHook;
-using JetBrains.MelbeTra.ActionManagement;
 using JetBrains.MelbeTra.Resources.Shell;
 using JetBrains.Application.Threading;
-using JetBrains.UI.SrcView.Progress;
 using JetBrains.MelbeTra.Feature.Services.ActionsMenu;
 using JetBrains.Util;
+using JetBrains.Application.UI.Windows;
 using Timer = System.Windows.Forms.Timer;
 
 namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI

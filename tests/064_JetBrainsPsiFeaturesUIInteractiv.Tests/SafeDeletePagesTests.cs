@@ -28,6 +28,14 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.Tests
       public IUIApplication Environment => this;
 
       public JetBrains.ProjectModel.ISolution Solution => null;
+
+      public bool HasUI => true;
+
+      public bool MightModifyManyDocuments => false;
+
+      public IRefactoringPage FirstPendingRefactoringPage => null;
+
+      public bool Execute(JetBrains.Application.Progress.IProgressIndicator progressIndicator) => true;
     }
 
     private static RadioButton Radio(Control page, string name) => (RadioButton) page.Controls[name];

@@ -4,7 +4,7 @@ using JetBrains.Application.Progress;
 
 namespace JetBrains.Application.UI.Progress
 {
-  public interface IUITaskExecutor
+  public interface IUITaskExecutor : JetBrains.Application.Progress.ITaskExecutor
   {
     /// <summary>Runs the task with a progress indicator; false when it was cancelled.</summary>
     bool ExecuteTask(string title, TaskCancelable cancelable, Action<IProgressIndicator> task);

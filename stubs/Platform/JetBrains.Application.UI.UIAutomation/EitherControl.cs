@@ -2,7 +2,7 @@
 // page or a tool window shows it (the host draws it).
 namespace JetBrains.Application.UI.UIAutomation
 {
-  public class EitherControl
+  public class EitherControl : System.IDisposable
   {
     public EitherControl()
     {
@@ -22,6 +22,17 @@ namespace JetBrains.Application.UI.UIAutomation
     }
 
     public object Control { get; private set; }
+
+    /// <summary>True once it is disposed: it holds no control then.</summary>
+    public bool IsDisposed { get; private set; }
+
+    /// <summary>Disposes the WinForms control it holds, and holds none.</summary>
+    public void Dispose()
+    {
+      (Control as System.Windows.Forms.Control)?.Dispose();
+      Control = null;
+      IsDisposed = true;
+    }
 
     /// <summary>The WPF element it holds; else a content control that shows what it holds (a model of the UI
     /// automation, through the view that the IDE's registry makes for it).</summary>
