@@ -13,10 +13,12 @@ using JetBrains.Application.Threading.Tasks;
 using JetBrains.DataFlow;
 using JetBrains.MelbeTra.Feature.Services.Navigation;
 using JetBrains.MelbeTra.Feature.Services.Navigation.NavigationExtensions;
+using JetBrains.MelbeTra.Psi.Tree;
 using JetBrains.MelbeTra.Refactorings.Common;
 using JetBrains.MelbeTra.Resources.Shell;
 using JetBrains.UI.RichText;
 using JetBrains.Util;
+using Key = System.Windows.Input.Key;
 
 namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.RefactoringWindows
 {

@@ -18,6 +18,9 @@ namespace JetBrains.MelbeTra.Resources.Shell
     /// <summary>The running shell; throws before the host has started one.</summary>
     public static bool HasInstance => ourInstance != null;
 
+    /// <summary>Whether the shell is the product's own test shell; one started here runs the product.</summary>
+    public bool IsTestShell => false;
+
     public static Shell Instance => ourInstance ?? throw new InvalidOperationException("No shell runs.");
 
     private static Shell ourInstance;
