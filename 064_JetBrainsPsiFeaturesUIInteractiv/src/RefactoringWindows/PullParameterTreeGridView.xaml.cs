@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using JetBrains.Annotations;
+using JetBrains.Application.Threading;
 using JetBrains.Application.UI.PopupLayout;
 using JetBrains.MelbeTra.Feature.Services.Navigation.NavigationExtensions;
 using JetBrains.MelbeTra.Psi.Tree;

@@ -11,5 +11,12 @@ namespace JetBrains.MelbeTra.Feature.Services.Navigation.NavigationExtensions
       var sourceFile = node.GetSourceFile();
       return sourceFile != null && sourceFile.Navigate(node.GetDocumentRange().TextRange, activate, JetBrains.IDE.TabOptions.Default, null);
     }
+
+    /// <summary>As NavigateToNode, from the window of the context.</summary>
+    public static bool NavigateToTreeNode(this ITreeNode node, bool activate, JetBrains.Application.UI.PopupLayout.PopupWindowContextSource windowContext)
+    {
+      var sourceFile = node.GetSourceFile();
+      return sourceFile != null && sourceFile.Navigate(node.GetDocumentRange().TextRange, activate, JetBrains.IDE.TabOptions.Default, windowContext);
+    }
   }
 }

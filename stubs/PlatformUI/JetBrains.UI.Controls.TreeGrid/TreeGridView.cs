@@ -29,6 +29,18 @@ namespace JetBrains.UI.Controls.TreeGrid
     /// <summary>The row that has the keyboard focus: the selected one.</summary>
     public object FocusedItem => SelectedItem;
 
+    /// <summary>The items selected, in the order they were selected.</summary>
+    public new TreeGridSelectedItems SelectedItems { get; } = new TreeGridSelectedItems();
+
+    protected override void OnSelectionChanged(SelectionChangedEventArgs e)
+    {
+      foreach (var item in e.RemovedItems)
+        SelectedItems.Remove(item);
+      foreach (var item in e.AddedItems)
+        SelectedItems.Add(item);
+      base.OnSelectionChanged(e);
+    }
+
     /// <summary>The element under the point; null for none.</summary>
     protected DependencyObject HitTest(Point position) => InputHitTest(position) as DependencyObject;
 
