@@ -84,7 +84,7 @@ namespace VisualStudioBackend.Tests
         .Register(ends.Backend).Register(catalogSet).Register(fileSystemTracker).Register(new FileContentTracker())
         .Register(new AssemblyExistsService(lifetime, fileSystemTracker, false)).Register(new RunningDocuments()).Register(new DocumentChangeManager())
         .Register(new Host()).Register(new ActionManager()).Register(new UserNotifications()).Register(new OpensUri()).Register(new SettingsStore())
-        .Register(new StatusBar()).Register(new JetBrainsResourceMappingAccessor());
+        .Register(new StatusBar()).Register(new JetBrainsResourceMappingAccessor()).Register(new ProjectFileTypesRegistry());
       PublishComponent.InjectProxyToContainer<IVSDOHBackToFront>(lifetime, ends.Backend, shell);
       PublishComponent.InjectProxyToContainer<IVsDocumentWhidbeyBackToFront>(lifetime, ends.Backend, shell);
       PublishComponent.InjectProxyToContainer<IVsDocumentReadOnlyRegions>(lifetime, ends.Backend, shell);

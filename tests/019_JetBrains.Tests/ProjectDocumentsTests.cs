@@ -26,6 +26,11 @@ using JetBrains.ProjectModel.Interop;
 using JetBrains.ProjectModel.Resolver;
 using JetBrains.ProjectModel.Search;
 using JetBrains.ProjectModel.Settings;
+using JetBrains.Platform.VisualStudio.Backend.ProjectModel.FileTypes;
+using JetBrains.Platform.VisualStudio.Protocol.Common.Ide;
+using JetBrains.TextControl;
+using JetBrains.TextControl.TextControlsManagement;
+using JetBrains.TextControl.WinFormsImpl;
 using JetBrains.Rd.Impl;
 using JetBrains.Rd.Reflection;
 using JetBrains.Threading;
@@ -91,6 +96,38 @@ namespace VisualStudioBackend.Tests
         }
 
         Assert.That(new[] {Shows("A.cs"), Shows("B.cs")}, Is.EqualTo(new[] {true, false}));
+      }
+    }
+
+    /// <summary>The IDE tells, in a text control's transport, the type of the editor it shows a project's file in: a file
+    /// whose extension has no type of its own takes that of the editor's files (the XML editor's).</summary>
+    [Test]
+    public void TheEditorsTypeThatTheIdeTellsTypesTheFilesExtension()
+    {
+      using (var lifetime = new LifetimeDefinition())
+      using (var ends = new ShellEnds())
+      {
+        var (backend, components, _, _) = Open(lifetime.Lifetime, ends, new[] {"App"},
+          ("App/App.csproj", "<Project><ItemGroup><None Include=\"Data.foo\" /></ItemGroup></Project>"), ("App/Data.foo", "<data />"));
+        var textControls = new TextControlManager(new RunningTextControls());
+        // The solution's component that the backend's container calls once: the static method marked as one.
+        typeof(ProjectTypeMapperFromEditor).Assembly.GetType("JetBrains.Platform.VisualStudio.Backend.IDE.VsProjectFileExtensionMappingIdeBackend", true)
+          .GetMethod("MonitorEditorTypeGuids").Invoke(null, new object[]
+          {
+            lifetime.Lifetime, components.GetComponents<ProjectTypeMapperFromEditor>().Single(), textControls,
+            components.GetComponents<DocumentManager>().Single(), components.GetComponents<JetBrains.Application.Threading.IShellLocks>().First()
+          });
+        var file = backend.Solution.Projects.Single().GetSubItems().OfType<IProjectFile>().Single(item => item.Name == "Data.foo");
+        var document = components.GetComponents<DocumentManager>().Single().GetOrCreateDocument(file);
+        var textControl = textControls.CreateTextControl<ITextControl>(new CreateParams(lifetime.Lifetime, document, null));
+        var mapping = components.GetComponents<VsProjectFileExtensionMapping>().Single();
+        Assert.That(mapping.GetFileTypes(".foo"), Is.Empty);
+
+        textControl.Transport.PropertyBag.GetOrCreateProperty(VsProjectFileExtensionMappingTransport.BwdVsEditorTypeGuid).Value =
+          new Guid("{32CC8DFA-2D70-49b2-94CD-22D57349B778}");
+        JetDispatcher.Run(() => !mapping.GetFileTypes(".foo").Any(), ShellEnds.Timeout);
+
+        Assert.That(mapping.GetFileTypes(".foo"), Is.EqualTo(new[] {XmlProjectFileType.Instance}));
       }
     }
 

@@ -39,6 +39,9 @@ namespace JetBrains.Application.Parts
     ActivatedSolutionWithLoadedProjects,
 
     /// <summary>Every exported part made with the container (the older attributes' default).</summary>
-    ActivateAllExported
+    ActivateAllExported,
+
+    /// <summary>Created when a component first takes it (on any thread).</summary>
+    Demand
   }
 }

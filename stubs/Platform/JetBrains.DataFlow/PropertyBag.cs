@@ -17,5 +17,8 @@ namespace JetBrains.DataFlow
         return (IProperty<T>) property;
       }
     }
+
+    /// <summary>The property of the id, made with the type's default value when first asked for.</summary>
+    public IProperty<T> GetOrCreateProperty<T>(PropertyId<T> id) => GetOrCreateProperty(id, default(T));
   }
 }

@@ -8,6 +8,9 @@ namespace JetBrains.TextControl.DocumentMarkup
     /// <summary>The attributes of the highlighter registered under the id, as the user customized them.</summary>
     CustomizedHighlighterAttributes GetCustomizedRegisteredHighlighterAttributes(string highlighterId);
 
+    /// <summary>The same, for the highlighter whose id hashes to the value.</summary>
+    CustomizedHighlighterAttributes GetCustomizedRegisteredHighlighterAttributes(JetBrains.Util.Maths.OWORD highlighterIdHash);
+
     /// <summary>Fired after the user changes the customization.</summary>
     ISimpleSignal CustomizationChanged { get; }
   }

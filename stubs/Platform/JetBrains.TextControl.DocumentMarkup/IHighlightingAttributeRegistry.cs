@@ -4,5 +4,8 @@ namespace JetBrains.TextControl.DocumentMarkup
   public interface IHighlightingAttributeRegistry
   {
     HighlighterAttributes GetAttributes(string attributeId);
+
+    /// <summary>The id of the attributes whose id hashes to the value.</summary>
+    string GetAttributeIdByHashCode(JetBrains.Util.Maths.OWORD hashCode);
   }
 }

@@ -10,6 +10,9 @@ namespace JetBrains.TextControl.DocumentMarkup.VisualStudio
   {
     public CustomizedHighlighterAttributes GetCustomizedRegisteredHighlighterAttributes(string highlighterId) => new CustomizedHighlighterAttributes();
 
+    public CustomizedHighlighterAttributes GetCustomizedRegisteredHighlighterAttributes(JetBrains.Util.Maths.OWORD highlighterIdHash) =>
+      new CustomizedHighlighterAttributes();
+
     public ISimpleSignal CustomizationChanged { get; } = new SimpleSignal("VsHighlighterCustomization.CustomizationChanged");
   }
 }

@@ -1,6 +1,5 @@
 #nullable enable
 using System.Collections.Generic;
-using JetBrains.ActionManagement;
 using JetBrains.Application.Parts;
 using JetBrains.Application.Progress;
 using JetBrains.Application.Threading;
@@ -10,7 +9,6 @@ using JetBrains.IDE.AddReference;
 using JetBrains.IDE.AddReference.Sources;
 using JetBrains.IDE.UI;
 using JetBrains.Lifetimes;
-using JetBrains.Platform.VisualStudio.Backend.IDE.Models.GotoClass;
 using JetBrains.ProjectModel;
 using JetBrains.Util;
 

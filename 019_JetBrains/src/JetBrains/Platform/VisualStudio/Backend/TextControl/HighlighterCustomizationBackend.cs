@@ -5,7 +5,6 @@ using JetBrains.Application.Components;
 using JetBrains.Application.UI.Components.Theming;
 using JetBrains.Diagnostics;
 using JetBrains.Lifetimes;
-using JetBrains.Platform.VisualStudio.Common;
 using JetBrains.Platform.VisualStudio.Protocol.Frontend.TextControl;
 using JetBrains.Platform.VisualStudio.Util;
 using JetBrains.TextControl.DocumentMarkup;
