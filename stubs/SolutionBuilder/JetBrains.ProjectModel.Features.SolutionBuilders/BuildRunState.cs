@@ -10,6 +10,10 @@ namespace JetBrains.ProjectModel.Features.SolutionBuilders
     Running = 1,
     Started = Running,
     Finished = 2,
-    Failed = Finished | 4
+    Failed = Finished | 4,
+    /// <summary>The name that continuous testing's indicator gives to NotRunning.</summary>
+    Idle = NotRunning,
+    /// <summary>The name that continuous testing's indicator gives to Finished.</summary>
+    Completed = Finished
   }
 }

@@ -9,7 +9,7 @@ using JetBrains.Platform.BuildEvents;
 
 namespace JetBrains.ProjectModel.Features.SolutionBuilders
 {
-  public class SolutionBuilderRequest : IBuildSessionLoader
+  public class SolutionBuilderRequest : IBuildSessionLoader, ISolutionBuilderRequest
   {
     private readonly LifetimeDefinition myDefinition;
     private readonly List<BuildEvent> myEvents = new List<BuildEvent>();
@@ -96,6 +96,8 @@ namespace JetBrains.ProjectModel.Features.SolutionBuilders
         GetProject(project)?.BuildEvents.Add(buildEvent);
       var reference = new BuildEventReference(myEvents.Count - 1, projectId, buildEvent.Kind);
       AllEventSignal.Fire(reference);
+      if (project != null && buildEvent.Kind == BuildEventKind.Error)
+        GetProject(project)?.BuildErrorSignal.Fire(new SolutionBuilderEvent(this, reference, buildEvent));
       return reference;
     }
 

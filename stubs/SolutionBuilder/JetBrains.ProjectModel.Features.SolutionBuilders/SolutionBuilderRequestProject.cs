@@ -19,5 +19,8 @@ namespace JetBrains.ProjectModel.Features.SolutionBuilders
     public IProperty<BuildRunState> State { get; }
 
     public ListEvents<BuildEvent> BuildEvents { get; }
+
+    /// <summary>Fires each error the project's build logs.</summary>
+    public Signal<ISolutionBuilderEvent> BuildErrorSignal { get; } = new Signal<ISolutionBuilderEvent>();
   }
 }

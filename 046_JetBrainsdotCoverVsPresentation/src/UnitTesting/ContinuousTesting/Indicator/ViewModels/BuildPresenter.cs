@@ -7,6 +7,7 @@ using JetBrains.Application.UI.UIAutomation;
 using JetBrains.DataFlow;
 using JetBrains.dotCover.Shared.Logging;
 using JetBrains.ProjectModel.Features.SolutionBuilders;
+using JetBrains.PsiFeatures.UIInteractive.SolutionBuilder;
 using JetBrains.UI.RichText;
 using JetBrains.Util;
 using JetBrains.Util.Logging;

@@ -1,12 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Input;
 using JetBrains.Annotations;
 using JetBrains.ProjectModel.Features.SolutionBuilders;
 using JetBrains.Threading;
 using JetBrains.Application.UI.Actions.ActionManager;
 using JetBrains.Application.UI.Commands;
+using JetBrains.Application.UI.Components;
 using JetBrains.Application.UI.Components.Theming;
 using JetBrains.Application.UI.UIAutomation;
 using JetBrains.PsiFeatures.UIInteractive.SolutionBuilder;
@@ -58,10 +60,10 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.ContinuousTesting.Indic
 
       this.HandleLabelClick = new DelegateCommand(OnLabelClick);
 
-      theming.StatusBarColors.CurrentStatusBarColors.First.ForEachValue(myLifetimeDefinition.Lifetime,
+      theming.StatusBarColors.CurrentStatusBarColors.Item1.ForEachValue(myLifetimeDefinition.Lifetime,
         (lt, backColor) =>
         {
-          LabelColor.Value = GetContrastedLabelColor(backColor);
+          LabelColor.Value = GetContrastedLabelColor(new EitherColor(backColor.ToColor()));
           return;
         });
     }
