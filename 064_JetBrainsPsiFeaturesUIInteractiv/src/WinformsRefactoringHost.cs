@@ -25,6 +25,7 @@ using JetBrains.MelbeTra.Resources.Shell;
 using JetBrains.Application.Threading;
 using JetBrains.MelbeTra.Feature.Services.ActionsMenu;
 using JetBrains.Util;
+using JetBrains.ProjectModel;
 using JetBrains.Application.UI.Windows;
 using Timer = System.Windows.Forms.Timer;
 

@@ -113,6 +113,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.Tests
         Shell.Start(new ComponentContainer(shell.Lifetime, "Shell").Register(application).Register(application.ShellLocks)
           .Register(new Hooks()).Register(new WorkerThreadShop()));
         var solution = new SolutionElement(FileSystemPath.Parse("/src/App.sln"), null, null, null, null);
+        SolutionModelEx.AttachComponentContainer(solution, new ComponentContainer(shell.Lifetime, "Solution").Register(application.ShellLocks));
         var workflow = new Workflow(solution, application, new Page("Name of the class", null));
 
         new WinformsRefactoringActionHostProvider().ExecuteRefactoring(null, workflow);
