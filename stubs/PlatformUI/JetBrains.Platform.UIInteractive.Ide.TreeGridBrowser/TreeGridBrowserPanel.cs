@@ -30,6 +30,15 @@ namespace JetBrains.Platform.UIInteractive.Ide.TreeGridBrowser
     /// <summary>The grid that shows the descriptor's model, as a panel that holds this one reaches it.</summary>
     public JetBrains.Application.UI.Controls.TreeGrid.TreeGridPresentableView PresentableView => myTreeGridPresentableView;
 
+    /// <summary>The model that the grid shows: the grid's, else the descriptor's.</summary>
+    public JetBrains.Application.UI.TreeModels.TreeModel Model => myTreeGridPresentableView.Model ?? Descriptor.Model;
+
+    /// <summary>Whether the node's check box is checked (null: partly).</summary>
+    protected bool? GetCheckedState(JetBrains.Application.UI.TreeModels.TreeModelNode node) => myTreeGridPresentableView.GetCheckedState(node);
+
+    protected void SetCheckedState(JetBrains.Application.UI.TreeModels.TreeModelNode node, bool? state) =>
+      myTreeGridPresentableView.SetCheckedState(node, state);
+
     /// <summary>The node that has the focus (null for none).</summary>
     public JetBrains.Application.UI.TreeModels.TreeModelNode SelectedNode => myTreeGridPresentableView.SelectedNode;
 
