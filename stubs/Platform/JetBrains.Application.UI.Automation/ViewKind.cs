@@ -34,6 +34,8 @@ namespace JetBrains.Application.UI.Automation
     Generic,
     ScrollContent,
     Internal,
-    Custom
+    Custom,
+    /// <summary>A view shown in a tool bar or status bar.</summary>
+    ToolBar
   }
 }

@@ -18,5 +18,8 @@ namespace JetBrains.UI.SrcView.Tooltips
 
     /// <summary>Where the tooltip shows; null for the host's place.</summary>
     public JetBrains.Application.UI.PopupLayout.PopupWindowContext PopupWindowContext { get; set; }
+
+    /// <summary>Where the tooltip is placed; by the pointer when null.</summary>
+    public JetBrains.Application.UI.PopupLayout.IPopupLayouter Layouter { get; set; }
   }
 }
