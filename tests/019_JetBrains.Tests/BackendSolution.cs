@@ -132,6 +132,7 @@ namespace VisualStudioBackend.Tests
       PublishComponent.InjectProxyToContainer<ISolutionExplorerInterop>(ends.Lifetime, ends.Backend, container);
       PublishComponent.InjectProxyToContainer<IVsDocumentOperationsWhidbeyBackToFrontInterop>(ends.Lifetime, ends.Backend, container);
       PublishComponent.InjectProxyToContainer<ISelectedHierarchyInterop>(ends.Lifetime, ends.Backend, container);
+      PublishComponent.InjectProxyToContainer<JetBrains.Platform.VisualStudio.Protocol.Frontend.IDE.IVsEnsureWritableHandlerBackToFrontInterop>(ends.Lifetime, ends.Backend, container);
       SolutionModelEx.AttachComponentContainer(Solution, container);
       container.Register(new DocumentsOnProjectFiles(ends.Lifetime, Solution, changeManager, storage,
         container.GetComponents<StandaloneDocumentManagerDocumentFactory>().Single()));

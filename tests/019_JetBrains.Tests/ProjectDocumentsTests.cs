@@ -28,6 +28,9 @@ using JetBrains.ProjectModel.Search;
 using JetBrains.ProjectModel.Settings;
 using JetBrains.Platform.VisualStudio.Backend.ProjectModel.FileTypes;
 using JetBrains.Platform.VisualStudio.Protocol.Common.Ide;
+using JetBrains.Platform.VisualStudio.Protocol.Frontend.IDE;
+using JetBrains.Platform.VisualStudio.Protocol.OopCommon;
+using JetBrains.ProjectModel.Model2.Transaction;
 using JetBrains.TextControl;
 using JetBrains.TextControl.TextControlsManagement;
 using JetBrains.TextControl.WinFormsImpl;
@@ -129,6 +132,52 @@ namespace VisualStudioBackend.Tests
 
         Assert.That(mapping.GetFileTypes(".foo"), Is.EqualTo(new[] {XmlProjectFileType.Instance}));
       }
+    }
+
+    /// <summary>A read-only project file to make writable is handed to the IDE, which makes it writable (its source
+    /// control would check it out); a file that is writable already asks nothing of the IDE.</summary>
+    [Test]
+    public void AReadOnlyFileIsMadeWritableByTheIde()
+    {
+      using (var lifetime = new LifetimeDefinition())
+      using (var ends = new ShellEnds())
+      {
+        var (backend, components, _, _) = Open(lifetime.Lifetime, ends, new[] {"App"},
+          ("App/App.csproj", "<Project Sdk=\"Microsoft.NET.Sdk\"></Project>"), ("App/A.cs", "class A {}"), ("App/B.cs", "class B {}"));
+        var ide = new IdeEnsureWritable();
+        ends.Frontend.InitBind(ide, ends.Lifetime);
+        IEnsureWritableHandler handler = components.GetComponents<VsEnsureWritableHandler>().Single();
+        var files = backend.Solution.Projects.Single().GetSubItems().OfType<IProjectFile>().ToList();
+        var readOnly = files.Single(file => file.Name == "A.cs");
+        File.SetAttributes(readOnly.Location.FullPath, FileAttributes.ReadOnly);
+
+        using (var cookie = handler.CreateCollection().AddFiles(readOnly).CreateCookie())
+          Assert.That(cookie.EnsureWritableResult, Is.EqualTo(EnsureWritableResult.SUCCESS));
+        using (var cookie = handler.CreateCollection().AddFiles(files.Single(file => file.Name == "B.cs")).CreateCookie())
+          Assert.That(cookie.EnsureWritableResult, Is.EqualTo(EnsureWritableResult.NOP));
+
+        Assert.That(ide.Paths, Is.EqualTo(new[] {readOnly.Location.FullPath}));
+        Assert.That(new FileInfo(readOnly.Location.FullPath).IsReadOnly, Is.False);
+      }
+    }
+
+    /// <summary>The IDE's handler of making files writable: it clears their read-only flag and notes their paths.</summary>
+    private sealed class IdeEnsureWritable : RdExtReflectionBindableBase, IVsEnsureWritableHandlerBackToFrontInterop
+    {
+      public readonly List<string> Paths = new List<string>();
+
+      public MakingWritableInteropResult TryMakeWritable(MakingWritableInteropArgs args)
+      {
+        foreach (var path in args.AllPathsToMakeWritable)
+        {
+          Paths.Add(path.FullPath);
+          File.SetAttributes(path.FullPath, FileAttributes.Normal);
+        }
+        return new MakingWritableInteropResult(EnsureWritableResult.SUCCESS, string.Empty);
+      }
+
+      public EnsureWritableHandler.QueryIsWritableResult QueryIsWritable(FileSystemPath projectFileLocation, RunningDocumentId documentId) =>
+        throw new NotSupportedException();
     }
 
     /// <summary>A project's reference to another project, removed through the editor, leaves the model and the IDE's

@@ -1,9 +1,42 @@
-// Stand-in for the platform's handler of making the project model's files writable.
+// Stand-in for the platform's handler of making the project model's files writable: the files of a collection to make
+// writable go to OnMakingWritable (the base keeps those that exist and are read-only), its result makes the cookie, and
+// OnModificationFinished is told when the cookie ends.
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using JetBrains.Application.Threading;
+using JetBrains.DocumentModel;
 
 namespace JetBrains.ProjectModel.Model2.Transaction
 {
-  public static class EnsureWritableHandler
+  public abstract class EnsureWritableHandler : IEnsureWritableHandler
   {
+    protected EnsureWritableHandler(ISolution solution, IShellLocks locks)
+    {
+      Solution = solution;
+    }
+
+    protected ISolution Solution { get; }
+
+    /// <summary>Drops the files that need nothing: those missing on the disk or writable already.</summary>
+    protected virtual void OnMakingWritable(MakingWritableEventArgs args) =>
+      args.FilesToMakeWritable.RemoveAll(file => !(new FileInfo(file.Location.FullPath) is {Exists: true, IsReadOnly: true}));
+
+    protected virtual void OnModificationFinished(ModificationFinishedEventArgs args)
+    {
+    }
+
+    protected abstract QueryIsWritableResult QueryIsWritable(IProjectFile projectFile);
+
+    /// <summary>Makes the files writable; the cookie ends the modification.</summary>
+    internal ModificationCookie MakeWritable(IList<IProjectFile> files)
+    {
+      var args = new MakingWritableEventArgs(files);
+      OnMakingWritable(args);
+      return new ModificationCookie(args.IsEmpty ? EnsureWritableResult.NOP : args.Result,
+        () => OnModificationFinished(new ModificationFinishedEventArgs()));
+    }
+
     public enum QueryIsWritableResult
     {
     }

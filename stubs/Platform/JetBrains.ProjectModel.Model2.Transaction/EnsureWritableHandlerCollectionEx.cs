@@ -3,6 +3,7 @@ namespace JetBrains.ProjectModel.Model2.Transaction
 {
   public static class EnsureWritableHandlerCollectionEx
   {
-    public static EnsureWritableCollection CreateCollection(this IEnsureWritableHandler handler) => new EnsureWritableCollection();
+    public static EnsureWritableCollection CreateCollection(this IEnsureWritableHandler handler) =>
+      handler is EnsureWritableHandler baseHandler ? new EnsureWritableCollection(baseHandler) : new EnsureWritableCollection();
   }
 }

@@ -33,6 +33,12 @@ namespace JetBrains.Util
 
     public void AddValue(TKey key, TValue value) => Add(key, value);
 
+    public void AddValueRange(TKey key, IEnumerable<TValue> values)
+    {
+      foreach (var value in values)
+        Add(key, value);
+    }
+
     public bool ContainsKey(TKey key) => myMap.ContainsKey(key);
 
     /// <summary>Takes the value from the key's list; the key goes with its last value.</summary>

@@ -72,6 +72,7 @@ namespace JetBrains.Platform.VisualStudio.Backend.IDE
       var args2 = new MakingWritableInteropArgs(lockedDocumentIds,
                                                 args.FilesToMakeWritable.Select(projectFile => projectFile.Location)
                                                     .Union(args.PathsToMakeWritable)
+                                                    .Select(path => path.ToVirtualFileSystemPath())
                                                     .ToList(), args.IsInMemoryEditsAllowed);
       var result = myVSEnsureWritableHandlerBackToFrontInterop.TryMakeWritable(args2);
       args.Result = result.Result;
