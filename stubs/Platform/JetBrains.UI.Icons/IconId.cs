@@ -8,7 +8,15 @@ namespace JetBrains.UI.Icons
       Name = name;
     }
 
+    /// <summary>An icon that a derived class names by its own <see cref="ToString"/>.</summary>
+    protected IconId()
+    {
+    }
+
     public string Name { get; }
+
+    /// <summary>The order of icons by name.</summary>
+    public virtual int CompareTo(IconId other) => string.CompareOrdinal(ToString(), other?.ToString());
 
     public override string ToString() => Name;
   }

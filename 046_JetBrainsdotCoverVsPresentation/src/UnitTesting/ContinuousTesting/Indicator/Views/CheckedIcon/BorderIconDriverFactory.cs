@@ -6,6 +6,7 @@ using JetBrains.Application.UI.Extensions;
 using JetBrains.Application.UI.Icons;
 using JetBrains.UI.Icons;
 using JetBrains.Util;
+using JetBrains.Util.NetFX.Interop;
 
 namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.ContinuousTesting.Indicator.Views.CheckedIcon
 {
