@@ -1,5 +1,5 @@
 // Stand-in for the unit test framework's state of a session: its name (its id), whether it runs nothing now, its
-// continuous testing, and the tests excluded from it.
+// continuous testing, the launch that runs it, and the tests excluded from it.
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using JetBrains.DataFlow;
@@ -16,6 +16,8 @@ namespace JetBrains.MelbeTra.UnitTestFramework
       public readonly IProperty<bool> ContinuousTestingIsOn = new Property<bool>("UnitTestSession.ContinuousTestingIsOn", false);
       public readonly IProperty<ContinuousTestingMode> ContinuousTestingMode =
         new Property<ContinuousTestingMode>("UnitTestSession.ContinuousTestingMode", UnitTestFramework.ContinuousTesting.ContinuousTestingMode.Off);
+      public readonly IProperty<JetBrains.MelbeTra.UnitTestFramework.Launch.IUnitTestLaunch> Launch =
+        new Property<JetBrains.MelbeTra.UnitTestFramework.Launch.IUnitTestLaunch>("UnitTestSession.Launch");
       public readonly List<IUnitTestElementCriterion> Excluded = new List<IUnitTestElementCriterion>();
     }
 
@@ -33,6 +35,9 @@ namespace JetBrains.MelbeTra.UnitTestFramework
 
       /// <summary>How continuous testing runs the session's tests; Off by default.</summary>
       public IProperty<ContinuousTestingMode> ContinuousTestingMode => ourStates.GetOrCreateValue(session).ContinuousTestingMode;
+
+      /// <summary>The launch that runs the session's tests; null while none does.</summary>
+      public IProperty<JetBrains.MelbeTra.UnitTestFramework.Launch.IUnitTestLaunch> Launch => ourStates.GetOrCreateValue(session).Launch;
 
       /// <summary>Takes the tests that the criterion picks out of the session.</summary>
       public void ExcludeElementsMatching(IUnitTestElementCriterion criterion, IUnitTestElementCriterionEvaluator evaluator) =>

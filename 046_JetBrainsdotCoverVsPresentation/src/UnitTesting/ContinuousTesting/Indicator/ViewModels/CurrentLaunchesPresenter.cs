@@ -8,6 +8,7 @@ using JetBrains.MelbeTra.UnitTestFramework;
 using JetBrains.MelbeTra.UnitTestFramework.Launch;
 using JetBrains.MelbeTra.UnitTestFramework.Session;
 using JetBrains.UI.RichText;
+using JetBrains.Util;
 
 namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.ContinuousTesting.Indicator.ViewModels
 {
@@ -45,7 +46,7 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.ContinuousTesting.Indic
         session =>
         {
           // Tracking ends when either this component or the session ends, whichever comes first.
-          var sessionLifetime = Lifetimes.CreateIntersection2(
+          var sessionLifetime = DataFlow.Lifetimes.CreateIntersection2(
             lifetime, session.Lifetime).Lifetime;
 
           session.Launch.ForEachValue_NotNull(
