@@ -11,7 +11,7 @@ namespace JetBrains.UI.PopupLayout
 {
   public class AvalonAnchoringRect : IPopupAnchor
   {
-    public AvalonAnchoringRect(Lifetime lifetime, FrameworkElement element, IWindowsHookManager hookManager)
+    public AvalonAnchoringRect(Lifetime lifetime, UIElement element, IWindowsHookManager hookManager)
     {
       Rectangle = new Property<JetPhysicalRect>(lifetime, "AvalonAnchoringRect.Rectangle");
       void Follow(object sender, System.EventArgs args)
@@ -19,7 +19,7 @@ namespace JetBrains.UI.PopupLayout
         if (PresentationSource.FromVisual(element) == null)
           return;
         var topLeft = element.PointToScreen(new Point(0, 0));
-        var bottomRight = element.PointToScreen(new Point(element.ActualWidth, element.ActualHeight));
+        var bottomRight = element.PointToScreen(new Point(element.RenderSize.Width, element.RenderSize.Height));
         Rectangle.Value = new JetPhysicalRect((int) topLeft.X, (int) topLeft.Y, (int) (bottomRight.X - topLeft.X), (int) (bottomRight.Y - topLeft.Y));
       }
       lifetime.Bracket(() => element.LayoutUpdated += Follow, () => element.LayoutUpdated -= Follow);
