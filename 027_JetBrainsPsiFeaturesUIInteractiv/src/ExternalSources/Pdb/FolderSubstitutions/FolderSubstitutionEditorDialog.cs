@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using JetBrains.Application.BuildScript.Application;
 using JetBrains.MelbeTra.Feature.Services.ExternalSources.Pdb;
 using JetBrains.MelbeTra.Resources.Shell;
+using JetBrains.UI.Components;
 
 namespace JetBrains.PsiFeatures.UIInteractive.Features.ExternalSources.Pdb.FolderSubstitutions
 {
