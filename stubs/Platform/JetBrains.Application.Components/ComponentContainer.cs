@@ -77,7 +77,7 @@ namespace JetBrains.Application.Components
     /// as a solution's component is a component too, called once with its parameters from the container.</summary>
     public ComponentContainer Compose()
     {
-      foreach (var type in myTypes.Where(t => !IsOnDemand(t.GetCustomAttribute<JetBrains.ProjectModel.SolutionComponentAttribute>()?.Instantiation)).ToList())
+      foreach (var type in myTypes.Where(t => !IsSolutionComponentOnDemand(t)).ToList())
         GetComponent(type);
       foreach (var method in myTypes.SelectMany(ComponentMethods).ToList())
       {
@@ -136,9 +136,12 @@ namespace JetBrains.Application.Components
     public void ComposeAll()
     {
       foreach (var type in myTypes.Where(t => t.GetCustomAttribute<ShellComponentAttribute>()?.Instantiation == null &&
-                                              !IsOnDemand(t.GetCustomAttribute<JetBrains.ProjectModel.SolutionComponentAttribute>()?.Instantiation)))
+                                              !IsSolutionComponentOnDemand(t)))
         GetComponent(type);
     }
+
+    private static bool IsSolutionComponentOnDemand(Type type) =>
+      IsOnDemand(type.GetCustomAttribute<JetBrains.ProjectModel.SolutionComponentAttribute>()?.Instantiation);
 
     private static bool IsOnDemand(JetBrains.Application.Parts.Instantiation? instantiation) =>
       instantiation?.ToString().StartsWith("Demand") == true;
