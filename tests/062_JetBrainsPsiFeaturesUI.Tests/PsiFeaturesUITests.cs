@@ -194,6 +194,69 @@ namespace JetBrains.Psi.Features.UI.Tests
       }
     }
 
+    // A tree list of two top-level nodes, the first with a child: App (Core), App.Tests.
+    private static DevExpress.XtraTreeList.Nodes.TreeListNode[] TreeList(DevExpress.XtraTreeList.TreeList list)
+    {
+      var app = list.AppendNode(new object[] { " App " }, null);
+      return new[] { app, list.AppendNode(new object[] { "Core" }, app), list.AppendNode(new object[] { "App.Tests" }, null) };
+    }
+
+    [Test]
+    public void TreeViewHelperDumpsFindsAndSelectsNodesOfATreeList()
+    {
+      var list = new DevExpress.XtraTreeList.TreeList();
+      var nodes = TreeList(list);
+      var newLine = System.Environment.NewLine;
+      Assert.That(DevExpressTreeViewHelper.DumpNodesRecursive(list), Is.EqualTo(" App" + newLine + "- Core" + newLine + " App.Tests" + newLine));
+      Assert.That(nodes[0].Expanded, Is.True);
+      Assert.That(DevExpressTreeViewHelperBase.FindNodesByPartOfName(list, "app"), Is.EqualTo(new[] { nodes[0], nodes[2] }));
+
+      // Only the roots' descendants are matched by name.
+      DevExpressTreeViewHelper.SelectNodeByName(list, "App.Tests");
+      Assert.That(list.FocusedNode, Is.Null);
+      DevExpressTreeViewHelper.SelectNodeByName(list, "Core");
+      Assert.That(list.FocusedNode, Is.SameAs(nodes[1]));
+      Assert.That(list.Selection.Cast<object>(), Is.EqualTo(new[] { nodes[1] }));
+      Assert.That(DevExpressTreeViewHelper.GetFocusedNode(list), Is.EqualTo("Core"));
+    }
+
+    private sealed class WindowsHookManager : JetBrains.Application.Interop.NativeHook.IWindowsHookManager
+    {
+    }
+
+    [Test]
+    public void TreePopupContextIsAnchoredOnTheFocusedRowAndTellsOfFocusScrollAndLostFocus()
+    {
+      var list = new DevExpress.XtraTreeList.TreeList { Width = 200 };
+      var nodes = TreeList(list);
+      var definition = Lifetime.Define();
+      var anchor = TreeControlNodeAnchoringRect.CreateFromSelectionDynamic(definition.Lifetime, list);
+      Assert.That(anchor.Rectangle.Value, Is.EqualTo(new System.Windows.Rect()));
+      list.FocusedNode = nodes[2];
+      list.Selection.Add(nodes[2]);
+      // The row under the first, whose child is collapsed.
+      Assert.That(anchor.Rectangle.Value, Is.EqualTo(new System.Windows.Rect(0, list.RowHeight, list.ClientSize.Width, list.RowHeight)));
+
+      var context = new TreeControlPopupWindowContext(definition.Lifetime, list, null, new WindowsHookManager());
+      var told = new List<string>();
+      context.SelectionChanged.Advise(definition.Lifetime, () => told.Add("selection"));
+      context.Scroll.Advise(definition.Lifetime, () => told.Add("scroll"));
+      context.Deactivated.Advise(definition.Lifetime, () => told.Add("deactivated"));
+      context.AnyOtherAction.Advise(definition.Lifetime, () => told.Add("action"));
+      list.FocusedNode = nodes[0];
+      list.LeftCoord = 10;
+      Assert.That(told, Is.EqualTo(new[] { "action", "selection", "action", "scroll" }));
+
+      // Popups dock to the focused node's row, placed in the tree's window.
+      var layouter = (JetBrains.UI.DockingLayouter) context.CreateLayouter(definition.Lifetime);
+      Assert.That(layouter.Anchor, Is.InstanceOf<JetBrains.UI.NestedAnchoringRect>());
+      Assert.That(layouter.Dispositions.Select(d => d.Horizontal + "/" + d.Vertical), Is.EqualTo(new[] { "Right/VeryBottom", "Right/Top", "Left/Left" }));
+
+      definition.Terminate();
+      list.FocusedNode = nodes[2];
+      Assert.That(told.Count, Is.EqualTo(4));
+    }
+
     [Test]
     public void LookAndFeelIsFlatWithVisualThemesElse3D()
     {

@@ -11,6 +11,7 @@ namespace JetBrains.Psi.Features.UI.DevExpressTreeView
 
   using JetBrains.MelbeTra.Resources.Shell;
   using JetBrains.Threading;
+  using JetBrains.Application.Threading;
   using JetBrains.Application.UI.Automation;
 
   public abstract partial class DevExpressTreeViewHelperBase

@@ -10,6 +10,7 @@ using JetBrains.Application;
 using JetBrains.Application.Interop.NativeHook;
 using JetBrains.Application.UI.CrossFramework;
 using JetBrains.DataFlow;
+using JetBrains.Lifetimes;
 using JetBrains.UI;
 
 namespace JetBrains.Psi.Features.UI.DevExpressTreeView
@@ -122,7 +123,7 @@ namespace JetBrains.Psi.Features.UI.DevExpressTreeView
 
       // The nested rectangle lives only while both this anchor and the caller's lifetime are
       // alive.
-      Lifetime brieflifetime = Lifetimes.CreateIntersection(myLifetime, lifetime);
+      Lifetime brieflifetime = DataFlow.Lifetimes.CreateIntersection(myLifetime, lifetime);
       return new NestedAnchoringRect(brieflifetime, this, new WindowAnchoringRect(brieflifetime, myTreeControl, hookman));
     }
 

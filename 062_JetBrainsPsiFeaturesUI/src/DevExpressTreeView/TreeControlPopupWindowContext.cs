@@ -4,6 +4,7 @@ using DevExpress.XtraTreeList.Nodes;
 using JetBrains.Application.UI.Actions.ActionManager;
 using JetBrains.Application.Interop.NativeHook;
 using JetBrains.DataFlow;
+using JetBrains.Lifetimes;
 using JetBrains.Interop.WinApi;
 using JetBrains.UI;
 using JetBrains.Application.UI.PopupLayout;

@@ -1,5 +1,5 @@
 // Stand-in for DevExpress's node of a tree list (not served): its place among its parent's nodes, its child nodes,
-// whether it is expanded and shown, its images' indices and tag.
+// whether it is expanded and shown, its images' indices and tag, its cells' values.
 namespace DevExpress.XtraTreeList.Nodes
 {
   public class TreeListNode
@@ -48,5 +48,11 @@ namespace DevExpress.XtraTreeList.Nodes
     public int StateImageIndex { get; set; } = -1;
 
     public object Tag { get; set; }
+
+    /// <summary>The values of the node's cells, as it was appended with.</summary>
+    internal object[] CellValues { get; set; } = new object[0];
+
+    /// <summary>The values of its cells, separated by bars.</summary>
+    public override string ToString() => string.Join(" | ", CellValues);
   }
 }

@@ -25,6 +25,9 @@ namespace DevExpress.XtraTreeList.Nodes
 
     public int IndexOf(TreeListNode node) => nodes.IndexOf(node);
 
+    /// <summary>The first node of the list; null for none.</summary>
+    public TreeListNode FirstNode => Count > 0 ? this[0] : null;
+
     internal void Add(TreeListNode node) => nodes.Add(node);
 
     public IEnumerator GetEnumerator() => nodes.GetEnumerator();

@@ -2,6 +2,7 @@
 // under its parent (at the top level for none), made by CreateNode, which a derived tree list overrides to make its own
 // nodes; updates are batched between BeginUpdate and EndUpdate; the focus is on one node or none; its looks and the
 // layout of its rows are kept. It draws nothing.
+using System;
 using System.Windows.Forms;
 using DevExpress.XtraTreeList.Nodes;
 
@@ -50,15 +51,57 @@ namespace DevExpress.XtraTreeList
 
     public event FocusedNodeChangedEventHandler FocusedNodeChanged;
 
+    /// <summary>The nodes selected; a change tells SelectionChanged.</summary>
+    public TreeListMultiSelection Selection => mySelection ?? (mySelection = new TreeListMultiSelection(() => SelectionChanged?.Invoke(this, EventArgs.Empty)));
+
+    private TreeListMultiSelection mySelection;
+
+    public event EventHandler SelectionChanged;
+
+    private int myTopVisibleNodeIndex;
+
+    /// <summary>The index of the first row shown (scrolled vertically); setting another tells TopVisibleNodeIndexChanged.</summary>
+    public int TopVisibleNodeIndex
+    {
+      get => myTopVisibleNodeIndex;
+      set
+      {
+        if (myTopVisibleNodeIndex == value)
+          return;
+        myTopVisibleNodeIndex = value;
+        TopVisibleNodeIndexChanged?.Invoke(this, EventArgs.Empty);
+      }
+    }
+
+    public event EventHandler TopVisibleNodeIndexChanged;
+
+    private int myLeftCoord;
+
+    /// <summary>How far the rows are scrolled horizontally; setting another tells LeftCoordChanged.</summary>
+    public int LeftCoord
+    {
+      get => myLeftCoord;
+      set
+      {
+        if (myLeftCoord == value)
+          return;
+        myLeftCoord = value;
+        LeftCoordChanged?.Invoke(this, EventArgs.Empty);
+      }
+    }
+
+    public event EventHandler LeftCoordChanged;
+
     /// <summary>How many BeginUpdate calls wait for their EndUpdate.</summary>
     protected int UpdateLockCount { get; private set; }
 
     /// <summary>Makes a node under the parent (at the top level for null) and appends it after the parent's others; the
-    /// data are the values of its cells, which the stand-in doesn't show.</summary>
+    /// data are the values of its cells (an array, or the one value), which the stand-in doesn't draw.</summary>
     public TreeListNode AppendNode(object nodeData, TreeListNode parentNode)
     {
       var owner = parentNode?.Nodes ?? Nodes;
       var node = CreateNode(myNextId++, owner);
+      node.CellValues = nodeData as object[] ?? (nodeData == null ? new object[0] : new[] { nodeData });
       owner.Add(node);
       return node;
     }

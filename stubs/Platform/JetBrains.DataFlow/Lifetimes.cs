@@ -27,6 +27,9 @@ namespace JetBrains.DataFlow
       return definition;
     }
 
+    /// <summary>A lifetime that ends when either of the two ends.</summary>
+    public static Lifetime CreateIntersection(Lifetime first, Lifetime second) => CreateIntersection2(first, second).Lifetime;
+
     public static void Using(Action<Lifetime> action)
     {
       var definition = new LifetimeDefinition();
