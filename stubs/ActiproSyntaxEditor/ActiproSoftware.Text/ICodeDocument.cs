@@ -1,10 +1,10 @@
 // Stand-in for the commercial code editor's document of code: its properties (where taggers and providers are kept) and
-// its language.
+// its language; a document of text.
 using ActiproSoftware.Text.Utility;
 
 namespace ActiproSoftware.Text
 {
-  public interface ICodeDocument
+  public interface ICodeDocument : ITextDocument
   {
     PropertyDictionary Properties { get; }
 

@@ -1,7 +1,8 @@
 // Stand-in for the platform's document implementation: its text, encoding, stamp and user data. An edit made on the
 // document (inserted, replaced or deleted text) is an internal change: it is checked, then applied (a derived document
 // may hand it to its store instead, which applies it back as an external change); an external change is applied to the
-// text at once. Each applied change takes its stamp and is told to the DocumentChanged handlers.
+// text at once. Each applied change is told to the BeforeDocumentChanged handlers, takes its stamp and is told to the
+// DocumentChanged handlers.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -40,6 +41,9 @@ namespace JetBrains.DocumentModel.Impl
     public virtual bool ContainsReadOnlyRegions() => false;
 
     public event DocumentChangedEventHandler DocumentChanged;
+
+    /// <summary>Told of each change before it is applied to the text.</summary>
+    public event DocumentChangedEventHandler BeforeDocumentChanged;
 
     public virtual string GetText()
     {
@@ -87,6 +91,7 @@ namespace JetBrains.DocumentModel.Impl
     /// <summary>A change that the document's store made: applied to the text at once.</summary>
     public virtual void HandleExternalChange(DocumentChange change, ModificationStamp timestamp)
     {
+      BeforeDocumentChanged?.Invoke(this, new EventArgs<DocumentChange>(change));
       lock (myLock)
       {
         ApplyDocumentChangeToTheOwnTextBuffer(change);

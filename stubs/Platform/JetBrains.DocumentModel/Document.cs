@@ -39,11 +39,14 @@ namespace JetBrains.DocumentModel
 
     public void SetText(string text)
     {
+      BeforeDocumentChanged?.Invoke(this, new EventArgs<DocumentChange>(new DocumentChange(this)));
       Buffer = new StringBuffer(text);
       LastModificationStamp = TimeStamp.NextValue;
       DocumentChanged?.Invoke(this, new EventArgs<DocumentChange>(new DocumentChange(this)));
     }
 
     public event DocumentChangedEventHandler DocumentChanged;
+
+    public event DocumentChangedEventHandler BeforeDocumentChanged;
   }
 }

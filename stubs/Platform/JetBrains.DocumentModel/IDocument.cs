@@ -32,5 +32,8 @@ namespace JetBrains.DocumentModel
     string Moniker { get; }
 
     event DocumentChangedEventHandler DocumentChanged;
+
+    /// <summary>Told of each change before the text is changed.</summary>
+    event DocumentChangedEventHandler BeforeDocumentChanged;
   }
 }

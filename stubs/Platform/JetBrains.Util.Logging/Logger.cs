@@ -28,6 +28,14 @@ namespace JetBrains.Util.Logging
         ourRoot.Log(LoggingLevel.ERROR, message);
     }
 
+    /// <summary>Logs the message (its arguments formatted in) as an error when the condition is false; the sensitive
+    /// data's placeholder stays as it is, its value is not written.</summary>
+    public static void AssertWithSensitiveData(bool condition, string format, JetBrains.Util.Pair<string, object> sensitiveData, params object[] args)
+    {
+      if (!condition)
+        ourRoot.Log(LoggingLevel.ERROR, string.Format(format, args));
+    }
+
     /// <summary>The folder that file logs go to: JetLogs in the temporary folder.</summary>
     public static FileSystemPath LogFolderPath => FileSystemPath.Parse(Path.Combine(Path.GetTempPath(), "JetLogs"));
 

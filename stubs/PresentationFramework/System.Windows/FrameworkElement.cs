@@ -1,8 +1,8 @@
 // Stand-in for WPF's framework element (Mono has no WPF), for the tests' output only: members that name it (such as the
-// theming's preparing of an element) load under Mono; no element is made here.
+// theming's preparing of an element) load under Mono; an element (of the UI elements) that draws nothing.
 namespace System.Windows
 {
-  public class FrameworkElement
+  public class FrameworkElement : UIElement
   {
   }
 }
