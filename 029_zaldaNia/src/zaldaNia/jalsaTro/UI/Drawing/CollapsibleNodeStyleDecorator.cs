@@ -20,7 +20,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
   /// </remarks>
   [ContentProperty("Wrapped")]
   [System.Reflection.Obfuscation(StripAfterObfuscation = false, Exclude = true, ApplyToMembers = false)]
-  public class CollapsibleNodeStyleDecorator : IButtonNodeStyle
+  public class CollapsibleNodeStyleDecorator : INodeStyleWithButton
   {
     /// <summary>
     /// Created once per decorator. Clone copies this field, so clones share the same renderer.

@@ -28,7 +28,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
   /// in the <see cref="IFoldingView"/> of the displayed graph.
   /// </remarks>
   [Obfuscation(StripAfterObfuscation = false, Exclude = true, ApplyToMembers = false)]
-  public class CollapsibleNodeStyleDecoratorRenderer : AbstractNodeStyleRenderer<IButtonNodeStyle>
+  public class CollapsibleNodeStyleDecoratorRenderer : AbstractNodeStyleRenderer<INodeStyleWithButton>
   {
     /// <summary>
     /// Helper label whose layout is computed by the button location parameter; it stands in for the
@@ -441,7 +441,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
       /// The insets provider does not depend on the node being rendered, because style insets are
       /// read on each call.
       /// </summary>
-      private readonly IButtonNodeStyle decorator;
+      private readonly INodeStyleWithButton decorator;
       private readonly IInsetsProvider<INode> decoratedProvider;
 
       /// <summary>
@@ -449,7 +449,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
       /// </summary>
       /// <param name="style"></param>
       /// <param name="decoratedProvider"></param>
-      public CombinedInsetsProvider(IButtonNodeStyle style, IInsetsProvider<INode> decoratedProvider)
+      public CombinedInsetsProvider(INodeStyleWithButton style, IInsetsProvider<INode> decoratedProvider)
       {
         decorator = style;
         this.decoratedProvider = decoratedProvider;

@@ -1,4 +1,4 @@
-using fz;
+using zaldaNia.jalsaTro.UI.Model;
 using System.Windows;
 namespace zaldaNia.jalsaTro.UI.Drawing
 {
@@ -19,7 +19,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 		/// Each factory is built on the first call and reused after that. Repeated calls register
 		/// the same factory objects again rather than new ones.
 		/// </summary>
-		internal static void RegisterDefaultStyles(StyleHost host)
+		internal static void RegisterDefaultStyles(ServiceRegistry host)
 		{
 			if (collapsibleNodeStyleFactory == null)
 			{

@@ -80,7 +80,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
         this.installer = installer;
         dummyEdge = new FoldedEdge(
             new SimplePort(NodeScaledPortLocationModel.NodeCenterAnchored, new DefaultNode()),
-            new SimplePort(NodeScaledPortLocationModel.NodeCenterAnchored, new DefaultNode())) {Bends = new BendList()};
+            new SimplePort(NodeScaledPortLocationModel.NodeCenterAnchored, new DefaultNode())) {Bends = new Bends()};
       }
 
       protected override void SetUserObject(object userObject)

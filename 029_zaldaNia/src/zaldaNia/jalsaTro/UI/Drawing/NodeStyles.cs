@@ -151,34 +151,6 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     bool DrawShadow { get; set; }
   }
 
-  /// <summary>
-  /// A node style that wraps another one and adds a button.
-  /// </summary>
-  public interface INodeStyleWithButton : INodeStyle
-  {
-    /// <summary>
-    /// Gets the wrapped style.
-    /// </summary>
-    [NotNull]
-    INodeStyle Wrapped { get; }
-
-    /// <summary>
-    /// Gets the placement of the button.
-    /// </summary>
-    [NotNull]
-    LabelPlacementParameter ButtonLocationParameter { get; }
-
-    /// <summary>
-    /// Gets the insets.
-    /// </summary>
-    InsetsD Insets { get; }
-
-    /// <summary>
-    /// Gets the style of the button.
-    /// </summary>
-    [CanBeNull]
-    Style ButtonStyle { get; }
-  }
 
   /// <summary>
   /// A node style that is filled and stroked.

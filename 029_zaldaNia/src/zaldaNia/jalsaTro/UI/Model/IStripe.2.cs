@@ -20,7 +20,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 		/// Gives access to the layout of a row or column.
 		/// </summary>
 		[NotNull]
-		RectangleBounds Layout { get; }
+		IRectangle Layout { get; }
         
 		/// <summary>
 		/// This is the visual representation of a row or column.

@@ -30,7 +30,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 		/// Gives access to this instance's layout.
 		/// </summary>
 		[NotNull]
-		RectangleBounds Layout { get; }
+		IRectangle Layout { get; }
 
 		/// <summary>
 		/// Defines the default row assigned to new rows.

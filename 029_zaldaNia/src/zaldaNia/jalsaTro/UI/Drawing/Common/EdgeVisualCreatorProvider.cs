@@ -4,15 +4,15 @@ namespace zaldaNia.jalsaTro.UI.Drawing.Common{
     /// </summary>
     /// <typeparam name="TModelItem">The type of the model item this style can work for.</typeparam>
     public class NoOpStyle<TModelItem> : 
-                IItemStyle<TModelItem>
+                IStyle<TModelItem>
                     where TModelItem : zaldaNia.Canvas.Model.IModelItem{
-        /// <seealso cref="global::zaldaNia.jalsaTro.UI.Drawing.IItemStyle{TModelItem}.Clone"/>
+        /// <seealso cref="global::zaldaNia.jalsaTro.UI.Drawing.IStyle{TModelItem}.Clone"/>
         /// <filterpriority>1</filterpriority>
         public new object Clone(){
             // Holds no state, so every clone is the same instance.
             return this;
         }
-        /// <seealso cref="global::zaldaNia.jalsaTro.UI.Drawing.IItemStyle{TModelItem}.Install"/>
+        /// <seealso cref="global::zaldaNia.jalsaTro.UI.Drawing.IStyle{TModelItem}.Install"/>
         /// <filterpriority>1</filterpriority>
         public void Install(zaldaNia.Canvas.Model.ICanvasInstallContext context, TModelItem item){
         }
@@ -40,7 +40,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing.Common{
         /// <returns>The shared instance of <see cref="EmptyEdgePath"/>.</returns>
         public zaldaNia.jalsaTro.UI.Drawing.IPathMeasure CreateVisualCreator(
             zaldaNia.jalsaTro.UI.Model.IEdge edge,
-            zaldaNia.jalsaTro.UI.Drawing.Common.IEdgeStyle style)
+            zaldaNia.jalsaTro.UI.Drawing.IEdgeStyle style)
         {
             // Every edge gets the same shared empty path, whatever the style.
             return zaldaNia.jalsaTro.UI.Drawing.Common.EmptyEdgePath.Instance;
@@ -48,14 +48,14 @@ namespace zaldaNia.jalsaTro.UI.Drawing.Common{
 
         zaldaNia.jalsaTro.UI.Drawing.IPathMeasure IEdgeStyleRenderer.CreatePathMeasure(
             zaldaNia.jalsaTro.UI.Model.IEdge edge,
-            zaldaNia.jalsaTro.UI.Drawing.Common.IEdgeStyle style)
+            zaldaNia.jalsaTro.UI.Drawing.IEdgeStyle style)
         {
             return CreateVisualCreator(edge, style);
         }
         /// <summary>
         /// Singleton instance
         /// </summary>
-        public static readonly zaldaNia.jalsaTro.UI.Drawing.Common.IEdgeStyleRenderer Instance = new zaldaNia.jalsaTro.UI.Drawing.Common.EdgeVisualCreatorProvider();
+        public static readonly zaldaNia.jalsaTro.UI.Drawing.IEdgeStyleRenderer Instance = new zaldaNia.jalsaTro.UI.Drawing.Common.EdgeVisualCreatorProvider();
     }
 
     /// <summary>
@@ -66,7 +66,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing.Common{
     public class StyleRendererBase<TModelItem, TStyle> :
                     zaldaNia.jalsaTro.UI.Drawing.IStyleRenderer<TModelItem, TStyle>
                     where TModelItem : zaldaNia.Canvas.Model.IModelItem
-                    where TStyle : zaldaNia.jalsaTro.UI.Drawing.IItemStyle<TModelItem>{
+                    where TStyle : zaldaNia.jalsaTro.UI.Drawing.IStyle<TModelItem>{
         /// <seealso cref="global::zaldaNia.jalsaTro.UI.Drawing.IStyleRenderer{TModelItem,TStyle}.GetVisualCreator"/>
         [System.Reflection.Obfuscation(Exclude=true, StripAfterObfuscation=false)]
         public zaldaNia.Canvas.Drawing.IVisualCreator GetVisualCreator(TModelItem item, TStyle style)
@@ -139,5 +139,41 @@ namespace zaldaNia.jalsaTro.UI.Drawing.Common{
         /// Singleton instance
         /// </summary>
         public static readonly zaldaNia.jalsaTro.UI.Drawing.ILabelStyleRenderer Instance = new zaldaNia.jalsaTro.UI.Drawing.Common.LabelPreferredSizeProvider();
+    }
+
+    /// <summary>
+    /// A simple <see cref="INodeStyleRenderer"/> implementation that draws nothing and gives a node
+    /// an empty shape.
+    /// </summary>
+    [zaldaNia.jalsaTro.GraphML.Writer.SingletonSerialization]
+    public sealed class VoidRenderer :
+        zaldaNia.jalsaTro.UI.Drawing.Common.StyleRendererBase<zaldaNia.jalsaTro.UI.Model.INode,INodeStyle>,
+        INodeStyleRenderer{
+        private VoidRenderer(){}
+        /// <summary>
+        /// Returns the shared empty shape.
+        /// </summary>
+        public IShapeGeometry GetShapeGeometry(zaldaNia.jalsaTro.UI.Model.INode node, INodeStyle style)
+        {
+            return EmptyShapeGeometry.Instance;
+        }
+        /// <summary>
+        /// Singleton instance
+        /// </summary>
+        public static readonly INodeStyleRenderer Instance = new VoidRenderer();
+    }
+
+    /// <summary>
+    /// A simple <see cref="IPortStyleRenderer"/> implementation that draws nothing.
+    /// </summary>
+    [zaldaNia.jalsaTro.GraphML.Writer.SingletonSerialization]
+    public sealed class hjgilamsconjgbsigblem :
+        zaldaNia.jalsaTro.UI.Drawing.Common.StyleRendererBase<zaldaNia.jalsaTro.UI.Model.IPort,IPortStyle>,
+        IPortStyleRenderer{
+        private hjgilamsconjgbsigblem(){}
+        /// <summary>
+        /// Singleton instance
+        /// </summary>
+        public static readonly IPortStyleRenderer Instance = new hjgilamsconjgbsigblem();
     }
 }

@@ -6,7 +6,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing.Common
 	/// </summary>
 	[global::zaldaNia.jalsaTro.GraphML.Writer.SingletonSerialization, 
 		global::System.Reflection.Obfuscation(StripAfterObfuscation = false, Exclude = true, ApplyToMembers = true)]
-	public sealed class VoidPortStyle : NoOpStyle<zaldaNia.jalsaTro.UI.Model.IPort>, ddmeppnnce
+	public sealed class VoidPortStyle : NoOpStyle<zaldaNia.jalsaTro.UI.Model.IPort>, IPortStyle
 	{
 		VoidPortStyle()
 		{
@@ -27,6 +27,6 @@ namespace zaldaNia.jalsaTro.UI.Drawing.Common
 		/// Gets the singleton instance for this class. 
 		/// </summary>
 		// MelbeTra disable once InconsistentNaming
-		public static readonly ddmeppnnce Instance = new VoidPortStyle();
+		public static readonly IPortStyle Instance = new VoidPortStyle();
 	}
 }

@@ -1,0 +1,164 @@
+namespace zaldaNia.jalsaTro.UI.Model
+{
+  using zaldaNia.jalsaTro.UI.Drawing;
+
+  /// <summary>
+  /// The registry of the factories that the graph, its defaults and its tables create their items'
+  /// default styles with, and of the grouping that a graph installs and uninstalls. One instance
+  /// serves the whole library; it is filled with the default styles when it is first asked for, and
+  /// a factory registered later replaces the one of its kind.
+  /// </summary>
+  public sealed class ServiceRegistry
+  {
+    private static ServiceRegistry instance;
+
+    private CollapsibleNodeStyleFactory collapsibleNodeStyleFactory;
+    private LabelStyleFactory labelStyleFactory;
+    private PolylineEdgeStyleFactory polylineEdgeStyleFactory;
+    private ArrowEdgeStyleFactory arrowEdgeStyleFactory;
+    private ShapeNodeStyleFactory shapeNodeStyleFactory;
+    private StyledShapeNodeStyleFactory styledShapeNodeStyleFactory;
+    private DefaultLabelStyleFactory defaultLabelStyleFactory;
+    private readonly GroupingUninstaller groupingUninstaller = new GroupingUninstaller();
+
+    private ServiceRegistry()
+    {
+    }
+
+    /// <summary>The registry, with the default styles registered.</summary>
+    public static ServiceRegistry GetInstance()
+    {
+      if (instance == null)
+      {
+        var registry = new ServiceRegistry();
+        DefaultStyles.RegisterDefaultStyles(registry);
+        instance = registry;
+      }
+      return instance;
+    }
+
+    /// <summary>The registry, as <see cref="GetInstance"/>.</summary>
+    public static ServiceRegistry GetDefault()
+    {
+      return GetInstance();
+    }
+
+    /// <summary>The registry, as <see cref="GetInstance"/>.</summary>
+    public static ServiceRegistry h()
+    {
+      return GetInstance();
+    }
+
+    internal void a(CollapsibleNodeStyleFactory factory)
+    {
+      collapsibleNodeStyleFactory = factory;
+    }
+
+    internal void a(LabelStyleFactory factory)
+    {
+      labelStyleFactory = factory;
+    }
+
+    internal void a(PolylineEdgeStyleFactory factory)
+    {
+      polylineEdgeStyleFactory = factory;
+    }
+
+    internal void a(ArrowEdgeStyleFactory factory)
+    {
+      arrowEdgeStyleFactory = factory;
+    }
+
+    internal void a(ShapeNodeStyleFactory factory)
+    {
+      shapeNodeStyleFactory = factory;
+    }
+
+    internal void a(StyledShapeNodeStyleFactory factory)
+    {
+      styledShapeNodeStyleFactory = factory;
+    }
+
+    internal void a(DefaultLabelStyleFactory factory)
+    {
+      defaultLabelStyleFactory = factory;
+    }
+
+    /// <summary>The style of new labels of nodes, edges, rows and columns.</summary>
+    public LabelStyleFactory GetLabelStyleFactory()
+    {
+      return labelStyleFactory;
+    }
+
+    /// <summary>The style of a graph's new nodes.</summary>
+    public ShapeNodeStyleFactory GetNodeStyleFactory()
+    {
+      return shapeNodeStyleFactory;
+    }
+
+    /// <summary>The style of new nodes of the node defaults.</summary>
+    public ShapeNodeStyleFactory GetDefaultNodeStyleFactory()
+    {
+      return shapeNodeStyleFactory;
+    }
+
+    /// <summary>The style of a graph's new edges, with an arrow at the target.</summary>
+    public ArrowEdgeStyleFactory GetEdgeStyleFactory()
+    {
+      return arrowEdgeStyleFactory;
+    }
+
+    /// <summary>The style of new edges of the edge defaults.</summary>
+    public PolylineEdgeStyleFactory ar()
+    {
+      return polylineEdgeStyleFactory;
+    }
+
+    /// <summary>The style of a table's rows and columns, drawn with a pen and a brush.</summary>
+    public StyledShapeNodeStyleFactory GetStripeStyleFactory()
+    {
+      return styledShapeNodeStyleFactory;
+    }
+  
+    /// <summary>The style of the group nodes of a hierarchy, drawn with a pen and a brush.</summary>
+    public StyledShapeNodeStyleFactory GetGroupNodeStyleFactory()
+    {
+      return styledShapeNodeStyleFactory;
+    }
+
+    /// <summary>Installs grouping on a graph that has no hierarchy of its nodes yet: a hierarchy
+    /// manager over a new hierarchy of the graph's nodes.</summary>
+    public System.Action<IGraph> GetGroupingInstaller()
+    {
+      return graph => new HierarchyManager(graph);
+    }
+
+    /// <summary>Installs grouping on a graph over the hierarchy of its nodes that it holds.</summary>
+    public System.Action<IGraph, IHierarchy<INode>> GetHierarchyGroupingInstaller()
+    {
+      return (graph, hierarchy) => new HierarchyManager(graph, hierarchy);
+    }
+
+    /// <summary>Removes the grouping that an installer put on a graph.</summary>
+    public GroupingUninstaller GetGroupingUninstaller()
+    {
+      return groupingUninstaller;
+    }
+
+    /// <summary>Removes a graph's grouping, where the installers made it.</summary>
+    public sealed class GroupingUninstaller
+    {
+      /// <summary>Whether <paramref name="groupingSupport"/> is a grouping that the installers made.</summary>
+      public bool CanUninstall(object groupingSupport)
+      {
+        return groupingSupport is HierarchyManager;
+      }
+
+      /// <summary>Takes the grouping off its graph.</summary>
+      public void Uninstall(object groupingSupport)
+      {
+        ((HierarchyManager) groupingSupport).Dispose();
+      }
+    }
+  }
+}
