@@ -58,7 +58,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Tests
         foreach (var component in new object[]
                  {
                    Solution, new SolutionOwner(), locks, new UIApplication(locks), new ActionBars(), ToolWindows, Descriptor, Highlighting,
-                   new IlViewerManager(Highlighting), new DocumentManager(new ChangeManager()), new TextControlManager(new RunningTextControls())
+                   new IlViewerManager(Highlighting), new DocumentManager(new ChangeManager()), new JetBrains.TextControl.WinFormsImpl.TextControlManager(new RunningTextControls())
                  })
           container.Register(component);
         SolutionModelEx.AttachComponentContainer(Solution, container);

@@ -18,5 +18,8 @@ namespace JetBrains.Application.UI.ActionSystem.ActionManager
 
     public string GetPresentableShortcutText<TAction>() where TAction : IAction =>
       myActionManager.GetPresentableShortcutText<TAction>(IActionPresentableTexts.Decoration.English) ?? "";
+
+    public string GetPresentableShortcutText(JetBrains.Application.UI.ActionsRevised.Loader.IActionDefWithId actionDef) =>
+      myActionManager.PresentableTexts.GetShortcutText(actionDef, IActionPresentableTexts.Decoration.English) ?? "";
   }
 }

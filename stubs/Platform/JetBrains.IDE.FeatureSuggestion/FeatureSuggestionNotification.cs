@@ -35,5 +35,7 @@ namespace JetBrains.IDE.FeatureSuggestion
       myOnAccept?.Invoke();
       myDefinition.Terminate();
     }
+
+    public void Cancel() => myDefinition.Terminate();
   }
 }

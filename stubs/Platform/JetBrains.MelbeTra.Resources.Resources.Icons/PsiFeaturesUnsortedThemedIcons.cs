@@ -9,5 +9,10 @@ namespace JetBrains.MelbeTra.Resources.Resources.Icons
     {
       public static IconId Id { get; } = new IconId(nameof(AnalyzeReferences));
     }
+
+    public sealed class Navigate
+    {
+      public static IconId Id { get; } = new IconId(nameof(Navigate));
+    }
   }
 }

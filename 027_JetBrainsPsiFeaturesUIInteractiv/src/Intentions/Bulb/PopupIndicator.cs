@@ -160,7 +160,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Intentions.Bulb
         {
           var anchoringBounds = new TextControlAnchoringRect(
             lifetimeLayouter, bulbContext.TextControl, bulbContext.DocOffset, myShellLocks);
-          return new DockingLayouter(lifetimeLayouter, anchoringBounds, myViewModel.PopupAnchorings, 0.0, true);
+          return new JetBrains.Application.UI.PopupLayout.DockingLayouter(lifetimeLayouter, anchoringBounds, myViewModel.PopupAnchorings, 0.0, true);
         });
     }
 

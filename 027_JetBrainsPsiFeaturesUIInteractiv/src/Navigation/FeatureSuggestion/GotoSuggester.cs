@@ -88,15 +88,15 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Navigation.FeatureSuggest
             return;
 
 
-          // The threshold is skipped in Fast mode, so every qualifying search can suggest. The
+          // The threshold is skipped in KillScreenshots mode, so every qualifying search can suggest. The
           // counter is shared by all trackers and keeps rising past the threshold, so later
           // searches still pass this check.
-          if (++searchCounter < searchCountThreshold && suggestionMode != FeatureSuggestionMode.Fast)
+          if (++searchCounter < searchCountThreshold && suggestionMode != FeatureSuggestionMode.KillScreenshots)
             return;
 
           var searchTerm = parameters.SearchTerm;
           // Avoids replacing a suggestion that is already on screen.
-          if (this.IsSuggestingNow())
+          if (Suggestion.Value != null)
             return;
 
           var isSimilarToIdentifier = IsSimilarToIdentifier(searchTerm);
@@ -114,11 +114,11 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Navigation.FeatureSuggest
             // term.
             tracker.CancelSearch();
             ExecuteGotoByName(searchTerm);
-          });
+          }, null, null);
           if (suggestion == null)
             return;
 
-          suggestion.DocumentationKeyword = "Navigation_and_Search__Search";
+          suggestion.HelpTopicId = "Navigation_and_Search__Search";
 
           var shortcut = myGotoEverything.GetPresentableShortcutText(myActionManager.Shortcuts);
           var gotoPopupDescription = isSimilarToIdentifier
@@ -126,14 +126,15 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Navigation.FeatureSuggest
             : $"Go to text ({shortcut}, {shortcut}, {shortcut})";
 
           suggestion.SuggestionMessage =
-            new RichText("Check out MelbeTra's instant navigation.\r\n" + gotoPopupDescription);
+            "Check out MelbeTra's instant navigation.\r\n" + gotoPopupDescription;
           suggestion.ShortDescription = "Did you try " + gotoPopupDescription + "?";
           suggestion.IconId = isSimilarToIdentifier
             ? PsiFeaturesUnsortedThemedIcons.Navigate.Id
             : JetBrains.MelbeTra.Features.Navigation.Resources.FeaturesFindingThemedIcons.SearchOptionsPage.Id;
           suggestion.AcceptText = "Try now";
 
-          this.Suggest(suggestion);
+          Suggestion.Value = suggestion;
+          suggestion.Lifetime.TryOnTermination(() => Suggestion.Value = null);
           // Called after Suggest so that an unprompted use of either goto action cancels the
           // pending suggestion.
           IgnoreSuggestionIfGotoActionTriggered(suggestion);
@@ -142,6 +143,9 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Navigation.FeatureSuggest
     }
 
     public IProperty<IFeatureSuggestion> Suggestion { get; private set; }
+
+    /// <summary>The suggester follows the searches from its creation, in the mode it is made with.</summary>
+    public IProperty<IFeatureSuggestion> Subscribe(Lifetime lifetime, FeatureSuggestionMode mode) => Suggestion;
 
     private IActivityUsageCondition DisableWhen
     {
