@@ -29,6 +29,9 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.CompletionPicker
 
     public new IProperty<string> Text { get; } = new Property<string>("NameCompletionEdit.Text", "");
 
+    /// <summary>Selects the whole name, to be typed over.</summary>
+    public void SelectAll() => myTextBox.SelectAll();
+
     /// <summary>The name shown, and the names that completion offers.</summary>
     public void SetProperties(string name, IList<string> roots, NamingPolicy namingPolicy, PsiLanguageType language)
     {

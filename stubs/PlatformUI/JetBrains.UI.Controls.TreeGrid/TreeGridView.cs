@@ -27,7 +27,14 @@ namespace JetBrains.UI.Controls.TreeGrid
     public System.Collections.IEnumerable GetItemsSource() => ItemsSource ?? Items;
 
     /// <summary>The row that has the keyboard focus: the selected one.</summary>
-    public object FocusedItem => SelectedItem;
+    public object FocusedItem
+    {
+      get => SelectedItem;
+      set => SelectedItem = value;
+    }
+
+    /// <summary>Fired with the selected item before and after the selection changes.</summary>
+    public event DependencyPropertyChangedEventHandler SelectedItemChanged;
 
     /// <summary>The items selected, in the order they were selected.</summary>
     public new TreeGridSelectedItems SelectedItems { get; } = new TreeGridSelectedItems();
@@ -39,6 +46,8 @@ namespace JetBrains.UI.Controls.TreeGrid
       foreach (var item in e.AddedItems)
         SelectedItems.Add(item);
       base.OnSelectionChanged(e);
+      var oldItem = e.RemovedItems.Count > 0 ? e.RemovedItems[0] : null;
+      SelectedItemChanged?.Invoke(this, new DependencyPropertyChangedEventArgs(SelectedItemProperty, oldItem, SelectedItem));
     }
 
     /// <summary>The element under the point; null for none.</summary>

@@ -15,7 +15,7 @@ using JetBrains.DataFlow;
 using JetBrains.PsiFeatures.UIInteractive.Core.CompletionPicker;
 using JetBrains.MelbeTra.Feature.Services.Refactorings;
 using JetBrains.MelbeTra.Psi;
-using JetBrains.MelbeTra.Psi.Naming.Settings;
+using JetBrains.MelbeTra.Psi.Naming.Impl;
 using JetBrains.MelbeTra.Psi.Pointers;
 using JetBrains.MelbeTra.Psi.Tree;
 using JetBrains.MelbeTra.Psi.Xaml.Impl.Util;
@@ -27,6 +27,7 @@ using JetBrains.Util;
 using Control = System.Windows.Forms.Control;
 using UserControl = System.Windows.Controls.UserControl;
 using KeyEventArgs = System.Windows.Input.KeyEventArgs;
+using Key = System.Windows.Input.Key;
 using Keys = System.Windows.Forms.Keys;
 using SendKeys = System.Windows.Forms.SendKeys;
 
@@ -60,7 +61,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.Xaml.ExtractResource
                     Height = 250,
                     Controls = {controlView}
                 };
-                View = parent;
+                View = new EitherControl(parent);
             }
         }
 
@@ -138,7 +139,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.Xaml.ExtractResource
                     case Keys.Escape:
                         // Return and Escape are resent from the parent so the wizard, not the
                         // completion popup, handles them; without a parent the key is dropped.
-                        var parent = View?.Control.Parent;
+                        var parent = (View?.Control as Control)?.Parent;
                         if (parent is null) return;
                         parent.Focus();
                         SendKeys.Send(args.KeyCode == Keys.Escape ? "{ESC}" : "{ENTER}");

@@ -9,7 +9,6 @@ using JetBrains.Application.Interop.NativeHook;
 using JetBrains.Application.Progress;
 using JetBrains.Application.Threading;
 using JetBrains.Application.UI.Components;
-using JetBrains.Application.UI.Controls.BulbMenu.Anchoring;
 using JetBrains.Application.UI.Help;
 using JetBrains.Application.UI.PopupLayout;
 using JetBrains.Application.UI.UIAutomation;
@@ -23,7 +22,7 @@ using JetBrains.PsiFeatures.UIInteractive.Core.CompletionPicker;
 using JetBrains.MelbeTra.Feature.Services.Refactorings;
 using JetBrains.MelbeTra.Psi;
 using JetBrains.MelbeTra.Psi.Naming.Extentions;
-using JetBrains.MelbeTra.Psi.Naming.Settings;
+using JetBrains.MelbeTra.Psi.Naming.Impl;
 using JetBrains.MelbeTra.Psi.Tree;
 using JetBrains.MelbeTra.Psi.Xaml.Impl.Util;
 using JetBrains.MelbeTra.Psi.Xaml.Tree;
@@ -32,11 +31,10 @@ using JetBrains.MelbeTra.Refactorings.Xaml.ExtractStyle.UI;
 using JetBrains.MelbeTra.Resources.Shell;
 using JetBrains.UI.Controls.TreeGrid;
 using JetBrains.UI.RichText;
-using JetBrains.UI.Services.Help;
 using JetBrains.UI.Validation;
-using JetBrains.UI.WindowsForms.UIAutomation;
 using JetBrains.Util;
 using JetBrains.Util.Logging;
+using Key = System.Windows.Input.Key;
 
 namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.Xaml.ExtractStyle
 {
@@ -61,11 +59,11 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.Xaml.ExtractStyle
       ContinueEnabled = new Property<bool>("ExtractStyleView.ContinueEnabled", false);
       InitializeComponent();
 
-      myLifetimeDefinition = Lifetimes.Define();
+      myLifetimeDefinition = new LifetimeDefinition();
 
       var shellUIApplicationComponent = Shell.Instance.GetComponent<IUIApplication>();
-      JetBrains.UI.Settings.SystemDefaultColorTheme.Apply(myLifetimeDefinition.Lifetime, this,
-        ((IUIApplicationSimple) shellUIApplicationComponent).Threading);
+      CommonUI.CommonControls.ForceSystemThemeHack.Apply(myLifetimeDefinition.Lifetime,
+        ((IUIApplicationSimple) shellUIApplicationComponent).Threading, this);
 
       var element = Assertion.NotNull(workflow.Element.GetTreeNode(), "Element is null");
       var textbox = GetEditControl(element);
@@ -79,7 +77,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.Xaml.ExtractStyle
       var dummyHost = new DummyHost(this);
       dummyHost.Controls.Add(new EitherControl(this));
       dummyHost.Height = 350;
-      View = dummyHost;
+      View = new EitherControl(dummyHost);
     }
 
     [NotNull]
@@ -114,7 +112,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.Xaml.ExtractStyle
             // parent dialog and the key is resent there so the dialog can cancel or continue.
             if (View == null) return;
 
-            var control = View.Control.Parent;
+            var control = ((Control) View.Control).Parent;
             if (control == null) return;
 
             control.Focus();
@@ -245,7 +243,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.Xaml.ExtractStyle
         {
           var textValidatorReentrantSafe =
             new TextValidatorReentrantSafe(myView.myEditBoxHost.Child,
-              ValidatorSeverity.ERROR, new RichText("Resource with the same name already exists"),
+              ValidatorSeverity.Error, new RichText("Resource with the same name already exists"),
               myView.CheckName, Shell.Instance.GetComponent<IShellLocks>(),
               Shell.Instance.GetComponent<IWindowsHookManager>(),
               Shell.Instance.GetComponent<IUIApplication>());

@@ -18,7 +18,8 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.Xaml.InlineResource
 
       InitializeComponent();
 
-      View = new EitherControl(this) {Control = {Height = 100}};
+      Height = 100;
+      View = new EitherControl(this);
     }
 
     public string Title
