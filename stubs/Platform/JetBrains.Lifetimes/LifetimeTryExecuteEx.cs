@@ -13,5 +13,21 @@ namespace JetBrains.Lifetimes
       action();
       return true;
     }
+
+    /// <summary>As TryExecute; with wrapExceptions, what the action throws is logged and not thrown.</summary>
+    public static bool TryExecute(this Lifetime lifetime, Action action, bool wrapExceptions)
+    {
+      if (!wrapExceptions)
+        return lifetime.TryExecute(action);
+      try
+      {
+        return lifetime.TryExecute(action);
+      }
+      catch (Exception exception)
+      {
+        JetBrains.Util.Logging.Logger.LogExceptionSilently(exception);
+        return true;
+      }
+    }
   }
 }

@@ -79,6 +79,10 @@ namespace JetBrains.Threading
         action();
     });
 
+    /// <summary>As BeginInvoke with a lifetime; the priority is the queue's, which the stand-in keeps in order.</summary>
+    public void BeginInvoke(JetBrains.Lifetimes.Lifetime lifetime, string name, Action action, TaskPriority priority) =>
+      BeginInvoke(lifetime, name, action);
+
     /// <summary>Runs the action now on the dispatcher's thread, else queues it; the name is for reading only.</summary>
     public void BeginOrInvoke(string name, Action action)
     {

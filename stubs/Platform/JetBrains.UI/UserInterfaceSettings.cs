@@ -11,5 +11,8 @@ namespace JetBrains.UI
 
     [SettingsEntry(false, "Hide Visual Studio's menus that the product overrides")]
     public bool HideVsMenus;
+
+    [SettingsEntry(true, "Open the product's menu with Alt+R")]
+    public bool OpenMelbeTraMenuByAltR;
   }
 }

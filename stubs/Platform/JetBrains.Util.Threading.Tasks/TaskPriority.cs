@@ -7,6 +7,8 @@ namespace JetBrains.Util.Threading.Tasks
     Default,
     Normal,
     High,
-    Low
+    Low,
+    Lowest,
+    AboveAverage
   }
 }

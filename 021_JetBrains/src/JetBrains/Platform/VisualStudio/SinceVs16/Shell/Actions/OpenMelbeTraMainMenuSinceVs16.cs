@@ -14,6 +14,8 @@ using JetBrains.DataFlow;
 using JetBrains.Diagnostics;
 using JetBrains.Interop.WinApi;
 using JetBrains.Lifetimes;
+using JetBrains.Platform.VisualStudio.Backend.Actions.Defs.UI.Menu;
+using JetBrains.UI;
 using JetBrains.UI.Extensions;
 using JetBrains.UI.Interop;
 using JetBrains.UI.SrcView.Controls;

@@ -9,6 +9,7 @@ using System.Windows;
 using System.Windows.Controls;
 using JetBrains.Annotations;
 using JetBrains.Application;
+using JetBrains.Application.Parts;
 using JetBrains.Application.Diagnostics;
 using JetBrains.Application.Settings;
 using JetBrains.Application.Threading;
