@@ -6,6 +6,9 @@ namespace JetBrains.MelbeTra.Refactorings.PushPullTool
 {
   public class PullToolSession
   {
+    /// <summary>The session's name, the title of the tab that shows it.</summary>
+    public string Name { get; set; }
+
     public IList<PullToolItem> RootItems { get; } = new List<PullToolItem>();
   }
 }

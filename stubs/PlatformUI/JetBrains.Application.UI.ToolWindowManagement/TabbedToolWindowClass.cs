@@ -27,6 +27,7 @@ namespace JetBrains.Application.UI.ToolWindowManagement
       Func<Lifetime, ToolWindowInstance, object> createContent)
     {
       var instance = new ToolWindowInstance(this, createContent);
+      AddRegistered(instance);
       instance.Title.Value = title;
       instance.Active.Change.Advise(instance.Lifetime, (bool active) =>
       {

@@ -1,6 +1,8 @@
 // Stand-in for the platform's class of a tool window: showing it makes its instance (the host draws no window), whose
 // content is made by the content factory registered, for as long as the instance is open; closing it ends the instance.
+// The instances registered are counted among its open ones.
 using System;
+using JetBrains.DataFlow;
 using JetBrains.Lifetimes;
 
 namespace JetBrains.Application.UI.ToolWindowManagement
@@ -38,6 +40,7 @@ namespace JetBrains.Application.UI.ToolWindowManagement
       Func<Lifetime, ToolWindowInstance, object> createContent)
     {
       var instance = new ToolWindowInstance(this, createContent);
+      AddRegistered(instance);
       instance.Title.Value = title;
       instance.Icon.Value = icon;
       lifetime.OnTermination(instance.Close);
@@ -48,6 +51,39 @@ namespace JetBrains.Application.UI.ToolWindowManagement
           myInstanceContent = null;
       });
       return instance;
+    }
+
+    private readonly System.Collections.Generic.List<ToolWindowInstance> myRegistered = new System.Collections.Generic.List<ToolWindowInstance>();
+
+    /// <summary>The instances open: the one shown and those registered.</summary>
+    public System.Collections.Generic.IList<ToolWindowInstance> Instances
+    {
+      get
+      {
+        lock (myRegistered)
+        {
+          myRegistered.RemoveAll(instance => !instance.Lifetime.IsAlive);
+          var instances = new System.Collections.Generic.List<ToolWindowInstance>(myRegistered);
+          if (Instance != null && Instance.Lifetime.IsAlive)
+            instances.Insert(0, Instance);
+          return instances;
+        }
+      }
+    }
+
+    /// <summary>Fired before instances that ask first (QueryClose) close; a handler that sets Cancel keeps them open
+    /// (a class of tabs asks its handlers).</summary>
+    public ISignal<QueryCloseInstancesEventArgs> QueryCloseInstances =>
+      (this as TabbedToolWindowClass)?.QueryCloseInstances ?? myQueryCloseInstances;
+
+    private readonly ISignal<QueryCloseInstancesEventArgs> myQueryCloseInstances =
+      new Signal<QueryCloseInstancesEventArgs>("ToolWindowClass.QueryCloseInstances");
+
+    /// <summary>Counts a registered instance among the open ones.</summary>
+    protected void AddRegistered(ToolWindowInstance instance)
+    {
+      lock (myRegistered)
+        myRegistered.Add(instance);
     }
 
     public ToolWindowInstance Show(bool activate = false)
