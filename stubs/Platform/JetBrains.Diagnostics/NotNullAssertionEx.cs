@@ -5,6 +5,10 @@ namespace JetBrains.Diagnostics
 {
   public static class NotNullAssertionEx
   {
+    /// <summary>The value; throws when it is null.</summary>
+    public static T AssertNotNull<T>(this T value) where T : class =>
+      value ?? throw new InvalidOperationException("Value of " + typeof(T).Name + " is null");
+
     /// <summary>The value; throws with the message when it is null.</summary>
     public static T NotNull<T>(this T value, object message) where T : class =>
       value ?? throw new InvalidOperationException("Value of " + typeof(T).Name + " is null: " + message);

@@ -17,6 +17,11 @@ namespace JetBrains.DocumentModel
     /// <summary>The range of the whole text.</summary>
     public static TextRange GetDocumentRange(this IDocument document) => new TextRange(0, document.Buffer.Length);
 
+    /// <summary>The offset of the text's end.</summary>
+    public static DocOffset GetMaxOffset(this IDocument document) => (DocOffset) document.GetTextLength();
+
+    public static void InsertText(this IDocument document, DocumentOffset offset, string text) => document.InsertText(offset.Offset, text);
+
     public static void ReplaceText(this IDocument document, TextRange range, string text)
     {
       var old = document.GetText();

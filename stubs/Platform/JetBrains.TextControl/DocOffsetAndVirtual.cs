@@ -10,5 +10,9 @@ namespace JetBrains.TextControl
     }
 
     public int Offset { get; }
+
+    /// <summary>The offset kept between the two given.</summary>
+    public DocOffsetAndVirtual Limited(JetBrains.DocumentModel.DocOffset min, JetBrains.DocumentModel.DocOffset max) =>
+      new DocOffsetAndVirtual(System.Math.Max(min, System.Math.Min(max, Offset)));
   }
 }

@@ -11,5 +11,7 @@ namespace JetBrains.TextControl
     ITextControlPos FromDocLineColumn(DocumentCoords coords);
 
     ITextControlPos FromTextControlLineColumn(TextControlLineColumn lineColumn);
+
+    ITextControlPos FromDocOffsetAndVirtual(DocOffsetAndVirtual offset);
   }
 }

@@ -26,6 +26,8 @@ namespace JetBrains.TextControl
 
       public ITextControlPos FromDocLineColumn(DocumentCoords coords) => new Pos(myDocument, myDocument.GetOffsetByCoords(coords));
 
+      public ITextControlPos FromDocOffsetAndVirtual(DocOffsetAndVirtual offset) => new Pos(myDocument, offset.Offset);
+
       public ITextControlPos FromTextControlLineColumn(TextControlLineColumn lineColumn) =>
         FromDocLineColumn(new DocumentCoords((Int32<DocLine>) (int) lineColumn.Line, (Int32<DocColumn>) (int) lineColumn.Column));
     }

@@ -5,6 +5,19 @@ namespace JetBrains.Util
 {
   public static class CollectionUtil
   {
+    /// <summary>Whether both arrays are null, or hold equal items in the same order.</summary>
+    public static bool StructuralEquals<T>(this T[] items, T[] other)
+    {
+      if (items == null || other == null)
+        return items == other;
+      if (items.Length != other.Length)
+        return false;
+      for (var i = 0; i < items.Length; i++)
+        if (!EqualityComparer<T>.Default.Equals(items[i], other[i]))
+          return false;
+      return true;
+    }
+
     /// <summary>The items as a read-only list: the sequence itself when it is one, else a new list of them.</summary>
     public static IReadOnlyList<T> ToIReadOnlyList<T>(this IEnumerable<T> items) => items as IReadOnlyList<T> ?? new List<T>(items);
 

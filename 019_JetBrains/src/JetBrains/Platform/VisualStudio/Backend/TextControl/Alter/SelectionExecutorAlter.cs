@@ -8,6 +8,7 @@ using JetBrains.Platform.VisualStudio.Protocol.Frontend.TextControl;
 using JetBrains.TextControl;
 using JetBrains.TextControl.Coords;
 using JetBrains.TextControl.TextControlsManagement;
+using TextControlManager = JetBrains.TextControl.WinFormsImpl.TextControlManager;
 using JetBrains.Util;
 
 namespace JetBrains.Platform.VisualStudio.Backend.TextControl.Alter

@@ -13,6 +13,7 @@ using JetBrains.Platform.VisualStudio.Protocol.Frontend.TextControl;
 using JetBrains.TextControl;
 using JetBrains.TextControl.BaseImpl.UselessTextControl;
 using JetBrains.TextControl.TextControlsManagement;
+using TextControlManager = JetBrains.TextControl.WinFormsImpl.TextControlManager;
 using JetBrains.TextControl.Transport;
 using JetBrains.Util;
 using JetBrains.Util.Logging;

@@ -1,10 +1,10 @@
 using System;
 using System.Reflection;
 using JetBrains.Application;
+using JetBrains.Application.Parts;
 using JetBrains.Application.DataContext;
 using JetBrains.Application.Threading;
-using JetBrains.Application.UI.ActionSystem.Text.TextControlActions.Schema;
-using JetBrains.Application.UI.TextControl;
+using static JetBrains.Application.UI.ActionSystem.Text.TextControlActions.Schema;
 using JetBrains.DataFlow;
 using JetBrains.DocumentManagers.Transactions;
 using JetBrains.Lifetimes;

@@ -1,6 +1,7 @@
 using JetBrains.Application;
 using JetBrains.Application.Threading;
 using JetBrains.Diagnostics;
+using JetBrains.MelbeTra.Feature.Services.TypingAssist;
 using JetBrains.Platform.VisualStudio.Backend.Shell;
 using JetBrains.Platform.VisualStudio.Backend.Shell.Alter;
 using JetBrains.Platform.VisualStudio.Protocol.Common.Alter;
