@@ -109,21 +109,21 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     #endregion
 
     #region Internal helper methods
-    internal void InitializeSegment(IPaintContext ctx, IEdge item, IItemStyle<IEdge> style, SegmentLocation data)
+    internal void InitializeSegment(IPaintContext ctx, IEdge item, IStyle<IEdge> style, SegmentLocation data)
     {
-      ConfigureSegment(ctx, item, (IEdgeSegmentControlStyle)style, data);
+      ConfigureSegment(ctx, item, (IEdgeSegmentStyle)style, data);
     }
-    internal void RefreshSegment(IPaintContext ctx, IEdge item, IItemStyle<IEdge> style, SegmentLocation data)
+    internal void RefreshSegment(IPaintContext ctx, IEdge item, IStyle<IEdge> style, SegmentLocation data)
     {
 
-      UpdateSegment(ctx, item, (IEdgeSegmentControlStyle)style, data);
+      UpdateSegment(ctx, item, (IEdgeSegmentStyle)style, data);
     }
 
     /// <summary>
     /// Used when the path is unchanged. The item state and hover are refreshed, while size, index
     /// and content stay as they were.
     /// </summary>
-    internal void RefreshSegmentWithHover(IPaintContext ctx, IEdge item, IItemStyle<IEdge> style, bool mouseOverEdge) {
+    internal void RefreshSegmentWithHover(IPaintContext ctx, IEdge item, IStyle<IEdge> style, bool mouseOverEdge) {
       UpdateItemState(ctx, item, style);
       SetMouseOverEdge(mouseOverEdge);
     }
@@ -228,7 +228,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     /// Contains properties for <code>EdgeSegmentControl</code> that might change
     /// for different segments.
     /// </param>  
-    protected virtual void ConfigureSegment([CanBeNull] IPaintContext ctx, [NotNull] IEdge edge, [NotNull] IEdgeSegmentControlStyle style, SegmentLocation data) {
+    protected virtual void ConfigureSegment([CanBeNull] IPaintContext ctx, [NotNull] IEdge edge, [NotNull] IEdgeSegmentStyle style, SegmentLocation data) {
       // A null context leaves Canvas null, and ApplyContent then falls back to an empty lookup.
       Canvas = ctx == null ? null : ctx.Canvas;
       Item = edge;
@@ -267,7 +267,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     /// Contains properties for <code>EdgeSegmentControl</code> that might change
     /// for different segments.
     /// </param>
-    protected virtual void UpdateSegment([CanBeNull] IPaintContext ctx, [NotNull] IEdge edge, [NotNull] IEdgeSegmentControlStyle style, SegmentLocation data)
+    protected virtual void UpdateSegment([CanBeNull] IPaintContext ctx, [NotNull] IEdge edge, [NotNull] IEdgeSegmentStyle style, SegmentLocation data)
     {
       // Canvas and Item are not reassigned here, so a reused control keeps the ones set in
       // ConfigureSegment.
@@ -282,7 +282,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     /// <summary>
     /// Sets the content to the user tag that the style provides for the edge.
     /// </summary>
-    protected virtual void ApplyContent([NotNull]IEdgeSegmentControlStyle style, [NotNull] IEdge edge)
+    protected virtual void ApplyContent([NotNull]IEdgeSegmentStyle style, [NotNull] IEdge edge)
     {
       // The provider is called with Lookups.Empty when the control has no canvas, so it never
       // receives null.

@@ -12,14 +12,14 @@ using zaldaNia.Support;
 namespace zaldaNia.jalsaTro.UI.Drawing {
   public class SegmentedEdgeVisualCreator : IEdgeStyleRenderer, IVisualCreator, ILookupSource {
     private IEdge item;
-    private IEdgeSegmentControlStyle style;
+    private IEdgeSegmentStyle style;
 
     protected IEdge Item {
       get { return item; }
       set { item = value; }
     }
 
-    protected IEdgeSegmentControlStyle Style {
+    protected IEdgeSegmentStyle Style {
       get { return style; }
       set { style = value; }
     }
@@ -28,7 +28,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing {
 
     public IVisualCreator GetVisualCreator(IEdge item, IEdgeStyle style) {
       Item = item;
-      Style = style as IEdgeSegmentControlStyle;
+      Style = style as IEdgeSegmentStyle;
       if (Style == null) {
         return NullVisualProvider.Instance;
       }
@@ -37,7 +37,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing {
 
     public IBoundsProvider GetBoundsProvider(IEdge item, IEdgeStyle style) {
       Item = item;
-      Style = style as IEdgeSegmentControlStyle;
+      Style = style as IEdgeSegmentStyle;
       if (Style == null) {
         return RectBounds.Empty;
       }
@@ -47,7 +47,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing {
 
     public IVisibilityTest GetVisibilityTest(IEdge item, IEdgeStyle style) {
       Item = item;
-      Style = style as IEdgeSegmentControlStyle;
+      Style = style as IEdgeSegmentStyle;
       if (Style == null) {
         return VisibilityTests.Never;
       }
@@ -57,7 +57,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing {
 
     public IHitTestable GetHitTestable(IEdge item, IEdgeStyle style) {
       Item = item;
-      Style = style as IEdgeSegmentControlStyle;
+      Style = style as IEdgeSegmentStyle;
       if (Style == null) {
         return HitTests.Never;
       }
@@ -67,7 +67,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing {
 
     public IBoxHitTester GetMarqueeTestable(IEdge item, IEdgeStyle style) {
       Item = item;
-      Style = style as IEdgeSegmentControlStyle;
+      Style = style as IEdgeSegmentStyle;
       if (Style == null) {
         return ConstantInBoxTest.Never;
       }
@@ -77,7 +77,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing {
 
     public ILookupSource GetContext(IEdge item, IEdgeStyle style) {
       Item = item;
-      Style = style as IEdgeSegmentControlStyle;
+      Style = style as IEdgeSegmentStyle;
       return this;
     }
 
@@ -112,7 +112,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing {
       {
         // the path didn't change, so only the existing segments are refreshed
         IEdge edge = Item;
-        IEdgeSegmentControlStyle segmentStyle = Style;
+        IEdgeSegmentStyle segmentStyle = Style;
         // All segments share one hover flag for the edge, taken from the container.
         bool mouseOverEdge = container != null && container.MouseOverSegment != null;
         foreach (Visual visual in panel.Children)
@@ -273,26 +273,26 @@ namespace zaldaNia.jalsaTro.UI.Drawing {
     #endregion
 
     #region Style method dispatching
-    protected virtual object LookupContext([NotNull]IEdgeSegmentControlStyle style, [NotNull]IEdge edge, System.Type type) {
+    protected virtual object LookupContext([NotNull]IEdgeSegmentStyle style, [NotNull]IEdge edge, System.Type type) {
       return style.ContextLookup.Lookup(edge, type);
     }
 
-    protected virtual bool IsAutoFlip([NotNull]IEdgeSegmentControlStyle style) {
+    protected virtual bool IsAutoFlip([NotNull]IEdgeSegmentStyle style) {
       return style.AutoFlip;
     }
 
-    protected virtual double GetSegmentThickness([NotNull]IEdgeSegmentControlStyle style) {
+    protected virtual double GetSegmentThickness([NotNull]IEdgeSegmentStyle style) {
       return style.SegmentThickness;
     }
 
-    protected virtual IEdgeStyle GetPathStyle([NotNull]IEdgeSegmentControlStyle style) {
+    protected virtual IEdgeStyle GetPathStyle([NotNull]IEdgeSegmentStyle style) {
       return style.PathStyle;
     }
     #endregion
 
     #region IPathMeasure Members
     public virtual IPathMeasure CreatePathMeasure(IEdge edge, IEdgeStyle style) {
-      IEdgeStyle paintStyle = GetPathStyle((IEdgeSegmentControlStyle)style);
+      IEdgeStyle paintStyle = GetPathStyle((IEdgeSegmentStyle)style);
       return paintStyle.Renderer.CreatePathMeasure(edge, paintStyle);
     }
     #endregion

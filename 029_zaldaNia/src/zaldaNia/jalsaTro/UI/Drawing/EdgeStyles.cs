@@ -64,7 +64,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     /// Creates the control for the given edge.
     /// </summary>
     [NotNull]
-    EdgeSegmentControl CreateControl([CanBeNull] RenderContext ctx, [NotNull] IEdge edge);
+    EdgeSegmentControl CreateControl([CanBeNull] IPaintContext ctx, [NotNull] IEdge edge);
 
     /// <summary>
     /// Gets the style of the path.

@@ -83,12 +83,12 @@ namespace zaldaNia.jalsaTro.UI.Drawing {
         public LabelControl() : base() {
         }
 
-        internal void InitializeLabel( [CanBeNull] IPaintContext ctx, ILabel label, IItemStyle<ILabel> style) {
-            Initialize(ctx, label, (ILabelControlStyle) style);
+        internal void InitializeLabel( [CanBeNull] IPaintContext ctx, ILabel label, IStyle<ILabel> style) {
+            Initialize(ctx, label, (ILabelVisualStyle) style);
         }
 
-        internal void RefreshLabel([CanBeNull]IPaintContext ctx, ILabel label, IItemStyle<ILabel> style) {
-            Refresh(ctx, label, (ILabelControlStyle) style);
+        internal void RefreshLabel([CanBeNull]IPaintContext ctx, ILabel label, IStyle<ILabel> style) {
+            Refresh(ctx, label, (ILabelVisualStyle) style);
         }
 
         #region AutoUpdateLabelSize dependency property
@@ -206,14 +206,14 @@ namespace zaldaNia.jalsaTro.UI.Drawing {
         /// <summary>
         /// Initializes this control with the label and style and synchronizes the <see cref="LabelText"/>.
         /// </summary>
-        protected virtual void Initialize([CanBeNull] IPaintContext ctx, [NotNull] ILabel label, [NotNull] ILabelControlStyle style) {
+        protected virtual void Initialize([CanBeNull] IPaintContext ctx, [NotNull] ILabel label, [NotNull] ILabelVisualStyle style) {
             // Only Initialize sets Canvas; Refresh keeps the canvas from the first call.
             Canvas = ctx != null ? ctx.Canvas : null;
             Item = label;
             // Item is set before LabelText, so the change callback compares against this label and
             // finds the text the same, which means no write goes back to the graph.
             LabelText = label.Text;
-            UpdateItemState(ctx, label, (IItemStyle<ILabel>) style);
+            UpdateItemState(ctx, label, (IStyle<ILabel>) style);
             UpdateSize(label);
             UpdateContent(style, label);
 
@@ -227,9 +227,9 @@ namespace zaldaNia.jalsaTro.UI.Drawing {
         /// <summary>
         /// Updates this control with the label and style and synchronizes the <see cref="LabelText"/>.
         /// </summary>
-        protected virtual void Refresh([CanBeNull] IPaintContext ctx, [NotNull] ILabel label, [NotNull] ILabelControlStyle style) {
+        protected virtual void Refresh([CanBeNull] IPaintContext ctx, [NotNull] ILabel label, [NotNull] ILabelVisualStyle style) {
             LabelText = label.Text;
-            UpdateItemState(ctx, label, (IItemStyle<ILabel>) style);
+            UpdateItemState(ctx, label, (IStyle<ILabel>) style);
             UpdateSize(label);
             UpdateContent(style, label);
 
@@ -241,7 +241,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing {
         /// <summary>
         /// Updates the content of this control using the style's user tag provider.
         /// </summary>
-        protected virtual void UpdateContent([NotNull] ILabelControlStyle style, [NotNull] ILabel label) {
+        protected virtual void UpdateContent([NotNull] ILabelVisualStyle style, [NotNull] ILabel label) {
             // Without a canvas an empty lookup is passed, so the tag provider always gets a
             // non-null context.
             Content = style.UserTagProvider.GetUserTag(label, Canvas ?? Lookups.Empty);

@@ -60,7 +60,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     /// Creates the control for the given label.
     /// </summary>
     [NotNull]
-    LabelControl CreateControl([CanBeNull] RenderContext ctx, [NotNull] ILabel label);
+    LabelControl CreateControl([CanBeNull] IPaintContext ctx, [NotNull] ILabel label);
 
     /// <summary>
     /// Gets the outline shape.

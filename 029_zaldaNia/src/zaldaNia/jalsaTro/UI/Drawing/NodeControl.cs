@@ -79,7 +79,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 		/// <param name="ctx">render context, may be null</param>
 		/// <param name="node">node in question</param>
 		/// <param name="style">The style.</param>
-		internal new void UpdateItemState(IPaintContext ctx, INode node, IItemStyle<INode> style)
+		internal new void UpdateItemState(IPaintContext ctx, INode node, IStyle<INode> style)
 		{
 			// The cast throws if the style passed is not an IControlNodeStyle.
 			InitializeFromStyle(ctx, node, (IControlNodeStyle) style);
@@ -91,7 +91,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 		/// <param name="ctx">render context, may be null</param>
 		/// <param name="node">node in question.</param>
 		/// <param name="style">The style.</param>
-		internal void Refresh(IPaintContext ctx, INode node, IItemStyle<INode> style)
+		internal void Refresh(IPaintContext ctx, INode node, IStyle<INode> style)
 		{
 			UpdateFromStyle(ctx, node, (IControlNodeStyle) style);
 		}

@@ -84,7 +84,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     /// Creates the control for the given node.
     /// </summary>
     [NotNull]
-    NodeControl CreateControl([CanBeNull] RenderContext ctx, [NotNull] INode node);
+    NodeControl CreateControl([CanBeNull] IPaintContext ctx, [NotNull] INode node);
 
     /// <summary>
     /// Gets the insets.

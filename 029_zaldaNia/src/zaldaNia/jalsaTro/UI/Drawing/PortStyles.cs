@@ -40,7 +40,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     /// Creates the control for the given port.
     /// </summary>
     [NotNull]
-    PortControl CreateControl([CanBeNull] RenderContext ctx, [NotNull] IPort port);
+    PortControl CreateControl([CanBeNull] IPaintContext ctx, [NotNull] IPort port);
 
     /// <summary>
     /// Gets the outline shape.

@@ -265,7 +265,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     /// the change callbacks, which write the same values back to the models; that round trip is
     /// harmless only because the values are equal.
     /// </summary>
-    internal void UpdateItemState([CanBeNull] IPaintContext context, [NotNull] TModelItem item, [NotNull] IItemStyle<TModelItem> style)
+    internal void UpdateItemState([CanBeNull] IPaintContext context, [NotNull] TModelItem item, [NotNull] IStyle<TModelItem> style)
     {
       if (style is IContextualStyle<TModelItem>)
       {

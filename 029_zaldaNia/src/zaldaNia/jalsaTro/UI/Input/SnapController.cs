@@ -32,13 +32,13 @@ namespace zaldaNia.jalsaTro.UI.Input
     private Dictionary<IBend, BendMoveDrag> bendsToBeMoved;
     private Dictionary<IPort, PortMove> portsToBeMoved;
     private Dictionary<object, EdgeEndMove> edgesToBeMoved;
-    private HashSet<INode> reshapedNodes;
+    private System.Collections.Generic.HashSet<INode> reshapedNodes;
     private ICollection<SegmentPairSnapper> segmentPairs;
     private RedBlackTree<SnapCandidate> xCandidates;
     private RedBlackTree<SnapCandidate> yCandidates;
     private RedBlackTree<CoordinateBucket> widthBuckets;
     private RedBlackTree<CoordinateBucket> heightBuckets;
-    private HashSet<INode> fixedNodes;
+    private System.Collections.Generic.HashSet<INode> fixedNodes;
     [CanBeNull]
     private IGraph graph;
     private List<EdgeSnapContext> edgeSnapContexts;
@@ -191,7 +191,7 @@ namespace zaldaNia.jalsaTro.UI.Input
       {
         canvasControl = context.CanvasControl;
         nodesToBeMoved = new Dictionary<INode, NodeMove>();
-        reshapedNodes = new HashSet<INode>();
+        reshapedNodes = new System.Collections.Generic.HashSet<INode>();
         bendsToBeMoved = new Dictionary<IBend, BendMoveDrag>();
         portsToBeMoved = new Dictionary<IPort, PortMove>();
         edgesToBeMoved = new Dictionary<object, EdgeEndMove>();
@@ -201,7 +201,7 @@ namespace zaldaNia.jalsaTro.UI.Input
         additionalSnapLines.Reset();
         widthBuckets = new RedBlackTree<CoordinateBucket>();
         heightBuckets = new RedBlackTree<CoordinateBucket>();
-        fixedNodes = new HashSet<INode>();
+        fixedNodes = new System.Collections.Generic.HashSet<INode>();
         xCandidates = new RedBlackTree<SnapCandidate>();
         yCandidates = new RedBlackTree<SnapCandidate>();
         segmentPairs = new List<SegmentPairSnapper>();
@@ -284,7 +284,7 @@ namespace zaldaNia.jalsaTro.UI.Input
 
     private void InitializeEdgeSnapping()
     {
-      var edges = new HashSet<IEdge>();
+      var edges = new System.Collections.Generic.HashSet<IEdge>();
       foreach (KeyValuePair<IBend, BendMoveDrag> entry in bendsToBeMoved)
       {
         edges.Add(entry.Value.Bend.Owner);
@@ -753,7 +753,7 @@ namespace zaldaNia.jalsaTro.UI.Input
         return;
       }
       IGraph currentGraph = graph;
-      var nonFixedNodes = new HashSet<INode>();
+      var nonFixedNodes = new System.Collections.Generic.HashSet<INode>();
       IHierarchy<INode> hierarchy = currentGraph.Get<IHierarchy<INode>>();
       if (hierarchy != null)
       {
@@ -1091,7 +1091,7 @@ namespace zaldaNia.jalsaTro.UI.Input
           hori.Add(new SegmentSweepEvent(l0.Y + l0.Height, l0.X, l0.X + l0.Width, false));
         }
       }
-      var snapLines = new HashSet<SnapLine>();
+      var snapLines = new System.Collections.Generic.HashSet<SnapLine>();
       snapLines.UnionWith(nodeLines);
       snapLines.UnionWith(segmentLines);
       snapLines.UnionWith(portLines);
@@ -1174,7 +1174,7 @@ namespace zaldaNia.jalsaTro.UI.Input
     /// box edges), keyed by the line's Y in Start and its X anchor in End. Vertical lines are
     /// handled the other way round.
     /// </summary>
-    private void AddSnapLineEvents(ICollection<SweepEvent> vertical, ICollection<SweepEvent> horizontal, HashSet<SnapLine> lines)
+    private void AddSnapLineEvents(ICollection<SweepEvent> vertical, ICollection<SweepEvent> horizontal, System.Collections.Generic.HashSet<SnapLine> lines)
     {
       foreach (SnapLine sLine in lines)
       {

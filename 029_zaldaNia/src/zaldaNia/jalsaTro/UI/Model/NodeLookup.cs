@@ -133,8 +133,8 @@ namespace zaldaNia.jalsaTro.UI.Model
 				        // the handle provider keeps its own defaults.
 				        if (nodeCandidates != null)
 				        {
-					          createInstance.MinimumSize = (kapnt) nodeCandidates.GetMinimumSize(node);
-					          createInstance.MaximumSize = (kapnt) nodeCandidates.GetMaximumSize(node);
+					          createInstance.MinimumSize = (ISize) nodeCandidates.GetMinimumSize(node);
+					          createInstance.MaximumSize = (ISize) nodeCandidates.GetMaximumSize(node);
 					          createInstance.MinimumEnclosedArea = (IRectangle) nodeCandidates.GetMinimumEnclosedArea(node);
 				        }
 				        return createInstance;

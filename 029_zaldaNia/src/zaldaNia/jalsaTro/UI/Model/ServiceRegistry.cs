@@ -4,7 +4,8 @@ namespace zaldaNia.jalsaTro.UI.Model
 
   /// <summary>
   /// The registry of the factories that the graph, its defaults and its tables create their items'
-  /// default styles with, and of the grouping that a graph installs and uninstalls. One instance
+  /// default styles with, of the grouping that a graph installs and uninstalls, and of the handles
+  /// that an item's lookup gives the input modes. One instance
   /// serves the whole library; it is filled with the default styles when it is first asked for, and
   /// a factory registered later replaces the one of its kind.
   /// </summary>
@@ -124,6 +125,12 @@ namespace zaldaNia.jalsaTro.UI.Model
     public StyledShapeNodeStyleFactory GetGroupNodeStyleFactory()
     {
       return styledShapeNodeStyleFactory;
+    }
+
+    /// <summary>The handle that moves a bend by its point, with the given cursor and type.</summary>
+    public System.Func<zaldaNia.Canvas.Geometry.IMutablePoint, System.Windows.Input.Cursor, zaldaNia.Canvas.Input.HandleType, IBend, zaldaNia.Canvas.Input.IHandle> j()
+    {
+      return (point, cursor, handleType, bend) => zaldaNia.Canvas.Input.PointHandle.Create(point, cursor, handleType);
     }
 
     /// <summary>Installs grouping on a graph that has no hierarchy of its nodes yet: a hierarchy
