@@ -92,7 +92,7 @@ namespace zaldaNia.jalsaTro.UI
       }
       // Watches the content host's IsKeyboardFocused through a binding, so that the focus painter
       // can be told when the canvas gains or loses keyboard focus.
-      keyboardFocusElement = new BoundValueElement<bool>(chrefoesbrcind(), new Binding(UIElement.IsKeyboardFocusedProperty.Name));
+      keyboardFocusElement = new BoundValueElement<bool>(GetContentHost(), new Binding(UIElement.IsKeyboardFocusedProperty.Name));
       keyboardFocusElement.AddValueChangedHandler(OnKeyboardFocusChanged);
       var selectionMode = new ItemSelectionMode(this);
       ((InputModeBase)selectionMode).a(new CanvasInputModeContext(this));
@@ -114,9 +114,9 @@ namespace zaldaNia.jalsaTro.UI
     /// </summary>
     public override void OnApplyTemplate()
     {
-      CanvasContentHost oldHost = chrefoesbrcind();
+      CanvasContentHost oldHost = GetContentHost();
       base.OnApplyTemplate();
-      CanvasContentHost newHost = chrefoesbrcind();
+      CanvasContentHost newHost = GetContentHost();
       if (oldHost != newHost)
       {
         keyboardFocusElement.DataContext = newHost;
@@ -227,7 +227,7 @@ namespace zaldaNia.jalsaTro.UI
       FileOperationsEnabledProperty = DependencyProperty.Register("FileOperationsEnabled", typeof(bool), typeof(GraphControl), new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.None, OnFileOperationsEnabledChanged));
       UndoabilityEnabledProperty = DependencyProperty.Register("UndoabilityEnabled", typeof(bool), typeof(GraphControl), new FrameworkPropertyMetadata(true, OnUndoabilityEnabledChanged));
       ClipboardEnabledProperty = DependencyProperty.Register("ClipboardEnabled", typeof(bool), typeof(GraphControl), new FrameworkPropertyMetadata(true, OnClipboardEnabledChanged));
-      ClipboardProperty = DependencyProperty.Register("Clipboard", typeof(GraphClipboard), typeof(GraphControl), new FrameworkPropertyMetadata((PropertyChangedCallback)null));
+      ClipboardProperty = DependencyProperty.Register("Clipboard", typeof(PasteSupport), typeof(GraphControl), new FrameworkPropertyMetadata((PropertyChangedCallback)null));
       // Fitting content defaults to a 10-unit margin on each side for this control, unless a value
       // is set explicitly.
       FitContentViewMarginsProperty.OverrideMetadata(typeof(GraphControl), new FrameworkPropertyMetadata(new InsetsD(10)));
@@ -813,7 +813,7 @@ namespace zaldaNia.jalsaTro.UI
       }
       if (newFocusPaintManager != null)
       {
-        CanvasContentHost host = chrefoesbrcind();
+        CanvasContentHost host = GetContentHost();
         newFocusPaintManager.Focused = host != null && host.IsKeyboardFocused;
       }
     }
@@ -933,7 +933,7 @@ namespace zaldaNia.jalsaTro.UI
 
     protected virtual ICanvasObjectGroup CreateContentGroup()
     {
-      return cootjeea();
+      return CreateGroup();
     }
 
     public ICanvasObjectGroupProvider<T> CreateContentGroupProvider<T>()
@@ -1013,7 +1013,7 @@ namespace zaldaNia.jalsaTro.UI
     /// </summary>
     protected virtual ICanvasObjectGroup CreateHighlightGroup()
     {
-      ICanvasObjectGroup group = cootjeea();
+      ICanvasObjectGroup group = CreateGroup();
       group.After(SelectionGroup);
       return group;
     }
@@ -1023,7 +1023,7 @@ namespace zaldaNia.jalsaTro.UI
     /// </summary>
     protected virtual ICanvasObjectGroup CreateFocusGroup()
     {
-      ICanvasObjectGroup group = cootjeea();
+      ICanvasObjectGroup group = CreateGroup();
       group.Before(HighlightGroup);
       return group;
     }
@@ -1066,7 +1066,7 @@ namespace zaldaNia.jalsaTro.UI
     /// </summary>
     protected virtual ICanvasObjectGroup CreateSelectionGroup()
     {
-      ICanvasObjectGroup group = cootjeea();
+      ICanvasObjectGroup group = CreateGroup();
       group.After(ContentGroup);
       return group;
     }
@@ -1124,7 +1124,7 @@ namespace zaldaNia.jalsaTro.UI
     /// </summary>
     protected virtual ICanvasObjectGroup CreateInputModeGroup()
     {
-      ICanvasObjectGroup group = cootjeea();
+      ICanvasObjectGroup group = CreateGroup();
       group.After(HighlightGroup);
       return group;
     }
@@ -1169,7 +1169,7 @@ namespace zaldaNia.jalsaTro.UI
 
     protected virtual ICanvasObjectGroup CreateBackgroundGroup()
     {
-      ICanvasObjectGroup group = cootjeea();
+      ICanvasObjectGroup group = CreateGroup();
       group.SendToBack();
       return group;
     }
@@ -1411,7 +1411,7 @@ namespace zaldaNia.jalsaTro.UI
     [NotNull]
     protected virtual GraphMLIOHandler CreateGraphMLHandler()
     {
-      return LookupExtensions.Get<GraphMLIOHandler>(this) ?? LookupExtensions.Get<GraphMLIOHandler>(Graph) ?? ServiceLocator.h().v().Invoke();
+      return LookupExtensions.Get<GraphMLIOHandler>(this) ?? LookupExtensions.Get<GraphMLIOHandler>(Graph) ?? ServiceRegistry.h().v().Invoke();
     }
 
     public virtual void SaveGraph(string fileName)
@@ -1575,18 +1575,18 @@ namespace zaldaNia.jalsaTro.UI
     [NotNull]
     [Obfuscation(StripAfterObfuscation = false, Exclude = true)]
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-    public GraphClipboard Clipboard
+    public PasteSupport Clipboard
     {
       // A null value is replaced by a fresh clipboard on the next read, so the getter never
       // returns null even though the setter accepts null.
       get
       {
-        var clipboard = (GraphClipboard)GetValue(ClipboardProperty);
+        var clipboard = (PasteSupport)GetValue(ClipboardProperty);
         if (clipboard == null)
         {
           SetValue(ClipboardProperty, CreateClipboard());
         }
-        return (GraphClipboard)GetValue(ClipboardProperty);
+        return (PasteSupport)GetValue(ClipboardProperty);
       }
       set { SetValue(ClipboardProperty, value); }
     }
@@ -1611,9 +1611,9 @@ namespace zaldaNia.jalsaTro.UI
       itemInputMode.e();
     }
 
-    protected virtual GraphClipboard CreateClipboard()
+    protected virtual PasteSupport CreateClipboard()
     {
-      return new GraphClipboard();
+      return new PasteSupport();
     }
 
     #endregion
@@ -1732,7 +1732,7 @@ namespace zaldaNia.jalsaTro.UI
 
       public object Lookup(Type type)
       {
-        if (type == typeof(GraphClipboard))
+        if (type == typeof(PasteSupport))
         {
           return control.Clipboard;
         }
@@ -1871,7 +1871,7 @@ namespace zaldaNia.jalsaTro.UI
         {
           return control.Selection;
         }
-        if (type == typeof(GraphClipboard) && control.ClipboardEnabled)
+        if (type == typeof(PasteSupport) && control.ClipboardEnabled)
         {
           return control.Clipboard;
         }

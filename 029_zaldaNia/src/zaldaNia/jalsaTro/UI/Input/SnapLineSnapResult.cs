@@ -72,7 +72,7 @@ namespace zaldaNia.jalsaTro.UI.Input
     public override IVisualCreator GetVisualCreator() {
       if (visualCreator == null) {
         // The factory is invoked only the first time; later calls just rebind the cached creator.
-        visualCreator = ServiceLocator.GetInstance().GetSnapLineVisualCreatorFactory().Invoke();
+        visualCreator = ServiceRegistry.GetInstance().GetSnapLineVisualCreatorFactory().Invoke();
       }
       // Rebinding runs on every call, so the creator always refers to this result even if it was
       // created for an earlier call.

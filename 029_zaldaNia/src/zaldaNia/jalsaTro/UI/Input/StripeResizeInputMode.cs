@@ -175,39 +175,39 @@ namespace zaldaNia.jalsaTro.UI.Input
                 RecognizerFactory.Create(new EventFilterPredicate(HasStripeUnderCursor))
             });
 
-            StateMachine.CreateTransition(startState, touchPressedState, enterTouch, PrepareTouchDrag);
-            StateMachine.CreateTransition(startState, hoverState, HasStripeUnderCursor, UpdateCursor);
+            StateMachine.AddTransition(startState, touchPressedState, enterTouch, PrepareTouchDrag);
+            StateMachine.AddTransition(startState, hoverState, HasStripeUnderCursor, UpdateCursor);
 
-            StateMachine.CreateTransition(hoverState, pressedState, IsPressed, PrepareDrag);
-            StateMachine.CreateTransition(hoverState, touchPressedState, IsPressedTouch, PrepareDrag);
-            StateMachine.CreateTransition(hoverState, hoverState, HasStripeUnderCursor, UpdateCursor);
+            StateMachine.AddTransition(hoverState, pressedState, IsPressed, PrepareDrag);
+            StateMachine.AddTransition(hoverState, touchPressedState, IsPressedTouch, PrepareDrag);
+            StateMachine.AddTransition(hoverState, hoverState, HasStripeUnderCursor, UpdateCursor);
             // Any event that the hover transitions above do not take returns to the start state,
             // which resets the cursor.
-            StateMachine.CreateTransition(hoverState, startState, RecognizerFactory.Always);
+            StateMachine.AddTransition(hoverState, startState, RecognizerFactory.Always);
 
-            StateMachine.CreateTransition(pressedState, startState, IsCanceled, CancelDrag);
+            StateMachine.AddTransition(pressedState, startState, IsCanceled, CancelDrag);
             // Both the configurable cancel filter and the base class cancel event end the gesture
             // the same way.
-            StateMachine.CreateTransition(pressedState, startState, CancelEventRecognizer, CancelDrag);
-            StateMachine.CreateTransition(pressedState, draggingState, IsDragged, BeginDrag);
+            StateMachine.AddTransition(pressedState, startState, CancelEventRecognizer, CancelDrag);
+            StateMachine.AddTransition(pressedState, draggingState, IsDragged, BeginDrag);
             // Releasing without dragging cancels the prepared gesture. It returns to hover rather
             // than start because the pointer is still over the border.
-            StateMachine.CreateTransition(pressedState, hoverState, IsReleased, CancelDrag);
+            StateMachine.AddTransition(pressedState, hoverState, IsReleased, CancelDrag);
 
-            StateMachine.CreateTransition(touchPressedState, startState, IsReleasedTouch, CancelDrag);
-            StateMachine.CreateTransition(touchPressedState, startState, IsCanceled, CancelDrag);
-            StateMachine.CreateTransition(touchPressedState, touchDraggingState, IsDraggedTouch, BeginDrag);
-            StateMachine.CreateTransition(touchPressedState, startState, CancelEventRecognizer, CancelDrag);
+            StateMachine.AddTransition(touchPressedState, startState, IsReleasedTouch, CancelDrag);
+            StateMachine.AddTransition(touchPressedState, startState, IsCanceled, CancelDrag);
+            StateMachine.AddTransition(touchPressedState, touchDraggingState, IsDraggedTouch, BeginDrag);
+            StateMachine.AddTransition(touchPressedState, startState, CancelEventRecognizer, CancelDrag);
 
-            StateMachine.CreateTransition(draggingState, startState, IsCanceled, CancelDrag);
-            StateMachine.CreateTransition(draggingState, startState, CancelEventRecognizer, CancelDrag);
-            StateMachine.CreateTransition(draggingState, draggingState, IsDragged, ContinueDrag);
-            StateMachine.CreateTransition(draggingState, hoverState, IsReleased, FinishDrag);
+            StateMachine.AddTransition(draggingState, startState, IsCanceled, CancelDrag);
+            StateMachine.AddTransition(draggingState, startState, CancelEventRecognizer, CancelDrag);
+            StateMachine.AddTransition(draggingState, draggingState, IsDragged, ContinueDrag);
+            StateMachine.AddTransition(draggingState, hoverState, IsReleased, FinishDrag);
 
-            StateMachine.CreateTransition(touchDraggingState, startState, IsCanceled, CancelDrag);
-            StateMachine.CreateTransition(touchDraggingState, startState, CancelEventRecognizer, CancelDrag);
-            StateMachine.CreateTransition(touchDraggingState, touchDraggingState, IsDraggedTouch, ContinueDrag);
-            StateMachine.CreateTransition(touchDraggingState, hoverState, IsReleasedTouch, FinishDrag);
+            StateMachine.AddTransition(touchDraggingState, startState, IsCanceled, CancelDrag);
+            StateMachine.AddTransition(touchDraggingState, startState, CancelEventRecognizer, CancelDrag);
+            StateMachine.AddTransition(touchDraggingState, touchDraggingState, IsDraggedTouch, ContinueDrag);
+            StateMachine.AddTransition(touchDraggingState, hoverState, IsReleasedTouch, FinishDrag);
         }
 
         /// <summary>

@@ -498,7 +498,7 @@ namespace zaldaNia.jalsaTro.UI.Input
         /// </summary>
         protected virtual void FitContent()
         {
-            ServiceLocator.eu service = ServiceLocator.h().i();
+            ServiceRegistry.eu service = ServiceRegistry.h().i();
             if (service.am(InputModeContext)) {
                 return;
             }
@@ -528,7 +528,7 @@ namespace zaldaNia.jalsaTro.UI.Input
                 OnGroupExited(new ItemEventArgs<INode>(exitedGroup));
                 
                 // Called after Exited and before the view refit.
-                ServiceLocator.h().i().an(InputModeContext, view, exitedGroup);
+                ServiceRegistry.h().i().an(InputModeContext, view, exitedGroup);
                 FitContent();
             }
         }

@@ -297,7 +297,7 @@ namespace zaldaNia.jalsaTro.UI.Model
       ITagRegistry tagRegistry = LookupExtensions.Get<ITagRegistry>(sourceGraph);
       if (tagRegistry != null)
       {
-        expansionStates = tagRegistry.GetMapper<INode, bool>(FoldingKeys.DefaultExpansionStateKey);
+        expansionStates = tagRegistry.GetMapper<INode, bool>(PasteSupport.DefaultExpansionStateKey);
       }
       if (viewsCopy != null)
       {

@@ -8,7 +8,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
   /// </summary>
   public interface IGraphEditorContext : ILookupSource {
     [NotNull]
-    GraphClipboard Clipboard { get; }
+    PasteSupport Clipboard { get; }
 
     /// <summary>
     /// Graph that items are taken from; it may differ from the target graph.

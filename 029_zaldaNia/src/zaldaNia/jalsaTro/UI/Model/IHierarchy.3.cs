@@ -14,6 +14,18 @@ namespace zaldaNia.jalsaTro.UI.Model
 		/// </summary>
 		T Root { get; }
 
+		/// <summary>Raised when an item was added to this hierarchy.</summary>
+		event ItemEventHandler<T> ItemAdded;
+
+		/// <summary>Raised when an item was removed from this hierarchy.</summary>
+		event ItemEventHandler<T> ItemRemoved;
+
+		/// <summary>Raised when an item was moved to another parent.</summary>
+		event ItemEventHandler<T> ItemMoved;
+
+		/// <summary>Raised when an item changed, or its change was published.</summary>
+		event ItemEventHandler<T> ItemChanged;
+
 		/// <summary>
 		/// Publishes a item change event for the given item no matter if the item
 		/// was actually changed or not.

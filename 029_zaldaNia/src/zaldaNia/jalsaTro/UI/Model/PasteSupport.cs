@@ -488,7 +488,7 @@ namespace zaldaNia.jalsaTro.UI.Model{
             // null is returned and unregistering does nothing.
             if (registry != null && registry.HasLookup(typeof(IGraph))) {
                 IChainedLookup lookup = Lookups.ForInstanceOfType(typeof(FoldingManager), manager);
-                registry.AddLookup(typeof(IGraph), lookup);
+                registry.RegisterLookup(typeof(IGraph), lookup);
                 return lookup;
             }
             return null;
@@ -892,16 +892,16 @@ namespace zaldaNia.jalsaTro.UI.Model{
 
             public object Lookup(Type type) {
                 if (type == typeof(PasteSupport)) {
-                    return Owner;
+                    return Clipboard;
                 }
                 return null;
             }
 
-            public PasteSupport Owner {
+            public PasteSupport Clipboard {
                 get { return owner; }
             }
 
-            public IGraph SourceGraph2 {
+            public IGraph SourceGraph {
                 get { return sourceGraph; }
             }
 
@@ -909,7 +909,7 @@ namespace zaldaNia.jalsaTro.UI.Model{
                 sourceGraph = graph;
             }
 
-            public IGraph TargetGraph2 {
+            public IGraph TargetGraph {
                 get { return targetGraph; }
             }
 

@@ -1,5 +1,6 @@
 namespace zaldaNia.jalsaTro.UI.Model
 {
+  using System.Collections.Generic;
   using zaldaNia.jalsaTro.UI.Drawing;
 
   /// <summary>
@@ -21,6 +22,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     private StyledShapeNodeStyleFactory styledShapeNodeStyleFactory;
     private DefaultLabelStyleFactory defaultLabelStyleFactory;
     private readonly GroupingUninstaller groupingUninstaller = new GroupingUninstaller();
+    private readonly FoldedEdgeStates foldedEdgeStates = new FoldedEdgeStates();
 
     private ServiceRegistry()
     {
@@ -133,6 +135,30 @@ namespace zaldaNia.jalsaTro.UI.Model
       return (point, cursor, handleType, bend) => zaldaNia.Canvas.Input.PointHandle.Create(point, cursor, handleType);
     }
 
+    /// <summary>The GraphML handler of a graph control that neither it nor its graph provides.</summary>
+    public System.Func<zaldaNia.jalsaTro.GraphML.GraphMLIOHandler> v()
+    {
+      return () => new zaldaNia.jalsaTro.GraphML.GraphMLIOHandler();
+    }
+
+    /// <summary>The folding manager a clipboard's graph gets to keep the view states of copied items.</summary>
+    public System.Func<IGraph, FoldingManager> GetFoldingManagerFactory()
+    {
+      return graph => new FoldingManager(graph);
+    }
+
+    /// <summary>The folded states of a master edge in the views of a folding manager.</summary>
+    public FoldedEdgeStates GetFoldedEdgeProvider()
+    {
+      return foldedEdgeStates;
+    }
+
+    /// <summary>The folded states of a master edge in the views of a folding manager, as <see cref="GetFoldedEdgeProvider"/>.</summary>
+    public FoldedEdgeStates GetFoldingSupport()
+    {
+      return foldedEdgeStates;
+    }
+
     /// <summary>Installs grouping on a graph that has no hierarchy of its nodes yet: a hierarchy
     /// manager over a new hierarchy of the graph's nodes.</summary>
     public System.Action<IGraph> GetGroupingInstaller()
@@ -165,6 +191,21 @@ namespace zaldaNia.jalsaTro.UI.Model
       public void Uninstall(object groupingSupport)
       {
         ((HierarchyManager) groupingSupport).Dispose();
+      }
+    }
+
+    /// <summary>The folded states of a master edge: for each view of a folding manager, the edge
+    /// that stands for it there, with its state.</summary>
+    public sealed class FoldedEdgeStates
+    {
+      public IEnumerable<KeyValuePair<MasterEdgeState, IEdge>> GetFoldedEdges(FoldingManager manager, IEdge masterEdge)
+      {
+        return manager.GetFoldedEdgeStates(masterEdge);
+      }
+
+      public IEnumerable<KeyValuePair<MasterEdgeState, IEdge>> GetFoldedEdgeStates(FoldingManager manager, IEdge masterEdge)
+      {
+        return manager.GetFoldedEdgeStates(masterEdge);
       }
     }
   }
