@@ -21,6 +21,7 @@ namespace JetBrains.TestFramework.TextControl.Tests
     private sealed class StuckTextControl : ITextControl
     {
       public ITextControlWindow Window { get; } = new WindowModelImpl();
+      public JetBrains.DataFlow.IProperty<JetBrains.TextControl.ErrorStripe.ErrorStripeIndicatorState> ErrorStripeIndicatorState => null;
     }
 
     [Test]

@@ -43,6 +43,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.Tests
       private sealed class Editor : ITextControl
       {
         public ITextControlWindow Window => null;
+        public JetBrains.DataFlow.IProperty<JetBrains.TextControl.ErrorStripe.ErrorStripeIndicatorState> ErrorStripeIndicatorState => null;
       }
     }
 

@@ -54,6 +54,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Tests
     private sealed class TextControl : ITextControl
     {
       public ITextControlWindow Window => null;
+      public JetBrains.DataFlow.IProperty<JetBrains.TextControl.ErrorStripe.ErrorStripeIndicatorState> ErrorStripeIndicatorState => null;
     }
 
     private static ComponentContainer Container(Lifetime lifetime, params object[] components)

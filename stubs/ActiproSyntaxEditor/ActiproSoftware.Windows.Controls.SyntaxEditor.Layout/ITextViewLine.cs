@@ -1,7 +1,10 @@
-// Stand-in for the commercial code editor's line of a view's layout.
+// Stand-in for the commercial code editor's laid-out line of a view: the bounds of a character on it.
+using ActiproSoftware.Text;
+
 namespace ActiproSoftware.Windows.Controls.SyntaxEditor.Layout
 {
   public interface ITextViewLine
   {
+    TextBounds GetCharacterBounds(TextPosition position);
   }
 }

@@ -4,6 +4,10 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
   public enum HitTestResultType
   {
     Other,
-    ViewTextAreaOverCharacter
+    ViewTextAreaOverCharacter,
+    Character,
+    CharacterEdgeAfter,
+    CharacterEdgeBefore,
+    OutsideTextRect
   }
 }

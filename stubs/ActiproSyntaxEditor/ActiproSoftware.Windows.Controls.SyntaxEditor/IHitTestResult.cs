@@ -1,5 +1,7 @@
 // Stand-in for the commercial code editor's result of a hit test of a point of a view: what it is over, the view and
 // the offset of the character.
+using ActiproSoftware.Text;
+
 namespace ActiproSoftware.Windows.Controls.SyntaxEditor
 {
   public interface IHitTestResult
@@ -9,5 +11,7 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
     IEditorView View { get; }
 
     int Offset { get; }
+
+    TextPosition Position { get; }
   }
 }

@@ -1,10 +1,51 @@
-// Stand-in for the commercial code editor's WPF editor control: the document it shows.
+// Stand-in for the commercial code editor's WPF editor control: the document it shows, its caret and active view, and
+// how it shows the text (wrapping, line numbers, white space, scroll bars); it lays out no lines, so a hit test is over
+// no character.
+using System.Windows;
 using System.Windows.Controls;
+using ActiproSoftware.Text;
 
 namespace ActiproSoftware.Windows.Controls.SyntaxEditor
 {
   public class SyntaxEditor : Control
   {
+    private EditorCaret myCaret;
+    private IEditorView myActiveView;
+
     public IEditorDocument Document { get; set; }
+
+    public EditorCaret Caret => myCaret ?? (myCaret = new EditorCaret(this));
+
+    public IEditorView ActiveView => myActiveView ?? (myActiveView = new EditorView(this));
+
+    public bool AreWordWrapGlyphsVisible { get; set; }
+
+    public WordWrapMode WordWrapMode { get; set; }
+
+    public bool IsLineNumberMarginVisible { get; set; }
+
+    public bool IsWhitespaceVisible { get; set; }
+
+    public ScrollBarVisibility VerticalScrollBarVisibility { get; set; }
+
+    public ScrollBarVisibility HorizontalScrollBarVisibility { get; set; }
+
+    public IHitTestResult HitTest(Point point) => new HitTestResult(ActiveView);
+
+    private sealed class HitTestResult : IHitTestResult
+    {
+      public HitTestResult(IEditorView view)
+      {
+        View = view;
+      }
+
+      public HitTestResultType Type => HitTestResultType.Other;
+
+      public IEditorView View { get; }
+
+      public int Offset => 0;
+
+      public TextPosition Position => default;
+    }
   }
 }

@@ -16,5 +16,7 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
     public double Width { get; }
     public double Height { get; }
     public double Bottom => Top + Height;
+
+    public System.Windows.Rect Rect => new System.Windows.Rect(Left, Top, Width, Height);
   }
 }

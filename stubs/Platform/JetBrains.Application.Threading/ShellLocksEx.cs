@@ -13,12 +13,16 @@ namespace JetBrains.Application.Threading
         action();
     }
 
-    /// <summary>Runs the action under the read lock while the lifetime lasts (the stand-ins' read lock is taken at
-    /// once, or waited for while a writer holds it).</summary>
+    /// <summary>Runs the action under the read lock and the reentrancy guard while the lifetime lasts (the stand-ins' read
+    /// lock is taken at once, or waited for while a writer holds it; the guard is the one that runs, else taken now).</summary>
     public static void ExecuteOrQueueReadLock(this IShellLocks locks, Lifetime lifetime, string name, Action action)
     {
-      if (lifetime.IsAlive)
+      if (!lifetime.IsAlive)
+        return;
+      if (locks.ReentrancyGuard.IsExecuting)
         locks.ExecuteWithReadLock(action);
+      else
+        locks.ReentrancyGuard.TryExecute(name, () => locks.ExecuteWithReadLock(action));
     }
 
     /// <summary>Runs the action under the read lock, now or when it can be had, while the lifetime lasts.</summary>

@@ -49,7 +49,7 @@ namespace JetBrains.Lifetimes
     public static LifetimeDefinition Define(Lifetime lifetime, string name, Action<LifetimeDefinition> action)
     {
       var definition = Define(lifetime, name);
-      action(definition);
+      action?.Invoke(definition);
       return definition;
     }
 

@@ -3,6 +3,9 @@ namespace JetBrains.TextControl.Graphics
 {
   public struct Rect
   {
+    /// <summary>The empty rectangle, at the origin.</summary>
+    public static readonly Rect EMPTY = new Rect(new X(0), new Y(0), new Width(0), new Height(0));
+
     public Rect(X x, Y y, Width width, Height height)
     {
       Left = x;

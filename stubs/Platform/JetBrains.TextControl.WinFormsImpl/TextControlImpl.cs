@@ -20,6 +20,9 @@ namespace JetBrains.TextControl.WinFormsImpl
 
     public ITextControlWindow Window { get; }
 
+    public JetBrains.DataFlow.IProperty<ErrorStripe.ErrorStripeIndicatorState> ErrorStripeIndicatorState { get; } =
+      new JetBrains.DataFlow.Property<ErrorStripe.ErrorStripeIndicatorState>("TextControl.ErrorStripeIndicatorState", ErrorStripe.ErrorStripeIndicatorStates.On);
+
     public IDocument Document { get; }
 
     /// <summary>Lives while the text control runs: the lifetime of its parameters, for a text control that the manager makes.</summary>

@@ -15,5 +15,8 @@ namespace JetBrains.TextControl
     {
       public IProperty<ITextControlPos> Position => ourPositions.GetValue(caret, _ => new Property<ITextControlPos>("Caret.Position"));
     }
+
+    /// <summary>A caret that keeps its own position property: that one is its position.</summary>
+    internal static void Keep(ITextControlCaret caret, IProperty<ITextControlPos> position) => ourPositions.Add(caret, position);
   }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the platform's preferences of a text control hosted in a view: what it shows (current line, line numbers,
-// scroll bars, zoom, file health) and whether it is read-only; a null scroll bar preference is the default.
+// scroll bars, zoom, file health, wrapped lines, white space) and whether it is read-only; a null scroll bar, wrap or
+// white space preference is the default.
 using JetBrains.DataFlow;
 
 namespace JetBrains.TextControl
@@ -14,6 +15,8 @@ namespace JetBrains.TextControl
     public IProperty<bool?> ShowHorizontalScrollbar { get; } = new Property<bool?>("TextControlPreferences.ShowHorizontalScrollbar");
     public IProperty<bool> ShowZoomControl { get; } = new Property<bool>("TextControlPreferences.ShowZoomControl", true);
     public IProperty<bool> ShowFileHealthIndicator { get; } = new Property<bool>("TextControlPreferences.ShowFileHealthIndicator", true);
+    public IProperty<bool?> WrapLongLines { get; } = new Property<bool?>("TextControlPreferences.WrapLongLines");
+    public IProperty<bool?> ShowWhiteSpaces { get; } = new Property<bool?>("TextControlPreferences.ShowWhiteSpaces");
     public IProperty<bool> ReadOnly { get; } = new Property<bool>("TextControlPreferences.ReadOnly", false);
   }
 }
