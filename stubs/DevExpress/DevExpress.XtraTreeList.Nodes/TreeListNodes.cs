@@ -30,6 +30,8 @@ namespace DevExpress.XtraTreeList.Nodes
 
     internal void Add(TreeListNode node) => nodes.Add(node);
 
+    public void Clear() => nodes.Clear();
+
     public IEnumerator GetEnumerator() => nodes.GetEnumerator();
 
     public void CopyTo(System.Array array, int index) => nodes.CopyTo(array, index);

@@ -1,7 +1,8 @@
 // Stand-in for DevExpress's tree list (not served): a WinForms control that holds a tree of nodes; a node is appended
 // under its parent (at the top level for none), made by CreateNode, which a derived tree list overrides to make its own
 // nodes; updates are batched between BeginUpdate and EndUpdate; the focus is on one node or none; its looks and the
-// layout of its rows are kept. It draws nothing.
+// layout of its rows are kept. Its columns, editors and options: the editor of the focused cell is shown, checks its value
+// and posts it to the cell, as the user edits it; the values that cells show are asked of the handlers. It draws nothing.
 using System;
 using System.Windows.Forms;
 using DevExpress.XtraTreeList.Nodes;
@@ -108,6 +109,112 @@ namespace DevExpress.XtraTreeList
 
     /// <summary>Makes a node of the owner's list.</summary>
     protected virtual TreeListNode CreateNode(int nodeId, TreeListNodes owner) => new TreeListNode(nodeId, owner);
+
+    /// <summary>The columns; each cell of a row is a node's value in a column.</summary>
+    public Columns.TreeListColumnCollection Columns { get; } = new Columns.TreeListColumnCollection();
+
+    /// <summary>The column of the focused cell; null for none.</summary>
+    public Columns.TreeListColumn FocusedColumn { get; set; }
+
+    /// <summary>The editors that the cells use.</summary>
+    public DevExpress.XtraEditors.Repository.RepositoryItemCollection RepositoryItems { get; } = new DevExpress.XtraEditors.Repository.RepositoryItemCollection();
+
+    public ShowButtonModeEnum ShowButtonMode { get; set; }
+
+    public TreeListOptionsView OptionsView { get; } = new TreeListOptionsView();
+
+    public TreeListOptionsBehavior OptionsBehavior { get; } = new TreeListOptionsBehavior();
+
+    public TreeListOptionsSelection OptionsSelection { get; } = new TreeListOptionsSelection();
+
+    /// <summary>Asked for the value a cell shows.</summary>
+    public event EventHandler<GetNodeDisplayValueEventArgs> GetNodeDisplayValue;
+
+    /// <summary>Told of a value an editor posted to a cell.</summary>
+    public event EventHandler<CellValueChangedEventArgs> CellValueChanged;
+
+    /// <summary>Asked for the editor of a cell (the column's unless a handler gives another).</summary>
+    public event EventHandler<GetCustomNodeCellEditEventArgs> CustomNodeCellEdit;
+
+    /// <summary>Asked before the focused cell's editor is shown; a handler may cancel it.</summary>
+    public event System.ComponentModel.CancelEventHandler ShowingEditor;
+
+    public event EventHandler ShownEditor;
+
+    public event EventHandler HiddenEditor;
+
+    /// <summary>Asked to check an editor's value before it is posted; a value found not valid is kept from the cell.</summary>
+    public event DevExpress.XtraEditors.Controls.BaseContainerValidateEditorEventHandler ValidatingEditor;
+
+    /// <summary>The editor shown in the focused cell; null for none.</summary>
+    public Control ActiveEditor { get; private set; }
+
+    /// <summary>The value in the editor shown (for a drop-down list, the item chosen).</summary>
+    public object EditingValue { get; set; }
+
+    /// <summary>The value the cell of the node and column shows.</summary>
+    public object GetDisplayValue(TreeListNode node, Columns.TreeListColumn column)
+    {
+      var cellValues = node.CellValues;
+      var args = new GetNodeDisplayValueEventArgs(node, column,
+        cellValues != null && column.AbsoluteIndex >= 0 && column.AbsoluteIndex < cellValues.Length ? cellValues[column.AbsoluteIndex] : null);
+      GetNodeDisplayValue?.Invoke(this, args);
+      return args.Value;
+    }
+
+    /// <summary>Shows the editor of the focused cell (the user starts editing it): only in an editable tree list, a
+    /// column that isn't read-only, and when no handler cancels it. A drop-down list's editor lists its items. False when
+    /// none is shown.</summary>
+    public bool ShowEditor()
+    {
+      if (FocusedNode == null || FocusedColumn == null || !OptionsBehavior.Editable || FocusedColumn.OptionsColumn.ReadOnly)
+        return false;
+      var showing = new System.ComponentModel.CancelEventArgs();
+      ShowingEditor?.Invoke(this, showing);
+      if (showing.Cancel)
+        return false;
+      var cellEdit = new GetCustomNodeCellEditEventArgs(FocusedNode, FocusedColumn);
+      CustomNodeCellEdit?.Invoke(this, cellEdit);
+      if (cellEdit.RepositoryItem is DevExpress.XtraEditors.Repository.RepositoryItemComboBox comboBox)
+      {
+        var combo = new ComboBox {DropDownStyle = ComboBoxStyle.DropDownList};
+        combo.Items.AddRange(comboBox.Items.ToArray());
+        combo.SelectedIndexChanged += (sender, args) => EditingValue = combo.SelectedItem;
+        ActiveEditor = combo;
+      }
+      else
+      {
+        var textBox = new TextBox();
+        textBox.TextChanged += (sender, args) => EditingValue = textBox.Text;
+        ActiveEditor = textBox;
+      }
+      EditingValue = GetDisplayValue(FocusedNode, FocusedColumn);
+      ShownEditor?.Invoke(this, EventArgs.Empty);
+      return true;
+    }
+
+    /// <summary>Posts the editor's value to the focused cell, unless the check rejects it.</summary>
+    public void PostEditor()
+    {
+      if (ActiveEditor == null)
+        return;
+      var validating = new DevExpress.XtraEditors.Controls.BaseContainerValidateEditorEventArgs(EditingValue);
+      ValidatingEditor?.Invoke(this, validating);
+      if (!validating.Valid)
+        return;
+      CellValueChanged?.Invoke(this, new CellValueChangedEventArgs(FocusedNode, FocusedColumn, validating.Value));
+    }
+
+    /// <summary>Closes the editor shown, its value posted.</summary>
+    public void CloseEditor()
+    {
+      if (ActiveEditor == null)
+        return;
+      PostEditor();
+      ActiveEditor.Dispose();
+      ActiveEditor = null;
+      HiddenEditor?.Invoke(this, EventArgs.Empty);
+    }
 
     public void BeginUpdate() => UpdateLockCount++;
 

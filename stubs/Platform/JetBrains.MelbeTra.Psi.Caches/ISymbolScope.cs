@@ -10,5 +10,8 @@ namespace JetBrains.MelbeTra.Psi.Caches
 
     /// <summary>The type element of the CLR name; null where the scope knows none.</summary>
     ITypeElement GetTypeElementByCLRName(IClrTypeName name);
+
+    /// <summary>The elements of the short name that the scope knows.</summary>
+    System.Collections.Generic.IEnumerable<IDeclaredElement> GetElementsByShortName(string shortName);
   }
 }

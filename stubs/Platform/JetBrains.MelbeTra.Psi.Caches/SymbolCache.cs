@@ -14,6 +14,7 @@ namespace JetBrains.MelbeTra.Psi.Caches
     {
       public object GetNamespace(string qualifiedName) => null;
       public ITypeElement GetTypeElementByCLRName(IClrTypeName name) => null;
+      public System.Collections.Generic.IEnumerable<IDeclaredElement> GetElementsByShortName(string shortName) => new IDeclaredElement[0];
     }
   }
 }

@@ -7,6 +7,14 @@ namespace JetBrains.MelbeTra.Psi
 {
   public static class DeclaredElementPresenter
   {
+    /// <summary>The keyword of the access rights (the language is not looked at).</summary>
+    public static string Format(PsiLanguageType language, AccessRights accessRights) =>
+      accessRights == AccessRights.NONE ? "" : accessRights.ToString().ToLowerInvariant().Replace('_', ' ');
+
+    /// <summary>The keyword of the parameter's kind: none for one passed by value (the language is not looked at).</summary>
+    public static string Format(PsiLanguageType language, ParameterKind kind) =>
+      kind == ParameterKind.REFERENCE ? "ref" : kind == ParameterKind.OUTPUT ? "out" : "";
+
     public static string Format(PsiLanguageType language, DeclaredElementPresenterStyle style, DeclaredElementInstance<IDeclaredElement> instance)
     {
       var element = instance.Element;

@@ -1,11 +1,13 @@
 // Stand-in for the change signature engine's factory of the types a new signature names that do not resolve (the engine
-// is not rebuilt): the solution and the unresolved types, whose resolution its view lets the user choose.
+// is not rebuilt): the solution and the unresolved types, whose resolution its view (the IDE's view registry shows it)
+// lets the user choose.
 using System.Collections.Generic;
+using JetBrains.Application.UI.UIAutomation;
 using JetBrains.ProjectModel;
 
 namespace JetBrains.MelbeTra.Refactorings.ChangeSignature.Impl
 {
-  public class UnresolvedTypeFactory
+  public class UnresolvedTypeFactory : IAutomation
   {
     public UnresolvedTypeFactory(ISolution solution, IEnumerable<UnresolvedDeclaredType> unresolvedTypes)
     {

@@ -33,5 +33,8 @@ namespace JetBrains.MelbeTra.Resources.Shell
     public System.Collections.Generic.IEnumerable<T> GetComponents<T>() => myContainer.GetComponents<T>();
 
     public JetBrains.Application.Threading.IShellLocks Locks => GetComponent<JetBrains.Application.Threading.IShellLocks>();
+
+    /// <summary>What runs the shell's work on its thread: the shell locks' threading.</summary>
+    public JetBrains.Application.Threading.IThreading Invocator => Locks;
   }
 }

@@ -5,6 +5,10 @@ namespace JetBrains.Util
   {
     public static bool IsNullOrEmpty(this string text) => string.IsNullOrEmpty(text);
 
+    /// <summary>The text with its first letter in upper case.</summary>
+    public static string Capitalize(this string text) =>
+      string.IsNullOrEmpty(text) ? text : char.ToUpperInvariant(text[0]) + text.Substring(1);
+
     /// <summary>The text's last character; throws for an empty text.</summary>
     public static char Last(string text) => text[text.Length - 1];
 

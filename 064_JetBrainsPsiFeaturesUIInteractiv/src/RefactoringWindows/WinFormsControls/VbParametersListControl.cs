@@ -5,7 +5,7 @@ using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraTreeList.Nodes;
 using JetBrains.Application.UI.Validation;
-using JetBrains.PsiFeatures.UIInteractive.Core.DevExpressTreeView;
+using JetBrains.Psi.Features.UI.DevExpressTreeView;
 using JetBrains.MelbeTra.Psi;
 using JetBrains.MelbeTra.Refactorings.ExtractMethod;
 using JetBrains.MelbeTra.Resources.Shell;

@@ -1,0 +1,9 @@
+// Stand-in for DevExpress's kinds of an editor's button (not served).
+namespace DevExpress.XtraEditors.Controls
+{
+  public enum ButtonPredefines
+  {
+    Combo,
+    Ellipsis
+  }
+}
