@@ -591,7 +591,7 @@ namespace zaldaNia.jalsaTro.UI.Input
       double weight = snapDelta != 0 ? 1 / (1 + Math.Abs(snapDelta)) : 1;
       bool horizontal = orientation == Orientation2.Horizontal;
       ResourceKey resourceKey = horizontal ? SnapLine.SnapLineEqualWidthKey : SnapLine.SnapLineEqualHeightKey;
-      args.AddSnapResult(new EqualSizeSnapResult(weight, snapDelta, new KeyFactory(finalSize, horizontal), allRectangles,
+      args.AddSnapResult(new EqualSizeSnapResult(weight, snapDelta, KeyFactory.Create(finalSize, horizontal), allRectangles,
         finalSize, orientation, resourceKey));
     }
 

@@ -52,8 +52,8 @@ namespace zaldaNia.jalsaTro.UI.Input {
 
             var snapLineExtension = context.SnapLineExtension;
 
-            var verticalGuide = KeyFactory.CreateKey(node, true);
-            var horizontalGuide = KeyFactory.CreateKey(node, false);
+            var verticalGuide = KeyFactory.Create(node, true);
+            var horizontalGuide = KeyFactory.Create(node, false);
 
             // These lines lie on the node's top and bottom edges and are tagged Center, with a
             // weight of 0.9, below the full weight of the center lines.
@@ -89,8 +89,8 @@ namespace zaldaNia.jalsaTro.UI.Input {
 
             var snapLineExtension = context.SnapLineExtension;
 
-            var verticalGuide = KeyFactory.CreateKey(node, true);
-            var horizontalGuide = KeyFactory.CreateKey(node, false);
+            var verticalGuide = KeyFactory.Create(node, true);
+            var horizontalGuide = KeyFactory.Create(node, false);
 
             // The Bottom alignment on the top edge lets a moved node's bottom rest against this
             // node's top, so they touch. The lines span the node extended by SnapLineExtension on
@@ -151,7 +151,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
         protected virtual SnapLine CreateCenterSnapLine([NotNull] SnapController context,
                                                         [NotNull] INode node, Orientation2 snapLineOrientation, PointD location) {
             // The tag is a hint of what to do with this snap line
-            var tag = KeyFactory.CreateKey(node, snapLineOrientation == Orientation2.Vertical);
+            var tag = KeyFactory.Create(node, snapLineOrientation == Orientation2.Vertical);
 
             return new NodeSnapLine(node, snapLineOrientation, Alignment.Center, SnapLine.SnapLineVariableLineKey, location, tag, 1);
         }
@@ -182,8 +182,8 @@ namespace zaldaNia.jalsaTro.UI.Input {
 
             var snapLineExtension = context.SnapLineExtension;
 
-            var verticalGuide = KeyFactory.CreateKey(node, true);
-            var horizontalGuide = KeyFactory.CreateKey(node, false);
+            var verticalGuide = KeyFactory.Create(node, true);
+            var horizontalGuide = KeyFactory.Create(node, false);
 
             // somewhat fixed snap lines
             args.AddFixedSegmentSnapLine(new NodeSnapLine(node, Orientation2.Horizontal, Alignment.Bottom,
@@ -217,8 +217,8 @@ namespace zaldaNia.jalsaTro.UI.Input {
 
             var snapLineExtension = context.SnapLineExtension;
 
-            var verticalGuide = KeyFactory.CreateKey(node, true);
-            var horizontalGuide = KeyFactory.CreateKey(node, false);
+            var verticalGuide = KeyFactory.Create(node, true);
+            var horizontalGuide = KeyFactory.Create(node, false);
 
             // Unlike the edge-distance case, a zero distance adds nothing here, because those
             // lines would duplicate the bound lines.

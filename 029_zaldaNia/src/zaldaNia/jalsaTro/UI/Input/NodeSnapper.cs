@@ -249,7 +249,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
                 if (snappedX && snappedY && ((gridSnapType & GridStyles.GridPoints) == GridStyles.GridPoints || (gridSnapType & GridStyles.Lines) == GridStyles.Lines)) {
                     var gridSnapPoint = new GridSnapPoint<INode>(gridConstraintProvider, pointInSuggestedLayout + distanceToGrid);
                     // The fixed weight of 1000 does not depend on distance.
-                    args.AddSnapResult(SnapResult.Create(finalLocation, 1000, node, gridSnapPoint, SnapState.SnappedXY));
+                    args.AddSnapResult(SnapResult.Create(finalLocation, 1000, node, gridSnapPoint, SnapTypes.SnappedXY));
                 } else if (snappedX && (gridSnapType & GridStyles.VerticalLines) == GridStyles.VerticalLines) {
                     // Add the vertical grid line
                     double minY = Math.Floor((node.Layout.Y - gridConstraintProvider.GridOrigin.Y) / gridConstraintProvider.VerticalGridWidth) * gridConstraintProvider.VerticalGridWidth + gridConstraintProvider.GridOrigin.Y;

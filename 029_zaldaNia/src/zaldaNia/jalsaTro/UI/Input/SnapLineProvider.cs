@@ -92,7 +92,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
     {
       double nodeToEdgeDistance = context.NodeToEdgeDistance;
       double edgeToEdgeDistance = context.EdgeToEdgeDistance;
-      object owner = KeyFactory.a(edge, false);
+      object owner = KeyFactory.Create(edge, false);
 
       // The snap point is the segment midpoint, taking Y from the end point, which within Epsilon
       // equals the start.
@@ -147,7 +147,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
       double edgeToEdgeDistance = context.EdgeToEdgeDistance;
       // The true flag keys vertical segments apart from horizontal ones of the same edge, which
       // use false.
-      object owner = KeyFactory.a(edge, true);
+      object owner = KeyFactory.Create(edge, true);
       PointD bendLocation = new PointD(
         segmentStart.X,
         (segmentEnd.Y + segmentStart.Y) * 0.5);

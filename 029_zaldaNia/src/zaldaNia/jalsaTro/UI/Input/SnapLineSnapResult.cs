@@ -4,6 +4,7 @@ namespace zaldaNia.jalsaTro.UI.Input
   using zaldaNia.Canvas.Drawing;
   using zaldaNia.Canvas.Geometry.Structs;
   using zaldaNia.Canvas.Input;
+  using zaldaNia.jalsaTro.UI.Model;
 
   /// <summary>
   /// Describes a suggested fixed distance to a snap line if applicable.
@@ -98,7 +99,7 @@ namespace zaldaNia.jalsaTro.UI.Input
       }
 
       // snap horizontal coordinate
-      if (SnapLine.Orientation == SnapLine.SnapOrientation.Horizontal) {
+      if (SnapLine.Orientation == Orientation2.Horizontal) {
         // A horizontal snap line fixes only Y. For example, with unsnapped Y 100 and Delta -5, the
         // snapped Y is 95 while X stays free.
         currentSnapState.SnapToY(unSappedCoordinates.Y + Delta);
@@ -108,8 +109,8 @@ namespace zaldaNia.jalsaTro.UI.Input
       // snap vertical coordinate
       currentSnapState.SnapToX(unSappedCoordinates.X + Delta);
       // Only the vertical branch sets the SnappedX flag explicitly after SnapToX; the horizontal
-      // branch relies on SnapToY alone, and HandlesSnapping checks these flags.
-      currentSnapState.SnapType |= SnapType.SnappedX;
+      // branch relies on SnapToY alone, and IsSnapped checks these flags.
+      currentSnapState.SnapType |= SnapTypes.SnappedX;
     }
 
     /// <summary>
@@ -119,13 +120,13 @@ namespace zaldaNia.jalsaTro.UI.Input
     /// <param name="unsnappedCoordinates">The original coordinates of the item before snapping.</param>
     /// <param name="finalSnapState">The result state of the snapping.</param>
     /// <returns>Returns true if this result would result in the given snapping instance.</returns>
-    public override bool HandlesSnapping(PointD unsnappedCoordinates, SnapState finalSnapState) {
+    public override bool IsSnapped(PointD unsnappedCoordinates, SnapState finalSnapState) {
       if (SnapLine == null){
         // Without a snap line this result can never be the one that produced a snap.
         return false;
       }
-      if (SnapLine.Orientation == SnapLine.SnapOrientation.Horizontal) {
-        if ((finalSnapState.SnapType & SnapType.SnappedY) == 0) {
+      if (SnapLine.Orientation == Orientation2.Horizontal) {
+        if ((finalSnapState.SnapType & SnapTypes.SnappedY) == 0) {
           return false;
         }
         // This is an exact floating-point comparison, so it matches only when the final Y was
@@ -133,7 +134,7 @@ namespace zaldaNia.jalsaTro.UI.Input
         return finalSnapState.Location.Y == unsnappedCoordinates.Y + Delta;
       }
       else {
-        if ((finalSnapState.SnapType & SnapType.SnappedX) == 0) {
+        if ((finalSnapState.SnapType & SnapTypes.SnappedX) == 0) {
           return false;
         }
         // This is an exact comparison of X against the unsnapped X plus Delta, the same sum that

@@ -23,6 +23,8 @@ namespace zaldaNia.jalsaTro.UI.Model
     private DefaultLabelStyleFactory defaultLabelStyleFactory;
     private readonly GroupingUninstaller groupingUninstaller = new GroupingUninstaller();
     private readonly FoldedEdgeStates foldedEdgeStates = new FoldedEdgeStates();
+    private readonly Input.INodeLayoutHandler nodeLayoutHandler = new Input.NodeSnapper();
+    private readonly Input.INodeReshapeHandler nodeReshapeHandler = new Input.NodeReshapeSnapper();
 
     private ServiceRegistry()
     {
@@ -157,6 +159,36 @@ namespace zaldaNia.jalsaTro.UI.Model
     public FoldedEdgeStates GetFoldingSupport()
     {
       return foldedEdgeStates;
+    }
+
+    /// <summary>The snap lines of a node that the snap controller collects.</summary>
+    public Input.IItemHandler o()
+    {
+      return Input.NodeSnapLineProvider.Instance;
+    }
+
+    /// <summary>The snap lines of an edge's segments that the snap controller collects.</summary>
+    public Input.IItemHandler ah()
+    {
+      return Input.SnapLineProvider.Instance;
+    }
+
+    /// <summary>The handler that snaps a node's layout while it is moved.</summary>
+    public Input.INodeLayoutHandler aa()
+    {
+      return nodeLayoutHandler;
+    }
+
+    /// <summary>The handler that snaps a node's layout while it is resized.</summary>
+    public Input.INodeReshapeHandler y()
+    {
+      return nodeReshapeHandler;
+    }
+
+    /// <summary>The locator of an edge's segments where bends are created.</summary>
+    public System.Func<IEdge, Input.IEdgeSegmentLocator> m()
+    {
+      return edge => new Input.EdgeBendCreator(edge);
     }
 
     /// <summary>Installs grouping on a graph that has no hierarchy of its nodes yet: a hierarchy
