@@ -9,6 +9,16 @@ namespace JetBrains.Application.UI.Options.OptionsDialog.SimpleOptions.ViewModel
       Caption = caption;
     }
 
+    /// <summary>A choice with the tooltip shown over it.</summary>
+    public RadioOptionPoint(object value, string text, string toolTip = null) : this(value, text)
+    {
+      ToolTip = toolTip;
+    }
+
+    public string ToolTip { get; }
+
+    public string Text => Caption;
+
     public object Value { get; }
 
     public string Caption { get; }

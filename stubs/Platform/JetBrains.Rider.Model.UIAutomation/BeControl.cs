@@ -5,5 +5,9 @@ namespace JetBrains.Rider.Model.UIAutomation
   {
     /// <summary>Whether it is bound to a protocol, so that its values reach the other side.</summary>
     public bool IsBound { get; set; }
+
+    public bool IsEnabled { get; set; } = true;
+
+    public bool IsVisible { get; set; } = true;
   }
 }

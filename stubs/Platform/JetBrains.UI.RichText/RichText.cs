@@ -28,6 +28,8 @@ namespace JetBrains.UI.RichText
     /// <summary>The style of the whole text; null for the default.</summary>
     public TextStyle Style { get; }
 
+    public string GetText() => Text;
+
     public int Length => myParts.Sum(part => part.Key?.Length ?? 0);
 
     /// <summary>Adds the text, in the style, at the end; gives this text.</summary>

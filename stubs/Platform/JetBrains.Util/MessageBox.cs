@@ -14,6 +14,15 @@ namespace JetBrains.Util
       return answer == null ? defaultYes : answer == JetBrains.Interop.WinApi.DialogBoxCommandId.IdYes;
     }
 
+    /// <summary>The question is written; the message box handler added last answers it, and with none it is taken as
+    /// cancelled. True when OK.</summary>
+    public static bool ShowOKCancel(string text, string caption)
+    {
+      System.Console.Error.WriteLine(caption + ": " + text);
+      return JetBrains.Util.MessageBoxHandlers.MessageBoxHandlersStack.TryAnswer(text, caption, JetBrains.Interop.WinApi.MessageBoxFlags.OKCancel) ==
+             JetBrains.Interop.WinApi.DialogBoxCommandId.IdOk;
+    }
+
     public static void ShowError(string text, string caption) => System.Console.Error.WriteLine(caption + ": " + text);
 
     public static void ShowError(string text) => System.Console.Error.WriteLine(text);
