@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using JetBrains.Annotations;
+using JetBrains.Application;
 using JetBrains.Application.DataContext;
 using JetBrains.Application.Threading;
 using JetBrains.Application.UI.Actions.ActionManager;
@@ -20,7 +21,7 @@ using JetBrains.MelbeTra.Feature.Services.LiveTemplates.Support;
 using JetBrains.MelbeTra.Feature.Services.LiveTemplates.Templates;
 using JetBrains.MelbeTra.LiveTemplates.FileTemplates;
 using JetBrains.MelbeTra.Feature.Services.LiveTemplates.Settings;
-using JetBrains.MelbeTra.Feature.Services.LiveTemplates.Scope.Filters;
+using JetBrains.MelbeTra.Intentions.Bulbs;
 using JetBrains.MelbeTra.Psi.Naming.Impl;
 using JetBrains.Util;
 using JetBrains.Util.Dotnet.TargetFrameworkIds;
@@ -32,6 +33,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.LiveTemplates
   /// File template manager that asks for the new file's name through EnterNameDialog and picks a
   /// template through TemplateChooserDialog.
   /// </summary>
+  [ShellComponent]
   public class FileTemplateManagerImpl : FileTemplatesManagerBase
   {
     [NotNull] private readonly EnterNameDialog myEnterNameDialog;

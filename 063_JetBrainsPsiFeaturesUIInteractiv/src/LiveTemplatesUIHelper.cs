@@ -14,6 +14,7 @@ using JetBrains.Application.UI.Components;
 using JetBrains.Application.UI.PopupLayout;
 using JetBrains.Application.UI.StdApplicationUI;
 using JetBrains.Application.UI.Tooltips;
+using JetBrains.Application.UI.WindowManagement;
 using JetBrains.Application.Threading;
 using JetBrains.Lifetimes;
 using JetBrains.ProjectModel;

@@ -5,8 +5,10 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Forms;
 using JetBrains.Annotations;
+using JetBrains.Application.Settings;
+using JetBrains.Application.StdApplicationUI;
 using JetBrains.Application.UI.Components;
-using JetBrains.Application.UI.CrossFramework;
+using JetBrains.Application.UI.Help;
 using JetBrains.Application.UI.UIAutomation;
 using JetBrains.DataFlow;
 using JetBrains.Diagnostics;
@@ -23,6 +25,7 @@ using JetBrains.UI.Extensions;
 using JetBrains.UI.StdApplicationUI;
 using JetBrains.UI.Utils;
 using JetBrains.Util.Logging;
+using JetBrains.Util.NetFX.Interop;
 
 namespace JetBrains.PsiFeatures.UIInteractive.LiveTemplates
 {
@@ -110,7 +113,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.LiveTemplates
     }
 
     [CanBeNull]
-    public Template ShowDialog(IUIApplicationSimple uiapp)
+    public Template ShowDialog(IUIApplication uiapp)
     {
       // Similar to modeless windows, modal windows also activate the last-activated-window when exiting,
       // which means that the main window will immediately go to the back again. Work around it by ensuring

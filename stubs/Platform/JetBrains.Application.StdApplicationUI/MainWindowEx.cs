@@ -10,6 +10,9 @@ namespace JetBrains.Application.StdApplicationUI
     /// <summary>The window that has the focus: the frame here.</summary>
     public static IWin32Window TryGetActiveWindow(this IMainWindow window) => window?.GetPrimaryWindow();
 
+    /// <summary>As TryGetActiveWindow, for a main window that is there.</summary>
+    public static IWin32Window GetActiveWindow(this IMainWindow window) => window.GetPrimaryWindow();
+
     extension(IMainWindow window)
     {
       /// <summary>The window that has the focus: the frame here.</summary>

@@ -16,6 +16,10 @@ namespace JetBrains.DataFlow
     public static void Advise_HasNew<T>(this Signal<T> signal, Lifetime lifetime, Action<PropertyChangedEventArgs<T>> handler) =>
       signal.Advise(lifetime, value => handler(new PropertyChangedEventArgs<T>(value)));
 
+    /// <summary>As above, for as long as the signal lives.</summary>
+    public static void Advise_HasNew<T>(this Signal<T> signal, Action<PropertyChangedEventArgs<T>> handler) =>
+      signal.Advise_HasNew(Lifetime.Eternal, handler);
+
     /// <summary>Calls the handler on each later change, each of which has a new value.</summary>
     public static void Advise_HasNew<T>(this Signal<T> signal, Lifetime lifetime, Action handler) =>
       signal.Advise(lifetime, value => handler());

@@ -21,6 +21,9 @@ namespace JetBrains.MelbeTra.Feature.Services.LiveTemplates.QuickLists
 
     public List<TemplateReference> TemplateReferences { get; } = new List<TemplateReference>();
 
+    /// <summary>The list of the templates, over the references.</summary>
+    public QuickList QuickList => new QuickList(TemplateReferences);
+
     public void SaveToStore(IContextBoundSettingsStore store) => myProvider.SaveQuickList(store, this);
 
     internal QuickListEx Clone()

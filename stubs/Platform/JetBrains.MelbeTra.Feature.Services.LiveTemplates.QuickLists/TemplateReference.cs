@@ -10,6 +10,11 @@ namespace JetBrains.MelbeTra.Feature.Services.LiveTemplates.QuickLists
       UID = uid;
     }
 
+    /// <summary>The reference to the template.</summary>
+    public TemplateReference(JetBrains.MelbeTra.Feature.Services.LiveTemplates.Templates.Template template) : this(template.UID)
+    {
+    }
+
     public Guid UID { get; }
   }
 }

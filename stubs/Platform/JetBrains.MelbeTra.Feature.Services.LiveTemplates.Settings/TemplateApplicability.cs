@@ -10,6 +10,8 @@ namespace JetBrains.MelbeTra.Feature.Services.LiveTemplates.Settings
     SurroundWith,
     InEditor,
     InLiveTemplatesWindow,
-    InLiveTemplatesTabView
+    InLiveTemplatesTabView,
+    LiveTemplates,
+    Surround
   }
 }

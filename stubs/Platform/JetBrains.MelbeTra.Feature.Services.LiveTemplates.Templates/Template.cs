@@ -1,5 +1,5 @@
 // Stand-in for the live templates engine's template (an engine, not rebuilt): its shortcut, description, text,
-// categories, the places it applies to and the points of its scope.
+// categories, the places it applies to, its context, its own properties and the points of its scope.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -42,6 +42,12 @@ namespace JetBrains.MelbeTra.Feature.Services.LiveTemplates.Templates
 
     public IList<string> Categories { get; } = new List<string>();
 
+    /// <summary>Where the template is offered; everywhere when null.</summary>
+    public JetBrains.MelbeTra.Feature.Services.LiveTemplates.Context.ITemplateContext Context { get; set; }
+
+    /// <summary>The template's own properties by name (those of a file template among them).</summary>
+    public IDictionary<string, string> Properties { get; } = new Dictionary<string, string>();
+
     public IEnumerable<ITemplateScopePoint> ScopePoints => myScopePoints;
 
     public void SetScopePoints(IEnumerable<ITemplateScopePoint> points)
@@ -58,6 +64,9 @@ namespace JetBrains.MelbeTra.Feature.Services.LiveTemplates.Templates
         clone.UID = UID;
       foreach (var category in Categories)
         clone.Categories.Add(category);
+      clone.Context = Context;
+      foreach (var property in Properties)
+        clone.Properties[property.Key] = property.Value;
       clone.SetScopePoints(myScopePoints);
       return clone;
     }

@@ -5,6 +5,7 @@ namespace JetBrains.MelbeTra.Feature.Services.Navigation.Goto.ProvidersAPI
   {
     SolutionOnly,
     SolutionAndLibraries,
-    Project
+    Project,
+    SOURCE_AND_REFERENCE_ASSEMBLIES
   }
 }

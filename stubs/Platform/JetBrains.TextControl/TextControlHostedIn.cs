@@ -6,6 +6,7 @@ namespace JetBrains.TextControl
     Default,
     CommentsRendering,
     EmbeddedControl,
-    WithinPanel
+    WithinPanel,
+    Dialog
   }
 }

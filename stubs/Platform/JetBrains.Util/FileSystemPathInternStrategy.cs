@@ -7,6 +7,7 @@ namespace JetBrains.Util
     INTERN,
     DontIntern,
     None,
-    GENERAL
+    GENERAL,
+    NonInterned
   }
 }

@@ -14,6 +14,9 @@ namespace JetBrains.UI.Extensions
       new System.Windows.Forms.Padding(Pixels(thickness.Left, dpi.DpiX), Pixels(thickness.Top, dpi.DpiY), Pixels(thickness.Right, dpi.DpiX),
         Pixels(thickness.Bottom, dpi.DpiY));
 
+    public static System.Drawing.Point ToWinFormsPointRounded(this Point point, DpiResolution dpi) =>
+      new System.Drawing.Point(Pixels(point.X, dpi.DpiX), Pixels(point.Y, dpi.DpiY));
+
     public static System.Drawing.Size ToWinFormsSize(this Size size, DpiResolution dpi) =>
       new System.Drawing.Size(Pixels(size.Width, dpi.DpiX), Pixels(size.Height, dpi.DpiY));
 

@@ -49,14 +49,17 @@ namespace JetBrains.PsiFeatures.UIInteractive.LiveTemplates.SrcView.TemplateEdit
       myList.MouseMove += OnListMouseMove;
       Controls.Add(myList);
       // The list is read again each time the panel is shown, so it follows the changes made while hidden.
-      controlIsVisible.Change.Advise(lifetime, visible =>
+      controlIsVisible?.Change.Advise(lifetime, visible =>
       {
         if (visible)
           Reload();
       });
-      // The list follows the changes of the stored templates while the panel lives.
-      StoredTemplatesProvider.Instance.Changed += Reload;
-      lifetime.OnTermination(() => StoredTemplatesProvider.Instance.Changed -= Reload);
+      // The list follows the changes of the stored templates while the panel lives, unless told not to.
+      if (parameters.ListenSettingsEvents)
+      {
+        StoredTemplatesProvider.Instance.Changed += Reload;
+        lifetime.OnTermination(() => StoredTemplatesProvider.Instance.Changed -= Reload);
+      }
       Reload();
     }
 
@@ -147,6 +150,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.LiveTemplates.SrcView.TemplateEdit
         foreach (var template in StoredTemplatesProvider.Instance.EnumerateTemplates(myStore)
           .Where(template => template.Applicability.Contains(myParams.Applicability))
           .Where(template => string.IsNullOrEmpty(myCategory) || template.Categories.Contains(myCategory))
+          .Where(template => myParams.RealScopePoints == null || template.ScopePoints.Any(point => myParams.RealScopePoints.Contains(point)))
           .OrderBy(template => template.Shortcut, StringComparer.OrdinalIgnoreCase))
           myList.Items.Add(new ListViewItem(new[] {template.Shortcut, template.Description}) {Tag = template});
         if (!myParams.UseQuicklist || myScopeCategoryUIProvider == null)
