@@ -248,13 +248,78 @@ namespace JetBrains.Psi.Features.UI.Tests
       Assert.That(told, Is.EqualTo(new[] { "action", "selection", "action", "scroll" }));
 
       // Popups dock to the focused node's row, placed in the tree's window.
-      var layouter = (JetBrains.UI.DockingLayouter) context.CreateLayouter(definition.Lifetime);
-      Assert.That(layouter.Anchor, Is.InstanceOf<JetBrains.UI.NestedAnchoringRect>());
+      var layouter = (JetBrains.UI.PopupLayout.Older.DockingLayouter) context.CreateLayouter(definition.Lifetime);
+      Assert.That(layouter.Anchor, Is.InstanceOf<JetBrains.UI.PopupLayout.Older.NestedAnchoringRect>());
       Assert.That(layouter.Dispositions.Select(d => d.Horizontal + "/" + d.Vertical), Is.EqualTo(new[] { "Right/VeryBottom", "Right/Top", "Left/Left" }));
 
       definition.Terminate();
       list.FocusedNode = nodes[2];
       Assert.That(told.Count, Is.EqualTo(4));
+    }
+
+    // The projects tree of a solution "Apps" of two projects, App and Tests, and its view's descriptor.
+    private static SolutionProjectsViewDescriptor ProjectsView(out SolutionProjectsModel.ProjectNode[] nodes)
+    {
+      var regular = new UnknownProjectProperties(new[] { Guid.NewGuid() }, null, null);
+      var solution = new SolutionElement(FileSystemPath.Parse("/src/Apps.sln"), null, null, null, null);
+      solution.Projects.Add(Project(regular, "/src/App/App.csproj"));
+      solution.Projects.Add(Project(regular, "/src/Tests/Tests.csproj"));
+      new JetBrains.Application.Threading.ShellLocks();
+      var model = new SolutionProjectsModel(solution);
+      var root = (SolutionProjectsModel.ProjectNode) model.RootsUnsorted.Single();
+      nodes = new[] { root }.Concat(root.ChildrenUnsorted.Cast<SolutionProjectsModel.ProjectNode>()).ToArray();
+      return new SolutionProjectsViewDescriptor(solution, new UIApplication(), model, null, new WindowsHookManager(), new ActionManager());
+    }
+
+    [Test]
+    public void ProjectsViewDescriptorShowsTheProjectsTreeAndFindsProjectsByAPartOfTheirName()
+    {
+      var descriptor = ProjectsView(out var nodes);
+      Assert.That(descriptor.Model.Roots, Is.EqualTo(new[] { nodes[0] }));
+      Assert.That(descriptor.QuickSearchSupported, Is.True);
+      Assert.That(descriptor.QuickSearchMatches(nodes[1], "aP"), Is.True);
+      Assert.That(descriptor.QuickSearchMatches(nodes[2], "app"), Is.False);
+      Assert.That(descriptor.QuickSearchMatches(new JetBrains.Application.UI.TreeModels.TreeModelNode(null, "App"), "App"), Is.False);
+
+      var item = new JetBrains.Application.UI.Controls.Utils.PresentableItem();
+      descriptor.Presenter.UpdateItem(nodes[0], item, JetBrains.Application.UI.Controls.TreeView.PresentationState.Normal);
+      Assert.That(item.RichText.Text, Is.EqualTo("Apps"));
+    }
+
+    [Test]
+    public void BrowserPanelShowsTheDescriptorsTreeAndGivesTheNodesSelected()
+    {
+      var descriptor = ProjectsView(out var nodes);
+      var resultLists = new JetBrains.IDE.ResultList.ResultListManager();
+      using (var panel = new TreeModelBrowserPanel(descriptor, new UIApplication(), null, resultLists, new WindowsHookManager()))
+      {
+        // The tree is made with the panel's window: the solution, its projects under it.
+        Assert.That(panel.TreeModelView, Is.Null);
+        Assert.That(panel.Handle, Is.Not.EqualTo(IntPtr.Zero));
+        var view = panel.TreeModelView;
+        Assert.That(view.Nodes.Cast<TreeModelViewNode>().Select(node => node.ToModel()), Is.EqualTo(new[] { nodes[0] }));
+        Assert.That(view.Nodes[0].Nodes.Cast<TreeModelViewNode>().Select(node => node.ToModel()), Is.EqualTo(new[] { nodes[1], nodes[2] }));
+        Assert.That(panel.GetCellPresentations(nodes[0]).Single().RichText.Text, Is.EqualTo("Apps"));
+
+        // Focused on a model node, which is then selected, the rules give it and its view node.
+        panel.FocusOn(nodes[2]);
+        var viewNode = (TreeModelViewNode) view.FocusedNode;
+        Assert.That(viewNode.ToModel(), Is.SameAs(nodes[2]));
+        Assert.That(viewNode.ParentNode.Expanded, Is.True);
+        view.Selection.Add(viewNode);
+        var context = new ActionManager().DataContexts.CreateWithDataRules(Lifetime.Eternal, ((IDataRuleProvider) panel).GetDataRules());
+        Assert.That(context.GetData(TreeModelBrowser.TREE_MODEL_NODES), Is.EqualTo(new[] { nodes[2] }));
+        Assert.That(context.GetData(TreeModelBrowserX.TREE_MODEL_VIEW_NODES), Is.EqualTo(new[] { viewNode }));
+        Assert.That(context.GetData(TreeModelBrowser.TREE_MODEL_DESCRIPTOR), Is.SameAs(descriptor));
+
+        // No project is a result to go to.
+        Assert.That(((JetBrains.Application.ResultList.IResultListHandler) panel).GoToNextLocation(Lifetime.Eternal, context, null), Is.Null);
+
+        // The descriptor's update shows its model again.
+        descriptor.Update(UpdateKind.CollectAndUpdate);
+        Assert.That(view.FocusedNode, Is.Null);
+        Assert.That(view.Nodes.Cast<TreeModelViewNode>().Single().ToModel(), Is.SameAs(nodes[0]));
+      }
     }
 
     [Test]

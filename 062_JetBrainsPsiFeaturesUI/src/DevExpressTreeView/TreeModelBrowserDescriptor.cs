@@ -5,7 +5,7 @@ namespace JetBrains.Psi.Features.UI.DevExpressTreeView
   using JetBrains.Application.Interop.NativeHook;
   using JetBrains.IDE.TreeBrowser;
   using JetBrains.ProjectModel;
-  using JetBrains.TreeModels;
+  using JetBrains.Application.UI.TreeModels;
   using JetBrains.Application.UI.Components;
   using JetBrains.Application.UI.Tooltips;
   using JetBrains.UI.TreeView;

@@ -8,6 +8,7 @@ using JetBrains.Application.UI.Actions.ActionManager;
 using JetBrains.Annotations;
 using JetBrains.Application;
 using JetBrains.Application.DataContext;
+using JetBrains.Application.Threading;
 using JetBrains.Application.Interop.NativeHook;
 using JetBrains.Application.UI.CrossFramework;
 using JetBrains.Application.UI.TreeModels;
@@ -492,7 +493,7 @@ namespace JetBrains.Psi.Features.UI.DevExpressTreeView
     public IPresentableItem[] GetCellPresentations(TreeModelNode treeModelNode)
     {
       var presentableItem = new PresentableItem();
-      myTreeView.Presenter.UpdateItem(treeModelNode, presentableItem, new PresentationState { Expanded = true, Selected = false, Focused = false });
+      myTreeView.Presenter.UpdateItem(treeModelNode, presentableItem, PresentationState.Normal);
       return new IPresentableItem[] { presentableItem };
     }
   }

@@ -9,7 +9,7 @@ namespace JetBrains.Psi.Features.UI.SolutionTree
   using JetBrains.ProjectModel;
   using JetBrains.ProjectModel.Resources;
   using JetBrains.MelbeTra.Resources.Shell;
-  using JetBrains.TreeModels;
+  using JetBrains.Application.UI.TreeModels;
   using JetBrains.Application.UI.Components;
   using JetBrains.Application.UI.Tooltips;
   using JetBrains.UI.TreeView;

@@ -1,5 +1,6 @@
 // Stand-in for DevExpress's node of a tree list (not served): its place among its parent's nodes, its child nodes,
-// whether it is expanded and shown, its images' indices and tag, its cells' values.
+// whether it is expanded and shown, its images' indices and tag, its cells' values; its siblings and first and last
+// child; whether the tree list's selection holds it.
 namespace DevExpress.XtraTreeList.Nodes
 {
   public class TreeListNode
@@ -24,6 +25,24 @@ namespace DevExpress.XtraTreeList.Nodes
     public TreeListNodes Nodes { get; }
 
     public virtual bool Expanded { get; set; }
+
+    public TreeListNode FirstNode => Nodes.FirstNode;
+
+    public TreeListNode LastNode => Nodes.Count > 0 ? Nodes[Nodes.Count - 1] : null;
+
+    /// <summary>The node after it among its parent's nodes; null for the last.</summary>
+    public TreeListNode NextNode => Sibling(1);
+
+    /// <summary>The node before it among its parent's nodes; null for the first.</summary>
+    public TreeListNode PrevNode => Sibling(-1);
+
+    private TreeListNode Sibling(int offset)
+    {
+      var index = myOwner == null ? -1 : myOwner.IndexOf(this);
+      return index < 0 || index + offset < 0 || index + offset >= myOwner.Count ? null : myOwner[index + offset];
+    }
+
+    public bool Selected => TreeList != null && System.Linq.Enumerable.Contains(System.Linq.Enumerable.Cast<TreeListNode>(TreeList.Selection), this);
 
     /// <summary>Whether the node shows an expand button: it has child nodes, or is said to have them.</summary>
     public bool HasChildren

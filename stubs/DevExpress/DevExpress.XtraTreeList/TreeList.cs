@@ -107,8 +107,38 @@ namespace DevExpress.XtraTreeList
       return node;
     }
 
+    /// <summary>Drops every node, the focus and the selection with them.</summary>
+    public void ClearNodes()
+    {
+      FocusedNode = null;
+      Selection.Clear();
+      Nodes.Clear();
+      LayoutChanged();
+    }
+
     /// <summary>Makes a node of the owner's list.</summary>
     protected virtual TreeListNode CreateNode(int nodeId, TreeListNodes owner) => new TreeListNode(nodeId, owner);
+
+    /// <summary>Expands every node.</summary>
+    public void ExpandAll()
+    {
+      foreach (TreeListNode node in Nodes)
+        node.ExpandAll();
+    }
+
+    /// <summary>Collapses every node.</summary>
+    public void CollapseAll()
+    {
+      void Collapse(TreeListNodes nodes)
+      {
+        foreach (TreeListNode node in nodes)
+        {
+          node.Expanded = false;
+          Collapse(node.Nodes);
+        }
+      }
+      Collapse(Nodes);
+    }
 
     /// <summary>The columns; each cell of a row is a node's value in a column.</summary>
     public Columns.TreeListColumnCollection Columns { get; } = new Columns.TreeListColumnCollection();

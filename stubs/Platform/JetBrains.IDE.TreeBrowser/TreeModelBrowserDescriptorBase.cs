@@ -1,5 +1,6 @@
 // Stand-in for the platform's descriptor of a tree browser: the model it shows and how, its actions, its navigation and
-// its preview; it lives until its lifetime definition is ended; an update tells its views to show it again.
+// its preview; it lives until its lifetime definition is ended; an update tells its views to show it again. It controls
+// the older views of a tree model too.
 using System;
 using JetBrains.Application.UI.Controls.TreeView;
 using JetBrains.Application.UI.Controls.Utils;
@@ -11,7 +12,7 @@ using JetBrains.UI.PreviewControls.EventsBased;
 
 namespace JetBrains.IDE.TreeBrowser
 {
-  public abstract class TreeModelBrowserDescriptorBase
+  public abstract class TreeModelBrowserDescriptorBase : JetBrains.UI.TreeView.ITreeViewController
   {
     protected readonly ISolution mySolution;
     protected readonly Lifetime myLifetime;
@@ -22,7 +23,24 @@ namespace JetBrains.IDE.TreeBrowser
       myLifetime = LifetimeDefinition.Lifetime;
     }
 
+    /// <summary>A descriptor whose views are of the UI application.</summary>
+    protected TreeModelBrowserDescriptorBase(ISolution solution, JetBrains.Application.UI.Components.IUIApplication environment) : this(solution)
+    {
+      Environment = environment;
+    }
+
+    public JetBrains.Application.UI.Components.IUIApplication Environment { get; }
+
     public LifetimeDefinition LifetimeDefinition { get; } = new LifetimeDefinition();
+
+    /// <summary>Whether its views' actions run under the reentrancy guard.</summary>
+    public virtual bool GuardActions => false;
+
+    /// <summary>Whether the value is a result that the next and previous result go to: one that can be navigated to.</summary>
+    public virtual bool AcceptOccurrence(object value) => value is INavigatable;
+
+    /// <summary>Whether the node matches the quick search's text (the older views' quick search).</summary>
+    public virtual bool QuickSearchMatches(TreeModelNode modelNode, string quickSearchText) => false;
 
     public virtual ISolution Solution => mySolution;
 
@@ -67,6 +85,11 @@ namespace JetBrains.IDE.TreeBrowser
 
     /// <summary>Navigates to a node's value that can be navigated to.</summary>
     public virtual bool Navigate(TreeModelNode node, PopupWindowContextSource windowContext, bool transferFocus,
+      TabOptions options = TabOptions.Default) =>
+      node.DataValue is INavigatable navigatable && navigatable.Navigate(mySolution, windowContext, transferFocus, options);
+
+    /// <summary>Navigates to a node's value of the older tree models, as to one of the newer.</summary>
+    public virtual bool Navigate(JetBrains.TreeModels.TreeModelNode node, PopupWindowContextSource windowContext, bool transferFocus,
       TabOptions options = TabOptions.Default) =>
       node.DataValue is INavigatable navigatable && navigatable.Navigate(mySolution, windowContext, transferFocus, options);
 

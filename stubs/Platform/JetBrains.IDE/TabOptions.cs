@@ -12,6 +12,8 @@ namespace JetBrains.IDE
     UsePreviewTab = 8,
     SelectNewOrExisting = 16,
     PreviewIfPossible = 32,
-    PreviewTab = 64
+    PreviewTab = 64,
+    /// <summary>A tab that is not a preview stays one.</summary>
+    KeepNotPreview = 128
   }
 }

@@ -5,5 +5,7 @@ namespace JetBrains.TreeModels
   {
     /// <summary>The root nodes, in the order they are put in.</summary>
     public FakeBindableList<TreeModelNode> RootsUnsorted { get; } = new FakeBindableList<TreeModelNode>();
+
+    public override System.Collections.Generic.IEnumerable<TreeModelNode> Roots => RootsUnsorted;
   }
 }

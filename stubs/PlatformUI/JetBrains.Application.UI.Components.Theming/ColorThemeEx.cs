@@ -1,5 +1,5 @@
 // Stand-in for the platform's named colours of a color theme (the theme keeps them by the colours' names): set, and read
-// (a colour the theme doesn't set has its light colour).
+// (a colour the theme doesn't set has its light colour); a blend of two of them.
 namespace JetBrains.Application.UI.Components.Theming
 {
   public static class ColorThemeEx
@@ -8,6 +8,14 @@ namespace JetBrains.Application.UI.Components.Theming
 
     public static System.Drawing.Color GetGDIColor(this ColorTheme theme, ThemeColor color) =>
       theme.Colors.TryGetValue(color.Name, out var value) ? value : color.LightColor;
+
+    /// <summary>The first colour blended into the second: the first's weight is the ratio, the second's the rest.</summary>
+    public static System.Drawing.Color GetGDIColorBlended(this ColorTheme theme, ThemeColor first, ThemeColor second, double ratio)
+    {
+      System.Drawing.Color a = theme.GetGDIColor(first), b = theme.GetGDIColor(second);
+      int Blend(int x, int y) => (int) System.Math.Round(x * ratio + y * (1 - ratio));
+      return System.Drawing.Color.FromArgb(Blend(a.A, b.A), Blend(a.R, b.R), Blend(a.G, b.G), Blend(a.B, b.B));
+    }
 
     /// <summary>Puts a brush of each colour that the theme sets into the resources, under its colour's brush key.</summary>
     public static void PopulateResourceDictionary(this ColorTheme theme, System.Windows.ResourceDictionary resources)

@@ -21,6 +21,8 @@ namespace JetBrains.Application.UI.Components.Theming
     public static readonly ThemeColor ToolbarForeground = new ThemeColor("ToolbarForeground", System.Drawing.SystemColors.ControlText);
     public static readonly ThemeColor ToolbarBorder = new ThemeColor("ToolbarBorder", System.Drawing.SystemColors.ControlDark);
     public static readonly ThemeColor StatusBarForeground = new ThemeColor("StatusBarForeground", System.Drawing.SystemColors.HighlightText);
+    public static readonly ThemeColor ToolWindowTreeBackground = new ThemeColor("ToolWindowTreeBackground", System.Drawing.SystemColors.Window);
+    public static readonly ThemeColor ToolWindowTreeForeground = new ThemeColor("ToolWindowTreeForeground", System.Drawing.SystemColors.WindowText);
 
     public ThemeColor(string name, System.Drawing.Color lightColor)
     {

@@ -1,5 +1,6 @@
 // Stand-in for the stack trace explorer's session over the text control of a stack trace (an engine, not rebuilt: its
-// frames are not parsed or linked here): its text control and the view that holds it; it is a list of results.
+// frames are not parsed or linked here): its text control and the view that holds it; it is a list of results, with no
+// next or previous one, as no frame is found.
 using System.Windows;
 using JetBrains.Application.Interop.NativeHook;
 using JetBrains.Application.ResultList;
@@ -28,5 +29,11 @@ namespace JetBrains.MelbeTra.Feature.Services.StackTraces.StackTrace
     public ITextControl TextControl { get; }
 
     public UIElement Parent { get; }
+
+    public System.Action GoToNextLocation(Lifetime lifetimeExec, JetBrains.Application.DataContext.IDataContext context,
+      JetBrains.Application.UI.Actions.ActionPresentation presentation) => null;
+
+    public System.Action GoToPrevLocation(Lifetime lifetimeExec, JetBrains.Application.DataContext.IDataContext context,
+      JetBrains.Application.UI.Actions.ActionPresentation presentation) => null;
   }
 }

@@ -4,7 +4,7 @@ using System.Windows;
 using JetBrains.DataFlow;
 using JetBrains.Lifetimes;
 
-namespace JetBrains.UI
+namespace JetBrains.UI.PopupLayout.Older
 {
   public class AnchoringRect
   {

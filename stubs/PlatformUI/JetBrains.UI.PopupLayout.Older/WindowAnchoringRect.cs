@@ -5,13 +5,13 @@ using JetBrains.Application.Interop.NativeHook;
 using JetBrains.DataFlow;
 using JetBrains.Lifetimes;
 
-namespace JetBrains.UI
+namespace JetBrains.UI.PopupLayout.Older
 {
   public class WindowAnchoringRect : AnchoringRect
   {
     public WindowAnchoringRect(Lifetime lifetime, IWin32Window window, IWindowsHookManager hookman) : base(lifetime)
     {
-      new Application.UI.PopupLayout.WindowAnchoringRect(lifetime, window, hookman).Rectangle.FlowInto(lifetime, Rectangle);
+      new global::JetBrains.Application.UI.PopupLayout.WindowAnchoringRect(lifetime, window, hookman).Rectangle.FlowInto(lifetime, Rectangle);
     }
   }
 }

@@ -3,7 +3,7 @@
 using System.Windows;
 using JetBrains.Lifetimes;
 
-namespace JetBrains.UI
+namespace JetBrains.UI.PopupLayout.Older
 {
   public class NestedAnchoringRect : AnchoringRect
   {

@@ -1,5 +1,5 @@
 // Stand-in for the platform's older anchoring of a popup to its anchor, both ways.
-namespace JetBrains.UI
+namespace JetBrains.UI.PopupLayout.Older
 {
   public class Anchoring2D
   {

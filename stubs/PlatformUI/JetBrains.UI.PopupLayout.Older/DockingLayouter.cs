@@ -3,7 +3,7 @@
 using JetBrains.Application.UI.PopupLayout;
 using JetBrains.Lifetimes;
 
-namespace JetBrains.UI
+namespace JetBrains.UI.PopupLayout.Older
 {
   public class DockingLayouter : IPopupLayouter
   {
