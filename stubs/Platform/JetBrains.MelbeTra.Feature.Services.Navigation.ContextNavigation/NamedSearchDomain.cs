@@ -14,5 +14,8 @@ namespace JetBrains.MelbeTra.Feature.Services.Navigation.ContextNavigation
     public string PresentableName { get; }
 
     public ISearchDomain SearchDomain { get; }
+
+    /// <summary>The name with its shortcut marked as the IDE's UI models mark it (an underscore).</summary>
+    public string PresentableNameWithBeControlAccelerators => PresentableName?.Replace('&', '_');
   }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the platform's presenter of a tree browser's nodes, with the presentation of project model elements
-// (their names) and the styles of nodes' texts.
+// (their names), of declared elements' handles that no handler takes, adorners told after each value, and the styles of
+// nodes' texts.
 using JetBrains.Application.UI.Controls.TreeView;
 using JetBrains.Application.UI.Controls.Utils;
 using JetBrains.Application.UI.TreeModels;
@@ -19,6 +20,32 @@ namespace JetBrains.MelbeTra.Feature.Services.Tree
 
     /// <summary>The style of a node's text that stands out.</summary>
     public static readonly TextStyle BoldTextStyle = new TextStyle(JetFontStyles.Bold);
+
+    public bool PostfixTypeQualification { get; set; }
+
+    public bool PostfixMemberQualification { get; set; }
+
+    public bool DrawElementExtensions { get; set; }
+
+    /// <summary>Told after each value is presented, to adorn the item.</summary>
+    public event PresentationCallback<TreeModelNode, IPresentableItem> PresentAdorements;
+
+    /// <summary>Presents the value by the handler of its type; a declared element's handle that none takes by its name
+    /// (after its container's, or followed by it where postfixed, when the handle asks to be qualified) and its icon.
+    /// Then the adorners adorn the item.</summary>
+    public new void UpdateItem(object value, TreeModelNode node, IPresentableItem item, PresentationState state)
+    {
+      if (!PresentObject(value, item, node, state) && value is IDeclaredElementEnvoy envoy && envoy.GetValidDeclaredElement() is { } element)
+      {
+        var text = element.ShortName;
+        var container = (element as ITypeMember)?.ContainingType;
+        if (envoy is PresentableDeclaredElementEnvoy { Qualify: true } && container != null)
+          text = PostfixMemberQualification ? text + " in " + container.ShortName : container.ShortName + "." + text;
+        item.RichText = new RichText(text);
+        item.Images.Add(new JetBrains.UI.Icons.IconId(element is ITypeElement ? nameof(ITypeElement) : nameof(IDeclaredElement)));
+      }
+      PresentAdorements?.Invoke(value, item, node, state);
+    }
 
     protected void PresentProjectItemEnvoy(ProjectModelElementEnvoy envoy, IPresentableItem item, TreeModelNode modelNode,
       PresentationState state) =>

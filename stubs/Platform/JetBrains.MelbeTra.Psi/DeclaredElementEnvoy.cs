@@ -5,11 +5,14 @@ namespace JetBrains.MelbeTra.Psi
   {
     private readonly T myElement;
 
-    /// <summary>The substitution, if any, is for reading only.</summary>
+    /// <summary>The substitution, if any, is kept for reading only.</summary>
     public DeclaredElementEnvoy(T element, object substitution)
     {
       myElement = element;
+      Substitution = substitution;
     }
+
+    public object Substitution { get; }
 
     /// <summary>Null once the element is no longer valid.</summary>
     public T GetValidDeclaredElement() => myElement != null && myElement.IsValid() ? myElement : null;

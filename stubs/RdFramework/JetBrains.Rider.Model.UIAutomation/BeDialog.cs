@@ -1,5 +1,5 @@
 // Stand-in for the IDE's model of a dialog (the IDE's UI, not rebuilt): its content, title, modality, caption buttons,
-// help topic, the id and way its layout is kept, and its result.
+// help topic, the id and way its layout is kept, its size and scroll bars, its buttons, and its result.
 using JetBrains.Collections.Viewable;
 
 namespace JetBrains.Rider.Model.UIAutomation
@@ -32,5 +32,11 @@ namespace JetBrains.Rider.Model.UIAutomation
     public IViewableProperty<string> ControlId { get; } = new ViewableProperty<string>();
 
     public IViewableProperty<DialogResult> Result { get; } = new ViewableProperty<DialogResult>();
+
+    public BeControlSize Size { get; set; }
+
+    public BeScrollbarPolicy ScrollbarPolicy { get; set; }
+
+    public System.Collections.Generic.List<BeDialogButton> Buttons { get; } = new System.Collections.Generic.List<BeDialogButton>();
   }
 }

@@ -12,5 +12,8 @@ namespace JetBrains.Rider.Model.UIAutomation
     public bool AllowHorizontalScrollbars { get; }
 
     public bool AllowVerticalScrollbars { get; }
+
+    /// <summary>The policy of the flags: 1 allows the horizontal scroll bar, 2 the vertical one.</summary>
+    public static explicit operator BeScrollbarPolicy(int flags) => new BeScrollbarPolicy((flags & 1) != 0, (flags & 2) != 0);
   }
 }

@@ -64,6 +64,33 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Navigation.Features.FindU
             myOccurrenceStyles = occurrenceStyles;
         }
 
+        /// <summary>Asks the user for the scope in the scope selector dialog: the domain chosen, or null when cancelled.</summary>
+        public override ISearchDomain SelectScope(ISearchDomainContext searchDomainContext)
+        {
+            using var definition = Lifetime.Define(myLifetime);
+            var model = new DialogModel<ScopeSelectorModel>(definition.Lifetime, ScopeSelectorModel.FromSearchDomainContext(definition.Lifetime, searchDomainContext));
+            myDialogHost.Show(GetScopeSelectorDialog(definition.Lifetime, model));
+            return model.Result.Value != DialogResult.Cancel ? model.DataModel.SelectedSearchDomain.Value : null;
+        }
+
+        /// <summary>Asks the user in the search properties dialog which of the elements to search, for what and where.</summary>
+        public override bool SelectSearch(IDataContext dataContext, ICollection<DeclaredElementInstance> instances, ISearchDomainContext searchDomainContext,
+            out List<DeclaredElementInstance> elements, out SearchPattern pattern, out ISearchDomain domain)
+        {
+            using var definition = Lifetime.Define(myLifetime);
+            var lifetime = definition.Lifetime;
+            var model = new DialogModel<AdvancedSearchPropertiesModel>(lifetime, new AdvancedSearchPropertiesModel(lifetime,
+                ScopeSelectorModel.FromSearchDomainContext(lifetime, searchDomainContext),
+                SearchFlagsCollectionModel.FromInstances(lifetime, mySettingsStore, dataContext, instances),
+                DeclaredElementSelectorModel.FromInstances(lifetime, instances)));
+            myDialogHost.Show(GetAdvancedSearchPropertiesDialog(lifetime, model));
+            var found = model.Result.Value != DialogResult.Cancel;
+            elements = found ? GetSearchElements(model.DataModel) : null;
+            pattern = found ? GetSearchPattern(model.DataModel) : default;
+            domain = found ? model.DataModel.ScopeSelectorModel.SelectedSearchDomain.Value : null;
+            return found;
+        }
+
         /// <summary>
         /// Combines the patterns of all flags that are both enabled and checked with bitwise OR. If
         /// no flag qualifies, the result is the default pattern.
@@ -156,7 +183,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Navigation.Features.FindU
                 PresentationCallback<TreeModelNode, IPresentableItem> presentAdorements = (value, item, element, state) =>
                 {
                     if (model.OriginalCandidates.Any(e => Equals(value, e)))
-                        item.RichText.SetStyle(FontStyle.Bold);
+                        item.RichText.SetStyle(System.Drawing.FontStyle.Bold);
                 };
                 // The handler is removed when the lifetime ends, so the presenter does not keep
                 // calling into this dialog after it closes.
@@ -320,7 +347,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Navigation.Features.FindU
                     // The compilation context is read here on the calling thread and restored
                     // inside the worker with GetOrCreate. Without that, resolving super members on
                     // the worker thread would run without the caller's context.
-                    IModuleReferenceResolveContext context = CompilationContextCookie.GetContext();
+                    IModuleReferenceResolveContext context = (IModuleReferenceResolveContext) CompilationContextCookie.GetContext();
                     ITaskExecutor executor = Shell.Instance.GetComponent<UITaskExecutor>().FreeThreaded;
                     executor.ExecuteTask("Analyzing targets", TaskCancelable.Yes, progressIndicator =>
                     {

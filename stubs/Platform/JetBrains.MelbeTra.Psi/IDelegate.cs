@@ -1,0 +1,7 @@
+// Stand-in for the language engine's delegate type.
+namespace JetBrains.MelbeTra.Psi
+{
+  public interface IDelegate : ITypeElement
+  {
+  }
+}

@@ -1,0 +1,135 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using JetBrains.Application;
+using JetBrains.Application.Catalogs;
+using JetBrains.Application.Components;
+using JetBrains.Application.Settings;
+using JetBrains.Application.UI.Components.Theming;
+using JetBrains.IDE.UI;
+using JetBrains.Lifetimes;
+using JetBrains.MelbeTra.Feature.Services.Navigation.ContextNavigation;
+using JetBrains.MelbeTra.Feature.Services.Presentation;
+using JetBrains.MelbeTra.Features.Navigation.Features.FindUsagesAdvanced;
+using JetBrains.MelbeTra.Psi;
+using JetBrains.MelbeTra.Psi.Search;
+using JetBrains.Metadata.Reader.API;
+using JetBrains.Metadata.Reader.Impl;
+using JetBrains.PsiFeatures.UIInteractive.Features.Navigation.Features.FindUsagesAdvanced;
+using JetBrains.Rider.Model.UIAutomation;
+using JetBrains.UI.Icons;
+using JetBrains.Util;
+using NUnit.Framework;
+
+namespace JetBrains.PsiFeatures.UIInteractive.Features.Tests
+{
+  public class AdvancedSearchingHostTests
+  {
+    /// <summary>The IDE's frontend: it shows a dialog's model, the user ticks the flags named and chooses the scope, then
+    /// presses the button named.</summary>
+    private sealed class Frontend : IDialogHost, IIconHost
+    {
+      public string[] Tick = new string[0];
+      public string Scope;
+      public string Press;
+      public BeDialog Shown;
+
+      public JetBrains.Rider.Model.Icon Transform(IconId iconId) => new JetBrains.Rider.Model.Icon();
+
+      public void Show(BeDialog dialog)
+      {
+        Shown = dialog;
+        var controls = Controls(dialog.Content).ToList();
+        foreach (var checkBox in controls.OfType<BeCheckbox>().Where(c => Tick.Contains(c.Label.Text.Value)))
+          checkBox.Checked.Value = true;
+        var scopes = controls.OfType<BeRadioGroup>().Single();
+        scopes.SelectedIndex.Value = scopes.Options.IndexOf(Scope);
+        var button = dialog.Buttons.Single(b => b.Text == Press);
+        button.Action();
+        dialog.Result.Value = button.Result;
+      }
+
+      private static IEnumerable<BeControl> Controls(BeControl control)
+      {
+        yield return control;
+        var children = control switch
+        {
+          BeGrid grid => grid.Elements.Select(e => e.Control),
+          BeScrollablePanel panel => new[] {panel.Content},
+          BeBorder border => new[] {border.Content.Value},
+          _ => new BeControl[0]
+        };
+        foreach (var child in children.SelectMany(Controls))
+          yield return child;
+      }
+    }
+
+    private sealed class Domain : ISearchDomain
+    {
+    }
+
+    private sealed class Context : ISearchDomainContext
+    {
+      public readonly NamedSearchDomain Solution = new NamedSearchDomain("Solution", new Domain());
+      public readonly NamedSearchDomain Project = new NamedSearchDomain("Project", new Domain());
+      public NamedSearchDomain GetDefaultDomain(bool includeLibraries) => Solution;
+      public NamedSearchDomain[] GetUserSelectableVariants(bool includeLibraries) => new[] {Solution, Project};
+    }
+
+    private sealed class Class : IClass, ITypeElementWithMembers
+    {
+      public ClrTypeName Name { get; } = new ClrTypeName("App.Widget");
+      public List<ITypeMember> Members { get; } = new List<ITypeMember>();
+      public string ShortName => "Widget";
+      public bool IsSealed => false;
+      public IClrTypeName GetClrName() => Name;
+      public IList<ITypeMember> GetMembers() => Members;
+      public IList<ITypeElement> GetSuperTypeElements() => new ITypeElement[0];
+    }
+
+    private sealed class Method : IMethod
+    {
+      public Method(Class type) => ContainingType = type;
+      public string ShortName => "Draw";
+      public ITypeElement ContainingType { get; }
+      public IType ReturnType => null;
+    }
+
+    /// <summary>Find usages' advanced search asks the shell's host: for a class it offers usages, members' usages, derived
+    /// types, textual and late-bound occurrences as the settings have them; the flags ticked and the scope chosen make the
+    /// search, and the flags are kept in the settings.</summary>
+    [Test]
+    public void TheSearchPropertiesDialogMakesTheSearchOfTheFlagsAndScopeChosen()
+    {
+      using var lifetime = new LifetimeDefinition();
+      var folder = Path.Combine(Path.GetTempPath(), "027-shell-" + Path.GetRandomFileName());
+      Directory.CreateDirectory(folder);
+      lifetime.Lifetime.OnTermination(() => Directory.Delete(folder, true));
+      var assembly = typeof(InteractiveAdvancedSearchingHost).Assembly.Location;
+      File.Copy(assembly, Path.Combine(folder, Path.GetFileName(assembly)));
+      var settings = new SettingsStore();
+      var frontend = new Frontend {Tick = new[] {"_Derived types"}, Scope = "Project", Press = "Find"};
+      var shell = new ComponentContainer(lifetime.Lifetime, "Shell")
+        .RegisterCatalog<ShellComponentAttribute>(new ShellPartCatalogSet(ComponentCatalog.Create(FileSystemPath.Parse(folder), null, typeof(IResourcesUIZone))))
+        .Register(settings).Register(frontend).Register(new LightTheming()).Register(new OccurrenceStyles());
+      var type = new Class();
+      type.Members.Add(new Method(type));
+      var context = new Context();
+
+      var host = shell.GetComponents<IAdvancedSearchingHost>().Single();
+      var found = ((StubAdvancedSearchingHost) host).SelectSearch(null, new[] {new DeclaredElementInstance(type)}, context,
+        out var elements, out var pattern, out var domain);
+
+      Assert.That(found, Is.True);
+      Assert.That(frontend.Shown.Title, Is.EqualTo("Search Properties"));
+      Assert.That(elements.Single().Element, Is.SameAs(type));
+      Assert.That(pattern, Is.EqualTo((SearchPattern) 3), "usages (on by default) and derived types");
+      Assert.That(domain, Is.SameAs(context.Project.SearchDomain));
+      Assert.That(settings.GetValue((SearchSettings s) => s.SearchDerivedTypes), Is.True);
+
+      frontend.Press = "Cancel";
+      Assert.That(host.SelectScope(context), Is.Null);
+      Assert.That(frontend.Shown.Content, Is.InstanceOf<BeGrid>());
+    }
+  }
+}
