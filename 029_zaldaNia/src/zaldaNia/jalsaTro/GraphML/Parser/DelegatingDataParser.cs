@@ -76,7 +76,7 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
       set { deserializerTargetType = value; }
     }
 
-    protected override TValue ParseDataCore(GraphMLParserContext context, System.Xml.Linq.XObject node)
+    protected override TValue ParseDataCore(IParseContext context, System.Xml.Linq.XObject node)
     {
       // A data element with no usable child is deserialized as empty text instead of null.
       XObject deserializationXmlNode = GetDeserializationXmlNode(context, node) ?? new XText(string.Empty);
@@ -109,7 +109,7 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
     /// on whether parent elements or child elements should be used for deserialization.
     /// </summary>
     [CanBeNull]
-    protected virtual XObject GetDeserializationXmlNode([NotNull] GraphMLParserContext context, [NotNull] XObject node)
+    protected virtual XObject GetDeserializationXmlNode([NotNull] IParseContext context, [NotNull] XObject node)
     {
       // Hands over the data element itself, which suits values written as attributes or mixed
       // content.

@@ -20,7 +20,7 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
     /// <summary>
     /// Creates the node from the provided properties (grouping information, layout, style, tag, and labels).
     /// </summary>
-    public virtual INode CreateNode(GraphMLParserContext context)
+    public virtual INode CreateNode(IParseContext context)
     {
       IGraph graph = context.Graph;
       IGroupingSupport groupingSupport = LookupExtensions.Get<IGroupingSupport>(graph);
@@ -106,7 +106,7 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
     /// <summary>
     /// Create an edge to connect the provided source and target nodes (or ports, if both are given).
     /// </summary>
-    public virtual IEdge CreateEdge(GraphMLParserContext context, INode sourceNode, IPort sourcePort, INode targetNode, IPort targetPort)
+    public virtual IEdge CreateEdge(IParseContext context, INode sourceNode, IPort sourcePort, INode targetNode, IPort targetPort)
     {
       IEdgeStyle style = null;
       object tag = null;
@@ -200,7 +200,7 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
     /// <summary>
     /// Creates the port with the provided location model parameter, port style and tag.
     /// </summary>
-    public virtual IPort CreatePort(GraphMLParserContext context, IPortOwner portOwner)
+    public virtual IPort CreatePort(IParseContext context, IPortOwner portOwner)
     {
       IGraph graph = context.Graph;
       IPortLocationModelParameter param = null;

@@ -137,7 +137,7 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
     /// <param name="element">Xml element containing the serialized information.</param>
     /// <returns>An instance of type <typeparamref name="T"/> or null.</returns>
     /// <seealso cref="Deserializing"/>
-    public virtual T Deserialize<T>([NotNull] IParserContext context, [NotNull] XObject element)
+    public virtual T Deserialize<T>([NotNull] IParseContext context, [NotNull] XObject element)
     {
       var eventargs = new ParseEventArgs(context, element, typeof(T));
       OnDeserializing(eventargs);
@@ -159,7 +159,7 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
     /// <param name="keyDefinition">An xml node specifying a key definition</param>
     /// <returns>A list of handlers for the given key definition.</returns>
     [NotNull]
-    public virtual IList<IElementHandler> CollectInputHandlers([NotNull] IParserContext context, [NotNull] XElement keyDefinition)
+    public virtual IList<IElementHandler> CollectInputHandlers([NotNull] IParseContext context, [NotNull] XElement keyDefinition)
     {
       // Every subscriber is raised and may add to this shared list; an empty list means no handler
       // answered for the key definition.
@@ -186,7 +186,7 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
 
       // A fresh context is made for each Parse call, so its store does not carry over between
       // runs.
-      IParserContext context = CreateContext(graph);
+      IParseContext context = CreateContext(graph);
 
       var ctx = new GraphMLDocumentReader(this, elementFactory);
       ctx.Process(context, document, graph);
@@ -256,7 +256,7 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
     }
 
     /// <summary>
-    /// Create an instance of <see cref="IParserContext"/> that is used for the
+    /// Create an instance of <see cref="IParseContext"/> that is used for the
     /// deserialization process.
     /// </summary>
     /// <remarks>
@@ -266,9 +266,9 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
     /// The graph that is imported. This is the graph that was passed to
     /// the <see cref="Parse(XDocument,IGraph,IElementFactory)"/> method.
     /// </param>
-    /// <returns>An instance of <see cref="IParserContext"/>.</returns>
+    /// <returns>An instance of <see cref="IParseContext"/>.</returns>
     [NotNull]
-    protected virtual IParserContext CreateContext([NotNull] IGraph graph)
+    protected virtual IParseContext CreateContext([NotNull] IGraph graph)
     {
       var context = new ParserContext2(this);
       context.SetGraph(graph);
@@ -323,7 +323,7 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
     /// Sets the service for the given type.
     /// </summary>
     /// <remarks>Services can be retrieved later on during the
-    /// parsing process at any context via it's <see cref="IParserContext.Lookup"/> method.</remarks>
+    /// parsing process at any context via it's <see cref="IParseContext.Lookup"/> method.</remarks>
     /// <typeparam name="T">The type of the service</typeparam>
     /// <param name="instance">The instance of the service.</param>
     public virtual void AddService<T>(T instance)
@@ -383,7 +383,7 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
 
     private EventHandler<ParsingEventArgs> parsing;
 
-    private sealed class ParserContext2 : IParserContext
+    private sealed class ParserContext2 : IParseContext
     {
       /// <summary>
       /// Shared by all contexts, since the root context never has children.
@@ -437,7 +437,7 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
         return parser.GetValue(key);
       }
 
-      public T Deserialize<T>(IParserContext context, [NotNull] XObject targetNode)
+      public T Deserialize<T>(IParseContext context, [NotNull] XObject targetNode)
       {
         return parser.Deserialize<T>(context, targetNode);
       }

@@ -37,10 +37,10 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
 
     [Obfuscation(Exclude = true, StripAfterObfuscation = false)]
     [CanBeNull]
-    protected abstract TData ParseDataCore([NotNull] GraphMLParserContext context, [NotNull] XObject node);
+    protected abstract TData ParseDataCore([NotNull] IParseContext context, [NotNull] XObject node);
 
     [Obfuscation(Exclude = true, StripAfterObfuscation = false)]
-    protected abstract void SetValue([NotNull] GraphMLParserContext context, TKey key, TData data);
+    protected abstract void SetValue([NotNull] IParseContext context, TKey key, TData data);
 
     /// <summary>
     /// Uses ProcessingPrecedence.Default when no precedence is given.
@@ -105,7 +105,7 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
     /// If the current key scope is valid, the data is parsed from the given node and stored for
     /// <c>context.CurrentObject</c>, or for the default key if the current object is not of the key type.
     /// </remarks>
-    public virtual void HandleData([NotNull] GraphMLParserContext context, [NotNull]XObject node)
+    public virtual void HandleData([NotNull] IParseContext context, [NotNull]XObject node)
     {
       if (IsValidScope(context))
       {
@@ -127,7 +127,7 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
       }
     }
 
-    private bool IsValidScope(GraphMLParserContext context)
+    private bool IsValidScope(IParseContext context)
     {
       // Reads the field, not the property, so a parser whose ValidScopes was never touched accepts
       // every scope.
@@ -187,7 +187,7 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
     /// If <see cref="ParseDefaultValue"/> is <c>true</c> and the key definition declares a default,
     /// the implementation uses the <see cref="ParseDataCore"/>-Method to initialize <see cref="DefaultValue"/> and sets <see cref="DefaultExists"/> to <c>true</c>. This way, <see cref="ApplyDefault"/> can be called to actually apply the default value.
     /// </remarks>
-    public virtual void InitializeFromKeyDefinition([NotNull] GraphMLParserContext context, [NotNull] XElement definition)
+    public virtual void InitializeFromKeyDefinition([NotNull] IParseContext context, [NotNull] XElement definition)
     {
       if (ParseDefaultValue)
       {
@@ -212,7 +212,7 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
     /// If <see cref="DefaultExists"/> is <c>true</c> and the current key scope is valid, the default value as returned by <see cref="DefaultValue"/> is applied
     /// to <c>context.CurrentObject</c>, or to the default key if the current object is not of the key type, using the method <see cref="SetValue"/>.
     /// </remarks>
-    public virtual void ApplyDefault([NotNull] GraphMLParserContext context)
+    public virtual void ApplyDefault([NotNull] IParseContext context)
     {
       if (DefaultExists)
       {

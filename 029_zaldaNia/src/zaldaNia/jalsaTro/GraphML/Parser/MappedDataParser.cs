@@ -66,7 +66,7 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
     /// <param name="context">The parse context.</param>
     /// <param name="key">The key.</param>
     /// <param name="data">The data.</param>
-    protected override void SetValue(GraphMLParserContext context, TKey key, TData data)
+    protected override void SetValue(IParseContext context, TKey key, TData data)
     {
       // Writing to an existing key replaces its value, so a later data element overwrites an
       // earlier default or value.
@@ -76,7 +76,7 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
     /// <summary>
     /// This implementation does nothing if <see cref="OverrideDefaultValue"/> is <c>false</c> and the current map entry already equals the default value.
     /// </summary>
-    public override void ApplyDefault(GraphMLParserContext context)
+    public override void ApplyDefault(IParseContext context)
     {
       // With OverrideDefaultValue set, the default is always written again through the base class,
       // even when the entry already matches it.

@@ -10,7 +10,7 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
   /// </summary>
   public class ParsingEventArgs : EventArgs
   {
-    private readonly IParserContext context;
+    private readonly IParseContext context;
     private readonly XElement element;
 
     /// <summary>
@@ -18,7 +18,7 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
     /// </summary>
     /// <param name="context">Provides context information for the parsing process.</param>
     /// <param name="element">The Xml element to parse. May be <code>null</code></param>
-    public ParsingEventArgs([NotNull] IParserContext context, [CanBeNull] XElement element)
+    public ParsingEventArgs([NotNull] IParseContext context, [CanBeNull] XElement element)
     {
       this.context = context;
       // May be null, so handlers must check Element before using it.
@@ -26,13 +26,13 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
     }
 
     /// <summary>
-    /// Returns the <see cref="IParserContext"/>.
+    /// Returns the <see cref="IParseContext"/>.
     /// </summary>
     /// <remarks>The context provides service lookup via
-    /// <see cref="IParserContext.Lookup"/> for the parsing process.
+    /// <see cref="IParseContext.Lookup"/> for the parsing process.
     /// </remarks>
     [NotNull]
-    public IParserContext Context
+    public IParseContext Context
     {
       get { return context; }
     }

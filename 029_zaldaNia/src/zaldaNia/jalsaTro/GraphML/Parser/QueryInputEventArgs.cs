@@ -14,7 +14,7 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
   /// </summary>
   public sealed class QueryInputEventArgs : EventArgs
   {
-    private readonly IParserContext context;
+    private readonly IParseContext context;
     private readonly XElement keyDefinition;
     private readonly IList<IElementHandler> handlers;
     private bool handled;
@@ -25,7 +25,7 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
     /// <param name="context">Handler context for service lookup.</param>
     /// <param name="keyDefinition">The specific key definition</param>
     /// <param name="handlers">The list to which handlers can be add</param>
-    public QueryInputEventArgs([NotNull] IParserContext context, [NotNull] XElement keyDefinition, [NotNull] IList<IElementHandler> handlers)
+    public QueryInputEventArgs([NotNull] IParseContext context, [NotNull] XElement keyDefinition, [NotNull] IList<IElementHandler> handlers)
     {
       this.context = context;
       this.keyDefinition = keyDefinition;
@@ -65,13 +65,13 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
     }
 
     /// <summary>
-    /// Returns the <see cref="IParserContext"/>.
+    /// Returns the <see cref="IParseContext"/>.
     /// </summary>
     /// <remarks>The context provides service lookup via
-    /// <see cref="IParserContext.Lookup"/> for the deserialization process.
+    /// <see cref="IParseContext.Lookup"/> for the deserialization process.
     /// </remarks>
     [NotNull]
-    public IParserContext Context
+    public IParseContext Context
     {
       get { return context; }
     }

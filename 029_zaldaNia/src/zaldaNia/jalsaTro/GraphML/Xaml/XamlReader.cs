@@ -19,7 +19,7 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
 {
   public class XamlReader
   {
-    public object Deserialize(ParsingContext context, XObject domNode)
+    public object Deserialize(IParseContext context, XObject domNode)
     {
       XElement element = (XElement) domNode;
 
@@ -127,13 +127,13 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
       return result;
     }
 
-    protected virtual void ApplyProperties(ParsingContext context, XElement node, object instance)
+    protected virtual void ApplyProperties(IParseContext context, XElement node, object instance)
     {
       SetXamlAttributes(context, node, instance);
       SetChildElements(context, node, instance);
     }
 
-    protected virtual void SetChildElements(ParsingContext context, XElement node, object instance)
+    protected virtual void SetChildElements(IParseContext context, XElement node, object instance)
     {
       IList<XNode> unknownChildNodesToContent = new List<XNode>();
 
@@ -251,7 +251,7 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
       }
     }
 
-    private DesignerSerializationVisibility GetDesignerSerializationVisibility(ParsingContext context, object instance, PropertyInfo info, bool isDefault)
+    private DesignerSerializationVisibility GetDesignerSerializationVisibility(IParseContext context, object instance, PropertyInfo info, bool isDefault)
     {
       DesignerSerializationVisibilityAttribute dsv = AttributeLookup.GetDesignerSerializationVisibility(info);
       if (dsv != null)
@@ -269,7 +269,7 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
       return info.GetSetMethod() != null ? DesignerSerializationVisibility.Visible : DesignerSerializationVisibility.Hidden;
     }
 
-    private static object ExtractValue(ParsingContext context, IList<XNode> o, Type expectedType)
+    private static object ExtractValue(IParseContext context, IList<XNode> o, Type expectedType)
     {
       if (o.Count() == 1)
       {
@@ -290,7 +290,7 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
       return normalContent.Nodes().Where(n => IsText(n));
     }
 
-    private void ParseContent([NotNull] object collectionInstance, [NotNull] ParsingContext context,
+    private void ParseContent([NotNull] object collectionInstance, [NotNull] IParseContext context,
         [NotNull] IEnumerable<XNode> collectionContent)
     {
       Type genericCollectionType;
@@ -379,17 +379,17 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
       return null;
     }
 
-    protected virtual PropertyInfo GetContentProperty(ParsingContext context, object instance)
+    protected virtual PropertyInfo GetContentProperty(IParseContext context, object instance)
     {
       return GetContentProperty(context, instance.GetType());
     }
 
-    protected virtual PropertyInfo GetContentProperty(ParsingContext context, Type type)
+    protected virtual PropertyInfo GetContentProperty(IParseContext context, Type type)
     {
       return GraphMLAttribute.GetContentProperty(type);
     }
 
-    protected virtual bool IsCollectionProperty(ParsingContext context, object instance, PropertyInfo info)
+    protected virtual bool IsCollectionProperty(IParseContext context, object instance, PropertyInfo info)
     {
       Type t = info.PropertyType;
       if(typeof(IList).IsAssignableFrom(t) || typeof(IDictionary).IsAssignableFrom(t))
@@ -398,7 +398,7 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
       return FindGenericInterface(t, typeof(IDictionary<,>)) != null || FindGenericInterface(t, typeof(ICollection<>)) != null;
     }
 
-    protected virtual void SetSingleContent(ParsingContext context, XObject singleContentNode, object instance,
+    protected virtual void SetSingleContent(IParseContext context, XObject singleContentNode, object instance,
                                               PropertyInfo propertyDescriptor)
     {
       try
@@ -423,7 +423,7 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
       }
     }
 
-    protected virtual void SetCollectionContent(ParsingContext context, IEnumerable<XNode> collectionContent, object instance, PropertyInfo propertyDescriptor)
+    protected virtual void SetCollectionContent(IParseContext context, IEnumerable<XNode> collectionContent, object instance, PropertyInfo propertyDescriptor)
     {
       object collection = propertyDescriptor.GetValue(instance, null);
       if (collection == null)
@@ -434,7 +434,7 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
       ParseContent(collection, context, collectionContent);
     }
 
-    protected virtual void FillList(ParsingContext context, IEnumerable<XNode> collectionContent, IList list)
+    protected virtual void FillList(IParseContext context, IEnumerable<XNode> collectionContent, IList list)
     {
       foreach (XNode n in collectionContent)
       {
@@ -445,7 +445,7 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
       }
     }
 
-    protected virtual void FillCollection<T>(ParsingContext context, IEnumerable<XNode> collectionContent, ICollection<T> collection)
+    protected virtual void FillCollection<T>(IParseContext context, IEnumerable<XNode> collectionContent, ICollection<T> collection)
     {
       foreach (XNode n in collectionContent)
       {
@@ -456,7 +456,7 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
       }
     }
 
-    protected virtual void FillDictionary<K, V>(ParsingContext context,
+    protected virtual void FillDictionary<K, V>(IParseContext context,
         IEnumerable<XNode> collectionContent, IDictionary<K, V> dictionary)
     {
       foreach (XNode n in collectionContent)
@@ -471,7 +471,7 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
       }
     }
 
-    protected virtual void FillDictionary(ParsingContext context, IEnumerable<XNode> collectionContent, IDictionary dictionary)
+    protected virtual void FillDictionary(IParseContext context, IEnumerable<XNode> collectionContent, IDictionary dictionary)
     {
       foreach (XNode n in collectionContent)
       {
@@ -485,7 +485,7 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
       }
     }
 
-    private K GetKey<K>(ParsingContext context, XElement child)
+    private K GetKey<K>(IParseContext context, XElement child)
     {
       XAttribute attr = XmlNodeHelper.GetAttribute(child, "Key", "http://www.zaldania.com/xml/jalsatro-common/markup/2.0");
       if (attr == null)
@@ -516,7 +516,7 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
       return (K)TypeActivator.ResolveOrParseMarkupValue(context, new ParserServiceProvider(context), typeof(K), attr.Value, true);
     }
 
-    protected virtual void SetXamlAttributes(ParsingContext context, XElement node, object instance)
+    protected virtual void SetXamlAttributes(IParseContext context, XElement node, object instance)
     {
       foreach (XAttribute attribute in node.Attributes())
       {
@@ -549,7 +549,7 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
       }
     }
 
-    protected virtual void SetAttribute(ParsingContext context, XAttribute attribute, object instance)
+    protected virtual void SetAttribute(IParseContext context, XAttribute attribute, object instance)
     {
       string name = attribute.Name.LocalName;
       String value = attribute.Value;
@@ -569,7 +569,7 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
       }
     }
 
-    private static void ParseAttachedProperty(object instance, object value, ParsingContext context, string clrTypeName, string clrNamespace, string propertyName)
+    private static void ParseAttachedProperty(object instance, object value, IParseContext context, string clrTypeName, string clrNamespace, string propertyName)
     {
       if (string.IsNullOrEmpty(propertyName))
       {
@@ -632,11 +632,11 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
 
     private sealed class ContentFiller : GenericMethodInvoker<object, XamlReader>
     {
-      private readonly ParsingContext context;
+      private readonly IParseContext context;
       private readonly IEnumerable<XNode> content;
       private readonly object collection;
 
-      public ContentFiller(ParsingContext context, IEnumerable<XNode> content, object collection)
+      public ContentFiller(IParseContext context, IEnumerable<XNode> content, object collection)
       {
         this.context = context;
         this.content = content;
