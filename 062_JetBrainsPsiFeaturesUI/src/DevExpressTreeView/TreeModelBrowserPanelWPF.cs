@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using System.Windows.Input;
 using JetBrains.Annotations;
 using JetBrains.Application.DataContext;
+using JetBrains.Application.Threading;
 using JetBrains.Application.Interop.NativeHook;
 using JetBrains.Application.UI.CrossFramework;
 using JetBrains.IDE.TreeBrowser;
@@ -13,6 +14,7 @@ using JetBrains.UI.ActionSystem.ActionBar;
 using JetBrains.Application.UI.Components;
 using JetBrains.UI.Avalon.TreeListView;
 using JetBrains.UI.CrossFramework;
+using JetBrains.UI.CrossFramework.WPF;
 using JetBrains.Util;
 using System;
 
