@@ -8,5 +8,12 @@ namespace JetBrains.Application.ContentModel
     public static void AssertNotForked()
     {
     }
+
+    /// <summary>Throws with the message when the content model is forked (it never is here).</summary>
+    public static void HardAssertNotForked(string message)
+    {
+      if (IsCurrentlyForked)
+        throw new System.InvalidOperationException(message);
+    }
   }
 }

@@ -27,6 +27,9 @@ namespace JetBrains.DocumentManagers.Transactions
     /// <summary>Fired when a transaction starts (an inner one too).</summary>
     public JetBrains.DataFlow.ISimpleSignal TransactionStarted { get; } = new JetBrains.DataFlow.SimpleSignal("TransactionStarted");
 
+    /// <summary>The transaction running: none here.</summary>
+    public object CurrentTransaction => null;
+
     /// <summary>Whether the transaction running is the outermost one.</summary>
     public bool IsOuterCurrentTransaction => true;
 

@@ -7,6 +7,13 @@ namespace JetBrains.DocumentModel
     public bool GetOpenDocumentAfterModification(JetBrains.Application.Settings.IContextBoundSettingsStore store) =>
       store.GetValue((DocumentSettingsKey key) => key.OpenDocumentAfterModification);
 
+    public int GetOpenFilesCountWithoutWarningThreshold(JetBrains.Application.Settings.IContextBoundSettingsStore store) =>
+      store.GetValue((DocumentSettingsKey key) => key.OpenFilesCountWithoutWarningThreshold);
+
+    /// <summary>Whether the question before opening many files may cancel the command: the stand-ins' commands can be
+    /// cancelled.</summary>
+    public bool CanCancelOpenDocumentsForModificationPrompt() => true;
+
     public void SetOpenDocumentAfterModification(JetBrains.Application.Settings.IContextBoundSettingsStore store, bool value) =>
       store.SetValue((DocumentSettingsKey key) => key.OpenDocumentAfterModification, value);
   }

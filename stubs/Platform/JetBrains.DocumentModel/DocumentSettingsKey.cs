@@ -9,5 +9,8 @@ namespace JetBrains.DocumentModel
   {
     [SettingsEntry(false, "Whether files changed by a command over many files are opened for editing")]
     public bool OpenDocumentAfterModification;
+
+    [SettingsEntry(10, "How many files changed by a command are opened for editing without asking first")]
+    public int OpenFilesCountWithoutWarningThreshold;
   }
 }

@@ -4,6 +4,7 @@ namespace JetBrains.Interop.WinApi
   public enum DialogBoxCommandId
   {
     IdOk = 1,
+    IdCancel = 2,
     IdYes = 6,
     IdNo = 7,
     IDYES = IdYes

@@ -17,6 +17,13 @@ namespace JetBrains.ProjectModel.Search
       }
     }
 
+    /// <summary>Null when none was stored; the descriptor stays stored.</summary>
+    public static IProjectFileSearchDescriptor TryGetProjectFileSearchDescriptorBeforeTransactionStarted(this IProjectFile file)
+    {
+      lock (ourStored)
+        return ourStored.TryGetValue(file, out var descriptor) ? descriptor : null;
+    }
+
     /// <summary>Null when none was stored.</summary>
     public static IProjectFileSearchDescriptor TryGetAndClearProjectFileSearchDescriptorBeforeTransactionStarted(this IProjectFile file)
     {

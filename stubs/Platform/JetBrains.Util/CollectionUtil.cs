@@ -5,6 +5,9 @@ namespace JetBrains.Util
 {
   public static class CollectionUtil
   {
+    /// <summary>The list as a read-only collection.</summary>
+    public static IReadOnlyCollection<T> AsReadOnlyCollection<T>(this IList<T> items) => items as IReadOnlyCollection<T> ?? new List<T>(items);
+
     /// <summary>Whether both arrays are null, or hold equal items in the same order.</summary>
     public static bool StructuralEquals<T>(this T[] items, T[] other)
     {

@@ -14,6 +14,15 @@ namespace JetBrains.Util
       return answer == null ? defaultYes : answer == JetBrains.Interop.WinApi.DialogBoxCommandId.IdYes;
     }
 
+    /// <summary>Asks with yes, no and cancel: the message box handler added last answers it, and with none no is taken.
+    /// Null when cancelled.</summary>
+    public static bool? ShowYesNoCancel(string text)
+    {
+      var answer = ShowCore(text, null, JetBrains.Interop.WinApi.MessageBoxFlags.YesNoCancel);
+      return answer == JetBrains.Interop.WinApi.DialogBoxCommandId.IdYes ? true :
+        answer == JetBrains.Interop.WinApi.DialogBoxCommandId.IdNo ? (bool?) false : null;
+    }
+
     /// <summary>The question is written; the message box handler added last answers it, and with none it is taken as
     /// cancelled. True when OK.</summary>
     public static bool ShowOKCancel(string text, string caption)

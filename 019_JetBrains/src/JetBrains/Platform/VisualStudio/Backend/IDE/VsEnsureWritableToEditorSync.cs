@@ -7,6 +7,7 @@ using JetBrains.Application.I18n;
 using JetBrains.Application.Parts;
 using JetBrains.Application.Threading;
 using JetBrains.Application.UI.WindowManagement;
+using JetBrains.MelbeTra.Feature.Services.BrowserCommon;
 using JetBrains.DataFlow;
 using JetBrains.DocumentManagers.Transactions;
 using JetBrains.DocumentModel;
