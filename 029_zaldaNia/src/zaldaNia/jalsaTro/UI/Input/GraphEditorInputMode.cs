@@ -1317,7 +1317,7 @@ namespace zaldaNia.jalsaTro.UI.Input
       if (labelDefaults != null)
       {
         param = labelDefaults.CreateLabelModelParameter(labeledItem);
-        style = labelDefaults.CreateStyle(labeledItem);
+        style = labelDefaults.CreateLabelStyle(labeledItem);
       }
       else
       {

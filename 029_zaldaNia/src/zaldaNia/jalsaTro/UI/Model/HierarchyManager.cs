@@ -423,7 +423,7 @@ namespace zaldaNia.jalsaTro.UI.Model
         /// Bounds are only adjusted when auto-adjust is on and the group is a real node. Null and
         /// the root are ignored.
         /// </summary>
-        private void AdjustGroupBounds([CanBeNull] INode group)
+        internal void AdjustGroupBounds([CanBeNull] INode group)
         {
             if (autoAdjustGroupNodeBounds && group != null && group != hierarchy.Root)
             {

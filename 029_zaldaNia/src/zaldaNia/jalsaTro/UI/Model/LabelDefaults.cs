@@ -34,6 +34,14 @@ namespace zaldaNia.jalsaTro.UI.Model
       this.labelModelParameter = labelModelParameter;
     }
 
+    /// <summary>A copy of <paramref name="source"/>: its style, parameter and settings.</summary>
+    public LabelDefaults([NotNull] ILabelDefaults source) : this(source.Style, source.LabelModelParameter)
+    {
+      autoAdjustPreferredSize = source.AutoAdjustPreferredSize;
+      shareStyleInstance = source.ShareStyleInstance;
+      shareLabelModelParameterInstance = source.ShareLabelModelParameterInstance;
+    }
+
     [NotNull]
     public ILabelStyle Style
     {

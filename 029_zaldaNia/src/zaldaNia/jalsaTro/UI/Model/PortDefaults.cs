@@ -29,6 +29,14 @@ namespace zaldaNia.jalsaTro.UI.Model
       this.locationModelParameter = locationModelParameter;
     }
 
+    /// <summary>A copy of <paramref name="source"/>: its style, location parameter and settings.</summary>
+    public PortDefaults([NotNull] IPortDefaults source) : this(source.Style, source.LocationModelParameter)
+    {
+      autoCleanup = source.AutoCleanup;
+      shareStyleInstance = source.ShareStyleInstance;
+      shareLocationModelParameterInstance = source.ShareLocationModelParameterInstance;
+    }
+
     [NotNull]
     public IPortStyle Style
     {

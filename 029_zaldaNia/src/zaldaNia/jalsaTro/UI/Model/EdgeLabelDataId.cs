@@ -1,0 +1,27 @@
+namespace zaldaNia.jalsaTro.UI.Model
+{
+  /// <summary>
+  /// The folding manager's id of a label of a folded edge: its index in the edge's state, and that state's key.
+  /// </summary>
+  public struct EdgeLabelDataId
+  {
+    private readonly int index;
+    private readonly MasterEdgeState owner;
+
+    public EdgeLabelDataId(int index, MasterEdgeState owner)
+    {
+      this.index = index;
+      this.owner = owner;
+    }
+
+    public int Index
+    {
+      get { return index; }
+    }
+
+    public MasterEdgeState Owner
+    {
+      get { return owner; }
+    }
+  }
+}
