@@ -3,7 +3,7 @@ namespace JetBrains.Application.UI.Controls.JetPopupMenu.Detail
 {
   public static class MnemonicStore
   {
-    public static string RemoveMnemonicMark(string text)
+    public static string RemoveMnemonicMark(this string text)
     {
       if (text == null)
         return null;

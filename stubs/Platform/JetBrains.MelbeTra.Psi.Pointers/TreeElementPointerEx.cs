@@ -1,4 +1,5 @@
 // Stand-in for the language engine's pointers to tree nodes: the node, while it stands in its file's tree.
+using JetBrains.MelbeTra.Psi;
 using JetBrains.MelbeTra.Psi.Tree;
 
 namespace JetBrains.MelbeTra.Psi.Pointers
@@ -14,6 +15,8 @@ namespace JetBrains.MelbeTra.Psi.Pointers
       public NodePointer(T node) => myNode = node;
 
       public T GetTreeNode() => myNode != null && myNode.IsValid() ? myNode : default;
+
+      public IPsiSourceFile SourceFile => GetTreeNode()?.GetSourceFile();
     }
   }
 }

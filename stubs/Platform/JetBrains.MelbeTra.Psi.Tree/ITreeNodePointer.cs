@@ -5,5 +5,8 @@ namespace JetBrains.MelbeTra.Psi.Tree
   public interface ITreeNodePointer<out T> where T : ITreeNode
   {
     T GetTreeNode();
+
+    /// <summary>The source file of the node; null once it is gone.</summary>
+    JetBrains.MelbeTra.Psi.IPsiSourceFile SourceFile { get; }
   }
 }

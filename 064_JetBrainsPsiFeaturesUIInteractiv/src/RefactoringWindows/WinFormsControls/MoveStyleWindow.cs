@@ -14,8 +14,8 @@ using JetBrains.Application.UI.Controls;
 using JetBrains.Application.UI.Controls.JetPopupMenu.Detail;
 using JetBrains.Application.UI.PopupLayout;
 using JetBrains.Application.UI.Tooltips;
+using JetBrains.Application.UI.WindowManagement;
 using JetBrains.Application.UI.Validation;
-using JetBrains.Application.UI.Validation.Validators;
 using JetBrains.DataFlow;
 using JetBrains.DocumentManagers;
 using JetBrains.DocumentManagers.Transactions;
@@ -27,9 +27,8 @@ using JetBrains.MelbeTra.Feature.Services.Refactorings;
 using JetBrains.MelbeTra.Feature.Services.Tree;
 using JetBrains.MelbeTra.Feature.Services.UI;
 using JetBrains.MelbeTra.Feature.Services.UI.CompletionPicker;
-using JetBrains.MelbeTra.Feature.Services.UI.GotoByName;
+using JetBrains.MelbeTra.Psi.Tree;
 using JetBrains.MelbeTra.Psi;
-using JetBrains.MelbeTra.Psi.BuildScripts;
 using JetBrains.MelbeTra.Psi.Css;
 using JetBrains.MelbeTra.Psi.Css.Tree;
 using JetBrains.MelbeTra.Refactorings.Css.Refactorings.MoveStyle;
@@ -115,11 +114,11 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.RefactoringW
                 // The existence check is reported separately from the suitability check, so the
                 // user sees "File doesn't exist" rather than "Invalid target file" for a missing
                 // path.
-                yield return new TextValidatorReentrantSafe(myTargetFileEdit, ValidatorSeverity.ERROR,
+                yield return new TextValidatorReentrantSafe(myTargetFileEdit, ValidatorSeverity.Error,
                                                             "File doesn't exist", IsTargetFileExists, myShellLocks, Shell.Instance.GetComponent<IWindowsHookManager>(),
                                                             Environment
                                                            );
-                yield return new TextValidatorReentrantSafe(myTargetFileEdit, ValidatorSeverity.ERROR,
+                yield return new TextValidatorReentrantSafe(myTargetFileEdit, ValidatorSeverity.Error,
                                                             "Invalid target file", IsValidTargetFile, myShellLocks, Shell.Instance.GetComponent<IWindowsHookManager>(),
                                                             Environment);
             }
@@ -164,10 +163,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.RefactoringW
                                                                  // ExecuteOrQueue may decline to run or queue the
                                                                  // action. In that case it runs directly, so args.Out
                                                                  // is still filled before the picker reads it.
-                                                                 if (!myShellLocks.ReentrancyGuard.ExecuteOrQueue("GotoFileController.ExpandPickerItem", Action))
-                                                                 {
-                                                                     Action();
-                                                                 }
+                                                                 myShellLocks.ReentrancyGuard.ExecuteOrQueue("GotoFileController.ExpandPickerItem", Action);
                                                              });
             completionPickerSettings.TranslatePickerItem.Advise(lifetime, args =>
                                                                 {
@@ -182,10 +178,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.RefactoringW
                                                                         }
                                                                     }
 
-                                                                    if (!myShellLocks.ReentrancyGuard.ExecuteOrQueue("GotoFileController.TranslatePickerItem", Action))
-                                                                    {
-                                                                        Action();
-                                                                    }
+                                                                    myShellLocks.ReentrancyGuard.ExecuteOrQueue("GotoFileController.TranslatePickerItem", Action);
                                                                 });
             completionPickerSettings.PickerItemPresenter.Value = new TreeModelBrowserPresenter();
 
@@ -202,10 +195,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.RefactoringW
                                                                             }
                                                                         }
 
-                                                                        if (!myShellLocks.ReentrancyGuard.ExecuteOrQueue("GotoFileController.TranslateCompletionItem", Action))
-                                                                        {
-                                                                            Action();
-                                                                        }
+                                                                        myShellLocks.ReentrancyGuard.ExecuteOrQueue("GotoFileController.TranslateCompletionItem", Action);
                                                                     });
             myTargetFileEdit.Settings.Value = completionPickerSettings;
         }
@@ -258,7 +248,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.RefactoringW
             return projectItems;
         }
 
-        public static FileSystemPath ConvertToProjectRelativePath([NotNull] IProjectItem projectItem)
+        public static RelativePath ConvertToProjectRelativePath([NotNull] IProjectItem projectItem)
         {
             if (projectItem.IsValid())
             {
@@ -274,7 +264,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.RefactoringW
 
             // For invalid or project-less items an empty path is returned, and TryParseTargetFile
             // then rejects the text.
-            return FileSystemPath.Empty;
+            return RelativePath.Empty;
         }
 
         [NotNull]
