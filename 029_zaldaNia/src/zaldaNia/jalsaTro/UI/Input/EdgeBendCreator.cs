@@ -65,7 +65,7 @@ namespace zaldaNia.jalsaTro.UI.Input
             {
                 IPoint l1 = nodup[i];
                 IPoint l2 = nodup[i + 1];
-                double d = location.GetDistanceToSegment(l1.ToPoint(), l2.ToPoint());
+                double d = location.GetDistanceToSegment(l1.ToPointD(), l2.ToPointD());
                 if (d < minDist)
                 {
                     result = i;
@@ -78,21 +78,21 @@ namespace zaldaNia.jalsaTro.UI.Input
                 return -1;
             }
 
-            PointD intersectionPoint = location.ClosestPointOnSegment(nodup[result].ToPoint(), nodup[result + 1].ToPoint());
+            PointD intersectionPoint = location.ClosestPointOnSegment(nodup[result].ToPointD(), nodup[result + 1].ToPointD());
             if (context != null && context.ParentInputMode is CreateBendInputMode
                 && ((CreateBendInputMode)context.ParentInputMode).SplitOrthogonalSegment)
             {
                 OrthogonalEdgeEditingInputMode orthogonalMode = context.Get<OrthogonalEdgeEditingInputMode>();
                 if (orthogonalMode != null && orthogonalMode.OrthogonalEdgeEditing
-                    && orthogonalMode.IsOrthogonallyEdited(context, edge))
+                    && orthogonalMode.ShouldEditOrthogonally(context, edge))
                 {
                     // The new bends are placed on the split segment's own lines so that the path
                     // stays orthogonal.
                     SegmentOrientation orientation = orthogonalMode.GetSegmentOrientation(edge, result);
                     if (orientation != SegmentOrientation.NonOrthogonal)
                     {
-                        PointD minDist1 = nodup[result].ToPoint();
-                        PointD minDist2 = nodup[result + 1].ToPoint();
+                        PointD minDist1 = nodup[result].ToPointD();
+                        PointD minDist2 = nodup[result + 1].ToPointD();
                         // A horizontal segment gets two bends at the split point's X, one at each
                         // end's Y; together they make a vertical jog that can be dragged.
                         if (orientation == SegmentOrientation.Horizontal)

@@ -180,9 +180,9 @@ namespace zaldaNia.jalsaTro.UI.Input {
       if ( locator == EdgeBendCreator.NoBends ) {
         return null;
       }
-      // The casts assume the dummy edge's bends are a BendList of OwnedLocation bends whose
+      // The casts assume the dummy edge's bends are a Bends list of OwnedLocation bends whose
       // locations are mutable Point instances. SetBendLocation depends on the same assumption.
-      BendList bends = (BendList) DummyEdge.Bends;
+      Bends bends = (Bends) DummyEdge.Bends;
       IBend bend = new OwnedLocation( DummyEdge, new Point( location.X, location.Y ) );
       bends.Add( bends.Count, bend );
       return bend;
@@ -198,7 +198,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
     /// </summary>
     protected virtual void RemoveLastBend() {
       if ( DummyEdge.Bends.Count > 0 ) {
-        ((BendList) DummyEdge.Bends).Remove( DummyEdge.Bends[DummyEdge.Bends.Count - 1] );
+        ((Bends) DummyEdge.Bends).Remove( DummyEdge.Bends[DummyEdge.Bends.Count - 1] );
       }
     }
 

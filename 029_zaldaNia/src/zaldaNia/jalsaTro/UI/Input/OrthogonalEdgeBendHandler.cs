@@ -27,7 +27,7 @@ namespace zaldaNia.jalsaTro.UI.Input
         internal static SegmentOrientation ComputeSegmentOrientation(IEdge edge, int segmentIndex)
         {
             OrthogonalPolyline nodup = new OrthogonalPolyline(edge.Bends, edge.SourcePort.Location, edge.TargetPort.Location);
-            SegmentOrientation? orientation = GetOrientation(nodup[segmentIndex + 1].ToPoint() - nodup[segmentIndex].ToPoint());
+            SegmentOrientation? orientation = GetOrientation(nodup[segmentIndex + 1].ToPointD() - nodup[segmentIndex].ToPointD());
             if (orientation.HasValue)
             {
                 return orientation.Value;
@@ -40,7 +40,7 @@ namespace zaldaNia.jalsaTro.UI.Input
             // search, and the backward search is then tried.
             for (int i = segmentIndex + 1; i < nodup.Count - 1; i++, distance++)
             {
-                SegmentOrientation? next = GetOrientation(nodup[i + 1].ToPoint() - nodup[i].ToPoint());
+                SegmentOrientation? next = GetOrientation(nodup[i + 1].ToPointD() - nodup[i].ToPointD());
                 if (next == SegmentOrientation.NonOrthogonal)
                 {
                     break;
@@ -60,7 +60,7 @@ namespace zaldaNia.jalsaTro.UI.Input
             // as a reference.
             for (int i = segmentIndex - 1; i > 0; i--, distance++)
             {
-                SegmentOrientation? previous = GetOrientation(nodup[i + 1].ToPoint() - nodup[i].ToPoint());
+                SegmentOrientation? previous = GetOrientation(nodup[i + 1].ToPointD() - nodup[i].ToPointD());
                 if (previous == SegmentOrientation.NonOrthogonal)
                 {
                     return SegmentOrientation.NonOrthogonal;
@@ -187,11 +187,11 @@ namespace zaldaNia.jalsaTro.UI.Input
             while (edge.Bends.Count > 0 && i <= edge.Bends.Count)
             {
                 PointD sourcePoint = i == 0
-                                         ? edge.SourcePort.Location.ToPoint()
-                                         : edge.Bends[i - 1].Location.ToPoint();
+                                         ? edge.SourcePort.Location.ToPointD()
+                                         : edge.Bends[i - 1].Location.ToPointD();
                 PointD targetPoint = i == edge.Bends.Count
-                                         ? edge.TargetPort.Location.ToPoint()
-                                         : edge.Bends[i].Location.ToPoint();
+                                         ? edge.TargetPort.Location.ToPointD()
+                                         : edge.Bends[i].Location.ToPointD();
                 PointD delta = sourcePoint - targetPoint;
                 if (Math.Abs(delta.X) < 0.01 && Math.Abs(delta.Y) < 0.01)
                 {

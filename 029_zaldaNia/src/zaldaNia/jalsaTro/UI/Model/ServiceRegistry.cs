@@ -191,6 +191,12 @@ namespace zaldaNia.jalsaTro.UI.Model
       return edge => new Input.EdgeBendCreator(edge);
     }
 
+    /// <summary>The orthogonal editing of an edge: segment orientations and the cleanup of its bends.</summary>
+    public Input.IOrthogonalEdgeEditor ab()
+    {
+      return Input.OrthogonalEdgeBendHandler.Instance;
+    }
+
     /// <summary>Installs grouping on a graph that has no hierarchy of its nodes yet: a hierarchy
     /// manager over a new hierarchy of the graph's nodes.</summary>
     public System.Action<IGraph> GetGroupingInstaller()
