@@ -312,13 +312,50 @@ namespace JetBrains.Psi.Features.UI.Tests
         Assert.That(context.GetData(TreeModelBrowserX.TREE_MODEL_VIEW_NODES), Is.EqualTo(new[] { viewNode }));
         Assert.That(context.GetData(TreeModelBrowser.TREE_MODEL_DESCRIPTOR), Is.SameAs(descriptor));
 
-        // No project is a result to go to.
-        Assert.That(((JetBrains.Application.ResultList.IResultListHandler) panel).GoToNextLocation(Lifetime.Eternal, context, null), Is.Null);
-
         // The descriptor's update shows its model again.
         descriptor.Update(UpdateKind.CollectAndUpdate);
         Assert.That(view.FocusedNode, Is.Null);
         Assert.That(view.Nodes.Cast<TreeModelViewNode>().Single().ToModel(), Is.SameAs(nodes[0]));
+      }
+    }
+
+    // A browser's descriptor whose results are the projects.
+    private sealed class ProjectResultsDescriptor : JetBrains.Psi.Features.UI.DevExpressTreeView.TreeModelBrowserDescriptor
+    {
+      private readonly JetBrains.Application.UI.TreeModels.TreeModel myModel;
+
+      public ProjectResultsDescriptor(JetBrains.Application.UI.TreeModels.TreeModel model)
+        : base(null, new UIApplication(), null, new WindowsHookManager(), new ActionManager()) => myModel = model;
+
+      public override JetBrains.Application.UI.TreeModels.TreeModel Model => myModel;
+
+      public override bool AcceptOccurrence(object value) => value is IProject;
+    }
+
+    [Test]
+    public void BrowserPanelGoesToTheNextAndPreviousResultsItsDescriptorAccepts()
+    {
+      var descriptor = new ProjectResultsDescriptor(ProjectsView(out var nodes).Model);
+      using (var panel = new TreeModelBrowserPanel(descriptor, new UIApplication(), null, new JetBrains.IDE.ResultList.ResultListManager(), new WindowsHookManager()))
+      {
+        Assert.That(panel.Handle, Is.Not.EqualTo(IntPtr.Zero));
+        var container = new JetBrains.Application.Components.ComponentContainer(Lifetime.Eternal, "shell");
+        container.Register(new JetBrains.Application.Threading.ShellLocks());
+        var context = new ActionManager().DataContexts.CreateWithDataRules(Lifetime.Eternal,
+          DataRules.AddRule("shell", JetBrains.Application.DataContext.DataContextComponentsEx.ComponentContainer, container));
+        var results = (JetBrains.Application.ResultList.IResultListHandler) panel;
+        TreeModelNode Focused() => ((TreeModelViewNode) panel.TreeModelView.FocusedNode)?.ToModel();
+
+        // From no node focused, past the solution, to the first project, then to the second, and no further.
+        results.GoToNextLocation(Lifetime.Eternal, context, null)();
+        Assert.That(Focused(), Is.SameAs(nodes[1]));
+        results.GoToNextLocation(Lifetime.Eternal, context, null)();
+        Assert.That(Focused(), Is.SameAs(nodes[2]));
+        Assert.That(results.GoToNextLocation(Lifetime.Eternal, context, null), Is.Null);
+
+        results.GoToPrevLocation(Lifetime.Eternal, context, null)();
+        Assert.That(Focused(), Is.SameAs(nodes[1]));
+        Assert.That(results.GoToPrevLocation(Lifetime.Eternal, context, null), Is.Null);
       }
     }
 
