@@ -15,6 +15,15 @@ using JetBrains.dotCover.Workspace.Contract.UnitTesting;
 using JetBrains.dotCover.Workspace.Contract.WorkspaceCore;
 using JetBrains.Application.DataContext;
 using JetBrains.Application.UI.Actions;
+using System.Collections.Generic;
+using JetBrains.Application.Threading;
+using JetBrains.Application.UI.Actions.ActionManager;
+using JetBrains.DataFlow;
+using JetBrains.dotCover.ClientCore.Workspaces.Model.Interface;
+using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Services;
+using JetBrains.dotCover.Vs.Presentation.UnitTesting.PopupTestsViewer;
+using JetBrains.MelbeTra.UnitTestFramework;
+using JetBrains.MelbeTra.UnitTestFramework.Session;
 using Moq;
 using NUnit.Framework;
 
@@ -76,6 +85,46 @@ namespace JetBrains.dotCover.Vs.Presentation.Tests
       Assert.That(presenter.Notifications.Select(n => n.Message), Is.EqualTo(new[] {"Covering tests"}));
 
       Assert.That(presenter.WorkspacePresentation.Value, Is.Null);
+    }
+
+    [Test]
+    public void StatisticsTypeShowsTheCoverageOfAllTestsOrOfTheActiveSessionAndTellsWhereCoverageIsMissing()
+    {
+      using var ide = new VsCoverageIde("class A { }");
+      var session = Mock.Of<IUnitTestSession>(s => s.Id == "Session #1" && s.Lifetime == ide.Lifetime);
+      var conductor = Mock.Of<IUnitTestSessionConductor>(c => c.ActiveSession == new Property<IUnitTestSessionTreeViewModelBase>("ActiveSession",
+        Mock.Of<IUnitTestSessionTreeViewModelBase>(v => v.Session == session && v.SelectedElements == new Property<IEnumerable<IUnitTestElement>>("Selected", null))));
+      var missing = new CollectionEvents<IUnitTestSession>("SessionsWithMissingCoverageInfo");
+      var tracker = Mock.Of<ISolutionCoverageMissingCoverageInfoTracker>(t => t.SessionsWithMissingCoverageInfo == missing);
+      var repository = Mock.Of<IUnitTestSessionRepository>(r => r.SessionCreated == new Signal<IUnitTestSession>() &&
+        r.SessionDestroyed == new Signal<IUnitTestSession>() && r.Query() == new[] {session});
+      var configurator = new Mock<IUnitTestsCoverageTreeConfigurator>();
+      configurator.Setup(c => c.SetTotalGroupAsActiveAsync()).Returns(Task.CompletedTask);
+      configurator.Setup(c => c.SetUnitTestSessionTotalGroupAsActiveAsync(It.IsAny<string>())).Returns(Task.CompletedTask);
+      var workspaceContext = new Mock<IWorkspaceContext>();
+      var controller = Mock.Of<ISolutionCoverageWorkspaceController>();
+      workspaceContext.Setup(c => c.TryGetValue(out controller)).Returns(true);
+      var presentationContext = new WorkspacePresentationContext();
+      // The browser's components, as it hands them to the workspace's presentation (the popup of tests is not shown here).
+      foreach (var component in new object[] {repository, conductor, tracker, Mock.Of<ISolutionCoverageNotificationsSink>(), new PopupTestsViewer(null, null, null, null, null, null, null, null, null)})
+        presentationContext.AddValue(component);
+
+      // Made as a workspace's snapshot presentation container makes it, the workspace's components handed in.
+      var presenter = (ISolutionCoverageStatisticsTypeFeaturePresenter) Activator.CreateInstance(typeof(ISolutionCoverageStatisticsTypeFeaturePresenter).Assembly
+        .GetType("JetBrains.dotCover.Vs.Presentation.UnitTesting.SolutionCoverageBrowser.Presenters.SolutionCoverageStatisticsTypeFeaturePresenter"),
+        ide.Lifetime, workspaceContext.Object, presentationContext, configurator.Object, Mock.Of<IWorkspaceSignalReceiver>(), ide.Get<ActionManager>(),
+        ide.Get<IShellLocks>(), JetBrains.Util.Logging.Logger.GetLogger("Statistics"));
+
+      configurator.Verify(c => c.SetTotalGroupAsActiveAsync(), Times.Once);
+      Assert.That((presenter.SessionsExist.Value, presenter.ActiveSessionName.Value), Is.EqualTo((true, "Session #1")));
+      Assert.That(presenter.TestsWithMissingCoverageInfoFound.Value, Is.False);
+      missing.Add(session);
+      Assert.That(presenter.TestsWithMissingCoverageInfoFound.Value, Is.True);
+
+      presenter.StatisticsType.Value = StatisticsType.SelectedSession;
+      configurator.Verify(c => c.SetUnitTestSessionTotalGroupAsActiveAsync("Session #1"), Times.Once);
+      missing.Remove(session);
+      Assert.That(presenter.TestsWithMissingCoverageInfoFound.Value, Is.False);
     }
 
     /// <summary>The snapshot management of a workspace's view, made as the workspace's presentation container makes it.</summary>

@@ -11,5 +11,11 @@ namespace JetBrains.dotCover.Ide.Core.UnitTesting.Model.Interface.SolutionCovera
 
     /// <summary>The sessions that hold tests whose coverage is missing or outdated.</summary>
     ICollectionEvents<IUnitTestSession> SessionsWithMissingCoverageInfo { get; }
+
+    /// <summary>True when the solution's coverage lacks the test's coverage in the session, or holds it outdated.</summary>
+    bool TestCoverageInfoIsMissing(IUnitTestSession session, IUnitTestElement test);
+
+    /// <summary>Fires when the coverage of any test is gathered or goes out of date.</summary>
+    ISimpleSignal CoverageInfoChanged { get; }
   }
 }

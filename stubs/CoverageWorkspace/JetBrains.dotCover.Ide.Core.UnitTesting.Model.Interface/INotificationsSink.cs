@@ -15,6 +15,9 @@ namespace JetBrains.dotCover.Ide.Core.UnitTesting.Model.Interface
     /// <summary>Shown while the lifetime lives.</summary>
     void AddOperationNotification(string text, Lifetime lifetime);
 
+    /// <summary>Shown until the task ends.</summary>
+    void AddOperationNotification(string text, System.Threading.Tasks.Task task);
+
     void AddWarningNotification(string text);
 
     void AddErrorNotification(string text);

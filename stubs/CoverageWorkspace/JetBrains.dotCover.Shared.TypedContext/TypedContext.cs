@@ -20,5 +20,22 @@ namespace JetBrains.dotCover.Shared.TypedContext
           return found;
       return null;
     }
+
+    /// <summary>False, with the default, when the context holds nothing of the type.</summary>
+    public bool TryGetValue<T>(out T value)
+    {
+      foreach (var held in myValues.Values)
+        if (held is T found)
+        {
+          value = found;
+          return true;
+        }
+      value = default;
+      return false;
+    }
+
+    /// <summary>The value of the type; throws when the context holds none.</summary>
+    public T GetValue<T>() =>
+      TryGetValue(out T value) ? value : throw new KeyNotFoundException($"The context holds no {typeof(T).Name}");
   }
 }

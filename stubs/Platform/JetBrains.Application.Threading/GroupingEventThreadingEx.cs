@@ -9,5 +9,9 @@ namespace JetBrains.Application.Threading
   {
     public static GroupingEvent CreateGroupingEvent(this IThreading threading, Lifetime lifetime, string name, TimeSpan interval, Action action) =>
       new GroupingEvent(lifetime, threading, name, interval, action);
+
+    /// <summary>An event that runs no action of its own: only its Outgoing fires.</summary>
+    public static GroupingEvent CreateGroupingEvent(this IThreading threading, Lifetime lifetime, string name, TimeSpan interval) =>
+      new GroupingEvent(lifetime, threading, name, interval, () => { });
   }
 }

@@ -13,6 +13,9 @@ namespace JetBrains.Application.Threading
     /// <summary>Runs the action on a pool thread, unless the lifetime has ended by then.</summary>
     public static Task StartNew(this ITaskHost host, Lifetime lifetime, Action action) => host.StartNew(lifetime, Scheduling.FreeThreaded, action);
 
+    /// <summary>Runs the function on a pool thread, unless the lifetime has ended by then; the task ends with its result.</summary>
+    public static Task<T> StartNew<T>(this ITaskHost host, Lifetime lifetime, Func<T> function) => host.StartNew(lifetime, Scheduling.FreeThreaded, function);
+
     extension(ITaskHost host)
     {
       public TaskFactory Factory => new TaskFactory(ITaskHostEx2.GetScheduler(host, Scheduling.FreeThreaded));

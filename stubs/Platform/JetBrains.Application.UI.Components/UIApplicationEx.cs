@@ -20,6 +20,10 @@ namespace JetBrains.Application.UI.Components
 
       public JetBrains.Application.Settings.ISettingsStore Settings => ShellComponent<JetBrains.Application.Settings.ISettingsStore>();
 
+      /// <summary>The shell's hooks of the windows' messages.</summary>
+      public JetBrains.Application.Interop.NativeHook.IWindowsHookManager WindowsHookManager =>
+        application as JetBrains.Application.Interop.NativeHook.IWindowsHookManager ?? ShellComponent<JetBrains.Application.Interop.NativeHook.IWindowsHookManager>();
+
       /// <summary>The handle of the window that owns the IDE's dialogs: its main window's frame.</summary>
       public System.IntPtr GetDialogOwnerHandle() => application.MainWindow.GetPrimaryWindow()?.Handle ?? System.IntPtr.Zero;
     }

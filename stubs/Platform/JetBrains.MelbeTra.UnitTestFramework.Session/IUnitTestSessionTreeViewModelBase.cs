@@ -7,6 +7,9 @@ namespace JetBrains.MelbeTra.UnitTestFramework.Session
   {
     IUnitTestSession Session { get; }
 
+    /// <summary>The solution whose tests the session holds.</summary>
+    JetBrains.ProjectModel.ISolution Solution { get; }
+
     IProperty<IUnitTestElement> SelectedElement { get; }
 
     IProperty<IEnumerable<IUnitTestElement>> SelectedElements { get; }

@@ -8,5 +8,11 @@ namespace JetBrains.MelbeTra.UnitTestFramework
 
     /// <summary>Fires each session opened.</summary>
     JetBrains.DataFlow.ISignal<IUnitTestSession> SessionCreated { get; }
+
+    /// <summary>Fires each session closed.</summary>
+    JetBrains.DataFlow.ISignal<IUnitTestSession> SessionDestroyed { get; }
+
+    /// <summary>The open sessions.</summary>
+    System.Collections.Generic.IEnumerable<IUnitTestSession> Query();
   }
 }

@@ -1,9 +1,9 @@
-// Stand-in for the platform's hash set.
+// Stand-in for the platform's hash set: a derived set may override how an item is added or removed, also through ISet.
 using System.Collections.Generic;
 
 namespace JetBrains.Util
 {
-  public class JetHashSet<T> : HashSet<T>
+  public class JetHashSet<T> : HashSet<T>, ISet<T>
   {
     public JetHashSet()
     {
@@ -29,5 +29,11 @@ namespace JetBrains.Util
 
     /// <summary>Adds the item; false when the set already held it.</summary>
     public bool AddCheck(T item) => Add(item);
+
+    /// <summary>Adds the item; false when the set already held it.</summary>
+    public new virtual bool Add(T item) => base.Add(item);
+
+    /// <summary>Removes the item; false when the set didn't hold it.</summary>
+    public new virtual bool Remove(T item) => base.Remove(item);
   }
 }

@@ -6,5 +6,8 @@ namespace JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Services.Inte
   /// </summary>
   public interface IWorkspacePresentationContext
   {
+    bool TryGetValue<T>(out T value);
+
+    T GetValue<T>();
   }
 }

@@ -14,14 +14,13 @@ using JetBrains.Application.UI.Actions.ActionManager;
 using JetBrains.Application.UI.PopupLayout;
 using JetBrains.DataFlow;
 using JetBrains.dotCover.Ide.Core.UnitTesting.Model.Interface.SolutionCoverage;
-using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Extensions;
 using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Presenters.Interface;
 using JetBrains.dotCover.Workspace.Contract;
 using JetBrains.dotCover.Workspace.Contract.UnitTesting;
 using JetBrains.dotCover.Core.Workspaces.Model.Interface;
+using JetBrains.dotCover.ClientCore.Workspaces.Model.Interface;
 using JetBrains.dotCover.Vs.Presentation.UnitTesting.PopupTestsViewer;
 using JetBrains.dotCover.Vs.Presentation.UnitTesting.SolutionCoverageBrowser.Presenters.Interface;
-using JetBrains.dotCover.Ide.UnitTesting.Core.Extensions;
 using JetBrains.dotCover.Shared.Logging;
 using JetBrains.ProjectModel;
 using JetBrains.MelbeTra.TaskRunnerFramework;
@@ -33,8 +32,6 @@ using JetBrains.UI.RichText;
 using JetBrains.Util;
 using JetBrains.dotCover.Ide.Core.UnitTesting.Model.Interface;
 using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Services.Interface;
-using JetBrains.dotCover.Vs.Presentation.Common.Actions;
-using JetBrains.dotCover.Vs.Presentation.UnitTesting.Common.ViewModels;
 using JetBrains.dotCover.Vs.Presentation.UnitTesting.PopupTestsViewer.ViewModels;
 
 namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.SolutionCoverageBrowser.Presenters

@@ -18,8 +18,6 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.SolutionCoverageBrowser
   using JetBrains.DataFlow;
   using JetBrains.dotCover.Interactive.Presentation.Controls.Notifications;
   using JetBrains.dotCover.Interactive.Presentation.CoverageTree.Presenters.Interface;
-  using JetBrains.dotCover.Interactive.Presentation.DataContext;
-  using JetBrains.dotCover.Interactive.Presentation.Result.Actions;
   using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Presenters.Interface;
   using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Views.Interface;
   using JetBrains.dotCover.Vs.Presentation.UnitTesting.SolutionCoverageBrowser.Actions.WorkspaceView;
@@ -68,7 +66,7 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.SolutionCoverageBrowser
 
       mySessionsInfoLabel = new NotificationLabel
       {
-        NotificationType = NotificationType.Information,
+        NotificationType = NotificationType.Info,
         Margin = new Thickness(2, 2, 0, 4)
       }.Dock(Dock.Top);
 
@@ -194,7 +192,7 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.SolutionCoverageBrowser
                         // changes.
                         presenter.TestsWithMissingCoverageInfoFound.FlowIntoVisibility(statisticsTypeLifetime,
                           myTestsWithMissingCoverageInfoFoundLabel);
-                        mySessionsInfoLabel.NotificationType = NotificationType.Information;
+                        mySessionsInfoLabel.NotificationType = NotificationType.Info;
                         mySessionsInfoLabel.Message = $"Showing coverage info for session {sessionName}";
                         mySessionsInfoLabel.LinksInfo = new List<NotificationLinkInfo>
                         {
@@ -227,7 +225,7 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.SolutionCoverageBrowser
                               presenter.TestsWithMissingCoverageInfoFound.FlowIntoVisibility(
                                 selectionLifetime,
                                 myTestsWithMissingCoverageInfoFoundLabel);
-                              mySessionsInfoLabel.NotificationType = NotificationType.Information;
+                              mySessionsInfoLabel.NotificationType = NotificationType.Info;
                               mySessionsInfoLabel.Message =
                                 $"Showing coverage info for selected tests in session {sessionName}";
                               mySessionsInfoLabel.LinksInfo = new List<NotificationLinkInfo>
@@ -262,7 +260,7 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.SolutionCoverageBrowser
 
       IActionDefWithId editFiltersAction =
         myActionBarManager.ActionManager.Defs.GetActionDef<SolutionCoverageEditFiltersAction>();
-      int filtersActionPosition = actionBar.ActionGroup.MenuChildren.ToList().IndexOf(editFiltersAction);
+      int filtersActionPosition = actionBar.ActionGroup.RawChildren.ToList().IndexOf(editFiltersAction);
       ActionComboBox statisticsTypeComboBox = actionBar.InjectComboBox(filtersActionPosition, StatisticsTypeNames);
 
       // Items are dictionary pairs: Key holds the StatisticsType value, Value holds the display
