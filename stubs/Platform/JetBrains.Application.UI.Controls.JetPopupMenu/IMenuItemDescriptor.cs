@@ -12,5 +12,8 @@ namespace JetBrains.Application.UI.Controls.JetPopupMenu
     MenuItemStyle Style { get; set; }
     RichText ShortcutText { get; set; }
     IconId TailGlyph { get; set; }
+
+    /// <summary>The text shown over the item.</summary>
+    string Tooltip { get; set; }
   }
 }

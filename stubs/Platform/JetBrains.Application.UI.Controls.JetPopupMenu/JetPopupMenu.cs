@@ -15,7 +15,10 @@ namespace JetBrains.Application.UI.Controls.JetPopupMenu
       NoItemsBannerIfNoItems,
 
       /// <summary>Shown again when the action that showed it is run again.</summary>
-      SameActionIsRepeated
+      SameActionIsRepeated,
+
+      /// <summary>Shown only when it has items.</summary>
+      HasItems
     }
 
     public IProperty<WindowlessControlAutomation> Caption { get; } = new Property<WindowlessControlAutomation>("JetPopupMenu.Caption");

@@ -10,6 +10,7 @@ namespace JetBrains.Application.UI.Controls.JetPopupMenu
     Enabled = 1,
     ActionEnabled = 2,
     Submenu = 4,
-    Separator = 8
+    Separator = 8,
+    Important = 16
   }
 }

@@ -51,6 +51,8 @@ namespace JetBrains.Application.UI.Controls.JetPopupMenu
 
     public IconId TailGlyph { get; set; }
 
+    public string Tooltip { get; set; }
+
     public static SimpleMenuItem CreateSeparator() => new SimpleMenuItem(null, null, null) {Style = MenuItemStyle.Separator};
 
     public string Text { get; private set; }

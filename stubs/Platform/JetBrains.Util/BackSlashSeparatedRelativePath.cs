@@ -10,6 +10,9 @@ namespace JetBrains.Util
 
     public string FullPath { get; }
 
+    /// <summary>The root: no parts.</summary>
+    public static readonly BackSlashSeparatedRelativePath Empty = new BackSlashSeparatedRelativePath("");
+
     public static BackSlashSeparatedRelativePath operator /(BackSlashSeparatedRelativePath path, string part) =>
       new BackSlashSeparatedRelativePath(path.FullPath + "\\" + part);
 

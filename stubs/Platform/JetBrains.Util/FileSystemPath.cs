@@ -246,6 +246,9 @@ namespace JetBrains.Util
       return path.FullPath == folder || path.FullPath.StartsWith(folder + Path.DirectorySeparatorChar);
     }
 
+    /// <summary>As ConvertToRelativePath: the path from the base folder to this one.</summary>
+    public RelativePath MakeRelativeTo(FileSystemPath basePath) => ConvertToRelativePath(basePath);
+
     /// <summary>The path from the folder to this one, with ".." where it leaves the folder; a path parsed from relative
     /// text is relative already, and stays as it was written.</summary>
     public RelativePath ConvertToRelativePath(FileSystemPath folder)

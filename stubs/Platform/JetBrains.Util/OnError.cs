@@ -1,15 +1,23 @@
 // Stand-in for the platform's choice of what a call does on an error: throw it, log it (as an error, or as a warning
-// to a logger), log it silently, or ignore it.
+// to a logger), log it silently, ignore it, or tell its message to a reporter.
 using System;
 
 namespace JetBrains.Util
 {
   public sealed class OnError
   {
-    public static readonly OnError Throw = new OnError(null, null);
-    public static readonly OnError LogException = new OnError(null, LoggingLevel.ERROR);
-    public static readonly OnError LogExceptionSilently = new OnError(null, LoggingLevel.WARN);
-    public static readonly OnError Ignore = new OnError(null, LoggingLevel.OFF);
+    public static readonly OnError Throw = new OnError((ILogger) null, null);
+    public static readonly OnError LogException = new OnError((ILogger) null, LoggingLevel.ERROR);
+    public static readonly OnError LogExceptionSilently = new OnError((ILogger) null, LoggingLevel.WARN);
+    public static readonly OnError Ignore = new OnError((ILogger) null, LoggingLevel.OFF);
+
+    private readonly Action<string> myReport;
+
+    /// <summary>Tells the message of each error to the reporter; the name is for reading only.</summary>
+    public OnError(string name, Action<string> report)
+    {
+      myReport = report;
+    }
 
     private readonly ILogger myLogger;
     private readonly LoggingLevel? myLevel;
@@ -36,6 +44,11 @@ namespace JetBrains.Util
       try
       {
         return function();
+      }
+      catch (Exception exception) when (myReport != null)
+      {
+        myReport(exception.Message);
+        return default;
       }
       catch (Exception exception) when (myLevel != null)
       {

@@ -8,6 +8,7 @@ using JetBrains.Application.DataContext;
 using JetBrains.Application.Diagnostics;
 using JetBrains.Application.I18n;
 using JetBrains.Application.Threading;
+using JetBrains.Application.Threading.Tasks;
 using JetBrains.Application.UI.ActionsRevised.Menu;
 using JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu;
 using JetBrains.Application.UI.Actions;
@@ -15,7 +16,6 @@ using JetBrains.Application.UI.Controls;
 using JetBrains.Application.UI.Controls.JetPopupMenu;
 using JetBrains.Application.UI.DataContext;
 using JetBrains.Application.UI.PopupLayout;
-using JetBrains.Application.UI.HelpDev;
 using JetBrains.Interop.WinApi;
 using JetBrains.Lifetimes;
 using JetBrains.Platform.VisualStudio.Backend.Actions.Defs.Shell.Internal;
@@ -24,7 +24,6 @@ using JetBrains.Util;
 using JetBrains.Util.DevEnv;
 using JetBrains.Util.Interop.RegistryEx;
 using JetBrains.Util.Logging;
-using JetBrains.Util.TransactionMonitoring;
 
 namespace JetBrains.Platform.VisualStudio.Backend.Actions.Defs.IDE.Internal
 {
