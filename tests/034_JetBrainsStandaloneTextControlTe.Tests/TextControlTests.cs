@@ -38,6 +38,7 @@ namespace JetBrains.Standalone.TextControl.TextControl.Tests
       public Host(IShellLocks locks) => ShellLocks = locks;
       public PopupWindowContextSource Source => new PopupWindowContextSource();
       public ITextControlScheme GetScheme() => null;
+      public TextControlPreferences GetDefaultPreferences() => new TextControlPreferences();
       public CustomizedHighlighterAttributes GetCustomizedRegisteredHighlighterAttributes(string highlighterId) => null;
       public CustomizedHighlighterAttributes GetCustomizedRegisteredHighlighterAttributes(JetBrains.Util.Maths.OWORD highlighterIdHash) => null;
       public ISimpleSignal CustomizationChanged { get; } = new SimpleSignal("CustomizationChanged");

@@ -19,6 +19,9 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
     public EditorView(SyntaxEditor syntaxEditor)
     {
       SyntaxEditor = syntaxEditor;
+      foreach (var factory in syntaxEditor.ViewMarginFactories)
+        foreach (var margin in factory.CreateMargins(this))
+          Margins.Add(margin);
     }
 
     public SyntaxEditor SyntaxEditor { get; }

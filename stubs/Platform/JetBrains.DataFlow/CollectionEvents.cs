@@ -18,6 +18,11 @@ namespace JetBrains.DataFlow
     {
     }
 
+    /// <summary>As above, living for good.</summary>
+    public CollectionEvents(string name, ICollection<T> storage, bool isThreadSafe) : this(Lifetime.Eternal, name, storage, isThreadSafe)
+    {
+    }
+
     /// <summary>A collection kept in the given storage (a list), with the items it holds already; it is emptied when
     /// the lifetime ends. The name is for reading only.</summary>
     public CollectionEvents(Lifetime lifetime, string name, ICollection<T> storage) : base(lifetime, name, storage as IList<T> ?? new List<T>(storage))

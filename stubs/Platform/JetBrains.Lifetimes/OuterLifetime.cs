@@ -12,5 +12,8 @@ namespace JetBrains.Lifetimes
     public static implicit operator OuterLifetime(Lifetime lifetime) => new OuterLifetime(lifetime);
 
     public static LifetimeDefinition Define(LifetimeDefinition outer) => Lifetime.Define(outer.Lifetime);
+
+    /// <summary>A definition nested in the outer lifetime; the name is for reading only.</summary>
+    public static LifetimeDefinition Define(OuterLifetime outer, string name) => Lifetime.Define(outer.Lifetime, name);
   }
 }

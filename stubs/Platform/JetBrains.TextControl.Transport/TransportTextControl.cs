@@ -8,6 +8,9 @@ namespace JetBrains.TextControl.Transport
   {
     public PropertyBag PropertyBag { get; } = new PropertyBag();
 
+    /// <summary>The options of the text control that both sides share.</summary>
+    public TransportTextControlOptions Options { get; } = new TransportTextControlOptions();
+
     /// <summary>The key under which the synchronous calls of the IDE's side may share one transaction.</summary>
     public static readonly object TmpAllSyncCallsTransactionReuseKey = new object();
 

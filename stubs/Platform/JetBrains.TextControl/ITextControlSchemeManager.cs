@@ -4,5 +4,8 @@ namespace JetBrains.TextControl
   public interface ITextControlSchemeManager
   {
     ITextControlScheme GetScheme();
+
+    /// <summary>The preferences of a text control that nothing overrides.</summary>
+    TextControlPreferences GetDefaultPreferences();
   }
 }

@@ -13,6 +13,16 @@ namespace JetBrains.TextControl
 
     public int Id { get; }
 
+    /// <summary>An id of a text control of the running document.</summary>
+    public RunningTextControlId(int id, JetBrains.DocumentModel.RunningDocumentId documentId)
+    {
+      Id = id;
+      DocumentId = documentId;
+    }
+
+    /// <summary>The running document that the text control shows.</summary>
+    public JetBrains.DocumentModel.RunningDocumentId DocumentId { get; }
+
     public bool Equals(RunningTextControlId other) => Id == other.Id;
 
     public override bool Equals(object obj) => obj is RunningTextControlId other && Equals(other);

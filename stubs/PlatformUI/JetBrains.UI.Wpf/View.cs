@@ -22,5 +22,20 @@ namespace JetBrains.UI.Wpf
         return new TextBlock {Text = exception.Message};
       }
     }
+
+    /// <summary>As above, for a view that is made in the background: a failure to make it is logged and handed on.</summary>
+    public static async System.Threading.Tasks.Task<UIElement> RenderGuardedAsync(Lifetime lifetime, object viewModel, IThreading threading,
+      Func<Lifetime, System.Threading.Tasks.Task<UIElement>> render)
+    {
+      try
+      {
+        return await render(lifetime);
+      }
+      catch (Exception exception) when (!(exception is OperationCanceledException))
+      {
+        JetBrains.Util.Logging.Logger.LogException(exception);
+        throw;
+      }
+    }
   }
 }

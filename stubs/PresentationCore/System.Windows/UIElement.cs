@@ -1,14 +1,39 @@
 // Stand-in for WPF's element of a user interface (PresentationCore; Mono has no WPF), for the tests' output only: the
-// properties that hold an element load under Mono, and an element made here is an object that draws nothing; its
-// keyboard events are there to be handled (no input comes).
+// properties that hold an element load under Mono, and an element made here is an object of dependency properties that
+// draws nothing; its keyboard events are there to be handled (no input comes), and its routed events reach the
+// handlers added for them when raised.
+using System.Collections.Generic;
+
 namespace System.Windows
 {
-  public class UIElement
+  public class UIElement : DependencyObject
   {
+    private readonly Dictionary<RoutedEvent, Delegate> myHandlers = new Dictionary<RoutedEvent, Delegate>();
+    private readonly HashSet<RoutedEvent> myRaised = new HashSet<RoutedEvent>();
+
     /// <summary>A key is pressed over the element (the host's input; none comes here).</summary>
     public event Input.KeyEventHandler KeyDown;
 
     /// <summary>A key is let go over the element.</summary>
     public event Input.KeyEventHandler KeyUp;
+
+    public void AddHandler(RoutedEvent routedEvent, Delegate handler) =>
+      myHandlers[routedEvent] = Delegate.Combine(myHandlers.TryGetValue(routedEvent, out var handlers) ? handlers : null, handler);
+
+    public void RemoveHandler(RoutedEvent routedEvent, Delegate handler)
+    {
+      if (myHandlers.TryGetValue(routedEvent, out var handlers))
+        myHandlers[routedEvent] = Delegate.Remove(handlers, handler);
+    }
+
+    public void RaiseEvent(RoutedEventArgs e)
+    {
+      myRaised.Add(e.RoutedEvent);
+      if (myHandlers.TryGetValue(e.RoutedEvent, out var handlers))
+        handlers?.DynamicInvoke(this, e);
+    }
+
+    /// <summary>Whether the event was raised on the element.</summary>
+    protected bool HasBeenRaised(RoutedEvent routedEvent) => myRaised.Contains(routedEvent);
   }
 }

@@ -1,12 +1,23 @@
 // Stand-in for WPF's framework element (Mono has no WPF), for the tests' output only: members that name it (such as the
-// theming's preparing of an element) load under Mono; an element (of the UI elements) that draws nothing,
-// with its tag and context menu.
+// theming's preparing of an element) load under Mono; an element (of the UI elements) that draws nothing, with its tag
+// and context menu; it is loaded once its loaded event is raised.
 namespace System.Windows
 {
   public class FrameworkElement : UIElement
   {
+    public static readonly RoutedEvent LoadedEvent =
+      EventManager.RegisterRoutedEvent("Loaded", RoutingStrategy.Direct, typeof(RoutedEventHandler), typeof(FrameworkElement));
+
     public object Tag { get; set; }
 
     public Controls.ContextMenu ContextMenu { get; set; }
+
+    public bool IsLoaded => HasBeenRaised(LoadedEvent);
+
+    public event RoutedEventHandler Loaded
+    {
+      add => AddHandler(LoadedEvent, value);
+      remove => RemoveHandler(LoadedEvent, value);
+    }
   }
 }

@@ -1,0 +1,8 @@
+// Stand-in for WPF's block of text (Mono has no WPF), for the tests' output only: its text is kept.
+namespace System.Windows.Controls
+{
+  public class TextBlock : FrameworkElement
+  {
+    public string Text { get; set; }
+  }
+}
