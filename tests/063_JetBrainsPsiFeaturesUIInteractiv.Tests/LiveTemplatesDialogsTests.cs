@@ -9,11 +9,15 @@ using JetBrains.Application.Components;
 using JetBrains.Application.UI.Help;
 using JetBrains.Application.UI.PopupLayout;
 using JetBrains.Application.UI.StdApplicationUI;
+using JetBrains.Application.UI.WindowManagement;
+using JetBrains.MelbeTra.Feature.Services.LiveTemplates.Macros;
+using JetBrains.PsiFeatures.UIInteractive.Core.CompletionPicker;
 using JetBrains.MelbeTra.Feature.Services.LiveTemplates.LiveTemplates;
 using JetBrains.MelbeTra.Intentions.Bulbs;
 using JetBrains.Application.Settings;
 using JetBrains.Application.Threading;
 using JetBrains.Application.UI.Actions.ActionManager;
+using JetBrains.Application.UI.Components;
 using JetBrains.Application.UI.Components.Theming;
 using JetBrains.Application.UI.Components.UIApplication;
 using JetBrains.Lifetimes;
@@ -55,7 +59,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.LiveTemplates.Tests
         .Register(new UIApplication(shellLocks, LightTheming.Instance, new UIApplicationMainWindow())).Register(StoredTemplatesProvider.Instance)
         .Register(new HelpSystem()).Register(new EnterNameDialog()).Register(new TemplateScopeManager()).Register(new LiveTemplatesManager())
         .Register(new ChangeManager()).Register(new BulbMenuComponent()).Register(new MainWindow())
-        .Register(new WindowBranding(HostInfo.CreateForCurrentWave("IDE")));
+        .Register(new WindowBranding(HostInfo.CreateForCurrentWave("IDE"))).Register(new PopupWindowManager());
       MelbeTra.Resources.Shell.Shell.Start(myShell);
     }
 
@@ -204,6 +208,46 @@ namespace JetBrains.PsiFeatures.UIInteractive.LiveTemplates.Tests
       {
         Directory.Delete(folder.FullPath, true);
       }
+    }
+
+    /// <summary>The type picked for a macro's parameter becomes its constant; the picker starts with the one before.</summary>
+    [Test]
+    public void TypePickedForAMacroBecomesItsParameter()
+    {
+      WhenShown<CompletionPickerPopupDialog>(dialog =>
+      {
+        var type = All(dialog).OfType<TextBox>().Single();
+        Assert.That(type.Text, Is.EqualTo("System.String"));
+        type.Text = "System.Int32";
+        Ok(dialog);
+      });
+
+      var parameter = Make<LiveTemplatesUIHelper>().GetMacroParameterWithSolution(new ConstantMacroParameter("System.String"), null,
+        myShell.GetComponents<IShellLocks>().Single(), null, new MainWindow(), new MainWindow(), null, myShell.GetComponents<IUIApplication>().Single(), null);
+
+      Assert.That(parameter.Value, Is.EqualTo("System.Int32"));
+    }
+
+    /// <summary>A master page's entity is named as a file, but only by an identifier.</summary>
+    [Test]
+    public void MasterPageEntityIsNamedByAnIdentifier()
+    {
+      var template = new Template("page", "New page", "", true, true, false, new[] {TemplateApplicability.FILE});
+      FileTemplateProperties.FileName.Set(template, "Site");
+      FileTemplateProperties.Extension.Set(template, "master");
+      WhenShown<Form>(dialog =>
+      {
+        var name = All(dialog).OfType<TextBox>().Single();
+        var ok = All(dialog).OfType<Button>().First(button => button.DialogResult == DialogResult.OK);
+        name.Text = "Main Site";
+        Assert.That(ok.Enabled, Is.False);
+        name.Text = "MainSite";
+        Ok(dialog);
+      });
+
+      var name = Make<LiveTemplatesUIHelper>().GetMasterpageEntityName(template, new TemplateAcceptanceContext(null)).Result;
+
+      Assert.That(name, Is.EqualTo("MainSite.master"));
     }
   }
 }
