@@ -159,6 +159,12 @@ namespace JetBrains.dotCover.Vs.Core.UnitTesting.Tests
         lifetime.OnTermination(() => Remove("operation: " + text));
       }
 
+      public void AddOperationNotification(string text, System.Threading.Tasks.Task task)
+      {
+        Add("operation: " + text);
+        task.ContinueWith(_ => Remove("operation: " + text));
+      }
+
       public void AddWarningNotification(string text) => Add("warning: " + text);
 
       public void AddErrorNotification(string text) => Add("error: " + text);
