@@ -8,6 +8,10 @@ namespace JetBrains.Application.UI.TreeModels
     public abstract IEnumerable<JetBrains.TreeModels.TreeModelNode> Roots { get; }
 
     /// <summary>The root nodes, in no particular order.</summary>
+    /// <summary>Every node of the model, each before its children.</summary>
+    public IEnumerable<TreeModelNode> GetDescendants() =>
+      System.Linq.Enumerable.SelectMany(RootsUnsorted, root => root.GetSelfAndDescendants());
+
     public virtual IEnumerable<TreeModelNode> RootsUnsorted => System.Linq.Enumerable.OfType<TreeModelNode>(Roots);
 
     /// <summary>The nodes of the value, found through the model's nodes.</summary>

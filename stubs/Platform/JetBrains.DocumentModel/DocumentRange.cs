@@ -35,6 +35,9 @@ namespace JetBrains.DocumentModel
 
     public DocumentOffset EndOffset => new DocumentOffset(Document, TextRange.EndOffset);
 
+    /// <summary>Whether the range holds no character.</summary>
+    public bool IsEmpty => TextRange.Length == 0;
+
     public bool IsValid() => Document != null && TextRange.StartOffset >= 0 && TextRange.StartOffset <= TextRange.EndOffset;
 
     /// <summary>Whether the other range is of the same document and within this one.</summary>

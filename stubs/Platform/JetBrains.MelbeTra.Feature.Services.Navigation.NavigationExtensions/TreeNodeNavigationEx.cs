@@ -12,6 +12,9 @@ namespace JetBrains.MelbeTra.Feature.Services.Navigation.NavigationExtensions
       return sourceFile != null && sourceFile.Navigate(node.GetDocumentRange().TextRange, activate, JetBrains.IDE.TabOptions.Default, null);
     }
 
+    /// <summary>As NavigateToNode.</summary>
+    public static bool NavigateToTreeNode(this ITreeNode node, bool activate) => node.NavigateToNode(activate);
+
     /// <summary>As NavigateToNode, from the window of the context.</summary>
     public static bool NavigateToTreeNode(this ITreeNode node, bool activate, JetBrains.Application.UI.PopupLayout.PopupWindowContextSource windowContext)
     {

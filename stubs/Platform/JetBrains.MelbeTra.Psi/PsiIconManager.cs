@@ -11,5 +11,8 @@ namespace JetBrains.MelbeTra.Psi
     /// <summary>The icon of the element as the language shows it; whether it is marked as used does not change it here.</summary>
     public IconId GetImage(IDeclaredElement element, PsiLanguageType language, bool markAsUsed) =>
       new IconId(element is ITypeElement ? nameof(ITypeElement) : nameof(IDeclaredElement));
+
+    /// <summary>The icon of a kind of element, named after it.</summary>
+    public IconId GetImage(DeclaredElementType elementType) => new IconId(elementType.Name);
   }
 }

@@ -32,6 +32,9 @@ namespace JetBrains.MelbeTra.Resources.Shell
 
     public System.Collections.Generic.IEnumerable<T> GetComponents<T>() => myContainer.GetComponents<T>();
 
+    /// <summary>The component; null when the shell has none.</summary>
+    public T TryGetComponent<T>() where T : class => myContainer.GetComponents<T>().FirstOrDefault();
+
     public JetBrains.Application.Threading.IShellLocks Locks => GetComponent<JetBrains.Application.Threading.IShellLocks>();
 
     /// <summary>What runs the shell's work on its thread: the shell locks' threading.</summary>

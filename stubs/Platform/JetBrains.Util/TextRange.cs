@@ -51,6 +51,12 @@ namespace JetBrains.Util
   /// <summary>Whether the offset is in the range (from its start up to, not including, its end).</summary>
   public bool Contains(int offset) => StartOffset <= offset && offset < EndOffset;
 
+  /// <summary>Whether the two share at least one character.</summary>
+  public bool StrictIntersects(TextRange other) => StartOffset < other.EndOffset && other.StartOffset < EndOffset;
+
+  /// <summary>The range from its start to the offset.</summary>
+  public TextRange SetEndTo(int endOffset) => new TextRange(StartOffset, endOffset);
+
   /// <summary>Whether the ranges share an offset or one ends where the other starts.</summary>
   public bool IntersectsOrContacts(TextRange other) => StartOffset <= other.EndOffset && other.StartOffset <= EndOffset;
 

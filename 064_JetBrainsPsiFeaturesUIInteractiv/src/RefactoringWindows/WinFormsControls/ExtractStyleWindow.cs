@@ -19,7 +19,7 @@ using JetBrains.Application.UI.Validation;
 using JetBrains.Application.UI.Tooltips;
 using JetBrains.DocumentModel;
 using JetBrains.PsiFeatures.UIInteractive.Core.DevExpressTreeView;
-using JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.RefactoringWindows.UnnamedRefactoring;
+using JetBrains.UI.TreeView;
 using JetBrains.ProjectModel;
 using JetBrains.MelbeTra.Feature.Services.Navigation;
 using JetBrains.MelbeTra.Feature.Services.Navigation.NavigationExtensions;
@@ -422,7 +422,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.RefactoringW
                   mySolution.GetPsiServices().Files.CommitAllDocumentsAsync(
                     () =>
                       {
-                        TreeModelNode modelNode = e.ViewNode.ToModel();
+                        TreeModelNode modelNode = (TreeModelNode) e.ViewNode.ToModel();
                         ExtractStyleItem item = (ExtractStyleItem) modelNode.DataValue;
                         var statement = item.Property.GetTreeNode();
                         if (statement != null && statement.Property != null)

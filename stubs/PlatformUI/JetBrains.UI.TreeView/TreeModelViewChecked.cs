@@ -1,0 +1,43 @@
+// Stand-in for the platform's older view of a tree model whose nodes have check boxes (a host control, not rebuilt): the
+// check state of each model node (unchecked until set), told when it changes; the presenter of the model's nodes.
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using JetBrains.Application.Interop.NativeHook;
+using JetBrains.Application.UI.Actions.ActionManager;
+using JetBrains.Application.UI.Components;
+using JetBrains.Application.UI.Controls.Utils;
+using JetBrains.Application.UI.Tooltips;
+using TreeModel = JetBrains.Application.UI.TreeModels.TreeModel;
+using TreeModelNode = JetBrains.Application.UI.TreeModels.TreeModelNode;
+
+namespace JetBrains.UI.TreeView
+{
+  public class TreeModelViewChecked : TreeModelPresentableView
+  {
+    private readonly Dictionary<TreeModelNode, CheckState> myStates = new Dictionary<TreeModelNode, CheckState>();
+
+    public TreeModelViewChecked(TreeModel model, ITreeViewController controller, IUIApplication environment,
+      ITooltipManager tooltipManager, IWindowsHookManager windowsHookManager, IActionManager actionManager)
+      : base(model, controller, environment, tooltipManager, windowsHookManager, actionManager)
+    {
+    }
+
+    /// <summary>The presenter of the model's nodes.</summary>
+    public new StructuredPresenter<TreeModelNode, IPresentableItem> Presenter { get; set; }
+
+    public event EventHandler<NodeStateChangedEventArgs> NodeStateChanged;
+
+    public CheckState GetNodeState(TreeModelNode modelNode) =>
+      myStates.TryGetValue(modelNode, out var state) ? state : CheckState.Unchecked;
+
+    /// <summary>Sets the node's state (as the user checks it), told when it changes.</summary>
+    public void SetNodeState(TreeModelNode modelNode, CheckState state)
+    {
+      if (GetNodeState(modelNode) == state)
+        return;
+      myStates[modelNode] = state;
+      NodeStateChanged?.Invoke(this, new NodeStateChangedEventArgs(modelNode, state));
+    }
+  }
+}
