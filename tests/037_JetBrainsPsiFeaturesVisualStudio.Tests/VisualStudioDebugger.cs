@@ -341,6 +341,8 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
     public readonly List<string> Commands = new List<string>();
 
     public void ExecuteCommand(string commandName, string commandArgs) => Commands.Add(commandName + " " + commandArgs);
+    public object CommandBars => throw new NotImplementedException();
+    public void CommandInfo(object commandBarControl, out string guid, out int id) => throw new NotImplementedException();
     public IEnumerator<IEnvDteBreakpoint> GetEnumerator() => myBreakpoints.GetEnumerator();
     System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
   }
