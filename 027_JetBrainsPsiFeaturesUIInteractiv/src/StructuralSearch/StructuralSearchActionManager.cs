@@ -23,10 +23,8 @@ using JetBrains.Lifetimes;
 using JetBrains.Metadata.Reader.API;
 using JetBrains.ProjectModel;
 using JetBrains.ProjectModel.DataContext;
-using JetBrains.ProjectModel.model2.Solutions;
 using JetBrains.MelbeTra.Feature.Services.Daemon;
 using JetBrains.MelbeTra.Feature.Services.Navigation;
-using JetBrains.MelbeTra.Feature.Services.Navigation.Activators;
 using JetBrains.MelbeTra.Feature.Services.Navigation.ContextNavigation;
 using JetBrains.MelbeTra.Feature.Services.Navigation.Requests;
 using JetBrains.MelbeTra.Feature.Services.Presentation;
@@ -36,20 +34,18 @@ using JetBrains.MelbeTra.Feature.Services.StructuralSearch;
 using JetBrains.MelbeTra.Feature.Services.StructuralSearch.Finding;
 using JetBrains.MelbeTra.Feature.Services.StructuralSearch.Patterns;
 using JetBrains.MelbeTra.Feature.Services.StructuralSearch.Settings;
-using JetBrains.MelbeTra.Features.Navigation.Features.FindReferences;
 using JetBrains.MelbeTra.Features.StructuralSearch;
 using JetBrains.MelbeTra.Psi;
 using JetBrains.MelbeTra.Psi.Search;
 using JetBrains.MelbeTra.Psi.Transactions;
+using JetBrains.MelbeTra.Psi.Tree;
 using JetBrains.MelbeTra.Psi.Util;
 using JetBrains.MelbeTra.Resources.Shell;
 using JetBrains.TextControl;
 using JetBrains.TextControl.DocumentMarkup;
 using JetBrains.IDE.UI.Extensions;
-using JetBrains.PsiFeatures.UIInteractive.Features.Navigation.InFileSearch;
 using JetBrains.PsiFeatures.UIInteractive.Features.StructuralSearch.Placeholders;
 using JetBrains.PsiFeatures.UIInteractive.Features.Resources;
-using JetBrains.TextControl.DocumentManagers;
 using JetBrains.Threading;
 using JetBrains.UI.Extensions;
 using JetBrains.Util;
@@ -188,7 +184,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.StructuralSearch
 
       // Only opens when the context holds a results browser; the cast throws if the descriptor is
       // of another type.
-      var oldBrowserDescriptor = (StructuralSearchResultsBrowserDescriptor)context.GetData(TreeModelBrowser.TREE_MODEL_DESCRIPTOR);
+      var oldBrowserDescriptor = (StructuralSearchResultsBrowserDescriptor)context.GetData(JetBrains.IDE.TreeBrowser.TreeModelBrowser.TREE_MODEL_DESCRIPTOR);
       if (oldBrowserDescriptor == null)
         return;
 

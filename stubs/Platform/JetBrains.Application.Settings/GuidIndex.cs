@@ -14,6 +14,9 @@ namespace JetBrains.Application.Settings
 
     public static GuidIndex NewGuid() => new GuidIndex(Guid.NewGuid());
 
+    /// <summary>The index of none.</summary>
+    public static readonly GuidIndex Empty = new GuidIndex(Guid.Empty);
+
     public override bool Equals(object obj) => obj is GuidIndex other && other.Value == Value;
 
     public override int GetHashCode() => Value.GetHashCode();

@@ -4,5 +4,15 @@ namespace JetBrains.MelbeTra.Feature.Services.StructuralSearch.Finding
 {
   public class StructuralSearchOccurrence
   {
+    public StructuralSearchOccurrence()
+    {
+    }
+
+    public StructuralSearchOccurrence(IStructuralMatchResult match)
+    {
+      Match = match;
+    }
+
+    public IStructuralMatchResult Match { get; }
   }
 }

@@ -13,6 +13,9 @@ namespace JetBrains.MelbeTra.Psi
     /// <summary>The context held on this thread: none here.</summary>
     public static object GetContext() => null;
 
+    /// <summary>Whether a context is set explicitly (none is set here).</summary>
+    public static bool IsContextExplicit() => GetContext() != null;
+
     public static CompilationContextCookie GetOrCreate(object resolveContext) => new CompilationContextCookie();
 
     public static CompilationContextCookie GetExplicitUniversalContextIfNotSet() => new CompilationContextCookie();

@@ -36,6 +36,10 @@ namespace JetBrains.Util
 
     public static void ShowError(string text) => System.Console.Error.WriteLine(text);
 
+    /// <summary>The error shown over the owner window: written, and told to the message box handler added last.</summary>
+    public static void ShowError(string text, string caption, System.IntPtr owner) =>
+      ShowCore(text, caption, JetBrains.Interop.WinApi.MessageBoxFlags.OK);
+
     /// <summary>As ShowYesNo with no caption, no taken as the default.</summary>
     public static bool ShowYesNo(string text) => ShowYesNo(text, null, false);
 
