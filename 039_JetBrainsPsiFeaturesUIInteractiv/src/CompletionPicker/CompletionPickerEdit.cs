@@ -33,6 +33,9 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.CompletionPicker
 
     public IProperty<CompletionPickerSettings> Settings { get; }
 
+    /// <summary>Whether Tab is typed into the edit (completing the name) rather than moving the focus on.</summary>
+    public bool AcceptsTab { get; set; }
+
     protected override void Dispose(bool disposing)
     {
       if (disposing)

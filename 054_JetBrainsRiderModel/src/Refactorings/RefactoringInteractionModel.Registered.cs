@@ -798,19 +798,109 @@ namespace JetBrains.Rider.Model.Refactorings
     public override int GetHashCode() => 0;
   }
 
-  public class MoveToFolderModel : IPrintable
+  /// <summary>The move to folder page: the target folder's name and the result of its check, the options (fix namespaces and
+  /// visibility, search in related files, one file a type or the hierarchy kept), whether a folder may be made and the
+  /// request to make it, and the result of the check of the types chosen in its tree (the names of its view's controls).</summary>
+  public class MoveToFolderModel : RdBindableBase
   {
-    public static MoveToFolderModel Read(SerializationCtx ctx, UnsafeReader reader) => new MoveToFolderModel();
+    private readonly RdProperty<string> _FolderName;
+    private readonly RdProperty<bool> _FixNamespaces;
+    private readonly RdProperty<bool> _FixVisibility;
+    private readonly RdProperty<bool> _SearchInRelatedFiles;
+    private readonly RdProperty<bool> _MoveToSeparateFiles;
+    private readonly RdProperty<bool> _CreateEnabled;
+    private readonly RdVoidSignal _CreateClicked;
+    private readonly RdProperty<string> _TextfieldValidationResult;
+    private readonly RdProperty<string> _TreeValidationResult;
 
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, MoveToFolderModel value)
+    public bool FixNamespacesVisible { get; private set; }
+
+    public bool SearchInRelatedFilesVisible { get; private set; }
+
+    public IRdProperty<string> FolderName => _FolderName;
+    public IRdProperty<bool> FixNamespaces => _FixNamespaces;
+    public IRdProperty<bool> FixVisibility => _FixVisibility;
+    public IRdProperty<bool> SearchInRelatedFiles => _SearchInRelatedFiles;
+    public IRdProperty<bool> MoveToSeparateFiles => _MoveToSeparateFiles;
+    public IRdProperty<bool> CreateEnabled => _CreateEnabled;
+    public RdVoidSignal CreateClicked => _CreateClicked;
+    public IRdProperty<string> TextfieldValidationResult => _TextfieldValidationResult;
+    public IRdProperty<string> TreeValidationResult => _TreeValidationResult;
+
+    private MoveToFolderModel(bool fixNamespacesVisible, bool searchInRelatedFilesVisible, RdProperty<string> folderName,
+      RdProperty<bool> fixNamespaces, RdProperty<bool> fixVisibility, RdProperty<bool> searchInRelatedFiles, RdProperty<bool> moveToSeparateFiles,
+      RdProperty<bool> createEnabled, RdVoidSignal createClicked, RdProperty<string> textfieldValidationResult, RdProperty<string> treeValidationResult)
+    {
+      FixNamespacesVisible = fixNamespacesVisible;
+      SearchInRelatedFilesVisible = searchInRelatedFilesVisible;
+      _FolderName = folderName;
+      _FixNamespaces = fixNamespaces;
+      _FixVisibility = fixVisibility;
+      _SearchInRelatedFiles = searchInRelatedFiles;
+      _MoveToSeparateFiles = moveToSeparateFiles;
+      _CreateEnabled = createEnabled;
+      _CreateClicked = createClicked;
+      _TextfieldValidationResult = textfieldValidationResult;
+      _TreeValidationResult = treeValidationResult;
+    }
+
+    public MoveToFolderModel(bool fixNamespacesVisible, bool searchInRelatedFilesVisible) : this(fixNamespacesVisible, searchInRelatedFilesVisible,
+      NewString(), NewBool(), NewBool(), NewBool(), NewBool(), NewBool(), new RdVoidSignal(), NewString(), NewString())
     {
     }
 
-    public void Print(PrettyPrinter printer) => printer.Print("MoveToFolderModel ()");
+    protected override void Init(Lifetime lifetime)
+    {
+      _FolderName.BindEx(lifetime, this, "folderName");
+      _FixNamespaces.BindEx(lifetime, this, "fixNamespaces");
+      _FixVisibility.BindEx(lifetime, this, "fixVisibility");
+      _SearchInRelatedFiles.BindEx(lifetime, this, "searchInRelatedFiles");
+      _MoveToSeparateFiles.BindEx(lifetime, this, "moveToSeparateFiles");
+      _CreateEnabled.BindEx(lifetime, this, "createEnabled");
+      _CreateClicked.BindEx(lifetime, this, "createClicked");
+      _TextfieldValidationResult.BindEx(lifetime, this, "textfieldValidationResult");
+      _TreeValidationResult.BindEx(lifetime, this, "treeValidationResult");
+    }
 
-    public override bool Equals(object obj) => obj is MoveToFolderModel;
+    public override void Identify(IIdentities ids)
+    {
+      _FolderName.IdentifyEx(ids);
+      _FixNamespaces.IdentifyEx(ids);
+      _FixVisibility.IdentifyEx(ids);
+      _SearchInRelatedFiles.IdentifyEx(ids);
+      _MoveToSeparateFiles.IdentifyEx(ids);
+      _CreateEnabled.IdentifyEx(ids);
+      _CreateClicked.IdentifyEx(ids);
+      _TextfieldValidationResult.IdentifyEx(ids);
+      _TreeValidationResult.IdentifyEx(ids);
+    }
 
-    public override int GetHashCode() => 0;
+    private static RdProperty<bool> NewBool() => new RdProperty<bool>(Serializers.ReadBool, Serializers.WriteBool);
+
+    private static RdProperty<string> NewString() => new RdProperty<string>(Serializers.ReadString, Serializers.WriteString);
+
+    private static RdProperty<bool> ReadBool(SerializationCtx ctx, UnsafeReader reader) => RdProperty<bool>.Read(ctx, reader, Serializers.ReadBool, Serializers.WriteBool);
+
+    private static RdProperty<string> ReadString(SerializationCtx ctx, UnsafeReader reader) => RdProperty<string>.Read(ctx, reader, Serializers.ReadString, Serializers.WriteString);
+
+    public static MoveToFolderModel Read(SerializationCtx ctx, UnsafeReader reader) => new MoveToFolderModel(reader.ReadBoolean(), reader.ReadBoolean(),
+      ReadString(ctx, reader), ReadBool(ctx, reader), ReadBool(ctx, reader), ReadBool(ctx, reader), ReadBool(ctx, reader), ReadBool(ctx, reader),
+      RdVoidSignal.Read(ctx, reader), ReadString(ctx, reader), ReadString(ctx, reader));
+
+    public static void Write(SerializationCtx ctx, UnsafeWriter writer, MoveToFolderModel value)
+    {
+      writer.Write(value.FixNamespacesVisible);
+      writer.Write(value.SearchInRelatedFilesVisible);
+      RdProperty<string>.Write(ctx, writer, value._FolderName);
+      RdProperty<bool>.Write(ctx, writer, value._FixNamespaces);
+      RdProperty<bool>.Write(ctx, writer, value._FixVisibility);
+      RdProperty<bool>.Write(ctx, writer, value._SearchInRelatedFiles);
+      RdProperty<bool>.Write(ctx, writer, value._MoveToSeparateFiles);
+      RdProperty<bool>.Write(ctx, writer, value._CreateEnabled);
+      RdVoidSignal.Write(ctx, writer, value._CreateClicked);
+      RdProperty<string>.Write(ctx, writer, value._TextfieldValidationResult);
+      RdProperty<string>.Write(ctx, writer, value._TreeValidationResult);
+    }
   }
 
   public class MoveToFolderTreeElement : IPrintable

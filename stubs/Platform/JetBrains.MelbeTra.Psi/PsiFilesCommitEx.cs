@@ -15,5 +15,8 @@ namespace JetBrains.MelbeTra.Psi
       if (!files.AllDocumentsAreCommitted)
         throw new System.InvalidOperationException("Not all documents are committed.");
     }
+
+    /// <summary>As above; the message is for reading only.</summary>
+    public static void AssertAllDocumentAreCommitted(this IPsiFiles files, string message) => files.AssertAllDocumentAreCommitted();
   }
 }

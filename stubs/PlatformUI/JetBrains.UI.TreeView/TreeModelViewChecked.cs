@@ -1,5 +1,6 @@
 // Stand-in for the platform's older view of a tree model whose nodes have check boxes (a host control, not rebuilt): the
-// check state of each model node (unchecked until set), told when it changes; the presenter of the model's nodes.
+// check state of each model node (unchecked until set; a node with children follows theirs), told when it changes; the
+// presenter of the model's nodes.
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -28,15 +29,28 @@ namespace JetBrains.UI.TreeView
 
     public event EventHandler<NodeStateChangedEventArgs> NodeStateChanged;
 
-    public CheckState GetNodeState(TreeModelNode modelNode) =>
-      myStates.TryGetValue(modelNode, out var state) ? state : CheckState.Unchecked;
+    /// <summary>A node's state; that of a node with children follows theirs (checked when all are, unchecked when none
+    /// is, else indeterminate).</summary>
+    public CheckState GetNodeState(TreeModelNode modelNode)
+    {
+      if (modelNode.Children.Count == 0)
+        return myStates.TryGetValue(modelNode, out var state) ? state : CheckState.Unchecked;
+      var states = new HashSet<CheckState>();
+      foreach (var child in modelNode.Children)
+        states.Add(GetNodeState(child));
+      return states.Count == 1 ? System.Linq.Enumerable.Single(states) : CheckState.Indeterminate;
+    }
 
-    /// <summary>Sets the node's state (as the user checks it), told when it changes.</summary>
+    /// <summary>Sets the node's state (as the user checks it; a node with children sets theirs), told when it changes.</summary>
     public void SetNodeState(TreeModelNode modelNode, CheckState state)
     {
       if (GetNodeState(modelNode) == state)
         return;
-      myStates[modelNode] = state;
+      if (modelNode.Children.Count == 0)
+        myStates[modelNode] = state;
+      else
+        foreach (var child in modelNode.Children)
+          SetNodeState(child, state);
       NodeStateChanged?.Invoke(this, new NodeStateChangedEventArgs(modelNode, state));
     }
   }

@@ -1,7 +1,8 @@
+using JetBrains.Application.Threading;
 using JetBrains.Application.UI.Controls.TreeView;
 using JetBrains.Application.UI.TreeModels;
 using JetBrains.Application.UI.Windows;
-using JetBrains.PsiFeatures.UIInteractive.Core.DevExpressTreeView.TreeModelView;
+using TreeModelViewNavigateEventArgs = JetBrains.UI.TreeView.TreeModelView.TreeModelViewNavigateEventArgs;
 using JetBrains.MelbeTra.Feature.Services.Navigation;
 using JetBrains.MelbeTra.Feature.Services.Navigation.NavigationExtensions;
 using JetBrains.MelbeTra.Psi;

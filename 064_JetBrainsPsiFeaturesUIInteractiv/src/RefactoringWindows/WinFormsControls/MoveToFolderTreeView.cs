@@ -9,7 +9,7 @@ using JetBrains.MelbeTra.Feature.Services.Refactorings.SpecificRefactorings.Move
 using JetBrains.MelbeTra.Refactorings.Move.MoveToFolder;
 using JetBrains.MelbeTra.Refactorings.Move.MoveToFolder.Pages;
 using JetBrains.MelbeTra.Resources.Shell;
-using JetBrains.PsiFeatures.UIInteractive.Core.DevExpressTreeView;
+using JetBrains.UI.TreeView;
 using JetBrains.Rider.Model.Refactorings;
 
 namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.RefactoringWindows.WinFormsControls
