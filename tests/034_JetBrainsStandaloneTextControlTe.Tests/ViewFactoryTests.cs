@@ -4,15 +4,21 @@ using System.Windows;
 using System.Windows.Controls;
 using ActiproSoftware.Windows.Controls.SyntaxEditor;
 using JetBrains.Application.Components;
+using JetBrains.Application.Interop.NativeHook;
+using JetBrains.Application.UI.Components;
+using JetBrains.Application.UI.PopupLayout;
 using JetBrains.Application.Threading;
 using JetBrains.Application.UI.WindowManagement;
 using JetBrains.DocumentModel;
 using JetBrains.DocumentModel.Impl;
 using JetBrains.Lifetimes;
+using JetBrains.Standalone.TextControl.TextControl.GutterMarks;
 using JetBrains.Standalone.TextControl.TextControl.Internal;
 using JetBrains.TextControl;
 using JetBrains.TextControl.DocumentMarkup;
+using JetBrains.TextControl.DocumentMarkup.GutterMarksTransport;
 using JetBrains.TextControl.Transport;
+using JetBrains.UI.Icons;
 using JetBrains.Util;
 using NUnit.Framework;
 
@@ -39,6 +45,23 @@ namespace JetBrains.Standalone.TextControl.TextControl.Tests
       public TextControlPreferences GetDefaultPreferences() => new TextControlPreferences();
     }
 
+    // The IDE: its locks, UI application, main window's popups and hooks.
+    private sealed class Host : ShellLocks, IUIApplication, IMainWindowPopupWindowContext, IWindowsHookManager
+    {
+      public IShellLocks ShellLocks => this;
+      public PopupWindowContextSource Source => new PopupWindowContextSource();
+    }
+
+    /// <summary>The shell's container over the part's catalog, with the host's services put in; the factory made by it.</summary>
+    private static StandaloneTextControlViewFactory Shell(Lifetime lifetime, DirectoryInfo folder, Host host, RunningDocuments runningDocuments,
+      TextControlTransportRoot.OnFrontend transportRoot)
+    {
+      var catalog = ComponentCatalog.Create(FileSystemPath.Parse(folder.FullName), typeof(SyntaxEditorTextControl).Assembly, typeof(ITextControlTestZone));
+      var shell = new ComponentContainer(lifetime, catalog)
+        .Register(host).Register(runningDocuments).Register(new DocumentMarkupManager()).Register(new SchemeManager()).Register(transportRoot);
+      return shell.GetComponent<StandaloneTextControlViewFactory>();
+    }
+
     [Test]
     public void TheFactoryShowsTheDocumentInAnEditorAndConnectsItsViewOnceLoaded()
     {
@@ -46,14 +69,10 @@ namespace JetBrains.Standalone.TextControl.TextControl.Tests
       var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "034-" + Path.GetRandomFileName()));
       try
       {
-        // The shell's container over the part's catalog, with the host's services put in.
-        var catalog = ComponentCatalog.Create(FileSystemPath.Parse(folder.FullName), typeof(SyntaxEditorTextControl).Assembly, typeof(ITextControlTestZone));
-        var locks = new ShellLocks();
+        var locks = new Host();
         var runningDocuments = new RunningDocuments();
         var transportRoot = new TextControlTransportRoot.OnFrontend();
-        var shell = new ComponentContainer(lifetime.Lifetime, catalog)
-          .Register(locks).Register(runningDocuments).Register(new DocumentMarkupManager()).Register(new SchemeManager()).Register(transportRoot);
-        var factory = shell.GetComponent<StandaloneTextControlViewFactory>();
+        var factory = Shell(lifetime.Lifetime, folder, locks, runningDocuments, transportRoot);
 
         var document = new TextDocument("var foo = 1;\r\nvar bar = 2;");
         var documentId = runningDocuments.LockDocument(document, "test");
@@ -63,7 +82,7 @@ namespace JetBrains.Standalone.TextControl.TextControl.Tests
 
         var editor = (SyntaxEditor) root.Content;
         Assert.That(editor.Document.CurrentSnapshot.Text, Is.EqualTo(document.GetText()));
-        Assert.That(editor.ActiveView.Margins.OfType<ActiproEditorViewErrorStripeMargin>().Count(), Is.EqualTo(1));
+        Assert.That(editor.ActiveView.Margins.Select(margin => margin.GetType()), Is.EqualTo(new[] {typeof(SyntaxEditorActionMargin), typeof(ActiproEditorViewErrorStripeMargin)}));
         document.InsertText(18, "new_");
         Assert.That(editor.Document.CurrentSnapshot.Text, Is.EqualTo("var foo = 1;\r\nvar new_bar = 2;"));
         Assert.That(automation.ConnectedTextControls, Is.Empty);
@@ -78,6 +97,53 @@ namespace JetBrains.Standalone.TextControl.TextControl.Tests
 
         lifetime.Terminate();
         Assert.That(transportRoot.Root.TransportTextControls, Is.Empty);
+      }
+      finally
+      {
+        folder.Delete(true);
+      }
+    }
+  
+    [Test]
+    public void TheGutterAsksForTheMarksOfTheLinesInViewAndAnchorsAMarkToItsLine()
+    {
+      var lifetime = new LifetimeDefinition();
+      var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "034-" + Path.GetRandomFileName()));
+      try
+      {
+        var host = new Host();
+        var runningDocuments = new RunningDocuments();
+        var transportRoot = new TextControlTransportRoot.OnFrontend();
+        var factory = Shell(lifetime.Lifetime, folder, host, runningDocuments, transportRoot);
+        var document = new TextDocument("var foo = 1;\r\nvar bar = 2;");
+        var documentId = runningDocuments.LockDocument(document, "test");
+        var automation = TextControlAutomation.New(lifetime.Lifetime, documentId, WindowFrame.CreateDummyFrame(host), new TextControlPreferences(), true);
+        var root = (ContentPresenter) factory.Create(lifetime.Lifetime, automation);
+        root.RaiseEvent(new RoutedEventArgs(FrameworkElement.LoadedEvent));
+        var editor = (SyntaxEditor) root.Content;
+        var margin = editor.ActiveView.Margins.OfType<SyntaxEditorActionMargin>().Single();
+        Assert.That(margin.MarksView, Is.Null);
+
+        // The backend's gutter marks come over the text control's transport: the view asks for those of its lines.
+        var gutterMarks = new GutterMarksTransport();
+        transportRoot.Root.TransportTextControls.Values.Single().PropertyBag.GetOrCreateProperty(GutterMarksTransport.PropertyBagId, null).Value = gutterMarks;
+        var session = gutterMarks.BwdGutterMarksInLinesSessions.Single();
+        var requests = session.BwdLinesRequest.Value;
+        Assert.That(requests.Select(request => request.Ranges[0].StartOffset), Is.EqualTo(new[] {0, 14}));
+        Assert.That(margin.MarksView, Is.Not.Null);
+
+        // A mark of the second line: its popup is anchored beside that line.
+        session.FwdGlyphsInLinesResponse.Value = new[] {new LineGlyphInfo(requests[1], "RunMark", new IconId("Run"))};
+        var anchor = gutterMarks.FwdTmpTryGetGutterMarkAnchoringRect.Sync(lifetime.Lifetime, (18, "RunMark", false));
+        Assert.That((anchor.Rect.Top, anchor.Rect.Height), Is.EqualTo((16d, 16d)));
+
+        // An edit lays the lines out again, and they are asked for anew.
+        document.InsertText(0, "// one\r\n");
+        Assert.That(session.BwdLinesRequest.Value.Select(request => request.Ranges[0].StartOffset), Is.EqualTo(new[] {0, 8, 22}));
+
+        lifetime.Terminate();
+        Assert.That(gutterMarks.BwdGutterMarksInLinesSessions, Is.Empty);
+        Assert.That(margin.MarksView, Is.Null);
       }
       finally
       {

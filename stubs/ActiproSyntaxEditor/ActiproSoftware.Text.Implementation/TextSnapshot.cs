@@ -1,5 +1,5 @@
 // Stand-in for the commercial code editor's snapshot of a text: lines split at line feeds, positions turned into
-// offsets and back.
+// offsets and back; its version's number is given (0 when none is).
 using System;
 
 namespace ActiproSoftware.Text.Implementation
@@ -11,7 +11,27 @@ namespace ActiproSoftware.Text.Implementation
       Text = text ?? "";
     }
 
+    /// <summary>A snapshot of the text at the version given.</summary>
+    public TextSnapshot(string text, int versionNumber) : this(text)
+    {
+      Version = new TextVersion(versionNumber);
+    }
+
     public string Text { get; }
+
+    public int Length => Text.Length;
+
+    public ITextVersion Version { get; } = new TextVersion(0);
+
+    private sealed class TextVersion : ITextVersion
+    {
+      public TextVersion(int number)
+      {
+        Number = number;
+      }
+
+      public int Number { get; }
+    }
 
     public int PositionToOffset(TextPosition position)
     {

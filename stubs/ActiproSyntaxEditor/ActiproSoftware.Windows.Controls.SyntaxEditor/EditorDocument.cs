@@ -21,7 +21,8 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
 
     public ITextSnapshot CurrentSnapshot { get; private set; } = new TextSnapshot("");
 
-    public void SetText(string text) => CurrentSnapshot = new TextSnapshot(text);
+    /// <summary>The text of a new snapshot, of the next version.</summary>
+    public void SetText(string text) => CurrentSnapshot = new TextSnapshot(text, CurrentSnapshot.Version.Number + 1);
 
     public IEnumerable<ITagger<T>> GetTaggers<T>() where T : ITag =>
       (Language as SyntaxLanguage)?.GetServices<ICodeDocumentTaggerProvider>().Select(provider => provider.GetTagger<T>(this))

@@ -1,6 +1,6 @@
 // Stand-in for the commercial code editor's view of its editor (one per split): its editor, offsets turned into
 // positions, whether it is the active one, its properties, margins and element, its laid-out lines, and the news of
-// its selection changed; its selection and scrolling.
+// its selection changed; its selection and scrolling; its lines laid out.
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -27,6 +27,15 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
 
     /// <summary>The laid-out line of the position; null when it is not laid out.</summary>
     ITextViewLine GetViewLine(TextPosition position);
+
+    /// <summary>The laid-out line of the offset.</summary>
+    ITextViewLine GetViewLine(int offset);
+
+    /// <summary>The lines in view, from the top.</summary>
+    ITextViewLineCollection VisibleViewLines { get; }
+
+    /// <summary>The lines are laid out again.</summary>
+    event EventHandler TextAreaLayout;
 
     /// <summary>A point of the text area in the view's element.</summary>
     Point TransformFromTextArea(Point point);

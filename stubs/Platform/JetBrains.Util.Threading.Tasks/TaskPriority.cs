@@ -9,6 +9,7 @@ namespace JetBrains.Util.Threading.Tasks
     High,
     Low,
     Lowest,
-    AboveAverage
+    AboveAverage,
+    Idle
   }
 }

@@ -8,6 +8,14 @@ namespace JetBrains.Util.dataStructures
   {
     private List<T> myItems;
 
+    /// <summary>A list of the one item.</summary>
+    public static FrugalLocalList<T> Of(T item)
+    {
+      var list = new FrugalLocalList<T>();
+      list.Add(item);
+      return list;
+    }
+
     public int Count => myItems?.Count ?? 0;
 
     public T this[int index] => myItems != null ? myItems[index] : throw new System.ArgumentOutOfRangeException(nameof(index));

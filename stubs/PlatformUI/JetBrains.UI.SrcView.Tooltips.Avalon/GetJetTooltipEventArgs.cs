@@ -23,6 +23,19 @@ namespace JetBrains.UI.SrcView.Tooltips.Avalon
     /// <summary>Lives while the tooltip asked for may show.</summary>
     public JetBrains.Lifetimes.Lifetime Lifetime { get; set; } = JetBrains.Lifetimes.Lifetime.Eternal;
 
+    /// <summary>The application whose tooltip manager asks.</summary>
+    public JetBrains.Application.UI.Components.IUIApplication UIApplication { get; set; }
+
+    /// <summary>The tooltip that the element will have once the task ends with it.</summary>
+    public System.Threading.Tasks.Task<TooltipInfo> TooltipFuture { get; private set; }
+
+    public void SetTooltipFuture(UIElement owner, System.Threading.Tasks.Task<TooltipInfo> tooltip)
+    {
+      Owner = owner;
+      TooltipFuture = tooltip;
+      Handled = true;
+    }
+
     public void SetTooltip(UIElement owner, TooltipInfo tooltip)
     {
       Owner = owner;

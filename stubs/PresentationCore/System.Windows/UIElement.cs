@@ -1,7 +1,8 @@
 // Stand-in for WPF's element of a user interface (PresentationCore; Mono has no WPF), for the tests' output only: the
 // properties that hold an element load under Mono, and an element made here is an object of dependency properties that
 // draws nothing; its keyboard events are there to be handled (no input comes), and its routed events reach the
-// handlers added for them when raised.
+// handlers added for them when raised; with no layout pass, an element is arranged again as soon as it is told to be,
+// and it is never drawn.
 using System.Collections.Generic;
 
 namespace System.Windows
@@ -31,6 +32,27 @@ namespace System.Windows
       myRaised.Add(e.RoutedEvent);
       if (myHandlers.TryGetValue(e.RoutedEvent, out var handlers))
         handlers?.DynamicInvoke(this, e);
+    }
+
+    /// <summary>The mouse's left button let go over the element (the host's input; none comes here).</summary>
+    public event Input.MouseButtonEventHandler MouseLeftButtonUp;
+
+    public bool ClipToBounds { get; set; }
+
+    /// <summary>There is no layout pass here: the element is arranged again at once.</summary>
+    public void InvalidateArrange() => ArrangeCore(new Rect());
+
+    /// <summary>The element draws nothing here, so it is not drawn again.</summary>
+    public void InvalidateVisual()
+    {
+    }
+
+    protected virtual void ArrangeCore(Rect finalRect)
+    {
+    }
+
+    protected virtual void OnRender(Media.DrawingContext drawingContext)
+    {
     }
 
     /// <summary>Whether the event was raised on the element.</summary>
