@@ -164,10 +164,18 @@ namespace VisualStudioBackend.Tests
       public bool RemoveOnClose { get; set; }
     }
 
-    /// <summary>Writes the files of a solution under a new folder; the first is the solution file.</summary>
+    /// <summary>Writes the files of a solution under a new folder, deleted when the run ends; the first is the solution
+    /// file.</summary>
     public static FileSystemPath WriteFiles(params (string Path, string Text)[] files)
     {
       var folder = Path.Combine(Path.GetTempPath(), "019-solution-" + Path.GetRandomFileName());
+      EventHandler delete = (sender, args) =>
+      {
+        if (Directory.Exists(folder))
+          Directory.Delete(folder, true);
+      };
+      AppDomain.CurrentDomain.ProcessExit += delete;
+      AppDomain.CurrentDomain.DomainUnload += delete;
       foreach (var (path, text) in files)
       {
         var full = Path.Combine(folder, path.Replace('/', Path.DirectorySeparatorChar));

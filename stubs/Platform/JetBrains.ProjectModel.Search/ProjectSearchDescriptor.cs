@@ -1,6 +1,7 @@
 // Stand-in for the platform's descriptor that finds a project: its own kind of descriptor, with its reader and writer.
 using System;
 using JetBrains.Serialization;
+using JetBrains.Util;
 
 namespace JetBrains.ProjectModel.Search
 {
@@ -12,7 +13,22 @@ namespace JetBrains.ProjectModel.Search
       ProjectGuid = projectGuid;
     }
 
+    /// <summary>A descriptor that also tells the project's file, folder and kind (they are not written).</summary>
+    public ProjectSearchDescriptor(Guid projectGuid, VirtualFileSystemPath projectFileLocation, VirtualFileSystemPath projectLocation, ProjectKind projectKind)
+      : this(projectGuid)
+    {
+      ProjectFileLocation = projectFileLocation;
+      ProjectLocation = projectLocation;
+      ProjectKind = projectKind;
+    }
+
     public Guid ProjectGuid { get; }
+
+    public VirtualFileSystemPath ProjectFileLocation { get; } = VirtualFileSystemPath.Empty;
+
+    public VirtualFileSystemPath ProjectLocation { get; } = VirtualFileSystemPath.Empty;
+
+    public ProjectKind ProjectKind { get; }
 
     /// <summary>A descriptor as Write wrote it.</summary>
     public static ProjectSearchDescriptor Read(UnsafeReader reader) => new ProjectSearchDescriptor(reader.ReadGuid());

@@ -13,6 +13,9 @@ namespace JetBrains.ProjectModel.SolutionFileParser
 
     public string Name { get; }
 
+    /// <summary>When it is read: preProject or postProject, preSolution or postSolution.</summary>
+    public string Value { get; set; }
+
     public OneToListMap<string, string> Properties { get; } = new OneToListMap<string, string>();
   }
 }

@@ -14,7 +14,7 @@ namespace JetBrains.ProjectModel.SolutionFileParser
   {
     private static readonly Regex ourHeader = new Regex(@"^Microsoft Visual Studio Solution File, Format Version (?<version>\d+\.\d+)$");
     private static readonly Regex ourProject = new Regex(@"^Project\(""(?<type>[^""]*)""\)\s*=\s*""(?<name>[^""]*)""\s*,\s*""(?<path>[^""]*)""\s*,\s*""(?<guid>[^""]*)""$");
-    private static readonly Regex ourSection = new Regex(@"^(?<kind>ProjectSection|GlobalSection)\((?<name>[^)]*)\)\s*=\s*\w+$");
+    private static readonly Regex ourSection = new Regex(@"^(?<kind>ProjectSection|GlobalSection)\((?<name>[^)]*)\)\s*=\s*(?<value>\w+)$");
 
     public static ISlnFile ParseFile(FileSystemPath path)
     {
@@ -56,7 +56,7 @@ namespace JetBrains.ProjectModel.SolutionFileParser
         else if (ourSection.Match(line) is var sectionMatch && sectionMatch.Success && sections != null &&
                  sectionMatch.Groups["kind"].Value == (sections == file.GlobalSections ? "GlobalSection" : "ProjectSection"))
         {
-          section = new SlnFileSection(sectionMatch.Groups["name"].Value);
+          section = new SlnFileSection(sectionMatch.Groups["name"].Value) {Value = sectionMatch.Groups["value"].Value};
           sections.Add(section.Name, section);
         }
         else if (project != null && line == "EndProject")

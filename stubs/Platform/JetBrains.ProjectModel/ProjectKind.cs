@@ -12,6 +12,8 @@ namespace JetBrains.ProjectModel
     SOLUTION_FOLDER,
 
     WEB_SITE,
+    /// <summary>A folder that stands as a project.</summary>
+    FAKE_FOLDER,
 
     /// <summary>A project that could not be read.</summary>
     INVALID,

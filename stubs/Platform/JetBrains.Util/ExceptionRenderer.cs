@@ -13,6 +13,9 @@ namespace JetBrains.Util
       return new RenderedException(exception.ToString());
     }
 
+    /// <summary>As the full rendering; the stand-in takes no settings of its own.</summary>
+    public static RenderedException RenderException(Exception exception, object context, object settings) => RenderException(exception, context, true);
+
     /// <summary>The exception with its inner exceptions and stacks, as text.</summary>
     public static RenderedException RenderException(this Exception exception) => RenderException(exception, null, true);
 

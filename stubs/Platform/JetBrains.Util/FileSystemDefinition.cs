@@ -40,6 +40,14 @@ namespace JetBrains.Util
       return FileSystemPath.Parse(path);
     }
 
+    /// <summary>Makes a new empty folder, named by the prefix and a unique part, in the folder (the temporary folder when
+    /// null).</summary>
+    public static FileSystemPath CreateTemporaryDirectory(FileSystemPath folder, string prefix)
+    {
+      var directory = folder == null || folder.IsEmpty ? Path.GetTempPath() : folder.FullPath;
+      return FileSystemPath.Parse(Path.Combine(directory, (prefix ?? "tmp") + Guid.NewGuid().ToString("N"))).CreateDirectory();
+    }
+
     /// <summary>Makes a new empty file with a unique name and the extension in the folder.</summary>
     public static FileSystemPath CreateTemporaryFile(FileSystemPath folder, string extension) => CreateTemporaryFile(folder, extension, "", null);
       /// <summary>Makes a new empty file, named by the prefix and a unique part, with the extension, in the folder (the

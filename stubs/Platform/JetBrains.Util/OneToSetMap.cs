@@ -6,7 +6,21 @@ namespace JetBrains.Util
 {
   public class OneToSetMap<TKey, TValue>
   {
-    private readonly Dictionary<TKey, HashSet<TValue>> myMap = new Dictionary<TKey, HashSet<TValue>>();
+    private readonly Dictionary<TKey, HashSet<TValue>> myMap;
+
+    public OneToSetMap() : this(EqualityComparer<TKey>.Default)
+    {
+    }
+
+    /// <summary>A map whose keys are told apart by the comparer.</summary>
+    public OneToSetMap(IEqualityComparer<TKey> comparer)
+    {
+      myMap = new Dictionary<TKey, HashSet<TValue>>(comparer);
+    }
+
+    /// <summary>Each key with its values.</summary>
+    public IEnumerator<KeyValuePair<TKey, IReadOnlyCollection<TValue>>> GetEnumerator() =>
+      myMap.Keys.ToList().Select(key => new KeyValuePair<TKey, IReadOnlyCollection<TValue>>(key, GetReadOnlyValues(key))).GetEnumerator();
 
     /// <summary>The number of keys that have values.</summary>
     public int Count => myMap.Count;

@@ -50,6 +50,8 @@ namespace JetBrains.Util
 
     public bool IsNullOrEmpty() => FullPath.Length == 0;
 
+    public bool IsEmpty => FullPath.Length == 0;
+
     /// <summary>Whether the path is rooted (not relative to a folder).</summary>
     public bool IsAbsolute => System.IO.Path.IsPathRooted(FullPath);
 

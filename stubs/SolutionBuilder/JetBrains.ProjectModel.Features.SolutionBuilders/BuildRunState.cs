@@ -14,6 +14,12 @@ namespace JetBrains.ProjectModel.Features.SolutionBuilders
     /// <summary>The name that continuous testing's indicator gives to NotRunning.</summary>
     Idle = NotRunning,
     /// <summary>The name that continuous testing's indicator gives to Finished.</summary>
-    Completed = Finished
+    Completed = Finished,
+    /// <summary>Finished (the flag of every finished build, a failed one too).</summary>
+    FinishedSuccessfully = Finished,
+    /// <summary>Handed to the runner, not running yet.</summary>
+    Submitted = 8,
+    /// <summary>Stopped before it ended.</summary>
+    Cancelled = Finished | 16
   }
 }

@@ -24,6 +24,9 @@ namespace JetBrains.ProjectModel.Features.SolutionBuilders
 
     void ExecuteBuildRequest(SolutionBuilderRequest request);
 
+    /// <summary>Takes a request of a build that another builder (the IDE's) started as the one that runs.</summary>
+    void SetupBuildRequestCreatedExternal(SolutionBuilderRequest request);
+
     /// <summary>Cancels the request that runs.</summary>
     void Abort();
   }

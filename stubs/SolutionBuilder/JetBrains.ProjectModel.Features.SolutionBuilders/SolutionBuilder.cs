@@ -43,6 +43,8 @@ namespace JetBrains.ProjectModel.Features.SolutionBuilders
       request.State.Value = BuildRunState.Running;
     }
 
+    public void SetupBuildRequestCreatedExternal(SolutionBuilderRequest request) => RunningRequest.Value = request;
+
     public void Abort()
     {
       var request = RunningRequest.Value;

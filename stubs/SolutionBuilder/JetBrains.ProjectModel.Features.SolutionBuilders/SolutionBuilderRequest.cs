@@ -30,8 +30,25 @@ namespace JetBrains.ProjectModel.Features.SolutionBuilders
       Suceeded = new Property<bool>(Lifetime, "SolutionBuilderRequest.Suceeded");
       Skipped = new Property<bool>(Lifetime, "SolutionBuilderRequest.Skipped");
       Projects = new ListEvents<SolutionBuilderRequestProject>(Lifetime, "SolutionBuilderRequest.Projects");
+      BuildAllProjects = projects == null;
       foreach (var project in projects ?? AllProjectsInSolution.ToArray())
-        Projects.Add(new SolutionBuilderRequestProject(Lifetime, project));
+        Projects.Add(new SessionProjectBuildRequest(Lifetime, project));
+    }
+
+    /// <summary>Whether the request builds the whole solution (no projects were named).</summary>
+    public bool BuildAllProjects { get; }
+
+    /// <summary>The projects that the request builds.</summary>
+    public IEnumerable<SolutionBuilderRequestProject> RequestedProjects => Projects;
+
+    /// <summary>The request's entry of the project, added when it has none.</summary>
+    public SessionProjectBuildRequest GetOrCreateProject(IProject project)
+    {
+      if (GetProject(project) is SessionProjectBuildRequest existing)
+        return existing;
+      var added = new SessionProjectBuildRequest(Lifetime, project);
+      Projects.Add(added);
+      return added;
     }
 
     /// <summary>Lives while the request runs.</summary>

@@ -2,6 +2,7 @@
 using JetBrains.DataFlow;
 using JetBrains.Lifetimes;
 using JetBrains.Platform.BuildEvents;
+using JetBrains.Util;
 
 namespace JetBrains.ProjectModel.Features.SolutionBuilders
 {
@@ -17,6 +18,13 @@ namespace JetBrains.ProjectModel.Features.SolutionBuilders
     public IProject Project { get; }
 
     public IProperty<BuildRunState> State { get; }
+
+    /// <summary>The project's file.</summary>
+    public FileSystemPath ProjectFilePath => Project.ProjectFileLocation;
+
+    public IProperty<bool> HasErrors { get; } = new Property<bool>("SolutionBuilderRequestProject.HasErrors");
+
+    public IProperty<bool> Suceeded { get; } = new Property<bool>("SolutionBuilderRequestProject.Suceeded");
 
     public ListEvents<BuildEvent> BuildEvents { get; }
 

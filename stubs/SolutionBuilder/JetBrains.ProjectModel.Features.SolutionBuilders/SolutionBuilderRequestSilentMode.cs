@@ -5,6 +5,8 @@ namespace JetBrains.ProjectModel.Features.SolutionBuilders
   {
     NoSilent,
     HideOpenWindow,
-    FullSilent
+    FullSilent,
+    /// <summary>The mode that the settings give.</summary>
+    UseDefaultValue
   }
 }

@@ -3,6 +3,7 @@ using System.Linq;
 using JetBrains.Annotations;
 using JetBrains.Application.Parts;
 using JetBrains.Application.Threading;
+using JetBrains.Collections.Viewable;
 using JetBrains.Lifetimes;
 using JetBrains.Platform.VisualStudio.Protocol.Frontend.ProjectModel.SolutionBuilder;
 using JetBrains.ProjectModel;
@@ -151,7 +152,7 @@ namespace JetBrains.Platform.VisualStudio.Backend.IDE.SolutionBuilder
           // The error list is activated again for each later project while the request carries
           // errors, not only for the failing one.
           if (currentRequest.HasErrors.Value)
-            myBuilderInterop.ActivateErrorList(autoShow: false);
+            myBuilderInterop.ActivateErrorList(force: false);
 
           if (!success)
             buildSessionProject.HasErrors.Value = true;
