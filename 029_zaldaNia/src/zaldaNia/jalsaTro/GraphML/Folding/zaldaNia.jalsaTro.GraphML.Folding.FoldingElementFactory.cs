@@ -108,7 +108,7 @@ namespace zaldaNia.jalsaTro.GraphML.Folding {
             /// Resets the callback, then copies the saved layout, the style if it is not the
             /// default, and the remaining saved properties.
             /// </summary>
-            internal static void ApplyNodeState(INodeFoldingCallback callback, INode stateNode, mnhito masterGraph, INode masterNode) {
+            internal static void ApplyNodeState(INodeFoldingCallback callback, INode stateNode, IGraph masterGraph, INode masterNode) {
                 callback.cocahkietma();
                 callback.tnjolgror(RectangleExtensions.ToRectD(stateNode.Layout));
                 if (stateNode.Style != am.dg.a) {

@@ -1,4 +1,5 @@
 using zaldaNia.Canvas;
+using zaldaNia.Support;
 using zaldaNia.jalsaTro.UI.Model;
 
 namespace zaldaNia.jalsaTro.UI.Drawing
@@ -30,7 +31,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
         /// Creates an instance for graphs of type <see cref="IGraph"/>.
         /// </summary>
         /// <param name="canvas">The canvas.</param>
-        public GroupedGraphDrawer([zaldaNia.Support.Annotations.NotNull] zaldaNia.Canvas.CanvasControl canvas) : this(canvas, canvas.GetContentGroup())
+        public GroupedGraphDrawer([zaldaNia.Support.Annotations.NotNull] zaldaNia.Canvas.CanvasControl canvas) : this(canvas, canvas.Root)
         {
         }
 

@@ -22,7 +22,7 @@ namespace zaldaNia.jalsaTro.UI.Input
         private NodeAlignmentPolicy alignmentPolicy;
         private GraphControl graphControl;private bool useCurrentItemForCommands=false;
         
-        private zaldaNia.jalsaTro.UI.Model.ISelectionModel selection;private mnhito graph;
+        private zaldaNia.jalsaTro.UI.Model.ISelectionModel selection;private IGraph graph;
         
         [Obfuscation(StripAfterObfuscation=false,Exclude = true)]public zaldaNia.jalsaTro.UI.Model.GraphItemTypes
         NavigableItems {
@@ -362,13 +362,13 @@ namespace zaldaNia.jalsaTro.UI.Input
         /// Resolved like Selection: explicit value first, else looked up in the context on each
         /// access.
         /// </summary>
-        [CanBeNull]public mnhito Graph
+        [CanBeNull]public IGraph Graph
         {
             get {
-                mnhito result = graph;
+                IGraph result = graph;
                 if (result == null) {
                     if (InputModeContext != null) {
-                        result = LookupExtensions.Get<mnhito>(InputModeContext);
+                        result = LookupExtensions.Get<IGraph>(InputModeContext);
                     } else {
                         return null;
                     }
@@ -1056,7 +1056,7 @@ namespace zaldaNia.jalsaTro.UI.Input
             if (node == null) {
                 return null;
             }
-            mnhito currentGraph = Graph;
+            IGraph currentGraph = Graph;
             if (currentGraph == null) {
                 return null;
             }
@@ -1081,7 +1081,7 @@ namespace zaldaNia.jalsaTro.UI.Input
             if (node == null) {
                 return null;
             }
-            mnhito currentGraph = Graph;
+            IGraph currentGraph = Graph;
             if (currentGraph == null) {
                 return null;
             }

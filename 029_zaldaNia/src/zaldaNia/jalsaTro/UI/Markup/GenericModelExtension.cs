@@ -7,6 +7,7 @@ using System.Windows.Markup;
 using zaldaNia.jalsaTro.GraphML.Writer;
 using zaldaNia.jalsaTro.UI.Drawing;
 using zaldaNia.jalsaTro.UI.LabelModels;
+using zaldaNia.jalsaTro.UI.Markup;
 using zaldaNia.jalsaTro.UI.Model;
 
 namespace zaldaNia.jalsaTro.UI.Markup {

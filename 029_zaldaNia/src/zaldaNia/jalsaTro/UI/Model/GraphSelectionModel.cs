@@ -23,7 +23,7 @@ namespace zaldaNia.jalsaTro.UI.Model
         /// Null while no graph is bound; the Graph setter uses it to decide whether the old domains
         /// must be detached first.
         /// </summary>
-        private mnhito graph;
+        private IGraph graph;
         /// <summary>
         /// Each item type has its own selection model. A selected item is held in the set of its
         /// type, as chosen by the type tests in SetSelected(IModelItem, bool).
@@ -56,7 +56,7 @@ namespace zaldaNia.jalsaTro.UI.Model
         /// The graph may be null. The model then tracks selection without a domain, so no item is
         /// pruned when it leaves a graph.
         /// </summary>
-        public GraphSelectionModel(mnhito graph)
+        public GraphSelectionModel(IGraph graph)
         {
             // The factory methods are virtual and run from this constructor. An override therefore
             // executes before a subclass constructor body and must not rely on state that body
@@ -373,11 +373,11 @@ namespace zaldaNia.jalsaTro.UI.Model
         }
 
         /// <summary>
-        /// Gets or sets the <see cref="mnhito"/> to which this
+        /// Gets or sets the <see cref="IGraph"/> to which this
         /// selection and highlight state model is bound.
         /// </summary>
-        /// <value>The <see cref="mnhito"/> from where the items for this selection model are taken.</value>
-        public mnhito Graph
+        /// <value>The <see cref="IGraph"/> from where the items for this selection model are taken.</value>
+        public IGraph Graph
         {
             get { return graph; }
             set
