@@ -123,7 +123,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
         /// Returns an enumerator over the elements in the list in their order.
         /// </summary>
         public System.Collections.Generic.IEnumerator<Edge> GetEnumerator() {
-            return new CollectionHelper.EnumeratorAdapter<Edge>(GetIterator());
+            return new zaldaNia.jalsaTro.Util.CollectionHelper.EnumeratorAdapter<Edge>(GetIterator());
         }
 
         /// <summary>

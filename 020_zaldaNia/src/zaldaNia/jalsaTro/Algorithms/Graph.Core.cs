@@ -69,6 +69,26 @@ namespace zaldaNia.jalsaTro.Algorithms
 			unlicensed = restricted;
 		}
 
+		/// <summary>
+		/// A graph that holds a copy of the nodes that the cursor yields and of the edges of the given graph
+		/// between them, in the order of the given graph; its licence is checked as for any new graph.
+		/// </summary>
+		public Graph(Graph graph, ICursor nodeSubset) : this()
+		{
+			var copies = new System.Collections.Generic.Dictionary<Node, Node>();
+			for (nodeSubset.Reset2(); nodeSubset.Ok; nodeSubset.Next())
+			{
+				copies[(Node)nodeSubset.Current] = CreateNode();
+			}
+			for (IEdgeCursor ec = graph.CreateEdgeCursor(); ec.Ok; ec.Next())
+			{
+				if (copies.TryGetValue(ec.Edge.Source, out Node v) && copies.TryGetValue(ec.Edge.Target, out Node w))
+				{
+					CreateEdge(v, w);
+				}
+			}
+		}
+
 		/// <summary>The number of nodes.</summary>
 		public virtual int N
 		{

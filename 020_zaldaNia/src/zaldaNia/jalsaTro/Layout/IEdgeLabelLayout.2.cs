@@ -7,6 +7,6 @@ namespace zaldaNia.jalsaTro.Layout
   {
     IEdgeLabelModel LabelModel { get; }
 
-    fpbhmopgjsalgoepmnejmlpplihr ModelParameter { get; }
+    object ModelParameter { get; }
   }
 }

@@ -11,10 +11,10 @@ namespace zaldaNia.jalsaTro.Layout
   {
     object DefaultParameter { get; }
 
-    fmcpgrapdatierlbis CalculateLabelBox(sfklhncdsd labelSize, IEdgeLayout edgeLayout, INodeLayout sourceLayout, INodeLayout targetLayout, object param);
+    zaldaNia.jalsaTro.Algorithms.Geometry.OrientedRectangle CalculateLabelBox(zaldaNia.jalsaTro.Algorithms.Geometry.Dimension2D labelSize, IEdgeLayout edgeLayout, INodeLayout sourceLayout, INodeLayout targetLayout, object param);
 
-    ectbh CalculateLabelPlacement(IEdgeLabelLayout labelLayout, IEdgeLayout edgeLayout, INodeLayout sourceLayout, INodeLayout targetLayout);
+    zaldaNia.jalsaTro.Algorithms.DoublyLinkedList CalculateLabelPlacement(IEdgeLabelLayout labelLayout, IEdgeLayout edgeLayout, INodeLayout sourceLayout, INodeLayout targetLayout);
 
-    object CreateParameter(fmcpgrapdatierlbis labelBounds, IEdgeLayout edgeLayout, INodeLayout sourceLayout, INodeLayout targetLayout);
+    object CreateParameter(zaldaNia.jalsaTro.Algorithms.Geometry.OrientedRectangle labelBounds, IEdgeLayout edgeLayout, INodeLayout sourceLayout, INodeLayout targetLayout);
   }
 }

@@ -4,14 +4,14 @@ namespace zaldaNia.jalsaTro.Layout {
 	/// </summary>
 	public interface IEdgeLayout {
 		int PointCount();
-		zaldaNia.jalsaTro.Algorithms.Geometry.YPoint GetPoint(int index);
+		zaldaNia.jalsaTro.Algorithms.Geometry.Point2D GetPoint(int index);
 		void SetPoint(int index, double x, double y);
 		void AddPoint(double x, double y);
 		void ClearPoints();
 		/// <summary>
 		/// Endpoints are kept separately from the bend list.
 		/// </summary>
-		zaldaNia.jalsaTro.Algorithms.Geometry.YPoint SourcePoint { get; set; }
-		zaldaNia.jalsaTro.Algorithms.Geometry.YPoint TargetPoint { get; set; }
+		zaldaNia.jalsaTro.Algorithms.Geometry.Point2D SourcePoint { get; set; }
+		zaldaNia.jalsaTro.Algorithms.Geometry.Point2D TargetPoint { get; set; }
 	}
 }

@@ -7,9 +7,9 @@ namespace zaldaNia.jalsaTro.Layout
   /// </summary>
   public interface ILabelLayout
   {
-    gbddhdmsnc Box { get; }
+    RectangleD Box { get; }
 
-    fmcpgrapdatierlbis OrientedBox { get; }
+    OrientedRectangle OrientedBox { get; }
 
     object UserData { get; set; }
   }

@@ -11,10 +11,10 @@ namespace zaldaNia.jalsaTro.Layout
   {
     object DefaultParameter { get; }
 
-    fmcpgrapdatierlbis CalculateLabelBox(sfklhncdsd labelSize, INodeLayout nodeLayout, object param);
+    zaldaNia.jalsaTro.Algorithms.Geometry.OrientedRectangle CalculateLabelBox(zaldaNia.jalsaTro.Algorithms.Geometry.Dimension2D labelSize, INodeLayout nodeLayout, object param);
 
-    ectbh CalculateLabelPlacement(INodeLabelLayout nl, INodeLayout nodeLayout);
+    zaldaNia.jalsaTro.Algorithms.DoublyLinkedList CalculateLabelPlacement(INodeLabelLayout nl, INodeLayout nodeLayout);
 
-    object CreateParameter(fmcpgrapdatierlbis labelBounds, INodeLayout nodeLayout);
+    object CreateParameter(zaldaNia.jalsaTro.Algorithms.Geometry.OrientedRectangle labelBounds, INodeLayout nodeLayout);
   }
 }

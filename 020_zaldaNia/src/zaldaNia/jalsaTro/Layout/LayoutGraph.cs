@@ -8,7 +8,7 @@ namespace zaldaNia.jalsaTro.Layout
     /// </summary>
     public abstract class LayoutGraph : Graph, ILayoutDataProvider
     {
-        protected abstract override Algorithms.Util.DataProviderAdapters.AdapterBase CreateAdapter();
+        protected abstract Algorithms.Util.DataProviderAdapters.AdapterBase CreateAdapter();
         public abstract INodeLayout GetLayout(Node node);
         public abstract IEdgeLayout GetLayout(Edge edge);
         public abstract INodeLabelLayout[] GetNodeLabelLayouts(Node node);
@@ -19,7 +19,7 @@ namespace zaldaNia.jalsaTro.Layout
         {
         }
         public LayoutGraph(LayoutGraph argGraph)
-            : this(argGraph, (ICursor)argGraph.GetNodeCursor())
+            : this(argGraph, (ICursor)argGraph.CreateNodeCursor())
         {
         }
         public LayoutGraph(LayoutGraph graph, ICursor nodeSubset)
@@ -81,13 +81,13 @@ namespace zaldaNia.jalsaTro.Layout
         {
             return GetLayout(v).Height;
         }
-        public virtual Size2D GetSize(Node node)
+        public virtual Dimension2D GetSize(Node node)
         {
-            return new Size2D(GetWidth(node), GetHeight(node));
+            return new Dimension2D(GetWidth(node), GetHeight(node));
         }
-        public virtual Rectangle2D GetBounds(Node node)
+        public virtual RectangleD GetBounds(Node node)
         {
-            return new Rectangle2D(GetLocation(node), GetSize(node));
+            return new RectangleD(GetLocation(node), GetSize(node));
         }
         /// <summary>
         /// Point2D overload; it forwards to SetCenter(node, x, y), which works out the top-left
@@ -98,29 +98,29 @@ namespace zaldaNia.jalsaTro.Layout
             SetCenter(node, position.X, position.Y);
         }
         /// <summary>
-        /// The layout's SetCenter is handed the top-left corner, worked out from the node's current
+        /// The layout's SetLocation is handed the top-left corner, worked out from the node's current
         /// size. Example: center (50,30) with size 20x10 passes (40,25).
         /// </summary>
         public virtual void SetCenter(Node v, double x, double y)
         {
             INodeLayout layout = GetLayout(v);
-            layout.SetCenter(x - layout.Width / 2.0d, y - layout.Height / 2.0d);
+            layout.SetLocation(x - layout.Width / 2.0d, y - layout.Height / 2.0d);
         }
         public virtual void SetSize(Node v, double w, double h)
         {
             GetLayout(v).SetSize(w, h);
         }
-        public virtual void SetSize(Node node, Size2D size)
+        public virtual void SetSize(Node node, Dimension2D size)
         {
             SetSize(node, size.Width, size.Height);
         }
         /// <summary>
-        /// Passes x and y unchanged to the layout's SetCenter, the same call that SetCenter(v, x,
+        /// Passes x and y unchanged to the layout's SetLocation, the same call that SetCenter(v, x,
         /// y) makes with a top-left corner.
         /// </summary>
         public virtual void SetTopLeft(Node v, double x, double y)
         {
-            GetLayout(v).SetCenter(x, y);
+            GetLayout(v).SetLocation(x, y);
         }
         public virtual void SetTopLeft(Node node, Point2D position)
         {
@@ -132,7 +132,7 @@ namespace zaldaNia.jalsaTro.Layout
         public virtual void MoveNode(Node node, double dx, double dy)
         {
             INodeLayout nodeLayout = GetLayout(node);
-            nodeLayout.SetCenter(nodeLayout.X + dx, nodeLayout.Y + dy);
+            nodeLayout.SetLocation(nodeLayout.X + dx, nodeLayout.Y + dy);
         }
         /// <summary>
         /// Holds only the bend points. The end points are left out; GetPath adds them.
@@ -140,17 +140,17 @@ namespace zaldaNia.jalsaTro.Layout
         public virtual PointPath GetEdgePath(Edge edge)
         {
             IEdgeLayout edgeLayout = GetLayout(edge);
-            var path = new PointList(edgeLayout.PointCount());
+            var path = new DoublyLinkedList();
             for (int pointCount = 0; pointCount < edgeLayout.PointCount(); pointCount++)
             {
                 path.Add(edgeLayout.GetPoint(pointCount));
             }
             return new PointPath((zaldaNia.jalsaTro.Util.IList)path);
         }
-        public virtual ItemList GetEdgePathPoints(Edge edge)
+        public virtual DoublyLinkedList GetEdgePathPoints(Edge edge)
         {
             IEdgeLayout edgeLayout = GetLayout(edge);
-            var path = new ItemList();
+            var path = new DoublyLinkedList();
             for (int pointCount = 0; pointCount < edgeLayout.PointCount(); pointCount++)
             {
                 path.Add(edgeLayout.GetPoint(pointCount));
@@ -163,7 +163,7 @@ namespace zaldaNia.jalsaTro.Layout
         /// </summary>
         public virtual PointPath GetPath(Edge edge)
         {
-            var path = new PointList();
+            var path = new DoublyLinkedList();
             path.Add(GetAbsoluteSourcePoint(edge));
             ICursor cs = GetEdgePath(edge).Points();
             while (cs.Ok)
@@ -174,9 +174,9 @@ namespace zaldaNia.jalsaTro.Layout
             path.Add(GetAbsoluteTargetPoint(edge));
             return new PointPath((zaldaNia.jalsaTro.Util.IList)path);
         }
-        public virtual ItemList GetFullPathPoints(Edge edge)
+        public virtual DoublyLinkedList GetFullPathPoints(Edge edge)
         {
-            var path = new ItemList();
+            var path = new DoublyLinkedList();
             path.Add(GetAbsoluteSourcePoint(edge));
             ICursor cs = GetEdgePath(edge).Points();
             while (cs.Ok)
@@ -214,7 +214,7 @@ namespace zaldaNia.jalsaTro.Layout
         /// <summary>
         /// Same rules as the PointPath overload; every item must be a Point2D.
         /// </summary>
-        public virtual void SetPath(Edge edge, ItemList path)
+        public virtual void SetPath(Edge edge, DoublyLinkedList path)
         {
             IEdgeLayout edgeLayout = GetLayout(edge);
             edgeLayout.ClearPoints();
@@ -246,16 +246,16 @@ namespace zaldaNia.jalsaTro.Layout
                 cur.Next();
             }
         }
-        public virtual void SetEdgeBends(Edge edge, ItemList points)
+        public virtual void SetEdgeBends(Edge edge, DoublyLinkedList points)
         {
             IEdgeLayout layout = GetLayout(edge);
             layout.ClearPoints();
-            ListCell cell = points.FirstCell;
+            LinkedNode cell = points.FirstCell;
             while (cell != null)
             {
                 Point2D p = (Point2D)cell.Info;
                 layout.AddPoint(p.X, p.Y);
-                cell = cell.Successor();
+                cell = cell.Next();
             }
         }
         /// <summary>
@@ -336,7 +336,7 @@ namespace zaldaNia.jalsaTro.Layout
         {
             get
             {
-                return new EdgeList(GetEdgeCursor());
+                return new EdgeList(CreateEdgeCursor());
             }
         }
         /// <summary>
@@ -349,7 +349,7 @@ namespace zaldaNia.jalsaTro.Layout
             minx = miny = double.MaxValue;
             double maxx, maxy;
             maxx = maxy = double.MinValue;
-            var nc = GetNodeCursor();
+            var nc = CreateNodeCursor();
             while (nc.Ok)
             {
                 var nodeLoc = GetLocation(nc.Node);
@@ -360,7 +360,7 @@ namespace zaldaNia.jalsaTro.Layout
                 maxy = System.Math.Max(nodeLoc.Y + size.Height, maxy);
                 nc.Next();
             }
-            var ec = GetEdgeCursor();
+            var ec = CreateEdgeCursor();
             while (ec.Ok)
             {
                 var points = GetEdgePath(ec.Edge).Cursor();
@@ -388,7 +388,7 @@ namespace zaldaNia.jalsaTro.Layout
             miny = System.Math.Floor(miny);
             maxx = System.Math.Ceiling(maxx);
             maxy = System.Math.Ceiling(maxy);
-            return new Util.Geom.Rectangle(NumericUtil.ToInt(minx), NumericUtil.ToInt(miny), NumericUtil.ToInt(maxx - minx), NumericUtil.ToInt(maxy - miny));
+            return new Util.Geom.Rectangle(zaldaNia.jalsaTro.Util.ArrayFactory.ToInt(minx), zaldaNia.jalsaTro.Util.ArrayFactory.ToInt(miny), zaldaNia.jalsaTro.Util.ArrayFactory.ToInt(maxx - minx), zaldaNia.jalsaTro.Util.ArrayFactory.ToInt(maxy - miny));
         }
     }
 }

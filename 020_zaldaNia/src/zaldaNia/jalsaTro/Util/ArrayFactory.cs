@@ -12,5 +12,36 @@ namespace zaldaNia.jalsaTro.Util
 		{
 			return Array.CreateInstance(elementType, length);
 		}
+
+		/// <summary>
+		/// The whole part of a double as an int: NaN gives 0, and values beyond the range of int give its
+		/// bounds.
+		/// </summary>
+		public static int ToInt(double value)
+		{
+			if (double.IsNaN(value))
+			{
+				return 0;
+			}
+			return value >= int.MaxValue ? int.MaxValue : value <= int.MinValue ? int.MinValue : (int)value;
+		}
+
+		/// <summary>The whole part of a double as an int, as <see cref="ToInt"/> gives it.</summary>
+		public static int AsInsets(double value)
+		{
+			return ToInt(value);
+		}
+
+		/// <summary>The 64-bit pattern of a double.</summary>
+		public static long DoubleToLongBits(double value)
+		{
+			return BitConverter.DoubleToInt64Bits(value);
+		}
+
+		/// <summary>The 64-bit pattern of a double, as <see cref="DoubleToLongBits"/> gives it.</summary>
+		public static long f(double value)
+		{
+			return DoubleToLongBits(value);
+		}
 	}
 }

@@ -85,7 +85,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Geometry
 				// Mixes the two coordinate hashes the way Point2D does, so a point and a size with
 				// equal values hash alike; shifting the width left keeps (w,h) and (h,w) from
 				// always colliding.
-				var h = ArrayFactory.f(WidthValue) << 1 ^ ArrayFactory.f(HeightValue);
+				var h = zaldaNia.jalsaTro.Util.ArrayFactory.f(WidthValue) << 1 ^ zaldaNia.jalsaTro.Util.ArrayFactory.f(HeightValue);
 				// Folds the high 32 bits onto the low 32 bits before the cast, so neither half is
 				// simply dropped.
 				return (int)((h >> 32) ^ h);

@@ -13,7 +13,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Geometry
 		/// <summary>
 		/// Axis-aligned box of the object. It holds no orientation.
 		/// </summary>
-		YRectangle BoundingBox
+		RectangleD BoundingBox
 		{ get; }
 	}
 }

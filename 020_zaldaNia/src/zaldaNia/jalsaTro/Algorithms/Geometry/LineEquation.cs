@@ -17,7 +17,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Geometry
 		private double coefficientB;
 		private double constant;
 		
-		public LineEquation(Point2D p1, mbrlotg v) : this(p1, mbrlotg.Add(p1, v))
+		public LineEquation(Point2D p1, Vector2D v) : this(p1, Vector2D.Add(p1, v))
 		{
 		}
 		

@@ -56,7 +56,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Geometry
 		/// Instantiates a new <see cref="OrientedRectangle"/>
 		/// by copying the position and dimension of the parameters.
 		/// </summary>
-		public OrientedRectangle(Point2D position, Dimension2D size, MutableVector2d upVector)
+		public OrientedRectangle(Point2D position, Dimension2D size, Vector2D upVector)
 			: this(position.XValue, position.YValue, size.WidthValue, size.HeightValue, upVector.X, upVector.Y)
 		{
 		}
@@ -448,7 +448,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Geometry
 			}
 			// use r2 to test the line
 			var line = new LineSegment(new Point2D(x1, y1), new Point2D(x2, y2));
-			return line.agkmbellhq(r2);
+			return line.Intersects(r2);
 		}
 		/// <summary>
 		/// Checks if the oriented rectangle intersects the axis-parallel rectangle.
@@ -647,7 +647,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Geometry
 			{
 				// both vectors are in positive direction, it's simple...
 				var r = new RectangleD(rect.anchorX - eps, rect.anchorY - rect.height - eps, rect.width + 2 * eps, rect.height + 2 * eps);
-				return line.agkmbellhq(r);
+				return line.Intersects(r);
 			}
 			else
 			{
@@ -687,7 +687,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Geometry
 				// check for intersections with lines
 				var r = new RectangleD(0 - eps, 0 - eps, width2 + 2 * eps, height2 + 2 * eps);
 				var l = new LineSegment(new Point2D(rotStartX, rotStartY), new Point2D(rotEndX, rotEndY));
-				return l.agkmbellhq(r);
+				return l.Intersects(r);
 			}
 		}
 
@@ -945,18 +945,18 @@ namespace zaldaNia.jalsaTro.Algorithms.Geometry
 		{
 			var h = 0;
 			// Zero maps to 0 explicitly, which makes -0.0 hash like 0.0.
-			var t = (anchorX != 0d ? ArrayFactory.f(anchorX) : 0L);
+			var t = (anchorX != 0d ? zaldaNia.jalsaTro.Util.ArrayFactory.f(anchorX) : 0L);
 			// Classic 31-multiplier combination of each field's 64-bit pattern folded to 32 bits.
 			h = 31 * h + (int)(t ^ (uint)(t >> 32));
-			t = (anchorY != 0d ? ArrayFactory.f(anchorY) : 0L);
+			t = (anchorY != 0d ? zaldaNia.jalsaTro.Util.ArrayFactory.f(anchorY) : 0L);
 			h = 31 * h + (int)(t ^ (uint)(t >> 32));
-			t = (upX != 0d ? ArrayFactory.f(upX) : 0L);
+			t = (upX != 0d ? zaldaNia.jalsaTro.Util.ArrayFactory.f(upX) : 0L);
 			h = 31 * h + (int)(t ^ (uint)(t >> 32));
-			t = (upY != 0d ? ArrayFactory.f(upY) : 0L);
+			t = (upY != 0d ? zaldaNia.jalsaTro.Util.ArrayFactory.f(upY) : 0L);
 			h = 31 * h + (int)(t ^ (uint)(t >> 32));
-			t = (width != 0d ? ArrayFactory.f(width) : 0L);
+			t = (width != 0d ? zaldaNia.jalsaTro.Util.ArrayFactory.f(width) : 0L);
 			h = 31 * h + (int)(t ^ (uint)(t >> 32));
-			t = (height != 0d ? ArrayFactory.f(height) : 0L);
+			t = (height != 0d ? zaldaNia.jalsaTro.Util.ArrayFactory.f(height) : 0L);
 			h = 31 * h + (int)(t ^ (uint)(t >> 32));
 			return h;
 		}

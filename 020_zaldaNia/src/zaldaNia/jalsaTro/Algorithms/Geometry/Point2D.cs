@@ -215,7 +215,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Geometry
 			{
 				// Same mixing as Dimension2D: shifting x left keeps (a,b) and (b,a) from always
 				// hashing alike.
-				var h = ArrayFactory.f(XValue) << 1 ^ ArrayFactory.f(YValue);
+				var h = zaldaNia.jalsaTro.Util.ArrayFactory.f(XValue) << 1 ^ zaldaNia.jalsaTro.Util.ArrayFactory.f(YValue);
 				// Folds the high word onto the low word so both halves of the 64-bit value count.
 				return (int)((h >> 32) ^ h);
 			}

@@ -114,7 +114,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Geometry {
 		/// </summary>
 		/// <returns>a List containing all points of this path from the first to the last point.</returns>
 		public zaldaNia.jalsaTro.Util.IList ToList() {
-			ObjectList l = new ObjectList(cells.Count);
+			DoublyLinkedList l = new DoublyLinkedList();
 			ICursor c = Cursor();
 			while(c.Ok) {
 				l.Add(c.Current);
@@ -148,7 +148,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Geometry {
 		public PointPath Reversed() {
 			// Inserting every point at index 0 reverses the order in a single pass. For example,
 			// points A, B, C are inserted as A, then B A, then C B A.
-			ObjectList l = new ObjectList();
+			DoublyLinkedList l = new DoublyLinkedList();
 			ICursor c = Cursor();
 			while(c.Ok) {
 				l.Add(0, c.Current);

@@ -240,7 +240,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Geometry {
 		public override int GetHashCode() {
 			// Combines the bit patterns of both origin coordinates with the dimension hash. Equal
 			// rectangles therefore hash equally, as Equals compares exactly these four values.
-			long h = ArrayFactory.DoubleToLongBits(this.originX) >> 1 ^ ArrayFactory.DoubleToLongBits(this.originY);
+			long h = zaldaNia.jalsaTro.Util.ArrayFactory.DoubleToLongBits(this.originX) >> 1 ^ zaldaNia.jalsaTro.Util.ArrayFactory.DoubleToLongBits(this.originY);
 			return base.GetHashCode() << 1 ^ (int) (h ^ (h >> 32));
 		}
 
