@@ -10,13 +10,14 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.CompletionPicker
 {
   /// <summary>
   /// The edit of a name (WinForms) that completes the names suggested for it; its text is a live property kept in step
-  /// with what is typed.
+  /// with what is typed. It is a completion picker edit, as which the pages that show it read it.
   /// </summary>
-  public class NameCompletionEdit : UserControl
+  public class NameCompletionEdit : CompletionPickerEdit
   {
     private readonly TextBox myTextBox = new TextBox {Dock = DockStyle.Fill, AutoCompleteMode = AutoCompleteMode.SuggestAppend, AutoCompleteSource = AutoCompleteSource.CustomSource};
 
     public NameCompletionEdit(ISolution solution, IPsiSourceFile sourceFile, CompletionPickerEditComponents components)
+      : base(components, solution)
     {
       Controls.Add(myTextBox);
       myTextBox.TextChanged += (sender, args) => Text.Value = myTextBox.Text;
@@ -26,8 +27,6 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.CompletionPicker
           myTextBox.Text = text;
       });
     }
-
-    public new IProperty<string> Text { get; } = new Property<string>("NameCompletionEdit.Text", "");
 
     /// <summary>Selects the whole name, to be typed over.</summary>
     public void SelectAll() => myTextBox.SelectAll();
