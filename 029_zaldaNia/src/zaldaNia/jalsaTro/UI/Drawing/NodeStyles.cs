@@ -14,17 +14,6 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 
 
   /// <summary>
-  /// Calculates the bounds of a group node.
-  /// </summary>
-  public interface IGroupBoundsCalculator
-  {
-    /// <summary>
-    /// Calculates the bounds of the given group node.
-    /// </summary>
-    RectD CalculateBounds(GroupHierarchy<INode> hierarchy, INode groupNode);
-  }
-
-  /// <summary>
   /// A node style that uses an outline shape.
   /// </summary>
   public interface INodeOutlineStyle : IUIElementStyle<INode>, INodeStyle
