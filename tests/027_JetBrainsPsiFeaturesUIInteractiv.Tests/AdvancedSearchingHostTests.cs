@@ -33,6 +33,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Tests
       public string Scope;
       public string Press;
       public BeDialog Shown;
+      public System.Action<List<BeControl>> User = _ => { };
 
       public JetBrains.Rider.Model.Icon Transform(IconId iconId) => new JetBrains.Rider.Model.Icon();
 
@@ -40,6 +41,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Tests
       {
         Shown = dialog;
         var controls = Controls(dialog.Content).ToList();
+        User(controls);
         foreach (var checkBox in controls.OfType<BeCheckbox>().Where(c => Tick.Contains(c.Label.Text.Value)))
           checkBox.Checked.Value = true;
         var scopes = controls.OfType<BeRadioGroup>().Single();
@@ -49,7 +51,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Tests
         dialog.Result.Value = button.Result;
       }
 
-      private static IEnumerable<BeControl> Controls(BeControl control)
+      public static IEnumerable<BeControl> Controls(BeControl control)
       {
         yield return control;
         var children = control switch
@@ -95,6 +97,42 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Tests
       public IType ReturnType => null;
     }
 
+    private sealed class Type : IClass, ITypeElementWithMembers
+    {
+      private readonly ITypeElement[] myBases;
+
+      public Type(string name, params ITypeElement[] bases)
+      {
+        ShortName = name;
+        myBases = bases;
+      }
+
+      public List<ITypeMember> Members { get; } = new List<ITypeMember>();
+      public string ShortName { get; }
+      public bool IsSealed => false;
+      public IClrTypeName GetClrName() => new ClrTypeName("App." + ShortName);
+      public IList<ITypeMember> GetMembers() => Members;
+      public IList<ITypeElement> GetSuperTypeElements() => myBases;
+    }
+
+    private sealed class VirtualMethod : IMethod, IOverridableMember
+    {
+      public VirtualMethod(Type type, bool isOverride)
+      {
+        ContainingType = type;
+        IsOverride = isOverride;
+        type.Members.Add(this);
+      }
+
+      public string ShortName => "Draw";
+      public ITypeElement ContainingType { get; }
+      public IType ReturnType => null;
+      public bool IsAbstract => false;
+      public bool IsVirtual => !IsOverride;
+      public bool IsOverride { get; }
+      public bool IsSealed => false;
+    }
+
     /// <summary>Find usages' advanced search asks the shell's host: for a class it offers usages, members' usages, derived
     /// types, textual and late-bound occurrences as the settings have them; the flags ticked and the scope chosen make the
     /// search, and the flags are kept in the settings.</summary>
@@ -130,6 +168,42 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Tests
       frontend.Press = "Cancel";
       Assert.That(host.SelectScope(context), Is.Null);
       Assert.That(frontend.Shown.Content, Is.InstanceOf<BeGrid>());
+    }
+
+    /// <summary>For an override, the dialog lists the member it overrides first; the flags follow the member chosen:
+    /// overriding members for a member that can be overridden, the overloads only for a member that has them, whose
+    /// search then takes them in.</summary>
+    [Test]
+    public void TheFlagsFollowTheMemberChosenAndTheOverloadsJoinTheSearch()
+    {
+      using var lifetime = new LifetimeDefinition();
+      var shell = new ComponentContainer(lifetime.Lifetime, "Shell").Register(new JetBrains.Application.Threading.ShellLocks())
+        .Register(new JetBrains.Application.UI.Progress.UITaskExecutor());
+      JetBrains.MelbeTra.Resources.Shell.Shell.Start(shell);
+      var shape = new Type("Shape");
+      var draw = new VirtualMethod(shape, false);
+      var circle = new Type("Circle", shape);
+      var circleDraw = new VirtualMethod(circle, true);
+      var circleDrawWithSize = new VirtualMethod(circle, true);
+      var frontend = new Frontend {Scope = "Solution", Press = "Find"};
+      frontend.User = controls =>
+      {
+        var list = controls.OfType<BeTreeGrid>().Single();
+        var checkBoxes = controls.OfType<BeCheckbox>().ToList();
+        BeCheckbox Flag(string start) => checkBoxes.Single(c => c.Label.Text.Value.StartsWith(start));
+        Assert.That(list.Rows.Count, Is.EqualTo(2), "the overridden member, then the one searched");
+        list.SelectedIndex.Value = 1;
+        Assert.That(Flag("_Overriding").Enabled.Value, Is.True);
+        Assert.That(Flag("Include _overloading").Enabled.Value, Is.True);
+        list.SelectedIndex.Value = 0;
+        Assert.That(Flag("Include _overloading").Enabled.Value, Is.False, "the overridden member has no overloads");
+        list.SelectedIndex.Value = 1;
+        Flag("Include _overloading").Checked.Value = true;
+      };
+      var host = new InteractiveAdvancedSearchingHost(lifetime.Lifetime, new SettingsStore(), frontend, frontend, new LightTheming(), new OccurrenceStyles());
+
+      Assert.That(host.SelectSearch(null, new[] {new DeclaredElementInstance(circleDraw)}, new Context(), out var elements, out _, out _), Is.True);
+      Assert.That(elements.Select(e => e.Element), Is.EqualTo(new IDeclaredElement[] {circleDraw, circleDraw, circleDrawWithSize}));
     }
   }
 }

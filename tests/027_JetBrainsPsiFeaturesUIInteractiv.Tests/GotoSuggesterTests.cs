@@ -42,7 +42,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Tests
     }
 
     /// <summary>The host's find dialog: the searches it runs, and whether the running one was cancelled.</summary>
-    private sealed class FindDialog : ITextSearchTracker
+    public sealed class FindDialog : ITextSearchTracker
     {
       public IProperty<bool> IsEnabled { get; } = new Property<bool>("FindDialog.IsEnabled");
       public IProperty<TextSearchParameters> SearchParameters { get; } = new Property<TextSearchParameters>("FindDialog.SearchParameters");
@@ -50,51 +50,80 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Tests
       public void CancelSearch() => Cancelled++;
     }
 
+    /// <summary>The IDE with the suggester made by the feature suggestions' host, in its mode, from the mark of its class.</summary>
+    private sealed class Ide : System.IDisposable
+    {
+      private readonly LifetimeDefinition myLifetime = new LifetimeDefinition();
+      public readonly FindDialog Find = new FindDialog();
+      public readonly GotoByNameMenuComponent Menus = new GotoByNameMenuComponent();
+      public readonly ActionManager Actions = new ActionManager();
+      public readonly ActionEvents Events = new ActionEvents();
+      public readonly IProperty<IFeatureSuggestion> Suggestion;
+
+      public Ide(int threshold)
+      {
+        var lifetime = myLifetime.Lifetime;
+        var application = new UIApplication();
+        var settings = new SettingsStore();
+        settings.SetValue((GoToSuggesterSettings s) => s.SearchCountThreshold, threshold);
+        settings.SetValue((SearchAndNavigationSettings key) => key.EnableGotoEverything, false);
+        var shell = new ComponentContainer(lifetime, "Shell").Register(application).Register(application.ShellLocks)
+          .Register(settings).Register(new Application.ActivityTrackingNew.UsageStatistics()).Register(Menus).Register(Actions).Register(Actions.DataContexts)
+          .Register(Events).Register(new JetBrains.TextControl.WinFormsImpl.TextControlManager(new RunningTextControls())).Register(Find);
+        Shell.Start(shell);
+        var solution = new SolutionElement(FileSystemPath.Parse(Path.Combine(Path.GetTempPath(), "suggest.sln")), null, null, null, null);
+        SolutionModelEx.AttachComponentContainer(solution, new ComponentContainer(lifetime, "Solution")
+          .Register(application.ShellLocks).Register(new PopupContext()).Register(new SolutionLifetimes(lifetime)));
+        Actions.DataContexts.RegisterDataRule(lifetime, "Solution", ProjectModelDataConstants.SOLUTION, _ => (ISolution) solution);
+        Actions.DataContexts.RegisterDataRule(lifetime, "Components", DataContextComponentsEx.ComponentContainer, _ => (IComponentContainer) shell);
+
+        var suggesters = new ComponentContainer(lifetime, "Suggesters").Register(FeatureSuggestionMode.Default)
+          .Register(new FeatureSuggestionNotificationProvider()).ChainTo(shell);
+        System.Type[] types;
+        try { types = typeof(GotoSuggester).Assembly.GetTypes(); }
+        catch (System.Reflection.ReflectionTypeLoadException e) { types = e.Types; } // WPF's, which Mono lacks
+        var type = types.Single(t => t != null && t.IsDefined(typeof(FeatureSuggesterAttribute), false));
+        Suggestion = ((IFeatureSuggester) suggesters.Create(type)).Subscribe(lifetime, FeatureSuggestionMode.Default);
+      }
+
+      public void Dispose() => myLifetime.Terminate();
+    }
+
     [Test]
     public void SearchesInTheFindDialogSuggestTheGoToPopupThatAcceptingOpensWithTheTerm()
     {
-      var lifetime = new LifetimeDefinition();
-      var application = new UIApplication();
-      var settings = new SettingsStore();
-      settings.SetValue((GoToSuggesterSettings s) => s.SearchCountThreshold, 2);
-      settings.SetValue((SearchAndNavigationSettings key) => key.EnableGotoEverything, false);
-      var menus = new GotoByNameMenuComponent();
-      var actionManager = new ActionManager();
-      var findDialog = new FindDialog();
-      var shell = new ComponentContainer(lifetime.Lifetime, "Shell").Register(application).Register(application.ShellLocks)
-        .Register(settings).Register(new Application.ActivityTrackingNew.UsageStatistics()).Register(menus).Register(actionManager).Register(actionManager.DataContexts)
-        .Register(new ActionEvents()).Register(new JetBrains.TextControl.WinFormsImpl.TextControlManager(new RunningTextControls())).Register(findDialog);
-      Shell.Start(shell);
-      var solution = new SolutionElement(FileSystemPath.Parse(Path.Combine(Path.GetTempPath(), "suggest.sln")), null, null, null, null);
-      SolutionModelEx.AttachComponentContainer(solution, new ComponentContainer(lifetime.Lifetime, "Solution")
-        .Register(application.ShellLocks).Register(new PopupContext()).Register(new SolutionLifetimes(lifetime.Lifetime)));
-      actionManager.DataContexts.RegisterDataRule(lifetime.Lifetime, "Solution", ProjectModelDataConstants.SOLUTION, _ => (ISolution) solution);
-      actionManager.DataContexts.RegisterDataRule(lifetime.Lifetime, "Components", DataContextComponentsEx.ComponentContainer, _ => (IComponentContainer) shell);
-
-      // The feature suggestions' host makes each suggester that its attribute marks, in its mode, and follows its suggestion.
-      var suggesters = new ComponentContainer(lifetime.Lifetime, "Suggesters").Register(FeatureSuggestionMode.Default)
-        .Register(new FeatureSuggestionNotificationProvider()).ChainTo(shell);
-      System.Type[] types;
-      try { types = typeof(GotoSuggester).Assembly.GetTypes(); }
-      catch (System.Reflection.ReflectionTypeLoadException e) { types = e.Types; } // WPF's, which Mono lacks
-      var type = types.Single(t => t != null && t.IsDefined(typeof(FeatureSuggesterAttribute), false));
-      var suggestion = ((IFeatureSuggester) suggesters.Create(type)).Subscribe(lifetime.Lifetime, FeatureSuggestionMode.Default);
-      Assert.That(findDialog.IsEnabled.Value, Is.True);
+      using var ide = new Ide(2);
+      Assert.That(ide.Find.IsEnabled.Value, Is.True);
 
       // Regular expressions and the solution's scope don't count; the second search that counts reaches the threshold.
-      findDialog.SearchParameters.Value = new TextSearchParameters("Foo.Bar", TextSearchScope.Project, true);
-      findDialog.SearchParameters.Value = new TextSearchParameters("Foo.Bar", TextSearchScope.Solution, false);
-      findDialog.SearchParameters.Value = new TextSearchParameters("Foo.Bar", TextSearchScope.Project, false);
-      Assert.That(suggestion.Value, Is.Null);
-      findDialog.SearchParameters.Value = new TextSearchParameters("Foo.Bar", TextSearchScope.OpenDocuments, false);
-      var notification = (FeatureSuggestionNotification) suggestion.Value;
+      ide.Find.SearchParameters.Value = new TextSearchParameters("Foo.Bar", TextSearchScope.Project, true);
+      ide.Find.SearchParameters.Value = new TextSearchParameters("Foo.Bar", TextSearchScope.Solution, false);
+      ide.Find.SearchParameters.Value = new TextSearchParameters("Foo.Bar", TextSearchScope.Project, false);
+      Assert.That(ide.Suggestion.Value, Is.Null);
+      ide.Find.SearchParameters.Value = new TextSearchParameters("Foo.Bar", TextSearchScope.OpenDocuments, false);
+      var notification = (FeatureSuggestionNotification) ide.Suggestion.Value;
       Assert.That(notification.ShortDescription, Does.StartWith("Did you try Search Everywhere"));
 
       notification.Accept();
-      Assert.That(findDialog.Cancelled, Is.EqualTo(1));
-      Assert.That(menus.ShownMenus.Single().InitialText.Text, Is.EqualTo("Foo.Bar"));
-      Assert.That(suggestion.Value, Is.Null);
-      lifetime.Terminate();
+      Assert.That(ide.Find.Cancelled, Is.EqualTo(1));
+      Assert.That(ide.Menus.ShownMenus.Single().InitialText.Text, Is.EqualTo("Foo.Bar"));
+      Assert.That(ide.Suggestion.Value, Is.Null);
+    }
+
+    /// <summary>A term that is no identifier suggests Go to Text; the user running a go-to action himself cancels the
+    /// suggestion, which then opens nothing.</summary>
+    [Test]
+    public void AGoToActionRunMeanwhileCancelsTheSuggestionOfGoToText()
+    {
+      using var ide = new Ide(1);
+      ide.Find.SearchParameters.Value = new TextSearchParameters("foo bar", TextSearchScope.Project, false);
+      var notification = (FeatureSuggestionNotification) ide.Suggestion.Value;
+      Assert.That(notification.ShortDescription, Does.StartWith("Did you try Go to text"));
+
+      ide.Events.OnActionExecuted(ide.Actions.Defs.GetActionDef<GotoTextAction>());
+      Assert.That(notification.Lifetime.IsAlive, Is.False);
+      Assert.That(ide.Suggestion.Value, Is.Null);
+      Assert.That(ide.Menus.ShownMenus, Is.Empty);
     }
   }
 }

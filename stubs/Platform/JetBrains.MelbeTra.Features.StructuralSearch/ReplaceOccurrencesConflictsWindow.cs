@@ -16,7 +16,7 @@ namespace JetBrains.MelbeTra.Features.StructuralSearch
     {
       Text = subtitle;
       var list = new ListBox {Dock = DockStyle.Fill};
-      list.Items.AddRange(conflicts.Select(conflict => (object) conflict.Description).ToArray());
+      list.Items.AddRange(conflicts.Select(conflict => (object) (conflict.Description ?? string.Empty)).ToArray());
       var replace = new Button {Text = "Replace", Dock = DockStyle.Bottom};
       replace.Click += (sender, args) =>
       {
