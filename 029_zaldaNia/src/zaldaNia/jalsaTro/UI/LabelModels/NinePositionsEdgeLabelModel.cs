@@ -82,7 +82,7 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
     /// Shared by every parameter of this model and mutated by GetBounds, so bounds for one
     /// parameter must be computed before another call changes its Distance.
     /// </summary>
-    private readonly SliderEdgeLabelModel underlyingModel;
+    private readonly RotatedSliderEdgeLabelModel underlyingModel;
     private readonly ILabelModelParameter sourceParameter;
     private readonly ILabelModelParameter targetParameter;
     private readonly ILabelModelParameter positionParameter;
@@ -299,7 +299,7 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
     {
       this.distance = distance;
 
-      underlyingModel = new SliderEdgeLabelModel(distance, angle, false);
+      underlyingModel = new RotatedSliderEdgeLabelModel(distance, angle, false, false);
 
       // Segment 0 at ratio 0 gives a label at the very start of the first segment, measured from
       // the source.
@@ -343,7 +343,7 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
     /// <param name="parameter">The parameter that is used to calculate the bounds.</param>
     /// <param name="label">The <see cref="T:zaldaNia.jalsaTro.UI.Model.ILabel"/> describes the label which bounds are to be calculated.</param>
     /// <returns>The bounds of the label.</returns>
-    public IOrientedAnchor GetBounds(ILabelModelParameter parameter, ILabel label)
+    public IOrientedAnchor GetGeometry(ILabelModelParameter parameter, ILabel label)
     {
       // The cast throws for parameters this model did not create, so only a PositionParameter may
       // be passed in.
@@ -373,13 +373,13 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
       // fall through to the center model.
       switch (param.position & Position.SourceCenterTargetMask) {
           case Position.Source:
-            return underlyingModel.GetBounds(sourceParameter, label);
+            return underlyingModel.GetGeometry(sourceParameter, label);
           case Position.Target:
-            return underlyingModel.GetBounds(targetParameter, label);
+            return underlyingModel.GetGeometry(targetParameter, label);
       }
       ((RotatedCenterEdgeLabelModel) positionParameter.Model).SetAngle(Angle);
       ((RotatedCenterEdgeLabelModel) positionParameter.Model).SetDistance(underlyingModel.Distance);
-      return positionParameter.Model.GetBounds(positionParameter, label);
+      return positionParameter.Model.GetGeometry(positionParameter, label);
     }
 
     /// <summary>

@@ -9,13 +9,28 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
 {
   /// <summary>
   /// Slides an edge's label along one segment of the edge (the lines between its source port, its
-  /// bends and its target port): the label's center lies at a ratio of the segment (0 at its start, 1
-  /// at its end), moved by <see cref="Distance"/> off the segment to its right. The label is turned by
-  /// <see cref="Angle"/>, and along the segment as well while <see cref="AutoRotationEnabled"/>.
+  /// bends and its target port): the label lies at a ratio of the segment, counted from the source
+  /// or from the target, turned by <see cref="Angle"/>, and along the segment as well while
+  /// <see cref="AutoRotationEnabled"/>. Its <see cref="Distance"/> moves it off the segment: relative
+  /// to the edge, its center to the segment's right (negative values to its left); otherwise in the
+  /// label's up direction, so that a positive distance leaves that gap below the label and a negative
+  /// one that gap above it.
   /// </summary>
   public class RotatedSliderEdgeLabelModel : ILabelModel
   {
-    /// <summary>How far the label's center lies off the segment; negative values lie on its left.</summary>
+    public RotatedSliderEdgeLabelModel()
+    {
+    }
+
+    public RotatedSliderEdgeLabelModel(double distance, double angle, bool distanceRelativeToEdge, bool autoRotationEnabled)
+    {
+      Distance = distance;
+      Angle = angle;
+      DistanceRelativeToEdge = distanceRelativeToEdge;
+      AutoRotationEnabled = autoRotationEnabled;
+    }
+
+    /// <summary>How far the label lies off the segment; the sign chooses the side.</summary>
     public double Distance { get; set; }
 
     /// <summary>The angle in radians by which the label is turned.</summary>
@@ -24,19 +39,28 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
     /// <summary>Whether the label is turned along its segment, besides <see cref="Angle"/>.</summary>
     public bool AutoRotationEnabled { get; set; } = true;
 
+    /// <summary>Whether the distance is measured across the segment rather than in the label's up direction.</summary>
+    public bool DistanceRelativeToEdge { get; set; } = true;
+
     /// <summary>
     /// A parameter placing the label at <paramref name="ratio"/> of the segment <paramref name="segmentIndex"/>,
     /// counted from the source; an index past the last segment means the last one.
     /// </summary>
     public ILabelModelParameter CreateDefaultParameter(int segmentIndex, double ratio)
     {
-      return new SegmentParameter(this, segmentIndex, ratio);
+      return new SegmentParameter(this, segmentIndex, ratio, false);
     }
 
-    /// <summary>The same as <see cref="CreateDefaultParameter"/>: segments counted from the source.</summary>
-    public ILabelModelParameter CreateParameterFromSource(int segmentIndex, double ratio)
+    /// <summary>The same as <see cref="CreateDefaultParameter"/>: segments and ratio counted from the source.</summary>
+    public ILabelModelParameter CreateSliderRatioParameter(int segmentIndex, double ratio)
     {
       return CreateDefaultParameter(segmentIndex, ratio);
+    }
+
+    /// <summary>Segments counted from the target, the ratio from the segment's end toward its start.</summary>
+    public ILabelModelParameter CreateFromTargetSliderRatioParameter(int segmentIndex, double ratio)
+    {
+      return new SegmentParameter(this, segmentIndex, ratio, true);
     }
 
     /// <summary>The middle of the first segment (RotatedSideSliderEdgeLabelModel starts from it).</summary>
@@ -49,37 +73,64 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
     public IOrientedAnchor GetGeometry(ILabelModelParameter parameter, ILabel label)
     {
       var segmentParameter = (SegmentParameter) parameter;
-      SizeD size = label.PreferredSize;
-      PointD center = PointD.Origin;
-      double dirX = 1, dirY = 0;
+      PointD point = PointD.Origin;
+      PointD direction = new PointD(1, 0);
       var edge = label.Owner as IEdge;
       if (edge != null)
       {
         int count = edge.Bends.Count + 1;
         int index = Math.Max(0, Math.Min(segmentParameter.SegmentIndex, count - 1));
-        PointD start = index == 0 ? edge.SourcePort.Location.ToPointD() : edge.Bends[index - 1].Location.ToPointD();
-        PointD end = index == count - 1 ? edge.TargetPort.Location.ToPointD() : edge.Bends[index].Location.ToPointD();
-        double ratio = segmentParameter.Ratio;
-        center = new PointD(start.X + (end.X - start.X) * ratio, start.Y + (end.Y - start.Y) * ratio);
-        double length = Math.Sqrt((end.X - start.X) * (end.X - start.X) + (end.Y - start.Y) * (end.Y - start.Y));
-        if (length > 0)
-        {
-          dirX = (end.X - start.X) / length;
-          dirY = (end.Y - start.Y) / length;
-        }
-        // The right of the segment's direction, with the y axis pointing down.
-        center = new PointD(center.X - dirY * Distance, center.Y + dirX * Distance);
+        if (segmentParameter.FromTarget)
+          index = count - 1 - index;
+        PointD start = PathPoint(edge, index);
+        PointD end = PathPoint(edge, index + 1);
+        double ratio = segmentParameter.FromTarget ? 1 - segmentParameter.Ratio : segmentParameter.Ratio;
+        point = new PointD(start.X + (end.X - start.X) * ratio, start.Y + (end.Y - start.Y) * ratio);
+        direction = Direction(start, end, direction);
       }
+      return Place(point, direction, label.PreferredSize, Distance, DistanceRelativeToEdge, AutoRotationEnabled, Angle);
+    }
+
+    // The points of an edge's path: 0 is the source port, then the bends, then the target port.
+    internal static PointD PathPoint(IEdge edge, int i)
+    {
+      if (i == 0)
+        return edge.SourcePort.Location.ToPointD();
+      return i <= edge.Bends.Count ? edge.Bends[i - 1].Location.ToPointD() : edge.TargetPort.Location.ToPointD();
+    }
+
+    // The unit direction from start to end, or the given one where they coincide.
+    internal static PointD Direction(PointD start, PointD end, PointD otherwise)
+    {
+      double length = Math.Sqrt((end.X - start.X) * (end.X - start.X) + (end.Y - start.Y) * (end.Y - start.Y));
+      return length > 0 ? new PointD((end.X - start.X) / length, (end.Y - start.Y) / length) : otherwise;
+    }
+
+    // The label's layout at a point of a segment running in the unit direction.
+    internal static IOrientedAnchor Place(PointD point, PointD direction, SizeD size, double distance, bool relativeToEdge,
+      bool autoRotation, double angle)
+    {
       // Upright is (0, -1); along the segment the up direction is the segment's left normal.
       double upX = 0, upY = -1;
-      if (AutoRotationEnabled)
+      if (autoRotation)
       {
-        upX = dirY;
-        upY = -dirX;
+        upX = direction.Y;
+        upY = -direction.X;
       }
-      double cos = Math.Cos(Angle), sin = Math.Sin(Angle);
+      double cos = Math.Cos(angle), sin = Math.Sin(angle);
       double turnedUpX = upX * cos - upY * sin;
       double turnedUpY = upX * sin + upY * cos;
+      PointD center;
+      if (relativeToEdge)
+      {
+        // The right of the segment's direction, with the y axis pointing down.
+        center = new PointD(point.X - direction.Y * distance, point.Y + direction.X * distance);
+      }
+      else
+      {
+        double offset = distance > 0 ? distance + size.Height * 0.5 : distance < 0 ? distance - size.Height * 0.5 : 0;
+        center = new PointD(point.X + turnedUpX * offset, point.Y + turnedUpY * offset);
+      }
       // The anchor is the lower left corner: half the width against the reading direction and half the
       // height against the up direction from the center.
       double rightX = -turnedUpY, rightY = turnedUpX;
@@ -105,12 +156,14 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
       private readonly ILabelModel model;
       internal readonly int SegmentIndex;
       internal readonly double Ratio;
+      internal readonly bool FromTarget;
 
-      internal SegmentParameter(ILabelModel model, int segmentIndex, double ratio)
+      internal SegmentParameter(ILabelModel model, int segmentIndex, double ratio, bool fromTarget)
       {
         this.model = model;
         SegmentIndex = segmentIndex;
         Ratio = ratio;
+        FromTarget = fromTarget;
       }
 
       public ILabelModel Model

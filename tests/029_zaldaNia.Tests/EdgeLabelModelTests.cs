@@ -11,10 +11,10 @@ using zaldaNia.jalsaTro.UI.Model;
 namespace zaldaNia.Tests
 {
   /// <summary>
-  /// The architecture diagram puts a reference's weight on its edge with the rotated slider model: upright, at the middle
-  /// of the chosen segment, ten units to the segment's right; turned along the segment when auto-rotation is on.
+  /// The edge label models: the architecture diagram puts a reference's weight on its edge with the rotated slider
+  /// model; GraphML's default edge label model places a label at nine positions beside its edge.
   /// </summary>
-  public class RotatedSliderEdgeLabelModelTests
+  public class EdgeLabelModelTests
   {
     [Test]
     public void AWeightLabelSitsBesideTheMiddleOfItsSegment()
@@ -34,6 +34,25 @@ namespace zaldaNia.Tests
       layout = Layout(model.CreateDefaultParameter(5, 0.5), new Label(edge));
       Assert.That(layout.UpX, Is.EqualTo(1).Within(1e-9));
       Assert.That(layout.UpY, Is.EqualTo(0).Within(1e-9));
+    }
+
+    [Test]
+    public void NinePositionsPlaceALabelAboveOrBelowItsEdgesMiddleOrEnds()
+    {
+      // A label 20 by 10, 10 (the default distance) off a horizontal edge from (0,0) to (100,0), upright.
+      var edge = new Edge(new PointD(0, 0), new PointD(100, 0));
+
+      IOrientedAnchor centerAbove = Layout(NinePositionsEdgeLabelModel.CenterAbove, new Label(edge));
+      Assert.That(centerAbove.AnchorX + centerAbove.Width / 2, Is.EqualTo(50).Within(1e-9));
+      Assert.That(centerAbove.AnchorY, Is.EqualTo(-10).Within(1e-9));
+
+      IOrientedAnchor targetBelow = Layout(NinePositionsEdgeLabelModel.TargetBelow, new Label(edge));
+      Assert.That(targetBelow.AnchorX + targetBelow.Width / 2, Is.EqualTo(100).Within(1e-9));
+      Assert.That(targetBelow.AnchorY - targetBelow.Height, Is.EqualTo(10).Within(1e-9));
+
+      IOrientedAnchor sourceCentered = Layout(NinePositionsEdgeLabelModel.SourceCentered, new Label(edge));
+      Assert.That(sourceCentered.AnchorX + sourceCentered.Width / 2, Is.EqualTo(0).Within(1e-9));
+      Assert.That(sourceCentered.AnchorY - sourceCentered.Height / 2, Is.EqualTo(0).Within(1e-9));
     }
 
     private static IOrientedAnchor Layout(ILabelModelParameter parameter, ILabel label)
