@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using JetBrains.Application.Catalogs;
 using JetBrains.Application.Components;
 using JetBrains.Application.DataContext;
 using JetBrains.Application.Settings;
@@ -77,13 +78,16 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Tests
         Actions.DataContexts.RegisterDataRule(lifetime, "Solution", ProjectModelDataConstants.SOLUTION, _ => (ISolution) solution);
         Actions.DataContexts.RegisterDataRule(lifetime, "Components", DataContextComponentsEx.ComponentContainer, _ => (IComponentContainer) shell);
 
-        var suggesters = new ComponentContainer(lifetime, "Suggesters").Register(FeatureSuggestionMode.Default)
-          .Register(new FeatureSuggestionNotificationProvider()).ChainTo(shell);
-        System.Type[] types;
-        try { types = typeof(GotoSuggester).Assembly.GetTypes(); }
-        catch (System.Reflection.ReflectionTypeLoadException e) { types = e.Types; } // WPF's, which Mono lacks
-        var type = types.Single(t => t != null && t.IsDefined(typeof(FeatureSuggesterAttribute), false));
-        Suggestion = ((IFeatureSuggester) suggesters.Create(type)).Subscribe(lifetime, FeatureSuggestionMode.Default);
+        // The feature suggestions' host takes the suggesters that their mark names from the product's catalog.
+        var folder = Path.Combine(Path.GetTempPath(), "027-suggesters-" + Path.GetRandomFileName());
+        Directory.CreateDirectory(folder);
+        lifetime.OnTermination(() => Directory.Delete(folder, true));
+        var assembly = typeof(GotoSuggester).Assembly.Location;
+        File.Copy(assembly, Path.Combine(folder, Path.GetFileName(assembly)));
+        var suggesters = new ComponentContainer(lifetime, "Suggesters")
+          .RegisterCatalog<FeatureSuggesterAttribute>(new ShellPartCatalogSet(ComponentCatalog.Create(FileSystemPath.Parse(folder), null, typeof(IResourcesUIZone))))
+          .Register(FeatureSuggestionMode.Default).Register(new FeatureSuggestionNotificationProvider()).ChainTo(shell);
+        Suggestion = suggesters.GetComponents<IFeatureSuggester>().Single().Subscribe(lifetime, FeatureSuggestionMode.Default);
       }
 
       public void Dispose() => myLifetime.Terminate();
