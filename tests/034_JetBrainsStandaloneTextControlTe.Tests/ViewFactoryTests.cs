@@ -150,5 +150,52 @@ namespace JetBrains.Standalone.TextControl.TextControl.Tests
         folder.Delete(true);
       }
     }
+
+    [Test]
+    public void AUserMadeTextControlIsShownByTheViewThatTookItLastAndAViewOfARevokedOneFails()
+    {
+      var lifetime = new LifetimeDefinition();
+      var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "034-" + Path.GetRandomFileName()));
+      try
+      {
+        var host = new Host();
+        var runningDocuments = new RunningDocuments();
+        var transportRoot = new TextControlTransportRoot.OnFrontend();
+        var factory = Shell(lifetime.Lifetime, folder, host, runningDocuments, transportRoot);
+        var document = new TextDocument("var foo = 1;");
+        var documentId = runningDocuments.LockDocument(document, "test");
+        var userMade = new RunningTextControlId(7, documentId);
+        transportRoot.Root.TransportTextControls.Add(userMade, new TransportTextControl());
+
+        ContentPresenter Show(out System.Threading.Tasks.Task<UIElement> shown)
+        {
+          var automation = TextControlAutomation.New(lifetime.Lifetime, documentId, WindowFrame.CreateDummyFrame(host), new TextControlPreferences(), true, userMade);
+          var root = new ContentPresenter();
+          shown = factory.CreateAsync(lifetime.Lifetime, automation, root);
+          root.RaiseEvent(new RoutedEventArgs(FrameworkElement.LoadedEvent));
+          Assert.That(automation.ConnectedTextControls, Is.EqualTo(new[] {userMade}));
+          return root;
+        }
+
+        var first = Show(out var firstShown);
+        Assert.That(firstShown.Result, Is.SameAs(first.Content));
+        var second = Show(out var secondShown);
+        Assert.That(secondShown.Result, Is.SameAs(second.Content));
+        Assert.That(first.Content, Is.InstanceOf<TextBlock>());
+        Assert.That(transportRoot.Root.TransportTextControls.Keys, Is.EqualTo(new[] {userMade}));
+
+        transportRoot.Root.TransportTextControls.Remove(userMade);
+        System.Threading.Tasks.Task<UIElement> revokedShown = null;
+        Assert.Throws<System.InvalidOperationException>(() => Show(out revokedShown));
+        Assert.That(revokedShown.IsFaulted, Is.True);
+        // Made again, so that the views before take it back as the last one goes.
+        transportRoot.Root.TransportTextControls.Add(userMade, new TransportTextControl());
+      }
+      finally
+      {
+        lifetime.Terminate();
+        folder.Delete(true);
+      }
+    }
   }
 }

@@ -1,13 +1,13 @@
 // Stand-in for WPF's element of a user interface (PresentationCore; Mono has no WPF), for the tests' output only: the
-// properties that hold an element load under Mono, and an element made here is an object of dependency properties that
-// draws nothing; its keyboard events are there to be handled (no input comes), and its routed events reach the
-// handlers added for them when raised; with no layout pass, an element is arranged again as soon as it is told to be,
-// and it is never drawn.
+// properties that hold an element load under Mono, and an element made here is an object that draws nothing (not one of
+// Mono's dependency objects, whose equality is not written); its keyboard and mouse events are there to be handled (no
+// input comes), and its routed events reach the handlers added for them when raised (a handler's failure is the
+// raiser's); with no layout pass, an element is arranged again as soon as it is told to be, and it is never drawn.
 using System.Collections.Generic;
 
 namespace System.Windows
 {
-  public class UIElement : DependencyObject
+  public class UIElement
   {
     private readonly Dictionary<RoutedEvent, Delegate> myHandlers = new Dictionary<RoutedEvent, Delegate>();
     private readonly HashSet<RoutedEvent> myRaised = new HashSet<RoutedEvent>();
@@ -30,8 +30,16 @@ namespace System.Windows
     public void RaiseEvent(RoutedEventArgs e)
     {
       myRaised.Add(e.RoutedEvent);
-      if (myHandlers.TryGetValue(e.RoutedEvent, out var handlers))
-        handlers?.DynamicInvoke(this, e);
+      if (!myHandlers.TryGetValue(e.RoutedEvent, out var handlers) || handlers == null)
+        return;
+      try
+      {
+        handlers.DynamicInvoke(this, e);
+      }
+      catch (Reflection.TargetInvocationException exception) when (exception.InnerException != null)
+      {
+        Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(exception.InnerException).Throw();
+      }
     }
 
     /// <summary>The mouse's left button let go over the element (the host's input; none comes here).</summary>

@@ -1,15 +1,11 @@
-// Stand-in for WPF's presenter of a content (Mono has no WPF), for the tests' output only: its content is a dependency
-// property.
+// Stand-in for WPF's presenter of a content (Mono has no WPF), for the tests' output only: its content is kept, and
+// named by its dependency property.
 namespace System.Windows.Controls
 {
   public class ContentPresenter : FrameworkElement
   {
     public static readonly DependencyProperty ContentProperty = DependencyProperty.Register("Content", typeof(object), typeof(ContentPresenter));
 
-    public object Content
-    {
-      get => GetValue(ContentProperty);
-      set => SetValue(ContentProperty, value);
-    }
+    public object Content { get; set; }
   }
 }
