@@ -68,7 +68,7 @@ namespace zaldaNia.jalsaTro.Algorithms
 		Both = 3,
 	}
 
-	public interface IEdgeMap : IDataAccessor
+	public interface IEdgeMap : DoubleDataProvider
 	{
 		void Set(object edge, object value);
 		object Get(object edge);
@@ -112,7 +112,7 @@ namespace zaldaNia.jalsaTro.Algorithms
 		void PreviousCyclic();
 	}
 
-	public interface INodeMap : IDataAccessor
+	public interface INodeMap : DoubleDataProvider
 	{
 		void Set(object node, object value);
 		object Get(object node);

@@ -11,7 +11,7 @@ namespace zaldaNia.jalsaTro.Algorithms
 	/// when it is created; a graph without a valid licence lists none of the nodes and edges it creates.
 	/// </summary>
 	[LicenseProvider(typeof(thpC))]
-	public class Graph
+	public class Graph : IDataProviderHost
 	{
 		private ListCell firstNode;
 		private ListCell lastNode;
@@ -87,6 +87,51 @@ namespace zaldaNia.jalsaTro.Algorithms
 					CreateEdge(v, w);
 				}
 			}
+		}
+
+		private readonly System.Collections.Generic.Dictionary<object, IDataAccessor> dataProviders =
+			new System.Collections.Generic.Dictionary<object, IDataAccessor>();
+
+		/// <summary>Registers the data provider under the key, replacing the one registered before.</summary>
+		public virtual void AddDataProvider(object dataKey, IDataAccessor provider)
+		{
+			dataProviders[dataKey] = provider;
+		}
+
+		/// <summary>The data provider registered under the key, or null.</summary>
+		public virtual IDataAccessor GetDataProvider(object dataKey)
+		{
+			return dataProviders.TryGetValue(dataKey, out IDataAccessor provider) ? provider : null;
+		}
+
+		public virtual void RemoveDataProvider(object dataKey)
+		{
+			dataProviders.Remove(dataKey);
+		}
+
+		public virtual object[] DataProviderKeys
+		{
+			get { return new System.Collections.Generic.List<object>(dataProviders.Keys).ToArray(); }
+		}
+
+		public virtual zaldaNia.jalsaTro.Util.IIterator GetNodeObjects()
+		{
+			return new DoublyLinkedList(CreateNodeCursor()).GetIterator();
+		}
+
+		public virtual zaldaNia.jalsaTro.Util.IIterator GetEdgeObjects()
+		{
+			return new DoublyLinkedList(CreateEdgeCursor()).GetIterator();
+		}
+
+		public virtual object GetSource(object edgeObject)
+		{
+			return ((Edge)edgeObject).Source;
+		}
+
+		public virtual object GetTarget(object edgeObject)
+		{
+			return ((Edge)edgeObject).Target;
 		}
 
 		/// <summary>The number of nodes.</summary>
@@ -208,6 +253,77 @@ namespace zaldaNia.jalsaTro.Algorithms
 		}
 
 		/// <summary>Numbers the nodes from 0 in list order.</summary>
+		/// <summary>The same cursor as <see cref="CreateNodeCursor"/>.</summary>
+		public virtual INodeCursor GetNodeCursor()
+		{
+			return CreateNodeCursor();
+		}
+
+		/// <summary>The same cursor as <see cref="CreateEdgeCursor"/>.</summary>
+		public virtual IEdgeCursor GetEdgeCursor()
+		{
+			return CreateEdgeCursor();
+		}
+
+		/// <summary>A new map from this graph's nodes to values; a node without a value gives null, 0 or false.</summary>
+		public virtual INodeMap CreateNodeMap()
+		{
+			return new ItemMap();
+		}
+
+		/// <summary>A new map from this graph's edges to values; an edge without a value gives null, 0 or false.</summary>
+		public virtual IEdgeMap CreateEdgeMap()
+		{
+			return new ItemMap();
+		}
+
+		/// <summary>A map from nodes or edges to values, kept in a hash table.</summary>
+		private sealed class ItemMap : INodeMap, IEdgeMap
+		{
+			private readonly System.Collections.Generic.Dictionary<object, object> values =
+				new System.Collections.Generic.Dictionary<object, object>();
+
+			public object Get(object item)
+			{
+				return values.TryGetValue(item, out object value) ? value : null;
+			}
+
+			public void Set(object item, object value)
+			{
+				values[item] = value;
+			}
+
+			public bool GetBool(object item)
+			{
+				return Get(item) is bool value && value;
+			}
+
+			public void SetBool(object item, bool value)
+			{
+				values[item] = value;
+			}
+
+			public double GetDouble(object item)
+			{
+				return Get(item) is double value ? value : 0d;
+			}
+
+			public void SetDouble(object item, double value)
+			{
+				values[item] = value;
+			}
+
+			public int GetInt(object item)
+			{
+				return Get(item) is int value ? value : 0;
+			}
+
+			public void SetInt(object item, int value)
+			{
+				values[item] = value;
+			}
+		}
+
 		internal virtual void updateIndices()
 		{
 			int i = 0;

@@ -80,7 +80,7 @@ namespace zaldaNia.jalsaTro.Layout
 			internal int shiftX;
 
 			internal int shiftY;
-			internal la cells;
+			internal zaldaNia.jalsaTro.Util.BitSet cells;
 			internal OccupancyGrid(int originX,int originY,int width,int height)
 			{
 				this.width = width;
@@ -89,7 +89,7 @@ namespace zaldaNia.jalsaTro.Layout
 				this.shiftX = 0;
 				this.originY = originY;
 				shiftY = 0;
-				cells = new la(width * height);
+				cells = new zaldaNia.jalsaTro.Util.BitSet(width * height);
 			}
 			
 			internal int GetShiftX()
@@ -135,7 +135,7 @@ namespace zaldaNia.jalsaTro.Layout
 					columnMax[i] = -1;
 				}
 				
-				int index = this.cells.h(0);
+				int index = this.cells.NextSetBit(0);
 				while(index >= 0)
 				{
 					int column = index % width;
@@ -144,7 +144,7 @@ namespace zaldaNia.jalsaTro.Layout
 					columnMin[column] = Math.Min(columnMin[column],row);
 					rowMax[row] = Math.Max(rowMax[row],column);
 					columnMax[column] = Math.Max(columnMax[column],row);
-					index = this.cells.h(index + 1);
+					index = this.cells.NextSetBit(index + 1);
 				}
 				
 				int rowOffset = 0;
@@ -162,7 +162,7 @@ namespace zaldaNia.jalsaTro.Layout
 								end++;
 							}
 							
-							this.cells.a(rowOffset + column,rowOffset + end);
+							this.cells.Set(rowOffset + column,rowOffset + end);
 						}
 					}
 					
@@ -318,11 +318,11 @@ namespace zaldaNia.jalsaTro.Layout
 				
 				if(value)
 				{
-					this.cells.g((y - this.originY) * width + x - originX);
+					this.cells.Set((y - this.originY) * width + x - originX);
 				}
 				else
 				{
-					this.cells.i((y - this.originY) * width + x - originX);
+					this.cells.Clear((y - this.originY) * width + x - originX);
 				}
 			}
 			
@@ -335,11 +335,11 @@ namespace zaldaNia.jalsaTro.Layout
 				
 				if(value)
 				{
-					this.cells.a((y - this.originY) * width + x1 - originX,(y - this.originY) * width + x2 - originX);
+					this.cells.Set((y - this.originY) * width + x1 - originX,(y - this.originY) * width + x2 - originX);
 				}
 				else
 				{
-					this.cells.b((y - this.originY) * width + x1 - originX,(y - this.originY) * width + x2 - originX);
+					this.cells.Clear((y - this.originY) * width + x1 - originX,(y - this.originY) * width + x2 - originX);
 				}
 			}
 			
@@ -364,14 +364,14 @@ namespace zaldaNia.jalsaTro.Layout
 						other.originY + other.height,this.originY + height));
 				}
 				
-				int index = other.cells.h(0);
+				int index = other.cells.NextSetBit(0);
 				while(index >= 0)
 				{
 					int x = index % other.width + other.originX;
 					int y = index / other.width + other.originY;
 					int target = x - originX + (y - this.originY) * width;
-					this.cells.g(target);
-					index = other.cells.h(index + 1);
+					this.cells.Set(target);
+					index = other.cells.NextSetBit(index + 1);
 				}
 			}
 			
@@ -382,13 +382,13 @@ namespace zaldaNia.jalsaTro.Layout
 			internal void ResizeGrid(int minX,int minY,int maxX,int maxY)
 			{
 				int newWidth = maxX - minX;
-				la resized = new la(newWidth * (maxY - minY));
-				for(int index = this.cells.h(0); index >= 0; )
+				zaldaNia.jalsaTro.Util.BitSet resized = new zaldaNia.jalsaTro.Util.BitSet(newWidth * (maxY - minY));
+				for(int index = this.cells.NextSetBit(0); index >= 0; )
 				{
 					int x = index % width + originX;
 					int y = index / width + this.originY;
 					resized.g(x - minX + (y - minY) * newWidth);
-					index = this.cells.h(index + 1);
+					index = this.cells.NextSetBit(index + 1);
 				}
 				
 				this.cells = resized;
@@ -472,7 +472,7 @@ namespace zaldaNia.jalsaTro.Layout
 				
 				while(true)
 				{
-					index = grid.cells.h(index);
+					index = grid.cells.NextSetBit(index);
 					if(index < 0)
 					{
 						return -1;
@@ -525,7 +525,7 @@ namespace zaldaNia.jalsaTro.Layout
 				
 				while(true)
 				{
-					index = this.cells.h(index);
+					index = this.cells.NextSetBit(index);
 					if(index < 0)
 					{
 						return -1;
@@ -671,7 +671,7 @@ namespace zaldaNia.jalsaTro.Layout
 		/// Each such component alone is made visible while the check runs. The first failure stops
 		/// the loop, and the graph is fully unhidden afterwards.
 		/// </summary>
-		public override bool eatfoodem(LayoutGraph graph)
+		public override bool CanLayout(LayoutGraph graph)
 		{
 			if(graph.Empty)
 			{
@@ -1838,7 +1838,7 @@ namespace zaldaNia.jalsaTro.Layout
 				cells[i] = new ComponentLayouter.ComponentCell();
 				cells[i].index = i;
 				cells[i].grid = this.CreateOccupancyGrid(graph,nodes[i],edges[i],cellWidth,cellHeight,fill);
-				cells[i].cellCount = cells[i].grid.cells.b();
+				cells[i].cellCount = cells[i].grid.cells.Clear();
 			}
 			
 			// Components are sorted largest first by occupied cells. The largest grid becomes the

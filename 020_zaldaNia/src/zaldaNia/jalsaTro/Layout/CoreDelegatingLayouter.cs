@@ -3,7 +3,7 @@ namespace zaldaNia.jalsaTro.Layout
 	/// <summary>
 	/// Base class for layout algorithms that can delegate to an optional core layouter.
 	/// </summary>
-	public abstract class CoreDelegatingLayouter : ILayouter
+	public abstract class CoreDelegatingLayouter : ICoreLayoutStage
 	{
 		/// <summary>
 		/// Optional; null means the layouter runs only its own steps with no preceding core step.

@@ -19,12 +19,12 @@ namespace zaldaNia.jalsaTro.Layout
         /// Reverse lookups from a label layout to the node or edge that owns it.
         /// SetNodeLabelLayouts and SetEdgeLabelLayouts keep them in step.
         /// </summary>
-        protected Map nodeLabelFeatureMap;
-        protected Map edgeLabelFeatureMap;
+        protected DataMap nodeLabelFeatureMap;
+        protected DataMap edgeLabelFeatureMap;
         public DefaultLayoutGraph() : base()
         {
-            nodeLabelFeatureMap = new HashFeatureMap();
-            edgeLabelFeatureMap = new HashFeatureMap();
+            nodeLabelFeatureMap = new HashMapping();
+            edgeLabelFeatureMap = new HashMapping();
             this.nlm = CreateNodeMap();
             nodeLabelMap = CreateNodeMap();
             this.elm = CreateEdgeMap();
@@ -39,8 +39,8 @@ namespace zaldaNia.jalsaTro.Layout
         /// </summary>
         public DefaultLayoutGraph(LayoutGraph graph, ICursor nodeSubset) : base(graph, nodeSubset)
         {
-            nodeLabelFeatureMap = new HashFeatureMap();
-            edgeLabelFeatureMap = new HashFeatureMap();
+            nodeLabelFeatureMap = new HashMapping();
+            edgeLabelFeatureMap = new HashMapping();
             this.nlm = CreateNodeMap();
             this.elm = CreateEdgeMap();
             nodeLabelMap = CreateNodeMap();
@@ -176,11 +176,11 @@ namespace zaldaNia.jalsaTro.Layout
         /// </summary>
         protected virtual IEdgeLayout CreateEdgeLayout()
         {
-            return new DefaultEdgeLayout();
+            return new EdgeLayoutData();
         }
         protected virtual INodeLayout CreateNodeLayout()
         {
-            return new DefaultNodeLayout();
+            return new NodeLayout();
         }
     }
 }

@@ -74,9 +74,9 @@ namespace zaldaNia.jalsaTro.Layout
       }
     }
 
-    public override bool eatfoodem(LayoutGraph graph)
+    public override bool CanLayout(LayoutGraph graph)
     {
-      return CoreLayouter == null || CoreLayouter.eatfoodem(graph);
+      return CoreLayouter == null || CoreLayouter.CanLayout(graph);
     }
   }
 }

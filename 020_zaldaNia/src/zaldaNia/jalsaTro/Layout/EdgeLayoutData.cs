@@ -79,7 +79,7 @@ namespace zaldaNia.jalsaTro.Layout
 		/// Gets the number of bend points of the path represented by <see cref="EdgeLayoutData"/>.
 		/// </summary>
 		public virtual int GetPointCount() {
-			return bends.get_Count();
+			return bends.Count;
 		}
 
 		/// <summary>

@@ -1,9 +1,9 @@
 namespace zaldaNia.jalsaTro.Layout {
 	/// <summary>
-	/// Bend points are indexed from 0 to PointCount() - 1.
+	/// Bend points are indexed from 0 to GetPointCount() - 1.
 	/// </summary>
 	public interface IEdgeLayout {
-		int PointCount();
+		int GetPointCount();
 		zaldaNia.jalsaTro.Algorithms.Geometry.Point2D GetPoint(int index);
 		void SetPoint(int index, double x, double y);
 		void AddPoint(double x, double y);

@@ -8,7 +8,10 @@ namespace zaldaNia.jalsaTro.Layout
     /// </summary>
     public abstract class LayoutGraph : Graph, ILayoutDataProvider
     {
-        protected abstract Algorithms.Util.DataProviderAdapters.AdapterBase CreateAdapter();
+        protected virtual Algorithms.Util.DataProviderAdapters.AdapterBase CreateAdapter()
+        {
+            return null;
+        }
         public abstract INodeLayout GetLayout(Node node);
         public abstract IEdgeLayout GetLayout(Edge edge);
         public abstract INodeLabelLayout[] GetNodeLabelLayouts(Node node);
@@ -141,7 +144,7 @@ namespace zaldaNia.jalsaTro.Layout
         {
             IEdgeLayout edgeLayout = GetLayout(edge);
             var path = new DoublyLinkedList();
-            for (int pointCount = 0; pointCount < edgeLayout.PointCount(); pointCount++)
+            for (int pointCount = 0; pointCount < edgeLayout.GetPointCount(); pointCount++)
             {
                 path.Add(edgeLayout.GetPoint(pointCount));
             }
@@ -151,7 +154,7 @@ namespace zaldaNia.jalsaTro.Layout
         {
             IEdgeLayout edgeLayout = GetLayout(edge);
             var path = new DoublyLinkedList();
-            for (int pointCount = 0; pointCount < edgeLayout.PointCount(); pointCount++)
+            for (int pointCount = 0; pointCount < edgeLayout.GetPointCount(); pointCount++)
             {
                 path.Add(edgeLayout.GetPoint(pointCount));
             }

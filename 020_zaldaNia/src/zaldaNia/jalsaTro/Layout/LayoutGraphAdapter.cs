@@ -154,8 +154,8 @@ namespace zaldaNia.jalsaTro.Layout
 			edgeLayout.Set(newEdge, new EdgeLayoutData(origLayout.GetEdgeLayout(origEdge)));
 
 			// set edge label layouts
-			ILabelLayout[] origELabelLayouts = origLayout.GetEdgeLayouts(origEdge);
-			ILabelLayout[] edgeLabelLayoutArray = new ILabelLayout[origELabelLayouts.Length];
+			IEdgeLabelLayout[] origELabelLayouts = origLayout.GetEdgeLabelLayouts(origEdge);
+			IEdgeLabelLayout[] edgeLabelLayoutArray = new IEdgeLabelLayout[origELabelLayouts.Length];
 			for (int i = 0; i < edgeLabelLayoutArray.Length; i++) {
 				// Each label gets its own copy; the owner and original maps are keyed by the copy,
 				// so GetOwnerEdge and the data wrappers can find both sides.
@@ -173,7 +173,7 @@ namespace zaldaNia.jalsaTro.Layout
 			return newEdge;
 		}
 
-		protected override GraphCopier.IGraphCopyFactory CreateGraphCopyFactory()
+		protected virtual GraphCopier.IGraphCopyFactory CreateGraphCopyFactory()
 		{
 			return new GraphCopierFactory(this);
 		}
@@ -197,8 +197,8 @@ namespace zaldaNia.jalsaTro.Layout
 			originalToCopy.Put(origNode, n);
 			nodeToOriginal.Set(n, origNode);
 			nodeLayout.Set(n, new NodeLayout(origLayout.GetNodeLayout(origNode)));
-			INodeWithLabels[] origNLayouts = origLayout.GetNodeLayouts(origNode);
-			INodeWithLabels[] nLayouts = new INodeWithLabels[origNLayouts.Length];
+			INodeLabelLayout[] origNLayouts = origLayout.GetNodeLayouts(origNode);
+			INodeLabelLayout[] nLayouts = new INodeLabelLayout[origNLayouts.Length];
 			for (int i = 0; i < nLayouts.Length; i++) {
 				// Node labels are copied like edge labels, but without placement settings.
 				var copy = new LabelModelHolder();
@@ -312,29 +312,29 @@ namespace zaldaNia.jalsaTro.Layout
 		/// A node without labels gets an empty array instead of null, so callers can loop over it
 		/// safely.
 		/// </summary>
-		public override INodeWithLabels[] GetNodeLabelLayouts(Node v) {
-			var nls = (INodeWithLabels[])nodeLabelLayouts.Get(v);
+		public override INodeLabelLayout[] GetNodeLabelLayouts(Node v) {
+			var nls = (INodeLabelLayout[])nodeLabelLayouts.Get(v);
 			if (nls == null) {
-				nls = new INodeWithLabels[0];
+				nls = new INodeLabelLayout[0];
 				nodeLabelLayouts.Set(v, nls);
 			}
 			return nls;
 		}
 
-		public override ILabelLayout[] GetEdgeLabelLayouts(Edge e) {
-			var els = (ILabelLayout[])edgeLabelLayouts.Get(e);
+		public override IEdgeLabelLayout[] GetEdgeLabelLayouts(Edge e) {
+			var els = (IEdgeLabelLayout[])edgeLabelLayouts.Get(e);
 			if (els == null) {
-				els = new ILabelLayout[0];
+				els = new IEdgeLabelLayout[0];
 				edgeLabelLayouts.Set(e, els);
 			}
 			return els;
 		}
 
-		public override Node GetOwnerNode(INodeWithLabels labelLayout) {
+		public override Node GetNodeForLabelLayout(INodeLabelLayout labelLayout) {
 			return (Node)nodeLabelOwner.Get(labelLayout);
 		}
 
-		public override Edge GetOwnerEdge(ILabelLayout labelLayout) {
+		public override Edge GetEdgeForLabelLayout(IEdgeLabelLayout labelLayout) {
 			return (Edge)edgeLabelOwner.Get(labelLayout);
 		}
 
@@ -371,10 +371,10 @@ namespace zaldaNia.jalsaTro.Layout
 				}
 
 				// copy node label data back to original graph
-				INodeWithLabels[] labelsToUpdate;
+				INodeLabelLayout[] labelsToUpdate;
 				labelsToUpdate = GetNodeLabelLayouts(n);
 				if (labelsToUpdate != null) {
-					INodeWithLabels[] origLabels = origLayout.GetNodeLayouts(origNode);
+					INodeLabelLayout[] origLabels = origLayout.GetNodeLayouts(origNode);
 					// Only UserData is written back for labels; geometry is not. Index i of the
 					// copy matches index i of the original, as set up by CopyNode.
 					for (int i = 0; i < origLabels.Length; i++) {
@@ -413,10 +413,10 @@ namespace zaldaNia.jalsaTro.Layout
 				}
 
 				// copy edge label data back to original graph
-				ILabelLayout[] elabelsToUpdate;
+				IEdgeLabelLayout[] elabelsToUpdate;
 				elabelsToUpdate = GetEdgeLabelLayouts(e);
 				if (elabelsToUpdate != null) {
-					ILabelLayout[] origELabelLayouts = origLayout.GetEdgeLayouts(origEdge);
+					IEdgeLabelLayout[] origELabelLayouts = origLayout.GetEdgeLabelLayouts(origEdge);
 
 					// Edge labels are matched by index as well, and only their UserData is written
 					// back.
@@ -632,7 +632,7 @@ namespace zaldaNia.jalsaTro.Layout
 				if (dataHolder is Edge) {
 					return owner.edgeToOriginal.Get(dataHolder);
 				}
-				if (dataHolder is INodeWithLabels) {
+				if (dataHolder is INodeLabelLayout) {
 					return owner.nodeLabelToOriginal.Get(dataHolder);
 				}
 				if (dataHolder is ILabelLayout) {
@@ -774,11 +774,11 @@ namespace zaldaNia.jalsaTro.Layout
 			}
 
 			/// <summary>
-			/// Returns all <see cref="INodeWithLabels"/> instances for the 'original node' referred to by <paramref name="node"/>.
+			/// Returns all <see cref="INodeLabelLayout"/> instances for the 'original node' referred to by <paramref name="node"/>.
 			/// </summary>
 			/// <param name="node">the 'original node' whose labels to return.</param>
-			/// <returns>all <see cref="INodeWithLabels"/> instances for the 'original node' referred to by <paramref name="node"/></returns>
-			public INodeWithLabels[] GetNodeLayouts(object node) {
+			/// <returns>all <see cref="INodeLabelLayout"/> instances for the 'original node' referred to by <paramref name="node"/></returns>
+			public INodeLabelLayout[] GetNodeLabelLayouts(object node) {
 				return owner.GetNodeLabelLayouts((Node)this.owner.originalToCopy.Get(node));
 			}
 
@@ -787,15 +787,15 @@ namespace zaldaNia.jalsaTro.Layout
 			/// </summary>
 			/// <param name="edge">the 'original edge' whose labels to return.</param>
 			/// <returns>all <see cref="ILabelLayout"/> instances for the 'original edge' referred to by <paramref name="edge"/></returns>
-			public ILabelLayout[] GetEdgeLayouts(object edge) {
+			public IEdgeLabelLayout[] GetEdgeLabelLayouts(object edge) {
 				return owner.GetEdgeLabelLayouts((Edge)this.owner.originalToCopy.Get(edge));
 			}
 
 			/// <summary>
 			/// Returns the label bounds of the wrapping layout graph.
 			/// </summary>
-			public zaldaNia.jalsaTro.Util.Geom.Rectangle GetLabelBounds() {
-				return owner.GetLabelBounds();
+			public zaldaNia.jalsaTro.Util.Geom.Rectangle GetBounds() {
+				return owner.GetBounds();
 			}
 
 			#endregion

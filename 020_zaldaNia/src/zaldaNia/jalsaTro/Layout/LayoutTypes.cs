@@ -55,11 +55,6 @@ namespace zaldaNia.jalsaTro.Layout
 		ThreeCenter = 448,
 	}
 
-	public interface ILayoutStage
-	{
-		bool CanLayout(LayoutGraph graph);
-		void PerformLayout(LayoutGraph graph);
-	}
 
 	public enum GroupInclusion : sbyte
 	{
@@ -154,10 +149,6 @@ namespace zaldaNia.jalsaTro.Layout
 		AbsoluteWithRightInNorth = 4,
 	}
 
-	public interface ILayoutStageWrapper : ILayoutStage
-	{
-		ILayoutStage CoreLayouter { get; set; }
-	}
 
 	public interface INodeLabelModel
 	{
@@ -197,10 +188,6 @@ namespace zaldaNia.jalsaTro.Layout
 		LeftToRight = 8,
 	}
 
-	public interface IProfitModel
-	{
-		double CalculateProfit(PlacedLabel candidate);
-	}
 
 	public enum PlacementSide : sbyte
 	{

@@ -89,7 +89,7 @@ namespace zaldaNia.jalsaTro.Layout
 				// node.
 				groupDp = DataProviderFactory.CreateConstantDataProvider(false);
 			}
-			IIterator nodes = graph.NodeObjects();
+			IIterator nodes = graph.GetNodeObjects();
 			while (nodes.HasNext)
 			{
 				object node = nodes.Next();

@@ -30,8 +30,8 @@ namespace zaldaNia.jalsaTro.Layout
 		internal IDataAccessor TargetPortConstraints;
 		internal IDataAccessor SourcePortConstraintMapper;
 		internal IDataAccessor TargetPortConstraintMapper;
-		private DoubleDataProvider toSketchEdgeConstraintMap;
-		private DoubleDataProvider fromSketchEdgeConstraintMap;
+		private IDataAccessor toSketchEdgeConstraintMap;
+		private IDataAccessor fromSketchEdgeConstraintMap;
 		private sbyte mOrientation;
 		/// <summary>
 		/// Bit mask over the Mirror* flags; the default value mirrors only the bottom-to-top

@@ -69,7 +69,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 		/// Builds a fresh target through CreateTargetGraph, then copies the given nodes and the
 		/// edges between them.
 		/// </summary>
-		public virtual Graph Copy(Graph sourceGraph, NodeCursor sourceNodes)
+		public virtual Graph Copy(Graph sourceGraph, INodeCursor sourceNodes)
 		{
 			GraphCopier.IGraphCopyFactory factory = this.WrapFactory(this.copyFactory, sourceGraph);
 			Graph graph = this.CreateTargetGraph(factory, sourceGraph);
@@ -121,11 +121,11 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 			}
 			return factory;
 		}
-		public virtual NodeList Copy(Graph sourceGraph, NodeCursor sourceNodes, Graph targetGraph)
+		public virtual NodeList Copy(Graph sourceGraph, INodeCursor sourceNodes, Graph targetGraph)
 		{
 			return this.CopyElements(this.WrapFactory(this.copyFactory, sourceGraph), sourceGraph, sourceNodes, null, targetGraph);
 		}
-		public virtual NodeList Copy(Graph sourceGraph, NodeCursor sourceNodes, IEdgeCursor sourceEdges, Graph targetGraph)
+		public virtual NodeList Copy(Graph sourceGraph, INodeCursor sourceNodes, IEdgeCursor sourceEdges, Graph targetGraph)
 		{
 			return this.CopyElements(this.WrapFactory(this.copyFactory, sourceGraph), sourceGraph, sourceNodes, sourceEdges, targetGraph);
 		}
@@ -133,7 +133,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 		/// The factory is called with BeforeCopy first, then one CreateNode per source node, then
 		/// CreateEdge2 per edge, then AfterCopy with the old-to-new node and edge maps.
 		/// </summary>
-		private NodeList CopyElements(GraphCopier.IGraphCopyFactory factory, Graph sourceGraph, NodeCursor sourceNodes, IEdgeCursor sourceEdges, Graph targetGraph)
+		private NodeList CopyElements(GraphCopier.IGraphCopyFactory factory, Graph sourceGraph, INodeCursor sourceNodes, IEdgeCursor sourceEdges, Graph targetGraph)
 		{
 			this.InvokeBeforeCopy(factory, sourceGraph, targetGraph);
 			NodeList newNodes = new NodeList();
@@ -215,7 +215,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 		{
 			return new ObjectMap();
 		}
-		protected virtual NodeCursor GetNodeCursor(Graph sourceGraph)
+		protected virtual INodeCursor GetNodeCursor(Graph sourceGraph)
 		{
 			return sourceGraph.CreateNodeCursor();
 		}
@@ -335,7 +335,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 			protected override void OnNodeCopied(Node src, Node dst)
 			{
 				base.OnNodeCopied(src, dst);
-				DataProvider dataProvider = src.Graph.GetDataProvider(this.dpKey);
+				IDataAccessor dataProvider = src.Graph.GetDataProvider(this.dpKey);
 				if (dataProvider != null)
 				{
 					object value = this.Copy(this.dpKey, src, dst, dataProvider.Get(src));
@@ -353,8 +353,8 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 		/// </summary>
 		public class NodeMapCopier : GraphCopier.DelegatingGraphCopyFactory
 		{
-			private NodeMap[] sourceMaps;
-			private NodeMap[] targetMaps;
+			private INodeMap[] sourceMaps;
+			private INodeMap[] targetMaps;
 			public NodeMapCopier(GraphCopier.IGraphCopyFactory delegatingFactory) : base(delegatingFactory)
 			{
 			}
@@ -388,8 +388,8 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 		}
 		public class EdgeMapCopier : GraphCopier.DelegatingGraphCopyFactory
 		{
-			private EdgeMap[] sourceMaps;
-			private EdgeMap[] targetMaps;
+			private IEdgeMap[] sourceMaps;
+			private IEdgeMap[] targetMaps;
 			public EdgeMapCopier(GraphCopier.IGraphCopyFactory delegatingFactory) : base(delegatingFactory)
 			{
 			}
@@ -435,7 +435,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 			protected override void OnNodeCopied(Node src, Node dst)
 			{
 				base.OnNodeCopied(src, dst);
-				DataProvider dataProvider = src.Graph.GetDataProvider(this.dpKey);
+				IDataAccessor dataProvider = src.Graph.GetDataProvider(this.dpKey);
 				if (dataProvider != null)
 				{
 					object obj = this.Copy(this.dpKey, src, dst, dataProvider.Get(src));
@@ -448,7 +448,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 			protected override void OnEdgeCopied(Edge src, Edge dst)
 			{
 				base.OnEdgeCopied(src, dst);
-				DataProvider dataProvider = src.Graph.GetDataProvider(this.dpKey);
+				IDataAccessor dataProvider = src.Graph.GetDataProvider(this.dpKey);
 				if (dataProvider != null)
 				{
 					object obj = this.Copy(this.dpKey, src, dst, dataProvider.Get(src));
@@ -479,7 +479,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 			protected override void OnEdgeCopied(Edge src, Edge dst)
 			{
 				base.OnEdgeCopied(src, dst);
-				DataProvider dataProvider = src.Graph.GetDataProvider(this.dpKey);
+				IDataAccessor dataProvider = src.Graph.GetDataProvider(this.dpKey);
 				if (dataProvider != null)
 				{
 					object value = dataProvider.Get(src);

@@ -21,7 +21,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 	/// This layouter is capable of handling port candidates (See <see cref="PortCandidate"/>).
 	/// </para>
 	/// </summary>
-	public class EmptyGroupRemover : LayoutStageBase
+	public class EmptyGroupRemover : CoreDelegatingLayouter
 	{
 		private const double BORDER = 1;
 		private const double CORNER_WIDTH = 10;

@@ -11,7 +11,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
     /// A layout stage that hides group nodes and removes the grouping information from the
     /// graph while the core layouter runs.
     /// </summary>
-    public class GroupingLayouter : LayoutStageBase
+    public class GroupingLayouter : CoreDelegatingLayouter
     {
         /// <summary>
         /// hides the group nodes from the core layouter
@@ -212,7 +212,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
         /// <summary>
         /// Without a core layouter nothing is changed and true is returned.
         /// </summary>
-        public override bool ApplyLayout(LayoutGraph graph)
+        public override bool CanLayout(LayoutGraph graph)
         {
             bool flag = true;
             if (CoreLayouter != null)
@@ -228,7 +228,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
             return flag;
         }
 
-        public override void DoLayout(LayoutGraph graph)
+        public override void PerformLayout(LayoutGraph graph)
         {
             if (CoreLayouter == null)
             {

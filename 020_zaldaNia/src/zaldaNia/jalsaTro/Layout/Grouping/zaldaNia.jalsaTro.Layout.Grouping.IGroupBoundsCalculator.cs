@@ -9,6 +9,6 @@ namespace zaldaNia.jalsaTro.Layout.Grouping {
 		/// <summary>
 		/// Computes the bounds of a group node from its children.
 		/// </summary>
-		Rectangle2D CalculateBounds(LayoutGraph graph, Node groupNode, NodeList children);
+		zaldaNia.jalsaTro.Algorithms.Geometry.RectangleD CalculateBounds(LayoutGraph graph, Node groupNode, NodeList children);
 	}
 }

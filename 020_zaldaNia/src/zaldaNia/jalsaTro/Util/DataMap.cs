@@ -1,0 +1,15 @@
+namespace zaldaNia.jalsaTro.Util
+{
+	/// <summary>A map from keys to values, compared by the keys' own equality.</summary>
+	public interface DataMap
+	{
+		/// <summary>Maps the key to the value, replacing the value that it had.</summary>
+		void Put(object key, object value);
+
+		/// <summary>The value of the key, or null where it has none.</summary>
+		object Get(object key);
+
+		/// <summary>Drops the key and its value.</summary>
+		void Remove(object key);
+	}
+}

@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+
+namespace zaldaNia.jalsaTro.Util
+{
+	/// <summary>A <see cref="DataMap"/> kept in a hash table.</summary>
+	public class HashMapping : DataMap
+	{
+		private readonly Dictionary<object, object> entries = new Dictionary<object, object>();
+
+		public virtual void Put(object key, object value)
+		{
+			entries[key] = value;
+		}
+
+		public virtual object Get(object key)
+		{
+			return entries.TryGetValue(key, out object value) ? value : null;
+		}
+
+		public virtual void Remove(object key)
+		{
+			entries.Remove(key);
+		}
+	}
+}
