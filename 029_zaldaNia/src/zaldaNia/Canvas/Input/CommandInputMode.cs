@@ -90,7 +90,7 @@ namespace zaldaNia.Canvas.Input
     /// Uninstalls this mode by removing the input bindings and command bindings from the canvas.
     /// </summary>
     /// <param name="context">The input mode context used for installation.</param>
-    public override void sscmbnipt(IInputModeContext context)
+    public override void Uninstall(IInputModeContext context)
     {
       // Command bindings and input bindings are removed by instance and the lists are cleared.
       // Install followed by uninstall therefore leaves the canvas collections as they were before.
@@ -109,7 +109,7 @@ namespace zaldaNia.Canvas.Input
       Canvas.CompoundKeyReleased -= OnCompoundKeyReleased;
       
       // The base uninstall runs last, because the removals above still need Canvas.
-      base.sscmbnipt(context);
+      base.Uninstall(context);
     }
     #endregion
 
@@ -349,7 +349,7 @@ namespace zaldaNia.Canvas.Input
       if (Installed)
       {
         IInputModeContext ctx = InputModeContext;
-        sscmbnipt(ctx);
+        Uninstall(ctx);
         Install(ctx);
       }
     }

@@ -1167,9 +1167,9 @@ namespace zaldaNia.Canvas.Input
                     (Keyboard.Modifiers & ModifierKeys.Control) == ModifierKeys.Control;
         }
 
-        internal sealed class DragPositionHandler : IPositionHandler
+        internal sealed class DragPositionHandler : IPositionHandle
         {
-            private IPositionHandler handler_;
+            private IPositionHandle handler_;
             private PointD referenceLocation_;
 
 
@@ -1212,7 +1212,7 @@ namespace zaldaNia.Canvas.Input
                     {
                         if (predicate != null && !predicate(item))
                             continue;
-                        var positionHandler = item.Lookup(typeof(IPositionHandler)) as IPositionHandler;
+                        var positionHandler = item.Lookup(typeof(IPositionHandle)) as IPositionHandle;
                         if (positionHandler != null)
                         {
                             handler_ = positionHandler;
@@ -1318,7 +1318,7 @@ namespace zaldaNia.Canvas.Input
                     {
                         if (predicate != null && !predicate(item))
                             continue;
-                        var positionHandler = item.Lookup(typeof(IPositionHandler)) as IPositionHandler;
+                        var positionHandler = item.Lookup(typeof(IPositionHandle)) as IPositionHandle;
                         if (positionHandler != null)
                         {
                             return true;

@@ -414,6 +414,23 @@ namespace zaldaNia.Canvas.Model
             SelectionModel = null;
         }
 
+        // Whether the canvas holds, at the point, an object whose user object is an item the predicate accepts.
+        private bool IsItemHit(PointD p, Predicate<T> accept)
+        {
+            if (Canvas == null || SelectionModel == null)
+            {
+                return false;
+            }
+            bool hit = false;
+            Canvas.InvokeAtLocation(p, canvasObject =>
+            {
+                hit = canvasObject.UserObject is T && accept((T) canvasObject.UserObject);
+                // Returning false ends the canvas search once a hit is found.
+                return !hit;
+            });
+            return hit;
+        }
+
         internal sealed class HandleCache
         {
             private readonly IHandle[] handles;
@@ -441,6 +458,11 @@ namespace zaldaNia.Canvas.Model
                 this.includeSelected = includeSelected;
                 this.includeUnselected = includeUnselected;
             }
+
+            public bool IsHit(PointD p, ICanvasContext ctx)
+            {
+                return owner.IsItemHit(p, item => owner.SelectionModel.IsSelected(item) ? includeSelected : includeUnselected);
+            }
         }
 
         private class UnselectedMovableHitTester : IHitTestable
@@ -455,6 +477,13 @@ namespace zaldaNia.Canvas.Model
                 this.includeSelected = includeSelected;
                 this.includeUnselected = includeUnselected;
             }
+
+            public bool IsHit(PointD p, ICanvasContext ctx)
+            {
+                return owner.IsItemHit(p, item =>
+                    (owner.AllowMovingPredicate == null || owner.AllowMovingPredicate(item)) &&
+                    (owner.SelectionModel.IsSelected(item) ? includeSelected : includeUnselected));
+            }
         }
 
         private class SelectedMovableHitTester : IHitTestable
@@ -464,6 +493,12 @@ namespace zaldaNia.Canvas.Model
             internal SelectedMovableHitTester(SelectionManager<T> owner)
             {
                 this.owner = owner;
+            }
+
+            public bool IsHit(PointD p, ICanvasContext ctx)
+            {
+                // The selected items that may move are those installed with the selection.
+                return owner._installedItems.Count > 0 && owner.IsItemHit(p, item => owner._installedItems.Contains(item));
             }
         }
 
