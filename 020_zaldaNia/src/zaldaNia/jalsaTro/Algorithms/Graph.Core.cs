@@ -242,6 +242,73 @@ namespace zaldaNia.jalsaTro.Algorithms
 			omitIndices = true;
 		}
 
+		/// <summary>
+		/// Takes e out of the graph, keeping its end nodes, so that <see cref="Unhide(Edge)"/> puts it back,
+		/// last among the edges.
+		/// </summary>
+		public virtual void Hide(Edge e)
+		{
+			RemoveEdge(e);
+		}
+
+		/// <summary>
+		/// Takes v and its edges out of the graph; <see cref="Unhide(Node)"/> puts back the node alone, last
+		/// among the nodes.
+		/// </summary>
+		public virtual void Hide(Node v)
+		{
+			RemoveNode(v);
+		}
+
+		public virtual void HideEdge(Edge e)
+		{
+			Hide(e);
+		}
+
+		public virtual void HideNode(Node v)
+		{
+			Hide(v);
+		}
+
+		/// <summary>Puts a hidden edge back, last among the edges and among its end nodes' edges.</summary>
+		public virtual void Unhide(Edge e)
+		{
+			e.AssignGraph(this);
+			AddEdge(e, e.Source, null, e.Target, null, (int)RelativePlacement.After, (int)RelativePlacement.After);
+		}
+
+		/// <summary>Puts a hidden node back, last among the nodes, without edges.</summary>
+		public virtual void Unhide(Node v)
+		{
+			v.SetGraph(this);
+			if (unlicensed)
+			{
+				return;
+			}
+			Append(v, ref firstNode, ref lastNode);
+			v.IndexValue = nodeCount++;
+		}
+
+		public virtual void UnhideEdge(Edge e)
+		{
+			Unhide(e);
+		}
+
+		public virtual void UnhideNode(Node v)
+		{
+			Unhide(v);
+		}
+
+		public virtual void ReinsertEdge(Edge e)
+		{
+			Unhide(e);
+		}
+
+		public virtual void ReinsertNode(Node v)
+		{
+			Unhide(v);
+		}
+
 		public virtual INodeCursor CreateNodeCursor()
 		{
 			return new NodeCursor(this);
@@ -275,6 +342,14 @@ namespace zaldaNia.jalsaTro.Algorithms
 		public virtual IEdgeMap CreateEdgeMap()
 		{
 			return new ItemMap();
+		}
+
+		/// <summary>
+		/// Releases a map made by <see cref="CreateNodeMap"/>; the graph keeps no record of the maps it makes,
+		/// so there is nothing left to release.
+		/// </summary>
+		public virtual void DisposeNodeMap(INodeMap map)
+		{
 		}
 
 		/// <summary>A map from nodes or edges to values, kept in a hash table.</summary>

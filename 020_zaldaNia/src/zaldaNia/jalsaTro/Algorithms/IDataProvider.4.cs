@@ -4,7 +4,7 @@ namespace zaldaNia.jalsaTro.Algorithms
 	/// <summary>
 	/// Read-only keyed lookup with typed getters.
 	/// </summary>
-	public interface IDataProvider
+	public interface IDataProvider : IDataAccessor
 	{
 		Object Get(Object dataHolder);
 		

@@ -207,7 +207,7 @@ namespace zaldaNia.jalsaTro.Layout {
 		private DoublyLinkedList CreateArc(int corner, Point2D center, double radius, bool clockwise) {
 			// One arc point per DefaultDistance of quarter-circle length, but at least 3. Example:
 			// radius 6 gives PI*6*0.5/5 = 1.88, rounded up to 2, raised to 3.
-			int pointCount = System.Math.Max(3, MathUtils.ToInt(System.Math.Ceiling(System.Math.PI * radius * 0.5 / DefaultDistance)));
+			int pointCount = System.Math.Max(3, zaldaNia.jalsaTro.Util.ArrayFactory.ToInt(System.Math.Ceiling(System.Math.PI * radius * 0.5 / DefaultDistance)));
 			return this.CreateArc(corner, center, radius, clockwise, pointCount);
 		}
 
@@ -270,7 +270,7 @@ namespace zaldaNia.jalsaTro.Layout {
 							// Only loops excluded from routing move here. The loops that are
 							// routed get new paths in the pass below anyway.
 							if (edgeCursor.Edge.SelfLoop && !this.IsRoutingRequired(graph, edgeCursor.Edge)) {
-								DoublyLinkedList points = graph.GetPointList(edgeCursor.Edge);
+								DoublyLinkedList points = graph.GetEdgePathPoints(edgeCursor.Edge);
 								if (points.Count > 0) {
 									LinkedNode cell = points.FirstCell;
 									while (cell != null) {
@@ -279,10 +279,10 @@ namespace zaldaNia.jalsaTro.Layout {
 										cell.Info = point;
 										// Walks from the first cell through Previous. This only
 										// visits every point if the list links that way. The
-										// shifted list is written back with SetPoints.
+										// shifted list is written back with SetEdgeBends.
 										cell = cell.Previous();
 									}
-									graph.SetPoints(edgeCursor.Edge, points);
+									graph.SetEdgeBends(edgeCursor.Edge, points);
 								}
 							}
 							edgeCursor.Next();
@@ -489,16 +489,16 @@ namespace zaldaNia.jalsaTro.Layout {
 				if (corner == this.topRightCorner) {
 					// The arc center is moved one radius inward from the bend point, so the arc
 					// touches both segments that meet there.
-					return this.CreateArc(this.topRightCorner, point.MoveBy(-radius, radius), radius, clockwise, pointCount);
+					return this.CreateArc(this.topRightCorner, point.Translate(-radius, radius), radius, clockwise, pointCount);
 				} else {
 					if (corner == this.topLeftCorner) {
-						return this.CreateArc(this.topLeftCorner, point.MoveBy(radius, radius), radius, clockwise, pointCount);
+						return this.CreateArc(this.topLeftCorner, point.Translate(radius, radius), radius, clockwise, pointCount);
 					} else {
 						if (corner == this.bottomLeftCorner) {
-							return this.CreateArc(this.bottomLeftCorner, point.MoveBy(radius, -radius), radius, clockwise, pointCount);
+							return this.CreateArc(this.bottomLeftCorner, point.Translate(radius, -radius), radius, clockwise, pointCount);
 						} else {
 							if (corner == this.bottomRightCorner) {
-								return this.CreateArc(this.bottomRightCorner, point.MoveBy(-radius, -radius), radius, clockwise, pointCount);
+								return this.CreateArc(this.bottomRightCorner, point.Translate(-radius, -radius), radius, clockwise, pointCount);
 							} else {
 								// An unknown corner yields an empty list, so that bend is dropped
 								// from the path.
@@ -521,7 +521,7 @@ namespace zaldaNia.jalsaTro.Layout {
 		/// </summary>
 		private int FindLeastUsedCorner(LayoutGraph graph, Node node) {
 			Point2D center = graph.GetCenter(node);
-			RectangleD bounds = graph.GetRectangle(node);
+			RectangleD bounds = graph.GetBounds(node);
 			int[] usage = new int[4];
 			IEdgeCursor cursor = node.CreateEdgeCursor();
 			while (cursor.Ok) {
@@ -529,7 +529,7 @@ namespace zaldaNia.jalsaTro.Layout {
 				// Self-loops that will be rerouted are ignored, because their current paths will
 				// be replaced. Kept self-loops count at both of their ends.
 				if (!edge.SelfLoop || !this.IsRoutingRequired(graph, edge)) {
-					DoublyLinkedList path = graph.GetPathList(edge);
+					DoublyLinkedList path = graph.GetFullPathPoints(edge);
 					object endObject;
 					if (edge.Source == node) {
 						endObject = path.First;

@@ -453,7 +453,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
             // Collects every parent id; a node id equal to any parent id makes this return false,
             // including ids that are matched only in the second pass after all parent ids are
             // added.
-            ISet idSet = new SnapshotList();
+            ISet idSet = new NodeSet();
             for (INodeCursor cursor = graph.CreateNodeCursor(); cursor.Ok; cursor.Next())
             {
                 idSet.Add(parentIdProvider.Get(cursor.Node));
