@@ -15,6 +15,10 @@ namespace JetBrains.Application.Threading
 
     public ReentrancyGuard Guard { get; }
 
+    /// <summary>Runs the action in the host's unguarded callback that is expected; the host's callbacks are not
+    /// rebuilt, so it runs now.</summary>
+    public void ExpectUnguardedCallback(System.Action action) => action();
+
     public BehaviorFlags Flags { get; }
 
     [Flags]

@@ -6,6 +6,9 @@ namespace JetBrains.DataFlow
 {
   public static class PropertyNotEx
   {
+    /// <summary>The negation for as long as the program runs.</summary>
+    public static IProperty<bool> Not(this IProperty<bool> source) => source.CreateNot(Lifetime.Eternal);
+
     public static IProperty<bool> CreateNot(this IProperty<bool> source, Lifetime lifetime)
     {
       var result = new Property<bool>(lifetime, "Not " + source.Id, !source.Value);

@@ -29,10 +29,25 @@ namespace JetBrains.DocumentManagers
     public IDocument GetOrCreateDocument(JetBrains.ProjectModel.IProjectFile projectFile)
     {
       var document = GetOrCreateDocument(projectFile.Location);
+      bool added;
       lock (myDocuments)
+      {
+        added = !myProjectFiles.ContainsKey(document);
         myProjectFiles[document] = projectFile;
+      }
       DocumentSolutionEx.Attach(document, projectFile);
+      if (added)
+        Mapping.Added.Fire((projectFile, document));
       return document;
+    }
+
+    /// <summary>The mapping of project files to their documents: each one added is told.</summary>
+    public DocumentMapping Mapping { get; } = new DocumentMapping();
+
+    public sealed class DocumentMapping
+    {
+      public JetBrains.DataFlow.Signal<(JetBrains.ProjectModel.IProjectFile, IDocument)> Added { get; } =
+        new JetBrains.DataFlow.Signal<(JetBrains.ProjectModel.IProjectFile, IDocument)>("DocumentManager.Mapping.Added");
     }
 
     /// <summary>The project file whose document it is; null for a document opened by its path only.</summary>

@@ -4,5 +4,7 @@ namespace JetBrains.IDE
 {
   public enum CloseTextControlSaveOptions
   {
+    /// <summary>The user is asked whether to save changes.</summary>
+    PROMPT_SAVE
   }
 }

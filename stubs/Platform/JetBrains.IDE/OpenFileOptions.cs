@@ -15,9 +15,22 @@ namespace JetBrains.IDE
     public OpenFileOptions(TabActivation activation, JetBrains.Util.Dotnet.TargetFrameworkIds.TargetFrameworkId targetFrameworkId, TabOptions tabOptions, FileView view)
     {
       Activation = activation;
+      TargetFrameworkId = targetFrameworkId;
     }
 
-    public TabActivation Activation { get; }
+    public TabActivation Activation { get; private set; }
+
+    /// <summary>The framework that the file is to be shown in; null for any.</summary>
+    public JetBrains.Util.Dotnet.TargetFrameworkIds.TargetFrameworkId TargetFrameworkId { get; private set; }
+
+    /// <summary>Whether the caller waits for no text control.</summary>
+    public bool FireAndForget { get; private set; }
+
+    /// <summary>The same options with the tab activated so.</summary>
+    public OpenFileOptions WithActivation(TabActivation activation) => new OpenFileOptions
+    {
+      Activation = activation, TargetFrameworkId = TargetFrameworkId, FireAndForget = FireAndForget, CaretPosition = CaretPosition
+    };
 
     /// <summary>Null when the caret stays where the editor has it.</summary>
     public int? CaretPosition { get; private set; }

@@ -4,6 +4,8 @@ namespace JetBrains.IDE
   public enum TabActivation
   {
     Activate,
-    Background
+    Background,
+    /// <summary>The tab that has the focus keeps it.</summary>
+    KEEP_CURRENT
   }
 }

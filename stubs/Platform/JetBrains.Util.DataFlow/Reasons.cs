@@ -19,6 +19,11 @@ namespace JetBrains.Util.DataFlow
       FirstReason = new Property<T>(lifetime, name + "::FirstReason");
     }
 
+    /// <summary>Reasons that stand for as long as the program runs; the logger is for reading only.</summary>
+    public Reasons(string name, ILogger logger) : this(Lifetime.Eternal, name, logger)
+    {
+    }
+
     /// <summary>Reasons that stand for as long as the program runs.</summary>
     public Reasons(string name) : this(Lifetime.Eternal, name, null)
     {
@@ -28,6 +33,9 @@ namespace JetBrains.Util.DataFlow
 
     /// <summary>The reason that has stood longest; the default when there is none.</summary>
     public IProperty<T> FirstReason { get; }
+
+    /// <summary>The reasons that stand now, the oldest first.</summary>
+    public T[] GetAllReasons() => ToArray();
 
     /// <summary>The reasons that stand now.</summary>
     public T[] ToArray()

@@ -10,6 +10,8 @@ namespace JetBrains.Util.Threading.Tasks
     Low,
     Lowest,
     AboveAverage,
-    Idle
+    Idle,
+    /// <summary>Before other work, as the user waits on it.</summary>
+    UI
   }
 }

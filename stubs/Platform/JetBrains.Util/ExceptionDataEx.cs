@@ -12,6 +12,20 @@ namespace JetBrains.Util
       exception.Data[key] = value == null || value.GetType().IsSerializable ? value : value.ToString();
     }
 
+    /// <summary>As AddDataUnsafe; the exception itself comes back.</summary>
+    public static TException AddDataUnsafe<TException>(this TException exception, string key, object value) where TException : Exception
+    {
+      exception.Data[key] = value == null || value.GetType().IsSerializable ? value : value.ToString();
+      return exception;
+    }
+
+    /// <summary>As AddData; the exception itself comes back.</summary>
+    public static TException WithData<TException>(this TException exception, string key, Func<object> value) where TException : Exception
+    {
+      exception.AddData(key, value);
+      return exception;
+    }
+
     /// <summary>As AddDataUnsafe, with the value that the function gives now; when it throws, its exception's text.</summary>
     public static void AddData(this Exception exception, string key, Func<object> value)
     {

@@ -13,9 +13,9 @@ using JetBrains.Application.Parts;
 using JetBrains.Application.Threading;
 using JetBrains.Application.Threading.Tasks;
 using JetBrains.Application.UI.WindowManagement;
+using JetBrains.MelbeTra.Feature.Services.BrowserCommon;
 using JetBrains.DataFlow;
 using JetBrains.Diagnostics;
-using JetBrains.Diagnostics.StringInterpolation;
 using JetBrains.DocumentManagers;
 using JetBrains.DocumentManagers.Transactions;
 using JetBrains.DocumentModel;
@@ -31,7 +31,6 @@ using JetBrains.ProjectModel;
 using JetBrains.ProjectModel.Interfaces;
 using JetBrains.ProjectModel.Search;
 using JetBrains.TextControl;
-using JetBrains.TextControl.CodeWithMe;
 using JetBrains.Threading;
 using JetBrains.Util;
 using JetBrains.Util.DataFlow;
@@ -40,12 +39,11 @@ using JetBrains.Util.Dotnet.TargetFrameworkIds;
 using JetBrains.Util.Logging;
 using JetBrains.Util.Special;
 using JetBrains.Util.Threading.Tasks;
-using GeneralUtil = JetBrains.Util.Special.GeneralUtil;
 
 namespace JetBrains.Platform.VisualStudio.Backend.IDE
 {
   [SolutionComponent(Instantiation.DemandAnyThreadUnsafe)]
-  public class VsEditorManagerBackend : IEditorManager
+  public partial class VsEditorManagerBackend : IEditorManager
   {
     [NotNull]
     private readonly Lifetime myLifetime;
@@ -416,7 +414,7 @@ namespace JetBrains.Platform.VisualStudio.Backend.IDE
             {
               vsDocumentWhidbey.SetDocumentOperationsHandler(
                 DocumentOperationHandlerType.Transitional,
-                keepCurrent: false);
+                sync: false);
             }
           },
           () =>
@@ -431,7 +429,7 @@ namespace JetBrains.Platform.VisualStudio.Backend.IDE
                 () => myLocks.ExecuteOrQueueReadLock(myLifetime, "SetDocumentOperationsHandler",
                   () => vsDocumentWhidbey.SetDocumentOperationsHandler(
                     DocumentOperationHandlerType.FileSystem,
-                    keepCurrent: true)));
+                    sync: true)));
             }
           });
       }
@@ -540,7 +538,7 @@ namespace JetBrains.Platform.VisualStudio.Backend.IDE
     }
 
     [Guard(Rgc.Guarded)]
-    Task<ITextControl> IEditorManager.OpenFileAsync(VirtualFileSystemPath fileName,
+    Task<ITextControl> OpenFileAsync(VirtualFileSystemPath fileName,
       OpenFileOptions options)
     {
       if (fileName == null)

@@ -16,6 +16,6 @@ namespace JetBrains.Platform.VisualStudio.Protocol.Frontend.ProjectModel
     /// </summary>
     bool TryFindHierarchyItemByProjectItem(IProjectModelElementSearchDescriptor projectModelElementSearchDescriptor,
       bool forceBackgroundLoad);
-    bool IsSharedItem(IProjectModelElementSearchDescriptor projectModelElementSearchDescriptor, bool forceBackgroundLoad);
+    bool IsSharedItem(IProjectModelElementSearchDescriptor projectModelElementSearchDescriptor, bool forceBackgroundLoad = false);
   }
 }
