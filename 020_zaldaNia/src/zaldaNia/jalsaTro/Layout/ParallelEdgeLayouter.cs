@@ -247,13 +247,13 @@ namespace zaldaNia.jalsaTro.Layout
           continue;
         }
 
-        if (!graph.GetPoints(e).Empty)
+        if (!graph.GetEdgePathPoints(e).Empty)
         {
           // get directions of original line
           Vector2D vector = originalPath.GetLineSegment(0).ToVector();
           RectangleD sourceBox = graph.GetBounds(e.Source);
           DoublyLinkedList sourceConstraints = GetBestSourceConstraint(sourceBox, vector);
-          LineEquation sourceLine = new LineEquation(graph.GetSourcePointAbs(e), vector);
+          LineEquation sourceLine = new LineEquation(graph.GetAbsoluteSourcePoint(e), vector);
           // The half-width of the source node across the route, shared among the members plus two
           // margins. Example: a node 50 wide with 3 hidden members gives 2 * 25 / 5 = 10.
           double limit = 2 * Math.Min(NodeSizeRestriction((LineEquation)sourceConstraints.First, sourceLine, vector),
@@ -274,14 +274,14 @@ namespace zaldaNia.jalsaTro.Layout
           EdgeBundleRouting.DistributeEdges(graph, e, supports, Math.Floor(Math.Min(limit, diff)),
                                             adjustLeadingEdge, joinEnds, absJoinEndDistance, relJoinEndDistance);
 
-          AnchorEdgeMembers(supports, e.Source, graph.GetSourcePointAbs(e),
+          AnchorEdgeMembers(supports, e.Source, graph.GetAbsoluteSourcePoint(e),
                             (LineEquation)sourceConstraints.First, (LineEquation)sourceConstraints.Last, graph);
-          AnchorEdgeMembers(supports, e.Target, graph.GetTargetPointAbs(e),
+          AnchorEdgeMembers(supports, e.Target, graph.GetAbsoluteTargetPoint(e),
                             (LineEquation)targetConstraints.First, (LineEquation)targetConstraints.Last, graph);
         }
         else
         {
-          Vector2D direction = new Vector2D(graph.GetSourcePointAbs(e), graph.GetTargetPointAbs(e));
+          Vector2D direction = new Vector2D(graph.GetAbsoluteSourcePoint(e), graph.GetAbsoluteTargetPoint(e));
           RectangleD sourceBox = graph.GetBounds(e.Source);
           DoublyLinkedList anchorPairs = GetBestSourceConstraint(sourceBox, direction);
           RectangleD targetBox = graph.GetBounds(e.Target);
@@ -292,21 +292,21 @@ namespace zaldaNia.jalsaTro.Layout
           // nodes share.
           LineEquation port0 = (LineEquation)anchorPairs.Get(1);
           LineEquation port1 = (LineEquation)anchorPairs.Get(2);
-          LineEquation spanLine = new LineEquation(graph.GetSourcePointAbs(e), direction);
+          LineEquation spanLine = new LineEquation(graph.GetAbsoluteSourcePoint(e), direction);
           double limit = 2 * Math.Min(NodeSizeRestriction(port0, spanLine, direction),
                                       NodeSizeRestriction(port1, spanLine, direction))
                          / (supports.Count + 2);
           EdgeBundleRouting.DistributeEdges(graph, e, supports, Math.Floor(Math.Min(limit, diff)), adjustLeadingEdge,
                                             joinEnds, absJoinEndDistance, relJoinEndDistance);
-          AnchorEdgeMembers(supports, e.Source, graph.GetSourcePointAbs(e), port0, port1, graph);
-          AnchorEdgeMembers(supports, e.Target, graph.GetTargetPointAbs(e), port0, port1, graph);
+          AnchorEdgeMembers(supports, e.Source, graph.GetAbsoluteSourcePoint(e), port0, port1, graph);
+          AnchorEdgeMembers(supports, e.Target, graph.GetAbsoluteTargetPoint(e), port0, port1, graph);
         }
       }
     }
 
     private static PointPath GetPath(Edge e, LayoutGraph g)
     {
-      return new PointPath(EdgeBundleRouting.RemoveCollinearBends(g.GetPointList(e)));
+      return new PointPath(EdgeBundleRouting.RemoveCollinearBends(g.GetEdgePathPoints(e)));
     }
 
     private void AnchorEdgeMembers(EdgeList supports, Node node, Point2D anchor,
@@ -342,11 +342,11 @@ namespace zaldaNia.jalsaTro.Layout
 
         if (isSource)
         {
-          graph.SetSourcePointAbs(sd, lastPort);
+          graph.SetAbsoluteSourcePoint(sd, lastPort);
         }
         else
         {
-          graph.SetTargetPointAbs(sd, lastPort);
+          graph.SetAbsoluteTargetPoint(sd, lastPort);
         }
       }
     }

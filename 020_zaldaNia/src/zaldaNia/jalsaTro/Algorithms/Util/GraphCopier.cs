@@ -197,7 +197,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 		}
 		protected virtual zaldaNia.jalsaTro.Util.DataMap CreateEdgeMap()
 		{
-			return new ObjectMap();
+			return new zaldaNia.jalsaTro.Util.HashMapping();
 		}
 		protected virtual Edge InvokeCreateEdge(GraphCopier.IGraphCopyFactory copyFactory, Graph targetGraph, Node newSource, Node newTarget, Edge edge)
 		{
@@ -213,7 +213,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 		}
 		protected virtual zaldaNia.jalsaTro.Util.DataMap CreateNodeMap()
 		{
-			return new ObjectMap();
+			return new zaldaNia.jalsaTro.Util.HashMapping();
 		}
 		protected virtual INodeCursor GetNodeCursor(Graph sourceGraph)
 		{
@@ -362,7 +362,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 			{
 				base.OnBeforeCopy(src, dst);
 				this.sourceMaps = src.RegisteredNodeMaps;
-				this.targetMaps = new NodeMap[this.sourceMaps.Length];
+				this.targetMaps = new INodeMap[this.sourceMaps.Length];
 				for (int i = 0; i < this.sourceMaps.Length; i++)
 				{
 					this.targetMaps[i] = dst.CreateNodeMap();
@@ -375,8 +375,8 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 				// node was never set.
 				for (int i = 0; i < this.sourceMaps.Length; i++)
 				{
-					NodeMap sourceMap = this.sourceMaps[i];
-					NodeMap targetMap = this.targetMaps[i];
+					INodeMap sourceMap = this.sourceMaps[i];
+					INodeMap targetMap = this.targetMaps[i];
 					object value = this.Copy(src, dst, sourceMap.Get(src));
 					targetMap.Set(dst, value);
 				}
@@ -397,7 +397,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 			{
 				base.OnBeforeCopy(src, dst);
 				this.sourceMaps = src.RegisteredEdgeMaps;
-				this.targetMaps = new EdgeMap[this.sourceMaps.Length];
+				this.targetMaps = new IEdgeMap[this.sourceMaps.Length];
 				for (int i = 0; i < this.sourceMaps.Length; i++)
 				{
 					this.targetMaps[i] = dst.CreateEdgeMap();
@@ -408,8 +408,8 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 				base.OnEdgeCopied(src, dst);
 				for (int i = 0; i < this.sourceMaps.Length; i++)
 				{
-					EdgeMap sourceMap = this.sourceMaps[i];
-					EdgeMap targetMap = this.targetMaps[i];
+					IEdgeMap sourceMap = this.sourceMaps[i];
+					IEdgeMap targetMap = this.targetMaps[i];
 					object value = this.Copy(src, dst, sourceMap.Get(src));
 					targetMap.Set(dst, value);
 				}
