@@ -10,6 +10,8 @@ using JetBrains.MelbeTra.UnitTestFramework;
 using JetBrains.MelbeTra.UnitTestFramework.Initialization;
 using JetBrains.Application.Threading;
 using JetBrains.MelbeTra.UnitTestFramework.Launch;
+using JetBrains.MelbeTra.UnitTestFramework.Session;
+using JetBrains.Application.StdApplicationUI.StatusBars;
 using Moq;
 using NUnit.Framework;
 
@@ -66,6 +68,115 @@ namespace JetBrains.dotCover.Vs.Presentation.Tests
       Assert.That(areRunning.Value, Is.True);
       sessions[1].Launch.Value = null;
       VsCoverageIde.RunUntil(() => !areRunning.Value);
+    }
+
+    [Test]
+    public void KeeperOfFailedAndOutdatedTestsCountsASessionsTestsAndFollowsTheirResults()
+    {
+      using var ide = new VsCoverageIde("class A { }");
+      var run = new SessionRun(ide);
+      var counters = ide.SolutionContainer.GetType().GetMethods().First(m => m.Name == "GetComponents" && m.IsGenericMethod)
+        .MakeGenericMethod(Internal("ViewModels.IFailedAndDirtyTestsMaintainer")).Invoke(ide.SolutionContainer, new object[0]);
+      var maintainer = ((System.Collections.IEnumerable) counters).Cast<object>().Single();
+      string Counters() => CountersText(maintainer.GetType().GetProperty("TestCounters").GetValue(maintainer));
+
+      run.Start();
+      VsCoverageIde.RunUntil(() => Counters() == "3 tests, 1 failed, 1 new or outdated");
+      var nextFailed = (Task<JetBrains.Util.Pair<IUnitTestSession, IUnitTestElement>>) maintainer.GetType().GetMethod("GetNextFailedTestAsync").Invoke(maintainer, null);
+      VsCoverageIde.RunUntil(() => nextFailed.IsCompleted);
+      Assert.That((nextFailed.Result.First, nextFailed.Result.Second), Is.EqualTo((run.Session, run.Failed)));
+      run.ResultUpdated.Fire(new UnitTestResultEventArgs(run.Failed, run.Session, new UnitTestResult(UnitTestStatus.Success)));
+      VsCoverageIde.RunUntil(() => Counters() == "3 tests, 0 failed, 1 new or outdated");
+      run.Elements.Remove(run.Outdated);
+      VsCoverageIde.RunUntil(() => Counters() == "2 tests, 0 failed, 0 new or outdated");
+    }
+
+    [Test]
+    public void StatusBarIndicatorShowsThePresentersIconWhileVisibleAndItsTooltipTellsTheFailedTests()
+    {
+      using var ide = new VsCoverageIde("class A { }");
+      var run = new SessionRun(ide);
+      var statusBar = Mock.Of<IStatusBar>();
+      ide.SolutionContainer.Register(statusBar).Register(Mock.Of<IUnitTestSessionConductor>())
+        .Register(Mock.Of<IUnitTestNavigator>()).Register(JetBrains.Application.UI.Components.Theming.LightTheming.Instance)
+        .Register(Mock.Of<JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.ISolutionBuilderEventNavigationService>());
+      // The solution's components are made on the main thread, under the guard.
+      ide.Get<IShellLocks>().ReentrancyGuard.Execute("Solution", () => ide.SolutionContainer.GetType().GetMethods()
+        .First(m => m.Name == "GetComponents" && m.IsGenericMethod).MakeGenericMethod(Internal("ContinuousTestingIndicator")).Invoke(ide.SolutionContainer, new object[0]));
+      var indicator = statusBar.Indicators.First();
+      var presenter = (UnitTesting.ContinuousTesting.Indicator.IContinuousTestingIndicatorPresenter) ide.SolutionContainer
+        .GetComponents<UnitTesting.ContinuousTesting.Indicator.IContinuousTestingIndicatorPresenter>().Single();
+
+      Assert.That((statusBar.Indicators.Count, indicator.Content.Value), Is.EqualTo((2, (object) null)));
+      run.Start();
+      VsCoverageIde.RunUntil(() => indicator.Content.Value == presenter.MainViewModel && ((UnitTesting.ContinuousTesting.Indicator.ViewModels.AnimatedIcon
+        .AnimatedIconViewModel) presenter.MainViewModel).Icon.Value?.MainIcon.ToString().EndsWith("IndicatorIdleRed") == true);
+      Assert.That(indicator.TooltipRequested.Fire().Select(line => line.Text),
+        Is.EqualTo(new[] {"1 failed test", "Double-click to open Unit Test Sessions"}));
+
+      ide.Settings.SetValue((ContinuousTestingSettings s) => s.ShowStatusBarIndicator, false);
+      VsCoverageIde.RunUntil(() => indicator.Content.Value == null);
+    }
+
+    private static Type Internal(string name) => typeof(UnitTesting.ContinuousTesting.Indicator.IContinuousTestingIndicatorPresenter).Assembly
+      .GetType("JetBrains.dotCover.Vs.Presentation.UnitTesting.ContinuousTesting.Indicator." + name);
+
+    private static string CountersText(object property)
+    {
+      var value = property.GetType().GetProperty("Value").GetValue(property);
+      int Count(string name) => (int) value.GetType().GetProperty(name).GetValue(value);
+      return $"{Count("Total")} tests, {Count("Failed")} failed, {Count("Dirty")} new or outdated";
+    }
+
+    /// <summary>A session of a fixture's three tests, one failed, one passed and one outdated, which the unit test framework
+    /// opens once its caches are loaded and tests exist (so the indicator is shown).</summary>
+    private sealed class SessionRun
+    {
+      private readonly VsCoverageIde myIde;
+      private readonly Signal<IUnitTestSession> mySessionCreated = new Signal<IUnitTestSession>();
+      private readonly Tests myTests = new Tests();
+      private readonly IUnitTestElement myFixture;
+
+      public SessionRun(VsCoverageIde ide)
+      {
+        myIde = ide;
+        var id = new UnitTestElementId(ide.Solution.Projects.Single(), null);
+        var fixture = myFixture = Mock.Of<IUnitTestElement>(e => e.Id == id && e.IsValid() && e.Children == new IUnitTestElement[1]);
+        IUnitTestElement Test() => Mock.Of<IUnitTestElement>(e => e.Id == id && e.Parent == fixture && e.IsValid() && e.Children == new IUnitTestElement[0]);
+        Failed = Test();
+        Outdated = Test();
+        var passed = Test();
+        Elements = new ObservableCollection<IUnitTestElement> {fixture, Failed, passed, Outdated};
+        Session = Mock.Of<IUnitTestSession>(s => s.Lifetime == ide.Lifetime && s.Elements == Elements);
+        var results = new Mock<IUnitTestResultManager>();
+        results.Setup(r => r.GetResult(It.IsAny<IUnitTestElement>(), Session)).Returns(new UnitTestResult(UnitTestStatus.Success));
+        results.Setup(r => r.GetResult(Failed, Session)).Returns(new UnitTestResult(UnitTestStatus.Failed));
+        results.Setup(r => r.GetResult(Outdated, Session)).Returns(new UnitTestResult(UnitTestStatus.Success, true));
+        results.Setup(r => r.UnitTestResultUpdated).Returns(ResultUpdated);
+        ide.SolutionContainer.Register(Mock.Of<ILoadCachesTask>(t => t.Task == Task.CompletedTask))
+          .Register(Mock.Of<IUnitTestElementRepository>(r => r.Elements == myTests))
+          .Register(Mock.Of<IUnitTestSessionRepository>(r => r.SessionCreated == mySessionCreated && r.Query() == new IUnitTestSession[0]))
+          .Register(results.Object);
+      }
+
+      public IUnitTestSession Session { get; }
+      public ObservableCollection<IUnitTestElement> Elements { get; }
+      public IUnitTestElement Failed { get; }
+      public IUnitTestElement Outdated { get; }
+      public Signal<UnitTestResultEventArgs> ResultUpdated { get; } = new Signal<UnitTestResultEventArgs>();
+
+      /// <summary>Lets the framework find the tests, and opens the session once the indicator is shown.</summary>
+      public void Start()
+      {
+        var visible = myIde.SolutionContainer.GetType().GetMethods().First(m => m.Name == "GetComponents" && m.IsGenericMethod)
+          .MakeGenericMethod(Internal("ViewModels.IContinuousTestingIndicatorVisibilityDetector")).Invoke(myIde.SolutionContainer, new object[0]);
+        var detector = ((System.Collections.IEnumerable) visible).Cast<object>().Single();
+        var indicatorVisible = (IProperty<bool>) detector.GetType().GetProperty("IndicatorVisible").GetValue(detector);
+        VsCoverageIde.RunUntil(() => myTests.Followed);
+        myTests.Add(myFixture);
+        VsCoverageIde.RunUntil(() => indicatorVisible.Value);
+        mySessionCreated.Fire(Session);
+      }
     }
 
     /// <summary>The tests that the unit test framework knows.</summary>

@@ -19,6 +19,11 @@ namespace JetBrains.Application.StdApplicationUI.StatusBars
       Priority = priority;
     }
 
+    /// <summary>An indicator of no icon of its own; the logger is the owner's.</summary>
+    public JetStatusBarIndicator(Lifetime lifetime, JetBrains.Util.ILogger logger, int priority) : this(lifetime, (IconId) null, priority)
+    {
+    }
+
     public IconId Icon { get; }
 
     /// <summary>Its order on the status bar.</summary>

@@ -4,5 +4,15 @@ namespace JetBrains.Application.UI.ActionSystem.ActionsRevised.Handlers
 {
   public class CheckableCustomPresentation
   {
+    public CheckableCustomPresentation()
+    {
+    }
+
+    public CheckableCustomPresentation(bool isChecked)
+    {
+      IsChecked = isChecked;
+    }
+
+    public bool IsChecked { get; }
   }
 }

@@ -27,7 +27,16 @@ namespace JetBrains.Application.UI.ActionsRevised.Handlers
       IsAvailable = Update(0, presentation);
       Text = presentation.Text;
       Icon = presentation.Image;
+      IsVisible = presentation.Visible;
+      if (presentation is CheckedActionPresentation checkedPresentation)
+        CustomPresentation = new JetBrains.Application.UI.ActionSystem.ActionsRevised.Handlers.CheckableCustomPresentation(checkedPresentation.Checked);
     }
+
+    /// <summary>Whether its update left it shown.</summary>
+    public bool IsVisible { get; }
+
+    /// <summary>What a checked action's update said of it: whether it is checked; null for other actions.</summary>
+    public object CustomPresentation { get; }
 
     private bool Update(int index, ActionPresentation presentation)
     {

@@ -2,7 +2,7 @@
 // (all of them: from the actions of the loaded assemblies). Its
 // id is the one its attribute gives, else the class's name less "Action"; a class that neither executes nor is checked,
 // or whose constructor takes other actions, is a group, whose entries are its constructor's actions in order (each
-// separator an entry of its own). Ids are looked up among the definitions made, then among the loaded assemblies' actions.
+// separator an entry of its own, an ActionSeparator). Ids are looked up among the definitions made, then among the loaded assemblies' actions.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -43,7 +43,8 @@ namespace JetBrains.Application.UI.ActionsRevised.Loader
       var constructor = type.GetConstructors().OrderByDescending(c => c.GetParameters().Length).FirstOrDefault();
       var entries = constructor?.GetParameters().Where(p => typeof(IAction).IsAssignableFrom(p.ParameterType)).ToList() ?? new List<ParameterInfo>();
       var isGroup = entries.Count > 0 || !(typeof(IExecutableAction).IsAssignableFrom(type) || typeof(ICheckableAction).IsAssignableFrom(type));
-      var def = isGroup ? new ActionGroupDef(type, IdOf(type)) : (ActionDef) new ExecutableActionDef(type, IdOf(type));
+      var def = type == typeof(JetBrains.Application.UI.Actions.MenuGroups.Separator) ? new ActionSeparator(type, IdOf(type))
+        : isGroup ? new ActionGroupDef(type, IdOf(type)) : (ActionDef) new ExecutableActionDef(type, IdOf(type));
       lock (myDefs)
         myDefs[type] = def;
       if (def is ActionGroupDef group)

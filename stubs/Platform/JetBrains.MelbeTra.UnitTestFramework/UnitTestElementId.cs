@@ -10,7 +10,11 @@ namespace JetBrains.MelbeTra.UnitTestFramework
     {
       Project = project;
       TargetFrameworkId = targetFrameworkId;
+      ProjectId = project?.GetPersistentID();
     }
+
+    /// <summary>The project's persistent id, kept when the project goes.</summary>
+    public string ProjectId { get; }
 
     public IProject Project { get; }
 

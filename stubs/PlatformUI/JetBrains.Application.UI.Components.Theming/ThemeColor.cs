@@ -23,6 +23,7 @@ namespace JetBrains.Application.UI.Components.Theming
     public static readonly ThemeColor StatusBarForeground = new ThemeColor("StatusBarForeground", System.Drawing.SystemColors.HighlightText);
     public static readonly ThemeColor ToolWindowTreeBackground = new ThemeColor("ToolWindowTreeBackground", System.Drawing.SystemColors.Window);
     public static readonly ThemeColor ToolWindowTreeForeground = new ThemeColor("ToolWindowTreeForeground", System.Drawing.SystemColors.WindowText);
+    public static readonly ThemeColor Highlight = new ThemeColor("Highlight", System.Drawing.SystemColors.Highlight);
 
     public ThemeColor(string name, System.Drawing.Color lightColor)
     {

@@ -9,7 +9,6 @@ using JetBrains.Application.UI.ActionsRevised;
 using JetBrains.Application.UI.ActionsRevised.Handlers;
 using JetBrains.Application.UI.ActionsRevised.Loader;
 using JetBrains.Application.UI.ActionSystem.ActionsRevised.Handlers;
-using JetBrains.Application.UI.ActionSystem.ActionsRevised.Loader;
 using JetBrains.Application.UI.Components.Theming;
 using JetBrains.Application.UI.Controls.JetPopupMenu;
 using JetBrains.Application.UI.UIAutomation;
@@ -71,9 +70,9 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.ContinuousTesting.Indic
           shellLocks.ExecuteOrQueue(visibilityLifetime, "ContinuousTestingIndicator.DoubleClick", indicatorPresenter.HandleMainViewDoubleClick));
 
         // The tooltip is requested synchronously, so instead of queuing it runs only when the
-        // reentrancy guard allows it; otherwise args.Out stays unset and no tooltip is shown.
-        mainIndicator.TooltipRequested.Advise(visibilityLifetime, args =>
-          shellLocks.ReentrancyGuard.TryExecute("ContinuousTestingIndicator.TooltipRequested", () => args.Out = indicatorPresenter.MainViewTooltip));
+        // reentrancy guard allows it; otherwise the answer stays null and no tooltip is shown.
+        mainIndicator.TooltipRequested.Advise_Out(visibilityLifetime, () => { RichTextBlock tooltip = null;
+          shellLocks.ReentrancyGuard.TryExecute("ContinuousTestingIndicator.TooltipRequested", () => tooltip = indicatorPresenter.MainViewTooltip); return tooltip; });
 
         // FlowInto keeps the detail content in step with the presenter for as long as the
         // indicator is visible.
@@ -97,7 +96,7 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.ContinuousTesting.Indic
       var dataContext = myActionManager.DataContexts.CreateOnApplicationWideState(lifetime);
 
       var items = new List<SimpleMenuItem>();
-      foreach (var actionNodeDef in actiongDef.MenuChildren)
+      foreach (var actionNodeDef in actiongDef.RawChildren)
       {
         var action = actionNodeDef as IActionDef;
         if (action != null)

@@ -15,6 +15,7 @@ using JetBrains.ProjectModel.Features.SolutionBuilders;
 using JetBrains.PsiFeatures.UIInteractive.SolutionBuilder;
 using JetBrains.MelbeTra.UnitTestExplorer.Actions;
 using JetBrains.MelbeTra.UnitTestFramework;
+using JetBrains.MelbeTra.UnitTestFramework.Session;
 using JetBrains.UI.RichText;
 
 namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.ContinuousTesting.Indicator.ViewModels
