@@ -134,6 +134,9 @@ namespace zaldaNia.jalsaTro.Algorithms
 			return ((Edge)edgeObject).Target;
 		}
 
+		private readonly System.Collections.Generic.List<INodeMap> nodeMaps = new System.Collections.Generic.List<INodeMap>();
+		private readonly System.Collections.Generic.List<IEdgeMap> edgeMaps = new System.Collections.Generic.List<IEdgeMap>();
+
 		/// <summary>The number of nodes.</summary>
 		public virtual int N
 		{
@@ -335,25 +338,45 @@ namespace zaldaNia.jalsaTro.Algorithms
 		/// <summary>A new map from this graph's nodes to values; a node without a value gives null, 0 or false.</summary>
 		public virtual INodeMap CreateNodeMap()
 		{
-			return new ItemMap();
+			var map = new ItemMap();
+			nodeMaps.Add(map);
+			return map;
 		}
 
 		/// <summary>A new map from this graph's edges to values; an edge without a value gives null, 0 or false.</summary>
 		public virtual IEdgeMap CreateEdgeMap()
 		{
-			return new ItemMap();
+			var map = new ItemMap();
+			edgeMaps.Add(map);
+			return map;
 		}
 
-		/// <summary>
-		/// Releases a map made by <see cref="CreateNodeMap"/>; the graph keeps no record of the maps it makes,
-		/// so there is nothing left to release.
-		/// </summary>
+		/// <summary>The node maps made by <see cref="CreateNodeMap"/> and not disposed yet.</summary>
+		public virtual INodeMap[] RegisteredNodeMaps
+		{
+			get { return nodeMaps.ToArray(); }
+		}
+
+		/// <summary>The edge maps made by <see cref="CreateEdgeMap"/> and not disposed yet.</summary>
+		public virtual IEdgeMap[] RegisteredEdgeMaps
+		{
+			get { return edgeMaps.ToArray(); }
+		}
+
+		/// <summary>Releases a map made by <see cref="CreateNodeMap"/>: it is no longer registered.</summary>
 		public virtual void DisposeNodeMap(INodeMap map)
 		{
+			nodeMaps.Remove(map);
+		}
+
+		/// <summary>Releases a map made by <see cref="CreateEdgeMap"/>: it is no longer registered.</summary>
+		public virtual void DisposeEdgeMap(IEdgeMap map)
+		{
+			edgeMaps.Remove(map);
 		}
 
 		/// <summary>A map from nodes or edges to values, kept in a hash table.</summary>
-		private sealed class ItemMap : INodeMap, IEdgeMap
+		internal sealed class ItemMap : INodeMap, IEdgeMap
 		{
 			private readonly System.Collections.Generic.Dictionary<object, object> values =
 				new System.Collections.Generic.Dictionary<object, object>();

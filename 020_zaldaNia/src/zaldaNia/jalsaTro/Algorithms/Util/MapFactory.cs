@@ -16,6 +16,12 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 			return new IntIndexNodeMap(data);
 		}
 
+		/// <summary>A map of values of any item, kept in a hash table.</summary>
+		public static DoubleDataProvider CreateHashedDataMap()
+		{
+			return new Graph.ItemMap();
+		}
+
 		private sealed class IntIndexNodeMap : INodeMap
 		{
 			private readonly int[] data;
