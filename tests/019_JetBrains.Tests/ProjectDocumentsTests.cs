@@ -161,6 +161,78 @@ namespace VisualStudioBackend.Tests
       }
     }
 
+    /// <summary>A read-only file made writable is opened in an editor where the documents' settings ask for it, and only
+    /// where the IDE's hierarchy holds it.</summary>
+    [Test]
+    public void AFileMadeWritableIsOpenedInAnEditorWhereTheIdeHoldsIt()
+    {
+      using (var lifetime = new LifetimeDefinition())
+      using (var ends = new ShellEnds())
+      {
+        var (backend, components, _, _) = Open(lifetime.Lifetime, ends, new[] {"App"},
+          ("App/App.csproj", "<Project Sdk=\"Microsoft.NET.Sdk\"></Project>"), ("App/A.cs", "class A {}"), ("App/B.cs", "class B {}"));
+        ends.Frontend.InitBind(new IdeEnsureWritable(), ends.Lifetime);
+        var hierarchy = new IdeHierarchy();
+        ends.Frontend.InitBind(hierarchy, ends.Lifetime);
+        PublishComponent.InjectProxyToContainer<IProjectModelSynchronizerBackToFrontInterop>(ends.Lifetime, ends.Backend, components);
+        var editors = new Editors();
+        components.Register(editors).Register(new Branding());
+        new DocumentSettings().SetOpenDocumentAfterModification(backend.Solution.GetSettingsStore(), true);
+        components.GetComponents<VsEnsureWritableToEditorSync>().Single();
+        IEnsureWritableHandler handler = components.GetComponents<VsEnsureWritableHandler>().Single();
+        var files = backend.Solution.Projects.Single().GetSubItems().OfType<IProjectFile>().ToList();
+        var a = files.Single(file => file.Name == "A.cs");
+        var b = files.Single(file => file.Name == "B.cs");
+        File.SetAttributes(a.Location.FullPath, FileAttributes.ReadOnly);
+        File.SetAttributes(b.Location.FullPath, FileAttributes.ReadOnly);
+        hierarchy.Missing = b.Location.FullPath;
+
+        using (handler.CreateCollection().AddFiles(a, b).CreateCookie())
+          Assert.That(editors.Opened, Is.EqualTo(new[] {a}));
+      }
+    }
+
+    /// <summary>The IDE's hierarchy: it holds each item but the one at the path missing.</summary>
+    private sealed class IdeHierarchy : RdExtReflectionBindableBase, IProjectModelSynchronizerBackToFrontInterop
+    {
+      public string Missing;
+
+      public bool TryFindHierarchyItemByProjectItem(IProjectModelElementSearchDescriptor projectModelElementSearchDescriptor, bool forceBackgroundLoad) =>
+        !(projectModelElementSearchDescriptor is IProjectFileSearchDescriptor file && file.Location.FullPath == Missing);
+
+      public bool IsSharedItem(IProjectModelElementSearchDescriptor projectModelElementSearchDescriptor, bool forceBackgroundLoad = false) => false;
+    }
+
+    /// <summary>The editors of the host: each file opened is noted.</summary>
+    private sealed class Editors : JetBrains.IDE.IEditorManager
+    {
+      public readonly List<IProjectFile> Opened = new List<IProjectFile>();
+
+      public void CloseTextControl(ITextControl textControl, JetBrains.IDE.CloseTextControlSaveOptions mode) => throw new NotSupportedException();
+
+      public bool IsOpenedInTextControl(IProjectFile file) => false;
+
+      public System.Threading.Tasks.Task<ITextControl> OpenFileAsync(FileSystemPath fileName, JetBrains.IDE.OpenFileOptions options) => throw new NotSupportedException();
+
+      public System.Threading.Tasks.Task<ITextControl> OpenProjectFileAsync(IProjectFile projectFile, JetBrains.IDE.OpenFileOptions options)
+      {
+        Opened.Add(projectFile);
+        return System.Threading.Tasks.Task.FromResult<ITextControl>(null);
+      }
+
+      public ITextControl TryGetTextControl(IProjectFile file) => null;
+    }
+
+    /// <summary>The host's branding of its windows and its frames.</summary>
+    private sealed class Branding : JetBrains.Application.BuildScript.Application.IWindowBranding, JetBrains.MelbeTra.Feature.Services.BrowserCommon.IFrameFocusHelper
+    {
+      public string ProductDisplayName => "The product";
+
+      public string MakeWindowCaption(string text) => text;
+
+      public JetBrains.DataFlow.IProperty<System.Drawing.Icon> WindowIcon { get; } = new JetBrains.DataFlow.Property<System.Drawing.Icon>("WindowIcon");
+    }
+
     /// <summary>The IDE's handler of making files writable: it clears their read-only flag and notes their paths.</summary>
     private sealed class IdeEnsureWritable : RdExtReflectionBindableBase, IVsEnsureWritableHandlerBackToFrontInterop
     {
