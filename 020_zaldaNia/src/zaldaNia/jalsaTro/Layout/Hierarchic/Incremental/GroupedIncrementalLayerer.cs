@@ -86,7 +86,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
 		protected virtual ILayerPlacer CreateNodePlacer()
 		{
-			return new IncrementalHierarchicLayouter();
+			return new SimplexNodePlacer();
 		}
 
 		public virtual IIncrementalLayerer Layerer

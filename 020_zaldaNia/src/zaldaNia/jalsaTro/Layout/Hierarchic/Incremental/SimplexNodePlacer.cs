@@ -28,7 +28,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 	/// Places the nodes within their layers using a network simplex based optimization
 	/// and assigns the coordinates of the layers.
 	/// </summary>
-	public class IncrementalHierarchicLayouter : ILayerPlacer
+	public class SimplexNodePlacer : ILayerPlacer
 	{
 		private const double MinPortDistance = 3d;
 		private const int MaxWeight = 20000;
@@ -63,7 +63,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		private long maximalDuration = long.MaxValue;
 		private bool bendReductionEnabled = true;
 
-		public IncrementalHierarchicLayouter()
+		public SimplexNodePlacer()
 		{
 		}
 
@@ -2873,9 +2873,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
 		private sealed class EdgeTargetPositionComparer : System.Collections.IComparer
 		{
-			private readonly IncrementalHierarchicLayouter parent;
+			private readonly SimplexNodePlacer parent;
 
-			public EdgeTargetPositionComparer(IncrementalHierarchicLayouter parent)
+			public EdgeTargetPositionComparer(SimplexNodePlacer parent)
 			{
 				this.parent = parent;
 			}
@@ -2888,9 +2888,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
 		private sealed class EdgeSourcePositionComparer : System.Collections.IComparer
 		{
-			private readonly IncrementalHierarchicLayouter parent;
+			private readonly SimplexNodePlacer parent;
 
-			public EdgeSourcePositionComparer(IncrementalHierarchicLayouter parent)
+			public EdgeSourcePositionComparer(SimplexNodePlacer parent)
 			{
 				this.parent = parent;
 			}
