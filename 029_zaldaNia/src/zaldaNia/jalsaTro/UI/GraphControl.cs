@@ -95,9 +95,9 @@ namespace zaldaNia.jalsaTro.UI
       keyboardFocusElement = new BoundValueElement<bool>(GetContentHost(), new Binding(UIElement.IsKeyboardFocusedProperty.Name));
       keyboardFocusElement.AddValueChangedHandler(OnKeyboardFocusChanged);
       var selectionMode = new ItemSelectionMode(this);
-      ((InputModeBase)selectionMode).a(new CanvasInputModeContext(this));
+      ((InputModeBase)selectionMode).Install(new CanvasInputModeContext(this));
       // The predicate accepts every item.
-      selectionMode.b(item => true);
+      selectionMode.SetSelectablePredicate(item => true);
       itemInputMode = selectionMode;
     }
 
@@ -298,7 +298,7 @@ namespace zaldaNia.jalsaTro.UI
         return;
       }
       var waitMode = Lookup(typeof(WaitInputMode)) as WaitInputMode;
-      if (waitMode != null && !waitMode.Waiting && waitMode.Controller != null && waitMode.Controller.CanStop())
+      if (waitMode != null && !waitMode.Waiting && waitMode.Controller != null && waitMode.Controller.CanAcquire())
       {
         waitMode.Waiting = true;
       }
@@ -412,7 +412,7 @@ namespace zaldaNia.jalsaTro.UI
         return;
       }
       var waitMode = Lookup(typeof(WaitInputMode)) as WaitInputMode;
-      if (waitMode != null && !waitMode.Waiting && waitMode.Controller != null && waitMode.Controller.CanStop())
+      if (waitMode != null && !waitMode.Waiting && waitMode.Controller != null && waitMode.Controller.CanAcquire())
       {
         waitMode.Waiting = true;
       }
@@ -1593,12 +1593,12 @@ namespace zaldaNia.jalsaTro.UI
 
     public virtual void Cut()
     {
-      itemInputMode.c();
+      itemInputMode.Cut();
     }
 
     public virtual void Copy()
     {
-      itemInputMode.g();
+      itemInputMode.Copy();
     }
 
     /// <summary>
@@ -1608,7 +1608,7 @@ namespace zaldaNia.jalsaTro.UI
     public virtual void Paste()
     {
       Selection.Clear();
-      itemInputMode.e();
+      itemInputMode.Paste();
     }
 
     protected virtual PasteSupport CreateClipboard()
