@@ -95,6 +95,10 @@ namespace JetBrains.Standalone.TextControl.TextControl
 
         var preferences = TextControlPreferences.OverridePreferencesLive(lifetime, textControlSchemeManager.GetDefaultPreferences(), automation.Preferences);
 
+        // Each view of the editor, while it is open, has the text control over it, which the view's properties hold.
+        syntaxEditor.EditorViews.ForEachItem(lifetime, (lifetime, view) => FactoryComponentContainer.CreateInstance<SyntaxEditorTextControl>(lifetime, componentContainer,
+          syntaxEditor.SyntaxEditor, view, new CreateSyntaxEditorTextControlParams(lifetime, document, automation.Frame), preferences, syntaxEditor.DocumentModel));
+
         IProperty<bool> propIsBestView =
           automation.UserCreatedTextControl is { } userCreatedTcid
             ? trackModelViews.RegisterConnection(lifetime, userCreatedTcid, syntaxEditor.SyntaxEditor)
@@ -294,9 +298,9 @@ namespace JetBrains.Standalone.TextControl.TextControl
           () => logger.LogAssertion("This is a single-view Syntax Editor, so we do not expect any views opening or closing."));
       }
       
-      FactoryComponentContainer.CreateInstance<SyntaxEditorTextControlDocumentModel>(lifetime, componentContainer, document, syntaxEditor);
+      var documentModel = FactoryComponentContainer.CreateInstance<SyntaxEditorTextControlDocumentModel>(lifetime, componentContainer, document, syntaxEditor);
 
-      return new(syntaxEditor, editorViews);
+      return new(syntaxEditor, editorViews, documentModel);
     }
 
     static ICollectionEvents<IEditorView> GetSyntaxEditorViewsLive(Lifetime lifetime,
@@ -346,6 +350,7 @@ namespace JetBrains.Standalone.TextControl.TextControl
 
     readonly record struct SyntaxEditorViews(
       [NotNull] SyntaxEditor SyntaxEditor, 
-      [NotNull] ICollectionEvents<IEditorView> EditorViews);
+      [NotNull] ICollectionEvents<IEditorView> EditorViews,
+      [NotNull] SyntaxEditorTextControlDocumentModel DocumentModel);
   }
 }

@@ -3,11 +3,15 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using ActiproSoftware.Windows.Controls.SyntaxEditor;
+using JetBrains.Application.changes;
 using JetBrains.Application.Components;
 using JetBrains.Application.Interop.NativeHook;
 using JetBrains.Application.UI.Components;
 using JetBrains.Application.UI.PopupLayout;
 using JetBrains.Application.Threading;
+using JetBrains.Application.UI.ActionSystem.ActionBar;
+using JetBrains.Application.UI.Actions.ActionManager;
+using JetBrains.Application.UI.Components.Fonts;
 using JetBrains.Application.UI.WindowManagement;
 using JetBrains.DocumentModel;
 using JetBrains.DocumentModel.Impl;
@@ -45,11 +49,14 @@ namespace JetBrains.Standalone.TextControl.TextControl.Tests
       public TextControlPreferences GetDefaultPreferences() => new TextControlPreferences();
     }
 
-    // The IDE: its locks, UI application, main window's popups and hooks.
-    private sealed class Host : ShellLocks, IUIApplication, IMainWindowPopupWindowContext, IWindowsHookManager
+    // The IDE: its locks, UI application, main window's popups and hooks, highlighters' customization.
+    private sealed class Host : ShellLocks, IUIApplication, IMainWindowPopupWindowContext, IWindowsHookManager, IHighlighterCustomization
     {
       public IShellLocks ShellLocks => this;
       public PopupWindowContextSource Source => new PopupWindowContextSource();
+      public CustomizedHighlighterAttributes GetCustomizedRegisteredHighlighterAttributes(string highlighterId) => null;
+      public CustomizedHighlighterAttributes GetCustomizedRegisteredHighlighterAttributes(JetBrains.Util.Maths.OWORD highlighterIdHash) => null;
+      public JetBrains.DataFlow.ISimpleSignal CustomizationChanged { get; } = new JetBrains.DataFlow.SimpleSignal("CustomizationChanged");
     }
 
     /// <summary>The shell's container over the part's catalog, with the host's services put in; the factory made by it.</summary>
@@ -58,7 +65,9 @@ namespace JetBrains.Standalone.TextControl.TextControl.Tests
     {
       var catalog = ComponentCatalog.Create(FileSystemPath.Parse(folder.FullName), typeof(SyntaxEditorTextControl).Assembly, typeof(ITextControlTestZone));
       var shell = new ComponentContainer(lifetime, catalog)
-        .Register(host).Register(runningDocuments).Register(new DocumentMarkupManager()).Register(new SchemeManager()).Register(transportRoot);
+        .Register(host).Register(runningDocuments).Register(new DocumentMarkupManager()).Register(new SchemeManager()).Register(transportRoot).Register(new ChangeManager());
+      var actions = new ActionManager();
+      shell.Register(actions).Register(new ActionBarManager(actions)).Register(new FontsManager());
       return shell.GetComponent<StandaloneTextControlViewFactory>();
     }
 
@@ -104,6 +113,51 @@ namespace JetBrains.Standalone.TextControl.TextControl.Tests
       }
     }
   
+    [Test]
+    public void TheTextControlOverTheEditorsViewHasItsCaretSelectionOptionsAndErrorStripe()
+    {
+      var lifetime = new LifetimeDefinition();
+      var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "034-" + Path.GetRandomFileName()));
+      try
+      {
+        var host = new Host();
+        var runningDocuments = new RunningDocuments();
+        var factory = Shell(lifetime.Lifetime, folder, host, runningDocuments, new TextControlTransportRoot.OnFrontend());
+        var document = new TextDocument("var foo = 1;\r\nvar bar = 2;");
+        var automation = TextControlAutomation.New(lifetime.Lifetime, runningDocuments.LockDocument(document, "test"), WindowFrame.CreateDummyFrame(host), new TextControlPreferences(), true);
+        var editor = (SyntaxEditor) ((ContentPresenter) factory.Create(lifetime.Lifetime, automation)).Content;
+
+        // The factory's editor's view has its text control, which put its error stripe in the view's margin.
+        var textControl = (SyntaxEditorTextControl) editor.ActiveView.Properties[typeof(SyntaxEditorTextControl)];
+        Assert.That(editor.ActiveView.Margins.OfType<ActiproEditorViewErrorStripeMargin>().Single().VisualElement, Is.Not.Null);
+
+        // The editor's caret moved (a click, a key) is the text control's: line 2, column 4 is after the document's "\r\n".
+        editor.Caret.Position = new ActiproSoftware.Text.TextPosition(1, 4);
+        Assert.That(textControl.Caret.Offset(), Is.EqualTo(18));
+
+        // The text control's caret moved (by an action, under the guard and the read lock) is the editor's.
+        host.ExecuteOrQueueReadLock("MoveCaret", () => textControl.Caret.MoveTo(4, CaretVisualPlacement.DontScrollIfVisible));
+        Assert.That((editor.Caret.Position.Line, editor.Caret.Position.Character), Is.EqualTo((0, 4)));
+
+        textControl.Selection.SetRange(new TextRange(18, 21));
+        Assert.That(textControl.Selection.OneDocRangeWithCaret(), Is.EqualTo(new TextRange(18, 21)));
+        Assert.That(textControl.Caret.Offset(), Is.EqualTo(21));
+
+        textControl.Options.ReadOnly.Value = true;
+        Assert.That(editor.Document.IsReadOnly, Is.True);
+
+        // The text control ends with its view.
+        lifetime.Terminate();
+        editor.Caret.Position = new ActiproSoftware.Text.TextPosition(0, 0);
+        Assert.That(textControl.Caret.Offset(), Is.EqualTo(21));
+      }
+      finally
+      {
+        lifetime.Terminate();
+        folder.Delete(true);
+      }
+    }
+
     [Test]
     public void TheGutterAsksForTheMarksOfTheLinesInViewAndAnchorsAMarkToItsLine()
     {
