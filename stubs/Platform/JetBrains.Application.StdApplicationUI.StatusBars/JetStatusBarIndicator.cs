@@ -13,6 +13,8 @@ namespace JetBrains.Application.StdApplicationUI.StatusBars
 {
   public class JetStatusBarIndicator
   {
+    /// <summary>Preferred where a caller passes no icon as a plain null.</summary>
+    [System.Runtime.CompilerServices.OverloadResolutionPriority(1)]
     public JetStatusBarIndicator(Lifetime lifetime, IconId icon = null, int priority = 0)
     {
       Icon = icon;
