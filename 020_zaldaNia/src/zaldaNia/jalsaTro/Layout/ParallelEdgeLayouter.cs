@@ -210,7 +210,7 @@ namespace zaldaNia.jalsaTro.Layout
           IEdgeCursor sc = supports.Edges();
           for (; sc.Ok; sc.Next())
           {
-            EdgeBundleRouting.StraightenEdge(graph, sc.Edge);
+            LayoutHelper.ResetPath(graph, sc.Edge, false);
           }
           continue;
         }
@@ -222,12 +222,12 @@ namespace zaldaNia.jalsaTro.Layout
           // Self-loops never join their ends, whatever JoinEnds is set to.
           if (e.SelfLoop)
           {
-            EdgeBundleRouting.DistributeEdges(graph, e, supports, Math.Floor(diff), adjustLeadingEdge, false,
+            LayoutHelper.CreateParallelEdgeLayout(graph, e, supports, Math.Floor(diff), adjustLeadingEdge, false,
                                               absJoinEndDistance, relJoinEndDistance);
           }
           else
           {
-            EdgeBundleRouting.DistributeEdges(graph, e, supports, Math.Floor(diff), adjustLeadingEdge, joinEnds,
+            LayoutHelper.CreateParallelEdgeLayout(graph, e, supports, Math.Floor(diff), adjustLeadingEdge, joinEnds,
                                               absJoinEndDistance, relJoinEndDistance);
           }
           continue;
@@ -241,7 +241,7 @@ namespace zaldaNia.jalsaTro.Layout
           // Spacing shrinks with the smaller side of the node. Example: a 60x40 node with 2 hidden
           // members gives max = 3 and 40 * 0.5 / 4 = 5.
           double slope = Math.Min(box.Width, box.Height) * .5 / (max + 1);
-          EdgeBundleRouting.DistributeEdges(graph, e, supports, Math.Floor(Math.Min(slope, minimalDistance)),
+          LayoutHelper.CreateParallelEdgeLayout(graph, e, supports, Math.Floor(Math.Min(slope, minimalDistance)),
                                             adjustLeadingEdge, false,
                                             absJoinEndDistance, relJoinEndDistance);
           continue;
@@ -271,7 +271,7 @@ namespace zaldaNia.jalsaTro.Layout
 
           // The spacing is floored and never exceeds LineDistance, even when the nodes leave more
           // room.
-          EdgeBundleRouting.DistributeEdges(graph, e, supports, Math.Floor(Math.Min(limit, diff)),
+          LayoutHelper.CreateParallelEdgeLayout(graph, e, supports, Math.Floor(Math.Min(limit, diff)),
                                             adjustLeadingEdge, joinEnds, absJoinEndDistance, relJoinEndDistance);
 
           AnchorEdgeMembers(supports, e.Source, graph.GetAbsoluteSourcePoint(e),
@@ -296,7 +296,7 @@ namespace zaldaNia.jalsaTro.Layout
           double limit = 2 * Math.Min(NodeSizeRestriction(port0, spanLine, direction),
                                       NodeSizeRestriction(port1, spanLine, direction))
                          / (supports.Count + 2);
-          EdgeBundleRouting.DistributeEdges(graph, e, supports, Math.Floor(Math.Min(limit, diff)), adjustLeadingEdge,
+          LayoutHelper.CreateParallelEdgeLayout(graph, e, supports, Math.Floor(Math.Min(limit, diff)), adjustLeadingEdge,
                                             joinEnds, absJoinEndDistance, relJoinEndDistance);
           AnchorEdgeMembers(supports, e.Source, graph.GetAbsoluteSourcePoint(e), port0, port1, graph);
           AnchorEdgeMembers(supports, e.Target, graph.GetAbsoluteTargetPoint(e), port0, port1, graph);
@@ -306,7 +306,7 @@ namespace zaldaNia.jalsaTro.Layout
 
     private static PointPath GetPath(Edge e, LayoutGraph g)
     {
-      return new PointPath(EdgeBundleRouting.RemoveCollinearBends(g.GetEdgePathPoints(e)));
+      return new PointPath(LayoutHelper.RemoveCollinearBends(g.GetEdgePathPoints(e)));
     }
 
     private void AnchorEdgeMembers(EdgeList supports, Node node, Point2D anchor,
@@ -553,7 +553,7 @@ namespace zaldaNia.jalsaTro.Layout
         {
           break;
         }
-        graph.ReinsertEdge(hiddenEdges.Pop());
+        graph.ReinsertEdge(hiddenEdges.PopEdge());
       }
     }
 

@@ -182,7 +182,7 @@ return Point2D.Distance(s_x, s_y, t_x, t_y);
 /// </summary>
 public static double GetEdgePathLength(LayoutGraph graph, Edge e)
 {
-Point2D h = graph.GetSourcePointAbs(e);
+Point2D h = graph.GetAbsoluteSourcePoint(e);
 double x1 = h.XValue, y1 = h.YValue;
 IEdgeLayout l = graph.GetLayout(e);
 double x2, y2, length = 0.0;
@@ -195,7 +195,7 @@ length += Point2D.Distance(x1, y1, x2, y2);
 x1 = x2;
 y1 = y2;
 }
-h = graph.GetTargetPointAbs(e);
+h = graph.GetAbsoluteTargetPoint(e);
 x2 = h.XValue;
 y2 = h.YValue;
 length += Point2D.Distance(x1, y1, x2, y2);
@@ -243,8 +243,8 @@ IEdgeCursor ct = gd.CreateEdgeCursor();
 while (ct.Ok)
 {
 Edge edge = ct.Edge;
-gd.SetSourcePointRel(edge, OriginPoint);
-gd.SetTargetPointRel(edge, OriginPoint);
+gd.SetSourcePoint(edge, OriginPoint);
+gd.SetTargetPoint(edge, OriginPoint);
 gd.SetPath(edge, EmptyPath);
 ct.Next();
 }
@@ -265,8 +265,8 @@ public static void ResetPath(LayoutGraph gd, Edge edge, bool resetPorts)
 {
 if (resetPorts)
 {
-gd.SetSourcePointRel(edge, OriginPoint);
-gd.SetTargetPointRel(edge, OriginPoint);
+gd.SetSourcePoint(edge, OriginPoint);
+gd.SetTargetPoint(edge, OriginPoint);
 }
 gd.SetPath(edge, EmptyPath);
 }
@@ -287,7 +287,7 @@ public static void RemoveDuplicateBends(LayoutGraph gd, Edge edge)
 {
 IEdgeLayout el = gd.GetEdgeLayout(edge);
 bool foundDuplicate = false;
-Point2D lastPoint = gd.GetSourcePointAbs(edge);
+Point2D lastPoint = gd.GetAbsoluteSourcePoint(edge);
 if (el.GetPointCount() > 0)
 {
 for (int i = 0; i < el.GetPointCount(); i++)
@@ -300,9 +300,9 @@ break;
 }
 lastPoint = p;
 }
-if (foundDuplicate || lastPoint.Equals(gd.GetTargetPointAbs(edge)))
+if (foundDuplicate || lastPoint.Equals(gd.GetAbsoluteTargetPoint(edge)))
 {
-DoublyLinkedList bends = gd.GetPointList(edge);
+DoublyLinkedList bends = gd.GetEdgePathPoints(edge);
 // Each cell is compared to the point before it. Equal neighbours are removed, so runs of
 // duplicates shrink to one point.
 Point2D previous = (Point2D)bends.FirstCell.Info;
@@ -316,7 +316,7 @@ bends.RemoveCell(c);
 previous = (Point2D)c.Info;
 c = c.Previous();
 }
-gd.SetPoints(edge, bends);
+gd.SetPath(edge, bends);
 }
 }
 }
@@ -361,7 +361,7 @@ nodes.Next();
 /// </summary>
 public static void MoveSubgraph(LayoutGraph g, IEdgeCursor edges, double dx, double dy)
 {
-ISet nodeSet = new SnapshotList();
+ISet nodeSet = new NodeSet();
 while (edges.Ok)
 {
 Edge edge = edges.Edge;
@@ -383,7 +383,7 @@ OffsetNode(g, node, dx, dy);
 /// </summary>
 public static void MoveSubgraph(LayoutGraph g, INodeCursor nodes, double dx, double dy)
 {
-ISet nodeSet = new SnapshotList();
+ISet nodeSet = new NodeSet();
 while (nodes.Ok)
 {
 OffsetNode(g, nodes.Node, dx, dy);
@@ -449,9 +449,9 @@ return new RectangleBase.Double(minX, minY, maxX - minX, maxY - minY);
 }
 public static RectangleBase GetBoundingBox(LayoutGraph graph, Edge e)
 {
-Point2D h = graph.GetSourcePointAbs(e);
+Point2D h = graph.GetAbsoluteSourcePoint(e);
 double minX = h.XValue, maxX = h.XValue, minY = h.YValue, maxY = h.YValue;
-h = graph.GetTargetPointAbs(e);
+h = graph.GetAbsoluteTargetPoint(e);
 minX = System.Math.Min(minX, h.XValue);
 maxX = System.Math.Max(maxX, h.XValue);
 minY = System.Math.Min(minY, h.YValue);
@@ -474,7 +474,7 @@ if (!ec.Ok)
 return new RectangleBase.Double(0, 0, -1, -1);
 }
 // min and max are seeded from the first edge's source point, so they start from a real coordinate.
-Point2D h = graph.GetSourcePointAbs(ec.Edge);
+Point2D h = graph.GetAbsoluteSourcePoint(ec.Edge);
 double minX = h.XValue, maxX = h.XValue, minY = h.YValue, maxY = h.YValue;
 while (ec.Ok)
 {
@@ -488,12 +488,12 @@ maxX = System.Math.Max(maxX, h.XValue);
 minY = System.Math.Min(minY, h.YValue);
 maxY = System.Math.Max(maxY, h.YValue);
 }
-h = graph.GetSourcePointAbs(edge);
+h = graph.GetAbsoluteSourcePoint(edge);
 minX = System.Math.Min(minX, h.XValue);
 maxX = System.Math.Max(maxX, h.XValue);
 minY = System.Math.Min(minY, h.YValue);
 maxY = System.Math.Max(maxY, h.YValue);
-h = graph.GetTargetPointAbs(edge);
+h = graph.GetAbsoluteTargetPoint(edge);
 minX = System.Math.Min(minX, h.XValue);
 maxX = System.Math.Max(maxX, h.XValue);
 minY = System.Math.Min(minY, h.YValue);
@@ -514,7 +514,7 @@ if (includeLabels)
 nc.Reset2();
 while (nc.Ok)
 {
-INodeWithLabels[] nodeLabels = graph.GetNodeLayouts(nc.Node);
+INodeLabelLayout[] nodeLabels = graph.GetNodeLabelLayouts(nc.Node);
 INodeLayout nodeLayout = graph.GetLayout(nc.Node);
 if (nodeLabels != null && nodeLabels.Length > 0)
 {
@@ -531,7 +531,7 @@ nc.Next();
 ec.Reset2();
 while (ec.Ok)
 {
-ILabelLayout[] edgeLabels = graph.GetEdgeLayouts(ec.Edge);
+IEdgeLabelLayout[] edgeLabels = graph.GetEdgeLabelLayouts(ec.Edge);
 IEdgeLayout edgeLayout = graph.GetEdgeLayout(ec.Edge);
 INodeLayout sourceLayout = graph.GetNodeLayout(ec.Edge.Source);
 INodeLayout targetLayout = graph.GetNodeLayout(ec.Edge.Target);
@@ -565,8 +565,8 @@ IEdgeCursor ec = gd.CreateEdgeCursor();
 while (ec.Ok)
 {
 Edge e = ec.Edge;
-gd.SetSourcePointRel(e, origin);
-gd.SetTargetPointRel(e, origin);
+gd.SetSourcePoint(e, origin);
+gd.SetTargetPoint(e, origin);
 ec.Next();
 }
 }
@@ -722,8 +722,8 @@ PointPath path = ClipEdgePath(gd, e);
 IList points = path.ToList();
 if (!points.Empty)
 {
-gd.SetSourcePointAbs(e, (Point2D)points.Get(0));
-gd.SetTargetPointAbs(e, (Point2D)points.Get(points.Count - 1));
+gd.SetAbsoluteSourcePoint(e, (Point2D)points.Get(0));
+gd.SetAbsoluteTargetPoint(e, (Point2D)points.Get(points.Count - 1));
 points.Remove(points.Count - 1);
 points.Remove(0);
 gd.SetPath(e, new PointPath(points));
@@ -732,7 +732,7 @@ gd.SetPath(e, new PointPath(points));
 public static string DumpBendPoints(LayoutGraph gd, Edge edge)
 {
 StringBuilder buf = new StringBuilder();
-ICursor points = gd.GetPoints(edge).Cursor();
+ICursor points = gd.GetPath(edge).Cursor();
 while (points.Ok)
 {
 Point2D h = (Point2D)points.Current;
@@ -749,19 +749,19 @@ public static void ApplyNodeSize(LayoutGraph gd, Node node)
 Dimension2D dimension = gd.GetSize(node);
 gd.SetSize(node, RoundSize(dimension));
 Point2D location = gd.GetLocation(node);
-gd.SetLocation(node, RoundPoint(location));
+gd.SetTopLeft(node, RoundPoint(location));
 }
 public static void ApplyEdgeBends(LayoutGraph gd, Edge edge)
 {
-IList points = gd.GetPoints(edge).ToList();
+IList points = gd.GetPath(edge).ToList();
 ObjectList xpoints = new ObjectList(points.Count);
 for (int i = 0; i < points.Count; ++i)
 {
 xpoints.Add(RoundPoint((Point2D)points.Get(i)));
 }
 gd.SetPath(edge, new PointPath((IList)xpoints));
-gd.SetSourcePointRel(edge, RoundPoint(gd.GetSourcePointRel(edge)));
-gd.SetTargetPointRel(edge, RoundPoint(gd.GetTargetPointRel(edge)));
+gd.SetSourcePoint(edge, RoundPoint(gd.GetSourcePoint(edge)));
+gd.SetTargetPoint(edge, RoundPoint(gd.GetTargetPoint(edge)));
 }
 /// <summary>
 /// Edges are rounded before nodes. Ports are rounded as relative offsets, independent of the node
@@ -934,12 +934,14 @@ endPoint = Vector2D.Add(points[last], lastNormal);
 if (e1.Source.Equals(e2.Source))
 {
 gd.SetPath(e2, newPath);
-gd.SetEndPointsAbs(e2, startPoint, endPoint);
+gd.SetAbsoluteSourcePoint(e2, startPoint);
+gd.SetAbsoluteTargetPoint(e2, endPoint);
 return;
 }
 newPath.Reverse();
 gd.SetPath(e2, newPath);
-gd.SetEndPointsAbs(e2, endPoint, startPoint);
+gd.SetAbsoluteSourcePoint(e2, endPoint);
+gd.SetAbsoluteTargetPoint(e2, startPoint);
 }
 public static void CreateParallelEdgeLayout(LayoutGraph gd, Edge e1, EdgeList list, double lineDistance)
 {
@@ -1014,12 +1016,12 @@ return points;
 /// </summary>
 private static bool IsCollinear(Point2D first, Point2D second, Point2D third)
 {
-double x1 = MathUtils.Round(first.XValue * RoundingFactor) / RoundingFactor;
-double y1 = MathUtils.Round(first.YValue * RoundingFactor) / RoundingFactor;
-double x2 = MathUtils.Round(second.XValue * RoundingFactor) / RoundingFactor;
-double y2 = MathUtils.Round(second.YValue * RoundingFactor) / RoundingFactor;
-double x3 = MathUtils.Round(third.XValue * RoundingFactor) / RoundingFactor;
-double y3 = MathUtils.Round(third.YValue * RoundingFactor) / RoundingFactor;
+double x1 = Round(first.XValue * RoundingFactor) / RoundingFactor;
+double y1 = Round(first.YValue * RoundingFactor) / RoundingFactor;
+double x2 = Round(second.XValue * RoundingFactor) / RoundingFactor;
+double y2 = Round(second.YValue * RoundingFactor) / RoundingFactor;
+double x3 = Round(third.XValue * RoundingFactor) / RoundingFactor;
+double y3 = Round(third.YValue * RoundingFactor) / RoundingFactor;
 return AngleConverter.Orientation(x1, y1, x2, y2, x3, y3) == 0;
 }
 /// <summary>
@@ -1036,17 +1038,17 @@ points.Add(new Point2D(loc.X + size.Width / 4.0, loc.Y - 20.0));
 points.Add(new Point2D(loc.X - 20.0, loc.Y - 20.0));
 points.Add(new Point2D(loc.X - 20.0, loc.Y + size.Height / 4.0));
 gd.SetPath(e, new PointPath((IList)points));
-gd.SetSourcePointAbs(e, sp);
-gd.SetTargetPointAbs(e, sp);
+gd.SetAbsoluteSourcePoint(e, sp);
+gd.SetAbsoluteTargetPoint(e, sp);
 }
 /// <summary>
 /// e1 takes e2's route reversed, with source and target swapped.
 /// </summary>
 public static void CopyEdgePath(LayoutGraph graph, Edge e1, Edge e2)
 {
-graph.SetSourcePointAbs(e1, graph.GetTargetPointAbs(e2));
-graph.SetTargetPointAbs(e1, graph.GetSourcePointAbs(e2));
-graph.SetPath(e1, graph.GetPoints(e2).Reversed());
+graph.SetAbsoluteSourcePoint(e1, graph.GetAbsoluteTargetPoint(e2));
+graph.SetAbsoluteTargetPoint(e1, graph.GetAbsoluteSourcePoint(e2));
+graph.SetPath(e1, graph.GetPath(e2).Reversed());
 }
 public static string DumpNodePositions(LayoutGraph gd)
 {
@@ -1064,7 +1066,7 @@ public static void ResetLayout(LayoutGraph gd)
 INodeCursor nodes = gd.CreateNodeCursor();
 while (nodes.Ok)
 {
-gd.SetLocation(nodes.Node, new Point2D(0.0d, 0.0d));
+gd.SetTopLeft(nodes.Node, new Point2D(0.0d, 0.0d));
 nodes.Next();
 }
 ResetPaths(gd);
@@ -1172,10 +1174,10 @@ tileHeight = System.Math.Max(tileHeight, rect.Height);
 double totalArea = tileWidth * tileHeight * rects.Length;
 double length = System.Math.Sqrt(totalArea / viewRatio);
 double width = totalArea / length;
-int colsFloor = MathUtils.ToInt(System.Math.Floor(width / tileWidth));
-int colsCeil = MathUtils.ToInt(System.Math.Ceiling(width / tileWidth));
-int rowsFloor = MathUtils.ToInt(System.Math.Ceiling((double)rects.Length / (double)colsFloor));
-int rowsCeil = MathUtils.ToInt(System.Math.Ceiling((double)rects.Length / (double)colsCeil));
+int colsFloor = ArrayFactory.ToInt(System.Math.Floor(width / tileWidth));
+int colsCeil = ArrayFactory.ToInt(System.Math.Ceiling(width / tileWidth));
+int rowsFloor = ArrayFactory.ToInt(System.Math.Ceiling((double)rects.Length / (double)colsFloor));
+int rowsCeil = ArrayFactory.ToInt(System.Math.Ceiling((double)rects.Length / (double)colsCeil));
 int cols, rows;
 if (colsFloor * rowsFloor >= colsCeil * rowsCeil)
 {
@@ -1375,7 +1377,7 @@ rowCursor.Next();
 }
 switch (alignment)
 {
-case TextAlignment.Justify:
+case TextAlignment.Justified:
 {
 ICursor it = rows.Cursor();
 while (it.Ok)
@@ -1465,7 +1467,7 @@ return h;
 public static bool IsPathInsideRect(LayoutGraph graph, Edge e, RectangleBase rect)
 {
 Point2D currBendLoc;
-DoublyLinkedList bends = graph.GetPointList(e);
+DoublyLinkedList bends = graph.GetEdgePathPoints(e);
 Point2D lastBendLoc = (Point2D)bends.Pop();
 while (!bends.Empty)
 {
@@ -1492,10 +1494,10 @@ INodeLayout nl = gl.GetNodeLayout(node);
 if (nl != null)
 {
 graph.SetSize(node, nl.Width, nl.Height);
-graph.SetLocation(node, nl.X, nl.Y);
+graph.SetTopLeft(node, nl.X, nl.Y);
 }
-INodeWithLabels[] olabels = gl.GetNodeLayouts(node);
-INodeWithLabels[] nlabels = graph.GetNodeLayouts(node);
+INodeLabelLayout[] olabels = gl.GetNodeLabelLayouts(node);
+INodeLabelLayout[] nlabels = graph.GetNodeLabelLayouts(node);
 if (olabels != null && nlabels != null)
 {
 for (int i = 0; i < olabels.Length && i < nlabels.Length; ++i)
@@ -1533,8 +1535,8 @@ orip.SetPoint(i, p.X, p.Y);
 }
 }
 }
-ILabelLayout[] oldLabels = gl.GetEdgeLayouts(edge);
-ILabelLayout[] newLabels = graph.GetEdgeLayouts(edge);
+IEdgeLabelLayout[] oldLabels = gl.GetEdgeLabelLayouts(edge);
+IEdgeLabelLayout[] newLabels = graph.GetEdgeLabelLayouts(edge);
 if (oldLabels != null && newLabels != null)
 {
 for (int i = 0; i < oldLabels.Length && i < newLabels.Length; ++i)
@@ -1727,10 +1729,10 @@ public int Compare(object a, object b)
 RectangleBase first = (RectangleBase)a;
 RectangleBase second = (RectangleBase)b;
 // Larger heights sort first. Values are truncated to int, so sizes within one unit compare equal.
-int result = SortHelper.Compare(MathUtils.ToInt(second.Height), MathUtils.ToInt(first.Height));
+int result = SortHelper.Compare(ArrayFactory.ToInt(second.Height), ArrayFactory.ToInt(first.Height));
 if (result == 0)
 {
-return SortHelper.Compare(MathUtils.ToInt(second.Width), MathUtils.ToInt(first.Width));
+return SortHelper.Compare(ArrayFactory.ToInt(second.Width), ArrayFactory.ToInt(first.Width));
 }
 return result;
 }
