@@ -81,8 +81,8 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 		/// <param name="style">The style.</param>
 		internal new void UpdateItemState(IPaintContext ctx, INode node, IStyle<INode> style)
 		{
-			// The cast throws if the style passed is not an IControlNodeStyle.
-			InitializeFromStyle(ctx, node, (IControlNodeStyle) style);
+			// The cast throws if the style passed is not an INodeControlStyle.
+			InitializeFromStyle(ctx, node, (INodeControlStyle) style);
 		}
 
 		/// <summary>
@@ -93,7 +93,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 		/// <param name="style">The style.</param>
 		internal void Refresh(IPaintContext ctx, INode node, IStyle<INode> style)
 		{
-			UpdateFromStyle(ctx, node, (IControlNodeStyle) style);
+			UpdateFromStyle(ctx, node, (INodeControlStyle) style);
 		}
 
 		/// <summary>
@@ -158,7 +158,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 		/// <param name="ctx">The render context.</param>
 		/// <param name="node">The node.</param>
 		/// <param name="style">The style.</param>
-		protected virtual void InitializeFromStyle([CanBeNull] IPaintContext ctx, [NotNull] INode node, [NotNull] IControlNodeStyle style)
+		protected virtual void InitializeFromStyle([CanBeNull] IPaintContext ctx, [NotNull] INode node, [NotNull] INodeControlStyle style)
 		{
 			// The canvas is stored before Item and the base update so later steps can use it for
 			// the tag lookup.
@@ -177,7 +177,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 		/// <param name="ctx">The render context.</param>
 		/// <param name="node">The node.</param>
 		/// <param name="style">The style.</param>
-		protected virtual void UpdateFromStyle([CanBeNull] IPaintContext ctx, [NotNull] INode node, [NotNull] IControlNodeStyle style)
+		protected virtual void UpdateFromStyle([CanBeNull] IPaintContext ctx, [NotNull] INode node, [NotNull] INodeControlStyle style)
 		{
 			base.UpdateItemState(ctx, node, style);
 			UpdateSizeFromLayout(node);
@@ -195,7 +195,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 		/// </remarks>
 		/// <param name="style">The style.</param>
 		/// <param name="node">The node.</param>
-		protected virtual void UpdateContentFromTag([NotNull] IControlNodeStyle style, [NotNull] INode node)
+		protected virtual void UpdateContentFromTag([NotNull] INodeControlStyle style, [NotNull] INode node)
 		{
 			var tagProvider = style.UserTagProvider;
 			var tagItem = node;

@@ -54,13 +54,13 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     /// Gets the table of the given node.
     /// </summary>
     [CanBeNull]
-    ITable GetTable(INode node, LookupContext context);
+    ITable GetTable(INode node, ILookupSource context);
 
     /// <summary>
     /// Sets the table of the given node.
     /// </summary>
     /// <returns>Whether the table has been set.</returns>
-    bool SetTable(INode node, ITable table, LookupContext context);
+    bool SetTable(INode node, ITable table, ILookupSource context);
   }
 
 

@@ -267,9 +267,9 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     /// </summary>
     internal void UpdateItemState([CanBeNull] IPaintContext context, [NotNull] TModelItem item, [NotNull] IStyle<TModelItem> style)
     {
-      if (style is IContextualStyle<TModelItem>)
+      if (style is IVisualStyle<TModelItem>)
       {
-        StyleTag = ((IContextualStyle<TModelItem>)style).StyleTag;
+        StyleTag = ((IVisualStyle<TModelItem>)style).StyleTag;
       }
 
       // With no paint context or no canvas the selected, highlighted and focused flags keep their

@@ -138,7 +138,7 @@ namespace zaldaNia.jalsaTro.UI.Input
 				// Without a canvas the bend finder is skipped and insertion is tried instead.
 				if (bendFinder != null && Canvas != null)
 				{
-					bendToDrag = bendFinder.FindBendAt(location, GetCanvasContext());
+					bendToDrag = bendFinder.GetBendAt(location, GetCanvasContext());
 				}
 				if (bendToDrag != null)
 				{

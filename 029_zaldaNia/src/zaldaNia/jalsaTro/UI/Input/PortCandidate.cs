@@ -260,12 +260,12 @@ namespace zaldaNia.jalsaTro.UI.Input {
                 return candidate.WithLocation(inputModeContext,location);
             }
 
-            public IPortLocationModelParameter LocationParameter {
+            public IPortLocationModelParameter LocationModelParameter {
                 get { return parameter; }
             }
 
             public IPort CreateInstance(IInputModeContext inputModeContext) {
-                return candidate.Create(inputModeContext, LocationParameter);
+                return candidate.Create(inputModeContext, LocationModelParameter);
             }
         }
     }

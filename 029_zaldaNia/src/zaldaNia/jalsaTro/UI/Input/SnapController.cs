@@ -2178,13 +2178,13 @@ namespace zaldaNia.jalsaTro.UI.Input
 
         PointD startLocation = start.ComputeLocation(delta);
         PointD endLocation = end.ComputeLocation(delta);
-        Point center = (Point) ((startLocation + endLocation) / 2d);
+        Point center = new Point(((startLocation + endLocation) / 2d).X, ((startLocation + endLocation) / 2d).Y);
         IBend location = new OwnedLocation(edge, (IPoint) ((startLocation + endLocation) / 2d));
         if (!snapper.SnapToGrid(context, location, center, SnapPolicy.ToNearest, SnapPolicy.ToNearest))
         {
           return null;
         }
-        PointD snapDelta = PointExtensions.ToPointD(center) - location.Location;
+        PointD snapDelta = PointExtensions.ToPointD(center) - PointExtensions.ToPointD(location.Location);
         if (isVertical)
         {
           if ((gridStyles & GridStyles.VerticalLines) == GridStyles.VerticalLines && Math.Abs(snapDelta.X) < gridSnapDistance)

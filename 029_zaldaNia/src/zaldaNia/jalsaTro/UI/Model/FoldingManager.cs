@@ -552,7 +552,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 
         public virtual bool IsPortFolded(EdgePortState id)
         {
-            var node = id.Port.Owner as INode;
+            var node = id.MasterPort.Owner as INode;
             if (node == null)
             {
                 return false;
@@ -568,7 +568,7 @@ namespace zaldaNia.jalsaTro.UI.Model
             {
                 return false;
             }
-            return state.GetPortState(id.Port) != null;
+            return state.GetPortState(id.MasterPort) != null;
         }
 
         /// <summary>
@@ -577,7 +577,7 @@ namespace zaldaNia.jalsaTro.UI.Model
         /// </summary>
         public virtual bool IsNodeFolded(NodeKey id)
         {
-            IRemovableMap<NodeStateKey, MasterNodeState> map = MapperExtensions.GetValue(masterStateContexts, id.Node);
+            IRemovableMap<NodeStateKey, MasterNodeState> map = MapperExtensions.GetValue(masterStateContexts, id.MasterNode);
             if (map == null)
             {
                 return false;
@@ -603,7 +603,7 @@ namespace zaldaNia.jalsaTro.UI.Model
         [NotNull]
         public virtual INode GetMasterNode(NodeKey nodeId)
         {
-            if (!MasterGroupedInstance.Graph.Contains(nodeId.Node))
+            if (!MasterGroupedInstance.Graph.Contains(nodeId.MasterNode))
             {
                 throw new ArgumentOutOfRangeException("nodeId", "The master node does not belong to the managed graph.");
             }
@@ -617,18 +617,18 @@ namespace zaldaNia.jalsaTro.UI.Model
         [NotNull]
         public virtual IPort GetMasterPort(EdgePortState nodePortId)
         {
-            if (!MasterGroupedInstance.Graph.Contains(nodePortId.Port))
+            if (!MasterGroupedInstance.Graph.Contains(nodePortId.MasterPort))
             {
                 throw new ArgumentOutOfRangeException("nodePortId", "The master node does not belong to the managed graph.");
             }
 
-            var state = GetOrCreateNodeState(new NodeKey((INode) nodePortId.Port.Owner, nodePortId.IsCollapsed));
+            var state = GetOrCreateNodeState(new NodeKey((INode) nodePortId.MasterPort.Owner, nodePortId.AtDummy));
             return GetPortState(state, nodePortId);
         }
 
         private PortState GetPortState(MasterNodeState state, EdgePortState nodePortId)
         {
-            return state.GetPortState(nodePortId.Port);
+            return state.GetPortState(nodePortId.MasterPort);
         }
 
         /// <summary>
@@ -723,7 +723,7 @@ namespace zaldaNia.jalsaTro.UI.Model
         [NotNull]
         public virtual INodeFoldingCallback GetFoldedNode(NodeKey nodeId)
         {
-            if (!MasterGroupedInstance.Graph.Contains(nodeId.Node))
+            if (!MasterGroupedInstance.Graph.Contains(nodeId.MasterNode))
             {
                 throw new ArgumentOutOfRangeException("nodeId", "The master node does not belong to the managed graph.");
             }
@@ -1007,7 +1007,7 @@ namespace zaldaNia.jalsaTro.UI.Model
         private MasterNodeState GetOrCreateNodeState(NodeKey nodeId)
         {
             var key = new NodeStateKey(nodeId);
-            var node = nodeId.Node;
+            var node = nodeId.MasterNode;
             DefaultKeyMap<NodeStateKey, MasterNodeState> map = MapperExtensions.GetValue(masterStateContexts, node);
             if (map == null)
             {
@@ -1025,7 +1025,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 
         private MasterNodeState CreateNodeState(NodeKey nodeId)
         {
-            var node = nodeId.Node;
+            var node = nodeId.MasterNode;
             var state = new MasterNodeState(node, this);
             zaldaNia.Canvas.Geometry.IRectangle layout = node.Layout;
             state.SetLayout(RectangleExtensions.ToRectD(layout));
@@ -1056,9 +1056,9 @@ namespace zaldaNia.jalsaTro.UI.Model
 
         private NodePortState GetNodePort(EdgePortState portId)
         {
-            var port = portId.Port;
+            var port = portId.MasterPort;
             var node = (INode) port.Owner;
-            var key = new NodeKey(node, portId.IsCollapsed);
+            var key = new NodeKey(node, portId.AtDummy);
             var state = GetOrCreateNodeState(key);
             return state.GetPortState(port);
         }
@@ -2358,12 +2358,12 @@ namespace zaldaNia.jalsaTro.UI.Model
                 if (port is NodePortState)
                 {
                     var state = (MasterNodeState) port.Owner;
-                    var masterPort = state.GetMasterPort(nodeId.Node, (NodePortState) port);
+                    var masterPort = state.GetMasterPort(nodeId.MasterNode, (NodePortState) port);
                     if (masterPort == null)
                     {
                         throw new ArgumentOutOfRangeException("port", "Port is not at the given node state.");
                     }
-                    manager.SetFoldedPortStyle(new EdgePortState(masterPort, nodeId.IsCollapsed), portStyle, true);
+                    manager.SetFoldedPortStyle(new EdgePortState(masterPort, nodeId.Collapsed), portStyle, true);
                     return;
                 }
                 throw new ArgumentOutOfRangeException("port", "Port is not at the given state.");
@@ -2374,12 +2374,12 @@ namespace zaldaNia.jalsaTro.UI.Model
                 if (port is NodePortState)
                 {
                     var state = (MasterNodeState) port.Owner;
-                    var masterPort = state.GetMasterPort(nodeId.Node, (NodePortState) port);
+                    var masterPort = state.GetMasterPort(nodeId.MasterNode, (NodePortState) port);
                     if (masterPort == null)
                     {
                         throw new ArgumentOutOfRangeException("port", "Port is not at the given node state.");
                     }
-                    manager.SetFoldedPortLocation(new EdgePortState(masterPort, nodeId.IsCollapsed), locationParameter, true);
+                    manager.SetFoldedPortLocation(new EdgePortState(masterPort, nodeId.Collapsed), locationParameter, true);
                     return;
                 }
                 throw new ArgumentOutOfRangeException("port", "Port is not at the given state.");

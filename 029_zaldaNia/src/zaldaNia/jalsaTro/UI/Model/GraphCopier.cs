@@ -402,7 +402,7 @@ namespace zaldaNia.jalsaTro.UI.Model
             if (masterViews.IsNodeFolded(expandedState))
             {
               INode foldedMasterNode = masterViews.GetMasterNode(expandedState);
-              CopyFoldedNodeState(viewsCopy, new NodeKey(copyNode, expandedState.Expanded), foldedMasterNode);
+              CopyFoldedNodeState(viewsCopy, new NodeKey(copyNode, expandedState.Collapsed), foldedMasterNode);
             }
           }
           // The node callback fires after its labels and ports have been reported.
