@@ -132,15 +132,6 @@ namespace zaldaNia.jalsaTro.Layout
 		Rounded = 1,
 	}
 
-	public enum SideDirection : sbyte
-	{
-		Any = 0,
-		North = 1,
-		South = 2,
-		East = 4,
-		West = 8,
-	}
-
 	[Flags]
 	public enum OrientationMode : sbyte
 	{

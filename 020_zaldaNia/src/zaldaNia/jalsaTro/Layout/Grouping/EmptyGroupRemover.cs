@@ -363,7 +363,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 		/// <summary>
 		/// Lays out the content of all group nodes, innermost groups first, and finally the top level graph.
 		/// </summary>
-		public override void DoLayout(LayoutGraph graph)
+		public override void PerformLayout(LayoutGraph graph)
 		{
 			innerGraph = graph;
 			if (!GroupHierarchy.HasGroupingData(graph))
@@ -414,10 +414,10 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 			}
 
 			nodePortCandidateMap = graph.CreateNodeMap();
-			IDataAccessor existingNodeCandidates = graph.GetDataProvider(NodePortCandidateList.NodeDpKey);
+			IDataAccessor existingNodeCandidates = graph.GetDataProvider(PortCandidateSet.NodeDpKey);
 			if (existingNodeCandidates == null)
 			{
-				graph.AddDataProvider(NodePortCandidateList.NodeDpKey, nodePortCandidateMap);
+				graph.AddDataProvider(PortCandidateSet.NodeDpKey, nodePortCandidateMap);
 			}
 
 			translatedEdges = graph.CreateEdgeMap();
@@ -493,7 +493,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 			RouteInterEdges(graph, interEdges);
 			if (existingNodeCandidates == null)
 			{
-				graph.RemoveDataProvider(NodePortCandidateList.NodeDpKey);
+				graph.RemoveDataProvider(PortCandidateSet.NodeDpKey);
 			}
 			if (groupNodeLayouter != null)
 			{
@@ -1161,9 +1161,9 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 		/// </summary>
 		/// <param name="node">the node</param>
 		/// <param name="degree">the number of connections the candidates are created for</param>
-		private NodePortCandidateList CreateNodePortCandidates(Node node, int degree)
+		private PortCandidateSet CreateNodePortCandidates(Node node, int degree)
 		{
-			NodePortCandidateList l = new NodePortCandidateList();
+			PortCandidateSet l = new PortCandidateSet();
 			if (degree == 0)
 			{
 				return l;
@@ -1299,7 +1299,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 					continue;
 				}
 
-				NodePortCandidateList nodeCandidates = CreateNodePortCandidates(group, degree);
+				PortCandidateSet nodeCandidates = CreateNodePortCandidates(group, degree);
 				for (ICursor cursor = candidates.Cursor(); cursor.Ok; cursor.Next())
 				{
 					nodeCandidates.Add((PortCandidate) cursor.Current);

@@ -1,0 +1,29 @@
+namespace zaldaNia.jalsaTro.Layout
+{
+	/// <summary>
+	/// The side of its node at which an edge end is to connect; a strong constraint also keeps the
+	/// port's current position. Written from its callers: the port candidates and the empty group remover.
+	/// </summary>
+	public class PortConstraint
+	{
+		private readonly SideDirection side;
+		private readonly bool strong;
+
+		protected PortConstraint(SideDirection side, bool strong)
+		{
+			this.side = side;
+			this.strong = strong;
+		}
+
+		public static PortConstraint Create(SideDirection side, bool strong)
+		{
+			return new PortConstraint(side, strong);
+		}
+
+		public virtual SideDirection Side { get { return side; } }
+
+		public virtual bool Strong { get { return strong; } }
+
+		public virtual bool AtAnySide { get { return side == SideDirection.Any; } }
+	}
+}
