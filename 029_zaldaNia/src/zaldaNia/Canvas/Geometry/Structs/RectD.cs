@@ -102,6 +102,16 @@ namespace zaldaNia.Canvas.Geometry.Structs
       get { return new PointD(MaxX, MaxY); }
     }
 
+    public PointD TopRight
+    {
+      get { return new PointD(MaxX, y); }
+    }
+
+    public PointD BottomLeft
+    {
+      get { return new PointD(x, MaxY); }
+    }
+
     public SizeD Size
     {
       get { return new SizeD(width, height); }

@@ -528,7 +528,7 @@ namespace zaldaNia.jalsaTro.UI.Input
       // give highest preference to the grid snapping
       GridSnapPoint<INode> gridSnapLine = new GridSnapPoint<INode>(provider, gridSnappedPoint);
       // The fixed weight of 1000 is the same one AddSnapLine gives to grid line results.
-      args.AddSnapResult(SnapResult.Create(snappedLocation, 1000, gridSnapLine, gridSnapLine, PositionSnapMode.SnappedXY));
+      args.AddSnapResult(SnapResult.Create(snappedLocation, 1000, gridSnapLine, gridSnapLine, SnapTypes.SnappedXY));
     }
 
     /// <summary>

@@ -367,57 +367,57 @@ namespace zaldaNia.jalsaTro.UI.Input
 			});
 			// Only arms when the pointer is over something CanBeginDrag accepts; with the default
 			// BeginHitTestable that means over some edge of the graph.
-			machine.CreateTransition(
+			machine.AddTransition(
 				startState, armedState,
 				new EventFilterPredicate(CanBeginDrag),
 				new TransitionHandler(ShowArmedCursor));
 			// Start to dragging on x shows the armed cursor and captures the location, so a touch
 			// drag gets the same setup as a mouse press.
-			machine.CreateTransition(
+			machine.AddTransition(
 				startState, draggingState, x,
 				EventRecognizerExtensions.And(
 					CreateInputFeedbackTransition(InputEventArgs.FeedbackType.ActionStarted, null),
 					new TransitionHandler(PrepareTouchDrag)));
 			// A mouse press records LastEventLocation here, and later drag events read that stored
 			// point through Location.
-			machine.CreateTransition(
+			machine.AddTransition(
 				armedState, draggingState, new EventFilterPredicate(IsPressed),
 				EventRecognizerExtensions.And(
 					CreateInputFeedbackTransition(InputEventArgs.FeedbackType.ActionStarted, null),
 					new TransitionHandler(UpdateLocation)));
-			machine.CreateTransition(
+			machine.AddTransition(
 				armedState, draggingState, x,
 				EventRecognizerExtensions.And(
 					CreateInputFeedbackTransition(InputEventArgs.FeedbackType.ActionStarted, null),
 					new TransitionHandler(PrepareTouchDrag)));
-			machine.CreateTransition(
+			machine.AddTransition(
 				armedState, canceledState, CancelEventRecognizer,
 				new TransitionHandler(CancelDrag));
 			// Moving while still over an edge keeps the mode armed without re-running
 			// ShowArmedCursor.
-			machine.CreateTransition(
+			machine.AddTransition(
 				armedState, armedState, new EventFilterPredicate(CanBeginDrag));
 			// Always-transition catches every other event once the pointer leaves a hit edge,
 			// clearing the cursor and finishing the mode.
-			machine.CreateTransition(
+			machine.AddTransition(
 				armedState, finishedState, RecognizerFactory.Always,
 				new TransitionHandler(HideArmedCursor));
 			// Each drag or touch move returns to the start state after one ProcessDrag, so every
 			// recognized move handles the edge once.
-			machine.CreateTransition(
+			machine.AddTransition(
 				draggingState, startState, new EventFilterPredicate(IsDragged),
 				new TransitionHandler(ProcessDrag));
-			machine.CreateTransition(
+			machine.AddTransition(
 				draggingState, startState, new EventFilterPredicate(IsTouchMoved),
 				new TransitionHandler(ProcessDrag));
-			machine.CreateTransition(
+			machine.AddTransition(
 				draggingState, canceledState, CancelEventRecognizer,
 				new TransitionHandler(CancelDrag));
 			// A mouse release goes back to armed because the pointer is still over the edge, while
 			// a touch release returns to start since there is no hover.
-			machine.CreateTransition(
+			machine.AddTransition(
 				draggingState, armedState, new EventFilterPredicate(IsReleased));
-			machine.CreateTransition(
+			machine.AddTransition(
 				draggingState, startState, new EventFilterPredicate(IsTouchReleased));
 		}
 
