@@ -1,6 +1,8 @@
-// Stand-in for the IDE's manager of a solution's document transactions (the IDE's, not rebuilt): the IDE saves a
-// document after a transaction modifies it, when its project file is to be saved; no transaction runs here, so
-// nothing calls the two steps, nothing fires the start of a transaction, and the IDE's save writes nothing.
+// Stand-in for the IDE's manager of a solution's document transactions (the IDE's, not rebuilt): when the outermost
+// transaction commits, each document it modified is saved by the documents' storage helpers, unless its project file
+// is not one to save. No transaction runs here: the host that commits one says which documents it modified, and
+// nothing fires the start of a transaction.
+using System.Collections.Generic;
 using JetBrains.Application.CommandProcessing;
 using JetBrains.Application.Environment.RunsProducts;
 using JetBrains.Application.Threading;
@@ -15,6 +17,9 @@ namespace JetBrains.DocumentManagers.Transactions
 {
   public class SolutionDocumentTransactionManager : JetBrains.DocumentModel.Transactions.IDocumentTransactionManager
   {
+    private readonly IDocumentStorageHelpers myDocumentOperations;
+    private readonly DocumentToProjectFileMappingStorage myDocumentToProjectFileMappingStorage;
+
     public SolutionDocumentTransactionManager(Lifetime lifetime, IDocumentStorageHelpers documentOperations, IShellLocks locks,
                                               IProjectModelTransactionManager projectModelTransactionManager, DocumentSettings documentSettings,
                                               DocumentChangeManager documentChangeManager, IEnsureWritableHandler ensureWritableHandler,
@@ -22,6 +27,8 @@ namespace JetBrains.DocumentManagers.Transactions
                                               ProductConfigurations productConfigurations, ICommandProcessor commandProcessor,
                                               DocumentCommandProcessor documentCommandProcessor)
     {
+      myDocumentOperations = documentOperations;
+      myDocumentToProjectFileMappingStorage = documentToProjectFileMappingStorage;
     }
 
     /// <summary>Fired when a transaction starts (an inner one too).</summary>
@@ -33,9 +40,21 @@ namespace JetBrains.DocumentManagers.Transactions
     /// <summary>Whether the transaction running is the outermost one.</summary>
     public bool IsOuterCurrentTransaction => true;
 
-    protected virtual void SaveDocumentAfterModification(IDocument document, bool forceSaveOpenDocuments)
+    /// <summary>The outermost transaction, which modified the documents given, commits: each is saved after its
+    /// modification, unless it is of a project file not to save.</summary>
+    public void CommitTransaction(IEnumerable<IDocument> modifiedDocuments)
     {
+      foreach (var document in modifiedDocuments)
+      {
+        var projectFile = myDocumentToProjectFileMappingStorage.TryGetProjectFile(document);
+        if (projectFile == null || ShouldSaveProjectFile(projectFile))
+          SaveDocumentAfterModification(document, false);
+      }
     }
+
+    /// <summary>The IDE's save; no editor holds a document open here, so the flag is carried only.</summary>
+    protected virtual void SaveDocumentAfterModification(IDocument document, bool forceSaveOpenDocuments) =>
+      myDocumentOperations.SaveDocument(document);
 
     protected virtual bool ShouldSaveProjectFile(IProjectFile projectFile) => !projectFile.IsMissing;
   }
