@@ -302,6 +302,14 @@ namespace zaldaNia.jalsaTro.Algorithms
 			Unhide(v);
 		}
 
+		/// <summary>Joins e to new end nodes, last among the edges and among its end nodes' edges.</summary>
+		public virtual void ChangeEdge(Edge e, Node newSource, Node newTarget)
+		{
+			RemoveEdge(e);
+			e.AssignGraph(this);
+			AddEdge(e, newSource, null, newTarget, null, (int)RelativePlacement.After, (int)RelativePlacement.After);
+		}
+
 		public virtual void ReinsertEdge(Edge e)
 		{
 			Unhide(e);

@@ -13,5 +13,11 @@ namespace zaldaNia.jalsaTro.Util
 			long bits = ArrayFactory.DoubleToLongBits(value);
 			return (int)(bits ^ (bits >> 32));
 		}
+
+		/// <summary>The value as insets, or null where it holds none.</summary>
+		public static Geom.Insets AsInsets(object value)
+		{
+			return value as Geom.Insets;
+		}
 	}
 }

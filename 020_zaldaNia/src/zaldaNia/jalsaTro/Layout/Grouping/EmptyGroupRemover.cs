@@ -72,7 +72,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 		/// <summary> 
 		/// Null layouter does not change the graph.
 		/// </summary>
-		public static readonly ILayouter NullLayouterField0 = new NullLayouter();
+		public static readonly ILayoutStage NullLayouterField0 = new NullLayouter();
 
 		/// <summary> 
 		/// Initializes a new instance of the <see cref="EmptyGroupRemover"/> class.
@@ -85,7 +85,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 		/// Creates a new instance.
 		/// </summary>
 		/// <param name="core"> the layouter that is used when no layout algorithm is specified for a subgraph</param>
-		public EmptyGroupRemover(ILayouter core) : this(core, new MinimumNodeSizeBoundsCalculator())
+		public EmptyGroupRemover(ILayoutStage core) : this(core, new MinimumNodeSizeBoundsCalculator())
 		{
 		}
 
@@ -94,7 +94,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
         /// </summary>
         /// <param name="core"> the layouter to apply to the graphs</param>
         /// <param name="gbc"> object to calculate the bounds of the group nodes</param>		
-		public EmptyGroupRemover(ILayouter core, IGroupBoundsCalculator gbc)
+		public EmptyGroupRemover(ILayoutStage core, IGroupBoundsCalculator gbc)
 		{
 			CoreLayouter = core;
 			boundsCalculator = gbc;
@@ -254,7 +254,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 			}
 		}
 
-	    private ILayouter GetLayouter(Node node)
+	    private ILayoutStage GetLayouter(Node node)
 		{
 			if (groupNodeLayouter == null)
 			{
@@ -263,7 +263,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 			
 			if (node != null)
 			{
-			    return (ILayouter) groupNodeLayouter.Get(node);
+			    return (ILayoutStage) groupNodeLayouter.Get(node);
             }
 			
 			return CoreLayouter;
@@ -290,11 +290,11 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
                 {
                     if (sourcePortCandidateList == null || sourcePortCandidateList.Empty)
                     {
-                        sourcePortCandidateList = new ArrayCollection(1);
+                        sourcePortCandidateList = new ObjectList(1);
                     }
                     if (targetPortCandidateList == null || targetPortCandidateList.Empty)
                     {
-                        targetPortCandidateList = new ArrayCollection(1);
+                        targetPortCandidateList = new ObjectList(1);
                     }
                     EdgeAnchorUtil.MatchSelfLoopCandidates(innerGraph, e, sourcePortCandidateList, targetPortCandidateList);
                 }
@@ -368,10 +368,10 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 			innerGraph = graph;
 			if (!GroupHierarchy.HasGroupingData(graph))
 			{
-				ILayouter core = CoreLayouter;
+				ILayoutStage core = CoreLayouter;
 				if (core != null)
 				{
-					core.DoLayout(graph);
+					core.PerformLayout(graph);
 				}
 				return;
 			}
@@ -430,7 +430,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 					continue;
 				}
 
-				ILayouter layouter = GetLayouter(group);
+				ILayoutStage layouter = GetLayouter(group);
 				collector.AddGroupChildren(group);
 				if (layouter != null)
 				{
@@ -440,31 +440,31 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 						RestoreSketchCenters(group, hierarchy);
 					}
 					AddParentNodes(hierarchy);
-					layouter.DoLayout(graph);
+					layouter.PerformLayout(graph);
 					CleanUp();
 				}
 
 				if (boundsCalculator != null)
 				{
 					RectangleBase bounds = boundsCalculator.CalculateBounds(graph, group, hierarchy.GetChildren(group));
-					graph.ReInsertNode(group);
+					graph.ReinsertNode(group);
 					graph.SetSize(group, bounds.Width, bounds.Height);
-					graph.SetLocation(group, bounds.X, bounds.Y);
+					graph.SetTopLeft(group, bounds.X, bounds.Y);
 				}
 				else
 				{
-					graph.ReInsertNode(group);
+					graph.ReinsertNode(group);
 				}
 
 				if (layouter != null)
 				{
-					NodeLayout groupLayout = graph.GetNodeLayout(group);
+					INodeLayout groupLayout = graph.GetNodeLayout(group);
 					groupNodeLocationShifted.Set(group, new AbstractPoint.Double(groupLayout.X, groupLayout.Y));
 					RestoreGroupEdges(hierarchy);
 				}
 			}
 
-			ILayouter rootLayouter = GetLayouter(null);
+			ILayoutStage rootLayouter = GetLayouter(null);
 			collector.AddGroupChildren(hierarchy.Root);
 			if (rootLayouter != null)
 			{
@@ -474,7 +474,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 					RestoreSketchCenters(hierarchy.Root, hierarchy);
 				}
 				AddParentNodes(hierarchy);
-				rootLayouter.DoLayout(graph);
+				rootLayouter.PerformLayout(graph);
 				CleanUp();
 				RestoreGroupEdges(hierarchy);
 			}
@@ -539,16 +539,16 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 			for (IEdgeCursor ec = interEdges.Edges(); ec.Ok; ec.Next())
 			{
 				Edge e = ec.Edge;
-				NodeLayout sourceLayout = graph.GetNodeLayout(e.Source);
-				NodeLayout targetLayout = graph.GetNodeLayout(e.Target);
-				if (!Contains(sourceLayout, graph.GetSourcePointAbs(e)) || !Contains(targetLayout, graph.GetTargetPointAbs(e)))
+				INodeLayout sourceLayout = graph.GetNodeLayout(e.Source);
+				INodeLayout targetLayout = graph.GetNodeLayout(e.Target);
+				if (!Contains(sourceLayout, graph.GetAbsoluteSourcePoint(e)) || !Contains(targetLayout, graph.GetAbsoluteTargetPoint(e)))
 				{
-					LayoutTool.ResetPath(graph, e);
+					LayoutHelper.ResetPath(graph, e);
 				}
 			}
 		}
 
-		private static bool Contains(NodeLayout layout, Point2D point)
+		private static bool Contains(INodeLayout layout, Point2D point)
 		{
 			return layout.X - EPSILON < point.XValue
 				&& layout.X + layout.Width + EPSILON > point.XValue
@@ -565,7 +565,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 			for (LinkedNode cell = hierarchy.GetChildren(group).FirstCell; cell != null; cell = cell.Previous())
 			{
 				Node node = (Node) cell.Info;
-				NodeLayout layout = innerGraph.GetNodeLayout(node);
+				INodeLayout layout = innerGraph.GetNodeLayout(node);
 				layout.SetLocation(layout.X + dx, layout.Y + dy);
 
 				for (IEdgeCursor ec = node.CreateEdgeCursor(); ec.Ok; ec.Next())
@@ -705,8 +705,8 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 
 		private void AddParentNodes(GroupHierarchy hierarchy)
 		{
-			INodeMap ip = MapFactory.CreateHashedNodeMap();
-			INodeMap parentMap = MapFactory.CreateHashedNodeMap();
+			DoubleDataProvider ip = MapFactory.CreateHashedDataMap();
+			DoubleDataProvider parentMap = MapFactory.CreateHashedDataMap();
 			bool dummyDataAdded = false;
 			
 			for (INodeCursor nc = innerGraph.CreateNodeCursor(); nc.Ok; nc.Next())
@@ -745,12 +745,12 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 				Edge port = iterator.Edge;
 				if (sourcePortConstraints != null && PortConstraintLooseStrong(port, sourcePortConstraints))
 				{
-					sourceLoosePortMap.Put(port, innerGraph.GetSourcePointRel(port));
+					sourceLoosePortMap.Put(port, innerGraph.GetSourcePoint(port));
 				}
 				
 				if (targetPortConstraints != null && PortConstraintLooseStrong(port, targetPortConstraints))
 				{
-					targetLoosePortMap.Put(port, innerGraph.GetTargetPointRel(port));
+					targetLoosePortMap.Put(port, innerGraph.GetTargetPoint(port));
 				}
 			}
 		}
@@ -764,24 +764,24 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 			{
 				Edge e = ec.Edge;
 				Point2D p = (Point2D) sourceLoosePortMap.Get(e);
-				if (p != null && innerGraph.GetSourcePointRel(e).CompareTo(p) != 0)
+				if (p != null && innerGraph.GetSourcePoint(e).CompareTo(p) != 0)
 				{
-					innerGraph.SetSourcePointRel(e, p);
+					innerGraph.SetSourcePoint(e, p);
 				}
 				p = (Point2D) targetLoosePortMap.Get(e);
-				if (p != null && innerGraph.GetTargetPointRel(e).CompareTo(p) != 0)
+				if (p != null && innerGraph.GetTargetPoint(e).CompareTo(p) != 0)
 				{
-					innerGraph.SetTargetPointRel(e, p);
+					innerGraph.SetTargetPoint(e, p);
 				}
 			}
 		}
 
 		private void  InitMapping()
 		{
-			edgeSourcePortMap = new DefaultDataMap();
-			edgeTargetPortMap = new DefaultDataMap();
-			sourceLoosePortMap = new DefaultDataMap();
-			targetLoosePortMap = new DefaultDataMap();
+			edgeSourcePortMap = new zaldaNia.jalsaTro.Util.HashMapping();
+			edgeTargetPortMap = new zaldaNia.jalsaTro.Util.HashMapping();
+			sourceLoosePortMap = new zaldaNia.jalsaTro.Util.HashMapping();
+			targetLoosePortMap = new zaldaNia.jalsaTro.Util.HashMapping();
 			sourcePortConstraints = innerGraph.GetDataProvider(PortConstraintKeys.SourcePortConstraintDpKey);
 			targetPortConstraints = innerGraph.GetDataProvider(PortConstraintKeys.TargetPortConstraintDpKey);
 			sourcePortCandidateListMap = innerGraph.GetDataProvider(PortCandidate.SourcePcListDpKey);
@@ -808,19 +808,19 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 
 			Node node = source ? edge.Source : edge.Target;
 			NodePortCandidates crossings = (NodePortCandidates) affectedNodeMap.Get(node);
-			if (candidate.HasDirection(SegmentDirection.North))
+			if (candidate.HasDirection(PortDirections.North))
 			{
 				result.AddAll((YCollection) GetNorthPortCandidates(edge, source, offset, candidate.Cost, crossings.north));
 			}
-			if (candidate.HasDirection(SegmentDirection.South))
+			if (candidate.HasDirection(PortDirections.South))
 			{
 				result.AddAll((YCollection) GetSouthPortCandidates(edge, source, offset, candidate.Cost, crossings.south));
 			}
-			if (candidate.HasDirection(SegmentDirection.West))
+			if (candidate.HasDirection(PortDirections.West))
 			{
 				result.AddAll((YCollection) GetWestPortCandidates(edge, source, offset, candidate.Cost, crossings.west));
 			}
-			if (candidate.HasDirection(SegmentDirection.East))
+			if (candidate.HasDirection(PortDirections.East))
 			{
 				result.AddAll((YCollection) GetEastPortCandidates(edge, source, offset, candidate.Cost, crossings.east));
 			}
@@ -964,7 +964,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 		{
             Node n = isSourceSide ? port.Source : port.Target;
             NodePortCandidates crossings = (NodePortCandidates) affectedNodeMap.Get(n);
-            RectangleD nodeShape = innerGraph.GetRectangle(n);
+            RectangleD nodeShape = innerGraph.GetBounds(n);
             if (!isSourceSide)
             {
                 bends = bends.Reversed();
@@ -1009,7 +1009,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 					portCost++;
 				if (IsAlmostEqual(correctX, current))
 					portCost += 10;
-				l.Add(PortCandidate.Create(correctX + offset.XValue, -height + offset.YValue, SegmentDirection.North, portCost));
+				l.Add(PortCandidate.Create(correctX + offset.XValue, -height + offset.YValue, PortDirections.North, portCost));
 			}
 
 			if (edgeCandidates != null)
@@ -1049,7 +1049,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 					portCost++;
 				if (IsAlmostEqual(correctX, current))
 					portCost += 10;
-				l.Add(PortCandidate.Create(correctX + offset.XValue, height + offset.YValue, SegmentDirection.South, portCost));
+				l.Add(PortCandidate.Create(correctX + offset.XValue, height + offset.YValue, PortDirections.South, portCost));
 			}
 
 			if (edgeCandidates != null)
@@ -1089,7 +1089,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 					portCost++;
 				if (IsAlmostEqual(correctY, current))
 					portCost += 10;
-				l.Add(PortCandidate.Create(-width + offset.XValue, correctY + offset.YValue, SegmentDirection.West, portCost));
+				l.Add(PortCandidate.Create(-width + offset.XValue, correctY + offset.YValue, PortDirections.West, portCost));
 			}
 
 			if (edgeCandidates != null)
@@ -1129,7 +1129,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 					portCost++;
 				if (IsAlmostEqual(correctY, current))
 					portCost += 10;
-				l.Add(PortCandidate.Create(width + offset.XValue, correctY + offset.YValue, SegmentDirection.East, portCost));
+				l.Add(PortCandidate.Create(width + offset.XValue, correctY + offset.YValue, PortDirections.East, portCost));
 			}
 
 			if (edgeCandidates != null)
@@ -1182,16 +1182,16 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 			for (int i = 0; i < newDegree; i++)
 			{
 				double absoluteX = -offsetX + step * (i + 1);
-				l.Add(PortCandidate.Create(absoluteX, -offsetY, SegmentDirection.North));
-				l.Add(PortCandidate.Create(absoluteX, offsetY, SegmentDirection.South));
+				l.Add(PortCandidate.Create(absoluteX, -offsetY, PortDirections.North));
+				l.Add(PortCandidate.Create(absoluteX, offsetY, PortDirections.South));
 			}
 
 			step = size.Height / (newDegree + 1);
 			for (int i = 0; i < newDegree; i++)
 			{
 				double absoluteY = -offsetY + step * (i + 1);
-				l.Add(PortCandidate.Create(-offsetX, absoluteY, SegmentDirection.West));
-				l.Add(PortCandidate.Create(offsetX, absoluteY, SegmentDirection.East));
+				l.Add(PortCandidate.Create(-offsetX, absoluteY, PortDirections.West));
+				l.Add(PortCandidate.Create(offsetX, absoluteY, PortDirections.East));
 			}
 			return l;
 		}
@@ -1234,7 +1234,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 					}
 
 					edgeTargetPortMap.Put(edge, edge.Target);
-					Point2D targetPoint = innerGraph.GetTargetPointAbs(edge);
+					Point2D targetPoint = innerGraph.GetAbsoluteTargetPoint(edge);
 					Point2D diff = CalculatePortPositionDiff(hierarchy, edge.Target, group);
 					DoublyLinkedList targetCandidates = GetContainingPortCandidates(edge.Target, edge, Point2D.Add(diff, relative));
 					if (targetCandidates == null)
@@ -1247,10 +1247,10 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 						candidates.AddAll((YCollection) targetCandidates);
 					}
 					ReconnectEdge(edge, edge.Source, group);
-					innerGraph.SetTargetPointAbs(edge, new Point2D(targetPoint.XValue + diff.XValue, targetPoint.YValue + diff.YValue));
+					innerGraph.SetAbsoluteTargetPoint(edge, new Point2D(targetPoint.XValue + diff.XValue, targetPoint.YValue + diff.YValue));
 					if (!sourceHidden && edge.Graph == null)
 					{
-						innerGraph.ReInsertEdge(edge);
+						innerGraph.ReinsertEdge(edge);
 					}
 				}
 
@@ -1274,7 +1274,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 					}
 
 					edgeSourcePortMap.Put(edge, edge.Source);
-					Point2D sourcePoint = innerGraph.GetSourcePointAbs(edge);
+					Point2D sourcePoint = innerGraph.GetAbsoluteSourcePoint(edge);
 					Point2D diff = CalculatePortPositionDiff(hierarchy, edge.Source, group);
 					DoublyLinkedList sourceCandidates = GetContainingPortCandidates(edge.Source, edge, Point2D.Add(diff, relative));
 					if (sourceCandidates == null)
@@ -1287,10 +1287,10 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 						candidates.AddAll((YCollection) sourceCandidates);
 					}
 					ReconnectEdge(edge, group, edge.Target);
-					innerGraph.SetSourcePointAbs(edge, new Point2D(sourcePoint.XValue + diff.XValue, sourcePoint.YValue + diff.YValue));
+					innerGraph.SetAbsoluteSourcePoint(edge, new Point2D(sourcePoint.XValue + diff.XValue, sourcePoint.YValue + diff.YValue));
 					if (!targetHidden && edge.Graph == null)
 					{
-						innerGraph.ReInsertEdge(edge);
+						innerGraph.ReinsertEdge(edge);
 					}
 				}
 
@@ -1317,7 +1317,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 			Node source = edge.Source;
 			if (source.Graph == null)
 			{
-				innerGraph.ReInsertNode(source);
+				innerGraph.ReinsertNode(source);
 				sourceReinserted = true;
 			}
 
@@ -1325,14 +1325,14 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 			Node target = edge.Target;
 			if (target.Graph == null)
 			{
-				innerGraph.ReInsertNode(target);
+				innerGraph.ReinsertNode(target);
 				targetReinserted = true;
 			}
 
 			bool edgeReinserted = false;
 			if (edge.Graph == null)
 			{
-				innerGraph.ReInsertEdge(edge);
+				innerGraph.ReinsertEdge(edge);
 				edgeReinserted = true;
 			}
 
@@ -1385,11 +1385,11 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 					TranslateBendLocations(edge, true, RelativePath(innerGraph.GetPath(edge), null));
 					continue;
 				}
-				Point2D sourcePoint = innerGraph.GetSourcePointAbs(edge);
+				Point2D sourcePoint = innerGraph.GetAbsoluteSourcePoint(edge);
 				Point2D diff = CalculatePortPositionDiff(hierarchy, source, hierarchy.GetParent(edge.Source));
 				PointPath path = RelativePath(innerGraph.GetPath(edge), diff);
 				ReconnectEdge(edge, source, edge.Target);
-				innerGraph.SetSourcePointAbs(edge, new Point2D(sourcePoint.XValue - diff.XValue, sourcePoint.YValue - diff.YValue));
+				innerGraph.SetAbsoluteSourcePoint(edge, new Point2D(sourcePoint.XValue - diff.XValue, sourcePoint.YValue - diff.YValue));
 				TranslateBendLocations(edge, true, path);
 				if (edge.Graph != null)
 				{
@@ -1406,11 +1406,11 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 					TranslateBendLocations(edge, false, RelativePath(innerGraph.GetPath(edge), null));
 					continue;
 				}
-				Point2D targetPoint = innerGraph.GetTargetPointAbs(edge);
+				Point2D targetPoint = innerGraph.GetAbsoluteTargetPoint(edge);
 				Point2D diff = CalculatePortPositionDiff(hierarchy, target, hierarchy.GetParent(edge.Target));
 				PointPath path = RelativePath(innerGraph.GetPath(edge), diff);
 				ReconnectEdge(edge, edge.Source, target);
-				innerGraph.SetTargetPointAbs(edge, new Point2D(targetPoint.XValue - diff.XValue, targetPoint.YValue - diff.YValue));
+				innerGraph.SetAbsoluteTargetPoint(edge, new Point2D(targetPoint.XValue - diff.XValue, targetPoint.YValue - diff.YValue));
 				TranslateBendLocations(edge, false, path);
 				if (edge.Graph != null)
 				{
@@ -1436,7 +1436,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 		private Point2D GetPortEntry(Node node)
 		{
 			Point2D portEntry = null;
-			NodeLayout coordinates = innerGraph.GetNodeLayout(node);
+			INodeLayout coordinates = innerGraph.GetNodeLayout(node);
 			
 			if (groupNodeLocationShifted != null)
 			{
@@ -1476,14 +1476,14 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 			return diff;
 		}
 
-		private class NullLayouter : ILayouter
+		private class NullLayouter : ILayoutStage
 		{
 			public virtual bool CanLayout(LayoutGraph graph)
 			{
 				return true;
 			}
 
-			public virtual void DoLayout(LayoutGraph graph)
+			public virtual void PerformLayout(LayoutGraph graph)
 			{
 			}
 		}

@@ -120,7 +120,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
             if (isGroupDp != null)
             {
                 bool hideAllGroups = HidingEmptyGroupNodes;
-                SnapshotList parentIds = new SnapshotList();
+                NodeSet parentIds = new NodeSet();
 
                 if (!hideAllGroups)
                 {
@@ -221,7 +221,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
                 RemoveGroupingKeys(graph);
                 // Not guarded by try/finally: an exception here leaves groups hidden and grouping
                 // providers removed.
-                flag = CoreLayouter.ApplyLayout(graph);
+                flag = CoreLayouter.CanLayout(graph);
                 RestoreGroupingKeys(graph);
                 RestoreHiddenGroups();
             }

@@ -103,7 +103,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
         public virtual RectangleBase CalculateBounds(LayoutGraph graph, Node groupNode, NodeList children)
         {
             // The bounds cover every node and edge in the graph, not just the given children.
-            RectangleBase originalBounds = GroupNodeHelper.CalcBounds(graph, graph.CreateNodeCursor(), graph.CreateEdgeCursor(), ConsiderNodeLabelsEnabled);
+            RectangleBase originalBounds = LayoutHelper.GetBoundingBox(graph, graph.CreateNodeCursor(), graph.CreateEdgeCursor(), ConsiderNodeLabelsEnabled);
             return ApplyInsets(graph, groupNode, children, originalBounds);
         }
 

@@ -9,6 +9,6 @@ namespace zaldaNia.jalsaTro.Layout.Grouping {
 		/// <summary>
 		/// Computes the bounds of a group node from its children.
 		/// </summary>
-		zaldaNia.jalsaTro.Algorithms.Geometry.RectangleD CalculateBounds(LayoutGraph graph, Node groupNode, NodeList children);
+		RectangleBase CalculateBounds(LayoutGraph graph, Node groupNode, NodeList children);
 	}
 }
