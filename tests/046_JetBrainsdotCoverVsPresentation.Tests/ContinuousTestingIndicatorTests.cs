@@ -75,9 +75,7 @@ namespace JetBrains.dotCover.Vs.Presentation.Tests
     {
       using var ide = new VsCoverageIde("class A { }");
       var run = new SessionRun(ide);
-      var counters = ide.SolutionContainer.GetType().GetMethods().First(m => m.Name == "GetComponents" && m.IsGenericMethod)
-        .MakeGenericMethod(Internal("ViewModels.IFailedAndDirtyTestsMaintainer")).Invoke(ide.SolutionContainer, new object[0]);
-      var maintainer = ((System.Collections.IEnumerable) counters).Cast<object>().Single();
+      var maintainer = Component(ide, "ViewModels.IFailedAndDirtyTestsMaintainer");
       string Counters() => CountersText(maintainer.GetType().GetProperty("TestCounters").GetValue(maintainer));
 
       run.Start();
@@ -101,8 +99,7 @@ namespace JetBrains.dotCover.Vs.Presentation.Tests
         .Register(Mock.Of<IUnitTestNavigator>()).Register(JetBrains.Application.UI.Components.Theming.LightTheming.Instance)
         .Register(Mock.Of<JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.ISolutionBuilderEventNavigationService>());
       // The solution's components are made on the main thread, under the guard.
-      ide.Get<IShellLocks>().ReentrancyGuard.Execute("Solution", () => ide.SolutionContainer.GetType().GetMethods()
-        .First(m => m.Name == "GetComponents" && m.IsGenericMethod).MakeGenericMethod(Internal("ContinuousTestingIndicator")).Invoke(ide.SolutionContainer, new object[0]));
+      ide.Get<IShellLocks>().ReentrancyGuard.Execute("Solution", () => Component(ide, "ContinuousTestingIndicator"));
       var indicator = statusBar.Indicators.First();
       var presenter = (UnitTesting.ContinuousTesting.Indicator.IContinuousTestingIndicatorPresenter) ide.SolutionContainer
         .GetComponents<UnitTesting.ContinuousTesting.Indicator.IContinuousTestingIndicatorPresenter>().Single();
@@ -120,6 +117,10 @@ namespace JetBrains.dotCover.Vs.Presentation.Tests
 
     private static Type Internal(string name) => typeof(UnitTesting.ContinuousTesting.Indicator.IContinuousTestingIndicatorPresenter).Assembly
       .GetType("JetBrains.dotCover.Vs.Presentation.UnitTesting.ContinuousTesting.Indicator." + name);
+
+    /// <summary>The solution's one component of the part's internal type.</summary>
+    private static object Component(VsCoverageIde ide, string type) => ((System.Collections.IEnumerable) ide.SolutionContainer.GetType().GetMethods()
+      .First(m => m.Name == "GetComponents" && m.IsGenericMethod).MakeGenericMethod(Internal(type)).Invoke(ide.SolutionContainer, new object[0])).Cast<object>().Single();
 
     private static string CountersText(object property)
     {
@@ -165,16 +166,18 @@ namespace JetBrains.dotCover.Vs.Presentation.Tests
       public IUnitTestElement Outdated { get; }
       public Signal<UnitTestResultEventArgs> ResultUpdated { get; } = new Signal<UnitTestResultEventArgs>();
 
-      /// <summary>Lets the framework find the tests, and opens the session once the indicator is shown.</summary>
+      /// <summary>Lets the framework find the tests, and opens the session once the indicator is shown and the keeper's
+      /// routine waits for the sessions' changes.</summary>
       public void Start()
       {
-        var visible = myIde.SolutionContainer.GetType().GetMethods().First(m => m.Name == "GetComponents" && m.IsGenericMethod)
-          .MakeGenericMethod(Internal("ViewModels.IContinuousTestingIndicatorVisibilityDetector")).Invoke(myIde.SolutionContainer, new object[0]);
-        var detector = ((System.Collections.IEnumerable) visible).Cast<object>().Single();
+        var detector = Component(myIde, "ViewModels.IContinuousTestingIndicatorVisibilityDetector");
         var indicatorVisible = (IProperty<bool>) detector.GetType().GetProperty("IndicatorVisible").GetValue(detector);
         VsCoverageIde.RunUntil(() => myTests.Followed);
         myTests.Add(myFixture);
         VsCoverageIde.RunUntil(() => indicatorVisible.Value);
+        var keeper = Component(myIde, "ViewModels.IFailedAndDirtyTestsMaintainer");
+        var routine = keeper.GetType().GetField("myRoutineThread", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        VsCoverageIde.RunUntil(() => (((System.Threading.Thread) routine.GetValue(keeper))?.ThreadState & System.Threading.ThreadState.WaitSleepJoin) != 0);
         mySessionCreated.Fire(Session);
       }
     }
