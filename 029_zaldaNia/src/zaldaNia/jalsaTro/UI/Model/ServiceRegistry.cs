@@ -232,6 +232,150 @@ namespace zaldaNia.jalsaTro.UI.Model
       }
     }
 
+    /// <summary>The gesture that resizes a node: its new bounds set through the graph of the input mode's context.</summary>
+    public System.Func<INode, Canvas.Input.IResizeGesture> ad()
+    {
+      return node => new NodeResizeGesture(node);
+    }
+
+    /// <summary>The handle that moves a node: its layout moved through the rectangle setter the node's lookup gives.</summary>
+    public System.Func<Canvas.Geometry.IRectangle, Canvas.Geometry.IRectangleSetter, INode, Canvas.Input.IPositionHandle> an()
+    {
+      return (layout, setter, node) => new RectangleMoveHandle(layout, setter);
+    }
+
+    /// <summary>The handles at the given positions that resize a node through its resize gesture.</summary>
+    public System.Func<Canvas.Input.IResizeGesture, Canvas.Input.HandlePositions, INode, Canvas.Input.ResizeHandleProvider> l()
+    {
+      return (gesture, positions, node) => new GestureHandleProvider(gesture, positions);
+    }
+
+    private sealed class NodeResizeGesture : Canvas.Input.IResizeGesture
+    {
+      private readonly INode node;
+
+      internal NodeResizeGesture(INode node)
+      {
+        this.node = node;
+      }
+
+      public Canvas.Geometry.IRectangle Bounds
+      {
+        get { return node.Layout; }
+      }
+
+      public void InitializeResize(Canvas.Input.IInputModeContext inputModeContext)
+      {
+      }
+
+      public bool HandleResize(Canvas.Input.IInputModeContext inputModeContext, Canvas.Geometry.Structs.RectD originalBounds, Canvas.Geometry.Structs.RectD newBounds)
+      {
+        return SetBounds(inputModeContext, newBounds);
+      }
+
+      public void CancelResize(Canvas.Input.IInputModeContext inputModeContext, Canvas.Geometry.Structs.RectD originalBounds)
+      {
+        SetBounds(inputModeContext, originalBounds);
+      }
+
+      public void ResizeFinished(Canvas.Input.IInputModeContext inputModeContext, Canvas.Geometry.Structs.RectD originalBounds, Canvas.Geometry.Structs.RectD newBounds)
+      {
+        SetBounds(inputModeContext, newBounds);
+      }
+
+      private bool SetBounds(Canvas.Input.IInputModeContext inputModeContext, Canvas.Geometry.Structs.RectD bounds)
+      {
+        IGraph graph = inputModeContext.GetGraph();
+        if (graph == null || !graph.Contains(node))
+          return false;
+        graph.SetBounds(node, bounds);
+        return true;
+      }
+    }
+
+    private sealed class RectangleMoveHandle : Canvas.Input.IPositionHandle
+    {
+      private readonly Canvas.Geometry.IRectangle layout;
+      private readonly Canvas.Geometry.IRectangleSetter setter;
+
+      internal RectangleMoveHandle(Canvas.Geometry.IRectangle layout, Canvas.Geometry.IRectangleSetter setter)
+      {
+        this.layout = layout;
+        this.setter = setter;
+      }
+
+      /// <summary>The upper left corner of the layout.</summary>
+      public Canvas.Geometry.IPoint Location
+      {
+        get { return new Canvas.Geometry.Structs.PointD(layout.X, layout.Y); }
+      }
+
+      public void InitializeDrag(Canvas.Input.IInputModeContext inputModeContext)
+      {
+      }
+
+      public bool HandleMove(Canvas.Input.IInputModeContext inputModeContext, Canvas.Geometry.Structs.PointD originalLocation, Canvas.Geometry.Structs.PointD newLocation)
+      {
+        SetPosition(newLocation);
+        return true;
+      }
+
+      public void CancelDrag(Canvas.Input.IInputModeContext inputModeContext, Canvas.Geometry.Structs.PointD originalLocation)
+      {
+        SetPosition(originalLocation);
+      }
+
+      public void DragFinished(Canvas.Input.IInputModeContext inputModeContext, Canvas.Geometry.Structs.PointD originalLocation, Canvas.Geometry.Structs.PointD newLocation)
+      {
+        SetPosition(newLocation);
+      }
+
+      public void SetPosition(Canvas.Geometry.Structs.PointD location)
+      {
+        setter.SetBounds(location.X, location.Y, layout.Width, layout.Height);
+      }
+    }
+
+    // Resize handles whose new bounds go to the gesture, in the context they are asked for in.
+    private sealed class GestureHandleProvider : Canvas.Input.ResizeHandleProvider
+    {
+      private readonly Canvas.Input.IResizeGesture gesture;
+
+      internal GestureHandleProvider(Canvas.Input.IResizeGesture gesture, Canvas.Input.HandlePositions positions)
+      {
+        this.gesture = gesture;
+        HandlePositions = positions;
+      }
+
+      public override Canvas.Input.IHandle GetHandle(Canvas.Input.IInputModeContext inputModeContext, Canvas.Input.HandlePositions position)
+      {
+        var handle = Canvas.Input.ResizeHandle.Create(position, gesture.Bounds, new GestureSetter(gesture, inputModeContext));
+        handle.MinimumSize = MinimumSize;
+        handle.MaximumSize = MaximumSize;
+        handle.MinimumEnclosedArea = MinimumEnclosedArea;
+        return handle;
+      }
+
+      private sealed class GestureSetter : Canvas.Geometry.IRectangleSetter
+      {
+        private readonly Canvas.Input.IResizeGesture gesture;
+        private readonly Canvas.Input.IInputModeContext context;
+
+        internal GestureSetter(Canvas.Input.IResizeGesture gesture, Canvas.Input.IInputModeContext context)
+        {
+          this.gesture = gesture;
+          this.context = context;
+        }
+
+        public void SetBounds(double x, double y, double w, double h)
+        {
+          var bounds = gesture.Bounds;
+          gesture.HandleResize(context, new Canvas.Geometry.Structs.RectD(bounds.X, bounds.Y, bounds.Width, bounds.Height),
+            new Canvas.Geometry.Structs.RectD(x, y, w, h));
+        }
+      }
+    }
+
     /// <summary>The folded states of a master edge: for each view of a folding manager, the edge
     /// that stands for it there, with its state.</summary>
     public sealed class FoldedEdgeStates
