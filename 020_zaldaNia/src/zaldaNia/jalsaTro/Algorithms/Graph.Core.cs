@@ -302,6 +302,27 @@ namespace zaldaNia.jalsaTro.Algorithms
 			Unhide(v);
 		}
 
+		/// <summary>Removes all nodes and edges.</summary>
+		public virtual void Clear()
+		{
+			while (firstNode != null)
+			{
+				RemoveNode((Node) firstNode);
+			}
+		}
+
+		/// <summary>The nodes, in the order of the graph.</summary>
+		public virtual Node[] GetNodeArray()
+		{
+			Node[] nodes = new Node[NodeCount];
+			int i = 0;
+			for (INodeCursor nc = CreateNodeCursor(); nc.Ok; nc.Next())
+			{
+				nodes[i++] = nc.Node;
+			}
+			return nodes;
+		}
+
 		/// <summary>Joins e to new end nodes, last among the edges and among its end nodes' edges.</summary>
 		public virtual void ChangeEdge(Edge e, Node newSource, Node newTarget)
 		{

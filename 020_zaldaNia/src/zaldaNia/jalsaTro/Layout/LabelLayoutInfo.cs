@@ -29,7 +29,7 @@ namespace zaldaNia.jalsaTro.Layout
         /// <param name="width">width of the label bounds</param>
         /// <param name="height">height of the label bounds</param>
         public LabelLayoutInfo(double width, double height)
-            : this(width, height, LabelPlacement.PlaceAnywhere)
+            : this(width, height, LabelPlacement.Anywhere)
         {
         }
 
@@ -50,7 +50,7 @@ namespace zaldaNia.jalsaTro.Layout
         /// </summary>
         /// <param name="bounds">the <see cref="OrientedRectangle"/> representing this label's bounds.</param>
         public LabelLayoutInfo(OrientedRectangle bounds)
-            : this(bounds, LabelPlacement.PlaceAnywhere)
+            : this(bounds, LabelPlacement.Anywhere)
         {
         }
 
@@ -125,7 +125,7 @@ namespace zaldaNia.jalsaTro.Layout
             // Moves by the difference between the target point and the current bounding box
             // corner, so the anchor shifts by the same offset and the orientation is kept.
             Point2D old = mBounds.BoundingBox.Location;
-            mBounds.Move(x - old.XValue, y - old.YValue);
+            mBounds.Translate(x - old.XValue, y - old.YValue);
         }
 
         /// <summary>

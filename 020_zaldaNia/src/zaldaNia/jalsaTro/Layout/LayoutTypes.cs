@@ -56,13 +56,6 @@ namespace zaldaNia.jalsaTro.Layout
 	}
 
 
-	public enum GroupInclusion : sbyte
-	{
-		IgnoreGroups = 0,
-		OnlyGroups = 1,
-		Mixed = 2,
-	}
-
 	[Flags]
 	public enum RotationDirection : sbyte
 	{
@@ -103,27 +96,6 @@ namespace zaldaNia.jalsaTro.Layout
 	{
 		IEdgeLabelModel LabelModel { get; }
 		EdgeLabelPlacement PlacementSettings { get; }
-	}
-
-	[Flags]
-	public enum LabelPlacement : sbyte
-	{
-		/// <summary>
-		/// AlongEdgeMask 7 equals AtSource|AtTarget|AtCenter, and OnSideOfEdgeMask 56 equals
-		/// OnEdge|LeftOfEdge|RightOfEdge.
-		/// </summary>
-		AtSource = 1,
-		AtTarget = 2,
-		AtCenter = 4,
-		AlongEdgeMask = 7,
-		OnEdge = 8,
-		LeftOfEdge = 16,
-		RightOfEdge = 32,
-		OnSideOfEdgeMask = 56,
-		/// <summary>
-		/// Anywhere is 0, so masking it with either mask always gives 0.
-		/// </summary>
-		Anywhere = 0,
 	}
 
 	public enum CornerStyle : sbyte

@@ -30,8 +30,8 @@ namespace zaldaNia.jalsaTro.Layout
 		internal IDataAccessor TargetPortConstraints;
 		internal IDataAccessor SourcePortConstraintMapper;
 		internal IDataAccessor TargetPortConstraintMapper;
-		private IDataAccessor toSketchEdgeConstraintMap;
-		private IDataAccessor fromSketchEdgeConstraintMap;
+		private DoubleDataProvider toSketchEdgeConstraintMap;
+		private DoubleDataProvider fromSketchEdgeConstraintMap;
 		private sbyte mOrientation;
 		/// <summary>
 		/// Bit mask over the Mirror* flags; the default value mirrors only the bottom-to-top
@@ -151,8 +151,8 @@ namespace zaldaNia.jalsaTro.Layout
 			// These maps exist only during PerformLayout; the label mirroring in
 			// transformLabelLayout reads and writes them, and they are nulled again once the graph
 			// is restored.
-			toSketchEdgeConstraintMap = MapFactory.CreateHashMap();
-			fromSketchEdgeConstraintMap = MapFactory.CreateHashMap();
+			toSketchEdgeConstraintMap = MapFactory.CreateHashedDataMap();
+			fromSketchEdgeConstraintMap = MapFactory.CreateHashedDataMap();
 			PrepareGraph(graph);
 			if (CoreLayouter != null)
 			{
@@ -458,17 +458,17 @@ namespace zaldaNia.jalsaTro.Layout
 		{
 			// The original providers are kept in these fields so that restorePorts can reinstall
 			// them.
-			SourcePortConstraints = graph.GetDataProvider(ConverterDataKeys.SourcePortConstraintDpKey);
+			SourcePortConstraints = graph.GetDataProvider(PortConstraintKeys.SourcePortConstraintDpKey);
 			if (SourcePortConstraints != null)
 			{
 				SourcePortConstraintMapper = new PortConstraintMapper(this, SourcePortConstraints);
-				graph.AddDataProvider(ConverterDataKeys.SourcePortConstraintDpKey, SourcePortConstraintMapper);
+				graph.AddDataProvider(PortConstraintKeys.SourcePortConstraintDpKey, SourcePortConstraintMapper);
 			}
-			TargetPortConstraints = graph.GetDataProvider(ConverterDataKeys.TargetPortConstraintDpKey);
+			TargetPortConstraints = graph.GetDataProvider(PortConstraintKeys.TargetPortConstraintDpKey);
 			if (TargetPortConstraints != null)
 			{
 				TargetPortConstraintMapper = new PortConstraintMapper(this, TargetPortConstraints);
-				graph.AddDataProvider(ConverterDataKeys.TargetPortConstraintDpKey, TargetPortConstraintMapper);
+				graph.AddDataProvider(PortConstraintKeys.TargetPortConstraintDpKey, TargetPortConstraintMapper);
 			}
 		}
 
@@ -478,13 +478,13 @@ namespace zaldaNia.jalsaTro.Layout
 			// the fields afterwards keeps a later run from restoring stale providers.
 			if (SourcePortConstraints != null)
 			{
-				graph.AddDataProvider(ConverterDataKeys.SourcePortConstraintDpKey, SourcePortConstraints);
+				graph.AddDataProvider(PortConstraintKeys.SourcePortConstraintDpKey, SourcePortConstraints);
 				SourcePortConstraints = null;
 				SourcePortConstraintMapper = null;
 			}
 			if (TargetPortConstraints != null)
 			{
-				graph.AddDataProvider(ConverterDataKeys.TargetPortConstraintDpKey, TargetPortConstraints);
+				graph.AddDataProvider(PortConstraintKeys.TargetPortConstraintDpKey, TargetPortConstraints);
 				TargetPortConstraints = null;
 				TargetPortConstraintMapper = null;
 			}
@@ -700,7 +700,7 @@ namespace zaldaNia.jalsaTro.Layout
 			public override object Get(object o)
 			{
 				// Values that cannot be read as insets, including null, pass through unrotated.
-				Insets originalValue = MathUtils.AsInsets(source.Get(o));
+				Insets originalValue = zaldaNia.jalsaTro.Util.MathUtils.AsInsets(source.Get(o));
 				if (originalValue != null)
 				{
 					return outerInstance.RotateInsets(originalValue);

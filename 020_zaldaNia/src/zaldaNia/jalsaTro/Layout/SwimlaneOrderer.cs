@@ -43,7 +43,7 @@ namespace zaldaNia.jalsaTro.Layout
 		/// <chkType>zaldaNia.jalsaTro.Algorithms.IDataAccessor</chkType>
 		public static void OrderSwimlanes(Graph graph, IDataAccessor node2Swimlane)
 		{
-			OrderSwimlanes(graph, node2Swimlane, 5, GroupInclusion.Include);
+			OrderSwimlanes(graph, node2Swimlane, 5, GroupInclusion.Mixed);
 		}
 
 		/// <summary>
@@ -236,7 +236,7 @@ namespace zaldaNia.jalsaTro.Layout
         /// <param name="mode">whether edges, groups or both are considered</param>
         static void GeneratePredecessorGraph(Graph predGraph, IEdgeMap edgeWeights, Graph graph, IDataAccessor node2Swimlane, INodeMap node2SwimlaneData, GroupInclusion mode)
         {
-            DataMap swimlane2Node = new ObjectMap();
+            DataMap swimlane2Node = new HashMapping();
             for (INodeCursor nc = graph.GetNodeCursor(); nc.Ok; nc.Next())
             {
                 Node node = nc.Node;
@@ -255,11 +255,11 @@ namespace zaldaNia.jalsaTro.Layout
             // The matrix records the single auxiliary edge per lane pair, always stored with the
             // lower index first, so both passes add weight to the same edge.
             Edge[][] swimlaneEdges = (Edge[][]) ArrayFactory.CreateJaggedArray(typeof(Edge), predGraph.NodeCount, predGraph.NodeCount);
-            if (mode == GroupInclusion.Only || mode == GroupInclusion.Include)
+            if (mode == GroupInclusion.OnlyGroups || mode == GroupInclusion.Mixed)
             {
                 AddGroupEdges(graph, predGraph, node2Swimlane, swimlane2Node, edgeWeights, swimlaneEdges);
             }
-            if (mode == GroupInclusion.Exclude || mode == GroupInclusion.Include)
+            if (mode == GroupInclusion.IgnoreGroups || mode == GroupInclusion.Mixed)
             {
                 AddEdges(graph, predGraph, node2Swimlane, swimlane2Node, edgeWeights, swimlaneEdges);
             }

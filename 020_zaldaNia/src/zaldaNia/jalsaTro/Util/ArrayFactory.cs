@@ -32,6 +32,23 @@ namespace zaldaNia.jalsaTro.Util
 			return ToInt(value);
 		}
 
+		/// <summary>An array of arrays of the given element type: length arrays of innerLength elements each.</summary>
+		public static Array CreateJaggedArray(Type elementType, int length, int innerLength)
+		{
+			Array result = Array.CreateInstance(elementType.MakeArrayType(), length);
+			for (int i = 0; i < length; i++)
+			{
+				result.SetValue(Array.CreateInstance(elementType, innerLength), i);
+			}
+			return result;
+		}
+
+		/// <summary>The current time in milliseconds.</summary>
+		public static long CurrentTime()
+		{
+			return DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
+		}
+
 		/// <summary>The 64-bit pattern of a double.</summary>
 		public static long DoubleToLongBits(double value)
 		{

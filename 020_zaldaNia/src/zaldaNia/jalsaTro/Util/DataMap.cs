@@ -9,6 +9,9 @@ namespace zaldaNia.jalsaTro.Util
 		/// <summary>The value of the key, or null where it has none.</summary>
 		object Get(object key);
 
+		/// <summary>Whether the key has a value.</summary>
+		bool ContainsKey(object key);
+
 		/// <summary>Drops the key and its value.</summary>
 		void Remove(object key);
 	}

@@ -17,6 +17,11 @@ namespace zaldaNia.jalsaTro.Util
 			return entries.TryGetValue(key, out object value) ? value : null;
 		}
 
+		public virtual bool ContainsKey(object key)
+		{
+			return entries.ContainsKey(key);
+		}
+
 		public virtual void Remove(object key)
 		{
 			entries.Remove(key);

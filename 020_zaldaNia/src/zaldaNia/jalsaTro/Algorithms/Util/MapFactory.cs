@@ -16,10 +16,66 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 			return new IntIndexNodeMap(data);
 		}
 
+		/// <summary>A node map of bools backed by the given array, as the int array above.</summary>
+		public static INodeMap CreateIndexNodeMap(bool[] data)
+		{
+			return new BoolIndexNodeMap(data);
+		}
+
 		/// <summary>A map of values of any item, kept in a hash table.</summary>
 		public static DoubleDataProvider CreateHashedDataMap()
 		{
 			return new Graph.ItemMap();
+		}
+
+		private sealed class BoolIndexNodeMap : INodeMap
+		{
+			private readonly bool[] data;
+
+			internal BoolIndexNodeMap(bool[] data)
+			{
+				this.data = data;
+			}
+
+			public object Get(object node)
+			{
+				return data[((Node) node).Index];
+			}
+
+			public void Set(object node, object value)
+			{
+				data[((Node) node).Index] = (bool) value;
+			}
+
+			public bool GetBool(object node)
+			{
+				return data[((Node) node).Index];
+			}
+
+			public void SetBool(object node, bool value)
+			{
+				data[((Node) node).Index] = value;
+			}
+
+			public int GetInt(object node)
+			{
+				throw new NotSupportedException();
+			}
+
+			public void SetInt(object node, int value)
+			{
+				throw new NotSupportedException();
+			}
+
+			public double GetDouble(object node)
+			{
+				throw new NotSupportedException();
+			}
+
+			public void SetDouble(object node, double value)
+			{
+				throw new NotSupportedException();
+			}
 		}
 
 		private sealed class IntIndexNodeMap : INodeMap

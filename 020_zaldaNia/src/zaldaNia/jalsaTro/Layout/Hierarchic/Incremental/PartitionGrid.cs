@@ -154,7 +154,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     /// <returns>The view on the given column of this grid.</returns>
     public virtual SpanningCell GetColumnSpan( int columnIndex )
     {
-      ObjectBuffer verticals = new ObjectBuffer();
+      ObjectList verticals = new ObjectList();
       verticals.Add( GetColumn( columnIndex ) );
       // The span covers every row of the grid.
       return new SpanningCell( rows, verticals );
@@ -170,14 +170,14 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     /// <returns>The view to the given area of this grid.</returns>
     public virtual SpanningCell GetCellRange( int fromRowIndex, int fromColIndex, int toRowIndex, int toColIndex )
     {
-      ObjectBuffer verticals = new ObjectBuffer();
+      ObjectList verticals = new ObjectList();
       // Both bounds are included. Indices out of range add null entries to the span, because
       // GetColumn returns null for them.
       for ( int i = fromColIndex; i <= toColIndex; ++i )
       {
         verticals.Add( GetColumn( i ) );
       }
-      ObjectBuffer horizontals = new ObjectBuffer();
+      ObjectList horizontals = new ObjectList();
       for ( int i = fromRowIndex; i <= toRowIndex; ++i )
       {
         horizontals.Add( GetRow( i ) );
@@ -216,7 +216,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     /// <returns>The view on the given row of this grid.</returns>
     public virtual SpanningCell GetRowSpan( int rowIndex )
     {
-      ObjectBuffer horizontals = new ObjectBuffer();
+      ObjectList horizontals = new ObjectList();
       horizontals.Add( GetRow( rowIndex ) );
       // The span covers every column of the grid.
       return new SpanningCell( horizontals, Columns );
@@ -491,7 +491,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
       if ( partitionDP != null )
       {
         INodeMap orderMapper = graph.CreateNodeMap(); // node -> swimlane data
-        DataMap cellMapper = new NodeLookup(); // line descriptor -> swimlane data
+        DataMap cellMapper = new HashMapping(); // line descriptor -> swimlane data
         // Lanes are listed in the order their first node appears, before sorting.
         DoublyLinkedList lineDescriptors = new DoublyLinkedList(); // line descriptors in order of appearance
         bool hasFreeLine = false;
@@ -569,7 +569,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
           // The ordering rewrites SwimlanePos on the shared marks, and the loops below read the
           // positions back through cellMapper.
-          SwimlaneOrderer.OrderSwimlanes( graph, orderMapper, 5, GroupInclusion.All );
+          SwimlaneOrderer.OrderSwimlanes( graph, orderMapper, 5, GroupInclusion.Mixed );
           // Lanes that hold no node get indices after all the lanes that do, keeping their current
           // list order. For example, with 3 lanes in use and 5 rows, the two empty rows become 3
           // and 4.

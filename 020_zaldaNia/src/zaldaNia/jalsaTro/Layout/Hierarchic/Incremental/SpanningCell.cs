@@ -6,12 +6,12 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 {
     public class SpanningCell
     {
-        private ObjectBuffer pairs;
+        private ObjectList pairs;
         private readonly bool spanning;
 
         internal SpanningCell(LayerRow row, IncrementalNodeInfo column)
         {
-            this.pairs = new ObjectBuffer();
+            this.pairs = new ObjectList();
             // A cell built from one row and one column holds exactly one pair and is not spanning.
             this.pairs.Add(new Pair(row, column));
             this.spanning = false;
@@ -19,7 +19,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
         internal SpanningCell(ICollection rows, ICollection columns)
         {
-            this.pairs = new ObjectBuffer();
+            this.pairs = new ObjectList();
             // Every row is paired with every column: 2 rows by 3 columns give 6 pairs.
             var columnIterator = columns.GetIterator();
             while (columnIterator.HasNext)
@@ -34,13 +34,13 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
             }
             // Pairs are sorted so that Row and Column read from the first pair give the smallest
             // row and, within it, the smallest column.
-            ListSorter.c(this.pairs);
+            ListSorter.a(this.pairs, null);
             this.spanning = true;
         }
 
         public virtual ICollection Cells
         {
-            get { return ListSorter.a((ICollection)this.pairs); }
+            get { return this.pairs; }
         }
 
         public virtual bool IsSpanning
@@ -83,7 +83,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
             {
                 return false;
             }
-            // Equality compares the pair buffers as ObjectBuffer defines it, together with the
+            // Equality compares the pair buffers as ObjectList defines it, together with the
             // spanning flag.
             return this.pairs != null ? this.pairs.Equals(other.pairs) : other.pairs == null;
         }
