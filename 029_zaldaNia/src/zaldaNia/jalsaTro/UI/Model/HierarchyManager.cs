@@ -858,13 +858,23 @@ namespace zaldaNia.jalsaTro.UI.Model
             {
                 private readonly HierarchyManager manager;
                 private readonly INode node;
-                private readonly IHandleProvider inner;
+                private readonly ResizeHandleProvider inner;
 
-                public HandleProviderWrapper(HierarchyManager manager, INode node, IHandleProvider inner)
+                public HandleProviderWrapper(HierarchyManager manager, INode node, ResizeHandleProvider inner)
                 {
                     this.manager = manager;
                     this.node = node;
                     this.inner = inner;
+                }
+
+                public ICollection<IHandle> GetHandles(IInputModeContext inputModeContext)
+                {
+                    var handles = new List<IHandle>();
+                    foreach (IHandle handle in inner.GetHandles(inputModeContext))
+                    {
+                        handles.Add(new j4(manager, node, handle));
+                    }
+                    return handles;
                 }
 
                 public HandlePositions GetHandlePositions(IInputModeContext inputModeContext)
