@@ -423,7 +423,7 @@ namespace zaldaNia.jalsaTro.UI.Input
 
 		private void CancelDrag(Transition transition)
 		{
-			OnDragCanceled(CreateInputContextEventArgs());
+			OnDragCanceled(CreateEventArgs());
 		}
 
 		private void PrepareTouchDrag(Transition transition)
@@ -454,7 +454,7 @@ namespace zaldaNia.jalsaTro.UI.Input
 				{
 					// Dragging and Dragged receive the same event args instance, so handlers can
 					// pass state from one to the other.
-					InputContextEventArgs eventArgs = CreateInputContextEventArgs();
+					InputContextEventArgs eventArgs = CreateEventArgs();
 					OnDragging(eventArgs);
 					DragEdge(hitEdge, pointD);
 					OnDragged(eventArgs);
@@ -562,9 +562,7 @@ namespace zaldaNia.jalsaTro.UI.Input
 				var hitEnumerator = InputModeContext.Get<IHitEnumerator<IEdge>>();
 				if (hitEnumerator != null)
 				{
-					return hitEnumerator.EnumerateHits(location,
-						this,
-						InputModeContext).FirstOrDefault();
+					return hitEnumerator.EnumerateHits(location).FirstOrDefault();
 				}
 			}
 			// Fallback scan returns the first edge in Graph.Edges order whose style reports a hit.
