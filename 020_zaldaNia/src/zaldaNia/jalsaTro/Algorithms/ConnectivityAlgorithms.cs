@@ -1,7 +1,7 @@
 namespace zaldaNia.jalsaTro.Algorithms {
 	public class ConnectivityAlgorithms {
 		public static NodeList[] ConnectedComponents(Graph graph) {
-			INodeMap compNumMap = zaldaNia.jalsaTro.Algorithms.Util.MapFactory.psrleddtfjntnehiad(new int[graph.N]);
+			INodeMap compNumMap = zaldaNia.jalsaTro.Algorithms.Util.MapFactory.CreateIndexNodeMap(new int[graph.N]);
 			return GroupNodesByComponent(graph, compNumMap, LabelComponents(graph, compNumMap));
 		}
 		/// <summary>
@@ -10,14 +10,14 @@ namespace zaldaNia.jalsaTro.Algorithms {
 		/// one.
 		/// </summary>
 		public static int LabelComponents(Graph graph, INodeMap compNum) {
-			INodeCursor nodes = graph.oqjttplshogij();
+			INodeCursor nodes = graph.CreateNodeCursor();
 			while (nodes.Ok) {
 				compNum.SetInt(nodes.Node, -1);
 				nodes.Next();
 			}
 			int count = 0;
-			NodeBuffer buffer = new NodeBuffer(graph.N);
-			INodeCursor cursor = graph.oqjttplshogij();
+			ObjectList buffer = new ObjectList(graph.N);
+			INodeCursor cursor = graph.CreateNodeCursor();
 			while (cursor.Ok) {
 				Node node = cursor.Node;
 				// A node still at -1 starts a new component; reached nodes keep the label of the
@@ -52,7 +52,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
 				result[i] = new NodeList();
 				i++;
 			}
-			INodeCursor nodes = graph.oqjttplshogij();
+			INodeCursor nodes = graph.CreateNodeCursor();
 			while (nodes.Ok) {
 				result[compNum.GetInt(nodes.Node)].AddLast(nodes.Node);
 				nodes.Next();
@@ -67,17 +67,17 @@ namespace zaldaNia.jalsaTro.Algorithms {
 			if (graph.E < graph.N - 1) {
 				return false;
 			}
-			return LabelComponents(graph, zaldaNia.jalsaTro.Algorithms.Util.MapFactory.psrleddtfjntnehiad(new int[graph.N])) <= 1;
+			return LabelComponents(graph, zaldaNia.jalsaTro.Algorithms.Util.MapFactory.CreateIndexNodeMap(new int[graph.N])) <= 1;
 		}
 		/// <summary>
 		/// Breadth-first search that follows edges in both directions, so direction is ignored for
 		/// connectivity.
 		/// </summary>
-		private static void LabelComponent(Node start, NodeBuffer buffer, INodeMap compNum, int component) {
-			buffer.a(start);
+		private static void LabelComponent(Node start, ObjectList buffer, INodeMap compNum, int component) {
+			buffer.Push(start);
 			compNum.SetInt(start, component);
-			while (!buffer.b()) {
-				Node node = (Node)buffer.d();
+			while (!buffer.Empty) {
+				Node node = (Node)buffer.Pop();
 				Edge outEdge = node.FirstOutEdge;
 				while (outEdge != null) {
 					Node target = outEdge.Target;
@@ -85,7 +85,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
 						// Labelling a node when it is queued rather than when it is dequeued keeps
 						// it from being queued twice.
 						compNum.SetInt(target, component);
-						buffer.a(target);
+						buffer.Push(target);
 					}
 					outEdge = outEdge.NextOutEdge;
 				}
@@ -94,19 +94,19 @@ namespace zaldaNia.jalsaTro.Algorithms {
 					Node source = inEdge.Source;
 					if (compNum.GetInt(source) == -1) {
 						compNum.SetInt(source, component);
-						buffer.a(source);
+						buffer.Push(source);
 					}
 					inEdge = inEdge.NextInEdge;
 				}
 			}
 		}
 		public static EdgeList[] BiconnectedComponents(Graph graph) {
-			IEdgeMap compNum = zaldaNia.jalsaTro.Algorithms.Util.MapFactory.lrmejkedgmspomamrc(new int[graph.E]);
+			IEdgeMap compNum = zaldaNia.jalsaTro.Algorithms.Util.MapFactory.CreateIndexEdgeMap(new int[graph.E]);
 			int count = CountBiconnectedComponents(graph, compNum);
 			return GroupEdgesByComponent(graph, compNum, count);
 		}
 		public static int CountBiconnectedComponents(Graph graph, IEdgeMap compNum) {
-			return RunBiconnectedDfs(graph, compNum, zaldaNia.jalsaTro.Algorithms.Util.MapFactory.psrleddtfjntnehiad(new bool[graph.N]));
+			return RunBiconnectedDfs(graph, compNum, zaldaNia.jalsaTro.Algorithms.Util.MapFactory.CreateIndexNodeMap(new bool[graph.N]));
 		}
 		public static int RunBiconnectedDfs(Graph graph, IEdgeMap compNum, INodeMap aPoint) {
 			ConnectivityDfs dfs = new ConnectivityDfs(compNum, aPoint);
@@ -120,7 +120,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
 				result[i] = new EdgeList();
 				i++;
 			}
-			catmolopqhi edges = graph.ogaojdoselrcr();
+			IEdgeCursor edges = graph.CreateEdgeCursor();
 			while (edges.Ok) {
 				int component = compNum.GetInt(edges.Edge);
 				// Edges labelled -1, which are self-loops, belong to no component and are left
@@ -139,8 +139,8 @@ namespace zaldaNia.jalsaTro.Algorithms {
 		/// </summary>
 		public static EdgeList DecomposeIntoChains(Graph graph) {
 			EdgeList result = new EdgeList();
-			INodeMap articulationPoints = zaldaNia.jalsaTro.Algorithms.Util.MapFactory.psrleddtfjntnehiad(new bool[graph.N]);
-			IEdgeMap compNum = zaldaNia.jalsaTro.Algorithms.Util.MapFactory.lrmejkedgmspomamrc(new int[graph.E]);
+			INodeMap articulationPoints = zaldaNia.jalsaTro.Algorithms.Util.MapFactory.CreateIndexNodeMap(new bool[graph.N]);
+			IEdgeMap compNum = zaldaNia.jalsaTro.Algorithms.Util.MapFactory.CreateIndexEdgeMap(new int[graph.E]);
 			int count = RunBiconnectedDfs(graph, compNum, articulationPoints);
 			EdgeList[] components = GroupEdgesByComponent(graph, compNum, count);
 			if (components.Length > 1) {
@@ -151,14 +151,14 @@ namespace zaldaNia.jalsaTro.Algorithms {
 					// A single-edge component qualifies through whichever end is a chain end,
 					// checking the source first.
 					if (component.Count == 1) {
-						Edge single = component.ljqfhgaki();
+						Edge single = component.FirstEdge();
 						if (IsChainEnd(single.Source, true)) {
 							candidate = single.Source;
 						} else if (IsChainEnd(single.Target, false)) {
 							candidate = single.Target;
 						}
 					} else {
-						catmolopqhi edges = component.Edges();
+						IEdgeCursor edges = component.Edges();
 						while (edges.Ok) {
 							Edge edge = edges.Edge;
 							// A larger component qualifies only if all its edges touch the same
@@ -183,7 +183,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
 							edges.Next();
 						}
 						if (candidate != null) {
-							Edge first = component.ljqfhgaki();
+							Edge first = component.FirstEdge();
 							// The chosen node is the far end of the first edge, away from the
 							// articulation point.
 							candidate = (first.Source == candidate) ? first.Target : first.Source;
@@ -193,9 +193,9 @@ namespace zaldaNia.jalsaTro.Algorithms {
 						chainNodes.Add(candidate);
 					}
 				}
-				Node previous = chainNodes.ohnbgtn();
+				Node previous = chainNodes.PopNode();
 				while (!chainNodes.Empty) {
-					Node next = chainNodes.ohnbgtn();
+					Node next = chainNodes.PopNode();
 					result.Push(graph.CreateEdge(previous, next));
 					previous = next;
 				}
@@ -238,7 +238,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
 			return true;
 		}
 		public static bool IsBiconnected(Graph graph) {
-			return CountBiconnectedComponents(graph, zaldaNia.jalsaTro.Algorithms.Util.MapFactory.lrmejkedgmspomamrc(new int[graph.E])) <= 1;
+			return CountBiconnectedComponents(graph, zaldaNia.jalsaTro.Algorithms.Util.MapFactory.CreateIndexEdgeMap(new int[graph.E])) <= 1;
 		}
 		/// <summary>
 		/// reached is cleared first and must hold one slot per node index. The recursion depth
@@ -273,7 +273,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
 		}
 		private static NodeList CollectReachableNodes(Graph graph, NodeList startNodes, int maxDistance, int direction) {
 			NodeList result = new NodeList();
-			INodeMap visited = zaldaNia.jalsaTro.Algorithms.Util.MapFactory.psrleddtfjntnehiad(new bool[graph.N]);
+			INodeMap visited = zaldaNia.jalsaTro.Algorithms.Util.MapFactory.CreateIndexNodeMap(new bool[graph.N]);
 			if (!graph.Empty && !startNodes.Empty) {
 				NodeList layer = new NodeList();
 				INodeCursor starts = startNodes.Nodes();
@@ -322,7 +322,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
 					if (firstLayer) {
 						firstLayer = false;
 					} else {
-						result.gmcnjg(current);
+						result.AddAll(current);
 					}
 				}
 			}
@@ -330,7 +330,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
 		}
 		private static void ReachAvoiding(Node node, bool directed, bool[] forbidden, bool[] reached) {
 			reached[node.Index] = true;
-			catmolopqhi edges = directed ? node.CreateOutEdgeCursor() : node.CreateEdgeCursor();
+			IEdgeCursor edges = directed ? node.CreateOutEdgeCursor() : node.CreateEdgeCursor();
 			while (edges.Ok) {
 				Edge edge = edges.Edge;
 				if (!forbidden[edge.Index]) {
@@ -346,7 +346,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
 		private static void Reach(Node node, bool directed, bool[] reached) {
 			reached[node.Index] = true;
 			// In undirected mode only predecessors are followed here.
-			INodeCursor neighbors = directed ? node.CreateSuccessorCursor() : node.efoerttasktothite();
+			INodeCursor neighbors = directed ? node.CreateSuccessorCursor() : node.CreateNeighborCursor();
 			while (neighbors.Ok) {
 				Node neighbor = neighbors.Node;
 				int index = neighbor.Index;
@@ -357,11 +357,11 @@ namespace zaldaNia.jalsaTro.Algorithms {
 			}
 		}
 		public static NodeList[] StronglyConnectedComponents(Graph graph) {
-			INodeMap compNumMap = zaldaNia.jalsaTro.Algorithms.Util.MapFactory.psrleddtfjntnehiad(new int[graph.N]);
+			INodeMap compNumMap = zaldaNia.jalsaTro.Algorithms.Util.MapFactory.CreateIndexNodeMap(new int[graph.N]);
 			return GroupNodesByComponent(graph, compNumMap, LabelStronglyConnectedComponents(graph, compNumMap));
 		}
 		public static int LabelStronglyConnectedComponents(Graph graph, INodeMap compNum) {
-			INodeCursor nodes = graph.oqjttplshogij();
+			INodeCursor nodes = graph.CreateNodeCursor();
 			while (nodes.Ok) {
 				compNum.SetInt(nodes.Node, -1);
 				nodes.Next();
@@ -369,7 +369,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
 			return FindStrongComponents(graph, compNum);
 		}
 		public static bool IsStronglyConnected(Graph graph) {
-			return LabelStronglyConnectedComponents(graph, zaldaNia.jalsaTro.Algorithms.Util.MapFactory.psrleddtfjntnehiad(new int[graph.N])) <= 1;
+			return LabelStronglyConnectedComponents(graph, zaldaNia.jalsaTro.Algorithms.Util.MapFactory.CreateIndexNodeMap(new int[graph.N])) <= 1;
 		}
 		/// <summary>
 		/// Iterative path-based strong-component search. preorder 0 means unvisited, so numbering
@@ -382,12 +382,12 @@ namespace zaldaNia.jalsaTro.Algorithms {
 			// Remembers where each node's out-edge scan stopped, so a node can resume when it is
 			// on top of the stack again.
 			Edge[] currentEdge = new Edge[graph.N];
-			NodeBuffer dfsStack = new NodeBuffer(graph.N);
-			NodeBuffer rootStack = new NodeBuffer(graph.N);
-			NodeBuffer pathStack = new NodeBuffer(graph.N);
+			ObjectList dfsStack = new ObjectList(graph.N);
+			ObjectList rootStack = new ObjectList(graph.N);
+			ObjectList pathStack = new ObjectList(graph.N);
 			int nextPreorder = 1;
 			int componentCount = 0;
-			for (INodeCursor nodes = graph.oqjttplshogij(); nodes.Ok; nodes.Next()) {
+			for (INodeCursor nodes = graph.CreateNodeCursor(); nodes.Ok; nodes.Next()) {
 				Node root = nodes.Node;
 				int rootIndex = root.Index;
 				if (preorder[rootIndex] != 0) {
@@ -395,13 +395,13 @@ namespace zaldaNia.jalsaTro.Algorithms {
 				}
 				preorder[rootIndex] = nextPreorder;
 				nextPreorder++;
-				dfsStack.a(root);
+				dfsStack.Push(root);
 				onDfsStack[rootIndex] = true;
-				rootStack.a(root);
-				pathStack.a(root);
+				rootStack.Push(root);
+				pathStack.Push(root);
 				onPathStack[rootIndex] = true;
-				while (!dfsStack.b()) {
-					Node current = (Node)dfsStack.a();
+				while (!dfsStack.Empty) {
+					Node current = (Node)dfsStack.Peek();
 					int currentIndex = current.Index;
 					Edge edge;
 					if (currentEdge[currentIndex] != null) {
@@ -411,15 +411,15 @@ namespace zaldaNia.jalsaTro.Algorithms {
 						edge = currentEdge[currentIndex] = current.FirstOutEdge;
 					}
 					if (edge == null) {
-						Node finished = (Node)dfsStack.d();
+						Node finished = (Node)dfsStack.Pop();
 						int finishedIndex = finished.Index;
 						onDfsStack[finishedIndex] = false;
 						// A finished node that is still the top root closes a component: every
 						// path-stack node numbered at or after it joins that component.
-						if (finished == rootStack.a()) {
-							rootStack.d();
-							while (!pathStack.b() && preorder[finishedIndex] <= preorder[((Node)pathStack.a()).Index]) {
-								Node member = (Node)pathStack.d();
+						if (finished == rootStack.Peek()) {
+							rootStack.Pop();
+							while (!pathStack.Empty && preorder[finishedIndex] <= preorder[((Node)pathStack.Peek()).Index]) {
+								Node member = (Node)pathStack.Pop();
 								onPathStack[member.Index] = false;
 								compNum.SetInt(member, componentCount);
 							}
@@ -432,11 +432,11 @@ namespace zaldaNia.jalsaTro.Algorithms {
 					if (preorder[nextIndex] == 0) {
 						preorder[nextIndex] = nextPreorder;
 						nextPreorder++;
-						dfsStack.a(next);
+						dfsStack.Push(next);
 						onDfsStack[nextIndex] = true;
-						pathStack.a(next);
+						pathStack.Push(next);
 						onPathStack[nextIndex] = true;
-						rootStack.a(next);
+						rootStack.Push(next);
 						continue;
 					}
 					bool collapse;
@@ -448,8 +448,8 @@ namespace zaldaNia.jalsaTro.Algorithms {
 					// A back or cross edge into an open component merges every root discovered
 					// after the target into it.
 					if (collapse) {
-						while (preorder[nextIndex] < preorder[((Node)rootStack.a()).Index]) {
-							rootStack.d();
+						while (preorder[nextIndex] < preorder[((Node)rootStack.Peek()).Index]) {
+							rootStack.Pop();
 						}
 					}
 				}
@@ -463,7 +463,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
 		internal class ConnectivityDfs : Dfs {
 			internal int[] lowLink;
 			internal int[] dfsNumber;
-			internal NodeBuffer edgeStack;
+			internal ObjectList edgeStack;
 			internal IEdgeMap edgeComponents;
 			internal INodeMap nodeMarks;
 			internal bool rootSeen;
@@ -476,14 +476,14 @@ namespace zaldaNia.jalsaTro.Algorithms {
 			public override void Start(Graph graph) {
 				this.lowLink = new int[graph.NodeCount];
 				this.dfsNumber = new int[graph.NodeCount];
-				this.edgeStack = new NodeBuffer(graph.E);
+				this.edgeStack = new ObjectList(graph.E);
 				base.Start(graph);
 			}
 			protected override void OnNodeDiscovered(Node v, int dfsNum) {
 				this.dfsNumber[v.Index] = this.lowLink[v.Index] = dfsNum;
 			}
-			protected override void gtoedgforts(Edge e, Node v, bool treeEdge) {
-				this.edgeStack.a(e);
+			protected override void OnEdgeVisited(Edge e, Node v, bool treeEdge) {
+				this.edgeStack.Push(e);
 				if (treeEdge) {
 					return;
 				}
@@ -491,7 +491,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
 				// once.
 				if (e.SelfLoop) {
 					edgeComponents.SetInt(e, -1);
-					this.edgeStack.d();
+					this.edgeStack.Pop();
 					return;
 				}
 				Node opposite = e.GetOpposite(v);
@@ -500,19 +500,19 @@ namespace zaldaNia.jalsaTro.Algorithms {
 			protected override void OnRestart(Node v) {
 				this.rootSeen = false;
 			}
-			protected override void finrilrcatik(Edge e, Node v) {
+			protected override void OnTreeEdgeFinished(Edge e, Node v) {
 				Node opposite = e.GetOpposite(v);
 				// No back edge from v's subtree climbs above the parent, so the edges down to e
 				// form one component.
 				if (this.lowLink[v.Index] >= this.dfsNumber[opposite.Index]) {
-					while (this.edgeStack.a() != e) {
-						edgeComponents.SetInt(this.edgeStack.d(), componentCount);
+					while (this.edgeStack.Peek() != e) {
+						edgeComponents.SetInt(this.edgeStack.Pop(), componentCount);
 					}
-					edgeComponents.SetInt(this.edgeStack.d(), componentCount);
+					edgeComponents.SetInt(this.edgeStack.Pop(), componentCount);
 					componentCount++;
 					// The parent is a cut node if edges remain below it. A DFS root is marked only
 					// when it closes a second component, which is what rootSeen tracks.
-					if (!this.edgeStack.b()) {
+					if (!this.edgeStack.Empty) {
 						this.nodeMarks.SetBool(opposite, true);
 					} else if (this.rootSeen) {
 						this.nodeMarks.SetBool(opposite, true);

@@ -311,6 +311,12 @@ namespace zaldaNia.jalsaTro.Algorithms
 			}
 		}
 
+		/// <summary>The first node of the graph, or null if it has none.</summary>
+		public virtual Node FirstNode
+		{
+			get { return (Node) firstNode; }
+		}
+
 		/// <summary>The nodes, in the order of the graph.</summary>
 		public virtual Node[] GetNodeArray()
 		{

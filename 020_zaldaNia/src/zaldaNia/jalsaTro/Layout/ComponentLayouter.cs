@@ -387,7 +387,7 @@ namespace zaldaNia.jalsaTro.Layout
 				{
 					int x = index % width + originX;
 					int y = index / width + this.originY;
-					resized.g(x - minX + (y - minY) * newWidth);
+					resized.Set(x - minX + (y - minY) * newWidth);
 					index = this.cells.NextSetBit(index + 1);
 				}
 				
@@ -563,7 +563,7 @@ namespace zaldaNia.jalsaTro.Layout
 				{
 					for(int column = 0; column < width; column++)
 					{
-						if(this.cells.f(index))
+						if(this.cells.Get(index))
 						{
 							text.Append('#');
 						}
@@ -684,7 +684,7 @@ namespace zaldaNia.jalsaTro.Layout
 			}
 			
 			bool canLayout = true;
-			INodeMap compNumber = graph.ekaggqcndrslh();
+			INodeMap compNumber = graph.CreateNodeMap();
 			int count = AssignComponentNumbers(graph,compNumber);
 			IList[] nodeLists = new ObjectList[count];
 			IList[] edgeLists = new ObjectList[count];
@@ -692,7 +692,7 @@ namespace zaldaNia.jalsaTro.Layout
 			// The graph is not empty here, so count is at least 1 and the division is safe.
 			int nodeCapacity = Math.Max(15,graph.N / count);
 			int edgeCapacity = Math.Max(15,graph.E / count);
-			IDataAccessor layoutNodes = graph.ibgjntbabpkspnk(LayoutNodeDpKey);
+			IDataAccessor layoutNodes = graph.GetDataProvider(LayoutNodeDpKey);
 			for(int i = 0; i < count; i++)
 			{
 				nodeLists[i] = new ObjectList(nodeCapacity);
@@ -702,22 +702,22 @@ namespace zaldaNia.jalsaTro.Layout
 				layoutComponent[i] = layoutNodes == null;
 			}
 			
-			catmolopqhi ec = graph.ogaojdoselrcr();
+			IEdgeCursor ec = graph.CreateEdgeCursor();
 			while(ec.Ok)
 			{
 				Edge edge = ec.Edge;
 				// Edges belong to the component of their source node.
 				edgeLists[compNumber.GetInt(edge.Source)].Add(edge);
-				graph.hpip(edge);
+				graph.Hide(edge);
 				ec.Next();
 			}
 			
-			INodeCursor nc = graph.oqjttplshogij();
+			INodeCursor nc = graph.CreateNodeCursor();
 			while(nc.Ok)
 			{
 				Node node = nc.Node;
 				nodeLists[compNumber.GetInt(node)].Add(node);
-				graph.hpip(nc.Node);
+				graph.Hide(nc.Node);
 				if(layoutNodes != null && layoutNodes.GetBool(node))
 				{
 					layoutComponent[compNumber.GetInt(node)] = true;
@@ -735,23 +735,23 @@ namespace zaldaNia.jalsaTro.Layout
 				
 				for(int j = nodeLists[i].Count - 1; j >= 0; j--)
 				{
-					graph.ordqbb((Node)nodeLists[i].Get(j));
+					graph.Unhide((Node)nodeLists[i].Get(j));
 				}
 				
 				for(int j = edgeLists[i].Count - 1; j >= 0; j--)
 				{
-					graph.ordqbb((Edge)edgeLists[i].Get(j));
+					graph.Unhide((Edge)edgeLists[i].Get(j));
 				}
 				
 				canLayout = CanApplyCoreLayout(graph);
 				for(int j = edgeLists[i].Count - 1; j >= 0; j--)
 				{
-					graph.hpip((Edge)edgeLists[i].Get(j));
+					graph.Hide((Edge)edgeLists[i].Get(j));
 				}
 				
 				for(int j = nodeLists[i].Count - 1; j >= 0; j--)
 				{
-					graph.hpip((Node)nodeLists[i].Get(j));
+					graph.Hide((Node)nodeLists[i].Get(j));
 				}
 				
 				if(!canLayout)
@@ -764,16 +764,16 @@ namespace zaldaNia.jalsaTro.Layout
 			{
 				for(int j = nodeLists[i].Count - 1; j >= 0; j--)
 				{
-					graph.ordqbb((Node)nodeLists[i].Get(j));
+					graph.Unhide((Node)nodeLists[i].Get(j));
 				}
 				
 				for(int j = edgeLists[i].Count - 1; j >= 0; j--)
 				{
-					graph.ordqbb((Edge)edgeLists[i].Get(j));
+					graph.Unhide((Edge)edgeLists[i].Get(j));
 				}
 			}
 			
-			graph.olrqiaqbmqbflh(compNumber);
+			graph.DisposeNodeMap(compNumber);
 			return canLayout;
 		}
 
@@ -783,7 +783,7 @@ namespace zaldaNia.jalsaTro.Layout
 		protected virtual int AssignComponentNumbers(LayoutGraph graph,INodeMap compNumber
 			)
 		{
-			IDataAccessor givenIds = graph.ibgjntbabpkspnk(GivenComponentDpKey);
+			IDataAccessor givenIds = graph.GetDataProvider(GivenComponentDpKey);
 			if(givenIds != null)
 			{
 				IList ids = new ObjectList();
@@ -791,7 +791,7 @@ namespace zaldaNia.jalsaTro.Layout
 				// An entry for the null id is pre-inserted so that nodes without an id collect
 				// there and are never added to ids.
 				nodesById.Put(null,new ObjectList());
-				INodeCursor nc = graph.oqjttplshogij();
+				INodeCursor nc = graph.CreateNodeCursor();
 				while(nc.Ok)
 				{
 					Node node = nc.Node;
@@ -816,7 +816,7 @@ namespace zaldaNia.jalsaTro.Layout
 					// graph is treated as one component.
 					if(nodesById.Size() < 2)
 					{
-						INodeCursor zeroCursor = graph.oqjttplshogij();
+						INodeCursor zeroCursor = graph.CreateNodeCursor();
 						while(zeroCursor.Ok)
 						{
 							compNumber.SetInt(zeroCursor.Node,0);
@@ -908,12 +908,12 @@ namespace zaldaNia.jalsaTro.Layout
 			// component. They are removed again after labelling.
 			if(GroupingActive && GroupHierarchy.HasGroupingData(graph))
 			{
-				IDataAccessor nodeIds = graph.ibgjntbabpkspnk(
-					gechrcedibmb.NodeIdDpKey);
-				IDataAccessor parentIds = graph.ibgjntbabpkspnk(
-					gechrcedibmb.ParentNodeIdDpKey);
+				IDataAccessor nodeIds = graph.GetDataProvider(
+					GroupingKeys.NodeIdDpKey);
+				IDataAccessor parentIds = graph.GetDataProvider(
+					GroupingKeys.ParentNodeIdDpKey);
 				DataMap nodesById = new HashMapping();
-				INodeCursor nc = graph.oqjttplshogij();
+				INodeCursor nc = graph.CreateNodeCursor();
 				while(nc.Ok)
 				{
 					nodesById.Put(nodeIds.Get(nc.Node),nc.Node);
@@ -921,7 +921,7 @@ namespace zaldaNia.jalsaTro.Layout
 				}
 				
 				EdgeList helperEdges = new EdgeList();
-				INodeCursor pc = graph.oqjttplshogij();
+				INodeCursor pc = graph.CreateNodeCursor();
 				while(pc.Ok)
 				{
 					Node node = pc.Node;
@@ -941,7 +941,7 @@ namespace zaldaNia.jalsaTro.Layout
 				int count = ConnectivityAlgorithms.LabelComponents((Graph)graph,compNumber);
 				while(helperEdges.Count > 0)
 				{
-					graph.RemoveEdge(helperEdges.eplnqhp());
+					graph.RemoveEdge(helperEdges.PopEdge());
 				}
 				
 				return count;
@@ -960,11 +960,11 @@ namespace zaldaNia.jalsaTro.Layout
 				return;
 			}
 			
-			INodeMap compNumber = graph.ekaggqcndrslh();
+			INodeMap compNumber = graph.CreateNodeMap();
 			try
 			{
 				GraphHider hider = new GraphHider(graph);
-				IDataAccessor givenIds = graph.ibgjntbabpkspnk(GivenComponentDpKey);
+				IDataAccessor givenIds = graph.GetDataProvider(GivenComponentDpKey);
 				if(givenIds != null)
 				{
 					// Edges between nodes with different non-null ids stay hidden for the whole
@@ -975,23 +975,23 @@ namespace zaldaNia.jalsaTro.Layout
 				
 				int count = this.AssignComponentNumbers(graph,compNumber);
 				this.components = new ComponentLayouter.ComponentInfo[count];
-				IDataAccessor layoutNodes = graph.ibgjntbabpkspnk(LayoutNodeDpKey);
+				IDataAccessor layoutNodes = graph.GetDataProvider(LayoutNodeDpKey);
 				for(int i = 0; i < count; i++)
 				{
 					this.components[i] = new ComponentLayouter.ComponentInfo();
 					this.components[i].labelFree = layoutNodes == null;
 				}
 				
-				catmolopqhi ec = graph.ogaojdoselrcr();
+				IEdgeCursor ec = graph.CreateEdgeCursor();
 				while(ec.Ok)
 				{
 					Edge edge = ec.Edge;
 					this.components[compNumber.GetInt(edge.Source)].edges.Add(edge);
-					graph.hpip(edge);
+					graph.Hide(edge);
 					ec.Next();
 				}
 				
-				INodeCursor nc = graph.oqjttplshogij();
+				INodeCursor nc = graph.CreateNodeCursor();
 				while(nc.Ok)
 				{
 					Node node = nc.Node;
@@ -1001,7 +1001,7 @@ namespace zaldaNia.jalsaTro.Layout
 					}
 					
 					this.components[compNumber.GetInt(node)].nodes.Add(node);
-					graph.hpip(nc.Node);
+					graph.Hide(nc.Node);
 					nc.Next();
 				}
 				
@@ -1015,9 +1015,9 @@ namespace zaldaNia.jalsaTro.Layout
 					INodeCursor cnc = info.nodes.Nodes();
 					while(cnc.Ok)
 					{
-						info.layoutCenter.xCoord += graph.rpfjjhppok(cnc.Node);
-						info.layoutCenter.yCoord += graph.bbqcgsllfo(cnc.Node);
-						graph.ordqbb(cnc.Node);
+						info.layoutCenter.xCoord += graph.GetCenterX(cnc.Node);
+						info.layoutCenter.yCoord += graph.GetCenterY(cnc.Node);
+						graph.Unhide(cnc.Node);
 						cnc.Next();
 					}
 					
@@ -1025,10 +1025,10 @@ namespace zaldaNia.jalsaTro.Layout
 					// nodes, so this division is safe.
 					info.layoutCenter.xCoord /= info.nodes.Count;
 					info.layoutCenter.yCoord /= info.nodes.Count;
-					catmolopqhi cec = info.edges.Edges();
+					IEdgeCursor cec = info.edges.Edges();
 					while(cec.Ok)
 					{
-						graph.ordqbb(cec.Edge);
+						graph.Unhide(cec.Edge);
 						cec.Next();
 					}
 					
@@ -1057,10 +1057,10 @@ namespace zaldaNia.jalsaTro.Layout
 						info.gridBox.SetFrame(bounds.X,bounds.Y,bounds.Width + componentSpacing,bounds.Height + componentSpacing);
 					}
 					
-					catmolopqhi hec = info.edges.Edges();
+					IEdgeCursor hec = info.edges.Edges();
 					while(hec.Ok)
 					{
-						graph.hpip(hec.Edge);
+						graph.Hide(hec.Edge);
 						hec.Next();
 					}
 					
@@ -1069,9 +1069,9 @@ namespace zaldaNia.jalsaTro.Layout
 					{
 						// originalCenter is, despite its name, the centroid after the core layout,
 						// while layoutCenter holds the centroid before it.
-						info.originalCenter.xCoord += graph.rpfjjhppok(hnc.Node);
-						info.originalCenter.yCoord += graph.bbqcgsllfo(hnc.Node);
-						graph.hpip(hnc.Node);
+						info.originalCenter.xCoord += graph.GetCenterX(hnc.Node);
+						info.originalCenter.yCoord += graph.GetCenterY(hnc.Node);
+						graph.Hide(hnc.Node);
 						hnc.Next();
 					}
 					
@@ -1084,14 +1084,14 @@ namespace zaldaNia.jalsaTro.Layout
 					INodeCursor unc = this.components[i].nodes.Nodes();
 					while(unc.Ok)
 					{
-						graph.ordqbb(unc.Node);
+						graph.Unhide(unc.Node);
 						unc.Next();
 					}
 					
-					catmolopqhi uec = this.components[i].edges.Edges();
+					IEdgeCursor uec = this.components[i].edges.Edges();
 					while(uec.Ok)
 					{
-						graph.ordqbb(uec.Edge);
+						graph.Unhide(uec.Edge);
 						uec.Next();
 					}
 				}
@@ -1125,7 +1125,7 @@ namespace zaldaNia.jalsaTro.Layout
 				// The components array is valid only during PerformLayout, and is cleared even on
 				// failure.
 				this.components = null;
-				graph.olrqiaqbmqbflh(compNumber);
+				graph.DisposeNodeMap(compNumber);
 			}
 		}
 		
@@ -1135,7 +1135,7 @@ namespace zaldaNia.jalsaTro.Layout
 		protected virtual RectangleBase GetComponentBounds(LayoutGraph graph
 			)
 		{
-			return tfbdsorste.aanhmqbbrenssq(graph,graph.oqjttplshogij(),graph.ogaojdoselrcr(),
+			return LayoutHelper.GetBoundingBox(graph,graph.CreateNodeCursor(),graph.CreateEdgeCursor(),
 				ConsiderLabels);
 		}
 		
@@ -1206,12 +1206,12 @@ namespace zaldaNia.jalsaTro.Layout
 						// Each box becomes a node of a separate empty graph, and ShuffleLayouter
 						// removes overlaps with the least movement. The boxes then take the
 						// resulting frames.
-						LayoutGraph boxGraph = new EmptyLayoutGraph();
+						LayoutGraph boxGraph = new DefaultLayoutGraph();
 						Node[] boxNodes = new Node[this.components.Length];
 						for(int i = 0; i < this.components.Length; i++)
 						{
-							boxNodes[i] = boxGraph.agiigfnmdc();
-							INodeLayout boxLayout = boxGraph.bmkfmoraoiatd(boxNodes[i]);
+							boxNodes[i] = boxGraph.CreateNode();
+							INodeLayout boxLayout = boxGraph.GetLayout(boxNodes[i]);
 							boxLayout.SetSize(boxes[i].Width,boxes[i].Height);
 							boxLayout.SetLocation(boxes[i].X,boxes[i].Y);
 						}
@@ -1224,7 +1224,7 @@ namespace zaldaNia.jalsaTro.Layout
 						shuffler.PerformLayout(boxGraph);
 						for(int i = 0; i < this.components.Length; i++)
 						{
-							INodeLayout boxLayout = boxGraph.bmkfmoraoiatd(boxNodes[i]);
+							INodeLayout boxLayout = boxGraph.GetLayout(boxNodes[i]);
 							boxes[i].SetFrame(boxLayout.X,boxLayout.Y,boxLayout.Width,boxLayout.Height);
 						}
 					}
@@ -1287,7 +1287,7 @@ namespace zaldaNia.jalsaTro.Layout
 				default:
 					// All other base styles pack the boxes in rows, aiming at the preferred
 					// width/height ratio.
-					tfbdsorste.lqtehlnerqcrjqgfradc(boxes,(RectangleBase)null,preferredWidth / preferredHeight);
+					LayoutHelper.ArrangeRectangleRows(boxes,(RectangleBase)null,preferredWidth / preferredHeight);
 					break;
 			}
 			
@@ -1347,16 +1347,16 @@ namespace zaldaNia.jalsaTro.Layout
 			while(nc.Ok)
 			{
 				Point2D location = graph.GetLocation(nc.Node);
-				graph.nanmlshktbm(nc.Node,new Point2D(location.X + dx,location.Y + dy));
+				graph.SetTopLeft(nc.Node,new Point2D(location.X + dx,location.Y + dy));
 				nc.Next();
 			}
 			
-			catmolopqhi ec = el.Edges();
+			IEdgeCursor ec = el.Edges();
 			while(ec.Ok)
 			{
 				Edge edge = ec.Edge;
 				IList points = new ObjectList();
-				keinrga pc = graph.gcgddbicp(edge).Cursor();
+				ICursor pc = graph.GetPath(edge).Cursor();
 				while(pc.Ok)
 				{
 					Point2D point = (Point2D)pc.Current;
@@ -1364,7 +1364,7 @@ namespace zaldaNia.jalsaTro.Layout
 					pc.Next();
 				}
 				
-				graph.ddgfpnigc(edge,new PointPath(points));
+				graph.SetPath(edge,new PointPath(points));
 				ec.Next();
 			}
 			
@@ -1373,7 +1373,7 @@ namespace zaldaNia.jalsaTro.Layout
 		
 		private void HideInterComponentEdges(GraphHider hider,LayoutGraph graph,IDataAccessor givenIds)
 		{
-			catmolopqhi ec = graph.ogaojdoselrcr();
+			IEdgeCursor ec = graph.CreateEdgeCursor();
 			while(ec.Ok)
 			{
 				Edge edge = ec.Edge;
@@ -1396,13 +1396,13 @@ namespace zaldaNia.jalsaTro.Layout
 		
 		private void MoveEdgeLabels(LayoutGraph graph,NodeList nl,EdgeList el,Point2D org,RectangleD r)
 		{
-			IDataAccessor labels = graph.ibgjntbabpkspnk(
+			IDataAccessor labels = graph.GetDataProvider(
 				LabelLayoutKeys.EdgeLabelLayoutDpKey);
 			if(labels != null)
 			{
 				double tx = -r.X + org.X;
 				double ty = -r.Y + org.Y;
-				catmolopqhi it = el.Edges();
+				IEdgeCursor it = el.Edges();
 				while(it.Ok)
 				{
 					LabelLayoutInfo[] caption = (LabelLayoutInfo[])labels.Get(it.Edge);
@@ -1489,7 +1489,7 @@ namespace zaldaNia.jalsaTro.Layout
 			int maxX = int.MinValue;
 			int minY = int.MaxValue;
 			int maxY = int.MinValue;
-			IDataAccessor labels = graph.ibgjntbabpkspnk(
+			IDataAccessor labels = graph.GetDataProvider(
 				LabelLayoutKeys.EdgeLabelLayoutDpKey);
 			RectangleBase.Double rect = new RectangleBase.Double();
 			// Each node and label is inflated by half the component spacing on every side. Two
@@ -1499,27 +1499,27 @@ namespace zaldaNia.jalsaTro.Layout
 			INodeCursor nc = nodes.Nodes();
 			while(nc.Ok)
 			{
-				INodeLayout nodeLayout = graph.bmkfmoraoiatd(nc.Node);
+				INodeLayout nodeLayout = graph.GetLayout(nc.Node);
 				rect.SetFrame(nodeLayout.X - halfSpacing,nodeLayout.Y - halfSpacing,nodeLayout.Width + halfSpacing * 2d,
 					nodeLayout.Height + halfSpacing * 2d);
-				minX = Math.Min(MathUtils.a(Math.Floor(rect.x / cellWidth)),minX);
-				minY = Math.Min(MathUtils.a(Math.Floor(rect.y / cellHeight)),minY);
-				maxX = Math.Max(MathUtils.a(Math.Floor((rect.x + rect.width) / cellWidth)),maxX);
-				maxY = Math.Max(MathUtils.a(Math.Floor((rect.y + rect.height) / cellHeight)),maxY);
+				minX = Math.Min(ArrayFactory.ToInt(Math.Floor(rect.x / cellWidth)),minX);
+				minY = Math.Min(ArrayFactory.ToInt(Math.Floor(rect.y / cellHeight)),minY);
+				maxX = Math.Max(ArrayFactory.ToInt(Math.Floor((rect.x + rect.width) / cellWidth)),maxX);
+				maxY = Math.Max(ArrayFactory.ToInt(Math.Floor((rect.y + rect.height) / cellHeight)),maxY);
 				nc.Next();
 			}
 			
-			catmolopqhi ec = edges.Edges();
+			IEdgeCursor ec = edges.Edges();
 			while(ec.Ok)
 			{
 				PointPath path = graph.GetPath(ec.Edge);
 				IPointCursor pc = path.Points();
 				while(pc.Ok)
 				{
-					minX = Math.Min(minX,MathUtils.a(Math.Floor(pc.Point.XValue / cellWidth)));
-					maxX = Math.Max(maxX,MathUtils.a(Math.Floor(pc.Point.XValue / cellWidth)));
-					minY = Math.Min(minY,MathUtils.a(Math.Floor(pc.Point.YValue / cellHeight)));
-					maxY = Math.Max(maxY,MathUtils.a(Math.Floor(pc.Point.YValue / cellHeight)));
+					minX = Math.Min(minX,ArrayFactory.ToInt(Math.Floor(pc.Point.XValue / cellWidth)));
+					maxX = Math.Max(maxX,ArrayFactory.ToInt(Math.Floor(pc.Point.XValue / cellWidth)));
+					minY = Math.Min(minY,ArrayFactory.ToInt(Math.Floor(pc.Point.YValue / cellHeight)));
+					maxY = Math.Max(maxY,ArrayFactory.ToInt(Math.Floor(pc.Point.YValue / cellHeight)));
 					pc.Next();
 				}
 				
@@ -1528,7 +1528,7 @@ namespace zaldaNia.jalsaTro.Layout
 			
 			if(labels != null)
 			{
-				catmolopqhi lec = edges.Edges();
+				IEdgeCursor lec = edges.Edges();
 				while(lec.Ok)
 				{
 					LabelLayoutInfo[] edgeLabels = (LabelLayoutInfo[])labels.Get(lec.Edge);
@@ -1539,10 +1539,10 @@ namespace zaldaNia.jalsaTro.Layout
 							LabelLayoutInfo label = edgeLabels[i];
 							rect.SetFrame(label.X - halfSpacing,label.Y - halfSpacing,label.Width + halfSpacing * 2d,
 								label.Height + halfSpacing * 2d);
-							minX = Math.Min(MathUtils.a(Math.Floor(rect.x / cellWidth)),minX);
-							minY = Math.Min(MathUtils.a(Math.Floor(rect.y / cellHeight)),minY);
-							maxX = Math.Max(MathUtils.a(Math.Floor((rect.x + rect.width) / cellWidth)),maxX);
-							maxY = Math.Max(MathUtils.a(Math.Floor((rect.y + rect.height) / cellHeight)),maxY);
+							minX = Math.Min(ArrayFactory.ToInt(Math.Floor(rect.x / cellWidth)),minX);
+							minY = Math.Min(ArrayFactory.ToInt(Math.Floor(rect.y / cellHeight)),minY);
+							maxX = Math.Max(ArrayFactory.ToInt(Math.Floor((rect.x + rect.width) / cellWidth)),maxX);
+							maxY = Math.Max(ArrayFactory.ToInt(Math.Floor((rect.y + rect.height) / cellHeight)),maxY);
 						}
 					}
 					
@@ -1561,17 +1561,17 @@ namespace zaldaNia.jalsaTro.Layout
 			INodeCursor fnc = nodes.Nodes();
 			while(fnc.Ok)
 			{
-				INodeLayout nodeLayout = graph.bmkfmoraoiatd(fnc.Node);
+				INodeLayout nodeLayout = graph.GetLayout(fnc.Node);
 				rect.SetFrame(nodeLayout.X - halfSpacing,nodeLayout.Y - halfSpacing,nodeLayout.Width + halfSpacing * 2d,
 					nodeLayout.Height + halfSpacing * 2d);
-				placedBitmap.FillColumnSpan(MathUtils.a(Math.Floor(rect.x / cellWidth)),
-					MathUtils.a(Math.Floor(rect.y / cellHeight)),1 + MathUtils.a(Math.Floor(
-					(rect.x + rect.width) / cellWidth)),1 + MathUtils.a(Math.Floor((rect.y +
+				placedBitmap.FillColumnSpan(ArrayFactory.ToInt(Math.Floor(rect.x / cellWidth)),
+					ArrayFactory.ToInt(Math.Floor(rect.y / cellHeight)),1 + ArrayFactory.ToInt(Math.Floor(
+					(rect.x + rect.width) / cellWidth)),1 + ArrayFactory.ToInt(Math.Floor((rect.y +
 					rect.height) / cellHeight)));
 				fnc.Next();
 			}
 			
-			catmolopqhi sec = edges.Edges();
+			IEdgeCursor sec = edges.Edges();
 			while(sec.Ok)
 			{
 				PointPath path = graph.GetPath(sec.Edge);
@@ -1589,7 +1589,7 @@ namespace zaldaNia.jalsaTro.Layout
 			
 			if(labels != null)
 			{
-				catmolopqhi lec = edges.Edges();
+				IEdgeCursor lec = edges.Edges();
 				while(lec.Ok)
 				{
 					LabelLayoutInfo[] edgeLabels = (LabelLayoutInfo[])labels.Get(lec.Edge);
@@ -1600,9 +1600,9 @@ namespace zaldaNia.jalsaTro.Layout
 							LabelLayoutInfo label = edgeLabels[i];
 							rect.SetFrame(label.X - halfSpacing,label.Y - halfSpacing,label.Width + halfSpacing * 2d,
 								label.Height + halfSpacing * 2d);
-							placedBitmap.FillColumnSpan(MathUtils.a(Math.Floor(rect.x / cellWidth)),
-								MathUtils.a(Math.Floor(rect.y / cellHeight)),1 + MathUtils.a(Math.Floor(
-								(rect.x + rect.width) / cellWidth)),1 + MathUtils.a(Math.Floor((rect.y +
+							placedBitmap.FillColumnSpan(ArrayFactory.ToInt(Math.Floor(rect.x / cellWidth)),
+								ArrayFactory.ToInt(Math.Floor(rect.y / cellHeight)),1 + ArrayFactory.ToInt(Math.Floor(
+								(rect.x + rect.width) / cellWidth)),1 + ArrayFactory.ToInt(Math.Floor((rect.y +
 								rect.height) / cellHeight)));
 						}
 					}
@@ -1631,7 +1631,7 @@ namespace zaldaNia.jalsaTro.Layout
 			double epsilonX = 0.1;
 			if(cellWidth > 1d)
 			{
-				int digits = 1 + MathUtils.a(MathUtils.e(cellWidth));
+				int digits = 1 + ArrayFactory.ToInt(Math.Log10(cellWidth));
 				while(digits > 0)
 				{
 					epsilonX /= 10d;
@@ -1644,7 +1644,7 @@ namespace zaldaNia.jalsaTro.Layout
 			double epsilonY = 0.1;
 			if(cellHeight > 1d)
 			{
-				int digits = 1 + MathUtils.a(MathUtils.e(cellHeight));
+				int digits = 1 + ArrayFactory.ToInt(Math.Log10(cellHeight));
 				while(digits > 0)
 				{
 					epsilonY /= 10d;
@@ -1653,10 +1653,10 @@ namespace zaldaNia.jalsaTro.Layout
 			}
 			
 			epsilonY = Math.Min(epsilonY,1e-05);
-			int startX = MathUtils.a(Math.Floor(x1 / cellWidth));
-			int startY = MathUtils.a(Math.Floor(y1 / cellHeight));
-			int endX = MathUtils.a(Math.Floor(x2 / cellWidth));
-			int endY = MathUtils.a(Math.Floor(y2 / cellHeight));
+			int startX = ArrayFactory.ToInt(Math.Floor(x1 / cellWidth));
+			int startY = ArrayFactory.ToInt(Math.Floor(y1 / cellHeight));
+			int endX = ArrayFactory.ToInt(Math.Floor(x2 / cellWidth));
+			int endY = ArrayFactory.ToInt(Math.Floor(y2 / cellHeight));
 			if(endX - startX == 0 || Math.Abs(dx) < epsilonX)
 			{
 				grid.FillColumnSpan(startX,Math.Min(startY,endY),startX + 1,Math.Max(startY,endY) + 1);
@@ -1682,8 +1682,8 @@ namespace zaldaNia.jalsaTro.Layout
 					double step = cellWidth * slope;
 					for(int x = startX; x < endX; x++)
 					{
-						int row = MathUtils.a(Math.Floor(y / cellHeight));
-						int nextRow = MathUtils.a(Math.Floor(nextY / cellHeight));
+						int row = ArrayFactory.ToInt(Math.Floor(y / cellHeight));
+						int nextRow = ArrayFactory.ToInt(Math.Floor(nextY / cellHeight));
 						grid.SetCell(x,row,true);
 						if(row != nextRow)
 						{
@@ -1696,7 +1696,7 @@ namespace zaldaNia.jalsaTro.Layout
 					
 					// The end cell is marked separately, together with the true end cell if
 					// rounding put the last step in a different row.
-					int lastRow = MathUtils.a(Math.Floor(y / cellHeight));
+					int lastRow = ArrayFactory.ToInt(Math.Floor(y / cellHeight));
 					grid.SetCell(endX,lastRow,true);
 					if(lastRow != endY)
 					{
@@ -1711,8 +1711,8 @@ namespace zaldaNia.jalsaTro.Layout
 					double step = cellWidth * slope;
 					for(int x = endX; x < startX; x++)
 					{
-						int row = MathUtils.a(Math.Floor(y / cellHeight));
-						int nextRow = MathUtils.a(Math.Floor(nextY / cellHeight));
+						int row = ArrayFactory.ToInt(Math.Floor(y / cellHeight));
+						int nextRow = ArrayFactory.ToInt(Math.Floor(nextY / cellHeight));
 						grid.SetCell(x,row,true);
 						if(row != nextRow)
 						{
@@ -1723,7 +1723,7 @@ namespace zaldaNia.jalsaTro.Layout
 						nextY += step;
 					}
 					
-					int lastRow = MathUtils.a(Math.Floor(y / cellHeight));
+					int lastRow = ArrayFactory.ToInt(Math.Floor(y / cellHeight));
 					grid.SetCell(startX,lastRow,true);
 					if(lastRow != startY)
 					{
@@ -1741,8 +1741,8 @@ namespace zaldaNia.jalsaTro.Layout
 					double step = cellHeight * slope;
 					for(int y = startY; y < endY; y++)
 					{
-						int column = MathUtils.a(Math.Floor(x / cellWidth));
-						int nextColumn = MathUtils.a(Math.Floor(nextX / cellWidth));
+						int column = ArrayFactory.ToInt(Math.Floor(x / cellWidth));
+						int nextColumn = ArrayFactory.ToInt(Math.Floor(nextX / cellWidth));
 						grid.SetCell(column,y,true);
 						if(column != nextColumn)
 						{
@@ -1753,7 +1753,7 @@ namespace zaldaNia.jalsaTro.Layout
 						nextX += step;
 					}
 					
-					int lastColumn = MathUtils.a(Math.Floor(x / cellWidth));
+					int lastColumn = ArrayFactory.ToInt(Math.Floor(x / cellWidth));
 					grid.SetCell(lastColumn,endY,true);
 					if(lastColumn != endX)
 					{
@@ -1768,8 +1768,8 @@ namespace zaldaNia.jalsaTro.Layout
 					double step = cellHeight * slope;
 					for(int y = endY; y < startY; y++)
 					{
-						int column = MathUtils.a(Math.Floor(x / cellWidth));
-						int nextColumn = MathUtils.a(Math.Floor(nextX / cellWidth));
+						int column = ArrayFactory.ToInt(Math.Floor(x / cellWidth));
+						int nextColumn = ArrayFactory.ToInt(Math.Floor(nextX / cellWidth));
 						grid.SetCell(column,y,true);
 						if(column != nextColumn)
 						{
@@ -1780,7 +1780,7 @@ namespace zaldaNia.jalsaTro.Layout
 						nextX += step;
 					}
 					
-					int lastColumn = MathUtils.a(Math.Floor(x / cellWidth));
+					int lastColumn = ArrayFactory.ToInt(Math.Floor(x / cellWidth));
 					grid.SetCell(lastColumn,startY,true);
 					if(lastColumn != startX)
 					{
@@ -1817,7 +1817,7 @@ namespace zaldaNia.jalsaTro.Layout
 					// which keeps the occupancy grids small. For example, GridSpacing 3 gives
 					// ceil(3.33)=4, so cells are 12 units wide, which is still a multiple of the
 					// grid.
-					int factor = MathUtils.a(Math.Ceiling(10d / GridSpacing));
+					int factor = ArrayFactory.ToInt(Math.Ceiling(10d / GridSpacing));
 					if(factor < 1)
 					{
 						factor = 1;
@@ -1838,7 +1838,7 @@ namespace zaldaNia.jalsaTro.Layout
 				cells[i] = new ComponentLayouter.ComponentCell();
 				cells[i].index = i;
 				cells[i].grid = this.CreateOccupancyGrid(graph,nodes[i],edges[i],cellWidth,cellHeight,fill);
-				cells[i].cellCount = cells[i].grid.cells.Clear();
+				cells[i].cellCount = cells[i].grid.cells.Cardinality();
 			}
 			
 			// Components are sorted largest first by occupied cells. The largest grid becomes the
@@ -1856,8 +1856,8 @@ namespace zaldaNia.jalsaTro.Layout
 					RectangleD r = bbox[cell.index];
 					// From sketch, each component is aimed at the cell of its own bounding box
 					// centre. Otherwise it is aimed at the centre of what has been placed so far.
-					x = (int)MathUtils.d((r.X + r.Width * 0.5) / cellWidth);
-					y = (int)MathUtils.d((r.Y + r.Height * 0.5) / cellHeight);
+					x = (int)Math.Floor((r.X + r.Width * 0.5) / cellWidth);
+					y = (int)Math.Floor((r.Y + r.Height * 0.5) / cellHeight);
 				}
 				else
 				{

@@ -42,6 +42,23 @@ namespace zaldaNia.jalsaTro.Util
 			}
 		}
 
+		/// <summary>Whether the bit is set.</summary>
+		public bool Get(int index)
+		{
+			return (index >> 6) < words.Length && (words[index >> 6] & (1UL << (index & 63))) != 0;
+		}
+
+		/// <summary>The number of set bits.</summary>
+		public int Cardinality()
+		{
+			int count = 0;
+			for (int i = NextSetBit(0); i >= 0; i = NextSetBit(i + 1))
+			{
+				count++;
+			}
+			return count;
+		}
+
 		/// <summary>The first set bit at or after <paramref name="from"/>, or -1.</summary>
 		public int NextSetBit(int from)
 		{

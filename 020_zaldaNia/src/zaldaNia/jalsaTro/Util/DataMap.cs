@@ -9,6 +9,12 @@ namespace zaldaNia.jalsaTro.Util
 		/// <summary>The value of the key, or null where it has none.</summary>
 		object Get(object key);
 
+		/// <summary>The number of keys that have a value.</summary>
+		int Size();
+
+		/// <summary>Whether no key has a value.</summary>
+		bool Empty { get; }
+
 		/// <summary>Whether the key has a value.</summary>
 		bool ContainsKey(object key);
 

@@ -17,6 +17,16 @@ namespace zaldaNia.jalsaTro.Util
 			return entries.TryGetValue(key, out object value) ? value : null;
 		}
 
+		public virtual int Size()
+		{
+			return entries.Count;
+		}
+
+		public virtual bool Empty
+		{
+			get { return entries.Count == 0; }
+		}
+
 		public virtual bool ContainsKey(object key)
 		{
 			return entries.ContainsKey(key);

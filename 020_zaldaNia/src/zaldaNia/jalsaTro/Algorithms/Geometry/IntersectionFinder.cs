@@ -22,7 +22,6 @@ namespace zaldaNia.jalsaTro.Algorithms.Geometry
         public static void Intersect(DoublyLinkedList objects, IntersectionCallback iHandler)
         {
             Event[] eventList = GenerateSortedEventList(objects);
-            new ChangeTracker();
             // Start at the extreme opposite values so the first box with non-negative height sets
             // both bounds; with no such box the tree gets an empty, inverted range.
             double currentBeachLineStart = double.MaxValue;
@@ -41,7 +40,6 @@ namespace zaldaNia.jalsaTro.Algorithms.Geometry
                 }
             }
             IIntervalStructure intervals = new IntervalTree(currentBeachLineStart, currentBeachLineEnd, TreeSize);
-            new ChangeTracker();
             //Now go through the events
             for (int i = 0; i < eventList.Length; ++i)
             {

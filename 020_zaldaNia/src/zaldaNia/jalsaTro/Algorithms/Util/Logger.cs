@@ -31,7 +31,7 @@ public class Logger {
 	{
 		System.Console.Error.WriteLine(msg);
 		if(msg is System.Exception){
-			ArrayFactory.a((System.Exception)msg,System.Console.Error);
+			System.Console.Error.WriteLine(((System.Exception)msg).StackTrace);
 		}
 	}
 	public static void Write(object msg)
@@ -88,7 +88,7 @@ public class Logger {
 		int start=-1;
 		int end=filter.IndexOf(':',start+1);
 		for(;end>start;start=end,end=filter.IndexOf(':',start+1)){
-			string prefix=ArrayFactory.a(filter,start+1,end);
+			string prefix=filter.Substring(start+1,end-start-1);
 			if(prefix.Length>0){
 				if(source.StartsWith(prefix)){
 					return true;
@@ -99,7 +99,7 @@ public class Logger {
 		// here.
 		end=filter.Length;
 		if(end>start+1){
-			string lastPrefix=ArrayFactory.a(filter,start+1,end);
+			string lastPrefix=filter.Substring(start+1,end-start-1);
 			if(lastPrefix.Length>0){
 				if(source.StartsWith(lastPrefix)){
 					return true;
@@ -128,7 +128,7 @@ public class Logger {
 	}
 	public static void Trace(System.Exception ex)
 	{
-		ArrayFactory.a(ex,System.Console.Error);
+		System.Console.Error.WriteLine(ex.StackTrace);
 	}
 	public static void Trace()
 	{

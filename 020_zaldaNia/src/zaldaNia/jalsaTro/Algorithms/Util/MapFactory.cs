@@ -16,6 +16,12 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 			return new IntIndexNodeMap(data);
 		}
 
+		/// <summary>An edge map backed by the given array, as the node map above: an edge's value is the element at its index.</summary>
+		public static IEdgeMap CreateIndexEdgeMap(int[] data)
+		{
+			return new IntIndexNodeMap(data);
+		}
+
 		/// <summary>A node map of bools backed by the given array, as the int array above.</summary>
 		public static INodeMap CreateIndexNodeMap(bool[] data)
 		{
@@ -78,7 +84,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 			}
 		}
 
-		private sealed class IntIndexNodeMap : INodeMap
+		private sealed class IntIndexNodeMap : INodeMap, IEdgeMap
 		{
 			private readonly int[] data;
 
@@ -87,24 +93,29 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 				this.data = data;
 			}
 
+			private static int IndexOf(object item)
+			{
+				return item is Node node ? node.Index : ((Edge) item).Index;
+			}
+
 			public object Get(object node)
 			{
-				return data[((Node) node).Index];
+				return data[IndexOf(node)];
 			}
 
 			public void Set(object node, object value)
 			{
-				data[((Node) node).Index] = (int) value;
+				data[IndexOf(node)] = (int) value;
 			}
 
 			public int GetInt(object node)
 			{
-				return data[((Node) node).Index];
+				return data[IndexOf(node)];
 			}
 
 			public void SetInt(object node, int value)
 			{
-				data[((Node) node).Index] = value;
+				data[IndexOf(node)] = value;
 			}
 
 			public double GetDouble(object node)

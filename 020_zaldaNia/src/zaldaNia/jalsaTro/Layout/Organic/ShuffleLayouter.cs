@@ -10,7 +10,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
   /// Removes overlaps between the nodes of a graph layout.
   /// Before removing the overlaps this layout-algorithm invokes a core layout
   /// algorithm, if one is set, that computes an initial layout for the graph.
-  public class ShuffleLayouter : ILayouter
+  public class ShuffleLayouter : ILayoutStage
   {
     private ILayoutStage coreLayouter;
     private double minimalNodeDistance;
@@ -33,7 +33,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
     {
       this.minimalNodeDistance = 5;
       this.simpleModeActive = false;
-      this.horizontalOverlapCriteriumType = (sbyte)NodeIntersectionMode.Containment;
+      this.horizontalOverlapCriteriumType = (sbyte)NodeIntersectionMode.LessMovement;
     }
 
     public virtual void PerformLayout(LayoutGraph graph)
@@ -137,10 +137,10 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 
           int minX, minY, maxX, maxY;
 
-          minX = MathUtils.ToInt(System.Math.Floor(s.X - halfDistance));
-          minY = MathUtils.ToInt(System.Math.Floor(s.Y - halfDistance));
-          maxX = MathUtils.ToInt(System.Math.Ceiling(s.X + s.Width + halfDistance));
-          maxY = MathUtils.ToInt(System.Math.Ceiling(s.Y + s.Height + halfDistance));
+          minX = zaldaNia.jalsaTro.Util.ArrayFactory.ToInt(System.Math.Floor(s.X - halfDistance));
+          minY = zaldaNia.jalsaTro.Util.ArrayFactory.ToInt(System.Math.Floor(s.Y - halfDistance));
+          maxX = zaldaNia.jalsaTro.Util.ArrayFactory.ToInt(System.Math.Ceiling(s.X + s.Width + halfDistance));
+          maxY = zaldaNia.jalsaTro.Util.ArrayFactory.ToInt(System.Math.Ceiling(s.Y + s.Height + halfDistance));
   
           nodeBoxes[i] = new Rectangle(
             minX, minY,
@@ -156,10 +156,10 @@ namespace zaldaNia.jalsaTro.Layout.Organic
           sizes[(i << 1) + 1] = s.Height;
           int minX, minY, maxX, maxY;
 
-          minX = MathUtils.ToInt(System.Math.Floor(s.X));
-          minY = MathUtils.ToInt(System.Math.Floor(s.Y));
-          maxX = MathUtils.ToInt(System.Math.Ceiling(s.X + s.Width));
-          maxY = MathUtils.ToInt(System.Math.Ceiling(s.Y + s.Height));
+          minX = zaldaNia.jalsaTro.Util.ArrayFactory.ToInt(System.Math.Floor(s.X));
+          minY = zaldaNia.jalsaTro.Util.ArrayFactory.ToInt(System.Math.Floor(s.Y));
+          maxX = zaldaNia.jalsaTro.Util.ArrayFactory.ToInt(System.Math.Ceiling(s.X + s.Width));
+          maxY = zaldaNia.jalsaTro.Util.ArrayFactory.ToInt(System.Math.Ceiling(s.Y + s.Height));
   
           nodeBoxes[i] = new Rectangle(
             minX, minY,
@@ -669,11 +669,11 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 
         NodeIntersectionMode mode = (NodeIntersectionMode)_enclosing.horizontalOverlapCriteriumType;
         bool horizontalMove;
-        if (mode == NodeIntersectionMode.Overlap)
+        if (mode == NodeIntersectionMode.IntersectionBox)
         {
           horizontalMove = ir.width < ir.height;
         }
-        else if (mode == NodeIntersectionMode.CenterDistance)
+        else if (mode == NodeIntersectionMode.NodeCenter)
         {
           horizontalMove = System.Math.Abs(r1.x - r2.x + (r1.width - r2.width) / 2)
                            > System.Math.Abs(r1.y - r2.y + (r1.height - r2.height) / 2);
@@ -757,7 +757,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
              && inner.y + inner.height <= outer.y + outer.height;
     }
 
-    internal sealed class NodeComparer : IComparer, SortHelper.IStableComparer
+    internal sealed class NodeComparer : IComparer, IStableComparer
     {
       private readonly ShuffleLayouter _enclosing;
 
