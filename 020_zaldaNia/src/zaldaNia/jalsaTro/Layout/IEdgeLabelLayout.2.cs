@@ -8,5 +8,8 @@ namespace zaldaNia.jalsaTro.Layout
     IEdgeLabelModel LabelModel { get; }
 
     object ModelParameter { get; }
+
+    /// <summary>The preferred placement of the label along and beside its edge.</summary>
+    EdgeLabelPlacement PlacementSettings { get; }
   }
 }

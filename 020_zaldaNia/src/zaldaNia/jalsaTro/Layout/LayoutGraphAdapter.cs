@@ -123,7 +123,7 @@ namespace zaldaNia.jalsaTro.Layout
 		}
 
 		private void CopyEdges(IDataProviderHost graph) {
-			IIterator ec = graph.GetEdgeIterator();
+			IIterator ec = graph.GetEdgeObjects();
 			while (ec.HasNext) {
 				CreateEdge(ec.Next());
 			}
@@ -179,7 +179,7 @@ namespace zaldaNia.jalsaTro.Layout
 		}
 
 		private void CopyNodes(IDataProviderHost graph) {
-			var nodeIterator = graph.GetNodeIterator();
+			var nodeIterator = graph.GetNodeObjects();
 			while (nodeIterator.HasNext) {
 				CopyNode(nodeIterator.Next());
 			}
@@ -197,7 +197,7 @@ namespace zaldaNia.jalsaTro.Layout
 			originalToCopy.Put(origNode, n);
 			nodeToOriginal.Set(n, origNode);
 			nodeLayout.Set(n, new NodeLayout(origLayout.GetNodeLayout(origNode)));
-			INodeLabelLayout[] origNLayouts = origLayout.GetNodeLayouts(origNode);
+			INodeLabelLayout[] origNLayouts = origLayout.GetNodeLabelLayouts(origNode);
 			INodeLabelLayout[] nLayouts = new INodeLabelLayout[origNLayouts.Length];
 			for (int i = 0; i < nLayouts.Length; i++) {
 				// Node labels are copied like edge labels, but without placement settings.
@@ -230,8 +230,8 @@ namespace zaldaNia.jalsaTro.Layout
 		private void SyncEdges() {
 			// Holds every current original edge; copies whose original is not in it are removed,
 			// and originals without a live copy are copied.
-			SnapshotList remainingEdges = new SnapshotList(EdgeCount);
-			IIterator edgesIterator = origGraph.GetEdgeIterator();
+			NodeSet remainingEdges = new NodeSet();
+			IIterator edgesIterator = origGraph.GetEdgeObjects();
 			while (edgesIterator.HasNext) {
 				remainingEdges.Add(edgesIterator.Next());
 			}
@@ -259,8 +259,8 @@ namespace zaldaNia.jalsaTro.Layout
 		}
 
 		private void SyncNodes() {
-			SnapshotList remainingNodes = new SnapshotList(NodeCount);
-			IIterator nodesIterator = origGraph.GetNodeIterator();
+			NodeSet remainingNodes = new NodeSet();
+			IIterator nodesIterator = origGraph.GetNodeObjects();
 			while (nodesIterator.HasNext) {
 				remainingNodes.Add(nodesIterator.Next());
 			}
@@ -374,7 +374,7 @@ namespace zaldaNia.jalsaTro.Layout
 				INodeLabelLayout[] labelsToUpdate;
 				labelsToUpdate = GetNodeLabelLayouts(n);
 				if (labelsToUpdate != null) {
-					INodeLabelLayout[] origLabels = origLayout.GetNodeLayouts(origNode);
+					INodeLabelLayout[] origLabels = origLayout.GetNodeLabelLayouts(origNode);
 					// Only UserData is written back for labels; geometry is not. Index i of the
 					// copy matches index i of the original, as set up by CopyNode.
 					for (int i = 0; i < origLabels.Length; i++) {
@@ -563,7 +563,7 @@ namespace zaldaNia.jalsaTro.Layout
 			}
 
 			public Graph CreateGraph() {
-				return new LayoutGraphAdapter((LayoutGraph)new EmptyLayoutGraph());
+				return new LayoutGraphAdapter((LayoutGraph)new DefaultLayoutGraph());
 			}
 
 			public void BeforeCopy(Graph originalGraph, Graph newGraph) {

@@ -179,13 +179,6 @@ namespace zaldaNia.jalsaTro.Layout
 		ThreeCenter = 448,
 	}
 
-	public interface ILayoutItem
-	{
-		RectangleD Box { get; }
-		OrientedRectangle OrientedBox { get; }
-		object UserData { get; set; }
-	}
-
 	public interface INodeWithLabels : ILayoutItem
 	{
 		INodeLabelModel LabelModel { get; }

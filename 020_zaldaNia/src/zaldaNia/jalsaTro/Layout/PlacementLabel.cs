@@ -5,7 +5,7 @@ namespace zaldaNia.jalsaTro.Layout
     ///<summary>
     ///     A default implementation of the <see cref="ILabelLayout"/> interface.
     ///</summary>
-    public class PlacementLabel : LabelDescriptor, ILabelLayout
+    public class PlacementLabel : LabelDescriptor, IEdgeLabelLayout
     {
         private IEdgeLabelModel labelModel;
         private EdgeLabelPlacement placementSettings;
@@ -17,7 +17,7 @@ namespace zaldaNia.jalsaTro.Layout
         {
             // A new label starts with the Anywhere placement, so PlacementSettings is never null
             // at first.
-            placementSettings = EdgeLabelPlacement.FromPlacement(LabelPlacement.Anywhere);
+            placementSettings = EdgeLabelPlacement.GetInstance(LabelPlacement.Anywhere);
         }
 
         /// <summary>
@@ -37,6 +37,14 @@ namespace zaldaNia.jalsaTro.Layout
         }
 
         /// <summary>
+        /// The parameter of the label model: the label's user data, which the layout helpers hand to the model.
+        /// </summary>
+        public virtual object ModelParameter
+        {
+            get { return UserData; }
+        }
+
+        /// <summary>
         /// Gets or sets the preferred placement.
         /// </summary>
         public virtual LabelPlacement PreferredPlacement
@@ -51,7 +59,7 @@ namespace zaldaNia.jalsaTro.Layout
             }
             set
             {
-                placementSettings = EdgeLabelPlacement.FromPlacement(value);
+                placementSettings = EdgeLabelPlacement.GetInstance(value);
             }
         }
 
