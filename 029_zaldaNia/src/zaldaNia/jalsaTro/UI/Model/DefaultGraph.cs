@@ -37,6 +37,13 @@ namespace zaldaNia.jalsaTro.UI.Model
     private zaldaNia.Support.UndoEngine undoEngine;
     private zaldaNia.Support.IUndoManager undoManager;
     private readonly IUndoUnitFactory undoUnitFactory;
+    // The change reports that the graph's events don't carry, with the old values (a folding manager follows them).
+    private readonly GroupBoundsModel boundsReporter = new GroupBoundsModel();
+    private readonly TagChangeReporter tagReporter = new TagChangeReporter();
+    private readonly LabelTextChangeReporter labelTextReporter = new LabelTextChangeReporter();
+    private readonly BendLocationChangeReporter bendLocationReporter = new BendLocationChangeReporter();
+    private readonly LabelSizeChangeReporter labelSizeReporter = new LabelSizeChangeReporter();
+    private readonly PortLocationChangeReporter portLocationReporter = new PortLocationChangeReporter();
     private bool usePortCandidateProviders;
     private INodeDefaults nodeDefaults;
     private IEdgeDefaults edgeDefaults;
@@ -1168,9 +1175,11 @@ namespace zaldaNia.jalsaTro.UI.Model
     // </summary>
     public virtual void MoveBend(IBend bend, zaldaNia.Canvas.Geometry.Structs.PointD location)
     {
-      // This call does no membership check, records no undo unit and raises no bend event. Only a
-      // display refresh is signalled.
+      // This call does no membership check, records no undo unit and raises no bend event. Only the
+      // location report and a display refresh are signalled.
+      var oldLocation = new zaldaNia.Canvas.Geometry.Structs.PointD(bend.Location);
       SetBendLocation(bend, location);
+      bendLocationReporter.OnLocationChanged(bend, oldLocation);
       RefreshDisplays();
     }
 
@@ -1307,9 +1316,11 @@ namespace zaldaNia.jalsaTro.UI.Model
     // </summary>
     private void SetPortLocationParameterCore(IPort port, IPortLocationModelParameter location)
     {
+      IPortLocationModelParameter oldLocation = port.LocationModelParameter;
       OnPortChanging(port);
       graphStructure.SetPortLocationParameter(port, location);
       OnPortChanged(port);
+      portLocationReporter.OnLocationModelParameterChanged(port, oldLocation);
     }
 
     // <summary>
@@ -1683,9 +1694,11 @@ namespace zaldaNia.jalsaTro.UI.Model
     // </summary>
     private void SetLabelTextCore(ILabel label, string text)
     {
+      string oldText = label.Text;
       OnLabelChanging(label);
       graphStructure.SetLabelText(label, text);
       OnLabelChanged(label);
+      labelTextReporter.OnTextChanged(label, oldText);
     }
 
     // <summary>
@@ -1787,8 +1800,10 @@ namespace zaldaNia.jalsaTro.UI.Model
       }
       if (hzody != null)
       {
+        var oldSize = label.PreferredSize;
         hzody.Width = size.Width;
         hzody.Height = size.Height;
+        labelSizeReporter.OnPreferredSizeChanged(label, oldSize);
       }
     }
 
@@ -1916,11 +1931,13 @@ namespace zaldaNia.jalsaTro.UI.Model
       // The rectangle writer is looked up under IRectangleSetter first, then under GeometryBase.
       // If neither yields a writer, the bounds stay unchanged and no refresh is signalled.
       zaldaNia.Canvas.Geometry.IRectangleSetter jknh = node.Lookup(typeof(zaldaNia.Canvas.Geometry.IRectangleSetter)) as zaldaNia.Canvas.Geometry.IRectangleSetter;
+      var oldBounds = new zaldaNia.Canvas.Geometry.Structs.RectD(node.Layout.X, node.Layout.Y, node.Layout.Width, node.Layout.Height);
       if (jknh != null)
       {
-        // Bounds changes record no undo unit and raise no node changed event. Only a display
-        // refresh is signalled.
+        // Bounds changes record no undo unit and raise no node changed event. Only the bounds
+        // report and a display refresh are signalled.
         jknh.SetBounds(bounds.X, bounds.Y, bounds.Width, bounds.Height);
+        boundsReporter.OnBoundsChanged(node, oldBounds);
         RefreshDisplays();
       } else
       {
@@ -1928,6 +1945,7 @@ namespace zaldaNia.jalsaTro.UI.Model
         if (jknh != null)
         {
           jknh.SetBounds(bounds.X, bounds.Y, bounds.Width, bounds.Height);
+          boundsReporter.OnBoundsChanged(node, oldBounds);
           RefreshDisplays();
         }
       }
@@ -2532,6 +2550,12 @@ namespace zaldaNia.jalsaTro.UI.Model
       {
         return lookupChain;
       }
+      if (type == typeof(GroupBoundsModel)) return boundsReporter;
+      if (type == typeof(TagChangeReporter)) return tagReporter;
+      if (type == typeof(LabelTextChangeReporter)) return labelTextReporter;
+      if (type == typeof(BendLocationChangeReporter)) return bendLocationReporter;
+      if (type == typeof(LabelSizeChangeReporter)) return labelSizeReporter;
+      if (type == typeof(PortLocationChangeReporter)) return portLocationReporter;
       return null;
     }
 

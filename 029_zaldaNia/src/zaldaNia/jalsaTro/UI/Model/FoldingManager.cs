@@ -80,7 +80,7 @@ namespace zaldaNia.jalsaTro.UI.Model
             if (gg != null)
             {
                 gg.AutoAdjustGroupNodeBounds = false;
-                gg.GroupNodeDefaults.Style = ServiceRegistry.GetInstance().GetGroupNodeStyleFactory().Invoke();
+                gg.GroupNodeDefaults.Style = ServiceRegistry.GetInstance().GetGroupNodeStyleFactory().Invoke(zaldaNia.Canvas.Drawing.Pens.Black, System.Windows.Media.Brushes.LightGray);
             }
             return graph;
         }
@@ -1516,7 +1516,7 @@ namespace zaldaNia.jalsaTro.UI.Model
                 SetPortLocationCore(edgeEnd, parameter);
                 return;
             }
-            var oldParameter = port.LocationParameter;
+            var oldParameter = port.LocationModelParameter;
             SetValue<IPortLocationModelParameter>("Set Port Location", value => SetPortLocationCore(edgeEnd, value), oldParameter, parameter, addUndo);
         }
 
@@ -1560,7 +1560,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 
         internal void SetFoldedPortLocation(EdgePortState portId, IPortLocationModelParameter parameter, bool addUndo)
         {
-            var oldParameter = GetNodePort(portId).LocationParameter;
+            var oldParameter = GetNodePort(portId).LocationModelParameter;
             SetValue<IPortLocationModelParameter>("Set Port Location", value => SetFoldedPortLocationCore(portId, value), oldParameter, parameter, addUndo);
         }
 
@@ -2209,7 +2209,7 @@ namespace zaldaNia.jalsaTro.UI.Model
                 manager.RemoveFoldedLabel(new EdgeLabelDataId(IndexLookup.GetIndex(label), edgeId), label, true);
             }
 
-            public void RemoveLabels()
+            public void ClearLabels()
             {
                 ILabelOwner owner = manager.GetOrCreateEdgeState(edgeId);
                 while (owner.Labels.Count > 0)
@@ -2238,7 +2238,7 @@ namespace zaldaNia.jalsaTro.UI.Model
                 manager.RemoveBend(new BendDataId(IndexLookup.GetIndex(bend), edgeId), bend, true);
             }
 
-            public void RemoveBends()
+            public void ClearBends()
             {
                 var edgeState = manager.GetOrCreateEdgeState(edgeId);
                 while (edgeState.Bends.Count > 0)
@@ -2334,7 +2334,7 @@ namespace zaldaNia.jalsaTro.UI.Model
             /// Removes the label at index 0 until none are left, because each removal shifts the
             /// remaining labels down by one.
             /// </summary>
-            public void RemoveLabels()
+            public void ClearLabels()
             {
                 ILabelOwner owner = manager.GetOrCreateNodeState(nodeId);
                 while (owner.Labels.Count > 0)

@@ -11,5 +11,10 @@ namespace zaldaNia.jalsaTro.UI.Model
   {
     /// <summary>Raised with a group node and its new bounds.</summary>
     public event Action<INode, RectD> BoundsChanged;
+
+    internal void OnBoundsChanged(INode node, RectD oldBounds)
+    {
+      if (BoundsChanged != null) BoundsChanged(node, oldBounds);
+    }
   }
 }

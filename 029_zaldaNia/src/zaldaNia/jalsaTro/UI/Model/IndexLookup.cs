@@ -21,5 +21,22 @@ namespace zaldaNia.jalsaTro.UI.Model
       }
       return -1;
     }
+
+    /// <summary>
+    /// The index of the bend among its edge's bends, or -1 if its edge doesn't list it.
+    /// </summary>
+    internal static int GetIndex(IBend bend)
+    {
+      int index = 0;
+      foreach (IBend ownerBend in bend.Owner.Bends)
+      {
+        if (ReferenceEquals(ownerBend, bend))
+        {
+          return index;
+        }
+        index++;
+      }
+      return -1;
+    }
   }
 }

@@ -171,12 +171,12 @@ namespace zaldaNia.jalsaTro.UI.Model
           Canvas.Model.IListEnumerable<ILabel> labels = masterEdges[0].Labels; if (labels.Count > 0 && dummyEdge.Labels.Count > 0) {            
         callback.SetLabelText(dummyEdge.Labels[0], labels[0].Text);
         callback.SetLabelSize(dummyEdge.Labels[0], labels[0].PreferredSize.Width, labels[0].PreferredSize.Height);
-        // Returning here skips the RemoveLabels call below. Only the text and size are updated;
+        // Returning here skips the ClearLabels call below. Only the text and size are updated;
         // the style and model parameter set when the label was created stay as they are.
         return; }
           
         }
-        callback.RemoveLabels();
+        callback.ClearLabels();
       }
     }
 
@@ -311,7 +311,7 @@ namespace zaldaNia.jalsaTro.UI.Model
       if (resetBends) {
         // The bends are removed only when ResetBends is set; otherwise whatever bends the callback
         // supplied are kept.
-        callback.RemoveBends();
+        callback.ClearBends();
       }
     }
 	
@@ -330,7 +330,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     protected virtual void AddFirstLabel(IEdgeEditor callback, IFoldingView foldedGraph, IEdge dummyEdge, System.Collections.Generic.IList<IEdge> masterEdges) {
       // Existing labels are always removed first, even when CopyFirstLabel is false. With that
       // flag off, or with no single master edge, the dummy edge ends up with no labels.
-      callback.RemoveLabels();
+      callback.ClearLabels();
       if (copyFirstLabel && masterEdges.Count == 1) {
         var labels = masterEdges[0].Labels;
         if (labels.Count > 0) {
@@ -559,7 +559,7 @@ namespace zaldaNia.jalsaTro.UI.Model
           // text and size.
           label.Tag = l.Tag;
         } else {
-          callback.RemoveLabels(); }
+          callback.ClearLabels(); }
       }
     }
 
@@ -692,7 +692,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     protected virtual void AddCollapsedNodeLabel(INodeFoldingCallback callback, IFoldingView foldedGraph, INode localCollapsedNode, INode masterNode) {
       // All labels are removed even when CopyFirstLabel is false, so by default a collapsed node
       // starts with no labels.
-      callback.RemoveLabels();
+      callback.ClearLabels();
       if (copyFirstLabel) {
         var labels = masterNode.Labels;
         if (labels.Count > 0) {
@@ -730,7 +730,7 @@ namespace zaldaNia.jalsaTro.UI.Model
         // box extends past the master on all sides.
         double masterNodeLayoutWidthDiff = masterNode.Layout.Width - width;
         double masterNodeLayoutHeightDiff = masterNode.Layout.Height - height;
-        callback.SetLayout(new zaldaNia.Canvas.Geometry.Structs.RectD(masterNode.Layout.X + masterNodeLayoutWidthDiff * 0.5, masterNode.Layout.Y + masterNodeLayoutHeightDiff * 0.5, width, height));
+        callback.SetBounds(new zaldaNia.Canvas.Geometry.Structs.RectD(masterNode.Layout.X + masterNodeLayoutWidthDiff * 0.5, masterNode.Layout.Y + masterNodeLayoutHeightDiff * 0.5, width, height));
       }
     }
   }
