@@ -1,21 +1,4 @@
-using JetBrains.Application.Settings;
-using JetBrains.Application.Threading;
-using JetBrains.Application.UI.Actions.ThemedIcons;
-using JetBrains.Application.UI.TreeModel;
-using JetBrains.DataFlow;
 using JetBrains.Lifetimes;
-using JetBrains.MelbeTra.Feature.Services.Resources;
-using JetBrains.MelbeTra.Feature.Services.Tree.Controls;
-using JetBrains.MelbeTra.Feature.Services.Tree.TreeModels.Components;
-using JetBrains.MelbeTra.Features.Inspections.Properties;
-using JetBrains.MelbeTra.Features.Inspections.ValueTracking;
-using JetBrains.MelbeTra.Features.Inspections.ValueTracking.Impl;
-using JetBrains.MelbeTra.Features.Inspections.ValueTracking.Presentation;
-using JetBrains.MelbeTra.Features.Inspections.ValueTracking.Settings;
-using JetBrains.MelbeTra.Features.Intellisense.CodeCompletion.TemplateCompletion;
-using JetBrains.MelbeTra.Psi;
-using JetBrains.MelbeTra.Psi.Resx;
-using JetBrains.UI.Icons;
 
 namespace JetBrains.PsiFeatures.UIInteractive.Features.Inspections.ValueTracking
 {

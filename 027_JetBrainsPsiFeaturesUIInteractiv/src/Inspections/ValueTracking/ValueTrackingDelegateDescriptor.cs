@@ -1,14 +1,10 @@
 using System;
 using JetBrains.Application.UI.Actions;
 using JetBrains.Application.UI.Controls.BulbMenu.Anchors;
-using JetBrains.Application.UI.ValueAnnotations;
 using JetBrains.DataFlow;
 using JetBrains.Lifetimes;
 using JetBrains.MelbeTra.Feature.Services.Tree;
-using JetBrains.MelbeTra.Feature.Services.Tree.TreeModels.Components;
 using JetBrains.MelbeTra.Feature.Services.ValueTracking.Presentation;
-using JetBrains.MelbeTra.Features.Inspections.ValueTracking.Impl;
-using JetBrains.MelbeTra.Features.Inspections.ValueTracking.Presentation;
 using JetBrains.MelbeTra.Resources.Shell;
 using JetBrains.Util;
 using JetBrains.UI.Controls;
@@ -23,7 +19,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Inspections.ValueTracking
     private readonly Lifetime myLifetime;
     private readonly ValueTrackingTreeModelBrowserDescriptor myValueTrackingTreeModelBrowserDescriptor;
     private readonly IThreading myThreading;
-    private JetBrains.Application.UI.Actions.ActionComboBox myGroupsCombo;
+    private JetBrains.Application.UI.ActionSystem.ActionBar.ActionComboBox myGroupsCombo;
 
     public ValueTrackingDelegateDescriptor(Lifetime lifetime, ValueTrackingTreeModelBrowserDescriptor valueTrackingTreeModelBrowserDescriptor, IThreading threading) : base(lifetime, valueTrackingTreeModelBrowserDescriptor)
     {
