@@ -20,7 +20,6 @@ using JetBrains.DataFlow;
 using JetBrains.Lifetimes;
 using JetBrains.MelbeTra.Feature.Services.LiveTemplates.Settings;
 using JetBrains.MelbeTra.Feature.Services.LiveTemplates.Storages;
-using JetBrains.MelbeTra.LiveTemplates.UI.TemplateEditor;
 using JetBrains.MelbeTra.LiveTemplates.VB.Context;
 using JetBrains.PsiFeatures.UIInteractive.LiveTemplates.SrcView.TemplateEditor;
 using JetBrains.PsiFeatures.UIInteractive.LiveTemplates.ToolWindow;
@@ -61,6 +60,8 @@ namespace JetBrains.PsiFeatures.UIInteractive.LiveTemplates.Tests
     [TearDown]
     public void TearDown()
     {
+      foreach (var form in System.Windows.Forms.Application.OpenForms.Cast<Form>().ToList())
+        form.Close();
       myTab.Dispose();
       myLifetime.Terminate();
     }
@@ -81,6 +82,15 @@ namespace JetBrains.PsiFeatures.UIInteractive.LiveTemplates.Tests
       return true;
     }
 
+    /// <summary>Types the shortcut and text into the template editor opened last and saves.</summary>
+    private static void EditAndSave(string shortcut, string text)
+    {
+      var editor = System.Windows.Forms.Application.OpenForms.Cast<Form>().Last();
+      editor.Controls["Shortcut"].Text = shortcut;
+      editor.Controls["Text"].Text = text;
+      ((Button) editor.Controls["Save"]).PerformClick();
+    }
+
     [Test]
     public void NewTemplateOfTheScopeCategoryIsEditedInTheCategoryAndListed()
     {
@@ -88,8 +98,12 @@ namespace JetBrains.PsiFeatures.UIInteractive.LiveTemplates.Tests
       myPanel.Category = "Loops";
 
       Assert.That(Run(ToolbarAction<CreateTemplateActionHandler>()), Is.True);
+      Assert.That(StoredTemplatesProvider.Instance.EnumerateTemplates(myPanel.BoundSettingsStore), Is.Empty);
+      EditAndSave("for", "for ($I$) {$END$}");
 
-      var template = TemplateEditorManager.Instance.EditedTemplate;
+      var template = StoredTemplatesProvider.Instance.EnumerateTemplates(myPanel.BoundSettingsStore).Single();
+      Assert.That(template.Shortcut, Is.EqualTo("for"));
+      Assert.That(template.Text, Is.EqualTo("for ($I$) {$END$}"));
       Assert.That(template.Applicability, Is.EqualTo(new[] {TemplateApplicability.NORMAL}));
       Assert.That(template.Categories, Is.EqualTo(new[] {"Loops"}));
       Assert.That(template.ScopePoints.Single(), Is.InstanceOf<InVBFile>());
@@ -107,17 +121,19 @@ namespace JetBrains.PsiFeatures.UIInteractive.LiveTemplates.Tests
     {
       myPanel.ScopeCategoryUIProvider = new VBScopeCategoryUIProvider();
       Run(ToolbarAction<CreateTemplateActionHandler>());
-      var original = TemplateEditorManager.Instance.EditedTemplate;
-      original.Shortcut = "for";
+      EditAndSave("for", "for");
+      var original = StoredTemplatesProvider.Instance.EnumerateTemplates(myPanel.BoundSettingsStore).Single();
       var list = (ListView) myPanel.Controls[0];
       list.Handle.ToString();
       list.Items[0].Selected = true;
 
       Assert.That(Run(new CloneTemplateActionHandler()), Is.True);
+      Assert.That(System.Windows.Forms.Application.OpenForms.Cast<Form>().Last().Controls["Shortcut"].Text, Is.EqualTo("for"));
+      EditAndSave("fore", "foreach");
 
-      var clone = TemplateEditorManager.Instance.EditedTemplate;
+      var clone = StoredTemplatesProvider.Instance.EnumerateTemplates(myPanel.BoundSettingsStore).Single(stored => stored != original);
       Assert.That(clone.UID, Is.Not.EqualTo(original.UID));
-      Assert.That(clone.Shortcut, Is.EqualTo("for"));
+      Assert.That(new[] {original.Shortcut, original.Text, clone.Shortcut, clone.Text}, Is.EqualTo(new[] {"for", "for", "fore", "foreach"}));
       Assert.That(StoredTemplatesProvider.Instance.EnumerateTemplates(myPanel.BoundSettingsStore), Is.EquivalentTo(new[] {original, clone}));
     }
 

@@ -1,5 +1,5 @@
-// Stand-in for the live templates engine's read-only text editor of a template's text (an engine's UI, not rebuilt):
-// a text box that shows the template's text in the theme's colours.
+// The part's read-only text editor of a template's text, written from its callers (the templates explorer's preview
+// and the fields dialog): a text box that shows the template's text in the theme's colours.
 using System.Windows.Forms;
 using JetBrains.Application.UI.Components;
 using JetBrains.Application.UI.Components.Theming;

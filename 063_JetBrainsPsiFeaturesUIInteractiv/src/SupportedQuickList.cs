@@ -1,5 +1,5 @@
-// Stand-in for the live templates engine's quick list with its support (an engine, not rebuilt), as a list of choices
-// shows it.
+// The part's quick list view, written from its caller (the template chooser): a quick list with its support, shown in
+// the list of quick lists by its main scope point.
 using JetBrains.MelbeTra.Feature.Services.LiveTemplates.QuickLists;
 using JetBrains.MelbeTra.Feature.Services.LiveTemplates.Scope;
 using JetBrains.MelbeTra.Feature.Services.LiveTemplates.Support;
