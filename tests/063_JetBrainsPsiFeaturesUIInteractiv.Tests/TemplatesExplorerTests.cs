@@ -138,6 +138,23 @@ namespace JetBrains.PsiFeatures.UIInteractive.LiveTemplates.Tests
     }
 
     [Test]
+    public void EditedTemplateIsSavedInPlaceWithTheEdit()
+    {
+      myPanel.ScopeCategoryUIProvider = new VBScopeCategoryUIProvider();
+      Run(ToolbarAction<CreateTemplateActionHandler>());
+      EditAndSave("for", "for");
+      var list = (ListView) myPanel.Controls[0];
+      list.Handle.ToString();
+      list.Items[0].Selected = true;
+
+      Assert.That(Run(new EditTemplateActionHandler()), Is.True);
+      EditAndSave("for", "for ($I$)");
+
+      var template = StoredTemplatesProvider.Instance.EnumerateTemplates(myPanel.BoundSettingsStore).Single();
+      Assert.That(template.Text, Is.EqualTo("for ($I$)"));
+    }
+
+    [Test]
     public void ToolWindowShowsTheLiveSurroundAndFileTemplatesTabs()
     {
       var manager = new ToolWindowManager();
