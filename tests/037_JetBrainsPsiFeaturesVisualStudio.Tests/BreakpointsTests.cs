@@ -1,14 +1,21 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using JetBrains.Application.changes;
 using JetBrains.Application.DataContext;
 using JetBrains.Application.UI.Actions;
+using JetBrains.Application.UI.Actions.ActionManager;
+using JetBrains.Application.UI.ActionsRevised.Handlers;
 using JetBrains.Application.UI.ToolWindowManagement;
 using JetBrains.Application.UI.TreeBrowser;
 using JetBrains.Application.UI.TreeModels;
 using JetBrains.DocumentManagers;
 using JetBrains.MelbeTra.Feature.Services.DebuggerVs;
 using JetBrains.Lifetimes;
+using JetBrains.MelbeTra.Feature.Services.Navigation.Settings;
+using JetBrains.MelbeTra.Psi;
+using JetBrains.MelbeTra.Psi.Files;
+using JetBrains.MelbeTra.Feature.Services.Tree;
 using JetBrains.ProjectModel;
 using JetBrains.PsiFeatures.VisualStudio.Debugger.Breakpoints;
 using JetBrains.PsiFeatures.VisualStudio.Debugger.Navigation;
@@ -63,6 +70,44 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
 
       action.Execute(solution.Context, null);
       Assert.That(windows.Classes.GetItem<BreakpointsWindowDescriptor>().Instance.Visible.Value, Is.True);
+    }
+
+    /// <summary>The breakpoints window's rows, one a breakpoint, and its toggle action on the rows selected, run as the
+    /// action system runs it: all turned on when most are off, all off otherwise.</summary>
+    [Test]
+    public void TogglesTheSelectedRowsBreakpointsByTheMajority()
+    {
+      var visualStudio = new VisualStudio();
+      var breakpoints = new[]
+      {
+        new Breakpoint("Program.cs, line 3", @"C:\src\Program.cs", 3) {Enabled = false},
+        new Breakpoint("Program.cs, line 7", @"C:\src\Program.cs", 7),
+        new Breakpoint("Program.cs, line 9", @"C:\src\Program.cs", 9) {Enabled = false}
+      };
+      // The solution's navigation settings and code model services, as the platform gives them.
+      using var solution = new DebuggerSolution(visualStudio, new EnvDte(breakpoints), new NavigationSettings(), new PsiServices(new PsiFiles()));
+      var instance = new ToolWindowInstance(solution.Get<ToolWindowManager>().Classes.GetItem<BreakpointsWindowDescriptor>());
+      instance.Show(false);
+      var model = (RichTextLiveTreeModel) new BreakpointsWindowContent(solution.Lifetime, instance, solution.Solution).Descriptor.LiveModel;
+      var actions = new ActionManager();
+
+      // The rows, once they show the breakpoints as Visual Studio has them, toggled.
+      void Toggle()
+      {
+        visualStudio.ChangeBreakpoints();
+        List<BreakpointOccurrence> Rows() => model.GetVisibleNodes().Select(row => row.DataValue).OfType<BreakpointOccurrence>().ToList();
+        JetDispatcher.Run(() => Rows().Count != 3 || Rows().Count(row => row.Breakpoint.Enabled) != breakpoints.Count(breakpoint => breakpoint.Enabled),
+          TimeSpan.FromSeconds(10));
+        // The grid's rows selected: all of them.
+        var selection = solution.DataContexts.CreateWithDataRules(solution.Lifetime, new DataRule<IList<TreeModelNode>>("Selection",
+          TreeModelBrowser.TREE_MODEL_NODES, Rows().Select(row => new TreeModelNode(null, row)).ToList()));
+        Assert.That(actions.Defs.GetActionDef(typeof(ToggleBreakpointAction)).EvaluateAndExecute(actions, selection), Is.True);
+      }
+
+      Toggle();
+      Assert.That(breakpoints.Select(breakpoint => breakpoint.Enabled), Is.All.True, "most were off");
+      Toggle();
+      Assert.That(breakpoints.Select(breakpoint => breakpoint.Enabled), Is.All.False, "all were on");
     }
 
     private sealed class AnotherOwner : ISolutionOwner
