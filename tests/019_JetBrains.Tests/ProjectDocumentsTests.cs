@@ -102,6 +102,44 @@ namespace VisualStudioBackend.Tests
       }
     }
 
+    /// <summary>A file open in an editor when a transaction starts is the IDE's to save: kept out of that transaction's
+    /// save, and saved by the next one, once no editor shows it.</summary>
+    [Test]
+    public void AFileOpenInAnEditorIsKeptOutOfThatTransactionsSaveOnly()
+    {
+      using (var lifetime = new LifetimeDefinition())
+      using (var ends = new ShellEnds())
+      {
+        var (backend, components, _, _) = Open(lifetime.Lifetime, ends, new[] {"App"}, ("App/App.csproj", "<Project Sdk=\"Microsoft.NET.Sdk\"></Project>"),
+          ("App/A.cs", "class A {}"));
+        var ide = new IdeDocumentOperations();
+        ends.Frontend.InitBind(ide, ends.Lifetime);
+        var textControls = new TextControlManager(new RunningTextControls());
+        components.Register(textControls).Register(new SolutionLifetimes(lifetime.Lifetime));
+        components.GetComponents<VsSolutionDocumentTransactionHelper>().Single();
+        components.GetComponents<IVisualStudioToBackendInteropDocuments>();
+        components.GetComponents<IVsDocumentWhidbeyFrontToBack>();
+        var manager = components.GetComponents<VsSolutionDocumentTransactionManager>().Single();
+        var file = (IProjectFile) backend.Solution.Projects.Single().GetSubItems().Single(item => item.Name == "A.cs");
+        var opened = ends.Frontend.ActivateBindProxy<IVisualStudioToBackendInteropDocuments>(lifetime.Lifetime)
+          .GetOrCreateDocumentIdAsync((IProjectFileSearchDescriptor) file.ToProjectModelElementSearchDescriptor(), "Editor");
+        JetDispatcher.Run(() => !opened.IsCompleted, ShellEnds.Timeout);
+        ends.Frontend.ActivateBindProxy<IVsDocumentWhidbeyFrontToBack>(lifetime.Lifetime).RegisterAttachToVsTextBuffer(opened.Result, false);
+        var document = components.GetComponents<IRunningDocuments>().Single().TryFindRunningDocument(opened.Result);
+        var editor = lifetime.Lifetime.CreateNested();
+        textControls.CreateTextControl<ITextControl>(new CreateParams(editor.Lifetime, document, null));
+
+        manager.StartTransaction("Edit");
+        manager.CommitTransaction(new[] {document});
+        Assert.That(ide.Saved, Is.Empty);
+
+        editor.Terminate();
+        manager.StartTransaction("Edit");
+        manager.CommitTransaction(new[] {document});
+        Assert.That(ide.Saved, Is.EqualTo(new[] {opened.Result}));
+      }
+    }
+
     /// <summary>The IDE tells, in a text control's transport, the type of the editor it shows a project's file in: a file
     /// whose extension has no type of its own takes that of the editor's files (the XML editor's).</summary>
     [Test]

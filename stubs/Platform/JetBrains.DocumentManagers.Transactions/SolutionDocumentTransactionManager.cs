@@ -1,7 +1,7 @@
 // Stand-in for the IDE's manager of a solution's document transactions (the IDE's, not rebuilt): when the outermost
 // transaction commits, each document it modified is saved by the documents' storage helpers, unless its project file
-// is not one to save. No transaction runs here: the host that commits one says which documents it modified, and
-// nothing fires the start of a transaction.
+// is not one to save. A transaction runs from the host's start of it (which fires its start) to its commit; the host that
+// commits one says which documents it modified.
 using System.Collections.Generic;
 using JetBrains.Application.CommandProcessing;
 using JetBrains.Application.Environment.RunsProducts;
@@ -34,8 +34,17 @@ namespace JetBrains.DocumentManagers.Transactions
     /// <summary>Fired when a transaction starts (an inner one too).</summary>
     public JetBrains.DataFlow.ISimpleSignal TransactionStarted { get; } = new JetBrains.DataFlow.SimpleSignal("TransactionStarted");
 
-    /// <summary>The transaction running: none here.</summary>
-    public object CurrentTransaction => null;
+    private object myCurrentTransaction;
+
+    /// <summary>The transaction running, by its name: the one that the host started and has not committed, else none.</summary>
+    public object CurrentTransaction => myCurrentTransaction;
+
+    /// <summary>The host starts a transaction of the name given; its start is fired.</summary>
+    public void StartTransaction(string name)
+    {
+      myCurrentTransaction = name;
+      TransactionStarted.Fire();
+    }
 
     /// <summary>Whether the transaction running is the outermost one.</summary>
     public bool IsOuterCurrentTransaction => true;
@@ -50,7 +59,13 @@ namespace JetBrains.DocumentManagers.Transactions
         if (projectFile == null || ShouldSaveProjectFile(projectFile))
           SaveDocumentAfterModification(document, false);
       }
+      myCurrentTransaction = null;
+      OnOuterTransactionCommitted(new JetBrains.DocumentModel.Transactions.DocumentTransactionCommitResult());
     }
+
+    /// <summary>Runs once the outermost transaction has committed and saved its documents.</summary>
+    protected virtual JetBrains.DocumentModel.Transactions.DocumentTransactionCommitResult OnOuterTransactionCommitted(
+      JetBrains.DocumentModel.Transactions.DocumentTransactionCommitResult documentTransactionCommitResult) => documentTransactionCommitResult;
 
     /// <summary>The IDE's save; no editor holds a document open here, so the flag is carried only.</summary>
     protected virtual void SaveDocumentAfterModification(IDocument document, bool forceSaveOpenDocuments) =>

@@ -16,7 +16,7 @@ using JetBrains.ProjectModel.Model2.Transaction;
 using JetBrains.Util;
 using JetBrains.Util.Logging;
 
-namespace Platform.VisualStudio.Backend.ProjectDocuments.Transactions
+namespace JetBrains.Platform.VisualStudio.Backend.ProjectDocuments.Transactions
 {
   [SolutionComponent]
   public class VsSolutionDocumentTransactionManager : SolutionDocumentTransactionManager
@@ -37,7 +37,7 @@ namespace Platform.VisualStudio.Backend.ProjectDocuments.Transactions
     {
     }
 
-    public void DoNotSaveFilesWhenTransactionCommits([NotNull] IEnumerable<IProjectFile> projectFiles, bool includeDependsUpon)
+    public void DoNotSaveFilesWhenTransactionCommits([NotNull] string reason, [NotNull] IEnumerable<IProjectFile> projectFiles, bool shouldStore = true, bool isSoft = true, bool includeDependsUpon = true)
     {
       if (CurrentTransaction == null)
       {
