@@ -5,7 +5,7 @@ using System.Windows.Input;
 using JetBrains.Application.UI.Controls.JetPopupMenu.Detail;
 using JetBrains.DataFlow;
 using JetBrains.Lifetimes;
-using JetBrains.MelbeTra.Feature.Services.UI.CompletionPicker;
+using CompletionPickerSettings = JetBrains.PsiFeatures.UIInteractive.Core.Controls.CompletionPickerSettings;
 using JetBrains.Util;
 using Key = System.Windows.Input.Key;
 

@@ -18,7 +18,7 @@ using JetBrains.IDE.UI;
 using JetBrains.IDE.UI.Extensions;
 using JetBrains.ProjectModel;
 using JetBrains.PsiFeatures.UIInteractive.Core.CompletionPicker;
-using JetBrains.MelbeTra.Feature.Services.UI.CompletionPicker;
+using CompletionPickerSettings = JetBrains.PsiFeatures.UIInteractive.Core.Controls.CompletionPickerSettings;
 using JetBrains.Rider.Model.Refactorings;
 using JetBrains.Rider.Model.UIAutomation;
 using System.Windows;
