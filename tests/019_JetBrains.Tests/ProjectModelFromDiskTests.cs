@@ -4,6 +4,7 @@ using System.Linq;
 using JetBrains.Application.Notifications;
 using JetBrains.Application.Components;
 using JetBrains.Lifetimes;
+using JetBrains.Platform.VisualStudio.Backend.ProjectModel;
 using JetBrains.Platform.VisualStudio.Protocol.Backend.ProjectModel;
 using JetBrains.ProjectModel;
 using JetBrains.ProjectModel.Properties;
@@ -79,6 +80,38 @@ namespace VisualStudioBackend.Tests
         var notification = notifications.Notifications.Single();
         Assert.That(new object[] {notification.Severity, notification.Title, notification.Commands.Count},
           Is.EqualTo(new object[] {NotificationSeverity.ERROR, "Project load failed", 2}));
+      }
+    }
+
+    /// <summary>The IDE unloads a project and loads it again: the backend marks it unloaded and tells the IDE before it
+    /// goes, then no longer unloaded and tells the IDE it was reloaded.</summary>
+    [Test]
+    public void AProjectThatTheIdeUnloadsIsUnloadedUntilTheIdeLoadsItAgain()
+    {
+      var solutionFile = BackendSolution.WriteFiles(("App.sln", BackendSolution.SolutionText(("App", @"App\App.csproj", ourAppGuid))),
+        ("App/App.csproj", "<Project Sdk=\"Microsoft.NET.Sdk\"></Project>"));
+      using (var lifetime = new LifetimeDefinition())
+      using (var ends = new ShellEnds())
+      {
+        var backend = BackendSolution.Open(lifetime.Lifetime, ends, solutionFile);
+        ends.Frontend.ActivateBindProxy<IProjectModelSynchronizerFromDiskSettingsFrontToBackInterop>(lifetime.Lifetime).ProjectSynchronizationSettings.Value =
+          new ProjectSyncSettings {IsBackendCapableOfSync = true, UseVisualStudioByDefault = false};
+        JetDispatcher.Run(() => backend.Solution.Projects.Count == 0, ShellEnds.Timeout);
+        var handler = backend.Components.GetComponents<UnloadedProjectsFrontToBackInterop>().Single();
+        var unloaded = ends.Frontend.ActivateBindProxy<IUnloadedProjectsFrontToBackInterop>(lifetime.Lifetime);
+        var told = new List<string>();
+        unloaded.BeforeProjectUnloadedSignal.Advise(lifetime.Lifetime, guid => told.Add("unloaded " + guid));
+        unloaded.AfterProjectReloadedSignal.Advise(lifetime.Lifetime, guid => told.Add("reloaded " + guid));
+        var descriptor = backend.Solution.Projects.Single().ToProjectSearchDescriptor();
+
+        var unloading = unloaded.BeforeProjectsUnloadedAsync(new[] {descriptor});
+        JetDispatcher.Run(() => !unloading.IsCompleted, ShellEnds.Timeout);
+        Assert.That(new object[] {unloading.Result, handler.UnloadedProjectGuids.ToList()}, Is.EqualTo(new object[] {true, new[] {ourAppGuid}}));
+
+        var loading = unloaded.AfterProjectLoadedAsync(descriptor);
+        JetDispatcher.Run(() => !loading.IsCompleted, ShellEnds.Timeout);
+        Assert.That(handler.UnloadedProjectGuids, Is.Empty);
+        Assert.That(told, Is.EqualTo(new[] {"unloaded " + ourAppGuid, "reloaded " + ourAppGuid}));
       }
     }
 
