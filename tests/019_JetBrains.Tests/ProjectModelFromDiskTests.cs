@@ -115,6 +115,31 @@ namespace VisualStudioBackend.Tests
       }
     }
 
+    /// <summary>The IDE sees the backend's list of the solution's projects: each project that loads is told to it and
+    /// joins the list of their guids.</summary>
+    [Test]
+    public void EachProjectThatLoadsIsToldToTheIdeAndListed()
+    {
+      var solutionFile = BackendSolution.WriteFiles(("App.sln", BackendSolution.SolutionText(("App", @"App\App.csproj", ourAppGuid))),
+        ("App/App.csproj", "<Project Sdk=\"Microsoft.NET.Sdk\"></Project>"));
+      using (var lifetime = new LifetimeDefinition())
+      using (var ends = new ShellEnds())
+      {
+        var backend = BackendSolution.Open(lifetime.Lifetime, ends, solutionFile);
+        backend.Components.GetComponents<ProjectsFrontToBackInterop>().Single();
+        var projects = ends.Frontend.ActivateBindProxy<IProjectsFrontToBackInterop>(lifetime.Lifetime);
+        var added = new List<Guid>();
+        projects.ProjectAdded.Advise(lifetime.Lifetime, project => added.Add(project.ProjectGuid));
+
+        ends.Frontend.ActivateBindProxy<IProjectModelSynchronizerFromDiskSettingsFrontToBackInterop>(lifetime.Lifetime).ProjectSynchronizationSettings.Value =
+          new ProjectSyncSettings {IsBackendCapableOfSync = true, UseVisualStudioByDefault = false};
+        JetDispatcher.Run(() => added.Count == 0, ShellEnds.Timeout);
+
+        Assert.That(added, Is.EqualTo(new[] {ourAppGuid}));
+        Assert.That(projects.ProjectGuids, Is.EqualTo(new[] {ourAppGuid}));
+      }
+    }
+
     private static IEnumerable<IProjectItem> Flatten(IProjectFolder folder) =>
       folder.GetSubItems().SelectMany(item => new[] {item}.Concat(item is IProjectFolder sub ? Flatten(sub) : Enumerable.Empty<IProjectItem>()));
   }
