@@ -144,6 +144,12 @@ namespace zaldaNia.jalsaTro.UI.Model
     }
 
     /// <summary>The folding manager a clipboard's graph gets to keep the view states of copied items.</summary>
+    /// <summary>The creator of the visual of a snap line that an item snaps to.</summary>
+    public System.Func<Input.SnapLineVisualCreator> GetSnapLineVisualCreatorFactory()
+    {
+      return () => new Input.SnapLineVisualCreator();
+    }
+
     public System.Func<IGraph, FoldingManager> GetFoldingManagerFactory()
     {
       return graph => new FoldingManager(graph);
@@ -248,6 +254,65 @@ namespace zaldaNia.jalsaTro.UI.Model
     public System.Func<Canvas.Input.IResizeGesture, Canvas.Input.HandlePositions, INode, Canvas.Input.ResizeHandleProvider> l()
     {
       return (gesture, positions, node) => new GestureHandleProvider(gesture, positions);
+    }
+
+    /// <summary>The handle that moves a port: its location parameter is made anew in its model at the dragged point.</summary>
+    public System.Func<IPort, Canvas.Input.IHandle> GetPortHandleFactory()
+    {
+      return port => new PortLocationHandle(port);
+    }
+
+    private sealed class PortLocationHandle : Canvas.Input.IHandle
+    {
+      private readonly IPort port;
+
+      internal PortLocationHandle(IPort port)
+      {
+        this.port = port;
+      }
+
+      public Canvas.Input.HandleType Type
+      {
+        get { return Canvas.Input.HandleType.Move; }
+      }
+
+      public System.Windows.Input.Cursor Cursor
+      {
+        get { return System.Windows.Input.Cursors.SizeAll; }
+      }
+
+      public Canvas.Geometry.IPoint Location
+      {
+        get { return port.Location; }
+      }
+
+      public void InitializeDrag(Canvas.Input.IInputModeContext inputModeContext)
+      {
+      }
+
+      public bool HandleMove(Canvas.Input.IInputModeContext inputModeContext, Canvas.Geometry.Structs.PointD originalLocation, Canvas.Geometry.Structs.PointD newLocation)
+      {
+        return SetLocation(inputModeContext, newLocation);
+      }
+
+      public void CancelDrag(Canvas.Input.IInputModeContext inputModeContext, Canvas.Geometry.Structs.PointD originalLocation)
+      {
+        SetLocation(inputModeContext, originalLocation);
+      }
+
+      public void DragFinished(Canvas.Input.IInputModeContext inputModeContext, Canvas.Geometry.Structs.PointD originalLocation, Canvas.Geometry.Structs.PointD newLocation)
+      {
+        SetLocation(inputModeContext, newLocation);
+      }
+
+      private bool SetLocation(Canvas.Input.IInputModeContext inputModeContext, Canvas.Geometry.Structs.PointD location)
+      {
+        IGraph graph = inputModeContext.GetGraph();
+        if (graph == null || !graph.Contains(port))
+          return false;
+        graph.SetPortLocationParameter(port, port.LocationModelParameter.Model.CreateParameter(port.Owner, location));
+        return true;
+      }
     }
 
     private sealed class NodeResizeGesture : Canvas.Input.IResizeGesture
