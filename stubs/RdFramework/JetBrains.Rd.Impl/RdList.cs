@@ -73,7 +73,7 @@ namespace JetBrains.Rd.Impl
 
     public bool Contains(T item) => IndexOf(item) >= 0;
 
-    public void CopyTo(T[] array, int arrayIndex) => this.ToList().CopyTo(array, arrayIndex);
+    public void CopyTo(T[] array, int arrayIndex) => myItems.Snapshot().Select(entry => entry.Value).ToList().CopyTo(array, arrayIndex);
 
     public void View(Lifetime lifetime, Action<Lifetime, T> handler) => myItems.View(lifetime, (itemLifetime, key, value) => handler(itemLifetime, value));
 
