@@ -12,14 +12,18 @@ using JetBrains.Rider.Model.UIAutomation;
 namespace JetBrains.Platform.UIInteractive.Ide.Controls.Utils
 {
   /// <summary>
-  /// Helpers of the views of the UI automation's controls: a model's size in pixels, the registration of a view under its
-  /// model's id, the validation icon beside a text box and the look of its validation.
+  /// Helpers of the views of the UI automation's controls: a model's size in pixels, whether a view is in a dialog, the
+  /// registration of a view under its model's id, the validation icon beside a text box and the look of its validation.
   /// </summary>
   public static class ControlUtils
   {
     /// <summary>The width and height in pixels; -1 for a dimension that is not set.</summary>
     public static (float width, float height) GetSize(BeControlSize size) =>
       size == null ? (-1f, -1f) : (size.Width, size.Height);
+
+    /// <summary>Whether the element is shown in a dialog (a window other than the application's main one).</summary>
+    public static bool IsInDialog(DependencyObject element) =>
+      Window.GetWindow(element) is Window window && window != System.Windows.Application.Current?.MainWindow;
 
     /// <summary>Registers the view under its model's id, for the UI automation to find it.</summary>
     public static void RegisterControl(FrameworkElement element) => element.RegisterName();

@@ -1,10 +1,10 @@
-// Stand-in for the platform's decorator that asks for its preferred size for its child (no more than the room given).
 using System;
 using System.Windows;
 using System.Windows.Controls;
 
 namespace JetBrains.Platform.UIInteractive.Ide.Controls
 {
+  /// <summary>A decorator that asks for its preferred size for its child (no more than the room given).</summary>
   public class PreferredSizeDecorator : Decorator
   {
     public double PreferredWidth { get; set; } = double.NaN;

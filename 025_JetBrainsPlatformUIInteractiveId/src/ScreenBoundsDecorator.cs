@@ -1,10 +1,10 @@
-// Stand-in for the platform's decorator that keeps its child within the screen's work area.
 using System;
 using System.Windows;
 using System.Windows.Controls;
 
 namespace JetBrains.Platform.UIInteractive.Ide.Controls
 {
+  /// <summary>A decorator that keeps its child within the screen's work area.</summary>
   public class ScreenBoundsDecorator : Decorator
   {
     protected override Size MeasureOverride(Size constraint)

@@ -1,9 +1,9 @@
-// Stand-in for the platform's attached mark, on a WPF element, that its parent shows the validation of the controls in
-// it (so they don't show their own).
 using System.Windows;
 
 namespace JetBrains.Platform.UIInteractive.Ide.Controls
 {
+  /// <summary>The attached mark, on a WPF element, that its parent shows the validation of the controls in it (so they
+  /// don't show their own).</summary>
   public static class ControlsValidation
   {
     public static readonly DependencyProperty ValidationHandledProperty = DependencyProperty.RegisterAttached("ValidationHandled", typeof(bool),
