@@ -25,6 +25,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     private readonly FoldedEdgeStates foldedEdgeStates = new FoldedEdgeStates();
     private readonly Input.INodeLayoutHandler nodeLayoutHandler = new Input.NodeSnapper();
     private readonly Input.INodeReshapeHandler nodeReshapeHandler = new Input.NodeReshapeSnapper();
+    private readonly Input.IPortLocationHandler portLocationHandler = new Input.PortSnapper();
 
     private ServiceRegistry()
     {
@@ -148,6 +149,18 @@ namespace zaldaNia.jalsaTro.UI.Model
     public System.Func<Input.SnapLineVisualCreator> GetSnapLineVisualCreatorFactory()
     {
       return () => new Input.SnapLineVisualCreator();
+    }
+
+    /// <summary>The snap lines that a port adds for other ports to line up with.</summary>
+    public Input.IItemHandler GetItemHandler()
+    {
+      return Input.PortSnapLineProvider.Instance;
+    }
+
+    /// <summary>The snapping of a dragged port to the ports' snap lines.</summary>
+    public Input.IPortLocationHandler GetPortLocationHandler()
+    {
+      return portLocationHandler;
     }
 
     public System.Func<IGraph, FoldingManager> GetFoldingManagerFactory()
