@@ -34,9 +34,10 @@ using NUnit.Framework;
 
 namespace JetBrains.dotCover.Vs.Presentation.Tests
 {
-  /// <summary>Visual Studio 2010 and later with the coverage tool's UI and unit testing.</summary>
+  /// <summary>Visual Studio 2010 and later with the coverage tool's UI (its interactive views too) and unit testing.</summary>
   public interface IVsCoverageTestZone : IDotCoverVisualStudioUIZone, ISinceVs10EnvZone, JetBrains.ProjectModel.IProjectModelZone,
     JetBrains.dotCover.Vs.Core.IDotCoverVisualStudioCoreZone, JetBrains.dotCover.Ide.Core.IDotCoverUnitTestingZone,
+    JetBrains.dotCover.Interactive.Presentation.IDotCoverInteractiveUIZone,
     JetBrains.Application.BuildScript.Application.Zones.IRequire<JetBrains.dotCover.ConsoleTools.Product.IDotCoverConsoleToolsPackageAccessZone>
   {
   }
