@@ -1,0 +1,7 @@
+// Stand-in for WPF's row of a grid (Mono has no WPF), for the tests' output only: the type of a view's named rows.
+namespace System.Windows.Controls
+{
+  public class RowDefinition
+  {
+  }
+}
