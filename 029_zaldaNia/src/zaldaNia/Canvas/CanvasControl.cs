@@ -16,6 +16,36 @@ namespace zaldaNia.Canvas
   public partial class CanvasControl : Control, ILookupSource
   {
     /// <summary>
+    /// The element that takes the keyboard focus for this control: the control itself.
+    /// </summary>
+    public UIElement GetFocusTarget()
+    {
+      return this;
+    }
+
+    /// <summary>
+    /// Creates the element of a data template, placed at the given view coordinates.
+    /// </summary>
+    public static FrameworkElement CreateFromDataTemplate(DataTemplate dataTemplate, PointD viewLocation)
+    {
+      var element = dataTemplate.LoadContent() as FrameworkElement;
+      if (element != null)
+      {
+        SetElementLocation(element, viewLocation);
+      }
+      return element;
+    }
+
+    /// <summary>
+    /// Places an element of a canvas panel at the given view coordinates.
+    /// </summary>
+    public static void SetElementLocation(UIElement element, PointD viewLocation)
+    {
+      System.Windows.Controls.Canvas.SetLeft(element, viewLocation.X);
+      System.Windows.Controls.Canvas.SetTop(element, viewLocation.Y);
+    }
+
+    /// <summary>
     /// The static constructor registers every dependency property, routed event and command, and
     /// wires the class command bindings. Later entries refer to earlier keys, so a read-only
     /// property's public field must follow its key.

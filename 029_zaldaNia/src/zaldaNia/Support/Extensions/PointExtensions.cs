@@ -16,6 +16,14 @@ namespace zaldaNia.Support.Extensions
     }
 
     /// <summary>
+    /// Converts the supplied <see cref="IPoint"/> to a WPF point.
+    /// </summary>
+    public static System.Windows.Point ToWindowsPoint(this IPoint point)
+    {
+      return new System.Windows.Point(point.X, point.Y);
+    }
+
+    /// <summary>
     /// The euclidean distance between the supplied point and the other one.
     /// </summary>
     public static double DistanceTo(this IPoint point, PointD other)

@@ -160,7 +160,7 @@ namespace zaldaNia.jalsaTro.UI.Model
       else if (candidate.Validity != CandidateValidity.Dynamic)
       {
         // Uses a temporary port to determine the candidate's location.
-        location.Set(new SimplePort(candidate.LocationModelParameter, candidate.Owner).Location.ToWindowsPoint());
+        location.Set(new Port(candidate.LocationModelParameter, candidate.Owner).Location.ToWindowsPoint());
         isCurrent = candidate == portCandidate;
         effectiveSize = isCurrent ? currentCandidateSize : size;
         return this as T;
@@ -352,7 +352,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     bool IBoxHitTester.IsInBox(RectD box, ICanvasContext ctx)
     {
       // Only the centre point must lie in the box; the drawn extent is ignored.
-      return box.Contains(PointD.From((zaldaNia.Canvas.Geometry.IPoint)location));
+      return box.Contains(new PointD((zaldaNia.Canvas.Geometry.IPoint)location));
     }
     
     Visual IVisualCreator.CreateVisual(IPaintContext ctx)
