@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using JetBrains.Collections.Viewable;
+using JetBrains.Core;
 using JetBrains.DataFlow;
 using JetBrains.Lifetimes;
 using JetBrains.Platform.VisualStudio.Backend.IDE.SolutionBuilder;
@@ -88,6 +89,53 @@ namespace VisualStudioBackend.Tests
       }
     }
 
+    /// <summary>
+    /// The backend builds the solution through the IDE's build manager: the runner asks the IDE to build the active
+    /// configuration, and the watcher follows the IDE's build events on to the request: a project that fails has errors,
+    /// the IDE's error list is shown, and the request, once the IDE's build is done, has not succeeded.
+    /// </summary>
+    [Test]
+    public void ABuildRequestRunsInTheIdeAndItsResultIsReadBack()
+    {
+      using (var lifetime = new LifetimeDefinition())
+      using (var ends = new ShellEnds())
+      {
+        var guid = Guid.NewGuid();
+        var solutionFile = BackendSolution.WriteFiles(("App.sln", BackendSolution.SolutionText(("App", @"App\App.csproj", guid))),
+          ("App/App.csproj", "<Project Sdk=\"Microsoft.NET.Sdk\"></Project>"));
+        var backend = BackendSolution.Open(lifetime.Lifetime, ends, solutionFile);
+        var ide = new IdeSolutionBuilder();
+        ends.Frontend.InitBind(ide, ends.Lifetime);
+        var ideEvents = new VsSolutionBuildEvents(ends.Lifetime, ends.Frontend);
+        var components = backend.SolutionComponents;
+        PublishComponent.InjectProxyToContainer<IVsSolutionBuilderInterop>(ends.Lifetime, ends.Backend, components);
+        ends.Frontend.ActivateBindProxy<IProjectModelSynchronizerFromDiskSettingsFrontToBackInterop>(lifetime.Lifetime).ProjectSynchronizationSettings.Value =
+          new ProjectSyncSettings {IsBackendCapableOfSync = true, UseVisualStudioByDefault = false};
+        JetDispatcher.Run(() => backend.Solution.Projects.Count == 0, ShellEnds.Timeout);
+        var runner = components.Get<VsSolutionBuilderRunner>();
+        var builder = new JetBrains.ProjectModel.Features.SolutionBuilders.SolutionBuilder(lifetime.Lifetime, backend.Solution, runner);
+        components.Register(builder).Register(new BuildRequestFactory(lifetime.Lifetime, backend.Solution))
+          .Register(new VsSolutionBuildEvents(ends.Lifetime, ends.Backend));
+        components.Get<VsSolutionBuildWatcher>();
+
+        var request = builder.CreateBuildRequest(BuildSessionTarget.Build, null);
+        builder.ExecuteBuildRequest(request);
+        runner.ExecuteBuildRequest(request);
+        JetDispatcher.Run(() => ide.Calls.Count < 2, ShellEnds.Timeout);
+        Assert.That(ide.Calls, Is.EqualTo(new[] {"ActivateOutputWindow", "StartSimpleUpdateSolutionConfiguration Build"}));
+        ideEvents.OnBuildBegin.Fire(BuildSessionTarget.Build);
+        ideEvents.OnBuildProjConfigBegin.Fire("App");
+        ideEvents.OnBuildProjConfigDone.Fire(("App", false));
+        ideEvents.OnBuildDone.Fire(Unit.Instance);
+        JetDispatcher.Run(() => !request.State.Value.HasFlag(BuildRunState.Finished), ShellEnds.Timeout);
+
+        Assert.That(builder.RunningRequest.Value, Is.SameAs(request));
+        Assert.That(new[] {request.Suceeded.Value, request.HasErrors.Value, request.Projects.Single().HasErrors.Value}, Is.EqualTo(new[] {false, true, true}));
+        JetDispatcher.Run(() => ide.Calls.Count < 3, ShellEnds.Timeout);
+        Assert.That(ide.Calls.Last(), Is.EqualTo("ActivateErrorList"));
+      }
+    }
+
     private static bool Recalculate(SolutionConfigurationHolder holder)
     {
       var recalculated = holder.Recalculate();
@@ -105,6 +153,9 @@ namespace VisualStudioBackend.Tests
     /// <summary>The IDE's builder of a saved solution.</summary>
     private sealed class IdeSolutionBuilder : RdExtReflectionBindableBase, IVsSolutionBuilderInterop
     {
+      /// <summary>The calls that ask the IDE to show its windows or to build, in order.</summary>
+      public readonly List<string> Calls = new List<string>();
+
       public IViewableProperty<bool> HasXamarinMacProjects { get; }
 
       public IDictionary<string, string> GetAdditionalBuildProperties() => new Dictionary<string, string>();
@@ -115,9 +166,9 @@ namespace VisualStudioBackend.Tests
 
       public Task<bool> GetSolutionSaved() => Task.FromResult(true);
 
-      public Task ActivateErrorList(bool force = false) => Task.CompletedTask;
+      public Task ActivateErrorList(bool force = false) => Note("ActivateErrorList");
 
-      public Task ActivateOutputWindow() => Task.CompletedTask;
+      public Task ActivateOutputWindow() => Note("ActivateOutputWindow");
 
       public Task StartUpdateProjectConfigurations(List<IProjectSearchDescriptor> projectSearchDescriptors, IBuildSessionTarget vsOperation, int toInt) =>
         throw new NotSupportedException();
@@ -125,9 +176,16 @@ namespace VisualStudioBackend.Tests
       public Task Abort() => Task.CompletedTask;
 
       public Task StartSimpleUpdateSolutionConfiguration(IBuildSessionTarget buildSessionTarget, uint dwDefQueryResults, bool supressUi) =>
-        throw new NotSupportedException();
+        Note("StartSimpleUpdateSolutionConfiguration " + buildSessionTarget);
 
       public Task<bool> BuildInProgress() => Task.FromResult(false);
+
+      private Task Note(string call)
+      {
+        lock (Calls)
+          Calls.Add(call);
+        return Task.CompletedTask;
+      }
     }
   }
 }
