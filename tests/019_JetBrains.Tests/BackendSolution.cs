@@ -74,11 +74,15 @@ namespace VisualStudioBackend.Tests
     /// container composes them.</summary>
     public ComponentContainer SolutionComponents { get; private set; }
 
-    public static BackendSolution Open(Lifetime lifetime, ShellEnds ends, FileSystemPath solutionFile, params Type[] composedSolutionComponents)
+    public static BackendSolution Open(Lifetime lifetime, ShellEnds ends, FileSystemPath solutionFile, params Type[] composedSolutionComponents) =>
+      Open(typeof(IBackendProjectModelTestZone), lifetime, ends, solutionFile, composedSolutionComponents);
+
+    /// <summary>Opens the solution with the backend's components of the environment zone given.</summary>
+    public static BackendSolution Open(Type environmentZone, Lifetime lifetime, ShellEnds ends, FileSystemPath solutionFile, params Type[] composedSolutionComponents)
     {
       var locks = new ShellLocks();
       var scheduler = new SolutionLoadTasksScheduler();
-      var catalogSet = new ShellPartCatalogSet(BackendCatalog.Create(typeof(IBackendProjectModelTestZone)));
+      var catalogSet = new ShellPartCatalogSet(BackendCatalog.Create(environmentZone));
       var fileSystemTracker = new FileSystemTracker(lifetime);
       var shell = new ComponentContainer(lifetime, "Shell").RegisterCatalog<ShellComponentAttribute>(catalogSet).Register(locks).Register(scheduler)
         .Register(ends.Backend).Register(catalogSet).Register(fileSystemTracker).Register(new FileContentTracker())

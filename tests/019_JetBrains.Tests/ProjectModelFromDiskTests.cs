@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using JetBrains.Application.Notifications;
 using JetBrains.Application.Components;
+using JetBrains.Application.BuildScript.Application.Zones;
 using JetBrains.Lifetimes;
+using JetBrains.ProjectModel.ProjectsHost;
 using JetBrains.Platform.VisualStudio.Backend.ProjectModel;
 using JetBrains.Platform.VisualStudio.Protocol.Backend.ProjectModel;
 using JetBrains.ProjectModel;
@@ -15,6 +17,12 @@ using NUnit.Framework;
 
 namespace VisualStudioBackend.Tests
 {
+  /// <summary>The backend's zones with the projects host's live tracking of the disk.</summary>
+  [ZoneDefinition]
+  public interface IBackendLiveTrackingTestZone : IBackendProjectModelTestZone, IRequire<IProjectsHostLiveTrackingZone>
+  {
+  }
+
   [TestFixture]
   public class ProjectModelFromDiskTests
   {
@@ -137,6 +145,30 @@ namespace VisualStudioBackend.Tests
 
         Assert.That(added, Is.EqualTo(new[] {ourAppGuid}));
         Assert.That(projects.ProjectGuids, Is.EqualTo(new[] {ourAppGuid}));
+      }
+    }
+
+    /// <summary>The live tracking of the disk: a project file that changes on disk after the load is read again, and the
+    /// project in the backend's model gains the item that the file now names.</summary>
+    [Test]
+    public void AProjectFileChangedOnDiskIsReadAgain()
+    {
+      var solutionFile = BackendSolution.WriteFiles(("App.sln", BackendSolution.SolutionText(("App", @"App\App.csproj", ourAppGuid))),
+        ("App/App.csproj", "<Project Sdk=\"Microsoft.NET.Sdk\"></Project>"), ("App/readme.txt", "read me"));
+      using (var lifetime = new LifetimeDefinition())
+      using (var ends = new ShellEnds())
+      {
+        var backend = BackendSolution.Open(typeof(IBackendLiveTrackingTestZone), lifetime.Lifetime, ends, solutionFile);
+        ends.Frontend.ActivateBindProxy<IProjectModelSynchronizerFromDiskSettingsFrontToBackInterop>(lifetime.Lifetime).ProjectSynchronizationSettings.Value =
+          new ProjectSyncSettings {IsBackendCapableOfSync = true, UseVisualStudioByDefault = false};
+        JetDispatcher.Run(() => backend.Solution.Projects.Count == 0, ShellEnds.Timeout);
+        Assert.That(Flatten(backend.Solution.Projects.Single()), Is.Empty);
+
+        System.IO.File.WriteAllText(solutionFile.Directory.Combine("App").Combine("App.csproj").FullPath,
+          "<Project Sdk=\"Microsoft.NET.Sdk\"><ItemGroup><None Include=\"readme.txt\" /></ItemGroup></Project>");
+        JetDispatcher.Run(() => !Flatten(backend.Solution.Projects.Single()).Any(), ShellEnds.Timeout);
+
+        Assert.That(Flatten(backend.Solution.Projects.Single()).Select(item => item.Name), Is.EqualTo(new[] {"readme.txt"}));
       }
     }
 
