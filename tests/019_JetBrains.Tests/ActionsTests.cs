@@ -7,13 +7,19 @@ using JetBrains.Application.UI.Actions;
 using JetBrains.Application.UI.ActionsRevised.Loader;
 using JetBrains.Application.UI.ActionsRevised.Menu;
 using JetBrains.Collections.Viewable;
+using JetBrains.Application.UI.ToolWindowManagement;
 using JetBrains.Lifetimes;
+using JetBrains.Platform.VisualStudio.Backend.Actions.Defs.IDE.Internal;
+using JetBrains.Platform.VisualStudio.Backend.Actions.Defs.IDE.Internal.DebugActions;
+using JetBrains.Platform.VisualStudio.Backend.Actions.Defs.Shell.Package;
+using JetBrains.Platform.VisualStudio.Backend.Actions.Defs.UI.Menu;
 using JetBrains.Platform.RdFramework.Actions;
 using JetBrains.Platform.VisualStudio.Protocol.Backend.Actions;
 using JetBrains.Platform.VisualStudio.Protocol.Frontend.Actions;
 using JetBrains.Platform.VisualStudio.Protocol.Frontend.UI.WindowManagement;
 using JetBrains.Rd.Reflection;
 using JetBrains.Rider.Model;
+using JetBrains.VsIntegration.Shell.Actions.Revised.MenuDef;
 using NUnit.Framework;
 
 namespace VisualStudioBackend.Tests
@@ -108,6 +114,26 @@ namespace VisualStudioBackend.Tests
         var vsOverride = overriding.VsActionOverrides.Single();
         Assert.That(new[] {vsOverride.VsOverriddenAction, vsOverride.HideVsCommand.ToString()}, Is.EqualTo(new[] {"(guid:882)", "False"}));
         Assert.That(all.OfType<VsActionGroupDefDescriptorLite>().Any(descriptor => ((IActionDefWithId) descriptor.Definition).ActionId == "InternalOopMenu"), Is.True);
+      }
+    }
+
+    /// <summary>
+    /// The backend's menus as the IDE lists them: the product's menu among Visual Studio's main menu holds the start of
+    /// the shell and the main menu's group, and the internal dumps menu its dumps, in order.
+    /// </summary>
+    [Test]
+    public void TheMenusHoldTheirEntries()
+    {
+      using (var ends = new ShellEnds())
+      {
+        var all = BackendShell.Create(ends).Get<IVisualStudioToBackendActionDefsInterop>().GetAllActionDefsAsync(ends.Lifetime).Result.ToList();
+        Type[] Entries(Type menu) => ((ActionDefs.ActionGroupDef) all.OfType<VsActionGroupDefDescriptorLite>()
+          .Single(descriptor => ((ActionDefs.ActionDef) descriptor.Definition).HandlerType == menu).Definition)
+          .RawChildren.Select(entry => ((ActionDefs.ActionDef) entry).HandlerType).ToArray();
+
+        Assert.That(Entries(typeof(VsMelbeTraMenu)), Is.EqualTo(new[] {typeof(PackageStartShell), typeof(VsMainMenuGroup)}));
+        Assert.That(Entries(typeof(VisualStudioIntoInternalDumpsMenu)),
+          Is.EqualTo(new[] {typeof(DumpProjectFileTypes), typeof(DumpProfileSettingsTree), typeof(DumpToolWindowStateActionHandler)}));
       }
     }
 
