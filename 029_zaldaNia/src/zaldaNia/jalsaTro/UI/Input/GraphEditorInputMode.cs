@@ -41,7 +41,7 @@ namespace zaldaNia.jalsaTro.UI.Input
     private GroupNavigationInputMode navigationMode;
     private readonly ReparentHandlerAdapter reparentHandlerAdapter;
     private IInputModeContext pendingHitTestContext;
-    private NodeFactory nodeCreator;
+    private NodeCreator nodeCreator;
     private TextEditorInputMode textEditorInputMode;
     private EdgeCreationInputMode createEdgeMode;
     private SelectionHandlesProvider<IModelItem> selectionHandlesProvider;
@@ -1337,7 +1337,7 @@ namespace zaldaNia.jalsaTro.UI.Input
 
     protected virtual void SetLabelText([NotNull] ILabel label, [NotNull] string text)
     {
-      var args = new TextEditingEventArgs(CreateInputModeContext(), label, text);
+      var args = new TextEditingEventArgs(CreateModeContext(), label, text);
       OnValidateLabelText(args);
 
       if (!args.Cancel)
@@ -1428,7 +1428,7 @@ namespace zaldaNia.jalsaTro.UI.Input
       {
         using (GraphExtensions.CreateUndoUnit(Graph, CommandFactory.GetString("ResizeNode.UndoName"), CommandFactory.GetString("ResizeNode.RedoName")))
         {
-          GroupNodeExtensions.SetGroupBoundsWithUndo(Graph, CreateInputModeContext(), node, newBounds);
+          GroupNodeExtensions.SetGroupBoundsWithUndo(Graph, CreateModeContext(), node, newBounds);
           UpdateContentRect();
         }
         Graph.RefreshDisplays();
@@ -1442,7 +1442,7 @@ namespace zaldaNia.jalsaTro.UI.Input
     {
       if (SelectionModel.Count > 0)
       {
-        var args = new InputContextEventArgs(CreateInputModeContext());
+        var args = new InputContextEventArgs(CreateModeContext());
         OnDeletingSelection(args);
         itemInputMode.DeleteSelection(DeletedItem != null ? RaiseDeletedItem : (Action<IModelItem>)null);
         OnDeletedSelection(args);
@@ -1734,7 +1734,7 @@ namespace zaldaNia.jalsaTro.UI.Input
       UpdateContext(context);
       base.Install(context);
 
-      IInputModeContext ctx = CreateInputModeContext();
+      IInputModeContext ctx = CreateModeContext();
       ((InputModeBase)itemInputMode).Install(ctx);
       ((InputModeBase)undoInputMode).Install(ctx);
       ((InputModeBase)groupingInputMode).Install(ctx);
@@ -1761,18 +1761,18 @@ namespace zaldaNia.jalsaTro.UI.Input
   
     protected override void OnDisabled()
     {
-      ((InputModeBase)itemInputMode).SetEnabled(false);
-      undoInputMode.SetEnabled(false);
-      groupingInputMode.SetEnabled(false);
+      ((InputModeBase)itemInputMode).Enabled = false;
+      undoInputMode.Enabled = false;
+      groupingInputMode.Enabled = false;
       base.OnDisabled();
     }
 
     protected override void OnEnabled()
     {
       base.OnEnabled();
-      ((InputModeBase)itemInputMode).SetEnabled(true);
-      undoInputMode.SetEnabled(true);
-      groupingInputMode.SetEnabled(true);
+      ((InputModeBase)itemInputMode).Enabled = true;
+      undoInputMode.Enabled = true;
+      groupingInputMode.Enabled = true;
     }
 
     private void UpdateContext(IInputModeContext context)
@@ -2044,7 +2044,7 @@ namespace zaldaNia.jalsaTro.UI.Input
     public bool UndoOperationsAllowed
     {
       get { return undoInputMode.IsEnabled(); }
-      set { undoInputMode.SetEnabled(value); }
+      set { undoInputMode.Enabled = value; }
     }
 
     [Obfuscation(StripAfterObfuscation = false, Exclude = true)]
@@ -2367,7 +2367,7 @@ namespace zaldaNia.jalsaTro.UI.Input
     
     [CanBeNull]
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-    public NodeFactory NodeCreator
+    public NodeCreator NodeCreator
     {
       get { return nodeCreator; }
       set { nodeCreator = value; }
@@ -2586,32 +2586,32 @@ namespace zaldaNia.jalsaTro.UI.Input
       EdgeCreationInputMode edgeMode = CreateEdgeMode;
       if (edgeMode != null)
       {
-        AddMode(edgeMode, CreateEdgeModePriority);
+        Add(edgeMode, CreateEdgeModePriority);
       }
       CreateBendInputMode bendMode = BendCreationMode;
       if (bendMode != null)
       {
-        AddMode(bendMode, CreateBendModePriority);
+        Add(bendMode, CreateBendModePriority);
       }
       MoveInputMode labelMode = MoveLabelMode;
       if (labelMode != null)
       {
-        AddMode(labelMode, MoveModePriority - 1);
+        Add(labelMode, MoveModePriority - 1);
       }
       TextEditorInputMode textMode = TextEditorInputMode;
       if (textMode != null)
       {
-        AddMode(textMode, TextEditorInputModePriority);
+        Add(textMode, TextEditorInputModePriority);
       }
       GroupNavigationInputMode navigation = NavigationMode;
       if (navigation != null)
       {
-        AddMode(navigation, NavigationModePriority);
+        Add(navigation, NavigationModePriority);
       }
       NodeDropInputMode dropMode = NodeDropMode;
       if (dropMode != null)
       {
-        AddMode(dropMode, NodeDropInputModePriority);
+        Add(dropMode, NodeDropInputModePriority);
       }
     }
 
@@ -3281,9 +3281,9 @@ namespace zaldaNia.jalsaTro.UI.Input
         return GraphExtensions.GetLabelStyle(inputMode.Graph, owner);
       }
 
-      protected override IInputModeContext CreateInputModeContext()
+      protected override IInputModeContext CreateModeContext()
       {
-        return inputMode.CreateInputModeContext();
+        return inputMode.CreateModeContext();
       }
 
       protected override ILabel AddLabelInternal(ILabelOwner owner, string text, SizeD? preferredSize, ILabelModelParameter param, ILabelStyle style)
