@@ -30,6 +30,7 @@ namespace System.Windows
     public void RaiseEvent(RoutedEventArgs e)
     {
       myRaised.Add(e.RoutedEvent);
+      EventManager.InvokeClassHandlers(this, e);
       if (!myHandlers.TryGetValue(e.RoutedEvent, out var handlers) || handlers == null)
         return;
       try
@@ -46,6 +47,14 @@ namespace System.Windows
     public event Input.MouseButtonEventHandler MouseLeftButtonUp;
 
     public bool ClipToBounds { get; set; }
+
+    /// <summary>The commands the element runs, with their handlers.</summary>
+    public Input.CommandBindingCollection CommandBindings { get; } = new Input.CommandBindingCollection();
+
+    public bool IsEnabled { get; set; } = true;
+
+    /// <summary>Whether the element is shown (a window while it is open).</summary>
+    public bool IsVisible { get; protected internal set; }
 
     /// <summary>There is no layout pass here: the element is arranged again at once.</summary>
     public void InvalidateArrange() => ArrangeCore(new Rect());

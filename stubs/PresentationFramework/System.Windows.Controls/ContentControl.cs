@@ -1,7 +1,7 @@
-// Stand-in for WPF's content control (Mono has no WPF), for the tests' output only: its content is kept.
+// Stand-in for WPF's content control (Mono has no WPF), for the tests' output only: a control whose content is kept.
 namespace System.Windows.Controls
 {
-  public class ContentControl : UIElement
+  public class ContentControl : Control
   {
     public object Content { get; set; }
   }

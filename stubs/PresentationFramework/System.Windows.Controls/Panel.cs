@@ -1,8 +1,10 @@
-// Stand-in for WPF's panel (Mono has no WPF), for the tests' output only: code that names it loads under Mono; no panel
-// is made here.
+// Stand-in for WPF's panel (Mono has no WPF), for the tests' output only: a framework element that keeps
+// its children, and draws nothing.
 namespace System.Windows.Controls
 {
-  public class Panel : UIElement
+  public class Panel : FrameworkElement
   {
+    /// <summary>The elements the panel lays out, in order.</summary>
+    public UIElementCollection Children { get; } = new UIElementCollection();
   }
 }

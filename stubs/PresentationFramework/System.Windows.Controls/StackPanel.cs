@@ -4,5 +4,6 @@ namespace System.Windows.Controls
 {
   public class StackPanel : Panel
   {
+    public Orientation Orientation { get; set; }
   }
 }

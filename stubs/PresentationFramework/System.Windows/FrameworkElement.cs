@@ -12,6 +12,19 @@ namespace System.Windows
 
     public Controls.ContextMenu ContextMenu { get; set; }
 
+    public Thickness Margin { get; set; }
+
+    public double MinWidth { get; set; }
+
+    public double Width { get; set; }
+
+    public double Height { get; set; }
+
+    public HorizontalAlignment HorizontalAlignment { get; set; }
+
+    /// <summary>The elements of the panel the element was added to.</summary>
+    internal Controls.UIElementCollection OwnerCollection { get; set; }
+
     public bool IsLoaded => HasBeenRaised(LoadedEvent);
 
     public event RoutedEventHandler Loaded
