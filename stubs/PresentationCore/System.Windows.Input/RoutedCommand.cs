@@ -1,0 +1,29 @@
+// Stand-in for WPF's routed command (PresentationCore; Mono has no WPF), for the tests' output only: a named command; with
+// no routing of input here, it runs nowhere of itself.
+namespace System.Windows.Input
+{
+  public class RoutedCommand : ICommand
+  {
+    public RoutedCommand(string name, Type ownerType)
+    {
+      Name = name;
+      OwnerType = ownerType;
+    }
+
+    public string Name { get; }
+
+    public Type OwnerType { get; }
+
+    public event EventHandler CanExecuteChanged
+    {
+      add { }
+      remove { }
+    }
+
+    bool ICommand.CanExecute(object parameter) => true;
+
+    void ICommand.Execute(object parameter)
+    {
+    }
+  }
+}
