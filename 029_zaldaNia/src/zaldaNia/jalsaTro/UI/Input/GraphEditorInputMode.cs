@@ -272,8 +272,8 @@ namespace zaldaNia.jalsaTro.UI.Input
         if (itemFilters == null)
         {
           GroupNavigationInputMode.ItemFilters filters = new GroupNavigationInputMode.ItemFilters();
-          filters.SetSelectablePredicate(IsSelectableItem);
-          filters.SetNavigablePredicate(IsFocusable);
+          filters.SelectableItemPredicate = IsSelectableItem;
+          filters.NavigableItemPredicate = IsFocusable;
           itemFilters = filters;
         }
         return itemFilters;
