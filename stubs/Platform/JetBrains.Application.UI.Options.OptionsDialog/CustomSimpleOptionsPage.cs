@@ -17,6 +17,7 @@ namespace JetBrains.Application.UI.Options.OptionsDialog
     private readonly List<object> myOptions = new List<object>();
     private readonly List<OptionsPageKeyword> myKeywords = new List<OptionsPageKeyword>();
     private readonly OptionsSettingsSmartContext mySettings;
+    private readonly Dictionary<string, Action<object>> myEntries = new Dictionary<string, Action<object>>();
 
     /// <summary>The lifetime of the page.</summary>
     protected readonly Lifetime myLifetime;
@@ -98,10 +99,18 @@ namespace JetBrains.Application.UI.Options.OptionsDialog
     protected void AddEmptyLine() => myOptions.Add(string.Empty);
 
     /// <summary>A check box of the settings entry that the expression names.</summary>
-    protected void AddBoolOption<TKey>(Expression<Func<TKey, bool>> entry, string text) => myOptions.Add(text);
+    protected void AddBoolOption<TKey>(Expression<Func<TKey, bool>> entry, string text)
+    {
+      myOptions.Add(text);
+      Bind(entry, text);
+    }
 
     /// <summary>A check box of the settings entry that the expression names, with formatted text.</summary>
-    protected void AddBoolOption<TKey>(Expression<Func<TKey, bool>> entry, JetBrains.UI.RichText.RichText text) => myOptions.Add(text.Text);
+    protected void AddBoolOption<TKey>(Expression<Func<TKey, bool>> entry, JetBrains.UI.RichText.RichText text)
+    {
+      myOptions.Add(text.Text);
+      Bind(entry, text.Text);
+    }
 
     /// <summary>A check box of the settings entry that the expression names, with formatted text, its value's type named.</summary>
     protected void AddBoolOption<TKey, TValue>(Expression<Func<TKey, TValue>> entry, JetBrains.UI.RichText.RichText text) =>
@@ -109,7 +118,21 @@ namespace JetBrains.Application.UI.Options.OptionsDialog
 
     /// <summary>Radio buttons of the settings entry that the expression names, one per point, under the caption.</summary>
     protected void AddRadioOption<TKey, TValue>(Expression<Func<TKey, TValue>> entry, string caption, string toolTip,
-      params SimpleOptions.ViewModel.RadioOptionPoint[] points) => myOptions.Add(caption);
+      params SimpleOptions.ViewModel.RadioOptionPoint[] points)
+    {
+      myOptions.Add(caption);
+      Bind(entry, caption);
+    }
+
+    /// <summary>What the options dialog does as the user sets the option of the text or caption: the value is written to
+    /// the settings entry that the option edits.</summary>
+    public void SetOption(string text, object value) => myEntries[text](value);
+
+    private void Bind<TKey, TValue>(Expression<Func<TKey, TValue>> entry, string text)
+    {
+      if (text != null)
+        myEntries[text] = value => mySettings.SetValue(entry, (TValue) value);
+    }
 
     /// <summary>A drop-down list of the settings entry that the expression names, one item per point, after the caption.</summary>
     protected void AddComboOption<TKey, TValue>(Expression<Func<TKey, TValue>> entry, string caption,

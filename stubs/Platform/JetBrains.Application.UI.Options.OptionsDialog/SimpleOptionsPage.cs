@@ -9,8 +9,12 @@ namespace JetBrains.Application.UI.Options.OptionsDialog
 {
   public abstract class SimpleOptionsPage
   {
+    private readonly OptionsSettingsSmartContext mySettings;
+    private readonly Dictionary<string, Action<object>> myEntries = new Dictionary<string, Action<object>>();
+
     protected SimpleOptionsPage(Lifetime lifetime, OptionsSettingsSmartContext optionsSettingsSmartContext)
     {
+      mySettings = optionsSettingsSmartContext;
     }
 
     /// <summary>The page's lines, headers and options, in the order added.</summary>
@@ -19,7 +23,16 @@ namespace JetBrains.Application.UI.Options.OptionsDialog
     protected void AddHeader(string text) => Lines.Add(text);
 
     /// <summary>A check box of the settings entry that the expression names.</summary>
-    protected void AddBoolOption<TKey>(Expression<Func<TKey, bool>> entry, string text) => Lines.Add(text);
+    protected void AddBoolOption<TKey>(Expression<Func<TKey, bool>> entry, string text)
+    {
+      Lines.Add(text);
+      if (text != null)
+        myEntries[text] = value => mySettings.SetValue(entry, (bool) value);
+    }
+
+    /// <summary>What the options dialog does as the user sets the option of the text: the value is written to the settings
+    /// entry that the option edits.</summary>
+    public void SetOption(string text, object value) => myEntries[text](value);
 
     /// <summary>Radio buttons of the settings entry that the expression names, one per point (a null one is none), under
     /// the caption.</summary>
