@@ -10,6 +10,13 @@ namespace System.Windows
 
     public object Tag { get; set; }
 
+    /// <summary>The object the element's bindings read (set on the element here; not inherited).</summary>
+    public object DataContext { get; set; }
+
+    /// <summary>Binds the element's property: the expression of the binding (no binding engine runs here).</summary>
+    public Data.BindingExpressionBase SetBinding(DependencyProperty dp, Data.BindingBase binding) =>
+      new Data.BindingExpressionBase(this, dp, binding);
+
     public Controls.ContextMenu ContextMenu { get; set; }
 
     public Thickness Margin { get; set; }
