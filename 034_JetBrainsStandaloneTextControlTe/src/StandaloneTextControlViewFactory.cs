@@ -21,6 +21,7 @@ using JetBrains.Diagnostics;
 using JetBrains.DocumentModel;
 using JetBrains.Lifetimes;
 using JetBrains.Standalone.TextControl.TextControl.NotRevised;
+using JetBrains.Standalone.TextControl.TextControl.Services.QuickInfo;
 using JetBrains.Standalone.TextControl.TextControl.Shell;
 using JetBrains.Standalone.TextControl.TextControl.Syntax;
 using JetBrains.Standalone.TextControl.TextControl.TextControlComponents;
@@ -274,7 +275,7 @@ namespace JetBrains.Standalone.TextControl.TextControl
 
       var editorDocument = new EditorDocument
       {
-        Properties = {[typeof(SyntaxEditor)] = syntaxEditor},
+        Properties = {[typeof(SyntaxEditor)] = syntaxEditor, [typeof(SyntaxEditorHintProvider)] = new SyntaxEditorHintProvider()},
         Language = language,
       };
 

@@ -251,5 +251,94 @@ namespace JetBrains.Standalone.TextControl.TextControl.Tests
         folder.Delete(true);
       }
     }
+
+    // The backend's hints of the document's highlightings: the hint of "bar" on the second line.
+    private sealed class Hints : JetBrains.Standalone.TextControl.TextControl.Services.QuickInfo.ISyntaxEditorHintContainer
+    {
+      public JetBrains.Standalone.TextControl.TextControl.Services.QuickInfo.SyntaxEditorHint GetHint(ActiproSoftware.Text.TextPosition position, ActiproSoftware.Text.ITextSnapshot snapshot) =>
+        position.Line == 1 && position.Character >= 4 && position.Character < 7
+          ? new JetBrains.Standalone.TextControl.TextControl.Services.QuickInfo.SyntaxEditorHint(new ActiproSoftware.Text.TextRange(18, 21), "bar: int")
+          : null;
+    }
+
+    // Where the mouse rests: over a character of the view, or over something else.
+    private sealed class Hit : IHitTestResult
+    {
+      public Hit(IEditorView view, HitTestResultType type, int offset)
+      {
+        View = view;
+        Type = type;
+        Offset = offset;
+      }
+
+      public HitTestResultType Type { get; }
+      public IEditorView View { get; }
+      public int Offset { get; }
+      public ActiproSoftware.Text.TextPosition Position => View.OffsetToPosition(Offset);
+    }
+
+    /// <summary>The factory's editor over a document of two lines, with the text control's preferences.</summary>
+    private static SyntaxEditor OpenEditor(Lifetime lifetime, DirectoryInfo folder, TextControlPreferences preferences)
+    {
+      var host = new Host();
+      var runningDocuments = new RunningDocuments();
+      var factory = Shell(lifetime, folder, host, runningDocuments, new TextControlTransportRoot.OnFrontend());
+      var automation = TextControlAutomation.New(lifetime, runningDocuments.LockDocument(new TextDocument("var foo = 1;\r\nvar bar = 2;"), "test"), WindowFrame.CreateDummyFrame(host), preferences, true);
+      return (SyntaxEditor) ((ContentPresenter) factory.Create(lifetime, automation)).Content;
+    }
+
+    [Test]
+    public void TheEditorsLanguageHighlightsTheCaretsLineWhileThePreferencesSaySo()
+    {
+      var lifetime = new LifetimeDefinition();
+      var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "034-" + Path.GetRandomFileName()));
+      try
+      {
+        var preferences = new TextControlPreferences();
+        var editor = OpenEditor(lifetime.Lifetime, folder, preferences);
+        var currentLine = ((ActiproSoftware.Text.ISyntaxLanguage) editor.Document.Language)
+          .GetService<JetBrains.Standalone.TextControl.TextControl.Services.HighlightCurrentLine.ICurrentLineHighlighter>();
+        Assert.That(currentLine.HighlightCurrentLine, Is.True);
+        preferences.HighlightCurrentLine.Value = false;
+        Assert.That(currentLine.HighlightCurrentLine, Is.False);
+      }
+      finally
+      {
+        lifetime.Terminate();
+        folder.Delete(true);
+      }
+    }
+
+    [Test]
+    public void TheQuickInfoUnderTheMouseIsTheHintOfTheDocumentsHintContainer()
+    {
+      var lifetime = new LifetimeDefinition();
+      var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "034-" + Path.GetRandomFileName()));
+      try
+      {
+        var editor = OpenEditor(lifetime.Lifetime, folder, new TextControlPreferences());
+        var language = (ActiproSoftware.Text.ISyntaxLanguage) editor.Document.Language;
+        // The editor's language asks its quick info provider where the mouse rests; the document has no hints yet.
+        var quickInfo = language.GetService<ActiproSoftware.Windows.Controls.SyntaxEditor.IntelliPrompt.Implementation.QuickInfoProviderBase>();
+        var view = editor.ActiveView;
+        Assert.That(quickInfo.RequestSession(new Hit(view, HitTestResultType.ViewTextAreaOverCharacter, 19)), Is.False);
+
+        // Once the document's hint container is attached, the hint of the character under the mouse opens a session over its range.
+        var hintProvider = editor.Document.Properties.Values.Single(value => value.GetType().Name == "SyntaxEditorHintProvider");
+        hintProvider.GetType().GetMethod("AttachContainer").Invoke(hintProvider, new object[] {new Hints()});
+        var opened = ActiproSoftware.Windows.Controls.SyntaxEditor.IntelliPrompt.Implementation.QuickInfoSession.Opened;
+        var before = opened.Count;
+        Assert.That(quickInfo.RequestSession(new Hit(view, HitTestResultType.ViewTextAreaOverCharacter, 19)), Is.True);
+        Assert.That(opened.Skip(before).Select(session => (session.Content, session.Range, session.View)), Is.EqualTo(new[] {((object) "bar: int", new ActiproSoftware.Text.TextRange(18, 21), view)}));
+        Assert.That(quickInfo.RequestSession(new Hit(view, HitTestResultType.ViewTextAreaOverCharacter, 5)), Is.False);
+        Assert.That(quickInfo.RequestSession(new Hit(view, HitTestResultType.Other, 19)), Is.False);
+        Assert.That(opened.Count, Is.EqualTo(before + 1));
+      }
+      finally
+      {
+        lifetime.Terminate();
+        folder.Delete(true);
+      }
+    }
   }
 }
