@@ -1,0 +1,8 @@
+// Stand-in for WPF's column of a grid (Mono has no WPF), for the tests' output only: its width.
+namespace System.Windows.Controls
+{
+  public class ColumnDefinition
+  {
+    public GridLength Width { get; set; } = new GridLength(1, GridUnitType.Star);
+  }
+}

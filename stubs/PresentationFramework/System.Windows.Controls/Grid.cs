@@ -1,0 +1,32 @@
+// Stand-in for WPF's grid (Mono has no WPF), for the tests' output only: a panel of rows and columns that keeps its
+// children, each with the cell it is placed in and the rows and columns it spans, and draws nothing.
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+
+namespace System.Windows.Controls
+{
+  public class Grid : Panel
+  {
+    private static readonly ConditionalWeakTable<UIElement, Dictionary<string, int>> ourCells =
+      new ConditionalWeakTable<UIElement, Dictionary<string, int>>();
+
+    public RowDefinitionCollection RowDefinitions { get; } = new RowDefinitionCollection();
+
+    public ColumnDefinitionCollection ColumnDefinitions { get; } = new ColumnDefinitionCollection();
+
+    public static void SetRow(UIElement element, int value) => ourCells.GetOrCreateValue(element)["Row"] = value;
+
+    public static void SetColumn(UIElement element, int value) => ourCells.GetOrCreateValue(element)["Column"] = value;
+
+    public static void SetRowSpan(UIElement element, int value) => ourCells.GetOrCreateValue(element)["RowSpan"] = value;
+
+    public static void SetColumnSpan(UIElement element, int value) => ourCells.GetOrCreateValue(element)["ColumnSpan"] = value;
+
+    public static int GetRow(UIElement element) => Get(element, "Row", 0);
+
+    public static int GetColumn(UIElement element) => Get(element, "Column", 0);
+
+    private static int Get(UIElement element, string key, int otherwise) =>
+      ourCells.TryGetValue(element, out var cell) && cell.TryGetValue(key, out var value) ? value : otherwise;
+  }
+}
