@@ -6,6 +6,8 @@ using JetBrains.Application.DataContext;
 using JetBrains.Application.UI.Actions;
 using JetBrains.Application.UI.Actions.ActionManager;
 using JetBrains.Application.UI.ActionsRevised.Handlers;
+using JetBrains.Application.UI.Controls.JetPopupMenu;
+using JetBrains.Application.UI.PopupLayout;
 using JetBrains.Application.UI.ToolWindowManagement;
 using JetBrains.Application.UI.TreeBrowser;
 using JetBrains.Application.UI.TreeModels;
@@ -132,6 +134,38 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
       Assert.That(selected.Count(model => model == first), Is.EqualTo(1));
       Assert.That(TreeBrowserSelectionHelper.GetSelectedItems<string>(contexts.Empty), Is.EqualTo(new[] {"group"}));
       Assert.That(TreeBrowserSelectionHelper.GetSelectedItems<object>(new DataContexts().Empty), Is.Empty);
+    }
+  
+    /// <summary>Control+Alt+F9's popup, run as the action system runs it: the breakpoints of Visual Studio, a button that
+    /// opens their window, and an item deleted deletes its breakpoint in Visual Studio.</summary>
+    [Test]
+    public void ControlAltF9ListsTheBreakpointsAndDeletesOneInVisualStudio()
+    {
+      var visualStudio = new VisualStudio();
+      var breakpoints = new[] {new Breakpoint("Program.cs, line 3", @"C:\src\Program.cs", 3), new Breakpoint("Cart.cs, line 7", @"C:\src\Cart.cs", 7)};
+      var menus = new JetPopupMenus();
+      using var closing = new LifetimeDefinition();
+      using var solution = new DebuggerSolution(visualStudio, new EnvDte(breakpoints), menus, new MainWindow(), new SolutionLifetimes(closing.Lifetime));
+      var synchronizer = solution.Get<IBreakpointsSynchronizer>();
+      visualStudio.ChangeBreakpoints();
+      JetDispatcher.Run(() => synchronizer.All.Count() < 2, TimeSpan.FromSeconds(10));
+      var action = new GotoBreakpointsAction();
+      Assert.That(action.Update(new DataContexts().Empty, new ActionPresentation(), null), Is.False, "no solution");
+
+      action.Execute(solution.Context, null);
+
+      var menu = menus.ShownMenus.Single();
+      var items = menu.ItemKeys.Cast<IVsBreakpointDescriptor>().ToList();
+      Assert.That(items.Select(item => (item.Location.FullPath, (int) item.DocCoords.Line)), Is.EquivalentTo(new[] {(@"C:\src\Program.cs", 2), (@"C:\src\Cart.cs", 6)}));
+      Assert.That(menu.ToolbarButtons, Has.Count.EqualTo(1), "the button that opens the breakpoints window");
+      menu.DeleteItem(items.Single(item => item.Location.FullPath == @"C:\src\Cart.cs"));
+      Assert.That(breakpoints.Select(breakpoint => breakpoint.Deleted), Is.EqualTo(new[] {false, true}));
+      Assert.That(menu.ItemKeys, Has.Count.EqualTo(1));
+    }
+
+    private sealed class MainWindow : IMainWindowPopupWindowContext
+    {
+      public PopupWindowContextSource Source => null;
     }
   }
 }

@@ -67,7 +67,8 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
         .Register(new SyncEvaluator(locks, new NoAsynchronousChildren())).Register(new FreeThreadedThrottlingGroupingEventFactory())
         .Register(provider).Register(new VsDebuggerSettings(provider)).Register(new JustVs10.Debugger.VsDebuggerInternalWrapperJustVs10(Lifetime, provider))
         .Register(new MapTextControlIdsToTextViews()).Register(new TextControlManager(new RunningTextControls()))
-        .Register(markups).Register(new Predictive.Button.PredictiveButtonHighlighting(Lifetime, markups, locks));
+        .Register(markups).Register(new Predictive.Button.PredictiveButtonHighlighting(Lifetime, markups, locks))
+        .Register(new JetBrains.MelbeTra.Feature.Services.Occurrences.OccurrencePresentationManager());
       // The shell's threading, where its locks aren't it.
       if (!shell.GetComponents<IThreading>().Any())
         shell.Register(threading);

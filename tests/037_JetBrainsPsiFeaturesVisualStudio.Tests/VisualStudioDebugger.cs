@@ -184,13 +184,29 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
       public int Compare(enum_CONTEXT_COMPARE Compare, IDebugMemoryContext2[] rgpMemoryContextSet, uint dwMemoryContextSetLen, out uint pdwMemoryContext) => throw new NotImplementedException();
     }
     public int GetInfo(enum_FRAMEINFO_FLAGS dwFieldSpec, uint nRadix, FRAMEINFO[] pFrameInfo) => throw new NotImplementedException();
-    public int GetPhysicalStackRange(out ulong paddrMin, out ulong paddrMax) => throw new NotImplementedException();
+    /// <summary>The frame's range of the physical stack.</summary>
+    public ulong AddressMin, AddressMax;
+
+    public int GetPhysicalStackRange(out ulong paddrMin, out ulong paddrMax)
+    {
+      paddrMin = AddressMin;
+      paddrMax = AddressMax;
+      return 0;
+    }
     public int GetLanguageInfo(ref string pbstrLanguage, ref Guid pguidLanguage) => throw new NotImplementedException();
     public int EnumProperties(enum_DEBUGPROP_INFO_FLAGS dwFields, uint nRadix, ref Guid guidFilter, uint dwTimeout, out uint pcelt, out IEnumDebugPropertyInfo2 ppEnum) => throw new NotImplementedException();
     public int GetThread(out IDebugThread2 ppThread) => throw new NotImplementedException();
     public int GetDocument(out IDebugDocument2 ppDocument) => throw new NotImplementedException();
     public int EnumCodeContexts(out IEnumDebugCodeContexts2 ppEnumCodeCxts) => throw new NotImplementedException();
-    public int GetStatementRange(TEXT_POSITION[] pBegPosition, TEXT_POSITION[] pEndPosition) => throw new NotImplementedException();
+    /// <summary>The statement the frame stops at in its file: its start and end lines and columns, from 0.</summary>
+    public (uint Line, uint Column, uint EndLine, uint EndColumn) Statement;
+
+    public int GetStatementRange(TEXT_POSITION[] pBegPosition, TEXT_POSITION[] pEndPosition)
+    {
+      pBegPosition[0] = new TEXT_POSITION {dwLine = Statement.Line, dwColumn = Statement.Column};
+      pEndPosition[0] = new TEXT_POSITION {dwLine = Statement.EndLine, dwColumn = Statement.EndColumn};
+      return 0;
+    }
     public int GetSourceRange(TEXT_POSITION[] pBegPosition, TEXT_POSITION[] pEndPosition) => throw new NotImplementedException();
     public int Compare(enum_DOCCONTEXT_COMPARE Compare, IDebugDocumentContext2[] rgpDocContextSet, uint dwDocContextSetLen, out uint pdwDocContext) => throw new NotImplementedException();
     public int Seek(int nCount, out IDebugDocumentContext2 ppDocContext) => throw new NotImplementedException();
@@ -343,7 +359,8 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
     public void ExecuteCommand(string commandName, string commandArgs) => Commands.Add(commandName + " " + commandArgs);
     public object CommandBars => throw new NotImplementedException();
     public void CommandInfo(object commandBarControl, out string guid, out int id) => throw new NotImplementedException();
-    public IEnumerator<IEnvDteBreakpoint> GetEnumerator() => myBreakpoints.GetEnumerator();
+    public IEnumerator<IEnvDteBreakpoint> GetEnumerator() =>
+      myBreakpoints.Where(breakpoint => !(breakpoint is Breakpoint own && own.Deleted)).GetEnumerator();
     System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
   }
 
@@ -382,6 +399,9 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
     public string Macro => "";
     public string FilterBy => "";
     public IEnumerable<IEnvDteBreakpoint> Children { get; }
-    public void Delete() => throw new NotSupportedException();
+    /// <summary>Whether the breakpoint was deleted in Visual Studio.</summary>
+    public bool Deleted { get; private set; }
+
+    public void Delete() => Deleted = true;
   }
 }
