@@ -18,7 +18,7 @@ namespace JetBrains.TestFramework.Utils
     /// </summary>
     public static SimpleFileItem RestoreAndGetNupkgItem(FileSystemPath nuGetConfigDir, PackageIdentity packageIdentity)
     {
-      var nuGetSettings = Settings.LoadDefaultSettings(nuGetConfigDir.FileAccessPath);
+      var nuGetSettings = NuGet.Configuration.Settings.LoadDefaultSettings(nuGetConfigDir.FileAccessPath);
       var userPackagesFolder = FileSystemPath.Parse(SettingsUtility.GetRepositoryPath(nuGetSettings), strategy: FileSystemPathInternStrategy.Content);
       var userPackages = new NuGetv3LocalRepository(userPackagesFolder.FileAccessPath);
       if (!userPackages.Exists(packageIdentity.Id, packageIdentity.Version))

@@ -31,6 +31,10 @@ namespace JetBrains.Util
     /// <summary>The strategy only decides how the text is shared in memory; the path is the same.</summary>
     public static FileSystemPath Parse(string path, FileSystemPathInternStrategy internStrategy) => Parse(path);
 
+    /// <summary>As above, for callers that name the strategy <c>strategy</c>; a relative path is taken in the folder given.</summary>
+    public static FileSystemPath Parse(string path, FileSystemPathInternStrategy strategy, FileSystemPath relativeTo = null) =>
+      relativeTo == null ? Parse(path) : ParseRelativelyTo(path, relativeTo);
+
     /// <summary>The text the path was parsed from, relative when it was given so.</summary>
     internal string Text => myText;
 

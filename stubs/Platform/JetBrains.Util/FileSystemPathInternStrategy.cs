@@ -8,6 +8,7 @@ namespace JetBrains.Util
     DontIntern,
     None,
     GENERAL,
-    NonInterned
+    NonInterned,
+    Content
   }
 }

@@ -9,5 +9,8 @@ namespace JetBrains.Util
     /// <summary>The last argument (whether the folder is kept on a debugger's request) is not followed here.</summary>
     public static FileSystemPath CreateFolder(Lifetime lifetime, FileSystemPath folder, string prefix, bool keepWhenDebugging) =>
       FileSystemDefinition.CreateTemporaryDirectory(lifetime, folder, prefix);
+
+    /// <summary>A new empty folder in the temporary folder, deleted when the lifetime ends.</summary>
+    public static FileSystemPath CreateFolder(Lifetime lifetime) => FileSystemDefinition.CreateTemporaryDirectory(lifetime, null, null);
   }
 }
