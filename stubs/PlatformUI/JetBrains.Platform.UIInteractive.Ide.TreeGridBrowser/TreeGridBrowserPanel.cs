@@ -1,5 +1,6 @@
 // Stand-in for the platform's panel of a tree browser's descriptor as a tree grid (the host draws the grid; the panel
-// holds what it shows): the grid, and the node that has the focus.
+// holds what it shows): the grid, the node that has the focus, and the nodes expanded (the actions that the descriptor
+// runs on its panel).
 using System.Windows.Controls;
 using JetBrains.Application.Interop.NativeHook;
 using JetBrains.Application.UI.ActionSystem.ActionBar;
@@ -10,7 +11,7 @@ using JetBrains.Lifetimes;
 
 namespace JetBrains.Platform.UIInteractive.Ide.TreeGridBrowser
 {
-  public class TreeGridBrowserPanel : UserControl
+  public class TreeGridBrowserPanel : UserControl, ITreePanelActions
   {
     public TreeGridBrowserPanel(Lifetime lifetime, TreeModelBrowserDescriptorBase descriptor, IUIApplication environment,
       IActionBarManager actionBarManager, ResultListManager resultListManager, IWindowsHookManager windowsHookManager,
@@ -23,6 +24,18 @@ namespace JetBrains.Platform.UIInteractive.Ide.TreeGridBrowser
     }
 
     public TreeModelBrowserDescriptorBase Descriptor { get; }
+
+    /// <summary>The nodes shown expanded.</summary>
+    public System.Collections.Generic.ISet<JetBrains.Application.UI.TreeModels.TreeModelNode> ExpandedNodes { get; } =
+      new System.Collections.Generic.HashSet<JetBrains.Application.UI.TreeModels.TreeModelNode>();
+
+    /// <summary>Expands each node of the model that has children.</summary>
+    public void ExpandAll()
+    {
+      foreach (var node in Model?.GetDescendants() ?? System.Linq.Enumerable.Empty<JetBrains.Application.UI.TreeModels.TreeModelNode>())
+        if (System.Linq.Enumerable.Any(((JetBrains.Application.UI.TreeModels.New.ITreeModelNode) node).Children))
+          ExpandedNodes.Add(node);
+    }
 
     /// <summary>The grid that shows the descriptor's model.</summary>
     protected readonly JetBrains.Application.UI.Controls.TreeGrid.TreeGridPresentableView myTreeGridPresentableView;
