@@ -32,7 +32,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
             this.singleComponentLayerer = singleComponentLayerer;
         }
 
-        public virtual void AssignLayers(HierarchicGraph graph, ILayerList layers, IItemDataProvider ldp)
+        public virtual void AssignLayers(LayoutGraph graph, ILayerList layers, IItemDataProvider ldp)
         {
             var layerer = SingleComponentLayerer;
             var merger = Merger;

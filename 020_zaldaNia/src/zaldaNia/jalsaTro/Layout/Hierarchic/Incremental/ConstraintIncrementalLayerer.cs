@@ -37,7 +37,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 
         private bool noConstraints;
 
-        private HierarchicGraph helperGraph;
+        private LayoutGraph helperGraph;
 
         private IEdgeMap edgeWeights;
 
@@ -94,7 +94,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
         /// Calls the core layerer to do the actual layering, or builds a constraint graph and expands the layers
         /// in order to respect constraints or layering requirements.
         /// </para></remarks>
-        public virtual void AssignLayers(HierarchicGraph g, ILayerList layers, IItemDataProvider ldp) {
+        public virtual void AssignLayers(LayoutGraph g, ILayerList layers, IItemDataProvider ldp) {
             bool layersEmpty = layers.Size() == 0;
             IDataAccessor incrementalNodes;
             ObjectBuffer incrementalList = new ObjectBuffer(64);
@@ -275,7 +275,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
         /// row's topmost node allows. This closes gaps left by the row skeleton while never
         /// crossing a row boundary.
         /// </summary>
-        private void NormalizeRowLayers(HierarchicGraph g, INodeMap layering) {
+        private void NormalizeRowLayers(LayoutGraph g, INodeMap layering) {
             IDataAccessor cells = g.GetDataProvider(PartitionGrid.PartitionCellDpKey);
             // With fewer than two row nodes there is no row structure to normalize.
             if (layerEdges == null || rowNodes == null || rowNodes.Length < 2) {
@@ -393,7 +393,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
         /// Returns true if any edge between two nodes that are not ignored ends with both sides at
         /// the same rank. When same-layer edges are allowed this check never reports anything.
         /// </summary>
-        private bool HasSameLayerEdges(HierarchicGraph g, INodeMap layering, INodeMap ignoredNodes) {
+        private bool HasSameLayerEdges(LayoutGraph g, INodeMap layering, INodeMap ignoredNodes) {
             if (allowSameLayerEdges) {
                 return false;
             }
@@ -591,7 +591,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             }
         }
 
-        private void CreateComponentEdges(HierarchicGraph g) {
+        private void CreateComponentEdges(LayoutGraph g) {
             IDataAccessor cells = g.GetDataProvider(PartitionGrid.PartitionCellDpKey);
             edgeNodes = new NodeList();
             // heavyWeight must exceed the summed weight of all layering edges, so that edges with
@@ -785,7 +785,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             helperGraph.DisposeNodeMap(componentIds);
         }
 
-        private int SolveLayers(HierarchicGraph g, INodeMap layering, INodeMap ignoredNodes) {
+        private int SolveLayers(LayoutGraph g, INodeMap layering, INodeMap ignoredNodes) {
             INodeMap ranks = helperGraph.CreateNodeMap();
             INodeMap layerMap = g.CreateNodeMap();
             INodeMap componentIds = helperGraph.CreateNodeMap();
@@ -825,7 +825,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             return layerCount;
         }
 
-        private int LayerWithCoreLayerer(HierarchicGraph g, ILayerList layers, IItemDataProvider ldp) {
+        private int LayerWithCoreLayerer(LayoutGraph g, ILayerList layers, IItemDataProvider ldp) {
             // The core layerer is wrapped so that it always works one component at a time, unless
             // it already does.
             if (coreLayerer is ComponentwiseLayerer) {
@@ -846,7 +846,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             }
         }
 
-        private bool HasConstraints(HierarchicGraph g) {
+        private bool HasConstraints(LayoutGraph g) {
             // A partition grid counts as a constraint on its own, even when no node carries a
             // constraint.
             if (PartitionGrid.GetPartitionGrid(g) != null) {
@@ -888,7 +888,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             return !path.Empty;
         }
 
-        private void CreateConstraintGraph(HierarchicGraph g) {
+        private void CreateConstraintGraph(LayoutGraph g) {
             IDataAccessor nodeIds = g.GetDataProvider(NodeIdKeys.NodeIdDpKey);
             topNode = helperGraph.CreateNode();
             groupMembers.Set(topNode, new NodeList());

@@ -16,7 +16,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		{
 		}
 
-		public virtual void AssignLayerCoordinates(HierarchicGraph g, ILayerList layers, IItemDataProvider ldp, ILayeredItemFactory itemFactory)
+		public virtual void AssignLayerCoordinates(LayoutGraph g, ILayerList layers, IItemDataProvider ldp, ILayeredItemFactory itemFactory)
 		{
 			this.groupLayering = (GroupLayeringManager)g.GetDataProvider(GroupedIncrementalLayerer.ContextDpKey).Get(g);
 			int layerCount = layers.Size();
@@ -438,9 +438,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		/// </summary>
 		private sealed class NodeOrderComparer : IComparer
 		{
-			private readonly HierarchicGraph graph;
+			private readonly LayoutGraph graph;
 
-			public NodeOrderComparer(HierarchicGraph graph)
+			public NodeOrderComparer(LayoutGraph graph)
 			{
 				this.graph = graph;
 			}

@@ -8,7 +8,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     {
         private sealed partial class ComponentAssigner
         {
-            internal void AssignComponents(HierarchicGraph graph, IDataAccessor nodeIds, IDataAccessor parentIds)
+            internal void AssignComponents(LayoutGraph graph, IDataAccessor nodeIds, IDataAccessor parentIds)
             {
                 // Two passes are needed: the first maps every id to its node, so the second can
                 // resolve a parent id whichever order the nodes are visited in.
@@ -59,7 +59,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            internal void ReleaseNodeLists(HierarchicGraph graph)
+            internal void ReleaseNodeLists(LayoutGraph graph)
             {
                 graph.olrqiaqbmqbflh(this.nodeLists);
             }

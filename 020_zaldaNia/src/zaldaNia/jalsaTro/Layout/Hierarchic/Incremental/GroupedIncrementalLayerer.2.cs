@@ -8,7 +8,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 {
   public partial class GroupedIncrementalLayerer : LayouterBase
   {
-    internal void ApplyLayout(HierarchicGraph graph, IDataAccessor incrementalHints, IIncrementalLayerer layerer, ILayerList layers, IItemDataProvider itemData, IIncrementalLayerer incrementalLayerer, INodeMap layerIndices, GroupLayeringManager groupLayering)
+    internal void ApplyLayout(LayoutGraph graph, IDataAccessor incrementalHints, IIncrementalLayerer layerer, ILayerList layers, IItemDataProvider itemData, IIncrementalLayerer incrementalLayerer, INodeMap layerIndices, GroupLayeringManager groupLayering)
     {
       EdgeList createdEdges = new EdgeList();
       EdgeList hiddenEdges = new EdgeList();
@@ -81,7 +81,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     /// Helper edges are removed first, then the original edges are unhidden. The graph ends up with
     /// its original edge set, and no helper edge remains next to the edge it stood in for.
     /// </summary>
-    private void ReplaceEdges(HierarchicGraph graph, EdgeList createdEdges, EdgeList hiddenEdges)
+    private void ReplaceEdges(LayoutGraph graph, EdgeList createdEdges, EdgeList hiddenEdges)
     {
       IEdgeCursor createdCursor = createdEdges.Edges();
       while (createdCursor.Ok)
@@ -107,7 +107,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     /// used, which gives one helper edge per pair of nodes. The original edge is hidden and
     /// recorded so it can be restored later.
     /// </summary>
-    private void ProcessGroupEdges(HierarchicGraph graph, EdgeList createdEdges, EdgeList hiddenEdges, GroupLayeringManager groupLayering, Node group, IEdgeMap connectingEdges)
+    private void ProcessGroupEdges(LayoutGraph graph, EdgeList createdEdges, EdgeList hiddenEdges, GroupLayeringManager groupLayering, Node group, IEdgeMap connectingEdges)
     {
       if (group != null)
       {
@@ -197,7 +197,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     /// edges would otherwise turn into self-referencing helper edges in ProcessGroupEdges. This
     /// works recursively from the root, where group is null.
     /// </summary>
-    private void CollectNodeEdges(HierarchicGraph graph, EdgeList hiddenEdges, GroupLayeringManager groupLayering, Node group)
+    private void CollectNodeEdges(LayoutGraph graph, EdgeList hiddenEdges, GroupLayeringManager groupLayering, Node group)
     {
       if (group != null)
       {
@@ -282,7 +282,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     /// no self-loop is made. The direction follows nodeIsSource. Every created edge is recorded so
     /// ReplaceEdges can remove it, and it is flagged in connectingEdges.
     /// </summary>
-    private void CreateConnectingEdges(NodeList nodes, HierarchicGraph graph, Node node, EdgeList createdEdges, IEdgeMap connectingEdges, bool nodeIsSource)
+    private void CreateConnectingEdges(NodeList nodes, LayoutGraph graph, Node node, EdgeList createdEdges, IEdgeMap connectingEdges, bool nodeIsSource)
     {
       INodeCursor targets = nodes.Nodes();
       while (targets.Ok)
@@ -311,7 +311,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     ///<summary>
     /// Hook for subclassers that creates a <see cref="GroupHierarchy"/> for the given graph, or returns <c>null</c> if the graph is flat.
     ///</summary>
-    protected virtual GroupHierarchy CreateGroupingHelper(HierarchicGraph graph)
+    protected virtual GroupHierarchy CreateGroupingHelper(LayoutGraph graph)
     {
       if (!GroupHierarchy.IsFlat(graph))
       {
@@ -320,7 +320,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
       return null;
     }
 
-    private IDataAccessor GetIncrementalHints(HierarchicGraph graph)
+    private IDataAccessor GetIncrementalHints(LayoutGraph graph)
     {
       IDataAccessor incrementalHints = LookupIncrementalHints(graph);
       if (incrementalHints != null)
@@ -330,27 +330,27 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
       return null;
     }
 
-    protected virtual IDataAccessor LookupIncrementalHints(HierarchicGraph graph)
+    protected virtual IDataAccessor LookupIncrementalHints(LayoutGraph graph)
     {
       return graph.GetDataProvider(IncrementalHintsDpKey);
     }
 
-    protected virtual IDataAccessor LookupEdgeLayoutDescriptor(HierarchicGraph graph)
+    protected virtual IDataAccessor LookupEdgeLayoutDescriptor(LayoutGraph graph)
     {
       return graph.GetDataProvider(EdgeLayoutDescriptorDpKey);
     }
 
-    protected virtual IDataAccessor LookupNodeLayoutDescriptor(HierarchicGraph graph)
+    protected virtual IDataAccessor LookupNodeLayoutDescriptor(LayoutGraph graph)
     {
       return graph.GetDataProvider(NodeLayoutDescriptorDpKey);
     }
 
-    protected virtual IDataAccessor LookupSwimlaneDescriptor(HierarchicGraph graph)
+    protected virtual IDataAccessor LookupSwimlaneDescriptor(LayoutGraph graph)
     {
       return graph.GetDataProvider(SwimlaneDescriptorDpKey);
     }
 
-    private IDataAccessor ResolveNodeDescriptors(HierarchicGraph graph, IDataAccessor descriptors)
+    private IDataAccessor ResolveNodeDescriptors(LayoutGraph graph, IDataAccessor descriptors)
     {
       if (descriptors == null)
       {
@@ -385,7 +385,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     /// the finally block, the previous provider is put back, or the key is removed if there was
     /// none, so the graph's registrations stay as they were even if an exception is thrown.
     /// </summary>
-    protected virtual void ProcessGroupItems(HierarchicGraph graph, ILayeredItemFactory itemFactory)
+    protected virtual void ProcessGroupItems(LayoutGraph graph, ILayeredItemFactory itemFactory)
     {
       GroupHierarchy hierarchy = new GroupHierarchy(graph);
       IDataAccessor oldGroupMap = graph.GetDataProvider(GroupingKeys.GroupDpKey);
@@ -456,7 +456,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     /// The descriptor for the swimlanes.
     /// </param>
     /// <returns>A configured instance of <see cref="GroupLayeringManager"/>.</returns>
-    internal virtual GroupLayeringManager CreateGroupingSupport(HierarchicGraph graph, IItemDataProvider layoutDataProvider, IDataAccessor swimlaneDescriptors)
+    internal virtual GroupLayeringManager CreateGroupingSupport(LayoutGraph graph, IItemDataProvider layoutDataProvider, IDataAccessor swimlaneDescriptors)
     {
       GroupLayeringManager groupingSupport = new GroupLayeringManager(graph, layoutDataProvider, swimlaneDescriptors);
 
@@ -487,7 +487,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
       return new LayerSequenceCalculator();
     }
 
-    internal virtual SequenceConstraints CreateConstraintProvider(HierarchicGraph graph)
+    internal virtual SequenceConstraints CreateConstraintProvider(LayoutGraph graph)
     {
       if (graph.GetDataProvider(SequenceConstraintKeys.FactoryDpKey) == null)
       {
@@ -531,7 +531,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
       return new EdgeReverser();
     }
 
-    private static void ApplyPortConstraints(IItemPlanner planner, HierarchicGraph graph, ILayerList layers, IItemDataProvider itemData, ILayeredItemFactory itemFactory)
+    private static void ApplyPortConstraints(IItemPlanner planner, LayoutGraph graph, ILayerList layers, IItemDataProvider itemData, ILayeredItemFactory itemFactory)
     {
       if (planner != null)
       {
@@ -616,7 +616,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
       return descriptors != null && descriptors.Get(node) != null;
     }
 
-    private void RunPortConstraintStage(IItemPlanner planner, HierarchicGraph graph, ILayerList layers, IItemDataProvider itemData, ILayeredItemFactory itemFactory)
+    private void RunPortConstraintStage(IItemPlanner planner, LayoutGraph graph, ILayerList layers, IItemDataProvider itemData, ILayeredItemFactory itemFactory)
     {
       if (planner != null)
       {

@@ -9,7 +9,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		/// then hides marked nodes and their edges and records them in the returned ChangeSet for
 		/// later reinsertion.
 		/// </summary>
-		private ChangeSet CollectIncrementalChanges(HierarchicGraph graph,
+		private ChangeSet CollectIncrementalChanges(LayoutGraph graph,
 														ILayerList layers,
 														IItemDataProvider ldp,
 														IDataAccessor hints,
@@ -287,7 +287,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		/// </summary>
 		private void ApplyCollectedChanges(ChangeSet changes,
 			IDataWriter insertedMap,
-			HierarchicGraph graph,
+			LayoutGraph graph,
 			ILayerList layers,
 			IItemDataProvider ldp)
 		{
@@ -315,7 +315,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		/// Writes the index of each regular layer to the data provider registered
 		/// under <see cref="LayerValueHolderDpKey"/>.
 		///</summary>
-		protected virtual void AssignLayerIndices(HierarchicGraph graph, ILayerList layers)
+		protected virtual void AssignLayerIndices(LayoutGraph graph, ILayerList layers)
 		{
 			IDataAccessor layerMap = graph.ibgjntbabpkspnk(LayerValueHolderDpKey);
 			if(layerMap != null)
@@ -363,7 +363,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		/// Writes the position of each regular node within its layer to the data provider
 		/// registered under <see cref="SequenceValueHolderDpKey"/>.
 		///</summary>
-		protected virtual void AssignSequenceNumbers(HierarchicGraph graph, ILayerList layers, IItemDataProvider ldp)
+		protected virtual void AssignSequenceNumbers(LayoutGraph graph, ILayerList layers, IItemDataProvider ldp)
 		{
 			IDataAccessor sequenceMap = graph.ibgjntbabpkspnk(SequenceValueHolderDpKey);
 			if(sequenceMap != null)
@@ -412,7 +412,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		/// its edges in LayerBuffer. An f value of 1 means only sequencing, and only its uncut
 		/// edges go to PathBuffer. Group nodes are never collected here.
 		/// </summary>
-		private ChangeSet CollectGroupChanges(HierarchicGraph graph,
+		private ChangeSet CollectGroupChanges(LayoutGraph graph,
 									 IDataAccessor insertedMap,
 									 GroupLayeringManager grouping,
 									 IDataAccessor cutMap)
@@ -490,7 +490,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		/// ignores grouping and cut edges.
 		/// </summary>
 		internal ChangeSet CollectUnmarkedChanges(
-			HierarchicGraph graph, 
+			LayoutGraph graph, 
 			IDataAccessor insertedMap)
 		{
 			ChangeSet result = new ChangeSet();

@@ -11,7 +11,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 {
 	public partial class GroupedIncrementalLayerer : LayouterBase
 	{
-		internal void ProcessIncrementalNodes(IIncrementalLayerer layerer, HierarchicGraph graph, ILayerList layers, IItemDataProvider itemData, ChangeSet changes, IDataWriter incrementalNodes, INodeMap virtualNodes)
+		internal void ProcessIncrementalNodes(IIncrementalLayerer layerer, LayoutGraph graph, ILayerList layers, IItemDataProvider itemData, ChangeSet changes, IDataWriter incrementalNodes, INodeMap virtualNodes)
 		{
 			IIterator nodeIt = changes.NodeBuffer.GetIterator();
 			while (nodeIt.HasNext)
@@ -66,7 +66,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			}
 		}
 
-		internal void ProcessGroupedIncrementalNodes(IIncrementalLayerer layerer, HierarchicGraph graph, ILayerList layers, IItemDataProvider itemData, ChangeSet changes, IDataWriter incrementalNodes, GroupHierarchy hierarchy, Node group)
+		internal void ProcessGroupedIncrementalNodes(IIncrementalLayerer layerer, LayoutGraph graph, ILayerList layers, IItemDataProvider itemData, ChangeSet changes, IDataWriter incrementalNodes, GroupHierarchy hierarchy, Node group)
 		{
 			IIterator nodeIt = changes.NodeBuffer.GetIterator();
 			while (nodeIt.HasNext)
@@ -120,7 +120,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		/// Removes the bends of every edge that deviate by at most 0.5 from the line through their neighbouring points.
 		/// </summary>
 		/// <param name="graph">The graph instance to traverse.</param>
-		protected virtual void RemoveCollinearBends(HierarchicGraph graph)
+		protected virtual void RemoveCollinearBends(LayoutGraph graph)
 		{
 			const double ZERO_SUBLINE_LENGTH = 0.5;
 			IEdgeCursor edgeCursor = graph.CreateEdgeCursor();
@@ -244,7 +244,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		/// The descendants of such groups are marked in <paramref name="multiRowDescendants"/>,
 		/// the cell of every other group node is stored in <paramref name="groupCells"/>.
 		/// </remarks>
-		private GraphHider HideMultiRowGroups(HierarchicGraph graph, PartitionGrid grid, INodeMap multiRowDescendants, INodeMap groupCells)
+		private GraphHider HideMultiRowGroups(LayoutGraph graph, PartitionGrid grid, INodeMap multiRowDescendants, INodeMap groupCells)
 		{
 			GraphHider hider = new GraphHider(graph);
 			// Without a grid or grouping data, the hider returned has nothing hidden.
@@ -579,7 +579,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		internal sealed partial class EdgeDummyNodeFactory : ILayeredItemFactory
 		{
 			private const double ZeroDistance = 0d;
-			private readonly HierarchicGraph graph;
+			private readonly LayoutGraph graph;
 			private readonly IItemDataProvider itemData;
 			private IReversalStrategy reversalStrategy;
 			private readonly ILayerList layers;
@@ -608,7 +608,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			internal System.Collections.IComparer distanceComparer;
 			internal System.Collections.IComparer edgeComparer;
 
-			public EdgeDummyNodeFactory(HierarchicGraph graph, ILayerList layers, IItemDataProvider itemData, IReversalStrategy reversalStrategy, INodeMap nodeInfoMap, IEdgeMap edgeMap, IDataAccessor auxiliaryData1, IDataAccessor auxiliaryData2, IDataAccessor auxiliaryData3, IDataAccessor auxiliaryData4, IEdgeMap auxiliaryEdgeMap, DataProviderWrapper providerWrapper)
+			public EdgeDummyNodeFactory(LayoutGraph graph, ILayerList layers, IItemDataProvider itemData, IReversalStrategy reversalStrategy, INodeMap nodeInfoMap, IEdgeMap edgeMap, IDataAccessor auxiliaryData1, IDataAccessor auxiliaryData2, IDataAccessor auxiliaryData3, IDataAccessor auxiliaryData4, IEdgeMap auxiliaryEdgeMap, DataProviderWrapper providerWrapper)
 			{
 				this.firstCache = new NodeLookup();
 				this.secondCache = new NodeLookup();

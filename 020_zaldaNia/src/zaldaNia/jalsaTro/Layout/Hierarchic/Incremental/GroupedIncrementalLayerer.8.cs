@@ -308,7 +308,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		/// </summary>
 		internal sealed class EdgeReverser : IReversalStrategy
 		{
-			public void Prepare(HierarchicGraph graph, IItemDataProvider dp)
+			public void Prepare(LayoutGraph graph, IItemDataProvider dp)
 			{
 				zaldaNia.jalsaTro.Algorithms.IEdgeCursor cursor = graph.CreateEdgeCursor();
 				while (cursor.Ok)
@@ -329,7 +329,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			/// Reverses the given edge in the graph, swaps its end points, reverses the order
 			/// of its bends and toggles the reversed state of its edge data.
 			/// </summary>
-			public void Reverse(HierarchicGraph graph, IItemDataProvider dp, zaldaNia.jalsaTro.Algorithms.Edge edge)
+			public void Reverse(LayoutGraph graph, IItemDataProvider dp, zaldaNia.jalsaTro.Algorithms.Edge edge)
 			{
 				// Reversing must keep the drawn path. The end points swap, and the bend order is
 				// mirrored so the path runs from the new source.
@@ -363,7 +363,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			/// This calls Reverse again on every edge whose data is flagged reversed, which turns
 			/// it back to its original direction and clears the flag.
 			/// </summary>
-			public void Cleanup(HierarchicGraph graph, IItemDataProvider dp)
+			public void Cleanup(LayoutGraph graph, IItemDataProvider dp)
 			{
 				zaldaNia.jalsaTro.Algorithms.IEdgeCursor cursor = graph.CreateEdgeCursor();
 				while (cursor.Ok)
@@ -657,7 +657,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				this.nodeLayerMap = nodeLayerMap;
 				this.isGroupAware = isGroupAware;
 			}
-			public virtual void AssignLayers(HierarchicGraph graph, ILayerList layers, IItemDataProvider ldp)
+			public virtual void AssignLayers(LayoutGraph graph, ILayerList layers, IItemDataProvider ldp)
 			{
 				// When no context is registered, layering goes straight to the owner without a
 				// group manager.
@@ -758,7 +758,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			/// logger. On an AlgorithmGraph it prints the original nodes and edges instead of the
 			/// copies.
 			/// </summary>
-			private void DumpLayers(HierarchicGraph graph, ILayerList layers)
+			private void DumpLayers(LayoutGraph graph, ILayerList layers)
 			{
 				for (int layerIndex = 0; layerIndex < layers.Size(); ++layerIndex)
 				{

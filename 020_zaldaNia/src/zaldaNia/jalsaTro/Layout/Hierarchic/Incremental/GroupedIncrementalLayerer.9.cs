@@ -9,7 +9,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             private const int BottomAlignment = 34;
             private const int CenterAlignment = 66;
 
-            private void LayerGroupSubtree(HierarchicGraph graph, zaldaNia.jalsaTro.Algorithms.Node groupNode, ILayerList layers, zaldaNia.jalsaTro.Layout.Grouping.GroupHierarchy grouping, zaldaNia.jalsaTro.Algorithms.Util.PartitionedGraphRemover remover, IItemDataProvider itemData) {
+            private void LayerGroupSubtree(LayoutGraph graph, zaldaNia.jalsaTro.Algorithms.Node groupNode, ILayerList layers, zaldaNia.jalsaTro.Layout.Grouping.GroupHierarchy grouping, zaldaNia.jalsaTro.Algorithms.Util.PartitionedGraphRemover remover, IItemDataProvider itemData) {
                 // Edges into and out of the descendants of child groups are moved onto those
                 // groups first, so that each child group is layered as one unit at this level.
                 // RestoreRerouteEdges undoes this after layering.
@@ -111,7 +111,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             /// restored. Each rerouted edge records the endpoint it had before it was moved onto
             /// the group node.
             /// </summary>
-            private void RerouteGroupEdges(HierarchicGraph graph, zaldaNia.jalsaTro.Layout.Grouping.GroupHierarchy grouping, zaldaNia.jalsaTro.Algorithms.NodeList nodeList) {
+            private void RerouteGroupEdges(LayoutGraph graph, zaldaNia.jalsaTro.Layout.Grouping.GroupHierarchy grouping, zaldaNia.jalsaTro.Algorithms.NodeList nodeList) {
                 this.cachedSourceBends = new NodeLookup();
                 cachedTargetBends = new NodeLookup();
                 for (INodeCursor nodes = nodeList.Nodes(); nodes.Ok; nodes.Next()) {
@@ -173,7 +173,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             /// edges are snapshotted into a list first because rerouting changes the edge structure
             /// during iteration.
             /// </summary>
-            private void RestoreRerouteEdges(HierarchicGraph graph) {
+            private void RestoreRerouteEdges(LayoutGraph graph) {
                 EdgeList edgeList = new EdgeList(graph.ogaojdoselrcr());
                 for (catmolopqhi edges = edgeList.Edges(); edges.Ok; edges.Next()) {
                     Edge edge = edges.Edge;
@@ -220,7 +220,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             /// inactive, or when the static check on the hierarchy holds, the manager is only
             /// reinitialised and the layers stay as they are.
             /// </summary>
-            public virtual void ApplyIncrementalLayering(HierarchicGraph graph, ILayerList layers, IItemDataProvider itemData) {
+            public virtual void ApplyIncrementalLayering(LayoutGraph graph, ILayerList layers, IItemDataProvider itemData) {
                 IDataAccessor contextProvider = graph.ibgjntbabpkspnk(ContextDpKey);
                 if (contextProvider == null) {
                     return;
@@ -370,7 +370,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             /// a group, based on their current layers. Edges inside one hierarchy branch, or where
             /// both parents are marked, only get flagged as handled.
             /// </summary>
-            protected virtual void AddPlacementConstraints(HierarchicGraph graph, INodeMap topNodes, INodeMap bottomNodes, IItemDataProvider itemData, ConstraintLayerer.IConstraintFactory constraintFactory, INodeMap groupLayers) {
+            protected virtual void AddPlacementConstraints(LayoutGraph graph, INodeMap topNodes, INodeMap bottomNodes, IItemDataProvider itemData, ConstraintLayerer.IConstraintFactory constraintFactory, INodeMap groupLayers) {
                 zaldaNia.jalsaTro.Layout.Grouping.GroupHierarchy grouping = new zaldaNia.jalsaTro.Layout.Grouping.GroupHierarchy(graph);
                 IEdgeMap handled = graph.fofokjmrpfmkb();
                 for (INodeCursor nodes = graph.oqjttplshogij(); nodes.Ok; nodes.Next()) {
@@ -473,7 +473,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             /// A null groupNode stands for the root. Unmarked subtrees get helper-based containment
             /// constraints and marked ones are placed by layer.
             /// </summary>
-            protected virtual void AddGroupConstraints(HierarchicGraph graph, ConstraintLayerer.IConstraintFactory constraintFactory, IItemDataProvider itemData, Node groupNode, INodeMap topNodes, INodeMap bottomNodes, NodeList helperNodes, INodeMap groupLayers) {
+            protected virtual void AddGroupConstraints(LayoutGraph graph, ConstraintLayerer.IConstraintFactory constraintFactory, IItemDataProvider itemData, Node groupNode, INodeMap topNodes, INodeMap bottomNodes, NodeList helperNodes, INodeMap groupLayers) {
                 zaldaNia.jalsaTro.Layout.Grouping.GroupHierarchy grouping = new zaldaNia.jalsaTro.Layout.Grouping.GroupHierarchy(graph);
                 if (!this.IsMarkedOrAncestorMarked(groupNode, graph, grouping)) {
                     this.AddChildGroupConstraints(grouping, groupNode, graph, constraintFactory, itemData, topNodes, bottomNodes, helperNodes, groupLayers);
@@ -484,7 +484,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                 grouping.Dispose();
             }
 
-            private void AddChildGroupConstraints(zaldaNia.jalsaTro.Layout.Grouping.GroupHierarchy grouping, Node groupNode, HierarchicGraph graph, ConstraintLayerer.IConstraintFactory constraintFactory, IItemDataProvider itemData, INodeMap topNodes, INodeMap bottomNodes, NodeList helperNodes, INodeMap groupLayers) {
+            private void AddChildGroupConstraints(zaldaNia.jalsaTro.Layout.Grouping.GroupHierarchy grouping, Node groupNode, LayoutGraph graph, ConstraintLayerer.IConstraintFactory constraintFactory, IItemDataProvider itemData, INodeMap topNodes, INodeMap bottomNodes, NodeList helperNodes, INodeMap groupLayers) {
                 for (INodeCursor nodes = grouping.GetChildren(groupNode).Nodes(); nodes.Ok; nodes.Next()) {
                     Node node = nodes.Node;
                     if (grouping.IsGroupNode(node)) {

@@ -36,7 +36,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
       }
 
 
-      void PlaceGroupNodesByLayer(HierarchicGraph graph, ConstraintLayerer.IConstraintFactory factory, GroupHierarchy hierarchy, IItemDataProvider itemData, Node groupNode, 
+      void PlaceGroupNodesByLayer(LayoutGraph graph, ConstraintLayerer.IConstraintFactory factory, GroupHierarchy hierarchy, IItemDataProvider itemData, Node groupNode, 
         INodeMap topNodes, INodeMap bottomNodes, NodeList nodes, INodeMap layerMap)
       {
         // This must run first. It fills topNodes and bottomNodes for this group and every nested
@@ -97,7 +97,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
       /// Those extreme layers are written into layerMap under those nodes, so an enclosing group
       /// can read a nested group's range back from layerMap.
       /// </summary>
-      void ComputeGroupLayerRange(HierarchicGraph graph, Node group, GroupHierarchy hierarchy, IItemDataProvider itemData, INodeMap topNodes, INodeMap bottomNodes, INodeMap layerMap)
+      void ComputeGroupLayerRange(LayoutGraph graph, Node group, GroupHierarchy hierarchy, IItemDataProvider itemData, INodeMap topNodes, INodeMap bottomNodes, INodeMap layerMap)
       {
         Node topNode = null;
         Node bottomNode = null;
@@ -185,7 +185,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
       }
       
       Node[] BuildRowNodes
-        (HierarchicGraph graph, INodeMap topNodes, INodeMap bottomNodes, ConstraintLayerer.IConstraintFactory factory)
+        (LayoutGraph graph, INodeMap topNodes, INodeMap bottomNodes, ConstraintLayerer.IConstraintFactory factory)
       {
         PartitionGrid grid = PartitionGrid.GetPartitionGrid(graph);
         if (grid != null)
@@ -258,7 +258,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
       }
 
       void AddLayerConstraints
-        (HierarchicGraph graph, INodeMap topNodes, INodeMap bottomNodes, ConstraintLayerer.IConstraintFactory factory, IItemDataProvider itemData, int layerCount)
+        (LayoutGraph graph, INodeMap topNodes, INodeMap bottomNodes, ConstraintLayerer.IConstraintFactory factory, IItemDataProvider itemData, int layerCount)
       {
         // Stored constraints are looked up by node id when an id provider exists. Otherwise they
         // are looked up by the node itself.
@@ -494,7 +494,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
       }
 
 
-      protected virtual void AddEdgeOrderConstraints(HierarchicGraph graph, ConstraintLayerer.IConstraintFactory factory, IItemDataProvider itemData)
+      protected virtual void AddEdgeOrderConstraints(LayoutGraph graph, ConstraintLayerer.IConstraintFactory factory, IItemDataProvider itemData)
       {
         GroupHierarchy hierarchy = new GroupHierarchy(graph);
         IEdgeCursor cursor = graph.CreateEdgeCursor();
@@ -709,7 +709,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
       private readonly INodeMap nodeLists;
 
       internal ComponentAssigner
-        (HierarchicGraph graph, IDataAccessor componentIndices, IDataAccessor markedNodes)
+        (LayoutGraph graph, IDataAccessor componentIndices, IDataAccessor markedNodes)
       {
         this.componentIndices = componentIndices;
         nodeLayers = MapFactory.CreateNodeMap();

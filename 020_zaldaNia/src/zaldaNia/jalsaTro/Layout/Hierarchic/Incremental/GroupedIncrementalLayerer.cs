@@ -208,7 +208,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			}
 		}
 
-		public override bool CanLayout(HierarchicGraph graph) {
+		public override bool CanLayout(LayoutGraph graph) {
 			return true;
 		}
 

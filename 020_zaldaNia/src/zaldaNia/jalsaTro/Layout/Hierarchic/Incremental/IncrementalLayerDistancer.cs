@@ -49,7 +49,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		/// <param name="graph">the graph</param>
 		/// <param name="layers">the layers</param>
 		/// <param name="ldp">the node's layer information</param>
-		public virtual void Initialize(HierarchicGraph graph, ILayerList layers, IItemDataProvider ldp)
+		public virtual void Initialize(LayoutGraph graph, ILayerList layers, IItemDataProvider ldp)
 		{
 			// The distances are copied into the calculator on each call, so changes to the
 			// properties after Initialize have no effect until the next Initialize.
@@ -71,7 +71,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		/// <param name="graph">the graph</param>
 		/// <param name="layers">the result layers</param>
 		/// <param name="ldp">the node's layer information</param>
-		public virtual void Dispose(HierarchicGraph graph, ILayerList layers, IItemDataProvider ldp)
+		public virtual void Dispose(LayoutGraph graph, ILayerList layers, IItemDataProvider ldp)
 		{
 			this.nodeDistanceCalculator.Dispose(graph, layers, ldp);
 			this.layerSpacingCalculator.Dispose(graph, layers, ldp);
@@ -100,7 +100,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		/// before its associated node, and a right proxy only when it sits after it. That is the
 		/// side where its diagonal segment lies between the two nodes.
 		/// </summary>
-		private double CalculateOctilinearDistance(HierarchicGraph graph, ILayer layer, IItemDataProvider ldp, Node left, Node right)
+		private double CalculateOctilinearDistance(LayoutGraph graph, ILayer layer, IItemDataProvider ldp, Node left, Node right)
 		{
 			// proxy nodes for vertical or backloop edges of the left and right node
 			// because these vertical edges are routed with octilinear edge routing the 
@@ -162,7 +162,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		/// <param name="ldp">Element representation provider.</param>
 		/// <param name="left">The left node or <see langword="null"></see>.</param>
 		/// <param name="right">The right node or <see langword="null"></see>.</param>
-		public virtual double GetSwapCost(HierarchicGraph graph, ILayer layer, IItemDataProvider ldp, Node left, Node right)
+		public virtual double GetSwapCost(LayoutGraph graph, ILayer layer, IItemDataProvider ldp, Node left, Node right)
 		{
 			INodeInfo leftInfo = null;
 			if (left != null)

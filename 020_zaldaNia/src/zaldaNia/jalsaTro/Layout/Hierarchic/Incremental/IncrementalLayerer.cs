@@ -42,7 +42,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     }
 
     /// <summary></summary>
-    public virtual void AssignLayers(HierarchicGraph graph, ILayerList layers, IItemDataProvider ldp)
+    public virtual void AssignLayers(LayoutGraph graph, ILayerList layers, IItemDataProvider ldp)
     {
       // Without the incremental-node provider no node counts as new, so the existing layering is
       // left untouched.

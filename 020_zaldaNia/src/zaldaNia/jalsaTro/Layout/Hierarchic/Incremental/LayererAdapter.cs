@@ -19,7 +19,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
             this.oldLayerer = oldLayerer;
         }
 
-        public virtual void AssignLayers(HierarchicGraph graph, ILayerList layers, IItemDataProvider ldp)
+        public virtual void AssignLayers(LayoutGraph graph, ILayerList layers, IItemDataProvider ldp)
         {
             var reversedEdges = new EdgeList();
             var layerIndices = graph.ekaggqcndrslh();

@@ -26,7 +26,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
   /// <summary></summary>
   public virtual double GetSwapCost(
-   HierarchicGraph graph, ILayer layer, IItemDataProvider ldp,
+   LayoutGraph graph, ILayer layer, IItemDataProvider ldp,
    Node left, Node right)
   {
    // A missing neighbour means a layer border, which needs no spacing.
@@ -342,11 +342,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
    set { edge2EdgeDistance = value; }
   }
 
-  public virtual void Dispose(HierarchicGraph graph, ILayerList layers, IItemDataProvider ldp)
+  public virtual void Dispose(LayoutGraph graph, ILayerList layers, IItemDataProvider ldp)
   {
   }
 
-  public virtual void Initialize(HierarchicGraph graph, ILayerList layers, IItemDataProvider ldp)
+  public virtual void Initialize(LayoutGraph graph, ILayerList layers, IItemDataProvider ldp)
   {
   }
 

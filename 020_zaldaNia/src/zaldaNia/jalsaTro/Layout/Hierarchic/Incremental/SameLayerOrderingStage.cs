@@ -12,9 +12,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     {
         private sbyte _layoutOrientation_FIELD;
 
-	    public abstract void PlaceItems(HierarchicGraph graph, ILayerList layers, IItemDataProvider ldp, ILayeredItemFactory itemFactory);
+	    public abstract void PlaceItems(LayoutGraph graph, ILayerList layers, IItemDataProvider ldp, ILayeredItemFactory itemFactory);
 
-	    protected abstract void OrderNode(Node node, IComparer inEdgeOrder, IComparer outEdgeOrder, HierarchicGraph graph, IItemDataProvider ldp, ILayeredItemFactory itemFactory);
+	    protected abstract void OrderNode(Node node, IComparer inEdgeOrder, IComparer outEdgeOrder, LayoutGraph graph, IItemDataProvider ldp, ILayeredItemFactory itemFactory);
 
         private int _crossingReductionHeuristicIterations_FIELD = 4;
 
@@ -51,7 +51,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		    set { this._layoutOrientation_FIELD = (sbyte) value; }
 		}
 
-        public virtual void RemoveItems(HierarchicGraph graph, ILayerList layers, IItemDataProvider ldp, ILayeredItemFactory itemFactory)
+        public virtual void RemoveItems(LayoutGraph graph, ILayerList layers, IItemDataProvider ldp, ILayeredItemFactory itemFactory)
         {
             // The dummies must exist before the comparers are built, because the comparers read
             // the crossing numbers of the dummies. The dummies are only removed at the end, by
@@ -75,7 +75,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		/// <param name="ldp">The provider of properties, which are attached to the nodes
 		/// and edges of the given graph.
 		/// </param>
-		protected virtual void OrderLayers(IComparer inEdgeOrder, IComparer outEdgeOrder, HierarchicGraph graph, ILayerList layers, IItemDataProvider ldp, ILayeredItemFactory itemFactory)
+		protected virtual void OrderLayers(IComparer inEdgeOrder, IComparer outEdgeOrder, LayoutGraph graph, ILayerList layers, IItemDataProvider ldp, ILayeredItemFactory itemFactory)
 		{
 			for (int i = 0; i < layers.Size(); i++)
 			{
@@ -92,7 +92,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			}
 		}
 
-	    protected virtual SameLayerData CreateSameLayerData(HierarchicGraph graph, ILayerList layers, IItemDataProvider ldp, ILayeredItemFactory itemFactory)
+	    protected virtual SameLayerData CreateSameLayerData(LayoutGraph graph, ILayerList layers, IItemDataProvider ldp, ILayeredItemFactory itemFactory)
 		{
 			SameLayerData sameLayerData = new SameLayerData();
 			for (int i = 0; i < layers.Size(); i++)
@@ -134,7 +134,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			return sameLayerData;
 		}
 
-	    protected virtual void RouteSameLayerEdges(SameLayerData sameLayerData, HierarchicGraph graph, IItemDataProvider ldp, ILayeredItemFactory itemFactory)
+	    protected virtual void RouteSameLayerEdges(SameLayerData sameLayerData, LayoutGraph graph, IItemDataProvider ldp, ILayeredItemFactory itemFactory)
 		{
 			// Each dummy holds two edges. The branch below finds the one that still ends at the
 			// original source, and that fixes the direction of the reinserted edge.
@@ -235,7 +235,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			}
 		}
 
-	    private IComparer[] CreateCrossingComparerCouple(SameLayerData sameLayerData, HierarchicGraph graph, ILayerList layers, IItemDataProvider ldp)
+	    private IComparer[] CreateCrossingComparerCouple(SameLayerData sameLayerData, LayoutGraph graph, ILayerList layers, IItemDataProvider ldp)
 	    {
             // Every node gets a crossing-number slot indexed by Node.Index. The dummies are added
             // to the graph before this call, so they have slots too.

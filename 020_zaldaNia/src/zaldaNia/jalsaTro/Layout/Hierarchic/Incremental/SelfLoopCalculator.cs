@@ -60,7 +60,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     /// <summary>
     /// Routes the selfloops among the outgoing edges of the given node.
     /// </summary>
-    public virtual void CalculateSelfLoops(HierarchicGraph graph, YNode node, IDataAccessor spc, IDataAccessor tpc)
+    public virtual void CalculateSelfLoops(LayoutGraph graph, YNode node, IDataAccessor spc, IDataAccessor tpc)
     {
       // Counts the self-loops found so far. It also indexes the next pool slot to reuse, so slot i
       // always describes the i-th loop found here.
@@ -102,7 +102,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     /// <summary>
     /// Routes the selfloops of the given node that are contained in the given list.
     /// </summary>
-    public virtual void CalculateSelfLoops(HierarchicGraph graph, YNode node, DoublyLinkedList selfLoops, IDataAccessor spc, IDataAccessor tpc)
+    public virtual void CalculateSelfLoops(LayoutGraph graph, YNode node, DoublyLinkedList selfLoops, IDataAccessor spc, IDataAccessor tpc)
     {
       // Starts from the first cell of the list and lets the cell walk decide which loops are
       // collected.
@@ -119,7 +119,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     /// <param name="tpc"> provider that stores initial port constraints of edges at their target extremity.</param>
     /// <param name="borders"> the border functions for each side of the node, or <code>null</code>
     /// </param>
-    internal virtual void CalculateCellSelfLoops(HierarchicGraph graph, YNode node, LinkedNode cell, IDataAccessor spc, IDataAccessor tpc, PiecewiseLinearFunction[] borders)
+    internal virtual void CalculateCellSelfLoops(LayoutGraph graph, YNode node, LinkedNode cell, IDataAccessor spc, IDataAccessor tpc, PiecewiseLinearFunction[] borders)
     {
       // Same slot filling as the out-edge variant. Here edges come from list cells and are not
       // taken from the node's adjacency.
@@ -160,7 +160,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     /// registers the spans of every loop and solves all four sides. Then it writes the resulting
     /// bend points into each edge layout.
     /// </summary>
-    private void LayoutHelper(HierarchicGraph graph, YNode node, int n, PiecewiseLinearFunction[] borders)
+    private void LayoutHelper(LayoutGraph graph, YNode node, int n, PiecewiseLinearFunction[] borders)
     {
       // Copies the pool into the array so the slots filled by the caller can be read by index.
       // This must happen before AssignRoutes reads sli.
@@ -290,7 +290,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     /// node center. Their sign is flipped for some sides, so every side is read in the same turning
     /// direction.
     /// </summary>
-    private void AssignRoutes(HierarchicGraph graph, int n, NodeLayout nodeBox, BorderRoute[] routes, double c)
+    private void AssignRoutes(LayoutGraph graph, int n, NodeLayout nodeBox, BorderRoute[] routes, double c)
     {
       // A length well beyond the node, used as the open end of spans that wrap around a corner.
       // For example, width 100 and height 40 give (100+50)*4 = 600.
@@ -903,7 +903,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     /// <summary>
     /// A per-edge provider overrides the value from the constructor when it is registered.
     /// </summary>
-    protected virtual double GetMinimumFirstSegmentLength(HierarchicGraph graph, YEdge edge)
+    protected virtual double GetMinimumFirstSegmentLength(LayoutGraph graph, YEdge edge)
     {
       IDataAccessor mslProvider = graph.GetDataProvider(MinimumFirstSegmentLengthDpKey);
       if (mslProvider != null)
@@ -919,7 +919,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     /// <summary>
     /// Edges are routed orthogonally unless a provider is registered and marks them.
     /// </summary>
-    protected virtual bool IsOctilinear(HierarchicGraph graph, YEdge edge)
+    protected virtual bool IsOctilinear(LayoutGraph graph, YEdge edge)
     {
       IDataAccessor iobProvider = graph.GetDataProvider(IsOctilinearDpKey);
       return iobProvider != null && iobProvider.GetBool(edge);
@@ -929,7 +929,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     /// Without a provider the diagonal minimum is 0, so the chamfer constraints reduce to the plain
     /// segment minimums.
     /// </summary>
-    protected virtual double GetMinimumOctilinearSegmentLength(HierarchicGraph graph, YEdge edge)
+    protected virtual double GetMinimumOctilinearSegmentLength(LayoutGraph graph, YEdge edge)
     {
       IDataAccessor moslProvider = graph.GetDataProvider(MinimumOctilinearSegmentLengthDpKey);
       if (moslProvider != null)
@@ -942,7 +942,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
       }
     }
 
-    protected virtual double GetMinimumLastSegmentLength(HierarchicGraph graph, YEdge edge)
+    protected virtual double GetMinimumLastSegmentLength(LayoutGraph graph, YEdge edge)
     {
       IDataAccessor mllProvider = graph.GetDataProvider(MinimumLastSegmentLengthDpKey);
       if (mllProvider != null)
@@ -953,7 +953,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
       return lastSLLength;
     }
 
-    protected virtual double GetMinimumEdgeDistance(HierarchicGraph graph, YEdge edge)
+    protected virtual double GetMinimumEdgeDistance(LayoutGraph graph, YEdge edge)
     {
       IDataAccessor medProvider = graph.GetDataProvider(MinimumEdgeDistanceDpKey);
       if (medProvider != null)
@@ -968,7 +968,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     /// Without a provider, the node distance is the largest of the edge distance and both segment
     /// minimums.
     /// </summary>
-    protected virtual double GetMinimumNodeDistance(HierarchicGraph graph, YNode node)
+    protected virtual double GetMinimumNodeDistance(LayoutGraph graph, YNode node)
     {
       IDataAccessor medProvider = graph.GetDataProvider(MinimumNodeDistanceDpKey);
       if (medProvider != null)

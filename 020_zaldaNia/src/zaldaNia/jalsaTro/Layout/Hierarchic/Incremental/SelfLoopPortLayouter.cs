@@ -22,7 +22,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             this.selfLoopSupport = selfloopSupport;
         }
 
-        public virtual void Run(HierarchicGraph graph, ILayerList layers, IItemDataProvider ldp, ILayeredItemFactory itemFactory) {
+        public virtual void Run(LayoutGraph graph, ILayerList layers, IItemDataProvider ldp, ILayeredItemFactory itemFactory) {
             selfLoopPortSupport.InitializeOptimization();
             zaldaNia.jalsaTro.Util.IList dummyNodes = new ObjectBuffer(64);
             int newEdgeCount = 0;
@@ -369,7 +369,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             }
         }
 
-        protected virtual double ComputePortOffset(HierarchicGraph graph, IItemDataProvider ldp, Node node, int sideIndex, double sideLength, int edgeCount) {
+        protected virtual double ComputePortOffset(LayoutGraph graph, IItemDataProvider ldp, Node node, int sideIndex, double sideLength, int edgeCount) {
             if (edgeCount > 1) {
                 double gap = GetPortBorderGap(graph, ldp, node, sideIndex, sideLength, edgeCount);
                 if (gap != double.PositiveInfinity) {
@@ -387,7 +387,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             return sideLength * 0.5;
         }
 
-        protected virtual double ComputePortSpacing(HierarchicGraph graph, IItemDataProvider ldp, Node node, int sideIndex, double sideLength, int edgeCount, double portBorderGap) {
+        protected virtual double ComputePortSpacing(LayoutGraph graph, IItemDataProvider ldp, Node node, int sideIndex, double sideLength, int edgeCount, double portBorderGap) {
             if (edgeCount <= 1) {
                 return 0d;
             }
@@ -396,7 +396,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             return (sideLength - 2d * portBorderGap) / (edgeCount - 1);
         }
 
-        protected virtual double GetPortBorderGap(HierarchicGraph graph, IItemDataProvider ldp, Node node, int sideIndex, double sideLength, int edgeCount) {
+        protected virtual double GetPortBorderGap(LayoutGraph graph, IItemDataProvider ldp, Node node, int sideIndex, double sideLength, int edgeCount) {
             HierarchicLayoutSettings settings = ldp.GetNodeData(node).Owner;
             if (settings == null) {
                 return this.defaultPortBorderGapRatio;
@@ -404,7 +404,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             return settings.GetPortBorderGapRatio(sideIndex);
         }
 
-        private static void PlacePorts(HierarchicGraph graph, SidePortList ports, Node node) {
+        private static void PlacePorts(LayoutGraph graph, SidePortList ports, Node node) {
             if (ports.Size() > 0) {
                 for (LinkedNode cell = ports.GetEdges().FirstCell; cell != null; cell = cell.Previous()) {
                     Edge edge = (Edge)cell.Info;

@@ -16,7 +16,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		/// <param name="graph">the graph</param>
 		/// <param name="layers">the layer information</param>
 		/// <param name="ldp">the data provider</param>
-		void Initialize(HierarchicGraph graph, ILayerList layers, IItemDataProvider ldp);
+		void Initialize(LayoutGraph graph, ILayerList layers, IItemDataProvider ldp);
 
 		/// <summary>
 		/// Called during sequence computations for a pair of nodes in a layer.
@@ -27,7 +27,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		/// <param name="left">the left node</param>
 		/// <param name="right">the right node</param>
 		/// <returns>the cost of swapping the nodes</returns>
-		double GetSwapCost(HierarchicGraph graph, ILayer layer, IItemDataProvider ldp,
+		double GetSwapCost(LayoutGraph graph, ILayer layer, IItemDataProvider ldp,
 						 Node left, Node right);
 
 		/// <summary>
@@ -36,7 +36,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		/// <param name="graph">the graph</param>
 		/// <param name="layers">the layer information</param>
 		/// <param name="ldp">the data provider</param>
-		void Dispose(HierarchicGraph graph, ILayerList layers, IItemDataProvider ldp);
+		void Dispose(LayoutGraph graph, ILayerList layers, IItemDataProvider ldp);
 	}
 
 	/// <summary>
@@ -121,7 +121,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		/// </summary>
 		/// <param name="graph">the graph</param>
 		/// <param name="ldp">the data provider</param>
-		void Prepare(HierarchicGraph graph, IItemDataProvider ldp);
+		void Prepare(LayoutGraph graph, IItemDataProvider ldp);
 
 		/// <summary>
 		/// Changes the reversed state of the edge.
@@ -129,14 +129,14 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		/// <param name="graph">the graph</param>
 		/// <param name="ldp">the data provider</param>
 		/// <param name="edge">the edge to reverse</param>
-		void Reverse(HierarchicGraph graph, IItemDataProvider ldp, Edge edge);
+		void Reverse(LayoutGraph graph, IItemDataProvider ldp, Edge edge);
 
 		/// <summary>
 		/// Tear down at the end of a computation.
 		/// </summary>
 		/// <param name="graph">the graph</param>
 		/// <param name="ldp">the data provider</param>
-		void Cleanup(HierarchicGraph graph, IItemDataProvider ldp);
+		void Cleanup(LayoutGraph graph, IItemDataProvider ldp);
 	}
 
 	/// <summary>
@@ -160,9 +160,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		/// PlaceItems and RemoveItems take the same arguments, so a planner can undo its own
 		/// placement with the same layers, data provider and factory.
 		/// </summary>
-		void PlaceItems(HierarchicGraph graph, ILayerList layers, IItemDataProvider ldp, ILayeredItemFactory itemFactory);
+		void PlaceItems(LayoutGraph graph, ILayerList layers, IItemDataProvider ldp, ILayeredItemFactory itemFactory);
 
-		void RemoveItems(HierarchicGraph graph, ILayerList layers, IItemDataProvider ldp, ILayeredItemFactory itemFactory);
+		void RemoveItems(LayoutGraph graph, ILayerList layers, IItemDataProvider ldp, ILayeredItemFactory itemFactory);
 	}
 
 	/// <summary>
@@ -174,7 +174,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		/// Receives the item factory as well as the layers, so a stage may add or remove nodes
 		/// while it runs.
 		/// </summary>
-		void Run(HierarchicGraph graph, ILayerList layers, IItemDataProvider ldp, ILayeredItemFactory itemFactory);
+		void Run(LayoutGraph graph, ILayerList layers, IItemDataProvider ldp, ILayeredItemFactory itemFactory);
 	}
 
 	/// <summary>

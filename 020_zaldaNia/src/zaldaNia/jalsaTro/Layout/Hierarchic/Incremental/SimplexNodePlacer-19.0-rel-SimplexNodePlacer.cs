@@ -119,7 +119,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		}
 		
 		
-		private OrderingState CreateOrderingState(HierarchicGraph graph, ILayerList glayers, IItemDataProvider ldp, int[] positions, int[] layerIndices)
+		private OrderingState CreateOrderingState(LayoutGraph graph, ILayerList glayers, IItemDataProvider ldp, int[] positions, int[] layerIndices)
 		{
 			sourceEdgeKinds = new sbyte[graph.EdgeCount];
 			sourceEdgeGroups = new int[graph.EdgeCount];
@@ -129,7 +129,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		}
 
 
-		private OrderingState PrepareOrderingState(HierarchicGraph graph, ILayerList glayers, IItemDataProvider ldp, int[] positions, int[] layerIndices)
+		private OrderingState PrepareOrderingState(LayoutGraph graph, ILayerList glayers, IItemDataProvider ldp, int[] positions, int[] layerIndices)
 		{
 			OrderingState state = CreateOrderingState(graph, glayers, ldp, positions, layerIndices);
 			zaldaNia.jalsaTro.Algorithms.catmolopqhi edgeCursor = graph.ogaojdoselrcr();
@@ -1137,7 +1137,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		/// </param>
 		/// <param name="ldp">data provider for additional node and edge information.</param>
 		/// <param name="itemFactory">the factory used to reroute edges between nodes of the same layer.</param>
-		public virtual void AssignLayerCoordinates(HierarchicGraph graph, ILayerList glayers, IItemDataProvider ldp, ILayeredItemFactory itemFactory)
+		public virtual void AssignLayerCoordinates(LayoutGraph graph, ILayerList glayers, IItemDataProvider ldp, ILayeredItemFactory itemFactory)
 		{
 			groupLayering = (GroupLayeringManager) graph.ibgjntbabpkspnk(GroupedIncrementalLayerer.ContextDpKey).Get(graph);
 			sequenceConstraints = (SequenceConstraints) graph.ibgjntbabpkspnk(GroupedIncrementalLayerer.ConstraintSupportDpKey).Get(graph);
@@ -1423,7 +1423,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		}
 
 
-		private void SortLayersByDirection(HierarchicGraph graph, zaldaNia.jalsaTro.Algorithms.DoublyLinkedList[] layers, int[] positions)
+		private void SortLayersByDirection(LayoutGraph graph, zaldaNia.jalsaTro.Algorithms.DoublyLinkedList[] layers, int[] positions)
 		{
 			int[] directions = new int[positions.Length];
 			for (zaldaNia.jalsaTro.Algorithms.INodeCursor nodeCursor = graph.oqjttplshogij(); nodeCursor.Ok; nodeCursor.Next())
@@ -2103,7 +2103,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		private System.Collections.IComparer swapInEdgeComparer;
 		private System.Collections.IComparer countInEdgeComparer;
 		private System.Collections.IComparer countOutEdgeComparer;
-		private HierarchicGraph currentGraph;
+		private LayoutGraph currentGraph;
 		private zaldaNia.jalsaTro.Algorithms.DoublyLinkedList[] layerLists;
 		private int[] nodeLayers;
 		private int[] nodePositions;

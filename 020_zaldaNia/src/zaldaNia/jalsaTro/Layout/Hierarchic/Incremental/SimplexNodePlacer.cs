@@ -185,7 +185,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
 		private static bool IsBendNode(IItemDataProvider layoutDataProvider, Node node)
 		{
-			return ((HierarchicGraph) node.Graph).GetWidth(node) == 0d && layoutDataProvider.GetNodeData(node).Type == NodeKind.Bend;
+			return ((LayoutGraph) node.Graph).GetWidth(node) == 0d && layoutDataProvider.GetNodeData(node).Type == NodeKind.Bend;
 		}
 
 		private static bool IsGroupBorderNode(IItemDataProvider layoutDataProvider, Node node)
@@ -335,7 +335,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			}
 		}
 
-		public virtual void ArrangeLayers(HierarchicGraph graph, IItemDataProvider layoutDataProvider, ILayerList layers)
+		public virtual void ArrangeLayers(LayoutGraph graph, IItemDataProvider layoutDataProvider, ILayerList layers)
 		{
 			if (fromSketchLayerAssignment)
 			{
@@ -361,7 +361,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			this.ArrangeLayersSequentially(layers, graph, layoutDataProvider);
 		}
 
-		private void ArrangeLayersSequentially(ILayerList layers, HierarchicGraph graph, IItemDataProvider layoutDataProvider)
+		private void ArrangeLayersSequentially(ILayerList layers, LayoutGraph graph, IItemDataProvider layoutDataProvider)
 		{
 			double y = 0d;
 			for (int i = 0; i < layers.Size(); i++)
@@ -374,7 +374,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			}
 		}
 
-		private double GetMaxNodeHeight(HierarchicGraph graph, DoublyLinkedList nodes)
+		private double GetMaxNodeHeight(LayoutGraph graph, DoublyLinkedList nodes)
 		{
 			double maxHeight = 0d;
 			for (LinkedNode cell = nodes.FirstCell; cell != null; cell = cell.Previous())
@@ -385,7 +385,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			return maxHeight;
 		}
 
-		private void PlaceLayer(HierarchicGraph graph, IItemDataProvider layoutDataProvider, int layerIndex, DoublyLinkedList nodes, double layerHeight, double layerY)
+		private void PlaceLayer(LayoutGraph graph, IItemDataProvider layoutDataProvider, int layerIndex, DoublyLinkedList nodes, double layerHeight, double layerY)
 		{
 			for (LinkedNode cell = nodes.FirstCell; cell != null; cell = cell.Previous())
 			{
@@ -399,7 +399,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			}
 		}
 
-		private void PlaceLayerWithAnchor(HierarchicGraph graph, IItemDataProvider layoutDataProvider, int layerIndex, Node anchor, DoublyLinkedList nodes, double layerHeight, double layerY)
+		private void PlaceLayerWithAnchor(LayoutGraph graph, IItemDataProvider layoutDataProvider, int layerIndex, Node anchor, DoublyLinkedList nodes, double layerHeight, double layerY)
 		{
 			double bendY = graph.GetCenterY(anchor);
 			LinkedNode nextExact = nodes.FirstCell;
@@ -459,7 +459,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		/// remaining space equally, and layers after the last fixed one are stacked with a gap of
 		/// 20.
 		/// </summary>
-		private void ArrangeLayersFromSketch(ILayerList layers, HierarchicGraph graph, IItemDataProvider layoutDataProvider)
+		private void ArrangeLayersFromSketch(ILayerList layers, LayoutGraph graph, IItemDataProvider layoutDataProvider)
 		{
 			Node[] anchors = new Node[layers.Size()];
 			double[] layerY = new double[layers.Size()];
@@ -557,7 +557,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		/// coordinates count. Full exact coordinates count in both cases, and non-normal nodes
 		/// never do.
 		/// </summary>
-		protected virtual bool IsPlacedExactly(HierarchicGraph graph, IItemDataProvider provider, Node node, bool inLayer)
+		protected virtual bool IsPlacedExactly(LayoutGraph graph, IItemDataProvider provider, Node node, bool inLayer)
 		{
 			if (node == null)
 			{
@@ -591,7 +591,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		/// Without any owner settings, the default layer height is used, which stays 0 unless it is
 		/// changed elsewhere.
 		/// </summary>
-		protected virtual double GetLayerMinimumHeight(HierarchicGraph graph, IItemDataProvider ldp, ILayer layer)
+		protected virtual double GetLayerMinimumHeight(LayoutGraph graph, IItemDataProvider ldp, ILayer layer)
 		{
 			double height = 0d;
 			bool foundMinimumHeights = false;
@@ -613,7 +613,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			return height;
 		}
 
-		protected virtual double GetLayerAlignment(HierarchicGraph graph, IItemDataProvider ldp, Node node, int layerIndex, double minLayerHeight)
+		protected virtual double GetLayerAlignment(LayoutGraph graph, IItemDataProvider ldp, Node node, int layerIndex, double minLayerHeight)
 		{
 			HierarchicLayoutSettings settings = ldp.GetNodeData(node).Owner;
 			if (settings == null)
@@ -623,7 +623,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			return settings.LayerAlignment;
 		}
 
-		public virtual void ArrangeNodesWithDistances(HierarchicGraph graph, IItemDataProvider layoutDataProvider, ILayerList layers, ISequenceCostProvider drawingDistanceCalculator)
+		public virtual void ArrangeNodesWithDistances(LayoutGraph graph, IItemDataProvider layoutDataProvider, ILayerList layers, ISequenceCostProvider drawingDistanceCalculator)
 		{
 			long startTime = NumericHelper.CurrentTimeMillis();
 			currentData = layoutDataProvider;
@@ -2165,7 +2165,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			return target1.Position < target2.Position;
 		}
 
-		private void ApplyExactCoordinates(HierarchicGraph graph, ILayerList layers, IItemDataProvider layoutDataProvider, int offset, int[] ranks, Node[] nodeMap)
+		private void ApplyExactCoordinates(LayoutGraph graph, ILayerList layers, IItemDataProvider layoutDataProvider, int offset, int[] ranks, Node[] nodeMap)
 		{
 			if (!this.exactPlacementEnforced)
 			{
@@ -2273,7 +2273,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			return edge;
 		}
 
-		protected virtual double GetNodeDistance(HierarchicGraph graph, ILayer layer, Node predNode, Node succ)
+		protected virtual double GetNodeDistance(LayoutGraph graph, ILayer layer, Node predNode, Node succ)
 		{
 			// Two neighbouring exactly placed nodes get no minimum spacing, so their sketch
 			// coordinates cannot conflict with each other.
@@ -2299,7 +2299,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		/// Sets the aligned edge's ports to the node centre and spreads the other ports evenly on
 		/// each side. In symmetric mode both sides use the larger count, so the spacing matches.
 		/// </summary>
-		private void DistributeSegmentPorts(Edge edge, HierarchicGraph graph, IItemDataProvider layoutDataProvider, double spacingOffset, bool symmetric)
+		private void DistributeSegmentPorts(Edge edge, LayoutGraph graph, IItemDataProvider layoutDataProvider, double spacingOffset, bool symmetric)
 		{
 			IEdgeInfo edgeInfo = layoutDataProvider.GetEdgeData(edge);
 			if (!HasVerticalPorts(edgeInfo, false))
@@ -2403,7 +2403,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			}
 		}
 
-		private void StraightenSegments(Node node, HierarchicGraph graph, IItemDataProvider layoutDataProvider, double spacingOffset, bool outgoing)
+		private void StraightenSegments(Node node, LayoutGraph graph, IItemDataProvider layoutDataProvider, double spacingOffset, bool outgoing)
 		{
 			double nodeX = graph.GetX(node);
 			double nodeRight = nodeX + graph.GetWidth(node);
@@ -2484,7 +2484,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			this.ShiftSegments((EdgeEndPoint[]) inShifted.ToArray((Array) new EdgeEndPoint[inShifted.Count]), inGroups, graph, false, spacingOffset, false);
 		}
 
-		private static bool CanShift(EdgeEndPoint endPoint, HierarchicGraph graph, bool atStart)
+		private static bool CanShift(EdgeEndPoint endPoint, LayoutGraph graph, bool atStart)
 		{
 			if (atStart)
 			{
@@ -2511,7 +2511,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		/// Non-anchor ports are spread evenly between consecutive anchors. The first and last gaps
 		/// divide by count plus spacingOffset so that they keep a margin from the node border.
 		/// </summary>
-		private void ShiftSegments(EdgeEndPoint[] anchors, DoublyLinkedList groups, HierarchicGraph graph, bool atStart, double spacingOffset, bool uniformSpacing)
+		private void ShiftSegments(EdgeEndPoint[] anchors, DoublyLinkedList groups, LayoutGraph graph, bool atStart, double spacingOffset, bool uniformSpacing)
 		{
 			if (anchors == null || anchors.Length == 0)
 			{
@@ -2621,7 +2621,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			return edgeInfo.Tpc.AtNorth;
 		}
 
-		private DoublyLinkedList CollectOutEndPoints(Node node, IItemDataProvider layoutDataProvider, HierarchicGraph graph)
+		private DoublyLinkedList CollectOutEndPoints(Node node, IItemDataProvider layoutDataProvider, LayoutGraph graph)
 		{
 			DoublyLinkedList endPoints = new DoublyLinkedList();
 			IEdgeCursor ec = node.CreateOutEdgeCursor();
@@ -2657,7 +2657,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			return endPoints;
 		}
 
-		private DoublyLinkedList CollectInEndPoints(Node node, IItemDataProvider layoutDataProvider, HierarchicGraph graph)
+		private DoublyLinkedList CollectInEndPoints(Node node, IItemDataProvider layoutDataProvider, LayoutGraph graph)
 		{
 			DoublyLinkedList endPoints = new EdgeList();
 			IEdgeCursor ec = node.CreateInEdgeCursor();
@@ -2693,7 +2693,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			return endPoints;
 		}
 
-		private void MarkAlignedEdges(HierarchicGraph graph, ILayerList layers, IItemDataProvider layoutDataProvider, IEdgeMap alignedEdges, IDataAccessor alignNodesMap)
+		private void MarkAlignedEdges(LayoutGraph graph, ILayerList layers, IItemDataProvider layoutDataProvider, IEdgeMap alignedEdges, IDataAccessor alignNodesMap)
 		{
 			int[] positions = new int[graph.NodeCount];
 			int layerCount = layers.Size();
@@ -2737,7 +2737,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		/// The critical weight is taken from the original edge, and alignment with the requested
 		/// node adds 1. Without a critical map, only requested alignments get weight 1.
 		/// </summary>
-		private int GetAlignmentWeight(HierarchicGraph graph, Edge edge, IItemDataProvider layoutDataProvider, IDataAccessor alignNodesMap)
+		private int GetAlignmentWeight(LayoutGraph graph, Edge edge, IItemDataProvider layoutDataProvider, IDataAccessor alignNodesMap)
 		{
 			IEdgeInfo edgeInfo = layoutDataProvider.GetEdgeData(edge);
 			Edge originalEdge = edgeInfo.AssociatedEdge != null ? edgeInfo.AssociatedEdge : edge;
@@ -2932,10 +2932,10 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			private Edge edge;
 			private PortConstraint startConstraint;
 			private PortConstraint endConstraint;
-			private HierarchicGraph graph;
+			private LayoutGraph graph;
 			private bool reversed;
 
-			internal EdgeEndPoint(Edge edge, HierarchicGraph graph, IItemDataProvider layoutDataProvider, bool reversed)
+			internal EdgeEndPoint(Edge edge, LayoutGraph graph, IItemDataProvider layoutDataProvider, bool reversed)
 			{
 				this.edge = edge;
 				this.graph = graph;

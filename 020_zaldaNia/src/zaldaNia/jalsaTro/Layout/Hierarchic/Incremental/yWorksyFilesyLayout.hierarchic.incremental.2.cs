@@ -38,7 +38,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
             set { comparator = value; }
         }
 
-        public virtual void AssignLayerCoordinates(HierarchicGraph graph, ILayerList layers, IItemDataProvider ldp, ILayeredItemFactory itemFactory)
+        public virtual void AssignLayerCoordinates(LayoutGraph graph, ILayerList layers, IItemDataProvider ldp, ILayeredItemFactory itemFactory)
         {
             // Each layer is handled on its own, so items are never moved between layers, only
             // reordered within one.

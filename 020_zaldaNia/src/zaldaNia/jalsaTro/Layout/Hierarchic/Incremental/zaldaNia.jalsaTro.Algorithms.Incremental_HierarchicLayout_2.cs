@@ -14,7 +14,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     /// routing. Each phase reads state that the earlier ones registered on the graph, so steps
     /// cannot be reordered freely. A null or empty graph is left untouched.
     /// </summary>
-    public override void DoLayout(HierarchicGraph graph) {
+    public override void DoLayout(LayoutGraph graph) {
       if (graph == null) {
         return;
       }
@@ -446,7 +446,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     /// by cell, old layer and average row, and every run of nodes that compare equal becomes one
     /// new layer.
     /// </summary>
-    internal void AssignRowIndices(HierarchicGraph graph, ILayerList layers) {
+    internal void AssignRowIndices(LayoutGraph graph, ILayerList layers) {
       if (PartitionGrid.HasGroupedPartitions(graph)) {
         IDataAccessor partitionCells = graph.GetDataProvider(PartitionGrid.PartitionCellDpKey);
         INodeMap layerIndices = MapFactory.CreateNodeMap();
