@@ -29,12 +29,14 @@ namespace JetBrains.Platform.UIInteractive.Ide.Controls.Tests
     }
 
     /// <summary>The shell's container makes the part's shell component of the name, with the IDE's model and services.</summary>
-    private static UIAutomationInteractionModel StartHost(Lifetime lifetime, string hostName)
+    internal static UIAutomationInteractionModel StartHost(Lifetime lifetime, string hostName) => StartHost(lifetime, hostName, out _);
+
+    internal static UIAutomationInteractionModel StartHost(Lifetime lifetime, string hostName, out ComponentContainer container)
     {
       var catalog = ComponentCatalog.Create(FileSystemPath.Parse(TestContext.CurrentContext.TestDirectory), null, typeof(IWpfUIEnvZone));
       var model = new UIAutomationInteractionModel();
       var locks = new ShellLocks();
-      var container = new ComponentContainer(lifetime, "Shell").RegisterCatalog<ShellComponentAttribute>(new ShellPartCatalogSet(catalog));
+      container = new ComponentContainer(lifetime, "Shell").RegisterCatalog<ShellComponentAttribute>(new ShellPartCatalogSet(catalog));
       container.Register(model).Register(locks).Register(new DataContexts()).Register(new PopupWindowManager()).Register(new Tooltips())
         .Register(new UIApplication(locks, LightTheming.Instance, new UIApplicationMainWindow()));
       var host = catalog.PartTypes.Single(type => type.Name == hostName && type.Assembly == typeof(NewLinesConverter).Assembly);

@@ -53,6 +53,9 @@ namespace System.Windows
 
     public bool IsEnabled { get; set; } = true;
 
+    /// <summary>Whether the element can take the keyboard.</summary>
+    public bool Focusable { get; set; }
+
     /// <summary>Whether the element is shown (a window while it is open).</summary>
     public bool IsVisible { get; protected internal set; }
 

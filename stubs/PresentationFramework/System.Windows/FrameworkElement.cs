@@ -10,8 +10,25 @@ namespace System.Windows
 
     public object Tag { get; set; }
 
-    /// <summary>The object the element's bindings read (set on the element here; not inherited).</summary>
-    public object DataContext { get; set; }
+    public static readonly DependencyProperty DataContextProperty =
+      DependencyProperty.Register("DataContext", typeof(object), typeof(FrameworkElement));
+
+    private object myDataContext;
+
+    /// <summary>The object the element's bindings read (set on the element here; not inherited); a change is told.</summary>
+    public object DataContext
+    {
+      get => myDataContext;
+      set
+      {
+        var old = myDataContext;
+        myDataContext = value;
+        if (!Equals(old, value))
+          DataContextChanged?.Invoke(this, new DependencyPropertyChangedEventArgs(DataContextProperty, old, value));
+      }
+    }
+
+    public event DependencyPropertyChangedEventHandler DataContextChanged;
 
     /// <summary>Binds the element's property: the expression of the binding (no binding engine runs here).</summary>
     public Data.BindingExpressionBase SetBinding(DependencyProperty dp, Data.BindingBase binding) =>

@@ -1,7 +1,8 @@
 // Stand-in for WPF's window (Mono has no WPF), for the tests' output only: members that name it (such as a main window's
 // property of it) load under Mono. No window is drawn: shown as a dialog, it is open (visible, its loaded event raised
 // to the handlers of its class and its own, where a user's input is given) until its result is set or it is closed,
-// and the dialog's result is given back; with no input, it is closed when the handlers have run.
+// and the dialog's result is given back; with no input, it is closed when the handlers have run. Shown (not as a
+// dialog), it is open until it is closed.
 namespace System.Windows
 {
   public class Window : Controls.ContentControl
@@ -38,6 +39,22 @@ namespace System.Windows
       return myDialogResult;
     }
 
-    public void Close() => IsVisible = false;
+    /// <summary>Shows the window: open, its loaded event raised, until it is closed.</summary>
+    public void Show()
+    {
+      IsVisible = true;
+      RaiseEvent(new RoutedEventArgs(LoadedEvent));
+    }
+
+    /// <summary>The window was open and has closed.</summary>
+    public event EventHandler Closed;
+
+    public void Close()
+    {
+      var wasOpen = IsVisible;
+      IsVisible = false;
+      if (wasOpen)
+        Closed?.Invoke(this, EventArgs.Empty);
+    }
   }
 }

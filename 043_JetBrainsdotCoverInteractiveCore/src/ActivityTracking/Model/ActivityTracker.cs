@@ -1,20 +1,20 @@
-// Stand-in for the usage statistics' tracker of the user's activity (a service that reports to the maker, not rebuilt):
-// each tracked action is only written to the log.
+// The part's own tracker of the user's activity, written from its callers (the interceptor of the actions, the build
+// time's duration): each action, with its parameter after a dot when there is one, goes on to the IDE's usage statistics.
 using JetBrains.Application;
 using JetBrains.dotCover.Interactive.Core.ActivityTracking.Model.Interface;
-using JetBrains.Util;
-using JetBrains.Util.Logging;
 
 namespace JetBrains.dotCover.Interactive.Core.ActivityTracking.Model
 {
+  using UsageStatistics = Application.ActivityTrackingNew.UsageStatistics;
+
   [ShellComponent]
   internal class ActivityTracker : IActivityTracker
   {
-    private readonly ILogger myLogger = Logger.GetLogger(typeof(ActivityTracker));
+    private readonly UsageStatistics myUsageStatistics;
 
-    public void TrackAction(string actionId, string parameter)
-    {
-      myLogger.Info($"Action {actionId} {parameter}".TrimEnd());
-    }
+    public ActivityTracker(UsageStatistics usageStatistics) => myUsageStatistics = usageStatistics;
+
+    public void TrackAction(string actionId, string parameter) =>
+      myUsageStatistics.TrackAction(string.IsNullOrEmpty(parameter) ? actionId : actionId + "." + parameter);
   }
 }
