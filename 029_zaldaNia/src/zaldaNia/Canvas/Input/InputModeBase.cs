@@ -13,7 +13,7 @@ namespace zaldaNia.Canvas.Input {
   /// Abstract base class for input modes that can be switched on and off, that may own the mutex of a
   /// <see cref="MutexController"/> and that store an associated <see cref="Cursor"/>.
   /// </summary>
-  public abstract class InputModeBase : IInputModeOwner, IToggleableInputMode {
+  public abstract partial class InputModeBase : IInputModeOwner, IToggleableInputMode {
     private MutexController controller;
     /// <summary>
     /// This is non-null only while a controller-granted lock is held.

@@ -57,10 +57,10 @@ namespace zaldaNia.jalsaTro.UI.Input
                 ChangeGraphControl((GraphControl) context.CanvasControl);
             }
         }
-        public override void sscmbnipt(IInputModeContext context)
+        public override void Uninstall(IInputModeContext context)
         {
             ChangeGraphControl(null);
-            base.sscmbnipt(context);
+            base.Uninstall(context);
         }
         public GraphControl GraphControl
         {
@@ -326,14 +326,14 @@ namespace zaldaNia.jalsaTro.UI.Input
         /// </summary>
         [CanBeNull]private INode GetNode(object parameter, bool useCurrentItem)
         {
-            return global::InputModeBase.a(parameter, Selection, GraphControl, useCurrentItem);
+            return InputModeBase.GetNodeFromParameter(parameter, Selection, GraphControl, useCurrentItem);
         }
         /// <summary>
         /// forExecution is false for CanExecute queries and true when the command runs.
         /// </summary>
         [NotNull]private IEnumerable<INode> GetNodes(object parameter, bool useCurrentItem, bool forExecution)
         {
-            return global::InputModeBase.a(parameter, Selection, GraphControl, useCurrentItem, forExecution);
+            return InputModeBase.GetNodesFromParameter(parameter, Selection, GraphControl, useCurrentItem, forExecution);
         }
         /// <summary>
         /// An explicitly set model wins; otherwise it is looked up in the context each call, and
@@ -842,7 +842,7 @@ namespace zaldaNia.jalsaTro.UI.Input
             if (!collapse) {
                 // The stored layout holds where the expanded node should be, keyed by view and
                 // node.
-                zaldaNia.Canvas.Geometry.IRectangle storedLayout = view.Manager.dmeenogtrhld(new NodeKey(view, groupNode)).Layout;
+                zaldaNia.Canvas.Geometry.IRectangle storedLayout = view.Manager.GetMasterNode(new NodeKey(view, groupNode)).Layout;
                 zaldaNia.Canvas.Geometry.IRectangle currentLayout = groupNode.Layout;
                 PointD delta;
                 PointD newLocation;
@@ -877,15 +877,15 @@ namespace zaldaNia.jalsaTro.UI.Input
                 // drag in one undo unit so dependent items follow.
                 IPositionHandle handle = LookupExtensions.Get<IPositionHandle>(groupNode);
                 if (handle == null) {
-                    SetGroupBounds(groupNode, new RectD(newLocation, RectangleExtensions.atepsbb(currentLayout)));
+                    SetGroupBounds(groupNode, new RectD(newLocation, RectangleExtensions.GetSize(currentLayout)));
                     return;
                 }
                 // A zero delta skips the drag and its undo unit.
                 if (delta.VectorLength > 0) {
                     IInputModeContext context = CreateContext();
-                    using (GraphExtensions.CreateUndoUnit(Graph, CommandFactory.b("ResizeNode.UndoName"), CommandFactory.b("ResizeNode.RedoName"))) {
+                    using (GraphExtensions.CreateUndoUnit(Graph, CommandFactory.GetString("ResizeNode.UndoName"), CommandFactory.GetString("ResizeNode.RedoName"))) {
                         handle.InitializeDrag(context);
-                        PointD start = PointExtensions.pgpkgnn(handle.Location);
+                        PointD start = PointExtensions.ToPointD(handle.Location);
                         handle.HandleMove(context, start, start + delta);
                         handle.DragFinished(context, start, start + delta);
                     }
@@ -894,7 +894,7 @@ namespace zaldaNia.jalsaTro.UI.Input
             }
             
             zaldaNia.Canvas.Geometry.IRectangle masterLayout = view.FindMasterItem(groupNode).Layout;
-            SizeD size = RectangleExtensions.atepsbb(groupNode.Layout);
+            SizeD size = RectangleExtensions.GetSize(groupNode.Layout);
             PointD location;
             switch (this.alignmentPolicy) {
                 case NodeAlignmentPolicy.TopLeft:
@@ -939,7 +939,7 @@ namespace zaldaNia.jalsaTro.UI.Input
         {
             // Unchanged bounds are skipped so no empty undo unit or refit is recorded.
             if (bounds != RectangleExtensions.ToRectD(node.Layout)) {
-                using (GraphExtensions.CreateUndoUnit(Graph, CommandFactory.b("ResizeNode.UndoName"), CommandFactory.b("ResizeNode.RedoName"))) {
+                using (GraphExtensions.CreateUndoUnit(Graph, CommandFactory.GetString("ResizeNode.UndoName"), CommandFactory.GetString("ResizeNode.RedoName"))) {
                     GroupNodeExtensions.SetGroupBoundsWithUndo(this.Graph, CreateContext(), node, bounds);
                     FitContent();
                 }
@@ -1093,7 +1093,7 @@ namespace zaldaNia.jalsaTro.UI.Input
                 return node;
             }
             if (hierarchy.GetChildCount(node) != 0) {
-                return ReferenceHandleFilter.b<INode>(hierarchy.GetChildren(node));
+                return ReferenceHandleFilter.GetFirst<INode>(hierarchy.GetChildren(node));
             }
             return node;
         }
@@ -1485,16 +1485,16 @@ namespace zaldaNia.jalsaTro.UI.Input
                 IPort targetPort = edge.TargetPort;
                 // Edges are located at the midpoint between their source and target port
                 // locations, bends ignored.
-                return 0.5 * (PointExtensions.pgpkgnn(sourcePort.Location) + PointExtensions.pgpkgnn(targetPort.Location));
+                return 0.5 * (PointExtensions.ToPointD(sourcePort.Location) + PointExtensions.ToPointD(targetPort.Location));
             } else
                 if (item is INode) {
                     return RectangleExtensions.GetCenterPoint(((INode) item).Layout);
                 } else
                     if (item is IPort) {
-                        return PointExtensions.pgpkgnn(((IPort) item).Location);
+                        return PointExtensions.ToPointD(((IPort) item).Location);
                     } else
                         if (item is IBend) {
-                            return PointExtensions.pgpkgnn(((IBend) item).Location);
+                            return PointExtensions.ToPointD(((IBend) item).Location);
                         } else
                             if (item is ILabel) {
                                 return OrientedRectangleExtensions.GetCenter(((ILabel) item).Layout);
