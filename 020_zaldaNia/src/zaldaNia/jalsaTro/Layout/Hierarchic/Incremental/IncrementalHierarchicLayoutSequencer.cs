@@ -340,19 +340,4 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		AddLeftBottomAligned = 35,
 		AddLeftCenterAligned = 67
 	}
-
-	/// <summary>
-	/// The routing style of edges.
-	/// </summary>
-	[Flags]
-	public enum RoutingStyle : sbyte
-	{
-		/// <summary>
-		/// Orthogonal is 0, so HasFlag(RoutingStyle.Orthogonal) is true for every value. Test for
-		/// it with equality instead. Octilinear | Polyline gives 3, which has no named member.
-		/// </summary>
-		Orthogonal = 0,
-		Octilinear = 1,
-		Polyline = 2
-	}
 }

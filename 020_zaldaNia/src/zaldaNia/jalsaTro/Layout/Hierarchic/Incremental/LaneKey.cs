@@ -9,7 +9,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     /// Describes one swimlane: its ordering key, its requested width and insets, and the position,
     /// width and index a layout run computes for it.
     /// </summary>
-    public class LaneKey : IComparable, SortHelper.IStableComparer
+    public class LaneKey : IComparable, IStableComparer
     {
         private object clientObject;
         private IComparer comparator;

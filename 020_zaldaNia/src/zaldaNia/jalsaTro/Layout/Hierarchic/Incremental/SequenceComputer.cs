@@ -178,21 +178,6 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 	}
 
 	/// <summary>
-	/// Determines when labels are taken into account.
-	/// </summary>
-	public enum LabelConsideration : sbyte
-	{
-		/// <summary>
-		/// Never is 0, so an unset field of this type means labels are not considered. The values
-		/// are sequential but are not bit flags and do not combine.
-		/// </summary>
-		Never = 0,
-		ConsiderForSelfLoops = 1,
-		ConsiderForDrawing = 2,
-		ConsiderForRouting = 3
-	}
-
-	/// <summary>
 	/// Records changes of a node order.
 	/// </summary>
 	public interface IOrderHistory
