@@ -1,3 +1,5 @@
+using System.Linq;
+using ActiproSoftware.Text;
 using ActiproSoftware.Windows.Controls.SyntaxEditor;
 using JetBrains.Application.Threading;
 using JetBrains.DocumentModel;
@@ -12,9 +14,10 @@ namespace JetBrains.Standalone.TextControl.TextControl
   /// <summary>
   /// Keeps the editor's tags and gutter marks in step with the highlighters of the document's markup: the tags over the
   /// changed text are dropped before a change, and once the editor has the change the highlighters are laid again over
-  /// its text. Written from its caller (the document model).
+  /// its text. It is the hint container of the document's hint provider: the tooltip of a laid highlighter over the
+  /// position. Written from its caller (the document model).
   /// </summary>
-  internal class SyntaxEditorDocumentModelChangeListener : IDocumentModelChangeListener
+  internal class SyntaxEditorDocumentModelChangeListener : IDocumentModelChangeListener, ISyntaxEditorHintContainer
   {
     private readonly IShellLocks myLocks;
     private readonly IDocument myDocument;
@@ -34,6 +37,7 @@ namespace JetBrains.Standalone.TextControl.TextControl
       myTagManager = tagManager;
       myMarkup = documentMarkupManager.GetMarkupModel(document);
       LayHighlighters();
+      hintProvider?.AttachContainer(this);
       lifetime.OnTermination(() => myTagManager.Forget(myEditorDocument));
     }
 
@@ -54,6 +58,14 @@ namespace JetBrains.Standalone.TextControl.TextControl
       var highlighters = myMarkup.GetHighlightersEnumerable();
       myTagManager.SetTags(myEditorDocument, myDocument, highlighters);
       myGutterManager.SetMarks(myEditorDocument, myDocument, highlighters);
+    }
+
+    public SyntaxEditorHint GetHint(TextPosition position, ITextSnapshot snapshot)
+    {
+      var offset = snapshot.PositionToOffset(position);
+      var tag = myTagManager.GetTags(myEditorDocument).GetBySnapshotRange(new TextSnapshotRange(snapshot, new TextRange(offset, offset)))
+        .FirstOrDefault(found => found.Tag.Highlighter.ToolTip != null && offset < found.SnapshotRange.TextRange.EndOffset);
+      return tag == null ? null : new SyntaxEditorHint(tag.SnapshotRange.TextRange, tag.Tag.Highlighter.ToolTip.ToString());
     }
   }
 }

@@ -61,11 +61,11 @@ namespace JetBrains.Standalone.TextControl.TextControl.Tests
 
     /// <summary>The shell's container over the part's catalog, with the host's services put in; the factory made by it.</summary>
     private static StandaloneTextControlViewFactory Shell(Lifetime lifetime, DirectoryInfo folder, Host host, RunningDocuments runningDocuments,
-      TextControlTransportRoot.OnFrontend transportRoot)
+      TextControlTransportRoot.OnFrontend transportRoot, DocumentMarkupManager markups = null)
     {
       var catalog = ComponentCatalog.Create(FileSystemPath.Parse(folder.FullName), typeof(SyntaxEditorTextControl).Assembly, typeof(ITextControlTestZone));
       var shell = new ComponentContainer(lifetime, catalog)
-        .Register(host).Register(runningDocuments).Register(new DocumentMarkupManager()).Register(new SchemeManager()).Register(transportRoot).Register(new ChangeManager());
+        .Register(host).Register(runningDocuments).Register(markups ?? new DocumentMarkupManager()).Register(new SchemeManager()).Register(transportRoot).Register(new ChangeManager());
       var actions = new ActionManager();
       shell.Register(actions).Register(new ActionBarManager(actions)).Register(new FontsManager());
       return shell.GetComponent<StandaloneTextControlViewFactory>();
@@ -252,15 +252,6 @@ namespace JetBrains.Standalone.TextControl.TextControl.Tests
       }
     }
 
-    // The backend's hints of the document's highlightings: the hint of "bar" on the second line.
-    private sealed class Hints : JetBrains.Standalone.TextControl.TextControl.Services.QuickInfo.ISyntaxEditorHintContainer
-    {
-      public JetBrains.Standalone.TextControl.TextControl.Services.QuickInfo.SyntaxEditorHint GetHint(ActiproSoftware.Text.TextPosition position, ActiproSoftware.Text.ITextSnapshot snapshot) =>
-        position.Line == 1 && position.Character >= 4 && position.Character < 7
-          ? new JetBrains.Standalone.TextControl.TextControl.Services.QuickInfo.SyntaxEditorHint(new ActiproSoftware.Text.TextRange(18, 21), "bar: int")
-          : null;
-    }
-
     // Where the mouse rests: over a character of the view, or over something else.
     private sealed class Hit : IHitTestResult
     {
@@ -278,12 +269,13 @@ namespace JetBrains.Standalone.TextControl.TextControl.Tests
     }
 
     /// <summary>The factory's editor over a document of two lines, with the text control's preferences.</summary>
-    private static SyntaxEditor OpenEditor(Lifetime lifetime, DirectoryInfo folder, TextControlPreferences preferences)
+    private static SyntaxEditor OpenEditor(Lifetime lifetime, DirectoryInfo folder, TextControlPreferences preferences,
+      DocumentMarkupManager markups = null, TextDocument document = null)
     {
       var host = new Host();
       var runningDocuments = new RunningDocuments();
-      var factory = Shell(lifetime, folder, host, runningDocuments, new TextControlTransportRoot.OnFrontend());
-      var automation = TextControlAutomation.New(lifetime, runningDocuments.LockDocument(new TextDocument("var foo = 1;\r\nvar bar = 2;"), "test"), WindowFrame.CreateDummyFrame(host), preferences, true);
+      var factory = Shell(lifetime, folder, host, runningDocuments, new TextControlTransportRoot.OnFrontend(), markups);
+      var automation = TextControlAutomation.New(lifetime, runningDocuments.LockDocument(document ?? new TextDocument("var foo = 1;\r\nvar bar = 2;"), "test"), WindowFrame.CreateDummyFrame(host), preferences, true);
       return (SyntaxEditor) ((ContentPresenter) factory.Create(lifetime, automation)).Content;
     }
 
@@ -310,27 +302,28 @@ namespace JetBrains.Standalone.TextControl.TextControl.Tests
     }
 
     [Test]
-    public void TheQuickInfoUnderTheMouseIsTheHintOfTheDocumentsHintContainer()
+    public void TheQuickInfoUnderTheMouseIsTheTooltipOfTheHighlighterThere()
     {
       var lifetime = new LifetimeDefinition();
       var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "034-" + Path.GetRandomFileName()));
       try
       {
-        var editor = OpenEditor(lifetime.Lifetime, folder, new TextControlPreferences());
-        var language = (ActiproSoftware.Text.ISyntaxLanguage) editor.Document.Language;
-        // The editor's language asks its quick info provider where the mouse rests; the document has no hints yet.
-        var quickInfo = language.GetService<ActiproSoftware.Windows.Controls.SyntaxEditor.IntelliPrompt.Implementation.QuickInfoProviderBase>();
+        // The document's highlighters: "foo" on the first line without a tooltip, "bar" on the second with one.
+        var document = new TextDocument("var foo = 1;\r\nvar bar = 2;");
+        var markups = new DocumentMarkupManager();
+        markups.GetMarkupModel(document).AddHighlighter("Identifier", new DocumentRange(document, new TextRange(4, 7)));
+        markups.GetMarkupModel(document).AddHighlighterRegistered(null, new TextRange(18, 21), AreaType.EXACT_RANGE, HighlighterLayer.SYNTAX, "Identifier", tooltip: "bar: int");
+        var editor = OpenEditor(lifetime.Lifetime, folder, new TextControlPreferences(), markups, document);
+        // The editor's language asks its quick info provider where the mouse rests.
+        var quickInfo = ((ActiproSoftware.Text.ISyntaxLanguage) editor.Document.Language)
+          .GetService<ActiproSoftware.Windows.Controls.SyntaxEditor.IntelliPrompt.Implementation.QuickInfoProviderBase>();
         var view = editor.ActiveView;
-        Assert.That(quickInfo.RequestSession(new Hit(view, HitTestResultType.ViewTextAreaOverCharacter, 19)), Is.False);
-
-        // Once the document's hint container is attached, the hint of the character under the mouse opens a session over its range.
-        var hintProvider = editor.Document.Properties.Values.Single(value => value.GetType().Name == "SyntaxEditorHintProvider");
-        hintProvider.GetType().GetMethod("AttachContainer").Invoke(hintProvider, new object[] {new Hints()});
         var opened = ActiproSoftware.Windows.Controls.SyntaxEditor.IntelliPrompt.Implementation.QuickInfoSession.Opened;
         var before = opened.Count;
         Assert.That(quickInfo.RequestSession(new Hit(view, HitTestResultType.ViewTextAreaOverCharacter, 19)), Is.True);
         Assert.That(opened.Skip(before).Select(session => (session.Content, session.Range, session.View)), Is.EqualTo(new[] {((object) "bar: int", new ActiproSoftware.Text.TextRange(18, 21), view)}));
         Assert.That(quickInfo.RequestSession(new Hit(view, HitTestResultType.ViewTextAreaOverCharacter, 5)), Is.False);
+        Assert.That(quickInfo.RequestSession(new Hit(view, HitTestResultType.ViewTextAreaOverCharacter, 21)), Is.False);
         Assert.That(quickInfo.RequestSession(new Hit(view, HitTestResultType.Other, 19)), Is.False);
         Assert.That(opened.Count, Is.EqualTo(before + 1));
       }

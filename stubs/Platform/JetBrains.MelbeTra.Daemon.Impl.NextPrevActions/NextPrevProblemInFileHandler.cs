@@ -45,6 +45,7 @@ namespace JetBrains.MelbeTra.Daemon.Impl.NextPrevActions
 
       public IIssue Issue { get; }
       public TextRange Range => Issue.Range.Value;
+      public object ToolTip => null;
     }
   }
 }

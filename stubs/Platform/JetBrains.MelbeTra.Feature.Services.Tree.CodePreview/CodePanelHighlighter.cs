@@ -25,5 +25,7 @@ namespace JetBrains.MelbeTra.Feature.Services.Tree.CodePreview
     public ReferenceAccessType AccessType { get; }
 
     public string AttributeId { get; }
+
+    public object ToolTip => null;
   }
 }

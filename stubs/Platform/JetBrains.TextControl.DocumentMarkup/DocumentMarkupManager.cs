@@ -30,7 +30,7 @@ namespace JetBrains.TextControl.DocumentMarkup
       public IHighlighter AddHighlighterRegistered(object key, TextRange range, AreaType areaType, int layer, string attributeId,
         ErrorStripeAttributes errorStripeAttributes = null, object tooltip = null, object gutterMark = null, UserDataWrapper userData = null)
       {
-        var highlighter = new Highlighter(attributeId, range) {AreaType = areaType, Layer = layer, UserData = userData};
+        var highlighter = new Highlighter(attributeId, range) {AreaType = areaType, Layer = layer, UserData = userData, ToolTip = tooltip};
         lock (myHighlighters)
           myHighlighters.Add(highlighter);
         return highlighter;
@@ -72,6 +72,8 @@ namespace JetBrains.TextControl.DocumentMarkup
       public int Layer { get; set; }
 
       public UserDataWrapper UserData { get; set; }
+
+      public object ToolTip { get; set; }
     }
   }
 }
