@@ -7,7 +7,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
     private object providerKey;
     private Graph graph;
     private IDataAccessor wrappingProvider;
-    private DataMap dataMapView;
+    private DoubleDataProvider dataMapView;
     public DataProviderWrapper(IDataAccessor wrapper, IDataAccessor provider)
     {
       wrappedProvider = provider;
@@ -20,7 +20,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
       Wrap(graph, dataProviderKey);
       InitDataMapView(wrapper);
     }
-    public virtual DataMap DataMapView
+    public virtual DoubleDataProvider DataMapView
     {
       get
       {
@@ -36,11 +36,11 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
     }
     public static DataProviderWrapper WrapNodeProvider(Graph graph, object dataProviderKey)
     {
-      return new DataProviderWrapper((IDataAccessor) graph.fofokjmrpfmkb(), graph, dataProviderKey);
+      return new DataProviderWrapper((IDataAccessor) graph.CreateNodeMap(), graph, dataProviderKey);
     }
     public static DataProviderWrapper WrapEdgeProvider(Graph graph, object dataProviderKey)
     {
-      return new DataProviderWrapper((IDataAccessor) graph.ekaggqcndrslh(), graph, dataProviderKey);
+      return new DataProviderWrapper((IDataAccessor) graph.CreateEdgeMap(), graph, dataProviderKey);
     }
     public virtual void Wrap(Graph g, object dataProviderKey)
     {
@@ -48,16 +48,16 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
         throw new System.ArgumentException("Key must be non-null!");
       // Order matters: the original is read before its key is replaced, so it can be restored in
       // Refresh.
-      wrappedProvider = g.ibgjntbabpkspnk(dataProviderKey);
+      wrappedProvider = g.GetDataProvider(dataProviderKey);
       providerKey = dataProviderKey;
       graph = g;
       if (wrappedProvider != null)
       {
-        g.qnrdpottoepjanmomc(dataProviderKey);
-        g.jbdmqjojorqbgle(dataProviderKey, this);
+        g.RemoveDataProvider(dataProviderKey);
+        g.AddDataProvider(dataProviderKey, this);
       }
       else
-        g.jbdmqjojorqbgle(dataProviderKey, wrappingProvider);
+        g.AddDataProvider(dataProviderKey, wrappingProvider);
     }
     public virtual void Refresh()
     {
@@ -67,11 +67,11 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
         throw new System.InvalidOperationException("Provider must have been wrapped previously!");
       // Removes whatever is now under the key, then puts the original back; if there was no
       // original the key is left empty.
-      IDataAccessor provider = graph.ibgjntbabpkspnk(providerKey);
+      IDataAccessor provider = graph.GetDataProvider(providerKey);
       if (provider != null)
-        graph.qnrdpottoepjanmomc(providerKey);
+        graph.RemoveDataProvider(providerKey);
       if (wrappedProvider != null)
-        graph.jbdmqjojorqbgle(providerKey, wrappedProvider);
+        graph.AddDataProvider(providerKey, wrappedProvider);
     }
     public virtual object Get(object dataHolder)
     {
@@ -111,14 +111,14 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
       // so Dispose cannot run twice.
       Refresh();
       if (wrappingProvider is INodeMap)
-        graph.olrqiaqbmqbflh((INodeMap) wrappingProvider);
+        graph.DisposeNodeMap((INodeMap) wrappingProvider);
       if (wrappingProvider is IEdgeMap)
-        graph.kagbbnmlmefgkl((IEdgeMap) wrappingProvider);
+        graph.DisposeEdgeMap((IEdgeMap) wrappingProvider);
       wrappingProvider = null;
       wrappedProvider = null;
       graph = null;
     }
-    private sealed class ProviderDataMap : DataMap
+    private sealed class ProviderDataMap : DoubleDataProvider
     {
       private readonly DataProviderWrapper owner;
       public ProviderDataMap(DataProviderWrapper owner)
