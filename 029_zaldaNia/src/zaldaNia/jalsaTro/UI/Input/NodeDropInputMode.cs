@@ -15,6 +15,10 @@ namespace zaldaNia.jalsaTro.UI.Input {
   public class NodeDropInputMode : DragDropBehavior {
 
     #region Constructors
+    /// <summary>A mode that accepts dragged node templates (<see cref="INode"/> data).</summary>
+    public NodeDropInputMode() : this(typeof(INode)) {
+    }
+
     protected NodeDropInputMode(string expectedDataFormat) : base(expectedDataFormat) {
       this.showNodePreview = true;
       this.snappingEnabled = true;
