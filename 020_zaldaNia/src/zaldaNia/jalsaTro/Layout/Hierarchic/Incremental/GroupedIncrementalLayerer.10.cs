@@ -117,10 +117,10 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
             }
         }
 
-        internal interface EdgeEndBase : fradncsen
+        internal interface EdgeEndBase : IEdgeData
         {
             void SetEnabled(bool enabled);
-            fradncsen WithPortConstraint(bool atSource, PortConstraint constraint);
+            IEdgeData WithPortConstraint(bool atSource, PortConstraint constraint);
         }
 
         internal interface IEdgeCellHolder : INodeInfo

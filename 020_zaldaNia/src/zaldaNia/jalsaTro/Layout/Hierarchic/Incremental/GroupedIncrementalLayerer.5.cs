@@ -203,7 +203,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				this.graph.ordqbb(edge);
 
 
-				fradncsen edgeData = this.GetEdgeLayoutInfo(edge);
+				IEdgeData edgeData = this.GetEdgeLayoutInfo(edge);
 				zaldaNia.jalsaTro.Algorithms.Node source = edge.Source;
 				zaldaNia.jalsaTro.Algorithms.Node target = edge.Target;
 				if (source == target)
@@ -485,7 +485,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				}
 				else
 				{
-					fradncsen edgeData = (fradncsen) this.edgeInfo.Get(edge);
+					IEdgeData edgeData = (IEdgeData) this.edgeInfo.Get(edge);
 
 					zaldaNia.jalsaTro.Algorithms.Node dummy = null;
 					// Border edges get a typed group node in the new layer and two fresh edges
@@ -511,19 +511,19 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				}
 			}
 
-			public fradncsen GetEdgeRoutingInfo(zaldaNia.jalsaTro.Algorithms.Edge edge)
+			public IEdgeData GetEdgeRoutingInfo(zaldaNia.jalsaTro.Algorithms.Edge edge)
 			{
 				throw new System.NotSupportedException();
 			}
 
-			public fradncsen GetEdgeLabelInfo(zaldaNia.jalsaTro.Algorithms.Edge edge)
+			public IEdgeData GetEdgeLabelInfo(zaldaNia.jalsaTro.Algorithms.Edge edge)
 			{
 				throw new System.NotSupportedException();
 			}
 
 			public INodeInfo GetPortInfo(zaldaNia.jalsaTro.Algorithms.Node node, zaldaNia.jalsaTro.Algorithms.Edge edge)
 			{
-				fradncsen edgeData = this.nodeInfoProvider.GetEdgeData(edge);
+				IEdgeData edgeData = this.nodeInfoProvider.GetEdgeData(edge);
 				// For reversed edges the lane context comes from the source, otherwise from the
 				// target, i.e. always the end the edge originally pointed to.
 				return GetPortInfo(node, edge, this.nodeInfoProvider.GetNodeData(edgeData.Reversed ? edge.Source : edge.Target).Context);
@@ -536,7 +536,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				return info;
 			}
 
-			public fradncsen GetEdgeLayoutInfo(zaldaNia.jalsaTro.Algorithms.Edge edge)
+			public IEdgeData GetEdgeLayoutInfo(zaldaNia.jalsaTro.Algorithms.Edge edge)
 			{
 				PortConstraint sourceConstraint = null;
 				PortConstraint targetConstraint = null;
@@ -544,7 +544,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				zaldaNia.jalsaTro.Util.ICollection targetCandidates = null;
 				object sourceData = null;
 				object targetData = null;
-				fradncsen result = null;
+				IEdgeData result = null;
 				HierarchicIncrementalSettings settings = null;
 
 				if (this.portConstraints != null)

@@ -102,7 +102,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			/// target, so the constraint is stored in the field for the original end and the
 			/// getters swap it back.
 			/// </summary>
-			public override IEdgeInfo WithPortConstraint(bool source, PortConstraint constraint)
+			public override IEdgeData WithPortConstraint(bool source, PortConstraint constraint)
 			{
 				if (source)
 				{
@@ -198,7 +198,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			/// constraint and leaves this object unchanged. Only the requested end gets the
 			/// constraint, and the other end's constraint is null.
 			/// </summary>
-			public override IEdgeInfo WithPortConstraint(bool source, PortConstraint constraint)
+			public override IEdgeData WithPortConstraint(bool source, PortConstraint constraint)
 			{
 				FlippedEdgeState state;
 				if (IsReversed)
@@ -263,7 +263,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			/// The constraint goes to the field for the original end, matching the swap done by the
 			/// Spc and Tpc getters.
 			/// </summary>
-			public override IEdgeInfo WithPortConstraint(bool source, PortConstraint constraint)
+			public override IEdgeData WithPortConstraint(bool source, PortConstraint constraint)
 			{
 				if (source)
 				{
@@ -388,9 +388,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				this.NodeMap = nodeMap;
 				this.EdgeMap = edgeMap;
 			}
-			public IEdgeInfo GetEdgeData(zaldaNia.jalsaTro.Algorithms.Edge edge)
+			public IEdgeData GetEdgeData(zaldaNia.jalsaTro.Algorithms.Edge edge)
 			{
-				return (IEdgeInfo)EdgeMap.Get(edge);
+				return (IEdgeData)EdgeMap.Get(edge);
 			}
 			public INodeInfo GetNodeData(zaldaNia.jalsaTro.Algorithms.Node node)
 			{
