@@ -1196,7 +1196,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 			NodeList list = new NodeList();
 			for(IEdgeCursor cursor = this.graph.GetEdgeCursor(); cursor.Ok; cursor.Next()) {
 				Edge edge = cursor.Edge;
-				IEdgeInfo adg = this.nodeInfos.GetEdgeData(edge);
+				IEdgeData adg = this.nodeInfos.GetEdgeData(edge);
 				Node source = edge.Source;
 				Node target = edge.Target;
 
@@ -1237,7 +1237,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 							if(IsInGroup(target, source) || IsInGroup(source, targetGroup.GroupNode)) {
 								proxyLayer = bottomLayer;
 								if(spc == null) {
-									itemFactory.SetPortConstraint(edge, true, PortConstraint.Create(PortSide.South));
+									itemFactory.SetPortConstraint(edge, true, PortConstraint.Create(SideDirection.South));
 								}
 							} else if(source == targetGroup.GroupNode) {
 								PortConstraint tpc = (adg.Tpc == null || adg.Tpc.AtAnySide) ? null : adg.Tpc;
@@ -1247,7 +1247,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 									proxyLayer = topLayer;
 								}
 								if(spc == null) {
-									itemFactory.SetPortConstraint(edge, true, PortConstraint.Create(PortSide.South));
+									itemFactory.SetPortConstraint(edge, true, PortConstraint.Create(SideDirection.South));
 								}
 							} else if(topLayer.Index > targetGroup.BottomLayer.Index) {
 								proxyLayer = topLayer;
@@ -1269,10 +1269,10 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 							proxyLayer = bottomLayer;
 						} else if(spc == null && IsInGroup(target, source)) {
 							proxyLayer = bottomLayer;
-							itemFactory.SetPortConstraint(edge, true, PortConstraint.Create(PortSide.South));
+							itemFactory.SetPortConstraint(edge, true, PortConstraint.Create(SideDirection.South));
 							PortConstraint tpc = (adg.Tpc == null || adg.Tpc.AtAnySide) ? null : adg.Tpc;
 							if(tpc == null) {
-								itemFactory.SetPortConstraint(edge, false, PortConstraint.Create(PortSide.North));
+								itemFactory.SetPortConstraint(edge, false, PortConstraint.Create(SideDirection.North));
 							}
 						} else {
 							proxyLayer = layers.GetRow(targetData.Layer);
@@ -1323,7 +1323,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 							if(IsInGroup(source, target) || IsInGroup(target, sourceGroup.GroupNode)) {
 								proxyLayer = topLayer;
 								if(tpc == null) {
-									itemFactory.SetPortConstraint(edge, false, PortConstraint.Create(PortSide.North));
+									itemFactory.SetPortConstraint(edge, false, PortConstraint.Create(SideDirection.North));
 								}
 							} else if(target == sourceGroup.GroupNode) {
 								PortConstraint spc = (adg.Spc == null || adg.Spc.AtAnySide) ? null : adg.Spc;
@@ -1333,7 +1333,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 									proxyLayer = topLayer;
 								}
 								if(tpc == null) {
-									itemFactory.SetPortConstraint(edge, false, PortConstraint.Create(PortSide.North));
+									itemFactory.SetPortConstraint(edge, false, PortConstraint.Create(SideDirection.North));
 								}
 							} else if(topLayer.Index > sourceGroup.BottomLayer.Index) {
 								proxyLayer = topLayer;
@@ -1355,9 +1355,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 							proxyLayer = topLayer;
 							PortConstraint spc = (adg.Spc == null || adg.Spc.AtAnySide) ? null : adg.Spc;
 							if(spc == null) {
-								itemFactory.SetPortConstraint(edge, true, PortConstraint.Create(PortSide.South));
+								itemFactory.SetPortConstraint(edge, true, PortConstraint.Create(SideDirection.South));
 							}
-							itemFactory.SetPortConstraint(edge, false, PortConstraint.Create(PortSide.North));
+							itemFactory.SetPortConstraint(edge, false, PortConstraint.Create(SideDirection.North));
 						} else {
 							proxyLayer = layers.GetRow(sourceData.Layer);
 						}
@@ -1402,16 +1402,16 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 		}
 
 		private bool IsWestPort(Node node, Edge edge, IItemDataProvider data) {
-			return this.HasPortSide(node, edge, data, PortSide.West);
+			return this.HasPortSide(node, edge, data, SideDirection.West);
 		}
 
 		private bool IsEastPort(Node node, Edge edge, IItemDataProvider data) {
-			return this.HasPortSide(node, edge, data, PortSide.East);
+			return this.HasPortSide(node, edge, data, SideDirection.East);
 		}
 
-		private bool HasPortSide(Node node, Edge edge, IItemDataProvider data, PortSide side) {
+		private bool HasPortSide(Node node, Edge edge, IItemDataProvider data, SideDirection side) {
 			bool atSource = node == edge.Source;
-			IEdgeInfo edgeData = data.GetEdgeData(edge);
+			IEdgeData edgeData = data.GetEdgeData(edge);
 			PortConstraint pc = atSource ? edgeData.Spc : edgeData.Tpc;
 			if(pc == null) {
 				return false;
@@ -1476,7 +1476,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 			ProxyEdges.Clear();
 			for(IEdgeCursor cursor = graph.GetEdgeCursor(); cursor.Ok; cursor.Next()) {
 				Edge edge = cursor.Edge;
-				IEdgeInfo edgeData = ldp.GetEdgeData(edge);
+				IEdgeData edgeData = ldp.GetEdgeData(edge);
 				INodeInfo sourceData = ldp.GetNodeData(edge.Source);
 				INodeInfo targetData = ldp.GetNodeData(edge.Target);
 				PortConstraint spc = edgeData.Spc;
@@ -1749,7 +1749,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 					GroupedIncrementalLayerer.EdgeAtGroupProxy proxy = (GroupedIncrementalLayerer.EdgeAtGroupProxy) nodeData;
 					GroupBounds group = GetGroupNodeData(proxy.OwnerGroup);
 					Edge edge = (Edge) edgeCell.Info;
-					IEdgeInfo edgeData = nodeInfos.GetEdgeData(edge);
+					IEdgeData edgeData = nodeInfos.GetEdgeData(edge);
 					PortConstraint pc = edge.Source == node ? edgeData.Spc : edgeData.Tpc;
 					GroupedIncrementalLayerer.IEdgeCellHolder oppositeData = (GroupedIncrementalLayerer.IEdgeCellHolder) nodeInfos.GetNodeData(edge.GetOpposite(node));
 					// Edges staying inside the proxy's own group and edges to back-loop proxies
@@ -1884,7 +1884,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 				} else if(nodeData.Type == NodeKind.GroupBegin || nodeData.Type == NodeKind.GroupEnd) {
 					for(IEdgeCursor edges = new EdgeList(node.CreateEdgeCursor()).Edges(); edges.Ok; edges.Next()) {
 						Edge edge = edges.Edge;
-						IEdgeInfo edgeData = nodeInfos.GetEdgeData(edge);
+						IEdgeData edgeData = nodeInfos.GetEdgeData(edge);
 						// Border edges only link border nodes and are not moved to the group node.
 						if(edgeData.Type == EdgeKind.BorderEdge) {
 							continue;
@@ -2104,7 +2104,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 				Edge edge = cursor.Edge;
 
 				if(this.IsGroupNode(edge.Source) || this.IsGroupNode(edge.Target)) {
-					IEdgeInfo adatEdge = this.nodeInfos.GetEdgeData(edge);
+					IEdgeData adatEdge = this.nodeInfos.GetEdgeData(edge);
 					if(adatEdge is GroupedIncrementalLayerer.MirroredEdgeState) {
 						GroupedIncrementalLayerer.MirroredEdgeState tmpEdge = (GroupedIncrementalLayerer.MirroredEdgeState) adatEdge;
 						tmpEdge.WithPortConstraint(true, null);
@@ -2116,7 +2116,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 				}
 
 				if(this.IsGroupNode(edge.Target) || this.IsGroupNode(edge.Source)) {
-					IEdgeInfo adatEdge = this.nodeInfos.GetEdgeData(edge);
+					IEdgeData adatEdge = this.nodeInfos.GetEdgeData(edge);
 					if(adatEdge is GroupedIncrementalLayerer.MirroredEdgeState) {
 						GroupedIncrementalLayerer.MirroredEdgeState tmpEdge = (GroupedIncrementalLayerer.MirroredEdgeState) adatEdge;
 						tmpEdge.WithPortConstraint(false, null);
