@@ -38,13 +38,6 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 		bool IsPhaseEnabled(LayoutPhase phase);
 	}
 
-	public enum RerankingMode : sbyte
-	{
-		NoReranking = 0,
-		DownShift = 1,
-		TightTree = 2,
-	}
-
 	public interface ILayerDrawer
 	{
 		void DoLayout(LayoutGraph g, NodeList[] layerLists, IDataAccessor layerID);
@@ -56,28 +49,6 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 		double MinimalEdgeDistance { set; }
 		double MinimalMultiEdgeDistance { set; }
 		double MinimalLayerDistance { set; }
-	}
-
-	public enum NodeAlignment : sbyte
-	{
-		Top = 18,
-		Center = 66,
-		Bottom = 34,
-	}
-
-	public enum LayeringStrategy : sbyte
-	{
-		HierarchicalTopmost = 0,
-		HierarchicalOptimal = 1,
-		HierarchicalTightTree = 2,
-		HierarchicalDownshift = 3,
-		Bfs = 4,
-		FromSketch = 5,
-		UserDefined = 6,
-		/// <summary>
-		/// Unknown is -1, outside the 0 to 6 range of real strategies.
-		/// </summary>
-		Unknown = -1,
 	}
 
 	public enum EdgeRouting : sbyte
@@ -106,11 +77,5 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 	{
 		Incremental = 0,
 		FromScratch = 1,
-	}
-
-	public enum LayoutPhase : sbyte
-	{
-		Layering = 1,
-		Sequencing = 2,
 	}
 }
