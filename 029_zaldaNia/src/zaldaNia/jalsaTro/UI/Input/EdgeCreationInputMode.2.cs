@@ -103,7 +103,7 @@ namespace zaldaNia.jalsaTro.UI.Input
             {
                 if (this.Canvas != null)
                 {
-                    return endHitTestable.IsHit(LastPrimaryLocation, GetHitTestRadius());
+                    return endHitTestable.IsHit(LastPrimaryLocation, Canvas.Context);
                 }
                 return true;
             }
@@ -163,11 +163,11 @@ namespace zaldaNia.jalsaTro.UI.Input
                     } else {
                         IPortLocationModelParameter parameter = GetLocationParameter(sourcePortCandidate, null);
                         IPortOwner owner = sourcePortCandidate.Owner;
-                        SimplePort new0 = new SimplePort(parameter, owner);
+                        Port new0 = new Port(parameter, owner);
                         UpdateDragLocation(parameter.Model.GetLocation(new0, parameter));
                     }
                     StartBendCreation(null);
-                    StateMachine.CurrentState = draggingState;
+                    Machine.CurrentState = draggingState;
                 }
                 else
                 {
@@ -220,7 +220,7 @@ namespace zaldaNia.jalsaTro.UI.Input
             PointD pointD = LastPrimaryLocation;
             if (beginHitTestable != null && this.Canvas != null)
             {
-                if (!beginHitTestable.IsHit(pointD, this.GetHitTestRadius()))
+                if (!beginHitTestable.IsHit(pointD, this.Canvas.Context))
                 {
                     return false;
                 }
@@ -319,7 +319,7 @@ namespace zaldaNia.jalsaTro.UI.Input
                 {
                     // Bends are cleared before adding, so default bends from edge creation do not
                     // mix with the dragged ones.
-                    GraphExtensions.ClearBends(currentGraph, edge);
+                    GraphExtensions.RemoveAllBends(currentGraph, edge);
                     AddBendsToEdge(currentGraph, edge, controlPoints2);
                     OnEdgeCreated(new ItemEventArgs<IEdge>(edge));
                 }
@@ -498,7 +498,7 @@ namespace zaldaNia.jalsaTro.UI.Input
                 {
                     return Graph.EdgeDefaults.CloneStyle();
                 }
-                return ServiceLocator.GetInstance().GetEdgeStyleFactory().Invoke();
+                return ServiceRegistry.GetInstance().ar().Invoke();
             }
         }
 
@@ -630,12 +630,12 @@ namespace zaldaNia.jalsaTro.UI.Input
         }
 
         /// <summary>
-        /// Retargets the dummy edge's source port, which is assumed to be a SimplePort.
+        /// Retargets the dummy edge's source port, which is assumed to be a Port.
         /// </summary>
         protected virtual void SetSourcePortOwner([NotNull] IPortOwner portOwner,
                                                   [NotNull] IPortLocationModelParameter locationModelParameter)
         {
-            SimplePort sourcePort = (SimplePort)dummyEdge.SourcePort;
+            Port sourcePort = (Port)dummyEdge.SourcePort;
             sourcePort.Owner = portOwner;
             sourcePort.LocationModelParameter = locationModelParameter;
         }

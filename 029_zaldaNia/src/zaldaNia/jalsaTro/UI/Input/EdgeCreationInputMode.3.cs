@@ -8,7 +8,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
             // The source side uses a zero-size node that exists only to own the preview's start
             // port; it is never added to a graph.
             var sourceNode= new zaldaNia.jalsaTro.UI.Model.DefaultNode(zaldaNia.Support.EmptyList<zaldaNia.jalsaTro.UI.Model.ILabel>.Instance, zaldaNia.Canvas.Geometry.Rectangle.Create(0,0,0,0),zaldaNia.Support.EmptyList<zaldaNia.jalsaTro.UI.Model.IPort>.Instance);
-            var sourcePort=new zaldaNia.jalsaTro.UI.Model.SimplePort(zaldaNia.jalsaTro.UI.PortLocationModels.AnchoredPortLocationModel.Instance.CreateLocationParameter(
+            var sourcePort=new zaldaNia.jalsaTro.UI.Model.Port(zaldaNia.jalsaTro.UI.PortLocationModels.AnchoredPortLocationModel.Instance.CreateLocationParameter(
           StartPoint),sourceNode);
       var sourcePorts = new zaldaNia.jalsaTro.UI.Model.NodePortCollection(sourceNode);
             // The node's port collection is set after the port exists, because the collection
@@ -23,7 +23,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
             // The dummy target node is stored because OnTargetOwnerChanged reattaches the
             // preview's target port to it whenever no real owner is chosen.
             dummyNode = CreateDummyTargetNode();
-            var targetPort = new zaldaNia.jalsaTro.UI.Model.SimplePort(zaldaNia.jalsaTro.UI.PortLocationModels.AnchoredPortLocationModel.Instance.CreateLocationParameter(
+            var targetPort = new zaldaNia.jalsaTro.UI.Model.Port(zaldaNia.jalsaTro.UI.PortLocationModels.AnchoredPortLocationModel.Instance.CreateLocationParameter(
           DragPoint), dummyNode);
             var targetPorts = new zaldaNia.jalsaTro.UI.Model.NodePortCollection(dummyNode);
             dummyNode.Ports = targetPorts;
@@ -404,17 +404,17 @@ namespace zaldaNia.jalsaTro.UI.Input {
             if (!isSnappingActive) {
                 var cl = SourcePortCandidate != null ? SourcePortCandidate.Owner : null;
                 if (cl!=null&&cl == newOwner) {
-                    ((zaldaNia.jalsaTro.UI.Model.SimplePort)dummyEdge.TargetPort).Owner = newOwner;
+                    ((zaldaNia.jalsaTro.UI.Model.Port)dummyEdge.TargetPort).Owner = newOwner;
                 } else {
-                    ((zaldaNia.jalsaTro.UI.Model.SimplePort)dummyEdge.TargetPort).Owner = dummyNode;
+                    ((zaldaNia.jalsaTro.UI.Model.Port)dummyEdge.TargetPort).Owner = dummyNode;
                 }
             } else {
                 // With owner snapping, any chosen owner takes the preview's end; when there is no
                 // candidate, it goes back to the dummy node.
                 if (newOwner != null) {
-                    ((zaldaNia.jalsaTro.UI.Model.SimplePort)dummyEdge.TargetPort).Owner = newOwner;
+                    ((zaldaNia.jalsaTro.UI.Model.Port)dummyEdge.TargetPort).Owner = newOwner;
                 } else {
-                    ((zaldaNia.jalsaTro.UI.Model.SimplePort)dummyEdge.TargetPort).Owner = dummyNode;
+                    ((zaldaNia.jalsaTro.UI.Model.Port)dummyEdge.TargetPort).Owner = dummyNode;
                 }
             }
         }

@@ -61,23 +61,23 @@ namespace zaldaNia.jalsaTro.UI.Input
       machine.AddTransition(startState, readyBegin, IsEdgeCreationAllowed, ShowBeginCursor);
       machine.AddTransition(startState, prepared, beginRecognizer,
                             EventRecognizerExtensions.And(
-                              CreateInputFeedbackTransition(InputEventArgs.EventKind.ActionStarted, null),
+                              CreateInputFeedbackTransition(zaldaNia.Canvas.Input.InputEventArgs.FeedbackType.ActionStarted, null),
                               new TransitionHandler(EnterArmedBegin)));
 
       machine.AddTransition(readyBegin, canceledState, IsCancelRequested, ClearCursor);
       machine.AddTransition(readyBegin, prepared, IsPrepareRequested,
                             EventRecognizerExtensions.And(
-                              CreateInputFeedbackTransition(InputEventArgs.EventKind.ActionStarted, null),
+                              CreateInputFeedbackTransition(zaldaNia.Canvas.Input.InputEventArgs.FeedbackType.ActionStarted, null),
                               new TransitionHandler(ResetStartPoint)));
       machine.AddTransition(readyBegin, prepared, beginRecognizer,
                             EventRecognizerExtensions.And(
-                              CreateInputFeedbackTransition(InputEventArgs.EventKind.ActionStarted, null),
+                              CreateInputFeedbackTransition(zaldaNia.Canvas.Input.InputEventArgs.FeedbackType.ActionStarted, null),
                               new TransitionHandler(ResetStartPoint)));
       machine.AddTransition(readyBegin, readyBegin, IsEdgeCreationAllowed, DoNothing);
       machine.AddTransition(readyBegin, finishedState, RecognizerFactory.Always, ClearCursor);
 
-      machine.AddTransition(prepared, canceledState, IsCancelRequested, CancelEditing);
-      machine.AddTransition(prepared, canceledState, IsCancelTouchRequested, CancelEditing);
+      machine.AddTransition(prepared, canceledState, IsCancelRequested, DragCanceled);
+      machine.AddTransition(prepared, canceledState, IsCancelTouchRequested, DragCanceled);
       machine.AddTransition(prepared, dragFromNode, IsDraggedRequested, OnDragInitialized);
       machine.AddTransition(prepared, readyBegin, IsCreateBendRequested);
       machine.AddTransition(prepared, dragFromNode, IsDraggedTouchRequested, OnDragInitialized);
@@ -85,21 +85,21 @@ namespace zaldaNia.jalsaTro.UI.Input
       // because nothing has been built yet.
       machine.AddTransition(prepared, startState, touchUpRecognizer);
 
-      machine.AddTransition(dragFromNode, canceledState, IsCancelRequested, CancelEditing);
-      machine.AddTransition(dragFromNode, canceledState, IsCancelTouchRequested, CancelEditing);
+      machine.AddTransition(dragFromNode, canceledState, IsCancelRequested, DragCanceled);
+      machine.AddTransition(dragFromNode, canceledState, IsCancelTouchRequested, DragCanceled);
       machine.AddTransition(dragFromNode, draggingState, IsNotOverNodeHit, StartBendCreation);
       // Releasing or clicking while still over the source node abandons the gesture and does not
       // create an edge.
-      machine.AddTransition(dragFromNode, startState, IsCreateBendRequested, CancelEditing);
-      machine.AddTransition(dragFromNode, startState, IsFinishRequested, CancelEditing);
-      machine.AddTransition(dragFromNode, startState, IsCreateBendTouchRequested, CancelEditing);
-      machine.AddTransition(dragFromNode, startState, IsFinishTouchRequested, CancelEditing);
+      machine.AddTransition(dragFromNode, startState, IsCreateBendRequested, DragCanceled);
+      machine.AddTransition(dragFromNode, startState, IsFinishRequested, DragCanceled);
+      machine.AddTransition(dragFromNode, startState, IsCreateBendTouchRequested, DragCanceled);
+      machine.AddTransition(dragFromNode, startState, IsFinishTouchRequested, DragCanceled);
       machine.AddTransition(dragFromNode, dragFromNode, IsDraggedTouchRequested, IgnoreEvent);
-      machine.AddTransition(draggingState, startState, touchUpRecognizer, CancelEditing);
+      machine.AddTransition(draggingState, startState, touchUpRecognizer, DragCanceled);
       machine.AddTransition(dragFromNode, dragFromNode, IsDraggedRequested, IgnoreEvent);
 
-      machine.AddTransition(draggingState, canceledState, IsCancelRequested, CancelEditing);
-      machine.AddTransition(draggingState, canceledState, IsCancelTouchRequested, CancelEditing);
+      machine.AddTransition(draggingState, canceledState, IsCancelRequested, DragCanceled);
+      machine.AddTransition(draggingState, canceledState, IsCancelTouchRequested, DragCanceled);
       machine.AddTransition(draggingState, draggingState, CanRemoveBend, HandleLastBendRemoval);
       machine.AddTransition(draggingState, draggingState, CanToggleSegmentOrientation, ToggleOrientation);
       machine.AddTransition(draggingState, draggingState, CanRemoveBendTouch, HandleLastBendRemoval);
@@ -111,8 +111,8 @@ namespace zaldaNia.jalsaTro.UI.Input
       machine.AddTransition(draggingState, idle, touchUpRecognizer);
       machine.AddTransition(draggingState, draggingState, IsMovedOrDraggedRequested, OnDragFinished);
 
-      machine.AddTransition(readyBend, canceledState, IsCancelRequested, CancelEditing);
-      machine.AddTransition(readyBend, canceledState, IsCancelTouchRequested, CancelEditing);
+      machine.AddTransition(readyBend, canceledState, IsCancelRequested, DragCanceled);
+      machine.AddTransition(readyBend, canceledState, IsCancelTouchRequested, DragCanceled);
       machine.AddTransition(readyBend, readyBend, CanRemoveBendTouch, HandleLastBendRemoval);
       // Secondary touches are consumed in this state without any action.
       machine.AddTransition(readyBend, readyBend, IsNonPrimaryDevice);
@@ -127,8 +127,8 @@ namespace zaldaNia.jalsaTro.UI.Input
       machine.AddTransition(readyBend, readyBend, CanDragBend, OnDragFinished);
       machine.AddTransition(readyBend, draggingState, draggedRecognizer, ClearBendCursor);
 
-      machine.AddTransition(readyEnd, canceledState, IsCancelRequested, CancelEditing);
-      machine.AddTransition(readyEnd, canceledState, IsCancelTouchRequested, CancelEditing);
+      machine.AddTransition(readyEnd, canceledState, IsCancelRequested, DragCanceled);
+      machine.AddTransition(readyEnd, canceledState, IsCancelTouchRequested, DragCanceled);
       machine.AddTransition(readyEnd, readyEnd, IsDisableSnappingRequested, EnterArmedBend);
       machine.AddTransition(readyEnd, readyEnd, IsEnableSnappingRequested, ExitArmedBend);
       machine.AddTransition(readyEnd, readyEnd, CanRemoveBend, HandleLastBendRemoval);
@@ -141,8 +141,8 @@ namespace zaldaNia.jalsaTro.UI.Input
       machine.AddTransition(readyEnd, readyBend, CanDragBend, ShowBendCursor);
       machine.AddTransition(readyEnd, draggingState, draggedRecognizer, ClearEndCursor);
 
-      machine.AddTransition(idle, canceledState, IsCancelRequested, CancelEditing);
-      machine.AddTransition(idle, canceledState, IsCancelTouchRequested, CancelEditing);
+      machine.AddTransition(idle, canceledState, IsCancelRequested, DragCanceled);
+      machine.AddTransition(idle, canceledState, IsCancelTouchRequested, DragCanceled);
       // After the touch is lifted, a new primary touch-down decides whether to resume at the end
       // or at a bend.
       machine.AddTransition(idle, readyEnd, HandleTouchSourceDrag, ShowEndCursor);
@@ -253,7 +253,7 @@ namespace zaldaNia.jalsaTro.UI.Input
         }
         // Bend creation starts only once the pointer has left the hit area of the source node,
         // measured with the hit test radius.
-        return !hitTestable.IsHit(LastPrimaryLocation, GetHitTestRadius());
+        return !hitTestable.IsHit(LastPrimaryLocation, Canvas.Context);
       }
       return true;
     }
@@ -433,7 +433,7 @@ namespace zaldaNia.jalsaTro.UI.Input
 
     private void StartBendCreation(Transition transition)
     {
-      OnGestureStarting(CreateInputContextEventArgs());
+      OnGestureStarting(CreateEventArgs());
       PointD sourceLocation = DummyEdge.SourcePort.Location.ToPointD();
       // The input context is cleared before GetInputContext is called for the new drag handler.
       inputContext = null;
@@ -463,7 +463,7 @@ namespace zaldaNia.jalsaTro.UI.Input
       canvas.Invalidate();
       // From here on, removals in the graph can cancel or retarget the edge being created.
       SubscribeToGraph(Graph);
-      OnGestureStarted(CreateInputContextEventArgs());
+      OnGestureStarted(CreateEventArgs());
     }
 
     private void SubscribeToGraph([NotNull] IGraph graph)
@@ -500,7 +500,7 @@ namespace zaldaNia.jalsaTro.UI.Input
           OnTargetOwnerChanged(owner, null);
         }
       } else if (SourcePortCandidate != null && SourcePortCandidate.GetInstance() == args.Item) {
-        CancelEditing();
+        Cancel();
       }
     }
 
@@ -517,7 +517,7 @@ namespace zaldaNia.jalsaTro.UI.Input
       // Losing the source owner cancels the gesture. Losing the target owner only drops the target
       // candidate and reports the owner change with null.
       if (SourcePortCandidate != null && SourcePortCandidate.Owner == owner) {
-        CancelEditing();
+        Cancel();
         return;
       }
       if (TargetPortCandidate != null && TargetPortCandidate.Owner == owner) {
@@ -528,7 +528,7 @@ namespace zaldaNia.jalsaTro.UI.Input
       }
       // Without a source candidate, any node or edge removal cancels editing.
       if (SourcePortCandidate == null) {
-        CancelEditing();
+        Cancel();
       }
     }
 

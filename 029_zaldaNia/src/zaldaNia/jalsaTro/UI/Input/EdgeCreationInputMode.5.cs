@@ -156,14 +156,14 @@ namespace zaldaNia.jalsaTro.UI.Input
 					{
 						// The grid result is added only when the bend is less than
 						// GridSnapDistance from the grid point on both axes.
-						PointD gridOffset=PointExtensions.pgpkgnn(gridPoint)-newBend.Location;
+						PointD gridOffset=PointExtensions.ToPointD(gridPoint)-newBend.Location;
 						if(Math.Abs(gridOffset.X)<controller.GridSnapDistance
 							&&Math.Abs(gridOffset.Y)<controller.GridSnapDistance)
 						{
-							PointD snapPoint=PointExtensions.pgpkgnn(newBend.Location)+gridOffset;
+							PointD snapPoint=PointExtensions.ToPointD(newBend.Location)+gridOffset;
 							GridSnapPoint<IBend> gridSnapPoint=new GridSnapPoint<IBend>(gridSnapper,snapPoint);
 							args.AddSnapResult(SnapResult.Create(
-								PointExtensions.pgpkgnn(gridPoint),1000d,this,gridSnapPoint,olofrebck.SnappedXY));
+								PointExtensions.ToPointD(gridPoint),1000d,this,gridSnapPoint,olofrebck.SnappedXY));
 						}
 					}
 				}
@@ -181,8 +181,8 @@ namespace zaldaNia.jalsaTro.UI.Input
 			// further results.
 			if(DummyEdge.Bends.Count<=0)return;
 			IBend lastBend=DummyEdge.Bends[DummyEdge.Bends.Count-1];
-			PointD lastBendLocation=PointExtensions.pgpkgnn(lastBend.Location);
-			PointD targetLocation=PointExtensions.pgpkgnn(DummyEdge.TargetPort.Location);
+			PointD lastBendLocation=PointExtensions.ToPointD(lastBend.Location);
+			PointD targetLocation=PointExtensions.ToPointD(DummyEdge.TargetPort.Location);
 			// True when isMouseDown matches an odd bend count. For example, pressed with 3 bends
 			// or released with 2 gives true, and pressed with 2 gives false. When true, the bend
 			// keeps the last bend's X, so only horizontal snap lines can fix its Y.
@@ -244,7 +244,7 @@ namespace zaldaNia.jalsaTro.UI.Input
 				SnapPolicy.ToNearest,SnapPolicy.ToNearest))return;
 			// This grid offset is applied to the raw cursor location, not to the constrained
 			// point.
-			PointD gridDelta=PointExtensions.pgpkgnn(snappedBend)-bend.Location;
+			PointD gridDelta=PointExtensions.ToPointD(snappedBend)-bend.Location;
 			PointD snappedLocation=args.NewLocation+gridDelta;
 			if(controller.SnapBendsToSnapLines)
 			{
@@ -261,7 +261,7 @@ namespace zaldaNia.jalsaTro.UI.Input
 				}
 				if(snapToGridPoint)
 				{
-					GridSnapPoint<IBend> gridSnapPoint=new GridSnapPoint<IBend>(bendSnapper,PointExtensions.pgpkgnn(snappedBend));
+					GridSnapPoint<IBend> gridSnapPoint=new GridSnapPoint<IBend>(bendSnapper,PointExtensions.ToPointD(snappedBend));
 					// Weight 1000 lets this grid point win over snap-line results, which carry
 					// half the line weight.
 					args.AddSnapResult(SnapResult.Create(snappedLocation,1000d,this,gridSnapPoint,olofrebck.SnappedXY));

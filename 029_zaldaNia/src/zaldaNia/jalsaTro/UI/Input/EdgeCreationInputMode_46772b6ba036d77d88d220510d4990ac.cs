@@ -23,7 +23,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
                     : DummyEdge.SourcePort.Location;
                 // The last segment is left out: the edge is cut off at the last bend with a
                 // temporary target port, so only fixed segments produce snap lines.
-                FoldedEdge edge = new FoldedEdge((ILookupSource)DummyEdge, DummyEdge.Labels, DummyEdge.SourcePort, new SimplePort(null, lastLocation, DummyEdge.TargetPort.Owner), DummyEdge.Bends);
+                FoldedEdge edge = new FoldedEdge((ILookupSource)DummyEdge, DummyEdge.Labels, DummyEdge.SourcePort, new Port(null, lastLocation, DummyEdge.TargetPort.Owner), DummyEdge.Bends);
                 List<SnapLine> ignoredSnapLines = new List<SnapLine>();
                 // Only the segment snap lines are kept. The other three collections share one list
                 // that is thrown away.
@@ -224,7 +224,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
         }
 
         private void OnDragFinished(Transition transition) {
-            InputContextEventArgs args = CreateInputModeEventArgs();
+            InputContextEventArgs args = CreateEventArgs();
             // The snap lines are refreshed between OnMoving and OnMoved, so handlers of both
             // events see the same event args.
             OnMoving(args);
@@ -248,7 +248,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
             foreach (IPortCandidate candidate in candidates) {
                 if (candidate.Validity == PortCandidateValidity.Valid) {
                     IPortLocationModelParameter parameter = candidate.LocationModelParameter;
-                    PointD location = parameter.Model.GetLocation(new SimplePort(parameter, candidate.Owner), parameter);
+                    PointD location = parameter.Model.GetLocation(new Port(parameter, candidate.Owner), parameter);
                     pointsX.Add(location);
                     pointsY.Add(location);
                 }
