@@ -114,7 +114,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
     protected virtual void DragCanceled( Transition t ) {
       // The order is: notify that the gesture is canceling, detach from the graph and the visuals,
       // tear down the drag handler, and only then release ownership and raise the canceled events.
-      OnGestureCanceling( CreateInputModeEventArgs() );
+      OnGestureCanceling( CreateEventArgs() );
       UnsubscribeFromGraph();
       canvas.Visible = false;
       TargetPortCandidate = null;
@@ -128,8 +128,8 @@ namespace zaldaNia.jalsaTro.UI.Input {
       inputContext = null;
       Invalidate();
       ReleaseOwnership();
-      OnGestureCanceled( CreateInputModeEventArgs() );
-      OnCanceled( CreateInputModeEventArgs() );
+      OnGestureCanceled( CreateEventArgs() );
+      OnCanceled( CreateEventArgs() );
     }
 
     /// <summary>
@@ -219,7 +219,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
 
     #region setting up the edge
     private void CommitEdge( Transition t ) {
-      OnGestureFinishing( CreateInputModeEventArgs() );
+      OnGestureFinishing( CreateEventArgs() );
       UnsubscribeFromGraph();
       // A final drag update makes sure the bends reflect the release position before the points
       // are collected.
@@ -260,7 +260,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
       inputContext = null;
       Invalidate();
       ReleaseOwnership();
-      OnGestureFinished( CreateInputModeEventArgs() );
+      OnGestureFinished( CreateEventArgs() );
     }
     #endregion
 
