@@ -504,10 +504,10 @@ namespace zaldaNia.jalsaTro.UI.Input
 
         private State draggingState;
 
-        private EdgeFactory nodeBasedEdgeCreator = new EdgeFactory(CreateEdgeFromNodes);
+        private EdgeCreator nodeBasedEdgeCreator = new EdgeCreator(CreateEdgeFromNodes);
 
         [NotNull]
-        public EdgeFactory NodeBasedEdgeCreator
+        public EdgeCreator NodeBasedEdgeCreator
         {
             get => nodeBasedEdgeCreator; set
             {
@@ -546,7 +546,7 @@ namespace zaldaNia.jalsaTro.UI.Input
                 // every node is a candidate. With no graph the sequence is empty rather than null.
                 return HierarchyExtensions.GetDescendantsBottomUp(hierarchy, hierarchy.Root);
             }
-            return new EmptyEnumerable<INode>();
+            return EmptyEnumerable<INode>.Instance;
         }
 
         [NotNull]

@@ -201,12 +201,6 @@ namespace zaldaNia.jalsaTro.UI.Input
 		int GetBendIndex(IInputModeContext context, IGraph graph, IEdge edge
 			, PointD location);
 	}
-	/// <summary>
-	/// May return null, so a caller must handle the case where no edge is created.
-	/// </summary>
-	[CanBeNull]
-	public delegate IEdge EdgeCreator([NotNull] IInputModeContext ctx, [NotNull] IGraph graph, 
-		[NotNull] INode sourceNode, [NotNull] INode targetNode, [NotNull] IEdgeStyle style);
 	public interface IEdgeHandleProvider
 	{
 		/// <summary>
