@@ -348,21 +348,21 @@ namespace zaldaNia.jalsaTro.UI.Input
 
         #region candidate provider
 
-        private CandidateProvider breakRecognizerProperty;
+        private SnapContext breakRecognizerProperty;
 
         [CanBeNull]
-        public CandidateProvider CandidateProvider
+        public SnapContext CandidateProvider
         {
             get { return breakRecognizerProperty; }
             set { breakRecognizerProperty = value; }
         }
 
         [NotNull]
-        private CandidateProvider CreateBreakRecognizer()
+        private SnapContext CreateBreakRecognizer()
         {
             // Resolves the effective provider from the configured one and the current input mode
             // context. The result is treated as non-null even when the property itself is null.
-            return CandidateProvider.FindHandler(this.CandidateProvider, InputModeContext);
+            return SnapContext.FindHandler(this.CandidateProvider, InputModeContext);
         }
 
         #endregion
@@ -630,11 +630,11 @@ namespace zaldaNia.jalsaTro.UI.Input
         /// A port detached from any graph, anchored at the center of a standalone node. It is
         /// created once per mode instance and never reassigned.
         /// </summary>
-        private readonly DetachedPort candidateLabelPort = new DetachedPort(NodeScaledPortLocationModel.NodeCenterAnchored, new DefaultNode());
+        private readonly Port candidateLabelPort = new Port(NodeScaledPortLocationModel.NodeCenterAnchored, new DefaultNode());
 
         private IEventFilter controlPressedRecognizer = InputGestures.ControlPressed;
 
-        private zaldaNia.Canvas.Input.CandidateProvider dragHandler;
+        private zaldaNia.Canvas.Input.SnapContext dragHandler;
 
         private bool isBendArmed;
 
