@@ -131,7 +131,7 @@ namespace zaldaNia.jalsaTro.UI.Input
                     ResetStartPoint(null);
                     candidateLabelPort.Owner = sourcePortCandidate.Owner;
                     candidateLabelPort.LocationModelParameter = GetLocationParameter(sourcePortCandidate, null);
-                    PointExtensions.Set((IPositionSettable)edgeLocation, candidateLabelPort.Location);
+                    PointExtensions.Set(StartPoint, candidateLabelPort.Location.ToPointD());
                     // Makes a synthetic move event at the port location, so the following steps
                     // and the first real move start from the source and not from a stale mouse
                     // position.

@@ -292,7 +292,7 @@ namespace zaldaNia.jalsaTro.UI.Input
     {
       // A new start point also clears any armed-bend state left from an earlier gesture.
       isBendArmed = false;
-      ((IPositionSettable) StartPoint).Set(LastPrimaryLocation);
+      StartPoint.Set(LastPrimaryLocation);
     }
 
     public override void Install(IInputModeContext context)

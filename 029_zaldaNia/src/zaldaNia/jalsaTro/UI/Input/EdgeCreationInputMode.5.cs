@@ -136,7 +136,7 @@ namespace zaldaNia.jalsaTro.UI.Input
 				location=GetCandidateLocation(TargetPortCandidate,new Nullable<PointD>(location));
 				args.AddSnapResult(
 					SnapResult.Create(location,100d,this,
-						Canvas.Drawing.NullVisualProvider.Instance,olofrebck.SnappedXY));
+						Canvas.Drawing.NullVisualProvider.Instance,SnapTypes.SnappedXY));
 				return;
 			}
 			SnapController controller=source as SnapController;
@@ -156,14 +156,14 @@ namespace zaldaNia.jalsaTro.UI.Input
 					{
 						// The grid result is added only when the bend is less than
 						// GridSnapDistance from the grid point on both axes.
-						PointD gridOffset=PointExtensions.ToPointD(gridPoint)-newBend.Location;
+						PointD gridOffset=PointExtensions.ToPointD(gridPoint)-newBend.Location.ToPointD();
 						if(Math.Abs(gridOffset.X)<controller.GridSnapDistance
 							&&Math.Abs(gridOffset.Y)<controller.GridSnapDistance)
 						{
 							PointD snapPoint=PointExtensions.ToPointD(newBend.Location)+gridOffset;
 							GridSnapPoint<IBend> gridSnapPoint=new GridSnapPoint<IBend>(gridSnapper,snapPoint);
 							args.AddSnapResult(SnapResult.Create(
-								PointExtensions.ToPointD(gridPoint),1000d,this,gridSnapPoint,olofrebck.SnappedXY));
+								PointExtensions.ToPointD(gridPoint),1000d,this,gridSnapPoint,SnapTypes.SnappedXY));
 						}
 					}
 				}
@@ -244,7 +244,7 @@ namespace zaldaNia.jalsaTro.UI.Input
 				SnapPolicy.ToNearest,SnapPolicy.ToNearest))return;
 			// This grid offset is applied to the raw cursor location, not to the constrained
 			// point.
-			PointD gridDelta=PointExtensions.ToPointD(snappedBend)-bend.Location;
+			PointD gridDelta=PointExtensions.ToPointD(snappedBend)-bend.Location.ToPointD();
 			PointD snappedLocation=args.NewLocation+gridDelta;
 			if(controller.SnapBendsToSnapLines)
 			{
@@ -264,7 +264,7 @@ namespace zaldaNia.jalsaTro.UI.Input
 					GridSnapPoint<IBend> gridSnapPoint=new GridSnapPoint<IBend>(bendSnapper,PointExtensions.ToPointD(snappedBend));
 					// Weight 1000 lets this grid point win over snap-line results, which carry
 					// half the line weight.
-					args.AddSnapResult(SnapResult.Create(snappedLocation,1000d,this,gridSnapPoint,olofrebck.SnappedXY));
+					args.AddSnapResult(SnapResult.Create(snappedLocation,1000d,this,gridSnapPoint,SnapTypes.SnappedXY));
 				}
 			}
 			// Segment snapping adds a fixed line through the grid-snapped coordinate, spanning

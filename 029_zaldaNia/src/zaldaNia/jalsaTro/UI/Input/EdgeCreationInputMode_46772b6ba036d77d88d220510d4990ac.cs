@@ -385,7 +385,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
             } else if (snappedY) {
                 snapType = SnapTypes.SnappedY;
             } else {
-                snapType = SnapTypes.None;
+                snapType = SnapTypes.NotSnapped;
             }
             return SnapResult.Create(location, 90d, this, NullVisualProvider.Instance, snapType);
         }
