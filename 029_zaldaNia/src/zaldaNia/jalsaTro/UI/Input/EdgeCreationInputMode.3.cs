@@ -28,7 +28,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
             var targetPorts = new zaldaNia.jalsaTro.UI.Model.NodePortCollection(dummyNode);
             dummyNode.Ports = targetPorts;
 
-            var bends = new zaldaNia.jalsaTro.UI.Model.BendList();
+            var bends = new zaldaNia.jalsaTro.UI.Model.Bends();
             var edge = new zaldaNia.jalsaTro.UI.Model.FoldedEdge(zaldaNia.Support.EmptyList<zaldaNia.jalsaTro.UI.Model.ILabel>.Instance, sourcePort, targetPort, bends);
             return edge;
         }
@@ -221,7 +221,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
             // GetNodes order that is hit is returned at once.
             List<zaldaNia.jalsaTro.UI.Model.INode> hits = NodeComparer != null?new List<zaldaNia.jalsaTro.UI.Model.INode>():null;
             zaldaNia.jalsaTro.UI.Model.INode hitNode=null;
-            foreach (var node in GetNodes()) {
+            foreach (var node in GetCandidateNodes()) {
                 if (!node.Style.Renderer.GetHitTestable(node, node.Style).IsHit(location, cn)) {
                     continue;
                 }

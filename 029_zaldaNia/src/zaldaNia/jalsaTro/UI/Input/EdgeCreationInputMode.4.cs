@@ -302,7 +302,7 @@ namespace zaldaNia.jalsaTro.UI.Input
         context.CanvasControl.CommandBindings.Add(beginEdgeCreationBinding);
         // The canvas object is added hidden. Its visibility is the only signal
         // IsCreationInProgress reads.
-        canvas = context.CanvasControl.Add((object) eonadib, CanvasStyleDescriptor.DynamicDirtyInstance);
+        canvas = context.CanvasControl.Add((object) EdgeVisualCreator, CanvasStyleDescriptor.DynamicDirtyInstance);
         canvas.Visible = false;
       }
     }

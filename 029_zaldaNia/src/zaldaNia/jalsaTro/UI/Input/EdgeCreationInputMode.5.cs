@@ -136,11 +136,11 @@ namespace zaldaNia.jalsaTro.UI.Input
 				location=GetCandidateLocation(TargetPortCandidate,new Nullable<PointD>(location));
 				args.AddSnapResult(
 					SnapResult.Create(location,100d,this,
-						Canvas.Drawing.NullVisualProvider.Instance,SnapTypes.SnappedXY));
+						zaldaNia.Canvas.Drawing.NullVisualProvider.Instance,SnapTypes.SnappedXY));
 				return;
 			}
 			SnapController controller=source as SnapController;
-			if(controller!=null&&(controller.GridSnapping&Canvas.GridStyles.GridPoints)==Canvas.GridStyles.GridPoints)
+			if(controller!=null&&(controller.GridSnapping&zaldaNia.Canvas.GridStyles.GridPoints)==zaldaNia.Canvas.GridStyles.GridPoints)
 			{
 				IGridSnapper<IBend> gridSnapper=controller.BendGridConstraintProvider;
 				if(gridSnapper==null)
@@ -220,7 +220,7 @@ namespace zaldaNia.jalsaTro.UI.Input
 					}
 				}
 			}
-			if(controller.GridSnapping==Canvas.GridStyles.None)return;
+			if(controller.GridSnapping==zaldaNia.Canvas.GridStyles.None)return;
 			IGridSnapper<IBend> bendSnapper=controller.BendGridConstraintProvider;
 			if(bendSnapper==null)
 			{

@@ -32,9 +32,9 @@ namespace zaldaNia.jalsaTro.UI.Input {
     /// <param name="location">The current location.</param>
     protected virtual void UpdateDragLocation( PointD location ) {
       if ( dragHandler != null ) {
-        // The snap search is prepared before HandleMove so that SnapDraggedBend can take part in
+        // The target candidate is found before HandleMove so that SnapDraggedBend can snap to it in
         // the search for this move.
-        PrepareSnapSearch( location );
+        UpdateTargetPortCandidate( location );
       }
 
       SnapState snapState = new SnapState( location );

@@ -220,7 +220,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
         }
 
         protected virtual void ClearBends() {
-            ((BendList)DummyEdge.Bends).Clear();
+            ((Bends)DummyEdge.Bends).Clear();
         }
 
         private void OnDragFinished(Transition transition) {
@@ -246,7 +246,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
             IFilteredCandidateProvider provider = CollectPortCandidates(default(PointD), null);
             IEnumerable<IPortCandidate> candidates = provider.GetOutgoingCandidates(GetInputContext());
             foreach (IPortCandidate candidate in candidates) {
-                if (candidate.Validity == PortCandidateValidity.Valid) {
+                if (candidate.Validity == CandidateValidity.Valid) {
                     IPortLocationModelParameter parameter = candidate.LocationModelParameter;
                     PointD location = parameter.Model.GetLocation(new Port(parameter, candidate.Owner), parameter);
                     pointsX.Add(location);
