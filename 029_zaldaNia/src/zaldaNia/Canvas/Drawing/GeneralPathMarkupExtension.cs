@@ -62,10 +62,10 @@ namespace zaldaNia.Canvas.Drawing.Markup
     /// <inheritdoc/>
     public override object ProvideValue(IServiceProvider serviceProvider)
     {
-      // Items are appended in declaration order, and any item that is not a PathElement
+      // Items are appended in declaration order, and any item that is not a path segment
       // fails the foreach cast.
       var path = new GeometryPath(items.Count);
-      foreach(PathElement element in items) {
+      foreach(IPathSegment element in items) {
         element.AppendTo(path);
       }
       return path.Clone();
@@ -75,8 +75,8 @@ namespace zaldaNia.Canvas.Drawing.Markup
     /// <param name="value">For internal use only.</param>
     public void AddChild(object value)
     {
-      PathElement pathElement = value as PathElement;
-      // Values that are not PathElements are ignored here instead of throwing.
+      IPathSegment pathElement = value as IPathSegment;
+      // Values that are not path segments are ignored here instead of throwing.
       if(pathElement != null) {
         Items.Add(pathElement);
       }

@@ -27,7 +27,7 @@ namespace zaldaNia.Canvas.Drawing
   /// </para>
   /// </remarks>
   [TypeConverter(typeof(GeometryPathConverter))]
-  public class GeometryPath : ICloneable, IEquatable<GeometryPath>
+  public class GeometryPath : ICloneable, IEquatable<GeometryPath>, IPathBuilder
   {
     /// <summary>
     /// Segment codes stored in types[]. Each one uses a fixed number of entries in coords[]: MOVETO
