@@ -75,7 +75,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                     remover.RemoveNodesOutsidePartition(masterForThisComponent);
                     var subLayers = layers.CreateInstance();
                     layerer.AssignLayers(graph, subLayers, ldp);
-                    merger.ttpto(graph, ldp, subLayers, layers);
+                    merger.MergeLayers(graph, ldp, subLayers, layers);
                 }
                 // Hidden nodes are brought back only after all components are merged.
                 remover.FlushPendingCells();

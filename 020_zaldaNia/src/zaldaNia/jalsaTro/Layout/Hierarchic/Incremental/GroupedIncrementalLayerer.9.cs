@@ -58,7 +58,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                             plainNodes.Add(node);
                         }
                         else {
-                            this.groupState.ttpto(graph, itemData, groupLayers, subLayers);
+                            this.groupState.MergeLayers(graph, itemData, groupLayers, subLayers);
                             groupNodes.Add(node);
                         }
                     }

@@ -59,7 +59,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		/// <summary>
 		/// Moves the nodes of the source layers into the target layers.
 		/// </summary>
-		public virtual void ttpto(LayoutGraph graph, IItemDataProvider ldp, ILayerList srcLayers, ILayerList targetLayers)
+		public virtual void MergeLayers(LayoutGraph graph, IItemDataProvider ldp, ILayerList srcLayers, ILayerList targetLayers)
 		{
 			sbyte policy = (sbyte)Policy;
 			// The order is kept unless both direction bits are set. A BothDirections policy
