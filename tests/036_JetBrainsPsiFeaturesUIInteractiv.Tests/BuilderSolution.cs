@@ -33,12 +33,13 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Tests
   public sealed class BuilderSolution : System.IDisposable
   {
     private readonly LifetimeDefinition myLifetime = new LifetimeDefinition();
+    private readonly string myFolder;
 
     public BuilderSolution(params object[] hostParts)
     {
       Settings = new SettingsStore();
       // The catalog of the product: the part, the solution builder and the platform; the host's parts are put in by hand.
-      var folder = Path.Combine(Path.GetTempPath(), "036-ide-" + Path.GetRandomFileName());
+      var folder = myFolder = Path.Combine(Path.GetTempPath(), "036-ide-" + Path.GetRandomFileName());
       Directory.CreateDirectory(folder);
       foreach (var type in new[] {typeof(Actions.SwitchBuilder), typeof(ProjectModel.Features.SolutionBuilders.SolutionBuilder), typeof(ToolWindowManager), typeof(ActionManager)})
         File.Copy(type.Assembly.Location, Path.Combine(folder, Path.GetFileName(type.Assembly.Location)));
@@ -83,7 +84,11 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Tests
       return project;
     }
 
-    public void Dispose() => myLifetime.Terminate();
+    public void Dispose()
+    {
+      myLifetime.Terminate();
+      Directory.Delete(myFolder, true);
+    }
 
     /// <summary>The properties of a project in its language.</summary>
     private sealed class Properties : UnknownProjectProperties
