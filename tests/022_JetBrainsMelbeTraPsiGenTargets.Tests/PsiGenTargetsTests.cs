@@ -17,6 +17,9 @@ namespace JetBrains.MelbeTra.PsiGen.Targets.Tests
       Directory.CreateDirectory(myDir);
     }
 
+    [TearDown]
+    public void TearDown() => Directory.Delete(myDir, true);
+
     [Test]
     public void ParserGenRunsGeneratorAndRoutesItsOutputToBuildLog()
     {

@@ -8,11 +8,20 @@ namespace JetBrains.MelbeTra.Build.Tools.Tests
   [TestFixture]
   public class TsLibGenTests
   {
-    private static string NewDir()
+    private string myDir;
+
+    private string NewDir()
     {
-      var dir = Path.Combine(Path.GetTempPath(), "tslibgen-" + Path.GetRandomFileName());
+      var dir = myDir = Path.Combine(Path.GetTempPath(), "tslibgen-" + Path.GetRandomFileName());
       Directory.CreateDirectory(dir);
       return dir;
+    }
+
+    [TearDown]
+    public void TearDown()
+    {
+      if (myDir != null)
+        Directory.Delete(myDir, true);
     }
 
     [Test]
