@@ -64,11 +64,22 @@ namespace JetBrains.Platform.MsBuild.TaskEntryPoint.Tests
       }
     }
 
+    private static readonly List<string> ourFolders = new List<string>();
+
+    /// <summary>Deletes the folders made by <see cref="MakeFolder"/>.</summary>
+    public static void DeleteFolders()
+    {
+      foreach (var folder in ourFolders)
+        Directory.Delete(folder, true);
+      ourFolders.Clear();
+    }
+
     /// <summary>A folder of its own with the given files.</summary>
     public static string MakeFolder(params string[] namesAndTexts)
     {
       var folder = Path.Combine(Path.GetTempPath(), "msbuild-host-" + Path.GetRandomFileName());
       Directory.CreateDirectory(folder);
+      ourFolders.Add(folder);
       for (var i = 0; i < namesAndTexts.Length; i += 2)
         File.WriteAllText(Path.Combine(folder, namesAndTexts[i]), namesAndTexts[i + 1]);
       return folder;

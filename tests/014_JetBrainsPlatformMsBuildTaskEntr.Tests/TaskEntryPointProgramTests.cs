@@ -10,6 +10,9 @@ namespace JetBrains.Platform.MsBuild.TaskEntryPoint.Tests
   [TestFixture]
   public class TaskEntryPointProgramTests
   {
+    [OneTimeTearDown]
+    public void DeleteFolders() => IdePeer.DeleteFolders();
+
     private const string ProjectText = @"<Project Sdk=""Microsoft.NET.Sdk"">
   <PropertyGroup>
     <TargetFrameworks>net48;net8.0</TargetFrameworks>

@@ -23,10 +23,15 @@ namespace JetBrains.dotMemory.ConsoleSingleExe.Tests
       }
     }
 
+    private string myDir;
+
+    [TearDown]
+    public void TearDown() => Directory.Delete(myDir, true);
+
     [Test]
     public void PackedPayloadRunsWithArgumentsAndHandsBackItsExitCode()
     {
-      var dir = Path.Combine(Path.GetTempPath(), "single-exe-" + Path.GetRandomFileName());
+      var dir = myDir = Path.Combine(Path.GetTempPath(), "single-exe-" + Path.GetRandomFileName());
       Directory.CreateDirectory(dir);
 
       var payload = Path.Combine(dir, "payload.exe");

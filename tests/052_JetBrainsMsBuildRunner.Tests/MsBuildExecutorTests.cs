@@ -32,6 +32,7 @@ namespace JetBrains.MsBuildRunner.Tests
     public void TearDown()
     {
       myLifetime.Terminate();
+      Directory.Delete(myDir, true);
     }
 
     private string Write(string relativePath, string text)
