@@ -43,6 +43,7 @@ namespace JetBrains.MsBuildRunner.Tests
       Assert.That(copied.CopyTasksResult.DestinationFolder, Is.EqualTo(Path.Combine(dir, "b.txt")));
       // Shown to the user only from the importance asked for.
       Assert.That(result.BugInfoTransmittingDatas.Datas, Is.Empty);
+      Directory.Delete(dir, true);
     }
   }
 }
