@@ -2121,7 +2121,7 @@ namespace zaldaNia.jalsaTro.GraphML
 			{
 				if ( handler.CanHandle( e.Context, e.KeyDefinition ) )
 				{
-					XElement defaultElement = KeyDefaultLookup.GetDefaultElement( e.KeyDefinition, e.Context );
+					XElement defaultElement = KeyDefinitionHelper.FindDefaultElement( e.KeyDefinition, e.Context );
 					if ( defaultElement != null )
 					{
 						handler.Initialize( e.Context, defaultElement );

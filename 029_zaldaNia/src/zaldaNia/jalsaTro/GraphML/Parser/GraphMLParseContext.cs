@@ -124,7 +124,7 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
     /// Access to the events registered to conveniently implement custom parsing easily and without 
     /// clashing.
     /// </summary>
-    public IStoreAccess ParseEvents
+    public ParseEventRegistry ParseEvents
     {
       get
       {

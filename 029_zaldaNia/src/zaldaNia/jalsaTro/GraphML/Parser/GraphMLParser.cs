@@ -388,10 +388,10 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
       /// <summary>
       /// Shared by all contexts, since the root context never has children.
       /// </summary>
-      private static readonly ListEnumerable<object> emptyChildren = new ListEnumerable<object>(null);
+      private static readonly WrappedListEnumerable<object> emptyChildren = new WrappedListEnumerable<object>();
       private readonly GraphMLParser parser;
       private IGraph graph;
-      private readonly ContextStore store = new ContextStore();
+      private readonly ParseEventRegistry store = new ParseEventRegistry();
 
       public ParserContext2([NotNull] GraphMLParser parser)
       {
@@ -402,22 +402,22 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
       {
         // Each context hands out its own store; every other type falls through to the parser's
         // services.
-        if (type == typeof(ContextStore)) return store;
+        if (type == typeof(ParseEventRegistry)) return store;
         return parser.Lookup(type);
       }
 
-      public IListEnumerable<object> Children
+      public IListEnumerable<object> ObjectStack
       {
         get { return emptyChildren; }
       }
 
-      public object Parent
+      public object CurrentObject
       {
         // This is the root context, so it has no parent.
         get { return null; }
       }
 
-      public IStoreAccess Store
+      public ParseEventRegistry ParseEvents
       {
         get { return store; }
       }

@@ -7,10 +7,10 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
     /// </summary>
     public interface IElementHandler
     {
-        HandlerPrecedence Precedence { get; }
+        ProcessingPrecedence Precedence { get; }
 
         void ApplyDefault(IParseContext context);
 
-        void ParseElement(IParseContext context, XObject node);
+        void HandleData(IParseContext context, XObject node);
     }
 }

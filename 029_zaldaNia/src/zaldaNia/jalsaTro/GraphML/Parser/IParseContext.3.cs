@@ -51,12 +51,12 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
     /// Gets the graph being parsed.
     /// </summary>
     [NotNull]
-    IGraphModel Graph { get; }
+    IGraph Graph { get; }
 
     /// <summary>
     /// Returns the value for the given key.
     /// </summary>
-    T GetRequiredValue<T>([NotNull] ContextKey<T> key);
+    T GetContextValue<T>([NotNull] PropertyKey<T> key);
 
     /// <summary>
     /// Deserializes the given node.

@@ -5,18 +5,20 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
 {
     public class ParserServiceProvider : Xaml.MarkupSerializerContext
     {
-        public ParserServiceProvider(ParseContext parseContext)
+        private readonly IParseContext context;
+
+        public ParserServiceProvider(IParseContext parseContext)
         {
             context = parseContext;
         }
 
         #region FROM SUPER CLASS
         /// <summary>
-        /// ParseContext requests return the reading context itself, never its lookup.
+        /// IParseContext requests return the reading context itself, never its lookup.
         /// </summary>
         public override Object GetService(Type serviceType)
         {
-            if (serviceType == typeof(ParseContext))
+            if (serviceType == typeof(IParseContext))
             {
                 return context;
             }

@@ -1,9 +1,9 @@
 namespace zaldaNia.jalsaTro.GraphML.References{using zaldaNia.jalsaTro.GraphML.Writer;using zaldaNia.Support.Annotations;public interface IReferenceHandler{bool IsReferenceable([NotNull]IWriteContext context,[NotNull]object subject);void WriteReference([NotNull]IWriteContext context,[NotNull]object subject);
  bool IsSharedData([NotNull]IWriteContext context,[NotNull]object subject);
  [NotNull]
-System.Collections.Generic.IEnumerable<IReferenceHandle> InternalHandles{get;}
+System.Collections.Generic.IEnumerable<IReference> InternalHandles{get;}
  /// <summary>
- /// GetReferenceHandle may return null; InternalHandles never does, though it may be empty.
+ /// GetReference may return null; InternalHandles never does, though it may be empty.
  /// </summary>
  [CanBeNull]
-IReferenceHandle GetReferenceHandle([NotNull]IWriteContext context,[NotNull]object subject);}}
+IReference GetReference([NotNull]IWriteContext context,[NotNull]object subject);}}

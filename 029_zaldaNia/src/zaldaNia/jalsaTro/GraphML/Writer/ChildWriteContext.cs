@@ -162,7 +162,7 @@ namespace zaldaNia.jalsaTro.GraphML.Writer
         /// <summary>
         /// Gets the graph of the parent context.
         /// </summary>
-        public IGraph2D Graph
+        public IGraph Graph
         {
             get
             {

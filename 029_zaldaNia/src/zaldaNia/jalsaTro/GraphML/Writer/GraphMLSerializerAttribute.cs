@@ -51,7 +51,7 @@ namespace zaldaNia.jalsaTro.GraphML.Writer {
                         // Any exception while creating the serializer is swallowed, so
                         // GetSerializer returns null instead of throwing for a bad serializer
                         // type.
-                        serializer = TypeActivator.a<IItemSerializer>(serializerType);
+                        serializer = TypeActivator.CreateInstance<IItemSerializer>(serializerType);
                     } catch {
                         // ignore potential exceptions
                     }

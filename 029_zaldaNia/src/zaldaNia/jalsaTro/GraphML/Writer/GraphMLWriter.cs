@@ -90,8 +90,8 @@ namespace zaldaNia.jalsaTro.GraphML.Writer
 					referenceWriter.Writer = nullWriter;
 					// Both passes start at the graphml key scope, so handlers see the same scope
 					// in the collecting pass as in the real pass.
-					referenceWriter.SetKeyed<zaldaNia.jalsaTro.GraphML.Writer.KeyScope>(SerializationProperties.CurrentKeyScope, zaldaNia.jalsaTro.GraphML.Writer.KeyScope.Graphml);
-					System.Collections.Generic.IDictionary<zaldaNia.jalsaTro.GraphML.Writer.KeyScope, System.Collections.Generic.IList<IKeyDefinitionWriter>> referenceHandlerMap = CreateHandlerMap(referenceWriter);
+					referenceWriter.SetKeyed<zaldaNia.jalsaTro.GraphML.KeyScope>(SerializationProperties.CurrentKeyScope, zaldaNia.jalsaTro.GraphML.KeyScope.Graphml);
+					System.Collections.Generic.IDictionary<zaldaNia.jalsaTro.GraphML.KeyScope, System.Collections.Generic.IList<IKeyDefinitionWriter>> referenceHandlerMap = CreateHandlerMap(referenceWriter);
 					GraphMLWriter.SharedDataDefinition referenceSharedData = new zaldaNia.jalsaTro.GraphML.Writer.GraphMLWriter.SharedDataDefinition();
 					referenceHandlerMap[KeyScope.All].Add(referenceSharedData);
 
@@ -104,14 +104,14 @@ namespace zaldaNia.jalsaTro.GraphML.Writer
 					namespaceDeclarations.namespaces = nullWriter.NamespaceManager.GlobalNamespaces;
 
 					SharedDataWriter sharedDataWriter = new SharedDataWriter(context, collector);
-					sharedDataWriter.SetKeyed<zaldaNia.jalsaTro.GraphML.Writer.KeyScope>(SerializationProperties.CurrentKeyScope, zaldaNia.jalsaTro.GraphML.Writer.KeyScope.Graphml);
+					sharedDataWriter.SetKeyed<zaldaNia.jalsaTro.GraphML.KeyScope>(SerializationProperties.CurrentKeyScope, zaldaNia.jalsaTro.GraphML.KeyScope.Graphml);
 					// Handler order matters. The namespaces from the first pass are registered
 					// before the configured top-level namespaces and the schema location
 					// attribute.
 					sharedDataWriter.WriteEvents.GraphMLWriting += namespaceDeclarations.ApplyNamespaces;
 					sharedDataWriter.WriteEvents.GraphMLWriting += RegisterToplevelNamespaces;
 					sharedDataWriter.WriteEvents.GraphMLWriting += WriteSchemaLocationAttribute;
-					System.Collections.Generic.IDictionary<zaldaNia.jalsaTro.GraphML.Writer.KeyScope, System.Collections.Generic.IList<IKeyDefinitionWriter>> sharedHandlerMap = CreateHandlerMap(sharedDataWriter);
+					System.Collections.Generic.IDictionary<zaldaNia.jalsaTro.GraphML.KeyScope, System.Collections.Generic.IList<IKeyDefinitionWriter>> sharedHandlerMap = CreateHandlerMap(sharedDataWriter);
 					GraphMLWriter.SharedDataDefinition sharedData = new zaldaNia.jalsaTro.GraphML.Writer.GraphMLWriter.SharedDataDefinition();
 					sharedHandlerMap[KeyScope.All].Add(sharedData);
 
@@ -131,7 +131,7 @@ namespace zaldaNia.jalsaTro.GraphML.Writer
 					// Without shared references the write is a single pass on a child context.
 					// Only top-level namespaces and the schema location are added to the root.
 					zaldaNia.jalsaTro.GraphML.Writer.ChildWriteContext childContext = new zaldaNia.jalsaTro.GraphML.Writer.ChildWriteContext(context);
-					childContext.SetKeyed<zaldaNia.jalsaTro.GraphML.Writer.KeyScope>(SerializationProperties.CurrentKeyScope, zaldaNia.jalsaTro.GraphML.Writer.KeyScope.Graphml);
+					childContext.SetKeyed<zaldaNia.jalsaTro.GraphML.KeyScope>(SerializationProperties.CurrentKeyScope, zaldaNia.jalsaTro.GraphML.KeyScope.Graphml);
 
 					childContext.WriteEvents.GraphMLWriting += RegisterToplevelNamespaces;
 					childContext.WriteEvents.GraphMLWriting += WriteSchemaLocationAttribute;
@@ -250,21 +250,21 @@ namespace zaldaNia.jalsaTro.GraphML.Writer
 		}
 
 		[zaldaNia.Support.Annotations.NotNull]
-		protected  virtual System.Collections.Generic.IDictionary<zaldaNia.jalsaTro.GraphML.Writer.KeyScope, System.Collections.Generic.IList<IKeyDefinitionWriter>> CreateHandlerMap(
+		protected  virtual System.Collections.Generic.IDictionary<zaldaNia.jalsaTro.GraphML.KeyScope, System.Collections.Generic.IList<IKeyDefinitionWriter>> CreateHandlerMap(
 			[zaldaNia.Support.Annotations.NotNull]IWriteContext context)
 		{
-			System.Collections.Generic.IList<System.Collections.Generic.KeyValuePair<IKeyDefinitionWriter, zaldaNia.jalsaTro.GraphML.Writer.KeyScope>> handlers = new System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<IKeyDefinitionWriter, zaldaNia.jalsaTro.GraphML.Writer.KeyScope>>();
+			System.Collections.Generic.IList<System.Collections.Generic.KeyValuePair<IKeyDefinitionWriter, zaldaNia.jalsaTro.GraphML.KeyScope>> handlers = new System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<IKeyDefinitionWriter, zaldaNia.jalsaTro.GraphML.KeyScope>>();
 			OutputHandlerEventArgs args = new zaldaNia.jalsaTro.GraphML.Writer.OutputHandlerEventArgs(context, handlers);
 			OnQueryOutputHandlers(args);
-			System.Collections.Generic.Dictionary<zaldaNia.jalsaTro.GraphML.Writer.KeyScope, System.Collections.Generic.IList<IKeyDefinitionWriter>> map = new System.Collections.Generic.Dictionary<zaldaNia.jalsaTro.GraphML.Writer.KeyScope, 
+			System.Collections.Generic.Dictionary<zaldaNia.jalsaTro.GraphML.KeyScope, System.Collections.Generic.IList<IKeyDefinitionWriter>> map = new System.Collections.Generic.Dictionary<zaldaNia.jalsaTro.GraphML.KeyScope, 
                 System.Collections.Generic.IList<IKeyDefinitionWriter>>();
 			// Every scope gets a list, even when it is empty. Callers can then index any scope
 			// directly, as Write does with KeyScope.All, without a missing-key check.
-			foreach (zaldaNia.jalsaTro.GraphML.Writer.KeyScope scope in XmlNodeHelper.GetEnumValues<zaldaNia.jalsaTro.GraphML.Writer.KeyScope>())
+			foreach (zaldaNia.jalsaTro.GraphML.KeyScope scope in XmlNodeHelper.GetEnumValues<zaldaNia.jalsaTro.GraphML.KeyScope>())
 			{
 				map[scope] = new System.Collections.Generic.List<zaldaNia.jalsaTro.GraphML.Writer.IKeyDefinitionWriter>();
 			}
-			foreach (System.Collections.Generic.KeyValuePair<zaldaNia.jalsaTro.GraphML.Writer.IKeyDefinitionWriter, zaldaNia.jalsaTro.GraphML.Writer.KeyScope> entry in handlers)
+			foreach (System.Collections.Generic.KeyValuePair<zaldaNia.jalsaTro.GraphML.Writer.IKeyDefinitionWriter, zaldaNia.jalsaTro.GraphML.KeyScope> entry in handlers)
 			{
 				map[entry.Value].Add(entry.Key);
 			}
@@ -340,7 +340,7 @@ namespace zaldaNia.jalsaTro.GraphML.Writer
 
 		private readonly System.Collections.Generic.Dictionary<object, object> values = new System.Collections.Generic.Dictionary<object, object>();
 		private readonly zaldaNia.Support.TypeObjectMap registeredInstances = new zaldaNia.Support.TypeObjectMap();
-		private readonly TypeRegistryAccessor eventRegistry = new TypeRegistryAccessor();
+		private readonly WriteEventRegistry eventRegistry = new WriteEventRegistry();
 
 		private  static  void RegisterToplevelNamespaces(object sender, GraphMLWritingEventArgs args)
 		{
@@ -361,7 +361,7 @@ namespace zaldaNia.jalsaTro.GraphML.Writer
 				if (!namespaces.ContainsKey("http://www.zaldania.com/xml/jalsatro-common/markup/2.0"))
 				{
 					zaldaNia.jalsaTro.GraphML.References.IReferenceHandler handler = zaldaNia.Support.Extensions.LookupExtensions.Get<zaldaNia.jalsaTro.GraphML.References.IReferenceHandler>(args.Context);
-					if (handler != null && ReferenceHandleFilter.FirstOfType<zaldaNia.jalsaTro.GraphML.References.IReference>(handler.InternalHandles) != null)
+					if (handler != null && zaldaNia.Support.ReferenceHandleFilter.GetFirst(handler.InternalHandles) != null)
 					{
 						manager.RegisterNamespace("http://www.zaldania.com/xml/jalsatro-common/markup/2.0", "x");
 					}
@@ -488,7 +488,7 @@ namespace zaldaNia.jalsaTro.GraphML.Writer
 			{
 				// The context's own registry, the raw writer and the owning GraphMLWriter are
 				// answered here. Any other type is delegated to the owner's registered instances.
-				if (type == typeof(TypeRegistryAccessor))
+				if (type == typeof(WriteEventRegistry))
 				{
 					return this.eventRegistry;
 				}
@@ -535,7 +535,7 @@ namespace zaldaNia.jalsaTro.GraphML.Writer
 				}
 			}
 
-			public  object CurrentItem
+			public  object CurrentObject
 			{
 				get
 				{
@@ -567,11 +567,11 @@ namespace zaldaNia.jalsaTro.GraphML.Writer
 				this.graphMLWriter = graphMLWriter;
 			}
 
-			private  static readonly zaldaNia.Support.ListEnumerable<object> emptyObjectStack = new  zaldaNia.Support.ListEnumerable<object>(null);
+			private  static readonly zaldaNia.Canvas.Model.WrappedListEnumerable<object> emptyObjectStack = new  zaldaNia.Canvas.Model.WrappedListEnumerable<object>();
 			private  readonly zaldaNia.jalsaTro.GraphML.Writer.GraphMLWriter owner;
 			private  zaldaNia.jalsaTro.UI.Model.IGraph graph;
 			private readonly zaldaNia.jalsaTro.GraphML.Writer.IGraphMLWriter graphMLWriter;
-			private readonly TypeRegistryAccessor eventRegistry = new  TypeRegistryAccessor();
+			private readonly WriteEventRegistry eventRegistry = new  WriteEventRegistry();
 		}
 
 		private sealed  class NamespaceDeclarations
@@ -643,13 +643,13 @@ namespace zaldaNia.jalsaTro.GraphML.Writer
 		}
 
 		public  void AddHandler(
-			[zaldaNia.Support.Annotations.NotNull]IKeyDefinitionWriter handler, zaldaNia.jalsaTro.GraphML.Writer.KeyScope scope)
+			[zaldaNia.Support.Annotations.NotNull]IKeyDefinitionWriter handler, zaldaNia.jalsaTro.GraphML.KeyScope scope)
 		{
-			handlers.Add(new System.Collections.Generic.KeyValuePair<IKeyDefinitionWriter, zaldaNia.jalsaTro.GraphML.Writer.KeyScope>(handler, scope));
+			handlers.Add(new System.Collections.Generic.KeyValuePair<IKeyDefinitionWriter, zaldaNia.jalsaTro.GraphML.KeyScope>(handler, scope));
 		}
 
 		private readonly zaldaNia.jalsaTro.GraphML.Writer.IWriteContext context;
-		private readonly System.Collections.Generic.IList<System.Collections.Generic.KeyValuePair<zaldaNia.jalsaTro.GraphML.Writer.IKeyDefinitionWriter, zaldaNia.jalsaTro.GraphML.Writer.KeyScope>> handlers;
+		private readonly System.Collections.Generic.IList<System.Collections.Generic.KeyValuePair<zaldaNia.jalsaTro.GraphML.Writer.IKeyDefinitionWriter, zaldaNia.jalsaTro.GraphML.KeyScope>> handlers;
 	}
 
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Markup;
 using zaldaNia.Support.Annotations;
 using zaldaNia.jalsaTro.GraphML.Writer;
-using zaldaNia.Support.Xaml;
 using zaldaNia.Utils;
 
 
@@ -38,7 +37,7 @@ namespace zaldaNia.jalsaTro.GraphML.Writer
         /// </p>
         /// </remarks>
         [NotNull]
-        IEnumerable<KeyAttribute> KeyDefinitionAttributes { get;}
+        IEnumerable<XmlAttributeInfo> KeyDefinitionAttributes { get;}
 
         /// <summary>
         /// Retrieves the data tag attributes, if any are provided for this context.
@@ -58,24 +57,13 @@ namespace zaldaNia.jalsaTro.GraphML.Writer
         /// </p>
         /// </remarks>
         [NotNull]
-        IEnumerable<KeyAttribute> DataTagAttributes { get;}
+        IEnumerable<XmlAttributeInfo> DataTagAttributes { get;}
 
         /// <summary>
-        /// This method decides whether this query's context would like to serialize itself into a GraphML data tag.
+        /// Decides whether the GraphML data element is left out for this context: <c>true</c> when the
+        /// current scope does not apply or the value equals the key's default, so nothing needs writing.
         /// </summary>
-        /// <remarks>
-        /// By default, the serialization process attempts to provide GraphML key definition and data objects
-        /// for any context for which its <see cref="P:zaldaNia.GraphML.Writer.WriteContext`1.Subject">Subject</see>, <see cref="P:zaldaNia.GraphML.Writer.WriteContext`1.KeyName">KeyName</see> and 
-        /// <see cref="P:zaldaNia.GraphML.Writer.WriteContext`1.CanConvert">CanConvert</see> properties retrieve valid values 
-        /// and where these widely used values are not inadmissible
-        /// (i.e. unsupported by legacy tools such as jalsaTro for Java (Standard)).
-        /// Within the scope of this default behavior, this method provides an additional means to regulate whether 
-        /// GraphML key and data support shall be made available for this query's context or not.
-        /// It shall return <c>false</c> only if the serialization process should not 
-        /// <see cref="M:zaldaNia.GraphML.Writer.IKeySerializerContext`1.CreateDataTag(zaldaNia.GraphML.Writer.WriteContext{`0})">write the GraphML <c>data</c> element</see>
-        /// for this context, if it would have otherwise done so.
-        /// </remarks>
-        bool ShouldWriteDataTag([NotNull] IWriteContext ctx);
+        bool RequiresKeyDefinition([NotNull] IWriteContext ctx);
 
         /// <summary>
         /// Writes the GraphML data element for the given context.

@@ -58,7 +58,7 @@ namespace zaldaNia.jalsaTro.GraphML.Writer
     [NotNull]
     IGraphMLWriter WriteStartElement([NotNull] string localName, [CanBeNull] string ns);
     [NotNull]
-    IGraphMLWriter WriteAttributeString([CanBeNull] string prefix, [NotNull] string localName, [CanBeNull] string ns, [NotNull] string value);
+    IGraphMLWriter WriteAttribute([CanBeNull] string prefix, [NotNull] string localName, [CanBeNull] string ns, [NotNull] string value);
     [NotNull]
     IGraphMLWriter WriteFragment([NotNull] XDocument fragment);
     [NotNull]
@@ -78,7 +78,7 @@ namespace zaldaNia.jalsaTro.GraphML.Writer
     /// Gets the namespace manager.
     /// </summary>
     [NotNull]
-    IXmlNamespaceManager NamespaceManager { get; }
+    INamespaceManager NamespaceManager { get; }
 
     [NotNull]
     IGraphMLWriter WriteString([NotNull] string s);
@@ -106,13 +106,12 @@ namespace zaldaNia.jalsaTro.GraphML.Writer
     IGraphMLWriter Writer { get; }
 
     [NotNull]
-    IGraphModel Graph { get; }
+    IGraph Graph { get; }
 
     /// <summary>
-    /// Unlike GetRequiredValue on the parse side, this reads an option value, so a key that is not
-    /// set may yield the default.
+    /// Reads a context value; a key that is not set yields the default.
     /// </summary>
-    T GetOptionValue<T>([NotNull] ContextKey<T> key);
+    T GetContextValue<T>([NotNull] PropertyKey<T> key);
 
     void Serialize<T>([NotNull] IWriteContext context, T item);
   }
@@ -135,7 +134,7 @@ namespace zaldaNia.jalsaTro.GraphML.Writer
   /// <summary>
   /// Serializes an object.
   /// </summary>
-  public interface ISerializer
+  public interface IItemSerializer
   {
     /// <summary>
     /// The subject may be null, so implementations must handle a null value.
@@ -151,10 +150,10 @@ namespace zaldaNia.jalsaTro.GraphML.Writer
     WritePrecedence Precedence { get; }
 
     [NotNull]
-    IEnumerable<KeyDefinitionAttribute> KeyDefinitionAttributes { get; }
+    IEnumerable<XmlAttributeInfo> KeyDefinitionAttributes { get; }
 
     [NotNull]
-    IEnumerable<KeyDefinitionAttribute> DataTagAttributes { get; }
+    IEnumerable<XmlAttributeInfo> DataTagAttributes { get; }
 
     /// <summary>
     /// Call ShouldWriteKey first; the definition methods are called only when it returns true.

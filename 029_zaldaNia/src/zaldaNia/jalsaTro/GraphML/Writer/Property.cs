@@ -341,7 +341,7 @@ namespace zaldaNia.jalsaTro.GraphML.Writer
             {
                 // A custom converter type on the GraphML attribute takes precedence over
                 // descriptor and type converters.
-                converter = ValueSerializerResolver.CreateInstance<TypeConverter>(typeConverter);
+                converter = TypeActivator.CreateInstance<TypeConverter>(typeConverter);
             }
             if (converter == null)
             {

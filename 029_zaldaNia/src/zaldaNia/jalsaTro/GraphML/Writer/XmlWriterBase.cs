@@ -356,7 +356,7 @@ public abstract class XmlWriterBase : IGraphMLWriter
 		/// <summary>
 		/// Returns the namespace to prefix mapping.
 		/// </summary>
-		public IDictionary<string, string> PrefixByNamespace
+		public IDictionary<string, string> GlobalNamespaces
 		{
 			get
 			{

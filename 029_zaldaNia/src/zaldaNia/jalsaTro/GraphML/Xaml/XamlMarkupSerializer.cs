@@ -194,7 +194,7 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
         {
           object key = e.Key;
           object value = e.Value;
-          childContext.SetKeyed<object>(Writer.SerializationProperties.ItemKey, value);
+          childContext.SetKeyed<object>(Writer.SerializationProperties.CurrentSerializedItem, value);
           Writer.GraphMLWriterExtensions.Serialize<ReferenceEntryData>(childContext, new ReferenceEntryData(key, typeof (object), value, typeof (object)));
         }
       }
@@ -819,8 +819,8 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
       }
       GraphMLSharingMode sharingMode = GetShareableFlag(property.GraphMLAttribute);
       Writer.ChildWriteContext cx = new Writer.ChildWriteContext(context);
-      cx.SetKeyed<GraphMLSharingMode>(Writer.SerializationProperties.SharingModeKey, sharingMode);
-      cx.SetKeyed<object>(Writer.SerializationProperties.ItemKey, value);
+      cx.SetKeyed<GraphMLSharingMode>(Writer.SerializationProperties.SharedCurrentObject, sharingMode);
+      cx.SetKeyed<object>(Writer.SerializationProperties.CurrentSerializedItem, value);
       IValueSerializerContext valueContext =
           new Writer.GraphMLWriteContextServiceProvider(context) { Instance = property.OwnerInstance };
       TypeConverter converter = GetTypeConverter(context, property);
@@ -831,7 +831,7 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
                                                      typeof(MarkupExtension))
                                  as MarkupExtension;
 
-        cx.SetKeyed<KeyValuePair<object, object>>(Writer.SerializationProperties.ReplacementKey, new KeyValuePair<object, object>(property.Value, markup));
+        cx.SetKeyed<KeyValuePair<object, object>>(Writer.SerializationProperties.WrappedObject, new KeyValuePair<object, object>(property.Value, markup));
 
         property.Value = markup;
         if (markup != null)

@@ -29,7 +29,7 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
       INamespacePrefixMap prefixMap = new XElementSource(element);
 
       ChildParseContext childContext = new ChildParseContext(context);
-      childContext.Register<INamespacePrefixMap>(prefixMap);
+      childContext.AddService<INamespacePrefixMap>(prefixMap);
 
       IXamlTypeResolver tr = LookupExtensions.Get<IXamlTypeResolver>(context);
       if (tr != null)
@@ -98,7 +98,7 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
             var markupExtension = instance as MarkupExtension;
             if(markupExtension != null)
             {
-              return Freeze(markupExtension.ProvideValue(new MarkupServiceProvider(childContext)), freezeObject);
+              return Freeze(markupExtension.ProvideValue(new ParserServiceProvider(childContext)), freezeObject);
             }
             return Freeze(instance, freezeObject);
           }

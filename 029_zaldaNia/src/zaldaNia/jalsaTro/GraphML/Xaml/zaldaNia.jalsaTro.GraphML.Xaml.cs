@@ -14,6 +14,8 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
 		/// </summary>
 		[CanBeNull]
 		string GetClrNamespace([NotNull] zaldaNia.jalsaTro.GraphML.Writer.IWriteContext context, [NotNull] string nsUri);
+		[CanBeNull]
+		string GetXmlNamespace([NotNull] zaldaNia.jalsaTro.GraphML.Writer.IWriteContext context, [NotNull] System.Type t);
 		void MapNamespace(string ns, System.Type type);
 		void MapNamespace(string xmlNs, string clrNS, System.Reflection.Assembly assembly);
 		void MapNamespace(string xmlNs, string prefix, string clrNS, System.Reflection.Assembly assembly);
