@@ -793,6 +793,15 @@ namespace zaldaNia.Canvas
 		}
 
 		/// <summary>
+		/// Creates the group that an input mode adds its canvas objects to: a new group in the root.
+		/// </summary>
+		[NotNull]
+		public virtual ICanvasObjectGroup CreateInputModeGroup()
+		{
+			return CreateGroup();
+		}
+
+		/// <summary>
 		/// Creates a new group in the root.
 		/// </summary>
 		/// <param name="action">callback that is passed to the new group.</param>

@@ -830,7 +830,6 @@ namespace zaldaNia.Canvas.Input
             // removes it and clears the field.
             if (context.CanvasControl != null)
                 inputModeCanvasGroup_ = context.CanvasControl.CreateInputModeGroup();
-            inputModeCanvasGroup_.Import();
             base.Install(context);
 
             // Snap results are installed after base.Install, so Canvas is available for the
@@ -1205,7 +1204,7 @@ namespace zaldaNia.Canvas.Input
                 {
                     // Items are hit-tested at the location where the move gesture started, not at
                     // the current pointer position.
-                    var hitItems = HitItemFinder.FindHits<IModelItem>(hitEnumerator, moveInputMode.InitialLocation, inputModeContext);
+                    var hitItems = IInputModeOwner.EnumerateHits<IModelItem>(hitEnumerator, moveInputMode.InitialLocation, inputModeContext);
                     // The first item that passes the movable predicate and has a position handler
                     // wins. The remaining hits are ignored.
                     foreach (IModelItem item in hitItems)
@@ -1313,7 +1312,7 @@ namespace zaldaNia.Canvas.Input
                     // The pointer only counts as hitting something when a hit item is both movable
                     // and has a position handler. This matches the items that
                     // DragPositionHandler.InitializeDrag would pick.
-                    var hitItems = HitItemFinder.FindHits<IModelItem>(hitEnumerator, p, moveInputMode, moveInputMode.InputModeContext);
+                    var hitItems = IInputModeOwner.EnumerateHits<IModelItem>(hitEnumerator, p, moveInputMode, moveInputMode.InputModeContext);
                     foreach (IModelItem item in hitItems)
                     {
                         if (predicate != null && !predicate(item))

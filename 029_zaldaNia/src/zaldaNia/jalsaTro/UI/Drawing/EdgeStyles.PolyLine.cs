@@ -243,7 +243,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing {
         child = (EdgeSegmentControl)panel.Children[index];
         child.RefreshSegment(ctx, item, style, new SegmentLocation(segmentCount, index, layout, flipped));
       } else {
-        child = style.CreateEdgeSegmentControl(ctx, item);
+        child = style.CreateControl(ctx, item);
         child.InitializeSegment(ctx, item, style, new SegmentLocation(segmentCount, index, layout, flipped));
         panel.Add(child);
       }

@@ -31,7 +31,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     /// Gets the placement of the icon.
     /// </summary>
     [NotNull]
-    LabelPlacementParameter IconPlacement { get; }
+    ILabelModelParameter IconPlacement { get; }
 
     /// <summary>
     /// Gets the wrapped style.

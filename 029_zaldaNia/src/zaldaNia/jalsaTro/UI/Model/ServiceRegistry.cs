@@ -10,7 +10,7 @@ namespace zaldaNia.jalsaTro.UI.Model
   /// serves the whole library; it is filled with the default styles when it is first asked for, and
   /// a factory registered later replaces the one of its kind.
   /// </summary>
-  public sealed class ServiceRegistry
+  public sealed partial class ServiceRegistry
   {
     private static ServiceRegistry instance;
 
@@ -26,6 +26,9 @@ namespace zaldaNia.jalsaTro.UI.Model
     private readonly Input.INodeLayoutHandler nodeLayoutHandler = new Input.NodeSnapper();
     private readonly Input.INodeReshapeHandler nodeReshapeHandler = new Input.NodeReshapeSnapper();
     private readonly Input.IPortLocationHandler portLocationHandler = new Input.PortSnapper();
+
+    private readonly eu groupNavigationHook = new eu();
+    private readonly TypeRegistry typeRegistry = new TypeRegistry();
 
     private ServiceRegistry()
     {
@@ -138,13 +141,6 @@ namespace zaldaNia.jalsaTro.UI.Model
       return (point, cursor, handleType, bend) => zaldaNia.Canvas.Input.PointHandle.Create(point, cursor, handleType);
     }
 
-    /// <summary>The GraphML handler of a graph control that neither it nor its graph provides.</summary>
-    public System.Func<zaldaNia.jalsaTro.GraphML.GraphMLIOHandler> v()
-    {
-      return () => new zaldaNia.jalsaTro.GraphML.GraphMLIOHandler();
-    }
-
-    /// <summary>The folding manager a clipboard's graph gets to keep the view states of copied items.</summary>
     /// <summary>The creator of the visual of a snap line that an item snaps to.</summary>
     public System.Func<Input.SnapLineVisualCreator> GetSnapLineVisualCreatorFactory()
     {
@@ -180,6 +176,60 @@ namespace zaldaNia.jalsaTro.UI.Model
       return foldedEdgeStates;
     }
 
+    /// <summary>The hook that group navigation asks before it fits the view and tells after it left a group.</summary>
+    public eu i()
+    {
+      return groupNavigationHook;
+    }
+
+    /// <summary>
+    /// The hook of group navigation: <see cref="am"/> true skips the fit of the view to the content
+    /// after a group was entered or left; <see cref="an"/> is told which group was left. The library's
+    /// own hook always fits and does nothing more when a group is left.
+    /// </summary>
+    public class eu
+    {
+      public virtual bool am(Canvas.Input.IInputModeContext context)
+      {
+        return false;
+      }
+
+      public virtual void an(Canvas.Input.IInputModeContext context, IFoldingView view, INode exitedGroup)
+      {
+      }
+    }
+
+    /// <summary>Where a context that doesn't hold a graph gets one from: see <see cref="TypeRegistry"/>.</summary>
+    public TypeRegistry GetTypeRegistry()
+    {
+      return typeRegistry;
+    }
+
+    /// <summary>
+    /// Gives the graph of a context from the editor input mode that the context belongs to: the
+    /// context's parent mode, or the parent of that mode's own context, and so on.
+    /// </summary>
+    public sealed class TypeRegistry
+    {
+      public bool ProvidesGraph(Canvas.Input.IInputModeContext context)
+      {
+        return GetGraph(context) != null;
+      }
+
+      public IGraph GetGraph(Canvas.Input.IInputModeContext context)
+      {
+        while (context != null)
+        {
+          var editor = context.ParentInputMode as Input.GraphEditorInputMode;
+          if (editor != null)
+            return editor.Graph;
+          var owner = context.ParentInputMode as Canvas.Input.IInputModeOwner;
+          context = owner != null ? owner.InputModeContext : null;
+        }
+        return null;
+      }
+    }
+
     /// <summary>The snap lines of a node that the snap controller collects.</summary>
     public Input.IItemHandler o()
     {
@@ -190,6 +240,15 @@ namespace zaldaNia.jalsaTro.UI.Model
     public Input.IItemHandler ah()
     {
       return Input.SnapLineProvider.Instance;
+    }
+
+    /// <summary>
+    /// The bend placer of a bend's lookup: none is registered, the snap controller moves bends
+    /// itself and asks no bend for one.
+    /// </summary>
+    public Input.IBendPlacer ac()
+    {
+      return null;
     }
 
     /// <summary>The handler that snaps a node's layout while it is moved.</summary>
@@ -255,6 +314,16 @@ namespace zaldaNia.jalsaTro.UI.Model
     public System.Func<INode, Canvas.Input.IResizeGesture> ad()
     {
       return node => new NodeResizeGesture(node);
+    }
+
+    /// <summary>
+    /// The resize gesture of a node that holds a table. The handler that makes the table's stripes
+    /// follow (TableResizeHandler) waits with the table layer, which is not built: the node's own
+    /// gesture is used.
+    /// </summary>
+    public System.Func<Canvas.Input.IResizeGesture, INode, ITable, Canvas.Input.IResizeGesture> q()
+    {
+      return (gesture, node, table) => gesture;
     }
 
     /// <summary>The handle that moves a node: its layout moved through the rectangle setter the node's lookup gives.</summary>

@@ -93,7 +93,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 			}
 			if (type == typeof(IEdgeSnapHandler))
 			{
-				return Defaults.ajv;
+				return EdgeSegmentSnapper.Instance;
 			}
 			if (type == typeof(IOrthogonalEdgeEditor))
 			{
@@ -101,7 +101,8 @@ namespace zaldaNia.jalsaTro.UI.Model
 			}
 			if (type == typeof(IEdgeHandleProvider))
 			{
-				return DefaultHandles.a;
+				// The handles that reconnect an edge's ends (EdgeHandleProvider) are not built yet.
+				return null;
 			}
 			// Unlike the path measure and hit test cases, this branch has no fallback for an edge
 			// without a style.
