@@ -14,7 +14,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming
         /// The unused parameter makes the action framework create the feature set group first, so
         /// its commands exist here.
         /// </summary>
-        public InsertIntoGraphContextMenuAnchoredFeatureSetActionGroup(CodeEntitiyFeaturesActionGroup codeEntitiyFeaturesActionGroup)
+        public InsertIntoGraphContextMenuAnchoredFeatureSetActionGroup(CodeEntityFeaturesActionGroup codeEntitiyFeaturesActionGroup)
         {
         }
     }

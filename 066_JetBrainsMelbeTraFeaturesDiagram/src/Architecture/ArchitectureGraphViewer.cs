@@ -16,12 +16,13 @@ using JetBrains.DataFlow;
 using JetBrains.Diagramming.DefaultImpl;
 using JetBrains.IDE;
 using JetBrains.ProjectModel;
-using JetBrains.UI.ActionSystem.ActionBar;
+using JetBrains.Application.UI.ActionSystem.ActionBar;
 using JetBrains.UI.Application;
 using JetBrains.UI.Avalon;
-using JetBrains.UI.Avalon.DataContext;
+using JetBrains.UI.DataContext;
 using JetBrains.UI.CrossFramework;
 using JetBrains.UI.PersistableDocument;
+using JetBrains.UI.Extensions;
 using JetBrains.Util;
 using JetBrains.Threading;
 
@@ -53,7 +54,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture
         {
             // With no solution to bind to, the lifetime hangs off the eternal lifetime. The
             // wrapper below also uses it.
-            var descriptorLifetimeDefinition = Lifetimes.Define( EternalLifetime.Instance, "ArchitectureGraphDescriptor" );
+            var descriptorLifetimeDefinition = Lifetime.Define( EternalLifetime.Instance, "ArchitectureGraphDescriptor" );
             var architectureWrapper = CreateArchitectureWrapper( new SimpleWrapperView( persistentGraph ), descriptorLifetimeDefinition.Lifetime, null );
             var actionManager = Shell.Instance.GetComponent<IActionManager>();
             var descriptor = CreateGraphDescriptor( null, persistentGraph, actionManager, architectureWrapper, descriptorLifetimeDefinition );
@@ -70,8 +71,8 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture
         {
             // The descriptor lifetime is nested in the solution lifetime, so closing the solution
             // also ends it.
-            var descriptorLifetimeDefinition = Lifetimes.Define( solution.GetLifetime( ), "ArchitectureGraphDescriptor" );
-            var architectureWrapper = CreateArchitectureWrapper( new ArchitectureViewModelGraph( solution, persistentGraph, true ), solution.GetLifetime( ), solution );
+            var descriptorLifetimeDefinition = Lifetime.Define( solution.GetLifetime( ), "ArchitectureGraphDescriptor" );
+            var architectureWrapper = CreateArchitectureWrapper( new ArchitectureViewModelGraph( solution, persistentGraph, true, false ), solution.GetLifetime( ), solution );
             var actionManager = Shell.Instance.GetComponent<IActionManager>();
             var descriptor = CreateGraphDescriptor( solution, persistentGraph, actionManager, architectureWrapper, descriptorLifetimeDefinition );
             var gridControl = new ArchitectureGrid( );

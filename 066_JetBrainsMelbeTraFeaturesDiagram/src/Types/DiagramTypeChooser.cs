@@ -11,7 +11,7 @@ using JetBrains.MelbeTra.Feature.Services.UI.CompletionPicker;
 using JetBrains.MelbeTra.Psi;
 using JetBrains.MelbeTra.Psi.Caches;
 using JetBrains.MelbeTra.Resources.Shell;
-using JetBrains.UI.PopupMenu.Impl;
+using JetBrains.Application.UI.Controls.JetPopupMenu.Detail;
 using JetBrains.Util;
 
 namespace JetBrains.MelbeTra.Features.Diagramming.Types

@@ -4,7 +4,6 @@ using JetBrains.Application;
 using JetBrains.Application.Extensibility;
 using JetBrains.ProjectModel;
 using JetBrains.MelbeTra.Feature.Services;
-using JetBrains.MelbeTra.Feature.Services.Gestures;
 using JetBrains.MelbeTra.Feature.Services.Util;
 using JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams.Graph;
 using JetBrains.MelbeTra.Psi;

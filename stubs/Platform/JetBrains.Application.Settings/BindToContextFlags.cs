@@ -3,6 +3,7 @@ namespace JetBrains.Application.Settings
 {
   public enum BindToContextFlags
   {
-    Normal
+    Normal,
+    DefaultBehavior
   }
 }

@@ -19,6 +19,10 @@ namespace JetBrains.Application.UI.ActionSystem.ActionsRevised.Menu
     /// <summary>A group of its own, not put in a parent.</summary>
     Standalone = 128,
     /// <summary>Shown in each of the parent's forms, its menu and its bar.</summary>
-    All = 256
+    All = 256,
+    /// <summary>A top-level menu of its own.</summary>
+    TopLevelMenu = 512,
+    /// <summary>A top-level group put before the first group of the parent that is not one.</summary>
+    TopLevelBeforeFirstNonTopLevel = 1024
   }
 }

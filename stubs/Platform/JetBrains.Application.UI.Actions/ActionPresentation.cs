@@ -13,6 +13,7 @@ namespace JetBrains.Application.UI.Actions
     }
 
     public string Text { get; set; }
+    public string Description { get; set; }
     public IconId Image { get; set; }
     public bool Visible { get; set; } = true;
     public DisplayStyles DisplayStyle { get; set; }

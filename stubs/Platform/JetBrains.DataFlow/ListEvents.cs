@@ -9,7 +9,7 @@ using JetBrains.Lifetimes;
 
 namespace JetBrains.DataFlow
 {
-  public class ListEvents<T> : IListEvents<T>
+  public class ListEvents<T> : IListEvents<T>, IViewable<T>
   {
     private readonly IList<T> myItems;
 

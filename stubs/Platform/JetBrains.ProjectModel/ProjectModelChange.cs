@@ -42,6 +42,10 @@ namespace JetBrains.ProjectModel
 
     public void Accept(RecursiveProjectModelChangeDeltaVisitor visitor) => visitor.Visit(this);
 
+    /// <summary>True for an element that came (ADDED) or went (REMOVED) with this change.</summary>
+    public bool ContainsChangeType(ProjectModelChangeType type) =>
+      type == ProjectModelChangeType.ADDED ? IsAdded : type == ProjectModelChangeType.REMOVED && IsRemoved;
+
     /// <summary>Calls the visitor for this change and for each change inside it, depth first.</summary>
     public void VisitDeltasRecursively(Action<ProjectModelChange> visitor)
     {

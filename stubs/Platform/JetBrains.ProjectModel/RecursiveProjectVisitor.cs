@@ -19,6 +19,19 @@ namespace JetBrains.ProjectModel
     public virtual void VisitProjectFile(IProjectFile projectFile) => VisitProjectItem(projectFile);
 
     /// <summary>Each folder and file comes here from its own visit; a folder's items are visited in turn.</summary>
+    /// <summary>The references are not walked here; a visitor that meets one may look at it.</summary>
+    public virtual void VisitProjectToProjectReference(IProjectToProjectReference reference)
+    {
+    }
+
+    public virtual void VisitAssemblyToAssemblyReference(JetBrains.ProjectModel.Model2.Assemblies.Interfaces.IAssemblyToAssemblyReference reference)
+    {
+    }
+
+    public virtual void VisitProjectSdkReference(JetBrains.ProjectModel.References.Impl.SdkReferenceImpl sdkReferenceImpl)
+    {
+    }
+
     public virtual void VisitProjectItem(IProjectItem projectItem)
     {
       if (projectItem is IProjectFolder projectFolder)

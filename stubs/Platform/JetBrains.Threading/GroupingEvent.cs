@@ -62,6 +62,8 @@ namespace JetBrains.Threading
     }
 
     /// <summary>Firing it fires the event.</summary>
+    public TimeSpan Interval => myInterval;
+
     public SimpleSignal Incoming { get; } = new SimpleSignal("GroupingEvent.Incoming");
 
     /// <summary>Fired once for each group of incoming firings, after the action.</summary>

@@ -11,6 +11,8 @@ namespace JetBrains.Threading
     NeedsRead,
 
     /// <summary>Called in any state of the guard.</summary>
-    Any
+    Any,
+
+    ForGuardedCommands
   }
 }

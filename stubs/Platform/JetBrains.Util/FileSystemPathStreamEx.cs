@@ -1,5 +1,5 @@
 // Stand-in for the platform's writing of a file through a stream that no one else may open while it is written, or
-// through a text writer (UTF-8).
+// through a text writer (UTF-8); the reading of a file through a text reader.
 using System;
 using System.IO;
 
@@ -11,6 +11,12 @@ namespace JetBrains.Util
     {
       using (var stream = new FileStream(path.FullPath, FileMode.Create, FileAccess.Write, FileShare.None))
         write(stream);
+    }
+
+    public static void ReadTextStream(this FileSystemPath path, Action<StreamReader> read)
+    {
+      using (var reader = new StreamReader(path.FullPath))
+        read(reader);
     }
 
     public static void WriteTextStream(this FileSystemPath path, Action<StreamWriter> write)

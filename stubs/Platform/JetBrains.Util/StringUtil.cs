@@ -39,6 +39,9 @@ namespace JetBrains.Util
     /// <summary>A new random name of letters and digits, fit for a file.</summary>
     public static string GenerateRandomName() => System.Guid.NewGuid().ToString("N").Substring(0, 12);
 
+    /// <summary>A new random name of letters and digits of the given length (at most 32).</summary>
+    public static string GenerateRandomName(int length) => System.Guid.NewGuid().ToString("N").Substring(0, length);
+
     public static bool Contains(this string text, char character) => text.IndexOf(character) >= 0;
 
     /// <summary>The lines of the text, split at CR LF, LF or CR.</summary>

@@ -12,6 +12,9 @@ namespace JetBrains.UI.CrossFramework
     }
 
     /// <summary>A control that holds a WinForms control.</summary>
+    /// <summary>The WPF element that the control hosts.</summary>
+    public static explicit operator UIElement(EitherControl control) => control.Element;
+
     public EitherControl(System.Windows.Forms.Control control) : base(null)
     {
       Controls.Add(control);

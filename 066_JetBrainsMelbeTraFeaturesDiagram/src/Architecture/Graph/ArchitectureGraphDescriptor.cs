@@ -5,33 +5,28 @@ using System.Windows;
 using JetBrains.Annotations;
 using JetBrains.Application.DataContext;
 using JetBrains.Application.Settings;
-using JetBrains.Application.Settings.Store.Implementation;
 using JetBrains.DataFlow;
 using JetBrains.Diagramming.DefaultImpl;
 using JetBrains.Diagramming.Wrapper;
 using JetBrains.ProjectModel;
 using JetBrains.ProjectModel.DataContext;
 using JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics;
-using JetBrains.MelbeTra.Features.Diagramming.Architecture.Connectors;
-using JetBrains.MelbeTra.Features.Diagramming.Architecture.GraphCreation;
 using JetBrains.MelbeTra.Features.Diagramming.Architecture.Toolbox;
 using JetBrains.MelbeTra.Features.Diagramming.Architecture.Util;
 using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams;
-using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams.ExternalModules;
 using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams.Graph;
-using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams.Hosting;
 using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams.Loading;
 using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams.Utils;
 using JetBrains.MelbeTra.Resources.Shell;
 using JetBrains.Threading;
-using JetBrains.UI.ActionSystem.ActionBar;
+using JetBrains.Application.UI.ActionSystem.ActionBar;
 using JetBrains.UI.Avalon;
-using JetBrains.UI.Avalon.DataContext;
+using JetBrains.UI.DataContext;
 using JetBrains.UI.Diagramming.API;
+using JetBrains.UI.Extensions;
 using JetBrains.Util;
 using zaldaNia.Canvas.Model;
 using zaldaNia.jalsaTro.UI;
-using zaldaNia.jalsaTro.UI.DefaultImpl;
 
 namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Graph
 {
@@ -77,7 +72,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Graph
         myCouplingHelper = new CouplingHelper(solution, DescriptorLifetime, Shell.Instance.Locks);
         // Every user-visible project starts out dirty, so the first rescan fired just below
         // calculates coupling for the whole solution.
-        myDirtyProjects = solution.GetAllProjects().Where(project => ProjectUtil.IsProjectFromUserView(project)).ToHashSet();
+        myDirtyProjects = solution.GetAllProjects().Where(project => ProjectUtil.IsProjectFromUserView(project)).ToJetHashSet();
         myRescanEvent.FireIncoming();
         var graphSynchronizer = solution.GetComponent<GraphSynchronizer>();
         // Subscription to the synchronizer lasts exactly as long as DescriptorLifetime, and
@@ -478,7 +473,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Graph
             var entitiesFromPath = pathNodes.SelectNotNull(node => (node as IProjectModelNode)?.GetProjectModelElement(mySolution) as IProject).ToList();
             var nullModules = myArchitectureToolboxDescriptor.GetCheckedProjects();
             entitiesFromPath.AddRange(nullModules);
-            var modules = entitiesFromPath.Distinct().AsList();
+            var modules = entitiesFromPath.Distinct().ToList();
             myArchitectureToolboxDescriptor.CheckProjects(modules, true);
             Shell.Instance.Locks.QueueAt(mySolution.GetLifetime(), "SaveSelection", (myRefreshGroupingEvent.Interval).Add(TimeSpan.FromMilliseconds(50)),
               () => ArchitectureJalsaTroWrapper.Select(pathNodes));

@@ -8,12 +8,12 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Graph
   using JetBrains.Annotations;
   using JetBrains.Application;
   using JetBrains.ProjectModel;
-  using JetBrains.UI.ActionSystem.ActionBar;
+  using JetBrains.Application.UI.ActionSystem.ActionBar;
   using JetBrains.UI.Application;
-  using JetBrains.UI.Components.Theming;
+  using JetBrains.Application.UI.Components.Theming;
   using JetBrains.UI.Diagramming;
   using JetBrains.UI.Diagramming.API;
-  using JetBrains.UI.PopupWindowManager;
+  using JetBrains.Application.UI.PopupLayout;
   using JetBrains.Util;
   using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams;
   using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams.Graph;
@@ -197,7 +197,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Graph
         // so nesting stays visible.
         Color levelBackgroundColor = GetLevelBackgroundColor(groupNode.Level, ArchitectureViewModelGraph.GroupingDepth);
         Color levelBorderColor = GetLevelBorderColor(groupNode.Level, ArchitectureViewModelGraph.GroupingDepth);
-        var nodeStyle = new ShapeNodeStyle(ShapeNodeShape.RECTANGLE, new Pen(new SolidColorBrush(levelBorderColor), 1.0f), new SolidColorBrush(levelBackgroundColor));
+        var nodeStyle = new ShapeNodeStyle(ShapeNodeShape.Rectangle, new Pen(new SolidColorBrush(levelBorderColor), 1.0f), new SolidColorBrush(levelBackgroundColor));
         var decorator = new CollapsibleNodeStyleDecorator(nodeStyle)
         {
           Insets = new InsetsD(50, 90, 50, 50),
@@ -321,7 +321,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Graph
     }
 
     protected override void QueryItemToolTip(object sender,
-      QueryItemToolTipEventArgs<IModelItem> eventArgs)
+      ItemToolTipQuery<IModelItem> eventArgs)
     {
       // Tooltips already supplied elsewhere are left untouched.
       if (eventArgs.Handled)
@@ -392,7 +392,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Graph
       SolidColorBrush backgroundColor = !IsDarkTheme
         ? new SolidColorBrush(Color.FromRgb(113, 147, 113)) :
         new SolidColorBrush(Color.FromRgb(93, 132, 93));
-      HighlightedNewNodeStyle = new ShapeNodeStyle(ShapeNodeShape.ROUND_RECTANGLE, new Pen(outlineColor, 5), backgroundColor);
+      HighlightedNewNodeStyle = new ShapeNodeStyle(ShapeNodeShape.RoundRectangle, new Pen(outlineColor, 5), backgroundColor);
 
       SolidColorBrush backgroundColor2 = !IsDarkTheme
         ? new SolidColorBrush(Color.FromRgb(183, 135, 135)) :
@@ -400,7 +400,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Graph
       SolidColorBrush outlineColor2 = !IsDarkTheme
         ? new SolidColorBrush(Color.FromRgb(183, 135, 135)) :
         new SolidColorBrush(Color.FromRgb(173, 118, 118));
-      HighlightedRemovedNodeStyle = new ShapeNodeStyle(ShapeNodeShape.ROUND_RECTANGLE, new Pen(outlineColor2, 5), backgroundColor2);
+      HighlightedRemovedNodeStyle = new ShapeNodeStyle(ShapeNodeShape.RoundRectangle, new Pen(outlineColor2, 5), backgroundColor2);
 
       SolidColorBrush outlineColor3 = !IsDarkTheme
         ? new SolidColorBrush(Color.FromRgb(142, 161, 168)) :
@@ -408,7 +408,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Graph
       SolidColorBrush backgroundColor3 = !IsDarkTheme
         ? new SolidColorBrush(Color.FromRgb(175, 189, 193)) :
         new SolidColorBrush(Color.FromRgb(62, 79, 85));
-      var item = new ShapeNodeStyle(ShapeNodeShape.ROUND_RECTANGLE, new Pen(outlineColor3, 5), backgroundColor3);
+      var item = new ShapeNodeStyle(ShapeNodeShape.RoundRectangle, new Pen(outlineColor3, 5), backgroundColor3);
       ProcessingProjectStyle = new ShadowNodeStyleDecorator(item);
     }
 
@@ -420,7 +420,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Graph
     }
 
     private void OnItemDoubleClicked(object sender,
-      ItemDoubleClickedEventArgs<IModelItem> e)
+      HandledItem<IModelItem> e)
     {
       var node = e.Item as INode;
       if (node == null)
@@ -436,7 +436,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Graph
         var yNodeTag = node.Tag as IProjectModelGraphElement;
         if (yNodeTag == null)
           return;
-        yNodeTag.GetProjectModelElement(mySolution).Navigate(mySolution.GetComponent<MainWindowPopupWindowContext>().Source,
+        yNodeTag.GetProjectModelElement(mySolution).Navigate(mySolution.GetComponent<IMainWindowPopupWindowContext>().Source,
           true);
       });
     }
@@ -541,7 +541,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Graph
       // Integer division makes the arrow scale with width: width 2 gives 0, raised to 1, and width
       // 11 gives 2.
       var arrowLength = Math.Max(width / 4, 1);
-      polylineEdgeStyle.TargetArrow = DefaultArrow.Create(ArrowType.TRIANGLE, new Pen(defaultWeightedEdgeColor, 3),
+      polylineEdgeStyle.TargetArrow = DefaultArrow.Create(ArrowType.Triangle, new Pen(defaultWeightedEdgeColor, 3),
         defaultWeightedEdgeColor, 1, arrowLength);
       return polylineEdgeStyle;
     }

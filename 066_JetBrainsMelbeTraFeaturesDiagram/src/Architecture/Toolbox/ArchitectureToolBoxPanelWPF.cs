@@ -8,7 +8,7 @@ using JetBrains.DataFlow;
 using JetBrains.IDE;
 using JetBrains.IDE.ResultList;
 using JetBrains.IDE.TreeBrowser;
-using JetBrains.IDE.TreeGridBrowser;
+using JetBrains.Platform.UIInteractive.Ide.TreeGridBrowser;
 using JetBrains.ProjectModel;
 using JetBrains.ProjectModel.DataContext;
 using JetBrains.Psi.Features.UI.DevExpressTreeView;
@@ -17,11 +17,12 @@ using JetBrains.MelbeTra.Features.Diagramming.Architecture.Util;
 using JetBrains.MelbeTra.Resources.Shell;
 using JetBrains.Threading;
 using JetBrains.TreeModels;
-using JetBrains.UI.ActionSystem.ActionBar;
+using JetBrains.Application.UI.ActionSystem.ActionBar;
 using JetBrains.UI.Application;
 using JetBrains.UI.Avalon;
-using JetBrains.UI.Avalon.DataContext;
+using JetBrains.UI.DataContext;
 using JetBrains.UI.Diagramming.API;
+using JetBrains.UI.Extensions;
 using JetBrains.Util;
 
 namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Toolbox

@@ -23,7 +23,7 @@ using JetBrains.Text;
 using JetBrains.Threading;
 using JetBrains.TreeModels;
 using JetBrains.UI.Diagramming.API;
-using JetBrains.UI.PopupWindowManager;
+using JetBrains.Application.UI.PopupLayout;
 using JetBrains.Util;
 using JetBrains.Util.Logging;
 

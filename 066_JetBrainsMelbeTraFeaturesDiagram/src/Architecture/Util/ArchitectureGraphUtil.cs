@@ -45,7 +45,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Util
         /// solution folder, the result is narrowed to projects that have a node in the diagram's
         /// view graph.
         /// </summary>
-        public static List<IProject> GetAllProjectsInside(ArchitectureGraphDescriptor descriptor, ISolution solution,
+        public static List<IProject> GetAllProjectsInside(this ArchitectureGraphDescriptor descriptor, ISolution solution,
             IEnumerable<IProjectModelElement> elements)
         {
             var containsSolutionFolders = false;

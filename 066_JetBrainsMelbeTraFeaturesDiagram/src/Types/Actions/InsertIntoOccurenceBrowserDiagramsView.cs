@@ -8,7 +8,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.Actions
   /// </summary>
   [ActionGroup("InsertInto.OccurenceBrowserDescriptor.ActionBar")]
   public class InsertIntoOccurenceBrowserDiagramsView
-    : IAction, IInsertLast<OccurenceBrowserStandardActionGroup>
+    : IAction, IInsertLast<OccurrenceBrowserStandardActionGroup>
   {
     public InsertIntoOccurenceBrowserDiagramsView(ShowOnDiagramAction navFromHereAction)
     {}

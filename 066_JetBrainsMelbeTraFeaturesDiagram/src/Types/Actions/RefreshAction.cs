@@ -1,6 +1,6 @@
 using JetBrains.Application.DataContext;
 using JetBrains.ProjectModel.DataContext;
-using JetBrains.UI.Resources;
+using JetBrains.Application.UI.Icons.CommonThemedIcons;
 using JetBrains.Diagramming.DefaultImpl;
 
 namespace JetBrains.MelbeTra.Features.Diagramming.Types.Actions

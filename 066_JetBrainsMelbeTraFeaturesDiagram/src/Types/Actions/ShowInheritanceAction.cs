@@ -1,5 +1,5 @@
 using JetBrains.MelbeTra.Feature.Services.Diagrams;
-using JetBrains.UI.Resources;
+using JetBrains.Application.UI.Icons.CommonThemedIcons;
 
 namespace JetBrains.MelbeTra.Features.Diagramming.Types.Actions
 {

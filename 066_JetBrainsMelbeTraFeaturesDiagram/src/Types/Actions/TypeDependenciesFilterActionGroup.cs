@@ -1,4 +1,4 @@
-using JetBrains.UI.Resources;
+using JetBrains.Application.UI.Icons.CommonThemedIcons;
 
 namespace JetBrains.MelbeTra.Features.Diagramming.Types.Actions
 {

@@ -3,7 +3,7 @@ using JetBrains.Diagramming.DefaultImpl;
 using JetBrains.Diagramming.DiagramsAPI.GraphGrouping;
 using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams.Loading;
 using JetBrains.MelbeTra.Features.Diagramming.Resources;
-using JetBrains.UI.Resources.SpecialThemedIcons;
+using static JetBrains.Application.UI.Icons.Special.ThemedIcons.SpecialThemedIcons;
 
 namespace JetBrains.MelbeTra.Features.Diagramming.Types.Actions
 {

@@ -17,7 +17,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture
     [NotNull] private readonly IList<ArchitectureGraphDescriptor> mySubscribers =
       new List<ArchitectureGraphDescriptor>();
 
-    public GraphSynchronizer(ChangeManager changeManager, JetBrains.DataFlow.Lifetime lifetime,
+    public GraphSynchronizer(ChangeManager changeManager, Lifetime lifetime,
       ISolution solution)
     {
       mySolution = solution;
@@ -57,7 +57,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture
               }
             }
         }
-      }, delegate(ProjectItemChange itemChange)
+      }, delegate(ProjectModelChange itemChange)
       {
         // A project appeared or disappeared
         // Rebind graph and update projects to rescan
