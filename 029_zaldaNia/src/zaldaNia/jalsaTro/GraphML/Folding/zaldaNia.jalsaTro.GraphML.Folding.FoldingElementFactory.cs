@@ -216,7 +216,7 @@ namespace zaldaNia.jalsaTro.GraphML.Folding {
             internal static void ApplyEdgeState(IEdgeEditor editor, EdgeViewState edgeState, MasterEdgeState masterEdgeState, FoldingManager manager) {
                 editor.cocahkietma();
                 editor.oprolrirmg();
-                if (edgeState.Tag != TagMode.a)
+                if (edgeState.Tag != TagMode.NotSet)
                 {
                     editor.SetTag(edgeState.Tag);
                 }
@@ -232,7 +232,7 @@ namespace zaldaNia.jalsaTro.GraphML.Folding {
                         editor.SetSourcePortStyle(edgeState.SourcePort.Style);
                     }
 
-                    if (edgeState.SourcePort.Tag != TagMode.a)
+                    if (edgeState.SourcePort.Tag != TagMode.NotSet)
                     {
                         editor.SetSourcePortTag(edgeState.SourcePort.Tag);
                     }
@@ -259,7 +259,7 @@ namespace zaldaNia.jalsaTro.GraphML.Folding {
                         editor.SetTargetPortStyle(edgeState.TargetPort.Style);
                     }
 
-                    if (edgeState.TargetPort.Tag != TagMode.a)
+                    if (edgeState.TargetPort.Tag != TagMode.NotSet)
                     {
                         editor.SetSourcePortTag(edgeState.TargetPort.Tag);
                     }

@@ -123,7 +123,7 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
       }
       if (style == null)
       {
-        style = graph.EdgeDefaults.GetStyleInstance();
+        style = graph.EdgeDefaults.CloneStyle();
       }
 
       IEdge e;
@@ -170,8 +170,8 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
             param = GraphExtensions.GetLabelModelParameter(graph, owner);
           }
 
-          // The TagMode.DefaultTag marker becomes a null tag on the created label.
-          object tag = l.Tag == TagMode.DefaultTag ? null : l.Tag;
+          // The TagMode.NotSet marker becomes a null tag on the created label.
+          object tag = l.Tag == TagMode.NotSet ? null : l.Tag;
 
           ILabelStyle style;
           if (l.Style != null && l.Style != UnspecifiedLabelStyle.Instance)

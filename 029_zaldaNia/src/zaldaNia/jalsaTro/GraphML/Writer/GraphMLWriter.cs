@@ -456,7 +456,7 @@ namespace zaldaNia.jalsaTro.GraphML.Writer
 				foreach (zaldaNia.jalsaTro.GraphML.References.IReference reference in internalReferences)
 				{
 					childContext.SetKeyed(SerializationProperties.WritingReference, reference.Subject);
-					GraphMLWriterExtensions.Serialize(childContext, new DictionaryEntryInfo(reference.Id, reference.Subject));
+					GraphMLWriterExtensions.Serialize(childContext, new ReferenceEntryData(reference.Id, typeof(string), reference.Subject, typeof(object)));
 				}
 
 				ctx.Writer.WriteEndElement();

@@ -35,7 +35,7 @@ namespace zaldaNia.jalsaTro.GraphML.Writer
     /// The ids generated here must match those that IElementLookup resolves on reading, or
     /// references break.
     /// </summary>
-    string GetGraphId(IGraphModel graph, IWriteContext context);
+    string GetGraphId(IGraph graph, IWriteContext context);
     string GetNodeId(INode node, IWriteContext context);
     string GetEdgeId(IEdge edge, IWriteContext context);
     string GetPortId(IPort port, IWriteContext context);
