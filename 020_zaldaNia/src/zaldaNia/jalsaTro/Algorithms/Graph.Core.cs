@@ -216,6 +216,12 @@ namespace zaldaNia.jalsaTro.Algorithms
 			return e != null && e.graph == this;
 		}
 
+		/// <summary>Whether an edge leads from source to target.</summary>
+		public virtual bool ContainsEdge(Node source, Node target)
+		{
+			return source.FindEdgeTo(target) != null;
+		}
+
 		/// <summary>Removes e from the graph and from the edge lists of its end nodes.</summary>
 		public virtual void RemoveEdge(Edge e)
 		{
@@ -335,6 +341,19 @@ namespace zaldaNia.jalsaTro.Algorithms
 			RemoveEdge(e);
 			e.AssignGraph(this);
 			AddEdge(e, newSource, null, newTarget, null, (int)RelativePlacement.After, (int)RelativePlacement.After);
+		}
+
+		/// <summary>Turns e around, its source becoming its target; it keeps its place and index among the graph's edges.</summary>
+		public virtual void ReverseEdge(Edge e)
+		{
+			Node v = e.source;
+			Node w = e.target;
+			v.RemoveOutEdge(e);
+			w.RemoveInEdge(e);
+			e.source = w;
+			e.target = v;
+			w.AppendOutEdge(e);
+			v.AppendInEdge(e);
 		}
 
 		public virtual void ReinsertEdge(Edge e)

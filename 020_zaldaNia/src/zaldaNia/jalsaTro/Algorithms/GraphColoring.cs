@@ -63,7 +63,7 @@ namespace zaldaNia.jalsaTro.Algorithms
 		{
 			NodeList clique = new NodeList();
 
-			zaldaNia.jalsaTro.Algorithms.Util.IntNodePriorityQueue pq = new zaldaNia.jalsaTro.Algorithms.Util.IntNodePriorityQueue(conflictGraph);
+			zaldaNia.jalsaTro.Algorithms.Util.NodeBucketQueue pq = new zaldaNia.jalsaTro.Algorithms.Util.NodeBucketQueue(conflictGraph, conflictGraph.NodeCount);
 
 			for (INodeCursor ne = conflictGraph.CreateNodeCursor(); ne.Ok; ne.Next())
 			{
@@ -73,7 +73,7 @@ namespace zaldaNia.jalsaTro.Algorithms
 				pq.Add(n, n.Degree);
 			}
 
-			INodeMap visited = zaldaNia.jalsaTro.Algorithms.Util.MapFactory.CreateNodeMap(new bool[conflictGraph.NodeCount]);
+			INodeMap visited = zaldaNia.jalsaTro.Algorithms.Util.MapFactory.CreateIndexNodeMap(new bool[conflictGraph.NodeCount]);
 
 			while (!pq.Empty)
 			{

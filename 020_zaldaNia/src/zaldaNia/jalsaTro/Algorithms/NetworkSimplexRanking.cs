@@ -19,13 +19,13 @@ namespace zaldaNia.jalsaTro.Algorithms {
     public static int Simplex(Graph g, INodeMap layer, IDataAccessor w, IDataAccessor minLength, IEdgeMap tree, Node _root, bool validRanking) 
     {
       SimplexSolver rankAlgo = new SimplexSolver();
-      return rankAlgo.a(g, layer, w, minLength, (IDataAccessor)tree, _root, validRanking);
+      return rankAlgo.Solve(g, layer, w, minLength, (IDataAccessor)tree, _root, validRanking);
     }
 
     public static int Simplex(Graph g, INodeMap layer, IDataAccessor w, IDataAccessor minLength, IEdgeMap tree, Node _root, bool validRanking, long maximalDuration) 
     {
       SimplexSolver rankAlgo = new SimplexSolver();
-      return rankAlgo.a(g, layer, w, minLength, (IDataAccessor)tree, _root, validRanking, maximalDuration);
+      return rankAlgo.Solve(g, layer, w, minLength, (IDataAccessor)tree, _root, validRanking, maximalDuration);
     }
 
     public static int Simple(Graph g, INodeMap rank, IEdgeMap minLength)
@@ -43,22 +43,22 @@ namespace zaldaNia.jalsaTro.Algorithms {
         SimpleRanker a = new SimpleRanker();
         int[] array = new int[g.NodeCount];
         
-        for (INodeCursor nc = g.oqjttplshogij(); nc.Ok; nc.Next())
+        for (INodeCursor nc = g.CreateNodeCursor(); nc.Ok; nc.Next())
         {
             Node n = nc.Node;
             array[n.Index] = rank.GetInt(n);
         }
 
         int[] lengths = new int[g.EdgeCount];
-        for (catmolopqhi ec = g.ogaojdoselrcr(); ec.Ok; ec.Next())
+        for (IEdgeCursor ec = g.CreateEdgeCursor(); ec.Ok; ec.Next())
         {
             Edge e = ec.Edge;
             lengths[e.Index] = minLength.GetInt(e);
         }
 
-        int result = a.a(g, array, lengths, maximalDuration);
+        int result = a.Rank(g, array, lengths, maximalDuration);
 
-        for (INodeCursor nc = g.oqjttplshogij(); nc.Ok; nc.Next())
+        for (INodeCursor nc = g.CreateNodeCursor(); nc.Ok; nc.Next())
         {
             Node n = nc.Node;
             rank.SetInt(n, array[n.Index]);
@@ -75,7 +75,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
     public static int Simple(Graph g, int[] rank, int[] minLength, long maximalDuration)
     {
         SimpleRanker a = new SimpleRanker();
-        return a.a(g, rank, minLength, maximalDuration);
+        return a.Rank(g, rank, minLength, maximalDuration);
     }
   }
 

@@ -25,5 +25,9 @@ namespace zaldaNia.jalsaTro.Layout
 		public virtual bool Strong { get { return strong; } }
 
 		public virtual bool AtAnySide { get { return side == SideDirection.Any; } }
+
+		public virtual bool AtNorth { get { return side == SideDirection.North; } }
+
+		public virtual bool AtSouth { get { return side == SideDirection.South; } }
 	}
 }

@@ -1,3 +1,5 @@
+using System;
+
 namespace zaldaNia.jalsaTro.Util
 {
 	/// <summary>
@@ -12,6 +14,28 @@ namespace zaldaNia.jalsaTro.Util
 		{
 			long bits = ArrayFactory.DoubleToLongBits(value);
 			return (int)(bits ^ (bits >> 32));
+		}
+
+		/// <summary>The current time in milliseconds.</summary>
+		public static long CurrentTimeMillis()
+		{
+			return ArrayFactory.CurrentTime();
+		}
+
+		/// <summary>The nearest whole number, halves rounded up.</summary>
+		public static double Round(double value)
+		{
+			return Math.Floor(value + 0.5);
+		}
+
+		/// <summary>The whole part of the value as an int, clamped to the int range; NaN gives 0.</summary>
+		public static int ToInt(double value)
+		{
+			if (double.IsNaN(value))
+			{
+				return 0;
+			}
+			return value >= int.MaxValue ? int.MaxValue : value <= int.MinValue ? int.MinValue : (int) value;
 		}
 
 		/// <summary>The value as insets, or null where it holds none.</summary>

@@ -28,13 +28,31 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 			return new BoolIndexNodeMap(data);
 		}
 
+		/// <summary>An edge map of bools backed by the given array, as the node map above.</summary>
+		public static IEdgeMap CreateIndexEdgeMap(bool[] data)
+		{
+			return new BoolIndexNodeMap(data);
+		}
+
+		/// <summary>A node map kept in a hash table, for nodes of any graph.</summary>
+		public static INodeMap CreateHashedNodeMap()
+		{
+			return new Graph.ItemMap();
+		}
+
+		/// <summary>An edge map kept in a hash table, for edges of any graph.</summary>
+		public static IEdgeMap CreateHashedEdgeMap()
+		{
+			return new Graph.ItemMap();
+		}
+
 		/// <summary>A map of values of any item, kept in a hash table.</summary>
 		public static DoubleDataProvider CreateHashedDataMap()
 		{
 			return new Graph.ItemMap();
 		}
 
-		private sealed class BoolIndexNodeMap : INodeMap
+		private sealed class BoolIndexNodeMap : INodeMap, IEdgeMap
 		{
 			private readonly bool[] data;
 
@@ -45,22 +63,22 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 
 			public object Get(object node)
 			{
-				return data[((Node) node).Index];
+				return data[IntIndexNodeMap.IndexOf(node)];
 			}
 
 			public void Set(object node, object value)
 			{
-				data[((Node) node).Index] = (bool) value;
+				data[IntIndexNodeMap.IndexOf(node)] = (bool) value;
 			}
 
 			public bool GetBool(object node)
 			{
-				return data[((Node) node).Index];
+				return data[IntIndexNodeMap.IndexOf(node)];
 			}
 
 			public void SetBool(object node, bool value)
 			{
-				data[((Node) node).Index] = value;
+				data[IntIndexNodeMap.IndexOf(node)] = value;
 			}
 
 			public int GetInt(object node)
@@ -93,7 +111,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 				this.data = data;
 			}
 
-			private static int IndexOf(object item)
+			internal static int IndexOf(object item)
 			{
 				return item is Node node ? node.Index : ((Edge) item).Index;
 			}

@@ -84,7 +84,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 		/// </summary>
 		public virtual void Clear()
 		{
-			Cursor cursor = nodeList.Cursor();
+			ICursor cursor = nodeList.Cursor();
 			while (cursor.Ok)
 			{
 				Node node = (Node) cursor.Current;

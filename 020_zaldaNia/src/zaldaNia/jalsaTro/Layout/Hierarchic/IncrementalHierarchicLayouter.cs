@@ -5,7 +5,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 	/// fixed elements in place. Most settings are stored here and copied into the
 	/// GroupedIncrementalLayerer (Layouter) as properties on each LayoutCore call.
 	/// </summary>
-	public class IncrementalHierarchicLayouter : MultiStageLayouter
+	public partial class IncrementalHierarchicLayouter : MultiStageLayouter
 	{
 		private zaldaNia.jalsaTro.Algorithms.IDataAccessor sourceGroupIds;
 		private zaldaNia.jalsaTro.Algorithms.IDataAccessor targetGroupIds;
@@ -947,19 +947,6 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 				this.nodeRouter = value;
 			}
 		}
-		public static readonly object CriticalEdgeDpKey = 
-			"y.layout.IncrementalHierarchicLayouter.STRAIGHT_EDGES_DPKEY";
-		public static readonly object IncrementalHintsDpKey = zaldaNia.jalsaTro.Layout.Hierarchic.Incremental.GroupedIncrementalLayerer
-			.IncrementalHintsDpKey;
-		public static readonly object LayerValueHolderDpKey = zaldaNia.jalsaTro.Layout.Hierarchic.Incremental.GroupedIncrementalLayerer
-			.LayerValueHolderDpKey;
-		public static readonly object SequenceValueHolderDpKey = 
-			zaldaNia.jalsaTro.Layout.Hierarchic.Incremental.GroupedIncrementalLayerer.SequenceValueHolderDpKey;
-		public static readonly object SwimlaneDescriptorDpKey = 
-			"y.layout.hierarchic.incremental.HierarchicLayouter.SWIMLANE_DESCRIPTOR_DPKEY";
-		public static readonly object SequenceConstraintsMementoDpKey = 
-			"y.layout.hierarchic.incremental.SequenceConstraintFactory.SEQUENCE_CONSTRAINTS_MEMENTO_DPKEY"
-			;
 		/// <summary>
 		/// Returns the source value and substitutes the default only for a null result, so an
 		/// explicit descriptor always wins.

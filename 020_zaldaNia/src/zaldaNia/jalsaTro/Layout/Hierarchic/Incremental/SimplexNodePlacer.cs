@@ -20,6 +20,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 	using NetworkSimplexRanking = zaldaNia.jalsaTro.Algorithms.NetworkSimplexRanking;
 	using Node = zaldaNia.jalsaTro.Algorithms.Node;
 	using NodeList = zaldaNia.jalsaTro.Algorithms.NodeList;
+	using NodeSet = zaldaNia.jalsaTro.Algorithms.NodeSet;
+	using HashMapping = zaldaNia.jalsaTro.Util.HashMapping;
 	using Point2D = zaldaNia.jalsaTro.Algorithms.Geometry.Point2D;
 	using RectangleD = zaldaNia.jalsaTro.Algorithms.Geometry.RectangleD;
 	using SortHelper = zaldaNia.jalsaTro.Algorithms.Util.SortHelper;
@@ -470,7 +472,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			{
 				ILayer layer = layers.GetRow(i);
 				layerHeights[i] = Math.Max(GetLayerMinimumHeight(graph, layoutDataProvider, layer), this.GetMaxNodeHeight(graph, (DoublyLinkedList) layer.List));
-				if (layer.Type != LayerType.Normal)
+				if (layer.Type != LayerItemType.Normal)
 				{
 					continue;
 				}
@@ -625,7 +627,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
 		public virtual void ArrangeNodesWithDistances(LayoutGraph graph, IItemDataProvider layoutDataProvider, ILayerList layers, ISequenceCostProvider drawingDistanceCalculator)
 		{
-			long startTime = NumericHelper.CurrentTimeMillis();
+			long startTime = zaldaNia.jalsaTro.Util.MathUtils.CurrentTimeMillis();
 			currentData = layoutDataProvider;
 			distanceCalculator = drawingDistanceCalculator;
 			int[] positions = new int[graph.N];
@@ -833,8 +835,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				}
 			}
 			int bendSegmentWeight = laneCount == 0 ? bendWeight : laneBendWeight;
-			DataMap groupBeginNodes = new NodeLookup();
-			DataMap groupEndNodes = new NodeLookup();
+			DataMap groupBeginNodes = new HashMapping();
+			DataMap groupEndNodes = new HashMapping();
 			EdgeList groupConstraintEdges = new EdgeList();
 			INodeMap alignmentMap = null;
 			if (criticalEdgeMap != null || alignNodesMap != null)
@@ -884,14 +886,14 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				Node lastNormalAux = null;
 				Node lastNode = null;
 				Node lastAux = null;
-				DataMap groupBeginOfGroup = new NodeLookup();
+				DataMap groupBeginOfGroup = new HashMapping();
 				Node lastUpperGroupProxy = null;
 				Node lastUpperPortNode = null;
 				Node lastLowerGroupProxy = null;
 				Node lastLowerPortNode = null;
-				IList openUpperGroups = new ObjectBuffer(16);
-				IList openLowerGroups = new ObjectBuffer(16);
-				NodeLookup proxyPairs = new NodeLookup();
+				IList openUpperGroups = new zaldaNia.jalsaTro.ObjectList(16);
+				IList openLowerGroups = new zaldaNia.jalsaTro.ObjectList(16);
+				HashMapping proxyPairs = new HashMapping();
 
 				INodeCursor proxyCursor = layer.List.Nodes();
 				while (proxyCursor.Ok)
@@ -1037,7 +1039,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 								{
 									portX = graph.GetEdgeLayout(sameLayerEdge).TargetPoint.XValue;
 								}
-								IEdgeInfo edgeInfo = layoutDataProvider.GetEdgeData(sameLayerEdge);
+								IEdgeData edgeInfo = layoutDataProvider.GetEdgeData(sameLayerEdge);
 								if (edgeInfo != null)
 								{
 									if (edgeInfo.UpperSameLayerEdge)
@@ -1080,7 +1082,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 							if (sameLayerCell != null)
 							{
 								Edge sameLayerEdge = (Edge) sameLayerCell.Info;
-								IEdgeInfo edgeInfo = currentData.GetEdgeData(sameLayerEdge);
+								IEdgeData edgeInfo = currentData.GetEdgeData(sameLayerEdge);
 								upper = edgeInfo.UpperSameLayerEdge;
 							}
 							else
@@ -1113,7 +1115,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 									{
 										portX = graph.GetEdgeLayout(sameLayerEdge).TargetPoint.XValue;
 									}
-									IEdgeInfo edgeInfo = layoutDataProvider.GetEdgeData(sameLayerEdge);
+									IEdgeData edgeInfo = layoutDataProvider.GetEdgeData(sameLayerEdge);
 									if (edgeInfo != null && edgeInfo.UpperSameLayerEdge)
 									{
 										maxPortX = Math.Max(maxPortX, portX);
@@ -1156,7 +1158,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 									{
 										portX = graph.GetEdgeLayout(sameLayerEdge).TargetPoint.XValue;
 									}
-									IEdgeInfo edgeInfo = layoutDataProvider.GetEdgeData(sameLayerEdge);
+									IEdgeData edgeInfo = layoutDataProvider.GetEdgeData(sameLayerEdge);
 									if (edgeInfo != null && !edgeInfo.UpperSameLayerEdge)
 									{
 										maxPortX = Math.Max(maxPortX, portX);
@@ -1536,7 +1538,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				// Edges whose original weight was positive always keep at least weight 1, so no
 				// earlier scaling can drop them from the network. Edges with weight 0, such as
 				// those whose ends share one aux node, stay at 0 and are skipped later.
-				edgeWeights[index] = NumericHelper.ToInt(originalWeight > 0d ? Math.Max(1d, weight) : 0d);
+				edgeWeights[index] = zaldaNia.jalsaTro.Util.MathUtils.ToInt(originalWeight > 0d ? Math.Max(1d, weight) : 0d);
 				weightCursor.Next();
 			}
 			if (laneBorders != null)
@@ -1588,8 +1590,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 								Edge targetEdge = auxGraph.CreateEdge(edgeNode, targetAux);
 								weights.SetInt(sourceEdge, weight);
 								weights.SetInt(targetEdge, weight);
-								double sourceOffset = CoordinateScale * graph.GetSourcePointRel(edge).X;
-								double targetOffset = CoordinateScale * graph.GetTargetPointRel(edge).X;
+								double sourceOffset = CoordinateScale * graph.GetSourcePoint(edge).X;
+								double targetOffset = CoordinateScale * graph.GetTargetPoint(edge).X;
 								// Only the arc on the side of the larger scaled offset gets a
 								// positive length. The helper node must lie at least that far left
 								// of that end, which accounts for the offset difference between
@@ -1597,13 +1599,13 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 								// centre and a target port at centre give 5040 on the target arc.
 								if (sourceOffset > targetOffset)
 								{
-									int diff = NumericHelper.ToInt(NumericHelper.Round(sourceOffset - targetOffset));
+									int diff = zaldaNia.jalsaTro.Util.MathUtils.ToInt(zaldaNia.jalsaTro.Util.MathUtils.Round(sourceOffset - targetOffset));
 									minLengths.SetInt(sourceEdge, 0);
 									minLengths.SetInt(targetEdge, diff);
 								}
 								else
 								{
-									int diff = NumericHelper.ToInt(NumericHelper.Round(targetOffset - sourceOffset));
+									int diff = zaldaNia.jalsaTro.Util.MathUtils.ToInt(zaldaNia.jalsaTro.Util.MathUtils.Round(targetOffset - sourceOffset));
 									minLengths.SetInt(sourceEdge, diff);
 									minLengths.SetInt(targetEdge, 0);
 								}
@@ -1672,13 +1674,13 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 							double anchorOffset = 0d;
 							if (nodeOffset > anchorOffset)
 							{
-								int diff = NumericHelper.ToInt(NumericHelper.Round(nodeOffset - anchorOffset));
+								int diff = zaldaNia.jalsaTro.Util.MathUtils.ToInt(zaldaNia.jalsaTro.Util.MathUtils.Round(nodeOffset - anchorOffset));
 								minLengths.SetInt(anchorEdge, 0);
 								minLengths.SetInt(nodeEdge, diff);
 							}
 							else
 							{
-								int diff = NumericHelper.ToInt(NumericHelper.Round(anchorOffset - nodeOffset));
+								int diff = zaldaNia.jalsaTro.Util.MathUtils.ToInt(zaldaNia.jalsaTro.Util.MathUtils.Round(anchorOffset - nodeOffset));
 								minLengths.SetInt(anchorEdge, diff);
 								minLengths.SetInt(nodeEdge, 0);
 							}
@@ -1757,7 +1759,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			if (baryCenterMode)
 			{
 				int[] leftRanks = new int[auxGraph.N];
-				long remaining = this.maximalDuration - NumericHelper.CurrentTimeMillis() + startTime;
+				long remaining = this.maximalDuration - zaldaNia.jalsaTro.Util.MathUtils.CurrentTimeMillis() + startTime;
 				NetworkSimplexRanking.Simplex(auxGraph, MapFactory.CreateIndexNodeMap(leftRanks), weights, minLengths, remaining);
 				if (anchor != null)
 				{
@@ -1791,7 +1793,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 						minLengths.SetInt(second, firstLength);
 					}
 				}
-				remaining = this.maximalDuration - NumericHelper.CurrentTimeMillis() + startTime;
+				remaining = this.maximalDuration - zaldaNia.jalsaTro.Util.MathUtils.CurrentTimeMillis() + startTime;
 				NetworkSimplexRanking.Simplex(auxGraph, MapFactory.CreateIndexNodeMap(rightRanks), weights, minLengths, remaining);
 				for (int i = 0; i < rightRanks.Length; i++)
 				{
@@ -1872,7 +1874,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			else
 			{
 				int[] ranks = new int[auxGraph.N];
-				long remaining = this.maximalDuration - NumericHelper.CurrentTimeMillis() + startTime;
+				long remaining = this.maximalDuration - zaldaNia.jalsaTro.Util.MathUtils.CurrentTimeMillis() + startTime;
 				NetworkSimplexRanking.Simplex(auxGraph, MapFactory.CreateIndexNodeMap(ranks), weights, minLengths, remaining);
 				scale = 1.0 / CoordinateScale;
 				int offset;
@@ -2012,9 +2014,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		private EdgeList FindIndependentSegments(EdgeList edges, IDataAccessor excludedEdges)
 		{
 			Graph conflictGraph = new Graph();
-			EdgeSet sourceSet = new EdgeSet();
+			NodeSet sourceSet = new NodeSet();
 			NodeList sources = new NodeList();
-			EdgeSet targetSet = new EdgeSet();
+			NodeSet targetSet = new NodeSet();
 			NodeList targets = new NodeList();
 			IEdgeMap edgeToNode = MapFactory.CreateHashedEdgeMap();
 			INodeMap nodeToEdge = MapFactory.CreateHashedNodeMap();
@@ -2185,7 +2187,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					}
 					// The shift is the distance in scaled units from the solved rank to the node's
 					// sketch x-coordinate.
-					int shift = NumericHelper.ToInt(NumericHelper.Round(graph.GetCenterX(node) * CoordinateScale)) - (offset + ranks[nodeMap[node.Index].Index]);
+					int shift = zaldaNia.jalsaTro.Util.MathUtils.ToInt(zaldaNia.jalsaTro.Util.MathUtils.Round(graph.GetCenterX(node) * CoordinateScale)) - (offset + ranks[nodeMap[node.Index].Index]);
 					if (shift != 0 || lastShift != 0)
 					{
 						if (lastExactCell != null)
@@ -2217,7 +2219,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 								{
 									Node betweenNode = (Node) between.Info;
 									double ratio = (double) (ranks[nodeMap[betweenNode.Index].Index] - start) / (end - start);
-									ranks[nodeMap[betweenNode.Index].Index] = start + lastShift + NumericHelper.ToInt(NumericHelper.Round(ratio * (end + shift - (start + lastShift))));
+									ranks[nodeMap[betweenNode.Index].Index] = start + lastShift + zaldaNia.jalsaTro.Util.MathUtils.ToInt(zaldaNia.jalsaTro.Util.MathUtils.Round(ratio * (end + shift - (start + lastShift))));
 								}
 							}
 						}
@@ -2251,7 +2253,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
 		private void AddConstraint(Node from, Node to, double minDistance, double weight, Graph auxGraph, IEdgeMap weights, IEdgeMap minLengths)
 		{
-			this.AddConstraint(from, to, minDistance, NumericHelper.ToInt(NumericHelper.Round(weight)), auxGraph, weights, minLengths);
+			this.AddConstraint(from, to, minDistance, zaldaNia.jalsaTro.Util.MathUtils.ToInt(zaldaNia.jalsaTro.Util.MathUtils.Round(weight)), auxGraph, weights, minLengths);
 		}
 
 		private Edge AddConstraint(Node from, Node to, double minDistance, int weight, Graph auxGraph, IEdgeMap weights, IEdgeMap minLengths)
@@ -2263,7 +2265,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				// The length is rounded up rather than to nearest, so a scaled minimum distance is
 				// never shorter than requested. Non-positive distances give a length of 0, which
 				// makes the constraint a pure ordering constraint.
-				int length = NumericHelper.ToInt(Math.Ceiling(CoordinateScale * minDistance));
+				int length = zaldaNia.jalsaTro.Util.MathUtils.ToInt(Math.Ceiling(CoordinateScale * minDistance));
 				minLengths.SetInt(edge, length);
 			}
 			else
@@ -2301,7 +2303,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		/// </summary>
 		private void DistributeSegmentPorts(Edge edge, LayoutGraph graph, IItemDataProvider layoutDataProvider, double spacingOffset, bool symmetric)
 		{
-			IEdgeInfo edgeInfo = layoutDataProvider.GetEdgeData(edge);
+			IEdgeData edgeInfo = layoutDataProvider.GetEdgeData(edge);
 			if (!HasVerticalPorts(edgeInfo, false))
 			{
 				return;
@@ -2488,7 +2490,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		{
 			if (atStart)
 			{
-				RectangleD startBox = graph.GetRectangle(endPoint.GetStartNode());
+				RectangleD startBox = graph.GetBounds(endPoint.GetStartNode());
 				double endX = endPoint.GetEndPosition().XValue;
 				PortConstraint startConstraint = endPoint.GetStartPortConstraint();
 				if (startConstraint != null && (startConstraint.Strong || !startConstraint.AtSouth))
@@ -2497,7 +2499,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				}
 				return endX > startBox.X && endX < startBox.X + startBox.Width;
 			}
-			RectangleD endBox = graph.GetRectangle(endPoint.GetEndNode());
+			RectangleD endBox = graph.GetBounds(endPoint.GetEndNode());
 			double startX = endPoint.GetStartPosition().XValue;
 			PortConstraint endConstraint = endPoint.GetEndPortConstraint();
 			if (endConstraint != null && (endConstraint.Strong || !endConstraint.AtNorth))
@@ -2597,7 +2599,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		/// side of the source and the north side of the target, and unless allowStrong is set they
 		/// must not be strong.
 		/// </summary>
-		private static bool HasVerticalPorts(IEdgeInfo edgeInfo, bool allowStrong)
+		private static bool HasVerticalPorts(IEdgeData edgeInfo, bool allowStrong)
 		{
 			if (edgeInfo.Spc != null)
 			{
@@ -2628,7 +2630,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			while (ec.Ok)
 			{
 				Edge edge = ec.Edge;
-				IEdgeInfo edgeInfo = layoutDataProvider.GetEdgeData(edge);
+				IEdgeData edgeInfo = layoutDataProvider.GetEdgeData(edge);
 				if (edgeInfo.Spc == null || !edgeInfo.Spc.Strong)
 				{
 					endPoints.Add(new EdgeEndPoint(edge, graph, layoutDataProvider, false));
@@ -2641,13 +2643,13 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				for (LinkedNode cell = nodeInfo.FirstSameLayerEdgeCell; cell != null; cell = cell.Previous())
 				{
 					Edge sameLayerEdge = (Edge) cell.Info;
-					IEdgeInfo edgeInfo = layoutDataProvider.GetEdgeData(sameLayerEdge);
-					if (sameLayerEdge.Source == node && edgeInfo.Spc != null && !edgeInfo.Spc.Strong && edgeInfo.Spc.Side == PortSide.South)
+					IEdgeData edgeInfo = layoutDataProvider.GetEdgeData(sameLayerEdge);
+					if (sameLayerEdge.Source == node && edgeInfo.Spc != null && !edgeInfo.Spc.Strong && edgeInfo.Spc.Side == SideDirection.South)
 					{
 						endPoints.Add(new EdgeEndPoint(sameLayerEdge, graph, layoutDataProvider, false));
 						continue;
 					}
-					if (sameLayerEdge.Target == node && edgeInfo.Tpc != null && !edgeInfo.Tpc.Strong && edgeInfo.Tpc.Side == PortSide.South)
+					if (sameLayerEdge.Target == node && edgeInfo.Tpc != null && !edgeInfo.Tpc.Strong && edgeInfo.Tpc.Side == SideDirection.South)
 					{
 						endPoints.Add(new EdgeEndPoint(sameLayerEdge, graph, layoutDataProvider, true));
 					}
@@ -2664,7 +2666,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			while (ec.Ok)
 			{
 				Edge edge = ec.Edge;
-				IEdgeInfo edgeInfo = layoutDataProvider.GetEdgeData(edge);
+				IEdgeData edgeInfo = layoutDataProvider.GetEdgeData(edge);
 				if (edgeInfo.Tpc == null || !edgeInfo.Tpc.Strong)
 				{
 					endPoints.Add(new EdgeEndPoint(edge, graph, layoutDataProvider, false));
@@ -2677,13 +2679,13 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				for (LinkedNode cell = nodeInfo.FirstSameLayerEdgeCell; cell != null; cell = cell.Previous())
 				{
 					Edge sameLayerEdge = (Edge) cell.Info;
-					IEdgeInfo edgeInfo = layoutDataProvider.GetEdgeData(sameLayerEdge);
-					if (sameLayerEdge.Target == node && edgeInfo.Tpc != null && !edgeInfo.Tpc.Strong && edgeInfo.Tpc.Side == PortSide.North)
+					IEdgeData edgeInfo = layoutDataProvider.GetEdgeData(sameLayerEdge);
+					if (sameLayerEdge.Target == node && edgeInfo.Tpc != null && !edgeInfo.Tpc.Strong && edgeInfo.Tpc.Side == SideDirection.North)
 					{
 						endPoints.Add(new EdgeEndPoint(sameLayerEdge, graph, layoutDataProvider, false));
 						continue;
 					}
-					if (sameLayerEdge.Source == node && edgeInfo.Spc != null && !edgeInfo.Spc.Strong && edgeInfo.Spc.Side == PortSide.North)
+					if (sameLayerEdge.Source == node && edgeInfo.Spc != null && !edgeInfo.Spc.Strong && edgeInfo.Spc.Side == SideDirection.North)
 					{
 						endPoints.Add(new EdgeEndPoint(sameLayerEdge, graph, layoutDataProvider, true));
 					}
@@ -2717,7 +2719,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					while (ec.Ok)
 					{
 						Edge edge = ec.Edge;
-						IEdgeInfo edgeInfo = layoutDataProvider.GetEdgeData(edge);
+						IEdgeData edgeInfo = layoutDataProvider.GetEdgeData(edge);
 						alignedEdges.SetBool(edge, false);
 						double weight = this.GetAlignmentWeight(graph, edge, layoutDataProvider, alignNodesMap);
 						if (weight > 0d && HasVerticalPorts(edgeInfo, true))
@@ -2739,7 +2741,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		/// </summary>
 		private int GetAlignmentWeight(LayoutGraph graph, Edge edge, IItemDataProvider layoutDataProvider, IDataAccessor alignNodesMap)
 		{
-			IEdgeInfo edgeInfo = layoutDataProvider.GetEdgeData(edge);
+			IEdgeData edgeInfo = layoutDataProvider.GetEdgeData(edge);
 			Edge originalEdge = edgeInfo.AssociatedEdge != null ? edgeInfo.AssociatedEdge : edge;
 			IDataAccessor criticalEdgeMap = graph.GetDataProvider(zaldaNia.jalsaTro.Layout.Hierarchic.IncrementalHierarchicLayouter.CriticalEdgeDpKey);
 			bool aligned = alignNodesMap != null && alignNodesMap.Get(edge.Target) == edge.Source;
@@ -2939,7 +2941,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			{
 				this.edge = edge;
 				this.graph = graph;
-				IEdgeInfo edgeInfo = layoutDataProvider.GetEdgeData(edge);
+				IEdgeData edgeInfo = layoutDataProvider.GetEdgeData(edge);
 				this.startConstraint = reversed ? edgeInfo.Tpc : edgeInfo.Spc;
 				this.endConstraint = reversed ? edgeInfo.Spc : edgeInfo.Tpc;
 				this.reversed = reversed;
@@ -3025,38 +3027,38 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			{
 				if (reversed)
 				{
-					return graph.GetTargetPointRel(edge);
+					return graph.GetTargetPoint(edge);
 				}
-				return graph.GetSourcePointRel(edge);
+				return graph.GetSourcePoint(edge);
 			}
 
 			public virtual void SetStartPortOffset(Point2D value)
 			{
 				if (reversed)
 				{
-					graph.SetTargetPointRel(edge, value);
+					graph.SetTargetPoint(edge, value);
 					return;
 				}
-				graph.SetSourcePointRel(edge, value);
+				graph.SetSourcePoint(edge, value);
 			}
 
 			public virtual Point2D GetEndPortOffset()
 			{
 				if (!reversed)
 				{
-					return graph.GetTargetPointRel(edge);
+					return graph.GetTargetPoint(edge);
 				}
-				return graph.GetSourcePointRel(edge);
+				return graph.GetSourcePoint(edge);
 			}
 
 			public virtual void SetEndPortOffset(Point2D value)
 			{
 				if (!reversed)
 				{
-					graph.SetTargetPointRel(edge, value);
+					graph.SetTargetPoint(edge, value);
 					return;
 				}
-				graph.SetSourcePointRel(edge, value);
+				graph.SetSourcePoint(edge, value);
 			}
 		}
 
