@@ -12,6 +12,9 @@ namespace JetBrains.Application.UI.TreeModels
     public IEnumerable<TreeModelNode> GetDescendants() =>
       System.Linq.Enumerable.SelectMany(RootsUnsorted, root => root.GetSelfAndDescendants());
 
+    /// <summary>Every node of the model, each before its children (as GetDescendants).</summary>
+    public IEnumerable<TreeModelNode> Enumerate() => GetDescendants();
+
     public virtual IEnumerable<TreeModelNode> RootsUnsorted => System.Linq.Enumerable.OfType<TreeModelNode>(Roots);
 
     /// <summary>The nodes of the value, found through the model's nodes.</summary>

@@ -33,6 +33,14 @@ namespace JetBrains.MelbeTra.Feature.Services.Tree
 
     protected virtual int DefaultGroupingIndex { get; set; }
 
+    /// <summary>The grouping of the results that the user chose in the browser (the host's chooser sets it).</summary>
+    public TreeModelGrouping<IOccurrence> ActiveGrouping { get; set; }
+
+    /// <summary>Called by the host when the user has chosen another grouping of the results.</summary>
+    protected virtual void GroupChangeCommitted(object sender, System.EventArgs e)
+    {
+    }
+
     /// <summary>Whether the browser's view lets the root nodes collapse.</summary>
     public bool RootNodesCollapsable { get; protected set; }
 

@@ -12,6 +12,8 @@ namespace JetBrains.Util
     }
 
     /// <summary>The indexes of the text's characters that match the filter's, in order; null when the text doesn't match.</summary>
+    public string Filter => myFilter;
+
     public int[] MatchingIndicies(string text)
     {
       var indexes = new List<int>();

@@ -18,12 +18,30 @@ namespace JetBrains.Platform.UIInteractive.Ide.TreeGridBrowser
       IActionsAvailabilityService actionsAvailabilityService)
     {
       Descriptor = descriptor;
+      Lifetime = lifetime;
       myTreeGridPresentableView = new JetBrains.Application.UI.Controls.TreeGrid.TreeGridPresentableView(lifetime, null, descriptor, environment, null,
         windowsHookManager);
       Content = myTreeGridPresentableView;
     }
 
     public TreeModelBrowserDescriptorBase Descriptor { get; }
+
+    /// <summary>The descriptor that controls the panel (its descriptor).</summary>
+    public TreeModelBrowserDescriptorBase Controller => Descriptor;
+
+    public Lifetime Lifetime { get; }
+
+    /// <summary>Whether the nodes show check boxes, and the state of a node not checked yet.</summary>
+    public bool IsCheckable { get; set; }
+
+    public bool DefaultCheckedState { get; set; }
+
+    /// <summary>Raised by the host when the user checks or unchecks a node.</summary>
+    public event System.EventHandler<NodeCheckedStateChangedEventArgs> CheckedStateChanged;
+
+    /// <summary>Navigation to a node's item is the host's (the IDE's editors); the stand-in navigates nowhere.</summary>
+    protected virtual bool Navigate(JetBrains.Application.UI.TreeModels.TreeModelNode node, bool transferFocus,
+      JetBrains.IDE.TabOptions options = JetBrains.IDE.TabOptions.Default) => false;
 
     /// <summary>The nodes shown expanded.</summary>
     public System.Collections.Generic.ISet<JetBrains.Application.UI.TreeModels.TreeModelNode> ExpandedNodes { get; } =

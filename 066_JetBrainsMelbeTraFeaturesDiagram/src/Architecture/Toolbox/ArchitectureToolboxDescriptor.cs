@@ -21,7 +21,6 @@ using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams.Utils;
 using JetBrains.MelbeTra.Resources.Shell;
 using JetBrains.Text;
 using JetBrains.Threading;
-using JetBrains.TreeModels;
 using JetBrains.UI.Diagramming.API;
 using JetBrains.Application.UI.PopupLayout;
 using JetBrains.Util;

@@ -47,7 +47,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams.Util
     /// Elements are compared by presence in each view, not by their contents. A node counts as
     /// present if it is in the other view as either a node or a group.
     /// </summary>
-    public static GraphDiff GetDiff(IArcitectureViewGraph oldView, IArcitectureViewGraph newView)
+    public static GraphDiff GetDiff(this IArcitectureViewGraph oldView, IArcitectureViewGraph newView)
     {
       var graphDiff = new GraphDiff();
       foreach (var node in oldView.Nodes)
