@@ -27,6 +27,9 @@ using zaldaNia.jalsaTro.UI.Model;
 using MarkupExtension = System.Windows.Markup.MarkupExtension;
 using ValueSerializer = System.Windows.Markup.ValueSerializer;
 using IValueSerializerContext = System.Windows.Markup.IValueSerializerContext;
+using TypeExtension = System.Windows.Markup.TypeExtension;
+using NullExtension = System.Windows.Markup.NullExtension;
+using ArrayExtension = System.Windows.Markup.ArrayExtension;
 namespace zaldaNia.jalsaTro.GraphML
 {
 
@@ -135,9 +138,9 @@ namespace zaldaNia.jalsaTro.GraphML
 		/// </summary>
 		protected virtual void OnOverrideResolveReference( [NotNull] ResolveReferenceEventArgs args )
 		{
-			if (ResolveReference != null)
+			if (OverrideResolveReference != null)
 			{
-				var invos = ResolveReference.GetInvocationList();
+				var invos = OverrideResolveReference.GetInvocationList();
 				foreach (EventHandler<ResolveReferenceEventArgs> handler in invos)
 				{
 					handler(this, args);
@@ -154,9 +157,9 @@ namespace zaldaNia.jalsaTro.GraphML
 		/// </summary>
 		protected virtual void OnResolveReference( [NotNull] ResolveReferenceEventArgs args )
 		{
-			if (OverrideResolveReference != null)
+			if (ResolveReference != null)
 			{
-				var invos = OverrideResolveReference.GetInvocationList();
+				var invos = ResolveReference.GetInvocationList();
 				foreach (EventHandler<ResolveReferenceEventArgs> handler in invos)
 				{
 					handler(this, args);
@@ -631,13 +634,13 @@ namespace zaldaNia.jalsaTro.GraphML
 		/// </summary>
 		protected virtual void ConfigureLookup( [NotNull] IGraph graph, [NotNull] GraphMLWriter writer )
 		{
-			writer.SetLookup<IXmlNamespaceMapper>( CreateXamlTypeMapper( graph, writer ) );
-			writer.SetLookup<ITypeConverterProvider>( new TypeConverterProviderAdapter( CreateTypeConverterProvider() ) );
+			writer.Register<IXmlNamespaceMapper>( CreateXamlTypeMapper( graph, writer ) );
+			writer.Register<ITypeConverterProvider>( new TypeConverterProviderAdapter( CreateTypeConverterProvider() ) );
 			IValueSerializerProvider serializerProvider = new CachingValueSerializerProvider( CreatePropertySerializerProvider() );
-			writer.SetLookup<IValueSerializerProvider>( serializerProvider );
-			writer.SetLookup<IMarkupExtensionSerializer>( new DefaultMarkupExtensionSerializer() );
-			writer.SetLookup<IItemIdProvider>( new DefaultItemIdProvider() );
-			writer.SetLookup<GraphMLIOHandler>( this );
+			writer.Register<IValueSerializerProvider>( serializerProvider );
+			writer.Register<IMarkupExtensionSerializer>( new DefaultMarkupExtensionSerializer() );
+			writer.Register<IIdGenerator>( new DefaultItemIdProvider() );
+			writer.Register<GraphMLIOHandler>( this );
 		}
 
 		/// <summary>
@@ -683,11 +686,11 @@ namespace zaldaNia.jalsaTro.GraphML
 			}
 			mapper.AddAssembly(GetType().Assembly);
 			// put these after registration of the framework, since they should be found after the framework assemblies
-			mapper.MapClrNamespace(@"http://www.zaldania.com/xml/jalsatro-common/markup/primitives/2.0", @"System", typeof(int).Assembly);
-			mapper.MapTypeNamespace(@"http://www.zaldania.com/xml/jalsatro-common/markup/primitives/2.0", typeof(ArrayList));
-			mapper.MapTypeNamespace(@"http://www.zaldania.com/xml/jalsatro-common/markup/primitives/2.0", typeof(Hashtable));
-			mapper.MapTypeNamespace(@"http://www.zaldania.com/xml/jalsatro-common/markup/primitives/2.0", typeof(List<>));
-			mapper.MapTypeNamespace(@"http://www.zaldania.com/xml/jalsatro-common/markup/primitives/2.0", typeof(Dictionary<,>));
+			mapper.MapNamespace(@"http://www.zaldania.com/xml/jalsatro-common/markup/primitives/2.0", @"System", typeof(int).Assembly);
+			mapper.MapNamespace(@"http://www.zaldania.com/xml/jalsatro-common/markup/primitives/2.0", typeof(ArrayList));
+			mapper.MapNamespace(@"http://www.zaldania.com/xml/jalsatro-common/markup/primitives/2.0", typeof(Hashtable));
+			mapper.MapNamespace(@"http://www.zaldania.com/xml/jalsatro-common/markup/primitives/2.0", typeof(List<>));
+			mapper.MapNamespace(@"http://www.zaldania.com/xml/jalsatro-common/markup/primitives/2.0", typeof(Dictionary<,>));
 
 			return mapper;
 		}
@@ -942,7 +945,7 @@ namespace zaldaNia.jalsaTro.GraphML
 			MaterialSerializer materialSerializer = new MaterialSerializer();
 			materialSerializer.RegisterImplementationTypes(typeof(System.Windows.Media.Pen), new Type[] { typeof(zaldaNia.Canvas.Drawing.Pens) });
 			materialSerializer.RegisterImplementationTypes(typeof(System.Windows.Media.SolidColorBrush), new Type[] { typeof(System.Windows.Media.Brushes) });
-			writer.SetLookup<MaterialSerializer>(materialSerializer);
+			writer.Register<MaterialSerializer>(materialSerializer);
 			writer.HandleSerialization += materialSerializer.OnSerializing;
 
 			writer.HandleSerialization += SerializeNull;
@@ -1044,7 +1047,7 @@ namespace zaldaNia.jalsaTro.GraphML
 		}
 
 		/// <summary>
-		/// Serializes an enumerable that cannot be created from markup as a <see cref="ListExtension"/>.
+		/// Serializes an enumerable that cannot be created from markup as a <see cref="GenericListExtension"/>.
 		/// </summary>
 		protected virtual void SerializeEnumerable(object sender, SerializingEventArgs e)
 		{
@@ -1053,7 +1056,7 @@ namespace zaldaNia.jalsaTro.GraphML
 				ConstructorInfo constructor = e.Item.GetType().GetConstructor(new Type[0]);
 				if (constructor == null || !constructor.IsPublic || !IsPubliclyVisible(constructor.DeclaringType))
 				{
-					ListExtension ext = new ListExtension( (IEnumerable) e.Item );
+					GenericListExtension ext = new GenericListExtension( (IEnumerable) e.Item, typeof( object ) );
 					GraphMLWriterExtensions.Serialize( e.Context, ext );
 					e.Handled = true;
 				}
@@ -2081,14 +2084,14 @@ namespace zaldaNia.jalsaTro.GraphML
 		protected virtual void ConfigureLookup( [NotNull] GraphMLParser parser )
 		{
 			SharedReferenceRegistry registry = new SharedReferenceRegistry( this );
-			parser.SetLookup<SharedReferenceRegistry>( registry );
+			parser.AddService<SharedReferenceRegistry>( registry );
 			IXamlTypeResolver typeResolver = CreateParserTypeMapper( parser );
-			parser.SetLookup<IXamlTypeResolver>( typeResolver );
-			parser.SetLookup<IMarkupExtensionParser>( new DefaultMarkupExtensionParser() );
-			parser.SetLookup<ITypeConverterProvider>( new TypeConverterProviderAdapter( CreateTypeConverterProvider() ) );
+			parser.AddService<IXamlTypeResolver>( typeResolver );
+			parser.AddService<IMarkupExtensionParser>( new DefaultMarkupExtensionParser() );
+			parser.AddService<ITypeConverterProvider>( new TypeConverterProviderAdapter( CreateTypeConverterProvider() ) );
 			IValueSerializerProvider serializerProvider = new CachingValueSerializerProvider( CreatePropertySerializerProvider() );
-			parser.SetLookup<IValueSerializerProvider>( serializerProvider );
-			parser.SetLookup<GraphMLIOHandler>( this );
+			parser.AddService<IValueSerializerProvider>( serializerProvider );
+			parser.AddService<GraphMLIOHandler>( this );
 			RegisterSharedDataHandler( parser, registry );
 		}
 
@@ -2105,11 +2108,11 @@ namespace zaldaNia.jalsaTro.GraphML
 			}
 			resolver.AddAssembly(GetType().Assembly);
 			// put these after registration of the framework, since they should be found after the framework assemblies
-			resolver.MapClrNamespace(@"http://www.zaldania.com/xml/jalsatro-common/markup/primitives/2.0", @"System", typeof(int).Assembly);
-			resolver.MapType(@"http://www.zaldania.com/xml/jalsatro-common/markup/primitives/2.0", typeof(ArrayList));
-			resolver.MapType(@"http://www.zaldania.com/xml/jalsatro-common/markup/primitives/2.0", typeof(Hashtable));
-			resolver.MapType(@"http://www.zaldania.com/xml/jalsatro-common/markup/primitives/2.0", typeof(List<>));
-			resolver.MapType(@"http://www.zaldania.com/xml/jalsatro-common/markup/primitives/2.0", typeof(Dictionary<,>));
+			resolver.RegisterMapping(@"http://www.zaldania.com/xml/jalsatro-common/markup/primitives/2.0", @"System", typeof(int).Assembly);
+			resolver.RegisterMapping(@"http://www.zaldania.com/xml/jalsatro-common/markup/primitives/2.0", typeof(ArrayList).Name, typeof(ArrayList));
+			resolver.RegisterMapping(@"http://www.zaldania.com/xml/jalsatro-common/markup/primitives/2.0", typeof(Hashtable).Name, typeof(Hashtable));
+			resolver.RegisterMapping(@"http://www.zaldania.com/xml/jalsatro-common/markup/primitives/2.0", typeof(List<>).Name, typeof(List<>));
+			resolver.RegisterMapping(@"http://www.zaldania.com/xml/jalsatro-common/markup/primitives/2.0", typeof(Dictionary<,>).Name, typeof(Dictionary<,>));
 
 			return resolver;
 		}
