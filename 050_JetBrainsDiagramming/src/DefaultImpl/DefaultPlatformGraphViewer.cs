@@ -5,6 +5,8 @@ using JetBrains.Application.DataContext;
 using JetBrains.DataFlow;
 using JetBrains.Threading;
 using JetBrains.UI.Avalon;
+using JetBrains.UI.DataContext;
+using JetBrains.UI.Extensions;
 using JetBrains.UI.Diagramming;
 using JetBrains.UI.Diagramming.API;
 using zaldaNia.Canvas.Model;
@@ -55,7 +57,7 @@ namespace JetBrains.Diagramming.DefaultImpl
 
       // A child definition of the caller's lifetime, so the descriptor ends no later than the
       // window's owner.
-      var definition = Lifetimes.Define(lifetime);
+      var definition = Lifetime.Define(lifetime);
       // The graph argument is not used by the default descriptor; overrides can use it.
       var descriptor = CreateGraphDescriptor(
         definition, graph, myActionBarManager.ActionManager, graphWrapper, myActionBarManager);

@@ -6,13 +6,16 @@ using System.Windows.Controls;
 using JetBrains.Annotations;
 using JetBrains.Application;
 using JetBrains.Application.DataContext;
+using JetBrains.Application.UI.DataContext;
 using JetBrains.Application.Progress;
 using JetBrains.Application.Threading;
 using JetBrains.DataFlow;
+using JetBrains.Lifetimes;
 using JetBrains.Diagramming.DiagramsAPI.Graph;
 using JetBrains.Diagramming.Wrapper;
 using JetBrains.Threading;
 using JetBrains.UI.Avalon;
+using JetBrains.UI.DataContext;
 using JetBrains.UI.Diagramming;
 using JetBrains.UI.Diagramming.API;
 using JetBrains.UI.Extensions;
@@ -21,6 +24,7 @@ using JetBrains.Util;
 using zaldaNia.Canvas.Geometry.Structs;
 using zaldaNia.Canvas.Model;
 using zaldaNia.jalsaTro.UI.Model;
+using zaldaNia.Support.Extensions;
 
 namespace JetBrains.Diagramming.DefaultImpl
 {
@@ -215,7 +219,7 @@ namespace JetBrains.Diagramming.DefaultImpl
 
     public virtual void ShowOnlyThisAndReferenced([NotNull] ICollection<IDiagramGraphNode> targetNodes)
     {
-      var selectedSet =  targetNodes.ToHashSet();
+      var selectedSet =  targetNodes.ToJetHashSet();
 
       AddReferencedSet(selectedSet, edge => true);
 
@@ -224,7 +228,7 @@ namespace JetBrains.Diagramming.DefaultImpl
 
     public virtual void ShowOnlyThisAndDependent([NotNull] ICollection<IDiagramGraphNode> targetNodes)
     {
-      var selectedSet = targetNodes.ToHashSet();
+      var selectedSet = targetNodes.ToJetHashSet();
 
       AddDependentSet(selectedSet, edge => true);
 
@@ -274,7 +278,7 @@ namespace JetBrains.Diagramming.DefaultImpl
         return null;
       }
 
-      var createContext = new Func<Lifetime, IPopupWindowContext>(lifetime => new JalsaTroToolWindowPopupContext(JalsaTroWrapper.GraphControl, lifetime, actionManager, elementPoint.Value));
+      var createContext = new Func<Lifetime, PopupWindowContext>(lifetime => new JalsaTroToolWindowPopupContext(JalsaTroWrapper.GraphControl, lifetime, actionManager, elementPoint.Value));
       return new PopupWindowContextSource(createContext);
     }
 
@@ -311,7 +315,7 @@ namespace JetBrains.Diagramming.DefaultImpl
       // Only elements absent from the view model are added and recorded, so adding duplicates or
       // items already shown leaves the jalsaTro graph unchanged.
       var graphDiff = new GraphDiff();
-      var currentElements = JalsaTroWrapper.ViewModelGraph.Elements().ToHashSet();
+      var currentElements = GraphUtils.Elements(JalsaTroWrapper.ViewModelGraph).ToHashSet();
 
       foreach (var itemToAdd in itemsToAdd)
       {
@@ -335,7 +339,7 @@ namespace JetBrains.Diagramming.DefaultImpl
     internal void RemoveElementsInternal(ICollection<IDiagramGraphElement> diagramGraphElements)
     {
       var graphDiff = new GraphDiff();
-      var currentElements = JalsaTroWrapper.ViewModelGraph.Elements().ToHashSet();
+      var currentElements = GraphUtils.Elements(JalsaTroWrapper.ViewModelGraph).ToHashSet();
       foreach (var element in diagramGraphElements)
       {
         if (currentElements.Contains(element))
@@ -375,7 +379,7 @@ namespace JetBrains.Diagramming.DefaultImpl
       // first; zoom is then fixed at 0.5.
       myLocks.QueueAt(DescriptorLifetime, "Navigate to node", TimeSpan.FromMilliseconds(200), () =>
       {
-        JalsaTroWrapper.GraphControl.Center = node.Layout.GetCenter();
+        JalsaTroWrapper.GraphControl.Center = node.Layout.GetCenterPoint();
         JalsaTroWrapper.GraphControl.Zoom = 0.5;
       });
     }

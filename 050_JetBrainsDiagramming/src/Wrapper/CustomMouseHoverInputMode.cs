@@ -92,7 +92,7 @@ namespace JetBrains.Diagramming.Wrapper
 			myInitialTimer = new Stopwatch();
 			myInitialTimer.Start();
 			myToolTipLocation = location;
-			var viewPoint = MouseToViewPoint(location);
+			var viewPoint = Canvas.WorldToView(location);
 			Popup.PlacementTarget = Canvas;
 			// A 4x4 placement rectangle at the hover point anchors the popup next to the cursor.
 			Popup.PlacementRectangle = new Rect(viewPoint.X, viewPoint.Y, 4, 4);
@@ -204,7 +204,7 @@ namespace JetBrains.Diagramming.Wrapper
 
 		#endregion
 
-		private void MouseMoved(object sender, Mouse2DEventArgs mouse2DEventArgs)
+		private void MouseMoved(object sender, MouseInputEventArgs mouse2DEventArgs)
 		{
 			myCurrentMousePointD = mouse2DEventArgs.Location;
 		}

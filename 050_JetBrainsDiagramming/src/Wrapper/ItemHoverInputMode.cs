@@ -14,7 +14,7 @@ namespace JetBrains.Diagramming.Wrapper
   /// <summary>
   /// A mode that fires <see cref="ItemHover"/> events when the mouse hovers over items.
   /// </summary>
-  public class ItemHoverInputMode : AbstractInputMode
+  public class ItemHoverInputMode : InputModeBase
   {
     /// <summary>
     /// Last item reported as hovered; null when nothing is hovered.
@@ -63,11 +63,11 @@ namespace JetBrains.Diagramming.Wrapper
     /// </summary>
     /// <param name="sender">The source of the event.</param>
     /// <param name="me">The event argument.</param>
-    private void OnMouseMove(object sender, Mouse2DEventArgs me)
+    private void OnMouseMove(object sender, MouseInputEventArgs me)
     {
       // While any mouse button is held, hovering is suspended: a current hover is ended with a
       // null item once.
-      if(me.Buttons != 0)
+      if(me.ButtonPressedState != 0)
       {
         if (hoverItem != null)
         {
@@ -92,7 +92,7 @@ namespace JetBrains.Diagramming.Wrapper
     /// </summary>
     private IModelItem CheckModelItemUnderMouseCursor(PointD location)
     {
-      var hitsMouseLocation = graphControl.Graph.EnumerateHits(location);
+      var hitsMouseLocation = graphControl.GraphModelManager.EnumerateHits(location);
       IModelItem modelItem = null;
       while (hitsMouseLocation.MoveNext() && modelItem == null)
       {

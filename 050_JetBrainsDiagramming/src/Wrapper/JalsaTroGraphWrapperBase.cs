@@ -35,6 +35,8 @@ using zaldaNia.jalsaTro.UI.Input;
 using zaldaNia.jalsaTro.UI.LabelModels;
 using zaldaNia.jalsaTro.UI.Model;
 using Font = System.Drawing.Font;
+using Key = System.Windows.Input.Key;
+using Point = System.Windows.Point;
 using FontStyle = System.Drawing.FontStyle;
 
 namespace JetBrains.Diagramming.Wrapper {
@@ -49,7 +51,7 @@ namespace JetBrains.Diagramming.Wrapper {
     protected static Color LightGroupInDark = Color.FromRgb(51, 51, 51);
 
 
-    protected readonly List<ILayouter> myLayouters = new List<ILayouter>();
+    protected readonly List<ILayoutStage> myLayouters = new List<ILayoutStage>();
 
     [NotNull] protected GraphEditorInputMode myInputMode = new GraphEditorInputMode();
 
@@ -59,8 +61,8 @@ namespace JetBrains.Diagramming.Wrapper {
 
     protected GroupingEvent myDoLayoutGroupingEvent;
 
-    [NotNull] protected ModelItemDictionaryMapper<IModelItem, IDiagramGraphElement> myVisualMapper =
-        new ModelItemDictionaryMapper<IModelItem, IDiagramGraphElement>();
+    [NotNull] protected DefaultKeyMap<IModelItem, IDiagramGraphElement> myVisualMapper =
+        new DefaultKeyMap<IModelItem, IDiagramGraphElement>();
 
     protected readonly Dictionary<IDiagramGroupNode, INode>
         myGroupNodes = new Dictionary<IDiagramGroupNode, INode>();
@@ -89,11 +91,11 @@ namespace JetBrains.Diagramming.Wrapper {
 
     private readonly IGraph myFullGraph;
 
-    private IGroupedGraph myGroupedGraph;
+    private IGroupingSupport myGroupedGraph;
 
     protected FoldingManager myFoldingManager;
 
-    protected IFoldedGraph myCurrentFoldingGraph;
+    protected IFoldingView myCurrentFoldingGraph;
 
     protected IUIApplication myEnvironment;
 
@@ -101,15 +103,15 @@ namespace JetBrains.Diagramming.Wrapper {
 
     protected IActionBarManager myActionBarManager;
 
-    protected IMapper<IEdge, bool> myPartialEdgeMapper;
+    protected IRemovableMap<IEdge, bool> myPartialEdgeMapper;
 
-    protected IMapper<INode, bool> myPartialNodeMapper;
+    protected IRemovableMap<INode, bool> myPartialNodeMapper;
 
     private readonly IShellLocks myLocks;
     private readonly IColorThemeManager myColorThemeManager;
-    private PolylineEdgeRouter myEdgeRouter;
+    private EdgeRouter myEdgeRouter;
 
-    private readonly IGraphSelection mySelection = new zaldaNia.jalsaTro.UI.Model.GraphSelection();
+    private readonly ISelectionModel mySelection = new GraphSelectionModel();
 
     protected ILabelStyle ItemNodeLabelStyle { get; set; }
 
@@ -304,14 +306,14 @@ namespace JetBrains.Diagramming.Wrapper {
       [NotNull] IDiagramGraphElement element) {
       if (element is IDiagramGroupNode groupNode) {
         myContentToJalsaTroMapper.TryGetValue(groupNode, out var yNode);
-        if (!(myCurrentFoldingGraph.GetFoldedItem(yNode) is INode groupNodeAsINode)) {
+        if (!(myCurrentFoldingGraph.FindLocalItem(yNode) is INode groupNodeAsINode)) {
           return;
         }
 
         foreach (var node in groupNode.NestedElements) {
           if (!myContentToJalsaTroMapper.TryGetValue(node, out var newYNode)) continue;
-          if (!(myCurrentFoldingGraph.GetFoldedItem(newYNode) is INode newNode)) continue;
-          myCurrentFoldingGraph.GroupedGraph.SetParent(newNode, groupNodeAsINode);
+          if (!(myCurrentFoldingGraph.FindLocalItem(newYNode) is INode newNode)) continue;
+          myCurrentFoldingGraph.ViewState.SetParent(newNode, groupNodeAsINode);
         }
       }
 
@@ -319,13 +321,13 @@ namespace JetBrains.Diagramming.Wrapper {
       if (parentGroupNode == null) return;
       if (!myContentToJalsaTroMapper.TryGetValue(parentGroupNode, out var rootYNode))
         return;
-      if (!(myCurrentFoldingGraph.GetFoldedItem(rootYNode) is INode rootInAnonymousHierarchy))
+      if (!(myCurrentFoldingGraph.FindLocalItem(rootYNode) is INode rootInAnonymousHierarchy))
         return;
       if (!myContentToJalsaTroMapper.TryGetValue(element, out var unfoldedYnode)) {
         return;
       }
-      if (myCurrentFoldingGraph.GetFoldedItem(unfoldedYnode) is INode foldedNode) {
-        myCurrentFoldingGraph.GroupedGraph.SetParent(foldedNode,
+      if (myCurrentFoldingGraph.FindLocalItem(unfoldedYnode) is INode foldedNode) {
+        myCurrentFoldingGraph.ViewState.SetParent(foldedNode,
           rootInAnonymousHierarchy);
       }
     }
@@ -366,7 +368,7 @@ namespace JetBrains.Diagramming.Wrapper {
         if (jalsaTroContent == null) {
           continue;
         }
-        var yElementInGraph = myCurrentFoldingGraph.GetFoldedItem(jalsaTroContent);
+        var yElementInGraph = myCurrentFoldingGraph.FindLocalItem(jalsaTroContent);
         switch (yElementInGraph) {
           case INode node:
             if (GraphControl.Graph.Contains(node)) {
@@ -451,7 +453,7 @@ namespace JetBrains.Diagramming.Wrapper {
       myLocks.AssertReadAccessAllowed();
       ((DefaultGraph) myFullGraph).GroupingSupported = true;
       myFoldingManager = new FoldingManager(myFullGraph);
-      myCurrentFoldingGraph = myFoldingManager.CreateFoldingView();
+      myCurrentFoldingGraph = myFoldingManager.CreateFoldedGraph();
       CreateMappers();
       InitializeInputMode();
       InitializeStyles();
@@ -469,7 +471,7 @@ namespace JetBrains.Diagramming.Wrapper {
     /// changes trigger a relayout.
     /// </summary>
     protected virtual void FoldGraph() {
-      myGroupedGraph = GraphExtensions.CreateSubgraphView(myFullGraph);
+      myGroupedGraph = myFullGraph.GetGraphHierarchy();
       myGroupedGraph.AutoFlatteningOfCrossingGroupEdges = false;
 
       GroupGraph();
@@ -500,18 +502,18 @@ namespace JetBrains.Diagramming.Wrapper {
     /// </summary>
     protected virtual void CreateMappers() {
       // Create mapper to specify parts of the graph to layout explicitly
-      myPartialNodeMapper = myCurrentFoldingGraph.Graph.MapperRegistry
+      myPartialNodeMapper = myCurrentFoldingGraph.Graph.Tags
         .GetMapper<INode, bool>(PartialLayouter.PartialNodesDpKey);
       if (myPartialNodeMapper == null) {
-        myPartialNodeMapper = new ModelItemDictionaryMapper<INode, bool> {DefaultValue = false};
-        myCurrentFoldingGraph.Graph.MapperRegistry.AddMapper(PartialLayouter.PartialNodesDpKey, myPartialNodeMapper);
+        myPartialNodeMapper = new DefaultKeyMap<INode, bool> {DefaultValue = false};
+        myCurrentFoldingGraph.Graph.Tags.SetMapper(PartialLayouter.PartialNodesDpKey, myPartialNodeMapper);
       }
 
-      myPartialEdgeMapper = myCurrentFoldingGraph.Graph.MapperRegistry
+      myPartialEdgeMapper = myCurrentFoldingGraph.Graph.Tags
         .GetMapper<IEdge, bool>(PartialLayouter.PartialEdgesDpKey);
       if (myPartialEdgeMapper == null) {
-        myPartialEdgeMapper = new ModelItemDictionaryMapper<IEdge, bool> {DefaultValue = false};
-        myCurrentFoldingGraph.Graph.MapperRegistry.AddMapper(PartialLayouter.PartialEdgesDpKey, myPartialEdgeMapper);
+        myPartialEdgeMapper = new DefaultKeyMap<IEdge, bool> {DefaultValue = false};
+        myCurrentFoldingGraph.Graph.Tags.SetMapper(PartialLayouter.PartialEdgesDpKey, myPartialEdgeMapper);
       }
     }
 
@@ -543,7 +545,7 @@ namespace JetBrains.Diagramming.Wrapper {
         myGroupedGraph.GroupNodes(foldingNode, representedElements);
         // Bounds are set on the folded view's item. A group that is not visible in the view has no
         // folded item and keeps its size.
-        var groupNodeInAnonymousGraph = myCurrentFoldingGraph.GetFoldedItem(foldingNode) as INode;
+        var groupNodeInAnonymousGraph = myCurrentFoldingGraph.FindLocalItem(foldingNode) as INode;
         if (groupNodeInAnonymousGraph == null) continue;
         var layout = CalculateCollapsedGroupNodeSize(groupNodeInAnonymousGraph, diagramDataNode);
 
@@ -607,18 +609,18 @@ namespace JetBrains.Diagramming.Wrapper {
     /// group's own state.
     /// </summary>
     private void InitializeFoldingManager() {
-      var converter = new FolderNodeConverter();
-      converter.FolderNodeStyle = GroupNodeStyle;
+      var converter = new CollapsedNodeConfigurator();
+      converter.CollapsedNodeStyle = GroupNodeStyle;
       converter.UseInitialState = false;
-      converter.FolderNodeSize = new SizeD(300, 150);
-      myFoldingManager.MasterGraphFolderNodeConverter = converter;
+      converter.InitialSize = new SizeD(300, 150);
+      myFoldingManager.DummyNodeConverter = converter;
 
       var dummyEdgeConverter = InitializeDummyEdgeConverter();
-      myFoldingManager.MasterGraphDummyEdgeConverter = dummyEdgeConverter;
+      myFoldingManager.DummyEdgeConverter = dummyEdgeConverter;
     }
 
-    protected virtual DummyEdgeConverter InitializeDummyEdgeConverter() {
-      var converter = new DummyEdgeConverter();
+    protected virtual SeparateEdgeDummyConfigurator InitializeDummyEdgeConverter() {
+      var converter = new SeparateEdgeDummyConfigurator();
       converter.DummyEdgeStyle = DefaultEdgeStyle;
       return converter;
     }
@@ -644,7 +646,7 @@ namespace JetBrains.Diagramming.Wrapper {
       FamilyName = "Segoe UI";
     }
 
-    protected virtual void QueryItemToolTip(object sender, QueryItemToolTipEventArgs<IModelItem> eventArgs) {
+    protected virtual void QueryItemToolTip(object sender, ItemToolTipQuery<IModelItem> eventArgs) {
     }
 
     protected virtual void InitializeSnapping() {
@@ -654,8 +656,8 @@ namespace JetBrains.Diagramming.Wrapper {
       graphSnapContext.GridSnapType = GridSnapType.All;
       graphSnapContext.SnapDistance = 30;
       var gridInfo = new GridInfo();
-      gridInfo.VerticalGridLineDistance = 200;
-      gridInfo.HorizontalGridLineDistance = 200;
+      gridInfo.VerticalSpacing = 200;
+      gridInfo.HorizontalSpacing = 200;
       var gridVisualCreator = new GridVisualCreator(gridInfo);
       gridVisualCreator.Visible = false;
       GraphControl.Add(gridVisualCreator, CanvasObjectDescriptor.Instance, GraphControl.BackgroundGroup);
@@ -736,7 +738,7 @@ namespace JetBrains.Diagramming.Wrapper {
         addEdgeColor = new SolidColorBrush(Color.FromRgb(113, 147, 113));
 
       NewEdgesStyle = new PolylineEdgeStyle(new Pen(addEdgeColor, 3) {DashStyle = DashStyles.Dot}) {
-        TargetArrow = DefaultArrow.Create(ArrowType.Arrow, new Pen(addEdgeColor, 2), addEdgeColor, 2)
+        TargetArrow = DefaultArrow.Create(ArrowType.Default, new Pen(addEdgeColor, 2), addEdgeColor, 2)
       };
       var removedNodeColor = new SolidColorBrush(Color.FromRgb(183, 135, 135));
       var removedNodefill = new SolidColorBrush(Color.FromRgb(214, 186, 186));
@@ -761,7 +763,7 @@ namespace JetBrains.Diagramming.Wrapper {
         removedEdgeColor = new SolidColorBrush(Color.FromRgb(183, 135, 135));
 
       RemovedEdgesStyle = new PolylineEdgeStyle(new Pen(removedEdgeColor, 4)) {
-        TargetArrow = DefaultArrow.Create(ArrowType.Arrow, new Pen(removedEdgeColor, 2), removedEdgeColor, 2)
+        TargetArrow = DefaultArrow.Create(ArrowType.Default, new Pen(removedEdgeColor, 2), removedEdgeColor, 2)
       };
 
       var newLabelColor = new SolidColorBrush(Color.FromRgb(53, 101, 53));
@@ -862,17 +864,17 @@ namespace JetBrains.Diagramming.Wrapper {
         : new SolidColorBrush(Color.FromRgb(94, 94, 94));
 
       DefaultEdgeStyle = new PolylineEdgeStyle(new Pen(darkEdgeColor, 5)) {
-        TargetArrow = DefaultArrow.Create(ArrowType.Arrow, new Pen(darkEdgeColor, 1), darkEdgeColor, 0, 2)
+        TargetArrow = DefaultArrow.Create(ArrowType.Default, new Pen(darkEdgeColor, 1), darkEdgeColor, 0, 2)
       };
       myFullGraph.EdgeDefaults.Style = DefaultEdgeStyle;
 
       FadedEdgesStyle = new PolylineEdgeStyle(new Pen(lightEdgeColor, 3)) {
-        TargetArrow = DefaultArrow.Create(ArrowType.Arrow, new Pen(lightEdgeColor, 1), lightEdgeColor, 0, 2)
+        TargetArrow = DefaultArrow.Create(ArrowType.Default, new Pen(lightEdgeColor, 1), lightEdgeColor, 0, 2)
       };
 
 
       UnusedEdgeStyle = new PolylineEdgeStyle(new Pen(darkEdgeColor, 3) {DashStyle = DashStyles.Dot}) {
-        TargetArrow = DefaultArrow.Create(ArrowType.Arrow, new Pen(darkEdgeColor, 1), Brushes.Transparent, 2)
+        TargetArrow = DefaultArrow.Create(ArrowType.Default, new Pen(darkEdgeColor, 1), Brushes.Transparent, 2)
       };
 
       OutputEdgeStyle = new PolylineEdgeStyle(new Pen(darkEdgeColor, 3)) {
@@ -886,18 +888,18 @@ namespace JetBrains.Diagramming.Wrapper {
 
       var greenBrush = Brushes.Green;
       PathEdgesStyle = new PolylineEdgeStyle(new Pen(greenBrush, 3) {DashStyle = DashStyles.Dot}) {
-        TargetArrow = DefaultArrow.Create(ArrowType.Arrow, new Pen(greenBrush, 2), greenBrush, 2)
+        TargetArrow = DefaultArrow.Create(ArrowType.Default, new Pen(greenBrush, 2), greenBrush, 2)
       };
 
 
       var fadedGreenBrush = Brushes.DarkSeaGreen;
       FadedPathStyle = new PolylineEdgeStyle(new Pen(fadedGreenBrush, 3) {DashStyle = DashStyles.Dot}) {
-        TargetArrow = DefaultArrow.Create(ArrowType.Arrow, new Pen(fadedGreenBrush, 2), fadedGreenBrush, 2)
+        TargetArrow = DefaultArrow.Create(ArrowType.Default, new Pen(fadedGreenBrush, 2), fadedGreenBrush, 2)
       };
 
 
       UnusedFadedEdgeStyle = new PolylineEdgeStyle(new Pen(lightEdgeColor, 3) {DashStyle = DashStyles.Dot}) {
-        TargetArrow = DefaultArrow.Create(ArrowType.Arrow, new Pen(lightEdgeColor, 1), Brushes.Transparent, 2)
+        TargetArrow = DefaultArrow.Create(ArrowType.Default, new Pen(lightEdgeColor, 1), Brushes.Transparent, 2)
       };
 
 
@@ -950,13 +952,13 @@ namespace JetBrains.Diagramming.Wrapper {
       NodeReparented = new Signal<ReparentingDataClass>("graph reparenting signal");
 
       myInputMode.AllowAddingNewItems = false;
-      myInputMode.AllowCreateBend = false;
+      myInputMode.BendCreationAllowed = false;
       GraphControl.HitTestRadius = 5;
 
       GraphControl.MinimumZoom = 0.03;
       myInputMode.SelectableItems = GraphItemTypes.None;
 
-      myInputMode.ShowHandleItems = false;
+      myInputMode.ShowHandleItems = GraphItemTypes.None;
       GraphControl.AutoBringToTop = false;
       if (myInputMode.OrthogonalEdgeEditingContext == null) {
         myInputMode.OrthogonalEdgeEditingContext = new OrthogonalEdgeEditingContext() {
@@ -973,9 +975,9 @@ namespace JetBrains.Diagramming.Wrapper {
       myInputMode.MouseHoverTimeout = 50;
 
       // Dragging with the left button pans the viewport with priority over other drag gestures.
-      myInputMode.MoveViewportInputMode.PriorityStartGesture = MouseEventGestures.MouseLeftDragged;
-      myInputMode.MoveViewportInputMode.PriorityPauseGesture = MouseEventGestures.MouseLeftPressed;
-      myInputMode.MoveViewportInputMode.PriorityContinueGesture = MouseEventGestures.MouseLeftReleased;
+      myInputMode.MoveViewportInputMode.PriorityStartGesture = MouseRecognizers.MouseLeftDragged;
+      myInputMode.MoveViewportInputMode.PriorityPauseGesture = MouseRecognizers.MouseLeftPressed;
+      myInputMode.MoveViewportInputMode.PriorityContinueGesture = MouseRecognizers.MouseLeftReleased;
 
 
       // Items cannot be selected by click, but nodes can still be marquee-selected.
@@ -991,7 +993,7 @@ namespace JetBrains.Diagramming.Wrapper {
       });
 
 
-      var keyboardBehaviour = new KeyboardInputMode();
+      var keyboardBehaviour = new CommandInputMode();
       keyboardBehaviour.AddHandler(new KeyGesture(Key.Down, ModifierKeys.Control), ExpandItem);
       keyboardBehaviour.AddHandler(new KeyGesture(Key.Down, ModifierKeys.Control | ModifierKeys.Shift), ExpandItem);
       keyboardBehaviour.AddHandler(new KeyGesture(Key.Right, ModifierKeys.Control | ModifierKeys.Shift), ExpandItem);
@@ -1002,7 +1004,7 @@ namespace JetBrains.Diagramming.Wrapper {
       keyboardBehaviour.AddHandler(new KeyGesture(Key.Up, ModifierKeys.Control), CollapseItem);
       keyboardBehaviour.AddHandler(new KeyGesture(Key.Left, ModifierKeys.Control), CollapseItem);
       keyboardBehaviour.AddHandler(new KeyGesture(Key.Delete), Delete);
-      myInputMode.KeyboardInputMode = keyboardBehaviour;
+      myInputMode.KeyboardMode = keyboardBehaviour;
 
       GraphControl.Initialized += GraphControl_Loaded;
 
@@ -1017,7 +1019,7 @@ namespace JetBrains.Diagramming.Wrapper {
       };
       // After nodes are dragged, only the edges at the moved nodes and their children are
       // rerouted.
-      myInputMode.MoveInputMode.DragFinished += LayoutAfterDragging;
+      myInputMode.MoveMode.DragFinished += LayoutAfterDragging;
 
 
       GraphControl.FileOperationsEnabled = false;
@@ -1055,12 +1057,12 @@ namespace JetBrains.Diagramming.Wrapper {
     }
 
     protected virtual void InitializeReparentingHandler() {
-      myInputMode.ReparentNodeHandler = new MyReparentNodeHandler();
+      myInputMode.ReparentHandler = new MyReparentNodeHandler();
     }
 
 
-    private void LayoutAfterDragging(object sender, InputModeEventArgs e) {
-      LayoutEdgesAtNodes(e.Context.GetGraphSelection().SelectedNodes.AsList());
+    private void LayoutAfterDragging(object sender, InputContextEventArgs e) {
+      LayoutEdgesAtNodes(e.Context.GetSelection().SelectedNodes.ToList());
     }
 
     /// <summary>
@@ -1086,10 +1088,9 @@ namespace JetBrains.Diagramming.Wrapper {
       var hoveredNode = myHoveredModelItem as INode;
       if (hoveredNode != null) {
         elementsToIgnore.Add(hoveredNode);
-        foreach (var edge in GraphControl.Graph.CreateEdgeEnumerable(hoveredNode,
-          DirectedKind.Successors)) {
+        foreach (var edge in GraphControl.Graph.GetOutgoingEdges(hoveredNode)) {
           elementsToIgnore.Add(edge);
-          var otherNode = edge.SourceNode.Owner as INode;
+          var otherNode = edge.SourcePort.Owner as INode;
           elementsToIgnore.Add(otherNode);
         }
       }
@@ -1097,9 +1098,9 @@ namespace JetBrains.Diagramming.Wrapper {
       var hoveredEdge = myHoveredModelItem as IEdge;
       if (hoveredEdge != null) {
         elementsToIgnore.Add(hoveredEdge);
-        if (hoveredEdge.SourceNode.Owner is INode sourceNode1)
+        if (hoveredEdge.SourcePort.Owner is INode sourceNode1)
           elementsToIgnore.Add(sourceNode1);
-        if (hoveredEdge.TargetNode.Owner is INode targetNode1)
+        if (hoveredEdge.TargetPort.Owner is INode targetNode1)
           elementsToIgnore.Add(targetNode1);
       }
 
@@ -1151,7 +1152,7 @@ namespace JetBrains.Diagramming.Wrapper {
     /// </summary>
     private void GraphControl_MouseRightButtonDown(object sender, MouseButtonEventArgs e) {
       var mousePos = e.GetPosition(GraphControl);
-      var mouseModelPosition = GraphControl.ToModelCoordinates(new PointD(mousePos.X, mousePos.Y));
+      var mouseModelPosition = GraphControl.ViewToWorld(new PointD(mousePos.X, mousePos.Y));
       e.Handled = true;
       var hit = GraphControl.GetCanvasObject(new PointD(mouseModelPosition.X, mouseModelPosition.Y));
       if (hit == null) {
@@ -1273,13 +1274,13 @@ namespace JetBrains.Diagramming.Wrapper {
           var edgeStyle = GetEdgeStyle(diagramDataElement, oldEdgeData);
           GraphControl.Graph.SetStyle(oldEdgeData, edgeStyle);
 
-          var sourceYNode = oldEdgeData.SourceNode.Owner as INode;
+          var sourceYNode = oldEdgeData.SourcePort.Owner as INode;
           if (sourceYNode != null) {
             var sourceDataNode = sourceYNode.Tag as IDiagramGraphNode;
             RefreshNodeAndLabelsStyle(sourceDataNode, sourceYNode);
           }
 
-          if (oldEdgeData.TargetNode.Owner is INode targetYNode) {
+          if (oldEdgeData.TargetPort.Owner is INode targetYNode) {
             var nodeStyle = GetNodeStyle(targetYNode.Tag as IDiagramGraphNode, sourceYNode);
             GraphControl.Graph.SetStyle(targetYNode, nodeStyle);
           }
@@ -1392,7 +1393,7 @@ namespace JetBrains.Diagramming.Wrapper {
         outStream.Close();
       }
       finally {
-        var graphRegular = GraphControl.Graph.Labels.ToList();
+        var graphRegular = GraphControl.Graph.NodeLabels.Concat(GraphControl.Graph.EdgeLabels).ToList();
         foreach (var yLabel in graphRegular) {
           GraphControl.Graph.Remove(yLabel);
         }
@@ -1417,7 +1418,7 @@ namespace JetBrains.Diagramming.Wrapper {
     public void CollapseItem(IDiagramGroupNode diagramGraphNode) {
       var yNode = myContentToJalsaTroMapper.TryGetValue(diagramGraphNode) as INode;
       if (yNode == null) return;
-      var foldingNode = myCurrentFoldingGraph.GetFoldedItem(yNode) as INode;
+      var foldingNode = myCurrentFoldingGraph.FindLocalItem(yNode) as INode;
       if (foldingNode == null) {
         return;
       }
@@ -1428,7 +1429,7 @@ namespace JetBrains.Diagramming.Wrapper {
     public void ExpandItem(IDiagramGroupNode diagramGraphNode) {
       var yNode = myContentToJalsaTroMapper.TryGetValue(diagramGraphNode) as INode;
       if (yNode == null) return;
-      var foldingNode = myCurrentFoldingGraph.GetFoldedItem(yNode) as INode;
+      var foldingNode = myCurrentFoldingGraph.FindLocalItem(yNode) as INode;
       if (foldingNode == null) {
         return;
       }
@@ -1487,7 +1488,7 @@ namespace JetBrains.Diagramming.Wrapper {
 
       var edgeStyle = GetEdgeStyle(edge, yEdge);
       myFullGraph.SetStyle(yEdge, edgeStyle);
-      myVisualMapper.SetValue(yEdge, edge);
+      myVisualMapper[yEdge] = edge;
       myContentToJalsaTroMapper[edge] = yEdge;
       return yEdge;
     }
@@ -1517,7 +1518,7 @@ namespace JetBrains.Diagramming.Wrapper {
       SetNodeSize(node, yNode);
       myContentToJalsaTroMapper[node] = yNode;
 
-      myVisualMapper.SetValue(yNode, node);
+      myVisualMapper[yNode] = node;
 
       return yNode;
     }
@@ -1570,7 +1571,7 @@ namespace JetBrains.Diagramming.Wrapper {
         return;
       }
 
-      GraphControl.Graph.MapperRegistry.AddMapper(VisualMapperTag, myVisualMapper);
+      GraphControl.Graph.Tags.SetMapper(VisualMapperTag, myVisualMapper);
     }
 
     /// <summary>
@@ -1669,7 +1670,7 @@ namespace JetBrains.Diagramming.Wrapper {
     protected virtual void InitializeLayouters() {
       myLayouters.Clear();
       var layouter = new IncrementalHierarchicLayouter {
-        LayoutOrientation = zaldaNia.jalsaTro.Layout.LayoutOrientation.BottomToTop,
+        Orientation = zaldaNia.jalsaTro.Layout.LayoutOrientation.BottomToTop,
         OrthogonalRouting = true,
         AutomaticEdgeGrouping = true,
         MinimumFirstSegmentLength = 40,
@@ -1704,14 +1705,14 @@ namespace JetBrains.Diagramming.Wrapper {
       }
 
       var edges = new JetHashSet<IEdge>();
-      var partialEdgeMapper = GraphControl.Graph.MapperRegistry.GetMapper<IEdge, bool>(PartialLayouter.PartialEdgesDpKey);
+      var partialEdgeMapper = GraphControl.Graph.Tags.GetMapper<IEdge, bool>(PartialLayouter.PartialEdgesDpKey);
 
 
       foreach (var node in affectedNodes) {
-        edges.AddRange(GraphControl.Graph.CreateEdgeEnumerable(node));
+        edges.AddRange(GraphControl.Graph.GetEdges(node));
         var childNodes = myCurrentFoldingGraph.Hierarchy.GetChildren(node);
         foreach (var childNode in childNodes) {
-          edges.AddRange(GraphControl.Graph.CreateEdgeEnumerable(childNode));
+          edges.AddRange(GraphControl.Graph.GetEdges(childNode));
         }
       }
 
@@ -1733,14 +1734,14 @@ namespace JetBrains.Diagramming.Wrapper {
       }
 
       myIsLayouting = false;
-      GraphControl.UpdateContentRect();
+      GraphControl.FitContent4();
     }
 
     /// <summary>
     /// The layout runs inside a 200 ms fit-content animation with 30-unit insets. LayoutEnded is
     /// the only place that resets myIsLayouting after LayoutAll.
     /// </summary>
-    protected virtual void Align(ILayouter layouter) {
+    protected virtual void Align(ILayoutStage layouter) {
       var fitContentAnimationLayout =
         new FitContentAnimationLayout(GraphControl, layouter) {
           Duration = TimeSpan.FromMilliseconds(200),
@@ -1751,7 +1752,7 @@ namespace JetBrains.Diagramming.Wrapper {
 
       fitContentAnimationLayout.Start();
 
-      GraphControl.UpdateContentRect();
+      GraphControl.FitContent4();
     }
 
     /// <summary>
@@ -1824,7 +1825,7 @@ namespace JetBrains.Diagramming.Wrapper {
       foreach (var diffElement in diff.NewElements) {
         var content = myContentToJalsaTroMapper.TryGetValue(diffElement);
         if (content != null) {
-          var foldedNode = myCurrentFoldingGraph.GetFoldedItem(content) as INode;
+          var foldedNode = myCurrentFoldingGraph.FindLocalItem(content) as INode;
           if (foldedNode!=null) {
             elements.Add(foldedNode);
           }
@@ -1852,42 +1853,42 @@ namespace JetBrains.Diagramming.Wrapper {
       var layouter = new IncrementalHierarchicLayouter {
         OrthogonalRouting = true,
         AutomaticEdgeGrouping = true,
-        LayoutOrientation = zaldaNia.jalsaTro.Layout.LayoutOrientation.BottomToTop,
+        Orientation = zaldaNia.jalsaTro.Layout.LayoutOrientation.BottomToTop,
         NodePlacer = new SimplexNodePlacer {BaryCenterMode = true, StraightenEdges = true}
       };
       // Hints are registered under the layouter's data-provider key for this run only. The
       // completion callback removes the key again so a later run starts without stale hints.
-      var incrementalHintsDict =
-        GraphControl.Graph.MapperRegistry.AddMapper<IModelItem, object>(IncrementalHierarchicLayouter.IncrementalHintsDpKey);
-      var incrementalHintsFactory = layouter.CreateIncrementalHintsFactory();
+      var incrementalHintsDict = new DefaultKeyMap<IModelItem, object>();
+      GraphControl.Graph.Tags.SetMapper(IncrementalHierarchicLayouter.IncrementalHintsDpKey, incrementalHintsDict);
+      var incrementalHintsFactory = layouter.GetIncrementalHints();
       // New nodes get a layer hint and their edges get a sequence hint. Every item without a hint
       // keeps its current layer and order.
       foreach (var node in myIncrementalNodes) {
-        incrementalHintsDict[node] = incrementalHintsFactory.CreateLayerIncrementallyHint(node);
+        incrementalHintsDict[node] = incrementalHintsFactory.GetNodeLayerHint(node);
       }
 
       // Edges of the direct children are included, so the edges of an expanded group's contents
       // are also rerouted around the new nodes.
       var incrementalEdges = new JetHashSet<IEdge>();
       foreach (var node in myIncrementalNodes) {
-        incrementalEdges.AddRange(GraphControl.Graph.CreateEdgeEnumerable(node));
+        incrementalEdges.AddRange(GraphControl.Graph.GetEdges(node));
         var childNodes = myCurrentFoldingGraph.Hierarchy.GetChildren(node);
         foreach (var childNode in childNodes) {
-          incrementalEdges.AddRange(GraphControl.Graph.CreateEdgeEnumerable(childNode));
+          incrementalEdges.AddRange(GraphControl.Graph.GetEdges(childNode));
         }
       }
 
       foreach (var edge in incrementalEdges) {
-        incrementalHintsDict[edge] = incrementalHintsFactory.CreateSequenceIncrementallyHint(edge);
+        incrementalHintsDict[edge] = incrementalHintsFactory.GetEdgeSequenceHint(edge);
       }
 
       myIsLayouting = true;
-      layouter.LayoutMode = LayoutMode.Incremental;
+      layouter.LayoutMode = BuildMode.Incremental;
       // The morph animates for 0.8 s. The hint mapper is removed and myIsLayouting is reset only
       // in the completion callback, so hover handling and edge re-layout stay blocked until the
       // animation ends.
       GraphControl.MorphLayout(layouter, TimeSpan.FromSeconds(0.8), (sender, e) => {
-        GraphControl.Graph.MapperRegistry.RemoveMapper(IncrementalHierarchicLayouter.IncrementalHintsDpKey);
+        GraphControl.Graph.Tags.RemoveMapper(IncrementalHierarchicLayouter.IncrementalHintsDpKey);
         myIsLayouting = false;
       });
 
@@ -1900,7 +1901,7 @@ namespace JetBrains.Diagramming.Wrapper {
       get { return myGraphControlWindowBase; }
     }
 
-    public IGraphSelection Selection {
+    public ISelectionModel Selection {
       get {
         return mySelection;
       }
@@ -1911,14 +1912,14 @@ namespace JetBrains.Diagramming.Wrapper {
     /// call's items are relaid out.
     /// </summary>
     public void LayoutNodes(ICollection<INode> nodesToLayout) {
-      var partialNodeMapper = GraphControl.Graph.MapperRegistry.GetMapper<INode, bool>(PartialLayouter.PartialNodesDpKey);
-      var partialEdgeMapper = GraphControl.Graph.MapperRegistry.GetMapper<IEdge, bool>(PartialLayouter.PartialEdgesDpKey);
+      var partialNodeMapper = GraphControl.Graph.Tags.GetMapper<INode, bool>(PartialLayouter.PartialNodesDpKey);
+      var partialEdgeMapper = GraphControl.Graph.Tags.GetMapper<IEdge, bool>(PartialLayouter.PartialEdgesDpKey);
       var edges = new JetHashSet<IEdge>();
       foreach (var node in nodesToLayout) {
-        edges.AddRange(GraphControl.Graph.CreateEdgeEnumerable(node));
+        edges.AddRange(GraphControl.Graph.GetEdges(node));
         var childNodes = myCurrentFoldingGraph.Hierarchy.GetChildren(node);
         foreach (var childNode in childNodes) {
-          edges.AddRange(GraphControl.Graph.CreateEdgeEnumerable(childNode));
+          edges.AddRange(GraphControl.Graph.GetEdges(childNode));
         }
       }
       foreach (var node in nodesToLayout) {
@@ -1939,7 +1940,7 @@ namespace JetBrains.Diagramming.Wrapper {
         partialEdgeMapper[edge] = false;
       }
       myIsLayouting = false;
-      GraphControl.UpdateContentRect();
+      GraphControl.FitContent4();
     }
 
 
@@ -1972,7 +1973,7 @@ namespace JetBrains.Diagramming.Wrapper {
     /// Orthogonal routing with 20 units between edges, 5 between edges and nodes, and 30 between
     /// parallel edges. No grid is used.
     /// </summary>
-    protected PolylineEdgeRouter PolylineEdgeRouter() {
+    protected EdgeRouter PolylineEdgeRouter() {
       var router = GetEdgeRouter();
       router.RoutingStyle = RoutingStyle.Orthogonal;
 
@@ -2006,9 +2007,9 @@ namespace JetBrains.Diagramming.Wrapper {
     /// One router is created lazily and reused, so settings from PolylineEdgeRouter persist across
     /// calls.
     /// </summary>
-    private PolylineEdgeRouter GetEdgeRouter() {
+    private EdgeRouter GetEdgeRouter() {
       if (myEdgeRouter == null) {
-        myEdgeRouter = new PolylineEdgeRouter();
+        myEdgeRouter = new EdgeRouter();
       }
 
       return myEdgeRouter;

@@ -4,6 +4,7 @@ using zaldaNia.jalsaTro.UI;
 using JetBrains.Annotations;
 using JetBrains.UI;
 using JetBrains.UI.Avalon;
+using JetBrains.UI.Extensions;
 
 namespace JetBrains.Diagramming.Wrapper
 {
@@ -25,7 +26,7 @@ namespace JetBrains.Diagramming.Wrapper
     /// </summary>
     public override IPopupLayouter CreateLayouter(Lifetime lifetime)
     {
-      PointD coords = myGraphControl.ToViewCoordinates(myCoords);
+      PointD coords = myGraphControl.WorldToView(myCoords);
       var bounds = myGraphControl.GetElementBoundsInScreenPixels();
       var anchor = new System.Windows.Point( bounds.TopLeft.X + coords.X, bounds.TopLeft.Y  + coords.Y );
       return new DockingLayouter(lifetime, new StaticAnchoringRect(lifetime, anchor));

@@ -10,7 +10,7 @@ namespace JetBrains.Diagramming.Wrapper
   /// Reparenting is allowed on every gesture, but only group nodes may be moved, and only into
   /// another group node.
   /// </summary>
-  public class MyReparentNodeHandler : ReparentNodeHandler
+  public class MyReparentNodeHandler : ReparentInputMode
   {
     public override bool IsReparentGesture(IInputModeContext context, INode node)
     {

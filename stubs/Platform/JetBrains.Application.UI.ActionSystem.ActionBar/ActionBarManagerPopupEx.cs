@@ -12,6 +12,13 @@ namespace JetBrains.Application.UI.ActionSystem.ActionBar
       System.Windows.DependencyObject element, string actionGroupId, System.Windows.Point point) =>
       menuLifetime.Terminate();
 
+    /// <summary>As above, for as long as the lifetime lasts, with the data rules of the menu's actions.</summary>
+    public static void ShowPopupMenuInAvalonElement(this IActionBarManager manager, Lifetime lifetime, IShellLocks locks,
+      System.Windows.DependencyObject element, string actionGroupId, System.Windows.Point point,
+      System.Collections.Generic.IEnumerable<JetBrains.Application.DataContext.IDataRule> dataRules)
+    {
+    }
+
     /// <summary>As above, at a point of the screen.</summary>
     public static void ShowPopupMenuInAvalonElementAtAbsolutePosition(this IActionBarManager manager, LifetimeDefinition menuLifetime, IShellLocks locks,
       System.Windows.DependencyObject element, string actionGroupId, System.Drawing.Point screenPoint) =>

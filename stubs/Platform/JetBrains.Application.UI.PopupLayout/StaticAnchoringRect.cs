@@ -16,6 +16,11 @@ namespace JetBrains.Application.UI.PopupLayout
       Rect = rect;
     }
 
+    /// <summary>An anchor at a fixed point of the screen, for as long as the lifetime lasts.</summary>
+    public StaticAnchoringRect(JetBrains.Lifetimes.Lifetime lifetime, Point point) : this(point)
+    {
+    }
+
     public Rect Rect { get; }
 
     /// <summary>An anchor where the mouse pointer is now, on the screen.</summary>

@@ -5,5 +5,7 @@ namespace JetBrains.Lifetimes
   public static class LifetimeDefinitionEnsureEx
   {
     public static LifetimeDefinition EnsureEverTerminated_FreeThreaded(this LifetimeDefinition definition, string comment, bool logStackTrace) => definition;
+
+    public static LifetimeDefinition EnsureEverTerminated_FreeThreaded(this LifetimeDefinition definition, string comment) => definition;
   }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the platform diagramming API's graph algorithms: a depth-first walk along a graph's edges, whether a graph
-// holds a node, its elements, and the transitive edges of a graph (those whose target their source reaches through other edges).
+// holds a node, its elements, the elements related to nodes (their edges and nested elements), and the transitive edges of a graph (those whose target their source reaches through other edges).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,6 +29,29 @@ namespace JetBrains.UI.Diagramming
     /// <summary>The graph's nodes, group nodes and edges, each once.</summary>
     public static IEnumerable<IDiagramGraphElement> Elements(IDiagramGraph graph) =>
       graph.Nodes.Cast<IDiagramGraphElement>().Concat(graph.GroupNodes).Concat(graph.Edges).Distinct().ToList();
+
+    /// <summary>The nodes with their incoming and outgoing edges and, for a group, its nested elements with theirs, each
+    /// once.</summary>
+    public static ICollection<IDiagramGraphElement> GetRelatedElements(this IEnumerable<IDiagramGraphNode> nodes)
+    {
+      var elements = new List<IDiagramGraphElement>();
+      var seen = new HashSet<IDiagramGraphElement>();
+      void Add(IDiagramGraphNode node)
+      {
+        if (!seen.Add(node))
+          return;
+        elements.Add(node);
+        foreach (var edge in node.Incoming.Concat(node.Outcoming))
+          if (seen.Add(edge))
+            elements.Add(edge);
+        if (node is IDiagramGroupNode group)
+          foreach (var nested in group.NestedElements.OfType<IDiagramGraphNode>())
+            Add(nested);
+      }
+      foreach (var node in nodes)
+        Add(node);
+      return elements;
+    }
 
     /// <summary>Each edge that <paramref name="shouldProcessEdge"/> takes and whose target its source also reaches
     /// through two or more such edges of the graph is handed to <paramref name="processTransitiveEdge"/>, and, unless

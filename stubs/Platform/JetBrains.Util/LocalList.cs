@@ -19,6 +19,8 @@ namespace JetBrains.Util
 
     public void Add(T item) => (myItems ??= new List<T>()).Add(item);
 
+    public void AddRange(IEnumerable<T> items) => (myItems ??= new List<T>()).AddRange(items);
+
     public List<T>.Enumerator GetEnumerator() => (myItems ?? new List<T>()).GetEnumerator();
 
     public T[] ToArray() => myItems == null ? new T[0] : myItems.ToArray();
