@@ -75,7 +75,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
       public static NodeList NodesInOrder(Graph graph, int[] order)
       {
           Node[] result = new Node[graph.NodeCount];
-          for (INodeCursor nc = graph.oqjttplshogij(); nc.Ok; nc.Next())
+          for (INodeCursor nc = graph.CreateNodeCursor(); nc.Ok; nc.Next())
           {
               Node node = nc.Node;
               int nr = node.Index;
@@ -91,7 +91,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
       public static void Order(Graph graph, int[] order, INodeMap result)
       {
           int i = 0;
-          INodeCursor nc = graph.oqjttplshogij();
+          INodeCursor nc = graph.CreateNodeCursor();
           while (nc.Ok)
           {
               result.SetInt(nc.Node, order[i]);
@@ -133,25 +133,25 @@ namespace zaldaNia.jalsaTro.Algorithms {
       {
           // Local copy of in-degrees, so removing edges never changes the graph itself.
           int[] inDegree = new int[graph.NodeCount];
-          LayoutQueue queue = new LayoutQueue(graph.NodeCount);
+          System.Collections.Generic.Queue<Node> queue = new System.Collections.Generic.Queue<Node>(graph.NodeCount);
           int count = 0;
 
-          for (INodeCursor nc = graph.oqjttplshogij(); nc.Ok; nc.Next())
+          for (INodeCursor nc = graph.CreateNodeCursor(); nc.Ok; nc.Next())
           {
               Node n = nc.Node;
               int idx = n.Index;
               if((inDegree[idx] = n.InDegree) == 0)
               {
-                  queue.b(n);
+                  queue.Enqueue(n);
               }
               // -1 marks nodes that stay unordered. Nodes on a cycle never reach in-degree 0 and
               // keep this value.
               order[idx] = -1;
           }
 
-          while(!queue.b())
+          while(queue.Count > 0)
           {
-              Node n = (Node) queue.e();
+              Node n = queue.Dequeue();
               order[n.Index] = count++;
               for (Edge e = n.FirstOutEdge; e != null; e = e.NextOutEdge)
               {
@@ -159,7 +159,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
                   // is dequeued at most once.
                   if(--inDegree[e.Target.Index] == 0)
                   {
-                      queue.b(e.Target);
+                      queue.Enqueue(e.Target);
                   }
               }
           }
@@ -203,7 +203,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
               smallestIdx = 0;
 
               //start with the first source
-              for (INodeCursor nc = graph.oqjttplshogij(); nc.Ok; nc.Next())
+              for (INodeCursor nc = graph.CreateNodeCursor(); nc.Ok; nc.Next())
               {
                   Node n = nc.Node;
                   if(n.InDegree == 0)
@@ -214,7 +214,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
               }
 
               //visit all remaining nodes
-              for (INodeCursor nc = graph.oqjttplshogij(); nc.Ok; nc.Next())
+              for (INodeCursor nc = graph.CreateNodeCursor(); nc.Ok; nc.Next())
               {
                   Node n = nc.Node;
                   if(order[n.Index] == NOT_IN_ORDER)
@@ -232,7 +232,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
               Edge[] edgeNext = new Edge[graph.N];
 
               //start with the first source
-              for (INodeCursor nc = graph.oqjttplshogij(); nc.Ok; nc.Next())
+              for (INodeCursor nc = graph.CreateNodeCursor(); nc.Ok; nc.Next())
               {
                   Node n = nc.Node;
                   if(n.InDegree == 0)
@@ -243,7 +243,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
               }
 
               //visit all remaining nodes
-              for (INodeCursor nc = graph.oqjttplshogij(); nc.Ok; nc.Next())
+              for (INodeCursor nc = graph.CreateNodeCursor(); nc.Ok; nc.Next())
               {
                   Node n = nc.Node;
                   if(placed[n.Index] == UNPLACED)

@@ -28,12 +28,12 @@ this.InitializeBuckets(partitionId);
 }
 public virtual void InitializeBuckets(IDataAccessor partitionId)
 {
-this.buckets=new ObjectMap();
+this.buckets=new zaldaNia.jalsaTro.Util.HashMapping();
 this.partitionIds=partitionId;
 /**
 * collect partitions
 */
-INodeCursor nodeCursor=this.graph.oqjttplshogij();
+INodeCursor nodeCursor=this.graph.CreateNodeCursor();
 while(nodeCursor.Ok){
 Node node=nodeCursor.Node;
 object partition=partitionId.Get(node);
@@ -118,7 +118,7 @@ this.DeleteEdge(edge);
 /// </summary>
 public virtual void RemoveNodesOutsidePartition(object partitionId)
 {
-for(INodeCursor nodeCursor=this.graph.oqjttplshogij();nodeCursor.Ok;nodeCursor.Next()){
+for(INodeCursor nodeCursor=this.graph.CreateNodeCursor();nodeCursor.Ok;nodeCursor.Next()){
 Node node=nodeCursor.Node;
 object partition=this.partitionIds.Get(node);
 if((partition!=partitionId)&&(!((partitionId!=null)&&partitionId.Equals(partition)))){
@@ -158,19 +158,19 @@ this.suppressEvents=!value;
 }
 public virtual void RemoveAllNodes()
 {
-for(INodeCursor nodeCursor=this.graph.oqjttplshogij();nodeCursor.Ok;nodeCursor.Next()){
+for(INodeCursor nodeCursor=this.graph.CreateNodeCursor();nodeCursor.Ok;nodeCursor.Next()){
 this.RemoveNode(nodeCursor.Node);
 }
 }
 public virtual void RemoveAllEdges()
 {
-for(catmolopqhi edgeCursor=this.graph.ogaojdoselrcr();edgeCursor.Ok;edgeCursor.Next()){
+for(IEdgeCursor edgeCursor=this.graph.CreateEdgeCursor();edgeCursor.Ok;edgeCursor.Next()){
 this.RemoveEdge(edgeCursor.Edge);
 }
 }
 public virtual void RemoveSelfLoops()
 {
-for(catmolopqhi edgeCursor=this.graph.ogaojdoselrcr();edgeCursor.Ok;){
+for(IEdgeCursor edgeCursor=this.graph.CreateEdgeCursor();edgeCursor.Ok;){
 if(!edgeCursor.Edge.SelfLoop){
 edgeCursor.Next();
 continue;
@@ -190,10 +190,10 @@ this.RemoveParallelEdges();
 /// </summary>
 public virtual void RemoveParallelEdges()
 {
-INodeMap edgeToOpposite=this.graph.ekaggqcndrslh();
-for(INodeCursor nodeCursor=this.graph.oqjttplshogij();nodeCursor.Ok;nodeCursor.Next()){
+INodeMap edgeToOpposite=this.graph.CreateNodeMap();
+for(INodeCursor nodeCursor=this.graph.CreateNodeCursor();nodeCursor.Ok;nodeCursor.Next()){
 Node node=nodeCursor.Node;
-for(catmolopqhi edgeCursor=node.CreateEdgeCursor();edgeCursor.Ok;edgeCursor.Next()){
+for(IEdgeCursor edgeCursor=node.CreateEdgeCursor();edgeCursor.Ok;edgeCursor.Next()){
 Edge edge=edgeCursor.Edge;
 Node opposite=edge.GetOpposite(node);
 Edge knownEdge=(Edge)edgeToOpposite.Get(opposite);
@@ -210,13 +210,13 @@ edgeToOpposite.Set(opposite,edge);
 }//end:for
 // Entries are reset for this node's remaining edges so the map is empty before the next node; the
 // hidden edges share an opposite with a kept one.
-for(catmolopqhi edgeCursor=node.CreateEdgeCursor();edgeCursor.Ok;edgeCursor.Next()){
+for(IEdgeCursor edgeCursor=node.CreateEdgeCursor();edgeCursor.Ok;edgeCursor.Next()){
 Edge edge=edgeCursor.Edge;
 Node opposite=edge.GetOpposite(node);
 edgeToOpposite.Set(opposite,null);
 }//end:for
 }//end:for
-this.graph.olrqiaqbmqbflh(edgeToOpposite);
+this.graph.DisposeNodeMap(edgeToOpposite);
 }
 public virtual void FlushPendingCells()
 {
@@ -261,7 +261,7 @@ if(!this.suppressEvents){
 this.graph.RemoveEdge(edge);
 }
 else{
-this.graph.hpip(edge);
+this.graph.Hide(edge);
 }
 }//end:for
 for(Edge outEdge=v.FirstOutEdge;outEdge!=null;){
@@ -272,12 +272,12 @@ if(!this.suppressEvents){
 this.graph.RemoveEdge(edge);
 }
 else{
-this.graph.hpip(edge);
+this.graph.Hide(edge);
 }
 }//end:for
 this.removedNodes.Add(v);
 if(this.suppressEvents){
-this.graph.hpip(v);
+this.graph.Hide(v);
 return;
 }
 this.graph.RemoveNode(v);
@@ -289,7 +289,7 @@ return;
 }
 this.removedEdges.Add(e);
 if(this.suppressEvents){
-this.graph.hpip(e);
+this.graph.Hide(e);
 return;
 }
 this.graph.RemoveEdge(e);
@@ -306,7 +306,7 @@ for(LinkedNode cell=nl.FirstCell;cell!=null;cell=cell.Previous()){
 this.RemoveNode((Node)cell.Info);
 }
 }
-public virtual void RemoveEdges(catmolopqhi ec)
+public virtual void RemoveEdges(IEdgeCursor ec)
 {
 for(;ec.Ok;ec.Next()){
 this.RemoveEdge(ec.Edge);
@@ -318,7 +318,7 @@ for(;nc.Ok;nc.Next()){
 this.RemoveNode(nc.Node);
 }
 }
-public virtual void RemoveElements(keinrga cursor)
+public virtual void RemoveElements(ICursor cursor)
 {
 for(;cursor.Ok;cursor.Next()){
 object element=cursor.Current;
@@ -338,19 +338,19 @@ return this.graph;
 protected virtual void DeleteEdge(Edge e)
 {
 if(this.suppressEvents){
-this.graph.ordqbb(e);
+this.graph.Unhide(e);
 }
 else{
-this.graph.shatirqcignd(e);
+this.graph.ReinsertEdge(e);
 }
 }
 protected virtual void DeleteNode(Node v)
 {
 if(this.suppressEvents){
-this.graph.ordqbb(v);
+this.graph.Unhide(v);
 }
 else{
-this.graph.qlhbaoftoipa(v);
+this.graph.ReinsertNode(v);
 }
 }
 /// <summary>

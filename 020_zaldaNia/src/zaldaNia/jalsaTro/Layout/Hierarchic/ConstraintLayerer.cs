@@ -76,7 +76,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 		/// </summary>
 		public ConstraintLayerer() : this(new TopologicalLayerer())
 		{
-			((TopologicalLayerer)coreLayerer).RankingPolicy = RankingPolicy.TightTree;
+			((TopologicalLayerer)coreLayerer).RankingPolicy = RerankingMode.TightTree;
 		}
 
 		private bool hasNoConstraints = true;

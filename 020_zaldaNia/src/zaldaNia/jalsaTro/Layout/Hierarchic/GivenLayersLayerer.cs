@@ -79,7 +79,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 			// first re-normalize the given layer ids
 			int ret = AssignNormalizedLayers(g, layerId, layerMap);
 			// then reverse the edges - this also fills the EdgeList
-			reversedEdges.Splice(FixedGraphLayerer.FindReversedEdges(g, layerMap));
+			reversedEdges.AppendAll(FixedGraphLayerer.FindReversedEdges(g, layerMap));
 
 			return ret;
 		}

@@ -351,17 +351,17 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 					TopologicalLayerer inpl = (TopologicalLayerer)o;
 					switch ((sbyte)inpl.RankingPolicy)
 					{
-						case (sbyte)RankingPolicy.TightTree:
+						case (sbyte)RerankingMode.TightTree:
 						{
 							return LayeringStrategy.HierarchicalTightTree;
 						}
 
-						case (sbyte)RankingPolicy.NoReranking:
+						case (sbyte)RerankingMode.NoReranking:
 						{
 							return LayeringStrategy.HierarchicalTopmost;
 						}
 
-						case (sbyte)RankingPolicy.DownShift:
+						case (sbyte)RerankingMode.DownShift:
 						{
 							return LayeringStrategy.HierarchicalDownshift;
 						}
@@ -416,7 +416,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 					case (sbyte)LayeringStrategy.HierarchicalTopmost:
 					{
 						TopologicalLayerer inpl = new TopologicalLayerer();
-						inpl.RankingPolicy = RankingPolicy.NoReranking;
+						inpl.RankingPolicy = RerankingMode.NoReranking;
 						innerLayerer = inpl;
 						break;
 					}
@@ -424,7 +424,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 					case (sbyte)LayeringStrategy.HierarchicalDownshift:
 					{
 						TopologicalLayerer inpl = new TopologicalLayerer();
-						inpl.RankingPolicy = RankingPolicy.DownShift;
+						inpl.RankingPolicy = RerankingMode.DownShift;
 						innerLayerer = inpl;
 						break;
 					}
@@ -443,7 +443,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 					case (sbyte)LayeringStrategy.HierarchicalTightTree:
 					{
 						TopologicalLayerer inpl = new TopologicalLayerer();
-						inpl.RankingPolicy = RankingPolicy.TightTree;
+						inpl.RankingPolicy = RerankingMode.TightTree;
 						innerLayerer = inpl;
 						break;
 					}

@@ -12,7 +12,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 	public class TopologicalLayerer : ILayerCrossingCounter, Incremental.IIncrementalLayerer
 	{
 		/// <summary>
-		/// Holds the ImprovementPolicy value: 1 runs downshifting, 2 runs downshifting followed by
+		/// Holds the RankingPolicy value: 1 runs downshifting, 2 runs downshifting followed by
 		/// simplex ranking, and any other value applies no improvement.
 		/// </summary>
 		internal sbyte layeringStrategyCode;
@@ -27,11 +27,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 		/// <summary>
 		/// Determines which improvement is applied to the layers after the topological layering.
 		/// </summary>
-		public virtual ImprovementPolicy ImprovementPolicy
+		public virtual RerankingMode RankingPolicy
 		{
 			get
 			{
-				return (ImprovementPolicy)layeringStrategyCode;
+				return (RerankingMode)layeringStrategyCode;
 			}
 			set
 			{
@@ -116,7 +116,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 
 		private void ReverseEdges(Graph graph, INodeMap layer, EdgeList reversedEdges)
 		{
-			reversedEdges.AppendAll(EdgeReversalHelper.FindReversedEdges(graph, layer));
+			reversedEdges.AppendAll(FixedGraphLayerer.FindReversedEdges(graph, layer));
 		}
 
 		private void DownshiftNodes(Graph graph, INodeMap layer, int maxLayer)

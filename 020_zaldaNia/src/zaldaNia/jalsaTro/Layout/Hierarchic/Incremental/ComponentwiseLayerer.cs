@@ -38,7 +38,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
             var merger = Merger;
             // The component map is created by the graph and released in finally, so it is returned
             // even if layering throws.
-            var cim = graph.ekaggqcndrslh();
+            var cim = graph.CreateNodeMap();
             try
             {
                 var pcount = ConnectivityAlgorithms.LabelComponents(graph, cim);
@@ -54,7 +54,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 {
                     lists[i] = new NodeList();
                 }
-                var nc = graph.oqjttplshogij();
+                var nc = graph.CreateNodeCursor();
                 while (nc.Ok)
                 {
                     var node = nc.Node;
@@ -82,7 +82,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
             }
             finally
             {
-                graph.olrqiaqbmqbflh(cim);
+                graph.DisposeNodeMap(cim);
             }
         }
 

@@ -4,7 +4,7 @@ using zaldaNia.jalsaTro.Util;
 
 namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 {
-    public partial class GroupedIncrementalLayerer : LayouterBase
+    public partial class GroupedIncrementalLayerer : MultiStageLayouter
     {
         private sealed partial class ComponentAssigner
         {
@@ -12,7 +12,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
             {
                 // Two passes are needed: the first maps every id to its node, so the second can
                 // resolve a parent id whichever order the nodes are visited in.
-                DataMap idToNode = new NodeLookup();
+                DataMap idToNode = new HashMapping();
                 for (var nc = graph.oqjttplshogij(); nc.Ok; nc.Next())
                 {
                     idToNode.Put(nodeIds.Get(nc.Node), nc.Node);

@@ -6,7 +6,7 @@ using zaldaNia.jalsaTro.Util;
 
 namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 {
-  public partial class GroupedIncrementalLayerer : LayouterBase
+  public partial class GroupedIncrementalLayerer : MultiStageLayouter
   {
     internal void ApplyLayout(LayoutGraph graph, IDataAccessor incrementalHints, IIncrementalLayerer layerer, ILayerList layers, IItemDataProvider itemData, IIncrementalLayerer incrementalLayerer, INodeMap layerIndices, GroupLayeringManager groupLayering)
     {
@@ -466,7 +466,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
       if (value is IConvertible)
       {
-        groupingSupport.MinimumGroupDistance = NumericHelper.ToDouble((IConvertible) value);
+        groupingSupport.MinimumGroupDistance = MathUtils.ToDouble((IConvertible) value);
       }
 
       return groupingSupport;

@@ -2,7 +2,7 @@ using zaldaNia.jalsaTro.Algorithms;
 
 namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 {
-	public partial class GroupedIncrementalLayerer : LayouterBase
+	public partial class GroupedIncrementalLayerer : MultiStageLayouter
 	{
 		/// <summary>
 		/// Marks nodes to crop in several full passes, each pass reading marks set by earlier ones,

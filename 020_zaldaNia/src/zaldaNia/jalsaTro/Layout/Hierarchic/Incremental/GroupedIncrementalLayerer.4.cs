@@ -9,7 +9,7 @@ using zaldaNia.jalsaTro.Util;
 
 namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 {
-	public partial class GroupedIncrementalLayerer : LayouterBase
+	public partial class GroupedIncrementalLayerer : MultiStageLayouter
 	{
 		internal void ProcessIncrementalNodes(IIncrementalLayerer layerer, LayoutGraph graph, ILayerList layers, IItemDataProvider itemData, ChangeSet changes, IDataWriter incrementalNodes, INodeMap virtualNodes)
 		{
@@ -131,7 +131,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				// Edges without bends are left untouched.
 				if (layout.GetPointCount() > 0)
 				{
-					IList keptPoints = new ObjectBuffer(layout.GetPointCount());
+					IList keptPoints = new ObjectList(layout.GetPointCount());
 					PointPath path = graph.GetPath(e);
 					ICursor cursor = path.Cursor();
 					Point2D p = (Point2D) cursor.Current;
@@ -214,7 +214,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		{
 			// The property must hold an IConvertible value, whose integer is cast to NodeAlignment
 			// unchecked.
-			return (NodeAlignment) NumericHelper.ToInt32((IConvertible) GetProperty("y.layout.hierarchic.incremental.HierarchicLayouter.RecursiveGroupLayerer.alignment"));
+			return (NodeAlignment) MathUtils.ToInt32((IConvertible) GetProperty("y.layout.hierarchic.incremental.HierarchicLayouter.RecursiveGroupLayerer.alignment"));
 		}
 
 		public virtual IIdentityProvider GetIncrementalHintsProvider()
@@ -501,12 +501,12 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				return GroupedIncrementalLayerer.HintEntry.SequenceIncrementallyHint;
 			}
 
-			public object GetEdgeLayerHint(Edge edge)
+			public object GetEdgeLayerHint(object edge)
 			{
 				return GroupedIncrementalLayerer.HintEntry.LayerIncrementallyHint;
 			}
 
-			public object GetEdgeSequenceHint(Edge edge)
+			public object GetEdgeSequenceHint(object edge)
 			{
 				return GroupedIncrementalLayerer.HintEntry.SequenceIncrementallyHint;
 			}
@@ -561,20 +561,20 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
 			public EdgeDummyNodeFactory(LayoutGraph graph, ILayerList layers, IItemDataProvider itemData, IReversalStrategy reversalStrategy, INodeMap nodeInfoMap, IEdgeMap edgeMap, IDataAccessor auxiliaryData1, IDataAccessor auxiliaryData2, IDataAccessor auxiliaryData3, IDataAccessor auxiliaryData4, IEdgeMap auxiliaryEdgeMap, DataProviderWrapper providerWrapper)
 			{
-				this.firstCache = new NodeLookup();
-				this.secondCache = new NodeLookup();
+				this.firstCache = new HashMapping();
+				this.secondCache = new HashMapping();
 				this.graph = graph;
 				this.layers = layers;
 				this.itemData = itemData;
 				this.reversalStrategy = reversalStrategy;
 				this.edgeMap = edgeMap;
 				this.nodeInfoMap = nodeInfoMap;
-				this.sourcePortConstraints = graph.GetDataProvider(ConverterDataKeys.SourcePortConstraintDpKey);
-				this.targetPortConstraints = graph.GetDataProvider(ConverterDataKeys.TargetPortConstraintDpKey);
+				this.sourcePortConstraints = graph.GetDataProvider(PortConstraintKeys.SourcePortConstraintDpKey);
+				this.targetPortConstraints = graph.GetDataProvider(PortConstraintKeys.TargetPortConstraintDpKey);
 				this.sourcePortCandidates = graph.GetDataProvider(PortCandidate.SourcePcListDpKey);
 				this.targetPortCandidates = graph.GetDataProvider(PortCandidate.TargetPcListDpKey);
-				this.sourceGroupIds = graph.GetDataProvider(ConverterDataKeys.SourceGroupIdDpKey);
-				this.targetGroupIds = graph.GetDataProvider(ConverterDataKeys.TargetGroupIdDpKey);
+				this.sourceGroupIds = graph.GetDataProvider(PortConstraintKeys.SourceGroupIdDpKey);
+				this.targetGroupIds = graph.GetDataProvider(PortConstraintKeys.TargetGroupIdDpKey);
 				this.auxiliaryData4 = auxiliaryData4;
 				this.auxiliaryData1 = auxiliaryData1;
 				this.auxiliaryData2 = auxiliaryData2;
@@ -656,7 +656,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				// Identity decides the end. A node that is not the source is treated as the target
 				// end.
 				bool atSource = (object) forNode == (object) sameLayer.Source;
-				Point2D port = atSource ? graph.GetSourcePointAbs(sameLayer) : graph.GetTargetPointAbs(sameLayer);
+				Point2D port = atSource ? graph.GetAbsoluteSourcePoint(sameLayer) : graph.GetAbsoluteTargetPoint(sameLayer);
 				graph.SetCenter(proxy, port.XValue, port.YValue);
 				// The info ties the proxy to the real endpoint and the same-layer edge, and
 				// RemoveProxy later reads it back.
@@ -685,12 +685,12 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					}
 					// The new first bend takes the proxy's x and the source port's y, keeping the
 					// proxy's position in the route.
-					edgeLayout.SetPoint(0, graph.GetCenterX(proxyNode), graph.GetSourcePointAbs(edge).Y);
+					edgeLayout.SetPoint(0, graph.GetCenterX(proxyNode), graph.GetAbsoluteSourcePoint(edge).Y);
 				}
 				else
 				{
 					// At the target end, the bend is simply appended after the existing ones.
-					edgeLayout.AddPoint(graph.GetCenterX(proxyNode), graph.GetTargetPointAbs(edge).Y);
+					edgeLayout.AddPoint(graph.GetCenterX(proxyNode), graph.GetAbsoluteTargetPoint(edge).Y);
 				}
 				layer.Remove(proxyNode);
 				graph.RemoveNode(proxyNode);

@@ -9,7 +9,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 	using zaldaNia.jalsaTro.Algorithms.Geometry;
 	using zaldaNia.jalsaTro.Layout.Grouping;
 
-	public partial class GroupedIncrementalLayerer : LayouterBase
+	public partial class GroupedIncrementalLayerer : MultiStageLayouter
 	{
 		internal sealed partial class EdgeDummyNodeFactory : ILayeredItemFactory
 		{
@@ -562,7 +562,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					sourceCandidates = ListSorter.a(this.sourceBendLists.Get(edge));
 					if (sourceCandidates != null)
 					{
-						sourceCandidates = new ObjectBuffer(sourceCandidates);
+						sourceCandidates = new ObjectList(sourceCandidates);
 					}
 				}
 				
@@ -571,7 +571,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					targetCandidates = ListSorter.a(this.targetBendLists.Get(edge));
 					if (targetCandidates != null)
 					{
-						targetCandidates = new ObjectBuffer(targetCandidates);
+						targetCandidates = new ObjectList(targetCandidates);
 					}
 				}
 				

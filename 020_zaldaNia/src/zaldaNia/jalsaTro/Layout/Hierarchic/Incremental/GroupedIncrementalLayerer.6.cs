@@ -3,7 +3,7 @@ using zaldaNia.jalsaTro.Algorithms.Geometry;
 
 namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 {
-	public partial class GroupedIncrementalLayerer : LayouterBase
+	public partial class GroupedIncrementalLayerer : MultiStageLayouter
 	{
 		internal sealed partial class EdgeDummyNodeFactory : ILayeredItemFactory
 		{
@@ -101,12 +101,12 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					// The new edge keeps the old edge's port offset only at the end that touches
 					// an original node.
 					edgeData = new SourceEndWrapper(oldEdge, oldEdgeData);
-					this.graph.SetSourcePointRel(edge, this.graph.GetSourcePointRel(oldEdge));
+					this.graph.SetSourcePoint(edge, this.graph.GetSourcePoint(oldEdge));
 				}
 				else if (targetEnd)
 				{
 					edgeData = new TargetSideWrapper(oldEdge, oldEdgeData);
-					this.graph.SetTargetPointRel(edge, this.graph.GetTargetPointRel(oldEdge));
+					this.graph.SetTargetPoint(edge, this.graph.GetTargetPoint(oldEdge));
 				}
 				else
 				{
@@ -127,12 +127,12 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					// old target's port offset, and the new target end takes the old source's
 					// offset.
 					edgeData = new TargetEndWrapper(oldEdge, oldEdgeData);
-					this.graph.SetSourcePointRel(edge, this.graph.GetTargetPointRel(oldEdge));
+					this.graph.SetSourcePoint(edge, this.graph.GetTargetPoint(oldEdge));
 				}
 				else if (targetEnd)
 				{
 					edgeData = new SourceSideWrapper(oldEdge, oldEdgeData);
-					this.graph.SetTargetPointRel(edge, this.graph.GetSourcePointRel(oldEdge));
+					this.graph.SetTargetPoint(edge, this.graph.GetSourcePoint(oldEdge));
 				}
 				else
 				{
@@ -196,8 +196,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					// Moves the real port offset onto the proxy edge and resets the rerouted edge
 					// to the helper node's center. Skipping the reset would offset the edge
 					// relative to a zero-size node.
-					this.graph.SetSourcePointRel(proxyEdge, this.graph.GetSourcePointRel(edge));
-					this.graph.SetSourcePointRel(edge, Point2D.Origin);
+					this.graph.SetSourcePoint(proxyEdge, this.graph.GetSourcePoint(edge));
+					this.graph.SetSourcePoint(edge, Point2D.Origin);
 					// The original edge is re-attached to the helper node, so after this call it
 					// no longer touches toProxy.
 					this.graph.ChangeEdge(edge, node, edge.Target);
@@ -206,8 +206,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				else
 				{
 					proxyEdge = this.graph.CreateEdge(node, toProxy);
-					this.graph.SetTargetPointRel(proxyEdge, this.graph.GetTargetPointRel(edge));
-					this.graph.SetTargetPointRel(edge, Point2D.Origin);
+					this.graph.SetTargetPoint(proxyEdge, this.graph.GetTargetPoint(edge));
+					this.graph.SetTargetPoint(edge, Point2D.Origin);
 					this.graph.ChangeEdge(edge, edge.Source, node);
 					edgeData = new TargetSideWrapper(edge, this.nodeInfoProvider.GetEdgeData(edge));
 				}
@@ -230,13 +230,13 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					Node dummy = edge.Target;
 					Node source = edge.Source;
 					IEdgeLayout nextLayout = this.graph.GetEdgeLayout(dummy.FirstOutEdge);
-					Point2D targetPoint = this.graph.GetTargetPointAbs(edge);
+					Point2D targetPoint = this.graph.GetAbsoluteTargetPoint(edge);
 					// The dummy's absolute position becomes a bend, so the merged edge still
 					// passes through where the dummy was laid out.
 					edgeLayout.AddPoint(targetPoint.XValue, targetPoint.YValue);
 					// The merged edge starts at this edge's source, so it keeps this edge's source
 					// port offset rather than the dummy's.
-					this.graph.SetSourcePointRel(dummy.FirstOutEdge, this.graph.GetSourcePointRel(edge));
+					this.graph.SetSourcePoint(dummy.FirstOutEdge, this.graph.GetSourcePoint(edge));
 					for (int i = 0; i < edgeLayout.GetPointCount(); i++)
 					{
 						nextLayout.AddPoint(0.0, 0.0);
@@ -269,11 +269,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					Node dummy = edge.Source;
 					Node target = edge.Target;
 					IEdgeLayout previousLayout = this.graph.GetEdgeLayout(dummy.FirstInEdge);
-					Point2D sourcePoint = this.graph.GetSourcePointAbs(edge);
+					Point2D sourcePoint = this.graph.GetAbsoluteSourcePoint(edge);
 					// Mirror case: the dummy sits at the source, so this edge's bends are appended
 					// after the incoming edge's bends and the dummy point.
 					previousLayout.AddPoint(sourcePoint.XValue, sourcePoint.YValue);
-					this.graph.SetTargetPointRel(dummy.FirstInEdge, this.graph.GetTargetPointRel(edge));
+					this.graph.SetTargetPoint(dummy.FirstInEdge, this.graph.GetTargetPoint(edge));
 					for (int i = 0; i < edgeLayout.GetPointCount(); i++)
 					{
 						Point2D point = edgeLayout.GetPoint(i);
@@ -290,8 +290,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			{
 				Node node = this.graph.CreateNode();
 				this.graph.SetSize(node, 0.0, 0.0);
-				ObjectBuffer sourceLabels = new ObjectBuffer();
-				ObjectBuffer targetLabels = new ObjectBuffer();
+				ObjectList sourceLabels = new ObjectList();
+				ObjectList targetLabels = new ObjectList();
 				// Splits cached labels by placement: labels at the target go to the target half,
 				// and all others go to the source half. With no cache, both halves get empty
 				// arrays, but only if edgeBends exists.
@@ -316,7 +316,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					}
 				}
 				Edge sourceEdge = this.graph.CreateEdge(edge.Source, node);
-				this.graph.SetSourcePointRel(sourceEdge, this.graph.GetSourcePointRel(edge));
+				this.graph.SetSourcePoint(sourceEdge, this.graph.GetSourcePoint(edge));
 				IEdgeData edgeData = new SourceEndWrapper(edge, this.nodeInfoProvider.GetEdgeData(edge));
 				if (this.edgeBends != null)
 				{
@@ -324,7 +324,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				}
 				this.edgeInfo.Set(sourceEdge, edgeData);
 				Edge targetEdge = this.graph.CreateEdge(node, edge.Target);
-				this.graph.SetTargetPointRel(targetEdge, this.graph.GetTargetPointRel(edge));
+				this.graph.SetTargetPoint(targetEdge, this.graph.GetTargetPoint(edge));
 				edgeData = new TargetSideWrapper(edge, this.nodeInfoProvider.GetEdgeData(edge));
 				if (this.edgeBends != null)
 				{
@@ -364,7 +364,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				// The port offsets come from the outer ends.
 				originalLayout.ClearPoints();
 				Edge currentEdge = node.FirstInEdge;
-				this.graph.SetSourcePointRel(originalEdge, this.graph.GetSourcePointRel(currentEdge));
+				this.graph.SetSourcePoint(originalEdge, this.graph.GetSourcePoint(currentEdge));
 				IEdgeLayout currentLayout = this.graph.GetEdgeLayout(currentEdge);
 				for (int i = 0; i < currentLayout.GetPointCount(); i++)
 				{
@@ -380,7 +380,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					Point2D point = currentLayout.GetPoint(i);
 					originalLayout.AddPoint(point.XValue, point.YValue);
 				}
-				this.graph.SetTargetPointRel(originalEdge, this.graph.GetTargetPointRel(currentEdge));
+				this.graph.SetTargetPoint(originalEdge, this.graph.GetTargetPoint(currentEdge));
 				// Removing the dummy also removes both split halves. The returned edge is already
 				// detached from the graph.
 				this.graph.RemoveNode(node);

@@ -2,7 +2,7 @@ using zaldaNia.jalsaTro.Algorithms;
 using zaldaNia.jalsaTro.Algorithms.Geometry;
 namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 {
-	public partial class GroupedIncrementalLayerer : LayouterBase
+	public partial class GroupedIncrementalLayerer : MultiStageLayouter
 	{
         internal partial class EdgeCellListProxy : GroupedIncrementalLayerer.ProxyBase, GroupedIncrementalLayerer.IEdgeCellHolder
         {

@@ -1,7 +1,7 @@
 using System;
 namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 {
-	public partial class GroupedIncrementalLayerer : LayouterBase
+	public partial class GroupedIncrementalLayerer : MultiStageLayouter
 	{
 		#region EdgeInfo
 		internal partial class EdgePortState : EdgeStateBase
@@ -410,7 +410,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		{
 			internal LayerSequence(IItemDataProvider dataProvider)
 			{
-				Rows = new ObjectBuffer();
+				Rows = new ObjectList();
 				this.DataProvider = dataProvider;
 			}
 			/// <summary>
@@ -635,10 +635,10 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		{
 			public ChangeSet()
 			{
-				this.NodeBuffer = new ObjectBuffer(120);
-				this.EdgeBuffer = new ObjectBuffer(120);
-				this.LayerBuffer = new ObjectBuffer(120);
-				PathBuffer = new ObjectBuffer(120);
+				this.NodeBuffer = new ObjectList(120);
+				this.EdgeBuffer = new ObjectList(120);
+				this.LayerBuffer = new ObjectList(120);
+				PathBuffer = new ObjectList(120);
 			}
 			internal readonly zaldaNia.jalsaTro.Util.IList NodeBuffer;
 			internal readonly zaldaNia.jalsaTro.Util.IList EdgeBuffer;
@@ -684,7 +684,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 							{
 								using (zaldaNia.jalsaTro.Layout.Grouping.GroupHierarchy grouping = new zaldaNia.jalsaTro.Layout.Grouping.GroupHierarchy(graph))
 								{
-									zaldaNia.jalsaTro.Util.IList sourceAncestors = new ObjectBuffer(), targetAncestors = new ObjectBuffer();
+									zaldaNia.jalsaTro.Util.IList sourceAncestors = new ObjectList(), targetAncestors = new ObjectList();
 									// This iterates over a copy of the edge list, because new
 									// edges are created inside the loop.
 									for (zaldaNia.jalsaTro.Algorithms.IEdgeCursor cursor = new zaldaNia.jalsaTro.Algorithms.EdgeList(graph.CreateEdgeCursor()).Edges(); cursor.Ok; cursor.Next())

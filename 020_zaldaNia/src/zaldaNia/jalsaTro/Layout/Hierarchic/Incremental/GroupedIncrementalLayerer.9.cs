@@ -2,7 +2,7 @@ using System;
 using Math = System.Math;
 using zaldaNia.jalsaTro.Algorithms;
 namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
-    public partial class GroupedIncrementalLayerer : LayouterBase {
+    public partial class GroupedIncrementalLayerer : MultiStageLayouter {
 
         private partial class ComponentLayouter : IIncrementalLayerer {
             private const int TopAlignment = 18;
@@ -112,8 +112,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             /// the group node.
             /// </summary>
             private void RerouteGroupEdges(LayoutGraph graph, zaldaNia.jalsaTro.Layout.Grouping.GroupHierarchy grouping, zaldaNia.jalsaTro.Algorithms.NodeList nodeList) {
-                this.cachedSourceBends = new NodeLookup();
-                cachedTargetBends = new NodeLookup();
+                this.cachedSourceBends = new HashMapping();
+                cachedTargetBends = new HashMapping();
                 for (INodeCursor nodes = nodeList.Nodes(); nodes.Ok; nodes.Next()) {
                     Node groupNode = nodes.Node;
                     if (grouping.IsGroupNode(groupNode)) {

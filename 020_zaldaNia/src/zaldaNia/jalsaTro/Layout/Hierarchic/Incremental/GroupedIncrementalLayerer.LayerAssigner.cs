@@ -9,7 +9,7 @@ using zaldaNia.jalsaTro.Layout.Grouping;
 
 namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 {
-  public partial class GroupedIncrementalLayerer : LayouterBase
+  public partial class GroupedIncrementalLayerer : MultiStageLayouter
   {
 
     partial class LayerAssigner
@@ -43,7 +43,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
         // group.
         this.ComputeGroupLayerRange(graph, groupNode, hierarchy, itemData, topNodes, bottomNodes, layerMap);
         NodeList descendants = hierarchy.GetDescendants(groupNode);
-        NodeLookup layerToNode = new NodeLookup();
+        NodeLookup layerToNode = new HashMapping();
         INodeCursor cursor = descendants.Nodes();
         while (cursor.Ok)
         {
@@ -269,7 +269,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
           if (memento != null)
           {
             IDataAccessor nodeIds = graph.GetDataProvider(NodeIdKeys.NodeIdDpKey);
-            NodeLookup idToNode = new NodeLookup();
+            NodeLookup idToNode = new HashMapping();
             if (nodeIds != null)
             {
               INodeCursor idCursor = graph.CreateNodeCursor();

@@ -6,7 +6,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 	using zaldaNia.jalsaTro.Algorithms.Util;
 	using zaldaNia.jalsaTro.Util;
 
-    public partial class GroupedIncrementalLayerer:LayouterBase
+    public partial class GroupedIncrementalLayerer:MultiStageLayouter
 	{
 		IIdentityProvider hintsProvider;
 		IIncrementalLayerer layerer;
@@ -19,7 +19,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
 		public GroupedIncrementalLayerer() : base()
 		{
-			properties = new NodeLookup();
+			properties = new HashMapping();
 			ParallelEdgeLayouterEnabled = false;
 			SelfLoopLayouterEnabled = false;
 			ComponentLayouterEnabled = false;

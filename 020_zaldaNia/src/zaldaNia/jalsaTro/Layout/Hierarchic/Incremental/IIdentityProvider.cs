@@ -3,12 +3,15 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 	public interface IIdentityProvider
 	{
 		/// <summary>
-		/// Each method derives a new id from an existing node or item id for a helper element.
+		/// The incremental hints factory: each method gives the hint for a node or an edge that the
+		/// layouter reads from its incremental hints data provider.
 		/// </summary>
-		object CreateProxyId(object forNodeId);
-		object CreateLabelId(object forItemId);
-		object CreateGroupBeginId(object forNodeId);
-		object CreateGroupEndId(object forNodeId);
-		object CreateGroupLayerDummyId(object forNodeId);
+		object GetNodeLayerHint(object forNode);
+		object GetNodeSequenceHint(object forNode);
+		object GetEdgeLayerHint(object forEdge);
+		object GetEdgeSequenceHint(object forEdge);
+		object GetNodeExactCoordinatesHint(object forNode);
+		object GetNodeExactLayerHint(object forNodeId);
+		object GetNodeExactSequenceHint(object forNodeId);
 	}
 }

@@ -22,7 +22,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
         public virtual void AssignLayers(LayoutGraph graph, ILayerList layers, IItemDataProvider ldp)
         {
             var reversedEdges = new EdgeList();
-            var layerIndices = graph.ekaggqcndrslh();
+            var layerIndices = graph.CreateNodeMap();
             // The old layerer fills layer indices per node and returns the layer count, so layers
             // 0..count-1 are created before nodes are placed in them.
             var layerCount = this.oldLayerer.ApplyGivenLayers(graph, layerIndices, reversedEdges);
@@ -30,7 +30,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
             {
                 layers.Insert(LayerItemType.Normal, i);
             }
-            for (var nc = graph.oqjttplshogij(); nc.Ok; nc.Next())
+            for (var nc = graph.CreateNodeCursor(); nc.Ok; nc.Next())
             {
                 var node = nc.Node;
                 var layer = layerIndices.GetInt(node);
@@ -41,10 +41,10 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
             // graph one by one.
             for (var cell = reversedEdges.FirstCell; cell != null; cell = cell.Previous())
             {
-                graph.habqancgfsp((Edge)cell.Info);
+                graph.ReverseEdge((Edge)cell.Info);
             }
             // The layer index map is released only on normal return; an exception above skips it.
-            graph.olrqiaqbmqbflh(layerIndices);
+            graph.DisposeNodeMap(layerIndices);
         }
 
         public virtual zaldaNia.jalsaTro.Layout.Hierarchic.ILayerCrossingCounter OldLayerer
