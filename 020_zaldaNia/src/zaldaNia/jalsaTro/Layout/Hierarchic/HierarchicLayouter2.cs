@@ -121,7 +121,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic {
 
       // Edge reversal is decided only from the layer numbers just stored, so this must run after
       // every node has a layer.
-      reversedEdges.AssignFrom(EdgeReverser.FindReversedEdges(graph, layerMap));
+      reversedEdges.AppendAll(FixedGraphLayerer.FindReversedEdges(graph, layerMap));
 
       // Layers are numbered from 0 without gaps, so the count is the last index plus one.
       return currentLayer + 1;
@@ -205,7 +205,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic {
       Algorithms.IDataAccessor coreNodesDP = graph.GetDataProvider(CoreNodesDpKey);
       Algorithms.NodeList coreNodes = new Algorithms.NodeList();
       if (coreNodesDP != null) {
-        Algorithms.INodeCursor nodeCursor = graph.Nodes();
+        Algorithms.INodeCursor nodeCursor = graph.CreateNodeCursor();
         while (nodeCursor.Ok) {
           if (coreNodesDP.GetBool(nodeCursor.Node)) {
             coreNodes.Add(nodeCursor.Node);
@@ -242,7 +242,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic {
       bfsLayers = Algorithms.Bfs.ComputeLayers(graph, coreNodes, layer);
       // The list is cleared so that it holds only the edges reversed during this call.
       reversedEdges.Clear();
-      Algorithms.IEdgeCursor cec = graph.Edges();
+      Algorithms.IEdgeCursor cec = graph.CreateEdgeCursor();
       while (cec.Ok) {
         Algorithms.Edge e = cec.Edge;
         // Only edges that point to a lower layer are reversed; edges between nodes of the same
@@ -251,7 +251,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic {
           reversedEdges.Push(e);
           // The graph itself is changed here, so callers see reversed edges both in the list and
           // in the graph.
-          graph.Reverse(e);
+          graph.ReverseEdge(e);
         }
         cec.Next();
       }
