@@ -31,9 +31,9 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
 		{
 			serializers = new Dictionary<Type, ValueSerializer>();
 			serializers[typeof(Brush)] = new BrushValueSerializer();
-			serializers[typeof(PointD)] = new PointDTextHelper();
+			serializers[typeof(PointD)] = new ConverterValueSerializer(new PointDConverter());
 			serializers[typeof(RectD)] = new RectDValueSerializer();
-			serializers[typeof(SizeD)] = new SizeDTextHelper();
+			serializers[typeof(SizeD)] = new ConverterValueSerializer(new SizeDConverter());
 			serializers[typeof(Pen)] = new PenValueSerializer();
 			serializers[typeof(Color)] = new ColorValueSerializer();
 			serializers[typeof(Matrix)] = new MatrixValueSerializer();
