@@ -52,7 +52,9 @@ namespace zaldaNia.Canvas.Input
       State pressed = Machine.CreateState();
       State dragging = Machine.CreateState();
       Machine.AddTransition(Machine.StartState, pressed, MouseRecognizers.MouseLeftPressed.Filter, Press);
-      Machine.AddTransition(pressed, dragging, MouseRecognizers.MouseDragged.Filter, Begin);
+      // The drag spans a marquee only when no other mode (moving an item, a handle) has taken the input.
+      Machine.AddTransition(pressed, dragging, (source, args) => MouseRecognizers.MouseDragged.Filter(source, args) && CanStop(), Begin);
+      Machine.AddTransition(pressed, Machine.StartState, MouseRecognizers.MouseDragged.Filter);
       Machine.AddTransition(pressed, Machine.StartState, MouseRecognizers.MouseLeftReleased.Filter);
       Machine.AddTransition(pressed, Machine.StartState, CancelEventRecognizer);
       Machine.AddTransition(dragging, dragging, MouseRecognizers.MouseDragged.Filter, Drag);
