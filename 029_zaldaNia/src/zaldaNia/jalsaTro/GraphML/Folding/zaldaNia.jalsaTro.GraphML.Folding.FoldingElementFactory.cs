@@ -23,7 +23,7 @@ namespace zaldaNia.jalsaTro.GraphML.Folding {
         /// a folding manager is present, restores the collapsed group's look and expansion state.
         /// Otherwise creation is passed through unchanged.
         /// </summary>
-        public INode arelecsmjf(atlhdronarlio context) {
+        public INode CreateNode(IParseContext context) {
             GenericObjectParser parser = LookupExtensions.Get<GenericObjectParser>(context);
             if (parser != null) {
                 IDictionary<NodeKey, INode> nodeStates = MapperExtensions.GetValue<object, object>(parser, "NodeViewState") as IDictionary<NodeKey, INode>;
@@ -35,7 +35,7 @@ namespace zaldaNia.jalsaTro.GraphML.Folding {
                         // through the loop body returns. A non-collapsed key hands creation
                         // straight to the inner factory.
                         if (!key.Collapsed) {
-                            return innerFactory.arelecsmjf(context);
+                            return innerFactory.CreateNode(context);
                         }
                         // The converter and predicate are installed only for the inner factory
                         // call below, so the manager sees the saved look and expansion state while
@@ -52,7 +52,7 @@ namespace zaldaNia.jalsaTro.GraphML.Folding {
                         manager.DefaultExpandedPredicate = filter.IsExpanded;
                         try
                         {
-                            var node = innerFactory.arelecsmjf(context);
+                            var node = innerFactory.CreateNode(context);
                             // Applied stays false when the manager never called
                             // ConfigureFoldedNodesChecked during creation, so the saved state is
                             // applied afterwards to the collapsed folded node, and the group's
@@ -77,7 +77,7 @@ namespace zaldaNia.jalsaTro.GraphML.Folding {
                 }
             }
 
-            return innerFactory.arelecsmjf(context);
+            return innerFactory.CreateNode(context);
         }
 
         /// <summary>
@@ -109,8 +109,8 @@ namespace zaldaNia.jalsaTro.GraphML.Folding {
             /// default, and the remaining saved properties.
             /// </summary>
             internal static void ApplyNodeState(INodeFoldingCallback callback, INode stateNode, IGraph masterGraph, INode masterNode) {
-                callback.cocahkietma();
-                callback.tnjolgror(RectangleExtensions.ToRectD(stateNode.Layout));
+                callback.ClearLabels();
+                callback.SetBounds(RectangleExtensions.ToRectD(stateNode.Layout));
                 if (stateNode.Style != am.dg.a) {
                     callback.SetStyle(stateNode.Style);
                 }
@@ -119,7 +119,7 @@ namespace zaldaNia.jalsaTro.GraphML.Folding {
             }
         }
 
-        private FoldingManager GetFoldingManager(atlhdronarlio context) {
+        private FoldingManager GetFoldingManager(IParseContext context) {
             return context.GetContextValue<FoldingManager>(SerializationProperties.FoldingManagerKey);
         }
 
@@ -128,7 +128,7 @@ namespace zaldaNia.jalsaTro.GraphML.Folding {
         /// the folded edge that matches this edge under that state's source and target collapse
         /// flags.
         /// </summary>
-        public IEdge CreateEdge(atlhdronarlio context, INode sourceNode, IPort sourcePort, INode targetNode, IPort targetPort) {
+        public IEdge CreateEdge(IParseContext context, INode sourceNode, IPort sourcePort, INode targetNode, IPort targetPort) {
             GenericObjectParser parser = context.Get<GenericObjectParser>();
             if (parser != null) {
                 var edgeStates = MapperExtensions.GetValue<object, object>(parser, "EdgeViewState") as IList<KeyValuePair<MasterEdgeState, EdgeViewState>>;
@@ -214,8 +214,8 @@ namespace zaldaNia.jalsaTro.GraphML.Folding {
             /// there.
             /// </summary>
             internal static void ApplyEdgeState(IEdgeEditor editor, EdgeViewState edgeState, MasterEdgeState masterEdgeState, FoldingManager manager) {
-                editor.cocahkietma();
-                editor.oprolrirmg();
+                editor.ClearLabels();
+                editor.ClearBends();
                 if (edgeState.Tag != TagMode.NotSet)
                 {
                     editor.SetTag(edgeState.Tag);
@@ -247,7 +247,7 @@ namespace zaldaNia.jalsaTro.GraphML.Folding {
                             // itself.
                             INode sourceNode = masterEdgeState.SourceIsCollapsed ? manager.GetMasterNode(new NodeKey(masterEdgeState.CurrentMasterSource, true)) : masterEdgeState.CurrentMasterSource;
                             l9.dr.a absoluteParameter = (l9.dr.a)sourceParameter;
-                            sourceParameter = NodeScaledPortLocationModel.Instance.CreateAbsoluteParameter(sourceNode, absoluteParameter.ze);
+                            sourceParameter = NodeScaledPortLocationModel.Instance.CreateParameter(sourceNode, absoluteParameter.ze);
                         }
                         editor.SetSourceLocationParameter(sourceParameter);
                     }
@@ -272,7 +272,7 @@ namespace zaldaNia.jalsaTro.GraphML.Folding {
                             // its collapsed key before the absolute parameter is rebuilt.
                             INode targetNode = masterEdgeState.TargetIsCollapsed ? manager.GetMasterNode(new NodeKey(masterEdgeState.CurrentMasterTarget, true)) : masterEdgeState.CurrentMasterTarget;
                             l9.dr.a absoluteParameter = (l9.dr.a)targetParameter;
-                            targetParameter = NodeScaledPortLocationModel.Instance.CreateAbsoluteParameter(targetNode, absoluteParameter.ze);
+                            targetParameter = NodeScaledPortLocationModel.Instance.CreateParameter(targetNode, absoluteParameter.ze);
                         }
                         editor.SetTargetLocationParameter(targetParameter);
                     }
@@ -287,7 +287,7 @@ namespace zaldaNia.jalsaTro.GraphML.Folding {
                     while (bends.MoveNext())
                     {
                         IBend bend = (IBend)bends.Current;
-                        editor.AddBend(index++, PointExtensions.pgpkgnn(bend.Location));
+                        editor.AddBend(index++, PointExtensions.ToPointD(bend.Location));
                     }
                 }
                 finally
@@ -306,7 +306,7 @@ namespace zaldaNia.jalsaTro.GraphML.Folding {
         /// Creates a port through the inner factory and restores saved style and placement for
         /// ports whose key is marked as being at a dummy node.
         /// </summary>
-        public IPort smebisc(atlhdronarlio context, IPortOwner portOwner) {
+        public IPort CreatePort(IParseContext context, IPortOwner portOwner) {
             GenericObjectParser parser = LookupExtensions.Get<GenericObjectParser>(context);
             if (parser != null) {
                 IDictionary<EdgePortState, IPort> portStates = MapperExtensions.GetValue<object, object>(parser, "PortViewState") as IDictionary<EdgePortState, IPort>;
@@ -318,7 +318,7 @@ namespace zaldaNia.jalsaTro.GraphML.Folding {
                     manager.DummyNodeConverter = new FoldedPortConverter(previousConverter, portStates);
                     try
                     {
-                        var port = innerFactory.smebisc(context, portOwner);
+                        var port = innerFactory.CreatePort(context, portOwner);
                         foreach (var entry in portStates)
                         {
                             var portState = entry.Key;
@@ -337,7 +337,7 @@ namespace zaldaNia.jalsaTro.GraphML.Folding {
                 }
             }
 
-            return innerFactory.smebisc(context, portOwner);
+            return innerFactory.CreatePort(context, portOwner);
         }
 
         private sealed class FoldedPortConverter : IFoldingSetup {
@@ -388,7 +388,7 @@ namespace zaldaNia.jalsaTro.GraphML.Folding {
                         l9.dr.a absoluteParameter = (l9.dr.a)parameter;
                         // The absolute offset is rebuilt against the port's own owner, which must
                         // be an INode here or the cast throws.
-                        parameter = NodeScaledPortLocationModel.Instance.CreateAbsoluteParameter((INode)port.Owner, absoluteParameter.ze);
+                        parameter = NodeScaledPortLocationModel.Instance.CreateParameter((INode)port.Owner, absoluteParameter.ze);
                     }
                     callback.SetPortLocationParameter(port, parameter);
                 }
