@@ -1,3 +1,4 @@
+using zaldaNia.jalsaTro.Util;
 namespace zaldaNia.jalsaTro.Layout.Hierarchic
 {
 	/// <summary>
@@ -614,7 +615,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 				}
 				try
 				{
-					ihl.DoLayout(g);
+					ihl.PerformLayout(g);
 				}
 				finally
 				{
@@ -637,7 +638,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 						g.AddDataProvider(IncrementalHintsDpKey, theMemento);
 					}
 					// Runs inside finally, so port-constraint and group-id state is restored even
-					// if DoLayout throws.
+					// if PerformLayout throws.
 					RestoreGraphState(g, ihl);
 				}
 			}
@@ -975,7 +976,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 		/// free lanes use LaneKey's own CompareTo. Because the comparer is stable, fixed lanes keep
 		/// the order in which they were first met.
 		/// </summary>
-		private class NodeIndexComparer : System.Collections.IComparer, zaldaNia.jalsaTro.Algorithms.Util.SortHelper.IStableComparer
+		private class NodeIndexComparer : System.Collections.IComparer, zaldaNia.jalsaTro.Algorithms.Util.IStableComparer
 		{
 			public virtual int Compare(System.Object o1, System.Object o2)
 			{

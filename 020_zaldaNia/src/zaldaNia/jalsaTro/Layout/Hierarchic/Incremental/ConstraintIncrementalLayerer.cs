@@ -25,7 +25,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 
         private NodeList edgeNodes;
 
-        private ObjectBuffer layerEdges;
+        private ObjectList layerEdges;
 
         private Node[] rowNodes;
 
@@ -33,7 +33,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 
         private IDataAccessor constraintsMemento;
 
-        private NodeLookup idToNode;
+        private HashMapping idToNode;
 
         private bool noConstraints;
 
@@ -97,7 +97,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
         public virtual void AssignLayers(LayoutGraph g, ILayerList layers, IItemDataProvider ldp) {
             bool layersEmpty = layers.Size() == 0;
             IDataAccessor incrementalNodes;
-            ObjectBuffer incrementalList = new ObjectBuffer(64);
+            ObjectList incrementalList = new ObjectList(64);
             if (!layersEmpty) {
                 incrementalNodes = g.GetDataProvider(GroupedIncrementalLayerer.IncrementalNodesDpKey);
                 if (incrementalNodes == null) {
@@ -169,7 +169,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                 }
             }
             IDataAccessor nodeIds = g.GetDataProvider(NodeIdKeys.NodeIdDpKey);
-            idToNode = new NodeLookup();
+            idToNode = new HashMapping();
             // Without an id provider each node serves as its own id, so constraint reference ids
             // must then be the nodes themselves.
             if (nodeIds == null) {
@@ -418,8 +418,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
         /// </summary>
         private void AddSameLayerSeparation(INodeMap layering, EdgeList extraEdges) {
             NodeList sameLayerNodes = new NodeList();
-            NodeLookup edgeSources = new NodeLookup();
-            NodeLookup edgeTargets = new NodeLookup();
+            HashMapping edgeSources = new HashMapping();
+            HashMapping edgeTargets = new HashMapping();
             // Each edge node has exactly two successors, created in AddEdgeNode; both are recorded
             // before the edge nodes are deleted, since deleting them also drops those edges.
             INodeCursor nc = edgeNodes.Nodes();
@@ -440,7 +440,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             }
             // Existing skeleton edges are never reused for a constraint; a new parallel edge is
             // created instead, so the skeleton's length and weight stay as they are.
-            EdgeSet skeletonEdges = new EdgeSet((ICollection)layerEdges);
+            NodeSet skeletonEdges = new NodeSet((ICollection)layerEdges);
             nc = edgeNodes.Nodes();
             while (nc.Ok) {
                 Node edgeNode = nc.Node;
@@ -894,7 +894,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             groupMembers.Set(topNode, new NodeList());
             bottomNode = helperGraph.CreateNode();
             groupMembers.Set(bottomNode, new NodeList());
-            layerEdges = new ObjectBuffer();
+            layerEdges = new ObjectList();
             PartitionGrid grid = PartitionGrid.GetPartitionGrid(g);
             rowNodes = null;
             int rowCount;

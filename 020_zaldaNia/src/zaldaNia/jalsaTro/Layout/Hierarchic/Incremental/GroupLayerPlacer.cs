@@ -142,7 +142,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 							// example, routes at x 40 and 60 put the proxy at 50.
 							for (Edge inEdge = node.FirstInEdge; inEdge != null; inEdge = inEdge.NextInEdge) {
 								Edge original = ldp.GetEdgeData(inEdge).AssociatedEdge;
-								IEdgeInfo originalData = ldp.GetEdgeData(original);
+								IEdgeData originalData = ldp.GetEdgeData(original);
 								// A route may be mapped twice, so it follows the second
 								// association to reach the edge that owns the path.
 								if (originalData != null && originalData.AssociatedEdge != null) {
@@ -161,7 +161,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 							// the band above to its own end.
 							for (Edge outEdge = node.FirstOutEdge; outEdge != null; outEdge = outEdge.NextOutEdge) {
 								Edge original = ldp.GetEdgeData(outEdge).AssociatedEdge;
-								IEdgeInfo originalData = ldp.GetEdgeData(original);
+								IEdgeData originalData = ldp.GetEdgeData(original);
 								if (originalData != null && originalData.AssociatedEdge != null) {
 									original = originalData.AssociatedEdge;
 								}
@@ -174,7 +174,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 						}
 						case NodeKind.SameLayerInProxy: {
 							Edge edge = info.AssociatedEdge;
-							IEdgeInfo edgeData = ldp.GetEdgeData(edge);
+							IEdgeData edgeData = ldp.GetEdgeData(edge);
 							if (edgeData.AssociatedEdge != null) {
 								edge = edgeData.AssociatedEdge;
 							}
@@ -182,8 +182,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 							Edge sameLayerEdge = (Edge)info.FirstSameLayerEdgeCell.Info;
 							// The same-layer edge's source and the edge's target are added so the
 							// walk covers the whole route from end to end.
-							points.AddFirst(g.GetSourcePointAbs(sameLayerEdge));
-							points.AddLast(g.GetTargetPointAbs(edge));
+							points.AddFirst(g.GetAbsoluteSourcePoint(sameLayerEdge));
+							points.AddLast(g.GetAbsoluteTargetPoint(edge));
 							Point2D end = (Point2D)points.Last;
 							Point2D start = (Point2D)points.First;
 							// This finds the first segment that climbs above both the start point
@@ -204,14 +204,14 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 						}
 						case NodeKind.SameLayerOutProxy: {
 							Edge edge = info.AssociatedEdge;
-							IEdgeInfo edgeData = ldp.GetEdgeData(edge);
+							IEdgeData edgeData = ldp.GetEdgeData(edge);
 							if (edgeData.AssociatedEdge != null) {
 								edge = edgeData.AssociatedEdge;
 							}
 							DoublyLinkedList points = g.GetPointList(edge);
 							Edge sameLayerEdge = (Edge)info.FirstSameLayerEdgeCell.Info;
-							points.AddLast(g.GetTargetPointAbs(sameLayerEdge));
-							points.AddFirst(g.GetSourcePointAbs(edge));
+							points.AddLast(g.GetAbsoluteTargetPoint(sameLayerEdge));
+							points.AddFirst(g.GetAbsoluteSourcePoint(edge));
 							Point2D end = (Point2D)points.Last;
 							Point2D start = (Point2D)points.First;
 							for (LinkedNode pointCell = points.FirstCell.Previous(); pointCell != null; pointCell = pointCell.Previous()) {
@@ -240,12 +240,12 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 							// The added end points depend on which side of the center node the
 							// first same-layer edge attaches to.
 							if (firstEdge.GetOpposite(node) == edge.Source) {
-								points.AddFirst(g.GetSourcePointAbs(firstEdge));
-								points.AddLast(g.GetTargetPointAbs(secondEdge));
+								points.AddFirst(g.GetAbsoluteSourcePoint(firstEdge));
+								points.AddLast(g.GetAbsoluteTargetPoint(secondEdge));
 							}
 							else {
-								points.AddFirst(g.GetSourcePointAbs(secondEdge));
-								points.AddLast(g.GetTargetPointAbs(firstEdge));
+								points.AddFirst(g.GetAbsoluteSourcePoint(secondEdge));
+								points.AddLast(g.GetAbsoluteTargetPoint(firstEdge));
 							}
 							Point2D upper = (Point2D)points.First;
 							Point2D lower = (Point2D)points.Last;
@@ -277,7 +277,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 						}
 						case NodeKind.Bend: {
 							Edge edge = info.AssociatedEdge;
-							IEdgeInfo edgeData = ldp.GetEdgeData(edge);
+							IEdgeData edgeData = ldp.GetEdgeData(edge);
 							INodeInfo sourceInfo = ldp.GetNodeData(edge.Source);
 							INodeInfo targetInfo = ldp.GetNodeData(edge.Target);
 							Point2D sourcePoint = null;
@@ -293,7 +293,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 									// find the edge that connects the same groups
 									Edge candidate = edge.Source.FirstInEdge;
 									original = ldp.GetEdgeData(candidate).AssociatedEdge;
-									IEdgeInfo originalData = ldp.GetEdgeData(original);
+									IEdgeData originalData = ldp.GetEdgeData(original);
 									while (candidate != null && !(sourceInfo.GroupId.Equals(originalData.SourceGroup) && targetInfo.GroupId.Equals(originalData.TargetGroup))) {
 										candidate = candidate.NextInEdge;
 										original = ldp.GetEdgeData(candidate).AssociatedEdge;
@@ -311,8 +311,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 									}
 								}
 								edge = original;
-								sourcePoint = g.GetSourcePointAbs(edge);
-								targetPoint = g.GetTargetPointAbs(edge);
+								sourcePoint = g.GetAbsoluteSourcePoint(edge);
+								targetPoint = g.GetAbsoluteTargetPoint(edge);
 							}
 							else {
 								// When an end node is a group node, the bend follows the
@@ -321,13 +321,13 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 								if (sourceInfo.Type == NodeKind.SourceGroupNode || sourceInfo.Type == NodeKind.TargetGroupNode) {
 									edge = ldp.GetEdgeData(edge).AssociatedEdge;
 									target = edge.Target;
-									sourcePoint = g.GetSourcePointAbs(edge);
+									sourcePoint = g.GetAbsoluteSourcePoint(edge);
 								}
 								if (targetInfo.Type == NodeKind.SourceGroupNode || targetInfo.Type == NodeKind.TargetGroupNode) {
 									target = edge.Target;
 									edge = ldp.GetEdgeData(edge).AssociatedEdge;
 									source = edge.Source;
-									targetPoint = g.GetTargetPointAbs(edge);
+									targetPoint = g.GetAbsoluteTargetPoint(edge);
 								}
 							}
 							DoublyLinkedList points = g.GetPointList(edge);
@@ -343,7 +343,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 									inEdge = inEdge.Source.FirstInEdge;
 								}
 								if (inEdge != null) {
-									points.AddFirst(g.GetSourcePointAbs(inEdge));
+									points.AddFirst(g.GetAbsoluteSourcePoint(inEdge));
 								}
 							}
 							if (targetPoint != null) {
@@ -355,7 +355,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 									outEdge = outEdge.Target.FirstOutEdge;
 								}
 								if (outEdge != null) {
-									points.AddLast(g.GetTargetPointAbs(outEdge));
+									points.AddLast(g.GetAbsoluteTargetPoint(outEdge));
 								}
 							}
 							// The bend takes the route's x at y, restricted to its own layer band.

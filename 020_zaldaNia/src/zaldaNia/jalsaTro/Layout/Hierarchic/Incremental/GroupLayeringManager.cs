@@ -64,7 +64,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 			nodeInfos = ldp;
 			groupNodeData = groupNodeDp;
 			this.layering = new HierarchyLayering(this, graph, ldp);
-			this.groupBorderCache = new ObjectMap();
+			this.groupBorderCache = new HashMapping();
 			this.sourceProxyMap = MapFactory.CreateEdgeMap();
 			this.targetProxyMap = MapFactory.CreateEdgeMap();
 			// The existing group provider is replaced only if one is registered. Dispose puts the
@@ -818,8 +818,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 			if(!Active) {
 				return;
 			}
-			ObjectMap dict1 = new ObjectMap();
-			ObjectMap dict2 = new ObjectMap();
+			HashMapping dict1 = new HashMapping();
+			HashMapping dict2 = new HashMapping();
 			for(int i = 0; i < layers.Size(); i++) {
 				NodeList list = layers.GetRow(i).List;
 				for(LinkedNode cell = list.FirstCell; cell != null; cell = cell.Previous()) {
@@ -1192,7 +1192,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 				return;
 			}
 			ReleaseGroupLayering();
-			DataMap dict = new ObjectMap();
+			DataMap dict = new HashMapping();
 			NodeList list = new NodeList();
 			for(IEdgeCursor cursor = this.graph.GetEdgeCursor(); cursor.Ok; cursor.Next()) {
 				Edge edge = cursor.Edge;
@@ -1284,12 +1284,12 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 						list.Add(sourceProxy);
 						this.layering.AssignToGroup(sourceProxy, sourceGroup);
 					}
-					Point2D sourcePoint = this.graph.GetSourcePointAbs(edge);
+					Point2D sourcePoint = this.graph.GetAbsoluteSourcePoint(edge);
 					this.graph.ChangeEdge(edge, sourceProxy, edge.Target);
 					// The proxy is centred on the old absolute port, and the port is then reset to
 					// the proxy's centre, so the path start is kept.
 					this.graph.SetCenter(sourceProxy, sourcePoint);
-					this.graph.SetSourcePointRel(edge, Point2D.Origin);
+					this.graph.SetSourcePoint(edge, Point2D.Origin);
 				}
 
 				// Mirrors the source case: north takes the place of south, and the top layer that
@@ -1368,10 +1368,10 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 						list.Add(targetProxy);
 						this.layering.AssignToGroup(targetProxy, targetGroup);
 					}
-					Point2D targetPoint = this.graph.GetTargetPointAbs(edge);
+					Point2D targetPoint = this.graph.GetAbsoluteTargetPoint(edge);
 					this.graph.ChangeEdge(edge, edge.Source, targetProxy);
 					this.graph.SetCenter(targetProxy, targetPoint);
-					this.graph.SetTargetPointRel(edge, Point2D.Origin);
+					this.graph.SetTargetPoint(edge, Point2D.Origin);
 				}
 			}
 
@@ -1706,20 +1706,20 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 					if(!graph.Contains(sourceProxy)) {
 						graph.Unhide(sourceProxy);
 					}
-					Point2D sourcePoint = graph.GetSourcePointAbs(edge);
+					Point2D sourcePoint = graph.GetAbsoluteSourcePoint(edge);
 					graph.SetCenter(sourceProxy, graph.GetCenter(edge.Source));
 					graph.ChangeEdge(edge, sourceProxy, edge.Target);
-					graph.SetSourcePointAbs(edge, sourcePoint);
+					graph.SetAbsoluteSourcePoint(edge, sourcePoint);
 				}
 				Node targetProxy = (Node) this.targetProxyMap.Get(edge);
 				if(targetProxy != null) {
 					if(!graph.Contains(targetProxy)) {
 						graph.Unhide(targetProxy);
 					}
-					Point2D targetPoint = graph.GetTargetPointAbs(edge);
+					Point2D targetPoint = graph.GetAbsoluteTargetPoint(edge);
 					graph.SetCenter(targetProxy, graph.GetCenter(edge.Target));
 					graph.ChangeEdge(edge, edge.Source, targetProxy);
-					graph.SetTargetPointAbs(edge, targetPoint);
+					graph.SetAbsoluteTargetPoint(edge, targetPoint);
 				}
 			}
 		}

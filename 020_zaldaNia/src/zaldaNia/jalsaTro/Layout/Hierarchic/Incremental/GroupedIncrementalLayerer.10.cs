@@ -13,11 +13,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 // Two passes are needed: the first maps every id to its node, so the second can
                 // resolve a parent id whichever order the nodes are visited in.
                 DataMap idToNode = new HashMapping();
-                for (var nc = graph.oqjttplshogij(); nc.Ok; nc.Next())
+                for (var nc = graph.CreateNodeCursor(); nc.Ok; nc.Next())
                 {
                     idToNode.Put(nodeIds.Get(nc.Node), nc.Node);
                 }
-                for (var nc = graph.oqjttplshogij(); nc.Ok; nc.Next())
+                for (var nc = graph.CreateNodeCursor(); nc.Ok; nc.Next())
                 {
                     var parentId = parentIds.Get(nc.Node);
                     var parent = (Node)idToNode.Get(parentId);
@@ -61,7 +61,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
             internal void ReleaseNodeLists(LayoutGraph graph)
             {
-                graph.olrqiaqbmqbflh(this.nodeLists);
+                graph.DisposeNodeMap(this.nodeLists);
             }
 
             internal void AssignNodeLayer(Node node, LaneKey key)

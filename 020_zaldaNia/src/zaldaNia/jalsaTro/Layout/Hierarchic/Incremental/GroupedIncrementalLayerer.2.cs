@@ -272,7 +272,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
         return null;
       }
 
-      ISet successors = new EdgeSet();
+      ISet successors = new NodeSet();
       groupLayering.TraverseGroup(startNode, new GroupNodeCollector(startNode, successors));
       return successors;
     }
@@ -540,10 +540,10 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
       // Port sides are fixed to South for the source and North for the target of a downward edge;
       // the flag passed to Create marks a strong constraint, so "available" constraints are strong
       // and "preferred" ones are weak.
-      PortConstraint availableAtSource = PortConstraint.Create(PortSide.South, true);
-      PortConstraint availableAtTarget = PortConstraint.Create(PortSide.North, true);
-      PortConstraint preferredAtSource = PortConstraint.Create(PortSide.South, false);
-      PortConstraint preferredAtTarget = PortConstraint.Create(PortSide.North, false);
+      PortConstraint availableAtSource = PortConstraint.Create(SideDirection.South, true);
+      PortConstraint availableAtTarget = PortConstraint.Create(SideDirection.North, true);
+      PortConstraint preferredAtSource = PortConstraint.Create(SideDirection.South, false);
+      PortConstraint preferredAtTarget = PortConstraint.Create(SideDirection.North, false);
       IEdgeCursor edges = graph.CreateEdgeCursor();
       while (edges.Ok)
       {

@@ -16,7 +16,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 														GroupLayeringManager grouping)
 		{
 			ChangeSet result = new ChangeSet();
-			INodeMap isCroppedNode = graph.ekaggqcndrslh();
+			INodeMap isCroppedNode = graph.CreateNodeMap();
 			for(int i = 0; i < layers.Size(); i++)
 			{
 				ILayer layer = layers.GetRow(i);
@@ -83,14 +83,14 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			}
 			// The grouping manager sees the final marks before any edge is hidden.
 			grouping.ResolveIncrementalEdges(layers, isCroppedNode);
-			for(var ec = graph.ogaojdoselrcr(); ec.Ok; ec.Next())
+			for(var ec = graph.CreateEdgeCursor(); ec.Ok; ec.Next())
 			{
 				Edge edge = ec.Edge;
 				// Hidden edges are collected in PathBuffer so ApplyCollectedChanges can reinsert
 				// them after the nodes.
 				if(isCroppedNode.GetBool(edge.Source) || isCroppedNode.GetBool(edge.Target))
 				{
-					graph.hpip(edge);
+					graph.Hide(edge);
 					result.PathBuffer.Add(edge);
 				}
 			}
@@ -109,15 +109,15 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 						// itself.
 						for(Edge edge = v.FirstInEdge; edge != null; edge = edge.NextInEdge)
 						{
-							graph.hpip(edge);
+							graph.Hide(edge);
 							result.PathBuffer.Add(edge);
 						}
 						for(Edge edge = v.FirstOutEdge; edge != null; edge = edge.NextOutEdge)
 						{
-							graph.hpip(edge);
+							graph.Hide(edge);
 							result.PathBuffer.Add(edge);
 						}
-						graph.hpip(v);
+						graph.Hide(v);
 						nodes.RemoveCell(it);
 						result.EdgeBuffer.Add(v);
 					}
@@ -125,19 +125,19 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			}
 			// Any remaining edge with a hint is also cropped, even when neither end node was
 			// marked.
-			for(var ec = graph.ogaojdoselrcr(); ec.Ok; ec.Next())
+			for(var ec = graph.CreateEdgeCursor(); ec.Ok; ec.Next())
 			{
 				Edge edge = ec.Edge;
 				if(hints.Get(edge) != null)
 				{
-					graph.hpip(edge);
+					graph.Hide(edge);
 					result.PathBuffer.Add(edge);
 				}
 			}
 			grouping.ApplyLayerEdges(layers);
 			// The temporary node map is handed back to the graph after use, so isCroppedNode must
 			// not be read after this point.
-			graph.olrqiaqbmqbflh(isCroppedNode);
+			graph.DisposeNodeMap(isCroppedNode);
 			return result;
 		}
 
@@ -296,7 +296,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				Node v = (Node) changes.EdgeBuffer.Get(i);
 				if(!graph.Contains(v))
 				{
-					graph.ordqbb(v);
+					graph.Unhide(v);
 					// The node goes back to the layer index stored in its node data, appended to
 					// that layer.
 					layers.GetRow(ldp.GetNodeData(v).Layer).Add(v);
@@ -306,8 +306,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			for(int i = 0; i < changes.PathBuffer.Count; i++)
 			{
 				Edge edge = (Edge) changes.PathBuffer.Get(i);
-				graph.ordqbb(edge);
-				graph.krhslnorobgml(edge).etfrgkparmq();
+				graph.Unhide(edge);
+				graph.GetLayout(edge).ClearPoints();
 			}
 		}
 
@@ -317,7 +317,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		///</summary>
 		protected virtual void AssignLayerIndices(LayoutGraph graph, ILayerList layers)
 		{
-			IDataAccessor layerMap = graph.ibgjntbabpkspnk(LayerValueHolderDpKey);
+			IDataAccessor layerMap = graph.GetDataProvider(LayerValueHolderDpKey);
 			if(layerMap != null)
 			{
 				// When the map is writable, ints are stored directly. Otherwise existing IRankable
@@ -365,7 +365,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		///</summary>
 		protected virtual void AssignSequenceNumbers(LayoutGraph graph, ILayerList layers, IItemDataProvider ldp)
 		{
-			IDataAccessor sequenceMap = graph.ibgjntbabpkspnk(SequenceValueHolderDpKey);
+			IDataAccessor sequenceMap = graph.GetDataProvider(SequenceValueHolderDpKey);
 			if(sequenceMap != null)
 			{
 				bool hasIntSequenceMap = sequenceMap is IDataWriter;
@@ -420,7 +420,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			ChangeSet result = new ChangeSet();
 			if(insertedMap != null)
 			{
-				var eids = graph.oqjttplshogij();
+				var eids = graph.CreateNodeCursor();
 				while(eids.Ok)
 				{
 					Node v = eids.Node;
@@ -445,10 +445,10 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					{
 						var edge = ia.Edge;
 						result.LayerBuffer.Add(edge);
-						graph.hpip(edge);
+						graph.Hide(edge);
 						ia.Next();
 					}
-					graph.hpip(node);
+					graph.Hide(node);
 				}
 				for(int i = 0; i < result.EdgeBuffer.Count; i++)
 				{
@@ -461,12 +461,12 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 						if(!cutMap.GetBool(edge))
 						{
 							result.PathBuffer.Add(edge);
-							graph.hpip(edge);
+							graph.Hide(edge);
 						}
 						ia.Next();
 					}
 				}
-				var eie = graph.ogaojdoselrcr();
+				var eie = graph.CreateEdgeCursor();
 				while(eie.Ok)
 				{
 					var edge = eie.Edge;
@@ -477,7 +477,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 						  result.PathBuffer.Add(edge);
 						else
 						  result.LayerBuffer.Add(edge);
-						graph.hpip(edge);
+						graph.Hide(edge);
 					}
 					eie.Next();
 				}
@@ -496,7 +496,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			ChangeSet result = new ChangeSet();
 			if(insertedMap != null)
 			{
-				var eids = graph.oqjttplshogij();
+				var eids = graph.CreateNodeCursor();
 				while(eids.Ok)
 				{
 					Node v = eids.Node;
@@ -515,12 +515,12 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					{
 						var edge = ia.Edge;
 						result.LayerBuffer.Add(edge);
-						graph.hpip(edge);
+						graph.Hide(edge);
 						ia.Next();
 					}
-					graph.hpip(node);
+					graph.Hide(node);
 				}
-				var eie = graph.ogaojdoselrcr();
+				var eie = graph.CreateEdgeCursor();
 				while(eie.Ok)
 				{
 					var edge = eie.Edge;
@@ -528,7 +528,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					if(edgeData != null && edgeData.f != 1)
 					{
 						result.LayerBuffer.Add(edge);
-						graph.hpip(edge);
+						graph.Hide(edge);
 					}
 					eie.Next();
 				}

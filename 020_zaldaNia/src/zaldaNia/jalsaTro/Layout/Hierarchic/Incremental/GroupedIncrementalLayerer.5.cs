@@ -31,16 +31,16 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				int layerIndex = this.nodeInfoProvider.GetNodeData(source ? edge.Source : edge.Target).Layer;
 
 				// build proxy node
-				zaldaNia.jalsaTro.Algorithms.Node proxy = graph.agiigfnmdc();
+				zaldaNia.jalsaTro.Algorithms.Node proxy = graph.CreateNode();
 				// Proxies are created with zero size so they occupy no space in the layer and sit
 				// exactly at the edge end point.
-				graph.omjktkm(proxy, 0.0, 0.0);
+				graph.SetSize(proxy, 0.0, 0.0);
 
-				zaldaNia.jalsaTro.Algorithms.Geometry.Point2D endPoint = source ? graph.oseimpqprtkiionla(edge) : graph.qhnipfhnthllolqhk(edge);
+				zaldaNia.jalsaTro.Algorithms.Geometry.Point2D endPoint = source ? graph.GetAbsoluteSourcePoint(edge) : graph.GetAbsoluteTargetPoint(edge);
 
 				// adjust position of node so that it will stay at its position when inserted
 				// into the layer later on.
-				graph.nanmlshktbm(proxy, endPoint.XValue, endPoint.YValue);
+				graph.SetTopLeft(proxy, endPoint.XValue, endPoint.YValue);
 
 				// register proxy node
 				this.SetNodeInfo(proxy, source ? edge.Source : edge.Target, edge, laneDescriptor);
@@ -56,13 +56,13 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					this.sourceEndPoints.Put(edge, graph.jknnoctjpkidnkded(edge));
 					// The end point is reset to the node center because the proxy has no size; the
 					// original value is kept in sourceEndPoints so GetProxiedEdge can restore it.
-					graph.dmhpmanalrdkairqs(edge, zaldaNia.jalsaTro.Algorithms.Geometry.Point2D.Origin);
+					graph.SetSourcePoint(edge, zaldaNia.jalsaTro.Algorithms.Geometry.Point2D.Origin);
 					graph.dmfmjorgnn(edge, proxy, edge.Target);
 				}
 				else
 				{
 					this.targetEndPoints.Put(edge, graph.epjibqnlbckasebad(edge));
-					graph.ioocpoajnajjenodk(edge, zaldaNia.jalsaTro.Algorithms.Geometry.Point2D.Origin);
+					graph.SetTargetPoint(edge, zaldaNia.jalsaTro.Algorithms.Geometry.Point2D.Origin);
 					graph.dmfmjorgnn(edge, edge.Source, proxy);
 				}
 				return proxy;
@@ -91,8 +91,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					// The target end point saved by GetEdgeProxy is restored, so the edge must
 					// have been proxied on its target side first; the proxy's own node info is
 					// read before the proxy is removed below.
-					graph.ioocpoajnajjenodk(edge, (zaldaNia.jalsaTro.Algorithms.Geometry.Point2D) this.targetEndPoints.Get(edge));
-					dlnsbikeset path = graph.krhslnorobgml(edge);
+					graph.SetTargetPoint(edge, (zaldaNia.jalsaTro.Algorithms.Geometry.Point2D) this.targetEndPoints.Get(edge));
+					IEdgeLayout path = graph.GetLayout(edge);
 					{
 						HierarchicIncrementalSettings settings = this.nodeInfoProvider.GetEdgeData(edge).
 							Layers;
@@ -105,34 +105,34 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 							// The diagonal bend leans toward the side of the end point on which
 							// the proxy lies, so the last segment runs either rightward or
 							// leftward into the node.
-							if (graph.rpfjjhppok(proxy) <
-								graph.qhnipfhnthllolqhk(edge).X)
+							if (graph.GetCenterX(proxy) <
+								graph.GetAbsoluteTargetPoint(edge).X)
 							{
-								path.AddPoint(graph.rpfjjhppok(proxy),
-									graph.qhnipfhnthllolqhk(edge).Y - halfLength);
-								path.AddPoint(graph.rpfjjhppok(proxy) + halfLength,
-									graph.qhnipfhnthllolqhk(edge).Y);
+								path.AddPoint(graph.GetCenterX(proxy),
+									graph.GetAbsoluteTargetPoint(edge).Y - halfLength);
+								path.AddPoint(graph.GetCenterX(proxy) + halfLength,
+									graph.GetAbsoluteTargetPoint(edge).Y);
 							}
 							else
 							{
-								path.AddPoint(graph.rpfjjhppok(proxy),
-									graph.qhnipfhnthllolqhk(edge).Y - halfLength);
-								path.AddPoint(graph.rpfjjhppok(proxy) - halfLength,
-									graph.qhnipfhnthllolqhk(edge).Y);
+								path.AddPoint(graph.GetCenterX(proxy),
+									graph.GetAbsoluteTargetPoint(edge).Y - halfLength);
+								path.AddPoint(graph.GetCenterX(proxy) - halfLength,
+									graph.GetAbsoluteTargetPoint(edge).Y);
 							}
 						}
 						else
 						{
-							path.AddPoint(graph.rpfjjhppok(proxy),
-								graph.qhnipfhnthllolqhk(edge).Y);
+							path.AddPoint(graph.GetCenterX(proxy),
+								graph.GetAbsoluteTargetPoint(edge).Y);
 						}
 					}
 				} else
 				{
 					// restore original edge path
 					graph.dmfmjorgnn(edge = proxy.FirstOutEdge, proxyInfo.AssociatedNode, proxy.FirstOutEdge.Target);
-					graph.dmhpmanalrdkairqs(edge, (zaldaNia.jalsaTro.Algorithms.Geometry.Point2D)this.sourceEndPoints.Get(edge));
-					dlnsbikeset path = graph.krhslnorobgml(edge);
+					graph.SetSourcePoint(edge, (zaldaNia.jalsaTro.Algorithms.Geometry.Point2D)this.sourceEndPoints.Get(edge));
+					IEdgeLayout path = graph.GetLayout(edge);
 					{
 						HierarchicIncrementalSettings settings = this.nodeInfoProvider.GetEdgeData(edge).
 							Layers;
@@ -151,20 +151,20 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 								Point2D previousPoint = path.GetPoint(pointIndex - 2);
 								path.SetPoint(pointIndex, previousPoint.XValue, previousPoint.YValue);
 							}
-							if (graph.rpfjjhppok(proxy) <
-								graph.oseimpqprtkiionla(edge).X)
+							if (graph.GetCenterX(proxy) <
+								graph.GetAbsoluteSourcePoint(edge).X)
 							{
-								path.SetPoint(0, graph.rpfjjhppok(proxy) + halfLength,
-									graph.oseimpqprtkiionla(edge).Y);
-								path.SetPoint(1, graph.rpfjjhppok(proxy),
-									graph.oseimpqprtkiionla(edge).Y + halfLength);
+								path.SetPoint(0, graph.GetCenterX(proxy) + halfLength,
+									graph.GetAbsoluteSourcePoint(edge).Y);
+								path.SetPoint(1, graph.GetCenterX(proxy),
+									graph.GetAbsoluteSourcePoint(edge).Y + halfLength);
 							}
 							else
 							{
-								path.SetPoint(0, graph.rpfjjhppok(proxy) - halfLength,
-									graph.oseimpqprtkiionla(edge).Y);
-								path.SetPoint(1, graph.rpfjjhppok(proxy),
-									graph.oseimpqprtkiionla(edge).Y + halfLength);
+								path.SetPoint(0, graph.GetCenterX(proxy) - halfLength,
+									graph.GetAbsoluteSourcePoint(edge).Y);
+								path.SetPoint(1, graph.GetCenterX(proxy),
+									graph.GetAbsoluteSourcePoint(edge).Y + halfLength);
 							}
 						} else
 						{
@@ -178,8 +178,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 								path.SetPoint(pointIndex, previousPoint.XValue,
 									previousPoint.YValue);
 							}
-							path.SetPoint(0, graph.rpfjjhppok(proxy),
-								graph.oseimpqprtkiionla(edge).Y);
+							path.SetPoint(0, graph.GetCenterX(proxy),
+								graph.GetAbsoluteSourcePoint(edge).Y);
 						}
 					}
 				}
@@ -200,7 +200,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			{
 				// Edge layout data is built before any branch so it is registered in edgeInfo even
 				// for self loops and flat edges, which return null.
-				this.graph.ordqbb(edge);
+				this.graph.Unhide(edge);
 
 
 				IEdgeData edgeData = this.GetEdgeLayoutInfo(edge);
@@ -238,12 +238,12 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				// chain edges are then handed to the proxy edge inserter at their layers.
 				zaldaNia.jalsaTro.Algorithms.EdgeList edges = this.groupEdgeRouter.a(this.graph, edge, this.layerLookup, this.nodeInfoProvider, this, true);
 				{
-					zaldaNia.jalsaTro.Algorithms.Edge headEdge = edges.ljqfhgaki();
+					zaldaNia.jalsaTro.Algorithms.Edge headEdge = edges.FirstEdge();
 					zaldaNia.jalsaTro.Algorithms.Node headNode = headEdge.Source;
 					this.proxyEdgeInserter.ch(this.graph, this.layerLookup.GetRow(this.nodeInfoProvider.GetNodeData(headNode).Layer), edgeData, this, headNode, headEdge);
 				}
 				{
-					zaldaNia.jalsaTro.Algorithms.Edge tailEdge = edges.pdfgnbmq();
+					zaldaNia.jalsaTro.Algorithms.Edge tailEdge = edges.LastEdge();
 					zaldaNia.jalsaTro.Algorithms.Node tailNode = tailEdge.Target;
 					this.proxyEdgeInserter.ch(this.graph, this.layerLookup.GetRow(this.nodeInfoProvider.GetNodeData(tailNode).Layer), edgeData, this, tailNode, tailEdge);
 				}
@@ -258,8 +258,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			public zaldaNia.jalsaTro.Algorithms.Node CreateDummyNode(ILayer layer, zaldaNia.jalsaTro.Algorithms.Edge edge, LaneKey laneDescriptor)
 			{
 				// build proxy node
-				zaldaNia.jalsaTro.Algorithms.Node dummy = graph.agiigfnmdc();
-				graph.omjktkm(dummy, 0.0, 0.0);
+				zaldaNia.jalsaTro.Algorithms.Node dummy = graph.CreateNode();
+				graph.SetSize(dummy, 0.0, 0.0);
 
 				if (laneDescriptor == null)
 				{
@@ -370,7 +370,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
 						// The out edges are copied into an array first because SplitEdge rewires
 						// and removes edges while iterating.
-						Edge[] outEdges = new EdgeList(node.CreateOutEdgeCursor()).dthaqelfpnf();
+						Edge[] outEdges = new EdgeList(node.CreateOutEdgeCursor()).ToEdgeArray();
 
 						for (int edgeIndex = 0; edgeIndex < outEdges.Length; edgeIndex++)
 						{
@@ -392,7 +392,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 						Node node = (zaldaNia.jalsaTro.Algorithms.Node) cell.Info;
 						node.SortInEdges(this.edgeComparer);
 
-						Edge[] inEdges = new EdgeList(node.CreateInEdgeCursor()).dthaqelfpnf();
+						Edge[] inEdges = new EdgeList(node.CreateInEdgeCursor()).ToEdgeArray();
 						for (int edgeIndex = 0; edgeIndex < inEdges.Length; edgeIndex++)
 						{
 							this.SplitEdge(inEdges[edgeIndex], newLayer, useOutEdges);
@@ -596,7 +596,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
 				// Nodes flagged in the group data lose their source or target bend candidates and
 				// data, since port candidates on those nodes are ignored.
-				zaldaNia.jalsaTro.Algorithms.IDataAccessor groupDp = this.graph.ibgjntbabpkspnk(zaldaNia.jalsaTro.Layout.Grouping.gechrcedibmb.GroupDpKey);
+				zaldaNia.jalsaTro.Algorithms.IDataAccessor groupDp = this.graph.GetDataProvider(zaldaNia.jalsaTro.Layout.Grouping.gechrcedibmb.GroupDpKey);
 				if (groupDp != null)
 				{
 					if (groupDp.GetBool(edge.Source))
@@ -724,10 +724,10 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
 			public zaldaNia.jalsaTro.Algorithms.Node CreateTypedNode(zaldaNia.jalsaTro.Algorithms.Node groupNode, ILayer layer, sbyte type)
 			{
-				zaldaNia.jalsaTro.Algorithms.Node node = graph.agiigfnmdc();
+				zaldaNia.jalsaTro.Algorithms.Node node = graph.CreateNode();
 				// Typed and plain dummy nodes get a 1 by 1 size, unlike proxies, so they keep a
 				// minimal extent in the layer.
-				graph.omjktkm(node, 1.0, 1.0);
+				graph.SetSize(node, 1.0, 1.0);
 				LaneKey lane = null;
 				INodeInfo info;
 
@@ -751,8 +751,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
 			public zaldaNia.jalsaTro.Algorithms.Node CreateNode()
 			{
-				zaldaNia.jalsaTro.Algorithms.Node node = graph.agiigfnmdc();
-				graph.omjktkm(node, 1.0, 1.0);
+				zaldaNia.jalsaTro.Algorithms.Node node = graph.CreateNode();
+				graph.SetSize(node, 1.0, 1.0);
 
 				INodeInfo info = new GroupedIncrementalLayerer.EdgeBundleBase(NodeKind.DummyNode, null, null, null);
 				this.layerIndexMap.Set(node, info);
@@ -762,8 +762,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
 			public zaldaNia.jalsaTro.Algorithms.Node CreateGroupNode(ILayer layer, object groupId)
 			{
-				zaldaNia.jalsaTro.Algorithms.Node node = graph.agiigfnmdc();
-				graph.omjktkm(node, 0.0, 0.0);
+				zaldaNia.jalsaTro.Algorithms.Node node = graph.CreateNode();
+				graph.SetSize(node, 0.0, 0.0);
 				// Whether the group node is a source group is taken from the type of the layer it
 				// is placed in.
 				this.GetGroupInfo(node, groupId, layer.Type == LayerItemType.SourceGroupNodes);

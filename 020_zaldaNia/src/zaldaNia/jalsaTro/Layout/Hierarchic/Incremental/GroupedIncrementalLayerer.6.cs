@@ -1,4 +1,5 @@
 using zaldaNia.jalsaTro.Algorithms;
+using zaldaNia.jalsaTro.Util;
 using zaldaNia.jalsaTro.Algorithms.Geometry;
 
 namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental

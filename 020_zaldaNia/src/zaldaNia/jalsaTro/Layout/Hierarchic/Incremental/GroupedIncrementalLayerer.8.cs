@@ -1,4 +1,5 @@
 using System;
+using zaldaNia.jalsaTro.Util;
 namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 {
 	public partial class GroupedIncrementalLayerer : MultiStageLayouter
@@ -755,7 +756,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			}
 			/// <summary>
 			/// This writes the nodes of each layer and every node's in-edges and out-edges to the
-			/// logger. On an AlgorithmGraph it prints the original nodes and edges instead of the
+			/// logger. On an LayoutGraphAdapter it prints the original nodes and edges instead of the
 			/// copies.
 			/// </summary>
 			private void DumpLayers(LayoutGraph graph, ILayerList layers)
@@ -768,8 +769,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					{
 						zaldaNia.jalsaTro.Algorithms.Node node = nodeCursor.Node;
 						zaldaNia.jalsaTro.Algorithms.Node original = node;
-						if (graph is AlgorithmGraph)
-							original = (zaldaNia.jalsaTro.Algorithms.Node)((AlgorithmGraph)graph).GetOriginalNode(node);
+						if (graph is LayoutGraphAdapter)
+							original = (zaldaNia.jalsaTro.Algorithms.Node)((LayoutGraphAdapter)graph).GetOriginalNode(node);
 						zaldaNia.jalsaTro.Algorithms.Util.Logger.Write(original + " ");
 					}
 					zaldaNia.jalsaTro.Algorithms.Util.Logger.Log(string.Empty);
@@ -781,11 +782,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					{
 						zaldaNia.jalsaTro.Algorithms.Node source = edge.Source, target = edge.Target;
 						zaldaNia.jalsaTro.Algorithms.Edge original = edge;
-						if (graph is AlgorithmGraph)
+						if (graph is LayoutGraphAdapter)
 						{
-							original = (zaldaNia.jalsaTro.Algorithms.Edge)((AlgorithmGraph)graph).GetOriginalEdge(edge);
-							source = (zaldaNia.jalsaTro.Algorithms.Node)((AlgorithmGraph)graph).GetOriginalNode(source);
-							target = (zaldaNia.jalsaTro.Algorithms.Node)((AlgorithmGraph)graph).GetOriginalNode(target);
+							original = (zaldaNia.jalsaTro.Algorithms.Edge)((LayoutGraphAdapter)graph).GetOriginalEdge(edge);
+							source = (zaldaNia.jalsaTro.Algorithms.Node)((LayoutGraphAdapter)graph).GetOriginalNode(source);
+							target = (zaldaNia.jalsaTro.Algorithms.Node)((LayoutGraphAdapter)graph).GetOriginalNode(target);
 						}
 						zaldaNia.jalsaTro.Algorithms.Util.Logger.Log("Edge " + target + " <- " + source + ", original:" + original);
 					}
@@ -793,11 +794,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					{
 						zaldaNia.jalsaTro.Algorithms.Node source = edge.Source, target = edge.Target;
 						zaldaNia.jalsaTro.Algorithms.Edge original = edge;
-						if (graph is AlgorithmGraph)
+						if (graph is LayoutGraphAdapter)
 						{
-							original = (zaldaNia.jalsaTro.Algorithms.Edge)((AlgorithmGraph)graph).GetOriginalEdge(edge);
-							source = (zaldaNia.jalsaTro.Algorithms.Node)((AlgorithmGraph)graph).GetOriginalNode(source);
-							target = (zaldaNia.jalsaTro.Algorithms.Node)((AlgorithmGraph)graph).GetOriginalNode(target);
+							original = (zaldaNia.jalsaTro.Algorithms.Edge)((LayoutGraphAdapter)graph).GetOriginalEdge(edge);
+							source = (zaldaNia.jalsaTro.Algorithms.Node)((LayoutGraphAdapter)graph).GetOriginalNode(source);
+							target = (zaldaNia.jalsaTro.Algorithms.Node)((LayoutGraphAdapter)graph).GetOriginalNode(target);
 						}
 						zaldaNia.jalsaTro.Algorithms.Util.Logger.Log("Edge " + source + " -> " + target + ", original:" + original);
 					}

@@ -1,6 +1,7 @@
 using System;
 using Math = System.Math;
 using zaldaNia.jalsaTro.Algorithms;
+using zaldaNia.jalsaTro.Util;
 namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
     public partial class GroupedIncrementalLayerer : MultiStageLayouter {
 
@@ -124,10 +125,10 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                         for (INodeCursor descendantCursor = descendants.Nodes(); descendantCursor.Ok; descendantCursor.Next()) {
 
                             Node node = descendantCursor.Node;
-                            inEdges.jjemsm(node.CreateInEdgeCursor());
-                            outEdges.jjemsm(node.CreateOutEdgeCursor());
+                            inEdges.AddAll(node.CreateInEdgeCursor());
+                            outEdges.AddAll(node.CreateOutEdgeCursor());
                         }
-                        for (catmolopqhi edges = inEdges.Edges(); edges.Ok; edges.Next())
+                        for (IEdgeCursor edges = inEdges.Edges(); edges.Ok; edges.Next())
                         {
                             Edge edge = edges.Edge;
                             // Edges whose endpoint is already the group node are left alone and
@@ -139,7 +140,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                             }
                         }
                         
-                        for (catmolopqhi edges2 = outEdges.Edges(); edges2.Ok; edges2.Next())
+                        for (IEdgeCursor edges2 = outEdges.Edges(); edges2.Ok; edges2.Next())
                         {
                             Edge edge2 = edges2.Edge;
                             if (edge2.Target != groupNode)
@@ -174,15 +175,15 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             /// during iteration.
             /// </summary>
             private void RestoreRerouteEdges(LayoutGraph graph) {
-                EdgeList edgeList = new EdgeList(graph.ogaojdoselrcr());
-                for (catmolopqhi edges = edgeList.Edges(); edges.Ok; edges.Next()) {
+                EdgeList edgeList = new EdgeList(graph.CreateEdgeCursor());
+                for (IEdgeCursor edges = edgeList.Edges(); edges.Ok; edges.Next()) {
                     Edge edge = edges.Edge;
                     Node node = (Node)cachedTargetBends.Get(edge);
                     if (node != null) {
                         graph.dmfmjorgnn(edge, node, edge.Target);
                     }
                 }
-                for (catmolopqhi edges2 = edgeList.Edges(); edges2.Ok; edges2.Next()) {
+                for (IEdgeCursor edges2 = edgeList.Edges(); edges2.Ok; edges2.Next()) {
                     Edge edge2 = edges2.Edge;
                     Node node2 = (Node)cachedSourceBends.Get(edge2);
                     if (node2 != null) {
@@ -221,7 +222,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             /// reinitialised and the layers stay as they are.
             /// </summary>
             public virtual void ApplyIncrementalLayering(LayoutGraph graph, ILayerList layers, IItemDataProvider itemData) {
-                IDataAccessor contextProvider = graph.ibgjntbabpkspnk(ContextDpKey);
+                IDataAccessor contextProvider = graph.GetDataProvider(ContextDpKey);
                 if (contextProvider == null) {
                     return;
                 }
@@ -236,12 +237,12 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                     manager.InitializeGroupLayering();
                     return;
                 }
-                this.keepLayersProvider = graph.ibgjntbabpkspnk("y.layout.hierarchic.incremental.LayerCompactor.KEEP_LAYERS_DPKEY");
-                INodeMap topNodes = graph.ekaggqcndrslh();
-                INodeMap bottomNodes = graph.ekaggqcndrslh();
-                INodeMap nodeOrder = graph.ekaggqcndrslh();
-                IEdgeMap outEdgeOrder = graph.fofokjmrpfmkb();
-                IEdgeMap inEdgeOrder = graph.fofokjmrpfmkb();
+                this.keepLayersProvider = graph.GetDataProvider("y.layout.hierarchic.incremental.LayerCompactor.KEEP_LAYERS_DPKEY");
+                INodeMap topNodes = graph.CreateNodeMap();
+                INodeMap bottomNodes = graph.CreateNodeMap();
+                INodeMap nodeOrder = graph.CreateNodeMap();
+                IEdgeMap outEdgeOrder = graph.CreateEdgeMap();
+                IEdgeMap inEdgeOrder = graph.CreateEdgeMap();
                 // The original rows, node order and per-node in- and out-edge order are saved
                 // here. Later steps add and remove helper nodes and reverse edges, and the
                 // original order is restored at the end from these maps.
@@ -273,12 +274,12 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                 ConstraintLayerer layerer = new ConstraintLayerer();
                 ConstraintLayerer.IConstraintFactory constraintFactory = ConstraintLayerer.CreateConstraintFactory(graph);
                 NodeList helperNodes = new NodeList();
-                INodeMap groupLayers = graph.ekaggqcndrslh();
-                IDataAccessor nodeIdProvider = graph.ibgjntbabpkspnk(zaldaNia.jalsaTro.Layout.Grouping.gechrcedibmb.NodeIdDpKey);
+                INodeMap groupLayers = graph.CreateNodeMap();
+                IDataAccessor nodeIdProvider = graph.GetDataProvider(zaldaNia.jalsaTro.Layout.Grouping.gechrcedibmb.NodeIdDpKey);
                 IDataAccessor fallbackNodeIds = new FallbackDataProvider(nodeIdProvider);
                 // The node id key is temporarily replaced by a fallback provider while the
                 // constraints are built, and the previous provider is put back right afterwards.
-                graph.jbdmqjojorqbgle(zaldaNia.jalsaTro.Layout.Grouping.gechrcedibmb.NodeIdDpKey, fallbackNodeIds);
+                graph.AddDataProvider(zaldaNia.jalsaTro.Layout.Grouping.gechrcedibmb.NodeIdDpKey, fallbackNodeIds);
                 this.AddGroupConstraints(graph, constraintFactory, itemData, null, topNodes, bottomNodes, helperNodes, groupLayers);
                 this.AddEdgeOrderConstraints(graph, constraintFactory, itemData);
                 this.AddPlacementConstraints(graph, topNodes, bottomNodes, itemData, constraintFactory, groupLayers);
@@ -287,32 +288,32 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                 // old layers.
                 Node[] rowNodes = this.BuildRowNodes(graph, topNodes, bottomNodes, constraintFactory);
                 this.AddLayerConstraints(graph, topNodes, bottomNodes, constraintFactory, itemData, layers.Size());
-                graph.jbdmqjojorqbgle(zaldaNia.jalsaTro.Layout.Grouping.gechrcedibmb.NodeIdDpKey, nodeIdProvider);
+                graph.AddDataProvider(zaldaNia.jalsaTro.Layout.Grouping.gechrcedibmb.NodeIdDpKey, nodeIdProvider);
                 manager.InitializeGroupLayering();
 
-                INodeMap layerIds = graph.ekaggqcndrslh();
+                INodeMap layerIds = graph.CreateNodeMap();
                 EdgeList reversedEdges = new EdgeList();
                 layerer.AllowSameLayerEdges = true;
-                IDataAccessor previousNodeIds = graph.ibgjntbabpkspnk(NodeIdKeys.NodeIdDpKey);
+                IDataAccessor previousNodeIds = graph.GetDataProvider(NodeIdKeys.NodeIdDpKey);
                 // NodeMapping serves as the node id source only while ApplyGivenLayers runs. The
                 // finally block always removes it and puts back any previous provider, even if
                 // layering throws.
-                graph.jbdmqjojorqbgle(NodeIdKeys.NodeIdDpKey, NodeMapping);
+                graph.AddDataProvider(NodeIdKeys.NodeIdDpKey, NodeMapping);
                 try {
                     layerer.ApplyGivenLayers(graph, layerIds, reversedEdges);
                 }
                 finally {
-                    graph.qnrdpottoepjanmomc(NodeIdKeys.NodeIdDpKey);
+                    graph.RemoveDataProvider(NodeIdKeys.NodeIdDpKey);
                     if (previousNodeIds != null) {
-                        graph.jbdmqjojorqbgle(NodeIdKeys.NodeIdDpKey, previousNodeIds);
+                        graph.AddDataProvider(NodeIdKeys.NodeIdDpKey, previousNodeIds);
                     }
                 }
 
                 // Edges reported as reversed by the layerer are reversed once more, and the helper
                 // and row nodes are removed, before the layers are normalised, so that only real
                 // nodes get a layer.
-                for (catmolopqhi edges = reversedEdges.Edges(); edges.Ok; edges.Next()) {
-                    graph.habqancgfsp(edges.Edge);
+                for (IEdgeCursor edges = reversedEdges.Edges(); edges.Ok; edges.Next()) {
+                    graph.ReverseEdge(edges.Edge);
                 }
                 for (INodeCursor nodes = helperNodes.Nodes(); nodes.Ok; nodes.Next()) {
                     graph.RemoveNode(nodes.Node);
@@ -325,7 +326,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                 // The normalised layer indices are dense, so the old rows can be cleared and
                 // exactly layerCount empty Normal rows rebuilt. Nodes are then refilled in their
                 // saved row order.
-                INodeMap normalizedLayers = graph.ekaggqcndrslh();
+                INodeMap normalizedLayers = graph.CreateNodeMap();
                 int layerCount = new GivenLayersLayerer().AssignNormalizedLayers(graph, layerIds, normalizedLayers);
                 int oldLayerCount = layers.Size();
                 for (int i = 0; i < oldLayerCount; i++) {
@@ -344,24 +345,24 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                     }
                 }
                 constraintFactory.Dispose();
-                graph.olrqiaqbmqbflh(layerIds);
-                graph.olrqiaqbmqbflh(normalizedLayers);
-                graph.olrqiaqbmqbflh(groupLayers);
+                graph.DisposeNodeMap(layerIds);
+                graph.DisposeNodeMap(normalizedLayers);
+                graph.DisposeNodeMap(groupLayers);
                 // The original node order and edge order are restored from the saved indices
                 // before those maps are disposed.
                 graph.fgbtcmrmt(new IntDataComparer(nodeOrder));
-                for (INodeCursor nodes = graph.oqjttplshogij();
+                for (INodeCursor nodes = graph.CreateNodeCursor();
                      nodes.Ok; nodes.Next())
                 {
                     Node node = nodes.Node;
                     node.thldelaitnet(new RowIndexComparer(outEdgeOrder));
                     node.SortInEdges(new SecondRowIndexComparer(inEdgeOrder));
                 }
-                graph.olrqiaqbmqbflh(nodeOrder);
-                graph.kagbbnmlmefgkl(outEdgeOrder);
-                graph.kagbbnmlmefgkl(inEdgeOrder);
-                graph.olrqiaqbmqbflh(bottomNodes);
-                graph.olrqiaqbmqbflh(topNodes);
+                graph.DisposeNodeMap(nodeOrder);
+                graph.DisposeEdgeMap(outEdgeOrder);
+                graph.DisposeEdgeMap(inEdgeOrder);
+                graph.DisposeNodeMap(bottomNodes);
+                graph.DisposeNodeMap(topNodes);
             }
 
             /// <summary>
@@ -372,8 +373,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             /// </summary>
             protected virtual void AddPlacementConstraints(LayoutGraph graph, INodeMap topNodes, INodeMap bottomNodes, IItemDataProvider itemData, ConstraintLayerer.IConstraintFactory constraintFactory, INodeMap groupLayers) {
                 zaldaNia.jalsaTro.Layout.Grouping.GroupHierarchy grouping = new zaldaNia.jalsaTro.Layout.Grouping.GroupHierarchy(graph);
-                IEdgeMap handled = graph.fofokjmrpfmkb();
-                for (INodeCursor nodes = graph.oqjttplshogij(); nodes.Ok; nodes.Next()) {
+                IEdgeMap handled = graph.CreateEdgeMap();
+                for (INodeCursor nodes = graph.CreateNodeCursor(); nodes.Ok; nodes.Next()) {
                     Node node = nodes.Node;
                     if (!grouping.IsGroupNode(node)) {
                         continue;
@@ -386,7 +387,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                     int topLayer = groupLayers.GetInt(top);
                     int bottomLayer = groupLayers.GetInt(bottom);
                     EdgeList edgeList = new EdgeList(node.CreateEdgeCursor());
-                    for (catmolopqhi edges = edgeList.Edges(); edges.Ok; edges.Next()) {
+                    for (IEdgeCursor edges = edgeList.Edges(); edges.Ok; edges.Next()) {
                         Edge edge = edges.Edge;
                         if (handled.GetBool(edge)) {
                             continue;
@@ -466,7 +467,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                         handled.SetBool(edge, true);
                     }
                 }
-                graph.kagbbnmlmefgkl(handled);
+                graph.DisposeEdgeMap(handled);
                 grouping.Dispose();
             }
             /// <summary>
@@ -497,10 +498,10 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                 // Every group gets a top and a bottom helper that bracket all its children with
                 // gap-0 constraints. The helpers are collected in helperNodes so they can be
                 // removed after layering.
-                Node top = graph.agiigfnmdc();
-                graph.omjktkm(top, 0, 0);
-                Node bottom = graph.agiigfnmdc();
-                graph.omjktkm(bottom, 0, 0);
+                Node top = graph.CreateNode();
+                graph.SetSize(top, 0, 0);
+                Node bottom = graph.CreateNode();
+                graph.SetSize(bottom, 0, 0);
                 topNodes.Set(groupNode, top);
                 bottomNodes.Set(groupNode, bottom);
                 helperNodes.Add(top);

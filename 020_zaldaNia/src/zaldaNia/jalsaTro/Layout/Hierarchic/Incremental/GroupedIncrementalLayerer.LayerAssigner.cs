@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using zaldaNia.jalsaTro.Algorithms;
+using zaldaNia.jalsaTro.Util;
 using zaldaNia.jalsaTro.Algorithms.Util;
 using zaldaNia.jalsaTro.Layout;
 using zaldaNia.jalsaTro.Layout.Hierarchic;
@@ -43,7 +44,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
         // group.
         this.ComputeGroupLayerRange(graph, groupNode, hierarchy, itemData, topNodes, bottomNodes, layerMap);
         NodeList descendants = hierarchy.GetDescendants(groupNode);
-        NodeLookup layerToNode = new HashMapping();
+        HashMapping layerToNode = new HashMapping();
         INodeCursor cursor = descendants.Nodes();
         while (cursor.Ok)
         {
@@ -269,7 +270,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
           if (memento != null)
           {
             IDataAccessor nodeIds = graph.GetDataProvider(NodeIdKeys.NodeIdDpKey);
-            NodeLookup idToNode = new HashMapping();
+            HashMapping idToNode = new HashMapping();
             if (nodeIds != null)
             {
               INodeCursor idCursor = graph.CreateNodeCursor();

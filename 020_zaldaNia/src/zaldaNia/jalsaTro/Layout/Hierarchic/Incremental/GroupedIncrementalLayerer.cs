@@ -208,7 +208,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			}
 		}
 
-		public override bool CanLayout(LayoutGraph graph) {
+		public override bool CanLayoutCore(LayoutGraph graph) {
 			return true;
 		}
 
@@ -231,7 +231,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			}
 		}
 
-		static EdgeList RemoveCriticalEdges(AlgorithmGraph A_0)
+		static EdgeList RemoveCriticalEdges(LayoutGraphAdapter A_0)
 		{
 			// A forest has no cycles, so there is nothing to remove.
 			if (GraphPredicates.IsForest(A_0))

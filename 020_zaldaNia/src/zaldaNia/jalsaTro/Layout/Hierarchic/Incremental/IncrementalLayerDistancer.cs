@@ -114,7 +114,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				{
 					Node leftAssociatedNode = leftInfo.AssociatedNode;
 					HierarchicIncrementalSettings leftSettings = ldp.GetEdgeData(leftInfo.AssociatedEdge).cgkhfsaijplbscoqgrpg;
-					if (leftSettings != null && graph.rpfjjhppok(left) < graph.rpfjjhppok(leftAssociatedNode))
+					if (leftSettings != null && graph.GetCenterX(left) < graph.GetCenterX(leftAssociatedNode))
 					{
 						RoutingStyleSettings routing = leftSettings.RoutingSettings;
 						if ((leftBackLoop && routing.BackloopRoutingStyle == RoutingStyle.Octilinear)
@@ -138,7 +138,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				{
 					Node rightAssociatedNode = rightInfo.AssociatedNode;
 					HierarchicIncrementalSettings rightSettings = ldp.GetEdgeData(rightInfo.AssociatedEdge).cgkhfsaijplbscoqgrpg;
-					if (rightSettings != null && graph.rpfjjhppok(right) > graph.rpfjjhppok(rightAssociatedNode))
+					if (rightSettings != null && graph.GetCenterX(right) > graph.GetCenterX(rightAssociatedNode))
 					{
 						RoutingStyleSettings routing = rightSettings.RoutingSettings;
 						if ((rightBackLoop && routing.BackloopRoutingStyle == RoutingStyle.Octilinear)

@@ -290,7 +290,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                 // that path by this cost and marks the node incomplete.
                 cost.SetDouble(flowEdge, PATTERN_SYMETRY_COST_CROSSINGS);
 
-                DataMap ownNodes = new ObjectMap();
+                DataMap ownNodes = new HashMapping();
                 if (hasOwnCandidates) {
                     for (IIterator it = edgeCandidates.GetIterator(); it.HasNext; ) {
                         PortCandidate candidate = (PortCandidate)it.Next();
@@ -572,7 +572,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             IEdgeMap costs = assignmentGraph.CreateEdgeMap();
             Edge[] assignment = new Edge[edges.Length];
             INodeMap nodeItems = assignmentGraph.CreateNodeMap();
-            DataMap keyToNode = new ObjectMap();
+            DataMap keyToNode = new HashMapping();
             IList entries = new ObjectList();
             IList candidateNodes = new ObjectList();
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using zaldaNia.jalsaTro.Algorithms;
+using zaldaNia.jalsaTro.Util;
 using zaldaNia.jalsaTro.Algorithms.Util;
 
 namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
@@ -24,7 +25,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 
         public virtual void Run(LayoutGraph graph, ILayerList layers, IItemDataProvider ldp, ILayeredItemFactory itemFactory) {
             selfLoopPortSupport.InitializeOptimization();
-            zaldaNia.jalsaTro.Util.IList dummyNodes = new ObjectBuffer(64);
+            zaldaNia.jalsaTro.Util.IList dummyNodes = new ObjectList(64);
             int newEdgeCount = 0;
             for (INodeCursor nc = graph.GetNodeCursor(); nc.Ok; nc.Next()) {
                 INodeInfo nInfo = ldp.GetNodeData(nc.Node);
@@ -613,7 +614,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                     }
                     // Side 0 becomes South for outgoing edges and North for incoming edges.
                     // Negative sides become West and positive sides become East.
-                    itemFactory.SetPortConstraint(edge, outgoing, newSide == 0 ? PortConstraint.Create(outgoing ? PortSide.South : PortSide.North) : PortConstraint.Create(newSide < 0 ? PortSide.West : PortSide.East));
+                    itemFactory.SetPortConstraint(edge, outgoing, newSide == 0 ? PortConstraint.Create(outgoing ? SideDirection.South : SideDirection.North) : PortConstraint.Create(newSide < 0 ? SideDirection.West : SideDirection.East));
                     sides[edge.Index] = newSide;
                     // The next free edge searches only from here on, so the free edges keep their
                     // original order relative to each other.

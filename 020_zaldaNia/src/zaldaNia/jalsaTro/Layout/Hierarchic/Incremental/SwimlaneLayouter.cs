@@ -5,20 +5,21 @@ using zaldaNia.jalsaTro.Layout;
 using zaldaNia.jalsaTro.Layout.Grouping;
 using Util = zaldaNia.jalsaTro.Util;
 
+using zaldaNia.jalsaTro.Util;
 namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
   public class SwimlaneLayouter : CoreDelegatingLayouter {
     private static readonly Object swimlaneDescriptorKey = IncrementalHierarchicLayouter.SwimlaneDescriptorDpKey;
-    private ObjectMap laneByColumn;
+    private HashMapping laneByColumn;
     private Algo.IDataAccessor previousSwimlaneDescriptors;
-    private ObjectMap leadingColumnsByLane;
+    private HashMapping leadingColumnsByLane;
     private Algo.DoublyLinkedList trailingColumns;
     private IncrementalNodeInfo lastLaneColumn;
     private Algo.IDataAccessor originalGridProvider;
     private Algo.IDataAccessor originalCellProvider;
     private sbyte orientation;
     private bool horizontalPartition;
-    private ObjectMap rowMapping;
-    private ObjectMap columnMapping;
+    private HashMapping rowMapping;
+    private HashMapping columnMapping;
 
     public override bool eatfoodem(LayoutGraph graph) {
       ILayoutStage coreLayouter = CoreLayouter;
@@ -47,14 +48,14 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
         CoreLayouter.PerformLayout(graph);
         return;
       }
-      originalGridProvider = graph.ibgjntbabpkspnk(PartitionGrid.PartitionGridDpKey);
-      originalCellProvider = graph.ibgjntbabpkspnk(PartitionGrid.PartitionCellDpKey);
+      originalGridProvider = graph.GetDataProvider(PartitionGrid.PartitionGridDpKey);
+      originalCellProvider = graph.GetDataProvider(PartitionGrid.PartitionCellDpKey);
       bool noCellAssigned = true;
-      Algo.IDataAccessor cellProvider = graph.ibgjntbabpkspnk(PartitionGrid.PartitionCellDpKey);
-      Algo.IDataAccessor groupProvider = graph.ibgjntbabpkspnk(gechrcedibmb.GroupDpKey);
+      Algo.IDataAccessor cellProvider = graph.GetDataProvider(PartitionGrid.PartitionCellDpKey);
+      Algo.IDataAccessor groupProvider = graph.GetDataProvider(gechrcedibmb.GroupDpKey);
       GroupHierarchy hierarchy = new GroupHierarchy(graph);
       Algo.INodeMap groupNodes = Algo.Util.MapFactory.tomgbtboqdskobodhcc();
-      for (Algo.INodeCursor cursor = graph.oqjttplshogij(); cursor.Ok; cursor.Next()) {
+      for (Algo.INodeCursor cursor = graph.CreateNodeCursor(); cursor.Ok; cursor.Next()) {
         Algo.Node node = cursor.Node;
         SpanningCell cell = (SpanningCell) cellProvider.Get(node);
         bool isGroup = hierarchy.IsGroupNode(node);
@@ -71,7 +72,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
         }
       }
       hierarchy.Dispose();
-      graph.jbdmqjojorqbgle(gechrcedibmb.GroupDpKey, groupNodes);
+      graph.AddDataProvider(gechrcedibmb.GroupDpKey, groupNodes);
       if (!graph.Empty) {
         if (grid.OptimizeColumnOrder) {
           grid.ApplyColumnPartitions(graph);
@@ -82,12 +83,12 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
         // Reading the grid's column and row orders is skipped for an empty graph, and the cell
         // provider is not replaced.
         SpanningCell defaultCell = noCellAssigned ? grid.CreateCell(0, 0) : null;
-        graph.jbdmqjojorqbgle(PartitionGrid.PartitionCellDpKey, new SpanningCellProvider(this, groupNodes, defaultCell));
+        graph.AddDataProvider(PartitionGrid.PartitionCellDpKey, new SpanningCellProvider(this, groupNodes, defaultCell));
       }
       // From here on the graph's grid and cell keys point at the incremental copy. The originals
       // were saved above and are put back at the end of this method.
       grid = generateIncrementalGrid(graph, grid);
-      Algo.IDataAccessor parentIdProvider = graph.ibgjntbabpkspnk(gechrcedibmb.ParentNodeIdDpKey);
+      Algo.IDataAccessor parentIdProvider = graph.GetDataProvider(gechrcedibmb.ParentNodeIdDpKey);
       Algo.NodeList spanningGroups = collectSpanningGroupNodes(graph);
       Algo.Util.GraphHider hider = new Algo.Util.GraphHider(graph);
       // Spanning groups are hidden during the core layout and then sized afterwards from the cells
@@ -103,7 +104,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
         copyOriginalPositionsToResultingPositions(grid);
       }
       hider.UnhideAll();
-      Algo.IDataAccessor cells = graph.ibgjntbabpkspnk(PartitionGrid.PartitionCellDpKey);
+      Algo.IDataAccessor cells = graph.GetDataProvider(PartitionGrid.PartitionCellDpKey);
       for (Algo.INodeCursor cursor = spanningGroups.Nodes(); cursor.Ok; cursor.Next()) {
         Algo.Node node = cursor.Node;
         SpanningCell cell = (SpanningCell) cells.Get(node);
@@ -123,11 +124,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
           minY = Math.Min(minY, row.ComputedPosition);
           maxY = Math.Max(maxY, row.ComputedPosition + row.ComputedHeight);
         }
-        graph.omjktkm(node, maxX - minX, maxY - minY);
-        graph.nanmlshktbm(node, minX, minY);
+        graph.SetSize(node, maxX - minX, maxY - minY);
+        graph.SetTopLeft(node, minX, minY);
       }
       for (Algo.INodeCursor cursor = spanningGroups.Nodes(); cursor.Ok; cursor.Next()) {
-        for (Algo.catmolopqhi edges = cursor.Node.CreateEdgeCursor(); edges.Ok; edges.Next()) {
+        for (Algo.IEdgeCursor edges = cursor.Node.CreateEdgeCursor(); edges.Ok; edges.Next()) {
           // Edges at the resized groups are handled once more because their node bounds changed
           // after the layout.
           tfbdsorste.mpcpaqanm(graph, edges.Edge);
@@ -137,17 +138,17 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
       // The keys for parent ids and groups are restored, or removed when they were absent before,
       // so the stage leaves the graph's data keys as it found them.
       if (parentIdProvider != null) {
-        graph.jbdmqjojorqbgle(gechrcedibmb.ParentNodeIdDpKey, parentIdProvider);
-      } else if (graph.ibgjntbabpkspnk(gechrcedibmb.ParentNodeIdDpKey) != null) {
-        graph.qnrdpottoepjanmomc(gechrcedibmb.ParentNodeIdDpKey);
+        graph.AddDataProvider(gechrcedibmb.ParentNodeIdDpKey, parentIdProvider);
+      } else if (graph.GetDataProvider(gechrcedibmb.ParentNodeIdDpKey) != null) {
+        graph.RemoveDataProvider(gechrcedibmb.ParentNodeIdDpKey);
       }
       if (groupProvider != null) {
-        graph.jbdmqjojorqbgle(gechrcedibmb.GroupDpKey, groupProvider);
+        graph.AddDataProvider(gechrcedibmb.GroupDpKey, groupProvider);
       } else {
-        graph.qnrdpottoepjanmomc(gechrcedibmb.GroupDpKey);
+        graph.RemoveDataProvider(gechrcedibmb.GroupDpKey);
       }
-      graph.jbdmqjojorqbgle(PartitionGrid.PartitionCellDpKey, originalCellProvider);
-      graph.jbdmqjojorqbgle(PartitionGrid.PartitionGridDpKey, originalGridProvider);
+      graph.AddDataProvider(PartitionGrid.PartitionCellDpKey, originalCellProvider);
+      graph.AddDataProvider(PartitionGrid.PartitionGridDpKey, originalGridProvider);
     }
 
     private void transferResultsToOriginalGrid(LayoutGraph graph) {
@@ -157,7 +158,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
       // change together.
       switch (orientation) {
         case 0:
-          for (Algo.keinrga cursor = originalGrid.Columns.Cursor(); cursor.Ok; cursor.Next()) {
+          for (Algo.ICursor cursor = originalGrid.Columns.Cursor(); cursor.Ok; cursor.Next()) {
             IncrementalNodeInfo column = (IncrementalNodeInfo) cursor.Current;
             IncrementalNodeInfo copy = (IncrementalNodeInfo) columnMapping.Get(column);
             // Under horizontalPartition the columns were mirrored when the grid was copied, so the
@@ -166,7 +167,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             column.ComputedPosition = horizontalPartition ? copy.ComputedPosition + copy.ComputedWidth : copy.ComputedPosition;
             column.ComputedWidth = copy.ComputedWidth;
           }
-          for (Algo.keinrga cursor = originalGrid.Rows.Cursor(); cursor.Ok; cursor.Next()) {
+          for (Algo.ICursor cursor = originalGrid.Rows.Cursor(); cursor.Ok; cursor.Next()) {
             LayerRow row = (LayerRow) cursor.Current;
             LayerRow copy = (LayerRow) rowMapping.Get(row);
             row.ComputedPosition = copy.ComputedPosition;
@@ -174,13 +175,13 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
           }
           break;
         case 1:
-          for (Algo.keinrga cursor = originalGrid.Columns.Cursor(); cursor.Ok; cursor.Next()) {
+          for (Algo.ICursor cursor = originalGrid.Columns.Cursor(); cursor.Ok; cursor.Next()) {
             IncrementalNodeInfo column = (IncrementalNodeInfo) cursor.Current;
             LayerRow copy = (LayerRow) columnMapping.Get(column);
             column.ComputedPosition = copy.ComputedPosition;
             column.ComputedWidth = copy.ComputedHeight;
           }
-          for (Algo.keinrga cursor = originalGrid.Rows.Cursor(); cursor.Ok; cursor.Next()) {
+          for (Algo.ICursor cursor = originalGrid.Rows.Cursor(); cursor.Ok; cursor.Next()) {
             LayerRow row = (LayerRow) cursor.Current;
             IncrementalNodeInfo copy = (IncrementalNodeInfo) rowMapping.Get(row);
             // The rows were turned into columns of the incremental grid. Whether the copy's
@@ -191,13 +192,13 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
           }
           break;
         case 2:
-          for (Algo.keinrga cursor = originalGrid.Columns.Cursor(); cursor.Ok; cursor.Next()) {
+          for (Algo.ICursor cursor = originalGrid.Columns.Cursor(); cursor.Ok; cursor.Next()) {
             IncrementalNodeInfo column = (IncrementalNodeInfo) cursor.Current;
             IncrementalNodeInfo copy = (IncrementalNodeInfo) columnMapping.Get(column);
             column.ComputedPosition = horizontalPartition ? copy.ComputedPosition : copy.ComputedPosition + copy.ComputedWidth;
             column.ComputedWidth = copy.ComputedWidth;
           }
-          for (Algo.keinrga cursor = originalGrid.Rows.Cursor(); cursor.Ok; cursor.Next()) {
+          for (Algo.ICursor cursor = originalGrid.Rows.Cursor(); cursor.Ok; cursor.Next()) {
             LayerRow row = (LayerRow) cursor.Current;
             LayerRow copy = (LayerRow) rowMapping.Get(row);
             // In this orientation the row order was reversed, so the original row's position is
@@ -207,7 +208,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
           }
           break;
         case 3:
-          for (Algo.keinrga cursor = originalGrid.Columns.Cursor(); cursor.Ok; cursor.Next()) {
+          for (Algo.ICursor cursor = originalGrid.Columns.Cursor(); cursor.Ok; cursor.Next()) {
             IncrementalNodeInfo column = (IncrementalNodeInfo) cursor.Current;
             LayerRow copy = (LayerRow) columnMapping.Get(column);
             // Columns became reversed rows here, so the original column position is taken from the
@@ -215,7 +216,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             column.ComputedPosition = copy.ComputedPosition + copy.ComputedHeight;
             column.ComputedWidth = copy.ComputedHeight;
           }
-          for (Algo.keinrga cursor = originalGrid.Rows.Cursor(); cursor.Ok; cursor.Next()) {
+          for (Algo.ICursor cursor = originalGrid.Rows.Cursor(); cursor.Ok; cursor.Next()) {
             LayerRow row = (LayerRow) cursor.Current;
             IncrementalNodeInfo copy = (IncrementalNodeInfo) rowMapping.Get(row);
             row.ComputedPosition = horizontalPartition ? copy.ComputedPosition + copy.ComputedWidth : copy.ComputedPosition;
@@ -232,9 +233,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
       }
       // The swimlane descriptors that createLanes installed are removed, and any previous ones are
       // put back, before the lane results are read.
-      graph.qnrdpottoepjanmomc(swimlaneDescriptorKey);
+      graph.RemoveDataProvider(swimlaneDescriptorKey);
       if (previousSwimlaneDescriptors != null) {
-        graph.jbdmqjojorqbgle(swimlaneDescriptorKey, previousSwimlaneDescriptors);
+        graph.AddDataProvider(swimlaneDescriptorKey, previousSwimlaneDescriptors);
       }
       Algo.DoublyLinkedList columns = grid.Columns;
       if (columns == null) {
@@ -250,7 +251,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
         double leadingWidth = 0d;
         Algo.DoublyLinkedList leadingColumns = (Algo.DoublyLinkedList) leadingColumnsByLane.Get(lane);
         if (leadingColumns != null) {
-          for (Algo.keinrga cursor = leadingColumns.Cursor(); cursor.Ok; cursor.Next()) {
+          for (Algo.ICursor cursor = leadingColumns.Cursor(); cursor.Ok; cursor.Next()) {
             IncrementalNodeInfo leading = (IncrementalNodeInfo) cursor.Current;
             // Each leading column keeps its minimum width and is stacked from the lane's left
             // edge. The lane's left inset was widened by the same total in createLanes, so these
@@ -271,7 +272,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
       }
       double end = lastLaneColumn.ComputedPosition + lastLaneColumn.ComputedWidth;
       trailingColumns.Reverse();
-      for (Algo.keinrga cursor = trailingColumns.Cursor(); cursor.Ok; cursor.Next()) {
+      for (Algo.ICursor cursor = trailingColumns.Cursor(); cursor.Ok; cursor.Next()) {
         IncrementalNodeInfo trailing = (IncrementalNodeInfo) cursor.Current;
         end -= trailing.MinimumWidth;
         // Trailing columns are walked from the right edge inward, so each one is placed to the
@@ -306,12 +307,12 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
     private Algo.NodeList collectSpanningGroupNodes(LayoutGraph graph) {
       Algo.NodeList spanningGroups = new Algo.NodeList();
       if (GroupHierarchy.HasGroupingData(graph)) {
-        Algo.IDataAccessor nodeIds = graph.ibgjntbabpkspnk(gechrcedibmb.NodeIdDpKey);
-        Algo.IDataAccessor cells = graph.ibgjntbabpkspnk(PartitionGrid.PartitionCellDpKey);
+        Algo.IDataAccessor nodeIds = graph.GetDataProvider(gechrcedibmb.NodeIdDpKey);
+        Algo.IDataAccessor cells = graph.GetDataProvider(PartitionGrid.PartitionCellDpKey);
         if (cells != null) {
           GroupHierarchy hierarchy = new GroupHierarchy(graph);
           Algo.INodeMap parentIds = Algo.Util.MapFactory.tomgbtboqdskobodhcc();
-          for (Algo.INodeCursor cursor = graph.oqjttplshogij(); cursor.Ok; cursor.Next()) {
+          for (Algo.INodeCursor cursor = graph.CreateNodeCursor(); cursor.Ok; cursor.Next()) {
             Algo.Node node = cursor.Node;
             SpanningCell cell = (SpanningCell) cells.Get(node);
             if (hierarchy.IsGroupNode(node) && cell != null && cell.IsSpanning) {
@@ -335,15 +336,15 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             parentIds.Set(node, parentId);
           }
           hierarchy.Dispose();
-          graph.jbdmqjojorqbgle(gechrcedibmb.ParentNodeIdDpKey, parentIds);
+          graph.AddDataProvider(gechrcedibmb.ParentNodeIdDpKey, parentIds);
         }
       }
       return spanningGroups;
     }
 
     private void createLanes(PartitionGrid grid, LayoutGraph graph) {
-      laneByColumn = new ObjectMap();
-      leadingColumnsByLane = new ObjectMap();
+      laneByColumn = new HashMapping();
+      leadingColumnsByLane = new HashMapping();
       SwimlaneFactory factory = new SwimlaneFactory();
       trailingColumns = null;
       NodeSet usedColumns = new NodeSet();
@@ -351,8 +352,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
       // it. A column cursor that yields null therefore never loops forever or gets counted as a
       // skipped column.
       usedColumns.Add(null);
-      Algo.IDataAccessor cells = graph.ibgjntbabpkspnk(PartitionGrid.PartitionCellDpKey);
-      for (Algo.INodeCursor cursor = graph.oqjttplshogij(); cursor.Ok; cursor.Next()) {
+      Algo.IDataAccessor cells = graph.GetDataProvider(PartitionGrid.PartitionCellDpKey);
+      for (Algo.INodeCursor cursor = graph.CreateNodeCursor(); cursor.Ok; cursor.Next()) {
         SpanningCell cell = (SpanningCell) cells.Get(cursor.Node);
         if (cell != null && !cell.IsSpanning) {
           usedColumns.Add(cell.Column);
@@ -400,15 +401,15 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
         }
       }
       Algo.INodeMap laneMap = Algo.Util.MapFactory.tomgbtboqdskobodhcc();
-      for (Algo.INodeCursor cursor = graph.oqjttplshogij(); cursor.Ok; cursor.Next()) {
+      for (Algo.INodeCursor cursor = graph.CreateNodeCursor(); cursor.Ok; cursor.Next()) {
         Algo.Node node = cursor.Node;
         SpanningCell cell = (SpanningCell) cells.Get(node);
         if (cell != null && !cell.IsSpanning) {
           laneMap.Set(node, (LaneKey) laneByColumn.Get(cell.Column));
         }
       }
-      previousSwimlaneDescriptors = graph.ibgjntbabpkspnk(swimlaneDescriptorKey);
-      graph.jbdmqjojorqbgle(swimlaneDescriptorKey, laneMap);
+      previousSwimlaneDescriptors = graph.GetDataProvider(swimlaneDescriptorKey);
+      graph.AddDataProvider(swimlaneDescriptorKey, laneMap);
     }
 
     /// <summary>
@@ -417,16 +418,16 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
     private PartitionGrid generateIncrementalGrid(LayoutGraph graph, PartitionGrid grid) {
       orientation = grid.GetPartitionOrientation(graph);
       horizontalPartition = grid.IsHorizontalPartition(graph);
-      rowMapping = new ObjectMap();
-      columnMapping = new ObjectMap();
-      Algo.IDataAccessor cells = graph.ibgjntbabpkspnk(PartitionGrid.PartitionCellDpKey);
+      rowMapping = new HashMapping();
+      columnMapping = new HashMapping();
+      Algo.IDataAccessor cells = graph.GetDataProvider(PartitionGrid.PartitionCellDpKey);
       PartitionGrid incrementalGrid = null;
       Algo.INodeMap cellMap = Algo.Util.MapFactory.tomgbtboqdskobodhcc();
       switch (orientation) {
         case 0: {
           int lastColumn = grid.Columns.Count - 1;
           incrementalGrid = new PartitionGrid(grid.Rows.Count, grid.Columns.Count);
-          for (Algo.keinrga cursor = grid.Columns.Cursor(); cursor.Ok; cursor.Next()) {
+          for (Algo.ICursor cursor = grid.Columns.Cursor(); cursor.Ok; cursor.Next()) {
             IncrementalNodeInfo column = (IncrementalNodeInfo) cursor.Current;
             IncrementalNodeInfo copy;
             if (horizontalPartition) {
@@ -445,7 +446,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             copy.Tightness = column.Tightness;
             columnMapping.Put(column, copy);
           }
-          for (Algo.keinrga cursor = grid.Rows.Cursor(); cursor.Ok; cursor.Next()) {
+          for (Algo.ICursor cursor = grid.Rows.Cursor(); cursor.Ok; cursor.Next()) {
             LayerRow row = (LayerRow) cursor.Current;
             LayerRow copy = incrementalGrid.mcrpet(row.Index);
             copy.IndexFixed = row.IndexFixed;
@@ -462,7 +463,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
           // Cases 1 and 3 transpose the grid: original columns become rows of the incremental grid
           // and rows become columns. The constructor therefore gets its counts swapped.
           incrementalGrid = new PartitionGrid(grid.Columns.Count, grid.Rows.Count);
-          for (Algo.keinrga cursor = grid.Columns.Cursor(); cursor.Ok; cursor.Next()) {
+          for (Algo.ICursor cursor = grid.Columns.Cursor(); cursor.Ok; cursor.Next()) {
             IncrementalNodeInfo column = (IncrementalNodeInfo) cursor.Current;
             LayerRow copy = incrementalGrid.mcrpet(column.Index);
             copy.IndexFixed = column.IndexFixed;
@@ -473,7 +474,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             columnMapping.Put(column, copy);
           }
           int lastRow = grid.Rows.Count - 1;
-          for (Algo.keinrga cursor = grid.Rows.Cursor(); cursor.Ok; cursor.Next()) {
+          for (Algo.ICursor cursor = grid.Rows.Cursor(); cursor.Ok; cursor.Next()) {
             LayerRow row = (LayerRow) cursor.Current;
             IncrementalNodeInfo copy;
             if (horizontalPartition) {
@@ -496,7 +497,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
         case 2: {
           incrementalGrid = new PartitionGrid(grid.Rows.Count, grid.Columns.Count);
           int lastColumn = grid.Columns.Count - 1;
-          for (Algo.keinrga cursor = grid.Columns.Cursor(); cursor.Ok; cursor.Next()) {
+          for (Algo.ICursor cursor = grid.Columns.Cursor(); cursor.Ok; cursor.Next()) {
             IncrementalNodeInfo column = (IncrementalNodeInfo) cursor.Current;
             IncrementalNodeInfo copy;
             if (horizontalPartition) {
@@ -514,7 +515,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             columnMapping.Put(column, copy);
           }
           int lastRow = grid.Rows.Count - 1;
-          for (Algo.keinrga cursor = grid.Rows.Cursor(); cursor.Ok; cursor.Next()) {
+          for (Algo.ICursor cursor = grid.Rows.Cursor(); cursor.Ok; cursor.Next()) {
             LayerRow row = (LayerRow) cursor.Current;
             LayerRow copy = incrementalGrid.mcrpet(lastRow - row.Index);
             copy.IndexFixed = row.IndexFixed;
@@ -530,7 +531,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
         case 3: {
           incrementalGrid = new PartitionGrid(grid.Columns.Count, grid.Rows.Count);
           int lastColumn = grid.Columns.Count - 1;
-          for (Algo.keinrga cursor = grid.Columns.Cursor(); cursor.Ok; cursor.Next()) {
+          for (Algo.ICursor cursor = grid.Columns.Cursor(); cursor.Ok; cursor.Next()) {
             IncrementalNodeInfo column = (IncrementalNodeInfo) cursor.Current;
             LayerRow copy = incrementalGrid.mcrpet(lastColumn - column.Index);
             copy.IndexFixed = column.IndexFixed;
@@ -541,7 +542,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             columnMapping.Put(column, copy);
           }
           int lastRow = grid.Rows.Count - 1;
-          for (Algo.keinrga cursor = grid.Rows.Cursor(); cursor.Ok; cursor.Next()) {
+          for (Algo.ICursor cursor = grid.Rows.Cursor(); cursor.Ok; cursor.Next()) {
             LayerRow row = (LayerRow) cursor.Current;
             IncrementalNodeInfo copy;
             if (horizontalPartition) {
@@ -562,13 +563,13 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
           break;
         }
       }
-      graph.jbdmqjojorqbgle(PartitionGrid.PartitionCellDpKey, cellMap);
-      graph.jbdmqjojorqbgle(PartitionGrid.PartitionGridDpKey, Algo.Util.DataProviderFactory.CreateConstantDataProvider(incrementalGrid));
+      graph.AddDataProvider(PartitionGrid.PartitionCellDpKey, cellMap);
+      graph.AddDataProvider(PartitionGrid.PartitionGridDpKey, Algo.Util.DataProviderFactory.CreateConstantDataProvider(incrementalGrid));
       return incrementalGrid;
     }
 
     private void assignCells(LayoutGraph graph, Algo.IDataAccessor cells, Algo.INodeMap cellMap, PartitionGrid incrementalGrid, bool transposed) {
-      for (Algo.INodeCursor cursor = graph.oqjttplshogij(); cursor.Ok; cursor.Next()) {
+      for (Algo.INodeCursor cursor = graph.CreateNodeCursor(); cursor.Ok; cursor.Next()) {
         Algo.Node node = cursor.Node;
         SpanningCell cell = (SpanningCell) cells.Get(node);
         if (cell == null) {

@@ -1,5 +1,6 @@
 using System;
 using zaldaNia.jalsaTro.Algorithms;
+using zaldaNia.jalsaTro.Util;
 using zaldaNia.jalsaTro.Algorithms.Geometry;
 using zaldaNia.jalsaTro.Algorithms.Util;
 using zaldaNia.jalsaTro.Layout.Grouping;
@@ -7,27 +8,27 @@ using zaldaNia.jalsaTro.Layout.Grouping;
 
 namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 {
-  public partial class GroupedIncrementalLayerer : LayouterBase {
+  public partial class GroupedIncrementalLayerer : MultiStageLayouter {
 
     /// <summary>
     /// Runs the whole layout in a fixed order: layering, sequencing, node placement, then edge
     /// routing. Each phase reads state that the earlier ones registered on the graph, so steps
     /// cannot be reordered freely. A null or empty graph is left untouched.
     /// </summary>
-    public override void DoLayout(LayoutGraph graph) {
+    public override void LayoutCore(LayoutGraph graph) {
       if (graph == null) {
         return;
       }
       if (graph.Empty) {
         return;
       }
-      long startTime = NumericHelper.CurrentTimeMillis();
+      long startTime = MathUtils.CurrentTimeMillis();
       IDataAccessor criticalEdges = graph.GetDataProvider(zaldaNia.jalsaTro.Layout.Hierarchic.IncrementalHierarchicLayouter.CriticalEdgeDpKey);
       EdgeList reversedEdges = new EdgeList();
       // Critical edges are reversed only while layers are assigned. They are reversed back at line
       // 180, so the input graph keeps its edge directions once the layout is done.
       if (criticalEdges != null) {
-        AlgorithmGraph algorithmGraph = new AlgorithmGraph(graph);
+        LayoutGraphAdapter algorithmGraph = new LayoutGraphAdapter(graph);
         EdgeList criticalEdgeList = RemoveCriticalEdges(algorithmGraph);
         IEdgeCursor criticalCursor = criticalEdgeList.Edges();
         while (criticalCursor.Ok) {
@@ -103,12 +104,12 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
       // IConvertible.
       sbyte layoutOrientation = 0;
       if (orientationValue is IConvertible) {
-        layoutOrientation = NumericHelper.ToSByte((IConvertible)orientationValue);
+        layoutOrientation = MathUtils.ToSByte((IConvertible)orientationValue);
       }
       object mirrorMaskValue = GetProperty("y.layout.hierarchic.incremental.HierarchicLayouter.mirrorMask");
       int mirrorMask = 4;
       if (mirrorMaskValue is IConvertible) {
-        mirrorMask = NumericHelper.ToInt((IConvertible)mirrorMaskValue);
+        mirrorMask = MathUtils.ToInt((IConvertible)mirrorMaskValue);
       }
       INodeMap incrementalNodes = graph.CreateNodeMap();
       graph.AddDataProvider(IncrementalNodesDpKey, incrementalNodes);
@@ -142,7 +143,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
         if (maximalDuration == long.MaxValue) {
           layererDuration = long.MaxValue;
         } else {
-          layererDuration = NumericHelper.ToLong(maximalDuration * 0.2);
+          layererDuration = MathUtils.ToLong(maximalDuration * 0.2);
         }
         SetLayererDuration(layerer, layererDuration);
         if (IsRecursiveGroupLayererEnabled()) {
@@ -271,7 +272,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
         if (stopAfterLayering) {
           insertedSameLayerEdges = 0;
         } else {
-          long sequencingStart = NumericHelper.CurrentTimeMillis();
+          long sequencingStart = MathUtils.CurrentTimeMillis();
           long sequencingRemaining = maximalDuration - (sequencingStart - startTime);
           long sequencerDuration;
           if (maximalDuration == long.MaxValue) {
@@ -280,7 +281,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
             // The sequencer gets the larger of 40% of what is left and 30% of the whole. For
             // example, with 10000 ms total and 3000 ms used, it gets max(2800, 3000) = 3000 ms.
             // The 30% floor still applies when earlier phases overran.
-            sequencerDuration = NumericHelper.ToLong(Math.Max(Math.Floor(sequencingRemaining * 0.4), Math.Floor(maximalDuration * 0.3)));
+            sequencerDuration = MathUtils.ToLong(Math.Max(Math.Floor(sequencingRemaining * 0.4), Math.Floor(maximalDuration * 0.3)));
           }
           SetSequencerDuration(sequencer, sequencerDuration);
           ChangeSet changes = null;
@@ -310,7 +311,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
           } else {
             // The default sequencer gets only what is left of the sequencer budget, clamped at 0.
             // For example, 3000 ms with 1200 ms already spent leaves 1800 ms.
-            defaultSequencerDuration = Math.Max(0L, sequencerDuration - NumericHelper.CurrentTimeMillis() + sequencingStart);
+            defaultSequencerDuration = Math.Max(0L, sequencerDuration - MathUtils.CurrentTimeMillis() + sequencingStart);
           }
           SetSequencerDuration(defaultSequencer, defaultSequencerDuration);
           defaultSequencer.AssignLayerCoordinates(graph, layers, itemData, itemFactory);
@@ -348,14 +349,14 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
         edgeCollector.Collect(graph, itemData, (sbyte)2, considerNodeLabelsForDrawing);
         if (!stopAfterLayering && !stopAfterSequencing) {
           distanceCalculator.Initialize(graph, layers, itemData);
-          long placementRemaining = maximalDuration - (NumericHelper.CurrentTimeMillis() - startTime);
+          long placementRemaining = maximalDuration - (MathUtils.CurrentTimeMillis() - startTime);
           long placerDuration;
           if (maximalDuration == long.MaxValue) {
             placerDuration = long.MaxValue;
           } else {
             // The node placer gets the larger of 70% of the remaining time and 30% of the whole.
             // For example, 10000 ms total with 6000 ms used gives max(2800, 3000) = 3000 ms.
-            placerDuration = NumericHelper.ToLong(Math.Max(Math.Floor(placementRemaining * 0.7), Math.Floor(maximalDuration * 0.3)));
+            placerDuration = MathUtils.ToLong(Math.Max(Math.Floor(placementRemaining * 0.7), Math.Floor(maximalDuration * 0.3)));
           }
           SetNodePlacerDuration(nodePlacer, placerDuration);
           // The edge descriptors saved at line 77 and the distance calculator's state are restored
@@ -370,7 +371,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
         groupedSameLayerSupport.AfterNodePlacement(graph, layers, itemData, itemFactory);
         if (!stopAfterLayering && !stopAfterSequencing) {
           edgeCollector.Collect(graph, itemData, (sbyte)3, considerNodeLabelsForRouting);
-          long sameLayerRemaining = maximalDuration - (NumericHelper.CurrentTimeMillis() - startTime);
+          long sameLayerRemaining = maximalDuration - (MathUtils.CurrentTimeMillis() - startTime);
           long sameLayerDuration;
           if (maximalDuration == long.MaxValue) {
             sameLayerDuration = long.MaxValue;
@@ -378,7 +379,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
             // Optimizing same-layer nodes gets all the remaining time, but never less than 20% of
             // the budget. If earlier phases overran and the remainder is negative, that floor is
             // used.
-            sameLayerDuration = NumericHelper.ToLong(Math.Max((double)sameLayerRemaining, Math.Floor(maximalDuration * 0.2)));
+            sameLayerDuration = MathUtils.ToLong(Math.Max((double)sameLayerRemaining, Math.Floor(maximalDuration * 0.2)));
           }
           SetDuration(groupedSameLayerSupport, sameLayerDuration);
           groupedSameLayerSupport.OptimizeNodePositions(graph, layers, itemData);
@@ -394,7 +395,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
         // Duplicate edges are collected before the orientation is restored and post-processing
         // runs, but removed only after them. Their routes have to exist in the final orientation
         // first.
-        EdgeSet duplicates = new EdgeSet();
+        NodeSet duplicates = new NodeSet();
         edgeDuplicator.CollectDuplicates(graph, layers, itemData, duplicates);
         orientationHelper.Restore(graph, layers, itemData);
         PostProcess(graph);
