@@ -674,6 +674,25 @@ namespace JetBrains.Diagramming.Wrapper {
     protected virtual void InitializeGroupNodesStyle() { }
 
     /// <summary>
+    /// A group's fill by its grouping level: the innermost level (level equal to maxLevel) has the theme's group colour
+    /// nearest the background, the outermost level (1) the farthest, and the levels between go evenly from one to the other.
+    /// </summary>
+    protected virtual Color GetLevelBackgroundColor(int level, int maxLevel) {
+      var inner = IsDarkTheme ? DarkGroupInDark : LightGroupInLight;
+      var outer = IsDarkTheme ? LightGroupInDark : DarkGroupInLight;
+      var t = maxLevel > 1 ? Math.Max(0, Math.Min(1, (double) (maxLevel - level) / (maxLevel - 1))) : 0;
+      return Color.FromRgb((byte) Math.Round(inner.R + (outer.R - inner.R) * t), (byte) Math.Round(inner.G + (outer.G - inner.G) * t),
+        (byte) Math.Round(inner.B + (outer.B - inner.B) * t));
+    }
+
+    /// <summary>
+    /// A group's border: the theme's group colour nearest the background, at every level.
+    /// </summary>
+    protected virtual Color GetLevelBorderColor(int level, int maxLevel) {
+      return IsDarkTheme ? DarkGroupInDark : LightGroupInLight;
+    }
+
+    /// <summary>
     /// The owning node is resized to the label plus 100 in each dimension, keeping its position.
     /// </summary>
     protected virtual void GraphLabelChanged(object source, ItemEventArgs<ILabel> evt) {
