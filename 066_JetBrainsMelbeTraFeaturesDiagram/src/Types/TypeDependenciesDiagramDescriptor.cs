@@ -84,7 +84,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
             myShouldInitiallyCollapseFunc = shouldInitiallyCollapseFunc ?? ((node, graph) => false);
 
             // The displayed set starts from the type nodes already in the given graph.
-            myDisplayedElements = TypeDependenciesGraph.Nodes.SelectNotNull(node => (node as ITypeElementNode)?.TypeElement).ToHashSet();
+            myDisplayedElements = TypeDependenciesGraph.Nodes.SelectNotNull(node => (node as ITypeElementNode)?.TypeElement).ToJetHashSet();
             myTypeDependenciesSearcher = solution.GetComponent<TypeDependenciesSearcher>();
             myTypeDependenciesDiagramManager = solution.GetComponent<TypeDependenciesDiagramManager>();
             myDragDropHelper = Shell.Instance.GetComponent<IDragDropHelper>();
@@ -323,7 +323,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
             JalsaTroWrapper.ReInitColorsAndStyles();
 
             // Drops elements that became invalid, so the rebuild only starts from live types.
-            myDisplayedElements = myDisplayedElements.Where(element => element.IsValid()).ToHashSet();
+            myDisplayedElements = myDisplayedElements.Where(element => element.IsValid()).ToJetHashSet();
             var taskExecutor = Shell.Instance.GetComponent<UITaskExecutor>().FreeThreaded;
             var typesDependenciesManager = mySolution.GetComponent<TypeDependenciesDiagramManager>();
             TypesDependenciesGraph typeInheritanceGraph = null;

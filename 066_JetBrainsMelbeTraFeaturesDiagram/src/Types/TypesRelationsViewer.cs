@@ -100,7 +100,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
 
       // This lifetime owns the diagram; it ends when the tool window closes, through the callback
       // passed in ShowInToolWindows.
-      var definition = Lifetimes.Define(mySolution.GetLifetime(), "TypesDependenciesDescriptor");
+      var definition = Lifetime.Define(mySolution.GetLifetime(), "TypesDependenciesDescriptor");
       TypesDependenciesGraph typesDependenciesGraph = null;
       using (var cookie = CommitCookie.AssertCommitted(mySolution).WaitForCaches("Search", "Cancel"))
       {
@@ -159,7 +159,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
       if (!cachesWaited)
         return null;
 
-      var definition = Lifetimes.Define(mySolution.GetLifetime(), "TypesDependenciesDescriptor");
+      var definition = Lifetime.Define(mySolution.GetLifetime(), "TypesDependenciesDescriptor");
       TypesDependenciesGraph typesDependenciesGraph = null;
 
       using (var cookie = CommitCookie.AssertCommitted(mySolution).WaitForCaches("Search", "Cancel"))

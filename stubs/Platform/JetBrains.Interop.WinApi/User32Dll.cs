@@ -5,6 +5,10 @@ namespace JetBrains.Interop.WinApi
 {
   public static unsafe class User32Dll
   {
+    /// <summary>The state of a virtual key: negative while it is down.</summary>
+    [DllImport("user32.dll")]
+    public static extern short GetKeyState(int nVirtKey);
+
     [DllImport("user32.dll")]
     public static extern int SetWindowRgn(void* hWnd, void* hRgn, int bRedraw);
 

@@ -9,6 +9,9 @@ namespace JetBrains.ProjectModel
     /// <summary>This version's name of a regular project.</summary>
     PHYSICAL_PROJECT = REGULAR,
 
+    /// <summary>Another version's name of a regular project.</summary>
+    REGULAR_PROJECT = REGULAR,
+
     SOLUTION_FOLDER,
 
     WEB_SITE,

@@ -42,6 +42,9 @@ namespace JetBrains.Util
     /// <summary>A new random name of letters and digits of the given length (at most 32).</summary>
     public static string GenerateRandomName(int length) => System.Guid.NewGuid().ToString("N").Substring(0, length);
 
+    /// <summary>The text with its first letter in lower case.</summary>
+    public static string Decapitalize(string text) => StringDecapitalizeEx.Decapitalize(text);
+
     public static bool Contains(this string text, char character) => text.IndexOf(character) >= 0;
 
     /// <summary>The lines of the text, split at CR LF, LF or CR.</summary>
