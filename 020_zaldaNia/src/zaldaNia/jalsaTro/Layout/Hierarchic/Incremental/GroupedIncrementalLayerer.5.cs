@@ -28,7 +28,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			public zaldaNia.jalsaTro.Algorithms.Node GetEdgeProxy(zaldaNia.jalsaTro.Algorithms.Edge edge, bool source, LaneKey laneDescriptor)
 			{
 				// determine layer
-				int layerIndex = this.nodeInfoProvider.GetNodeData(source ? edge.Source : edge.Target).Layer;
+				int layerIndex = this.itemData.GetNodeData(source ? edge.Source : edge.Target).Layer;
 
 				// build proxy node
 				zaldaNia.jalsaTro.Algorithms.Node proxy = graph.CreateNode();
@@ -46,14 +46,14 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				this.SetNodeInfo(proxy, source ? edge.Source : edge.Target, edge, laneDescriptor);
 
 				// add to layer
-				this.layerLookup.GetRow(layerIndex).Add(proxy);
+				this.layers.GetRow(layerIndex).Add(proxy);
 
 
 				// relocate edge
 				if (source)
 				{
 					// remember current end point
-					this.sourceEndPoints.Put(edge, graph.jknnoctjpkidnkded(edge));
+					this.firstCache.Put(edge, graph.jknnoctjpkidnkded(edge));
 					// The end point is reset to the node center because the proxy has no size; the
 					// original value is kept in sourceEndPoints so GetProxiedEdge can restore it.
 					graph.SetSourcePoint(edge, zaldaNia.jalsaTro.Algorithms.Geometry.Point2D.Origin);
@@ -61,7 +61,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				}
 				else
 				{
-					this.targetEndPoints.Put(edge, graph.epjibqnlbckasebad(edge));
+					this.secondCache.Put(edge, graph.epjibqnlbckasebad(edge));
 					graph.SetTargetPoint(edge, zaldaNia.jalsaTro.Algorithms.Geometry.Point2D.Origin);
 					graph.dmfmjorgnn(edge, edge.Source, proxy);
 				}
@@ -78,8 +78,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			public zaldaNia.jalsaTro.Algorithms.Edge GetProxiedEdge(zaldaNia.jalsaTro.Algorithms.Node proxy)
 			{
 				// determine layer
-				INodeInfo proxyInfo = this.nodeInfoProvider.GetNodeData(proxy);
-				ILayer layer = this.layerLookup.GetRow(proxyInfo.Layer);
+				INodeInfo proxyInfo = this.itemData.GetNodeData(proxy);
+				ILayer layer = this.layers.GetRow(proxyInfo.Layer);
 
 				// reconstruct previous edge position
 				zaldaNia.jalsaTro.Algorithms.Edge edge;
@@ -91,10 +91,10 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					// The target end point saved by GetEdgeProxy is restored, so the edge must
 					// have been proxied on its target side first; the proxy's own node info is
 					// read before the proxy is removed below.
-					graph.SetTargetPoint(edge, (zaldaNia.jalsaTro.Algorithms.Geometry.Point2D) this.targetEndPoints.Get(edge));
+					graph.SetTargetPoint(edge, (zaldaNia.jalsaTro.Algorithms.Geometry.Point2D) this.secondCache.Get(edge));
 					IEdgeLayout path = graph.GetLayout(edge);
 					{
-						HierarchicIncrementalSettings settings = this.nodeInfoProvider.GetEdgeData(edge).
+						HierarchicIncrementalSettings settings = this.itemData.GetEdgeData(edge).
 							Layers;
 						// Half of the minimum octilinear segment length; for a minimum of 20 each
 						// diagonal bend is offset by 10 in x and y, giving one 45 degree segment.
@@ -131,10 +131,10 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				{
 					// restore original edge path
 					graph.dmfmjorgnn(edge = proxy.FirstOutEdge, proxyInfo.AssociatedNode, proxy.FirstOutEdge.Target);
-					graph.SetSourcePoint(edge, (zaldaNia.jalsaTro.Algorithms.Geometry.Point2D)this.sourceEndPoints.Get(edge));
+					graph.SetSourcePoint(edge, (zaldaNia.jalsaTro.Algorithms.Geometry.Point2D)this.firstCache.Get(edge));
 					IEdgeLayout path = graph.GetLayout(edge);
 					{
-						HierarchicIncrementalSettings settings = this.nodeInfoProvider.GetEdgeData(edge).
+						HierarchicIncrementalSettings settings = this.itemData.GetEdgeData(edge).
 							Layers;
 						double halfLength = settings.MinOctilinearSegmentLength / System.Math.Abs(2);
 						if (settings.RoutingSettings.DefaultEdgeRoutingStyle ==
@@ -212,19 +212,19 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					return null;
 				}
 
-				INodeInfo sourceInfo = this.nodeInfoProvider.GetNodeData(source);
-				INodeInfo targetInfo = this.nodeInfoProvider.GetNodeData(target);
+				INodeInfo sourceInfo = this.itemData.GetNodeData(source);
+				INodeInfo targetInfo = this.itemData.GetNodeData(target);
 				int span = targetInfo.Layer - sourceInfo.Layer;
 				// An edge pointing to an earlier layer is reversed and its span made positive so
 				// expansion always runs downward.
 				if (span < 0)
 				{
-					currentLayer.Reverse(this.graph, this.nodeInfoProvider, edge);
+					currentLayer.Reverse(this.graph, this.itemData, edge);
 					span = -span;
 				}
 				else if (span == 0)
 				{
-					this.flatEdgeHandler.b(this.graph, edge);
+					this.edgeHandler.b(this.graph, edge);
 					return null;
 				}
 
@@ -236,16 +236,16 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
 				// For longer spans the router splits the edge into a chain; the first and last
 				// chain edges are then handed to the proxy edge inserter at their layers.
-				zaldaNia.jalsaTro.Algorithms.EdgeList edges = this.groupEdgeRouter.a(this.graph, edge, this.layerLookup, this.nodeInfoProvider, this, true);
+				zaldaNia.jalsaTro.Algorithms.EdgeList edges = this.portHandler.a(this.graph, edge, this.layers, this.itemData, this, true);
 				{
 					zaldaNia.jalsaTro.Algorithms.Edge headEdge = edges.FirstEdge();
 					zaldaNia.jalsaTro.Algorithms.Node headNode = headEdge.Source;
-					this.proxyEdgeInserter.ch(this.graph, this.layerLookup.GetRow(this.nodeInfoProvider.GetNodeData(headNode).Layer), edgeData, this, headNode, headEdge);
+					this.proxyEdgeInserter.ch(this.graph, this.layers.GetRow(this.itemData.GetNodeData(headNode).Layer), edgeData, this, headNode, headEdge);
 				}
 				{
 					zaldaNia.jalsaTro.Algorithms.Edge tailEdge = edges.LastEdge();
 					zaldaNia.jalsaTro.Algorithms.Node tailNode = tailEdge.Target;
-					this.proxyEdgeInserter.ch(this.graph, this.layerLookup.GetRow(this.nodeInfoProvider.GetNodeData(tailNode).Layer), edgeData, this, tailNode, tailEdge);
+					this.proxyEdgeInserter.ch(this.graph, this.layers.GetRow(this.itemData.GetNodeData(tailNode).Layer), edgeData, this, tailNode, tailEdge);
 				}
 				return edges;
 			}
@@ -290,8 +290,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					}
 					else
 					{
-						ILayer sourceLayer = this.layerLookup.Insert(LayerItemType.SourceGroupNodes, index);
-						this.LinkLayer(this.layerLookup.GetRow(index - 1), false, sourceLayer);
+						ILayer sourceLayer = this.layers.Insert(LayerItemType.SourceGroupNodes, index);
+						this.LinkLayer(this.layers.GetRow(index - 1), false, sourceLayer);
 						return sourceLayer;
 					}
 				}
@@ -299,14 +299,14 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				{
 					// A target group layer links to the layer at index + 2 after insertion, so
 					// index must be below the current size.
-					if (index >= this.layerLookup.Size())
+					if (index >= this.layers.Size())
 					{
 						throw new ArgumentException();
 					}
 					else
 					{
-						ILayer targetLayer = this.layerLookup.Insert(LayerItemType.TargetGroupNodes, index);
-						this.LinkLayer(this.layerLookup.GetRow(index + 2), true, targetLayer);
+						ILayer targetLayer = this.layers.Insert(LayerItemType.TargetGroupNodes, index);
+						this.LinkLayer(this.layers.GetRow(index + 2), true, targetLayer);
 						return targetLayer;
 					}
 				}
@@ -316,14 +316,14 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			{
 				if (source)
 				{
-					ILayer sourceLayer = this.layerLookup.Insert(LayerItemType.Label, index);
-					this.LinkLayer(this.layerLookup.GetRow(index - 1), true, sourceLayer);
+					ILayer sourceLayer = this.layers.Insert(LayerItemType.Label, index);
+					this.LinkLayer(this.layers.GetRow(index - 1), true, sourceLayer);
 					return sourceLayer;
 				}
 				else
 				{
-					ILayer targetLayer = this.layerLookup.Insert(LayerItemType.Label, index);
-					this.LinkLayer(this.layerLookup.GetRow(index + 2), false, targetLayer);
+					ILayer targetLayer = this.layers.Insert(LayerItemType.Label, index);
+					this.LinkLayer(this.layers.GetRow(index + 2), false, targetLayer);
 					return targetLayer;
 				}
 			}
@@ -340,13 +340,13 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			{
 				// The layer is taken out of the lookup before rerouting so the router no longer
 				// sees its nodes as part of a layer.
-				this.layerLookup.Remove(layer.Index);
+				this.layers.Remove(layer.Index);
 
 				LinkedNode cell = layer.List.FirstCell;
 				while (cell != null)
 				{
 					Node node = (zaldaNia.jalsaTro.Algorithms.Node) cell.Info;
-					this.groupEdgeRouter.a(this.graph, this.layerLookup, node, this.nodeInfoProvider, this);
+					this.portHandler.a(this.graph, this.layers, node, this.itemData, this);
 					cell = cell.Previous();
 				}
 			}
@@ -357,7 +357,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				{
 					if (this.distanceComparer == null)
 					{
-						this.distanceComparer = new OrderingState.g(this.graph, this.layerLookup, this.nodeInfoProvider);
+						this.distanceComparer = new OrderingState.g(this.graph, this.layers, this.itemData);
 					}
 
 					LinkedNode cell = sourceLayer.List.FirstCell;
@@ -383,7 +383,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				{
 					if (this.edgeComparer == null)
 					{
-						this.edgeComparer = new OrderingState.j(this.graph, this.layerLookup, this.nodeInfoProvider);
+						this.edgeComparer = new OrderingState.j(this.graph, this.layers, this.itemData);
 					}
 
 					LinkedNode cell = sourceLayer.List.FirstCell;
@@ -404,17 +404,17 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
 			private Node CreateLaneDummyNode(ILayer layer, Edge edge)
 			{
-				INodeInfo sourceInfo = (INodeInfo) this.layerIndexMap.Get(edge.Source);
+				INodeInfo sourceInfo = (INodeInfo) this.nodeInfoMap.Get(edge.Source);
 				if (sourceInfo.Type == NodeKind.GroupBegin)
 				{
 					Node groupNode = sourceInfo.GroupNode;
-					LaneKey lane = this.groupingInfo.GetGroupTopData(groupNode);
+					LaneKey lane = this.groupHandler.GetGroupTopData(groupNode);
 					return CreateDummyNode(layer, edge, lane);
 				}
 				else if (sourceInfo.Type == NodeKind.GroupEnd)
 				{
 					Node groupNode = sourceInfo.GroupNode;
-					LaneKey lane = this.groupingInfo.GetGroupBottomData(groupNode);
+					LaneKey lane = this.groupHandler.GetGroupBottomData(groupNode);
 					return CreateDummyNode(layer, edge, lane);
 				}
 				else
@@ -425,8 +425,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
 			private void SplitEdge(Edge edge, ILayer layer, bool useOutEdges)
 			{
-				INodeInfo sourceInfo = (INodeInfo) this.layerIndexMap.Get(edge.Source);
-				INodeInfo targetInfo = (INodeInfo) this.layerIndexMap.Get(edge.Target);
+				INodeInfo sourceInfo = (INodeInfo) this.nodeInfoMap.Get(edge.Source);
+				INodeInfo targetInfo = (INodeInfo) this.nodeInfoMap.Get(edge.Target);
 
 				bool sourceIsBend = sourceInfo.Type == NodeKind.Bend;
 				bool targetIsBend = targetInfo.Type == NodeKind.Bend;
@@ -485,7 +485,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				}
 				else
 				{
-					IEdgeData edgeData = (IEdgeData) this.edgeInfo.Get(edge);
+					IEdgeData edgeData = (IEdgeData) this.edgeMap.Get(edge);
 
 					zaldaNia.jalsaTro.Algorithms.Node dummy = null;
 					// Border edges get a typed group node in the new layer and two fresh edges
@@ -523,16 +523,16 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
 			public INodeInfo GetPortInfo(zaldaNia.jalsaTro.Algorithms.Node node, zaldaNia.jalsaTro.Algorithms.Edge edge)
 			{
-				IEdgeData edgeData = this.nodeInfoProvider.GetEdgeData(edge);
+				IEdgeData edgeData = this.itemData.GetEdgeData(edge);
 				// For reversed edges the lane context comes from the source, otherwise from the
 				// target, i.e. always the end the edge originally pointed to.
-				return GetPortInfo(node, edge, this.nodeInfoProvider.GetNodeData(edgeData.Reversed ? edge.Source : edge.Target).Context);
+				return GetPortInfo(node, edge, this.itemData.GetNodeData(edgeData.Reversed ? edge.Source : edge.Target).Context);
 			}
 
 			public INodeInfo GetPortInfo(zaldaNia.jalsaTro.Algorithms.Node node, zaldaNia.jalsaTro.Algorithms.Edge edge, LaneKey laneDescriptor)
 			{
 				INodeInfo info = new GroupedIncrementalLayerer.BendProxy(node, edge, laneDescriptor);
-				this.layerIndexMap.Set(node, info);
+				this.nodeInfoMap.Set(node, info);
 				return info;
 			}
 
@@ -557,18 +557,18 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					targetConstraint = (PortConstraint) this.targetPortConstraints.Get(edge);
 				}
 				
-				if (this.sourceBendLists != null)
+				if (this.sourcePortCandidates != null)
 				{
-					sourceCandidates = ListSorter.a(this.sourceBendLists.Get(edge));
+					sourceCandidates = ListSorter.a(this.sourcePortCandidates.Get(edge));
 					if (sourceCandidates != null)
 					{
 						sourceCandidates = new ObjectList(sourceCandidates);
 					}
 				}
 				
-				if (this.targetBendLists != null)
+				if (this.targetPortCandidates != null)
 				{
-					targetCandidates = ListSorter.a(this.targetBendLists.Get(edge));
+					targetCandidates = ListSorter.a(this.targetPortCandidates.Get(edge));
 					if (targetCandidates != null)
 					{
 						targetCandidates = new ObjectList(targetCandidates);
@@ -585,9 +585,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					targetData = this.edgeAuxData.Get(edge);
 				}
 				
-				if (this.edgeRoutingSettings != null)
+				if (this.auxiliaryData2 != null)
 				{
-					object o = this.edgeRoutingSettings.Get(edge);
+					object o = this.auxiliaryData2.Get(edge);
 					if (o is HierarchicIncrementalSettings)
 					{
 						settings = (HierarchicIncrementalSettings) o;
@@ -672,14 +672,14 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				}
 
 				INodeInfo info = new GroupedIncrementalLayerer.EdgeCellListProxy(groupSettings, lane, hint);
-				this.layerIndexMap.Set(node, info);
+				this.nodeInfoMap.Set(node, info);
 				return info;
 			}
 
 			public INodeInfo CreateBendNodeInfo(zaldaNia.jalsaTro.Algorithms.Node node, double offset, double extent, zaldaNia.jalsaTro.Algorithms.Edge[] edges)
 			{
 				INodeInfo info = new GroupedIncrementalLayerer.EdgeBundle(offset, extent, edges, null);
-				this.layerIndexMap.Set(node, info);
+				this.nodeInfoMap.Set(node, info);
 				return info;
 			}
 
@@ -691,7 +691,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			public INodeInfo SetNodeInfo(zaldaNia.jalsaTro.Algorithms.Node proxyNode, zaldaNia.jalsaTro.Algorithms.Node realNode, zaldaNia.jalsaTro.Algorithms.Edge edge, LaneKey laneDescriptor)
 			{
 				INodeInfo info = new GroupedIncrementalLayerer.SideNodeProxy(realNode, edge, laneDescriptor);
-				this.layerIndexMap.Set(proxyNode, info);
+				this.nodeInfoMap.Set(proxyNode, info);
 				return info;
 			}
 
@@ -703,7 +703,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			public INodeInfo CreateTargetNodeInfo(zaldaNia.jalsaTro.Algorithms.Node proxyNode, zaldaNia.jalsaTro.Algorithms.Node realNode, zaldaNia.jalsaTro.Algorithms.Edge edge, LaneKey laneDescriptor)
 			{
 				INodeInfo info = new GroupedIncrementalLayerer.SameLayerSideEdgeProxy(realNode, edge, laneDescriptor);
-				this.layerIndexMap.Set(proxyNode, info);
+				this.nodeInfoMap.Set(proxyNode, info);
 				return info;
 			}
 
@@ -712,13 +712,13 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				INodeInfo info;
 				if (isSource)
 				{
-					info = new GroupedIncrementalLayerer.SourceBackloopEdgeProxy(edge, realEdge, realNode, this.nodeInfoProvider.GetNodeData(edge.Target).Context);
+					info = new GroupedIncrementalLayerer.SourceBackloopEdgeProxy(edge, realEdge, realNode, this.itemData.GetNodeData(edge.Target).Context);
 				}
 				else
 				{
-					info = new GroupedIncrementalLayerer.TargetBackloopEdgeProxy(edge, realEdge, realNode, this.nodeInfoProvider.GetNodeData(edge.Source).Context);
+					info = new GroupedIncrementalLayerer.TargetBackloopEdgeProxy(edge, realEdge, realNode, this.itemData.GetNodeData(edge.Source).Context);
 				}
-				this.layerIndexMap.Set(proxyNode, info);
+				this.nodeInfoMap.Set(proxyNode, info);
 				return info;
 			}
 
@@ -733,18 +733,18 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
 				if (type == NodeKind.GroupEnd)
 				{
-					lane = this.groupingInfo.GetGroupBottomData(groupNode);
+					lane = this.groupHandler.GetGroupBottomData(groupNode);
 				} 
 				else if (type == NodeKind.GroupBegin)
 				{
-					lane = this.groupingInfo.GetGroupTopData(groupNode);
+					lane = this.groupHandler.GetGroupTopData(groupNode);
 				}
 				info = new GroupedIncrementalLayerer.TypedEdgeCellProxy(lane, groupNode, layer, type);
-				this.layerIndexMap.Set(node, info);
+				this.nodeInfoMap.Set(node, info);
 
 				// The new node is registered with its group node so the group knows all its border
 				// nodes.
-				this.groupingInfo.GetGroupNodeData(groupNode).b((object) node);
+				this.groupHandler.GetGroupNodeData(groupNode).b((object) node);
 
 				return node;
 			}
@@ -755,7 +755,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				graph.SetSize(node, 1.0, 1.0);
 
 				INodeInfo info = new GroupedIncrementalLayerer.EdgeBundleBase(NodeKind.DummyNode, null, null, null);
-				this.layerIndexMap.Set(node, info);
+				this.nodeInfoMap.Set(node, info);
 
 				return node;
 			}

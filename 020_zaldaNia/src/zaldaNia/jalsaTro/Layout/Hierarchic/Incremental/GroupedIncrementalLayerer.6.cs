@@ -19,21 +19,21 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				{
 					nodeInfo = new TargetGroupProxy(node, groupId, null);
 				}
-				this.layerIndexMap.Set(node, nodeInfo);
+				this.nodeInfoMap.Set(node, nodeInfo);
 				return nodeInfo;
 			}
 
 			public INodeInfo CreateSourceProxy(Node node, Edge edge)
 			{
-				INodeInfo nodeInfo = new SameLayerCenterProxy(edge, this.nodeInfoProvider.GetNodeData(edge.Source).Context);
-				this.layerIndexMap.Set(node, nodeInfo);
+				INodeInfo nodeInfo = new SameLayerCenterProxy(edge, this.itemData.GetNodeData(edge.Source).Context);
+				this.nodeInfoMap.Set(node, nodeInfo);
 				return nodeInfo;
 			}
 
 			public INodeInfo WrapNodeProxy(Node node)
 			{
-				INodeInfo nodeInfo = new LabelProxy(node, (INodeInfo)this.layerIndexMap.Get(node));
-				this.layerIndexMap.Set(node, nodeInfo);
+				INodeInfo nodeInfo = new LabelProxy(node, (INodeInfo)this.nodeInfoMap.Get(node));
+				this.nodeInfoMap.Set(node, nodeInfo);
 				return nodeInfo;
 			}
 
@@ -41,7 +41,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			{
 				Edge edge = this.graph.CreateEdge(source, target);
 				IEdgeData edgeData = new BorderEdgeWrapper();
-				this.edgeInfo.Set(edge, edgeData);
+				this.edgeMap.Set(edge, edgeData);
 				return edge;
 			}
 
@@ -51,9 +51,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				LaneKey laneKey = null;
 				// Prefers the lane from existing node info and falls back to a raw lane key stored
 				// in the distance map.
-				if (this.layerIndexMap.Get(opposite) is INodeInfo)
+				if (this.nodeInfoMap.Get(opposite) is INodeInfo)
 				{
-					laneKey = ((INodeInfo)this.layerIndexMap.Get(opposite)).Context;
+					laneKey = ((INodeInfo)this.nodeInfoMap.Get(opposite)).Context;
 				}
 				else if (this.nodeDistances.Get(opposite) is LaneKey)
 				{
@@ -62,8 +62,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				// Clamps the lane of the opposite node into the group's span between its top and
 				// bottom keys. If either bound is missing, no lane is assigned. If the opposite
 				// node has no lane, the top key is used.
-				LaneKey topKey = this.groupingInfo.GetGroupTopData(groupNode);
-				LaneKey bottomKey = this.groupingInfo.GetGroupBottomData(groupNode);
+				LaneKey topKey = this.groupHandler.GetGroupTopData(groupNode);
+				LaneKey bottomKey = this.groupHandler.GetGroupBottomData(groupNode);
 				if (topKey == null || bottomKey == null)
 				{
 					laneKey = null;
@@ -87,7 +87,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				// Zero size so the helper node takes no space in its layer.
 				this.graph.SetSize(node, 0.0, 0.0);
 				INodeInfo nodeInfo = new EdgeAtGroupProxy(laneKey, groupNode, layer, e);
-				this.layerIndexMap.Set(node, nodeInfo);
+				this.nodeInfoMap.Set(node, nodeInfo);
 				layer.Add(node);
 				return node;
 			}
@@ -96,7 +96,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			{
 				Edge edge = this.graph.CreateEdge(newSource, newTarget);
 				IEdgeData edgeData;
-				IEdgeData oldEdgeData = this.nodeInfoProvider.GetEdgeData(oldEdge);
+				IEdgeData oldEdgeData = this.itemData.GetEdgeData(oldEdge);
 				if (sourceEnd)
 				{
 					// The new edge keeps the old edge's port offset only at the end that touches
@@ -113,7 +113,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				{
 					edgeData = new EdgeEndWrapper(oldEdge, oldEdgeData);
 				}
-				this.edgeInfo.Set(edge, edgeData);
+				this.edgeMap.Set(edge, edgeData);
 				return edge;
 			}
 
@@ -121,7 +121,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			{
 				Edge edge = this.graph.CreateEdge(newSource, newTarget);
 				IEdgeData edgeData;
-				IEdgeData oldEdgeData = this.nodeInfoProvider.GetEdgeData(oldEdge);
+				IEdgeData oldEdgeData = this.itemData.GetEdgeData(oldEdge);
 				if (sourceEnd)
 				{
 					// Redirected edges run opposite to the old edge. The new source end takes the
@@ -143,15 +143,15 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					edgeEndWrapper.SetEnabled(true);
 					edgeData = edgeEndWrapper;
 				}
-				this.edgeInfo.Set(edge, edgeData);
+				this.edgeMap.Set(edge, edgeData);
 				return edge;
 			}
 
 			public Edge CreateMergedEdge(Node gn1, Node gn2, Edge representative)
 			{
 				Edge edge = this.graph.CreateEdge(gn1, gn2);
-				INodeInfo sourceInfo = (INodeInfo)this.layerIndexMap.Get(gn1);
-				INodeInfo targetInfo = (INodeInfo)this.layerIndexMap.Get(gn2);
+				INodeInfo sourceInfo = (INodeInfo)this.nodeInfoMap.Get(gn1);
+				INodeInfo targetInfo = (INodeInfo)this.nodeInfoMap.Get(gn2);
 				object sourceGroupId = sourceInfo.GroupId;
 				object targetGroupId = targetInfo.GroupId;
 				Edge representativeEdge = representative;
@@ -159,14 +159,14 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				// Without a representative, the merged edge carries null settings.
 				if (representative != null)
 				{
-					settings = this.nodeInfoProvider.GetEdgeData(representative).Layers;
+					settings = this.itemData.GetEdgeData(representative).Layers;
 				}
 				else
 				{
 					settings = null;
 				}
 				IEdgeData edgeData = new GroupNodeConnectorWrapper(sourceGroupId, targetGroupId, representativeEdge, settings);
-				this.edgeInfo.Set(edge, edgeData);
+				this.edgeMap.Set(edge, edgeData);
 				return edge;
 			}
 
@@ -175,11 +175,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				// Both endpoint holders get a cell for the edge. The same-layer edge is then
 				// registered in the row of the target's layer, since cellHolder holds the target
 				// at that point.
-				IEdgeCellHolder cellHolder = (IEdgeCellHolder)this.layerIndexMap.Get(edge.Source);
+				IEdgeCellHolder cellHolder = (IEdgeCellHolder)this.nodeInfoMap.Get(edge.Source);
 				cellHolder.GetEdgeCell(edge);
-				cellHolder = (IEdgeCellHolder)this.layerIndexMap.Get(edge.Target);
+				cellHolder = (IEdgeCellHolder)this.nodeInfoMap.Get(edge.Target);
 				cellHolder.GetEdgeCell(edge);
-				this.layerLookup.GetRow(cellHolder.Layer).AddSameLayerEdge(edge);
+				this.layers.GetRow(cellHolder.Layer).AddSameLayerEdge(edge);
 			}
 
 			public Edge CreateProxyEdge(ILayer layer, Edge edge, Node toProxy)
@@ -202,7 +202,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					// The original edge is re-attached to the helper node, so after this call it
 					// no longer touches toProxy.
 					this.graph.ChangeEdge(edge, node, edge.Target);
-					edgeData = new SourceEndWrapper(edge, this.nodeInfoProvider.GetEdgeData(edge));
+					edgeData = new SourceEndWrapper(edge, this.itemData.GetEdgeData(edge));
 				}
 				else
 				{
@@ -210,9 +210,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					this.graph.SetTargetPoint(proxyEdge, this.graph.GetTargetPoint(edge));
 					this.graph.SetTargetPoint(edge, Point2D.Origin);
 					this.graph.ChangeEdge(edge, edge.Source, node);
-					edgeData = new TargetSideWrapper(edge, this.nodeInfoProvider.GetEdgeData(edge));
+					edgeData = new TargetSideWrapper(edge, this.itemData.GetEdgeData(edge));
 				}
-				this.edgeInfo.Set(proxyEdge, edgeData);
+				this.edgeMap.Set(proxyEdge, edgeData);
 				this.CreateEndpointNodeInfo(atSource, node, edge, toProxy, proxyEdge);
 				layer.Add(node);
 				return proxyEdge;
@@ -221,7 +221,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			public Edge GetOriginalEdge(Edge edge)
 			{
 				IEdgeLayout edgeLayout = this.graph.GetEdgeLayout(edge);
-				IEdgeData edgeData = this.nodeInfoProvider.GetEdgeData(edge);
+				IEdgeData edgeData = this.itemData.GetEdgeData(edge);
 				// The dummy is taken to be the target when the associated edge's source equals
 				// this edge's target. The dummy must have exactly the one in- or out-edge read
 				// through FirstOutEdge or FirstInEdge.
@@ -318,20 +318,20 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				}
 				Edge sourceEdge = this.graph.CreateEdge(edge.Source, node);
 				this.graph.SetSourcePoint(sourceEdge, this.graph.GetSourcePoint(edge));
-				IEdgeData edgeData = new SourceEndWrapper(edge, this.nodeInfoProvider.GetEdgeData(edge));
+				IEdgeData edgeData = new SourceEndWrapper(edge, this.itemData.GetEdgeData(edge));
 				if (this.edgeBends != null)
 				{
 					this.edgeBends.Set(sourceEdge, sourceLabels.ToArray(new LabelLayoutInfo[sourceLabels.Count]));
 				}
-				this.edgeInfo.Set(sourceEdge, edgeData);
+				this.edgeMap.Set(sourceEdge, edgeData);
 				Edge targetEdge = this.graph.CreateEdge(node, edge.Target);
 				this.graph.SetTargetPoint(targetEdge, this.graph.GetTargetPoint(edge));
-				edgeData = new TargetSideWrapper(edge, this.nodeInfoProvider.GetEdgeData(edge));
+				edgeData = new TargetSideWrapper(edge, this.itemData.GetEdgeData(edge));
 				if (this.edgeBends != null)
 				{
 					this.edgeBends.Set(targetEdge, targetLabels.ToArray(new LabelLayoutInfo[targetLabels.Count]));
 				}
-				this.edgeInfo.Set(targetEdge, edgeData);
+				this.edgeMap.Set(targetEdge, edgeData);
 				// The helper node's info is registered before the original edge is removed,
 				// because CreateSourceProxy reads the edge's source data.
 				this.CreateSourceProxy(node, edge);
@@ -344,7 +344,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
 			public Edge GetProxyEdge(Node node)
 			{
-				INodeInfo nodeInfo = this.nodeInfoProvider.GetNodeData(node);
+				INodeInfo nodeInfo = this.itemData.GetNodeData(node);
 				Edge originalEdge = nodeInfo.AssociatedEdge;
 				// Endpoints removed from the graph in the meantime are reinserted at the center of
 				// the adjacent node on the split path, so the restored edge has somewhere to
@@ -393,7 +393,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				// A non-EdgeEndBase entry is replaced with a fresh state that carries the
 				// constraint only at the requested end. It is built from existing data, from
 				// per-edge routing settings, or from default settings, in that order.
-				IEdgeData edgeData = (IEdgeData)this.edgeInfo.Get(edge);
+				IEdgeData edgeData = (IEdgeData)this.edgeMap.Get(edge);
 				if (edgeData is EdgeEndBase)
 				{
 					edgeData = ((EdgeEndBase)edgeData).WithPortConstraint(source, pc);
@@ -407,26 +407,26 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 						// applied in this branch.
 						edgeData = new FlippedEdgeState(edge, edgeData.Layers, edgeData.SourceGroup, edgeData.TargetGroup, edgeData.Spc, edgeData.SourceCandidates, edgeData.Tpc, edgeData.TargetCandidates);
 					}
-					else if (this.edgeRoutingSettings != null && this.edgeRoutingSettings.Get(edge) is HierarchicIncrementalSettings)
+					else if (this.auxiliaryData2 != null && this.auxiliaryData2.Get(edge) is HierarchicIncrementalSettings)
 					{
-						edgeData = new EdgePortState(edge, (HierarchicIncrementalSettings)this.edgeRoutingSettings.Get(edge), source ? pc : null, (zaldaNia.jalsaTro.Util.ICollection)null, source ? null : pc, (zaldaNia.jalsaTro.Util.ICollection)null);
+						edgeData = new EdgePortState(edge, (HierarchicIncrementalSettings)this.auxiliaryData2.Get(edge), source ? pc : null, (zaldaNia.jalsaTro.Util.ICollection)null, source ? null : pc, (zaldaNia.jalsaTro.Util.ICollection)null);
 					}
 					else
 					{
 						edgeData = new EdgePortState(edge, new HierarchicIncrementalSettings(), source ? pc : null, (zaldaNia.jalsaTro.Util.ICollection)null, source ? null : pc, (zaldaNia.jalsaTro.Util.ICollection)null);
 					}
 				}
-				this.edgeInfo.Set(edge, edgeData);
+				this.edgeMap.Set(edge, edgeData);
 				return edgeData;
 			}
 
 			public IEdgeData SetEdgeGroups(Edge edge, object sgId, object tgId)
 			{
-				IEdgeData edgeData = (IEdgeData)this.edgeInfo.Get(edge);
+				IEdgeData edgeData = (IEdgeData)this.edgeMap.Get(edge);
 				// Assumes the edge already has data, and copies everything except the two group
 				// ids.
 				IEdgeData newEdgeData = new FlippedEdgeState(edge, edgeData.Layers, sgId, tgId, edgeData.Spc, edgeData.SourceCandidates, edgeData.Tpc, edgeData.TargetCandidates);
-				this.edgeInfo.Set(edge, newEdgeData);
+				this.edgeMap.Set(edge, newEdgeData);
 				return newEdgeData;
 			}
 
@@ -442,8 +442,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
 			public void RemoveDistanceNode(Node distanceNode)
 			{
-				EdgeBundle edgeBundle = (EdgeBundle)this.layerIndexMap.Get(distanceNode);
-				ILayer layer = this.layerLookup.GetRow(edgeBundle.LayerIndex);
+				EdgeBundle edgeBundle = (EdgeBundle)this.nodeInfoMap.Get(distanceNode);
+				ILayer layer = this.layers.GetRow(edgeBundle.LayerIndex);
 				NodeLayout nodeLayout = this.graph.GetNodeLayout(distanceNode);
 				// The bends of the bundled edges are shifted by how far the distance node moved
 				// from its recorded extent and offset. Example: extent 10 and X 25 gives dx = 15.
@@ -469,9 +469,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			{
 				// Fails with an invalid cast unless the edge data is an EdgeEndBase. The wrapper
 				// reports the edge as a direct same-layer edge while forwarding everything else.
-				EdgeEndBase edgeData = (EdgeEndBase)this.edgeInfo.Get(sameLayerEdge);
+				EdgeEndBase edgeData = (EdgeEndBase)this.edgeMap.Get(sameLayerEdge);
 				edgeData = new DelegatingEdgeInfo(edgeData);
-				this.edgeInfo.Set(sameLayerEdge, edgeData);
+				this.edgeMap.Set(sameLayerEdge, edgeData);
 			}
 		}
 
