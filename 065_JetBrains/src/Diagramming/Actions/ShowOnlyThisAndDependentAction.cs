@@ -5,7 +5,6 @@ using JetBrains.Application.UI.ActionsRevised.Menu;
 using JetBrains.Diagramming.DefaultImpl;
 using zaldaNia.Canvas.Model;
 using System.Linq;
-using JetBrains.MelbeTra.Features.Diagramming.Actions;
 using zaldaNia.jalsaTro.UI;
 using zaldaNia.jalsaTro.UI.Model;
 

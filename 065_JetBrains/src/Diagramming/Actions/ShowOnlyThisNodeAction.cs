@@ -3,10 +3,7 @@ using System.Linq;
 using JetBrains.Application.DataContext;
 using JetBrains.Application.UI.ActionsRevised.Menu;
 using JetBrains.Application.UI.Actions;
-using JetBrains.Application.UI.Diagramming.API;
-using JetBrains.Application.UI.Diagramming.API.Elements;
 using JetBrains.Diagramming.DefaultImpl;
-using JetBrains.MelbeTra.Feature.Services.resources;
 using zaldaNia.Canvas.Model;
 using zaldaNia.jalsaTro.UI.Model;
 
