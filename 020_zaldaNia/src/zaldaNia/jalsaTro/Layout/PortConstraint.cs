@@ -9,7 +9,7 @@ namespace zaldaNia.jalsaTro.Layout
 		private readonly SideDirection side;
 		private readonly bool strong;
 
-		protected PortConstraint(SideDirection side, bool strong)
+		public PortConstraint(SideDirection side, bool strong)
 		{
 			this.side = side;
 			this.strong = strong;
@@ -18,6 +18,12 @@ namespace zaldaNia.jalsaTro.Layout
 		public static PortConstraint Create(SideDirection side, bool strong)
 		{
 			return new PortConstraint(side, strong);
+		}
+
+		/// <summary>A weak constraint to the side.</summary>
+		public static PortConstraint Create(SideDirection side)
+		{
+			return new PortConstraint(side, false);
 		}
 
 		public virtual SideDirection Side { get { return side; } }
@@ -29,5 +35,9 @@ namespace zaldaNia.jalsaTro.Layout
 		public virtual bool AtNorth { get { return side == SideDirection.North; } }
 
 		public virtual bool AtSouth { get { return side == SideDirection.South; } }
+
+		public virtual bool AtEast { get { return side == SideDirection.East; } }
+
+		public virtual bool AtWest { get { return side == SideDirection.West; } }
 	}
 }

@@ -168,7 +168,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                     edgeWeights.SetInt(layerEdge, inDegreeSum);
                 }
             }
-            IDataAccessor nodeIds = g.GetDataProvider(NodeIdKeys.NodeIdDpKey);
+            IDataAccessor nodeIds = g.GetDataProvider(LayouterKeys.NodeIdDpKey);
             idToNode = new HashMapping();
             // Without an id provider each node serves as its own id, so constraint reference ids
             // must then be the nodes themselves.
@@ -855,7 +855,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             if (constraintsMemento == null) {
                 return false;
             }
-            IDataAccessor nodeIds = g.GetDataProvider(NodeIdKeys.NodeIdDpKey);
+            IDataAccessor nodeIds = g.GetDataProvider(LayouterKeys.NodeIdDpKey);
             INodeCursor nc = g.CreateNodeCursor();
             while (nc.Ok) {
                 Node node = nc.Node;
@@ -889,7 +889,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
         }
 
         private void CreateConstraintGraph(LayoutGraph g) {
-            IDataAccessor nodeIds = g.GetDataProvider(NodeIdKeys.NodeIdDpKey);
+            IDataAccessor nodeIds = g.GetDataProvider(LayouterKeys.NodeIdDpKey);
             topNode = helperGraph.CreateNode();
             groupMembers.Set(topNode, new NodeList());
             bottomNode = helperGraph.CreateNode();

@@ -65,8 +65,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 			groupNodeData = groupNodeDp;
 			this.layering = new HierarchyLayering(this, graph, ldp);
 			this.groupBorderCache = new HashMapping();
-			this.sourceProxyMap = MapFactory.CreateEdgeMap();
-			this.targetProxyMap = MapFactory.CreateEdgeMap();
+			this.sourceProxyMap = MapFactory.CreateHashedEdgeMap();
+			this.targetProxyMap = MapFactory.CreateHashedEdgeMap();
 			// The existing group provider is replaced only if one is registered. Dispose puts the
 			// saved provider back, so every instance must be disposed.
 			groupKeyProvider = graph.GetDataProvider(GroupingKeys.GroupDpKey);

@@ -12,7 +12,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     {
       EdgeList createdEdges = new EdgeList();
       EdgeList hiddenEdges = new EdgeList();
-      IEdgeMap connectingEdges = MapFactory.CreateEdgeMap();
+      IEdgeMap connectingEdges = MapFactory.CreateHashedEdgeMap();
 
       // Edges that connect a group to its own content are hidden, and each remaining group edge is
       // replaced by edges to the group's descendants, so the layerer sees the group edges as node
@@ -29,7 +29,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
       // Edges marked in connectingEdges are helper edges created above, so change collection can
       // tell them apart from real edges.
       ChangeSet changes = CollectGroupChanges(graph, incrementalHints, groupLayering, (IDataAccessor) connectingEdges);
-      INodeMap virtualNodes = MapFactory.CreateNodeMap();
+      INodeMap virtualNodes = MapFactory.CreateHashedNodeMap();
 
       // The constraint layerer has to see the nodes of the change set, so they are unhidden and
       // flagged as virtual for the duration of AssignLayers. They are hidden again afterwards, and

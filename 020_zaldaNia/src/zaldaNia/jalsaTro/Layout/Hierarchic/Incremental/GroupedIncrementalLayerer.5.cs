@@ -596,7 +596,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
 				// Nodes flagged in the group data lose their source or target bend candidates and
 				// data, since port candidates on those nodes are ignored.
-				zaldaNia.jalsaTro.Algorithms.IDataAccessor groupDp = this.graph.GetDataProvider(zaldaNia.jalsaTro.Layout.Grouping.gechrcedibmb.GroupDpKey);
+				zaldaNia.jalsaTro.Algorithms.IDataAccessor groupDp = this.graph.GetDataProvider(zaldaNia.jalsaTro.Layout.Grouping.GroupingKeys.GroupDpKey);
 				if (groupDp != null)
 				{
 					if (groupDp.GetBool(edge.Source))

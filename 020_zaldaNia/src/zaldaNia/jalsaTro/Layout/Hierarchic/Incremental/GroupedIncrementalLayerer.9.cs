@@ -275,11 +275,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                 ConstraintLayerer.IConstraintFactory constraintFactory = ConstraintLayerer.CreateConstraintFactory(graph);
                 NodeList helperNodes = new NodeList();
                 INodeMap groupLayers = graph.CreateNodeMap();
-                IDataAccessor nodeIdProvider = graph.GetDataProvider(zaldaNia.jalsaTro.Layout.Grouping.gechrcedibmb.NodeIdDpKey);
+                IDataAccessor nodeIdProvider = graph.GetDataProvider(zaldaNia.jalsaTro.Layout.Grouping.GroupingKeys.NodeIdDpKey);
                 IDataAccessor fallbackNodeIds = new FallbackDataProvider(nodeIdProvider);
                 // The node id key is temporarily replaced by a fallback provider while the
                 // constraints are built, and the previous provider is put back right afterwards.
-                graph.AddDataProvider(zaldaNia.jalsaTro.Layout.Grouping.gechrcedibmb.NodeIdDpKey, fallbackNodeIds);
+                graph.AddDataProvider(zaldaNia.jalsaTro.Layout.Grouping.GroupingKeys.NodeIdDpKey, fallbackNodeIds);
                 this.AddGroupConstraints(graph, constraintFactory, itemData, null, topNodes, bottomNodes, helperNodes, groupLayers);
                 this.AddEdgeOrderConstraints(graph, constraintFactory, itemData);
                 this.AddPlacementConstraints(graph, topNodes, bottomNodes, itemData, constraintFactory, groupLayers);
@@ -288,24 +288,24 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                 // old layers.
                 Node[] rowNodes = this.BuildRowNodes(graph, topNodes, bottomNodes, constraintFactory);
                 this.AddLayerConstraints(graph, topNodes, bottomNodes, constraintFactory, itemData, layers.Size());
-                graph.AddDataProvider(zaldaNia.jalsaTro.Layout.Grouping.gechrcedibmb.NodeIdDpKey, nodeIdProvider);
+                graph.AddDataProvider(zaldaNia.jalsaTro.Layout.Grouping.GroupingKeys.NodeIdDpKey, nodeIdProvider);
                 manager.InitializeGroupLayering();
 
                 INodeMap layerIds = graph.CreateNodeMap();
                 EdgeList reversedEdges = new EdgeList();
                 layerer.AllowSameLayerEdges = true;
-                IDataAccessor previousNodeIds = graph.GetDataProvider(NodeIdKeys.NodeIdDpKey);
+                IDataAccessor previousNodeIds = graph.GetDataProvider(LayouterKeys.NodeIdDpKey);
                 // NodeMapping serves as the node id source only while ApplyGivenLayers runs. The
                 // finally block always removes it and puts back any previous provider, even if
                 // layering throws.
-                graph.AddDataProvider(NodeIdKeys.NodeIdDpKey, NodeMapping);
+                graph.AddDataProvider(LayouterKeys.NodeIdDpKey, NodeMapping);
                 try {
                     layerer.ApplyGivenLayers(graph, layerIds, reversedEdges);
                 }
                 finally {
-                    graph.RemoveDataProvider(NodeIdKeys.NodeIdDpKey);
+                    graph.RemoveDataProvider(LayouterKeys.NodeIdDpKey);
                     if (previousNodeIds != null) {
-                        graph.AddDataProvider(NodeIdKeys.NodeIdDpKey, previousNodeIds);
+                        graph.AddDataProvider(LayouterKeys.NodeIdDpKey, previousNodeIds);
                     }
                 }
 

@@ -269,7 +269,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
           IDataAccessor memento = (IDataAccessor)mementoProvider.Get(graph);
           if (memento != null)
           {
-            IDataAccessor nodeIds = graph.GetDataProvider(NodeIdKeys.NodeIdDpKey);
+            IDataAccessor nodeIds = graph.GetDataProvider(LayouterKeys.NodeIdDpKey);
             HashMapping idToNode = new HashMapping();
             if (nodeIds != null)
             {
@@ -713,7 +713,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
         (LayoutGraph graph, IDataAccessor componentIndices, IDataAccessor markedNodes)
       {
         this.componentIndices = componentIndices;
-        nodeLayers = MapFactory.CreateNodeMap();
+        nodeLayers = MapFactory.CreateHashedNodeMap();
         this.markedNodes = markedNodes;
         pendingNodes = new NodeList();
         // The per-node lists live in a map created on the graph, while nodeLayers comes from a

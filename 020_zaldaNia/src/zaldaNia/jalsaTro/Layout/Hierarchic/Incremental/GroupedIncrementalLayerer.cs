@@ -248,7 +248,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					critical_edge_dp = DataProviderFactory.CreateConstantDataProvider(1);
 				}
 
-				IEdgeMap weights = MapFactory.CreateEdgeMap();
+				IEdgeMap weights = MapFactory.CreateHashedEdgeMap();
 				for (IEdgeCursor i = A_0.GetEdgeCursor(); i.Ok; i.Next())
 				{
 					Edge e = i.Edge;

@@ -53,14 +53,14 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
         private double overUsagePenalty = 100;
         private bool deterministic = true;
 
-        private static readonly PortConstraint NORTH = new PortConstraint(PortSide.NORTH, false);
-        private static readonly PortConstraint SOUTH = new PortConstraint(PortSide.SOUTH, false);
-        private static readonly PortConstraint EAST = new PortConstraint(PortSide.EAST, false);
-        private static readonly PortConstraint WEST = new PortConstraint(PortSide.WEST, false);
-        private static readonly PortConstraint NORTH_FX = new PortConstraint(PortSide.NORTH, true);
-        private static readonly PortConstraint SOUTH_FX = new PortConstraint(PortSide.SOUTH, true);
-        private static readonly PortConstraint EAST_FX = new PortConstraint(PortSide.EAST, true);
-        private static readonly PortConstraint WEST_FX = new PortConstraint(PortSide.WEST, true);
+        private static readonly PortConstraint NORTH = new PortConstraint(SideDirection.North, false);
+        private static readonly PortConstraint SOUTH = new PortConstraint(SideDirection.South, false);
+        private static readonly PortConstraint EAST = new PortConstraint(SideDirection.East, false);
+        private static readonly PortConstraint WEST = new PortConstraint(SideDirection.West, false);
+        private static readonly PortConstraint NORTH_FX = new PortConstraint(SideDirection.North, true);
+        private static readonly PortConstraint SOUTH_FX = new PortConstraint(SideDirection.South, true);
+        private static readonly PortConstraint EAST_FX = new PortConstraint(SideDirection.East, true);
+        private static readonly PortConstraint WEST_FX = new PortConstraint(SideDirection.West, true);
 
         private static bool IsReversed(Edge edge, IItemDataProvider ldp) {
             return ldp.GetEdgeData(edge).Reversed;
@@ -236,9 +236,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             Graph feasibleTreeGraph = new Graph();
             Node sourceNode = feasibleTreeGraph.CreateNode();
             Node targetNode = feasibleTreeGraph.CreateNode();
-            IEdgeMap capacity = MapFactory.CreateEdgeMap();
-            IEdgeMap cost = MapFactory.CreateEdgeMap();
-            INodeMap candidates = MapFactory.CreateNodeMap();
+            IEdgeMap capacity = MapFactory.CreateHashedEdgeMap();
+            IEdgeMap cost = MapFactory.CreateHashedEdgeMap();
+            INodeMap candidates = MapFactory.CreateHashedNodeMap();
             IDataAccessor candidateSets = graph.GetDataProvider(PortCandidateSet.NodeDpKey);
             NodeList sharedNodes = new NodeList();
 
@@ -259,7 +259,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                 }
             }
 
-            IEdgeMap edgeNodes = MapFactory.CreateEdgeMap();
+            IEdgeMap edgeNodes = MapFactory.CreateHashedEdgeMap();
             for (IEdgeCursor incidentEdges = node.CreateEdgeCursor(); incidentEdges.Ok; incidentEdges.Next()) {
                 Edge edge = incidentEdges.Edge;
                 IEdgeData edgeInfos = ldp.GetEdgeData(edge);
@@ -336,7 +336,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                 }
             }
 
-            IEdgeMap flow = MapFactory.CreateEdgeMap();
+            IEdgeMap flow = MapFactory.CreateHashedEdgeMap();
             FlowAlgorithms.FindFeasibleFlowBetween(feasibleTreeGraph, sourceNode, targetNode, capacity, cost, flow, null);
 
             bool complete = true;
@@ -374,9 +374,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                         if (strong) {
                             Point2D point = new Point2D(candidate.GetMirroredX(this.Placement, this.Ordering), candidate.GetMirroredY(this.Placement, this.Ordering));
                             if (isSourceNode) {
-                                graph.SetSourcePointRelative(edge, point);
+                                graph.SetSourcePoint(edge, point);
                             } else {
-                                graph.SetTargetPointRelative(edge, point);
+                                graph.SetTargetPoint(edge, point);
                             }
                         }
                         itemFactory.SetPortConstraint(edge, isSourceNode, this.GetConstraint(candidate, isSourceNode, strong));
@@ -392,8 +392,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
         public override void PlaceItems(LayoutGraph graph, ILayerList layers, IItemDataProvider ldp, ILayeredItemFactory itemFactory) {
             // Assigned candidates are recomputed for every layout run. OrderNode reads them per
             // node afterwards.
-            assignedCandidates = MapFactory.CreateNodeMap();
-            for (INodeCursor nodes = graph.Nodes(); nodes.Ok; nodes.Next()) {
+            assignedCandidates = MapFactory.CreateHashedNodeMap();
+            for (INodeCursor nodes = graph.CreateNodeCursor(); nodes.Ok; nodes.Next()) {
                 this.AssignCandidates(nodes.Node, graph, ldp, itemFactory);
             }
         }
@@ -1025,9 +1025,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             }
             Point2D point = new Point2D(candidate.GetMirroredX(this.Placement, this.Ordering), candidate.GetMirroredY(this.Placement, this.Ordering));
             if (source) {
-                graph.SetSourcePointRelative(edge, point);
+                graph.SetSourcePoint(edge, point);
             } else {
-                graph.SetTargetPointRelative(edge, point);
+                graph.SetTargetPoint(edge, point);
             }
         }
 
@@ -1038,13 +1038,13 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             int side = source ? this.GetSideCost(1, 2, 1, 8, 4, 2, rsi) : this.GetSideCost(1, 1, 2, 8, 4, 1, rsi);
             switch (side) {
                 case 1:
-                    return PortConstraint.Create(PortSide.EAST, rsi.Fixed);
+                    return PortConstraint.Create(SideDirection.East, rsi.Fixed);
                 case 2:
-                    return PortConstraint.Create(PortSide.SOUTH, rsi.Fixed);
+                    return PortConstraint.Create(SideDirection.South, rsi.Fixed);
                 case 3:
-                    return PortConstraint.Create(PortSide.WEST, rsi.Fixed);
+                    return PortConstraint.Create(SideDirection.West, rsi.Fixed);
                 default:
-                    return PortConstraint.Create(PortSide.NORTH, rsi.Fixed);
+                    return PortConstraint.Create(SideDirection.North, rsi.Fixed);
             }
         }
 

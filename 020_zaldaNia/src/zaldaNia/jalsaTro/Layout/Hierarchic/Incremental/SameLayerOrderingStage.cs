@@ -144,14 +144,14 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				Node dummyNode = dummyNodeCell.Node;
 				Edge originalEdge = sameLayerData.GetOriginalEdge(dummyNode);
 				graph.ReinsertEdge(originalEdge);
-				IEdgeInfo originalEdgeItem = ldp.GetEdgeData(originalEdge);
+				IEdgeData originalEdgeItem = ldp.GetEdgeData(originalEdge);
 				
 				if (dummyNode.OutDegree > 0)
 				{
 					Edge originalOutEdge = dummyNode.FirstOutEdge;
 					Edge newOutEdge = dummyNode.LastOutEdge;
-					IEdgeInfo originalOutEdgeItem = ldp.GetEdgeData(originalOutEdge);
-					IEdgeInfo newOutEdgeItem = ldp.GetEdgeData(newOutEdge);
+					IEdgeData originalOutEdgeItem = ldp.GetEdgeData(originalOutEdge);
+					IEdgeData newOutEdgeItem = ldp.GetEdgeData(newOutEdge);
 					if (originalOutEdge.Target == originalEdge.Source)
 					{
 						// A port constraint is copied onto the original edge only when it differs
@@ -188,8 +188,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				{
 					Edge originalInEdge = dummyNode.FirstInEdge;
 					Edge newInEdge = dummyNode.LastInEdge;
-					IEdgeInfo originalInEdgeItem = ldp.GetEdgeData(originalInEdge);
-					IEdgeInfo newInEdgeItem = ldp.GetEdgeData(newInEdge);
+					IEdgeData originalInEdgeItem = ldp.GetEdgeData(originalInEdge);
+					IEdgeData newInEdgeItem = ldp.GetEdgeData(newInEdge);
 
 					if (originalInEdge.Source == originalEdge.Source)
 					{
@@ -283,7 +283,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			public SameLayerData()
 			{
 				sameLayerDummies = new NodeList();
-				sameLayerDummyOriginalEdge = MapFactory.CreateNodeMap();
+				sameLayerDummyOriginalEdge = MapFactory.CreateHashedNodeMap();
 			}
 			
 			/// <summary>
@@ -314,7 +314,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		/// Orders nodes by the average position of their port candidates. It is stable because ties
 		/// fall back to the wrapped comparer or to 0.
 		/// </summary>
-		internal class WeightedNodeComparer : IComparer, SortHelper.IStableComparer
+		internal class WeightedNodeComparer : IComparer, IStableComparer
 		{
 			private readonly IDataAccessor crossings;
 			private readonly IComparer mDelegateComparer;
@@ -375,7 +375,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				
 				// Only the sign of the difference is returned. In the example above, 100 × (2.5 −
 				// 1.0) = 150 gives 1.
-				return NumericHelper.Sign(100d * (cross1 - cross2));
+				return MathUtils.Sign(100d * (cross1 - cross2));
 			}
 		}
 	}

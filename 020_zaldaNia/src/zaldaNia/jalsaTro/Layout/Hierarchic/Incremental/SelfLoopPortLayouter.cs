@@ -56,7 +56,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                             // one edge.
                             if (e.Source == vv) {
                                 Node dummy = graph.CreateNode();
-                                EdgeLayoutData eData = ldp.GetEdgeData(e);
+                                IEdgeData eData = ldp.GetEdgeData(e);
                                 dummyNodes.Add(dummy);
                                 // A lower same-layer edge is rerouted as two edges going out to
                                 // the dummy, and an upper one as two edges coming in from it. Its
@@ -115,10 +115,10 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                     if (this.selfLoopSupport.HasSelfLoop(node)) {
                         selfLoopPorts = this.selfLoopSupport.GetSelfLoopPorts(graph, node);
                     }
-                    NodeDataType type = ldp.GetNodeData(node).Type;
+                    NodeKind type = ldp.GetNodeData(node).Type;
                     // Only normal and group border nodes get ports distributed here; all other
                     // node types are skipped.
-                    if (type != NodeDataType.Normal && type != NodeDataType.GroupBegin && type != NodeDataType.GroupEnd) {
+                    if (type != NodeKind.Normal && type != NodeKind.GroupBegin && type != NodeKind.GroupEnd) {
                         continue;
                     }
 
@@ -307,12 +307,12 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                 // The original edge is brought back so that its port constraints and end points
                 // can be copied from the two dummy edges. It is then hidden again.
                 graph.ReinsertEdge(edge);
-                EdgeLayoutData edgeData = ldp.GetEdgeData(edge);
+                IEdgeData edgeData = ldp.GetEdgeData(edge);
                 if (dummy.OutDegree > 0) {
                     Edge first = dummy.FirstOutEdge;
                     Edge last = dummy.LastOutEdge;
-                    EdgeLayoutData firstData = ldp.GetEdgeData(first);
-                    EdgeLayoutData lastData = ldp.GetEdgeData(last);
+                    IEdgeData firstData = ldp.GetEdgeData(first);
+                    IEdgeData lastData = ldp.GetEdgeData(last);
                     // Which dummy edge touched the original source tells whether its source end is
                     // first or last. The constraint is replaced only when it is a different
                     // object.
@@ -323,8 +323,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                         if (!ReferenceEquals(lastData.Tpc, edgeData.Tpc)) {
                             edgeData = itemFactory.SetPortConstraint(edge, false, lastData.Tpc);
                         }
-                        graph.SetSourcePointRelative(edge, graph.GetTargetPointRelative(first));
-                        graph.SetTargetPointRelative(edge, graph.GetTargetPointRelative(last));
+                        graph.SetSourcePoint(edge, graph.GetTargetPoint(first));
+                        graph.SetTargetPoint(edge, graph.GetTargetPoint(last));
                     } else {
                         if (!ReferenceEquals(lastData.Tpc, edgeData.Spc)) {
                             edgeData = itemFactory.SetPortConstraint(edge, true, lastData.Tpc);
@@ -332,14 +332,14 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                         if (!ReferenceEquals(firstData.Tpc, edgeData.Tpc)) {
                             edgeData = itemFactory.SetPortConstraint(edge, false, firstData.Tpc);
                         }
-                        graph.SetSourcePointRelative(edge, graph.GetTargetPointRelative(last));
-                        graph.SetTargetPointRelative(edge, graph.GetTargetPointRelative(first));
+                        graph.SetSourcePoint(edge, graph.GetTargetPoint(last));
+                        graph.SetTargetPoint(edge, graph.GetTargetPoint(first));
                     }
                 } else {
                     Edge first = dummy.FirstInEdge;
                     Edge last = dummy.LastInEdge;
-                    EdgeLayoutData firstData = ldp.GetEdgeData(first);
-                    EdgeLayoutData lastData = ldp.GetEdgeData(last);
+                    IEdgeData firstData = ldp.GetEdgeData(first);
+                    IEdgeData lastData = ldp.GetEdgeData(last);
                     if (first.Source == edge.Source) {
                         if (!ReferenceEquals(firstData.Spc, edgeData.Spc)) {
                             edgeData = itemFactory.SetPortConstraint(edge, true, firstData.Spc);
@@ -347,8 +347,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                         if (!ReferenceEquals(lastData.Spc, edgeData.Tpc)) {
                             edgeData = itemFactory.SetPortConstraint(edge, false, lastData.Spc);
                         }
-                        graph.SetSourcePointRelative(edge, graph.GetSourcePointRelative(first));
-                        graph.SetTargetPointRelative(edge, graph.GetSourcePointRelative(last));
+                        graph.SetSourcePoint(edge, graph.GetSourcePoint(first));
+                        graph.SetTargetPoint(edge, graph.GetSourcePoint(last));
                     } else {
                         if (!ReferenceEquals(lastData.Spc, edgeData.Spc)) {
                             edgeData = itemFactory.SetPortConstraint(edge, true, lastData.Spc);
@@ -356,8 +356,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                         if (!ReferenceEquals(firstData.Spc, edgeData.Tpc)) {
                             edgeData = itemFactory.SetPortConstraint(edge, false, firstData.Spc);
                         }
-                        graph.SetSourcePointRelative(edge, graph.GetSourcePointRelative(last));
-                        graph.SetTargetPointRelative(edge, graph.GetSourcePointRelative(first));
+                        graph.SetSourcePoint(edge, graph.GetSourcePoint(last));
+                        graph.SetTargetPoint(edge, graph.GetSourcePoint(first));
                     }
                 }
                 graph.HideEdge(edge);
@@ -412,9 +412,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                     double position = ports.NextPosition();
                     double offset = 0d;
                     if (edge.Source == node) {
-                        graph.SetSourcePointRelative(edge, ports.GetPoint(position, offset));
+                        graph.SetSourcePoint(edge, ports.GetPoint(position, offset));
                     } else {
-                        graph.SetTargetPointRelative(edge, ports.GetPoint(position, offset));
+                        graph.SetTargetPoint(edge, ports.GetPoint(position, offset));
                     }
                 }
             }

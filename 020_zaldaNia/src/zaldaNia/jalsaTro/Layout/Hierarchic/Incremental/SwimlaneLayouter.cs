@@ -52,7 +52,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
       originalCellProvider = graph.GetDataProvider(PartitionGrid.PartitionCellDpKey);
       bool noCellAssigned = true;
       Algo.IDataAccessor cellProvider = graph.GetDataProvider(PartitionGrid.PartitionCellDpKey);
-      Algo.IDataAccessor groupProvider = graph.GetDataProvider(gechrcedibmb.GroupDpKey);
+      Algo.IDataAccessor groupProvider = graph.GetDataProvider(GroupingKeys.GroupDpKey);
       GroupHierarchy hierarchy = new GroupHierarchy(graph);
       Algo.INodeMap groupNodes = Algo.Util.MapFactory.tomgbtboqdskobodhcc();
       for (Algo.INodeCursor cursor = graph.CreateNodeCursor(); cursor.Ok; cursor.Next()) {
@@ -72,7 +72,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
         }
       }
       hierarchy.Dispose();
-      graph.AddDataProvider(gechrcedibmb.GroupDpKey, groupNodes);
+      graph.AddDataProvider(GroupingKeys.GroupDpKey, groupNodes);
       if (!graph.Empty) {
         if (grid.OptimizeColumnOrder) {
           grid.ApplyColumnPartitions(graph);
@@ -88,7 +88,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
       // From here on the graph's grid and cell keys point at the incremental copy. The originals
       // were saved above and are put back at the end of this method.
       grid = generateIncrementalGrid(graph, grid);
-      Algo.IDataAccessor parentIdProvider = graph.GetDataProvider(gechrcedibmb.ParentNodeIdDpKey);
+      Algo.IDataAccessor parentIdProvider = graph.GetDataProvider(GroupingKeys.ParentNodeIdDpKey);
       Algo.NodeList spanningGroups = collectSpanningGroupNodes(graph);
       Algo.Util.GraphHider hider = new Algo.Util.GraphHider(graph);
       // Spanning groups are hidden during the core layout and then sized afterwards from the cells
@@ -138,14 +138,14 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
       // The keys for parent ids and groups are restored, or removed when they were absent before,
       // so the stage leaves the graph's data keys as it found them.
       if (parentIdProvider != null) {
-        graph.AddDataProvider(gechrcedibmb.ParentNodeIdDpKey, parentIdProvider);
-      } else if (graph.GetDataProvider(gechrcedibmb.ParentNodeIdDpKey) != null) {
-        graph.RemoveDataProvider(gechrcedibmb.ParentNodeIdDpKey);
+        graph.AddDataProvider(GroupingKeys.ParentNodeIdDpKey, parentIdProvider);
+      } else if (graph.GetDataProvider(GroupingKeys.ParentNodeIdDpKey) != null) {
+        graph.RemoveDataProvider(GroupingKeys.ParentNodeIdDpKey);
       }
       if (groupProvider != null) {
-        graph.AddDataProvider(gechrcedibmb.GroupDpKey, groupProvider);
+        graph.AddDataProvider(GroupingKeys.GroupDpKey, groupProvider);
       } else {
-        graph.RemoveDataProvider(gechrcedibmb.GroupDpKey);
+        graph.RemoveDataProvider(GroupingKeys.GroupDpKey);
       }
       graph.AddDataProvider(PartitionGrid.PartitionCellDpKey, originalCellProvider);
       graph.AddDataProvider(PartitionGrid.PartitionGridDpKey, originalGridProvider);
@@ -307,7 +307,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
     private Algo.NodeList collectSpanningGroupNodes(LayoutGraph graph) {
       Algo.NodeList spanningGroups = new Algo.NodeList();
       if (GroupHierarchy.HasGroupingData(graph)) {
-        Algo.IDataAccessor nodeIds = graph.GetDataProvider(gechrcedibmb.NodeIdDpKey);
+        Algo.IDataAccessor nodeIds = graph.GetDataProvider(GroupingKeys.NodeIdDpKey);
         Algo.IDataAccessor cells = graph.GetDataProvider(PartitionGrid.PartitionCellDpKey);
         if (cells != null) {
           GroupHierarchy hierarchy = new GroupHierarchy(graph);
@@ -336,7 +336,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             parentIds.Set(node, parentId);
           }
           hierarchy.Dispose();
-          graph.AddDataProvider(gechrcedibmb.ParentNodeIdDpKey, parentIds);
+          graph.AddDataProvider(GroupingKeys.ParentNodeIdDpKey, parentIds);
         }
       }
       return spanningGroups;

@@ -117,7 +117,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
       SequenceConstraints constraints = CreateConstraintProvider(graph);
       graph.AddDataProvider(ConstraintSupportDpKey, DataProviderFactory.CreateConstantDataProvider(constraints));
       try {
-        INodeMap groupSizes = MapFactory.CreateNodeMap();
+        INodeMap groupSizes = MapFactory.CreateHashedNodeMap();
         // With both aspect-ratio and recursive group layering on, group nodes shrink to 1x1 so
         // their own size does not skew the layering. The old sizes are kept in groupSizes and put
         // back at line 155, and only in the recursive branch.
@@ -156,8 +156,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
           // built by BuildGroupHierarchy, not the original one.
           if (groupLayeringActive) {
             groupManager.ReleaseGroupLayering();
-            INodeMap groupParents = MapFactory.CreateNodeMap();
-            INodeMap groupCells = MapFactory.CreateNodeMap();
+            INodeMap groupParents = MapFactory.CreateHashedNodeMap();
+            INodeMap groupCells = MapFactory.CreateHashedNodeMap();
             hider = BuildGroupHierarchy(graph, grid, groupParents, groupCells);
             // Nodes the original provider has no cell for fall back to the cells computed for the
             // hidden group hierarchy.
@@ -450,7 +450,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     internal void AssignRowIndices(LayoutGraph graph, ILayerList layers) {
       if (PartitionGrid.HasGroupedPartitions(graph)) {
         IDataAccessor partitionCells = graph.GetDataProvider(PartitionGrid.PartitionCellDpKey);
-        INodeMap layerIndices = MapFactory.CreateNodeMap();
+        INodeMap layerIndices = MapFactory.CreateHashedNodeMap();
         int[] averageRows = new int[layers.Size()];
         int averageRow = 0;
         // A layer's average row uses integer division, e.g. rows 1 and 2 give 1. A layer with no
