@@ -105,17 +105,17 @@ namespace zaldaNia.jalsaTro.GraphML.Folding {
             }
 
             /// <summary>
-            /// Resets the callback, then copies the saved layout, the style if it is not the
-            /// default, and the remaining saved properties.
+            /// Resets the callback, then copies the saved layout, the style if one was saved, and the
+            /// saved labels.
             /// </summary>
             internal static void ApplyNodeState(INodeFoldingCallback callback, INode stateNode, IGraph masterGraph, INode masterNode) {
                 callback.ClearLabels();
                 callback.SetBounds(RectangleExtensions.ToRectD(stateNode.Layout));
-                if (stateNode.Style != am.dg.a) {
+                if (stateNode.Style != null) {
                     callback.SetStyle(stateNode.Style);
                 }
 
-                am.a(callback, stateNode, masterGraph, masterNode);
+                FoldingSupport.AddLabels(callback, stateNode.Labels, masterGraph, masterNode);
             }
         }
 
@@ -209,9 +209,8 @@ namespace zaldaNia.jalsaTro.GraphML.Folding {
             }
 
             /// <summary>
-            /// Resets the editor, then applies only the saved parts that differ from their
-            /// defaults. Tag, style and port properties left at default keep the values already
-            /// there.
+            /// Resets the editor, then applies only the saved parts: a tag left unset, and style and
+            /// port properties not saved (null), keep the values already there.
             /// </summary>
             internal static void ApplyEdgeState(IEdgeEditor editor, EdgeViewState edgeState, MasterEdgeState masterEdgeState, FoldingManager manager) {
                 editor.ClearLabels();
@@ -221,13 +220,13 @@ namespace zaldaNia.jalsaTro.GraphML.Folding {
                     editor.SetTag(edgeState.Tag);
                 }
 
-                if (edgeState.Style != null && edgeState.Style != am.dh.a)
+                if (edgeState.Style != null)
                 {
                     editor.SetStyle(edgeState.Style);
                 }
 
                 if (edgeState.SourcePort != null) {
-                    if (edgeState.SourcePort.Style != o1.a)
+                    if (edgeState.SourcePort.Style != null)
                     {
                         editor.SetSourcePortStyle(edgeState.SourcePort.Style);
                     }
@@ -238,23 +237,22 @@ namespace zaldaNia.jalsaTro.GraphML.Folding {
                     }
 
                     IPortLocationModelParameter sourceParameter = edgeState.SourcePort.LocationModelParameter;
-                    IPortLocationModel sourceModel = sourceParameter.Model;
-                    if (sourceParameter != hu.b && sourceModel != hu.a) {
-                        if (sourceModel == l9.dr.zd && sourceParameter is l9.dr.a) {
+                    IPortLocationModel sourceModel = sourceParameter != null ? sourceParameter.Model : null;
+                    if (sourceParameter != null && sourceModel != null) {
+                        if (sourceModel == AnchoredPortLocationModel.Instance) {
                             // A saved absolute port position is rebuilt against the node the port
                             // really sits on. For a collapsed source that is the master node
                             // looked up through its collapsed key, not the current master source
                             // itself.
                             INode sourceNode = masterEdgeState.SourceIsCollapsed ? manager.GetMasterNode(new NodeKey(masterEdgeState.CurrentMasterSource, true)) : masterEdgeState.CurrentMasterSource;
-                            l9.dr.a absoluteParameter = (l9.dr.a)sourceParameter;
-                            sourceParameter = NodeScaledPortLocationModel.Instance.CreateParameter(sourceNode, absoluteParameter.ze);
+                            sourceParameter = NodeScaledPortLocationModel.Instance.CreateParameter(sourceNode, sourceModel.GetLocation(null, sourceParameter));
                         }
                         editor.SetSourceLocationParameter(sourceParameter);
                     }
                 }
 
                 if (edgeState.TargetPort != null) {
-                    if (edgeState.TargetPort.Style != o1.a)
+                    if (edgeState.TargetPort.Style != null)
                     {
                         editor.SetTargetPortStyle(edgeState.TargetPort.Style);
                     }
@@ -265,14 +263,13 @@ namespace zaldaNia.jalsaTro.GraphML.Folding {
                     }
 
                     IPortLocationModelParameter targetParameter = edgeState.TargetPort.LocationModelParameter;
-                    IPortLocationModel targetModel = targetParameter.Model;
-                    if (targetParameter != hu.b && targetModel != hu.a) {
-                        if (targetModel == l9.dr.zd && targetParameter is l9.dr.a) {
+                    IPortLocationModel targetModel = targetParameter != null ? targetParameter.Model : null;
+                    if (targetParameter != null && targetModel != null) {
+                        if (targetModel == AnchoredPortLocationModel.Instance) {
                             // Same as for the source port: a collapsed target is resolved through
                             // its collapsed key before the absolute parameter is rebuilt.
                             INode targetNode = masterEdgeState.TargetIsCollapsed ? manager.GetMasterNode(new NodeKey(masterEdgeState.CurrentMasterTarget, true)) : masterEdgeState.CurrentMasterTarget;
-                            l9.dr.a absoluteParameter = (l9.dr.a)targetParameter;
-                            targetParameter = NodeScaledPortLocationModel.Instance.CreateParameter(targetNode, absoluteParameter.ze);
+                            targetParameter = NodeScaledPortLocationModel.Instance.CreateParameter(targetNode, targetModel.GetLocation(null, targetParameter));
                         }
                         editor.SetTargetLocationParameter(targetParameter);
                     }
@@ -298,7 +295,7 @@ namespace zaldaNia.jalsaTro.GraphML.Folding {
                     }
                 }
 
-                fy.a(editor, edgeState, manager.MasterGraph, masterEdgeState.MasterEdge);
+                FoldingSupport.AddLabels(editor, edgeState.Labels, manager.MasterGraph, masterEdgeState.MasterEdge);
             }
         }
 
@@ -373,22 +370,20 @@ namespace zaldaNia.jalsaTro.GraphML.Folding {
             }
 
             /// <summary>
-            /// Style and location are set only when the saved values are not defaults. The location
-            /// parameter is skipped when it, or its model, is a default marker.
+            /// Style and location are set only when they were saved (not null).
             /// </summary>
             internal static void ApplyPortState(INodeFoldingCallback callback, IPort port, IPort statePort) {
-                if (statePort.Style != o1.a) {
+                if (statePort.Style != null) {
                     callback.SetPortStyle(port, statePort.Style);
                 }
 
                 IPortLocationModelParameter parameter = statePort.LocationModelParameter;
-                IPortLocationModel model = parameter.Model;
-                if (parameter != hu.b && model != hu.a) {
-                    if (model == l9.dr.zd && parameter is l9.dr.a) {
-                        l9.dr.a absoluteParameter = (l9.dr.a)parameter;
-                        // The absolute offset is rebuilt against the port's own owner, which must
+                IPortLocationModel model = parameter != null ? parameter.Model : null;
+                if (parameter != null && model != null) {
+                    if (model == AnchoredPortLocationModel.Instance) {
+                        // The absolute location is rebuilt against the port's own owner, which must
                         // be an INode here or the cast throws.
-                        parameter = NodeScaledPortLocationModel.Instance.CreateParameter((INode)port.Owner, absoluteParameter.ze);
+                        parameter = NodeScaledPortLocationModel.Instance.CreateParameter((INode)port.Owner, model.GetLocation(null, parameter));
                     }
                     callback.SetPortLocationParameter(port, parameter);
                 }

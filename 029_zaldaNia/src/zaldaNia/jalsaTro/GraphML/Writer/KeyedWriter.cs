@@ -85,7 +85,7 @@ namespace zaldaNia.jalsaTro.GraphML.Writer
           keyContext.SetKeyed(SerializationProperties.CurrentKeyScope, entry.Key);
           writer.WriteStartElement("key", GraphMLNamespace);
           WriterExtensions.WriteAttribute(writer, "id", id);
-          WriterExtensions.WriteAttribute(writer, "for", entry.Key.ToString().ToLowerInvariant());
+          // the key writer's own attributes hold its scope ("for"), name, uri and type
           foreach (XmlAttributeInfo attribute in handler.KeyDefinitionAttributes)
           {
             WriterExtensions.WriteAttribute(writer, attribute);
