@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using JetBrains.Diagramming.GraphViewAPI.Views;
 using JetBrains.ProjectModel;
 using JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams.Graph;
 using JetBrains.MelbeTra.Psi;
-using JetBrains.MelbeTra.Psi.Impl;
 using zaldaNia.jalsaTro.UI.Model;
 
 namespace JetBrains.MelbeTra.Features.Diagramming.Types
@@ -14,7 +12,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
     internal static IProjectItem GetProjectItemFromNode(INode node)
     {
       // Both branches assume the node is a jalsaTro TagOwner; the cast throws for any other INode.
-      var typeElementNode = ((zaldaNia.Support.TagOwner)node).Tag as ITypeElementNode;
+      var typeElementNode = ((zaldaNia.Support.ITaggable)node).Tag as ITypeElementNode;
       if (typeElementNode != null)
       {
         var sourceFile = typeElementNode.GetPsiSourceFile();
@@ -26,7 +24,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
         return projectFile;
       }
 
-      var folderNode = ((zaldaNia.Support.TagOwner)node).Tag as ProjectFolderGroupNode;
+      var folderNode = ((zaldaNia.Support.ITaggable)node).Tag as ProjectFolderGroupNode;
       if (folderNode != null)
         return folderNode.ProjectFolder;
 

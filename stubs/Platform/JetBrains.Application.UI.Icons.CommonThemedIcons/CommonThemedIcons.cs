@@ -5,6 +5,11 @@ namespace JetBrains.Application.UI.Icons.CommonThemedIcons
 {
   public static class CommonThemedIcons
   {
+    public sealed class CompositeElement
+    {
+      public static IconId Id { get; } = new IconId(nameof(CompositeElement));
+    }
+
     public sealed class Debug
     {
       public static IconId Id { get; } = new IconId(nameof(Debug));

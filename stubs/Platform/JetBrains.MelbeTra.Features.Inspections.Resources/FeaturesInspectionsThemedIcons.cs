@@ -6,5 +6,10 @@ namespace JetBrains.MelbeTra.Features.Inspections.Resources
     public sealed class AnonymousBookmarkNew
     {
     }
+
+    public sealed class Invocation
+    {
+      public static JetBrains.UI.Icons.IconId Id { get; } = new JetBrains.UI.Icons.IconId(nameof(Invocation));
+    }
   }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the product's holder of a declared element that gives it again while it stands.
 namespace JetBrains.MelbeTra.Psi
 {
-  public class DeclaredElementEnvoy<T> where T : class, IDeclaredElement
+  public class DeclaredElementEnvoy<T> : IDeclaredElementEnvoy where T : class, IDeclaredElement
   {
     private readonly T myElement;
 
@@ -12,9 +12,15 @@ namespace JetBrains.MelbeTra.Psi
       Substitution = substitution;
     }
 
+    public DeclaredElementEnvoy(T element) : this(element, null)
+    {
+    }
+
     public object Substitution { get; }
 
     /// <summary>Null once the element is no longer valid.</summary>
     public T GetValidDeclaredElement() => myElement != null && myElement.IsValid() ? myElement : null;
+
+    IDeclaredElement IDeclaredElementEnvoy.GetValidDeclaredElement() => GetValidDeclaredElement();
   }
 }
