@@ -16,7 +16,7 @@ namespace zaldaNia.jalsaTro.Algorithms
 			{
 				this.path = path;
 			}
-			protected override void PreTraverse(Edge e, Node v, bool treeEdge)
+			protected override void OnEdgeVisited(Edge e, Node v, bool treeEdge)
 			{
 				if (!this.cycleFound)
 				{
@@ -63,7 +63,7 @@ namespace zaldaNia.jalsaTro.Algorithms
 					}
 				}
 			}
-			protected override void PostTraverse(Edge e, Node v)
+			protected override void OnTreeEdgeFinished(Edge e, Node v)
 			{
 				// Once the cycle is found the list is frozen; before that each finished tree edge
 				// is taken off the path.
@@ -116,7 +116,7 @@ namespace zaldaNia.jalsaTro.Algorithms
 			}
 			while (!queue.Empty)
 			{
-				Node node = queue.Dequeue();
+				Node node = queue.RemoveMin();
 				// In cost not below out cost marks the outgoing edges; with 3 in and 2 out, the
 				// out edges costing 2 are marked.
 				if (inCosts[node.Index] >= outCosts[node.Index])

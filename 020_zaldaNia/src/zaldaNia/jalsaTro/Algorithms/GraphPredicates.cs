@@ -12,7 +12,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
 			return !IsForest(graph);
 		}
 		public static bool IsConnected(Graph graph) {
-			return new CycleTester().a(graph);
+			return ConnectivityAlgorithms.ConnectedComponents(graph).Length <= 1;
 		}
 		public static bool IsTree(Graph graph) {
 			return ConnectivityAlgorithms.IsTree(graph);
@@ -24,7 +24,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
 			return ConnectivityAlgorithms.IsBiconnected(graph);
 		}
 		public static bool IsPlanar(Graph graph) {
-			return cesrgrslonpp.IsBipartite(graph);
+			return BipartiteCheck.IsBipartite(graph);
 		}
 		public static bool IsKConnected(Graph graph, int n) {
 			return TreeAlgorithms.IsTreeWithMaxOutDegree(graph, n);
@@ -42,7 +42,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
 		/// Returns false at the first self-loop found; an edgeless graph counts as having none.
 		/// </summary>
 		public static bool HasNoSelfLoops(Graph graph) {
-			catmolopqhi edges = graph.ogaojdoselrcr();
+			IEdgeCursor edges = graph.CreateEdgeCursor();
 			while (edges.Ok) {
 				if (edges.Edge.SelfLoop) {
 					return false;
@@ -55,7 +55,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
 			// One slot per node index, reused for every node, so the array is never cleared
 			// between nodes.
 			int[] marks = new int[graph.N];
-			INodeCursor nodes = graph.oqjttplshogij();
+			INodeCursor nodes = graph.CreateNodeCursor();
 			while (nodes.Ok) {
 				Node node = nodes.Node;
 				// The stamp is the node index plus one, so the zero-filled array never matches,
@@ -79,13 +79,13 @@ namespace zaldaNia.jalsaTro.Algorithms {
 		}
 		public static bool HasUniquePredecessors(Graph graph) {
 			int[] marks = new int[graph.N];
-			INodeCursor nodes = graph.oqjttplshogij();
+			INodeCursor nodes = graph.CreateNodeCursor();
 			while (nodes.Ok) {
 				Node node = nodes.Node;
 				// Same stamping as for successors; a repeat here means two parallel edges arriving
 				// from one predecessor.
 				int stamp = node.Index + 1;
-				INodeCursor predecessors = node.efoerttasktothite();
+				INodeCursor predecessors = node.CreatePredecessorCursor();
 				while (predecessors.Ok) {
 					Node predecessor = predecessors.Node;
 					int index = predecessor.Index;

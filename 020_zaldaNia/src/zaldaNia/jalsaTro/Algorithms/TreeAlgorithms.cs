@@ -104,7 +104,7 @@ namespace zaldaNia.jalsaTro.Algorithms
 			
 			INodeCursor nci;
 			// start with the sink nodes that have exactly one incoming edge
-			for (nci = graph.Nodes(); nci.Ok; nci.Next())
+			for (nci = graph.CreateNodeCursor(); nci.Ok; nci.Next())
 			{
 				Node n  = nci.Node;
 				// visited starts as the out-degree and drops by one for each successor whose
@@ -136,7 +136,7 @@ namespace zaldaNia.jalsaTro.Algorithms
 			}
 			
 			// collect the subtrees
-			for (nci = graph.Nodes(); nci.Ok; nci.Next())
+			for (nci = graph.CreateNodeCursor(); nci.Ok; nci.Next())
 			{
 				Node n = nci.Node;
 				int outDeg  = visited[n.Index];
@@ -203,7 +203,7 @@ namespace zaldaNia.jalsaTro.Algorithms
 			INodeCursor niter;
 			// Each node starts with all its incident edges; nodes with exactly one edge left are
 			// the current leaves and go into the work buffer.
-			for (niter = graph.Nodes(); niter.Ok; niter.Next()) {
+			for (niter = graph.CreateNodeCursor(); niter.Ok; niter.Next()) {
 				int index = niter.Node.Index;
 				tnodes[index] = new NodeList();
 				temdges[index] = new EdgeList();
@@ -232,7 +232,7 @@ namespace zaldaNia.jalsaTro.Algorithms
 					nbuffer.AddLast(oNode);
 			}
 			
-			for (INodeCursor nc_iter = graph.Nodes(); nc_iter.Ok; nc_iter.Next()) {
+			for (INodeCursor nc_iter = graph.CreateNodeCursor(); nc_iter.Ok; nc_iter.Next()) {
 				Node n = nc_iter.Node;
 				// Only nodes that absorbed at least one neighbour own a subtree; the owner is put
 				// first so the first element of each list is its root.
@@ -259,7 +259,7 @@ namespace zaldaNia.jalsaTro.Algorithms
 			if (IsTree(g))
 			{
 				INodeCursor cIter;
-				for (cIter = g.Nodes(); cIter.Ok; cIter.Next())
+				for (cIter = g.CreateNodeCursor(); cIter.Ok; cIter.Next())
 				{
 					if (cIter.Node.OutDegree > n)
 						return false;
@@ -290,7 +290,7 @@ namespace zaldaNia.jalsaTro.Algorithms
 			bool rootFound = false;
 			
 			// exactly one node may have no incoming edge, all others exactly one
-			INodeCursor cIter = g.Nodes();
+			INodeCursor cIter = g.CreateNodeCursor();
 			while(cIter.Ok)
 			{
 				Node n = cIter.Node;
@@ -355,7 +355,7 @@ namespace zaldaNia.jalsaTro.Algorithms
 			if (g.Empty)
 				return true;
 
-			for (INodeCursor i = g.Nodes(); i.Ok; i.Next())
+			for (INodeCursor i = g.CreateNodeCursor(); i.Ok; i.Next())
 				// no node in a tree can have indegree bigger than 1
 				if (i.Node.InDegree > 1)
 					return false;
@@ -401,7 +401,7 @@ namespace zaldaNia.jalsaTro.Algorithms
 		{
 			NodeList nodes = new NodeList();
 
-			INodeCursor ni = tree.Nodes();
+			INodeCursor ni = tree.CreateNodeCursor();
 			while (ni.Ok)
 			{
 				Node n = ni.Node;
@@ -455,7 +455,7 @@ namespace zaldaNia.jalsaTro.Algorithms
 		/// <param name="tree">a tree</param>
 		public static Node GetRoot(Graph tree)
 		{
-			INodeCursor iter = tree.Nodes();
+			INodeCursor iter = tree.CreateNodeCursor();
 			Node retNode = null;
 			int count = 0;
 			iter.Reset2();
@@ -530,7 +530,7 @@ namespace zaldaNia.jalsaTro.Algorithms
 			Node[] center = new Node[1];
 
 			int[] weights = new int[tree.NodeCount];
-			ArrayUtil.Fill(weights, -1);
+			zaldaNia.jalsaTro.Algorithms.Util.VectorNormalizer.Fill(weights, -1);
 
 			// GetDfsTreeEdges turns all tree edges to point away from root, which
 			// ComputeCentroidWeights needs because it follows out-edges only.
@@ -809,7 +809,7 @@ namespace zaldaNia.jalsaTro.Algorithms
 				DirectedMode = false;
 			}
 			
-			protected override void PreTraverse(Edge edge, Node node, bool treeEdge)
+			protected override void OnEdgeVisited(Edge edge, Node node, bool treeEdge)
 			{
 				if (!treeEdge)
 				{
@@ -836,7 +836,7 @@ namespace zaldaNia.jalsaTro.Algorithms
 			}
 			
 			
-			protected override void PreTraverse(Edge edge, Node node, bool treeEdge)
+			protected override void OnEdgeVisited(Edge edge, Node node, bool treeEdge)
 			{
 				// An edge whose source is the node being reached points towards the DFS root. Push
 				// puts it at the front, so the list order is the reverse of discovery.

@@ -36,5 +36,11 @@ namespace zaldaNia.jalsaTro.Util
 		{
 			entries.Remove(key);
 		}
+
+		/// <summary>Drops every key and its value.</summary>
+		public virtual void Clear()
+		{
+			entries.Clear();
+		}
 	}
 }

@@ -77,7 +77,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 		/// Removes the item at the head of this queue.
 		/// </summary>
 		/// <returns>  The item at the head of this queue. </returns>
-		public virtual Node Dequeue()
+		public virtual Node RemoveMin()
 		{
 			DoubleHeapNode heapNode = this.heap.PeekMin();
 			this.heap.Remove(heapNode);

@@ -164,7 +164,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic {
                 }
             }
 
-            EdgeHashSet cycleEdges = new EdgeHashSet();
+            NodeSet cycleEdges = new NodeSet();
             // At 500 edges or fewer, the exact greedy search below is used. Larger graphs use the
             // cheaper finder.
             if (graph.EdgeCount <= 500) {
@@ -229,7 +229,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic {
             removed.Sort(new DescendingWeightComparer(weights));
             for (IEdgeCursor ec = removed.Edges(); ec.Ok; ec.Next()) {
                 Edge edge = ec.Edge;
-                hider.UnhideEdge(edge);
+                hider.RestoreEdge(edge);
                 if (!GraphPredicates.IsForest(graph)) {
                     hider.HideEdge(edge);
                     cycleEdges.SetBool(edge, true);

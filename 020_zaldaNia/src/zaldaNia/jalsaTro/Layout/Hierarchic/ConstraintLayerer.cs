@@ -24,7 +24,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 		private Node bottomNode;
 		private NodeList helperNodes;
 		private IDataAccessor constraintsMemento;
-		private LayoutMemento idToNode;
+		private zaldaNia.jalsaTro.Util.HashMapping idToNode;
 		private LayoutGraph constraintGraph;
 		private IEdgeMap edgeWeights;
 		private IEdgeMap minLengths;
@@ -96,7 +96,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 
 		public virtual int ApplyGivenLayers(LayoutGraph g, INodeMap layer, EdgeList reversedEdges)
 		{
-			constraintGraph = new GraphWrapper();
+			constraintGraph = new DefaultLayoutGraph();
 			IDataAccessor mementoProvider = g.GetDataProvider(LayerConstraintsMementoDpKey);
 			if (mementoProvider != null)
 			{
@@ -106,10 +106,10 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 			{
 				constraintsMemento = null;
 			}
-			IDataAccessor nodeIds = g.GetDataProvider(DataProviderKeys2.NodeIdDpKey);
+			IDataAccessor nodeIds = g.GetDataProvider(LayouterKeys.NodeIdDpKey);
 			// The keys are node ids when an id provider exists, otherwise the nodes themselves.
 			// They must match the keys used to read the memento in BuildConstraintGraph.
-			idToNode = new LayoutMemento();
+			idToNode = new zaldaNia.jalsaTro.Util.HashMapping();
 			edgeWeightProvider = g.GetDataProvider(EdgeWeightsDpKey);
 			constraintNodeMap = g.CreateNodeMap();
 			groupedNodes = constraintGraph.CreateNodeMap();
@@ -166,8 +166,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 		{
 			NodeList sameLayerHelpers = new NodeList();
 			int createdEdges = 0;
-			LayoutMemento firstTargets = new LayoutMemento();
-			LayoutMemento secondTargets = new LayoutMemento();
+			zaldaNia.jalsaTro.Util.HashMapping firstTargets = new zaldaNia.jalsaTro.Util.HashMapping();
+			zaldaNia.jalsaTro.Util.HashMapping secondTargets = new zaldaNia.jalsaTro.Util.HashMapping();
 			INodeCursor helperCursor = helperNodes.Nodes();
 			while (helperCursor.Ok)
 			{
@@ -233,7 +233,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 			INodeMap order = constraintGraph.CreateNodeMap();
 			// Same-layer pairs are oriented by a topological order of the current constraint
 			// graph. This makes each new edge agree with existing paths, so it adds no cycle.
-			TopologicalSort.FillIndexMap(TopologicalSort.SortNodes(constraintGraph), order);
+			TopologicalSort.Order(TopologicalSort.SortNodes(constraintGraph), order);
 			INodeCursor sameLayerCursor = sameLayerHelpers.Nodes();
 			while (sameLayerCursor.Ok)
 			{
@@ -273,7 +273,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 		{
 			reversedEdges.AddAll(
 			(zaldaNia.jalsaTro.Util.ICollection)
-			EdgeReversal.FindReversedEdges(graph,
+			FixedGraphLayerer.FindReversedEdges(graph,
 				layer));
 		}
 
@@ -541,7 +541,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 			IEdgeMap mergeMarks = constraintGraph.CreateEdgeMap();
 			edgeWeights = constraintGraph.CreateEdgeMap();
 			minLengths = constraintGraph.CreateEdgeMap();
-			IDataAccessor nodeIds = graph.GetDataProvider(DataProviderKeys2.NodeIdDpKey);
+			IDataAccessor nodeIds = graph.GetDataProvider(LayouterKeys.NodeIdDpKey);
 			EdgeList mergeEdges = new EdgeList();
 			INodeMap atBottom = constraintGraph.CreateNodeMap();
 			INodeMap atTop = constraintGraph.CreateNodeMap();
@@ -899,7 +899,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 			public ConstraintFactory(Graph graph)
 			{
 				this.graph = graph;
-				memento = MapFactory.CreateHashMap();
+				memento = MapFactory.CreateHashedDataMap();
 				if (graph != null)
 				{
 					// The constant provider returns the same memento for every key.
