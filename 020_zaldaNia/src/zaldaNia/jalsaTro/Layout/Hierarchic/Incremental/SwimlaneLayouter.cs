@@ -21,9 +21,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
     private HashMapping rowMapping;
     private HashMapping columnMapping;
 
-    public override bool eatfoodem(LayoutGraph graph) {
+    public override bool CanLayout(LayoutGraph graph) {
       ILayoutStage coreLayouter = CoreLayouter;
-      return coreLayouter == null || coreLayouter.eatfoodem(graph);
+      return coreLayouter == null || coreLayouter.CanLayout(graph);
     }
 
     private static bool hasOnlySpanningGroupChildren(Algo.Node node, GroupHierarchy hierarchy, Algo.IDataAccessor cellProvider) {
@@ -54,7 +54,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
       Algo.IDataAccessor cellProvider = graph.GetDataProvider(PartitionGrid.PartitionCellDpKey);
       Algo.IDataAccessor groupProvider = graph.GetDataProvider(GroupingKeys.GroupDpKey);
       GroupHierarchy hierarchy = new GroupHierarchy(graph);
-      Algo.INodeMap groupNodes = Algo.Util.MapFactory.tomgbtboqdskobodhcc();
+      Algo.INodeMap groupNodes = Algo.Util.MapFactory.CreateHashedNodeMap();
       for (Algo.INodeCursor cursor = graph.CreateNodeCursor(); cursor.Ok; cursor.Next()) {
         Algo.Node node = cursor.Node;
         SpanningCell cell = (SpanningCell) cellProvider.Get(node);
@@ -131,7 +131,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
         for (Algo.IEdgeCursor edges = cursor.Node.CreateEdgeCursor(); edges.Ok; edges.Next()) {
           // Edges at the resized groups are handled once more because their node bounds changed
           // after the layout.
-          tfbdsorste.mpcpaqanm(graph, edges.Edge);
+          LayoutHelper.ApplyEdgePath(graph, edges.Edge);
         }
       }
       transferResultsToOriginalGrid(graph);
@@ -296,7 +296,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
       }
       int sequenceIndex = 0; position = 0d;
       while (sequenceIndex < grid.Rows.Count) {
-        LayerRow row = grid.mcrpet(sequenceIndex);
+        LayerRow row = grid.GetRow(sequenceIndex);
         row.ComputedPosition = position;
         row.ComputedHeight = row.MinimumHeight;
         position += row.ComputedHeight;
@@ -311,7 +311,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
         Algo.IDataAccessor cells = graph.GetDataProvider(PartitionGrid.PartitionCellDpKey);
         if (cells != null) {
           GroupHierarchy hierarchy = new GroupHierarchy(graph);
-          Algo.INodeMap parentIds = Algo.Util.MapFactory.tomgbtboqdskobodhcc();
+          Algo.INodeMap parentIds = Algo.Util.MapFactory.CreateHashedNodeMap();
           for (Algo.INodeCursor cursor = graph.CreateNodeCursor(); cursor.Ok; cursor.Next()) {
             Algo.Node node = cursor.Node;
             SpanningCell cell = (SpanningCell) cells.Get(node);
@@ -347,7 +347,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
       leadingColumnsByLane = new HashMapping();
       SwimlaneFactory factory = new SwimlaneFactory();
       trailingColumns = null;
-      NodeSet usedColumns = new NodeSet();
+      Algo.NodeSet usedColumns = new Algo.NodeSet();
       // Adding null means a null column counts as used, so the scan for skipped columns stops on
       // it. A column cursor that yields null therefore never loops forever or gets counted as a
       // skipped column.
@@ -400,7 +400,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
           lastLane.MinimumLaneWidth = lastLane.MinimumLaneWidth + skippedWidth;
         }
       }
-      Algo.INodeMap laneMap = Algo.Util.MapFactory.tomgbtboqdskobodhcc();
+      Algo.INodeMap laneMap = Algo.Util.MapFactory.CreateHashedNodeMap();
       for (Algo.INodeCursor cursor = graph.CreateNodeCursor(); cursor.Ok; cursor.Next()) {
         Algo.Node node = cursor.Node;
         SpanningCell cell = (SpanningCell) cells.Get(node);
@@ -422,7 +422,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
       columnMapping = new HashMapping();
       Algo.IDataAccessor cells = graph.GetDataProvider(PartitionGrid.PartitionCellDpKey);
       PartitionGrid incrementalGrid = null;
-      Algo.INodeMap cellMap = Algo.Util.MapFactory.tomgbtboqdskobodhcc();
+      Algo.INodeMap cellMap = Algo.Util.MapFactory.CreateHashedNodeMap();
       switch (orientation) {
         case 0: {
           int lastColumn = grid.Columns.Count - 1;
@@ -448,7 +448,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
           }
           for (Algo.ICursor cursor = grid.Rows.Cursor(); cursor.Ok; cursor.Next()) {
             LayerRow row = (LayerRow) cursor.Current;
-            LayerRow copy = incrementalGrid.mcrpet(row.Index);
+            LayerRow copy = incrementalGrid.GetRow(row.Index);
             copy.IndexFixed = row.IndexFixed;
             copy.MinimumHeight = row.MinimumHeight;
             copy.TopInset = row.TopInset;
@@ -465,7 +465,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
           incrementalGrid = new PartitionGrid(grid.Columns.Count, grid.Rows.Count);
           for (Algo.ICursor cursor = grid.Columns.Cursor(); cursor.Ok; cursor.Next()) {
             IncrementalNodeInfo column = (IncrementalNodeInfo) cursor.Current;
-            LayerRow copy = incrementalGrid.mcrpet(column.Index);
+            LayerRow copy = incrementalGrid.GetRow(column.Index);
             copy.IndexFixed = column.IndexFixed;
             copy.MinimumHeight = column.MinimumWidth;
             copy.TopInset = column.LeftInset;
@@ -517,7 +517,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
           int lastRow = grid.Rows.Count - 1;
           for (Algo.ICursor cursor = grid.Rows.Cursor(); cursor.Ok; cursor.Next()) {
             LayerRow row = (LayerRow) cursor.Current;
-            LayerRow copy = incrementalGrid.mcrpet(lastRow - row.Index);
+            LayerRow copy = incrementalGrid.GetRow(lastRow - row.Index);
             copy.IndexFixed = row.IndexFixed;
             copy.MinimumHeight = row.MinimumHeight;
             copy.TopInset = row.BottomInset;
@@ -533,7 +533,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
           int lastColumn = grid.Columns.Count - 1;
           for (Algo.ICursor cursor = grid.Columns.Cursor(); cursor.Ok; cursor.Next()) {
             IncrementalNodeInfo column = (IncrementalNodeInfo) cursor.Current;
-            LayerRow copy = incrementalGrid.mcrpet(lastColumn - column.Index);
+            LayerRow copy = incrementalGrid.GetRow(lastColumn - column.Index);
             copy.IndexFixed = column.IndexFixed;
             copy.MinimumHeight = column.MinimumWidth;
             copy.TopInset = column.RightInset;
@@ -584,9 +584,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
         } else {
           // A spanning cell can list the same row or column more than once. The seen-sets keep
           // each one only once in the range, while still preserving first-seen order.
-          NodeSet seenColumns = new NodeSet();
+          Algo.NodeSet seenColumns = new Algo.NodeSet();
           Algo.DoublyLinkedList columns = new Algo.DoublyLinkedList();
-          NodeSet seenRows = new NodeSet();
+          Algo.NodeSet seenRows = new Algo.NodeSet();
           Algo.DoublyLinkedList rows = new Algo.DoublyLinkedList();
           for (Util.IIterator it = cell.Cells.GetIterator(); it.HasNext; ) {
             SpanningCell.Pair pair = (SpanningCell.Pair) it.Next();
@@ -636,7 +636,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
       private readonly Util.ICollection laneView;
       internal SwimlaneFactory() {
         lanes = new ObjectList();
-        laneView = ListSorter.a((Util.ICollection) lanes);
+        laneView = (Util.ICollection) lanes;
       }
       internal LaneKey CreateLane(IncrementalNodeInfo column) {
         int index = lanes.Count;
