@@ -46,7 +46,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
 		protected virtual IIncrementalLayerer CreateLayerer()
 		{
-			return new ComponentwiseLayerer(new DefaultLayerer());
+			return new ComponentwiseLayerer(new AcyclicLayerer());
 		}
 
 		long maximalDuration = long.MaxValue;

@@ -22,7 +22,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     /// </summary>
     public IncrementalLayerer()
     {
-      separateComponentsLayerer = new LayererAdapter(new DefaultLayerer());
+      separateComponentsLayerer = new LayererAdapter(new AcyclicLayerer());
       layeredComponentsMerger = new LayerNodeTransfer();
     }
 
@@ -53,7 +53,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
       }
 
       //collect the incremental nodes
-      ObjectBuffer newNodes = new ObjectBuffer(64);
+      ObjectList newNodes = new ObjectList(64);
       for (INodeCursor nodes = graph.GetNodeCursor(); nodes.Ok; nodes.Next())
       {
         Node candidate = nodes.Node;
@@ -129,7 +129,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
       }
 
       //map the incremental nodes of the main component onto the sub graph
-      IList newEdges = new ObjectBuffer(newNodes.Count + 32);
+      IList newEdges = new ObjectList(newNodes.Count + 32);
       for (IIterator it = newNodes.GetIterator(); it.HasNext;)
       {
         Node n1 = (Node) it.Next();

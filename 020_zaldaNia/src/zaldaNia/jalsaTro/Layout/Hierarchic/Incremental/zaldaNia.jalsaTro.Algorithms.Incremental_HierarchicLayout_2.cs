@@ -517,8 +517,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
       if (current is LayererAdapter) {
         current = ((LayererAdapter)current).OldLayerer;
       }
-      if (current is DefaultLayerer) {
-        ((DefaultLayerer)current).MaximalDuration = duration;
+      if (current is AcyclicLayerer) {
+        ((AcyclicLayerer)current).MaximalDuration = duration;
       }
     }
 
