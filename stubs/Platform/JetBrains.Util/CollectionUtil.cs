@@ -25,6 +25,9 @@ namespace JetBrains.Util
     public static IReadOnlyList<T> ToIReadOnlyList<T>(this IEnumerable<T> items) => items as IReadOnlyList<T> ?? new List<T>(items);
 
     /// <summary>The items as a list: the sequence itself when it is one, else a new list of them.</summary>
+    /// <summary>Whether there are more items than the count.</summary>
+    public static bool HasMoreThan<T>(this IEnumerable<T> items, int count) => System.Linq.Enumerable.Any(System.Linq.Enumerable.Skip(items, count));
+
     public static IList<T> AsList<T>(this IEnumerable<T> items) => items as IList<T> ?? new List<T>(items);
 
     /// <summary>The items as a list: the sequence itself when it is one, else a new list of them.</summary>
