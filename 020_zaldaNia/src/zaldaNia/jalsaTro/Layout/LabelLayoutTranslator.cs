@@ -10,7 +10,7 @@ namespace zaldaNia.jalsaTro.Layout
     /// of their owners before its core layouter runs, and afterwards writes the resulting label
     /// bounds back to the labels as model parameters.
     /// </summary>
-    public class LabelLayoutTranslator : ILayouter
+    public class LabelLayoutTranslator : ICoreLayoutStage
     {
         ILayoutStage mCoreLayouter;
         IEdgeMap mLabelLayoutTmp;
@@ -96,7 +96,7 @@ namespace zaldaNia.jalsaTro.Layout
             if (edgeLabelData == null && TranslateEdgeLabels)
             {
                 mLabelLayoutTmp = graph.CreateEdgeMap();
-                graph.PutDataProvider(LabelLayoutKeys.EdgeLabelLayoutDpKey, mLabelLayoutTmp);
+                graph.AddDataProvider(LabelLayoutKeys.EdgeLabelLayoutDpKey, mLabelLayoutTmp);
 
                 for (IEdgeCursor ec = graph.CreateEdgeCursor(); ec.Ok; ec.Next())
                 {
@@ -104,7 +104,7 @@ namespace zaldaNia.jalsaTro.Layout
                     INodeLayout sourceLayout = graph.GetNodeLayout(edge.Source);
                     INodeLayout targetLayout = graph.GetNodeLayout(edge.Target);
                     IEdgeLayout edgeLayout = graph.GetEdgeLayout(edge);
-                    ILabelLayout[] labels = graph.GetEdgeLabelLayout(edge);
+                    IEdgeLabelLayout[] labels = graph.GetEdgeLabelLayouts(edge);
                     LabelLayoutInfo[] oldLabels = new LabelLayoutInfo[labels.Length];
                     for (int i = 0; i < labels.Length; i++)
                     {
@@ -137,13 +137,13 @@ namespace zaldaNia.jalsaTro.Layout
             if (nodeLabelData == null && TranslateNodeLabels)
             {
                 mNodeLabelLayoutTmp = graph.CreateNodeMap();
-                graph.PutDataProvider(LabelLayoutKeys.NodeLabelLayoutDpKey, mNodeLabelLayoutTmp);
+                graph.AddDataProvider(LabelLayoutKeys.NodeLabelLayoutDpKey, mNodeLabelLayoutTmp);
 
                 for (INodeCursor nc = graph.CreateNodeCursor(); nc.Ok; nc.Next())
                 {
                     Node node = nc.Node;
                     INodeLayout nodeLayout = graph.GetNodeLayout(node);
-                    INodeWithLabels[] labels = graph.GetNodeLabelLayout(node);
+                    INodeLabelLayout[] labels = graph.GetNodeLabelLayouts(node);
                     LabelLayoutInfo[] labelCopies = new LabelLayoutInfo[labels.Length];
 
                     for (int i = 0; i < labels.Length; i++)
@@ -188,7 +188,7 @@ namespace zaldaNia.jalsaTro.Layout
                 if (nodeLabelLayout != null && mWriteBackNodeLabelings)
                 {
                     LabelLayoutInfo[] old = (LabelLayoutInfo[])nodeLabelLayout.Get(node);
-                    INodeWithLabels[] labels = graph.GetNodeLabelLayout(node);
+                    INodeLabelLayout[] labels = graph.GetNodeLabelLayouts(node);
                     if (old != null && labels != null && old.Length == labels.Length)
                     {
                         for (int i = 0; i < labels.Length; i++)
@@ -204,7 +204,7 @@ namespace zaldaNia.jalsaTro.Layout
                     for (Edge edge = node.FirstOutEdge; edge != null; edge = edge.NextOutEdge)
                     {
                         LabelLayoutInfo[] oldLabels = (LabelLayoutInfo[])labelLayout.Get(edge);
-                        ILabelLayout[] labels = graph.GetEdgeLabelLayout(edge);
+                        IEdgeLabelLayout[] labels = graph.GetEdgeLabelLayouts(edge);
                         // Write-back is skipped when the stored array length no longer matches the
                         // label count, because the labels could not be paired by index.
                         if (oldLabels != null && labels != null && oldLabels.Length == labels.Length)
@@ -220,14 +220,14 @@ namespace zaldaNia.jalsaTro.Layout
         }
 
         private void writeBackNodeLabel(LayoutGraph graph, Node node,
-                                        INodeWithLabels label, LabelLayoutInfo labelLayout)
+                                        INodeLabelLayout label, LabelLayoutInfo labelLayout)
         {
             INodeLabelModel model = label.LabelModel;
-            label.UserData = model.GetParameter(labelLayout.Bounds, graph.GetNodeLayout(node));
+            label.UserData = model.CreateParameter(labelLayout.Bounds, graph.GetNodeLayout(node));
         }
 
         private void writeBackEdgeLabel(LayoutGraph graph, Edge edge,
-                                        ILabelLayout label,
+                                        IEdgeLabelLayout label,
                                         LabelLayoutInfo labelLayout)
         {
           IEdgeLabelModel labelModel = label.LabelModel;
@@ -236,11 +236,11 @@ namespace zaldaNia.jalsaTro.Layout
           {
               // Flipping changes the stored rectangle itself before the model turns it into a
               // parameter.
-              LabelAngleFlipper.FlipRectUp(bounds);
+              LayoutHelper.FlipRectUp(bounds);
           }
           label.UserData =
               labelModel.
-                  GetParameter(bounds,
+                  CreateParameter(bounds,
                                graph.GetEdgeLayout(edge),
                                graph.GetNodeLayout(edge.Source),
                                graph.GetNodeLayout(edge.Target));
