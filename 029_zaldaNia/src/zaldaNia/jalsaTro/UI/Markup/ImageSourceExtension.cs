@@ -17,14 +17,14 @@ namespace zaldaNia.jalsaTro.UI.Markup
             set { source = value; }
         }
 
-        internal static readonly global::ImageSourceValueSerializer ImageSourceValueSerializer = new global::ImageSourceValueSerializer();
+        internal static readonly System.Windows.Media.ImageSourceValueSerializer ImageSourceValueSerializer = new System.Windows.Media.ImageSourceValueSerializer();
 
         /// <filterpriority>1</filterpriority>
         public override object ProvideValue(System.IServiceProvider serviceProvider)
         {
             // The value resolves only when the GraphML parser context is available and the
             // serializer accepts Source. Any other case throws ArgumentException.
-            zaldaNia.jalsaTro.GraphML.Parser.atlhdronarlio context = serviceProvider.GetService(typeof (zaldaNia.jalsaTro.GraphML.Parser.atlhdronarlio)) as zaldaNia.jalsaTro.GraphML.Parser.atlhdronarlio;
+            zaldaNia.jalsaTro.GraphML.Parser.IParseContext context = serviceProvider.GetService(typeof (zaldaNia.jalsaTro.GraphML.Parser.IParseContext)) as zaldaNia.jalsaTro.GraphML.Parser.IParseContext;
             if (context != null)
             {
                 zaldaNia.jalsaTro.GraphML.Parser.ParserServiceProvider ia = new zaldaNia.jalsaTro.GraphML.Parser.ParserServiceProvider(context);
