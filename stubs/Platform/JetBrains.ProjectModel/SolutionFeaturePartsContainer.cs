@@ -1,15 +1,15 @@
 // Stand-in for the solution's container of feature parts: it makes one instance of each part of the catalog marked
-// [SolutionFeaturePart], through its constructor without parameters, when the parts are first asked for.
+// [SolutionFeaturePart], through its constructor without parameters, when the parts are first asked for (asked for by
+// its own type: the components that take the shell's container of feature parts keep taking that one).
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using JetBrains.Application.Catalogs;
-using JetBrains.Application.Extensibility;
 
 namespace JetBrains.ProjectModel
 {
   [SolutionComponent]
-  public class SolutionFeaturePartsContainer : IFeaturePartsContainer
+  public class SolutionFeaturePartsContainer
   {
     private readonly Lazy<List<object>> myParts;
 
