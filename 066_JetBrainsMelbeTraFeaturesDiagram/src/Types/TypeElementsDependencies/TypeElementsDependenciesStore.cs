@@ -30,6 +30,16 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeElementsDependencies
         return myDependencies.TryGetValue(typeElement, out var dependencies) ? dependencies : null;
     }
 
+    /// <summary>The types that the type depends on, by any kind of dependency; none for a type not searched.</summary>
+    [NotNull]
+    public IList<ITypeElement> GetTargets([NotNull] ITypeElement typeElement)
+    {
+      lock (myDependencies)
+        return myDependencies.TryGetValue(typeElement, out var dependencies)
+          ? new List<ITypeElement>(dependencies.TargetsToDependenciesMap.Keys)
+          : new List<ITypeElement>();
+    }
+
     public void RemoveTypeDependencies([NotNull] ITypeElement typeElement)
     {
       lock (myDependencies)
