@@ -33,6 +33,8 @@ namespace zaldaNia.jalsaTro.UI.Model
     private bool disposed;
 
     public event PropertyChangedEventHandler PropertyChanged;
+    public event System.EventHandler<ItemEventArgs<INode>> GroupCollapsed;
+    public event System.EventHandler<ItemEventArgs<INode>> GroupExpanded;
 
     internal GroupedGraphView(FoldingManager manager, INode localRoot, Predicate<INode> expandedPredicate)
     {
@@ -90,6 +92,8 @@ namespace zaldaNia.jalsaTro.UI.Model
       expansionStates[master] = expanded;
       manager.SetGroupExpanded(master, expanded);
       Rebuild();
+      var handler = expanded ? GroupExpanded : GroupCollapsed;
+      if (handler != null) handler(this, new ItemEventArgs<INode>(FindLocalItem(master)));
     }
 
     /// <summary>Tells whether the local node is shown with its children: false only for a collapsed group.</summary>

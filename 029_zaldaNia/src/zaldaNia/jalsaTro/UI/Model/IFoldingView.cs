@@ -54,6 +54,12 @@ namespace zaldaNia.jalsaTro.UI.Model {
     /// Group node whose contents this view currently shows.
     /// </summary>
     INode LocalRoot { get; set; }
+    /// <summary>Occurs when a group of the view was collapsed (the local group node, as the view shows it afterwards).</summary>
+    event System.EventHandler<ItemEventArgs<INode>> GroupCollapsed;
+
+    /// <summary>Occurs when a group of the view was expanded (the local group node, as the view shows it afterwards).</summary>
+    event System.EventHandler<ItemEventArgs<INode>> GroupExpanded;
+
     void Expand(INode groupNode);
     void Collapse([NotNull]INode groupNode);
     bool IsExpanded([NotNull]INode groupNode);
