@@ -8,6 +8,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using zaldaNia.Canvas;
 using zaldaNia.Canvas.Geometry;
+using zaldaNia.Canvas.Geometry.Structs;
 using zaldaNia.Layout;
 using zaldaNia.Support.Extensions;
 using zaldaNia.jalsaTro.UI.Model;
@@ -35,12 +36,11 @@ using JetBrains.MelbeTra.Psi;
 using JetBrains.MelbeTra.Psi.Caches;
 using JetBrains.MelbeTra.Psi.DataContext;
 using JetBrains.MelbeTra.Psi.Files;
-using JetBrains.MelbeTra.Psi.Impl;
 using JetBrains.MelbeTra.Resources.Shell;
 using JetBrains.TextControl;
+using JetBrains.TextControl.WinFormsImpl;
 using JetBrains.Threading;
 using JetBrains.Application.UI.ActionSystem.ActionBar;
-using JetBrains.UI.ActionSystem.DataContext;
 using JetBrains.UI.Application;
 using JetBrains.UI.Avalon;
 using JetBrains.UI.DataContext;
@@ -52,7 +52,6 @@ using JetBrains.Diagramming.DefaultImpl;
 using JetBrains.Diagramming.DiagramsAPI.Graph;
 using JetBrains.Diagramming.DiagramsAPI.GraphGrouping;
 using JetBrains.Diagramming.Wrapper;
-using JetBrains.Diagramming.zaldaNiaEx.UI;
 using GraphUtils = JetBrains.UI.Diagramming.GraphUtils;
 using ViewModelGraphExtensions = JetBrains.UI.Diagramming.ViewModelGraphExtensions;
 
@@ -624,7 +623,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
             // when a parent group was expanded, so that expansion goes first.
             myLocks.QueueAt(DescriptorLifetime, "Navigate to node", TimeSpan.FromMilliseconds(fromCollapsed ? 1000 : 200), () =>
                 {
-                    JalsaTroWrapper.GraphControl.Center = node.Layout.GetCenter();
+                    JalsaTroWrapper.GraphControl.Center = new PointD(node.Layout.GetCenter());
                     JalsaTroWrapper.Select(new[] { diagramNode });
                     JalsaTroWrapper.GraphControl.Zoom = 1.5;
                 });

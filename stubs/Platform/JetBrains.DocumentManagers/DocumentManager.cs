@@ -51,6 +51,10 @@ namespace JetBrains.DocumentManagers
     }
 
     /// <summary>The project file whose document it is; null for a document opened by its path only.</summary>
+    /// <summary>The project file of the document; it must have one.</summary>
+    public JetBrains.ProjectModel.IProjectFile GetProjectFile(IDocument document) =>
+      TryGetProjectFile(document) ?? throw new System.InvalidOperationException("The document belongs to no project file");
+
     public JetBrains.ProjectModel.IProjectFile TryGetProjectFile(IDocument document)
     {
       lock (myDocuments)
