@@ -148,7 +148,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 								if (originalData != null && originalData.AssociatedEdge != null) {
 									original = originalData.AssociatedEdge;
 								}
-								DoublyLinkedList path = g.GetPathList(original);
+								DoublyLinkedList path = g.GetFullPathPoints(original);
 								x += InterpolateX(path, ((Point2D)path.First).YValue, minY[below], y);
 							}
 							x /= node.InDegree;
@@ -165,7 +165,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 								if (originalData != null && originalData.AssociatedEdge != null) {
 									original = originalData.AssociatedEdge;
 								}
-								DoublyLinkedList path = g.GetPathList(original);
+								DoublyLinkedList path = g.GetFullPathPoints(original);
 								x += InterpolateX(path, maxY[above], ((Point2D)path.Last).YValue, y);
 							}
 							x /= node.OutDegree;
@@ -178,7 +178,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 							if (edgeData.AssociatedEdge != null) {
 								edge = edgeData.AssociatedEdge;
 							}
-							DoublyLinkedList points = g.GetPointList(edge);
+							DoublyLinkedList points = g.GetEdgePathPoints(edge);
 							Edge sameLayerEdge = (Edge)info.FirstSameLayerEdgeCell.Info;
 							// The same-layer edge's source and the edge's target are added so the
 							// walk covers the whole route from end to end.
@@ -208,7 +208,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 							if (edgeData.AssociatedEdge != null) {
 								edge = edgeData.AssociatedEdge;
 							}
-							DoublyLinkedList points = g.GetPointList(edge);
+							DoublyLinkedList points = g.GetEdgePathPoints(edge);
 							Edge sameLayerEdge = (Edge)info.FirstSameLayerEdgeCell.Info;
 							points.AddLast(g.GetAbsoluteTargetPoint(sameLayerEdge));
 							points.AddFirst(g.GetAbsoluteSourcePoint(edge));
@@ -234,7 +234,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 							// run above the layer. This decides which segment direction is
 							// searched.
 							bool atTop = (sourcePort != null && sourcePort.AtNorth) || (targetPort != null && targetPort.AtSouth);
-							DoublyLinkedList points = g.GetPointList(edge);
+							DoublyLinkedList points = g.GetEdgePathPoints(edge);
 							Edge firstEdge = (Edge)info.FirstSameLayerEdgeCell.Info;
 							Edge secondEdge = (Edge)info.FirstSameLayerEdgeCell.Previous().Info;
 							// The added end points depend on which side of the center node the
@@ -330,7 +330,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 									targetPoint = g.GetAbsoluteTargetPoint(edge);
 								}
 							}
-							DoublyLinkedList points = g.GetPointList(edge);
+							DoublyLinkedList points = g.GetEdgePathPoints(edge);
 							if (sourcePoint != null) {
 								points.AddFirst(sourcePoint);
 							}

@@ -209,7 +209,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 				if(gLayer == this.layering)
 					continue;
 				graph.SetSize(gLayer.GroupNode, gLayer.Bounds.Width, gLayer.Bounds.Height);
-				graph.SetLocation(gLayer.GroupNode, gLayer.Bounds.X, gLayer.Bounds.Y);
+				graph.SetTopLeft(gLayer.GroupNode, gLayer.Bounds.X, gLayer.Bounds.Y);
 			}
 		}
 
@@ -1865,7 +1865,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 						GroupBounds group = GetGroupNodeData(nodeData.GroupNode);
 						Node groupNode = group.GroupNode;
 						RectangleBase bounds = group.Bounds;
-						DoublyLinkedList path = graph.GetPathList(edge);
+						DoublyLinkedList path = graph.GetFullPathPoints(edge);
 						ClipPath(path, false, true, new RectangleD(bounds.X, bounds.Y, bounds.Width, bounds.Height));
 						graph.ChangeEdge(edge, edge.Source, groupNode);
 						graph.SetPath(edge, path);
@@ -1874,7 +1874,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 						Edge edge = outEdges.Edge;
 						GroupBounds group = GetGroupNodeData(nodeData.GroupNode);
 						Node groupNode = group.GroupNode;
-						DoublyLinkedList path = graph.GetPathList(edge);
+						DoublyLinkedList path = graph.GetFullPathPoints(edge);
 						RectangleBase bounds = group.Bounds;
 						graph.ChangeEdge(edge, groupNode, edge.Target);
 						ClipPath(path, true, false, new RectangleD(bounds.X, bounds.Y, bounds.Width, bounds.Height));
@@ -1892,13 +1892,13 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 						GroupBounds group = GetGroupNodeData(nodeData.GroupNode);
 						Node groupNode = group.GroupNode;
 						if(edge.Target == node) {
-							DoublyLinkedList path = graph.GetPathList(edge);
+							DoublyLinkedList path = graph.GetFullPathPoints(edge);
 							RectangleBase bounds = group.Bounds;
 							ClipPath(path, false, true, new RectangleD(bounds.X, bounds.Y, bounds.Width, bounds.Height));
 							graph.ChangeEdge(edge, edge.Source, groupNode);
 							graph.SetPath(edge, path);
 						} else if(edge.Source == node) {
-							DoublyLinkedList path = graph.GetPathList(edge);
+							DoublyLinkedList path = graph.GetFullPathPoints(edge);
 							RectangleBase bounds = group.Bounds;
 							graph.ChangeEdge(edge, groupNode, edge.Target);
 							ClipPath(path, true, false, new RectangleD(bounds.X, bounds.Y, bounds.Width, bounds.Height));

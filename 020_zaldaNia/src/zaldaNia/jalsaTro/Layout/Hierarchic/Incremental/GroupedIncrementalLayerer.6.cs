@@ -351,15 +351,15 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				// attach.
 				if (originalEdge.Source.Graph == null)
 				{
-					this.graph.ReInsertNode(originalEdge.Source);
+					this.graph.ReinsertNode(originalEdge.Source);
 					this.graph.SetCenter(originalEdge.Source, this.graph.GetCenter(node.FirstInEdge.Source));
 				}
 				if (originalEdge.Target.Graph == null)
 				{
-					this.graph.ReInsertNode(originalEdge.Target);
+					this.graph.ReinsertNode(originalEdge.Target);
 					this.graph.SetCenter(originalEdge.Target, this.graph.GetCenter(node.FirstOutEdge.Target));
 				}
-				this.graph.ReInsertEdge(originalEdge);
+				this.graph.ReinsertEdge(originalEdge);
 				IEdgeLayout originalLayout = this.graph.GetEdgeLayout(originalEdge);
 				// Rebuilds the path as incoming bends, then the dummy center, then outgoing bends.
 				// The port offsets come from the outer ends.
@@ -434,7 +434,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			{
 				Node node = this.graph.CreateNode();
 				this.graph.SetSize(node, size.width, size.height);
-				this.graph.SetLocation(node, size.x, size.y);
+				this.graph.SetTopLeft(node, size.x, size.y);
 				this.CreateBendNodeInfo(node, size.x, size.y, edges);
 				layer.Add(node);
 				return node;
