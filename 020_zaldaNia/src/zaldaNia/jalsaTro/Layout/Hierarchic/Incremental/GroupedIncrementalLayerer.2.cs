@@ -18,7 +18,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
       // replaced by edges to the group's descendants, so the layerer sees the group edges as node
       // edges. The manager must be released while edges are hidden or created and initialized
       // again afterwards.
-      if (IsConsiderGroupNodeEdges() && groupLayering != null && groupLayering.Active)
+      if (isHandleGroupNodeEdgesAsEdgesInsideGroups() && groupLayering != null && groupLayering.Active)
       {
         groupLayering.ReleaseGroupLayering();
         CollectNodeEdges(graph, hiddenEdges, groupLayering, null);
@@ -69,7 +69,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
       // This undoes the edge substitution from above. It only runs under the same condition, so
       // the edge lists it uses are filled whenever it runs and empty otherwise.
-      if (IsConsiderGroupNodeEdges() && groupLayering != null && groupLayering.Active)
+      if (isHandleGroupNodeEdgesAsEdgesInsideGroups() && groupLayering != null && groupLayering.Active)
       {
         groupLayering.ReleaseGroupLayering();
         ReplaceEdges(graph, createdEdges, hiddenEdges);
@@ -561,7 +561,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
           // are no port candidates or no planner, when source port optimization is off, and when
           // any existing constraint allows any side. In every other case the existing port setup
           // is left unchanged.
-          if (sourceData.Type == NodeType.Normal && !HasNodeDescriptor(edge.Source))
+          if (sourceData.Type == NodeKind.Normal && !HasNodeDescriptor(edge.Source))
           {
             if (edgeData.SourceCandidates == null || planner == null)
             {
@@ -587,7 +587,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
           }
           // This mirrors the source case, but the sides are swapped: a downward edge enters its
           // target from the North.
-          if (targetData.Type == NodeType.Normal && (edgeData.TargetCandidates == null || planner == null) && !HasNodeDescriptor(edge.Target) && (descriptor == null || !descriptor.TargetPortOptimizationEnabled))
+          if (targetData.Type == NodeKind.Normal && (edgeData.TargetCandidates == null || planner == null) && !HasNodeDescriptor(edge.Target) && (descriptor == null || !descriptor.TargetPortOptimizationEnabled))
           {
             if (edgeData.Tpc == null || edgeData.Tpc.AtAnySide)
             {

@@ -85,7 +85,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					Node currentNode = (Node)cell.Info;
 					// Only normal nodes are ordered here. Helper and other node types keep the
 					// order the layer already has.
-					if (ldp.GetNodeData(currentNode).Type != NodeType.Normal)
+					if (ldp.GetNodeData(currentNode).Type != NodeKind.Normal)
 						continue;
 					OrderNode(currentNode, inEdgeOrder, outEdgeOrder, graph, ldp, itemFactory);
 				}

@@ -81,7 +81,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		}
 
 		/// <summary>
-		/// Sets the edges that connect two nodes of this layer.
+		/// Puts the nodes of this layer in the order of the list, which holds as many nodes as the layer.
 		/// </summary>
 		void SetSameLayerEdges(DoublyLinkedList list);
 

@@ -132,7 +132,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		private OrderingState PrepareOrderingState(LayoutGraph graph, ILayerList glayers, IItemDataProvider ldp, int[] positions, int[] layerIndices)
 		{
 			OrderingState state = CreateOrderingState(graph, glayers, ldp, positions, layerIndices);
-			zaldaNia.jalsaTro.Algorithms.catmolopqhi edgeCursor = graph.ogaojdoselrcr();
+			zaldaNia.jalsaTro.Algorithms.IEdgeCursor edgeCursor = graph.CreateEdgeCursor();
 			while (edgeCursor.Ok)
 			{
 				zaldaNia.jalsaTro.Algorithms.Edge edge = edgeCursor.Edge;
@@ -174,7 +174,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
 		private void SortEdgesRandomly(zaldaNia.jalsaTro.Algorithms.Graph graph, zaldaNia.jalsaTro.Algorithms.Util.ExtendedRandom random)
 		{
-			zaldaNia.jalsaTro.Algorithms.INodeCursor nodeCursor = graph.oqjttplshogij();
+			zaldaNia.jalsaTro.Algorithms.INodeCursor nodeCursor = graph.CreateNodeCursor();
 			while (nodeCursor.Ok)
 			{
 				nodeCoordinates[nodeCursor.Node.Index] = random.NextInt();
@@ -1139,13 +1139,13 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		/// <param name="itemFactory">the factory used to reroute edges between nodes of the same layer.</param>
 		public virtual void AssignLayerCoordinates(LayoutGraph graph, ILayerList glayers, IItemDataProvider ldp, ILayeredItemFactory itemFactory)
 		{
-			groupLayering = (GroupLayeringManager) graph.ibgjntbabpkspnk(GroupedIncrementalLayerer.ContextDpKey).Get(graph);
-			sequenceConstraints = (SequenceConstraints) graph.ibgjntbabpkspnk(GroupedIncrementalLayerer.ConstraintSupportDpKey).Get(graph);
+			groupLayering = (GroupLayeringManager) graph.GetDataProvider(GroupedIncrementalLayerer.ContextDpKey).Get(graph);
+			sequenceConstraints = (SequenceConstraints) graph.GetDataProvider(GroupedIncrementalLayerer.ConstraintSupportDpKey).Get(graph);
 			layerLists = new zaldaNia.jalsaTro.Algorithms.DoublyLinkedList[glayers.Size()];
 			int maxDegree = 0;
-			zaldaNia.jalsaTro.Util.IList helperNodes = new ObjectBuffer();
+			zaldaNia.jalsaTro.Util.IList helperNodes = new ObjectList();
 			int cellCount = 0;
-			for (zaldaNia.jalsaTro.Algorithms.INodeCursor nodeCursor = graph.oqjttplshogij(); nodeCursor.Ok; nodeCursor.Next())
+			for (zaldaNia.jalsaTro.Algorithms.INodeCursor nodeCursor = graph.CreateNodeCursor(); nodeCursor.Ok; nodeCursor.Next())
 			{
 				INodeInfo nodeInfo = ldp.GetNodeData(nodeCursor.Node);
 				cellCount += nodeInfo.CellCount();
@@ -1158,7 +1158,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			if (groupLayering.Active)
 			{
 				nodeInfos = new INodeInfo[graph.N + cellCount / 2];
-				for (zaldaNia.jalsaTro.Algorithms.INodeCursor nodeCursor = graph.oqjttplshogij(); nodeCursor.Ok; nodeCursor.Next())
+				for (zaldaNia.jalsaTro.Algorithms.INodeCursor nodeCursor = graph.CreateNodeCursor(); nodeCursor.Ok; nodeCursor.Next())
 				{
 					INodeInfo nodeInfo = ldp.GetNodeData(nodeCursor.Node);
 					nodeInfos[nodeCursor.Node.Index] = nodeInfo;
@@ -1186,7 +1186,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 							// fresh helper node so that it can be treated like two ordinary edges
 							// to a virtual layer. Edges whose source is another node are skipped
 							// so each edge is split only once.
-							zaldaNia.jalsaTro.Algorithms.Node helperNode = graph.agiigfnmdc();
+							zaldaNia.jalsaTro.Algorithms.Node helperNode = graph.CreateNode();
 							helperNodes.Add(helperNode);
 							if (edgeData.UpperSameLayerEdge)
 							{
@@ -1271,7 +1271,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				swapInEdgeComparer = state.a(false);
 				countInEdgeComparer = layerInEdgeComparer;
 				countOutEdgeComparer = layerOutEdgeComparer;
-				long startTime = NumericHelper.d();
+				long startTime = MathUtils.d();
 				// A fixed seed makes the randomized rounds give the same order for the same input
 				// on every run.
 				zaldaNia.jalsaTro.Algorithms.Util.ExtendedRandom random = new zaldaNia.jalsaTro.Algorithms.Util.ExtendedRandom(666L);
@@ -1284,9 +1284,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				CopyPositions(nodePositions, bestPositions);
 				// Randomized rounds are skipped once an ordering with zero crossings is found or
 				// the time limit is already used up.
-				if (NumericHelper.d() - startTime < maximalDuration && bestCrossings > 0)
+				if (MathUtils.d() - startTime < maximalDuration && bestCrossings > 0)
 				{
-					for (int round = 0; round < randomizationRounds && bestCrossings > 0 && NumericHelper.d() - startTime < maximalDuration; round++)
+					for (int round = 0; round < randomizationRounds && bestCrossings > 0 && MathUtils.d() - startTime < maximalDuration; round++)
 					{
 						// Rounds alternate in pairs: rounds 0, 1, 4, 5, ... restart from a random
 						// depth-first order, and rounds 2, 3, 6, 7, ... assign random coordinates
@@ -1414,7 +1414,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			{
 				for (int i = 0; i < glayers.Size(); i++)
 				{
-					glayers.GetRow(i).jipmqanedrft(layerLists[i]);
+					glayers.GetRow(i).SetSameLayerEdges(layerLists[i]);
 				}
 				groupLayering.ComputeLayerPositions(glayers);
 			}
@@ -1426,11 +1426,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		private void SortLayersByDirection(LayoutGraph graph, zaldaNia.jalsaTro.Algorithms.DoublyLinkedList[] layers, int[] positions)
 		{
 			int[] directions = new int[positions.Length];
-			for (zaldaNia.jalsaTro.Algorithms.INodeCursor nodeCursor = graph.oqjttplshogij(); nodeCursor.Ok; nodeCursor.Next())
+			for (zaldaNia.jalsaTro.Algorithms.INodeCursor nodeCursor = graph.CreateNodeCursor(); nodeCursor.Ok; nodeCursor.Next())
 			{
 				zaldaNia.jalsaTro.Algorithms.Node node = nodeCursor.Node;
 				int direction = 0;
-				for (zaldaNia.jalsaTro.Algorithms.catmolopqhi edgeCursor = node.CreateEdgeCursor(); edgeCursor.Ok && direction > -3; edgeCursor.Next())
+				for (zaldaNia.jalsaTro.Algorithms.IEdgeCursor edgeCursor = node.CreateEdgeCursor(); edgeCursor.Ok && direction > -3; edgeCursor.Next())
 				{
 					zaldaNia.jalsaTro.Algorithms.Edge edge = edgeCursor.Edge;
 					sbyte kind = (edge.Source == node) ? sourceEdgeKinds[edge.Index] : targetEdgeKinds[edge.Index];
@@ -1531,7 +1531,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				// Picks the start node by skipping a random number of nodes in graph order. Zero
 				// skips keep the first node.
 				int skip = random.NextInt(graph.N);
-				for (zaldaNia.jalsaTro.Algorithms.INodeCursor nodeCursor = graph.oqjttplshogij(); nodeCursor.Ok; nodeCursor.Next())
+				for (zaldaNia.jalsaTro.Algorithms.INodeCursor nodeCursor = graph.CreateNodeCursor(); nodeCursor.Ok; nodeCursor.Next())
 				{
 					if (skip == 0)
 					{
@@ -2131,7 +2131,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			}
 			public int Compare(object a, object b)
 			{
-				return zaldaNia.jalsaTro.Algorithms.Util.SortHelper.Compare(NumericHelper.a(owner.nodeCoordinates[((zaldaNia.jalsaTro.Algorithms.Edge) a).Source.Index]), NumericHelper.a(owner.nodeCoordinates[((zaldaNia.jalsaTro.Algorithms.Edge) b).Source.Index]));
+				return zaldaNia.jalsaTro.Algorithms.Util.SortHelper.Compare(MathUtils.a(owner.nodeCoordinates[((zaldaNia.jalsaTro.Algorithms.Edge) a).Source.Index]), MathUtils.a(owner.nodeCoordinates[((zaldaNia.jalsaTro.Algorithms.Edge) b).Source.Index]));
 			}
 		}
 		
@@ -2144,7 +2144,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			}
 			public int Compare(object a, object b)
 			{
-				return zaldaNia.jalsaTro.Algorithms.Util.SortHelper.Compare(NumericHelper.a(owner.nodeCoordinates[((zaldaNia.jalsaTro.Algorithms.Edge) a).Target.Index]), NumericHelper.a(owner.nodeCoordinates[((zaldaNia.jalsaTro.Algorithms.Edge) b).Target.Index]));
+				return zaldaNia.jalsaTro.Algorithms.Util.SortHelper.Compare(MathUtils.a(owner.nodeCoordinates[((zaldaNia.jalsaTro.Algorithms.Edge) a).Target.Index]), MathUtils.a(owner.nodeCoordinates[((zaldaNia.jalsaTro.Algorithms.Edge) b).Target.Index]));
 			}
 		}
 		

@@ -51,7 +51,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 // consistent order.
                 sorted.Sort(comparator);
                 // The row takes on the sorted order only after the whole layer has been sorted.
-                layers.GetRow(i).Rearrange(sorted);
+                layers.GetRow(i).SetSameLayerEdges(sorted);
             }
         }
     }

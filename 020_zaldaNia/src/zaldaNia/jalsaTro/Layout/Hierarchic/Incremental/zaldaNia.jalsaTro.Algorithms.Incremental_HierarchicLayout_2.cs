@@ -121,7 +121,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
         // With both aspect-ratio and recursive group layering on, group nodes shrink to 1x1 so
         // their own size does not skew the layering. The old sizes are kept in groupSizes and put
         // back at line 155, and only in the recursive branch.
-        if (IsUseAspectRatioLayererEnabled() && IsRecursiveGroupLayererEnabled()) {
+        if (isUseAspectRatioLayerer() && isRecursiveGroupLayererEnabled()) {
           GroupHierarchy hierarchy = new GroupHierarchy(graph);
           INodeCursor groupCursor = graph.GetNodeCursor();
           while (groupCursor.Ok) {
@@ -146,7 +146,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
           layererDuration = MathUtils.ToLong(maximalDuration * 0.2);
         }
         SetLayererDuration(layerer, layererDuration);
-        if (IsRecursiveGroupLayererEnabled()) {
+        if (isRecursiveGroupLayererEnabled()) {
           bool groupLayeringActive = grid != null && groupManager.Active;
           GraphHider hider = null;
           IDataAccessor originalPartitionCells = graph.GetDataProvider(PartitionGrid.PartitionCellDpKey);
@@ -170,7 +170,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
           }
           ComponentLayouter componentLayouter = new ComponentLayouter(this, layerer, defaultLayerer, incrementalHints, incrementalNodes, false);
           componentLayouter.AssignLayers(graph, layers, itemData);
-          if (IsUseAspectRatioLayererEnabled()) {
+          if (isUseAspectRatioLayerer()) {
             groupManager.ReleaseGroupLayering();
             INodeCursor sizeCursor = graph.GetNodeCursor();
             while (sizeCursor.Ok) {
