@@ -102,11 +102,11 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 		}
 
 
-		public virtual AxisSelection AxisSelection
+		public virtual RoutingAxes AxisSelection
 		{
 			get
 			{
-				return (AxisSelection) this.axis_selection;
+				return (RoutingAxes) this.axis_selection;
 			}
 
 			set
@@ -115,15 +115,15 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 				// enum, are stored as None.
 				switch (value)
 				{
-					case AxisSelection.None:
-					case AxisSelection.Horizontal:
-					case AxisSelection.Vertical:
-					case AxisSelection.Both:
+					case RoutingAxes.None:
+					case RoutingAxes.Horizontal:
+					case RoutingAxes.Vertical:
+					case RoutingAxes.Both:
 						this.axis_selection = (sbyte) (value);
 						break;
 
 					default:
-						this.axis_selection = (sbyte) AxisSelection.None;
+						this.axis_selection = (sbyte) RoutingAxes.None;
 						break;
 				}
 			}
