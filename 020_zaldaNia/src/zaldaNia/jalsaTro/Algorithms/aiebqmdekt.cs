@@ -28,14 +28,14 @@ return SortByKeys(graph, d);
 public static Node[] SortByKeys(Graph graph, IDataAccessor keys){
 int maxKey = 0;
 Node[] result = new Node[graph.N];
-for (INodeCursor h = graph.oqjttplshogij(); h.Ok; h.Next()){
+for (INodeCursor h = graph.CreateNodeCursor(); h.Ok; h.Next()){
 int q = keys.GetInt(h.Node);
 if (q > maxKey){
 maxKey = q;
 }
 }
 int[] counts = new int[maxKey + 1];
-for (INodeCursor w = graph.oqjttplshogij(); w.Ok; w.Next()){
+for (INodeCursor w = graph.CreateNodeCursor(); w.Ok; w.Next()){
 counts[keys.GetInt(w.Node)]++;
 }
 for (int i = 1; i < counts.Length; i++){
@@ -47,7 +47,7 @@ for (int i = counts.Length - 1; i > 0; i--){
 counts[i] = counts[i - 1];
 }
 counts[0] = 0;
-for (INodeCursor al = graph.oqjttplshogij(); al.Ok; al.Next()){
+for (INodeCursor al = graph.CreateNodeCursor(); al.Ok; al.Next()){
 Node am = al.Node;
 // The post-increment moves that key's next free slot forward, so equal keys fill consecutive
 // positions.

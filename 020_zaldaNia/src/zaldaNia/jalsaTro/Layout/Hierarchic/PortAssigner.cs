@@ -52,7 +52,7 @@ public class PortAssigner
         {
           // Source points lie on the bottom border of the node and target points on its top
           // border.
-          graph.SetSourcePointAbs(ec.Edge, new Algorithms.Geometry.Point2D(x, graph.GetY(node) + graph.GetHeight(node)));
+          graph.SetAbsoluteSourcePoint(ec.Edge, new Algorithms.Geometry.Point2D(x, graph.GetY(node) + graph.GetHeight(node)));
           x += step;
         }
       }
@@ -62,7 +62,7 @@ public class PortAssigner
         double x = graph.GetX(node) + step / 2;
         for (Algorithms.IEdgeCursor ec = node.CreateInEdgeCursor(); ec.Ok; ec.Next())
         {
-          graph.SetTargetPointAbs(ec.Edge, new Algorithms.Geometry.Point2D(x, graph.GetY(node)));
+          graph.SetAbsoluteTargetPoint(ec.Edge, new Algorithms.Geometry.Point2D(x, graph.GetY(node)));
           x += step;
         }
       }
@@ -92,7 +92,7 @@ public class PortAssigner
         Util.SortHelper.Sort(edges, 0, count, outComp);
         for (int i = 0; i < count; i++)
         {
-          graph.SetSourcePointAbs(edges[i], new Algorithms.Geometry.Point2D(x, graph.GetY(node) + graph.GetHeight(node)));
+          graph.SetAbsoluteSourcePoint(edges[i], new Algorithms.Geometry.Point2D(x, graph.GetY(node) + graph.GetHeight(node)));
           x += step;
         }
       }
@@ -106,7 +106,7 @@ public class PortAssigner
         Util.SortHelper.Sort(edges, 0, count, inComp);
         for (int i = 0; i < count; i++)
         {
-          graph.SetTargetPointAbs(edges[i], new Algorithms.Geometry.Point2D(x, graph.GetY(node)));
+          graph.SetAbsoluteTargetPoint(edges[i], new Algorithms.Geometry.Point2D(x, graph.GetY(node)));
           x += step;
         }
       }
