@@ -458,7 +458,6 @@ namespace JetBrains.Diagramming.Wrapper {
       InitializeInputMode();
       InitializeStyles();
       BuildJalsaTroGraph();
-      GraphControl.UseSvgSizes = true;
 
       InitializeFoldingManager();
       FoldGraph();
@@ -472,7 +471,6 @@ namespace JetBrains.Diagramming.Wrapper {
     /// </summary>
     protected virtual void FoldGraph() {
       myGroupedGraph = myFullGraph.GetGraphHierarchy();
-      myGroupedGraph.AutoFlatteningOfCrossingGroupEdges = false;
 
       GroupGraph();
       IgnoreItemsToLayout();
@@ -604,14 +602,12 @@ namespace JetBrains.Diagramming.Wrapper {
     }
 
     /// <summary>
-    /// The converter must be set before FoldGraph creates the folded views. UseInitialState false
-    /// makes folders start at FolderNodeSize (300×150) with GroupNodeStyle instead of copying the
-    /// group's own state.
+    /// The converter must be set before FoldGraph creates the folded views. Folders start at the
+    /// initial size (300×150) with GroupNodeStyle instead of copying the group's own state.
     /// </summary>
     private void InitializeFoldingManager() {
       var converter = new CollapsedNodeConfigurator();
       converter.CollapsedNodeStyle = GroupNodeStyle;
-      converter.UseInitialState = false;
       converter.InitialSize = new SizeD(300, 150);
       myFoldingManager.DummyNodeConverter = converter;
 
@@ -650,17 +646,16 @@ namespace JetBrains.Diagramming.Wrapper {
     }
 
     protected virtual void InitializeSnapping() {
-      var graphSnapContext = new GraphSnapContext();
-      graphSnapContext.UseDistancesForNodeSnapping = false;
-      graphSnapContext.NodeToNodeDistance = true;
-      graphSnapContext.GridSnapType = GridSnapType.All;
+      var graphSnapContext = new SnapController();
+      graphSnapContext.CollectNodePairSnapLines = false;
+      graphSnapContext.GridSnapping = GridStyles.All;
       graphSnapContext.SnapDistance = 30;
       var gridInfo = new GridInfo();
       gridInfo.VerticalSpacing = 200;
       gridInfo.HorizontalSpacing = 200;
-      var gridVisualCreator = new GridVisualCreator(gridInfo);
+      var gridVisualCreator = new GridRenderer(gridInfo);
       gridVisualCreator.Visible = false;
-      GraphControl.Add(gridVisualCreator, CanvasObjectDescriptor.Instance, GraphControl.BackgroundGroup);
+      GraphControl.CreateCanvasObject(gridVisualCreator, GraphControl.BackgroundGroup);
       GraphControl.Invalidate();
       GraphControl.ZoomChanged += (param0, param1) => { GraphControl.Invalidate(); };
       GraphControl.ViewportChanged += (param0, param1) => { GraphControl.Invalidate(); };
@@ -970,7 +965,7 @@ namespace JetBrains.Diagramming.Wrapper {
       ItemDeletedSignal = new Signal<ICollection<IDiagramGraphElement>>("graph item deleted signal");
       NodeReparented = new Signal<ReparentingDataClass>("graph reparenting signal");
 
-      myInputMode.AllowAddingNewItems = false;
+      myInputMode.NodeCreationAllowed = myInputMode.EdgeCreationAllowed = myInputMode.LabelAddingAllowed = false;
       myInputMode.BendCreationAllowed = false;
       GraphControl.HitTestRadius = 5;
 
@@ -978,25 +973,22 @@ namespace JetBrains.Diagramming.Wrapper {
       myInputMode.SelectableItems = GraphItemTypes.None;
 
       myInputMode.ShowHandleItems = GraphItemTypes.None;
-      GraphControl.AutoBringToTop = false;
-      if (myInputMode.OrthogonalEdgeEditingContext == null) {
-        myInputMode.OrthogonalEdgeEditingContext = new OrthogonalEdgeEditingContext() {
-          Enabled = false,
+      if (myInputMode.HandleInputMode == null) {
+        myInputMode.HandleInputMode = new OrthogonalEdgeEditingInputMode() {
+          OrthogonalEdgeEditing = false,
           MovePorts = false
         };
       }
 
       myInputMode.MarqueeSelectionInputMode.Enabled = false;
 
-      myInputMode.HoverCursor = Cursors.Hand;
       myInputMode.FocusableItems = GraphItemTypes.NodeLabel | GraphItemTypes.EdgeLabel | GraphItemTypes.Bend;
 
-      myInputMode.MouseHoverTimeout = 50;
 
       // Dragging with the left button pans the viewport with priority over other drag gestures.
-      myInputMode.MoveViewportInputMode.PriorityStartGesture = MouseRecognizers.MouseLeftDragged;
-      myInputMode.MoveViewportInputMode.PriorityPauseGesture = MouseRecognizers.MouseLeftPressed;
-      myInputMode.MoveViewportInputMode.PriorityContinueGesture = MouseRecognizers.MouseLeftReleased;
+      myInputMode.MoveViewportInputMode.DraggedRecognizer = MouseRecognizers.MouseLeftDragged;
+      myInputMode.MoveViewportInputMode.PressedRecognizer = MouseRecognizers.MouseLeftPressed;
+      myInputMode.MoveViewportInputMode.ReleasedRecognizer = MouseRecognizers.MouseLeftReleased;
 
 
       // Items cannot be selected by click, but nodes can still be marquee-selected.
@@ -1032,8 +1024,8 @@ namespace JetBrains.Diagramming.Wrapper {
       inputMode.ItemHover += HoverInputModeOnItemHover;
       myInputMode.Add(inputMode);
 
-      myInputMode.OrthogonalEdgeEditingContext = new OrthogonalEdgeEditingContext() {
-        Enabled = true,
+      myInputMode.HandleInputMode = new OrthogonalEdgeEditingInputMode() {
+        OrthogonalEdgeEditing = true,
         MovePorts = true
       };
       // After nodes are dragged, only the edges at the moved nodes and their children are
@@ -1043,11 +1035,11 @@ namespace JetBrains.Diagramming.Wrapper {
 
       GraphControl.FileOperationsEnabled = false;
       myInputMode.QueryItemToolTip += QueryItemToolTip;
-      myInputMode.ToolTipEnabled = true;
+      myInputMode.MouseHoverInputMode.Enabled = true;
       InitializeReparentingHandler();
 
 
-      myInputMode.AllowAddingNewItems = false;
+      myInputMode.NodeCreationAllowed = myInputMode.EdgeCreationAllowed = myInputMode.LabelAddingAllowed = false;
       GraphControl.VerticalScrollBarPolicy = System.Windows.Controls.ScrollBarVisibility.Hidden;
       GraphControl.HorizontalScrollBarPolicy = System.Windows.Controls.ScrollBarVisibility.Hidden;
       GraphControl.InputMode = myInputMode;
@@ -1160,7 +1152,7 @@ namespace JetBrains.Diagramming.Wrapper {
     }
 
     protected virtual void FadeEdge([NotNull] IEdge edge) {
-      if (!myCurrentFoldingGraph.IsMemberNode(edge))
+      if (myCurrentFoldingGraph.FindMasterItem(edge) != null)
         GraphControl.Graph.SetStyle(edge, FadedEdgesStyle);
     }
 
@@ -1401,11 +1393,11 @@ namespace JetBrains.Diagramming.Wrapper {
       try {
         ShowCustom();
         var canvasBounds = GraphControl.Viewport;
-        var contextConfigurator = new ContextConfigurator(canvasBounds);
-        var ige = new ImageExporter(contextConfigurator);
-        ige.ExportFormat = "image/png";
+        var contextConfigurator = new PageRenderer(canvasBounds);
+        var ige = new PixelImageExporter(contextConfigurator);
+        ige.OutputFormat = "image/png";
         ige.Background = GraphControl.Background ?? Brushes.WhiteSmoke;
-        ige.DpiSize = 1;
+        contextConfigurator.Scale = 1;
         var outStream = new FileStream(path.FullPath, FileMode.Create, FileAccess.Write);
         ige.Export(GraphControl, outStream);
         outStream.Flush();
@@ -1551,7 +1543,7 @@ namespace JetBrains.Diagramming.Wrapper {
       if (node is IDiagramGroupNode groupNode) {
         // A group's label goes on the visible view item when the node is in the folding view and
         // is not a local proxy. Otherwise it goes on the master graph.
-        if (myCurrentFoldingGraph.Graph.Contains(yNode) && !myCurrentFoldingGraph.IsLocalProxy(yNode)) {
+        if (myCurrentFoldingGraph.Graph.Contains(yNode) && myCurrentFoldingGraph.IsExpanded(yNode)) {
           graph = GraphControl.Graph;
         }
         graph.AddLabel(yNode, InteriorLabelModel.North, GroupNodeLabelStyle, groupNode.Name);
@@ -1709,7 +1701,7 @@ namespace JetBrains.Diagramming.Wrapper {
     /// </summary>
     protected virtual void LayoutAll() {
       myIsLayouting = true;
-      myLayouters[LayoutIndex].ApplyLayout(GraphControl.Graph);
+      myLayouters[LayoutIndex].ApplyLayoutTo(GraphControl.Graph);
 
       Align(myLayouters[LayoutIndex]);
     }
@@ -1747,7 +1739,7 @@ namespace JetBrains.Diagramming.Wrapper {
         LayoutOrientation = zaldaNia.jalsaTro.Layout.Partial.LayoutOrientation.TopToBottom
       };
       myIsLayouting = true;
-      layoutData.ApplyLayout(GraphControl.Graph);
+      layoutData.ApplyLayoutTo(GraphControl.Graph);
       foreach (var node in edges) {
         partialEdgeMapper[node] = false;
       }
@@ -1906,7 +1898,7 @@ namespace JetBrains.Diagramming.Wrapper {
       // The morph animates for 0.8 s. The hint mapper is removed and myIsLayouting is reset only
       // in the completion callback, so hover handling and edge re-layout stay blocked until the
       // animation ends.
-      GraphControl.MorphLayout(layouter, TimeSpan.FromSeconds(0.8), (sender, e) => {
+      GraphControl.MorphLayoutControl(layouter, TimeSpan.FromSeconds(0.8), (sender, e) => {
         GraphControl.Graph.Tags.RemoveMapper(IncrementalHierarchicLayouter.IncrementalHintsDpKey);
         myIsLayouting = false;
       });
@@ -1950,7 +1942,7 @@ namespace JetBrains.Diagramming.Wrapper {
 
       var layoutData = new PartialLayouter {ConsiderNodeAlignment = true, ApplyGroupNodeSizes = true, MinimumGroupHeight = 5};
       myIsLayouting = true;
-      layoutData.ApplyLayout(GraphControl.Graph);
+      layoutData.ApplyLayoutTo(GraphControl.Graph);
       
       foreach (var node in nodesToLayout) {
         partialNodeMapper[node] = false;
