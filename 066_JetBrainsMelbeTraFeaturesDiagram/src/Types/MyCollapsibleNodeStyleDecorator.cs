@@ -14,7 +14,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
   /// Class decorating a style of a node to add a button that can collapse and expand the
   /// nested group nodes
   /// </summary>
-  public class MyCollapsibleNodeStyleDecorator : ICollapsibleNodeStyleDecorator, INodeStyle, IVisualStyle<INode>, IModelItemInstaller<INode>, ICloneable
+  public class MyCollapsibleNodeStyleDecorator : INodeStyleWithButton, INodeStyle, ICanvasObjectInstaller<INode>, ICloneable
   {
     //internal renderer decorating the renderer of the wrapped style
     private readonly CollapsibleNodeStyleDecoratorRenderer myDecoratorRenderer;
@@ -126,7 +126,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
     /// <summary>
     /// Installs the given node using the built-in decorator renderer.
     /// </summary>
-    void IModelItemInstaller<INode>.Install(IInstallContext context, INode item)
+    void ICanvasObjectInstaller<INode>.Install(ICanvasInstallContext context, INode item)
     {
       //Built-in CanvasControl implementation
       myDecoratorRenderer.Install(context, item);

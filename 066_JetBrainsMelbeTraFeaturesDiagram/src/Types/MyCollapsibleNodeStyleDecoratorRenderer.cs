@@ -21,7 +21,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
     }
 
     [NotNull]
-    protected override ToggleButton CreateButton([NotNull] ICanvasContext ctx)
+    protected override ToggleButton CreateButton([NotNull] IPaintContext ctx)
     {
       var toggleButton = base.CreateButton(ctx);
       // A new brush is made per button, so each created button carries its own brush in the stored

@@ -4,7 +4,7 @@ using zaldaNia.jalsaTro.UI.Model;
 
 namespace JetBrains.MelbeTra.Features.Diagramming.Types
 {
-  class MyOrthogonalEdgeEditingContext : OrthogonalEdgeEditingContext
+  class MyOrthogonalEdgeEditingContext : OrthogonalEdgeEditingInputMode
   {
     /// <summary>
     /// Path cleanup after an orthogonal edge edit; any exception from the base cleanup is logged

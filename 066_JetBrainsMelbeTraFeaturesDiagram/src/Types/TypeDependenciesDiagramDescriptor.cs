@@ -9,6 +9,7 @@ using System.Windows.Media;
 using zaldaNia.Canvas;
 using zaldaNia.Canvas.Geometry;
 using zaldaNia.Canvas.Geometry.Structs;
+using zaldaNia.Canvas.Model;
 using zaldaNia.Layout;
 using zaldaNia.Support.Extensions;
 using zaldaNia.jalsaTro.UI.Model;
@@ -189,7 +190,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
                     return declaredElements;
             }
 
-            INodeCollection selection = JalsaTroWrapper.GraphControl.Selection.SelectedNodes;
+            ISelectionModel<INode> selection = JalsaTroWrapper.GraphControl.Selection.SelectedNodes;
 
             var diagramElements = new List<IDeclaredElement>();
 
