@@ -1684,8 +1684,7 @@ namespace JetBrains.Diagramming.Wrapper {
         Orientation = zaldaNia.jalsaTro.Layout.LayoutOrientation.BottomToTop,
         OrthogonalRouting = true,
         AutomaticEdgeGrouping = true,
-        MinimumFirstSegmentLength = 40,
-        MinimumLastSegmentLength = 10,
+        OrthogonalEdgeRouter = { MinimumFirstSegmentLength = 40, MinimumLastSegmentLength = 10 },
         NodeToNodeDistance = 20
       };
       myLayouters.Add(layouter);
