@@ -10,7 +10,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
   /// <summary>
   /// Folds several master edges between collapsed groups into a single dummy edge.
   /// </summary>
-  public class TypeDependenciesDummyEdgeConverter : DummyEdgeConfiguratorBase
+  public class TypeDependenciesDummyEdgeConverter : SeparateEdgeDummyConfigurator
   {
     public override IEdge AddDummyEdge(IEdgeFactory callback, IFoldingView foldedGraph, IEdge masterEdge,
       INode localSourceNode, bool sourceDummy, INode localTargetNode, bool targetDummy)
