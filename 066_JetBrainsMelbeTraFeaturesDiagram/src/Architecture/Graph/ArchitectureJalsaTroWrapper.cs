@@ -59,7 +59,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Graph
       var dict = new ResourceDictionary();
       dict.BeginInit();
       dict.Source = new Uri(
-        @"pack://application:,,,/JetBrains.MelbeTra.Features.Diagramming;Component/src/Architecture/UI/CustomTemplates.xaml");
+        @"pack://application:,,,/066_JetBrainsMelbeTraFeaturesDiagram;Component/src/Architecture/UI/CustomTemplates.xaml");
       dict.EndInit();
       // The dictionary is merged into the control's resources before its style is read, so the
       // collapsible button template resolves against the loaded XAML.
