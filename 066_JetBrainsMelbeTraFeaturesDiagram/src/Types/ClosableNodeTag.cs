@@ -3,6 +3,7 @@ using System.Windows.Input;
 using JetBrains.Application.UI.Commands;
 using JetBrains.UI.Diagramming.API;
 using JetBrains.UI.Wpf;
+using JetBrains.Application.UI.UIAutomation;
 
 namespace JetBrains.MelbeTra.Features.Diagramming.Types
 {
