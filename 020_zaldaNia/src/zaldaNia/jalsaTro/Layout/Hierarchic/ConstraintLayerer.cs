@@ -793,7 +793,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 			return new ConstraintFactory(g);
 		}
 
-		private class PlacementConstraint
+		internal class PlacementConstraint
 		{
 			/// <summary>
 			/// Kind codes read by the switch in BuildConstraintGraph. Above and Below are negatives
@@ -844,6 +844,15 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 			public virtual sbyte Kind
 			{
 				get { return kind; }
+			}
+
+			/// <summary>
+			/// Which of two constraints to the top (or the bottom) of one node wins: the higher.
+			/// The factory gives every constraint the same, so the first one added wins.
+			/// </summary>
+			public virtual int Priority
+			{
+				get { return 0; }
 			}
 		}
 

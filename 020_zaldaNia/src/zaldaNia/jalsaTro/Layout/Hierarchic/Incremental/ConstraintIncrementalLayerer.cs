@@ -133,7 +133,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                 constraintsMemento = (IDataAccessor)mementoProvider.Get(g);
             }
             noConstraints = !HasConstraints(g);
-            helperGraph = new ScratchGraph();
+            helperGraph = new DefaultLayoutGraph();
             edgeWeightProvider = g.GetDataProvider(EdgeWeightsDpKey);
             representatives = MapFactory.CreateHashedNodeMap();
             groupMembers = helperGraph.CreateNodeMap();
@@ -425,7 +425,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             INodeCursor nc = edgeNodes.Nodes();
             while (nc.Ok) {
                 Node edgeNode = nc.Node;
-                INodeCursor sc = edgeNode.Successors();
+                INodeCursor sc = edgeNode.CreateSuccessorCursor();
                 Node first = sc.Node;
                 sc.Next();
                 Node second = sc.Node;
@@ -484,7 +484,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             INodeMap order = helperGraph.CreateNodeMap();
             // The topological order is computed after all non-same-layer edges have been added, so
             // directing each same-layer pair along it cannot create a cycle.
-            TopologicalSort.FillIndexMap(TopologicalSort.SortNodes(helperGraph), order);
+            TopologicalSort.Order(TopologicalSort.SortNodes(helperGraph), order);
             nc = sameLayerNodes.Nodes();
             while (nc.Ok) {
                 Node edgeNode = nc.Node;
@@ -817,7 +817,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                 }
                 component++;
             }
-            int layerCount = new RankSolver().AssignNormalizedLayers(g, layerMap, layering);
+            int layerCount = new GivenLayersLayerer().AssignNormalizedLayers(g, layerMap, layering);
             g.DisposeNodeMap(layerMap);
             helperGraph.DisposeNodeMap(ranks);
             helperGraph.DisposeNodeMap(componentIds);
@@ -979,8 +979,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                     edgeWeights.SetInt(edge, 0);
                     layerEdges.Add(edge);
                 }
-                ConstraintInfo topConstraint = null;
-                ConstraintInfo bottomConstraint = null;
+                ConstraintLayerer.PlacementConstraint topConstraint = null;
+                ConstraintLayerer.PlacementConstraint bottomConstraint = null;
                 object id;
                 if (nodeIds != null && nodeIds.Get(node) != null) {
                     id = nodeIds.Get(node);
@@ -992,10 +992,10 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                     if (constraints != null) {
                         ICursor cursor = constraints.Cursor();
                         while (cursor.Ok) {
-                            ConstraintInfo constraint = cursor.Current as ConstraintInfo;
+                            ConstraintLayerer.PlacementConstraint constraint = cursor.Current as ConstraintLayerer.PlacementConstraint;
                             if (constraint != null) {
-                                Node reference = (Node)idToNode.Get(constraint.GetReferenceId());
-                                switch (constraint.GetKind()) {
+                                Node reference = (Node)idToNode.Get(constraint.ReferenceId);
+                                switch (constraint.Kind) {
                                     case 2:
                                         // Constraint kinds: 2 top, -2 bottom, 0 same layer, 1
                                         // below, -1 above the reference. A top constraint only
@@ -1030,7 +1030,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                                             // The weight of every kept order constraint is added
                                             // to heavyWeight, so that edge-node ties stay stronger
                                             // than any order constraint.
-                                            heavyWeight += constraint.GetWeight();
+                                            heavyWeight += constraint.Weight;
                                         }
                                         break;
                                     }
@@ -1038,7 +1038,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                                         SpanningCell referenceCell = cells != null ? (SpanningCell)cells.Get(reference) : null;
                                         if (cell == null || referenceCell == null || cell.Row.Index >= referenceCell.Row.Index) {
                                             orderEntries.Add(new ConstraintEntry(node, constraint));
-                                            heavyWeight += constraint.GetWeight();
+                                            heavyWeight += constraint.Weight;
                                         }
                                         break;
                                     }
@@ -1080,7 +1080,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                 while (cursor.Ok) {
                     ConstraintEntry entry = (ConstraintEntry)cursor.Current;
                     Node source = GetRepresentative(entry.ConstrainedNode);
-                    Node reference = (Node)idToNode.Get(entry.Constraint.GetReferenceId());
+                    Node reference = (Node)idToNode.Get(entry.Constraint.ReferenceId);
                     Node target = GetRepresentative(reference);
                     Edge edge = null;
                     if (source != target && target != null) {
@@ -1096,8 +1096,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                             maxPriority = Math.Max(maxPriority, entry.GetPriority());
                             // Like the other lengths, the minimum distance is doubled to match
                             // doubled ranks.
-                            edgeMinLengths.SetInt(edge, entry.Constraint.GetMinDistance() * 2);
-                            edgeWeights.SetInt(edge, entry.Constraint.GetWeight());
+                            edgeMinLengths.SetInt(edge, entry.Constraint.MinDistance * 2);
+                            edgeWeights.SetInt(edge, entry.Constraint.Weight);
                         }
                     }
                     cursor.Next();
@@ -1124,7 +1124,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                 while (cursor.Ok) {
                     ConstraintEntry entry = (ConstraintEntry)cursor.Current;
                     Node kept = GetRepresentative(entry.ConstrainedNode);
-                    Node reference = (Node)idToNode.Get(entry.Constraint.GetReferenceId());
+                    Node reference = (Node)idToNode.Get(entry.Constraint.ReferenceId);
                     Node merged = GetRepresentative(reference);
                     if (kept != merged && merged != null && !AreConnected(kept, merged)) {
                         EdgeList outEdges = new EdgeList(merged.CreateOutEdgeCursor());
@@ -1232,15 +1232,15 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 
         internal class ConstraintEntry {
             internal Node ConstrainedNode;
-            internal ConstraintInfo Constraint;
+            internal ConstraintLayerer.PlacementConstraint Constraint;
 
-            internal ConstraintEntry(Node constrainedNode, ConstraintInfo constraint) {
+            internal ConstraintEntry(Node constrainedNode, ConstraintLayerer.PlacementConstraint constraint) {
                 ConstrainedNode = constrainedNode;
                 Constraint = constraint;
             }
 
             internal virtual sbyte GetKind() {
-                return Constraint.GetKind();
+                return Constraint.Kind;
             }
 
             internal virtual int GetPriority() {
