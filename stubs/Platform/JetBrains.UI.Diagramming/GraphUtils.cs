@@ -1,5 +1,5 @@
 // Stand-in for the platform diagramming API's graph algorithms: a depth-first walk along a graph's edges, whether a graph
-// holds a node, its elements, the elements related to nodes (their edges and nested elements), and the transitive edges of a graph (those whose target their source reaches through other edges).
+// holds a node or an element, its elements, the graph filtered, the elements related to nodes (their edges and nested elements), and the transitive edges of a graph (those whose target their source reaches through other edges).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,6 +25,16 @@ namespace JetBrains.UI.Diagramming
     }
 
     public static bool ContainsNode(IDiagramGraph graph, IDiagramGraphNode node) => graph.Nodes.Contains(node);
+
+    /// <summary>Whether the element is one of the graph's nodes, group nodes or edges.</summary>
+    public static bool Contains(IDiagramGraph graph, IDiagramGraphElement element) => Elements(graph).Contains(element);
+
+    /// <summary>Takes out of the graph each element that the filter does not keep.</summary>
+    public static void FilterGraph(IDiagramGraph graph, Func<IDiagramGraphElement, bool> keep)
+    {
+      foreach (var element in Elements(graph).Where(element => !keep(element)).ToList())
+        graph.RemoveElement(element);
+    }
 
     /// <summary>The graph's nodes, group nodes and edges, each once.</summary>
     public static IEnumerable<IDiagramGraphElement> Elements(IDiagramGraph graph) =>
