@@ -2,6 +2,7 @@ using System;
 using zaldaNia.jalsaTro.Algorithms;
 using zaldaNia.jalsaTro.Algorithms.Geometry;
 using zaldaNia.jalsaTro.Layout.Grouping;
+using zaldaNia.jalsaTro.Util;
 using zaldaNia.jalsaTro.Util.Geom;
 
 namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
@@ -201,7 +202,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     Insets insets = null;
     if (insetsProvider != null)
     {
-     insets = NumericHelper.AsInsets(insetsProvider.Get(ld.GroupNode));
+     insets = MathUtils.AsInsets(insetsProvider.Get(ld.GroupNode));
     }
     double width = minSize != null ? minSize.WidthValue : 0;
     double insetsWidth = insets != null ? insets.left + insets.right : node2NodeDistance;
@@ -216,7 +217,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     {
      if (leftKind == 4)
      {
-      Insets insets1 = NumericHelper.AsInsets(insetsProvider.Get(ld.GroupNode));
+      Insets insets1 = MathUtils.AsInsets(insetsProvider.Get(ld.GroupNode));
       if (insets1 != null)
       {
        return insets1.left;
@@ -224,7 +225,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
      }
      if (rightKind == 4)
      {
-      Insets insets2 = NumericHelper.AsInsets(insetsProvider.Get(rd.GroupNode));
+      Insets insets2 = MathUtils.AsInsets(insetsProvider.Get(rd.GroupNode));
       if (insets2 != null)
       {
        return insets2.right;
@@ -302,7 +303,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
    {
     return distance;
    }
-   IEdgeInfo edgeData = ldp.GetEdgeData(edge);
+   IEdgeData edgeData = ldp.GetEdgeData(edge);
    if (edgeData == null)
    {
     return distance;
