@@ -343,6 +343,30 @@ namespace zaldaNia.jalsaTro.Algorithms
 			AddEdge(e, newSource, null, newTarget, null, (int)RelativePlacement.After, (int)RelativePlacement.After);
 		}
 
+		/// <summary>
+		/// Joins e to new end nodes: among newSource's outgoing edges before or after
+		/// sourceReference, among newTarget's incoming edges before or after targetReference (a null
+		/// reference puts it last).
+		/// </summary>
+		public virtual void ChangeEdge(Edge e, Node newSource, Edge sourceReference, RelativePlacement sourcePlacement, Node newTarget, Edge targetReference, RelativePlacement targetPlacement)
+		{
+			RemoveEdge(e);
+			e.AssignGraph(this);
+			AddEdge(e, newSource, sourceReference, newTarget, targetReference, (int)sourcePlacement, (int)targetPlacement);
+		}
+
+		/// <summary>
+		/// Moves e next to two reference edges: its source becomes sourceReference's source, with e
+		/// before or after it there, its target targetReference's target, likewise; a null reference
+		/// keeps that end and puts e last there.
+		/// </summary>
+		public virtual void ChangeEdge(Edge e, Edge sourceReference, Edge targetReference, RelativePlacement sourcePlacement, RelativePlacement targetPlacement)
+		{
+			Node newSource = sourceReference != null ? sourceReference.source : e.source;
+			Node newTarget = targetReference != null ? targetReference.target : e.target;
+			ChangeEdge(e, newSource, sourceReference, sourcePlacement, newTarget, targetReference, targetPlacement);
+		}
+
 		/// <summary>Turns e around, its source becoming its target; it keeps its place and index among the graph's edges.</summary>
 		public virtual void ReverseEdge(Edge e)
 		{

@@ -16,6 +16,11 @@ namespace zaldaNia.jalsaTro.Algorithms
 		{
 		}
 
+		/// <summary>An empty set; the capacity is only a hint.</summary>
+		public NodeSet(int capacity)
+		{
+		}
+
 		/// <summary>A set of the elements of c.</summary>
 		public NodeSet(zaldaNia.jalsaTro.Util.ICollection c)
 		{

@@ -29,6 +29,12 @@ namespace zaldaNia.jalsaTro.Util
 		}
 
 		/// <summary>The whole part of the value as an int, clamped to the int range; NaN gives 0.</summary>
+		/// <summary>-1, 0 or 1 as value is negative, zero (or NaN) or positive.</summary>
+		public static int Sign(double value)
+		{
+			return value > 0 ? 1 : value < 0 ? -1 : 0;
+		}
+
 		public static int ToInt(double value)
 		{
 			if (double.IsNaN(value))

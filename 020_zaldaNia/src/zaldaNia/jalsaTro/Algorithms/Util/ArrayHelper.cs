@@ -15,6 +15,19 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 		}
 
 		/// <summary>Sorts the elements from fromIndex up to, not including, toIndex.</summary>
+		internal static void Sort(Array data, IComparer c)
+		{
+			a(data, c);
+		}
+
+		internal static void Fill(double[] data, double value)
+		{
+			for (int i = 0; i < data.Length; i++)
+			{
+				data[i] = value;
+			}
+		}
+
 		internal static void b(Array data, int fromIndex, int toIndex, IComparer c)
 		{
 			Array.Sort(data, fromIndex, toIndex - fromIndex, c);

@@ -9,6 +9,11 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 	internal static class ListSorter
 	{
 		/// <summary>Sorts the list; a null comparer uses the items' own ordering.</summary>
+		internal static void Sort(zaldaNia.jalsaTro.Util.IList data, IComparer c)
+		{
+			a(data, c);
+		}
+
 		internal static void a(zaldaNia.jalsaTro.Util.IList data, IComparer c)
 		{
 			object[] items = data.ToArray();

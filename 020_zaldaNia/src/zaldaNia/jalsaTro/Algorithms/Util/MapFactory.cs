@@ -34,6 +34,18 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 			return new BoolIndexNodeMap(data);
 		}
 
+		/// <summary>A node map backed by the given array of objects, ints or doubles, as the index maps above.</summary>
+		public static INodeMap CreateNodeMap(Array data)
+		{
+			return new ArrayIndexMap(data);
+		}
+
+		/// <summary>An edge map backed by the given array, as the node map above.</summary>
+		public static IEdgeMap CreateEdgeMap(Array data)
+		{
+			return new ArrayIndexMap(data);
+		}
+
 		/// <summary>A node map kept in a hash table, for nodes of any graph.</summary>
 		public static INodeMap CreateHashedNodeMap()
 		{
@@ -50,6 +62,56 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 		public static DoubleDataProvider CreateHashedDataMap()
 		{
 			return new Graph.ItemMap();
+		}
+
+		private sealed class ArrayIndexMap : INodeMap, IEdgeMap
+		{
+			private readonly Array data;
+
+			internal ArrayIndexMap(Array data)
+			{
+				this.data = data;
+			}
+
+			public object Get(object item)
+			{
+				return data.GetValue(IntIndexNodeMap.IndexOf(item));
+			}
+
+			public void Set(object item, object value)
+			{
+				data.SetValue(value, IntIndexNodeMap.IndexOf(item));
+			}
+
+			public bool GetBool(object item)
+			{
+				return Convert.ToBoolean(Get(item));
+			}
+
+			public void SetBool(object item, bool value)
+			{
+				Set(item, value);
+			}
+
+			public int GetInt(object item)
+			{
+				return Convert.ToInt32(Get(item));
+			}
+
+			public void SetInt(object item, int value)
+			{
+				Set(item, value);
+			}
+
+			public double GetDouble(object item)
+			{
+				return Convert.ToDouble(Get(item));
+			}
+
+			public void SetDouble(object item, double value)
+			{
+				Set(item, value);
+			}
 		}
 
 		private sealed class BoolIndexNodeMap : INodeMap, IEdgeMap

@@ -680,8 +680,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 				{
 					zaldaNia.jalsaTro.Layout.Hierarchic.Incremental.PortConstraintAssigner pcOpt = new zaldaNia.jalsaTro.Layout.Hierarchic.Incremental.PortConstraintAssigner
 						();
-					pcOpt.Orientation = this.Orientation;
-					pcOpt.MirrorMask = (FlowDirection)this.MirrorMask;
+					pcOpt.Placement = this.Orientation;
+					pcOpt.Ordering = (FlowDirection)this.MirrorMask;
 					ihl.PortConstraintOptimizer = pcOpt;
 				}
 			}

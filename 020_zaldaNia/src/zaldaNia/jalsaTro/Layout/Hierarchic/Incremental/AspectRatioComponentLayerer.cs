@@ -236,7 +236,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			IDataAccessor provider = this.graph.GetDataProvider(GroupingKeys.GroupNodeInsetsDpKey);
 			// The group insets provider is optional. A missing provider or missing value gives
 			// zero insets, as does a null node.
-			Insets insets = provider == null ? null : ArrayFactory.AsInsets(provider.Get(node));
+			Insets insets = provider == null ? null : zaldaNia.jalsaTro.Util.MathUtils.AsInsets(provider.Get(node));
 			if (insets != null)
 			{
 				return insets;

@@ -226,7 +226,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 							g.SetCenter(node, x, y);
 							break;
 						}
-						case NodeKind.SameLayerCenter: {
+						case NodeKind.SameLayerCenterNode: {
 							Edge edge = info.AssociatedEdge;
 							PortConstraint sourcePort = ldp.GetEdgeData(edge).Spc;
 							PortConstraint targetPort = ldp.GetEdgeData(edge).Tpc;

@@ -1580,7 +1580,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 					graph.Hide(source);
 					sourceLayer.List.Remove(source);
 					GroupBounds sourceGroup = GetGroupNodeData(sourceData.GroupNode);
-					ObjectCollection sourceItems = sourceGroup.GetLayerItems(sourceData.Layer);
+					DoublyLinkedList sourceItems = sourceGroup.GetLayerItems(sourceData.Layer);
 					sourceItems.Remove(source);
 				}
 				sourceLayer.SetSameLayerEdges(sourceLayer.List);
@@ -1589,7 +1589,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 					graph.Hide(target);
 					targetLayer.List.Remove(target);
 					GroupBounds targetGroup = GetGroupNodeData(targetData.GroupNode);
-					ObjectCollection targetItems = targetGroup.GetLayerItems(targetData.Layer);
+					DoublyLinkedList targetItems = targetGroup.GetLayerItems(targetData.Layer);
 					targetItems.Remove(target);
 				}
 				targetLayer.SetSameLayerEdges(targetLayer.List);
@@ -1646,7 +1646,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 							layer.List.RemoveCell(cell);
 							changed = true;
 							GroupBounds group = GetGroupNodeData(holder.GroupNode);
-							ObjectCollection groupItems = group.GetLayerItems(holder.Layer);
+							DoublyLinkedList groupItems = group.GetLayerItems(holder.Layer);
 							groupItems.Remove(node);
 						}
 					}
@@ -1684,7 +1684,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 							layer.List.RemoveCell(cell);
 							changed = true;
 							GroupBounds group = GetGroupNodeData(holder.GroupNode);
-							ObjectCollection groupItems = group.GetLayerItems(holder.Layer);
+							DoublyLinkedList groupItems = group.GetLayerItems(holder.Layer);
 							groupItems.Remove(node);
 						}
 					}
@@ -2185,7 +2185,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 		private int AssignLaneIndices(GroupBounds group, int layerIndex, int[] swimLaneArray,
 			int[] swimLaneMin, int[] swimLaneMax, System.Collections.IComparer freqQueueEntryHolderComparer,
 			int laneOffset) {
-			ObjectCollection layer = group.GetLayerItems(layerIndex);
+			DoublyLinkedList layer = group.GetLayerItems(layerIndex);
 			ObjectList ringList = new ObjectList((ICollection)layer);
 			SortHelper.Sort((IList)ringList, freqQueueEntryHolderComparer);
 			for(int i = 0; i < ringList.Count; i++) {
@@ -2418,7 +2418,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 			}
 		}
 
-		private sealed class LayerNodeComparer : SwimLaneComparerBase {
+		private sealed class LayerNodeComparer : System.Collections.IComparer {
 			private readonly int[] swimLanes;
 			private readonly int[] swimLaneMin;
 			private readonly int[] swimLaneMax;

@@ -57,13 +57,13 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					// The end point is reset to the node center because the proxy has no size; the
 					// original value is kept in sourceEndPoints so GetProxiedEdge can restore it.
 					graph.SetSourcePoint(edge, zaldaNia.jalsaTro.Algorithms.Geometry.Point2D.Origin);
-					graph.dmfmjorgnn(edge, proxy, edge.Target);
+					graph.ChangeEdge(edge, proxy, edge.Target);
 				}
 				else
 				{
 					this.secondCache.Put(edge, graph.epjibqnlbckasebad(edge));
 					graph.SetTargetPoint(edge, zaldaNia.jalsaTro.Algorithms.Geometry.Point2D.Origin);
-					graph.dmfmjorgnn(edge, edge.Source, proxy);
+					graph.ChangeEdge(edge, edge.Source, proxy);
 				}
 				return proxy;
 			}
@@ -87,7 +87,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				// only the outgoing one, so the degree tells which endpoint to restore.
 				if (proxy.OutDegree == 0)
 				{
-					graph.dmfmjorgnn(edge = proxy.FirstInEdge, proxy.FirstInEdge.Source, proxyInfo.AssociatedNode);
+					graph.ChangeEdge(edge = proxy.FirstInEdge, proxy.FirstInEdge.Source, proxyInfo.AssociatedNode);
 					// The target end point saved by GetEdgeProxy is restored, so the edge must
 					// have been proxied on its target side first; the proxy's own node info is
 					// read before the proxy is removed below.
@@ -130,7 +130,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				} else
 				{
 					// restore original edge path
-					graph.dmfmjorgnn(edge = proxy.FirstOutEdge, proxyInfo.AssociatedNode, proxy.FirstOutEdge.Target);
+					graph.ChangeEdge(edge = proxy.FirstOutEdge, proxyInfo.AssociatedNode, proxy.FirstOutEdge.Target);
 					graph.SetSourcePoint(edge, (zaldaNia.jalsaTro.Algorithms.Geometry.Point2D)this.firstCache.Get(edge));
 					IEdgeLayout path = graph.GetLayout(edge);
 					{
@@ -444,11 +444,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 						// predecessor, or before its successor when it was first.
 						if (prevOut != null)
 						{
-							this.graph.dmfmjorgnn(edge, edge.Source, prevOut, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After, dummy, (Edge) null, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After);
+							this.graph.ChangeEdge(edge, edge.Source, prevOut, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After, dummy, (Edge) null, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After);
 						}
 						else
 						{
-							this.graph.dmfmjorgnn(edge, edge.Source, edge.NextOutEdge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.Before, dummy, (Edge) null, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After);
+							this.graph.ChangeEdge(edge, edge.Source, edge.NextOutEdge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.Before, dummy, (Edge) null, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After);
 						}
 						this.ReconnectEdge(dummy, target, edge, false, false);
 					}
@@ -459,11 +459,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 						Edge prevIn = edge.PrevInEdge;
 						if (prevIn != null)
 						{
-							this.graph.dmfmjorgnn(edge, dummy, (Edge) null, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After, edge.Target, edge.PrevInEdge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After);
+							this.graph.ChangeEdge(edge, dummy, (Edge) null, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After, edge.Target, edge.PrevInEdge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After);
 						}
 						else
 						{
-							this.graph.dmfmjorgnn(edge, dummy, (Edge) null, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After, edge.Target, edge.NextInEdge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.Before);
+							this.graph.ChangeEdge(edge, dummy, (Edge) null, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After, edge.Target, edge.NextInEdge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.Before);
 						}
 						this.ReconnectEdge(source, dummy, edge, false, false);
 					}
@@ -475,11 +475,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					Edge prevOut = edge.PrevOutEdge;
 					if (prevOut != null)
 					{
-						this.graph.dmfmjorgnn(edge, edge.Source, prevOut, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After, dummy, (Edge) null, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After);
+						this.graph.ChangeEdge(edge, edge.Source, prevOut, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After, dummy, (Edge) null, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After);
 					}
 					else
 					{
-						this.graph.dmfmjorgnn(edge, edge.Source, edge.NextOutEdge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.Before, dummy, (Edge) null, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After);
+						this.graph.ChangeEdge(edge, edge.Source, edge.NextOutEdge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.Before, dummy, (Edge) null, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After);
 					}
 					this.ReconnectEdge(dummy, target, edge, false, false);
 				}
@@ -495,7 +495,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					{
 						dummy = this.CreateLaneDummyNode(layer, edge);
 						Edge connector = this.ReconnectEdge(edge.Source, dummy, edge, true, false);
-						this.graph.dmfmjorgnn(connector, connector.Source, edge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After, connector.Target, (Edge) null, zaldaNia.jalsaTro.Algorithms.RelativePlacement.Before);
+						this.graph.ChangeEdge(connector, connector.Source, edge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After, connector.Target, (Edge) null, zaldaNia.jalsaTro.Algorithms.RelativePlacement.Before);
 						this.ReconnectEdge(dummy, edge.Target, edge, false, true);
 					} else
 					{

@@ -136,7 +136,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                             if (edge.Source != groupNode)
                             {
                                 this.cachedSourceBends.Put(edge, edge.Target);
-                                graph.dmfmjorgnn(edge, edge.Source, groupNode);
+                                graph.ChangeEdge(edge, edge.Source, groupNode);
                             }
                         }
                         
@@ -146,7 +146,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                             if (edge2.Target != groupNode)
                             {
                                 cachedTargetBends.Put(edge2, edge2.Source);
-                                graph.dmfmjorgnn(edge2, groupNode, edge2.Target);
+                                graph.ChangeEdge(edge2, groupNode, edge2.Target);
                             }
                         }
                     }
@@ -180,14 +180,14 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                     Edge edge = edges.Edge;
                     Node node = (Node)cachedTargetBends.Get(edge);
                     if (node != null) {
-                        graph.dmfmjorgnn(edge, node, edge.Target);
+                        graph.ChangeEdge(edge, node, edge.Target);
                     }
                 }
                 for (IEdgeCursor edges2 = edgeList.Edges(); edges2.Ok; edges2.Next()) {
                     Edge edge2 = edges2.Edge;
                     Node node2 = (Node)cachedSourceBends.Get(edge2);
                     if (node2 != null) {
-                        graph.dmfmjorgnn(edge2, edge2.Source, node2);
+                        graph.ChangeEdge(edge2, edge2.Source, node2);
                     }
                 }
             }

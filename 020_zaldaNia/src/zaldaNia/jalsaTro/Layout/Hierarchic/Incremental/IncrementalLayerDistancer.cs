@@ -109,16 +109,16 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			if (left != null)
 			{
 				INodeInfo leftInfo = ldp.GetNodeData(left);
-				bool leftBackLoop = leftInfo.Type == NodeKind.BackLoopSourceProxy || leftInfo.Type == NodeKind.BackLoopTargetProxy;
-				if (leftBackLoop || leftInfo.Type == NodeKind.SameLayerProxy || leftInfo.Type == NodeKind.SideProxy)
+				bool leftBackLoop = leftInfo.Type == NodeKind.SourceBackloopProxy || leftInfo.Type == NodeKind.TargetBackloopProxy;
+				if (leftBackLoop || leftInfo.Type == NodeKind.SameLayerSideProxy || leftInfo.Type == NodeKind.SideProxy)
 				{
 					Node leftAssociatedNode = leftInfo.AssociatedNode;
-					HierarchicIncrementalSettings leftSettings = ldp.GetEdgeData(leftInfo.AssociatedEdge).cgkhfsaijplbscoqgrpg;
+					HierarchicIncrementalSettings leftSettings = ldp.GetEdgeData(leftInfo.AssociatedEdge).Layers;
 					if (leftSettings != null && graph.GetCenterX(left) < graph.GetCenterX(leftAssociatedNode))
 					{
 						RoutingStyleSettings routing = leftSettings.RoutingSettings;
 						if ((leftBackLoop && routing.BackloopRoutingStyle == RoutingStyle.Octilinear)
-							|| (leftInfo.Type == NodeKind.SameLayerProxy && routing.SameLayerEdgeRoutingStyle == RoutingStyle.Octilinear)
+							|| (leftInfo.Type == NodeKind.SameLayerSideProxy && routing.SameLayerEdgeRoutingStyle == RoutingStyle.Octilinear)
 							|| (leftInfo.Type == NodeKind.SideProxy && routing.DefaultEdgeRoutingStyle == RoutingStyle.Octilinear))
 						{
 							// A diagonal segment of length L spans L/√2 horizontally. For example,
@@ -133,16 +133,16 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			if (right != null)
 			{
 				INodeInfo rightInfo = ldp.GetNodeData(right);
-				bool rightBackLoop = rightInfo.Type == NodeKind.BackLoopSourceProxy || rightInfo.Type == NodeKind.BackLoopTargetProxy;
-				if (rightBackLoop || rightInfo.Type == NodeKind.SameLayerProxy || rightInfo.Type == NodeKind.SideProxy)
+				bool rightBackLoop = rightInfo.Type == NodeKind.SourceBackloopProxy || rightInfo.Type == NodeKind.TargetBackloopProxy;
+				if (rightBackLoop || rightInfo.Type == NodeKind.SameLayerSideProxy || rightInfo.Type == NodeKind.SideProxy)
 				{
 					Node rightAssociatedNode = rightInfo.AssociatedNode;
-					HierarchicIncrementalSettings rightSettings = ldp.GetEdgeData(rightInfo.AssociatedEdge).cgkhfsaijplbscoqgrpg;
+					HierarchicIncrementalSettings rightSettings = ldp.GetEdgeData(rightInfo.AssociatedEdge).Layers;
 					if (rightSettings != null && graph.GetCenterX(right) > graph.GetCenterX(rightAssociatedNode))
 					{
 						RoutingStyleSettings routing = rightSettings.RoutingSettings;
 						if ((rightBackLoop && routing.BackloopRoutingStyle == RoutingStyle.Octilinear)
-							|| (rightInfo.Type == NodeKind.SameLayerProxy && routing.SameLayerEdgeRoutingStyle == RoutingStyle.Octilinear)
+							|| (rightInfo.Type == NodeKind.SameLayerSideProxy && routing.SameLayerEdgeRoutingStyle == RoutingStyle.Octilinear)
 							|| (rightInfo.Type == NodeKind.SideProxy && routing.DefaultEdgeRoutingStyle == RoutingStyle.Octilinear))
 						{
 							double num3 = rightSettings.MinOctilinearSegmentLength / Sqrt2;

@@ -28,11 +28,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
         /// Ordering and the crossing-reduction value share one field. Its default is 4, and it is
         /// passed as the last argument of every WeightedNodeComparer.
         /// </summary>
-        public virtual PortAxis Ordering
+        public virtual FlowDirection Ordering
 		{
 		    get
 		    {
-		        return (PortAxis) this._crossingReductionHeuristicIterations_FIELD;
+		        return (FlowDirection) this._crossingReductionHeuristicIterations_FIELD;
 		    }
 		    set
 		    {

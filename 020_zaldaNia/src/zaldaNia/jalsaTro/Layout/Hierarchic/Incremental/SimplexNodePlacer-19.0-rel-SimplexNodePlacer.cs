@@ -694,11 +694,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					{
 						if (lastInEdge.NextOutEdge == null)
 						{
-							currentGraph.dmfmjorgnn(lastInEdge, lastInEdge.PrevOutEdge, firstInEdge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After, zaldaNia.jalsaTro.Algorithms.RelativePlacement.Before);
+							currentGraph.ChangeEdge(lastInEdge, lastInEdge.PrevOutEdge, firstInEdge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After, zaldaNia.jalsaTro.Algorithms.RelativePlacement.Before);
 						}
 						else
 						{
-							currentGraph.dmfmjorgnn(lastInEdge, lastInEdge.NextOutEdge, firstInEdge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.Before, zaldaNia.jalsaTro.Algorithms.RelativePlacement.Before);
+							currentGraph.ChangeEdge(lastInEdge, lastInEdge.NextOutEdge, firstInEdge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.Before, zaldaNia.jalsaTro.Algorithms.RelativePlacement.Before);
 						}
 						lastInEdge = node.LastInEdge;
 					}
@@ -711,11 +711,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					{
 						if (lastOutEdge.NextInEdge == null)
 						{
-							currentGraph.dmfmjorgnn(lastOutEdge, firstOutEdge, lastOutEdge.PrevInEdge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.Before, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After);
+							currentGraph.ChangeEdge(lastOutEdge, firstOutEdge, lastOutEdge.PrevInEdge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.Before, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After);
 						}
 						else
 						{
-							currentGraph.dmfmjorgnn(lastOutEdge, firstOutEdge, lastOutEdge.NextInEdge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.Before, zaldaNia.jalsaTro.Algorithms.RelativePlacement.Before);
+							currentGraph.ChangeEdge(lastOutEdge, firstOutEdge, lastOutEdge.NextInEdge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.Before, zaldaNia.jalsaTro.Algorithms.RelativePlacement.Before);
 						}
 						lastOutEdge = node.LastOutEdge;
 					}
@@ -730,11 +730,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				{
 					if (firstInEdge.NextOutEdge == null)
 					{
-						currentGraph.dmfmjorgnn(firstInEdge, firstInEdge.PrevOutEdge, lastInEdge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After);
+						currentGraph.ChangeEdge(firstInEdge, firstInEdge.PrevOutEdge, lastInEdge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After);
 					}
 					else
 					{
-						currentGraph.dmfmjorgnn(firstInEdge, firstInEdge.NextOutEdge, lastInEdge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.Before, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After);
+						currentGraph.ChangeEdge(firstInEdge, firstInEdge.NextOutEdge, lastInEdge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.Before, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After);
 					}
 					firstInEdge = node.FirstInEdge;
 				}
@@ -747,11 +747,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				{
 					if (firstOutEdge.NextInEdge == null)
 					{
-						currentGraph.dmfmjorgnn(firstOutEdge, lastOutEdge, firstOutEdge.PrevInEdge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After);
+						currentGraph.ChangeEdge(firstOutEdge, lastOutEdge, firstOutEdge.PrevInEdge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After);
 					}
 					else
 					{
-						currentGraph.dmfmjorgnn(firstOutEdge, lastOutEdge, firstOutEdge.NextInEdge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After, zaldaNia.jalsaTro.Algorithms.RelativePlacement.Before);
+						currentGraph.ChangeEdge(firstOutEdge, lastOutEdge, firstOutEdge.NextInEdge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After, zaldaNia.jalsaTro.Algorithms.RelativePlacement.Before);
 					}
 					firstOutEdge = node.FirstOutEdge;
 				}
