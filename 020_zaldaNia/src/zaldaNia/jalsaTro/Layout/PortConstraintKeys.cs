@@ -9,5 +9,10 @@ namespace zaldaNia.jalsaTro.Layout
 		public static readonly object SourcePortConstraintDpKey = "PortConstraintKeys.SourcePortConstraintDpKey";
 
 		public static readonly object TargetPortConstraintDpKey = "PortConstraintKeys.TargetPortConstraintDpKey";
+
+		/// <summary>Keys of the edge data providers that hold the id of the group an edge's source (target) end belongs to.</summary>
+		public static readonly object SourceGroupIdDpKey = "PortConstraintKeys.SourceGroupIdDpKey";
+
+		public static readonly object TargetGroupIdDpKey = "PortConstraintKeys.TargetGroupIdDpKey";
 	}
 }

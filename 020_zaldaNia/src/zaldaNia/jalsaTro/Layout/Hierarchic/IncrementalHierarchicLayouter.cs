@@ -21,7 +21,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 		private zaldaNia.jalsaTro.Layout.Hierarchic.Incremental.HierarchicLayoutSettings nodeRouter;
 		private bool integratedEdgeLabeling;
 		private bool considerNodeLabels;
-		private ILayouter labelLayouter;
+		private ICoreLayoutStage labelLayouter;
 		private bool automaticEdgeGrouping;
 		private bool backloopRouting;
 		private bool portConstraintOptimizerCreated;
@@ -59,8 +59,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 				// field changes.
 				switch ((sbyte)value)
 				{
-					case (sbyte)GroupCompaction.FromScratch:
-					case (sbyte)GroupCompaction.Incremental:
+					case (sbyte)GroupCompaction.Compact:
+					case (sbyte)GroupCompaction.Topmost:
 					{
 						this.layeringPolicy = (sbyte)value;
 						// Reading and then re-assigning the current strategy rebuilds
@@ -169,7 +169,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 				// Reports true only if the current label layouter is a LabelLayoutTranslator with
 				// both edge-label translation and write-back on. If the flag is set but no
 				// translator is present, this throws instead of returning false.
-				ILayouter llot = LabelLayouter;
+				ICoreLayoutStage llot = LabelLayouter;
 				if (llot is LabelLayoutTranslator)
 				{
 					return ((LabelLayoutTranslator)llot).TranslateEdgeLabels ? ((LabelLayoutTranslator)llot)
@@ -190,7 +190,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 				if (integratedEdgeLabeling)
 				{
 					LabelLayouter = this.labelLayouter;
-					ILayouter llot = LabelLayouter;
+					ICoreLayoutStage llot = LabelLayouter;
 					if (!(llot is LabelLayoutTranslator))
 					{
 						throw new System.InvalidOperationException("No LabelLayoutTranslator registered");
@@ -204,7 +204,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 					if (this.considerNodeLabels)
 					{
 						LabelLayouter = this.labelLayouter;
-						ILayouter llot = LabelLayouter;
+						ICoreLayoutStage llot = LabelLayouter;
 						if (!(llot is LabelLayoutTranslator))
 						{
 							throw new System.InvalidOperationException("No LabelLayoutTranslator registered");
@@ -228,7 +228,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 		{
 			get
 			{
-				ILayouter llot = LabelLayouter;
+				ICoreLayoutStage llot = LabelLayouter;
 				if (!(llot is LabelLayoutTranslator))
 				{
 					if (this.considerNodeLabels)
@@ -541,7 +541,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 						key.SwimlanePos = pos++;
 						elemCursor.Next();
 					}
-					SwimlaneOrderer.OrderSwimlanes(graph, swimlanePos, 5, GroupInclusion.Strict);
+					SwimlaneOrderer.OrderSwimlanes(graph, swimlanePos, 5, GroupInclusion.Mixed);
 					nc = graph.GetNodeCursor();
 					while (nc.Ok)
 					{
@@ -651,7 +651,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 		{
 			get
 			{
-				ILayouter lpkj = this.OrientationStage;
+				ICoreLayoutStage lpkj = this.OrientationStage;
 				if (lpkj is PartitionOrientationLayouter)
 				{
 					PartitionOrientationLayouter inpk = (PartitionOrientationLayouter)lpkj;
@@ -685,7 +685,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 					ihl.PortConstraintOptimizer = pcOpt;
 				}
 			}
-			ihl.OrientationLayouter = this.OrientationStage;
+			ihl.OrientationStage = this.OrientationStage;
 			// With automatic edge grouping, user-defined source and target group ids are hidden
 			// during the layout. RestoreGraphState reattaches them and clears the fields.
 			if (automaticEdgeGrouping)
