@@ -81,7 +81,8 @@ namespace zaldaNia.jalsaTro.UI.PortLocationModels
       return null;
     }
 
-    private sealed class ScaledParameter : IPortLocationModelParameter
+    [System.ComponentModel.TypeConverter(typeof(NodeScaledParameterConverter))]
+    internal sealed class ScaledParameter : IPortLocationModelParameter
     {
       private readonly IPortLocationModel model;
       internal readonly PointD Offset;
