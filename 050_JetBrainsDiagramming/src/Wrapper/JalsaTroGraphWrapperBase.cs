@@ -458,6 +458,7 @@ namespace JetBrains.Diagramming.Wrapper {
       InitializeInputMode();
       InitializeStyles();
       BuildJalsaTroGraph();
+      GraphControl.UseSvgSizes = true;
 
       InitializeFoldingManager();
       FoldGraph();
@@ -471,6 +472,7 @@ namespace JetBrains.Diagramming.Wrapper {
     /// </summary>
     protected virtual void FoldGraph() {
       myGroupedGraph = myFullGraph.GetGraphHierarchy();
+      myGroupedGraph.AutoFlatteningOfCrossingGroupEdges = false;
 
       GroupGraph();
       IgnoreItemsToLayout();
@@ -973,6 +975,7 @@ namespace JetBrains.Diagramming.Wrapper {
       myInputMode.SelectableItems = GraphItemTypes.None;
 
       myInputMode.ShowHandleItems = GraphItemTypes.None;
+      GraphControl.AutoBringToTop = false;
       if (myInputMode.HandleInputMode == null) {
         myInputMode.HandleInputMode = new OrthogonalEdgeEditingInputMode() {
           OrthogonalEdgeEditing = false,
@@ -982,8 +985,10 @@ namespace JetBrains.Diagramming.Wrapper {
 
       myInputMode.MarqueeSelectionInputMode.Enabled = false;
 
+      myInputMode.HoverCursor = Cursors.Hand;
       myInputMode.FocusableItems = GraphItemTypes.NodeLabel | GraphItemTypes.EdgeLabel | GraphItemTypes.Bend;
 
+      myInputMode.MouseHoverTimeout = 50;
 
       // Dragging with the left button pans the viewport with priority over other drag gestures.
       myInputMode.MoveViewportInputMode.DraggedRecognizer = MouseRecognizers.MouseLeftDragged;
