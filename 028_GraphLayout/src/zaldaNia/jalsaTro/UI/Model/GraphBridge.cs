@@ -5,6 +5,7 @@ using System.Reflection;
 using zaldaNia.jalsaTro.Algorithms;
 namespace zaldaNia.jalsaTro.UI.Model
 {
+	using Graph = zaldaNia.jalsaTro.Algorithms.Graph;
 	/// <summary>Specialized graph that wraps another graph, based on <see cref="T:Graph"/>.</summary>
 	/// <remarks>Wraps another <see cref="T:IGraph"/> using <see cref="T:Graph"/> as
 	/// internal representation. Note that graph updates will be required to be synchronized manually.
@@ -17,12 +18,12 @@ namespace zaldaNia.jalsaTro.UI.Model
 		/// Maps each original graph, node and edge to its algorithm counterpart; it is filled only
 		/// by Initialize, so later changes to the source graph are not reflected.
 		/// </summary>
-		private readonly zaldaNia.Canvas.Model.DataMap<object, object> toYMap;
+		private readonly zaldaNia.Canvas.Model.IRemovableMap<object, object> toYMap;
 		/// <summary>
 		/// Reverse of toYMap; every adapter below uses it to turn an algorithm element back into
 		/// its original before reading or writing data.
 		/// </summary>
-		private readonly zaldaNia.Canvas.Model.DataMap<object, object> toOriginalMap;
+		private readonly zaldaNia.Canvas.Model.IRemovableMap<object, object> toOriginalMap;
 
 		/// <summary>Gets the graph.</summary>
 		/// <value>The underlying graph.</value>
@@ -49,8 +50,8 @@ namespace zaldaNia.jalsaTro.UI.Model
 		public GraphBridge(IGraph originalGraph)
 		{
 			sourceGraph = originalGraph;
-			toYMap = new zaldaNia.Canvas.Model.MappingTable<object, object>();
-			toOriginalMap = new zaldaNia.Canvas.Model.MappingTable<object, object>();
+			toYMap = new zaldaNia.Canvas.Model.DefaultKeyMap<object, object>();
+			toOriginalMap = new zaldaNia.Canvas.Model.DefaultKeyMap<object, object>();
 			yGraph = new Graph();
 			Initialize(originalGraph);
 		}
@@ -74,7 +75,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 					toOriginalMap[node] = originalNode;
 					toYMap[originalNode] = node;
 				}
-				foreach (GraphEdge originalEdge in graphToCopy.Edges)
+				foreach (IEdge originalEdge in graphToCopy.Edges)
 				{
 					// The ends come from the owners of the source and target ports. If an owner is
 					// not an INode, the cast yields null and the lookup is made with a null key.
@@ -99,9 +100,9 @@ namespace zaldaNia.jalsaTro.UI.Model
 		/// <remarks>The edge must belong to this instance.</remarks>
 		/// <param name="e">The actual edge.</param>
 		/// <returns>The equivalent graph edge.</returns>
-		public GraphEdge GetOriginalEdge(Edge e)
+		public IEdge GetOriginalEdge(Edge e)
 		{
-			return toOriginalMap[e] as GraphEdge;
+			return toOriginalMap[e] as IEdge;
 		}
 
 		/// <summary>Gets the node from a <see cref="T:Node"/>.</summary>
@@ -115,7 +116,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 		/// <summary>Gets the edge from a <see cref="T:Edge"/>.</summary>
 		/// <param name="e">The edge to look up.</param>
 		/// <returns>The equivalent jalsaTro.Algorithms.Edge instance.</returns>
-		public Edge GetYEdge(GraphEdge e)
+		public Edge GetYEdge(IEdge e)
 		{
 			return toYMap[e] as Edge;
 		}
@@ -123,18 +124,18 @@ namespace zaldaNia.jalsaTro.UI.Model
 		/// <summary>Gets the graph edges from a collection of edges.</summary>
 		/// <param name="el">The collection of edges.</param>
 		/// <returns>The equivalent graph edges.</returns>
-		public zaldaNia.Canvas.Model.IListEnumerable<GraphEdge> GetOriginalEdges(EdgeList el)
+		public zaldaNia.Canvas.Model.IListEnumerable<IEdge> GetOriginalEdges(EdgeList el)
 		{
 				// The capacity is preset from the list count, and the cursor order is kept, so
 				// index i in the result matches the i-th element of the input list.
-				IList<GraphEdge> list = new List<GraphEdge>(el.Count);
-				EdgeCursor edgeCursor = el.Edges();
+				IList<IEdge> list = new List<IEdge>(el.Count);
+				IEdgeCursor edgeCursor = el.Edges();
 				while (edgeCursor.Ok)
 				{
 					list.Add(this.GetOriginalEdge(edgeCursor.Edge));
 					edgeCursor.Next();
 				}
-				return new zaldaNia.Canvas.Model.ListWrapper<GraphEdge>(list);
+				return new zaldaNia.Canvas.Model.WrappedListEnumerable<IEdge>(list);
 		}
 
 		/// <summary>Gets the graph nodes from a collection of nodes.</summary>
@@ -143,22 +144,22 @@ namespace zaldaNia.jalsaTro.UI.Model
 		public zaldaNia.Canvas.Model.IListEnumerable<INode> GetOriginalNodes(NodeList nl)
 		{
 				IList<INode> list = new List<INode>(nl.Count);
-				NodeCursor nodeCursor = nl.Nodes();
+				INodeCursor nodeCursor = nl.Nodes();
 				while (nodeCursor.Ok)
 				{
 					list.Add(this.GetOriginalNode(nodeCursor.Node));
 					nodeCursor.Next();
 				}
-				return new zaldaNia.Canvas.Model.ListWrapper<INode>(list);
+				return new zaldaNia.Canvas.Model.WrappedListEnumerable<INode>(list);
 		}
 
 		/// <summary>Returns the graph edges for a collection of edges.</summary>
 		/// <param name="el">The list of edges.</param>
 		/// <returns>The corresponding list of jalsaTro.Algorithms.Edge instances.</returns>
-		public EdgeList ToYEdgeList(IEnumerable<GraphEdge> el)
+		public EdgeList ToYEdgeList(IEnumerable<IEdge> el)
 		{
 				EdgeList edgeList = new EdgeList();
-				foreach (GraphEdge e in el)
+				foreach (IEdge e in el)
 				{
 					edgeList.Add(this.GetYEdge(e));
 				}
@@ -181,35 +182,35 @@ namespace zaldaNia.jalsaTro.UI.Model
 		/// <summary>Wraps a Canvas mapper as a data provider.</summary>
 		/// <param name="mapper">The mapper to be wrapped.</param>
 		/// <returns>An instance that wrapps the mapper.</returns>
-		public IDataProvider CreateDataProvider<K, V>(zaldaNia.Canvas.Model.DataMap<K, V> mapper) where K : class
+		public IDataProvider CreateDataProvider<K, V>(zaldaNia.Canvas.Model.IRemovableMap<K, V> mapper) where K : class
 		{
 			return new GraphBridge.DataProviderAdapter<K, V>(mapper, this);
 		}
 
 		/// <summary>Wraps a Canvas mapper delegate as a data provider.</summary>
 		/// <returns>An instance that wrapps the mapper.</returns>
-		public IDataProvider CreateDataProvider<K, V>(zaldaNia.Canvas.Model.MapperDelegate<K, V> mapperDelegate) where K : class
+		public IDataProvider CreateDataProvider<K, V>(zaldaNia.Canvas.Model.KeyValueMapper<K, V> mapperDelegate) where K : class
 		{
-			return CreateDataProvider<K, V>(zaldaNia.Canvas.Model.MapperFactory.CreateMapper<K, V>(mapperDelegate));
+			return CreateDataProvider<K, V>(zaldaNia.Canvas.Model.MapperFactory.CreateDelegateMapper<K, V>(mapperDelegate));
 		}
 
 		/// <summary>Wraps a jalsaTro node map as a Canvas node mapper.</summary>
 		/// <returns>A mapper that wrapps the node map.</returns>
-		public zaldaNia.Canvas.Model.DataMap<INode, T0> CreateMap<T0>(INodeMap nodeMap)
+		public zaldaNia.Canvas.Model.IRemovableMap<INode, T0> CreateMap<T0>(INodeMap nodeMap)
 		{
 			return new GraphBridge.NodeDataMap<T0>(nodeMap, this);
 		}
 
         /// <summary>Wraps a jalsaTro edge map as a Canvas edge mapper.</summary>
 		/// <returns>A mapper that wrapps the edge map.</returns>
-		public zaldaNia.Canvas.Model.DataMap<GraphEdge, T0> CreateMap<T0>(IEdgeMap edgeMap)
+		public zaldaNia.Canvas.Model.IRemovableMap<IEdge, T0> CreateMap<T0>(IEdgeMap edgeMap)
 		{
             return new GraphBridge.EdgeDataMap<T0>(edgeMap, this);
 		}
 
         /// <summary>Wraps a jalsaTro data provider as a Canvas mapper.</summary>
         /// <returns>A mapper that wrapps the data provider.</returns>
-        public zaldaNia.Canvas.Model.DataMap<zaldaNia.Canvas.Model.GraphElement, T0> CreateMap<T0>(IDataProvider provider)
+        public zaldaNia.Canvas.Model.IRemovableMap<zaldaNia.Canvas.Model.IModelItem, T0> CreateMap<T0>(IDataProvider provider)
         {
             return new GraphBridge.GraphElementDataMap<T0>(provider, this);
         }
@@ -217,7 +218,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 		/// <summary>Wraps a Canvas mapper as a jalsaTro data accessor.</summary>
 		/// <param name="mapper">The canvas mapper.</param>
 		/// <returns>A data accessor that redirects all getter/setter accesses to the mapper.</returns>
-		public IMutableDataProvider CreateMutableDataProvider<K, V>(zaldaNia.Canvas.Model.DataMap<K, V> mapper) where K : class
+		public DoubleDataProvider CreateMutableDataProvider<K, V>(zaldaNia.Canvas.Model.IRemovableMap<K, V> mapper) where K : class
 		{
 			return new GraphBridge.MutableDataProviderAdapter<K, V>(mapper, this);
 		}
@@ -225,43 +226,43 @@ namespace zaldaNia.jalsaTro.UI.Model
 		/// <summary>Wraps a Canvas node mapper as a jalsaTro node data accessor.</summary>
 		/// <param name="mapper">The canvas node mapper.</param>
 		/// <returns>An instance that wrapps the node mapper.</returns>
-		public INodeMap CreateNodeMap<V>(zaldaNia.Canvas.Model.DataMap<INode, V> mapper)
+		public INodeMap CreateNodeMap<V>(zaldaNia.Canvas.Model.IRemovableMap<INode, V> mapper)
 		{
 			return new GraphBridge.NodeMapAdapter(this.WrapMapper(mapper), this);
 		}
 
 		/// <summary>Wraps a Canvas node mapper as a jalsaTro node data accessor.</summary>
 		/// <returns>An instance that wrapps the node mapper.</returns>
-		public INodeMap CreateNodeMap<V>(zaldaNia.Canvas.Model.MapperDelegate<INode, V> mapperDelegate)
+		public INodeMap CreateNodeMap<V>(zaldaNia.Canvas.Model.KeyValueMapper<INode, V> mapperDelegate)
 		{
-			return CreateNodeMap<V>(zaldaNia.Canvas.Model.MapperFactory.CreateMapper<INode, V>(mapperDelegate));
+			return CreateNodeMap<V>(zaldaNia.Canvas.Model.MapperFactory.CreateDelegateMapper<INode, V>(mapperDelegate));
 		}
 
 		/// <summary>Wraps a Canvas edge mapper as a jalsaTro edge data accessor.</summary>
 		/// <param name="mapper">The canvas edge mapper.</param>
 		/// <returns>an instance that wrapps the edge mapper.</returns>
-		public IEdgeMap CreateEdgeMap<V>(zaldaNia.Canvas.Model.DataMap<GraphEdge, V> mapper)
+		public IEdgeMap CreateEdgeMap<V>(zaldaNia.Canvas.Model.IRemovableMap<IEdge, V> mapper)
 		{
 			return new GraphBridge.EdgeMapAdapter(this.WrapMapper(mapper), this);
 		}
 
 		/// <summary>Wraps a Canvas edge mapper as a jalsaTro edge data accessor.</summary>
 		/// <returns>An instance that wrapps the edge mapper.</returns>
-		public IEdgeMap CreateEdgeMap<V>(zaldaNia.Canvas.Model.MapperDelegate<GraphEdge, V> mapperDelegate)
+		public IEdgeMap CreateEdgeMap<V>(zaldaNia.Canvas.Model.KeyValueMapper<IEdge, V> mapperDelegate)
 		{
-			return CreateEdgeMap<V>(zaldaNia.Canvas.Model.MapperFactory.CreateMapper<GraphEdge, V>(mapperDelegate));
+			return CreateEdgeMap<V>(zaldaNia.Canvas.Model.MapperFactory.CreateDelegateMapper<IEdge, V>(mapperDelegate));
 		}
 
-		private zaldaNia.Canvas.Model.DataMap<object, object> WrapMapper(object mapper)
+		private zaldaNia.Canvas.Model.IRemovableMap<object, object> WrapMapper(object mapper)
 		{
 			if (mapper == null)
 			{
 				return null;
 			}
 			// A map already keyed and valued by object needs no adapter.
-			if (mapper is zaldaNia.Canvas.Model.DataMap<object, object>)
+			if (mapper is zaldaNia.Canvas.Model.IRemovableMap<object, object>)
 			{
-				return mapper as zaldaNia.Canvas.Model.DataMap<object, object>;
+				return mapper as zaldaNia.Canvas.Model.IRemovableMap<object, object>;
 			}
 			System.Type type = mapper.GetType();
 			// Finds the closed DataMap<K,V> interface so its arguments can build the matching
@@ -284,7 +285,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 				}).Invoke(new object[]
 				{
 					mapper
-				}) as zaldaNia.Canvas.Model.DataMap<object, object>;
+				}) as zaldaNia.Canvas.Model.IRemovableMap<object, object>;
 			}
 			catch (System.Exception)
 			{
@@ -304,14 +305,14 @@ namespace zaldaNia.jalsaTro.UI.Model
 					// compared directly. A closed type is compared through its definition.
 					if (type.IsGenericTypeDefinition)
 					{
-						if (type == typeof(zaldaNia.Canvas.Model.DataMap<,>))
+						if (type == typeof(zaldaNia.Canvas.Model.IRemovableMap<,>))
 						{
 							return type;
 						}
 					}
 					else
 					{
-						if (type.GetGenericTypeDefinition() == typeof(zaldaNia.Canvas.Model.DataMap<,>))
+						if (type.GetGenericTypeDefinition() == typeof(zaldaNia.Canvas.Model.IRemovableMap<,>))
 						{
 							return type;
 						}
@@ -321,11 +322,11 @@ namespace zaldaNia.jalsaTro.UI.Model
 			return null;
 		}
 
-		private sealed class NodeDataMap<T0> : zaldaNia.Canvas.Model.DataMap<INode, T0>
+		private sealed class NodeDataMap<T0> : zaldaNia.Canvas.Model.IRemovableMap<INode, T0>
 		{
-			private readonly IDataProvider provider;
+			private readonly IDataAccessor provider;
 			private readonly GraphBridge bridge;
-			public NodeDataMap(IDataProvider provider, GraphBridge bridge)
+			public NodeDataMap(IDataAccessor provider, GraphBridge bridge)
 			{
 				this.provider = provider;
 				this.bridge = bridge;
@@ -356,7 +357,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 
 		}
 
-        private sealed class GraphElementDataMap<T0> : zaldaNia.Canvas.Model.DataMap<zaldaNia.Canvas.Model.GraphElement, T0>
+        private sealed class GraphElementDataMap<T0> : zaldaNia.Canvas.Model.IRemovableMap<zaldaNia.Canvas.Model.IModelItem, T0>
         {
 			private readonly IDataProvider provider;
 			private readonly GraphBridge bridge;
@@ -365,7 +366,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 				this.provider = provider;
 				this.bridge = bridge;
 			}
-			public T0 this[zaldaNia.Canvas.Model.GraphElement key]
+			public T0 this[zaldaNia.Canvas.Model.IModelItem key]
 			{
 				get
 				{
@@ -375,9 +376,9 @@ namespace zaldaNia.jalsaTro.UI.Model
 					{
 						return (T0)((object)this.provider.Get(this.bridge.GetYNode((INode)key)));
 					}
-					if (key is GraphEdge)
+					if (key is IEdge)
 					{
-						return (T0)((object)this.provider.Get(this.bridge.GetYEdge((GraphEdge)key)));
+						return (T0)((object)this.provider.Get(this.bridge.GetYEdge((IEdge)key)));
 					}
 					// Any key that is neither a node nor an edge reads as the default of T0 and
 					// never reaches the provider.
@@ -387,37 +388,37 @@ namespace zaldaNia.jalsaTro.UI.Model
 				{
 					// Writes pass through only when the provider is mutable. Other keys and
 					// read-only providers ignore the value.
-					if (this.provider is IMutableDataProvider)
+					if (this.provider is DoubleDataProvider)
 					{
 						if (key is INode)
 						{
-							((IMutableDataProvider)this.provider).Set(this.bridge.GetYNode((INode)key), (object)value);
+							((DoubleDataProvider)this.provider).Set(this.bridge.GetYNode((INode)key), (object)value);
 						}
 						else
 						{
-							if (key is GraphEdge)
+							if (key is IEdge)
 							{
-								((IMutableDataProvider)this.provider).Set(this.bridge.GetYEdge((GraphEdge)key), (object)value);
+								((DoubleDataProvider)this.provider).Set(this.bridge.GetYEdge((IEdge)key), (object)value);
 							}
 						}
 					}
 				}
 			}
-			public void RemoveValue(zaldaNia.Canvas.Model.GraphElement key)
+			public void RemoveValue(zaldaNia.Canvas.Model.IModelItem key)
 			{
 			}
         }
 
-        private sealed class EdgeDataMap<T0> : zaldaNia.Canvas.Model.DataMap<GraphEdge, T0>
+        private sealed class EdgeDataMap<T0> : zaldaNia.Canvas.Model.IRemovableMap<IEdge, T0>
         {
-			private readonly IDataProvider provider;
+			private readonly IDataAccessor provider;
 			private readonly GraphBridge bridge;
-			public EdgeDataMap(IDataProvider provider, GraphBridge bridge)
+			public EdgeDataMap(IDataAccessor provider, GraphBridge bridge)
 			{
 				this.provider = provider;
 				this.bridge = bridge;
 			}
-			public T0 this[GraphEdge key]
+			public T0 this[IEdge key]
 			{
 				get
 				{
@@ -433,7 +434,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 					}
 				}
 			}
-			public void RemoveValue(GraphEdge key)
+			public void RemoveValue(IEdge key)
 			{
 			}
         }
@@ -446,7 +447,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 		{
 			private readonly GraphBridge bridge;
 			private readonly MapperDataProvider<T0, T1> provider;
-			public DataProviderAdapter(zaldaNia.Canvas.Model.DataMap<T0, T1> mapper, GraphBridge bridge)
+			public DataProviderAdapter(zaldaNia.Canvas.Model.IRemovableMap<T0, T1> mapper, GraphBridge bridge)
 			{
 				this.provider = new MapperDataProvider<T0, T1>(mapper);
 				this.bridge = bridge;
@@ -480,11 +481,11 @@ namespace zaldaNia.jalsaTro.UI.Model
 		/// Works like DataProviderAdapter and also supports writing, again keyed by the original
 		/// element.
 		/// </summary>
-		private class MutableDataProviderAdapter<T0, T1> : IMutableDataProvider where T0 : class
+		private class MutableDataProviderAdapter<T0, T1> : DoubleDataProvider where T0 : class
 		{
 			private readonly GraphBridge bridge;
 			private readonly MapperDataMap<T0, T1> provider;
-			public MutableDataProviderAdapter(zaldaNia.Canvas.Model.DataMap<T0, T1> mapper, GraphBridge bridge)
+			public MutableDataProviderAdapter(zaldaNia.Canvas.Model.IRemovableMap<T0, T1> mapper, GraphBridge bridge)
 			{
 				this.provider = new MapperDataMap<T0, T1>(mapper);
 				this.bridge = bridge;
@@ -538,9 +539,9 @@ namespace zaldaNia.jalsaTro.UI.Model
 		/// </summary>
 		private class NodeMapAdapter : INodeMap
 		{
-			private readonly zaldaNia.Canvas.Model.DataMap<object, object> map;
+			private readonly zaldaNia.Canvas.Model.IRemovableMap<object, object> map;
 			private readonly GraphBridge bridge;
-			public NodeMapAdapter(zaldaNia.Canvas.Model.DataMap<object, object> map, GraphBridge bridge)
+			public NodeMapAdapter(zaldaNia.Canvas.Model.IRemovableMap<object, object> map, GraphBridge bridge)
 			{
 				this.map = map;
 				this.bridge = bridge;
@@ -602,9 +603,9 @@ namespace zaldaNia.jalsaTro.UI.Model
 		/// </summary>
 		private class EdgeMapAdapter : IEdgeMap
 		{
-			private readonly zaldaNia.Canvas.Model.DataMap<object, object> map;
+			private readonly zaldaNia.Canvas.Model.IRemovableMap<object, object> map;
 			private readonly GraphBridge bridge;
-			public EdgeMapAdapter(zaldaNia.Canvas.Model.DataMap<object, object> map, GraphBridge bridge)
+			public EdgeMapAdapter(zaldaNia.Canvas.Model.IRemovableMap<object, object> map, GraphBridge bridge)
 			{
 				this.map = map;
 				this.bridge = bridge;
@@ -658,10 +659,10 @@ namespace zaldaNia.jalsaTro.UI.Model
 		/// <summary>An internal wrapper data mapper for genericity.</summary>
 		/// <typeparam name="T1">The key.</typeparam>
 		/// <typeparam name="T2">The value.</typeparam>
-		private sealed class TypedMapAdapter<T1, T2> : zaldaNia.Canvas.Model.DataMap<object, object>
+		private sealed class TypedMapAdapter<T1, T2> : zaldaNia.Canvas.Model.IRemovableMap<object, object>
 		{
-			private readonly zaldaNia.Canvas.Model.DataMap<T1, T2> map;
-			public TypedMapAdapter(zaldaNia.Canvas.Model.DataMap<T1, T2> map)
+			private readonly zaldaNia.Canvas.Model.IRemovableMap<T1, T2> map;
+			public TypedMapAdapter(zaldaNia.Canvas.Model.IRemovableMap<T1, T2> map)
 			{
 				this.map = map;
 			}

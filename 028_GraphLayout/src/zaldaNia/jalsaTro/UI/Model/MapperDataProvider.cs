@@ -10,12 +10,12 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <typeparam name="V">The type of the associated value</typeparam>
     public class MapperDataProvider<K, V> : IDataProvider where K : class
     {
-        internal readonly DataMap<K, V> mapper;
+        internal readonly IRemovableMap<K, V> mapper;
 
         /// <summary>
         /// Creates a new instance that looks up data from the provided zaldaNia.Canvas.Model.DataMap
         /// </summary>
-        public MapperDataProvider(DataMap<K, V> mapper)
+        public MapperDataProvider(IRemovableMap<K, V> mapper)
         {
             this.mapper = mapper;
         }
@@ -96,13 +96,13 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// </summary>
     /// <typeparam name="K">The key type of the wrapped data mapper</typeparam>
     /// <typeparam name="V">The value type of the wrapped data mapper</typeparam>
-    public class MapperDataMap<K, V> : MapperDataProvider<K, V>, IMutableDataProvider where K : class
+    public class MapperDataMap<K, V> : MapperDataProvider<K, V>, DoubleDataProvider where K : class
     {
         /// <summary>
         /// Creates a new settable MapperDataProvider
         /// </summary>
         /// <param name="mapper"></param>
-        public MapperDataMap(DataMap<K,V> mapper) : base(mapper)
+        public MapperDataMap(IRemovableMap<K, V> mapper) : base(mapper)
         {
             
         }

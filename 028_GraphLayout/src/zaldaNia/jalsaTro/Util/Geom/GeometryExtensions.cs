@@ -1,6 +1,12 @@
 using zaldaNia.Canvas.Geometry.Structs;
 using zaldaNia.Support.Annotations;
 using zaldaNia.jalsaTro.Algorithms.Geometry;
+using YRectangle = zaldaNia.jalsaTro.Algorithms.Geometry.RectangleD;
+using YDimension = zaldaNia.jalsaTro.Algorithms.Geometry.Dimension2D;
+using YPoint = zaldaNia.jalsaTro.Algorithms.Geometry.Point2D;
+using YPointD = zaldaNia.jalsaTro.Util.Geom.AbstractPoint.Double;
+using YOrientedRectangle = zaldaNia.jalsaTro.Algorithms.Geometry.OrientedRectangle;
+using PointBase = zaldaNia.jalsaTro.Util.Geom.AbstractPoint;
 
 namespace zaldaNia.jalsaTro.Util.Geom
 {
@@ -125,7 +131,7 @@ namespace zaldaNia.jalsaTro.Util.Geom
 		/// </summary>
 		/// <param name="rect">The oriented rectangle to be converted.</param>
 		/// <returns>The converted oriented rectangle.</returns>
-		public static YOrientedRectangle ToAlgorithmOrientedRect([NotNull] this Canvas.Geometry.IOrientedRectangle rect)
+		public static YOrientedRectangle ToAlgorithmOrientedRect([NotNull] this Canvas.Geometry.IOrientedAnchor rect)
 		{
 			// The anchor, the size and the up vector are copied unchanged. The up vector is not
 			// normalised here, so both sides describe the same rotation only if the values already
@@ -138,7 +144,7 @@ namespace zaldaNia.jalsaTro.Util.Geom
 		/// </summary>
 		/// <param name="rect">The oriented rectangle to be converted.</param>
 		/// <returns>The converted oriented rectangle.</returns>
-		public static Canvas.Geometry.IOrientedRectangle ToCanvasOrientedRect([NotNull] this YOrientedRectangle rect)
+		public static Canvas.Geometry.IOrientedAnchor ToCanvasOrientedRect([NotNull] this YOrientedRectangle rect)
 		{
 			// Inverse of ToAlgorithmOrientedRect. The same six values are passed through in the
 			// same order.
