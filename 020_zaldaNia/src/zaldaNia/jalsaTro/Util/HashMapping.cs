@@ -37,6 +37,17 @@ namespace zaldaNia.jalsaTro.Util
 			entries.Remove(key);
 		}
 
+		/// <summary>The values, in a new list.</summary>
+		public virtual ICollection Values()
+		{
+			zaldaNia.jalsaTro.Algorithms.DoublyLinkedList values = new zaldaNia.jalsaTro.Algorithms.DoublyLinkedList();
+			foreach (object value in entries.Values)
+			{
+				values.Add(value);
+			}
+			return values;
+		}
+
 		/// <summary>Drops every key and its value.</summary>
 		public virtual void Clear()
 		{

@@ -1765,16 +1765,16 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 					}
 					if(edgeData.Type != EdgeKind.DirectSameLayerEdge) {
 						bool reroute = false;
-						if(group.TopLayer.Index == proxy.LayerIndex && !edgeData.UpperSameLayerEdge) {
+						if(group.TopLayer.Index == proxy.Layer && !edgeData.UpperSameLayerEdge) {
 							reroute = true;
-						} else if(group.BottomLayer.Index != proxy.LayerIndex || edgeData.UpperSameLayerEdge) {
+						} else if(group.BottomLayer.Index != proxy.Layer || edgeData.UpperSameLayerEdge) {
 							reroute = true;
 						}
 						if(!reroute) {
 							continue;
 						}
 					}
-					groupItems = group.GetLayerItems(proxy.LayerIndex);
+					groupItems = group.GetLayerItems(proxy.Layer);
 					Node firstNode = (Node) groupItems.First;
 					Node lastNode = (Node) groupItems.Last;
 					GroupedIncrementalLayerer.IEdgeCellHolder firstData = (GroupedIncrementalLayerer.IEdgeCellHolder) nodeInfos.GetNodeData(firstNode);

@@ -21,11 +21,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 {
                     var parentId = parentIds.Get(nc.Node);
                     var parent = (Node)idToNode.Get(parentId);
-                    // A node whose parent id matches no node is a top-level node; only those
-                    // passing b are kept as pending roots.
+                    // A node whose parent id matches no node is a top-level node; only marked ones
+                    // are kept as pending roots.
                     if (parent == null)
                     {
-                        if (this.b(nc.Node))
+                        if (this.IsMarked(nc.Node))
                         {
                             pendingNodes.Add(nc.Node);
                         }
@@ -42,10 +42,10 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                         }
                         children.Add(nc.Node);
                     }
-                    // Nodes passing b always get a list, even with no children, so later lookups
+                    // Marked nodes always get a list, even with no children, so later lookups
                     // on them never return null; other nodes take their layer from
                     // componentIndices.
-                    if (this.b(nc.Node))
+                    if (this.IsMarked(nc.Node))
                     {
                         if (nodeLists.Get(nc.Node) == null)
                         {
@@ -66,11 +66,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
             internal void AssignNodeLayer(Node node, LaneKey key)
             {
-                var children = this.c(node);
+                var children = this.GetNodes(node);
                 // A node with no children is assigned the key directly instead of being walked.
                 if (children.Size == 0)
                 {
-                    this.b(node, key);
+                    this.SetNodeLayer(node, key);
                     return;
                 }
                 for (; children.Ok; children.Next())
@@ -78,17 +78,17 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                     var child = children.Node;
                     // A child without its own key inherits the parent's key, and the recursion
                     // passes the resolved key further down.
-                    var childKey = this.a(child);
+                    var childKey = this.GetLaneKey(child);
                     if (childKey == null)
                     {
                         childKey = key;
                     }
-                    if (this.b(child))
+                    if (this.IsMarked(child))
                     {
                         this.AssignNodeLayer(child, childKey);
                         continue;
                     }
-                    this.b(child, childKey);
+                    this.SetNodeLayer(child, childKey);
                 }
             }
         }

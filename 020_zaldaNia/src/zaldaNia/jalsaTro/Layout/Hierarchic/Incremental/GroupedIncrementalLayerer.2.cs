@@ -369,10 +369,10 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
       ComponentAssigner assigner = new ComponentAssigner(graph, descriptors, groupMap);
       assigner.AssignComponents(graph, nodeIdMap, parentIdMap);
-      INodeCursor nodes = assigner.CreateNodeCursor();
+      INodeCursor nodes = assigner.GetPendingNodes();
       while (nodes.Ok)
       {
-        assigner.AssignNodeLayer(nodes.Node, assigner.ComputeNodeLayer(nodes.Node));
+        assigner.AssignNodeLayer(nodes.Node, assigner.GetLaneKey(nodes.Node));
         nodes.Next();
       }
 

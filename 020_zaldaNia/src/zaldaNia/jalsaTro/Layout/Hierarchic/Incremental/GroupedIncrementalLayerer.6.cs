@@ -525,7 +525,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			/// <summary>
 			/// Only proxies that stand in for a specific edge override this; others throw.
 			/// </summary>
-			public virtual Edge ProxyEdge
+			public virtual Edge AssociatedEdge
 			{
 				get
 				{
@@ -533,7 +533,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				}
 			}
 
-			public virtual Node AssociatedNode3
+			public virtual Node AssociatedNode
 			{
 				get
 				{
@@ -541,7 +541,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				}
 			}
 
-			public virtual int LayerIndex
+			public virtual int Layer
 			{
 				get
 				{
@@ -549,7 +549,15 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				}
 			}
 
-			public virtual Node GroupNode2
+			public virtual Node GroupNode
+			{
+				get
+				{
+					return null;
+				}
+			}
+
+			public virtual Node ParentGroupNode
 			{
 				get
 				{
@@ -575,7 +583,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				this.position = position;
 			}
 
-			public virtual ILayerList Parent
+			public virtual ILayerList GroupLayers
 			{
 				get
 				{
@@ -583,7 +591,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				}
 			}
 
-			public virtual object GroupId2
+			public virtual object GroupId
 			{
 				get
 				{
@@ -604,7 +612,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				this.proxyNode = node;
 			}
 
-			public virtual LinkedNode FirstCell
+			public virtual LinkedNode FirstSameLayerEdgeCell
 			{
 				get
 				{
@@ -655,7 +663,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
 			private readonly Edge representedEdge;
 
-			public override LinkedNode FirstCell
+			public override LinkedNode FirstSameLayerEdgeCell
 			{
 				get
 				{
@@ -710,7 +718,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				this.SetLayerConstraints(layer);
 			}
 
-			public override Edge ProxyEdge
+			public override Edge AssociatedEdge
 			{
 				get
 				{
@@ -718,7 +726,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				}
 			}
 
-			public override Node AssociatedNode3
+			public override Node AssociatedNode
 			{
 				get
 				{
@@ -752,7 +760,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				}
 			}
 
-			public virtual Edge AssociatedEdge5
+			public virtual Edge AssociatedEdge
 			{
 				get
 				{
@@ -760,7 +768,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				}
 			}
 
-			public virtual Node AssociatedNode6
+			public virtual Node AssociatedNode
 			{
 				get
 				{
@@ -784,7 +792,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				}
 			}
 
-			public virtual zaldaNia.jalsaTro.Util.ICollection SourceCandidates3
+			public virtual zaldaNia.jalsaTro.Util.ICollection SourceCandidates
 			{
 				get
 				{
@@ -792,7 +800,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				}
 			}
 
-			public virtual object SourceGroup4
+			public virtual object SourceGroup
 			{
 				get
 				{
@@ -808,7 +816,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				}
 			}
 
-			public virtual zaldaNia.jalsaTro.Util.ICollection TargetCandidates3
+			public virtual zaldaNia.jalsaTro.Util.ICollection TargetCandidates
 			{
 				get
 				{
@@ -816,7 +824,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				}
 			}
 
-			public virtual object TargetGroup4
+			public virtual object TargetGroup
 			{
 				get
 				{
@@ -832,7 +840,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				}
 			}
 
-			public virtual bool Reversed2
+			public virtual bool Reversed
 			{
 				get
 				{
@@ -840,7 +848,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				}
 			}
 
-			public virtual bool UpperSameLayerEdge2
+			public virtual bool UpperSameLayerEdge
 			{
 				get
 				{
@@ -861,7 +869,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				this.wrapped.SetEnabled(enabled);
 			}
 
-			public virtual bool FallbackUpperSameLayerEdge4
+			public virtual bool FallbackUpperSameLayerEdge
 			{
 				get
 				{
@@ -951,7 +959,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				}
 			}
 
-			public override LinkedNode FirstCell
+			public override LinkedNode FirstSameLayerEdgeCell
 			{
 				get
 				{

@@ -128,7 +128,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            override public Node AssociatedNode3
+            override public Node AssociatedNode
             {
                 get
                 {
@@ -136,7 +136,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            override public Edge ProxyEdge
+            override public Edge AssociatedEdge
             {
                 get
                 {
@@ -161,7 +161,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
             /// <summary>
             /// Returns the node added through AddNode in the constructor, which is the group node.
             /// </summary>
-            override public Node AssociatedNode3
+            override public Node AssociatedNode
             {
                 get
                 {
@@ -172,7 +172,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
             /// <summary>
             /// Gives null when no cell exists, because the list is dropped once it becomes empty.
             /// </summary>
-            override public LinkedNode FirstCell
+            override public LinkedNode FirstSameLayerEdgeCell
             {
                 get
                 {
@@ -244,7 +244,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            override public Node AssociatedNode3
+            override public Node AssociatedNode
             {
                 get
                 {
@@ -252,7 +252,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            override public Edge ProxyEdge
+            override public Edge AssociatedEdge
             {
                 get
                 {
@@ -271,7 +271,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            override public LinkedNode FirstCell
+            override public LinkedNode FirstSameLayerEdgeCell
             {
                 get
                 {
@@ -307,7 +307,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
             }
 
             private Node node;
-            override public Node AssociatedNode3
+            override public Node AssociatedNode
             {
                 get
                 {
@@ -316,7 +316,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
             }
 
             private Edge edge;
-            override public Edge ProxyEdge
+            override public Edge AssociatedEdge
             {
                 get
                 {
@@ -345,7 +345,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            override public LinkedNode FirstCell
+            override public LinkedNode FirstSameLayerEdgeCell
             {
                 get
                 {
@@ -377,7 +377,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
             }
 
             private Node node;
-            override public Node AssociatedNode3
+            override public Node AssociatedNode
             {
                 get
                 {
@@ -386,7 +386,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
             }
 
             private Edge edge;
-            override public Edge ProxyEdge
+            override public Edge AssociatedEdge
             {
                 get
                 {
@@ -411,7 +411,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            override public LinkedNode FirstCell
+            override public LinkedNode FirstSameLayerEdgeCell
             {
                 get
                 {
@@ -433,7 +433,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
             }
 
             private Edge edge;
-            override public Edge ProxyEdge
+            override public Edge AssociatedEdge
             {
                 get
                 {
@@ -459,7 +459,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
             }
 
             private Edge bendEdge;
-            override public Edge ProxyEdge
+            override public Edge AssociatedEdge
             {
                 get
                 {
@@ -484,7 +484,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
         internal class SourceGroupProxy : GroupedIncrementalLayerer.ProxyBase
         {
             private object groupId;
-            override public object GroupId2
+            override public object GroupId
             {
                 get
                 {
@@ -509,7 +509,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
         internal class TargetGroupProxy : GroupedIncrementalLayerer.ProxyBase
         {
             private object groupId;
-            override public object GroupId2
+            override public object GroupId
             {
                 get
                 {
@@ -646,7 +646,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 return sideBounds[side];
             }
 
-            public Edge AssociatedEdge4
+            public Edge AssociatedEdge
             {
                 get
                 {
@@ -654,7 +654,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public Node AssociatedNode5
+            public Node AssociatedNode
             {
                 get
                 {
@@ -662,7 +662,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public LinkedNode FirstSameLayerEdgeCell2
+            public LinkedNode FirstSameLayerEdgeCell
             {
                 get
                 {
@@ -670,7 +670,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public object GroupId3
+            public object GroupId
             {
                 get
                 {
@@ -678,7 +678,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public Node GroupNode3
+            public Node GroupNode
             {
                 get
                 {
@@ -695,7 +695,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 throw new System.NotSupportedException("group cannot be set");
             }
 
-            public ILayerList GroupLayers2
+            public ILayerList GroupLayers
             {
                 get
                 {
@@ -703,7 +703,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public int Layer2
+            public int Layer
             {
                 get
                 {
@@ -711,7 +711,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public Node ParentGroupNode2
+            public Node ParentGroupNode
             {
                 get
                 {
@@ -774,7 +774,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public virtual Node AssociatedNode2
+            public virtual Node AssociatedNode
             {
                 get
                 {
@@ -798,7 +798,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public virtual zaldaNia.jalsaTro.Util.ICollection SourceCandidates2
+            public virtual zaldaNia.jalsaTro.Util.ICollection SourceCandidates
             {
                 get
                 {
@@ -806,7 +806,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public virtual object SourceGroup2
+            public virtual object SourceGroup
             {
                 get
                 {
@@ -822,7 +822,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public virtual zaldaNia.jalsaTro.Util.ICollection TargetCandidates2
+            public virtual zaldaNia.jalsaTro.Util.ICollection TargetCandidates
             {
                 get
                 {
@@ -830,7 +830,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public virtual object TargetGroup2
+            public virtual object TargetGroup
             {
                 get
                 {
@@ -846,7 +846,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public virtual bool IsReversed
+            public virtual bool Reversed
             {
                 get
                 {
@@ -854,11 +854,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public virtual bool IsUpperSideEdge
+            public virtual bool UpperSameLayerEdge
             {
                 get
                 {
-                    return FallbackUpperSameLayerEdge2;
+                    return FallbackUpperSameLayerEdge;
                 }
             }
 
@@ -883,12 +883,12 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 {
                     state = new GroupedIncrementalLayerer.EdgePortState
                     (
-                        AssociatedEdge2,
+                        AssociatedEdge,
                         Layers,
                         atSource ? null : constraint,
-                        TargetCandidates2,
+                        TargetCandidates,
                         atSource ? constraint : null,
-                        SourceCandidates2
+                        SourceCandidates
                     );
                     // The new state is marked enabled only in the reversed branch. This carries
                     // the reversal over, because EdgeStateBase.SetEnabled stores its argument as
@@ -899,17 +899,17 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 {
                     state = new GroupedIncrementalLayerer.EdgePortState
                     (
-                        AssociatedEdge2,
+                        AssociatedEdge,
                         Layers,
                         atSource ? constraint : null,
-                        SourceCandidates2,
+                        SourceCandidates,
                         atSource ? null : constraint,
-                        TargetCandidates2
+                        TargetCandidates
                     );
                 }
                 // The fallback side flag is copied so that IsUpperSideEdge on the new state gives
                 // the same default when no north or south constraint decides it.
-                state.FallbackUpperSameLayerEdge3 = FallbackUpperSameLayerEdge2;
+                state.FallbackUpperSameLayerEdge = FallbackUpperSameLayerEdge;
                 return state;
             }
 
@@ -921,7 +921,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 this.endInfo = endInfo;
             }
 
-            public virtual Edge AssociatedEdge2
+            public virtual Edge AssociatedEdge
             {
                 get
                 {
@@ -929,7 +929,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public virtual bool FallbackUpperSameLayerEdge2
+            public virtual bool FallbackUpperSameLayerEdge
             {
                 get
                 {
@@ -956,7 +956,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public override zaldaNia.jalsaTro.Util.ICollection SourceCandidates2
+            public override zaldaNia.jalsaTro.Util.ICollection SourceCandidates
             {
                 get
                 {
@@ -972,7 +972,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public override object SourceGroup2
+            public override object SourceGroup
             {
                 get
                 {
@@ -984,7 +984,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
             /// A north constraint puts the edge on the upper side and a south constraint puts it on
             /// the lower side. Any other constraint, or none, falls back to the stored flag.
             /// </summary>
-            public override bool IsUpperSideEdge
+            public override bool UpperSameLayerEdge
             {
                 get
                 {
@@ -1000,7 +1000,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                             return false;
                         }
                     }
-                    return FallbackUpperSameLayerEdge2;
+                    return FallbackUpperSameLayerEdge;
                 }
             }
 
@@ -1023,7 +1023,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public override zaldaNia.jalsaTro.Util.ICollection SourceCandidates2
+            public override zaldaNia.jalsaTro.Util.ICollection SourceCandidates
             {
                 get
                 {
@@ -1039,7 +1039,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public override object SourceGroup2
+            public override object SourceGroup
             {
                 get
                 {
@@ -1047,7 +1047,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public override bool IsUpperSideEdge
+            public override bool UpperSameLayerEdge
             {
                 get
                 {
@@ -1063,14 +1063,14 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                             return false;
                         }
                     }
-                    return FallbackUpperSameLayerEdge2;
+                    return FallbackUpperSameLayerEdge;
                 }
             }
 
             /// <summary>
             /// Flipped because the target end is presented as the source.
             /// </summary>
-            public override bool IsReversed
+            public override bool Reversed
             {
                 get
                 {
@@ -1096,7 +1096,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public virtual Node AssociatedNode7
+            public virtual Node AssociatedNode
             {
                 get
                 {
@@ -1104,7 +1104,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public virtual Edge AssociatedEdge7
+            public virtual Edge AssociatedEdge
             {
                 get
                 {
@@ -1120,7 +1120,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public virtual zaldaNia.jalsaTro.Util.ICollection SourceCandidates4
+            public virtual zaldaNia.jalsaTro.Util.ICollection SourceCandidates
             {
                 get
                 {
@@ -1136,7 +1136,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public virtual zaldaNia.jalsaTro.Util.ICollection TargetCandidates4
+            public virtual zaldaNia.jalsaTro.Util.ICollection TargetCandidates
             {
                 get
                 {
@@ -1144,7 +1144,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public virtual object SourceGroup6
+            public virtual object SourceGroup
             {
                 get
                 {
@@ -1152,7 +1152,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public virtual object TargetGroup6
+            public virtual object TargetGroup
             {
                 get
                 {
@@ -1168,7 +1168,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public virtual bool IsReversed
+            public virtual bool Reversed
             {
                 get
                 {
@@ -1176,7 +1176,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public virtual bool IsUpperSideEdge
+            public virtual bool UpperSameLayerEdge
             {
                 get
                 {
@@ -1196,7 +1196,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public virtual bool FallbackUpperSameLayerEdge6
+            public virtual bool FallbackUpperSameLayerEdge
             {
                 get
                 {
@@ -1229,7 +1229,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public override zaldaNia.jalsaTro.Util.ICollection TargetCandidates2
+            public override zaldaNia.jalsaTro.Util.ICollection TargetCandidates
             {
                 get
                 {
@@ -1245,7 +1245,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public override object TargetGroup2
+            public override object TargetGroup
             {
                 get
                 {
@@ -1253,7 +1253,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public override bool IsUpperSideEdge
+            public override bool UpperSameLayerEdge
             {
                 get
                 {
@@ -1269,7 +1269,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                             return false;
                         }
                     }
-                    return FallbackUpperSameLayerEdge2;
+                    return FallbackUpperSameLayerEdge;
                 }
             }
 
@@ -1291,7 +1291,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public override zaldaNia.jalsaTro.Util.ICollection TargetCandidates2
+            public override zaldaNia.jalsaTro.Util.ICollection TargetCandidates
             {
                 get
                 {
@@ -1307,7 +1307,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public override object TargetGroup2
+            public override object TargetGroup
             {
                 get
                 {
@@ -1315,7 +1315,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public override bool IsReversed
+            public override bool Reversed
             {
                 get
                 {
@@ -1323,7 +1323,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public override bool IsUpperSideEdge
+            public override bool UpperSameLayerEdge
             {
                 get
                 {
@@ -1339,7 +1339,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                             return false;
                         }
                     }
-                    return FallbackUpperSameLayerEdge2;
+                    return FallbackUpperSameLayerEdge;
                 }
             }
 
@@ -1362,7 +1362,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public virtual Edge AssociatedEdge6
+            public virtual Edge AssociatedEdge
             {
                 get
                 {
@@ -1402,7 +1402,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public virtual object SourceGroup5
+            public virtual object SourceGroup
             {
                 get
                 {
@@ -1426,7 +1426,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public virtual object TargetGroup5
+            public virtual object TargetGroup
             {
                 get
                 {
@@ -1442,7 +1442,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public virtual bool IsReversed
+            public virtual bool Reversed
             {
                 get
                 {
@@ -1455,11 +1455,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 throw new System.NotSupportedException();
             }
 
-            public virtual bool IsUpperSideEdge
+            public virtual bool UpperSameLayerEdge
             {
                 get
                 {
-                    return FallbackUpperSameLayerEdge5;
+                    return FallbackUpperSameLayerEdge;
                 }
             }
 
@@ -1475,7 +1475,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
             private object targetGroup;
             private Edge edge;
             private HierarchicIncrementalSettings layers;
-            public virtual bool FallbackUpperSameLayerEdge5
+            public virtual bool FallbackUpperSameLayerEdge
             {
                 get
                 {
@@ -1520,7 +1520,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
         {
             internal bool fallbackUpperSameLayer = false;
             internal bool reversed = false;
-            public virtual bool FallbackUpperSameLayerEdge3
+            public virtual bool FallbackUpperSameLayerEdge
             {
                 get
                 {
@@ -1541,7 +1541,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public virtual Edge AssociatedEdge3
+            public virtual Edge AssociatedEdge
             {
                 get
                 {
@@ -1549,7 +1549,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public virtual Node AssociatedNode4
+            public virtual Node AssociatedNode
             {
                 get
                 {
@@ -1565,7 +1565,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public virtual object SourceGroup3
+            public virtual object SourceGroup
             {
                 get
                 {
@@ -1573,7 +1573,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public virtual object TargetGroup3
+            public virtual object TargetGroup
             {
                 get
                 {
@@ -1589,7 +1589,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public virtual bool IsReversed
+            public virtual bool Reversed
             {
                 get
                 {
@@ -1614,7 +1614,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public virtual zaldaNia.jalsaTro.Util.ICollection SourceBends
+            public virtual zaldaNia.jalsaTro.Util.ICollection SourceCandidates
             {
                 get
                 {
@@ -1630,7 +1630,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public virtual zaldaNia.jalsaTro.Util.ICollection TargetBends
+            public virtual zaldaNia.jalsaTro.Util.ICollection TargetCandidates
             {
                 get
                 {
@@ -1638,11 +1638,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
             }
 
-            public virtual bool IsUpperSideEdge
+            public virtual bool UpperSameLayerEdge
             {
                 get
                 {
-                    return FallbackUpperSameLayerEdge3;
+                    return FallbackUpperSameLayerEdge;
                 }
             }
 
@@ -1658,7 +1658,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 {
                     state = new GroupedIncrementalLayerer.EdgePortState
                     (
-                        AssociatedEdge3,
+                        AssociatedEdge,
                         Layers,
                         atSource ? null : constraint,
                         TargetBends,
@@ -1673,7 +1673,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 {
                     state = new GroupedIncrementalLayerer.EdgePortState
                     (
-                        AssociatedEdge3,
+                        AssociatedEdge,
                         Layers,
                         atSource ? constraint : null,
                         SourceBends,

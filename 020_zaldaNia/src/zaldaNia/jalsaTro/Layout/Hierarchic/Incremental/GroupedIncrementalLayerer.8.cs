@@ -18,7 +18,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				SourceValue = sourceValue;
 				TargetValue = targetValue;
 			}
-			public override object SourceGroup3
+			public override object SourceGroup
 			{
 				get
 				{
@@ -27,14 +27,14 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					return base.reversed ? TargetValue : SourceValue;
 				}
 			}
-			public override object TargetGroup3
+			public override object TargetGroup
 			{
 				get
 				{
 					return base.reversed ? SourceValue : TargetValue;
 				}
 			}
-			public override zaldaNia.jalsaTro.Algorithms.Edge AssociatedEdge3
+			public override zaldaNia.jalsaTro.Algorithms.Edge AssociatedEdge
 			{
 				get
 				{
@@ -48,7 +48,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					return base.reversed ? TargetConstraint : SourceConstraint;
 				}
 			}
-			public override zaldaNia.jalsaTro.Util.ICollection SourceBends
+			public override zaldaNia.jalsaTro.Util.ICollection SourceCandidates
 			{
 				get
 				{
@@ -62,14 +62,14 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					return base.reversed ? SourceConstraint : TargetConstraint;
 				}
 			}
-			public override zaldaNia.jalsaTro.Util.ICollection TargetBends
+			public override zaldaNia.jalsaTro.Util.ICollection TargetCandidates
 			{
 				get
 				{
 					return base.reversed ? SourceBendList : TargetBendList;
 				}
 			}
-			public override bool IsUpperSideEdge
+			public override bool UpperSameLayerEdge
 			{
 				get
 				{
@@ -149,14 +149,14 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				SourceValue = sourceValue;
 				TargetValue = targetValue;
 			}
-			public override object SourceGroup3
+			public override object SourceGroup
 			{
 				get
 				{
 					return SourceValue;
 				}
 			}
-			public override object TargetGroup3
+			public override object TargetGroup
 			{
 				get
 				{
@@ -207,12 +207,12 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					// On a reversed edge the current source is the original target. The groups and
 					// the constraint are therefore passed in original orientation, and reversal is
 					// then switched on so the copy swaps them the same way this object does.
-					state = new FlippedEdgeState(AssociatedEdge3, Layers, TargetGroup3, SourceGroup3, source ? null : constraint, SourceBends, source ? constraint : null, TargetBends);
+					state = new FlippedEdgeState(AssociatedEdge, Layers, TargetGroup, SourceGroup, source ? null : constraint, SourceBends, source ? constraint : null, TargetBends);
 					state.SetEnabled(true);
 				}
 				else
 				{
-					state = new FlippedEdgeState(AssociatedEdge3, Layers, SourceGroup3, TargetGroup3, source ? constraint : null, SourceBends, source ? null : constraint, TargetBends);
+					state = new FlippedEdgeState(AssociatedEdge, Layers, SourceGroup, TargetGroup, source ? constraint : null, SourceBends, source ? null : constraint, TargetBends);
 				}
 				return state;
 			}
@@ -223,14 +223,14 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		#region DataEdgeInfo2
 		internal class FlippedEdgeState : EdgePortState
 		{
-			public override object SourceGroup3
+			public override object SourceGroup
 			{
 				get
 				{
 					return StoredSource;
 				}
 			}
-			public override object TargetGroup3
+			public override object TargetGroup
 			{
 				get
 				{

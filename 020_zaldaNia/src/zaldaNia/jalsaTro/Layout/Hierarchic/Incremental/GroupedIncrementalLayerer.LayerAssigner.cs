@@ -319,12 +319,12 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 while (constraintCursor.Ok)
                 {
                   object item = constraintCursor.Current;
-                  if (item is ConstraintInfo)
+                  if (item is ConstraintLayerer.PlacementConstraint)
                   {
-                    ConstraintInfo constraint = (ConstraintInfo)item;
-                    object referenceKey = constraint.GetReferenceId();
+                    ConstraintLayerer.PlacementConstraint constraint = (ConstraintLayerer.PlacementConstraint)item;
+                    object referenceKey = constraint.ReferenceId;
                     Node referenceNode = (Node)idToNode.Get(referenceKey);
-                    sbyte relation = constraint.GetRelation();
+                    sbyte relation = constraint.Kind;
                     // The relation codes are 0 for same layer, -1 for above, 1 for below, 2 for
                     // top and -2 for bottom.
                     switch (relation)
@@ -375,14 +375,14 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                           // distance of 3 with the reference on layer 5 and the node on layer 2
                           // gives min(3, 3) = 3. With the node on layer 4 the distance becomes 1.
                           // Equal layers give 0.
-                          int aboveDistance = System.Math.Min(constraint.GetDistance(), aboveLayer - nodeLayer);
+                          int aboveDistance = System.Math.Min(constraint.MinDistance, aboveLayer - nodeLayer);
                           if (hierarchy.IsGroupNode(node) && hierarchy.IsGroupNode(referenceNode))
                           {
                             Node nodeBottom = (Node)bottomNodes.Get(node);
                             Node referenceTop = (Node)topNodes.Get(referenceNode);
                             if (nodeBottom != null && referenceTop != null)
                             {
-                              factory.AddPlaceNodeAboveConstraint(referenceTop, nodeBottom, aboveDistance, constraint.GetWeight());
+                              factory.AddPlaceNodeAboveConstraint(referenceTop, nodeBottom, aboveDistance, constraint.Weight);
                             }
                           }
                           else if (!hierarchy.IsGroupNode(node))
@@ -392,12 +392,12 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                               Node referenceTop = (Node)topNodes.Get(referenceNode);
                               if (referenceTop != null)
                               {
-                                factory.AddPlaceNodeAboveConstraint(referenceTop, node, aboveDistance, constraint.GetWeight());
+                                factory.AddPlaceNodeAboveConstraint(referenceTop, node, aboveDistance, constraint.Weight);
                               }
                             }
                             else
                             {
-                              factory.AddPlaceNodeAboveConstraint(referenceNode, node, aboveDistance, constraint.GetWeight());
+                              factory.AddPlaceNodeAboveConstraint(referenceNode, node, aboveDistance, constraint.Weight);
                             }
                           }
                           else
@@ -405,7 +405,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                             Node nodeBottom = (Node)bottomNodes.Get(node);
                             if (nodeBottom != null)
                             {
-                              factory.AddPlaceNodeAboveConstraint(referenceNode, nodeBottom, aboveDistance, constraint.GetWeight());
+                              factory.AddPlaceNodeAboveConstraint(referenceNode, nodeBottom, aboveDistance, constraint.Weight);
                             }
                           }
                         }
@@ -415,14 +415,14 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                         if (belowLayer <= nodeLayer)
                         {
                           // Clamped the same way as the above case, using nodeLayer - belowLayer.
-                          int belowDistance = System.Math.Min(constraint.GetDistance(), nodeLayer - belowLayer);
+                          int belowDistance = System.Math.Min(constraint.MinDistance, nodeLayer - belowLayer);
                           if (hierarchy.IsGroupNode(node) && hierarchy.IsGroupNode(referenceNode))
                           {
                             Node nodeTop = (Node)topNodes.Get(node);
                             Node referenceBottom = (Node)bottomNodes.Get(referenceNode);
                             if (nodeTop != null && referenceBottom != null)
                             {
-                              factory.AddPlaceNodeBelowConstraint(referenceBottom, nodeTop, belowDistance, constraint.GetWeight());
+                              factory.AddPlaceNodeBelowConstraint(referenceBottom, nodeTop, belowDistance, constraint.Weight);
                             }
                           }
                           else if (!hierarchy.IsGroupNode(node))
@@ -432,12 +432,12 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                               Node referenceBottom = (Node)bottomNodes.Get(referenceNode);
                               if (referenceBottom != null)
                               {
-                                factory.AddPlaceNodeBelowConstraint(referenceBottom, node, belowDistance, constraint.GetWeight());
+                                factory.AddPlaceNodeBelowConstraint(referenceBottom, node, belowDistance, constraint.Weight);
                               }
                             }
                             else
                             {
-                              factory.AddPlaceNodeBelowConstraint(referenceNode, node, belowDistance, constraint.GetWeight());
+                              factory.AddPlaceNodeBelowConstraint(referenceNode, node, belowDistance, constraint.Weight);
                             }
                           }
                           else
@@ -445,7 +445,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                             Node nodeTop = (Node)topNodes.Get(node);
                             if (nodeTop != null)
                             {
-                              factory.AddPlaceNodeBelowConstraint(referenceNode, nodeTop, belowDistance, constraint.GetWeight());
+                              factory.AddPlaceNodeBelowConstraint(referenceNode, nodeTop, belowDistance, constraint.Weight);
                             }
                           }
                         }
@@ -726,7 +726,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
         return (LaneKey)componentIndices.Get(node);
       }
 
-      internal void AssignNodeLayer(Node node, LaneKey key)
+      internal void SetNodeLayer(Node node, LaneKey key)
       {
         nodeLayers.Set(node, key);
       }
