@@ -16,5 +16,14 @@ namespace zaldaNia.jalsaTro
 		public ObjectList(int capacity)
 		{
 		}
+
+		/// <summary>A list of the elements of c, in their order.</summary>
+		public ObjectList(zaldaNia.jalsaTro.Util.ICollection c)
+		{
+			for (zaldaNia.jalsaTro.Util.IIterator it = c.GetIterator(); it.HasNext; )
+			{
+				Add(it.Next());
+			}
+		}
 	}
 }

@@ -35,6 +35,26 @@ namespace zaldaNia.jalsaTro.Util
 			return value > 0 ? 1 : value < 0 ? -1 : 0;
 		}
 
+		public static int ToInt32(IConvertible value)
+		{
+			return Convert.ToInt32(value);
+		}
+
+		public static double ToDouble(IConvertible value)
+		{
+			return Convert.ToDouble(value);
+		}
+
+		/// <summary>The long nearest below value, clamped to the long range.</summary>
+		public static long ToLong(double value)
+		{
+			if (double.IsNaN(value))
+			{
+				return 0;
+			}
+			return value >= long.MaxValue ? long.MaxValue : value <= long.MinValue ? long.MinValue : (long)value;
+		}
+
 		public static int ToInt(double value)
 		{
 			if (double.IsNaN(value))

@@ -9,6 +9,12 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 	internal static class ListSorter
 	{
 		/// <summary>Sorts the list; a null comparer uses the items' own ordering.</summary>
+		/// <summary>The value as a collection, or null when it is none.</summary>
+		internal static zaldaNia.jalsaTro.Util.ICollection a(object value)
+		{
+			return value as zaldaNia.jalsaTro.Util.ICollection;
+		}
+
 		internal static void Sort(zaldaNia.jalsaTro.Util.IList data, IComparer c)
 		{
 			a(data, c);

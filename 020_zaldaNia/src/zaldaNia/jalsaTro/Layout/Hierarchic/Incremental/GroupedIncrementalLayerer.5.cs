@@ -559,7 +559,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				
 				if (this.sourcePortCandidates != null)
 				{
-					sourceCandidates = ListSorter.a(this.sourcePortCandidates.Get(edge));
+					sourceCandidates = zaldaNia.jalsaTro.Algorithms.Util.ListSorter.a(this.sourcePortCandidates.Get(edge));
 					if (sourceCandidates != null)
 					{
 						sourceCandidates = new ObjectList(sourceCandidates);
@@ -568,7 +568,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				
 				if (this.targetPortCandidates != null)
 				{
-					targetCandidates = ListSorter.a(this.targetPortCandidates.Get(edge));
+					targetCandidates = zaldaNia.jalsaTro.Algorithms.Util.ListSorter.a(this.targetPortCandidates.Get(edge));
 					if (targetCandidates != null)
 					{
 						targetCandidates = new ObjectList(targetCandidates);

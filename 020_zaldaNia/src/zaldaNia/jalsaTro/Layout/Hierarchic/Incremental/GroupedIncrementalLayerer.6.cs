@@ -443,7 +443,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			public void RemoveDistanceNode(Node distanceNode)
 			{
 				EdgeBundle edgeBundle = (EdgeBundle)this.nodeInfoMap.Get(distanceNode);
-				ILayer layer = this.layers.GetRow(edgeBundle.LayerIndex);
+				ILayer layer = this.layers.GetRow(edgeBundle.Layer);
 				NodeLayout nodeLayout = this.graph.GetNodeLayout(distanceNode);
 				// The bends of the bundled edges are shifted by how far the distance node moved
 				// from its recorded extent and offset. Example: extent 10 and X 25 gives dx = 15.

@@ -879,7 +879,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
             public virtual IEdgeData WithPortConstraint(bool atSource, PortConstraint constraint)
             {
                 GroupedIncrementalLayerer.EdgePortState state;
-                if (IsReversed)
+                if (Reversed)
                 {
                     state = new GroupedIncrementalLayerer.EdgePortState
                     (
@@ -1010,7 +1010,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
         }
 
         /// <summary>
-        /// Shows the target end in the source slots, and IsReversed is flipped to match, so a view
+        /// Shows the target end in the source slots, and Reversed is flipped to match, so a view
         /// from the target behaves like a view from the source.
         /// </summary>
         internal class TargetEndWrapper : GroupedIncrementalLayerer.EdgeEndWrapper
@@ -1279,7 +1279,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
         }
 
         /// <summary>
-        /// Shows the source end in the target slots, and IsReversed is flipped to match.
+        /// Shows the source end in the target slots, and Reversed is flipped to match.
         /// </summary>
         internal class SourceSideWrapper : GroupedIncrementalLayerer.EdgeEndWrapper
         {
@@ -1598,7 +1598,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
             }
 
             /// <summary>
-            /// The enabled argument is stored as the reversed flag. IsReversed returns whatever was
+            /// The enabled argument is stored as the reversed flag. Reversed returns whatever was
             /// last passed here.
             /// </summary>
             public virtual void SetEnabled(bool enabled)
@@ -1654,18 +1654,18 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
             public virtual IEdgeData WithPortConstraint(bool atSource, PortConstraint constraint)
             {
                 GroupedIncrementalLayerer.EdgePortState state;
-                if (IsReversed)
+                if (Reversed)
                 {
                     state = new GroupedIncrementalLayerer.EdgePortState
                     (
                         AssociatedEdge,
                         Layers,
                         atSource ? null : constraint,
-                        TargetBends,
+                        TargetCandidates,
                         atSource ? constraint : null,
-                        SourceBends
+                        SourceCandidates
                     );
-                    // SetEnabled(true) sets the reversed flag of the new state, so IsReversed
+                    // SetEnabled(true) sets the reversed flag of the new state, so Reversed
                     // stays true after the swap.
                     state.SetEnabled(true);
                 }
@@ -1676,9 +1676,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                         AssociatedEdge,
                         Layers,
                         atSource ? constraint : null,
-                        SourceBends,
+                        SourceCandidates,
                         atSource ? null : constraint,
-                        TargetBends
+                        TargetCandidates
                     );
                 }
                 return state;

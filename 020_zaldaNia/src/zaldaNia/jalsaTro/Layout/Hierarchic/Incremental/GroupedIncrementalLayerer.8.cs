@@ -95,7 +95,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					}
 					// This is reached when neither end has a north or south constraint, including
 					// when both constraints are null.
-					return FallbackUpperSameLayer;
+					return FallbackUpperSameLayerEdge;
 				}
 			}
 			/// <summary>
@@ -202,17 +202,17 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			public override IEdgeData WithPortConstraint(bool source, PortConstraint constraint)
 			{
 				FlippedEdgeState state;
-				if (IsReversed)
+				if (Reversed)
 				{
 					// On a reversed edge the current source is the original target. The groups and
 					// the constraint are therefore passed in original orientation, and reversal is
 					// then switched on so the copy swaps them the same way this object does.
-					state = new FlippedEdgeState(AssociatedEdge, Layers, TargetGroup, SourceGroup, source ? null : constraint, SourceBends, source ? constraint : null, TargetBends);
+					state = new FlippedEdgeState(AssociatedEdge, Layers, TargetGroup, SourceGroup, source ? null : constraint, SourceCandidates, source ? constraint : null, TargetCandidates);
 					state.SetEnabled(true);
 				}
 				else
 				{
-					state = new FlippedEdgeState(AssociatedEdge, Layers, SourceGroup, TargetGroup, source ? constraint : null, SourceBends, source ? null : constraint, TargetBends);
+					state = new FlippedEdgeState(AssociatedEdge, Layers, SourceGroup, TargetGroup, source ? constraint : null, SourceCandidates, source ? null : constraint, TargetCandidates);
 				}
 				return state;
 			}
