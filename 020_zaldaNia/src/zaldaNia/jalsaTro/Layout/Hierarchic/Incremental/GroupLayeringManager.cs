@@ -989,10 +989,10 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 					tempStr = "N(" + adk.Get(n) + ")[" + tmp + "]";
 					break;
 				case NodeKind.GroupBegin:
-					tempStr = "BEGIN(" + adk.Get(((GroupedIncrementalLayerer.TypedEdgeCellProxy) data).RelatedNode) + ")";
+					tempStr = "BEGIN(" + adk.Get(((GroupedIncrementalLayerer.TypedEdgeCellProxy) data).AssociatedNode) + ")";
 					break;
 				case NodeKind.GroupEnd:
-					tempStr = "END(" + adk.Get(((GroupedIncrementalLayerer.TypedEdgeCellProxy) data).RelatedNode) + ")";
+					tempStr = "END(" + adk.Get(((GroupedIncrementalLayerer.TypedEdgeCellProxy) data).AssociatedNode) + ")";
 					break;
 			}
 			return tempStr;
@@ -1013,7 +1013,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 			Insets tmp = null;
 			IDataAccessor insetsDp = graph.GetDataProvider(GroupingKeys.GroupNodeInsetsDpKey);
 			if(insetsDp != null) {
-				tmp = ArrayFactory.AsInsets(insetsDp.Get(groupNode));
+				tmp = MathUtils.AsInsets(insetsDp.Get(groupNode));
 			}
 			if(tmp == null) {
 				tmp = new Insets(0d, 0d, 0d, 0d);
@@ -1547,7 +1547,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 		/// without edges or cells are hidden and dropped. Bindings are recorded so
 		/// ApplyEdgeBindings can restore the ends.
 		/// </summary>
-		internal virtual void RouteEdgesAroundGroups(ILayerList layers, LayerAssigner selfloopSupport) {
+		internal virtual void RouteEdgesAroundGroups(ILayerList layers, global::LayerAssigner selfloopSupport) {
 			if(!Active) {
 				return;
 			}
@@ -1747,7 +1747,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 						continue;
 					}
 					GroupedIncrementalLayerer.EdgeAtGroupProxy proxy = (GroupedIncrementalLayerer.EdgeAtGroupProxy) nodeData;
-					GroupBounds group = GetGroupNodeData(proxy.OwnerGroup);
+					GroupBounds group = GetGroupNodeData(proxy.AssociatedNode);
 					Edge edge = (Edge) edgeCell.Info;
 					IEdgeData edgeData = nodeInfos.GetEdgeData(edge);
 					PortConstraint pc = edge.Source == node ? edgeData.Spc : edgeData.Tpc;
@@ -2138,8 +2138,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 		/// </summary>
 		internal virtual double AdjustLayerDistance(BorderRoute channelRouter, double minLayerDistance, double delta2) {
 			if(Active) {
-				PiecewiseLinearFunction boundingBox4 = channelRouter.GetUpperProfile().Normalize(false, false);
-				PiecewiseLinearFunction boundingBox5 = channelRouter.GetLowerProfile().Normalize(false, false);
+				PiecewiseLinearFunction boundingBox4 = channelRouter.GetUpperProfile().Copy(false, false);
+				PiecewiseLinearFunction boundingBox5 = channelRouter.GetLowerProfile().Copy(false, false);
 				double intersectionHeight = boundingBox4.MinimumDifferenceTo(boundingBox5);
 
 				if (intersectionHeight < minLayerDistance) {

@@ -744,7 +744,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
 				// The new node is registered with its group node so the group knows all its border
 				// nodes.
-				this.groupHandler.GetGroupNodeData(groupNode).b((object) node);
+				this.groupHandler.GetGroupNodeData(groupNode).AddBorder(node);
 
 				return node;
 			}

@@ -549,11 +549,12 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				}
 			}
 
+			/// <summary>The group node given to AddNode.</summary>
 			public virtual Node GroupNode
 			{
 				get
 				{
-					return null;
+					return this.proxyNode;
 				}
 			}
 
