@@ -3,5 +3,7 @@ namespace System.Windows.Media
 {
   public abstract class Brush
   {
+    /// <summary>How opaque the brush paints, from 0 to 1.</summary>
+    public double Opacity { get; set; } = 1.0;
   }
 }

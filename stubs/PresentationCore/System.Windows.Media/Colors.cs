@@ -3,6 +3,8 @@ namespace System.Windows.Media
 {
   public static class Colors
   {
+    public static Color Black => Color.FromArgb(255, 0, 0, 0);
+    public static Color White => Color.FromArgb(255, 255, 255, 255);
     public static Color Transparent => Color.FromArgb(0, 255, 255, 255);
     public static Color Red => Color.FromArgb(255, 255, 0, 0);
     public static Color Green => Color.FromArgb(255, 0, 128, 0);
