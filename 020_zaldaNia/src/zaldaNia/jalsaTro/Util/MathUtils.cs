@@ -40,6 +40,11 @@ namespace zaldaNia.jalsaTro.Util
 			return Convert.ToInt32(value);
 		}
 
+		public static sbyte ToSByte(IConvertible value)
+		{
+			return Convert.ToSByte(value);
+		}
+
 		public static double ToDouble(IConvertible value)
 		{
 			return Convert.ToDouble(value);

@@ -16,7 +16,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
     /// an invalid Grouping graph is unpredictable.
     /// </para>
     /// </summary>
-    public class GroupHierarchy
+    public class GroupHierarchy : System.IDisposable
     {
         /// <summary>
         /// the graph this object refers to
@@ -434,6 +434,26 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
             return graph.GetDataProvider(GroupingKeys.GroupDpKey) != null &&
                     graph.GetDataProvider(GroupingKeys.NodeIdDpKey) != null &&
                     graph.GetDataProvider(GroupingKeys.ParentNodeIdDpKey) != null;
+        }
+
+        /// <summary>
+        /// Whether the graph has no groups: no grouping data, or no node marked as a group node.
+        /// </summary>
+        public static bool IsFlat(Graph graph)
+        {
+            if (!HasGroupingData(graph))
+            {
+                return true;
+            }
+            IDataAccessor groupDp = graph.GetDataProvider(GroupingKeys.GroupDpKey);
+            for (INodeCursor nc = graph.GetNodeCursor(); nc.Ok; nc.Next())
+            {
+                if (groupDp.GetBool(nc.Node))
+                {
+                    return false;
+                }
+            }
+            return true;
         }
 
         /// <summary>

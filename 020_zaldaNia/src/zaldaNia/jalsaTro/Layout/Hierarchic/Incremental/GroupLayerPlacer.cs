@@ -366,12 +366,12 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 							GroupBounds bounds = this.groupLayering.GetGroupNodeData(info.GroupNode);
 							// The group-begin node marks the left border and the group-end node
 							// the right border of the group's bounds.
-							g.SetCenter(node, bounds.Bounds.XValue, y);
+							g.SetCenter(node, bounds.Bounds.X, y);
 							break;
 						}
 						case NodeKind.GroupEnd: {
 							GroupBounds bounds = this.groupLayering.GetGroupNodeData(info.GroupNode);
-							g.SetCenter(node, bounds.Bounds.XValue + ((Dimension2D)bounds.Bounds).WidthValue, y);
+							g.SetCenter(node, bounds.Bounds.X + bounds.Bounds.Width, y);
 							break;
 						}
 					}

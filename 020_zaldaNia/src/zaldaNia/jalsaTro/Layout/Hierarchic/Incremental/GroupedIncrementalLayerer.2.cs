@@ -36,7 +36,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
       // their virtual flag is cleared before ProcessIncrementalNodes runs.
       if (layerer is ConstraintIncrementalLayerer)
       {
-        IIterator unhideIterator = changes.NodeBuffer.Iterator();
+        IIterator unhideIterator = changes.NodeBuffer.GetIterator();
         while (unhideIterator.HasNext)
         {
           Node node = (Node) unhideIterator.Next();
@@ -47,7 +47,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
         ((ConstraintIncrementalLayerer) layerer).SetVirtualNodeMap(virtualNodes);
         layerer.AssignLayers(graph, layers, itemData);
 
-        IIterator hideIterator = changes.NodeBuffer.Iterator();
+        IIterator hideIterator = changes.NodeBuffer.GetIterator();
         while (hideIterator.HasNext)
         {
           Node node = (Node) hideIterator.Next();

@@ -220,11 +220,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		public virtual IIdentityProvider GetIncrementalHintsProvider()
 		{
 			// Created lazily once, then the same instance is returned on every call.
-			if (bdl == null)
+			if (hintsProvider == null)
 			{
-				bdl = new DefaultHintsProvider();
+				hintsProvider = new DefaultHintsProvider();
 			}
-			return bdl;
+			return hintsProvider;
 		}
 
 		public virtual IOrderHistory CreateNodeOrderer(Graph graph)

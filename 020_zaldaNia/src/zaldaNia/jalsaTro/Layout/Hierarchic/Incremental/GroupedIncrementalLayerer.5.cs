@@ -731,11 +731,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				LaneKey lane = null;
 				INodeInfo info;
 
-				if (type == NodeKind.GroupEnd)
+				if (type == (sbyte)NodeKind.GroupEnd)
 				{
 					lane = this.groupHandler.GetGroupBottomData(groupNode);
 				} 
-				else if (type == NodeKind.GroupBegin)
+				else if (type == (sbyte)NodeKind.GroupBegin)
 				{
 					lane = this.groupHandler.GetGroupTopData(groupNode);
 				}

@@ -233,7 +233,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                     manager.InitializeGroupLayering();
                     return;
                 }
-                if (zaldaNia.jalsaTro.Layout.Grouping.GroupHierarchy.frlfam(graph)) {
+                if (zaldaNia.jalsaTro.Layout.Grouping.GroupHierarchy.IsFlat(graph)) {
                     manager.InitializeGroupLayering();
                     return;
                 }

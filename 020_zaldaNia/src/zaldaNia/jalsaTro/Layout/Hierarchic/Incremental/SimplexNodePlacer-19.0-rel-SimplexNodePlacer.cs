@@ -3,6 +3,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 	using System;
 	using System.Collections;
 	using zaldaNia.jalsaTro.Algorithms;
+	using zaldaNia.jalsaTro.Algorithms.Util;
+	using zaldaNia.jalsaTro.Util;
 	
 	/// <summary>
 	/// A <see cref="ILayerItemPlacer"/> implementation that orders the nodes within each layer
@@ -1177,7 +1179,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 						for (zaldaNia.jalsaTro.Algorithms.LinkedNode edgeCell = nodeInfo.FirstSameLayerEdgeCell; edgeCell != null; edgeCell = edgeCell.Previous())
 						{
 							zaldaNia.jalsaTro.Algorithms.Edge edge = (zaldaNia.jalsaTro.Algorithms.Edge) edgeCell.Info;
-							fradncsen edgeData = ldp.GetEdgeData(edge);
+							IEdgeData edgeData = ldp.GetEdgeData(edge);
 							if (edge.Source != node)
 							{
 								continue;
@@ -1541,7 +1543,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					skip--;
 				}
 				SortEdgesRandomly(graph, random);
-				VectorNormalizer.b(nodePositions, 0);
+				VectorNormalizer.Fill(nodePositions, 0);
 			}
 			// Sorting edges by port kind lets the search visit them in a stable left-to-right
 			// order.
@@ -1887,7 +1889,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				// the layer this divides by zero.
 				return (float)((neighborCount - 1) * positions[node.Index]) / (float) (layerCount - 1);
 			}
-			VectorNormalizer.a(medianBuffer, 0, count);
+			Array.Sort(medianBuffer, 0, count);
 			int middle = count >> 1;
 			if (count % 2 == 1)
 			{
