@@ -323,6 +323,50 @@ namespace zaldaNia.jalsaTro.Algorithms
 			get { return (Node) firstNode; }
 		}
 
+		/// <summary>
+		/// Puts the graph's nodes in the comparer's order (equal ones keep theirs) and numbers
+		/// them anew.
+		/// </summary>
+		public virtual void SortNodes(System.Collections.IComparer c)
+		{
+			Node[] nodes = GetNodeArray();
+			int[] order = new int[nodes.Length];
+			for (int i = 0; i < order.Length; i++)
+			{
+				order[i] = i;
+			}
+			System.Array.Sort(order, (a, b) =>
+			{
+				int result = c.Compare(nodes[a], nodes[b]);
+				return result != 0 ? result : a.CompareTo(b);
+			});
+			foreach (Node v in nodes)
+			{
+				Unlink(v, ref firstNode, ref lastNode);
+			}
+			foreach (int i in order)
+			{
+				Append(nodes[i], ref firstNode, ref lastNode);
+			}
+			updateIndices();
+		}
+
+		/// <summary>Sorts every node's incoming and outgoing edges; a null comparer leaves those lists.</summary>
+		public virtual void SortEdges(System.Collections.IComparer inComparer, System.Collections.IComparer outComparer)
+		{
+			for (INodeCursor nc = CreateNodeCursor(); nc.Ok; nc.Next())
+			{
+				if (inComparer != null)
+				{
+					nc.Node.SortInEdges(inComparer);
+				}
+				if (outComparer != null)
+				{
+					nc.Node.SortOutEdges(outComparer);
+				}
+			}
+		}
+
 		/// <summary>The nodes, in the order of the graph.</summary>
 		public virtual Node[] GetNodeArray()
 		{

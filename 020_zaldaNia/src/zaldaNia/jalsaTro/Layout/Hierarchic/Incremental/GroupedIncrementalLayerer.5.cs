@@ -366,7 +366,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 						Node node = (zaldaNia.jalsaTro.Algorithms.Node) cell.Info;
 						// Out edges are sorted before splitting so the new dummy nodes are added
 						// to the new layer in that order.
-						node.thldelaitnet(this.distanceComparer);
+						node.SortOutEdges(this.distanceComparer);
 
 						// The out edges are copied into an array first because SplitEdge rewires
 						// and removes edges while iterating.

@@ -350,12 +350,12 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                 graph.DisposeNodeMap(groupLayers);
                 // The original node order and edge order are restored from the saved indices
                 // before those maps are disposed.
-                graph.fgbtcmrmt(new IntDataComparer(nodeOrder));
+                graph.SortNodes(new IntDataComparer(nodeOrder));
                 for (INodeCursor nodes = graph.CreateNodeCursor();
                      nodes.Ok; nodes.Next())
                 {
                     Node node = nodes.Node;
-                    node.thldelaitnet(new RowIndexComparer(outEdgeOrder));
+                    node.SortOutEdges(new RowIndexComparer(outEdgeOrder));
                     node.SortInEdges(new SecondRowIndexComparer(inEdgeOrder));
                 }
                 graph.DisposeNodeMap(nodeOrder);

@@ -182,7 +182,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				nodeCoordinates[nodeCursor.Node.Index] = random.NextInt();
 				nodeCursor.Next();
 			}
-			graph.oceqaigae(new SourceCoordinateComparer(this), new TargetCoordinateComparer(this));
+			graph.SortEdges(new SourceCoordinateComparer(this), new TargetCoordinateComparer(this));
 		}
 
 
@@ -1273,7 +1273,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				swapInEdgeComparer = state.a(false);
 				countInEdgeComparer = layerInEdgeComparer;
 				countOutEdgeComparer = layerOutEdgeComparer;
-				long startTime = MathUtils.d();
+				long startTime = MathUtils.CurrentTimeMillis();
 				// A fixed seed makes the randomized rounds give the same order for the same input
 				// on every run.
 				zaldaNia.jalsaTro.Algorithms.Util.ExtendedRandom random = new zaldaNia.jalsaTro.Algorithms.Util.ExtendedRandom(666L);
@@ -1286,9 +1286,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				CopyPositions(nodePositions, bestPositions);
 				// Randomized rounds are skipped once an ordering with zero crossings is found or
 				// the time limit is already used up.
-				if (MathUtils.d() - startTime < maximalDuration && bestCrossings > 0)
+				if (MathUtils.CurrentTimeMillis() - startTime < maximalDuration && bestCrossings > 0)
 				{
-					for (int round = 0; round < randomizationRounds && bestCrossings > 0 && MathUtils.d() - startTime < maximalDuration; round++)
+					for (int round = 0; round < randomizationRounds && bestCrossings > 0 && MathUtils.CurrentTimeMillis() - startTime < maximalDuration; round++)
 					{
 						// Rounds alternate in pairs: rounds 0, 1, 4, 5, ... restart from a random
 						// depth-first order, and rounds 2, 3, 6, 7, ... assign random coordinates
@@ -1547,7 +1547,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			}
 			// Sorting edges by port kind lets the search visit them in a stable left-to-right
 			// order.
-			graph.oceqaigae(new OrderingState.m(targetEdgeKinds), new OrderingState.m(sourceEdgeKinds));
+			graph.SortEdges(new OrderingState.m(targetEdgeKinds), new OrderingState.m(sourceEdgeKinds));
 			zaldaNia.jalsaTro.Algorithms.Dfs dfs = new LayerRankingDfs(cells, layerNumbers, layers);
 			dfs.DirectedMode = false;
 			dfs.LookFurtherMode = true;
@@ -1634,7 +1634,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				}
 				if (outComparer != null)
 				{
-					node.thldelaitnet(outComparer);
+					node.SortOutEdges(outComparer);
 				}
 			}
 		}
@@ -1643,7 +1643,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		{
 			if (inComparer != null || outComparer != null)
 			{
-				graph.oceqaigae(inComparer, outComparer);
+				graph.SortEdges(inComparer, outComparer);
 			}
 		}
 
