@@ -63,10 +63,45 @@ namespace zaldaNia.jalsaTro.UI.Model
       }
     }
 
+    /// <summary>
+    /// The label's lookup; its preferred size is settable through it (<see cref="IMutableSize"/>,
+    /// <see cref="ISizeSettable"/>), as the graph sets a label's size.
+    /// </summary>
+    public override object Lookup(Type type)
+    {
+      if (type == typeof(IMutableSize) || type == typeof(ISizeSettable))
+      {
+        return new PreferredSizeSetter(this);
+      }
+      return base.Lookup(type);
+    }
+
     /// <summary>Where the label lies: its model places it by its parameter.</summary>
     public IOrientedAnchor Layout
     {
       get { return labelModelParameter.Model.GetGeometry(labelModelParameter, this); }
+    }
+
+    private sealed class PreferredSizeSetter : IMutableSize
+    {
+      private readonly TextLabel label;
+
+      internal PreferredSizeSetter(TextLabel label)
+      {
+        this.label = label;
+      }
+
+      public double Width
+      {
+        get { return label.PreferredSize.Width; }
+        set { label.PreferredSize = new SizeD(value, label.PreferredSize.Height); }
+      }
+
+      public double Height
+      {
+        get { return label.PreferredSize.Height; }
+        set { label.PreferredSize = new SizeD(label.PreferredSize.Width, value); }
+      }
     }
   }
 }
