@@ -429,9 +429,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 						var data = (HintEntry) insertedMap.Get(v);
 						if(data != null)
 						{
-							if(data.f == 0)
+							if(data.typeCode == 0)
 							  result.NodeBuffer.Add(v);
-							else if(data.f == 1)
+							else if(data.typeCode == 1)
 							  result.EdgeBuffer.Add(v);
 						}
 					}
@@ -473,7 +473,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					var edgeData = (HintEntry) insertedMap.Get(edge);
 					if(!cutMap.GetBool(edge) && edgeData != null)
 					{
-						if(edgeData.f == 1)
+						if(edgeData.typeCode == 1)
 						  result.PathBuffer.Add(edge);
 						else
 						  result.LayerBuffer.Add(edge);
@@ -501,7 +501,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				{
 					Node v = eids.Node;
 					var data = (HintEntry)insertedMap.Get(v);
-					if(data != null && data.f == 0)
+					if(data != null && data.typeCode == 0)
 					{
 						result.NodeBuffer.Add(v);
 					}
@@ -525,7 +525,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				{
 					var edge = eie.Edge;
 					var edgeData = (HintEntry)insertedMap.Get(edge);
-					if(edgeData != null && edgeData.f != 1)
+					if(edgeData != null && edgeData.typeCode != 1)
 					{
 						result.LayerBuffer.Add(edge);
 						graph.Hide(edge);

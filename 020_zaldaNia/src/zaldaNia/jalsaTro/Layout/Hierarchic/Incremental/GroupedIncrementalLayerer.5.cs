@@ -53,7 +53,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				if (source)
 				{
 					// remember current end point
-					this.firstCache.Put(edge, graph.jknnoctjpkidnkded(edge));
+					this.firstCache.Put(edge, graph.GetSourcePoint(edge));
 					// The end point is reset to the node center because the proxy has no size; the
 					// original value is kept in sourceEndPoints so GetProxiedEdge can restore it.
 					graph.SetSourcePoint(edge, zaldaNia.jalsaTro.Algorithms.Geometry.Point2D.Origin);
@@ -61,7 +61,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				}
 				else
 				{
-					this.secondCache.Put(edge, graph.epjibqnlbckasebad(edge));
+					this.secondCache.Put(edge, graph.GetTargetPoint(edge));
 					graph.SetTargetPoint(edge, zaldaNia.jalsaTro.Algorithms.Geometry.Point2D.Origin);
 					graph.ChangeEdge(edge, edge.Source, proxy);
 				}
@@ -208,7 +208,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				zaldaNia.jalsaTro.Algorithms.Node target = edge.Target;
 				if (source == target)
 				{
-					this.selfLoopHandler.b(graph, edge);
+					this.routeHandler.ProcessEdge(graph, edge);
 					return null;
 				}
 
@@ -219,7 +219,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				// expansion always runs downward.
 				if (span < 0)
 				{
-					currentLayer.Reverse(this.graph, this.itemData, edge);
+					this.reversalStrategy.Reverse(this.graph, this.itemData, edge);
 					span = -span;
 				}
 				else if (span == 0)
@@ -547,9 +547,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				IEdgeData result = null;
 				HierarchicIncrementalSettings settings = null;
 
-				if (this.portConstraints != null)
+				if (this.sourcePortConstraints != null)
 				{
-					sourceConstraint = (PortConstraint) this.portConstraints.Get(edge);
+					sourceConstraint = (PortConstraint) this.sourcePortConstraints.Get(edge);
 				}
 				
 				if (this.targetPortConstraints != null)
@@ -575,14 +575,14 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					}
 				}
 				
-				if (this.edgeDataHolders != null)
+				if (this.sourceGroupIds != null)
 				{
-					sourceData = this.edgeDataHolders.Get(edge);
+					sourceData = this.sourceGroupIds.Get(edge);
 				}
 				
-				if (this.edgeAuxData != null)
+				if (this.targetGroupIds != null)
 				{
-					targetData = this.edgeAuxData.Get(edge);
+					targetData = this.targetGroupIds.Get(edge);
 				}
 				
 				if (this.auxiliaryData2 != null)
@@ -644,27 +644,27 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				LaneKey lane = null;
 				GroupedIncrementalLayerer.HintEntry hint = null;
 
-				if (this.nodeGroupInfos != null)
+				if (this.auxiliaryData1 != null)
 				{
-					object o = this.nodeGroupInfos.Get(node);
+					object o = this.auxiliaryData1.Get(node);
 					if (o is HierarchicLayoutSettings)
 					{
 						groupSettings = (HierarchicLayoutSettings) o;
 					}
 				}
 				
-				if (this.nodeDistances != null)
+				if (this.auxiliaryData3 != null)
 				{
-					object o = this.nodeDistances.Get(node);
+					object o = this.auxiliaryData3.Get(node);
 					if (o is LaneKey)
 					{
 						lane = (LaneKey) o;
 					}
 				}
 				
-				if (this.nodeSideInfos != null)
+				if (this.auxiliaryData4 != null)
 				{
-					object o = this.nodeSideInfos.Get(node);
+					object o = this.auxiliaryData4.Get(node);
 					if (o is GroupedIncrementalLayerer.HintEntry)
 					{
 						hint = (GroupedIncrementalLayerer.HintEntry) o;

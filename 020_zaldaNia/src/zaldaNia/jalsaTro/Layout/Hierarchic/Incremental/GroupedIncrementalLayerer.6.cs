@@ -55,9 +55,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				{
 					laneKey = ((INodeInfo)this.nodeInfoMap.Get(opposite)).Context;
 				}
-				else if (this.nodeDistances.Get(opposite) is LaneKey)
+				else if (this.auxiliaryData3.Get(opposite) is LaneKey)
 				{
-					laneKey = (LaneKey)this.nodeDistances.Get(opposite);
+					laneKey = (LaneKey)this.auxiliaryData3.Get(opposite);
 				}
 				// Clamps the lane of the opposite node into the group's span between its top and
 				// bottom keys. If either bound is missing, no lane is assigned. If the opposite
@@ -296,9 +296,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				// Splits cached labels by placement: labels at the target go to the target half,
 				// and all others go to the source half. With no cache, both halves get empty
 				// arrays, but only if edgeBends exists.
-				if (this.edgeBendsCache != null)
+				if (this.providerWrapper != null)
 				{
-					LabelLayoutInfo[] labels = (LabelLayoutInfo[])this.edgeBendsCache.Get(edge);
+					LabelLayoutInfo[] labels = (LabelLayoutInfo[])this.providerWrapper.Get(edge);
 					if (labels != null)
 					{
 						for (int i = 0; i < labels.Length; i++)
@@ -319,17 +319,17 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				Edge sourceEdge = this.graph.CreateEdge(edge.Source, node);
 				this.graph.SetSourcePoint(sourceEdge, this.graph.GetSourcePoint(edge));
 				IEdgeData edgeData = new SourceEndWrapper(edge, this.itemData.GetEdgeData(edge));
-				if (this.edgeBends != null)
+				if (this.auxiliaryEdgeMap != null)
 				{
-					this.edgeBends.Set(sourceEdge, sourceLabels.ToArray(new LabelLayoutInfo[sourceLabels.Count]));
+					this.auxiliaryEdgeMap.Set(sourceEdge, sourceLabels.ToArray(new LabelLayoutInfo[sourceLabels.Count]));
 				}
 				this.edgeMap.Set(sourceEdge, edgeData);
 				Edge targetEdge = this.graph.CreateEdge(node, edge.Target);
 				this.graph.SetTargetPoint(targetEdge, this.graph.GetTargetPoint(edge));
 				edgeData = new TargetSideWrapper(edge, this.itemData.GetEdgeData(edge));
-				if (this.edgeBends != null)
+				if (this.auxiliaryEdgeMap != null)
 				{
-					this.edgeBends.Set(targetEdge, targetLabels.ToArray(new LabelLayoutInfo[targetLabels.Count]));
+					this.auxiliaryEdgeMap.Set(targetEdge, targetLabels.ToArray(new LabelLayoutInfo[targetLabels.Count]));
 				}
 				this.edgeMap.Set(targetEdge, edgeData);
 				// The helper node's info is registered before the original edge is removed,
@@ -444,7 +444,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			{
 				EdgeBundle edgeBundle = (EdgeBundle)this.nodeInfoMap.Get(distanceNode);
 				ILayer layer = this.layers.GetRow(edgeBundle.Layer);
-				NodeLayout nodeLayout = this.graph.GetNodeLayout(distanceNode);
+				INodeLayout nodeLayout = this.graph.GetNodeLayout(distanceNode);
 				// The bends of the bundled edges are shifted by how far the distance node moved
 				// from its recorded extent and offset. Example: extent 10 and X 25 gives dx = 15.
 				double dx = nodeLayout.X - edgeBundle.extent;

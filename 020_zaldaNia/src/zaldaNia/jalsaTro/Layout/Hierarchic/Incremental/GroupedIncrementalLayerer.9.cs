@@ -75,7 +75,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                     // alignment: the first, the last or the middle. For example, with 5
                     // sub-layers, centre gives index 2 and bottom gives index 4. An alignment
                     // matching none of the three constants keeps index 0.
-                    int alignment = this.owner.GetRecursiveGroupAlignment();
+                    int alignment = (int) this.owner.GetRecursiveGroupAlignment();
                     if (alignment == TopAlignment) {
                         targetIndex = 0;
                     }

@@ -1740,7 +1740,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			}
 			if (groupLayering.Active)
 			{
-				groupLayering.deghigltbgronafacqcsso(layer, layerIndex, nodeCoordinates, nodePosition, true);
+				groupLayering.SortLayer(layer, layerIndex, nodeCoordinates, nodePosition, true);
 			}
 			else
 			{
@@ -1806,7 +1806,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			}
 			if (groupLayering.Active)
 			{
-				groupLayering.deghigltbgronafacqcsso(layer, layerIndex, nodeCoordinates, nodePosition, false);
+				groupLayering.SortLayer(layer, layerIndex, nodeCoordinates, nodePosition, false);
 			}
 			else
 			{

@@ -83,12 +83,12 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
       SwimLaneDistanceHelper.Register(orientationHelper, (Graph)graph);
       LayerSequenceCalculator sequenceCalculator = CreateLayerSequenceCalculator();
       edgeDuplicator.SetSequenceCalculator(sequenceCalculator);
-      itemFactory.Register(groupedSameLayerSupport);
-      itemFactory.Register(groupEdgeRouter);
-      itemFactory.Register(layerAssigner);
-      itemFactory.Register(sameLayerEdgeHandler);
-      itemFactory.Register(edgeDuplicator);
-      itemFactory.Register(groupManager);
+      itemFactory.SetLabelHandler(groupedSameLayerSupport);
+      itemFactory.SetPortHandler(groupEdgeRouter);
+      itemFactory.SetRouteHandler(layerAssigner);
+      itemFactory.SetEdgeHandler(sameLayerEdgeHandler);
+      itemFactory.SetOrderHandler(edgeDuplicator);
+      itemFactory.SetGroupHandler(groupManager);
       // Only a boxed true turns a flag on. A missing property, or any other value or type, leaves
       // it false.
       bool considerNodeLabelsForSelfloops = true.Equals(GetProperty("HierarchicLayouter.considerNodeLabelsForSelfloops"));
