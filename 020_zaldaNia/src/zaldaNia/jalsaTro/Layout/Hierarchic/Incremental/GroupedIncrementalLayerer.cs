@@ -25,20 +25,20 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			ComponentLayouterEnabled = false;
 			GroupingEnabled = false;
 			// Label layouting is switched on only when the factory supplies a layouter.
-			ILabelLayouter av = CreateLabelLayouter();
+			ICoreLayoutStage av = CreateLabelLayouter();
 			LabelLayouter = av;
 			if (av != null)
 			{
 				LabelLayouterEnabled = true;
 			}
-			EdgeLabelSettings aw = new EdgeLabelSettings();
+			PartitionOrientationLayouter aw = new PartitionOrientationLayouter();
 			aw.ConsiderEdgeLabels = false;
 			this.OrientationStage = aw;
 		}
 
-		protected virtual ILabelLayouter CreateLabelLayouter()
+		protected virtual ICoreLayoutStage CreateLabelLayouter()
 		{
-			NodeLabelLayouter av = new NodeLabelLayouter();
+			LabelLayoutTranslator av = new LabelLayoutTranslator();
 			av.WriteBackNodeLabels = false;
 			av.TranslateNodeLabels = true;
 			return av;

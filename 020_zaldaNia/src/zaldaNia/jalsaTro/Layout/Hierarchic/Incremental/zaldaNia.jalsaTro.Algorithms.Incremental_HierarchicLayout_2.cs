@@ -109,7 +109,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
       object mirrorMaskValue = GetProperty("y.layout.hierarchic.incremental.HierarchicLayouter.mirrorMask");
       int mirrorMask = 4;
       if (mirrorMaskValue is IConvertible) {
-        mirrorMask = MathUtils.ToInt((IConvertible)mirrorMaskValue);
+        mirrorMask = MathUtils.ToInt32((IConvertible)mirrorMaskValue);
       }
       INodeMap incrementalNodes = graph.CreateNodeMap();
       graph.AddDataProvider(IncrementalNodesDpKey, incrementalNodes);
@@ -536,8 +536,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     }
 
     private void SetNodePlacerDuration(ILayerPlacer nodePlacer, long duration) {
-      if (nodePlacer is IncrementalHierarchicLayouter) {
-        ((IncrementalHierarchicLayouter)nodePlacer).MaximalDuration = duration;
+      if (nodePlacer is SimplexNodePlacer) {
+        ((SimplexNodePlacer)nodePlacer).MaximalDuration = duration;
       }
     }
   }
