@@ -281,6 +281,11 @@ namespace zaldaNia.Canvas.Input {
         /// </summary>
         public event EventHandler<ToolTipQueryEventArgs> QueryToolTip;
 
+        /// <summary>
+        /// How long the pointer rests before the tool tip is queried; the system's hover time when not set.
+        /// </summary>
+        internal TimeSpan? HoverDelay { get; set; }
+
         public override void Install(IInputModeContext context) {
             base.Install(context);
             mouseHandler = new PointerEventHandler(OnCanvasMouse);
@@ -331,7 +336,7 @@ namespace zaldaNia.Canvas.Input {
                 lastLocation = currentLocation;
 
                 hoverTimer.Stop();
-                hoverTimer.Interval = SystemParameters.MouseHoverTime;
+                hoverTimer.Interval = HoverDelay ?? SystemParameters.MouseHoverTime;
                 hoverTimer.Start();
             } else {
                 // Clicks, presses, releases, exits and capture loss cancel a pending hover but do

@@ -1144,6 +1144,20 @@ namespace zaldaNia.jalsaTro.UI
     #region Feature switches
 
     /// <summary>
+    /// Whether images are drawn at their SVG sizes. This version draws no SVG images: the value is
+    /// kept for the callers that switch it.
+    /// </summary>
+    [DefaultValue(false)]
+    public bool UseSvgSizes { get; set; }
+
+    /// <summary>
+    /// Whether a selected or moved item is brought to the top of the drawing order. This version
+    /// keeps the order its style installers give: the value is kept for the callers that switch it.
+    /// </summary>
+    [DefaultValue(false)]
+    public bool AutoBringToTop { get; set; }
+
+    /// <summary>
     /// Changing these switches makes WPF re-query command availability, so menus and buttons update
     /// at once.
     /// </summary>

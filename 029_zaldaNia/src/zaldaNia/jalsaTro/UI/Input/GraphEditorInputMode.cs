@@ -3027,6 +3027,24 @@ namespace zaldaNia.jalsaTro.UI.Input
     public event EventHandler<ItemContextMenuQuery<IModelItem>> PopulateItemContextMenu;
 
     /// <summary>
+    /// Gets or sets the cursor shown while the pointer hovers over an item that can be moved (the move mode's cursor).
+    /// </summary>
+    public System.Windows.Input.Cursor HoverCursor
+    {
+      get { return MoveMode.MoveCursor; }
+      set { MoveMode.MoveCursor = value; }
+    }
+
+    /// <summary>
+    /// Gets or sets how many milliseconds the pointer rests on an item before its tool tip is queried.
+    /// </summary>
+    public int MouseHoverTimeout
+    {
+      get { return (int) (MouseHoverInputMode.HoverDelay ?? SystemParameters.MouseHoverTime).TotalMilliseconds; }
+      set { MouseHoverInputMode.HoverDelay = TimeSpan.FromMilliseconds(value); }
+    }
+
+    /// <summary>
     /// Gets or sets the types of items for which tool tips can be queried.
     /// </summary>
     [Obfuscation(StripAfterObfuscation = false, Exclude = true)]

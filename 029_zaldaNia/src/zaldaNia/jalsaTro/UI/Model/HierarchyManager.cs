@@ -295,6 +295,9 @@ namespace zaldaNia.jalsaTro.UI.Model
             hierarchy.Remove(node);
         }
 
+        /// <summary>No edge that crosses a group's bounds is flattened by this grouping; the value is only kept.</summary>
+        public bool AutoFlatteningOfCrossingGroupEdges { get; set; }
+
         public bool AutoAdjustGroupNodeBounds
         {
             get

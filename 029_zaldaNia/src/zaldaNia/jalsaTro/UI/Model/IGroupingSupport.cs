@@ -15,6 +15,12 @@ namespace zaldaNia.jalsaTro.UI.Model
     bool AutoAdjustGroupNodeBounds { get; set; }
 
     /// <summary>
+    /// Whether edges that cross the bounds of group nodes are flattened. This version's grouping
+    /// flattens no edge: the value is kept for the callers that switch it.
+    /// </summary>
+    bool AutoFlatteningOfCrossingGroupEdges { get; set; }
+
+    /// <summary>
     /// Gets the node hierarchy.
     /// </summary>
     [NotNull]
