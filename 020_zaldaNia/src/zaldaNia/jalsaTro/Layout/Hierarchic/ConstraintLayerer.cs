@@ -793,7 +793,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 			return new ConstraintFactory(g);
 		}
 
-		internal class PlacementConstraint
+		internal class PlacementConstraint : Incremental.IPlacementConstraint
 		{
 			/// <summary>
 			/// Kind codes read by the switch in BuildConstraintGraph. Above and Below are negatives
@@ -847,13 +847,10 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 			}
 
 			/// <summary>
-			/// Which of two constraints to the top (or the bottom) of one node wins: the higher.
-			/// The factory gives every constraint the same, so the first one added wins.
+			/// Which of two constraints to the top (or the bottom) of one node wins: the higher;
+			/// 0 unless the factory's caller sets it.
 			/// </summary>
-			public virtual int Priority
-			{
-				get { return 0; }
-			}
+			public virtual int Priority { get; set; }
 		}
 
 		/// <summary>
