@@ -30,6 +30,7 @@ namespace zaldaNia.Tests
       Assert.That(edge.TargetPort.Owner, Is.SameAs(target));
       Assert.That(edge.TargetPort.Location.X, Is.EqualTo(220), "the default port sits at its node's centre, also when the node moves");
       Assert.That(label.Text, Is.EqualTo("Source"));
+      Assert.That(label.PreferredSize.Width, Is.GreaterThan(graph.AddLabel(target, "T").PreferredSize.Width), "a label is sized by its text");
       Assert.That(edge.Labels.Single().Text, Is.EqualTo("uses"));
       Assert.That(edge.Bends.Single(), Is.SameAs(bend));
       Assert.That(bend.Location.Y, Is.EqualTo(60));
