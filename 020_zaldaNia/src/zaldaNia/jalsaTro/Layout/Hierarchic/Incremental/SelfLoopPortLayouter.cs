@@ -9,7 +9,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
     public class SelfLoopPortLayouter : IPlacementStage {
 
         private FlatEdgeHandler selfLoopPortSupport;
-        private LayerAssigner selfLoopSupport;
+        private global::LayerAssigner selfLoopSupport;
         private double defaultPortBorderGapRatio = 0.5;
 
         public SelfLoopPortLayouter() {
@@ -19,7 +19,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             selfLoopPortSupport = sleSupport;
         }
 
-        internal virtual void SetSelfLoopSupport(LayerAssigner selfloopSupport) {
+        internal virtual void SetSelfLoopSupport(global::LayerAssigner selfloopSupport) {
             this.selfLoopSupport = selfloopSupport;
         }
 
