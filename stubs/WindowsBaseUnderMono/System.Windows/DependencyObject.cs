@@ -20,6 +20,8 @@ namespace System.Windows
     {
       if (this is Freezable freezable && freezable.IsFrozen)
         throw new InvalidOperationException("A frozen object can't be changed.");
+      if (dp.ValidateValueCallback != null && !dp.ValidateValueCallback(value))
+        throw new ArgumentException("'" + value + "' is not a valid value for property '" + dp.Name + "'.");
       PropertyMetadata metadata = dp.GetMetadata(GetType());
       if (metadata.CoerceValueCallback != null)
         value = metadata.CoerceValueCallback(this, value);

@@ -11,15 +11,19 @@ namespace System.Windows
     private readonly Dictionary<Type, PropertyMetadata> myOverrides = new Dictionary<Type, PropertyMetadata>();
     private readonly PropertyMetadata myDefaultMetadata;
 
-    private DependencyProperty(string name, Type propertyType, PropertyMetadata metadata)
+    private DependencyProperty(string name, Type propertyType, PropertyMetadata metadata, ValidateValueCallback validateValueCallback)
     {
       Name = name;
+      ValidateValueCallback = validateValueCallback;
       myDefaultMetadata = metadata ?? new PropertyMetadata();
       if (myDefaultMetadata.DefaultValue == null && propertyType.IsValueType)
         myDefaultMetadata.DefaultValue = Activator.CreateInstance(propertyType);
     }
 
     public string Name { get; }
+
+    /// <summary>The check that a value set on the property must pass.</summary>
+    internal ValidateValueCallback ValidateValueCallback { get; }
 
     public static DependencyProperty Register(string name, Type propertyType, Type ownerType) =>
       Register(name, propertyType, ownerType, null, null);
@@ -28,7 +32,7 @@ namespace System.Windows
       Register(name, propertyType, ownerType, typeMetadata, null);
 
     public static DependencyProperty Register(string name, Type propertyType, Type ownerType, PropertyMetadata typeMetadata,
-      ValidateValueCallback validateValueCallback) => new DependencyProperty(name, propertyType, typeMetadata);
+      ValidateValueCallback validateValueCallback) => new DependencyProperty(name, propertyType, typeMetadata, validateValueCallback);
 
     public static DependencyProperty RegisterAttached(string name, Type propertyType, Type ownerType) =>
       Register(name, propertyType, ownerType, null, null);
@@ -37,7 +41,7 @@ namespace System.Windows
       Register(name, propertyType, ownerType, defaultMetadata, null);
 
     public static DependencyProperty RegisterAttached(string name, Type propertyType, Type ownerType, PropertyMetadata defaultMetadata,
-      ValidateValueCallback validateValueCallback) => Register(name, propertyType, ownerType, defaultMetadata, null);
+      ValidateValueCallback validateValueCallback) => Register(name, propertyType, ownerType, defaultMetadata, validateValueCallback);
 
     public static DependencyPropertyKey RegisterReadOnly(string name, Type propertyType, Type ownerType, PropertyMetadata typeMetadata) =>
       new DependencyPropertyKey(Register(name, propertyType, ownerType, typeMetadata, null));
