@@ -20,6 +20,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 	/// </summary>
     /// <seealso cref="Arrow"/>
     [GraphML.Writer.SingletonSerialization(ContainerTypes = new[]{typeof(DefaultArrow)})]
+    [TypeConverter(typeof(ArrowTypeConverter))]
     internal class SingletonArrow : DefaultArrow
 	{
 		// The last base argument is fixed at 1.0 for every singleton arrow.

@@ -7,6 +7,7 @@ namespace zaldaNia.jalsaTro.UI.Markup
   /// An object that XAML writes as the markup extension that it provides for itself (label model
   /// parameters, arrows, …).
   /// </summary>
+  [TypeConverter(typeof(MarkupExtensionConverter))]
   public interface IMarkupProvider
   {
     MarkupExtension ProvideExtension(ITypeDescriptorContext context);

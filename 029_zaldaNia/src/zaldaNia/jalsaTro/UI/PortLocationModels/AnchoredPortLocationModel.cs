@@ -62,7 +62,8 @@ namespace zaldaNia.jalsaTro.UI.PortLocationModels
       return null;
     }
 
-    private sealed class AnchorParameter : IPortLocationModelParameter
+    [System.ComponentModel.TypeConverter(typeof(AnchoredParameterConverter))]
+    internal sealed class AnchorParameter : IPortLocationModelParameter
     {
       private readonly IPortLocationModel model;
       internal readonly PointD Anchor;
