@@ -129,7 +129,7 @@ namespace zaldaNia.jalsaTro.UI.Animation
 		{
 			// The layout's target point is relative to the owner's center. For example, center
 			// (50,30) plus offset (10,0) gives the absolute point (60,30).
-			YPoint offset = edgeLayout.TargetPoint;
+			Point2D offset = edgeLayout.TargetPoint;
 			IPort port = edge.TargetPort;
 			IPortOwner ownerOfPort = port.Owner;
 			IPortLocationModel model = port.LocationModelParameter.Model;
@@ -225,7 +225,7 @@ namespace zaldaNia.jalsaTro.UI.Animation
 		private static IPortLocationModelParameter CreateSourcePortParameter(IEdge edge, IEdgeLayout edgeLayout,
 						IGraphLayout layout)
 		{
-			YPoint offset = edgeLayout.SourcePoint;
+			Point2D offset = edgeLayout.SourcePoint;
 			IPort port = edge.SourcePort;
 			IPortOwner ownerOfPort = port.Owner;
 			IPortLocationModel model = port.LocationModelParameter.Model;
@@ -306,11 +306,11 @@ namespace zaldaNia.jalsaTro.UI.Animation
 			return edge.SourcePort.LocationModelParameter;
 		}
 
-		private readonly DataMap<INode, IRectD> nodesMap;
-		private readonly DataMap<IEdge, IPointD[]> edgesMap;
-		private readonly DataMap<IPort, IPortLocationModelParameter> portsMap;
-		private readonly DataMap<zaldaNia.jalsaTro.UI.Model.ILabel, ILabelModelParameter> edgeLabelsMap;
-		private readonly DataMap<zaldaNia.jalsaTro.UI.Model.ILabel, ILabelModelParameter> nodeLabelsMap;
+		private readonly IRemovableMap<INode, IRectD> nodesMap;
+		private readonly IRemovableMap<IEdge, IPointD[]> edgesMap;
+		private readonly IRemovableMap<IPort, IPortLocationModelParameter> portsMap;
+		private readonly IRemovableMap<zaldaNia.jalsaTro.UI.Model.ILabel, ILabelModelParameter> edgeLabelsMap;
+		private readonly IRemovableMap<zaldaNia.jalsaTro.UI.Model.ILabel, ILabelModelParameter> nodeLabelsMap;
 
 		/// <summary>
 		/// Creates a layout animation that morphs the graph to the layout held by <paramref name="lg"/>.
@@ -340,11 +340,11 @@ namespace zaldaNia.jalsaTro.UI.Animation
 		/// </summary>
 		private LayoutMorphAnimation(IGraph graph, TimeSpan preferredDuration)
 		{
-			nodesMap = new MappingTable<INode, IRectD>();
-			edgesMap = new MappingTable<IEdge, IPointD[]>();
-			portsMap = new MappingTable<IPort, IPortLocationModelParameter>();
-			nodeLabelsMap = new MappingTable<zaldaNia.jalsaTro.UI.Model.ILabel, ILabelModelParameter>();
-			edgeLabelsMap = new MappingTable<zaldaNia.jalsaTro.UI.Model.ILabel, ILabelModelParameter>();
+			nodesMap = new DefaultKeyMap<INode, IRectD>();
+			edgesMap = new DefaultKeyMap<IEdge, IPointD[]>();
+			portsMap = new DefaultKeyMap<IPort, IPortLocationModelParameter>();
+			nodeLabelsMap = new DefaultKeyMap<zaldaNia.jalsaTro.UI.Model.ILabel, ILabelModelParameter>();
+			edgeLabelsMap = new DefaultKeyMap<zaldaNia.jalsaTro.UI.Model.ILabel, ILabelModelParameter>();
 			layoutAnimationData =
 							new LayoutAnimationData(
 							graph,
@@ -363,7 +363,7 @@ namespace zaldaNia.jalsaTro.UI.Animation
 
 			for (int i = 0; i < edgeLayout.PointCount(); i++)
 			{
-				YPoint point = edgeLayout.GetPoint(i);
+				Point2D point = edgeLayout.GetPoint(i);
 				edgePoints[i] = zaldaNia.Canvas.Geometry.Point.Create(point.X, point.Y);
 			}
 			return edgePoints;

@@ -13,7 +13,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// layout algorithms can work with. Data will be read from this model and
     /// the layout data will be written back.
     /// </summary>
-    public class GraphLayoutAlgorithm : LayoutAdapterLayouter
+    public class GraphLayoutAlgorithm : DelegatingLayouter
     {
         private readonly LayoutGraphAdapter _adapter;
 
@@ -25,10 +25,10 @@ namespace zaldaNia.jalsaTro.UI.Model
         /// </summary>
         /// <param name="layouter">The layouter that produces data for jalsaTro/WPF</param>
         /// <param name="graph">The graph instance to layout <see cref="IGraph"/></param>
-        public static void ApplyLayout([NotNull] IGraph graph, [NotNull] Layouter layouter)
+        public static void ApplyLayout([NotNull] IGraph graph, [NotNull] ILayoutStage layouter)
         {
             var wrapper = new GraphLayoutAlgorithm(graph);
-            layouter.ApplyLayout(wrapper);
+            wrapper.CoreLayouter = layouter;
 
             // Perform layout on the given model:
             var graphModelManager = Lookups.Get<GraphModelManager>(graph);
@@ -71,7 +71,7 @@ namespace zaldaNia.jalsaTro.UI.Model
         /// Then the algorithms are performed and the results are copied back to the IGraph instance.
         /// </para>
         /// </summary>
-        public override void ApplyLayoutCore()
+        public virtual void ApplyLayoutCore()
         {
             // While a LayoutGuard is present, MustHandleRemovedEdges is switched off for the run
             // and the previous value is put back in the finally block, even when the layout
@@ -83,7 +83,7 @@ namespace zaldaNia.jalsaTro.UI.Model
                 ftdli.MustHandleRemovedEdges = false;
                 try
                 {
-                    base.ApplyLayoutCore();
+                    DoLayoutOnGraph(_adapter, _adapter);
                 }
                 finally
                 {
@@ -92,7 +92,7 @@ namespace zaldaNia.jalsaTro.UI.Model
             }
             else
             {
-                base.ApplyLayoutCore();
+                DoLayoutOnGraph(_adapter, _adapter);
 
                 // Only when no LayoutGuard is present are the bounds of every node under the
                 // hierarchy root copied back from LayoutResult. This keeps nested group nodes at
@@ -100,12 +100,12 @@ namespace zaldaNia.jalsaTro.UI.Model
                 var sgdi = _adapter.AdaptedGraph.Lookup(typeof(IHierarchy<INode>)) as IHierarchy<INode>;
                 if (sgdi != null)
                 {
-                    var layout = LayoutResult;
+                    ILayoutDataProvider layout = _adapter;
                     // GetAll(Root) yields each node below the root, so child nodes inside groups
                     // are written as well as top-level nodes.
                     foreach (var node in sgdi.GetAll(sgdi.Root))
                     {
-                        var rectD = layout.GetLayout(node);
+                        var rectD = layout.GetNodeLayout(node);
                         // A new RectD is built from the four values, so the graph receives its own
                         // bounds rather than the layout object.
                         _adapter.AdaptedGraph.SetBounds(node, new RectD(rectD.X, rectD.Y, rectD.Width, rectD.Height));
@@ -126,7 +126,7 @@ namespace zaldaNia.jalsaTro.UI.Model
         /// The adapter is passed to the base twice, once as the graph to read from and once as the
         /// target the results are written back to.
         /// </summary>
-        public GraphLayoutAlgorithm([NotNull] LayoutGraphAdapter adapter) : base(adapter, adapter)
+        public GraphLayoutAlgorithm([NotNull] LayoutGraphAdapter adapter) 
         {
             _adapter = adapter;
         }
@@ -134,7 +134,7 @@ namespace zaldaNia.jalsaTro.UI.Model
         /// <summary>
         /// The selection model of the wrapped adapter.
         /// </summary>
-        public ICollectionModel<GraphElement> SelectionModel
+        public ISelectionModel<IModelItem> SelectionModel
         {
             get { return _adapter.SelectionModel; }
             set { _adapter.SelectionModel = value; }

@@ -16,23 +16,24 @@ using zaldaNia.jalsaTro.UI.Drawing;
 using zaldaNia.jalsaTro.UI.Drawing.Common;
 using zaldaNia.jalsaTro.Util;
 using zaldaNia.jalsaTro.Util.Geom;
+using OrientedRectangle = zaldaNia.jalsaTro.Algorithms.Geometry.OrientedRectangle;
 
 namespace zaldaNia.jalsaTro.UI.Model {
 	/// <summary>
 	/// Provides a wrapper around an <see cref="IGraph"/> so that it may be used with the layout algorithms.
 	/// </summary>
-	public partial class LayoutGraphAdapter : IGraphLayout, IGraphInterface {
+	public partial class LayoutGraphAdapter : ILayoutDataProvider, IDataProviderHost {
 		private IGraph graph;
 
-		private readonly DataMap<GraphElement, object> layoutMap;
-		private readonly DataMap<GraphElement, INodeLabelLayout[]> nodeLabelArrayMap;
-		private readonly DataMap<GraphEdge, IEdgeLabelLayout[]> edgeLabelArrayMap;
-		private readonly DataMap<GraphLabel, INodeLabelLayout> nodeLabelMap;
-		private readonly DataMap<GraphLabel, IEdgeLabelLayout> edgeLabelMap;
-		private ISelectionModel<GraphElement> selectionModel;
-		private LabelDescriptorProvider descriptorProvider;
-		private DataMap<object, object> preferredPlacementMap;
-		private DataMap<object, object> preferredPlacementDescriptorMap;
+		private readonly IRemovableMap<IModelItem, object> layoutMap;
+		private readonly IRemovableMap<IModelItem, INodeLabelLayout[]> nodeLabelArrayMap;
+		private readonly IRemovableMap<IEdge, IEdgeLabelLayout[]> edgeLabelArrayMap;
+		private readonly IRemovableMap<ILabel, INodeLabelLayout> nodeLabelMap;
+		private readonly IRemovableMap<ILabel, IEdgeLabelLayout> edgeLabelMap;
+		private ISelectionModel<IModelItem> selectionModel;
+		private ILabelCandidateProvider descriptorProvider;
+		private IRemovableMap<object, object> preferredPlacementMap;
+		private IRemovableMap<object, object> preferredPlacementDescriptorMap;
 		private object cachedResult;
 		private bool cachedResultAvailable;
 		private SizeD edgePortNodeSize;
@@ -65,18 +66,18 @@ namespace zaldaNia.jalsaTro.UI.Model {
 		{
 			EdgePortNodeSize = new SizeD( 3, 3 );
 			EdgeToEdgeConnectionsIncluded = true;
-			layoutMap = new MappingTable<GraphElement, object>();
-			nodeLabelArrayMap = new MappingTable<GraphElement, INodeLabelLayout[]>();
-			edgeLabelArrayMap = new MappingTable<GraphEdge, IEdgeLabelLayout[]>();
-			nodeLabelMap = new MappingTable<GraphLabel, INodeLabelLayout>();
-			edgeLabelMap = new MappingTable<GraphLabel, IEdgeLabelLayout>();
+			layoutMap = new DefaultKeyMap<IModelItem, object>();
+			nodeLabelArrayMap = new DefaultKeyMap<IModelItem, INodeLabelLayout[]>();
+			edgeLabelArrayMap = new DefaultKeyMap<IEdge, IEdgeLabelLayout[]>();
+			nodeLabelMap = new DefaultKeyMap<ILabel, INodeLabelLayout>();
+			edgeLabelMap = new DefaultKeyMap<ILabel, IEdgeLabelLayout>();
 		}
 
 		public LayoutGraphAdapter( [NotNull] IGraph graph ) : this( graph, null )
 		{
 		}
 
-		public LayoutGraphAdapter( [NotNull] IGraph graph, [CanBeNull] ISelectionModel<GraphElement> selectionModel ) : this()
+		public LayoutGraphAdapter( [NotNull] IGraph graph, [CanBeNull] ISelectionModel<IModelItem> selectionModel ) : this()
 		{
 			if( graph == null )
 			{
@@ -98,9 +99,9 @@ namespace zaldaNia.jalsaTro.UI.Model {
 				nodeLabelArrayMap[ node ] = CreateLabelDataArray( node );
 			}
 
-			foreach( GraphEdge edge in graph.Edges )
+			foreach( IEdge edge in graph.Edges )
 			{
-				foreach( EdgePort port in edge.Ports )
+				foreach( IPort port in edge.Ports )
 				{
 					// A port gets a dummy node only when some edge is attached to it. This is the
 					// same test NodeAndPortCursor uses, so the nodes listed and the layouts
@@ -116,10 +117,10 @@ namespace zaldaNia.jalsaTro.UI.Model {
 			}
 
 			var selectionProvider = new SelectionProvider( this );
-			dataProviders.Add( Layouter.SelectedNodesDpKey, selectionProvider );
-			dataProviders.Add( Layouter.SelectedEdgesDpKey, selectionProvider );
-			dataProviders.Add( PortCalculator.SourceIntersectionCalculatorDpKey, new IntersectionCalculatorProvider( true ) );
-			dataProviders.Add( PortCalculator.TargetIntersectionCalculatorDpKey, new IntersectionCalculatorProvider( false ) );
+			dataProviders.Add( LayouterKeys.SelectedNodesDpKey, selectionProvider );
+			dataProviders.Add( LayouterKeys.SelectedEdgesDpKey, selectionProvider );
+			dataProviders.Add( IntersectionCalculatorKeys.SourceIntersectionCalculatorDpKey, new IntersectionCalculatorProvider( true ) );
+			dataProviders.Add( IntersectionCalculatorKeys.TargetIntersectionCalculatorDpKey, new IntersectionCalculatorProvider( false ) );
 
 			var hierarchy = graph.Get<IHierarchy<INode>>();
 			if( hierarchy != null )
@@ -155,9 +156,9 @@ namespace zaldaNia.jalsaTro.UI.Model {
 		/// Gets the provider for label descriptors from the lookup of the graph.
 		/// </summary>
 		[CanBeNull]
-		protected virtual LabelDescriptorProvider GetDescriptorProvider( [NotNull] IGraph graph )
+		protected virtual ILabelCandidateProvider GetDescriptorProvider( [NotNull] IGraph graph )
 		{
-			return graph.Get<LabelDescriptorProvider>();
+			return graph.Get<ILabelCandidateProvider>();
 		}
 
 		/// <summary>
@@ -182,11 +183,11 @@ namespace zaldaNia.jalsaTro.UI.Model {
 
 		private INodeLabelLayout[] CreateLabelDataArray( INode node )
 		{
-			IListEnumerable<GraphLabel> labels = node.Labels;
+			IListEnumerable<ILabel> labels = node.Labels;
 			var result = new INodeLabelLayout[ labels.Count ];
 			int i = 0;
 			INodeStyle style = CopyStyle( node.Style );
-			foreach( GraphLabel label in labels )
+			foreach( ILabel label in labels )
 			{
 				var layoutLabelAdapter = new NodeLabelLayoutAdapter( this, label, style );
 				nodeLabelMap[ label ] = layoutLabelAdapter;
@@ -195,9 +196,9 @@ namespace zaldaNia.jalsaTro.UI.Model {
 			return result;
 		}
 
-		private IEdgeLabelLayout[] CreateLabelDataArray( GraphEdge edge )
+		private IEdgeLabelLayout[] CreateLabelDataArray( IEdge edge )
 		{
-			IListEnumerable<GraphLabel> labels = edge.Labels;
+			IListEnumerable<ILabel> labels = edge.Labels;
 			var result = new IEdgeLabelLayout[ labels.Count ];
 			int i = 0;
 			// An end that is owned by an edge has no node style, so a style that draws nothing
@@ -209,17 +210,17 @@ namespace zaldaNia.jalsaTro.UI.Model {
 					CopyStyle( ( (INode) edge.TargetPort.Owner ).Style ) :
 					VoidNodeStyle.Instance;
 			IEdgeStyle edgeStyle = CopyStyle( edge.Style );
-			foreach( GraphLabel label in labels ) {
+			foreach( ILabel label in labels ) {
 				var layoutLabelAdapter = new EdgeLabelLayoutAdapter( this, label, edgeStyle, sourceStyle, targetStyle );
 				// A preferred placement descriptor takes priority. The older placement value is
 				// read only when no descriptor is stored for the label.
 				bool descriptorSet = false;
 				if( preferredPlacementDescriptorMap != null )
 				{
-					var descriptor = preferredPlacementDescriptorMap[ label ] as PreferredPlacementDescriptor;
+					var descriptor = preferredPlacementDescriptorMap[ label ] as EdgeLabelPlacement;
 					if( descriptor != null )
 					{
-						layoutLabelAdapter.PreferredPlacementDescriptor = descriptor;
+						layoutLabelAdapter.PlacementSettings = descriptor;
 						descriptorSet = true;
 					}
 				}
@@ -228,9 +229,9 @@ namespace zaldaNia.jalsaTro.UI.Model {
 					object placement = preferredPlacementMap[ label ];
 					// Values of any other type in the placement map are ignored, and the adapter
 					// keeps its default placement.
-					if( placement is LabelPlacements )
+					if( placement is LabelPlacement )
 					{
-						layoutLabelAdapter.PreferredPlacement = (LabelPlacements) placement;
+						layoutLabelAdapter.PreferredPlacement = (LabelPlacement) placement;
 					}
 				}
 				edgeLabelMap[ label ] = layoutLabelAdapter;
@@ -243,7 +244,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 		/// The selection model that determines which nodes and edges are reported as selected.
 		/// </summary>
 		[CanBeNull]
-		public ISelectionModel<GraphElement> SelectionModel
+		public ISelectionModel<IModelItem> SelectionModel
 		{
 			get { return selectionModel; }
 			set { selectionModel = value; }
@@ -258,7 +259,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 		{
 			// Assumes that the node layout is mutable. Positions are written straight back to the
 			// node's rectangle.
-			return new NodeLayoutAdapter( (IMutableRectangle) node.Layout );
+			return new NodeLayoutAdapter( (zaldaNia.Canvas.Geometry.Rectangle) node.Layout );
 		}
 
 		/// <summary>
@@ -283,7 +284,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 		/// Creates the layout for the dummy node that represents a port at which edges connect.
 		/// </summary>
 		[NotNull]
-		protected virtual INodeLayout CreatePortDummyLayout( [NotNull] EdgePort port )
+		protected virtual INodeLayout CreatePortDummyLayout( [NotNull] IPort port )
 		{
 			SizeD size = EdgePortNodeSize;
 			return new EdgePortNodeLayout( this, port, size.Width, size.Height );
@@ -292,7 +293,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 		/// <summary>
 		/// Moves the given port to the new location.
 		/// </summary>
-		protected virtual void SetPortLocation( EdgePort port, PointD newLocation )
+		protected virtual void SetPortLocation( IPort port, PointD newLocation )
 		{
 			// A new parameter is created from the port's current model for the target point, so
 			// the port keeps its model and owner.
@@ -303,14 +304,14 @@ namespace zaldaNia.jalsaTro.UI.Model {
 		/// Creates the layout for an edge.
 		/// </summary>
 		[NotNull]
-		protected virtual IEdgeLayout CreateEdgeLayout( [NotNull] GraphEdge edge )
+		protected virtual IEdgeLayout CreateEdgeLayout( [NotNull] IEdge edge )
 		{
-			GraphItem sourceOwner = edge.SourcePort.Owner;
-			GraphItem targetOwner = edge.TargetPort.Owner;
+			IPortOwner sourceOwner = edge.SourcePort.Owner;
+			IPortOwner targetOwner = edge.TargetPort.Owner;
 
 			// An edge with an end on another edge gets a layout with no fixed owner boxes. Port
 			// offsets are then measured from whichever node owns each end, if there is one.
-			if( sourceOwner is GraphEdge || targetOwner is GraphEdge )
+			if( sourceOwner is IEdge || targetOwner is IEdge )
 			{
 				return new SimpleEdgeLayout( graph, edge );
 			}
@@ -340,10 +341,10 @@ namespace zaldaNia.jalsaTro.UI.Model {
 				}
 				return layout;
 			}
-			var port = o as EdgePort;
+			var port = o as IPort;
 			// Only ports owned by edges act as dummy nodes. A port owned by a node is rejected by
 			// the exception below.
-			if( port != null && port.Owner is GraphEdge )
+			if( port != null && port.Owner is IEdge )
 			{
 				var layout = (INodeLayout) layoutMap[ port ];
 				if( layout == null )
@@ -359,7 +360,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 
 		public IEdgeLayout GetEdgeLayout( object edge )
 		{
-			var e = edge as GraphEdge;
+			var e = edge as IEdge;
 			if( e != null )
 			{
 				var layout = (IEdgeLayout) layoutMap[ e ];
@@ -373,7 +374,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 			throw new ArgumentException("edge is not an edge in this graph");
 		}
 
-		public INodeLabelLayout[] GetNodeLabelLayout( object node )
+		public INodeLabelLayout[] GetNodeLabelLayouts( object node )
 		{
 			var n = node as INode;
 			if( n != null ) {
@@ -387,16 +388,16 @@ namespace zaldaNia.jalsaTro.UI.Model {
 			}
 
 			// Port dummy nodes never carry labels. All of them share one empty array.
-			if( node is EdgePort ) {
+			if( node is IPort ) {
 				return emptyLabelLayoutDataArray;
 			}
 
 			throw new ArgumentException("node is not a node in this graph");
 		}
 
-		public IEdgeLabelLayout[] GetEdgeLabelLayout( object edge )
+		public IEdgeLabelLayout[] GetEdgeLabelLayouts( object edge )
 		{
-			var e = edge as GraphEdge;
+			var e = edge as IEdge;
 			if( e != null ) {
 				IEdgeLabelLayout[] array = edgeLabelArrayMap[ e ];
 				if( array == null ) {
@@ -411,7 +412,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 		/// <summary>
 		/// Gets a bounding box around all nodes, ports and bends in this graph.
 		/// </summary>
-		public zaldaNia.jalsaTro.Util.Geom.Rectangle GetBoundingBox()
+		public zaldaNia.jalsaTro.Util.Geom.Rectangle GetBounds()
 		{
 			// Starts from a rectangle with negative size, so that the first Add takes the added
 			// bounds in full instead of joining them with the origin.
@@ -420,7 +421,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 			{
 				innerBox.Add( n.Layout );
 			}
-			foreach( GraphEdge e in this.graph.Edges )
+			foreach( IEdge e in this.graph.Edges )
 			{
 				innerBox.Add( e.SourcePort.Location );
 				foreach( EdgeBend b in e.Bends )
@@ -437,7 +438,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 		/// <summary>
 		/// Gives access to the graph's nodes and, if edge to edge connections are included, to the ports that edges connect to.
 		/// </summary>
-		public ICursor NodeObjects()
+		public IIterator GetNodeObjects()
 		{
 			if( EdgeToEdgeConnectionsIncluded ) {
 				return new NodeAndPortCursor( this.graph, this.graph.Nodes, this.graph.Edges );
@@ -448,7 +449,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 		/// <summary>
 		/// Gives access to the graph's edges.
 		/// </summary>
-		public ICursor EdgeObjects()
+		public IIterator GetEdgeObjects()
 		{
 			if( EdgeToEdgeConnectionsIncluded ) {
 				return new ItemCursor( this.graph.Edges );
@@ -462,8 +463,8 @@ namespace zaldaNia.jalsaTro.UI.Model {
 		/// </summary>
 		public object GetSource( object edgeObject )
 		{
-			EdgePort port = ( (GraphEdge) edgeObject ).SourcePort;
-			GraphItem owner = port.Owner;
+			IPort port = ( (IEdge) edgeObject ).SourcePort;
+			IPortOwner owner = port.Owner;
 			if( owner is INode )
 			{
 				return owner;
@@ -473,8 +474,8 @@ namespace zaldaNia.jalsaTro.UI.Model {
 
 		public object GetTarget( object edgeObject )
 		{
-			EdgePort port = ( (GraphEdge) edgeObject ).TargetPort;
-			GraphItem owner = port.Owner;
+			IPort port = ( (IEdge) edgeObject ).TargetPort;
+			IPortOwner owner = port.Owner;
 			if( owner is INode )
 			{
 				return owner;
@@ -486,7 +487,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 		/// Gives access to graph element data.
 		/// Data maps registered with the adapted graph are wrapped on first access.
 		/// </summary>
-		public IDataProvider GetDataProvider( object dataKey )
+		public IDataAccessor GetDataProvider( object dataKey )
 		{
 			IDataProvider result;
 			if( dataProviders.TryGetValue( dataKey, out result ) )
@@ -498,7 +499,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 			var map = AdaptedGraph.Lookup( typeof( DataMap ) ) as DataMap;
 			if( map != null )
 			{
-				DataMap<object, object> dataMap = DataMapHelper.GetMap( map, dataKey );
+				IRemovableMap<object, object> dataMap = DataMapHelper.GetMap( map, dataKey );
 				if( dataMap != null )
 				{
 					var dataProvider = new MapperDataMap<object, object>( dataMap );
@@ -542,11 +543,11 @@ namespace zaldaNia.jalsaTro.UI.Model {
 		/// <returns>a label layout instance to be used during the automatic layout process</returns>
 		[CanBeNull]
 		protected internal virtual NodeLabelLayoutData CreateNodeLabelLayout(
-			[NotNull] GraphLabel originalLabel, [NotNull] GraphLabel dummyLabel, [NotNull] LabelPlacementParameter parameter,
+			[NotNull] ILabel originalLabel, [NotNull] ILabel dummyLabel, [NotNull] ILabelModelParameter parameter,
 			[NotNull] INodeLabelLayout ownerLayout )
 		{
 			IOrientedRectangle r = parameter.Model.GetGeometry( parameter, dummyLabel );
-			LabelDescriptor descriptor = GetDescriptor( originalLabel, dummyLabel, parameter );
+			ILabelCandidateDescriptor descriptor = GetDescriptor( originalLabel, dummyLabel, parameter );
 			if( descriptor != null )
 			{
 				// Mirroring is turned on exactly when the descriptor does not ask for the label to
@@ -563,11 +564,11 @@ namespace zaldaNia.jalsaTro.UI.Model {
 		/// </summary>
 		/// <returns>a descriptor or <see langword="null"/> if there is no descriptor for the given original label</returns>
 		[CanBeNull]
-		protected virtual LabelDescriptor GetDescriptor( [NotNull] GraphLabel originalLabel, [NotNull] GraphLabel dummyLabel, [NotNull] LabelPlacementParameter parameter )
+		protected virtual ILabelCandidateDescriptor GetDescriptor( [NotNull] ILabel originalLabel, [NotNull] ILabel dummyLabel, [NotNull] ILabelModelParameter parameter )
 		{
 			// Sources are asked in a fixed order. The first descriptor that is not null wins, so
 			// the graph-wide provider overrides the label model's context and its lookup.
-			LabelDescriptor descriptor = null;
+			ILabelCandidateDescriptor descriptor = null;
 
 			if( descriptorProvider != null )
 			{
@@ -577,12 +578,12 @@ namespace zaldaNia.jalsaTro.UI.Model {
 			if( descriptor == null )
 			{
 				var context = parameter.Model.GetContext( originalLabel, parameter );
-				descriptor = context.Get<LabelDescriptor>();
+				descriptor = context.Get<ILabelCandidateDescriptor>();
 			}
 
 			if( descriptor == null )
 			{
-				var provider = parameter.Model.Get<LabelDescriptorProvider>();
+				var provider = parameter.Model.Get<ILabelCandidateProvider>();
 				if( provider != null )
 				{
 					descriptor = provider.GetDescriptor( originalLabel, parameter );
@@ -596,11 +597,11 @@ namespace zaldaNia.jalsaTro.UI.Model {
 		/// Creates the layout for an edge label that is created during a layout process.
 		/// </summary>
 		[CanBeNull]
-		protected internal virtual EdgeLabelLayoutData CreateEdgeLabelLayout( [NotNull] GraphLabel originalLabel, [NotNull] GraphLabel dummyLabel, [NotNull] LabelPlacementParameter parameter,
+		protected internal virtual EdgeLabelLayoutData CreateEdgeLabelLayout( [NotNull] ILabel originalLabel, [NotNull] ILabel dummyLabel, [NotNull] ILabelModelParameter parameter,
 		                                                                      [NotNull] IEdgeLabelLayout labelLayout )
 		{
 			IOrientedRectangle r = parameter.Model.GetGeometry( parameter, dummyLabel );
-			LabelDescriptor descriptor = GetDescriptor( originalLabel, dummyLabel, parameter );
+			ILabelCandidateDescriptor descriptor = GetDescriptor( originalLabel, dummyLabel, parameter );
 			if( descriptor != null )
 			{
 				return new DescribedLabelLayout( GeometryExtensions.ToAlgorithmOrientedRect( r ), parameter, labelLayout, true, descriptor );
@@ -697,22 +698,22 @@ namespace zaldaNia.jalsaTro.UI.Model {
 			valueCache.Clear();
 		}
 
-		private class PortOwnerEdgeProvider : DataProviderAdapter
+		private class PortOwnerEdgeProvider : DataProviderBase
 		{
 			public override object Get( object dataHolder )
 			{
-				var dummy = dataHolder as EdgePort;
-				return dummy == null ? null : dummy.Owner as GraphEdge;
+				var dummy = dataHolder as IPort;
+				return dummy == null ? null : dummy.Owner as IEdge;
 			}
 
 			public override bool GetBool( object dataHolder )
 			{
-				var dummy = dataHolder as EdgePort;
-				return dummy != null && dummy.Owner is GraphEdge;
+				var dummy = dataHolder as IPort;
+				return dummy != null && dummy.Owner is IEdge;
 			}
 		}
 
-		private sealed class MinimumNodeSizeProvider : DataProviderAdapter
+		private sealed class MinimumNodeSizeProvider : DataProviderBase
 		{
 			public override object Get( object dataHolder )
 			{
@@ -732,7 +733,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 			}
 		}
 
-		private class IntersectionCalculatorProvider : DataProviderAdapter
+		private class IntersectionCalculatorProvider : DataProviderBase
 		{
 			private readonly bool source;
 
@@ -743,7 +744,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 
 			public override object Get( object dataHolder )
 			{
-				var edge = dataHolder as GraphEdge;
+				var edge = dataHolder as IEdge;
 				return edge == null ? null : new EdgeIntersectionCalculator( source, edge );
 			}
 		}
@@ -757,23 +758,23 @@ namespace zaldaNia.jalsaTro.UI.Model {
 		private class EdgeIntersectionCalculator : IIntersectionCalculator
 		{
 			private readonly bool source;
-			private readonly GraphEdge edge;
+			private readonly IEdge edge;
 
-			public EdgeIntersectionCalculator( bool source, GraphEdge edge )
+			public EdgeIntersectionCalculator( bool source, IEdge edge )
 			{
 				this.source = source;
 				this.edge = edge;
 			}
 
-			public YPoint CalculateIntersection( INodeLayout nl, double offsetX, double offsetY, double dx, double dy )
+			public Point2D CalculateIntersection( INodeLayout nl, double offsetX, double offsetY, double dx, double dy )
 			{
-				EdgePort port = source ? edge.SourcePort : edge.TargetPort;
+				IPort port = source ? edge.SourcePort : edge.TargetPort;
 				var node = port.Owner as INode;
 				if( node == null )
 				{
 					// Ports that are owned by an edge have no node style to intersect with, so the
 					// center of the dummy node layout is used.
-					return new YPoint( nl.X + nl.Width * 0.5, nl.Y + nl.Height * 0.5 );
+					return new Point2D( nl.X + nl.Width * 0.5, nl.Y + nl.Height * 0.5 );
 				}
 
 				// A copy of the node with the layout's current bounds is passed to the renderer.
@@ -823,15 +824,15 @@ namespace zaldaNia.jalsaTro.UI.Model {
 				// from the center to the start of the walk.
 				PointD? p = geom.GetIntersection( new PointD( px, py ), new PointD( pox, poy ) );
 				if( p.HasValue ) {
-					return new YPoint( p.Value.X - x, p.Value.Y - y );
+					return new Point2D( p.Value.X - x, p.Value.Y - y );
 				}
 				// Without an intersection the offset that was passed in is returned unchanged, so
 				// the port keeps its requested position.
-				return new YPoint( offsetX, offsetY );
+				return new Point2D( offsetX, offsetY );
 			}
 		}
 
-		private class GroupNodeInsetsProvider : DataProviderAdapter
+		private class GroupNodeInsetsProvider : DataProviderBase
 		{
 			private readonly Insets noInsets = new Insets( 0, 0, 0, 0 );
 
@@ -856,7 +857,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 			}
 		}
 
-		private class IsGroupNodeProvider : DataProviderAdapter
+		private class IsGroupNodeProvider : DataProviderBase
 		{
 			private readonly IHierarchy<INode> hierarchy;
 
@@ -877,7 +878,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 			}
 		}
 
-		private class NodeIdProvider : DataProviderAdapter
+		private class NodeIdProvider : DataProviderBase
 		{
 			public override object Get( object dataHolder )
 			{
@@ -885,7 +886,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 			}
 		}
 
-		private class ParentNodeIdProvider : DataProviderAdapter
+		private class ParentNodeIdProvider : DataProviderBase
 		{
 			private readonly IHierarchy<INode> hierarchy;
 			private readonly INode rootNode;
@@ -915,7 +916,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 			}
 		}
 
-		private class SelectionProvider : DataProviderAdapter
+		private class SelectionProvider : DataProviderBase
 		{
 			private readonly LayoutGraphAdapter owner;
 
@@ -941,7 +942,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 					return false;
 				}
 
-				var item = dataHolder as GraphElement;
+				var item = dataHolder as IModelItem;
 				if( item == null )
 				{
 					return false;
@@ -958,11 +959,11 @@ namespace zaldaNia.jalsaTro.UI.Model {
 		private sealed class EdgePortNodeLayout : INodeLayout
 		{
 			private readonly LayoutGraphAdapter owner;
-			private readonly EdgePort portDummy;
+			private readonly IPort portDummy;
 			private double width;
 			private double height;
 
-			public EdgePortNodeLayout( LayoutGraphAdapter owner, EdgePort port, double width, double height )
+			public EdgePortNodeLayout( LayoutGraphAdapter owner, IPort port, double width, double height )
 			{
 				this.owner = owner;
 				portDummy = port;
@@ -1016,11 +1017,11 @@ namespace zaldaNia.jalsaTro.UI.Model {
 		private class BentEdgeLayout : IEdgeLayout
 		{
 			private readonly IGraph graph;
-			private readonly GraphEdge edge;
+			private readonly IEdge edge;
 			private readonly IRectangle targetBox;
 			private readonly IRectangle sourceBox;
 
-			public BentEdgeLayout( IGraph graph, IRectangle sourceBox, GraphEdge edge, IRectangle targetBox )
+			public BentEdgeLayout( IGraph graph, IRectangle sourceBox, IEdge edge, IRectangle targetBox )
 			{
 				this.graph = graph;
 				this.sourceBox = sourceBox;
@@ -1028,28 +1029,28 @@ namespace zaldaNia.jalsaTro.UI.Model {
 				this.targetBox = targetBox;
 			}
 
-			public int GetBendCount()
+			public int GetPointCount()
 			{
 				return edge.Bends.Count;
 			}
 
-			public YPoint GetBendLocation( int index )
+			public Point2D GetPoint( int index )
 			{
 				IPoint p = edge.Bends[ index ].Location;
-				return new YPoint( p.X, p.Y );
+				return new Point2D( p.X, p.Y );
 			}
 
-			public void SetBendLocation( int index, double x, double y )
+			public void SetPoint( int index, double x, double y )
 			{
 				graph.SetBendLocation( edge.Bends[ index ], new PointD( x, y ) );
 			}
 
-			public void AddBend( double x, double y )
+			public void AddPoint( double x, double y )
 			{
 				graph.AddBend( edge, edge.Bends.Count, new PointD( x, y ) );
 			}
 
-			public void ClearBends()
+			public void ClearPoints()
 			{
 				GraphEdgeHelper.ClearBends( graph, edge );
 			}
@@ -1059,12 +1060,12 @@ namespace zaldaNia.jalsaTro.UI.Model {
 			/// was made. For a box at (0,0) sized 40x20 with the port at (40,10), the offset is
 			/// (20,0).
 			/// </summary>
-			public YPoint SourcePortOffset
+			public Point2D SourcePoint
 			{
 				get
 				{
 					IPoint p = edge.SourcePort.Location;
-					return new YPoint(
+					return new Point2D(
 							p.X - ( sourceBox.X + sourceBox.Width * 0.5 ), p.Y - ( sourceBox.Y + sourceBox.Height * 0.5 )
 					);
 				}
@@ -1073,12 +1074,12 @@ namespace zaldaNia.jalsaTro.UI.Model {
 				set { GraphEdgeHelper.SetPortLocation( graph, edge.SourcePort, GeometryExtensions.ToPointD( value ) ); }
 			}
 
-			public YPoint TargetPortOffset
+			public Point2D TargetPoint
 			{
 				get
 				{
 					IPoint p = edge.TargetPort.Location;
-					return new YPoint(
+					return new Point2D(
 							p.X - ( targetBox.X + targetBox.Width * 0.5 ), p.Y - ( targetBox.Y + targetBox.Height * 0.5 )
 					);
 				}
@@ -1089,41 +1090,41 @@ namespace zaldaNia.jalsaTro.UI.Model {
 		private class SimpleEdgeLayout : IEdgeLayout
 		{
 			private readonly IGraph graph;
-			private readonly GraphEdge edge;
+			private readonly IEdge edge;
 
-			public SimpleEdgeLayout( IGraph graph, GraphEdge edge )
+			public SimpleEdgeLayout( IGraph graph, IEdge edge )
 			{
 				this.graph = graph;
 				this.edge = edge;
 			}
 
-			public int GetBendCount()
+			public int GetPointCount()
 			{
 				return edge.Bends.Count;
 			}
 
-			public YPoint GetBendLocation( int index )
+			public Point2D GetPoint( int index )
 			{
 				IPoint p = edge.Bends[ index ].Location;
-				return new YPoint( p.X, p.Y );
+				return new Point2D( p.X, p.Y );
 			}
 
-			public void SetBendLocation( int index, double x, double y )
+			public void SetPoint( int index, double x, double y )
 			{
 				graph.SetBendLocation( edge.Bends[ index ], new PointD( x, y ) );
 			}
 
-			public void AddBend( double x, double y )
+			public void AddPoint( double x, double y )
 			{
 				graph.AddBend( edge, edge.Bends.Count, new PointD( x, y ) );
 			}
 
-			public void ClearBends()
+			public void ClearPoints()
 			{
 				GraphEdgeHelper.ClearBends( graph, edge );
 			}
 
-			public YPoint SourcePortOffset
+			public Point2D SourcePoint
 			{
 				get
 				{
@@ -1132,14 +1133,14 @@ namespace zaldaNia.jalsaTro.UI.Model {
 					{
 						IPoint p = edge.SourcePort.Location;
 						IRectangle box = owner.Layout;
-						return new YPoint(
+						return new Point2D(
 								p.X - ( box.X + box.Width * 0.5 ),
 								p.Y - ( box.Y + box.Height * 0.5 )
 						);
 					}
 					// An end owned by an edge has no box, so it reports a zero offset and ignores
 					// writes.
-					return YPoint.Origin;
+					return Point2D.Origin;
 				}
 				set
 				{
@@ -1151,7 +1152,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 				}
 			}
 
-			public YPoint TargetPortOffset
+			public Point2D TargetPoint
 			{
 				get
 				{
@@ -1160,12 +1161,12 @@ namespace zaldaNia.jalsaTro.UI.Model {
 					{
 						IPoint p = edge.TargetPort.Location;
 						IRectangle box = owner.Layout;
-						return new YPoint(
+						return new Point2D(
 								p.X - ( box.X + box.Width * 0.5 ),
 								p.Y - ( box.Y + box.Height * 0.5 )
 						);
 					}
-					return YPoint.Origin;
+					return Point2D.Origin;
 				}
 				set
 				{
@@ -1180,9 +1181,9 @@ namespace zaldaNia.jalsaTro.UI.Model {
 
 		private class NodeLayoutAdapter : INodeLayout
 		{
-			private readonly IMutableRectangle data;
+			private readonly zaldaNia.Canvas.Geometry.Rectangle data;
 
-			public NodeLayoutAdapter( IMutableRectangle data )
+			public NodeLayoutAdapter( zaldaNia.Canvas.Geometry.Rectangle data )
 			{
 				this.data = data;
 			}
@@ -1221,10 +1222,10 @@ namespace zaldaNia.jalsaTro.UI.Model {
 		}
 
 		/// <summary>
-		/// The enumerator is moved forward in the constructor and again in Next, so IsValid always
+		/// The enumerator is moved forward in the constructor and again in Next, so HasNext always
 		/// shows whether Current holds a value.
 		/// </summary>
-		private class ItemCursor : ICursor
+		private class ItemCursor : IIterator
 		{
 			private readonly IEnumerator enumerator;
 			private bool hasCurrent;
@@ -1235,7 +1236,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 				hasCurrent = enumerator.MoveNext();
 			}
 
-			public bool IsValid
+			public bool HasNext
 			{
 				get { return hasCurrent; }
 			}
@@ -1258,12 +1259,12 @@ namespace zaldaNia.jalsaTro.UI.Model {
 		/// edge to edge connections are excluded, so the layout never sees an end point that is not
 		/// a node.
 		/// </summary>
-		private class EdgeCursor : ICursor
+		private class EdgeCursor : IIterator
 		{
-			private readonly IEnumerator<GraphEdge> edgeEnumerator;
+			private readonly IEnumerator<IEdge> edgeEnumerator;
 			private bool hasCurrent;
 
-			public EdgeCursor( IEnumerable<GraphEdge> enumerable )
+			public EdgeCursor( IEnumerable<IEdge> enumerable )
 			{
 				this.edgeEnumerator = enumerable.GetEnumerator();
 				SetCurrent();
@@ -1272,12 +1273,12 @@ namespace zaldaNia.jalsaTro.UI.Model {
 			private void SetCurrent()
 			{
 				hasCurrent = edgeEnumerator.MoveNext();
-				while( hasCurrent && ( edgeEnumerator.Current.SourcePort.Owner is GraphEdge || edgeEnumerator.Current.TargetPort.Owner is GraphEdge ) ) {
+				while( hasCurrent && ( edgeEnumerator.Current.SourcePort.Owner is IEdge || edgeEnumerator.Current.TargetPort.Owner is IEdge ) ) {
 					hasCurrent = edgeEnumerator.MoveNext();
 				}
 			}
 
-			public bool IsValid
+			public bool HasNext
 			{
 				get { return hasCurrent; }
 			}
@@ -1299,15 +1300,15 @@ namespace zaldaNia.jalsaTro.UI.Model {
 		/// Lists every node first and then every edge port that has at least one edge attached.
 		/// This matches the port dummy nodes that InitGraph registered.
 		/// </summary>
-		private class NodeAndPortCursor : ICursor {
+		private class NodeAndPortCursor : IIterator {
 			private readonly IGraph graph;
 			private readonly IEnumerator nodeEnumerator;
 			private bool hasCurrent;
 			private bool nodesDone;
-			private readonly IEnumerator<GraphEdge> edgeEnumerator;
-			private IEnumerator<EdgePort> portEnumerator;
+			private readonly IEnumerator<IEdge> edgeEnumerator;
+			private IEnumerator<IPort> portEnumerator;
 
-			public NodeAndPortCursor( IGraph graph, IEnumerable<INode> nodeEnumerable, IEnumerable<GraphEdge> edgeEnumerable )
+			public NodeAndPortCursor( IGraph graph, IEnumerable<INode> nodeEnumerable, IEnumerable<IEdge> edgeEnumerable )
 			{
 				this.graph = graph;
 				nodeEnumerator = nodeEnumerable.GetEnumerator();
@@ -1315,7 +1316,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 				hasCurrent = nodeEnumerator.MoveNext();
 			}
 
-			public bool IsValid
+			public bool HasNext
 			{
 				get { return hasCurrent; }
 			}
@@ -1331,7 +1332,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 				{
 					while( portEnumerator == null && edgeEnumerator.MoveNext() )
 					{
-						IListEnumerable<EdgePort> ports = edgeEnumerator.Current.Ports;
+						IListEnumerable<IPort> ports = edgeEnumerator.Current.Ports;
 						if( ports.Count > 0 )
 						{
 							portEnumerator = ports.GetEnumerator();
@@ -1359,7 +1360,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 				{
 					var next = nodeEnumerator.Current;
 					hasCurrent = nodeEnumerator.MoveNext();
-					// After the last node, the cursor moves on to the ports at once, so IsValid
+					// After the last node, the cursor moves on to the ports at once, so HasNext
 					// covers the port phase too.
 					if( !hasCurrent )
 					{
@@ -1370,11 +1371,11 @@ namespace zaldaNia.jalsaTro.UI.Model {
 				}
 				if( portEnumerator != null )
 				{
-					EdgePort next = portEnumerator.Current;
+					IPort next = portEnumerator.Current;
 					hasCurrent = FindNextEdgeToEdge();
 					return next;
 				}
-				// Reached only when Next is called after IsValid has become false.
+				// Reached only when Next is called after HasNext has become false.
 				throw new NotSupportedException();
 			}
 
@@ -1384,13 +1385,13 @@ namespace zaldaNia.jalsaTro.UI.Model {
 			}
 		}
 
-		private class NodeLabelLayoutAdapter : NodeLabelLayoutBase
+		private class NodeLabelLayoutAdapter : LabelModelHolder
 		{
 			private readonly LayoutGraphAdapter owner;
-			private readonly GraphLabel label;
+			private readonly ILabel label;
 			private readonly NodeLabelModelImpl labelModel;
 
-			public NodeLabelLayoutAdapter( LayoutGraphAdapter owner, GraphLabel label, INodeStyle style )
+			public NodeLabelLayoutAdapter( LayoutGraphAdapter owner, ILabel label, INodeStyle style )
 			{
 				this.owner = owner;
 				this.label = label;
@@ -1401,28 +1402,28 @@ namespace zaldaNia.jalsaTro.UI.Model {
 				{
 					var node = (INode) label.Owner;
 					SizeD size = label.PreferredSize;
-					base.Bounds = new YOrientedRectangle( node.Layout.X, node.Layout.Y, Math.Max( 0, size.Width ), Math.Max( 0, size.Height ) );
+					base.OrientedBox = new OrientedRectangle( node.Layout.X, node.Layout.Y, Math.Max( 0, size.Width ), Math.Max( 0, size.Height ) );
 				}
 				else
 				{
-					base.Bounds = GeometryExtensions.ToAlgorithmOrientedRect( label.Layout );
+					base.OrientedBox = GeometryExtensions.ToAlgorithmOrientedRect( label.Layout );
 				}
 				labelModel = new NodeLabelModelImpl( label, owner, style );
 			}
 
-			public override YOrientedRectangle Bounds
+			public override OrientedRectangle OrientedBox
 			{
-				get { return base.Bounds; }
+				get { return base.OrientedBox; }
 				set
 				{
 					// Writing bounds also stores the size as the label's preferred size. Writing
 					// Box changes only that size and leaves the local bounds as they are.
 					owner.graph.SetLabelPreferredSize( label, new SizeD( value.Width, value.Height ) );
-					base.Bounds = value;
+					base.OrientedBox = value;
 				}
 			}
 
-			public override YRectangle Box
+			public override RectangleD Box
 			{
 				get { return base.Box; }
 				set { owner.graph.SetLabelPreferredSize( label, new SizeD( value.Width, value.Height ) ); }
@@ -1433,52 +1434,52 @@ namespace zaldaNia.jalsaTro.UI.Model {
 				get { return labelModel; }
 			}
 
-			public override object ModelParameter
+			public override object UserData
 			{
 				get { return label.LabelModelParameter; }
-				// The value must be a LabelPlacementParameter, or the cast throws.
-				set { owner.graph.SetLabelModelParameter( label, (LabelPlacementParameter) value ); }
+				// The value must be a ILabelModelParameter, or the cast throws.
+				set { owner.graph.SetLabelModelParameter( label, (ILabelModelParameter) value ); }
 			}
 		}
 
-		private class EdgeLabelLayoutAdapter : EdgeLabelLayoutBase
+		private class EdgeLabelLayoutAdapter : PlacementLabel
 		{
 			private readonly LayoutGraphAdapter owner;
-			private readonly GraphLabel label;
+			private readonly ILabel label;
 			private readonly EdgeLabelModelImpl labelModel;
 
-			public EdgeLabelLayoutAdapter( LayoutGraphAdapter owner, GraphLabel label, IEdgeStyle edgeStyle, INodeStyle sourceStyle, INodeStyle targetStyle )
+			public EdgeLabelLayoutAdapter( LayoutGraphAdapter owner, ILabel label, IEdgeStyle edgeStyle, INodeStyle sourceStyle, INodeStyle targetStyle )
 			{
 				this.owner = owner;
 				this.label = label;
 				RectD bounds = label.Layout.GetBounds();
 				if( bounds.Width < 0 || bounds.Height < 0 )
 				{
-					var edge = (GraphEdge) label.Owner;
+					var edge = (IEdge) label.Owner;
 					IPoint location = edge.SourcePort.Location;
 					SizeD size = label.PreferredSize;
 					// A label without a layout is placed at the source port, shifted down by its
 					// height. Negative sizes are clamped to zero.
-					base.Bounds = new YOrientedRectangle( location.X, location.Y + Math.Max( 0, size.Height ), Math.Max( 0, size.Width ), Math.Max( 0, size.Height ) );
+					base.OrientedBox = new OrientedRectangle( location.X, location.Y + Math.Max( 0, size.Height ), Math.Max( 0, size.Width ), Math.Max( 0, size.Height ) );
 				}
 				else
 				{
-					base.Bounds = GeometryExtensions.ToAlgorithmOrientedRect( label.Layout );
+					base.OrientedBox = GeometryExtensions.ToAlgorithmOrientedRect( label.Layout );
 				}
 				labelModel = new EdgeLabelModelImpl( label, owner, edgeStyle, sourceStyle, targetStyle );
 			}
 
-			public override YOrientedRectangle Bounds
+			public override OrientedRectangle OrientedBox
 			{
-				get { return base.Bounds; }
+				get { return base.OrientedBox; }
 				set
 				{
 					owner.graph.SetLabelPreferredSize( label, new SizeD( value.Width, value.Height ) );
-					base.Bounds = value;
+					base.OrientedBox = value;
 				}
 			}
 
-			public override YRectangle Box
+			public override RectangleD Box
 			{
 				get { return base.Box; }
 				set { owner.graph.SetLabelPreferredSize( label, new SizeD( value.Width, value.Height ) ); }
@@ -1489,10 +1490,10 @@ namespace zaldaNia.jalsaTro.UI.Model {
 				get { return labelModel; }
 			}
 
-			public override object ModelParameter
+			public override object UserData
 			{
 				get { return label.LabelModelParameter; }
-				set { owner.graph.SetLabelModelParameter( label, (LabelPlacementParameter) value ); }
+				set { owner.graph.SetLabelModelParameter( label, (ILabelModelParameter) value ); }
 			}
 		}
 

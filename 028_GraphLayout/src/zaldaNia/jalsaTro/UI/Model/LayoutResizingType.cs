@@ -48,7 +48,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// </summary>
     /// <param name="graph">The graph to lay out.</param>
     /// <param name="layouter">The layouter to use.</param>
-    public static void MorphLayout(this IGraph graph, zaldaNia.jalsaTro.Layout.Layouter layouter)
+    public static void MorphLayout(this IGraph graph, ILayoutStage layouter)
     {
       // Despite the name, this overload applies the layout directly with no animation; it does the
       // same as ApplyLayoutTo.
@@ -69,7 +69,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="layouter">The layouter to use.</param>
     /// <param name="morphDuration">The duration of the animation.</param>
     /// <param name="control">The control that displays the graph.</param>
-    public static void MorphLayout(this IGraph graph, zaldaNia.jalsaTro.Layout.Layouter layouter, TimeSpan morphDuration, zaldaNia.jalsaTro.UI.GraphControl control)
+    public static void MorphLayout(this IGraph graph, ILayoutStage layouter, TimeSpan morphDuration, zaldaNia.jalsaTro.UI.GraphControl control)
     {
       // The arguments other than the duration are fixed here: no completion callback, 20-unit
       // insets on every side, and the three true flags. The call returns once the runner starts,
@@ -92,7 +92,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="morphDuration">The duration of the animation.</param>
     /// <param name="control">The control that displays the graph.</param>
     /// <param name="doneHandler">The callback to be invoked when the animation completes.</param>
-    public static void MorphLayout(this IGraph graph, zaldaNia.jalsaTro.Layout.Layouter layouter, TimeSpan morphDuration, zaldaNia.jalsaTro.UI.GraphControl control, [CanBeNull] EventHandler doneHandler)
+    public static void MorphLayout(this IGraph graph, ILayoutStage layouter, TimeSpan morphDuration, zaldaNia.jalsaTro.UI.GraphControl control, [CanBeNull] EventHandler doneHandler)
     {
       // Same fixed settings as the overload without a handler; doneHandler may be null.
       new LayoutRunner(control, graph, layouter, morphDuration, doneHandler, true, true, new InsetsD(20), true).Start();
@@ -102,7 +102,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// Morphs the graph of the <paramref name="control"/> from its existing layout
     /// to the new layout produced by the given layouter.
     /// </summary>
-    public static void MorphLayoutControl([NotNull] this GraphControl control, [NotNull] Layouter layouter, TimeSpan morphDuration, [CanBeNull] EventHandler doneHandler)
+    public static void MorphLayoutControl([NotNull] this GraphControl control, [NotNull] ILayoutStage layouter, TimeSpan morphDuration, [CanBeNull] EventHandler doneHandler)
     {
       // The attributes do not enforce anything, so the control is checked explicitly before
       // control.Graph is read.
@@ -118,12 +118,12 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// registers it with the <paramref name="graph"/>.
     /// </summary>
     [NotNull]
-    public static LayerConstraintFactory.IConstraintFactory CreateLayerConstraintFactory([NotNull] this IGraph graph)
+    public static ConstraintLayerer.IConstraintFactory CreateLayerConstraintFactory([NotNull] this IGraph graph)
     {
-      var cf = LayerConstraintFactory.CreateConstraintFactory(null);
+      var cf = ConstraintLayerer.CreateConstraintFactory(null);
       // The memento is stored under a fixed key, so a second factory created for the same graph is
       // stored under that same key; disposing either wrapper removes the key for both.
-      DataMapHelper.StoreGrid<object, object>(graph.MapperRegistry, LayerConstraintFactory.LayerConstraintsMementoDpKey,
+      DataMapHelper.StoreGrid<object, object>(graph.MapperRegistry, ConstraintLayerer.LayerConstraintsMementoDpKey,
                                               cf.Memento);
       // The wrapper is returned instead of the raw factory so that disposing it also removes the
       // registration made above.
@@ -135,27 +135,27 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// Creates a constraint factory and registers it with the <paramref name="graph"/>.
     /// </summary>
     [NotNull]
-    public static IIncrementalLayerConstraintFactory CreateIncrementalLayerConstraints([NotNull] this IGraph graph)
+    public static IPlacementConstraintFactory CreateIncrementalLayerConstraints([NotNull] this IGraph graph)
     {
-      // A new HierarchicLayouter exists only to create the factory; the key it is stored under
+      // A new IncrementalHierarchicLayouter exists only to create the factory; the key it is stored under
       // does not depend on that instance.
-      var cf = new HierarchicLayouter().CreateLayerConstraintFactory(null);
-      DataMapHelper.StoreGrid<object, object>(graph.MapperRegistry, IncrementalLayerConstraints.LayerConstraintsMementoDpKey,
+      var cf = new IncrementalHierarchicLayouter().CreateLayerConstraintFactory(null);
+      DataMapHelper.StoreGrid<object, object>(graph.MapperRegistry, LayerConstraintKeys.LayerConstraintsMementoDpKey,
                                               cf.Memento);
       return new
         IncrementalConstraintFactoryWrapper(cf, graph);
     }
 
     /// <summary>
-    /// Creates a constraint factory for <see cref="HierarchicLayouter"/> and
+    /// Creates a constraint factory for <see cref="IncrementalHierarchicLayouter"/> and
     /// registers it with the <paramref name="graph"/>.
     /// </summary>
     [NotNull]
-    public static IIncrementalLayerConstraintFactory CreateIncrementalLayerConstraints([NotNull] this HierarchicLayouter ihl, [NotNull] IGraph graph)
+    public static IPlacementConstraintFactory CreateIncrementalLayerConstraints([NotNull] this IncrementalHierarchicLayouter ihl, [NotNull] IGraph graph)
     {
       // Same as the graph-only overload, except that the caller's layouter creates the factory.
       var cf = ihl.CreateLayerConstraintFactory(null);
-      DataMapHelper.StoreGrid<object, object>(graph.MapperRegistry, IncrementalLayerConstraints.LayerConstraintsMementoDpKey,
+      DataMapHelper.StoreGrid<object, object>(graph.MapperRegistry, LayerConstraintKeys.LayerConstraintsMementoDpKey,
                                               cf.Memento);
       return new
         IncrementalConstraintFactoryWrapper(cf, graph);
@@ -164,7 +164,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <summary>
     /// Disposes the factory and disassociates it from the graph.
     /// </summary>
-    public static void Dispose([NotNull] this LayerConstraintFactory.IConstraintFactory factory, [NotNull] IGraph graph)
+    public static void Dispose([NotNull] this ConstraintLayerer.IConstraintFactory factory, [NotNull] IGraph graph)
     {
       // The key is removed from the DataMap found by lookup on the graph, while the create methods
       // store it through graph.MapperRegistry. Changing either side can leave a stale memento
@@ -172,18 +172,18 @@ namespace zaldaNia.jalsaTro.UI.Model
       var mm = LookupExtensions.SafeLookup<DataMap>(graph);
       // The map entry is removed before the factory is disposed, so the registered key never
       // refers to a disposed factory's memento.
-      mm.Remove(LayerConstraintFactory.LayerConstraintsMementoDpKey);
+      mm.Remove(ConstraintLayerer.LayerConstraintsMementoDpKey);
       factory.Dispose();
     }
     /// <summary>
     /// Disposes the factory and disassociates it from the graph.
     /// </summary>
-    public static void Dispose([NotNull] this IIncrementalLayerConstraintFactory factory, [NotNull] IGraph graph)
+    public static void Dispose([NotNull] this IPlacementConstraintFactory factory, [NotNull] IGraph graph)
     {
       // Uses the same key as both CreateIncrementalLayerConstraints overloads; a factory from
       // either overload can be unregistered here.
       var mm = LookupExtensions.SafeLookup<DataMap>(graph);
-      mm.Remove(IncrementalLayerConstraints.LayerConstraintsMementoDpKey);
+      mm.Remove(LayerConstraintKeys.LayerConstraintsMementoDpKey);
       factory.Dispose();
     }
 
@@ -191,12 +191,12 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// Creates a constraint factory and registers it with the <paramref name="graph"/>.
     /// </summary>
     [NotNull]
-    public static ISequenceConstraintFactory CreateSequenceConstraintFactory([NotNull] this IGraph graph)
+    public static IPlacementOrderConstraintFactory CreateSequenceConstraintFactory([NotNull] this IGraph graph)
     {
-      // A new HierarchicLayouter exists only to create the factory; the registration key is the
+      // A new IncrementalHierarchicLayouter exists only to create the factory; the registration key is the
       // static SequenceConstraintsMementoDpKey.
-      var cf = new HierarchicLayouter().CreateSequenceConstraintFactory(null);
-      DataMapHelper.StoreGrid<object, object>(graph.MapperRegistry, HierarchicLayouter.SequenceConstraintsMementoDpKey,
+      var cf = new IncrementalHierarchicLayouter().CreateSequenceConstraintFactory(null);
+      DataMapHelper.StoreGrid<object, object>(graph.MapperRegistry, IncrementalHierarchicLayouter.SequenceConstraintsMementoDpKey,
                                               cf.Memento);
       return new
         SequenceConstraintFactoryWrapper(cf, graph);
@@ -206,10 +206,10 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// Creates a constraint factory and registers it with the <paramref name="graph"/>.
     /// </summary>
     [NotNull]
-    public static ISequenceConstraintFactory CreateSequenceConstraintFactory([NotNull] this HierarchicLayouter ihl, [NotNull] IGraph graph)
+    public static IPlacementOrderConstraintFactory CreateSequenceConstraintFactory([NotNull] this IncrementalHierarchicLayouter ihl, [NotNull] IGraph graph)
     {
       var cf = ihl.CreateSequenceConstraintFactory(null);
-      DataMapHelper.StoreGrid<object, object>(graph.MapperRegistry, HierarchicLayouter.SequenceConstraintsMementoDpKey,
+      DataMapHelper.StoreGrid<object, object>(graph.MapperRegistry, IncrementalHierarchicLayouter.SequenceConstraintsMementoDpKey,
                                               cf.Memento);
       return new SequenceConstraintFactoryWrapper(cf, graph);
     }
@@ -217,19 +217,19 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <summary>
     /// Disposes the factory and disassociates it from the graph.
     /// </summary>
-    public static void Dispose([NotNull] this ISequenceConstraintFactory factory, [NotNull] IGraph graph)
+    public static void Dispose([NotNull] this IPlacementOrderConstraintFactory factory, [NotNull] IGraph graph)
     {
       // Uses the same key as both CreateSequenceConstraintFactory overloads; a factory from either
       // overload can be unregistered here.
       var mm = LookupExtensions.SafeLookup<DataMap>(graph);
-      mm.Remove(HierarchicLayouter.SequenceConstraintsMementoDpKey);
+      mm.Remove(IncrementalHierarchicLayouter.SequenceConstraintsMementoDpKey);
       factory.Dispose();
     }
 
     /// <summary>
     /// Applies the layout produced by the given layouter to the <paramref name="graph"/>.
     /// </summary>
-    public static void ApplyLayoutTo(this zaldaNia.jalsaTro.Layout.Layouter layouter, IGraph graph)
+    public static void ApplyLayoutTo(this ILayoutStage layouter, IGraph graph)
     {
       // Applies the layout directly, with no animation and no fitting to a control.
       GraphLayoutAlgorithm.ApplyLayout(graph, layouter);
@@ -239,12 +239,12 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// Delegates every call to the wrapped factory and changes only Dispose, so that disposal also
     /// unregisters the memento from the graph.
     /// </summary>
-    private sealed class ConstraintFactoryWrapper : LayerConstraintFactory.IConstraintFactory
+    private sealed class ConstraintFactoryWrapper : ConstraintLayerer.IConstraintFactory
     {
-      private readonly LayerConstraintFactory.IConstraintFactory bi;
+      private readonly ConstraintLayerer.IConstraintFactory bi;
       private readonly IGraph b;
 
-      public ConstraintFactoryWrapper(LayerConstraintFactory.IConstraintFactory factory, IGraph graph)
+      public ConstraintFactoryWrapper(ConstraintLayerer.IConstraintFactory factory, IGraph graph)
       {
         bi = factory;
         b = graph;
@@ -330,12 +330,12 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// Like ConstraintFactoryWrapper, but for incremental constraints; each add call passes back
     /// the IPlacementConstraint that the wrapped factory returns.
     /// </summary>
-    private sealed class IncrementalConstraintFactoryWrapper : IIncrementalLayerConstraintFactory
+    private sealed class IncrementalConstraintFactoryWrapper : IPlacementConstraintFactory
     {
-      private readonly IIncrementalLayerConstraintFactory a;
+      private readonly IPlacementConstraintFactory a;
       private readonly IGraph b;
 
-      public IncrementalConstraintFactoryWrapper(IIncrementalLayerConstraintFactory factory, IGraph graph)
+      public IncrementalConstraintFactoryWrapper(IPlacementConstraintFactory factory, IGraph graph)
       {
         a = factory;
         b = graph;
@@ -416,12 +416,12 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// Delegates the in-layer order calls to the wrapped factory; Dispose also unregisters the
     /// sequence memento from the graph.
     /// </summary>
-    private sealed class SequenceConstraintFactoryWrapper : ISequenceConstraintFactory
+    private sealed class SequenceConstraintFactoryWrapper : IPlacementOrderConstraintFactory
     {
-      private readonly ISequenceConstraintFactory a;
+      private readonly IPlacementOrderConstraintFactory a;
       private readonly IGraph bj;
 
-      public SequenceConstraintFactoryWrapper(ISequenceConstraintFactory factory, IGraph graph)
+      public SequenceConstraintFactoryWrapper(IPlacementOrderConstraintFactory factory, IGraph graph)
       {
         a = factory;
         bj = graph;
@@ -443,26 +443,26 @@ namespace zaldaNia.jalsaTro.UI.Model
 
       #endregion
 
-      #region ISequenceConstraintFactory members
+      #region IPlacementOrderConstraintFactory members
 
-      public void AddPlaceNodeBeforeConstraint(object referenceId, object beforeId)
+      public void AddPlaceBeforeConstraint(object referenceId, object beforeId)
       {
-        a.AddPlaceNodeBeforeConstraint(referenceId, beforeId);
+        a.AddPlaceBeforeConstraint(referenceId, beforeId);
       }
 
-      public void AddPlaceNodeAfterConstraint(object referenceId, object afterId)
+      public void AddPlaceAfterConstraint(object referenceId, object afterId)
       {
-        a.AddPlaceNodeAfterConstraint(referenceId, afterId);
+        a.AddPlaceAfterConstraint(referenceId, afterId);
       }
 
-      public void AddPlaceNodeAtStartConstraint(object nodeId)
+      public void AddPlaceAtStartConstraint(object nodeId)
       {
-        a.AddPlaceNodeAtStartConstraint(nodeId);
+        a.AddPlaceAtStartConstraint(nodeId);
       }
 
-      public void AddPlaceNodeAtEndConstraint(object nodeId)
+      public void AddPlaceAtEndConstraint(object nodeId)
       {
-        a.AddPlaceNodeAtEndConstraint(nodeId);
+        a.AddPlaceAtEndConstraint(nodeId);
       }
 
       #endregion
