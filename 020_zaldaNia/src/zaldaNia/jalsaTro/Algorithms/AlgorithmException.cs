@@ -1,4 +1,5 @@
 using System;
+using zaldaNia.jalsaTro.Util;
 
 namespace zaldaNia.jalsaTro.Algorithms {
 	/// <summary>

@@ -10,6 +10,10 @@ namespace zaldaNia.jalsaTro.Layout
 	{
 		private LabelPlacement placeAlongEdge;
 		private LabelPlacement sideOfEdge;
+		private OrientationMode sideReference = OrientationMode.RelativeToEdgeFlow;
+		private ReferenceFrame angleReference = ReferenceFrame.RelativeToEdgeFlow;
+		private RotationDirection angleRotationOnRightSide = RotationDirection.Clockwise;
+		private OverlapMode angleOffsetOnRightSide = OverlapMode.None;
 
 		private EdgeLabelPlacement(LabelPlacement placeAlongEdge, LabelPlacement sideOfEdge)
 		{
@@ -20,6 +24,10 @@ namespace zaldaNia.jalsaTro.Layout
 		/// <summary>A copy of the given placement, which may then be changed on its own.</summary>
 		public EdgeLabelPlacement(EdgeLabelPlacement other) : this(other.placeAlongEdge, other.sideOfEdge)
 		{
+			sideReference = other.sideReference;
+			angleReference = other.angleReference;
+			angleRotationOnRightSide = other.angleRotationOnRightSide;
+			angleOffsetOnRightSide = other.angleOffsetOnRightSide;
 		}
 
 		/// <summary>The placement of the given bits, split into the along-edge and the side bits.</summary>
@@ -31,12 +39,81 @@ namespace zaldaNia.jalsaTro.Layout
 		public virtual LabelPlacement PlaceAlongEdge
 		{
 			get { return placeAlongEdge; }
+			set { placeAlongEdge = value & LabelPlacement.AlongEdgeMask; }
+		}
+
+		/// <summary>How the side is read (relative to the edge's flow by default); the edge label orientation placer reads and sets it.</summary>
+		public virtual OrientationMode SideReference
+		{
+			get { return sideReference; }
+			set { sideReference = value; }
+		}
+
+		/// <summary>How the angle is read (relative to the edge's flow by default).</summary>
+		public virtual ReferenceFrame AngleReference
+		{
+			get { return angleReference; }
+			set { angleReference = value; }
+		}
+
+		/// <summary>The turn of the angle on the right side of the edge (clockwise by default).</summary>
+		public virtual RotationDirection AngleRotationOnRightSide
+		{
+			get { return angleRotationOnRightSide; }
+			set { angleRotationOnRightSide = value; }
+		}
+
+		/// <summary>The offset of the angle on the right side of the edge (none by default, semi for a half turn).</summary>
+		public virtual OverlapMode AngleOffsetOnRightSide
+		{
+			get { return angleOffsetOnRightSide; }
+			set { angleOffsetOnRightSide = value; }
+		}
+
+		public virtual bool IsSideRelativeToEdgeFlow
+		{
+			get { return (sideReference & OrientationMode.RelativeToEdgeFlow) != 0; }
+		}
+
+		public virtual bool IsSideAbsoluteWithLeftInNorth
+		{
+			get { return (sideReference & OrientationMode.AbsoluteWithLeftInNorth) != 0; }
+		}
+
+		public virtual bool IsAngleRelativeToEdgeFlow
+		{
+			get { return (angleReference & ReferenceFrame.RelativeToEdgeFlow) != 0; }
+		}
+
+		public virtual bool IsAngleOnRightSideCoRotating
+		{
+			get { return angleRotationOnRightSide == RotationDirection.Clockwise; }
+		}
+
+		public virtual bool IsAngleOffsetOnRightSideZero
+		{
+			get { return angleOffsetOnRightSide == OverlapMode.None; }
+		}
+
+		public virtual bool IsAtSource
+		{
+			get { return (placeAlongEdge & LabelPlacement.AtSource) != 0; }
+		}
+
+		public virtual bool IsAtCenter
+		{
+			get { return (placeAlongEdge & LabelPlacement.AtCenter) != 0; }
 		}
 
 		public virtual LabelPlacement SideOfEdge
 		{
 			get { return sideOfEdge; }
 			set { sideOfEdge = value & LabelPlacement.OnSideOfEdgeMask; }
+		}
+
+		public virtual bool IsAtTarget
+		{
+			get { return (placeAlongEdge & LabelPlacement.AtTarget) != 0; }
 		}
 
 		public virtual bool IsOnEdge

@@ -104,14 +104,6 @@ namespace zaldaNia.jalsaTro.Layout
 		Rounded = 1,
 	}
 
-	[Flags]
-	public enum OrientationMode : sbyte
-	{
-		RelativeToEdgeFlow = 1,
-		AbsoluteWithLeftInNorth = 2,
-		AbsoluteWithRightInNorth = 4,
-	}
-
 
 	public interface INodeLabelModel
 	{
@@ -182,13 +174,6 @@ namespace zaldaNia.jalsaTro.Layout
 	public interface INodeWithLabels : ILayoutItem
 	{
 		INodeLabelModel LabelModel { get; }
-	}
-
-	[Flags]
-	public enum ReferenceFrame : sbyte
-	{
-		Absolute = 1,
-		RelativeToEdgeFlow = 2,
 	}
 
 	public enum CompassDirection : sbyte

@@ -7,6 +7,15 @@ namespace zaldaNia.jalsaTro.Util
 	/// </summary>
 	public static class ArrayFactory
 	{
+		/// <summary>Whether the algorithms' debug checks throw (see AlgorithmException); off unless set.</summary>
+		public static bool DebugMode { get; set; }
+
+		/// <summary>The value of <see cref="DebugMode"/>.</summary>
+		public static bool IsDebugMode()
+		{
+			return DebugMode;
+		}
+
 		/// <summary>A new array of the given element type and length.</summary>
 		public static Array AsInsets(Type elementType, int length)
 		{

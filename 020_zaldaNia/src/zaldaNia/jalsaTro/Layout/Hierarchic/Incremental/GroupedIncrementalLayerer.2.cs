@@ -612,7 +612,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
     /// </summary>
     private static bool HasNodeDescriptor(Node node)
     {
-      IDataAccessor descriptors = node.Graph.GetDataProvider(NodeDpState.NodeDpKey);
+      IDataAccessor descriptors = node.Graph.GetDataProvider(PortCandidateSet.NodeDpKey);
       return descriptors != null && descriptors.Get(node) != null;
     }
 

@@ -224,7 +224,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				}
 				else if (span == 0)
 				{
-					this.edgeHandler.b(this.graph, edge);
+					this.edgeHandler.AddSameLayerEdge(this.graph, edge);
 					return null;
 				}
 
@@ -236,16 +236,16 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
 				// For longer spans the router splits the edge into a chain; the first and last
 				// chain edges are then handed to the proxy edge inserter at their layers.
-				zaldaNia.jalsaTro.Algorithms.EdgeList edges = this.portHandler.a(this.graph, edge, this.layers, this.itemData, this, true);
+				zaldaNia.jalsaTro.Algorithms.EdgeList edges = this.portHandler.SplitEdge(this.graph, edge, this.layers, this.itemData, this, true);
 				{
 					zaldaNia.jalsaTro.Algorithms.Edge headEdge = edges.FirstEdge();
 					zaldaNia.jalsaTro.Algorithms.Node headNode = headEdge.Source;
-					this.proxyEdgeInserter.ch(this.graph, this.layers.GetRow(this.itemData.GetNodeData(headNode).Layer), edgeData, this, headNode, headEdge);
+					this.portHandler.InsertEndProxy(this.graph, this.layers.GetRow(this.itemData.GetNodeData(headNode).Layer), edgeData, this, headNode, headEdge);
 				}
 				{
 					zaldaNia.jalsaTro.Algorithms.Edge tailEdge = edges.LastEdge();
 					zaldaNia.jalsaTro.Algorithms.Node tailNode = tailEdge.Target;
-					this.proxyEdgeInserter.ch(this.graph, this.layers.GetRow(this.itemData.GetNodeData(tailNode).Layer), edgeData, this, tailNode, tailEdge);
+					this.portHandler.InsertEndProxy(this.graph, this.layers.GetRow(this.itemData.GetNodeData(tailNode).Layer), edgeData, this, tailNode, tailEdge);
 				}
 				return edges;
 			}
@@ -346,7 +346,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				while (cell != null)
 				{
 					Node node = (zaldaNia.jalsaTro.Algorithms.Node) cell.Info;
-					this.portHandler.a(this.graph, this.layers, node, this.itemData, this);
+					this.portHandler.RemoveBendNode(this.graph, this.layers, node, this.itemData, this);
 					cell = cell.Previous();
 				}
 			}
@@ -357,7 +357,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				{
 					if (this.distanceComparer == null)
 					{
-						this.distanceComparer = new OrderingState.g(this.graph, this.layers, this.itemData);
+						this.distanceComparer = new OrderingState.LayerSpanComparer(this.graph, this.layers, this.itemData, true);
 					}
 
 					LinkedNode cell = sourceLayer.List.FirstCell;
@@ -383,7 +383,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				{
 					if (this.edgeComparer == null)
 					{
-						this.edgeComparer = new OrderingState.j(this.graph, this.layers, this.itemData);
+						this.edgeComparer = new OrderingState.LayerSpanComparer(this.graph, this.layers, this.itemData, false);
 					}
 
 					LinkedNode cell = sourceLayer.List.FirstCell;
@@ -633,7 +633,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					result = new GroupedIncrementalLayerer.EdgeStateBase(settings);
 				}
 				
-				edgeInfo.Set(edge, result);
+				edgeMap.Set(edge, result);
 
 				return result;
 			}
@@ -754,7 +754,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				zaldaNia.jalsaTro.Algorithms.Node node = graph.CreateNode();
 				graph.SetSize(node, 1.0, 1.0);
 
-				INodeInfo info = new GroupedIncrementalLayerer.EdgeBundleBase(NodeKind.DummyNode, null, null, null);
+				INodeInfo info = new GroupedIncrementalLayerer.EdgeBundleBase((sbyte) NodeKind.DummyNode, null, null, null);
 				this.nodeInfoMap.Set(node, info);
 
 				return node;

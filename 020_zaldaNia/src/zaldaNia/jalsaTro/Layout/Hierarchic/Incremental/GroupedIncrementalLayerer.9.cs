@@ -17,7 +17,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                 this.RerouteGroupEdges(graph, grouping, grouping.GetChildren(groupNode));
                 remover.RemoveNodesOutsidePartition(groupNode);
                 global::LayerAssigner assigner = new global::LayerAssigner();
-                assigner.a(graph);
+                assigner.HideSelfLoops(graph);
                 ChangeSet changes = this.owner.CollectUnmarkedChanges(graph, edgeDataKey);
                 innerLayerer.AssignLayers(graph, layers, itemData);
                 this.owner.AssignRowIndices(graph, layers);
@@ -27,9 +27,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                 else {
                     this.owner.ProcessIncrementalNodes(this.fallbackLayerer, graph, layers, itemData, changes, this.nodeLayerMap, null);
                 }
-                // The calls to assigner.a and assigner.b wrap the layering of this partition and
+                // The calls to HideSelfLoops and UnhideSelfLoops wrap the layering of this partition and
                 // must stay paired around it.
-                assigner.b(graph);
+                assigner.UnhideSelfLoops(graph);
                 // Cells held back during partition removal are flushed before the edges are
                 // restored and before recursing into child groups, so that each group starts from
                 // the full graph again.

@@ -16,6 +16,15 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		ISequenceCostProvider drawingDistanceCalculator;
 		ILayerPlacer groupingContext;
 		DataMap properties;
+		private readonly EdgeGroupingSupport edgeGroupingSupport = new EdgeGroupingSupport();
+
+		/// <summary>
+		/// Hook of the run after edge routing and the orientation restore, before the duplicated
+		/// edges are removed; does nothing here.
+		/// </summary>
+		protected virtual void PostProcess(LayoutGraph graph)
+		{
+		}
 
 		public GroupedIncrementalLayerer() : base()
 		{

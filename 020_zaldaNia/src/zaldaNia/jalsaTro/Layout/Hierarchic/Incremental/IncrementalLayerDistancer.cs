@@ -59,7 +59,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			this.nodeDistanceCalculator.Initialize(graph, layers, ldp);
 			// The layer spacing calculator gets the larger of the edge-to-edge and node-to-edge
 			// distances. With the defaults 20 and 15 that is 20.
-			this.layerSpacingCalculator.a(System.Math.Max(Edge2EdgeDistance, Node2EdgeDistance));
+			this.layerSpacingCalculator.SetMinimumDistance(System.Math.Max(Edge2EdgeDistance, Node2EdgeDistance));
 			layerSpacingCalculator.Initialize(graph, layers, ldp);
 			this.edgeOrderingCalculator.Initialize(graph, layers, ldp);
 			this.sequenceConstraintCalculator.Initialize(graph, layers, ldp);
@@ -221,10 +221,10 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			// Sequence constraints and swimlanes only raise the distance as a lower bound and
 			// never add to it.
 			num = System.Math.Max(num, sequenceConstraintCalculator.GetSwapCost(graph, layer, ldp, left, right));
-			SwimLaneDistanceHelper swimLaneHelper = SwimLaneDistanceHelper.a(graph);
+			SwimLaneDistanceHelper swimLaneHelper = SwimLaneDistanceHelper.Get(graph);
 			if (swimLaneHelper != null)
 			{
-				num = System.Math.Max(num, swimLaneHelper.a(graph, ldp, left, right));
+				num = System.Math.Max(num, swimLaneHelper.GetMinimumDistance(graph, ldp, left, right));
 			}
 			double num2 = this.CalculateOctilinearDistance(graph, layer, ldp, left, right);
 			// The octilinear extra is added last, so it also extends any distance a constraint

@@ -165,10 +165,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 						{
 							itemFactory.SetPortConstraint(originalEdge, false, newOutEdgeItem.Tpc);
 						}
-						// The ends are taken from the cells of the helper edges. The reinserted
-						// edge therefore joins the same ports that the ordering assigned.
-						graph.SetSource(originalEdge, graph.GetTargetCell(originalOutEdge));
-						graph.SetTarget(originalEdge, graph.GetTargetCell(newOutEdge));
+						// The ends are taken from the ends of the helper edges. The reinserted
+						// edge therefore joins the same nodes that the ordering assigned.
+						graph.ChangeEdge(originalEdge, originalOutEdge.Target, newOutEdge.Target);
 					}
 					else
 					{
@@ -180,8 +179,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 						{
 							itemFactory.SetPortConstraint(originalEdge, false, originalOutEdgeItem.Tpc);
 						}
-						graph.SetSource(originalEdge, graph.GetTargetCell(newOutEdge));
-						graph.SetTarget(originalEdge, graph.GetTargetCell(originalOutEdge));
+						graph.ChangeEdge(originalEdge, newOutEdge.Target, originalOutEdge.Target);
 					}
 				}
 				else
@@ -201,8 +199,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 						{
 							itemFactory.SetPortConstraint(originalEdge, false, newInEdgeItem.Spc);
 						}
-						graph.SetSource(originalEdge, graph.GetSourceCell(originalInEdge));
-						graph.SetTarget(originalEdge, graph.GetSourceCell(newInEdge));
+						graph.ChangeEdge(originalEdge, originalInEdge.Source, newInEdge.Source);
 					}
 					else
 					{
@@ -214,13 +211,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 						{
 							itemFactory.SetPortConstraint(originalEdge, false, originalInEdgeItem.Spc);
 						}
-						graph.SetSource(originalEdge, graph.GetSourceCell(newInEdge));
-						graph.SetTarget(originalEdge, graph.GetSourceCell(originalInEdge));
+						graph.ChangeEdge(originalEdge, newInEdge.Source, originalInEdge.Source);
 					}
 				}
-				// The edge is updated only after both its ends and its port constraints have been
-				// set.
-				graph.UpdateEdge(originalEdge);
 				dummyNodeCell.Next();
 			}
 

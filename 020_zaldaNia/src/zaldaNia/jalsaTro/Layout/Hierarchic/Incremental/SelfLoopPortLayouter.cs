@@ -99,8 +99,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             IComparer outPrimaryComparer = ordering.GetPrimaryComparer(true);
             IComparer inPrimaryComparer = ordering.GetPrimaryComparer(false);
             OrderingState sideOrdering = OrderingState.Create(layerIndices, nodeIndices, sourceSides, sourceRanks, targetSides, targetRanks, 3, 3);
-            IComparer inSideComparer = sideOrdering.GetPrimaryComparer(true);
-            IComparer outSideComparer = sideOrdering.GetPrimaryComparer(false);
+            IComparer inSideComparer = sideOrdering.GetPrimaryComparer(false);
+            IComparer outSideComparer = sideOrdering.GetPrimaryComparer(true);
             // The buffer size comes from degrees measured after the dummies were created. Every
             // node's in-degree and out-degree must fit in it.
             Edge[] edges = new Edge[maxDegree];

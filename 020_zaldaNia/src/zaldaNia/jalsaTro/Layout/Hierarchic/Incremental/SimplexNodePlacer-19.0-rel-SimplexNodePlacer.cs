@@ -127,7 +127,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			sourceEdgeGroups = new int[graph.EdgeCount];
 			targetEdgeKinds = new sbyte[graph.EdgeCount];
 			targetEdgeGroups = new int[graph.EdgeCount];
-			return OrderingState.a(graph, glayers, ldp, layerIndices, positions, sourceEdgeKinds, sourceEdgeGroups, targetEdgeKinds, targetEdgeGroups, 1, 0);
+			return OrderingState.Create(graph, glayers, ldp, layerIndices, positions, sourceEdgeKinds, sourceEdgeGroups, targetEdgeKinds, targetEdgeGroups, 1, 0);
 		}
 
 
@@ -492,7 +492,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				// none. A blocked pair is never swapped.
 				if (sequenceConstraints != null)
 				{
-					if (sequenceConstraints.en(currentGraph, left, right))
+					if (sequenceConstraints.IsOrdered(currentGraph, left, right))
 					{
 						continue;
 					}
@@ -597,7 +597,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				zaldaNia.jalsaTro.Algorithms.Node right = (zaldaNia.jalsaTro.Algorithms.Node) rightCell.Info;
 				if (sequenceConstraints != null)
 				{
-					if (sequenceConstraints.en(currentGraph, left, right))
+					if (sequenceConstraints.IsOrdered(currentGraph, left, right))
 					{
 						continue;
 					}
@@ -1246,9 +1246,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			{
 				coordinateScales = new int[graph.NodeCount];
 				coordinateOffsets = new int[graph.NodeCount];
-				sequenceConstraints.es(graph, ldp, false);
-				sequenceConstraints.eo(graph, coordinateOffsets, coordinateScales);
-				System.Collections.IComparer constraintComparer = sequenceConstraints.eq(graph, layerLists, nodePositions);
+				sequenceConstraints.Prepare(graph, ldp, false);
+				sequenceConstraints.GetCoordinateRanges(graph, coordinateOffsets, coordinateScales);
+				System.Collections.IComparer constraintComparer = sequenceConstraints.GetComparer(graph, layerLists, nodePositions);
 				for (int i = 0; i < layerLists.Length; i++)
 				{
 					SortLayer(layerLists[i], nodePositions, constraintComparer);
@@ -1256,7 +1256,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			}
 			else if (TryAssignLanes(graph, layerLists, ldp))
 			{
-				laneComparer = new OrderingState.t(laneIndices);
+				laneComparer = new OrderingState.NodeNumberComparer(laneIndices);
 				for (int i = 0; i < layerLists.Length; i++)
 				{
 					SortLayer(layerLists[i], nodePositions, laneComparer);
@@ -1267,10 +1267,10 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			currentGraph = graph;
 			try
 			{
-				layerInEdgeComparer = state.c(false);
-				layerOutEdgeComparer = state.c(true);
-				swapOutEdgeComparer = state.a(true);
-				swapInEdgeComparer = state.a(false);
+				layerInEdgeComparer = state.GetComparer(true);
+				layerOutEdgeComparer = state.GetComparer(false);
+				swapOutEdgeComparer = state.GetPrimaryComparer(true);
+				swapInEdgeComparer = state.GetPrimaryComparer(false);
 				countInEdgeComparer = layerInEdgeComparer;
 				countOutEdgeComparer = layerOutEdgeComparer;
 				long startTime = MathUtils.CurrentTimeMillis();
@@ -1368,12 +1368,12 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				// edges.
 				if (sequenceConstraints != null)
 				{
-					System.Collections.IComparer constraintComparer = sequenceConstraints.eq(graph, layerLists, nodePositions);
+					System.Collections.IComparer constraintComparer = sequenceConstraints.GetComparer(graph, layerLists, nodePositions);
 					for (int i = 0; i < layerLists.Length; i++)
 					{
 						SortLayer(layerLists[i], nodePositions, constraintComparer);
 					}
-					sequenceConstraints.er(graph, ldp, false);
+					sequenceConstraints.Restore(graph, ldp, false);
 				}
 				else if (laneComparer != null)
 				{
@@ -1547,14 +1547,14 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			}
 			// Sorting edges by port kind lets the search visit them in a stable left-to-right
 			// order.
-			graph.SortEdges(new OrderingState.m(targetEdgeKinds), new OrderingState.m(sourceEdgeKinds));
+			graph.SortEdges(new OrderingState.EdgeKindComparer(targetEdgeKinds), new OrderingState.EdgeKindComparer(sourceEdgeKinds));
 			zaldaNia.jalsaTro.Algorithms.Dfs dfs = new LayerRankingDfs(cells, layerNumbers, layers);
 			dfs.DirectedMode = false;
 			dfs.LookFurtherMode = true;
 			dfs.Start(graph, startNode);
 			if (sequenceConstraints != null)
 			{
-				System.Collections.IComparer constraintComparer = sequenceConstraints.eq(graph, layers, nodePositions);
+				System.Collections.IComparer constraintComparer = sequenceConstraints.GetComparer(graph, layers, nodePositions);
 				for (int i = 0; i < layers.Length; i++)
 				{
 					SortLayer(layers[i], nodePositions, constraintComparer);
@@ -2133,7 +2133,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			}
 			public int Compare(object a, object b)
 			{
-				return zaldaNia.jalsaTro.Algorithms.Util.SortHelper.Compare(MathUtils.a(owner.nodeCoordinates[((zaldaNia.jalsaTro.Algorithms.Edge) a).Source.Index]), MathUtils.a(owner.nodeCoordinates[((zaldaNia.jalsaTro.Algorithms.Edge) b).Source.Index]));
+				return zaldaNia.jalsaTro.Algorithms.Util.SortHelper.Compare(owner.nodeCoordinates[((zaldaNia.jalsaTro.Algorithms.Edge) a).Source.Index], owner.nodeCoordinates[((zaldaNia.jalsaTro.Algorithms.Edge) b).Source.Index]);
 			}
 		}
 		
@@ -2146,7 +2146,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			}
 			public int Compare(object a, object b)
 			{
-				return zaldaNia.jalsaTro.Algorithms.Util.SortHelper.Compare(MathUtils.a(owner.nodeCoordinates[((zaldaNia.jalsaTro.Algorithms.Edge) a).Target.Index]), MathUtils.a(owner.nodeCoordinates[((zaldaNia.jalsaTro.Algorithms.Edge) b).Target.Index]));
+				return zaldaNia.jalsaTro.Algorithms.Util.SortHelper.Compare(owner.nodeCoordinates[((zaldaNia.jalsaTro.Algorithms.Edge) a).Target.Index], owner.nodeCoordinates[((zaldaNia.jalsaTro.Algorithms.Edge) b).Target.Index]);
 			}
 		}
 		

@@ -158,7 +158,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
             groupManager.ReleaseGroupLayering();
             INodeMap groupParents = MapFactory.CreateHashedNodeMap();
             INodeMap groupCells = MapFactory.CreateHashedNodeMap();
-            hider = BuildGroupHierarchy(graph, grid, groupParents, groupCells);
+            hider = HideMultiRowGroups(graph, grid, groupParents, groupCells);
             // Nodes the original provider has no cell for fall back to the cells computed for the
             // hidden group hierarchy.
             IDataAccessor partitionCellProvider = new FallbackDataProvider(originalPartitionCells, groupCells);
@@ -181,7 +181,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
               sizeCursor.Next();
             }
             groupManager.InitializeGroupLayering();
-          } else if (IsCompactionEnabled()) {
+          } else if (isRecursiveGroupLayererCompactionEnabled()) {
             LayerAssigner compactingAssigner = new LayerAssigner();
             compactingAssigner.ApplyIncrementalLayering(graph, layers, itemData);
           }
