@@ -135,7 +135,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					Node node = (Node)cell.Info;
 					INodeInfo info = ldp.GetNodeData(node);
 					switch (info.Type) {
-						case NodeKind.InEdgeProxy: {
+						case NodeKind.SourceGroupNode: {
 							double x = 0.0;
 							// The proxy's x is the average over all incoming routes. Each route is
 							// read between its own start and the top of the band below. For
@@ -155,7 +155,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 							g.SetCenter(node, x, y);
 							break;
 						}
-						case NodeKind.OutEdgeProxy: {
+						case NodeKind.TargetGroupNode: {
 							double x = 0.0;
 							// This mirrors the in-edge case, reading each route from the bottom of
 							// the band above to its own end.
@@ -172,7 +172,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 							g.SetCenter(node, x, y);
 							break;
 						}
-						case NodeKind.SameLayerInProxy: {
+						case NodeKind.SourceBackloopProxy: {
 							Edge edge = info.AssociatedEdge;
 							IEdgeData edgeData = ldp.GetEdgeData(edge);
 							if (edgeData.AssociatedEdge != null) {
@@ -202,7 +202,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 							g.SetCenter(node, x, y);
 							break;
 						}
-						case NodeKind.SameLayerOutProxy: {
+						case NodeKind.TargetBackloopProxy: {
 							Edge edge = info.AssociatedEdge;
 							IEdgeData edgeData = ldp.GetEdgeData(edge);
 							if (edgeData.AssociatedEdge != null) {

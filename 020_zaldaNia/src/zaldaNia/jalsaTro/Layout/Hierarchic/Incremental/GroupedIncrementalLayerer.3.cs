@@ -242,7 +242,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					}
 					return marked.GetBool(edge.Source) || marked.GetBool(edge.Target);
 				}
-				case NodeKind.SourceSideProxy:
+				case NodeKind.SourceBackloopProxy:
 				{
 					if(marked.GetBool(data.AssociatedNode) || (HintEntry) hints.Get(data.AssociatedEdge) != null)
 					{
@@ -250,7 +250,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					}
 					return marked.GetBool(((Edge) data.FirstSameLayerEdgeCell.Info).Source);
 				}
-				case NodeKind.TargetSideProxy:
+				case NodeKind.TargetBackloopProxy:
 				{
 					if(marked.GetBool(data.AssociatedNode) || (HintEntry) hints.Get(data.AssociatedEdge) != null)
 					{

@@ -754,7 +754,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				zaldaNia.jalsaTro.Algorithms.Node node = graph.CreateNode();
 				graph.SetSize(node, 1.0, 1.0);
 
-				INodeInfo info = new GroupedIncrementalLayerer.EdgeBundleBase((sbyte) NodeKind.DummyNode, null, null, null);
+				INodeInfo info = new GroupedIncrementalLayerer.EdgeBundleBase((sbyte) NodeKind.GroupLayerDummy, null, null, null);
 				this.nodeInfoMap.Set(node, info);
 
 				return node;
