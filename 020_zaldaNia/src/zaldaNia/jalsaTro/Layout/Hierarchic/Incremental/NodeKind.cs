@@ -18,14 +18,5 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		GroupEnd = 13,
 		GroupLayerDummy = 14,
 		ProxyForEdgeAtGroup = 15,
-		// Kinds the grouped layerer's hint check and the group layer placer read, and the item
-		// factory's plain node (CreateNode) takes.
-		SourceSideProxy = 16,
-		TargetSideProxy = 17,
-		DummyNode = 18,
-		InEdgeProxy = 19,
-		OutEdgeProxy = 20,
-		SameLayerInProxy = 21,
-		SameLayerOutProxy = 22,
 	}
 }
