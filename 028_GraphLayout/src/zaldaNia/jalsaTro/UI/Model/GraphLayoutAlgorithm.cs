@@ -20,7 +20,7 @@ namespace zaldaNia.jalsaTro.UI.Model
         /// <summary>
         /// A convenience method to wrap a corresponding layouter. This method wraps the given graph
         /// and performs the layout. The layout result will be available at the wrapped graph.
-        /// If the graph provides a <see cref="GraphModelManager"/>, the layout is performed as a single
+        /// If the graph provides an <see cref="IUndoManager"/>, the layout is performed as a single
         /// edit that is ended on success and undone otherwise.
         /// </summary>
         /// <param name="layouter">The layouter that produces data for jalsaTro/WPF</param>
@@ -31,14 +31,14 @@ namespace zaldaNia.jalsaTro.UI.Model
             wrapper.CoreLayouter = layouter;
 
             // Perform layout on the given model:
-            var graphModelManager = Lookups.Get<GraphModelManager>(graph);
-            // Stays null when the graph has no GraphModelManager; the layout is then applied
+            var graphModelManager = Lookups.Get<IUndoManager>(graph);
+            // Stays null when the graph has no IUndoManager; the layout is then applied
             // without an undoable edit.
-            IUndoUnit undoUnit = null;
+            ITransaction undoUnit = null;
             var ended = false;
             if (graphModelManager != null)
             {
-                undoUnit = graphModelManager.WorkWithUndo("Layout", "Layout");
+                undoUnit = graphModelManager.BeginTransaction("Layout", "Layout");
             }
 
             try
@@ -58,7 +58,7 @@ namespace zaldaNia.jalsaTro.UI.Model
                 // exception still propagates to the caller.
                 if (!ended && undoUnit != null)
                 {
-                    undoUnit.Undo();
+                    undoUnit.Cancel();
                 }
             }
         }
@@ -103,7 +103,7 @@ namespace zaldaNia.jalsaTro.UI.Model
                     ILayoutDataProvider layout = _adapter;
                     // GetAll(Root) yields each node below the root, so child nodes inside groups
                     // are written as well as top-level nodes.
-                    foreach (var node in sgdi.GetAll(sgdi.Root))
+                    foreach (var node in sgdi.GetDescendants(sgdi.Root))
                     {
                         var rectD = layout.GetNodeLayout(node);
                         // A new RectD is built from the four values, so the graph receives its own

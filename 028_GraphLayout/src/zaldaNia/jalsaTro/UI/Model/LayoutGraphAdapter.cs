@@ -31,7 +31,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 		private readonly IRemovableMap<ILabel, INodeLabelLayout> nodeLabelMap;
 		private readonly IRemovableMap<ILabel, IEdgeLabelLayout> edgeLabelMap;
 		private ISelectionModel<IModelItem> selectionModel;
-		private ILabelCandidateProvider descriptorProvider;
+		private LabelDescriptorProvider descriptorProvider;
 		private IRemovableMap<object, object> preferredPlacementMap;
 		private IRemovableMap<object, object> preferredPlacementDescriptorMap;
 		private object cachedResult;
@@ -90,8 +90,8 @@ namespace zaldaNia.jalsaTro.UI.Model {
 		private void InitGraph( IGraph graph )
 		{
 			descriptorProvider = GetDescriptorProvider( graph );
-			preferredPlacementMap = DataMapHelper.GetMap( graph.DataMaps, EdgeLabelLayoutPreferredPlacementDpKey );
-			preferredPlacementDescriptorMap = DataMapHelper.GetMap( graph.DataMaps, EdgeLabelLayoutPreferredPlacementDescriptorDpKey );
+			preferredPlacementMap = graph.Tags.GetMapper<object, object>( EdgeLabelLayoutPreferredPlacementDpKey );
+			preferredPlacementDescriptorMap = graph.Tags.GetMapper<object, object>( EdgeLabelLayoutPreferredPlacementDescriptorDpKey );
 
 			foreach( INode node in graph.Nodes )
 			{
@@ -106,7 +106,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 					// A port gets a dummy node only when some edge is attached to it. This is the
 					// same test NodeAndPortCursor uses, so the nodes listed and the layouts
 					// created stay in step.
-					if( graph.EdgesAt( port, ItemKind.All ).Count > 0 )
+					if( graph.GetAdjacentEdges( port, EdgeDirections.All ).Count > 0 )
 					{
 						layoutMap[ port ] = CreatePortDummyLayout( port );
 						nodeLabelArrayMap[ port ] = emptyLabelLayoutDataArray;
@@ -137,8 +137,8 @@ namespace zaldaNia.jalsaTro.UI.Model {
 			// Data maps stored on the graph replace the built-in providers that have the same key.
 			// The built-in one is removed first, because GetDataProvider returns a registered
 			// provider without checking the graph's maps.
-			DataMap dataMaps = graph.DataMaps;
-			foreach( object key in dataMaps.Keys )
+			ITagRegistry dataMaps = graph.Tags;
+			foreach( object key in dataMaps.RegisteredTags )
 			{
 				if( dataProviders.ContainsKey( key ) )
 				{
@@ -156,9 +156,9 @@ namespace zaldaNia.jalsaTro.UI.Model {
 		/// Gets the provider for label descriptors from the lookup of the graph.
 		/// </summary>
 		[CanBeNull]
-		protected virtual ILabelCandidateProvider GetDescriptorProvider( [NotNull] IGraph graph )
+		protected virtual LabelDescriptorProvider GetDescriptorProvider( [NotNull] IGraph graph )
 		{
-			return graph.Get<ILabelCandidateProvider>();
+			return graph.Get<LabelDescriptorProvider>();
 		}
 
 		/// <summary>
@@ -297,7 +297,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 		{
 			// A new parameter is created from the port's current model for the target point, so
 			// the port keeps its model and owner.
-			AdaptedGraph.SetPortLocationParameter( port, port.LocationParameter.Model.CreateParameter( port.Owner, newLocation ) );
+			AdaptedGraph.SetPortLocationParameter( port, port.LocationModelParameter.Model.CreateParameter( port.Owner, newLocation ) );
 		}
 
 		/// <summary>
@@ -424,7 +424,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 			foreach( IEdge e in this.graph.Edges )
 			{
 				innerBox.Add( e.SourcePort.Location );
-				foreach( EdgeBend b in e.Bends )
+				foreach( IBend b in e.Bends )
 				{
 					innerBox.Add( b.Location );
 				}
@@ -496,10 +496,10 @@ namespace zaldaNia.jalsaTro.UI.Model {
 			}
 			// Only keys that have a map in the graph's DataMap are wrapped. Each wrapper is
 			// stored, so later calls return the same instance.
-			var map = AdaptedGraph.Lookup( typeof( DataMap ) ) as DataMap;
+			var map = AdaptedGraph.Tags;
 			if( map != null )
 			{
-				IRemovableMap<object, object> dataMap = DataMapHelper.GetMap( map, dataKey );
+				IRemovableMap<object, object> dataMap = map.GetMapper<object, object>( dataKey );
 				if( dataMap != null )
 				{
 					var dataProvider = new MapperDataMap<object, object>( dataMap );
@@ -517,10 +517,10 @@ namespace zaldaNia.jalsaTro.UI.Model {
 		{
 			get
 			{
-				var dataMap = AdaptedGraph.Lookup( typeof( DataMap ) ) as DataMap;
+				var dataMap = AdaptedGraph.Tags;
 				if( dataMap != null )
 				{
-					foreach( object o in dataMap.Keys )
+					foreach( object o in dataMap.RegisteredTags )
 					{
 						GetDataProvider( o );
 					}
@@ -542,19 +542,19 @@ namespace zaldaNia.jalsaTro.UI.Model {
 		/// <param name="ownerLayout">the layout of the original label</param>
 		/// <returns>a label layout instance to be used during the automatic layout process</returns>
 		[CanBeNull]
-		protected internal virtual NodeLabelLayoutData CreateNodeLabelLayout(
+		protected internal virtual PlacedLabelWithOwner CreateNodeLabelLayout(
 			[NotNull] ILabel originalLabel, [NotNull] ILabel dummyLabel, [NotNull] ILabelModelParameter parameter,
 			[NotNull] INodeLabelLayout ownerLayout )
 		{
-			IOrientedRectangle r = parameter.Model.GetGeometry( parameter, dummyLabel );
-			ILabelCandidateDescriptor descriptor = GetDescriptor( originalLabel, dummyLabel, parameter );
+			IOrientedAnchor r = parameter.Model.GetGeometry( parameter, dummyLabel );
+			LabelDescriptor descriptor = GetDescriptor( originalLabel, dummyLabel, parameter );
 			if( descriptor != null )
 			{
 				// Mirroring is turned on exactly when the descriptor does not ask for the label to
 				// be mirrored while facing down.
 				return new DescribedNodeLayout( GeometryExtensions.ToAlgorithmOrientedRect( r ), parameter, ownerLayout, !descriptor.MirrorPlacementWhenFacingDown, descriptor );
 			}
-			return new NodeLabelLayoutData( GeometryExtensions.ToAlgorithmOrientedRect( r ), parameter, ownerLayout, true );
+			return new PlacedLabelWithOwner( GeometryExtensions.ToAlgorithmOrientedRect( r ), parameter, ownerLayout, true );
 		}
 
 		/// <summary>
@@ -564,11 +564,11 @@ namespace zaldaNia.jalsaTro.UI.Model {
 		/// </summary>
 		/// <returns>a descriptor or <see langword="null"/> if there is no descriptor for the given original label</returns>
 		[CanBeNull]
-		protected virtual ILabelCandidateDescriptor GetDescriptor( [NotNull] ILabel originalLabel, [NotNull] ILabel dummyLabel, [NotNull] ILabelModelParameter parameter )
+		protected virtual LabelDescriptor GetDescriptor( [NotNull] ILabel originalLabel, [NotNull] ILabel dummyLabel, [NotNull] ILabelModelParameter parameter )
 		{
 			// Sources are asked in a fixed order. The first descriptor that is not null wins, so
 			// the graph-wide provider overrides the label model's context and its lookup.
-			ILabelCandidateDescriptor descriptor = null;
+			LabelDescriptor descriptor = null;
 
 			if( descriptorProvider != null )
 			{
@@ -578,12 +578,12 @@ namespace zaldaNia.jalsaTro.UI.Model {
 			if( descriptor == null )
 			{
 				var context = parameter.Model.GetContext( originalLabel, parameter );
-				descriptor = context.Get<ILabelCandidateDescriptor>();
+				descriptor = context.Get<LabelDescriptor>();
 			}
 
 			if( descriptor == null )
 			{
-				var provider = parameter.Model.Get<ILabelCandidateProvider>();
+				var provider = parameter.Model.Get<LabelDescriptorProvider>();
 				if( provider != null )
 				{
 					descriptor = provider.GetDescriptor( originalLabel, parameter );
@@ -597,16 +597,16 @@ namespace zaldaNia.jalsaTro.UI.Model {
 		/// Creates the layout for an edge label that is created during a layout process.
 		/// </summary>
 		[CanBeNull]
-		protected internal virtual EdgeLabelLayoutData CreateEdgeLabelLayout( [NotNull] ILabel originalLabel, [NotNull] ILabel dummyLabel, [NotNull] ILabelModelParameter parameter,
+		protected internal virtual PlacedLabelWithOwner CreateEdgeLabelLayout( [NotNull] ILabel originalLabel, [NotNull] ILabel dummyLabel, [NotNull] ILabelModelParameter parameter,
 		                                                                      [NotNull] IEdgeLabelLayout labelLayout )
 		{
-			IOrientedRectangle r = parameter.Model.GetGeometry( parameter, dummyLabel );
-			ILabelCandidateDescriptor descriptor = GetDescriptor( originalLabel, dummyLabel, parameter );
+			IOrientedAnchor r = parameter.Model.GetGeometry( parameter, dummyLabel );
+			LabelDescriptor descriptor = GetDescriptor( originalLabel, dummyLabel, parameter );
 			if( descriptor != null )
 			{
 				return new DescribedLabelLayout( GeometryExtensions.ToAlgorithmOrientedRect( r ), parameter, labelLayout, true, descriptor );
 			}
-			return new EdgeLabelLayoutData( GeometryExtensions.ToAlgorithmOrientedRect( r ), parameter, labelLayout, true );
+			return new PlacedLabelWithOwner( GeometryExtensions.ToAlgorithmOrientedRect( r ), parameter, labelLayout, true );
 		}
 
 		/// <summary>
@@ -691,6 +691,11 @@ namespace zaldaNia.jalsaTro.UI.Model {
 			return false;
 		}
 
+		private static T CloneStyle<T>( T style ) where T : class, ICloneable
+		{
+			return (T) style.Clone();
+		}
+
 		private void ClearCachedResult()
 		{
 			cachedResult = null;
@@ -720,13 +725,13 @@ namespace zaldaNia.jalsaTro.UI.Model {
 				var node = dataHolder as INode;
 				if( node != null )
 				{
-					var sdp = node.Get<IMinimumSizeProvider<INode>>();
+					var sdp = node.Get<ISizeConstraintProvider<INode>>();
 					if( sdp != null )
 					{
 						// Null is returned when no minimum size provider is found, so the layout
 						// applies no limit to that node.
 						SizeD size = sdp.GetMinimumSize( node );
-						return new YDimension( size.Width, size.Height );
+						return new Dimension2D( size.Width, size.Height );
 					}
 				}
 				return null;
@@ -755,7 +760,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 		/// the node center, or null when the style has no shape geometry or the shifted center
 		/// already lies inside the shape.
 		/// </summary>
-		private class EdgeIntersectionCalculator : IIntersectionCalculator
+		private class EdgeIntersectionCalculator : IOffsetCalculator
 		{
 			private readonly bool source;
 			private readonly IEdge edge;
@@ -766,7 +771,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 				this.edge = edge;
 			}
 
-			public Point2D CalculateIntersection( INodeLayout nl, double offsetX, double offsetY, double dx, double dy )
+			public Point2D GetOffsetPoint( INodeLayout nl, double offsetX, double offsetY, double dx, double dy )
 			{
 				IPort port = source ? edge.SourcePort : edge.TargetPort;
 				var node = port.Owner as INode;
@@ -779,7 +784,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 
 				// A copy of the node with the layout's current bounds is passed to the renderer.
 				// During layout the layout bounds can differ from the node's stored layout.
-				var nodeCopy = new StyledNodeCopy();
+				var nodeCopy = new DefaultNode();
 				nodeCopy.Style = node.Style;
 				nodeCopy.Tag = node.Tag;
 				nodeCopy.Layout = new zaldaNia.Canvas.Geometry.Rectangle( nl.X, nl.Y, nl.Width, nl.Height );
@@ -1042,7 +1047,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 
 			public void SetPoint( int index, double x, double y )
 			{
-				graph.SetBendLocation( edge.Bends[ index ], new PointD( x, y ) );
+				graph.MoveBend( edge.Bends[ index ], new PointD( x, y ) );
 			}
 
 			public void AddPoint( double x, double y )
@@ -1111,7 +1116,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 
 			public void SetPoint( int index, double x, double y )
 			{
-				graph.SetBendLocation( edge.Bends[ index ], new PointD( x, y ) );
+				graph.MoveBend( edge.Bends[ index ], new PointD( x, y ) );
 			}
 
 			public void AddPoint( double x, double y )
@@ -1344,7 +1349,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
 					}
 					while( portEnumerator.MoveNext() )
 					{
-						if( graph.EdgesAt( portEnumerator.Current, ItemKind.All ).Count > 0 )
+						if( graph.GetAdjacentEdges( portEnumerator.Current, EdgeDirections.All ).Count > 0 )
 						{
 							return true;
 						}

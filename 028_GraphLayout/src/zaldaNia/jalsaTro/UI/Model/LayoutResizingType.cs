@@ -123,7 +123,7 @@ namespace zaldaNia.jalsaTro.UI.Model
       var cf = ConstraintLayerer.CreateConstraintFactory(null);
       // The memento is stored under a fixed key, so a second factory created for the same graph is
       // stored under that same key; disposing either wrapper removes the key for both.
-      DataMapHelper.StoreGrid<object, object>(graph.MapperRegistry, ConstraintLayerer.LayerConstraintsMementoDpKey,
+      graph.Tags.SetConstantMapper<object, object>( ConstraintLayerer.LayerConstraintsMementoDpKey,
                                               cf.Memento);
       // The wrapper is returned instead of the raw factory so that disposing it also removes the
       // registration made above.
@@ -140,7 +140,7 @@ namespace zaldaNia.jalsaTro.UI.Model
       // A new IncrementalHierarchicLayouter exists only to create the factory; the key it is stored under
       // does not depend on that instance.
       var cf = new IncrementalHierarchicLayouter().CreateLayerConstraintFactory(null);
-      DataMapHelper.StoreGrid<object, object>(graph.MapperRegistry, LayerConstraintKeys.LayerConstraintsMementoDpKey,
+      graph.Tags.SetConstantMapper<object, object>( LayerConstraintKeys.LayerConstraintsMementoDpKey,
                                               cf.Memento);
       return new
         IncrementalConstraintFactoryWrapper(cf, graph);
@@ -155,7 +155,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     {
       // Same as the graph-only overload, except that the caller's layouter creates the factory.
       var cf = ihl.CreateLayerConstraintFactory(null);
-      DataMapHelper.StoreGrid<object, object>(graph.MapperRegistry, LayerConstraintKeys.LayerConstraintsMementoDpKey,
+      graph.Tags.SetConstantMapper<object, object>( LayerConstraintKeys.LayerConstraintsMementoDpKey,
                                               cf.Memento);
       return new
         IncrementalConstraintFactoryWrapper(cf, graph);
@@ -166,13 +166,10 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// </summary>
     public static void Dispose([NotNull] this ConstraintLayerer.IConstraintFactory factory, [NotNull] IGraph graph)
     {
-      // The key is removed from the DataMap found by lookup on the graph, while the create methods
-      // store it through graph.MapperRegistry. Changing either side can leave a stale memento
-      // registered.
-      var mm = LookupExtensions.SafeLookup<DataMap>(graph);
+            var mm = graph.Tags;
       // The map entry is removed before the factory is disposed, so the registered key never
       // refers to a disposed factory's memento.
-      mm.Remove(ConstraintLayerer.LayerConstraintsMementoDpKey);
+      mm.RemoveMapper(ConstraintLayerer.LayerConstraintsMementoDpKey);
       factory.Dispose();
     }
     /// <summary>
@@ -182,8 +179,8 @@ namespace zaldaNia.jalsaTro.UI.Model
     {
       // Uses the same key as both CreateIncrementalLayerConstraints overloads; a factory from
       // either overload can be unregistered here.
-      var mm = LookupExtensions.SafeLookup<DataMap>(graph);
-      mm.Remove(LayerConstraintKeys.LayerConstraintsMementoDpKey);
+      var mm = graph.Tags;
+      mm.RemoveMapper(LayerConstraintKeys.LayerConstraintsMementoDpKey);
       factory.Dispose();
     }
 
@@ -196,7 +193,7 @@ namespace zaldaNia.jalsaTro.UI.Model
       // A new IncrementalHierarchicLayouter exists only to create the factory; the registration key is the
       // static SequenceConstraintsMementoDpKey.
       var cf = new IncrementalHierarchicLayouter().CreateSequenceConstraintFactory(null);
-      DataMapHelper.StoreGrid<object, object>(graph.MapperRegistry, IncrementalHierarchicLayouter.SequenceConstraintsMementoDpKey,
+      graph.Tags.SetConstantMapper<object, object>( IncrementalHierarchicLayouter.SequenceConstraintsMementoDpKey,
                                               cf.Memento);
       return new
         SequenceConstraintFactoryWrapper(cf, graph);
@@ -209,7 +206,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     public static IPlacementOrderConstraintFactory CreateSequenceConstraintFactory([NotNull] this IncrementalHierarchicLayouter ihl, [NotNull] IGraph graph)
     {
       var cf = ihl.CreateSequenceConstraintFactory(null);
-      DataMapHelper.StoreGrid<object, object>(graph.MapperRegistry, IncrementalHierarchicLayouter.SequenceConstraintsMementoDpKey,
+      graph.Tags.SetConstantMapper<object, object>( IncrementalHierarchicLayouter.SequenceConstraintsMementoDpKey,
                                               cf.Memento);
       return new SequenceConstraintFactoryWrapper(cf, graph);
     }
@@ -221,8 +218,8 @@ namespace zaldaNia.jalsaTro.UI.Model
     {
       // Uses the same key as both CreateSequenceConstraintFactory overloads; a factory from either
       // overload can be unregistered here.
-      var mm = LookupExtensions.SafeLookup<DataMap>(graph);
-      mm.Remove(IncrementalHierarchicLayouter.SequenceConstraintsMementoDpKey);
+      var mm = graph.Tags;
+      mm.RemoveMapper(IncrementalHierarchicLayouter.SequenceConstraintsMementoDpKey);
       factory.Dispose();
     }
 

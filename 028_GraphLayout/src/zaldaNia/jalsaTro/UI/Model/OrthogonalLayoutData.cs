@@ -7,15 +7,15 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <summary>
     /// A label layout that carries a <see cref="LabelDescriptor"/> and takes its size constraints from it.
     /// </summary>
-    public class DescribedLabelLayout : NodeSizeData
+    public class DescribedLabelLayout : PlacedLabelWithOwner
     {
         /// <summary>
         /// Create new label layout information.
         /// </summary>
         public DescribedLabelLayout(
-            PointD pos, SizeD size,
+            Point2D pos, Dimension2D size,
             object param,
-            OrthogonalLayoutGraphAdapter owner,
+            ILabelLayout owner,
             LabelDescriptor descriptor)
             : base(pos, size, param, owner)
         {
@@ -37,7 +37,7 @@ namespace zaldaNia.jalsaTro.UI.Model
         public DescribedLabelLayout(
             OrientedRectangle orientedBox,
             object param,
-            OrthogonalLayoutGraphAdapter owner,
+            ILabelLayout owner,
             bool @internal,
             LabelDescriptor descriptor)
             : base(orientedBox, param, owner, @internal)
@@ -54,10 +54,10 @@ namespace zaldaNia.jalsaTro.UI.Model
         /// Create new label layout information.
         /// </summary>
         public DescribedLabelLayout(
-            PointD pos,
-            SizeD size,
+            Point2D pos,
+            Dimension2D size,
             object param,
-            OrthogonalLayoutGraphAdapter owner,
+            ILabelLayout owner,
             bool @internal,
             LabelDescriptor descriptor)
             : base(pos, size, param, owner, @internal)
@@ -72,19 +72,23 @@ namespace zaldaNia.jalsaTro.UI.Model
 
         [CanBeNull]
         public LabelDescriptor Descriptor { get; private set; }
+
+        public Dimension2D MinimumSize { get; private set; }
+
+        public Dimension2D MaximumSize { get; private set; }
     }
 
     /// <summary>
     /// Weighs candidates by the weight stored in the descriptor of a
     /// <see cref="DescribedNodeLayout"/> or <see cref="DescribedLabelLayout"/>.
     /// </summary>
-    public class DescriptorWeightComparer : EdgePathConstraintData
+    public class DescriptorWeightComparer : IProfitModel
     {
         /// <summary>
         /// Node layouts and label layouts both read their weight from the descriptor's EdgeSense.
         /// Any other candidate type, or a missing descriptor, weighs 0.
         /// </summary>
-        public double GetWeight(IEdgeCandidate candidate)
+        public double CalculateProfit(PlacedLabel candidate)
         {
             if (candidate is DescribedNodeLayout)
             {
@@ -114,12 +118,12 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// A node layout that carries a LabelDescriptor and takes its minimum and maximum size from it,
     /// in the same way as DescribedLabelLayout.
     /// </summary>
-    public class DescribedNodeLayout : CompositeEdgeCandidate
+    public class DescribedNodeLayout : PlacedLabelWithOwner
     {
         private LabelDescriptor _descriptor;
 
         public DescribedNodeLayout(
-            PointD p, SizeD s, object param, TopologyLayoutStage owner,
+            Point2D p, Dimension2D s, object param, ILabelLayout owner,
             LabelDescriptor descriptor)
             : base(p, s, param, owner)
         {
@@ -135,7 +139,7 @@ namespace zaldaNia.jalsaTro.UI.Model
         }
 
         public DescribedNodeLayout(
-            OrientedRectangle orientedBox, object param, TopologyLayoutStage owner, bool @internal,
+            OrientedRectangle orientedBox, object param, ILabelLayout owner, bool @internal,
             LabelDescriptor descriptor)
             : base(orientedBox, param, owner, @internal)
         {
@@ -148,7 +152,7 @@ namespace zaldaNia.jalsaTro.UI.Model
         }
 
         public DescribedNodeLayout(
-            PointD p, SizeD s, object param, TopologyLayoutStage owner, bool @internal,
+            Point2D p, Dimension2D s, object param, ILabelLayout owner, bool @internal,
             LabelDescriptor descriptor)
             : base(p, s, param, owner, @internal)
         {
@@ -170,5 +174,9 @@ namespace zaldaNia.jalsaTro.UI.Model
             get { return _descriptor; }
             private set { _descriptor = value; }
         }
+
+        public Dimension2D MinimumSize { get; private set; }
+
+        public Dimension2D MaximumSize { get; private set; }
     }
 }

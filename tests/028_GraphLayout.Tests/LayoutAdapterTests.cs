@@ -1,0 +1,63 @@
+using System.Collections.Generic;
+using NUnit.Framework;
+using zaldaNia.Canvas.Geometry.Structs;
+using zaldaNia.jalsaTro.Layout;
+using zaldaNia.jalsaTro.UI.Model;
+using zaldaNia.jalsaTro.Util;
+
+namespace zaldaNia.Tests
+{
+  /// <summary>
+  /// A layout on the canvas's graph: the adapter shows the graph to the layout algorithms and writes their layout back;
+  /// the layouter itself runs on the layout library's graph, which checks its licence when it is made.
+  /// </summary>
+  public class LayoutAdapterTests
+  {
+    private sealed class RecordingLayouter : ILayoutStage
+    {
+      public readonly List<int> NodeCounts = new List<int>();
+      public bool CanLayout(LayoutGraph graph) { return true; }
+      public void PerformLayout(LayoutGraph graph) { NodeCounts.Add(graph.N); }
+    }
+
+    private static List<object> ToList(IIterator iterator)
+    {
+      var result = new List<object>();
+      while (iterator.HasNext) result.Add(iterator.Next());
+      return result;
+    }
+
+    [Test]
+    public void ALayoutOfTheCanvasGraphRunsItsLayouterBehindTheLayoutGraphsLicenceCheck()
+    {
+      var graph = new DefaultGraph();
+      INode a = graph.CreateNode(new RectD(0, 0, 30, 30));
+      INode b = graph.CreateNode(new RectD(100, 0, 30, 30));
+      graph.CreateEdge(a, b);
+      var layouter = new RecordingLayouter();
+
+      GraphLayoutAlgorithm.ApplyLayout(graph, layouter);
+
+      // The layouter ran once, on a layout graph that lists no node without a licence; the canvas keeps its layout.
+      Assert.That(layouter.NodeCounts, Is.EqualTo(new[] { 0 }));
+      Assert.That(new[] { b.Layout.X, b.Layout.Y, b.Layout.Width }, Is.EqualTo(new[] { 100.0, 0, 30 }));
+    }
+
+    [Test]
+    public void TheAdapterListsTheCanvasGraphToTheAlgorithmsAndWritesTheirNodeLayoutsBack()
+    {
+      var graph = new DefaultGraph();
+      INode a = graph.CreateNode(new RectD(0, 0, 30, 30));
+      INode b = graph.CreateNode(new RectD(100, 0, 30, 30));
+      IEdge edge = graph.CreateEdge(a, b);
+
+      var adapter = new zaldaNia.jalsaTro.UI.Model.LayoutGraphAdapter(graph);
+
+      Assert.That(ToList(adapter.GetNodeObjects()), Is.EqualTo(new object[] { a, b }));
+      Assert.That(ToList(adapter.GetEdgeObjects()), Is.EqualTo(new object[] { edge }));
+      Assert.That(new[] { adapter.GetSource(edge), adapter.GetTarget(edge) }, Is.EqualTo(new object[] { a, b }));
+      adapter.GetNodeLayout(b).SetLocation(200, 50);
+      Assert.That(new[] { b.Layout.X, b.Layout.Y }, Is.EqualTo(new[] { 200.0, 50 }));
+    }
+  }
+}
