@@ -139,7 +139,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     {
       // A new IncrementalHierarchicLayouter exists only to create the factory; the key it is stored under
       // does not depend on that instance.
-      var cf = new IncrementalHierarchicLayouter().CreateLayerConstraintFactory(null);
+      var cf = new IncrementalHierarchicLayouter().GetLayeringData(null);
       graph.Tags.SetConstantMapper<object, object>( LayerConstraintKeys.LayerConstraintsMementoDpKey,
                                               cf.Memento);
       return new
@@ -154,7 +154,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     public static IPlacementConstraintFactory CreateIncrementalLayerConstraints([NotNull] this IncrementalHierarchicLayouter ihl, [NotNull] IGraph graph)
     {
       // Same as the graph-only overload, except that the caller's layouter creates the factory.
-      var cf = ihl.CreateLayerConstraintFactory(null);
+      var cf = ihl.GetLayeringData(null);
       graph.Tags.SetConstantMapper<object, object>( LayerConstraintKeys.LayerConstraintsMementoDpKey,
                                               cf.Memento);
       return new
