@@ -9,12 +9,12 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
   /// Widens group bounds so the second label of the group fits, keeping the group centred on its
   /// original bounds.
   /// </summary>
-  public class MyMinimumSizeGroupBoundsCalculator : MinimumSizeGroupBoundsCalculator
+  public class MyMinimumSizeGroupBoundsCalculator : MinimumNodeSizeBoundsCalculator
   {
-    public override Rectangle2D CalculateBounds(LayoutGraph graph, Node groupNode, NodeList children)
+    public override RectangleBase CalculateBounds(LayoutGraph graph, Node groupNode, NodeList children)
     {
       var calculateBounds = base.CalculateBounds(graph, groupNode, children);
-      var labelLayouts = graph.GetLabelLayout(groupNode);
+      var labelLayouts = graph.GetNodeLabelLayouts(groupNode);
       // With two or more labels, the minimum width is the second label's width plus 100; otherwise
       // it equals the base width, so nothing changes.
       var minWidth = labelLayouts.Length >= 2 ? labelLayouts[1].Box.Width + 100 : calculateBounds.Width;
@@ -27,7 +27,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
         // gives width 350 and X 10 - 75 = -65.
         newX = newX - (newWidth - calculateBounds.Width) / 2;
       }
-      return new Rectangle2D.Double(newX, calculateBounds.Y, newWidth, calculateBounds.Height);
+      return new RectangleBase.Double(newX, calculateBounds.Y, newWidth, calculateBounds.Height);
     }
   }
 }
