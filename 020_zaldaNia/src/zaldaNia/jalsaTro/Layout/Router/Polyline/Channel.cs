@@ -12,8 +12,8 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
     {
         private readonly bool vertical;
         private bool onlyFixedEdgeSegments;
-        private readonly SegmentInfoList segments;
-        private readonly SegmentChannelMap segment_to_location;
+        private readonly ObjectList segments;
+        private readonly HashMapping segment_to_location;
         private Interval width;
         private Interval length;
         private IList splice_partners;
@@ -21,20 +21,20 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
         /// <summary>
         /// The first segment fixes the channel's orientation; every later segment must match it.
         /// </summary>
-        public Channel(ISegmentInfo segment)
+        public Channel(SegmentInfo segment)
         {
-            segments = new SegmentInfoList();
+            segments = new ObjectList();
 
-            segment_to_location = new SegmentChannelMap();
+            segment_to_location = new HashMapping();
             vertical = segment.Vertical;
 
             AddSegment(segment);
 
-            splice_partners = new SegmentInfoList();
+            splice_partners = new ObjectList();
 
         }
 
-        public virtual void AddSegment(ISegmentInfo segment)
+        public virtual void AddSegment(SegmentInfo segment)
         {
             if (segment.Vertical != vertical)
             {
@@ -91,9 +91,9 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
             return segments;
         }
 
-        public virtual ISegmentInfo GetSegment(int index)
+        public virtual SegmentInfo GetSegment(int index)
         {
-            return (ISegmentInfo)segments.Get(index);
+            return (SegmentInfo)segments.Get(index);
         }
 
         public virtual int SpliceCount()
@@ -121,7 +121,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
             this.onlyFixedEdgeSegments = onlyContainingSegmentsOfFixedEdges;
         }
 
-        public virtual double GetLocation(ISegmentInfo segmentInfo)
+        public virtual double GetLocation(SegmentInfo segmentInfo)
         {
             // Segments without an assigned location yield NaN, so callers must test with
             // double.IsNaN rather than by comparison.
@@ -136,7 +136,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
             }
         }
 
-        public virtual void SetLocationInternal(ISegmentInfo segmentInfo, double location)
+        public virtual void SetLocationInternal(SegmentInfo segmentInfo, double location)
         {
             segment_to_location.Put(segmentInfo, location);
         }
@@ -176,7 +176,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
             for (int i = 0; i < segments.Count; i++)
             {
-                ISegmentInfo segment = (ISegmentInfo)segments.Get(i);
+                SegmentInfo segment = (SegmentInfo)segments.Get(i);
                 sb.Append('\n');
                 sb.Append('\t');
                 sb.Append(segment);

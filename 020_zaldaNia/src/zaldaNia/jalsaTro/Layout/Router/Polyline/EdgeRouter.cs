@@ -379,7 +379,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
       {
         return new LineSegment[0];
       }
-      SegmentInfoList result = new SegmentInfoList();
+      ObjectList result = new ObjectList();
       IIterator it = segments.GetIterator();
       while (it.HasNext)
       {
@@ -406,7 +406,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
       {
         return path;
       }
-      SegmentInfoList points = new SegmentInfoList( path.Length() );
+      ObjectList points = new ObjectList( path.Length() );
       Point2D previous = null;
       IPointCursor cursor = path.Points();
       while (cursor.Ok)
@@ -433,7 +433,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
     /// </summary>
     internal static LineSegment[] ComputeOrthogonalSegments( Edge edge, LayoutGraph graph )
     {
-      IList list = new SegmentInfoList();
+      IList list = new ObjectList();
       bool vertical = false;
       Point2D start = null;
       LineSegment segment = null;
@@ -589,7 +589,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
       {
         if (null == partitionExtensions)
         {
-          partitionExtensions = new SegmentInfoList();
+          partitionExtensions = new ObjectList();
           partitionExtensions.Add( new GroupObstacleFilter() );
           partitionExtensions.Add( new CellObstacleFilter() );
           partitionExtensions.Add( new NodeObstacleFilter() );
@@ -644,7 +644,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
       {
         if (null == pathSearchExtensions)
         {
-          pathSearchExtensions = new SegmentInfoList();
+          pathSearchExtensions = new ObjectList();
           pathSearchExtensions.Add( new PathLengthPolicy() );
           pathSearchExtensions.Add( new BendCostPolicy() );
           pathSearchExtensions.Add( new NodeCrossingPolicy() );
@@ -753,7 +753,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
         return;
       }
 
-      long startTime = NumberConverter.CurrentTimeMillis();
+      long startTime = MathUtils.CurrentTimeMillis();
       // The cell id counter is reset so cell ids start fresh on each run.
       PartitionCell.ResetIdCounter();
       GroupHierarchy groupingSupport =
@@ -772,7 +772,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 
       // The registered-info map must exist before any path search or rerouting reads it. The
       // finally block removes it again.
-      graph.AddDataProvider( RegisteredEdgeInfoDpKey, MapFactory.CreateEdgeMap() );
+      graph.AddDataProvider( RegisteredEdgeInfoDpKey, MapFactory.CreateHashedEdgeMap() );
       // Shorter edges are routed first
       graph.SortEdges( new EdgeDistanceComparer( graph ) );
 
@@ -816,7 +816,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
         }
 
         // Phase 2: Find a path for each bundle of edges
-        IEdgeMap isEdgeRouted = MapFactory.CreateEdgeMap();
+        IEdgeMap isEdgeRouted = MapFactory.CreateHashedEdgeMap();
         EdgeList routedEdges = new EdgeList();
         IIterator bundlesIt = new EdgeBundleEnumerator( graph );
         while (bundlesIt.HasNext)
@@ -854,7 +854,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
               ratio = 1d;
             }
             routingContext.SetMaximumDurationForEdges(
-                NumberConverter.ToLong( ratio * configuration.RestOfComputingTime ) );
+                MathUtils.ToLong( ratio * configuration.RestOfComputingTime ) );
           }
           else
           {
@@ -1020,15 +1020,15 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
         return edges;
       }
       EdgeList result = new EdgeList();
-      IEdgeMap isInResult = MapFactory.CreateEdgeMap();
-      IEdgeMap pointCounts = MapFactory.CreateEdgeMap();
-      IEdgeMap intersectionCounts = MapFactory.CreateEdgeMap();
+      IEdgeMap isInResult = MapFactory.CreateHashedEdgeMap();
+      IEdgeMap pointCounts = MapFactory.CreateHashedEdgeMap();
+      IEdgeMap intersectionCounts = MapFactory.CreateHashedEdgeMap();
       DoublyLinkedList segments = new DoublyLinkedList();
       IEdgeCursor ec = graph.GetEdgeCursor();
       while (ec.Ok)
       {
         Edge edge = ec.Edge;
-        pointCounts.SetInt( edge, graph.GetPointList( edge ).Count );
+        pointCounts.SetInt( edge, graph.GetEdgePathPoints( edge ).Count );
         if (IsOverlappingPath( edge, graph ))
         {
           ILineSegmentCursor segmentCursor = graph.GetPath( edge ).GetLineSegments();
@@ -1049,7 +1049,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
       // At most three edges are picked by cost, and fewer when ratio × count rounds up to less.
       // Example: 12 edges with a ratio of 0.1 gives ceil(1.2) = 2. Edges added by
       // IntersectionHandler are already in result and count against this limit.
-      int maxCount = Math.Min( 3, NumberConverter.ToInt( Math.Ceiling( edges.Count * overlapRatio ) ) );
+      int maxCount = Math.Min( 3, MathUtils.ToInt( Math.Ceiling( edges.Count * overlapRatio ) ) );
       IEdgeCursor candidates = edges.Edges();
       while (candidates.Ok)
       {
@@ -1110,7 +1110,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
       while (bundlesIt.HasNext)
       {
         EdgeList bundle = (EdgeList) bundlesIt.Next();
-        IEdgeMap savedInfos = MapFactory.CreateEdgeMap();
+        IEdgeMap savedInfos = MapFactory.CreateHashedEdgeMap();
         IEdgeCursor bundleCursor = bundle.Edges();
         while (bundleCursor.Ok)
         {
@@ -1269,7 +1269,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
         // position of its first edge in graph order.
         this.bundles = new DoublyLinkedList();
         IDataAccessor bundleIds = graph.GetDataProvider( EdgeBundleIdDpKey );
-        SegmentChannelMap bundleMap = new SegmentChannelMap();
+        HashMapping bundleMap = new HashMapping();
         IEdgeCursor edges = graph.GetEdgeCursor();
         while (edges.Ok)
         {
@@ -1486,7 +1486,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
         this.bundles = new DoublyLinkedList();
 
         IDataAccessor bundleIds = graph.GetDataProvider( EdgeBundleIdDpKey );
-        SegmentChannelMap bundleHash = new SegmentChannelMap();
+        HashMapping bundleHash = new HashMapping();
         IEdgeCursor ec = edges.Edges();
         while (ec.Ok)
         {

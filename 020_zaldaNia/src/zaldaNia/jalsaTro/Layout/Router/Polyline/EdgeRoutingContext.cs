@@ -60,7 +60,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 			get { return this.configuration; }
 		}
 
-		public virtual EdgeCursor Edges
+		public virtual IEdgeCursor Edges
 		{
 			// Calls Edges() on the list each time this is read; it fails if SetEdges has not been
 			// called, because the list is still null.

@@ -126,7 +126,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
         /// </summary>
         public ObstacleCellPartitioner()
         {
-            listeners = new SegmentInfoList();
+            listeners = new ObjectList();
         }
 
         /// <summary>
@@ -139,12 +139,12 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
             // partitioner can be populated again after Clear.
             if (cellTree == null) {
                 cellTree = new zaldaNia.jalsaTro.Algorithms.Graph();
-                cellToNode = new SegmentChannelMap();
-                cellInfos = new SegmentChannelMap();
-                obstacleToLeafCells = new SegmentChannelMap();
-                obstacleToPendingCells = new SegmentChannelMap();
+                cellToNode = new HashMapping();
+                cellInfos = new HashMapping();
+                obstacleToLeafCells = new HashMapping();
+                obstacleToPendingCells = new HashMapping();
             }
-            nodeToCell = MapFactory.CreateNodeMap();
+            nodeToCell = MapFactory.CreateHashedNodeMap();
             zaldaNia.jalsaTro.Algorithms.Node rootNode = cellTree.CreateNode();
             rootCell = new PartitionCell(partitionBounds, this);
             nodeToCell.Set(rootNode, rootCell);
@@ -163,7 +163,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
             // register the root cell as pending cell of each obstacle
             zaldaNia.jalsaTro.Util.IIterator opIt = obstacles.GetIterator();
             while (opIt.HasNext) {
-                zaldaNia.jalsaTro.Util.IList al = new SegmentInfoList();
+                zaldaNia.jalsaTro.Util.IList al = new ObjectList();
                 al.Add(rootCell);
                 obstacleToPendingCells.Put(opIt.Next(), al);
             }
@@ -310,7 +310,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
                 }
 
                 // the divided cell is no longer a candidate of its neighbors
-                zaldaNia.jalsaTro.Util.IList oldNeighbors = new SegmentInfoList(lct.neighbors.Count + lct.neighborCandidates.Count);
+                zaldaNia.jalsaTro.Util.IList oldNeighbors = new ObjectList(lct.neighbors.Count + lct.neighborCandidates.Count);
                 oldNeighbors.AddAll(lct.neighbors);
                 oldNeighbors.AddAll(lct.neighborCandidates);
                 for (zaldaNia.jalsaTro.Util.IIterator neighborIt = oldNeighbors.GetIterator(); neighborIt.HasNext;) {
@@ -401,8 +401,8 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
                 ObstacleItem obs = (ObstacleItem) cursor.Current;
                 double cutAfter = projection.GetMin(obs.Bounds);
                 // close all crossed obstacles whose upper bound is <= the current pos
-                while (firstHalf.Count > 0 && NumberConverter.ToDouble((IConvertible) firstHalf.Get(0)) <= cutAfter + 0.000001d) {
-                    double cutBefore = NumberConverter.ToDouble((IConvertible) firstHalf.Remove(0));
+                while (firstHalf.Count > 0 && MathUtils.ToDouble((IConvertible) firstHalf.Get(0)) <= cutAfter + 0.000001d) {
+                    double cutBefore = MathUtils.ToDouble((IConvertible) firstHalf.Remove(0));
                     obstaclesInFirstHalf++;
                     obstaclesOnCut--;
                     // The three counters always sum to sortedObstacles.Count, because each step
@@ -433,7 +433,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
                 // upper bound would be a cut that leaves an empty slice.
                 if (obsPos + 0.000001d < max) {
                     zaldaNia.jalsaTro.Algorithms.LinkedNode insertCell = firstHalf.FirstCell;
-                    while (insertCell != null && NumberConverter.ToDouble((IConvertible) insertCell.Info) < obsPos) {
+                    while (insertCell != null && MathUtils.ToDouble((IConvertible) insertCell.Info) < obsPos) {
                         insertCell = insertCell.Previous();
                     }
                     firstHalf.InsertBefore(obsPos, insertCell);
@@ -442,7 +442,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 
             // close the remaining crossed obstacles
             while (firstHalf.Count > 0) {
-                double cutBefore = NumberConverter.ToDouble((IConvertible) firstHalf.Remove(0));
+                double cutBefore = MathUtils.ToDouble((IConvertible) firstHalf.Remove(0));
                 obstaclesInFirstHalf++;
                 obstaclesOnCut--;
                 double curCost = ComputeCutCost(obstaclesInFirstHalf, obstaclesInSecondHalf, obstaclesOnCut) +
@@ -547,7 +547,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
                     ObstacleItem oi = (ObstacleItem) it.Current;
                     zaldaNia.jalsaTro.Util.IList al = (zaldaNia.jalsaTro.Util.IList) obstacleToLeafCells.Get(oi);
                     if (al == null) {
-                        al = new SegmentInfoList();
+                        al = new ObjectList();
                         obstacleToLeafCells.Put(oi, al);
                     }
                     al.Add(cCell);
@@ -561,7 +561,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
             // Only the parent's neighbors can border a child, so only they are tested. Each link
             // is stored on both sides, in neighbors or neighborCandidates depending on whether the
             // other cell is a leaf.
-            zaldaNia.jalsaTro.Util.IList neighbors = new SegmentInfoList(ocl.neighbors.Count + ocl.neighborCandidates.Count);
+            zaldaNia.jalsaTro.Util.IList neighbors = new ObjectList(ocl.neighbors.Count + ocl.neighborCandidates.Count);
             neighbors.AddAll(ocl.neighbors);
             neighbors.AddAll(ocl.neighborCandidates);
             for (zaldaNia.jalsaTro.Util.IIterator neighborIt = neighbors.GetIterator(); neighborIt.HasNext;) {
@@ -646,10 +646,10 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
             // An obstacle with no leaf cells yet returns an empty list. The result is always a new
             // copy, so callers cannot change the internal map.
             if (al != null) {
-                return new SegmentInfoList(al);
+                return new ObjectList(al);
             }
 
-            return new SegmentInfoList(0);
+            return new ObjectList(0);
         }
 
         /// <summary>
@@ -703,7 +703,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
         }
 
         internal virtual zaldaNia.jalsaTro.Util.IList CollectLeafCells(bool doResolveCells) {
-            zaldaNia.jalsaTro.Util.IList leaves = new SegmentInfoList();
+            zaldaNia.jalsaTro.Util.IList leaves = new ObjectList();
             this.CollectLeafCells(rootCell, leaves, doResolveCells);
             return leaves;
         }
@@ -821,7 +821,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
                 }
 
                 // now test whether the cell is known to its neighbors
-                zaldaNia.jalsaTro.Util.IList neighbors = new SegmentInfoList(clt.neighbors.Count + clt.neighborCandidates.Count);
+                zaldaNia.jalsaTro.Util.IList neighbors = new ObjectList(clt.neighbors.Count + clt.neighborCandidates.Count);
                 neighbors.AddAll(clt.neighbors);
                 neighbors.AddAll(clt.neighborCandidates);
                 for (zaldaNia.jalsaTro.Util.IIterator it2 = neighbors.GetIterator(); it2.HasNext;) {

@@ -1,3 +1,4 @@
+using zaldaNia.jalsaTro.Util;
 using zaldaNia.jalsaTro.Layout;
 
 namespace zaldaNia.jalsaTro.Layout.Router.Polyline
@@ -18,10 +19,10 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
         private readonly int _id;
         private readonly IObstacleQuery _partition;
 
-        private readonly SegmentChannelMap _userMap;
+        private readonly HashMapping _userMap;
         private readonly zaldaNia.jalsaTro.Algorithms.Geometry.RectangleD _bounds;
         private CellEdgeSegmentManager _cellEdgeSegmentManager;
-        private SegmentChannelMap _neighborInfo;
+        private HashMapping _neighborInfo;
 
         public PartitionCell(zaldaNia.jalsaTro.Algorithms.Geometry.RectangleD bounds, IObstacleQuery partition)
         {
@@ -31,7 +32,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
             _id = uniqueId++;
             _partition = partition;
 
-            _userMap = new SegmentChannelMap();
+            _userMap = new HashMapping();
         }
 
         /// <summary>
@@ -82,12 +83,12 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
         /// <summary>
         /// Null until SetNeighborInfo has been called.
         /// </summary>
-        internal virtual SegmentChannelMap GetNeighborInfo()
+        internal virtual HashMapping GetNeighborInfo()
         {
             return _neighborInfo;
         }
 
-        internal virtual void SetNeighborInfo(SegmentChannelMap neighborInfo)
+        internal virtual void SetNeighborInfo(HashMapping neighborInfo)
         {
             _neighborInfo = neighborInfo;
         }

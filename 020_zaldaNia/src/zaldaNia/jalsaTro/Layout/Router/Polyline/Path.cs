@@ -20,9 +20,9 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
         public Path(zaldaNia.jalsaTro.Algorithms.Edge edge, zaldaNia.jalsaTro.Util.IList entrances, double cost)
         {
             _edge = edge;
-            // The entrances are wrapped in a new SegmentInfoList, so adding to or removing from
+            // The entrances are wrapped in a new ObjectList, so adding to or removing from
             // the caller's list later does not change this path's length.
-            _entranceList = new SegmentInfoList(entrances);
+            _entranceList = new ObjectList(entrances);
             _cost = cost;
         }
 

@@ -1,3 +1,4 @@
+using zaldaNia.jalsaTro.Util;
 using zaldaNia.jalsaTro.Algorithms;
 using zaldaNia.jalsaTro.Algorithms.Util;
 
@@ -10,7 +11,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 	{
 		private readonly PolylineRoutingContext configuration;
 		private readonly IEdgeMap paths;
-		private readonly SegmentChannelMap edgeInfos;
+		private readonly HashMapping edgeInfos;
 		private readonly IEdgeMap actualInfos;
 		private readonly IEdgeMap selectedInfos;
 	
@@ -19,10 +20,10 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 		public PathInfoCache(PolylineRoutingContext configuration)
 		{
 			this.configuration = configuration;
-			this.paths = MapFactory.CreateIndexEdgeMap();
-			this.edgeInfos = new SegmentChannelMap();
-			this.actualInfos = MapFactory.CreateIndexEdgeMap();
-			this.selectedInfos = MapFactory.CreateIndexEdgeMap();
+			this.paths = MapFactory.CreateHashedEdgeMap();
+			this.edgeInfos = new HashMapping();
+			this.actualInfos = MapFactory.CreateHashedEdgeMap();
+			this.selectedInfos = MapFactory.CreateHashedEdgeMap();
 		}
 
 

@@ -161,7 +161,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
         /// </remarks>
         public virtual void Initialize( PolylineRoutingContext configuration ) {
             routingContext = configuration;
-            paths = zaldaNia.jalsaTro.Algorithms.Util.MapFactory.CreateEdgeMap();
+            paths = zaldaNia.jalsaTro.Algorithms.Util.MapFactory.CreateHashedEdgeMap();
             // The neighbor count starts again for every graph.
             entranceCount     = 0;
 
@@ -376,29 +376,29 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
             // 0.125 and edge and label crossings get 0. At 0.5 node crossings keep 0.6 and all
             // others are 0. At 0.75 node crossings keep 0.1, and at 1.0 every penalty is 0.
             double penalty = 1 - System.Math.Min( 1, System.Math.Max( 0, decreaseFactor - 0.3 ) * 2 );
-            penaltySettings.NodeCrossingPenalty = NumberConverter.Round( penaltySettings.NodeCrossingPenalty * penalty );
+            penaltySettings.NodeCrossingPenalty = MathUtils.Round( penaltySettings.NodeCrossingPenalty * penalty );
             // Factor 2 halves these penalties at 0.25 and removes them from 0.5 on.
             penalty = 1 - System.Math.Min( 1, decreaseFactor * 2 );
-            penaltySettings.MonotonyViolationPenalty = NumberConverter.Round( penaltySettings.MonotonyViolationPenalty * penalty );
-            penaltySettings.InvalidEdgeGroupingPenalty = NumberConverter.Round( penaltySettings.InvalidEdgeGroupingPenalty * penalty );
-            penaltySettings.PortViolationPenalty = NumberConverter.Round( penaltySettings.PortViolationPenalty * penalty );
+            penaltySettings.MonotonyViolationPenalty = MathUtils.Round( penaltySettings.MonotonyViolationPenalty * penalty );
+            penaltySettings.InvalidEdgeGroupingPenalty = MathUtils.Round( penaltySettings.InvalidEdgeGroupingPenalty * penalty );
+            penaltySettings.PortViolationPenalty = MathUtils.Round( penaltySettings.PortViolationPenalty * penalty );
             // Factor 3.5 drops these distance penalties to 0 once decreaseFactor reaches about
             // 0.286.
             penalty = 1 - System.Math.Min( 1, decreaseFactor * 3.5 );
-            penaltySettings.BendsInNodeToEdgeDistancePenalty = NumberConverter.Round( penaltySettings.BendsInNodeToEdgeDistancePenalty * penalty );
-            penaltySettings.MinimalEdgeToEdgeDistancePenalty = NumberConverter.Round( penaltySettings.MinimalEdgeToEdgeDistancePenalty * penalty );
-            penaltySettings.MinimalNodeToEdgeDistancePenalty = NumberConverter.Round( penaltySettings.MinimalNodeToEdgeDistancePenalty * penalty );
-            penaltySettings.MinimalGroupNodeToEdgeDistancePenalty = NumberConverter.Round( penaltySettings.MinimalGroupNodeToEdgeDistancePenalty * penalty );
-            penaltySettings.MinimalNodeCornerDistancePenalty = NumberConverter.Round( penaltySettings.MinimalNodeCornerDistancePenalty * penalty );
-            penaltySettings.MinimalFirstLastSegmentLengthPenalty = NumberConverter.Round( penaltySettings.MinimalFirstLastSegmentLengthPenalty * penalty );
-            penaltySettings.PartitionGridCellReentrancePenalty = NumberConverter.Round( penaltySettings.PartitionGridCellReentrancePenalty * penalty );
+            penaltySettings.BendsInNodeToEdgeDistancePenalty = MathUtils.Round( penaltySettings.BendsInNodeToEdgeDistancePenalty * penalty );
+            penaltySettings.MinimalEdgeToEdgeDistancePenalty = MathUtils.Round( penaltySettings.MinimalEdgeToEdgeDistancePenalty * penalty );
+            penaltySettings.MinimalNodeToEdgeDistancePenalty = MathUtils.Round( penaltySettings.MinimalNodeToEdgeDistancePenalty * penalty );
+            penaltySettings.MinimalGroupNodeToEdgeDistancePenalty = MathUtils.Round( penaltySettings.MinimalGroupNodeToEdgeDistancePenalty * penalty );
+            penaltySettings.MinimalNodeCornerDistancePenalty = MathUtils.Round( penaltySettings.MinimalNodeCornerDistancePenalty * penalty );
+            penaltySettings.MinimalFirstLastSegmentLengthPenalty = MathUtils.Round( penaltySettings.MinimalFirstLastSegmentLengthPenalty * penalty );
+            penaltySettings.PartitionGridCellReentrancePenalty = MathUtils.Round( penaltySettings.PartitionGridCellReentrancePenalty * penalty );
             // Factor 10 means these crossing penalties already vanish at decreaseFactor 0.1 and
             // above.
             penalty = 1 - System.Math.Min( 1, decreaseFactor * 10 );
-            penaltySettings.EdgeCrossingPenalty = NumberConverter.Round( penaltySettings.EdgeCrossingPenalty * penalty );
-            penaltySettings.GroupNodeCrossingPenalty = NumberConverter.Round( penaltySettings.GroupNodeCrossingPenalty * penalty );
-            penaltySettings.NodeLabelCrossingPenalty = NumberConverter.Round( penaltySettings.NodeLabelCrossingPenalty * penalty );
-            penaltySettings.EdgeLabelCrossingPenalty = NumberConverter.Round( penaltySettings.EdgeLabelCrossingPenalty * penalty );
+            penaltySettings.EdgeCrossingPenalty = MathUtils.Round( penaltySettings.EdgeCrossingPenalty * penalty );
+            penaltySettings.GroupNodeCrossingPenalty = MathUtils.Round( penaltySettings.GroupNodeCrossingPenalty * penalty );
+            penaltySettings.NodeLabelCrossingPenalty = MathUtils.Round( penaltySettings.NodeLabelCrossingPenalty * penalty );
+            penaltySettings.EdgeLabelCrossingPenalty = MathUtils.Round( penaltySettings.EdgeLabelCrossingPenalty * penalty );
         }
 
 
@@ -453,7 +453,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
             // Without edges, no policy receives BeginPathSearch or EndPathSearch.
             if ( remainingEdges == 0 ) return;
 
-            long deadline = NumberConverter.CurrentTimeMillis() + context.GetMaximumDurationForEdges();
+            long deadline = MathUtils.CurrentTimeMillis() + context.GetMaximumDurationForEdges();
 
             zaldaNia.jalsaTro.Algorithms.ICursor beginCursor = GetExtensions().Cursor();
             while( beginCursor.Ok )
@@ -471,7 +471,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
                 // long.MaxValue as the minimal duration per edge selects the unlimited budget.
                 if ( context.GetMinimalDurationPerEdge() != long.MaxValue )
                 {
-                    long now = NumberConverter.CurrentTimeMillis();
+                    long now = MathUtils.CurrentTimeMillis();
                     // The remaining time is shared evenly among the edges still to route, so time
                     // left unused by fast edges goes to later ones. For example, 9000 ms left with
                     // 3 edges gives each 3000 ms, but never less than the minimal duration per
@@ -607,7 +607,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 
         private zaldaNia.jalsaTro.Util.IList GetEnterIntervals( SearchEntrance currentEntrance, PartitionCell neighborCell, Direction direction, EdgeRoutingContext context )
         {
-            SegmentInfoList queue = new SegmentInfoList();
+            ObjectList queue = new ObjectList();
             CellInterval cellInfo = GetCellOverlap( currentEntrance.Cell, neighborCell );
 
             // Neighbors are expected to share a border with the current cell.
@@ -683,7 +683,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
             // [20.1, 30] and [10, 20].
             Interval extendedRange = new Interval( enterRange.Min - 0.1, enterRange.Max + 0.1 );
             NodeSet knownRanges = new NodeSet();
-            SegmentInfoList result = new SegmentInfoList();
+            ObjectList result = new ObjectList();
             zaldaNia.jalsaTro.Util.IIterator it = queue.GetIterator();
 
             while( it.HasNext )
@@ -888,11 +888,11 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
             // Entrances are recorded on the cell they were entered from, keyed by the entered
             // cell. This is where GetEntrancesWithin looks them up.
             PartitionCell cell = previousEntrance.Cell;
-            SegmentChannelMap neighborInfo = cell.GetNeighborInfo();
+            HashMapping neighborInfo = cell.GetNeighborInfo();
 
             if( neighborInfo == null )
             {
-                neighborInfo = new SegmentChannelMap();
+                neighborInfo = new HashMapping();
                 // Cells are remembered only when first given neighbor info, so ClearList resets
                 // each cell once.
                 visitedCells.Add( cell );
@@ -900,10 +900,10 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
             }
 
             PartitionCell enteredCell = entrance.Cell;
-            SegmentInfoList entryList = ( SegmentInfoList )neighborInfo.Get( enteredCell );
+            ObjectList entryList = ( ObjectList )neighborInfo.Get( enteredCell );
             if( entryList == null )
             {
-                entryList = new SegmentInfoList();
+                entryList = new ObjectList();
                 neighborInfo.Put( enteredCell, entryList );
             }
 
@@ -913,20 +913,20 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 
         private zaldaNia.jalsaTro.Util.IList GetEntrancesWithin(SearchEntrance entry, PartitionCell neighborCell, CellInterval interval)
         {
-            SegmentChannelMap neighborInfo = entry.Cell.GetNeighborInfo();
+            HashMapping neighborInfo = entry.Cell.GetNeighborInfo();
 
             if (neighborInfo == null)
             {
                 return null;
             }
 
-            SegmentInfoList cList = (SegmentInfoList)neighborInfo.Get(neighborCell);
+            ObjectList cList = (ObjectList)neighborInfo.Get(neighborCell);
             if (cList == null)
             {
                 return null;
             }
 
-            SegmentInfoList entryList = new SegmentInfoList();
+            ObjectList entryList = new ObjectList();
             zaldaNia.jalsaTro.Util.IIterator entryIt = cList.GetIterator();
 
             while (entryIt.HasNext)
@@ -1193,7 +1193,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
                     return false;
 
                 lastCheckedStep = step;
-                long now = NumberConverter.CurrentTimeMillis();
+                long now = MathUtils.CurrentTimeMillis();
                 long elapsed = now - this.lastCheckTime;
                 // The next check is aimed at about half of the time still left, and at least
                 // minimalInterval ms.
@@ -1204,7 +1204,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
                     // The step interval is rescaled by the measured speed. For example, with 50
                     // steps taking 20 ms and 100 ms targeted, the next interval is 100 / 20 * 50 =
                     // 250 steps.
-                    this.checkInterval = System.Math.Max( 1L, NumberConverter.RoundToLong( ( double )remaining / ( double )elapsed * this.checkInterval ) );
+                    this.checkInterval = System.Math.Max( 1L, MathUtils.RoundToLong( ( double )remaining / ( double )elapsed * this.checkInterval ) );
                 }
                 else
                 {
@@ -1228,7 +1228,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 
             public virtual long ElapsedTime()
             {
-                return NumberConverter.CurrentTimeMillis() - this.startTime;
+                return MathUtils.CurrentTimeMillis() - this.startTime;
             }
         }
 

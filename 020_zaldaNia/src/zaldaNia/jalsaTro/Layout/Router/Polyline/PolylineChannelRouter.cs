@@ -18,7 +18,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 		
 		internal const int MinimumSegmentIndex = 1;
 		private PolylineRoutingContext context;
-		private SegmentChannelMap segmentChannels;
+		private HashMapping segmentChannels;
 		
 		///<summary>
 		/// Initializes the algorithm with the given configuration.
@@ -111,7 +111,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 			// reflect any inserted jogs.
 			ApplyLocations(channels);
 			
-			catmolopqhi cursor = edges.Edges();
+			IEdgeCursor cursor = edges.Edges();
 			while (cursor.Ok)
 			{
 				Edge edge = cursor.Edge;
@@ -483,7 +483,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 				return true;
 			}
 			
-			Direction direction = null;
+			Direction direction = Direction.None;
 			int index = towardsPrevious ? segment.SegmentIndex - 1 : segment.SegmentIndex + 1;
 			
 			// A segment at index 0 has no previous segment toward which a jog could go.
@@ -507,7 +507,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 				}
 				
 				Direction neighborDirection = route.GetSegment(index).Direction;
-				if (direction == null)
+				if (direction == Direction.None)
 				{
 					direction = neighborDirection;
 				}
@@ -711,7 +711,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 				double start = info.LocationRange.Min;
 				
 				DoublyLinkedList finished = new DoublyLinkedList();
-				keinrga openCursor = openChannels.Cursor();
+				ICursor openCursor = openChannels.Cursor();
 				while (openCursor.Ok)
 				{
 					Channel channel = (Channel) openCursor.Current;
@@ -727,7 +727,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 				closedChannels.AppendAll(finished);
 				
 				DoublyLinkedList intersecting = new DoublyLinkedList();
-				keinrga intersectCursor = openChannels.Cursor();
+				ICursor intersectCursor = openChannels.Cursor();
 				while (intersectCursor.Ok)
 				{
 					Channel channel = (Channel) intersectCursor.Current;
@@ -754,7 +754,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 				else
 				{
 					Channel merged = new Channel(info);
-					keinrga mergeCursor = intersecting.Cursor();
+					ICursor mergeCursor = intersecting.Cursor();
 					while (mergeCursor.Ok)
 					{
 						Channel channel = (Channel) mergeCursor.Current;
@@ -845,10 +845,10 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 		/// </summary>
 		private DoublyLinkedList CreateChannels(PathInfoCache pathSearchResult)
 		{
-			SegmentInfoList horizontal = new SegmentInfoList();
-			SegmentInfoList vertical = new SegmentInfoList();
+			ObjectList horizontal = new ObjectList();
+			ObjectList vertical = new ObjectList();
 			
-			catmolopqhi cursor = GetGraph().ogaojdoselrcr();
+			IEdgeCursor cursor = GetGraph().CreateEdgeCursor();
 			
 			while (cursor.Ok)
 			{
@@ -894,7 +894,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 		/// <param name="segmentInfoComparator">the segment info comparator to use</param>
 		private void SortChannels(DoublyLinkedList channels, IComparer segmentInfoComparator)
 		{
-			keinrga cursor = channels.Cursor();
+			ICursor cursor = channels.Cursor();
 			
 			while (cursor.Ok)
 			{
@@ -1011,10 +1011,10 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 		private void GroupFixedSegments(Channel channel)
 		{
 			IList infos = channel.oefammalhcb();
-			SegmentInfoList groups = new SegmentInfoList();
-			SegmentChannelMap groupMap = new SegmentChannelMap();
+			ObjectList groups = new ObjectList();
+			HashMapping groupMap = new HashMapping();
 			arbijgricts lastFixed = null;
-			SegmentInfoList run = new SegmentInfoList();
+			ObjectList run = new ObjectList();
 			
 			IIterator infoIterator = infos.GetIterator();
 			while (infoIterator.HasNext)
@@ -1101,7 +1101,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 		/// <param name="groups">the list containing the groups</param>
 		/// <param name="groupMap">a map that resolves groups to the group that replaced them</param>
 		/// <returns>the new group or <c>null</c> if there were less than two segment infos</returns>
-		private static FixedLocationSegmentGroup MergeGroups(SegmentInfoList run, SegmentInfoList groups, SegmentChannelMap groupMap)
+		private static FixedLocationSegmentGroup MergeGroups(ObjectList run, ObjectList groups, HashMapping groupMap)
 		{
 			// Runs of fewer than two infos create no group.
 			if (run.Count > 1)
@@ -1242,7 +1242,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 		/// </summary>
 		public PolylineChannelRouter()
 		{
-			segmentChannels = new SegmentChannelMap();
+			segmentChannels = new HashMapping();
 		}
 		
 		///<summary>

@@ -110,11 +110,11 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 			Direction[] newDirectionSeq;
 			// A missing direction means the edge starts or ends inside this cell, so only the
 			// other direction is kept and the bend count is 0.
-			if (enterDirection == null)
+			if (enterDirection == Direction.None)
 			{
 				newDirectionSeq = new Direction[]{exitDirection};
 			}
-			else if (exitDirection == null)
+			else if (exitDirection == Direction.None)
 			{
 				newDirectionSeq = new Direction[]{enterDirection};
 			}

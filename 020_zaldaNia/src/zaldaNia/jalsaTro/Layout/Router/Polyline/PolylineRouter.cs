@@ -212,7 +212,7 @@ using LineSegment = zaldaNia.jalsaTro.Algorithms.Geometry.LineSegment;
 
 			// hide all edges that are not routed orthogonally
 			GraphHider model = new GraphHider(graph);
-			EdgeCursor edges = graph.GetEdgeCursor();
+			IEdgeCursor edges = graph.GetEdgeCursor();
 			while (edges.Ok)
 			{
 				Edge e = edges.Edge;
@@ -302,7 +302,7 @@ using LineSegment = zaldaNia.jalsaTro.Algorithms.Geometry.LineSegment;
 		private PathInfoCache setupSegmentGroups(LayoutGraph graph, GraphPartition partition, PolylineRoutingContext context)
 		{
 			PathInfoCache pathInfos = new PathInfoCache(context);
-			EdgeCursor edges = graph.GetEdgeCursor();
+			IEdgeCursor edges = graph.GetEdgeCursor();
 			while (edges.Ok)
 			{
 				Edge edge = edges.Edge;
@@ -323,7 +323,7 @@ using LineSegment = zaldaNia.jalsaTro.Algorithms.Geometry.LineSegment;
 		{
 			// maps each bend point to the first segment that starts there
 			HashMapping segmentInfoList = new HashMapping();
-			EdgeCursor i = graph.GetEdgeCursor();
+			IEdgeCursor i = graph.GetEdgeCursor();
 			while (i.Ok)
 			{
 				PolylineEdgeRoute2 l = pathInfos.GetPathInfo(i.Edge);

@@ -1,3 +1,4 @@
+using zaldaNia.jalsaTro.Util;
 using System;
 using zaldaNia.jalsaTro.Algorithms;
 using zaldaNia.jalsaTro.Algorithms.Util;
@@ -82,7 +83,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 				// Elapsed time since SetStartTime; if SetStartTime was never called the start is
 				// zero, so the elapsed value is the whole clock reading and the budget comes out
 				// as zero.
-				long executionDuration = NumberConverter.CurrentTimeMillis() - this.startTime;
+				long executionDuration = MathUtils.CurrentTimeMillis() - this.startTime;
 				// Clamped at zero so callers never see a negative budget once the maximum duration
 				// is exceeded, e.g. maximum 500 and elapsed 620 gives 0, not -120.
 				return Math.Max(0, this.edgeRouter.MaximumDuration - executionDuration);
@@ -111,8 +112,8 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 				{
 					// An index map is keyed by edge index, so the edge indices must stay stable
 					// for the lifetime of this context.
-					this.edgeInfoMap = MapFactory.CreateIndexEdgeMap();
-					EdgeCursor ec = this.graph.GetEdgeCursor();
+					this.edgeInfoMap = MapFactory.CreateHashedEdgeMap();
+					IEdgeCursor ec = this.graph.GetEdgeCursor();
 					while (ec.Ok)
 					{
 						Edge edge = ec.Edge;

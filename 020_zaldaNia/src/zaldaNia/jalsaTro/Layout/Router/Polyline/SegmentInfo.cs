@@ -172,9 +172,9 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
                 {
                     // Only the three named alignments are accepted; any other value cast into the
                     // enum throws.
-                    case BoundKind.No: //intended fall-through
-                    case BoundKind.Minimum: //intended fall-through
-                    case BoundKind.Maximum:
+                    case BoundKind.Any: //intended fall-through
+                    case BoundKind.Min: //intended fall-through
+                    case BoundKind.Max:
 
                         preferredAlignment = (sbyte) value;
                         break;

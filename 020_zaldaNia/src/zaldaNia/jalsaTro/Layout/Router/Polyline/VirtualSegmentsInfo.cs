@@ -33,7 +33,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 		/// </summary>
 		internal PolylineEdgeRoute2(Edge edge, PolylineRoutingContext context)
 		{
-			entranceInfos = new SegmentChannelMap();
+			entranceInfos = new HashMapping();
 			this.context = context;
 			this.edge = edge;
 			isFixed = true;
@@ -44,7 +44,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 			// the position of its line in the path.
 			if (!EdgeRoutingHelper.IsOverlappingPath(edge, graph))
 			{
-				IList preservedBendPath = new SegmentInfoList();
+				IList preservedBendPath = new ObjectList();
 				PointPath path = graph.GetPath(edge);
 				for (int i = 0; i < path.Length() - 1; i++)
 				{
@@ -119,7 +119,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 
 		public PolylineEdgeRoute2(Path path, PolylineRoutingContext configuration)
 		{
-			entranceInfos = new SegmentChannelMap();
+			entranceInfos = new HashMapping();
 			context = configuration;
 			edge = path.Edge;
 			isFixed = false;
@@ -138,7 +138,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 		/// </summary>
 		internal PolylineEdgeRoute2(Edge edge, IList path, PolylineRoutingContext context)
 		{
-			entranceInfos = new SegmentChannelMap();
+			entranceInfos = new HashMapping();
 			this.context = context;
 			this.edge = edge;
 			isFixed = false;
@@ -232,7 +232,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 					// Entrance 0 has no interval of its own. It only receives the exit interval
 					// and direction of the next entrance. If the path has only this one entrance,
 					// lastEntrance is still null at this point.
-					PolylineEdgeRoute noPathCellEntrance = new PolylineEdgeRoute(edge, pathCell, null, lastEnterInterval, null, lastEntrance.EnterDirection, 0);
+					PolylineEdgeRoute noPathCellEntrance = new PolylineEdgeRoute(edge, pathCell, null, lastEnterInterval, Direction.None, lastEntrance.EnterDirection, 0);
 					entrances.Add(0, noPathCellEntrance);
 					entranceInfos.Put(entrance, noPathCellEntrance);
 				}
@@ -254,7 +254,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 							t0 = new CellInterval(dummyLoc, dummyLoc, t0.Location, !directionVertical);
 						}
 					}
-					PolylineEdgeRoute entranceInfo = new PolylineEdgeRoute(edge, pathCell, t0, null, entrance.EnterDirection, null, 0);
+					PolylineEdgeRoute entranceInfo = new PolylineEdgeRoute(edge, pathCell, t0, null, entrance.EnterDirection, Direction.None, 0);
 					entrances.Add(0, entranceInfo);
 					entranceInfos.Put(entrance, entranceInfo);
 				}
@@ -306,11 +306,11 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 			segmentCells = new PartitionCell[m.Length - 1];
 			lowerBoundCells = new PartitionCell[m.Length - 1];
 			upperBoundCells = new PartitionCell[m.Length - 1];
-			Direction prevSegmentDirection = null;
+			Direction prevSegmentDirection = Direction.None;
 			int prevSegmentIndex = -1;
 			CellSegmentInfo lastCreatedCellSegmentInfo = null;
 			Interval previousMinExtension = null, previousMaxExtension = null;
-			IList segmentChanges = new SegmentInfoList();
+			IList segmentChanges = new ObjectList();
 			IIterator iterator = segmentInfos.GetIterator();
 			while (iterator.HasNext)
 			{
@@ -330,12 +330,12 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 							lastCreatedCellSegmentInfo.LocationRange,
 							previousMinExtension, previousMaxExtension,
 							segmentChanges);
-						segmentChanges = new SegmentInfoList();
+						segmentChanges = new ObjectList();
 						m[prevSegmentIndex] = runSegment;
 						// If the new segment runs opposite to the one before the finished segment,
 						// the finished segment forms a U-turn. It prefers the side it turns back
 						// from: Min after Down or Right, Max after Up or Left.
-						if (prevSegmentDirection != null && direction.Mirror == prevSegmentDirection)
+						if (prevSegmentDirection != Direction.None && direction.Mirror == prevSegmentDirection)
 						{
 							// the direction is reversed
 							if (prevSegmentDirection == Direction.Down || prevSegmentDirection == Direction.Right)
