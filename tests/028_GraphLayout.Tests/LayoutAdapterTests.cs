@@ -16,8 +16,13 @@ namespace zaldaNia.Tests
     private sealed class RecordingLayouter : ILayoutStage
     {
       public readonly List<int> NodeCounts = new List<int>();
+      public bool Fails;
       public bool CanLayout(LayoutGraph graph) { return true; }
-      public void PerformLayout(LayoutGraph graph) { NodeCounts.Add(graph.N); }
+      public void PerformLayout(LayoutGraph graph)
+      {
+        NodeCounts.Add(graph.N);
+        if (Fails) throw new System.InvalidOperationException("layout failed");
+      }
     }
 
     private static List<object> ToList(IIterator iterator)
@@ -41,6 +46,21 @@ namespace zaldaNia.Tests
       // The layouter ran once, on a layout graph that lists no node without a licence; the canvas keeps its layout.
       Assert.That(layouter.NodeCounts, Is.EqualTo(new[] { 0 }));
       Assert.That(new[] { b.Layout.X, b.Layout.Y, b.Layout.Width }, Is.EqualTo(new[] { 100.0, 0, 30 }));
+    }
+
+    [Test]
+    public void ALayoutIsOneUndoableEditOfTheGraphAndAFailedOneIsCancelled()
+    {
+      var graph = new DefaultGraph { UndoEngineEnabled = true };
+      graph.CreateNode(new RectD(0, 0, 30, 30));
+      var engine = (zaldaNia.Support.UndoEngine) graph.Lookup(typeof(zaldaNia.Support.UndoEngine));
+      engine.Clear();
+
+      Assert.Throws<System.InvalidOperationException>(() => GraphLayoutAlgorithm.ApplyLayout(graph, new RecordingLayouter { Fails = true }));
+      Assert.That(engine.CanUndo(), Is.False);
+
+      GraphLayoutAlgorithm.ApplyLayout(graph, new RecordingLayouter());
+      Assert.That(new object[] { engine.CanUndo(), engine.UndoName }, Is.EqualTo(new object[] { true, "Layout" }));
     }
 
     [Test]
