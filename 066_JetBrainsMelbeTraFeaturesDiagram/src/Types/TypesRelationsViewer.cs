@@ -8,7 +8,7 @@ using JetBrains.DataFlow;
 using JetBrains.Diagramming;
 using JetBrains.Diagramming.DefaultImpl;
 using JetBrains.Diagramming.DiagramsAPI.GraphGrouping;
-using JetBrains.Diagramming.Popup;
+using JetBrains.UI.Extensions;
 using JetBrains.Metadata.Reader.API;
 using JetBrains.ProjectModel;
 using JetBrains.MelbeTra.Feature.Services.Diagrams;
