@@ -79,5 +79,24 @@ namespace zaldaNia.Tests
       adapter.GetNodeLayout(b).SetLocation(200, 50);
       Assert.That(new[] { b.Layout.X, b.Layout.Y }, Is.EqualTo(new[] { 200.0, 50 }));
     }
+    [Test]
+    public void TheGraphsTagMapsAndTheSelectionReachTheAlgorithmsAsDataProviders()
+    {
+      var graph = new DefaultGraph();
+      INode a = graph.CreateNode(new RectD(0, 0, 30, 30));
+      INode b = graph.CreateNode(new RectD(100, 0, 30, 30));
+      var hints = new zaldaNia.Canvas.Model.DefaultKeyMap<object, object>();
+      hints[a] = "first";
+      graph.Tags.SetMapper<object, object>("hints", hints);
+      var selection = new zaldaNia.Canvas.Model.DefaultSelectionModel<zaldaNia.Canvas.Model.IModelItem>();
+      selection.SetSelected(b, true);
+
+      var adapter = new zaldaNia.jalsaTro.UI.Model.LayoutGraphAdapter(graph, selection);
+
+      Assert.That(adapter.DataProviderKeys, Does.Contain("hints"));
+      Assert.That(adapter.GetDataProvider("hints").Get(a), Is.EqualTo("first"));
+      var selected = adapter.GetDataProvider(LayouterKeys.SelectedNodesDpKey);
+      Assert.That(new[] { selected.GetBool(a), selected.GetBool(b) }, Is.EqualTo(new[] { false, true }));
+    }
   }
 }
