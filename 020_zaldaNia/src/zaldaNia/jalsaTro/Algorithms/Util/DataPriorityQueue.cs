@@ -7,7 +7,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 	/// </summary>
 	public class DataPriorityQueue
 	{
-		private PriorityHeap2 queue;
+		private DoubleHeap queue;
 		/// <summary>
 		/// Reads back the heap entry that was stored for an element. It must see the values written
 		/// through indexAcceptor, normally by sharing the same backing map.
@@ -27,7 +27,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 		{
 			this.entryProvider = provider;
 			this.indexAcceptor = acceptor;
-			queue = new PriorityHeap2(initialSize);
+			queue = new DoubleHeap(initialSize);
 		}
 		
 		/// <summary>Inserts the specified element into this priority queue.</summary>
@@ -37,7 +37,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 		{
 			// The returned heap node is the handle that all later priority changes and removals
 			// look up.
-			PriorityHeap2.HeapNode newEntry = queue.Insert(priority, o);
+			DoubleHeapNode newEntry = queue.Add(priority, o);
 			// Store entry for later retrieval 
 			indexAcceptor.Set(o, newEntry);
 		}
@@ -50,8 +50,8 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 		{
 			// The element must currently be in the queue. Otherwise the entry is null, or stale
 			// after removal, and the heap call receives it unchecked.
-			PriorityHeap2.HeapNode entry = (PriorityHeap2.HeapNode) entryProvider.Get(o);
-			queue.DecreasePriority(entry, priority);
+			DoubleHeapNode entry = (DoubleHeapNode) entryProvider.Get(o);
+			queue.DecreaseKey(entry, priority);
 		}
 		
 		/// <summary>Increases the priority of an element in the queue
@@ -60,8 +60,8 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 		/// <param name="priority">the new element's priority.</param>
 		public virtual void IncreasePriority(object o, double priority)
 		{
-			PriorityHeap2.HeapNode entry = (PriorityHeap2.HeapNode) entryProvider.Get(o);
-			queue.IncreasePriority(entry, priority);
+			DoubleHeapNode entry = (DoubleHeapNode) entryProvider.Get(o);
+			queue.IncreaseKey(entry, priority);
 		}
 		
 		/// <summary>Changes a priority of an element in the queue without
@@ -70,8 +70,8 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 		/// <param name="priority">the new element's priority.</param>
 		public virtual void SetPriority(object o, double priority)
 		{
-			PriorityHeap2.HeapNode entry = (PriorityHeap2.HeapNode) entryProvider.Get(o);
-			queue.ChangePriority(entry, priority);
+			DoubleHeapNode entry = (DoubleHeapNode) entryProvider.Get(o);
+			queue.ChangeKey(entry, priority);
 		}
 		
 		/// <summary>
@@ -82,9 +82,9 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 		/// <returns>an element with the minimum priority.</returns>
 		public virtual object Dequeue()
 		{
-			PriorityHeap2.HeapNode entry = queue.GetMin();
+			DoubleHeapNode entry = queue.PeekMin();
 			queue.Remove(entry);
-			object retVal = entry.data;
+			object retVal = entry.Data;
 			// Clears the stored entry so that Contains returns false for the element after it
 			// leaves the queue.
 			indexAcceptor.Set(retVal, null);
@@ -98,7 +98,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 		{
 			get
 			{
-				return queue.GetMin().data;
+				return queue.PeekMin().Data;
 			}
 		}
 		
@@ -109,7 +109,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 		{
 			get
 			{
-				return queue.GetMin().priority;
+				return queue.PeekMin().Priority;
 			}
 		}
 		
@@ -150,8 +150,8 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 		/// <returns>the priority associated with the element.</returns>
 		public virtual double GetPriority(object o)
 		{
-			PriorityHeap2.HeapNode entry = (PriorityHeap2.HeapNode) entryProvider.Get(o);
-			return entry.priority;
+			DoubleHeapNode entry = (DoubleHeapNode) entryProvider.Get(o);
+			return entry.Priority;
 		}
 		
 		/// <summary>
@@ -160,7 +160,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 		/// <param name="o">the element to be removed</param>
 		public virtual void Remove(object o)
 		{
-			PriorityHeap2.HeapNode entry = (PriorityHeap2.HeapNode) entryProvider.Get(o);
+			DoubleHeapNode entry = (DoubleHeapNode) entryProvider.Get(o);
 			queue.Remove(entry);
 			// Cleared only after removal from the heap, so the entry looked up above is still
 			// valid during the heap call.

@@ -15,6 +15,18 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 			return value as zaldaNia.jalsaTro.Util.ICollection;
 		}
 
+		/// <summary>A new empty list.</summary>
+		internal static zaldaNia.jalsaTro.Util.IList EmptyList
+		{
+			get { return new ObjectList(); }
+		}
+
+		/// <summary>The items of the list in a list of their own, so that no change made through it reaches the given list.</summary>
+		internal static zaldaNia.jalsaTro.Util.IList UnmodifiableList(zaldaNia.jalsaTro.Util.IList list)
+		{
+			return new ObjectList(list);
+		}
+
 		internal static void Sort(zaldaNia.jalsaTro.Util.IList data, IComparer c)
 		{
 			a(data, c);

@@ -1,3 +1,4 @@
+using zaldaNia.jalsaTro.Util;
 using System;
 using zaldaNia.jalsaTro.Algorithms;
 using zaldaNia.jalsaTro.Algorithms.Geometry;
@@ -25,7 +26,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
   /// The maximum duration is only a guideline, the actual running time may vary depending on the layout size and geometry.
   /// </p>
   /// </remarks>
-  public class EdgeRouter : LayoutStageBase
+  public class EdgeRouter : CoreDelegatingLayouter
   {
     internal const double Tolerance = 1e-06;
     internal const bool AllowEdgeOverlap = false;
@@ -102,11 +103,11 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
     /// <summary>
     /// Creates a new instance of the edge router.
     /// </summary>
-    public EdgeRouter( CoreLayouter2 core )
+    public EdgeRouter( ILayoutStage core )
       : base( core )
     {
-      this.selectedEdgesDpKey = SelectionDpKeys.SelectedEdgesDpKey;
-      this.selectedNodesDpKey = SelectionDpKeys.SelectedNodesDpKey;
+      this.selectedEdgesDpKey = LayouterKeys.SelectedEdgesDpKey;
+      this.selectedNodesDpKey = LayouterKeys.SelectedNodesDpKey;
       defaultEdgeLayoutDescriptor = new PolylineRouterSettings();
     }
 
@@ -250,7 +251,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
     /// Unless all edges are routed, only the selected edges are routed
     /// (dependent on the <see cref="Scope" />).
     /// </summary>
-    /// <value>The default value is <see cref="SelectionDpKeys.SelectedEdgesDpKey" />.</value>
+    /// <value>The default value is <see cref="LayouterKeys.SelectedEdgesDpKey" />.</value>
     /// <remarks>
     /// The value must not be <c>null</c>.
     /// </remarks>
@@ -717,7 +718,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 
     #region Main Layout
 
-    public override void ApplyLayout( LayoutGraph graph )
+    public override void PerformLayout( LayoutGraph graph )
     {
       // The core layouter runs first, so routing works on its final node positions.
       if (this.CoreLayouter != null)
@@ -926,7 +927,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
             PolylineRouter polylineRouter = new PolylineRouter( null );
             polylineRouter.PreferredPolylineSegmentLength = this.preferredPolylineSegmentLength;
             polylineRouter.MaximumNonOrthogonalSegmentRatio = this.maximumPolylineSegmentRatio;
-            polylineRouter.MinimalNodeToEdgeDistance = configuration.EdgeRouter.MinimalNodeToEdgeDistance;
+            polylineRouter.MinimalNodeToEdgeDistance = configuration.Edgerouter.MinimalNodeToEdgeDistance;
             polylineRouter.SelectedEdgesDpKey = SelectedEdgesDpKey;
             polylineRouter.SelectedNodesDpKey = SelectedNodesDpKey;
             // The scope is mapped one to one. Any value other than the first two becomes
@@ -945,7 +946,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
               mode = RoutingScope.RouteEdgesAtSelectedNodes;
             }
             polylineRouter.RoutingMode = mode;
-            polylineRouter.DoLayout( graph );
+            polylineRouter.PerformLayout( graph );
           }
         }
 
@@ -1000,7 +1001,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
     /// <returns></returns>
     private bool BelongsToEdgeGroup( Edge edge )
     {
-      IDataAccessor dp = edge.Graph.GetDataProvider( GraphKeys.SourceGroupIdDpKey );
+      IDataAccessor dp = edge.Graph.GetDataProvider( PortConstraintKeys.SourceGroupIdDpKey );
       return dp != null && dp.Get( edge ) != null;
     }
 
@@ -1199,7 +1200,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
         // Only the edges without a route are handed to the channel router. The filter key is
         // removed right afterwards.
         graph.AddDataProvider( ChannelEdgeRouter.AffectedEdgesDpKey, new AffectedEdgeFilter( affectedEdges ) );
-        channelEdgeRouter.DoLayout( graph );
+        channelEdgeRouter.PerformLayout( graph );
         // The affected-edge filter is taken off as soon as the channel router finishes.
         graph.RemoveDataProvider( ChannelEdgeRouter.AffectedEdgesDpKey );
       }
@@ -1300,7 +1301,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
         this.cursor = this.bundles.Cursor();
       }
 
-      public virtual bool HasNext4
+      public virtual bool HasNext
       {
         get { return this.cursor.Ok; }
       }
@@ -1459,7 +1460,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
         this.segment = segment;
       }
 
-      public virtual RectangleD BoundingBox2
+      public virtual RectangleD BoundingBox
       {
         get { return this.segment.BoundingBox; }
       }
@@ -1520,7 +1521,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
       /// <summary>
       /// Returns <em>true</em> if the enumerator has another bundle.
       /// </summary>
-      public virtual bool HasNext5
+      public virtual bool HasNext
       {
         get { return this.cursor.Ok; }
       }

@@ -36,6 +36,11 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
       get { return max - min; }
     }
 
+    public virtual double Center
+    {
+      get { return (min + max) / 2; }
+    }
+
     public virtual bool Contains( double value )
     {
       return min <= value && value <= max;

@@ -1,3 +1,4 @@
+using zaldaNia.jalsaTro.Util;
 using System;
 using System.Text;
 using zaldaNia.jalsaTro.Algorithms.Geometry;
@@ -617,10 +618,10 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
         public virtual zaldaNia.jalsaTro.Util.IList GetCellObstacles(PartitionCell cell) {
             ObstacleCellPartitioner.CellInfo clt = (ObstacleCellPartitioner.CellInfo) cellInfos.Get(cell);
             if (clt.horizontalCandidates == null) {
-                return PortCandidateSource.EmptyList;
+                return ListSorter.EmptyList;
             }
 
-            return PortCandidateSource.UnmodifiableList(clt.horizontalCandidates);
+            return ListSorter.UnmodifiableList(clt.horizontalCandidates);
         }
 
         /// <summary>

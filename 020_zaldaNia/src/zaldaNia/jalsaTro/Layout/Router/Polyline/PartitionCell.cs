@@ -44,12 +44,13 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
         }
 
         /// <summary>
-        /// Returns whatever the map's Put returns for an existing key, so callers can see a
-        /// replaced value.
+        /// Returns the value that the key had, so callers can see a replaced value.
         /// </summary>
         public virtual object SetData(object key, object data)
         {
-            return _userMap.Put(key, data);
+            object previous = _userMap.Get(key);
+            _userMap.Put(key, data);
+            return previous;
         }
 
         public virtual object GetData(object key)
@@ -59,7 +60,9 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 
         public virtual object RemoveData(object key)
         {
-            return _userMap.Remove(key);
+            object previous = _userMap.Get(key);
+            _userMap.Remove(key);
+            return previous;
         }
 
         public virtual void ClearData()

@@ -1,3 +1,5 @@
+using zaldaNia.jalsaTro.Algorithms;
+using zaldaNia.jalsaTro.Util;
 namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 {
 	/// <summary>
@@ -259,7 +261,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
                 zaldaNia.jalsaTro.Algorithms.ICursor roundCursor = GetExtensions().Cursor();
                 while( roundCursor.Ok )
                 {
-                    ( ( PathSearchPolicy )roundCursor.Current ).BeginSearchRound( context );
+                    ( ( PathSearchPolicy )roundCursor.Current ).BeforeEdgeLayout( context );
                     roundCursor.Next();
                 }
 
@@ -271,7 +273,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
                     // step costs in ExpandNeighborCell are added on top of this value.
                     start.Costs = start.Costs + CalculateF( start );
                     queue.Add( start, start.Costs );
-                    start.SetInQueue( true );
+                    start.SetIsInQueue( true );
                     NotifyEntryStateListeners( start, context, 1 );
                 }
 
@@ -279,12 +281,12 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
                 {
                     SearchEntrance entrance = queue.RemoveMin();
                     NotifyEntryStateListeners( entrance, context, 0 );
-                    entrance.SetInQueue( false );
+                    entrance.SetIsInQueue( false );
                     PartitionCell cell = entrance.Cell;
 
                     // A target cell ends the search only if every policy accepts the entrance.
                     // Otherwise the entrance is expanded like any other.
-                    if( context.IsTargetCell( cell ) && IsValidTarget( entrance ) )
+                    if( context.ContainsTarget( cell ) && IsValidTarget( entrance ) )
                     {
                         pathFound = true;
                         Path path = BuildPath( entrance, context.CurrentEdge );
@@ -293,7 +295,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
                         break;
                     }
 
-                    zaldaNia.jalsaTro.Util.IList neighbors = routingContext.Grid.Partition.GetNeighbors( cell );
+                    zaldaNia.jalsaTro.Util.IList neighbors = routingContext.Edgerouter.Partition.GetNeighbors( cell );
                     // entranceCount sums the neighbors examined across all edges and rounds.
                     entranceCount += neighbors.Count;
                     zaldaNia.jalsaTro.Util.IIterator neighborIterator = neighbors.GetIterator();
@@ -323,7 +325,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
                 zaldaNia.jalsaTro.Algorithms.ICursor failedCursor = GetExtensions().Cursor();
                 while( failedCursor.Ok )
                 {
-                    ( ( PathSearchPolicy )failedCursor.Current ).OnSearchRoundFailed( context );
+                    ( ( PathSearchPolicy )failedCursor.Current ).EdgeLayoutFinished( context );
                     failedCursor.Next();
                 }
 
@@ -350,7 +352,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
             zaldaNia.jalsaTro.Algorithms.ICursor finishCursor = GetExtensions().Cursor();
             while( finishCursor.Ok )
             {
-                ( ( PathSearchPolicy )finishCursor.Current ).FinishEdge( context );
+                ( ( PathSearchPolicy )finishCursor.Current ).EdgeLayoutFinished( context );
                 finishCursor.Next();
             }
 
@@ -376,29 +378,29 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
             // 0.125 and edge and label crossings get 0. At 0.5 node crossings keep 0.6 and all
             // others are 0. At 0.75 node crossings keep 0.1, and at 1.0 every penalty is 0.
             double penalty = 1 - System.Math.Min( 1, System.Math.Max( 0, decreaseFactor - 0.3 ) * 2 );
-            penaltySettings.NodeCrossingPenalty = MathUtils.Round( penaltySettings.NodeCrossingPenalty * penalty );
+            penaltySettings.NodeCrossingPenalty = (int) MathUtils.Round( penaltySettings.NodeCrossingPenalty * penalty );
             // Factor 2 halves these penalties at 0.25 and removes them from 0.5 on.
             penalty = 1 - System.Math.Min( 1, decreaseFactor * 2 );
-            penaltySettings.MonotonyViolationPenalty = MathUtils.Round( penaltySettings.MonotonyViolationPenalty * penalty );
-            penaltySettings.InvalidEdgeGroupingPenalty = MathUtils.Round( penaltySettings.InvalidEdgeGroupingPenalty * penalty );
-            penaltySettings.PortViolationPenalty = MathUtils.Round( penaltySettings.PortViolationPenalty * penalty );
+            penaltySettings.MonotonyViolationPenalty = (int) MathUtils.Round( penaltySettings.MonotonyViolationPenalty * penalty );
+            penaltySettings.InvalidEdgeGroupingPenalty = (int) MathUtils.Round( penaltySettings.InvalidEdgeGroupingPenalty * penalty );
+            penaltySettings.PortViolationPenalty = (int) MathUtils.Round( penaltySettings.PortViolationPenalty * penalty );
             // Factor 3.5 drops these distance penalties to 0 once decreaseFactor reaches about
             // 0.286.
             penalty = 1 - System.Math.Min( 1, decreaseFactor * 3.5 );
-            penaltySettings.BendsInNodeToEdgeDistancePenalty = MathUtils.Round( penaltySettings.BendsInNodeToEdgeDistancePenalty * penalty );
-            penaltySettings.MinimalEdgeToEdgeDistancePenalty = MathUtils.Round( penaltySettings.MinimalEdgeToEdgeDistancePenalty * penalty );
-            penaltySettings.MinimalNodeToEdgeDistancePenalty = MathUtils.Round( penaltySettings.MinimalNodeToEdgeDistancePenalty * penalty );
-            penaltySettings.MinimalGroupNodeToEdgeDistancePenalty = MathUtils.Round( penaltySettings.MinimalGroupNodeToEdgeDistancePenalty * penalty );
-            penaltySettings.MinimalNodeCornerDistancePenalty = MathUtils.Round( penaltySettings.MinimalNodeCornerDistancePenalty * penalty );
-            penaltySettings.MinimalFirstLastSegmentLengthPenalty = MathUtils.Round( penaltySettings.MinimalFirstLastSegmentLengthPenalty * penalty );
-            penaltySettings.PartitionGridCellReentrancePenalty = MathUtils.Round( penaltySettings.PartitionGridCellReentrancePenalty * penalty );
+            penaltySettings.BendsInNodeToEdgeDistancePenalty = (int) MathUtils.Round( penaltySettings.BendsInNodeToEdgeDistancePenalty * penalty );
+            penaltySettings.MinimalEdgeToEdgeDistancePenalty = (int) MathUtils.Round( penaltySettings.MinimalEdgeToEdgeDistancePenalty * penalty );
+            penaltySettings.MinimalNodeToEdgeDistancePenalty = (int) MathUtils.Round( penaltySettings.MinimalNodeToEdgeDistancePenalty * penalty );
+            penaltySettings.MinimalGroupNodeToEdgeDistancePenalty = (int) MathUtils.Round( penaltySettings.MinimalGroupNodeToEdgeDistancePenalty * penalty );
+            penaltySettings.MinimalNodeCornerDistancePenalty = (int) MathUtils.Round( penaltySettings.MinimalNodeCornerDistancePenalty * penalty );
+            penaltySettings.MinimalFirstLastSegmentLengthPenalty = (int) MathUtils.Round( penaltySettings.MinimalFirstLastSegmentLengthPenalty * penalty );
+            penaltySettings.PartitionGridCellReentrancePenalty = (int) MathUtils.Round( penaltySettings.PartitionGridCellReentrancePenalty * penalty );
             // Factor 10 means these crossing penalties already vanish at decreaseFactor 0.1 and
             // above.
             penalty = 1 - System.Math.Min( 1, decreaseFactor * 10 );
-            penaltySettings.EdgeCrossingPenalty = MathUtils.Round( penaltySettings.EdgeCrossingPenalty * penalty );
-            penaltySettings.GroupNodeCrossingPenalty = MathUtils.Round( penaltySettings.GroupNodeCrossingPenalty * penalty );
-            penaltySettings.NodeLabelCrossingPenalty = MathUtils.Round( penaltySettings.NodeLabelCrossingPenalty * penalty );
-            penaltySettings.EdgeLabelCrossingPenalty = MathUtils.Round( penaltySettings.EdgeLabelCrossingPenalty * penalty );
+            penaltySettings.EdgeCrossingPenalty = (int) MathUtils.Round( penaltySettings.EdgeCrossingPenalty * penalty );
+            penaltySettings.GroupNodeCrossingPenalty = (int) MathUtils.Round( penaltySettings.GroupNodeCrossingPenalty * penalty );
+            penaltySettings.NodeLabelCrossingPenalty = (int) MathUtils.Round( penaltySettings.NodeLabelCrossingPenalty * penalty );
+            penaltySettings.EdgeLabelCrossingPenalty = (int) MathUtils.Round( penaltySettings.EdgeLabelCrossingPenalty * penalty );
         }
 
 
@@ -414,7 +416,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 
             while( extensionCursor.Ok ) {
                 PathSearchPolicy extension  = ( PathSearchPolicy )extensionCursor.Current;
-                f += extension.EstimateRemainingCosts( entry );
+                f += extension.GetFastCosts( entry );
                 extensionCursor.Next();
             }
 
@@ -458,7 +460,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
             zaldaNia.jalsaTro.Algorithms.ICursor beginCursor = GetExtensions().Cursor();
             while( beginCursor.Ok )
             {
-                ( ( PathSearchPolicy )beginCursor.Current ).BeginPathSearch( context );
+                ( ( PathSearchPolicy )beginCursor.Current ).BeforeRouting( context );
                 beginCursor.Next();
             }
 
@@ -494,7 +496,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
             zaldaNia.jalsaTro.Algorithms.ICursor endCursor = GetExtensions().Cursor();
             while( endCursor.Ok )
             {
-                ( ( PathSearchPolicy )endCursor.Current ).EndPathSearch( context );
+                ( ( PathSearchPolicy )endCursor.Current ).AfterRouting( context );
                 endCursor.Next();
             }
 
@@ -523,7 +525,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
             zaldaNia.jalsaTro.Algorithms.ICursor infoCursor = GetExtensions().Cursor();
             while( infoCursor.Ok )
             {
-                ( ( PathSearchPolicy )infoCursor.Current ).ProcessPathInfos( pathInfos );
+                ( ( PathSearchPolicy )infoCursor.Current ).ProcessPathSearchResult( pathInfos );
                 infoCursor.Next();
             }
         }
@@ -551,7 +553,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 
             while( extensionCursor.Ok )
             {
-                ((PathSearchPolicy) extensionCursor.Current).OnPathFound(path);
+                ((PathSearchPolicy) extensionCursor.Current).CommitPath(path);
                 extensionCursor.Next();
             }
         }
@@ -570,7 +572,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
             zaldaNia.jalsaTro.Algorithms.ICursor extensionCursor = GetExtensions().Cursor();
             while( extensionCursor.Ok )
             {
-                ( ( PathSearchPolicy )extensionCursor.Current ).AppendStartEntrances( entryCandList );
+                ( ( PathSearchPolicy )extensionCursor.Current ).Prepare( entryCandList );
                 extensionCursor.Next();
             }
 
@@ -578,7 +580,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
             {
                 PartitionCell sourceCell = context.GetSourceCell( i );
                 SearchEntrance sourceEntrance = new SearchEntrance( sourceCell );
-                GraphPartition partition = routingContext.Grid.Partition;
+                GraphPartition partition = routingContext.Edgerouter.Partition;
                 zaldaNia.jalsaTro.Util.IList neighbors = partition.GetNeighbors( sourceCell );
                 zaldaNia.jalsaTro.Util.IIterator neighborIterator = neighbors.GetIterator();
 
@@ -731,7 +733,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
             while ( extensionCursor.Ok )
             {
                 PathSearchPolicy extension = ( PathSearchPolicy )extensionCursor.Current;
-                if ( !extension.IsValidTarget( entrance ) )
+                if ( !extension.IsSearchPossible( entrance ) )
                     return false;
 
                 extensionCursor.Next();
@@ -848,7 +850,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
                 }
                 else
                 {
-                    currentEntry.SetInQueue( true );
+                    currentEntry.SetIsInQueue( true );
                     // The enter direction is set only on entrances newly queued. An entrance
                     // updated in place keeps its earlier direction.
                     currentEntry.EnterDirection = direction;
@@ -876,7 +878,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
                     if( other.Costs > currentCost )
                     {
                         queue.Remove( other );
-                        other.SetInQueue( false );
+                        other.SetIsInQueue( false );
                     }
                 }
             }
@@ -993,7 +995,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
             while( it2.Ok )
             {
                 PathSearchPolicy extension = ( PathSearchPolicy ) it2.Current;
-                double[] additionalCosts = extension.CalculateCosts( currentEntrance, enteredCell, enterIntervals, lastEdgeCellInfos, maxAllowedAdditionalCosts );
+                double[] additionalCosts = extension.GetCostsBetweenEntrancesAndCells( currentEntrance, enteredCell, enterIntervals, lastEdgeCellInfos, maxAllowedAdditionalCosts );
                 bool budgetExhausted = true;
 
                 for( int i = 0; i < additionalCosts.Length; i++ )
@@ -1044,7 +1046,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
             while ( extensionCursor.Ok )
             {
                 extension = ( PathSearchPolicy )extensionCursor.Current;
-                costs += extension.ComputeEntranceCosts( entrance );
+                costs += extension.GetFastCosts( entrance );
                 extensionCursor.Next();
             }
 
@@ -1204,7 +1206,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
                     // The step interval is rescaled by the measured speed. For example, with 50
                     // steps taking 20 ms and 100 ms targeted, the next interval is 100 / 20 * 50 =
                     // 250 steps.
-                    this.checkInterval = System.Math.Max( 1L, MathUtils.RoundToLong( ( double )remaining / ( double )elapsed * this.checkInterval ) );
+                    this.checkInterval = System.Math.Max( 1L, (long) MathUtils.Round( ( double )remaining / ( double )elapsed * this.checkInterval ) );
                 }
                 else
                 {

@@ -5,7 +5,6 @@ using zaldaNia.jalsaTro.Layout;
 using zaldaNia.jalsaTro.Layout.Router;
 using ICollection = zaldaNia.jalsaTro.Util.ICollection;
 using IList = zaldaNia.jalsaTro.Util.IList;
-using Interval = zaldaNia.jalsaTro.Layout.Router.Polyline.Interval;
 using zaldaNia.jalsaTro.Layout.Grouping;
 using LineSegment = zaldaNia.jalsaTro.Algorithms.Geometry.LineSegment;
 
@@ -197,7 +196,7 @@ using LineSegment = zaldaNia.jalsaTro.Algorithms.Geometry.LineSegment;
 
 		// -- LayoutStage interface ------------------------------
 
-		public override bool CanPerformLayout(LayoutGraph graph)
+		public override bool CanLayout(LayoutGraph graph)
 		{
 			return CanApplyCoreLayout(graph);
 		}
@@ -449,7 +448,7 @@ using LineSegment = zaldaNia.jalsaTro.Algorithms.Geometry.LineSegment;
 				return null;
 			}
 			IList cellSegments = new DoublyLinkedList();
-			LineSegment[] segments = OrthogonalSegmentRouter.ComputeOrthogonalSegments(edge, graph);
+			LineSegment[] segments = EdgeRouter.ComputeOrthogonalSegments(edge, graph);
 			if (segments.Length == 0)
 			{
 				return null;
@@ -699,7 +698,7 @@ using LineSegment = zaldaNia.jalsaTro.Algorithms.Geometry.LineSegment;
 			/// </summary>
 			internal override RectangleD ComputeObstacleBounds(LayoutGraph graph, IList obstacles)
 			{
-				RectangleBase bounds = graph.GetBoundingBox();
+				RectangleBase bounds = LayoutHelper.GetBoundingBox(graph, graph.GetNodeCursor(), graph.GetEdgeCursor());
 				IIterator it = obstacles.GetIterator();
 				while (it.HasNext)
 				{

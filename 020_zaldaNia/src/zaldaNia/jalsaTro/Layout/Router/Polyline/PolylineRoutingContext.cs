@@ -11,7 +11,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 	/// </summary>
 	public class PolylineRoutingContext
 	{
-		private readonly PolylineEdgeRouter edgeRouter;
+		private readonly EdgeRouter edgeRouter;
 		
 		private readonly LayoutGraph graph;
 
@@ -27,7 +27,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 		/// <param name="graph">the given graph.</param>
 		/// <param name="grouping">the given grouping information.</param>
 		/// <param name="edgeRouter">the configuration of the edge routing.</param>
-		public PolylineRoutingContext(LayoutGraph graph, GroupHierarchy grouping, PolylineEdgeRouter edgeRouter)
+		public PolylineRoutingContext(LayoutGraph graph, GroupHierarchy grouping, EdgeRouter edgeRouter)
 		{
 			this.graph = graph;
 			this.grouping = grouping;
@@ -55,9 +55,9 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 		}
 
 		/// <summary>
-		/// Returns the <code>PolylineEdgeRouter</code> configuration instance.
+		/// Returns the <code>EdgeRouter</code> configuration instance.
 		/// </summary>
-		public virtual PolylineEdgeRouter Edgerouter
+		public virtual EdgeRouter Edgerouter
 		{
 			get { return this.edgeRouter; }
 		}

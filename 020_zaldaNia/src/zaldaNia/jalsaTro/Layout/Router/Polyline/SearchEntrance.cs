@@ -1,6 +1,7 @@
 namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 {
     using Algorithms;
+    using Algorithms.Util;
     using Algorithms.Geometry;
     using System.Diagnostics.CodeAnalysis;
 
@@ -17,7 +18,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
         private bool inQueue;
         private double costs;
         internal DoublyLinkedList pathPoints;
-        internal SearchTree.Entry searchTreeEntry;
+        internal DoubleHeapNode searchTreeEntry;
         private bool targetActive;
         private bool hasRealizedBends;
         private PolylineEdgeRoute previousEdgeCellInfo;
@@ -171,6 +172,19 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
         internal virtual void SetClosestEnterInterval(CellInterval closestEnterInterval)
         {
             this.closestEnterInterval = closestEnterInterval;
+        }
+
+        /// <summary>
+        /// Forgets what a former search path through this entrance left in it (its path points, realized
+        /// bends, target flag and closest enter interval) before the entrance is reused for another
+        /// predecessor; the given points become its path points.
+        /// </summary>
+        internal virtual void ClearStateInformation(DoublyLinkedList pathPoints)
+        {
+            this.pathPoints = pathPoints;
+            hasRealizedBends = false;
+            targetActive = false;
+            closestEnterInterval = null;
         }
 
         internal virtual bool HasRealizedBends()

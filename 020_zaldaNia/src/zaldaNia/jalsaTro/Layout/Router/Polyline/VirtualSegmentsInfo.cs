@@ -9,7 +9,7 @@ using Math = System.Math;
 namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 {
 	/// <summary>
-	/// Contains <see cref="RouteSegment"/> objects for describing the shape of an edge.
+	/// Contains <see cref="CompositeSegmentInfo"/> objects for describing the shape of an edge.
 	/// </summary>
 	public class PolylineEdgeRoute2
 	{
@@ -19,7 +19,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 		private readonly PolylineRoutingContext context;
 		private readonly bool isFixed;
 
-		private RouteSegment[] segments;   // holds the segments of the route
+		private CompositeSegmentInfo[] segments;   // holds the segments of the route
 		private readonly IList edgeCellInfos;           // holds the info about the cell path of the edge
 		private readonly DataMap entranceInfos;
 		internal PartitionCell[] segmentCells;
@@ -37,12 +37,12 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 			this.context = context;
 			this.edge = edge;
 			isFixed = true;
-			edgeCellInfos = PortCandidateSource.EmptyList;
+			edgeCellInfos = ListSorter.EmptyList;
 			LayoutGraph graph = context.Graph;
 			// A path that does not overlap anything keeps its own bends. Segments that are neither
 			// horizontal nor vertical are dropped, so the index of each segment may differ from
 			// the position of its line in the path.
-			if (!EdgeRoutingHelper.IsOverlappingPath(edge, graph))
+			if (!EdgeRouter.IsOverlappingPath(edge, graph))
 			{
 				IList preservedBendPath = new ObjectList();
 				PointPath path = graph.GetPath(edge);
@@ -54,20 +54,20 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 						preservedBendPath.Add(segment);
 					}
 				}
-				segments = new RouteSegment[preservedBendPath.Count];
+				segments = new CompositeSegmentInfo[preservedBendPath.Count];
 				for (int i = 0; i < preservedBendPath.Count; i++)
 				{
-					segments[i] = new RouteSegment(edge, i, (LineSegment)preservedBendPath.Get(i));
+					segments[i] = new CompositeSegmentInfo(edge, i, (LineSegment)preservedBendPath.Get(i));
 				}
 				return;
 			}
 			// An overlapping path is replaced by orthogonal segments computed from the edge.
-			LineSegment[] pathSegments = EdgeRoutingHelper.ComputeOrthogonalSegments(edge, graph);
-			segments = new RouteSegment[pathSegments.Length];
+			LineSegment[] pathSegments = EdgeRouter.ComputeOrthogonalSegments(edge, graph);
+			segments = new CompositeSegmentInfo[pathSegments.Length];
 			int index = 0;
 			while (index < pathSegments.Length)
 			{
-				segments[index] = new RouteSegment(edge, index, pathSegments[index]);
+				segments[index] = new CompositeSegmentInfo(edge, index, pathSegments[index]);
 				index++;
 			}
 		}
@@ -81,13 +81,13 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 			NodeSet processed = new NodeSet();
 			for (int i = 0; i < segments.Length; i++)
 			{
-				RouteSegment defaultSegmentInfo = segments[i];
+				CompositeSegmentInfo defaultSegmentInfo = segments[i];
 				double floatingLocation = defaultSegmentInfo.Location;
 				// The range is set to the single current location, which fixes the segment in
 				// place.
 				Interval locationRange = new Interval(floatingLocation, floatingLocation);
 				defaultSegmentInfo.SetLocationRange(locationRange);
-				FixedLocationSegmentGroup portInfo = defaultSegmentInfo.FixedLocationGroup;
+				FixedLocationSegmentGroup portInfo = defaultSegmentInfo.FixedLocationSegmentGroup;
 				if (portInfo == null)
 				{
 					continue;
@@ -159,18 +159,18 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 		/// segments that run parallel to the node sides next to the first and last segments. A
 		/// route of zero or one segment has no such neighbour and is left unchanged.
 		/// </summary>
-		private void RestrictEndSegments(RouteSegment[] routeSegments)
+		private void RestrictEndSegments(CompositeSegmentInfo[] routeSegments)
 		{
 			if (routeSegments.Length <= 1)
 			{
 				return;
 			}
-			PolylineRouterSettings settings = context.EdgeRoutingHelper.GetEdgeLayoutDescriptor(edge);
-			RouteSegment q = routeSegments[1];
-			RectangleD sourceBounds = context.Graph.GetBoundingBox(edge.Source);
+			PolylineRouterSettings settings = context.Edgerouter.GetEdgeLayoutDescriptor(edge);
+			CompositeSegmentInfo q = routeSegments[1];
+			RectangleD sourceBounds = context.Graph.GetBounds(edge.Source);
 			RestrictLocationRange(q, sourceBounds, settings.MinimalFirstSegmentLength);
-			RouteSegment q1 = routeSegments[routeSegments.Length - 2];
-			RectangleD targetBounds = context.Graph.GetBoundingBox(edge.Target);
+			CompositeSegmentInfo q1 = routeSegments[routeSegments.Length - 2];
+			RectangleD targetBounds = context.Graph.GetBounds(edge.Target);
 			RestrictLocationRange(q1, targetBounds, settings.MinimalLastSegmentLength);
 		}
 
@@ -179,7 +179,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 		/// minimumNodeSegmentLength away from the node's side. Nothing changes when the range does
 		/// not touch the blocked band around the node.
 		/// </summary>
-		private void RestrictLocationRange(RouteSegment info, RectangleD nodeBounds, double minimumNodeSegmentLength)
+		private void RestrictLocationRange(CompositeSegmentInfo info, RectangleD nodeBounds, double minimumNodeSegmentLength)
 		{
 			// A vertical segment is positioned by its x coordinate, so the node blocks its x
 			// extent. A horizontal segment is blocked by the node's y extent.
@@ -211,7 +211,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 		{
 			if (path.Length() == 0)
 			{
-				return PortCandidateSource.EmptyList;
+				return ListSorter.EmptyList;
 			}
 
 			IList entrances = new DoublyLinkedList();
@@ -275,7 +275,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 				lastEntrance = entrance;
 				lastEnterInterval = t0;
 			}
-			return PortCandidateSource.Unmodifiable(entrances);
+			return ListSorter.UnmodifiableList(entrances);
 		}
 
 		private DoublyLinkedList CollectCellSegmentInfos(IList entranceInfoList) {
@@ -300,7 +300,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 		{
 			// The array length comes from the SegmentIndex of the last info, so the infos must be
 			// ordered by segment index and the list must not be empty. An empty list fails here.
-			RouteSegment[] m = new RouteSegment[((CellSegmentInfo)segmentInfos.Get(segmentInfos.Count - 1)).SegmentIndex + 1];
+			CompositeSegmentInfo[] m = new CompositeSegmentInfo[((CellSegmentInfo)segmentInfos.Get(segmentInfos.Count - 1)).SegmentIndex + 1];
 			// There is one boundary cell per pair of consecutive segments, so these arrays have
 			// one entry fewer than the segment array.
 			segmentCells = new PartitionCell[m.Length - 1];
@@ -325,7 +325,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 					if (lastCreatedCellSegmentInfo != null)
 					{
 						Direction direction = cellSegmentInfo.Direction;
-						RouteSegment runSegment = new RouteSegment(lastCreatedCellSegmentInfo.Edge,
+						CompositeSegmentInfo runSegment = new CompositeSegmentInfo(lastCreatedCellSegmentInfo.Edge,
 							prevSegmentIndex, lastCreatedCellSegmentInfo.Direction,
 							lastCreatedCellSegmentInfo.LocationRange,
 							previousMinExtension, previousMaxExtension,
@@ -371,7 +371,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 			// it, so it is built here.
 			if (lastCreatedCellSegmentInfo != null)
 			{
-				m[m.Length - 1] = new RouteSegment(
+				m[m.Length - 1] = new CompositeSegmentInfo(
 					lastCreatedCellSegmentInfo.Edge,
 					m.Length - 1, lastCreatedCellSegmentInfo.Direction,
 					lastCreatedCellSegmentInfo.LocationRange,
@@ -382,8 +382,8 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 			// pick cells from last segment
 			for (int i = 0; i < m.Length - 1; i++)
 			{
-				RouteSegment s_i = m[i];
-				RouteSegment s_ip1 = m[i + 1];
+				CompositeSegmentInfo s_i = m[i];
+				CompositeSegmentInfo s_ip1 = m[i + 1];
 				// The boundary cell between segment i and segment i+1 is the first cell that
 				// segment i+1 crosses.
 				PartitionCell cell_i_ip1 = s_ip1.GetCellSegment(0).Cell;
@@ -443,28 +443,28 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 		}
 
 		/// <summary>
-		/// Returns the <see cref="RouteSegment"/> object for the given segment index.
+		/// Returns the <see cref="CompositeSegmentInfo"/> object for the given segment index.
 		/// </summary>
 		/// <param name="segmentIndex">the index of the segment to return; <see langword="null"/> is returned if segmentIndex is greater than or equal to <see cref="GetSegmentCount"/></param>
-		public virtual RouteSegment GetSegment(int segmentIndex)
+		public virtual CompositeSegmentInfo GetSegment(int segmentIndex)
 		{
 			return segmentIndex < segments.Length ? segments[segmentIndex] : null;
 		}
 
 		/// <summary>
-		/// Returns the <see cref="RouteSegment"/> object predecessor of the provided 
-		/// <see cref="RouteSegment"/>.
+		/// Returns the <see cref="CompositeSegmentInfo"/> object predecessor of the provided 
+		/// <see cref="CompositeSegmentInfo"/>.
 		/// </summary>
-		public virtual RouteSegment GetPreviousSegment(RouteSegment segment)
+		public virtual CompositeSegmentInfo GetPreviousSegment(CompositeSegmentInfo segment)
 		{
 			return segment.SegmentIndex > 0 ? GetSegment(segment.SegmentIndex - 1) : null;
 		}
 
 		/// <summary>
-		/// Returns the <see cref="RouteSegment"/> object successor of the provided 
-		/// <see cref="RouteSegment"/>.
+		/// Returns the <see cref="CompositeSegmentInfo"/> object successor of the provided 
+		/// <see cref="CompositeSegmentInfo"/>.
 		/// </summary>
-		public virtual RouteSegment GetNextSegment(RouteSegment segment)
+		public virtual CompositeSegmentInfo GetNextSegment(CompositeSegmentInfo segment)
 		{
 			return GetSegment(segment.SegmentIndex + 1);
 		}
@@ -500,7 +500,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 			set
 			{
 				strongSourcePort = value;
-				RouteSegment q = segments[0];
+				CompositeSegmentInfo q = segments[0];
 				q.AtStrongPortConstraint = true;
 				if (q.Fixed)
 				{
@@ -522,7 +522,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 					}
 					return;
 				}
-				RouteSegment info = q;
+				CompositeSegmentInfo info = q;
 				double num;
 				if (q.Vertical)
 				{
@@ -547,7 +547,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 				strongTargetPort = value;
 				// Same rule as the source port, applied to the last segment. The exception text
 				// still mentions the first segment.
-				RouteSegment q = segments[GetSegmentCount() - 1];
+				CompositeSegmentInfo q = segments[GetSegmentCount() - 1];
 				q.AtStrongPortConstraint = true;
 				if (q.Fixed)
 				{
@@ -569,7 +569,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 					}
 					return;
 				}
-				RouteSegment info = q;
+				CompositeSegmentInfo info = q;
 				double num;
 				if (q.Vertical)
 				{
@@ -588,8 +588,8 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 			{
 				return strongSourcePort;
 			}
-			RectangleD sourceBounds = context.Graph.GetBoundingBox(edge.Source);
-			RouteSegment q = segments[0];
+			RectangleD sourceBounds = context.Graph.GetBounds(edge.Source);
+			CompositeSegmentInfo q = segments[0];
 			// Without a strong port, the end point lies on the side of the source node that the
 			// first segment leaves through. For example, a segment heading Down starts at the
 			// node's bottom.
@@ -614,8 +614,8 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 			{
 				return strongTargetPort;
 			}
-			RectangleD targetBounds = context.Graph.GetBoundingBox(edge.Target);
-			RouteSegment q = segments[segments.Length - 1];
+			RectangleD targetBounds = context.Graph.GetBounds(edge.Target);
+			CompositeSegmentInfo q = segments[segments.Length - 1];
 			// The target end point lies on the side of the target node that the last segment
 			// enters. A segment heading Down ends at the node's top.
 			if (Direction.Down == q.Direction)
@@ -685,7 +685,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 			// exception is thrown.
 			if (AllSegmentsFixed())
 			{
-				RouteSegment info = segments[0];
+				CompositeSegmentInfo info = segments[0];
 				double location = info.Location;
 				double location2 = info.Location;
 				int index = 1;
@@ -712,7 +712,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 		{
 			for (int i = 0; i < segments.Length; i++)
 			{
-				RouteSegment info = segments[i];
+				CompositeSegmentInfo info = segments[i];
 				if (!info.Fixed)
 				{
 					return false;
@@ -721,14 +721,14 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 			return true;
 		}
 
-		internal virtual void InsertSegment(RouteSegment segmentInfo1, RouteSegment segmentInfo2)
+		internal virtual void InsertSegment(CompositeSegmentInfo segmentInfo1, CompositeSegmentInfo segmentInfo2)
 		{
 			// The two new segments take the lower of their two indices and are placed in index
 			// order. Every existing segment from that index on is shifted by two and has its index
 			// rewritten, so that GetSegment(i) stays consistent.
 			bool qfefge = segmentInfo1.SegmentIndex < segmentInfo2.SegmentIndex;
 			int i = qfefge ? segmentInfo1.SegmentIndex : segmentInfo2.SegmentIndex;
-			RouteSegment[] targetSegments = new RouteSegment[segments.Length + 2];
+			CompositeSegmentInfo[] targetSegments = new CompositeSegmentInfo[segments.Length + 2];
 			for (int j = 0; j < i; j++)
 			{
 				targetSegments[j] = segments[j];
@@ -745,7 +745,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 			}
 			for (int j = i; j < segments.Length; j++)
 			{
-				RouteSegment segmentInfo3 = segments[j];
+				CompositeSegmentInfo segmentInfo3 = segments[j];
 				segmentInfo3.SetSegmentIndex(j + 2);
 				targetSegments[j + 2] = segmentInfo3;
 			}
