@@ -48,6 +48,17 @@ namespace zaldaNia.jalsaTro.Util
 			return values;
 		}
 
+		/// <summary>The keys, in a new list.</summary>
+		public virtual ICollection GetKeys()
+		{
+			zaldaNia.jalsaTro.Algorithms.DoublyLinkedList keys = new zaldaNia.jalsaTro.Algorithms.DoublyLinkedList();
+			foreach (object key in entries.Keys)
+			{
+				keys.Add(key);
+			}
+			return keys;
+		}
+
 		/// <summary>Drops every key and its value.</summary>
 		public virtual void Clear()
 		{

@@ -22,10 +22,10 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
         private zaldaNia.jalsaTro.Algorithms.Graph cellTree;
         private zaldaNia.jalsaTro.Algorithms.INodeMap nodeToCell;
 
-        private zaldaNia.jalsaTro.Util.DataMap cellToNode;
-        private zaldaNia.jalsaTro.Util.DataMap obstacleToLeafCells;
-        private zaldaNia.jalsaTro.Util.DataMap obstacleToPendingCells;
-        private zaldaNia.jalsaTro.Util.DataMap cellInfos;
+        private HashMapping cellToNode;
+        private HashMapping obstacleToLeafCells;
+        private HashMapping obstacleToPendingCells;
+        private HashMapping cellInfos;
 
         // The root cell
         private PartitionCell rootCell;
@@ -332,7 +332,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
                 // nothing.
                 lct.ReleaseCandidates();
                 lct.isProcessed = true;
-                zaldaNia.jalsaTro.Util.IList newCells = ArrayHelper.AsList(new PartitionCell[] { grid1, grid2 });
+                zaldaNia.jalsaTro.Util.IList newCells = new ObjectList { grid1, grid2 };
                 // The order seen by listeners is: created for each child during CreateSubCell,
                 // then split for the parent, then finalized for the children that are leaves.
                 OnCellSplit(cell, newCells);
@@ -861,7 +861,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
             RectangleD ibounds = new RectangleD(c1.X + 0.000001d, c1.Y + 0.000001d, c1.Width - 2*0.000001d,
                                                 c1.Height - 2*0.000001d);
 
-            return RectangleD.Intersects(ibounds, second.Bounds3);
+            return RectangleD.Intersects(ibounds, second.BoundingBox);
         }
 
         private static readonly XAxisProjection xProjection = new XAxisProjection();
@@ -1040,7 +1040,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
                 this.cell = cell;
             }
 
-            public virtual RectangleD Bounds3 {
+            public virtual RectangleD BoundingBox {
                 get { return cell.Bounds; }
             }
 

@@ -17,7 +17,7 @@ using LineSegment = zaldaNia.jalsaTro.Algorithms.Geometry.LineSegment;
 		/// One router configuration is shared by all instances, and each PerformLayout call
 		/// overwrites its MinimalNodeToEdgeDistance with this instance's value before routing.
 		/// </summary>
-		private static readonly OrthogonalSegmentRouter routerConfiguration = CreateRouterConfiguration();
+		private static readonly EdgeRouter routerConfiguration = CreateRouterConfiguration();
 
 		/// <summary>
 		/// Tolerance for comparing coordinates. Cell lookups probe 2 * Epsilon along a segment, and
@@ -94,9 +94,9 @@ using LineSegment = zaldaNia.jalsaTro.Algorithms.Geometry.LineSegment;
 			selectedNodesDpKey = LayouterKeys.SelectedNodesDpKey;
 		}
 
-		private static OrthogonalSegmentRouter CreateRouterConfiguration()
+		private static EdgeRouter CreateRouterConfiguration()
 		{
-			OrthogonalSegmentRouter router = new OrthogonalSegmentRouter();
+			EdgeRouter router = new EdgeRouter();
 			router.Scope = RoutingScope.RouteSelectedEdges;
 			return router;
 		}
@@ -217,7 +217,7 @@ using LineSegment = zaldaNia.jalsaTro.Algorithms.Geometry.LineSegment;
 				Edge e = edges.Edge;
 				// Edges without an orthogonal route are hidden for the whole stage, so they take
 				// no part in routing or simplification. They are only unhidden at the end.
-				if (OrthogonalSegmentRouter.IsOrthogonalRoute(e, graph))
+				if (EdgeRouter.IsOrthogonalRoute(e, graph))
 				{
 					if (IsSelected(e, graph))
 					{
@@ -443,7 +443,7 @@ using LineSegment = zaldaNia.jalsaTro.Algorithms.Geometry.LineSegment;
 		/// </summary>
 		private PolylineEdgeRoute2 CreateEdgeRoute(Edge edge, LayoutGraph graph, GraphPartition partition, PolylineRoutingContext context)
 		{
-			if (!OrthogonalSegmentRouter.IsOverlappingPath(edge, graph))
+			if (!EdgeRouter.IsOverlappingPath(edge, graph))
 			{
 				return null;
 			}

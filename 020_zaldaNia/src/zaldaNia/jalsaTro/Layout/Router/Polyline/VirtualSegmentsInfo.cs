@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using zaldaNia.jalsaTro.Algorithms;
+using zaldaNia.jalsaTro.Algorithms.Util;
 using zaldaNia.jalsaTro.Algorithms.Geometry;
 using zaldaNia.jalsaTro.Util;
 using Math = System.Math;
@@ -106,7 +107,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 			IIterator iterator = EdgeCellInfos.GetIterator();
 			while (iterator.HasNext)
 			{
-				((PolylineEdgeRoute)iterator.Next()).UpdateSegments(this);
+				((PolylineEdgeRoute)iterator.Next()).EdgeRouteModified(this);
 			}
 		}
 
