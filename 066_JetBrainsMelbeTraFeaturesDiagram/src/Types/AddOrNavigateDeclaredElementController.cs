@@ -35,9 +35,9 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
     /// </summary>
     protected override bool ExecuteItem(JetPopupMenuItem item, ISignal<bool> closeBeforeExecute)
     {
-      var typeOccurrence = item.Tag as DeclaredElementOccurrence;
+      var typeOccurrence = item.Key as DeclaredElementOccurrence;
       Assertion.AssertNotNull(typeOccurrence, "Should be declaredelementOccurrence");
-      var typeElement = typeOccurrence.GetDeclaredElement() as ITypeElement;
+      var typeElement = typeOccurrence.DisplayElement as ITypeElement;
       Assertion.AssertNotNull(typeElement, "Got not-typeElement from the TypeCHooser");
 
       // Membership in DisplayedElements decides between navigating and adding, so a type is never
@@ -61,7 +61,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
       var descriptor = OccurrencePresentationManager.Instance.DescribeOccurrenceWithMatchingChars(occurrence, GetPresentationOptions(), matchingInfo);
       var typeOccurrence = occurrence as DeclaredElementOccurrence;
       Assertion.AssertNotNull(typeOccurrence, "Should be declaredelementOccurrence");
-      var typeElement = typeOccurrence.GetDeclaredElement() as ITypeElement;
+      var typeElement = typeOccurrence.DisplayElement as ITypeElement;
       Assertion.AssertNotNull(typeElement, "Got not-typeElement from the TypeCHooser");
       // Types already on the diagram are shown in green, matching the navigate branch in
       // ExecuteItem.
