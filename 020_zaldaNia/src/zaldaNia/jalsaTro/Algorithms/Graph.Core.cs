@@ -351,6 +351,38 @@ namespace zaldaNia.jalsaTro.Algorithms
 			updateIndices();
 		}
 
+		/// <summary>
+		/// Puts the graph's edges in the comparer's order (equal ones keep theirs) and numbers them anew.
+		/// </summary>
+		public virtual void SortEdges(System.Collections.IComparer c)
+		{
+			Edge[] edges = new Edge[EdgeCount];
+			int n = 0;
+			for (IEdgeCursor ec = CreateEdgeCursor(); ec.Ok; ec.Next())
+			{
+				edges[n++] = ec.Edge;
+			}
+			int[] order = new int[edges.Length];
+			for (int i = 0; i < order.Length; i++)
+			{
+				order[i] = i;
+			}
+			System.Array.Sort(order, (a, b) =>
+			{
+				int result = c.Compare(edges[a], edges[b]);
+				return result != 0 ? result : a.CompareTo(b);
+			});
+			foreach (Edge e in edges)
+			{
+				Unlink(e, ref firstEdge, ref lastEdge);
+			}
+			foreach (int i in order)
+			{
+				Append(edges[i], ref firstEdge, ref lastEdge);
+			}
+			updateIndices();
+		}
+
 		/// <summary>Sorts every node's incoming and outgoing edges; a null comparer leaves those lists.</summary>
 		public virtual void SortEdges(System.Collections.IComparer inComparer, System.Collections.IComparer outComparer)
 		{

@@ -855,7 +855,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
         }
 
         internal static bool AreOverlapping(CellBoundsWrapper first, CellBoundsWrapper second) {
-            RectangleD c1 = first.Bounds3;
+            RectangleD c1 = first.BoundingBox;
             // The first rectangle is shrunk by 1e-6 on each side, so cells that only share a
             // border are not reported as overlapping.
             RectangleD ibounds = new RectangleD(c1.X + 0.000001d, c1.Y + 0.000001d, c1.Width - 2*0.000001d,
