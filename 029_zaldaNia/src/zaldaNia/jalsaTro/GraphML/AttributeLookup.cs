@@ -24,11 +24,15 @@ namespace zaldaNia.jalsaTro.GraphML
       return converterType == null ? null : (TypeConverter) Activator.CreateInstance(converterType);
     }
 
-    /// <summary>The type of the property's value on <paramref name="subject"/>, or the property's type without a value.</summary>
-    public static Type GetEffectiveType(PropertyInfo property, object subject)
+    /// <summary>
+    /// What a property's converter is looked up for: the property's value on <paramref name="subject"/>
+    /// (its converter is that of the value's own type, and a value that is a type is written as one),
+    /// or the property's type where it has no value.
+    /// </summary>
+    public static object GetEffectiveType(PropertyInfo property, object subject)
     {
       object value = subject == null ? null : property.GetValue(subject, null);
-      return value == null ? property.PropertyType : value.GetType();
+      return value ?? property.PropertyType;
     }
 
     /// <summary>The value serializer of the property, as the framework finds it for its descriptor.</summary>
