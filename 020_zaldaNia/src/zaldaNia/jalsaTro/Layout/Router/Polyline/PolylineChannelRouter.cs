@@ -3,7 +3,8 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 
 	using zaldaNia.jalsaTro.Layout;
 	using zaldaNia.jalsaTro.Layout.Router;
-	using zaldaNia.jalsaTro.Geometry;
+	using zaldaNia.jalsaTro.Algorithms.Geometry;
+	using zaldaNia.jalsaTro.Algorithms.Util;
 	using zaldaNia.jalsaTro.Util;
 	using zaldaNia.jalsaTro.Algorithms;
 	using System;
@@ -116,7 +117,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 			{
 				Edge edge = cursor.Edge;
 				PolylineEdgeRoute2 route = pathSearchResult.GetPathInfo(edge);
-				graph.SetEdgePath(edge, route.CreatePointList());
+				graph.SetPath(edge, route.CreatePointList());
 				cursor.Next();
 			}
 			// The flag is true whenever at least one jog was inserted, even though the second pass
@@ -135,10 +136,10 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 			for (LinkedNode cell = channels.FirstCell; cell != null; cell = cell.Previous())
 			{
 				Channel channel = (Channel) cell.Info;
-				IIterator infos = channel.oefammalhcb().GetIterator();
+				IIterator infos = channel.GetSegments().GetIterator();
 				while (infos.HasNext)
 				{
-					arbijgricts info = (arbijgricts) infos.Next();
+					CompositeSegmentInfo info = (CompositeSegmentInfo) infos.Next();
 					info.SetSegmentGroup(null);
 				}
 			}
@@ -175,13 +176,13 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 		private bool JoinOverlappingSegments(Channel channel, PathInfoCache pathSearchResult)
 		{
 			bool changed = false;
-			IList infos = channel.oefammalhcb();
-			arbijgricts previous = null;
+			IList infos = channel.GetSegments();
+			CompositeSegmentInfo previous = null;
 			IIterator iterator = infos.GetIterator();
 			
 			while (iterator.HasNext)
 			{
-				arbijgricts current = (arbijgricts) iterator.Next();
+				CompositeSegmentInfo current = (CompositeSegmentInfo) iterator.Next();
 				
 				// A pair is considered only when at least one of the two is movable and neither is
 				// already part of a sorted fixed group. They must also belong to different
@@ -201,9 +202,9 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 					
 					// Both free ranges must be known, and their distance must be zero, which means
 					// they touch or overlap.
-					if (previousRange != null && currentRange != null && previousRange.gicjqktsgm(currentRange) == 0.0)
+					if (previousRange != null && currentRange != null && previousRange.DistanceTo(currentRange) == 0.0)
 					{
-						Interval overlap = Interval.dtesiergmsfbchpfbphff(previousRange, currentRange);
+						Interval overlap = Interval.Intersection(previousRange, currentRange);
 						// A jog is useful only for a partial overlap. If the overlap equals either
 						// whole range, one range contains the other and nothing is split. For
 						// example, ranges [0,10] and [5,20] give overlap [5,10], which is smaller
@@ -214,8 +215,8 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 							// is measured below the overlap, and the extension of "upper" is
 							// measured above it.
 							bool previousFirst = previousRange.Min < currentRange.Min;
-							arbijgricts lower = previousFirst ? previous : current;
-							arbijgricts upper = previousFirst ? current : previous;
+							CompositeSegmentInfo lower = previousFirst ? previous : current;
+							CompositeSegmentInfo upper = previousFirst ? current : previous;
 							
 							Interval lowerExtension = GetLowerExtension(overlap, lower);
 							Interval upperExtension = GetUpperExtension(overlap, upper);
@@ -233,7 +234,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 								// The lower segment is preferred when both can move and its
 								// extension is at least as large. Ties go to the lower one.
 								bool useLower = lowerMovable && (!upperMovable || lowerExtension.Size >= upperExtension.Size);
-								arbijgricts moved = useLower ? lower : upper;
+								CompositeSegmentInfo moved = useLower ? lower : upper;
 								bool movedPositive = IsPositiveDirection(moved);
 								// If useLower equals previousFirst, the moved segment is the
 								// previous one; otherwise it is the current one. The XOR selects
@@ -243,7 +244,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 								int neighborIndex = towardsPrevious ? moved.SegmentIndex - 1 : moved.SegmentIndex + 1;
 								Interval extension = useLower ? lowerExtension : upperExtension;
 								
-								arbijgricts neighbor = movedRoute.GetSegment(neighborIndex);
+								CompositeSegmentInfo neighbor = movedRoute.GetSegment(neighborIndex);
 								bool neighborPositive = IsPositiveDirection(neighbor);
 								// These XORs decide on which side of the moved segment the jog
 								// goes and at which end of the neighbor's extension the connector
@@ -263,7 +264,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 			return changed;
 		}
 		
-		private static Interval GetUpperExtension(Interval overlap, arbijgricts segment)
+		private static Interval GetUpperExtension(Interval overlap, CompositeSegmentInfo segment)
 		{
 			Interval extension = null;
 			
@@ -274,7 +275,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 			{
 				if (overlap.Max < segment.MinExtension.Min)
 				{
-					extension = Interval.inlcpnqcslgggnd(segment.MinExtension, overlap);
+					extension = Interval.Union(segment.MinExtension, Interval.CalcGap(segment.MinExtension, overlap));
 				}
 			}
 			else
@@ -286,7 +287,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 			return extension;
 		}
 		
-		private static Interval GetLowerExtension(Interval overlap, arbijgricts segment)
+		private static Interval GetLowerExtension(Interval overlap, CompositeSegmentInfo segment)
 		{
 			Interval extension = null;
 			
@@ -294,7 +295,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 			{
 				if (segment.MinExtension.Max < overlap.Min)
 				{
-					extension = Interval.inlcpnqcslgggnd(segment.MinExtension, overlap);
+					extension = Interval.Union(segment.MinExtension, Interval.CalcGap(segment.MinExtension, overlap));
 				}
 			}
 			else
@@ -313,38 +314,38 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 		/// <param name="segmentA">a</param>
 		/// <param name="segmentB">b</param>
 		/// <param name="reference">the channel that holds the segments</param>
-		private static bool HaveSameCoordinate(arbijgricts segmentA, arbijgricts segmentB, Channel reference)
+		private static bool HaveSameCoordinate(CompositeSegmentInfo segmentA, CompositeSegmentInfo segmentB, Channel reference)
 		{
 			// Coordinates closer than one unit count as equal. For example, 10.0 and 10.6 match,
 			// but 10.0 and 11.0 do not.
-			return Math.Abs(reference.eeiejipbpototsrgjb(segmentA) - reference.eeiejipbpototsrgjb(segmentB)) < 1.0;
+			return Math.Abs(reference.GetLocation(segmentA) - reference.GetLocation(segmentB)) < 1.0;
 		}
 		
-		private static bool IsDifferentGroup(arbijgricts segmentA, arbijgricts segmentB)
+		private static bool IsDifferentGroup(CompositeSegmentInfo segmentA, CompositeSegmentInfo segmentB)
 		{
 			// Segments without a group always count as different. Grouped segments are compared by
 			// reference.
-			return segmentA.ahgserbhqpgg == null || !((object) segmentA.ahgserbhqpgg == (object) segmentB.ahgserbhqpgg);
+			return segmentA.FixedLocationSegmentGroup == null || !((object) segmentA.FixedLocationSegmentGroup == (object) segmentB.FixedLocationSegmentGroup);
 		}
 		
 		///<summary>
 		/// Inserts a jog between the given segment and its neighbor. If the segments belong to a
 		/// group, a jog is inserted for every edge of the group.
 		/// </summary>
-		private void InsertJog(arbijgricts segment, arbijgricts neighbor, bool connectAtMinimum, bool jogBefore, Interval extension, Interval overlap, PathInfoCache pathSearchResult)
+		private void InsertJog(CompositeSegmentInfo segment, CompositeSegmentInfo neighbor, bool connectAtMinimum, bool jogBefore, Interval extension, Interval overlap, PathInfoCache pathSearchResult)
 		{
 			int segmentIndex = segment.SegmentIndex;
 			int neighborIndex = neighbor.SegmentIndex;
 			
 			// The group is taken from whichever of the two segments comes first in the route. That
 			// group then defines which edges receive the jog together.
-			FixedLocationSegmentGroup group = segmentIndex < neighborIndex ? segment.ahgserbhqpgg : neighbor.ahgserbhqpgg;
+			FixedLocationSegmentGroup group = segmentIndex < neighborIndex ? segment.FixedLocationSegmentGroup : neighbor.FixedLocationSegmentGroup;
 			
 			if (group == null)
 			{
 				PolylineEdgeRoute2 route = pathSearchResult.GetPathInfo(segment.Edge);
-				arbijgricts connector = CreateConnector(segment, neighbor, connectAtMinimum, extension);
-				arbijgricts shiftedSegment = CreateShiftedSegment(segment, neighbor, jogBefore, extension, overlap);
+				CompositeSegmentInfo connector = CreateConnector(segment, neighbor, connectAtMinimum, extension);
+				CompositeSegmentInfo shiftedSegment = CreateShiftedSegment(segment, neighbor, jogBefore, extension, overlap);
 				
 				Interval segmentExtension = segment.MinExtension;
 				if (segmentExtension != null)
@@ -352,14 +353,14 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 					// A segment that is not moved gets its minimal extension collapsed to a single
 					// point at the end where the jog attaches, so it no longer spans the overlap.
 					double location = (jogBefore ^ IsPositiveDirection(segment)) ? segmentExtension.Min : segmentExtension.Max;
-					segment.ibbbojtpfblonsd(new Interval(location, location));
+					segment.SetLocationRange(new Interval(location, location));
 				}
 				
 				Interval neighborExtension = neighbor.MinExtension;
 				if (neighborExtension != null)
 				{
 					double location = connectAtMinimum ? neighborExtension.Max : neighborExtension.Min;
-					neighbor.ibbbojtpfblonsd(new Interval(location, location));
+					neighbor.SetLocationRange(new Interval(location, location));
 				}
 				
 				// The connector and the shifted segment are inserted together. Indexes after them
@@ -379,10 +380,10 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 			IIterator members = group.SegmentInfos.GetIterator();
 			while (members.HasNext)
 			{
-				Edge edge = ((arbijgricts) members.Next()).Edge;
+				Edge edge = ((CompositeSegmentInfo) members.Next()).Edge;
 				PolylineEdgeRoute2 route = pathSearchResult.GetPathInfo(edge);
-				arbijgricts first = route.GetSegment(segmentIndex);
-				arbijgricts second = route.GetSegment(neighborIndex);
+				CompositeSegmentInfo first = route.GetSegment(segmentIndex);
+				CompositeSegmentInfo second = route.GetSegment(neighborIndex);
 				
 				// Group members whose routes lack either index are skipped, so the group may end
 				// up with fewer jogs than members.
@@ -391,11 +392,11 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 					continue;
 				}
 				
-				arbijgricts connector = CreateConnector(first, second, connectAtMinimum, extension);
-				connector.ahgserbhqpgg = connectorGroup;
+				CompositeSegmentInfo connector = CreateConnector(first, second, connectAtMinimum, extension);
+				connector.FixedLocationSegmentGroup = connectorGroup;
 				connectors.Add(connector);
 				
-				arbijgricts shiftedSegment = CreateShiftedSegment(first, second, jogBefore, extension, overlap);
+				CompositeSegmentInfo shiftedSegment = CreateShiftedSegment(first, second, jogBefore, extension, overlap);
 				shiftedSegments.Add(shiftedSegment);
 				
 				// The common range of the shifted group covers the location ranges of all shifted
@@ -407,14 +408,14 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 				if (firstExtension != null)
 				{
 					double location = (jogBefore ^ IsPositiveDirection(first)) ? firstExtension.Min : firstExtension.Max;
-					first.ibbbojtpfblonsd(new Interval(location, location));
+					first.SetLocationRange(new Interval(location, location));
 				}
 				
 				Interval secondExtension = second.MinExtension;
 				if (secondExtension != null)
 				{
 					double location = connectAtMinimum ? secondExtension.Max : secondExtension.Min;
-					second.ibbbojtpfblonsd(new Interval(location, location));
+					second.SetLocationRange(new Interval(location, location));
 				}
 				
 				route.InsertSegment(connector, shiftedSegment);
@@ -428,14 +429,14 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 			IIterator shifted = shiftedSegments.GetIterator();
 			while (shifted.HasNext)
 			{
-				arbijgricts shiftedSegment = (arbijgricts) shifted.Next();
-				shiftedSegment.ahgserbhqpgg = shiftedGroup;
+				CompositeSegmentInfo shiftedSegment = (CompositeSegmentInfo) shifted.Next();
+				shiftedSegment.FixedLocationSegmentGroup = shiftedGroup;
 			}
 			
 			shiftedGroup.ComputeCommonLocation();
 		}
 		
-		private arbijgricts CreateShiftedSegment(arbijgricts segment, arbijgricts neighbor, bool jogBefore, Interval extension, Interval overlap)
+		private CompositeSegmentInfo CreateShiftedSegment(CompositeSegmentInfo segment, CompositeSegmentInfo neighbor, bool jogBefore, Interval extension, Interval overlap)
 		{
 			// The shifted segment must lie strictly inside the neighbor's maximal extension, with
 			// one unit kept free at each end. For example, an extension of [0,50] gives the range
@@ -446,10 +447,10 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 			// it follows the connector, two places on.
 			int index = jogBefore ? segment.SegmentIndex : segment.SegmentIndex + 2;
 			
-			return new arbijgricts(segment.Edge, index, segment.Direction, range, overlap, Interval.fgdlnollledtnp(extension, overlap), null);
+			return new CompositeSegmentInfo(segment.Edge, index, segment.Direction, range, overlap, Interval.Union(extension, overlap), null);
 		}
 		
-		private arbijgricts CreateConnector(arbijgricts segment, arbijgricts neighbor, bool connectAtMinimum, Interval extension)
+		private CompositeSegmentInfo CreateConnector(CompositeSegmentInfo segment, CompositeSegmentInfo neighbor, bool connectAtMinimum, Interval extension)
 		{
 			Interval location;
 			
@@ -464,21 +465,21 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 			
 			// The connector sits at index +1, runs in the neighbor's direction, and is pinned to
 			// one end of the neighbor's maximal extension.
-			return new arbijgricts(segment.Edge, segment.SegmentIndex + 1, neighbor.Direction, extension, location, neighbor.MaxExtension, null);
+			return new CompositeSegmentInfo(segment.Edge, segment.SegmentIndex + 1, neighbor.Direction, extension, location, neighbor.MaxExtension, null);
 		}
 		
 		///<summary>
 		/// Determines whether a jog can be inserted next to the given segment, i.e. whether all
 		/// segments of its group have a neighboring segment with the same direction.
 		/// </summary>
-		private bool CanInsertJog(arbijgricts segment, Interval extension, bool towardsPrevious, PathInfoCache pathSearchResult)
+		private bool CanInsertJog(CompositeSegmentInfo segment, Interval extension, bool towardsPrevious, PathInfoCache pathSearchResult)
 		{
 			if (extension == null)
 			{
 				return false;
 			}
 			
-			if (segment.ahgserbhqpgg == null)
+			if (segment.FixedLocationSegmentGroup == null)
 			{
 				return true;
 			}
@@ -492,16 +493,16 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 				return false;
 			}
 			
-			IIterator members = segment.ahgserbhqpgg.SegmentInfos.GetIterator();
+			IIterator members = segment.FixedLocationSegmentGroup.SegmentInfos.GetIterator();
 			while (members.HasNext)
 			{
-				arbijgricts member = (arbijgricts) members.Next();
+				CompositeSegmentInfo member = (CompositeSegmentInfo) members.Next();
 				
 				PolylineEdgeRoute2 route = pathSearchResult.GetPathInfo(member.Edge);
 				
 				// Every member must have a segment at the target index, and all of those segments
 				// must share one direction. Otherwise the group cannot be jogged uniformly.
-				if (route.itikqlapdrap() <= index)
+				if (route.GetSegmentCount() <= index)
 				{
 					return false;
 				}
@@ -520,7 +521,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 			return true;
 		}
 		
-		private PolylineEdgeRoute2 GetRoute(arbijgricts segment, PathInfoCache pathSearchResult)
+		private PolylineEdgeRoute2 GetRoute(CompositeSegmentInfo segment, PathInfoCache pathSearchResult)
 		{
 			PolylineEdgeRoute2 route;
 			
@@ -528,7 +529,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 			{
 				// Common infos of groups carry no edge. Their route is taken from the first
 				// member, so the group is assumed to be non-empty.
-				arbijgricts member = (arbijgricts) segment.ahgserbhqpgg.SegmentInfos.Get(0);
+				CompositeSegmentInfo member = (CompositeSegmentInfo) segment.FixedLocationSegmentGroup.SegmentInfos.Get(0);
 				return GetRoute(member, pathSearchResult);
 			}
 			
@@ -537,7 +538,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 			return route;
 		}
 		
-		private bool IsPositiveDirection(arbijgricts segment)
+		private bool IsPositiveDirection(CompositeSegmentInfo segment)
 		{
 			return segment.Direction == Direction.Right || segment.Direction == Direction.Down;
 		}
@@ -546,7 +547,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 		/// Returns the range between the locations of the previous and the next segment of the route,
 		/// or <c>null</c> if one of them has no channel.
 		/// </summary>
-		private Interval GetFreeRange(arbijgricts segment, PolylineEdgeRoute2 route)
+		private Interval GetFreeRange(CompositeSegmentInfo segment, PolylineEdgeRoute2 route)
 		{
 			int index = segment.SegmentIndex;
 			double start;
@@ -567,7 +568,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 			}
 			else
 			{
-				arbijgricts previous = route.GetSegment(index - 1);
+				CompositeSegmentInfo previous = route.GetSegment(index - 1);
 				
 				// A sorted group or location group replaces its members in the channel, so the
 				// neighbor is looked up through its common info.
@@ -575,9 +576,9 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 				{
 					previous = previous.GetSegmentGroup().CommonSegmentInfo;
 				}
-				else if (previous.ahgserbhqpgg != null)
+				else if (previous.FixedLocationSegmentGroup != null)
 				{
-					previous = previous.ahgserbhqpgg.CommonSegmentInfo;
+					previous = previous.FixedLocationSegmentGroup.CommonSegmentInfo;
 				}
 				
 				Channel previousChannel = (Channel) segmentChannels.Get(previous);
@@ -590,19 +591,19 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 				
 				// In this channel kind the stored Location is read directly. Otherwise the channel
 				// computes the coordinate.
-				if (previousChannel.clgldidnmhprrfaeeqhddaafoklsstsirnlm())
+				if (previousChannel.IsOnlyContainingSegmentsOfFixedEdges())
 				{
 					start = previous.Location;
 				}
 				else
 				{
-					start = previousChannel.eeiejipbpototsrgjb(previous);
+					start = previousChannel.GetLocation(previous);
 				}
 			}
 			
 			// The last segment has no next segment, so its end is the end of its maximal extension
 			// in its direction.
-			if (index == route.itikqlapdrap() - 1)
+			if (index == route.GetSegmentCount() - 1)
 			{
 				if (!IsPositiveDirection(segment))
 				{
@@ -615,15 +616,15 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 			}
 			else
 			{
-				arbijgricts next = route.GetSegment(index + 1);
+				CompositeSegmentInfo next = route.GetSegment(index + 1);
 				
 				if (next.GetSegmentGroup() != null)
 				{
 					next = next.GetSegmentGroup().CommonSegmentInfo;
 				}
-				else if (next.ahgserbhqpgg != null)
+				else if (next.FixedLocationSegmentGroup != null)
 				{
-					next = next.ahgserbhqpgg.CommonSegmentInfo;
+					next = next.FixedLocationSegmentGroup.CommonSegmentInfo;
 				}
 				
 				Channel nextChannel = (Channel) segmentChannels.Get(next);
@@ -632,13 +633,13 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 					return null;
 				}
 				
-				if (nextChannel.clgldidnmhprrfaeeqhddaafoklsstsirnlm())
+				if (nextChannel.IsOnlyContainingSegmentsOfFixedEdges())
 				{
 					end = next.Location;
 				}
 				else
 				{
-					end = nextChannel.eeiejipbpototsrgjb(next);
+					end = nextChannel.GetLocation(next);
 				}
 			}
 			
@@ -656,11 +657,11 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 			while (channelIterator.HasNext)
 			{
 				Channel channel = (Channel) channelIterator.Next();
-				IIterator infos = channel.oefammalhcb().GetIterator();
+				IIterator infos = channel.GetSegments().GetIterator();
 				while (infos.HasNext)
 				{
-					arbijgricts info = (arbijgricts) infos.Next();
-					PolylineRouterSettings settings = context.mpbnerdaol.GetEdgeLayoutDescriptor(info.Edge);
+					CompositeSegmentInfo info = (CompositeSegmentInfo) infos.Next();
+					PolylineRouterSettings settings = context.Edgerouter.GetEdgeLayoutDescriptor(info.Edge);
 					info.SetMinimalEdgeToEdgeDistance(settings.MinimalEdgeToEdgeDistance);
 				}
 			}
@@ -681,15 +682,15 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 		/// <param name="segA">a segment info</param>
 		/// <param name="segB">a segment info</param>
 		/// <returns>whether they interleave</returns>
-		private bool AreInterleaving(arbijgricts segA, arbijgricts segB)
+		private bool AreInterleaving(CompositeSegmentInfo segA, CompositeSegmentInfo segB)
 		{
-			mpbnerdaol descriptors = context.mpbnerdaol;
+			EdgeRouter descriptors = context.Edgerouter;
 			double distanceA = descriptors.GetEdgeLayoutDescriptor(segA.Edge).MinimalEdgeToEdgeDistance;
 			double distanceB = descriptors.GetEdgeLayoutDescriptor(segB.Edge).MinimalEdgeToEdgeDistance;
 			// The larger of the two edge distances applies. Segments interleave only if their
 			// maximal extensions meet and their location ranges are closer than that distance.
 			double distance = Math.Max(distanceA, distanceB);
-			return segA.MaxExtension.agkmbellhq(segB.MaxExtension) && segA.LocationRange.gicjqktsgm(segB.LocationRange) < distance;
+			return segA.MaxExtension.Intersects(segB.MaxExtension) && segA.LocationRange.DistanceTo(segB.LocationRange) < distance;
 		}
 		
 		///<summary>
@@ -707,7 +708,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 			
 			while (infos.HasNext)
 			{
-				arbijgricts info = (arbijgricts) infos.Next();
+				CompositeSegmentInfo info = (CompositeSegmentInfo) infos.Next();
 				double start = info.LocationRange.Min;
 				
 				DoublyLinkedList finished = new DoublyLinkedList();
@@ -749,7 +750,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 				else if (intersecting.Count == 1)
 				{
 					Channel channel = (Channel) intersecting.Get(0);
-					channel.dikrhrkasp(info);
+					channel.AddSegment(info);
 				}
 				else
 				{
@@ -758,7 +759,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 					while (mergeCursor.Ok)
 					{
 						Channel channel = (Channel) mergeCursor.Current;
-						merged.gmcnjg(channel);
+						merged.Splice(channel);
 						mergeCursor.Next();
 					}
 					openChannels.RemoveAll(intersecting);
@@ -774,19 +775,19 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 			{
 				Channel channel = (Channel) channelIterator.Next();
 				bool allMatch = true;
-				IIterator channelInfos = channel.oefammalhcb().GetIterator();
+				IIterator channelInfos = channel.GetSegments().GetIterator();
 				while (channelInfos.HasNext)
 				{
-					arbijgricts channelInfo = (arbijgricts) channelInfos.Next();
+					CompositeSegmentInfo channelInfo = (CompositeSegmentInfo) channelInfos.Next();
 					segmentChannels.Put(channelInfo, channel);
 					// The channel flag is true only if every info in it passes the check. An empty
 					// channel would keep it true.
-					if (!channelInfo.kaiaohmbhfbpmdjfrlerajmrg())
+					if (!channelInfo.Fixed)
 					{
 						allMatch = false;
 					}
 				}
-				channel.frpdgcqsegjqlgfgrhhjlbraefpajhaebpgob(allMatch);
+				channel.SetOnlyContainingSegmentsOfFixedEdges(allMatch);
 			}
 			
 			return closedChannels;
@@ -801,7 +802,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 		{
 			// The value starts at zero, so an empty channel adds no spacing.
 			double maximum = 0.0;
-			IIterator infos = channel.oefammalhcb().GetIterator();
+			IIterator infos = channel.GetSegments().GetIterator();
 			
 			while (true)
 			{
@@ -810,8 +811,8 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 				{
 					break;
 				}
-				arbijgricts info = (arbijgricts) infos.Next();
-				double distance = context.mpbnerdaol.GetEdgeLayoutDescriptor(info.Edge).MinimalEdgeToEdgeDistance;
+				CompositeSegmentInfo info = (CompositeSegmentInfo) infos.Next();
+				double distance = context.Edgerouter.GetEdgeLayoutDescriptor(info.Edge).MinimalEdgeToEdgeDistance;
 				maximum = Math.Max(maximum, distance);
 			}
 			return maximum;
@@ -823,13 +824,13 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 		/// <param name="channel">the channel</param>
 		/// <param name="info">an info</param>
 		/// <returns>whether they do interleave</returns>
-		private bool IntersectsAny(Channel channel, arbijgricts info)
+		private bool IntersectsAny(Channel channel, CompositeSegmentInfo info)
 		{
-			IIterator infos = channel.oefammalhcb().GetIterator();
+			IIterator infos = channel.GetSegments().GetIterator();
 			
 			while (infos.HasNext)
 			{
-				arbijgricts other = (arbijgricts) infos.Next();
+				CompositeSegmentInfo other = (CompositeSegmentInfo) infos.Next();
 				
 				if (AreInterleaving(info, other))
 				{
@@ -858,9 +859,9 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 				
 				if (route != null)
 				{
-					for (int i = 0; i < route.itikqlapdrap(); i++)
+					for (int i = 0; i < route.GetSegmentCount(); i++)
 					{
-						arbijgricts segment = route.GetSegment(i);
+						CompositeSegmentInfo segment = route.GetSegment(i);
 						
 						if (!segment.Vertical)
 						{
@@ -902,7 +903,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 				
 				// Channels with this flag set keep their stored locations and are not sorted or
 				// given tracks.
-				if (!channel.clgldidnmhprrfaeeqhddaafoklsstsirnlm())
+				if (!channel.IsOnlyContainingSegmentsOfFixedEdges())
 				{
 					ProcessChannel(channel, segmentInfoComparator);
 				}
@@ -913,7 +914,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 		
 		private void ProcessChannel(Channel channel, IComparer segmentInfoComparator)
 		{
-			IList infos = channel.oefammalhcb();
+			IList infos = channel.GetSegments();
 			
 			// The order of the steps matters. The list must be sorted before fixed runs are
 			// grouped, and tracks are assigned to the grouped list before compaction.
@@ -941,7 +942,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 			
 			while (infos.HasNext)
 			{
-				arbijgricts info = (arbijgricts) infos.Next();
+				CompositeSegmentInfo info = (CompositeSegmentInfo) infos.Next();
 				
 				LinkedNode insertBefore = null;
 				LinkedNode cell = sorted.LastCell;
@@ -1010,18 +1011,18 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 		/// </summary>
 		private void GroupFixedSegments(Channel channel)
 		{
-			IList infos = channel.oefammalhcb();
+			IList infos = channel.GetSegments();
 			ObjectList groups = new ObjectList();
 			HashMapping groupMap = new HashMapping();
-			arbijgricts lastFixed = null;
+			CompositeSegmentInfo lastFixed = null;
 			ObjectList run = new ObjectList();
 			
 			IIterator infoIterator = infos.GetIterator();
 			while (infoIterator.HasNext)
 			{
-				arbijgricts info = (arbijgricts) infoIterator.Next();
+				CompositeSegmentInfo info = (CompositeSegmentInfo) infoIterator.Next();
 				
-				FixedLocationSegmentGroup group = info.ahgserbhqpgg;
+				FixedLocationSegmentGroup group = info.FixedLocationSegmentGroup;
 				// Existing groups are collected once each. The map makes membership tests run by
 				// reference.
 				if (group != null && !groupMap.ContainsKey(group))
@@ -1061,7 +1062,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 				IIterator members = group.SegmentInfos.GetIterator();
 				while (members.HasNext)
 				{
-					arbijgricts member = (arbijgricts) members.Next();
+					CompositeSegmentInfo member = (CompositeSegmentInfo) members.Next();
 					distance = Math.Max(distance, member.GetMinimalEdgeToEdgeDistance());
 				}
 				group.CommonSegmentInfo.SetMinimalEdgeToEdgeDistance(distance);
@@ -1076,7 +1077,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 				IIterator members = group.SegmentInfos.GetIterator();
 				while (members.HasNext)
 				{
-					arbijgricts member = (arbijgricts) members.Next();
+					CompositeSegmentInfo member = (CompositeSegmentInfo) members.Next();
 					// The common info is inserted at the average list position of its members. For
 					// example, positions 2, 3 and 7 give 12 / 3 = 4. Insertion happens before
 					// removal, so the positions refer to the list as it was.
@@ -1084,11 +1085,11 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 				}
 				index /= group.SegmentInfos.Count;
 				
-				arbijgricts common = group.CommonSegmentInfo;
+				CompositeSegmentInfo common = group.CommonSegmentInfo;
 				segmentChannels.Put(common, channel);
 				infos.Add(index, common);
 				infos.RemoveAll(group.SegmentInfos);
-				channel.jfcbbgshdnqebsl(group);
+				channel.AddSplice(group);
 			}
 		}
 		
@@ -1106,7 +1107,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 			// Runs of fewer than two infos create no group.
 			if (run.Count > 1)
 			{
-				Interval range = ((arbijgricts) run.Get(0)).LocationRange;
+				Interval range = ((CompositeSegmentInfo) run.Get(0)).LocationRange;
 				FixedLocationSegmentGroup merged = new FixedLocationSegmentGroup(range, new DoublyLinkedList());
 				
 				groupMap.Put(merged, merged);
@@ -1115,9 +1116,9 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 				IIterator infos = run.GetIterator();
 				while (infos.HasNext)
 				{
-					arbijgricts info = (arbijgricts) infos.Next();
+					CompositeSegmentInfo info = (CompositeSegmentInfo) infos.Next();
 					
-					FixedLocationSegmentGroup group = info.ahgserbhqpgg;
+					FixedLocationSegmentGroup group = info.FixedLocationSegmentGroup;
 					
 					if (group == null)
 					{
@@ -1137,7 +1138,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 						IIterator memberIterator = members.GetIterator();
 						while (memberIterator.HasNext)
 						{
-							arbijgricts member = (arbijgricts) memberIterator.Next();
+							CompositeSegmentInfo member = (CompositeSegmentInfo) memberIterator.Next();
 							member.SetSegmentGroup(merged);
 							merged.SegmentInfos.Add(member);
 						}
@@ -1145,7 +1146,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 				}
 				
 				merged.ComputeCommonLocation();
-				arbijgricts common = merged.CommonSegmentInfo;
+				CompositeSegmentInfo common = merged.CommonSegmentInfo;
 				// The common info sits at the center of its computed range.
 				common.Location = common.LocationRange.Center;
 				
@@ -1183,11 +1184,11 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 		
 		private void InitializeLocations(Channel channel)
 		{
-			IIterator infos = channel.oefammalhcb().GetIterator();
+			IIterator infos = channel.GetSegments().GetIterator();
 			
 			while (infos.HasNext)
 			{
-				arbijgricts info = (arbijgricts) infos.Next();
+				CompositeSegmentInfo info = (CompositeSegmentInfo) infos.Next();
 				
 				// Fixed infos keep their location. Only free ones take the channel coordinate.
 				if (info.Fixed)
@@ -1195,7 +1196,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 					continue;
 				}
 				
-				double location = channel.eeiejipbpototsrgjb(info);
+				double location = channel.GetLocation(info);
 				
 				info.Location = location;
 			}
@@ -1203,13 +1204,13 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 		
 		private void ApplyGroupLocations(Channel channel)
 		{
-			IList infos = channel.oefammalhcb();
-			int count = channel.nnnensqifhlflbsrk();
+			IList infos = channel.GetSegments();
+			int count = channel.SpliceCount();
 			
 			for (int i = 0; i < count; i++)
 			{
-				FixedLocationSegmentGroup group = channel.ciismdtblkjprkk(i);
-				arbijgricts common = group.CommonSegmentInfo;
+				FixedLocationSegmentGroup group = channel.GetSegmentGroup(i);
+				CompositeSegmentInfo common = group.CommonSegmentInfo;
 				int index = infos.IndexOf(common);
 				
 				// A group whose common info is no longer in the list is left unexpanded.
@@ -1220,7 +1221,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 					IIterator members = group.SegmentInfos.GetIterator();
 					while (members.HasNext)
 					{
-						arbijgricts member = (arbijgricts) members.Next();
+						CompositeSegmentInfo member = (CompositeSegmentInfo) members.Next();
 						if (member.Fixed)
 						{
 							continue;
@@ -1253,8 +1254,8 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 			
 			public virtual int Compare(object o1, object o2)
 			{
-				arbijgricts first = (arbijgricts) o1;
-				arbijgricts second = (arbijgricts) o2;
+				CompositeSegmentInfo first = (CompositeSegmentInfo) o1;
+				CompositeSegmentInfo second = (CompositeSegmentInfo) o2;
 				double difference = first.LocationRange.Min - second.LocationRange.Min;
 				// Exactly equal starts compare as zero, so ties keep the order the sorter gives
 				// them.
