@@ -2,6 +2,7 @@ using System;
 
 using zaldaNia.jalsaTro.Algorithms;
 using zaldaNia.jalsaTro.Algorithms.Geometry;
+using zaldaNia.jalsaTro.Util;
 
 namespace zaldaNia.jalsaTro.Layout
 {
@@ -41,10 +42,10 @@ namespace zaldaNia.jalsaTro.Layout
 			Edge edge;
 			DoublyLinkedList bends;
 			LinkedNode current;
-			for(EdgeCursor ec = graph.GetEdgeCursor(); ec.Ok; ec.Next())
+			for(IEdgeCursor ec = graph.GetEdgeCursor(); ec.Ok; ec.Next())
 			{
 				edge = ec.Edge;
-				var path = graph.GetPath(edge);
+				var path = graph.GetLayout(edge);
 
 				// Edges without bends have nothing to simplify.
 				if(path.GetPointCount()>0)
@@ -110,7 +111,7 @@ namespace zaldaNia.jalsaTro.Layout
 
 		private bool testMonotonic(Point2D p0, Point2D p1, Point2D p2)
 		{
-			if (AngleConverter.IsCollinear(p0, p1, p2))
+			if (AngleConverter.AreCollinear(p0, p1, p2))
 				return YPointAlmostCollinear(p0, p1, p2);
 			else
 				return false;
