@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using NUnit.Framework;
 using zaldaNia.Canvas.Geometry.Structs;
 using zaldaNia.jalsaTro.GraphML;
@@ -8,13 +9,37 @@ using zaldaNia.jalsaTro.UI.Model;
 namespace zaldaNia.Tests
 {
   /// <summary>
-  /// GraphML as the graph control loads a graph through its handler: reading replaces the graph's content unless told to
-  /// add to it; a document that is no GraphML, or an edge to a node that the document lacks, is refused.
+  /// GraphML as the graph control saves and loads a graph through its handler: a graph written to XML and read into a new
+  /// graph gives the same nodes, group structure and edges; reading replaces the graph's content unless told to add to
+  /// it; a document that is no GraphML, or an edge to a node that the document lacks, is refused.
   /// </summary>
   public class GraphMLTests
   {
     private const string TwoNodes = "<graphml xmlns='http://graphml.graphdrawing.org/xmlns'><graph id='G' edgedefault='directed'>" +
       "<node id='n0'/><node id='n1'/><edge id='e0' source='n0' target='n1'/></graph></graphml>";
+
+    [Test]
+    public void AWrittenGraphIsReadBackWithItsGroupAndEdge()
+    {
+      var graph = new DefaultGraph { GroupingSupported = true };
+      INode group = graph.CreateNode(new RectD(0, 0, 100, 100));
+      INode child = graph.CreateNode(new RectD(10, 10, 30, 30));
+      graph.GetGraphHierarchy().SetParent(child, group);
+      INode outside = graph.CreateNode(new RectD(200, 0, 30, 30));
+      graph.CreateEdge(outside, child);
+      var xml = new StringWriter();
+
+      new GraphMLIOHandler().Write(graph, xml);
+      var read = new DefaultGraph { GroupingSupported = true };
+      new GraphMLIOHandler().Read(read, new StringReader(xml.ToString()));
+
+      INode NodeAt(double x) => read.Nodes.Single(node => node.Layout.X == x);
+      Assert.That(read.Nodes.Select(node => node.Layout.Width), Is.EquivalentTo(new[] { 100d, 30d, 30d }));
+      Assert.That(read.GetGraphHierarchy().Hierarchy.GetParent(NodeAt(10)), Is.SameAs(NodeAt(0)));
+      IEdge edge = read.Edges.Single();
+      Assert.That(edge.SourcePort.Owner, Is.SameAs(NodeAt(200)));
+      Assert.That(edge.TargetPort.Owner, Is.SameAs(NodeAt(10)));
+    }
 
     [Test]
     public void ReadingReplacesTheGraphUnlessToldToAdd()
