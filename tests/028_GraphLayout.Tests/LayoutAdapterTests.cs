@@ -98,5 +98,22 @@ namespace zaldaNia.Tests
       var selected = adapter.GetDataProvider(LayouterKeys.SelectedNodesDpKey);
       Assert.That(new[] { selected.GetBool(a), selected.GetBool(b) }, Is.EqualTo(new[] { false, true }));
     }
+    [Test]
+    public void ANodeLabelsModelPlacesTheLabelWhereTheLayoutPutsItsNode()
+    {
+      var graph = new DefaultGraph();
+      INode a = graph.CreateNode(new RectD(0, 0, 30, 30));
+      INode b = graph.CreateNode(new RectD(100, 50, 30, 30));
+      ILabel label = graph.AddLabel(a, "label");
+
+      var adapter = new zaldaNia.jalsaTro.UI.Model.LayoutGraphAdapter(graph);
+      INodeLabelLayout labelLayout = adapter.GetNodeLabelLayouts(a)[0];
+      var box = labelLayout.LabelModel.CalculateLabelBox(
+        new zaldaNia.jalsaTro.Algorithms.Geometry.Dimension2D(label.PreferredSize.Width, label.PreferredSize.Height),
+        adapter.GetNodeLayout(b), labelLayout.LabelModel.DefaultParameter);
+
+      // The label stands at b's place as it stands at a's.
+      Assert.That(new[] { box.AnchorX, box.AnchorY }, Is.EqualTo(new[] { label.Layout.AnchorX + 100, label.Layout.AnchorY + 50 }).Within(1e-9));
+    }
   }
 }
