@@ -1,16 +1,18 @@
 using System.IO;
 using System.Linq;
+using System.Windows.Media;
 using NUnit.Framework;
 using zaldaNia.Canvas.Geometry.Structs;
 using zaldaNia.jalsaTro.GraphML;
 using zaldaNia.jalsaTro.GraphML.Parser;
+using zaldaNia.jalsaTro.UI.Drawing;
 using zaldaNia.jalsaTro.UI.Model;
 
 namespace zaldaNia.Tests
 {
   /// <summary>
   /// GraphML as the graph control saves and loads a graph through its handler: a graph written to XML and read into a new
-  /// graph gives the same nodes, group structure and edges; reading replaces the graph's content unless told to add to
+  /// graph gives the same nodes, group structure and edges, and a style's set values; reading replaces the graph's content unless told to add to
   /// it; a document that is no GraphML, or an edge to a node that the document lacks, is refused.
   /// </summary>
   public class GraphMLTests
@@ -39,6 +41,25 @@ namespace zaldaNia.Tests
       IEdge edge = read.Edges.Single();
       Assert.That(edge.SourcePort.Owner, Is.SameAs(NodeAt(200)));
       Assert.That(edge.TargetPort.Owner, Is.SameAs(NodeAt(10)));
+    }
+
+    [Test]
+    public void AStylesSetValuesAreReadBack()
+    {
+      var graph = new DefaultGraph();
+      var pen = new Pen(Brushes.Blue, 3);
+      graph.CreateNode(new RectD(0, 0, 30, 30), new ShapeNodeStyle { Shape = ShapeNodeShape.Ellipse, Pen = pen, Brush = Brushes.Red }, null);
+      var xml = new StringWriter();
+
+      new GraphMLIOHandler().Write(graph, xml);
+      var read = new DefaultGraph();
+      new GraphMLIOHandler().Read(read, new StringReader(xml.ToString()));
+
+      var style = (ShapeNodeStyle)read.Nodes.Single().Style;
+      Assert.That(style.Shape, Is.EqualTo(ShapeNodeShape.Ellipse));
+      Assert.That(style.Pen.Thickness, Is.EqualTo(3));
+      Assert.That(((SolidColorBrush)style.Pen.Brush).Color, Is.EqualTo(Color.FromRgb(0, 0, 255)));
+      Assert.That(((SolidColorBrush)style.Brush).Color, Is.EqualTo(Colors.Red));
     }
 
     [Test]
