@@ -6,8 +6,10 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 	/// <summary>
 	/// The run's edge duplication step (the grouped layerer's <c>CreateEdgeRouteCalculator</c>):
 	/// the run asks it for copies of edges before sequencing and has the nodes of the copies
-	/// removed after routing. Every edge is laid out as itself, so it makes no copy; the nodes
-	/// the run hands back are removed from the graph.
+	/// removed after routing. The run reads back only the nodes <see cref="CollectDuplicates"/>
+	/// puts in its set, to remove them; no key, property or setting asks for a copy of an edge
+	/// (the item factory holds this step but never calls it), so it makes none and collects none,
+	/// and the nodes handed back are removed from the graph.
 	/// </summary>
 	internal sealed class EdgeDuplicator
 	{

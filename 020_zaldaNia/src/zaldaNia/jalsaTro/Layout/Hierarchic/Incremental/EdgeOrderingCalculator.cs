@@ -3,8 +3,11 @@ using zaldaNia.jalsaTro.Algorithms;
 namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 {
 	/// <summary>
-	/// The layer distancer's cost for the order of the edges at two neighbouring nodes, added on
-	/// top of the node distance. The order the sequencer gives is kept as it is, so it adds nothing.
+	/// The layer distancer's extra distance between two neighbouring nodes of a layer, added on
+	/// top of the node distance. It adds nothing: the distancer reads back only this number, and
+	/// neither the distancer, its other calculators, the node data nor a key of the graph tells
+	/// what the extra would be for (the other version's layer distance calculator names its
+	/// counterpart, the adjacency distance calculator, and no file holds it either).
 	/// </summary>
 	internal sealed class EdgeOrderingCalculator
 	{

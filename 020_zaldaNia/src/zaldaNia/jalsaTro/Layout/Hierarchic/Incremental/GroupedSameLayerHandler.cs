@@ -3,11 +3,14 @@ using zaldaNia.jalsaTro.Util;
 namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 {
 	/// <summary>
-	/// The default support of same-layer edges inside groups: the same-layer edge handler keeps
-	/// those edges out of sequencing and placement and routes them when it restores them, and the
-	/// group layering manager keeps the groups' nodes together, so its steps leave the layers and
-	/// positions as they are. It takes the layerer's properties and a time budget as the run hands
-	/// them on.
+	/// The default support of same-layer edges inside groups. Its steps do nothing: the run reads
+	/// nothing back from them. They return nothing, and what the run reads after each (the layers
+	/// and their order, the node positions, the routes) is already made by the stages around them:
+	/// the same-layer edge handler keeps those edges out of sequencing and placement and routes
+	/// them when it restores them, the group layering manager keeps the groups' nodes together, and
+	/// <see cref="OptimizeNodePositions"/>, which gets the rest of the time budget, only improves
+	/// positions the node placer has already given. The item factory holds it but never calls it.
+	/// It takes the layerer's properties and a time budget as the run hands them on.
 	/// </summary>
 	internal sealed class GroupedSameLayerHandler : GroupedSameLayerSupport
 	{
