@@ -441,7 +441,18 @@ namespace zaldaNia.jalsaTro.UI.Model
       if (!updating) Rebuild();
     }
 
-    internal void OnMasterNodeCreated(object sender, ItemEventArgs<INode> evt) { OnMasterChanged(); }
+    /// <summary>
+    /// A new master node is shown expanded or collapsed as the view's predicate answers when it is created
+    /// (the folding's reader and the graph copier set the manager's predicate around a node's creation).
+    /// </summary>
+    internal void OnMasterNodeCreated(object sender, ItemEventArgs<INode> evt)
+    {
+      if (evt.Item != null && !expansionStates.ContainsKey(evt.Item))
+      {
+        expansionStates[evt.Item] = expandedPredicate(evt.Item);
+      }
+      OnMasterChanged();
+    }
     internal void OnMasterNodeRemoved(object sender, ItemEventArgs<INode> evt) { OnMasterChanged(); }
     internal void OnMasterNodeChanged(object sender, ItemEventArgs<INode> evt) { OnMasterChanged(); }
     internal void OnMasterEdgeCreated(object sender, ItemEventArgs<IEdge> evt) { OnMasterChanged(); }
