@@ -11,8 +11,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 	/// at the end of their layers; this places them. Layer by layer from the top, each marked node
 	/// goes to the mean position of its neighbours that are already placed, among the other nodes
 	/// of its layer, whose order stays as the configured sequencer gave it; a marked node with no
-	/// placed neighbour stays at the end. It takes the layerer's properties and a time budget as
-	/// the run hands them on.
+	/// placed neighbour stays at the end. With groups, the group layering manager has ordered them
+	/// already, and the order is kept. It takes the layerer's properties and a time budget as the
+	/// run hands them on.
 	/// </summary>
 	internal sealed class DefaultSequencerBuilder : ILayerItemPlacer
 	{
@@ -34,6 +35,14 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		{
 			IDataAccessor incremental = graph.GetDataProvider(GroupedIncrementalLayerer.IncrementalNodesDpKey);
 			if (incremental == null)
+			{
+				return;
+			}
+			// An active group layering manager has already ordered the layers with these nodes,
+			// keeping the groups together (its ComputeLayerPositions right after the changes).
+			IDataAccessor context = graph.GetDataProvider(GroupedIncrementalLayerer.ContextDpKey);
+			GroupLayeringManager grouping = context == null ? null : context.Get(graph) as GroupLayeringManager;
+			if (grouping != null && grouping.Active)
 			{
 				return;
 			}
