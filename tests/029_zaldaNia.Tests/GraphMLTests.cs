@@ -12,7 +12,8 @@ namespace zaldaNia.Tests
 {
   /// <summary>
   /// GraphML as the graph control saves and loads a graph through its handler: a graph written to XML and read into a new
-  /// graph gives the same nodes, group structure and edges, and a style's set values; reading replaces the graph's content unless told to add to
+  /// graph gives the same nodes, group structure and edges, and a style's set values, and a group collapsed in the folded
+  /// view comes back collapsed; reading replaces the graph's content unless told to add to
   /// it; a document that is no GraphML, or an edge to a node that the document lacks, is refused.
   /// </summary>
   public class GraphMLTests
@@ -60,6 +61,30 @@ namespace zaldaNia.Tests
       Assert.That(style.Pen.Thickness, Is.EqualTo(3));
       Assert.That(((SolidColorBrush)style.Pen.Brush).Color, Is.EqualTo(Color.FromRgb(0, 0, 255)));
       Assert.That(((SolidColorBrush)style.Brush).Color, Is.EqualTo(Colors.Red));
+    }
+
+    [Test]
+    public void AGroupSavedCollapsedInTheFoldedViewIsReadBackCollapsed()
+    {
+      var master = new DefaultGraph { GroupingSupported = true };
+      INode group = master.CreateNode(new RectD(0, 0, 100, 100));
+      INode child = master.CreateNode(new RectD(10, 10, 30, 30));
+      master.GetGraphHierarchy().SetParent(child, group);
+      master.CreateEdge(master.CreateNode(new RectD(200, 0, 30, 30)), child);
+      IFoldingView view = new FoldingManager(master).CreateFoldedGraph();
+      view.Collapse(view.FindLocalItem(group));
+      var xml = new StringWriter();
+
+      new GraphMLIOHandler().Write(view.Graph, xml);
+      var readMaster = new DefaultGraph { GroupingSupported = true };
+      IFoldingView readView = new FoldingManager(readMaster).CreateFoldedGraph();
+      new GraphMLIOHandler().Read(readView.Graph, new StringReader(xml.ToString()));
+
+      Assert.That(readMaster.Nodes.Count, Is.EqualTo(3), "the master graph is read whole");
+      INode readGroup = readView.Graph.Nodes.Single(node => node.Layout.X == 0);
+      Assert.That(readView.IsExpanded(readGroup), Is.False);
+      Assert.That(readView.Graph.Nodes.Count, Is.EqualTo(2));
+      Assert.That(readView.Graph.Edges.Single().TargetPort.Owner, Is.SameAs(readGroup));
     }
 
     [Test]
