@@ -1054,7 +1054,8 @@ namespace zaldaNia.jalsaTro.GraphML
 			if (e.Item is IEnumerable && !(e.Item is string))
 			{
 				ConstructorInfo constructor = e.Item.GetType().GetConstructor(new Type[0]);
-				if (constructor == null || !constructor.IsPublic || !IsPubliclyVisible(constructor.DeclaringType))
+				// A collection that markup cannot fill (no list, as a graph's label and bend collections) is written as a list too.
+				if (constructor == null || !constructor.IsPublic || !IsPubliclyVisible(constructor.DeclaringType) || !XamlMarkupSerializer.IsCollectionType(e.Item.GetType()))
 				{
 					GenericListExtension ext = new GenericListExtension( (IEnumerable) e.Item, typeof( object ) );
 					GraphMLWriterExtensions.Serialize( e.Context, ext );

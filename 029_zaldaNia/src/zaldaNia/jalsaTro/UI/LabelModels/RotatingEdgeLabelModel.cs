@@ -72,7 +72,7 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
       return null;
     }
 
-    private sealed class RatioParameter : ILabelModelParameter
+    private sealed class RatioParameter : ILabelModelParameter, Markup.IMarkupProvider
     {
       private readonly ILabelModel model;
       internal readonly double Ratio;
@@ -96,6 +96,12 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
       public object Clone()
       {
         return this;
+      }
+
+      /// <summary>The markup that reads the parameter back: its ratio on its model.</summary>
+      public System.Windows.Markup.MarkupExtension ProvideExtension(System.ComponentModel.ITypeDescriptorContext context)
+      {
+        return new Markup.RotatingEdgeLabelModelParameterExtension(Ratio, model);
       }
     }
   }

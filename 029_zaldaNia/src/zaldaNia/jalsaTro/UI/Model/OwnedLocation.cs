@@ -8,7 +8,7 @@ namespace zaldaNia.jalsaTro.UI.Model
   /// The graph's own bend: a location that an edge owns. It is its own mutable point, so the graph
   /// moves it through the point it looks up; the rest of its lookup is the bend's item model.
   /// </summary>
-  public class OwnedLocation : TaggedLookupBase, IBend, IMutablePoint
+  public class OwnedLocation : TaggedLookupBase, IBend, IMutablePoint, Markup.IMarkupProvider
   {
     private readonly IEdge owner;
     private double x;
@@ -59,6 +59,12 @@ namespace zaldaNia.jalsaTro.UI.Model
         return this;
       }
       return base.Lookup(type);
+    }
+
+    /// <summary>The markup that GraphML writes the bend as.</summary>
+    public System.Windows.Markup.MarkupExtension ProvideExtension(System.ComponentModel.ITypeDescriptorContext context)
+    {
+      return new Markup.BendExtension { Location = new PointD(x, y), Tag = Tag };
     }
   }
 }

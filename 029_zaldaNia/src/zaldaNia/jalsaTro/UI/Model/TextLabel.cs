@@ -10,7 +10,7 @@ namespace zaldaNia.jalsaTro.UI.Model
   /// The graph's own label: a text placed by its label model parameter, drawn with its style (one
   /// that draws nothing until set); the rest of its lookup is the label's lookup holder.
   /// </summary>
-  public class TextLabel : TaggedLookupBase, ILabel
+  public class TextLabel : TaggedLookupBase, ILabel, Markup.IMarkupProvider
   {
     private ILabelModelParameter labelModelParameter;
     private string text;
@@ -74,6 +74,15 @@ namespace zaldaNia.jalsaTro.UI.Model
         return new PreferredSizeSetter(this);
       }
       return base.Lookup(type);
+    }
+
+    /// <summary>The markup that GraphML writes the label as.</summary>
+    public System.Windows.Markup.MarkupExtension ProvideExtension(System.ComponentModel.ITypeDescriptorContext context)
+    {
+      return new Markup.LabelExtension
+      {
+        Text = text, LayoutParameter = labelModelParameter, Style = style, PreferredSize = PreferredSize, Tag = Tag
+      };
     }
 
     /// <summary>Where the label lies: its model places it by its parameter.</summary>
