@@ -830,6 +830,7 @@ namespace zaldaNia.Canvas.Input
             // removes it and clears the field.
             if (context.CanvasControl != null)
                 inputModeCanvasGroup_ = context.CanvasControl.CreateInputModeGroup();
+            inputModeCanvasGroup_.BringToFront();
             base.Install(context);
 
             // Snap results are installed after base.Install, so Canvas is available for the
