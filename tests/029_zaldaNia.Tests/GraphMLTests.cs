@@ -12,7 +12,7 @@ namespace zaldaNia.Tests
 {
   /// <summary>
   /// GraphML as the graph control saves and loads a graph through its handler: a graph written to XML and read into a new
-  /// graph gives the same nodes, group structure and edges, and a style's set values, and a group collapsed in the folded
+  /// graph gives the same nodes, group structure, edges, labels and bends, and a style's set values, and a group collapsed in the folded
   /// view comes back collapsed; reading replaces the graph's content unless told to add to
   /// it; a document that is no GraphML, or an edge to a node that the document lacks, is refused.
   /// </summary>
@@ -22,14 +22,17 @@ namespace zaldaNia.Tests
       "<node id='n0'/><node id='n1'/><edge id='e0' source='n0' target='n1'/></graph></graphml>";
 
     [Test]
-    public void AWrittenGraphIsReadBackWithItsGroupAndEdge()
+    public void AWrittenGraphIsReadBackWithItsGroupEdgeLabelsAndBend()
     {
       var graph = new DefaultGraph { GroupingSupported = true };
       INode group = graph.CreateNode(new RectD(0, 0, 100, 100));
       INode child = graph.CreateNode(new RectD(10, 10, 30, 30));
       graph.GetGraphHierarchy().SetParent(child, group);
       INode outside = graph.CreateNode(new RectD(200, 0, 30, 30));
-      graph.CreateEdge(outside, child);
+      IEdge written = graph.CreateEdge(outside, child);
+      graph.AddLabel(child, "child");
+      graph.AddLabel(written, "uses");
+      graph.AddBend(written, new PointD(150, 50));
       var xml = new StringWriter();
 
       new GraphMLIOHandler().Write(graph, xml);
@@ -42,6 +45,9 @@ namespace zaldaNia.Tests
       IEdge edge = read.Edges.Single();
       Assert.That(edge.SourcePort.Owner, Is.SameAs(NodeAt(200)));
       Assert.That(edge.TargetPort.Owner, Is.SameAs(NodeAt(10)));
+      Assert.That(NodeAt(10).Labels.Single().Text, Is.EqualTo("child"));
+      Assert.That(edge.Labels.Single().Text, Is.EqualTo("uses"));
+      Assert.That(edge.Bends.Single().Location.X, Is.EqualTo(150));
     }
 
     [Test]

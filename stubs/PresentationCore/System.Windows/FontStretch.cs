@@ -9,5 +9,8 @@ namespace System.Windows
     }
 
     internal int Stretch { get; }
+
+    /// <summary>The stretch's name (Normal for 5).</summary>
+    public override string ToString() => FontStretchConverter.Names[Stretch - 1];
   }
 }

@@ -9,5 +9,8 @@ namespace System.Windows
     }
 
     internal int Style { get; }
+
+    /// <summary>The style's name: Normal, Oblique or Italic.</summary>
+    public override string ToString() => FontStyleConverter.Names[Style];
   }
 }

@@ -9,5 +9,8 @@ namespace System.Windows
     }
 
     internal int Weight { get; }
+
+    /// <summary>The weight's name (Normal for 400, Bold for 700, …), else its number.</summary>
+    public override string ToString() => FontWeightConverter.NameOf(Weight);
   }
 }
