@@ -341,7 +341,7 @@ namespace zaldaNia.jalsaTro.UI.Input
         // it would be too late.
         if (orthogonalMode != null && orthogonalMode.IsInitializing)
         {
-          orthogonalMode.RegisterEdge(edge);
+          orthogonalMode.AddLockedPortEdge(edge);
         }
         if (orthogonalMode == null)
         {

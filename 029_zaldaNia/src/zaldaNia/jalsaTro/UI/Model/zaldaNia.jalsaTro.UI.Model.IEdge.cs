@@ -101,8 +101,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 			}
 			if (type == typeof(IEdgeHandleProvider))
 			{
-				// The handles that reconnect an edge's ends (EdgeHandleProvider) are not built yet.
-				return null;
+				return new EdgeHandleProvider(null, edge);
 			}
 			// Unlike the path measure and hit test cases, this branch has no fallback for an edge
 			// without a style.
