@@ -795,6 +795,16 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 		{
 			return this.Layouter.CreateLayerAssigner(graph);
 		}
+		/// <summary>
+		/// Creates the factory of the sequence constraints (which node goes before which in its layer, or at the start
+		/// or end of it), over the same node order history that <see cref="GetSequenceConstraints"/> gives; its memento
+		/// is registered on <paramref name="graph"/> where given.
+		/// </summary>
+		public virtual zaldaNia.jalsaTro.Layout.Hierarchic.Incremental.IPlacementOrderConstraintFactory
+			 CreateSequenceConstraintFactory(zaldaNia.jalsaTro.Algorithms.Graph graph)
+		{
+			return new zaldaNia.jalsaTro.Layout.Hierarchic.Incremental.DefaultNodeOrder(graph);
+		}
 		public virtual zaldaNia.jalsaTro.Layout.Hierarchic.Incremental.IIncrementalLayerer FromScratchLayerer
 		{
 			get

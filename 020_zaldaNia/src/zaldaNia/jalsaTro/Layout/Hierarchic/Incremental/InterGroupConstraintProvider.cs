@@ -9,7 +9,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 	/// <summary>
 	/// The sequence constraints read from the node order history's memento (see
 	/// <see cref="DefaultNodeOrder"/>): the pairs of node ids become pairs of nodes (through the
-	/// graph's node ids, else the node itself); a node taken out of the order has none. Unless
+	/// graph's node ids, else the node itself), and a node placed at the start (end) of its layer goes before (after) the
+	/// others; a node taken out of the order has none. Unless
 	/// inter-group constraints are kept, a pair of nodes in different groups is dropped.
 	/// </summary>
 	internal sealed class InterGroupConstraintProvider : SequenceConstraints
@@ -17,6 +18,10 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		private readonly bool keepInterGroupConstraints;
 
 		private readonly Dictionary<Node, HashSet<Node>> successors = new Dictionary<Node, HashSet<Node>>();
+
+		private readonly HashSet<Node> atStart = new HashSet<Node>();
+
+		private readonly HashSet<Node> atEnd = new HashSet<Node>();
 
 		internal InterGroupConstraintProvider(bool keepInterGroupConstraints)
 		{
@@ -26,6 +31,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		private void ReadPairs(LayoutGraph graph)
 		{
 			successors.Clear();
+			atStart.Clear();
+			atEnd.Clear();
 			IDataAccessor mementoDp = graph.GetDataProvider(SequenceConstraintKeys.FactoryDpKey);
 			DefaultNodeOrder.Memento memento = mementoDp == null ? null : mementoDp.Get(graph) as DefaultNodeOrder.Memento;
 			if (memento == null)
@@ -41,6 +48,14 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				if (id != null && !memento.Removed.Contains(id))
 				{
 					nodes[id] = nc.Node;
+					if (memento.AtStart.Contains(id))
+					{
+						atStart.Add(nc.Node);
+					}
+					if (memento.AtEnd.Contains(id))
+					{
+						atEnd.Add(nc.Node);
+					}
 				}
 			}
 			foreach (object[] pair in memento.Pairs)
@@ -93,7 +108,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		internal override bool IsOrdered(Graph graph, Node left, Node right)
 		{
 			HashSet<Node> set;
-			return successors.TryGetValue(left, out set) && set.Contains(right);
+			return successors.TryGetValue(left, out set) && set.Contains(right)
+				|| atStart.Contains(left) && !atStart.Contains(right)
+				|| atEnd.Contains(right) && !atEnd.Contains(left);
 		}
 
 		internal override void Prepare(LayoutGraph graph, IItemDataProvider ldp, bool sameLayerEdges)
@@ -122,6 +139,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		internal override void Dispose()
 		{
 			successors.Clear();
+			atStart.Clear();
+			atEnd.Clear();
 		}
 
 		private sealed class ConstraintComparer : IComparer
