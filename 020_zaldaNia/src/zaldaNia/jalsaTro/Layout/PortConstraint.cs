@@ -1,3 +1,5 @@
+using zaldaNia.jalsaTro.Algorithms;
+
 namespace zaldaNia.jalsaTro.Layout
 {
 	/// <summary>
@@ -39,5 +41,29 @@ namespace zaldaNia.jalsaTro.Layout
 		public virtual bool AtEast { get { return side == SideDirection.East; } }
 
 		public virtual bool AtWest { get { return side == SideDirection.West; } }
+
+		/// <summary>The constraint of the edge's source end under <see cref="PortConstraintKeys.SourcePortConstraintDpKey"/>, or null.</summary>
+		public static PortConstraint GetSourcePortConstraint(Graph graph, Edge edge)
+		{
+			IDataAccessor constraints = graph.GetDataProvider(PortConstraintKeys.SourcePortConstraintDpKey);
+			return constraints == null ? null : (PortConstraint)constraints.Get(edge);
+		}
+
+		/// <summary>The constraint of the edge's target end under <see cref="PortConstraintKeys.TargetPortConstraintDpKey"/>, or null.</summary>
+		public static PortConstraint GetTargetPortConstraint(Graph graph, Edge edge)
+		{
+			IDataAccessor constraints = graph.GetDataProvider(PortConstraintKeys.TargetPortConstraintDpKey);
+			return constraints == null ? null : (PortConstraint)constraints.Get(edge);
+		}
+
+		public static bool HasSourcePortConstraint(Graph graph, Edge edge)
+		{
+			return GetSourcePortConstraint(graph, edge) != null;
+		}
+
+		public static bool HasTargetPortConstraint(Graph graph, Edge edge)
+		{
+			return GetTargetPortConstraint(graph, edge) != null;
+		}
 	}
 }

@@ -150,14 +150,14 @@ namespace zaldaNia.jalsaTro.Layout.Router
 					{
 						if (!this.usingBends)
 						{
-							LayoutTool.ResetPath(graph, edge);
+							LayoutHelper.ResetPath(graph, edge);
 						}
 						this.RouteEdge(edge);
 						// A route that turns back by more than a right angle anywhere is
 						// discarded, and the edge is left straight.
 						if (this.HasSharpAngle(graph.GetPath(edge)))
 						{
-							LayoutTool.ResetPath(graph, edge);
+							LayoutHelper.ResetPath(graph, edge);
 						}
 					}
 					ec.Next();
@@ -190,7 +190,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 
 		/// <summary>
 		/// True if any two consecutive segments make a turn whose angle, as measured by
-		/// YVector.Angle, lies strictly between 90 and 270 degrees. Paths with two points or fewer
+		/// Vector2D.Angle, lies strictly between 90 and 270 degrees. Paths with two points or fewer
 		/// are never sharp.
 		/// </summary>
 		private bool HasSharpAngle(PointPath path)
@@ -204,9 +204,9 @@ namespace zaldaNia.jalsaTro.Layout.Router
 					Point2D first = points[index];
 					Point2D middle = points[index + 1];
 					Point2D last = points[index + 2];
-					YVector firstVector = new YVector(first, middle);
-					YVector secondVector = new YVector(middle, last);
-					double angle = YVector.Angle(firstVector, secondVector);
+					Vector2D firstVector = new Vector2D(first, middle);
+					Vector2D secondVector = new Vector2D(middle, last);
+					double angle = Vector2D.GetAngle(firstVector, secondVector);
 					// Converts radians to degrees.
 					double degrees = angle * 180.0 / 3.1415926535897931;
 					if (degrees > 90.0 && degrees < 270.0)
@@ -230,7 +230,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 		/// </summary>
 		private void CheckNodeSizes(IDataProviderHost host, ILayoutDataProvider layout)
 		{
-			IDataAccessor groupFlags = host.GetDataProvider(GroupingSupport.GroupDpKey);
+			IDataAccessor groupFlags = host.GetDataProvider(GroupingKeys.GroupDpKey);
 			if (groupFlags == null)
 			{
 				groupFlags = DataProviderFactory.CreateConstantDataProvider(false);
@@ -407,7 +407,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 			chain = new DoublyLinkedList();
 			pool = new DoublyLinkedList();
 			bounds = new RectangleBase.Double();
-			Rectangle box = graph.GetLabelBounds();
+			Rectangle box = graph.GetBounds();
 			bounds.SetFrame(box.x, box.y, box.width, box.height);
 			// The fixed seed makes the random jitter, and therefore the routes, repeatable from
 			// run to run.
@@ -1359,7 +1359,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 
 			public void PerformLayout(LayoutGraph graph)
 			{
-				ILayoutStage core = this.CoreLayouter2;
+				ILayoutStage core = this.CoreLayouter;
 				if (core != null)
 				{
 					double[] sizes = new double[graph.N * 2];
@@ -1392,7 +1392,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 				}
 			}
 			
-			public ILayoutStage CoreLayouter2
+			public ILayoutStage CoreLayouter
 			{
 				get
 				{
