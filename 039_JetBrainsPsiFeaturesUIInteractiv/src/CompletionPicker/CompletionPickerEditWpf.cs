@@ -60,6 +60,11 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.CompletionPicker
     /// <summary>Fired when the chosen item of the completion list is executed.</summary>
     public ISignal<OutEventArgs<bool>> CompletionListExecuteSelectedItem { get; }
 
+    /// <summary>Hides the button that opens the tree of the settings' items beside the box; this edit shows none.</summary>
+    public void HideTreeButton()
+    {
+    }
+
     protected override void OnPreviewKeyDown(KeyEventArgs e)
     {
       base.OnPreviewKeyDown(e);

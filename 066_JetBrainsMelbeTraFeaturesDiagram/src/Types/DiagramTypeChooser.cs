@@ -22,6 +22,13 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
   {
     readonly TypeDependenciesDiagramDescriptor myTypeDependenciesDiagramDescriptor;
 
+    public DiagramTypeChooser(TypeDependenciesDiagramDescriptor typeDependenciesDiagramDescriptor, Lifetime lifetime, ISolution solution,
+      LibrariesFlag librariesFlag, PsiLanguageType language, IShellLocks locks)
+      : base(solution, librariesFlag, language, () => CreateCompletionController(lifetime, solution, librariesFlag, locks, typeDependenciesDiagramDescriptor), lifetime)
+    {
+      myTypeDependenciesDiagramDescriptor = typeDependenciesDiagramDescriptor;
+    }
+
     /// <summary>
     /// Returns null when the serializer cannot read the name. The name goes from the language's
     /// anchor format to a CLR name before the lookup in the declarations cache.

@@ -27,6 +27,7 @@ using JetBrains.ProjectModel.DataContext;
 using JetBrains.MelbeTra.Feature.Services.Diagrams;
 using JetBrains.MelbeTra.Feature.Services.Navigation.Goto.ProvidersAPI;
 using JetBrains.MelbeTra.Feature.Services.UI.CompletionPicker;
+using JetBrains.PsiFeatures.UIInteractive.Core.CompletionPicker;
 using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams.Loading;
 using JetBrains.MelbeTra.Features.Diagramming.Types.Actions;
 using JetBrains.MelbeTra.Features.Diagramming.Types.GraphActions;
@@ -364,7 +365,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
             var typeChooserStackPanel = JalsaTroControl.FindDescendant(o => (o as Frame) != null && (o as Frame).Name == "GraphControlTypeChooser") as Frame;
             if (typeChooserStackPanel != null)
             {
-                var picker = new CompletionPickerEditWpf(Shell.Instance.GetComponent<CompletionPickerEditComponents>(), mySolution) { Width = 300, Height = 25, Background = Brushes.Transparent };
+                var picker = new CompletionPickerEditWpf(Shell.Instance.GetComponent<CompletionPickerEditComponents>(), DescriptorLifetime) { Width = 300, Height = 25, Background = Brushes.Transparent };
                 myCompletionPickerEdit = picker;
 
                 myTypeChooser = new DiagramTypeChooser(this, DescriptorLifetime, mySolution, LibrariesFlag.SolutionAndLibraries, KnownLanguage.ANY, myLocks);

@@ -28,6 +28,11 @@ namespace JetBrains.MelbeTra.Feature.Services.Occurrences
       return descriptor;
     }
 
+    /// <summary>A new menu item that describes the occurrence found by a go-to search; the stand-ins' searches tell no
+    /// matching characters to mark.</summary>
+    public IMenuItemDescriptor DescribeOccurrenceWithMatchingChars(IOccurrence occurrence, OccurrencePresentationOptions options,
+      JetBrains.MelbeTra.Feature.Services.Navigation.Goto.ProvidersAPI.MatchingInfo matchingInfo) => DescribeOccurrence(occurrence, options);
+
     /// <summary>False when no presenter applies to the occurrence.</summary>
     public bool DescribeOccurrence(IMenuItemDescriptor descriptor, IOccurrence occurrence, OccurrencePresentationOptions options = null) =>
       myPresenters.Value.FirstOrDefault(presenter => presenter.IsApplicable(occurrence))?.Present(descriptor, occurrence,

@@ -12,5 +12,9 @@ namespace JetBrains.MelbeTra.Psi.Caches
       var type = scope.GetTypeElementByCLRName(new ClrTypeName(qualifiedName));
       return type == null ? new IClrDeclaredElement[0] : new IClrDeclaredElement[] {type};
     }
+
+    /// <summary>The type of the CLR name written out; null where the scope knows none.</summary>
+    public static ITypeElement GetTypeElementByCLRName(this ISymbolScope scope, string clrName) =>
+      scope.GetTypeElementByCLRName(new ClrTypeName(clrName));
   }
 }

@@ -17,6 +17,9 @@ namespace JetBrains.MelbeTra.Psi
     public TService GetService<TService, TLanguage>() where TService : class where TLanguage : PsiLanguageType =>
       TryGetService<TService>(KnownLanguage.ANY);
 
+    /// <summary>The service that the language has; null where it has none.</summary>
+    public T GetService<T>(PsiLanguageType language) where T : class => TryGetService<T>(language);
+
     public void Register<T>(PsiLanguageType language, T service) where T : class => myServices[(language, typeof(T))] = service;
 
     public T TryGetService<T>(PsiLanguageType language) where T : class =>
