@@ -1,4 +1,6 @@
 using System.Collections;
+using zaldaNia.jalsaTro.Algorithms.Util;
+using zaldaNia.jalsaTro.Util;
 
 namespace zaldaNia.jalsaTro.Algorithms
 {
@@ -275,7 +277,7 @@ namespace zaldaNia.jalsaTro.Algorithms
 
 			// Sorted by ascending edge count, so when components share a node, the larger
 			// component written later wins that node.
-			ArrayUtil.Sort(comps, new Clustering.ComponentSizeComparer());
+			ArrayHelper.Sort(comps, new Clustering.ComponentSizeComparer());
 
 			for (int i = 0; i < comps.Length; i++)
 			{
@@ -296,7 +298,7 @@ namespace zaldaNia.jalsaTro.Algorithms
 				}
 			}
 
-			ObjectMap map = new ObjectMap();
+			HashMapping map = new HashMapping();
 			int gcount = 0;
 
 			for (INodeCursor ne = graph.CreateNodeCursor(); ne.Ok; ne.Next())
@@ -318,7 +320,7 @@ namespace zaldaNia.jalsaTro.Algorithms
 						map.Put(o, index);
 					}
 				}
-				groupIDs.SetInt(ne.Node, (ArrayFactory.ToInt(index)));
+				groupIDs.SetInt(ne.Node, index.Value);
 			}
 
 			return gcount;
