@@ -10,7 +10,7 @@ namespace zaldaNia.jalsaTro.Layout.Orthogonal
 	/// <summary>
 	/// Orthogonal layout algorithm
 	/// </summary>
-	public class OrthogonalLayouter : LayoutStage
+	public class OrthogonalLayouter : MultiStageLayouter
 	{
 		private int layoutStyle;
 		
@@ -19,7 +19,7 @@ namespace zaldaNia.jalsaTro.Layout.Orthogonal
         bool considerNodeLabels;
 
 
-        ILayouter labelLayoutTranslator;
+        ICoreLayoutStage labelLayoutTranslator;
         SegmentLengthSettings edgeLayoutDescriptor;
 
         /// <summary>
@@ -110,7 +110,7 @@ namespace zaldaNia.jalsaTro.Layout.Orthogonal
 		{
 			get 
 			{
-				ILayouter t = LabelLayouter;
+				ICoreLayoutStage t = LabelLayouter;
 				if (t is LabelLayoutTranslator) 
 				{
 					return ((LabelLayoutTranslator)t).TranslateNodeLabels;
@@ -141,7 +141,7 @@ namespace zaldaNia.jalsaTro.Layout.Orthogonal
 		{
 			get 
 			{
-				ILayouter t = LabelLayouter;
+				ICoreLayoutStage t = LabelLayouter;
 				if (t is LabelLayoutTranslator) 
 				{
 					if (!((LabelLayoutTranslator)t).TranslateEdgeLabels) 
@@ -209,7 +209,7 @@ namespace zaldaNia.jalsaTro.Layout.Orthogonal
             labelLayoutTranslator = new LabelLayoutTranslator();
             ParallelEdgeLayouterEnabled = false;
             SelfLoopLayouterEnabled = false;
-            ILayouter groupingStage = GroupingStage;
+            ICoreLayoutStage groupingStage = GroupingStage;
             if (groupingStage is GroupingLayouter)
             {
                 ((GroupingLayouter)groupingStage).HidingEmptyGroupNodes = false;
@@ -385,14 +385,14 @@ namespace zaldaNia.jalsaTro.Layout.Orthogonal
         }
 
         /// <inheritdoc />
-        public override bool CanLayout(LayoutGraph graph)
+        public override bool CanLayoutCore(LayoutGraph graph)
         {
             // Accepts every graph.
             return true;
         }
 
         /// <inheritdoc />
-        public override void DoLayout(LayoutGraph graph)
+        public override void LayoutCore(LayoutGraph graph)
         {
             LayoutPipeline pipeline = new LayoutPipeline();
             pipeline.SetGridSpacing(gridSize);
@@ -588,9 +588,9 @@ namespace zaldaNia.jalsaTro.Layout.Orthogonal
                 && (layoutStyle == 0 || layoutStyle == 4);
             pipeline.SetConsiderNodeLabels(considerNodeLabelLayouts);
 
-            if (this.ComponentLayouter is ComponentLayouter)
+            if (this.ComponentStage is ComponentLayouter)
             {
-                ComponentLayouter componentLayouter = (ComponentLayouter)this.ComponentLayouter;
+                ComponentLayouter componentLayouter = (ComponentLayouter)this.ComponentStage;
                 componentLayouter.GridSpacing = Grid;
                 // Components are packed with no extra spacing but aligned to the grid.
                 componentLayouter.ComponentSpacing = 0;
@@ -663,7 +663,7 @@ namespace zaldaNia.jalsaTro.Layout.Orthogonal
                 base.DoLayout(graph);
                 double dx = -graph.GetCenterX(root);
                 double dy = -graph.GetCenterY(root);
-                LayoutTool.MoveNodes(graph, graph.GetNodeCursor(), dx, dy);
+                LayoutHelper.MoveSubgraph(graph, graph.GetNodeCursor(), dx, dy);
             }
         }
     }

@@ -13,7 +13,7 @@ namespace zaldaNia.jalsaTro.Layout.Tree
     /// dummy node, lays out the whole graph and then moves the components back
     /// into the place of their dummy nodes.
     /// </summary>
-    public class TreeComponentLayouter : ILayouter
+    public class TreeComponentLayouter : ICoreLayoutStage
     {
         private ILayoutStage _coreLayouter;
         private ILayoutStage _treeComponentCoreLayouter;
@@ -108,7 +108,7 @@ namespace zaldaNia.jalsaTro.Layout.Tree
                     GraphHider.UnhideEdgesAndEndpoints(graph, edges.Edges());
                     // The box is taken before the layout, so the dummy node starts where the
                     // component was.
-                    Rectangle bounds = graph.GetBoundingBox();
+                    Rectangle bounds = graph.GetBounds();
                     _treeComponentCoreLayouter.PerformLayout(graph);
 
                     //calculate the dimensions of the component after layout
@@ -196,7 +196,7 @@ namespace zaldaNia.jalsaTro.Layout.Tree
                 // inserted bend follows this choice.
                 if(matchLayout.GetPointCount() > 0)
                 {
-                    Point2D targetPoint = graph.GetTargetPointAbs(matchEdge);
+                    Point2D targetPoint = graph.GetAbsoluteTargetPoint(matchEdge);
                     Point2D innerPoint = matchLayout.GetPoint(0);
                     xDiff =
                         Math.Abs(targetPoint.XValue - innerPoint.XValue) >
@@ -204,8 +204,8 @@ namespace zaldaNia.jalsaTro.Layout.Tree
                 }
                 else
                 {
-                    Point2D targetPoint = graph.GetTargetPointAbs(matchEdge);
-                    Point2D sourcePoint = graph.GetSourcePointAbs(matchEdge);
+                    Point2D targetPoint = graph.GetAbsoluteTargetPoint(matchEdge);
+                    Point2D sourcePoint = graph.GetAbsoluteSourcePoint(matchEdge);
                     xDiff =
                         Math.Abs(targetPoint.XValue - sourcePoint.XValue) >
                         Math.Abs(targetPoint.YValue - sourcePoint.YValue);
@@ -218,8 +218,8 @@ namespace zaldaNia.jalsaTro.Layout.Tree
                 double rcy = representativeRect.Y + representativeRect.Height / 2;
                 INodeCursor nc = bean.Component.Nodes();
                 //check also if component is mirrored
-                bool mirrorX = graph.GetSourcePointAbs(matchEdge).XValue < graph.GetTargetPointAbs(matchEdge).XValue;
-                bool mirrorY = graph.GetSourcePointAbs(matchEdge).YValue < graph.GetTargetPointAbs(matchEdge).YValue;
+                bool mirrorX = graph.GetAbsoluteSourcePoint(matchEdge).XValue < graph.GetAbsoluteTargetPoint(matchEdge).XValue;
+                bool mirrorY = graph.GetAbsoluteSourcePoint(matchEdge).YValue < graph.GetAbsoluteTargetPoint(matchEdge).YValue;
                 graph.RemoveEdge(matchEdge);
                 // Each component votes with its node count. For example, a 5-node component that
                 // is mirrored in x and a 3-node one that is not give xOffset -2, so mirroring
@@ -304,9 +304,9 @@ namespace zaldaNia.jalsaTro.Layout.Tree
                         // Relative ports are flipped in sign on each mirrored axis.
                         re.TargetPoint = new Point2D(mirrorX ? -p.XValue : p.XValue, mirrorY ? -p.YValue : p.YValue);
                         re.SourcePoint = outerPoint;
-                        Point2D op = graph.GetTargetPointAbs(ece.Edge);
-                        Point2D points = re.GetPointCount() > 0 ? re.GetPoint(0) : graph.GetSourcePointAbs(ece.Edge);
-                        DoublyLinkedList newPoints = graph.GetPathList(ece.Edge);
+                        Point2D op = graph.GetAbsoluteTargetPoint(ece.Edge);
+                        Point2D points = re.GetPointCount() > 0 ? re.GetPoint(0) : graph.GetAbsoluteSourcePoint(ece.Edge);
+                        DoublyLinkedList newPoints = graph.GetFullPathPoints(ece.Edge);
                         if(xDiff)
                         {
                             newPoints.AddFirst(new Point2D(points.XValue, op.YValue));
@@ -357,7 +357,7 @@ namespace zaldaNia.jalsaTro.Layout.Tree
                             edgeLayout.SourcePoint = new Point2D(xOffset < 0 ? -p.XValue : p.XValue, yOffset < 0 ? -p.YValue : p.YValue);
                             p = edgeLayout.TargetPoint;
                             edgeLayout.TargetPoint = new Point2D(xOffset < 0 ? -p.XValue : p.XValue, yOffset < 0 ? -p.YValue : p.YValue);
-                            DoublyLinkedList edgePath = graph.GetPathList(edge);
+                            DoublyLinkedList edgePath = graph.GetFullPathPoints(edge);
                             for(LinkedNode aHead = edgePath.FirstCell; aHead != null; aHead = aHead.Previous())
                             {
                                 Point2D pathPoint = (Point2D) aHead.Info;
