@@ -87,6 +87,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
     private IList pathSearchExtensions;
     private double preferredPolylineSegmentLength = 30;
     private double maximumPolylineSegmentRatio = 0.3;
+    private PolylineEdgeRouterData polylineEdgeRouterData;
 
     /// <summary>
     /// The minimal distance between edges and node bounds.
@@ -172,6 +173,44 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
       get { return polylineRouting; }
       set { polylineRouting = value; }
     }
+
+    /// <summary>
+    /// The routing style: orthogonal, or polyline (<see cref="PolylineRouting"/>); octilinear routes
+    /// are polyline routes too.
+    /// </summary>
+    public virtual Hierarchic.Incremental.RoutingStyle RoutingStyle
+    {
+      get { return polylineRouting ? Hierarchic.Incremental.RoutingStyle.Polyline : Hierarchic.Incremental.RoutingStyle.Orthogonal; }
+      set { polylineRouting = value != Hierarchic.Incremental.RoutingStyle.Orthogonal; }
+    }
+
+    /// <summary>
+    /// The router's distances in one place (see <see cref="Polyline.PolylineEdgeRouterData"/>).
+    /// </summary>
+    public virtual PolylineEdgeRouterData PolylineEdgeRouterData
+    {
+      get { return polylineEdgeRouterData ?? (polylineEdgeRouterData = new PolylineEdgeRouterData( this )); }
+    }
+
+    /// <summary>
+    /// Kept only: the routes of parallel edges are kept apart by the edge to edge distance.
+    /// </summary>
+    public virtual double MinimumDistanceForParallelEdges { get; set; }
+
+    /// <summary>
+    /// Kept only: this router places no labels.
+    /// </summary>
+    public virtual bool DisconnectedEdgeLabelingEnabled { get; set; }
+
+    /// <summary>
+    /// Kept only: the cleanup after the routing always drops the bends at which a route does not turn.
+    /// </summary>
+    public virtual bool StraightenMultiBends { get; set; }
+
+    /// <summary>
+    /// Kept only: the path search lowers its penalties by its own steps when a search runs out of time.
+    /// </summary>
+    public virtual int PenaltyThreshold { get; set; }
 
     /// <summary>
     /// The length of the polyline segments approximately corresponds to the specified value.
@@ -918,8 +957,8 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
           // keys.
           if (!hasOverlaps && edgesWithoutRoute.Empty)
           {
-            postProcessor.SetPreferredSegmentLength( this.preferredPolylineSegmentLength );
-            postProcessor.SetMaximumSegmentRatio( this.maximumPolylineSegmentRatio );
+            postProcessor.SetPreferredPolylineSegmentLength( this.preferredPolylineSegmentLength );
+            postProcessor.SetMaximumNonOrthogonalSegmentRatio( this.maximumPolylineSegmentRatio );
             postProcessor.Process( routedEdges, routingContext.PathInfos, configuration );
           }
           else
@@ -989,7 +1028,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
     {
       GraphHider hider = new GraphHider( graph );
       hider.HideSelfLoops();
-      CleanupStage cleanupStage = new CleanupStage();
+      PolylineSimplifier cleanupStage = new PolylineSimplifier();
       cleanupStage.PerformLayout( graph );
       hider.UnhideAll();
     }
@@ -1195,6 +1234,10 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
           ec.Next();
         }
         graph.AddDataProvider( key, edgesWithoutRoute );
+        // The channel edge router (Router/ChannelEdgeRouter.cs) and its path finder and segment
+        // distribution stay out of the build (README, part 020): the marked edges keep the route
+        // they came with (EdgePreprocessor.Restore).
+#if CHANNEL_EDGE_ROUTER
         ChannelEdgeRouter channelEdgeRouter = new ChannelEdgeRouter();
         NodeSet affectedEdges = new NodeSet( (ICollection) edges );
         // Only the edges without a route are handed to the channel router. The filter key is
@@ -1203,6 +1246,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
         channelEdgeRouter.PerformLayout( graph );
         // The affected-edge filter is taken off as soon as the channel router finishes.
         graph.RemoveDataProvider( ChannelEdgeRouter.AffectedEdgesDpKey );
+#endif
       }
     }
     #endregion

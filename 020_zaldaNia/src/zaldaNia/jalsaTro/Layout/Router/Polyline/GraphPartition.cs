@@ -57,7 +57,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
       INodeCursor nc = graph.GetNodeCursor();
       while (nc.Ok)
       {
-        ObstacleItem obstacle = new ObstacleItem( graph.GetBounds( nc.Node ) );
+        ObstacleItem obstacle = new ObstacleItem( graph.GetBounds( nc.Node ), nc.Node );
         nodeObstacles.Put( nc.Node, obstacle );
         obstacles.Add( obstacle );
         nc.Next();

@@ -8,10 +8,24 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
   public class ObstacleItem
   {
     private readonly RectangleD bounds;
+    private readonly object data;
 
-    public ObstacleItem( RectangleD bounds )
+    public ObstacleItem( RectangleD bounds ) : this( bounds, null )
+    {
+    }
+
+    /// <summary>
+    /// An obstacle standing for <paramref name="data"/>, e.g. the node whose bounds it has.
+    /// </summary>
+    public ObstacleItem( RectangleD bounds, object data )
     {
       this.bounds = bounds;
+      this.data = data;
+    }
+
+    public virtual object Data
+    {
+      get { return data; }
     }
 
     public virtual RectangleD Bounds

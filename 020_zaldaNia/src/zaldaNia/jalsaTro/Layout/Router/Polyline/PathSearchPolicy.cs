@@ -72,6 +72,8 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
         /// <seealso cref="AfterRouting(EdgeRoutingContext)"/>
         protected internal virtual void BeforeRouting(EdgeRoutingContext context)
         {
+            // The path search hands the context on here only: the policies read it through Context.
+            SetContext(context);
         }
 
         /// <summary>

@@ -249,7 +249,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 						if (!dummyCellInfos.Empty)
 						{
 							bool directionVertical = entrance.EnterDirection.Vertical;
-							CellEntry dummyCellInfo = (CellEntry)dummyCellInfos.Get(0);
+							CellEdgeSegmentManager.CellEntry dummyCellInfo = (CellEdgeSegmentManager.CellEntry)dummyCellInfos.Get(0);
 							Point2D dummyLocation = dummy.GetLocation(dummyCellInfo, false);
 							double dummyLoc = directionVertical ? dummyLocation.X : dummyLocation.Y;
 							t0 = new CellInterval(dummyLoc, dummyLoc, t0.Location, !directionVertical);

@@ -1,0 +1,97 @@
+using System;
+using zaldaNia.jalsaTro.Algorithms;
+using zaldaNia.jalsaTro.Algorithms.Geometry;
+using zaldaNia.jalsaTro.Util;
+
+using IList = zaldaNia.jalsaTro.Util.IList;
+using IIterator = zaldaNia.jalsaTro.Util.IIterator;
+
+namespace zaldaNia.jalsaTro.Layout.Router.Polyline
+{
+  /// <summary>
+  /// Charges the minimal node to edge (or group node to edge) distance penalty where a route enters
+  /// a cell through an interval that lies wholly closer than the router's minimal node to edge
+  /// distance to a node other than its ends (or a group holding neither), and the bends in node to
+  /// edge distance penalty where it bends in a cell entered so.
+  /// </summary>
+  public class MinimumDistancePolicy : PathSearchPolicy
+  {
+    protected override double CalculateCostsBetweenEntrancesAndCells( SearchEntrance currentEntrance,
+        PartitionCell enteredCell, CellInterval enterInterval, PolylineEdgeRoute edgeCellInfo, double maxAllowedCosts )
+    {
+      PenaltySettings penalties = Context.CurrentEdgeLayoutDescriptor.PenaltySettings;
+      double costs = 0;
+      bool node, group;
+      Check( enterInterval, out node, out group );
+      if (node)
+        costs += penalties.MinimalNodeToEdgeDistancePenalty;
+      if (group)
+        costs += penalties.MinimalGroupNodeToEdgeDistancePenalty;
+      if (edgeCellInfo.BendCount > 0 && currentEntrance.EnterInterval != null)
+      {
+        Check( currentEntrance.EnterInterval, out node, out group );
+        if (node || group)
+          costs += penalties.BendsInNodeToEdgeDistancePenalty;
+      }
+      return costs;
+    }
+
+    /// <summary>
+    /// Whether the interval lies wholly too close to a node, or to a group node.
+    /// </summary>
+    private void Check( CellInterval interval, out bool node, out bool group )
+    {
+      node = group = false;
+      double distance = Configuration.Edgerouter.MinimalNodeToEdgeDistance;
+      if (distance <= 0)
+        return;
+      Point2D a = interval.Vertical ? new Point2D( interval.Location, interval.Range.Min ) : new Point2D( interval.Range.Min, interval.Location );
+      Point2D b = interval.Vertical ? new Point2D( interval.Location, interval.Range.Max ) : new Point2D( interval.Range.Max, interval.Location );
+      RectangleD area = new RectangleD( Math.Min( a.X, b.X ) - distance, Math.Min( a.Y, b.Y ) - distance,
+          Math.Abs( b.X - a.X ) + 2 * distance, Math.Abs( b.Y - a.Y ) + 2 * distance );
+      Edge edge = Context.CurrentEdge;
+      IIterator cells = Configuration.Edgerouter.Partition.GetObstaclesInRect( area ).GetIterator();
+      while (cells.HasNext && !(node && group))
+      {
+        PartitionCell cell = (PartitionCell) cells.Next();
+        for (INodeCursor nc = NodeObstacleFilter.GetNodes( cell ).Nodes(); nc.Ok; nc.Next())
+        {
+          if (nc.Node != edge.Source && nc.Node != edge.Target && IsTooClose( nc.Node, a, b, distance ))
+            node = true;
+        }
+        for (INodeCursor nc = GroupObstacleFilter.GetGroups( cell ).Nodes(); nc.Ok; nc.Next())
+        {
+          if (!Holds( nc.Node, edge.Source ) && !Holds( nc.Node, edge.Target ) && IsTooClose( nc.Node, a, b, distance ))
+            group = true;
+        }
+      }
+    }
+
+    private bool Holds( Node group, Node node )
+    {
+      for (Node n = node; n != null; n = Configuration.Grouping.GetParent( n ))
+      {
+        if (n == group)
+          return true;
+      }
+      return false;
+    }
+
+    /// <summary>
+    /// Whether both ends of the interval, and so all of it, lie closer than the distance to the
+    /// node's bounds (the distance to a rectangle is largest at an end of a segment).
+    /// </summary>
+    private bool IsTooClose( Node node, Point2D a, Point2D b, double distance )
+    {
+      RectangleD bounds = Configuration.Graph.GetBounds( node );
+      return DistanceTo( bounds, a ) < distance && DistanceTo( bounds, b ) < distance;
+    }
+
+    private static double DistanceTo( RectangleD r, Point2D p )
+    {
+      double dx = Math.Max( 0, Math.Max( r.X - p.X, p.X - (r.X + r.Width) ) );
+      double dy = Math.Max( 0, Math.Max( r.Y - p.Y, p.Y - (r.Y + r.Height) ) );
+      return Math.Sqrt( dx * dx + dy * dy );
+    }
+  }
+}

@@ -1,0 +1,85 @@
+using zaldaNia.jalsaTro.Algorithms;
+using zaldaNia.jalsaTro.Algorithms.Geometry;
+using zaldaNia.jalsaTro.Util;
+
+using IList = zaldaNia.jalsaTro.Util.IList;
+
+namespace zaldaNia.jalsaTro.Layout.Router.Polyline
+{
+  /// <summary>
+  /// Notes in each final cell the edge ends with a strong port constraint whose port lies on the
+  /// cell's border or inside it: the cells through which such an edge must leave its source or
+  /// reach its target.
+  /// </summary>
+  public class PortObstacleFilter : IPolylineRouter
+  {
+    internal static readonly object SourcePortsKey = "PortObstacleFilter.SOURCE_PORTS";
+    internal static readonly object TargetPortsKey = "PortObstacleFilter.TARGET_PORTS";
+    private PolylineRoutingContext configuration;
+
+    /// <summary>
+    /// The port constraint of the edge's source or target, or null.
+    /// </summary>
+    internal static PortConstraint GetPortConstraint( LayoutGraph graph, Edge edge, bool source )
+    {
+      IDataAccessor dp = graph.GetDataProvider( source
+          ? PortConstraintKeys.SourcePortConstraintDpKey : PortConstraintKeys.TargetPortConstraintDpKey );
+      return dp != null ? dp.Get( edge ) as PortConstraint : null;
+    }
+
+    /// <summary>
+    /// Whether the cell is one through which the edge's strong source (or target) port is reached.
+    /// </summary>
+    internal static bool HoldsPort( PartitionCell cell, Edge edge, bool source )
+    {
+      IList edges = cell.GetData( source ? SourcePortsKey : TargetPortsKey ) as IList;
+      return edges != null && edges.Contains( edge );
+    }
+
+    public virtual void Configure( PolylineRoutingContext configuration, GraphPartition graphPartition )
+    {
+      this.configuration = configuration;
+    }
+
+    public virtual void OnCellCreated( PartitionCell createdCell )
+    {
+    }
+
+    public virtual void OnCellSplit( PartitionCell cell, IList subCells )
+    {
+    }
+
+    public virtual void OnCellFinalized( PartitionCell finalizedCell )
+    {
+      LayoutGraph graph = configuration.Graph;
+      IEdgeCursor ec = graph.GetEdgeCursor();
+      while (ec.Ok)
+      {
+        Edge edge = ec.Edge;
+        Note( finalizedCell, edge, true, graph.GetAbsoluteSourcePoint( edge ) );
+        Note( finalizedCell, edge, false, graph.GetAbsoluteTargetPoint( edge ) );
+        ec.Next();
+      }
+    }
+
+    private void Note( PartitionCell cell, Edge edge, bool source, Point2D port )
+    {
+      PortConstraint pc = GetPortConstraint( configuration.Graph, edge, source );
+      if (pc == null || !pc.Strong || !RectangleD.Contains( cell.MinX, cell.MinY, cell.Width, cell.Height, port.X, port.Y, true ))
+        return;
+      object key = source ? SourcePortsKey : TargetPortsKey;
+      IList edges = cell.GetData( key ) as IList;
+      if (edges == null)
+      {
+        edges = new ObjectList();
+        cell.SetData( key, edges );
+      }
+      edges.Add( edge );
+    }
+
+    public virtual void Finish()
+    {
+      configuration = null;
+    }
+  }
+}
