@@ -327,6 +327,18 @@ namespace zaldaNia.Canvas.Geometry.Structs
       return new PointD(inner.X + dx * t, inner.Y + dy * t);
     }
 
+    /// <summary>The rectangle moved by <paramref name="delta"/>, as a stripe's bounds are moved to its node.</summary>
+    public RectD Translate(PointD delta)
+    {
+      return new RectD(x + delta.X, y + delta.Y, width, height);
+    }
+
+    /// <summary>The rectangle grown by the insets on each side (see the operator with insets).</summary>
+    public RectD InflateByInsets(InsetsD insets)
+    {
+      return this + insets;
+    }
+
     /// <summary>
     /// The smallest rectangle that holds the rectangle and the point; an empty rectangle gives a
     /// rectangle of no size at the point.

@@ -7,6 +7,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
   using zaldaNia.Support;
   using zaldaNia.Support.Extensions;
   using zaldaNia.jalsaTro.UI.Model;
+  using zaldaNia.Graph.Styles;
 
   public class TableHitTester {
     readonly ITable _table;

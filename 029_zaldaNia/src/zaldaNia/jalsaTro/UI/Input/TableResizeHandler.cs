@@ -40,8 +40,8 @@ namespace zaldaNia.jalsaTro.UI.Input
             bool markerPresent = inputModeContext.Get<MarkerKey>() != null;
             if (!markerPresent)
             {
-                IEnumerable<TableColumn> columns = table.RootColumn.GetLeafColumns();
-                IEnumerable<TableRow> rows = table.RootRow.GetLeafRows();
+                IEnumerable<IColumn> columns = table.RootColumn.GetLeafColumns();
+                IEnumerable<IRow> rows = table.RootRow.GetLeafRows();
                 // Order is left column, top row, right column, bottom row; every per-index array
                 // and the insets below follow this order.
                 stripes = new IStripe[] { columns.FirstOrDefault(), rows.FirstOrDefault(), columns.LastOrDefault(), rows.LastOrDefault()};

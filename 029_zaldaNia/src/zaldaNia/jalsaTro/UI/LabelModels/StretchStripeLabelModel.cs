@@ -138,7 +138,7 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
     /// <param name="label">The label.</param>
     /// <returns>A new layout for <paramref name="label" />.</returns>
     /// <seealso cref="CreateParameter(Position)"/>
-    public IOrientedAnchor ConvertParameter(ILabelModelParameter parameter, ILabel label)
+    public IOrientedAnchor GetGeometry(ILabelModelParameter parameter, ILabel label)
     {
       // The cast throws when the parameter was created by another model type, so only parameters
       // of this model are accepted.
@@ -444,7 +444,7 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
       public bool Supports(ILabel label)
       {
         // This returns true only when the owner is itself a stripe; an owner that only provides a
-        // stripe through lookup is not supported, even though ConvertParameter can handle it.
+        // stripe through lookup is not supported, even though GetGeometry can handle it.
         return label.Owner is IStripe;
       }
 
@@ -475,7 +475,7 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
       /// <returns>
       /// A MarkupExtension to return values for this object.
       /// </returns>
-      public MarkupExtension ProvideValue(System.ComponentModel.ITypeDescriptorContext serviceProvider)
+      public MarkupExtension ProvideExtension(System.ComponentModel.ITypeDescriptorContext serviceProvider)
       {
         // The markup keeps both the position and the model, so the model's insets settings go
         // through serialization.

@@ -90,13 +90,13 @@ namespace zaldaNia.jalsaTro.UI.Model {
       switch(type) {
         case VisualRole.Selection:
           // A resource of another type under this key makes the cast throw.
-          return SelectedStripeTemplate ?? (DataTemplate)context.CanvasControl.LookupResource(SelectedStripeTemplateKey);
+          return SelectedStripeTemplate ?? (DataTemplate)context.CanvasControl.TryFindResource(SelectedStripeTemplateKey);
         case VisualRole.Resize:
-          return ResizeStripeTemplate ?? (DataTemplate)context.CanvasControl.LookupResource(ResizeStripeTemplateKey);
+          return ResizeStripeTemplate ?? (DataTemplate)context.CanvasControl.TryFindResource(ResizeStripeTemplateKey);
         case VisualRole.DropTarget:
-          return DropTargetStripeTemplate ?? (DataTemplate)context.CanvasControl.LookupResource(DropTargetStripeTemplateKey);
+          return DropTargetStripeTemplate ?? (DataTemplate)context.CanvasControl.TryFindResource(DropTargetStripeTemplateKey);
         case VisualRole.DragSource:
-          return DragSourceStripeTemplate ?? (DataTemplate)context.CanvasControl.LookupResource(DragSourceStripeTemplateKey);
+          return DragSourceStripeTemplate ?? (DataTemplate)context.CanvasControl.TryFindResource(DragSourceStripeTemplateKey);
         default:
           // Any VisualRole outside these four values is rejected here.
           throw new ArgumentOutOfRangeException("type");

@@ -39,7 +39,7 @@ namespace  zaldaNia.jalsaTro.UI.Model
     private IChainedLookup graphDecorator_;
     private static IGraph owner_;
     private InsetsD actualInsets;
-    private readonly IList<TableRow> rows = new List<TableRow>();
+    private readonly IList<IRow> rows = new List<IRow>();
     private readonly IList<IColumn> columns = new List<IColumn>();
     private readonly ChangeCounter changeCounter = new ChangeCounter();
     private readonly StructureCounter structureCounter = new StructureCounter();
@@ -83,7 +83,7 @@ namespace  zaldaNia.jalsaTro.UI.Model
     /// The rows of this instance
     /// </summary>
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
-    public IEnumerable<TableRow> Rows
+    public IEnumerable<IRow> Rows
     {
       get { return rows; }
     }
@@ -131,7 +131,7 @@ namespace  zaldaNia.jalsaTro.UI.Model
           // The location only moves the layout. The change counter is bumped so the cached size is
           // also rechecked on the next read.
           changeCounter.Count++;
-          PointExtensions.Set((IPositionSettable)layout, relativeLocation);
+          PointExtensions.Set((IMutablePoint)layout, relativeLocation);
         }
       }
     }
@@ -181,15 +181,15 @@ namespace  zaldaNia.jalsaTro.UI.Model
       // Only the direct children of the root row feed the left and right insets, and only the
       // direct children of the root column feed the top and bottom. Nested stripes are not visited
       // here.
-      foreach(TableRow row in RootRow.Rows) {
+      foreach(IRow row in RootRow.Rows) {
         // The row result is read as [left, right] and the column result below as [top, bottom].
         // Index 0 and 1 mean different sides for the two kinds.
-        double[] rs = TableExtensions.GetHeaderInsets(row);
+        double[] rs = TableExtensions.Accumulate(row);
         maxLeftInset = Math.Max(maxLeftInset, rs[0]);
         maxRightInset = Math.Max(maxRightInset, rs[1]);
       }
       foreach(IColumn column in RootColumn.Columns) {
-        double[] cs = TableExtensions.GetHeaderInsets(column);
+        double[] cs = TableExtensions.Accumulate(column);
         maxTopInset = Math.Max(maxTopInset, cs[0]);
         maxBottomInset = Math.Max(maxBottomInset, cs[1]);
       }
@@ -213,7 +213,7 @@ namespace  zaldaNia.jalsaTro.UI.Model
         widthSum += StripeExtensions.GetRequiredWidth(column);
       }
       double heightSum = 0;
-      foreach(TableRow row in Rows) {
+      foreach(IRow row in Rows) {
         heightSum += StripeExtensions.GetRequiredHeight(row);
       }
       // Width is the sum of the required widths of the top-level columns plus the left and right
@@ -234,7 +234,7 @@ namespace  zaldaNia.jalsaTro.UI.Model
     internal virtual object LookupForItem(IModelItem item, Type t) 
     {
       // Rows are tested before columns. Any other item gets null.
-      if(item is TableRow) {
+      if(item is IRow) {
         return rowLookupChain.Lookup(item, t);
       } else if(item is IColumn) {
         return columnLookupChain.Lookup(item, t);
@@ -254,42 +254,42 @@ namespace  zaldaNia.jalsaTro.UI.Model
     /// <param name="style">The initial style for the new row.</param>
     /// <param name="tag">The initial tag for the new row.</param>
     /// <returns>The new row.</returns>
-    public virtual TableRow AddRow(TableRow owner, int index,
+    public virtual IRow AddRow(IRow owner, int index,
                                  double height, double minHeight,
                                  InsetsD insets, INodeStyle style, object tag) 
     {
-      TableRow row = CreateRow(height, minHeight, insets, style, tag, owner, index);
+      IRow row = CreateRow(height, minHeight, insets, style, tag, owner, index);
       IUndoManager support = GetUndoSupport();
       if(support != null) {
-        support.AddUndoableEdit(new CreateStripeEdit(this, row, owner, index));
+        support.AddUnit(new CreateStripeEdit(this, row, owner, index));
       }
       return row;
     }
 
-    private TableRow CreateRow(double height, double minHeight, InsetsD insets, INodeStyle style,
-                          object tag, TableRow owner, int index)
+    private IRow CreateRow(double height, double minHeight, InsetsD insets, INodeStyle style,
+                          object tag, IRow owner, int index)
     {
       // create the new row
-      global::TableRow newRow = CreateRow(height, minHeight, insets, style, tag);
+      TableRow newRow = CreateRow(height, minHeight, insets, style, tag);
       // add it as child of the given owner at the given index
       InsertRow(owner, newRow, index);
       // return the new row
       return newRow;
     }
 
-    private void InsertRow(TableRow owner, TableRow row, int index)
+    private void InsertRow(IRow owner, IRow row, int index)
     {
       // The root is recognised by reference, so only this table's own root item inserts into the
       // top-level list.
       if(owner == rowRootItem)
       {
         // add it as child of the invisible root  
-        Register((global::TableRow)row, index);
+        Register((TableRow)row, index);
         changeCounter.Count++;
         OnStripeCreated(row);
         return;
       }
-      global::TableRow parentRow = owner as global::TableRow;
+      TableRow parentRow = owner as TableRow;
       if(parentRow == null)
       {
         throw new ArgumentException("Invalid owner for new row", "owner");
@@ -300,9 +300,9 @@ namespace  zaldaNia.jalsaTro.UI.Model
       OnStripeCreated(row);
     }
 
-    private static global::TableRow CreateRow(double height, double minHeight, InsetsD insets, INodeStyle style, object tag) 
+    private static TableRow CreateRow(double height, double minHeight, InsetsD insets, INodeStyle style, object tag) 
     {
-      global::TableRow newRow = new global::TableRow();
+      TableRow newRow = new TableRow();
       newRow.SetMinimumSize(minHeight);
       newRow.SetInsets(insets);
       newRow.SetStyle(style);
@@ -329,7 +329,7 @@ namespace  zaldaNia.jalsaTro.UI.Model
       IColumn column = CreateColumn(width, minWidth, insets, style, tag, owner, index);
       IUndoManager support = GetUndoSupport();
       if(support != null) {
-        support.AddUndoableEdit(new CreateStripeEdit(this, column, owner, index));
+        support.AddUnit(new CreateStripeEdit(this, column, owner, index));
       }
       return column;
     }
@@ -375,9 +375,9 @@ namespace  zaldaNia.jalsaTro.UI.Model
         InsertColumn((IColumn)owner, (IColumn)stripe, index);
         return;
       }
-      if(owner is TableRow && stripe is TableRow)
+      if(owner is IRow && stripe is IRow)
       {
-        InsertRow((TableRow)owner, (TableRow)stripe, index);
+        InsertRow((IRow)owner, (IRow)stripe, index);
         return;
       }
       throw new ArgumentException("Invalid types for stripe and owner");
@@ -415,12 +415,12 @@ namespace  zaldaNia.jalsaTro.UI.Model
         throw new ArgumentException("Cannot remove the root item", "stripe");
       }
 
-      if(stripe is TableRow)
+      if(stripe is IRow)
       {
-        TableRow row = (TableRow)stripe;
+        IRow row = (IRow)stripe;
         // The owner and index are captured before RemoveRow, which clears the owner. The undo step
         // needs them to reinsert the row at the same place.
-        TableRow owner = row.Owner;
+        IRow owner = row.Owner;
         int index = StripeExtensions.GetIndex(row);
         // The stripe is removed before the undo step is recorded, so a removal that throws leaves
         // no step behind.
@@ -428,7 +428,7 @@ namespace  zaldaNia.jalsaTro.UI.Model
         IUndoManager support = GetUndoSupport();
         if(support != null)
         {
-          support.AddUndoableEdit(new RemoveStripeEdit(this, stripe, owner, index));
+          support.AddUnit(new RemoveStripeEdit(this, stripe, owner, index));
         }
         return;
       }
@@ -442,7 +442,7 @@ namespace  zaldaNia.jalsaTro.UI.Model
         IUndoManager support = GetUndoSupport();
         if(support != null)
         {
-          support.AddUndoableEdit(new RemoveStripeEdit(this, stripe, owner, index));
+          support.AddUnit(new RemoveStripeEdit(this, stripe, owner, index));
         }
       }
     }
@@ -479,15 +479,15 @@ namespace  zaldaNia.jalsaTro.UI.Model
       }
     }
 
-    private void RemoveRow(TableRow row)
+    private void RemoveRow(IRow row)
     {
-      global::TableRow tableRow = row as global::TableRow;
+      TableRow tableRow = row as TableRow;
       if(tableRow == null)
       {
         throw new ArgumentException(
             "Cannot remove a row which has not been created by a table instance", "row");
       }
-      TableRow owner = row.Owner;
+      IRow owner = row.Owner;
       if(owner == rowRootItem)
       {
         Unregister(tableRow);
@@ -495,7 +495,7 @@ namespace  zaldaNia.jalsaTro.UI.Model
         OnStripeRemoved(owner, row);
         return;
       }
-      global::TableRow parent = owner as global::TableRow;
+      TableRow parent = owner as TableRow;
       if(parent == null)
       {
         throw new ArgumentException(
@@ -538,9 +538,9 @@ namespace  zaldaNia.jalsaTro.UI.Model
       if(stripe is IRootStripe)
       {
         throw new ArgumentException("Cannot remove the root item", "stripe");
-      } else if(stripe is TableRow)
+      } else if(stripe is IRow)
       {
-        RemoveRow((TableRow)stripe);
+        RemoveRow((IRow)stripe);
       } else if(stripe is IColumn)
       {
         RemoveColumn((IColumn)stripe);
@@ -761,13 +761,13 @@ namespace  zaldaNia.jalsaTro.UI.Model
       SetStripeSizeHelp(stripe, newSize);
       IUndoManager support = GetUndoSupport();
       if(support != null) {
-        support.AddUndoableEdit(new SetStripeSizeEdit(this, stripe, oldSize));
+        support.AddUnit(new SetStripeSizeEdit(this, stripe, oldSize));
       }
     }
 
     private void SetStripeSizeHelp(IStripe stripe, double size) {
-      if(stripe is global::TableRow) {
-        ((global::TableRow)stripe).SetSize(size);
+      if(stripe is TableRow) {
+        ((TableRow)stripe).SetSize(size);
         // Size and insets bump the structure counter because they change the computed layout.
         // Minimum size and style do not, so the cached layout is not invalidated by them.
         structureCounter.Count++;
@@ -795,13 +795,13 @@ namespace  zaldaNia.jalsaTro.UI.Model
       SetStripeMinimumSizeHelp(stripe, minimumSize);
       IUndoManager support = GetUndoSupport();
       if(support != null) {
-        support.AddUndoableEdit(new SetStripeMinimumSizeEdit(this, stripe, oldMinimumSize));
+        support.AddUnit(new SetStripeMinimumSizeEdit(this, stripe, oldMinimumSize));
       }
     }
 
     private void SetStripeMinimumSizeHelp(IStripe stripe, double size) {
-      if(stripe is global::TableRow) {
-        ((global::TableRow)stripe).SetMinimumSize(size);
+      if(stripe is TableRow) {
+        ((TableRow)stripe).SetMinimumSize(size);
       } else if(stripe is TableColumn) {
         ((TableColumn)stripe).SetMinimumSize(size);
       } else {
@@ -825,13 +825,13 @@ namespace  zaldaNia.jalsaTro.UI.Model
       SetStripeInsetsHelp(stripe, insets);
       IUndoManager support = GetUndoSupport();
       if(support != null) {
-        support.AddUndoableEdit(new SetStripeInsetsEdit(this, stripe, oldInsets));
+        support.AddUnit(new SetStripeInsetsEdit(this, stripe, oldInsets));
       }
     }
 
     private void SetStripeInsetsHelp(IStripe stripe, InsetsD insets) {
-      if(stripe is global::TableRow) {
-        ((global::TableRow)stripe).SetInsets(insets);
+      if(stripe is TableRow) {
+        ((TableRow)stripe).SetInsets(insets);
         structureCounter.Count++;
       } else if(stripe is TableColumn) {
         ((TableColumn)stripe).SetInsets(insets);
@@ -857,13 +857,13 @@ namespace  zaldaNia.jalsaTro.UI.Model
       SetStripeStyleHelp(stripe, style);
       IUndoManager support = GetUndoSupport();
       if(support != null) {
-        support.AddUndoableEdit(new SetStripeStyleEdit(this, stripe, oldStyle));
+        support.AddUnit(new SetStripeStyleEdit(this, stripe, oldStyle));
       }
     }
 
     private void SetStripeStyleHelp(IStripe stripe, INodeStyle style) {
-      if(stripe is global::TableRow) {
-        ((global::TableRow)stripe).SetStyle(style);
+      if(stripe is TableRow) {
+        ((TableRow)stripe).SetStyle(style);
       } else if(stripe is TableColumn) {
         ((TableColumn)stripe).SetStyle(style);
       } else {
@@ -892,22 +892,22 @@ namespace  zaldaNia.jalsaTro.UI.Model
     /// <summary>
     /// Moves a given row from one owner to another, at a given index.
     /// </summary>
-    public virtual void SetParent(TableRow owner, TableRow row, int index) {
+    public virtual void SetParent(IRow owner, IRow row, int index) {
       if(row is IRootStripe) {
         throw new ArgumentException("Cannot reparent the root item", "row");
       }
-      global::TableRow row1 = row as global::TableRow;
+      TableRow row1 = row as TableRow;
       if(row1 == null) {
         throw new ArgumentException("Cannot reparent a row which has not been created by a table instance", "row");
       }
       IUndoManager support = GetUndoSupport();
-      TableRow parent = row.Owner;
+      IRow parent = row.Owner;
       // A row without an owner is not attached anywhere. The call is then treated as an insertion
       // and recorded as a creation step, not as a move.
       if(parent == null) {
         InsertRow(owner, row, index);
         if(support != null) {
-          support.AddUndoableEdit(new CreateStripeEdit(this, row, owner, index));
+          support.AddUnit(new CreateStripeEdit(this, row, owner, index));
         }
         return;
       }
@@ -925,11 +925,11 @@ namespace  zaldaNia.jalsaTro.UI.Model
       // The changed event reports the previous owner, not the new one.
       OnStripeChanged(parent, row);
       if(support != null) {
-        support.AddUndoableEdit(new ReparentStripeEdit(this, row, parent, oldIndex, owner, index));
+        support.AddUnit(new ReparentStripeEdit(this, row, parent, oldIndex, owner, index));
       }
     }
 
-    private void ReparentStripe(global::TableRow childRow, TableRow parentRow, int index)
+    private void ReparentStripe(TableRow childRow, IRow parentRow, int index)
     {
       if(parentRow == rowRootItem)
       {
@@ -937,7 +937,7 @@ namespace  zaldaNia.jalsaTro.UI.Model
         changeCounter.Count++;
         return;
       }
-      global::TableRow newRow = parentRow as global::TableRow;
+      TableRow newRow = parentRow as TableRow;
       if(newRow == null)
       {
         throw new ArgumentException(
@@ -951,16 +951,16 @@ namespace  zaldaNia.jalsaTro.UI.Model
     /// The row's own table does the detaching, which may be a different DefaultTable than this one.
     /// The fallbacks apply only when the row's table is not a DefaultTable.
     /// </summary>
-    private static void DetachFromParent(global::TableRow row) {
+    private static void DetachFromParent(TableRow row) {
       DefaultTable table = row.Table as DefaultTable;
       if(table != null) {
         table.DetachRowFromItsParentItem(row);
         return;
       }
 
-      // If the owner is not a TableRow, the fallback asks the table to remove the row, and Remove
+      // If the owner is not a IRow, the fallback asks the table to remove the row, and Remove
       // moves the row's children up to its parent.
-      global::TableRow parentRow = row.Owner as global::TableRow;
+      TableRow parentRow = row.Owner as TableRow;
       if(parentRow != null) {
         parentRow.RemoveChild(row);
         return;
@@ -970,9 +970,9 @@ namespace  zaldaNia.jalsaTro.UI.Model
       }
     }
 
-    private void DetachRowFromItsParentItem(global::TableRow row)
+    private void DetachRowFromItsParentItem(TableRow row)
     {
-      TableRow parentRow = row.Owner;
+      IRow parentRow = row.Owner;
       // Detaching from the root unregisters the row and clears its owner. Detaching from a nested
       // parent only calls RemoveChild on that parent.
       if(parentRow == rowRootItem)
@@ -982,7 +982,7 @@ namespace  zaldaNia.jalsaTro.UI.Model
       }
       else
       {
-        global::TableRow newRow = parentRow as global::TableRow;
+        TableRow newRow = parentRow as TableRow;
         if(newRow != null)
         {
           newRow.RemoveChild(row);
@@ -1008,7 +1008,7 @@ namespace  zaldaNia.jalsaTro.UI.Model
       if(parent == null) {
         InsertColumn(owner, column, index);
         if(support != null) {
-          support.AddUndoableEdit(new CreateStripeEdit(this, column, owner, index));
+          support.AddUnit(new CreateStripeEdit(this, column, owner, index));
         }
         return;
       }
@@ -1022,7 +1022,7 @@ namespace  zaldaNia.jalsaTro.UI.Model
       ReparentStripe(column1, owner, index);
       OnStripeChanged(parent, column);
       if(support != null) {
-        support.AddUndoableEdit(new ReparentStripeEdit(this, column, parent, oldIndex, owner, index));
+        support.AddUnit(new ReparentStripeEdit(this, column, parent, oldIndex, owner, index));
       }
     }
 
@@ -1097,7 +1097,7 @@ namespace  zaldaNia.jalsaTro.UI.Model
       ILabel label = AddLabelImpl(item, labelModelParameter, style, text, preferredSize, tag);
       IUndoManager support = GetUndoSupport();
       if(support != null) {
-        support.AddUndoableEdit(new AddLabelEdit(this, item, label));
+        support.AddUnit(new AddLabelEdit(this, item, label));
       }
       return label;
     }
@@ -1144,7 +1144,7 @@ namespace  zaldaNia.jalsaTro.UI.Model
       SetLabelTextImpl(stripe, label, text);
       IUndoManager support = GetUndoSupport();
       if(support!=null) {
-        support.AddUndoableEdit(new SetLabelTextEdit(this, stripe, label, oldText));
+        support.AddUnit(new SetLabelTextEdit(this, stripe, label, oldText));
       }
       // The preferred size is adjusted after the text change is recorded, and only if the defaults
       // for the owner's kind allow it.
@@ -1187,7 +1187,7 @@ namespace  zaldaNia.jalsaTro.UI.Model
       RemoveLabelImpl(owner, label);
       IUndoManager support = GetUndoSupport();
       if(support != null) {
-        support.AddUndoableEdit(new RemoveLabelEdit(this, owner, label));
+        support.AddUnit(new RemoveLabelEdit(this, owner, label));
       }
     }
 
@@ -1218,7 +1218,7 @@ namespace  zaldaNia.jalsaTro.UI.Model
       SetLabelPreferredSizeImpl(stripe, label, preferredSize);
       IUndoManager support = GetUndoSupport();
       if(support != null) {
-        support.AddUndoableEdit(new SetLabelPreferredSizeEdit(this, stripe, label, oldPreferredSize));
+        support.AddUnit(new SetLabelPreferredSizeEdit(this, stripe, label, oldPreferredSize));
       }
     }
 
@@ -1251,7 +1251,7 @@ namespace  zaldaNia.jalsaTro.UI.Model
       SetLabelModelParameterImpl(stripe, label, parameter);
       IUndoManager support = GetUndoSupport();
       if(support != null) {
-        support.AddUndoableEdit(new SetLabelModelParameterEdit(this, stripe, label, oldParameter));
+        support.AddUnit(new SetLabelModelParameterEdit(this, stripe, label, oldParameter));
       }
     }
 
@@ -1282,7 +1282,7 @@ namespace  zaldaNia.jalsaTro.UI.Model
       SetLabelStyleImpl(owner, label, style);
       IUndoManager support = GetUndoSupport();
       if(support != null) {
-        support.AddUndoableEdit(new SetLabelStyleEdit(this, owner, label, oldStyle));
+        support.AddUnit(new SetLabelStyleEdit(this, owner, label, oldStyle));
       }
       AdjustPreferredSize(label);
     }
@@ -1506,8 +1506,8 @@ namespace  zaldaNia.jalsaTro.UI.Model
         RelativeLocation = RelativeLocation
       };
       // Rows and columns are appended without events or undo steps, and they keep their order.
-      foreach(TableRow row in Rows) {
-        clone.AppendRow((global::TableRow)CloneRow(row));
+      foreach(IRow row in Rows) {
+        clone.AppendRow((TableRow)CloneRow(row));
       }
       foreach(IColumn column in Columns) {
         clone.AppendColumn((TableColumn)CloneColumn(column));
@@ -1532,13 +1532,13 @@ namespace  zaldaNia.jalsaTro.UI.Model
     /// </summary>
     /// <param name="row">The original row.</param>
     /// <returns>The cloned row.</returns>
-    protected virtual TableRow CloneRow(TableRow row)
+    protected virtual IRow CloneRow(IRow row)
     {
       // Stripes that cannot be cloned are returned as they are, not copied.
       if(!(row is ICloneable)) {
         return row;
       }
-      return (TableRow)((ICloneable)row).Clone();
+      return (IRow)((ICloneable)row).Clone();
     }
 
     /// <summary>
@@ -1558,7 +1558,7 @@ namespace  zaldaNia.jalsaTro.UI.Model
     /// <summary>
     /// Gets the dummy row for the root of the row hierarchy of this instance.
     /// </summary>
-    public TableRow RootRow
+    public IRow RootRow
     {
       get { return rowRootItem; }
     }
@@ -1571,7 +1571,7 @@ namespace  zaldaNia.jalsaTro.UI.Model
       get { return columnRootItem; }
     }
 
-    internal void AppendRow(global::TableRow row)
+    internal void AppendRow(TableRow row)
     {
       // Appending does not raise StripeCreated and records no undo step. It is used only while
       // building a table, as in Clone.
@@ -1580,7 +1580,7 @@ namespace  zaldaNia.jalsaTro.UI.Model
       changeCounter.Count++;
     }
 
-    private void Register(global::TableRow row, int index)
+    private void Register(TableRow row, int index)
     {
       row.SetOwner(rowRootItem);
       // The index must lie between 0 and the current count. Any other value makes List.Insert
@@ -1589,7 +1589,7 @@ namespace  zaldaNia.jalsaTro.UI.Model
       changeCounter.Count++;
     }
 
-    private void Unregister(global::TableRow row)
+    private void Unregister(TableRow row)
     {
       // Clearing the owner is what makes SetParent later treat the row as detached and insert it
       // as new.
@@ -1693,12 +1693,12 @@ namespace  zaldaNia.jalsaTro.UI.Model
       {
         // Only these four types can be decorated. RegisterLookup throws for any other type, while
         // UnregisterLookup ignores it.
-        return t == typeof(TableRow) || t == typeof(IColumn) || t == typeof(ITable) || t == typeof(IStripe);
+        return t == typeof(IRow) || t == typeof(IColumn) || t == typeof(ITable) || t == typeof(IStripe);
       }
 
       public void RegisterLookup(Type t, IChainedLookup lookup)
       {
-        if(t == typeof(TableRow)) {
+        if(t == typeof(IRow)) {
           table.rowLookupChain.Add(lookup);
         } else if(t == typeof(IColumn)) {
           table.columnLookupChain.Add(lookup);
@@ -1713,7 +1713,7 @@ namespace  zaldaNia.jalsaTro.UI.Model
 
       public void UnregisterLookup(Type t, IChainedLookup lookup)
       {
-        if(t == typeof(TableRow)) {
+        if(t == typeof(IRow)) {
           table.rowLookupChain.Remove(lookup);
         } else if(t == typeof(IColumn)) {
           table.columnLookupChain.Remove(lookup);
@@ -1937,10 +1937,10 @@ namespace  zaldaNia.jalsaTro.UI.Model
           DetachFromParent(column);
           table.ReparentStripe(column, (IColumn)oldOwner, oldIndex);
           table.OnStripeChanged(oldOwner, column);
-        } else if(stripe is global::TableRow) {
-          global::TableRow row = (global::TableRow)stripe;
+        } else if(stripe is TableRow) {
+          TableRow row = (TableRow)stripe;
           DetachFromParent(row);
-          table.ReparentStripe(row, (TableRow)oldOwner, oldIndex);
+          table.ReparentStripe(row, (IRow)oldOwner, oldIndex);
           table.OnStripeChanged(oldOwner, row);
         }
       }
@@ -1951,10 +1951,10 @@ namespace  zaldaNia.jalsaTro.UI.Model
           DetachFromParent(column);
           table.ReparentStripe(column, (IColumn)newOwner, newIndex);
           table.OnStripeChanged(newOwner, column);
-        } else if(stripe is global::TableRow) {
-          global::TableRow row = (global::TableRow)stripe;
+        } else if(stripe is TableRow) {
+          TableRow row = (TableRow)stripe;
           DetachFromParent(row);
-          table.ReparentStripe(row, (TableRow)newOwner, newIndex);
+          table.ReparentStripe(row, (IRow)newOwner, newIndex);
           table.OnStripeChanged(newOwner, row);
         }
       }
@@ -2184,7 +2184,7 @@ namespace  zaldaNia.jalsaTro.UI.Model
 
       public double Size { get { return 0; } }
 
-      public double MinimumSize2 { get { return 0; } }
+      public double MinimumSize { get { return 0; } }
 
       public ITable Table { get { return table; } }
     }
@@ -2192,11 +2192,11 @@ namespace  zaldaNia.jalsaTro.UI.Model
     /// <summary>
     /// The dummy item for the row root
     /// </summary>
-    private class RootRowItem : RootStripeBase, TableRow
+    private class RootRowItem : RootStripeBase, IRow
     {
       public RootRowItem(DefaultTable table) : base(table) { }
 
-      public IEnumerable<TableRow> Rows
+      public IEnumerable<IRow> Rows
       {
         // The root row exposes the table's top-level rows live, not a copy.
         get { return table.Rows; }
@@ -2206,7 +2206,7 @@ namespace  zaldaNia.jalsaTro.UI.Model
       /// The root has no owner, and the other code relies on this to tell where the hierarchy
       /// stops.
       /// </summary>
-      public TableRow Owner { get { return null; } }
+      public IRow Owner { get { return null; } }
     }
 
     /// <summary>

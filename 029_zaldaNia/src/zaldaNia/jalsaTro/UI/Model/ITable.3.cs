@@ -36,13 +36,13 @@ namespace zaldaNia.jalsaTro.UI.Model
 		/// Defines the default row assigned to new rows.
 		/// </summary>
 		[NotNull]
-		IStripeTemplate RowDefaults { get; set; }
+		IGroupNodeDefaults RowDefaults { get; set; }
 		
 		/// <summary>
 		/// Defines the default column assigned to new columns.
 		/// </summary>
 		[NotNull]
-		IStripeTemplate ColumnDefaults { get; set; }
+		IGroupNodeDefaults ColumnDefaults { get; set; }
 
 		/// <summary>
 		/// The owner of all top-level rows.
@@ -114,17 +114,17 @@ namespace zaldaNia.jalsaTro.UI.Model
 		/// <summary>
 		/// Event fired when a new Label <code>label</code> is added to <code>this</code> instance.
 		/// </summary>
-		event ItemEventHandler<ILabel> LabelAdded;
+		event SelectionChangedHandler<ILabel> LabelAdded;
 
 		/// <summary>
 		/// Event fired when an existing Label <code>label</code> is removed from <code>this</code> instance.
 		/// </summary>
-		event ItemEventHandler<ILabel> LabelRemoved;
+		event SelectionChangedHandler<ILabel> LabelRemoved;
 
 		/// <summary>
 		/// Event fired when an existing Label <code>label</code> is changed for <code>this</code> instance.
 		/// </summary>
-		event ItemEventHandler<ILabel> LabelChanged;
+		event SelectionChangedHandler<ILabel> LabelChanged;
 		
 
 		//--- Row Creation/Modification/Deletion ---
@@ -145,7 +145,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 		/// <param name="style">The style of the new row.</param>
 		/// <param name="tag">The tag of the new row.</param>
 		[NotNull]
-		IRow CreateRow([NotNull] IRow owner, int index, double height, double minHeight, InsetsD insets, [NotNull] INodeStyle style, [CanBeNull] object tag );
+		IRow AddRow([NotNull] IRow owner, int index, double height, double minHeight, InsetsD insets, [NotNull] INodeStyle style, [CanBeNull] object tag );
 
 		/// <summary>
 		/// Creates a new <see cref="IColumn"/> instance with the given parameter and adds it to this instance.
@@ -163,24 +163,24 @@ namespace zaldaNia.jalsaTro.UI.Model
 		/// <param name="style">The style of the new column.</param>
 		/// <param name="tag">The tag of the new column</param>
 		[NotNull]
-		IColumn CreateColumn([NotNull] IColumn owner, int index, double width, double minWidth, InsetsD insets, [NotNull] INodeStyle style, [CanBeNull] object tag );
+		IColumn AddColumn([NotNull] IColumn owner, int index, double width, double minWidth, InsetsD insets, [NotNull] INodeStyle style, [CanBeNull] object tag );
 		
 		// --- Stripe Events ---
 
 		/// <summary>
 		/// Event fired when a new stripe is added to this instance.
 		/// </summary>
-		event ItemEventHandler<IStripe> StripeCreated;
+		event SelectionChangedHandler<IStripe> StripeCreated;
 
 		/// <summary>
 		/// Event fired when an existing stripe was removed from this instance.
 		/// </summary>
-		event ItemEventHandler<IStripe> StripeRemoved;
+		event SelectionChangedHandler<IStripe> StripeRemoved;
 
 		/// <summary>
 		/// Resizes an existing item.
 		/// </summary>
-		void SetStripeSize([NotNull] IStripe stripe, double newSize );
+		void SetSize([NotNull] IStripe stripe, double newSize );
 
 		/// <summary>
 		/// Sets the minimum height of a row or column.
@@ -200,7 +200,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 		/// <summary>
 		/// Event fired when ever a row or column change occurs.
 		/// </summary>
-		event ItemEventHandler<IStripe> StripeChanged;
+		event SelectionChangedHandler<IStripe> StripeChanged;
 
 		// --- miscellaneous methods ---
 

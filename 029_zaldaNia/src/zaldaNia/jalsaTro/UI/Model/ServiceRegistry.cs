@@ -317,13 +317,22 @@ namespace zaldaNia.jalsaTro.UI.Model
     }
 
     /// <summary>
-    /// The resize gesture of a node that holds a table. The handler that makes the table's stripes
-    /// follow (TableResizeHandler) waits with the table layer, which is not built: the node's own
-    /// gesture is used.
+    /// The resize gesture of a node that holds a table: the node's own gesture, wrapped so that the
+    /// table's outer leaf stripes follow the node's new bounds (<see cref="Input.TableResizeHandler"/>).
     /// </summary>
     public System.Func<Canvas.Input.IResizeGesture, INode, ITable, Canvas.Input.IResizeGesture> q()
     {
-      return (gesture, node, table) => gesture;
+      return (gesture, node, table) => new Input.TableResizeHandler(gesture, node, table);
+    }
+
+    /// <summary>
+    /// The handle that drags a stripe of a table to another place (a stripe's lookup asks for it). The
+    /// handle that reparents a stripe (<c>StripeReparentMode2</c>) waits with the stripe input modes,
+    /// which don't build: a stripe gives no handle, so its header can't be dragged.
+    /// </summary>
+    public System.Func<IStripe, Canvas.Input.IPositionHandle> GetStripePositionHandleFactory()
+    {
+      return stripe => null;
     }
 
     /// <summary>The handle that moves a node: its layout moved through the rectangle setter the node's lookup gives.</summary>

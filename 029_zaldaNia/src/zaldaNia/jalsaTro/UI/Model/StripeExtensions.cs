@@ -25,19 +25,19 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <summary>
     /// Tests whether the passed row has no owner and is the root stripe of a table.
     /// </summary>
-    internal static bool IsRoot(this TableRow row)
+    internal static bool IsRoot(this IRow row)
     {
       // A stripe with a null owner that is not a table's root stripe counts as detached, not as a
       // root.
-      return row.Owner == null && row is Table.IRootStripe;
+      return row.Owner == null && row is DefaultTable.IRootStripe;
     }
 
     /// <summary>
     /// Tests whether the passed column has no owner and is the root stripe of a table.
     /// </summary>
-    internal static bool IsRoot(this ColumnStripe column)
+    internal static bool IsRoot(this IColumn column)
     {
-      return column.Owner == null && column is Table.IRootStripe;
+      return column.Owner == null && column is DefaultTable.IRootStripe;
     }
 
     /// <summary>
@@ -47,7 +47,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     {
       // Rows run horizontally, so their leading edge is the left one; columns run vertically and
       // lead at the top. Any other stripe gets 0.
-      return stripe is TableRow ? stripe.Insets.Left : (stripe is ColumnStripe ? stripe.Insets.Top : 0);
+      return stripe is IRow ? stripe.Insets.Left : (stripe is IColumn ? stripe.Insets.Top : 0);
     }
 
     /// <summary>
@@ -55,7 +55,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// </summary>
     internal static double GetTrailingInset(this IStripe stripe)
     {
-      return stripe is TableRow ? stripe.Insets.Right : (stripe is ColumnStripe ? stripe.Insets.Bottom : 0);
+      return stripe is IRow ? stripe.Insets.Right : (stripe is IColumn ? stripe.Insets.Bottom : 0);
     }
 
     /// <summary>
@@ -65,7 +65,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     {
       // Cross insets are the pair across the run direction, the top and bottom of a row or the
       // left and right of a column.
-      return stripe is TableRow ? stripe.Insets.Top : (stripe is ColumnStripe ? stripe.Insets.Left : 0);
+      return stripe is IRow ? stripe.Insets.Top : (stripe is IColumn ? stripe.Insets.Left : 0);
     }
 
     /// <summary>
@@ -73,7 +73,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// </summary>
     internal static double GetCrossEndInset(this IStripe stripe)
     {
-      return stripe is TableRow ? stripe.Insets.Bottom : (stripe is ColumnStripe ? stripe.Insets.Right : 0);
+      return stripe is IRow ? stripe.Insets.Bottom : (stripe is IColumn ? stripe.Insets.Right : 0);
     }
 
     /// <summary>
@@ -84,13 +84,13 @@ namespace zaldaNia.jalsaTro.UI.Model
     {
       // A stripe that is neither a row nor a column has no owner to check, so it is always treated
       // as a root.
-      if (stripe is TableRow)
+      if (stripe is IRow)
       {
-        return IsRoot((TableRow)stripe);
+        return IsRoot((IRow)stripe);
       }
-      if (stripe is ColumnStripe)
+      if (stripe is IColumn)
       {
-        return IsRoot((ColumnStripe)stripe);
+        return IsRoot((IColumn)stripe);
       }
       return true;
     }
@@ -134,14 +134,14 @@ namespace zaldaNia.jalsaTro.UI.Model
     {
       // Minimum size can never drop below the insets across the stripe. For example, a column with
       // MinimumSize 10 and left and right insets of 8 each gives 16.
-      if (item is ColumnStripe)
+      if (item is IColumn)
       {
-        var column = (ColumnStripe)item;
+        var column = (IColumn)item;
         return Math.Max(column.MinimumSize, column.Insets.HorizontalInsets);
       }
-      if (item is TableRow)
+      if (item is IRow)
       {
-        var row = (TableRow)item;
+        var row = (IRow)item;
         return Math.Max(row.MinimumSize, row.Insets.VerticalInsets);
       }
       return item.MinimumSize;
@@ -155,15 +155,15 @@ namespace zaldaNia.jalsaTro.UI.Model
     [NotNull]
     public static IEnumerable<IStripe> GetChildren([NotNull] this IStripe stripe)
     {
-      if (stripe is TableRow)
+      if (stripe is IRow)
       {
         // The wrapper exposes the typed child collection as IStripe; other stripe kinds get a
         // shared empty sequence.
-        return new CovariantEnumerable<TableRow, IStripe>(((TableRow)stripe).Rows);
+        return new CovariantEnumerable<IRow, IStripe>(((IRow)stripe).Rows);
       }
-      if (stripe is ColumnStripe)
+      if (stripe is IColumn)
       {
-        return new CovariantEnumerable<ColumnStripe, IStripe>(((ColumnStripe)stripe).Columns);
+        return new CovariantEnumerable<IColumn, IStripe>(((IColumn)stripe).Columns);
       }
       return EmptyEnumerable<IStripe>.Instance;
     }
@@ -175,13 +175,13 @@ namespace zaldaNia.jalsaTro.UI.Model
     [CanBeNull]
     public static IStripe GetParent([NotNull] this IStripe stripe)
     {
-      if (stripe is TableRow)
+      if (stripe is IRow)
       {
-        return ((TableRow)stripe).Owner;
+        return ((IRow)stripe).Owner;
       }
-      if (stripe is ColumnStripe)
+      if (stripe is IColumn)
       {
-        return ((ColumnStripe)stripe).Owner;
+        return ((IColumn)stripe).Owner;
       }
       return null;
     }
@@ -189,19 +189,19 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <summary>
     /// Returns the rows of the owner of this row, including the row itself.
     /// </summary>
-    internal static IEnumerable<TableRow> GetRows(this TableRow row)
+    internal static IEnumerable<IRow> GetRows(this IRow row)
     {
       // The owner is not checked for null, so calling this on a root row fails.
-      TableRow owner = row.Owner;
+      IRow owner = row.Owner;
       return owner.Rows;
     }
 
     /// <summary>
     /// Returns the columns of the owner of this column, including the column itself.
     /// </summary>
-    internal static IEnumerable<ColumnStripe> GetColumns(this ColumnStripe column)
+    internal static IEnumerable<IColumn> GetColumns(this IColumn column)
     {
-      ColumnStripe owner = column.Owner;
+      IColumn owner = column.Owner;
       return owner.Columns;
     }
 
@@ -210,15 +210,15 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// </summary>
     internal static IEnumerable<IStripe> GetDirectChildren(this IStripe stripe)
     {
-      if (stripe is TableRow)
+      if (stripe is IRow)
       {
         // These are the stripe's siblings plus itself, not its own children; a root stripe has no
         // owner and fails here.
-        return new CovariantEnumerable<TableRow, IStripe>(((TableRow)stripe).GetRows());
+        return new CovariantEnumerable<IRow, IStripe>(((IRow)stripe).GetRows());
       }
-      if (stripe is ColumnStripe)
+      if (stripe is IColumn)
       {
-        return new CovariantEnumerable<ColumnStripe, IStripe>(((ColumnStripe)stripe).GetColumns());
+        return new CovariantEnumerable<IColumn, IStripe>(((IColumn)stripe).GetColumns());
       }
       return EmptyEnumerable<IStripe>.Instance;
     }
@@ -226,7 +226,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <summary>
     /// Returns all leaf rows below the root of this row.
     /// </summary>
-    internal static IEnumerable<TableRow> GetRootLeafRows(this TableRow row)
+    internal static IEnumerable<IRow> GetRootLeafRows(this IRow row)
     {
       // FindRoot may return null for a detached tree, and GetLeafRows then fails.
       return GetLeafRows(FindRoot(row));
@@ -235,7 +235,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <summary>
     /// Returns all leaf columns below the root of this column.
     /// </summary>
-    internal static IEnumerable<ColumnStripe> GetRootLeafColumns(this ColumnStripe column)
+    internal static IEnumerable<IColumn> GetRootLeafColumns(this IColumn column)
     {
       return GetLeafColumns(FindRoot(column));
     }
@@ -245,13 +245,13 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// </summary>
     internal static IEnumerable<IStripe> GetRootLeaves(this IStripe stripe)
     {
-      if (stripe is TableRow)
+      if (stripe is IRow)
       {
-        return new CovariantEnumerable<TableRow, IStripe>(((TableRow)stripe).GetRootLeafRows());
+        return new CovariantEnumerable<IRow, IStripe>(((IRow)stripe).GetRootLeafRows());
       }
-      if (stripe is ColumnStripe)
+      if (stripe is IColumn)
       {
-        return new CovariantEnumerable<ColumnStripe, IStripe>(((ColumnStripe)stripe).GetRootLeafColumns());
+        return new CovariantEnumerable<IColumn, IStripe>(((IColumn)stripe).GetRootLeafColumns());
       }
       return EmptyEnumerable<IStripe>.Instance;
     }
@@ -259,10 +259,10 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <summary>
     /// Returns the root of this row, or null if the topmost row is no root stripe.
     /// </summary>
-    internal static TableRow FindRoot(this TableRow row)
+    internal static IRow FindRoot(this IRow row)
     {
-      TableRow result = row;
-      TableRow parent = row.Owner;
+      IRow result = row;
+      IRow parent = row.Owner;
       // The loop climbs to the topmost ancestor. That ancestor is returned only if it really is a
       // table root.
       while (parent != null)
@@ -280,9 +280,9 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <summary>
     /// Returns the root of this column, or null if the topmost column is no root stripe.
     /// </summary>
-    internal static ColumnStripe FindRoot(this ColumnStripe column)
+    internal static IColumn FindRoot(this IColumn column)
     {
-      ColumnStripe result = column;
+      IColumn result = column;
       var parent = column.Owner;
       while (parent != null)
       {
@@ -303,13 +303,13 @@ namespace zaldaNia.jalsaTro.UI.Model
     [CanBeNull]
     public static IStripe GetRoot([NotNull] this IStripe stripe)
     {
-      if(stripe is TableRow)
+      if(stripe is IRow)
       {
-        return ((TableRow)stripe).FindRoot();
+        return ((IRow)stripe).FindRoot();
       }
-      else if(stripe is ColumnStripe)
+      else if(stripe is IColumn)
       {
-        return ((ColumnStripe)stripe).FindRoot();
+        return ((IColumn)stripe).FindRoot();
       }
       return null;
     }
@@ -322,23 +322,23 @@ namespace zaldaNia.jalsaTro.UI.Model
       // The parent is only changed when the stripe and the parent are of the same kind and the
       // stripe belongs to a table; otherwise the call does nothing.
       ITable table = stripe.Table;
-      if (stripe is ColumnStripe)
+      if (stripe is IColumn)
       {
-        if (parent is ColumnStripe)
+        if (parent is IColumn)
         {
           if (table != null)
           {
-            table.SetParent((ColumnStripe)stripe, (ColumnStripe)parent, index);
+            table.SetParent((IColumn)stripe, (IColumn)parent, index);
           }
         }
       }
-      else if (stripe is TableRow)
+      else if (stripe is IRow)
       {
-        if (parent is TableRow)
+        if (parent is IRow)
         {
           if (table != null)
           {
-            table.SetParent((TableRow)stripe, (TableRow)parent, index);
+            table.SetParent((IRow)stripe, (IRow)parent, index);
           }
         }
       }
@@ -350,13 +350,13 @@ namespace zaldaNia.jalsaTro.UI.Model
     [NotNull]
     public static IEnumerable<IStripe> GetLeaves([NotNull] this IStripe stripe)
     {
-      if (stripe is TableRow)
+      if (stripe is IRow)
       {
-        return new CovariantEnumerable<TableRow, IStripe>(GetLeafRows((TableRow)stripe));
+        return new CovariantEnumerable<IRow, IStripe>(GetLeafRows((IRow)stripe));
       }
-      if (stripe is ColumnStripe)
+      if (stripe is IColumn)
       {
-        return new CovariantEnumerable<ColumnStripe, IStripe>(GetLeafColumns((ColumnStripe)stripe));
+        return new CovariantEnumerable<IColumn, IStripe>(GetLeafColumns((IColumn)stripe));
       }
       return EmptyEnumerable<IStripe>.Instance;
     }
@@ -364,12 +364,12 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <summary>
     /// Returns all leaf rows below this row.
     /// </summary>
-    internal static IEnumerable<TableRow> GetLeafRows(this TableRow row)
+    internal static IEnumerable<IRow> GetLeafRows(this IRow row)
     {
-      var result = new List<TableRow>();
+      var result = new List<IRow>();
       // The walk is depth-first in child order, so the leaves come out in visual order. A stripe
       // without children returns an empty list, not itself.
-      foreach (TableRow child in row.Rows)
+      foreach (IRow child in row.Rows)
       {
         // determine if the child has children
         bool hasChildren = child.Rows.GetEnumerator().MoveNext();
@@ -388,10 +388,10 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <summary>
     /// Returns all rows below this row.
     /// </summary>
-    internal static IEnumerable<TableRow> GetAllRows(this TableRow row)
+    internal static IEnumerable<IRow> GetAllRows(this IRow row)
     {
-      var result = new List<TableRow>();
-      var todo = new List<TableRow>();
+      var result = new List<IRow>();
+      var todo = new List<IRow>();
       todo.AddRange(row.Rows);
       while (todo.Count > 0)
       {
@@ -412,10 +412,10 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <summary>
     /// Returns all columns below this column.
     /// </summary>
-    internal static IEnumerable<ColumnStripe> GetAllColumns(this ColumnStripe column)
+    internal static IEnumerable<IColumn> GetAllColumns(this IColumn column)
     {
-      var result = new List<ColumnStripe>();
-      var todo = new List<ColumnStripe>();
+      var result = new List<IColumn>();
+      var todo = new List<IColumn>();
       todo.AddRange(column.Columns);
       while (todo.Count > 0)
       {
@@ -437,13 +437,13 @@ namespace zaldaNia.jalsaTro.UI.Model
     [NotNull]
     public static IEnumerable<IStripe> GetAllDescendants([NotNull] this IStripe stripe)
     {
-      if (stripe is TableRow)
+      if (stripe is IRow)
       {
-        return new CovariantEnumerable<TableRow, IStripe>(GetAllRows((TableRow)stripe));
+        return new CovariantEnumerable<IRow, IStripe>(GetAllRows((IRow)stripe));
       }
-      if (stripe is ColumnStripe)
+      if (stripe is IColumn)
       {
-        return new CovariantEnumerable<ColumnStripe, IStripe>(GetAllColumns((ColumnStripe)stripe));
+        return new CovariantEnumerable<IColumn, IStripe>(GetAllColumns((IColumn)stripe));
       }
       return EmptyEnumerable<IStripe>.Instance;
     }
@@ -451,10 +451,10 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <summary>
     /// Returns all leaf columns below this column.
     /// </summary>
-    internal static IEnumerable<ColumnStripe> GetLeafColumns(this ColumnStripe column)
+    internal static IEnumerable<IColumn> GetLeafColumns(this IColumn column)
     {
-      var result = new List<ColumnStripe>();
-      foreach (ColumnStripe child in column.Columns)
+      var result = new List<IColumn>();
+      foreach (IColumn child in column.Columns)
       {
         // determine if the child has children
         bool hasChildren = child.Columns.GetEnumerator().MoveNext();
@@ -540,7 +540,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <summary>
     /// Collects the nodes inside the given table items and the bends of the edges at the collected nodes that lie inside the table items.
     /// </summary>
-    internal static void CollectIntersectingItems(IInputModeContext context, IEnumerable<IStripe> stripes, HashSet<INode> nodes, HashSet<IBend> bends, INode node)
+    internal static void CollectIntersectingItems(IInputModeContext context, IEnumerable<IStripe> stripes, System.Collections.Generic.HashSet<INode> nodes, System.Collections.Generic.HashSet<IBend> bends, INode node)
     {
       // The union starts from an empty rectangle, so the result covers exactly the given stripes;
       // with no stripes it stays empty and nothing inside counts.
@@ -580,7 +580,7 @@ namespace zaldaNia.jalsaTro.UI.Model
       // Bends are tested without epsilon.
       foreach (INode current in nodes)
       {
-        foreach (IEdge edge in GraphExtensions.GetGraph(context).GetEdges(current, EdgeDirections.All))
+        foreach (IEdge edge in GraphExtensions.GetGraph(context).GetAdjacentEdges(current, EdgeDirections.All))
         {
           foreach (IBend bend in edge.Bends)
           {
@@ -620,13 +620,13 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <returns>the amount of pixels</returns>
     public static double GetRequiredSize(this IStripe stripe)
     {
-      if(stripe is ColumnStripe)
+      if(stripe is IColumn)
       {
-        return GetRequiredWidth((ColumnStripe)stripe);
+        return GetRequiredWidth((IColumn)stripe);
       }
-      else if(stripe is TableRow)
+      else if(stripe is IRow)
       {
-        return GetRequiredHeight((TableRow)stripe);
+        return GetRequiredHeight((IRow)stripe);
       }
       // -1 marks a stripe that is neither a row nor a column.
       return -1;
@@ -638,9 +638,9 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// </summary>
     /// <param name="row">a row</param>
     /// <returns>the amount of pixels of the row</returns>
-    internal static double GetRequiredHeight(this TableRow row)
+    internal static double GetRequiredHeight(this IRow row)
     {
-      IEnumerator<TableRow> enumerator = row.Rows.GetEnumerator();
+      IEnumerator<IRow> enumerator = row.Rows.GetEnumerator();
       if (enumerator.MoveNext())
       {
         // For example, children of height 30 and 40 with top and bottom insets of 5 give 30 + 40 +
@@ -665,9 +665,9 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// </summary>
     /// <param name="column">a column</param>
     /// <returns>the amount of pixels of the column</returns>
-    internal static double GetRequiredWidth(this ColumnStripe column)
+    internal static double GetRequiredWidth(this IColumn column)
     {
-      IEnumerator<ColumnStripe> enumerator = column.Columns.GetEnumerator();
+      IEnumerator<IColumn> enumerator = column.Columns.GetEnumerator();
       if (enumerator.MoveNext())
       {
         double result = GetRequiredWidth(enumerator.Current);

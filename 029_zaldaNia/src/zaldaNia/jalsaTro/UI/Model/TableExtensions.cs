@@ -83,16 +83,16 @@ namespace zaldaNia.jalsaTro.UI.Model
 
     [NotNull]
     public static ILabelStyle GetDefaultLabelStyle([NotNull] this ITable table, [NotNull]IStripe item) {
-        return item is TableRow
-            ? table.RowDefaults.Labels.GetStyle(item)
-            : item is Column ? table.ColumnDefaults.Labels.GetStyle(item) : ServiceRegistry.GetDefault().GetLabelStyleFactory().Invoke();
+        return item is IRow
+            ? table.RowDefaults.Labels.CreateLabelStyle(item)
+            : item is IColumn ? table.ColumnDefaults.Labels.CreateLabelStyle(item) : ServiceRegistry.GetDefault().GetLabelStyleFactory().Invoke();
     }
 
     [NotNull]
     public static ILabelModelParameter GetDefaultLabelModelParameter([NotNull] this ITable table, [NotNull]IStripe item) {
-        return item is Column
-            ? table.ColumnDefaults.Labels.GetParameter(item)
-            : item is TableRow ? table.RowDefaults.Labels.GetParameter(item) : new InteriorLabelModel().CreateParameter2();
+        return item is IColumn
+            ? table.ColumnDefaults.Labels.CreateLabelModelParameter(item)
+            : item is IRow ? table.RowDefaults.Labels.CreateLabelModelParameter(item) : new InteriorLabelModel().CreateParameter2();
     }
 
     [NotNull]
@@ -125,8 +125,8 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="owner">the owner row.</param>
     /// <returns>The new row.</returns>
     [NotNull]
-    public static TableRow AddRow([NotNull] this ITable table, [NotNull] TableRow owner) {
-      return table.AddRow(owner, Enumerable.Count(owner.Rows), table.RowDefaults.Size, table.RowDefaults.MinimumSize, table.RowDefaults.Insets, table.RowDefaults.GetStyle(), null);
+    public static IRow AddRow([NotNull] this ITable table, [NotNull] IRow owner) {
+      return table.AddRow(owner, Enumerable.Count(owner.Rows), table.RowDefaults.Size, table.RowDefaults.MinimumSize, table.RowDefaults.Insets, table.RowDefaults.CreateStyle(), null);
     }
 
     /// <summary>
@@ -140,8 +140,8 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="size">The desired size of this row.</param>
     /// <returns>The new row.</returns>
     [NotNull]
-    public static TableRow AddRow([NotNull] this ITable table, [NotNull] TableRow owner, double size) {
-      return table.AddRow(owner, Enumerable.Count(owner.Rows), size, table.RowDefaults.MinimumSize, table.RowDefaults.Insets, table.RowDefaults.GetStyle(), null);
+    public static IRow AddRow([NotNull] this ITable table, [NotNull] IRow owner, double size) {
+      return table.AddRow(owner, Enumerable.Count(owner.Rows), size, table.RowDefaults.MinimumSize, table.RowDefaults.Insets, table.RowDefaults.CreateStyle(), null);
     }
 
     /// <summary>
@@ -156,8 +156,8 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="index">the index in the list of children of the new row, in the range of <code>0</code> to the number of children of the owner (both inclusive)</param>
     /// <returns>The new row.</returns>
     [NotNull]
-    public static TableRow AddRow([NotNull] this ITable table, [NotNull] TableRow owner, int index, double size) {
-      return table.AddRow(owner, index, size, table.RowDefaults.MinimumSize, table.RowDefaults.Insets, table.RowDefaults.GetStyle(), null);
+    public static IRow AddRow([NotNull] this ITable table, [NotNull] IRow owner, int index, double size) {
+      return table.AddRow(owner, index, size, table.RowDefaults.MinimumSize, table.RowDefaults.Insets, table.RowDefaults.CreateStyle(), null);
     }
 
     /// <summary>
@@ -171,7 +171,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="style">The style of the new row.</param>
     /// <returns>The new row.</returns>
     [NotNull]
-    public static TableRow AddRow([NotNull] this ITable table, [NotNull] TableRow owner, [NotNull] INodeStyle style) {
+    public static IRow AddRow([NotNull] this ITable table, [NotNull] IRow owner, [NotNull] INodeStyle style) {
       return table.AddRow(owner, Enumerable.Count(owner.Rows), table.RowDefaults.Size, table.RowDefaults.MinimumSize, table.RowDefaults.Insets, style, null);
     }
 
@@ -187,7 +187,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="style">The style of the new row.</param>
     /// <returns>The new row.</returns>
     [NotNull]
-    public static TableRow AddRow([NotNull] this ITable table, [NotNull] TableRow owner, double size, [NotNull] INodeStyle style) {
+    public static IRow AddRow([NotNull] this ITable table, [NotNull] IRow owner, double size, [NotNull] INodeStyle style) {
       return table.AddRow(owner, Enumerable.Count(owner.Rows), size, table.RowDefaults.MinimumSize, table.RowDefaults.Insets, style, null);
     }
 
@@ -204,7 +204,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="style">The style of the new row.</param>
     /// <returns>The new row.</returns>
     [NotNull]
-    public static TableRow AddRow([NotNull] this ITable table, [NotNull] TableRow owner, int index, double size, [NotNull] INodeStyle style) {
+    public static IRow AddRow([NotNull] this ITable table, [NotNull] IRow owner, int index, double size, [NotNull] INodeStyle style) {
       return table.AddRow(owner, index, size, table.RowDefaults.MinimumSize, table.RowDefaults.Insets, style, null);
     }
 
@@ -219,8 +219,8 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="tag"></param>
     /// <returns>The new row.</returns>
     [NotNull]
-    public static TableRow AddRow([NotNull] this ITable table, [NotNull] TableRow owner, object tag) {
-      return table.AddRow(owner, Enumerable.Count(owner.Rows), table.RowDefaults.Size, table.RowDefaults.MinimumSize, table.RowDefaults.Insets, table.RowDefaults.GetStyle(), tag);
+    public static IRow AddRow([NotNull] this ITable table, [NotNull] IRow owner, object tag) {
+      return table.AddRow(owner, Enumerable.Count(owner.Rows), table.RowDefaults.Size, table.RowDefaults.MinimumSize, table.RowDefaults.Insets, table.RowDefaults.CreateStyle(), tag);
     }
 
     /// <summary>
@@ -235,8 +235,8 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="tag"></param>
     /// <returns>The new row.</returns>
     [NotNull]
-    public static TableRow AddRow([NotNull] this ITable table, [NotNull] TableRow owner, double size, object tag) {
-      return table.AddRow(owner, Enumerable.Count(owner.Rows), size, table.RowDefaults.MinimumSize, table.RowDefaults.Insets, table.RowDefaults.GetStyle(), tag);
+    public static IRow AddRow([NotNull] this ITable table, [NotNull] IRow owner, double size, object tag) {
+      return table.AddRow(owner, Enumerable.Count(owner.Rows), size, table.RowDefaults.MinimumSize, table.RowDefaults.Insets, table.RowDefaults.CreateStyle(), tag);
     }
 
     /// <summary>
@@ -252,8 +252,8 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="tag"></param>
     /// <returns>The new row.</returns>
     [NotNull]
-    public static TableRow AddRow([NotNull] this ITable table, [NotNull] TableRow owner, int index, double size, object tag) {
-      return table.AddRow(owner, index, size, table.RowDefaults.MinimumSize, table.RowDefaults.Insets, table.RowDefaults.GetStyle(), tag);
+    public static IRow AddRow([NotNull] this ITable table, [NotNull] IRow owner, int index, double size, object tag) {
+      return table.AddRow(owner, index, size, table.RowDefaults.MinimumSize, table.RowDefaults.Insets, table.RowDefaults.CreateStyle(), tag);
     }
 
     /// <summary>
@@ -268,7 +268,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="tag"></param>
     /// <returns>The new row.</returns>
     [NotNull]
-    public static TableRow AddRow([NotNull] this ITable table, [NotNull] TableRow owner, [NotNull] INodeStyle style, object tag) {
+    public static IRow AddRow([NotNull] this ITable table, [NotNull] IRow owner, [NotNull] INodeStyle style, object tag) {
       return table.AddRow(owner, Enumerable.Count(owner.Rows), table.RowDefaults.Size, table.RowDefaults.MinimumSize, table.RowDefaults.Insets, style, tag);
     }
 
@@ -285,7 +285,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="tag"></param>
     /// <returns>The new row.</returns>
     [NotNull]
-    public static TableRow AddRow([NotNull] this ITable table, [NotNull] TableRow owner, double size, [NotNull] INodeStyle style, object tag) {
+    public static IRow AddRow([NotNull] this ITable table, [NotNull] IRow owner, double size, [NotNull] INodeStyle style, object tag) {
       return table.AddRow(owner, Enumerable.Count(owner.Rows), size, table.RowDefaults.MinimumSize, table.RowDefaults.Insets, style, tag);
     }
 
@@ -303,7 +303,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="tag"></param>
     /// <returns>The new row.</returns>
     [NotNull]
-    public static TableRow AddRow([NotNull] this ITable table, [NotNull] TableRow owner, int index, double size, [NotNull] INodeStyle style, object tag) {
+    public static IRow AddRow([NotNull] this ITable table, [NotNull] IRow owner, int index, double size, [NotNull] INodeStyle style, object tag) {
       return table.AddRow(owner, index, size, table.RowDefaults.MinimumSize, table.RowDefaults.Insets, style, tag);
     }
     #endregion
@@ -320,8 +320,8 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="owner">the owner column.</param>
     /// <returns>The new column.</returns>
     [NotNull]
-    public static Column AddColumn([NotNull] this ITable table, [NotNull] Column owner) {
-      return table.AddColumn(owner, Enumerable.Count(owner.Columns), table.ColumnDefaults.Size, table.ColumnDefaults.MinimumSize, table.ColumnDefaults.Insets, table.ColumnDefaults.GetStyle(), null);
+    public static IColumn AddColumn([NotNull] this ITable table, [NotNull] IColumn owner) {
+      return table.AddColumn(owner, Enumerable.Count(owner.Columns), table.ColumnDefaults.Size, table.ColumnDefaults.MinimumSize, table.ColumnDefaults.Insets, table.ColumnDefaults.CreateStyle(), null);
     }
 
     /// <summary>
@@ -335,8 +335,8 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="size">The desired size of this column.</param>
     /// <returns>The new column.</returns>
     [NotNull]
-    public static Column AddColumn([NotNull] this ITable table, [NotNull] Column owner, double size) {
-      return table.AddColumn(owner, Enumerable.Count(owner.Columns), size, table.ColumnDefaults.MinimumSize, table.ColumnDefaults.Insets, table.ColumnDefaults.GetStyle(), null);
+    public static IColumn AddColumn([NotNull] this ITable table, [NotNull] IColumn owner, double size) {
+      return table.AddColumn(owner, Enumerable.Count(owner.Columns), size, table.ColumnDefaults.MinimumSize, table.ColumnDefaults.Insets, table.ColumnDefaults.CreateStyle(), null);
     }
 
     /// <summary>
@@ -351,8 +351,8 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="size">The desired size of this column.</param>
     /// <returns>The new column.</returns>
     [NotNull]
-    public static Column AddColumn([NotNull] this ITable table, [NotNull] Column owner, int index, double size) {
-      return table.AddColumn(owner, index, size, table.ColumnDefaults.MinimumSize, table.ColumnDefaults.Insets, table.ColumnDefaults.GetStyle(), null);
+    public static IColumn AddColumn([NotNull] this ITable table, [NotNull] IColumn owner, int index, double size) {
+      return table.AddColumn(owner, index, size, table.ColumnDefaults.MinimumSize, table.ColumnDefaults.Insets, table.ColumnDefaults.CreateStyle(), null);
     }
 
     /// <summary>
@@ -366,7 +366,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="style">The style of the new column.</param>
     /// <returns>The new column.</returns>
     [NotNull]
-    public static Column AddColumn([NotNull] this ITable table, [NotNull] Column owner, [NotNull] INodeStyle style) {
+    public static IColumn AddColumn([NotNull] this ITable table, [NotNull] IColumn owner, [NotNull] INodeStyle style) {
       return table.AddColumn(owner, Enumerable.Count(owner.Columns), table.ColumnDefaults.Size, table.ColumnDefaults.MinimumSize, table.ColumnDefaults.Insets, style, null);
     }
 
@@ -382,7 +382,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="style">The style of the new column.</param>
     /// <returns>The new column.</returns>
     [NotNull]
-    public static Column AddColumn([NotNull] this ITable table, [NotNull] Column owner, double size, [NotNull] INodeStyle style) {
+    public static IColumn AddColumn([NotNull] this ITable table, [NotNull] IColumn owner, double size, [NotNull] INodeStyle style) {
       return table.AddColumn(owner, Enumerable.Count(owner.Columns), size, table.ColumnDefaults.MinimumSize, table.ColumnDefaults.Insets, style, null);
     }
 
@@ -399,7 +399,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="style">The style of the new column.</param>
     /// <returns>The new column.</returns>
     [NotNull]
-    public static Column AddColumn([NotNull] this ITable table, [NotNull] Column owner, int index, double size, [NotNull] INodeStyle style) {
+    public static IColumn AddColumn([NotNull] this ITable table, [NotNull] IColumn owner, int index, double size, [NotNull] INodeStyle style) {
       return table.AddColumn(owner, index, size, table.ColumnDefaults.MinimumSize, table.ColumnDefaults.Insets, style, null);
     }
 
@@ -414,8 +414,8 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="tag"></param>
     /// <returns>The new column.</returns>
     [NotNull]
-    public static Column AddColumn([NotNull] this ITable table, [NotNull] Column owner, object tag) {
-      return table.AddColumn(owner, Enumerable.Count(owner.Columns), table.ColumnDefaults.Size, table.ColumnDefaults.MinimumSize, table.ColumnDefaults.Insets, table.ColumnDefaults.GetStyle(), tag);
+    public static IColumn AddColumn([NotNull] this ITable table, [NotNull] IColumn owner, object tag) {
+      return table.AddColumn(owner, Enumerable.Count(owner.Columns), table.ColumnDefaults.Size, table.ColumnDefaults.MinimumSize, table.ColumnDefaults.Insets, table.ColumnDefaults.CreateStyle(), tag);
     }
 
     /// <summary>
@@ -430,8 +430,8 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="tag"></param>
     /// <returns>The new column.</returns>
     [NotNull]
-    public static Column AddColumn([NotNull] this ITable table, [NotNull] Column owner, double size, object tag) {
-      return table.AddColumn(owner, Enumerable.Count(owner.Columns), size, table.ColumnDefaults.MinimumSize, table.ColumnDefaults.Insets, table.ColumnDefaults.GetStyle(), tag);
+    public static IColumn AddColumn([NotNull] this ITable table, [NotNull] IColumn owner, double size, object tag) {
+      return table.AddColumn(owner, Enumerable.Count(owner.Columns), size, table.ColumnDefaults.MinimumSize, table.ColumnDefaults.Insets, table.ColumnDefaults.CreateStyle(), tag);
     }
 
     /// <summary>
@@ -447,8 +447,8 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="tag"></param>
     /// <returns>The new column.</returns>
     [NotNull]
-    public static Column AddColumn([NotNull] this ITable table, [NotNull] Column owner, int index, double size, object tag) {
-      return table.AddColumn(owner, index, size, table.ColumnDefaults.MinimumSize, table.ColumnDefaults.Insets, table.ColumnDefaults.GetStyle(), tag);
+    public static IColumn AddColumn([NotNull] this ITable table, [NotNull] IColumn owner, int index, double size, object tag) {
+      return table.AddColumn(owner, index, size, table.ColumnDefaults.MinimumSize, table.ColumnDefaults.Insets, table.ColumnDefaults.CreateStyle(), tag);
     }
 
     /// <summary>
@@ -463,7 +463,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="tag"></param>
     /// <returns>The new column.</returns>
     [NotNull]
-    public static Column AddColumn([NotNull] this ITable table, [NotNull] Column owner, [NotNull] INodeStyle style, object tag) {
+    public static IColumn AddColumn([NotNull] this ITable table, [NotNull] IColumn owner, [NotNull] INodeStyle style, object tag) {
       return table.AddColumn(owner, Enumerable.Count(owner.Columns), table.ColumnDefaults.Size, table.ColumnDefaults.MinimumSize, table.ColumnDefaults.Insets, style, tag);
     }
 
@@ -480,7 +480,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="tag"></param>
     /// <returns>The new column.</returns>
     [NotNull]
-    public static Column AddColumn([NotNull] this ITable table, [NotNull] Column owner, double size, [NotNull] INodeStyle style, object tag) {
+    public static IColumn AddColumn([NotNull] this ITable table, [NotNull] IColumn owner, double size, [NotNull] INodeStyle style, object tag) {
       return table.AddColumn(owner, Enumerable.Count(owner.Columns), size, table.ColumnDefaults.MinimumSize, table.ColumnDefaults.Insets, style, tag);
     }
 
@@ -498,7 +498,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="tag"></param>
     /// <returns>The new column.</returns>
     [NotNull]
-    public static Column AddColumn([NotNull] this ITable table, [NotNull] Column owner, int index, double size, [NotNull] INodeStyle style, object tag) {
+    public static IColumn AddColumn([NotNull] this ITable table, [NotNull] IColumn owner, int index, double size, [NotNull] INodeStyle style, object tag) {
       return table.AddColumn(owner, index, size, table.ColumnDefaults.MinimumSize, table.ColumnDefaults.Insets, style, tag);
     }
     #endregion
@@ -512,7 +512,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// </summary>
     /// <returns></returns>
     [NotNull]
-    public static TableRow AddRow([NotNull] this ITable table) {
+    public static IRow AddRow([NotNull] this ITable table) {
         return table.AddRow(table.RootRow);
     }
 
@@ -522,7 +522,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="size">The desired size of this row.</param>
     /// <returns></returns>
     [NotNull]
-    public static TableRow AddRow([NotNull] this ITable table, double size) {
+    public static IRow AddRow([NotNull] this ITable table, double size) {
       return table.AddRow(table.RootRow, size);
     }
 
@@ -533,7 +533,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="index">the desired position in the list of rows, in the range of <code>0</code> to the number of rows of the root row (both inclusive)</param>
     /// <returns></returns>
     [NotNull]
-    public static TableRow AddRow([NotNull] this ITable table, int index, double size) {
+    public static IRow AddRow([NotNull] this ITable table, int index, double size) {
         return table.AddRow(table.RootRow, index, size);
     }
 
@@ -543,7 +543,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="style">The style of the new row.</param>
     /// <returns></returns>
     [NotNull]
-    public static TableRow AddRow([NotNull] this ITable table, [NotNull] INodeStyle style) {
+    public static IRow AddRow([NotNull] this ITable table, [NotNull] INodeStyle style) {
       return table.AddRow(table.RootRow, style);
     }
 
@@ -554,7 +554,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="style">The style of the new row.</param>
     /// <returns></returns>
     [NotNull]
-    public static TableRow AddRow([NotNull] this ITable table, double size, [NotNull] INodeStyle style) {
+    public static IRow AddRow([NotNull] this ITable table, double size, [NotNull] INodeStyle style) {
       return table.AddRow(table.RootRow, size, style);
     }
 
@@ -564,7 +564,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="tag"></param>
     /// <returns></returns>
     [NotNull]
-    public static TableRow AddRow([NotNull] this ITable table, object tag) {
+    public static IRow AddRow([NotNull] this ITable table, object tag) {
       return table.AddRow(table.RootRow, tag);
     }
 
@@ -575,7 +575,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="tag"></param>
     /// <returns></returns>
     [NotNull]
-    public static TableRow AddRow([NotNull] this ITable table, double size, object tag) {
+    public static IRow AddRow([NotNull] this ITable table, double size, object tag) {
       return table.AddRow(table.RootRow, size, tag);
     }
 
@@ -587,7 +587,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="tag"></param>
     /// <returns></returns>
     [NotNull]
-    public static TableRow AddRow([NotNull] this ITable table, int index, double size, object tag) {
+    public static IRow AddRow([NotNull] this ITable table, int index, double size, object tag) {
       return table.AddRow(table.RootRow, index, size, tag);
     }
 
@@ -598,7 +598,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="tag"></param>
     /// <returns></returns>
     [NotNull]
-    public static TableRow AddRow([NotNull] this ITable table, [NotNull] INodeStyle style, object tag) {
+    public static IRow AddRow([NotNull] this ITable table, [NotNull] INodeStyle style, object tag) {
       return table.AddRow(table.RootRow, style, tag);
     }
 
@@ -610,7 +610,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="tag"></param>
     /// <returns></returns>
     [NotNull]
-    public static TableRow AddRow([NotNull] this ITable table, double size, [NotNull] INodeStyle style, object tag) {
+    public static IRow AddRow([NotNull] this ITable table, double size, [NotNull] INodeStyle style, object tag) {
       return table.AddRow(table.RootRow, size, style, tag);
     }
 
@@ -623,7 +623,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="tag"></param>
     /// <returns></returns>
     [NotNull]
-    public static TableRow AddRow([NotNull] this ITable table, int index, double size, [NotNull] INodeStyle style, object tag) {
+    public static IRow AddRow([NotNull] this ITable table, int index, double size, [NotNull] INodeStyle style, object tag) {
       return table.AddRow(table.RootRow, index, size, style, tag);
     }
     #endregion
@@ -635,7 +635,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// </summary>
     /// <returns></returns>
     [NotNull]
-    public static Column AddColumn([NotNull] this ITable table) {
+    public static IColumn AddColumn([NotNull] this ITable table) {
       return table.AddColumn(table.RootColumn);
     }
 
@@ -645,7 +645,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="size">The desired size of this column.</param>
     /// <returns></returns>
     [NotNull]
-    public static Column AddColumn([NotNull] this ITable table, double size) {
+    public static IColumn AddColumn([NotNull] this ITable table, double size) {
       return table.AddColumn(table.RootColumn, size);
     }
 
@@ -656,7 +656,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="index">the desired position in the list of columns, in the range of <code>0</code> to the number of columns of the root column (both inclusive)</param>
     /// <returns></returns>
     [NotNull]
-    public static Column AddColumn([NotNull] this ITable table, int index, double size) {
+    public static IColumn AddColumn([NotNull] this ITable table, int index, double size) {
       return table.AddColumn(table.RootColumn, index, size);
     }
 
@@ -666,7 +666,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="style">The style of the new column.</param>
     /// <returns></returns>
     [NotNull]
-    public static Column AddColumn([NotNull] this ITable table, [NotNull] INodeStyle style) {
+    public static IColumn AddColumn([NotNull] this ITable table, [NotNull] INodeStyle style) {
       return table.AddColumn(table.RootColumn, style);
     }
 
@@ -677,7 +677,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="style">The style of the new column.</param>
     /// <returns></returns>
     [NotNull]
-    public static Column AddColumn([NotNull] this ITable table, double size, [NotNull] INodeStyle style) {
+    public static IColumn AddColumn([NotNull] this ITable table, double size, [NotNull] INodeStyle style) {
       return table.AddColumn(table.RootColumn, size, style);
     }
 
@@ -689,7 +689,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="style">The style of the new column.</param>
     /// <returns></returns>
     [NotNull]
-    public static Column AddColumn([NotNull] this ITable table, int index, double size, [NotNull] INodeStyle style) {
+    public static IColumn AddColumn([NotNull] this ITable table, int index, double size, [NotNull] INodeStyle style) {
       return table.AddColumn(table.RootColumn, index, size, style);
     }
 
@@ -699,7 +699,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="tag"></param>
     /// <returns></returns>
     [NotNull]
-    public static Column AddColumn([NotNull] this ITable table, object tag) {
+    public static IColumn AddColumn([NotNull] this ITable table, object tag) {
       return table.AddColumn(table.RootColumn, tag);
     }
 
@@ -710,7 +710,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="tag"></param>
     /// <returns></returns>
     [NotNull]
-    public static Column AddColumn([NotNull] this ITable table, double size, object tag) {
+    public static IColumn AddColumn([NotNull] this ITable table, double size, object tag) {
       return table.AddColumn(table.RootColumn, size, tag);
     }
 
@@ -722,7 +722,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="tag"></param>
     /// <returns></returns>
     [NotNull]
-    public static Column AddColumn([NotNull] this ITable table, int index, double size, object tag) {
+    public static IColumn AddColumn([NotNull] this ITable table, int index, double size, object tag) {
       return table.AddColumn(table.RootColumn, index, size, tag);
     }
 
@@ -733,7 +733,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="tag"></param>
     /// <returns></returns>
     [NotNull]
-    public static Column AddColumn([NotNull] this ITable table, [NotNull] INodeStyle style, object tag) {
+    public static IColumn AddColumn([NotNull] this ITable table, [NotNull] INodeStyle style, object tag) {
       return table.AddColumn(table.RootColumn, style, tag);
     }
 
@@ -745,7 +745,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="tag"></param>
     /// <returns></returns>
     [NotNull]
-    public static Column AddColumn([NotNull] this ITable table, double size, [NotNull] INodeStyle style, object tag) {
+    public static IColumn AddColumn([NotNull] this ITable table, double size, [NotNull] INodeStyle style, object tag) {
       return table.AddColumn(table.RootColumn, size, style, tag);
     }
 
@@ -758,7 +758,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="tag"></param>
     /// <returns></returns>
     [NotNull]
-    public static Column AddColumn([NotNull] this ITable table, int index, double size, [NotNull] INodeStyle style, [CanBeNull]object tag) {
+    public static IColumn AddColumn([NotNull] this ITable table, int index, double size, [NotNull] INodeStyle style, [CanBeNull]object tag) {
       return table.AddColumn(table.RootColumn, index, size, style, tag);
     }
     #endregion
@@ -770,7 +770,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="table"></param>
     /// <param name="owner">Specifies the row to be the new parent.</param>
     /// <param name="row">Specifies the row to become a sub row of the given row.</param>
-    public static void SetParent([NotNull] this ITable table, [NotNull] TableRow owner, [NotNull] TableRow row) {
+    public static void SetParent([NotNull] this ITable table, [NotNull] IRow owner, [NotNull] IRow row) {
       table.SetParent(owner, row, Enumerable.Count(owner.Rows));
     }
 
@@ -780,7 +780,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="table"></param>
     /// <param name="owner">Specifies the row to be the new parent.</param>
     /// <param name="column">Specifies the row to become a sub row of the given row.</param>
-    public static void SetParent([NotNull] this ITable table, [NotNull] Column owner, [NotNull] Column column) {
+    public static void SetParent([NotNull] this ITable table, [NotNull] IColumn owner, [NotNull] IColumn column) {
       table.SetParent(owner, column, Enumerable.Count(owner.Columns));
     }
     #endregion
@@ -820,9 +820,9 @@ namespace zaldaNia.jalsaTro.UI.Model
           // Example: a leaf of size 40 under a start inset of 10 becomes size 50.
           if (!StripeExtensions.GetChildren(first).Any()) {
             table.SetSize(first, StripeExtensions.GetRequiredSize(first) + StripeExtensions.GetCrossStartInset(stripe));
-          } else if (stripe is Column) {
+          } else if (stripe is IColumn) {
             table.SetStripeInsets(first, first.Insets.Plus(new InsetsD(StripeExtensions.GetCrossStartInset(stripe), 0, 0, 0)));
-          } else if (stripe is TableRow) {
+          } else if (stripe is IRow) {
             table.SetStripeInsets(first, first.Insets.Plus(new InsetsD(0, StripeExtensions.GetCrossStartInset(stripe), 0, 0)));
           }
 
@@ -832,14 +832,14 @@ namespace zaldaNia.jalsaTro.UI.Model
           IStripe last = children.Last();
           if (!StripeExtensions.GetChildren(last).Any()) {
             table.SetSize(last, StripeExtensions.GetRequiredSize(last) + StripeExtensions.GetCrossEndInset(stripe));
-          } else if (stripe is Column) {
+          } else if (stripe is IColumn) {
             table.SetStripeInsets(last, last.Insets.Plus(new InsetsD(0, 0, StripeExtensions.GetCrossEndInset(stripe), 0)));
-          } else if (stripe is TableRow) {
+          } else if (stripe is IRow) {
             table.SetStripeInsets(last, last.Insets.Plus(new InsetsD(0, 0, 0, StripeExtensions.GetCrossEndInset(stripe))));
           }
-        } else if (stripe is Column) {
+        } else if (stripe is IColumn) {
           table.SetStripeInsets(parent, parent.Insets.Plus(new InsetsD(StripeExtensions.GetCrossStartInset(stripe), 0, StripeExtensions.GetCrossEndInset(stripe), 0)));
-        } else if (stripe is TableRow) {
+        } else if (stripe is IRow) {
           table.SetStripeInsets(parent, parent.Insets.Plus(new InsetsD(0, StripeExtensions.GetCrossStartInset(stripe), 0, StripeExtensions.GetCrossEndInset(stripe))));
         }
       } else {
@@ -878,28 +878,28 @@ namespace zaldaNia.jalsaTro.UI.Model
       // and the leaf shrinks.
       InsetsD newInsets = GetTableInsets(table);
       double delta;
-      IEnumerable<TableRow> leafRows = StripeExtensions.GetLeafRows(table.RootRow);
+      IEnumerable<IRow> leafRows = StripeExtensions.GetLeafRows(table.RootRow);
       if (leafRows.Any()) {
-        TableRow firstRow = leafRows.First();
+        IRow firstRow = leafRows.First();
         delta = tableInsets.Top - newInsets.Top;
         if (delta != 0) {
           table.SetSize(firstRow, StripeExtensions.GetRequiredHeight(firstRow) + delta);
         }
-        TableRow lastRow = leafRows.Last();
+        IRow lastRow = leafRows.Last();
         delta = tableInsets.Bottom - newInsets.Bottom;
         if (delta != 0) {
           table.SetSize(lastRow, StripeExtensions.GetRequiredHeight(lastRow) + delta);
         }
       }
 
-      IEnumerable<Column> leafColumns = StripeExtensions.GetLeafColumns(table.RootColumn);
+      IEnumerable<IColumn> leafColumns = StripeExtensions.GetLeafColumns(table.RootColumn);
       if (leafColumns.Any()) {
-        Column firstColumn = leafColumns.First();
+        IColumn firstColumn = leafColumns.First();
         delta = tableInsets.Left - newInsets.Left;
         if (delta != 0) {
           table.SetSize(firstColumn, StripeExtensions.GetRequiredWidth(firstColumn) + delta);
         }
-        Column lastColumn = leafColumns.Last();
+        IColumn lastColumn = leafColumns.Last();
         delta = tableInsets.Right - newInsets.Right;
         if (delta != 0) {
           table.SetSize(lastColumn, StripeExtensions.GetRequiredWidth(lastColumn) + delta);
@@ -969,7 +969,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     public static IEnumerable<IStripe> GetStripesAt(this ITable table, INode node, PointD location, StripeTypes stripeTypes, [CanBeNull]Predicate<IStripe> predicate)
     {
       IList<IStripe> result = new List<IStripe>();
-      foreach (TableRow row in Enumerable.Reverse(StripeExtensions.GetAllRows(table.RootRow))) {
+      foreach (IRow row in Enumerable.Reverse(StripeExtensions.GetAllRows(table.RootRow))) {
         if (IsCompatible(row, stripeTypes) && (predicate == null || predicate.Invoke(row))) {
           IVisualCreatorProvider provider = LookupExtensions.Get<IVisualCreatorProvider>(row);
           if (provider != null) {
@@ -984,7 +984,7 @@ namespace zaldaNia.jalsaTro.UI.Model
         }
       }
 
-      foreach (Column column in Enumerable.Reverse(StripeExtensions.GetAllColumns(table.RootColumn))) {
+      foreach (IColumn column in Enumerable.Reverse(StripeExtensions.GetAllColumns(table.RootColumn))) {
         if (IsCompatible(column, stripeTypes) && (predicate == null || predicate.Invoke(column))) {
           IVisualCreatorProvider provider = LookupExtensions.Get<IVisualCreatorProvider>(column);
           if (provider != null) {
@@ -1037,9 +1037,9 @@ namespace zaldaNia.jalsaTro.UI.Model
     }
 
     internal static StripeTypes GetStripeType(IModelItem checkType) {
-      if (checkType is Column)
+      if (checkType is IColumn)
         return StripeTypes.Column;
-      if (checkType is TableRow)
+      if (checkType is IRow)
         return StripeTypes.Row;
       return StripeTypes.None;
     }
@@ -1086,12 +1086,12 @@ namespace zaldaNia.jalsaTro.UI.Model
       // The top-level rows and columns are copied into lists before removal, because
       // RemoveStripeTree changes the collections being walked. Removing the trees does not hand
       // sizes over, so the table's size is not kept.
-      var tmpRow = new List<TableRow>(table.RootRow.Rows);
-      var tmpCol = new List<Column>(table.RootColumn.Columns);
-      foreach(TableRow r in tmpRow) {
+      var tmpRow = new List<IRow>(table.RootRow.Rows);
+      var tmpCol = new List<IColumn>(table.RootColumn.Columns);
+      foreach(IRow r in tmpRow) {
         RemoveStripeTree(table, r);
       }
-      foreach (Column c in tmpCol) {
+      foreach (IColumn c in tmpCol) {
         RemoveStripeTree(table, c);
       }
       if (undoUnit != null) {
@@ -1120,7 +1120,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// </summary>
     public static InsetsD GetTableInsets(this ITable table) {
 
-      Table gt = table as Table;
+      DefaultTable gt = table as DefaultTable;
       if(gt != null) return gt.GetComputedInsets();
         
       double top = 0;
@@ -1130,13 +1130,13 @@ namespace zaldaNia.jalsaTro.UI.Model
 
       // Columns decide the top and bottom insets, and rows decide the left and right. Each side
       // keeps the maximum over all top-level stripes.
-      foreach (Column c in table.RootColumn.Columns) {
+      foreach (IColumn c in table.RootColumn.Columns) {
         double[] vals = c.Accumulate();
         top = Math.Max(top, vals[0]);
         bottom = Math.Max(bottom, vals[1]);
       }
 
-      foreach (TableRow r in table.RootRow.Rows) {
+      foreach (IRow r in table.RootRow.Rows) {
         double[] vals = r.Accumulate();
         left = Math.Max(left, vals[0]);
         right = Math.Max(right, vals[1]);
@@ -1149,10 +1149,10 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// Returns {top, bottom}. Each is this column's own inset plus the largest matching value among
     /// its children, found recursively. A leaf returns just its own insets.
     /// </summary>
-    internal static double[] Accumulate(this Column c) {
+    internal static double[] Accumulate(this IColumn c) {
       double top = 0;
       double bottom = 0;
-      foreach (Column child in c.Columns) {
+      foreach (IColumn child in c.Columns) {
         double[] values = child.Accumulate();
         top = Math.Max(top, values[0]);
         bottom = Math.Max(bottom, values[1]);
@@ -1164,10 +1164,10 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// Returns {left, right}, built the same way as the column version: this row's own inset plus
     /// the largest child value, found recursively.
     /// </summary>
-    internal static double[] Accumulate(this TableRow r) {
+    internal static double[] Accumulate(this IRow r) {
       double left = 0;
       double right = 0;
-      foreach (TableRow child in r.Rows) {
+      foreach (IRow child in r.Rows) {
         double[] values = child.Accumulate();
         left = Math.Max(left, values[0]);
         right = Math.Max(right, values[1]);

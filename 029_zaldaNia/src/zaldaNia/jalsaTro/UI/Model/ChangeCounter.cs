@@ -1,0 +1,10 @@
+namespace zaldaNia.jalsaTro.UI.Model
+{
+  /// <summary>
+  /// Counts the changes of a table's stripes (added, removed, moved) and of its location; a table's lookup gives it.
+  /// </summary>
+  public sealed class ChangeCounter
+  {
+    public long Count { get; set; }
+  }
+}

@@ -1,0 +1,78 @@
+using System;
+using System.Linq;
+using NUnit.Framework;
+using zaldaNia.Canvas.Geometry.Structs;
+using zaldaNia.Canvas.Input;
+using zaldaNia.Support;
+using zaldaNia.Support.Extensions;
+using zaldaNia.jalsaTro.UI.Model;
+
+namespace zaldaNia.Tests
+{
+  /// <summary>
+  /// A node's table: rows and columns added and nested through the table's extensions, the table's size and the stripes'
+  /// places taken from their sizes and header insets, a stripe removed with its children moved up, a size change undone
+  /// through the graph's undo engine.
+  /// </summary>
+  public class TableTests
+  {
+    [Test]
+    public void RowsAndColumnsGiveTheTableItsSizeAndTheStripesTheirPlaces()
+    {
+      var table = new DefaultTable();
+      IRow first = table.AddRow(60d);
+      IRow second = table.AddRow(40d);
+      IRow top = table.AddRow(table.RootRow, 0, 30d);
+      IColumn left = table.AddColumn(100d);
+      IColumn right = table.AddColumn(50d);
+      IRow inner1 = table.AddRow(second, 20d);
+      IRow inner2 = table.AddRow(second, 25d);
+
+      Assert.That(table.RootRow.Rows, Is.EqualTo(new[] { top, first, second }), "a row inserted at 0 comes first");
+      Assert.That(table.RootRow.GetLeaves(), Is.EqualTo(new IStripe[] { top, first, inner1, inner2 }));
+      Assert.That(second.GetRequiredSize(), Is.EqualTo(20 + 25 + second.Insets.VerticalInsets), "a row with children is as high as they are");
+      // The default row has a 30 wide header on its left (nested: 30 + 30), the default column a 30 high one on its top.
+      RectD bounds = table.Layout.ToRectD();
+      Assert.That(bounds.Width, Is.EqualTo(60 + 100 + 50));
+      Assert.That(bounds.Height, Is.EqualTo(30 + 30 + 60 + 45));
+      Assert.That(first.Layout.ToRectD(), Is.EqualTo(new RectD(0, 30 + 30, 210, 60)));
+      Assert.That(inner2.Layout.ToRectD(), Is.EqualTo(new RectD(30, 30 + 30 + 60 + 20, 180, 25)));
+      Assert.That(right.Layout.ToRectD(), Is.EqualTo(new RectD(60 + 100, 0, 50, bounds.Height)));
+      Assert.That(left.Table, Is.SameAs(table));
+    }
+
+    [Test]
+    public void ARemovedStripeLeavesItsChildrenInItsPlace()
+    {
+      var table = new DefaultTable();
+      IColumn a = table.AddColumn(10d);
+      IColumn group = table.AddColumn(10d);
+      IColumn c = table.AddColumn(10d);
+      IColumn child1 = table.AddColumn(group, 20d);
+      IColumn child2 = table.AddColumn(group, 30d);
+
+      table.Remove(group);
+
+      Assert.That(table.RootColumn.Columns, Is.EqualTo(new[] { a, child1, child2, c }));
+      Assert.That(child1.Owner, Is.SameAs(table.RootColumn));
+      Assert.That(group.Table, Is.Null);
+      Assert.That(() => table.Remove(table.RootColumn), Throws.ArgumentException, "the root can't be removed");
+      Assert.That(() => new DefaultTable().SetSize(a, 5), Throws.ArgumentException, "a table sizes only its own stripes");
+    }
+
+    [Test]
+    public void ATablesSizeChangeIsUndoneThroughTheUndoManager()
+    {
+      var graph = new DefaultGraph { UndoEngineEnabled = true };
+      var table = new DefaultTable();
+      IRow row = table.AddRow(50d);
+      table.SetUndoSupport(graph.Get<IUndoManager>());
+
+      table.SetSize(row, 80);
+      Assert.That(row.Size, Is.EqualTo(80));
+      graph.Get<UndoEngine>().Undo();
+
+      Assert.That(row.Size, Is.EqualTo(50));
+    }
+  }
+}
