@@ -11,8 +11,8 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
   /// <summary>
   /// Charges the minimal node to edge (or group node to edge) distance penalty where a route enters
   /// a cell through an interval that lies wholly closer than the router's minimal node to edge
-  /// distance to a node other than its ends (or a group holding neither), and the bends in node to
-  /// edge distance penalty where it bends in a cell entered so.
+  /// distance to a node other than its ends (or a group holding neither) near the two cells, and the
+  /// bends in node to edge distance penalty where it bends in a cell entered so.
   /// </summary>
   public class MinimumDistancePolicy : PathSearchPolicy
   {
@@ -22,14 +22,14 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
       PenaltySettings penalties = Context.CurrentEdgeLayoutDescriptor.PenaltySettings;
       double costs = 0;
       bool node, group;
-      Check( enterInterval, out node, out group );
+      Check( enterInterval, currentEntrance.Cell, enteredCell, out node, out group );
       if (node)
         costs += penalties.MinimalNodeToEdgeDistancePenalty;
       if (group)
         costs += penalties.MinimalGroupNodeToEdgeDistancePenalty;
-      if (edgeCellInfo.BendCount > 0 && currentEntrance.EnterInterval != null)
+      if (edgeCellInfo.BendCount > 0 && currentEntrance.EnterInterval != null && currentEntrance.PreviousEntrance != null)
       {
-        Check( currentEntrance.EnterInterval, out node, out group );
+        Check( currentEntrance.EnterInterval, currentEntrance.PreviousEntrance.Cell, currentEntrance.Cell, out node, out group );
         if (node || group)
           costs += penalties.BendsInNodeToEdgeDistancePenalty;
       }
@@ -37,9 +37,10 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
     }
 
     /// <summary>
-    /// Whether the interval lies wholly too close to a node, or to a group node.
+    /// Whether the interval, on the border of the two cells, lies wholly too close to a node, or to a
+    /// group node, that covers one of the two cells or a neighbour of theirs.
     /// </summary>
-    private void Check( CellInterval interval, out bool node, out bool group )
+    private void Check( CellInterval interval, PartitionCell first, PartitionCell second, out bool node, out bool group )
     {
       node = group = false;
       double distance = Configuration.Edgerouter.MinimalNodeToEdgeDistance;
@@ -47,13 +48,17 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
         return;
       Point2D a = interval.Vertical ? new Point2D( interval.Location, interval.Range.Min ) : new Point2D( interval.Range.Min, interval.Location );
       Point2D b = interval.Vertical ? new Point2D( interval.Location, interval.Range.Max ) : new Point2D( interval.Range.Max, interval.Location );
-      RectangleD area = new RectangleD( Math.Min( a.X, b.X ) - distance, Math.Min( a.Y, b.Y ) - distance,
-          Math.Abs( b.X - a.X ) + 2 * distance, Math.Abs( b.Y - a.Y ) + 2 * distance );
       Edge edge = Context.CurrentEdge;
-      IIterator cells = Configuration.Edgerouter.Partition.GetObstaclesInRect( area ).GetIterator();
-      while (cells.HasNext && !(node && group))
+      GraphPartition partition = Configuration.Edgerouter.Partition;
+      IList cells = new ObjectList();
+      cells.Add( first );
+      cells.Add( second );
+      cells.AddAll( partition.GetNeighbors( first ) );
+      cells.AddAll( partition.GetNeighbors( second ) );
+      IIterator it = cells.GetIterator();
+      while (it.HasNext && !(node && group))
       {
-        PartitionCell cell = (PartitionCell) cells.Next();
+        PartitionCell cell = (PartitionCell) it.Next();
         for (INodeCursor nc = NodeObstacleFilter.GetNodes( cell ).Nodes(); nc.Ok; nc.Next())
         {
           if (nc.Node != edge.Source && nc.Node != edge.Target && IsTooClose( nc.Node, a, b, distance ))

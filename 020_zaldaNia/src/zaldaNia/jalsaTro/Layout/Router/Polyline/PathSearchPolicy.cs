@@ -9,7 +9,8 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
     /// Abstract base implementation of a policy that takes part in the path search. 
     /// </summary>
     /// <remarks>
-    /// All hooks of this implementation do nothing and all cost functions return zero.
+    /// All cost functions of this implementation return zero, and all hooks do nothing but
+    /// <see cref="BeforeRouting(EdgeRoutingContext)"/>, which keeps the context for <see cref="Context"/>.
     /// </remarks>
     public abstract class PathSearchPolicy
     {

@@ -8,7 +8,8 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
   /// The last step of the router on every edge, self-loops too: drops the points of a route that
   /// repeat the one before and the bends at which the route does not turn. An orthogonal route keeps
   /// a bend unless both its segments run along the same axis; a polyline route unless the three
-  /// points lie on one line.
+  /// points lie on one line. The edge layout descriptors that the router hands it under
+  /// <see cref="DescriptorDpKey"/> are not needed for this.
   /// </summary>
   internal class RouteFinalizationStage : ILayoutStage
   {
