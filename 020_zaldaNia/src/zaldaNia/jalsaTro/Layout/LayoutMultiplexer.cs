@@ -32,7 +32,7 @@ namespace zaldaNia.jalsaTro.Layout {
             ILayoutStage multiplexedLayouter = null;
             zaldaNia.jalsaTro.Algorithms.IDataAccessor dp = graph.GetDataProvider(LayouterDpKey);
             if ((dp != null)) {
-                for (zaldaNia.jalsaTro.Algorithms.INodeCursor en = graph.GetNodes(); en.Ok; en.Next()) {
+                for (zaldaNia.jalsaTro.Algorithms.INodeCursor en = graph.GetNodeCursor(); en.Ok; en.Next()) {
                     multiplexedLayouter = ((ILayoutStage)(dp.Get(en.Node)));
                     if ((multiplexedLayouter != null)) {
                         return multiplexedLayouter;

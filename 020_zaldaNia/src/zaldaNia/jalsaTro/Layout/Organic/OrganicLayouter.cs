@@ -9,7 +9,7 @@ using zaldaNia.jalsaTro.Util.Geom;
 namespace zaldaNia.jalsaTro.Layout.Organic
 {
 	/// <summary>Force directed layout: connected nodes attract each other while all nodes repel each other.</summary>
-	public class OrganicLayouter : CoreLayouterBase
+	public class OrganicLayouter : MultiStageLayouter
 	{
 		internal const int MaxSwitchLevel = 5;
 
@@ -295,7 +295,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 		{
 			get
 			{
-				return MathUtil.RoundToInt(desiredEdgeLength);
+				return (int)Math.Round(desiredEdgeLength);
 			}
 			set
 			{
@@ -316,12 +316,12 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 			}
 		}
 
-		public override bool CanLayout(LayoutGraph graph)
+		public override bool CanLayoutCore(LayoutGraph graph)
 		{
 			return true;
 		}
 
-		public override void DoLayout(LayoutGraph graph)
+		public override void LayoutCore(LayoutGraph graph)
 		{
 			if (graph == null) return;
 			this.G = graph;
@@ -355,7 +355,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 				// Step budget grows with the square of the movable node count; e.g. 50 movable
 				// nodes with IterationFactor 3 give 3*2500 + 1000 = 8500, raised to the floor of
 				// 10000 below.
-				long layoutSteps = MathUtil.RoundToLong(iteration * Square(vInfosSorted.Length) + 20 * vInfosSorted.Length);
+				long layoutSteps = (long)Math.Round(iteration * Square(vInfosSorted.Length) + 20 * vInfosSorted.Length);
 				layoutSteps = Math.Max(layoutSteps, 10000L);
 				// The loop stops once the summed per-node step length falls to FinalTemperature
 				// squared per movable node, or when the step budget is spent, whichever comes
@@ -470,7 +470,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 			if (selectionMode == 1)
 			{
 				layers = new int[graph.N];
-				INodeMap layerMap = MapFactory.FromIntArray(layers);
+				INodeMap layerMap = MapFactory.CreateIndexNodeMap(layers);
 				Bfs.ComputeLayers(graph, graph.GetDataProvider(SphereOfActionNodesDpKey), layerMap);
 			}
 
@@ -794,7 +794,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 			}
 
 			// Groups that ended up with no children keep their own bounds instead of collapsing.
-			new EmptyGroupRemover((Layouter) null, new EmptyGroupBoundsCalculator()).DoLayoutGraph(G);
+			new EmptyGroupRemover((ILayoutStage) null, new EmptyGroupBoundsCalculator()).PerformLayout(G);
 			workEdges = null;
 			fixedGroupAncestors = null;
 			classArray = null;
@@ -868,7 +868,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 			if (layers == null && selectionMode == 1)
 			{
 				layers = new int[vCount];
-				INodeMap layerMap = MapFactory.FromIntArray(layers);
+				INodeMap layerMap = MapFactory.CreateIndexNodeMap(layers);
 				Bfs.ComputeLayers(graph, sphereOfAction, layerMap);
 			}
 
@@ -916,14 +916,14 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 						Edge edge = edgeCursor.Edge;
 						if (included[edge.Source.Index] || included[edge.Target.Index])
 						{
-							LayoutTool.ResetPath(graph, edge);
+							LayoutHelper.ResetPath(graph, edge);
 						}
 						edgeCursor.Next();
 					}
 					break;
 				}
 				case 0:
-					LayoutTool.ResetPaths(graph);
+					LayoutHelper.ResetPaths(graph);
 					if (fixedGroupAncestors != null)
 					{
 						for (int i = 0; i < fixedGroupAncestors.Length; i++)
@@ -946,7 +946,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 						Edge edge = edgeCursor.Edge;
 						if (sphereOfAction.GetBool(edge.Source) || sphereOfAction.GetBool(edge.Target))
 						{
-							LayoutTool.ResetPath(graph, edge);
+							LayoutHelper.ResetPath(graph, edge);
 						}
 						edgeCursor.Next();
 					}
@@ -1113,7 +1113,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 				Node node = nodes.Node;
 				if (sphereOfAction.GetBool(node))
 				{
-					INodeCursor neighbors = node.Neighbors();
+					INodeCursor neighbors = node.CreateNeighborCursor();
 					while (neighbors.Ok)
 					{
 						Node neighbor = neighbors.Node;
@@ -1134,7 +1134,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 				int count = 0;
 				int sumX = 0;
 				int sumY = 0;
-				INodeCursor around = current.Neighbors();
+				INodeCursor around = current.CreateNeighborCursor();
 				while (around.Ok)
 				{
 					Node other = around.Node;
@@ -2144,7 +2144,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 		/// fixed when no provider exists and removes that mark afterwards; policy 2 lays out group
 		/// contents through GroupingLayouter.
 		/// </summary>
-		private sealed class GroupingLayouterWrapper : LayouterBase
+		private sealed class GroupingLayouterWrapper : CoreDelegatingLayouter
 		{
 			private readonly OrganicLayouter layouter;
 
@@ -2153,18 +2153,18 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 				this.layouter = layouter;
 			}
 
-			public override bool CanLayoutGraph(LayoutGraph graph)
+			public override bool CanLayout(LayoutGraph graph)
 			{
 				if (graph != null)
 				{
 					if (CoreLayouter == null)
 						return true;
-					return CoreLayouter.CanLayoutGraph(graph);
+					return CoreLayouter.CanLayout(graph);
 				}
 				return true;
 			}
 
-			public override void DoLayoutGraph(LayoutGraph layoutGraph)
+			public override void PerformLayout(LayoutGraph layoutGraph)
 			{
 				if (CoreLayouter == null)
 				{
@@ -2173,7 +2173,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 
 				if (!GroupHierarchy.HasGroupingData(layoutGraph))
 				{
-					CoreLayouter.DoLayoutGraph(layoutGraph);
+					CoreLayouter.PerformLayout(layoutGraph);
 					return;
 				}
 
@@ -2195,7 +2195,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 							groupHelper.Dispose();
 						}
 
-						CoreLayouter.DoLayoutGraph(layoutGraph);
+						CoreLayouter.PerformLayout(layoutGraph);
 
 						if (groupNodeIds != null)
 						{
@@ -2208,11 +2208,11 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 					{
 						GroupingLayouter groupingLayouter = new GroupingLayouter(CoreLayouter);
 						groupingLayouter.GroupBoundsCalculator = new SmartOrganicLayouter.EmptyGroupBoundsCalculator(layouter.GroupBoundsCalculator);
-						groupingLayouter.DoLayout(layoutGraph);
+						groupingLayouter.PerformLayout(layoutGraph);
 						break;
 					}
 					default:
-						CoreLayouter.DoLayoutGraph(layoutGraph);
+						CoreLayouter.PerformLayout(layoutGraph);
 						break;
 				}
 			}

@@ -8,7 +8,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 	/// <summary> Removes node overlaps by repeatedly shuffling the nodes apart and
 	/// spreading the drawing around its center until the nodes hardly move anymore.
 	/// </summary>
-	public class OverlapRemover:ILayouter
+	public class OverlapRemover:ICoreLayoutStage
 	{
 		
         /// <summary>
@@ -418,14 +418,14 @@ namespace zaldaNia.jalsaTro.Layout.Organic
                         }
                     }
                 }
-                for (int k = tempArray.get_Count() - 1; k >= 0; --k)
+                for (int k = tempArray.Count - 1; k >= 0; --k)
                 {
                     int node = ((zaldaNia.jalsaTro.Algorithms.Node)tempArray.Get(k)).Index;
                     this.NodeCenterX[node] += random.NextDoubleInRange(-1, 1);
                     this.NodeCenterY[node] += random.NextDoubleInRange(-1, 1);
                 }
             }
-            while (tempArray.get_Empty() == false);
+            while (tempArray.Empty == false);
         }
 
         /// <summary>
@@ -552,7 +552,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
                 this.Index = A_0;
                 Rectangle = A_1;
             }
-            public virtual zaldaNia.jalsaTro.Algorithms.Geometry.RectangleD Bounds
+            public virtual zaldaNia.jalsaTro.Algorithms.Geometry.RectangleD BoundingBox
             {
                 get
                 {

@@ -3,13 +3,14 @@ using zaldaNia.jalsaTro.Algorithms;
 using zaldaNia.jalsaTro.Algorithms.Geometry;
 using zaldaNia.jalsaTro.Algorithms.Util;
 using zaldaNia.jalsaTro.Layout.Grouping;
+using zaldaNia.jalsaTro.Util;
 using zaldaNia.jalsaTro.Util.Geom;
 namespace zaldaNia.jalsaTro.Layout.Organic
 {
 	/// <summary>
 	/// A layout algorithm that performs a force-directed graph layout.
 	/// </summary>
-	public class SmartOrganicLayouter : CoreLayouterBase
+	public class SmartOrganicLayouter : MultiStageLayouter
 	{
 		public SmartOrganicLayouter()
 		{
@@ -260,11 +261,11 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 
 		private sealed class GroupLayouterProvider : DataAccessor
 		{
-			private readonly SnapshotList nodes;
+			private readonly NodeSet nodes;
 
 			private readonly ILayoutSettings settings;
 
-			public GroupLayouterProvider(SnapshotList nodes, ILayoutSettings settings)
+			public GroupLayouterProvider(NodeSet nodes, ILayoutSettings settings)
 			{
 				this.nodes = nodes;
 				this.settings = settings;
@@ -651,7 +652,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 			layouter.ComponentSpacing = Math.Max(this.savedComponentSpacing, this.minimalNodeDistance);
 		}
 
-		public override void DoLayout(LayoutGraph layoutGraph)
+		public override void PerformLayout(LayoutGraph layoutGraph)
 		{
 			IEdgeMap movableEdges = layoutGraph.CreateEdgeMap();
 			INodeMap movableNodes = layoutGraph.CreateNodeMap();
@@ -707,7 +708,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 			}
 			try
 			{
-				base.DoLayout(layoutGraph);
+				base.PerformLayout(layoutGraph);
 			}
 			finally
 			{
@@ -739,7 +740,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 					double dy = referenceCenter.YValue - layoutGraph.GetCenterY(referenceNode);
 					if (dx != 0 || dy != 0)
 					{
-						LayoutTool.MoveNodes(layoutGraph, layoutGraph.CreateNodeCursor(), dx, dy);
+						LayoutHelper.MoveSubgraph(layoutGraph, layoutGraph.CreateNodeCursor(), dx, dy);
 					}
 				}
 			}
@@ -757,7 +758,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 			layouter.ComponentSpacing = this.savedComponentSpacing;
 		}
 
-		public override bool CanLayout(LayoutGraph graph)
+		public override bool CanLayoutCore(LayoutGraph graph)
 		{
 			return !(graph == null);
 		}
@@ -776,8 +777,8 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 					{
 						continue;
 					}
-					RectangleD bounds = graph.GetRectangle(node);
-					INodeWithLabels[] labels = graph.GetLabelLayout(node);
+					RectangleD bounds = graph.GetBounds(node);
+					INodeLabelLayout[] labels = graph.GetNodeLabelLayouts(node);
 					for (int i = 0; i < labels.Length; i++)
 					{
 						bounds = Union(bounds, labels[i].Box);
@@ -910,7 +911,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 			return groupModes.Get(node) == GroupNodeModeFixBounds;
 		}
 
-		public override void DoLayoutCore(LayoutGraph graph)
+		public override void LayoutCore(LayoutGraph graph)
 		{
 			// Group modes are analysed first, because it sets groupFixMode, which the later steps
 			// read.
@@ -942,7 +943,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 			if (quickLayouter != null && (flat || this.groupFixMode == 1))
 			{
 				ConfigureRoundBasedLayouter(quickLayouter);
-				quickLayouter.DoLayout(graph);
+				quickLayouter.PerformLayout(graph);
 				if (!flat)
 				{
 					IDataAccessor fixedNodes = new NodeSubsetFilter(this, graph);
@@ -969,7 +970,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 							{
 								if (scopeEdges.GetBool(ec.Edge))
 								{
-									LayoutTool.ResetPath(graph, ec.Edge);
+									LayoutHelper.ResetPath(graph, ec.Edge);
 								}
 							}
 						}
@@ -983,7 +984,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 						else
 						{
 							GroupHierarchy hierarchy = new GroupHierarchy(graph);
-							SnapshotList topLevelNodes = new SnapshotList(hierarchy.GetChildren(hierarchy.Root));
+							NodeSet topLevelNodes = new NodeSet(hierarchy.GetChildren(hierarchy.Root));
 							hierarchy.Dispose();
 							LayoutMultiplexer multiplexer = new LayoutMultiplexer();
 							graph.AddDataProvider(LayoutMultiplexer.LayouterDpKey, new GroupLayouterProvider(topLevelNodes, settings));
@@ -1006,7 +1007,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 					{
 						IDataAccessor fixedNodes = new NodeSubsetFilter(this, graph);
 						ConfigureOrganicLayouter(organicLayouter, fixedNodes);
-						organicLayouter.DoLayout(graph);
+						organicLayouter.PerformLayout(graph);
 					}
 				}
 			}
@@ -1369,7 +1370,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 			LayoutScheduler scheduler = (LayoutScheduler)settings.GetScheduler();
 			// The refining pass gets 80% of the quality share of the budget. Example: 30000 ms at
 			// ratio 0.6 gives 14400 ms.
-			scheduler.SetMaximumDuration(MathUtil.RoundToLong(this.maximum_duration * this.quality_time_ratio * 0.8));
+			scheduler.SetMaximumDuration((long)Math.Round(this.maximum_duration * this.quality_time_ratio * 0.8));
 			double ratio = this.quality_time_ratio;
 			if (this.nodeEdgeOverlapAvoided)
 			{
@@ -1399,14 +1400,14 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 
 		private void StartTimer()
 		{
-			this.startTime = MathUtil.CurrentTimeMillis();
+			this.startTime = MathUtils.CurrentTimeMillis();
 		}
 
 		private bool IsTimeExceeded()
 		{
 			// The budget counts from StartTimer, which runs after label enlargement, not from the
 			// start of DoLayout.
-			return MathUtil.CurrentTimeMillis() - this.startTime > this.maximum_duration;
+			return MathUtils.CurrentTimeMillis() - this.startTime > this.maximum_duration;
 		}
 
 		private RoundBasedLayouter CreateRoundBasedLayouter()
@@ -1434,23 +1435,23 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 			}
 			layouter.AddLeadingStage(new GroupEdgeLayoutStage());
 			layouter.SmartInitialPlacement = this.quality_time_ratio > 0.0;
-			layouter.PreferredEdgeLength = MathUtil.Round(this.preferredEdgeLength);
+			layouter.PreferredEdgeLength = (int)Math.Round(this.preferredEdgeLength);
 			layouter.Deterministic = this.deterministic;
 			layouter.NodeSizeAware = this.nodeSizeAware;
 			if (this.quality_time_ratio > 0.1)
 			{
 				// Above ratio 0.1, rounds grow with the ratio. Example: at 0.6 there are 7 final
 				// rounds and 21 rounds.
-				layouter.FinalRounds = 2 + MathUtil.Round(this.quality_time_ratio * 8);
-				layouter.Rounds = 8 + MathUtil.Round(this.quality_time_ratio * 22);
+				layouter.FinalRounds = 2 + (int)Math.Round(this.quality_time_ratio * 8);
+				layouter.Rounds = 8 + (int)Math.Round(this.quality_time_ratio * 22);
 				layouter.InitialTemperature = 15;
 			}
 			else
 			{
 				// At ratio 0.1 or less, the refining pass is skipped, so this quick pass runs
 				// longer. Example: at 0.05 there are 16 final rounds and 71 rounds.
-				layouter.FinalRounds = 2 + MathUtil.Round(28 * this.quality_time_ratio / 0.1);
-				layouter.Rounds = 25 + MathUtil.Round(92 * this.quality_time_ratio / 0.1);
+				layouter.FinalRounds = 2 + (int)Math.Round(28 * this.quality_time_ratio / 0.1);
+				layouter.Rounds = 25 + (int)Math.Round(92 * this.quality_time_ratio / 0.1);
 				layouter.InitialTemperature = 15;
 			}
 		}
@@ -1458,7 +1459,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 		private void ConfigureOrganicLayouter(OrganicLayouter layouter, IDataAccessor fixedNodes)
 		{
 			layouter.DisableAllLayouters();
-			layouter.PreferredEdgeLength = MathUtil.Round(this.preferredEdgeLength);
+			layouter.PreferredEdgeLength = (int)Math.Round(this.preferredEdgeLength);
 			layouter.SubgraphPlacement = InitialPlacement.AsIs;
 			layouter.ComponentMode = SelectionMode.All;
 			layouter.ActivateTreeBeautifier = false;
@@ -1543,7 +1544,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 				layouter.GroupNodeCompactness = this.GroupNodeCompactness;
 			}
 			layouter.ObeyNodeSize = this.nodeSizeAware || this.considerNodeLabels;
-			layouter.MaximumDuration = MathUtil.RoundToLong(this.maximum_duration * this.quality_time_ratio * 0.8);
+			layouter.MaximumDuration = (long)Math.Round(this.maximum_duration * this.quality_time_ratio * 0.8);
 			layouter.FinalTemperature = 2 - this.quality_time_ratio;
 			// Iterations grow with the square of the ratio. Example: at 0.6 the factor is 37.
 			layouter.IterationFactor = 1 + this.quality_time_ratio * this.quality_time_ratio * 100;
