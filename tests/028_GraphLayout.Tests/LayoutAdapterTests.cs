@@ -33,23 +33,26 @@ namespace zaldaNia.Tests
     }
 
     [Test]
-    public void ALayoutOfTheCanvasGraphRunsItsLayouterBehindTheLayoutGraphsLicenceCheck()
+    public void ALayouterAppliedToTheCanvasGraphRunsBehindTheLayoutGraphsLicenceCheckAsOneUndoableEdit()
     {
-      var graph = new DefaultGraph();
+      var graph = new DefaultGraph { UndoEngineEnabled = true };
       INode a = graph.CreateNode(new RectD(0, 0, 30, 30));
       INode b = graph.CreateNode(new RectD(100, 0, 30, 30));
       graph.CreateEdge(a, b);
+      var engine = (zaldaNia.Support.UndoEngine) graph.Lookup(typeof(zaldaNia.Support.UndoEngine));
+      engine.Clear();
       var layouter = new RecordingLayouter();
 
-      GraphLayoutAlgorithm.ApplyLayout(graph, layouter);
+      layouter.ApplyLayoutTo(graph);
 
       // The layouter ran once, on a layout graph that lists no node without a licence; the canvas keeps its layout.
       Assert.That(layouter.NodeCounts, Is.EqualTo(new[] { 0 }));
       Assert.That(new[] { b.Layout.X, b.Layout.Y, b.Layout.Width }, Is.EqualTo(new[] { 100.0, 0, 30 }));
+      Assert.That(new object[] { engine.CanUndo(), engine.UndoName }, Is.EqualTo(new object[] { true, "Layout" }));
     }
 
     [Test]
-    public void ALayoutIsOneUndoableEditOfTheGraphAndAFailedOneIsCancelled()
+    public void AFailedLayoutIsCancelledAndItsExceptionPassedOn()
     {
       var graph = new DefaultGraph { UndoEngineEnabled = true };
       graph.CreateNode(new RectD(0, 0, 30, 30));
@@ -58,9 +61,6 @@ namespace zaldaNia.Tests
 
       Assert.Throws<System.InvalidOperationException>(() => GraphLayoutAlgorithm.ApplyLayout(graph, new RecordingLayouter { Fails = true }));
       Assert.That(engine.CanUndo(), Is.False);
-
-      GraphLayoutAlgorithm.ApplyLayout(graph, new RecordingLayouter());
-      Assert.That(new object[] { engine.CanUndo(), engine.UndoName }, Is.EqualTo(new object[] { true, "Layout" }));
     }
 
     [Test]

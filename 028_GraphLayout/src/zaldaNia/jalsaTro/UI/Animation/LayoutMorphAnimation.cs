@@ -11,6 +11,7 @@ using zaldaNia.jalsaTro.Layout;
 using zaldaNia.jalsaTro.UI.Model;
 using zaldaNia.jalsaTro.UI.PortLocationModels;
 using zaldaNia.jalsaTro.Util.Geom;
+using CopiedLayoutGraph = zaldaNia.jalsaTro.Layout.LayoutGraphAdapter;
 
 namespace zaldaNia.jalsaTro.UI.Animation
 {
@@ -19,7 +20,7 @@ namespace zaldaNia.jalsaTro.UI.Animation
 	/// </summary>
 	public class LayoutMorphAnimation : IAnimation
 	{
-		private readonly LayoutAnimationData layoutAnimationData;
+		private readonly LayoutTransitionAnimation layoutAnimationData;
 
 		/// <summary>
 		/// Creates a layout animation that is configured with the layout to morph to
@@ -28,7 +29,7 @@ namespace zaldaNia.jalsaTro.UI.Animation
 		/// <param name="graph">The graph on which to run the animation.</param>
 		/// <param name="layout">The layout to morph to.</param>
 		/// <param name="preferredDuration">The preferred duration of the animation.</param>
-		public LayoutMorphAnimation(IGraph graph, IGraphLayout layout, TimeSpan preferredDuration)
+		public LayoutMorphAnimation(IGraph graph, ILayoutDataProvider layout, TimeSpan preferredDuration)
 			: this(graph, preferredDuration)
 		{
 			InitializeInternal(graph, layout, true);
@@ -39,7 +40,7 @@ namespace zaldaNia.jalsaTro.UI.Animation
 		/// must stay the same instances, because the animation data reads them later and sees only
 		/// what is added here.
 		/// </summary>
-		void InitializeInternal(IGraph graph, IGraphLayout layout, bool edgeToEdgeConnectionsAllowed)
+		void InitializeInternal(IGraph graph, ILayoutDataProvider layout, bool edgeToEdgeConnectionsAllowed)
 		{
 			//Prepare for the layout of the nodes.
 			foreach (INode node in graph.Nodes)
@@ -100,11 +101,11 @@ namespace zaldaNia.jalsaTro.UI.Animation
 			{
 				// Labels are paired with layouts by position. The layout array must have at least
 				// as many entries as the node has labels, or the indexer throws.
-				INodeLabelLayout[] labelLayouts = layout.GetNodeLabelLayout(node);
+				INodeLabelLayout[] labelLayouts = layout.GetNodeLabelLayouts(node);
 				int index = 0;
 				foreach (zaldaNia.jalsaTro.UI.Model.ILabel label in node.Labels)
 				{
-					nodeLabelsMap[label] = (ILabelModelParameter)((ILabelLayout)labelLayouts[index]).ModelParameter;
+					nodeLabelsMap[label] = (ILabelModelParameter)((ILabelLayout)labelLayouts[index]).UserData;
 					index++;
 				}
 			}
@@ -112,20 +113,20 @@ namespace zaldaNia.jalsaTro.UI.Animation
 			//Prepare for edge label layout.
 			foreach (IEdge edge in edgesWithLayout)
 			{
-				IEdgeLabelLayout[] labelLayouts = layout.GetEdgeLabelLayout(edge);
+				IEdgeLabelLayout[] labelLayouts = layout.GetEdgeLabelLayouts(edge);
 				int index = 0;
 				foreach (zaldaNia.jalsaTro.UI.Model.ILabel label in edge.Labels)
 				{
 					// Same positional pairing as for node labels. The array must be at least as
 					// long as edge.Labels.
-					edgeLabelsMap[label] = (ILabelModelParameter)((ILabelLayout)labelLayouts[index]).ModelParameter;
+					edgeLabelsMap[label] = (ILabelModelParameter)((ILabelLayout)labelLayouts[index]).UserData;
 					index++;
 				}
 			}
 		}
 
 		private static IPortLocationModelParameter CreateTargetPortParameter(IEdge edge, IEdgeLayout edgeLayout,
-						IGraphLayout layout)
+						ILayoutDataProvider layout)
 		{
 			// The layout's target point is relative to the owner's center. For example, center
 			// (50,30) plus offset (10,0) gives the absolute point (60,30).
@@ -139,21 +140,21 @@ namespace zaldaNia.jalsaTro.UI.Animation
 				INodeLayout nodeLayout = layout.GetNodeLayout(ownerOfPort);
 				// This node is never added to the graph. It carries the new bounds, the style and
 				// the tag, so that a model which looks at them computes against the target state.
-				zaldaNia.jalsaTro.UI.Model.Node nodeOnHeap = new zaldaNia.jalsaTro.UI.Model.Node();
-				((IMutableRectangle)nodeOnHeap.Layout).Reshape(nodeLayout.X, nodeLayout.Y, nodeLayout.Width, nodeLayout.Height);
+				DefaultNode nodeOnHeap = new DefaultNode();
+				((zaldaNia.Canvas.Geometry.Rectangle)nodeOnHeap.Layout).SetBounds(nodeLayout.X, nodeLayout.Y, nodeLayout.Width, nodeLayout.Height);
 				nodeOnHeap.Style = ((INode)ownerOfPort).Style;
-				((zaldaNia.jalsaTro.UI.Model.ModelItemBase)nodeOnHeap).Tag = ((ITagOwner)ownerOfPort).Tag;
+				nodeOnHeap.Tag = ownerOfPort.Tag;
 				return model.CreateParameter(nodeOnHeap,
 								offset.ToPointD() +
-								nodeOnHeap.Layout.GetCenter());
+								nodeOnHeap.Layout.GetCenter().ToPointD());
 			}
 			// When the port sits on an edge, the owner edge is rebuilt detached from the graph,
 			// with its new end positions and bends.
 			if (ownerOfPort is IEdge)
 			{
 				INodeLayout portLayout = layout.GetNodeLayout(port);
-				zaldaNia.jalsaTro.UI.Model.Node newSourcePortOwner1 = new zaldaNia.jalsaTro.UI.Model.Node();
-				zaldaNia.jalsaTro.UI.Model.Node newTargetPortOwner1 = new zaldaNia.jalsaTro.UI.Model.Node();
+				DefaultNode newSourcePortOwner1 = new DefaultNode();
+				DefaultNode newTargetPortOwner1 = new DefaultNode();
 
 				IEdge edgeOwner = (IEdge)ownerOfPort;
 				IEdgeLayout edgeLayoutOwner = layout.GetEdgeLayout(edgeOwner);
@@ -182,28 +183,28 @@ namespace zaldaNia.jalsaTro.UI.Animation
 				}
 				INodeLayout nodeLayoutOldT = layout.GetNodeLayout(oldTargetPortOwner);
 
-				((IMutableRectangle)newSourcePortOwner1.Layout).Reshape(nodeLayoutOld.X, nodeLayoutOld.Y, nodeLayoutOld.Width, nodeLayoutOld.Height);
-				((IMutableRectangle)newTargetPortOwner1.Layout).Reshape(nodeLayoutOldT.X, nodeLayoutOldT.Y, nodeLayoutOldT.Width, nodeLayoutOldT.Height);
+				((zaldaNia.Canvas.Geometry.Rectangle)newSourcePortOwner1.Layout).SetBounds(nodeLayoutOld.X, nodeLayoutOld.Y, nodeLayoutOld.Width, nodeLayoutOld.Height);
+				((zaldaNia.Canvas.Geometry.Rectangle)newTargetPortOwner1.Layout).SetBounds(nodeLayoutOldT.X, nodeLayoutOldT.Y, nodeLayoutOldT.Width, nodeLayoutOldT.Height);
 
-				zaldaNia.jalsaTro.UI.Model.FreeNodePort newSourcePortOwner =
-								new zaldaNia.jalsaTro.UI.Model.FreeNodePort(
+				Port newSourcePortOwner =
+								new Port(
 								NodeScaledPortLocationModel.NodeCenterAnchored, newSourcePortOwner1);
 
-				zaldaNia.jalsaTro.UI.Model.FreeNodePort newTargetPortOwner =
-								new zaldaNia.jalsaTro.UI.Model.FreeNodePort(
+				Port newTargetPortOwner =
+								new Port(
 								NodeScaledPortLocationModel.NodeCenterAnchored, newTargetPortOwner1);
 
-				zaldaNia.jalsaTro.UI.Model.Edge newEdgeOnHeap = new zaldaNia.jalsaTro.UI.Model.Edge(newSourcePortOwner,
+				FoldedEdge newEdgeOnHeap = new FoldedEdge(newSourcePortOwner,
 								newTargetPortOwner);
 				newEdgeOnHeap.Style = edgeOwner.Style;
-				((zaldaNia.jalsaTro.UI.Model.ModelItemBase)newEdgeOnHeap).Tag = ((ITagOwner)edgeOwner).Tag;
+				newEdgeOnHeap.Tag = edgeOwner.Tag;
 				int index1;
 				// Copies every bend of the owner edge in the new layout, in order, so the port
 				// parameter is computed along the new route.
-				for (index1 = 0; index1 < edgeLayoutOwner.PointCount(); index1++)
+				for (index1 = 0; index1 < edgeLayoutOwner.GetPointCount(); index1++)
 				{
-					((BendList)newEdgeOnHeap.Bends).Add(index1, new zaldaNia.jalsaTro.UI.Model.Bend
-								   (newEdgeOnHeap, edgeLayoutOwner.GetPoint(index1).ToPointD().ToCanvasPointD()));
+					((Bends)newEdgeOnHeap.Bends).Add(index1, new OwnedLocation
+								   (newEdgeOnHeap, edgeLayoutOwner.GetPoint(index1).ToPointD()));
 				}
 				// For a port on an edge, the center of the port's own layout box serves as the
 				// reference instead of a node center. For example, box (20,40,4,4) plus offset
@@ -223,7 +224,7 @@ namespace zaldaNia.jalsaTro.UI.Animation
 		/// SourcePort, and the two must be kept in step.
 		/// </summary>
 		private static IPortLocationModelParameter CreateSourcePortParameter(IEdge edge, IEdgeLayout edgeLayout,
-						IGraphLayout layout)
+						ILayoutDataProvider layout)
 		{
 			Point2D offset = edgeLayout.SourcePoint;
 			IPort port = edge.SourcePort;
@@ -233,21 +234,21 @@ namespace zaldaNia.jalsaTro.UI.Animation
 			if (ownerOfPort is INode)
 			{
 				INodeLayout nodeLayout = layout.GetNodeLayout(ownerOfPort);
-				zaldaNia.jalsaTro.UI.Model.Node nodeOnHeap = new zaldaNia.jalsaTro.UI.Model.Node();
-				((IMutableRectangle)nodeOnHeap.Layout).Reshape(nodeLayout.X, nodeLayout.Y, nodeLayout.Width, nodeLayout.Height);
+				DefaultNode nodeOnHeap = new DefaultNode();
+				((zaldaNia.Canvas.Geometry.Rectangle)nodeOnHeap.Layout).SetBounds(nodeLayout.X, nodeLayout.Y, nodeLayout.Width, nodeLayout.Height);
 				nodeOnHeap.Style = ((INode)ownerOfPort).Style;
-				((zaldaNia.jalsaTro.UI.Model.ModelItemBase)nodeOnHeap).Tag = ((ITagOwner)ownerOfPort).Tag;
+				nodeOnHeap.Tag = ownerOfPort.Tag;
 				// The source point of the new layout is relative to the owner's center, as with
 				// the target end.
 				return model.CreateParameter(nodeOnHeap,
 								offset.ToPointD() +
-								nodeOnHeap.Layout.GetCenter());
+								nodeOnHeap.Layout.GetCenter().ToPointD());
 			}
 			if (ownerOfPort is IEdge)
 			{
 				INodeLayout portLayout = layout.GetNodeLayout(port);
-				zaldaNia.jalsaTro.UI.Model.Node newSourcePortOwner1 = new zaldaNia.jalsaTro.UI.Model.Node();
-				zaldaNia.jalsaTro.UI.Model.Node newTargetPortOwner1 = new zaldaNia.jalsaTro.UI.Model.Node();
+				DefaultNode newSourcePortOwner1 = new DefaultNode();
+				DefaultNode newTargetPortOwner1 = new DefaultNode();
 
 				IEdge edgeOwner = (IEdge)ownerOfPort;
 				IEdgeLayout edgeLayoutOwner = layout.GetEdgeLayout(edgeOwner);
@@ -273,26 +274,26 @@ namespace zaldaNia.jalsaTro.UI.Animation
 				}
 				INodeLayout nodeLayoutOldT = layout.GetNodeLayout(oldTargetPortOwner);
 
-				((IMutableRectangle)newSourcePortOwner1.Layout).Reshape(nodeLayoutOld.X, nodeLayoutOld.Y, nodeLayoutOld.Width, nodeLayoutOld.Height);
-				((IMutableRectangle)newTargetPortOwner1.Layout).Reshape(nodeLayoutOldT.X, nodeLayoutOldT.Y, nodeLayoutOldT.Width, nodeLayoutOldT.Height);
+				((zaldaNia.Canvas.Geometry.Rectangle)newSourcePortOwner1.Layout).SetBounds(nodeLayoutOld.X, nodeLayoutOld.Y, nodeLayoutOld.Width, nodeLayoutOld.Height);
+				((zaldaNia.Canvas.Geometry.Rectangle)newTargetPortOwner1.Layout).SetBounds(nodeLayoutOldT.X, nodeLayoutOldT.Y, nodeLayoutOldT.Width, nodeLayoutOldT.Height);
 
-				zaldaNia.jalsaTro.UI.Model.FreeNodePort newSourcePortOwner =
-								new zaldaNia.jalsaTro.UI.Model.FreeNodePort(
+				Port newSourcePortOwner =
+								new Port(
 								NodeScaledPortLocationModel.NodeCenterAnchored, newSourcePortOwner1);
 
-				zaldaNia.jalsaTro.UI.Model.FreeNodePort newTargetPortOwner =
-								new zaldaNia.jalsaTro.UI.Model.FreeNodePort(
+				Port newTargetPortOwner =
+								new Port(
 								NodeScaledPortLocationModel.NodeCenterAnchored, newTargetPortOwner1);
 
-				zaldaNia.jalsaTro.UI.Model.Edge newEdgeOnHeap = new zaldaNia.jalsaTro.UI.Model.Edge(newSourcePortOwner,
+				FoldedEdge newEdgeOnHeap = new FoldedEdge(newSourcePortOwner,
 								newTargetPortOwner);
 				newEdgeOnHeap.Style = edgeOwner.Style;
-				((zaldaNia.jalsaTro.UI.Model.ModelItemBase)newEdgeOnHeap).Tag = ((ITagOwner)edgeOwner).Tag;
+				newEdgeOnHeap.Tag = edgeOwner.Tag;
 				int index1;
-				for (index1 = 0; index1 < edgeLayoutOwner.PointCount(); index1++)
+				for (index1 = 0; index1 < edgeLayoutOwner.GetPointCount(); index1++)
 				{
-					((BendList)newEdgeOnHeap.Bends).Add(index1, new zaldaNia.jalsaTro.UI.Model.Bend
-								   (newEdgeOnHeap, edgeLayoutOwner.GetPoint(index1).ToPointD().ToCanvasPointD()));
+					((Bends)newEdgeOnHeap.Bends).Add(index1, new OwnedLocation
+								   (newEdgeOnHeap, edgeLayoutOwner.GetPoint(index1).ToPointD()));
 				}
 				// For a source port on an edge, the point is taken from the center of the port's
 				// layout box plus the source offset.
@@ -306,8 +307,8 @@ namespace zaldaNia.jalsaTro.UI.Animation
 			return edge.SourcePort.LocationModelParameter;
 		}
 
-		private readonly IRemovableMap<INode, IRectD> nodesMap;
-		private readonly IRemovableMap<IEdge, IPointD[]> edgesMap;
+		private readonly IRemovableMap<INode, IRectangle> nodesMap;
+		private readonly IRemovableMap<IEdge, IPoint[]> edgesMap;
 		private readonly IRemovableMap<IPort, IPortLocationModelParameter> portsMap;
 		private readonly IRemovableMap<zaldaNia.jalsaTro.UI.Model.ILabel, ILabelModelParameter> edgeLabelsMap;
 		private readonly IRemovableMap<zaldaNia.jalsaTro.UI.Model.ILabel, ILabelModelParameter> nodeLabelsMap;
@@ -321,8 +322,8 @@ namespace zaldaNia.jalsaTro.UI.Animation
 		public LayoutMorphAnimation(IGraph graph, CopiedLayoutGraph lg, TimeSpan preferredDuration)
 			: this(graph, preferredDuration)
 		{
-			LayoutGraphAdapter adapter = lg.Graph as LayoutGraphAdapter;
-			IGraphLayout layout = lg.Layout;
+			zaldaNia.jalsaTro.UI.Model.LayoutGraphAdapter adapter = lg.OriginalGraph as zaldaNia.jalsaTro.UI.Model.LayoutGraphAdapter;
+			ILayoutDataProvider layout = lg.LayoutForOriginalGraph;
 			// Edge-to-edge connections are only taken when the layout graph is a
 			// LayoutGraphAdapter that reports them as included. Any other graph type disables
 			// them.
@@ -340,13 +341,13 @@ namespace zaldaNia.jalsaTro.UI.Animation
 		/// </summary>
 		private LayoutMorphAnimation(IGraph graph, TimeSpan preferredDuration)
 		{
-			nodesMap = new DefaultKeyMap<INode, IRectD>();
-			edgesMap = new DefaultKeyMap<IEdge, IPointD[]>();
+			nodesMap = new DefaultKeyMap<INode, IRectangle>();
+			edgesMap = new DefaultKeyMap<IEdge, IPoint[]>();
 			portsMap = new DefaultKeyMap<IPort, IPortLocationModelParameter>();
 			nodeLabelsMap = new DefaultKeyMap<zaldaNia.jalsaTro.UI.Model.ILabel, ILabelModelParameter>();
 			edgeLabelsMap = new DefaultKeyMap<zaldaNia.jalsaTro.UI.Model.ILabel, ILabelModelParameter>();
 			layoutAnimationData =
-							new LayoutAnimationData(
+							new LayoutTransitionAnimation(
 							graph,
 							nodesMap,
 							edgesMap,
@@ -356,12 +357,12 @@ namespace zaldaNia.jalsaTro.UI.Animation
 							preferredDuration);
 		}
 
-		private static IPointD[] GetEdgePoints(IEdgeLayout edgeLayout)
+		private static IPoint[] GetEdgePoints(IEdgeLayout edgeLayout)
 		{
 			// An edge without bends yields an empty array, not null.
-			IPointD[] edgePoints = new IPointD[edgeLayout.PointCount()];
+			IPoint[] edgePoints = new IPoint[edgeLayout.GetPointCount()];
 
-			for (int i = 0; i < edgeLayout.PointCount(); i++)
+			for (int i = 0; i < edgeLayout.GetPointCount(); i++)
 			{
 				Point2D point = edgeLayout.GetPoint(i);
 				edgePoints[i] = zaldaNia.Canvas.Geometry.Point.Create(point.X, point.Y);
@@ -376,9 +377,9 @@ namespace zaldaNia.jalsaTro.UI.Animation
 		}
 
 		/// <inheritdoc/>
-		public virtual void Step(double time)
+		public virtual void Update(double time)
 		{
-			layoutAnimationData.Step(time);
+			layoutAnimationData.Update(time);
 		}
 
 		/// <inheritdoc/>
@@ -390,14 +391,14 @@ namespace zaldaNia.jalsaTro.UI.Animation
 		/// <inheritdoc/>
 		/// <remarks>
 		/// This implementation forwards the call to
-		/// <see cref="LayoutAnimationData.AnimationDuration"/>.
+		/// <see cref="LayoutTransitionAnimation.PreferredDuration"/>.
 		/// </remarks>
 		/// <seealso cref="LayoutAnimationData.AnimationDuration"/>
 		public TimeSpan PreferredDuration
 		{
 			get
 			{
-				return layoutAnimationData.AnimationDuration;
+				return layoutAnimationData.PreferredDuration;
 			}
 		}
 
@@ -409,7 +410,7 @@ namespace zaldaNia.jalsaTro.UI.Animation
 		{
 			// Each call creates a new Animator for the control. Running twice starts the animation
 			// again from the graph's state at that moment.
-			Animator animator = new Animator(control);
+			AnimationController animator = new AnimationController(control);
 			animator.Animate(this);
 		}
 	}

@@ -20,6 +20,15 @@ namespace zaldaNia.jalsaTro.UI.Model
         }
 
         /// <summary>
+        /// The graph's grouping, whose hierarchy holds the table nodes and their contents; null when the graph has none.
+        /// </summary>
+        [CanBeNull]
+        public static IGroupingSupport GetTableHierarchy([NotNull] IGraph graph)
+        {
+            return graph.Lookup(typeof(IGroupingSupport)) as IGroupingSupport;
+        }
+
+        /// <summary>
         /// Moves the port to the location, keeping its location model.
         /// </summary>
         public static void SetPortLocation([NotNull] IGraph graph, [NotNull] IPort port, PointD location)

@@ -21,6 +21,7 @@ namespace zaldaNia.jalsaTro.UI.Model
    using zaldaNia.jalsaTro.Layout.Hierarchic.Incremental;
    using zaldaNia.jalsaTro.UI.Animation;
    using zaldaNia.jalsaTro.Util.Geom;
+   using CopiedLayoutGraph = zaldaNia.jalsaTro.Layout.LayoutGraphAdapter;
 
    /// <summary>
    ///   Runs a layout calculation, optionally in a separate thread, and animates the graph
@@ -35,7 +36,7 @@ namespace zaldaNia.jalsaTro.UI.Model
       private static readonly string messageId = Decode("");
 
       private readonly GraphControl control;
-      private readonly Layouter layouter;
+      private readonly ILayoutStage layouter;
       private System.TimeSpan duration;
 
       [CanBeNull]
@@ -43,21 +44,21 @@ namespace zaldaNia.jalsaTro.UI.Model
       private bool runInThread = true;
       private bool configureTableNodeLayout = true;
       private bool useWaitInputMode = true;
-      private GraphLayoutAlgorithm layoutAlgorithm;
-      private readonly mnhito graph;
+      private CopiedLayoutGraph layoutAlgorithm;
+      private readonly IGraph graph;
       private bool animateViewport;
       private bool isReverseAnimation;
       private InsetsD targetBoundsInsets;
       private bool useTargetBounds;
       private TableLayoutStage layoutModel;
       private System.EventHandler<System.EventArgs> stopRequest;
-      private hfhshfrhbcohdbdfjljhkmo registration;
+      private IChainedLookup registration;
       private bool isRunning;
       private AnimationWrapper animationWrapper;
-      private gjrpomff animator;
+      private AnimationController animator;
       private bool stopRequested;
       private bool sequentialExecution;
-      private oteslbjfjpdgktk<GraphElement> selectionModel;
+      private ISelectionModel<IModelItem> selectionModel;
 
       /// <summary>
       /// Shifts each digit and letter to the next one in its range, wrapping around at the end.
@@ -207,7 +208,7 @@ namespace zaldaNia.jalsaTro.UI.Model
       /// </summary>
       /// <param name="control">The control of the graph.</param>
       /// <param name="layouter">The layouter.</param>
-      public LayoutRunner([NotNull] GraphControl control, [NotNull] Layouter layouter)
+      public LayoutRunner([NotNull] GraphControl control, [NotNull] ILayoutStage layouter)
          : this(control, control.Graph, layouter)
       {
       }
@@ -218,12 +219,12 @@ namespace zaldaNia.jalsaTro.UI.Model
       /// <param name="control">The control of the graph.</param>
       /// <param name="graph">The graph.</param>
       /// <param name="layouter">The layouter.</param>
-      public LayoutRunner([NotNull] GraphControl control, [NotNull] mnhito graph, [NotNull] Layouter layouter)
+      public LayoutRunner([NotNull] GraphControl control, [NotNull] IGraph graph, [NotNull] ILayoutStage layouter)
          : this(control, graph, layouter, System.TimeSpan.Zero, null, false, false, InsetsD.Empty, false)
       {
       }
 
-      internal LayoutRunner([NotNull] GraphControl control, [NotNull] mnhito graph, [NotNull] Layouter layouter,
+      internal LayoutRunner([NotNull] GraphControl control, [NotNull] IGraph graph, [NotNull] ILayoutStage layouter,
          System.TimeSpan duration, [CanBeNull] System.EventHandler finishHandler, bool animateViewport, bool reverseAnimation,
          InsetsD targetBoundsInsets, bool useTargetBounds)
       {
@@ -324,7 +325,7 @@ namespace zaldaNia.jalsaTro.UI.Model
             if (animationWrapper == null || animator == null) return true;
 
             animationWrapper.Complete();
-            animator.cmmchfi();
+            animator.CancelAll();
             animationWrapper = null;
             animator = null;
             return true;
@@ -345,7 +346,7 @@ namespace zaldaNia.jalsaTro.UI.Model
             SelectionModel = SelectionModel ?? (graph == control.Graph ? control.Selection : null)
          };
 
-         layoutAlgorithm = new GraphLayoutAlgorithm(adapter);
+         layoutAlgorithm = new CopiedLayoutGraph(adapter, adapter);
 
          Execute(CalculateLayout);
       }
@@ -354,10 +355,10 @@ namespace zaldaNia.jalsaTro.UI.Model
       {
          if (control != null && SequentialExecution)
          {
-            var registry = control.Lookup(typeof(gorbkabhcgc)) as gorbkabhcgc;
+            var registry = control.Lookup(typeof(LookupChain)) as LookupChain;
             if (registry != null)
             {
-               registration = gtbkmil.obtdrjrlopnobmrqijfoi(typeof(LayoutRunner), this);
+               registration = Lookups.ForInstanceOfType(typeof(LayoutRunner), this);
                registry.Add(registration);
             }
          }
@@ -367,7 +368,7 @@ namespace zaldaNia.jalsaTro.UI.Model
       {
          if (control != null && registration != null)
          {
-            var registry = control.Lookup(typeof(gorbkabhcgc)) as gorbkabhcgc;
+            var registry = control.Lookup(typeof(LookupChain)) as LookupChain;
             if (registry != null)
             {
                registry.Remove(registration);
@@ -385,7 +386,7 @@ namespace zaldaNia.jalsaTro.UI.Model
       ///   Using this property, you can, for example, restore the selection of the graph after layout.
       /// </remarks>
       [CanBeNull]
-      public oteslbjfjpdgktk<GraphElement> SelectionModel
+      public ISelectionModel<IModelItem> SelectionModel
       {
          get { return selectionModel; }
          set { selectionModel = value; }
@@ -394,8 +395,8 @@ namespace zaldaNia.jalsaTro.UI.Model
       private void CheckEvaluation()
       {
          var licenseGraph = new zaldaNia.jalsaTro.Algorithms.Graph();
-         licenseGraph.arelecsmjf();
-         if (licenseGraph.gpkaprmhs == 0)
+         licenseGraph.CreateNode();
+         if (licenseGraph.NodeCount == 0)
             ShowEvaluationPopup();
       }
 
@@ -433,7 +434,7 @@ namespace zaldaNia.jalsaTro.UI.Model
          evaluationPopup.popup.HorizontalAlignment = HorizontalAlignment.Center;
          evaluationPopup.popup.VerticalOffset = 0;
          evaluationPopup.popup.HorizontalOffset = 0;
-         evaluationPopup.popup.Placement = PlacementMode.Center;
+         evaluationPopup.popup.Placement = System.Windows.Controls.Primitives.PlacementMode.Center;
          evaluationPopup.popup.PlacementTarget = control;
 
 
@@ -470,11 +471,11 @@ namespace zaldaNia.jalsaTro.UI.Model
 
       protected virtual void ApplyLayoutSettings()
       {
-         if (layouter is cmbinqbejempisdqrthkfnteg && ((cmbinqbejempisdqrthkfnteg) layouter).kpshmnnbkninaqdbjas is kpshmnnbkninaqdbjas &&
-            ((cmbinqbejempisdqrthkfnteg) layouter).ploeqhrjibnfgsdaesqcbsbrpd)
+         if (layouter is MultiStageLayouter && ((MultiStageLayouter) layouter).OrientationStage is PartitionOrientationLayouter &&
+            ((MultiStageLayouter) layouter).OrientationLayouterEnabled)
          {
-            var configurator = (cmbinqbejempisdqrthkfnteg) layouter;
-            LayoutModel.HorizontalLayout = ((kpshmnnbkninaqdbjas) configurator.kpshmnnbkninaqdbjas).jfmcjnfpeijbqlqnpihob;
+            var configurator = (MultiStageLayouter) layouter;
+            LayoutModel.HorizontalLayout = ((PartitionOrientationLayouter) configurator.OrientationStage).HorizontalOrientation;
          }
 
          LayoutModel.Prepare(graph);
@@ -487,7 +488,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 
       private bool ShouldConfigureTableLayout()
       {
-         return ConfigureTableNodeLayout && !graph.ltqgjpklrlimjd.frjarachhegjdn.Contains(eafqmkncbleil.PartitionGridDpKey);
+         return ConfigureTableNodeLayout && !graph.Tags.RegisteredTags.Contains(PartitionGrid.PartitionGridDpKey);
       }
 
       /// <summary>
@@ -515,10 +516,10 @@ namespace zaldaNia.jalsaTro.UI.Model
             var waitHandler = new WaitInputHandler
             {
                owner = this,
-               waitInputMode = control.Lookup(typeof(cinacaqfqrtaq)) as cinacaqfqrtaq
+               waitInputMode = control.Lookup(typeof(WaitInputMode)) as WaitInputMode
             };
 
-            if (useWaitInputMode && waitHandler.waitInputMode != null && !waitHandler.waitInputMode.knjotoo)
+            if (useWaitInputMode && waitHandler.waitInputMode != null && !waitHandler.waitInputMode.Waiting)
             {
                if (control.Dispatcher.CheckAccess())
                {
@@ -532,7 +533,7 @@ namespace zaldaNia.jalsaTro.UI.Model
                onCalculated = waitHandler.ResumeAndComplete;
             }
 
-            layouter.gbqtrlst(layoutAlgorithm);
+            layouter.PerformLayout(layoutAlgorithm);
 
             if (control.Dispatcher.CheckAccess())
             {
@@ -547,22 +548,22 @@ namespace zaldaNia.jalsaTro.UI.Model
          {
             if (control.Dispatcher.CheckAccess())
             {
-               onCalculated(control, new kqtnfpcmameqh<System.Exception>(aborted));
+               onCalculated(control, new ItemEventArgs<System.Exception>(aborted));
             }
             else
             {
-               control.Dispatcher.BeginInvoke(onCalculated, control, new kqtnfpcmameqh<System.Exception>(aborted));
+               control.Dispatcher.BeginInvoke(onCalculated, control, new ItemEventArgs<System.Exception>(aborted));
             }
          }
          catch (System.Exception error)
          {
             if (!control.Dispatcher.CheckAccess())
             {
-               Invoke(control.Dispatcher, onCalculated, control, new kqtnfpcmameqh<System.Exception>(error));
+               Invoke(control.Dispatcher, onCalculated, control, new ItemEventArgs<System.Exception>(error));
             }
             else
             {
-               onCalculated(control, new kqtnfpcmameqh<System.Exception>(error));
+               onCalculated(control, new ItemEventArgs<System.Exception>(error));
             }
          }
       }
@@ -609,34 +610,34 @@ namespace zaldaNia.jalsaTro.UI.Model
       private void OnLayoutCalculated(object sender, System.EventArgs args)
       {
          var completion = new AnimationCompletion { owner = this };
-         if (!(args is kqtnfpcmameqh<System.Exception>))
+         if (!(args is ItemEventArgs<System.Exception>))
          {
-            layoutAlgorithm.nkmhmkmibstmp();
-            completion.layoutTask = GraphEdgeHelper.sdsphlcng(graph, "Layout", "Layout");
+            layoutAlgorithm.SyncWithOriginalGraph();
+            completion.layoutTask = graph.CreateUndoUnit("Layout", "Layout");
             var finished = new System.EventHandler(completion.OnAnimationFinished);
 
             if (duration.TotalMilliseconds > 0 && !stopRequested)
             {
                if (useTargetBounds)
                {
-                  var bounds = kjlacdgafl.jahlhfeoibpfsi(layoutAlgorithm, layoutAlgorithm.oejtjrsqblgnh(), layoutAlgorithm.tackshjlkontm()).ToRectD();
+                  var bounds = LayoutHelper.GetBoundingBox(layoutAlgorithm, layoutAlgorithm.CreateNodeCursor(), layoutAlgorithm.CreateEdgeCursor()).ToRectD();
                   bounds += targetBoundsInsets;
-                  control.gshicbrpmbt = bounds;
+                  control.ContentRect = bounds;
                }
 
                animationWrapper = new AnimationWrapper(CreateLayoutAnimation());
                LayoutModel.CleanUp(Graph);
-               animator = new gjrpomff(control) {kqkakkbplifrdbkq = UseWaitInputMode};
-               animator.ofamohj(animationWrapper, finished);
+               animator = new AnimationController(control) {UseWaitInputMode = UseWaitInputMode};
+               animator.Animate(animationWrapper, finished);
                return;
             }
 
-            layoutAlgorithm.ApplyLayoutCore();
+            layoutAlgorithm.ApplyLayoutToOriginalGraph();
             ApplyLayoutToGraph();
             if (useTargetBounds)
             {
-               control.ekfnreoorccjsebel(targetBoundsInsets);
-               if (animateViewport) control.eqdfgdkkla();
+               control.FitContent3(targetBoundsInsets);
+               if (animateViewport) control.ZoomToFitContent();
             }
 
             finished(null, null);
@@ -645,9 +646,9 @@ namespace zaldaNia.jalsaTro.UI.Model
          {
             LayoutModel.CleanUp(Graph);
             isRunning = false;
-            if (FireFinished(control, new ExceptionCancelEventArgs(((kqtnfpcmameqh<System.Exception>) args).Item)))
+            if (FireFinished(control, new ExceptionCancelEventArgs(((ItemEventArgs<System.Exception>) args).Item)))
                return;
-            throw new System.Exception("An exception happened during the calculation of the layout.", ((kqtnfpcmameqh<System.Exception>) args).Item);
+            throw new System.Exception("An exception happened during the calculation of the layout.", ((ItemEventArgs<System.Exception>) args).Item);
          }
       }
 
@@ -656,20 +657,20 @@ namespace zaldaNia.jalsaTro.UI.Model
          LayoutModel.ApplyLayout(Graph);
       }
 
-      protected virtual sgapmhqoah CreateLayoutAnimation()
+      protected virtual IAnimation CreateLayoutAnimation()
       {
-         sgapmhqoah morphAnimation = CreateMorphAnimation();
-         sgapmhqoah animation;
+         IAnimation morphAnimation = CreateMorphAnimation();
+         IAnimation animation;
 
          if (animateViewport)
          {
-            var bounds = kjlacdgafl.jahlhfeoibpfsi(layoutAlgorithm, layoutAlgorithm.oejtjrsqblgnh(), 
-               layoutAlgorithm.tackshjlkontm()).ToRectD();
+            var bounds = LayoutHelper.GetBoundingBox(layoutAlgorithm, layoutAlgorithm.CreateNodeCursor(), 
+               layoutAlgorithm.CreateEdgeCursor()).ToRectD();
             bounds += targetBoundsInsets;
 
             var viewportAnimation = CreateViewportAnimation(bounds);
 
-            var composite = new atrtnasmgbargolpsq();
+            var composite = new CompositeAnimation();
             composite.AddChild(morphAnimation);
             composite.AddChild(CreateNodeAnimations());
             composite.AddChild(viewportAnimation);
@@ -677,7 +678,7 @@ namespace zaldaNia.jalsaTro.UI.Model
          }
          else
          {
-            var composite = new atrtnasmgbargolpsq();
+            var composite = new CompositeAnimation();
             composite.AddChild(morphAnimation);
             composite.AddChild(CreateNodeAnimations());
             animation = composite;
@@ -685,26 +686,26 @@ namespace zaldaNia.jalsaTro.UI.Model
 
          if (isReverseAnimation)
          {
-            animation = new kmkcrcsmejgreb(animation);
+            animation = new EasedAnimation(animation);
          }
 
          return animation;
       }
 
-      protected virtual sgapmhqoah CreateNodeAnimations()
+      protected virtual IAnimation CreateNodeAnimations()
       {
-         var composite = new atrtnasmgbargolpsq();
+         var composite = new CompositeAnimation();
          if (LayoutModel.Prepared)
          {
             foreach (var node in Graph.Nodes)
             {
-               var table = node.Get<Table>();
+               var table = node.Get<ITable>();
                if (table != null)
                {
-                  var layout = layoutAlgorithm.omiicntdtddcm(layoutAlgorithm.monqlknamrrsj(node));
+                  var layout = layoutAlgorithm.GetLayout(layoutAlgorithm.GetNewNode(node));
                   var columnSizes = LayoutModel.GetColumnSizes(table, new RectD(layout.X, layout.Y, layout.Width, layout.Height));
                   var rowSizes = LayoutModel.GetRowSizes(table, new RectD(layout.X, layout.Y, layout.Width, layout.Height));
-                  composite.AddChild(new iinesbacibrirl(table, columnSizes, rowSizes));
+                  composite.AddChild(new TableRescaleAnimation(table, columnSizes, rowSizes));
                }
             }
          }
@@ -712,7 +713,7 @@ namespace zaldaNia.jalsaTro.UI.Model
          return composite;
       }
 
-      protected GraphLayoutAlgorithm LayoutGraph
+      protected CopiedLayoutGraph LayoutGraph
       {
          get { return layoutAlgorithm; }
       }
@@ -722,26 +723,26 @@ namespace zaldaNia.jalsaTro.UI.Model
          get { return control; }
       }
 
-      protected Layouter Layouter
+      protected ILayoutStage Layouter
       {
          get { return layouter; }
       }
 
-      protected mnhito Graph
+      protected IGraph Graph
       {
          get { return graph; }
       }
 
-      protected virtual sgapmhqoah CreateViewportAnimation(RectD targetBounds)
+      protected virtual IAnimation CreateViewportAnimation(RectD targetBounds)
       {
-         var animation = new qbafiajhjabtgqhcs(control, targetBounds, duration)
+         var animation = new ZoomToBoundsAnimation(control, targetBounds, duration)
          {
-            gpjdecmsbqnjbidfe = 1.0d, idgobdatibftsmnor = control.mrsemcdqoaqtekgshcano
+            MaximumTargetZoom = 1.0d, TargetViewMargins = control.FitContentViewMargins
          };
          return animation;
       }
 
-      protected virtual sgapmhqoah CreateMorphAnimation()
+      protected virtual IAnimation CreateMorphAnimation()
       {
          return new LayoutMorphAnimation(graph, layoutAlgorithm, duration);
       }
@@ -755,13 +756,13 @@ namespace zaldaNia.jalsaTro.UI.Model
       }
 
       // wraps an animation so that it can be completed early by jumping to its end state
-      private class AnimationWrapper : sgapmhqoah
+      private class AnimationWrapper : IAnimation
       {
-         private readonly sgapmhqoah animation;
+         private readonly IAnimation animation;
          private bool finished;
          private bool initialized;
 
-         public AnimationWrapper(sgapmhqoah animation)
+         public AnimationWrapper(IAnimation animation)
          {
             this.animation = animation;
          }
@@ -776,17 +777,17 @@ namespace zaldaNia.jalsaTro.UI.Model
             }
          }
 
-         public void ofamohj(double time)
+         public void Update(double time)
          {
-            if (!finished) animation.ofamohj(time);
+            if (!finished) animation.Update(time);
          }
 
-         public void iirdbgp()
+         public void Finish()
          {
             if (!finished)
             {
                finished = true;
-               animation.iirdbgp();
+               animation.Finish();
             }
          }
 
@@ -797,41 +798,41 @@ namespace zaldaNia.jalsaTro.UI.Model
                finished = true;
                if (initialized)
                {
-                  animation.ofamohj(1);
-                  animation.iirdbgp();
+                  animation.Update(1);
+                  animation.Finish();
                }
             }
          }
 
-         public System.TimeSpan fnqtsbfplloijacqf
+         public System.TimeSpan PreferredDuration
          {
-            get { return animation.fnqtsbfplloijacqf; }
+            get { return animation.PreferredDuration; }
          }
       }
 
       private sealed class WaitInputHandler
       {
-         public cinacaqfqrtaq waitInputMode;
+         public WaitInputMode waitInputMode;
          public LayoutRunner owner;
 
          public void EnableWaitInput()
          {
-            if (waitInputMode.Controller != null && waitInputMode.Controller.otbqjsnqimjkdcp())
+            if (waitInputMode.Controller != null && waitInputMode.Controller.CanAcquire())
             {
-               waitInputMode.knjotoo = true;
+               waitInputMode.Waiting = true;
             }
          }
 
          public void ResumeAndComplete(object sender, System.EventArgs args)
          {
-            waitInputMode.knjotoo = false;
+            waitInputMode.Waiting = false;
             owner.OnLayoutCalculated(sender, args);
          }
       }
 
       private sealed class AnimationCompletion
       {
-         public jllegfrnirpng layoutTask;
+         public ITransaction layoutTask;
          public LayoutRunner owner;
 
          public void OnAnimationFinished(object sender, System.EventArgs args)
@@ -839,7 +840,7 @@ namespace zaldaNia.jalsaTro.UI.Model
             try
             {
                layoutTask.End();
-               owner.graph.jaimqalpsmsbpfmebn();
+               owner.graph.RefreshDisplays();
                owner.isRunning = false;
                owner.FireFinished(owner.control, System.EventArgs.Empty);
             }

@@ -7,6 +7,7 @@ using zaldaNia.Canvas.Model;
 using zaldaNia.Support;
 using zaldaNia.Support.Extensions;
 using zaldaNia.jalsaTro.Layout.Hierarchic.Incremental;
+using zaldaNia.jalsaTro.UI.Drawing;
 
 namespace zaldaNia.jalsaTro.UI.Model {
     /// <summary>
@@ -17,9 +18,9 @@ namespace zaldaNia.jalsaTro.UI.Model {
     /// </summary>
     public class TableLayoutStage {
         private PartitionGrid partitionGrid;
-        private DataMap<INode, PartitionCellId> cellIdMap;
-        private DataMap<INode, PartitionCellId> previousCellIdMap;
-        private DataMap<object, PartitionGrid> previousGridMap;
+        private IRemovableMap<INode, SpanningCell> cellIdMap;
+        private IRemovableMap<INode, SpanningCell> previousCellIdMap;
+        private IRemovableMap<object, PartitionGrid> previousGridMap;
         private TableLayoutData layoutData;
         private bool prepared;
         private bool horizontalLayout;
@@ -77,7 +78,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
             }
             // Proxies must exist before the segments are built, because segment creation reads
             // only proxy tables.
-            foreach(Table table in layoutData.Tables) {
+            foreach(ITable table in layoutData.Tables) {
                 _PrepareIntermediateTable(table);
             }
             // In a horizontal layout all tables share the column strips and each table gets its
@@ -99,16 +100,16 @@ namespace zaldaNia.jalsaTro.UI.Model {
                 var grid = new PartitionGrid(layoutData.RowSegmentList.Count + 1, layoutData.ColumnSegmentList.Count);
                 // Strip order must stay fixed, because TableOffsetMap and the per-table indices
                 // refer to positions in the grid.
-                grid.RowOrderOptimizationEnabled = false;
-                grid.ColumnOrderOptimizationEnabled = false;
+                grid.OptimizeRowOrder = false;
+                grid.OptimizeColumnOrder = false;
                 partitionGrid = grid;
             } else {
                 var grid = new PartitionGrid(layoutData.RowSegmentList.Count, layoutData.ColumnSegmentList.Count + 1);
-                grid.RowOrderOptimizationEnabled = false;
-                grid.ColumnOrderOptimizationEnabled = false;
+                grid.OptimizeRowOrder = false;
+                grid.OptimizeColumnOrder = false;
                 partitionGrid = grid;
             }
-            cellIdMap = new MappingTable<INode, PartitionCellId>();
+            cellIdMap = new DefaultKeyMap<INode, SpanningCell>();
             if(HorizontalLayout) {
                 _PrepareLeftRightLayout();
             } else {
@@ -131,7 +132,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
                     var lastRow = HorizontalLayout ? firstRow + proxyTable.RootRow.Rows.Count() - 1 : layoutData.RowSegmentList.Count - 1;
                     var firstColumn = HorizontalLayout ? 0 : layoutData.TableOffsetMap[proxyTable];
                     var lastColumn = HorizontalLayout ? layoutData.ColumnSegmentList.Count - 1 : firstColumn + proxyTable.RootColumn.Columns.Count() - 1;
-                    cellIdMap[node] = partitionGrid.CreateCellSpanId(firstRow, firstColumn, lastRow, lastColumn);
+                    cellIdMap[node] = partitionGrid.GetCellRange(firstRow, firstColumn, lastRow, lastColumn);
                     continue;
                 }
                 var owningTable = layoutData.GetOwningTable(node);
@@ -144,9 +145,9 @@ namespace zaldaNia.jalsaTro.UI.Model {
                     if(rowIndex < 0 || columnIndex < 0) {
                         throw new ArgumentException("Found no row or column for node!! " + node);
                     }
-                    cellIdMap[node] = partitionGrid.CreateCellId(rowIndex, columnIndex);
+                    cellIdMap[node] = partitionGrid.CreateCell(rowIndex, columnIndex);
                 } else if(!layoutData.IsGroupNode(node)) {
-                    cellIdMap[node] = HorizontalLayout ? partitionGrid.CreateCellId(lastIndex, 0) : partitionGrid.CreateCellId(0, lastIndex);
+                    cellIdMap[node] = HorizontalLayout ? partitionGrid.CreateCell(lastIndex, 0) : partitionGrid.CreateCell(0, lastIndex);
                 }
             }
         }
@@ -156,7 +157,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
         private void _PrepareTopBottomLayout() {
             int rowIndex = 0;
             int columnIndex = 0;
-            RowDescriptor lastRow = null;
+            LayerRow lastRow = null;
             foreach(RowSegment segment in layoutData.RowSegmentList) {
                 lastRow = partitionGrid.GetRow(rowIndex);
                 lastRow.MinimumHeight = segment.MinimumSize;
@@ -168,12 +169,12 @@ namespace zaldaNia.jalsaTro.UI.Model {
             // that ends on it then still has room for its own bottom inset. For example, bottom
             // insets of 5 and 12 add 12 to both the inset and the minimum height.
             if(lastRow != null) {
-                var extraInset = Enumerable.Aggregate<Table, double>(layoutData.ProxyTableItems, 0d, MaxBottomInset);
+                var extraInset = Enumerable.Aggregate<ITable, double>(layoutData.ProxyTableItems, 0d, MaxBottomInset);
                 lastRow.BottomInset += extraInset;
                 lastRow.MinimumHeight += extraInset;
             }
             foreach(ColumnSegment segment in layoutData.ColumnSegmentList) {
-                ColumnDescriptor column = partitionGrid.GetColumn(columnIndex);
+                IncrementalNodeInfo column = partitionGrid.GetColumn(columnIndex);
                 column.MinimumWidth = segment.MinimumSize;
                 column.LeftInset = segment.Insets.Left;
                 column.RightInset = segment.Insets.Right;
@@ -187,7 +188,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
         private void _PrepareLeftRightLayout() {
             int rowIndex = 0;
             var columnIndex = 0;
-            ColumnDescriptor lastColumn = null;
+            IncrementalNodeInfo lastColumn = null;
             foreach(ColumnSegment segment in layoutData.ColumnSegmentList) {
                 lastColumn = partitionGrid.GetColumn(columnIndex);
                 lastColumn.MinimumWidth = segment.MinimumSize;
@@ -198,12 +199,12 @@ namespace zaldaNia.jalsaTro.UI.Model {
             // The shared last column takes the largest right inset of any table, just as the last
             // row does in the vertical case.
             if(lastColumn != null) {
-                var extraInset = Enumerable.Aggregate<Table, double>(layoutData.ProxyTableItems, 0d, MaxRightInset);
+                var extraInset = Enumerable.Aggregate<ITable, double>(layoutData.ProxyTableItems, 0d, MaxRightInset);
                 lastColumn.RightInset += extraInset;
                 lastColumn.MinimumWidth += extraInset;
             }
             foreach(RowSegment segment in layoutData.RowSegmentList) {
-                RowDescriptor row = partitionGrid.GetRow(rowIndex);
+                LayerRow row = partitionGrid.GetRow(rowIndex);
                 row.MinimumHeight = segment.MinimumSize;
                 row.TopInset = segment.Insets.Top;
                 row.BottomInset = segment.Insets.Bottom;
@@ -216,23 +217,23 @@ namespace zaldaNia.jalsaTro.UI.Model {
         /// restored in _Cleanup. The layout therefore sees only this stage's grid while it runs.
         /// </summary>
         private void _PrepareNodesForLayout(IGraph graph) {
-            DataMap registry = graph.MapperRegistry;
-            previousGridMap = registry.GetMap<object, PartitionGrid>((object)PartitionGrid.PartitionGridDpKey);
+            ITagRegistry registry = graph.Tags;
+            previousGridMap = registry.GetMapper<object, PartitionGrid>((object)PartitionGrid.PartitionGridDpKey);
             if(previousGridMap != null) {
-                registry.RemoveMap((object)PartitionGrid.PartitionGridDpKey);
+                registry.RemoveMapper((object)PartitionGrid.PartitionGridDpKey);
             }
-            DataMapHelper.StoreGrid<object, PartitionGrid>(registry, (object)PartitionGrid.PartitionGridDpKey, partitionGrid);
-            previousCellIdMap = registry.GetMap<INode, PartitionCellId>((object)PartitionGrid.PartitionCellDpKey);
+            registry.SetConstantMapper<object, PartitionGrid>((object)PartitionGrid.PartitionGridDpKey, partitionGrid);
+            previousCellIdMap = registry.GetMapper<INode, SpanningCell>((object)PartitionGrid.PartitionCellDpKey);
             if(previousCellIdMap != null) {
-                registry.RemoveMap((object)PartitionGrid.PartitionCellDpKey);
+                registry.RemoveMapper((object)PartitionGrid.PartitionCellDpKey);
             }
-            registry.AddMap<INode, PartitionCellId>((object)PartitionGrid.PartitionCellDpKey, cellIdMap);
+            registry.SetMapper<INode, SpanningCell>((object)PartitionGrid.PartitionCellDpKey, cellIdMap);
         }
         /// <summary>
         /// Builds a flat proxy that has one row per leaf row and one column per leaf column of the
         /// table. The insets of the nested parents are folded into each leaf.
         /// </summary>
-        private void _PrepareIntermediateTable(Table table) {
+        private void _PrepareIntermediateTable(ITable table) {
             DefaultTable proxyTable = new DefaultTable();
             this._PreparePart(table.RootColumn, proxyTable, new InsetsD(0d));
             this._PreparePart(table.RootRow, proxyTable, new InsetsD(0d));
@@ -243,26 +244,26 @@ namespace zaldaNia.jalsaTro.UI.Model {
         /// For a row the leading and trailing direction is vertical (top and bottom). For a column
         /// it is horizontal (left and right). The cross insets are the other pair.
         /// </summary>
-        private static double GetLeadingInset(TableElement element) {
-            if(element is Row) {
+        private static double GetLeadingInset(IStripe element) {
+            if(element is IRow) {
                 return element.Insets.Top;
             }
             return element.Insets.Left;
         }
-        private static double GetTrailingInset(TableElement element) {
-            if(element is Row) {
+        private static double GetTrailingInset(IStripe element) {
+            if(element is IRow) {
                 return element.Insets.Bottom;
             }
             return element.Insets.Right;
         }
-        private static double GetLeadingCrossInset(TableElement element) {
-            if(element is Row) {
+        private static double GetLeadingCrossInset(IStripe element) {
+            if(element is IRow) {
                 return element.Insets.Left;
             }
             return element.Insets.Top;
         }
-        private static double GetTrailingCrossInset(TableElement element) {
-            if(element is Row) {
+        private static double GetTrailingCrossInset(IStripe element) {
+            if(element is IRow) {
                 return element.Insets.Right;
             }
             return element.Insets.Bottom;
@@ -273,9 +274,9 @@ namespace zaldaNia.jalsaTro.UI.Model {
         /// top 2, with a parent that has top 10, left 3 and right 4, when the row is first: top 12,
         /// left 3 plus its own left, right 4 plus its own right.
         /// </summary>
-        private static InsetsD CombineInsets(TableElement element, InsetsD parentInsets, bool isFirst, bool isLast) {
+        private static InsetsD CombineInsets(IStripe element, InsetsD parentInsets, bool isFirst, bool isLast) {
             double leading = GetLeadingInset(element), trailing = GetTrailingInset(element), crossLeading = GetLeadingCrossInset(element), crossTrailing = GetTrailingCrossInset(element);
-            if(element is Row) {
+            if(element is IRow) {
                 crossLeading += parentInsets.Left;
                 crossTrailing += parentInsets.Right;
                 if(isFirst) {
@@ -301,9 +302,9 @@ namespace zaldaNia.jalsaTro.UI.Model {
         /// Applies the same first/last rule as CombineInsets, but only along the stacking
         /// direction, so that the leaf size includes the parent's leading or trailing border.
         /// </summary>
-        private static double AddInsets(TableElement element, double size, InsetsD parentInsets, bool isFirst, bool isLast) {
+        private static double AddInsets(IStripe element, double size, InsetsD parentInsets, bool isFirst, bool isLast) {
             double result = size;
-            if(element is Row) {
+            if(element is IRow) {
                 if(isFirst) {
                     result += parentInsets.Top;
                 }
@@ -324,30 +325,30 @@ namespace zaldaNia.jalsaTro.UI.Model {
         /// Walks the nested rows depth first. Proxy rows are therefore created in leaf order, which
         /// _ApplyRowSizes relies on when it writes sizes back by leaf index.
         /// </summary>
-        private void _PreparePart(Row parent, Table proxyTable, InsetsD parentInsets) {
+        private void _PreparePart(IRow parent, ITable proxyTable, InsetsD parentInsets) {
             int index = 0;
-            IEnumerable<TableElement> children = TableElementUtils.GetChildren(parent);
+            IEnumerable<IStripe> children = StripeExtensions.GetChildren(parent);
             // The index is compared with lastIndex to decide which child takes the parent's
             // trailing inset. A single child is both first and last.
             var lastIndex = children.Count() - 1;
-            foreach(Row child in children) {
+            foreach(IRow child in children) {
                 var insets = CombineInsets(child, parentInsets, index == 0, index == lastIndex);
-                if(TableElementUtils.GetChildren(child).Any()) {
+                if(StripeExtensions.GetChildren(child).Any()) {
                     _PreparePart(child, proxyTable, insets);
                 } else {
                     var leadingInset = GetLeadingInset(child);
                     var trailingInset = GetTrailingInset(child);
-                    var size = TableElementUtils.GetActualSize(child);
+                    var size = StripeExtensions.GetRequiredSize(child);
                     // The minimum is never below the row's own leading plus trailing inset.
                     // Without compaction the current size is the minimum, so the layout can
                     // enlarge rows but never shrink them.
-                    var minimumSize = Math.Max(leadingInset + trailingInset, CompactionEnabled ? TableElementUtils.GetActualMinimumSize(child) : size);
+                    var minimumSize = Math.Max(leadingInset + trailingInset, CompactionEnabled ? StripeExtensions.GetEffectiveMinimumSize(child) : size);
                     minimumSize = AddInsets(child, minimumSize, parentInsets, index == 0, index == lastIndex);
                     size = AddInsets(child, size, parentInsets, index == 0, index == lastIndex);
-                    var proxyRow = TableElements.CreateRow(proxyTable);
+                    var proxyRow = proxyTable.AddRow(proxyTable.RootRow);
                     proxyTable.SetSize(proxyRow, size);
-                    proxyTable.SetMinimumSize(proxyRow, minimumSize);
-                    proxyTable.SetInsets(proxyRow, insets);
+                    proxyTable.SetStripeMinimumSize(proxyRow, minimumSize);
+                    proxyTable.SetStripeInsets(proxyRow, insets);
                     // Segment insets record only the inherited parent part. The calculate methods
                     // subtract it again to turn a strip size back into a row size.
                     InsetsD segmentInsets = new InsetsD(parentInsets.Left, index == 0 ? parentInsets.Top : 0d, parentInsets.Right, index == lastIndex ? parentInsets.Bottom : 0d);
@@ -359,25 +360,25 @@ namespace zaldaNia.jalsaTro.UI.Model {
         /// <summary>
         /// Same as the row overload, with left and right as the stacking direction.
         /// </summary>
-        private void _PreparePart(Column parent, Table proxyTable, InsetsD parentInsets) {
+        private void _PreparePart(IColumn parent, ITable proxyTable, InsetsD parentInsets) {
             int index = 0;
-            IEnumerable<TableElement> children = TableElementUtils.GetChildren(parent);
+            IEnumerable<IStripe> children = StripeExtensions.GetChildren(parent);
             var lastIndex = children.Count() - 1;
-            foreach(Column child in children) {
+            foreach(IColumn child in children) {
                 var insets = CombineInsets(child, parentInsets, index == 0, index == lastIndex);
-                if(TableElementUtils.GetChildren(child).Any()) {
+                if(StripeExtensions.GetChildren(child).Any()) {
                     _PreparePart(child, proxyTable, insets);
                 } else {
                     var leadingInset = GetLeadingInset(child);
                     var trailingInset = GetTrailingInset(child);
-                    var size = TableElementUtils.GetActualSize(child);
-                    var minimumSize = Math.Max(leadingInset + trailingInset, CompactionEnabled ? TableElementUtils.GetActualMinimumSize(child) : size);
+                    var size = StripeExtensions.GetRequiredSize(child);
+                    var minimumSize = Math.Max(leadingInset + trailingInset, CompactionEnabled ? StripeExtensions.GetEffectiveMinimumSize(child) : size);
                     minimumSize = AddInsets(child, minimumSize, parentInsets, index == 0, index == lastIndex);
                     size = AddInsets(child, size, parentInsets, index == 0, index == lastIndex);
-                    var proxyColumn = TableElements.CreateColumn(proxyTable);
+                    var proxyColumn = proxyTable.AddColumn(proxyTable.RootColumn);
                     proxyTable.SetSize(proxyColumn, size);
-                    proxyTable.SetMinimumSize(proxyColumn, minimumSize);
-                    proxyTable.SetInsets(proxyColumn, insets);
+                    proxyTable.SetStripeMinimumSize(proxyColumn, minimumSize);
+                    proxyTable.SetStripeInsets(proxyColumn, insets);
                     InsetsD segmentInsets = new InsetsD(index == 0 ? parentInsets.Left : 0d, parentInsets.Top, index == lastIndex ? parentInsets.Right : 0d, parentInsets.Bottom);
                     layoutData.RegisterSegment(proxyColumn, child, segmentInsets);
                 }
@@ -390,16 +391,16 @@ namespace zaldaNia.jalsaTro.UI.Model {
         /// includes its right inset. A center exactly on a boundary belongs to the earlier column.
         /// The result is a grid index, so in a vertical layout the table's offset is added.
         /// </summary>
-        private int _GetColumnIndex(INode node, Table table) {
+        private int _GetColumnIndex(INode node, ITable table) {
             INode tableNode = layoutData.GetNode(table);
-            PointD offset = RectangleExtensions.GetCenter(node.Layout) - RectangleExtensions.GetTopLeft(tableNode.Layout);
+            PointD offset = RectangleExtensions.GetCenterPoint(node.Layout) - RectangleExtensions.GetLocation(tableNode.Layout);
             double start = 0d;
             var index = 0;
-            Table proxyTable = layoutData.ProxyTableMap[table];
-            InsetsD tableInsets = TableElements.GetAccumulatedInsets(proxyTable);
+            ITable proxyTable = layoutData.ProxyTableMap[table];
+            InsetsD tableInsets = TableExtensions.GetTableInsets(proxyTable);
             var lastIndex = proxyTable.RootColumn.Columns.Count() - 1;
-            foreach(Column column in proxyTable.RootColumn.Columns) {
-                var width = TableElementUtils.GetActualSize(column);
+            foreach(IColumn column in proxyTable.RootColumn.Columns) {
+                var width = StripeExtensions.GetRequiredSize(column);
                 var leadingInset = 0d;
                 if(index == 0) {
                     leadingInset = tableInsets.Left;
@@ -423,16 +424,16 @@ namespace zaldaNia.jalsaTro.UI.Model {
         /// This is the row counterpart of _GetColumnIndex. In a horizontal layout, rows are per
         /// table, so the offset is added there.
         /// </summary>
-        private int _GetRowIndex(INode node, Table table) {
+        private int _GetRowIndex(INode node, ITable table) {
             INode tableNode = layoutData.GetNode(table);
-            PointD offset = RectangleExtensions.GetCenter(node.Layout) - RectangleExtensions.GetTopLeft(tableNode.Layout);
+            PointD offset = RectangleExtensions.GetCenterPoint(node.Layout) - RectangleExtensions.GetLocation(tableNode.Layout);
             double start = 0d;
             var index = 0;
-            Table proxyTable = layoutData.ProxyTableMap[table];
-            InsetsD tableInsets = TableElements.GetAccumulatedInsets(proxyTable);
+            ITable proxyTable = layoutData.ProxyTableMap[table];
+            InsetsD tableInsets = TableExtensions.GetTableInsets(proxyTable);
             var lastIndex = proxyTable.RootRow.Rows.Count() - 1;
-            foreach(Row row in proxyTable.RootRow.Rows) {
-                var height = TableElementUtils.GetActualSize(row);
+            foreach(IRow row in proxyTable.RootRow.Rows) {
+                var height = StripeExtensions.GetRequiredSize(row);
                 var leadingInset = 0d;
                 if(index == 0) {
                     leadingInset = tableInsets.Top;
@@ -456,15 +457,15 @@ namespace zaldaNia.jalsaTro.UI.Model {
         /// Each run is followed by a spacer of MinimalTableDistance.
         /// </summary>
         private void _CreateVerticalSegments() {
-            List<Table> sortedTables = layoutData.ProxyTableItems.ToList();
+            List<ITable> sortedTables = layoutData.ProxyTableItems.ToList();
             // Tables with the most rows come first, so the first table creates as many shared rows
             // as any table needs. Later tables only widen rows that already exist.
             sortedTables.Sort(CompareByRowCount);
             foreach(var proxyTable in sortedTables)
             {
-                var tableInsets = TableElements.GetAccumulatedInsets(proxyTable);
+                var tableInsets = TableExtensions.GetTableInsets(proxyTable);
                 var rowIndex = 0;
-                IEnumerable<Row> rows = proxyTable.RootRow.Rows;
+                IEnumerable<IRow> rows = proxyTable.RootRow.Rows;
                 var rowCount = rows.Count();
                 var lastRow = rows.Last();
                 foreach(var row in rows)
@@ -477,13 +478,13 @@ namespace zaldaNia.jalsaTro.UI.Model {
                         {
                             MinimumSize = minimumSize,
                             Insets = row.Insets,
-                            Size = TableElementUtils.GetActualSize(row)
+                            Size = StripeExtensions.GetRequiredSize(row)
                         };
                         if(rowIndex == 0)
                         {
                             // The table's top inset belongs to the first shared row only.
                             newSegment.MinimumSize += tableInsets.Top;
-                            newSegment.Insets = newSegment.Insets.GetEnlarged(new InsetsD(0d, tableInsets.Top, 0d, 0d));
+                            newSegment.Insets = newSegment.Insets.Plus(new InsetsD(0d, tableInsets.Top, 0d, 0d));
                         }
                         layoutData.RowSegmentList.Add(newSegment);
                     }
@@ -530,7 +531,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
             foreach(var proxyTable in layoutData.ProxyTableItems)
             {
                 layoutData.TableOffsetMap[proxyTable] = layoutData.ColumnSegmentList.Count;
-                var tableInsets = TableElements.GetAccumulatedInsets(proxyTable);
+                var tableInsets = TableExtensions.GetTableInsets(proxyTable);
                 var columnIndex = 0;
                 ColumnSegment segment = null;
                 foreach(var column in proxyTable.RootColumn.Columns)
@@ -539,14 +540,14 @@ namespace zaldaNia.jalsaTro.UI.Model {
                     {
                         MinimumSize = column.MinimumSize,
                         Insets = column.Insets,
-                        Size = TableElementUtils.GetActualSize(column)
+                        Size = StripeExtensions.GetRequiredSize(column)
                     };
                     layoutData.ColumnSegmentList.Add(segment);
                     // The first and last columns of each run absorb the table's left and right
                     // insets. A single column gets both.
                     if(columnIndex == 0)
                     {
-                        segment.Insets = segment.Insets.GetEnlarged(new InsetsD(tableInsets.Left, 0d, 0d, 0d));
+                        segment.Insets = segment.Insets.Plus(new InsetsD(tableInsets.Left, 0d, 0d, 0d));
                         segment.MinimumSize += tableInsets.Left;
                         segment.Size += tableInsets.Left;
                     }
@@ -554,7 +555,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
                 }
                 if(segment != null)
                 {
-                    segment.Insets = segment.Insets.GetEnlarged(new InsetsD(0d, 0d, tableInsets.Right, 0d));
+                    segment.Insets = segment.Insets.Plus(new InsetsD(0d, 0d, tableInsets.Right, 0d));
                     segment.MinimumSize += tableInsets.Right;
                     segment.Size += tableInsets.Right;
                 }
@@ -570,13 +571,13 @@ namespace zaldaNia.jalsaTro.UI.Model {
         /// and each table gets its own run of rows plus a spacer.
         /// </summary>
         private void _CreateHorizontalSegments() {
-            List<Table> sortedTables = layoutData.ProxyTableItems.ToList();
+            List<ITable> sortedTables = layoutData.ProxyTableItems.ToList();
             sortedTables.Sort(CompareByColumnCount);
             foreach(var proxyTable in sortedTables)
             {
-                var tableInsets = TableElements.GetAccumulatedInsets(proxyTable);
+                var tableInsets = TableExtensions.GetTableInsets(proxyTable);
                 var columnIndex = 0;
-                IEnumerable<Column> columns = proxyTable.RootColumn.Columns;
+                IEnumerable<IColumn> columns = proxyTable.RootColumn.Columns;
                 var columnCount = columns.Count();
                 var lastColumn = columns.Last();
                 foreach(var column in columns)
@@ -589,12 +590,12 @@ namespace zaldaNia.jalsaTro.UI.Model {
                         {
                             MinimumSize = column.MinimumSize,
                             Insets = column.Insets,
-                            Size = TableElementUtils.GetActualSize(column)
+                            Size = StripeExtensions.GetRequiredSize(column)
                         };
                         if(columnIndex == 0)
                         {
                             newSegment.MinimumSize += tableInsets.Left;
-                            newSegment.Insets = newSegment.Insets.GetEnlarged(new InsetsD(tableInsets.Left, 0d, 0d, 0d));
+                            newSegment.Insets = newSegment.Insets.Plus(new InsetsD(tableInsets.Left, 0d, 0d, 0d));
                         }
                         layoutData.ColumnSegmentList.Add(newSegment);
                     }
@@ -633,7 +634,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
             foreach(var proxyTable in layoutData.ProxyTableItems)
             {
                 layoutData.TableOffsetMap[proxyTable] = layoutData.RowSegmentList.Count;
-                var tableInsets = TableElements.GetAccumulatedInsets(proxyTable);
+                var tableInsets = TableExtensions.GetTableInsets(proxyTable);
                 var rowIndex = 0;
                 RowSegment segment = null;
                 foreach(var row in proxyTable.RootRow.Rows)
@@ -642,12 +643,12 @@ namespace zaldaNia.jalsaTro.UI.Model {
                     {
                         MinimumSize = row.MinimumSize,
                         Insets = row.Insets,
-                        Size = TableElementUtils.GetActualSize(row)
+                        Size = StripeExtensions.GetRequiredSize(row)
                     };
                     layoutData.RowSegmentList.Add(segment);
                     if(rowIndex == 0)
                     {
-                        segment.Insets = segment.Insets.GetEnlarged(new InsetsD(0d, tableInsets.Top, 0d, 0d));
+                        segment.Insets = segment.Insets.Plus(new InsetsD(0d, tableInsets.Top, 0d, 0d));
                         segment.MinimumSize += tableInsets.Top;
                         segment.Size += tableInsets.Top;
                     }
@@ -655,7 +656,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
                 }
                 if(segment != null)
                 {
-                    segment.Insets = segment.Insets.GetEnlarged(new InsetsD(0d, 0d, 0d, tableInsets.Bottom));
+                    segment.Insets = segment.Insets.Plus(new InsetsD(0d, 0d, 0d, tableInsets.Bottom));
                     segment.MinimumSize += tableInsets.Bottom;
                     segment.Size += tableInsets.Bottom;
                 }
@@ -676,10 +677,10 @@ namespace zaldaNia.jalsaTro.UI.Model {
         /// </summary>
         public virtual void ApplyLayout(IGraph graph) {
             if(this.Prepared) {
-                var undoSupport = LookupExtensions.Get<IUndoSupport>((ILookup)graph);
-                ICompoundEdit compoundEdit = null;
+                var undoSupport = graph.Get<IUndoManager>();
+                ITransaction compoundEdit = null;
                 if(undoSupport != null) {
-                    compoundEdit = undoSupport.BeginCompoundEdit("Undo Automatic Table Layout", "Undo Automatic Table Layout");
+                    compoundEdit = undoSupport.BeginTransaction("Undo Automatic Table Layout", "Undo Automatic Table Layout");
                 }
                 // Sizes are read from the grid, so this must happen before CleanUp clears it.
                 foreach(var table in layoutData.Tables) {
@@ -703,15 +704,15 @@ namespace zaldaNia.jalsaTro.UI.Model {
         /// </summary>
         private void _Cleanup(IGraph graph) {
             if(this.Prepared) {
-                DataMap registry = graph.MapperRegistry;
-                registry.RemoveMap((object)PartitionGrid.PartitionGridDpKey);
+                ITagRegistry registry = graph.Tags;
+                registry.RemoveMapper((object)PartitionGrid.PartitionGridDpKey);
                 if(previousGridMap != null) {
-                    registry.AddMap<object, PartitionGrid>((object)PartitionGrid.PartitionGridDpKey, previousGridMap);
+                    registry.SetMapper<object, PartitionGrid>((object)PartitionGrid.PartitionGridDpKey, previousGridMap);
                     previousGridMap = null;
                 }
-                registry.RemoveMap((object)PartitionGrid.PartitionCellDpKey);
+                registry.RemoveMapper((object)PartitionGrid.PartitionCellDpKey);
                 if(previousCellIdMap != null) {
-                    registry.AddMap<INode, PartitionCellId>((object)PartitionGrid.PartitionCellDpKey, previousCellIdMap);
+                    registry.SetMapper<INode, SpanningCell>((object)PartitionGrid.PartitionCellDpKey, previousCellIdMap);
                     previousCellIdMap = null;
                 }
             }
@@ -721,7 +722,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
         /// <summary>
         /// Rows and columns are independent, so their order here does not matter.
         /// </summary>
-        private void _ApplyTableLayout(Table table) {
+        private void _ApplyTableLayout(ITable table) {
             this._ApplyRowSizes(table);
             this._ApplyColumnSizes(table);
         }
@@ -729,40 +730,40 @@ namespace zaldaNia.jalsaTro.UI.Model {
         /// Returns one size per proxy column, which is one per leaf column in leaf order. When the
         /// instance is not prepared, the stored leaf sizes are returned unchanged.
         /// </summary>
-        public virtual double[] GetColumnSizes(Table originalTable, RectD nodeLayout) {
+        public virtual double[] GetColumnSizes(ITable originalTable, RectD nodeLayout) {
             if(this.Prepared) {
-                Table proxyTable = layoutData.ProxyTableMap[originalTable];
-                InsetsD tableInsets = TableElements.GetAccumulatedInsets(proxyTable);
+                ITable proxyTable = layoutData.ProxyTableMap[originalTable];
+                InsetsD tableInsets = TableExtensions.GetTableInsets(proxyTable);
                 double[] sizes = new double[proxyTable.RootColumn.Columns.Count()];
                 this._CalculateColumnSizes(proxyTable, tableInsets, sizes, nodeLayout);
                 return sizes;
             } else {
-                return Enumerable.ToArray(Enumerable.Select<TableElement, double>(TableElementUtils.GetLeaves(originalTable.RootColumn), GetColumnSize));
+                return Enumerable.ToArray(Enumerable.Select<IStripe, double>(StripeExtensions.GetLeaves(originalTable.RootColumn), GetColumnSize));
             }
         }
-        public virtual double[] GetRowSizes(Table originalTable, RectD nodeLayout) {
+        public virtual double[] GetRowSizes(ITable originalTable, RectD nodeLayout) {
             if(this.Prepared) {
-                Table proxyTable = layoutData.ProxyTableMap[originalTable];
-                InsetsD tableInsets = TableElements.GetAccumulatedInsets(proxyTable);
+                ITable proxyTable = layoutData.ProxyTableMap[originalTable];
+                InsetsD tableInsets = TableExtensions.GetTableInsets(proxyTable);
                 double[] sizes = new double[proxyTable.RootRow.Rows.Count()];
                 this._CalculateRowSizes(proxyTable, tableInsets, sizes, nodeLayout);
                 return sizes;
             } else {
-                return Enumerable.ToArray(Enumerable.Select<TableElement, double>(TableElementUtils.GetLeaves(originalTable.RootRow), GetRowSize));
+                return Enumerable.ToArray(Enumerable.Select<IStripe, double>(StripeExtensions.GetLeaves(originalTable.RootRow), GetRowSize));
             }
         }
         /// <summary>
         /// Leaf sizes are set first. The parent columns are then recomputed as the sum of their
         /// children.
         /// </summary>
-        private void _ApplyColumnSizes(Table table) {
+        private void _ApplyColumnSizes(ITable table) {
             double[] sizes = GetColumnSizes(table, RectangleExtensions.ToRectD(layoutData.GetNode(table).Layout));
             var index = 0;
-            foreach(var leaf in TableElementUtils.GetLeaves(table.RootColumn)) {
+            foreach(var leaf in StripeExtensions.GetLeaves(table.RootColumn)) {
                 table.SetSize(leaf, sizes[index]);
                 index++;
             }
-            foreach(Column column in table.RootColumn.Columns) {
+            foreach(IColumn column in table.RootColumn.Columns) {
                 _UpdateSize(column, table);
             }
         }
@@ -773,7 +774,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
         /// before insets are subtracted. In a vertical layout each column reads its own strip at
         /// the table's offset.
         /// </summary>
-        private void _CalculateColumnSizes(Table proxyTable, InsetsD tableInsets, double[] sizes, RectD nodeLayout) {
+        private void _CalculateColumnSizes(ITable proxyTable, InsetsD tableInsets, double[] sizes, RectD nodeLayout) {
             var index = 0;
             var lastIndex = (proxyTable.RootColumn.Columns.Count()) - 1;
             var usedWidth = 0d;
@@ -819,14 +820,14 @@ namespace zaldaNia.jalsaTro.UI.Model {
                 }
             }
         }
-        private void _ApplyRowSizes(Table table) {
+        private void _ApplyRowSizes(ITable table) {
             double[] sizes = GetRowSizes(table, RectangleExtensions.ToRectD(layoutData.GetNode(table).Layout));
             var index = 0;
-            foreach(var leaf in TableElementUtils.GetLeaves(table.RootRow)) {
+            foreach(var leaf in StripeExtensions.GetLeaves(table.RootRow)) {
                 table.SetSize(leaf, sizes[index]);
                 index++;
             }
-            foreach(Row row in table.RootRow.Rows) {
+            foreach(IRow row in table.RootRow.Rows) {
                 _UpdateSize(row, table);
             }
         }
@@ -835,7 +836,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
         /// takes the remaining node height, since the table node spans every shared row, including
         /// those beyond its own rows.
         /// </summary>
-        private void _CalculateRowSizes(Table proxyTable, InsetsD tableInsets, double[] sizes, RectD nodeLayout) {
+        private void _CalculateRowSizes(ITable proxyTable, InsetsD tableInsets, double[] sizes, RectD nodeLayout) {
             var index = 0;
             var usedHeight = 0d;
             var lastIndex = (proxyTable.RootRow.Rows.Count()) - 1;
@@ -882,55 +883,55 @@ namespace zaldaNia.jalsaTro.UI.Model {
         /// Sets each nested column to the sum of its descendants' leaf sizes and returns that sum.
         /// Leaves are only read.
         /// </summary>
-        private static double _UpdateSize(Column column, Table table) {
+        private static double _UpdateSize(IColumn column, ITable table) {
             double size = 0d;
             if(column.Columns.GetEnumerator().MoveNext()) {
-                foreach(Column child in column.Columns) {
+                foreach(IColumn child in column.Columns) {
                     size += _UpdateSize(child, table);
                 }
                 table.SetSize(column, size);
             } else {
-                size = TableElementUtils.GetActualSize(column);
+                size = StripeExtensions.GetRequiredSize(column);
             }
             return size;
         }
         /// <summary>
         /// This is the same roll-up for rows.
         /// </summary>
-        private static double _UpdateSize(Row row, Table table) {
+        private static double _UpdateSize(IRow row, ITable table) {
             double size = 0d;
             if(row.Rows.GetEnumerator().MoveNext()) {
-                foreach(Row child in row.Rows) {
+                foreach(IRow child in row.Rows) {
                     size += _UpdateSize(child, table);
                 }
                 table.SetSize(row, size);
             } else {
-                size = TableElementUtils.GetActualSize(row);
+                size = StripeExtensions.GetRequiredSize(row);
             }
             return size;
         }
         private double minimalTableDistance = 50d;
         private bool compactionEnabled = true;
-        private static double MaxBottomInset(double current, Table table) {
-            return Math.Max(current, TableElements.GetAccumulatedInsets(table).Bottom);
+        private static double MaxBottomInset(double current, ITable table) {
+            return Math.Max(current, TableExtensions.GetTableInsets(table).Bottom);
         }
-        private static double MaxRightInset(double current, Table table) {
-            return Math.Max(current, TableElements.GetAccumulatedInsets(table).Right);
+        private static double MaxRightInset(double current, ITable table) {
+            return Math.Max(current, TableExtensions.GetTableInsets(table).Right);
         }
         /// <summary>
         /// Sorts in descending order: second is compared with first, so tables with more rows come
         /// first.
         /// </summary>
-        private static int CompareByRowCount(Table first, Table second) {
+        private static int CompareByRowCount(ITable first, ITable second) {
             return second.RootRow.Rows.Count().CompareTo(first.RootRow.Rows.Count());
         }
-        private static int CompareByColumnCount(Table first, Table second) {
+        private static int CompareByColumnCount(ITable first, ITable second) {
             return second.RootColumn.Columns.Count().CompareTo(first.RootColumn.Columns.Count());
         }
-        private static double GetColumnSize(TableElement element) {
+        private static double GetColumnSize(IStripe element) {
             return element.Size;
         }
-        private static double GetRowSize(TableElement element) {
+        private static double GetRowSize(IStripe element) {
             return element.Size;
         }
         /// <summary>
@@ -939,16 +940,16 @@ namespace zaldaNia.jalsaTro.UI.Model {
         /// </summary>
         private class TableLayoutData {
             private readonly IList<ColumnSegment> columnSegments = new List<ColumnSegment>();
-            private readonly DataMap<INode, Table> owningTables = new MappingTable<INode, Table>();
-            private readonly DataMap<INode, Table> tables = new MappingTable<INode, Table>();
-            private readonly List<Table> tableList = new List<Table>();
-            private readonly IDictionary<TableElement, InsetsD> segmentInsets = new Dictionary<TableElement, InsetsD>();
-            private readonly IDictionary<TableElement, TableElement> segmentOrigins = new Dictionary<TableElement, TableElement>();
+            private readonly IRemovableMap<INode, ITable> owningTables = new DefaultKeyMap<INode, ITable>();
+            private readonly IRemovableMap<INode, ITable> tables = new DefaultKeyMap<INode, ITable>();
+            private readonly List<ITable> tableList = new List<ITable>();
+            private readonly IDictionary<IStripe, InsetsD> segmentInsets = new Dictionary<IStripe, InsetsD>();
+            private readonly IDictionary<IStripe, IStripe> segmentOrigins = new Dictionary<IStripe, IStripe>();
             private readonly IList<RowSegment> rowSegments = new List<RowSegment>();
-            private readonly DataMap<Table, INode> tableNodes = new MappingTable<Table, INode>();
-            private readonly IDictionary<Table, int> tableOffsets = new Dictionary<Table, int>();
-            private readonly IDictionary<Table, Table> proxyTables = new Dictionary<Table, Table>();
-            private readonly IList<Table> proxyTableItems = new List<Table>();
+            private readonly IRemovableMap<ITable, INode> tableNodes = new DefaultKeyMap<ITable, INode>();
+            private readonly IDictionary<ITable, int> tableOffsets = new Dictionary<ITable, int>();
+            private readonly IDictionary<ITable, ITable> proxyTables = new Dictionary<ITable, ITable>();
+            private readonly IList<ITable> proxyTableItems = new List<ITable>();
             private readonly zaldaNia.Support.HashSet<INode> groupNodes = new zaldaNia.Support.HashSet<INode>();
             public TableLayoutData(IGraph graph, TableLayoutStage stage) {
                 var layoutGuard = GraphEdgeHelper.GetTableHierarchy(graph);
@@ -961,7 +962,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
                         if(hierarchy.IsLeaf(node)) {
                             continue;
                         }
-                        var table = LookupExtensions.Get<Table>((ILookup)node);
+                        var table = node.Lookup(typeof(ITable)) as ITable;
                         if(table == null) {
                             continue;
                         }
@@ -971,7 +972,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
                         // The table node is registered as its own owner, but
                         // _PrepareIntermediateTableNodes handles it as a table first.
                         owningTables[node] = table;
-                        foreach(var descendant in HierarchyExtensions.GetSubtreeNodes(hierarchy, node)) {
+                        foreach(var descendant in HierarchyExtensions.GetDescendants(hierarchy, node)) {
                             if(hierarchy.IsLeaf(descendant)) {
                                 owningTables[descendant] = table;
                                 continue;
@@ -997,7 +998,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
                     }
                 }
             }
-            public IDictionary<Table, int> TableOffsetMap {
+            public IDictionary<ITable, int> TableOffsetMap {
                 get {
                     return this.tableOffsets;
                 }
@@ -1012,56 +1013,56 @@ namespace zaldaNia.jalsaTro.UI.Model {
                     return this.columnSegments;
                 }
             }
-            public IDictionary<TableElement, InsetsD> SegmentInsetMap {
+            public IDictionary<IStripe, InsetsD> SegmentInsetMap {
                 get {
                     return this.segmentInsets;
                 }
             }
-            public IDictionary<Table, Table> ProxyTableMap {
+            public IDictionary<ITable, ITable> ProxyTableMap {
                 get {
                     return this.proxyTables;
                 }
             }
-            public IEnumerable<Table> ProxyTableItems {
+            public IEnumerable<ITable> ProxyTableItems {
                 get {
                     return this.proxyTableItems;
                 }
             }
-            public IEnumerable<Table> Tables {
+            public IEnumerable<ITable> Tables {
                 get {
                     return this.tableList;
                 }
             }
-            public INode GetNode(Table table) {
+            public INode GetNode(ITable table) {
                 return this.tableNodes[table];
             }
             /// <summary>
             /// Returns what the mapping table gives for an unknown node. Callers test the result
             /// against null.
             /// </summary>
-            public Table GetTable(INode node) {
+            public ITable GetTable(INode node) {
                 return this.tables[node];
             }
-            public Table GetOwningTable(INode node) {
+            public ITable GetOwningTable(INode node) {
                 return this.owningTables[node];
             }
-            public void RegisterProxy(Table originalTable, Table proxyTable) {
+            public void RegisterProxy(ITable originalTable, ITable proxyTable) {
                 this.proxyTableItems.Add(proxyTable);
                 this.proxyTables[originalTable] = proxyTable;
             }
-            public void RegisterSegment(TableElement proxyElement, TableElement originalElement, InsetsD insets) {
+            public void RegisterSegment(IStripe proxyElement, IStripe originalElement, InsetsD insets) {
                 this.segmentOrigins[proxyElement] = originalElement;
                 this.segmentInsets[proxyElement] = insets;
             }
             public bool IsGroupNode(INode node) {
                 return this.groupNodes.Contains(node);
             }
-            private int CompareByX(Table first, Table second) {
+            private int CompareByX(ITable first, ITable second) {
                 var point1 = RectangleExtensions.GetCenter(this.tableNodes[first].Layout);
                 var point2 = RectangleExtensions.GetCenter(this.tableNodes[second].Layout);
                 return point1.X.CompareTo(point2.X);
             }
-            private int CompareByY(Table first, Table second) {
+            private int CompareByY(ITable first, ITable second) {
                 var point1 = RectangleExtensions.GetCenter(this.tableNodes[first].Layout);
                 var point2 = RectangleExtensions.GetCenter(this.tableNodes[second].Layout);
                 return point1.Y.CompareTo(point2.Y);
@@ -1071,7 +1072,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
         /// A bare column used only to carry segment sizes and insets. It belongs to no table and
         /// has no layout, style, labels or children.
         /// </summary>
-        private class ColumnSegment : Column {
+        private class ColumnSegment : IColumn {
             private object tag;
             private InsetsD insets;
             private double size;
@@ -1087,9 +1088,9 @@ namespace zaldaNia.jalsaTro.UI.Model {
                     this.tag = value;
                 }
             }
-            public IListEnumerable<GraphLabel> Labels {
+            public IListEnumerable<ILabel> Labels {
                 get {
-                    return EmptyListEnumerable<GraphLabel>.Instance;
+                    return EmptyList<ILabel>.Instance;
                 }
             }
             public InsetsD Insets {
@@ -1105,7 +1106,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
                     return RectD.Empty;
                 }
             }
-            public zaldaNia.jalsaTro.UI.Drawing.IElementStyle Style {
+            public INodeStyle Style {
                 get {
                     return null;
                 }
@@ -1126,26 +1127,26 @@ namespace zaldaNia.jalsaTro.UI.Model {
                     this.minimumSize = value;
                 }
             }
-            public Table Table {
+            public ITable Table {
                 get {
                     return null;
                 }
             }
-            public Column Owner {
+            public IColumn Owner {
                 get {
                     return null;
                 }
             }
-            public IEnumerable<Column> Columns {
+            public IEnumerable<IColumn> Columns {
                 get {
-                    return EmptyEnumerable<Column>.Instance;
+                    return new IColumn[0];
                 }
             }
         }
         /// <summary>
         /// A bare row used only to carry segment sizes and insets, like ColumnSegment.
         /// </summary>
-        private class RowSegment : Row {
+        private class RowSegment : IRow {
             private object tag;
             private InsetsD insets;
             private double size;
@@ -1161,9 +1162,9 @@ namespace zaldaNia.jalsaTro.UI.Model {
                     this.tag = value;
                 }
             }
-            public IListEnumerable<GraphLabel> Labels {
+            public IListEnumerable<ILabel> Labels {
                 get {
-                    return EmptyListEnumerable<GraphLabel>.Instance;
+                    return EmptyList<ILabel>.Instance;
                 }
             }
             public InsetsD Insets {
@@ -1179,7 +1180,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
                     return RectD.Empty;
                 }
             }
-            public zaldaNia.jalsaTro.UI.Drawing.IElementStyle Style {
+            public INodeStyle Style {
                 get {
                     return null;
                 }
@@ -1200,19 +1201,19 @@ namespace zaldaNia.jalsaTro.UI.Model {
                     this.minimumSize = value;
                 }
             }
-            public Table Table {
+            public ITable Table {
                 get {
                     return null;
                 }
             }
-            public Row Owner {
+            public IRow Owner {
                 get {
                     return null;
                 }
             }
-            public IEnumerable<Row> Rows {
+            public IEnumerable<IRow> Rows {
                 get {
-                    return EmptyEnumerable<Row>.Instance;
+                    return new IRow[0];
                 }
             }
         }

@@ -228,7 +228,7 @@ namespace zaldaNia.jalsaTro.UI.Animation
         {
           var bend = edge.Bends[o].Location;
           var newBend = bend.ToPointD().ClosestPointOnSegment(leftB.ToPointD(), rightB.ToPointD());
-          bends.Insert(index, newBend.ToWpfPoint());
+          bends.Insert(index, newBend);
         }
       }
     }
@@ -250,7 +250,7 @@ namespace zaldaNia.jalsaTro.UI.Animation
       for(var i = l; i + n < bends.Length; i++)
       {
         var bend = bends[i];
-        var num3 = location.DistanceTo(bend);
+        var num3 = location.DistanceTo(bend.ToPointD());
         if(num > num3)
         {
           num2 = i;

@@ -295,7 +295,7 @@ namespace zaldaNia.jalsaTro.UI.Animation
       Port pseudoPort = new Port(parameter, pseudoNode);
       pseudoPort.Style = port.Style;
       pseudoPort.Tag = port.Tag;
-      pseudoNode.Ports = new SingleItemCollection<IPort>(pseudoPort);
+      pseudoNode.Ports = new WrappedListEnumerable<IPort>(new[] { pseudoPort });
       return parameter.Model.GetLocation(pseudoPort, parameter);
     }
 
@@ -326,15 +326,15 @@ namespace zaldaNia.jalsaTro.UI.Animation
       Port targetPseudoPort = new Port(NodeScaledPortLocationModel.NodeCenterAnchored,
         targetPseudoNode) {Style = owner.TargetPort.Style, Tag = owner.TargetPort.Tag};
 
-      sourcePseudoNode.Ports = new SingleItemCollection<IPort>(sourcePseudoPort);
-      targetPseudoNode.Ports = new SingleItemCollection<IPort>(targetPseudoPort);
+      sourcePseudoNode.Ports = new WrappedListEnumerable<IPort>(new[] { sourcePseudoPort });
+      targetPseudoNode.Ports = new WrappedListEnumerable<IPort>(new[] { targetPseudoPort });
 
       // Each bend is inserted at index 0, so the pseudo edge holds the bends in reverse order of
       // the list.
       FoldedEdge pseudoEdge = new FoldedEdge(sourcePseudoPort, targetPseudoPort);
 
       for(int i = 0; i < bends.Count; i++)
-        ((IBendList) pseudoEdge.Bends).Add(0, new OwnedLocation(pseudoEdge, bends[i]));
+        ((Bends) pseudoEdge.Bends).Add(0, new OwnedLocation(pseudoEdge, bends[i]));
       
       Port pseudoPort = new Port(parameter, pseudoEdge);
       return parameter.Model.GetLocation(pseudoPort, parameter);

@@ -66,11 +66,11 @@ namespace zaldaNia.jalsaTro.UI.Animation
           double y = Lerp(time, eti, startLayout.Y, endLayoutRect.Y);
 
           var layout = new RectD(x, y, width, height);
-          graph.SetNodeLayout(node, layout);
+          graph.SetBounds(node, layout);
         } else
         {
           // At time 1 or later, the exact end rectangle is set, free of rounding error.
-          graph.SetNodeLayout(node, endLayoutRect);
+          graph.SetBounds(node, endLayoutRect);
         }
       }
     }

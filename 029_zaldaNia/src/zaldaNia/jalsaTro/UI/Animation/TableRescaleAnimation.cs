@@ -111,7 +111,7 @@ namespace zaldaNia.jalsaTro.UI.Animation
       /// <summary>
       /// Every leaf gets the composite's PreferredDuration as read when Initialize runs.
       /// </summary>
-      public System.TimeSpan Duration
+      public System.TimeSpan PreferredDuration
       {
         get { return preferredDuration; }
       }
