@@ -74,6 +74,8 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 		private ComponentArranger arranger;
 		private bool considerDirection;
 		private bool considerNodeAlignment;
+		private bool applyGroupNodeSizes = true;
+		private double minimumGroupHeight;
 		private double componentDistance;
 		private int minimalNodeDistance;
 		private ILayoutStage edgeRouter;
@@ -241,6 +243,37 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 			}
 		}
 
+		/// <summary>
+		/// Specifies whether the partial group nodes get the sizes computed for their content, and are fitted to their
+		/// children after the placement. When disabled, they keep their current sizes. By default, this option is enabled.
+		/// </summary>
+		public virtual bool ApplyGroupNodeSizes
+		{
+			get
+			{
+				return this.applyGroupNodeSizes;
+			}
+			set
+			{
+				this.applyGroupNodeSizes = value;
+			}
+		}
+
+		/// <summary>
+		/// Specifies the least height of a group node that the layouter sizes. By default, it is 0.
+		/// </summary>
+		public virtual double MinimumGroupHeight
+		{
+			get
+			{
+				return this.minimumGroupHeight;
+			}
+			set
+			{
+				this.minimumGroupHeight = value;
+			}
+		}
+
 		public override bool CanLayout(LayoutGraph graph)
 		{
 			return coreLayouter == null || coreLayouter.CanLayout(graph);
@@ -392,7 +425,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 				IDataAccessor partialNodeProvider = graph.GetDataProvider(PartialNodesDpKey);
 				IDataAccessor partialEdgeProvider = graph.GetDataProvider(PartialEdgesDpKey);
 				IDataAccessor fixedEdges = new NonPartialEdgeFilter(partialNodeProvider, partialEdgeProvider);
-				direction = (sbyte)LayoutTool.FindBalancedRoute(graph, fixedEdges);
+				direction = (sbyte)LayoutHelper.FindBalancedRoute(graph, fixedEdges);
 				this.considerDirection = !(direction == -1);
 			}
 			if (direction == -1)
@@ -402,7 +435,8 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 			}
 			PartitionOrientationLayouter stage = new PartialLayoutStage(this, this);
 			stage.Orientation = (LayoutOrientation)direction;
-			stage.PortSides = zaldaNia.jalsaTro.Layout.FlowDirection.None;
+			// PortSides is the stage's mirror mask; the built direction enum has no None, mask 0 mirrors none.
+			stage.PortSides = (zaldaNia.jalsaTro.Layout.FlowDirection)0;
 			stage.PerformLayout(graph);
 			// The whole graph is shifted so the first fixed node returns to its old center. This
 			// undoes any movement from the orientation stage.
@@ -415,7 +449,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 			{
 				case 4:
 				case 0:
-					PolylineEdgeRouter polylineRouter = new PolylineEdgeRouter();
+					Router.Polyline.EdgeRouter polylineRouter = new Router.Polyline.EdgeRouter();
 					polylineRouter.SelectedEdgesDpKey = RouteEdgeDpKey;
 					this.edgeRouter = polylineRouter;
 					break;
@@ -524,14 +558,14 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 				Edge edge = edgeCursor.Edge;
 				// Inter edge paths are cleared and free ports are centered, because their
 				// endpoints are about to move.
-				LayoutTool.ResetPath(graph, edge, false);
+				LayoutHelper.ResetPath(graph, edge, false);
 				if (!PortConstraint.HasSourcePortConstraint(graph, edge))
 				{
-					graph.SetSourcePointRelative(edge, Point2D.Origin);
+					graph.SetSourcePoint(edge, Point2D.Origin);
 				}
 				if (!PortConstraint.HasTargetPortConstraint(graph, edge))
 				{
-					graph.SetTargetPointRelative(edge, Point2D.Origin);
+					graph.SetTargetPoint(edge, Point2D.Origin);
 				}
 				edgeCursor.Next();
 			}
@@ -828,7 +862,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 					LayoutSubgraph(graph);
 					RectangleBase bounds = this.GetBoundingBox(graph, component);
 					Point2D newCenter = new Point2D(bounds.X + bounds.Width / 2d, bounds.Y + bounds.Height / 2d);
-					LayoutTool.MoveNodes(graph, component.Nodes(), oldCenter.XValue - newCenter.XValue, oldCenter.YValue - newCenter.YValue);
+					LayoutHelper.MoveSubgraph(graph, component.Nodes(), oldCenter.XValue - newCenter.XValue, oldCenter.YValue - newCenter.YValue);
 					hider.UnhideAll();
 				}
 			}
@@ -901,7 +935,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 					groupHeight = Math.Max(groupHeight, minimumSize.HeightValue);
 				}
 			}
-			return new Dimension2D(groupWidth, groupHeight);
+			return new Dimension2D(groupWidth, Math.Max(groupHeight, this.minimumGroupHeight));
 		}
 
 		private RectangleD GetUnion(DoublyLinkedList rectangles)
@@ -954,7 +988,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 			while (nodeCursor.Ok)
 			{
 				Node node = nodeCursor.Node;
-				if (partialGroupNodes.GetBool(node))
+				if (this.applyGroupNodeSizes && partialGroupNodes.GetBool(node))
 				{
 					this.FitGroupToChildren(node, graph);
 				}
@@ -974,7 +1008,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 				INodeCursor childCursor = children.Nodes();
 				while (childCursor.Ok)
 				{
-					RectangleD childBounds = graph.GetRectangle(childCursor.Node);
+					RectangleD childBounds = graph.GetBounds(childCursor.Node);
 					minX = Math.Min(minX, childBounds.X);
 					maxX = Math.Max(maxX, childBounds.X + childBounds.Width);
 					minY = Math.Min(minY, childBounds.Y);
@@ -1016,8 +1050,14 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 						}
 					}
 				}
+				double missingGroupHeight = this.minimumGroupHeight - maxY + minY;
+				if (missingGroupHeight > 0d)
+				{
+					minY -= missingGroupHeight * 0.5;
+					maxY += missingGroupHeight * 0.5;
+				}
 				graph.SetSize(group, maxX - minX, maxY - minY);
-				graph.SetLocation(group, minX, minY);
+				graph.SetTopLeft(group, minX, minY);
 			}
 		}
 
@@ -1034,7 +1074,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 				if (placedNodes.GetBool(child)
 					|| (this.hierarchy.IsGroupNode(child) && !partialGroupNodes.GetBool(child)))
 				{
-					RectangleD childBounds = graph.GetRectangle(childCursor.Node);
+					RectangleD childBounds = graph.GetBounds(childCursor.Node);
 					minX = Math.Min(minX, childBounds.X);
 					maxX = Math.Max(maxX, childBounds.X + childBounds.Width);
 					minY = Math.Min(minY, childBounds.Y);
@@ -1056,14 +1096,14 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 			}
 			// A fixed group can only grow, because its old bounds are merged in. The result tells
 			// whether the size actually changed.
-			RectangleD oldBounds = graph.GetRectangle(group);
+			RectangleD oldBounds = graph.GetBounds(group);
 			minX = Math.Min(minX, oldBounds.originX);
 			minY = Math.Min(minY, oldBounds.originY);
 			maxX = Math.Max(maxX, oldBounds.originX + ((Dimension2D)oldBounds).WidthValue);
 			maxY = Math.Max(maxY, oldBounds.originY + ((Dimension2D)oldBounds).HeightValue);
 			graph.SetSize(group, maxX - minX, maxY - minY);
-			graph.SetLocation(group, minX, minY);
-			return !graph.GetRectangle(group).Equals((object)oldBounds);
+			graph.SetTopLeft(group, minX, minY);
+			return !graph.GetBounds(group).Equals((object)oldBounds);
 		}
 
 		private Insets GetInsets(Node group, Graph graph)
@@ -1089,7 +1129,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 			Insets parentInsets;
 			if (parent != null)
 			{
-				parentBounds = graph.GetRectangle(parent);
+				parentBounds = graph.GetBounds(parent);
 				parentInsets = this.GetInsets(parent, (Graph)graph);
 				placement.Area = new RectangleD(parentBounds.originX + parentInsets.left, parentBounds.originY + parentInsets.top, ((Dimension2D)parentBounds).WidthValue - parentInsets.left - parentInsets.right, ((Dimension2D)parentBounds).HeightValue - parentInsets.top - parentInsets.bottom);
 				// Resizing is allowed when the parent is a fixed group and fixed-group resizing is
@@ -1106,12 +1146,12 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 			RectangleD groupBounds, obstacle;
 			if (placement.AllowGroupResizing)
 			{
-				firstBounds = graph.GetRectangle(firstNode);
+				firstBounds = graph.GetBounds(firstNode);
 				groupCursor = fixedGroupNodes.Nodes();
 				while (groupCursor.Ok)
 				{
 					fixedGroup = groupCursor.Node;
-					groupBounds = graph.GetRectangle(fixedGroup);
+					groupBounds = graph.GetBounds(fixedGroup);
 					// While resizing is allowed, other fixed groups act as obstacles, grown by the
 					// minimal node distance on each side. The parent group is left out, and so is
 					// any group that nests with the component's first node.
@@ -1136,7 +1176,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 					// to be placed do not block.
 					if (placedNodes.GetBool(sibling) || !partialGroupNodes.GetBool(sibling))
 					{
-						siblingBounds = graph.GetRectangle(sibling);
+						siblingBounds = graph.GetBounds(sibling);
 						siblingObstacle = new RectangleD(siblingBounds.originX - this.minimalNodeDistance, siblingBounds.originY - this.minimalNodeDistance, siblingBounds.Width + 2 * this.minimalNodeDistance, siblingBounds.Height + 2 * this.minimalNodeDistance);
 						placement.Obstacles.Add((object)siblingObstacle);
 					}
@@ -1177,7 +1217,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 			{
 				return new Dimension2D(0d, 0d);
 			}
-			return graph.GetRectangle(parent);
+			return graph.GetBounds(parent);
 		}
 
 		private double GetColumnStart(IncrementalNodeInfo column)
@@ -1261,7 +1301,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 				Node child = childCursor.Node;
 				if (fixedContent.GetBool(child))
 				{
-					contentRectangles.Add((object)graph.GetRectangle(child));
+					contentRectangles.Add((object)graph.GetBounds(child));
 					// Each child is stacked vertically when more room would be left in height than
 					// in width, and otherwise side by side. Spacing is added only along the axis
 					// that is being stacked.
@@ -1325,16 +1365,16 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 			}
 			RectangleD content = this.GetUnion(contentRectangles);
 			groupContentBounds.Set(group, content);
-			// In polar mode, and for groups with no children, the size is kept at the current
-			// bounds and the group is reported as unchanged.
-			if (polar)
+			// In polar mode, when group sizes are not applied, and for groups with no children, the
+			// size is kept at the current bounds and the group is reported as unchanged.
+			if (polar || !this.applyGroupNodeSizes)
 			{
-				groupSizes.Set(group, graph.GetRectangle(group));
+				groupSizes.Set(group, graph.GetBounds(group));
 				return false;
 			}
 			if (this.hierarchy.GetChildren(group).Count <= 0)
 			{
-				groupSizes.Set(group, graph.GetRectangle(group));
+				groupSizes.Set(group, graph.GetBounds(group));
 				return false;
 			}
 			Dimension2D oldSize = (Dimension2D)groupSizes.Get(group);
@@ -1543,7 +1583,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 						RectangleBase bounds = this.GetBoundingBox(graph, component);
 						double dx = -(bounds.CenterX - position.XValue);
 						double dy = -(bounds.CenterY - position.YValue);
-						LayoutTool.MoveNodes(graph, component.Nodes(), dx, dy);
+						LayoutHelper.MoveSubgraph(graph, component.Nodes(), dx, dy);
 						this.arranger.SetConsiderNodeAlignment(ConsiderNodeAlignment);
 						this.arranger.SetMaximalDuration(this.maximalDuration == int.MaxValue ? int.MaxValue : this.maximalDuration - MathUtils.CurrentTimeMillis() + this.startTime);
 						this.arranger.PlaceComponent(graph, obstacleNodes, (IDataAccessor)innerEdgeMap, component, placement, (RouteResult)this.componentRoutes.Get(component), this.considerDirection);
@@ -1704,7 +1744,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 			while (edgeCursor.Ok)
 			{
 				Edge edge = edgeCursor.Edge;
-				length += LayoutTool.GetNodeDistance(graph, edge.Source, edge.Target);
+				length += LayoutHelper.GetNodeDistance(graph, edge.Source, edge.Target);
 				edgeCursor.Next();
 			}
 			return length;
@@ -1713,12 +1753,12 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 		private void MirrorComponent(LayoutGraph graph, NodeList component, bool horizontal)
 		{
 			EdgeList innerEdges = (EdgeList)componentInnerEdges.Get(component);
-			RectangleBase bounds = LayoutTool.GetBoundingBox(graph, component.Nodes());
+			RectangleBase bounds = LayoutHelper.GetBoundingBox(graph, component.Nodes());
 			// Mirroring is done around the bounding box center. The component is moved to the
 			// origin, negated, and moved back, so its bounds stay in place.
 			double dx = 0d - bounds.CenterX;
 			double dy = 0d - bounds.CenterY;
-			LayoutTool.MoveNodes(graph, component.Nodes(), dx, dy);
+			LayoutHelper.MoveSubgraph(graph, component.Nodes(), dx, dy);
 			if (horizontal)
 			{
 				INodeCursor nodeCursor = component.Nodes();
@@ -1734,7 +1774,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 				while (edgeCursor.Ok)
 				{
 					Edge edge = edgeCursor.Edge;
-					PointPath path = graph.GetPoints(edge);
+					PointPath path = graph.GetEdgePath(edge);
 					ObjectList points = new ObjectList();
 					IPointCursor pointCursor = path.Points();
 					while (pointCursor.Ok)
@@ -1744,13 +1784,13 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 						pointCursor.Next();
 					}
 					PointPath mirroredPath = new PointPath((IList)points);
-					graph.SetPoints(edge, mirroredPath);
-					Point2D sourcePoint = graph.GetSourcePointRelative(edge);
+					graph.SetEdgeBends(edge, mirroredPath);
+					Point2D sourcePoint = graph.GetSourcePoint(edge);
 					Point2D mirroredSource = new Point2D(-sourcePoint.X, sourcePoint.Y);
-					graph.SetSourcePointRelative(edge, mirroredSource);
-					Point2D targetPoint = graph.GetTargetPointRelative(edge);
+					graph.SetSourcePoint(edge, mirroredSource);
+					Point2D targetPoint = graph.GetTargetPoint(edge);
 					Point2D mirroredTarget = new Point2D(-targetPoint.X, targetPoint.Y);
-					graph.SetTargetPointRelative(edge, mirroredTarget);
+					graph.SetTargetPoint(edge, mirroredTarget);
 					edgeCursor.Next();
 				}
 			}
@@ -1767,7 +1807,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 				while (edgeCursor.Ok)
 				{
 					Edge edge = edgeCursor.Edge;
-					PointPath path = graph.GetPoints(edge);
+					PointPath path = graph.GetEdgePath(edge);
 					ObjectList points = new ObjectList();
 					IPointCursor pointCursor = path.Points();
 					while (pointCursor.Ok)
@@ -1777,19 +1817,19 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 						pointCursor.Next();
 					}
 					PointPath mirroredPath = new PointPath((IList)points);
-					graph.SetPoints(edge, mirroredPath);
-					Point2D sourcePoint = graph.GetSourcePointRelative(edge);
+					graph.SetEdgeBends(edge, mirroredPath);
+					Point2D sourcePoint = graph.GetSourcePoint(edge);
 					Point2D mirroredSource = new Point2D(sourcePoint.X, -sourcePoint.Y);
-					graph.SetSourcePointRelative(edge, mirroredSource);
-					Point2D targetPoint = graph.GetTargetPointRelative(edge);
+					graph.SetSourcePoint(edge, mirroredSource);
+					Point2D targetPoint = graph.GetTargetPoint(edge);
 					Point2D mirroredTarget = new Point2D(targetPoint.X, -targetPoint.Y);
-					graph.SetTargetPointRelative(edge, mirroredTarget);
+					graph.SetTargetPoint(edge, mirroredTarget);
 					edgeCursor.Next();
 				}
 			}
 			dx = bounds.CenterX;
 			dy = bounds.CenterY;
-			LayoutTool.MoveNodes(graph, component.Nodes(), dx, dy);
+			LayoutHelper.MoveSubgraph(graph, component.Nodes(), dx, dy);
 		}
 
 		private void MarkGroupsWithFixedContent(INodeMap marked)
@@ -2213,13 +2253,13 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 				{
 					if (source)
 					{
-						return graph.GetSourcePointAbsolute(edge);
+						return graph.GetAbsoluteSourcePoint(edge);
 					}
-					return graph.GetTargetPointAbsolute(edge);
+					return graph.GetAbsoluteTargetPoint(edge);
 				}
 				if (!constraint.AtAnySide)
 				{
-					RectangleD bounds = graph.GetRectangle(node);
+					RectangleD bounds = graph.GetBounds(node);
 					if (constraint.AtNorth)
 					{
 						return new Point2D(bounds.X + bounds.Width * 0.5, bounds.Y);
@@ -2252,7 +2292,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 			{
 				return graph.GetCenter(node);
 			}
-			RectangleD nodeBounds = graph.GetRectangle(node);
+			RectangleD nodeBounds = graph.GetBounds(node);
 			if (candidate.Direction == PortDirections.North)
 			{
 				return new Point2D(nodeBounds.X + nodeBounds.Width * 0.5, nodeBounds.Y);
@@ -2454,8 +2494,8 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 
 		private static double GetVerticalGap(Edge edge, LayoutGraph graph)
 		{
-			RectangleD sourceBounds = graph.GetRectangle(edge.Source);
-			RectangleD targetBounds = graph.GetRectangle(edge.Target);
+			RectangleD sourceBounds = graph.GetBounds(edge.Source);
+			RectangleD targetBounds = graph.GetBounds(edge.Target);
 			if (sourceBounds.Y + sourceBounds.Height < targetBounds.Y)
 			{
 				return targetBounds.Y - (sourceBounds.Y + sourceBounds.Height);
@@ -2580,10 +2620,10 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 			IDataAccessor partialNodeProvider = graph.GetDataProvider(PartialNodesDpKey);
 			IDataAccessor partialEdgeProvider = graph.GetDataProvider(PartialEdgesDpKey);
 			IDataAccessor fixedEdges = new NonPartialEdgeSelector(partialNodeProvider, partialEdgeProvider);
-			bool orthogonal = LayoutTool.HasAlternatingEdges(graph, fixedEdges);
+			bool orthogonal = LayoutHelper.HasAlternatingEdges(graph, fixedEdges);
 			if (orthogonal || HasMostlyOctilinearEdges(graph, fixedEdges))
 			{
-				PolylineEdgeRouter polylineRouter = new PolylineEdgeRouter();
+				Router.Polyline.EdgeRouter polylineRouter = new Router.Polyline.EdgeRouter();
 				polylineRouter.SelectedEdgesDpKey = RouteEdgeDpKey;
 				// Orthogonal routing is used when the fixed edges alternate. Otherwise the mostly
 				// octilinear case switches on polyline segments.
@@ -2606,19 +2646,19 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 		private void RouteOrthogonal(LayoutGraph graph, IEdgeMap selection)
 		{
 			ConfigureEdgeRouter(this.edgeRouter);
-			IDataAccessor sourceConstraints = graph.GetDataProvider(ConverterDataKeys.SourcePortConstraintDpKey);
-			IDataAccessor targetConstraints = graph.GetDataProvider(ConverterDataKeys.TargetPortConstraintDpKey);
+			IDataAccessor sourceConstraints = graph.GetDataProvider(PortConstraintKeys.SourcePortConstraintDpKey);
+			IDataAccessor targetConstraints = graph.GetDataProvider(PortConstraintKeys.TargetPortConstraintDpKey);
 			if (this.considerDirection)
 			{
 				INodeMap newSourceConstraints = MapFactory.CreateHashedNodeMap();
 				INodeMap newTargetConstraints = MapFactory.CreateHashedNodeMap();
-				graph.AddDataProvider(ConverterDataKeys.SourcePortConstraintDpKey, newSourceConstraints);
-				graph.AddDataProvider(ConverterDataKeys.TargetPortConstraintDpKey, newTargetConstraints);
+				graph.AddDataProvider(PortConstraintKeys.SourcePortConstraintDpKey, newSourceConstraints);
+				graph.AddDataProvider(PortConstraintKeys.TargetPortConstraintDpKey, newTargetConstraints);
 				IEdgeCursor edgeCursor = graph.GetEdgeCursor();
 				while (edgeCursor.Ok)
 				{
 					Edge edge = edgeCursor.Edge;
-					PolylineRouterSettings settings = ((PolylineEdgeRouter)this.edgeRouter).DefaultEdgeLayoutDescriptor;
+					PolylineRouterSettings settings = ((Router.Polyline.EdgeRouter)this.edgeRouter).DefaultEdgeLayoutDescriptor;
 					double minimalGap = settings.MinimalFirstSegmentLength + settings.MinimalLastSegmentLength + 5d;
 					// When the flow direction is taken into account, edges with enough vertical
 					// clearance get temporary south and north port constraints, in the direction
@@ -2640,21 +2680,21 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 					edgeCursor.Next();
 				}
 			}
-			((PolylineEdgeRouter)this.edgeRouter).Scope = RoutingScope.RouteSelectedEdges;
+			((Router.Polyline.EdgeRouter)this.edgeRouter).Scope = RoutingScope.RouteSelectedEdges;
 			this.edgeRouter.PerformLayout(graph);
 			if (this.considerDirection)
 			{
 				// The temporary constraint providers are replaced by the caller's original ones,
 				// or removed if there were none.
-				graph.RemoveDataProvider(ConverterDataKeys.SourcePortConstraintDpKey);
+				graph.RemoveDataProvider(PortConstraintKeys.SourcePortConstraintDpKey);
 				if (sourceConstraints != null)
 				{
-					graph.AddDataProvider(ConverterDataKeys.SourcePortConstraintDpKey, sourceConstraints);
+					graph.AddDataProvider(PortConstraintKeys.SourcePortConstraintDpKey, sourceConstraints);
 				}
-				graph.RemoveDataProvider(ConverterDataKeys.TargetPortConstraintDpKey);
+				graph.RemoveDataProvider(PortConstraintKeys.TargetPortConstraintDpKey);
 				if (targetConstraints != null)
 				{
-					graph.AddDataProvider(ConverterDataKeys.TargetPortConstraintDpKey, targetConstraints);
+					graph.AddDataProvider(PortConstraintKeys.TargetPortConstraintDpKey, targetConstraints);
 				}
 			}
 		}
@@ -2690,21 +2730,21 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 			{
 				return;
 			}
-			if (edgeRouter is PolylineEdgeRouter)
+			if (edgeRouter is Router.Polyline.EdgeRouter)
 			{
-				PolylineEdgeRouter polylineRouter = (PolylineEdgeRouter)edgeRouter;
+				Router.Polyline.EdgeRouter polylineRouter = (Router.Polyline.EdgeRouter)edgeRouter;
 				polylineRouter.MinimalNodeToEdgeDistance = 4d;
 				polylineRouter.PolylineRouting = this.edgeRoutingStrategy == 4;
 				PolylineRouterSettings settings = polylineRouter.DefaultEdgeLayoutDescriptor;
 				settings.MinimalEdgeToEdgeDistance = 5d;
-				AxisSelection axis;
+				RoutingAxes axis;
 				if (this.considerDirection)
 				{
-					axis = AxisSelection.Vertical;
+					axis = RoutingAxes.Vertical;
 				}
 				else
 				{
-					axis = AxisSelection.None;
+					axis = RoutingAxes.None;
 				}
 				settings.AxisSelection = axis;
 			}
@@ -2712,7 +2752,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 
 		private RectangleBase GetBoundingBox(LayoutGraph graph, NodeList nodes)
 		{
-			return LayoutTool.GetBoundingBox(graph, nodes.Nodes());
+			return LayoutHelper.GetBoundingBox(graph, nodes.Nodes());
 		}
 
 		private void HideCrossCellEdges(LayoutGraph graph, GraphHider hider)
@@ -2789,7 +2829,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 				{
 					double dx = -(currentCenter.X - originalCenter.X);
 					double dy = -(currentCenter.Y - originalCenter.Y);
-					LayoutTool.MoveNodes(graph, graph.GetNodeCursor(), dx, dy);
+					LayoutHelper.MoveSubgraph(graph, graph.GetNodeCursor(), dx, dy);
 				}
 			}
 		}
@@ -3200,7 +3240,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 					if (selection == null || selection.GetBool(edge))
 					{
 						// Resetting a path gives a straight edge between its ports.
-						LayoutTool.ResetPath(graph, edge);
+						LayoutHelper.ResetPath(graph, edge);
 					}
 					edgeCursor.Next();
 				}
