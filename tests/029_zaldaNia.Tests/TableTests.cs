@@ -74,5 +74,57 @@ namespace zaldaNia.Tests
 
       Assert.That(row.Size, Is.EqualTo(50));
     }
+
+    [Test]
+    public void ANodeWithATableIsResizedWithItsOuterStripes()
+    {
+      var graph = new DefaultGraph();
+      var table = new DefaultTable();
+      table.AddColumn(100d);
+      table.AddColumn(50d);
+      IRow row = table.AddRow(60d);
+      INode node = graph.CreateNode(table.Layout.ToRectD());
+      var nodeGesture = new RecordingGesture(node);
+      RectD original = node.Layout.ToRectD();
+      var context = new InputModeContext2(null, null, Lookups.Empty);
+
+      IResizeGesture gesture = ServiceRegistry.GetInstance().q().Invoke(nodeGesture, node, table);
+      gesture.InitializeResize(context);
+      var larger = new RectD(original.X, original.Y, original.Width + 40, original.Height + 20);
+      gesture.HandleResize(context, original, larger);
+      gesture.ResizeFinished(context, original, larger);
+
+      Assert.That(nodeGesture.LastBounds, Is.EqualTo(larger), "the node's own gesture gets the new bounds");
+      Assert.That(table.RootColumn.Columns.Last().Size, Is.EqualTo(90), "the right column takes the width gained on the right");
+      Assert.That(table.RootColumn.Columns.First().Size, Is.EqualTo(100));
+      Assert.That(row.Size, Is.EqualTo(80), "the only row takes the height gained at the bottom");
+    }
+
+    /// <summary>The node's own resize gesture, as the node's lookup gives it, keeping the last bounds it was handed.</summary>
+    private sealed class RecordingGesture : IResizeGesture
+    {
+      private readonly INode node;
+
+      internal RecordingGesture(INode node)
+      {
+        this.node = node;
+      }
+
+      internal RectD LastBounds { get; private set; }
+
+      public zaldaNia.Canvas.Geometry.IRectangle Bounds { get { return node.Layout; } }
+
+      public void InitializeResize(IInputModeContext context) { }
+
+      public bool HandleResize(IInputModeContext context, RectD originalBounds, RectD newBounds)
+      {
+        LastBounds = newBounds;
+        return true;
+      }
+
+      public void CancelResize(IInputModeContext context, RectD originalBounds) { LastBounds = originalBounds; }
+
+      public void ResizeFinished(IInputModeContext context, RectD originalBounds, RectD newBounds) { LastBounds = newBounds; }
+    }
   }
 }

@@ -51,6 +51,11 @@ namespace System.Windows
 
     public bool IsLoaded => HasBeenRaised(LoadedEvent);
 
+    /// <summary>Called when the element's template is applied; a control that builds its parts from its template overrides it (029's canvas).</summary>
+    public virtual void OnApplyTemplate()
+    {
+    }
+
     public event RoutedEventHandler Loaded
     {
       add => AddHandler(LoadedEvent, value);
