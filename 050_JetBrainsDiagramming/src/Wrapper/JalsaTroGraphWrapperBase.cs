@@ -1739,8 +1739,8 @@ namespace JetBrains.Diagramming.Wrapper {
         ConsiderNodeAlignment = true,
         ApplyGroupNodeSizes = true,
         MinimumGroupHeight = 10,
-        ComponentAssignmentStrategy = ComponentAssignmentStrategy.Single,
-        LayoutOrientation = zaldaNia.jalsaTro.Layout.Partial.LayoutOrientation.TopToBottom
+        SubgraphPartitionMode = PartitionMode.Single,
+        SubgraphFlowDirection = zaldaNia.jalsaTro.Layout.Partial.FlowDirection.TopToBottom
       };
       myIsLayouting = true;
       layoutData.ApplyLayoutTo(GraphControl.Graph);
@@ -1753,16 +1753,17 @@ namespace JetBrains.Diagramming.Wrapper {
     }
 
     /// <summary>
-    /// The layout runs inside a 200 ms fit-content animation with 30-unit insets. LayoutEnded is
-    /// the only place that resets myIsLayouting after LayoutAll.
+    /// The layout runs inside a 200 ms animation that fits the view to its bounds with 30-unit insets.
+    /// The finish handler is the only place that resets myIsLayouting after LayoutAll.
     /// </summary>
     protected virtual void Align(ILayoutStage layouter) {
       var fitContentAnimationLayout =
-        new FitContentAnimationLayout(GraphControl, layouter) {
+        new LayoutRunner(GraphControl, layouter) {
           Duration = TimeSpan.FromMilliseconds(200),
-          UseWholeGraphBounds = new InsetsD(30),
-          ShowZoomProgress = true,
-          LayoutEnded = (param0, param1) => { myIsLayouting = false; }
+          TargetBoundsInsets = new InsetsD(30),
+          UseTargetBounds = true,
+          AnimateViewport = true,
+          FinishHandler = (param0, param1) => { myIsLayouting = false; }
         };
 
       fitContentAnimationLayout.Start();
@@ -1990,7 +1991,7 @@ namespace JetBrains.Diagramming.Wrapper {
     /// </summary>
     protected EdgeRouter PolylineEdgeRouter() {
       var router = GetEdgeRouter();
-      router.RoutingStyle = RoutingStyle.Orthogonal;
+      router.RoutingStyle = zaldaNia.jalsaTro.Layout.Hierarchic.Incremental.RoutingStyle.Orthogonal;
 
       var orthogonalEdgeRouter = router.PolylineEdgeRouterData;
       var segmentLabeling = orthogonalEdgeRouter.SegmentLabelingData;
