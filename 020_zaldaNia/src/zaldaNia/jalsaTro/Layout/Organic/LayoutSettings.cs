@@ -1,3 +1,10 @@
+// PLAIN STAND-IN for the force-directed engine that SmartOrganicLayouter and OutputRestriction configure through
+// its layout settings (forces as elements and listeners, a cooling scheduler, cages that bound the drawing). No file
+// of the program holds that engine, and written for real it would outgrow all its callers; these types take the
+// configuration they are given, and the settings' run computes no forces: it only keeps the movable nodes inside
+// the cage shapes it was given (a rectangle, an ellipse, or a caller's own cage). SmartOrganicLayouter uses these
+// settings only for output restrictions, fixed group bounds and node-edge distances; its other runs go through
+// OrganicLayouter.
 using System;
 using zaldaNia.jalsaTro.Algorithms;
 using zaldaNia.jalsaTro.Util;
@@ -5,14 +12,6 @@ using zaldaNia.jalsaTro.Util.Geom;
 
 namespace zaldaNia.jalsaTro.Layout.Organic
 {
-	// PLAIN STAND-IN for the force-directed engine that SmartOrganicLayouter and OutputRestriction configure through
-	// its layout settings (forces as elements and listeners, a cooling scheduler, cages that bound the drawing). No file
-	// of the program holds that engine, and written for real it would outgrow all its callers; these types take the
-	// configuration they are given, and the settings' run computes no forces: it only keeps the movable nodes inside
-	// the cage shapes it was given (a rectangle, an ellipse, or a caller's own cage). SmartOrganicLayouter uses these
-	// settings only for output restrictions, fixed group bounds and node-edge distances; its other runs go through
-	// OrganicLayouter.
-
 	/// <summary>The settings of one run of the force-directed engine (plain stand-in, see the note above).</summary>
 	public class ILayoutSettings : MultiStageLayouter
 	{

@@ -1,3 +1,4 @@
+// PLAIN STAND-IN for the orthogonal layout engine (LayoutPipeline and the stage interfaces): see the class comment.
 using System;
 using zaldaNia.jalsaTro.Algorithms;
 

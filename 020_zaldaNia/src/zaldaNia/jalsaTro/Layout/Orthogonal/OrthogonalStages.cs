@@ -1,10 +1,9 @@
+// PLAIN STAND-INS for the stages of the orthogonal layout engine (see LayoutPipeline, the engine's stand-in): no file
+// of the program holds them; they keep the settings OrthogonalLayouter gives them, and the pipeline does not run them.
 using zaldaNia.jalsaTro.Algorithms;
 
 namespace zaldaNia.jalsaTro.Layout.Orthogonal
 {
-	// PLAIN STAND-INS for the stages of the orthogonal layout engine (see LayoutPipeline, the engine's stand-in): no file
-	// of the program holds them; they keep the settings OrthogonalLayouter gives them, and the pipeline does not run them.
-
 	public class DefaultCompactionRules
 	{
 	}
