@@ -5,6 +5,7 @@ using JetBrains.MelbeTra.Feature.Services.Diagrams;
 using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams.Loading;
 using JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams;
 using JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams.Graph;
+using JetBrains.MelbeTra.Features.Diagramming.Types.TypeElementsDependencies;
 using JetBrains.MelbeTra.Psi;
 using JetBrains.ProjectModel;
 using NUnit.Framework;
@@ -16,6 +17,8 @@ namespace Shop.Orders
     public Customer Customer;
 
     public Shop.Catalog.Product[] Lines() => new Shop.Catalog.Product[0];
+
+    public Shop.Catalog.Product Find(string name) => null;
   }
 
   public class Customer
@@ -55,6 +58,8 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Tests
           ("Order", "Customer", TypeElementDependencyType.Aggregation),
           ("Order", "Product", TypeElementDependencyType.ReturnType)
         }));
+        var returned = (ReturnTypeDependency) graph.Edges.Cast<ITypesRelationEdge>().Single(edge => edge.Type == TypeElementDependencyType.ReturnType).Dependency;
+        Assert.That(returned.TypeMembers.Select(member => member.ShortName), Is.EquivalentTo(new[] {"Lines", "Find"}));
         var groups = graph.GroupNodes.ToDictionary(group => group.Name);
         Assert.That(groups.Keys, Is.EquivalentTo(new[] {"Shop", "Shop.Orders", "Shop.Catalog"}));
         Assert.That(groups["Shop.Orders"].NestedElements.Select(node => node.Name), Is.EquivalentTo(new[] {"Order", "Customer"}));

@@ -1,5 +1,6 @@
 namespace JetBrains.MelbeTra.Features.Diagramming.Types
 {
+  using System.Linq;
   using System.Windows;
   using System.Windows.Controls;
   using System.Windows.Media;
@@ -7,7 +8,12 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
   using JetBrains.Application.UI.ActionSystem.ActionBar;
   using JetBrains.Application.UI.Components.Theming;
   using JetBrains.Diagramming.Wrapper;
+  using JetBrains.Application.Threading;
+  using JetBrains.MelbeTra.Feature.Services.Diagrams;
+  using JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams.Graph;
+  using JetBrains.MelbeTra.Features.Diagramming.Types.TypeElementsDependencies;
   using JetBrains.MelbeTra.Features.Diagramming.Types.UI;
+  using JetBrains.MelbeTra.Psi;
   using JetBrains.MelbeTra.Resources.Shell;
   using JetBrains.ProjectModel;
   using JetBrains.UI.Application;
@@ -16,6 +22,8 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
   using zaldaNia.jalsaTro.UI;
   using zaldaNia.jalsaTro.UI.Drawing;
   using zaldaNia.jalsaTro.UI.Model;
+  using zaldaNia.Canvas.Input;
+  using zaldaNia.Canvas.Model;
 
   /// <summary>
   /// Shows a type dependencies diagram on the canvas, in the type diagram's control with its choice of the hierarchic or
@@ -34,6 +42,23 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
       : base(graph, lifetime, actionBarManager, uiApplication, Shell.Instance.GetComponent<IColorThemeManager>())
     {
     }
+
+    /// <summary>How a member is named in the tooltips: its name after its type's.</summary>
+    public static readonly DeclaredElementPresenterStyle StyleMemberName = new DeclaredElementPresenterStyle(NameStyle.QUALIFIED);
+
+    /// <summary>Makes the tooltips of the diagram's types, project folders and dependencies.</summary>
+    public PopupHelper PopupHelper { get; set; }
+
+    /// <summary>The colour of the usages, whose edges are as wide as the usages are many.</summary>
+    public SolidColorBrush DefaultWeightedEdgeColor { get; private set; }
+
+    public PolylineEdgeStyle AggregationEdgeStyle { get; private set; }
+
+    public PolylineEdgeStyle ImplementationEdgeStyle { get; private set; }
+
+    public PolylineEdgeStyle InjectionTypeEdgeStyle { get; private set; }
+
+    public PolylineEdgeStyle ReturnTypeEdgeStyle { get; private set; }
 
     /// <summary>Files, projects or text dropped on the graph control.</summary>
     public event DragEventHandler OnDrop;
@@ -139,6 +164,76 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
         myInputMode.ReparentHandler = new TypesDiagramReparentingHandler(myMoveToFolderHelper);
       else
         base.InitializeReparentingHandler();
+    }
+
+    /// <summary>Each kind of dependency has its colour; inheritance ends in a hollow triangle.</summary>
+    protected override void InitializeEdgeStyle()
+    {
+      base.InitializeEdgeStyle();
+      DefaultWeightedEdgeColor = new SolidColorBrush(IsDarkTheme ? Color.FromRgb(91, 144, 191) : Color.FromRgb(50, 116, 175));
+      AggregationEdgeStyle = CreateDependencyEdgeStyle(IsDarkTheme ? Color.FromRgb(214, 157, 83) : Color.FromRgb(196, 120, 30), ArrowType.Diamond);
+      ImplementationEdgeStyle = CreateDependencyEdgeStyle(IsDarkTheme ? Color.FromRgb(120, 190, 120) : Color.FromRgb(60, 140, 60), ArrowType.Triangle);
+      InjectionTypeEdgeStyle = CreateDependencyEdgeStyle(IsDarkTheme ? Color.FromRgb(190, 130, 200) : Color.FromRgb(140, 70, 160), ArrowType.Default);
+      ReturnTypeEdgeStyle = CreateDependencyEdgeStyle(IsDarkTheme ? Color.FromRgb(210, 110, 210) : Color.FromRgb(199, 73, 204), ArrowType.Default);
+    }
+
+    private static PolylineEdgeStyle CreateDependencyEdgeStyle(Color color, ArrowType arrowType)
+    {
+      var brush = new SolidColorBrush(color);
+      return new PolylineEdgeStyle(new Pen(brush, 3))
+      {
+        TargetArrow = DefaultArrow.Create(arrowType, new Pen(brush, 1), arrowType == ArrowType.Triangle ? Brushes.Transparent : brush, 0, 2)
+      };
+    }
+
+    protected override IEdgeStyle GetEdgeStyle(IDiagramGraphEdge edge, IEdge yEdge)
+    {
+      var relation = edge as ITypesRelationEdge;
+      switch (relation?.Type)
+      {
+        case TypeElementDependencyType.Aggregation:
+          return AggregationEdgeStyle;
+        case TypeElementDependencyType.Inheritance:
+          return ImplementationEdgeStyle;
+        case TypeElementDependencyType.Injection:
+          return InjectionTypeEdgeStyle;
+        case TypeElementDependencyType.ReturnType:
+          return ReturnTypeEdgeStyle;
+        case TypeElementDependencyType.Usages when relation.Dependency is UsagesDependency usages:
+          var width = TypeDependenciesUtil.GetWidthByWeight(usages.Usages.Count);
+          return new PolylineEdgeStyle(new Pen(DefaultWeightedEdgeColor, width))
+          {
+            TargetArrow = DefaultArrow.Create(ArrowType.Default, new Pen(DefaultWeightedEdgeColor, 1), DefaultWeightedEdgeColor, 0, 2)
+          };
+      }
+      return base.GetEdgeStyle(edge, yEdge);
+    }
+
+    /// <summary>A type, a project folder or a dependency shows the popup helper's content; an edge between collapsed groups
+    /// shows the dependencies folded into it.</summary>
+    protected override void QueryItemToolTip(object sender, ItemToolTipQuery<IModelItem> eventArgs)
+    {
+      if (eventArgs.Handled || PopupHelper == null || eventArgs.Item == null)
+        return;
+      using (ReadLockCookie.Create())
+      {
+        var element = myVisualMapper[eventArgs.Item];
+        if (element != null)
+        {
+          if (!(element is ITypeElementNode || element is ITypesRelationEdge || element is IDiagramGroupNode))
+            return;
+          eventArgs.ToolTip = PopupHelper.GetToolTipContent(element, Lifetime);
+        }
+        else if (eventArgs.Item is IEdge dummyEdge && myCurrentFoldingGraph.Graph.Contains(dummyEdge))
+        {
+          var relations = myCurrentFoldingGraph.GetMasterEdges(dummyEdge).Select(edge => edge.Tag).OfType<ITypesRelationEdge>().ToList();
+          if (relations.Count == 0)
+            return;
+          eventArgs.ToolTip = PopupHelper.GetDummyEdgeToolTipContent(relations, Lifetime,
+            dummyEdge.GetSourceNode().Tag as IDiagramGraphNode, dummyEdge.GetTargetNode().Tag as IDiagramGraphNode);
+        }
+        eventArgs.Handled = eventArgs.ToolTip != null;
+      }
     }
 
     protected override SeparateEdgeDummyConfigurator InitializeDummyEdgeConverter()

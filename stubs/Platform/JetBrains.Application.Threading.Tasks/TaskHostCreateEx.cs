@@ -22,5 +22,17 @@ namespace JetBrains.Application.Threading.Tasks
         else
           action();
       }, CancellationToken.None, options);
+
+    /// <summary>As above; the action does not run when the cancellation asks so by then.</summary>
+    public static Task Create(this ITaskHost host, Lifetime lifetime, Action action, Func<bool> cancellation, TaskCreationOptions options,
+      TaskJetProperties properties) =>
+      host.Create(lifetime, () =>
+      {
+        if (!cancellation())
+          action();
+      }, (object) null, options, properties);
+
+    /// <summary>Starts a task made above off the main thread.</summary>
+    public static void Start(this ITaskHost host, Task task) => task.Start(ITaskHostEx2.GetScheduler(host, Scheduling.FreeThreaded));
   }
 }

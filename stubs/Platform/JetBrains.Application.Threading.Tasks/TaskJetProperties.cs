@@ -8,7 +8,18 @@ namespace JetBrains.Application.Threading.Tasks
       UnderReadLock = withReadLock;
     }
 
-    internal bool UnderReadLock { get; }
+    public TaskJetProperties()
+    {
+    }
+
+    internal bool UnderReadLock { get; private set; }
+
+    /// <summary>Whether the task runs under the read lock.</summary>
+    public bool TakeReadLock
+    {
+      get => UnderReadLock;
+      set => UnderReadLock = value;
+    }
 
     public static readonly TaskJetProperties WithReadLock = new TaskJetProperties(true);
   }

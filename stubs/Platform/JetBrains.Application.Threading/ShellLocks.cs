@@ -33,6 +33,9 @@ namespace JetBrains.Application.Threading
       return new Cookie(myLock.ExitReadLock);
     }
 
+    /// <summary>Whether a thread waits to take the write lock.</summary>
+    public bool IsWriteLockRequested => myLock.WaitingWriteCount > 0;
+
     /// <summary>Whether the calling thread holds the write lock.</summary>
     public bool IsWriteLockHeld() => myLock.IsWriteLockHeld;
 

@@ -12,6 +12,9 @@ namespace JetBrains.Application.Threading
     {
       /// <summary>The locks of the content model: the model's locks themselves.</summary>
       public IShellLocks ContentModelLocks => locks;
+
+      /// <summary>Whether a writer waits for the model's lock.</summary>
+      public bool IsWriteLockRequested => (locks as ShellLocks)?.IsWriteLockRequested ?? false;
     }
 
     public static IDisposable UsingWriteLock(this IShellLocks locks) =>

@@ -10,6 +10,8 @@ namespace JetBrains.MelbeTra.Psi
 
     public static readonly DeclaredElementEqualityComparer TypeElementComparer = ElementComparer;
 
+    public static readonly DeclaredElementEqualityComparer MemberComparer = ElementComparer;
+
     private static object Key(IDeclaredElement element) =>
       element is ITypeElement typeElement ? (object) ("T:" + typeElement.GetClrName().FullName)
       : element is INamespace ns ? "N:" + ns.QualifiedName

@@ -20,7 +20,7 @@ namespace JetBrains.MelbeTra.Psi
       var element = instance.Element;
       var name = element.ShortName;
       var containingType = (element as ITypeMember)?.ContainingType;
-      if (containingType != null && style.ShowName == NameStyle.QUALIFIED)
+      if (containingType != null && (style.ShowName == NameStyle.QUALIFIED || style.ShowTypeContainer == TypeContainerStyle.Short))
         name = containingType.ShortName + "." + name;
       else if (containingType != null && style.ShowName == NameStyle.FULL)
         name = containingType.GetClrName().FullName + "." + name;
@@ -38,7 +38,10 @@ namespace JetBrains.MelbeTra.Psi
       marking = new DeclaredElementPresenterMarking();
       var text = Format(language, style, new DeclaredElementInstance<IDeclaredElement>(element, substitution));
       var containingType = (element as ITypeMember)?.ContainingType;
-      if (containingType != null && style.ShowName != NameStyle.PLAIN)
+      var nameStart = text.LastIndexOf(element.ShortName, StringComparison.Ordinal);
+      if (nameStart >= 0)
+        marking.NameRange = new TextRange(nameStart, nameStart + element.ShortName.Length);
+      if (containingType != null && (style.ShowName != NameStyle.PLAIN || style.ShowTypeContainer == TypeContainerStyle.Short))
       {
         var container = style.ShowName == NameStyle.FULL ? containingType.GetClrName().FullName : containingType.ShortName;
         var start = text.LastIndexOf(container + "." + element.ShortName, StringComparison.Ordinal);
@@ -47,6 +50,11 @@ namespace JetBrains.MelbeTra.Psi
       }
       return text;
     }
+
+    /// <summary>As above, of the element as it is.</summary>
+    public static string Format(PsiLanguageType language, DeclaredElementPresenterStyle style, IDeclaredElement element,
+      out DeclaredElementPresenterMarking marking) =>
+      Format(language, style, element, JetBrains.MelbeTra.Psi.Resolve.EmptySubstitution.INSTANCE, out marking);
 
     private static string GetEntityKind(IDeclaredElement element)
     {

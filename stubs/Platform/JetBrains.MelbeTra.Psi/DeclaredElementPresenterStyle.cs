@@ -11,5 +11,8 @@ namespace JetBrains.MelbeTra.Psi
     public NameStyle ShowName { get; }
 
     public EntityKindForm ShowEntityKind { get; set; }
+
+    /// <summary>Whether the containing type's name stands before a member's name.</summary>
+    public TypeContainerStyle ShowTypeContainer { get; set; }
   }
 }

@@ -11,6 +11,18 @@ namespace JetBrains.MelbeTra.Psi
     /// <summary>The name of the attribute that marks what the compiler made.</summary>
     public static readonly ClrTypeName COMPILER_GENERATED_ATTRIBUTE_CLASS = new ClrTypeName("System.Runtime.CompilerServices.CompilerGeneratedAttribute");
 
+    /// <summary>The name of System.String.</summary>
+    public static readonly ClrTypeName STRING_FQN = new ClrTypeName("System.String");
+
+    private static readonly System.Collections.Generic.HashSet<string> ourPredefinedNames = new System.Collections.Generic.HashSet<string>
+    {
+      "System.Boolean", "System.Object", "System.Byte", "System.SByte", "System.Int16", "System.UInt16", "System.Int32", "System.UInt32",
+      "System.Int64", "System.UInt64", "System.Decimal", "System.Single", "System.Double", "System.String", "System.Char", "System.Void"
+    };
+
+    /// <summary>Whether the language predefines the type of the name (a keyword names it).</summary>
+    public static bool IsPredefinedType(JetBrains.Metadata.Reader.API.IClrTypeName clrName) => ourPredefinedNames.Contains(clrName.FullName);
+
     public PredefinedType(IPsiModule module) => Module = module;
 
     public IPsiModule Module { get; }

@@ -12,6 +12,9 @@ namespace JetBrains.MelbeTra.Psi
     public IconId GetImage(IDeclaredElement element, PsiLanguageType language, bool markAsUsed) =>
       new IconId(element is ITypeElement ? nameof(ITypeElement) : nameof(IDeclaredElement));
 
+    /// <summary>The icon of the element in the language it is shown in.</summary>
+    public IconId GetImage(IDeclaredElement element) => GetImage(element, element.GetPresentationLanguage(), false);
+
     /// <summary>The icon of a kind of element, named after it.</summary>
     public IconId GetImage(DeclaredElementType elementType) => new IconId(elementType.Name);
   }

@@ -26,6 +26,10 @@ namespace JetBrains.UI.Diagramming
 
     public static bool ContainsNode(IDiagramGraph graph, IDiagramGraphNode node) => graph.Nodes.Contains(node);
 
+    /// <summary>How many elements, not groups, the group holds, in its nested groups too.</summary>
+    public static int GetNestedItemsCount(IDiagramGroupNode group) =>
+      group.NestedElements.Sum(element => element is IDiagramGroupNode nested ? GetNestedItemsCount(nested) : 1);
+
     /// <summary>Whether the element is one of the graph's nodes, group nodes or edges.</summary>
     public static bool Contains(IDiagramGraph graph, IDiagramGraphElement element) => Elements(graph).Contains(element);
 

@@ -53,6 +53,21 @@ namespace JetBrains.UI.RichText
       return this;
     }
 
+    /// <summary>A copy of the text without the white space it starts with.</summary>
+    public RichText TrimStart()
+    {
+      var result = new RichText();
+      var trimming = true;
+      foreach (var part in myParts)
+      {
+        var text = trimming ? (part.Key ?? "").TrimStart() : part.Key;
+        trimming = trimming && text.Length == 0;
+        if (!trimming)
+          result.myParts.Add(new KeyValuePair<string, TextStyle>(text, part.Value ?? Style));
+      }
+      return result;
+    }
+
     /// <summary>A copy of the text, part by part.</summary>
     public RichText Clone() => new RichText().Append(this);
 

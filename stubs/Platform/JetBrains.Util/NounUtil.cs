@@ -3,6 +3,9 @@ namespace JetBrains.Util
 {
   public static class NounUtil
   {
+    /// <summary>The noun as the count asks: singular for one, plural otherwise.</summary>
+    public static string ToPluralOrSingular(string noun, int count) => count == 1 ? noun : GetPlural(noun);
+
     public static string GetPlural(string noun)
     {
       if (noun.EndsWith("s") || noun.EndsWith("x") || noun.EndsWith("ch") || noun.EndsWith("sh"))

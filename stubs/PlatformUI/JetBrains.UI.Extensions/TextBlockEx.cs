@@ -15,6 +15,19 @@ namespace JetBrains.UI.Extensions
       return textBlock;
     }
 
+    public static TextBlock Append(this TextBlock textBlock, string text)
+    {
+      textBlock.Inlines.Add(text);
+      return textBlock;
+    }
+
+    /// <summary>A WPF element added in the flow of the text.</summary>
+    public static TextBlock Append(this TextBlock textBlock, UIElement element)
+    {
+      textBlock.Inlines.Add(element);
+      return textBlock;
+    }
+
     /// <summary>The text block takes the WPF font's family, size, style and weight.</summary>
     public static void ApplyTo(this JetBrains.Application.UI.Components.Fonts.AvalonFont font, TextBlock textBlock)
     {

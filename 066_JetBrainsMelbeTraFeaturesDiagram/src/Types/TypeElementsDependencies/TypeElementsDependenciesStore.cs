@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using JetBrains.Annotations;
 using JetBrains.MelbeTra.Feature.Services.Diagrams;
 using JetBrains.MelbeTra.Feature.Services.Occurrences;
@@ -64,7 +65,14 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeElementsDependencies
     {
       if (DeclaredElementEqualityComparer.TypeElementComparer.Equals(ownerTypeElement, targetTypeElement))
         return;
-      AddDependency(ownerTypeElement, new UsagesDependency(this, ownerTypeElement, targetTypeElement));
+      lock (myDependencies)
+      {
+        var dependency = Find<UsagesDependency>(ownerTypeElement, targetTypeElement);
+        if (dependency == null)
+          AddDependency(ownerTypeElement, dependency = new UsagesDependency(this, ownerTypeElement, targetTypeElement));
+        if (occurrence != null)
+          dependency.Usages.Add(occurrence);
+      }
     }
 
     /// <summary>The owner holds the target in the field (or event) given.</summary>
@@ -82,9 +90,18 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeElementsDependencies
     {
       if (DeclaredElementEqualityComparer.TypeElementComparer.Equals(ownerTypeElement, targetTypeElement))
         return;
-      AddDependency(ownerTypeElement,
-        new TypeElementsDependency(this, ownerTypeElement, targetTypeElement, TypeElementDependencyType.ReturnType, member, targetTypeElement));
+      lock (myDependencies)
+      {
+        var dependency = Find<ReturnTypeDependency>(ownerTypeElement, targetTypeElement);
+        if (dependency == null)
+          AddDependency(ownerTypeElement, dependency = new ReturnTypeDependency(this, ownerTypeElement, targetTypeElement));
+        dependency.TypeMembers.Add(member);
+      }
     }
+
+    /// <summary>The owner's dependency of the kind on the target, where it has one.</summary>
+    private T Find<T>(ITypeElement ownerTypeElement, ITypeElement targetTypeElement) where T : TypeElementsDependency =>
+      GetOrCreate(ownerTypeElement).TargetsToDependenciesMap[targetTypeElement].OfType<T>().FirstOrDefault();
 
     internal bool Contains([NotNull] TypeElementsDependency dependency)
     {

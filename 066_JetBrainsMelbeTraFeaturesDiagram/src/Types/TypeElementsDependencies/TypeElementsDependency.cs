@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using JetBrains.Annotations;
+using JetBrains.MelbeTra.Feature.Services.Occurrences;
 using JetBrains.MelbeTra.Feature.Services.Diagrams;
 using JetBrains.MelbeTra.Psi;
 
@@ -69,5 +71,20 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeElementsDependencies
       : base(store, sourceTypeElement, targetTypeElement, TypeElementDependencyType.Usages, sourceTypeElement, targetTypeElement)
     {
     }
+
+    /// <summary>The places in the source type's code that use the target type.</summary>
+    [NotNull] public IList<IOccurrence> Usages { get; } = new List<IOccurrence>();
+  }
+
+  /// <summary>The members of a type that give another type out.</summary>
+  public class ReturnTypeDependency : TypeElementsDependency
+  {
+    public ReturnTypeDependency([NotNull] TypeElementsDependenciesStore store, [NotNull] ITypeElement sourceTypeElement,
+      [NotNull] ITypeElement targetTypeElement)
+      : base(store, sourceTypeElement, targetTypeElement, TypeElementDependencyType.ReturnType, sourceTypeElement, targetTypeElement)
+    {
+    }
+
+    [NotNull] public IList<ITypeMember> TypeMembers { get; } = new List<ITypeMember>();
   }
 }

@@ -11,8 +11,8 @@ using JetBrains.Annotations;
 using JetBrains.Application.Progress;
 using JetBrains.Application.Threading;
 using JetBrains.Application.Threading.Tasks;
-using JetBrains.Application.UI.Diagramming;
-using JetBrains.Application.UI.Diagramming.API;
+using JetBrains.UI.Diagramming;
+using JetBrains.UI.Diagramming.API;
 using JetBrains.DataFlow;
 using JetBrains.Diagramming.DefaultImpl;
 using JetBrains.DocumentManagers;
@@ -35,7 +35,6 @@ using JetBrains.MelbeTra.Feature.Services.Occurrences.OccurrenceInformation;
 using JetBrains.MelbeTra.Feature.Services.Presentation;
 using JetBrains.MelbeTra.Feature.Services.Util;
 using JetBrains.MelbeTra.Features.Diagramming.Types.Actions;
-using JetBrains.MelbeTra.Features.Diagramming.Types.Settings;
 using JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams;
 using JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams.Graph;
 using JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams.Graph.Impl;
@@ -44,14 +43,12 @@ using JetBrains.MelbeTra.Features.Navigation.Features.FindReferencedCode;
 using JetBrains.MelbeTra.Features.Navigation.Features.HighlightUsages;
 using JetBrains.MelbeTra.Psi;
 using JetBrains.MelbeTra.Psi.ExtensionsAPI;
-using JetBrains.MelbeTra.Psi.ExtensionsAPI.Caches2;
-using JetBrains.MelbeTra.Psi.Impl;
 using JetBrains.MelbeTra.Psi.Resolve;
 using JetBrains.MelbeTra.Psi.Search;
 using JetBrains.MelbeTra.Psi.Util;
 using JetBrains.MelbeTra.Resources.Shell;
-using JetBrains.MelbeTra.Resources.Shell.Icons;
 using JetBrains.TextControl;
+using JetBrains.UI.Components;
 using JetBrains.UI.Controls;
 using JetBrains.UI.Extensions;
 using JetBrains.UI.Icons;
@@ -306,7 +303,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
       var container = new InlineUIContainer(contentPresenter) { BaselineAlignment = BaselineAlignment.Center };
       moduleBlock.Inlines.Add(container);
 
-      Hyperlink hyperlink = new Hyperlink(new Run(moduleName));
+      Hyperlink hyperlink = new Hyperlink(new Run(moduleName.Text));
       hyperlink.OnEventC(Hyperlink.ClickEvent, new RoutedEventHandler((sender, args) =>
         myLocks.ExecuteOrQueueReadLock(lifetime, "NavigateFromPopup",
           () => myDescriptor.AddExternalModulesDependencies(new[] {projectFolderNode}, new[] {referencedModule}))));
@@ -709,13 +706,13 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
       {
         var source = edge.Source;
         List<IDiagramGroupNode> parentsSource = new List<IDiagramGroupNode>();
-        wrapper.ViewModelGraph.GetParentsChain(source, parentsSource);
+        ViewModelGraphExtensions.GetParentsChain(wrapper.ViewModelGraph, source, parentsSource);
         parents.AddRange(parentsSource);
         itemsToSelect.Add(source);
         
         var target = edge.Target;
         List<IDiagramGroupNode> parentsTarget = new List<IDiagramGroupNode>();
-        wrapper.ViewModelGraph.GetParentsChain(target, parentsTarget);
+        ViewModelGraphExtensions.GetParentsChain(wrapper.ViewModelGraph, target, parentsTarget);
         parents.AddRange(parentsTarget);
         itemsToSelect.Add(target);
       }
@@ -808,7 +805,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
       RichText text1 =
         DeclaredElementPresenter.Format(language, PresenterStyles.TypeElementPresenterStyle, typeMember1,
           out var marking);
-      methodNameBlock.Inlines.Add(text1);
+      methodNameBlock.Inlines.Add(text1.Text);
       var dropArrow = new TextBlock
       {
         Text = " → ",
@@ -1261,7 +1258,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
         Assertion.AssertNotNull(module, "module");
         RichText richText = new RichText(GotoMenuItemUtil.GetModuleName(module));
         var imageModule = Shell.Instance.GetComponent<ProjectModelElementPresentationService>().GetIcon(module);
-        Run namespaceAndProjectRun = new Run(richText)
+        Run namespaceAndProjectRun = new Run(richText.Text)
         {
           Foreground = Brushes.DarkGray,
         };
@@ -1465,7 +1462,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
       };
       var finder = typeElement.GetPsiServices().Finder;
       var immediateInheritors = new List<ITypeElement>();
-      finder.FindImmediateInheritors(typeElement, immediateInheritors.ConsumeDeclaredElements(), NullProgressIndicator.Instance);
+      immediateInheritors.AddRange(finder.FindImmediateInheritors(typeElement, typeElement.GetSearchDomain(), NullProgressIndicator.Instance));
       // The raw inheritor list passes through the diagram's filter before counting, so the "total"
       // figure refers to the filtered list.
       immediateInheritors = TypeDependenciesUtil.FilterElements(immediateInheritors);
@@ -1678,7 +1675,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
         Assertion.AssertNotNull(module, "module");
         RichText moduleName = new RichText(GotoMenuItemUtil.GetModuleName(module));
         var imageModule = Shell.Instance.GetComponent<ProjectModelElementPresentationService>().GetIcon(module);
-        Run namespaceAndProjectRun = new Run(moduleName)
+        Run namespaceAndProjectRun = new Run(moduleName.Text)
         {
           Foreground = Brushes.DarkGray,
         };
@@ -1824,7 +1821,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
     private void SearchAllBaseElements([NotNull] IFinder finder,
       [CanBeNull] IDeclaredElement declaredElement, int level, [NotNull] Func<IDeclaredElement, int, bool> fProcess)
     {
-      foreach (var element in finder.FindImmediateBaseElements(declaredElement, NullProgressIndicator.Instance, false))
+      foreach (var element in finder.FindImmediateBaseElements((ITypeElement) declaredElement, NullProgressIndicator.Instance, false))
         if (element.IsValid() && fProcess(element, level))
           SearchAllBaseElements(finder, element, level + 1, fProcess);
     }
@@ -1847,7 +1844,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
       };
 
       // Render caption
-      var inhOrImpl = targetElement is Interface ? "Implements" : "Inherits";
+      var inhOrImpl = targetElement is IInterface ? "Implements" : "Inherits";
       string sourceText = typeRelationEdge.Source.Name;
       string targetText = typeRelationEdge.Target.Name;
 
@@ -2333,12 +2330,12 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
       var language = declaredElement.GetPresentationLanguage();
       var style = XmlDocPresenterUtil.MemberPresentationStyle;
       style.ShowTypeContainer = TypeContainerStyle.Short;
-      var richText = DeclaredElementPresenter.Format(language, style, declaredElement, EmptySubstitution.INSTANCE,
+      RichText richText = DeclaredElementPresenter.Format(language, style, declaredElement, EmptySubstitution.INSTANCE,
         out var marking);
       // Only the name span reported by the presenter is restyled; the rest keeps the default
       // styling.
       int length = marking.NameRange.EndOffset - marking.NameRange.StartOffset;
-      richText.SetStyle(new TextStyle {ForegroundColor = System.Drawing.Color.FromArgb(0x00, 0x9C, 0x00), FontStyle = System.Drawing.FontStyle.Underline}, marking.NameRange.StartOffset, length);
+      richText.SetStyle(new TextStyle {ForegroundColor = System.Drawing.Color.FromArgb(0x00, 0x9C, 0x00), Effect = TextStyle.EffectStyle.Underline}, marking.NameRange.StartOffset, length);
 
       var jetTextBox = new RichTextPresenter(richText)
       {
