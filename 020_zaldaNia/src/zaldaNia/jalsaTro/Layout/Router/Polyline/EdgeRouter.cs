@@ -1223,8 +1223,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
     {
       if (!edges.Empty)
       {
-        // The map is registered under this key but never removed, so it stays on the graph after
-        // the run.
+        // The map stays on the graph until the preprocessor's Restore reads it and takes it away.
         string key = "EDGES_WITHOUT_ROUTE_DPKEY";
         IEdgeMap edgesWithoutRoute = graph.CreateEdgeMap();
         IEdgeCursor ec = edges.Edges();
