@@ -12,7 +12,7 @@ namespace zaldaNia.Tests
   /// <summary>
   /// A node's table: rows and columns added and nested through the table's extensions, the table's size and the stripes'
   /// places taken from their sizes and header insets, a stripe removed with its children moved up, a size change undone
-  /// through the graph's undo engine.
+  /// through the graph's undo engine, and a table node resized with the registry's gesture, which makes the outer stripes follow.
   /// </summary>
   public class TableTests
   {

@@ -244,7 +244,7 @@ namespace zaldaNia.jalsaTro.UI.Input
             }
             // Keeps the snapping base in line with where the port ended, for the time until the
             // next drag resets it.
-            this.initialPortLocation = _port.Location.ToPoint();
+            this.initialPortLocation = _port.Location.ToPointD();
 
             this.modelParameterPosition = null;
             this.modelParameter = this.newModelParameter = null;
@@ -299,7 +299,7 @@ namespace zaldaNia.jalsaTro.UI.Input
             snapController = null;
             // Taken before anything is replaced, so snapped locations are offsets from where the
             // drag started.
-            initialPortLocation = _port.Location.ToPoint();
+            initialPortLocation = _port.Location.ToPointD();
             SnapController controller = inputModeContext.Get<SnapContext>() as SnapController;
             // Ports are registered only while the controller is still initializing; a controller
             // that is already running gets no port move and no listener.

@@ -8,22 +8,15 @@ namespace zaldaNia.jalsaTro.UI.Input
 {
   /// <summary>
   /// Records the move of a port during a drag as one undo unit of the graph: the graph's own units
-  /// of the drag are gathered in a transaction that ends as one unit, or is dropped, with the port
-  /// put back where it was, when the drag is cancelled.
+  /// of the drag are gathered in a transaction that ends as one unit, or is dropped when the drag is
+  /// cancelled (the drag puts the port back itself before it cancels, as both of its callers do).
   /// </summary>
   internal sealed class PortMoveUndoRecorder
   {
-    private readonly IGraph graph;
-    private readonly IPort port;
-    private readonly IPortLocationModelParameter oldParameter;
     private readonly ITransaction transaction;
-    private IPortLocationModelParameter newParameter;
 
-    private PortMoveUndoRecorder(IGraph graph, IPort port)
+    private PortMoveUndoRecorder(IGraph graph)
     {
-      this.graph = graph;
-      this.port = port;
-      oldParameter = newParameter = port.LocationModelParameter;
       transaction = graph.CreateUndoUnit("Undo Move Port", "Redo Move Port");
     }
 
@@ -44,23 +37,17 @@ namespace zaldaNia.jalsaTro.UI.Input
     public static PortMoveUndoRecorder Create([NotNull] IInputModeContext context, [NotNull] IPort port, bool portMoves)
     {
       IGraph graph = context.GetGraph();
-      return graph == null || port == null ? null : new PortMoveUndoRecorder(graph, port);
+      return graph == null || port == null ? null : new PortMoveUndoRecorder(graph);
     }
 
-    /// <summary>Follows the port's current location parameter.</summary>
+    /// <summary>Follows the drag: the graph's units of each move gather in the transaction by themselves.</summary>
     public void Update()
     {
-      newParameter = port.LocationModelParameter;
     }
 
-    /// <summary>Puts the port back where it was before the drag and drops what was recorded.</summary>
+    /// <summary>Drops what was recorded; the port is already back where it was.</summary>
     public void Cancel()
     {
-      Update();
-      if (newParameter != oldParameter && graph.Contains(port))
-      {
-        graph.SetPortLocationParameter(port, oldParameter);
-      }
       transaction.Cancel();
     }
 

@@ -347,63 +347,14 @@ namespace zaldaNia.jalsaTro.UI.Model
       return (gesture, positions, node) => new GestureHandleProvider(gesture, positions);
     }
 
-    /// <summary>The handle that moves a port: its location parameter is made anew in its model at the dragged point.</summary>
+    /// <summary>
+    /// The handle that drags a port (<see cref="Input.PortDragHandler"/>): the port follows the drag at an absolute
+    /// location, snaps where the snap controller lets it, and gets a parameter of its own model when dropped, all in
+    /// one undo step.
+    /// </summary>
     public System.Func<IPort, Canvas.Input.IHandle> GetPortHandleFactory()
     {
-      return port => new PortLocationHandle(port);
-    }
-
-    private sealed class PortLocationHandle : Canvas.Input.IHandle
-    {
-      private readonly IPort port;
-
-      internal PortLocationHandle(IPort port)
-      {
-        this.port = port;
-      }
-
-      public Canvas.Input.HandleType Type
-      {
-        get { return Canvas.Input.HandleType.Move; }
-      }
-
-      public System.Windows.Input.Cursor Cursor
-      {
-        get { return System.Windows.Input.Cursors.SizeAll; }
-      }
-
-      public Canvas.Geometry.IPoint Location
-      {
-        get { return port.Location; }
-      }
-
-      public void InitializeDrag(Canvas.Input.IInputModeContext inputModeContext)
-      {
-      }
-
-      public bool HandleMove(Canvas.Input.IInputModeContext inputModeContext, Canvas.Geometry.Structs.PointD originalLocation, Canvas.Geometry.Structs.PointD newLocation)
-      {
-        return SetLocation(inputModeContext, newLocation);
-      }
-
-      public void CancelDrag(Canvas.Input.IInputModeContext inputModeContext, Canvas.Geometry.Structs.PointD originalLocation)
-      {
-        SetLocation(inputModeContext, originalLocation);
-      }
-
-      public void DragFinished(Canvas.Input.IInputModeContext inputModeContext, Canvas.Geometry.Structs.PointD originalLocation, Canvas.Geometry.Structs.PointD newLocation)
-      {
-        SetLocation(inputModeContext, newLocation);
-      }
-
-      private bool SetLocation(Canvas.Input.IInputModeContext inputModeContext, Canvas.Geometry.Structs.PointD location)
-      {
-        IGraph graph = inputModeContext.GetGraph();
-        if (graph == null || !graph.Contains(port))
-          return false;
-        graph.SetPortLocationParameter(port, port.LocationModelParameter.Model.CreateParameter(port.Owner, location));
-        return true;
-      }
+      return port => new Input.PortDragHandler(port);
     }
 
     private sealed class NodeResizeGesture : Canvas.Input.IResizeGesture
