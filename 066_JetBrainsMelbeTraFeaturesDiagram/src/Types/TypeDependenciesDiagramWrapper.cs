@@ -30,7 +30,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
   /// the component layout; its groups (namespaces, folders, assemblies) collapse with a button, and types dropped on it
   /// or moved into a project folder are handed to the descriptor and the move to folder helper.
   /// </summary>
-  public class TypeDependenciesDiagramWrapper : JalsaTroGraphWrapperBase
+  public partial class TypeDependenciesDiagramWrapper : JalsaTroGraphWrapperBase
   {
     private TypeDependenciesControl myControl;
     private Layouting myLayouting = Layouting.Hierarchic;
@@ -45,9 +45,6 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
 
     /// <summary>How a member is named in the tooltips: its name after its type's.</summary>
     public static readonly DeclaredElementPresenterStyle StyleMemberName = new DeclaredElementPresenterStyle(NameStyle.QUALIFIED);
-
-    /// <summary>Makes the tooltips of the diagram's types, project folders and dependencies.</summary>
-    public PopupHelper PopupHelper { get; set; }
 
     /// <summary>The colour of the usages, whose edges are as wide as the usages are many.</summary>
     public SolidColorBrush DefaultWeightedEdgeColor { get; private set; }
@@ -207,33 +204,6 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
           };
       }
       return base.GetEdgeStyle(edge, yEdge);
-    }
-
-    /// <summary>A type, a project folder or a dependency shows the popup helper's content; an edge between collapsed groups
-    /// shows the dependencies folded into it.</summary>
-    protected override void QueryItemToolTip(object sender, ItemToolTipQuery<IModelItem> eventArgs)
-    {
-      if (eventArgs.Handled || PopupHelper == null || eventArgs.Item == null)
-        return;
-      using (ReadLockCookie.Create())
-      {
-        var element = myVisualMapper[eventArgs.Item];
-        if (element != null)
-        {
-          if (!(element is ITypeElementNode || element is ITypesRelationEdge || element is IDiagramGroupNode))
-            return;
-          eventArgs.ToolTip = PopupHelper.GetToolTipContent(element, Lifetime);
-        }
-        else if (eventArgs.Item is IEdge dummyEdge && myCurrentFoldingGraph.Graph.Contains(dummyEdge))
-        {
-          var relations = myCurrentFoldingGraph.GetMasterEdges(dummyEdge).Select(edge => edge.Tag).OfType<ITypesRelationEdge>().ToList();
-          if (relations.Count == 0)
-            return;
-          eventArgs.ToolTip = PopupHelper.GetDummyEdgeToolTipContent(relations, Lifetime,
-            dummyEdge.GetSourceNode().Tag as IDiagramGraphNode, dummyEdge.GetTargetNode().Tag as IDiagramGraphNode);
-        }
-        eventArgs.Handled = eventArgs.ToolTip != null;
-      }
     }
 
     protected override SeparateEdgeDummyConfigurator InitializeDummyEdgeConverter()
