@@ -65,6 +65,16 @@ namespace zaldaNia.jalsaTro.UI.Input
       return GetHits(location, predicate, context).Where(item => tests.Any(test => test.Is(item))).ToList();
     }
 
+    /// <summary>
+    /// Installs the helper in the context of the next hit test; its callers install it anew for each query,
+    /// so it leaves the context it was installed in first.
+    /// </summary>
+    public override void Install(IInputModeContext context)
+    {
+      Uninstall();
+      base.Install(context);
+    }
+
     /// <summary>Uninstalls this mode from the context it was installed in.</summary>
     public void Uninstall()
     {

@@ -24,7 +24,7 @@ namespace zaldaNia.jalsaTro.UI.Input
 	/// </para>
 	/// </remarks>
 	[Obfuscation(StripAfterObfuscation = false, Exclude = true, ApplyToMembers = false)]
-	public class GraphViewerInputMode : AggregateInputMode
+	public class GraphViewerInputMode : CompositeInputMode
 	{
 		private TapRecognizer tapInputMode;
 		private ClickRecognizer clickInputMode;
@@ -73,8 +73,8 @@ namespace zaldaNia.jalsaTro.UI.Input
 				if (itemFilters == null)
 				{
 					var filters = new GroupNavigationInputMode.ItemFilters();
-					filters.SetSelectablePredicate(IsSelectable);
-					filters.SetFocusablePredicate(IsFocusable);
+					filters.SelectableItemPredicate = IsSelectable;
+					filters.NavigableItemPredicate = IsFocusable;
 					itemFilters = filters;
 				}
 				return itemFilters;
@@ -742,8 +742,8 @@ namespace zaldaNia.jalsaTro.UI.Input
 				return true;
 
 			((InputModeBase)canvasHelper).Install(context);
-			foreach (IModelItem item in canvasHelper.HitElementsAt(location, new[] { ClickableItems }, IsDoubleClickable,
-																	canvasHelper.GetLookupContextFilter()))
+			foreach (IModelItem item in canvasHelper.GetItemsAt(location, new[] { ClickableItems }, IsDoubleClickable,
+																	canvasHelper.CreateHitTestContext()))
 			{
 				var doubleClickArgs = new HandledItem<IModelItem>(item);
 				if ((buttons & MouseButtonFlags.Left) == MouseButtonFlags.Left)
@@ -772,8 +772,8 @@ namespace zaldaNia.jalsaTro.UI.Input
 				return true;
 
 			((InputModeBase)canvasHelper).Install(context);
-			foreach (IModelItem item in canvasHelper.HitElementsAt(location, new[] { ClickableItems }, IsClickable,
-																	canvasHelper.GetLookupContextFilter()))
+			foreach (IModelItem item in canvasHelper.GetItemsAt(location, new[] { ClickableItems }, IsClickable,
+																	canvasHelper.CreateHitTestContext()))
 			{
 				var clickArgs = new HandledItem<IModelItem>(item);
 				if ((buttons & MouseButtonFlags.Left) == MouseButtonFlags.Left)
@@ -1120,8 +1120,8 @@ namespace zaldaNia.jalsaTro.UI.Input
 
 			((InputModeBase)canvasHelper).Install(args.Context);
 			foreach (IModelItem item in
-				canvasHelper.HitElementsAt(args.QueryLocation, new[] { contextMenuItems }, IsContextMenuItem,
-											canvasHelper.GetLookupContextFilter()))
+				canvasHelper.GetItemsAt(args.QueryLocation, new[] { contextMenuItems }, IsContextMenuItem,
+											canvasHelper.CreateHitTestContext()))
 			{
 				var itemArgs = new ItemContextMenuQuery<IModelItem>(InputModeContext2.Create(this),
 					args.QueryLocation, args.ContextMenu, item);
@@ -1211,7 +1211,7 @@ namespace zaldaNia.jalsaTro.UI.Input
 			((InputModeBase)canvasHelper).Install(args.Context);
 			foreach (IModelItem item in
 				canvasHelper
-					.HitElementsAt(args.QueryLocation, new[] { toolTipItems }, IsToolTipItem, canvasHelper.GetLookupContextFilter()))
+					.GetItemsAt(args.QueryLocation, new[] { toolTipItems }, IsToolTipItem, canvasHelper.CreateHitTestContext()))
 			{
 				var beforeArgs = new ItemToolTipQuery<IModelItem>(InputModeContext2.Create(this),
 					args.QueryLocation, item);
