@@ -16,7 +16,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
     /// that are located in the center of any free area.
     /// </para>
     /// </summary>
-    public class ObstacleCellPartitioner : IObstacleIndex, IRoutingEventSource {
+    public class ObstacleCellPartitioner : IObstacleIndex, IRoutingEventSource, ICellListenerRegistry {
         private const double Epsilon = 1e-06;
 
         private zaldaNia.jalsaTro.Algorithms.Graph cellTree;
