@@ -100,6 +100,27 @@ namespace zaldaNia.Tests
       Assert.That(row.Size, Is.EqualTo(80), "the only row takes the height gained at the bottom");
     }
 
+    [Test]
+    public void ATableNodeShrinksNoFurtherThanItsOuterStripesAllow()
+    {
+      var graph = new DefaultGraph();
+      var table = new DefaultTable();
+      table.AddColumn(100d);
+      IColumn right = table.AddColumn(50d);
+      table.AddRow(60d);
+      INode node = graph.CreateNode(table.Layout.ToRectD());
+      var nodeGesture = new RecordingGesture(node);
+      RectD original = node.Layout.ToRectD();
+      var context = new InputModeContext2(null, null, Lookups.Empty);
+
+      IResizeGesture gesture = ServiceRegistry.GetInstance().q().Invoke(nodeGesture, node, table);
+      gesture.InitializeResize(context);
+      gesture.HandleResize(context, original, new RectD(original.X, original.Y, original.Width - 60, original.Height));
+
+      Assert.That(right.Size, Is.EqualTo(right.MinimumSize), "the right column shrinks to its minimum size, not below");
+      Assert.That(nodeGesture.LastBounds.Width, Is.EqualTo(original.Width - (50 - right.MinimumSize)), "the node keeps the width the table needs");
+    }
+
     /// <summary>The node's own resize gesture, as the node's lookup gives it, keeping the last bounds it was handed.</summary>
     private sealed class RecordingGesture : IResizeGesture
     {
