@@ -411,6 +411,26 @@ namespace zaldaNia.jalsaTro.Algorithms
 			return nodes;
 		}
 
+		/// <summary>The edges, in the order of the graph.</summary>
+		public virtual Edge[] GetEdgeArray()
+		{
+			Edge[] edges = new Edge[EdgeCount];
+			int i = 0;
+			for (IEdgeCursor ec = CreateEdgeCursor(); ec.Ok; ec.Next())
+			{
+				edges[i++] = ec.Edge;
+			}
+			return edges;
+		}
+
+		/// <summary>Moves the edge to the end of the graph's edge sequence and numbers the edges anew.</summary>
+		public virtual void MoveToLast(Edge e)
+		{
+			Unlink(e, ref firstEdge, ref lastEdge);
+			Append(e, ref firstEdge, ref lastEdge);
+			updateIndices();
+		}
+
 		/// <summary>Joins e to new end nodes, last among the edges and among its end nodes' edges.</summary>
 		public virtual void ChangeEdge(Edge e, Node newSource, Node newTarget)
 		{

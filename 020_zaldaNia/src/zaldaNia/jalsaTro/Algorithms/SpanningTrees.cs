@@ -22,7 +22,7 @@ return ShortestPathTree(graph, cost);
 public static EdgeList KruskalTree(Graph graph, IDataAccessor cost){
 EdgeList result = new EdgeList();
 DisjointSets unionFind = new DisjointSets(graph);
-EdgeList sortableEdges = new EdgeList(graph.ogaojdoselrcr());
+EdgeList sortableEdges = new EdgeList(graph.CreateEdgeCursor());
 SortableEdgesToSpanningTree(sortableEdges, cost, unionFind, result);
 return result;
 }
@@ -32,15 +32,15 @@ return result;
 /// </summary>
 static void SortableEdgesToSpanningTree(EdgeList sortableEdges, IDataAccessor cost, DisjointSets unionFind, EdgeList result){
 sortableEdges.Sort(zaldaNia.jalsaTro.Algorithms.Util.SortHelper.CreateDoubleComparer(cost));
-for (catmolopqhi it = sortableEdges.Edges(); it.Ok; it.Next()){
+for (IEdgeCursor it = sortableEdges.Edges(); it.Ok; it.Next()){
 Edge edge = it.Edge;
 Node u = edge.Source;
 Node v = edge.Target;
-if (unionFind.a(u,v)){
+if (unionFind.InSameSet(u, v)){
 continue;
 }
 result.Add(edge);
-unionFind.b(u, v);
+unionFind.Union(u, v);
 }
 }
 /// <summary>
@@ -51,15 +51,15 @@ public static EdgeList ShortestPathTree(Graph graph, IDataAccessor cost){
 EdgeList result = new EdgeList();
 zaldaNia.jalsaTro.Algorithms.Util.IDoublePriorityQueue h = new zaldaNia.jalsaTro.Algorithms.Util.DoubleNodePriorityQueue(graph);
 double[] bestcost = new double[graph.N];
-ArrayUtil.a(bestcost, double.PositiveInfinity);
+ArrayHelper.Fill(bestcost, double.PositiveInfinity);
 Edge[] besttree = new Edge[graph.N];
-INodeCursor it = graph.oqjttplshogij();
+INodeCursor it = graph.CreateNodeCursor();
 while (it.Ok){
 h.Add(it.Node, double.PositiveInfinity);
 it.Next();
 }
 while (!h.Empty){
-Node mintree = h.Dequeue();
+Node mintree = h.RemoveMin();
 int pos = mintree.Index;
 // A node still at infinity when it leaves the queue has no edge to the finished part and starts a
 // new tree, so disconnected graphs yield a forest.
@@ -97,21 +97,21 @@ return result;
 public static EdgeList Uniform(Graph graph){
 EdgeList result = new EdgeList();
 DisjointSets unionFind = new DisjointSets(graph);
-for (catmolopqhi it = graph.ogaojdoselrcr(); it.Ok; it.Next()){
+for (IEdgeCursor it = graph.CreateEdgeCursor(); it.Ok; it.Next()){
 Edge edge = it.Edge;
 Node u = edge.Source;
 Node v = edge.Target;
-if (unionFind.a(u,v)){
+if (unionFind.InSameSet(u, v)){
 continue;
 }
 result.Add(edge);
-unionFind.b(u, v);
+unionFind.Union(u, v);
 }
 return result;
 }
 public static double TotalCost(EdgeList treeEdges, IDataAccessor edgeCost){
 double result = 0.0;
-for (catmolopqhi it = treeEdges.Edges(); it.Ok; it.Next()){
+for (IEdgeCursor it = treeEdges.Edges(); it.Ok; it.Next()){
 result += edgeCost.GetDouble(it.Edge);
 }
 return result;

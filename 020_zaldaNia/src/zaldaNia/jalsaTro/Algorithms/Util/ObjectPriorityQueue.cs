@@ -14,7 +14,7 @@ public class ObjectPriorityQueue{
 /// </summary>
 private IDataAccessor handleProvider;
 private IDataWriter handleWriter;
-private PriorityHeap heap;
+private DoubleHeap heap;
 /**
 * Constructs a queue with the specified <tt>initialSize</tt>.
 * @param initialSize the initial capacity of the underlying heap.
@@ -23,46 +23,46 @@ public ObjectPriorityQueue(int initialSize,IDataAccessor provider,IDataWriter ac
 {
 this.handleProvider=provider;
 this.handleWriter=acceptor;
-this.heap=new PriorityHeap(initialSize);
+this.heap=new DoubleHeap(initialSize);
 }
 public virtual void Add(object o,int priority)
 {
-PriorityHeap.HeapHandle handle=this.heap.a(priority,o);
+DoubleHeapNode handle=this.heap.Add(priority,o);
 this.handleWriter.Set(o,handle);
 }
 public virtual void DecreaseKey(object o,int priority)
 {
 // o must be queued, otherwise the handle read here is null.
-PriorityHeap.HeapHandle handle=(PriorityHeap.HeapHandle)this.handleProvider.Get(o);
-this.heap.c(handle,priority);
+DoubleHeapNode handle=(DoubleHeapNode)this.handleProvider.Get(o);
+this.heap.DecreaseKey(handle,priority);
 }
 public virtual void IncreaseKey(object o,int priority)
 {
-PriorityHeap.HeapHandle handle=(PriorityHeap.HeapHandle)this.handleProvider.Get(o);
-this.heap.b(handle,priority);
+DoubleHeapNode handle=(DoubleHeapNode)this.handleProvider.Get(o);
+this.heap.IncreaseKey(handle,priority);
 }
 public virtual void ChangePriority(object o,int p)
 {
-PriorityHeap.HeapHandle handle=(PriorityHeap.HeapHandle)this.handleProvider.Get(o);
-this.heap.a(handle,p);
+DoubleHeapNode handle=(DoubleHeapNode)this.handleProvider.Get(o);
+this.heap.ChangeKey(handle,p);
 }
 public virtual object Dequeue()
 {
-PriorityHeap.HeapHandle handle=this.heap.b();
-this.heap.a(handle);
-object element=handle.b;
+DoubleHeapNode handle=this.heap.PeekMin();
+this.heap.Remove(handle);
+object element=handle.Data;
 // Clearing the handle makes Contains report false afterwards.
-this.handleWriter.Set(handle.b,null);
+this.handleWriter.Set(handle.Data,null);
 return element;
 }
 public virtual object Min{
 get{
-return (this.heap.b().b);
+return (this.heap.PeekMin().Data);
 }
 }
 public virtual int MinPriority{
 get{
-return (this.heap.b().a);
+return ((int)this.heap.PeekMin().Priority);
 }
 }
 public virtual bool Contains(object o)
@@ -71,23 +71,23 @@ return (this.handleProvider.Get(o)!=null);
 }
 public virtual bool Empty{
 get{
-return this.heap.a();
+return this.heap.IsEmpty();
 }
 }
 public virtual int Size()
 {
-return this.heap.d();
+return this.heap.Size();
 }
 public virtual int GetPriority(object o)
 {
-PriorityHeap.HeapHandle handle=(PriorityHeap.HeapHandle)this.handleProvider.Get(o);
+DoubleHeapNode handle=(DoubleHeapNode)this.handleProvider.Get(o);
 // Throws NullReferenceException when o is not queued.
-return handle.a;
+return (int)handle.Priority;
 }
 public virtual void Remove(object o)
 {
-PriorityHeap.HeapHandle handle=(PriorityHeap.HeapHandle)this.handleProvider.Get(o);
-this.heap.a(handle);
+DoubleHeapNode handle=(DoubleHeapNode)this.handleProvider.Get(o);
+this.heap.Remove(handle);
 this.handleWriter.Set(o,null);
 }
 public virtual void Clear()
@@ -96,7 +96,7 @@ public virtual void Clear()
 while(!this.Empty){
 this.Dequeue();
 }
-this.heap.e();
+this.heap.Clear();
 }
 public virtual void Dispose()
 {

@@ -23,8 +23,8 @@ namespace zaldaNia.jalsaTro.Layout.Random
 			ComponentLayouterEnabled = false;
 			// The default seed comes from the clock, so two layouters built at different times
 			// give different layouts; set Seed to repeat one.
-			this.seed = MathUtils.CurrentTimeMillis();
-			ILayouter stage = GroupingStage;
+			this.seed = zaldaNia.jalsaTro.Util.MathUtils.CurrentTimeMillis();
+			ICoreLayoutStage stage = GroupingStage;
 			if (stage is zaldaNia.jalsaTro.Layout.Grouping.GroupingLayouter)
 			{
 				((zaldaNia.jalsaTro.Layout.Grouping.GroupingLayouter)stage).HidingEmptyGroupNodes = false;
@@ -52,7 +52,7 @@ namespace zaldaNia.jalsaTro.Layout.Random
 		{
 			// Edge paths are reset because moved nodes would leave old bends pointing at stale
 			// positions.
-			LayoutTool.ResetPaths(graph);
+			LayoutHelper.ResetPaths(graph);
 			double maxWidth = 0.0;
 			double maxHeight = 0.0;
 			INodeCursor nodeCursor = graph.GetNodeCursor();
