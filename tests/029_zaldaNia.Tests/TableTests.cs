@@ -11,7 +11,7 @@ namespace zaldaNia.Tests
 {
   /// <summary>
   /// A node's table: rows and columns added and nested through the table's extensions, the table's size and the stripes'
-  /// places taken from their sizes and header insets, a stripe removed with its children moved up, a size change undone
+  /// places taken from their sizes and header insets, a stripe found at its header, a stripe removed with its children moved up, a size change undone
   /// through the graph's undo engine, and a table node resized with the registry's gesture, which makes the outer stripes follow.
   /// </summary>
   public class TableTests
@@ -39,6 +39,20 @@ namespace zaldaNia.Tests
       Assert.That(inner2.Layout.ToRectD(), Is.EqualTo(new RectD(30, 30 + 30 + 60 + 20, 180, 25)));
       Assert.That(right.Layout.ToRectD(), Is.EqualTo(new RectD(60 + 100, 0, 50, bounds.Height)));
       Assert.That(left.Table, Is.SameAs(table));
+    }
+
+    [Test]
+    public void AStripeIsFoundAtItsHeader()
+    {
+      var graph = new DefaultGraph();
+      var table = new DefaultTable();
+      IRow row = table.AddRow(60d);
+      IColumn column = table.AddColumn(100d);
+      INode node = graph.CreateNode(new RectD(new PointD(100, 100), table.Layout.ToRectD().Size));
+
+      Assert.That(table.GetStripesAt(node, new PointD(110, 160), StripeTypes.All, null), Is.EqualTo(new IStripe[] { row }), "the row's header, left");
+      Assert.That(table.GetStripesAt(node, new PointD(160, 110), StripeTypes.All, null), Is.EqualTo(new IStripe[] { column }), "the column's header, on top");
+      Assert.That(table.GetStripesAt(node, new PointD(160, 160), StripeTypes.All, null), Is.Empty, "a cell is no header");
     }
 
     [Test]
