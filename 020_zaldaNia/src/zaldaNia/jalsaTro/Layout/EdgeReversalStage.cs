@@ -23,24 +23,24 @@ namespace zaldaNia.jalsaTro.Layout
         /// end.
         /// </summary>
         public override void PerformLayout(zaldaNia.jalsaTro.Layout.LayoutGraph graph) {
-            zaldaNia.jalsaTro.Algorithms.IDataAccessor sourcePC = graph.GetDataProvider(ConverterDataKeys.SourcePortConstraintDpKey);
-            zaldaNia.jalsaTro.Algorithms.IDataAccessor targetPC = graph.GetDataProvider(ConverterDataKeys.TargetPortConstraintDpKey);
-            zaldaNia.jalsaTro.Algorithms.IDataAccessor srcGroup = graph.GetDataProvider(ConverterDataKeys.SourceGroupIdDpKey);
-            zaldaNia.jalsaTro.Algorithms.IDataAccessor tgtGroup = graph.GetDataProvider(ConverterDataKeys.TargetGroupIdDpKey);
+            zaldaNia.jalsaTro.Algorithms.IDataAccessor sourcePC = graph.GetDataProvider(PortConstraintKeys.SourcePortConstraintDpKey);
+            zaldaNia.jalsaTro.Algorithms.IDataAccessor targetPC = graph.GetDataProvider(PortConstraintKeys.TargetPortConstraintDpKey);
+            zaldaNia.jalsaTro.Algorithms.IDataAccessor srcGroup = graph.GetDataProvider(PortConstraintKeys.SourceGroupIdDpKey);
+            zaldaNia.jalsaTro.Algorithms.IDataAccessor tgtGroup = graph.GetDataProvider(PortConstraintKeys.TargetGroupIdDpKey);
             // The original providers are detached first so the swapped versions below can be
             // registered under the same keys.
-            graph.RemoveDataProvider(ConverterDataKeys.SourcePortConstraintDpKey);
-            graph.RemoveDataProvider(ConverterDataKeys.TargetPortConstraintDpKey);
-            graph.RemoveDataProvider(ConverterDataKeys.SourceGroupIdDpKey);
-            graph.RemoveDataProvider(ConverterDataKeys.TargetGroupIdDpKey);
+            graph.RemoveDataProvider(PortConstraintKeys.SourcePortConstraintDpKey);
+            graph.RemoveDataProvider(PortConstraintKeys.TargetPortConstraintDpKey);
+            graph.RemoveDataProvider(PortConstraintKeys.SourceGroupIdDpKey);
+            graph.RemoveDataProvider(PortConstraintKeys.TargetGroupIdDpKey);
             zaldaNia.jalsaTro.Algorithms.IDataAccessor reversedEdges = graph.GetDataProvider(ReverseEdgesDpKey);
             // With a marker provider only marked edges swap their settings; unmarked edges keep
             // theirs, copied into fresh maps.
             if (reversedEdges != null) {
-                HashMapping srcPort = new HashMapping();
-                HashMapping tgtPort = new HashMapping();
-                HashMapping srcGr = new HashMapping();
-                HashMapping tgtGr = new HashMapping();
+                zaldaNia.jalsaTro.Util.HashMapping srcPort = new zaldaNia.jalsaTro.Util.HashMapping();
+                zaldaNia.jalsaTro.Util.HashMapping tgtPort = new zaldaNia.jalsaTro.Util.HashMapping();
+                zaldaNia.jalsaTro.Util.HashMapping srcGr = new zaldaNia.jalsaTro.Util.HashMapping();
+                zaldaNia.jalsaTro.Util.HashMapping tgtGr = new zaldaNia.jalsaTro.Util.HashMapping();
                 zaldaNia.jalsaTro.Algorithms.IEdgeCursor ec = graph.CreateEdgeCursor();
                 for (;ec.Ok;ec.Next()) {
                     zaldaNia.jalsaTro.Algorithms.Edge edge = ec.Edge;
@@ -59,29 +59,29 @@ namespace zaldaNia.jalsaTro.Layout
                 // A key is only registered when at least one edge has a non-null value for it, so
                 // the core never sees an empty provider.
                 if (!srcPort.Empty) {
-                    graph.AddDataProvider(ConverterDataKeys.SourcePortConstraintDpKey, zaldaNia.jalsaTro.Algorithms.Util.MapFactory.CreateDataProvider(srcPort));
+                    graph.AddDataProvider(PortConstraintKeys.SourcePortConstraintDpKey, zaldaNia.jalsaTro.Algorithms.Util.MapFactory.CreateDataProvider(srcPort));
                 }
                 if (!tgtPort.Empty) {
-                    graph.AddDataProvider(ConverterDataKeys.TargetPortConstraintDpKey, zaldaNia.jalsaTro.Algorithms.Util.MapFactory.CreateDataProvider(tgtPort));
+                    graph.AddDataProvider(PortConstraintKeys.TargetPortConstraintDpKey, zaldaNia.jalsaTro.Algorithms.Util.MapFactory.CreateDataProvider(tgtPort));
                 }
                 if (!srcGr.Empty) {
-                    graph.AddDataProvider(ConverterDataKeys.SourceGroupIdDpKey, zaldaNia.jalsaTro.Algorithms.Util.MapFactory.CreateDataProvider(srcGr));
+                    graph.AddDataProvider(PortConstraintKeys.SourceGroupIdDpKey, zaldaNia.jalsaTro.Algorithms.Util.MapFactory.CreateDataProvider(srcGr));
                 }
                 if (!tgtGr.Empty) {
-                    graph.AddDataProvider(ConverterDataKeys.TargetGroupIdDpKey, zaldaNia.jalsaTro.Algorithms.Util.MapFactory.CreateDataProvider(tgtGr));
+                    graph.AddDataProvider(PortConstraintKeys.TargetGroupIdDpKey, zaldaNia.jalsaTro.Algorithms.Util.MapFactory.CreateDataProvider(tgtGr));
                 }
             } else {
 					if (sourcePC != null) {
-						graph.AddDataProvider(ConverterDataKeys.TargetPortConstraintDpKey, sourcePC);
+						graph.AddDataProvider(PortConstraintKeys.TargetPortConstraintDpKey, sourcePC);
 					}
 					if (targetPC != null) {
-						graph.AddDataProvider(ConverterDataKeys.SourcePortConstraintDpKey, targetPC);
+						graph.AddDataProvider(PortConstraintKeys.SourcePortConstraintDpKey, targetPC);
 					}
 					if (srcGroup != null) {
-						graph.AddDataProvider(ConverterDataKeys.TargetGroupIdDpKey, srcGroup);
+						graph.AddDataProvider(PortConstraintKeys.TargetGroupIdDpKey, srcGroup);
 					}
 					if (tgtGroup != null) {
-						graph.AddDataProvider(ConverterDataKeys.SourceGroupIdDpKey, tgtGroup);
+						graph.AddDataProvider(PortConstraintKeys.SourceGroupIdDpKey, tgtGroup);
 					}
 				}
             // Reversing twice around the core layout returns every edge to its own direction, with
@@ -91,21 +91,21 @@ namespace zaldaNia.jalsaTro.Layout
             ReverseMarkedEdges(graph);
             // Drops the swapped providers and restores the caller's originals, leaving the graph's
             // data as it was on entry.
-            graph.RemoveDataProvider(ConverterDataKeys.SourcePortConstraintDpKey);
-            graph.RemoveDataProvider(ConverterDataKeys.TargetPortConstraintDpKey);
-            graph.RemoveDataProvider(ConverterDataKeys.SourceGroupIdDpKey);
-            graph.RemoveDataProvider(ConverterDataKeys.TargetGroupIdDpKey);
+            graph.RemoveDataProvider(PortConstraintKeys.SourcePortConstraintDpKey);
+            graph.RemoveDataProvider(PortConstraintKeys.TargetPortConstraintDpKey);
+            graph.RemoveDataProvider(PortConstraintKeys.SourceGroupIdDpKey);
+            graph.RemoveDataProvider(PortConstraintKeys.TargetGroupIdDpKey);
             if (sourcePC != null) {
-                graph.AddDataProvider(ConverterDataKeys.SourcePortConstraintDpKey, sourcePC);
+                graph.AddDataProvider(PortConstraintKeys.SourcePortConstraintDpKey, sourcePC);
             }
             if (targetPC != null) {
-                graph.AddDataProvider(ConverterDataKeys.TargetPortConstraintDpKey, targetPC);
+                graph.AddDataProvider(PortConstraintKeys.TargetPortConstraintDpKey, targetPC);
             }
             if (srcGroup != null) {
-                graph.AddDataProvider(ConverterDataKeys.SourceGroupIdDpKey, srcGroup);
+                graph.AddDataProvider(PortConstraintKeys.SourceGroupIdDpKey, srcGroup);
             }
             if (tgtGroup != null) {
-                graph.AddDataProvider(ConverterDataKeys.TargetGroupIdDpKey, tgtGroup);
+                graph.AddDataProvider(PortConstraintKeys.TargetGroupIdDpKey, tgtGroup);
             }
         }
 
@@ -135,7 +135,7 @@ namespace zaldaNia.jalsaTro.Layout
         /// parameters are relative to source and target.
         /// </summary>
         public virtual void ReverseEdge(zaldaNia.jalsaTro.Layout.LayoutGraph graph, zaldaNia.jalsaTro.Algorithms.Edge edge) {
-            zaldaNia.jalsaTro.Layout.ILabelLayout[] edgeLabels = graph.GetEdgeLabelLayouts(edge);
+            zaldaNia.jalsaTro.Layout.IEdgeLabelLayout[] edgeLabels = graph.GetEdgeLabelLayouts(edge);
             // Boxes are captured before reversing because the parameters that produce them become
             // stale once the ends swap.
             zaldaNia.jalsaTro.Algorithms.Geometry.OrientedRectangle[] obs = new zaldaNia.jalsaTro.Algorithms.Geometry.OrientedRectangle[edgeLabels.Length];
@@ -143,11 +143,11 @@ namespace zaldaNia.jalsaTro.Layout
                 obs[i] = edgeLabels[i].OrientedBox;
             }
             graph.ReverseEdge(edge);
-            LayoutTool.ReverseEdgePath(graph.GetEdgeLayout(edge));
+            LayoutHelper.ReverseEdgePath(graph.GetEdgeLayout(edge));
             for (int i = 0; i < edgeLabels.Length; i++) {
                 // Recomputes each label parameter against the reversed edge so the label stays at
                 // its old box.
-                edgeLabels[i].UserData = edgeLabels[i].LabelModel.GetParameter(obs[i], graph.GetLayout(edge), graph.GetNodeLayout(edge.Source), graph.GetNodeLayout(edge.Target));
+                edgeLabels[i].UserData = edgeLabels[i].LabelModel.CreateParameter(obs[i], graph.GetLayout(edge), graph.GetNodeLayout(edge.Source), graph.GetNodeLayout(edge.Target));
             }
         }
 
@@ -200,7 +200,7 @@ namespace zaldaNia.jalsaTro.Layout
             /// Marks the edge whenever its source lies in a deeper layer than its target; edges
             /// within one layer or pointing deeper are left unmarked.
             /// </summary>
-            protected override void PreTraverse(zaldaNia.jalsaTro.Algorithms.Edge edge, zaldaNia.jalsaTro.Algorithms.Node node, bool treeEdge) {
+            protected override void OnEdgeVisited(zaldaNia.jalsaTro.Algorithms.Edge edge, zaldaNia.jalsaTro.Algorithms.Node node, bool treeEdge) {
                 if (this.layers.GetInt(edge.Source) > this.layers.GetInt(edge.Target)) {
                     this.reversedEdges.SetBool(edge, true);
                 }

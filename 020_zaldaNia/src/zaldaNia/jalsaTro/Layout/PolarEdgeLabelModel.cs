@@ -23,8 +23,8 @@ namespace zaldaNia.jalsaTro.Layout
         /// Inverts CalculateLabelBox: gives the label center's distance from the source point and
         /// its angle relative to the first segment.
         /// </summary>
-        public virtual object GetParameter(zaldaNia.jalsaTro.Algorithms.Geometry.OrientedRectangle labelBounds, zaldaNia.jalsaTro.Layout.IEdgeLayout edgeLayout, zaldaNia.jalsaTro.Layout.INodeLayout sourceNode, zaldaNia.jalsaTro.Layout.INodeLayout targetNode) {
-            if (LayoutTool.IsInvalid(labelBounds)) {
+        public virtual object CreateParameter(zaldaNia.jalsaTro.Algorithms.Geometry.OrientedRectangle labelBounds, zaldaNia.jalsaTro.Layout.IEdgeLayout edgeLayout, zaldaNia.jalsaTro.Layout.INodeLayout sourceNode, zaldaNia.jalsaTro.Layout.INodeLayout targetNode) {
+            if (LayoutHelper.HasNaNValues(labelBounds)) {
                 throw new System.ArgumentException("Invalid label bounds: "+labelBounds);
             } else {
                 zaldaNia.jalsaTro.Algorithms.Geometry.Point2D source = edgeLayout.SourcePoint;
@@ -121,7 +121,7 @@ namespace zaldaNia.jalsaTro.Layout
         /// Yields only the label's current box as its single candidate, so no alternative positions
         /// are offered.
         /// </summary>
-        public virtual zaldaNia.jalsaTro.Algorithms.DoublyLinkedList CreatePlacements(zaldaNia.jalsaTro.Layout.ILabelLayout label, zaldaNia.jalsaTro.Layout.IEdgeLayout edgeLayout, zaldaNia.jalsaTro.Layout.INodeLayout sourceNode, zaldaNia.jalsaTro.Layout.INodeLayout targetNode) {
+        public virtual zaldaNia.jalsaTro.Algorithms.DoublyLinkedList CalculateLabelPlacement(zaldaNia.jalsaTro.Layout.IEdgeLabelLayout label, zaldaNia.jalsaTro.Layout.IEdgeLayout edgeLayout, zaldaNia.jalsaTro.Layout.INodeLayout sourceNode, zaldaNia.jalsaTro.Layout.INodeLayout targetNode) {
             zaldaNia.jalsaTro.Algorithms.DoublyLinkedList handles = new zaldaNia.jalsaTro.Algorithms.DoublyLinkedList();
             handles.Add(new PlacedLabelWithOwner(label.OrientedBox,label.UserData,label));
             return handles;

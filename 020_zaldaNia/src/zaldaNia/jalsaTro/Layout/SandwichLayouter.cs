@@ -31,7 +31,7 @@ namespace zaldaNia.jalsaTro.Layout
 		/// Initializes a new instance of the <see cref="SandwichLayouter"/> class with
 		/// two stages.
 		/// </summary>
-		public SandwichLayouter(IDelegatingStage outerStage, IDelegatingStage innerStage) : this()
+		public SandwichLayouter(ICoreLayoutStage outerStage, ICoreLayoutStage innerStage) : this()
 		{
 			// The outer stage is stored first, so it runs first and delegates to the inner stage.
 			layoutStages.Add(outerStage);
@@ -46,7 +46,7 @@ namespace zaldaNia.jalsaTro.Layout
 		/// The added stage will be placed before all stages added so far.
 		/// </remarks>
 		/// <param name="stage">a stage which will be added to this sequential layouter</param>
-		public virtual void PrependStage(IDelegatingStage stage)
+		public virtual void PrependStage(ICoreLayoutStage stage)
 		{
 			layoutStages.Add(0, stage);
 		}
@@ -72,7 +72,7 @@ namespace zaldaNia.jalsaTro.Layout
 		/// the order of layout stages to be called.
 		/// </remarks>
 		/// <param name="stage">a stage which will be added to this layouter</param>
-		public virtual void AddStage(IDelegatingStage stage)
+		public virtual void AddStage(ICoreLayoutStage stage)
 		{
 			layoutStages.Add(stage);
 		}
@@ -110,11 +110,11 @@ namespace zaldaNia.jalsaTro.Layout
 		}
 
 		/// <summary>
-		/// Entries are cast to IDelegatingStage, so anything placed in LayoutStages directly must
+		/// Entries are cast to ICoreLayoutStage, so anything placed in LayoutStages directly must
 		/// be of that type.
 		/// </summary>
-		private IDelegatingStage GetStage(int index) {
-			return (IDelegatingStage)layoutStages.Get(index);
+		private ICoreLayoutStage GetStage(int index) {
+			return (ICoreLayoutStage)layoutStages.Get(index);
 		}
 	}
 }

@@ -19,7 +19,7 @@ namespace zaldaNia.jalsaTro.Layout
 		/// a layout stage which will be added to the sequential layout.
 		/// </param>
 		/// <param name="coreLayouter">the core layout algorithm that runs after the last stage.</param>
-		public SequenceLayouter(IDelegatingStage stage, ILayoutStage coreLayouter) : base()
+		public SequenceLayouter(ICoreLayoutStage stage, ILayoutStage coreLayouter) : base()
 		{
 			// The constructor's stage is prepended into an empty list, so it is the only stage
 			// until more are added.
@@ -39,7 +39,7 @@ namespace zaldaNia.jalsaTro.Layout
 		/// </remarks>
 		/// <param name="stage">a layout stage which will be added to this sequential 
 		/// layouter</param>
-		public virtual void PrependStage(IDelegatingStage stage) {
+		public virtual void PrependStage(ICoreLayoutStage stage) {
 			// Index 0 puts the stage in front, so it becomes the outermost stage and runs before
 			// all stages added so far.
 			layoutStages.Add(0,stage);
@@ -70,7 +70,7 @@ namespace zaldaNia.jalsaTro.Layout
 		/// <see cref="SequenceLayouter"/> after the last stage in the list.
 		/// </remarks>
 		/// <param name="stage">the stage to add</param>
-		public virtual void AddStage(IDelegatingStage stage)
+		public virtual void AddStage(ICoreLayoutStage stage)
 		{
 			layoutStages.Add(stage);
 		}
@@ -119,11 +119,11 @@ namespace zaldaNia.jalsaTro.Layout
 		}
 
 		/// <summary>
-		/// Every entry is cast to IDelegatingStage; the add methods only accept that type, but
+		/// Every entry is cast to ICoreLayoutStage; the add methods only accept that type, but
 		/// entries added through the LayoutStages list itself must also be of that type.
 		/// </summary>
-		private IDelegatingStage GetStage(int index) {
-			return (IDelegatingStage)layoutStages.Get(index);
+		private ICoreLayoutStage GetStage(int index) {
+			return (ICoreLayoutStage)layoutStages.Get(index);
 		}
 	}
 }

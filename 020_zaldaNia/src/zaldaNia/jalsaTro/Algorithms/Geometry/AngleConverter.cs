@@ -12,6 +12,16 @@ namespace zaldaNia.jalsaTro.Algorithms.Geometry {
 			return cross < 0 ? 1 : cross > 0 ? -1 : 0;
 		}
 
+		/// <summary>The angle in degrees of an angle given in radians.</summary>
+		public static double ToDegrees(double radians) {
+			return radians * 180.0 / System.Math.PI;
+		}
+
+		/// <summary>The angle in radians of an angle given in degrees.</summary>
+		public static double ToRadians(double degrees) {
+			return degrees * System.Math.PI / 180.0;
+		}
+
 		public static bool AreCollinear(Point2D p1, Point2D p2, Point2D p3) {
 			return Orientation(p1.X, p1.Y, p2.X, p2.Y, p3.X, p3.Y) == 0;
 		}

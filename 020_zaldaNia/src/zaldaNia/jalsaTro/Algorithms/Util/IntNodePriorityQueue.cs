@@ -6,8 +6,8 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 	/// </summary>
 	public class IntNodePriorityQueue : IIntPriorityQueue
 	{
-		private IntHeap heap;
-		private IntHeapNode[] heapNodes;
+		private DoubleHeap heap;
+		private DoubleHeapNode[] heapNodes;
 		private Graph graph;
 
 		public IntNodePriorityQueue(Graph graph)
@@ -15,8 +15,8 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 			this.graph = graph;
 			// Sized for the current node count; heapNodes grows when a node with a higher index is
 			// added.
-			this.heap = new IntHeap(graph.NodeCount);
-			this.heapNodes = new IntHeapNode[graph.NodeCount];
+			this.heap = new DoubleHeap(graph.NodeCount);
+			this.heapNodes = new DoubleHeapNode[graph.NodeCount];
 		}
 
 		/// <summary>
@@ -26,7 +26,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 		/// <param name="priority"> the added node's priority </param>
 		public virtual void Add(Node v, int priority)
 		{
-			IntHeapNode heapNode = this.heap.Add(priority, v);
+			DoubleHeapNode heapNode = this.heap.Add(priority, v);
 			if (v.Index < this.heapNodes.Length)
 			{
 				this.heapNodes[v.Index] = heapNode;
@@ -34,7 +34,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 			}
 			// At least doubles, so repeated adds cost amortised constant time. Example: a length
 			// of 4 with index 10 gives max(8, 11) = 11.
-			IntHeapNode[] grown = new IntHeapNode[System.Math.Max(2 * this.heapNodes.Length, v.Index + 1)];
+			DoubleHeapNode[] grown = new DoubleHeapNode[System.Math.Max(2 * this.heapNodes.Length, v.Index + 1)];
 			System.Array.Copy(this.heapNodes, 0, grown, 0, this.heapNodes.Length);
 			this.heapNodes = grown;
 			this.heapNodes[v.Index] = heapNode;
@@ -47,7 +47,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 		/// <param name="priority"> the node's new priority </param>
 		public virtual void DecreasePriority(Node v, int priority)
 		{
-			IntHeapNode heapNode = this.heapNodes[v.Index];
+			DoubleHeapNode heapNode = this.heapNodes[v.Index];
 			this.heap.DecreaseKey(heapNode, priority);
 		}
 
@@ -58,7 +58,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 		/// <param name="priority"> the node's new priority </param>
 		public virtual void IncreasePriority(Node v, int priority)
 		{
-			IntHeapNode heapNode = this.heapNodes[v.Index];
+			DoubleHeapNode heapNode = this.heapNodes[v.Index];
 			this.heap.IncreaseKey(heapNode, priority);
 		}
 
@@ -79,7 +79,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 		/// <returns>  The item at the head of this queue. </returns>
 		public virtual Node RemoveMin()
 		{
-			IntHeapNode heapNode = this.heap.PeekMin();
+			DoubleHeapNode heapNode = this.heap.PeekMin();
 			this.heap.Remove(heapNode);
 			Node node = (Node) heapNode.Data;
 			// A cleared slot is how Contains reports that a node is no longer queued.
@@ -105,7 +105,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 		{
 			get
 			{
-				return this.heap.PeekMin().Priority;
+				return (int)this.heap.PeekMin().Priority;
 			}
 		}
 
@@ -144,7 +144,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 		/// </summary>
 		public virtual int GetPriority(Node v)
 		{
-			return this.heapNodes[v.Index].Priority;
+			return (int)this.heapNodes[v.Index].Priority;
 		}
 
 		/// <summary>

@@ -64,6 +64,27 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 			return new Graph.ItemMap();
 		}
 
+		/// <summary>A data provider that gives the values the given map holds.</summary>
+		public static IDataAccessor CreateDataProvider(zaldaNia.jalsaTro.Util.DataMap map)
+		{
+			return new DataMapProvider(map);
+		}
+
+		private sealed class DataMapProvider : DataProviderBase
+		{
+			private readonly zaldaNia.jalsaTro.Util.DataMap map;
+
+			internal DataMapProvider(zaldaNia.jalsaTro.Util.DataMap map)
+			{
+				this.map = map;
+			}
+
+			public override object Get(object dataHolder)
+			{
+				return map.Get(dataHolder);
+			}
+		}
+
 		private sealed class ArrayIndexMap : INodeMap, IEdgeMap
 		{
 			private readonly Array data;

@@ -6,21 +6,21 @@ namespace zaldaNia.jalsaTro.Layout.Tree
 	/// Lays out only a spanning tree with the core layouter. All other edges are hidden during that
 	/// layout, then restored and handed to the router.
 	/// </summary>
-	public class TreeReductionStage : Layouter
+	public class TreeReductionStage : CoreDelegatingLayouter
 	{
 		public static readonly object NonTreeEdgesDpKey = "TreeReductionStage#NON_TREE_EDGES_DPKEY";
-		private LayoutStage nonTreeEdgeRouter;
+		private ILayoutStage nonTreeEdgeRouter;
 		private object nonTreeEdgeSelectionKey;
 
 		public override bool CanLayout(LayoutGraph graph) {
 			return true;
 		}
 
-		public override void DoLayout(LayoutGraph graph) {
+		public override void PerformLayout(LayoutGraph graph) {
 			IDataAccessor markedNonTreeEdges = graph.GetDataProvider(NonTreeEdgesDpKey);
 			EdgeList hiddenEdges = new EdgeList();
 			if (markedNonTreeEdges != null) {
-				for (EdgeCursor ec = graph.CreateEdgeCursor(); ec.Ok; ec.Next()) {
+				for (IEdgeCursor ec = graph.CreateEdgeCursor(); ec.Ok; ec.Next()) {
 					if (markedNonTreeEdges.GetBool(ec.Edge)) {
 						graph.HideEdge(ec.Edge);
 						hiddenEdges.Add(ec.Edge);
@@ -37,20 +37,20 @@ namespace zaldaNia.jalsaTro.Layout.Tree
 			EdgeList nonTreeEdges = new EdgeList(graph.CreateEdgeCursor());
 			nonTreeEdges.RemoveAll(treeEdges);
 
-			for (EdgeCursor ec = addedEdges.Edges(); ec.Ok; ec.Next()) {
+			for (IEdgeCursor ec = addedEdges.Edges(); ec.Ok; ec.Next()) {
 				graph.RemoveEdge(ec.Edge);
 			}
-			for (EdgeCursor ec = nonTreeEdges.Edges(); ec.Ok; ec.Next()) {
+			for (IEdgeCursor ec = nonTreeEdges.Edges(); ec.Ok; ec.Next()) {
 				graph.HideEdge(ec.Edge);
 			}
 
-			CoreLayouter.DoLayout(graph);
+			CoreLayouter.PerformLayout(graph);
 
 			// Hidden edges are restored before routing so the router can see them.
-			for (EdgeCursor ec = nonTreeEdges.Edges(); ec.Ok; ec.Next()) {
+			for (IEdgeCursor ec = nonTreeEdges.Edges(); ec.Ok; ec.Next()) {
 				graph.UnhideEdge(ec.Edge);
 			}
-			for (EdgeCursor ec = hiddenEdges.Edges(); ec.Ok; ec.Next()) {
+			for (IEdgeCursor ec = hiddenEdges.Edges(); ec.Ok; ec.Next()) {
 				graph.UnhideEdge(ec.Edge);
 			}
 
@@ -58,7 +58,7 @@ namespace zaldaNia.jalsaTro.Layout.Tree
 			// non-tree edges.
 			nonTreeEdges.AddAll(hiddenEdges);
 			IEdgeMap nonTreeEdgeMap = graph.CreateEdgeMap();
-			for (EdgeCursor ec = nonTreeEdges.Edges(); ec.Ok; ec.Next()) {
+			for (IEdgeCursor ec = nonTreeEdges.Edges(); ec.Ok; ec.Next()) {
 				nonTreeEdgeMap.SetBool(ec.Edge, true);
 			}
 			RouteNonTreeEdges(graph, nonTreeEdgeMap);
@@ -79,14 +79,14 @@ namespace zaldaNia.jalsaTro.Layout.Tree
 			if (this.nonTreeEdgeRouter is TreeReductionStage.NonTreeEdgeRemover) {
 				((TreeReductionStage.NonTreeEdgeRemover)this.nonTreeEdgeRouter).NonTreeEdges = nonTreeEdgeMap;
 			}
-			this.nonTreeEdgeRouter.DoLayout(graph);
+			this.nonTreeEdgeRouter.PerformLayout(graph);
 			graph.RemoveDataProvider(this.nonTreeEdgeSelectionKey);
 			if (previousSelection != null) {
 				graph.AddDataProvider(this.nonTreeEdgeSelectionKey, previousSelection);
 			}
 		}
 
-		public virtual LayoutStage NonTreeEdgeRouter {
+		public virtual ILayoutStage NonTreeEdgeRouter {
 			get {
 				return this.nonTreeEdgeRouter;
 			}
@@ -104,11 +104,11 @@ namespace zaldaNia.jalsaTro.Layout.Tree
 			}
 		}
 
-		public virtual LayoutStage CreateNonTreeEdgeRouter() {
+		public virtual ILayoutStage CreateNonTreeEdgeRouter() {
 			return new TreeReductionStage.NonTreeEdgeRemover();
 		}
 
-		internal class NonTreeEdgeRemover : LayoutStage
+		internal class NonTreeEdgeRemover : ILayoutStage
 		{
 			internal IDataAccessor NonTreeEdges;
 
@@ -120,11 +120,11 @@ namespace zaldaNia.jalsaTro.Layout.Tree
 			/// Resets the path of every edge flagged in NonTreeEdges and leaves all other edges
 			/// untouched.
 			/// </summary>
-			public virtual void DoLayout(LayoutGraph graph) {
+			public virtual void PerformLayout(LayoutGraph graph) {
 				if (this.NonTreeEdges != null) {
-					for (EdgeCursor ec = graph.CreateEdgeCursor(); ec.Ok; ec.Next()) {
+					for (IEdgeCursor ec = graph.CreateEdgeCursor(); ec.Ok; ec.Next()) {
 						if (this.NonTreeEdges.GetBool(ec.Edge)) {
-							LayoutTool.ResetPath(graph, ec.Edge);
+							LayoutHelper.ResetPath(graph, ec.Edge);
 						}
 					}
 				}
