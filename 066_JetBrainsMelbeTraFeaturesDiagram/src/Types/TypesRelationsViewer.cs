@@ -12,6 +12,7 @@ using JetBrains.UI.Extensions;
 using JetBrains.Metadata.Reader.API;
 using JetBrains.ProjectModel;
 using JetBrains.MelbeTra.Feature.Services.Diagrams;
+using JetBrains.MelbeTra.Feature.Services.Descriptions;
 using JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams;
 using JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams.Graph;
 using JetBrains.MelbeTra.Features.Inspections;
