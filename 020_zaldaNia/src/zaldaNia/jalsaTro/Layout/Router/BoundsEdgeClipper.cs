@@ -9,7 +9,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
     /// Moves the first and the last point of each edge path into the bounds of
     /// the source and the target node.
     /// </summary>
-    public class BoundsEdgeClipper : LayoutStage
+    public class BoundsEdgeClipper : CoreDelegatingLayouter
     {
         /// <summary>
         /// Determines whether the specified graph can be handled.
@@ -21,7 +21,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
         public override bool CanLayout(LayoutGraph graph)
         {
             // Without a core layouter the stage only adjusts end points, so any graph is accepted.
-            CoreLayouter2 coreLayouter = CoreLayouter;
+            ILayoutStage coreLayouter = CoreLayouter;
             return coreLayouter == null || coreLayouter.CanLayout(graph);
         }
 
@@ -29,17 +29,17 @@ namespace zaldaNia.jalsaTro.Layout.Router
         /// Does the layout.
         /// </summary>
         /// <param name="graph">The input graph.</param>
-        public override void DoLayout(LayoutGraph graph)
+        public override void PerformLayout(LayoutGraph graph)
         {
             // Every edge is visited twice, once from each end node; a self-loop gets both its
             // first and last point fixed in the same pass.
-            for (INodeCursor nc = graph.Nodes(); nc.Ok; nc.Next())
+            for (INodeCursor nc = graph.CreateNodeCursor(); nc.Ok; nc.Next())
             {
                 Node node = nc.Node;
                 for (IEdgeCursor ec = node.CreateEdgeCursor(); ec.Ok; ec.Next())
                 {
                     Edge edge = ec.Edge;
-                    DoublyLinkedList path = graph.GetPath(edge);
+                    DoublyLinkedList path = graph.GetFullPathPoints(edge);
                     if (edge.Source == node)
                     {
                         FixBeginning(graph, node, path);
@@ -59,7 +59,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
         {
             LinkedNode firstCell = path.GetCell(0);
             Point2D firstBend = (Point2D) firstCell.Info;
-            NodeBox sourceNodeBounds = graph.GetLayout(sourceNode);
+            INodeLayout sourceNodeBounds = graph.GetLayout(sourceNode);
 
             // Bounds are inclusive, so a point on the node border counts as inside and is left
             // alone.
@@ -76,7 +76,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
         {
             LinkedNode lastCell = path.GetCell(path.Count-1);
             Point2D lastBend = (Point2D) lastCell.Info;
-            NodeBox targetNodeBounds = graph.GetLayout(targetNode);
+            INodeLayout targetNodeBounds = graph.GetLayout(targetNode);
 
             if (!(lastBend.Y >= targetNodeBounds.Y &&
                   lastBend.Y <= targetNodeBounds.Y + targetNodeBounds.Height &&
@@ -91,7 +91,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
         /// Each coordinate is clamped on its own, so a point outside a corner moves to that corner;
         /// for a box at (0,0) with size 10×10, point (-5,15) becomes (0,10).
         /// </summary>
-        private static void NeighbourFix(NodeBox bounds, LinkedNode cell)
+        private static void NeighbourFix(INodeLayout bounds, LinkedNode cell)
         {
             Point2D point = (Point2D) cell.Info;
             if (point.Y < bounds.Y)

@@ -123,7 +123,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 					// stage; any other strategy is called directly.
 					if (routingSubAlgorithm is OrthogonalEdgeRouter2)
 					{
-						new GroupNodeRouterStage(routingSubAlgorithm).DoRoute(graph);
+						new GroupNodeRouterStage(routingSubAlgorithm).PerformLayout(graph);
 					}
 					else
 					{
@@ -158,7 +158,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 			{
 				groupDP = DataProviderFactory.CreateConstantDataProvider(false);
 			}
-			for (IIterator it = host.GetNodes(); it.HasNext; )
+			for (IIterator it = host.GetNodeObjects(); it.HasNext; )
 			{
 				object node = it.Next();
 				if (groupDP.GetBool(node))
@@ -254,7 +254,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 			/// Processes the layout algorithm for the given graph.
 			/// </summary>
 			/// <param name="graph"> Layout graph instance to process. </param>
-			public override void DoLayout(LayoutGraph graph)
+			public override void PerformLayout(LayoutGraph graph)
 			{
 				ApplyCoreLayout(graph);
 				// The previous selection key is restored after routing so this call does not leave
@@ -275,7 +275,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 				// the selection key.
 				TrySetProperty("AllowRigModification", false);
 				LocalCrossingMinimization = false;
-				base.DoLayout(graph);
+				base.PerformLayout(graph);
 				// Skipped if the base layout throws, leaving the affected-edges key set as the
 				// selection key.
 				SelectedEdgesDpKey = oldDpk;

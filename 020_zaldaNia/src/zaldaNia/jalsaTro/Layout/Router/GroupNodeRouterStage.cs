@@ -13,7 +13,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
     /// the core layouter alone for flat graphs or when no OrthogonalEdgeRouter2 is found in the
     /// delegation chain.
     /// </summary>
-    public class GroupNodeRouterStage : LayoutStage
+    public class GroupNodeRouterStage : CoreDelegatingLayouter
     {
         internal static readonly object GroupBorderNodeDpKey = "GroupNodeRouterStage#GROUP_BORDER_NODE_DBKEY";
         internal bool HasRoutedEdges;
@@ -23,12 +23,12 @@ namespace zaldaNia.jalsaTro.Layout.Router
         {
         }
 
-        public GroupNodeRouterStage(CoreLayouter2 coreLayouter) : base(coreLayouter)
+        public GroupNodeRouterStage(ILayoutStage coreLayouter) : base(coreLayouter)
         {
         }
 
         /// <summary>
-        /// Hooks a CoreLayouterSwapper into the chain and runs DoRoute. Reaching the swapper then
+        /// Hooks a CoreLayouterSwapper into the chain and runs PerformLayout. Reaching the swapper then
         /// runs CanLayout on the inner layouter in place of routing, so the answer reflects the
         /// graph as this stage changes it. With no core layouter the result is always true.
         /// </summary>
@@ -39,17 +39,17 @@ namespace zaldaNia.jalsaTro.Layout.Router
                 return true;
             }
             GroupNodeRouterStage.CoreLayouterSwapper swapper = new GroupNodeRouterStage.CoreLayouterSwapper(this);
-            this.DoRoute(graph);
+            this.PerformLayout(graph);
             return swapper.CanLayout(graph);
         }
 
-        public override void DoRoute(LayoutGraph graph)
+        public override void PerformLayout(LayoutGraph graph)
         {
             OrthogonalEdgeRouter2 router = this.FindEdgeRouter();
             IDataAccessor groupNodes = graph.GetDataProvider(GroupingKeys.GroupDpKey);
             if (GroupHierarchy.IsFlat(graph) || router == null)
             {
-                this.CoreLayouter.DoRoute(graph);
+                this.CoreLayouter.PerformLayout(graph);
                 return;
             }
 
@@ -71,7 +71,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
                 graph.AddDataProvider(GroupBorderNodeDpKey, borderNodes);
             }
             GroupHierarchy hierarchy = new GroupHierarchy(graph);
-            SnapshotList seenEdges = new SnapshotList();
+            NodeSet seenEdges = new NodeSet();
 
             for (INodeCursor nc = graph.GetNodeCursor(); nc.Ok; nc.Next())
             {
@@ -96,7 +96,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
                     // outlines the box, so the router can weigh crossing the group border like an
                     // edge crossing.
                     Node borderNode = graph.CreateNode();
-                    NodeBox box = graph.GetLayout(node);
+                    INodeLayout box = graph.GetLayout(node);
                     graph.SetSize(borderNode, router.MinimumDistance, router.MinimumDistance);
                     graph.SetCenter(borderNode, box.X, box.Y);
                     DoublyLinkedList points = new DoublyLinkedList();
@@ -104,7 +104,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
                     points.Add(new Point2D(box.X + box.Width, box.Y + box.Height));
                     points.Add(new Point2D(box.X, box.Y + box.Height));
                     Edge loop = graph.CreateEdge(borderNode, borderNode);
-                    graph.SetPoints(loop, points);
+                    graph.SetEdgeBends(loop, points);
                     // Marking the node lets the filters skip its loop and lets the router find it
                     // through GroupBorderNodeDpKey.
                     borderNodes.SetBool(borderNode, true);
@@ -123,14 +123,14 @@ namespace zaldaNia.jalsaTro.Layout.Router
             graph.AddDataProvider(selectedEdgesKey, filter);
             // First pass: all groups are hidden, so only the non-group edges within the original
             // scope are routed.
-            this.CoreLayouter.DoRoute(graph);
+            this.CoreLayouter.PerformLayout(graph);
             // From here on only edges that touch a group node pass the filter, so each later round
             // reroutes just the group edges that are visible.
             filter = new GroupAwareEdgeFilter(scope, selectedEdges, selectedNodes, borderNodes, groupNodes);
             graph.AddDataProvider(selectedEdgesKey, filter);
 
             EdgeList pendingEdges = new EdgeList(groupEdges.Edges());
-            ISet blockedNodes = new SnapshotList();
+            ISet blockedNodes = new NodeSet();
             EdgeList routableEdges = new EdgeList();
             while (true)
             {
@@ -183,19 +183,19 @@ namespace zaldaNia.jalsaTro.Layout.Router
                     Edge edge = ec.Edge;
                     if (!graph.Contains(edge.Source))
                     {
-                        graph.Reinsert(edge.Source);
+                        graph.ReinsertNode(edge.Source);
                     }
                     if (!graph.Contains(edge.Target))
                     {
-                        graph.Reinsert(edge.Target);
+                        graph.ReinsertNode(edge.Target);
                     }
                     if (!graph.Contains(edge))
                     {
-                        graph.Reinsert(edge);
+                        graph.ReinsertEdge(edge);
                     }
                 }
 
-                this.CoreLayouter.DoRoute(graph);
+                this.CoreLayouter.PerformLayout(graph);
 
                 for (IEdgeCursor ec = routableEdges.Edges(); ec.Ok; ec.Next())
                 {
@@ -207,7 +207,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
                     {
                         Node sourceStub = graph.CreateNode();
                         graph.SetSize(sourceStub, 5.0, 5.0);
-                        DoublyLinkedList path = graph.GetPath(edge);
+                        DoublyLinkedList path = graph.GetFullPathPoints(edge);
                         graph.SetCenter(sourceStub, (Point2D) path.First);
                         Node source = edge.Source;
                         graph.ChangeEdge(edge, sourceStub, edge.Target);
@@ -218,7 +218,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
                     {
                         Node targetStub = graph.CreateNode();
                         graph.SetSize(targetStub, 5.0, 5.0);
-                        DoublyLinkedList path = graph.GetPath(edge);
+                        DoublyLinkedList path = graph.GetFullPathPoints(edge);
                         graph.SetCenter(targetStub, (Point2D) path.Last);
                         Node target = edge.Target;
                         graph.ChangeEdge(edge, edge.Source, targetStub);
@@ -244,7 +244,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
             {
                 if (!graph.Contains(nc.Node))
                 {
-                    graph.Reinsert(nc.Node);
+                    graph.ReinsertNode(nc.Node);
                 }
             }
 
@@ -273,7 +273,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
                 {
                     target = edge.Target;
                 }
-                DoublyLinkedList path = graph.GetPath(edge);
+                DoublyLinkedList path = graph.GetFullPathPoints(edge);
                 graph.ChangeEdge(edge, source, target);
                 graph.SetPath(edge, path);
                 if (sourceStub != null)
@@ -317,19 +317,19 @@ namespace zaldaNia.jalsaTro.Layout.Router
         }
 
         /// <summary>
-        /// Walks only IDelegatingLayouter links, so the router must be a delegating layouter itself
+        /// Walks only ICoreLayoutStage links, so the router must be a delegating layouter itself
         /// and be reachable through that chain.
         /// </summary>
         internal virtual OrthogonalEdgeRouter2 FindEdgeRouter()
         {
-            CoreLayouter2 layouter = this.CoreLayouter;
-            while (layouter is IDelegatingLayouter)
+            ILayoutStage layouter = this.CoreLayouter;
+            while (layouter is ICoreLayoutStage)
             {
                 if (layouter is OrthogonalEdgeRouter2)
                 {
                     return (OrthogonalEdgeRouter2) layouter;
                 }
-                layouter = ((IDelegatingLayouter) layouter).CoreLayouter;
+                layouter = ((ICoreLayoutStage) layouter).CoreLayouter;
             }
             return null;
         }
@@ -339,13 +339,13 @@ namespace zaldaNia.jalsaTro.Layout.Router
         /// accepts every graph handed to it, and in CanLayout it restores the previous layouter
         /// before giving the result.
         /// </summary>
-        internal class CoreLayouterSwapper : LayoutStage
+        internal class CoreLayouterSwapper : CoreDelegatingLayouter
         {
-            internal CoreLayouter2 previousLayouter;
-            internal IDelegatingLayouter stage;
+            internal ILayoutStage previousLayouter;
+            internal ICoreLayoutStage stage;
             internal bool routingSucceeded = true;
 
-            internal CoreLayouterSwapper(IDelegatingLayouter owner)
+            internal CoreLayouterSwapper(ICoreLayoutStage owner)
             {
                 this.stage = owner;
                 this.previousLayouter = owner.CoreLayouter;
@@ -358,7 +358,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
                 return this.routingSucceeded;
             }
 
-            public override void DoRoute(LayoutGraph graph)
+            public override void PerformLayout(LayoutGraph graph)
             {
                 if (!this.CoreLayouter.CanLayout(graph))
                 {

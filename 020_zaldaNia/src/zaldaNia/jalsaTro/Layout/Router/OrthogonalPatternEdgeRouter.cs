@@ -55,15 +55,15 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 	public OrthogonalPatternEdgeRouter()
 		{ gridOrigin = new zaldaNia.jalsaTro.Algorithms.Geometry.Point2D(0, 0);
 		this.defaultPortCandidates = new ObjectList();
-		defaultPortCandidates.Add(rsifagflsroka.Create(bfbjaisotglid.North));
-		defaultPortCandidates.Add(rsifagflsroka.Create(bfbjaisotglid.East));
-		defaultPortCandidates.Add(rsifagflsroka.Create(bfbjaisotglid.South));
-		defaultPortCandidates.Add(rsifagflsroka.Create(bfbjaisotglid.West));
+		defaultPortCandidates.Add(PortCandidate.Create(PortDirections.North));
+		defaultPortCandidates.Add(PortCandidate.Create(PortDirections.East));
+		defaultPortCandidates.Add(PortCandidate.Create(PortDirections.South));
+		defaultPortCandidates.Add(PortCandidate.Create(PortDirections.West));
 		xEvents = new ObjectList();
 		yEvents = new ObjectList();
 	}
 	   
-	public virtual AxisSelection RoutingStyle { get{return (AxisSelection) routingStyle;}set{routingStyle = (sbyte) value;} }
+	public virtual RoutingAxes RoutingStyle { get{return (RoutingAxes) routingStyle;}set{routingStyle = (sbyte) value;} }
 
 	private bool RequiresVerticalMonotony()
 	{
@@ -75,12 +75,12 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 		return routingStyle == 2 || routingStyle == 3;
 	}
 
-	public override bool eatfoodem(LayoutGraph graph)
+	public override bool CanLayout(LayoutGraph graph)
 	{
 		// The check runs only when no outer stage has already marked node sizes as checked.
 		// Zero-sized nodes make the router report that it cannot lay out the graph instead of
 		// throwing.
-		if (graph.ibgjntbabpkspnk(NodeSizeCheckedDpKey) == null)
+		if (graph.GetDataProvider(NodeSizeCheckedDpKey) == null)
 		{
 			try
 			{
@@ -91,7 +91,7 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 				return false;
 			}
 		}
-		return (CoreLayouter == null) || CoreLayouter.eatfoodem(graph);
+		return (CoreLayouter == null) || CoreLayouter.CanLayout(graph);
 	}
 
 	 
@@ -100,10 +100,10 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 		bool nodeSizeCheckAdded = false;
 		// Marks node sizes as checked for the rest of this layout, and removes the mark afterwards
 		// only if it was added here.
-		if (graph.ibgjntbabpkspnk(NodeSizeCheckedDpKey) == null)
+		if (graph.GetDataProvider(NodeSizeCheckedDpKey) == null)
 		{
 			CheckNodeSizes(graph);
-			graph.jbdmqjojorqbgle(NodeSizeCheckedDpKey, zaldaNia.jalsaTro.Algorithms.Util.DataProviderFactory.CreateConstantDataProvider(true));
+			graph.AddDataProvider(NodeSizeCheckedDpKey, zaldaNia.jalsaTro.Algorithms.Util.DataProviderFactory.CreateConstantDataProvider(true));
 			nodeSizeCheckAdded = true;
 		}
 		ApplyCoreLayout(graph);
@@ -111,7 +111,7 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 		{
 			// Clips existing routes to node bounds before the obstacle events are built from them.
 			new BoundsEdgeClipper().PerformLayout(graph);
-			this.affectedEdges = graph.ibgjntbabpkspnk(affectedEdgesDpKey);
+			this.affectedEdges = graph.GetDataProvider(affectedEdgesDpKey);
 			bool reversed = false;
 			BuildObstacleEvents(graph);
 			zaldaNia.jalsaTro.Algorithms.DoublyLinkedList bestPath = new zaldaNia.jalsaTro.Algorithms.DoublyLinkedList();
@@ -119,7 +119,7 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 			// every ordinary route as an obstacle.
 			for (int pass = 0; pass < 2; pass++)
 			{
-				for (zaldaNia.jalsaTro.Algorithms.catmolopqhi edgeCursor = graph.ogaojdoselrcr(); edgeCursor.Ok; edgeCursor.Next())
+				for (zaldaNia.jalsaTro.Algorithms.IEdgeCursor edgeCursor = graph.CreateEdgeCursor(); edgeCursor.Ok; edgeCursor.Next())
 				{
 					double bestCost = System.Double.MaxValue;
 					bestPath.Clear();
@@ -141,11 +141,11 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 					zaldaNia.jalsaTro.Util.IIterator sourceIterator = sourceCandidates.GetIterator();
 					while (sourceIterator.HasNext)
 					{
-						rsifagflsroka spc = (rsifagflsroka) sourceIterator.Next();
+						PortCandidate spc = (PortCandidate) sourceIterator.Next();
 						zaldaNia.jalsaTro.Util.IIterator targetIterator = targetCandidates.GetIterator();
 						while (targetIterator.HasNext)
 						{
-							rsifagflsroka tpc = (rsifagflsroka) targetIterator.Next();
+							PortCandidate tpc = (PortCandidate) targetIterator.Next();
 							zaldaNia.jalsaTro.Algorithms.DoublyLinkedList path = this.ComputePath(graph, source, target, spc, tpc);
 							double cost = CalculatePathCost(edge, path, spc, tpc);
 							if (cost < bestCost)
@@ -176,7 +176,7 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 						{
 							bestPath.Reverse();
 						}
-						graph.ndrbpmc(edge, bestPath);
+						graph.SetPath(edge, bestPath);
 						// Each accepted route becomes an obstacle at once, so later edges pay for
 						// crossing it. The result therefore depends on edge order.
 						AddPathEvents(bestPath);
@@ -186,7 +186,7 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 		}
 		if (nodeSizeCheckAdded)
 		{
-			graph.qnrdpottoepjanmomc(NodeSizeCheckedDpKey);
+			graph.RemoveDataProvider(NodeSizeCheckedDpKey);
 		}
 	}
 	 
@@ -197,13 +197,13 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 
 	private void CheckNodeSizes(zaldaNia.jalsaTro.Algorithms.IDataProviderHost graph, zaldaNia.jalsaTro.Layout.ILayoutDataProvider layout)
 	{
-		zaldaNia.jalsaTro.Algorithms.IDataAccessor groupDp = graph.ibgjntbabpkspnk(zaldaNia.jalsaTro.Layout.Grouping.gechrcedibmb.GroupDpKey);
+		zaldaNia.jalsaTro.Algorithms.IDataAccessor groupDp = graph.GetDataProvider(zaldaNia.jalsaTro.Layout.Grouping.GroupingKeys.GroupDpKey);
 
 		if (groupDp == null)
 		{
 			groupDp = zaldaNia.jalsaTro.Algorithms.Util.DataProviderFactory.CreateConstantDataProvider(false);
 		}
-		zaldaNia.jalsaTro.Util.IIterator ienumerator = graph.fmtgbeokcso();
+		zaldaNia.jalsaTro.Util.IIterator ienumerator = graph.GetNodeObjects();
 		while (ienumerator.HasNext)
 		{
 			object node = ienumerator.Next();
@@ -244,14 +244,14 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 	{
 		double candidateCost = 0.1;
 		zaldaNia.jalsaTro.Util.ICollection ienumerable = new NodeSet();
-		ienumerable.Add(rsifagflsroka.Create(-nodeCoord.Width * 0.5 + minimumDistance, -nodeCoord.Height * 0.5, bfbjaisotglid.North, candidateCost));
-		ienumerable.Add(rsifagflsroka.Create(nodeCoord.Width * 0.5 - minimumDistance, -nodeCoord.Height * 0.5, bfbjaisotglid.North, candidateCost));
-		ienumerable.Add(rsifagflsroka.Create(nodeCoord.Width * 0.5, minimumDistance - nodeCoord.Height * 0.5, bfbjaisotglid.East, candidateCost));
-		ienumerable.Add(rsifagflsroka.Create(nodeCoord.Width * 0.5, nodeCoord.Height * 0.5 - minimumDistance, bfbjaisotglid.East, candidateCost));
-		ienumerable.Add(rsifagflsroka.Create(nodeCoord.Width * 0.5 - minimumDistance, nodeCoord.Height * 0.5, bfbjaisotglid.South, candidateCost));
-		ienumerable.Add(rsifagflsroka.Create(-nodeCoord.Width * 0.5 + minimumDistance, nodeCoord.Height * 0.5, bfbjaisotglid.South, candidateCost));
-		ienumerable.Add(rsifagflsroka.Create(-nodeCoord.Width * 0.5, nodeCoord.Height * 0.5 - minimumDistance, bfbjaisotglid.West, candidateCost));
-		ienumerable.Add(rsifagflsroka.Create(-nodeCoord.Width * 0.5, -nodeCoord.Height * 0.5 + minimumDistance, bfbjaisotglid.West, candidateCost));
+		ienumerable.Add(PortCandidate.Create(-nodeCoord.Width * 0.5 + minimumDistance, -nodeCoord.Height * 0.5, PortDirections.North, candidateCost));
+		ienumerable.Add(PortCandidate.Create(nodeCoord.Width * 0.5 - minimumDistance, -nodeCoord.Height * 0.5, PortDirections.North, candidateCost));
+		ienumerable.Add(PortCandidate.Create(nodeCoord.Width * 0.5, minimumDistance - nodeCoord.Height * 0.5, PortDirections.East, candidateCost));
+		ienumerable.Add(PortCandidate.Create(nodeCoord.Width * 0.5, nodeCoord.Height * 0.5 - minimumDistance, PortDirections.East, candidateCost));
+		ienumerable.Add(PortCandidate.Create(nodeCoord.Width * 0.5 - minimumDistance, nodeCoord.Height * 0.5, PortDirections.South, candidateCost));
+		ienumerable.Add(PortCandidate.Create(-nodeCoord.Width * 0.5 + minimumDistance, nodeCoord.Height * 0.5, PortDirections.South, candidateCost));
+		ienumerable.Add(PortCandidate.Create(-nodeCoord.Width * 0.5, nodeCoord.Height * 0.5 - minimumDistance, PortDirections.West, candidateCost));
+		ienumerable.Add(PortCandidate.Create(-nodeCoord.Width * 0.5, -nodeCoord.Height * 0.5 + minimumDistance, PortDirections.West, candidateCost));
 		return ienumerable;
 	}
 
@@ -285,11 +285,11 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 	{
 		yEvents.Clear();
 		xEvents.Clear();
-		zaldaNia.jalsaTro.Algorithms.INodeCursor nodeCursor = graph.oqjttplshogij();
+		zaldaNia.jalsaTro.Algorithms.INodeCursor nodeCursor = graph.CreateNodeCursor();
 		while (nodeCursor.Ok)
 		{
 			zaldaNia.jalsaTro.Algorithms.Node node = nodeCursor.Node;
-			INodeLayout rectd = ((LayoutGraph) node.Graph).crtmisllq(node);
+			INodeLayout rectd = ((LayoutGraph) node.Graph).GetLayout(node);
 			OrthogonalPatternEdgeRouter.ObstacleObject graphicalObject = new NodeObstacle(node, rectd.X, rectd.Y, rectd.Width, rectd.Height);
 			OrthogonalPatternEdgeRouter.SweepEvent xStart = new OrthogonalPatternEdgeRouter.SweepEvent(true, rectd.X, rectd.Y, rectd.Y + rectd.Height, graphicalObject);
 			OrthogonalPatternEdgeRouter.SweepEvent xEnd = new OrthogonalPatternEdgeRouter.SweepEvent(false, rectd.X + rectd.Width, rectd.Y, rectd.Y + rectd.Height, graphicalObject);
@@ -301,14 +301,14 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 			OrthogonalPatternEdgeRouter.SweepEvent yEnd = new OrthogonalPatternEdgeRouter.SweepEvent(false, rectd.Y + rectd.Height, rectd.X, rectd.X + rectd.Width, graphicalObject);
 			yEvents.Add(yStart);
 			yEvents.Add(yEnd);
-			zaldaNia.jalsaTro.Algorithms.catmolopqhi edgeCursor = node.CreateOutEdgeCursor();
+			zaldaNia.jalsaTro.Algorithms.IEdgeCursor edgeCursor = node.CreateOutEdgeCursor();
 			while (edgeCursor.Ok)
 			{
 				zaldaNia.jalsaTro.Algorithms.Edge edge = edgeCursor.Edge;
 				if (this.affectedEdges != null && !this.affectedEdges.GetBool(edge))
 				{
 					zaldaNia.jalsaTro.Algorithms.Geometry.Point2D firstPoint = null;
-					zaldaNia.jalsaTro.Util.IIterator pointIterator = graph.dadrkhndnfj(edge).GetIterator();
+					zaldaNia.jalsaTro.Util.IIterator pointIterator = graph.GetFullPathPoints(edge).GetIterator();
 					while (pointIterator.HasNext)
 					{
 						zaldaNia.jalsaTro.Algorithms.Geometry.Point2D secondPoint = (zaldaNia.jalsaTro.Algorithms.Geometry.Point2D) pointIterator.Next();
@@ -356,11 +356,11 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 
 	private static bool YRangesOverlap(LayoutGraph graphCopy, zaldaNia.jalsaTro.Algorithms.Edge edge)
 	{
-		if (graphCopy.mtpk(edge.Source) + graphCopy.mojdeinfh(edge.Source) < graphCopy.mtpk(edge.Target))
+		if (graphCopy.GetY(edge.Source) + graphCopy.GetHeight(edge.Source) < graphCopy.GetY(edge.Target))
 		{
 			return false;
 		}
-		if (graphCopy.mtpk(edge.Target) + graphCopy.mojdeinfh(edge.Target) < graphCopy.mtpk(edge.Source))
+		if (graphCopy.GetY(edge.Target) + graphCopy.GetHeight(edge.Target) < graphCopy.GetY(edge.Source))
 		{
 			return false;
 		}
@@ -369,11 +369,11 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 
 	private static bool XRangesOverlap(LayoutGraph graphCopy, zaldaNia.jalsaTro.Algorithms.Edge edge)
 	{
-		if (graphCopy.tmkp(edge.Source) + graphCopy.gbgmjmil(edge.Source) < graphCopy.tmkp(edge.Target))
+		if (graphCopy.GetX(edge.Source) + graphCopy.GetWidth(edge.Source) < graphCopy.GetX(edge.Target))
 		{
 			return false;
 		}
-		if (graphCopy.tmkp(edge.Target) + graphCopy.gbgmjmil(edge.Target) < graphCopy.tmkp(edge.Source))
+		if (graphCopy.GetX(edge.Target) + graphCopy.GetWidth(edge.Target) < graphCopy.GetX(edge.Source))
 		{
 			return false;
 		}
@@ -386,11 +386,11 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 		zaldaNia.jalsaTro.Algorithms.IDataAccessor candidateListDp;
 		if (sourceToTarget)
 		{
-			candidateListDp = graphCopy.ibgjntbabpkspnk(rsifagflsroka.SourcePcListDpKey);
+			candidateListDp = graphCopy.GetDataProvider(PortCandidate.SourcePcListDpKey);
 		}
 		else
 		{
-			candidateListDp = graphCopy.ibgjntbabpkspnk(rsifagflsroka.TargetPcListDpKey);
+			candidateListDp = graphCopy.GetDataProvider(PortCandidate.TargetPcListDpKey);
 		}
 		if (candidateListDp != null)
 		{
@@ -401,11 +401,11 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 			zaldaNia.jalsaTro.Algorithms.IDataAccessor constraintDp;
 			if (sourceToTarget)
 			{
-				constraintDp = graphCopy.ibgjntbabpkspnk(PortConstraintKeys.SourcePortConstraintDpKey);
+				constraintDp = graphCopy.GetDataProvider(PortConstraintKeys.SourcePortConstraintDpKey);
 			}
 			else
 			{
-				constraintDp = graphCopy.ibgjntbabpkspnk(PortConstraintKeys.TargetPortConstraintDpKey);
+				constraintDp = graphCopy.GetDataProvider(PortConstraintKeys.TargetPortConstraintDpKey);
 			}
 			if (constraintDp != null)
 			{
@@ -419,25 +419,25 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 						zaldaNia.jalsaTro.Algorithms.Geometry.Point2D offset;
 						if (sourceToTarget)
 						{
-							offset = graphCopy.jknnoctjpkidnkded(edge);
+							offset = graphCopy.GetSourcePoint(edge);
 						}
 						else
 						{
-							offset = graphCopy.epjibqnlbckasebad(edge);
+							offset = graphCopy.GetTargetPoint(edge);
 						}
-						rsifagflsroka fixedPc = rsifagflsroka.Create(offset.X, offset.Y, (bfbjaisotglid) i);
+						PortCandidate fixedPc = PortCandidate.Create(offset.X, offset.Y, (PortDirections) i);
 						ienumerable.Add(fixedPc);
 					}
 					else
 					{
-						ienumerable.Add(rsifagflsroka.Create((bfbjaisotglid) i));
+						ienumerable.Add(PortCandidate.Create((PortDirections) i));
 					}
 				}
 			}
 		}
 		if (ienumerable == null)
 		{
-			zaldaNia.jalsaTro.Algorithms.IDataAccessor candidateSetDp = graphCopy.ibgjntbabpkspnk(PortCandidateSet.NodeDpKey);
+			zaldaNia.jalsaTro.Algorithms.IDataAccessor candidateSetDp = graphCopy.GetDataProvider(PortCandidateSet.NodeDpKey);
 			if (candidateSetDp != null)
 			{
 				zaldaNia.jalsaTro.Algorithms.Node portNode = sourceToTarget ? edge.Source : edge.Target;
@@ -449,7 +449,7 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 					while (it.HasNext)
 					{
 						PortCandidateSet.IPortCandidateEntry entry = (PortCandidateSet.IPortCandidateEntry) it.Next();
-						ienumerable.Add(entry.rsifagflsroka);
+						ienumerable.Add(entry.PortCandidate);
 					}
 				}
 			}
@@ -459,18 +459,18 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 		if (ienumerable == null && (routingStyle == 2 || routingStyle == 1))
 		{
 			ienumerable = new ObjectList();
-			zaldaNia.jalsaTro.Algorithms.Geometry.Point2D p1 = graphCopy.pilmnjrqq(edge.Source);
-			zaldaNia.jalsaTro.Algorithms.Geometry.Point2D p2 = graphCopy.pilmnjrqq(edge.Target);
+			zaldaNia.jalsaTro.Algorithms.Geometry.Point2D p1 = graphCopy.GetCenter(edge.Source);
+			zaldaNia.jalsaTro.Algorithms.Geometry.Point2D p2 = graphCopy.GetCenter(edge.Target);
 			if (routingStyle == 1 && !YRangesOverlap(graphCopy, edge))
 			{
 				bool targetIsAbove = p2.Y < p1.Y;
 				if (sourceToTarget)
 				{
-					ienumerable.Add(rsifagflsroka.Create(targetIsAbove ? bfbjaisotglid.North : bfbjaisotglid.South));
+					ienumerable.Add(PortCandidate.Create(targetIsAbove ? PortDirections.North : PortDirections.South));
 				}
 				else
 				{
-					ienumerable.Add(rsifagflsroka.Create(targetIsAbove ? bfbjaisotglid.South : bfbjaisotglid.North));
+					ienumerable.Add(PortCandidate.Create(targetIsAbove ? PortDirections.South : PortDirections.North));
 				}
 			}
 			else if (routingStyle == 2 && !XRangesOverlap(graphCopy, edge))
@@ -478,11 +478,11 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 				bool sourceIsRight = p1.X > p2.X;
 				if (sourceToTarget)
 				{
-					ienumerable.Add(rsifagflsroka.Create(sourceIsRight ? bfbjaisotglid.West : bfbjaisotglid.East));
+					ienumerable.Add(PortCandidate.Create(sourceIsRight ? PortDirections.West : PortDirections.East));
 				}
 				else
 				{
-					ienumerable.Add(rsifagflsroka.Create(sourceIsRight ? bfbjaisotglid.East : bfbjaisotglid.West));
+					ienumerable.Add(PortCandidate.Create(sourceIsRight ? PortDirections.East : PortDirections.West));
 				}
 			}
 		}
@@ -530,49 +530,49 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 			zaldaNia.jalsaTro.Util.IIterator ienumerator = selectedSpcs.GetIterator();
 			while (ienumerator.HasNext)
 			{
-				rsifagflsroka selectedSpc = (rsifagflsroka) ienumerator.Next();
-				if ((selectedSpc.Direction & bfbjaisotglid.North) == bfbjaisotglid.North)
+				PortCandidate selectedSpc = (PortCandidate) ienumerator.Next();
+				if ((selectedSpc.Direction & PortDirections.North) == PortDirections.North)
 				{
 					if (selectedSpc.Fixed)
 					{
-						spcList.Add(rsifagflsroka.Create(selectedSpc.XOffset, selectedSpc.YOffset, bfbjaisotglid.North, selectedSpc.Cost));
+						spcList.Add(PortCandidate.Create(selectedSpc.XOffset, selectedSpc.YOffset, PortDirections.North, selectedSpc.Cost));
 					}
 					else
 					{
-						spcList.Add(rsifagflsroka.Create(bfbjaisotglid.North, selectedSpc.Cost));
+						spcList.Add(PortCandidate.Create(PortDirections.North, selectedSpc.Cost));
 					}
 				}
-				if ((selectedSpc.Direction & bfbjaisotglid.East) == bfbjaisotglid.East)
+				if ((selectedSpc.Direction & PortDirections.East) == PortDirections.East)
 				{
 					if (selectedSpc.Fixed)
 					{
-						spcList.Add(rsifagflsroka.Create(selectedSpc.XOffset, selectedSpc.YOffset, bfbjaisotglid.East, selectedSpc.Cost));
+						spcList.Add(PortCandidate.Create(selectedSpc.XOffset, selectedSpc.YOffset, PortDirections.East, selectedSpc.Cost));
 					}
 					else
 					{
-						spcList.Add(rsifagflsroka.Create(bfbjaisotglid.East, selectedSpc.Cost));
+						spcList.Add(PortCandidate.Create(PortDirections.East, selectedSpc.Cost));
 					}
 				}
-				if ((selectedSpc.Direction & bfbjaisotglid.South) == bfbjaisotglid.South)
+				if ((selectedSpc.Direction & PortDirections.South) == PortDirections.South)
 				{
 					if (selectedSpc.Fixed)
 					{
-						spcList.Add(rsifagflsroka.Create(selectedSpc.XOffset, selectedSpc.YOffset, bfbjaisotglid.South, selectedSpc.Cost));
+						spcList.Add(PortCandidate.Create(selectedSpc.XOffset, selectedSpc.YOffset, PortDirections.South, selectedSpc.Cost));
 					}
 					else
 					{
-						spcList.Add(rsifagflsroka.Create(bfbjaisotglid.South, selectedSpc.Cost));
+						spcList.Add(PortCandidate.Create(PortDirections.South, selectedSpc.Cost));
 					}
 				}
-				if ((selectedSpc.Direction & bfbjaisotglid.West) == bfbjaisotglid.West)
+				if ((selectedSpc.Direction & PortDirections.West) == PortDirections.West)
 				{
 					if (selectedSpc.Fixed)
 					{
-						spcList.Add(rsifagflsroka.Create(selectedSpc.XOffset, selectedSpc.YOffset, bfbjaisotglid.West, selectedSpc.Cost));
+						spcList.Add(PortCandidate.Create(selectedSpc.XOffset, selectedSpc.YOffset, PortDirections.West, selectedSpc.Cost));
 					}
 					else
 					{
-						spcList.Add(rsifagflsroka.Create(bfbjaisotglid.West, selectedSpc.Cost));
+						spcList.Add(PortCandidate.Create(PortDirections.West, selectedSpc.Cost));
 					}
 				}
 			}
@@ -584,10 +584,10 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 		return spcList;
 	}
 
-	private zaldaNia.jalsaTro.Algorithms.DoublyLinkedList ComputePath(LayoutGraph graph, zaldaNia.jalsaTro.Algorithms.Node source, zaldaNia.jalsaTro.Algorithms.Node target, rsifagflsroka sourcePc, rsifagflsroka targetPc)
+	private zaldaNia.jalsaTro.Algorithms.DoublyLinkedList ComputePath(LayoutGraph graph, zaldaNia.jalsaTro.Algorithms.Node source, zaldaNia.jalsaTro.Algorithms.Node target, PortCandidate sourcePc, PortCandidate targetPc)
 	{
-		rsifagflsroka sourceCandidate = sourcePc;
-		rsifagflsroka targetCandidate = targetPc;
+		PortCandidate sourceCandidate = sourcePc;
+		PortCandidate targetCandidate = targetPc;
 		zaldaNia.jalsaTro.Algorithms.DoublyLinkedList path = new zaldaNia.jalsaTro.Algorithms.DoublyLinkedList();
 		INodeLayout sourceBox = graph.GetNodeLayout(source);
 		INodeLayout targetBox = graph.GetNodeLayout(target);
@@ -644,7 +644,7 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 			// matrix and are not snapped. Only free candidates are grid-aligned below.
 			double offsetX = sourceCandidate.XOffset * transform[0] + sourceCandidate.YOffset * transform[2];
 			double offsetY = sourceCandidate.XOffset * transform[1] + sourceCandidate.YOffset * transform[3];
-			sourceCandidate = rsifagflsroka.Create(offsetX, offsetY, sourceCandidate.Direction, sourceCandidate.Cost);
+			sourceCandidate = PortCandidate.Create(offsetX, offsetY, sourceCandidate.Direction, sourceCandidate.Cost);
 		}
 		else
 		{
@@ -655,7 +655,7 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 		{
 			double offsetX = targetCandidate.XOffset * transform[0] + targetCandidate.YOffset * transform[2];
 			double offsetY = targetCandidate.XOffset * transform[1] + targetCandidate.YOffset * transform[3];
-			targetCandidate = rsifagflsroka.Create(offsetX, offsetY, targetCandidate.Direction, targetCandidate.Cost);
+			targetCandidate = PortCandidate.Create(offsetX, offsetY, targetCandidate.Direction, targetCandidate.Cost);
 		}
 		else
 		{
@@ -1321,7 +1321,7 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 	/// monotony gets NotOnGridCost (100000). That outweighs the default costs, so such a path wins
 	/// only if every candidate path breaks it.
 	/// </summary>
-	protected virtual double CalculatePathCost(zaldaNia.jalsaTro.Algorithms.Edge edge, zaldaNia.jalsaTro.Algorithms.DoublyLinkedList path, rsifagflsroka spc, rsifagflsroka tpc)
+	protected virtual double CalculatePathCost(zaldaNia.jalsaTro.Algorithms.Edge edge, zaldaNia.jalsaTro.Algorithms.DoublyLinkedList path, PortCandidate spc, PortCandidate tpc)
 	{
 		double pathLengthGraph = GetLengthRatioCost(edge, path, spc, tpc);
 		double bendCostGraph = GetBendCost(edge, path, spc, tpc);
@@ -1360,13 +1360,13 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 	/// and last segments are read without null checks, so a path with a single point throws here
 	/// whenever an end is Any.
 	/// </summary>
-	private sbyte GetMonotony(zaldaNia.jalsaTro.Algorithms.DoublyLinkedList path, rsifagflsroka sourcePc, rsifagflsroka targetPc)
+	private sbyte GetMonotony(zaldaNia.jalsaTro.Algorithms.DoublyLinkedList path, PortCandidate sourcePc, PortCandidate targetPc)
 	{
 		int[] counters = new int[4];
 		zaldaNia.jalsaTro.Algorithms.Geometry.Point2D lastPoint = null;
 		PathSegment firstSegment = null;
 		PathSegment lastSegment = null;
-		zaldaNia.jalsaTro.Algorithms.keinrga pointCursor = path.Cursor();
+		zaldaNia.jalsaTro.Algorithms.ICursor pointCursor = path.Cursor();
 		while (pointCursor.Ok)
 		{
 			zaldaNia.jalsaTro.Algorithms.Geometry.Point2D point = (zaldaNia.jalsaTro.Algorithms.Geometry.Point2D) pointCursor.Current;
@@ -1387,14 +1387,14 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 		bool verticallyMonotone = counters[SegmentUp] == 0 || counters[SegmentDown] == 0;
 		bool horizontallyMonotone = counters[SegmentLeft] == 0 || counters[SegmentRight] == 0;
 		if (verticallyMonotone
-		    && (sourcePc.Direction != bfbjaisotglid.Any || firstSegment.IsVertical())
-		    && (targetPc.Direction != bfbjaisotglid.Any || lastSegment.IsVertical()))
+		    && (sourcePc.Direction != PortDirections.Any || firstSegment.IsVertical())
+		    && (targetPc.Direction != PortDirections.Any || lastSegment.IsVertical()))
 		{
 			return 1;
 		}
 		if (horizontallyMonotone
-		    && (sourcePc.Direction != bfbjaisotglid.Any || !firstSegment.IsVertical())
-		    && (targetPc.Direction != bfbjaisotglid.Any || !lastSegment.IsVertical()))
+		    && (sourcePc.Direction != PortDirections.Any || !firstSegment.IsVertical())
+		    && (targetPc.Direction != PortDirections.Any || !lastSegment.IsVertical()))
 		{
 			return 2;
 		}
@@ -1405,18 +1405,18 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 		return 0;
 	}
 
-	protected virtual double GetPortCost(zaldaNia.jalsaTro.Algorithms.Edge edge, zaldaNia.jalsaTro.Algorithms.DoublyLinkedList path, rsifagflsroka spc, rsifagflsroka tpc)
+	protected virtual double GetPortCost(zaldaNia.jalsaTro.Algorithms.Edge edge, zaldaNia.jalsaTro.Algorithms.DoublyLinkedList path, PortCandidate spc, PortCandidate tpc)
 	{
 		return spc.Cost + tpc.Cost;
 	}
 
-	protected virtual double GetBendCost(zaldaNia.jalsaTro.Algorithms.Edge edge, zaldaNia.jalsaTro.Algorithms.DoublyLinkedList path, rsifagflsroka spc, rsifagflsroka tpc)
+	protected virtual double GetBendCost(zaldaNia.jalsaTro.Algorithms.Edge edge, zaldaNia.jalsaTro.Algorithms.DoublyLinkedList path, PortCandidate spc, PortCandidate tpc)
 	{
 		// A path of n points has n - 2 bends. Example: 5 points give 3 bends.
 		return bendCost * (path.Count - 2);
 	}
 
-	protected virtual double GetSelfLoopCost(zaldaNia.jalsaTro.Algorithms.Edge edge, zaldaNia.jalsaTro.Algorithms.DoublyLinkedList path, rsifagflsroka spc, rsifagflsroka tpc)
+	protected virtual double GetSelfLoopCost(zaldaNia.jalsaTro.Algorithms.Edge edge, zaldaNia.jalsaTro.Algorithms.DoublyLinkedList path, PortCandidate spc, PortCandidate tpc)
 	{
 		if (spc.Direction == tpc.Direction && edge.Target == edge.Source)
 		{
@@ -1427,7 +1427,7 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 		return 0;
 	}
 
-	protected virtual double GetLengthRatioCost(zaldaNia.jalsaTro.Algorithms.Edge edge, zaldaNia.jalsaTro.Algorithms.DoublyLinkedList path, rsifagflsroka spc, rsifagflsroka tpc)
+	protected virtual double GetLengthRatioCost(zaldaNia.jalsaTro.Algorithms.Edge edge, zaldaNia.jalsaTro.Algorithms.DoublyLinkedList path, PortCandidate spc, PortCandidate tpc)
 	{
 		double routeLength = 0;
 		
@@ -1452,7 +1452,7 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 		return 0;
 	}
 
-	protected virtual double GetCrossingCost(zaldaNia.jalsaTro.Algorithms.Edge edge, zaldaNia.jalsaTro.Algorithms.DoublyLinkedList path, rsifagflsroka spc, rsifagflsroka tpc)
+	protected virtual double GetCrossingCost(zaldaNia.jalsaTro.Algorithms.Edge edge, zaldaNia.jalsaTro.Algorithms.DoublyLinkedList path, PortCandidate spc, PortCandidate tpc)
 	{
 		double coloringCost = 0;
 		// If all three crossing weights are zero, the sweep lists are never searched.
@@ -1636,7 +1636,7 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 	/// on, it is shifted along the side to the nearest grid line. The shift is computed from the
 	/// unrotated grid origin.
 	/// </summary>
-	private rsifagflsroka CreateGridAlignedCandidate(rsifagflsroka pc, zaldaNia.jalsaTro.Layout.INodeLayout nodeCoord, int side)
+	private PortCandidate CreateGridAlignedCandidate(PortCandidate pc, zaldaNia.jalsaTro.Layout.INodeLayout nodeCoord, int side)
 	{
 		double offsetX;
 		double offsetY;
@@ -1686,7 +1686,7 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 			offsetY = -nodeCoord.Height * 0.5;
 			break;
 		}
-		return rsifagflsroka.Create(offsetX, offsetY, pc.Direction, pc.Cost);
+		return PortCandidate.Create(offsetX, offsetY, pc.Direction, pc.Cost);
 	}
 
 	private double GetGridOffset(double coordinateValue, bool onX)
@@ -2238,9 +2238,9 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 		internal override double ComputeCost(zaldaNia.jalsaTro.Algorithms.Edge edge, double coordinate, double from, double to, OrthogonalPatternEdgeRouter owner)
 		{
 			zaldaNia.jalsaTro.Algorithms.Graph graph = edge.Graph;
-			zaldaNia.jalsaTro.Algorithms.IDataAccessor groupDp = graph.ibgjntbabpkspnk(zaldaNia.jalsaTro.Layout.Grouping.gechrcedibmb.GroupDpKey);
-			zaldaNia.jalsaTro.Algorithms.IDataAccessor nodeIdDp = graph.ibgjntbabpkspnk(zaldaNia.jalsaTro.Layout.Grouping.gechrcedibmb.NodeIdDpKey);
-			zaldaNia.jalsaTro.Algorithms.IDataAccessor parentNodeIdDp = graph.ibgjntbabpkspnk(zaldaNia.jalsaTro.Layout.Grouping.gechrcedibmb.ParentNodeIdDpKey);
+			zaldaNia.jalsaTro.Algorithms.IDataAccessor groupDp = graph.GetDataProvider(zaldaNia.jalsaTro.Layout.Grouping.GroupingKeys.GroupDpKey);
+			zaldaNia.jalsaTro.Algorithms.IDataAccessor nodeIdDp = graph.GetDataProvider(zaldaNia.jalsaTro.Layout.Grouping.GroupingKeys.NodeIdDpKey);
+			zaldaNia.jalsaTro.Algorithms.IDataAccessor parentNodeIdDp = graph.GetDataProvider(zaldaNia.jalsaTro.Layout.Grouping.GroupingKeys.ParentNodeIdDpKey);
 			if (nodeIdDp != null && parentNodeIdDp != null && groupDp != null && groupDp.GetBool(node))
 			{
 				object nodeId = nodeIdDp.Get(node);

@@ -226,7 +226,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 			Node[] nodes = new Node[layoutGraph.E*2];
 			for (int i = 0; i < layoutGraph.E*2; i++)
 			{
-				nodes[i] = orderGraph.agiigfnmdc();
+				nodes[i] = orderGraph.CreateNode();
 			}
 			for (int i = 1; i < layoutGraph.E*2; i++)
 			{
@@ -253,7 +253,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 			{
 				changed = false;
 				TopologicalSort.ComputeOrder(orderGraph, order);
-				catmolopqhi edges = orderGraph.ogaojdoselrcr();
+				IEdgeCursor edges = orderGraph.CreateEdgeCursor();
 				while (edges.Ok)
 				{
 					Edge edge = edges.Edge;
@@ -351,7 +351,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 
 		private IDataAccessor GetAffectedEdgesProvider(LayoutGraph graph)
 		{
-			IDataAccessor provider = graph.ibgjntbabpkspnk(affectedEdgesDpKey);
+			IDataAccessor provider = graph.GetDataProvider(affectedEdgesDpKey);
 			if (provider == null)
 			{
 				// With no data provider registered, every edge counts as affected.
@@ -524,13 +524,13 @@ namespace zaldaNia.jalsaTro.Layout.Router
 				Edge edge = segment.GetEdge();
 				if (segment.IsFirst())
 				{
-					INodeLayout node = ((LayoutGraph) edge.Graph).bmkfmoraoiatd(edge.Source);
+					INodeLayout node = ((LayoutGraph) edge.Graph).GetLayout(edge.Source);
 					double right = node.X + node.Width;
 					limit = System.Math.Max(limit, right + 1.0);
 				}
 				if (segment.IsLast())
 				{
-					INodeLayout node = ((LayoutGraph) edge.Graph).bmkfmoraoiatd(edge.Target);
+					INodeLayout node = ((LayoutGraph) edge.Graph).GetLayout(edge.Target);
 					double right = node.X + node.Width;
 					limit = System.Math.Max(limit, right + 1.0);
 				}
@@ -654,7 +654,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 				Edge edge = segment.GetEdge();
 				if (!segment.IsLocked() && !double.IsNaN(position))
 				{
-					DoublyLinkedList points = ((LayoutGraph) edge.Graph).dadrkhndnfj(edge);
+					DoublyLinkedList points = ((LayoutGraph) edge.Graph).GetFullPathPoints(edge);
 					LinkedNode cell = points.GetCell(segment.GetSegmentIndex());
 					Point2D point = (Point2D) cell.Info;
 					LinkedNode cell2 = points.GetCell(segment.GetSegmentIndex() + 1);
@@ -678,7 +678,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 					cell2.Info = point2;
 					// The path is written back only after both bend points have moved, which keeps
 					// the segment vertical.
-					layoutGraph.ndrbpmc(edge, points);
+					layoutGraph.SetPath(edge, points);
 				}
 			}
 			compactor.Reset();
@@ -782,7 +782,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 		private IList CreateNodeSideEvents(LayoutGraph graph)
 		{
 			IList list = new ObjectList(graph.N*2);
-			INodeCursor nodes = graph.oqjttplshogij();
+			INodeCursor nodes = graph.CreateNodeCursor();
 			while (nodes.Ok)
 			{
 				Node node = nodes.Node;
@@ -797,22 +797,22 @@ namespace zaldaNia.jalsaTro.Layout.Router
 		{
 			IDataAccessor affected = GetAffectedEdgesProvider(graph);
 			IList list = new ObjectList();
-			IDataAccessor sourceConstraints = graph.ibgjntbabpkspnk(ConverterDataKeys.SourcePortConstraintDpKey);
-			IDataAccessor targetConstraints = graph.ibgjntbabpkspnk(ConverterDataKeys.TargetPortConstraintDpKey);
-			IDataAccessor sourceCandidates = graph.ibgjntbabpkspnk(rsifagflsroka.SourcePcListDpKey);
-			IDataAccessor targetCandidates = graph.ibgjntbabpkspnk(rsifagflsroka.TargetPcListDpKey);
-			INodeCursor nodes = graph.oqjttplshogij();
+			IDataAccessor sourceConstraints = graph.GetDataProvider(PortConstraintKeys.SourcePortConstraintDpKey);
+			IDataAccessor targetConstraints = graph.GetDataProvider(PortConstraintKeys.TargetPortConstraintDpKey);
+			IDataAccessor sourceCandidates = graph.GetDataProvider(PortCandidate.SourcePcListDpKey);
+			IDataAccessor targetCandidates = graph.GetDataProvider(PortCandidate.TargetPcListDpKey);
+			INodeCursor nodes = graph.CreateNodeCursor();
 			while (nodes.Ok)
 			{
 				Node source = nodes.Node;
-				catmolopqhi edges = source.CreateOutEdgeCursor();
+				IEdgeCursor edges = source.CreateOutEdgeCursor();
 				while (edges.Ok)
 				{
 					Edge edge = edges.Edge;
 					int i = 0;
 					// num is the index of the last segment, which is the point count minus 2.
 					int num = graph.GetPath(edge).Length() - 2;
-					ILineSegmentCursor cursor = graph.GetPath(edge).ikgkratkqgpj();
+					ILineSegmentCursor cursor = graph.GetPath(edge).GetLineSegments();
 					while (cursor.Ok)
 					{
 						LineSegment lineSegment = cursor.LineSegment;
@@ -863,7 +863,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 		{
 			if (candidates != null)
 			{
-				ICollection collection = PortCandidateSource.a(candidates.Get(edge));
+				ICollection collection = ListSorter.a(candidates.Get(edge));
 				if (collection == null)
 				{
 					return false;
@@ -871,19 +871,19 @@ namespace zaldaNia.jalsaTro.Layout.Router
 				IIterator iterator = collection.GetIterator();
 				while (iterator.HasNext)
 				{
-					rsifagflsroka candidate = (rsifagflsroka) iterator.Next();
+					PortCandidate candidate = (PortCandidate) iterator.Next();
 					if (candidate.Fixed)
 					{
 						INodeLayout node;
 						Point2D port;
 						if (atSource)
 						{
-							node = graph.bmkfmoraoiatd(edge.Source);
+							node = graph.GetLayout(edge.Source);
 							port = graph.GetPath(edge).First;
 						}
 						else
 						{
-							node = graph.bmkfmoraoiatd(edge.Target);
+							node = graph.GetLayout(edge.Target);
 							port = graph.GetPath(edge).Last;
 						}
 						// orientation is 0 in the first pass and 3 inside the rotated layouters.
@@ -1108,7 +1108,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 
 		#region Nested Type: SweepEvent
 
-		private abstract class SweepEvent : IComparable, SortHelper.IStableComparer
+		private abstract class SweepEvent : IComparable, IStableComparer
 		{
 			internal const sbyte SegmentKind = 0;
 
@@ -1218,7 +1218,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 			internal NodeSideEvent(Node node, sbyte side) : base(NodeSideKind, 0.0)
 			{
 				this.node = node;
-				INodeLayout layout = ((LayoutGraph) node.Graph).bmkfmoraoiatd(node);
+				INodeLayout layout = ((LayoutGraph) node.Graph).GetLayout(node);
 				Point2D hrnhjr = new Point2D(layout.X, layout.Y);
 				Point2D hrnhjr2 = new Point2D(layout.X + layout.Width, layout.Y);
 				Point2D hrnhjr3 = new Point2D(layout.X, layout.Y + layout.Height);
@@ -1355,7 +1355,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 			/// </summary>
 			public virtual bool IsOrderedWithNeighbors()
 			{
-				DoublyLinkedList points = ((LayoutGraph) GetEdge().Graph).dadrkhndnfj(edge);
+				DoublyLinkedList points = ((LayoutGraph) GetEdge().Graph).GetFullPathPoints(edge);
 				if (HasPreviousSegment())
 				{
 					Point2D previous = (Point2D) points.GetCell(GetSegmentIndex() - 1).Info;
@@ -1371,13 +1371,13 @@ namespace zaldaNia.jalsaTro.Layout.Router
 
 			private bool HasFollowingSegment()
 			{
-				DoublyLinkedList points = ((LayoutGraph) GetEdge().Graph).dadrkhndnfj(edge);
+				DoublyLinkedList points = ((LayoutGraph) GetEdge().Graph).GetFullPathPoints(edge);
 				return GetSegmentIndex() < points.Count - 2;
 			}
 
 			public virtual bool IsOrderedAfterNeighbors()
 			{
-				DoublyLinkedList points = ((LayoutGraph) GetEdge().Graph).dadrkhndnfj(edge);
+				DoublyLinkedList points = ((LayoutGraph) GetEdge().Graph).GetFullPathPoints(edge);
 				if (HasFollowingSegment())
 				{
 					Point2D next = (Point2D) points.GetCell(GetSegmentIndex() + 1).Info;
@@ -1442,13 +1442,13 @@ namespace zaldaNia.jalsaTro.Layout.Router
 		/// </summary>
 		internal class SegmentCompactor
 		{
-			private DataMap nodesByKey;
+			private HashMapping nodesByKey;
 			private IList fixedNodes;
 			private IList flexibleNodes;
 			private double maxPosition;
-			private DataMap chainsByKey;
+			private HashMapping chainsByKey;
 			private IList chains;
-			private DataMap chainByMember;
+			private HashMapping chainByMember;
 			private ISet registeredKeys;
 			private PiecewiseLinearFunction lowerRange;
 			private PiecewiseLinearFunction upperRange;
@@ -1500,8 +1500,8 @@ namespace zaldaNia.jalsaTro.Layout.Router
 				chainsByKey = new HashMapping();
 				chains = new ObjectList();
 				chainByMember = new HashMapping();
-				registeredKeys = new SnapshotList();
-				nodesByKey = new HashMapping(11);
+				registeredKeys = new NodeSet();
+				nodesByKey = new HashMapping();
 				fixedNodes = new ObjectList(62);
 				flexibleNodes = new ObjectList(62);
 			}
@@ -1689,12 +1689,12 @@ namespace zaldaNia.jalsaTro.Layout.Router
 				}
 				else
 				{
-					PiecewiseLinearFunction.cacalgi first = lowerRange.FirstSegment();
+					PiecewiseLinearFunction.Segment first = lowerRange.FirstSegment();
 					if (lowerRange.GetPosition(first) > minStart)
 					{
 						lowerProfile.AddFirst(new ProfileEntry(minStart, -highestPosition, 0.0, currentOffset, false));
 					}
-					for (PiecewiseLinearFunction.cacalgi segment = lowerRange.FirstSegment(); segment != null; segment = lowerRange.Next(segment))
+					for (PiecewiseLinearFunction.Segment segment = lowerRange.FirstSegment(); segment != null; segment = lowerRange.Next(segment))
 					{
 						double value = lowerRange.GetValue(segment);
 						double position = lowerRange.GetPosition(segment);
@@ -1704,7 +1704,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 						double offset = value != double.MaxValue ? -value : -highestPosition;
 						lowerProfile.AddLast(new ProfileEntry(position, offset, 0.0, currentOffset, false));
 					}
-					PiecewiseLinearFunction.cacalgi last = lowerRange.LastSegment();
+					PiecewiseLinearFunction.Segment last = lowerRange.LastSegment();
 					if (lowerRange.GetPosition(last) < maxEnd)
 					{
 						lowerProfile.AddLast(new ProfileEntry(maxEnd, -highestPosition, 0.0, currentOffset, false));
@@ -1717,19 +1717,19 @@ namespace zaldaNia.jalsaTro.Layout.Router
 					upperProfile.AddLast(new ProfileEntry(maxEnd, lowestPosition, 0.0, currentOffset, true));
 					return;
 				}
-				PiecewiseLinearFunction.cacalgi firstUpper = upperRange.FirstSegment();
+				PiecewiseLinearFunction.Segment firstUpper = upperRange.FirstSegment();
 				if (upperRange.GetPosition(firstUpper) > minStart)
 				{
 					upperProfile.AddFirst(new ProfileEntry(minStart, lowestPosition, 0.0, currentOffset, false));
 				}
-				for (PiecewiseLinearFunction.cacalgi segment = upperRange.FirstSegment(); segment != null; segment = upperRange.Next(segment))
+				for (PiecewiseLinearFunction.Segment segment = upperRange.FirstSegment(); segment != null; segment = upperRange.Next(segment))
 				{
 					double value = upperRange.GetValue(segment);
 					double position = upperRange.GetPosition(segment);
 					double offset = value != double.MinValue ? value : lowestPosition;
 					upperProfile.AddLast(new ProfileEntry(position, offset, 0.0, currentOffset, false));
 				}
-				PiecewiseLinearFunction.cacalgi lastUpper = upperRange.LastSegment();
+				PiecewiseLinearFunction.Segment lastUpper = upperRange.LastSegment();
 				if (upperRange.GetPosition(lastUpper) < maxEnd)
 				{
 					upperProfile.AddLast(new ProfileEntry(maxEnd, lowestPosition, 0.0, currentOffset, true));
@@ -2038,7 +2038,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 				}
 				if (lowerRange != null)
 				{
-					lowerRange.rilsodnlaoeind(delta);
+					lowerRange.ShiftPositions(delta);
 				}
 				for (int num = fixedNodes.Count - 1; num >= 0; num--)
 				{
@@ -2326,7 +2326,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 
 			#region Nested Type: PositionComparer
 
-			internal class PositionComparer : System.Collections.IComparer, SortHelper.IStableComparer
+			internal class PositionComparer : System.Collections.IComparer, IStableComparer
 			{
 				private System.Collections.IComparer tieBreaker;
 

@@ -4,11 +4,10 @@ using zaldaNia.jalsaTro.Util;
 namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 {
   /// <summary>
-  /// Prepares the edges that the router routes: <see cref="Prepare"/> keeps their routes,
+  /// Prepares the edges that the router routes: <see cref="Prepare"/> lists them,
   /// <see cref="Apply"/> takes their bends away (their old bends are no part of the new routes, and
-  /// must not count as overlaps while the new routes are measured), and <see cref="Restore"/> gives
-  /// the kept route back to each edge that the router marked as left without a route, and takes
-  /// the marks away.
+  /// must not count as overlaps while the new routes are measured), and <see cref="Restore"/> takes
+  /// away the marks of the edges left without a route (the channel edge router has routed them).
   /// </summary>
   internal class EdgePreprocessor
   {
@@ -19,7 +18,6 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 
     private readonly LayoutGraph graph;
     private readonly EdgeRouter router;
-    private readonly IEdgeMap routes = Algorithms.Util.MapFactory.CreateHashedEdgeMap();
     private readonly EdgeList edges = new EdgeList();
 
     internal EdgePreprocessor( LayoutGraph graph, EdgeRouter router )
@@ -36,10 +34,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
       {
         Edge edge = ec.Edge;
         if (router.IsSelected( edge, graph ))
-        {
           edges.Add( edge );
-          routes.Set( edge, graph.GetFullPathPoints( edge ) );
-        }
       }
     }
 
@@ -51,15 +46,6 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 
     internal virtual void Restore()
     {
-      IDataAccessor withoutRoute = graph.GetDataProvider( EdgesWithoutRouteDpKey );
-      if (withoutRoute == null)
-        return;
-      for (IEdgeCursor ec = edges.Edges(); ec.Ok; ec.Next())
-      {
-        Edge edge = ec.Edge;
-        if (withoutRoute.GetBool( edge ))
-          graph.SetPath( edge, (DoublyLinkedList) routes.Get( edge ) );
-      }
       graph.RemoveDataProvider( EdgesWithoutRouteDpKey );
     }
   }

@@ -1223,7 +1223,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
     {
       if (!edges.Empty)
       {
-        // The map stays on the graph until the preprocessor's Restore reads it and takes it away.
+        // The map stays on the graph until the preprocessor's Restore takes it away.
         string key = "EDGES_WITHOUT_ROUTE_DPKEY";
         IEdgeMap edgesWithoutRoute = graph.CreateEdgeMap();
         IEdgeCursor ec = edges.Edges();
@@ -1233,10 +1233,6 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
           ec.Next();
         }
         graph.AddDataProvider( key, edgesWithoutRoute );
-        // The channel edge router (Router/ChannelEdgeRouter.cs) and its path finder and segment
-        // distribution stay out of the build (README, part 020): the marked edges keep the route
-        // they came with (EdgePreprocessor.Restore).
-#if CHANNEL_EDGE_ROUTER
         ChannelEdgeRouter channelEdgeRouter = new ChannelEdgeRouter();
         NodeSet affectedEdges = new NodeSet( (ICollection) edges );
         // Only the edges without a route are handed to the channel router. The filter key is
@@ -1245,7 +1241,6 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
         channelEdgeRouter.PerformLayout( graph );
         // The affected-edge filter is taken off as soon as the channel router finishes.
         graph.RemoveDataProvider( ChannelEdgeRouter.AffectedEdgesDpKey );
-#endif
       }
     }
     #endregion
