@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using JetBrains.Application;
 using JetBrains.Application.DataContext;
-using JetBrains.Application.UI.Diagramming.API;
+using JetBrains.UI.Diagramming.API;
 using JetBrains.Diagramming.DefaultImpl;
 using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams;
 using JetBrains.MelbeTra.Features.Navigation.Features.FindDependentCode;

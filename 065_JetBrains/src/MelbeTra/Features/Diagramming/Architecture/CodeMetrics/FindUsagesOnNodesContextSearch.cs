@@ -8,7 +8,7 @@ using JetBrains.Application.Threading;
 using JetBrains.DataFlow;
 using JetBrains.Diagramming.DefaultImpl;
 using JetBrains.MelbeTra.Features.Navigation.Features.FindUsages;
-using JetBrains.TextControl.TextControlsManagement;
+using JetBrains.TextControl.WinFormsImpl;
 using JetBrains.Util;
 using zaldaNia.Canvas.Model;
 using zaldaNia.jalsaTro.UI.Model;
