@@ -6,7 +6,7 @@ namespace zaldaNia.jalsaTro.Layout
 	/// <summary>
 	/// Pairs a label box with the model and parameter that produced it and the owning node.
 	/// </summary>
-	public class LabelCandidate : INodeWithLabels
+	public class LabelCandidate : INodeLabelLayout
 	{
 		/// <summary>
 		/// The axis-aligned box is wrapped in an oriented rectangle so both views are always

@@ -34,7 +34,7 @@ namespace zaldaNia.jalsaTro.Layout
         /// <summary>
         /// Yields only the label's current box, so the label keeps the position it has.
         /// </summary>
-        public virtual zaldaNia.jalsaTro.Algorithms.DoublyLinkedList CreatePlacements(zaldaNia.jalsaTro.Layout.INodeWithLabels nl, zaldaNia.jalsaTro.Layout.INodeLayout nodeLayout) {
+        public virtual zaldaNia.jalsaTro.Algorithms.DoublyLinkedList CalculateLabelPlacement(zaldaNia.jalsaTro.Layout.INodeLabelLayout nl, zaldaNia.jalsaTro.Layout.INodeLayout nodeLayout) {
             zaldaNia.jalsaTro.Algorithms.DoublyLinkedList handles = new zaldaNia.jalsaTro.Algorithms.DoublyLinkedList();
             handles.Add(new PlacedLabel2(nl.OrientedBox,nl.UserData,nl,false));
             return handles;
@@ -44,8 +44,8 @@ namespace zaldaNia.jalsaTro.Layout
         /// Inverse of CalculateLabelBox: adds height times the up vector back onto the anchor and
         /// subtracts the node corner.
         /// </summary>
-        public virtual object GetParameter(zaldaNia.jalsaTro.Algorithms.Geometry.OrientedRectangle labelBounds, zaldaNia.jalsaTro.Layout.INodeLayout nodeLayout) {
-            if (LayoutTool.IsInvalid(labelBounds)) {
+        public virtual object CreateParameter(zaldaNia.jalsaTro.Algorithms.Geometry.OrientedRectangle labelBounds, zaldaNia.jalsaTro.Layout.INodeLayout nodeLayout) {
+            if (LayoutHelper.HasNaNValues(labelBounds)) {
                 throw new System.ArgumentException("Invalid label bounds: "+labelBounds);
             }
             double upX = labelBounds.UpX;

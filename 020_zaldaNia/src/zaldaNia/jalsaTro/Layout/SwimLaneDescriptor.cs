@@ -8,14 +8,14 @@ namespace zaldaNia.jalsaTro.Layout
 	/// </summary>
 	public class PlacedLabel2 : PlacedLabel
 	{
-		public PlacedLabel2(Point2D pos, Dimension2D size, object param, INodeWithLabels owner) : base(pos, size, param, (ILayoutItem) owner)
+		public PlacedLabel2(Point2D pos, Dimension2D size, object param, INodeLabelLayout owner) : base(pos, size, param, (ILayoutItem) owner)
 		{}
 
-		public PlacedLabel2(OrientedRectangle orientedBox, object param, INodeWithLabels owner, bool @internal) : 
+		public PlacedLabel2(OrientedRectangle orientedBox, object param, INodeLabelLayout owner, bool @internal) : 
 			base(orientedBox, param, (ILayoutItem) owner, @internal)
 		{}
 
-		public PlacedLabel2(Point2D pos, Dimension2D size, object param, INodeWithLabels owner, bool @internal) : 
+		public PlacedLabel2(Point2D pos, Dimension2D size, object param, INodeLabelLayout owner, bool @internal) : 
 			base(pos, size, param, (ILayoutItem) owner, @internal)
 		{}
 	}

@@ -98,7 +98,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 				NodeSizeLayerer sketchLayerer = new NodeSizeLayerer();
 				// The artificial root gets the smallest possible y coordinate so that, by
 				// location, it lies above every real node.
-				graph.SetLocation(root, 0d, double.MinValue);
+				graph.SetTopLeft(root, 0d, double.MinValue);
 				layerCount = sketchLayerer.ApplyGivenLayers(graph, layer, reversedEdges);
 			} else {
 				AssignOrder(graph, layer, root);
@@ -215,8 +215,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 		{
 			NodeList nodes = new NodeList(graph.GetNodeArray());
 			nodes.Sort(order);
-			IDataAccessor sourceGroupIds = graph.GetDataProvider(ConverterDataKeys.SourceGroupIdDpKey);
-			IDataAccessor targetGroupIds = graph.GetDataProvider(ConverterDataKeys.TargetGroupIdDpKey);
+			IDataAccessor sourceGroupIds = graph.GetDataProvider(PortConstraintKeys.SourceGroupIdDpKey);
+			IDataAccessor targetGroupIds = graph.GetDataProvider(PortConstraintKeys.TargetGroupIdDpKey);
 			while (!nodes.Empty) {
 				Node node = nodes.PopNode();
 				int nodeLayer = layer.GetInt(node);
@@ -250,8 +250,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 			IComparer order = new DescendingLayerComparer(layer);
 			NodeList nodes = new NodeList(graph.GetNodeArray());
 			nodes.Sort(order);
-			IDataAccessor sourceGroupIds = graph.GetDataProvider(ConverterDataKeys.SourceGroupIdDpKey);
-			IDataAccessor targetGroupIds = graph.GetDataProvider(ConverterDataKeys.TargetGroupIdDpKey);
+			IDataAccessor sourceGroupIds = graph.GetDataProvider(PortConstraintKeys.SourceGroupIdDpKey);
+			IDataAccessor targetGroupIds = graph.GetDataProvider(PortConstraintKeys.TargetGroupIdDpKey);
 			while (!nodes.Empty) {
 				Node node = nodes.PopNode();
 				int nodeLayer = layer.GetInt(node);
@@ -311,11 +311,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 					occupancy[i]++;
 				}
 			}
-			DataMap groupSpans = new LayoutMemento();
+			HashMapping groupSpans = new HashMapping();
 			CollectGroupSpans(graph, layer, groupSpans);
-			IIterator spans = groupSpans.EntrySet().Iterator();
-			while (spans.HasNext) {
-				int[] span = (int[])((IMapEntry)spans.Next()).Value;
+			IEnumerator spans = groupSpans.Values().GetEnumerator();
+			while (spans.MoveNext()) {
+				int[] span = (int[])spans.Current;
 				// A span whose start is greater than its end adds nothing. This happens when all
 				// inner edges of a group join adjacent layers.
 				for (int i = span[0]; i <= span[1]; i++) {
@@ -371,9 +371,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 		/// </summary>
 		private void HideNonSpanningEdges(LayoutGraph graph, GraphHider hider)
 		{
-			IDataAccessor groupIds = graph.GetDataProvider(ConverterDataKeys.SourceGroupIdDpKey);
+			IDataAccessor groupIds = graph.GetDataProvider(PortConstraintKeys.SourceGroupIdDpKey);
 			EdgeList connectingEdges = ConnectivityAlgorithms.ConnectComponents(graph);
-			DataMap groupSizes = new LayoutMemento();
+			DataMap groupSizes = new HashMapping();
 			for (INodeCursor nc = graph.GetNodeCursor(); nc.Ok; nc.Next()) {
 				Node node = nc.Node;
 				if (groupIds == null) {
@@ -391,7 +391,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 				}
 			}
 
-			IEdgeMap weights = MapFactory.CreateEdgeMap();
+			IEdgeMap weights = MapFactory.CreateHashedEdgeMap();
 			for (INodeCursor nc = graph.GetNodeCursor(); nc.Ok; nc.Next()) {
 				Node node = nc.Node;
 				if (groupIds == null) {
@@ -414,7 +414,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 
 			// Weights of 1/groupSize make edges of large groups cheaper, so the minimum spanning
 			// tree prefers them. Edges leaving nodes without a group id get no weight here.
-			EdgeList treeEdges = SpanningTrees.MinimumSpanningTree(graph, weights);
+			EdgeList treeEdges = SpanningTrees.Minimum(graph, weights);
 			while (!connectingEdges.Empty) {
 				// The edges added only to connect components are deleted after the tree is built.
 				// Tree edges among them are then detected by their null Graph and dropped from the
@@ -439,8 +439,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 		/// </summary>
 		private void CollectGroupSpans(Graph graph, IDataAccessor layer, DataMap spans)
 		{
-			IDataAccessor sourceGroupIds = graph.GetDataProvider(ConverterDataKeys.SourceGroupIdDpKey);
-			IDataAccessor targetGroupIds = graph.GetDataProvider(ConverterDataKeys.TargetGroupIdDpKey);
+			IDataAccessor sourceGroupIds = graph.GetDataProvider(PortConstraintKeys.SourceGroupIdDpKey);
+			IDataAccessor targetGroupIds = graph.GetDataProvider(PortConstraintKeys.TargetGroupIdDpKey);
 			for (IEdgeCursor ec = graph.GetEdgeCursor(); ec.Ok; ec.Next()) {
 				Edge edge = ec.Edge;
 				if (sourceGroupIds == null || targetGroupIds == null) {
@@ -528,7 +528,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 		private NodeList CollectGroupSiblings(Graph graph, Node node, bool[] processed)
 		{
 			NodeList result = new NodeList(node);
-			IDataAccessor groupIds = graph.GetDataProvider(ConverterDataKeys.SourceGroupIdDpKey);
+			IDataAccessor groupIds = graph.GetDataProvider(PortConstraintKeys.SourceGroupIdDpKey);
 			if (groupIds != null && node.InDegree == 1) {
 				Edge inEdge = node.FirstInEdge;
 				object groupId = groupIds.Get(inEdge);
