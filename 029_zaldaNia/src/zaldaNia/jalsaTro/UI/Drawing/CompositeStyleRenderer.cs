@@ -156,7 +156,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing {
         
         protected bool IsScaledByZoom([NotNull] ICanvasContext A_0) {
             switch (GetCoordinateSpace()) {
-                case CoordinateSpace.ScreenCoordinates:
+                case CoordinateSpace.ViewCoordinates:
                     return false;
                 case CoordinateSpace.WorldCoordinates:
                     return true;

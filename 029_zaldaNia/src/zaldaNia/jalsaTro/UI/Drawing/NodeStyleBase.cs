@@ -117,7 +117,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
                 }
                 // Points just outside the shape still hit if they lie within HitTestRadius of the
                 // outline.
-                return outline.PathContains(p, canvasContext.HitTestRadius);
+                return outline.OutlineContains(p, canvasContext.HitTestRadius);
             }
             // For example, a 30 by 20 layout with HitTestRadius 3 accepts points in a 36 by 26
             // rectangle centred on the node.

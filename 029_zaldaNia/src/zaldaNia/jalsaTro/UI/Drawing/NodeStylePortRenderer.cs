@@ -11,7 +11,7 @@ using zaldaNia.jalsaTro.UI.Model;
 namespace zaldaNia.jalsaTro.UI.Drawing
 {
     internal class NodeStylePortRenderer : AbstractStyleRenderer<IPort,
-     IPortStyle, NodeStylePortStyleAdapter>, IPortRenderer, IShapeGeometry
+     IPortStyle, NodeStylePortStyleAdapter>, IPortStyleRenderer, IShapeGeometry
     {
         private readonly DefaultNode dummyNode = new DefaultNode();
         private PointD location;
@@ -32,7 +32,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
                     }
                     // Falls back to testing against the path's stroke, within the hit radius, when
                     // the point lies outside the filled area.
-                    return outline.PathContains(p, ctx.HitTestRadius);
+                    return outline.OutlineContains(p, ctx.HitTestRadius);
                 }
                 else
                 {

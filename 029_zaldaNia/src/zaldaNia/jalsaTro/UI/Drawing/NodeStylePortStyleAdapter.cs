@@ -58,7 +58,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
         /// Returns the renderer instance associated with this style.
         ///</summary>
         ///<seealso cref="AbstractStyleRenderer{S,T,U}.Install"/>
-        public IPortRenderer Renderer
+        public IPortStyleRenderer Renderer
         {
             get { return renderer; }
         }

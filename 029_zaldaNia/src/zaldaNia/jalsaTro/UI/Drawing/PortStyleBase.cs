@@ -25,13 +25,13 @@ namespace zaldaNia.jalsaTro.UI.Drawing
         /// <summary>
         /// A renderer implementation that delegates all calls to this style.
         /// </summary>
-        public IPortRenderer Renderer
+        public IPortStyleRenderer Renderer
         {
             get
             {
-                // The adapter is created as PortStyleAdapter, which implements IPortRenderer, so
+                // The adapter is created as PortStyleAdapter, which implements IPortStyleRenderer, so
                 // this cast always succeeds.
-                return (IPortRenderer) adapter;
+                return (IPortStyleRenderer) adapter;
             }
         }
 
@@ -156,7 +156,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
         /// Stateful bridge: each Get method stores the port and style and returns this, so calls on
         /// the returned interface act on whichever port was set last.
         /// </summary>
-        private sealed class PortStyleAdapter : IPortRenderer, ICanvasObjectInstaller<IPort>, IVisualCreator, IBoundsProvider, IVisibilityTest, IHitTestable, IBoxHitTester, ILookupSource
+        private sealed class PortStyleAdapter : IPortStyleRenderer, ICanvasObjectInstaller<IPort>, IVisualCreator, IBoundsProvider, IVisibilityTest, IHitTestable, IBoxHitTester, ILookupSource
         {
             private IPort currentPort;
 

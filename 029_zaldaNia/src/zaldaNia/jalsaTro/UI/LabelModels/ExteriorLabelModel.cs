@@ -154,7 +154,7 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
         /// </summary>
         public ExteriorLabelModel()
         {
-            // This one working parameter is reinitialized on every call to GetCandidateBounds, so
+            // This one working parameter is reinitialized on every call to GetGeometry, so
             // that method is not reentrant on a single model instance.
             internalParameter = new FreeNodeLabelModel.RatioAnchoredParameter(new FreeNodeLabelModel(), 0, 0, 0, 0, 0, 0, 0, 0, 0);
         }
@@ -176,7 +176,7 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
         /// <summary>
         /// Gets the geometry of the label for the given parameter.
         /// </summary>
-        public IOrientedAnchor GetCandidateBounds(ILabelModelParameter parameter, ILabel label)
+        public IOrientedAnchor GetGeometry(ILabelModelParameter parameter, ILabel label)
         {
             // Any parameter that is not an ExteriorLabelModelParameter makes this cast throw.
             ExteriorLabelModelParameter exteriorParameter = (ExteriorLabelModelParameter)parameter;
@@ -215,7 +215,7 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
             }
             // The bounds are computed by the free node label model, using the values set just
             // above.
-            return internalParameter.Model.GetCandidateBounds(internalParameter, label);
+            return internalParameter.Model.GetGeometry(internalParameter, label);
         }
 
         /// <summary>
@@ -363,7 +363,7 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
 
             #region Implementation of IMarkupProvider
 
-            public MarkupExtension ProvideMarkupExtension(ITypeDescriptorContext context)
+            public MarkupExtension ProvideExtension(ITypeDescriptorContext context)
             {
                 return new ExteriorLabelModelParameterExtension(position, model);
             }

@@ -47,13 +47,13 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
     /// <summary>
     /// This implementation lets the parameter apply its placement to a new layout.
     /// </summary>
-    public IOrientedAnchor leainashgcl(ILabelModelParameter parameter, ILabel label)
+    public IOrientedAnchor GetGeometry(ILabelModelParameter parameter, ILabel label)
     {
 
-      // Only the orientation, size and center of this placeholder survive, because ApplyTo
+      // Only the orientation, size and center of this placeholder survive, because ApplyLayout
       // overwrites them; the 10x10 size is replaced by the label's preferred size.
       OrientedRectangle2 layout = OrientedRectangle2.Create(0.0, 0.0, 10.0, 10.0);
-      ((ParameterModelBase<FreeEdgeLabelModel>) parameter).ApplyTo(this, label, layout);
+      ((ParameterModelBase<FreeEdgeLabelModel>) parameter).ApplyLayout(this, label, layout);
       return layout;
     }
 
@@ -137,14 +137,14 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
       {
         ratio = (y - y1) / dy;
       }
-      // This inverts ApplyTo, which sets the up vector to (sin a, -cos a).
+      // This inverts ApplyLayout, which sets the up vector to (sin a, -cos a).
       double angle = System.Math.Atan2(labelLayout.UpX, -labelLayout.UpY);
-      // Subtracting the edge direction gives the relative angle that ApplyTo adds back.
+      // Subtracting the edge direction gives the relative angle that ApplyLayout adds back.
       if (EdgeRelativeAngle) angle -= System.Math.Atan2(dy, dx);
       double distance = (new PointD(x, y) - center).VectorLength;
       // the sign of the distance tells on which side of the edge the label center lies
       bool leftSide = (center.X - x) * dy - dx * (center.Y - y) > 0d;
-      // Negating a left-side distance matches ApplyTo, which offsets by distance along (-dir.y,
+      // Negating a left-side distance matches ApplyLayout, which offsets by distance along (-dir.y,
       // dir.x).
       return labelModel.CreateParameter(ratio, leftSide ? -distance : distance, angle);
     }
@@ -183,7 +183,7 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
         this.ratio = ratio;
       }
 
-      public override void ApplyTo(FreeEdgeLabelModel labelModel, ILabel label, IMutableOrientedAnchor layout)
+      public override void ApplyLayout(FreeEdgeLabelModel labelModel, ILabel label, IMutableOrientedAnchor layout)
       {
         IEdge edge = label.Owner as IEdge;
         if (edge == null) 
@@ -238,7 +238,7 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
         return label.Owner is IEdge;
       }
 
-      MarkupExtension IMarkupProvider.ProvideMarkupExtension(ITypeDescriptorContext context)
+      MarkupExtension IMarkupProvider.ProvideExtension(ITypeDescriptorContext context)
       {
         // The shared instance is written back as null, so serialized markup does not name the
         // default model.

@@ -87,7 +87,7 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
                 return Position.ToString();
             }
 
-            markupMarkupExtension IMarkupProvider.CreateMarkupExtension(ITypeDescriptorContext context)
+            markupMarkupExtension IMarkupProvider.ProvideExtension(ITypeDescriptorContext context)
             {
                 // The shared model is written as null so the markup omits it and reading it back
                 // resolves to the shared instance again.

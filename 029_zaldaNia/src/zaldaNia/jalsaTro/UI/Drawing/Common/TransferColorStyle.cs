@@ -39,7 +39,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing.Common
     /// A port renderer that adds nothing to the base renderer.
     /// </summary>
     [SingletonSerialization]
-    public sealed class VoidPortStyleRenderer : StyleRendererBase<Model.IPort, IPortStyle>, IPortRenderer
+    public sealed class VoidPortStyleRenderer : StyleRendererBase<Model.IPort, IPortStyle>, IPortStyleRenderer
     {
         /// <summary>
         /// Private so that only the shared Instance exists.
@@ -52,6 +52,6 @@ namespace zaldaNia.jalsaTro.UI.Drawing.Common
         /// <summary>
         /// A singleton instance of the class <see cref="VoidPortStyleRenderer"/>.
         /// </summary>
-        public static readonly IPortRenderer Instance = new VoidPortStyleRenderer();
+        public static readonly IPortStyleRenderer Instance = new VoidPortStyleRenderer();
     }
 }
