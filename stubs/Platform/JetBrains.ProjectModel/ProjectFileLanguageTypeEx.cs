@@ -19,5 +19,9 @@ namespace JetBrains.ProjectModel
 
     public static bool Is<TProjectFileType>(this ProjectFileType projectFileType) where TProjectFileType : ProjectFileType =>
       projectFileType is TProjectFileType;
+
+    /// <summary>Whether the file type is that type itself, not one derived from it.</summary>
+    public static bool IsExactly<TProjectFileType>(this ProjectFileType projectFileType) where TProjectFileType : ProjectFileType =>
+      projectFileType != null && projectFileType.GetType() == typeof(TProjectFileType);
   }
 }

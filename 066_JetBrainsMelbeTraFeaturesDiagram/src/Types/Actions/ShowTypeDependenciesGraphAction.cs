@@ -25,6 +25,9 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.Actions
   [Action("ShowTypesDependencies", "Show &Type Dependency Diagram", Id = 29560, Icon = typeof(FeaturesDiagrammingThemedIcons.TypeLayout))]
   public class ShowTypeDependenciesGraphAction : IExecutableAction, IInsertFirst<IntoSolutionItemGroup_Hierarchies>, IActionWithUpdateRequirement, IActionWithExecuteRequirement
   {
+    public const string ActionId = "ShowTypesDependencies";
+    public const string Title = "Show &Type Dependency Diagram";
+
     /// <summary>
     /// Enabled with a solution plus either a usable project element or at least one CLR declared
     /// element among the selected symbols.

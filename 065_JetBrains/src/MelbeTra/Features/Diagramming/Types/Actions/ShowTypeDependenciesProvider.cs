@@ -135,7 +135,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.Actions
           return false;
         }));
 
-      var relationsViewerInteractive = solution.GetComponent<TypesRelationsViewerInteractive>();
+      var relationsViewerInteractive = solution.GetComponent<TypesRelationsViewer>();
       if (projectItems == null)
       {
         var typeElements = context.GetData(PsiDataConstants.DECLARED_ELEMENTS);
