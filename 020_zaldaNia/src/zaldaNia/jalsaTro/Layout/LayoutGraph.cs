@@ -21,6 +21,17 @@ namespace zaldaNia.jalsaTro.Layout
         public LayoutGraph()
         {
         }
+
+        /// <summary>
+        /// The smallest rectangle of whole numbers that holds the nodes and the bends of the graph.
+        /// </summary>
+        public virtual zaldaNia.jalsaTro.Util.Geom.Rectangle GetBoundingBox()
+        {
+            zaldaNia.jalsaTro.Util.Geom.RectangleBase box = LayoutHelper.GetBoundingBox(this, CreateNodeCursor(), CreateEdgeCursor());
+            int x = (int)System.Math.Floor(box.X);
+            int y = (int)System.Math.Floor(box.Y);
+            return new zaldaNia.jalsaTro.Util.Geom.Rectangle(x, y, (int)System.Math.Ceiling(box.X + box.Width) - x, (int)System.Math.Ceiling(box.Y + box.Height) - y);
+        }
         public LayoutGraph(LayoutGraph argGraph)
             : this(argGraph, (ICursor)argGraph.CreateNodeCursor())
         {

@@ -22,6 +22,41 @@ namespace zaldaNia.jalsaTro.Algorithms.Geometry {
 			return degrees * System.Math.PI / 180.0;
 		}
 
+		/// <summary>
+		/// The convex hull of the given points (a list of <see cref="Point2D"/>), its corners in
+		/// order around it; points on its sides are left out.
+		/// </summary>
+		public static zaldaNia.jalsaTro.Algorithms.DoublyLinkedList ConvexHull(System.Collections.IList points) {
+			System.Collections.Generic.List<Point2D> sorted = new System.Collections.Generic.List<Point2D>();
+			foreach (object p in points) {
+				sorted.Add((Point2D)p);
+			}
+			sorted.Sort((a, b) => a.X != b.X ? a.X.CompareTo(b.X) : a.Y.CompareTo(b.Y));
+			Point2D[] hull = new Point2D[2 * sorted.Count];
+			int k = 0;
+			for (int i = 0; i < sorted.Count; i++) {
+				while (k >= 2 && Cross(hull[k - 2], hull[k - 1], sorted[i]) <= 0) {
+					k--;
+				}
+				hull[k++] = sorted[i];
+			}
+			for (int i = sorted.Count - 2, lower = k + 1; i >= 0; i--) {
+				while (k >= lower && Cross(hull[k - 2], hull[k - 1], sorted[i]) <= 0) {
+					k--;
+				}
+				hull[k++] = sorted[i];
+			}
+			zaldaNia.jalsaTro.Algorithms.DoublyLinkedList result = new zaldaNia.jalsaTro.Algorithms.DoublyLinkedList();
+			for (int i = 0; i < (sorted.Count > 1 ? k - 1 : k); i++) {
+				result.Add(hull[i]);
+			}
+			return result;
+		}
+
+		private static double Cross(Point2D o, Point2D a, Point2D b) {
+			return (a.X - o.X) * (b.Y - o.Y) - (a.Y - o.Y) * (b.X - o.X);
+		}
+
 		public static bool AreCollinear(Point2D p1, Point2D p2, Point2D p3) {
 			return Orientation(p1.X, p1.Y, p2.X, p2.Y, p3.X, p3.Y) == 0;
 		}

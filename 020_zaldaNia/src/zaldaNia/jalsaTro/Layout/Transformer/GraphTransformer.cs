@@ -3,6 +3,7 @@ using zaldaNia.jalsaTro.Algorithms;
 using zaldaNia.jalsaTro.Algorithms.Geometry;
 using zaldaNia.jalsaTro.Layout;
 using zaldaNia.jalsaTro.Layout.Grouping;
+using zaldaNia.jalsaTro.Util;
 using zaldaNia.jalsaTro.Util.Geom;
 
 namespace zaldaNia.jalsaTro.Layout.Transformer
@@ -15,7 +16,7 @@ namespace zaldaNia.jalsaTro.Layout.Transformer
 	/// scales it or moves it. It is also possible to perform the transformation after a core layout.
 	/// The node sizes are scaled as well if ScaleNodeSize is set to true.
 	///
-	public class GraphTransformer : MultiStageLayouter, ILayouterStage
+	public class GraphTransformer : MultiStageLayouter, ILayoutStage
 	{
 		
 		public GraphTransformer()
@@ -220,10 +221,10 @@ namespace zaldaNia.jalsaTro.Layout.Transformer
 			{
 				
 				case TransformKind.Translate:
-					LayoutTool.MoveSubgraph(graph, graph.CreateNodeCursor(), TranslateX, TranslateY);
+					LayoutHelper.MoveSubgraph(graph, graph.CreateNodeCursor(), TranslateX, TranslateY);
 					return;
 				
-				case TransformKind.MirrorXAxis:
+				case TransformKind.MirrorXaxis:
 				{
 					// Update the node coordinates
 					INodeCursor nc = graph.CreateNodeCursor();
@@ -242,12 +243,12 @@ namespace zaldaNia.jalsaTro.Layout.Transformer
 					while (ec.Ok)
 					{
 						Edge edge = ec.Edge;
-						Point2D sourcePoint = graph.GetSourcePointRel(edge);
+						Point2D sourcePoint = graph.GetSourcePoint(edge);
 						// Port offsets are relative to the node center, so negating Y mirrors them
 						// without needing the bounding box.
-						graph.SetSourcePointRel(edge, new Point2D(sourcePoint.X, -sourcePoint.Y));
-						Point2D targetPoint = graph.GetTargetPointRel(edge);
-						graph.SetTargetPointRel(edge, new Point2D(targetPoint.X, -targetPoint.Y));
+						graph.SetSourcePoint(edge, new Point2D(sourcePoint.X, -sourcePoint.Y));
+						Point2D targetPoint = graph.GetTargetPoint(edge);
+						graph.SetTargetPoint(edge, new Point2D(targetPoint.X, -targetPoint.Y));
 						// A fresh list is made for each edge here, while the other cases reuse one
 						// list and clear it per edge.
 						ObjectList wd = new ObjectList();
@@ -264,7 +265,7 @@ namespace zaldaNia.jalsaTro.Layout.Transformer
 					return;
 				}
 				
-				case TransformKind.MirrorYAxis:
+				case TransformKind.MirrorYaxis:
 				{
 					// Update the node coordinates
 					INodeCursor nc = graph.CreateNodeCursor();
@@ -282,10 +283,10 @@ namespace zaldaNia.jalsaTro.Layout.Transformer
 					while (ec.Ok)
 					{
 						Edge edge = ec.Edge;
-						Point2D sourcePoint = graph.GetSourcePointRel(edge);
-						graph.SetSourcePointRel(edge, new Point2D(-sourcePoint.X, sourcePoint.Y));
-						Point2D targetPoint = graph.GetTargetPointRel(edge);
-						graph.SetTargetPointRel(edge, new Point2D(-targetPoint.X, targetPoint.Y));
+						Point2D sourcePoint = graph.GetSourcePoint(edge);
+						graph.SetSourcePoint(edge, new Point2D(-sourcePoint.X, sourcePoint.Y));
+						Point2D targetPoint = graph.GetTargetPoint(edge);
+						graph.SetTargetPoint(edge, new Point2D(-targetPoint.X, targetPoint.Y));
 						// The list is reused across edges and must be cleared, or each edge would
 						// get the bends of every earlier edge as well.
 						wd.Clear();
@@ -338,16 +339,16 @@ namespace zaldaNia.jalsaTro.Layout.Transformer
 								// for one edge and both ports are scaled.
 								if (edge.Source == n)
 								{
-									Point2D sourcePoint = graph.GetSourcePointRel(edge);
+									Point2D sourcePoint = graph.GetSourcePoint(edge);
 									// Relative port offsets scale with the node so ports keep
 									// their place on the resized node; they are left alone when
 									// sizes are not scaled.
-									graph.SetSourcePointRel(edge, new Point2D(sourcePoint.XValue * scaleX, sourcePoint.YValue * scaleY));
+									graph.SetSourcePoint(edge, new Point2D(sourcePoint.XValue * scaleX, sourcePoint.YValue * scaleY));
 								}
 								if (edge.Target == n)
 								{
-									Point2D targetPoint = graph.GetTargetPointRel(edge);
-									graph.SetTargetPointRel(edge, new Point2D(targetPoint.XValue * scaleX, targetPoint.YValue * scaleY));
+									Point2D targetPoint = graph.GetTargetPoint(edge);
+									graph.SetTargetPoint(edge, new Point2D(targetPoint.XValue * scaleX, targetPoint.YValue * scaleY));
 								}
 								ac.Next();
 							}
@@ -686,13 +687,13 @@ namespace zaldaNia.jalsaTro.Layout.Transformer
 			// the new graph bounds do not have to fit the requested ones.
 			// check it here to see if the graph should be moved...
 			
-			RectangleBase b = LayoutTool.GetBoundingBox(graph, graph.CreateNodeCursor(), graph.CreateEdgeCursor());
+			RectangleBase b = LayoutHelper.GetBoundingBox(graph, graph.CreateNodeCursor(), graph.CreateEdgeCursor());
 			
 			if (requestedBounds.Contains(b) == false)
 			{
 				// Only when the box does not lie fully inside the requested area is the graph
 				// centered on it; a box larger than the area stays larger.
-				LayoutTool.MoveSubgraph(graph, graph.CreateNodeCursor(), requestedBounds.CenterX - b.CenterX, requestedBounds.CenterY - b.CenterY);
+				LayoutHelper.MoveSubgraph(graph, graph.CreateNodeCursor(), requestedBounds.CenterX - b.CenterX, requestedBounds.CenterY - b.CenterY);
 			}
 		}
 		
