@@ -22,16 +22,18 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
         return;
       using (ReadLockCookie.Create())
       {
-        var element = myVisualMapper[eventArgs.Item];
+        var element = ((zaldaNia.Support.ITaggable) eventArgs.Item).Tag as IDiagramGraphElement;
         if (element != null)
         {
-          if (!(element is ITypeElementNode || element is ITypesRelationEdge || element is IDiagramGroupNode))
+          // The helper has content for types, project folders and dependencies (no other group's or edge's).
+          if (!(element is ITypeElementNode || element is ProjectFolderGroupNode || (element as ITypesRelationEdge)?.Dependency != null))
             return;
           eventArgs.ToolTip = PopupHelper.GetToolTipContent(element, Lifetime);
         }
         else if (eventArgs.Item is IEdge dummyEdge && myCurrentFoldingGraph.Graph.Contains(dummyEdge))
         {
-          var relations = myCurrentFoldingGraph.GetMasterEdges(dummyEdge).Select(edge => edge.Tag).OfType<ITypesRelationEdge>().ToList();
+          var relations = myCurrentFoldingGraph.GetMasterEdges(dummyEdge).Select(edge => edge.Tag).OfType<ITypesRelationEdge>()
+            .Where(relation => relation.Dependency != null).ToList();
           if (relations.Count == 0)
             return;
           eventArgs.ToolTip = PopupHelper.GetDummyEdgeToolTipContent(relations, Lifetime,
