@@ -1,6 +1,7 @@
 using System;
 using zaldaNia.jalsaTro.Algorithms;
 using zaldaNia.jalsaTro.Algorithms.Geometry;
+using zaldaNia.jalsaTro.Util;
 
 namespace zaldaNia.jalsaTro.Layout
 {
@@ -105,7 +106,7 @@ namespace zaldaNia.jalsaTro.Layout
         /// <summary>
         /// Gets all candidates that are selected by the candidate mask.
         /// </summary>
-        public virtual DoublyLinkedList CreatePlacements(INodeWithLabels label, INodeLayout nodeLayout)
+        public virtual DoublyLinkedList CalculateLabelPlacement(INodeLabelLayout label, INodeLayout nodeLayout)
         {
             // Candidates are added in the order of DefaultCandidateMasks, from 1 up to 65536. A
             // mask with no known bits yields an empty list.
@@ -285,18 +286,18 @@ namespace zaldaNia.jalsaTro.Layout
         /// 
         /// <param name="labelBounds">The oriented box of the label candidate.</param>
         /// <param name="nodeLayout">The node to get the candidate type for.</param>
-        public virtual object GetParameter(OrientedRectangle labelBounds,
+        public virtual object CreateParameter(OrientedRectangle labelBounds,
                                                          INodeLayout nodeLayout)
         {
             // Invalid bounds are rejected before any candidate is built from them.
-            if (LayoutTool.HasInvalidGeometry(labelBounds))
+            if (LayoutHelper.HasNaNValues(labelBounds))
                 throw new ArgumentException("Invalid label bounds: " + labelBounds);
 
             LabelModelHolder holder = new LabelModelHolder();
             holder.OrientedBox = labelBounds;
             // Candidates are built with the given box's size, so each one is compared with a label
             // of the same dimensions.
-            DoublyLinkedList candidates = CreatePlacements(holder, nodeLayout);
+            DoublyLinkedList candidates = CalculateLabelPlacement(holder, nodeLayout);
             // This happens when the mask selects no known position.
             if (candidates.Empty)
                 return DefaultParameter;

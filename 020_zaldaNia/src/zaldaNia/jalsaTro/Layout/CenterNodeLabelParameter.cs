@@ -28,15 +28,15 @@ namespace zaldaNia.jalsaTro.Layout {
       try {
         double nx = 0;
         double ny = 0; 
-        catmolopqhi edges = n.CreateEdgeCursor(); 
+        IEdgeCursor edges = n.CreateEdgeCursor(); 
         
         while (edges.Ok) {
           Edge edge = edges.Edge;
           Node t = edge.GetOpposite(n);
           // Summing node-minus-neighbour offsets points away from the neighbours; dividing by the
           // degree averages them.
-          nx += this.graph.rpfjjhppok(n) - this.graph.rpfjjhppok(t);
-          ny += this.graph.bbqcgsllfo(n) - this.graph.bbqcgsllfo(t);
+          nx += this.graph.GetCenterX(n) - this.graph.GetCenterX(t);
+          ny += this.graph.GetCenterY(n) - this.graph.GetCenterY(t);
           edges.Next();
         }     
         nx /= n.Degree;
@@ -45,7 +45,7 @@ namespace zaldaNia.jalsaTro.Layout {
         // When the offsets cancel, e.g. neighbours on opposite sides, the label stays centered.
         if (nx != 0 || ny != 0) {
           double pmag = Math.Sqrt(nx*nx+ny*ny);
-          double nodeSize = Math.Sqrt(this.graph.mojdeinfh(n)*this.graph.mojdeinfh(n)+this.graph.gbgmjmil(n)*this.graph.gbgmjmil(n));
+          double nodeSize = Math.Sqrt(this.graph.GetWidth(n)*this.graph.GetWidth(n)+this.graph.GetHeight(n)*this.graph.GetHeight(n));
           // The average is scaled to length nodeSize + 10, e.g. a 30 by 40 node moves the label 60
           // units away.
           nx = nx * (nodeSize + 10) / pmag;
@@ -58,10 +58,10 @@ namespace zaldaNia.jalsaTro.Layout {
       return new OrientedRectangle(new Point2D(px, py + labelSize.Height), labelSize);
     }
 
-    public virtual object GetParameter(OrientedRectangle labelBounds, INodeLayout nodeLayout) { return null; }
+    public virtual object CreateParameter(OrientedRectangle labelBounds, INodeLayout nodeLayout) { return null; }
 
 
-    public virtual DoublyLinkedList CreatePlacements(INodeWithLabels nl, INodeLayout nodeLayout) {
+    public virtual DoublyLinkedList CalculateLabelPlacement(INodeLabelLayout nl, INodeLayout nodeLayout) {
       DoublyLinkedList model = new DoublyLinkedList();
       OrientedRectangle mbounds = CalculateLabelBox(nl.OrientedBox.Size, nodeLayout, null);
       // Only one candidate is produced, at the position computed above.
