@@ -6,7 +6,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
   /// An abstract base class that helps implementing a generic interface for
   /// registering per-element user data.
   /// </summary>
-  public abstract class AbstractDataMap : NodeMap{
+  public abstract class AbstractDataMap : INodeMap{
     ///<see cref="zaldaNia.jalsaTro.Algorithms.Util.NodeMap.Set"/>
     public virtual void Set(object key, object value){}
 
