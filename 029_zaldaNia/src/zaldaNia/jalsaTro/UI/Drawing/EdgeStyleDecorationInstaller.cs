@@ -79,8 +79,8 @@ namespace zaldaNia.jalsaTro.UI.Drawing
         edgeStyle = installer.EdgeStyle;
         this.installer = installer;
         dummyEdge = new FoldedEdge(
-            new SimplePort(NodeScaledPortLocationModel.NodeCenterAnchored, new DefaultNode()),
-            new SimplePort(NodeScaledPortLocationModel.NodeCenterAnchored, new DefaultNode())) {Bends = new Bends()};
+            new Port(NodeScaledPortLocationModel.NodeCenterAnchored, new DefaultNode()),
+            new Port(NodeScaledPortLocationModel.NodeCenterAnchored, new DefaultNode())) {Bends = new Bends()};
       }
 
       protected override void SetUserObject(object userObject)
@@ -122,10 +122,10 @@ namespace zaldaNia.jalsaTro.UI.Drawing
       /// </summary>
       private IEdge CreateViewEdge(ICanvasContext context)
       {
-        UpdateDummyPort(context, edge.SourcePort, (SimplePort) dummyEdge.SourcePort);
-        UpdateDummyPort(context, edge.TargetPort, (SimplePort) dummyEdge.TargetPort);
+        UpdateDummyPort(context, edge.SourcePort, (Port) dummyEdge.SourcePort);
+        UpdateDummyPort(context, edge.TargetPort, (Port) dummyEdge.TargetPort);
         IListEnumerable<IBend> bends = edge.Bends;
-        var dummyBends = (BendList) dummyEdge.Bends;
+        var dummyBends = (Bends) dummyEdge.Bends;
         // Bends are cleared and rebuilt each time, so the copy always has exactly as many bends as
         // the source edge.
         dummyBends.Clear();
@@ -136,7 +136,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
         return dummyEdge;
       }
 
-      private static void UpdateDummyPort(ICanvasContext context, IPort port, SimplePort dummyPort)
+      private static void UpdateDummyPort(ICanvasContext context, IPort port, Port dummyPort)
       {
         var dummyNode = (DefaultNode) dummyPort.Owner;
         // Assumes the port owner is a node; a port owned by something else throws here.

@@ -121,7 +121,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
       {
         return true;
       }
-      return geom.PathContains(p, ctx.HitTestRadius);
+      return geom.OutlineContains(p, ctx.HitTestRadius);
     }
 
     /// <summary>
@@ -186,7 +186,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
           Ellipse ellipse = (Ellipse)outlineShape;
           if (ellipse.Stretch == Stretch.Fill)
           {
-            return GeometryUtil.GetEllipseIntersection(layout, p1, p2);
+            return GeometryUtilities.GetEllipseIntersection(layout, p1, p2);
           }
         }
         else if (outlineShape is Rectangle)
@@ -244,7 +244,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
           {
             // A filled ellipse is inscribed in the layout, so the analytic test is exact with zero
             // tolerance.
-            return GeometryUtil.IsPointInEllipse(layout, point, 0.0);
+            return GeometryUtilities.IsPointInEllipse(layout, point, 0.0);
           }
         }
 

@@ -15,7 +15,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
   /// A simple default implementation of an <see cref="IBrushPortStyle"/>.
   /// </summary>
   /// <remarks>
-  /// The actual rendering is being delegated to a <see cref="IPortRenderer"/>.
+  /// The actual rendering is being delegated to a <see cref="IPortStyleRenderer"/>.
   /// </remarks>
   [System.Reflection.Obfuscation(StripAfterObfuscation = false, Exclude = true, ApplyToMembers = true)]
   public class SimplePortStyle : IBrushPortStyle
@@ -23,7 +23,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     /// <summary>
     /// The renderer that is used by this style.
     /// </summary>
-    private readonly IPortRenderer renderer;
+    private readonly IPortStyleRenderer renderer;
 
     /// <summary>
     /// Creates a new instance of the <see cref="SimplePortStyle"/> initialized 
@@ -46,7 +46,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     /// Creates a new instance of the <see cref="SimplePortStyle"/> providing the
     /// brush and the renderer of this port style.
     /// </summary>
-    public SimplePortStyle( Brush brush, IPortRenderer renderer)
+    public SimplePortStyle( Brush brush, IPortStyleRenderer renderer)
     {
       // Brush stays settable. The renderer reads it on every create and update, so a new brush
       // shows on the next update.
@@ -57,7 +57,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     /// <summary>
     /// Gets the renderer of this port style.
     /// </summary>
-    public IPortRenderer Renderer
+    public IPortStyleRenderer Renderer
     {
       get { return renderer; }
     }
@@ -90,7 +90,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
   /// <remarks>
   /// The port is drawn as a small ellipse filled with the brush of the style.
   /// </remarks>
-  public class SimplePortStyleRenderer : AbstractStyleRenderer<IPort, IPortStyle, IBrushPortStyle>, IPortRenderer
+  public class SimplePortStyleRenderer : AbstractStyleRenderer<IPort, IPortStyle, IBrushPortStyle>, IPortStyleRenderer
   {
     /// <summary>
     /// paintSize is the dot's diameter and must stay 2 * visualRadius; the drawn ellipse uses the
@@ -104,7 +104,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     {
       IPoint loc = item.Location;
       // The rectangle is centered on the port: a port at (10,10) gives (8,8,4,4).
-      return GeometryUtil.IsPointInEllipse(new RectD(loc.X - visualRadius, loc.Y - visualRadius, paintSize, paintSize), p, ctx.HitTestRadius);
+      return GeometryUtilities.IsPointInEllipse(new RectD(loc.X - visualRadius, loc.Y - visualRadius, paintSize, paintSize), p, ctx.HitTestRadius);
     }
 
     /// <inheritdoc/>
@@ -126,7 +126,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     }
 
     /// <inheritdoc/>
-    protected override IStyleDescriptor CreateStyleDescriptor()
+    protected override ICanvasObjectDescriptor CreateStyleDescriptor()
     {
       return PortStyleDescriptor.Instance;
     }

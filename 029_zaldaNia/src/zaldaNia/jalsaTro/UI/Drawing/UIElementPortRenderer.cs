@@ -12,10 +12,10 @@ using Size = System.Windows.Size;
 namespace zaldaNia.jalsaTro.UI.Drawing
 {
   /// <summary>
-  /// Default implementation of an <see cref="T:zaldaNia.jalsaTro.UI.Drawing.IPortRenderer" />.
+  /// Default implementation of an <see cref="T:zaldaNia.jalsaTro.UI.Drawing.IPortStyleRenderer" />.
   /// </summary>
   /// <remarks>You can use this class as a delegate from your own implementation.</remarks>
-  public class UIElementPortRenderer : AbstractStyleRenderer<IPort, IPortStyle, IPortUIElementStyle>, IPortRenderer
+  public class UIElementPortRenderer : AbstractStyleRenderer<IPort, IPortStyle, IPortUIElementStyle>, IPortStyleRenderer
   {
     /// <summary>
     /// The location of the port.
@@ -92,7 +92,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     {
       // Uses the cached location field, so Configure must have run for the current item first; the
       // test ignores RenderSize and counts only the hit radius around the center point.
-      return p.HitTest(location.ToPointD(), ctx.HitTestRadius);
+      return p.DistanceTo(location.ToPointD()) <= ctx.HitTestRadius;
     }
 
     /// <summary>

@@ -89,10 +89,10 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     }
 
     /// <summary>
-    /// Returns the associated <see cref="T:zaldaNia.jalsaTro.UI.Drawing.IPortRenderer" />.
+    /// Returns the associated <see cref="T:zaldaNia.jalsaTro.UI.Drawing.IPortStyleRenderer" />.
     /// </summary>
     /// <returns> An instance of <see cref="T:zaldaNia.jalsaTro.UI.Drawing.UIElementPortRenderer" />.</returns>
-    public IPortRenderer Renderer
+    public IPortStyleRenderer Renderer
     {
       get { return renderer; }
     }

@@ -8,7 +8,7 @@ using System.Windows.Media;
 using System.Windows.Threading;
 
 using zaldaNia.Canvas;
-using zaldaNia.Geometry;
+using zaldaNia.Canvas.Geometry.Structs;
 
 using zaldaNia.Support.Annotations;
 using zaldaNia.Support;

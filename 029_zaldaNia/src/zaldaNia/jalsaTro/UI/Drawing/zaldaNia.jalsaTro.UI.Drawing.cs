@@ -165,13 +165,6 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 		[NotNull]
 		IShapeGeometry GetShapeGeometry([NotNull] INode node, [NotNull] INodeStyle style);
 	}
-	public interface IPortUIElementStyle : IUIElementStyle<zaldaNia.jalsaTro.UI.Model.IPort>, IPortStyle
-	{
-		Size RenderSize
-		{
-			get;
-		}
-	}
 	public interface IEdgeArrowStyle : IEdgeStyle, IEdgeArrows
 	{
 		Pen Pen
@@ -463,13 +456,6 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 			get;
 		}
 		double Smoothing
-		{
-			get;
-		}
-	}
-	public interface IBrushPortStyle : IPortStyle
-	{
-		Brush Brush
 		{
 			get;
 		}
