@@ -60,6 +60,12 @@ namespace zaldaNia.jalsaTro.Util
 			return value >= long.MaxValue ? long.MaxValue : value <= long.MinValue ? long.MinValue : (long)value;
 		}
 
+		/// <summary>The smallest whole number not below the value, as an int (as <see cref="ToInt"/> bounds it).</summary>
+		public static int Ceil(double value)
+		{
+			return ToInt(System.Math.Ceiling(value));
+		}
+
 		public static int ToInt(double value)
 		{
 			if (double.IsNaN(value))

@@ -14,7 +14,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 	/// the original edge is restored and its path runs through the positions of the proxy nodes.
 	/// </para>
 	/// </summary>
-	public class EdgeSplittingLayouter : ILayoutAlgorithm
+	public class EdgeSplittingLayouter : ILayoutStage
 	{
 
 		/// <summary>
@@ -192,10 +192,10 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 
 		private void SplitEdge(LayoutGraph graph, Edge e, INodeMap nodeMap, IEdgeMap edgeMap, double maximumSplitSegmentLength)
 		{
-			double length = GeomUtilities.GetEdgePathLength(graph, e);
+			double length = LayoutHelper.GetEdgePathLength(graph, e);
 			// Number of pieces, at least one. Example: a path of 250 with a limit of 100 gives 3
 			// pieces, each 250 / 3 ≈ 83.3 long; a path of 100 or shorter is left unsplit.
-			int splitEdges = MathUtil.Ceil(length / maximumSplitSegmentLength);
+			int splitEdges = zaldaNia.jalsaTro.Util.MathUtils.Ceil(length / maximumSplitSegmentLength);
 			if (splitEdges <= 1)
 			{
 				return;
@@ -203,7 +203,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 			// From here on, the pieces are of equal length and no longer use the configured limit.
 			maximumSplitSegmentLength = length / splitEdges;
 
-			DoublyLinkedList bends = graph.GetPathList(e);
+			DoublyLinkedList bends = graph.GetFullPathPoints(e);
 			Point2D next = (Point2D) bends.Pop();
 			Node oldTarget = e.Source;
 			Edge first;
@@ -298,14 +298,14 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 					Point2D lastPoint = null;
 					while (true)
 					{
-						Point2D sourcePoint = graph.GetSourcePointAbs(segment);
+						Point2D sourcePoint = graph.GetAbsoluteSourcePoint(segment);
 						// The shared end point of two adjacent chain segments is added only once.
 						if (!sourcePoint.Equals(lastPoint))
 						{
 							path.Add(sourcePoint);
 						}
-						path.AppendAll(graph.GetPointList(segment));
-						lastPoint = graph.GetTargetPointAbs(segment);
+						path.AppendAll(graph.GetEdgePathPoints(segment));
+						lastPoint = graph.GetAbsoluteTargetPoint(segment);
 						if (!lastPoint.Equals(sourcePoint))
 						{
 							path.Add(lastPoint);
@@ -341,7 +341,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 		internal virtual double GetAverageEdgeLength(LayoutGraph graph)
 		{
 			double realLocalEdgeLengthSum = 0;
-			EdgeCursor ec = graph.CreateEdgeCursor();
+			IEdgeCursor ec = graph.CreateEdgeCursor();
 			while (ec.Ok)
 			{
 				realLocalEdgeLengthSum += GetEdgeLength(graph, ec.Edge);
@@ -353,7 +353,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 
 		internal virtual double GetEdgeLength(LayoutGraph graph, Edge e)
 		{
-			return GeomUtilities.GetNodeDistance(graph, e.Source, e.Target);
+			return LayoutHelper.GetNodeDistance(graph, e.Source, e.Target);
 		}
 
 		/// <summary>
