@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Reflection;
 using System.Windows;
@@ -33,7 +34,7 @@ namespace zaldaNia.Canvas.Input {
     private readonly HandleInputMode resizeHandler;
     private bool autoDrag;
     private readonly ClickRecognizer clickHandler;
-    private readonly GroupInputMode regularGroup;
+    private readonly CompositeInputMode regularGroup;
     private readonly DispatcherTimer delayTimer;
     private const int TAP_DISTANCE = 1;
 
@@ -78,7 +79,7 @@ namespace zaldaNia.Canvas.Input {
       cim.AddCommandHandler(CanvasControl.FitContentCommand, CommandHandler, CanExecuteCommandHandler);
       cim.AddCommandHandler(CanvasControl.UpdateContentRectCommand, CommandHandler, CanExecuteCommandHandler);
 
-      regularGroup = new GroupInputMode();
+      regularGroup = new CompositeInputMode();
       regularGroup.Add3(clickHandler);
       // Lower priority numbers are tried first, so the resize handle wins over panning where the
       // two overlap at the frame corner.
@@ -221,7 +222,7 @@ namespace zaldaNia.Canvas.Input {
       srcCanvas.VerticalScrollBarPolicy = ScrollBarVisibility.Hidden;
       srcCanvas.SizeChanged += SizeUpdater;
       srcCanvas.AutoMouseWheelZoom = false;
-      containerGroup = srcCanvas.AddGroup();
+      containerGroup = srcCanvas.CreateGroup();
       autoDrag = srcCanvas.AutoDrag;
       srcCanvas.AutoDrag = false;
 
@@ -262,10 +263,13 @@ namespace zaldaNia.Canvas.Input {
       return stop;
     }
 
-    /// <inheritdoc cref="IInputModeOwner.Remove"/>
-    public override void Remove() {
-      regularGroup.Remove();
-      base.Remove();
+    /// <summary>
+    /// Takes the overview's own modes (click, resize handle, pan, commands) out of its group.
+    /// </summary>
+    public virtual void Remove() {
+      foreach (IInputMode mode in new List<IInputMode>(regularGroup.GetModes())) {
+        regularGroup.Remove(mode);
+      }
     }
 
     void SizeUpdater(object sender, EventArgs e) {
@@ -347,7 +351,7 @@ namespace zaldaNia.Canvas.Input {
       Canvas.Center = new PointD(contentRect.X + contentRect.Width*0.5d, contentRect.Y + contentRect.Height*0.5d);
     }
 
-    private bool IsInnerPoint(PointD p, CanvasObjectContext pContext) {
+    private bool IsInnerPoint(PointD p, ICanvasContext pContext) {
       // Only presses inside the frame, widened by the hit test radius, start a pan drag. Other
       // presses fall through to the click handler.
       return OrientedRectangleExtensions.Contains(contentBounds, p, pContext.HitTestRadius);
@@ -447,7 +451,7 @@ namespace zaldaNia.Canvas.Input {
         PointD point = oldCenter + (newLocation - originalLocation);
 
         RectD newBounds = RectD.FromCenter(point, viewport.Size);
-        RectD corrected = parent.canvasControl.Limiter.LimitViewport(parent.canvasControl, newBounds);
+        RectD corrected = parent.canvasControl.Limiter.FitViewport(parent.canvasControl, newBounds);
         // When the limiter moves or shrinks the wanted viewport, the corrected rectangle is
         // applied instead. The move counts only if the viewport really changed.
         if(corrected != newBounds){
