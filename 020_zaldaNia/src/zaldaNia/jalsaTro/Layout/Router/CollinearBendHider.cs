@@ -8,9 +8,9 @@ namespace zaldaNia.jalsaTro.Layout.Router
     /// Hides bends that lie on a straight line before the wrapped layout runs, then puts them back
     /// at the same fractions along the new segments.
     /// </summary>
-    public class CollinearBendHider : LayoutStage
+    public class CollinearBendHider : CoreDelegatingLayouter
     {
-        public CollinearBendHider(CoreLayouter2 coreLayouter) : base(coreLayouter)
+        public CollinearBendHider(ILayoutStage coreLayouter) : base(coreLayouter)
         {
         }
 
@@ -19,7 +19,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
             return true;
         }
 
-        public override void DoLayout(LayoutGraph graph)
+        public override void PerformLayout(LayoutGraph graph)
         {
             IList list = new ObjectList();
             // Without this data provider every edge is processed; with it, only edges whose value
@@ -31,7 +31,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
                 Edge edge = edgeCursor.Edge;
                 if (selectedEdges == null || selectedEdges.GetBool(edge))
                 {
-                    DoublyLinkedList points = graph.GetPointList(edge);
+                    DoublyLinkedList points = graph.GetFullPathPoints(edge);
                     LinkedNode bendCursor = points.FirstCell;
                     Point2D firstBend = (Point2D)bendCursor.Info;
                     bendCursor = bendCursor.Previous();
@@ -72,20 +72,20 @@ namespace zaldaNia.jalsaTro.Layout.Router
                     // The point list is written back only when at least one bend was removed.
                     if (points.Count < originalCount)
                     {
-                        graph.SetPointList(edge, points);
+                        graph.SetPath(edge, points);
                     }
                 }
                 edgeCursor.Next();
             }
 
             // The wrapped layout sees only the reduced routes.
-            CoreLayouter.DoLayout(graph);
+            CoreLayouter.PerformLayout(graph);
 
             IIterator items = list.GetIterator();
             while (items.HasNext)
             {
                 EdgeBendRun segment = (EdgeBendRun)items.Next();
-                DoublyLinkedList points = graph.GetPointList(segment.Edge);
+                DoublyLinkedList points = graph.GetFullPathPoints(segment.Edge);
                 Point2D firstBend = (Point2D)points.First;
                 LinkedNode cursor = points.FirstCell;
                 int i = segment.Position;
@@ -116,7 +116,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
                         // removed.
                         points.InsertBefore(newPos, cursor);
                     }
-                    graph.SetPointList(segment.Edge, points);
+                    graph.SetPath(segment.Edge, points);
                 }
             }
         }
