@@ -8,13 +8,13 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 	/// <summary>
 	/// A layouter that runs its core layouter and then an empty group remover that shares this core layouter.
 	/// </summary>
-	public class GroupedOrganicLayouter : LayouterBase
+	public class GroupedOrganicLayouter : ILayoutStage
 	{
 		/// <summary>
 		/// Never assigned; the core layouter is held by the empty group remover, so reading this
 		/// field instead of CoreLayouter would always give null.
 		/// </summary>
-		private Layouter core;
+		private ILayoutStage core;
 		EmptyGroupRemover subgraphConnector = new EmptyGroupRemover();
 
 		/// <summary>
@@ -28,21 +28,21 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 		/// <summary>
 		/// Initializes a new instance of the GroupedOrganicLayouter class.
 		/// </summary>
-		public GroupedOrganicLayouter(Layouter core)
+		public GroupedOrganicLayouter(ILayoutStage core)
 		{
 			CoreLayouter = core;
 		}
 
 		/// <inheritdoc />
-		public override bool CanLayout(LayoutGraph graph)
+		public virtual bool CanLayout(LayoutGraph graph)
 		{
-			// A null core layouter or null graph reports false, even though DoLayout tolerates a
+			// A null core layouter or null graph reports false, even though PerformLayout tolerates a
 			// null core.
 			return graph != null && CoreLayouter != null && CoreLayouter.CanLayout(graph);
 		}
 
 		/// <inheritdoc />
-		public override void DoLayout(LayoutGraph graph)
+		public virtual void PerformLayout(LayoutGraph graph)
 		{
 			if (CoreLayouter != null)
 			{
@@ -66,7 +66,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 		/// <summary>
 		/// Gets or sets the controlled layout algorithm.
 		/// </summary>
-		public virtual Layouter CoreLayouter
+		public virtual ILayoutStage CoreLayouter
 		{
 			// The core layouter lives only in the empty group remover, so both steps always share
 			// the same instance.
