@@ -86,13 +86,13 @@ namespace zaldaNia.jalsaTro.UI.PortLocationModels{
             // If no parameter supports portOwner, the first one is returned unchecked.
             DelegatingPortLocationParameter best = parameterList[0];
             // One temporary port is reused. Each candidate is swapped in to compute its location.
-            zaldaNia.jalsaTro.UI.Model.afinehklob port = new zaldaNia.jalsaTro.UI.Model.afinehklob(zaldaNia.Support.Lookups.Empty, best, portOwner);
+            zaldaNia.jalsaTro.UI.Model.Port port = new zaldaNia.jalsaTro.UI.Model.Port(zaldaNia.Support.Lookups.Empty, best, portOwner);
             double delta = System.Double.PositiveInfinity;
             foreach (DelegatingPortLocationParameter plmp in parameterList) {
                 if (!plmp.Supports(portOwner)) continue;
                 port.LocationModelParameter = plmp;
                 double lm =
-                        (zaldaNia.Support.Extensions.PointExtensions.pgpkgnn(port.Location) - location).SquaredVectorLength;
+                        (zaldaNia.Support.Extensions.PointExtensions.ToPointD(port.Location) - location).SquaredVectorLength;
                 // The strict comparison keeps the earliest parameter on a tie, and a NaN distance
                 // never wins.
                 if (!(lm < delta)) continue;
