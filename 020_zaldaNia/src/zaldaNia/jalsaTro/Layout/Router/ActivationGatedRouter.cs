@@ -15,7 +15,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
     /// For large graphs, all elements far away from the selected elements are hidden and the
     /// remaining area is fenced by temporary nodes before the core layouter runs.
     /// </remarks>
-    public class ActivationGatedRouter : LayoutStage
+    public class ActivationGatedRouter : CoreDelegatingLayouter
     {
         int activationThreshold = 200;
 
@@ -23,7 +23,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
         /// Sets the core layouter to work with.
         /// </summary>
         /// <param name="coreLayouter">The new coreLayouter.</param>
-        public ActivationGatedRouter(CoreLayouter2 coreLayouter)
+        public ActivationGatedRouter(ILayoutStage coreLayouter)
         {
             CoreLayouter = coreLayouter;
         }
@@ -44,7 +44,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
         /// Does the layout.
         /// </summary>
         /// <param name="graph">The input graph.</param>
-        public override void DoLayout(LayoutGraph graph)
+        public override void PerformLayout(LayoutGraph graph)
         {
             // The router is looked for by walking the chain of wrapped core layouters, so it may
             // sit several stages deep; without one the fence logic has nothing to read scope or
@@ -58,7 +58,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
             // through untouched and no nodes are hidden or added.
             if (!NeedsToCheckDistances(graph, router))
             {
-                CoreLayouter.DoLayout(graph);
+                CoreLayouter.PerformLayout(graph);
                 return;
             }
             
@@ -72,14 +72,14 @@ namespace zaldaNia.jalsaTro.Layout.Router
                 {
                     // If no selection data provider is registered, the list stays empty and the
                     // box is computed over no nodes.
-                    for (INodeCursor nc = graph.Nodes(); nc.Ok; nc.Next())
+                    for (INodeCursor nc = graph.CreateNodeCursor(); nc.Ok; nc.Next())
                     {
                         if (selectedNodeMap.GetBool(nc.Node))
                         {
                             nodes.Add(nc.Node);
                             // Neighbours are included so the routing area also covers the far ends
                             // of the edges at selected nodes.
-                            for (INodeCursor neighbors = nc.Node.Neighbors(); neighbors.Ok; neighbors.Next())
+                            for (INodeCursor neighbors = nc.Node.CreateNeighborCursor(); neighbors.Ok; neighbors.Next())
                             {
                                 nodes.Add(neighbors.Node);
                             }
@@ -92,7 +92,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
                 IDataAccessor selectedEdgeMap = graph.GetDataProvider(router.SelectedEdgesDpKey);
                 if (selectedEdgeMap != null)
                 {
-                    for (IEdgeCursor ec = graph.Edges(); ec.Ok; ec.Next())
+                    for (IEdgeCursor ec = graph.CreateEdgeCursor(); ec.Ok; ec.Next())
                     {
                         if (selectedEdgeMap.GetBool(ec.Edge))
                         {
@@ -102,7 +102,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
                     }
                 }
             }
-            RectangleBase bounds = LayoutTool.GetBoundingBox(graph, nodes.Nodes());
+            RectangleBase bounds = LayoutHelper.GetBoundingBox(graph, nodes.Nodes());
             // The margin grows with the router's minimum distance but is never below 50; a minimum
             // distance of 20 gives a margin of 100 on every side.
             double bufSize = Math.Max(5 * router.MinimumDistance, 50);
@@ -112,10 +112,10 @@ namespace zaldaNia.jalsaTro.Layout.Router
             ISet keptNodes = new NodeSet();
             // Edges whose path leaves the enlarged box are hidden first, and the end nodes of kept
             // edges are recorded so those nodes stay visible even when they lie outside the box.
-            for (IEdgeCursor ec = graph.Edges(); ec.Ok; ec.Next())
+            for (IEdgeCursor ec = graph.CreateEdgeCursor(); ec.Ok; ec.Next())
             {
                 Edge edge = ec.Edge;
-                if (!LayoutTool.IsPathInsideRect(graph, edge, bounds))
+                if (!LayoutHelper.IsPathInsideRect(graph, edge, bounds))
                 {
                     hider.HideEdge(edge);
                 }
@@ -125,10 +125,10 @@ namespace zaldaNia.jalsaTro.Layout.Router
                     keptNodes.Add(edge.Target);
                 }
             }
-            for (INodeCursor nc = graph.Nodes(); nc.Ok; nc.Next())
+            for (INodeCursor nc = graph.CreateNodeCursor(); nc.Ok; nc.Next())
             {
                 Node node = nc.Node;
-                NodeBox box = graph.GetNodeLayout(node);
+                INodeLayout box = graph.GetNodeLayout(node);
                 // A node whose box touches the area is kept even if all its edges were hidden.
                 if (bounds.IntersectsRect(box.X, box.Y, box.Width, box.Height))
                 {
@@ -146,18 +146,18 @@ namespace zaldaNia.jalsaTro.Layout.Router
             // spans the box plus 20.
             Node left = graph.CreateNode();
             graph.SetSize(left, 10, 20+bounds.Height);
-            graph.SetLocation(left, bounds.X - 10, bounds.Y - 10);
+            graph.SetTopLeft(left, bounds.X - 10, bounds.Y - 10);
             Node right = graph.CreateNode();
             graph.SetSize(right, 10, 20+bounds.Height);
-            graph.SetLocation(right, bounds.X + bounds.Width, bounds.Y - 10);
+            graph.SetTopLeft(right, bounds.X + bounds.Width, bounds.Y - 10);
             Node top = graph.CreateNode();
             graph.SetSize(top, 20+bounds.Width, 10);
-            graph.SetLocation(top, bounds.X - 10, bounds.Y - 10);
+            graph.SetTopLeft(top, bounds.X - 10, bounds.Y - 10);
             Node bottom = graph.CreateNode();
             graph.SetSize(bottom, 20+bounds.Width, 10);
-            graph.SetLocation(bottom, bounds.X - 10, bounds.Y + bounds.Height);
+            graph.SetTopLeft(bottom, bounds.X - 10, bounds.Y + bounds.Height);
 
-            CoreLayouter.DoLayout(graph);
+            CoreLayouter.PerformLayout(graph);
 
             // The frame nodes must be removed before unhiding, so the result contains only the
             // caller's elements again.
@@ -171,16 +171,16 @@ namespace zaldaNia.jalsaTro.Layout.Router
 
         internal virtual OrthogonalEdgeRouter2 FindLayoutStageImplementationThatCouldOwnOrthogonalEdgeRouter()
         {
-            CoreLayouter2 coreLayouter = CoreLayouter;
+            ILayoutStage coreLayouter = CoreLayouter;
             // Only stages expose a wrapped layouter, so the walk ends at the first layouter that
-            // is not an AbstractLayoutStage.
-            while (coreLayouter is AbstractLayoutStage)
+            // is not a CoreDelegatingLayouter.
+            while (coreLayouter is CoreDelegatingLayouter)
             {
                 if (coreLayouter is OrthogonalEdgeRouter2)
                 {
                     return (OrthogonalEdgeRouter2) coreLayouter;
                 }
-                coreLayouter = ((AbstractLayoutStage) coreLayouter).CoreLayouter;
+                coreLayouter = ((CoreDelegatingLayouter) coreLayouter).CoreLayouter;
             }
             return null;
         }
@@ -194,7 +194,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
         /// <code>true</code> if the <see cref="ActivationGatedRouter"/> has to be
         /// activated; otherwise, <code>false</code>.
         /// </returns>
-        /// <seealso cref="DoLayout"/>
+        /// <seealso cref="PerformLayout"/>
         internal virtual bool NeedsToCheckDistances(LayoutGraph graph, OrthogonalEdgeRouter2 router)
         {
             // With all edges in scope there is no selection to narrow the area to, so the stage

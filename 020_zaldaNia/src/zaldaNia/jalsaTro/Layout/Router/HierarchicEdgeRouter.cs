@@ -8,12 +8,12 @@ using zaldaNia.jalsaTro.Layout.Hierarchic.Incremental;
 
 namespace zaldaNia.jalsaTro.Layout.Router
 {
-public class HierarchicEdgeRouter:LayoutStage
+public class HierarchicEdgeRouter:CoreDelegatingLayouter
 {
 public HierarchicEdgeRouter()
 {
 }
-public HierarchicEdgeRouter(CoreLayouter2 coreLayouter):base(coreLayouter)
+public HierarchicEdgeRouter(ILayoutStage coreLayouter):base(coreLayouter)
 {
 }
 
@@ -24,11 +24,11 @@ if (CoreLayouter==null)
 {
 return true;
 }
-// The swap puts itself in as the core layouter. The DoLayout call that follows then only asks the
+// The swap puts itself in as the core layouter. The PerformLayout call that follows then only asks the
 // real core whether it can lay out the prepared graph, and the swap's CanLayout puts the previous
 // core back and reports that answer.
 HierarchicEdgeRouter.CoreLayouterSwap coreLayouterSwap=new HierarchicEdgeRouter.CoreLayouterSwap(this);
-DoLayout(graph);
+PerformLayout(graph);
 return coreLayouterSwap.CanLayout(graph);
 }
 private zaldaNia.jalsaTro.Algorithms.Node CreateHelperNode(zaldaNia.jalsaTro.Algorithms.Geometry.Point2D location,double width,double height,zaldaNia.jalsaTro.Algorithms.INodeMap helperNodes,LayoutGraph graph)
@@ -36,14 +36,14 @@ private zaldaNia.jalsaTro.Algorithms.Node CreateHelperNode(zaldaNia.jalsaTro.Alg
 zaldaNia.jalsaTro.Algorithms.Node node=graph.CreateNode();
 helperNodes.SetBool(node,true);
 graph.SetSize(node,width,height);
-graph.SetLocation(node,location);
+graph.SetTopLeft(node,location);
 return node;
 }
 /// <summary>
 /// Helper nodes are keyed by their exact centre point, so cells that share a corner reuse a single
 /// node. Only a location that matches exactly is treated as the same point.
 /// </summary>
-private zaldaNia.jalsaTro.Algorithms.Node GetOrCreateHelperNode(zaldaNia.jalsaTro.Algorithms.Geometry.Point2D location,BusMap nodesByLocation,double width,double height,zaldaNia.jalsaTro.Algorithms.INodeMap helperNodes,LayoutGraph graph)
+private zaldaNia.jalsaTro.Algorithms.Node GetOrCreateHelperNode(zaldaNia.jalsaTro.Algorithms.Geometry.Point2D location,zaldaNia.jalsaTro.Util.HashMapping nodesByLocation,double width,double height,zaldaNia.jalsaTro.Algorithms.INodeMap helperNodes,LayoutGraph graph)
 {
 zaldaNia.jalsaTro.Algorithms.Node node=(zaldaNia.jalsaTro.Algorithms.Node)nodesByLocation.Get(location);
 if (node!=null)
@@ -58,7 +58,7 @@ nodesByLocation.Put(location,node);
 return node;
 }
 
-public override void DoLayout(LayoutGraph graph)
+public override void PerformLayout(LayoutGraph graph)
 {
 OrthogonalEdgeRouter2 router=FindHierarchicLayouter();
 PartitionGrid grid=PartitionGrid.GetPartitionGrid(graph);
@@ -102,7 +102,7 @@ Point2D p3=new Point2D(minX,minY-spacing);
 CreateHelperNode(p3,maxX-minX,spacing,helperNodes,graph);
 Point2D p4=new Point2D(minX,maxY);
 CreateHelperNode(p4,maxX-minX,spacing,helperNodes,graph);
-BusMap nodesByLocation=new BusMap();
+zaldaNia.jalsaTro.Util.HashMapping nodesByLocation=new zaldaNia.jalsaTro.Util.HashMapping();
 cursor=grid.Columns.Cursor();
 while (cursor.Ok)
 {
@@ -178,7 +178,7 @@ router.Scope=RoutingScope.RouteSelectedEdges;
 graph.AddDataProvider(selectedEdgesDpKey,edgeFilter);
 // Routing runs with the helper frame in place and the spanning nodes hidden, so edges are laid out
 // around the cell boundaries and never through a multi-cell node.
-CoreLayouter.DoLayout(graph);
+CoreLayouter.PerformLayout(graph);
 // The hidden nodes must come back before the helper nodes are removed and the data provider is
 // restored, so the graph leaves this stage with all of its original nodes.
 graphHider.UnhideAll();
@@ -221,7 +221,7 @@ cursor.Next();
 }
 else
 {
-CoreLayouter.DoLayout(graph);
+CoreLayouter.PerformLayout(graph);
 }
 }
 /// <summary>
@@ -258,31 +258,31 @@ return nodeList;
 /// </summary>
 internal virtual OrthogonalEdgeRouter2 FindHierarchicLayouter()
 {
-CoreLayouter2 layouter=CoreLayouter;
-while (layouter is IDelegatingLayouter)
+ILayoutStage layouter=CoreLayouter;
+while (layouter is ICoreLayoutStage)
 {
 if (layouter is OrthogonalEdgeRouter2)
 {
 return (OrthogonalEdgeRouter2)layouter;
 }
-layouter=((IDelegatingLayouter)layouter).CoreLayouter;
+layouter=((ICoreLayoutStage)layouter).CoreLayouter;
 }
 return null;
 }
 
-internal class CoreLayouterSwap:LayoutStage
+internal class CoreLayouterSwap:CoreDelegatingLayouter
 {
-internal CoreLayouter2 PreviousLayouter;
-internal IDelegatingLayouter Owner;
+internal ILayoutStage PreviousLayouter;
+internal ICoreLayoutStage Owner;
 internal bool Succeeded=true;
-internal CoreLayouterSwap(IDelegatingLayouter owner)
+internal CoreLayouterSwap(ICoreLayoutStage owner)
 {
 PreviousLayouter=owner.CoreLayouter;
 owner.CoreLayouter=this;
 Owner=owner;
 }
 
-public override void DoLayout(LayoutGraph graph)
+public override void PerformLayout(LayoutGraph graph)
 {
 if (!CoreLayouter.CanLayout(graph))
 {

@@ -30,9 +30,9 @@ namespace zaldaNia.jalsaTro.Layout.Router
         /// <summary>
         /// Determines whether the core layouter can handle the graph.
         /// </summary>
-		public override bool CanApply(LayoutGraph graph) 
+		public override bool CanLayout(LayoutGraph graph) 
 		{
-			return CoreLayouter.CanApply(graph);
+			return CoreLayouter.CanLayout(graph);
 		}
 
         /// <summary>
@@ -134,7 +134,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 					Node helperNode = graph.CreateNode();
 					helperNodes.Add(helperNode);
 					graph.SetSize(helperNode, region.Width, region.Height);
-					graph.SetLocation(helperNode, region.X, region.Y);
+					graph.SetTopLeft(helperNode, region.X, region.Y);
 				}
 			}
 
@@ -223,14 +223,14 @@ namespace zaldaNia.jalsaTro.Layout.Router
             relevantLongEdgeNodes.Clear();
 
             // border
-            RectangleBase border = LayoutTool.GetBoundingBox(graph, graph.GetNodeCursor());
+            RectangleBase border = LayoutHelper.GetBoundingBox(graph, graph.GetNodeCursor());
             // The patch bounding box is widened by 10 on each side, so routes running just outside
             // the patch still count as relevant.
             border.SetFrame(border.X - 10d, border.Y - 10d, border.Width + 20d, border.Height + 20d);
             for (IEdgeCursor ec = longEdgeList.Edges(); ec.Ok; ec.Next())
             {
                 Edge e = ec.Edge;
-                DoublyLinkedList path = graph.GetPathList(e);
+                DoublyLinkedList path = graph.GetFullPathPoints(e);
 
                 // an edge whose route passes the border region is needed with both end nodes
                 for (ICursor pc = path.Cursor(); pc.Ok; pc.Next())
@@ -385,9 +385,9 @@ namespace zaldaNia.jalsaTro.Layout.Router
 	    internal virtual ISet SelectPatchNodes(LayoutGraph graph, IDataAccessor excludedNodes, double tDim)
 	    {
 	        // these rectangles form the region that is free for placeholder nodes
-	        ISet insert = new SnapshotList();
+	        ISet insert = new NodeSet();
 	        // these rectangles are covered by nodes that connect different patches
-	        ISet blockedCells = new SnapshotList();
+	        ISet blockedCells = new NodeSet();
 	        RectangleBase.Double tmp = new RectangleBase.Double();
 	        for (INodeCursor nc = graph.GetNodeCursor(); nc.Ok; nc.Next())
 	        {
@@ -403,9 +403,9 @@ namespace zaldaNia.jalsaTro.Layout.Router
 
 	            // Cells are aligned to multiples of tDim, so a node at x 25 with tDim 10 starts in
 	            // the cell at x 20.
-	            for (double curX = MathUtils.Floor(x / tDim) * tDim; curX < x + width; curX += tDim)
+	            for (double curX = Math.Floor(x / tDim) * tDim; curX < x + width; curX += tDim)
 	            {
-	                for (double curY = MathUtils.Floor(y / tDim) * tDim; curY < y + height; curY += tDim)
+	                for (double curY = Math.Floor(y / tDim) * tDim; curY < y + height; curY += tDim)
 	                {
 	                    tmp.SetFrame(curX, curY, tDim, tDim);
 	                    if (!blockedCells.Contains(tmp))
@@ -428,9 +428,9 @@ namespace zaldaNia.jalsaTro.Layout.Router
 	            double height = graph.GetHeight(node);
 
 	            bool blocked = false;
-	            for (double curX = MathUtils.Floor(x / tDim) * tDim; !blocked && curX < x + width; curX += tDim)
+	            for (double curX = Math.Floor(x / tDim) * tDim; !blocked && curX < x + width; curX += tDim)
 	            {
-	                for (double curY = MathUtils.Floor(y / tDim) * tDim; curY < y + height; curY += tDim)
+	                for (double curY = Math.Floor(y / tDim) * tDim; curY < y + height; curY += tDim)
 	                {
 	                    tmp.SetFrame(curX, curY, tDim, tDim);
 	                    // A node touching a blocked cell contributes its own bounds as one

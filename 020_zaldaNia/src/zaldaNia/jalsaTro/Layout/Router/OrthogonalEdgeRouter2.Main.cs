@@ -2,8 +2,9 @@
 // (OrthogonalEdgeRouter2.cs, .2-.9, Layout.Router.OrthogonalEdgeRouter2.cs) stay out of the
 // build: they need the main body's fields and settings and four types (EdgeRouteInfo,
 // BendPenaltyInfo, EdgeRouteRequest, NodeSideLists) that no file holds. This file keeps only the
-// settings that the built callers (the channel edge router's selective router and the group node
-// router stage) read and set; a run lays out the core and leaves the edges' routes as they are.
+// settings that the built callers (the channel edge router's selective router, the group node
+// router stage and the stages that find an orthogonal router among their cores) read and set; a
+// run lays out the core and leaves the edges' routes as they are.
 using System.Reflection;
 
 namespace zaldaNia.jalsaTro.Layout.Router
