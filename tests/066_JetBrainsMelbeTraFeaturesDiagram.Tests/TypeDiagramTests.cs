@@ -33,6 +33,22 @@ namespace Shop.Catalog
   }
 }
 
+namespace Shop.Notes
+{
+  [System.AttributeUsage(System.AttributeTargets.Class, AllowMultiple = true)]
+  public class NoteAttribute : System.Attribute
+  {
+    public NoteAttribute(string text)
+    {
+    }
+  }
+
+  [Note("first"), Note("second")]
+  public class Memo
+  {
+  }
+}
+
 namespace JetBrains.MelbeTra.Features.Diagramming.Tests
 {
   [TestFixture]
@@ -65,6 +81,26 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Tests
         Assert.That(groups["Shop.Orders"].NestedElements.Select(node => node.Name), Is.EquivalentTo(new[] {"Order", "Customer"}));
         Assert.That(groups["Shop"].NestedElements, Is.EquivalentTo(new[] {groups["Shop.Orders"], groups["Shop.Catalog"]}));
         Assert.That(graph.GroupingDepth, Is.EqualTo(3));
+      }
+    }
+
+    /// <summary>A type that uses another in two places (an attribute applied twice) depends on it by one usages dependency
+    /// that holds both places.</summary>
+    [Test]
+    public void UsagesOfATypeInTwoPlacesMakeOneDependencyHoldingBoth()
+    {
+      using (var ide = new DiagramSolution())
+      {
+        var elements = ide.Solution.GetComponent<CompiledTypeElements>();
+        var types = new[] {typeof(Shop.Notes.Memo), typeof(Shop.Notes.NoteAttribute)}.Select(elements.GetTypeElement).ToList();
+
+        TypesDependenciesGraph graph;
+        using (JetBrains.Application.Threading.ReadLockCookie.Create())
+          graph = ide.Solution.GetComponent<TypeDependenciesDiagramManager>().BuildTypesDiagramGraph(types, NullProgressIndicator.Instance);
+
+        var usage = graph.Edges.Cast<ITypesRelationEdge>().Single();
+        Assert.That((usage.Source.Name, usage.Target.Name, usage.Type), Is.EqualTo(("Memo", "NoteAttribute", TypeElementDependencyType.Usages)));
+        Assert.That(((UsagesDependency) usage.Dependency).Usages, Has.Count.EqualTo(2));
       }
     }
 
