@@ -5,6 +5,7 @@ using zaldaNia.Canvas.Geometry.Structs;
 using zaldaNia.Canvas.Input;
 using zaldaNia.Support;
 using zaldaNia.Support.Extensions;
+using zaldaNia.jalsaTro.UI.Drawing;
 using zaldaNia.jalsaTro.UI.Model;
 
 namespace zaldaNia.Tests
@@ -12,7 +13,7 @@ namespace zaldaNia.Tests
   /// <summary>
   /// A node's table: rows and columns added and nested through the table's extensions, the table's size and the stripes'
   /// places taken from their sizes and header insets, a stripe found at its header, a stripe removed with its children moved up, a size change undone
-  /// through the graph's undo engine, and a table node resized with the registry's gesture, which makes the outer stripes follow.
+  /// through the graph's undo engine, and a node drawn with the table node style resized through its lookup's gesture, which makes the outer stripes follow.
   /// </summary>
   public class TableTests
   {
@@ -75,16 +76,19 @@ namespace zaldaNia.Tests
     }
 
     [Test]
-    public void ATablesSizeChangeIsUndoneThroughTheUndoManager()
+    public void ATablesSizeChangeIsUndoneThroughTheGraphsUndoEngine()
     {
       var graph = new DefaultGraph { UndoEngineEnabled = true };
       var table = new DefaultTable();
       IRow row = table.AddRow(50d);
-      table.SetUndoSupport(graph.Get<IUndoManager>());
+      graph.CreateNode(table.Layout.ToRectD(), new TableNodeStyle(table), null);
+      DefaultTable.InstallUndoSupport(graph, graph.Get<IUndoManager>());
+      var engine = graph.Get<UndoEngine>();
+      engine.Clear();
 
       table.SetSize(row, 80);
       Assert.That(row.Size, Is.EqualTo(80));
-      graph.Get<UndoEngine>().Undo();
+      engine.Undo();
 
       Assert.That(row.Size, Is.EqualTo(50));
     }
@@ -97,18 +101,18 @@ namespace zaldaNia.Tests
       table.AddColumn(100d);
       table.AddColumn(50d);
       IRow row = table.AddRow(60d);
-      INode node = graph.CreateNode(table.Layout.ToRectD());
-      var nodeGesture = new RecordingGesture(node);
+      INode node = graph.CreateNode(table.Layout.ToRectD(), new TableNodeStyle(table), null);
       RectD original = node.Layout.ToRectD();
-      var context = new InputModeContext2(null, null, Lookups.Empty);
+      var context = new InputModeContext2(null, null, Lookups.Single(graph, typeof(IGraph)));
 
-      IResizeGesture gesture = ServiceRegistry.GetInstance().q().Invoke(nodeGesture, node, table);
+      IResizeGesture gesture = node.Get<IResizeGesture>();
       gesture.InitializeResize(context);
       var larger = new RectD(original.X, original.Y, original.Width + 40, original.Height + 20);
       gesture.HandleResize(context, original, larger);
       gesture.ResizeFinished(context, original, larger);
 
-      Assert.That(nodeGesture.LastBounds, Is.EqualTo(larger), "the node's own gesture gets the new bounds");
+      Assert.That(node.Get<ITable>(), Is.SameAs(table), "the node's style gives its table");
+      Assert.That(node.Layout.ToRectD(), Is.EqualTo(larger));
       Assert.That(table.RootColumn.Columns.Last().Size, Is.EqualTo(90), "the right column takes the width gained on the right");
       Assert.That(table.RootColumn.Columns.First().Size, Is.EqualTo(100));
       Assert.That(row.Size, Is.EqualTo(80), "the only row takes the height gained at the bottom");
@@ -122,44 +126,16 @@ namespace zaldaNia.Tests
       table.AddColumn(100d);
       IColumn right = table.AddColumn(50d);
       table.AddRow(60d);
-      INode node = graph.CreateNode(table.Layout.ToRectD());
-      var nodeGesture = new RecordingGesture(node);
+      INode node = graph.CreateNode(table.Layout.ToRectD(), new TableNodeStyle(table), null);
       RectD original = node.Layout.ToRectD();
-      var context = new InputModeContext2(null, null, Lookups.Empty);
+      var context = new InputModeContext2(null, null, Lookups.Single(graph, typeof(IGraph)));
 
-      IResizeGesture gesture = ServiceRegistry.GetInstance().q().Invoke(nodeGesture, node, table);
+      IResizeGesture gesture = node.Get<IResizeGesture>();
       gesture.InitializeResize(context);
       gesture.HandleResize(context, original, new RectD(original.X, original.Y, original.Width - 60, original.Height));
 
       Assert.That(right.Size, Is.EqualTo(right.MinimumSize), "the right column shrinks to its minimum size, not below");
-      Assert.That(nodeGesture.LastBounds.Width, Is.EqualTo(original.Width - (50 - right.MinimumSize)), "the node keeps the width the table needs");
-    }
-
-    /// <summary>The node's own resize gesture, as the node's lookup gives it, keeping the last bounds it was handed.</summary>
-    private sealed class RecordingGesture : IResizeGesture
-    {
-      private readonly INode node;
-
-      internal RecordingGesture(INode node)
-      {
-        this.node = node;
-      }
-
-      internal RectD LastBounds { get; private set; }
-
-      public zaldaNia.Canvas.Geometry.IRectangle Bounds { get { return node.Layout; } }
-
-      public void InitializeResize(IInputModeContext context) { }
-
-      public bool HandleResize(IInputModeContext context, RectD originalBounds, RectD newBounds)
-      {
-        LastBounds = newBounds;
-        return true;
-      }
-
-      public void CancelResize(IInputModeContext context, RectD originalBounds) { LastBounds = originalBounds; }
-
-      public void ResizeFinished(IInputModeContext context, RectD originalBounds, RectD newBounds) { LastBounds = newBounds; }
+      Assert.That(node.Layout.Width, Is.EqualTo(original.Width - (50 - right.MinimumSize)), "the node keeps the width the table needs");
     }
   }
 }

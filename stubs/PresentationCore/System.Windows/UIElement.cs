@@ -7,7 +7,7 @@ using System.Collections.Generic;
 
 namespace System.Windows
 {
-  public class UIElement
+  public class UIElement : Media.Visual
   {
     private readonly Dictionary<RoutedEvent, Delegate> myHandlers = new Dictionary<RoutedEvent, Delegate>();
     private readonly HashSet<RoutedEvent> myRaised = new HashSet<RoutedEvent>();

@@ -15,6 +15,7 @@ using zaldaNia.Support.Extensions;
 using zaldaNia.Support.Windows;
 using zaldaNia.jalsaTro.UI.Drawing.Common;
 using zaldaNia.jalsaTro.UI.Model;
+using zaldaNia.Graph.Styles;
 
 namespace zaldaNia.jalsaTro.UI.Drawing
 {
@@ -149,6 +150,10 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 
       public IShapeGeometry GetShapeGeometry(INode node, INodeStyle style) {
         return EmptyShapeGeometry.Instance;
+      }
+
+      public void Install(ICanvasInstallContext context, INode item) {
+        CanvasModelExtensions.Add(context, item, NodeStyleDescriptor.Instance);
       }
 
       public Visual CreateVisual(IPaintContext ctx) {
@@ -301,16 +306,16 @@ namespace zaldaNia.jalsaTro.UI.Drawing
           switch (this.TableRenderingOrder)
           {
             case TableRenderingOrder.RowsFirst:
-              foreach (TableRow row in table.RootRow.Rows)
+              foreach (IRow row in table.RootRow.Rows)
                 index = Draw(row, contents, renderContext, index);
-              foreach (TableColumn column in table.RootColumn.Columns)
+              foreach (IColumn column in table.RootColumn.Columns)
                 index = Draw(column, contents, renderContext, index);
               break;
 
             case TableRenderingOrder.ColumnsFirst:
-              foreach (TableColumn column in table.RootColumn.Columns)
+              foreach (IColumn column in table.RootColumn.Columns)
                 index = Draw(column, contents, renderContext, index);
-              foreach (TableRow row in table.RootRow.Rows)
+              foreach (IRow row in table.RootRow.Rows)
                 index = Draw(row, contents, renderContext, index);
               break;
           }
@@ -381,15 +386,15 @@ namespace zaldaNia.jalsaTro.UI.Drawing
         switch (this.TableRenderingOrder)
         {
           case TableRenderingOrder.ColumnsFirst:
-            foreach (TableColumn column in table.RootColumn.Columns)
+            foreach (IColumn column in table.RootColumn.Columns)
               index = Update(column, content, renderContext, index);
-            foreach (TableRow row in table.RootRow.Rows)
+            foreach (IRow row in table.RootRow.Rows)
               index = Update(row, content, renderContext, index);
             break;
           case TableRenderingOrder.RowsFirst:
-            foreach (TableRow row in table.RootRow.Rows)
+            foreach (IRow row in table.RootRow.Rows)
               index = Update(row, content, renderContext, index);
-            foreach (TableColumn column in table.RootColumn.Columns)
+            foreach (IColumn column in table.RootColumn.Columns)
               index = Update(column, content, renderContext, index);
             break;
         }
@@ -552,8 +557,8 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 
         if (t != null) {
 
-          IEnumerable<TableRow> rows = t.RootRow.Rows;
-          IEnumerable<TableColumn> columns = t.RootColumn.Columns;
+          IEnumerable<IRow> rows = t.RootRow.Rows;
+          IEnumerable<IColumn> columns = t.RootColumn.Columns;
 
           // First() and Last() throw on an empty sequence, so both the row and the column list
           // must have at least one entry before the outer stripes are read.
@@ -561,8 +566,8 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 
             InsetsD parent = TableExtensions.GetTableInsets(t);
 
-            TableRow topRow = rows.First();
-            TableRow bottomRow = rows.Last();
+            IRow topRow = rows.First();
+            IRow bottomRow = rows.Last();
             double top = topRow.Insets.Top;
             rows = topRow.Rows;
             // Walks down the chain of first children and adds each top inset. If the top row has
@@ -580,8 +585,8 @@ namespace zaldaNia.jalsaTro.UI.Drawing
               rows = bottomRow.Rows;
             }
 
-            TableColumn firstColumn = columns.First();
-            TableColumn lastColumn = columns.Last();
+            IColumn firstColumn = columns.First();
+            IColumn lastColumn = columns.Last();
             double left = firstColumn.Insets.Left;
             columns = firstColumn.Columns;
             // Left edge uses the first column at each nesting level, and the right edge below uses

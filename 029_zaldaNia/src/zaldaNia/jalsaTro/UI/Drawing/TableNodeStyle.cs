@@ -29,7 +29,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     /// <summary>
     /// Initializes a new instance of the <see cref="TableNodeStyle"/> class.
     /// </summary>
-    public TableNodeStyle() : this(new SimpleTable()) {}
+    public TableNodeStyle() : this(new DefaultTable()) {}
 
     /// <summary>
     /// Initializes a new instance of the <see cref="TableNodeStyle"/> class.
@@ -156,7 +156,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
       /// <param name="table">The table for the node.</param>
       /// <param name="context">Additional context for the table lookup.</param>
       /// <returns><c>true</c> if the table has been changed.</returns>
-      public bool TrySetTable(INode node, ITable table, ILookupSource context)
+      public bool SetTable(INode node, ITable table, ILookupSource context)
       {
         if (tableNodeStyle.Table != table)
         {

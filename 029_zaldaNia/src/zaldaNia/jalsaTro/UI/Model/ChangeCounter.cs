@@ -6,5 +6,11 @@ namespace zaldaNia.jalsaTro.UI.Model
   public sealed class ChangeCounter
   {
     public long Count { get; set; }
+
+    /// <summary>The count, as a table's node style compares it to see whether the table changed since it was drawn.</summary>
+    public long GetModificationCount()
+    {
+      return Count;
+    }
   }
 }

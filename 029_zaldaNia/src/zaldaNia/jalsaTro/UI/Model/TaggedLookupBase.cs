@@ -23,7 +23,13 @@ namespace zaldaNia.jalsaTro.UI.Model
       return lookup == null ? null : lookup.Lookup(type);
     }
 
-    protected void SetLookup(ILookupSource newLookup)
+    /// <summary>The lookup the item answers through, as a style wraps it to add its own answers.</summary>
+    public ILookupSource GetLookup()
+    {
+      return lookup;
+    }
+
+    public void SetLookup(ILookupSource newLookup)
     {
       lookup = newLookup;
     }
