@@ -266,14 +266,6 @@ namespace zaldaNia.jalsaTro.Layout.Tree
 	}
 
 	/// <summary>
-	/// Processes a node of a graph.
-	/// </summary>
-	public interface INodeProcessor
-	{
-		void Process(LayoutGraph graph, Node node);
-	}
-
-	/// <summary>
 	/// Strategy used while laying out subtrees.
 	/// </summary>
 	public interface ISubtreeLayoutStrategy

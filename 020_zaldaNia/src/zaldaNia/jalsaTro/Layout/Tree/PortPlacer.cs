@@ -209,13 +209,13 @@ if (edgeCount<=1) {
 /// Gets the port constraint for outgoing edges.
 /// </summary>
 protected virtual PortConstraint GetSourcePortConstraint(LayoutGraph graph, Edge edge, int index){
-    return PortConstraint.GetSourceConstraint(graph, edge);
+    return PortConstraint.GetSourcePortConstraint(graph, edge);
 }
 /// <summary> 
 /// Gets the port constraint for incoming edges.
 /// </summary>
 protected virtual PortConstraint GetTargetPortConstraint(LayoutGraph graph, Edge edge){
-    return PortConstraint.GetTargetConstraint(graph, edge);
+    return PortConstraint.GetTargetPortConstraint(graph, edge);
 }
 public virtual PortAssignmentMode Mode {
 	get {
