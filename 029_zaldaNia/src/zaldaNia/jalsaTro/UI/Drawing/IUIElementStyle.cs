@@ -21,5 +21,8 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 
     /// <summary>Gives the item's user tag to its element.</summary>
     IUserTagProvider UserTagProvider { get; }
+
+    /// <summary>What the style adds to the lookup of its item's renderer.</summary>
+    zaldaNia.Support.ITypeLookup ContextLookup { get; }
   }
 }

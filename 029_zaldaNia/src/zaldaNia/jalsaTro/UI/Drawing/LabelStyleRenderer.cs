@@ -143,12 +143,12 @@ namespace zaldaNia.jalsaTro.UI.Drawing
                 // which avoids a layout pass on every update.
                 if (fe.ActualWidth != w || fe.ActualHeight != h)
                 {
-                    old.Measure(new Size(w, h));
+                    old.Measure(new System.Windows.Size(w, h));
                 }
             }
             else
             {
-                old.Measure(new Size(w, h));
+                old.Measure(new System.Windows.Size(w, h));
             }
 
             // This branch repeats the placement done in ArrangeLabelVisual and must stay in step
@@ -284,7 +284,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
             {
                 return true;
             }
-            return nodeBox.IsOnPath(p2, ctx.HitTestRadius);
+            return nodeBox.OutlineContains(p2, ctx.HitTestRadius);
         }
 
         /// <summary>
@@ -318,7 +318,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
         /// <summary>
         /// Returns the shared instance of <see cref="LabelStyleDescriptor"/>.
         /// </summary>
-        protected override CanvasObjectDescriptorBase CreateStyleDescriptor()
+        protected override ICanvasObjectDescriptor CreateStyleDescriptor()
         {
             return LabelStyleDescriptor.Instance;
         }
@@ -345,8 +345,8 @@ namespace zaldaNia.jalsaTro.UI.Drawing
             UIElement element = visual as UIElement;
             if (element != null)
             {
-                element.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
-                Size size = element.DesiredSize;
+                element.Measure(new System.Windows.Size(double.PositiveInfinity, double.PositiveInfinity));
+                System.Windows.Size size = element.DesiredSize;
                 if (element.IsMeasureValid)
                 {
                     // Adding 0.5 and rounding away from zero rounds up to the next whole pixel,

@@ -21,7 +21,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     /// Renders <see cref="INode">INodes</see> as a <see cref="UIElement"/>
     /// that is sized according to the node layout and uses the style's outline shape for geometric queries.
     /// </summary>
-    public class ShapeNodeStyleRenderer : AbstractNodeStyleRenderer<IOutlineNodeStyle>
+    public class ShapeNodeStyleRenderer : AbstractNodeStyleRenderer<INodeOutlineStyle>
     {
         /// <summary>
         /// Creates the visual for the current node.
@@ -84,7 +84,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 
         private T GetObjectFromLookup<T>(INode node, INodeStyle style) where T : class
         {
-            IOutlineNodeStyle shapeNodeStyle = style as IOutlineNodeStyle;
+            INodeOutlineStyle shapeNodeStyle = style as INodeOutlineStyle;
             if (shapeNodeStyle != null)
             {
                 return shapeNodeStyle.ContextLookup.Lookup(node, typeof(T)) as T;
@@ -148,7 +148,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
                     {
                         return true;
                     }
-                    return nodeBox.IsOnPath(p, ctx.HitTestRadius);
+                    return nodeBox.OutlineContains(p, ctx.HitTestRadius);
                 }
                 // If no outline path can be built, for example for a zero-sized node, a hit from
                 // the base test is accepted as it is.
@@ -276,9 +276,9 @@ namespace zaldaNia.jalsaTro.UI.Drawing
             // The shape is laid out in a 1 by 1 box, so the point is normalised into unit
             // coordinates. The tolerance is scaled to about half a pixel of the node's larger
             // side.
-            shape.Measure(new Size(1, 1));
+            shape.Measure(new System.Windows.Size(1, 1));
             shape.Arrange(new Rect(0, 0, 1, 1));
-            Point pp = new Point((point.X - box.X) / box.Width, (point.Y - box.Y) / box.Height);
+            System.Windows.Point pp = new System.Windows.Point((point.X - box.X) / box.Width, (point.Y - box.Y) / box.Height);
             double neighborhood = 0.5 / Math.Max(1, Math.Max(box.Width, box.Height));
             return shape.RenderedGeometry.FillContains(pp, neighborhood, ToleranceType.Absolute);
         }
@@ -302,8 +302,8 @@ namespace zaldaNia.jalsaTro.UI.Drawing
             if (standardShapeVisual is UIElement)
             {
                 UIElement element = (UIElement)standardShapeVisual;
-                element.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
-                Size size = element.DesiredSize;
+                element.Measure(new System.Windows.Size(double.PositiveInfinity, double.PositiveInfinity));
+                System.Windows.Size size = element.DesiredSize;
                 if (element.IsMeasureValid)
                 {
                     return new SizeD(size.Width, size.Height);
@@ -320,7 +320,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
         public virtual SizeD GetPreferredSize(INode node, INodeStyle style)
         {
             SetItem(node);
-            SetStyle((IOutlineNodeStyle) style);
+            SetStyle((INodeOutlineStyle) style);
             Configure();
             return GetPreferredSize();
         }
@@ -407,9 +407,9 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 
         private sealed class StyleInsetsProvider : IInsetsProvider<INode>
         {
-            private readonly IOutlineNodeStyle style;
+            private readonly INodeOutlineStyle style;
 
-            public StyleInsetsProvider(IOutlineNodeStyle style)
+            public StyleInsetsProvider(INodeOutlineStyle style)
             {
                 this.style = style;
             }
@@ -423,10 +423,10 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 
     public class NodeRenderContext : StyledItem<INode>
     {
-        public NodeRenderContext(IPaintContext context, INode modelItem, IOutlineNodeStyle style) : base(context, modelItem, style) { }
+        public NodeRenderContext(IPaintContext context, INode modelItem, INodeOutlineStyle style) : base(context, modelItem, style) { }
 
         public INode Node => ModelItem;
 
-        public IOutlineNodeStyle NodeStyle => Style as IOutlineNodeStyle;
+        public INodeOutlineStyle NodeStyle => Style as INodeOutlineStyle;
     }
 }

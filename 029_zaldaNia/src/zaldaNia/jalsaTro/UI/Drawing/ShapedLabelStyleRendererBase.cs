@@ -98,7 +98,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 				// Rotates the anchor-relative point into the label frame using the up vector (ux,
 				// uy). For the upright vector (0, -1), the point (3, -2) maps to (3, 2).
 				var localP = new PointD(p.X*-uy + p.Y*ux, p.X*ux + p.Y*uy);
-				return gp.Contains(localP, ctx.HitTestRadius) || gp.IsOnOutline(localP, ctx.HitTestRadius);
+				return gp.Contains(localP, ctx.HitTestRadius) || gp.OutlineContains(localP, ctx.HitTestRadius);
 			}
 			return rect.Contains(p, ctx.HitTestRadius);
 		}
@@ -120,7 +120,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 			return clip.IntersectsOriented(item.Layout, 2);
 		}
 
-		protected override IDescriptor CreateStyleDescriptor()
+		protected override ICanvasObjectDescriptor CreateStyleDescriptor()
 		{
 			return LabelStyleDescriptor.Instance;
 		}

@@ -23,7 +23,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
   /// <see cref="P:zaldaNia.jalsaTro.UI.Drawing.UIElementNodeStyle.OutlineShape" />.
   /// </remarks>
   [Obfuscation(StripAfterObfuscation = false, Exclude = true, ApplyToMembers = false)]
-  public class UIElementNodeStyle : UIElementStyle<INode>, IOutlineNodeStyle
+  public class UIElementNodeStyle : UIElementStyle<INode>, INodeOutlineStyle
   {
     /// <summary>
     /// Created on first access to Renderer and then reused, so every node installed by this style
