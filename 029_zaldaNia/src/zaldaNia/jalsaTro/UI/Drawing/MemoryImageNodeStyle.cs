@@ -81,7 +81,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     /// Returns the style renderer that is wrapped by this style.
     /// </summary>
     /// <value>The style renderer used by this style.</value>
-    public AbstractStyleRenderer Renderer
+    public INodeStyleRenderer Renderer
     {
       get
       {
