@@ -13,7 +13,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 		/// The default map is an index array that is sized for the current node count, so nodes
 		/// added to the graph later are not covered by it.
 		/// </summary>
-		public ObjectNodePriorityQueue(Graph graph, System.Collections.IComparer c) : this(graph, c, MapFactory.CreateIndexNodeMap(new ObjectHeapNode[graph.N]))
+		public ObjectNodePriorityQueue(Graph graph, System.Collections.IComparer c) : this(graph, c, MapFactory.CreateNodeMap(new ObjectHeapNode[graph.N]))
 		{
 		}
 
@@ -70,7 +70,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 		/// Removes the item at the head of this queue.
 		/// </summary>
 		/// <returns>  The item at the head of this queue. </returns>
-		public virtual Node Dequeue()
+		public virtual Node RemoveMin()
 		{
 			ObjectHeapNode heapNode = this.heap.PeekMin();
 			this.heap.Remove(heapNode);
