@@ -55,7 +55,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     /// <summary>
     /// Sets the <see cref="ITable"/> instance for the node instance as its <see cref="INode.Tag"/> property.
     /// </summary>
-    public bool TrySetTable(INode node, ITable table, ILookupSource context)
+    public bool SetTable(INode node, ITable table, ILookupSource context)
     {
       // Compares by reference; setting the same table again reports false and leaves the tag
       // alone.
