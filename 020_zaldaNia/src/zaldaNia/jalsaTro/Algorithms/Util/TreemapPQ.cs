@@ -22,7 +22,7 @@ public NodeValuePriorityQueue(Graph _graph)
 this.valueMap=null;
 this.heap=null;
 this.graph=_graph;
-this.valueMap=this.graph.ekaggqcndrslh();
+this.valueMap=this.graph.CreateNodeMap();
 this.InitializeHeap(this.valueMap);
 this.ownsValueMap=true;
 }
@@ -31,9 +31,9 @@ public NodeValuePriorityQueue(Graph _graph,IDataAccessor _initValues)
 this.valueMap=null;
 this.heap=null;
 this.graph=_graph;
-this.valueMap=this.graph.ekaggqcndrslh();
+this.valueMap=this.graph.CreateNodeMap();
 this.InitializeHeap(this.valueMap);
-for(INodeCursor nodeCursor=this.graph.oqjttplshogij();nodeCursor.Ok;nodeCursor.Next()){
+for(INodeCursor nodeCursor=this.graph.CreateNodeCursor();nodeCursor.Ok;nodeCursor.Next()){
 this.Add(nodeCursor.Node,_initValues.GetInt(nodeCursor.Node));
 }
 this.ownsValueMap=true;
@@ -53,26 +53,26 @@ this.heap=new ValueHeap(new NodeValueComparer(values));
 }
 public virtual bool Empty{
 get{
-return this.heap.b();
+return this.heap.IsEmpty();
 }
 }
 public virtual bool Contains(Node n)
 {
-return ((IndexedHeap)this.heap).b(n);
+return this.heap.Contains(n);
 }
 public virtual void Add(Node n,int value)
 {
 // The value is stored before insertion because the comparer reads it.
 this.valueMap.SetInt(n,value);
-this.heap.id(n);
+this.heap.Add(n);
 }
 public virtual void Remove(Node n)
 {
-this.heap.ie(n);
+this.heap.Remove(n);
 }
 public virtual Node Min{
 get{
-return (Node)(this.heap.i());
+return (Node)(this.heap.Min());
 }
 }
 public virtual Node RemoveMin()
@@ -85,13 +85,13 @@ public virtual void DecreasePriority(Node n,int value)
 {
 // The value changes only between the call Remove makes and the call Add makes, so no node stays
 // placed under a stale value. Any value is accepted, including a higher one.
-this.heap.ie(n);
+this.heap.Remove(n);
 this.valueMap.SetInt(n,value);
-this.heap.id(n);
+this.heap.Add(n);
 }
 public virtual void Clear()
 {
-this.heap.h();
+this.heap.Clear();
 }
 public virtual int GetPriority(Node v)
 {
@@ -99,9 +99,9 @@ return this.valueMap.GetInt(v);
 }
 public virtual void Dispose()
 {
-this.heap.h();
+this.heap.Clear();
 if(this.ownsValueMap){
-this.graph.olrqiaqbmqbflh(this.valueMap);
+this.graph.DisposeNodeMap(this.valueMap);
 }
 }
 private sealed class NodeValueComparer:System.Collections.IComparer{
