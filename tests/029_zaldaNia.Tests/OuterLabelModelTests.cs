@@ -14,7 +14,7 @@ namespace zaldaNia.Tests
 {
   /// <summary>
   /// Labels beside their owner: the exterior label model puts a node's label outside the node, the gap set by its
-  /// insets; the sandwich label model above or below the node at its offset; the free edge label model at a ratio of
+  /// insets, and a label moved beside the node takes the nearest of its positions; the sandwich label model above or below the node at its offset; the free edge label model at a ratio of
   /// the edge and a distance from it, and finds that ratio and distance back from a label's layout; labels placed by
   /// these models are written to GraphML and read back at the same place.
   /// </summary>
@@ -36,6 +36,22 @@ namespace zaldaNia.Tests
       RectD east = Bounds(graph.AddLabel(node, model.CreateParameter(ExteriorLabelModel.Position.East), NoStyle, "e", LabelSize, null));
       Assert.That(east.X, Is.EqualTo(185).Within(1e-9));
       Assert.That(east.CenterY, Is.EqualTo(220).Within(1e-9));
+    }
+
+    [Test]
+    public void ALabelMovedBesideItsNodeTakesTheNearestOfTheExteriorPositions()
+    {
+      var graph = new DefaultGraph();
+      INode node = graph.CreateNode(new RectD(100, 200, 80, 40));
+      var model = new ExteriorLabelModel { Insets = new InsetsD(5) };
+      ILabel label = graph.AddLabel(node, model.CreateParameter(ExteriorLabelModel.Position.North), NoStyle, "n", LabelSize, null);
+      IOrientedAnchor west = model.GetGeometry(model.CreateParameter(ExteriorLabelModel.Position.West), label);
+      var dropped = new OrientedRectangle2(west.AnchorX - 3, west.AnchorY + 4, west.Width, west.Height, 0, -1);
+
+      var factory = (ILabelParameterFactory) model.Lookup(typeof(ILabelParameterFactory));
+      ILabelModelParameter found = factory.CreateLabelParameter(label, model, dropped);
+
+      Assert.That(Bounds(model.GetGeometry(found, label)), Is.EqualTo(Bounds(west)));
     }
 
     [Test]
@@ -103,7 +119,11 @@ namespace zaldaNia.Tests
     // The label's box, read from its oriented layout (anchor at the lower left, upright).
     private static RectD Bounds(ILabel label)
     {
-      IOrientedAnchor layout = label.LabelModelParameter.Model.GetGeometry(label.LabelModelParameter, label);
+      return Bounds(label.LabelModelParameter.Model.GetGeometry(label.LabelModelParameter, label));
+    }
+
+    private static RectD Bounds(IOrientedAnchor layout)
+    {
       return new RectD(layout.AnchorX, layout.AnchorY - layout.Height, layout.Width, layout.Height);
     }
   }
