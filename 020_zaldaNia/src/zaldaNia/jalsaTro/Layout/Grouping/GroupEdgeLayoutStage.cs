@@ -4,7 +4,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
     /// Wraps the core stage in temporary edges that run from each child to its parent group. The
     /// edges exist only while the core runs and are removed afterwards.
     /// </summary>
-    public class GroupEdgeLayoutStage : LayoutStageBase
+    public class GroupEdgeLayoutStage : CoreDelegatingLayouter
     {
         public GroupEdgeLayoutStage()
         {
@@ -25,7 +25,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
                     zaldaNia.jalsaTro.Algorithms.IDataAccessor parentNodeIdDP = graph.GetDataProvider(
                         GroupingKeys.ParentNodeIdDpKey);
 
-                    zaldaNia.jalsaTro.Util.DataMap nodeIdMap = new HashMapping();
+                    zaldaNia.jalsaTro.Util.DataMap nodeIdMap = new zaldaNia.jalsaTro.Util.HashMapping();
                     zaldaNia.jalsaTro.Algorithms.INodeCursor nc = graph.CreateNodeCursor();
                     while (nc.Ok)
                     {
@@ -80,7 +80,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
             return ret;
         }
 
-        public override void DoLayout(LayoutGraph graph)
+        public override void PerformLayout(LayoutGraph graph)
         {
             if (GroupHierarchy.HasGroupingData(graph))
             {
@@ -93,7 +93,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
                     zaldaNia.jalsaTro.Algorithms.IDataAccessor parentNodeIdDP = graph.GetDataProvider(
                         GroupingKeys.ParentNodeIdDpKey);
 
-                    zaldaNia.jalsaTro.Util.DataMap nodeIdMap = new HashMapping();
+                    zaldaNia.jalsaTro.Util.DataMap nodeIdMap = new zaldaNia.jalsaTro.Util.HashMapping();
                     zaldaNia.jalsaTro.Algorithms.INodeCursor nc = graph.CreateNodeCursor();
                     while (nc.Ok)
                     {
