@@ -8,6 +8,7 @@ using zaldaNia.jalsaTro.GraphML;
 using zaldaNia.jalsaTro.UI.Drawing;
 using zaldaNia.jalsaTro.UI.Drawing.Common;
 using zaldaNia.jalsaTro.UI.LabelModels;
+using zaldaNia.jalsaTro.UI.Markup;
 using zaldaNia.jalsaTro.UI.Model;
 
 namespace zaldaNia.Tests
@@ -15,7 +16,8 @@ namespace zaldaNia.Tests
   /// <summary>
   /// Labels beside their owner: the exterior label model puts a node's label outside the node, the gap set by its
   /// insets, and a label moved beside the node takes the nearest of its positions; the sandwich label model above or below the node at its offset; the free edge label model at a ratio of
-  /// the edge and a distance from it, and finds that ratio and distance back from a label's layout; labels placed by
+  /// the edge and a distance from it, and finds that ratio and distance back from a label's layout; a free label
+  /// anchored at a point by its markup follows the point, a fixed one stays; labels placed by
   /// these models are written to GraphML and read back at the same place.
   /// </summary>
   public class OuterLabelModelTests
@@ -85,6 +87,24 @@ namespace zaldaNia.Tests
       PointD again = found.Model.GetGeometry(found, label).GetCenter();
       Assert.That(again.X, Is.EqualTo(25).Within(1e-9));
       Assert.That(again.Y, Is.EqualTo(10).Within(1e-9));
+    }
+
+    [Test]
+    public void ALabelAnchoredByItsMarkupFollowsItsPointWhileAFixedOneStays()
+    {
+      var graph = new DefaultGraph();
+      INode node = graph.CreateNode(new RectD(0, 0, 30, 30));
+      var point = new Point(100, 50);
+      var anchored = (ILabelModelParameter) new AnchoredLabelModelParameterExtension(point, 0).ProvideValue(null);
+      var fixedAt = (ILabelModelParameter) new FixedLabelModelParameterExtension(new PointD(point.X, point.Y), 0).ProvideValue(null);
+      ILabel follows = graph.AddLabel(node, anchored, NoStyle, "follows", LabelSize, null);
+      ILabel stays = graph.AddLabel(node, fixedAt, NoStyle, "stays", LabelSize, null);
+
+      point.X = 120;
+
+      Assert.That(Bounds(follows).X, Is.EqualTo(120).Within(1e-9));
+      Assert.That(Bounds(follows).Y + LabelSize.Height, Is.EqualTo(50).Within(1e-9));
+      Assert.That(Bounds(stays).X, Is.EqualTo(100).Within(1e-9));
     }
 
     [Test]

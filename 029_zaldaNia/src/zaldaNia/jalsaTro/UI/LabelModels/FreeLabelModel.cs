@@ -21,6 +21,15 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
       return new AnchorParameter(this, anchor, angle);
     }
 
+    /// <summary>
+    /// A parameter placing the label's anchor at <paramref name="location"/>, read anew each time, so the label follows
+    /// the point; turned by <paramref name="angle"/> (radians).
+    /// </summary>
+    public ILabelModelParameter CreateLocationParameter(IPoint location, double angle)
+    {
+      return new AnchorParameter(this, location, angle);
+    }
+
     /// <summary>A parameter placing the label exactly on <paramref name="layout"/>: its anchor, orientation and size.</summary>
     public ILabelModelParameter CreateOrientedRectangleParameter(IOrientedAnchor layout)
     {
@@ -63,10 +72,10 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
     private sealed class AnchorParameter : ILabelModelParameter
     {
       private readonly ILabelModel model;
-      internal readonly PointD Anchor;
+      internal readonly IPoint Anchor;
       internal readonly double Angle;
 
-      internal AnchorParameter(ILabelModel model, PointD anchor, double angle)
+      internal AnchorParameter(ILabelModel model, IPoint anchor, double angle)
       {
         this.model = model;
         Anchor = anchor;
