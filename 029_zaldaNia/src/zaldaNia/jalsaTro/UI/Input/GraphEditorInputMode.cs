@@ -1611,6 +1611,31 @@ namespace zaldaNia.jalsaTro.UI.Input
     }
 
     /// <summary>
+    /// The selected items of the given types that the predicate accepts and that have a handle (their lookup's
+    /// <see cref="IHandleProvider"/>) within the canvas's hit test radius of the location.
+    /// </summary>
+    public IEnumerable<IModelItem> EnumerateSelectionHandleHits(PointD location, GraphItemTypes[] types, Predicate<IModelItem> predicate, IInputModeContext context)
+    {
+      CanvasControl canvas = context.CanvasControl;
+      foreach (IModelItem item in new List<IModelItem>(SelectionModel))
+      {
+        var provider = item.Lookup(typeof(IHandleProvider)) as IHandleProvider;
+        if (canvas == null || provider == null || !predicate(item) || !Array.Exists(types, type => type.Is(item)))
+          continue;
+        PointD view = canvas.WorldToView(location);
+        foreach (IHandle handle in provider.GetHandles(context))
+        {
+          PointD handleView = canvas.WorldToView(handle.Location.ToPointD());
+          if (Math.Abs(handleView.X - view.X) <= canvas.HitTestRadius && Math.Abs(handleView.Y - view.Y) <= canvas.HitTestRadius)
+          {
+            yield return item;
+            break;
+          }
+        }
+      }
+    }
+
+    /// <summary>
     /// Gets the graph selection model.
     /// </summary>
     public ISelectionModel GraphSelectionModel

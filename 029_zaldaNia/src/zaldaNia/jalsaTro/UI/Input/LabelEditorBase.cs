@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using zaldaNia.Canvas.Geometry;
 using zaldaNia.Canvas.Geometry.Structs;
 using zaldaNia.Canvas.Input;
 using zaldaNia.Canvas.Model;
@@ -41,6 +42,12 @@ namespace zaldaNia.jalsaTro.UI.Input
     protected abstract void RaiseLabelChanged(ItemEventArgs<ILabel> args);
     protected abstract bool CanEditLabel();
     protected abstract IEnumerable<IModelItem> GetSelectedItems();
+
+    /// <summary>Where the text editor opens: the label's layout.</summary>
+    protected virtual IOrientedAnchor GetLayout(ILabel label)
+    {
+      return label.Layout;
+    }
 
     /// <summary>Sets the label's new text.</summary>
     public virtual void UpdateLabelText(ILabel label, string text)
@@ -160,7 +167,7 @@ namespace zaldaNia.jalsaTro.UI.Input
       editedLabel = label;
       addedOwner = owner;
       result = handle;
-      var layout = label.Layout;
+      var layout = GetLayout(label);
       editor.TextBox.Text = args.NewText;
       editor.Location = new PointD(layout.GetCenter());
       editor.UpVector = new PointD(layout.GetUpVector());

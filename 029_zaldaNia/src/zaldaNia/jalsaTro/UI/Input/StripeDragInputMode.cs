@@ -137,7 +137,7 @@ namespace zaldaNia.jalsaTro.UI.Input
     #region Drag & Drop Handling
 
     /// <inheritdoc />
-    public override void CancelDrop()
+    public override void Cancel()
     {
       if (reparentMode != null)
       {
@@ -148,7 +148,7 @@ namespace zaldaNia.jalsaTro.UI.Input
       // Remove runs after CancelDrag so the preview graph is cleared only once the reparent mode
       // is done with it.
       Remove();
-      base.CancelDrop();
+      base.Cancel();
     }
 
     /// <summary>
@@ -370,9 +370,9 @@ namespace zaldaNia.jalsaTro.UI.Input
       previewTable = CreatePreviewTable();
       // The node takes the table's layout size, so the preview matches how big the table is.
       previewNode = previewGraph.CreateNode(RectangleExtensions.ToRectD(previewTable.Layout),
-        ServiceLocator.GetInstance().GetTableNodeStyleFactory().Invoke(previewTable), null);
+        ServiceRegistry.GetDefault().GetTableNodeStyleFactory().Invoke(previewTable), null);
 
-      return Canvas.AddVisualCreator(previewNode.Style.Renderer.GetVisualCreator(previewNode, previewNode.Style), previewGroup);
+      return Canvas.Add(previewNode.Style.Renderer.GetVisualCreator(previewNode, previewNode.Style), CanvasStyleDescriptor.Instance, previewGroup);
     }
 
     /// <summary>
@@ -389,22 +389,22 @@ namespace zaldaNia.jalsaTro.UI.Input
         return table;
       }
 
-      table = new Table();
-      if (dropStripe is TableRow)
+      table = new DefaultTable();
+      if (dropStripe is IRow)
       {
-        TableRow row = (TableRow) dropStripe;
+        IRow row = (IRow) dropStripe;
         table.AddRow(table.RootRow, 0, StripeExtensions.GetRequiredHeight(row), row.MinimumSize, row.Insets, row.Style, row.Tag);
         // The 300 wide helper column gives the lone row a visible width. It has no style and no
         // insets, so only the row is drawn.
-        TableColumn column = TableExtensions.AddColumn(table, 300d, VoidNodeStyle.Instance);
+        IColumn column = TableExtensions.AddColumn(table, 300d, VoidNodeStyle.Instance);
         table.SetStripeInsets(column, new InsetsD());
       }
-      else if (dropStripe is TableColumn)
+      else if (dropStripe is IColumn)
       {
-        TableColumn column = (TableColumn) dropStripe;
+        IColumn column = (IColumn) dropStripe;
         table.AddColumn(table.RootColumn, 0, StripeExtensions.GetRequiredWidth(column), column.MinimumSize, column.Insets, column.Style, column.Tag);
         // The 300 high helper row does the same for a lone column.
-        TableRow row = TableExtensions.AddRow(table, 300d, VoidNodeStyle.Instance);
+        IRow row = TableExtensions.AddRow(table, 300d, VoidNodeStyle.Instance);
         table.SetStripeInsets(row, new InsetsD());
       }
 

@@ -73,7 +73,7 @@ namespace zaldaNia.jalsaTro.UI.Input
       // depth one, and the stripe alone gives one.
       var deepestSubgraphLevel = subgraph.Aggregate(0, (count, child) => Math.Max(count, StripeDepth(child, stripe)));
 
-      if (gesture == ReparentGesture.Default)
+      if (gesture == ReparentGesture.AddChild)
       {
         // A default gesture inserts the stripe as a child, one level below the parent.
         newLevel++;
@@ -148,7 +148,7 @@ namespace zaldaNia.jalsaTro.UI.Input
       int index, double originalStripeSize, double originalParentSize)
     {
       var newParentIsRootStripe = StripeExtensions.IsRootStripe(newParent);
-      if (gesture == ReparentGesture.Default)
+      if (gesture == ReparentGesture.AddChild)
       {
         if (!newParentIsRootStripe)
         {

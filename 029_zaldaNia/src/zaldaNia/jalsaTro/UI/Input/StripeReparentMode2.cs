@@ -84,7 +84,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
                     zaldaNia.Canvas.Drawing.IVisualCreator creator = visualProvider.GetVisualCreator(InputModeContext, node, zaldaNia.jalsaTro.UI.Model.VisualRole.DropTarget);
                     zaldaNia.Canvas.ICanvasObjectGroup group = StripeSelectionInputMode.GetInputModeGroup(inputModeContext);
                     if (inputModeContext.CanvasControl != null) {
-                        return inputModeContext.CanvasControl.Add(creator, group);
+                        return inputModeContext.CanvasControl.Add(creator, zaldaNia.Canvas.CanvasStyleDescriptor.Instance, group);
                     }
                 }
             }
@@ -104,7 +104,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
             zaldaNia.Canvas.Drawing.IVisualCreator creator = visualProvider.GetVisualCreator(InputModeContext, tableNode, zaldaNia.jalsaTro.UI.Model.VisualRole.DragSource);
             zaldaNia.Canvas.ICanvasObjectGroup group = StripeSelectionInputMode.GetInputModeGroup(inputModeContext);
             if (inputModeContext.CanvasControl != null) {
-                return inputModeContext.CanvasControl.Add(creator, group);
+                return inputModeContext.CanvasControl.Add(creator, zaldaNia.Canvas.CanvasStyleDescriptor.Instance, group);
             }
             return null;
         }
@@ -215,7 +215,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
                 if (canvasControl != null) {
                     enumerator = new HitNodeEnumerator(canvasControl.EnumerateHits(newLocation, canvasControl.Root,
                          new System.Predicate<zaldaNia.Canvas.ICanvasObject>(Filter),
-                         zaldaNia.Canvas.Input.IInputModeOwner.CreateCanvasContext(inputModeContext.ParentInputMode, inputModeContext)));
+                         zaldaNia.Canvas.Input.IInputModeOwner.WrapContext(inputModeContext.ParentInputMode, inputModeContext)));
                 }
                 else {
                     selectedNode = null;
@@ -311,12 +311,12 @@ namespace zaldaNia.jalsaTro.UI.Input {
             switch (gesture) {
                 case ReparentGesture.AddChild:
                     zaldaNia.Canvas.Geometry.Structs.InsetsD targetInsets = targetStripe.Insets;
-                    if (targetStripe is zaldaNia.jalsaTro.UI.Model.TableRow) {
+                    if (targetStripe is zaldaNia.jalsaTro.UI.Model.IRow) {
                         return originalTargetBounds.InflateByInsets(new zaldaNia.Canvas.Geometry.Structs.InsetsD(
                           -targetInsets.Left, 0, -targetInsets.Right, 0));
                     }
                     else {
-                        if (targetStripe is zaldaNia.jalsaTro.UI.Model.TableColumn) {
+                        if (targetStripe is zaldaNia.jalsaTro.UI.Model.IColumn) {
                             return originalTargetBounds.InflateByInsets(new zaldaNia.Canvas.Geometry.Structs.InsetsD(
                               0,
                               -targetInsets.Top, 0, -targetInsets.Bottom));
@@ -324,24 +324,24 @@ namespace zaldaNia.jalsaTro.UI.Input {
                     }
                     break;
                 case ReparentGesture.InsertAfter:
-                    if (targetStripe is zaldaNia.jalsaTro.UI.Model.TableRow) {
+                    if (targetStripe is zaldaNia.jalsaTro.UI.Model.IRow) {
                         return originalTargetBounds.InflateByInsets(new zaldaNia.Canvas.Geometry.Structs.InsetsD(
                           0, -originalTargetBounds.Height / 2, 0, 0));
                     }
                     else {
-                        if (targetStripe is zaldaNia.jalsaTro.UI.Model.TableColumn) {
+                        if (targetStripe is zaldaNia.jalsaTro.UI.Model.IColumn) {
                             return originalTargetBounds.InflateByInsets(new zaldaNia.Canvas.Geometry.Structs.InsetsD(
                               -originalTargetBounds.Width / 2, 0, 0, 0));
                         }
                     }
                     break;
                 case ReparentGesture.InsertBefore:
-                    if (targetStripe is zaldaNia.jalsaTro.UI.Model.TableRow) {
+                    if (targetStripe is zaldaNia.jalsaTro.UI.Model.IRow) {
                         return originalTargetBounds.InflateByInsets(new zaldaNia.Canvas.Geometry.Structs.InsetsD(
                           0, 0, 0, -originalTargetBounds.Height / 2));
                     }
                     else {
-                        if (targetStripe is zaldaNia.jalsaTro.UI.Model.TableColumn) {
+                        if (targetStripe is zaldaNia.jalsaTro.UI.Model.IColumn) {
                             return originalTargetBounds.InflateByInsets(new zaldaNia.Canvas.Geometry.Structs.InsetsD(
                               0, 0, -originalTargetBounds.Width / 2, 0));
                         }
@@ -424,7 +424,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
         /// </summary>
         private ReparentGesture FindGestureForHitTargetInsets(zaldaNia.jalsaTro.UI.Model.IStripe stripe,
           zaldaNia.Canvas.Geometry.IPoint newLocation, zaldaNia.Canvas.Geometry.Structs.RectD targetBounds, ReparentGesture gesture) {
-            if (stripe is zaldaNia.jalsaTro.UI.Model.TableRow) {
+            if (stripe is zaldaNia.jalsaTro.UI.Model.IRow) {
                 if (newLocation.Y > zaldaNia.Support.Extensions.RectangleExtensions.GetCenterPoint(targetBounds).Y) {
                     gesture = ReparentGesture.InsertAfter;
                 }
@@ -433,7 +433,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
                 }
             }
             else {
-                if (stripe is zaldaNia.jalsaTro.UI.Model.TableColumn) {
+                if (stripe is zaldaNia.jalsaTro.UI.Model.IColumn) {
                     if (newLocation.X > zaldaNia.Support.Extensions.RectangleExtensions.GetCenterPoint(targetBounds).X) {
                         gesture = ReparentGesture.InsertAfter;
                     }
@@ -501,7 +501,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
             targetOfReparenting = null;
             UndoableStripeEdit edit
                 = new UndoableStripeEdit("Reparent Stripe", "Reparent Stripe");
-            edit.Begin(InputModeContext);
+            edit.Start(InputModeContext);
             SetPosition(newLocation);
             edit.Commit(InputModeContext);
             originalVisualization = null;
@@ -552,7 +552,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
             if (resizeGesture != null) {
                 zaldaNia.Canvas.Geometry.Structs.InsetsD tableInsets = zaldaNia.jalsaTro.UI.Model.TableExtensions.GetTableInsets(table);
                 zaldaNia.Canvas.Geometry.Structs.PointD xy = newBounds.TopLeft - new zaldaNia.Canvas.Geometry.Structs.PointD(tableInsets.Left - insets.Left, tableInsets.Top - insets.Top);
-                zaldaNia.Canvas.Geometry.Structs.SizeD size = zaldaNia.Support.Extensions.SizeExtensions.GetSize(table.Layout);
+                zaldaNia.Canvas.Geometry.Structs.SizeD size = zaldaNia.Support.Extensions.RectangleExtensions.GetSize(table.Layout);
                 zaldaNia.Canvas.Geometry.Structs.RectD layout = new zaldaNia.Canvas.Geometry.Structs.RectD(xy, new zaldaNia.Canvas.Geometry.Structs.SizeD(size.Width, size.Height));
                 resizeGesture.HandleResize(inputModeContext, newBounds, layout);
                 resizeGesture.ResizeFinished(inputModeContext, newBounds, layout);
@@ -607,7 +607,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
             zaldaNia.Canvas.Input.IInputModeContext defaultMode
                 = zaldaNia.Canvas.Input.InputModeContext2.Create(parentMode, context, new zaldaNia.Support.LookupHandler(LookupResizeMarker));
             UndoableStripeEdit edit = new UndoableStripeEdit("Add Stripe", "Add Stripe");
-            edit.Begin(defaultMode);
+            edit.Start(defaultMode);
             System.Collections.Generic.IDictionary<zaldaNia.jalsaTro.UI.Model.IStripe, StripeDescriptor> stripesToMove
                 = new System.Collections.Generic.Dictionary<zaldaNia.jalsaTro.UI.Model.IStripe, StripeDescriptor>();
             PrepareLocationsBeforeChangingHierarchy(parent, tableNode, stripesToMove, defaultMode);
@@ -615,11 +615,11 @@ namespace zaldaNia.jalsaTro.UI.Input {
             zaldaNia.Canvas.Geometry.Structs.InsetsD insets;
             zaldaNia.Canvas.Input.IResizeGesture resizeGesture = GetResizeGesture(table, tableNode, defaultMode, out bounds, out insets);
             zaldaNia.jalsaTro.UI.Model.IStripe newStripe;
-            if (parent is zaldaNia.jalsaTro.UI.Model.TableColumn) {
-                newStripe = zaldaNia.jalsaTro.UI.Model.TableExtensions.AddColumn(table, (zaldaNia.jalsaTro.UI.Model.TableColumn)parent, index, size);
+            if (parent is zaldaNia.jalsaTro.UI.Model.IColumn) {
+                newStripe = zaldaNia.jalsaTro.UI.Model.TableExtensions.AddColumn(table, (zaldaNia.jalsaTro.UI.Model.IColumn)parent, index, size);
             }
             else {
-                newStripe = zaldaNia.jalsaTro.UI.Model.TableExtensions.AddRow(table, (zaldaNia.jalsaTro.UI.Model.TableRow)parent, index, size);
+                newStripe = zaldaNia.jalsaTro.UI.Model.TableExtensions.AddRow(table, (zaldaNia.jalsaTro.UI.Model.IRow)parent, index, size);
             }
             MoveTableTo(table, resizeGesture, bounds, insets, defaultMode);
             MoveLocationsAfterChangingHierarchy(stripesToMove, tableNode, newStripe, defaultMode);
@@ -642,14 +642,14 @@ namespace zaldaNia.jalsaTro.UI.Input {
             double heightDelta = nodeLayout.Height - tableLayout.Height + table.RelativeLocation.Y;
             double widthDelta = nodeLayout.Width - tableLayout.Width + table.RelativeLocation.X;
             if (heightDelta > 0) {
-                zaldaNia.jalsaTro.UI.Model.TableRow lastRow = System.Linq.Enumerable.LastOrDefault<zaldaNia.jalsaTro.UI.Model.TableRow>(
+                zaldaNia.jalsaTro.UI.Model.IRow lastRow = System.Linq.Enumerable.LastOrDefault<zaldaNia.jalsaTro.UI.Model.IRow>(
                     zaldaNia.jalsaTro.UI.Model.StripeExtensions.GetLeafRows(table.RootRow));
                 if (lastRow != null) {
                     table.SetSize(lastRow, zaldaNia.jalsaTro.UI.Model.StripeExtensions.GetRequiredHeight(lastRow) + heightDelta);
                 }
             }
             if (widthDelta > 0) {
-                zaldaNia.jalsaTro.UI.Model.TableColumn lastColumn = System.Linq.Enumerable.LastOrDefault<zaldaNia.jalsaTro.UI.Model.TableColumn>(
+                zaldaNia.jalsaTro.UI.Model.IColumn lastColumn = System.Linq.Enumerable.LastOrDefault<zaldaNia.jalsaTro.UI.Model.IColumn>(
                     zaldaNia.jalsaTro.UI.Model.StripeExtensions.GetLeafColumns(table.RootColumn));
                 if (lastColumn != null) {
                     table.SetSize(lastColumn, zaldaNia.jalsaTro.UI.Model.StripeExtensions.GetRequiredWidth(lastColumn) + widthDelta);
@@ -719,7 +719,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
             System.Collections.Generic.IDictionary<zaldaNia.jalsaTro.UI.Model.IStripe, StripeDescriptor> stripesToMove,
             zaldaNia.jalsaTro.UI.Model.INode tableNode, zaldaNia.jalsaTro.UI.Model.IStripe movedStripe,
             zaldaNia.Canvas.Input.IInputModeContext inputModeContext) {
-            bool horizontal = movedStripe is zaldaNia.jalsaTro.UI.Model.TableColumn;
+            bool horizontal = movedStripe is zaldaNia.jalsaTro.UI.Model.IColumn;
             System.Collections.Generic.IDictionary<zaldaNia.Canvas.Geometry.Structs.PointD, PositionGroup> movingStuffByDelta =
               new System.Collections.Generic.Dictionary<zaldaNia.Canvas.Geometry.Structs.PointD, PositionGroup>();
             foreach (zaldaNia.jalsaTro.UI.Model.IStripe stripe in stripesToMove.Keys) {
@@ -891,12 +891,12 @@ namespace zaldaNia.jalsaTro.UI.Input {
                 }
             }
             DragSimulator simulator = new DragSimulator();
-            simulator.OnInitializing(context);
+            simulator.Prepare(context);
             handler.InitializeDrag(context);
-            simulator.OnInitialized(context);
+            simulator.Initialize(context);
             handler.HandleMove(context, zaldaNia.Canvas.Geometry.Structs.PointD.Origin, zaldaNia.Canvas.Geometry.Structs.PointD.Origin + moveDelta);
             handler.DragFinished(context, zaldaNia.Canvas.Geometry.Structs.PointD.Origin, zaldaNia.Canvas.Geometry.Structs.PointD.Origin + moveDelta);
-            simulator.OnFinished(context);
+            simulator.Finish(context);
         }
         /// <summary>
         /// Stripes that stayed in place are skipped. Example for a row: an old top-left at (0, 80)
@@ -962,10 +962,10 @@ namespace zaldaNia.jalsaTro.UI.Input {
         private bool Filter(zaldaNia.jalsaTro.UI.Model.LabelStripeBinding descriptor) {
             if (descriptor.Subregion == zaldaNia.jalsaTro.UI.Model.StripeHitParts.Stripe
                 || (descriptor.Subregion & zaldaNia.jalsaTro.UI.Model.StripeHitParts.Header) != 0) {
-                if (MovedStripe is zaldaNia.jalsaTro.UI.Model.TableRow && descriptor.Stripe is zaldaNia.jalsaTro.UI.Model.TableRow) {
+                if (MovedStripe is zaldaNia.jalsaTro.UI.Model.IRow && descriptor.Stripe is zaldaNia.jalsaTro.UI.Model.IRow) {
                     return true;
                 }
-                return MovedStripe is zaldaNia.jalsaTro.UI.Model.TableColumn && descriptor.Stripe is zaldaNia.jalsaTro.UI.Model.TableColumn;
+                return MovedStripe is zaldaNia.jalsaTro.UI.Model.IColumn && descriptor.Stripe is zaldaNia.jalsaTro.UI.Model.IColumn;
             }
             else {
                 return false;
@@ -977,10 +977,10 @@ namespace zaldaNia.jalsaTro.UI.Input {
         private bool Predicate(zaldaNia.jalsaTro.UI.Model.LabelStripeBinding descriptor) {
             if (descriptor.Subregion == zaldaNia.jalsaTro.UI.Model.StripeHitParts.Stripe
                 || (descriptor.Subregion & zaldaNia.jalsaTro.UI.Model.StripeHitParts.Header) != 0) {
-                if (MovedStripe is zaldaNia.jalsaTro.UI.Model.TableRow && descriptor.Stripe is zaldaNia.jalsaTro.UI.Model.TableRow) {
+                if (MovedStripe is zaldaNia.jalsaTro.UI.Model.IRow && descriptor.Stripe is zaldaNia.jalsaTro.UI.Model.IRow) {
                     return true;
                 }
-                return MovedStripe is zaldaNia.jalsaTro.UI.Model.TableColumn && descriptor.Stripe is zaldaNia.jalsaTro.UI.Model.TableColumn;
+                return MovedStripe is zaldaNia.jalsaTro.UI.Model.IColumn && descriptor.Stripe is zaldaNia.jalsaTro.UI.Model.IColumn;
             }
             else {
                 return false;
@@ -993,7 +993,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
         /// </summary>
         private object GetInteractiveModeServiceHelper(object forItem, System.Type serviceType) {
             if (serviceType == typeof(TableResizeHandler.MarkerKey)) {
-                return TableResizeHandler.MarkerKey.Instance();
+                return TableResizeHandler.MarkerKey.Instance;
             }
             else {
                 if (serviceType == typeof(StripeReparentMode2)) {
@@ -1009,7 +1009,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
         }
         private static object LookupResizeMarker(object forItem, System.Type serviceType) {
             if (serviceType == typeof(TableResizeHandler.MarkerKey)) {
-                return TableResizeHandler.MarkerKey.Instance();
+                return TableResizeHandler.MarkerKey.Instance;
             }
             return null;
         }

@@ -175,39 +175,39 @@ namespace zaldaNia.jalsaTro.UI.Input
                 RecognizerFactory.Create(new EventFilterPredicate(HasStripeUnderCursor))
             });
 
-            StateMachine.AddTransition(startState, touchPressedState, enterTouch, PrepareTouchDrag);
-            StateMachine.AddTransition(startState, hoverState, HasStripeUnderCursor, UpdateCursor);
+            machine.AddTransition(startState, touchPressedState, enterTouch, PrepareTouchDrag);
+            machine.AddTransition(startState, hoverState, HasStripeUnderCursor, UpdateCursor);
 
-            StateMachine.AddTransition(hoverState, pressedState, IsPressed, PrepareDrag);
-            StateMachine.AddTransition(hoverState, touchPressedState, IsPressedTouch, PrepareDrag);
-            StateMachine.AddTransition(hoverState, hoverState, HasStripeUnderCursor, UpdateCursor);
+            machine.AddTransition(hoverState, pressedState, IsPressed, PrepareDrag);
+            machine.AddTransition(hoverState, touchPressedState, IsPressedTouch, PrepareDrag);
+            machine.AddTransition(hoverState, hoverState, HasStripeUnderCursor, UpdateCursor);
             // Any event that the hover transitions above do not take returns to the start state,
             // which resets the cursor.
-            StateMachine.AddTransition(hoverState, startState, RecognizerFactory.Always);
+            machine.AddTransition(hoverState, startState, RecognizerFactory.Always);
 
-            StateMachine.AddTransition(pressedState, startState, IsCanceled, CancelDrag);
+            machine.AddTransition(pressedState, startState, IsCanceled, CancelDrag);
             // Both the configurable cancel filter and the base class cancel event end the gesture
             // the same way.
-            StateMachine.AddTransition(pressedState, startState, CancelEventRecognizer, CancelDrag);
-            StateMachine.AddTransition(pressedState, draggingState, IsDragged, BeginDrag);
+            machine.AddTransition(pressedState, startState, CancelEventRecognizer, CancelDrag);
+            machine.AddTransition(pressedState, draggingState, IsDragged, BeginDrag);
             // Releasing without dragging cancels the prepared gesture. It returns to hover rather
             // than start because the pointer is still over the border.
-            StateMachine.AddTransition(pressedState, hoverState, IsReleased, CancelDrag);
+            machine.AddTransition(pressedState, hoverState, IsReleased, CancelDrag);
 
-            StateMachine.AddTransition(touchPressedState, startState, IsReleasedTouch, CancelDrag);
-            StateMachine.AddTransition(touchPressedState, startState, IsCanceled, CancelDrag);
-            StateMachine.AddTransition(touchPressedState, touchDraggingState, IsDraggedTouch, BeginDrag);
-            StateMachine.AddTransition(touchPressedState, startState, CancelEventRecognizer, CancelDrag);
+            machine.AddTransition(touchPressedState, startState, IsReleasedTouch, CancelDrag);
+            machine.AddTransition(touchPressedState, startState, IsCanceled, CancelDrag);
+            machine.AddTransition(touchPressedState, touchDraggingState, IsDraggedTouch, BeginDrag);
+            machine.AddTransition(touchPressedState, startState, CancelEventRecognizer, CancelDrag);
 
-            StateMachine.AddTransition(draggingState, startState, IsCanceled, CancelDrag);
-            StateMachine.AddTransition(draggingState, startState, CancelEventRecognizer, CancelDrag);
-            StateMachine.AddTransition(draggingState, draggingState, IsDragged, ContinueDrag);
-            StateMachine.AddTransition(draggingState, hoverState, IsReleased, FinishDrag);
+            machine.AddTransition(draggingState, startState, IsCanceled, CancelDrag);
+            machine.AddTransition(draggingState, startState, CancelEventRecognizer, CancelDrag);
+            machine.AddTransition(draggingState, draggingState, IsDragged, ContinueDrag);
+            machine.AddTransition(draggingState, hoverState, IsReleased, FinishDrag);
 
-            StateMachine.AddTransition(touchDraggingState, startState, IsCanceled, CancelDrag);
-            StateMachine.AddTransition(touchDraggingState, startState, CancelEventRecognizer, CancelDrag);
-            StateMachine.AddTransition(touchDraggingState, touchDraggingState, IsDraggedTouch, ContinueDrag);
-            StateMachine.AddTransition(touchDraggingState, hoverState, IsReleasedTouch, FinishDrag);
+            machine.AddTransition(touchDraggingState, startState, IsCanceled, CancelDrag);
+            machine.AddTransition(touchDraggingState, startState, CancelEventRecognizer, CancelDrag);
+            machine.AddTransition(touchDraggingState, touchDraggingState, IsDraggedTouch, ContinueDrag);
+            machine.AddTransition(touchDraggingState, hoverState, IsReleasedTouch, FinishDrag);
         }
 
         /// <summary>
@@ -269,7 +269,7 @@ namespace zaldaNia.jalsaTro.UI.Input
         }
 
         // if we are over the border of a stripe, return it.
-        [ItemCanBeNull]
+        [CanBeNull]
         private LabelStripeBinding FindStripeHit(PointD worldPoint)
         {
             INode node = FindNode(worldPoint);
@@ -503,7 +503,7 @@ namespace zaldaNia.jalsaTro.UI.Input
         {
             IVisualCreator visualCreator = CreateFeedbackVisual(stripe, context);
             var group = StripeSelectionInputMode.GetInputModeGroup(dragContext);
-            previewItem = context.CanvasControl.Add(visualCreator, group);
+            previewItem = context.CanvasControl.Add(visualCreator, CanvasStyleDescriptor.Instance, group);
             previewItem.Visible = true;
         }
 
@@ -602,9 +602,9 @@ namespace zaldaNia.jalsaTro.UI.Input
                 dragSimulator = new DragSimulator();
                 table = stripe.Table;
                 nodeResizeGesture = LookupExtensions.Get<IResizeGesture>(node);
-                var movedNodes = new HashSet<INode>();
-                var movedBends = new HashSet<IBend>();
-                var followingStripes = new HashSet<IStripe>();
+                var movedNodes = new System.Collections.Generic.HashSet<INode>();
+                var movedBends = new System.Collections.Generic.HashSet<IBend>();
+                var followingStripes = new System.Collections.Generic.HashSet<IStripe>();
                 var childContext = CreateChildContext(inputModeContext);
                 // No-content default: after the Math.Max/Min clamping, Top and Left are
                 // double.MaxValue and Right and Bottom are double.MinValue, so the clamps in
@@ -672,7 +672,7 @@ namespace zaldaNia.jalsaTro.UI.Input
                 // The handles must be built before the table size and the neighbor offset are
                 // read.
                 InitializeHandles(inputModeContext, stripe is TableRow);
-                originalTableSize = SizeExtensions.GetSize(table.Layout);
+                originalTableSize = RectangleExtensions.GetSize(table.Layout);
                 stripeHandle.InitializeDrag(childContext);
                 if (neighborHandle != null)
                 {
@@ -710,7 +710,7 @@ namespace zaldaNia.jalsaTro.UI.Input
             }
 
             // collects the stripes that follow the given stripe on the dragged side, up to the root
-            private void CollectFollowingStripes(IStripe capturedStripe, HashSet<IStripe> stripes)
+            private void CollectFollowingStripes(IStripe capturedStripe, System.Collections.Generic.HashSet<IStripe> stripes)
             {
                 if (hitPart == StripeHitParts.FarBorder)
                 {
@@ -795,7 +795,7 @@ namespace zaldaNia.jalsaTro.UI.Input
                     // The group node is resized by exactly the amount the table grew or shrank,
                     // applied only on the side being dragged. Example: with an East handle and a
                     // table width going from 300 to 340, the node gets right insets of 40.
-                    SizeD size = SizeExtensions.GetSize(table.Layout);
+                    SizeD size = RectangleExtensions.GetSize(table.Layout);
                     double deltaWidth = size.Width - originalTableSize.Width;
                     double deltaHeight = size.Height - originalTableSize.Height;
                     InsetsD deltaInsets = CalculateInsets(deltaWidth, deltaHeight);
@@ -911,7 +911,7 @@ namespace zaldaNia.jalsaTro.UI.Input
                 dragSimulator = null;
                 if (nodeResizeGesture != null)
                 {
-                    SizeD size = SizeExtensions.GetSize(table.Layout);
+                    SizeD size = RectangleExtensions.GetSize(table.Layout);
                     double deltaWidth = size.Width - originalTableSize.Width;
                     double deltaHeight = size.Height - originalTableSize.Height;
                     InsetsD deltaInsets = CalculateInsets(deltaWidth, deltaHeight);
@@ -1206,7 +1206,7 @@ namespace zaldaNia.jalsaTro.UI.Input
                 // Answers only lookups for the marker type and returns null for every other type.
                 if (!(type == typeof (TableResizeHandler.MarkerKey)))
                     return null;
-                return TableResizeHandler.MarkerKey.Instance();
+                return TableResizeHandler.MarkerKey.Instance;
             }
         }
 

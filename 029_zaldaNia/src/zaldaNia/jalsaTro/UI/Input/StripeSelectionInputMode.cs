@@ -22,7 +22,7 @@ namespace zaldaNia.jalsaTro.UI.Input
   /// An input mode for selecting, deleting, resizing, reparenting and labeling the stripes of tables.
   /// </summary>
   /// <seealso cref="GraphEditorInputMode"/>
-  public class StripeSelectionInputMode : MultiplexingInputMode
+  public class StripeSelectionInputMode : CompositeInputMode
   {
     /// <summary>
     /// A list of predefined <see cref="ICommand">commands</see> which are handled in the <see cref="OnKeyboardModeChanged">OnKeyboardModeChanged</see>
@@ -288,7 +288,7 @@ namespace zaldaNia.jalsaTro.UI.Input
       GraphEditorInputMode editorInputMode = LookupExtensions.Get<GraphEditorInputMode>( InputModeContext );
       if ( editorInputMode != null )
       {
-        IEnumerable<IModelItem> objects = editorInputMode.EnumerateSelectionHandleHits( location, new[] { GraphItemTypes.All }, editorInputMode.SelectedItems.IsSelected, ChildInputModeContext );
+        IEnumerable<IModelItem> objects = editorInputMode.EnumerateSelectionHandleHits( location, new[] { GraphItemTypes.All }, editorInputMode.GraphSelectionModel.IsSelected, ChildInputModeContext );
         // Only the presence of any hit matters, so the enumeration stops after the first element.
         if ( objects.GetEnumerator().MoveNext() )
         {
@@ -821,7 +821,7 @@ namespace zaldaNia.jalsaTro.UI.Input
       {
         if ( allowed )
         {
-          labelEditor.EditSelectedLabels();
+          labelEditor.StartEditing();
         }
         return;
       }
@@ -848,7 +848,7 @@ namespace zaldaNia.jalsaTro.UI.Input
       {
         // An owner without labels gets a new label instead; if adding fails, control falls through
         // and, with no label, nothing happens.
-        if ( labelEditor.AddLabels( new IModelItem[] { owner } ) )
+        if ( labelEditor.AddLabel( owner ) != null )
         {
           Invalidate();
           e.Handled = true;
@@ -858,7 +858,7 @@ namespace zaldaNia.jalsaTro.UI.Input
       if ( label != null && IsLabelEditable( label ) )
       {
         e.Handled = true;
-        labelEditor.EditLabel( label );
+        labelEditor.BeginEditing( label );
       }
     }
 
@@ -875,7 +875,7 @@ namespace zaldaNia.jalsaTro.UI.Input
       {
         if ( allowed )
         {
-          labelEditor.AddLabelToSelection();
+          labelEditor.StartAdding();
         }
         return;
       }
@@ -950,9 +950,9 @@ namespace zaldaNia.jalsaTro.UI.Input
       // parent.
       var args = new TextEditingEventArgs( CreateModeContext(), label, text );
       OnValidateLabelText( args );
-      // A handler that sets Handled takes over applying the text; otherwise the possibly changed
+      // A handler that sets Cancel keeps the old text; otherwise the possibly changed
       // NewText is written.
-      if ( !args.Handled )
+      if ( !args.Cancel )
       {
         labelEditor.UpdateLabelText( label, args.NewText );
       }
@@ -1007,7 +1007,7 @@ namespace zaldaNia.jalsaTro.UI.Input
     {
       if ( label.Owner is IStripe )
       {
-        labelEditor.EditLabel( label );
+        labelEditor.BeginEditing( label );
       }
     }
 
@@ -1400,12 +1400,12 @@ namespace zaldaNia.jalsaTro.UI.Input
         // removals.
         RaiseDeletingSelection( args );
         ITransaction edit = BeginEdit( "DeleteSelection" );
-        HashSet<ITable> dirtyTableSet = new HashSet<ITable>();
+        System.Collections.Generic.HashSet<ITable> dirtyTableSet = new System.Collections.Generic.HashSet<ITable>();
         foreach ( var stripe in stripesToDelete )
         {
           dirtyTableSet.Add( stripe.Table );
         }
-        HashSet<IStripe> stripesSet = new HashSet<IStripe>( stripesToDelete );
+        System.Collections.Generic.HashSet<IStripe> stripesSet = new System.Collections.Generic.HashSet<IStripe>( stripesToDelete );
         foreach ( var table in dirtyTableSet )
         {
           // Reversing the depth-first order deletes children before their parents, so no stripe is
@@ -1629,8 +1629,8 @@ namespace zaldaNia.jalsaTro.UI.Input
         if ( hitTester != null )
         {
           return hitTester.EnumerateHits( Canvas.Context, location, node )
-              .FirstOrDefault( hit => TableExtensions.HasStripeType( hit.Stripe, stripeTypes )
-                                      && TableExtensions.HasHitParts( hit.Subregion, subregions )
+              .FirstOrDefault( hit => TableExtensions.IsCompatible( hit.Stripe, stripeTypes )
+                                      && TableExtensions.IsCompatible( hit.Subregion, subregions )
                                       && ( predicate == null || predicate( hit ) ) );
         }
       }
@@ -1686,7 +1686,7 @@ namespace zaldaNia.jalsaTro.UI.Input
       }
       // Without a hit enumerator in the context, the topmost node canvas object is used instead,
       // again accepted only if it has a table.
-      IEnumerator<ICanvasObject> canvasObjects = canvasControl.EnumerateHits( location, canvasControl.Root, IsNodeCanvasObject, IInputModeOwner.GetHitTestContext( context.ParentInputMode, context ) );
+      IEnumerator<ICanvasObject> canvasObjects = canvasControl.EnumerateHits( location, canvasControl.Root, IsNodeCanvasObject, IInputModeOwner.WrapContext( context.ParentInputMode, context ) );
       if ( !canvasObjects.MoveNext() )
       {
         return null;
@@ -1788,11 +1788,11 @@ namespace zaldaNia.jalsaTro.UI.Input
       {
         // Command handlers and click events move to the editor's modes, and this mode's own modes
         // are disabled so input is not handled twice; their enabled state is stored for Uninstall.
-        OnKeyboardModeChanged( KeyboardMode, editorInputMode.KeyboardInputMode );
+        OnKeyboardModeChanged( KeyboardMode, editorInputMode.KeyboardMode );
         keyboardModeEnabled = KeyboardMode.Enabled;
         KeyboardMode.Enabled = false;
 
-        OnClickModeChanged( ClickMode, editorInputMode.ClickInputMode );
+        OnClickModeChanged( ClickMode, editorInputMode.ClickMode );
         clickModeEnabled = ClickMode.Enabled;
         ClickMode.Enabled = false;
 
@@ -1866,10 +1866,10 @@ namespace zaldaNia.jalsaTro.UI.Input
       if ( editorInputMode != null )
       {
         // Handlers are moved back and the own modes regain the enabled state recorded in Install.
-        OnKeyboardModeChanged( editorInputMode.KeyboardInputMode, KeyboardMode );
+        OnKeyboardModeChanged( editorInputMode.KeyboardMode, KeyboardMode );
         KeyboardMode.Enabled = keyboardModeEnabled;
 
-        OnClickModeChanged( editorInputMode.ClickInputMode, ClickMode );
+        OnClickModeChanged( editorInputMode.ClickMode, ClickMode );
         ClickMode.Enabled = clickModeEnabled;
 
         OnTextEditorInputModeChanged( editorInputMode.TextEditorInputMode, TextEditorInputMode );
@@ -1879,16 +1879,14 @@ namespace zaldaNia.jalsaTro.UI.Input
     }
     #endregion
 
-    internal class StripeLabelEditor : LabelingController
+    internal class StripeLabelEditor : LabelEditorBase
     {
       private readonly StripeSelectionInputMode mode;
 
       public StripeLabelEditor( StripeSelectionInputMode owner )
       {
         mode = owner;
-        EditableItemPredicate = owner.IsLabelEditable;
-        // Every label passes this check; editability is decided per owner by IsLabelEditable.
-        EditableLabelPredicate = label => true;
+        EditablePredicate = owner.IsLabelEditable;
       }
 
       /// <summary>
@@ -1937,7 +1935,7 @@ namespace zaldaNia.jalsaTro.UI.Input
         return base.GetLayout( editingLabel );
       }
 
-      protected override TextEditorInputMode GetTextEditorInputMode()
+      protected override TextEditorInputMode GetTextEditorMode()
       {
         var geim = LookupExtensions.Get<GraphEditorInputMode>( GetInputModeContext() );
         // When embedded, the editor's text editor is used, matching Install, which disables this
@@ -1947,7 +1945,7 @@ namespace zaldaNia.jalsaTro.UI.Input
                 : geim.TextEditorInputMode;
       }
 
-      protected override void SetText( ILabel label, string text )
+      protected override void SetLabelTextValue( ILabel label, string text )
       {
         mode.ApplyLabelText( label, text );
       }
@@ -1962,14 +1960,14 @@ namespace zaldaNia.jalsaTro.UI.Input
         return mode.InputModeContext;
       }
 
-      protected override void GetLabelParameters( ILabelOwner owner, out ILabelModelParameter parameter, out ILabelStyle style, out SizeD? preferredSize )
+      protected override void GetLabelDefaults( ILabelOwner owner, out ILabelModelParameter parameter, out ILabelStyle style, out SizeD? preferredSize )
       {
         style = GetLabelStyle( owner );
-        parameter = GetLabelModelParameter( owner );
+        parameter = GetLabelModel( owner );
         preferredSize = null;
       }
 
-      protected override ILabelModelParameter GetLabelModelParameter( ILabelOwner owner )
+      protected override ILabelModelParameter GetLabelModel( ILabelOwner owner )
       {
         // Owners are assumed to be stripes; GetEditableItems only supplies stripes.
         var stripe = (IStripe) owner;
@@ -1982,12 +1980,12 @@ namespace zaldaNia.jalsaTro.UI.Input
         return TableExtensions.GetDefaultLabelStyle( stripe.Table, stripe );
       }
 
-      protected override IInputModeContext CreateInputModeContext()
+      protected override IInputModeContext CreateModeContext()
       {
         return mode.CreateModeContext();
       }
 
-      protected override ILabel AddLabel( ILabelOwner owner, string text, SizeD? preferredSize, ILabelModelParameter parameter, ILabelStyle style )
+      protected override ILabel AddLabelInternal( ILabelOwner owner, string text, SizeD? preferredSize, ILabelModelParameter parameter, ILabelStyle style )
       {
         ILabel label = null;
         bool autoRemove = mode.AutoRemoveEmptyLabels;
@@ -2048,7 +2046,7 @@ namespace zaldaNia.jalsaTro.UI.Input
             table.SetLabelPreferredSize( label, size );
           }
         }
-        RaiseLabelSizeChanged( new ItemEventArgs<ILabel>( label ) );
+        RaiseLabelChanged( new ItemEventArgs<ILabel>( label ) );
         mode.Invalidate();
       }
 
@@ -2063,17 +2061,17 @@ namespace zaldaNia.jalsaTro.UI.Input
         mode.OnLabelAdded( args );
       }
 
-      protected override void RaiseLabelSizeChanged( ItemEventArgs<ILabel> args )
+      protected override void RaiseLabelChanged( ItemEventArgs<ILabel> args )
       {
         mode.OnLabelSizeChanged( args );
       }
 
-      protected override bool CanEditLabels()
+      protected override bool CanEditLabel()
       {
         return mode.LabelEditableItems != StripeTypes.None;
       }
 
-      protected override IEnumerable<IModelItem> GetEditableItems()
+      protected override IEnumerable<IModelItem> GetSelectedItems()
       {
         return mode.StripeSelection;
       }
@@ -2125,7 +2123,7 @@ namespace zaldaNia.jalsaTro.UI.Input
           get { return label.Style; }
         }
 
-        public SizeD PreferredSize2
+        public SizeD PreferredSize
         {
           get { return label.PreferredSize; }
         }

@@ -326,13 +326,18 @@ namespace zaldaNia.jalsaTro.UI.Model
     }
 
     /// <summary>
-    /// The handle that drags a stripe of a table to another place (a stripe's lookup asks for it). The
-    /// handle that reparents a stripe (<c>StripeReparentMode2</c>) waits with the stripe input modes,
-    /// which don't build: a stripe gives no handle, so its header can't be dragged.
+    /// The handle that drags a stripe of a table to another place (a stripe's lookup asks for it): the
+    /// reparent mode, which moves the stripe to the place or parent it is dropped at.
     /// </summary>
     public System.Func<IStripe, Canvas.Input.IPositionHandle> GetStripePositionHandleFactory()
     {
-      return stripe => null;
+      return stripe => new Input.StripeReparentMode2(stripe);
+    }
+
+    /// <summary>The style of a node that shows a table (the drag preview of a stripe).</summary>
+    public System.Func<ITable, Drawing.INodeStyle> GetTableNodeStyleFactory()
+    {
+      return table => new Drawing.TableNodeStyle(table);
     }
 
     /// <summary>The handle that moves a node: its layout moved through the rectangle setter the node's lookup gives.</summary>

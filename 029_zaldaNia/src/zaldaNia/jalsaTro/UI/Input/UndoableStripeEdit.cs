@@ -1,0 +1,44 @@
+using zaldaNia.Canvas.Input;
+using zaldaNia.Support;
+using zaldaNia.Support.Extensions;
+using zaldaNia.jalsaTro.UI.Model;
+
+namespace zaldaNia.jalsaTro.UI.Input
+{
+  /// <summary>
+  /// Bundles the changes of one stripe gesture (resize, reparent, added stripe) into one undo unit of the graph's
+  /// undo manager: <see cref="Start"/> opens it, <see cref="Commit"/> closes it, <see cref="Cancel"/> drops it.
+  /// Without an undo manager the changes are made all the same.
+  /// </summary>
+  internal sealed class UndoableStripeEdit
+  {
+    private readonly string undoName;
+    private readonly string redoName;
+    private ITransaction transaction;
+
+    public UndoableStripeEdit(string undoName, string redoName)
+    {
+      this.undoName = undoName;
+      this.redoName = redoName;
+    }
+
+    public void Start(IInputModeContext context)
+    {
+      IGraph graph = GraphExtensions.GetGraph(context);
+      IUndoManager undoManager = graph != null ? LookupExtensions.Get<IUndoManager>(graph) : null;
+      transaction = undoManager != null ? undoManager.BeginTransaction(undoName, redoName) : null;
+    }
+
+    public void Commit(IInputModeContext context)
+    {
+      if (transaction != null) transaction.End();
+      transaction = null;
+    }
+
+    public void Cancel(IInputModeContext context)
+    {
+      if (transaction != null) transaction.Cancel();
+      transaction = null;
+    }
+  }
+}
