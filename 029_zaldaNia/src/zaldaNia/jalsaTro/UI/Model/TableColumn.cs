@@ -1,9 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using zaldaNia.Canvas;
-using zaldaNia.Canvas.Drawing;
-using zaldaNia.Canvas.Geometry.Structs;
-using zaldaNia.Support.Extensions;
 
 namespace zaldaNia.jalsaTro.UI.Model
 {
@@ -24,62 +20,19 @@ namespace zaldaNia.jalsaTro.UI.Model
       get { return ChildStripes.Cast<IColumn>(); }
     }
 
-    /// <summary>
-    /// The column's hit tests, relative to its table node: the column itself, and its header (its top inset),
-    /// where its labels lie; a column has no edges, ports or bends.
-    /// </summary>
-    public class VisualProvider : IVisualCreatorProvider
+    /// <summary>The column's hit tests, relative to its table node (see <see cref="TableStripe.StripeVisualProvider"/>).</summary>
+    public class VisualProvider : StripeVisualProvider
     {
-      private readonly IColumn stripe;
-
-      public VisualProvider(IColumn stripe)
+      public VisualProvider(IColumn stripe) : base(stripe)
       {
-        this.stripe = stripe;
-      }
-
-      public IHitTestable GetNodeVisualCreator()
-      {
-        return HitTests.Create((location, context) => stripe.Layout.ToRectD().Contains(location));
-      }
-
-      public IHitTestable GetLabelVisualCreator()
-      {
-        return HitTests.Create((location, context) =>
-        {
-          RectD bounds = stripe.Layout.ToRectD();
-          return bounds.Contains(location) && location.Y < bounds.Y + stripe.Insets.Top;
-        });
-      }
-
-      public IHitTestable GetEdgeVisualCreator()
-      {
-        return HitTests.Never;
-      }
-
-      public IHitTestable GetPortVisualCreator()
-      {
-        return HitTests.Never;
-      }
-
-      public IHitTestable GetBendVisualCreator()
-      {
-        return HitTests.Never;
       }
     }
 
     /// <summary>The column's bounds, relative to its table node.</summary>
-    public class BoundsProvider : IBoundsProvider
+    public class BoundsProvider : StripeBoundsProvider
     {
-      private readonly IColumn stripe;
-
-      public BoundsProvider(IColumn stripe)
+      public BoundsProvider(IColumn stripe) : base(stripe)
       {
-        this.stripe = stripe;
-      }
-
-      public RectD GetBounds(ICanvasContext context)
-      {
-        return stripe.Layout.ToRectD();
       }
     }
   }

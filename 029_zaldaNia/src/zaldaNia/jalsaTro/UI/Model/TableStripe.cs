@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using zaldaNia.Canvas;
+using zaldaNia.Canvas.Drawing;
 using zaldaNia.Canvas.Geometry;
 using zaldaNia.Canvas.Geometry.Structs;
 using zaldaNia.Canvas.Model;
@@ -195,6 +197,67 @@ namespace zaldaNia.jalsaTro.UI.Model
       public void SetStyle(ILabel label, ILabelStyle style)
       {
         ((TextLabel) label).Style = style;
+      }
+    }
+
+    /// <summary>
+    /// A stripe's hit tests, relative to its table node: the stripe itself, and its header (a row's left inset,
+    /// a column's top inset), where its labels lie; a stripe has no edges, ports or bends.
+    /// </summary>
+    public class StripeVisualProvider : IVisualCreatorProvider
+    {
+      private readonly IStripe stripe;
+
+      public StripeVisualProvider(IStripe stripe)
+      {
+        this.stripe = stripe;
+      }
+
+      public IHitTestable GetNodeVisualCreator()
+      {
+        return HitTests.Create((location, context) => stripe.Layout.ToRectD().Contains(location));
+      }
+
+      public IHitTestable GetLabelVisualCreator()
+      {
+        return HitTests.Create((location, context) =>
+        {
+          RectD bounds = stripe.Layout.ToRectD();
+          return bounds.Contains(location) && (stripe is IRow
+            ? location.X < bounds.X + stripe.Insets.Left
+            : location.Y < bounds.Y + stripe.Insets.Top);
+        });
+      }
+
+      public IHitTestable GetEdgeVisualCreator()
+      {
+        return HitTests.Never;
+      }
+
+      public IHitTestable GetPortVisualCreator()
+      {
+        return HitTests.Never;
+      }
+
+      public IHitTestable GetBendVisualCreator()
+      {
+        return HitTests.Never;
+      }
+    }
+
+    /// <summary>A stripe's bounds, relative to its table node.</summary>
+    public class StripeBoundsProvider : IBoundsProvider
+    {
+      private readonly IStripe stripe;
+
+      public StripeBoundsProvider(IStripe stripe)
+      {
+        this.stripe = stripe;
+      }
+
+      public RectD GetBounds(ICanvasContext context)
+      {
+        return stripe.Layout.ToRectD();
       }
     }
   }
