@@ -650,6 +650,7 @@ namespace JetBrains.Diagramming.Wrapper {
     protected virtual void InitializeSnapping() {
       var graphSnapContext = new SnapController();
       graphSnapContext.CollectNodePairSnapLines = false;
+      graphSnapContext.CollectNodePairCenterSnapLines = true;
       graphSnapContext.GridSnapping = GridStyles.All;
       graphSnapContext.SnapDistance = 30;
       var gridInfo = new GridInfo();
