@@ -62,8 +62,7 @@ namespace zaldaNia.jalsaTro.UI.PortLocationModels
       return null;
     }
 
-    [System.ComponentModel.TypeConverter(typeof(AnchoredParameterConverter))]
-    internal sealed class AnchorParameter : IPortLocationModelParameter
+    internal sealed class AnchorParameter : IPortLocationModelParameter, Markup.IMarkupProvider
     {
       private readonly IPortLocationModel model;
       internal readonly PointD Anchor;
@@ -72,6 +71,12 @@ namespace zaldaNia.jalsaTro.UI.PortLocationModels
       {
         this.model = model;
         Anchor = anchor;
+      }
+
+      /// <summary>Written to markup as the <see cref="Markup.AnchoredParameterExtension"/> that reads it back.</summary>
+      System.Windows.Markup.MarkupExtension Markup.IMarkupProvider.ProvideExtension(System.ComponentModel.ITypeDescriptorContext context)
+      {
+        return new Markup.AnchoredParameterExtension(Anchor);
       }
 
       public IPortLocationModel Model

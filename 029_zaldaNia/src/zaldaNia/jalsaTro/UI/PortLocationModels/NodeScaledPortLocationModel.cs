@@ -81,8 +81,7 @@ namespace zaldaNia.jalsaTro.UI.PortLocationModels
       return null;
     }
 
-    [System.ComponentModel.TypeConverter(typeof(NodeScaledParameterConverter))]
-    internal sealed class ScaledParameter : IPortLocationModelParameter
+    internal sealed class ScaledParameter : IPortLocationModelParameter, Markup.IMarkupProvider
     {
       private readonly IPortLocationModel model;
       internal readonly PointD Offset;
@@ -91,6 +90,12 @@ namespace zaldaNia.jalsaTro.UI.PortLocationModels
       {
         this.model = model;
         Offset = offset;
+      }
+
+      /// <summary>Written to markup as the <see cref="Markup.NodeScaledParameterExtension"/> that reads it back: its scaled offset from the node's center.</summary>
+      System.Windows.Markup.MarkupExtension Markup.IMarkupProvider.ProvideExtension(System.ComponentModel.ITypeDescriptorContext context)
+      {
+        return new Markup.NodeScaledParameterExtension(Offset);
       }
 
       public IPortLocationModel Model
