@@ -12,10 +12,15 @@ namespace zaldaNia.jalsaTro.GraphML.Writer
     private readonly ReferenceCollector collector;
     private readonly WriteEventRegistry writeEvents = new WriteEventRegistry();
 
-    public ReferenceWriter([NotNull] IWriteContext context, [NotNull] ReferenceCollector collector) : base(context)
+    public ReferenceWriter([NotNull] IWriteContext context, [NotNull] ReferenceCollector collector) : this(context, collector, 1)
+    {
+    }
+
+    /// <summary>A pass of the given number that hands on the collector as its reference handler.</summary>
+    protected ReferenceWriter([NotNull] IWriteContext context, [NotNull] ReferenceCollector collector, int pass) : base(context)
     {
       this.collector = collector;
-      SetKeyed(SerializationProperties.Pass, 1);
+      SetKeyed(SerializationProperties.Pass, pass);
     }
 
     public override object Lookup(System.Type type)

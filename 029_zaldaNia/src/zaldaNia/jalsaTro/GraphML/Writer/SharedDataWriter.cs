@@ -6,28 +6,12 @@ namespace zaldaNia.jalsaTro.GraphML.Writer
   /// <summary>
   /// The context of the second write pass (<see cref="SerializationProperties.Pass"/> 2): the
   /// objects that the <see cref="ReferenceCollector"/> found shared are written once in the shared
-  /// data and as references everywhere else.
+  /// data and as references everywhere else; it hands on the collector and has its own events as the first pass does.
   /// </summary>
-  public class SharedDataWriter : ChildWriteContext
+  public class SharedDataWriter : ReferenceWriter
   {
-    private readonly ReferenceCollector collector;
-    private readonly WriteEventRegistry writeEvents = new WriteEventRegistry();
-
-    public SharedDataWriter([NotNull] IWriteContext context, [NotNull] ReferenceCollector collector) : base(context)
+    public SharedDataWriter([NotNull] IWriteContext context, [NotNull] ReferenceCollector collector) : base(context, collector, 2)
     {
-      this.collector = collector;
-      SetKeyed(SerializationProperties.Pass, 2);
-    }
-
-    public override object Lookup(System.Type type)
-    {
-      return type == typeof(IReferenceHandler) ? collector : base.Lookup(type);
-    }
-
-    /// <summary>This pass's own events; <see cref="GraphMLWriter"/> attaches its registry to them.</summary>
-    public override WriteEventRegistry WriteEvents
-    {
-      get { return writeEvents; }
     }
   }
 }
