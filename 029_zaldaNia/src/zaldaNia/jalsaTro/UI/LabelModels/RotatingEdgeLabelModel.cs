@@ -30,9 +30,9 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
     public IOrientedAnchor GetGeometry(ILabelModelParameter parameter, ILabel label)
     {
       double ratio = ((RatioParameter) parameter).Ratio;
-      SizeD size = label.PreferredSize;
       PointD center = PointD.Origin;
-      double upX = 0, upY = -1;
+      PointD direction = new PointD(1, 0);
+      bool alongPath = false;
       var edge = label.Owner as IEdge;
       if (edge != null)
       {
@@ -42,8 +42,8 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
         {
           double length = Math.Sqrt(tangent.X * tangent.X + tangent.Y * tangent.Y);
           center = point;
-          upX = tangent.Y / length;
-          upY = -tangent.X / length;
+          direction = new PointD(tangent.X / length, tangent.Y / length);
+          alongPath = true;
         }
         else
         {
@@ -52,12 +52,8 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
           center = new PointD(source.X + (target.X - source.X) * ratio, source.Y + (target.Y - source.Y) * ratio);
         }
       }
-      // The anchor is the lower left corner: half the width against the reading direction and half the
-      // height against the up direction from the center.
-      double rightX = -upY, rightY = upX;
-      double anchorX = center.X - rightX * size.Width * 0.5 - upX * size.Height * 0.5;
-      double anchorY = center.Y - rightY * size.Width * 0.5 - upY * size.Height * 0.5;
-      return OrientedRectangle2.Create(anchorX, anchorY, size.Width, size.Height, upX, upY);
+      // Centered on the point, turned along the path where there is one, upright otherwise.
+      return RotatedSliderEdgeLabelModel.Place(center, direction, label.PreferredSize, 0, true, alongPath, 0);
     }
 
     /// <inheritdoc />
