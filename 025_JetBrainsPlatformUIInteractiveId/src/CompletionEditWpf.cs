@@ -1,7 +1,9 @@
+using System;
 using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
+using JetBrains.Application.UI.Controls.GotoByName;
 using JetBrains.Application.UI.Controls.JetPopupMenu.Detail;
 using JetBrains.Application.UI.Controls.PickerDialog;
 using JetBrains.DataFlow;
@@ -14,21 +16,46 @@ namespace JetBrains.Platform.UIInteractive.Ide.Controls
   /// focus and there are any; Up and Down choose an item, Enter and Tab put the chosen item's key in the box. Its text and
   /// caret are also properties, kept in step with the box.
   /// </summary>
-  public class CompletionEditWpf : TextBox
+  public class CompletionEditWpf : CompletionEditWpf<CompletionFrontendPickerSettings>
   {
-    protected readonly Lifetime myLifetime;
     protected readonly CompletionPickerEditComponents myComponents;
     protected bool myUseCamelHumps;
+
+    public CompletionEditWpf(CompletionPickerEditComponents components, Lifetime lifetime)
+      : base(lifetime, "CompletionEditWpf", settings => settings.CompletionModel)
+    {
+      myComponents = components;
+      CaretPosition = new Property<int>(lifetime, "CompletionEditWpf.CaretPosition", 0);
+      CaretPosition.Change.Advise(lifetime, value =>
+      {
+        if (CaretIndex != value && value >= 0 && value <= ((TextBox) this).Text.Length)
+          CaretIndex = value;
+      });
+      SelectionChanged += (sender, args) => CaretPosition.Value = CaretIndex;
+    }
+
+    /// <summary>The caret's offset in the text.</summary>
+    public IProperty<int> CaretPosition { get; }
+  }
+
+  /// <summary>
+  /// A text box with a completion list, whatever settings hold its completion model: the model's items pop up under it
+  /// while it has the focus and there are any; Up and Down choose an item, Enter and Tab complete the chosen one. Its
+  /// text is also a property, kept in step with the box.
+  /// </summary>
+  public class CompletionEditWpf<TSettings> : TextBox where TSettings : class
+  {
+    protected readonly Lifetime myLifetime;
+    private readonly Func<TSettings, IProperty<GotoByNameModel>> myCompletionModel;
     private readonly ListBox myList = new ListBox();
     private readonly Popup myPopup;
 
-    public CompletionEditWpf(CompletionPickerEditComponents components, Lifetime lifetime)
+    protected CompletionEditWpf(Lifetime lifetime, string name, Func<TSettings, IProperty<GotoByNameModel>> completionModel)
     {
-      myComponents = components;
       myLifetime = lifetime;
-      Text = new Property<string>(lifetime, "CompletionEditWpf.Text", string.Empty);
-      CaretPosition = new Property<int>(lifetime, "CompletionEditWpf.CaretPosition", 0);
-      Settings = new Property<CompletionFrontendPickerSettings>(lifetime, "CompletionEditWpf.Settings");
+      myCompletionModel = completionModel;
+      Text = new Property<string>(lifetime, name + ".Text", string.Empty);
+      Settings = new Property<TSettings>(lifetime, name + ".Settings");
       myPopup = new Popup {PlacementTarget = this, Placement = PlacementMode.Bottom, Child = myList, StaysOpen = false};
 
       Text.Change.Advise(lifetime, value =>
@@ -37,33 +64,41 @@ namespace JetBrains.Platform.UIInteractive.Ide.Controls
           base.Text = value ?? string.Empty;
       });
       TextChanged += (sender, args) => Text.Value = base.Text;
-      CaretPosition.Change.Advise(lifetime, value =>
+      Settings.Change.Advise(lifetime, settings =>
       {
-        if (CaretIndex != value && value >= 0 && value <= base.Text.Length)
-          CaretIndex = value;
+        if (settings != null)
+          completionModel(settings).Change.Advise(lifetime, model =>
+          {
+            if (model != null)
+              model.Items.CollectionChanged += (sender, args) => ShowItems();
+          });
       });
-      SelectionChanged += (sender, args) => CaretPosition.Value = CaretIndex;
-      Settings.Change.Advise(lifetime, settings => settings?.CompletionModel.Change.Advise(lifetime, model =>
-      {
-        if (model != null)
-          model.Items.CollectionChanged += (sender, args) => ShowItems();
-      }));
-      LostFocus += (sender, args) => myPopup.IsOpen = false;
+      LostFocus += (sender, args) => IsListShown = false;
     }
 
     /// <summary>The text in the box.</summary>
     public new IProperty<string> Text { get; }
 
-    /// <summary>The caret's offset in the text.</summary>
-    public IProperty<int> CaretPosition { get; }
+    public IProperty<TSettings> Settings { get; }
 
-    public IProperty<CompletionFrontendPickerSettings> Settings { get; }
+    /// <summary>The completion model of the current settings, if any.</summary>
+    protected GotoByNameModel CompletionModel => Settings.Value == null ? null : myCompletionModel(Settings.Value).Value;
+
+    /// <summary>Whether the completion list is open under the box.</summary>
+    protected virtual bool IsListShown
+    {
+      get => myPopup.IsOpen;
+      set => myPopup.IsOpen = value;
+    }
+
+    /// <summary>Whether Up, Down, Enter and Tab go to the completion list now.</summary>
+    protected virtual bool TakesListKeys => true;
 
     protected override void OnPreviewKeyDown(KeyEventArgs e)
     {
       base.OnPreviewKeyDown(e);
-      var model = Settings.Value?.CompletionModel.Value;
-      if (model == null || model.Items.Count == 0)
+      var model = CompletionModel;
+      if (model == null || model.Items.Count == 0 || !TakesListKeys)
         return;
       switch (e.Key)
       {
@@ -85,18 +120,25 @@ namespace JetBrains.Platform.UIInteractive.Ide.Controls
       myList.SelectedIndex = model.SelectedIndex.Value;
     }
 
+    /// <summary>Puts the chosen item's text in the box, the caret after it, then <see cref="OnCompleted"/>.</summary>
     private void Complete(JetPopupMenuItem item)
     {
-      Text.Value = item.Key?.ToString() ?? string.Empty;
+      Text.Value = TextOf(item);
       CaretIndex = base.Text.Length;
-      myPopup.IsOpen = false;
+      OnCompleted();
     }
 
-    private void ShowItems()
+    /// <summary>What follows an item's completion: the list closes.</summary>
+    protected virtual void OnCompleted() => IsListShown = false;
+
+    /// <summary>The text that an item puts in the box: its key.</summary>
+    protected virtual string TextOf(JetPopupMenuItem item) => item.Key?.ToString() ?? string.Empty;
+
+    protected virtual void ShowItems()
     {
-      var model = Settings.Value?.CompletionModel.Value;
+      var model = CompletionModel;
       myList.ItemsSource = model?.Items.Select(item => item.DisplayName.Text).ToList();
-      myPopup.IsOpen = IsKeyboardFocused && model != null && model.Items.Count > 0;
+      IsListShown = IsKeyboardFocused && model != null && model.Items.Count > 0;
     }
   }
 }

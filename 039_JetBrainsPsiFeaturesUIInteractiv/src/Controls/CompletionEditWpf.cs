@@ -1,91 +1,24 @@
-using System.Linq;
-using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
-using System.Windows.Input;
 using JetBrains.Application.UI.Controls.JetPopupMenu.Detail;
-using JetBrains.DataFlow;
 using JetBrains.Util;
-using Key = System.Windows.Input.Key;
 
 namespace JetBrains.PsiFeatures.UIInteractive.Core.Controls
 {
     /// <summary>
-    /// A text box with a completion list: the items of its settings' completion model pop up under it while it has the
-    /// focus and there are any; Up and Down choose an item, Enter and Tab put the chosen item's text in the box (what the
-    /// settings translate the item to, else its key). Its text is also a property, kept in step with the box.
+    /// 025's text box with a completion list, on this part's completion picker settings: Enter and Tab put the chosen
+    /// item's text in the box (what the settings translate the item to, else its key).
     /// </summary>
-    public class CompletionEditWpf : TextBox
+    public class CompletionEditWpf : Platform.UIInteractive.Ide.Controls.CompletionEditWpf<CompletionPickerSettings>
     {
-        protected readonly Lifetime myLifetime;
-        private readonly ListBox myList = new ListBox();
-        private readonly Popup myPopup;
-
         public CompletionEditWpf(CompletionPickerEditComponents components, Lifetime lifetime)
+            : base(lifetime, "CompletionEditWpf", settings => settings.CompletionModel)
         {
-            myLifetime = lifetime;
-            Text = new Property<string>(lifetime, "CompletionEditWpf.Text", string.Empty);
-            Settings = new Property<CompletionPickerSettings>(lifetime, "CompletionEditWpf.Settings");
-            myPopup = new Popup {PlacementTarget = this, Placement = PlacementMode.Bottom, Child = myList, StaysOpen = false};
-
-            Text.Change.Advise(lifetime, value =>
-            {
-                if (base.Text != value)
-                    base.Text = value ?? string.Empty;
-            });
-            TextChanged += (sender, args) => Text.Value = base.Text;
-            Settings.Change.Advise(lifetime, settings => settings?.CompletionModel.Change.Advise(lifetime, model =>
-            {
-                if (model != null)
-                    model.Items.CollectionChanged += (sender, args) => ShowItems();
-            }));
-            LostFocus += (sender, args) => myPopup.IsOpen = false;
         }
 
-        /// <summary>The text in the box.</summary>
-        public new IProperty<string> Text { get; }
-
-        public IProperty<CompletionPickerSettings> Settings { get; }
-
-        protected override void OnPreviewKeyDown(KeyEventArgs e)
-        {
-            base.OnPreviewKeyDown(e);
-            var model = Settings.Value?.CompletionModel.Value;
-            if (model == null || model.Items.Count == 0)
-                return;
-            switch (e.Key)
-            {
-                case Key.Down:
-                    model.SelectedIndex.Value = (model.SelectedIndex.Value + 1) % model.Items.Count;
-                    e.Handled = true;
-                    break;
-                case Key.Up:
-                    model.SelectedIndex.Value = (model.SelectedIndex.Value + model.Items.Count - 1) % model.Items.Count;
-                    e.Handled = true;
-                    break;
-                case Key.Return:
-                case Key.Tab:
-                    if (model.SelectedIndex.Value >= 0)
-                        Complete(model.Items[model.SelectedIndex.Value]);
-                    e.Handled = true;
-                    break;
-            }
-            myList.SelectedIndex = model.SelectedIndex.Value;
-        }
-
-        private void Complete(JetPopupMenuItem item)
+        protected override string TextOf(JetPopupMenuItem item)
         {
             var translation = new InOutEventArgs<JetPopupMenuItem, string>(item);
             Settings.Value.TranslateCompletionItem.Fire(translation);
-            Text.Value = translation.Out ?? item.Key?.ToString() ?? string.Empty;
-            CaretIndex = base.Text.Length;
-            myPopup.IsOpen = false;
-        }
-
-        private void ShowItems()
-        {
-            var model = Settings.Value?.CompletionModel.Value;
-            myList.ItemsSource = model?.Items.Select(item => item.DisplayName.Text).ToList();
-            myPopup.IsOpen = IsKeyboardFocused && model != null && model.Items.Count > 0;
+            return translation.Out ?? base.TextOf(item);
         }
     }
 }
