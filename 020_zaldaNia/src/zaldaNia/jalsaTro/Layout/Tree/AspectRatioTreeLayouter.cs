@@ -82,11 +82,43 @@ namespace zaldaNia.jalsaTro.Layout.Tree
 		/// <summary>The size of the node's subtree as it is arranged.</summary>
 		private Dimension2D Measure(LayoutGraph graph, Node node, Dictionary<Node, Dimension2D> blocks)
 		{
+			for (INodeCursor children = node.CreateSuccessorCursor(); children.Ok; children.Next())
+			{
+				Measure(graph, children.Node, blocks);
+			}
+			Dimension2D rows = ArrangeRows(node, blocks, null);
+			Dimension2D block = rows.Width > 0d
+				? new Dimension2D(Math.Max(graph.GetWidth(node), bendDistance + rows.Width), graph.GetHeight(node) + verticalSpace + rows.Height)
+				: new Dimension2D(graph.GetWidth(node), graph.GetHeight(node));
+			blocks[node] = block;
+			return block;
+		}
+
+		private void Place(LayoutGraph graph, Node node, double x, double y, Dictionary<Node, Dimension2D> blocks)
+		{
+			graph.SetTopLeft(node, x, y);
+			List<KeyValuePair<Node, Point2D>> offsets = new List<KeyValuePair<Node, Point2D>>();
+			ArrangeRows(node, blocks, offsets);
+			double left = x + bendDistance;
+			double top = y + graph.GetHeight(node) + verticalSpace;
+			foreach (KeyValuePair<Node, Point2D> offset in offsets)
+			{
+				Place(graph, offset.Key, left + offset.Value.X, top + offset.Value.Y, blocks);
+			}
+		}
+
+		/// <summary>
+		/// Puts the blocks of the node's children in rows no wider than the square root of their total area (or the
+		/// widest block): adds each child's offset from the rows' top left corner to the given list, if any, and
+		/// returns the size of the rows.
+		/// </summary>
+		private Dimension2D ArrangeRows(Node node, Dictionary<Node, Dimension2D> blocks, List<KeyValuePair<Node, Point2D>> offsets)
+		{
 			double rowWidthLimit = 0d;
 			double area = 0d;
 			for (INodeCursor children = node.CreateSuccessorCursor(); children.Ok; children.Next())
 			{
-				Dimension2D child = Measure(graph, children.Node, blocks);
+				Dimension2D child = blocks[children.Node];
 				area += child.Width * child.Height;
 				rowWidthLimit = Math.Max(rowWidthLimit, child.Width);
 			}
@@ -105,48 +137,15 @@ namespace zaldaNia.jalsaTro.Layout.Tree
 					rowWidth = 0d;
 					rowHeight = 0d;
 				}
-				rowWidth += (rowWidth > 0d ? horizontalSpace : 0d) + child.Width;
-				rowHeight = Math.Max(rowHeight, child.Height);
-			}
-			width = Math.Max(width, rowWidth);
-			height += rowHeight;
-			Dimension2D block = width > 0d
-				? new Dimension2D(Math.Max(graph.GetWidth(node), bendDistance + width), graph.GetHeight(node) + verticalSpace + height)
-				: new Dimension2D(graph.GetWidth(node), graph.GetHeight(node));
-			blocks[node] = block;
-			return block;
-		}
-
-		private void Place(LayoutGraph graph, Node node, double x, double y, Dictionary<Node, Dimension2D> blocks)
-		{
-			graph.SetTopLeft(node, x, y);
-			double rowWidthLimit = 0d;
-			double area = 0d;
-			for (INodeCursor children = node.CreateSuccessorCursor(); children.Ok; children.Next())
-			{
-				Dimension2D child = blocks[children.Node];
-				area += child.Width * child.Height;
-				rowWidthLimit = Math.Max(rowWidthLimit, child.Width);
-			}
-			rowWidthLimit = Math.Max(rowWidthLimit, Math.Sqrt(area));
-			double left = x + bendDistance;
-			double top = y + graph.GetHeight(node) + verticalSpace;
-			double rowWidth = 0d;
-			double rowHeight = 0d;
-			for (INodeCursor children = node.CreateSuccessorCursor(); children.Ok; children.Next())
-			{
-				Dimension2D child = blocks[children.Node];
-				if (rowWidth > 0d && rowWidth + horizontalSpace + child.Width > rowWidthLimit)
+				double childX = rowWidth + (rowWidth > 0d ? horizontalSpace : 0d);
+				if (offsets != null)
 				{
-					top += rowHeight + verticalSpace;
-					rowWidth = 0d;
-					rowHeight = 0d;
+					offsets.Add(new KeyValuePair<Node, Point2D>(children.Node, new Point2D(childX, height)));
 				}
-				double childX = left + rowWidth + (rowWidth > 0d ? horizontalSpace : 0d);
-				Place(graph, children.Node, childX, top, blocks);
-				rowWidth = childX + child.Width - left;
+				rowWidth = childX + child.Width;
 				rowHeight = Math.Max(rowHeight, child.Height);
 			}
+			return new Dimension2D(Math.Max(width, rowWidth), height + rowHeight);
 		}
 	}
 }
