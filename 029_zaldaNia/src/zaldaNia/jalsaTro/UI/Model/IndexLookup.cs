@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace zaldaNia.jalsaTro.UI.Model
 {
   /// <summary>
@@ -10,16 +12,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// </summary>
     internal static int GetIndex(ILabel label)
     {
-      int index = 0;
-      foreach (ILabel ownerLabel in label.Owner.Labels)
-      {
-        if (ReferenceEquals(ownerLabel, label))
-        {
-          return index;
-        }
-        index++;
-      }
-      return -1;
+      return IndexOf(label.Owner.Labels, label);
     }
 
     /// <summary>
@@ -27,10 +20,15 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// </summary>
     internal static int GetIndex(IBend bend)
     {
+      return IndexOf(bend.Owner.Bends, bend);
+    }
+
+    private static int IndexOf<T>(IEnumerable<T> items, T item) where T : class
+    {
       int index = 0;
-      foreach (IBend ownerBend in bend.Owner.Bends)
+      foreach (T listed in items)
       {
-        if (ReferenceEquals(ownerBend, bend))
+        if (ReferenceEquals(listed, item))
         {
           return index;
         }
