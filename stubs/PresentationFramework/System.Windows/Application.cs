@@ -1,11 +1,13 @@
-// Stand-in for WPF's application (Mono has no WPF), for the tests' output only: a view's loading of its XAML, which
-// under Mono reads no markup, so the view's named elements stay unset and its code runs over its bindings' properties.
+// Stand-in for WPF's application (Mono has no WPF), for the tests' output only: a view's loading of its XAML reads the
+// view's compiled markup from its assembly (see CompiledMarkupReader): the elements it names are made and put into the
+// view, and its named elements are handed to the view's generated code; their properties keep the stand-ins' defaults.
 namespace System.Windows
 {
   public class Application
   {
     public static void LoadComponent(object component, Uri resourceLocator)
     {
+      CompiledMarkupReader.Load(component, resourceLocator);
     }
   }
 }
