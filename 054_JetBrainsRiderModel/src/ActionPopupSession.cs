@@ -1,19 +1,10 @@
-using JetBrains.Platform.RdFramework;
-using JetBrains.Platform.RdFramework.Base;
-using JetBrains.Util.PersistentMap;
-
 namespace JetBrains.Rider.Model
 {
   /// <summary>
   /// The session of the action popup: a submodel of the solution model (member "actionPopupSession"). No file
   /// of this part names its members, so it is bound with the solution and carries nothing of its own.
   /// </summary>
-  public class ActionPopupSession : RdBindableBase
+  public class ActionPopupSession : FieldlessModel<ActionPopupSession>
   {
-    public static ActionPopupSession Read(SerializationCtx ctx, UnsafeReader reader) => new ActionPopupSession();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, ActionPopupSession value)
-    {
-    }
   }
 }

@@ -1,19 +1,10 @@
-using JetBrains.Platform.RdFramework;
-using JetBrains.Platform.RdFramework.Base;
-using JetBrains.Util.PersistentMap;
-
 namespace JetBrains.Rider.Model
 {
   /// <summary>
   /// The host of debugger sessions: a submodel of the solution model (member "debuggerSessionsHost"). No file
   /// of this part names its members, so it is bound with the solution and carries nothing of its own.
   /// </summary>
-  public class DebuggerSessionsHostModel : RdBindableBase
+  public class DebuggerSessionsHostModel : FieldlessModel<DebuggerSessionsHostModel>
   {
-    public static DebuggerSessionsHostModel Read(SerializationCtx ctx, UnsafeReader reader) => new DebuggerSessionsHostModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, DebuggerSessionsHostModel value)
-    {
-    }
   }
 }

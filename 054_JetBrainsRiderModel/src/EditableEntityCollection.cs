@@ -1,19 +1,10 @@
-using JetBrains.Platform.RdFramework;
-using JetBrains.Platform.RdFramework.Base;
-using JetBrains.Util.PersistentMap;
-
 namespace JetBrains.Rider.Model
 {
   /// <summary>
   /// The editable entities (documents) open in editors: a submodel of the solution model (member "editors").
   /// No file of this part names its members, so it is bound with the solution and carries nothing of its own.
   /// </summary>
-  public class EditableEntityCollection : RdBindableBase
+  public class EditableEntityCollection : FieldlessModel<EditableEntityCollection>
   {
-    public static EditableEntityCollection Read(SerializationCtx ctx, UnsafeReader reader) => new EditableEntityCollection();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, EditableEntityCollection value)
-    {
-    }
   }
 }

@@ -1,19 +1,10 @@
-using JetBrains.Platform.RdFramework;
-using JetBrains.Platform.RdFramework.Base;
-using JetBrains.Util.PersistentMap;
-
 namespace JetBrains.Rider.Model
 {
   /// <summary>
   /// The tasks run on the project model: a submodel of the solution model (member "projectModelTasks"). No
   /// file of this part names its members, so it is bound with the solution and carries nothing of its own.
   /// </summary>
-  public class ProjectModelTasks : RdBindableBase
+  public class ProjectModelTasks : FieldlessModel<ProjectModelTasks>
   {
-    public static ProjectModelTasks Read(SerializationCtx ctx, UnsafeReader reader) => new ProjectModelTasks();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, ProjectModelTasks value)
-    {
-    }
   }
 }

@@ -1,7 +1,3 @@
-using JetBrains.Platform.RdFramework;
-using JetBrains.Platform.RdFramework.Base;
-using JetBrains.Util.PersistentMap;
-
 namespace JetBrains.Rider.Model
 {
   /// <summary>
@@ -9,12 +5,7 @@ namespace JetBrains.Rider.Model
   /// "projectPropertiesHostModel"). No file of this part names its members, so it is bound with the solution
   /// and carries nothing of its own.
   /// </summary>
-  public class ProjectPropertiesHostModel : RdBindableBase
+  public class ProjectPropertiesHostModel : FieldlessModel<ProjectPropertiesHostModel>
   {
-    public static ProjectPropertiesHostModel Read(SerializationCtx ctx, UnsafeReader reader) => new ProjectPropertiesHostModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, ProjectPropertiesHostModel value)
-    {
-    }
   }
 }

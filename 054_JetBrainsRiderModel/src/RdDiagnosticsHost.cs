@@ -1,19 +1,10 @@
-using JetBrains.Platform.RdFramework;
-using JetBrains.Platform.RdFramework.Base;
-using JetBrains.Util.PersistentMap;
-
 namespace JetBrains.Rider.Model
 {
   /// <summary>
   /// The host of diagnostics: a submodel of the solution model (member "diagnosticsHost"). No file of this
   /// part names its members, so it is bound with the solution and carries nothing of its own.
   /// </summary>
-  public class RdDiagnosticsHost : RdBindableBase
+  public class RdDiagnosticsHost : FieldlessModel<RdDiagnosticsHost>
   {
-    public static RdDiagnosticsHost Read(SerializationCtx ctx, UnsafeReader reader) => new RdDiagnosticsHost();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RdDiagnosticsHost value)
-    {
-    }
   }
 }

@@ -1,19 +1,10 @@
-using JetBrains.Platform.RdFramework;
-using JetBrains.Platform.RdFramework.Base;
-using JetBrains.Util.PersistentMap;
-
 namespace JetBrains.Rider.Model
 {
   /// <summary>
   /// The host of live templates: a submodel of the solution model (member "liveTemplateHost"). No file of
   /// this part names its members, so it is bound with the solution and carries nothing of its own.
   /// </summary>
-  public class RdLiveTemplateHost : RdBindableBase
+  public class RdLiveTemplateHost : FieldlessModel<RdLiveTemplateHost>
   {
-    public static RdLiveTemplateHost Read(SerializationCtx ctx, UnsafeReader reader) => new RdLiveTemplateHost();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RdLiveTemplateHost value)
-    {
-    }
   }
 }

@@ -1,19 +1,10 @@
-using JetBrains.Platform.RdFramework;
-using JetBrains.Platform.RdFramework.Base;
-using JetBrains.Util.PersistentMap;
-
 namespace JetBrains.Rider.Model
 {
   /// <summary>
   /// The host of the NuGet tool: a submodel of the solution model (member "nuGetHost"). No file of this part
   /// names its members, so it is bound with the solution and carries nothing of its own.
   /// </summary>
-  public class RdNuGetHost : RdBindableBase
+  public class RdNuGetHost : FieldlessModel<RdNuGetHost>
   {
-    public static RdNuGetHost Read(SerializationCtx ctx, UnsafeReader reader) => new RdNuGetHost();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RdNuGetHost value)
-    {
-    }
   }
 }

@@ -1,19 +1,10 @@
-using JetBrains.Platform.RdFramework;
-using JetBrains.Platform.RdFramework.Base;
-using JetBrains.Util.PersistentMap;
-
 namespace JetBrains.Rider.Model
 {
   /// <summary>
   /// The projects that can be run: a submodel of the solution model (member "runnableProjectsModel"). No file
   /// of this part names its members, so it is bound with the solution and carries nothing of its own.
   /// </summary>
-  public class RunnableProjectsModel : RdBindableBase
+  public class RunnableProjectsModel : FieldlessModel<RunnableProjectsModel>
   {
-    public static RunnableProjectsModel Read(SerializationCtx ctx, UnsafeReader reader) => new RunnableProjectsModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RunnableProjectsModel value)
-    {
-    }
   }
 }

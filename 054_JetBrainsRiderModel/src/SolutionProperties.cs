@@ -1,19 +1,10 @@
-using JetBrains.Platform.RdFramework;
-using JetBrains.Platform.RdFramework.Base;
-using JetBrains.Util.PersistentMap;
-
 namespace JetBrains.Rider.Model
 {
   /// <summary>
   /// The opened solution's properties: a submodel of the solution model (member "solutionProperties"). No
   /// file of this part names its members, so it is bound with the solution and carries nothing of its own.
   /// </summary>
-  public class SolutionProperties : RdBindableBase
+  public class SolutionProperties : FieldlessModel<SolutionProperties>
   {
-    public static SolutionProperties Read(SerializationCtx ctx, UnsafeReader reader) => new SolutionProperties();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, SolutionProperties value)
-    {
-    }
   }
 }
