@@ -16,7 +16,6 @@ namespace zaldaNia.jalsaTro.UI.Input
   /// </summary>
   public class EqualSizeSnapResult : SnapResult, IVisualCreator
   {
-    private static readonly Pen DefaultPen = CreatePen();
     private readonly double delta;
     private readonly IEnumerable<IRectangle> rectangles;
     private readonly double finalSize;
@@ -63,7 +62,7 @@ namespace zaldaNia.jalsaTro.UI.Input
 
     public Visual CreateVisual(IPaintContext ctx)
     {
-      var pen = (ctx.Canvas != null ? ctx.Canvas.TryFindResource(resourceKey) as Pen : null) ?? DefaultPen;
+      var pen = (ctx.Canvas != null ? ctx.Canvas.TryFindResource(resourceKey) as Pen : null) ?? SnapLineVisualCreator.DefaultPen;
       var visual = new DrawingVisual();
       using (DrawingContext dc = visual.RenderOpen())
       {
@@ -87,13 +86,6 @@ namespace zaldaNia.jalsaTro.UI.Input
     public Visual UpdateVisual(IPaintContext ctx, Visual oldVisual)
     {
       return CreateVisual(ctx);
-    }
-
-    private static Pen CreatePen()
-    {
-      var pen = new Pen(Brushes.Red, 1);
-      pen.Freeze();
-      return pen;
     }
   }
 }

@@ -11,7 +11,8 @@ namespace zaldaNia.jalsaTro.UI.Input
   /// </summary>
   public class SnapLineVisualCreator : IVisualCreator
   {
-    private static readonly Pen DefaultPen = CreatePen();
+    /// <summary>The pen of the snapping's feedback where the canvas's resources give none.</summary>
+    internal static readonly Pen DefaultPen = CreatePen();
     private SnapLineSnapResult snapResult;
 
     /// <summary>Binds this creator to the snap result whose line it draws.</summary>
