@@ -8,154 +8,44 @@ using JetBrains.Util.PersistentMap;
 // name. DefaultRegistryModel is a registry beside CachedRegistryModel.
 namespace JetBrains.Rider.Model.HighlighterRegistration
 {
-  public class IdeaTextAttributes : IPrintable
+  public class IdeaTextAttributes : FieldlessValue<IdeaTextAttributes>
   {
-    public static IdeaTextAttributes Read(SerializationCtx ctx, UnsafeReader reader) => new IdeaTextAttributes();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, IdeaTextAttributes value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("IdeaTextAttributes ()");
-
-    public override bool Equals(object obj) => obj is IdeaTextAttributes;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class IdeaTextAttributesKey : IPrintable
+  public class IdeaTextAttributesKey : FieldlessValue<IdeaTextAttributesKey>
   {
-    public static IdeaTextAttributesKey Read(SerializationCtx ctx, UnsafeReader reader) => new IdeaTextAttributesKey();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, IdeaTextAttributesKey value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("IdeaTextAttributesKey ()");
-
-    public override bool Equals(object obj) => obj is IdeaTextAttributesKey;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class IdeaHighlightInfoType : IPrintable
+  public class IdeaHighlightInfoType : FieldlessValue<IdeaHighlightInfoType>
   {
-    public static IdeaHighlightInfoType Read(SerializationCtx ctx, UnsafeReader reader) => new IdeaHighlightInfoType();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, IdeaHighlightInfoType value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("IdeaHighlightInfoType ()");
-
-    public override bool Equals(object obj) => obj is IdeaHighlightInfoType;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class RiderHighlighterProperties : IPrintable
+  public class RiderHighlighterProperties : FieldlessValue<RiderHighlighterProperties>
   {
-    public static RiderHighlighterProperties Read(SerializationCtx ctx, UnsafeReader reader) => new RiderHighlighterProperties();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RiderHighlighterProperties value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("RiderHighlighterProperties ()");
-
-    public override bool Equals(object obj) => obj is RiderHighlighterProperties;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class RiderHighlighterRegistrationPack : IPrintable
+  public class RiderHighlighterRegistrationPack : FieldlessValue<RiderHighlighterRegistrationPack>
   {
-    public static RiderHighlighterRegistrationPack Read(SerializationCtx ctx, UnsafeReader reader) => new RiderHighlighterRegistrationPack();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RiderHighlighterRegistrationPack value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("RiderHighlighterRegistrationPack ()");
-
-    public override bool Equals(object obj) => obj is RiderHighlighterRegistrationPack;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class RiderColorsSchemeEntry : IPrintable
+  public class RiderColorsSchemeEntry : FieldlessValue<RiderColorsSchemeEntry>
   {
-    public static RiderColorsSchemeEntry Read(SerializationCtx ctx, UnsafeReader reader) => new RiderColorsSchemeEntry();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RiderColorsSchemeEntry value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("RiderColorsSchemeEntry ()");
-
-    public override bool Equals(object obj) => obj is RiderColorsSchemeEntry;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class RiderColorsSchemeModel : IPrintable
+  public class RiderColorsSchemeModel : FieldlessValue<RiderColorsSchemeModel>
   {
-    public static RiderColorsSchemeModel Read(SerializationCtx ctx, UnsafeReader reader) => new RiderColorsSchemeModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RiderColorsSchemeModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("RiderColorsSchemeModel ()");
-
-    public override bool Equals(object obj) => obj is RiderColorsSchemeModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class HighlighterData : IPrintable
+  public class HighlighterData : FieldlessValue<HighlighterData>
   {
-    public static HighlighterData Read(SerializationCtx ctx, UnsafeReader reader) => new HighlighterData();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, HighlighterData value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("HighlighterData ()");
-
-    public override bool Equals(object obj) => obj is HighlighterData;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class RiderColorSettingsPageModel : IPrintable
+  public class RiderColorSettingsPageModel : FieldlessValue<RiderColorSettingsPageModel>
   {
-    public static RiderColorSettingsPageModel Read(SerializationCtx ctx, UnsafeReader reader) => new RiderColorSettingsPageModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RiderColorSettingsPageModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("RiderColorSettingsPageModel ()");
-
-    public override bool Equals(object obj) => obj is RiderColorSettingsPageModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class MyList : IPrintable
+  public class MyList : FieldlessValue<MyList>
   {
-    public static MyList Read(SerializationCtx ctx, UnsafeReader reader) => new MyList();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, MyList value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("MyList ()");
-
-    public override bool Equals(object obj) => obj is MyList;
-
-    public override int GetHashCode() => 0;
   }
 
   public class DefaultRegistryModel : AbstractRegistryModel

@@ -8,19 +8,8 @@ using JetBrains.Util.PersistentMap;
 // window contexts derive from the bases that PopupInteractionModel.Generated.cs holds.
 namespace JetBrains.Rider.Model.Popups
 {
-  public class RdPopupMenuModelItem : IPrintable
+  public class RdPopupMenuModelItem : FieldlessValue<RdPopupMenuModelItem>
   {
-    public static RdPopupMenuModelItem Read(SerializationCtx ctx, UnsafeReader reader) => new RdPopupMenuModelItem();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RdPopupMenuModelItem value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("RdPopupMenuModelItem ()");
-
-    public override bool Equals(object obj) => obj is RdPopupMenuModelItem;
-
-    public override int GetHashCode() => 0;
   }
 
   public class RdDefaultPopupWindowContext : RdPopupWindowContextBase
@@ -113,93 +102,27 @@ namespace JetBrains.Rider.Model.Popups
     }
   }
 
-  public class RdToolBarModel : IPrintable
+  public class RdToolBarModel : FieldlessValue<RdToolBarModel>
   {
-    public static RdToolBarModel Read(SerializationCtx ctx, UnsafeReader reader) => new RdToolBarModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RdToolBarModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("RdToolBarModel ()");
-
-    public override bool Equals(object obj) => obj is RdToolBarModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class RdFilterModel : IPrintable
+  public class RdFilterModel : FieldlessValue<RdFilterModel>
   {
-    public static RdFilterModel Read(SerializationCtx ctx, UnsafeReader reader) => new RdFilterModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RdFilterModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("RdFilterModel ()");
-
-    public override bool Equals(object obj) => obj is RdFilterModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class RdPopupSelection : IPrintable
+  public class RdPopupSelection : FieldlessValue<RdPopupSelection>
   {
-    public static RdPopupSelection Read(SerializationCtx ctx, UnsafeReader reader) => new RdPopupSelection();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RdPopupSelection value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("RdPopupSelection ()");
-
-    public override bool Equals(object obj) => obj is RdPopupSelection;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class RdPopupMenuModelItems : IPrintable
+  public class RdPopupMenuModelItems : FieldlessValue<RdPopupMenuModelItems>
   {
-    public static RdPopupMenuModelItems Read(SerializationCtx ctx, UnsafeReader reader) => new RdPopupMenuModelItems();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RdPopupMenuModelItems value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("RdPopupMenuModelItems ()");
-
-    public override bool Equals(object obj) => obj is RdPopupMenuModelItems;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class RdExpandSubmenuRequest : IPrintable
+  public class RdExpandSubmenuRequest : FieldlessValue<RdExpandSubmenuRequest>
   {
-    public static RdExpandSubmenuRequest Read(SerializationCtx ctx, UnsafeReader reader) => new RdExpandSubmenuRequest();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RdExpandSubmenuRequest value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("RdExpandSubmenuRequest ()");
-
-    public override bool Equals(object obj) => obj is RdExpandSubmenuRequest;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class RdPopupSubmenuModel : IPrintable
+  public class RdPopupSubmenuModel : FieldlessValue<RdPopupSubmenuModel>
   {
-    public static RdPopupSubmenuModel Read(SerializationCtx ctx, UnsafeReader reader) => new RdPopupSubmenuModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RdPopupSubmenuModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("RdPopupSubmenuModel ()");
-
-    public override bool Equals(object obj) => obj is RdPopupSubmenuModel;
-
-    public override int GetHashCode() => 0;
   }
 }

@@ -12,19 +12,8 @@ using JetBrains.Util.PersistentMap;
 // change signature view's signatures).
 namespace JetBrains.Rider.Model.Refactorings
 {
-  public class AnonymousToDeclaredTypeModel : IPrintable
+  public class AnonymousToDeclaredTypeModel : FieldlessValue<AnonymousToDeclaredTypeModel>
   {
-    public static AnonymousToDeclaredTypeModel Read(SerializationCtx ctx, UnsafeReader reader) => new AnonymousToDeclaredTypeModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, AnonymousToDeclaredTypeModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("AnonymousToDeclaredTypeModel ()");
-
-    public override bool Equals(object obj) => obj is AnonymousToDeclaredTypeModel;
-
-    public override int GetHashCode() => 0;
   }
 
   /// <summary>What the change signature view shows: the old and the new signature, each a list of items whose last is the
@@ -58,19 +47,8 @@ namespace JetBrains.Rider.Model.Refactorings
     public void Print(PrettyPrinter printer) => printer.Print("ApplyChangeSignatureModel (" + OldItems.Count + " -> " + NewItems.Count + ")");
   }
 
-  public class BulkRenameModel : IPrintable
+  public class BulkRenameModel : FieldlessValue<BulkRenameModel>
   {
-    public static BulkRenameModel Read(SerializationCtx ctx, UnsafeReader reader) => new BulkRenameModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, BulkRenameModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("BulkRenameModel ()");
-
-    public override bool Equals(object obj) => obj is BulkRenameModel;
-
-    public override int GetHashCode() => 0;
   }
 
   /// <summary>An arrow of the change signature view: from an item of the old signature to one of the new (indices).</summary>
@@ -139,349 +117,96 @@ namespace JetBrains.Rider.Model.Refactorings
     public void Print(PrettyPrinter printer) => printer.Print("ChangeSignatureItem (" + Text + ")");
   }
 
-  public class ChangeSignatureParametersModel : IPrintable
+  public class ChangeSignatureParametersModel : FieldlessValue<ChangeSignatureParametersModel>
   {
-    public static ChangeSignatureParametersModel Read(SerializationCtx ctx, UnsafeReader reader) => new ChangeSignatureParametersModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, ChangeSignatureParametersModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("ChangeSignatureParametersModel ()");
-
-    public override bool Equals(object obj) => obj is ChangeSignatureParametersModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class ChangeSignatureRiderModel : IPrintable
+  public class ChangeSignatureRiderModel : FieldlessValue<ChangeSignatureRiderModel>
   {
-    public static ChangeSignatureRiderModel Read(SerializationCtx ctx, UnsafeReader reader) => new ChangeSignatureRiderModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, ChangeSignatureRiderModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("ChangeSignatureRiderModel ()");
-
-    public override bool Equals(object obj) => obj is ChangeSignatureRiderModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class ChangeSignatureSingleParameterModel : IPrintable
+  public class ChangeSignatureSingleParameterModel : FieldlessValue<ChangeSignatureSingleParameterModel>
   {
-    public static ChangeSignatureSingleParameterModel Read(SerializationCtx ctx, UnsafeReader reader) => new ChangeSignatureSingleParameterModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, ChangeSignatureSingleParameterModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("ChangeSignatureSingleParameterModel ()");
-
-    public override bool Equals(object obj) => obj is ChangeSignatureSingleParameterModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class Conflict : IPrintable
+  public class Conflict : FieldlessValue<Conflict>
   {
-    public static Conflict Read(SerializationCtx ctx, UnsafeReader reader) => new Conflict();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, Conflict value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("Conflict ()");
-
-    public override bool Equals(object obj) => obj is Conflict;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class ConflictList : IPrintable
+  public class ConflictList : FieldlessValue<ConflictList>
   {
-    public static ConflictList Read(SerializationCtx ctx, UnsafeReader reader) => new ConflictList();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, ConflictList value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("ConflictList ()");
-
-    public override bool Equals(object obj) => obj is ConflictList;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class ConflictTextFragment : IPrintable
+  public class ConflictTextFragment : FieldlessValue<ConflictTextFragment>
   {
-    public static ConflictTextFragment Read(SerializationCtx ctx, UnsafeReader reader) => new ConflictTextFragment();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, ConflictTextFragment value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("ConflictTextFragment ()");
-
-    public override bool Equals(object obj) => obj is ConflictTextFragment;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class ConflictsMovePageModel : IPrintable
+  public class ConflictsMovePageModel : FieldlessValue<ConflictsMovePageModel>
   {
-    public static ConflictsMovePageModel Read(SerializationCtx ctx, UnsafeReader reader) => new ConflictsMovePageModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, ConflictsMovePageModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("ConflictsMovePageModel ()");
-
-    public override bool Equals(object obj) => obj is ConflictsMovePageModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class ConflictsPageModel : IPrintable
+  public class ConflictsPageModel : FieldlessValue<ConflictsPageModel>
   {
-    public static ConflictsPageModel Read(SerializationCtx ctx, UnsafeReader reader) => new ConflictsPageModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, ConflictsPageModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("ConflictsPageModel ()");
-
-    public override bool Equals(object obj) => obj is ConflictsPageModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class ConstructorToFactoryModel : IPrintable
+  public class ConstructorToFactoryModel : FieldlessValue<ConstructorToFactoryModel>
   {
-    public static ConstructorToFactoryModel Read(SerializationCtx ctx, UnsafeReader reader) => new ConstructorToFactoryModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, ConstructorToFactoryModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("ConstructorToFactoryModel ()");
-
-    public override bool Equals(object obj) => obj is ConstructorToFactoryModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class CopyTypeModel : IPrintable
+  public class CopyTypeModel : FieldlessValue<CopyTypeModel>
   {
-    public static CopyTypeModel Read(SerializationCtx ctx, UnsafeReader reader) => new CopyTypeModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, CopyTypeModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("CopyTypeModel ()");
-
-    public override bool Equals(object obj) => obj is CopyTypeModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class DefaultParameterValueModel : IPrintable
+  public class DefaultParameterValueModel : FieldlessValue<DefaultParameterValueModel>
   {
-    public static DefaultParameterValueModel Read(SerializationCtx ctx, UnsafeReader reader) => new DefaultParameterValueModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, DefaultParameterValueModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("DefaultParameterValueModel ()");
-
-    public override bool Equals(object obj) => obj is DefaultParameterValueModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class DerivedRenameChange : IPrintable
+  public class DerivedRenameChange : FieldlessValue<DerivedRenameChange>
   {
-    public static DerivedRenameChange Read(SerializationCtx ctx, UnsafeReader reader) => new DerivedRenameChange();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, DerivedRenameChange value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("DerivedRenameChange ()");
-
-    public override bool Equals(object obj) => obj is DerivedRenameChange;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class DerivedRenameElement : IPrintable
+  public class DerivedRenameElement : FieldlessValue<DerivedRenameElement>
   {
-    public static DerivedRenameElement Read(SerializationCtx ctx, UnsafeReader reader) => new DerivedRenameElement();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, DerivedRenameElement value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("DerivedRenameElement ()");
-
-    public override bool Equals(object obj) => obj is DerivedRenameElement;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class DerivedRenamePageModel : IPrintable
+  public class DerivedRenamePageModel : FieldlessValue<DerivedRenamePageModel>
   {
-    public static DerivedRenamePageModel Read(SerializationCtx ctx, UnsafeReader reader) => new DerivedRenamePageModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, DerivedRenamePageModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("DerivedRenamePageModel ()");
-
-    public override bool Equals(object obj) => obj is DerivedRenamePageModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class EmptyPage : IPrintable
+  public class EmptyPage : FieldlessValue<EmptyPage>
   {
-    public static EmptyPage Read(SerializationCtx ctx, UnsafeReader reader) => new EmptyPage();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, EmptyPage value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("EmptyPage ()");
-
-    public override bool Equals(object obj) => obj is EmptyPage;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class ExtractInterfaceMemberModel : IPrintable
+  public class ExtractInterfaceMemberModel : FieldlessValue<ExtractInterfaceMemberModel>
   {
-    public static ExtractInterfaceMemberModel Read(SerializationCtx ctx, UnsafeReader reader) => new ExtractInterfaceMemberModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, ExtractInterfaceMemberModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("ExtractInterfaceMemberModel ()");
-
-    public override bool Equals(object obj) => obj is ExtractInterfaceMemberModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class ExtractInterfaceSingleMemberModel : IPrintable
+  public class ExtractInterfaceSingleMemberModel : FieldlessValue<ExtractInterfaceSingleMemberModel>
   {
-    public static ExtractInterfaceSingleMemberModel Read(SerializationCtx ctx, UnsafeReader reader) => new ExtractInterfaceSingleMemberModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, ExtractInterfaceSingleMemberModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("ExtractInterfaceSingleMemberModel ()");
-
-    public override bool Equals(object obj) => obj is ExtractInterfaceSingleMemberModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class ExtractInterfaceSuperclassModel : IPrintable
+  public class ExtractInterfaceSuperclassModel : FieldlessValue<ExtractInterfaceSuperclassModel>
   {
-    public static ExtractInterfaceSuperclassModel Read(SerializationCtx ctx, UnsafeReader reader) => new ExtractInterfaceSuperclassModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, ExtractInterfaceSuperclassModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("ExtractInterfaceSuperclassModel ()");
-
-    public override bool Equals(object obj) => obj is ExtractInterfaceSuperclassModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class ExtractMethodKindModel : IPrintable
+  public class ExtractMethodKindModel : FieldlessValue<ExtractMethodKindModel>
   {
-    public static ExtractMethodKindModel Read(SerializationCtx ctx, UnsafeReader reader) => new ExtractMethodKindModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, ExtractMethodKindModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("ExtractMethodKindModel ()");
-
-    public override bool Equals(object obj) => obj is ExtractMethodKindModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class ExtractMethodOptionsModel : IPrintable
+  public class ExtractMethodOptionsModel : FieldlessValue<ExtractMethodOptionsModel>
   {
-    public static ExtractMethodOptionsModel Read(SerializationCtx ctx, UnsafeReader reader) => new ExtractMethodOptionsModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, ExtractMethodOptionsModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("ExtractMethodOptionsModel ()");
-
-    public override bool Equals(object obj) => obj is ExtractMethodOptionsModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class ExtractMethodParameterListModel : IPrintable
+  public class ExtractMethodParameterListModel : FieldlessValue<ExtractMethodParameterListModel>
   {
-    public static ExtractMethodParameterListModel Read(SerializationCtx ctx, UnsafeReader reader) => new ExtractMethodParameterListModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, ExtractMethodParameterListModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("ExtractMethodParameterListModel ()");
-
-    public override bool Equals(object obj) => obj is ExtractMethodParameterListModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class ExtractMethodParameterModel : IPrintable
+  public class ExtractMethodParameterModel : FieldlessValue<ExtractMethodParameterModel>
   {
-    public static ExtractMethodParameterModel Read(SerializationCtx ctx, UnsafeReader reader) => new ExtractMethodParameterModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, ExtractMethodParameterModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("ExtractMethodParameterModel ()");
-
-    public override bool Equals(object obj) => obj is ExtractMethodParameterModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class FeelLucky : IPrintable
+  public class FeelLucky : FieldlessValue<FeelLucky>
   {
-    public static FeelLucky Read(SerializationCtx ctx, UnsafeReader reader) => new FeelLucky();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, FeelLucky value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("FeelLucky ()");
-
-    public override bool Equals(object obj) => obj is FeelLucky;
-
-    public override int GetHashCode() => 0;
   }
 
   /// <summary>The inline method page: whether all usages are inlined and whether the declaration is removed (the names of its view's check boxes).</summary>
@@ -528,229 +253,64 @@ namespace JetBrains.Rider.Model.Refactorings
     }
   }
 
-  public class InlineParameterInvocationsModel : IPrintable
+  public class InlineParameterInvocationsModel : FieldlessValue<InlineParameterInvocationsModel>
   {
-    public static InlineParameterInvocationsModel Read(SerializationCtx ctx, UnsafeReader reader) => new InlineParameterInvocationsModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, InlineParameterInvocationsModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("InlineParameterInvocationsModel ()");
-
-    public override bool Equals(object obj) => obj is InlineParameterInvocationsModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class InlineParameterNewParameterList : IPrintable
+  public class InlineParameterNewParameterList : FieldlessValue<InlineParameterNewParameterList>
   {
-    public static InlineParameterNewParameterList Read(SerializationCtx ctx, UnsafeReader reader) => new InlineParameterNewParameterList();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, InlineParameterNewParameterList value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("InlineParameterNewParameterList ()");
-
-    public override bool Equals(object obj) => obj is InlineParameterNewParameterList;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class InlineParameterParameterModel : IPrintable
+  public class InlineParameterParameterModel : FieldlessValue<InlineParameterParameterModel>
   {
-    public static InlineParameterParameterModel Read(SerializationCtx ctx, UnsafeReader reader) => new InlineParameterParameterModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, InlineParameterParameterModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("InlineParameterParameterModel ()");
-
-    public override bool Equals(object obj) => obj is InlineParameterParameterModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class InlineParameterRdModel : IPrintable
+  public class InlineParameterRdModel : FieldlessValue<InlineParameterRdModel>
   {
-    public static InlineParameterRdModel Read(SerializationCtx ctx, UnsafeReader reader) => new InlineParameterRdModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, InlineParameterRdModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("InlineParameterRdModel ()");
-
-    public override bool Equals(object obj) => obj is InlineParameterRdModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class IntroduceFieldModel : IPrintable
+  public class IntroduceFieldModel : FieldlessValue<IntroduceFieldModel>
   {
-    public static IntroduceFieldModel Read(SerializationCtx ctx, UnsafeReader reader) => new IntroduceFieldModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, IntroduceFieldModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("IntroduceFieldModel ()");
-
-    public override bool Equals(object obj) => obj is IntroduceFieldModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class IntroduceFieldModelSuggestions : IPrintable
+  public class IntroduceFieldModelSuggestions : FieldlessValue<IntroduceFieldModelSuggestions>
   {
-    public static IntroduceFieldModelSuggestions Read(SerializationCtx ctx, UnsafeReader reader) => new IntroduceFieldModelSuggestions();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, IntroduceFieldModelSuggestions value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("IntroduceFieldModelSuggestions ()");
-
-    public override bool Equals(object obj) => obj is IntroduceFieldModelSuggestions;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class IntroduceParameterElementModel : IPrintable
+  public class IntroduceParameterElementModel : FieldlessValue<IntroduceParameterElementModel>
   {
-    public static IntroduceParameterElementModel Read(SerializationCtx ctx, UnsafeReader reader) => new IntroduceParameterElementModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, IntroduceParameterElementModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("IntroduceParameterElementModel ()");
-
-    public override bool Equals(object obj) => obj is IntroduceParameterElementModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class IntroduceParameterModel : IPrintable
+  public class IntroduceParameterModel : FieldlessValue<IntroduceParameterModel>
   {
-    public static IntroduceParameterModel Read(SerializationCtx ctx, UnsafeReader reader) => new IntroduceParameterModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, IntroduceParameterModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("IntroduceParameterModel ()");
-
-    public override bool Equals(object obj) => obj is IntroduceParameterModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class LinkInfo : IPrintable
+  public class LinkInfo : FieldlessValue<LinkInfo>
   {
-    public static LinkInfo Read(SerializationCtx ctx, UnsafeReader reader) => new LinkInfo();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, LinkInfo value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("LinkInfo ()");
-
-    public override bool Equals(object obj) => obj is LinkInfo;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class MakeStaticModel : IPrintable
+  public class MakeStaticModel : FieldlessValue<MakeStaticModel>
   {
-    public static MakeStaticModel Read(SerializationCtx ctx, UnsafeReader reader) => new MakeStaticModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, MakeStaticModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("MakeStaticModel ()");
-
-    public override bool Equals(object obj) => obj is MakeStaticModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class MakeStaticModelParamModel : IPrintable
+  public class MakeStaticModelParamModel : FieldlessValue<MakeStaticModelParamModel>
   {
-    public static MakeStaticModelParamModel Read(SerializationCtx ctx, UnsafeReader reader) => new MakeStaticModelParamModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, MakeStaticModelParamModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("MakeStaticModelParamModel ()");
-
-    public override bool Equals(object obj) => obj is MakeStaticModelParamModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class MessageBoxOK : IPrintable
+  public class MessageBoxOK : FieldlessValue<MessageBoxOK>
   {
-    public static MessageBoxOK Read(SerializationCtx ctx, UnsafeReader reader) => new MessageBoxOK();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, MessageBoxOK value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("MessageBoxOK ()");
-
-    public override bool Equals(object obj) => obj is MessageBoxOK;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class MethodToPropertyModel : IPrintable
+  public class MethodToPropertyModel : FieldlessValue<MethodToPropertyModel>
   {
-    public static MethodToPropertyModel Read(SerializationCtx ctx, UnsafeReader reader) => new MethodToPropertyModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, MethodToPropertyModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("MethodToPropertyModel ()");
-
-    public override bool Equals(object obj) => obj is MethodToPropertyModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class MoveConflictModel : IPrintable
+  public class MoveConflictModel : FieldlessValue<MoveConflictModel>
   {
-    public static MoveConflictModel Read(SerializationCtx ctx, UnsafeReader reader) => new MoveConflictModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, MoveConflictModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("MoveConflictModel ()");
-
-    public override bool Equals(object obj) => obj is MoveConflictModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class MoveFileRemoveEmptyFileModel : IPrintable
+  public class MoveFileRemoveEmptyFileModel : FieldlessValue<MoveFileRemoveEmptyFileModel>
   {
-    public static MoveFileRemoveEmptyFileModel Read(SerializationCtx ctx, UnsafeReader reader) => new MoveFileRemoveEmptyFileModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, MoveFileRemoveEmptyFileModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("MoveFileRemoveEmptyFileModel ()");
-
-    public override bool Equals(object obj) => obj is MoveFileRemoveEmptyFileModel;
-
-    public override int GetHashCode() => 0;
   }
 
   public class MoveIntoMatchingFilesModel : IPrintable, IAutomation
@@ -768,34 +328,12 @@ namespace JetBrains.Rider.Model.Refactorings
     public override int GetHashCode() => 0;
   }
 
-  public class MoveStaticMemberMemberModel : IPrintable
+  public class MoveStaticMemberMemberModel : FieldlessValue<MoveStaticMemberMemberModel>
   {
-    public static MoveStaticMemberMemberModel Read(SerializationCtx ctx, UnsafeReader reader) => new MoveStaticMemberMemberModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, MoveStaticMemberMemberModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("MoveStaticMemberMemberModel ()");
-
-    public override bool Equals(object obj) => obj is MoveStaticMemberMemberModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class MoveStaticMemberModel : IPrintable
+  public class MoveStaticMemberModel : FieldlessValue<MoveStaticMemberModel>
   {
-    public static MoveStaticMemberModel Read(SerializationCtx ctx, UnsafeReader reader) => new MoveStaticMemberModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, MoveStaticMemberModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("MoveStaticMemberModel ()");
-
-    public override bool Equals(object obj) => obj is MoveStaticMemberModel;
-
-    public override int GetHashCode() => 0;
   }
 
   /// <summary>The move to folder page: the target folder's name and the result of its check, the options (fix namespaces and
@@ -903,229 +441,64 @@ namespace JetBrains.Rider.Model.Refactorings
     }
   }
 
-  public class MoveToFolderTreeElement : IPrintable
+  public class MoveToFolderTreeElement : FieldlessValue<MoveToFolderTreeElement>
   {
-    public static MoveToFolderTreeElement Read(SerializationCtx ctx, UnsafeReader reader) => new MoveToFolderTreeElement();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, MoveToFolderTreeElement value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("MoveToFolderTreeElement ()");
-
-    public override bool Equals(object obj) => obj is MoveToFolderTreeElement;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class MoveToNamespaceModel : IPrintable
+  public class MoveToNamespaceModel : FieldlessValue<MoveToNamespaceModel>
   {
-    public static MoveToNamespaceModel Read(SerializationCtx ctx, UnsafeReader reader) => new MoveToNamespaceModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, MoveToNamespaceModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("MoveToNamespaceModel ()");
-
-    public override bool Equals(object obj) => obj is MoveToNamespaceModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class PropertyToMethodModel : IPrintable
+  public class PropertyToMethodModel : FieldlessValue<PropertyToMethodModel>
   {
-    public static PropertyToMethodModel Read(SerializationCtx ctx, UnsafeReader reader) => new PropertyToMethodModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, PropertyToMethodModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("PropertyToMethodModel ()");
-
-    public override bool Equals(object obj) => obj is PropertyToMethodModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class PullToolSessionNode : IPrintable
+  public class PullToolSessionNode : FieldlessValue<PullToolSessionNode>
   {
-    public static PullToolSessionNode Read(SerializationCtx ctx, UnsafeReader reader) => new PullToolSessionNode();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, PullToolSessionNode value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("PullToolSessionNode ()");
-
-    public override bool Equals(object obj) => obj is PullToolSessionNode;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class PullToolSessionNodeChildren : IPrintable
+  public class PullToolSessionNodeChildren : FieldlessValue<PullToolSessionNodeChildren>
   {
-    public static PullToolSessionNodeChildren Read(SerializationCtx ctx, UnsafeReader reader) => new PullToolSessionNodeChildren();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, PullToolSessionNodeChildren value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("PullToolSessionNodeChildren ()");
-
-    public override bool Equals(object obj) => obj is PullToolSessionNodeChildren;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class PullUpMembersModel : IPrintable
+  public class PullUpMembersModel : FieldlessValue<PullUpMembersModel>
   {
-    public static PullUpMembersModel Read(SerializationCtx ctx, UnsafeReader reader) => new PullUpMembersModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, PullUpMembersModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("PullUpMembersModel ()");
-
-    public override bool Equals(object obj) => obj is PullUpMembersModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class PullUpTreeElementModel : IPrintable
+  public class PullUpTreeElementModel : FieldlessValue<PullUpTreeElementModel>
   {
-    public static PullUpTreeElementModel Read(SerializationCtx ctx, UnsafeReader reader) => new PullUpTreeElementModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, PullUpTreeElementModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("PullUpTreeElementModel ()");
-
-    public override bool Equals(object obj) => obj is PullUpTreeElementModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class PushDownMembersModel : IPrintable
+  public class PushDownMembersModel : FieldlessValue<PushDownMembersModel>
   {
-    public static PushDownMembersModel Read(SerializationCtx ctx, UnsafeReader reader) => new PushDownMembersModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, PushDownMembersModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("PushDownMembersModel ()");
-
-    public override bool Equals(object obj) => obj is PushDownMembersModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class PushDownSingleMemberModel : IPrintable
+  public class PushDownSingleMemberModel : FieldlessValue<PushDownSingleMemberModel>
   {
-    public static PushDownSingleMemberModel Read(SerializationCtx ctx, UnsafeReader reader) => new PushDownSingleMemberModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, PushDownSingleMemberModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("PushDownSingleMemberModel ()");
-
-    public override bool Equals(object obj) => obj is PushDownSingleMemberModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class RefactoringCompletionItem : IPrintable
+  public class RefactoringCompletionItem : FieldlessValue<RefactoringCompletionItem>
   {
-    public static RefactoringCompletionItem Read(SerializationCtx ctx, UnsafeReader reader) => new RefactoringCompletionItem();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RefactoringCompletionItem value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("RefactoringCompletionItem ()");
-
-    public override bool Equals(object obj) => obj is RefactoringCompletionItem;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class RefactoringCompletionList : IPrintable
+  public class RefactoringCompletionList : FieldlessValue<RefactoringCompletionList>
   {
-    public static RefactoringCompletionList Read(SerializationCtx ctx, UnsafeReader reader) => new RefactoringCompletionList();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RefactoringCompletionList value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("RefactoringCompletionList ()");
-
-    public override bool Equals(object obj) => obj is RefactoringCompletionList;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class RelatedElementsPageModel : IPrintable
+  public class RelatedElementsPageModel : FieldlessValue<RelatedElementsPageModel>
   {
-    public static RelatedElementsPageModel Read(SerializationCtx ctx, UnsafeReader reader) => new RelatedElementsPageModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RelatedElementsPageModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("RelatedElementsPageModel ()");
-
-    public override bool Equals(object obj) => obj is RelatedElementsPageModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class RelatedElementsPageModelNode : IPrintable
+  public class RelatedElementsPageModelNode : FieldlessValue<RelatedElementsPageModelNode>
   {
-    public static RelatedElementsPageModelNode Read(SerializationCtx ctx, UnsafeReader reader) => new RelatedElementsPageModelNode();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RelatedElementsPageModelNode value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("RelatedElementsPageModelNode ()");
-
-    public override bool Equals(object obj) => obj is RelatedElementsPageModelNode;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class RenameInitialPage : IPrintable
+  public class RenameInitialPage : FieldlessValue<RenameInitialPage>
   {
-    public static RenameInitialPage Read(SerializationCtx ctx, UnsafeReader reader) => new RenameInitialPage();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RenameInitialPage value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("RenameInitialPage ()");
-
-    public override bool Equals(object obj) => obj is RenameInitialPage;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class RenameOverloadsPage : IPrintable
+  public class RenameOverloadsPage : FieldlessValue<RenameOverloadsPage>
   {
-    public static RenameOverloadsPage Read(SerializationCtx ctx, UnsafeReader reader) => new RenameOverloadsPage();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, RenameOverloadsPage value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("RenameOverloadsPage ()");
-
-    public override bool Equals(object obj) => obj is RenameOverloadsPage;
-
-    public override int GetHashCode() => 0;
   }
 
   /// <summary>The safe delete page that asks whether the files left empty are deleted (the name of its view's check box).</summary>
@@ -1241,19 +614,8 @@ namespace JetBrains.Rider.Model.Refactorings
     }
   }
 
-  public class SafeDeleteReferenceUsagesModel : IPrintable
+  public class SafeDeleteReferenceUsagesModel : FieldlessValue<SafeDeleteReferenceUsagesModel>
   {
-    public static SafeDeleteReferenceUsagesModel Read(SerializationCtx ctx, UnsafeReader reader) => new SafeDeleteReferenceUsagesModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, SafeDeleteReferenceUsagesModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("SafeDeleteReferenceUsagesModel ()");
-
-    public override bool Equals(object obj) => obj is SafeDeleteReferenceUsagesModel;
-
-    public override int GetHashCode() => 0;
   }
 
   /// <summary>The safe delete page of a type's usages: what replaces them, with the names of the base and derived types that may (empty: none).</summary>
@@ -1293,93 +655,27 @@ namespace JetBrains.Rider.Model.Refactorings
     }
   }
 
-  public class SelectTypePartModel : IPrintable
+  public class SelectTypePartModel : FieldlessValue<SelectTypePartModel>
   {
-    public static SelectTypePartModel Read(SerializationCtx ctx, UnsafeReader reader) => new SelectTypePartModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, SelectTypePartModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("SelectTypePartModel ()");
-
-    public override bool Equals(object obj) => obj is SelectTypePartModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class TextOccurrencesPageModel : IPrintable
+  public class TextOccurrencesPageModel : FieldlessValue<TextOccurrencesPageModel>
   {
-    public static TextOccurrencesPageModel Read(SerializationCtx ctx, UnsafeReader reader) => new TextOccurrencesPageModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, TextOccurrencesPageModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("TextOccurrencesPageModel ()");
-
-    public override bool Equals(object obj) => obj is TextOccurrencesPageModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class TypeSuggestionsElementModel : IPrintable
+  public class TypeSuggestionsElementModel : FieldlessValue<TypeSuggestionsElementModel>
   {
-    public static TypeSuggestionsElementModel Read(SerializationCtx ctx, UnsafeReader reader) => new TypeSuggestionsElementModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, TypeSuggestionsElementModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("TypeSuggestionsElementModel ()");
-
-    public override bool Equals(object obj) => obj is TypeSuggestionsElementModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class TypeSuggestionsModel : IPrintable
+  public class TypeSuggestionsModel : FieldlessValue<TypeSuggestionsModel>
   {
-    public static TypeSuggestionsModel Read(SerializationCtx ctx, UnsafeReader reader) => new TypeSuggestionsModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, TypeSuggestionsModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("TypeSuggestionsModel ()");
-
-    public override bool Equals(object obj) => obj is TypeSuggestionsModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class UseBaseTypeModel : IPrintable
+  public class UseBaseTypeModel : FieldlessValue<UseBaseTypeModel>
   {
-    public static UseBaseTypeModel Read(SerializationCtx ctx, UnsafeReader reader) => new UseBaseTypeModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, UseBaseTypeModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("UseBaseTypeModel ()");
-
-    public override bool Equals(object obj) => obj is UseBaseTypeModel;
-
-    public override int GetHashCode() => 0;
   }
 
-  public class WizardForm : IPrintable
+  public class WizardForm : FieldlessValue<WizardForm>
   {
-    public static WizardForm Read(SerializationCtx ctx, UnsafeReader reader) => new WizardForm();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, WizardForm value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("WizardForm ()");
-
-    public override bool Equals(object obj) => obj is WizardForm;
-
-    public override int GetHashCode() => 0;
   }
 }
