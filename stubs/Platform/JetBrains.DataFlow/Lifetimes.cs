@@ -30,31 +30,9 @@ namespace JetBrains.DataFlow
     /// <summary>A lifetime that ends when either of the two ends.</summary>
     public static Lifetime CreateIntersection(Lifetime first, Lifetime second) => CreateIntersection2(first, second).Lifetime;
 
-    public static void Using(Action<Lifetime> action)
-    {
-      var definition = new LifetimeDefinition();
-      try
-      {
-        action(definition.Lifetime);
-      }
-      finally
-      {
-        definition.Terminate();
-      }
-    }
+    public static void Using(Action<Lifetime> action) => Lifetime.Using(action);
 
     /// <summary>Runs the function within a lifetime that ends when it returns, and hands back its result.</summary>
-    public static T Using<T>(Func<Lifetime, T> function)
-    {
-      var definition = new LifetimeDefinition();
-      try
-      {
-        return function(definition.Lifetime);
-      }
-      finally
-      {
-        definition.Terminate();
-      }
-    }
+    public static T Using<T>(Func<Lifetime, T> function) => Lifetime.Using(function);
   }
 }
