@@ -1,19 +1,10 @@
-using JetBrains.Platform.RdFramework;
-using JetBrains.Platform.RdFramework.Base;
-using JetBrains.Util.PersistentMap;
-
 namespace JetBrains.Rider.Model
 {
   /// <summary>
   /// A search popup of one kind (the solution model's map "searchPopups"). No file of this part names its
   /// members, so it is bound with the map's entry and carries nothing of its own.
   /// </summary>
-  public class SearchPopup : RdBindableBase
+  public class SearchPopup : FieldlessModel<SearchPopup>
   {
-    public static SearchPopup Read(SerializationCtx ctx, UnsafeReader reader) => new SearchPopup();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, SearchPopup value)
-    {
-    }
   }
 }

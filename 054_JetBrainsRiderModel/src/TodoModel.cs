@@ -1,19 +1,10 @@
-using JetBrains.Platform.RdFramework;
-using JetBrains.Platform.RdFramework.Base;
-using JetBrains.Util.PersistentMap;
-
 namespace JetBrains.Rider.Model
 {
   /// <summary>
   /// The TODO items: a submodel of the solution model (member "todoModel"). No file of this part names its
   /// members, so it is bound with the solution and carries nothing of its own.
   /// </summary>
-  public class TodoModel : RdBindableBase
+  public class TodoModel : FieldlessModel<TodoModel>
   {
-    public static TodoModel Read(SerializationCtx ctx, UnsafeReader reader) => new TodoModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, TodoModel value)
-    {
-    }
   }
 }
