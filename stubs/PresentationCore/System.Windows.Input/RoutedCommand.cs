@@ -10,6 +10,14 @@ namespace System.Windows.Input
       OwnerType = ownerType;
     }
 
+    public RoutedCommand(string name, Type ownerType, InputGestureCollection inputGestures) : this(name, ownerType)
+    {
+      InputGestures = inputGestures ?? new InputGestureCollection();
+    }
+
+    /// <summary>The gestures that run the command.</summary>
+    public InputGestureCollection InputGestures { get; } = new InputGestureCollection();
+
     public string Name { get; }
 
     public Type OwnerType { get; }

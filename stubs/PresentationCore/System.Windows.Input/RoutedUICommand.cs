@@ -8,6 +8,11 @@ namespace System.Windows.Input
       Text = text;
     }
 
+    public RoutedUICommand(string text, string name, Type ownerType, InputGestureCollection inputGestures) : base(name, ownerType, inputGestures)
+    {
+      Text = text;
+    }
+
     public string Text { get; set; }
   }
 }

@@ -9,6 +9,19 @@ namespace System.Windows
 {
   public class UIElement : Media.Visual
   {
+    public static readonly DependencyProperty FocusableProperty = DependencyProperty.Register("Focusable", typeof(bool), typeof(UIElement));
+
+    public static readonly DependencyProperty IsEnabledProperty =
+      DependencyProperty.Register("IsEnabled", typeof(bool), typeof(UIElement), new PropertyMetadata(true));
+
+    public static readonly DependencyProperty VisibilityProperty = DependencyProperty.Register("Visibility", typeof(Visibility), typeof(UIElement));
+
+    public static readonly DependencyProperty AllowDropProperty = DependencyProperty.Register("AllowDrop", typeof(bool), typeof(UIElement));
+
+    public static readonly DependencyProperty ClipToBoundsProperty = DependencyProperty.Register("ClipToBounds", typeof(bool), typeof(UIElement));
+
+    public static readonly DependencyProperty IsKeyboardFocusedProperty = DependencyProperty.Register("IsKeyboardFocused", typeof(bool), typeof(UIElement));
+
     private readonly Dictionary<RoutedEvent, Delegate> myHandlers = new Dictionary<RoutedEvent, Delegate>();
     private readonly HashSet<RoutedEvent> myRaised = new HashSet<RoutedEvent>();
 
@@ -48,6 +61,8 @@ namespace System.Windows
 
     public bool ClipToBounds { get; set; }
 
+    public Media.Transform RenderTransform { get; set; } = Media.Transform.Identity;
+
     /// <summary>The commands the element runs, with their handlers.</summary>
     public Input.CommandBindingCollection CommandBindings { get; } = new Input.CommandBindingCollection();
 
@@ -61,6 +76,11 @@ namespace System.Windows
 
     /// <summary>There is no layout pass here: the element is arranged again at once.</summary>
     public void InvalidateArrange() => ArrangeCore(new Rect());
+
+    /// <summary>There is no layout pass here, and no size is asked of an element, so it is not measured again.</summary>
+    public void InvalidateMeasure()
+    {
+    }
 
     /// <summary>The element draws nothing here, so it is not drawn again.</summary>
     public void InvalidateVisual()

@@ -3,6 +3,10 @@ namespace System.Windows.Controls
 {
   public class Control : FrameworkElement
   {
+    public static readonly DependencyProperty TemplateProperty = DependencyProperty.Register("Template", typeof(ControlTemplate), typeof(Control));
+
+    public static readonly DependencyProperty BackgroundProperty = DependencyProperty.Register("Background", typeof(Media.Brush), typeof(Control));
+
     public Media.FontFamily FontFamily { get; set; }
 
     public double FontSize { get; set; }

@@ -10,6 +10,10 @@ namespace System.Windows.Controls
     private static readonly ConditionalWeakTable<UIElement, Dictionary<string, int>> ourCells =
       new ConditionalWeakTable<UIElement, Dictionary<string, int>>();
 
+    public static readonly DependencyProperty RowProperty = DependencyProperty.RegisterAttached("Row", typeof(int), typeof(Grid));
+
+    public static readonly DependencyProperty ColumnProperty = DependencyProperty.RegisterAttached("Column", typeof(int), typeof(Grid));
+
     public RowDefinitionCollection RowDefinitions { get; } = new RowDefinitionCollection();
 
     public ColumnDefinitionCollection ColumnDefinitions { get; } = new ColumnDefinitionCollection();

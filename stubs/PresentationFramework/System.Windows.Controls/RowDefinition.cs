@@ -4,6 +4,9 @@ namespace System.Windows.Controls
 {
   public class RowDefinition
   {
+    public static readonly DependencyProperty HeightProperty =
+      DependencyProperty.Register("Height", typeof(GridLength), typeof(RowDefinition), new PropertyMetadata(new GridLength(1, GridUnitType.Star)));
+
     public GridLength Height { get; set; } = new GridLength(1, GridUnitType.Star);
   }
 }

@@ -10,6 +10,16 @@ namespace System.Windows
 
     public object Tag { get; set; }
 
+    public static readonly DependencyProperty CursorProperty = DependencyProperty.Register("Cursor", typeof(Input.Cursor), typeof(FrameworkElement));
+
+    public static readonly DependencyProperty DefaultStyleKeyProperty = DependencyProperty.Register("DefaultStyleKey", typeof(object), typeof(FrameworkElement));
+
+    public static readonly DependencyProperty FocusVisualStyleProperty = DependencyProperty.Register("FocusVisualStyle", typeof(Style), typeof(FrameworkElement));
+
+    public static readonly DependencyProperty FlowDirectionProperty = DependencyProperty.Register("FlowDirection", typeof(FlowDirection), typeof(FrameworkElement));
+
+    public static readonly DependencyProperty StyleProperty = DependencyProperty.Register("Style", typeof(Style), typeof(FrameworkElement));
+
     public static readonly DependencyProperty DataContextProperty =
       DependencyProperty.Register("DataContext", typeof(object), typeof(FrameworkElement));
 
@@ -50,6 +60,30 @@ namespace System.Windows
     internal Controls.UIElementCollection OwnerCollection { get; set; }
 
     public bool IsLoaded => HasBeenRaised(LoadedEvent);
+
+    private bool myInitializing;
+
+    /// <summary>Starts the element's initialization (as the markup that makes it does).</summary>
+    public virtual void BeginInit()
+    {
+      if (myInitializing)
+        throw new InvalidOperationException("The element's initialization has begun already.");
+      myInitializing = true;
+    }
+
+    /// <summary>Ends the element's initialization: it is initialized, and says so.</summary>
+    public virtual void EndInit()
+    {
+      if (!myInitializing)
+        throw new InvalidOperationException("The element's initialization has not begun.");
+      myInitializing = false;
+      IsInitialized = true;
+      Initialized?.Invoke(this, EventArgs.Empty);
+    }
+
+    public bool IsInitialized { get; private set; }
+
+    public event EventHandler Initialized;
 
     /// <summary>Called when the element's template is applied; a control that builds its parts from its template overrides it (029's canvas).</summary>
     public virtual void OnApplyTemplate()

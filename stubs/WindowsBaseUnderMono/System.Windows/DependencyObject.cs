@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace System.Windows
 {
-  public class DependencyObject
+  public class DependencyObject : Threading.DispatcherObject
   {
     private readonly Dictionary<DependencyProperty, object> myValues = new Dictionary<DependencyProperty, object>();
 

@@ -46,6 +46,9 @@ namespace System.Windows
     public static DependencyPropertyKey RegisterReadOnly(string name, Type propertyType, Type ownerType, PropertyMetadata typeMetadata) =>
       new DependencyPropertyKey(Register(name, propertyType, ownerType, typeMetadata, null));
 
+    public static DependencyPropertyKey RegisterReadOnly(string name, Type propertyType, Type ownerType, PropertyMetadata typeMetadata,
+      ValidateValueCallback validateValueCallback) => new DependencyPropertyKey(Register(name, propertyType, ownerType, typeMetadata, validateValueCallback));
+
     public void OverrideMetadata(Type forType, PropertyMetadata typeMetadata)
     {
       if (typeMetadata.DefaultValue == null)
