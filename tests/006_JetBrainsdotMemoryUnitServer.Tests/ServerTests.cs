@@ -42,16 +42,11 @@ namespace JetBrains.dotMemoryUnit.Server.Tests
     }
 
     [Test]
-    public void NewStyleRunsTheTargetAndPropagatesItsExitCode()
+    public void NewStyleRunsTheTargetAndPropagatesItsExitCodeOnlyWhenAsked()
     {
       Assert.That(Run(out var output, "--propagate-exit-code", "--output-file=report.xml", "/bin/sh", "--", "-c", "\"exit 3\""), Is.EqualTo(3), output);
       Assert.That(File.ReadAllText(Path.Combine(myFolder, "report.xml")), Does.Contain("<dotMemoryUnitOutput"));
-    }
-
-    [Test]
-    public void NewStyleWithoutPropagationEndsWithSuccess()
-    {
-      Assert.That(Run(out var output, "/bin/sh", "--", "-c", "\"exit 3\""), Is.EqualTo(0), output);
+      Assert.That(Run(out var unpropagated, "/bin/sh", "--", "-c", "\"exit 3\""), Is.EqualTo(0), unpropagated);
     }
 
     [Test]
