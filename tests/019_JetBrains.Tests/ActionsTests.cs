@@ -99,10 +99,12 @@ namespace VisualStudioBackend.Tests
 
     /// <summary>
     /// The IDE's list of the backend's actions: each with the Visual Studio commands it overrides, read from its
-    /// attributes (optional flags that are absent are false); a group is described as a group.
+    /// attributes (optional flags that are absent are false); a group is described as a group. The backend's menus as
+    /// the IDE lists them: the product's menu among Visual Studio's main menu holds the start of the shell and the main
+    /// menu's group, and the internal dumps menu its dumps, in order.
     /// </summary>
     [Test]
-    public void TheActionDefsTellTheCommandsTheyOverride()
+    public void TheActionDefsTellTheCommandsTheyOverrideAndTheMenusHoldTheirEntries()
     {
       using (var ends = new ShellEnds())
       {
@@ -114,19 +116,7 @@ namespace VisualStudioBackend.Tests
         var vsOverride = overriding.VsActionOverrides.Single();
         Assert.That(new[] {vsOverride.VsOverriddenAction, vsOverride.HideVsCommand.ToString()}, Is.EqualTo(new[] {"(guid:882)", "False"}));
         Assert.That(all.OfType<VsActionGroupDefDescriptorLite>().Any(descriptor => ((IActionDefWithId) descriptor.Definition).ActionId == "InternalOopMenu"), Is.True);
-      }
-    }
 
-    /// <summary>
-    /// The backend's menus as the IDE lists them: the product's menu among Visual Studio's main menu holds the start of
-    /// the shell and the main menu's group, and the internal dumps menu its dumps, in order.
-    /// </summary>
-    [Test]
-    public void TheMenusHoldTheirEntries()
-    {
-      using (var ends = new ShellEnds())
-      {
-        var all = BackendShell.Create(ends).Get<IVisualStudioToBackendActionDefsInterop>().GetAllActionDefsAsync(ends.Lifetime).Result.ToList();
         Type[] Entries(Type menu) => ((ActionDefs.ActionGroupDef) all.OfType<VsActionGroupDefDescriptorLite>()
           .Single(descriptor => ((ActionDefs.ActionDef) descriptor.Definition).HandlerType == menu).Definition)
           .RawChildren.Select(entry => ((ActionDefs.ActionDef) entry).HandlerType).ToArray();
