@@ -51,6 +51,7 @@ namespace VisualStudioBackend.Tests
         MessageBoxHandlersStack.Add(ends.Lifetime, (owner, text, caption, flags) => DialogBoxCommandId.IdOk);
         Assert.That(page.OnOk(), Is.True);
         JetDispatcher.Run(() => !shutdown.Requested.WaitOne(0), ShellEnds.Timeout);
+        Assert.That(shutdown.Requested.WaitOne(0), Is.True, "no restart was asked for");
       }
     }
 
