@@ -71,11 +71,10 @@ namespace VisualStudioBackend.Tests
         new FixPerformanceSwitches().Execute(contexts.Empty, null);
 
         Assert.That(handler.VsValue, Is.EqualTo(2));
-        foreach (var dump in Directory.GetFiles(Path.GetTempPath(), "Dump-*.txt").Except(dumps))
-        {
-          StringAssert.Contains("StartPage -> Correct (Option 2)", File.ReadAllText(dump));
-          File.Delete(dump);
-        }
+        var written = Directory.GetFiles(Path.GetTempPath(), "Dump-*.txt").Except(dumps)
+          .Where(dump => File.ReadAllText(dump).Contains("StartPage -> Correct (Option 2)")).ToList();
+        written.ForEach(File.Delete);
+        Assert.That(written, Has.Count.EqualTo(1), "the results are dumped");
       }
     }
 
