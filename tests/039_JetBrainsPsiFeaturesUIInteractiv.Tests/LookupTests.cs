@@ -47,19 +47,16 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.Tests
 
       Assert.That(Coloured(listItem.RichText), Is.EqualTo("[Get]Value"));
       Assert.That(item.DisplayName.PartTexts, Is.EqualTo(new[] {"GetValue"}), "the item's own name is not coloured");
-    }
 
-    [Test]
-    public void AMatchAfterTextThatTheNameInsertsIsColouredWhereItMoved()
-    {
-      // "Val" typed matches "GetValue", which is shown as "Get<T>Value": the match moves past the "<T>" inserted.
+      // A match after text that the name inserts is coloured where it moved: "Val" typed matches "GetValue", which is
+      // shown as "Get<T>Value": the match moves past the "<T>" inserted.
       var diff = new[]
       {
         new DiffFragment(DiffFragmentType.NotChanged, new TextRange(0, 3), new TextRange(0, 3)),
         new DiffFragment(DiffFragmentType.Inserted, new TextRange(3, 3), new TextRange(3, 6)),
         new DiffFragment(DiffFragmentType.NotChanged, new TextRange(3, 8), new TextRange(6, 11))
       };
-      var listItem = new LookupListItem(new MatchedLookupItem(new Item("Get<T>Value", diff), new MatchingResult(new[] {3, 4, 5}), 1), false, 1, JetRgbaColors.Blue);
+      listItem = new LookupListItem(new MatchedLookupItem(new Item("Get<T>Value", diff), new MatchingResult(new[] {3, 4, 5}), 1), false, 1, JetRgbaColors.Blue);
 
       Assert.That(Coloured(listItem.RichText), Is.EqualTo("Get<T>[V][a][l]ue"));
     }

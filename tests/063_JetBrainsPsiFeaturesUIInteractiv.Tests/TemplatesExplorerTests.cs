@@ -94,6 +94,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.LiveTemplates.Tests
     [Test]
     public void NewTemplateOfTheScopeCategoryIsEditedInTheCategoryAndListed()
     {
+      Assert.That(Run(ToolbarAction<CreateTemplateActionHandler>()), Is.False, "a new template needs a scope category");
       myPanel.ScopeCategoryUIProvider = new VBScopeCategoryUIProvider();
       myPanel.Category = "Loops";
 
@@ -108,12 +109,6 @@ namespace JetBrains.PsiFeatures.UIInteractive.LiveTemplates.Tests
       Assert.That(template.Categories, Is.EqualTo(new[] {"Loops"}));
       Assert.That(template.ScopePoints.Single(), Is.InstanceOf<InVBFile>());
       Assert.That(((ListView) myPanel.Controls[0]).Items.Cast<ListViewItem>().Select(item => item.Tag), Is.EqualTo(new[] {template}));
-    }
-
-    [Test]
-    public void NewTemplateNeedsAScopeCategory()
-    {
-      Assert.That(Run(ToolbarAction<CreateTemplateActionHandler>()), Is.False);
     }
 
     [Test]
