@@ -21,7 +21,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
       new VsPredictiveImpureValidator(new CodeAnnotationsCache(), new Modules()).ValidatePureness(element);
 
     [Test]
-    public void ValuesAndBuiltInOperatorsArePureCallsThatMayChangeStateAreNot()
+    public void ValuesBuiltInOperatorsConstructorsAndPropertiesArePureOnlyWhenTheyCannotRunCodeOrChangeState()
     {
       Assert.That(Of(new Local()), Is.EqualTo(Pureness.Pure));
       Assert.That(Of(new Field()), Is.EqualTo(Pureness.Pure));
@@ -30,11 +30,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
       Assert.That(Of(new Method("System.Void")), Is.EqualTo(Pureness.Impure), "a void method only has side effects");
       Assert.That(Of(new Method("System.Int32")), Is.EqualTo(Pureness.Impure), "not annotated as pure");
       Assert.That(Of(new TypeElement()), Is.EqualTo(Pureness.Unknown));
-    }
-
-    [Test]
-    public void ConstructorsAndPropertiesArePureOnlyWhenTheyCannotRunCode()
-    {
+      // Constructors and properties are pure only when they cannot run code.
       Assert.That(Of(new Constructor(isDefault: true, isPrimary: false)), Is.EqualTo(Pureness.Pure));
       Assert.That(Of(new Constructor(isDefault: false, isPrimary: true)), Is.EqualTo(Pureness.Pure));
       Assert.That(Of(new Constructor(isDefault: false, isPrimary: false)), Is.EqualTo(Pureness.Impure));

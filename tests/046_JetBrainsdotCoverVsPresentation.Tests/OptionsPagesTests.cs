@@ -15,47 +15,31 @@ namespace JetBrains.dotCover.Vs.Presentation.Tests
   [TestFixture]
   public class OptionsPagesTests
   {
-    private static T OpenOptionsPage<T>(VsCoverageIde ide, System.Type pageType) where T : class
+    [Test]
+    public void AnOptionSetOnTheGeneralEditorAndFilteringPagesReachesTheSettings()
     {
+      using var ide = new VsCoverageIde("");
       ide.SolutionContainer.Register(new OptionsSettingsSmartContext(ide.Settings));
-      return (T) ide.SolutionContainer.Create(pageType);
-    }
-
-    [Test]
-    public void GeneralPagesOptionOfPreloadedTestRunnersReachesTheSettings()
-    {
-      using var ide = new VsCoverageIde("");
-      var page = OpenOptionsPage<SimpleOptionsPage>(ide, typeof(VsGeneralOptionsPage));
-      var preloaded = ide.Settings.GetValue((GeneralSettingsKey s) => s.UsePreloadedCoverageTaskRunners);
-
-      page.SetOption("_Use preloaded Unit Test runners", !preloaded);
-      Assert.That(ide.Settings.GetValue((GeneralSettingsKey s) => s.UsePreloadedCoverageTaskRunners), Is.EqualTo(!preloaded));
-    }
-
-    [Test]
-    public void EditorPagesHighlightingModeAndMarkerBarIndicatorReachTheSettings()
-    {
-      using var ide = new VsCoverageIde("");
-      var page = OpenOptionsPage<CustomSimpleOptionsPage>(ide, typeof(VsGeneralOptionsPage).Assembly.GetType("JetBrains.dotCover.Vs.Presentation.Options.Editor.EditorOptionsPage"));
-
-      page.SetOption("Highlight code coverage using:", HighlightingMode.LineBackground);
-      page.SetOption("Show document coverage indicator on the marker bar", false);
-      Assert.That(ide.Settings.GetValue((HighlightingSettings s) => s.HighlightingMode), Is.EqualTo(HighlightingMode.LineBackground));
-      Assert.That(ide.Settings.GetValue((DocumentSummarySettings s) => s.ShowDocumentCoverageIndicator), Is.False);
-    }
-
-    [Test]
-    public void FilteringPagesFiltersOfStartupProjectCoverageReachTheSettings()
-    {
-      using var ide = new VsCoverageIde("");
       // The IDE's frame, which the filters' editor opens over, and its prompts.
       ide.Shell.Register(Moq.Mock.Of<JetBrains.Application.UI.Components.IUIApplication>())
         .Register(Moq.Mock.Of<JetBrains.Application.UI.Controls.Dialogs.IPromptWinForm>());
-      var page = OpenOptionsPage<CustomSimpleOptionsPage>(ide, typeof(FilteringOptionsPage));
-      Assert.That(page.Options, Does.Contain("Additional filters for application / startup project coverage analysis"));
+      T OpenOptionsPage<T>(System.Type pageType) where T : class => (T) ide.SolutionContainer.Create(pageType);
 
-      page.SetOption("Exclude system assemblies", true);
-      page.SetOption("Exclude non-solution assemblies", false);
+      var general = OpenOptionsPage<SimpleOptionsPage>(typeof(VsGeneralOptionsPage));
+      var preloaded = ide.Settings.GetValue((GeneralSettingsKey s) => s.UsePreloadedCoverageTaskRunners);
+      general.SetOption("_Use preloaded Unit Test runners", !preloaded);
+      Assert.That(ide.Settings.GetValue((GeneralSettingsKey s) => s.UsePreloadedCoverageTaskRunners), Is.EqualTo(!preloaded));
+
+      var editor = OpenOptionsPage<CustomSimpleOptionsPage>(typeof(VsGeneralOptionsPage).Assembly.GetType("JetBrains.dotCover.Vs.Presentation.Options.Editor.EditorOptionsPage"));
+      editor.SetOption("Highlight code coverage using:", HighlightingMode.LineBackground);
+      editor.SetOption("Show document coverage indicator on the marker bar", false);
+      Assert.That(ide.Settings.GetValue((HighlightingSettings s) => s.HighlightingMode), Is.EqualTo(HighlightingMode.LineBackground));
+      Assert.That(ide.Settings.GetValue((DocumentSummarySettings s) => s.ShowDocumentCoverageIndicator), Is.False);
+
+      var filtering = OpenOptionsPage<CustomSimpleOptionsPage>(typeof(FilteringOptionsPage));
+      Assert.That(filtering.Options, Does.Contain("Additional filters for application / startup project coverage analysis"));
+      filtering.SetOption("Exclude system assemblies", true);
+      filtering.SetOption("Exclude non-solution assemblies", false);
       Assert.That(ide.Settings.GetValue((FilteringSettings s) => s.ExcludeSystemAssemblies), Is.True);
       Assert.That(ide.Settings.GetValue((FilteringSettings s) => s.ExcludeNonSolutionAssemblies), Is.False);
     }

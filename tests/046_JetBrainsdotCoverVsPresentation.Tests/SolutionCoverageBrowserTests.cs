@@ -33,7 +33,7 @@ namespace JetBrains.dotCover.Vs.Presentation.Tests
   public class SolutionCoverageBrowserTests
   {
     [Test]
-    public void DropDataActionOfTheSolutionsCoverageAsksAndThenDropsItsData()
+    public void DropDataActionOfTheSolutionsCoverageAsksAndThenDropsItsDataAndIsHiddenOutsideIt()
     {
       using var ide = new VsCoverageIde("class A { }");
       var updater = new Mock<ICumulativeSnapshotUpdater>();
@@ -53,17 +53,11 @@ namespace JetBrains.dotCover.Vs.Presentation.Tests
       answer = true;
       drop.Execute(context, () => { });
       updater.Verify(u => u.ClearAsync(It.IsAny<ProgressId>()), Times.Once);
-    }
 
-    [Test]
-    public void DropDataActionIsHiddenOutsideTheSolutionsCoverage()
-    {
-      using var ide = new VsCoverageIde("class A { }");
-      var presenter = ManagementPresenter(ide, Mock.Of<ICumulativeSnapshotUpdater>(), isSolutionCoverage: false);
-      var context = ide.DataContexts.CreateWithDataRules(ide.Lifetime, presenter.GetDataRules());
+      // Outside the solution's coverage the action is hidden.
+      var other = ManagementPresenter(ide, Mock.Of<ICumulativeSnapshotUpdater>(), isSolutionCoverage: false);
       var presentation = new ActionPresentation();
-
-      Assert.That(new SolutionCoverageDropDataAction().Update(context, presentation, () => true), Is.False);
+      Assert.That(drop.Update(ide.DataContexts.CreateWithDataRules(ide.Lifetime, other.GetDataRules()), presentation, () => true), Is.False);
       Assert.That(presentation.Visible, Is.False);
     }
 
