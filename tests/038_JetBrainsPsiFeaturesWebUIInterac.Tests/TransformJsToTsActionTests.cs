@@ -52,26 +52,31 @@ namespace JetBrains.PsiFeatures.Web.UIInteractive.Tests
         Cancel ? null : searchDomainContext.GetUserSelectableVariants(false)[0].SearchDomain;
     }
 
-    [TestCase(true)]
-    [TestCase(false)]
-    public void TheSelectedTypeScriptExpressionsSolutionIsTransformedInTheScopeTheUserChose(bool typeScript)
+    [Test]
+    public void TheSelectedTypeScriptExpressionsSolutionIsTransformedInTheScopeTheUserChose()
     {
       var lifetime = new LifetimeDefinition();
+      var javaScript = new FileTree();
+      javaScript.SourceFile.AddLanguage(new JavaScriptLanguage());
       var file = new FileTree();
-      file.SourceFile.AddLanguage(typeScript ? new TypeScriptLanguage() : new JavaScriptLanguage());
+      file.SourceFile.AddLanguage(new TypeScriptLanguage());
+      var selected = javaScript;
       var host = new SearchingHost();
       var manager = new TransformerManager();
       var solution = new SolutionElement(FileSystemPath.Parse(Path.Combine(Path.GetTempPath(), "web.sln")), null, null, null, null);
       SolutionModelEx.AttachComponentContainer(solution, new ComponentContainer(lifetime.Lifetime, "Solution").Register(manager));
       var dataContexts = new DataContexts();
-      dataContexts.RegisterDataRule(lifetime.Lifetime, "Expression", PsiDataConstants.SELECTED_EXPRESSION, _ => (IExpression) file);
+      dataContexts.RegisterDataRule(lifetime.Lifetime, "Expression", PsiDataConstants.SELECTED_EXPRESSION, _ => (IExpression) selected);
       dataContexts.RegisterDataRule(lifetime.Lifetime, "Solution", ProjectModelDataConstants.SOLUTION, _ => (ISolution) solution);
       dataContexts.RegisterDataRule(lifetime.Lifetime, "Components", DataContextComponentsEx.ComponentContainer,
         _ => (IComponentContainer) new ComponentContainer(lifetime.Lifetime, "Shell").Register(host));
       var action = new TransformJsToTsAction();
 
-      // The action system shows the action where the update says, and runs it on the user's click.
-      Assert.That(action.Update(dataContexts.Empty, new ActionPresentation(), null), Is.EqualTo(typeScript));
+      // The action system shows the action where the update says (on a TypeScript expression only), and runs it on the
+      // user's click.
+      Assert.That(action.Update(dataContexts.Empty, new ActionPresentation(), null), Is.False, "a JavaScript expression");
+      selected = file;
+      Assert.That(action.Update(dataContexts.Empty, new ActionPresentation(), null), Is.True);
       action.Execute(dataContexts.Empty, null);
       Assert.That(manager.Transformed, Has.Count.EqualTo(1));
       Assert.That(manager.Transformed[0].Solution, Is.SameAs(solution));
