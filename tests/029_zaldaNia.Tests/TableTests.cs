@@ -94,38 +94,13 @@ namespace zaldaNia.Tests
     }
 
     [Test]
-    public void ANodeWithATableIsResizedWithItsOuterStripes()
-    {
-      var graph = new DefaultGraph();
-      var table = new DefaultTable();
-      table.AddColumn(100d);
-      table.AddColumn(50d);
-      IRow row = table.AddRow(60d);
-      INode node = graph.CreateNode(table.Layout.ToRectD(), new TableNodeStyle(table), null);
-      RectD original = node.Layout.ToRectD();
-      var context = new InputModeContext2(null, null, Lookups.Single(graph, typeof(IGraph)));
-
-      IResizeGesture gesture = node.Get<IResizeGesture>();
-      gesture.InitializeResize(context);
-      var larger = new RectD(original.X, original.Y, original.Width + 40, original.Height + 20);
-      gesture.HandleResize(context, original, larger);
-      gesture.ResizeFinished(context, original, larger);
-
-      Assert.That(node.Get<ITable>(), Is.SameAs(table), "the node's style gives its table");
-      Assert.That(node.Layout.ToRectD(), Is.EqualTo(larger));
-      Assert.That(table.RootColumn.Columns.Last().Size, Is.EqualTo(90), "the right column takes the width gained on the right");
-      Assert.That(table.RootColumn.Columns.First().Size, Is.EqualTo(100));
-      Assert.That(row.Size, Is.EqualTo(80), "the only row takes the height gained at the bottom");
-    }
-
-    [Test]
-    public void ATableNodeShrinksNoFurtherThanItsOuterStripesAllow()
+    public void ANodeWithATableIsResizedWithItsOuterStripesAndShrinksNoFurtherThanTheyAllow()
     {
       var graph = new DefaultGraph();
       var table = new DefaultTable();
       table.AddColumn(100d);
       IColumn right = table.AddColumn(50d);
-      table.AddRow(60d);
+      IRow row = table.AddRow(60d);
       INode node = graph.CreateNode(table.Layout.ToRectD(), new TableNodeStyle(table), null);
       RectD original = node.Layout.ToRectD();
       var context = new InputModeContext2(null, null, Lookups.Single(graph, typeof(IGraph)));
@@ -136,6 +111,16 @@ namespace zaldaNia.Tests
 
       Assert.That(right.Size, Is.EqualTo(right.MinimumSize), "the right column shrinks to its minimum size, not below");
       Assert.That(node.Layout.Width, Is.EqualTo(original.Width - (50 - right.MinimumSize)), "the node keeps the width the table needs");
+
+      var larger = new RectD(original.X, original.Y, original.Width + 40, original.Height + 20);
+      gesture.HandleResize(context, original, larger);
+      gesture.ResizeFinished(context, original, larger);
+
+      Assert.That(node.Get<ITable>(), Is.SameAs(table), "the node's style gives its table");
+      Assert.That(node.Layout.ToRectD(), Is.EqualTo(larger));
+      Assert.That(right.Size, Is.EqualTo(90), "the right column takes the width gained on the right");
+      Assert.That(table.RootColumn.Columns.First().Size, Is.EqualTo(100));
+      Assert.That(row.Size, Is.EqualTo(80), "the only row takes the height gained at the bottom");
     }
   }
 }
