@@ -10,5 +10,7 @@ namespace System.Windows.Input
       base.Add(commandBinding);
       return Count - 1;
     }
+
+    public new void Remove(CommandBinding commandBinding) => base.Remove(commandBinding);
   }
 }

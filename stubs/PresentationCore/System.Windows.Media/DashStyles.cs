@@ -4,5 +4,9 @@ namespace System.Windows.Media
   public static class DashStyles
   {
     public static DashStyle Solid { get; } = new DashStyle();
+
+    public static DashStyle Dot { get; } = new DashStyle();
+
+    public static DashStyle Dash { get; } = new DashStyle();
   }
 }

@@ -31,8 +31,7 @@ namespace System.Windows.Media
       if (visual != null && visual.ParentVisual != null)
         throw new ArgumentException("The visual is a child of another visual already.");
       myVisuals.Insert(index, visual);
-      if (visual != null)
-        visual.ParentVisual = Parent;
+      Parent.AddChild(visual);
     }
 
     public bool Contains(Visual visual) => visual != null && visual.ParentVisual == Parent && myVisuals.Contains(visual);
@@ -50,8 +49,7 @@ namespace System.Windows.Media
     {
       Visual visual = myVisuals[index];
       myVisuals.RemoveAt(index);
-      if (visual != null)
-        visual.ParentVisual = null;
+      Parent.RemoveChild(visual);
     }
 
     public void Clear()

@@ -34,6 +34,9 @@ namespace System.Windows
     public void AddHandler(RoutedEvent routedEvent, Delegate handler) =>
       myHandlers[routedEvent] = Delegate.Combine(myHandlers.TryGetValue(routedEvent, out var handlers) ? handlers : null, handler);
 
+    /// <summary>Adds the handler; a routed event is raised on one element here, so it is never handled before it comes.</summary>
+    public void AddHandler(RoutedEvent routedEvent, Delegate handler, bool handledEventsToo) => AddHandler(routedEvent, handler);
+
     public void RemoveHandler(RoutedEvent routedEvent, Delegate handler)
     {
       if (myHandlers.TryGetValue(routedEvent, out var handlers))
@@ -59,12 +62,69 @@ namespace System.Windows
     /// <summary>The mouse's left button let go over the element (the host's input; none comes here).</summary>
     public event Input.MouseButtonEventHandler MouseLeftButtonUp;
 
+    /// <summary>The mouse's right button pressed over the element (none comes here).</summary>
+    public event Input.MouseButtonEventHandler MouseRightButtonDown;
+
+    /// <summary>A mouse button pressed over the element, told before the element's own handling (none comes here).</summary>
+    public event Input.MouseButtonEventHandler PreviewMouseDown;
+
+    /// <summary>The mouse left the element (none comes here).</summary>
+    public event Input.MouseEventHandler MouseLeave;
+
+    /// <summary>The element lost the mouse it had captured (none is captured here).</summary>
+    public event Input.MouseEventHandler LostMouseCapture;
+
+    /// <summary>The element took the logical focus (no focus moves here).</summary>
+    public event RoutedEventHandler GotFocus;
+
+    /// <summary>The element lost the logical focus.</summary>
+    public event RoutedEventHandler LostFocus;
+
+    /// <summary>The element lost the keyboard's focus.</summary>
+    public event Input.KeyboardFocusChangedEventHandler LostKeyboardFocus;
+
+    /// <summary>A drag entered, left, moved over or was dropped on the element (no drag comes here).</summary>
+    public event DragEventHandler DragEnter;
+
+    public event DragEventHandler DragLeave;
+
+    public event DragEventHandler DragOver;
+
+    public event DragEventHandler Drop;
+
     public bool ClipToBounds { get; set; }
+
+    /// <summary>Whether the element is drawn on whole pixels (nothing is drawn here).</summary>
+    public bool SnapsToDevicePixels { get; set; }
+
+    /// <summary>Whether the element can be hit by the mouse (none comes here).</summary>
+    public bool IsHitTestVisible { get; set; } = true;
 
     public Media.Transform RenderTransform { get; set; } = Media.Transform.Identity;
 
+    public bool AllowDrop
+    {
+      get => (bool) GetValue(AllowDropProperty);
+      set => SetValue(AllowDropProperty, value);
+    }
+
+    /// <summary>Whether the element has the keyboard's focus (no focus moves here).</summary>
+    public bool IsKeyboardFocused => (bool) GetValue(IsKeyboardFocusedProperty);
+
+    /// <summary>Whether the element or one of its children has the keyboard's focus.</summary>
+    public bool IsKeyboardFocusWithin => IsKeyboardFocused;
+
+    public Visibility Visibility
+    {
+      get => (Visibility) GetValue(VisibilityProperty);
+      set => SetValue(VisibilityProperty, value);
+    }
+
     /// <summary>The commands the element runs, with their handlers.</summary>
     public Input.CommandBindingCollection CommandBindings { get; } = new Input.CommandBindingCollection();
+
+    /// <summary>The gestures of input that run commands on the element.</summary>
+    public Input.InputBindingCollection InputBindings { get; } = new Input.InputBindingCollection();
 
     public bool IsEnabled { get; set; } = true;
 
@@ -90,6 +150,18 @@ namespace System.Windows
     protected virtual void ArrangeCore(Rect finalRect)
     {
     }
+
+    /// <summary>Places the element in the rectangle given (its parent's arranging of it).</summary>
+    public void Arrange(Rect finalRect) => ArrangeCore(finalRect);
+
+    /// <summary>Asks the element for the size it needs of the size given, which it then desires.</summary>
+    public void Measure(Size availableSize) => DesiredSize = MeasureCore(availableSize);
+
+    /// <summary>The size the element needs of the size given: none, unless it says otherwise.</summary>
+    protected virtual Size MeasureCore(Size availableSize) => new Size();
+
+    /// <summary>The size the element last asked for when measured.</summary>
+    public Size DesiredSize { get; private set; }
 
     protected virtual void OnRender(Media.DrawingContext drawingContext)
     {

@@ -9,6 +9,20 @@ namespace System.Windows.Controls
 
     public Media.FontFamily FontFamily { get; set; }
 
+    public ControlTemplate Template
+    {
+      get => (ControlTemplate) GetValue(TemplateProperty);
+      set => SetValue(TemplateProperty, value);
+    }
+
+    internal override FrameworkTemplate TemplateInternal => Template;
+
+    public Media.Brush Background
+    {
+      get => (Media.Brush) GetValue(BackgroundProperty);
+      set => SetValue(BackgroundProperty, value);
+    }
+
     public double FontSize { get; set; }
   }
 }

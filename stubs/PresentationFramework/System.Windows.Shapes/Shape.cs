@@ -5,5 +5,11 @@ namespace System.Windows.Shapes
   public abstract class Shape : FrameworkElement
   {
     public static readonly DependencyProperty FillProperty = DependencyProperty.Register("Fill", typeof(Media.Brush), typeof(Shape));
+
+    public Media.Brush Fill
+    {
+      get => (Media.Brush) GetValue(FillProperty);
+      set => SetValue(FillProperty, value);
+    }
   }
 }

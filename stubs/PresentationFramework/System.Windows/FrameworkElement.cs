@@ -1,6 +1,8 @@
 // Stand-in for WPF's framework element (Mono has no WPF), for the tests' output only: members that name it (such as the
 // theming's preparing of an element) load under Mono; an element (of the UI elements) that draws nothing, with its tag
 // and context menu; it is loaded once its loaded event is raised.
+using System.Collections.Generic;
+
 namespace System.Windows
 {
   public class FrameworkElement : UIElement
@@ -19,6 +21,27 @@ namespace System.Windows
     public static readonly DependencyProperty FlowDirectionProperty = DependencyProperty.Register("FlowDirection", typeof(FlowDirection), typeof(FrameworkElement));
 
     public static readonly DependencyProperty StyleProperty = DependencyProperty.Register("Style", typeof(Style), typeof(FrameworkElement));
+
+    /// <summary>The resources that the element and its children are given.</summary>
+    public ResourceDictionary Resources { get; set; } = new ResourceDictionary();
+
+    public Input.Cursor Cursor
+    {
+      get => (Input.Cursor) GetValue(CursorProperty);
+      set => SetValue(CursorProperty, value);
+    }
+
+    public Style Style
+    {
+      get => (Style) GetValue(StyleProperty);
+      set => SetValue(StyleProperty, value);
+    }
+
+    public FlowDirection FlowDirection
+    {
+      get => (FlowDirection) GetValue(FlowDirectionProperty);
+      set => SetValue(FlowDirectionProperty, value);
+    }
 
     public static readonly DependencyProperty DataContextProperty =
       DependencyProperty.Register("DataContext", typeof(object), typeof(FrameworkElement));
@@ -54,7 +77,21 @@ namespace System.Windows
 
     public double Height { get; set; }
 
+    /// <summary>The width the element was laid out at: none, for no layout pass runs here.</summary>
+    public double ActualWidth => 0;
+
+    /// <summary>The height the element was laid out at: none, for no layout pass runs here.</summary>
+    public double ActualHeight => 0;
+
     public HorizontalAlignment HorizontalAlignment { get; set; }
+
+    public VerticalAlignment VerticalAlignment { get; set; }
+
+    public double MinHeight { get; set; }
+
+    public double MaxWidth { get; set; } = double.PositiveInfinity;
+
+    public double MaxHeight { get; set; } = double.PositiveInfinity;
 
     /// <summary>The elements of the panel the element was added to.</summary>
     internal Controls.UIElementCollection OwnerCollection { get; set; }
@@ -84,6 +121,36 @@ namespace System.Windows
     public bool IsInitialized { get; private set; }
 
     public event EventHandler Initialized;
+
+    /// <summary>The element's size changed (no layout pass runs here, so it does not).</summary>
+    public event SizeChangedEventHandler SizeChanged;
+
+    /// <summary>The element's context menu is about to open (no menu opens here).</summary>
+    public event Controls.ContextMenuEventHandler ContextMenuOpening;
+
+    private UIElement myTemplateRoot;
+    private Dictionary<string, object> myTemplateElements;
+
+    /// <summary>The element's template, where it has one (a control's).</summary>
+    internal virtual FrameworkTemplate TemplateInternal => null;
+
+    /// <summary>Makes the elements of the element's template, the first time, as its child, and tells the element; whether
+    /// they were made now.</summary>
+    public bool ApplyTemplate()
+    {
+      FrameworkElementFactory root = TemplateInternal?.VisualTree;
+      if (myTemplateRoot != null || root == null)
+        return false;
+      myTemplateElements = new Dictionary<string, object>();
+      myTemplateRoot = root.Create(this, myTemplateElements) as UIElement;
+      AddVisualChild(myTemplateRoot);
+      OnApplyTemplate();
+      return true;
+    }
+
+    /// <summary>The element of the applied template of that name.</summary>
+    protected DependencyObject GetTemplateChild(string childName) =>
+      myTemplateElements != null && myTemplateElements.TryGetValue(childName, out object child) ? child as DependencyObject : null;
 
     /// <summary>Called when the element's template is applied; a control that builds its parts from its template overrides it (029's canvas).</summary>
     public virtual void OnApplyTemplate()
