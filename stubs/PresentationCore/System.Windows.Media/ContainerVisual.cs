@@ -12,5 +12,9 @@ namespace System.Windows.Media
     public VisualCollection Children { get; }
 
     public Transform Transform { get; set; }
+
+    protected override int VisualChildrenCount => Children.Count;
+
+    protected override Visual GetVisualChild(int index) => Children[index];
   }
 }

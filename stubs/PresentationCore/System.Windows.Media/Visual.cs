@@ -40,6 +40,10 @@ namespace System.Windows.Media
       OnVisualChildrenChanged(null, child);
     }
 
+    internal int ChildrenCount => VisualChildrenCount;
+
+    internal Visual GetChild(int index) => GetVisualChild(index);
+
     internal void AddChild(Visual child) => AddVisualChild(child);
 
     internal void RemoveChild(Visual child) => RemoveVisualChild(child);

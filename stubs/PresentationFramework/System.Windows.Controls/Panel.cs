@@ -6,5 +6,10 @@ namespace System.Windows.Controls
   {
     /// <summary>The elements the panel lays out, in order.</summary>
     public UIElementCollection Children { get; } = new UIElementCollection();
+
+    /// <summary>The panel's elements are its visual children.</summary>
+    protected override int VisualChildrenCount => Children.Count;
+
+    protected override Media.Visual GetVisualChild(int index) => Children[index];
   }
 }

@@ -148,6 +148,12 @@ namespace System.Windows
       return true;
     }
 
+    /// <summary>The root of the applied template is the element's child.</summary>
+    protected override int VisualChildrenCount => myTemplateRoot != null ? 1 : 0;
+
+    protected override Media.Visual GetVisualChild(int index) =>
+      index == 0 && myTemplateRoot != null ? myTemplateRoot : throw new ArgumentOutOfRangeException(nameof(index));
+
     /// <summary>The element of the applied template of that name.</summary>
     protected DependencyObject GetTemplateChild(string childName) =>
       myTemplateElements != null && myTemplateElements.TryGetValue(childName, out object child) ? child as DependencyObject : null;
