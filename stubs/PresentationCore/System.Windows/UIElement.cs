@@ -7,7 +7,7 @@ using System.Collections.Generic;
 
 namespace System.Windows
 {
-  public class UIElement : Media.Visual
+  public class UIElement : Media.Visual, IInputElement
   {
     public static readonly DependencyProperty FocusableProperty = DependencyProperty.Register("Focusable", typeof(bool), typeof(UIElement));
 

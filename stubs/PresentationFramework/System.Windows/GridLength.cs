@@ -4,6 +4,10 @@ namespace System.Windows
 {
   public struct GridLength
   {
+    public GridLength(double pixels) : this(pixels, GridUnitType.Pixel)
+    {
+    }
+
     public GridLength(double value, GridUnitType type)
     {
       Value = value;
