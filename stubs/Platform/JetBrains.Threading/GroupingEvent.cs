@@ -32,7 +32,7 @@ namespace JetBrains.Threading
     }
 
     /// <summary>An event of the shell locks: the action, then Outgoing, run on their main thread the interval after the
-    /// first incoming firing; under the reentrancy guard when the event is guarded.</summary>
+    /// first incoming firing; under the reentrancy guard when the event is guarded or is one for guarded commands.</summary>
     public GroupingEvent(Lifetime lifetime, IShellLocks locks, string name, TimeSpan interval, Rgc contract, Action action)
     {
       myLifetime = lifetime;
@@ -41,7 +41,7 @@ namespace JetBrains.Threading
       myAction = action ?? (() => { });
       mySchedule = run => System.Threading.Tasks.Task.Delay(interval).ContinueWith(_ => locks.ExecuteOrQueue(lifetime, name, () =>
       {
-        if (contract == Rgc.Guarded)
+        if (contract == Rgc.Guarded || contract == Rgc.ForGuardedCommands)
           locks.ReentrancyGuard.ExecuteOrQueue(name, run);
         else
           run();

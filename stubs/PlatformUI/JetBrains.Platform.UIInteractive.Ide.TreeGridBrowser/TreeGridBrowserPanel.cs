@@ -22,6 +22,7 @@ namespace JetBrains.Platform.UIInteractive.Ide.TreeGridBrowser
       myTreeGridPresentableView = new JetBrains.Application.UI.Controls.TreeGrid.TreeGridPresentableView(lifetime, null, descriptor, environment, null,
         windowsHookManager);
       Content = myTreeGridPresentableView;
+      myTreeGridPresentableView.NodeCheckedStateChanged += (sender, args) => CheckedStateChanged?.Invoke(this, args);
     }
 
     public TreeModelBrowserDescriptorBase Descriptor { get; }
@@ -36,7 +37,7 @@ namespace JetBrains.Platform.UIInteractive.Ide.TreeGridBrowser
 
     public bool DefaultCheckedState { get; set; }
 
-    /// <summary>Raised by the host when the user checks or unchecks a node.</summary>
+    /// <summary>Raised when a node of the grid is checked or unchecked (by the user, or by the panel's code).</summary>
     public event System.EventHandler<NodeCheckedStateChangedEventArgs> CheckedStateChanged;
 
     /// <summary>Navigation to a node's item is the host's (the IDE's editors); the stand-in navigates nowhere.</summary>

@@ -86,17 +86,20 @@ namespace System.Windows
       myReader = new BinaryReader(markup, Encoding.UTF8);
     }
 
-    /// <summary>Reads the markup at the component's locator ("/Assembly;component/path.xaml") into the component.</summary>
-    public static void Load(object component, Uri resourceLocator)
+    /// <summary>Reads the markup at the locator ("/Assembly;component/path.xaml") into the component, or into a new root
+    /// where there is none; gives the root.</summary>
+    public static object Load(object component, Uri resourceLocator)
     {
       var location = Uri.UnescapeDataString(resourceLocator.OriginalString).TrimStart('/');
-      var assembly = component.GetType().Assembly;
+      var assembly = component?.GetType().Assembly;
       var marker = location.IndexOf(";component/", StringComparison.OrdinalIgnoreCase);
       if (marker >= 0)
       {
         assembly = FindAssembly(location.Substring(0, marker).Split(';')[0]);
         location = location.Substring(marker + ";component/".Length);
       }
+      if (assembly == null)
+        throw new IOException($"Cannot locate resource '{location}': the locator names no assembly.");
       var entry = Path.ChangeExtension(location, ".baml");
       var resources = assembly.GetName().Name + ".g.resources";
       using (var resourceStream = assembly.GetManifestResourceStream(resources))
@@ -109,13 +112,14 @@ namespace System.Windows
             .FirstOrDefault(pair => string.Equals((string) pair.Key, entry, StringComparison.OrdinalIgnoreCase)).Value as Stream;
           if (markup == null)
             throw new IOException($"Cannot locate resource '{location}' in {resources}.");
-          new CompiledMarkupReader(component, markup).Read();
+          return new CompiledMarkupReader(component, markup).Read();
         }
       }
     }
 
-    private void Read()
+    private object Read()
     {
+      object root = null;
       // The header: the signature's length and signature, then the reader's, updater's and writer's versions.
       myReader.ReadBytes(myReader.ReadInt32() + 12);
       var skipping = 0;
@@ -123,7 +127,7 @@ namespace System.Windows
       {
         var type = myReader.ReadByte();
         if (type == DocumentEnd)
-          return;
+          break;
         var data = new BinaryReader(new MemoryStream(ReadRecord(type)), Encoding.UTF8);
         if (Declare(type, data))
           continue;
@@ -144,6 +148,8 @@ namespace System.Windows
             var element = myElements.Pop();
             if (myElements.Count > 0)
               AddToContent(myElements.Peek(), element.Instance);
+            else
+              root = element.Instance;
             break;
           case ContentProperty:
             var attributeId = data.ReadInt16();
@@ -158,6 +164,7 @@ namespace System.Windows
             break;
         }
       }
+      return root;
     }
 
     private byte[] ReadRecord(byte type)
@@ -213,7 +220,7 @@ namespace System.Windows
       var type = ResolveType(typeId);
       if (type == null)
         return false;
-      // The root is the component itself, which the markup describes.
+      // The root is the component itself, where the markup describes one.
       myElements.Push(new Element {Instance = myElements.Count == 0 && type.IsInstanceOfType(myComponent) ? myComponent : Create(type)});
       return true;
     }
@@ -263,7 +270,7 @@ namespace System.Windows
     /// <summary>Hands the element to the component's generated connector, which sets its field or hooks its events.</summary>
     private void Connect(int connectionId, object target)
     {
-      var connector = myComponent.GetType().GetInterface("System.Windows.Markup.IComponentConnector");
+      var connector = myComponent?.GetType().GetInterface("System.Windows.Markup.IComponentConnector");
       Unwrapped(() => connector?.GetMethod("Connect").Invoke(myComponent, new[] {connectionId, target}));
     }
 
