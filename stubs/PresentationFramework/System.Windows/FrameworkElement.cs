@@ -12,6 +12,25 @@ namespace System.Windows
 
     public object Tag { get; set; }
 
+    public string Name { get; set; }
+
+    /// <summary>The element of that name among the element and its logical descendants; null for none.</summary>
+    public object FindName(string name)
+    {
+      var pending = new System.Collections.Generic.Stack<object>();
+      pending.Push(this);
+      while (pending.Count > 0)
+      {
+        object current = pending.Pop();
+        if (current is FrameworkElement element && element.Name == name)
+          return element;
+        if (current is DependencyObject parent)
+          foreach (object child in LogicalTreeHelper.GetChildren(parent))
+            pending.Push(child);
+      }
+      return null;
+    }
+
     public static readonly DependencyProperty CursorProperty = DependencyProperty.Register("Cursor", typeof(Input.Cursor), typeof(FrameworkElement));
 
     public static readonly DependencyProperty DefaultStyleKeyProperty = DependencyProperty.Register("DefaultStyleKey", typeof(object), typeof(FrameworkElement));

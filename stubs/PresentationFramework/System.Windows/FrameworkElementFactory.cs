@@ -2,7 +2,8 @@
 // name of the element it makes, its children, and the values, bindings and resource references set on it; 029's canvas
 // describes its template with it. Applied, it makes its element and children: a value is set through the element's
 // property of that name where it has one, else as the element's dependency property; a template binding takes the
-// templated control's value, and a resource reference the control's resource of that key, where it holds one.
+// templated control's value, and a resource reference the control's resource of that key, where there are a control and
+// such a resource.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -59,11 +60,19 @@ namespace System.Windows
             Data.BindingOperations.SetBinding(target, value.Key, binding);
         }
         else
-          Set(element, value.Key, value.Value is TemplateBindingExtension templateBinding ? templatedParent.GetValue(templateBinding.Property) : value.Value);
+        {
+          if (value.Value is TemplateBindingExtension templateBinding)
+          {
+            if (templatedParent != null)
+              Set(element, value.Key, templatedParent.GetValue(templateBinding.Property));
+          }
+          else
+            Set(element, value.Key, value.Value);
+        }
       }
       foreach (var reference in myResourceReferences)
       {
-        object resource = templatedParent.Resources[reference.Value];
+        object resource = templatedParent?.Resources[reference.Value];
         if (resource != null)
           Set(element, reference.Key, resource);
       }
