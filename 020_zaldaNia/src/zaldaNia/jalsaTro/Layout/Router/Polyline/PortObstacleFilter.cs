@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using zaldaNia.jalsaTro.Algorithms;
 using zaldaNia.jalsaTro.Algorithms.Geometry;
 using zaldaNia.jalsaTro.Util;
@@ -9,13 +10,16 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
   /// <summary>
   /// Notes in each final cell the edge ends with a strong port constraint whose port lies on the
   /// cell's border or inside it: the cells through which such an edge must leave its source or
-  /// reach its target.
+  /// reach its target. The strong ports are gathered once a run, when the partition configures its
+  /// filters.
   /// </summary>
   public class PortObstacleFilter : IPolylineRouter
   {
     internal static readonly object SourcePortsKey = "PortObstacleFilter.SOURCE_PORTS";
     internal static readonly object TargetPortsKey = "PortObstacleFilter.TARGET_PORTS";
-    private PolylineRoutingContext configuration;
+    private List<Edge> portEdges;
+    private List<bool> atSource;
+    private List<Point2D> ports;
 
     /// <summary>
     /// The port constraint of the edge's source or target, or null.
@@ -38,7 +42,28 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 
     public virtual void Configure( PolylineRoutingContext configuration, GraphPartition graphPartition )
     {
-      this.configuration = configuration;
+      portEdges = new List<Edge>();
+      atSource = new List<bool>();
+      ports = new List<Point2D>();
+      LayoutGraph graph = configuration.Graph;
+      IEdgeCursor ec = graph.GetEdgeCursor();
+      while (ec.Ok)
+      {
+        Edge edge = ec.Edge;
+        AddStrongPort( graph, edge, true, graph.GetAbsoluteSourcePoint( edge ) );
+        AddStrongPort( graph, edge, false, graph.GetAbsoluteTargetPoint( edge ) );
+        ec.Next();
+      }
+    }
+
+    private void AddStrongPort( LayoutGraph graph, Edge edge, bool source, Point2D port )
+    {
+      PortConstraint pc = GetPortConstraint( graph, edge, source );
+      if (pc == null || !pc.Strong)
+        return;
+      portEdges.Add( edge );
+      atSource.Add( source );
+      ports.Add( port );
     }
 
     public virtual void OnCellCreated( PartitionCell createdCell )
@@ -51,22 +76,15 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 
     public virtual void OnCellFinalized( PartitionCell finalizedCell )
     {
-      LayoutGraph graph = configuration.Graph;
-      IEdgeCursor ec = graph.GetEdgeCursor();
-      while (ec.Ok)
+      for (int i = 0; i < ports.Count; i++)
       {
-        Edge edge = ec.Edge;
-        Note( finalizedCell, edge, true, graph.GetAbsoluteSourcePoint( edge ) );
-        Note( finalizedCell, edge, false, graph.GetAbsoluteTargetPoint( edge ) );
-        ec.Next();
+        if (RectangleD.Contains( finalizedCell.MinX, finalizedCell.MinY, finalizedCell.Width, finalizedCell.Height, ports[i].X, ports[i].Y, true ))
+          Note( finalizedCell, portEdges[i], atSource[i] );
       }
     }
 
-    private void Note( PartitionCell cell, Edge edge, bool source, Point2D port )
+    private static void Note( PartitionCell cell, Edge edge, bool source )
     {
-      PortConstraint pc = GetPortConstraint( configuration.Graph, edge, source );
-      if (pc == null || !pc.Strong || !RectangleD.Contains( cell.MinX, cell.MinY, cell.Width, cell.Height, port.X, port.Y, true ))
-        return;
       object key = source ? SourcePortsKey : TargetPortsKey;
       IList edges = cell.GetData( key ) as IList;
       if (edges == null)
@@ -79,7 +97,9 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 
     public virtual void Finish()
     {
-      configuration = null;
+      portEdges = null;
+      atSource = null;
+      ports = null;
     }
   }
 }
