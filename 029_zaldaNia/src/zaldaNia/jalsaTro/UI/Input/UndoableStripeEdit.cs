@@ -1,6 +1,5 @@
 using zaldaNia.Canvas.Input;
 using zaldaNia.Support;
-using zaldaNia.Support.Extensions;
 using zaldaNia.jalsaTro.UI.Model;
 
 namespace zaldaNia.jalsaTro.UI.Input
@@ -25,8 +24,7 @@ namespace zaldaNia.jalsaTro.UI.Input
     public void Start(IInputModeContext context)
     {
       IGraph graph = GraphExtensions.GetGraph(context);
-      IUndoManager undoManager = graph != null ? LookupExtensions.Get<IUndoManager>(graph) : null;
-      transaction = undoManager != null ? undoManager.BeginTransaction(undoName, redoName) : null;
+      transaction = graph != null ? GraphExtensions.CreateUndoUnit(graph, undoName, redoName) : null;
     }
 
     public void Commit(IInputModeContext context)
