@@ -101,24 +101,13 @@ namespace zaldaNia.jalsaTro.UI.Model
         return RectD.Empty;
       }
       bool isRow = this is IRow;
-      double along, acrossStart, acrossSize;
-      if (owner is DefaultTable.IRootStripe)
-      {
-        RectD tableBounds = table.Layout.ToRectD();
-        InsetsD tableInsets = table.Insets;
-        InsetsD computedInsets = TableExtensions.GetTableInsets(table);
-        along = isRow ? tableBounds.Y + computedInsets.Top : tableBounds.X + computedInsets.Left;
-        acrossStart = isRow ? tableBounds.X + tableInsets.Left : tableBounds.Y + tableInsets.Top;
-        acrossSize = isRow ? tableBounds.Width - tableInsets.HorizontalInsets : tableBounds.Height - tableInsets.VerticalInsets;
-      }
-      else
-      {
-        RectD ownerBounds = owner.Layout.ToRectD();
-        InsetsD ownerInsets = owner.Insets;
-        along = isRow ? ownerBounds.Y + ownerInsets.Top : ownerBounds.X + ownerInsets.Left;
-        acrossStart = isRow ? ownerBounds.X + ownerInsets.Left : ownerBounds.Y + ownerInsets.Top;
-        acrossSize = isRow ? ownerBounds.Width - ownerInsets.HorizontalInsets : ownerBounds.Height - ownerInsets.VerticalInsets;
-      }
+      bool topLevel = owner is DefaultTable.IRootStripe;
+      RectD bounds = topLevel ? table.Layout.ToRectD() : owner.Layout.ToRectD();
+      InsetsD acrossInsets = topLevel ? table.Insets : owner.Insets;
+      InsetsD alongInsets = topLevel ? TableExtensions.GetTableInsets(table) : acrossInsets;
+      double along = isRow ? bounds.Y + alongInsets.Top : bounds.X + alongInsets.Left;
+      double acrossStart = isRow ? bounds.X + acrossInsets.Left : bounds.Y + acrossInsets.Top;
+      double acrossSize = isRow ? bounds.Width - acrossInsets.HorizontalInsets : bounds.Height - acrossInsets.VerticalInsets;
       foreach (IStripe sibling in StripeExtensions.GetChildren(owner))
       {
         if (sibling == this)
