@@ -1617,12 +1617,14 @@ namespace zaldaNia.jalsaTro.UI.Input
     public IEnumerable<IModelItem> EnumerateSelectionHandleHits(PointD location, GraphItemTypes[] types, Predicate<IModelItem> predicate, IInputModeContext context)
     {
       CanvasControl canvas = context.CanvasControl;
+      if (canvas == null)
+        yield break;
+      PointD view = canvas.WorldToView(location);
       foreach (IModelItem item in new List<IModelItem>(SelectionModel))
       {
         var provider = item.Lookup(typeof(IHandleProvider)) as IHandleProvider;
-        if (canvas == null || provider == null || !predicate(item) || !Array.Exists(types, type => type.Is(item)))
+        if (provider == null || !predicate(item) || !Array.Exists(types, type => type.Is(item)))
           continue;
-        PointD view = canvas.WorldToView(location);
         foreach (IHandle handle in provider.GetHandles(context))
         {
           PointD handleView = canvas.WorldToView(handle.Location.ToPointD());
