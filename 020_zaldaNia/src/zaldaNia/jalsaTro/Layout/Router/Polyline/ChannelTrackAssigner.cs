@@ -35,7 +35,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
       {
         SegmentInfo segment = (SegmentInfo) segments.Get( i );
         int track = 0;
-        while (track < tracks.Count && Overlaps( (IList) tracks.Get( track ), segment ))
+        while (track < tracks.Count && OverlapsOther( (IList) tracks.Get( track ), segment ))
           track++;
         if (track == tracks.Count)
           tracks.Add( new ObjectList() );
@@ -92,17 +92,6 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
     private static double Clamp( SegmentInfo segment, double location )
     {
       return Math.Max( segment.LocationRange.Min, Math.Min( segment.LocationRange.Max, location ) );
-    }
-
-    private static bool Overlaps( IList track, SegmentInfo segment )
-    {
-      IIterator it = track.GetIterator();
-      while (it.HasNext)
-      {
-        if (((SegmentInfo) it.Next()).MaxExtension.Intersects( segment.MaxExtension ))
-          return true;
-      }
-      return false;
     }
 
     private static bool OverlapsOther( IList segments, SegmentInfo segment )
