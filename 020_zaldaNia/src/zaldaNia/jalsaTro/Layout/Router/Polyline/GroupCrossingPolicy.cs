@@ -1,6 +1,7 @@
 using System;
 using zaldaNia.jalsaTro.Algorithms;
 using zaldaNia.jalsaTro.Algorithms.Geometry;
+using zaldaNia.jalsaTro.Layout.Grouping;
 using zaldaNia.jalsaTro.Util;
 
 using IList = zaldaNia.jalsaTro.Util.IList;
@@ -33,20 +34,18 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
       for (INodeCursor nc = groups.Nodes(); nc.Ok; nc.Next())
       {
         Node group = nc.Node;
-        if (!others.Contains( group ) && !IsEndOrAncestor( group, edge.Source ) && !IsEndOrAncestor( group, edge.Target ))
+        if (!others.Contains( group ) && !IsEndOrAncestor( Configuration.Grouping, group, edge.Source ) && !IsEndOrAncestor( Configuration.Grouping, group, edge.Target ))
           count++;
       }
       return count;
     }
 
-    private bool IsEndOrAncestor( Node group, Node node )
+    /// <summary>
+    /// Whether the group is the node itself or holds it.
+    /// </summary>
+    internal static bool IsEndOrAncestor( GroupHierarchy grouping, Node group, Node node )
     {
-      for (Node n = node; n != null; n = Configuration.Grouping.GetParent( n ))
-      {
-        if (n == group)
-          return true;
-      }
-      return false;
+      return node == group || grouping.GetRepresentativeInGroup( node, group ) != null;
     }
   }
 }

@@ -66,20 +66,11 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
         }
         for (INodeCursor nc = GroupObstacleFilter.GetGroups( cell ).Nodes(); nc.Ok; nc.Next())
         {
-          if (!Holds( nc.Node, edge.Source ) && !Holds( nc.Node, edge.Target ) && IsTooClose( nc.Node, a, b, distance ))
+          if (!GroupCrossingPolicy.IsEndOrAncestor( Configuration.Grouping, nc.Node, edge.Source )
+              && !GroupCrossingPolicy.IsEndOrAncestor( Configuration.Grouping, nc.Node, edge.Target ) && IsTooClose( nc.Node, a, b, distance ))
             group = true;
         }
       }
-    }
-
-    private bool Holds( Node group, Node node )
-    {
-      for (Node n = node; n != null; n = Configuration.Grouping.GetParent( n ))
-      {
-        if (n == group)
-          return true;
-      }
-      return false;
     }
 
     /// <summary>
