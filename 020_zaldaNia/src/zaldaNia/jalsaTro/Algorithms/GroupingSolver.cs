@@ -66,11 +66,8 @@ namespace zaldaNia.jalsaTro.Algorithms
 					between[key] = old + weight;
 				}
 			}
-			int groups = 0;
-			foreach (bool isAlive in alive)
-			{
-				groups += isAlive ? 1 : 0;
-			}
+			// Each group number was given to a node, so every group holds one at first.
+			int groups = count;
 			while (groups > Math.Max(1, minGroupCount))
 			{
 				long bestKey = -1;
