@@ -131,12 +131,10 @@ namespace zaldaNia.jalsaTro.UI.Model
         clone.InsertChild((IStripe) ((ICloneable) child).Clone(), clone.children.Count);
       }
       clone.labels = new LabelCollection();
+      var cloneLabels = new LabelSupport(clone);
       foreach (ILabel label in labels)
       {
-        clone.labels.Add(new TextLabel(label.LabelModelParameter, label.Text)
-        {
-          Owner = clone, Style = label.Style, PreferredSize = label.PreferredSize, Tag = label.Tag
-        });
+        cloneLabels.AddLabel(label.LabelModelParameter, label.Style, label.Text, label.PreferredSize, label.Tag);
       }
       return clone;
     }
