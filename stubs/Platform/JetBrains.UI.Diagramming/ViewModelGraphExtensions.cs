@@ -17,7 +17,7 @@ namespace JetBrains.UI.Diagramming
       graph.ContainsNode(node) || graph.GroupNodes.Contains(node);
 
     /// <summary>Adds the groups that hold the element, from its own group up to the top.</summary>
-    public static void GetParentsChain(IDiagramGraph graph, IDiagramGraphElement element, ICollection<IDiagramGroupNode> parents)
+    public static void GetParentsChain(this IDiagramGraph graph, IDiagramGraphElement element, ICollection<IDiagramGroupNode> parents)
     {
       for (var parent = graph.GetImmediateParent(element); parent != null; parent = graph.GetImmediateParent(parent))
         parents.Add(parent);

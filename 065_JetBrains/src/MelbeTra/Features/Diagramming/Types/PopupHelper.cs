@@ -706,13 +706,13 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
       {
         var source = edge.Source;
         List<IDiagramGroupNode> parentsSource = new List<IDiagramGroupNode>();
-        ViewModelGraphExtensions.GetParentsChain(wrapper.ViewModelGraph, source, parentsSource);
+        wrapper.ViewModelGraph.GetParentsChain(source, parentsSource);
         parents.AddRange(parentsSource);
         itemsToSelect.Add(source);
         
         var target = edge.Target;
         List<IDiagramGroupNode> parentsTarget = new List<IDiagramGroupNode>();
-        ViewModelGraphExtensions.GetParentsChain(wrapper.ViewModelGraph, target, parentsTarget);
+        wrapper.ViewModelGraph.GetParentsChain(target, parentsTarget);
         parents.AddRange(parentsTarget);
         itemsToSelect.Add(target);
       }
