@@ -174,10 +174,10 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
       ReturnTypeEdgeStyle = CreateDependencyEdgeStyle(IsDarkTheme ? Color.FromRgb(210, 110, 210) : Color.FromRgb(199, 73, 204), ArrowType.Default);
     }
 
-    private static PolylineEdgeStyle CreateDependencyEdgeStyle(Color color, ArrowType arrowType)
+    private static PolylineEdgeStyle CreateDependencyEdgeStyle(Color color, ArrowType arrowType, double width = 3)
     {
       var brush = new SolidColorBrush(color);
-      return new PolylineEdgeStyle(new Pen(brush, 3))
+      return new PolylineEdgeStyle(new Pen(brush, width))
       {
         TargetArrow = DefaultArrow.Create(arrowType, new Pen(brush, 1), arrowType == ArrowType.Triangle ? Brushes.Transparent : brush, 0, 2)
       };
@@ -197,11 +197,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
         case TypeElementDependencyType.ReturnType:
           return ReturnTypeEdgeStyle;
         case TypeElementDependencyType.Usages when relation.Dependency is UsagesDependency usages:
-          var width = TypeDependenciesUtil.GetWidthByWeight(usages.Usages.Count);
-          return new PolylineEdgeStyle(new Pen(DefaultWeightedEdgeColor, width))
-          {
-            TargetArrow = DefaultArrow.Create(ArrowType.Default, new Pen(DefaultWeightedEdgeColor, 1), DefaultWeightedEdgeColor, 0, 2)
-          };
+          return CreateDependencyEdgeStyle(DefaultWeightedEdgeColor.Color, ArrowType.Default, TypeDependenciesUtil.GetWidthByWeight(usages.Usages.Count));
       }
       return base.GetEdgeStyle(edge, yEdge);
     }
