@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using JetBrains.Annotations;
@@ -67,9 +68,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeElementsDependencies
         return;
       lock (myDependencies)
       {
-        var dependency = Find<UsagesDependency>(ownerTypeElement, targetTypeElement);
-        if (dependency == null)
-          AddDependency(ownerTypeElement, dependency = new UsagesDependency(this, ownerTypeElement, targetTypeElement));
+        var dependency = FindOrAdd(ownerTypeElement, targetTypeElement, () => new UsagesDependency(this, ownerTypeElement, targetTypeElement));
         if (occurrence != null)
           dependency.Usages.Add(occurrence);
       }
@@ -91,17 +90,17 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeElementsDependencies
       if (DeclaredElementEqualityComparer.TypeElementComparer.Equals(ownerTypeElement, targetTypeElement))
         return;
       lock (myDependencies)
-      {
-        var dependency = Find<ReturnTypeDependency>(ownerTypeElement, targetTypeElement);
-        if (dependency == null)
-          AddDependency(ownerTypeElement, dependency = new ReturnTypeDependency(this, ownerTypeElement, targetTypeElement));
-        dependency.TypeMembers.Add(member);
-      }
+        FindOrAdd(ownerTypeElement, targetTypeElement, () => new ReturnTypeDependency(this, ownerTypeElement, targetTypeElement)).TypeMembers.Add(member);
     }
 
-    /// <summary>The owner's dependency of the kind on the target, where it has one.</summary>
-    private T Find<T>(ITypeElement ownerTypeElement, ITypeElement targetTypeElement) where T : TypeElementsDependency =>
-      GetOrCreate(ownerTypeElement).TargetsToDependenciesMap[targetTypeElement].OfType<T>().FirstOrDefault();
+    /// <summary>The owner's dependency of the kind on the target; the one made is added where it has none.</summary>
+    private T FindOrAdd<T>(ITypeElement ownerTypeElement, ITypeElement targetTypeElement, Func<T> create) where T : TypeElementsDependency
+    {
+      var dependency = GetOrCreate(ownerTypeElement).TargetsToDependenciesMap[targetTypeElement].OfType<T>().FirstOrDefault();
+      if (dependency == null)
+        AddDependency(ownerTypeElement, dependency = create());
+      return dependency;
+    }
 
     internal bool Contains([NotNull] TypeElementsDependency dependency)
     {
