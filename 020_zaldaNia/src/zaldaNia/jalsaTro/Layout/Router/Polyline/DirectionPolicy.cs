@@ -21,7 +21,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
       if (!Context.ContainsTarget( enteredCell ) || Context.ContainsTarget( currentEntrance.Cell ))
         return 0;
       Edge edge = Context.CurrentEdge;
-      PortConstraint pc = PortObstacleFilter.GetPortConstraint( Configuration.Graph, edge, false );
+      PortConstraint pc = PortConstraint.GetTargetPortConstraint( Configuration.Graph, edge );
       if (pc == null)
         return 0;
       Direction direction = PathSearch.GetEntranceDirection( currentEntrance, enteredCell );

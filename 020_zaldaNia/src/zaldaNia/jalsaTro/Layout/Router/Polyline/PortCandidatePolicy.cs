@@ -28,7 +28,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
       if (!IsStart( entrance ))
         return 0;
       Edge edge = Context.CurrentEdge;
-      PortConstraint pc = PortObstacleFilter.GetPortConstraint( Configuration.Graph, edge, true );
+      PortConstraint pc = PortConstraint.GetSourcePortConstraint( Configuration.Graph, edge );
       if (pc == null)
         return 0;
       int violations = 0;

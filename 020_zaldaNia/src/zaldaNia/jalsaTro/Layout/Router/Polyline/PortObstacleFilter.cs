@@ -22,16 +22,6 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
     private List<Point2D> ports;
 
     /// <summary>
-    /// The port constraint of the edge's source or target, or null.
-    /// </summary>
-    internal static PortConstraint GetPortConstraint( LayoutGraph graph, Edge edge, bool source )
-    {
-      IDataAccessor dp = graph.GetDataProvider( source
-          ? PortConstraintKeys.SourcePortConstraintDpKey : PortConstraintKeys.TargetPortConstraintDpKey );
-      return dp != null ? dp.Get( edge ) as PortConstraint : null;
-    }
-
-    /// <summary>
     /// Whether the cell is one through which the edge's strong source (or target) port is reached.
     /// </summary>
     internal static bool HoldsPort( PartitionCell cell, Edge edge, bool source )
@@ -58,7 +48,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 
     private void AddStrongPort( LayoutGraph graph, Edge edge, bool source, Point2D port )
     {
-      PortConstraint pc = GetPortConstraint( graph, edge, source );
+      PortConstraint pc = source ? PortConstraint.GetSourcePortConstraint( graph, edge ) : PortConstraint.GetTargetPortConstraint( graph, edge );
       if (pc == null || !pc.Strong)
         return;
       portEdges.Add( edge );
