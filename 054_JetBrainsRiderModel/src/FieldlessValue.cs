@@ -1,4 +1,3 @@
-using System;
 using JetBrains.Platform.RdFramework;
 using JetBrains.Platform.RdFramework.Base;
 using JetBrains.Platform.RdFramework.Util;
@@ -10,7 +9,7 @@ namespace JetBrains.Rider.Model
   /// A value of the protocol whose fields no file of this part names, so it carries none: it is read and written as
   /// nothing, printed as its type's name, and equal to any other value of its type.
   /// </summary>
-  public abstract class FieldlessValue<T> : IEquatable<T>, IPrintable where T : FieldlessValue<T>, new()
+  public abstract class FieldlessValue<T> : IPrintable where T : FieldlessValue<T>, new()
   {
     public static T Read(SerializationCtx ctx, UnsafeReader reader) => new T();
 
@@ -18,13 +17,9 @@ namespace JetBrains.Rider.Model
     {
     }
 
-    public void Print(PrettyPrinter printer) => printer.Print(ToString());
+    public void Print(PrettyPrinter printer) => printer.Print(typeof(T).Name + " ()");
 
-    public override string ToString() => typeof(T).Name + " ()";
-
-    public bool Equals(T other) => !ReferenceEquals(other, null);
-
-    public override bool Equals(object obj) => Equals(obj as T);
+    public override bool Equals(object obj) => obj is T;
 
     public override int GetHashCode() => 0;
   }

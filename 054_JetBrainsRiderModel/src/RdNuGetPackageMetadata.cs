@@ -7,8 +7,7 @@ namespace JetBrains.Rider.Model
   /// </summary>
   public class RdNuGetPackageMetadata : FieldlessValue<RdNuGetPackageMetadata>
   {
-    public new static CtxReadDelegate<RdNuGetPackageMetadata> Read = (ctx, reader) => new RdNuGetPackageMetadata();
-
+    // A delegate, as its callers hand it to the serializers without naming the type.
     public new static CtxWriteDelegate<RdNuGetPackageMetadata> Write = (ctx, writer, value) => { };
   }
 }

@@ -8,8 +8,7 @@ namespace JetBrains.Rider.Model
   /// </summary>
   public class RdNuGetSmartMetadata : FieldlessValue<RdNuGetSmartMetadata>
   {
-    public new static CtxReadDelegate<RdNuGetSmartMetadata> Read = (ctx, reader) => new RdNuGetSmartMetadata();
-
+    // A delegate, as its callers hand it to the serializers without naming the type.
     public new static CtxWriteDelegate<RdNuGetSmartMetadata> Write = (ctx, writer, value) => { };
   }
 }
