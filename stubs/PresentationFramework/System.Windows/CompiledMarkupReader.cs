@@ -274,7 +274,9 @@ namespace System.Windows
       Unwrapped(() => connector?.GetMethod("Connect").Invoke(myComponent, new[] {connectionId, target}));
     }
 
-    private static object Create(Type type) => Unwrapped(() => Activator.CreateInstance(type));
+    /// <summary>An element of the type, made with its constructor; what that throws comes through as thrown (also for a
+    /// template's factory).</summary>
+    internal static object Create(Type type) => Unwrapped(() => Activator.CreateInstance(type));
 
     /// <summary>What the element's own code throws, not the reflection's wrapper of it.</summary>
     private static object Unwrapped(Func<object> call)

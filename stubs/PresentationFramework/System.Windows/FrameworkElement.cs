@@ -17,7 +17,7 @@ namespace System.Windows
     /// <summary>The element of that name among the element and its logical descendants; null for none.</summary>
     public object FindName(string name)
     {
-      var pending = new System.Collections.Generic.Stack<object>();
+      var pending = new Stack<object>();
       pending.Push(this);
       while (pending.Count > 0)
       {

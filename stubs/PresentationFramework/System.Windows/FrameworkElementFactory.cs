@@ -40,16 +40,7 @@ namespace System.Windows
     /// <summary>Makes the element, with its values and children, each named one kept under its name.</summary>
     internal object Create(FrameworkElement templatedParent, Dictionary<string, object> namedElements)
     {
-      object element;
-      try
-      {
-        element = Activator.CreateInstance(Type);
-      }
-      catch (Reflection.TargetInvocationException exception) when (exception.InnerException != null)
-      {
-        Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(exception.InnerException).Throw();
-        throw;
-      }
+      object element = CompiledMarkupReader.Create(Type);
       if (Name != null)
         namedElements[Name] = element;
       foreach (var value in myValues)
@@ -59,16 +50,13 @@ namespace System.Windows
           if (element is DependencyObject target)
             Data.BindingOperations.SetBinding(target, value.Key, binding);
         }
-        else
+        else if (value.Value is TemplateBindingExtension templateBinding)
         {
-          if (value.Value is TemplateBindingExtension templateBinding)
-          {
-            if (templatedParent != null)
-              Set(element, value.Key, templatedParent.GetValue(templateBinding.Property));
-          }
-          else
-            Set(element, value.Key, value.Value);
+          if (templatedParent != null)
+            Set(element, value.Key, templatedParent.GetValue(templateBinding.Property));
         }
+        else
+          Set(element, value.Key, value.Value);
       }
       foreach (var reference in myResourceReferences)
       {
