@@ -1,16 +1,11 @@
 // Stand-in for WPF's dispatcher of a thread's work (WindowsBase; test-only WPF under Mono, see the project): one for each
-// thread; work asked for at once runs at once on its thread, and work queued waits in its queue, for no message loop
-// runs here.
-using System.Collections.Generic;
-
+// thread; work asked for at once runs at once on its thread, and work queued is not run, for no message loop runs here.
 namespace System.Windows.Threading
 {
   public sealed class Dispatcher
   {
     [ThreadStatic]
     private static Dispatcher ourCurrent;
-
-    private readonly List<DispatcherOperation> myQueue = new List<DispatcherOperation>();
 
     private Dispatcher()
     {
@@ -37,20 +32,15 @@ namespace System.Windows.Threading
       return BeginInvoke(method, priority, all);
     }
 
-    public DispatcherOperation BeginInvoke(Delegate method, DispatcherPriority priority, params object[] args)
-    {
-      var operation = new DispatcherOperation(priority, method ?? throw new ArgumentNullException(nameof(method)), args);
-      lock (myQueue)
-        myQueue.Add(operation);
-      return operation;
-    }
+    public DispatcherOperation BeginInvoke(Delegate method, DispatcherPriority priority, params object[] args) =>
+      new DispatcherOperation(method ?? throw new ArgumentNullException(nameof(method)), args);
 
     /// <summary>Runs the work on this dispatcher's thread now, and gives its result.</summary>
     public object Invoke(DispatcherPriority priority, Delegate method)
     {
       if (!CheckAccess())
         throw new InvalidOperationException("The work of a dispatcher runs on its own thread here.");
-      return new DispatcherOperation(priority, method ?? throw new ArgumentNullException(nameof(method)), null).Invoke();
+      return new DispatcherOperation(method ?? throw new ArgumentNullException(nameof(method)), null).Invoke();
     }
   }
 }
