@@ -1,8 +1,9 @@
 // Stand-in for WPF's element of a user interface (PresentationCore; Mono has no WPF), for the tests' output only: the
-// properties that hold an element load under Mono, and an element made here is an object that draws nothing (not one of
-// Mono's dependency objects, whose equality is not written); its keyboard and mouse events are there to be handled (no
-// input comes), and its routed events reach the handlers added for them when raised (a handler's failure is the
-// raiser's); with no layout pass, an element is arranged again as soon as it is told to be, and it is never drawn.
+// properties that hold an element load under Mono, and an element made here is a visual that draws nothing (a dependency
+// object, whose equality Mono's WindowsBase doesn't write: tests that meet it take the WindowsBase stand-in); its
+// keyboard and mouse events are there to be handled (no input comes), and its routed events reach the handlers added for
+// them when raised (a handler's failure is the raiser's); with no layout pass, an element is arranged again as soon as it
+// is told to be, and it is never drawn.
 using System.Collections.Generic;
 
 namespace System.Windows
@@ -92,7 +93,11 @@ namespace System.Windows
 
     public event DragEventHandler Drop;
 
-    public bool ClipToBounds { get; set; }
+    public bool ClipToBounds
+    {
+      get => (bool) GetValue(ClipToBoundsProperty);
+      set => SetValue(ClipToBoundsProperty, value);
+    }
 
     /// <summary>Whether the element is drawn on whole pixels (nothing is drawn here).</summary>
     public bool SnapsToDevicePixels { get; set; }
@@ -126,10 +131,18 @@ namespace System.Windows
     /// <summary>The gestures of input that run commands on the element.</summary>
     public Input.InputBindingCollection InputBindings { get; } = new Input.InputBindingCollection();
 
-    public bool IsEnabled { get; set; } = true;
+    public bool IsEnabled
+    {
+      get => (bool) GetValue(IsEnabledProperty);
+      set => SetValue(IsEnabledProperty, value);
+    }
 
     /// <summary>Whether the element can take the keyboard.</summary>
-    public bool Focusable { get; set; }
+    public bool Focusable
+    {
+      get => (bool) GetValue(FocusableProperty);
+      set => SetValue(FocusableProperty, value);
+    }
 
     /// <summary>Whether the element is shown (a window while it is open).</summary>
     public bool IsVisible { get; protected internal set; }
