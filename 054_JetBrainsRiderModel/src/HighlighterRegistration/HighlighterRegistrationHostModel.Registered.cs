@@ -1,6 +1,4 @@
 using JetBrains.Platform.RdFramework;
-using JetBrains.Platform.RdFramework.Base;
-using JetBrains.Platform.RdFramework.Util;
 using JetBrains.Util.PersistentMap;
 
 // The values that HighlighterRegistrationHostModel registers for the highlighters' registry, which no file of

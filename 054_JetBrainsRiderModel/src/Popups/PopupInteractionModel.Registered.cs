@@ -1,5 +1,4 @@
 using JetBrains.Platform.RdFramework;
-using JetBrains.Platform.RdFramework.Base;
 using JetBrains.Platform.RdFramework.Util;
 using JetBrains.Util.PersistentMap;
 
