@@ -313,19 +313,8 @@ namespace JetBrains.Rider.Model.Refactorings
   {
   }
 
-  public class MoveIntoMatchingFilesModel : IPrintable, IAutomation
+  public class MoveIntoMatchingFilesModel : FieldlessValue<MoveIntoMatchingFilesModel>, IAutomation
   {
-    public static MoveIntoMatchingFilesModel Read(SerializationCtx ctx, UnsafeReader reader) => new MoveIntoMatchingFilesModel();
-
-    public static void Write(SerializationCtx ctx, UnsafeWriter writer, MoveIntoMatchingFilesModel value)
-    {
-    }
-
-    public void Print(PrettyPrinter printer) => printer.Print("MoveIntoMatchingFilesModel ()");
-
-    public override bool Equals(object obj) => obj is MoveIntoMatchingFilesModel;
-
-    public override int GetHashCode() => 0;
   }
 
   public class MoveStaticMemberMemberModel : FieldlessValue<MoveStaticMemberMemberModel>
