@@ -1,5 +1,6 @@
 // Stand-in for WPF's grid (Mono has no WPF), for the tests' output only: a panel of rows and columns that keeps its
-// children, each with the cell it is placed in and the rows and columns it spans, and draws nothing.
+// children, each with the cell it is placed in (its attached properties) and the rows and columns it spans, and draws
+// nothing.
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
@@ -10,27 +11,24 @@ namespace System.Windows.Controls
     private static readonly ConditionalWeakTable<UIElement, Dictionary<string, int>> ourCells =
       new ConditionalWeakTable<UIElement, Dictionary<string, int>>();
 
-    public static readonly DependencyProperty RowProperty = DependencyProperty.RegisterAttached("Row", typeof(int), typeof(Grid));
+    public static readonly DependencyProperty RowProperty = DependencyProperty.RegisterAttached("Row", typeof(int), typeof(Grid), new PropertyMetadata(0));
 
-    public static readonly DependencyProperty ColumnProperty = DependencyProperty.RegisterAttached("Column", typeof(int), typeof(Grid));
+    public static readonly DependencyProperty ColumnProperty = DependencyProperty.RegisterAttached("Column", typeof(int), typeof(Grid), new PropertyMetadata(0));
 
     public RowDefinitionCollection RowDefinitions { get; } = new RowDefinitionCollection();
 
     public ColumnDefinitionCollection ColumnDefinitions { get; } = new ColumnDefinitionCollection();
 
-    public static void SetRow(UIElement element, int value) => ourCells.GetOrCreateValue(element)["Row"] = value;
+    public static void SetRow(UIElement element, int value) => element.SetValue(RowProperty, value);
 
-    public static void SetColumn(UIElement element, int value) => ourCells.GetOrCreateValue(element)["Column"] = value;
+    public static void SetColumn(UIElement element, int value) => element.SetValue(ColumnProperty, value);
 
     public static void SetRowSpan(UIElement element, int value) => ourCells.GetOrCreateValue(element)["RowSpan"] = value;
 
     public static void SetColumnSpan(UIElement element, int value) => ourCells.GetOrCreateValue(element)["ColumnSpan"] = value;
 
-    public static int GetRow(UIElement element) => Get(element, "Row", 0);
+    public static int GetRow(UIElement element) => (int) element.GetValue(RowProperty);
 
-    public static int GetColumn(UIElement element) => Get(element, "Column", 0);
-
-    private static int Get(UIElement element, string key, int otherwise) =>
-      ourCells.TryGetValue(element, out var cell) && cell.TryGetValue(key, out var value) ? value : otherwise;
+    public static int GetColumn(UIElement element) => (int) element.GetValue(ColumnProperty);
   }
 }
