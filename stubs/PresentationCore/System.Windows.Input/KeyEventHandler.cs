@@ -1,5 +1,0 @@
-// Stand-in for WPF's handler of a key pressed or let go over an element (Mono has no WPF), for the tests' output only.
-namespace System.Windows.Input
-{
-  public delegate void KeyEventHandler(object sender, KeyEventArgs e);
-}
