@@ -29,5 +29,16 @@ namespace zaldaNia.Tests
 				Is.EqualTo(new[] { new Point2D(55, 35), new Point2D(55, 80), new Point2D(145, 125) }));
 			Assert.That(graph.GetSourcePoint(e), Is.EqualTo(new Point2D(5, 5)));
 		}
+
+		[Test]
+		public void MovingAnEdgeOfAnUnlicensedGraphToTheEndListsNoEdge()
+		{
+			var graph = new DefaultLayoutGraph();
+			Edge e = graph.CreateEdge(graph.CreateNode(), graph.CreateNode());
+
+			graph.MoveToLast(e);
+
+			Assert.That(graph.CreateEdgeCursor().Ok, Is.False);
+		}
 	}
 }

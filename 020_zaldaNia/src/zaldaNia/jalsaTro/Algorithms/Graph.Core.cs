@@ -426,6 +426,10 @@ namespace zaldaNia.jalsaTro.Algorithms
 		/// <summary>Moves the edge to the end of the graph's edge sequence and numbers the edges anew.</summary>
 		public virtual void MoveToLast(Edge e)
 		{
+			if (unlicensed)
+			{
+				return;
+			}
 			Unlink(e, ref firstEdge, ref lastEdge);
 			Append(e, ref firstEdge, ref lastEdge);
 			updateIndices();
