@@ -130,6 +130,17 @@ namespace JetBrains.dotCover.StandaloneRunner.History.Tests
     }
 
     [Test]
+    public void TitlesOfProgramsThatShareNoFolderStayWhole()
+    {
+      var manager = CreateManager();
+      manager.UpdateConfiguartion(null, Run("/opt/calc/Calc.exe", null), UpdateConfigurationFlags.UpdateLaunchTime);
+      manager.UpdateConfiguartion(null, Run("/srv/web/Web.exe", null), UpdateConfigurationFlags.UpdateLaunchTime);
+
+      manager.Generate(32, 16, out var histories, out _);
+      Assert.That(histories.Select(h => h.Title.Value), Is.EqualTo(new[] {"/srv/web/Web.exe", "/opt/calc/Calc.exe"}));
+    }
+
+    [Test]
     public void DamagedStorageReadsAsEmptyAndIsRewrittenOnTheNextChange()
     {
       Storage.WriteAllText("<History><HistoryList><HistoryItem LastLaunchTicks=");

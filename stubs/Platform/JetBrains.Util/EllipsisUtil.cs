@@ -18,7 +18,7 @@ namespace JetBrains.Util
       if (parts.Length > 1)
         while (parts.All(p => shared < p.Length - 1 && string.Equals(p[shared], parts[0][shared], StringComparison.OrdinalIgnoreCase)))
           shared++;
-      if (shared == 0)
+      if (shared == 0 || shared == 1 && parts[0][0].Length == 0) // the empty root of rooted Unix paths is no folder
         return paths.ToArray();
       return parts.Select(p => ellipsis + Path.DirectorySeparatorChar + string.Join(Path.DirectorySeparatorChar.ToString(), p.Skip(shared))).ToArray();
     }

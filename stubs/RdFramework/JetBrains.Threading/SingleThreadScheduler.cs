@@ -34,10 +34,16 @@ namespace JetBrains.Threading
       lifetime.OnTermination(myQueue.CompleteAdding);
     }
 
+    /// <summary>An action queued once the lifetime has ended (the queue closed, even between a check and the add) is dropped.</summary>
     public void Queue(Action action)
     {
-      if (!myQueue.IsAddingCompleted)
+      try
+      {
         myQueue.Add(action);
+      }
+      catch (InvalidOperationException)
+      {
+      }
     }
   }
 }
