@@ -50,15 +50,5 @@ namespace JetBrains.Platform.VisualStudio.SinceVs16.Tests
     public ComponentContainer OpenSolution(Lifetime lifetime) =>
       new ComponentContainer(lifetime, "Solution").RegisterCatalog<SolutionComponentAttribute>(myCatalogSet)
         .RegisterCatalog<SolutionInstanceComponentAttribute>(myCatalogSet).ChainTo(Shell);
-
-    /// <summary>The components of a text control that Visual Studio opens in the view, made while it lives.</summary>
-    public ComponentContainer OpenTextControl(Lifetime lifetime, VsTextControlDevTenEnvoy envoy, params object[] objects)
-    {
-      var container = new ComponentContainer(lifetime, "TextControl").RegisterCatalog<VsTextControlComponentAttribute>(myCatalogSet)
-        .Register(envoy).ChainTo(Shell);
-      foreach (var instance in objects)
-        container.Register(instance);
-      return container;
-    }
   }
 }
