@@ -1,7 +1,8 @@
 using System.Linq;
+using JetBrains.Application.Components;
 using JetBrains.Application.Settings;
-using JetBrains.Application.Threading;
 using JetBrains.Lifetimes;
+using JetBrains.TestFramework.Application.Zones;
 using JetBrains.TestFramework.Components;
 using JetBrains.TestFramework.Utils;
 using JetBrains.TextControl;
@@ -13,9 +14,14 @@ using NUnit.Framework;
 
 namespace JetBrains.TestFramework.TextControl.Tests
 {
-  /// <summary>The text control components of the test shell.</summary>
+  /// <summary>The test shell of the text control's tests.</summary>
+  public interface ITextControlTestsEnvZone : ITestsEnvZone, ITextControlsZone
+  {
+  }
+
+  /// <summary>The text control components of the test shell, made by the test environment's shell container.</summary>
   [TestFixture]
-  public class TextControlTestComponentsTests
+  public class TextControlTestComponentsTests : TestEnvironmentAssembly<ITextControlTestsEnvZone>
   {
     /// <summary>A text control that stays registered when disposed.</summary>
     private sealed class StuckTextControl : ITextControl
@@ -27,11 +33,10 @@ namespace JetBrains.TestFramework.TextControl.Tests
     [Test]
     public void TheTeardownDisposesTheTextControlsATestLeftAndReportsThem()
     {
-      var running = new RunningTextControls();
-      // The teardowns run after each test for as long as the shell lives, which this test does not end.
-      var tearDowns = new TearDownComponents(new LifetimeDefinition().Lifetime,
-        new ITearDown[] {new TestEnsureAllTextControlsDisposed(running, Logger.GetLogger("Test"))}, new IObsoleteTearDown[0], new IFixtureTearDown[0],
-        new ShellLocks());
+      var shell = (ComponentContainer) WaitForStartedTestShell();
+      var running = shell.GetComponent<RunningTextControls>();
+      // The teardowns of the shell's components, as a test's run makes them.
+      var tearDowns = (TearDownComponents) shell.Create(typeof(TearDownComponents));
       using (var trap = new TestLoggerListener())
       {
         tearDowns.TearDownUnguarded();
@@ -55,8 +60,7 @@ namespace JetBrains.TestFramework.TextControl.Tests
     {
       Lifetime.Using(lifetime =>
       {
-        var running = new RunningTextControls();
-        new TestTextControlFocusSupport(lifetime, running);
+        var running = WaitForStartedTestShell().GetComponent<RunningTextControls>();
         var first = new TextControlImpl(running, new WindowModelImpl());
         var second = new TextControlImpl(running, new WindowModelImpl());
 
@@ -68,6 +72,7 @@ namespace JetBrains.TestFramework.TextControl.Tests
         second.Dispose();
         first.Window.Focus();
         Assert.That(((WindowModelImpl) second.Window).IsFocused.Value, "a disposed text control's window is no longer followed");
+        first.Dispose();
       });
     }
 
@@ -76,8 +81,9 @@ namespace JetBrains.TestFramework.TextControl.Tests
     {
       Lifetime.Using(lifetime =>
       {
-        var store = new SettingsStore();
-        var component = new GutterMarginTestComponent(store, lifetime);
+        var shell = WaitForStartedTestShell();
+        var store = shell.GetComponent<SettingsStore>();
+        var component = shell.GetComponent<GutterMarginTestComponent>();
         var enabled = component.IsEnabled(lifetime, ContextRange.ApplicationWide);
         Assert.That(component.IsApplicable() && enabled.Value);
         store.SetValue((GutterMarginSettingsKey key) => key.UseGutterMargin, false);
