@@ -10,12 +10,14 @@ using JetBrains.MelbeTra.Feature.Services.LiveTemplates.QuickLists;
 using JetBrains.MelbeTra.Feature.Services.LiveTemplates.Scope;
 using JetBrains.MelbeTra.Feature.Services.LiveTemplates.Settings;
 using JetBrains.MelbeTra.Feature.Services.LiveTemplates.Templates;
+using JetBrains.MelbeTra.Resources.Shell;
 
 namespace JetBrains.PsiFeatures.UIInteractive.LiveTemplates.SrcView.TemplateEditor
 {
   /// <summary>
   /// The list of the templates of a settings layer, of one kind and (when chosen) one category, with the quick list of
-  /// the scope category when the panel shows it; its selection makes the current filter.
+  /// the scope category when the panel shows it; its selection makes the current filter, with the scope category chosen
+  /// above the list.
   /// </summary>
   public class TemplatesFilterPanel : UserControl
   {
@@ -48,6 +50,13 @@ namespace JetBrains.PsiFeatures.UIInteractive.LiveTemplates.SrcView.TemplateEdit
       myList.MouseDown += (sender, args) => myDragStart = args.Button == MouseButtons.Left ? args.Location : (Point?) null;
       myList.MouseMove += OnListMouseMove;
       Controls.Add(myList);
+      // The scope categories of the registered providers to choose from; the one chosen is the filter's, for which a
+      // new template is made.
+      var scopeCategories = new ComboBox {Dock = DockStyle.Top, DropDownStyle = ComboBoxStyle.DropDownList, FormattingEnabled = true};
+      scopeCategories.Format += (sender, args) => args.Value = ((IScopeCategoryUIProvider) args.ListItem).MainPoint.GetType().Name;
+      scopeCategories.Items.AddRange(Shell.Instance.GetComponents<IScopeCategoryUIProvider>().Cast<object>().ToArray());
+      scopeCategories.SelectedIndexChanged += (sender, args) => ScopeCategoryUIProvider = (IScopeCategoryUIProvider) scopeCategories.SelectedItem;
+      Controls.Add(scopeCategories);
       // The list is read again each time the panel is shown, so it follows the changes made while hidden.
       controlIsVisible?.Change.Advise(lifetime, visible =>
       {
