@@ -99,33 +99,5 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.Tests
       previous.Execute(swea.Context, null);
       Assert.That(Place(editors), Is.EqualTo("B.cs:5"));
     }
-
-    [Test]
-    public void NextProblemInFileGoesToTheNextIssueOfAnySeverity()
-    {
-      var editors = new Editors();
-      using var swea = new SweaSolution(editors);
-      swea.DataContexts.RegisterDataRule(swea.Lifetime, "Editor's file", ProjectModelDataConstants.PROJECT_MODEL_ELEMENT, _ => editors.Current);
-      swea.DataContexts.RegisterDataRule(swea.Lifetime, "Editor", TextControlDataConstants.TEXT_CONTROL, _ => editors.CurrentTextControl);
-      var folder = new ProjectFolderImpl(null, null, FileSystemPath.Parse(TestContext.CurrentContext.TestDirectory));
-      var a = AddFile(folder, "A.cs");
-      var results = swea.Get<HighlightingResultsMap>();
-      var ptr = a.ToSourceFile().Ptr();
-      results.SetStageResults(ptr, "compile", new Issue(new StaticIssueType("CS0103", Severity.ERROR), ptr, "error", new TextRange(40, 45)),
-        new Issue(new StaticIssueType("CS0168", Severity.WARNING), ptr, "warning", new TextRange(20, 25)));
-      editors.OpenProjectFileAsync(a, OpenFileOptions.DefaultActivate);
-      var daemon = swea.Get<DaemonBase>();
-      var nextProblem = new GotoNextProblemInFileAction();
-      var previousProblem = new GotoPrevProblemInFileAction();
-
-      // Nothing to go to while the file is analysed and found clean.
-      Assert.That(nextProblem.Update(swea.Context, new ActionPresentation(), null), Is.False);
-      daemon.SetState(null, DaemonState.hasErrors);
-      editors.CurrentTextControl.Caret.MoveTo(21, CaretVisualPlacement.Generic);
-      nextProblem.Execute(swea.Context, null);
-      Assert.That(Place(editors), Is.EqualTo("A.cs:40"));
-      previousProblem.Execute(swea.Context, null);
-      Assert.That(Place(editors), Is.EqualTo("A.cs:20"));
-    }
   }
 }

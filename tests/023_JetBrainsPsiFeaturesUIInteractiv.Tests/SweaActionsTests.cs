@@ -52,7 +52,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.Tests
       Container = new ComponentContainer(myLifetime.Lifetime, "Solution").RegisterCatalog<SolutionComponentAttribute>(catalogSet)
         .Register(catalogSet).Register(Solution).Register(Settings).Register(new SolutionSettings(Settings)).Register(locks)
         .Register(Host).Register(ActionManager).Register(new ToolWindowManager()).Register(new GroupingEventFactory(locks))
-        .Register(JetBrains.Application.UI.Components.Theming.LightTheming.Instance).Register(new ProjectModelElementPresentationService())
+        .Register(new ProjectModelElementPresentationService())
         .Register(new SolutionLifetimes(myLifetime.Lifetime));
       Container.Register(new GroupingManager(Container));
       foreach (var part in hostParts)
