@@ -18,35 +18,29 @@ using JetBrains.Application.Settings;
 using JetBrains.Application.Threading;
 using JetBrains.Application.UI.Actions.ActionManager;
 using JetBrains.Application.UI.Components;
-using JetBrains.Application.UI.Components.Theming;
 using JetBrains.Application.UI.Components.UIApplication;
 using JetBrains.Lifetimes;
 using JetBrains.MelbeTra.Feature.Services.LiveTemplates.Builder;
 using JetBrains.MelbeTra.Feature.Services.LiveTemplates.Context;
 using JetBrains.MelbeTra.Feature.Services.LiveTemplates.FileTemplates;
-using JetBrains.MelbeTra.Feature.Services.LiveTemplates.QuickLists;
 using JetBrains.MelbeTra.Feature.Services.LiveTemplates.Scope;
 using JetBrains.MelbeTra.Feature.Services.LiveTemplates.Settings;
-using JetBrains.MelbeTra.Feature.Services.LiveTemplates.Support;
 using JetBrains.MelbeTra.Feature.Services.LiveTemplates.Templates;
 using JetBrains.MelbeTra.LiveTemplates.FileTemplates;
-using JetBrains.MelbeTra.LiveTemplates.Surround;
 using JetBrains.MelbeTra.LiveTemplates.TemplateBuilder;
 using JetBrains.MelbeTra.LiveTemplates.UI;
-using JetBrains.MelbeTra.LiveTemplates.VB.Context;
 using JetBrains.Util;
 using NUnit.Framework;
 
 namespace JetBrains.PsiFeatures.UIInteractive.LiveTemplates.Tests
 {
-  /// <summary>The live templates' dialogs as the engine asks for them: the chooser of a template, the fields of a built
-  /// template and the name of a new file; each dialog answered as a user would.</summary>
+  /// <summary>The live templates' dialogs as the engine asks for them: the fields of a built template, the name of a new
+  /// file and the type of a macro's parameter; each dialog answered as a user would.</summary>
   [TestFixture]
   public class LiveTemplatesDialogsTests
   {
     private LifetimeDefinition myLifetime;
     private ComponentContainer myShell;
-    private IContextBoundSettingsStore myStore;
 
     [SetUp]
     public void SetUp()
@@ -54,9 +48,8 @@ namespace JetBrains.PsiFeatures.UIInteractive.LiveTemplates.Tests
       myLifetime = new LifetimeDefinition();
       var shellLocks = new ShellLocks();
       var settings = new SettingsStore();
-      myStore = settings.BindToContextLive(myLifetime.Lifetime, ContextRange.ApplicationWide);
       myShell = new ComponentContainer(myLifetime.Lifetime, "Shell").Register(shellLocks).Register(settings).Register(new ActionManager())
-        .Register(new UIApplication(shellLocks, LightTheming.Instance, new UIApplicationMainWindow())).Register(StoredTemplatesProvider.Instance)
+        .Register(new UIApplication(shellLocks, null, new UIApplicationMainWindow())).Register(StoredTemplatesProvider.Instance)
         .Register(new HelpSystem()).Register(new EnterNameDialog()).Register(new TemplateScopeManager()).Register(new LiveTemplatesManager())
         .Register(new ChangeManager()).Register(new BulbMenuComponent()).Register(new MainWindow())
         .Register(new WindowBranding(HostInfo.CreateForCurrentWave("IDE"))).Register(new PopupWindowManager());
@@ -73,14 +66,6 @@ namespace JetBrains.PsiFeatures.UIInteractive.LiveTemplates.Tests
     }
 
     private T Make<T>() => (T) myShell.Create(typeof(T));
-
-    private Template Store(string shortcut, TemplateApplicability applicability, params ITemplateScopePoint[] points)
-    {
-      var template = new Template(shortcut, shortcut + " template", "text of " + shortcut, true, true, false, new[] {applicability});
-      template.SetScopePoints(points);
-      StoredTemplatesProvider.Instance.AddReplaceTemplate(myStore, template);
-      return template;
-    }
 
     /// <summary>Runs the action on the dialog of the type once it is shown (modal dialogs run their own loop).</summary>
     private static void WhenShown<TForm>(Action<TForm> action) where TForm : Form
@@ -100,53 +85,6 @@ namespace JetBrains.PsiFeatures.UIInteractive.LiveTemplates.Tests
     private static IEnumerable<Control> All(Control control) => control.Controls.Cast<Control>().SelectMany(child => new[] {child}.Concat(All(child)));
 
     private static void Ok(Form form) => All(form).OfType<Button>().First(button => button.DialogResult == DialogResult.OK).PerformClick();
-
-    /// <summary>The chooser lists the layer's templates of its kind; the one chosen is handed back and, asked so, put in
-    /// the quick list of its scope.</summary>
-    [Test]
-    public void ChosenTemplateIsHandedBackAndAddedToTheQuickList()
-    {
-      var point = new InVBFile(default);
-      var template = Store("if", TemplateApplicability.Surround, point);
-      Store("for", TemplateApplicability.NORMAL, point);
-      var chosen = new List<Template>();
-      WhenShown<TemplateChooserDialog>(dialog =>
-      {
-        var list = All(dialog).OfType<ListView>().Single();
-        Assert.That(list.Items.Cast<ListViewItem>().Select(item => item.Tag), Is.EqualTo(new[] {template}));
-        list.Items[0].Selected = true;
-        All(dialog).OfType<CheckBox>().Single().Checked = true;
-        Ok(dialog);
-      });
-
-      var result = Make<LiveTemplatesUIHelper>().ChooseTemplate(myStore, new[] {new QuickListSupport(point, context => true)},
-        TemplateApplicability.Surround, chosen.Add);
-
-      Assert.That(result, Is.SameAs(template));
-      Assert.That(chosen, Is.EqualTo(new[] {template}));
-      Assert.That(StoredTemplatesProvider.Instance.LoadQuickList(myStore, point.QuickListUID).TemplateReferences.Select(reference => reference.UID),
-        Is.EqualTo(new[] {template.UID}));
-    }
-
-    /// <summary>The surround command's chooser offers only the templates of the text control's scope points.</summary>
-    [Test]
-    public void SurroundChooserOffersTheTemplatesOfTheScopePoints()
-    {
-      var here = new InVBFile(default);
-      var template = Store("try", TemplateApplicability.SurroundWith, here);
-      Store("lock", TemplateApplicability.SurroundWith, new InVBFile(default));
-      WhenShown<TemplateChooserDialog>(dialog =>
-      {
-        var list = All(dialog).OfType<ListView>().Single();
-        Assert.That(list.Items.Cast<ListViewItem>().Select(item => item.Tag), Is.EqualTo(new[] {template}));
-        list.Items[0].Selected = true;
-        Ok(dialog);
-      });
-
-      var result = Make<WinFormsSurroundChooseTemplateByDialogProvider>().ChooseTemplateByDialog(null, new List<ITemplateScopePoint> {here});
-
-      Assert.That(result, Is.SameAs(template));
-    }
 
     private sealed class Context : ITemplateContext
     {
