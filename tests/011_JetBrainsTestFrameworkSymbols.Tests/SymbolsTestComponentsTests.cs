@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
-using JetBrains.Application.BuildScript.Application;
-using JetBrains.Application.Communication;
-using JetBrains.Application.Environment.Components;
-using JetBrains.Application.Environment.RunsProducts;
+using JetBrains.Application.Components;
 using JetBrains.Application.Progress;
-using JetBrains.Application.Threading;
 using JetBrains.Lifetimes;
 using JetBrains.Symbols;
+using JetBrains.TestFramework.Application.Zones;
 using JetBrains.Symbols.Downloader;
 using JetBrains.Util;
 using JetBrains.Util.Logging;
@@ -15,9 +12,14 @@ using NUnit.Framework;
 
 namespace JetBrains.TestFramework.Symbols.Tests
 {
+  /// <summary>The test shell of the symbols' tests.</summary>
+  public interface ISymbolsTestsEnvZone : ITestsEnvZone, SymbolsImplZone
+  {
+  }
+
   /// <summary>The symbols subsystem as the test shell makes it: downloads served from local files, the logs of tests.</summary>
   [TestFixture]
-  public class SymbolsTestComponentsTests
+  public class SymbolsTestComponentsTests : TestEnvironmentAssembly<ISymbolsTestsEnvZone>
   {
     private sealed class Records : ILogEventListener
     {
@@ -32,10 +34,7 @@ namespace JetBrains.TestFramework.Symbols.Tests
       Lifetime.Using(lifetime =>
       {
         var folder = FileSystemDefinition.CreateTemporaryDirectory(lifetime, null, "symbols");
-        var settingsLocation = new ProductSettingsLocation(new HostInfo("SymbolsTest" + Guid.NewGuid().ToString("N"), "Hive", 1, false));
-        var pdbLogger = new FakePdbSpecificLogger();
-        var service = new DownloadServiceMock(new TestDownloaderCookiesStorage(settingsLocation), pdbLogger,
-          new WebProxySettingsReader(), new ShellThreading(), new EulaDialog());
+        var service = WaitForStartedTestShell().GetComponent<DownloadServiceMock>();
         var pdb = new Uri("http://symbols.test/app.pdb/1/app.pdb");
         var served = folder / "served.pdb";
         served.WriteAllText("pdb");
@@ -54,18 +53,18 @@ namespace JetBrains.TestFramework.Symbols.Tests
     }
 
     [Test]
-    public void TheSettingsEngineLogsToTheShellLoggerAndSymbolFailuresAreErrors()
+    public void TheSettingsEngineLogsToTheLoggerItIsGivenAndSymbolFailuresAreErrors()
     {
       Lifetime.Using(lifetime =>
       {
         var records = new Records();
         LogManager.Instance.AddOmnipresentLogger(lifetime, records, LoggingLevel.INFO);
-        var shellLogger = Logger.GetLogger("Shell");
 
-        new TestImplSettingsLogging(lifetime, shellLogger, new ShellThreading(), new ProductConfigurations()).Logger.Log(LoggingLevel.WARN, "setting broken");
-        new FakePdbSpecificLogger().LogFailure("{0} not found", "app.pdb");
+        var shell = WaitForStartedTestShell();
+        shell.GetComponent<TestImplSettingsLogging>().Logger.Log(LoggingLevel.WARN, "setting broken");
+        shell.GetComponent<FakePdbSpecificLogger>().LogFailure("{0} not found", "app.pdb");
 
-        Assert.That(records.Events, Has.Some.Matches<LogEvent>(e => e.Category == "Shell" && e.Level == LoggingLevel.WARN && e.Message == "setting broken"));
+        Assert.That(records.Events, Has.Some.Matches<LogEvent>(e => e.Category == typeof(TestImplSettingsLogging).FullName && e.Level == LoggingLevel.WARN && e.Message == "setting broken"));
         Assert.That(records.Events, Has.Some.Matches<LogEvent>(e => e.Level == LoggingLevel.ERROR && e.Message.Contains("app.pdb not found")));
       });
     }
