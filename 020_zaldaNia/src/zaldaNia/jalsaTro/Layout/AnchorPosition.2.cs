@@ -7,7 +7,8 @@ namespace zaldaNia.jalsaTro.Layout{
 		Tail=1,
 		Head=2,
 		Left=3,
-		Right=4
+		Right=4,
+		UpperLeft=5
 	}
 
 }

@@ -84,7 +84,7 @@ namespace zaldaNia.jalsaTro.Layout
                 if (oldLocation != null&&newLocation!=null) {
                     // Every node moves by the difference; e.g. old center (100,50), new center
                     // (130,20) shifts all by (-30,+30).
-                    LayoutTool.MoveSubgraph(graph,graph.CreateNodeCursor(),oldLocation.X-newLocation.X,oldLocation.Y-newLocation.Y);
+                    LayoutHelper.MoveSubgraph(graph,graph.CreateNodeCursor(),oldLocation.X-newLocation.X,oldLocation.Y-newLocation.Y);
                 }
             } else {
                 ApplyCoreLayout(graph);
@@ -117,12 +117,12 @@ namespace zaldaNia.jalsaTro.Layout
                 return new zaldaNia.jalsaTro.Util.Geom.RectangleBase.Double(0,0,-1,-1);
             } else {
                 zaldaNia.jalsaTro.Algorithms.EdgeList edges = new zaldaNia.jalsaTro.Algorithms.EdgeList();
-                SnapshotList nset;
-                SnapshotList eset;
+                zaldaNia.jalsaTro.Algorithms.NodeSet nset;
+                zaldaNia.jalsaTro.Algorithms.NodeSet eset;
                 zaldaNia.jalsaTro.Algorithms.IEdgeCursor ec;
                 if (IncludingEdges) {
-                    nset = new SnapshotList(@fixed);
-                    eset = new SnapshotList();
+                    nset = new zaldaNia.jalsaTro.Algorithms.NodeSet(@fixed);
+                    eset = new zaldaNia.jalsaTro.Algorithms.NodeSet();
                     for (ec = graph.CreateEdgeCursor(); ec.Ok; ec.Next()) {
                         zaldaNia.jalsaTro.Algorithms.Edge edge = ec.Edge;
                         // Skips edges already seen, so an edge is added to the list at most once.
@@ -137,7 +137,7 @@ namespace zaldaNia.jalsaTro.Layout
                         }
                     }
                 }
-                return LayoutTool.GetBoundingBox(graph, @fixed.Nodes(), edges.Edges(), IncludingLabels);
+                return LayoutHelper.GetBoundingBox(graph, @fixed.Nodes(), edges.Edges(), IncludingLabels);
             }
         }
 
