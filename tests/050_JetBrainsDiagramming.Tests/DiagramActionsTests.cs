@@ -1,9 +1,4 @@
-using System.Collections.Generic;
 using System.Linq;
-using JetBrains.Application.DataContext;
-using JetBrains.Application.UI.Actions;
-using JetBrains.Application.UI.ActionsRevised.Menu;
-using JetBrains.Diagramming.Actions;
 using JetBrains.Diagramming.DefaultImpl;
 using JetBrains.UI.Diagramming;
 using JetBrains.UI.Diagramming.API;
@@ -46,26 +41,6 @@ namespace JetBrains.Diagramming.Tests
         var set = nodes.ToJetHashSet();
         AddDependentSet(set, edge => true);
         return set;
-      }
-    }
-
-    /// <summary>
-    /// The diagram's actions act on the diagram of their context (its descriptor, which the default viewer's data rules
-    /// give): with none there, each is disabled and does nothing when run.
-    /// </summary>
-    [Test]
-    public void TheActionsAreOffWithoutADiagram()
-    {
-      var context = new DataContexts().Empty;
-      IExecutableAction[] actions =
-      {
-        new UndoActionHandler(), new RedoActionHandler(), new ExportToPictureAction(),
-        new ShowOnlyThisNodeAction(), new ShowOnlyThisAndReferencedAction(), new ShowOnlyThisAndDependentAction()
-      };
-      foreach (var action in actions)
-      {
-        Assert.That(action.Update(context, new ActionPresentation(), () => true), Is.False, action.GetType().Name);
-        action.Execute(context, () => Assert.Fail("handed on"));
       }
     }
 

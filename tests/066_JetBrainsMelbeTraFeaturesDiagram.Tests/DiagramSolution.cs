@@ -5,8 +5,6 @@ using JetBrains.Application;
 using JetBrains.Application.Catalogs;
 using JetBrains.Application.Components;
 using JetBrains.Application.Extensibility;
-using JetBrains.Application.UI.Components.Theming;
-using JetBrains.Application.UI.Components.UIApplication;
 using JetBrains.Lifetimes;
 using JetBrains.ProjectModel;
 using JetBrains.ProjectModel.Impl;
@@ -29,10 +27,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Tests
       var catalog = ComponentCatalog.Create(FileSystemPath.Parse(TestContext.CurrentContext.TestDirectory), null, typeof(IDiagramsTestZone));
       var catalogSet = new ShellPartCatalogSet(catalog);
       Shell = new ComponentContainer(myLifetime.Lifetime, "Shell").RegisterCatalog<ShellComponentAttribute>(catalogSet)
-        .Register(new ShellFeaturePartsContainer(catalogSet)).Register(Locks).Register(new JetBrains.Application.Settings.SettingsStore())
-        .Register(new UIApplication(Locks, LightTheming.Instance, new UIApplicationMainWindow())).Register(LightTheming.Instance.ColorThemeManager)
-        .Register(Solutions).Register(new JetBrains.Application.changes.ChangeManager()).Register(new JetBrains.IDE.ResultList.ResultListManager())
-        .Register(new Host());
+        .Register(new ShellFeaturePartsContainer(catalogSet)).Register(new JetBrains.Application.Threading.ShellLocks());
       Folder = FileSystemPath.Parse(Path.Combine(Path.GetTempPath(), "066-" + Path.GetRandomFileName()));
       Directory.CreateDirectory(Folder.FullPath);
       Solution = new SolutionElement(Folder.Combine("Shop.sln"), null, null, null, null);
@@ -40,19 +35,6 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Tests
         .Register(Solution).ChainTo(Shell);
       SolutionModelEx.AttachComponentContainer(Solution, Container);
       JetBrains.MelbeTra.Resources.Shell.Shell.Start(Shell);
-      Solutions.Solutions.Add(myLifetime.Lifetime, Solution);
-    }
-
-    /// <summary>The IDE's parts that the diagram's window takes from the shell: its locks, settings, UI application and theme,
-    /// and the solutions open (this one).</summary>
-    public JetBrains.Application.Threading.ShellLocks Locks { get; } = new JetBrains.Application.Threading.ShellLocks();
-
-    public SolutionsManager Solutions { get; } = new SolutionsManager();
-
-    /// <summary>The IDE's hooks of Windows messages and availability of the action bars' actions (none here).</summary>
-    private sealed class Host : JetBrains.Application.Interop.NativeHook.IWindowsHookManager,
-      JetBrains.Application.UI.ActionSystem.ActionBar.IActionsAvailabilityService
-    {
     }
 
     public ComponentContainer Shell { get; }
