@@ -1,8 +1,10 @@
 using System.Linq;
 using System.Xml;
 using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams;
+using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams.Graph;
 using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams.Loading;
 using JetBrains.ProjectModel;
+using JetBrains.UI.Diagramming;
 using JetBrains.UI.Diagramming.API;
 using NUnit.Framework;
 
@@ -106,6 +108,30 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Tests
         Assert.That(diff.NewElements.OfType<IProjectModelNode>().Select(node => node.Name), Is.EqualTo(new[] {"Web"}));
         var added = diff.NewElements.OfType<IProjectModelEdge>().Single();
         Assert.That((added.Source.Name, added.Target.Name), Is.EqualTo(("Web", "Core")));
+      }
+    }
+
+    /// <summary>A diagram saved before the project Tools came, bound to the solution again: Tools stays new through the bind
+    /// (as the diagram's styling of new elements reads it), and the graph has a diff.</summary>
+    [Test]
+    public void DiagramReadBackAfterAProjectCameKeepsTheProjectNew()
+    {
+      using (var ide = new DiagramSolution())
+      {
+        var src = ide.AddSolutionFolder("Src");
+        ide.AddProject("App", src);
+        var persistence = ide.Shell.GetComponents<IGraphPersistence>().Single();
+        var file = ide.Folder.Combine("Shop.architecture.xml");
+        persistence.WriteToXml(file, ide.Solution.GetComponent<IArchitectureGraphManager>().BuildFromSolution(ide.Solution));
+
+        ide.AddProject("Tools", src);
+        var document = new XmlDocument();
+        document.Load(file.FullPath);
+        var readGraph = (ArchitecturePersistentGraph) persistence.ReadGraphFromXml(document);
+        readGraph.BindToCurrentSolution(ide.Solution);
+
+        Assert.That(readGraph.Nodes.Cast<IProjectModelNode>().Single(node => node.Name == "Tools").Kind, Is.EqualTo(ElementKind.New));
+        Assert.That(readGraph.HasDiff, Is.True);
       }
     }
   }

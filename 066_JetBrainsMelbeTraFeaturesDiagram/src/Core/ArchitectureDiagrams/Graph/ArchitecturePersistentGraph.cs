@@ -285,7 +285,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams.Grap
         }
         else
         {
-          node.Kind = ElementKind.Default;
+          node.Kind = myDiff.NewElements.Contains(node) ? ElementKind.New : ElementKind.Default;
           node.IsValid = true;
         }
       }
@@ -302,7 +302,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams.Grap
         }
         else
         {
-          edge.Kind = ElementKind.Default;
+          edge.Kind = myDiff.NewElements.Contains(edge) ? ElementKind.New : ElementKind.Default;
           edge.IsValid = true;
         }
       }
