@@ -380,7 +380,7 @@ namespace zaldaNia.jalsaTro.Algorithms
 			{
 				Append(edges[i], ref firstEdge, ref lastEdge);
 			}
-			updateIndices();
+			ReindexEdges();
 		}
 
 		/// <summary>Sorts every node's incoming and outgoing edges; a null comparer leaves those lists.</summary>
@@ -432,7 +432,7 @@ namespace zaldaNia.jalsaTro.Algorithms
 			}
 			Unlink(e, ref firstEdge, ref lastEdge);
 			Append(e, ref firstEdge, ref lastEdge);
-			updateIndices();
+			ReindexEdges();
 		}
 
 		/// <summary>Joins e to new end nodes, last among the edges and among its end nodes' edges.</summary>
