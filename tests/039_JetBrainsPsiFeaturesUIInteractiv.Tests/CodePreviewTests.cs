@@ -23,14 +23,14 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.Tests
       try
       {
         File.WriteAllText(folder.Combine("Model.cpp").FullPath, "int a;\nint total = a + 1;\nint c;");
-        using (var solution = new LocalHistorySolution(folder, new SettingsStore(), new Editors(), "Model.cpp"))
+        using (var solution = new OpenSolution(folder, new SettingsStore(), new Editors(), "Model.cpp"))
         {
           var projectFile = solution.Solution.FindProjectItemsByLocation(folder.Combine("Model.cpp")).Single();
           var document = solution.Get<DocumentManager>().GetOrCreateDocument(projectFile);
           var panel = new CodePanel(solution.Solution);
           var ranges = new List<DocumentRange>();
           // The work is internal to the part, as the preview's engine makes it.
-          var type = typeof(CellRendererTests).Assembly.GetReferencedAssemblies().Select(System.Reflection.Assembly.Load)
+          var type = typeof(CodePreviewTests).Assembly.GetReferencedAssemblies().Select(System.Reflection.Assembly.Load)
             .Select(assembly => assembly.GetType("JetBrains.PsiFeatures.UIInteractive.Core.Tree.CodePreview.AsyncShowRangeAction")).Single(found => found != null);
           var action = (AsyncShowActionBase) Activator.CreateInstance(type, new DocumentRange(document, new TextRange(11, 16)), projectFile, null,
             new OneToListMap<DocumentRange, IHighlighter>(), panel, ranges);

@@ -22,7 +22,6 @@ using JetBrains.MelbeTra.Psi.Caches;
 using JetBrains.ProjectModel;
 using JetBrains.ProjectModel.Impl;
 using JetBrains.ProjectModel.Update;
-using JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory;
 using JetBrains.TextControl;
 using JetBrains.Threading;
 using JetBrains.Util;
@@ -47,7 +46,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.Tests
     public ITextControl TryGetTextControl(IProjectFile file) => null;
   }
 
-  /// <summary>The parts of the IDE's host that the local history's window takes and that draw nothing here.</summary>
+  /// <summary>The parts of the IDE's host that the shell's components take and that draw nothing here.</summary>
   public sealed class Host : IApplicationHost, IWindowsHookManager, ITooltipManager, IActionBarManager, IUIApplication,
     JetBrains.Application.UI.PopupLayout.IMainWindowPopupWindowContext
   {
@@ -65,28 +64,25 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.Tests
     public JetBrains.Application.UI.PopupLayout.PopupWindowContextSource Source => null;
   }
 
-  /// <summary>The IDE with its project model and the local history.</summary>
-  public sealed class LocalHistoryTestZone : JetBrains.Application.BuildScript.Application.Zones.IRequire<LocalHistoryZone>,
-    JetBrains.Application.BuildScript.Application.Zones.IRequire<IProjectModelZone>
+  /// <summary>The IDE with its project model.</summary>
+  public sealed class ProjectModelTestZone : JetBrains.Application.BuildScript.Application.Zones.IRequire<IProjectModelZone>
   {
   }
 
-  /// <summary>An open solution of one C++ project, whose shell and solution components the containers make as the IDE does
-  /// (the local history's zone on), with its caches in a folder of their own; opening it again in the same folders is
-  /// opening it in another session of the IDE.</summary>
-  public sealed class LocalHistorySolution : IDisposable
+  /// <summary>An open solution of one C++ project, whose shell and solution components the containers make as the IDE does,
+  /// with its caches in a folder of their own.</summary>
+  public sealed class OpenSolution : IDisposable
   {
     private readonly LifetimeDefinition myLifetime = new LifetimeDefinition();
 
-    public LocalHistorySolution(FileSystemPath folder, SettingsStore settings, Editors editors, params string[] fileNames)
+    public OpenSolution(FileSystemPath folder, SettingsStore settings, Editors editors, params string[] fileNames)
     {
       var locks = new ShellLocks();
       var changeManager = new ChangeManager();
       var documentManager = new DocumentManager(changeManager);
-      var catalog = ComponentCatalog.Create(FileSystemPath.Parse(TestContext.CurrentContext.TestDirectory), null, typeof(LocalHistoryTestZone));
+      var catalog = ComponentCatalog.Create(FileSystemPath.Parse(TestContext.CurrentContext.TestDirectory), null, typeof(ProjectModelTestZone));
       var parts = new ShellPartCatalogSet(catalog);
       var shell = new ComponentContainer(myLifetime.Lifetime, "Shell").RegisterCatalog<ShellComponentAttribute>(parts)
-        .RegisterCatalog<ToolWindowDescriptorAttribute>(parts)
         .Register(parts).Register(settings).Register(new JetBrains.Application.BuildScript.Application.HostInfo("IDE", "Tests", 1, false));
       shell.Register(new Host(locks, settings, shell.GetComponents<IActionManager>().Single()));
       Solution = new SolutionElement(folder.Combine("History.sln"), null, changeManager, locks, null);
