@@ -1,3 +1,6 @@
+using zaldaNia.Canvas.Input;
+using zaldaNia.Support.Extensions;
+
 namespace zaldaNia.Internal
 {
   internal class SnapLinePositionHandler
@@ -10,7 +13,7 @@ namespace zaldaNia.Internal
     /// </summary>
     public void Initialize(IInputModeContext context)
     {
-      ISnapLinePositionHandler slph = LookupExtensions.SafeLookup<ISnapLinePositionHandler>(context);
+      ISnapLinePositionHandler slph = LookupExtensions.Get<ISnapLinePositionHandler>(context);
       if(slph != null && !slph.IsInitialized() && !slph.IsCanceled()) {
         handler = slph;
         handler.Initialize(context);

@@ -512,12 +512,6 @@ namespace zaldaNia.jalsaTro.UI.Input
 		[NotNull] IInputModeContext context, 
 		[NotNull] IGraph graph, 
 		PointD location);
-	public interface ILabelAdder
-	{
-		bool TryGetLabel([NotNull] IInputModeContext inputModeContext, out ILabel label);
-		bool AddLabel([NotNull] IInputModeContext inputModeContext, out ILabel label);
-		void ConfigureTextEditor([NotNull] IInputModeContext context, [NotNull] TextEditorInputMode mode, [NotNull] ILabel label);
-	}
 	public interface IPortCandidate
 	{
 		[CanBeNull]

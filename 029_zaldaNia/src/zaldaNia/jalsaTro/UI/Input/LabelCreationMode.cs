@@ -155,11 +155,11 @@ namespace zaldaNia.jalsaTro.UI.Input
 				// Any owner that is not an INode, including a null Owner, takes the edge defaults.
 				if (Owner is INode)
 				{
-					return graph.NodeDefaults.Labels.GetStyleInstance(Owner);
+					return graph.NodeDefaults.Labels.CreateLabelStyle(Owner);
 				}
 				else
 				{
-					return graph.EdgeDefaults.Labels.GetStyleInstance(Owner);
+					return graph.EdgeDefaults.Labels.CreateLabelStyle(Owner);
 				}
 			}
 
@@ -184,11 +184,11 @@ namespace zaldaNia.jalsaTro.UI.Input
 			{
 				if (Owner is INode)
 				{
-					return graph.NodeDefaults.Labels.GetLayoutParameterInstance(Owner);
+					return graph.NodeDefaults.Labels.CreateLabelModelParameter(Owner);
 				}
 				else
 				{
-					return graph.EdgeDefaults.Labels.GetLayoutParameterInstance(Owner);
+					return graph.EdgeDefaults.Labels.CreateLabelModelParameter(Owner);
 				}
 			}
 
