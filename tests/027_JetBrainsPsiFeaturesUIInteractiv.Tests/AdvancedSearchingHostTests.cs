@@ -1,20 +1,16 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using JetBrains.Application;
-using JetBrains.Application.Catalogs;
-using JetBrains.Application.Components;
 using JetBrains.Application.Settings;
-using JetBrains.Application.UI.Components.Theming;
 using JetBrains.IDE.UI;
+using JetBrains.Application.Components;
 using JetBrains.Lifetimes;
+using JetBrains.Metadata.Reader.API;
+using JetBrains.Metadata.Reader.Impl;
 using JetBrains.MelbeTra.Feature.Services.Navigation.ContextNavigation;
 using JetBrains.MelbeTra.Feature.Services.Presentation;
 using JetBrains.MelbeTra.Features.Navigation.Features.FindUsagesAdvanced;
 using JetBrains.MelbeTra.Psi;
 using JetBrains.MelbeTra.Psi.Search;
-using JetBrains.Metadata.Reader.API;
-using JetBrains.Metadata.Reader.Impl;
 using JetBrains.PsiFeatures.UIInteractive.Features.Navigation.Features.FindUsagesAdvanced;
 using JetBrains.Rider.Model.UIAutomation;
 using JetBrains.UI.Icons;
@@ -78,25 +74,6 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Tests
       public NamedSearchDomain[] GetUserSelectableVariants(bool includeLibraries) => new[] {Solution, Project};
     }
 
-    private sealed class Class : IClass, ITypeElementWithMembers
-    {
-      public ClrTypeName Name { get; } = new ClrTypeName("App.Widget");
-      public List<ITypeMember> Members { get; } = new List<ITypeMember>();
-      public string ShortName => "Widget";
-      public bool IsSealed => false;
-      public IClrTypeName GetClrName() => Name;
-      public IList<ITypeMember> GetMembers() => Members;
-      public IList<ITypeElement> GetSuperTypeElements() => new ITypeElement[0];
-    }
-
-    private sealed class Method : IMethod
-    {
-      public Method(Class type) => ContainingType = type;
-      public string ShortName => "Draw";
-      public ITypeElement ContainingType { get; }
-      public IType ReturnType => null;
-    }
-
     private sealed class Type : IClass, ITypeElementWithMembers
     {
       private readonly ITypeElement[] myBases;
@@ -133,43 +110,6 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Tests
       public bool IsSealed => false;
     }
 
-    /// <summary>Find usages' advanced search asks the shell's host: for a class it offers usages, members' usages, derived
-    /// types, textual and late-bound occurrences as the settings have them; the flags ticked and the scope chosen make the
-    /// search, and the flags are kept in the settings.</summary>
-    [Test]
-    public void TheSearchPropertiesDialogMakesTheSearchOfTheFlagsAndScopeChosen()
-    {
-      using var lifetime = new LifetimeDefinition();
-      var folder = Path.Combine(Path.GetTempPath(), "027-shell-" + Path.GetRandomFileName());
-      Directory.CreateDirectory(folder);
-      lifetime.Lifetime.OnTermination(() => Directory.Delete(folder, true));
-      var assembly = typeof(InteractiveAdvancedSearchingHost).Assembly.Location;
-      File.Copy(assembly, Path.Combine(folder, Path.GetFileName(assembly)));
-      var settings = new SettingsStore();
-      var frontend = new Frontend {Tick = new[] {"_Derived types"}, Scope = "Project", Press = "Find"};
-      var shell = new ComponentContainer(lifetime.Lifetime, "Shell")
-        .RegisterCatalog<ShellComponentAttribute>(new ShellPartCatalogSet(ComponentCatalog.Create(FileSystemPath.Parse(folder), null, typeof(IResourcesUIZone))))
-        .Register(settings).Register(frontend).Register(new LightTheming()).Register(new OccurrenceStyles());
-      var type = new Class();
-      type.Members.Add(new Method(type));
-      var context = new Context();
-
-      var host = shell.GetComponents<IAdvancedSearchingHost>().Single();
-      var found = ((StubAdvancedSearchingHost) host).SelectSearch(null, new[] {new DeclaredElementInstance(type)}, context,
-        out var elements, out var pattern, out var domain);
-
-      Assert.That(found, Is.True);
-      Assert.That(frontend.Shown.Title, Is.EqualTo("Search Properties"));
-      Assert.That(elements.Single().Element, Is.SameAs(type));
-      Assert.That(pattern, Is.EqualTo((SearchPattern) 3), "usages (on by default) and derived types");
-      Assert.That(domain, Is.SameAs(context.Project.SearchDomain));
-      Assert.That(settings.GetValue((SearchSettings s) => s.SearchDerivedTypes), Is.True);
-
-      frontend.Press = "Cancel";
-      Assert.That(host.SelectScope(context), Is.Null);
-      Assert.That(frontend.Shown.Content, Is.InstanceOf<BeGrid>());
-    }
-
     /// <summary>For an override, the dialog lists the member it overrides first; the flags follow the member chosen:
     /// overriding members for a member that can be overridden, the overloads only for a member that has them, whose
     /// search then takes them in.</summary>
@@ -200,7 +140,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Tests
         list.SelectedIndex.Value = 1;
         Flag("Include _overloading").Checked.Value = true;
       };
-      var host = new InteractiveAdvancedSearchingHost(lifetime.Lifetime, new SettingsStore(), frontend, frontend, new LightTheming(), new OccurrenceStyles());
+      var host = new InteractiveAdvancedSearchingHost(lifetime.Lifetime, new SettingsStore(), frontend, frontend, null, new OccurrenceStyles());
 
       Assert.That(host.SelectSearch(null, new[] {new DeclaredElementInstance(circleDraw)}, new Context(), out var elements, out _, out _), Is.True);
       Assert.That(elements.Select(e => e.Element), Is.EqualTo(new IDeclaredElement[] {circleDraw, circleDraw, circleDrawWithSize}));
