@@ -9,12 +9,13 @@ namespace zaldaNia.jalsaTro.UI.Input
   using Support.Extensions;
   using Canvas.Drawing;
   using Model;
+  using Point = System.Windows.Point;
   /// <summary>
   /// Renders an in-between <see cref="SnapLine"/> by using two parallel bold lines, connected by thin lines
   /// to the position of the inner two objects, and a line that shows the distance between the the two outer objects.
   /// </summary>
   [Obfuscation(Exclude = true, StripAfterObfuscation = false, ApplyToMembers = true)]
-  public class InBetweenSnapLineControl : SnapLineControlBase
+  public class InBetweenSnapLineControl : SnapLineSnapResultControl
   {
     #region Dependency Properties
 
@@ -437,7 +438,7 @@ namespace zaldaNia.jalsaTro.UI.Input
   /// Renders a <see cref="SnapLine"/> that is represented by a single line.
   /// </summary>
   [Obfuscation(Exclude = true, StripAfterObfuscation = false, ApplyToMembers = false)]
-  public class SingleLineSnapLineControl : SnapLineControlBase
+  public class SingleLineSnapLineControl : SnapLineSnapResultControl
   {
     /// <summary>
     /// World-unit overhang of a variable snap line beyond both points it connects.
@@ -556,7 +557,7 @@ namespace zaldaNia.jalsaTro.UI.Input
       // Fixed lines span the snap line's From..To extent along the line at the snap line's cross
       // coordinate. Source and target mark the line's own point and the snapped point.
       if ((object.ReferenceEquals(key, SnapLine.SnapLineFixedLineKey)) || (object.ReferenceEquals(key, SnapLine.GridLineFixedLineKey))) {
-        if (sp.SnapLine.Orientation == Orientation2.Vertical) {
+        if (sp.SnapLine.Orientation == Orientation2.Horizontal) {
           LineFrom = ToViewPoint(context, sp.SnapLine.From, sp.SnapLine.Coordinates.Y);
           LineTo = ToViewPoint(context, sp.SnapLine.To, sp.SnapLine.Coordinates.Y);
         } else {
@@ -574,7 +575,7 @@ namespace zaldaNia.jalsaTro.UI.Input
         var left = sp.SnappedCoordinates.X >= sp.SnapLine.Coordinates.X;
         var above = sp.SnappedCoordinates.Y >= sp.SnapLine.Coordinates.Y;
         var v = object.ReferenceEquals(key, SnapLine.SnapLineExtendedVariableLineKey) ? ExtendedOffset : DefaultOffset;
-        if (sp.SnapLine.Orientation == Orientation2.Vertical) {
+        if (sp.SnapLine.Orientation == Orientation2.Horizontal) {
           // The line is extended by v past both the reference point and the snapped point, away
           // from each other. Example: reference X=0 and snapped X=50 with v=10 give a line from
           // -10 to 60.

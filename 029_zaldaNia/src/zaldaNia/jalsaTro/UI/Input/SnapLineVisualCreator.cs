@@ -6,8 +6,11 @@ using zaldaNia.Canvas.Geometry.Structs;
 namespace zaldaNia.jalsaTro.UI.Input
 {
   /// <summary>
-  /// Draws the snap line of a snap result while an item snaps to it: the line from its start to its end, drawn
-  /// on to the snapped point, with the pen the canvas's resources give under the snap line's pen key.
+  /// Shows the snap line of a snap result while an item snaps to it: the snap line control of the line's key
+  /// (<see cref="SingleLineSnapLineControl"/>, <see cref="InBetweenSnapLineControl"/>,
+  /// <see cref="FixedDistanceSnapLineControl"/>) where the canvas's resources give a style under that key, drawn in
+  /// view coordinates; else the line from its start to its end, drawn on to the snapped point, with the pen the
+  /// canvas's resources give under the snap line's pen key.
   /// </summary>
   public class SnapLineVisualCreator : IVisualCreator
   {
@@ -26,6 +29,15 @@ namespace zaldaNia.jalsaTro.UI.Input
       var visual = new DrawingVisual();
       SnapLine line = snapResult != null ? snapResult.SnapLine : null;
       if (line == null) return visual;
+      var style = ctx.Canvas != null && line.ResourceKey != null ? ctx.Canvas.TryFindResource(line.ResourceKey) as Style : null;
+      SnapLineSnapResultControl control = style != null ? CreateControl(line.ResourceKey) : null;
+      if (control != null)
+      {
+        control.UpdateFromSnapResult(ctx, snapResult);
+        control.RenderTransform = ctx.ViewTransform;
+        control.Style = style;
+        return control;
+      }
       var pen = ctx.Canvas != null ? ctx.Canvas.TryFindResource(SnapLine.SnapLinePenKey) as Pen : null;
       PointD snapped = snapResult.SnappedCoordinates;
       using (DrawingContext dc = visual.RenderOpen())
@@ -46,7 +58,34 @@ namespace zaldaNia.jalsaTro.UI.Input
 
     public Visual UpdateVisual(IPaintContext ctx, Visual oldVisual)
     {
+      var control = oldVisual as SnapLineSnapResultControl;
+      if (control != null && snapResult != null && snapResult.SnapLine != null)
+      {
+        control.UpdateFromSnapResult(ctx, snapResult);
+        control.RenderTransform = ctx.ViewTransform;
+        return control;
+      }
       return CreateVisual(ctx);
+    }
+
+    /// <summary>The control that shows a snap line of the given key, or null for a key that none shows.</summary>
+    private static SnapLineSnapResultControl CreateControl(ResourceKey key)
+    {
+      if (key == SnapLine.SnapLineFixedLineKey || key == SnapLine.GridLineFixedLineKey || key == SnapLine.SnapLineVariableLineKey
+          || key == SnapLine.SnapLineExtendedVariableLineKey || key == SnapLine.SnapLineBlankVariableLineKey)
+      {
+        return new SingleLineSnapLineControl();
+      }
+      if (key == SnapLine.SnapLineEqualDistanceBetweenBoundsKey || key == SnapLine.SnapLineEqualDistanceBetweenCentersKey
+          || key == SnapLine.SnapLineCenterBetweenBoundsKey || key == SnapLine.SnapLineCenterBetweenCentersKey)
+      {
+        return new InBetweenSnapLineControl();
+      }
+      if (key == SnapLine.SnapLineFixedDistanceKey)
+      {
+        return new FixedDistanceSnapLineControl();
+      }
+      return null;
     }
 
     private static Pen CreatePen()

@@ -9,6 +9,7 @@ namespace zaldaNia.jalsaTro.UI.Input
   using zaldaNia.Canvas.Geometry.Structs;
   using zaldaNia.Canvas.Input;
   using zaldaNia.jalsaTro.UI.Model;
+  using Point = System.Windows.Point;
 
   /// <summary>
   /// Abstract base implementation for a snap line snap result visual.
@@ -267,7 +268,7 @@ namespace zaldaNia.jalsaTro.UI.Input
 
       // As in the branch above, SnapLine is dereferenced without a check, so a result with a null
       // snap line throws here.
-      if (snapLineSnapResult.SnapLine.Orientation == SnapLine.SnapOrientation.Horizontal) {
+      if (snapLineSnapResult.SnapLine.Orientation == Orientation2.Horizontal) {
         // A horizontal snap line measures a vertical distance: the source and target lines run
         // parallel at fromY and toY, and the indicator is vertical at toX.
         SourceLineFrom = ToViewPoint(context, fromX, fromY);
