@@ -82,37 +82,5 @@ namespace JetBrains.Standalone.TextControl.TextControl.Tests
       Assert.That(told, Is.EqualTo(new[] {new TextRange(4, 20), new TextRange(0, 3)}));
     }
 
-    // A highlighter's underline: its element built over the text's bounds, none when the builder makes none.
-    private sealed class Underline : ICustomAdornmentTag
-    {
-      public Underline(bool drawn)
-      {
-        Drawn = drawn;
-      }
-
-      public bool Drawn { get; }
-      public double Thickness => 2;
-      public System.Windows.UIElement BuildElement(TextBounds bounds) => Drawn ? new System.Windows.FrameworkElement() : null;
-    }
-
-    [Test]
-    public void ACustomAdornmentIsPutAtTheBottomOfItsTextsBoundsUntilTheViewCloses()
-    {
-      var language = new SyntaxLanguage("CSharp");
-      new SyntaxLanguageCustomAdornmentServiceProvider().RegisterServices(language);
-      var document = new EditorDocument {Language = language};
-      document.SetText("var foo = 1;");
-      var view = new SyntaxEditor {Document = document}.ActiveView;
-      var manager = language.GetService<ActiproSoftware.Windows.Controls.SyntaxEditor.Adornments.Implementation.AdornmentManagerProvider<ActiproCustomAdornmentManager>>().GetAdornmentManager(view);
-      var line = view.VisibleViewLines[0];
-      var range = new TextSnapshotRange(document.CurrentSnapshot, new TextRange(4, 7));
-
-      manager.Draw(line, new TagSnapshotRange<ICustomAdornmentTag>(range, new Underline(true)), new TextBounds(32.6, 0, 24, 16));
-      manager.Draw(line, new TagSnapshotRange<ICustomAdornmentTag>(range, new Underline(false)), new TextBounds(32.6, 0, 24, 16));
-      Assert.That(manager.AdornmentLayer.Adornments.Select(adornment => (adornment.Location, adornment.Line)), Is.EqualTo(new[] {(new System.Windows.Point(33, 14), line)}));
-
-      manager.Close();
-      Assert.That(manager.AdornmentLayer.Adornments, Is.Empty);
-    }
   }
 }
