@@ -176,6 +176,15 @@ namespace zaldaNia.jalsaTro.Algorithms
 			return new Edge(this, v, null, w, null, RelativePlacement.After, RelativePlacement.After);
 		}
 
+		/// <summary>
+		/// Creates an edge from v, before or after e1 among v's outgoing edges, to w, before or after e2 among w's
+		/// incoming edges; a null reference puts it last there.
+		/// </summary>
+		public virtual Edge CreateEdge(Node v, Edge e1, Node w, Edge e2, RelativePlacement d1, RelativePlacement d2)
+		{
+			return new Edge(this, v, e1, w, e2, d1, d2);
+		}
+
 		/// <summary>Registers a node that is being created for this graph.</summary>
 		internal virtual void AddNode(Node v)
 		{
@@ -321,6 +330,12 @@ namespace zaldaNia.jalsaTro.Algorithms
 		public virtual Node FirstNode
 		{
 			get { return (Node) firstNode; }
+		}
+
+		/// <summary>The last edge of the graph, or null if it has none.</summary>
+		public virtual Edge LastEdge
+		{
+			get { return (Edge) lastEdge; }
 		}
 
 		/// <summary>

@@ -118,7 +118,7 @@ namespace zaldaNia.jalsaTro.Layout
 			public PolylineInterEdgeRouter()
 			{
 				ChannelEdgeRouter.SelectiveEdgeRouter pathFinder = new ChannelEdgeRouter.SelectiveEdgeRouter();
-				pathFinder.RouteStrategy = RouteStrategy.Shortpath;
+				pathFinder.BendStrategy = RouteStrategy.Shortpath;
 				pathFinder.CenterToSpaceRatio = (0.75);
 				this.router = new ChannelEdgeRouter();
 				this.router.PathFinderStrategy = pathFinder;
@@ -315,11 +315,11 @@ namespace zaldaNia.jalsaTro.Layout
 					//create dummy nodes above and below the cluster bounds
 					north = graph.CreateNode();
 					graph.SetSize(north, (width) + (2 * dist_) + 2 * margin, (margin));
-					graph.SetLocation(north, clusterRect.x - dist_ - margin, clusterRect.y - distance - margin);
+					graph.SetTopLeft(north, clusterRect.x - dist_ - margin, clusterRect.y - distance - margin);
 					
 					south = graph.CreateNode();
 					graph.SetSize(south, (width) + (2 * dist_) + 2 * margin, margin);
-					graph.SetLocation(south, clusterRect.x - dist_ - margin, clusterRect.y + height + distance);
+					graph.SetTopLeft(south, clusterRect.x - dist_ - margin, clusterRect.y + height + distance);
 				}
 				if (dist >= 0)
 				{
@@ -327,15 +327,15 @@ namespace zaldaNia.jalsaTro.Layout
 					//create dummy nodes left and right of the cluster bounds
 					west = graph.CreateNode();
 					graph.SetSize(west, margin, height + 2 * distance_);
-					graph.SetLocation(west, clusterRect.x - dist - margin, clusterRect.y - distance_);
+					graph.SetTopLeft(west, clusterRect.x - dist - margin, clusterRect.y - distance_);
 					
 					east = graph.CreateNode();
 					graph.SetSize(east, margin, height + 2 * distance_);
-					graph.SetLocation(east, clusterRect.x + width + dist, clusterRect.y - distance_);
+					graph.SetTopLeft(east, clusterRect.x + width + dist, clusterRect.y - distance_);
 				}
 				// The dummies are created and removed inside this method, so the graph has the
 				// same nodes before and after routing.
-				router.DoLayout(graph);
+				router.PerformLayout(graph);
 				//remove the dummies when the routing is done
 				if (east != null)
 				{
@@ -393,7 +393,7 @@ namespace zaldaNia.jalsaTro.Layout
 				graph.AddDataProvider(selectedEdgesKey, interEdgeDP);
 				this.orthogonalRouter.SelectedEdgesDpKey = selectedEdgesKey;
 				this.orthogonalRouter.Scope = RoutingScope.RouteSelectedEdges;
-				this.orthogonalRouter.DoLayout(graph);
+				this.orthogonalRouter.PerformLayout(graph);
 				graph.RemoveDataProvider(selectedEdgesKey);
 				if (oldSelectedEdges != null)
 				{

@@ -12,6 +12,36 @@ namespace zaldaNia.jalsaTro.Algorithms.Geometry {
 			return cross < 0 ? 1 : cross > 0 ? -1 : 0;
 		}
 
+		/// <summary>The orientation of three points, as <see cref="Orientation(double, double, double, double, double, double)"/>.</summary>
+		public static int Orientation(Point2D p1, Point2D p2, Point2D p3) {
+			return Orientation(p1.X, p1.Y, p2.X, p2.Y, p3.X, p3.Y);
+		}
+
+		/// <summary>
+		/// Whether the path p1, p2, p3 turns left at p2 with y pointing down, the turn that the triangulator's faces
+		/// make at their corners (they keep the face on the right of each edge, so their corners turn
+		/// counterclockwise with y pointing down).
+		/// </summary>
+		public static bool IsLeftTurn(Point2D p1, Point2D p2, Point2D p3) {
+			return Orientation(p1, p2, p3) > 0;
+		}
+
+		/// <summary>
+		/// Positive if p4 lies inside the circle through p1, p2 and p3, negative if outside, 0 if on it or if the
+		/// three are collinear, whichever way p1, p2, p3 turn.
+		/// </summary>
+		public static double InCircle(Point2D p1, Point2D p2, Point2D p3, Point2D p4) {
+			double ax = p1.X - p4.X, ay = p1.Y - p4.Y;
+			double bx = p2.X - p4.X, by = p2.Y - p4.Y;
+			double cx = p3.X - p4.X, cy = p3.Y - p4.Y;
+			double det = (ax * ax + ay * ay) * (bx * cy - cx * by)
+				- (bx * bx + by * by) * (ax * cy - cx * ay)
+				+ (cx * cx + cy * cy) * (ax * by - bx * ay);
+			// The determinant is positive for a point inside when p1, p2, p3 turn counterclockwise with y pointing
+			// up, where Orientation gives -1.
+			return -Orientation(p1, p2, p3) * det;
+		}
+
 		/// <summary>The angle in degrees of an angle given in radians.</summary>
 		public static double ToDegrees(double radians) {
 			return radians * 180.0 / System.Math.PI;

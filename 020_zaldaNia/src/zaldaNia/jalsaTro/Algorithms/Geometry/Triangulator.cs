@@ -197,7 +197,10 @@ namespace zaldaNia.jalsaTro.Algorithms.Geometry
             {
                 return null;
             }
-            return graph.FirstEdge;
+            // The last edge joins the last point, the rightmost, to the last hull corner it sees: it lies on
+            // the outer face. The first edge, between the two leftmost points, lies inside the hull whenever
+            // they are no neighbours on it.
+            return graph.LastEdge;
         }
 
         /// <summary>

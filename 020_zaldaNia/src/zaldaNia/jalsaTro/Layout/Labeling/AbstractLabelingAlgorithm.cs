@@ -151,7 +151,7 @@ namespace zaldaNia.jalsaTro.Layout.Labeling {
 			if (groupProvider == null) {
 				groupProvider = zaldaNia.jalsaTro.Algorithms.Util.DataProviderFactory.CreateConstantDataProvider(false);
 			}
-			zaldaNia.jalsaTro.Util.IIterator nodes = host.NodeObjects();
+			zaldaNia.jalsaTro.Util.IIterator nodes = host.GetNodeObjects();
 			while (nodes.HasNext) {
 				object node = nodes.Next();
 				if (groupProvider.GetBool(node)) {
@@ -181,7 +181,8 @@ namespace zaldaNia.jalsaTro.Layout.Labeling {
 		}
 
 		public virtual void Label(LayoutGraph gl, object key) {
-			this.PlaceLabels(gl, gl.GetDataProvider(key));
+			// Without a key (the default) no label is selected by a provider: every label may move.
+			this.PlaceLabels(gl, key == null ? null : gl.GetDataProvider(key));
 		}
 
 		private void PlaceLabels(LayoutGraph graph, zaldaNia.jalsaTro.Algorithms.IDataAccessor selection) {
@@ -217,16 +218,16 @@ namespace zaldaNia.jalsaTro.Layout.Labeling {
 		/// others become fixed.
 		/// </summary>
 		public virtual void Label(LayoutGraph gl, zaldaNia.jalsaTro.Algorithms.DoublyLinkedList nodeLabels, zaldaNia.jalsaTro.Algorithms.DoublyLinkedList edgeLabels) {
-			HashMapping selected = new HashMapping();
+			zaldaNia.jalsaTro.Util.HashMapping selected = new zaldaNia.jalsaTro.Util.HashMapping();
 			// A single shared marker suffices because PresenceSelection only tests whether a value
 			// is non-null.
 			object marker = new object();
 			for (zaldaNia.jalsaTro.Algorithms.ICursor nodeCursor = nodeLabels.Cursor(); nodeCursor.Ok; nodeCursor.Next()) {
-				INodeWithLabels nodeLabel = (INodeWithLabels) nodeCursor.Current;
+				INodeLabelLayout nodeLabel = (INodeLabelLayout) nodeCursor.Current;
 				selected.Put(nodeLabel, marker);
 			}
 			for (zaldaNia.jalsaTro.Algorithms.ICursor edgeCursor = edgeLabels.Cursor(); edgeCursor.Ok; edgeCursor.Next()) {
-				ILabelLayout edgeLabel = (ILabelLayout) edgeCursor.Current;
+				IEdgeLabelLayout edgeLabel = (IEdgeLabelLayout) edgeCursor.Current;
 				selected.Put(edgeLabel, marker);
 			}
 			zaldaNia.jalsaTro.Algorithms.IDataAccessor selection = new PresenceSelection(selected);
@@ -259,7 +260,7 @@ namespace zaldaNia.jalsaTro.Layout.Labeling {
 		/// A label counts as fixed inside its node only if its box lies within the node box, with a
 		/// tolerance of Epsilon, and its model cannot place it freely.
 		/// </summary>
-		private static bool IsFixedInternalLabel(zaldaNia.jalsaTro.Algorithms.Geometry.RectangleD nodeBox, INodeWithLabels label) {
+		private static bool IsFixedInternalLabel(zaldaNia.jalsaTro.Algorithms.Geometry.RectangleD nodeBox, INodeLabelLayout label) {
 			return zaldaNia.jalsaTro.Algorithms.Geometry.OrientedRectangle.Contains(new zaldaNia.jalsaTro.Algorithms.Geometry.OrientedRectangle(nodeBox), label.OrientedBox, Epsilon) && !IsFreeModel(label.LabelModel);
 		}
 
@@ -272,7 +273,7 @@ namespace zaldaNia.jalsaTro.Layout.Labeling {
 				return true;
 			}
 			for (int i = 0; i < TestBoxes.Length; i++) {
-				object parameter = model.GetParameter(TestBoxes[i], TestNodeLayout);
+				object parameter = model.CreateParameter(TestBoxes[i], TestNodeLayout);
 				zaldaNia.jalsaTro.Algorithms.Geometry.OrientedRectangle box = model.CalculateLabelBox(TestBoxes[i].Size, TestNodeLayout, parameter);
 				if (!zaldaNia.jalsaTro.Algorithms.Geometry.OrientedRectangle.Contains(TestBoxes[i], box, 1.0)) {
 					return false;
@@ -289,10 +290,10 @@ namespace zaldaNia.jalsaTro.Layout.Labeling {
 			int index = 0;
 			for (zaldaNia.jalsaTro.Algorithms.INodeCursor nodeCursor = graph.CreateNodeCursor(); nodeCursor.Ok; nodeCursor.Next()) {
 				zaldaNia.jalsaTro.Algorithms.Node node = nodeCursor.Node;
-				zaldaNia.jalsaTro.Algorithms.Geometry.RectangleD nodeBox = graph.GetRectangle(node);
-				INodeWithLabels[] nodeLabels = graph.GetLabelLayouts(node);
+				zaldaNia.jalsaTro.Algorithms.Geometry.RectangleD nodeBox = graph.GetBounds(node);
+				INodeLabelLayout[] nodeLabels = graph.GetNodeLabelLayouts(node);
 				for (int i = 0; i < nodeLabels.Length; i++) {
-					items[index] = new EdgeLabelCandidateSlot(index, nodeLabels[i]);
+					items[index] = new LabelItem(index, nodeLabels[i]);
 					bool fixedLabel;
 					// Fixing takes precedence in this order: node labeling switched off, then an
 					// internal label that must not move, then absence from the selection; a null
@@ -322,9 +323,9 @@ namespace zaldaNia.jalsaTro.Layout.Labeling {
 			}
 			for (zaldaNia.jalsaTro.Algorithms.IEdgeCursor edgeCursor = graph.CreateEdgeCursor(); edgeCursor.Ok; edgeCursor.Next()) {
 				zaldaNia.jalsaTro.Algorithms.Edge edge = edgeCursor.Edge;
-				ILabelLayout[] edgeLabels = graph.GetLabelLayouts(edge);
+				IEdgeLabelLayout[] edgeLabels = graph.GetEdgeLabelLayouts(edge);
 				for (int i = 0; i < edgeLabels.Length; i++) {
-					items[index] = new NodeLabelCandidate(index, edgeLabels[i]);
+					items[index] = new LabelItem(index, edgeLabels[i]);
 					bool fixedLabel;
 					if (!this.placeEdgeLabels) {
 						fixedLabel = true;
@@ -359,7 +360,7 @@ namespace zaldaNia.jalsaTro.Layout.Labeling {
 		internal virtual void ResolveNodeOverlaps(LayoutGraph gd, LabelItem[] labels) {
 			zaldaNia.jalsaTro.Algorithms.DoublyLinkedList boxes = new zaldaNia.jalsaTro.Algorithms.DoublyLinkedList();
 			for (zaldaNia.jalsaTro.Algorithms.INodeCursor nodeCursor = gd.CreateNodeCursor(); nodeCursor.Ok; nodeCursor.Next()) {
-				boxes.Add((object) new NodeBox(gd.GetRectangle(nodeCursor.Node), nodeCursor.Node));
+				boxes.Add((object) new NodeBox(gd.GetBounds(nodeCursor.Node), nodeCursor.Node));
 			}
 			for (int i = 0; i < labels.Length; i++) {
 				zaldaNia.jalsaTro.Algorithms.DoublyLinkedList candidates = labels[i].GetCandidates();
@@ -375,7 +376,7 @@ namespace zaldaNia.jalsaTro.Layout.Labeling {
 					zaldaNia.jalsaTro.Algorithms.DoublyLinkedList candidates = labels[i].GetCandidates();
 					zaldaNia.jalsaTro.Algorithms.LinkedNode cell = candidates.FirstCell;
 					while (cell != null) {
-						LabelBox box = (LabelBox) cell.Info;
+						PlacedLabel box = (PlacedLabel) cell.Info;
 						if (box.NodeOverlapPenalty > 0.0) {
 							candidates.RemoveCell(cell);
 						}
@@ -396,7 +397,7 @@ namespace zaldaNia.jalsaTro.Layout.Labeling {
 			// Each edge contributes one segment per bend-to-bend piece of its path, each
 			// remembering its edge for the ownership tests.
 			for (zaldaNia.jalsaTro.Algorithms.IEdgeCursor edgeCursor = gd.CreateEdgeCursor(); edgeCursor.Ok; edgeCursor.Next()) {
-				zaldaNia.jalsaTro.Algorithms.Geometry.PointPath path = LayoutTool.GetEdgePath(gd, edgeCursor.Edge);
+				zaldaNia.jalsaTro.Algorithms.Geometry.PointPath path = gd.GetPath(edgeCursor.Edge);
 				for (zaldaNia.jalsaTro.Algorithms.Geometry.ILineSegmentCursor segmentCursor = path.GetLineSegments(); segmentCursor.Ok; segmentCursor.Next()) {
 					zaldaNia.jalsaTro.Algorithms.Geometry.LineSegment segment = segmentCursor.LineSegment;
 					items.Add((object) new EdgeLineSegment(segment, edgeCursor.Edge));
@@ -410,7 +411,7 @@ namespace zaldaNia.jalsaTro.Layout.Labeling {
 					zaldaNia.jalsaTro.Algorithms.DoublyLinkedList candidates = labels[i].GetCandidates();
 					zaldaNia.jalsaTro.Algorithms.LinkedNode cell = candidates.FirstCell;
 					while (cell != null) {
-						LabelBox box = (LabelBox) cell.Info;
+						PlacedLabel box = (PlacedLabel) cell.Info;
 						if (box.EdgeOverlapPenalty > 0.0) {
 							candidates.RemoveCell(cell);
 						}
@@ -423,26 +424,22 @@ namespace zaldaNia.jalsaTro.Layout.Labeling {
 		private static int CountLabels(LayoutGraph graph) {
 			int count = 0;
 			for (zaldaNia.jalsaTro.Algorithms.INodeCursor nodeCursor = graph.CreateNodeCursor(); nodeCursor.Ok; nodeCursor.Next()) {
-				count += graph.GetLabelLayouts(nodeCursor.Node).Length;
+				count += graph.GetNodeLabelLayouts(nodeCursor.Node).Length;
 			}
 			for (zaldaNia.jalsaTro.Algorithms.IEdgeCursor edgeCursor = graph.CreateEdgeCursor(); edgeCursor.Ok; edgeCursor.Next()) {
-				count += graph.GetLabelLayouts(edgeCursor.Edge).Length;
+				count += graph.GetEdgeLabelLayouts(edgeCursor.Edge).Length;
 			}
 			return count;
 		}
 
-		public virtual double ComputeProfit(LabelBox l) {
+		public virtual double ComputeProfit(PlacedLabel l) {
 			double profit = 0.0;
 			if (profitModel != null) {
 				return profitModel.CalculateProfit(l);
 			}
-			object parameter = l.Parameter;
-			if (parameter is EdgeLabelModel) {
-				EdgeLabelModel.EdgeLabelParameter edgeParameter = (EdgeLabelModel.EdgeLabelParameter) parameter;
-				profit = 1.0 - System.Math.Abs((0.5 - edgeParameter.AbsRatio) * 2.0);
-			} else {
-				profit = 1.0;
-			}
+			// Without a profit model every candidate is worth 1: the parameters that tell a spot along the
+			// edge are EdgeLabelModel's, another version that stays out of the build.
+			profit = 1.0;
 			return profit;
 		}
 
@@ -499,9 +496,9 @@ namespace zaldaNia.jalsaTro.Layout.Labeling {
 		private static readonly INodeLayout TestNodeLayout = new NodeLayout(0.0, 0.0, 30.0, 30.0);
 
 		private sealed class PresenceSelection : zaldaNia.jalsaTro.Algorithms.Util.DataAccessor {
-			private readonly HashMapping map;
+			private readonly zaldaNia.jalsaTro.Util.HashMapping map;
 
-			public PresenceSelection(HashMapping map) {
+			public PresenceSelection(zaldaNia.jalsaTro.Util.HashMapping map) {
 				this.map = map;
 			}
 
@@ -525,15 +522,15 @@ namespace zaldaNia.jalsaTro.Layout.Labeling {
 			/// pairing is ignored.
 			/// </summary>
 			public virtual void TestIntersection(object o1, object o2) {
-				LabelBox label = null;
+				PlacedLabel label = null;
 				zaldaNia.jalsaTro.Algorithms.Node node = null;
-				if (o1 is LabelBox) {
-					label = (LabelBox) o1;
+				if (o1 is PlacedLabel) {
+					label = (PlacedLabel) o1;
 				} else if (o1 is NodeBox) {
 					node = ((NodeBox) o1).node;
 				}
-				if (o2 is LabelBox) {
-					label = (LabelBox) o2;
+				if (o2 is PlacedLabel) {
+					label = (PlacedLabel) o2;
 				} else if (o2 is NodeBox) {
 					node = ((NodeBox) o2).node;
 				}
@@ -542,7 +539,7 @@ namespace zaldaNia.jalsaTro.Layout.Labeling {
 				}
 				// The sweep reports candidate pairs only; an exact test with tolerance Epsilon
 				// confirms the overlap.
-				if (!zaldaNia.jalsaTro.Algorithms.Geometry.OrientedRectangle.IntersectsRectangle(label.Box, this.graph.GetRectangle(node), Epsilon)) {
+				if (!zaldaNia.jalsaTro.Algorithms.Geometry.OrientedRectangle.IntersectsRectangle(label.Box, this.graph.GetBounds(node), Epsilon)) {
 					return;
 				}
 				if (label is PlacedLabel2) {
@@ -554,7 +551,7 @@ namespace zaldaNia.jalsaTro.Layout.Labeling {
 					if (this.grouping != null && this.grouping.IsGroupNode(node)) {
 						INodeLayout nodeLayout = this.graph.GetNodeLayout(node);
 						zaldaNia.jalsaTro.Algorithms.Geometry.RectangleD labelBounds = nodeLabel.BoundingBox;
-						zaldaNia.jalsaTro.Algorithms.Node owner = this.graph.GetFeature((INodeWithLabels) nodeLabel.Owner);
+						zaldaNia.jalsaTro.Algorithms.Node owner = this.graph.GetNodeForLabelLayout((INodeLabelLayout) nodeLabel.Owner);
 						// A node label may overlap a group node only if that group is its own node
 						// or one of its ancestors and the label lies entirely inside the group.
 						while (owner != null) {
@@ -567,7 +564,7 @@ namespace zaldaNia.jalsaTro.Layout.Labeling {
 				} else if (label is PlacedLabelWithOwner) {
 					if (this.grouping != null && this.grouping.IsGroupNode(node)) {
 						PlacedLabelWithOwner edgeLabel = (PlacedLabelWithOwner) label;
-						zaldaNia.jalsaTro.Algorithms.Edge edge = this.graph.GetFeature((ILabelLayout) edgeLabel.Owner);
+						zaldaNia.jalsaTro.Algorithms.Edge edge = this.graph.GetEdgeForLabelLayout((IEdgeLabelLayout) edgeLabel.Owner);
 						INodeLayout nodeLayout = this.graph.GetNodeLayout(node);
 						zaldaNia.jalsaTro.Algorithms.Geometry.RectangleD labelBounds = edgeLabel.BoundingBox;
 						// An edge label may overlap a group only if that group contains the edge's
@@ -608,15 +605,15 @@ namespace zaldaNia.jalsaTro.Layout.Labeling {
 			}
 
 			public virtual void TestIntersection(object o1, object o2) {
-				LabelBox label = null;
+				PlacedLabel label = null;
 				EdgeLineSegment segment = null;
-				if (o1 is LabelBox) {
-					label = (LabelBox) o1;
+				if (o1 is PlacedLabel) {
+					label = (PlacedLabel) o1;
 				} else if (o1 is EdgeLineSegment) {
 					segment = (EdgeLineSegment) o1;
 				}
-				if (o2 is LabelBox) {
-					label = (LabelBox) o2;
+				if (o2 is PlacedLabel) {
+					label = (PlacedLabel) o2;
 				} else if (o2 is EdgeLineSegment) {
 					segment = (EdgeLineSegment) o2;
 				}
@@ -627,22 +624,22 @@ namespace zaldaNia.jalsaTro.Layout.Labeling {
 				// its edge's source group id or target group id.
 				if (this.allowEdgeGroupOverlap && segment.GetEdge() != null) {
 					zaldaNia.jalsaTro.Algorithms.Edge edge = segment.GetEdge();
-					zaldaNia.jalsaTro.Algorithms.IDataAccessor groupIds = this.graph.GetDataProvider(ConverterDataKeys.SourceGroupIdDpKey);
+					zaldaNia.jalsaTro.Algorithms.IDataAccessor groupIds = this.graph.GetDataProvider(PortConstraintKeys.SourceGroupIdDpKey);
 					object groupId = groupIds.Get(edge);
 					// Comparing through the group id of the edge segment keeps a null id from
 					// matching anything.
-					if (groupId != null && groupId.Equals(groupIds.Get(this.graph.GetFeature((ILabelLayout) label.Owner)))) {
+					if (groupId != null && groupId.Equals(groupIds.Get(this.graph.GetEdgeForLabelLayout((IEdgeLabelLayout) label.Owner)))) {
 						return;
 					}
-					groupIds = this.graph.GetDataProvider(ConverterDataKeys.TargetGroupIdDpKey);
+					groupIds = this.graph.GetDataProvider(PortConstraintKeys.TargetGroupIdDpKey);
 					groupId = groupIds.Get(edge);
-					if (groupId != null && groupId.Equals(groupIds.Get(this.graph.GetFeature((ILabelLayout) label.Owner)))) {
+					if (groupId != null && groupId.Equals(groupIds.Get(this.graph.GetEdgeForLabelLayout((IEdgeLabelLayout) label.Owner)))) {
 						return;
 					}
 				}
 				// An internal edge label is meant to lie on its own edge, so segments of that edge
 				// are ignored.
-				if (label.Internal && label.Owner is ILabelLayout && this.graph.GetFeature((ILabelLayout) label.Owner) == segment.GetEdge()) {
+				if (label.Internal && label.Owner is IEdgeLabelLayout && this.graph.GetEdgeForLabelLayout((IEdgeLabelLayout) label.Owner) == segment.GetEdge()) {
 					return;
 				}
 				// Only an actual crossing within Epsilon sets the edge penalty; lying near a

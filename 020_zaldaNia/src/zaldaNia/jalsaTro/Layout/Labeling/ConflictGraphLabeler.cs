@@ -21,10 +21,10 @@ namespace zaldaNia.jalsaTro.Layout.Labeling {
             // Each node starts with its profit; conflicts with chosen nodes lower it later, so the
             // queue order changes as the result grows.
             nodeValues = conflictGraph.CreateNodeMap();
-            INodeCursor allConflictGraphNodes = conflictGraph.GetNodes();
+            INodeCursor allConflictGraphNodes = conflictGraph.GetNodeCursor();
             //set the initial value for each node
             while (allConflictGraphNodes.Ok) {
-                LabelBox box = (LabelBox) nodesToBoxes.Get(allConflictGraphNodes.Node);
+                PlacedLabel box = (PlacedLabel) nodesToBoxes.Get(allConflictGraphNodes.Node);
                 nodeValues.SetDouble(allConflictGraphNodes.Node, ComputeProfit(box));
                 allConflictGraphNodes.Next();
             }
@@ -35,7 +35,7 @@ namespace zaldaNia.jalsaTro.Layout.Labeling {
             // The queue reads nodeValues when enqueueing, so the initial values must be set before
             // this line.
             NodeQueueBase nodeToValue = new NodeQueue(this);
-            nodeToValue.EnqueueAll(new NodeList(conflictGraph.GetNodes()));
+            nodeToValue.EnqueueAll(new NodeList(conflictGraph.GetNodeCursor()));
             // the nodes that have been removed from the queue
             bool[] nodesNotToBeConsidered = new bool[conflictGraph.NodeCount];
             //greedily add the best remaining node while there are nodes left...
@@ -94,7 +94,7 @@ namespace zaldaNia.jalsaTro.Layout.Labeling {
             }
             // nodeValues must hold the profits before sorting, because ProfitComparer reads them.
             nodeValues = ComputeNodeProfits();
-            NodeList sortedListOfCandidates = new NodeList(conflictGraph.GetNodes());
+            NodeList sortedListOfCandidates = new NodeList(conflictGraph.GetNodeCursor());
             sortedListOfCandidates.Sort(new ProfitComparer(this, labels));
             NodeList res = new NodeList();
             //the labels that already received a candidate
@@ -116,7 +116,7 @@ namespace zaldaNia.jalsaTro.Layout.Labeling {
                 }
                 res.Add(node);
                 nodesThatcannotbeAddedAnymore[nodesToID.GetInt(node)] = true;
-                INodeCursor neighbors = node.GetNeighbors();
+                INodeCursor neighbors = node.CreateNeighborCursor();
                 while (neighbors.Ok) {
                     // All neighbors are excluded, including other candidates of the same label if
                     // they are linked, since a label's own candidates are also covered by the
@@ -240,7 +240,7 @@ namespace zaldaNia.jalsaTro.Layout.Labeling {
             /// </summary>
             /// <returns>the node with the highest value</returns>
             public virtual Node Dequeue() {
-                return heap.Dequeue();
+                return heap.RemoveMin();
             }
 
             /// <summary>

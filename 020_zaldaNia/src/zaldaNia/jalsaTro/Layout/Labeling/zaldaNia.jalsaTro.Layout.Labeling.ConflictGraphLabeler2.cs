@@ -271,7 +271,7 @@ namespace zaldaNia.jalsaTro.Layout.Labeling
 					var el = lb.GetCandidates().Cursor();
 					while(el.Ok)
 					{
-						var lc = (LabelBox)el.Current;
+						var lc = (PlacedLabel)el.Current;
 						var n = (Node) labeler.boxesToNodes.Get(lc);
 						// A label's index is its position in this group's label array, not in the
 						// full input array. All candidates of the same label share that index.
@@ -295,13 +295,13 @@ namespace zaldaNia.jalsaTro.Layout.Labeling
 				var nodeenum = nodes.Nodes();
 				while(nodeenum.Ok)
 				{
-					labeler.conflictGraph.Reinsert(nodeenum.Node);
+					labeler.conflictGraph.Unhide(nodeenum.Node);
 					nodeenum.Next();
 				}
 				var eenum = edges.Edges();
 				while(eenum.Ok)
 				{
-					labeler.conflictGraph.Reinsert(eenum.Edge);
+					labeler.conflictGraph.Unhide(eenum.Edge);
 					eenum.Next();
 				}
 			}
@@ -313,7 +313,7 @@ namespace zaldaNia.jalsaTro.Layout.Labeling
 			internal const sbyte NodeKind = 0;
 			internal const sbyte SegmentKind = 1;
 			internal const sbyte BoxKind = 2;
-			private LabelBox box;
+			private PlacedLabel box;
 			private Object element;
 			private IBoundingBoxProvider bounds;
 			private sbyte kind;
@@ -327,7 +327,7 @@ namespace zaldaNia.jalsaTro.Layout.Labeling
 				box = null;
 			}
 
-			internal ConflictItem(Object element, LabelBox box, sbyte kind)
+			internal ConflictItem(Object element, PlacedLabel box, sbyte kind)
 			{
 				this.element = element;
 				this.box = box;
@@ -350,12 +350,12 @@ namespace zaldaNia.jalsaTro.Layout.Labeling
 				return kind;
 			}
 
-			public virtual LabelBox GetBox()
+			public virtual PlacedLabel GetBox()
 			{
 				return box;
 			}
 
-			public virtual RectangleD OuterBox
+			public virtual RectangleD BoundingBox
 			{
 				get
 				{
@@ -388,7 +388,7 @@ namespace zaldaNia.jalsaTro.Layout.Labeling
 				}
 				if (v1 != null)
 				{
-					LabelBox lc = v1.GetBox();
+					PlacedLabel lc = v1.GetBox();
 					if (l2.GetKind() == ConflictItem.NodeKind)
 					{
 						// labels without owner and labels of the node itself do not conflict with it
@@ -398,7 +398,7 @@ namespace zaldaNia.jalsaTro.Layout.Labeling
 						}
 						//label-node conflict
 						Object n2 = l2.GetElement();
-						this.labeler.AddNodeConflict(lc, (Node) n2, l2.OuterBox);
+						this.labeler.AddNodeConflict(lc, (Node) n2, l2.BoundingBox);
 					}
 					else if (l2.GetKind() != ConflictItem.BoxKind)
 					{
@@ -409,8 +409,8 @@ namespace zaldaNia.jalsaTro.Layout.Labeling
 					else
 					{
 						//label-label conflict
-						LabelBox lc1 = lc;
-						LabelBox lc2 = l2.GetBox();
+						PlacedLabel lc1 = lc;
+						PlacedLabel lc2 = l2.GetBox();
 						// Both boxes were mapped to conflict nodes in CreateConflictNodes, so each
 						// one has a node here.
 						Node n1 = (Node) this.labeler.boxesToNodes.Get(lc1);
@@ -435,7 +435,7 @@ namespace zaldaNia.jalsaTro.Layout.Labeling
 			for (var nenum = layoutGraph.CreateNodeCursor(); nenum.Ok; nenum.Next())
 			{
 				Node n = nenum.Node;
-				l.Add(new ConflictItem(n, (IBoundingBoxProvider) layoutGraph.GetLayout(n), ConflictItem.NodeKind));
+				l.Add(new ConflictItem(n, layoutGraph.GetBounds(n), ConflictItem.NodeKind));
 			}
 
 			for (IEdgeCursor eenum = layoutGraph.CreateEdgeCursor(); eenum.Ok; eenum.Next())
@@ -459,19 +459,19 @@ namespace zaldaNia.jalsaTro.Layout.Labeling
 
 			for (INodeCursor boxEnum = this.conflictGraph.CreateNodeCursor(); boxEnum.Ok; boxEnum.Next())
 			{
-				LabelBox lc = (LabelBox) this.nodesToBoxes.Get(boxEnum.Node);
+				PlacedLabel lc = (PlacedLabel) this.nodesToBoxes.Get(boxEnum.Node);
 				Object owner = lc.Owner;
-				if (owner is ILabelLayout)
+				if (owner is IEdgeLabelLayout)
 				{
 					// A label-layout owner is resolved to its edge and a node-with-labels owner to
 					// its node. Any other owner gets a null element, and then it has no node
 					// conflicts at all.
-					Edge edge = layoutGraph.GetOwner((ILabelLayout) owner);
+					Edge edge = layoutGraph.GetEdgeForLabelLayout((IEdgeLabelLayout) owner);
 					l.Add(new ConflictItem(edge, lc, ConflictItem.BoxKind));
 				}
-				else if (owner is INodeWithLabels)
+				else if (owner is INodeLabelLayout)
 				{
-					Node source = layoutGraph.GetOwner((INodeWithLabels) owner);
+					Node source = layoutGraph.GetNodeForLabelLayout((INodeLabelLayout) owner);
 					l.Add(new ConflictItem(source, lc, ConflictItem.BoxKind));
 				}
 				else
@@ -522,7 +522,7 @@ namespace zaldaNia.jalsaTro.Layout.Labeling
 				}
 				for (var lenum = boxes.Cursor(); lenum.Ok; lenum.Next())
 				{
-					var lc = (LabelBox) lenum.Current;
+					var lc = (PlacedLabel) lenum.Current;
 					Node n = this.conflictGraph.CreateNode();
 					this.nodesToBoxes.Set(n, lc);
 					this.boxesToNodes.Put(lc, n);
@@ -540,13 +540,13 @@ namespace zaldaNia.jalsaTro.Layout.Labeling
 		/// </summary>
 		protected virtual void CreateConflictEdges()
 		{
-			ChangeTracker ts = new ChangeTracker();
+			Organic.ChangeTracker ts = new Organic.ChangeTracker();
 
 			zaldaNia.jalsaTro.Algorithms.Util.Logger.Log(this, "create edges in conflict graph");
 
 			this.CollectConflicts(this.graph);
 
-			zaldaNia.jalsaTro.Algorithms.Util.Logger.Log(this, "Time: " + ts);
+			zaldaNia.jalsaTro.Algorithms.Util.Logger.Log(this, "Time: " + ts.GetElapsedTime());
 		}
 
 
@@ -561,7 +561,7 @@ namespace zaldaNia.jalsaTro.Layout.Labeling
 			while (nenum.Ok)
 			{
 				Node n = nenum.Node;
-				LabelBox lc = (LabelBox) this.nodesToBoxes.Get(n);
+				PlacedLabel lc = (PlacedLabel) this.nodesToBoxes.Get(n);
 				// The node profit is the model's profit minus the penalty already stored on the
 				// candidate.
 				pm.SetDouble(n, this.ComputeProfit(lc) - lc.OverlapPenalty);
@@ -580,7 +580,7 @@ namespace zaldaNia.jalsaTro.Layout.Labeling
 			this.CreateConflictEdges();
 		}
 
-		protected internal virtual void AddNodeConflict(LabelBox lc, Node n, RectangleD nBox)
+		protected internal virtual void AddNodeConflict(PlacedLabel lc, Node n, RectangleD nBox)
 		{
 			if (this.criterion != CriterionNone)
 			{
@@ -598,7 +598,7 @@ namespace zaldaNia.jalsaTro.Layout.Labeling
 			}
 		}
 
-		protected internal virtual void AddEdgeConflict(LabelBox lc, Edge e, LineSegment eSegment)
+		protected internal virtual void AddEdgeConflict(PlacedLabel lc, Edge e, LineSegment eSegment)
 		{
 			if (this.criterion != CriterionNone)
 			{
@@ -611,7 +611,7 @@ namespace zaldaNia.jalsaTro.Layout.Labeling
 			}
 		}
 
-		protected internal virtual void SetEdgeCost(LabelBox lc1, LabelBox lc2, Edge e)
+		protected internal virtual void SetEdgeCost(PlacedLabel lc1, PlacedLabel lc2, Edge e)
 		{
 			if (this.criterion != CriterionNone)
 			{
@@ -646,7 +646,7 @@ namespace zaldaNia.jalsaTro.Layout.Labeling
 			}
 			// The array is sized to the node count including the helper nodes, so every node gets
 			// a component id.
-			INodeMap componentIDs = MapFactory.FromIntArray(new int[conflictGraph.NodeCount]);
+			INodeMap componentIDs = MapFactory.CreateIndexNodeMap(new int[conflictGraph.NodeCount]);
 			int componentCount = ConnectivityAlgorithms.LabelComponents(conflictGraph, componentIDs);
 			var mpis = new LabelGroup[componentCount];
 			for (int i = 0; i < componentCount; ++i)
@@ -703,10 +703,10 @@ namespace zaldaNia.jalsaTro.Layout.Labeling
 			{
 				Node n = iEnum.Node;
 				LabelItem l = labels[this.nodesToID.GetInt(n)];
-				LabelBox lc = (LabelBox) this.nodesToBoxes.Get(n);
+				PlacedLabel lc = (PlacedLabel) this.nodesToBoxes.Get(n);
 				// Each chosen candidate places its label. Any label that is still not placed in
 				// the pass below is marked unplaced.
-				lc.MarkSelected();
+				lc.Propagate();
 				l.SetPlaced(true);
 				iEnum.Next();
 			}

@@ -3,8 +3,8 @@
 // build: they need the main body's fields and settings and four types (EdgeRouteInfo,
 // BendPenaltyInfo, EdgeRouteRequest, NodeSideLists) that no file holds. This file keeps only the
 // settings that the built callers (the channel edge router's selective router, the group node
-// router stage and the stages that find an orthogonal router among their cores) read and set; a
-// run lays out the core and leaves the edges' routes as they are.
+// router stage, the partition layout stage and the stages that find an orthogonal router among
+// their cores) read and set; a run lays out the core and leaves the edges' routes as they are.
 using System.Reflection;
 
 namespace zaldaNia.jalsaTro.Layout.Router
@@ -17,6 +17,8 @@ namespace zaldaNia.jalsaTro.Layout.Router
 		private int minimumDistance;
 		private double crossingCost;
 		private bool localCrossingMinimization;
+		private double centerToSpaceRatio;
+		private RouteStrategy bendStrategy;
 
 		/// <summary>Which edges are routed: all, the selected ones, or those at selected nodes.</summary>
 		public virtual RoutingScope Scope
@@ -58,6 +60,20 @@ namespace zaldaNia.jalsaTro.Layout.Router
 		{
 			get { return localCrossingMinimization; }
 			set { localCrossingMinimization = value; }
+		}
+
+		/// <summary>The share of a channel's width kept for the segments routed through its centre, from 0 to 1.</summary>
+		public virtual double CenterToSpaceRatio
+		{
+			get { return centerToSpaceRatio; }
+			set { centerToSpaceRatio = System.Math.Max(0.0, System.Math.Min(1.0, value)); }
+		}
+
+		/// <summary>How the routes place their bends.</summary>
+		public virtual RouteStrategy BendStrategy
+		{
+			get { return bendStrategy; }
+			set { bendStrategy = value; }
 		}
 
 		/// <summary>
