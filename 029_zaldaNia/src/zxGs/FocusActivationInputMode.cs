@@ -3,8 +3,8 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using zaldaNia;
-using zaldaNia.Controls;
-using zaldaNia.Geometry;
+using zaldaNia.Canvas;
+using zaldaNia.Canvas.Input;
 using System.Windows;
 namespace zxGs
 {
@@ -14,19 +14,13 @@ namespace zxGs
     /// <remarks>
     /// The mode is released again when the interval elapses or the mouse is pressed on the canvas.
     /// </remarks>
-    public class FocusActivationInputMode : qx6N
+    public class FocusActivationInputMode : InputModeBase
     {
-        /// <summary>
-        /// Assigned by Install and cleared by Uninstall.
-        /// </summary>
-        private ex9E inputModeContext;
-        private CVaG controller;
         private int focusPolicy;
         /// <summary>
         /// Created once in the constructor and reused for every focus activation.
         /// </summary>
         private readonly DispatcherTimer timer;
-        private bool enabled = true;
         /// <summary>
         /// Gets or sets the focus policy.
         /// </summary>
@@ -38,126 +32,37 @@ namespace zxGs
             }
             set
             {
-                if (focusPolicy != value)
-                {
-                    focusPolicy = value;
-                    if (Controller != null)
-                    {
-                        // Only a change notifies the controller.
-                        Controller.lVaL();
-                    }
-                }
+                focusPolicy = value;
             }
         }
         /// <summary>
-        /// Gets or sets whether this mode should be Enabled.
+        /// A mode that another mode's ownership disables ends its activation.
         /// </summary>
-        [global::System.Reflection.Obfuscation(Exclude=true, StripAfterObfuscation=false), global::System.ComponentModel.DesignerSerializationVisibility(global::System.ComponentModel.DesignerSerializationVisibility.Hidden), global::System.ComponentModel.Browsable(false)]
-        public virtual bool Enabled
+        protected override void OnEnabled()
         {
-            get
-            {
-                return enabled;
-            }
-            set
-            {
-                if (enabled != value)
-                {
-                    enabled = value;
-                    if (controller != null)
-                    {
-                        controller.Enabled = value;
-                    }
-                }
-            }
+            ActiveChanged();
+        }
+        protected override void OnDisabled()
+        {
+            RemoveBlocker();
         }
         /// <summary>
-        /// Gets the assigned input mode context.
-        /// </summary>
-        public ex9E InputModeContext
-        {
-            get
-            {
-                return inputModeContext;
-            }
-        }
-        /// <summary>
-        /// Gets the canvas this mode is assigned to.
-        /// </summary>
-        [Lxvk]
-        internal CanvasControl Canvas
-        {
-            get
-            {
-                if (inputModeContext == null)
-                {
-                    return null;
-                }
-                return inputModeContext.Q0Zo;
-            }
-        }
-        /// <summary>
-        /// Gets the controller of this mode.
-        /// </summary>
-        [Lxvk, global::System.ComponentModel.Browsable(false), global::System.ComponentModel.DesignerSerializationVisibility(global::System.ComponentModel.DesignerSerializationVisibility.Hidden)]
-        protected CVaG Controller
-        {
-            get
-            {
-                return controller;
-            }
-            private set
-            {
-                if (controller != value)
-                {
-                    if (controller != null)
-                    {
-                        controller.Enabled = false;
-                        controller.JVa2(new global::System.EventHandler<global::System.EventArgs>(OnControllerActiveChanged));
-                    }
-                    controller = value;
-                    if (controller != null)
-                    {
-                        controller.VVav(new global::System.EventHandler<global::System.EventArgs>(OnControllerActiveChanged));
-                        // This mode always lets its controller take focus, unlike
-                        // ContextMenuInputMode, whose setting can be changed.
-                        controller.pVa9(true);
-                        controller.Enabled = Enabled;
-                    }
-                }
-            }
-        }
-        private void OnControllerActiveChanged(object sender, global::System.EventArgs args)
-        {
-            if (controller.Active)
-            {
-                ActiveChanged();
-            }
-            else
-            {
-                RemoveBlocker();
-            }
-        }
-        /// <summary>
-        /// Called when the controller of this mode has become active.
+        /// Called when this mode has been enabled.
         /// </summary>
         protected virtual void ActiveChanged()
         {
         }
         /// <summary>
-        /// Called when the controller of this mode has become inactive.
-        /// Stops the timer and releases the controller.
+        /// Called when this mode has been disabled.
+        /// Stops the timer and releases the ownership.
         /// </summary>
         protected virtual void RemoveBlocker()
         {
-            // Stops the timer, resets the cursor and releases the controller, the same steps as a
+            // Stops the timer, resets the cursor and releases the ownership, the same steps as a
             // mouse press.
             OnMousePressed(null, null);
-            if (Controller != null)
-            {
-                Controller.iVaa();
-                Controller.JVaO = null;
-            }
+            ReleaseOwnership();
+            PreferredCursor = null;
         }
         /// <summary>
         /// Called when this mode has been stopped.
@@ -195,12 +100,11 @@ namespace zxGs
             }
             set
             {
-                CVaG cVaG = Controller;
-                // The cursor is shown at once only while controller.GVaK() returns true; otherwise
+                // The cursor is shown at once only while this mode owns the input; otherwise
                 // it is stored for the next activation.
-                if (cVaG != null && cVaG.GVaK())
+                if (IsOwnershipHeld())
                 {
-                    cVaG.JVaO = value;
+                    PreferredCursor = value;
                 }
                 activeCursor = value;
             }
@@ -209,76 +113,74 @@ namespace zxGs
         {
             // A single tick ends the activation, so the timer is stopped and not left repeating.
             timer.Stop();
-            if (controller != null && controller.GVaK())
+            if (IsOwnershipHeld())
             {
-                controller.iVaa();
+                ReleaseOwnership();
             }
-            Controller.JVaO = null;
+            PreferredCursor = null;
         }
         /// <summary>
         /// Installs this mode on a given input mode context.
         /// </summary>
         /// <param name="context">The context on which this mode is about to be installed.</param>
-        /// <param name="controller">The controller of this mode.</param>
-        /// <remarks>This also sets the <see cref="InputModeContext" /> property.</remarks>
-        public virtual void Install(ex9E context, CVaG controller)
+        /// <remarks>This also sets the <see cref="IInputModeOwner.InputModeContext" /> property.</remarks>
+        public override void Install(IInputModeContext context)
         {
-            inputModeContext = context;
-            // Handlers are attached through context.Q0Zo directly, and Uninstall detaches them the
+            base.Install(context);
+            // Handlers are attached through the context's canvas directly, and Uninstall detaches them the
             // same way.
-            context.Q0Zo.GotFocus += OnCanvasGotFocus;
-            context.Q0Zo.LostFocus += OnCanvasLostFocus;
-            context.Q0Zo.Mouse2DPressed += OnMousePressed;
-            // The controller is set last, after the canvas handlers are hooked.
-            Controller = controller;
+            context.CanvasControl.GotFocus += OnCanvasGotFocus;
+            context.CanvasControl.LostFocus += OnCanvasLostFocus;
+            context.CanvasControl.Mouse2DPressed += OnMousePressed;
         }
-        private void OnMousePressed(object sender, I3LX args)
+        private void OnMousePressed(object sender, MouseInputEventArgs args)
         {
             timer.Stop();
-            // Also called with null arguments from RemoveBlocker and TryStop; the arguments are
+            // Also called with null arguments from RemoveBlocker and Stop; the arguments are
             // never read.
-            Controller.JVaO = null;
-            if (controller != null && controller.GVaK())
+            PreferredCursor = null;
+            if (IsOwnershipHeld())
             {
-                controller.iVaa();
+                ReleaseOwnership();
             }
         }
         /// <summary>
         /// Cancels this mode.
         /// </summary>
-        public virtual void Cancel()
+        public override void Cancel()
         {
-            if (controller.Enabled)
+            if (Enabled)
             {
-                // Disabling and enabling again makes the controller drop its current state while
-                // leaving the mode usable.
-                controller.Enabled = false;
-                controller.Enabled = true;
+                // Disabling and enabling again makes the mode drop its current state while
+                // leaving it usable.
+                Enabled = false;
+                Enabled = true;
                 this.OnCanceled();
             }
+            base.Cancel();
         }
         /// <summary>
         /// Stops this mode.
         /// </summary>
         /// <returns>Always <see langword="true" />.</returns>
-        public virtual bool TryStop()
+        public override bool Stop()
         {
             // Stopping is never refused; any activation in progress is ended first.
             OnMousePressed(null, null);
             OnStopped();
-            return true;
+            return base.Stop();
         }
         private void OnCanvasLostFocus(object sender, global::System.EventArgs args)
         {
         }
         private void OnCanvasGotFocus(object sender, global::System.EventArgs args)
         {
-            if (controller != null && controller.wVaj())
+            if (Enabled && CanStop())
             {
-                // The cursor is set before KVa8, and the timer starts only after a successful
+                // The cursor is set before the ownership is requested, and the timer starts only after a successful
                 // activation.
-                Controller.JVaO = ActiveCursor;
-                controller.KVa8();
+                PreferredCursor = ActiveCursor;
+                RequestOwnership();
                 timer.Start();
             }
         }
@@ -286,16 +188,16 @@ namespace zxGs
         /// Uninstalls this mode from a given input mode context.
         /// </summary>
         /// <param name="context">The context from which this mode is about to be uninstalled.</param>
-        /// <remarks>This also sets the <see cref="InputModeContext" /> property to <see langword="null" />.</remarks>
-        public virtual void Uninstall(ex9E context)
+        /// <remarks>This also sets the <see cref="IInputModeOwner.InputModeContext" /> property to <see langword="null" />.</remarks>
+        public override void Uninstall(IInputModeContext context)
         {
-            // Stopped first so that no tick runs after the controller is removed.
+            // Stopped first so that no tick runs after the ownership is released.
             timer.Stop();
-            Controller = null;
-            context.Q0Zo.GotFocus -= OnCanvasGotFocus;
-            context.Q0Zo.LostFocus -= OnCanvasLostFocus;
-            context.Q0Zo.Mouse2DPressed -= OnMousePressed;
-            inputModeContext = null;
+            ReleaseOwnership();
+            context.CanvasControl.GotFocus -= OnCanvasGotFocus;
+            context.CanvasControl.LostFocus -= OnCanvasLostFocus;
+            context.CanvasControl.Mouse2DPressed -= OnMousePressed;
+            base.Uninstall(context);
         }
     }
 }
