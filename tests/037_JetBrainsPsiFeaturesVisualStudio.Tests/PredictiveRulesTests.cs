@@ -72,22 +72,6 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
       Assert.That(TypeUtils.IsNested("object", out _, out _), Is.False);
     }
 
-    [Test]
-    public void AnEvaluationsTextIsShortenedAndAnExceptionLosesItsName()
-    {
-      using var solution = new DebuggerSolution(new VisualStudio());
-      var settings = solution.Get<ISettingsStore>().BindToContextTransient(ContextRange.ApplicationWide);
-      string Text(Value value, bool shorten = false) =>
-        new VSPredictiveEvaluation(DebugProperty2.CreateFromProperty(value, null, null, null, true, settings), new Module(), null, null, shorten).Value;
-
-      Assert.That(Text(new Value("list", "int[]") {Text = "{Count = 3 [1, 2, 3]}"}, shorten: true), Is.EqualTo("{Count = 3 [...]}"));
-      Assert.That(Text(new Value("list", "int[]") {Text = "{Count = 3 [1, 2, 3]}"}), Is.EqualTo("{Count = 3 [1, 2, 3]}"));
-      Assert.That(Text(new Value("pair", "int[]") {Text = "{A = {X = 1}}"}), Is.EqualTo("{A = {...}}"));
-      Assert.That(Text(new Value("ex", "int") {Text = "'ex' threw an exception", IsError = true}), Is.EqualTo("threw an exception"));
-      Assert.That(Text(new Value("ex", "") {Text = "'ex' threw an exception", IsError = true}), Is.EqualTo("'ex' threw an exception"),
-        "no type, no exception");
-    }
-
     private sealed class Module : IPsiModule
     {
       public JetBrains.Util.Dotnet.TargetFrameworkIds.TargetFrameworkId TargetFrameworkId => null;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using JetBrains.VsIntegration.Shell.EnvDte;
 using JetBrains.IDE.Debugger;
 using JetBrains.MelbeTra.Feature.Services.DebuggerVs;
 using JetBrains.MelbeTra.Feature.Services.Navigation;
@@ -17,11 +16,6 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
 {
   /// <summary>The zones that Visual Studio as the host turns on: its text controls, debugger, navigation and features.</summary>
   public interface IVisualStudioHostZone : IVsTextControlsZone, IDebuggerZone, IVsDebuggerZone, ISinceVs10FrontEnvZone, NavigationZone, PsiFeaturesImplZone
-  {
-  }
-
-  /// <summary>The zones of Visual Studio as the host of the product's internal mode: its internal windows too.</summary>
-  public interface IInternalVisualStudioHostZone : IVisualStudioHostZone, IInternalVisibilityZone
   {
   }
 
@@ -260,16 +254,6 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
     public int Clone(out IEnumDebugFrameInfo2 ppEnum) => throw new NotImplementedException();
   }
 
-  /// <summary>An exception that the debugger stops at.</summary>
-  public sealed class ExceptionEvent : IDebugEvent2, IDebugExceptionEvent2
-  {
-    public int GetAttributes(out uint pdwAttrib) { pdwAttrib = (uint) enum_EVENTATTRIBUTES.EVENT_SYNC_STOP; return 0; }
-    public int GetException(EXCEPTION_INFO[] pExceptionInfo) => throw new NotImplementedException();
-    public int GetExceptionDescription(out string pbstrDescription) => throw new NotImplementedException();
-    public int CanPassToDebuggee() => throw new NotImplementedException();
-    public int PassToDebuggee(int fPass) => throw new NotImplementedException();
-  }
-
   /// <summary>A value the debugger shows: its name, type and text, and its children.</summary>
   public sealed class Value : IDebugProperty2
   {
@@ -339,69 +323,5 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
     public int GetSize(out uint pdwSize) => throw new NotImplementedException();
     public int GetReference(out IDebugReference2 ppReference) => throw new NotImplementedException();
     public int GetExtendedInfo(ref Guid guidExtendedInfo, out object pExtendedInfo) => throw new NotImplementedException();
-  }
-
-  /// <summary>Visual Studio's automation model as the integration wraps it: its debugger's breakpoints and frame.</summary>
-  public sealed class EnvDte : IEnvDteWrapper, IEnvDteDebugger, IEnvDteBreakpoints
-  {
-    private readonly List<IEnvDteBreakpoint> myBreakpoints;
-
-    public EnvDte(params IEnvDteBreakpoint[] breakpoints) => myBreakpoints = breakpoints.ToList();
-
-    public IEnvDteDebugger Debugger => this;
-    public IEnvDteBreakpoints Breakpoints => this;
-    public IEnvDteStackFrame2 CurrentStackFrame { get; set; }
-    public void Add(string function, string file, int line, int column) => myBreakpoints.Add(new Breakpoint(file + ", line " + line, file, line));
-
-    /// <summary>The commands run, with their arguments.</summary>
-    public readonly List<string> Commands = new List<string>();
-
-    public void ExecuteCommand(string commandName, string commandArgs) => Commands.Add(commandName + " " + commandArgs);
-    public object CommandBars => throw new NotImplementedException();
-    public void CommandInfo(object commandBarControl, out string guid, out int id) => throw new NotImplementedException();
-    public IEnumerator<IEnvDteBreakpoint> GetEnumerator() =>
-      myBreakpoints.Where(breakpoint => !(breakpoint is Breakpoint own && own.Deleted)).GetEnumerator();
-    System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
-  }
-
-  /// <summary>A breakpoint of Visual Studio's automation model at a line of a file.</summary>
-  public sealed class Breakpoint : IEnvDteBreakpoint
-  {
-    public Breakpoint(string name, string file, int line, params IEnvDteBreakpoint[] children)
-    {
-      Name = name;
-      File = file;
-      FileLine = line;
-      Children = children;
-    }
-
-    public string Name { get; }
-    public int Type => 1;
-    public int LocationType => 1;
-    public string FunctionName => "";
-    public int FunctionLineOffset => 0;
-    public int FunctionColumnOffset => 0;
-    public string File { get; }
-    public int FileLine { get; }
-    public int FileColumn => 1;
-    public int ConditionType => Condition == null ? 0 : 1;
-    public string Condition { get; set; }
-    public string Language => "C#";
-    public int HitCountType => 0;
-    public int HitCountTarget => 0;
-    public bool Enabled { get; set; } = true;
-    public string Tag { get; set; } = "";
-    public int CurrentHits => 0;
-    public string Program => throw new InvalidOperationException("No program is debugged.");
-    public string Process => throw new InvalidOperationException("No process is debugged.");
-    public bool BreakWhenHit { get; set; } = true;
-    public string Message { get; set; } = "";
-    public string Macro => "";
-    public string FilterBy => "";
-    public IEnumerable<IEnvDteBreakpoint> Children { get; }
-    /// <summary>Whether the breakpoint was deleted in Visual Studio.</summary>
-    public bool Deleted { get; private set; }
-
-    public void Delete() => Deleted = true;
   }
 }
