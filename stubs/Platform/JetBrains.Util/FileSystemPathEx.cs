@@ -9,8 +9,8 @@ namespace JetBrains.Util
   {
     public static bool IsNullOrEmpty(this FileSystemPath path) => path == null || path.IsEmpty;
 
-    /// <summary>The full path, in double quotes when it holds a space or a quote.</summary>
-    public static string QuoteIfNeeded(this FileSystemPath path) => path.FullPath.QuoteIfNeeded();
+    /// <summary>The full path, in double quotes when it holds a space or a quote; "null" for none.</summary>
+    public static string QuoteIfNeeded(this FileSystemPath path) => (path?.FullPath).QuoteIfNeeded();
 
     /// <summary>The root of the path: "/" here, the drive on Windows.</summary>
     public static FileSystemPath GetRootDir(this FileSystemPath path) => FileSystemPath.Parse(System.IO.Path.GetPathRoot(path.FullPath));
