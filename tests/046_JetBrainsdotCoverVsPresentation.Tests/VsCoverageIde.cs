@@ -54,13 +54,14 @@ namespace JetBrains.dotCover.Vs.Presentation.Tests
 
     public VsCoverageIde(string sourceText)
     {
+      Windows = new ResultsWindows(Lifetime);
       var folder = FileSystemPath.Parse(Path.Combine(Path.GetTempPath(), "046-ide-" + Path.GetRandomFileName()));
       Directory.CreateDirectory(folder.FullPath);
       Lifetime.OnTermination(() => Directory.Delete(folder.FullPath, true));
       var catalog = ComponentCatalog.Create(FileSystemPath.Parse(TestContext.CurrentContext.TestDirectory), null, typeof(IVsCoverageTestZone));
       var catalogSet = new ShellPartCatalogSet(catalog);
       Shell = new ComponentContainer(Lifetime, "Shell").RegisterCatalog<ShellComponentAttribute>(catalogSet)
-        .Register(Settings).Register(new JetBrains.Application.Threading.ShellLocks()).Register(Windows);
+        .Register(Settings).Register(new JetBrains.Application.Threading.ShellLocks()).Register(Windows).Register(catalogSet);
 
       Solution = new SolutionElement(folder.Combine("App.sln"), null, null, null, null);
       SolutionContainer = new ComponentContainer(Lifetime, "Solution").RegisterCatalog<SolutionComponentAttribute>(catalogSet)
@@ -88,7 +89,7 @@ namespace JetBrains.dotCover.Vs.Presentation.Tests
 
     public Lifetime Lifetime => myLifetime.Lifetime;
     public SettingsStore Settings { get; } = new SettingsStore();
-    public ResultsWindows Windows { get; } = new ResultsWindows();
+    public ResultsWindows Windows { get; }
     public ComponentContainer Shell { get; }
     public SolutionElement Solution { get; }
     public ComponentContainer SolutionContainer { get; }
@@ -105,8 +106,7 @@ namespace JetBrains.dotCover.Vs.Presentation.Tests
     /// the IDE does when a coverage run ends; returns once the snapshot is the active one.</summary>
     public IWorkspace ShowSnapshot(params CoveredMember[] members)
     {
-      var file = SourceFile.Directory.Combine("run" + Path.GetRandomFileName() + ".dcvr").FullPath;
-      new CoverageSnapshot(members).Write(file);
+      var file = WriteSnapshot(members);
       Get<LocalWorkspaceFactory>().CreateWorkspace(new object[0], out var workspaceLifetime, out var workspace);
       Lifetime.OnTermination(workspaceLifetime.Terminate);
       workspace.GetComponent<IWorkspaceSnapshotManager>().OpenSnapshotAsync(file, false, new ProgressId(1));
@@ -115,6 +115,14 @@ namespace JetBrains.dotCover.Vs.Presentation.Tests
       var tracker = Get<IActiveWorkspaceTracker>();
       RunUntil(() => tracker.ActiveWorkspace.Value == workspace && workspace.SnapshotContainer.Value != null);
       return workspace;
+    }
+
+    /// <summary>A snapshot file of the members beside the solution.</summary>
+    public string WriteSnapshot(params CoveredMember[] members)
+    {
+      var file = SourceFile.Directory.Combine("run" + Path.GetRandomFileName() + ".dcvr").FullPath;
+      new CoverageSnapshot(members).Write(file);
+      return file;
     }
 
     /// <summary>Runs the main thread's queue until the condition holds (at most 10 s).</summary>
@@ -139,8 +147,18 @@ namespace JetBrains.dotCover.Vs.Presentation.Tests
     {
       public IProperty<WorkspaceId> ActiveWorkspaceId { get; } = new Property<WorkspaceId>("ResultsWindows.ActiveWorkspaceId");
 
-      public void ShowWorkspaceToolWindow(WorkspaceId workspaceId, Func<Lifetime, IWorkspacePresentation> createContent) =>
+      private readonly Lifetime myLifetime;
+
+      public ResultsWindows(Lifetime lifetime) => myLifetime = lifetime;
+
+      /// <summary>The presentation of the workspace shown last (its view, WPF's, is not made here).</summary>
+      public IWorkspacePresentation Shown { get; private set; }
+
+      public void ShowWorkspaceToolWindow(WorkspaceId workspaceId, Func<Lifetime, IWorkspacePresentation> createContent)
+      {
+        Shown = createContent(myLifetime);
         ActiveWorkspaceId.Value = workspaceId;
+      }
     }
   }
 }

@@ -66,7 +66,7 @@ namespace JetBrains.dotCover.Core.Workspaces.Model.External
         myParent = parent;
         var healthTracker = new HealthTracker(lifetime);
         myComponents.AddRange(contextComponents);
-        myComponents.Add(new Context(myComponents.ToList()));
+        myComponents.Add(new WorkspaceContext(myComponents.ToList()));
         myComponents.Add(workspaceId);
         myComponents.Add(healthTracker);
         myComponents.Add(communicationExceptionHandlerFactory.CreateHandler(healthTracker));
@@ -79,20 +79,6 @@ namespace JetBrains.dotCover.Core.Workspaces.Model.External
 
       public IEnumerable<T> GetComponents<T>() where T : class =>
         myComponents.OfType<T>().Concat(myParent?.GetComponents<T>() ?? Enumerable.Empty<T>()).ToList();
-    }
-
-    /// <summary>The objects that the workspace was made with.</summary>
-    private sealed class Context : IWorkspaceContext
-    {
-      private readonly IList<object> myValues;
-
-      public Context(IList<object> values) => myValues = values;
-
-      public bool TryGetValue<T>(out T value)
-      {
-        value = myValues.OfType<T>().FirstOrDefault();
-        return myValues.OfType<T>().Any();
-      }
     }
 
     /// <summary>Has issues once a call to the host has failed.</summary>

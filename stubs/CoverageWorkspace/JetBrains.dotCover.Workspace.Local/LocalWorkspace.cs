@@ -1,9 +1,11 @@
 // Stand-in for the coverage workspace that runs in this process: its container (chained to the shell's) holds the
-// context's objects, its id and its services; its snapshot container holds those of the snapshot it holds.
+// context's objects and the context over them, its id and its services; its snapshot container holds those of the
+// snapshot it holds.
 using System;
 using System.Collections.Generic;
 using JetBrains.Application.Components;
 using JetBrains.DataFlow;
+using JetBrains.dotCover.Core.Workspaces.Model.Interface;
 using JetBrains.dotCover.Shared.LightContainer;
 using JetBrains.Lifetimes;
 
@@ -16,13 +18,14 @@ namespace JetBrains.dotCover.Workspace.Local
       SnapshotContainer = new Property<ILightContainer>(lifetime, "LocalWorkspace.SnapshotContainer");
       SynchronizedLifetime = new JetBrains.Util.Threading.SynchronizedLifetime(lifetime);
       var container = new ComponentContainer(lifetime, "Workspace").ChainTo(shellContainer);
-      foreach (var component in contextComponents)
+      var context = new List<object>(contextComponents);
+      foreach (var component in context)
         container.Register(component);
 
       var signals = new WorkspaceSignals();
       var progressTracker = new WorkspaceProgressTracker();
       var snapshotManager = new WorkspaceSnapshotManager(lifetime, container, SnapshotContainer, progressTracker, shellContainer.Threading);
-      container.Register(new WorkspaceId(Guid.NewGuid()))
+      container.Register(new WorkspaceContext(context)).Register(new WorkspaceId(Guid.NewGuid()))
         .Register(signals)
         .Register(progressTracker)
         .Register(snapshotManager)

@@ -2,12 +2,13 @@ using JetBrains.dotCover.Ide.Core.UnitTesting.Model.Interface.SolutionCoverage;
 using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Presenters.Interface;
 using JetBrains.dotCover.Core.Workspaces.Model.Interface;
 using JetBrains.Annotations;
+using JetBrains.Application.Components;
 using JetBrains.Util.Logging;
 
 namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.SolutionCoverageBrowser
 {
   [WorkspacePresentationComponent]
-  class SolutionCoverageWorkspacePresenterTextsProvider : DefaultWorkspacePresenterTextsProvider
+  class SolutionCoverageWorkspacePresenterTextsProvider : DefaultWorkspacePresenterTextsProvider, IHideImplementation<DefaultWorkspacePresenterTextsProvider>
   {
     [NotNull] private readonly IWorkspaceContext myWorkspaceContext;
 

@@ -1,0 +1,50 @@
+using System.Linq;
+using System.Threading;
+using JetBrains.Application.UI.Components;
+using JetBrains.dotCover.Interactive.Presentation.CoverageTree.Presenters.Interface;
+using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Actions.Interface;
+using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Presenters.Interface;
+using JetBrains.dotCover.Workspace.Contract.UnitTesting;
+using JetBrains.dotCover.Workspace.Local;
+using JetBrains.Threading;
+using Moq;
+using NUnit.Framework;
+
+namespace JetBrains.dotCover.Vs.Presentation.Tests
+{
+  [TestFixture]
+  public class OpenSnapshotTests
+  {
+    // The IDE's main thread's context: what is posted to it runs on the main thread's dispatcher.
+    private sealed class DispatcherContext : SynchronizationContext
+    {
+      private readonly JetDispatcher myDispatcher = JetDispatcher.Current;
+
+      public override void Post(SendOrPostCallback callback, object state) => myDispatcher.BeginInvoke("Post", () => callback(state));
+    }
+
+    [Test]
+    public void SnapshotOpenedThroughTheShellsRoutineShowsItsCoverageTree()
+    {
+      using var ide = new VsCoverageIde("class Calculator { }");
+      // The file dialogs are WPF's, owned by the IDE's WPF window: the file is opened by its name, with no dialog. The
+      // engine's services of the unit tests' coverage, which the workspace stand-in lacks, are mocked.
+      ide.Shell.Register(Mock.Of<ISnapshotDialogManager>()).Register(Mock.Of<IUIApplication>())
+        .Register(Mock.Of<ICumulativeSnapshotUpdater>()).Register(Mock.Of<IUnitTestsCoverageTreeConfigurator>());
+      SynchronizationContext.SetSynchronizationContext(new DispatcherContext());
+      try
+      {
+        ide.Get<IOpenSnapshotRoutine>().OpenSnapshot(ide.WriteSnapshot(new CoveredMember("App", "", "Calculator", "Add", new[] {true, false})));
+
+        VsCoverageIde.RunUntil(() => ide.Windows.Shown?.TryGetComponent<ICoverageTreeFeaturePresenter>()?.TreeModel.RootsUnsorted.Any() == true);
+        var assembly = ide.Windows.Shown.GetComponent<ICoverageTreeFeaturePresenter>().TreeModel.RootsUnsorted.Single();
+        var add = (SymbolCellData) ((CoverageTreeModelNodeData) assembly.Children.Single().Children.Single().DataValue).CellsData["Symbol"];
+        Assert.That((add.Text, add.CoveragePercent), Is.EqualTo(("Add", 50)));
+      }
+      finally
+      {
+        SynchronizationContext.SetSynchronizationContext(null);
+      }
+    }
+  }
+}
