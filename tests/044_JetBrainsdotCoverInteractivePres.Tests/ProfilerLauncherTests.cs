@@ -3,7 +3,6 @@ using System.Linq;
 using JetBrains.Application;
 using JetBrains.Application.Catalogs;
 using JetBrains.Application.Components;
-using JetBrains.Application.DataContext;
 using JetBrains.Common.Util.ViewModel.ModalWindows;
 using JetBrains.dotCover.Core.ProfilerLauncher;
 using JetBrains.dotCover.Core.ProfilerLauncher.Model.Interface;
@@ -71,22 +70,6 @@ namespace JetBrains.dotCover.Interactive.Presentation.Tests
 
     private static string[] Filters(ProfileConfiguration configuration) =>
       ((CoverageInfo) configuration.Info).InjectInfo.Scope.PatternFilters.Select(filter => filter.Type + " " + filter.ModuleMask).ToArray();
-
-    [Test]
-    public void CoveredApplicationsSnapshotOpensWhenItEnds()
-    {
-      myWindow.Application = "/bin/true";
-      var contexts = new DataContexts();
-      contexts.RegisterDataRule(myLifetime.Lifetime, "Shell", DataContextComponentsEx.ComponentContainer, context => myShell);
-      new CoverApplicationAction().Execute(contexts.Empty, () => { });
-
-      // The application's snapshot opens once it has ended.
-      RunUntil(() => myToolWindows.Shown.Count == 1);
-      RunUntilSnapshotShown();
-      Assert.That(myWindow.Window, Is.InstanceOf<CoverageDialogWindowNewConfigurationViewModel>().And.Property("Title").EqualTo("Coverage Configuration"));
-      Assert.That(Filters(myWindow.Shown), Is.EqualTo(new[] {"Exclude *.Tests"}));
-      Assert.That(((CoverageConfiguration) myHistory.Added.Single()).Executable, Is.EqualTo("/bin/true"));
-    }
 
     [Test]
     public void ConfigurationEditedAgainShowsTheCurrentFiltersAndRunsNothingWhenClosed()

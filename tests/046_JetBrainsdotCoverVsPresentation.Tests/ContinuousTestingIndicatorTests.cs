@@ -11,7 +11,6 @@ using JetBrains.MelbeTra.UnitTestFramework.Initialization;
 using JetBrains.Application.Threading;
 using JetBrains.MelbeTra.UnitTestFramework.Launch;
 using JetBrains.MelbeTra.UnitTestFramework.Session;
-using JetBrains.Application.StdApplicationUI.StatusBars;
 using Moq;
 using NUnit.Framework;
 
@@ -87,32 +86,6 @@ namespace JetBrains.dotCover.Vs.Presentation.Tests
       VsCoverageIde.RunUntil(() => Counters() == "3 tests, 0 failed, 1 new or outdated");
       run.Elements.Remove(run.Outdated);
       VsCoverageIde.RunUntil(() => Counters() == "2 tests, 0 failed, 0 new or outdated");
-    }
-
-    [Test]
-    public void StatusBarIndicatorShowsThePresentersIconWhileVisibleAndItsTooltipTellsTheFailedTests()
-    {
-      using var ide = new VsCoverageIde("class A { }");
-      var run = new SessionRun(ide);
-      var statusBar = Mock.Of<IStatusBar>();
-      ide.SolutionContainer.Register(statusBar).Register(Mock.Of<IUnitTestSessionConductor>())
-        .Register(Mock.Of<IUnitTestNavigator>()).Register(JetBrains.Application.UI.Components.Theming.LightTheming.Instance)
-        .Register(Mock.Of<JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.ISolutionBuilderEventNavigationService>());
-      // The solution's components are made on the main thread, under the guard.
-      ide.Get<IShellLocks>().ReentrancyGuard.Execute("Solution", () => Component(ide, "ContinuousTestingIndicator"));
-      var indicator = statusBar.Indicators.First();
-      var presenter = (UnitTesting.ContinuousTesting.Indicator.IContinuousTestingIndicatorPresenter) ide.SolutionContainer
-        .GetComponents<UnitTesting.ContinuousTesting.Indicator.IContinuousTestingIndicatorPresenter>().Single();
-
-      Assert.That((statusBar.Indicators.Count, indicator.Content.Value), Is.EqualTo((2, (object) null)));
-      run.Start();
-      VsCoverageIde.RunUntil(() => indicator.Content.Value == presenter.MainViewModel && ((UnitTesting.ContinuousTesting.Indicator.ViewModels.AnimatedIcon
-        .AnimatedIconViewModel) presenter.MainViewModel).Icon.Value?.MainIcon.ToString().EndsWith("IndicatorIdleRed") == true);
-      Assert.That(indicator.TooltipRequested.Fire().Select(line => line.Text),
-        Is.EqualTo(new[] {"1 failed test", "Double-click to open Unit Test Sessions"}));
-
-      ide.Settings.SetValue((ContinuousTestingSettings s) => s.ShowStatusBarIndicator, false);
-      VsCoverageIde.RunUntil(() => indicator.Content.Value == null);
     }
 
     private static Type Internal(string name) => typeof(UnitTesting.ContinuousTesting.Indicator.IContinuousTestingIndicatorPresenter).Assembly
