@@ -20,7 +20,7 @@ namespace JetBrains.ProjectModel.MsBuild.Tests
   /// <summary>
   /// The IDE's side: the shell's components of the assemblies beside the tests, in the IDE's zone, with the locks, the
   /// change manager and the description of the host that the IDE makes. MSBuild runs in process, told where it is as the IDE tells it,
-  /// with the .NET SDK's folder as its toolset's (the README's settings for SDK-style projects).
+  /// with the .NET SDK's folder as its toolset's and its extensions' (the README's settings for SDK-style projects).
   /// </summary>
   public sealed class IdeHost : IDisposable
   {
@@ -33,6 +33,7 @@ namespace JetBrains.ProjectModel.MsBuild.Tests
       Environment.SetEnvironmentVariable("MSBUILD_EXE_PATH", msbuild);
       var sdk = FindSdk();
       Environment.SetEnvironmentVariable("MSBuildSDKsPath", Path.Combine(sdk, "Sdks"));
+      Environment.SetEnvironmentVariable("MSBuildExtensionsPath", sdk);
       Environment.SetEnvironmentVariable("MSBuildEnableWorkloadResolver", "false");
       File.WriteAllText(msbuild + ".config", @"<configuration>
   <configSections>
