@@ -1,11 +1,14 @@
 using System.Linq;
+using JetBrains.Application.Catalogs;
 using JetBrains.Application.changes;
-using JetBrains.Application.Threading;
-using JetBrains.DocumentManagers;
+using JetBrains.Application.Components;
+using JetBrains.DocumentModel;
 using JetBrains.IDE;
 using JetBrains.Lifetimes;
 using JetBrains.ProjectModel;
 using JetBrains.ProjectModel.Impl;
+using JetBrains.ProjectModel.Model2.Transaction;
+using JetBrains.TestFramework.Application.Zones;
 using JetBrains.TestFramework.IDE.EditorManager;
 using JetBrains.TextControl;
 using JetBrains.TextControl.TextControlsManagement;
@@ -15,10 +18,21 @@ using NUnit.Framework;
 
 namespace JetBrains.TestFramework.IDE.Tests
 {
-  /// <summary>The editors of a test's solution: one text control per open file, in no window.</summary>
-  [TestFixture]
-  public class TestEditorManagerTests
+  /// <summary>The test shell of the IDE components' tests.</summary>
+  public interface IIdeTestsEnvZone : ITestsEnvZone, IProjectModelZone, IDocumentModelZone, ITextControlsZone
   {
+  }
+
+  /// <summary>The editors of a test's solution: one text control per open file, in no window, made by the solution's
+  /// container over the test environment's shell.</summary>
+  [TestFixture]
+  public class TestEditorManagerTests : TestEnvironmentAssembly<IIdeTestsEnvZone>
+  {
+    /// <summary>The host's handler of making files writable, which the editors' sync takes: it only hands it on.</summary>
+    private sealed class Host : IEnsureWritableHandler
+    {
+    }
+
     [Test]
     public void AFileOpensOnceInATextControlThatClosesWithItsEditor()
     {
@@ -27,12 +41,16 @@ namespace JetBrains.TestFramework.IDE.Tests
         var folder = FileSystemDefinition.CreateTemporaryDirectory(lifetime, null, "editors");
         var path = folder / "a.txt";
         path.WriteAllText("text");
-        var changeManager = new ChangeManager();
-        var running = new RunningTextControls();
+        var shell = WaitForStartedTestShell();
+        var changeManager = shell.GetComponent<ChangeManager>();
+        var running = shell.GetComponent<RunningTextControls>();
         var solution = new SolutionElement(folder / "S.sln", null, changeManager, null, null);
         var editorsLifetime = Lifetime.Define(lifetime);
-        IEditorManager editors = new TestEditorManager(editorsLifetime.Lifetime, new DocumentManager(changeManager), new ShellThreading(),
-          new TextControlManager(running), changeManager, solution);
+        // The open solution's components, as the IDE makes them.
+        var catalog = ComponentCatalog.Create(FileSystemPath.Parse(TestContext.CurrentContext.TestDirectory), null, typeof(IIdeTestsEnvZone));
+        var container = new ComponentContainer(editorsLifetime.Lifetime, "Solution").RegisterCatalog<SolutionComponentAttribute>(new ShellPartCatalogSet(catalog))
+          .Register(solution).Register(new Host()).ChainTo(shell).Compose();
+        var editors = container.GetComponent<IEditorManager>();
 
         var textControl = editors.OpenFileAsync(path, new OpenFileOptions()).Result;
         var file = solution.FindProjectItemsByLocation(path).OfType<IProjectFile>().Single();

@@ -1,6 +1,6 @@
 // Stand-in for the platform's component container: it creates the components of a catalog through their constructors,
 // taking each parameter from the container (the lifetime, a logger for the component, an object put in (taken before the
-// components of its types), or another
+// components of its types; a component that it is an instance of is not created), or another
 // component that is of the parameter's type, created first), and calls the catalog's main methods the same way. A
 // component created on demand is created only when a parameter takes it. A container may instead take the parts of a
 // catalog set that bear an attribute, and be chained to a parent container that gives what it doesn't hold; a parameter
@@ -77,7 +77,7 @@ namespace JetBrains.Application.Components
     /// as a solution's component is a component too, called once with its parameters from the container.</summary>
     public ComponentContainer Compose()
     {
-      foreach (var type in myTypes.Where(t => !IsSolutionComponentOnDemand(t)).ToList())
+      foreach (var type in myTypes.Where(t => !IsSolutionComponentOnDemand(t) && !IsPutIn(t)).ToList())
         GetComponent(type);
       foreach (var method in myTypes.SelectMany(ComponentMethods).ToList())
       {
@@ -120,8 +120,11 @@ namespace JetBrains.Application.Components
     /// <summary>This container's components of the type that are not created yet, created now (while one of them is being
     /// created, it is not among them).</summary>
     private IEnumerable<T> ToCreate<T>() =>
-      myTypes.Where(type => typeof(T).IsAssignableFrom(type) && !myComponents.ContainsKey(type) && !myCreating.Contains(type))
+      myTypes.Where(type => typeof(T).IsAssignableFrom(type) && !myComponents.ContainsKey(type) && !myCreating.Contains(type) && !IsPutIn(type))
         .ToList().Select(GetComponent).OfType<T>();
+
+    /// <summary>Whether an object put in is of the component's type: it stands in the component's place.</summary>
+    private bool IsPutIn(Type component) => myObjects.Any(component.IsInstanceOfType);
 
     /// <summary>Puts a ready-made object in, to be taken by the parameters of its types.</summary>
     public ComponentContainer Register(object instance)
@@ -136,7 +139,7 @@ namespace JetBrains.Application.Components
     public void ComposeAll()
     {
       foreach (var type in myTypes.Where(t => t.GetCustomAttribute<ShellComponentAttribute>()?.Instantiation == null &&
-                                              !IsSolutionComponentOnDemand(t)))
+                                              !IsSolutionComponentOnDemand(t) && !IsPutIn(t)))
         GetComponent(type);
     }
 
@@ -223,7 +226,7 @@ namespace JetBrains.Application.Components
     /// <summary>The objects and components of the type here, then those of the parent.</summary>
     private List<object> AllOf(Type type)
     {
-      var all = myObjects.Where(type.IsInstanceOfType).Concat(myTypes.Where(type.IsAssignableFrom).Select(GetComponent)).ToList();
+      var all = myObjects.Where(type.IsInstanceOfType).Concat(myTypes.Where(t => type.IsAssignableFrom(t) && !IsPutIn(t)).Select(GetComponent)).ToList();
       if (myParent != null)
         all.AddRange(myParent.AllOf(type));
       return all;

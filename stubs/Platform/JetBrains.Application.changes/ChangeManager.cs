@@ -1,12 +1,14 @@
 // Stand-in for the platform's change manager: each change that a provider reports is fired to the Changed2 handlers.
 // First the providers registered without a lifetime that depend on it (through other such providers too) each
 // execute the change map in the order of their dependencies, and what one gives back is put in the map as its change.
+// A shell component.
 using System.Collections.Generic;
 using System.Linq;
 using JetBrains.DataFlow;
 
 namespace JetBrains.Application.changes
 {
+  [ShellComponent]
   public class ChangeManager
   {
     public ISignal<ChangeEventArgs> Changed2 { get; } = new Signal<ChangeEventArgs>();

@@ -1,4 +1,4 @@
-// Stand-in for the platform's document manager: opens a file as a document, with the encoding its byte order mark names, and reports each edit of it to the change manager.
+// Stand-in for the platform's document manager: opens a file as a document, with the encoding its byte order mark names, and reports each edit of it to the change manager. A solution's component, made when first taken.
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
@@ -9,6 +9,7 @@ using JetBrains.Util;
 
 namespace JetBrains.DocumentManagers
 {
+  [JetBrains.ProjectModel.SolutionComponent(JetBrains.Application.Parts.Instantiation.DemandAnyThreadSafe)]
   public class DocumentManager : IChangeProvider
   {
     private readonly ChangeManager myChangeManager;

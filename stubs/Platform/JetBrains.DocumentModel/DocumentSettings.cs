@@ -1,7 +1,8 @@
 // Stand-in for the platform's settings of documents (a host service, not rebuilt): whether a file changed by a command
-// over many files is opened for editing.
+// over many files is opened for editing. A shell component.
 namespace JetBrains.DocumentModel
 {
+  [JetBrains.Application.ShellComponent]
   public class DocumentSettings
   {
     public bool GetOpenDocumentAfterModification(JetBrains.Application.Settings.IContextBoundSettingsStore store) =>
