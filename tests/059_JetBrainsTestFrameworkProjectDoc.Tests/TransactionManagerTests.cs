@@ -1,17 +1,36 @@
 using System.Text;
+using JetBrains.Application.Catalogs;
+using JetBrains.Application.Components;
 using JetBrains.DocumentManagers;
 using JetBrains.DocumentManagers.impl;
 using JetBrains.DocumentModel;
+using JetBrains.DocumentModel.CommandProcessing;
 using JetBrains.Lifetimes;
+using JetBrains.ProjectModel;
 using JetBrains.ProjectModel.Impl;
+using JetBrains.ProjectModel.Model2.Transaction;
+using JetBrains.TestFramework.Application.Zones;
 using JetBrains.Util;
 using NUnit.Framework;
 
 namespace JetBrains.TestFramework.ProjectDocuments.Tests
 {
-  [TestFixture]
-  public class TransactionManagerTests
+  /// <summary>The test shell of the project documents' tests.</summary>
+  public interface IProjectDocumentsTestsEnvZone : ITestsEnvZone, IDocumentModelZone, IProjectModelZone
   {
+  }
+
+  /// <summary>The document transactions of a test's solution, made by the solution's container over the test environment's
+  /// shell.</summary>
+  [TestFixture]
+  public class TransactionManagerTests : TestEnvironmentAssembly<IProjectDocumentsTestsEnvZone>
+  {
+    /// <summary>The host's services that the document transactions take (the project model's transactions, the making of
+    /// files writable, the processing of the commands that edit documents): it only hands them on.</summary>
+    private sealed class Host : DocumentCommandProcessor, IProjectModelTransactionManager, IEnsureWritableHandler
+    {
+    }
+
     [Test]
     public void AModifiedDocumentIsSavedOnlyOnceSaveRequestsAreNoLongerIgnored()
     {
@@ -19,11 +38,15 @@ namespace JetBrains.TestFramework.ProjectDocuments.Tests
       {
         // The document's project file is not on disk yet: the IDE would not save it, the test manager takes it as one to save.
         var path = FileSystemDefinition.CreateTemporaryDirectory(lifetime, null, "transactions") / "a.txt";
-        var mapping = new DocumentToProjectFileMappingStorage();
+        // The open solution's components, as the IDE makes them; the host's documents are saved by the platform's
+        // document operations, made over them.
+        var catalog = ComponentCatalog.Create(FileSystemPath.Parse(TestContext.CurrentContext.TestDirectory), null, typeof(IProjectDocumentsTestsEnvZone));
+        var solution = new ComponentContainer(lifetime, "Solution").RegisterCatalog<SolutionComponentAttribute>(new ShellPartCatalogSet(catalog))
+          .Register(new SolutionElement(path.Directory / "S.sln", null, null, null, null)).Register(new Host()).ChainTo(WaitForStartedTestShell());
+        solution.Register(solution.Create(typeof(DocumentOperationsImpl))).Compose();
         var document = new Document("text", new UTF8Encoding(false));
-        mapping.Map(new ProjectFileImpl(path), document);
-        var operations = new DocumentOperationsImpl(lifetime, null, null, null, mapping, null, new RunningDocuments());
-        var manager = new TestSolutionDocumentTransactionManager(lifetime, operations, null, null, null, null, null, mapping, null, null, null);
+        solution.GetComponent<DocumentToProjectFileMappingStorage>().Map(new ProjectFileImpl(path), document);
+        var manager = solution.GetComponent<TestSolutionDocumentTransactionManager>();
 
         document.SetText("edited");
         manager.CommitTransaction(new[] {document});

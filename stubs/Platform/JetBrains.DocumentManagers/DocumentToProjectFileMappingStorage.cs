@@ -1,5 +1,6 @@
 // Stand-in for the platform's map between documents and the project files they edit: a document mapped to its file,
-// found by either, and taken out (told to RemovedExplicitly, with the file's old place) when its file leaves.
+// found by either, and taken out (told to RemovedExplicitly, with the file's old place) when its file leaves. A solution's
+// component.
 using System.Collections.Generic;
 using System.Linq;
 using JetBrains.DataFlow;
@@ -9,6 +10,7 @@ using JetBrains.Util;
 
 namespace JetBrains.DocumentManagers
 {
+  [SolutionComponent]
   public class DocumentToProjectFileMappingStorage
   {
     private readonly Dictionary<IProjectFile, IDocument> myDocuments = new Dictionary<IProjectFile, IDocument>();
