@@ -1,12 +1,14 @@
 using System;
-using System.Collections.Generic;
 using System.Threading;
+using JetBrains.Application.Catalogs;
+using JetBrains.Application.Components;
 using JetBrains.Application.Settings;
 using JetBrains.Application.Threading;
 using JetBrains.Lifetimes;
 using JetBrains.ProjectModel;
 using JetBrains.TeamCity.Common.ErrorHandling;
-using JetBrains.Util.Threading;
+using JetBrains.TeamCity.Product.Def;
+using JetBrains.Util;
 using JetBrains.Util.Threading.Tasks;
 using NUnit.Framework;
 
@@ -39,22 +41,33 @@ namespace JetBrains.TeamCity.Common.Config.Tests
     }
 
     private readonly LifetimeDefinition myLifetime = new LifetimeDefinition();
-    private readonly ShellThreading myThreading = new ShellThreading();
+    private ComponentCatalog myCatalog;
+    private ComponentContainer myShell;
     private SettingsStore mySettings;
 
+    [OneTimeSetUp]
+    public void MakeCatalog() =>
+      myCatalog = ComponentCatalog.Create(FileSystemPath.Parse(TestContext.CurrentContext.TestDirectory), null, typeof(ITeamCityAddinZone));
+
+    /// <summary>The IDE's shell, to which the host hands the settings; it makes the components that the solution's take.</summary>
     [SetUp]
-    public void SetUp() => mySettings = new SettingsStore();
+    public void SetUp() => myShell = new ComponentContainer(myLifetime.Lifetime, myCatalog).Register(mySettings = new SettingsStore());
 
     [OneTimeTearDown]
     public void TearDown() => myLifetime.Terminate();
 
-    /// <summary>Loads the solution as the solution's container does: the component is made with the solution's
-    /// services, and its queued import runs before the task queued after it.</summary>
+    /// <summary>Loads the solution as the IDE does: its container makes the solution's components (the older formats'
+    /// tools, from the add-in's other assemblies, are put in), and the component's queued import runs before the task
+    /// queued after it.</summary>
     private void LoadSolution(Lifetime lifetime, params OldConfigImportTool[] tools)
     {
-      new ConfigImportTool(new SynchronizedLifetime(lifetime), myThreading, new Solution(), mySettings, new List<OldConfigImportTool>(tools));
+      var solution = new ComponentContainer(lifetime, "Solution").RegisterCatalog<SolutionComponentAttribute>(new ShellPartCatalogSet(myCatalog))
+        .Register(new Solution()).ChainTo(myShell);
+      foreach (var tool in tools)
+        solution.Register(tool);
+      solution.Compose();
       var done = new ManualResetEventSlim();
-      myThreading.Tasks.Queue(Lifetime.Eternal, done.Set, TaskPriority.Highest);
+      myShell.GetComponent<IThreading>().Tasks.Queue(Lifetime.Eternal, done.Set, TaskPriority.Highest);
       Assert.That(done.Wait(TimeSpan.FromSeconds(10)), Is.True);
     }
 

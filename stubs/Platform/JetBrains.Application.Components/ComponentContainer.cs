@@ -1,6 +1,6 @@
 // Stand-in for the platform's component container: it creates the components of a catalog through their constructors,
-// taking each parameter from the container (the lifetime, a logger for the component, an object put in (taken before the
-// components of its types; a component that it is an instance of is not created), or another
+// taking each parameter from the container (the lifetime, or a synchronized one over it, a logger for the component, an
+// object put in (taken before the components of its types; a component that it is an instance of is not created), or another
 // component that is of the parameter's type, created first), and calls the catalog's main methods the same way. A
 // component created on demand is created only when a parameter takes it. A container may instead take the parts of a
 // catalog set that bear an attribute, and be chained to a parent container that gives what it doesn't hold; a parameter
@@ -170,6 +170,8 @@ namespace JetBrains.Application.Components
       var type = parameter.ParameterType;
       if (type == typeof(Lifetime))
         return myLifetime;
+      if (type == typeof(JetBrains.Util.Threading.SynchronizedLifetime))
+        return new JetBrains.Util.Threading.SynchronizedLifetime(myLifetime);
       if (type == typeof(ILogger))
         return Logger.GetLogger(requester);
       if (type == typeof(IComponentContainer))
