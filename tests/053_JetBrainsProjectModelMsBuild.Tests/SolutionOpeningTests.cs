@@ -3,6 +3,7 @@ using JetBrains.ProjectModel.Impl;
 using JetBrains.ProjectModel.Properties;
 using JetBrains.ProjectModel.Properties.CSharp;
 using JetBrains.ProjectModel.Properties.Managed;
+using JetBrains.ProjectModel.Properties.VB;
 using JetBrains.ProjectModel.Update;
 using JetBrains.Util;
 using NUnit.Framework;
@@ -97,6 +98,22 @@ namespace JetBrains.ProjectModel.MsBuild.Tests
       Assert.That(lib.ProjectProperties, Is.TypeOf<CSharpProjectProperties>());
       Assert.That(lib.ProjectProperties.PlatformId.ToString(), Is.EqualTo(".NETFramework,Version=v4.8"));
       Assert.That(((ProjectFileDescriptor) lib.Items.Single(i => i.Name == "Class1.cs")).Properties.BuildAction.ToString(), Is.EqualTo("COMPILE"));
+    }
+
+    /// <summary>SDK-style projects that a solution lists under Visual Studio's newer type ids of C# and Visual Basic take
+    /// their language's properties.</summary>
+    [Test]
+    public void SdkStyleProjectsUnderTheNewerTypeIdsTakeTheirLanguagesProperties()
+    {
+      const string sdkProject = "<Project Sdk=\"Microsoft.NET.Sdk\"><PropertyGroup><TargetFramework>net48</TargetFramework></PropertyGroup></Project>";
+      myFolder.Write("Cs/Cs.csproj", sdkProject);
+      myFolder.Write("Vb/Vb.vbproj", sdkProject);
+      var solution = Open(myFolder.Write("S.sln", SampleSolution.Solution(
+        SampleSolution.Project("{9A19103F-16F7-4668-BE54-9A1E7A4F7556}", "Cs", @"Cs\Cs.csproj", SampleSolution.AppGuid) +
+        SampleSolution.Project("{778DAE3C-4631-46EA-AA77-85C1314464D9}", "Vb", @"Vb\Vb.vbproj", SampleSolution.LibGuid))));
+
+      Assert.That(Project(solution, "Cs").ProjectProperties, Is.TypeOf<CSharpProjectProperties>());
+      Assert.That(Project(solution, "Vb").ProjectProperties, Is.TypeOf<VBProjectProperties>());
     }
 
     [Test]

@@ -14,9 +14,9 @@ namespace JetBrains.ProjectModel.Properties
     public IProjectProperties CreateProjectProperties(ProjectPropertiesFactoryParameters parameters)
     {
       var type = parameters.ProjectTypeGuid;
-      if (type == CSharpProjectPropertiesFactory.CSharpProjectTypeGuid)
+      if (type == CSharpProjectPropertiesFactory.CSharpProjectTypeGuid || type == CSharpProjectPropertiesFactory.CSharpSdkProjectTypeGuid)
         return CSharpProjectPropertiesFactory.CreateCSharpProjectProperties(parameters.PlatformId, parameters.ProjectTypeGuids, parameters.TargetPlatformData);
-      if (type == VBProjectPropertiesFactory.VBProjectTypeGuid)
+      if (type == VBProjectPropertiesFactory.VBProjectTypeGuid || type == VBProjectPropertiesFactory.VBSdkProjectTypeGuid)
         return VBProjectPropertiesFactory.CreateVBProjectProperties(parameters.ProjectTypeGuids, parameters.PlatformId, parameters.TargetPlatformData);
       if (type == VCXProjectPropertiesFactory.VCXProjectTypeGuid)
         return new VCXProjectProperties(parameters.ProjectTypeGuids, parameters.PlatformId, parameters.TargetPlatformData);
