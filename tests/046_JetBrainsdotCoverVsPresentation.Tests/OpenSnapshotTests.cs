@@ -1,9 +1,13 @@
 using System.Linq;
 using System.Threading;
+using JetBrains.Application;
+using JetBrains.Application.BuildScript.Application;
 using JetBrains.Application.UI.Components;
+using JetBrains.Application.UI.Components.Theming;
 using JetBrains.dotCover.Interactive.Presentation.CoverageTree.Presenters.Interface;
 using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Actions.Interface;
 using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Presenters.Interface;
+using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Services.Interface;
 using JetBrains.dotCover.Workspace.Contract.UnitTesting;
 using JetBrains.dotCover.Workspace.Local;
 using JetBrains.Threading;
@@ -45,6 +49,19 @@ namespace JetBrains.dotCover.Vs.Presentation.Tests
       {
         SynchronizationContext.SetSynchronizationContext(null);
       }
+    }
+
+    [Test]
+    public void ResultsBrowsersWindowManagerGetsItsWindowDescriptorFromTheContainer()
+    {
+      using var ide = new VsCoverageIde("");
+      // The IDE's host: the application, its branding, colours and UI application.
+      ide.Shell.Register(Mock.Of<IApplicationHost>()).Register(Mock.Of<IWindowBranding>()).Register(Mock.Of<IColorThemeManager>())
+        .Register(Mock.Of<IUIApplication>());
+
+      // The browser's window is a window of tabs, as its descriptor says; no tab shows a workspace yet.
+      var manager = ide.Shell.GetComponents<IWorkspaceToolWindowManager>().Single(windows => windows != ide.Windows);
+      Assert.That(manager.ActiveWorkspaceId.Value, Is.Null);
     }
   }
 }

@@ -1,12 +1,12 @@
 // Stand-in for the platform's mark of a component that lives as long as the application; by default it is created
-// with the container.
+// with the container. A tool window's descriptor is one too (its mark derives from this one).
 using System;
 using JetBrains.Application.Parts;
 
 namespace JetBrains.Application
 {
   [AttributeUsage(AttributeTargets.Class)]
-  public sealed class ShellComponentAttribute : Attribute
+  public class ShellComponentAttribute : Attribute
   {
     public ShellComponentAttribute()
     {

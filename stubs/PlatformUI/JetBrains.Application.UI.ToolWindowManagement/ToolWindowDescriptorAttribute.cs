@@ -1,18 +1,18 @@
 // Stand-in for the platform's declaration of a tool window on its descriptor: its persisted id, text, icon, docking, type
-// and the view model of its first instance.
+// and the view model of its first instance. A descriptor is a shell component, made by the container as the others.
 using System;
 
 namespace JetBrains.Application.UI.ToolWindowManagement
 {
   [AttributeUsage(AttributeTargets.Class)]
-  public sealed class ToolWindowDescriptorAttribute : Attribute
+  public sealed class ToolWindowDescriptorAttribute : ShellComponentAttribute
   {
     public ToolWindowDescriptorAttribute()
     {
     }
 
     /// <summary>A descriptor made as the instantiation says.</summary>
-    public ToolWindowDescriptorAttribute(JetBrains.Application.Parts.Instantiation instantiation)
+    public ToolWindowDescriptorAttribute(JetBrains.Application.Parts.Instantiation instantiation) : base(instantiation)
     {
     }
 
