@@ -11,16 +11,11 @@ namespace JetBrains.Standalone.Shell
   [ShellComponent]
   public class StandaloneWpfMainWindow : IWpfMainWindow
   {
-    // Kept untyped, so that the component is made where the runtime has no WPF (Mono): the property is made when asked for.
-    private readonly Lifetime myLifetime;
-    private object myMainWpfWindow;
-
     public StandaloneWpfMainWindow(Lifetime lifetime)
     {
-      myLifetime = lifetime;
+      MainWpfWindow = new Property<Window>(lifetime, "StandaloneWpfMainWindow.MainWpfWindow");
     }
 
-    public IProperty<Window> MainWpfWindow =>
-      (IProperty<Window>) (myMainWpfWindow ??= new Property<Window>(myLifetime, "StandaloneWpfMainWindow.MainWpfWindow"));
+    public IProperty<Window> MainWpfWindow { get; }
   }
 }
