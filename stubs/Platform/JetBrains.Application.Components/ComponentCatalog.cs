@@ -89,7 +89,7 @@ namespace JetBrains.Application.Components
     }
 
     /// <summary>False also for a method whose signature names an assembly, or a type of one, that this runtime lacks
-    /// (WPF's, under Mono, or a stand-in of WPF's that has only some of its types).</summary>
+    /// (WPF's, under Mono).</summary>
     private static bool IsMainMethod(MethodInfo method)
     {
       try
