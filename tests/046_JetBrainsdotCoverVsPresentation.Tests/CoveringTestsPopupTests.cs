@@ -7,8 +7,10 @@ using JetBrains.dotCover.Interactive.Presentation.CoverageTree.Presenters.Interf
 using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Presenters.Interface;
 using JetBrains.dotCover.Vs.Presentation.UnitTesting.PopupTestsViewer.ViewModels;
 using JetBrains.dotCover.Workspace.Contract.CoverageTree;
+using JetBrains.dotCover.Workspace.Contract.CoverageTreeReverseCoverage;
 using JetBrains.dotCover.Workspace;
 using JetBrains.dotCover.Workspace.Local;
+using JetBrains.MelbeTra.TaskRunnerFramework;
 using JetBrains.MelbeTra.UnitTestFramework;
 using JetBrains.MelbeTra.UnitTestFramework.Session;
 using JetBrains.UI.RichText;
@@ -70,6 +72,31 @@ namespace JetBrains.dotCover.Vs.Presentation.Tests
       // In the snapshot's view: this snapshot's file holds no coverage by test.
       ide.DataContexts.RegisterDataRule(ide.Lifetime, "Workspace", WorkspaceDataConstants.ActiveWorkspaceId, _ => workspace.GetComponent<WorkspaceId>());
       Assert.That(showCoveringTests.Update(ide.Context, null, () => true), Is.False);
+    }
+
+    [Test]
+    public void AMethodsCoveringTestsAreTheTestsWhoseRunsCoveredItInTheSnapshot()
+    {
+      using var ide = new VsCoverageIde("class Calculator {}");
+      CoveringTestId Test(string id) => new CoveringTestId(new UnitTestPersistentElementId(id), "Nightly");
+      var workspace = ide.ShowSnapshot(
+        new CoveredMember("App", "", "Calculator", "Add", new[] {true}, coveringTests: new[] {Test("AddsNumbers"), Test("AddsNothing")}),
+        new CoveredMember("App", "", "Calculator", "Divide", new[] {true, false}, coveringTests: new[] {Test("DividesByZero")}));
+      var tree = workspace.SnapshotContainer.Value.GetComponent<ICoverageTreeStructureProvider>();
+      var type = tree.GetChildren(tree.GetChildren(null).Single().Id).Single();
+      var divide = tree.GetChildren(type.Id).Single(node => node.Name == "Divide");
+
+      // The node's action in the snapshot's view is offered, and gathers the tests from the snapshot's reverse coverage.
+      ide.DataContexts.RegisterDataRule(ide.Lifetime, "Coverage tree", CoverageTreeDataConstants.ActiveNodeIdsConstant, _ => new[] {divide.Id});
+      ide.DataContexts.RegisterDataRule(ide.Lifetime, "Workspace", WorkspaceDataConstants.ActiveWorkspaceId, _ => workspace.GetComponent<WorkspaceId>());
+      var showCoveringTests = (IExecutableAction) Activator.CreateInstance(typeof(TestsViewModel).Assembly
+        .GetType("JetBrains.dotCover.Vs.Presentation.UnitTesting.ReverseCoverage.Actions.ShowTestsCoveringCoverageTreeNodeAction"), true);
+      Assert.That(showCoveringTests.Update(ide.Context, null, () => true), Is.True);
+      var reverseCoverage = workspace.SnapshotContainer.Value.GetComponent<ICoverageTreeReverseCoverageProvider>();
+      Assert.That(reverseCoverage.GetTestsCoveringNode(divide.Id).Select(test => (test.UnitTestPersistentElementId.Id, test.SessionId)),
+        Is.EqualTo(new[] {("DividesByZero", "Nightly")}));
+      Assert.That(reverseCoverage.GetTestsCoveringNode(type.Id).Select(test => test.UnitTestPersistentElementId.Id),
+        Is.EquivalentTo(new[] {"AddsNumbers", "AddsNothing", "DividesByZero"}));
     }
   }
 }

@@ -185,6 +185,13 @@ namespace JetBrains.dotCover.Workspace.Local
       }
     });
 
+    /// <summary>The members shown under the node; none for a node that is not in the tree.</summary>
+    public IEnumerable<CoveredMember> GetMembers(CoverageNodeId nodeId)
+    {
+      var path = GetPath(nodeId);
+      return path == null ? new CoveredMember[0] : mySnapshot.Members.Where(member => !IsHidden(member) && Covers(path, member)).ToList();
+    }
+
     /// <summary>The path of the node; null for a node that is not in the tree.</summary>
     public string[] GetPath(CoverageNodeId nodeId)
     {

@@ -53,8 +53,9 @@ namespace JetBrains.dotCover.Workspace.Local
         container.Register(new SnapshotSaver(snapshot, this, myProgressTracker));
         container.Register(new SnapshotReportBuilder(snapshot, myProgressTracker));
         container.Register(new SnapshotSections(snapshot, fileName));
-        container.Register(new SnapshotCoverageTree(snapshot, myWorkspaceContainer.GetComponent<WorkspaceSignals>()));
-        container.Register(new SnapshotReverseCoverage());
+        var tree = new SnapshotCoverageTree(snapshot, myWorkspaceContainer.GetComponent<WorkspaceSignals>());
+        container.Register(tree);
+        container.Register(new SnapshotReverseCoverage(snapshot, tree));
         container.Register(new JetBrains.dotCover.Ide.Core.Highlighting.Model.SnapshotHighlightingState(mySnapshotLifetime.Lifetime, HighlightingEnabledByDefault()));
         var snapshotContainer = new ShellBasedContainer(container);
         if (myThreading == null)
