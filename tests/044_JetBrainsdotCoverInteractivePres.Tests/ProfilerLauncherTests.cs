@@ -22,11 +22,9 @@ namespace JetBrains.dotCover.Interactive.Presentation.Tests
   [TestFixture]
   public class ProfilerLauncherTests : SnapshotPresentationFixture
   {
-    // The configurator's window as the user answers it: shown a configuration, the user sets the application to cover
-    // and accepts it, or closes the window when there is none to set.
+    // The configurator's window as the user answers it: shown a configuration, the user closes the window.
     private sealed class ConfiguratorWindow : IWpfDialogController
     {
-      public string Application;
       public IModalWindowViewModel Window;
       public ProfileConfiguration Shown;
 
@@ -36,10 +34,6 @@ namespace JetBrains.dotCover.Interactive.Presentation.Tests
         var configurator = (ConfiguratorViewModel) ((viewModel as CoverageDialogWindowNewConfigurationViewModel)?.Content
                                                     ?? ((CoverageDialogWindowExistingConfigurationViewModel) viewModel).Content);
         Shown = configurator.Configuration;
-        if (Application == null)
-          return;
-        configurator.Configuration.Argument = new StandaloneArgument {FileName = Application};
-        configurator.Accept();
       }
     }
 
