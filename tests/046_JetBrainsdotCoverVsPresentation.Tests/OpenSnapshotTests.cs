@@ -8,7 +8,6 @@ using JetBrains.dotCover.Interactive.Presentation.CoverageTree.Presenters.Interf
 using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Actions.Interface;
 using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Presenters.Interface;
 using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Services.Interface;
-using JetBrains.dotCover.Workspace.Contract.UnitTesting;
 using JetBrains.dotCover.Workspace.Local;
 using JetBrains.Threading;
 using Moq;
@@ -31,10 +30,8 @@ namespace JetBrains.dotCover.Vs.Presentation.Tests
     public void SnapshotOpenedThroughTheShellsRoutineShowsItsCoverageTree()
     {
       using var ide = new VsCoverageIde("class Calculator { }");
-      // The file dialogs are WPF's, owned by the IDE's WPF window: the file is opened by its name, with no dialog. The
-      // engine's services of the unit tests' coverage, which the workspace stand-in lacks, are mocked.
-      ide.Shell.Register(Mock.Of<ISnapshotDialogManager>()).Register(Mock.Of<IUIApplication>())
-        .Register(Mock.Of<ICumulativeSnapshotUpdater>()).Register(Mock.Of<IUnitTestsCoverageTreeConfigurator>());
+      // The file dialogs are WPF's, owned by the IDE's WPF window: the file is opened by its name, with no dialog.
+      ide.Shell.Register(Mock.Of<ISnapshotDialogManager>()).Register(Mock.Of<IUIApplication>());
       SynchronizationContext.SetSynchronizationContext(new DispatcherContext());
       try
       {

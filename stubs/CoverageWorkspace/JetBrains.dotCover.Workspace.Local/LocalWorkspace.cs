@@ -31,7 +31,8 @@ namespace JetBrains.dotCover.Workspace.Local
         .Register(snapshotManager)
         .Register(new WorkspacePresentableNameManager(signals, snapshotManager))
         .Register(new WorkspaceHealthTracker())
-        .Register(new SnapshotMerger(progressTracker));
+        .Register(new SnapshotMerger(progressTracker))
+        .Register(new CumulativeSnapshotUpdater(snapshotManager, progressTracker));
       WorkspaceContainer = new ShellBasedContainer(container);
     }
 

@@ -1,4 +1,5 @@
-// Stand-in for the coverage workspace's coverage tree of a snapshot, with its quick search and the filters of its results.
+// Stand-in for the coverage workspace's coverage tree of a snapshot, with its quick search, the filters of its results and
+// the choice of the unit tests whose coverage it shows.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -6,10 +7,14 @@ using System.Threading.Tasks;
 using JetBrains.dotCover.ClientCore.Workspaces.Model.Interface;
 using System.Text.RegularExpressions;
 using JetBrains.dotCover.ClientCore.Workspaces.Model.Interface;
+using JetBrains.dotCover.Workspace.Contract;
 using JetBrains.dotCover.Workspace.Contract.CoverageTree;
 using JetBrains.dotCover.Workspace.Contract.CoverageTreeQuickSearch;
+using JetBrains.dotCover.Workspace.Contract.CoverageTreeReverseCoverage;
 using JetBrains.dotCover.Workspace.Contract.Filtering;
 using JetBrains.dotCover.Workspace.Contract.Infrastructure;
+using JetBrains.dotCover.Workspace.Contract.UnitTesting;
+using JetBrains.MelbeTra.TaskRunnerFramework;
 
 namespace JetBrains.dotCover.Workspace.Local
 {
@@ -19,11 +24,14 @@ namespace JetBrains.dotCover.Workspace.Local
   /// that ran. A node keeps its id while the snapshot is open, through each rebuilding of the tree, which the structure
   /// changed signal tells of. The filters of the results hide members: auto-properties' accessors when asked, those of
   /// source files that the masks match, those under the nodes the user excluded, and, while the user keeps only some
-  /// nodes, all others. A node is known by its path: "A:" its assembly, "N:" its namespace (or the part of it that the
-  /// node stands for), "T:" its type, "M:" its member, as far as it goes.
+  /// nodes, all others. Where only some unit tests' coverage is shown, a member's statements count as run only where one
+  /// of those tests covered it (the snapshot keeps the tests that covered each member, not each statement). A node is
+  /// known by its path: "A:" its assembly, "N:" its namespace (or the part of it that the node stands for), "T:" its
+  /// type, "M:" its member, as far as it goes.
   /// </summary>
   public sealed class SnapshotCoverageTree : ICoverageTreeStructureProvider, ICoverageTreeQuickSearchService, IAutoPropertiesFilterConfigurator,
-    IDocumentsFilterConfigurator, IManualNodesFilterConfigurator, JetBrains.dotCover.Workspace.Contract.SolutionBasedCoverageTree.ISolutionBasedCoverageTreeConfigurator
+    IDocumentsFilterConfigurator, IManualNodesFilterConfigurator, JetBrains.dotCover.Workspace.Contract.SolutionBasedCoverageTree.ISolutionBasedCoverageTreeConfigurator,
+    IUnitTestsCoverageTreeConfigurator
   {
     private bool mySolutionStructureMatchingEnabled;
 
@@ -46,6 +54,7 @@ namespace JetBrains.dotCover.Workspace.Local
     private Regex[] myDocumentMasks = new Regex[0];
     private List<string[]> myExcludedPaths = new List<string[]>();
     private List<string[]> myIncludedPaths = new List<string[]>();
+    private Func<CoveringTestId, bool> myShownTests;
 
     private sealed class Node
     {
@@ -122,7 +131,7 @@ namespace JetBrains.dotCover.Workspace.Local
             foreach (var member in type)
               typeNode.Children.Add(new Node
               {
-                Info = new CoverageNodeInfo(GetId(typeKey + "/" + member.Member), CoverageNodeKind.Member, member.Member, member.CoveredStatements, member.Statements.Length),
+                Info = new CoverageNodeInfo(GetId(typeKey + "/" + member.Member), CoverageNodeKind.Member, member.Member, GetCoveredStatements(member), member.Statements.Length),
                 Parent = typeNode,
                 Path = typePath.Concat(new[] {"M:" + member.Member}).ToArray()
               });
@@ -160,6 +169,28 @@ namespace JetBrains.dotCover.Workspace.Local
       if (!myIds.TryGetValue(key, out var id))
         myIds[key] = id = new CoverageNodeId(myIds.Count + 1);
       return id;
+    }
+
+    /// <summary>The member's statements that ran, where all tests' coverage is shown or a shown test covered it; else none.</summary>
+    private int GetCoveredStatements(CoveredMember member) =>
+      myShownTests == null || member.CoveringTests != null && member.CoveringTests.Any(myShownTests) ? member.CoveredStatements : 0;
+
+    public Task SetTotalGroupAsActiveAsync() => ShowTests(null);
+
+    public Task SetUnitTestSessionTotalGroupAsActiveAsync(string sessionId) => ShowTests(test => sessionId != null && test.SessionId == sessionId);
+
+    public Task SetActiveElementsAsync(string sessionId, CustomEnumerable<UnitTestPersistentElementId> elementIds)
+    {
+      var ids = new HashSet<string>(elementIds.Select(id => id.Id));
+      return ShowTests(test => test.SessionId == sessionId && ids.Contains(test.UnitTestPersistentElementId.Id));
+    }
+
+    /// <summary>Shows the coverage of the tests that the condition holds for (of all tests where there is none).</summary>
+    private Task ShowTests(Func<CoveringTestId, bool> shownTests)
+    {
+      myShownTests = shownTests;
+      Rebuild();
+      return Task.FromResult(true);
     }
 
     /// <summary>Whether a filter hides the member.</summary>
