@@ -36,9 +36,7 @@ namespace JetBrains.dotCover.Workspace.Local
       }
       catch (Exception exception)
       {
-        var failed = new TaskCompletionSource<bool>();
-        failed.SetException(exception);
-        return failed.Task;
+        return Task.FromException(exception);
       }
       finally
       {
