@@ -371,12 +371,7 @@ namespace zaldaNia.jalsaTro.Algorithms
 		/// </summary>
 		public virtual void SortEdges(System.Collections.IComparer c)
 		{
-			Edge[] edges = new Edge[EdgeCount];
-			int n = 0;
-			for (IEdgeCursor ec = CreateEdgeCursor(); ec.Ok; ec.Next())
-			{
-				edges[n++] = ec.Edge;
-			}
+			Edge[] edges = GetEdgeArray();
 			int[] order = new int[edges.Length];
 			for (int i = 0; i < order.Length; i++)
 			{
