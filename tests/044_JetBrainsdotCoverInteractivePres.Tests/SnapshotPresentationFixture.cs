@@ -165,7 +165,7 @@ namespace JetBrains.dotCover.Interactive.Presentation.Tests
       myShell.Register(registry).Register(Activator.CreateInstance(assembly.GetType("JetBrains.dotCover.Interactive.Presentation.InternalToolkit.Presenters.InternalToolkitAvailabilityTracker"), lifetime));
       var presentationFactory = Activator.CreateInstance(assembly.GetType("JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Services.WorkspacePresentationFactory"), containersFactory, registry);
       myOpenRoutine = (IOpenSnapshotRoutine) Activator.CreateInstance(assembly.GetType("JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Actions.OpenSnapshotRoutine"),
-        lifetime, Logger.GetLogger("OpenSnapshotRoutine"), myDialogs, new LocalWorkspaceFactory(lifetime, myShell), presentationFactory, myToolWindows, threading, new UITaskExecutor(), null, null);
+        lifetime, Logger.GetLogger("OpenSnapshotRoutine"), myDialogs, new LocalWorkspaceFactory(lifetime, myShell, new JetBrains.dotCover.Core.Workspaces.Model.WorkspacesRegistry(lifetime)), presentationFactory, myToolWindows, threading, new UITaskExecutor(), null, null);
       myShell.Register(myOpenRoutine);
     }
 

@@ -121,7 +121,7 @@ namespace JetBrains.dotCover.Interactive.Presentation.Tests
       var tracker = new ActivityTracker();
       var assembly = typeof(IOpenSnapshotRoutine).Assembly;
       myShell.Register(Activator.CreateInstance(assembly.GetType("JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Actions.MergeSnapshotsRoutine"),
-        myLifetime.Lifetime, Logger.GetLogger("MergeSnapshotsRoutine"), myDialogs, new LocalWorkspaceFactory(myLifetime.Lifetime, myShell),
+        myLifetime.Lifetime, Logger.GetLogger("MergeSnapshotsRoutine"), myDialogs, new LocalWorkspaceFactory(myLifetime.Lifetime, myShell, new JetBrains.dotCover.Core.Workspaces.Model.WorkspacesRegistry(myLifetime.Lifetime)),
         new UITaskExecutor(), myOpenRoutine, myShell.GetComponent<IThreading>()));
       myShell.Register(Activator.CreateInstance(assembly.GetType("JetBrains.dotCover.Interactive.Presentation.ActivityTracking.Actions.ActivityTrackingActionInterceptor"), tracker));
       var contexts = new DataContexts();

@@ -4,10 +4,12 @@ using JetBrains.Application;
 using JetBrains.Application.BuildScript.Application;
 using JetBrains.Application.UI.Components;
 using JetBrains.Application.UI.Components.Theming;
+using JetBrains.dotCover.Ide.Core.Workspaces.Model.Interface;
 using JetBrains.dotCover.Interactive.Presentation.CoverageTree.Presenters.Interface;
 using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Actions.Interface;
 using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Presenters.Interface;
 using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Services.Interface;
+using JetBrains.dotCover.Workspace;
 using JetBrains.dotCover.Workspace.Local;
 using JetBrains.Threading;
 using Moq;
@@ -41,6 +43,8 @@ namespace JetBrains.dotCover.Vs.Presentation.Tests
         var assembly = ide.Windows.Shown.GetComponent<ICoverageTreeFeaturePresenter>().TreeModel.RootsUnsorted.Single();
         var add = (SymbolCellData) ((CoverageTreeModelNodeData) assembly.Children.Single().Children.Single().DataValue).CellsData["Symbol"];
         Assert.That((add.Text, add.CoveragePercent), Is.EqualTo(("Add", 50)));
+        // The opened workspace, in the registry while it lives, is the active one once its tab is the window's active tab.
+        Assert.That(ide.Get<IActiveWorkspaceTracker>().ActiveWorkspace.Value?.GetComponent<WorkspaceId>(), Is.EqualTo(ide.Windows.ActiveWorkspaceId.Value).And.Not.Null);
       }
       finally
       {

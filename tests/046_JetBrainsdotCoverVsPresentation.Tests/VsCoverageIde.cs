@@ -11,7 +11,6 @@ using JetBrains.DataFlow;
 using JetBrains.DocumentManagers;
 using JetBrains.DocumentModel;
 using JetBrains.DocumentModel.DataContext;
-using JetBrains.dotCover.Core.Workspaces.Model.Interface;
 using JetBrains.dotCover.Ide.Core.Workspaces.Model.Interface;
 using JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Services.Interface;
 using JetBrains.dotCover.Workspace;
@@ -110,7 +109,6 @@ namespace JetBrains.dotCover.Vs.Presentation.Tests
       Get<LocalWorkspaceFactory>().CreateWorkspace(new object[0], out var workspaceLifetime, out var workspace);
       Lifetime.OnTermination(workspaceLifetime.Terminate);
       workspace.GetComponent<IWorkspaceSnapshotManager>().OpenSnapshotAsync(file, false, new ProgressId(1));
-      Get<IWorkspacesRegistry>().RegisterWorkspace(workspaceLifetime.Lifetime, workspace);
       Windows.ActiveWorkspaceId.Value = workspace.GetComponent<WorkspaceId>();
       var tracker = Get<IActiveWorkspaceTracker>();
       RunUntil(() => tracker.ActiveWorkspace.Value == workspace && workspace.SnapshotContainer.Value != null);
