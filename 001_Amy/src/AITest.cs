@@ -159,10 +159,20 @@ namespace Amy
             }
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                AppDomain.CurrentDomain.AssemblyResolve -= ResolveAssembly;
+            }
+
+            base.Dispose(disposing);
+        }
+
         /// <summary>
         /// Probes the executing assembly's folder for "&lt;simple name&gt;.dll" when normal binding
         /// fails. Returning null lets the runtime keep failing as usual. The handler stays attached
-        /// to the AppDomain for the rest of the process.
+        /// to the AppDomain until the form is disposed.
         /// </summary>
         private Assembly ResolveAssembly(object sender, ResolveEventArgs args)
         {
@@ -448,7 +458,7 @@ namespace Amy
             inputTextBox.Enabled = true;
             uploadButton.Enabled = true;
             auxiliaryButton.Enabled = true;
-            listenButton.Enabled = true;
+            listenButton.Enabled = speechConfig != null;
             // The window title shows the accumulated cost, formatted with a looked-up format
             // string.
             Text = StringLookup.bs(1318422670) + assistant.CostSoFar.ToString(StringLookup.bs(1318422634));
@@ -462,14 +472,18 @@ namespace Amy
         }
 
         /// <summary>
-        /// Each start creates a new recognizer and attaches handlers; the previous recognizer is
-        /// only stopped, not detached or disposed.
+        /// Each start creates a new recognizer and attaches handlers; stopping detaches and
+        /// disposes it.
         /// </summary>
         private async void EventHandlerStart_Click(object sender, EventArgs e)
         {
             if (isListening)
             {
                 await recognizer.StopContinuousRecognitionAsync();
+                recognizer.Recognizing -= Recognizer_Recognizing;
+                recognizer.Recognized -= Recognizer_Recognized;
+                recognizer.Dispose();
+                recognizer = null;
                 // Invoke is used because after the await the continuation may not be on the
                 // button's thread.
                 listenButton.Invoke(new Action<bool>(StartListening), false);
@@ -553,7 +567,7 @@ namespace Amy
         /// <summary>
         /// Collects distinct names in square brackets on the right side of each "=". Example: "A =
         /// [B] + [C] * [B]" gives B and C. A formula with no "=" throws IndexOutOfRangeException,
-        /// and text after a second "=" is ignored.
+        /// and all text after the first "=" is scanned.
         /// </summary>
         private static List<string> ActualFormulas(List<string> formulas)
         {
@@ -561,7 +575,7 @@ namespace Amy
             var actuals = new HashSet<string>();
             foreach (var each in formulas)
             {
-                var inputDimensions = each.Split(new[] { '=' })[1];
+                var inputDimensions = each.Split(new[] { '=' }, 2)[1];
                 foreach (Match match in Regex.Matches(inputDimensions, pattern))
                 {
                     actuals.Add(match.Groups[1].Value);
@@ -580,8 +594,9 @@ namespace Amy
                 Clipboard.SetText(content);
                 MessageBox.Show(StringLookup.bs(1318422201));
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
                 Debugger.Break();
             }
         }

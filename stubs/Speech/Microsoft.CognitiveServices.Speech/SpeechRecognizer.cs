@@ -23,5 +23,10 @@ namespace Microsoft.CognitiveServices.Speech
         {
             return Task.FromResult(0);
         }
+
+        // The stand-in holds no audio or native handle to release.
+        public void Dispose()
+        {
+        }
     }
 }
