@@ -102,11 +102,6 @@ namespace JetBrains.dotTrace.ConsoleProfiler.ShellComponents
       else
           ExtractFileName(fileOrDirectoryPath, out mySaveSnapshotDirPath, out mySaveSnapshotName);
 
-      // Generate snapshot name.
-      if (mySaveSnapshotName == null)
-        mySaveSnapshotName = Lifetime.Using(
-          lt => mySaveSnapshotDirPath.CreateTemporaryFile(lt, defaultExtensionWithDot, "").Name);
-
       // Use current directory as snapshot directory if not exist.
       if (mySaveSnapshotDirPath.IsNullOrEmpty())
         mySaveSnapshotDirPath = FileSystemUtil.GetCurrentDirectory();
@@ -115,6 +110,11 @@ namespace JetBrains.dotTrace.ConsoleProfiler.ShellComponents
       if (!mySaveSnapshotDirPath.ExistsDirectory)
         throw new ArgumentException(
           $"The directory {mySaveSnapshotDirPath.QuoteIfNeeded()} doesn't exist");
+
+      // Generate snapshot name.
+      if (string.IsNullOrEmpty(mySaveSnapshotName))
+        mySaveSnapshotName = Lifetime.Using(
+          lt => mySaveSnapshotDirPath.CreateTemporaryFile(lt, defaultExtensionWithDot, "").Name);
 
       // Checked once here, but every later save is checked again in OnSnapshotDone.
       var savedSnapshotPath = mySaveSnapshotDirPath.Combine(mySaveSnapshotName);
