@@ -698,12 +698,13 @@ namespace JetBrains.dotCover.StandaloneRunner.History.Impl
         var snapshots = new List<SnapshotInfo>();
         LoadConfigurations(stream, configurations, snapshots);
 
-        // The flags are captured before the locks clear them, because they decide below whether
-        // the file must be rewritten.
-        bool dirty = myConfigurationsDirty || mySnapshotsDirty;
+        // The flags are captured inside the locks before they are cleared, because they decide
+        // below whether the file must be rewritten.
+        bool dirty = false;
 
         lock (myConfigurations)
         {
+          dirty |= myConfigurationsDirty;
           // In-memory edits made since the last sync win over the file. Only an untouched list is
           // reloaded, and it is reordered and trimmed as if freshly edited.
           if (!myConfigurationsDirty)
@@ -718,6 +719,7 @@ namespace JetBrains.dotCover.StandaloneRunner.History.Impl
 
         lock (mySnapshots)
         {
+          dirty |= mySnapshotsDirty;
           if (!mySnapshotsDirty)
           {
             mySnapshots.Clear();
