@@ -86,6 +86,7 @@ namespace JetBrains.dotMemoryUnit.Server.Assembler
       });
 
       done.WaitOne();
+      done.Dispose();
 
       return result;
     }
