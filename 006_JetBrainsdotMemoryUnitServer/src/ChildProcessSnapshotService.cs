@@ -56,6 +56,7 @@ namespace JetBrains.dotMemoryUnit.Server
             break;
         
           processId = parentProcess.Id;
+          parentProcess.Dispose();
           lock (mySnapshotConsumers)
           {
             mySnapshotConsumers.TryGetValue(processId, out consumer);
@@ -87,7 +88,11 @@ namespace JetBrains.dotMemoryUnit.Server
     private Process GetParentProcess(int processId)
     {
       // Returns null if the process is gone or the lookup fails.
-      return myLogger.Catch(() => ProcessUtil.GetParent(ProcessUtil.GetProcessById((uint) processId)));
+      return myLogger.Catch(() =>
+      {
+        using (var process = ProcessUtil.GetProcessById((uint) processId))
+          return ProcessUtil.GetParent(process);
+      });
     }
   }
 }
