@@ -37,7 +37,11 @@ namespace JetBrains.dotMemoryUnit.Server
       var profilingLifeTimeDefinition = Lifetime.Define(app.Lifetime, "profiling");
 
       // Ctrl+C ends only the profiling lifetime, not the app.
-      Console.CancelKeyPress += (sender, args) => profilingLifeTimeDefinition.Terminate();
+      Console.CancelKeyPress += (sender, args) =>
+      {
+        args.Cancel = true;
+        profilingLifeTimeDefinition.Terminate();
+      };
 
       Client.Contract.SetDotMemoryUnitFrameworkProxyType(typeof(DotMemoryUnitClientFactory));
 
