@@ -147,6 +147,8 @@ namespace JetBrains.dotMemoryUnit.Server
           SaveSnapshot(snapshotInfo, snapshotInfo.OrderNumber, profilingSessionId);
         }
       });
+      if (myProcessId == snapshotInfo.ProcessInfo.ProcessId)
+        myPendingSnapshot.Set();
     }
 
     private void AwaitSnapshot()
@@ -635,7 +637,7 @@ namespace JetBrains.dotMemoryUnit.Server
           return union.Queries
             .Select(query => GetObjectSet(parentObjectSet, query, snapshotScope))
             .Select(reference => reference.GetEntity(NullExecutionController.Instance, lifetime))
-            .SelectMany(objectNumber => objectNumber);
+            .SelectMany(objectNumber => objectNumber).Distinct().ToChunkList();
         }
       });
     }
