@@ -58,15 +58,18 @@ namespace JetBrains.dotMemoryUnit.Server
       });
 
       const int MaxDelayInSeconds = 10;
-      // On timeout construction continues; rawSnapshotController may still be null when a raw
-      // snapshot arrives.
+      // On timeout construction continues; a raw snapshot that arrives before the pipe waits for
+      // it.
       pipeIsCreated.WaitOneWithTimeout(TimeSpan.FromSeconds(MaxDelayInSeconds));
 
       // Releases any waiter if the lifetime ends before the pipe activates.
       lifetime.OnTermination(() => { pipeIsCreated.Set(); });
       // Setting Value pushes the snapshot into the pipe: conversion runs remotely on the thread
       // pool, then snapshotDone fires locally.
-      rawSnapshotDone.Advise(lifetime, (RawSnapshotInfo rawSnapshotInfo) => { rawSnapshotController.Value = rawSnapshotInfo; });
+      rawSnapshotDone.Advise(lifetime, (RawSnapshotInfo rawSnapshotInfo) => {
+        pipeIsCreated.WaitOne();
+        if (rawSnapshotController != null) rawSnapshotController.Value = rawSnapshotInfo;
+      });
     }
 
     private static Func<RawSnapshotInfo, IExecutionController, SnapshotInfo> GetConvertSnapshotLambdaAntiClosure(IRemotableReference<ISnapshotConverter> remoteSnapshotConverter) {
