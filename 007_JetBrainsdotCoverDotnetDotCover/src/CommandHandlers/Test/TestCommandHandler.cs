@@ -106,6 +106,7 @@ namespace JetBrains.dotCover.DotnetDotCover.CommandHandlers.Test
       {
         // Accepts a single client; the loop then serves only that connection.
         var tcpClient = listener.AcceptTcpClient();
+        listener.Stop();
         var sr = new StreamReader(tcpClient.GetStream());
         var sw = new StreamWriter(tcpClient.GetStream()) {AutoFlush = true};
 
@@ -138,6 +139,10 @@ namespace JetBrains.dotCover.DotnetDotCover.CommandHandlers.Test
           if (msg.TryGetValue("message", out var message))
             Console.WriteLine(message);
         }
+
+        sw.Dispose();
+        sr.Dispose();
+        tcpClient.Close();
       });
       // Background so a collector that never connects does not keep the process alive.
       thread.IsBackground = true;
