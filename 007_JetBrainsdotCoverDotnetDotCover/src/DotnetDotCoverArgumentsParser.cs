@@ -159,7 +159,7 @@ namespace JetBrains.dotCover.DotnetDotCover
                 return null;
             }
             // Appends a new "--settings" argument when none exists; otherwise replaces the value
-            // but keeps the user's key spelling and separator.
+            // but keeps the user's key spelling and separator, using ':' when the key had none.
             set
             {
                 if (mySettingsIndex == -1)
@@ -170,7 +170,7 @@ namespace JetBrains.dotCover.DotnetDotCover
                 else
                 {
                     var arg = (KeyedArgument)myArguments[mySettingsIndex];
-                    myArguments[mySettingsIndex] = new KeyedArgument(arg.RawKey, value, arg.Separator);
+                    myArguments[mySettingsIndex] = new KeyedArgument(arg.RawKey, value, arg.Separator == '\0' ? ':' : arg.Separator);
                 }
             }
         }
