@@ -24,10 +24,12 @@ namespace JetBrains.dotCover.DotnetDotCover
         /// </summary>
         public int Invoke(string arguments)
         {
-            var process = new Process {StartInfo = new ProcessStartInfo(ExecutablePath.FullPath) {UseShellExecute = false, Arguments = arguments}};
-            process.Start();
-            process.WaitForExit();
-            return process.ExitCode;
+            using (var process = new Process {StartInfo = new ProcessStartInfo(ExecutablePath.FullPath) {UseShellExecute = false, Arguments = arguments}})
+            {
+                process.Start();
+                process.WaitForExit();
+                return process.ExitCode;
+            }
         }
 
         private static FileSystemPath FindDotNetExe()
