@@ -29,8 +29,8 @@ namespace JetBrains.TestFramework.TextControl
       // Live binding makes the returned property follow settings changes in the given context.
       var boundSettingsStore =
         mySettingsStore.BindToContextLive(lifetime, contextRange, BindToContextFlags.Normal);
-      // The property is tied to the component's own Lifetime, not the lifetime passed in.
-      return boundSettingsStore.GetValueProperty<GutterMarginSettingsKey, bool>(Lifetime, key => key.UseGutterMargin);
+      // The property is tied to the lifetime passed in.
+      return boundSettingsStore.GetValueProperty<GutterMarginSettingsKey, bool>(lifetime, key => key.UseGutterMargin);
     }
   }
 }
