@@ -69,7 +69,7 @@ namespace JetBrains.MelbeTra.Feature.Services.Cpp.DkmDebugger.Extension
         return customMessage.SendHigher();
 
       var nativeInstructionAddressValue = (ulong) customMessage.Parameter1;
-      var nativeInstructionAddress = myProcess.CreateNativeInstructionAddress(nativeInstructionAddressValue);
+      var nativeInstructionAddress = customMessage.Process.CreateNativeInstructionAddress(nativeInstructionAddressValue);
       var language = DkmLanguage.Create("C++", default(DkmCompilerId));
       var languageInstructionAddress = DkmLanguageInstructionAddress.Create(language, nativeInstructionAddress);
 
@@ -85,7 +85,7 @@ namespace JetBrains.MelbeTra.Feature.Services.Cpp.DkmDebugger.Extension
         ourSteppedIntoMethodName = methodName;
 
       var messageValue = stepFilter;
-      return DkmCustomMessage.Create(myProcess.Connection, myProcess, customMessage.SourceId,
+      return DkmCustomMessage.Create(customMessage.Process.Connection, customMessage.Process, customMessage.SourceId,
         customMessage.MessageCode, messageValue, null);
     }
 
