@@ -38,7 +38,7 @@ namespace JetBrains.MelbeTra.Feature.Services.Cpp.DkmDebugger.Settings
             var transaction = myStore.CreateNestedTransaction(lifetime, "SmartApplyToSettingsLayer.Dirty");
             var dirty = transaction.BindToContextTransient(ContextRange.ApplicationWide);
 
-            var transaction1 = transaction.CreateNestedTransaction(lifetime, "SmartApplyToSettingsLayer.Clean");
+            var transaction1 = myStore.CreateNestedTransaction(lifetime, "SmartApplyToSettingsLayer.Clean");
             var clean = transaction1.BindToContextTransient(ContextRange.ApplicationWide);
 
             action(dirty);
