@@ -16,7 +16,7 @@ namespace JetBrains.Util
     [NotNull]
     public static string RunCommand([NotNull] FileSystemPath cmd, [NotNull] string args, bool ignoreNonZeroCode)
     {
-      var process = new Process();
+      using var process = new Process();
       process.StartInfo.FileName = cmd.FullPath;
       process.StartInfo.Arguments = args;
       process.StartInfo.UseShellExecute = false;
