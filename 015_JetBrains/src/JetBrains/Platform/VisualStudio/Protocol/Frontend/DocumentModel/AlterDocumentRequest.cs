@@ -67,7 +67,7 @@ namespace JetBrains.Platform.VisualStudio.Protocol.Frontend.DocumentModel
     {
       var rootRange = DocumentTransactionUtil.GetRootRange(self.NewText, self.OldText);
       if (context > 0)
-        rootRange = new TextRange(Math.Max(0, rootRange.StartOffset - context), Math.Min(self.DocumentLength, rootRange.EndOffset + context));
+        rootRange = new TextRange(Math.Max(0, rootRange.StartOffset - context), Math.Min(self.NewText.Length, rootRange.EndOffset + context));
       // If the differing part already spans all of the new text, nothing is trimmed.
       if (rootRange.Length == self.NewText.Length)
         return self;
