@@ -61,7 +61,7 @@ namespace JetBrains.Platform.VisualStudio.Protocol.Frontend.UI
 
         
         // React on Control of the Content
-        content.Control.ForEachValue_NotNull(lifetime, (controlLifetime, automation) =>
+        content.Control.ForEachValue_NotNull(contentLifetime, (controlLifetime, automation) =>
         {
           // WPF content is wrapped in an element host so it can be handed over as a Win32 window
           // handle.
