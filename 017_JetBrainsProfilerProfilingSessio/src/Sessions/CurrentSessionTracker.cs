@@ -126,13 +126,14 @@ namespace JetBrains.Profiler.ProfilingSessions.Sessions
     }
 
     /// <summary>
-    /// Returns the current session but does not clear it, so HasActiveSession stays true after this
-    /// call.
+    /// Returns the current session and clears it, so HasActiveSession is false after this call.
     /// </summary>
     [CanBeNull]
     public IProfilingSession FinishCurrentSession()
     {
-      return mySessionData;
+      var session = mySessionData;
+      mySessionData = null;
+      return session;
     }
   }
 }
