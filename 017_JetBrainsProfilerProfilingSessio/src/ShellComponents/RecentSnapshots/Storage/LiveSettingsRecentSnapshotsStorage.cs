@@ -130,9 +130,21 @@ namespace JetBrains.Profiler.ProfilingSessions.ShellComponents.RecentSnapshots.S
           .Select(c => c.TryGetIndexValue() as string)
           .Where(c => !string.IsNullOrEmpty(c));
 
-        // Both updates and adds are added to the set without conversion. Update indexes are ids
-        // while add indexes are paths, and the set is later matched against snapshot ids.
-        var allUpdatedSnapshots = updates.Concat(adds).ToHashSet();
+        // The ids of the snapshot entries deleted.
+        var removedIds = change.TypeWiseChanges
+          .Where(c => typeof(RecentSnapshotSettingsKey).IsAssignableFrom(c.KeyType))
+          .Select(c => c.KeyInstance)
+          .Where(c => c.ChangeType == SettingsChangeType.Delete)
+          .Select(c => c.TryGetIndexValue() as string)
+          .Where(c => !string.IsNullOrEmpty(c))
+          .ToArray();
+
+        // Update indexes are ids while add indexes are paths, so adds are resolved to their ids
+        // before joining the set, which is later matched against snapshot ids.
+        var allUpdatedSnapshots = updates.Concat(adds
+            .Select(c => mySnapshotsLiveFile.CreateIndexedKey<RecentSnapshotIndexFilePathSettingsKey>(c).GetEntry().RecentSnapshotId)
+            .Where(c => !string.IsNullOrEmpty(c)))
+          .ToHashSet();
         // Removed keys and deleted path keys are resolved back to their index and rebuilt too, so
         // a snapshot whose path key alone was deleted is still reported.
         var snapshots = allUpdatedSnapshots
@@ -180,20 +192,20 @@ namespace JetBrains.Profiler.ProfilingSessions.ShellComponents.RecentSnapshots.S
           .Where(c => c != null)
           .Select(c => ReadLiveSnapshot(myLifetime, c.Key, c.Entry, c.Configuration))
           .ToArray();
-        // After a removal, every entry still stored is listed. Their paths are reported as
-        // removed, and their ids decide whether a rebuilt snapshot goes in the first or the second
-        // list.
+        // After a removal, every entry still stored is listed. Their ids decide whether a rebuilt
+        // snapshot goes in the first or the second list, and the ids of the deleted entries are
+        // reported as removed.
         var removedSnapshots = change.RemovedKeys.Any() || deletes.Any()
           ? mySnapshotsLiveFile.GetAllEntries<RecentSnapshotSettingsKey>()
           : Array.Empty<RecentSnapshotSettingsKey>();
         // Fire only when something was actually rebuilt or removed. Null results of
         // ReadLiveSnapshot are filtered out.
-        if (snapshots.Any(c => c != null) || removedSnapshots.Any())
+        if (snapshots.Any(c => c != null) || removedSnapshots.Any() || removedIds.Any())
         {
           storageChangedSignal.Fire(new RecentSnapshotStorageChange(
             snapshots.WhereNotNull(c => allUpdatedSnapshots.Contains(c.Id) || removedSnapshots.Any(s => s.Id == c.Id)), 
             snapshots.WhereNotNull(c => allUpdatedSnapshots.Contains(c.Id) == false && removedSnapshots.Any(s => s.Id == c.Id) == false), 
-            removedSnapshots.Select(c => c.IndexFilePath.FullPath)));
+            removedIds));
         }
       });
 
@@ -219,8 +231,8 @@ namespace JetBrains.Profiler.ProfilingSessions.ShellComponents.RecentSnapshots.S
           .Select(indexedKey => (IndexedKey: indexedKey, Entry: myLogger.Catch(indexedKey.GetEntry))).ToArray();
       }, TaskPriority.Default);
 
-      // A null Entry from the logged catch above would throw here, before cleanup can delete it.
-      var snapshotInfos = entryInfos.Select(entry => (entry.IndexedKey, entry.Entry, Configuration: TryReadProfileConfiguration(entry.Entry.ConfigurationXml)))
+      // A null Entry from the logged catch above gets no configuration, so cleanup can delete it.
+      var snapshotInfos = entryInfos.Select(entry => (entry.IndexedKey, entry.Entry, Configuration: entry.Entry == null ? null : TryReadProfileConfiguration(entry.Entry.ConfigurationXml)))
         .ToList();
       CleanupRecentSnapshots(snapshotInfos, recentSnapshotIndexFilePathSettingsKeys);
 
