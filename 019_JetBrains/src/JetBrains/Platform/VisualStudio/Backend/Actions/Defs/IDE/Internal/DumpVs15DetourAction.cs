@@ -190,10 +190,12 @@ namespace JetBrains.Platform.VisualStudio.Backend.Actions.Defs.IDE.Internal
           var value = regHive.GetStringArrayValue(subkey, valueName, onError);
           writer.Write("multi_sz:");
 
-          // A missing string array leaves only the multi_sz: prefix and no line break, so the next
-          // value continues on that line.
+          // A missing string array leaves only the multi_sz: prefix, followed by a line break, so the
+          // next value starts on its own line.
           if (value != null)
             writer.WriteLine(value.Select(x => "\"" + x + "\"").AggregateString(","));
+          else
+            writer.WriteLine();
           break;
         default:
           // Unknown types print the numeric code, the enum cast and the raw bytes so nothing is
