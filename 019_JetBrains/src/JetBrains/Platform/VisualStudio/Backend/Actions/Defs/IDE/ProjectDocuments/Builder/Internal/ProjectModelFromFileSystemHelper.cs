@@ -105,17 +105,19 @@ public class ProjectModelFromFileSystemHelper(
 
         // References are updated only after every project update has finished, so each referenced
         // project exists.
-        Task.WhenAll(tasks.Values).ContinueWith(_ =>
+        return Task.WhenAll(tasks.Values).ContinueWith(projectsTask =>
         {
+          projectsTask.GetAwaiter().GetResult();
           var projectsWithReferences = t.Result.ProjectDescriptors
             .Where(pair => pair.First != null && pair.Second != null)
             .Select(pair =>
               Pair.Of(pair.First.ToProjectSearchDescriptor(), pair.Second.ProjectReferences)).ToList();
 
-          visualStudioToBackendInterop
+          return visualStudioToBackendInterop
             .UpdateProjectReferencesAsync(projectsWithReferences, true)
-            .ContinueWith(_ =>
+            .ContinueWith(referencesTask =>
             {
+              referencesTask.GetAwaiter().GetResult();
               updatePmMs = stopwatch.ElapsedMilliseconds;
               // Millisecond values are divided by 1000.0 to give seconds with two decimals; 1534
               // ms shows as 1.53sec.
@@ -124,7 +126,7 @@ public class ProjectModelFromFileSystemHelper(
                 text += $"\r\nLogs written to: {logFilePath.FullPath}";
               MessageBox.ShowExclamation(text.TODO());
             });
-        });
-      });
+        }).Unwrap();
+      }).Unwrap();
   }
 }
