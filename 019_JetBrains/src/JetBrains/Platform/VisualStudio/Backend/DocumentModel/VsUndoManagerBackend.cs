@@ -48,7 +48,8 @@ namespace JetBrains.Platform.VisualStudio.Backend.DocumentModel
         // Dropping a closed document's recorded actions means a later undo or redo for them finds
         // nothing and only logs a warning.
         if (args.IsRemoving)
-          myKnownBackendActions.RemoveKey(args.Value.Item2);
+          lock (myKnownBackendActions)
+            myKnownBackendActions.RemoveKey(args.Value.Item2);
       });
     }
 
@@ -91,10 +92,14 @@ namespace JetBrains.Platform.VisualStudio.Backend.DocumentModel
     {
       ThreadingAssertions.AssertNonUIThread();
 
-      // Ids come from a plain post-increment without interlocking and are never reused; the first
+      // Ids come from a post-increment taken under the map's lock and are never reused; the first
       // id is 0.
-      var actionId = myActionCounter++;
-      myKnownBackendActions.Add(documentId, (actionId, action));
+      int actionId;
+      lock (myKnownBackendActions)
+      {
+        actionId = myActionCounter++;
+        myKnownBackendActions.Add(documentId, (actionId, action));
+      }
       // The record is created with its flag set to false.
       OnActionExecuted(new BackendUndoableActionRecord(actionId, documentId, false));
     }
@@ -107,15 +112,25 @@ namespace JetBrains.Platform.VisualStudio.Backend.DocumentModel
       {
         // Matches on action id alone, across every document's list; only the first match runs, and
         // if none is found a warning is logged instead.
-        foreach (var (actionId, action) in myKnownBackendActions.Values)
+        IAsyncUndoRedo found = null;
+        lock (myKnownBackendActions)
         {
-          if (actionId == unitId)
+          foreach (var (actionId, action) in myKnownBackendActions.Values)
           {
-            if (undo) action.Undo();
-            else action.Redo();
-
-            return;
+            if (actionId == unitId)
+            {
+              found = action;
+              break;
+            }
           }
+        }
+
+        if (found != null)
+        {
+          if (undo) found.Undo();
+          else found.Redo();
+
+          return;
         }
 
         ourLog.Warn($"There is no backend undo action found for the unitId={unitId}");
