@@ -55,6 +55,7 @@ namespace JetBrains.Platform.VisualStudio.Backend.ProjectDocuments
       ILogger logger)
     {
       rd.InitBind(this, lifetime);
+      myLifetime = lifetime;
       myLocks = locks;
       myDocumentToProjectFileMappingStorage = documentToProjectFileMappingStorage;
       myBackendProjectModelLocator = backendProjectModelLocator;
