@@ -106,7 +106,11 @@ namespace JetBrains.Platform.VisualStudio.Backend.ProjectDocuments
 
     public override void SynchronizeDocumentContentsWithStorage(IDocument document, VirtualFileSystemPath documentPath)
     {
-      ((VsDocumentWhidbey) document).SynchronizeDocument(true);
+      var vsDocument = document as VsDocumentWhidbey;
+      if (vsDocument != null)
+        vsDocument.SynchronizeDocument(true);
+      else
+        base.SynchronizeDocumentContentsWithStorage(document, documentPath);
     }
 
     public override void SaveDocumentAfterModification(IDocument document, bool forceSaveOpenDocuments)
