@@ -62,9 +62,9 @@ namespace JetBrains.Platform.VisualStudio.Backend.ProjectModel.RdProjectModel.De
 
         foreach (var info in group)
         {
-          // AppendFormat adds no newline, so texts within a group run together on one line after
+          // Each text within a group goes on its own tab-prefixed line after
           // the title.
-          sb.AppendFormat("\t{0}", info.PresentableText);
+          sb.AppendFormat("\t{0}", info.PresentableText).AppendLine();
         }
       }
     }
