@@ -133,7 +133,7 @@ namespace JetBrains.Platform.VisualStudio.Backend.ProjectModel.RdProjectModel
           {
             // A request completes only when none of its paths are still pending; a null pending
             // set means the pause flush already took them all.
-            if (myPendingSyncProjectPaths == null || kvp.Key.All(path => !myPendingSyncProjectPaths.Contains(path)))
+            if (myPendingSyncProjectPaths == null || (!myPendingSyncProjectPaths.IsEmpty() && kvp.Key.All(path => !myPendingSyncProjectPaths.Contains(path))))
               toComplete.Add(kvp);
           }
         }
