@@ -33,13 +33,11 @@ namespace JetBrains.Platform.VisualStudio.Backend.Shell.Alter
 
     public override void Execute(IDataContext context, DelegateExecute nextExecute)
     {
-      // Runs the rest of the handler chain first; only afterwards is the backend brought up to the
-      // state the frontend already reached.
-      nextExecute();
-
+      // Brings the backend up to the state the frontend already reached; the rest of the handler
+      // chain is reached only through the emulation fallback.
       var backendAlter = context.GetComponent<BackendAlter>();
       if (!TryApplyOutcome(backendAlter, ourLog))
-        myEmulationFallback.Execute(context, null);
+        myEmulationFallback.Execute(context, nextExecute);
     }
 
     /// <summary>
