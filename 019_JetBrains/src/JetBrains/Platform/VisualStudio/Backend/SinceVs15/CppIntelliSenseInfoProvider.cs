@@ -128,7 +128,7 @@ namespace JetBrains.Platform.VisualStudio.Backend.SinceVs15
 
       // If the front end never calls Initialize before the solution load finishes, marks the VS
       // side as not loaded, releases the sync point and sends a null update for every pending
-      // project, which only logs and returns.
+      // project, which drops it from the pending set.
       loadTasksScheduler.EnqueueTask(new SolutionLoadTask(GetType(), "Cancel await of VS side", SolutionLoadTaskKinds.AfterDone, () =>
       {
         // Initialize already ran and set the flag to true, so this fallback must not override it.
@@ -137,7 +137,7 @@ namespace JetBrains.Platform.VisualStudio.Backend.SinceVs15
 
         myIsVsSideLoaded = false;
         IsInitialized.SetValue(true);
-        foreach (var project in myProjectsToUpdate)
+        foreach (var project in myProjectsToUpdate.ToList())
         {
           TaskEx.NoAwait(UpdateIntelliSenseInfoAsync(project.ToProjectSearchDescriptor(), null));
         }
@@ -191,7 +191,7 @@ namespace JetBrains.Platform.VisualStudio.Backend.SinceVs15
         // https://docs.microsoft.com/en-us/cpp/build/building-on-the-command-line
 
         var vsDevCmd = devEnvInstallDir.Parent.Combine("Tools").Combine("VsDevCmd.bat");
-        var p = new Process
+        using var p = new Process
         {
           StartInfo =
           {
@@ -203,10 +203,10 @@ namespace JetBrains.Platform.VisualStudio.Backend.SinceVs15
           }
         };
         p.Start();
-        // Waits for the batch file to exit before reading all output; the process is never
-        // disposed and any failure is logged and turns into a null result.
-        p.WaitForExit();
+        // Reads all output before waiting for the batch file to exit; any failure is logged and
+        // turns into a null result.
         var output = p.StandardOutput.ReadToEnd();
+        p.WaitForExit();
         var lines = output.SplitByNewLine();
 
         // VsDevCmd writes title, delimiter and version lines. INCLUDE path should be the next line, 5th in a row.
@@ -251,11 +251,16 @@ namespace JetBrains.Platform.VisualStudio.Backend.SinceVs15
       if (project == null)
         return;
 
-      // A null info leaves stored data and the pending set untouched, so the project keeps the
-      // readiness flag false.
+      // A null info leaves stored data untouched but drops the project from the pending set.
       if (newIntelliSenseInfo == null)
       {
         myLogger.Trace("UpdateIntelliSenseInfo for {0}: null", project.Name);
+        myLocks.ExecuteOrQueueEx(myLifetime, "CppIntelliSenseInfoProvider.IsInfoForAddedProjectsReady", () =>
+        {
+          myProjectsToUpdate.Remove(project);
+          if (myProjectsToUpdate.IsEmpty())
+            IsInfoForAddedProjectsReady.SetValue(true);
+        });
         return;
       }
 
