@@ -96,9 +96,9 @@ namespace JetBrains.Platform.VisualStudio.Backend.TextControl.Alter
     {
       DocOffsetAndVirtualRange[] Shrink(DocOffsetAndVirtualRange[] sel, DocOffset f)
       {
-        // The upper bound is maxOffset plus one. With maxOffset 10, a range of 4..15 becomes
-        // 4..11.
-        var docOffset = f.Plus1();
+        // The upper bound is maxOffset. With maxOffset 10, a range of 4..15 becomes
+        // 4..10.
+        var docOffset = f;
         var result = new DocOffsetAndVirtualRange[sel.Length];
         for (var i = 0; i < sel.Length; i++)
           result[i] = new DocOffsetAndVirtualRange(
