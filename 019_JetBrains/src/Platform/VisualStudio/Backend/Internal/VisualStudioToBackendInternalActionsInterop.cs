@@ -76,12 +76,18 @@ namespace Platform.VisualStudio.Backend.Internal
               var refs = t.Result.ProjectDescriptors
                 .Where(pair => pair.First != null)
                 .Select(pair => Pair.Of(pair.First.ToProjectSearchDescriptor(), pair.Second.ProjectReferences)).ToList();
-              // Failures are rethrown into the continuation task, which nothing observes; the
-              // message box is shown either way.
+              // Failures are rethrown into the reference update task; the continuation reports them
+              // instead of the completion message.
               myVisualStudioToBackendInterop.UpdateProjectReferencesAsync(refs, rethrowExceptions: true)
                 .ContinueWith(
                   t3 =>
                   {
+                    if (t3.IsFaulted)
+                    {
+                      MessageBox.ShowExclamation($"Updating project references failed: {t3.Exception?.GetBaseException().Message}");
+                      return;
+                    }
+
                     var updatePmMs = stopwatch.ElapsedMilliseconds;
 
                     // Milliseconds are divided by 1000.0 to give seconds with two decimals, e.g.
