@@ -71,6 +71,7 @@ namespace Platform.VisualStudio.Backend.ProjectModel.RdProjectModel.DescriptorBu
         {
           Errors.AppendFormat("\t{0}", x.PresentableText);
         }
+        Errors.AppendLine();
       }
     }
   }
