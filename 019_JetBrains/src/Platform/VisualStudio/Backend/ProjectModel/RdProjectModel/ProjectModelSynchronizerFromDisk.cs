@@ -224,9 +224,12 @@ namespace Platform.VisualStudio.Backend.ProjectModel.RdProjectModel
             {
                 var descriptors = await myDescriptorBuilder.RequestBuildDescriptorsAsync(requestLifetime, request);
                 var res = await ApplyBuildDescriptorsAsync(requestLifetime, updateFlags, descriptors);
-                // Errors are published only when both building and applying finish without
-                // throwing. A cancelled or failed run leaves the previous value.
-                RecentSyncErrors.Value = descriptors.Errors;
+                // Errors are published only when both building and applying succeed.
+                // A cancelled or failed run leaves the previous value.
+                if (res)
+                {
+                    RecentSyncErrors.Value = descriptors.Errors;
+                }
                 return res;
             }
             catch (OperationCanceledException)
