@@ -77,6 +77,7 @@ namespace Platform.VisualStudio.Backend.ProjectModel.RdProjectModel
       var syncFromDisk = newProjectSyncSettings.IsBackendCapableOfSync &&
                          (!newProjectSyncSettings.UseVisualStudioByDefault ||
                           deferredPaths.Any() ||
+                          unloadedProjectGuids.Any() ||
                           newProjectSyncSettings.UseVisualStudioForProjects.Any(pair => !pair.Value));
       if (!syncFromDisk)
       {
