@@ -226,7 +226,7 @@ namespace Algorithms.Compat
             return BitConverter.ToInt32(BitConverter.GetBytes(value), 0);
         }
 
-        private static readonly long EpochOffsetMillis = 62135604000000, TicksPerMillisecond = 10000;
+        private static readonly long EpochOffsetMillis = 62135596800000, TicksPerMillisecond = 10000;
 
         private static readonly SqD1 Rng = new SqD1(42L);
 
