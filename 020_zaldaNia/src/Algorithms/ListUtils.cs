@@ -63,15 +63,18 @@ namespace Algorithms {
 		}
 
 		/// <summary>
-		/// Randomly permutes the list by sorting it several times
-		/// with a comparer that yields random results.
+		/// Randomly permutes the list in place by swapping each element
+		/// with a randomly chosen element at or before it.
 		/// </summary>
 		/// <param name="list">The list to be shuffled</param>
 		internal static void Shuffle(IList<object> list) {
-			IComparer<object> comparator = new RandomComparer(new SupportClass.RandomSupport());
+			var random = new SupportClass.RandomSupport();
 
-			for (var i = 0; i < 4; i++) {
-				Sort(list, comparator);
+			for (var i = list.Count - 1; i > 0; i--) {
+				var j = random.nextInt(i + 1);
+				var tmp = list[i];
+				list[i] = list[j];
+				list[j] = tmp;
 			}
 		}
 
