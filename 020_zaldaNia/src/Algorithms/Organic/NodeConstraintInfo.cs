@@ -221,6 +221,12 @@ namespace Algorithms.Organic
 			return new NodeConstraintInfo(source.graph)
 			{
 				inactive = source.inactive,
+				minDistance = source.minDistance,
+				preferredDistance = source.preferredDistance,
+				maxDistance = source.maxDistance,
+				startNode = source.startNode,
+				endNode = source.endNode,
+				counts = source.counts,
 				fixedNodes = ((source.fixedNodes != null) ? new ObjectSet((ICollection<object>)source.fixedNodes) : null),
 				excludedNodes = ((source.excludedNodes != null) ? new ObjectSet((ICollection<object>)source.excludedNodes) : null),
 				includedItems = ((source.includedItems != null) ? new ObjectSet((ICollection<object>)source.includedItems) : null),
