@@ -212,8 +212,14 @@ namespace Algorithms {
 				}
 				var num = 0;
 				var enumerator = range.GetEnumerator();
-				while (enumerator.MoveNext()) {
-					num++;
+				try {
+					while (enumerator.MoveNext()) {
+						num++;
+					}
+				}
+				finally {
+					var disposable = enumerator as System.IDisposable;
+					disposable?.Dispose();
 				}
 				return num;
 			}
@@ -258,6 +264,8 @@ namespace Algorithms {
 				object IEnumerator.Current => range.Current;
 
 				public void Dispose() {
+					var disposable = range as System.IDisposable;
+					disposable?.Dispose();
 				}
 
 				public bool MoveNext() {
