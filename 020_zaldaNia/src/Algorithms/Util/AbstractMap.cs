@@ -308,7 +308,7 @@ namespace Algorithms.Util {
 				IMapEntry entry = (IMapEntry)iterator.Next();
 				object key = entry.GetKey();
 				object value = entry.GetValue();
-				builder.Append((key == this) ? ("(this Map)") : (ObjectHelper.ValueOf(key) + "=" + ((value == this) ? ("(this Map)") : ObjectHelper.ValueOf(value))));
+				builder.Append(((key == this) ? ("(this Map)") : ObjectHelper.ValueOf(key)) + "=" + ((value == this) ? ("(this Map)") : ObjectHelper.ValueOf(value)));
 
 				if(iterator.HasNext) {
 					builder.Append(", ");
@@ -379,19 +379,19 @@ namespace Algorithms.Util {
 		}
 
 		public System.Collections.Generic.IEnumerator<System.Collections.Generic.KeyValuePair<object, object>> GetEnumerator() {
-			return new EntryEnumerator((AbstractSet)EntrySet());
+			return new EntryEnumerator(EntrySet());
 		}
 
 		private sealed class EntryEnumerator : System.Collections.Generic.IEnumerator<System.Collections.Generic.KeyValuePair<object, object>>, System.Collections.IEnumerator, System.IDisposable {
-			readonly AbstractSet entries;
+			readonly System.Collections.Generic.ISet<object> entries;
 
 			IIterator iterator;
 			IMapEntry current;
 			bool valid;
 
-			public EntryEnumerator(AbstractSet entries) {
+			public EntryEnumerator(System.Collections.Generic.ISet<object> entries) {
 				this.entries = entries;
-				iterator = entries.Iterator();
+				iterator = CollectionHelper.Iterator<object>(entries);
 				valid = true;
 			}
 
@@ -413,7 +413,7 @@ namespace Algorithms.Util {
 			}
 
 			public void Reset() {
-				this.iterator = entries.Iterator();
+				this.iterator = CollectionHelper.Iterator<object>(entries);
 				this.valid = true;
 			}
 
