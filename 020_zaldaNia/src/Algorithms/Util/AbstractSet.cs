@@ -98,7 +98,7 @@ namespace Algorithms.Util {
 
 			while(i.HasNext) {
 				object obj = i.Next();
-				h += obj.GetHashCode();
+				h += obj == null ? 0 : obj.GetHashCode();
 			}
 			return h;
 		}
