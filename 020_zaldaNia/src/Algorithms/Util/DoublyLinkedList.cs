@@ -162,7 +162,8 @@ namespace Algorithms.Util
             DoublyLinkedList other = collection as DoublyLinkedList;
             if (other != null)
             {
-                for (ListCell cell = other.FirstCell; cell != null; cell = cell.Successor())
+                int remaining = other.size;
+                for (ListCell cell = other.FirstCell; remaining-- > 0; cell = cell.Successor())
                 {
                     if (Add(cell.Info))
                     {
@@ -792,6 +793,10 @@ namespace Algorithms.Util
         {
             if (index == size)
             {
+                if (lastCell == null)
+                {
+                    return new CellListIterator(this, index, null);
+                }
                 CellListIterator iterator = new CellListIterator(this, index - 1, lastCell);
                 iterator.Next();
                 return iterator;
@@ -1108,6 +1113,10 @@ namespace Algorithms.Util
                 {
                     nextIndex--;
                 }
+                else
+                {
+                    nextCell = lastReturned.next;
+                }
                 list.RemoveCell(lastReturned);
                 lastReturned = null;
                 expectedModCount = list.modCount;
@@ -1129,6 +1138,7 @@ namespace Algorithms.Util
                     {
                         throw new InvalidOperationException();
                     }
+                    lastReturned = nextCell;
                     nextIndex--;
                     return nextCell.info;
                 }
