@@ -593,7 +593,7 @@ namespace LabelPlacementSimplifiedOrig
 		{
 			OrientedRectangle result = new OrientedRectangle(box);
 			result.SetSize(box.Width + 2.0 * distance + 20.0, box.Height + 2.0 * distance + 20.0);
-			result.Anchor = box.Anchor;
+			result.Center = box.Center;
 			return result;
 		}
 
