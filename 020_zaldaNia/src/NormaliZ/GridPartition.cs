@@ -1093,7 +1093,7 @@ namespace NormaliZ
 				}
 
 				CellData data = GetData(cell);
-				if (!data.OpenNeighbors.IsEmpty)
+				if (data.OpenNeighbors.Contains(cell) || data.FinalNeighbors.Contains(cell))
 				{
 					neighborsConsistent = false;
 				}
