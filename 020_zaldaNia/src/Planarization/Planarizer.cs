@@ -294,7 +294,7 @@ namespace Planarization
             sccMs = (int)timer.GetElapsedMillis();
             timer.Restart();
 
-            if (HasTimeLeft(graph) && planarizeOnly)
+            if (HasTimeLeft(graph) && !planarizeOnly)
                 inserter.Reinsert(maximalPathSearchDepth, unassignedEdges);
 
             pccMs = (int)timer.GetElapsedMillis();
