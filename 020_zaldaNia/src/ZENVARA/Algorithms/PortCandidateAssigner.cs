@@ -10,6 +10,7 @@ namespace ZENVARA.Algorithms
 		private readonly int mirrorMask;
 		private readonly pVhg layoutData;
 		private readonly IAMR nodeCandidateSets;
+		private readonly Dictionary<rAp6, NodeAssignment> assignments = new Dictionary<rAp6, NodeAssignment>();
 
 		public PortCandidateAssigner(sbyte orientation, int mirrorMask, pVhg layoutData, IAMR nodeCandidateSets)
 		{
@@ -82,7 +83,13 @@ namespace ZENVARA.Algorithms
 				PortCandidateSet set = (PortCandidateSet) nodeCandidateSets.sjEN(candidateNode);
 				if (set != null)
 				{
-					return new NodeAssignment(this, set.EntryCursor);
+					NodeAssignment cached;
+					if (!assignments.TryGetValue(candidateNode, out cached))
+					{
+						cached = new NodeAssignment(this, set.EntryCursor);
+						assignments[candidateNode] = cached;
+					}
+					return cached;
 				}
 			}
 			return new NodeAssignment(this);
