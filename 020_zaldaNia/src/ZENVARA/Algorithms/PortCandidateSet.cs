@@ -57,6 +57,7 @@ namespace ZENVARA.Algorithms
 			{
 				return;
 			}
+			mCapacity -= entry.Capacity;
 			mEntries.RemoveAt(index);
 		}
 
