@@ -86,8 +86,8 @@ namespace qAP9
 			double margin = System.Math.Max(10.0, System.Math.Min(50.0, System.Math.Min(width / 3.0, height / 3.0)));
 			ellipseConstraint.a(margin);
 			ellipseConstraint.a(new zVy9(x + width * 0.5, y + height * 0.5, 0.0));
-			ellipseConstraint.b(width * 0.5 - margin);
-			ellipseConstraint.c(height * 0.5 - margin);
+			ellipseConstraint.b(width * 0.5 + margin);
+			ellipseConstraint.c(height * 0.5 + margin);
 			nVyo constraint = new nVyo(ellipseConstraint, nVyo.zVyK, 0.0, 1.0);
 			constraint.c(1.0);
 			activeConstraint = constraint;
