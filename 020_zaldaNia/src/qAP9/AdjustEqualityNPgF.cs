@@ -299,6 +299,10 @@ namespace qAP9
 		public virtual void Sjnt(rAp6 node, int priority)
 		{
 			buckets[priority].Add(node);
+			if (priority > topPriority)
+			{
+				topPriority = priority;
+			}
 		}
 
 		public virtual bool wjnL()
