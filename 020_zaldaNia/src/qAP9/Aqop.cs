@@ -71,7 +71,7 @@ namespace qAP9
 			{
 				var node = nodeCursor.qjnJ;
 				BqXD union = (BqXD)unionProvider.sjEN(node);
-				if (visited.Add(union))
+				if (union == null || visited.Add(union))
 				{
 					rAp6 child = (rAp6)this.treeNodeOfNode.sjEN(node);
 					if (union != null)
@@ -273,20 +273,20 @@ namespace qAP9
 				{
 					if (this.forest.d(next) > this.forest.d(next1))
 					{
-						next = next.CApn.Source;
 						this.firstFocus = next;
+						next = next.CApn.Source;
 					}
 					else if (this.forest.d(next) < this.forest.d(next1))
 					{
-						next1 = next1.CApn.Source;
 						this.secondFocus = next1;
+						next1 = next1.CApn.Source;
 					}
 					else
 					{
-						next1 = next1.CApn.Source;
 						this.secondFocus = next1;
-						next = next.CApn.Source;
+						next1 = next1.CApn.Source;
 						this.firstFocus = next;
+						next = next.CApn.Source;
 					}
 				}
 				this.ancestor = next;
