@@ -216,7 +216,10 @@ namespace qAP9
 		private void RestoreOutEdgeComparer()
 		{
 			if (comparerReplaced)
+			{
 				outEdgeComparer = previousComparer;
+				comparerReplaced = false;
+			}
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -531,12 +534,15 @@ namespace qAP9
 			layoutGraph = graph;
 			abortHandler = khli.shl7(graph);
 			nodeWeights = graph.IjbT();
+			Phhn reversedToRoot = null;
+			try
+			{
             if (NeedsNodeSizeAdjustment(graph))
             {
                 EnlargeNodesForLabels(graph);
             }
             rAp6 root = DetermineRoot();
-            Phhn reversedToRoot = ahuU.ghuN(graph, root);
+            reversedToRoot = ahuU.ghuN(graph, root);
             if (integratedEdgeLabeling)
             {
                 reversedEdges = graph.Cjb0();
@@ -605,11 +611,23 @@ namespace qAP9
 		    if (integratedEdgeLabeling)
 		    {
 		        ApplyEdgeLabelPositions(graph);
-		        graph.Fjbv(reversedEdges);
 		    }
-
+			}
+			finally
+			{
+			RestoreNodeSizes(graph);
+			while (reversedToRoot != null && !reversedToRoot.kqOp())
+			{
+				graph.ReverseEdge(reversedToRoot.Ohh8());
+			}
+			if (reversedEdges != null)
+			{
+				graph.Fjbv(reversedEdges);
+				reversedEdges = null;
+			}
 		    graph.Djb6(nodeWeights);
 	        RestoreOutEdgeComparer();
+			}
 		}
 
 		private bool NeedsNodeSizeAdjustment(LqyC A_0)
@@ -723,6 +741,7 @@ namespace qAP9
 					nodes.fj57();
 				}
 				A_0.Djb6(originalNodeSizes);
+				originalNodeSizes = null;
 			}
 		}
 
@@ -1898,7 +1917,7 @@ namespace qAP9
 
 		private void AlignSameCenter(rAp6 A_0)
 		{
-			if (!integratedEdgeLabeling)
+			if (A_0.XApW() == 0)
 			{
 				return;
 			}
