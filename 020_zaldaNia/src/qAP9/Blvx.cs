@@ -189,7 +189,7 @@ namespace qAP9
 
 								// Try the same again the other way around.
 								actualPath = this.CreatePath(graph, targetGraphNode, sourceGraphNode, tpc, spc);
-								actualcost = this.KYHZ(edge, actualPath, spc, tpc);
+								actualcost = this.KYHZ(edge, actualPath, tpc, spc);
 								if (actualcost < bestCost)
 								{
 									bestPath = actualPath;
@@ -1742,8 +1742,8 @@ namespace qAP9
 				if (this.gridSpacing > 0)
 				{
 					double lineOrigin = horizontal ? gridOrigin.X : gridOrigin.Y;
-					double lineBefore = System.Math.Floor((position - lineOrigin) / this.gridSpacing) * this.gridSpacing - position;
-					double lineAfter = System.Math.Ceiling((position - lineOrigin) / this.gridSpacing) * this.gridSpacing - position;
+					double lineBefore = System.Math.Floor((position - lineOrigin) / this.gridSpacing) * this.gridSpacing + lineOrigin - position;
+					double lineAfter = System.Math.Ceiling((position - lineOrigin) / this.gridSpacing) * this.gridSpacing + lineOrigin - position;
 					return System.Math.Abs(lineBefore) < System.Math.Abs(lineAfter) ? lineBefore : lineAfter;
 				}
 			}
@@ -2106,7 +2106,7 @@ namespace qAP9
 							Blvx.SweepEvent closing = activeObject.CreateEvent(false, elem.position);
 							closing.openCount = --openCount;
 							sortMe.Insert(i, closing);
-							sum -= i - elem.owner.mark;
+							sum -= i - activeObject.mark;
 							i++;
 						}
 					}
@@ -2252,7 +2252,7 @@ namespace qAP9
 			}
 			set
 			{
-				if (this.affectedEdgesKey == null)
+				if (value == null)
 				{
 					throw new System.ArgumentException("The given data provider key is null.");
 				}
