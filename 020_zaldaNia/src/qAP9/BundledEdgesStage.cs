@@ -370,7 +370,7 @@ namespace qAP9
 			if (commonAncestor == null)
 			{
 				path = this.getPathTowardsRootNode(source, direction == 0 ? (sbyte)0 : (sbyte)2);
-				rAp6[] pathL = this.getPathTowardsRootNode(target, direction == 0 ? (sbyte)0 : (sbyte)2).Mqs4();
+				rAp6[] pathL = this.getPathTowardsRootNode(target, direction == 0 ? (sbyte)1 : (sbyte)2).Mqs4();
 				for (int i = pathL.Length - 1; i >= 0; i--)
 				{
 					path.Add(pathL[i]);
