@@ -1606,7 +1606,7 @@ namespace qAP9
 
         private void SplitSingleEdge()
         {
-            if (graph.E > 1)
+            if (graph.E != 1)
             {
                 return;
             }
@@ -1705,6 +1705,10 @@ namespace qAP9
         private void OrientEdges(int depth, Edge parentEdge)
         {
             rAp6 node = parentEdge == null ? FindRoot() : parentEdge.Target;
+            if (node == null)
+            {
+                return;
+            }
             Phhn incoming = new Phhn(node.mApB(null));
             for (fqJR it = incoming.thhs(); it.vj5N(); it.fj57())
             {
