@@ -413,6 +413,7 @@ namespace qAP9
 				}
 				if (hints == null)
 				{
+					bus.incrementalEdgeInfos.Add(info);
 					incrementalNodes.Add(node);
 					continue;
 				}
