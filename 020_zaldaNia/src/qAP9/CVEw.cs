@@ -227,7 +227,7 @@ namespace qAP9
 			zaldaNia.Algorithms.Edge edge = null;
 			int[] counts = new int[4];
 			bool oriented = treeOrientation != 4;
-			VVeD direction = a(treeOrientation);
+			VVeD direction = oriented ? a(treeOrientation) : null;
 			if (edgeOrder.l() == null || root.XApW() == 0)
 			{
 				flagResult[0] = true;
@@ -324,7 +324,7 @@ namespace qAP9
 			}
 			eVYW order = edgeInfo.b();
 			bool seen = direction.b(edgeInfo.Kj26(startEdge));
-			zaldaNia.Algorithms.Edge edge = startEdge.gAyd;
+			zaldaNia.Algorithms.Edge edge = order.p(startEdge);
 			while (edge != startEdge)
 			{
 				VVeD edgeDirection = edgeInfo.Kj26(edge);
@@ -542,7 +542,6 @@ namespace qAP9
 		internal virtual bool a(Cqsf nodeList, IAMR edgeWeights, IAMR nodeGroups)
 		{
 			gqJh cursor = nodeList.iqsw();
-			cursor.fj57();
 			return this.a(cursor, edgeWeights, nodeGroups);
 		}
 
@@ -560,6 +559,7 @@ namespace qAP9
 			{
 				return false;
 			}
+			nodes.nj5c();
 			if (edgeWeights == null)
 			{
 				return HasNoBranching(nodes);
