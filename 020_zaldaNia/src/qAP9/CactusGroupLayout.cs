@@ -266,15 +266,22 @@ namespace qAP9
 				root = InsertVirtualRoot(topLevelNodes);
 			}
 
-			ComputeSubtreeSizes();
-			InitCollapsedSubtrees();
-			InitChildOrder(root);
-			PlaceSubtree(root);
-			Gq2w placer = new Gq2w(this);
-			placer.f(root);
-			abortHandler.nYq9();
-			RouteEdges();
-			Cleanup();
+			childOrder = null;
+			try
+			{
+				ComputeSubtreeSizes();
+				InitCollapsedSubtrees();
+				InitChildOrder(root);
+				PlaceSubtree(root);
+				Gq2w placer = new Gq2w(this);
+				placer.f(root);
+				abortHandler.nYq9();
+				RouteEdges();
+			}
+			finally
+			{
+				Cleanup();
+			}
 		}
 
 		private void InitChildOrder(rAp6 root)
@@ -799,7 +806,7 @@ namespace qAP9
 				rAp6 group = it.qjnJ;
 				nodeAngles.qjEx(group, nhpx.JhpX(angle, wedge / 2d));
 				double size = radii.yjEk(group) * 2d;
-				sizeKey = (int) gqw7.d(subtreeSizes.yjEk(node));
+				sizeKey = (int) gqw7.d(subtreeSizes.yjEk(group));
 				int? key = sizeKey;
 				if (sizeCounts.ContainsKey(key))
 				{
@@ -1231,7 +1238,8 @@ namespace qAP9
 
 		private void Cleanup()
 		{
-			graph.Djb6(childOrder);
+			if (childOrder != null)
+				graph.Djb6(childOrder);
 			if (virtualRootInserted)
 			{
 				graph.ejbq(GetRoot());
