@@ -66,6 +66,8 @@ namespace qAP9
 
 			if (ContainsEmpty(sortedCenterLines) && IsGridEnabled())
 			{
+				sortedCenterLines[0].Clear();
+				sortedCenterLines[1].Clear();
 				this.CreateCenterLines(freeRectangles[0], sortedCenterLines[0], orientations[0], false);
 				this.CreateCenterLines(freeRectangles[1], sortedCenterLines[1], orientations[1], false);
 			}
