@@ -329,11 +329,11 @@ using zaldaNia.Algorithms;
                 {
                     graph.xjbP(pe);
                 }
-                if (pe.Source.EApx() == 0)
+                if (graph.SjbO(pe.Source) && pe.Source.EApx() == 0)
                 {
                     graph.xjbP(pe.Source);
                 }
-                if (pe.Target.EApx() == 0)
+                if (graph.SjbO(pe.Target) && pe.Target.EApx() == 0)
                 {
                     graph.xjbP(pe.Target);
                 }
