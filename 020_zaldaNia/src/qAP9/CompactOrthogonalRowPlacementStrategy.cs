@@ -27,6 +27,7 @@ namespace qAP9
                 rowWidth = (int)((double)rowWidth + childBounds.Width);
                 count++;
             }
+            maxRowWidth = System.Math.Max(maxRowWidth, rowWidth);
 
             Bhm5 rootBounds = coordinateProvider.f(rootNode);
             totalHeight = gqw7.a(System.Math.Ceiling((double)totalHeight * 0.5));
