@@ -414,7 +414,8 @@ namespace qAP9
             {
                 int firstRoot = Find(first);
                 int secondRoot = Find(second);
-                Parents[firstRoot] = secondRoot;
+                if (firstRoot != secondRoot)
+                    Parents[firstRoot] = secondRoot;
             }
             
             public virtual lqaY GetGroups()
