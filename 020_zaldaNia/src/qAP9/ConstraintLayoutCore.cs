@@ -290,7 +290,7 @@ namespace qAP9 {
                if(cell.MYFw.Count() > 1) throw new ArgumentException("A group node may not span multiple cells.");
             }
             if(node.ij22() != null) {
-               CellInfo other = (CellInfo)provider.sjEN(node);
+               CellInfo other = (CellInfo)provider.sjEN(node.ij22());
                if(other != cell && !other.Equals(cell)) throw new ArgumentException("Nodes must be assigned to the same cell as their enclosing group nodes.");
             }
          }
@@ -1008,7 +1008,7 @@ namespace qAP9 {
             for(int h = 1; h < nodes.a(); h++) {
                LayoutNode previous = (LayoutNode) nodes.b(h - 1);
                LayoutNode current = (LayoutNode) nodes.b(h);
-               if(axis != 0) sum = Math.Max(previous.Xj2N() + current.aj2M(), sum);
+               if(axis != 0) sum = Math.Max(previous.aj2M() + current.Xj2N(), sum);
                else sum = Math.Max(previous.Dj2b() + current.Uj2i(), sum);
             }
             return sum;
@@ -1390,7 +1390,7 @@ namespace qAP9 {
             Variable lower = new Variable(weight, position);
             if(isFixed)weight = 1000000;
             else weight = 0;
-            Variable upper = new Variable(weight, position);
+            Variable upper = new Variable(weight, position + size);
             constraints.a(Constraint.a(lower, size, upper,true));
             for(int k = 0; k < nodes.a();k++) {
             LayoutNode node = (LayoutNode) nodes.b(k);
@@ -1422,7 +1422,6 @@ namespace qAP9 {
       private class SequenceConstraint:ConstraintBuilder {
          internal SequenceConstraint(ConstraintLayoutCore owner,ItemList nodes,sbyte axis):base(owner) {
             this.owner = owner;
-            AttachAll(nodes);
             AdoptParent((LayoutNode) nodes.b(0));
             HaveSameParent(nodes);
             this.nodes = nodes;
