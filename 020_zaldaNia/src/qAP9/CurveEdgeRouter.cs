@@ -263,7 +263,7 @@ namespace qAP9
             {
                 if (fromSource)
                 {
-                    return false;
+                    return LookupEdgeLayoutDescriptor(edge).IsSegmentHorizontal();
                 }
                 else
                 {
