@@ -236,7 +236,7 @@ namespace qAP9
                     next++;
                 }
 
-                result.Add(BezierFix(points, lineStart + 1, lineEnd - 1, true));
+                result.Add(BezierFix(points, lineStart == 0 ? 0 : lineStart + 1, lineEnd - 1, true));
                 t = lineEnd - 1;
                 if (t >= points.Length - 3) {
                     result.Add(BezierFix(points, t, points.Length - 1, false));
