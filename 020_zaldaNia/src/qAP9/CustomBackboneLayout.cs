@@ -574,12 +574,12 @@ namespace qAP9
 			this.segment = Normalize(segment);
 			length = segment.a().XhpR(segment.d());
 			DqDb box =
-				bounds ?? new DqDb(segment.b(),
-				                   segment.f(),
-				                   segment.e() -
-				                   segment.b(),
-				                   segment.f() -
-				                   segment.c());
+				bounds ?? new DqDb(this.segment.b(),
+				                   this.segment.c(),
+				                   this.segment.e() -
+				                   this.segment.b(),
+				                   this.segment.f() -
+				                   this.segment.c());
 			this.bounds = box;
 			fixedSegment = isFixed;
 			horizontal =
