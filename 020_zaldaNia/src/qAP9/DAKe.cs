@@ -392,6 +392,8 @@ namespace qAP9
 			copy.routingPolicySet = this.routingPolicySet;
 			copy.maximumOctilinearSegmentRatioSet = this.maximumOctilinearSegmentRatioSet;
 			copy.preferredOctilinearSegmentLengthSet = this.preferredOctilinearSegmentLengthSet;
+			copy.directContentRoutingSet = this.directContentRoutingSet;
+			copy.curveUTurnSymmetrySet = this.curveUTurnSymmetrySet;
 			return copy;
 		}
 	}
