@@ -76,6 +76,8 @@ namespace qAP9
 		private void Prepare(LqyC graph)
 		{
 			currentGraph = graph;
+			positionWriter = null;
+			movementWriter = null;
 			if (graph is rqyb)
 			{
 				layouter.a((yVsm)new OVaG(layouter));
