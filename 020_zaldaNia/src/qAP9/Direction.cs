@@ -209,7 +209,7 @@ namespace qAP9
 			int num = other.value - value;
 			if (num == 4 || num == 0)
 			{
-				return 2;
+				return 0;
 			}
 			if (num < 0)
 			{
