@@ -430,6 +430,7 @@ namespace qAP9
 			{
 				RemoveInsertedEdges();
 				RestoreHiddenEdges();
+				insertedEdges = null;
 				if (ownsPartialHelper)
 				{
 					partialHelper.a(g);
@@ -677,7 +678,10 @@ namespace qAP9
 				if (hierarchy != null)
 				{
 					hierarchy.TjeK();
+					hierarchy = null;
 				}
+
+				fixedGroupRoots = null;
 
 				if (hiddenEdges != null)
 				{
