@@ -218,8 +218,8 @@ namespace qAP9
 							while (outEdges.vj5N())
 							{
 								qqOh points = graph.tja0(outEdges.SjnK);
-								points.Add(new fhpl(graph.ajbS(outEdges.SjnK).X, nextLayerTop - layerDistance / 2.5));
-								points.Add(new fhpl(graph.wjaN(outEdges.SjnK).X, nextLayerTop - layerDistance / 2.5));
+								points.Add(new fhpl(graph.ajbS(outEdges.SjnK).X, nextLayerTop - layerDistance / 2.0));
+								points.Add(new fhpl(graph.wjaN(outEdges.SjnK).X, nextLayerTop - layerDistance / 2.0));
 								graph.hjaE(outEdges.SjnK, points);
 								outEdges.fj57();
 							}
