@@ -590,6 +590,8 @@ namespace qAP9
                     AjKW(angle);
                     base.NjKi(candidateNodes.iqsw(), 0d);
                     AjKg(candidateNodes);
+                    graph.Djb6(cycleNodes);
+                    PublishSequence();
                     return;
                 }
                 double cycleAngle = 3.141592653589793/LjKx().Count;
