@@ -836,12 +836,12 @@ namespace qAP9
 							}
 						}
 
-						EdgeBundle freeBundle = CreateBundle(data, node, freeEdges, false, true, id);
+						EdgeBundle freeBundle = freeEdges.Count > 1 ? CreateBundle(data, node, freeEdges, false, true, id) : null;
 						if (freeBundle != null && freeEdges.Count > 1)
 						{
 							bundles.Add(freeBundle);
 						}
-						EdgeBundle nestedBundle = CreateBundle(data, node, nestedEdges, true, true, id);
+						EdgeBundle nestedBundle = nestedEdges.Count > 1 ? CreateBundle(data, node, nestedEdges, true, true, id) : null;
 						if (nestedBundle != null && nestedEdges.Count > 1)
 						{
 							bundles.Add(nestedBundle);
