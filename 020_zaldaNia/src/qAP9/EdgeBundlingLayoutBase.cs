@@ -300,6 +300,7 @@ namespace qAP9
 			{
 				Lqf3 firstPart = EdgeBundlingLayoutBase.Simplify(points, start, splitIndex, tolerance);
 				Lqf3 secondPart = EdgeBundlingLayoutBase.Simplify(points, splitIndex, end, tolerance);
+				firstPart.rm(firstPart.get_Count() - 1);
 				result.ro(firstPart);
 				result.ro(secondPart);
 			}
