@@ -64,7 +64,7 @@ namespace qAP9
 		{
 			IAMR provider = graph.ijb7(Rl8D.IlIj);
 			wqYi settings = provider != null ? (wqYi)provider.sjEN(graph) : null;
-			bool alignGroupNodes = settings.b() && this.positionLookup != null;
+			bool alignGroupNodes = settings != null && settings.b() && this.positionLookup != null;
 			lqT7 filter = lqT7.a(graph);
 			bool useFilter = filter != null && filter.a();
 
