@@ -100,7 +100,7 @@ namespace qAP9
 			eAYX sourceBox = graph.yj2l(edge.Source);
 			eAYX targetBox = graph.yj2l(edge.Target);
 			DqSw labelModel = labelInfo.hjez;
-			object parameter = labelInfo.djeQ ?? labelModel.RjDA;
+			object parameter = labelInfo.djeQ ?? labelModel?.RjDA;
 			nhmK geometry = ((labelModel != null) ? labelModel.HjEM(labelInfo.CjeS.lj5o, edgeLayout, sourceBox, targetBox, parameter) : labelInfo.CjeS);
 			if (keepPosition)
 			{
