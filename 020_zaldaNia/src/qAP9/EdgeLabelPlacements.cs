@@ -257,7 +257,7 @@ namespace qAP9 {
             if (invalid)
                 return new LabelIntersections(0);
 
-            if (edge.VYAw() == null) {
+            if (edge.VYAw() == null || edge.WYqC() == null) {
                 return new LabelIntersections(0);
             }
             vliw b = null;
