@@ -105,7 +105,7 @@ namespace qAP9
 				}
 
 				source = WithSides(source, ToSideMask(sourceSides));
-				target = WithSides(source, ToSideMask(targetSides));
+				target = WithSides(target, ToSideMask(targetSides));
 			}
 
 			sourceCandidates.Clear();
