@@ -192,6 +192,8 @@ namespace qAP9
 			copy.SetCurveShortcuts(IsCurveShortcuts());
 			copy.SetCurveStartConnectionStyle(GetCurveStartConnectionStyle());
 			copy.SetCurveEndConnectionStyle(GetCurveEndConnectionStyle());
+			copy.SetCurveAlternativeMode(IsCurveAlternativeMode());
+			copy.SetCurveUTurnSymmetry(GetCurveUTurnSymmetry());
 			return copy;
 		}
 	}
