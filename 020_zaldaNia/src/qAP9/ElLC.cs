@@ -1077,7 +1077,7 @@ namespace qAP9
 				layerer = new YlS3();
 			}
 			int maxLayer = new wqmJ(layerer).njrP(workGraph, layerIndices, reversedEdges);
-			graph.Ijbk(originalEdgesKey);
+			workGraph.Ijbk(originalEdgesKey);
 			for (fqJR cursor = reversedEdges.thhs(); cursor.vj5N(); cursor.fj57())
 			{
 				workGraph.ReverseEdge(cursor.SjnK);
@@ -1505,7 +1505,7 @@ namespace qAP9
 				}
 				if (position != 0)
 				{
-					for (fqJR edgeCursor = representative.QApv(); edgeCursor.vj5N(); edgeCursor.fj57())
+					for (fqJR edgeCursor = new Phhn(representative.QApv()).thhs(); edgeCursor.vj5N(); edgeCursor.fj57())
 					{
 						zaldaNia.Algorithms.Edge edge = edgeCursor.SjnK;
 						if (!layerChainEdges.VjEc(edge))
