@@ -443,7 +443,7 @@ public class ElbN {
             QlMh range = step.PYA8();
             ulb3 route;
             if (i == 0 && range == null) {
-                route = new ulb3(owner, cell, null, nextRange, null, next.VYAw(), 0);
+                route = new ulb3(owner, cell, null, nextRange, null, next != null ? next.VYAw() : null, 0);
             } else if (next == null) {
                 if (provider != null) {
                     System.Collections.Generic.IList<object> ports = provider.b(provider.a(path, false));
