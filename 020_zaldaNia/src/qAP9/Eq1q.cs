@@ -554,7 +554,7 @@ namespace qAP9
      }
      int[] factors = new int[4];
      factors[0] = 1;
-     for (int level = 1; level < 3; ++level)
+     for (int level = 1; level <= 3; ++level)
      {
       factors[level] = levelCounts[level] * factors[level - 1] + 1;
      }
@@ -887,7 +887,7 @@ namespace qAP9
     }
     else if (lowerBoundary.DY3P(last) < double.MaxValue)
     {
-     lowerFrontier.XqOG(new Segment(lowerBoundary.DY3P(last), -maxPosition, 0, boundaryGap, false));
+     lowerFrontier.XqOG(new Segment(lowerBoundary.DY3P(last), -lowerBase, 0, boundaryGap, false));
     }
    }
    upperFrontier = new qqOh();
@@ -1028,13 +1028,13 @@ namespace qAP9
     double distance;
     if (top.X < bottom.X)
     {
-     double topY = top.X + (bottom.X - top.X) * top.Slope;
+     double topY = top.Y + (bottom.X - top.X) * top.Slope;
      Segment before = (Segment)lower.dhG5().AhGX;
      distance = -(Math.Min(bottom.Y, before.Y + (bottom.X - before.X) * before.Slope) + bottom.Radius) - (topY + top.Radius);
     }
     else
     {
-     double bottomY = bottom.X + (top.X - bottom.X) * bottom.Slope;
+     double bottomY = bottom.Y + (top.X - bottom.X) * bottom.Slope;
      Segment before = (Segment)upper.dhG5().AhGX;
      double topY = Math.Max(top.Y, before.Y + (top.X - before.X) * before.Slope);
      distance = -(bottomY + bottom.Radius) - (topY + top.Radius);
@@ -1824,7 +1824,7 @@ namespace qAP9
     result = PlaceAuto(frontier, node);
    }
    overflow = Math.Max(overflow, result - node.fqmc);
-   maxPosition = Math.Max(maxPosition, maxPosition);
+   maxPosition = Math.Max(maxPosition, result);
   }
 
   private static double RequiredAt(Segment segment, double x, oqm3 node)
