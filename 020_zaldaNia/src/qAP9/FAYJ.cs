@@ -405,6 +405,7 @@ namespace qAP9
 			FindOverlaps(obj);
 			if (eAYZ.d() && gridSpacing == 0.0)
 			{
+				hierarchy?.TjeK();
 				return;
 			}
 			d();
@@ -469,7 +470,7 @@ namespace qAP9
 			int steps = gqw7.a(dist / gridSpacing);
 			double fraction = (dist - steps * gridSpacing) / gridSpacing;
 			double remainder = (1.0 - fraction) * gridSpacing;
-			if (remainder < 0.1)
+			if (remainder < 0.1 || gridSpacing - remainder < 0.1)
 			{
 				return position;
 			}
