@@ -210,7 +210,7 @@ namespace qAP9 {
             continue;
           }
         }
-        if (range.lj5o == 0d && range.fYlu() == coordinate) {
+        if (range.SjbO(coordinate)) {
           result.Add(port);
         }
       }
