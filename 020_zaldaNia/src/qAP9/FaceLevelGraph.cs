@@ -301,6 +301,7 @@ namespace qAP9
 			graph.Fjbv(edgeCosts);
 			((eVYW)sourceEmbedding).a(faceNodeLists);
 			((eVYW)sourceEmbedding).a(faceMinLevels);
+			((eVYW)sourceEmbedding).a(faceNodes);
 			graph.Fjbv(originalEdges);
 			graph.Djb6(nodeLabels);
 			base.Yj5E();
@@ -314,7 +315,7 @@ namespace qAP9
 			}
 			public override int FjE7(object g)
 			{
-				return !owner.lowCostEdges.VjEc(g) ? 1 : 0;
+				return (owner.lowCostEdges == null || !owner.lowCostEdges.VjEc(g)) ? 1 : 0;
 			}
 		}
 	}
