@@ -233,6 +233,10 @@ namespace qAP9
 			{
 				graph.ujeh(LlQv.ilQE, groupRepresentatives);
 			}
+			else
+			{
+				graph.Ijbk(LlQv.ilQE);
+			}
 			graph.ujeh(TlzK.slza, originalCellIds);
 			graph.ujeh(TlzK.Mlzs, originalGrids);
 		}
@@ -468,7 +472,7 @@ namespace qAP9
 						gqJh assignCursor = children.iqsw();
 						while (assignCursor.vj5N())
 						{
-							newCellIds.Set(groups.qjnJ, groupCellId);
+							newCellIds.Set(assignCursor.qjnJ, groupCellId);
 							assignCursor.fj57();
 						}
 					}
