@@ -256,7 +256,10 @@ namespace qAP9
           while (distance > remaining)
           {
             double ratio = remaining / distance;
-            newPoints.Add(new MutablePoint(previousX + ratio * (points[t].X - previousX), previousY + ratio * (points[t].Y - previousY)));
+            var inserted = new MutablePoint(previousX + ratio * (points[t].X - previousX), previousY + ratio * (points[t].Y - previousY));
+            newPoints.Add(inserted);
+            previousX = inserted.X;
+            previousY = inserted.Y;
             distance -= remaining;
             remaining = segmentLength;
           }
