@@ -223,11 +223,11 @@ namespace qAP9 {
 					graph.kjbl(connector);
 					info.a();
 					if (isFirst) {
-						info.Owner.i();
-						ISet<object> nextPaths = (ISet<object>)pathsByKnot.sjEN(knotNode);
+						rAp6 nextKnot = info.Owner.i().Source;
+						ISet<object> nextPaths = (ISet<object>)pathsByKnot.sjEN(nextKnot);
 						if (nextPaths == null) {
 							nextPaths = new oqwb();
-							pathsByKnot.Set(knotNode, nextPaths);
+							pathsByKnot.Set(nextKnot, nextPaths);
 						}
 
 						nextPaths.Add(info.Owner.b());
