@@ -233,6 +233,7 @@ namespace qAP9
 				sourceInsets = Wlql.Alqj;
 			}
 			sourceBounds = router.XjNv().XjKM.yj2l(router.gYh9().Hj7Z());
+			bool savedNodeCrossing = allowNodeCrossing;
 			zaldaNia.Layout.Router.Polyline.Path path = FindPath(entryDirection);
 			if (path == null && (localBusEnabled || allowNodeCrossing))
 			{
@@ -251,6 +252,7 @@ namespace qAP9
 				liveSessionLocalGrouping = false;
 				path = FindPath(entryDirection);
 			}
+			allowNodeCrossing = savedNodeCrossing;
 			Cleanup();
 			return path;
 		}
@@ -1257,6 +1259,7 @@ namespace qAP9
 			{
 				endBoxesOverlap = false;
 				targetContainsSource = false;
+				sourceContainsTarget = false;
 				return;
 			}
 			vAxE sourceBox = router.wYh2().hj80();
