@@ -904,7 +904,7 @@ namespace qAP9
 			public override bool VjEc(object dataHolder)
 			{
 				Edge edge = (Edge) dataHolder;
-				if (partitionMap.sjEN(edge.Source).Equals(partitionMap.sjEN(edge.Target)))
+				if (object.Equals(partitionMap.sjEN(edge.Source), partitionMap.sjEN(edge.Target)))
 				{
 					return ignoredGroups.Contains(edge.Source) || ignoredGroups.Contains(edge.Target);
 				}
