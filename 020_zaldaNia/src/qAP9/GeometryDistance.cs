@@ -29,7 +29,7 @@ namespace qAP9
 			}
 			if (upX == -1.0 && upY == 0.0)
 			{
-				return new vAxE(orientedRect.qYv6() - orientedRect.Aj2A, orientedRect.QYvB() - orientedRect.Vj2V, orientedRect.Vj2V, orientedRect.Aj2A);
+				return new vAxE(orientedRect.qYv6() - orientedRect.Vj2V, orientedRect.QYvB() - orientedRect.Aj2A, orientedRect.Vj2V, orientedRect.Aj2A);
 			}
 			return null;
 		}
