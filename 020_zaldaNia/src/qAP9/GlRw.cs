@@ -203,7 +203,7 @@ namespace qAP9
 				}
 				else
 				{
-					fallback.djKu(sourceNode.X + fallback.Aj2A * 0.5, sourceNode.Y - fallback.Vj2V * 0.5);
+					fallback.djKu(sourceNode.X + fallback.Aj2A * 0.5, sourceNode.Y + fallback.Vj2V * 0.5);
 				}
 				candidates.Add(new Nq41(fallback, this.ujE2(), label, centered));
 				return candidates;
@@ -260,7 +260,7 @@ namespace qAP9
 					this.PlaceBesideSegment(endLabel, segment, second, offset);
 				}
 				candidates.Add(new Nq41(endLabel, new GlRw.OlGP(segmentIndex, 1.0, false), label, centered));
-				this.AddIntermediateCandidates(candidates, label, startLabel, endLabel, segment, i, false);
+				this.AddIntermediateCandidates(candidates, label, startLabel, endLabel, segment, segmentIndex, false);
 				if (this.placement == (sbyte)Dqzt.Both)
 				{
 					nhmK oppositeStart = new nhmK(label.CjeS);
