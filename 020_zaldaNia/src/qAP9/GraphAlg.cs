@@ -188,7 +188,7 @@ namespace qAP9
 					for (int i = 0; i < current.Count; i++)
 					{
 						object first = current[i];
-						for (int j = 0; j < current.Count; j++)
+						for (int j = i + 1; j < current.Count; j++)
 						{
 							pairHandler.Handle(first, current[j]);
 						}
