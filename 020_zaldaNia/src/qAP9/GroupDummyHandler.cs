@@ -119,7 +119,12 @@ namespace qAP9
 				{
 					return aA0I.a(source.mApJ(), source2.mApJ());
 				}
-				return ((IComparer<object>)comparers[source]).Compare(edge, edge2);
+				IComparer<object> sourceComparer = (IComparer<object>)comparers[source];
+				if (sourceComparer == null)
+				{
+					return 0;
+				}
+				return sourceComparer.Compare(edge, edge2);
 			}
 		}
 
@@ -703,12 +708,11 @@ namespace qAP9
 
 		public virtual void RestoreInterGroupEdges(Graph graph)
 		{
-			if (interGroupEdges.kqOp())
+			if (!interGroupEdges.kqOp())
 			{
-				return;
+				hider.XY6N(interGroupEdges);
 			}
-			hider.XY6N(interGroupEdges);
-			if (graph is LqyC layoutGraph)
+			if (!interGroupEdges.kqOp() && graph is LqyC layoutGraph)
 			{
 				fqJR edges = interGroupEdges.thhs();
 				while (edges.vj5N())
