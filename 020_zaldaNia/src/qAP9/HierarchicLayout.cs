@@ -810,6 +810,7 @@ namespace qAP9
 			if (coreStageInstalled)
 			{
 				coreLayouter.cY18 = null;
+				coreStageInstalled = false;
 			}
 			if (sourceGroupIdBackup != null)
 			{
