@@ -41,6 +41,7 @@ namespace qAP9
         public virtual void c()
         {
             root = null;
+            size = 0;
         }
 
         /// <summary>
