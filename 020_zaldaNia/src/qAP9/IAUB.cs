@@ -49,8 +49,8 @@ namespace qAP9
 
 			if (q.BYvb() == -1 && q.lYvM() == 0)
 			{
-				x = q.qYv6() - q.Aj2A;
-				y = q.QYvB() - q.Vj2V;
+				x = q.qYv6() - q.Vj2V;
+				y = q.QYvB() - q.Aj2A;
 				width = q.Vj2V;
 				height = q.Aj2A;
 			}
