@@ -469,7 +469,7 @@ namespace qAP9
 				incomingEdges.Set(next, chainEdge);
 				bool forward = chainEdge.Source == previous;
 				graphTools.Kj26(chainEdge);
-				graphTools.a(chainEdge, next, forward ? reverseData : edgeData);
+				graphTools.a(chainEdge, next, forward ? edgeData : reverseData);
 				zaldaNia.Algorithms.Edge directedEdge = chainEdge.Source == previous ? chainEdge : layoutGraph.c(chainEdge);
 				if (!straight && count == rowLength - 1)
 				{
@@ -879,6 +879,7 @@ namespace qAP9
 				graph.kjbl(cursor.SjnK);
 				cursor.fj57();
 			}
+			addedEdges = null;
 		}
 
 		public virtual void e(LqyC graph)
