@@ -151,40 +151,46 @@ namespace qAP9
 
             var flag = ahuU.Rhuv(graph);
             var master = CreateRoot(graph, !flag);
-            InitializeWeights(graph);
-            insetsProvider = graph.ijb7(LlQv.TlQ2);
-            Cqsf node = hA0t.a(master);
-            summedWeights = graph.IjbT();
-            CalculateSummedWeights(node);
-            relativeOffsets = uhOT.chOk();
-            if (comparer is Nl94)
+            try
             {
-                ((Nl94) comparer).Weights = summedWeights;
-            }
-            LayoutTree(graph, master, flag);
-            var size = rjxz;
-            double ratio = CalculateSizeRatio(graph, spacing);
-            var width = size.Width;
-            var height = size.Height;
-            var abortHandler = khli.shl7(graph);
-            while (spaceConstrained || ratio > 1.0)
-            {
-                abortHandler.nYq9();
-                var factor = ratio > 1.1 ? ratio : 1.1;
-                width *= factor;
-                height *= factor;
-                rjxz = new Bhm5(width, height);
-                graph.Mjem(master, width, height);
-                LayoutTree(graph, master, flag);
-                if (ratio > 1.0)
+                InitializeWeights(graph);
+                insetsProvider = graph.ijb7(LlQv.TlQ2);
+                Cqsf node = hA0t.a(master);
+                summedWeights = graph.IjbT();
+                CalculateSummedWeights(node);
+                relativeOffsets = uhOT.chOk();
+                if (comparer is Nl94)
                 {
-                    ratio = CalculateSizeRatio(graph, 0.0);
+                    ((Nl94) comparer).Weights = summedWeights;
                 }
-            }
+                LayoutTree(graph, master, flag);
+                var size = rjxz;
+                double ratio = CalculateSizeRatio(graph, spacing);
+                var width = size.Width;
+                var height = size.Height;
+                var abortHandler = khli.shl7(graph);
+                while (spaceConstrained || ratio > 1.0)
+                {
+                    abortHandler.nYq9();
+                    var factor = ratio > 1.1 ? ratio : 1.1;
+                    width *= factor;
+                    height *= factor;
+                    rjxz = new Bhm5(width, height);
+                    graph.Mjem(master, width, height);
+                    LayoutTree(graph, master, flag);
+                    if (ratio > 1.0)
+                    {
+                        ratio = CalculateSizeRatio(graph, 0.0);
+                    }
+                }
 
-            rjxz = size;
-            ApplyOffsets(graph, master);
-            Cleanup(graph);
+                rjxz = size;
+                ApplyOffsets(graph, master);
+            }
+            finally
+            {
+                Cleanup(graph);
+            }
         }
 
         private void LayoutTree(LqyC graph, rAp6 root, bool ignoreInsets)
@@ -334,6 +340,7 @@ namespace qAP9
             if (nodeWeights != null)
             {
                 graph.Djb6(nodeWeights);
+                nodeWeights = null;
             }
 
             if (comparer is Nl94)
@@ -341,8 +348,18 @@ namespace qAP9
                 ((Nl94) comparer).Weights = null;
             }
 
-            graph.Djb6(summedWeights);
-            graph.Djb6(relativeOffsets);
+            if (summedWeights != null)
+            {
+                graph.Djb6(summedWeights);
+                summedWeights = null;
+            }
+
+            if (relativeOffsets != null)
+            {
+                graph.Djb6(relativeOffsets);
+                relativeOffsets = null;
+            }
+
             if (edgeHider != null)
             {
                 edgeHider.xY6i();
