@@ -264,7 +264,7 @@ namespace qAP9
 			int maxMoves = movesPerLabel * labelCount;
 			while (moves < minMovesPerRound || (moves < maxMoves && (checkCountdown-- != 0 || CanContinue())))
 			{
-				if (checkCountdown == 0)
+				if (checkCountdown < 0)
 				{
 					checkCountdown = 50;
 				}
@@ -377,7 +377,7 @@ namespace qAP9
 			int maxMoves = movesPerLabel * labelCount;
 			while (moves < minMovesPerRound || (moves < maxMoves && (checkCountdown-- != 0 || CanContinue())))
 			{
-				if (checkCountdown == 0)
+				if (checkCountdown < 0)
 				{
 					checkCountdown = 50;
 				}
