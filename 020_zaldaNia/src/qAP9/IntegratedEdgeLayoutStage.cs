@@ -189,6 +189,11 @@ namespace qAP9
 			}
 			int count = openIntervals.Count;
 			int num2 = count + 1;
+			if (segmentCosts.Length < num2 || accumulatedCosts.Length < num2)
+			{
+				segmentCosts = new double[num2];
+				accumulatedCosts = new double[num2];
+			}
 			Mqfm.b(accumulatedCosts, 0.0);
 			QlMh[] array = GetIntervalArray(num2);
 			for (int j = 0; j < count; j++)
