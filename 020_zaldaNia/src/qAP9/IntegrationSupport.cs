@@ -272,7 +272,7 @@ namespace qAP9 {
                 info[2] = false;
               }
             }
-          } else if (relation == 2 || relation == -2) {
+          } else if ((relation == 2 || relation == -2) && nodeConstrained) {
             object[] info = (object[]) infoByNode[node];
             if (!false.Equals(info[2]) && !HasRelation(relation, (rAp6) info[0], originalNodes)) {
               info[2] = false;
