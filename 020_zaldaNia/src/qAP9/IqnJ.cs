@@ -253,12 +253,12 @@ namespace qAP9
 		}
 
 		/// <summary>
-		/// Decreases the value of the specified node. If the specified node
+		/// Increases the value of the specified node. If the specified node
 		/// was the minimal node, the next non-empty bucket is searched for the
 		/// new minimal node.
 		/// </summary>
-		/// <param name="node">node whose value will be decreased</param>
-		/// <param name="value">new (lower) value of the node</param>
+		/// <param name="node">node whose value will be increased</param>
+		/// <param name="value">new (higher) value of the node</param>
         public virtual void a(rAp6 node, int value)
 		{
 			int bucketIndex = values.FjE7((object) node);
@@ -269,7 +269,7 @@ namespace qAP9
 			values.JjEd((object) node, (object) value);
 			if ((object) node == (object) minNode)
 			{
-				while (bucket.kqOp())
+				while (bucket == null || bucket.kqOp())
 				{
 					bucket = buckets[bucketIndex = bucketIndex + 1];
 				}
