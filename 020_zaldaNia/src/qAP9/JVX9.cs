@@ -92,7 +92,7 @@ namespace qAP9
 					double columnY = column.IYFi();
 					double columnHeight = column.aYTj();
 
-					if (nodePos.Y < columnY || (nodePos.Y > columnY && nodePos.Y < columnY + columnHeight))
+					if (nodePos.Y < columnY || (nodePos.Y >= columnY && nodePos.Y < columnY + columnHeight))
 					{
 						columnIndex = column.jjg4();
 						break;
@@ -106,7 +106,7 @@ namespace qAP9
 					alzP row = (alzP) rNc.sj55;
 					double rowX = row.IYFi();
 					double rowWidth = row.wYFT();
-					if (nodePos.X < rowX || (nodePos.X > rowX && nodePos.X < rowX + rowWidth))
+					if (nodePos.X < rowX || (nodePos.X >= rowX && nodePos.X < rowX + rowWidth))
 					{
 						rowIndex = row.jjg4();
 						break;
@@ -203,8 +203,8 @@ namespace qAP9
 			fhpl sourcePos = this.graph.ajbS(edge);
 			fhpl targetPos = this.graph.wjaN(edge);
 
-			double x = targetPos.X - sourcePos.X;
-			double y = targetPos.Y - sourcePos.Y;
+			double x = Math.Abs(targetPos.X - sourcePos.X);
+			double y = Math.Abs(targetPos.Y - sourcePos.Y);
 
 			for (int i = minX; i < maxX; i++)
 			{
