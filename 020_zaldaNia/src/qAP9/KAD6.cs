@@ -184,7 +184,7 @@ namespace qAP9
 
 		protected override double bjNT(JleK path, wlMu next, QlMh interval, ulb3 direction, double currentCost)
 		{
-			int result = 0;
+			double result = 0.0;
 			FAwc rules = HjNB.gYh9().AjkV();
 			bool restricted = false;
 			uV1w enumerator = mqf8.c<object>(rules.a(path.HYAt, next, interval, false));
@@ -201,7 +201,7 @@ namespace qAP9
 			double upper = interval.CYV2 ? maxY : maxX;
 			if (!restricted && (interval.fYlu() + 1E-06 < lower || interval.BYlO() - 1E-06 > upper))
 			{
-				result = (int)(result + penalty);
+				result += penalty;
 			}
 			return result;
 		}
