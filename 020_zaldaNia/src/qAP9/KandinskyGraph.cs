@@ -778,7 +778,7 @@ namespace qAP9 {
 			while (edges.vj5N()) {
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
 				string shape = GetShape(edge);
-				if (!ReverseShape(shape).Equals(ReverseShape(shape))) {
+				if (!ReverseShape(shape).Equals(GetShape(GetReverseEdge(edge)))) {
 					throw new System.Exception("Shapes are not compatible for " + edge + " !");
 				}
 				edges.fj57();
