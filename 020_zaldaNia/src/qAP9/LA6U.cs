@@ -273,7 +273,7 @@ namespace qAP9
                 if (dx < 0.01) {
                     outline.b(x, y, x2, y2);
                 }
-                else if (!layout.f(edge.Source)) {
+                else if (!layout.f(router.XjM2(edge))) {
                     Lqf3 bends = new Lqf3();
                     if (dx < offset * 2.0 + 1.0) {
                         double shift = Math.Min(offset, dx * 0.5);
