@@ -744,8 +744,6 @@ namespace qAP9
 				zaldaNia.Algorithms.Edge columnSegment = segments[1];
 				LAPv.CellBridges cellBridges = (LAPv.CellBridges)bridges.sjEN(connection);
 
-				counts[columnSegment.nAyb()] += cellBridges.ColumnAligned.Count;
-
 				if (!cellBridges.RowAligned.kqOp())
 				{
 					if (rowSegment == null)
@@ -753,6 +751,7 @@ namespace qAP9
 						throw new System.InvalidOperationException("There is no horizontal edge for the given bridges");
 					}
 					counts[rowSegment.nAyb()] += cellBridges.RowAligned.Count;
+					rowMaxima[GetRow(rowSegment)] = System.Math.Max(rowMaxima[GetRow(rowSegment)], counts[rowSegment.nAyb()]);
 				}
 				if (!cellBridges.ColumnAligned.kqOp())
 				{
@@ -761,6 +760,7 @@ namespace qAP9
 						throw new System.InvalidOperationException("There is no vertical edge for the given bridges");
 					}
 					counts[columnSegment.nAyb()] += cellBridges.ColumnAligned.Count;
+					columnMaxima[GetColumn(columnSegment)] = System.Math.Max(columnMaxima[GetColumn(columnSegment)], counts[columnSegment.nAyb()]);
 				}
 				connectionCursor.fj57();
 			}
@@ -1498,7 +1498,7 @@ namespace qAP9
 				System.Nullable<int> previous = (System.Nullable<int>)firstIndexOf.get_Item(cell);
 				if (previous.HasValue)
 				{
-					int n = previous.Value;
+					int n = previous.Value + 1;
 					while (n < k)
 					{
 						keep[n] = false;
