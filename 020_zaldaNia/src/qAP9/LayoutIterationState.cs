@@ -56,6 +56,7 @@ namespace qAP9
                 }
                 this.FirstValues[this.Position] = sample.flgH;
                 this.SecondValues[this.Position] = sample.SlgA;
+                this.Weights[this.Position] = sample.Ylxz;
                 if (this.Count < this.FirstValues.Length)
                 {
                     this.Count++;
