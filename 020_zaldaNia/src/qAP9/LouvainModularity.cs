@@ -312,7 +312,7 @@ namespace qAP9
 									best = candidate;
 								}
 							}
-							double insertWeight = ((best != current) ? best.linkWeight : 0.0);
+							double insertWeight = best.linkWeight;
 							InsertNode(node, best, insertWeight);
 							if (best != current)
 							{
