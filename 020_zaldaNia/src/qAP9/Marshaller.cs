@@ -152,7 +152,7 @@ namespace qAP9 {
 			}
 
 			double lastMaximum = double.MinValue;
-			for (int i = 1; i < lines.Length; i++) {
+			for (int i = 0; i < lines.Length; i++) {
 				if (minima[i] < double.MaxValue) {
 					if (lastMaximum > minima[i]) {
 						return false;
