@@ -423,9 +423,15 @@ namespace qAP9
             // lower capacities are all zero 
             XqXT lower = g.Cjb0();
 
-            int result = Solve(g, lower, upper, costs, supplies, flowMap, potentialMap);
-
-            g.Fjbv(lower);
+            int result;
+            try
+            {
+                result = Solve(g, lower, upper, costs, supplies, flowMap, potentialMap);
+            }
+            finally
+            {
+                g.Fjbv(lower);
+            }
 
             return result;
         }
@@ -673,7 +679,7 @@ namespace qAP9
                         }
                     }
                     // check if edge is not empty 
-                    if (flow[ei] > 0 && distance[wi] != int.MaxValue)
+                    if (flow[ei] > lowerCapacity[ei] && distance[wi] != int.MaxValue)
                     {
                         int dist = distance[wi] - cost[ei];
                         if (distance[vi] > dist)
@@ -701,7 +707,7 @@ namespace qAP9
                         return false;
                     }
                 }
-                if (distance[wi] != int.MaxValue && flow[ei] > 0)
+                if (distance[wi] != int.MaxValue && flow[ei] > lowerCapacity[ei])
                 {
                     if (distance[vi] > distance[wi] - cost[ei])
                     {
