@@ -391,10 +391,10 @@ namespace qAP9
 				{
 					rAp6 child = childCursor.qjnJ;
 					object value;
-					if (assignedCells.sjEN(group) != null)
-						value = assignedCells.sjEN(group);
+					if (assignedCells.sjEN(child) != null)
+						value = assignedCells.sjEN(child);
 					else
-						value = cells.sjEN(group);
+						value = cells.sjEN(child);
 					ihHA cell = (ihHA) value;
 					if (conflicts.VjEc(child))
 					{
