@@ -307,7 +307,7 @@ namespace qAP9
             {
                 if (rotated.ajft())
                 {
-                    angle = Math.PI - angle;
+                    angle = 0.0 - angle;
                 }
 
                 if (rotated.ljfa())
