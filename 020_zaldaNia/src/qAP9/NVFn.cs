@@ -102,7 +102,7 @@ namespace qAP9
             if (shortestPath.RhhD() == targetBranchEdge)
             {
                 Edge pathEnd = completePath.RhhD();
-                if (pathEnd.Source == this.targetNode)
+                if (pathEnd.Target == this.targetNode)
                 {
                     this.routeModel.a(this.targetNode, pathEnd);
                 }
