@@ -28,9 +28,15 @@ namespace qAP9
 
 			IAMR supply = new SupplyProvider(source, requiredFlow, sink);
 
-			int result = phGr.chGL(graph, capacities, costs, supply, flowResult, lowerBounds);
-
-			hider.xY6i();
+			int result;
+			try
+			{
+				result = phGr.chGL(graph, capacities, costs, supply, flowResult, lowerBounds);
+			}
+			finally
+			{
+				hider.xY6i();
+			}
 
 			return result;
 		}
@@ -193,7 +199,7 @@ namespace qAP9
 			{
 				Edge edge = cursor.SjnK;
 				int edgeIndex = edge.nAyb();
-				totalCost += flows[edgeIndex] * costs[edgeIndex];
+				totalCost += flows[edgeIndex] * costProvider.FjE7(edge);
 				flowResult.JjEd(edge, flows[edgeIndex]);
 			}
 			return totalCost;
