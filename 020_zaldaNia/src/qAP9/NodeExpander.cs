@@ -669,7 +669,7 @@ namespace qAP9
 				return;
 			}
 			int sign = forward ? 1 : -1;
-			int[] slotCounts = new int[margin + 1];
+			int[] slotCounts = new int[System.Math.Max(margin, 0) + 1];
 			double spacing = 1.0;
 			if (margin <= 0)
 			{
