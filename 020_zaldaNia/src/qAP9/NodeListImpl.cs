@@ -29,7 +29,7 @@ namespace qAP9
 					rVS7.Add(new Rlq1(model.HjEM(size, graph.OjLx(node), parameter), parameter, Label, false));
 				}
 			}
-			else
+			else if (model != null)
 				rVS7 = model.ejEi(Label, graph.OjLx(node));
 		}
 
@@ -60,7 +60,7 @@ namespace qAP9
 			qqOh candidates = new qqOh();
 			eAYX nodeLayout = graph.yj2l(node);
 			uq4l model = label.hjez;
-			object parameter = label.djeQ ?? model.RjDA;
+			object parameter = label.djeQ ?? (model != null ? model.RjDA : null);
 			nhmK box = model != null ? model.HjEM(label.CjeS.lj5o, nodeLayout, parameter) : label.CjeS;
 			if (currentOnly)
 			{
@@ -116,13 +116,13 @@ namespace qAP9
 				fhpl leftPosition = new fhpl(left, y);
 				nhmK leftBox = new nhmK(box);
 				leftBox.djKu(leftPosition.X + labelSize.Width * 0.5, leftPosition.Y + labelSize.Height * 0.5);
-				object parameter = model.GjEb(leftBox, nodeLayout);
+				object parameter = model != null ? model.GjEb(leftBox, nodeLayout) : null;
 				Rlq1 candidate = new Rlq1(leftBox, parameter, label, false);
 				candidates.Add(candidate);
 				fhpl rightPosition = new fhpl(right, y);
 				nhmK rightBox = new nhmK(box);
 				rightBox.djKu(rightPosition.X + labelSize.Width * 0.5, rightPosition.Y + labelSize.Height * 0.5);
-				parameter = model.GjEb(rightBox, nodeLayout);
+				parameter = model != null ? model.GjEb(rightBox, nodeLayout) : null;
 				candidate = new Rlq1(rightBox, parameter, label, false);
 				candidates.Add(candidate);
 				y += step;
@@ -138,13 +138,13 @@ namespace qAP9
 				fhpl topPosition = new fhpl(x, top);
 				nhmK topBox = new nhmK(box);
 				topBox.djKu(topPosition.X + labelSize.Width * 0.5, topPosition.Y + labelSize.Height * 0.5);
-				object parameter = model.GjEb(topBox, nodeLayout);
+				object parameter = model != null ? model.GjEb(topBox, nodeLayout) : null;
 				Rlq1 candidate = new Rlq1(topBox, parameter, label, false);
 				candidates.Add(candidate);
 				fhpl bottomPosition = new fhpl(x, bottom);
 				nhmK bottomBox = new nhmK(box);
 				bottomBox.djKu(bottomPosition.X + labelSize.Width * 0.5, bottomPosition.Y + labelSize.Height * 0.5);
-				parameter = model.GjEb(bottomBox, nodeLayout);
+				parameter = model != null ? model.GjEb(bottomBox, nodeLayout) : null;
 				candidate = new Rlq1(bottomBox, parameter, label, false);
 				candidates.Add(candidate);
 				x += step;
