@@ -646,8 +646,8 @@ namespace qAP9
 				{
 					if (topX < bottomX)
 					{
-						topX -= offset;
-						bottom += offset;
+						bottomX += offset;
+						top -= offset;
 					}
 					else
 					{
