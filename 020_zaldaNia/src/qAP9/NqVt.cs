@@ -324,7 +324,7 @@ namespace qAP9
 			}
 
 			UVhs created = layers.HjgS(olD3.BackArc, index);
-			FillLayer(layers.Hjgy(index + 2), true, created);
+			FillLayer(layers.Hjgy(index + 1), true, created);
 			return created;
 		}
 
@@ -338,7 +338,7 @@ namespace qAP9
 			}
 
 			UVhs created = layers.HjgS(olD3.Label, index);
-			FillLayer(layers.Hjgy(index + 2), false, created);
+			FillLayer(layers.Hjgy(index + 1), false, created);
 			return created;
 		}
 
@@ -1304,7 +1304,7 @@ namespace qAP9
 
 			graph.PjaM(edge, graph.Wjab(segment));
 			graph.ejbq(node);
-			return segment;
+			return edge;
 		}
 
 		public EqhX jjt3(Edge edge, bool atSource, Jlly constraint)
