@@ -178,7 +178,7 @@ namespace qAP9
 			placer.a();
 			ApplySegmentOffsets(rowSegments);
 			ApplySegmentOffsets(columnSegments);
-			if (useGrid)
+			if (useGrid && FAuf != null)
 			{
 				UpdatePartitionGrid(rowSegments, columnSegments);
 			}
