@@ -229,6 +229,7 @@ namespace qAP9
     {
       int first = FirstNonEmptyRow();
       int last = LastNonEmptyRow();
+      double lastEnd = 0.0;
       for (int j = first; j <= last && j < rowCount; ++j)
       {
         zhHu row = rows[j];
@@ -268,6 +269,7 @@ namespace qAP9
         }
         row.LYFM(start);
         row.SYTY(end - start);
+        lastEnd = end;
       }
       if (first < rowCount)
       {
@@ -296,15 +298,15 @@ namespace qAP9
       }
       if (last < rowCount)
       {
-        double position = rows[last].IYFi();
+        double position = lastEnd;
         for (int j = last + 1; j < rowCount; ++j)
         {
           zhHu row = rows[j];
           double size = Math.Max(row.JYTH(), row.HYTq() + row.jYTR());
-          double start = position + size;
+          double start = position;
           row.LYFM(start);
           row.SYTY(size);
-          position = start;
+          position = start + size;
         }
       }
     }
@@ -312,6 +314,7 @@ namespace qAP9
     {
       int first = FirstNonEmptyColumn();
       int last = LastNonEmptyColumn();
+      double lastEnd = 0.0;
       for (int k = first; k <= last && k < columnCount; ++k)
       {
         alzP column = columns[k];
@@ -351,6 +354,7 @@ namespace qAP9
         }
         column.LYFM(start);
         column.aYF0(end - start);
+        lastEnd = end;
       }
       if (first < columnCount)
       {
@@ -379,15 +383,15 @@ namespace qAP9
       }
       if (last < columnCount)
       {
-        double position = columns[last].IYFi();
+        double position = lastEnd;
         for (int k = last + 1; k < columnCount; ++k)
         {
           alzP column = columns[k];
           double size = Math.Max(column.IYFu(), column.sYF1() + column.IYF9());
-          double start = position + size;
+          double start = position;
           column.LYFM(start);
           column.aYF0(size);
-          position = start;
+          position = start + size;
         }
       }
     }
