@@ -511,7 +511,7 @@ namespace qAP9
 
 			public override bool Remove(object o)
 			{
-				if (o is YqwA)
+				if (o is YqwA && this.Contains(o))
 				{
 					YqwA entry = (YqwA)o;
 					int count = this.Count;
