@@ -155,7 +155,7 @@ namespace qAP9
 					{
 						zaldaNia.Algorithms.Edge edge = edges.SjnK;
 						LllN candidate = edge.Source == node ? context.GetSourceCandidate(edge) : context.GetTargetCandidate(edge);
-						if (shared == null || candidate.XjIk)
+						if (shared == null || (candidate != null && candidate.XjIk))
 						{
 							representative = edge;
 							shared = candidate;
@@ -419,12 +419,14 @@ namespace qAP9
 						else if (IsAhead(point, first, side))
 						{
 							removed.Add(previous);
+							previous = point;
 						}
 						else if (IsBehind(point, first, side))
 						{
 							proxyPoints.Remove(first);
 							fhpl crossing = IntersectWithBorder(first, previous, point, side);
 							added.Add(crossing);
+							previous = point;
 						}
 					}
 				}
