@@ -308,7 +308,11 @@ namespace qAP9
           }
 
           originalTargets.set_Item(edge, edge.Target);
-          ChangeEdge(edge, edge.Source, group);
+          ChangeEdge(edge, representative, group);
+          if (edge.Graph == null)
+          {
+            graph.Ajbj(edge);
+          }
         }
 
         for (fqJR outEdges = groupings.XYUw(group).thhs(); outEdges.vj5N(); outEdges.fj57())
@@ -337,7 +341,11 @@ namespace qAP9
           }
 
           originalSources.set_Item(edge, edge.Source);
-          ChangeEdge(edge, group, edge.Target);
+          ChangeEdge(edge, group, representative);
+          if (edge.Graph == null)
+          {
+            graph.Ajbj(edge);
+          }
         }
       }
     }
