@@ -106,8 +106,8 @@ namespace qAP9
 			}
 			else if (box.BYvb() == -1.0 && box.lYvM() == 0.0)
 			{
-				currentBounds.X = box.qYv6() - box.Aj2A;
-				currentBounds.Y = box.QYvB() - box.Vj2V;
+				currentBounds.X = box.qYv6() - box.Vj2V;
+				currentBounds.Y = box.QYvB() - box.Aj2A;
 				currentBounds.Height = box.Aj2A;
 				currentBounds.Width = box.Vj2V;
 			}
