@@ -122,7 +122,7 @@ namespace qAP9
 			{
 				return;
 			}
-			if (this.settings.nYq9())
+			if (this.settings != null && this.settings.nYq9())
 			{
 				return;
 			}
