@@ -179,9 +179,9 @@ namespace qAP9
 				object nodeValue = assignments.sjEN(node);
 				if (neighborValue != null)
 				{
-					return !neighborValue.Equals(node);
+					return neighborValue.Equals(nodeValue);
 				}
-				return nodeValue != null;
+				return nodeValue == null;
 			}
 			return true;
 		}
