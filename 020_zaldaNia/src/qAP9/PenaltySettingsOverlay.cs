@@ -351,6 +351,7 @@ namespace qAP9
         {
             PenaltySettingsOverlay copy = (PenaltySettingsOverlay)this.djda();
             GAIK.a(this, copy);
+            copy.isSet1 = this.isSet1;
             copy.isSet2 = this.isSet2;
             copy.isSet3 = this.isSet3;
             copy.isSet4 = this.isSet4;
