@@ -91,11 +91,11 @@ namespace qAP9
 			PiecewiseLinearGraph.Segment segmentCopy;
 			if (negate)
 			{
-			  segmentCopy = PiecewiseLinearGraph.Segment.create(-this.cellMax(cell), -this.cellValue(cell), this.cellSlope(cell));
+			  segmentCopy = PiecewiseLinearGraph.Segment.create(-this.cellMax(cell), -this.getValue(cell, this.cellMax(cell)), this.cellSlope(cell));
 			}
 			else
 			{
-			  segmentCopy = PiecewiseLinearGraph.Segment.create(-this.cellMax(cell), this.cellValue(cell), -this.cellSlope(cell));
+			  segmentCopy = PiecewiseLinearGraph.Segment.create(-this.cellMax(cell), this.getValue(cell, this.cellMax(cell)), -this.cellSlope(cell));
 			}
 			segmentCopy.cell = s.XqOG(segmentCopy);
 			cell = cell.dhG5();
