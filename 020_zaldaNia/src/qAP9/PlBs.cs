@@ -34,7 +34,7 @@ namespace qAP9
       }
       set
       {
-        if (this.affectedEdgesKey == null)
+        if (value == null)
           throw new ArgumentException("The given data provider key is null.");
         this.affectedEdgesKey = value;
       }
@@ -1678,7 +1678,7 @@ namespace qAP9
           PlBs.SegmentDistributor.ProfilePoint point = (PlBs.SegmentDistributor.ProfilePoint) cell.AhGX;
           if (point.Position >= end)
             return result;
-          result = Math.Max(result, point.Value + Math.Max(next.Margin, minMargin));
+          result = Math.Max(result, point.Value + Math.Max(point.Margin, minMargin));
           cell = cell.ShGg();
         }
         return result;
