@@ -64,7 +64,7 @@ namespace qAP9
 		internal virtual bool IsEndAcceptable(zaldaNia.Algorithms.Edge edge, LqyC graph, mhpm path, bool atSource)
 		{
 			PortCandidateChecker.EvaluationResult result = this.Evaluate(edge, graph, path, atSource);
-			return result.HasFixedCandidate || !result.IsAccepted;
+			return result.HasFixedCandidate || result.IsAccepted;
 		}
 
 		private PortCandidateChecker.EvaluationResult Evaluate(zaldaNia.Algorithms.Edge edge, LqyC graph, mhpm path, bool atSource)
