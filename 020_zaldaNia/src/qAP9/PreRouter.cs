@@ -318,7 +318,7 @@ namespace qAP9
 							minCost = Math.Min(minCost, nodeCost);
 						}
 					}
-					else if (groupCost > 0.0 && obstacle is CA8V.wA8h && this.endGroups.Contains(((CA8V.wA8h)obstacle).a()))
+					else if (groupCost > 0.0 && obstacle is CA8V.wA8h && !this.endGroups.Contains(((CA8V.wA8h)obstacle).a()))
 					{
 						minCost = Math.Min(minCost, groupCost);
 					}
@@ -590,7 +590,7 @@ namespace qAP9
 		{
 			if (newCosts.bjd6() != this.costs.bjd6() || newCosts.ujdB() != this.costs.ujdB())
 			{
-				double nodeCrossingCost = newCosts.bjd6();
+				double nodeCrossingCost = Math.Min(newCosts.bjd6(), newCosts.ujdB());
 				for (fqJR cursor = this.graph.Cjbp(); cursor.vj5N(); cursor.fj57())
 				{
 					PreRouter.CellEdge edge = (PreRouter.CellEdge)cursor.SjnK;
