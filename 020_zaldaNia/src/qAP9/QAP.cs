@@ -912,7 +912,7 @@ namespace qAP9
 
 			public virtual void hjoO()
 			{
-				list.a(list.c(current));
+				list.a(current != null ? list.c(current) : list.Vjew());
 			}
 		}
 	}
