@@ -979,7 +979,7 @@ namespace qAP9
 
 			public virtual bool le()
 			{
-				return state == 3;
+				return state == 2 || state == 3;
 			}
 
 			public virtual void a(bool value)
