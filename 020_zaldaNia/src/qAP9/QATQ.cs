@@ -91,6 +91,7 @@ namespace qAP9
 				double width = this.rootSize.Width;
 				double usedHeight = this.rootSize.Height + 0.5;
 				double rowWidth = this.rootSize.Width;
+				double rowTop = this.rootSize.Height;
 				int rows = 1;
 				int[] rowOf = new int[children.Length];
 				int placed = 0;
@@ -111,7 +112,7 @@ namespace qAP9
 					if (rowWidth + childWidth <= maxWidth)
 					{
 						rowWidth += childWidth;
-						usedHeight = Math.Max(usedHeight, childHeight + this.rootSize.Height + 0.5);
+						usedHeight = Math.Max(usedHeight, childHeight + rowTop + 0.5);
 					}
 					else
 					{
@@ -119,6 +120,7 @@ namespace qAP9
 						{
 							break;
 						}
+						rowTop = usedHeight;
 						usedHeight += childHeight + 0.5;
 						width = Math.Max(width, rowWidth);
 						rows++;
@@ -128,7 +130,7 @@ namespace qAP9
 					placed++;
 				}
 				width = gqw7.a(Math.Max(width, rowWidth));
-				if (width <= maxWidth && usedHeight - this.rootSize.Height <= height && placed == this.root.XApW() && width < QATQ.heightLimit && usedHeight < QATQ.widthLimit)
+				if (width <= maxWidth && usedHeight - this.rootSize.Height <= height && placed == this.root.XApW() && width < QATQ.widthLimit && usedHeight < QATQ.heightLimit)
 				{
 					this.Place(this.root, gqw7.a(Math.Ceiling(usedHeight)), gqw7.a(width), height, rows, children, rowOf, minHeights, minWidths, placements);
 					this.assignmentStored = false;
