@@ -273,7 +273,7 @@ namespace qAP9
 							Lqf3 bends;
 							if (side != null)
 							{
-								bends = CreateSideBends(side.HqSk, firstSegment, true, edgeData.b(currentEdge).xj7x.OjdC());
+								bends = CreateSideBends(side.HqSk, firstSegment, true, edgeData.b(previous.GAaJ).xj7x.OjdC());
 							}
 							else
 							{
