@@ -94,6 +94,10 @@ namespace qAP9
 			for (int i = 0; i < nodes.Length; i++)
 			{
 				rAp6 node = nodes[i];
+				if (assigned.VjEc(node))
+				{
+					continue;
+				}
 				double x = graph.ajKU(node);
 				double y = graph.EjKF(node);
 				double cosine = CosineOfAngle(point.rhp3, point.LhpO, x, y, centerX, centerY);
@@ -213,14 +217,14 @@ namespace qAP9
 				orderedNodes.iqOg(new NodeOrderComparer(points, centerX - (aVsd + nVs7), centerY));
 				rAp6 first = orderedNodes.CqsZ();
 				gqJh orderedCursor = orderedNodes.iqsw();
-				double startAngle = System.Math.Atan2(graph.rjaO(first), graph.nja3(first));
+				double startAngle = System.Math.Atan2(graph.rjaO(first) - centerY, graph.nja3(first) - centerX);
 				double step = ih1s.kh1w(360.0 / orderedCursor.lj5o);
 				double angle = startAngle;
 				orderedCursor.nj5c();
 				while (orderedCursor.vj5N())
 				{
-					double x = System.Math.Cos(angle) * aVsd;
-					double y = System.Math.Sin(angle) * aVsd;
+					double x = centerX + System.Math.Cos(angle) * aVsd;
+					double y = centerY + System.Math.Sin(angle) * aVsd;
 					graph.djKu(orderedCursor.qjnJ, x, y);
 					angle += step;
 					orderedCursor.fj57();
