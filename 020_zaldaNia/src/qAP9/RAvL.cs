@@ -101,7 +101,7 @@ namespace qAP9
       if (configuration.u())
       {
         DAEp.oAE7 box = groupLayout.r();
-        double distance = System.Math.Abs((end - (start < end? box.a(): box.b())));
+        double distance = System.Math.Abs((end - (start < end? box.b(): box.a())));
         double spacing = System.Math.Max(LA6U.b(edges, configuration), configuration.k());
         double radius = System.Math.Min(configuration.s(), (distance - ((spacing < distance)? spacing: 0d)));
         points.Add(new fhpl((end + (start < end? (-radius): radius)), level));
