@@ -315,6 +315,9 @@ namespace qAP9
 			if (context != null) {
 				context.a(bounds, gridSize);
 				if (!context.fVhz && context.a()) {
+					if (adaptiveGridSize) {
+						gridSize = oldGridSize;
+					}
 					return null;
 				}
 			}
@@ -406,6 +409,9 @@ namespace qAP9
 			if (context != null) {
 				context.a(bounds, gridSize);
 				if (!context.fVhz && context.a()) {
+					if (adaptiveGridSize) {
+						gridSize = oldGridSize;
+					}
 					return false;
 				}
 			}
