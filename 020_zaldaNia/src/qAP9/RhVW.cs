@@ -209,6 +209,7 @@ namespace qAP9
 
             IAMR partitionMap = g.ijb7(ElHJ.QlHL);
             hasPartitionMap = partitionMap != null;
+            groupedByComponents = false;
 
             SketchData sketch = null;
             NodeGroup[] nodeGroups;
@@ -1498,9 +1499,9 @@ namespace qAP9
                     mn = totalWidth;
                     totalWidth = swap;
                 }
-                while (totalWidth - mn < space)
+                while (totalWidth - mn > space)
                 {
-                    double minNeededWidth = mn + (totalWidth - mn / 2.0D);
+                    double minNeededWidth = mn + (totalWidth - mn) / 2.0D;
                     double minNeeded = 6.283185307179586D * minNeededWidth;
                     if (GetRequiredArc(minNeededWidth, n) > minNeeded)
                     {
