@@ -127,6 +127,9 @@ namespace qAP9
 					if (!array[i].Equals((object)label))
 					{
 						remaining.Add(array[i]);
+					}
+					else
+					{
 						result = true;
 					}
 				}
@@ -158,6 +161,9 @@ namespace qAP9
 					if (!array[i].Equals((object)label))
 					{
 						remaining.Add(array[i]);
+					}
+					else
+					{
 						result = true;
 					}
 				}
