@@ -514,7 +514,7 @@ namespace qAP9
 					Interval blocking = (Interval)Intervals[current];
 					if (blocking == null)
 					{
-						continue;
+						return true;
 					}
 					Interval[] remaining = current.Subtract(blocking);
 					for (int i = 0; i < remaining.Length; i++)
@@ -613,9 +613,8 @@ namespace qAP9
 				if (Items.rr())
 				{
 					Anchor = IsRow ? item.Location.LhpO : item.Location.rhp3;
-					if (group != null)
+					if (group != null && TryAddGroup(group))
 					{
-						TryAddGroup(group);
 						RegisterGroup(group);
 					}
 					else
