@@ -50,7 +50,7 @@ namespace qAP9
                     }
                 }
             }
-            jAYF coreLayouter = fjMc;
+            jAYF coreLayouter = LqxW.fjMc;
             mqZr wrapper = new CoreLayouterWrapper(this, addedEdgeMap, coreLayouter);
             LqxW.fjMc = wrapper;
             LqxW.ApplyLayout(layoutGraph);
