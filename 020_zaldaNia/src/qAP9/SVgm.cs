@@ -91,7 +91,7 @@ namespace qAP9
 
 		public virtual void Ojo4(Cqsf b, double e, double f, double g, double h)
 		{
-			TVgp.a(new BoxCommand(this, b, f, e, g, h));
+			TVgp.a(new BoxCommand(this, b, e, f, g, h));
 		}
 
 		public virtual void QjoQ(Cqsf b, Cqsf e, sbyte f, double g)
@@ -533,7 +533,7 @@ namespace qAP9
 				lqaY items = owner.d(nodes);
 				for (int l = 1; l <= skipped; l++)
 				{
-					items.a(items.a() - l);
+					items.a(items.a() - 1);
 				}
 				b.a((oVK7)owner.a(reference), items, distances, axis);
 			}
