@@ -833,7 +833,7 @@ namespace qAP9
 					ql7P other = segments.XYVW(next);
 					double otherDistance = GetMinDistance(other, graph);
 					double minDistance = Math.Max(distance, otherDistance);
-					if (segment.tYVU().GYlp(other.tYVU()) == 0)
+					if (segment.tYVU().GYlp(other.tYVU()) < minDistance)
 					{
 						bound = Math.Min(bound, segments.dYVt(other) - minDistance);
 					}
