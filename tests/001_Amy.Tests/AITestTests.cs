@@ -250,16 +250,17 @@ namespace Amy.Tests
             Assert.That(File.ReadAllText(file), Is.EqualTo(string.Join(Environment.NewLine, Messages.Select(m => m + Environment.NewLine)) + Environment.NewLine));
         }
 
-        [Test]
-        public void FixFormulasSendsTheInputsOfTheLastReplysFormulas()
+        [TestCase("[Revenue]=2*[Sales]", "Sales")]
+        [TestCase("[Enough]=100>=[Volume]", "Volume")]
+        public void FixFormulasSendsTheInputsOfTheLastReplysFormulas(string formula, string input)
         {
             Open(AmyType.FromDocument);
-            Send("[Revenue]=2*[Sales]");
+            Send(formula);
 
             Click("EventHandlerSuggestFormula_Click");
             WaitUntil(() => Messages.Count == 5 && Input.Enabled);
 
-            Assert.That(Messages.Last(), Does.EndWith("Here are updates to this formula:\r\nSales\n"));
+            Assert.That(Messages.Last(), Does.EndWith("Here are updates to this formula:\r\n" + input + "\n"));
         }
 
         [Test]
