@@ -98,6 +98,24 @@ namespace JetBrains.dotTrace.ConsoleProfiler.Tests
     }
 
     [Test]
+    public void StartWithAnEmptySaveToNamesTheSnapshotInTheCurrentFolder()
+    {
+      var app = Script("app.sh", "exit 0");
+      var current = Environment.CurrentDirectory;
+      Environment.CurrentDirectory = myDir;
+      try
+      {
+        Assert.That(Run(out var output, "start", "--no-updates", "--framework=NetCore", "--save-to=", app), Is.EqualTo(0), output);
+      }
+      finally
+      {
+        Environment.CurrentDirectory = current;
+      }
+
+      Assert.That(Snapshots(myDir).Single(), Does.EndWith(".dtp"));
+    }
+
+    [Test]
     public void StartRefusesRuntimesAndProfilingTypesThatDoNotGoTogether()
     {
       var app = Script("app.sh", "exit 0");
