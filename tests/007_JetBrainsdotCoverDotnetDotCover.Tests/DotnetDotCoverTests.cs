@@ -106,6 +106,18 @@ namespace JetBrains.dotCover.DotnetDotCover.Tests
     }
 
     [Test]
+    public void ABareSettingsKeyGetsTheClonedRunSettings()
+    {
+      MakeSampleTests();
+
+      var output = DotnetDotCover("test Sample.Tests.dll --dcOutput=result.xml --dcReportType=Xml --settings", out _);
+
+      Assert.That(output, Does.Contain("In-process data collector stand-in: measuring started"));
+      var target = XDocument.Load(Path.Combine(myDir, "result.xml")).Root.Element("Target");
+      Assert.That(target.Attribute("Arguments").Value, Does.StartWith("test Sample.Tests.dll --settings:"));
+    }
+
+    [Test]
     public void WithDotnetFiltersDisabledEveryProcessIsMeasured()
     {
       MakeSampleTests();
