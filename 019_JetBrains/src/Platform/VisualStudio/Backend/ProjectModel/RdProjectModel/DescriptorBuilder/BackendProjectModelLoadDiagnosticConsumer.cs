@@ -62,16 +62,14 @@ namespace Platform.VisualStudio.Backend.ProjectModel.RdProjectModel.DescriptorBu
 
     public void Consume(IEnumerable<ILoadDiagnostic> diagnostics)
     {
-      // Texts are grouped under their title line. Each text goes after a tab with no line break of
-      // its own, so several texts in one group end up on the same line.
+      // Texts are grouped under their title line. Each text goes on its own line after a tab.
       foreach (var grouping in diagnostics.GroupBy(x => x.Title))
       {
         Errors.AppendLine(grouping.Key + ":");
         foreach (var x in grouping)
         {
-          Errors.AppendFormat("\t{0}", x.PresentableText);
+          Errors.AppendFormat("\t{0}", x.PresentableText).AppendLine();
         }
-        Errors.AppendLine();
       }
     }
   }
