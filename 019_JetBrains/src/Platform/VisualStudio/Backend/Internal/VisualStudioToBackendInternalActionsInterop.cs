@@ -38,8 +38,7 @@ namespace Platform.VisualStudio.Backend.Internal
 
     /// <summary>
     /// Stages run in order: build descriptors from disk, create or update each project, then
-    /// refresh project references. The returned task completes once the first continuation has
-    /// started the project updates, not when the final report is shown.
+    /// refresh project references. The returned task completes when the final report is shown.
     /// </summary>
     private Task UpdateProjectsAsync(ISolutionConfigurationAndPlatform solutionConfigurationAndPlatform, [CanBeNull] JetHashSet<FileSystemPath> projectFileSystemPaths, [CanBeNull] FileSystemPath logFilePath)
     {
@@ -69,22 +68,22 @@ namespace Platform.VisualStudio.Backend.Internal
 
           // References are updated only after every project has been created or updated, so that
           // each reference target already exists.
-          Task.WhenAll(unrescheduledTasks.Values)
+          return Task.WhenAll(unrescheduledTasks.Values)
             .ContinueWith(t2 =>
             {
               // Not including project references into creation/update tasks to avoid ambiguous warnings
               var refs = t.Result.ProjectDescriptors
                 .Where(pair => pair.First != null)
                 .Select(pair => Pair.Of(pair.First.ToProjectSearchDescriptor(), pair.Second.ProjectReferences)).ToList();
-              // Failures are rethrown into the reference update task; the continuation reports them
-              // instead of the completion message.
-              myVisualStudioToBackendInterop.UpdateProjectReferencesAsync(refs, rethrowExceptions: true)
+              // A failed project update, or a failure rethrown into the reference update task, is
+              // reported instead of the completion message.
+              return myVisualStudioToBackendInterop.UpdateProjectReferencesAsync(refs, rethrowExceptions: true)
                 .ContinueWith(
                   t3 =>
                   {
-                    if (t3.IsFaulted)
+                    if (t2.IsFaulted || t3.IsFaulted)
                     {
-                      MessageBox.ShowExclamation($"Updating project references failed: {t3.Exception?.GetBaseException().Message}");
+                      MessageBox.ShowExclamation($"Updating the project model failed: {(t2.Exception ?? t3.Exception)?.GetBaseException().Message}");
                       return;
                     }
 
@@ -97,8 +96,8 @@ namespace Platform.VisualStudio.Backend.Internal
 
                     MessageBox.ShowExclamation(finishMessage);
                   });
-            });
-        });
+            }).Unwrap();
+        }).Unwrap();
     }
 
     public Task UpdateProjectModelFromFileSystemAsync(ISolutionConfigurationAndPlatform solutionConfigurationAndPlatform)
