@@ -65,7 +65,7 @@ namespace VisualStudioBackend.Tests
     /// The IDE's commit of a character typed in its editor reaches the backend's text control through the backend's
     /// alter: the typing executor types it, the final typing handler replaces the selection with it in the document, and
     /// the selection collapsed goes back to the IDE. The IDE's selection, applied, is not sent back; a selection that
-    /// the backend makes goes to the IDE as a commit.
+    /// the backend makes goes to the IDE as a commit, within the document.
     /// </summary>
     [Test]
     public void TheIdesTypingAndSelectionReachTheBackendsTextControl()
@@ -114,6 +114,11 @@ namespace VisualStudioBackend.Tests
         Assert.That(committed.Count, Is.EqualTo(count + 1));
         Assert.That(((AlterSelectionRequest) committed[count]).New,
           Is.EqualTo(new[] {new DocOffsetAndVirtualRange(new DocOffsetAndVirtual(0), new DocOffsetAndVirtual(1))}));
+
+        // A selection that ends past the document's end goes to the IDE clamped to that end.
+        textControl.Transport.AwdSelection.Value = new[] {new DocOffsetAndVirtualRange(new DocOffsetAndVirtual(1), new DocOffsetAndVirtual(5))};
+        Assert.That(((AlterSelectionRequest) committed[committed.Count - 1]).New,
+          Is.EqualTo(new[] {new DocOffsetAndVirtualRange(new DocOffsetAndVirtual(1), new DocOffsetAndVirtual(2))}));
       }
     }
 
