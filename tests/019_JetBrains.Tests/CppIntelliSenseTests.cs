@@ -67,6 +67,33 @@ namespace VisualStudioBackend.Tests
       }
     }
 
+    /// <summary>
+    /// The IDE has no IntelliSense info for a C++ project and sends none: the backend no longer waits for the project's
+    /// info, so the solution's synchronization point is not held for it.
+    /// </summary>
+    [Test]
+    public void AProjectThatTheIdeHasNoInfoForIsNoLongerWaitedFor()
+    {
+      using (var ends = new ShellEnds())
+      {
+        var guid = Guid.NewGuid();
+        var solution = new SolutionElement(ourRoot / "App.sln", null, null, null, null);
+        solution.Projects.Add(new ProjectImpl(ProjectDescriptor.CreateByProjectFile(guid,
+          new VCXProjectProperties(new List<Guid> {VCXProjectPropertiesFactory.VCXProjectTypeGuid}, null, null), null,
+          new ProjectFileDescriptor(ourRoot / "App.vcxproj", null)), null));
+        var provider = new CppIntelliSenseInfoProvider(ends.Lifetime, Logger.GetLogger<CppIntelliSenseTests>(), new ShellLocks(), ends.Backend, solution,
+          new ChangeManager(), new BackendProjectModelLocator(solution), new ViewableProjectsCollection(solution), new SolutionLoadTasksScheduler(),
+          new SynchronizationPoints(), null);
+        Assert.That(provider.IsInfoForAddedProjectsReady.Value, Is.False);
+
+        var sent = ends.Frontend.ActivateBindProxy<ICppIntelliSenseInfoFrontToBackInterop>(ends.Lifetime)
+          .UpdateIntelliSenseInfoAsync(new ProjectSearchDescriptor(guid), null);
+        JetDispatcher.Run(() => !sent.IsCompleted || !provider.IsInfoForAddedProjectsReady.Value, ShellEnds.Timeout);
+
+        Assert.That(provider.IsInfoForAddedProjectsReady.Value, Is.True);
+      }
+    }
+
     private static CppIntelliSenseInfo Info(FileSystemPath directory, string includePaths) =>
       new CppIntelliSenseInfo(new VirtualFileSystemPath(directory.FullPath), includePaths, new string[0], null, null, VirtualFileSystemPath.GetEmptyPathFor(InteractionContext.SolutionContext));
   }
