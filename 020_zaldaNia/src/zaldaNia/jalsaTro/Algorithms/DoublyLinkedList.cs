@@ -159,10 +159,13 @@ namespace zaldaNia.jalsaTro.Algorithms {
 				this.CheckForModification();
 				if(this.lastReturned == null) throw new System.InvalidOperationException();
 				// A cell returned by Next lies just head-ward of nextCell, so removing it shifts
-				// the cursor index down by one. A cell returned by Previous is nextCell's
-				// neighbour on the other side, so the index stays the same.
+				// the cursor index down by one. A cell returned by Previous is
+				// nextCell itself, so the index stays the same and nextCell moves past it.
 				if(this.lastReturned.previous == this.nextCell) {
 					this.index--;
+				}
+				else {
+					this.nextCell = this.lastReturned.previous;
 				}
 				this.owner.RemoveCell(this.lastReturned);
 				this.lastReturned = null;
@@ -180,6 +183,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
 				if(this.nextCell == null) {
 					this.nextCell = this.owner.tailCell;
 					if(this.nextCell == null) throw new System.InvalidOperationException();
+					this.lastReturned = this.nextCell;
 				}
 				else if(this.nextCell.next == null) throw new System.InvalidOperationException();
 				else {
@@ -362,9 +366,8 @@ namespace zaldaNia.jalsaTro.Algorithms {
 			// iterator.
 			if(collection is DoublyLinkedList) {
 				LinkedNode cell = ((DoublyLinkedList) collection).FirstCell;
-				while(cell != null) {
+				for(int remaining = ((DoublyLinkedList) collection).cellCount; remaining-- > 0; cell = cell.Previous()) {
 					if(this.Add(cell.Info)) res = true;
-					cell = cell.Previous();
 				}
 			}
 			else {
