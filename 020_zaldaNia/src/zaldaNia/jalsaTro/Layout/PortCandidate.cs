@@ -650,7 +650,7 @@ namespace zaldaNia.jalsaTro.Layout
             {
                 return;
             }
-            // This removes the entry but does not subtract its connections from the total.
+            mConnections -= entry.Connections;
             mEntries.Remove(index);
         }
 
