@@ -373,11 +373,11 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 				}
 				// Checked after hiding the edge, so an endpoint whose last edge was this one now
 				// has degree 0 and is hidden too.
-				if (e.Source.Degree == 0)
+				if (graph.Contains(e.Source) && e.Source.Degree == 0)
 				{
 					graph.HideNode(e.Source);
 				}
-				if (e.Target.Degree == 0)
+				if (graph.Contains(e.Target) && e.Target.Degree == 0)
 				{
 					graph.HideNode(e.Target);
 				}
