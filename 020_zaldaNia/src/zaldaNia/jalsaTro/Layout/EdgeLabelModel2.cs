@@ -328,9 +328,7 @@ namespace zaldaNia.jalsaTro.Layout
 				}
 				else
 				{
-					// Unlike CalculateLabelBox, this fallback subtracts half the height, putting
-					// the box above the source node's top edge.
-					box.SetCenter(sourceNode.X + box.Width * 0.5, sourceNode.Y - box.Height * 0.5);
+					box.SetCenter(sourceNode.X + box.Width * 0.5, sourceNode.Y + box.Height * 0.5);
 				}
 				result.Add(new PlacedLabelWithOwner(box, DefaultParameter, label, false));
 				return result;
@@ -410,7 +408,7 @@ namespace zaldaNia.jalsaTro.Layout
 				result.Add(new PlacedLabelWithOwner(endBox, new PlacementParameter(parameterIndex, 1d, false), label));
 				// The intermediate candidates are added after the start and end candidates, so
 				// list order is start, end, then the ones in between.
-				AddIntermediateCandidates(result, label, startBox, endBox, segment, segmentIndex, false);
+				AddIntermediateCandidates(result, label, startBox, endBox, segment, parameterIndex, false);
 
 				if (this.mode == 1)
 				{
@@ -437,9 +435,6 @@ namespace zaldaNia.jalsaTro.Layout
 						PlaceAtPoint(reversedEndBox, segment, end, -this.distance);
 					}
 					result.Add(new PlacedLabelWithOwner(reversedEndBox, new PlacementParameter(parameterIndex, 1d, true), label));
-					// The reversed pass gets parameterIndex, while the non-reversed pass above
-					// gets the raw segmentIndex. The intermediate parameters of the two passes can
-					// therefore differ for segments in the second half.
 					AddIntermediateCandidates(result, label, reversedStartBox, reversedEndBox, segment, parameterIndex, true);
 				}
 			}
