@@ -208,8 +208,8 @@ namespace zaldaNia.jalsaTro.Layout
             }
             else if (orientedBox.UpX == -1 && orientedBox.UpY == 0d)
             {
-                m = orientedBox.AnchorX - orientedBox.Width;
-                q = orientedBox.AnchorY - orientedBox.Height;
+                m = orientedBox.AnchorX - orientedBox.Height;
+                q = orientedBox.AnchorY - orientedBox.Width;
                 t = orientedBox.Width;
                 w = orientedBox.Height;
             }
