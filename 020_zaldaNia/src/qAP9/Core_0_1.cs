@@ -48,7 +48,7 @@ namespace qAP9
 			}
 			if (rectangle.BYvb() == -1.0 && rectangle.lYvM() == 0.0)
 			{
-				return new vAxE(rectangle.qYv6() - rectangle.Aj2A, rectangle.QYvB() - rectangle.Vj2V, rectangle.Vj2V, rectangle.Aj2A);
+				return new vAxE(rectangle.qYv6() - rectangle.Vj2V, rectangle.QYvB() - rectangle.Aj2A, rectangle.Vj2V, rectangle.Aj2A);
 			}
 			return null;
 		}
