@@ -368,8 +368,8 @@ namespace qAP9 {
 				{
 					return null;
 				}
-				x = rectangle.qYv6() - rectangle.Aj2A;
-				y = rectangle.QYvB() - rectangle.Vj2V;
+				x = rectangle.qYv6() - rectangle.Vj2V;
+				y = rectangle.QYvB() - rectangle.Aj2A;
 				height = rectangle.Aj2A;
 				width = rectangle.Vj2V;
 			}
