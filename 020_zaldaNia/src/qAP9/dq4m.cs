@@ -137,8 +137,8 @@ namespace qAP9 {
 			if (labelBounds.BYvb() == 0d && labelBounds.lYvM() == 0d) {
 				return null;
 			} else if (labelBounds.BYvb() == -1d && labelBounds.lYvM() == 0d) {
-				double x = labelBounds.qYv6() - labelBounds.Aj2A;
-				double y = labelBounds.QYvB() - labelBounds.Vj2V;
+				double x = labelBounds.qYv6() - labelBounds.Vj2V;
+				double y = labelBounds.QYvB() - labelBounds.Aj2A;
 				double height = labelBounds.Aj2A;
 				double width = labelBounds.Vj2V;
 				return new vAxE(x, y, width, height);
