@@ -139,12 +139,10 @@ internal class SweepLineIntersector {
       }
       
       if (mode == 1) {
-        // The pairs loop covers all ordered pairs, including a segment with itself and both (a,b)
-        // and (b,a); a listener has to filter these itself.
         passing.ro(sweepEvent.Starting);
         for (int j = 0; j < passing.Count; j++) {
           object first = passing[j];
-          for (int k = 0; k < passing.Count; k++) {
+          for (int k = j + 1; k < passing.Count; k++) {
             object second = passing[k];
             intersectionListener.OnIntersection(first, second);
           }
