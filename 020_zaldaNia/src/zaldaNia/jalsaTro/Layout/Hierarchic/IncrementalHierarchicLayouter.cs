@@ -667,10 +667,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 			 ihl)
 		{
 			// The flag is set whenever no optimizer was present, even if none gets created because
-			// no port-candidate data exists. RestoreGraphState then resets the optimizer to null,
-			// so one created here never leaks into the next run. Note that the flag is never
-			// cleared, so after the first such run any optimizer assigned later by the user is
-			// also removed after each layout.
+			// no port-candidate data exists. RestoreGraphState then resets the optimizer to null
+			// and clears the flag, so one created here never leaks into the next run.
 			if (ihl.PortConstraintOptimizer == null)
 			{
 				portConstraintOptimizerCreated = true;
@@ -768,6 +766,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 			if (portConstraintOptimizerCreated)
 			{
 				ihl.PortConstraintOptimizer = null;
+				portConstraintOptimizerCreated = false;
 			}
 			if (sourceGroupIds != null)
 			{
