@@ -42,6 +42,19 @@ namespace zaldaNia.Tests
 		}
 
 		[Test]
+		public void AHierarchicRunKeepsThePortConstraintOptimizerThatTheUserSetAfterAnEarlierRun()
+		{
+			var layouter = new IncrementalHierarchicLayouter();
+			layouter.PerformLayout(new DefaultLayoutGraph());
+			var optimizer = new PortConstraintAssigner();
+			layouter.Layouter.PortConstraintOptimizer = optimizer;
+
+			layouter.PerformLayout(new DefaultLayoutGraph());
+
+			Assert.That(layouter.Layouter.PortConstraintOptimizer, Is.SameAs(optimizer));
+		}
+
+		[Test]
 		public void TheWrappersPartialLayoutOfAnUnlicensedGraphLeavesItEmpty()
 		{
 			var layouter = new PartialLayouter
