@@ -424,9 +424,14 @@ namespace zaldaNia.Algorithms
       [NotNull] IAccessor supply, [NotNull] IEdgeMap flowMap, [CanBeNull] INodeMap duals)
     {
       IEdgeMap lower = graph.CreateEdgeMap();
-      int result = MinimalCostFlow(graph, (IAccessor) lower, upper, cost, supply, flowMap, duals);
-      graph.DisposeEdgeMap(lower);
-      return result;
+      try
+      {
+        return MinimalCostFlow(graph, (IAccessor) lower, upper, cost, supply, flowMap, duals);
+      }
+      finally
+      {
+        graph.DisposeEdgeMap(lower);
+      }
     }
 
     /// <summary> 
@@ -493,7 +498,7 @@ namespace zaldaNia.Algorithms
             }
           }
           // if edge (j,i) can be traversed backwards
-          if (flow[index] > 0 && distance[m_ind] != Int32.MaxValue)
+          if (flow[index] > lCap[index] && distance[m_ind] != Int32.MaxValue)
           {
             int newDistance = distance[m_ind] - cost[index];
             if (distance[n_ind] > newDistance)
@@ -515,7 +520,7 @@ namespace zaldaNia.Algorithms
         if (distance[n_ind] != Int32.MaxValue && flow[index] < uCap[index]
             && distance[m_ind] > distance[n_ind] + cost[index])
           return false;
-        if (distance[m_ind] != Int32.MaxValue && flow[index] > 0
+        if (distance[m_ind] != Int32.MaxValue && flow[index] > lCap[index]
             && distance[n_ind] > distance[m_ind] - cost[index])
           return false;
       }
