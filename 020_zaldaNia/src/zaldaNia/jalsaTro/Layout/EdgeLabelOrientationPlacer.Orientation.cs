@@ -55,9 +55,7 @@ namespace zaldaNia.jalsaTro.Layout {
       // use clockwise rotation with no offset.
       if (descriptor.IsRightOfEdge) {
         if (placement.IsAngleOnRightSideCounterRotating) {
-          // Counter-rotation on the right side reflects the angle, e.g. 0.5 becomes pi - 0.5,
-          // about 2.64.
-          angle = 3.141592653589793 - angle;
+          angle = -angle;
         }
         if (placement.IsAngleOffsetOnRightSide180) {
           angle += 3.141592653589793;
