@@ -35,8 +35,9 @@ namespace JetBrains.MelbeTra.Feature.Services.Cpp.DkmDebugger.Extension
       if (myProcess != null)
       {
         var nativeInstructionAddress = languageInstructionAddress.Address.CPUInstructionPart.InstructionPointer;
+        var process = languageInstructionAddress.Address.Process;
         var message = DkmCustomMessage
-          .Create(myProcess.Connection, myProcess, GUID, STEP_INTO_METHOD_MESSAGE_CODE,
+          .Create(process.Connection, process, GUID, STEP_INTO_METHOD_MESSAGE_CODE,
             nativeInstructionAddress, null)
           .SendHigher();
         // MelbeTra can return null, we are sending request to MelbeTra by GUID, so I expect we must receive answer
