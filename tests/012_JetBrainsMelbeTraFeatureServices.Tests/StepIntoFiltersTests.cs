@@ -91,6 +91,12 @@ namespace JetBrains.MelbeTra.Feature.Services.Cpp.DkmDebugger.Tests
       Assert.That(remote.GetStepIntoFlags(At(process, PushBack)), Is.EqualTo(DkmLanguageStepIntoFlags.StepOut));
       Assert.That(remote.GetStepIntoFlags(At(process, Run)), Is.EqualTo(DkmLanguageStepIntoFlags.None));
       Assert.That(CppDkmIDEDebuggerExtension.SteppedIntoMethodName, Is.EqualTo("app::run"));
+
+      // A second process's event reaches both extensions last; the question is still answered in the process that asks it.
+      var other = new DkmProcess(connection);
+      remote.OnProcessCreate(other, new DkmWorkList(), new DkmEventDescriptor());
+      ide.OnProcessCreate(other, new DkmWorkList(), new DkmEventDescriptor());
+      Assert.That(remote.GetStepIntoFlags(At(process, PushBack)), Is.EqualTo(DkmLanguageStepIntoFlags.StepOut));
     }
 
     /// <summary>Opens a solution with its components over the IDE's settings, and the options dialog's page of the C++
