@@ -63,7 +63,8 @@ namespace VisualStudioProtocol.Tests
     }
 
     /// <summary>
-    /// A replacement is cut down to what differs: the common start and end leave both texts and the range.
+    /// A replacement is cut down to what differs: the common start and end leave both texts and the range, but for the
+    /// characters of context asked for.
     /// </summary>
     [Test]
     public void OptimizedDocumentRequestKeepsOnlyTheChange()
@@ -76,6 +77,12 @@ namespace VisualStudioProtocol.Tests
       Assert.That(optimized.OldText, Is.EqualTo("X"));
       Assert.That(optimized.NewText, Is.EqualTo("YY"));
       Assert.That(optimized.DocumentId, Is.EqualTo(new RunningDocumentId(3)));
+
+      // With context, and with the document length unknown (0) as a document change leaves it.
+      var withContext = new AlterDocumentRequest(new RunningDocumentId(3), new TextRange(10, 17), "abcXdef", "abcYYdef", 0, TextModificationSide.NotSpecified).Optimize(1);
+      Assert.That(withContext.OldRange, Is.EqualTo(new TextRange(12, 15)));
+      Assert.That(withContext.OldText, Is.EqualTo("cXd"));
+      Assert.That(withContext.NewText, Is.EqualTo("cYYd"));
     }
 
     /// <summary>
