@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using JetBrains.Application.BuildScript.Application;
 using JetBrains.Application.Components;
 using JetBrains.Common.Util.Snapshot.Recent;
@@ -32,11 +33,16 @@ namespace JetBrains.Profiler.ProfilingSessions.Tests
     [SetUp]
     public void StartShell()
     {
-      myLifetime = new LifetimeDefinition();
       myHost = new HostInfo("RecentSnapshotsTests" + Guid.NewGuid().ToString("N"), "", 1, false);
+      StartComponents();
+      myFolder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "recent-" + Path.GetRandomFileName())).FullName;
+    }
+
+    private void StartComponents()
+    {
+      myLifetime = new LifetimeDefinition();
       var catalog = ComponentCatalog.Create(FileSystemPath.Parse(TestContext.CurrentContext.TestDirectory), null, typeof(IDotTraceLauncherEnvironmentZone));
       myShell = new ComponentContainer(myLifetime.Lifetime, catalog).Register(myHost);
-      myFolder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "recent-" + Path.GetRandomFileName())).FullName;
     }
 
     [TearDown]
@@ -99,6 +105,26 @@ namespace JetBrains.Profiler.ProfilingSessions.Tests
       Assert.That(collection.Snapshots, Is.Empty);
       Assert.That(collection.TempSnapshots.Single().ShowInList.Value, Is.False);
       Assert.That(File.Exists(Path.Combine(myFolder, "first.dtp")), Is.True);
+    }
+
+    [Test]
+    public void AStoredSnapshotThatCannotBeReadIsDroppedAndTheOthersAreListed()
+    {
+      Store("first");
+      Store("second");
+      // The launcher stops, the first snapshot's stored state is damaged, and the launcher starts again.
+      myLifetime.Terminate();
+      var model = Path.Combine(CompanyGlobalHostFolderLocations.GetHostFolder(myHost).FullPath, "dotTrace", "recentSnapshots.model");
+      var document = XDocument.Load(model);
+      document.Root.Elements("Key").Single(key => key.Elements("Entry").Any(entry => (string) entry.Attribute("Value") == "first"))
+        .Elements("Entry").Single(entry => (string) entry.Attribute("Name") == "State").SetAttributeValue("Value", "Damaged");
+      document.Save(model);
+      StartComponents();
+
+      IRecentSnapshotsCollection collection = Get<RecentSnapshotsCollection>();
+      var loading = collection.ForceInitializeAsync();
+      PumpUntil(() => loading.IsCompleted && collection.Snapshots.Count == 1);
+      Assert.That(collection.Snapshots.Single().Name.Value, Is.EqualTo("second"));
     }
   }
 }
