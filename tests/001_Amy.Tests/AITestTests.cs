@@ -112,6 +112,8 @@ namespace Amy.Tests
         /// <summary>Fills in the file dialog that the window opens next, and accepts it.</summary>
         private void ChooseFile(string path)
         {
+            // Mono's dialog opens in the folder it showed last (kept in ~/.mono/mwf_config) and stalls on one since deleted.
+            typeof(Form).Assembly.GetType("System.Windows.Forms.MWFConfig")?.GetMethod("SetValue")?.Invoke(null, new object[] { "FileDialog", "LastFolder", Path.GetDirectoryName(path) });
             AnswerDialog(dialog =>
             {
                 All(dialog).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
