@@ -80,7 +80,7 @@ namespace qAP9 {
                     } else if (o.Target == node) {
                         if (key.Equals(edgeMap.d(o, false))) {
                             targetEdges.EjEg(o, true);
-                            if (!onEdgeElementsOutgoing)
+                            if (onEdgeElementsOutgoing)
                                 edgeMap.b(o, null, true);
                         }
                     }
