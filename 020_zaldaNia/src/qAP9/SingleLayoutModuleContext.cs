@@ -148,6 +148,10 @@ namespace qAP9
 			double y = source.Y;
 			double y2 = target.Y;
 			double length = Math.Sqrt((x - x2) * (x - x2) + (y - y2) * (y - y2));
+			if (length == 0.0)
+			{
+				return new fhpl(x, y);
+			}
 			double halfLength = length / 2.0;
 			double x3 = x + halfLength * (x2 - x) / length;
 			double y3 = y + halfLength * (y2 - y) / length;
