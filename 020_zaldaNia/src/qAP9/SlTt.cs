@@ -1073,7 +1073,7 @@ namespace qAP9
 						// tile distribution of trunk lines
 						double w = lAb4.b((end - start) % v);
 						double x = start + 0.5 * w;
-						while (x <= end)
+						while (c.get_Count() < A_0 && x <= end)
 						{
 							c.Add((object)lAb4.b(x));
 							x += v;
