@@ -176,6 +176,7 @@ namespace qAP9
 			else if (ratio > 0.29)
 			{
 				SetMode(PivotType);
+				SetBatched(true);
 				SetBatchFactor(4.0);
 			}
 			else
@@ -656,17 +657,17 @@ namespace qAP9
 						}
 						sourceEdges.fj57();
 					}
-					if (edge.Target.EApx() == 2)
+				}
+				if (edge.Target.EApx() == 2)
+				{
+					fqJR targetEdges = edge.Target.QApv();
+					while (targetEdges.vj5N())
 					{
-						fqJR targetEdges = edge.Target.QApv();
-						while (targetEdges.vj5N())
+						if (!targetEdges.SjnK.Equals((object) edge))
 						{
-							if (!targetEdges.SjnK.Equals((object) edge))
-							{
-								queue.d((object) targetEdges.SjnK, double.MaxValue);
-							}
-							targetEdges.fj57();
+							queue.d((object) targetEdges.SjnK, double.MaxValue);
 						}
+						targetEdges.fj57();
 					}
 				}
 			}
