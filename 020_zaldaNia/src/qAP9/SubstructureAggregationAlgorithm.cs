@@ -203,7 +203,7 @@ namespace qAP9
 								}
 								else
 								{
-									bool sourceIsHandled = !(edge.Source == (System.Object)node);
+									bool sourceIsHandled = edge.Source == (System.Object)node;
 									graph.xjbG(edge, sourceIsHandled ? place : edge.Source, sourceIsHandled ? edge.Target : place);
 								}
 							}
