@@ -223,6 +223,7 @@ namespace qAP9
             stage.QjQ4(-graph.EjKF(root));
 
             stage.QjQb(HlU3.Translate);
+            stage.ApplyLayout(graph);
             if (savedProvider != null)
             {
                 graph.ujeh(LlQv.KlQe, savedProvider);
