@@ -863,7 +863,7 @@ namespace qAP9
 					Edge backward = searchGraph.fjbV(neighborCopy, currentCopy);
 					if (HasExtraAttachments(neighbor, current))
 					{
-						costs.qjEx(backward, weight);
+						costs.qjEx(backward, GetAttachmentWeight(current, (IDictionary<object, object>)weights));
 					}
 				}
 			}
