@@ -526,7 +526,7 @@ namespace qAP9 {
 			graph.Ijbk(iVpx.AVp5);
 			graph.Fjbv(targetInfos);
 			if (!preferTargetGroups) {
-				if (integratedEdgeLabeling) {
+				if (originalLabelParameters != null) {
 					RestoreLabelParameters(graph);
 				}
 				ReverseEdges(graph, reversedEdges.thhs());
