@@ -661,7 +661,7 @@ internal class TabularGroupSupport
 					{
 						continue;
 					}
-					result.originalValues.set_Item(id, sketchData.sjEN(id));
+					result.originalValues.set_Item(id2SketchNode[id], sketchData.sjEN(id2SketchNode[id]));
 					sketchData.Set(id2SketchNode[id], null);
 					if (childSet == null)
 					{
