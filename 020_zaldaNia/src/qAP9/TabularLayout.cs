@@ -640,6 +640,7 @@ namespace qAP9 {
 
       if (!unique) {
         // several nodes share a cell, so distribute the nodes along the rows or the columns
+        cellContents = new Bqwq();
         int rowDifference = System.Math.Abs(rows.Count - maxRowSize);
         int colDifference = System.Math.Abs(columns.Count - maxColSize);
         rowCount = 0;
