@@ -240,8 +240,8 @@ namespace qAP9
 			while (cIt.vj5N())
 			{
 				zaldaNia.Algorithms.Edge current = lastPoint.LApa;
-				lastPoint = cIt.qjnJ;
-				fhpl lastPoint_coord = (fhpl) pointData.sjEN(lastPoint);
+				rAp6 nextPoint = cIt.qjnJ;
+				fhpl lastPoint_coord = (fhpl) pointData.sjEN(nextPoint);
 				if (lastPoint_coord.Equals(lastCoords))
 				{
 					// the given nodes should be distinct
@@ -249,6 +249,7 @@ namespace qAP9
 				}
 				else
 				{
+					lastPoint = nextPoint;
 					lastCoords = lastPoint_coord;
 
 					do
