@@ -131,7 +131,7 @@ namespace qAP9
 			{
 				iAjG.vAjI node = (iAjG.vAjI) nodes.b(i);
 				BAuJ.EA3d e3d = (BAuJ.EA3d) node.an();
-				if (this.qAus.gYU8(e3d.i()))
+				if (this.qAus != null && this.qAus.gYU8(e3d.i()))
 				{
 					continue;
 				}
