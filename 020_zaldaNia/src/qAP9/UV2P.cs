@@ -247,6 +247,7 @@ namespace qAP9
                 {
                     labelLocations = StoreLabelLocations(graph);
                 }
+                oldRootSelectionProvider = graph.ijb7(IlmA.slmG);
                 graph.ujeh(IlmA.slmG, new SubtreeRootSelector(root));
                 if (h() == 4)
                 {
