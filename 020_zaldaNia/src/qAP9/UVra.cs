@@ -34,6 +34,10 @@ namespace qAP9
 		internal static Cqsf[] a(LqyC A_0, IAMR A_1)
 		{
 			rAp6[] nodes = A_0.DAmL();
+			if (nodes.Length == 0)
+			{
+				return new Cqsf[0];
+			}
 			IComparer<object> comparer = aA0I.IA0S(A_1);
 			Mqfm.a(nodes, comparer);
 			qqOh groups = new qqOh();
