@@ -223,6 +223,7 @@ namespace qAP9
 			if (foldedGroups != null)
 			{
 				foldedGroups.Restore();
+				foldedGroups = null;
 			}
 		}
 
