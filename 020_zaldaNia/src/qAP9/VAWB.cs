@@ -103,6 +103,7 @@ namespace qAP9
 			// reset traversal state
 			nodesVisited = 0;
 			nodesFinished = 0;
+			cancelled = false;
 			
 			var stack = new TraversalStack(System.Math.Min(60, graph.qAm8() + 3));
 			try
