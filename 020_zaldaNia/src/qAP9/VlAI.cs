@@ -307,7 +307,7 @@ namespace qAP9
                 qqOh points = graph.njav(edge);
                 fhpl last = (fhpl)points.kqOD.AhGX;
                 HhGx cell = points.kqOD.ShGg();
-                while ((object)cell != (object)points.TqOI)
+                while (cell != null)
                 {
                     if (cell.AhGX.Equals(last))
                         points.WqOM(cell);
