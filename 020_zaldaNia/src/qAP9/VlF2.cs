@@ -771,7 +771,7 @@ namespace qAP9
                                     if (x1 != x)
                                     {
                                         double slope = (y1 - y) / (x1 - x);
-                                        position = x - (minY - y) / slope;
+                                        position = x + (minY - y) / slope;
                                         break;
                                     }
                                     position = x;
