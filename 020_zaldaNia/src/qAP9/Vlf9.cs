@@ -100,6 +100,10 @@ namespace qAP9
       Cqsf spanningGroups = this.CollectSpanningGroups(graph);
       chOO hider = new chOO(graph);
       hider.xjbP(spanningGroups);
+      try
+      {
+      try
+      {
       if (graph.yAmf() > 0)
       {
         this.CreateColumnNodes(grid, graph);
@@ -110,7 +114,11 @@ namespace qAP9
       {
         this.StackSequentially(grid);
       }
-      hider.xY6i();
+      }
+      finally
+      {
+        hider.xY6i();
+      }
       if (!this.keepGrid)
       {
         IAMR transformedCellIds = graph.ijb7(TlzK.slza);
@@ -151,6 +159,9 @@ namespace qAP9
         }
         this.ApplyTransformedGeometry(graph);
       }
+      }
+      finally
+      {
       if (originalAncestors != null)
         graph.ujeh(LlQv.ilQE, originalAncestors);
       else if (graph.ijb7(LlQv.ilQE) != null)
@@ -162,6 +173,7 @@ namespace qAP9
       graph.ujeh(TlzK.slza, originalCellIds);
       graph.ujeh(TlzK.Mlzs, this.originalGridData);
       this.keepGrid = false;
+      }
     }
 
     private void ApplyTransformedGeometry(LqyC graph)
