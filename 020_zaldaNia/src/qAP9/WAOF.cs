@@ -89,6 +89,10 @@ namespace qAP9
 				previous = coordinate;
 				num++;
 			}
+			if (row.RAjD.a() == 1)
+			{
+				row.a(vertical);
+			}
 		}
 
 		///
