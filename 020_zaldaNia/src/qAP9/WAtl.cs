@@ -294,7 +294,7 @@ namespace qAP9
 					else
 					{
 						orientations[i] = bALm.a(segment.ujxi()) ? (sbyte)2 : (sbyte)3;
-						coordinates[i] = orientations[i - 1] == 0 ? segment.mjxT.X : segment.mjxT.Y;
+						coordinates[i] = i > 0 && orientations[i - 1] == 0 ? segment.mjxT.X : segment.mjxT.Y;
 					}
 				}
 			}
@@ -338,7 +338,7 @@ namespace qAP9
 					sbyte orientation = orientations[i];
 					if (orientation == 0)
 					{
-						if (IsSloped(i - 1) && orientations[i - 2] == 1)
+						if (i > 1 && IsSloped(i - 1) && orientations[i - 2] == 1)
 						{
 							continue;
 						}
@@ -349,7 +349,7 @@ namespace qAP9
 					}
 					else if (orientation == 1)
 					{
-						if (IsSloped(i - 1) && orientations[i - 2] == 0)
+						if (i > 1 && IsSloped(i - 1) && orientations[i - 2] == 0)
 						{
 							continue;
 						}
