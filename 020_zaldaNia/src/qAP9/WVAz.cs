@@ -81,6 +81,8 @@ namespace qAP9 {
 			if (nodeInfoMap != null)
 			{ 
 				graph.Djb6(nodeInfoMap); 
+				nodeInfoMap = null; 
+				nodeInfos = null; 
 			} 
 		} 
 
