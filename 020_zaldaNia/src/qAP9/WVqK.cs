@@ -180,7 +180,7 @@ namespace qAP9
 			while (cursor.vj5N())
 			{
 				zaldaNia.Algorithms.Edge edge = cursor.SjnK;
-				if (edgeFilter != null && edgeFilter.VjEc(edge) && graph.EjKF(edge.Source) > lowerBound)
+				if ((edgeFilter == null || edgeFilter.VjEc(edge)) && graph.EjKF(edge.Source) > lowerBound)
 				{
 					lowerBound = graph.EjKF(edge.Source);
 					hasLower = true;
@@ -194,7 +194,7 @@ namespace qAP9
 			while (cursor.vj5N())
 			{
 				zaldaNia.Algorithms.Edge edge = cursor.SjnK;
-				if (edgeFilter != null && edgeFilter.VjEc(edge) && graph.EjKF(edge.Target) < upperBound)
+				if ((edgeFilter == null || edgeFilter.VjEc(edge)) && graph.EjKF(edge.Target) < upperBound)
 				{
 					upperBound = graph.EjKF(edge.Target);
 					hasUpper = true;
@@ -222,7 +222,7 @@ namespace qAP9
 			Xhml insets = gqw7.a(graph.ijb7(LlQv.TlQ2).sjEN(timeNode));
 			if (hasLower & hasUpper)
 			{
-				center = (upperBound - lowerBound) / 2;
+				center = (upperBound + lowerBound) / 2;
 			}
 			else if (hasLower && !hasUpper)
 			{
