@@ -351,6 +351,10 @@ namespace qAP9
 				return;
 			}
 			this.center = center;
+			if (affectedEdges == null && policy.Wj7u())
+			{
+				affectedEdges = new oqwb();
+			}
 			if (policy.MY0E() > 0)
 			{
 				AssignBundleAngles(metrics);
