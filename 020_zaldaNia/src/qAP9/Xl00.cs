@@ -176,6 +176,7 @@ namespace qAP9
         {
             if (collapseShortSegments && System.Math.Abs(segment.Start.rhp3 - segment.End.rhp3) < shortSegmentThreshold) {
                 segment.Track = 0;
+                maxTrack = System.Math.Max(maxTrack, 0);
                 return;
             }
             sbyte side = segment.GetSide(centerCoordinate);
@@ -214,8 +215,8 @@ namespace qAP9
                     height = System.Math.Max(height, next.Y);
                 }
             }
-            inserted.AhGX = new ProfilePoint(segment.Start.X, height + 1d);
-            profile.WqOm(new ProfilePoint(segment.End.X, lastHeight), inserted);
+            inserted.AhGX = new ProfilePoint(segment.Start.X, height + 1d, start.onLowSide);
+            profile.WqOm(new ProfilePoint(segment.End.X, lastHeight, end.onLowSide), inserted);
             segment.Track = (int)gqw7.d(height + 1d);
             maxTrack = System.Math.Max(maxTrack, segment.Track);
         }
