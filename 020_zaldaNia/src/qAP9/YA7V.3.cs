@@ -198,9 +198,9 @@ namespace qAP9
             {
                 LllN st = (LllN) j.qjo3();
                 if (ports)
-                    result = st.WjIM(sameSide ? DIR_LEFT : DIR_RIGHT) || st.WjIM(DIR_TREE_EDGE_LEFT) || st.WjIM(DIR_TREE_EDGE_RIGHT);
+                    result &= st.WjIM(sameSide ? DIR_LEFT : DIR_RIGHT) || st.WjIM(DIR_TREE_EDGE_LEFT) || st.WjIM(DIR_TREE_EDGE_RIGHT);
                 else
-                    result = st.WjIM(sameSide ? DIR_TREE_EDGE_RIGHT : DIR_TREE_EDGE_LEFT) || st.WjIM(DIR_LEFT) || st.WjIM(DIR_RIGHT);
+                    result &= st.WjIM(sameSide ? DIR_TREE_EDGE_RIGHT : DIR_TREE_EDGE_LEFT) || st.WjIM(DIR_LEFT) || st.WjIM(DIR_RIGHT);
             }
             return result;
         }
