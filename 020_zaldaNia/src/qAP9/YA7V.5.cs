@@ -334,7 +334,7 @@ namespace qAP9 {
                     rAp6 node = nodes.qjnJ;
                     if (BA7x.VjEc(node)) {
                         aAgi cell = (aAgi)wA7k.sjEN(node);
-                        if (!(cell.q() < limit && cell.TAgd)) {
+                        if (!(cell.q() < limit && !cell.TAgd)) {
                             fqJR edges = node.QApv();
                             while (edges.vj5N()) {
                                 Edge edge = edges.SjnK;
