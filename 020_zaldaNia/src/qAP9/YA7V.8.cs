@@ -223,11 +223,11 @@ namespace qAP9
                     {
                         if (NAkv)
                         {
-                            y = d(segment);
+                            y = this.a(segment, PA7m.EjKF(node));
                         }
                         else
                         {
-                            y = this.a(segment, PA7m.EjKF(node));
+                            y = d(segment);
                         }
                     }
                     else
@@ -771,7 +771,7 @@ namespace qAP9
             {
                 if (System.Math.Abs(value) >= 2)
                 {
-                    this.pAk1 = value;
+                    this.pAk1 = System.Math.Abs(value);
                 }
             }
         }
