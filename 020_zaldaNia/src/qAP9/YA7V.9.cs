@@ -133,19 +133,19 @@ namespace qAP9
 					{
 						if (port.WjIM(lqzF._east))
 						{
-							sideCounts[0] += entry.djLR();
+							sideCounts[0] = System.Math.Max(sideCounts[0], 0) + entry.djLR();
 						}
 						if (port.WjIM(lqzF._west))
 						{
-							sideCounts[1] += entry.djLR();
+							sideCounts[1] = System.Math.Max(sideCounts[1], 0) + entry.djLR();
 						}
 						if (port.WjIM(lqzF._south))
 						{
-							sideCounts[2] += entry.djLR();
+							sideCounts[2] = System.Math.Max(sideCounts[2], 0) + entry.djLR();
 						}
 						if (port.WjIM(lqzF._north))
 						{
-							sideCounts[3] += entry.djLR();
+							sideCounts[3] = System.Math.Max(sideCounts[3], 0) + entry.djLR();
 						}
 						continue;
 					}
