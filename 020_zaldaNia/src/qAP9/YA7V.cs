@@ -265,7 +265,7 @@ namespace qAP9
             while (edges.vj5N())
             {
                zaldaNia.Algorithms.Edge edge = edges.SjnK;
-               if (!selection.VjEc(edge))
+               if (bA7p != 0 && selection != null && !selection.VjEc(edge))
                {
                   b(edge, graph);
                }
