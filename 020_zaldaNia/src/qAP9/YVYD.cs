@@ -55,11 +55,13 @@ namespace qAP9
 		public virtual void nj5c()
 		{
 			cursor.nj5c();
+			valid = cursor.vj5N();
 		}
 
 		public virtual void wj5d()
 		{
 			cursor.wj5d();
+			valid = cursor.vj5N();
 		}
 
 		public virtual object Mj5x()
