@@ -247,7 +247,7 @@ namespace qAP9
                 a = b;
                 b = m % b;
             }
-            return a;
+            return Math.Abs(a);
         }
 
         [Ohps]
