@@ -865,18 +865,18 @@ namespace qAP9
 					return;
 				}
 
-				if (qlrD && copy.a() != null)
+				if (qlrD && copy.a() != null && label.Owner is PAYe)
 				{
 					zaldaNia.Algorithms.Edge edge = copy.a();
 					IAMR groups = clra.ijb7(Ulh1.ylh9);
-					object group = groups.sjEN(edge);
+					object group = groups == null ? null : groups.sjEN(edge);
 					if (group != null && group.Equals(groups.sjEN(clra.AjLW((PAYe)label.Owner))))
 					{
 						return;
 					}
 
 					groups = clra.ijb7(Ulh1.qlhU);
-					group = groups.sjEN(edge);
+					group = groups == null ? null : groups.sjEN(edge);
 					if (group != null && group.Equals(groups.sjEN(clra.AjLW((PAYe)label.Owner))))
 					{
 						return;
