@@ -57,6 +57,11 @@ if (scopeData is FAMG)
 scopeProvider = scopeData;
 scopeMap = (FAMG) scopeData;
 }
+else
+{
+scopeProvider = null;
+scopeMap = null;
+}
 qqOh boxes = new qqOh();
 bool hasSegments = false, hasLabels = false;
 HAED checker = new HAED(graph);
@@ -494,12 +499,12 @@ return;
 private bool IsOnGridX(fhpl point)
 {
 double g = Math.Abs(point.X - SAeO.X) / xAe1;
-return Math.Abs(g - Math.Floor(g)) < EAeu;
+return Math.Abs(g - Math.Round(g)) < EAeu;
 }
 private bool IsOnGridY(fhpl point)
 {
 double g = Math.Abs(point.Y - SAeO.Y) / xAe1;
-return Math.Abs(g - Math.Floor(g)) < EAeu;
+return Math.Abs(g - Math.Round(g)) < EAeu;
 }
 private void UpdateLabelStates(Edge edge)
 {
