@@ -33,14 +33,14 @@ namespace qAP9
                innerNode.a(innerEdge, context);
                node.a(innerEdge, context);
                IA6J constraints = graph.o();
-               sink.a(innerNode.r().e() - (second.r() != null ? second.r().e() : sink.p()), 0);
+               sink.a(innerNode.r().e() - (sink.r() != null ? sink.r().e() : sink.p()), 0);
                source.a(node.r().e() - (source.r() != null ? source.r().e() : source.p()), 0);
 
                LA6U.a(innerEdge, source, sink, graph);
                if (graph.m())
                {
                    new IAEV(innerEdge, context, graph.c(), graph.d())
-                       .a(innerNode, graph, source.j(), second.i());
+                       .a(innerNode, graph, source.j(), sink.i());
                }
 
                node.a(innerNode, false);
