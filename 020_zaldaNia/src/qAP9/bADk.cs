@@ -217,7 +217,7 @@ namespace qAP9
 				if (IsEndpoint(ancestor))
 				{
 					vAxE ancestorBounds = layout.QjaU(ancestor);
-					if (!vAxE.jAx2(cellBox, ancestorBounds) && ancestorBounds.SjbO(layout.QjaU(node)))
+					if (vAxE.jAx2(cellBox, ancestorBounds) && ancestorBounds.SjbO(layout.QjaU(node)))
 					{
 						return true;
 					}
