@@ -22,7 +22,7 @@ namespace qAP9
 
     private void Reset(int size)
     {
-      if (forwardPositions == null || size > forwardPositions.Length)
+      if (forwardPositions == null || size > forwardPositions.Length || size > backwardPositions.Length)
       {
         forwardPositions = new double[size];
         backwardPositions = new double[size];
