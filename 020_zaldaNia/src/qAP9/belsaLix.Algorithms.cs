@@ -589,8 +589,8 @@ namespace qAP9 {
                 while (edgeItr.vj5N())
                 {
                     var edge = edgeItr.SjnK;
-                    if (edge != pred[edge.Source.mApJ()]) {
-                        hiddenEdges[edge.nAyb()] = true;
+                    if (edge == pred[edge.Source.mApJ()]) {
+                        hiddenEdges[edge.nAyb()] = false;
                     }
 
                     edgeItr.fj57();
