@@ -385,14 +385,14 @@ namespace qAP9 {
 
 		private sbyte Transpose(int start, int end, int[] positions) {
 			sbyte result = 0;
-			if (this.markedNodes != null) {
+			if (this.layers != null) {
 				if (start <= end) {
 					bool changed = true;
 					int rounds = 20;
 					while (changed && --rounds > 0) {
 						changed = false;
 						for (int i = start; i <= end; i++) {
-							if (this.markedNodes[i] == null) {
+							if (this.markedNodeCount != 0 && this.markedNodes[i] == null) {
 								continue;
 							}
 							qqOh layer = this.layers[i];
@@ -408,7 +408,7 @@ namespace qAP9 {
 					while (changed2 && --rounds2 > 0) {
 						changed2 = false;
 						for (int j = start; j >= end; j--) {
-							if (this.markedNodes[j] == null) {
+							if (this.markedNodeCount != 0 && this.markedNodes[j] == null) {
 								continue;
 							}
 							qqOh layer2 = this.layers[j];
@@ -1724,7 +1724,7 @@ namespace qAP9 {
 				this.partitionSupport.a(current, positions, index);
 			}
 			if (this.transpositionEnabled && (!this.groupSupport.t() || this.groupTranspositionEnabled)) {
-				this.SortEdges(current, null, this.outEdgeOrder);
+				this.SortEdges(current, null, this.outEdgeSwapOrder);
 				this.TransposeLayer(index, current, false, true, positions);
 				this.SortEdges(neighbor, this.inEdgeOrder, null);
 			}
