@@ -893,6 +893,7 @@ namespace qAP9
                 return originalSizes;
             }
 
+            graph.Djb6(originalSizes);
             return null;
         }
 
