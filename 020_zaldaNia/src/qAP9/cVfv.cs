@@ -205,6 +205,10 @@ namespace qAP9
 
         public override void Yji9([Ohps] LqyC graph)
         {
+            if (layoutGraph != graph)
+            {
+                defaultSequencer = null;
+            }
             layoutGraph = graph;
             VlAI.blAz(graph, true);
             OVrF sequencer = zjKy;
