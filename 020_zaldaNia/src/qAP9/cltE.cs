@@ -94,7 +94,7 @@ namespace qAP9
                     UVhs copy = outerLayers.HjgS(olD3.Normal, outerLayers.Size());
                     bool empty = true;
                     double minY = double.MaxValue;
-                    double maxY = double.Epsilon;
+                    double maxY = double.MinValue;
                     for (HhGx cell = layer.fj5h.kqOD; cell != null; cell = cell.ShGg()) {
                         rAp6 node = (rAp6)cell.AhGX;
                         if (fixedNodes.VjEc(node)) {
