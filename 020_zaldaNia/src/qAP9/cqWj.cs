@@ -197,7 +197,7 @@ namespace qAP9
           {
             Edge e = ec.SjnK;
             rAp6 w = e.jAye(u);
-            if (!IsIncluded(w)) continue;
+            if (!IsIncluded(w) || infos[w.mApJ()] == null) continue;
             NodeInfo wInfo = infos[w.mApJ()];
             if (wInfo.distance < 0)
             {
