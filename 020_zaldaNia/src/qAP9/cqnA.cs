@@ -220,7 +220,7 @@ namespace qAP9
 						while (neighborCursor.vj5N())
 						{
 							rAp6 neighbor = neighborCursor.qjnJ;
-							if (neighbor.XApW() <= maximumSize && hierarchy.IsInner(neighbor) && !IsGroupNode(node, hierarchy, groupNodes))
+							if (neighbor.XApW() <= maximumSize && hierarchy.IsInner(neighbor) && !IsGroupNode(neighbor, hierarchy, groupNodes))
 							{
 								mergeable.Add(neighbor);
 							}
@@ -228,7 +228,7 @@ namespace qAP9
 						}
 						if (mergeable.Count >= 2)
 						{
-							MergeClusters(tree, neighbors, hierarchy, candidates, processed);
+							MergeClusters(tree, mergeable, hierarchy, candidates, processed);
 						}
 					}
 					else if (node.XApW() > maximumSize)
@@ -765,7 +765,7 @@ namespace qAP9
 				SharedEdgeInfo info = (SharedEdgeInfo)candidates.sjEN(node);
 				if (info != null)
 				{
-					weights.JjEd(node, info.Counts.FjE7(node));
+					weights.JjEd(node, info.Counts.FjE7(preferred));
 				}
 				cursor.fj57();
 			}
