@@ -82,7 +82,7 @@ namespace qAP9
 						result.Add(new thYK((sbyte)4, clique));
 						MarkAll(clique, marked);
 					}
-					else if (count > size)
+					else if (count >= size)
 					{
 						int reducedEdges = (count - 1) * (count - 1 - 1) / 2;
 						if (edgeCount > reducedEdges)
