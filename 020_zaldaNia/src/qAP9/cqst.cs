@@ -203,7 +203,7 @@ namespace qAP9
 				{
 					Gqsa.WqO9();
 				}
-				return (rAp6)((Cqsf)Gqsa.HqOL).GqsS();
+				return ((Cqsf)Gqsa.HqOL).iqsw().qjnJ;
 			}
 		}
 
@@ -220,6 +220,7 @@ namespace qAP9
 			sqsL.Set(node, null);
 			dqsn.Set(node, null);
 			((Cqsf)bucketCell.AhGX).WqOM(elementCell);
+			yqsD--;
 		}
 
 		public virtual rAp6 ojnw()
