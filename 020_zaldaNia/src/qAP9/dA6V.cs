@@ -33,6 +33,13 @@ namespace qAP9
             new dA6V().Place(graph, rowCount, columnCount, fixedPositions, rowMap, columnMap, timeLimit);
             if (dA6V.HasFixedNodes(graph, fixedPositions))
             {
+                for (int j = 0; j < dA6V.BackupKeys.Length; j++)
+                {
+                    if (backup[j] != null)
+                    {
+                        graph.ujeh(dA6V.BackupKeys[j], backup[j]);
+                    }
+                }
                 return;
             }
             graph.ujeh(rlDZ.KlDy, rowMap);
