@@ -855,7 +855,7 @@ namespace qAP9
 				{
 					return false;
 				}
-				if (bestDx > 0 || bestDy > 0)
+				if (bestDx != 0 || bestDy != 0)
 				{
 					X += bestDx;
 					Y += bestDy;
