@@ -628,6 +628,8 @@ namespace qAP9
 			zh1E[] originalOutline = areaOutline;
 			areaGroupNode = null;
 			areaNodeData = null;
+			expandedNodeParent = null;
+			groupDataReplaced = false;
 			jAYF coreLayout = CreateCoreLayout(graph);
 			vAxE area = DetermineArea(graph, coreLayout);
 			if (area == null || area.Width <= 0.0 || area.Height <= 0.0)
