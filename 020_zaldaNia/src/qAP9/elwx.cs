@@ -46,6 +46,8 @@ namespace qAP9
 					entry.Tlw4 = edge;
 					entry.IlwQ = dqAy.a((Jlly) spc.sjEN(edge), 3);
 					entry.rlwz = dqAy.a((Jlly) tpc.sjEN(edge), 0);
+					entry.blZH = Nq0S.a(edge, octilinearLoops, graph.ijb7(rlDQ.ol8R));
+					entry.ilZA = RotationIndex(entry, graph);
 					count++;
 				}
 			}
@@ -95,7 +97,7 @@ namespace qAP9
 					else
 					{
 						entry.IlwQ = spc == null ? 3 : dqAy.a((Jlly) spc.sjEN(edge), 3);
-						entry.rlwz = tpc == null ? 3 : dqAy.a((Jlly) tpc.sjEN(edge), 0);
+						entry.rlwz = tpc == null ? 0 : dqAy.a((Jlly) tpc.sjEN(edge), 0);
 						entry.blZH = Nq0S.a(edge, octilinearLoops, octilinearData);
 						entry.ilZA = RotationIndex(entry, graph);
 					}
@@ -593,7 +595,7 @@ namespace qAP9
 							firstInfo = sides[first].a(key, thickness, edgeDistance, sourceCoordinate, true, sourceBound, true, octilinear, octilinearLength);
 							middleInfo = sides[middle].a(key, thickness, edgeDistance, edgeDistance, order[0], order[1], sourceMiddleBound, true, targetMiddleBound, true, octilinear, octilinearLength);
 							lastInfo = sides[last].a(key, thickness, edgeDistance, targetBound, true, targetCoordinate, true, octilinear, octilinearLength);
-							firstDistance = firstSegment + bendInset + (Math.Max(diagonal, orderInfo.EhmX) - box.Aj2A);
+							firstDistance = firstSegment + bendInset + Math.Max(0d, Math.Max(diagonal, orderInfo.EhmX) - box.Aj2A);
 							middleDistance = Math.Max(bendInset, 2d * bendInset + diagonal - NearestPortDistance(box, sourcePort, targetPort, middle));
 							lastDistance = lastSegment + bendInset;
 						}
