@@ -608,7 +608,7 @@ namespace qAP9
                         LqyC g = (LqyC)graph;
                         fhpl pCoord1 = KAFY.iAFu(placer.zAF1, new fhpl(g.nja3(parent1), g.rjaO(parent1)));
                         fhpl pCoord2 = KAFY.iAFu(placer.zAF1, new fhpl(g.nja3(parent2), g.rjaO(parent2)));
-                        ret = pCoord1.rhp3 < pCoord2.rhp3 ? -1 : 1;
+                        ret = pCoord1.rhp3 < pCoord2.rhp3 ? -1 : (pCoord1.rhp3 > pCoord2.rhp3 ? 1 : 0);
                     }
 
                     if (placer.xjyr() == (pluy)1)
