@@ -52,11 +52,11 @@ namespace qAP9
                         rAp6 target = edge.Target;
                         for (rAp6 group = grouping.MYUt(source); group != grouping.kYUL; group = grouping.MYUt(group))
                         {
-                            sourcePath.Add(group);
+                            sourcePath.Insert(0, group);
                         }
                         for (rAp6 group = grouping.MYUt(target); group != grouping.kYUL; group = grouping.MYUt(group))
                         {
-                            targetPath.Add(group);
+                            targetPath.Insert(0, group);
                         }
                         int depth = 0;
                         while (depth < sourcePath.Count && depth < targetPath.Count && sourcePath[depth] == targetPath[depth])
