@@ -1052,7 +1052,7 @@ namespace qAP9
 				{
 					kind = 2;
 				}
-				else
+				else if (kind != 2)
 				{
 					kind = 1;
 				}
