@@ -106,7 +106,7 @@ namespace qAP9
                     directionX += vx;
                     directionY += vy;
                 }
-                if (directionX != 0.0 && directionY != 0.0)
+                if (directionX != 0.0 || directionY != 0.0)
                 {
                     double length = Math.Sqrt(directionX * directionX + directionY * directionY);
                     directionX /= length;
