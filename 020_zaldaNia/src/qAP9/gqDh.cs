@@ -198,6 +198,11 @@ namespace qAP9
 			}
 			public object sjEN(System.Object key)
 			{
+				System.Object own = owner.provider.sjEN(key);
+				if (own != null)
+				{
+					return own;
+				}
 				IAMR iAMR = owner.wrappedProvider;
 				if (iAMR != null)
 				{
@@ -207,7 +212,7 @@ namespace qAP9
 						return o;
 					}
 				}
-				return owner.provider.sjEN(key);
+				return null;
 			}
 			
 			/// <summary> Int DataProvider implementation.
