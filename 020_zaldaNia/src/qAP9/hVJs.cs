@@ -140,8 +140,8 @@ namespace qAP9 {
 				}
 			}
 
-			ConnectCellNodes();
 			AssignNodesToCells();
+			ConnectCellNodes();
 			ComputeGridLines(excluded);
 			PlaceNodes(random);
 		}
@@ -351,12 +351,14 @@ namespace qAP9 {
 						}
 					}
 
+					int first = 0;
 					if (connected.d())
 					{
 						connected.a(unconnected.b(0));
+						first = 1;
 					}
 
-					for (int k = 0; k < unconnected.a(); k++)
+					for (int k = first; k < unconnected.a(); k++)
 					{
 						zaldaNia.Algorithms.Edge edge = graph.fjbV((rAp6) connected.b(k % connected.a()), (rAp6) unconnected.b(k));
 						addedEdges.Add(edge);
