@@ -126,7 +126,7 @@ namespace qAP9
         /// <returns>The integer index for the query point's region.</returns>
         public virtual int a([Ohps] kVu8 p)
         {
-            IComparer<object> xyx = orientationTest.e3();
+            IComparer<object> xyx = orientationTest.e4();
             IComparer<object> yComparer = orientationTest.e5();
             int ul = xyx.Compare(p, leftMost);
             int ur = xyx.Compare(p, rightMost);
