@@ -47,6 +47,11 @@ namespace qAP9
     public virtual void a(object value)
     {
       markerKey = value;
+      IlCw router = edgeRouter as IlCw;
+      if ((null != router))
+      {
+        router.CYur = value;
+      }
     }
 
     [System.Runtime.CompilerServices.SpecialName()]
