@@ -228,11 +228,7 @@ namespace qAP9
 		{
 			if (this.uVjs)
 			{
-				if (this.sign >= 0)
-				{
-					return Convert.ToString(this.nVja, 16);
-				}
-				return "-" + Convert.ToString(-this.nVja, 16);
+				return this.nVja.ToString(System.Globalization.CultureInfo.InvariantCulture);
 			}
 			else
 			{
