@@ -1382,7 +1382,7 @@ namespace qAP9
 					return rerouted;
 				}
 				MoveBends(hook, bends);
-				return false;
+				return true;
 			}
 			if (hook.Type != 2)
 			{
