@@ -410,17 +410,37 @@ namespace qAP9
 					ql7P segment = (ql7P) segmentsByPoint.get_Item(point);
 					if (segment.LYVk() == null)
 					{
-						currentGroup = new Ul7q(previousSegment.dYVT(), new Lqf3(5));
-						currentGroup.JYhS().Add(previousSegment);
+						if (previousSegment.LYVk() == null)
+						{
+							currentGroup = new Ul7q(previousSegment.dYVT(), new Lqf3(5));
+							currentGroup.JYhS().Add(previousSegment);
+							previousSegment.IYVc(currentGroup);
+						}
+						else
+						{
+							currentGroup = previousSegment.LYVk();
+						}
 						currentGroup.JYhS().Add(segment);
-						previousSegment.IYVc(currentGroup);
 						segment.IYVc(currentGroup);
 					}
 					else
 					{
 						currentGroup = segment.LYVk();
-						currentGroup.JYhS().Add(previousSegment);
-						previousSegment.IYVc(currentGroup);
+						if (previousSegment.LYVk() == null)
+						{
+							currentGroup.JYhS().Add(previousSegment);
+							previousSegment.IYVc(currentGroup);
+						}
+						else if (previousSegment.LYVk() != currentGroup)
+						{
+							uV1w previousMembers = mqf8.c<object>(previousSegment.LYVk().JYhS());
+							while (previousMembers.fh())
+							{
+								ql7P member = (ql7P) previousMembers.qjo3();
+								member.IYVc(currentGroup);
+								currentGroup.JYhS().Add(member);
+							}
+						}
 					}
 				}
 				else
