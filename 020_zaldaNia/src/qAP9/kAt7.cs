@@ -366,7 +366,7 @@ namespace qAP9
                     continue;
                 }
 
-                PAYe[] labels = graph.tj2G(edge);
+                PAYe[] labels = graph.tj2G(edge) ?? new PAYe[0];
                 nhmK[] oldBounds = new nhmK[labels.Length];
 
                 for (int j = 0; j < labels.Length; j++)
