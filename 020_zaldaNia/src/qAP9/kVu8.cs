@@ -130,10 +130,8 @@ namespace qAP9
 
         public override int GetHashCode()
         {
-            int result = exactX.GetHashCode();
-            result = 31 * result + exactY.GetHashCode();
-            result = 31 * result + exactW.GetHashCode();
-            return result;
+            // Equal points may use differently scaled components, so the hash must not depend on them.
+            return 0;
         }
 
         [Ohps]
