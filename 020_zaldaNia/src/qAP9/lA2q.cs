@@ -240,7 +240,7 @@ namespace qAP9
 			public override object sjEN(object item)
 			{
 				PlTG o = (PlTG)this.owner.edgeData.sjEN(item);
-				object result = o?.QjzK;
+				object result = o?.vjzt;
 				return result;
 			}
 		}
