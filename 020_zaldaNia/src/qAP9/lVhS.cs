@@ -41,7 +41,7 @@ namespace qAP9
 				else if (fVhz && nodeSize.Width <= WVh4.Width)
 				{
 					// the node fits only horizontally
-					vAxE area = new vAxE(WVh4.X + halfWidth, WVh4.Y + WVh4.Height,WVh4.Width - nodeSize.Width, 0.0);
+					vAxE area = new vAxE(WVh4.X + halfWidth, WVh4.Y + WVh4.Height / 2,WVh4.Width - nodeSize.Width, 0.0);
 					busRect = ToGridRect(area, gridSpacing, false);
 				}
 				else if (fVhz && nodeSize.Height <= WVh4.Height)
@@ -55,6 +55,7 @@ namespace qAP9
 					busRect = null;
 				}
 			}
+			obstacleRects = new qqOh();
 			if (pVhQ != null)
 			{
 				WVYw cursor = pVhQ.Cursor();
