@@ -441,7 +441,7 @@ namespace qAP9
                             zaldaNia.Algorithms.Edge leftDart = network.fjbV(leftNode, (rAp6)dartNodes.sjEN(previous));
                             costs.Set(leftDart, (object)xVTt.sVTy);
                             zaldaNia.Algorithms.Edge rightDart = network.fjbV(rightNode, (rAp6)dartNodes.sjEN(current));
-                            costs.Set(leftDart, (object)xVTt.sVTy);
+                            costs.Set(rightDart, (object)xVTt.sVTy);
                             if (lastLeft != null) {
                                 aVTf.Set(leftDart, lastLeft);
                                 DVTw.Set(lastLeft, leftDart);
