@@ -568,7 +568,7 @@ namespace qAP9
 			while (!queue.dr())
 			{
 				rAp6 node = queue.ojnw();
-				int bestLayer = 0;
+				int bestLayer = -1;
 				rAp6 anchor = null;
 				Cqsf groupMembers = (Cqsf)memberSets.sjEN(node);
 				gqJh neighborCursor = groupMembers.CqsZ().HApe();
@@ -605,6 +605,10 @@ namespace qAP9
 						}
 					}
 					neighborCursor.fj57();
+				}
+				if (bestLayer < 0)
+				{
+					bestLayer = 0;
 				}
 				layers.JjEd(node, bestLayer);
 				anchors.Set(node, anchor);
