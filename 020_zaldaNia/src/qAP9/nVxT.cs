@@ -1785,7 +1785,7 @@ namespace qAP9
                         step = step + 0.2 * cosine;
                     }
 
-                    step = Math.Max(minimumStep, Math.Min(step, HVgf.Ylxz));
+                    step = Math.Max(minimumStep, Math.Min(step, HVgf.FlgU.EVxG));
                     HVgf.llgp += step - HVgf.Ylxz;
                     HVgf.xlg9 += (step - HVgf.Ylxz) * (step - HVgf.Ylxz);
                     HVgf.Ylxz = step;
