@@ -260,27 +260,33 @@ namespace qAP9
 				graph.ujeh(JhPW, createdNodeWeights);
 			}
 
-			RqtS optimizationStrategy = CreateOptimizationStrategy(graph);
-			IList<object> possibleLayouters = OY6p(optimizationStrategy);
-			if (mqf8.b<object>((System.Collections.Generic.ICollection<object>) possibleLayouters))
+			try
 			{
-				throw new System.InvalidOperationException("No valid aggregation algorithms added");
+				RqtS optimizationStrategy = CreateOptimizationStrategy(graph);
+				IList<object> possibleLayouters = OY6p(optimizationStrategy);
+				if (mqf8.b<object>((System.Collections.Generic.ICollection<object>) possibleLayouters))
+				{
+					throw new System.InvalidOperationException("No valid aggregation algorithms added");
+				}
+
+				IList<object> layouters = LimitLayouters(possibleLayouters, graph);
+				_layouterCount = layouters.Count;
+
+				LayoutJob job = new LayoutJob(this, graph, optimizationStrategy);
+				job.EvaluateQuality = layouters.Count > 1;
+				job.SetTasks(OY69(layouters, job));
+				job.Run();
+				job.ApplyBest((FAMG) aggregationResult);
+				job.Cleanup();
+				PropagateClusterWeights(graph, (IAMR) aggregationResult);
 			}
-
-			IList<object> layouters = LimitLayouters(possibleLayouters, graph);
-			_layouterCount = layouters.Count;
-
-			LayoutJob job = new LayoutJob(this, graph, optimizationStrategy);
-			job.EvaluateQuality = layouters.Count > 1;
-			job.SetTasks(OY69(layouters, job));
-			job.Run();
-			job.ApplyBest((FAMG) aggregationResult);
-			job.Cleanup();
-			PropagateClusterWeights(graph, (IAMR) aggregationResult);
-			if (createdNodeWeights != null)
+			finally
 			{
-				graph.Ijbk(JhPW);
-				graph.Djb6(createdNodeWeights);
+				if (createdNodeWeights != null)
+				{
+					graph.Ijbk(JhPW);
+					graph.Djb6(createdNodeWeights);
+				}
 			}
 		}
 
