@@ -67,7 +67,7 @@ namespace qAP9
             int sourceIndex = 0;
             while (offset < 0)
             {
-                target.HjgS(source.Hjgy(sourceIndex).Wjg7, 0);
+                target.HjgS(source.Hjgy(sourceIndex).Wjg7, sourceIndex);
                 sourceIndex++;
                 offset++;
             }
