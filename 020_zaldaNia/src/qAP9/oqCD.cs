@@ -71,9 +71,9 @@ namespace qAP9
 			oqCD.OqC8 parent = element.zqCI;
 			if (parent != null)
 			{
-				parent.HqCf = 1;
 				element.zqCI = null;
 			}
+			element.HqCf = 1;
 		}
 
 		public virtual void a(System.Collections.Generic.ICollection<object> elements)
