@@ -634,7 +634,7 @@ namespace qAP9
 				{
 					return owner.originalSourcePortData.sjEN(edge);
 				}
-				if ((object)edge != last)
+				if ((object)edge != original)
 				{
 					return null;
 				}
