@@ -144,6 +144,14 @@ namespace qAP9
             double xAtMaxY = y1 < y2 ? x2 : x1;
             bool hasWidth = Math.Abs(x1 - x2) > 0.0001d;
             bool hasHeight = Math.Abs(y1 - y2) > 0.0001d;
+            if (!hasBounds)
+            {
+                sides[0] = hasWidth && hasHeight ? new zh1E(minX, maxX, yAtMinX, yAtMaxX) : new zh1E(hasWidth ? minX : minX - 0.5d, hasWidth ? maxX : maxX + 0.5d, minY);
+                sides[1] = hasWidth && hasHeight ? new zh1E(minY, maxY, xAtMinY, xAtMaxY) : new zh1E(hasHeight ? minY : minY - 0.5d, hasHeight ? maxY : maxY + 0.5d, maxX);
+                sides[2] = hasWidth && hasHeight ? new zh1E(minX, maxX, yAtMinX, yAtMaxX) : new zh1E(hasWidth ? minX : minX - 0.5d, hasWidth ? maxX : maxX + 0.5d, maxY);
+                sides[3] = hasWidth && hasHeight ? new zh1E(minY, maxY, xAtMinY, xAtMaxY) : new zh1E(hasHeight ? minY : minY - 0.5d, hasHeight ? maxY : maxY + 0.5d, minX);
+                hasBounds = true;
+            }
             if (hasWidth && hasHeight)
             {
                 sides[0].dYvH(new zh1E(minX, maxX, yAtMinX, yAtMaxX));
