@@ -412,6 +412,9 @@ namespace qAP9 {
 			}
 			int count = 0;
 			double last = u() - 1d;
+			if (segments == null) {
+				return 0;
+			}
 			WVYw cursor = segments.Cursor();
 			while (cursor.vj5N()) {
 				Channel.Segment segment = (Channel.Segment)cursor.sj55;
