@@ -244,14 +244,14 @@ namespace qAP9
         {
             if (alongX)
             {
-                if (this.RefreshBound(0) || this.RefreshBound(2))
+                if (this.RefreshBound(0) | this.RefreshBound(2))
                 {
                     this.b(true);
                 }
             }
             else
             {
-                if (this.RefreshBound(1) || this.RefreshBound(3))
+                if (this.RefreshBound(1) | this.RefreshBound(3))
                 {
                     this.b(false);
                 }
@@ -447,7 +447,7 @@ namespace qAP9
                 {
                     this.blockedYRanges.Clear();
                 }
-                this.CollectBlockedRanges(this.blockedYRanges, range, this.ySegments, true);
+                this.CollectBlockedRanges(this.blockedYRanges, range, this.ySegments, false);
                 this.blockedYRangesValid = true;
             }
         }
@@ -703,6 +703,7 @@ namespace qAP9
                     }
                 }
                 MAXY.sAXd created = new MAXY.sAXd(segment, this.tracker.grid);
+                created.lAXx = key as Ul7q;
                 HhGx createdNode = this.tracker.a(created, list);
                 this.segmentNodes.a(createdNode);
             }
