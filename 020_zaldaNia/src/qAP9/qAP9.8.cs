@@ -69,7 +69,7 @@ for (int i = 0; i < shapes.a(); i++)
 {
 kVKC pos = (kVKC) shapes.b(i);
 IList<object> nodes = (IList<object>) nodesByShape[pos];
-if (factory.orientationData.QjNh())
+if (factory.orientationData != null && factory.orientationData.QjNh())
 pos = Transpose(pos);
 uV1w enumerator = mqf8.c<object>(nodes);
 while (enumerator.fh())
@@ -205,7 +205,7 @@ orientation = 0;
 /// <returns>The transformed point for the current orientation.</returns>
 internal fhpl TransformPoint(fhpl point)
 {
-if (!orientationData.MjNR((YqQ4) orientation))
+if (orientationData == null || !orientationData.MjNR((YqQ4) orientation))
 {
 switch (orientation)
 {
