@@ -65,7 +65,7 @@ namespace qAP9
 				return;
 			}
 
-			context.BjeZ().vj4U(node, null, comparer);
+			context.BjeZ().vj4U(node, null, providedComparer != null ? providedComparer : comparer);
 		}
 
 		public virtual void mjba(int row, int column, nAUU columnProfile, nAUU rowProfile, nAUU[] markers)
