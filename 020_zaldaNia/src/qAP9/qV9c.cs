@@ -741,13 +741,13 @@ namespace qAP9
 			shapeDirections.EjEg(current, false);
 			char first = this.IV9K.BjeZ(current)[0];
 			eVYW order = this.IV9K.b();
-			zaldaNia.Algorithms.Edge previous = order.q(edge);
+			zaldaNia.Algorithms.Edge previous = order.q(current);
 			string previousShape = this.IV9K.BjeZ(previous);
 			if (previousShape != null && first == previousShape[0])
 			{
 				shapeDirections.EjEg(previous, true);
 			}
-			zaldaNia.Algorithms.Edge next = order.p(edge);
+			zaldaNia.Algorithms.Edge next = order.p(current);
 			string nextShape = this.IV9K.BjeZ(next);
 			if (nextShape != null && first == nextShape[0])
 			{
