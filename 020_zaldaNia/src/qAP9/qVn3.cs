@@ -337,7 +337,7 @@ namespace qAP9
 	  [System.Runtime.CompilerServices.SpecialName]
 	  public virtual void wj7H(double value)
 	  {
-		if (minimumBendDistance >= 0)
+		if (value >= 0)
 		{
 		  minimumBendDistance = value;
 		  return;
