@@ -44,7 +44,7 @@ namespace qAP9 {
             }
         }
 
-        public virtual int EYRV() => parts.Count;
+        public virtual int EYRV() => parts != null ? parts.Count : 0;
 
         public virtual sl2H oYRq(int index) => (sl2H)parts[index];
 
