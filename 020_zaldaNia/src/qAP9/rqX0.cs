@@ -124,6 +124,10 @@ namespace qAP9
 					maxValue = values[i];
 				}
 			}
+			if (maxValue == 0.0)
+			{
+				return;
+			}
 			double factor = 1.0 / maxValue;
 			for (int j = 0; j < values.Length; j++)
 			{
