@@ -155,7 +155,7 @@ namespace qAP9
 			private readonly Edge edge;
 
 			internal NqhJ(Edge edge, EqhX original)
-				: base(original.SjtE(), original.Thickness, original.vjte(), original.Fjt2(), original.bjtB(), original.sjtv())
+				: base(original.SjtE(), original.Thickness, original.njtM() ? original.Fjt2() : original.vjte(), original.njtM() ? original.vjte() : original.Fjt2(), original.bjtB(), original.sjtv())
 			{
 				this.edge = edge;
 				cjtN(original.njtM());
