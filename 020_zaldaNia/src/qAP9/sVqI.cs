@@ -237,7 +237,7 @@ namespace qAP9
 				{
 					insets = Wlql.Alqj;
 				}
-				Wlql value = Wlql.Create(Math.Max(insets.ilqY, distances[1]), Math.Max(insets.plqu, distances[8]), Math.Max(insets.Mlq3, distances[2]), Math.Max(insets.ilqO, distances[4]));
+				Wlql value = Wlql.Create(Math.Max(insets.ilqY, distances[GetSideIndex(1)]), Math.Max(insets.plqu, distances[GetSideIndex(8)]), Math.Max(insets.Mlq3, distances[GetSideIndex(2)]), Math.Max(insets.ilqO, distances[GetSideIndex(4)]));
 				if (!value.Equals(Wlql.Alqj))
 				{
 					margins.Set(node, value);
@@ -1048,7 +1048,7 @@ namespace qAP9
 			{
 				double shift = -Snap(start - (border - length));
 				A_3.nodeShifts.qjEx(A_0, shift);
-				A_2.zY6L(from, to, start + shift - length);
+				A_2.zY6L(from, to, start + shift);
 			}
 			return true;
 		}
