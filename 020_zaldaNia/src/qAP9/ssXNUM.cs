@@ -309,7 +309,7 @@ namespace qAP9
 
 		private static bool IsBlack(Entry node)
 		{
-			return node != null && node.IsBlack();
+			return node == null || node.IsBlack();
 		}
 
 		public virtual void SetColor(Entry node, bool red)
@@ -963,7 +963,12 @@ namespace qAP9
 				{
 					throw new InvalidOperationException("Iterator not moved yet or current item already removed");
 				}
+				bool twoChildren = TreeMap.LeftOf(current) != null && TreeMap.RightOf(current) != null;
 				map.RemoveEntry(current);
+				if (twoChildren)
+				{
+					pending[pending.Count - 1] = current;
+				}
 				removed = true;
 			}
 		}
