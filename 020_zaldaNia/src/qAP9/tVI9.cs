@@ -92,7 +92,7 @@ namespace qAP9
 
 		private void ThrottleIfNeeded()
 		{
-			if (workTime * (1.0 - workingRatio) > sleepTime + workTime)
+			if (workTime * (1.0 - workingRatio) > sleepTime * workingRatio)
 			{
 				long start = gqw7.d();
 				try
