@@ -168,7 +168,7 @@ namespace qAP9
                                             }
                                             if (otherInfo != null)
                                             {
-                                                otherInfo.AddSameLayerId(node);
+                                                otherInfo.AddSameLayerId(nodeId);
                                             }
                                         }
                                         else
