@@ -125,9 +125,15 @@ namespace qAP9
                 maxDist.qjEx(nodesIt.qjnJ, -100.0);
             }
             maxDist.qjEx(startNode, 0.0);
+            bool[] reached = new bool[graph.qAm8()];
+            reached[startNode.mApJ()] = true;
             for (gqJh nodesIt = toCheck.iqsw(); nodesIt.vj5N(); nodesIt.fj57())
             {
                 rAp6 current = nodesIt.qjnJ;
+                if (!reached[current.mApJ()])
+                {
+                    continue;
+                }
                 double dValue = maxDist.yjEk(current);
                 for (fqJR edgesIt = current.BApE(null); edgesIt.vj5N();
                       edgesIt.fj57())
@@ -137,8 +143,9 @@ namespace qAP9
                     {
                         continue;
                     }
-                    if (dValue + dist.yjEk(e) > maxDist.yjEk(e.Target))
+                    if (!reached[e.Target.mApJ()] || dValue + dist.yjEk(e) > maxDist.yjEk(e.Target))
                     {
+                        reached[e.Target.mApJ()] = true;
                         maxDist.qjEx(e.Target,
                               dValue + dist.yjEk(e));
                     }
