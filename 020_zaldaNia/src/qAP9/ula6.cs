@@ -123,6 +123,7 @@ namespace qAP9 {
             copy.eYO0(UYOT());
             copy.cYOB(uYOv());
             copy.TYOM(YYOi());
+            copy.oj7T(xj7F());
             return copy;
         }
 
