@@ -310,7 +310,7 @@ namespace qAP9
 			var buf = new StringBuilder();
 			for (int i = 0; i < segments.Length; i++)
 			{
-				buf.Append(segments[i].ToString());
+				buf.Append(segments[i]);
 			}
 			return buf.ToString();
 		}
