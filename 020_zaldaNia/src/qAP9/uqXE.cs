@@ -255,7 +255,7 @@ namespace qAP9
 			public virtual int Qjek()
 			{
 				int count = 0;
-				WVYw enumerator = new bqXe(graph, source, target, shortestRoute, null);
+				WVYw enumerator = new bqXe(graph, source, target, shortestRoute, pathFilter);
 				while (enumerator.vj5N())
 				{
 					++count;
