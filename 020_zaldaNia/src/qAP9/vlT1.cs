@@ -233,6 +233,7 @@ namespace qAP9 {
                 var router = new ElTi();
                 router.a(false);
                 router.a(busEdges.thhs(), busGraph, sourceEdgeMap, targetEdgeMap, null);
+                graph.Fjbv(edgeMap);
                 hider.xjbP(hubNodes.iqsw());
                 hider.uY6E();
             }
@@ -390,6 +391,7 @@ namespace qAP9 {
                 }
                 edgeCursor.fj57();
             }
+            graph.Djb6(nodeMap);
             return busGraph;
         }
 
