@@ -1142,7 +1142,7 @@ namespace qAP9
 						{
 							constraint = constraints.a(this, 0.0, minimumDistance, groupSpacing.Qhmh, groupStart, !atTop, groupEnd, !atTop);
 						}
-						constraint.fqmc = Math.Min(graph.rjaO(previousNode), graph.rjaO(node)) + spacing;
+						constraint.fqmc = Math.Min(graph.rjaO(previousNode), graph.rjaO(node)) - spacing;
 						constraint.fqmc = Math.Min(constraint.fqmc, constraints.j().IYvG(groupStart, groupEnd) - groupSpacing.Qhmh);
 						for (HhGx constraintCell = childConstraints.kqOD; constraintCell != null; constraintCell = constraintCell.ShGg())
 						{
