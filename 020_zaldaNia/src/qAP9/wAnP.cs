@@ -1853,7 +1853,7 @@ namespace qAP9
                 if (groupingInfo.vYUD(node) && expanded.Add(node))
                 {
                     stack.zqOU(node);
-                    gqJh children = GetSortedChildren(node, groupingInfo, order).iqsw();
+                    gqJh children = GetSortedChildren(node, groupingInfo, priorities).iqsw();
                     while (children.vj5N())
                     {
                         stack.zqOU(children.qjnJ);
