@@ -58,7 +58,7 @@ namespace qAP9
                             }
                             else
                             {
-                                replace = !edgeOracle.VjEc(existing) && edgeOracle.VjEc(edge);
+                                replace = HasPriority(existing) == HasPriority(edge) && !edgeOracle.VjEc(existing) && edgeOracle.VjEc(edge);
                             }
                             if (replace)
                             {
