@@ -45,6 +45,7 @@ namespace qAP9
 			layout.hYOw(false);
 			layout.wjkF(timeLimit);
 			layout.Yji9(graph);
+			graph.ujeh(directionKey, directions);
 			if (previousDirections != null)
 			{
 				graph.ujeh(rlDQ.sl8H, previousDirections);
