@@ -456,11 +456,11 @@ namespace qAP9
 			{
 				if (inertia != null)
 				{
-					graph.Ijbk(inertia);
+					graph.Ijbk(Nl5W);
 				}
 				if (stress != null)
 				{
-					graph.Ijbk(stress);
+					graph.Ijbk(vl5X);
 				}
 			}
 			XqXT edgeMarks = graph.Cjb0();
