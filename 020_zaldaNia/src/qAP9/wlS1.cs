@@ -337,7 +337,7 @@ namespace qAP9
 			{
 				if (firstKind == 0 || secondKind == 0)
 				{
-					return nodeToEdgeDistance + secondOffset + firstOffset;
+					return nodeToEdgeDistance + firstExtent + secondExtent + secondOffset + firstOffset;
 				}
 				return edgeToEdgeDistance + secondOffset + firstOffset;
 			}
