@@ -703,7 +703,7 @@ namespace qAP9
                     endY = sourceBox.Y + sourceBox.Vj2V * 0.5 + targetPoint.LhpO;
                 }
                 if (startY == endY && !this.HasLabels(edge, graph))
-                    break;
+                    continue;
                 double firstLength = this.GetMinimumSegmentLength(layoutData, edge, outgoing);
                 double lastLength = this.GetMinimumSegmentLength(layoutData, edge, !outgoing);
                 minX = Math.Min(minX, segment.Mqm6 - Math.Max(segment.xqme, Math.Max(firstLength, minimumDistance)));
