@@ -1199,7 +1199,7 @@ namespace qAP9
                 {
                     double lower = position;
                     group.xqY0 = lower + distance;
-                    group.IqYu = lower - distance - this.eqY7.rjaO(node);
+                    group.IqYu = lower + distance - this.eqY7.rjaO(node);
                     if (outline != null)
                     {
                         Eq1q.oqm3 segment = segments.b(group);
@@ -2709,7 +2709,7 @@ namespace qAP9
                                 shift++;
                             }
                         }
-                        else if (spanStarts[((vqjC)previous).iqYG] == spanEnds[child.iqYG])
+                        else if (spanEnds[((vqjC)previous).iqYG] >= spanStarts[child.iqYG])
                         {
                             shift++;
                         }
