@@ -131,7 +131,7 @@ namespace qAP9
           if (deviation <= maxDeviation)
             return;
           if (deviation >= best)
-            limit = (double) startRadius;
+            limit = double.MaxValue;
           best = deviation;
         }
         if (limit <= (double) startRadius)
