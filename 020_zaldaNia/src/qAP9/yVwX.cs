@@ -730,6 +730,7 @@ namespace qAP9
 						LqyC graph = layoutData.k5();
 						IAMR cellIds = graph.ijb7(TlzK.slza);
 						constrainedNodes = uhOT.chOk();
+						hasConstrainedNodes = false;
 						gqJh nodes = graph.Vjbm();
 						while (nodes.vj5N())
 						{
@@ -1724,7 +1725,7 @@ namespace qAP9
 						continue;
 					if (yVwX.IsGridLineNode(other))
 						continue;
-					if (yVwX.IsAncestor(node, other) && yVwX.IsAncestor(other, node))
+					if (yVwX.IsAncestor(node, other) || yVwX.IsAncestor(other, node))
 						continue;
 					iVIq otherCenter = other.lj();
 					double dx = center.l5() - otherCenter.l5();
@@ -1905,7 +1906,7 @@ namespace qAP9
 							factor = distance / (length * length);
 							break;
 						default:
-							factor = yVSm.a(distance / length, exponent) / distance;
+							factor = yVSm.a(distance / length, edgeExponent) / distance;
 							break;
 					}
 					force.VjJ7(dx * factor, dy * factor, dz * factor);
