@@ -63,6 +63,10 @@ namespace qAP9
 			adjacentCrossings = 0;
 			groupCrossings = 0;
 			otherCrossings = 0;
+			if (info == null)
+			{
+				return 0.0;
+			}
 			if (info == null || info.Wjg7 != default(Olie) || info.PYA8().rYl0(info.vYqJ()))
 			{
 				CountCrossings(entrance, info, info.PYA8().wYlE, info.vYqJ().wYlE, true, null, false);
