@@ -522,7 +522,7 @@ namespace qAP9
                                     dummyEdges.Add(groupEdge);
                                     dummyEdgeMap.EjEg(groupEdge, true);
                                     sourceConstraints.Set(groupEdge, constraint);
-                                    fqJR outgoingCursor = group.f();
+                                    fqJR outgoingCursor = outgoingEdges.thhs();
                                     while (outgoingCursor.vj5N())
                                     {
                                         Edge edge = outgoingCursor.SjnK;
@@ -858,7 +858,7 @@ namespace qAP9
                 if (trace.Source == edge.Target)
                 {
                     fhpl[] targetBends = traceBends.AhpU().Fhp9();
-                    if (!currentLine.kje9(0).Equals(graph.JjK9(trace.Target)))
+                    if (!currentLine.kje9(currentLine.Jjep() - 1).Equals(graph.JjK9(trace.Target)))
                     {
                         currentLine.ojeF(graph.ajKU(trace.Target), graph.EjKF(trace.Target));
                     }
