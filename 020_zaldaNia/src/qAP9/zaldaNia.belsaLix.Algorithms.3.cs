@@ -188,6 +188,7 @@ namespace qAP9
         --this.size;
         for (int i = index; i < this.size; ++i)
           objArray[i] = objArray[i + 1];
+        objArray[this.size] = (object) null;
         return obj;
       }
       ++this.KqIc;
