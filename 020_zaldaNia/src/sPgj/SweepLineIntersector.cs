@@ -28,6 +28,7 @@ internal class SweepLineIntersector {
     edgeSegments = null;
     nodePoints = null;
     mode = 1;
+    Sweep(geometryKernel, segments);
   }
   
   public virtual void BuildGraph([GxGX] JEeA geometryKernel, [GxGX] ICollection<object> segments, [GxGX] GE06 copier, [GxGX] IcHO pointMap, [GxGX] oc6f segmentMap) {
