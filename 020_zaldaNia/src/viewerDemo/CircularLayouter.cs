@@ -286,7 +286,6 @@ namespace viewerDemo
       }
       set
       {
-        partitionLayoutStyle = (sbyte)value;
         switch ((sbyte)value)
         {
           case 0:
@@ -312,6 +311,7 @@ namespace viewerDemo
           default:
             throw new ArgumentException("Unknown partition layout style!");
         }
+        partitionLayoutStyle = (sbyte)value;
       }
     }
 
@@ -772,7 +772,7 @@ namespace viewerDemo
         gAYd label = labels[i];
         nhmK box = label.CjeS;
         box.UYve(up.X, up.Y);
-        if (!centered)
+        if (!centered && direction != null)
         {
           direction.tYvc();
           double radius = GetNodeDiameter(graph, node) / 2d;
@@ -1744,7 +1744,7 @@ namespace viewerDemo
         edgeAngles.qjEx(edge, angle);
         if (alignTrees)
         {
-          treeAngles.qjEx(edge, treeAngles.yjEk(edge) - rotation);
+          treeAngles.qjEx(edge, treeAngles.yjEk(edge) - ih1s.kh1w(rotation));
         }
       }
       root.RApk(new EdgeAngleComparer(this, edgeAngles, treeAngles, root));
@@ -2552,7 +2552,7 @@ namespace viewerDemo
           }
           edgeAngles.qjEx(edge, angle);
         }
-        if (innerX != 0d && innerY != 0d)
+        if (innerX != 0d || innerY != 0d)
         {
           double angle = ih1s.dh1Z(Math.Atan2(innerY, innerX));
           if (angle < 0d)
