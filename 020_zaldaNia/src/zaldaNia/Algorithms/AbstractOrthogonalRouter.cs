@@ -129,11 +129,15 @@ namespace zaldaNia.Algorithms
 					  double nextOffset = ports[portIndex + 1].Offset;
 					  nextX = (offset + radii + nextOffset - nextRadii) / 2;
 					}
-					else
+					else if (portIndex > 0)
 					{
 					  double laststRadii = UseRounding ? ports[portIndex - 1].Radii : 0;
 					  double laststOffset = ports[portIndex - 1].Offset;
 					  nextX = offset + radii + (offset - radii - laststOffset - laststRadii) / 2;
+					}
+					else
+					{
+					  nextX = offset + radii + MinimalDistance;
 					}
 					double lasty = last.getY();
 
