@@ -242,6 +242,7 @@ namespace zaldaNia.Algorithms.Alignment
 			if (childCell != null && cell == null)
 			{
 				provider.Set(node, childCell);
+				cell = childCell;
 			}
 			return cell;
 		}
