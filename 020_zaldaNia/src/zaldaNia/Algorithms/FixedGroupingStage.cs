@@ -297,8 +297,10 @@ namespace zaldaNia.Algorithms
                 }
                 double innerWidth = this.width - 2.0 * this.distance;
                 double innerHeight = this.height - 2.0 * this.distance;
-                double dx = position.X - this.centerX - node.Radius;
-                double dy = position.Y - this.centerY - node.Radius;
+                double dx = position.X - this.centerX;
+                double dy = position.Y - this.centerY;
+                dx -= Math.Sign(dx) * Math.Min(Math.Abs(dx), node.Radius);
+                dy -= Math.Sign(dy) * Math.Min(Math.Abs(dy), node.Radius);
                 if (Math.Abs(dx) > this.width / 2.0 || Math.Abs(dy) > this.height / 2.0)
                 {
                     result.Reset();
