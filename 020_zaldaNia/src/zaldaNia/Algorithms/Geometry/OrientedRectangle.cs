@@ -289,6 +289,9 @@ namespace zaldaNia.Algorithms.Geometry {
                 }
                 return rectangle.Y < ay - h - eps + (h + 2d * eps);
             }
+            if (ContainsPoint(orientedRectangle, rectangle.X, rectangle.Y, eps)) {
+                return true;
+            }
             double ux = orientedRectangle.UpX;
             double uy = orientedRectangle.UpY;
             double rectHeight = orientedRectangle.Height;
@@ -512,7 +515,7 @@ namespace zaldaNia.Algorithms.Geometry {
                 && CompareValues(other.upY, upY) == 0;
         }
         public override int GetHashCode() {
-            int hash = base.GetHashCode();
+            int hash = 17;
             long bits = anchorX != 0d ? BitConversion.DoubleToLongBits(anchorX) : 0L;
             hash = 31 * hash + (int)(bits ^ (long)((ulong)bits >> 32));
             bits = anchorY != 0d ? BitConversion.DoubleToLongBits(anchorY) : 0L;
