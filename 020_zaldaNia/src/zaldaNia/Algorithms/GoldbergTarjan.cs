@@ -404,11 +404,12 @@ namespace zaldaNia.Algorithms
 
 			if (hasInfiniteCapacity)
 			{
-				infinity = infinity * edgeCount + 1;
-				if (infinity < 0)
+				long scaledInfinity = (long)infinity * edgeCount + 1;
+				if (scaledInfinity > int.MaxValue)
 				{
 					throw new Exception("MaxFlow Error:  Integer-Overflow by infinity scaling!");
 				}
+				infinity = (int)scaledInfinity;
 				for (int i = 0; i < edgeCount; i++)
 				{
 					if (capacity[i] == int.MaxValue)
