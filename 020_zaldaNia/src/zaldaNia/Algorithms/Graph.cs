@@ -110,7 +110,7 @@ namespace zaldaNia.Algorithms
 				}
 				edgeCursor.fj57();
 			}
-			graph.dataProviders = (Bqwq)graph.dataProviders.Clone();
+			this.dataProviders = (Bqwq)graph.dataProviders.Clone();
 			graph.Djb6(nodeCopies);
 		}
 
