@@ -81,13 +81,17 @@ namespace zaldaNia.Algorithms
                     }
                     if (firstParent.InDegree() == 0)
                     {
-                        virtualRoot = graph.CreateNode();
+                        bool rootCreated = virtualRoot == null;
+                        if (rootCreated)
+                        {
+                            virtualRoot = graph.CreateNode();
+                        }
                         for (INodeCursor pc = node.GetPredecessorCursor(); pc.IsOk(); pc.Next())
                         {
                             graph.CreateEdge(virtualRoot, pc.Node);
                         }
                         visited.Add(virtualRoot);
-                        if (graph.GetDataProvider(GroupingKeys.NodeIdDpKey) != null)
+                        if (rootCreated && graph.GetDataProvider(GroupingKeys.NodeIdDpKey) != null)
                         {
                             originalNodeIds = graph.GetDataProvider(GroupingKeys.NodeIdDpKey);
                             graph.AddDataProvider(GroupingKeys.NodeIdDpKey, new NodeIdProvider(this));
@@ -401,7 +405,7 @@ namespace zaldaNia.Algorithms
             ILabelUpdater labelUpdater, IDataProvider labelLayouts, IDataAccessor labelLayoutMap)
         {
             Node root = shape.GetRoot();
-            Node parent = GetRepresentative(root.FirstInEdge.Source, false);
+            Node parent = root.InDegree() > 0 ? GetRepresentative(root.FirstInEdge.Source, false) : null;
             if (root.InDegree() > 0 && IsSharedParent(parent) && !IsSharedParent(root))
             {
                 NodeList parents = (NodeList)groupParents[parent];
