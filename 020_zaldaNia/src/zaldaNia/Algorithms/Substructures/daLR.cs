@@ -50,6 +50,7 @@ namespace zaldaNia.Algorithms.Substructures
       if (NodeComparer != null)
       {
         NodeList nodes = new NodeList(graph.GetNodeCursor());
+        nodes.Sort(NodeComparer);
         cycleLayouter.NodeSequencer = new FixedNodeSequencer(nodes);
       }
       cycleLayouter.SetMinimumNodeDistance(DistanceUtil.Normalize(distance));
