@@ -389,7 +389,37 @@ namespace zaldaNia.Layout.Genealogy
 			}
 
 			FamilyGroupLayout familyLayout = new FamilyGroupLayout(this);
-			ConfigureFamilyEdges(graph, familyLayout);
+			try
+			{
+				ConfigureFamilyEdges(graph, familyLayout);
+			}
+			catch
+			{
+				DisposeMaps(graph);
+				if (groupDp != null)
+				{
+					graph.AddDataProvider(GroupingKeys.GroupDpKey, groupDp);
+				}
+				if (parentIdDp != null)
+				{
+					graph.AddDataProvider(GroupingKeys.ParentNodeIdDpKey, parentIdDp);
+				}
+				if (nodeIdDp != null)
+				{
+					graph.AddDataProvider(GroupingKeys.NodeIdDpKey, nodeIdDp);
+				}
+				if (insetsDp != null)
+				{
+					graph.AddDataProvider(GroupingKeys.GroupNodeInsetsDpKey, insetsDp);
+				}
+				groupHider.UnhideAll();
+				edgeHider.UnhideAll();
+				if (interGroupEdges != null)
+				{
+					graph.DisposeEdgeMap(interGroupEdges);
+				}
+				throw;
+			}
 			if (groupDp != null)
 			{
 				GroupingSupport grouping = new GroupingSupport(graph);
