@@ -1062,7 +1062,7 @@ namespace zaldaNia.Layout.Nesting {
 					Node parent = grouping.GetParent(node);
 					object parentId = parent != null ? context.GetNodeId(parent) : null;
 					parentIds[id] = parentId;
-					if (parentId != null) {
+					if (parentId != null && insetsDp != null) {
 						groupInsets[parentId] = (Insets)insetsDp.Get(parent);
 					}
 				}
@@ -2670,7 +2670,7 @@ namespace zaldaNia.Layout.Nesting {
 
 				public int Compare(object x, object y) {
 					int priority = queue.edgeQueue.GetPriority(x);
-					return Comparers.Compare(queue.edgeQueue.GetPriority(y), priority);
+					return Comparers.Compare(priority, queue.edgeQueue.GetPriority(y));
 				}
 			}
 		}
