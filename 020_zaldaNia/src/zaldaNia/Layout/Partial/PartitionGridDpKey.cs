@@ -623,7 +623,7 @@ cd)
 					return 1;
 				}
 
-				return 0;
+				return rd1.CompareTo(o2);
 			}
 			else if(rd2.IndexFixed)
 			{
@@ -651,7 +651,7 @@ cd)
 					return 1;
 				}
 
-				return 0;
+				return cd1.CompareTo(o2);
 			}
 			else if(cd2.IndexFixed)
 			{
