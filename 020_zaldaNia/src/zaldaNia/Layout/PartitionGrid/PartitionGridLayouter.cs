@@ -179,6 +179,7 @@ namespace zaldaNia.Layout.PartitionGrid {
       }
 
       private void RouteAffectedEdges(LayoutGraph graph, IDataProvider interEdgeDP) {
+        IDataProvider previousProvider = graph.GetDataProvider(affectedEdgesDpKey);
         graph.AddDataProvider(affectedEdgesDpKey, interEdgeDP);
         ILayoutAlgorithm strategy = edgeRouter.PathFinderStrategy;
         if (strategy is ChannelEdgeRouter.OrthogonalShortestPathPathFinder) {
@@ -192,6 +193,9 @@ namespace zaldaNia.Layout.PartitionGrid {
         }
         RouteWithMargin(graph);
         graph.RemoveDataProvider(affectedEdgesDpKey);
+        if (previousProvider != null) {
+          graph.AddDataProvider(affectedEdgesDpKey, previousProvider);
+        }
       }
 
       private void RouteAllEdges(LayoutGraph graph, IDataProvider interEdgeDP) {
