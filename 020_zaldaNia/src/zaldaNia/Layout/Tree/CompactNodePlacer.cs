@@ -179,7 +179,7 @@ namespace zaldaNia.Layout.Tree
 
 		public virtual void SetAspectRatio(double value)
 		{
-			if (value < 0)
+			if (value <= 0)
 			{
 				throw new System.ArgumentException("The aspect ratio needs to be positive!");
 			}
