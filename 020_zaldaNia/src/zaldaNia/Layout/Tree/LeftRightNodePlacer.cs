@@ -133,7 +133,7 @@ namespace zaldaNia.Layout.Tree
             left = leftRightProvider.GetBool(child);
           }
           ConnectorDirection direction;
-          if (placeLastOnBottom && childIndex == lastIndex) {
+          if (placeLastOnBottom && childIndex == lastIndex && !busStyle) {
             direction = ConnectorDirection.Up;
           } else if (left) {
             direction = ConnectorDirection.Right;
@@ -164,7 +164,7 @@ namespace zaldaNia.Layout.Tree
 
       if (localRoot.OutDegree == 0) {
         AddParentConnector(localRoot, parentConnectorDirection, subtreeShape);
-        return rootShape;
+        return subtreeShape;
       }
 
       bool halveFirstDistance = localRoot.InDegree > 0 && splitRoots != null && splitRoots.Contains(localRoot.FirstInEdge.Source);
@@ -273,6 +273,7 @@ namespace zaldaNia.Layout.Tree
       rootShape.MoveY(-rootShape.GetMaxY() - minVerticalChildDistance * 0.5 - 0.5);
       BorderLine rightBorder = new BorderLine(double.MinValue, double.MaxValue, 0);
       BorderLine topBorder = new BorderLine(double.MinValue, double.MaxValue, 0);
+      RotatedSubtreeShape childrenShape = null;
 
       for (IEdgeCursor cursor = localRoot.GetOutEdgeCursor(null); cursor.Ok; cursor.Next()) {
         RotatedSubtreeShape childShape = GetSubtreeShape(cursor.Edge.Target);
@@ -284,6 +285,11 @@ namespace zaldaNia.Layout.Tree
         rightBorder.MergeSegment(0, childShape.GetBoundsMaxY(), childShape.GetConnectorX());
         childShape.AddRightBorderTo(rightBorder);
         childShape.UpdateBounds();
+        if (childrenShape == null) {
+          childrenShape = childShape;
+        } else {
+          childrenShape.Merge(childShape);
+        }
       }
 
       RootAlignment.Center.PlaceParent(rootShape, childrenShape, spacing, IsFromSketchMode(), graph);
