@@ -209,9 +209,9 @@ namespace zaldaNia.Layout.Tree {
 				rootShape.calculateCoordinatesFromLastMatrix();
 				return rootShape.getShape();
 			} finally {
-				subtreeShapeProvider = null;
-				nodeShapeProvider = null;
-				graph = null;
+				m_subtreeShapeProvider = null;
+				m_shapeNodeShapeProvider = null;
+				m_graph = null;
 			}
 		}
 
