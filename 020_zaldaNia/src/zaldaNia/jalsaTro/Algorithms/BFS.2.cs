@@ -115,11 +115,12 @@ namespace zaldaNia.jalsaTro.Algorithms {
         {
             Node n = nc.Node;
             double d = maxDist.GetDouble(n);
+            if(d == -100d)
+                continue;
             for(catmolopqhi ec = n.CreateOutEdgeCursor(); ec.Ok; ec.Next())
             {
                 Edge e = ec.Edge;
-                // Edges with a false predicate are ignored. An unreached node still propagates
-                // from -100, so its targets may get values above -100.
+                // Edges with a false predicate are ignored. Unreached nodes do not propagate.
                 if(predicate.GetBool(e) && d + dist.GetDouble(e) > maxDist.GetDouble(e.Target))
                 {
                     maxDist.SetDouble(e.Target, d + dist.GetDouble(e));
@@ -183,6 +184,9 @@ namespace zaldaNia.jalsaTro.Algorithms {
             }
         }
 
+        EdgeList result = new EdgeList();
+        try
+        {
         NodeList order = TopologicalSort.SortNodes(g);
         while(!order.Empty)
         {
@@ -200,7 +204,6 @@ namespace zaldaNia.jalsaTro.Algorithms {
             }
         }
 
-        EdgeList result = new EdgeList();
         // sink always gets a parent, because every original sink is linked to it.
         Node current = ((Edge) parentEdge.Get(sink)).Source;
         while(current != source)
@@ -215,6 +218,9 @@ namespace zaldaNia.jalsaTro.Algorithms {
             }
         }
 
+        }
+        finally
+        {
         // Removing the helper nodes also removes the helper edges, which restores the original
         // structure.
         g.RemoveNode(source);
@@ -222,6 +228,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
         g.olrqiaqbmqbflh(distance);
         g.olrqiaqbmqbflh(parentEdge);
         g.kagbbnmlmefgkl(length);
+        }
         return result;
     }
 
