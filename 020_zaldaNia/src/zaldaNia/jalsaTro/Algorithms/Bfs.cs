@@ -171,10 +171,14 @@ namespace zaldaNia.jalsaTro.Algorithms
 					}
 				}
 				// The check runs after layer depth-1 is stored and layer depth has been filled.
-				// With maxLayers = 2, layers 0 and 1 are returned, but nodes of layer 2 already
-				// carry ID 2 in layerIDMap without appearing in the result.
+				// With maxLayers = 2, layers 0 and 1 are returned, and nodes of layer 2 are reset
+				// to -1 in layerIDMap since they do not appear in the result.
 				if (maxLayers > 0 && depth == maxLayers)
 				{
+					for (INodeCursor cutNodes = layer.Nodes(); cutNodes.Ok; cutNodes.Next())
+					{
+						layerIDMap.SetInt(cutNodes.Node, -1);
+					}
 					break;
 				}
 			}
