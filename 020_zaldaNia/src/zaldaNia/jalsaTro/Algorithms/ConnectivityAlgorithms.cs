@@ -63,8 +63,8 @@ namespace zaldaNia.jalsaTro.Algorithms {
 			if (graph.Empty) {
 				return true;
 			}
-			// Fewer than N-1 edges cannot connect N nodes, so this avoids the labelling pass.
-			if (graph.E < graph.N - 1) {
+			// A tree on N nodes has exactly N-1 edges, so any other count fails before the labelling pass.
+			if (graph.E != graph.N - 1) {
 				return false;
 			}
 			return LabelComponents(graph, zaldaNia.jalsaTro.Algorithms.Util.MapFactory.CreateIndexNodeMap(new int[graph.N])) <= 1;
