@@ -493,8 +493,12 @@ namespace zaldaNia.jalsaTro.Algorithms.Geometry
 			}
 
 			// Rotated: tests each of the four edges against the rectangle grown by eps. An
-			// axis-parallel rectangle lying wholly inside the oriented one, with the anchor
-			// outside, meets no edge and gives false here.
+			// axis-parallel rectangle lying wholly inside the oriented one meets no edge, so
+			// its origin is tested for containment first.
+			if (Contains(orientedRectangle, rectangle.originX, rectangle.originY, eps))
+			{
+				return true;
+			}
 			var points = GetCorners(orientedRectangle);
 			if (Contains(points[0].XValue, points[0].YValue, points[1].XValue, points[1].YValue, rectangle, eps))
 			{
