@@ -162,13 +162,13 @@ namespace zaldaNia.jalsaTro.Algorithms.Geometry
             for (INodeCursor cursor = nodes.Nodes(); cursor.Ok; cursor.Next())
             {
                 Edge hullEdge = last.LastOutEdge;
-                last = cursor.Node;
-                Point2D point = (Point2D)pointData.Get(last);
+                Point2D point = (Point2D)pointData.Get(cursor.Node);
                 if (point.Equals(lastPoint))
                 {
                     Logger.Log("PRECONDITION VIOLATED! Identical points given to Triangulator!");
                     continue;
                 }
+                last = cursor.Node;
                 lastPoint = point;
                 // Step backwards along the hull to just before the first edge visible from the new
                 // point.
