@@ -36,7 +36,25 @@ namespace zaldaNia.jalsaTro.Algorithms {
 			return TreeAlgorithms.IsUndirectedTree(graph);
 		}
 		public static bool IsEulerian(Graph graph) {
-			return TreeAlgorithms.IsDirectedRootedTree(graph);
+			INodeCursor nodes = graph.CreateNodeCursor();
+			while (nodes.Ok) {
+				int balance = 0;
+				INodeCursor successors = nodes.Node.CreateSuccessorCursor();
+				while (successors.Ok) {
+					balance++;
+					successors.Next();
+				}
+				INodeCursor predecessors = nodes.Node.CreatePredecessorCursor();
+				while (predecessors.Ok) {
+					balance--;
+					predecessors.Next();
+				}
+				if (balance != 0) {
+					return false;
+				}
+				nodes.Next();
+			}
+			return ConnectivityAlgorithms.IsStronglyConnected(graph);
 		}
 		/// <summary>
 		/// Returns false at the first self-loop found; an edgeless graph counts as having none.
