@@ -118,7 +118,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
             }
 
             public virtual void MovePreviousNode() {
-                Touch();
+                Prev();
                 if (!Ok) {
                     ThrowPrevEOC();
                 }
