@@ -283,6 +283,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 					if (current == c1)
 					{
 						current = c2;
+						c2.Reset2();
 					}
 				}
 			}
@@ -297,6 +298,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 					if (current == c2)
 					{
 						current = c1;
+						c1.SeekToEnd();
 					}
 				}
 			}
