@@ -162,11 +162,11 @@ namespace zaldaNia.Algorithms
       }
 
       // calculate the maximal possible path cost
-      if (Int32.MaxValue / nn < maxCost)
+      if ((Int32.MaxValue - 1) / nn < maxCost)
       {
         throw new Exception("MinCostFlow Error: maxPathCost overflow!");
       }
-      maxCost *= nn;
+      maxCost = maxCost * nn + 1;
 
       // connect every node with the first node in both directions
       EdgeList artificialEdges = new EdgeList();
@@ -251,6 +251,8 @@ namespace zaldaNia.Algorithms
       AbortHandler abortHandler = AbortHandler.GetFromGraph(graph);
 
       // Start phase loop
+      try
+      {
       while (delta > 0)
       {
         statistics.scalings++;
@@ -343,6 +345,19 @@ namespace zaldaNia.Algorithms
           }
         }
         delta /= 2;
+      }
+      }
+      catch
+      {
+        for (IEdgeCursor ec = reversedEdges.GetEdgeCursor(); ec.Ok; ec.Next())
+        {
+          G.ReverseEdge(ec.Edge);
+        }
+        for (IEdgeCursor ec = artificialEdges.GetEdgeCursor(); ec.Ok; ec.Next())
+        {
+          G.RemoveEdge(ec.Edge);
+        }
+        throw;
       }
 
       // restore reversed edges
@@ -450,11 +465,16 @@ namespace zaldaNia.Algorithms
     {
       int maxFlow = new MaxFlow().Calculate(graph, source, sink, upper, flowMap);
       INodeMap supply = graph.CreateNodeMap();
-      supply.SetInt(source, maxFlow);
-      supply.SetInt(sink, -maxFlow);
-      int result = MinimalCostFlow(graph, upper, cost, (IAccessor) supply, flowMap, duals);
-      graph.DisposeNodeMap(supply);
-      return result;
+      try
+      {
+        supply.SetInt(source, maxFlow);
+        supply.SetInt(sink, -maxFlow);
+        return MinimalCostFlow(graph, upper, cost, (IAccessor) supply, flowMap, duals);
+      }
+      finally
+      {
+        graph.DisposeNodeMap(supply);
+      }
     }
 
 
