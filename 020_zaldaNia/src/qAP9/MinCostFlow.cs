@@ -115,11 +115,11 @@ namespace qAP9
             }
 
             // ensure that the cost of the auxiliary edges does not overflow 
-            if (int.MaxValue / nodeCount < maxCost)
+            if ((int.MaxValue - 1) / nodeCount < maxCost)
             {
                 throw new Exception("Internal error: maxPathCost overflow!");
             }
-            maxCost *= nodeCount;
+            maxCost = maxCost * nodeCount + 1;
 
             // connect all nodes with the reference node in both directions
             Phhn auxiliaryEdges = new Phhn();
