@@ -902,6 +902,10 @@ namespace qAP9
 				remaining.Add(nodes.qjnJ);
 				nodes.fj57();
 			}
+			if (remaining.rr())
+			{
+				return;
+			}
 			CollectMinimal(remaining, candidates);
 			if (candidates.rr())
 			{
