@@ -45,7 +45,7 @@ namespace qAP9
 		}
 
 		/// <summary>
-		/// Prepares the sweep to report the pairs of segments that meet at each event point.
+		/// Runs the sweep and reports the pairs of segments that meet at each event point.
 		/// </summary>
 		/// <param name="geometry"> the geometry </param>
 		/// <param name="segments"> the segments </param>
@@ -57,6 +57,7 @@ namespace qAP9
 			edgeData = null;
 			nodeData = null;
 			mode = 1;
+			Run(geometry, segments);
 		}
 
 		/// <summary>
