@@ -1161,7 +1161,7 @@ namespace zaldaNia.jalsaTro.Layout.Circular
 					outAngleMap.SetDouble(e, outAngle);
 				}
 
-				if ((wx!=0)&&(wy!=0))
+				if ((wx!=0)||(wy!=0))
 				{
 					double angle = AngleConverter.tarfglbpj(Math.Atan2(wy, wx));
 					if (angle<0)
@@ -1227,7 +1227,7 @@ namespace zaldaNia.jalsaTro.Layout.Circular
 					outAngleMap.SetDouble(edge, angle);
 				
 					if (m_fromSketchMode)					
-						sketchAngles.SetDouble(edge, sketchAngles.GetDouble(edge)-alpha);			
+						sketchAngles.SetDouble(edge, sketchAngles.GetDouble(edge)-AngleConverter.lfnqhcclr(alpha));			
 				
 					edges.Next();
 				}
