@@ -1698,7 +1698,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
                     // The leftover range is split between both ends. For example, 0..45 with count
                     // 3 gives spacing 22 and margin 1, so the positions are 0.5, 22.5, 44.5.
                     double margin = BusRouter.RoundNearest((jam2 - jam) % spacing);
-                    for (double proximity = jam + 0.5 * margin; proximity <= jam2; proximity += spacing)
+                    for (double proximity = jam + 0.5 * margin; result.Count < count && proximity <= jam2; proximity += spacing)
                     {
                         result.Add(BusRouter.RoundNearest(proximity));
                     }
