@@ -2822,8 +2822,8 @@ namespace zaldaNia.jalsaTro.Layout.Multipage {
         public int Compare(object o1, object o2) {
           int priority1 = builder.edgeQueue.GetPriority(o1);
           int priority2 = builder.edgeQueue.GetPriority(o2);
-          // Compares with the arguments swapped, so edges are sorted by descending priority value.
-          return SortHelper.Compare(priority2, priority1);
+          // Ascending priority value, so the strongest bonds come first.
+          return SortHelper.Compare(priority1, priority2);
         }
       }
     }
