@@ -626,11 +626,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
         LayerRow cmp1 = (LayerRow) o1;
         LayerRow cmp2 = (LayerRow) o2;
 
-        // Fixed lanes sort after free ones, and two fixed lanes compare equal, so the sort keeps
-        // their relative order only if it is stable.
+        // Fixed lanes sort after free ones, and two fixed lanes compare by index, so they keep
+        // their order.
         if (cmp1.IndexFixed)
         {
-          return cmp2.IndexFixed ? 0 : 1;
+          return cmp2.IndexFixed ? cmp1.CompareTo(o2) : 1;
         }
         else if (cmp2.IndexFixed)
         {
@@ -657,10 +657,10 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
         IncrementalNodeInfo cmp1 = (IncrementalNodeInfo) o1;
         IncrementalNodeInfo cmp2 = (IncrementalNodeInfo) o2;
 
-        // Fixed columns sort after free ones, and two fixed columns compare equal.
+        // Fixed columns sort after free ones, and two fixed columns compare by index.
         if (cmp1.IndexFixed)
         {
-          return cmp2.IndexFixed ? 0 : 1;
+          return cmp2.IndexFixed ? cmp1.CompareTo(o2) : 1;
         }
         else if (cmp2.IndexFixed)
         {
