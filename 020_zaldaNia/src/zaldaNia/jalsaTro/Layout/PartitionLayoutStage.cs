@@ -190,6 +190,7 @@ namespace zaldaNia.jalsaTro.Layout
 			{
 				// The inter-edge map is registered under the key that the path finder and
 				// distribution stage are pointed at, so only inter-edges are routed.
+				IDataAccessor oldInterEdges = graph.GetDataProvider(this.interEdgeDPKey);
 				graph.AddDataProvider(this.interEdgeDPKey, interEdgeDP);
 				ILayoutStage ilayouter = router.PathFinderStrategy;
 				if (ilayouter is ChannelEdgeRouter.SelectiveEdgeRouter)
@@ -207,6 +208,10 @@ namespace zaldaNia.jalsaTro.Layout
 				}
 				DoLayoutImpl(graph);
 				graph.RemoveDataProvider(this.interEdgeDPKey);
+				if (oldInterEdges != null)
+				{
+					graph.AddDataProvider(this.interEdgeDPKey, oldInterEdges);
+				}
 			}
 			/// <summary>
 			/// Edges inside partitions get fixed port constraints built from their current ports so
