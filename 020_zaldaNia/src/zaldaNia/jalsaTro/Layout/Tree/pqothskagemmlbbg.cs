@@ -177,12 +177,10 @@ namespace zaldaNia.jalsaTro.Layout.Tree
 			zaldaNia.jalsaTro.Layout.Tree.TransformableShape sum = CreateNodeShape(localRoot);
 			zaldaNia.jalsaTro.Layout.Tree.TransformableShape current = CreateNodeShape(localRoot);
 
-			// A leaf is adjusted through sum but current is returned, so the port adjustments on
-			// sum are not part of the result.
 			if (localRoot.OutDegree == 0)
 			{
 				AdjustToPortConstraint(localRoot, parentConnectorDirection, sum);
-				return current;
+				return sum;
 			}
 
 			zaldaNia.jalsaTro.Algorithms.Edge firstEdge = localRoot.FirstOutEdge;
