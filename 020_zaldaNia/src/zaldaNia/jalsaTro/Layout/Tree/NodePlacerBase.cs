@@ -240,9 +240,9 @@ namespace zaldaNia.jalsaTro.Layout.Tree
 			}
 			finally
 			{
-				subtreeShapeProvider = null;
-				nodeShapeProvider = null;
-				graph = null;
+				this.subtreeShapeProvider = null;
+				this.nodeShapeProvider = null;
+				this.graph = null;
 			}
 		}
 
