@@ -302,12 +302,12 @@ lastPoint = p;
 }
 if (foundDuplicate || lastPoint.Equals(gd.GetAbsoluteTargetPoint(edge)))
 {
-DoublyLinkedList bends = gd.GetEdgePathPoints(edge);
+DoublyLinkedList bends = gd.GetFullPathPoints(edge);
 // Each cell is compared to the point before it. Equal neighbours are removed, so runs of
 // duplicates shrink to one point.
 Point2D previous = (Point2D)bends.FirstCell.Info;
 LinkedNode c = bends.FirstCell.Previous();
-while (c != bends.LastCell)
+while (c != null)
 {
 if (c.Info.Equals(previous))
 {
