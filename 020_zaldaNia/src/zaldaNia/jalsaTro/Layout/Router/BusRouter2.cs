@@ -289,6 +289,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 				// attached.
 				tracer.SetBusEnabled(false);
 				tracer.Trace(busEdgeList.Edges(), hubGraph, sourceEdgeMap, targetEdgeMap);
+				graph.DisposeEdgeMap(hubEdgeMap);
 				hider.HideNodes(busHubNodes.Nodes());
 				hider.HideEdges();
 			}
@@ -487,6 +488,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 				}
 				ec.Next();
 			}
+			graph.DisposeNodeMap(nodeMapping);
 			return hubGraph;
 		}
 
