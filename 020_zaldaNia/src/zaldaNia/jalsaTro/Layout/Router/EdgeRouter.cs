@@ -441,6 +441,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
             if (epsilonChannelIgnored && Math.Abs(segment.Start.XValue - segment.End.XValue) < epsilon)
             {
                 segment.SubChannel = 0;
+                maxSubChannel = Math.Max(maxSubChannel, 0);
                 return;
             }
             sbyte type = segment.ClassifyAgainst(centerValue);
@@ -502,8 +503,8 @@ namespace zaldaNia.jalsaTro.Layout.Router
             // The segment takes the next lane above everything it overlaps. The point after it
             // restores the previous level, so later segments only see this lane inside its
             // interval.
-            inserted.Info = new FlaggedPoint(segment.Start.X, level + 1d);
-            levels.InsertAfter(new FlaggedPoint(segment.End.X, endLevel), inserted);
+            inserted.Info = new FlaggedPoint(segment.Start.X, level + 1d, low.IsLowerBound);
+            levels.InsertAfter(new FlaggedPoint(segment.End.X, endLevel, high.IsLowerBound), inserted);
             // For example, if the levels covered are -1 and 0, level becomes 0 and the segment
             // gets sub channel 1. The first segment in an empty channel gets 0, because the
             // sentinels hold -1.
