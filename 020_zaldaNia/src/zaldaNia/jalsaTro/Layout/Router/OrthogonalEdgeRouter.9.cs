@@ -457,11 +457,11 @@ namespace zaldaNia.jalsaTro.Layout.Router {
                {
                   if (bn)
                   {
-                     anchorY = GetNearestGridLine(route);
+                     anchorY = ChooseGridLine(route, graphData.jjdradtjfl(node));
                   }
                   else
                   {
-                     anchorY = ChooseGridLine(route, graphData.jjdradtjfl(node));
+                     anchorY = GetNearestGridLine(route);
                   }
                }
                else
