@@ -449,9 +449,8 @@ using zaldaNia.jalsaTro.Util.Geom;
                     {
                         if(preferNodeCenter)
                         {
-                            // In this vertical branch FindNearestGridLineAlongAxis and
-                            // ChooseGridLine with the node coordinate are swapped compared with
-                            // the horizontal branch.
+                            // Unlike the horizontal branch, this vertical branch takes the
+                            // nearest grid line rather than the one at the node coordinate.
                             y = this.FindNearestGridLineAlongAxis(info);
                         }
                         else if(Math.Abs(info.dpg.YValue - reference.YValue) <= Math.Abs(info.b.YValue - reference.YValue))
@@ -467,11 +466,11 @@ using zaldaNia.jalsaTro.Util.Geom;
                     {
                         if(preferNodeCenter)
                         {
-                            y = this.FindNearestGridLineAlongAxis(info);
+                            y = this.ChooseGridLine(info, this.geometry.bbqcgsllfo(node));
                         }
                         else
                         {
-                            y = this.ChooseGridLine(info, this.geometry.bbqcgsllfo(node));
+                            y = this.FindNearestGridLineAlongAxis(info);
                         }
                     }
                     else
