@@ -306,10 +306,10 @@ namespace zaldaNia.jalsaTro.Layout.Router
         public virtual int MinimumDistance { get { return ConvertUtil.a(bendPenalty * 2); } set { if ((System.Math.Abs(value) >= 4)) { bendPenalty = System.Math.Abs(0.5 * value); this.borderCapacity = this.bendPenalty; } } }
         public virtual bool CoupledDistances { get { return !this.uncoupledDistances; } set { this.uncoupledDistances = !value; } }
         /// <summary>
-        /// Values whose magnitude is below 2 are ignored. Unlike GridSpacing, a negative value of
-        /// magnitude 2 or more is stored with its sign.
+        /// Values whose magnitude is below 2 are ignored. As with GridSpacing, a negative value is
+        /// stored as its absolute value.
         /// </summary>
-        public virtual int MinimumDistanceToNode { get { return minimumNodeDistance; } set { if ((System.Math.Abs(value) >= 0x2)) { this.minimumNodeDistance = value; } } }
+        public virtual int MinimumDistanceToNode { get { return minimumNodeDistance; } set { if ((System.Math.Abs(value) >= 0x2)) { this.minimumNodeDistance = System.Math.Abs(value); } } }
         public virtual bool LocalCrossingMinimization { get { return localCrossingMinimizationEnabled; } set { this.localCrossingMinimizationEnabled = value; } }
         /// <summary>
         /// The ratio is clamped into [0, 1] rather than rejected, so 1.5 is stored as 1.0 and -0.2
