@@ -134,10 +134,9 @@ namespace zaldaNia.jalsaTro.Layout.Router
 			get { return minimumNodeDistance; }
 			set
 			{
-				// The magnitude is checked but the signed value is stored, so -5 is kept as -5.
 				if (System.Math.Abs (value) >= 2)
 				{
-					minimumNodeDistance = value;
+					minimumNodeDistance = System.Math.Abs (value);
 				}
 			}
 		}
