@@ -472,19 +472,19 @@ namespace zaldaNia.jalsaTro.Layout.Router
                     // A free port open to several sides adds its connections to every one of them.
                     if ((D.frjgclngtaiho(CompassFlags.North)))
                     {
-                        sideConnectionCounts[0] += nodeInfo.Connections;
+                        sideConnectionCounts[0] = System.Math.Max(sideConnectionCounts[0], 0) + nodeInfo.Connections;
                     }
                     if ((D.frjgclngtaiho(CompassFlags.South)))
                     {
-                        sideConnectionCounts[1] += nodeInfo.Connections;
+                        sideConnectionCounts[1] = System.Math.Max(sideConnectionCounts[1], 0) + nodeInfo.Connections;
                     }
                     if ((D.frjgclngtaiho(CompassFlags.West)))
                     {
-                        sideConnectionCounts[2] += nodeInfo.Connections;
+                        sideConnectionCounts[2] = System.Math.Max(sideConnectionCounts[2], 0) + nodeInfo.Connections;
                     }
                     if ((D.frjgclngtaiho(CompassFlags.East)))
                     {
-                        sideConnectionCounts[3] += nodeInfo.Connections;
+                        sideConnectionCounts[3] = System.Math.Max(sideConnectionCounts[3], 0) + nodeInfo.Connections;
                     }
                 }
             }
@@ -500,8 +500,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
                 {
                     portCellLists[i] = new zaldaNia.jalsaTro.Algorithms.PointPath();
                     // -1 marks a side that no free port allows. It is lifted to a real count only
-                    // by the first add, which starts from -1, so a side with c connections holds c
-                    // - 1.
+                    // by the first add, which starts from 0.
                     sideConnectionCounts[i] = -1;
                     i++;
                 }
