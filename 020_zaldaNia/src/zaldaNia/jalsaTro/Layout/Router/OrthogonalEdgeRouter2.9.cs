@@ -684,19 +684,19 @@ namespace zaldaNia.jalsaTro.Layout.Router
 					}
 					if (candidate.HasDirection (PortDirections.North))
 					{
-						sideConnectionCounts[0] += entry.Connections;
+						sideConnectionCounts[0] = System.Math.Max (sideConnectionCounts[0], 0) + entry.Connections;
 					}
 					if (candidate.HasDirection (PortDirections.South))
 					{
-						sideConnectionCounts[1] += entry.Connections;
+						sideConnectionCounts[1] = System.Math.Max (sideConnectionCounts[1], 0) + entry.Connections;
 					}
 					if (candidate.HasDirection (PortDirections.West))
 					{
-						sideConnectionCounts[2] += entry.Connections;
+						sideConnectionCounts[2] = System.Math.Max (sideConnectionCounts[2], 0) + entry.Connections;
 					}
 					if (candidate.HasDirection (PortDirections.East))
 					{
-						sideConnectionCounts[3] += entry.Connections;
+						sideConnectionCounts[3] = System.Math.Max (sideConnectionCounts[3], 0) + entry.Connections;
 					}
 				}
 			}
@@ -714,8 +714,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 				{
 					this.sideLists[i] = new DoublyLinkedList ();
 					// -1 marks a side that has no free candidate yet. The first addition then
-					// starts from -1, so a side that gets free candidates shows one less than
-					// their connection count.
+					// starts from 0.
 					this.sideConnectionCounts[i] = - 1;
 				}
 			}
