@@ -622,17 +622,17 @@ namespace zaldaNia.jalsaTro.Layout.Labeling {
 				}
 				// With group overlaps allowed, a label is exempt from segments of edges that share
 				// its edge's source group id or target group id.
-				if (this.allowEdgeGroupOverlap && segment.GetEdge() != null) {
+				if (this.allowEdgeGroupOverlap && segment.GetEdge() != null && label.Owner is IEdgeLabelLayout) {
 					zaldaNia.jalsaTro.Algorithms.Edge edge = segment.GetEdge();
 					zaldaNia.jalsaTro.Algorithms.IDataAccessor groupIds = this.graph.GetDataProvider(PortConstraintKeys.SourceGroupIdDpKey);
-					object groupId = groupIds.Get(edge);
+					object groupId = groupIds == null ? null : groupIds.Get(edge);
 					// Comparing through the group id of the edge segment keeps a null id from
 					// matching anything.
 					if (groupId != null && groupId.Equals(groupIds.Get(this.graph.GetEdgeForLabelLayout((IEdgeLabelLayout) label.Owner)))) {
 						return;
 					}
 					groupIds = this.graph.GetDataProvider(PortConstraintKeys.TargetGroupIdDpKey);
-					groupId = groupIds.Get(edge);
+					groupId = groupIds == null ? null : groupIds.Get(edge);
 					if (groupId != null && groupId.Equals(groupIds.Get(this.graph.GetEdgeForLabelLayout((IEdgeLabelLayout) label.Owner)))) {
 						return;
 					}
