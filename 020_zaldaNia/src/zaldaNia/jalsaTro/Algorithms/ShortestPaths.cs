@@ -516,8 +516,8 @@ namespace zaldaNia.jalsaTro.Algorithms {
 		neIt = graph.CreateEdgeCursor();
 		for (; neIt.Ok; neIt.Next()) {
 			Edge e = neIt.Edge;
-			if (e != pred[e.Source.Index]) {
-				nonTreeEdges[e.Index] = true;
+			if (e == pred[e.Source.Index]) {
+				nonTreeEdges[e.Index] = false;
 			}
 		}
 	}
