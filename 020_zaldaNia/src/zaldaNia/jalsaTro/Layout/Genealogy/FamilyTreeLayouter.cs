@@ -433,7 +433,37 @@ namespace zaldaNia.jalsaTro.Layout.Genealogy
 			}
 
 			FamilyPlacementLayouter placementLayouter = new FamilyPlacementLayouter(this);
-			PrepareFamilyEdges(graph, placementLayouter);
+			try
+			{
+				PrepareFamilyEdges(graph, placementLayouter);
+			}
+			catch
+			{
+				DisposeMaps(graph);
+				if (groupDp != null)
+				{
+					graph.jbdmqjojorqbgle(gechrcedibmb.GroupDpKey, groupDp);
+				}
+				if (parentNodeIdDp != null)
+				{
+					graph.jbdmqjojorqbgle(gechrcedibmb.ParentNodeIdDpKey, parentNodeIdDp);
+				}
+				if (nodeIdDp != null)
+				{
+					graph.jbdmqjojorqbgle(gechrcedibmb.NodeIdDpKey, nodeIdDp);
+				}
+				if (groupNodeInsetsDp != null)
+				{
+					graph.jbdmqjojorqbgle(gechrcedibmb.GroupNodeInsetsDpKey, groupNodeInsetsDp);
+				}
+				nodeHider.UnhideAll();
+				edgeHider.UnhideAll();
+				if (interGroupEdges != null)
+				{
+					graph.kagbbnmlmefgkl(interGroupEdges);
+				}
+				throw;
+			}
 
 			if (groupDp != null)
 			{
@@ -1088,7 +1118,7 @@ namespace zaldaNia.jalsaTro.Layout.Genealogy
 			if (familyGroups != null)
 			{
 				// remove Groups
-				for (int i = 0; i < familyGroups.Count; i++)
+				for (int i = 0; i < familyGroupNodes.Count; i++)
 				{
 					// The family group nodes were appended in the same order as familyGroups, so
 					// the indices match.
