@@ -398,7 +398,37 @@ namespace zaldaNia.jalsaTro.Layout.Genealogy
 				}
 			}
 			GenealogyCoreLayouter coreLayouter = new GenealogyCoreLayouter(this);
-			this.PrepareGraph(graph, coreLayouter);
+			try
+			{
+				this.PrepareGraph(graph, coreLayouter);
+			}
+			catch
+			{
+				this.Cleanup(graph);
+				if (groupDp != null)
+				{
+					graph.AddDataProvider(GroupingKeys.GroupDpKey, groupDp);
+				}
+				if (parentIdDp != null)
+				{
+					graph.AddDataProvider(GroupingKeys.ParentNodeIdDpKey, parentIdDp);
+				}
+				if (nodeIdDp != null)
+				{
+					graph.AddDataProvider(GroupingKeys.NodeIdDpKey, nodeIdDp);
+				}
+				if (insetsDp != null)
+				{
+					graph.AddDataProvider(GroupingKeys.GroupNodeInsetsDpKey, insetsDp);
+				}
+				groupHider.UnhideAll();
+				edgeHider.UnhideAll();
+				if (groupEdges != null)
+				{
+					graph.DisposeEdgeMap(groupEdges);
+				}
+				throw;
+			}
 			if (groupDp != null)
 			{
 				// This hierarchy is built from the family groups that CreateGroups has just
@@ -1032,7 +1062,7 @@ namespace zaldaNia.jalsaTro.Layout.Genealogy
 			// groups.
 			if (groups != null)
 			{
-				for (int index = 0; index < groups.Count; index++)
+				for (int index = 0; index < groupNodes.Count; index++)
 				{
 					graph.RemoveNode((Node) groupNodes.Get(index));
 				}
