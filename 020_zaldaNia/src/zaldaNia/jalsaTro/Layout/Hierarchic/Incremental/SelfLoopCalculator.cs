@@ -86,9 +86,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
           // Without a source provider the loop leaves the left side. With a provider, 3 is passed
           // as the fallback side.
           sli.SourceSide = spc == null ? 3 : GroupedSameLayerHandler.GetSide((PortConstraint) spc.Get(sl), 3);
-          // Without a target provider the loop also returns on the left side. With a provider the
-          // fallback side is 0, the top.
-          sli.TargetSide = tpc == null ? 3 : GroupedSameLayerHandler.GetSide((PortConstraint) tpc.Get(sl), 0);
+          // Without a target provider, or without a constraint for the loop, it returns on the top.
+          sli.TargetSide = tpc == null ? 0 : GroupedSameLayerHandler.GetSide((PortConstraint) tpc.Get(sl), 0);
           size++;
         }
       }
@@ -141,7 +140,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
           }
           sli.Edge = e;
           sli.SourceSide = spc == null ? 3 : GroupedSameLayerHandler.GetSide((PortConstraint) spc.Get(e), 3);
-          sli.TargetSide = tpc == null ? 3 : GroupedSameLayerHandler.GetSide((PortConstraint) tpc.Get(e), 0);
+          sli.TargetSide = tpc == null ? 0 : GroupedSameLayerHandler.GetSide((PortConstraint) tpc.Get(e), 0);
           size++;
         }
         // The walk moves towards earlier cells and stops at the first null cell.
