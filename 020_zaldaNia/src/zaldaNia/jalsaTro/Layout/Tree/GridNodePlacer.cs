@@ -357,9 +357,7 @@ namespace zaldaNia.jalsaTro.Layout.Tree
                 layoutGraph.bmkfmoraoiatd(second);
                 zaldaNia.jalsaTro.Algorithms.Geometry.Point2D firstLocation = NodePlacerBase.TransformPoint(this.placer.modificationMatrix, new zaldaNia.jalsaTro.Algorithms.Geometry.Point2D(layoutGraph.tmkp(first), layoutGraph.mtpk(first)));
                 zaldaNia.jalsaTro.Algorithms.Geometry.Point2D secondLocation = NodePlacerBase.TransformPoint(this.placer.modificationMatrix, new zaldaNia.jalsaTro.Algorithms.Geometry.Point2D(layoutGraph.tmkp(second), layoutGraph.mtpk(second)));
-                // Equal X values return 1, never 0, so two nodes at the same position are never
-                // reported as equal.
-                return firstLocation.XValue < secondLocation.XValue ? -1 : 1;
+                return firstLocation.XValue < secondLocation.XValue ? -1 : (firstLocation.XValue > secondLocation.XValue ? 1 : 0);
             }
         }
 
