@@ -127,14 +127,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
       }
       public object Get(object dataHolder)
       {
-        IDataAccessor provider = this.owner.wrappedProvider;
-        if (provider != null)
-        {
-          object obj = provider.Get(dataHolder);
-          if (obj != null)
-            return obj;
-        }
-        return owner.wrappingProvider.Get(dataHolder);
+        return owner.Get(dataHolder);
       }
       public int GetInt(object dataHolder)
       {
