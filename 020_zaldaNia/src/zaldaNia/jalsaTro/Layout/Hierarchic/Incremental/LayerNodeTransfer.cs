@@ -119,9 +119,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			int num = 0;
 			while (offset < 0)
 			{
-				// The type is taken from the source layer that will later land at index 0 of the
-				// grown list.
-				targetLayers.Insert(srcLayers.GetRow(num).Type, 0);
+				// The type is taken from the source layer that will later land at this index.
+				targetLayers.Insert(srcLayers.GetRow(num).Type, num);
 				num++;
 				offset++;
 			}
