@@ -285,6 +285,7 @@ namespace qAP9
 				if (!active.vj5N() && active == first)
 				{
 					active = second;
+					second.nj5c();
 				}
 			}
 			
@@ -294,6 +295,7 @@ namespace qAP9
 				if (!active.vj5N() && active == second)
 				{
 					active = first;
+					first.wj5d();
 				}
 			}
 			
