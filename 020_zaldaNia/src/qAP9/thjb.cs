@@ -204,6 +204,9 @@ namespace qAP9
                 }
             }
 
+            Phhn path = new Phhn();
+            try
+            {
             // calculate longest path to every other node
             Cqsf toCheck = khjP.HhjY(graph);
             while (!toCheck.kqOp())
@@ -225,7 +228,6 @@ namespace qAP9
                 }
             }
 
-            Phhn path = new Phhn();
             rAp6 node = ((Edge)pred.sjEN(virtTarget)).Source;
             while (node != virtSource)
             {
@@ -237,11 +239,15 @@ namespace qAP9
                 }
             }
 
+            }
+            finally
+            {
             graph.ejbq(virtSource);
             graph.ejbq(virtTarget);
             graph.Djb6(nd);
             graph.Djb6(pred);
             graph.Fjbv(lengths);
+            }
             return path;
         }
 
