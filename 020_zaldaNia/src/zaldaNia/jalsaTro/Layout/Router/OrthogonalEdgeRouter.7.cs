@@ -454,7 +454,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 						continue;
 					}
 					NodeRouteInfo2 o = (NodeRouteInfo2) this.edgeRouteSelection.Get(n);
-					if (o.p() < limit && o.f)
+					if (o.p() < limit && !o.f)
 					{
 						continue;
 					}
