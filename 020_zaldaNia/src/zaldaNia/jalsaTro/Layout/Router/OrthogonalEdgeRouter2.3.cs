@@ -533,12 +533,12 @@ namespace zaldaNia.jalsaTro.Layout.Router
 					{
 						if (ascending)
 						{
-							result = rx.HasDirection(bfbjaisotglid.North) || rx.HasDirection(bfbjaisotglid.East)
+							result &= rx.HasDirection(bfbjaisotglid.North) || rx.HasDirection(bfbjaisotglid.East)
 								|| rx.HasDirection(bfbjaisotglid.West);
 						}
 						else
 						{
-							result = rx.HasDirection(bfbjaisotglid.South) || rx.HasDirection(bfbjaisotglid.East)
+							result &= rx.HasDirection(bfbjaisotglid.South) || rx.HasDirection(bfbjaisotglid.East)
 								|| rx.HasDirection(bfbjaisotglid.West);
 						}
 					}
@@ -546,12 +546,12 @@ namespace zaldaNia.jalsaTro.Layout.Router
 					{
 						if (ascending)
 						{
-							result = rx.HasDirection(bfbjaisotglid.West) || rx.HasDirection(bfbjaisotglid.North)
+							result &= rx.HasDirection(bfbjaisotglid.West) || rx.HasDirection(bfbjaisotglid.North)
 								|| rx.HasDirection(bfbjaisotglid.South);
 						}
 						else
 						{
-							result = rx.HasDirection(bfbjaisotglid.East) || rx.HasDirection(bfbjaisotglid.North)
+							result &= rx.HasDirection(bfbjaisotglid.East) || rx.HasDirection(bfbjaisotglid.North)
 								|| rx.HasDirection(bfbjaisotglid.South);
 						}
 					}
@@ -562,12 +562,12 @@ namespace zaldaNia.jalsaTro.Layout.Router
 					{
 						if (ascending)
 						{
-							result = rx.HasDirection(bfbjaisotglid.South) || rx.HasDirection(bfbjaisotglid.East)
+							result &= rx.HasDirection(bfbjaisotglid.South) || rx.HasDirection(bfbjaisotglid.East)
 								|| rx.HasDirection(bfbjaisotglid.West);
 						}
 						else
 						{
-							result = rx.HasDirection(bfbjaisotglid.North) || rx.HasDirection(bfbjaisotglid.East)
+							result &= rx.HasDirection(bfbjaisotglid.North) || rx.HasDirection(bfbjaisotglid.East)
 								|| rx.HasDirection(bfbjaisotglid.West);
 						}
 					}
@@ -575,12 +575,12 @@ namespace zaldaNia.jalsaTro.Layout.Router
 					{
 						if (ascending)
 						{
-							result = rx.HasDirection(bfbjaisotglid.East) || rx.HasDirection(bfbjaisotglid.North)
+							result &= rx.HasDirection(bfbjaisotglid.East) || rx.HasDirection(bfbjaisotglid.North)
 								|| rx.HasDirection(bfbjaisotglid.South);
 						}
 						else
 						{
-							result = rx.HasDirection(bfbjaisotglid.West) || rx.HasDirection(bfbjaisotglid.North)
+							result &= rx.HasDirection(bfbjaisotglid.West) || rx.HasDirection(bfbjaisotglid.North)
 								|| rx.HasDirection(bfbjaisotglid.South);
 						}
 					}
