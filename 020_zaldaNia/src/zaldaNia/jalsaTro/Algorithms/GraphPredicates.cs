@@ -38,18 +38,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
 		public static bool IsEulerian(Graph graph) {
 			INodeCursor nodes = graph.CreateNodeCursor();
 			while (nodes.Ok) {
-				int balance = 0;
-				INodeCursor successors = nodes.Node.CreateSuccessorCursor();
-				while (successors.Ok) {
-					balance++;
-					successors.Next();
-				}
-				INodeCursor predecessors = nodes.Node.CreatePredecessorCursor();
-				while (predecessors.Ok) {
-					balance--;
-					predecessors.Next();
-				}
-				if (balance != 0) {
+				if (nodes.Node.InDegree != nodes.Node.OutDegree) {
 					return false;
 				}
 				nodes.Next();
