@@ -67,7 +67,7 @@ namespace qAP9
 			{
 				return 0.0;
 			}
-			if (info == null || info.Wjg7 != default(Olie) || info.PYA8().rYl0(info.vYqJ()))
+			if (info.Wjg7 != default(Olie) || info.PYA8().rYl0(info.vYqJ()))
 			{
 				CountCrossings(entrance, info, info.PYA8().wYlE, info.vYqJ().wYlE, true, null, false);
 			}
