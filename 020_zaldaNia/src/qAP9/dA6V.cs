@@ -31,25 +31,17 @@ namespace qAP9
                 backup[i] = graph.ijb7(dA6V.BackupKeys[i]);
             }
             new dA6V().Place(graph, rowCount, columnCount, fixedPositions, rowMap, columnMap, timeLimit);
-            if (dA6V.HasFixedNodes(graph, fixedPositions))
+            if (!dA6V.HasFixedNodes(graph, fixedPositions))
             {
-                for (int j = 0; j < dA6V.BackupKeys.Length; j++)
-                {
-                    if (backup[j] != null)
-                    {
-                        graph.ujeh(dA6V.BackupKeys[j], backup[j]);
-                    }
-                }
-                return;
+                graph.ujeh(rlDZ.KlDy, rowMap);
+                graph.ujeh(rlDQ.Xl8P, columnMap);
+                rlDQ layouter = new rlDQ();
+                layouter.KY1Y((vlDV)6);
+                layouter.jYOz(true);
+                layouter.ApplyLayout(graph);
+                graph.Ijbk(rlDZ.KlDy);
+                graph.Ijbk(rlDQ.Xl8P);
             }
-            graph.ujeh(rlDZ.KlDy, rowMap);
-            graph.ujeh(rlDQ.Xl8P, columnMap);
-            rlDQ layouter = new rlDQ();
-            layouter.KY1Y((vlDV)6);
-            layouter.jYOz(true);
-            layouter.ApplyLayout(graph);
-            graph.Ijbk(rlDZ.KlDy);
-            graph.Ijbk(rlDQ.Xl8P);
             for (int j = 0; j < dA6V.BackupKeys.Length; j++)
             {
                 IAMR provider = backup[j];
