@@ -317,12 +317,17 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 			public virtual void RestoreProviders()
 			{
 				zaldaNia.jalsaTro.Util.IIterator it = savedProviders.GetIterator();
-				// Entries are replayed in the order they were saved. If a key was set more than
-				// once, the last entry wins, so the provider registered before the first
-				// SetProvider may not come back.
+				// Entries are replayed newest first. If a key was set more than once, the oldest
+				// entry is applied last, so the provider registered before the first
+				// SetProvider comes back.
+				System.Collections.ArrayList entries = new System.Collections.ArrayList();
 				while (it.HasNext)
 				{
-					SavedProvider p = (SavedProvider) it.Next();
+					entries.Add(it.Next());
+				}
+				for (int i = entries.Count - 1; i >= 0; i--)
+				{
+					SavedProvider p = (SavedProvider) entries[i];
 					graph.RemoveDataProvider(p.key);
 					// A key that had no provider before SetProvider stays removed, not
 					// re-registered with null.
