@@ -104,8 +104,8 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 
     public virtual void Shuffle(object[] a)
     {
-      // Each pass swaps with any index, not only the unshuffled part; two passes run in opposite
-      // directions.
+      // The first pass swaps with any index; the second, run in the opposite direction, swaps only
+      // within the unshuffled part.
       for (int i = 0; i < a.Length; i++)
       {
         int num = NextInt(a.Length);
@@ -115,7 +115,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
       }
       for (int i = a.Length - 1; i >= 0; i--)
       {
-        int num = NextInt(a.Length);
+        int num = NextInt(i + 1);
         object obj2 = a[num];
         a[num] = a[i];
         a[i] = obj2;
