@@ -115,9 +115,9 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 		/// </summary>
 		public virtual bool Contains(Node v)
 		{
-			// An index at or beyond the array length is out of range here, because only Add grows
-			// the array.
-			return this.heapNodes[v.Index] != null;
+			// An index at or beyond the array length belongs to a node that was never added, because
+			// only Add grows the array.
+			return v.Index < this.heapNodes.Length && this.heapNodes[v.Index] != null;
 		}
 
 		/// <summary>
@@ -161,7 +161,8 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 		/// </summary>
 		public virtual void Clear()
 		{
-			// Only slots of nodes that are still in the graph are cleared.
+			// Slots of nodes that are still in the graph are cleared here; the whole array is
+			// cleared below as well, so no stale entry survives.
 			INodeCursor nc = this.graph.CreateNodeCursor();
 			while (nc.Ok)
 			{
@@ -171,6 +172,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 				}
 				nc.Next();
 			}
+			System.Array.Clear(this.heapNodes, 0, this.heapNodes.Length);
 			this.heap.Clear();
 		}
 
