@@ -206,6 +206,9 @@ return ((NodeList)(this.buckets.First)).ohnbgtn();
 */
 public virtual void Clear()
 {
+for(INodeCursor nodeCursor=this.graph.oqjttplshogij();nodeCursor.Ok;nodeCursor.Next()){
+this.SetCells(null,null,nodeCursor.Node);
+}
 this.buckets.Clear();
 this.count=0;
 }
