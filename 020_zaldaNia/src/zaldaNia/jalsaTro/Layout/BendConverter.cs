@@ -242,14 +242,12 @@ public class BendConverter : IDelegatingLayouter
 
   /** Returns whether the source of the given segment is not a dummy node. */
   private bool HasOriginalSource(Edge e, zaldaNia.jalsaTro.Util.INodeMap segments) {
-   // A node counts as an original node unless it has exactly one in-edge and that in-edge is a
-   // segment. Dummies always have exactly one incoming segment.
-   return e.Source.InDegree != 1 || segments.Get(e.Source.FirstInEdge) == null;
+   return e.Source == ((Edge) segments.Get(e)).Source;
   }
 
   /** Returns whether the target of the given segment is not a dummy node. */
   private bool HasOriginalTarget(Edge e, zaldaNia.jalsaTro.Util.INodeMap segments) {
-   return e.Target.InDegree != 1 || segments.Get(e.Target.namgsalcjlat) == null;
+   return e.Target == ((Edge) segments.Get(e)).Target;
   }
  
   /**
