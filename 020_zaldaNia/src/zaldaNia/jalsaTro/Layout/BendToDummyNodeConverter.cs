@@ -289,21 +289,18 @@ namespace zaldaNia.jalsaTro.Layout
       this.edgeToDummyNodes = null;
     }
 
-    /// <summary>
-    /// A segment is the first of its chain when its source has no single incoming segment from a
-    /// chain. The source of a first segment is the original node; the source of any later segment
-    /// is a dummy node whose only incoming edge is mapped.
-    /// </summary>
     private bool IsFirstSegment(Edge edge, DataMap segmentMap)
     {
-      return edge.Source.InDegree != 1 || segmentMap.Get(edge.Source.FirstInEdge) == null;
+      // Dummy nodes are never the source of an original edge, so a segment is the first of its
+      // chain exactly when it starts at the source of its original edge.
+      return edge.Source == ((Edge)segmentMap.Get(edge)).Source;
     }
 
     private bool IsLastSegment(Edge edge, DataMap segmentMap)
     {
-      // This tests the target's in-degree but checks its out-edge: a dummy target has exactly one
-      // incoming edge, and its outgoing segment is mapped unless the target is the original node.
-      return edge.Target.InDegree != 1 || segmentMap.Get(edge.Target.FirstOutEdge) == null;
+      // Dummy nodes are never the target of an original edge, so a segment is the last of its
+      // chain exactly when it ends at the target of its original edge.
+      return edge.Target == ((Edge)segmentMap.Get(edge)).Target;
     }
 
     /// <summary>
