@@ -196,7 +196,7 @@ namespace zaldaNia.jalsaTro.Layout.Circular
     {
       get
       {
-        // Once a sequencer has been assigned, it wins even if it was set to null, and the
+        // Once a non-null sequencer has been assigned, it wins, and the
         // from-sketch setting is then ignored.
         if (customSequencerSet)
         {
@@ -213,7 +213,7 @@ namespace zaldaNia.jalsaTro.Layout.Circular
       set
       {
         customSequencer = value; 
-        customSequencerSet = true;
+        customSequencerSet = value != null;
       }
     }
 
