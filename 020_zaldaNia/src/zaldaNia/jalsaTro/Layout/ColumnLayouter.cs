@@ -824,7 +824,7 @@ namespace zaldaNia.jalsaTro.Layout
 					object stop;
 					if (er.kind == EdgeEvent.Start)
 					{
-						stop = points.Get(1);
+						stop = points.Get(er.index + 1);
 					}
 					else
 					{
