@@ -866,7 +866,7 @@ namespace zaldaNia.jalsaTro.Layout
               if (_distanceRelativeToEdge)
                   lowerSide = atSource ? isPositive(distance) : isNegative(distance);
               else
-                  lowerSide = isPositive(distance);
+                  lowerSide = isNegative(distance);
 
               double x = Math.Min(node.X + node.Width + NODE_MARGIN + bb.Width * 0.5, second_p.X);
               double y = lowerSide ? Math.Max(first_p.Y, second_p.Y) + bb.Height : Math.Min(first_p.Y, second_p.Y) - bb.Height;
