@@ -113,9 +113,9 @@ namespace zaldaNia.jalsaTro.Layout
             {
                 Edge edge = ec.Edge;
                 Edge originalEdge = (Edge)helper.GetOriginalEdge(edge);
-                // Labels are read from the original graph here but from the adapter in the first
-                // pass; both are assumed to return labels in the same order.
-                ILabelLayout[] labels = graph.GetEdgeLabelLayouts(edge);
+                // Labels are read from the adapter, as in the first pass, so they carry the model
+                // and parameter assigned there.
+                ILabelLayout[] labels = helper.GetEdgeLabelLayouts(edge);
                 LabelLayoutInfo[] labelLayouts =
                     (LabelLayoutInfo[])candidateDataMap.Get(originalEdge);
 
@@ -172,6 +172,11 @@ namespace zaldaNia.jalsaTro.Layout
                 throw new NotSupportedException();
             }
 
+            public virtual object DefaultParameter
+            {
+                get { return DefaultParameter2; }
+            }
+
             public virtual object DefaultParameter2
             {
                 get
@@ -222,8 +227,8 @@ namespace zaldaNia.jalsaTro.Layout
                     {
                         result.RemoveCell(cell);
                     }
-                    // Walks backwards through the list, so the loop only runs over the first cell
-                    // and the cells before it.
+                    // Previous() is the tail-ward link, so this walks forward; a removed cell keeps
+                    // that link.
                     cell = cell.Previous();
                 }
 
