@@ -588,7 +588,7 @@ namespace zaldaNia.jalsaTro.Layout.Genealogy
 			finally
 			{
 				// The hidden groups must be shown before helperGroups is removed, and the
-				// providers are put back before Cleanup disposes this run's maps.
+				// providers are put back after Cleanup has disposed this run's maps.
 				groupHider.UnhideAll();
 				graph.RemoveDataProvider(GroupingKeys.GroupDpKey);
 				graph.RemoveDataProvider(GroupingKeys.ParentNodeIdDpKey);
@@ -602,6 +602,7 @@ namespace zaldaNia.jalsaTro.Layout.Genealogy
 					}
 					helperGroups = null;
 				}
+				this.Cleanup(graph);
 				if (groupDp != null)
 				{
 					graph.AddDataProvider(GroupingKeys.GroupDpKey, groupDp);
@@ -619,7 +620,6 @@ namespace zaldaNia.jalsaTro.Layout.Genealogy
 					graph.AddDataProvider(GroupingKeys.GroupNodeInsetsDpKey, insetsDp);
 				}
 				edgeHider.UnhideAll();
-				this.Cleanup(graph);
 			}
 			// Group edges are routed only after the layout and cleanup, since they were hidden
 			// while the rest of the graph was placed.
@@ -653,11 +653,10 @@ namespace zaldaNia.jalsaTro.Layout.Genealogy
 			targetGroupIds = graph.CreateEdgeMap();
 			sourcePortConstraints = graph.CreateEdgeMap();
 			targetPortConstraints = graph.CreateEdgeMap();
-			// This reads the field instead of the getter, so a top layouter that has never been
-			// built gets no sequence constraints.
-			if (this.topLayouter is IncrementalHierarchicLayouter && this.sortFamilyMembers != 0)
+			// This reads the getter, so a top layouter that has never been built is created here.
+			if (this.TopLayouter is IncrementalHierarchicLayouter && this.sortFamilyMembers != 0)
 			{
-				this.sequenceConstraints = ((IncrementalHierarchicLayouter) this.topLayouter).CreateSequenceConstraints(graph);
+				this.sequenceConstraints = ((IncrementalHierarchicLayouter) this.TopLayouter).CreateSequenceConstraints(graph);
 			}
 			this.CreateGroups(graph, coreLayouter);
 			for (INodeCursor nodes = graph.Nodes(); nodes.Ok; nodes.Next())
@@ -1304,7 +1303,12 @@ namespace zaldaNia.jalsaTro.Layout.Genealogy
 				// The insets are re-registered because the first pass consumed them. The providers
 				// are removed again in FamilyGroupingStage.
 				graph.AddDataProvider(GroupingKeys.GroupNodeInsetsDpKey, this.owner.groupInsets);
-				IncrementalHierarchicLayouter hierarchicLayouter = (IncrementalHierarchicLayouter) this.offsetStage.CoreLayouter;
+				ILayouter topCore = this.offsetStage.CoreLayouter;
+				if (topCore is IDelegatingLayouter)
+				{
+					topCore = ((IDelegatingLayouter) topCore).CoreLayouter;
+				}
+				IncrementalHierarchicLayouter hierarchicLayouter = (IncrementalHierarchicLayouter) topCore;
 				hierarchicLayouter.LayoutMode = LayoutMode.Incremental;
 				genealogyLayouter.SetIncremental(true);
 				CoreLayouter.ApplyLayout(graph);
