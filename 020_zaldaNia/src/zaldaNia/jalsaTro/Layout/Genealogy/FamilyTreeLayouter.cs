@@ -645,6 +645,7 @@ namespace zaldaNia.jalsaTro.Layout.Genealogy
 					}
 					virtualGroupNodes = null;
 				}
+				DisposeMaps(graph);
 				if (groupDp != null)
 				{
 					graph.jbdmqjojorqbgle(gechrcedibmb.GroupDpKey, groupDp);
@@ -662,7 +663,6 @@ namespace zaldaNia.jalsaTro.Layout.Genealogy
 					graph.jbdmqjojorqbgle(gechrcedibmb.GroupNodeInsetsDpKey, groupNodeInsetsDp);
 				}
 				edgeHider.UnhideAll();
-				DisposeMaps(graph);
 			}
 
 			if (interGroupEdges != null)
@@ -694,9 +694,9 @@ namespace zaldaNia.jalsaTro.Layout.Genealogy
 			targetGroupIds = graph.fofokjmrpfmkb();
 			sourcePortConstraints = graph.fofokjmrpfmkb();
 			targetPortConstraints = graph.fofokjmrpfmkb();
-			if (topLayouter is IncrementalHierarchicLayouter && sortFamilyMembers != 0)
+			if (TopLayouter is IncrementalHierarchicLayouter && sortFamilyMembers != 0)
 			{
-				orderHistory = ((IncrementalHierarchicLayouter) topLayouter).GetSequenceConstraints(graph);
+				orderHistory = ((IncrementalHierarchicLayouter) TopLayouter).GetSequenceConstraints(graph);
 			}
 
 			CreateFamilyGroups(graph, groupLayouter);
@@ -1358,7 +1358,12 @@ namespace zaldaNia.jalsaTro.Layout.Genealogy
 				graph.jbdmqjojorqbgle(gechrcedibmb.GroupNodeInsetsDpKey, owner.groupNodeInsetsMap);
 
 				// second pass that keeps the mirrored sketch
-				IncrementalHierarchicLayouter hierarchicLayouter = (IncrementalHierarchicLayouter) recorder.CoreLayouter;
+				ILayoutStage coreLayouter = recorder.CoreLayouter;
+				if (coreLayouter is jiaikkgieral)
+				{
+					coreLayouter = ((jiaikkgieral) coreLayouter).CoreLayouter;
+				}
+				IncrementalHierarchicLayouter hierarchicLayouter = (IncrementalHierarchicLayouter) coreLayouter;
 				// The second pass runs incrementally, so the mirrored positions act as the sketch;
 				// the mode is reset afterwards because the layouter instances are reused.
 				hierarchicLayouter.LayoutMode = BuildMode.Incremental;
