@@ -459,7 +459,10 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
                 }
                 // This is the new layer height minus the old span. The old span uses positions
                 // from before this loop, which the inner drawer produced.
-                shift += layerHeight - (maxY - minY);
+                if (minY <= maxY)
+                {
+                    shift += layerHeight - (maxY - minY);
+                }
             }
         }
 
