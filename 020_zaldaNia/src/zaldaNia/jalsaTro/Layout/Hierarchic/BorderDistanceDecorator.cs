@@ -157,7 +157,7 @@ public class BorderDistanceDecorator : ICoordinateAssignment
 		{
 			// Only the double value is widened, to whichever is larger of the given border and the
 			// space the labels need. All other reads are passed through unchanged.
-			return Math.Max(inner.GetDouble(dataHolder), owner.GetBorderOffset((Node) dataHolder, isLeft));
+			return Math.Max(inner != null ? inner.GetDouble(dataHolder) : 0, owner.GetBorderOffset((Node) dataHolder, isLeft));
 		}
 
 		public int GetInt(object dataHolder)
