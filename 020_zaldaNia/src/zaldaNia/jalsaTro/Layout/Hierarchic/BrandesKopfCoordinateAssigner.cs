@@ -657,7 +657,7 @@ public class BrandesKopfCoordinateAssigner : CoordinateAssignment
 
 			// This is the slack between two touching classes. The start class may shift by at most
 			// this much, so the smallest value over all contacts is kept.
-			double minSepTotal = x[neighbour] - x[start] - this.nodeDistance[current] - 0.5 * (nodeWidth[current] + nodeWidth[neighbour]);
+			double minSepTotal = x[neighbour] - x[current] - this.nodeDistance[current] - 0.5 * (nodeWidth[current] + nodeWidth[neighbour]);
 
 			if (this.shift[neighbourSink] != double.MaxValue)
 				minSepTotal += this.shift[neighbourSink];
