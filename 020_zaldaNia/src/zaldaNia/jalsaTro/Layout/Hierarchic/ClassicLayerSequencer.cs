@@ -153,7 +153,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 				UsingGroups = other.UsingGroups;
 				MaximalDuration = other.MaximalDuration;
 				Mode = other.Mode;
-				RemoveFalseCrossings = other.RemoveFalseCrossings;
+				RandomizationRounds = other.RandomizationRounds;
 			}
 		}
 		///	Sequences the supplied set of Nodes.
@@ -1131,8 +1131,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 					if (improved)
 					{
 						SaveRanks(best);
+						num = val;
 					}
-					num = val;
 				}
 				RestoreRanks(best);
 				ApplyRanks();
@@ -1794,7 +1794,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 					{
 						NodeList nodeList = Layers[i];
 						SortLayerEdges(nodeList);
-						changed = ExchangeNodesInLayer(nodeList, true, true);
+						changed |= ExchangeNodesInLayer(nodeList, true, true);
 					}
 				}
 			}
@@ -1807,7 +1807,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 					{
 						NodeList nodeList = Layers[i];
 						SortLayerEdges(nodeList);
-						changed = ExchangeNodesInLayer(nodeList, true, true);
+						changed |= ExchangeNodesInLayer(nodeList, true, true);
 					}
 				}
 			}
@@ -2008,7 +2008,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 				int split;
 				if (cells.Length == 1)
 				{
-					split = moveFront ? 0 : 1;
+					split = moveFront ? 1 : 0;
 				}
 				else if (moveFront)
 				{
@@ -2058,7 +2058,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 									high = mid;
 								}
 							}
-							split = low;
+							split = high;
 						}
 						Node splitNode = (Node)cells[split].Info;
 						int otherGroup = nodeGroups[splitNode.Index];
