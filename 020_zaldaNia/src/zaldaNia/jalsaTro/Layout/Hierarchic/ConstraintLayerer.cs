@@ -548,6 +548,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 			INodeMap excludedNodes = constraintGraph.CreateNodeMap();
 			topNode = null;
 			bottomNode = null;
+			hasNoConstraints = true;
 
 			INodeCursor nodeCursor = graph.CreateNodeCursor();
 			while (nodeCursor.Ok)
