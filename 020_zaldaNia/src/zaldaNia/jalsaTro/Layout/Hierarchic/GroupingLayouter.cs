@@ -126,6 +126,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 				return;
 			}
 
+			if ((g.GetDataProvider(ConverterDataKeys.SourceGroupIdDpKey) == null) != (g.GetDataProvider(ConverterDataKeys.TargetGroupIdDpKey) == null))
+				throw new InvalidOperationException("No DataProvider " + (g.GetDataProvider(ConverterDataKeys.SourceGroupIdDpKey) == null ? ConverterDataKeys.SourceGroupIdDpKey : ConverterDataKeys.TargetGroupIdDpKey) + " bound to graph!");
+			if ((HasMementoState() || GlobalSequencingActive) && (g.GetDataProvider(DataProviderKeys2.NodeIdDpKey) == null) != (g.GetDataProvider(DataProviderKeys2.EdgeIdDpKey) == null))
+				throw new InvalidOperationException("No DataProvider " + (g.GetDataProvider(DataProviderKeys2.NodeIdDpKey) == null ? DataProviderKeys2.NodeIdDpKey : DataProviderKeys2.EdgeIdDpKey) + " bound to graph!");
+
 			// Everything below is per-call state. The finally block disposes or clears all of it,
 			// so one instance can run several layouts in sequence.
 			groupHierarchy = new GroupHierarchy(g);
@@ -897,7 +902,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 				// this layout. It is cleared in the finally block, so later levels do not inherit
 				// it.
 				if (nodeIdMap != null && root != null) {
-					((HierarchicLayouter.LayoutState)(object)MementoSupport).SetLayoutData(nodeIdMap.Get(root));
+					((HierarchicLayouter.LayoutState)(object)MementoSupport).SetLayoutData(groupId);
 				}
 				layoutStage.PerformLayout(graph);
 			}
