@@ -752,9 +752,12 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 			IEdgeMap edgeIdMap = null;
 			DataProviderWrapper nodeIdWrapper = null;
 			DataProviderWrapper edgeIdWrapper = null;
+			IEdgeMap reversedEdgeMap = null;
+			try
+			{
 
 			// Stable ids require both node and edge id providers; a missing one stops the run
-			// before any map is created.
+			// before the id maps are created.
 			if (this.layoutState != null)
 			{
 				if (g.ibgjntbabpkspnk(DataProviderKeys2.NodeIdDpKey) == null)
@@ -772,7 +775,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 				this.layoutState.Initialize(nodeTypes, layerIds, dummyMap, this.layerer, layerOrder, this.layerSequencer, (IDataAccessor) nodeIdWrapper, nodeIdMap, (IDataAccessor) edgeIdWrapper, edgeIdMap);
 			}
 
-			IEdgeMap reversedEdgeMap = g.fofokjmrpfmkb();
+			reversedEdgeMap = g.fofokjmrpfmkb();
 			EdgeList reversedEdges = new EdgeList();
 			PortRouter portRouter = new PortRouter(g, layerIds, dummyMap, reversedEdgeMap);
 			portRouter.b(true);
@@ -860,33 +863,39 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 
 			postProcessor.p();
 			portRouter.c();
-
-			// Every map created for this run is disposed here; the id wrappers are refreshed first
-			// so stored ids reflect the final graph.
-			if (createdNodeTypes != null)
-			{
-				g.qnrdpottoepjanmomc(NodeTypeMapKey);
-				g.olrqiaqbmqbflh(createdNodeTypes);
 			}
-			if (nodeIdWrapper != null)
+			finally
 			{
-				nodeIdWrapper.Refresh();
+				// Every map created for this run is disposed here, also when a step throws; the id
+				// wrappers are refreshed first so stored ids reflect the final graph.
+				if (nodeIdWrapper != null)
+				{
+					nodeIdWrapper.Refresh();
+				}
+				if (edgeIdWrapper != null)
+				{
+					edgeIdWrapper.Refresh();
+				}
+				if (createdNodeTypes != null)
+				{
+					g.qnrdpottoepjanmomc(NodeTypeMapKey);
+					g.olrqiaqbmqbflh(createdNodeTypes);
+				}
+				if (nodeIdMap != null)
+				{
+					g.olrqiaqbmqbflh(nodeIdMap);
+				}
+				if (edgeIdMap != null)
+				{
+					g.kagbbnmlmefgkl(edgeIdMap);
+				}
+				if (reversedEdgeMap != null)
+				{
+					g.kagbbnmlmefgkl(reversedEdgeMap);
+				}
+				g.olrqiaqbmqbflh(dummyMap);
+				g.olrqiaqbmqbflh(layerIds);
 			}
-			if (edgeIdWrapper != null)
-			{
-				edgeIdWrapper.Refresh();
-			}
-			if (nodeIdMap != null)
-			{
-				g.olrqiaqbmqbflh(nodeIdMap);
-			}
-			if (edgeIdMap != null)
-			{
-				g.kagbbnmlmefgkl(edgeIdMap);
-			}
-			g.kagbbnmlmefgkl(reversedEdgeMap);
-			g.olrqiaqbmqbflh(dummyMap);
-			g.olrqiaqbmqbflh(layerIds);
 		}
 
 		/// <summary> executes the sequence step of the hierarchical framework.</summary>
