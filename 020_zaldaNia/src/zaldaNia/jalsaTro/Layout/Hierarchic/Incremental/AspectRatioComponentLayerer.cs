@@ -112,6 +112,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			if (componentCount == 1)
 			{
 				coreLayerer.AssignLayers(graph, layers, ldp);
+				graph.DisposeNodeMap(componentIds);
 				return;
 			}
 
@@ -144,6 +145,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				coreLayerer.AssignLayers(graph, component.GetLayers(), ldp);
 			}
 			remover.FlushPendingCells();
+			graph.DisposeNodeMap(componentIds);
 
 			//combine the components, largest first
 			ArrayHelper.Sort(components, new ComponentCostComparer(this));
@@ -382,7 +384,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			private void CalculateLayerRange(INodeMap layerIds, INodeMap groupInfos)
 			{
 				// minLayer starts at int.MaxValue so that the first child sets it. A group with no
-				// children keeps that value.
+				// children takes the layer of its own group node.
 				minLayer = int.MaxValue;
 				this.maxLayer = 0;
 				for (INodeCursor nc = hierarchy.GetChildren(this.groupNode).Nodes(); nc.Ok; nc.Next())
@@ -400,6 +402,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 						minLayer = Math.Min(minLayer, info.minLayer);
 						this.maxLayer = Math.Max(this.maxLayer, info.maxLayer);
 					}
+				}
+				if (minLayer == int.MaxValue)
+				{
+					minLayer = layerIds.GetInt(this.groupNode);
+					this.maxLayer = minLayer;
 				}
 			}
 
