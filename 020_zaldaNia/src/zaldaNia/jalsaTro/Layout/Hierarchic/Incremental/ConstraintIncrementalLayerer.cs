@@ -147,8 +147,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                 Node layerNode = helperGraph.CreateNode();
                 layerNodes[layerIndex] = layerNode;
                 int inDegreeSum = 0;
-                // The walk starts at the first cell and follows Previous(), so it only visits
-                // cells reachable backwards from the head of the row list.
+                // The walk starts at the first cell and follows Previous(), the tail-ward link of
+                // these lists, so it visits every cell of the row list.
                 LinkedNode cell = layers.GetRow(layerIndex).List.FirstCell;
                 while (cell != null) {
                     Node member = (Node)cell.Info;
@@ -757,7 +757,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             }
             LayerAssigner assigner = new LayerAssigner(coreLayerer);
             int maxLayer = assigner.ApplyGivenLayers(helperGraph, helperLayers, reversedEdges);
-            g.RemoveDataProvider(OrigEdgesDpKey);
+            helperGraph.RemoveDataProvider(OrigEdgesDpKey);
             ec = reversedEdges.Edges();
             while (ec.Ok) {
                 // Edges reversed by the assigner are turned back, and the temporary edges are
@@ -1023,8 +1023,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                                         break;
                                     case 1: {
                                         SpanningCell referenceCell = cells != null ? (SpanningCell)cells.Get(reference) : null;
-                                        // Order constraints that contradict the row order are
-                                        // dropped, because the rows already decide that order.
+                                        // Order constraints that the rows already fulfil are
+                                        // dropped. One against the row order closes a cycle with
+                                        // the row edges, which BreakCycles breaks below.
                                         if (cell == null || referenceCell == null || cell.Row.Index <= referenceCell.Row.Index) {
                                             orderEntries.Add(new ConstraintEntry(node, constraint));
                                             // The weight of every kept order constraint is added
