@@ -2213,7 +2213,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 						if(diff == -1 || diff == swimLaneMin[groupBackLoop.Id]) {
 							laneOffset++;
 						}
-					} else if(swimLaneMin[((GroupBounds) previous).Id] == swimLaneMax[groupBackLoop.Id]) {
+					} else if(swimLaneMax[((GroupBounds) previous).Id] == swimLaneMin[groupBackLoop.Id]) {
 						laneOffset++;
 					}
 				}
