@@ -382,10 +382,10 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					originalLayout.AddPoint(point.XValue, point.YValue);
 				}
 				this.graph.SetTargetPoint(originalEdge, this.graph.GetTargetPoint(currentEdge));
-				// Removing the dummy also removes both split halves. The returned edge is already
-				// detached from the graph.
+				// Removing the dummy also removes both split halves. The returned edge is the
+				// reinserted original edge.
 				this.graph.RemoveNode(node);
-				return currentEdge;
+				return originalEdge;
 			}
 
 			public IEdgeData SetPortConstraint(Edge edge, bool source, PortConstraint pc)
@@ -403,9 +403,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					System.Console.Error.WriteLine("warning : unidentified edge type " + edgeData + " for " + edge);
 					if (edgeData != null)
 					{
-						// The existing data keeps both of its own constraints here; pc is not
-						// applied in this branch.
-						edgeData = new FlippedEdgeState(edge, edgeData.Layers, edgeData.SourceGroup, edgeData.TargetGroup, edgeData.Spc, edgeData.SourceCandidates, edgeData.Tpc, edgeData.TargetCandidates);
+						// The existing data keeps its constraint at the other end; pc replaces the
+						// constraint at the requested end.
+						edgeData = new FlippedEdgeState(edge, edgeData.Layers, edgeData.SourceGroup, edgeData.TargetGroup, source ? pc : edgeData.Spc, edgeData.SourceCandidates, source ? edgeData.Tpc : pc, edgeData.TargetCandidates);
 					}
 					else if (this.auxiliaryData2 != null && this.auxiliaryData2.Get(edge) is HierarchicIncrementalSettings)
 					{
