@@ -48,7 +48,6 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                             plainNodes.Add(node);
                             continue;
                         }
-                        groupNodes.Add(node);
                         ILayerList groupLayers = layers.CreateInstance();
                         // This recursion reuses the shared remover and the reroute caches, so it
                         // must run only after the restore above has finished for this level.
