@@ -119,6 +119,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
             this.ComputeGroupLayerRange(graph, child, hierarchy, itemData, topNodes, bottomNodes, layerMap);
             childTop = (Node)topNodes.Get(child);
             childBottom = (Node)bottomNodes.Get(child);
+            if (childTop == null)
+            {
+              cursor.Next();
+              continue;
+            }
             childMin = layerMap.GetInt(childTop);
             childMax = layerMap.GetInt(childBottom);
           }
@@ -141,8 +146,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
           cursor.Next();
         }
         // A null group stands for the hierarchy root, whose range is computed but not stored. A
-        // group without children would store null top and bottom nodes.
-        if (group != null)
+        // group without leaf descendants stores nothing and is skipped by its parent.
+        if (group != null && topNode != null)
         {
           topNodes.Set(group, topNode);
           bottomNodes.Set(group, bottomNode);
@@ -477,8 +482,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                           }
                           else
                           {
-                            Node groupTop = (Node)topNodes.Get(node);
-                            factory.AddPlaceNodeAtBottomConstraint(groupTop);
+                            Node groupBottom = (Node)bottomNodes.Get(node);
+                            factory.AddPlaceNodeAtBottomConstraint(groupBottom);
                           }
                         }
                         break;
@@ -532,7 +537,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
                 else
                 {
-                  factory.AddPlaceNodeBelowConstraint(targetId, sourceId, 1);
+                  factory.AddPlaceNodeBelowConstraint(targetId, sourceId, 1, 100 * graph.E);
                 }
               }
             }
