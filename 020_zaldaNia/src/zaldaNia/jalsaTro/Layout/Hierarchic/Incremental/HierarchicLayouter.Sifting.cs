@@ -196,7 +196,17 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			{
 				for (Edge edge = node.FirstOutEdge; edge != null; edge = edge.NextOutEdge)
 				{
-					float value = actNodePos[edge.Target.Index];
+					int targetIndex = edge.Target.Index;
+					float value;
+					if (layerIndex[targetIndex] >= 0)
+					{
+						value = actNodePos[targetIndex];
+					}
+					else
+					{
+						Edge partner = edge.NextInEdge == null ? edge.PrevInEdge : edge.NextInEdge;
+						value = (float)((otherLayerSize - 1) * actNodePos[partner.Source.Index]) / (float)(layerSize - 1);
+					}
 					if (minInPrimaryStructure != null)
 					{
 						int edgeIndex = edge.Index;
