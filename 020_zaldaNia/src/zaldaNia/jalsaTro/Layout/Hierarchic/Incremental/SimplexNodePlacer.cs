@@ -1107,7 +1107,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 								{
 									Edge sameLayerEdge = (Edge) sameLayerCell.Info;
 									double portX;
-									if (sameLayerEdge.Source == node)
+									if (sameLayerEdge.Source == lastUpperPortNode)
 									{
 										portX = graph.GetEdgeLayout(sameLayerEdge).SourcePoint.XValue;
 									}
@@ -1150,7 +1150,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 								{
 									Edge sameLayerEdge = (Edge) sameLayerCell.Info;
 									double portX;
-									if (sameLayerEdge.Source == node)
+									if (sameLayerEdge.Source == lastLowerPortNode)
 									{
 										portX = graph.GetEdgeLayout(sameLayerEdge).SourcePoint.XValue;
 									}
