@@ -959,7 +959,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                                 for (CellCursor sameLayerCell = layoutDataProvider.gthatgmmfst(lastUpperPortNode).FirstSameLayerEdgeCell; sameLayerCell != null; sameLayerCell = sameLayerCell.qnng()) {
                                     Edge sameLayerEdge = (Edge) sameLayerCell.Info;
                                     double portX;
-                                    if ((object) sameLayerEdge.Source == (object) node) {
+                                    if ((object) sameLayerEdge.Source == (object) lastUpperPortNode) {
                                         portX = graph.sahfrgpdbngso(sameLayerEdge).SourcePoint.a;
                                     } else {
                                         portX = graph.sahfrgpdbngso(sameLayerEdge).TargetPoint.a;
@@ -994,7 +994,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                                 for (CellCursor sameLayerCell = layoutDataProvider.gthatgmmfst(lastLowerPortNode).FirstSameLayerEdgeCell; sameLayerCell != null; sameLayerCell = sameLayerCell.qnng()) {
                                     Edge sameLayerEdge = (Edge) sameLayerCell.Info;
                                     double portX;
-                                    if ((object) sameLayerEdge.Source == (object) node) {
+                                    if ((object) sameLayerEdge.Source == (object) lastLowerPortNode) {
                                         portX = graph.sahfrgpdbngso(sameLayerEdge).SourcePoint.a;
                                     } else {
                                         portX = graph.sahfrgpdbngso(sameLayerEdge).TargetPoint.a;
@@ -1065,7 +1065,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                             }
                             maxUpperProxyX = Math.Max(maxUpperProxyX, graph.jjdradtjfl(node));
                             // Upper and lower proxies of different owners also get an edge when
-                            // their current x overlap, so the two rows cannot slide through each
+                            // their current y overlap, so the two rows cannot slide through each
                             // other.
                             if (lastLowerProxyAux != null && (object) lastLowerProxyOwner != (object) owner && minLowerProxyX <= graph.jjdradtjfl(node)) {
                                 addLayerEdge(lastLowerProxyAux, aux, GetMinDistance(graph, layer, lastLowerProxy, node), 0, auxiliaryGraph, edgeWeightsData, edgeLengthsData);
