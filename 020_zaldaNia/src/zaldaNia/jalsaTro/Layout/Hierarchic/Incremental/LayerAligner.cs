@@ -130,7 +130,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			// until source index 0 maps to target index 0.
 			while (offset < 0)
 			{
-				target.Insert(source.qnbifmke(i).Type, 0);
+				target.Insert(source.qnbifmke(i).Type, i);
 				i++;
 				offset++;
 			}
