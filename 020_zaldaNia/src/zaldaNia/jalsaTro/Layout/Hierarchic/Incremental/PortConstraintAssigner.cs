@@ -481,6 +481,10 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                 }
                 int westCount = sides[3].Count;
                 int eastCount = sides[1].Count;
+                // Without enough non-south candidates for the in-edges, nothing is ordered.
+                if (sides[2].Count > outEdges.Length) {
+                    return;
+                }
                 // In-edges that have no north candidate take flexible candidates first. After that
                 // they take the lowest east or west candidates, whichever side has fewer
                 // remaining, so east and west stay balanced.
@@ -660,10 +664,10 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                         candidateNodes.Add(candidateNode);
                     }
                 }
-                // A placeholder is only needed when the edge has no matching own candidate and the
-                // node has no shared entries at all. Its self-loop is reattached to the edge node
-                // later.
-                if (matching == 0 && entries.Empty) {
+                // A placeholder is only needed when the edge has no matching own candidate and no
+                // shared entry of the node allows the direction. Its self-loop is reattached to the
+                // edge node later.
+                if (matching == 0 && !HasMatchingEntry(entries, direction)) {
                     // no candidate at all: use a free candidate as placeholder
                     Node dummyNode = assignmentGraph.CreateNode();
                     PortCandidate dummy = PortCandidate.Create((PortDirections)(atTarget ? targetMask : sourceMask));
@@ -749,8 +753,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                     }
                     if (!found) {
                         // Only here is assignment[i] already set, by the placeholder step above.
-                        // That step runs exactly when no own candidate matched and no entries
-                        // exist, so no option could be found either.
+                        // That step runs exactly when no own candidate matched and no entry
+                        // matches, so no option could be found either.
                         Node dummyNode = assignment[i].Source;
                         Edge dummyEdge = assignment[i];
                         assignmentGraph.ChangeEdge(dummyEdge, dummyNode, edgeNode);
@@ -1155,6 +1159,15 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                 }
             }
             return total;
+        }
+
+        private static bool HasMatchingEntry(IList entries, int direction) {
+            for (int j = 0; j < entries.Count; j++) {
+                if (((PortCandidateSet.IPortCandidateEntry)entries.Get(j)).PortCandidate.HasDirection((PortDirections)direction)) {
+                    return true;
+                }
+            }
+            return false;
         }
 
         private static bool IsUnfixedWithMask(PortCandidate rsi, int mask) {
