@@ -60,7 +60,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
             IComparer[] crossingComparerCouple = CreateCrossingComparerCouple(sameLayerData, graph, layers, ldp);
 
-            OrderLayers(crossingComparerCouple[0], crossingComparerCouple[1], graph, layers, ldp, itemFactory);
+            OrderLayers(crossingComparerCouple[1], crossingComparerCouple[0], graph, layers, ldp, itemFactory);
 
             RouteSameLayerEdges(sameLayerData, graph, ldp, itemFactory);
         }
