@@ -440,9 +440,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 						zaldaNia.jalsaTro.Algorithms.DoublyLinkedList layer = layerLists[i];
 						SortLayerEdges(layer, swapInEdgeComparer, swapOutEdgeComparer);
 						sbyte flags = TransposeLayer(layer, true, true, positions);
-						// Only the last layer of a pass decides whether another pass runs; flags
-						// from earlier layers are kept only in result.
-						changed = ((flags & 4) != 0);
+						changed |= ((flags & 4) != 0);
 						result |= flags;
 					}
 				}
@@ -459,7 +457,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 						zaldaNia.jalsaTro.Algorithms.DoublyLinkedList layer = layerLists[i];
 						SortLayerEdges(layer, swapInEdgeComparer, swapOutEdgeComparer);
 						sbyte flags = TransposeLayer(layer, true, true, positions);
-						changed = ((flags & 4) != 0);
+						changed |= ((flags & 4) != 0);
 						result |= flags;
 					}
 				}
@@ -1828,7 +1826,17 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			{
 				for (zaldaNia.jalsaTro.Algorithms.Edge edge = node.FirstOutEdge; edge != null; edge = edge.NextOutEdge)
 				{
-					float value = positions[edge.Target.Index];
+					int targetIndex = edge.Target.Index;
+					float value;
+					if (nodeLayers[targetIndex] >= 0)
+					{
+						value = positions[targetIndex];
+					}
+					else
+					{
+						zaldaNia.jalsaTro.Algorithms.Node neighbor = (edge.NextInEdge == null) ? edge.PrevInEdge.Source : edge.NextInEdge.Source;
+						value = (float)((neighborCount - 1) * positions[neighbor.Index]) / (float) (layerCount - 1);
+					}
 					if (targetEdgeKinds != null)
 					{
 						int edgeIndex = edge.Index;
