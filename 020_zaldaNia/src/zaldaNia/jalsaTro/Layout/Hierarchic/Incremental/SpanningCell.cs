@@ -129,6 +129,27 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
                 }
                 return SortHelper.Compare(this.column.Index, other.column.Index);
             }
+
+            public override bool Equals(object o)
+            {
+                if (ReferenceEquals(this, o))
+                {
+                    return true;
+                }
+                var other = o as Pair;
+                if (other == null)
+                {
+                    return false;
+                }
+                return object.Equals(this.row, other.row) && object.Equals(this.column, other.column);
+            }
+
+            public override int GetHashCode()
+            {
+                var hash = this.row != null ? this.row.GetHashCode() : 0;
+                hash = 31 * hash + (this.column != null ? this.column.GetHashCode() : 0);
+                return hash;
+            }
         }
     }
 }
