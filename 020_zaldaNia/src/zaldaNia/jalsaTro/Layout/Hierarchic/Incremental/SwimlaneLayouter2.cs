@@ -318,7 +318,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
             IDataAccessor oldDP = graph.ibgjntbabpkspnk(IncrementalHierarchicLayouter.SwimlaneDescriptorDpKey);
             if (oldDP != null)
             {
-                graph.qnrdpottoepjanmomc(oldDP);
+                graph.qnrdpottoepjanmomc(IncrementalHierarchicLayouter.SwimlaneDescriptorDpKey);
             }
             graph.jbdmqjojorqbgle(IncrementalHierarchicLayouter.SwimlaneDescriptorDpKey, laneMap);
             
