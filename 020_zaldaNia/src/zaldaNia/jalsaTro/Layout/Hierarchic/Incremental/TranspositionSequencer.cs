@@ -466,9 +466,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 						PointPath nl = this.layers[i];
 						SortByX(nl, primaryInComparator, primaryOutComparator);
 						sbyte permQ = OptimizeLayer(nl, true, true, nodePos);
-						// Only the flags of the last layer of a sweep decide whether another sweep
-						// runs, while the result collects the flags of every layer.
-						changed = (permQ & SwappedFlag) != 0;
+						// A swap in any layer of a sweep causes another sweep, while the result
+						// collects the flags of every layer.
+						changed |= (permQ & SwappedFlag) != 0;
 						result |= permQ;
 					}
 				}
@@ -483,7 +483,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 						PointPath nl2 = this.layers[j];
 						SortByX(nl2, primaryInComparator, primaryOutComparator);
 						sbyte permQ2 = OptimizeLayer(nl2, true, true, nodePos);
-						changed = (permQ2 & SwappedFlag) != 0;
+						changed |= (permQ2 & SwappedFlag) != 0;
 						result |= permQ2;
 					}
 				}
