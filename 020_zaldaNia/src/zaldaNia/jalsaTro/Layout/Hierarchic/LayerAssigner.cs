@@ -126,8 +126,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 
 			layerCount = CompactLayers(graph, layer, layer);
 			hider.UnhideAll();
-			// The result is one more than the compacted layer count.
-			return layerCount + 1;
+			// The result is the compacted layer count.
+			return layerCount;
 		}
 
 		private int AssignLayersIteratively(LayoutGraph g, INodeMap layer, EdgeList reversedEdges)
@@ -295,10 +295,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 				if (sourceGroupIds != null && targetGroupIds != null) {
 					object sourceGroup = sourceGroupIds.Get(edge);
 					object targetGroup = targetGroupIds.Get(edge);
-					// Edges whose source and target group ids are equal are skipped, including
-					// edges where both ids are null. Grouped edges are counted once per group
-					// through CollectGroupSpans instead.
-					if (sourceGroup == targetGroup || (sourceGroup != null && sourceGroup.Equals(targetGroup))) {
+					// Edges whose source and target group ids are equal and not null are skipped.
+					// Grouped edges are counted once per group through CollectGroupSpans instead.
+					if (sourceGroup != null && sourceGroup.Equals(targetGroup)) {
 						continue;
 					}
 				}
