@@ -159,7 +159,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 				UsingGroups = obj.UsingGroups;
 				MaximalDuration = obj.MaximalDuration;
 				BarycenterMode = obj.BarycenterMode;
-				RemoveFalseCrossings = obj.RemoveFalseCrossings;
+				RandomizationRounds = obj.RandomizationRounds;
 			}
 		}
 
@@ -271,6 +271,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 						object obj2 = GetGroupId(node2);
 						if (!(obj2 is IConvertible))
 						{
+							groupIdOfNode[node2.Index] = int.MinValue;
 							continue;
 						}
 						// int.MinValue marks "no group to keep together". The swap and chain code
@@ -865,7 +866,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 				{
 					SavePositions(array);
 				}
-				num2 = num7;
+				num2 = Math.Min(num2, num7);
 			}
 			RestorePositions(array);
 			RebuildLayers();
@@ -1376,9 +1377,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 				{
 					Algorithms.rejiofas layer = layers[i];
 					SortLayerEdges(layer, sortInEdges: true, sortOutEdges: true);
-					// flag reflects only the last layer processed, so an earlier improvement alone
-					// does not repeat the loop.
-					flag = SwapAdjacentNodes(layer, up: true, down: true);
+					flag |= SwapAdjacentNodes(layer, up: true, down: true);
 				}
 			}
 		}
@@ -1552,7 +1551,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 			gains[last] = gain;
 			if (cells.Length == 1)
 			{
-				return negative ? 0 : 1;
+				return negative ? 1 : 0;
 			}
 			if (negative)
 			{
@@ -1592,7 +1591,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 						high = middle;
 					}
 				}
-				split = low;
+				split = high;
 			}
 			int otherGroup = groupIdOfNode[((Algorithms.Node)cells[split].Info).Index];
 			if (otherGroup == int.MinValue || otherGroup >= groupId)
