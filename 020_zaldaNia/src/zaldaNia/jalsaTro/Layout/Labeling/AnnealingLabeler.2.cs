@@ -109,7 +109,10 @@ namespace zaldaNia.jalsaTro.Layout.Labeling
             // An empty list is returned when no label has any candidate, before quality arrays are
             // built.
             if (noCandidates)
+            {
+                conflictGraph.DisposeNodeMap(state);
                 return new NodeList();
+            }
 
             curSolutionQuality = 0;
             quality = new double[labels.Length];
@@ -329,7 +332,7 @@ namespace zaldaNia.jalsaTro.Layout.Labeling
                     done = TryPerturbSolution(solution, T, labels.Length);
                     T = 0.25 * T;
                     n++;
-                    if (n > iterc)
+                    if (n >= iterc)
                         done = false;
                 }
                 else
