@@ -114,8 +114,9 @@ namespace zaldaNia.jalsaTro.Layout.Labeling {
                 noCandidates = ComputeCandidateSelectionGreedy(sol);
             }
 			// With no candidate for any label there is nothing to anneal, and the node map sta is
-			// left undisposed on this path.
+			// disposed right away on this path.
 			if(noCandidates) {
+				conflictGraph.DisposeNodeMap(sta);
 				return new NodeList();
 			}
             // Allocated before computing the start value, which fills it.
@@ -300,8 +301,8 @@ namespace zaldaNia.jalsaTro.Layout.Labeling {
                 // reject worse moves more often.
                 temperature = 0.25 * temperature;
                 round++;
-                // At most maximumRounds plus one rounds run.
-                if(round > maximumRounds) {
+                // At most maximumRounds rounds run.
+                if(round >= maximumRounds) {
                     improved = false;
                 }
             }
