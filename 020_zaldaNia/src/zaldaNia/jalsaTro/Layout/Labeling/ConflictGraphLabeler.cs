@@ -147,10 +147,9 @@ namespace zaldaNia.jalsaTro.Layout.Labeling {
                 Node w = (Node) o2;
                 bool prioritized1 = this.labels[labeler.nodesToID.GetInt(v)].IsPrioritized();
                 bool prioritized2 = this.labels[labeler.nodesToID.GetInt(w)].IsPrioritized();
-                // Two prioritized labels compare equal regardless of value, so their relative
-                // order is left to the sort.
+                // Two prioritized labels are ordered by descending node value.
                 if (prioritized1 && prioritized2) {
-                    return 0;
+                    return labeler.nodeValues.GetDouble(w).CompareTo(labeler.nodeValues.GetDouble(v));
                 }
                 if (prioritized1) {
                     return -1;
