@@ -268,8 +268,9 @@ namespace zaldaNia.jalsaTro.Layout.Labeling
 				while(e.Ok)
 				{
 					var lb = (LabelItem) e.Current;
-					var el = lb.GetCandidates().Cursor();
-					while(el.Ok)
+					var cands = lb.GetCandidates();
+					var el = cands != null ? cands.Cursor() : null;
+					while(el != null && el.Ok)
 					{
 						var lc = (PlacedLabel)el.Current;
 						var n = (Node) labeler.boxesToNodes.Get(lc);
