@@ -360,11 +360,14 @@ namespace zaldaNia.jalsaTro.Layout {
 
       INodeCursor nodes = GetNodeCursor();
 
-      // Every copy is visited, including copies without an original. For those, origNode is null
-      // and the original layout lookup gets null.
+      // Every copy is visited. Copies without an original have a null origNode and are skipped.
       while (nodes.IsValid) {
         Node node = nodes.Node;
         object origNode = nodeInstance.Get(node);
+        if (origNode == null) {
+          nodes.Next();
+          continue;
+        }
         INodeLayout layout = GetLayout(node);
         if (layout != null) {
           INodeLayout origNodeLayout = originalLayouter.GetNodeLayout(origNode);
@@ -392,6 +395,10 @@ namespace zaldaNia.jalsaTro.Layout {
       while (edges.IsValid) {
         Edge edge = edges.Edge;
         object origEdge = edgeInstance.Get(edge);
+        if (origEdge == null) {
+          edges.Next();
+          continue;
+        }
         IEdgeLayout layout = GetLayout(edge);
         if (layout != null) {
           IEdgeLayout origEdgeLayout = originalLayouter.GetEdgeLayout(origEdge);
