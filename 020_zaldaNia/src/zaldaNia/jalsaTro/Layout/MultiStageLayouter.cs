@@ -489,11 +489,17 @@ namespace zaldaNia.jalsaTro.Layout
 				layoutGraph.AddDataProvider(NodeSizeCheckedDpKey, DataProviderFactory.CreateConstantDataProvider(true));
 				checkedHere = true;
 			}
-			ILayoutStage pipeline = this.CreatePipeline();
-			pipeline.PerformLayout(layoutGraph);
-			if (checkedHere)
+			try
 			{
-				layoutGraph.RemoveDataProvider(NodeSizeCheckedDpKey);
+				ILayoutStage pipeline = this.CreatePipeline();
+				pipeline.PerformLayout(layoutGraph);
+			}
+			finally
+			{
+				if (checkedHere)
+				{
+					layoutGraph.RemoveDataProvider(NodeSizeCheckedDpKey);
+				}
 			}
 		}
 
@@ -514,10 +520,16 @@ namespace zaldaNia.jalsaTro.Layout
 					checkedHere = true;
 				}
 			}
-			new DelegatingLayouter(this.CreatePipeline()).DoLayoutOnGraph(graph, layout);
-			if (checkedHere)
+			try
 			{
-				((Graph) graph).RemoveDataProvider(NodeSizeCheckedDpKey);
+				new DelegatingLayouter(this.CreatePipeline()).DoLayoutOnGraph(graph, layout);
+			}
+			finally
+			{
+				if (checkedHere)
+				{
+					((Graph) graph).RemoveDataProvider(NodeSizeCheckedDpKey);
+				}
 			}
 		}
 
@@ -544,12 +556,17 @@ namespace zaldaNia.jalsaTro.Layout
 					checkedHere = true;
 				}
 			}
-			ILayoutDataProvider result = new DelegatingLayouter(this.CreatePipeline()).ApplyLayout(graph, layout);
-			if (checkedHere)
+			try
 			{
-				((Graph) graph).RemoveDataProvider(NodeSizeCheckedDpKey);
+				return new DelegatingLayouter(this.CreatePipeline()).ApplyLayout(graph, layout);
 			}
-			return result;
+			finally
+			{
+				if (checkedHere)
+				{
+					((Graph) graph).RemoveDataProvider(NodeSizeCheckedDpKey);
+				}
+			}
 		}
 
 		/// <summary>
@@ -588,10 +605,16 @@ namespace zaldaNia.jalsaTro.Layout
 					graph.AddDataProvider(MultiStageLayouter.NodeSizeCheckedDpKey, DataProviderFactory.CreateConstantDataProvider(true));
 					checkedHere = true;
 				}
-				this.owner.LayoutCore(graph);
-				if (checkedHere)
+				try
 				{
-					graph.RemoveDataProvider(MultiStageLayouter.NodeSizeCheckedDpKey);
+					this.owner.LayoutCore(graph);
+				}
+				finally
+				{
+					if (checkedHere)
+					{
+						graph.RemoveDataProvider(MultiStageLayouter.NodeSizeCheckedDpKey);
+					}
 				}
 			}
 
