@@ -153,10 +153,13 @@ namespace zaldaNia.jalsaTro.Layout.Multipage
 				for (int i = 0; i < labels.Length; i++)
 				{
 					// Removal compares with Equals and drops every matching entry. The result is
-					// true when at least one label stays, not when one was removed.
+					// true when at least one label was removed.
 					if (!labels[i].Equals(label))
 					{
 						remaining.Add(labels[i]);
+					}
+					else
+					{
 						result = true;
 					}
 				}
@@ -185,6 +188,9 @@ namespace zaldaNia.jalsaTro.Layout.Multipage
 					if (!labels[i].Equals(label))
 					{
 						remaining.Add(labels[i]);
+					}
+					else
+					{
 						result = true;
 					}
 				}
