@@ -396,8 +396,12 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 					}
 					return splitEdgesDp.GetBool(edgeInfo);
 				}
-				// Calls on splitNodesDp directly, so a non-proxy node needs a node provider
-				// registered under the nodes key.
+				// A non-proxy node reports false when no node provider is registered under the
+				// nodes key.
+				if (splitNodesDp == null)
+				{
+					return false;
+				}
 				return splitNodesDp.GetBool(o);
 			}
 		}
