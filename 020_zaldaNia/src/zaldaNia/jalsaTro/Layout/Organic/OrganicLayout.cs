@@ -98,6 +98,8 @@ namespace zaldaNia.jalsaTro.Layout.Organic{
 		{
 			currentGraph = graph;
 			copyListener = null;
+			stepper = null;
+			relaxer = null;
 
 			// Only an adapter over an original graph can receive structure updates; any other
 			// graph gets a task that does no structure work.
@@ -198,7 +200,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic{
 			{
 				return;
 			}
-			// The stepper is created lazily on first use and then reused.
+			// The stepper is created lazily on first use in a run and then reused.
 			if (stepper == null) 
 			{
 				stepper = new LayoutSteps.NodeStepper(worker, currentGraph);
@@ -222,7 +224,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic{
 			{
 				return 0.0;
 			}
-			// The relaxer is created once and reused on later calls.
+			// The relaxer is created once per run and reused on later calls.
 			if (relaxer == null) 
 			{
 				relaxer = new LayoutSteps.NodeRelaxer(worker, currentGraph);
