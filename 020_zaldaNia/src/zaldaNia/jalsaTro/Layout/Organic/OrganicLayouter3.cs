@@ -454,6 +454,10 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 							AddGravity(info, impulse);
 							AddPlanarForce(info, impulse);
 						}
+						else
+						{
+							impulse.X = impulse.Y = impulse.Z = 0d;
+						}
 						if (this.useEdgeFactors)
 						{
 							AddEdgeForces(info, impulse);
@@ -640,6 +644,9 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 			{
 				if (this.groupHierarchy != null)
 					this.groupHierarchy.Dispose();
+				for (int i = 0; i < this.addedEdges.Count; i++)
+					graph.RemoveEdge((Edge) this.addedEdges.Get(i));
+				this.addedEdges = null;
 				// The hidden edges are made visible again before reporting that there is nothing
 				// to lay out.
 				if (this.hiddenEdges == null)
@@ -2171,11 +2178,17 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 							}
 							hierarchy.Dispose();
 						}
-						CoreLayouter.ApplyLayout(layoutGraph);
-						if (fixedMap != null)
+						try
 						{
-							layoutGraph.RemoveDataProvider(FixedGroupNodesDpKey);
-							layoutGraph.DisposeNodeMap(fixedMap);
+							CoreLayouter.ApplyLayout(layoutGraph);
+						}
+						finally
+						{
+							if (fixedMap != null)
+							{
+								layoutGraph.RemoveDataProvider(FixedGroupNodesDpKey);
+								layoutGraph.DisposeNodeMap(fixedMap);
+							}
 						}
 						return;
 					}
