@@ -292,6 +292,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 		/// </summary>
 		protected virtual void ApplyComponentSpacing(LayoutGraph graph, GraphLayouter layouter)
 		{
+			savedComponentSpacing = layouter.ComponentSpacing;
 			// With smart component layout and a restricted scope, components holding no subset
 			// node are marked as given, so their arrangement is kept.
 			if (smartComponentLayout)
@@ -330,8 +331,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 			// The caller's spacing is saved before it is raised, so RestoreComponentSpacing can
 			// undo the change even if the layout throws. Example: spacing 10 and minimal node
 			// distance 25 give 25 for the run and 10 afterwards.
-			savedComponentSpacing = layouter.ComponentSpacing;
-			layouter.ComponentSpacing = Math.Max(savedComponentSpacing, minimalNodeDistance);
+			layouter.ComponentSpacing = Math.Max(layouter.ComponentSpacing, minimalNodeDistance);
 		}
 		
 		/// <summary>
@@ -454,11 +454,11 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 					savedNodeSizes.Set(node, graph.dnkrasl(node));
 					zaldaNia.jalsaTro.Algorithms.Geometry.Point2D center = graph.llidgjmdj(node);
 					// The half extent is the larger distance from the center to either edge of the
-					// union box. A small epsilon is added before Floor so a value like 29.9999999
+					// union box. A small epsilon is subtracted before Ceiling so a value like 30.0000001
 					// still becomes 30. Example: center x 50 and union from 30 to 80 give max(20,
 					// 30) = 30, so the width is 60.
-					double halfWidth = Math.Floor(Math.Max(center.X - bounds.X, bounds.X + bounds.Width - center.X) + 1E-05);
-					double halfHeight = Math.Floor(Math.Max(center.Y - bounds.Y, bounds.Y + bounds.Height - center.Y) + 1E-05);
+					double halfWidth = Math.Ceiling(Math.Max(center.X - bounds.X, bounds.X + bounds.Width - center.X) - 1E-05);
+					double halfHeight = Math.Ceiling(Math.Max(center.Y - bounds.Y, bounds.Y + bounds.Height - center.Y) - 1E-05);
 					graph.ngffehq(node, 2d * halfWidth, 2d * halfHeight);
 					// Setting the size moves the node's corner, so the center is set again
 					// afterwards.
@@ -662,7 +662,14 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 							graph.dfkdnmlkqegqlma(LayouterWrapper.LayouterDpKey, new ContainedLayouterProvider(topLevelNodes, organicLayouter));
 							zaldaNia.jalsaTro.Layout.Grouping.ldaoaqqjkgnfoftancpqqm groupLayouter = new zaldaNia.jalsaTro.Layout.Grouping.ldaoaqqjkgnfoftancpqqm((ILayouter)wrapper);
 							groupLayouter.GroupBoundsCalculator = new CurrentBoundsCalculator();
-							groupLayouter.ApplyLayout(graph);
+							try
+							{
+								groupLayouter.ApplyLayout(graph);
+							}
+							finally
+							{
+								graph.jnmkinoqrjhkagoqtf(LayouterWrapper.LayouterDpKey);
+							}
 						}
 						else
 						{
