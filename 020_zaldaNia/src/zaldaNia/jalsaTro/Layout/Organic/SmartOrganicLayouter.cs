@@ -618,6 +618,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 		/// <summary>Prepares the component layouter for a layout run.</summary>
 		protected virtual void ConfigureLayouter(LayoutGraph graph, ComponentLayouter layouter)
 		{
+			this.savedComponentSpacing = layouter.ComponentSpacing;
 			// With scope 0, the as-is modifier is cleared so all components can be packed again.
 			// Otherwise components keep their positions, fixed nodes form one given component, and
 			// overlaps are avoided when required.
@@ -646,10 +647,9 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 					}
 				}
 			}
-			// The old spacing is saved so RestoreLayouter can put it back. During the run, spacing
-			// is raised to at least the minimal node distance.
-			this.savedComponentSpacing = layouter.ComponentSpacing;
-			layouter.ComponentSpacing = Math.Max(this.savedComponentSpacing, this.minimalNodeDistance);
+			// The old spacing was saved at the start so RestoreLayouter can put it back. During the
+			// run, spacing is raised to at least the minimal node distance.
+			layouter.ComponentSpacing = Math.Max(layouter.ComponentSpacing, this.minimalNodeDistance);
 		}
 
 		public override void PerformLayout(LayoutGraph layoutGraph)
@@ -749,9 +749,9 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 		/// <summary>Restores the component layouter after a layout run.</summary>
 		protected virtual void RestoreLayouter(LayoutGraph graph, ComponentLayouter layouter)
 		{
-			// This removes the given-component provider whenever smart component layout is on,
-			// which matches the case where ConfigureLayouter may have added it.
-			if (this.smartComponentLayout)
+			// This removes the given-component provider only in the case where ConfigureLayouter
+			// added it.
+			if (this.smartComponentLayout && this.scope != 0 && graph.GetDataProvider(NodeSubsetDpKey) != null)
 			{
 				graph.RemoveDataProvider(zaldaNia.jalsaTro.Layout.ComponentLayouter.GivenComponentDpKey);
 			}
@@ -987,10 +987,25 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 							NodeSet topLevelNodes = new NodeSet(hierarchy.GetChildren(hierarchy.Root));
 							hierarchy.Dispose();
 							LayoutMultiplexer multiplexer = new LayoutMultiplexer();
+							IDataAccessor previousLayouters = graph.GetDataProvider(LayoutMultiplexer.LayouterDpKey);
 							graph.AddDataProvider(LayoutMultiplexer.LayouterDpKey, new GroupLayouterProvider(topLevelNodes, settings));
 							EmptyGroupRemover remover = new EmptyGroupRemover(multiplexer);
 							remover.GroupBoundsCalculator = new NodeBoundsCalculator();
-							remover.PerformLayout(graph);
+							try
+							{
+								remover.PerformLayout(graph);
+							}
+							finally
+							{
+								if (previousLayouters != null)
+								{
+									graph.AddDataProvider(LayoutMultiplexer.LayouterDpKey, previousLayouters);
+								}
+								else
+								{
+									graph.RemoveDataProvider(LayoutMultiplexer.LayouterDpKey);
+								}
+							}
 						}
 						if (!flat)
 						{
