@@ -127,8 +127,8 @@ namespace zaldaNia.jalsaTro.Layout.Orthogonal
                 edgeLabeling = value;
 
                 // The translator is enabled when either kind of labeling is requested. When
-                // neither is, the label stage is switched off and the translator keeps its
-                // previous flags.
+                // neither is, the label stage is switched off and the translator's flags are
+                // cleared.
                 if (edgeLabeling || nodeLabeling)
                 {
                     //swap in the label layout translator instead of the default implementation
@@ -146,6 +146,13 @@ namespace zaldaNia.jalsaTro.Layout.Orthogonal
                 }
                 else
                 {
+                    ILayouter labelLayouter = LabelLayouter;
+                    if (labelLayouter is LabelLayoutTranslator)
+                    {
+                        ((LabelLayoutTranslator)labelLayouter).TranslateEdgeLabels = false;
+                        ((LabelLayoutTranslator)labelLayouter).WriteBackEdgeLabels = false;
+                        ((LabelLayoutTranslator)labelLayouter).TranslateNodeLabels = false;
+                    }
                     LabelLayouterEnabled = false;
                 }
             }
