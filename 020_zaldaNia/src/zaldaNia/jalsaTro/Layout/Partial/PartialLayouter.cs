@@ -491,7 +491,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 			while (nodeCursor.Ok)
 			{
 				Node node = nodeCursor.Node;
-				if (!partialNodeProvider.GetBool(node))
+				if (partialNodeProvider == null || !partialNodeProvider.GetBool(node))
 				{
 					referenceNode = node;
 					break;
@@ -580,7 +580,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 			while (nodeCursor.Ok)
 			{
 				Node node = nodeCursor.Node;
-				if (!partialNodeProvider.GetBool(node))
+				if (partialNodeProvider == null || !partialNodeProvider.GetBool(node))
 				{
 					fixedNodes.Add((object)node);
 					if (lastPosition == null)
@@ -2534,7 +2534,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 			{
 				this.RouteWithEdgeRouter(graph);
 			}
-			else if (this.edgeRoutingStrategy == 0)
+			else if (this.edgeRoutingStrategy == 0 || this.edgeRoutingStrategy == 4)
 			{
 				this.RouteOrthogonal(graph, selection);
 			}
