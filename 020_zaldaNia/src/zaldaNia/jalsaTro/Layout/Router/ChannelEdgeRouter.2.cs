@@ -83,41 +83,46 @@ namespace zaldaNia.jalsaTro.Layout.Router
         sizeChecked = true;
       }
 
-      // The core layouter runs first so path finding sees the node positions it produces.
-      DoLayoutCore(graph);
-      // With no edges there is nothing to route; path finding and distribution are skipped, but
-      // the marker is still removed below.
-      if (graph.EdgeCount > 0)
+      try
       {
-        hctrdojge pf = this.pathFinderStrategy;
-        if (pf != null)
+        // The core layouter runs first so path finding sees the node positions it produces.
+        DoLayoutCore(graph);
+        // With no edges there is nothing to route; path finding and distribution are skipped, but
+        // the marker is still removed below.
+        if (graph.EdgeCount > 0)
         {
-          // A ChannelRouterBase path finder is wrapped rather than called directly; any other
-          // strategy runs as is.
-          if (pf is ChannelRouterBase)
+          hctrdojge pf = this.pathFinderStrategy;
+          if (pf != null)
           {
-            new PathFinderWrapper(pf).DoLayout(graph);
+            // A ChannelRouterBase path finder is wrapped rather than called directly; any other
+            // strategy runs as is.
+            if (pf is ChannelRouterBase)
+            {
+              new PathFinderWrapper(pf).DoLayout(graph);
+            }
+            else
+            {
+              pf.DoLayout(graph);
+            }
           }
-          else
-          {
-            pf.DoLayout(graph);
-          }
-        }
 
-        // Distribution runs after path finding because it spreads the edges within the channels
-        // the paths use.
-        hctrdojge dg = this.edgeDistributionStrategy;
-        if (dg != null)
-        {
-          dg.DoLayout(graph);
+          // Distribution runs after path finding because it spreads the edges within the channels
+          // the paths use.
+          hctrdojge dg = this.edgeDistributionStrategy;
+          if (dg != null)
+          {
+            dg.DoLayout(graph);
+          }
         }
       }
-
-      if (sizeChecked)
+      finally
       {
-        // Without this removal a later run on the same graph would find the marker and skip its
-        // size check.
-        graph.shoqscpdakhfdbqeqp(NodeSizeCheckedDpKey);
+        if (sizeChecked)
+        {
+          // Without this removal a later run on the same graph would find the marker and skip its
+          // size check.
+          graph.shoqscpdakhfdbqeqp(NodeSizeCheckedDpKey);
+        }
       }
     }
 
