@@ -272,6 +272,10 @@ namespace zaldaNia.jalsaTro.Layout.Router
 				}
 				graph.DisposeEdgeMap(originalSources);
 				graph.DisposeEdgeMap(originalTargets);
+				if (addBorderNodes)
+				{
+					graph.RemoveDataProvider(GroupBorderNodeKey);
+				}
 				graph.DisposeNodeMap(borderNodes);
 				groupHelper.Dispose();
 			}
@@ -310,6 +314,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 			internal RoutabilityProbe(IDelegatingLayouter owner)
 			{
 				PreviousLayouter = owner.CoreLayouter;
+				CoreLayouter = PreviousLayouter;
 				owner.CoreLayouter = this;
 				Owner = owner;
 			}
