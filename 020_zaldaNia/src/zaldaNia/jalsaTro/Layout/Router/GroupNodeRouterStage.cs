@@ -349,6 +349,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
             {
                 this.stage = owner;
                 this.previousLayouter = owner.CoreLayouter;
+                this.CoreLayouter = this.previousLayouter;
                 owner.CoreLayouter = this;
             }
 
