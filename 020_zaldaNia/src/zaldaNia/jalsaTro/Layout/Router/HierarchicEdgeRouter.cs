@@ -278,6 +278,7 @@ internal bool Succeeded=true;
 internal CoreLayouterSwap(ICoreLayoutStage owner)
 {
 PreviousLayouter=owner.CoreLayouter;
+CoreLayouter=PreviousLayouter;
 owner.CoreLayouter=this;
 Owner=owner;
 }
