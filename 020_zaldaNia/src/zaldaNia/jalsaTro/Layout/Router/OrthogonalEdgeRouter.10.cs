@@ -438,6 +438,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 				{
 					OrthogonalEdgeRouter layouter = CloneSettings(this);
 					layouter.GridRouting = false;
+					layouter.CoreLayouter = null;
 					layouter.RouteSelectionMode = RoutingScope.RouteSelectedEdges;
 					Object selectionKey = SelectedEdgesDpKey;
 					IDataMapReader oldSelection = graph.jhnrddgjtljrbas(selectionKey);
