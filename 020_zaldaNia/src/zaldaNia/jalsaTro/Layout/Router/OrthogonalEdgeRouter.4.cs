@@ -535,6 +535,8 @@ namespace zaldaNia.jalsaTro.Layout.Router
             }
           }
         }
+        if(!cy)
+          break;
       }
       return cy;
     }
