@@ -793,7 +793,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 			}
 			// Adjacent edges are added in a second pass so that only originally selected edges
 			// pull in their neighbours.
-			for (IEdgeCursor edgeCursor = graphData.qetabofqmmnpr(); edgeCursor.IsValid; edgeCursor.Next())
+			for (IEdgeCursor edgeCursor = path.Edges(); edgeCursor.IsValid; edgeCursor.Next())
 			{
 				Edge e = edgeCursor.Edge;
 				if (!copyMap.GetBool(e))
@@ -805,9 +805,12 @@ namespace zaldaNia.jalsaTro.Layout.Router
 				{
 					adjacentCursor = e.Source.qetabofqmmnpr();
 				}
-				else if (HasNodeMarker(e.Target))
+				if (HasNodeMarker(e.Target))
 				{
-					adjacentCursor = e.Target.qetabofqmmnpr();
+					for (IEdgeCursor targetCursor = e.Target.qetabofqmmnpr(); targetCursor.IsValid; targetCursor.Next())
+					{
+						copyMap.SetBool(targetCursor.Edge, true);
+					}
 				}
 				if (adjacentCursor != null)
 				{
