@@ -61,9 +61,9 @@ namespace zaldaNia.jalsaTro.Layout.Router
 			INodeMap patchIdMap = graph.CreateNodeMap();
 			int bestRegionCount = int.MaxValue;
 			// With the default threshold of 1000 the search starts at 250 capped to 200; a
-			// threshold below 4 gives 0, and doubling 0 never grows, so the loop relies on a
-			// positive start value.
-			int minStepSize = System.Math.Min(this.ActivationThreshold / 4, 200);
+			// small threshold is raised to 2, so doubling always grows the size and every split
+			// range shrinks.
+			int minStepSize = System.Math.Max(2, System.Math.Min(this.ActivationThreshold / 4, 200));
 			int bestMaxCount = minStepSize;
 			int maxCount = minStepSize;
 
@@ -196,14 +196,14 @@ namespace zaldaNia.jalsaTro.Layout.Router
         internal virtual OrthogonalEdgeRouter2 FindOrthogonalRouter()
         {
             ILayoutStage l = CoreLayouter;
-            // Only the chain of delegating layouters is searched; a non-delegating core ends the
-            // search with null even if it is the router itself.
+            // The chain of delegating layouters is searched; the non-delegating core ending it is
+            // returned if it is the router itself.
             while (l is DelegatingLayouter)
             {
                 if (l is OrthogonalEdgeRouter2) return (OrthogonalEdgeRouter2)l;
                 l = ((DelegatingLayouter)l).CoreLayouter;
             }
-            return null;
+            return l as OrthogonalEdgeRouter2;
         }
 
         internal virtual void RestoreLongEdgeElements(EdgeList edgeList, NodeList nodeList, LayoutGraph graph)
@@ -460,13 +460,13 @@ namespace zaldaNia.jalsaTro.Layout.Router
 	        RectangleBase.Double[] fits = (RectangleBase.Double[])((ICollection)insert).ToArray(new RectangleBase.Double[insert.Count]);
 	        SortHelper.Sort(fits, new YThenXComparer());
 	        // After sorting by y then x, a rectangle is joined to its right neighbour only when
-	        // both start at the same y; the merged rectangle keeps absorbing further neighbours in
+	        // both share top and bottom edges; the merged rectangle keeps absorbing further neighbours in
 	        // the same row.
 	        RectangleBase.Double bestFit = fits[0];
 	        for (int i = 1; i < fits.Length; i++)
 	        {
 	            RectangleBase.Double bdf = fits[i];
-	            if (bestFit.MaxX != bdf.MinX || bestFit.MinY != bdf.MinY)
+	            if (bestFit.MaxX != bdf.MinX || bestFit.MinY != bdf.MinY || bestFit.MaxY != bdf.MaxY)
 	            {
 	                bestFit = bdf;
 	                continue;
