@@ -716,8 +716,8 @@ namespace zaldaNia.jalsaTro.Layout.Router
         }
 
         /// <summary>
-        /// The list is walked backward from FirstCell through Previous. Cells whose edge joins two
-        /// parts of the same split are dropped.
+        /// The list is walked from FirstCell through Previous, which leads toward the tail in this
+        /// list. Cells whose edge joins two parts of the same split are dropped.
         /// </summary>
         internal virtual void RemoveSplitCells(EdgeList path, INodeMap splitMap)
         {
@@ -880,9 +880,12 @@ namespace zaldaNia.jalsaTro.Layout.Router
                     IEdgeCursor inner = null;
                     if (HasNodeRoleMark(potLoop.Source))
                     {
-                        inner = potLoop.Source.CreateEdgeCursor();
+                        for (IEdgeCursor sc = potLoop.Source.CreateEdgeCursor(); sc.Ok; sc.Next())
+                        {
+                            ignoreFame.SetBool(sc.Edge, true);
+                        }
                     }
-                    else if (HasNodeRoleMark(potLoop.Target))
+                    if (HasNodeRoleMark(potLoop.Target))
                     {
                         inner = potLoop.Target.CreateEdgeCursor();
                     }
