@@ -618,7 +618,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 					}
 
 					EdgeRouteInfo info = (EdgeRouteInfo)this.infoMap.Get(node);
-					if (info.p() < threshold && info.f)
+					if (info.p() < threshold && !info.f)
 					{
 						nodes.Next();
 						continue;
