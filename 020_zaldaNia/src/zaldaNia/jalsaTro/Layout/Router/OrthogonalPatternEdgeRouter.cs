@@ -1697,8 +1697,8 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 			double origin = onX ? this.gridOrigin.X : this.gridOrigin.Y;
 			// Signed distances to the grid lines below and above. Example: origin 0, width 10,
 			// value 23 gives -3 and +7, and -3 is picked. A tie goes to the line above.
-			double leftDiff = System.Math.Floor((coordinateValue - origin) / this.gridWidth) * this.gridWidth - coordinateValue;
-			double rightDiff = System.Math.Ceiling((coordinateValue - origin) / this.gridWidth) * this.gridWidth - coordinateValue;
+			double leftDiff = System.Math.Floor((coordinateValue - origin) / this.gridWidth) * this.gridWidth + origin - coordinateValue;
+			double rightDiff = System.Math.Ceiling((coordinateValue - origin) / this.gridWidth) * this.gridWidth + origin - coordinateValue;
 			if (System.Math.Abs(leftDiff) < System.Math.Abs(rightDiff))
 			{
 				return leftDiff;
@@ -1855,6 +1855,7 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 			}
 			bools[destIndex] = true;
 			bools[i] = false;
+			break;
 		}
 		return FromSideFlags(bools);
 	}
@@ -2004,8 +2005,8 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 					closeEvent.openEventCount = --openEventCount;
 					events.Add(i, closeEvent);
 					// The running total is reduced by the number of events this obstacle stayed
-					// open for. Note that it uses eo.obstacle's index, not graphicalObject's.
-					openTotal -= i - eo.obstacle.Index;
+					// open for, taken from graphicalObject's index.
+					openTotal -= i - graphicalObject.Index;
 					i++;
 				}
 				for (int j = removed.Count - 1; j >= 0; j--)
