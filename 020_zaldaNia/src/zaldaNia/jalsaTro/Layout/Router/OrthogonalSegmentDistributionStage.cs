@@ -1185,7 +1185,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 							case NodeSideKind:
 								return 0;
 							case BendKind:
-								return 1;
+								return -1;
 						}
 						return 0;
 					case BendKind:
@@ -1194,7 +1194,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 							case SegmentKind:
 								return 1;
 							case NodeSideKind:
-								return -1;
+								return 1;
 							case BendKind:
 								return 0;
 						}
