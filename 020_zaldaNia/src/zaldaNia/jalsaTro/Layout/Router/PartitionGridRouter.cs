@@ -184,7 +184,10 @@ namespace zaldaNia.jalsaTro.Layout.Router
 				zaldaNia.jalsaTro.Layout.Hierarchic.Incremental.glkhqkglfnkke.gsjckjnnjlmblflr(graph);
 			if (router == null || grid == null)
 			{
-				CoreLayouter.DoLayout(graph);
+				if (CoreLayouter != null)
+				{
+					CoreLayouter.DoLayout(graph);
+				}
 				return;
 			}
 			zaldaNia.jalsaTro.Algorithms.INodeMap gridNodes = graph.offdnherdbpbh();
