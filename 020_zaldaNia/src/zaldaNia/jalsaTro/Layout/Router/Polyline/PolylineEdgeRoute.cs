@@ -413,7 +413,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 			{
 				// Straight through edge
 				this.type = 0;
-				CellSegmentInfo seg = new CellSegmentInfo(edge, segNo, enterDirection, exitInfo.Range, cellSegmentRange, cellSegmentRange, this.cell);
+				CellSegmentInfo seg = new CellSegmentInfo(edge, segNo, enterDirection, Interval.Intersection(enterInfo.Range, exitInfo.Range), cellSegmentRange, cellSegmentRange, this.cell);
 				itv.Add(seg);
 				ExitSegmentNo = segNo;
 				return itv;
