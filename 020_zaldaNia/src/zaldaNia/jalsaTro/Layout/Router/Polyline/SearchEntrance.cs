@@ -50,6 +50,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
             targetActive = other.targetActive;
             hasRealizedBends = other.hasRealizedBends;
             previousEdgeCellInfo = other.previousEdgeCellInfo;
+            closestEnterInterval = other.closestEnterInterval;
         }
 
         public override string ToString()
