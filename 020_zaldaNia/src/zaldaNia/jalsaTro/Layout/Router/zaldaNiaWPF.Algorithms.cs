@@ -373,10 +373,10 @@ namespace zaldaNia.jalsaTro.Layout.Router
 				}
 				this.rigFinalNodes = this.graph.N;
 				this.rigFinalEdges = this.graph.E;
-				// With split-edge marking and rerouting both on, local crossing minimization waits
-				// until after the reroute pass below.
+				// With split-edge marking, rerouting and crossing cost all on, local crossing
+				// minimization waits until after the reroute pass below.
 				if ((this.localCrossingMinimizationFlag 
-							&& ((this.markSplitEdges == false) || (this.reroutingEnabled == false)))) {
+							&& ((this.markSplitEdges == false) || (this.reroutingEnabled == false) || (this.IsCrossingCostEnabled() == false)))) {
 					this.RouteEdgesWithPorts();
 				}
 				if ((this.reroutingEnabled && this.IsCrossingCostEnabled())) {
