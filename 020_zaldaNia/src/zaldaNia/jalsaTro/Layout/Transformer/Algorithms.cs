@@ -228,16 +228,16 @@ namespace zaldaNia.jalsaTro.Layout.Transformer
 				double yoffset = position.Y - center.Y;
 				
 				double xRadius = System.Math.Abs(xoffset);
-				// When the x offset is zero the whole transform is skipped, so y stays unchanged
-				// too, even for points far above or below the center.
-				if (xRadius == 0)
-					return ;
 				
-				double factor;
 				// X and y are mapped independently with the same piecewise function as the radial
 				// zoom, so straight horizontal and vertical lines stay straight and the zoom area
 				// is a rectangle instead of a circle.
-				if (xRadius < innerRadius)
+				double factor;
+				// When the x offset is zero the x coordinate stays at the center, while y is still
+				// zoomed below.
+				if (xRadius == 0)
+					factor = 0;
+				else if (xRadius < innerRadius)
 					factor = xRadius * zoomFactor;
 				else if (xRadius < outerRadius)
 					factor = xRadius * zoomFactor - (xRadius - innerRadius) * (xRadius - innerRadius) * curvature;
@@ -245,8 +245,8 @@ namespace zaldaNia.jalsaTro.Layout.Transformer
 					factor = offset + xRadius - outerRadius;
 				
 				// Factor is a distance, so the sign of the original offset is applied again to
-				// keep the point on the same side of the center. An offset of exactly zero can't
-				// reach this line.
+				// keep the point on the same side of the center. An offset of exactly zero gives
+				// factor 0, so x stays at the center value.
 				position.X = center.X + (xoffset > 0 ? factor : -factor);
 
 				// Unlike the radial zoom, ratio multiplies the y distance here and the result is
