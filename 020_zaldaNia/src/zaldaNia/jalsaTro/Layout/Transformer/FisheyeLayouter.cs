@@ -249,7 +249,7 @@ namespace zaldaNia.jalsaTro.Layout.Transformer {
 				{
 					newDistance = this.outerShift + distance - this.outerRadius;
 				}
-				position.b = this.center.b + (dy > 0.0 ? newDistance : -newDistance);
+				position.b = this.center.b + (dy > 0.0 ? newDistance : -newDistance) / this.ratio;
 			}
 		}
 	}
