@@ -185,7 +185,7 @@ namespace zaldaNia.jalsaTro.Layout.Transformer {
 				// It is the same in both directions.
 				position.X = fCenter.X + (xdist > 0 ? factor : -factor);
 				// The vertical distance is multiplied by the ratio before the radius tests. The
-				// resulting factor is used as an offset without being divided back.
+				// resulting factor is divided by the ratio again before it is used as an offset.
 				distance = Math.Abs(ydist) * fRatio;
 				if (distance < fInnerRadius) {
 					factor = distance * fZoomFactor;
@@ -196,7 +196,7 @@ namespace zaldaNia.jalsaTro.Layout.Transformer {
 				else {
 					factor = fOffset + distance - fOuterRadius;
 				}
-				position.Y = fCenter.Y + (ydist > 0 ? factor : -factor);
+				position.Y = fCenter.Y + (ydist > 0 ? factor : -factor) / fRatio;
 			}
 		}
 		/// <summary>
