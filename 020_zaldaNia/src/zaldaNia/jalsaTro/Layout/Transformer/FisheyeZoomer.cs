@@ -303,8 +303,8 @@ namespace zaldaNia.jalsaTro.Layout.Transformer
 				// The sign of the offset follows diffX. At diffX 0 the result is 0, so the point
 				// stays on the center line.
 				position.xCoord = c.XValue + (diffX > 0? r : -r);
-				// The vertical distance is multiplied by ratio and the result is not divided back,
-				// so ratio also scales the final y offset.
+				// The vertical distance is multiplied by ratio and the result is divided back,
+				// so y returns to unscaled coordinates.
 				xVal = Math.Abs(diffY)*ratio;
 				if(xVal < innerRadius)
 					r = xVal * zoomFactor;
@@ -312,7 +312,7 @@ namespace zaldaNia.jalsaTro.Layout.Transformer
 					r = xVal*zoomFactor-((xVal-innerRadius)*(xVal-innerRadius)*quotient);
 				else
 					r = offset+xVal-outerRadius;
-				position.yCoord = c.YValue + (diffY > 0? r : -r);
+				position.yCoord = c.YValue + (diffY > 0? r : -r) / ratio;
 			}
 
 			private double innerRadius;
