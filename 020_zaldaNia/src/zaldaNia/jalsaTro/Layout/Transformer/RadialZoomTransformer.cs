@@ -172,7 +172,7 @@ namespace zaldaNia.jalsaTro.Layout.Transformer {
                 double distance = System.Math.Abs(dx);
                 double scaled = 0;
                 if (distance == 0)  {
-                    return;
+                    scaled = 0;
                 }
                 else
  if (distance < this.innerRadius)  {
