@@ -196,9 +196,8 @@ namespace zaldaNia.jalsaTro.Layout.Transformer
 				double dx = position.X - this.center.X;
 				double dy = position.Y - this.center.Y;
 				double distance = Math.Abs(dx);
-				// A point on the vertical line through the center leaves the method here, so its y
-				// is never zoomed.
-				if (distance == 0)
+				// Only the center itself leaves the method here; it is a fixed point.
+				if (distance == 0 && dy == 0)
 				{
 					return;
 				}
@@ -219,23 +218,23 @@ namespace zaldaNia.jalsaTro.Layout.Transformer
 				}
 				
 				// dy is multiplied by ratio here, whereas RadialZoom divides by it. The y result
-				// is not divided back afterwards.
+				// is divided back afterwards.
 				distance = Math.Abs(dy) * this.ratio;
 				
 				if (distance < this.innerRadius)
 				{
 					double scalingy = distance * this.zoomFactor;
-					position.Y = this.center.Y + (dy > 0?scalingy:- scalingy);
+					position.Y = this.center.Y + (dy > 0?scalingy:- scalingy) / this.ratio;
 				}
 				else if (distance < this.outerRadius)
 				{
 					double scalingy = distance * this.zoomFactor - (distance - this.innerRadius) * (distance - this.innerRadius) * this.quadraticFactor;
-					position.Y = this.center.Y + (dy > 0?scalingy:- scalingy);
+					position.Y = this.center.Y + (dy > 0?scalingy:- scalingy) / this.ratio;
 				}
 				else
 				{
 					double scalingy = this.offset + distance - this.outerRadius;
-					position.Y = this.center.Y + (dy > 0?scalingy:- scalingy);
+					position.Y = this.center.Y + (dy > 0?scalingy:- scalingy) / this.ratio;
 				}
 			}
 		}
