@@ -176,8 +176,8 @@ namespace zaldaNia.jalsaTro.Layout.Transformer {
                 double dx = position.a - this.center.a;
                 double dy = position.b - this.center.b;
                 double distance = System.Math.Abs(dx);
-                // The whole remapping, including y, runs only when dx is nonzero.
-                if (distance != 0) {
+                // The remapping runs unless the node sits exactly at the center.
+                if (dx != 0 || dy != 0) {
                     double newDistance;
                     if (distance < this.innerRadius) {
                         newDistance = distance * this.zoomFactor;
@@ -186,14 +186,15 @@ namespace zaldaNia.jalsaTro.Layout.Transformer {
                     } else {
                         newDistance = this.outerOffset + distance - this.outerRadius;
                     }
-                    // dx is nonzero here, so the else branch means left of the center.
+                    // The else branch means left of the center, or on the vertical line where
+                    // newDistance is 0.
                     if (dx > 0) {
                         position.a = this.center.a + newDistance;
                     } else {
                         position.a = this.center.a - newDistance;
                     }
                     // The vertical offset is multiplied by ratio before the curve is applied, and
-                    // the result is used as is. With ratio 2, a dy of 10 is treated as 20.
+                    // the result is divided by ratio again. With ratio 2, a dy of 10 is treated as 20.
                     distance = System.Math.Abs(dy) * this.ratio;
                     if (distance < this.innerRadius) {
                         newDistance = distance * this.zoomFactor;
@@ -204,9 +205,9 @@ namespace zaldaNia.jalsaTro.Layout.Transformer {
                     }
                     // When dy is 0, newDistance is 0 and y stays at center.b.
                     if (dy > 0) {
-                        position.b = this.center.b + newDistance;
+                        position.b = this.center.b + newDistance / this.ratio;
                     } else {
-                        position.b = this.center.b - newDistance;
+                        position.b = this.center.b - newDistance / this.ratio;
                     }
                 }
             }
