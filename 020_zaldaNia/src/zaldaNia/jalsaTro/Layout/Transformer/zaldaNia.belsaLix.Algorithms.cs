@@ -236,7 +236,8 @@ namespace zaldaNia.jalsaTro.Layout.Transformer
                     newDistance = this.offset + distance - this.outerRadius;
                 }
                 // The sign of dy restores the side of the center, as for the horizontal axis.
-                position.b = this.center.b + (dy > 0 ? newDistance : -newDistance);
+                // Dividing by ratio undoes the scaling applied before the bands were tested.
+                position.b = this.center.b + (dy > 0 ? newDistance : -newDistance) / this.ratio;
             }
         }
 
