@@ -365,14 +365,8 @@ namespace zaldaNia.jalsaTro.Layout.Transformer
 				// The x mapping depends only on the horizontal offset.
 				double distance = Math.Abs(width);
 
-				// '0' is not a valid radius.
-				if (distance == 0)
-				{
-					// A point with the same x as the centre leaves this method at this line, so
-					// its y is also left unchanged.
-					return;
-				}
-
+				// '0' is not a valid radius for the x mapping; a point with the same x as the
+				// centre keeps its x, and its y is still mapped below.
 				double multiplier;
 
 				// The distance is in the inner circle.
@@ -393,7 +387,10 @@ namespace zaldaNia.jalsaTro.Layout.Transformer
 
 				// width / distance is the sign of the offset, so the point stays on its side of
 				// the centre.
-				position.X = center.X + width * multiplier / distance;
+				if (distance != 0)
+				{
+					position.X = center.X + width * multiplier / distance;
+				}
 
 				// The vertical distance is scaled by ratio before the same profile is applied.
 				distance = Math.Abs(height)*m_ratio;
