@@ -54,11 +54,11 @@ namespace zaldaNia.jalsaTro.Layout.Tree
 				return LayoutSubtree(localRoot, parentConnectorDirection);
 			}
 			finally {
-				// These assignments clear the parameters, not the fields, so only graph is reset.
-				// Both provider fields keep their references after the call returns.
-				subtreeShapeProvider = null;
-				nodeShapeProvider = null;
-				graph = null;
+				// These assignments clear the fields, so no provider or graph reference is kept
+				// after the call returns.
+				this.subtreeShapeProvider = null;
+				this.shapeProvider = null;
+				this.graph = null;
 			}
 		}
 
