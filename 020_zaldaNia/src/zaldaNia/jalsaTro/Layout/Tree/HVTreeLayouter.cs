@@ -176,6 +176,13 @@ namespace zaldaNia.jalsaTro.Layout.Tree
             {
                 CalculateVerticalExtent(root);
             }
+            else
+            {
+                SubtreeBounds data = new SubtreeBounds();
+                data.width = this.graph.gbgmjmil(root);
+                data.height = this.graph.mojdeinfh(root);
+                this.subtreeData.Set(root, data);
+            }
         }
 
 
