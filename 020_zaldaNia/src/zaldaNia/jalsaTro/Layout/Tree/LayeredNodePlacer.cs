@@ -545,6 +545,7 @@ namespace zaldaNia.jalsaTro.Layout.Tree
                 TreeAlgorithms.ComputeSubtreeDepths(graph, depthMap);
                 treeDepth = depthMap.GetInt(treeRoot);
                 localDepth = depthMap.GetInt(localRoot);
+                graph.olrqiaqbmqbflh(depthMap);
             }
             
             public virtual void Configure(DoubleDataProvider nodePlacerDataProvider, DoubleDataProvider portAssignmentDataProvider, DoubleDataProvider childComparatorProvider)
