@@ -223,8 +223,8 @@ namespace zaldaNia.jalsaTro.Layout.Tree
             set {
                 if (value < 1) {
                     value = 1;
-                } else if (value > 359) {
-                    value = 359;
+                } else if (value > 360) {
+                    value = 360;
                 }
 
                 preferredRootWedge = value;
