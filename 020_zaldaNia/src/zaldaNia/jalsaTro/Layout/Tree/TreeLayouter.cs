@@ -172,7 +172,7 @@ namespace zaldaNia.jalsaTro.Layout.Tree {
               medianConnectorX += childShape.ConnectorX;
               medianConnectorX *= 0.5d;
             }
-            ClearEdgeLayout(null, childShape, outEdge);
+            ClearEdgeLayout(localRootLayout, childShape, outEdge);
             index++;
           }
 
@@ -277,7 +277,7 @@ namespace zaldaNia.jalsaTro.Layout.Tree {
               medianConnectorY += childShape.ConnectorY;
               medianConnectorY *= 0.5d;
             }
-            ClearEdgeLayout(null, childShape, outEdge);
+            ClearEdgeLayout(localRootLayout, childShape, outEdge);
             index++;
           }
 
