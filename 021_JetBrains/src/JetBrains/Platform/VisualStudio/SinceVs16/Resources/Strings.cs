@@ -40,10 +40,11 @@ namespace JetBrains.Platform.VisualStudio.SinceVs16.Resources
       get
       {
         // Null before the first culture notification, and after the culture context is removed.
-        if (ourResourceManager == null)
+        var resourceManager = ourResourceManager;
+        if (resourceManager == null)
           return ErrorJetResourceManager.Instance;
 
-        return ourResourceManager.Value;
+        return resourceManager.Value;
       }
     }
 
