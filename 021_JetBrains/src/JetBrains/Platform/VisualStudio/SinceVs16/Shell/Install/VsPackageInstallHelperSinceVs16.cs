@@ -101,7 +101,8 @@ namespace JetBrains.Platform.VisualStudio.SinceVs16.Shell.Install
       var innerTypeDeclarationForPackage = new CodeTypeDeclaration
       {
         Name = package.PackageClass_LocalName,
-        Attributes = MemberAttributes.Public | MemberAttributes.Final
+        Attributes = MemberAttributes.Public | MemberAttributes.Final,
+        TypeAttributes = System.Reflection.TypeAttributes.Public | System.Reflection.TypeAttributes.Sealed
       };
       innerTypeDeclarationForPackage.BaseTypes.Add(CodeDomEx.MakeTypeReference<VsAsyncPackage>(reference));
       innerTypeDeclarationForPackage.CustomAttributes.Add(
