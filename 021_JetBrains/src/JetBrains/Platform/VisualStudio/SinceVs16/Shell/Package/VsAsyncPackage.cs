@@ -60,15 +60,15 @@ namespace JetBrains.Platform.VisualStudio.SinceVs16.Shell.Package
     {
       VsPackageSdkStub.Logger.Trace ("Initializing VS async package {0}", GetType ().FullName);
 
-      myProfferAsyncService = profferAsyncService;
       // Services added with promote before this call could not be proffered yet, so they are
       // proffered here. Services added later are proffered by AddService itself.
-      if (myProfferAsyncService != null)
+      if (profferAsyncService != null)
       {
         // The lock keeps AddService and RemoveService from changing the collection while it is
         // enumerated.
         lock (myAsyncServices)
         {
+          myProfferAsyncService = profferAsyncService;
           foreach (var (type, service) in myAsyncServices)
           {
             if (service is VsPackageSdkStub.ProfferedService instateService)
@@ -226,7 +226,8 @@ namespace JetBrains.Platform.VisualStudio.SinceVs16.Shell.Package
           progressData.CurrentStep, progressData.TotalSteps);
       });
       
-      var asyncLazy = new AsyncLazy<object> (async () =>
+      AsyncLazy<object> asyncLazy = null;
+      asyncLazy = new AsyncLazy<object> (async () =>
       {
         // The factory runs outside the lock. Only storing its result is locked.
         var service = await serviceFactory (this, DisposalToken, serviceType, creationProgress);
@@ -240,9 +241,16 @@ namespace JetBrains.Platform.VisualStudio.SinceVs16.Shell.Package
             using (service as IDisposable) return null;
           }
           
+          // An entry removed, or registered anew, while the factory ran is left as it is.
+          if (!myAsyncServices.TryGetValue (serviceType, out var entry) ||
+              entry != asyncLazy && (entry as VsPackageSdkStub.ProfferedService)?.Instance != asyncLazy)
+          {
+            return service;
+          }
+
           // A proffered entry keeps its wrapper because it holds the cookie. Only its Instance is
           // filled in.
-          if (myAsyncServices[serviceType] is VsPackageSdkStub.ProfferedService ps)
+          if (entry is VsPackageSdkStub.ProfferedService ps)
           {
             ps.Instance = service;
           }
@@ -258,6 +266,7 @@ namespace JetBrains.Platform.VisualStudio.SinceVs16.Shell.Package
       }, JoinableTaskFactory.WithPriority (VsTaskRunContext.UIThreadBackgroundPriority));
       
       VsPackageSdkStub.ProfferedService proffered;
+      IProfferAsyncService profferAsyncService;
       lock (myAsyncServices)
       {
         // A type can be registered only once. On a duplicate, the lazy built above is never
@@ -275,14 +284,15 @@ namespace JetBrains.Platform.VisualStudio.SinceVs16.Shell.Package
         
         proffered = new VsPackageSdkStub.ProfferedService (asyncLazy);
         myAsyncServices[serviceType] = proffered;
+        profferAsyncService = myProfferAsyncService;
       }
       
       // Before Initialize there is no proffer service. The entry is then proffered from
       // Initialize, and the cookie stays 0 until then.
-      if (myProfferAsyncService != null)
+      if (profferAsyncService != null)
       {
         var serviceGuid = serviceType.GUID;
-        proffered.Cookie = myProfferAsyncService.ProfferAsyncService (ref serviceGuid, this);      
+        proffered.Cookie = profferAsyncService.ProfferAsyncService (ref serviceGuid, this);      
       }
     }
 
