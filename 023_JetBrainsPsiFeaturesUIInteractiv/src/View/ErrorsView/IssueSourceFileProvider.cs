@@ -34,7 +34,7 @@ public class IssueSourceFileProvider
   {
     // A stored pointer wins; otherwise the pointer is derived from the file resolved through the
     // envoy, so it can be null if that file cannot be resolved.
-    return mySourceFilePtr ?? GetPsiSourceFile().Ptr();
+    return mySourceFilePtr ?? GetPsiSourceFile()?.Ptr();
   }
 
   [CanBeNull]
