@@ -53,13 +53,13 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.View.Indicator
           {
             {ax.X, bx.X, cx.X},
             {ax.Y, bx.Y, cx.Y},
-            {ax.Z, bx.Z, bx.Z}
+            {ax.Z, bx.Z, cx.Z}
           }; // матрица перехода, по строкам смотреть компоненты векторов ax, bx, cx - базиса
         var AR = new[,]
           {
             {bx.X, ax.X, cx.X},
             {bx.Y, ax.Y, cx.Y},
-            {bx.Z, ax.Z, bx.Z}
+            {bx.Z, ax.Z, cx.Z}
           }; // матрица обратного перехода, для случая, когда ax и bx изначально задом наперед, модифицировать ее пришлось... порой вообще не понимаю, что я делаю...
 
         vectorTransformation = input =>
