@@ -152,9 +152,8 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.View.Indicator
           Style = MenuItemStyle.Enabled | MenuItemStyle.Submenu
         };
 
-        // This subscription lives for the component lifetime, not the menu lifetime, so each menu
-        // opening adds another handler to this new item.
-        resourceUsageMenuItem.Expanded.Advise(myLifetime, ShowResourceUtilizationMenuExecute);
+        // This subscription lives for the menu lifetime, so it ends when the menu closes.
+        resourceUsageMenuItem.Expanded.Advise(lifetimeMenu, ShowResourceUtilizationMenuExecute);
         menu.SetItems(
           CreateMenuItemFromAction<AnalysisOnOffAction>(popupText),
           new SimpleMenuItem(Strings.ShowErrorsView_Text, null, () => myShellLocks.ExecuteOrQueueReadLock(lifetimeMenu, "ShowErrorsView", ShowErrorsViewExecute)),
