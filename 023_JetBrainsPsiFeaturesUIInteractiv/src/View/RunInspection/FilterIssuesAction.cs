@@ -44,7 +44,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.View.RunInspectio
         HighlightingSettingsAccessor.AnalysisEnabled, null) == AnalysisScope.SOLUTION;
       var form = new FilterIssuesForm(solution, context.GetComponent<HighlightingSettingsManager>(), context.GetComponent<IssueTypesManager>(), analysisEnabled, context.GetComponent<IUIApplication>())
       { DefaultIssueTypesToHide = RunInspectionSettings.GetInstance(solution).DefaultIssueTypesToHide };
-      // Pre-checks the issue types that the current results already hide.
+      // Unchecks the issue types that the current results already hide, and checks the others.
       form.SetDisabledItems(descriptor.IssuesToHide);
       // The form is modeless, so hidden types are applied only when it closes with OK; any other
       // result leaves them unchanged.

@@ -168,8 +168,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.View.RunInspectio
     public IEnumerable<IIssueType> DefaultIssueTypesToHide { get; set; }
 
     /// <summary>
-    /// Every issue type not in items is checked. Types that are in items keep whatever state their
-    /// nodes already have; they are not unchecked here.
+    /// Every issue type not in items is checked. Types that are in items are unchecked.
     /// </summary>
     public void SetDisabledItems([NotNull] IEnumerable<IIssueType> items)
     {
@@ -177,7 +176,11 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.View.RunInspectio
       foreach (IIssueType item in myDescriptor.TreeModel.Items)
       {
         if (itemsSet.Contains(item))
+        {
+          foreach (var node in myDescriptor.TreeModel.GetNodes(item))
+            ((CheckedRichTextLiveTreeNode) node).IsChecked.Value = false;
           continue;
+        }
 
         foreach (var node in myDescriptor.TreeModel.GetNodes(item))
           ((CheckedRichTextLiveTreeNode) node).IsChecked.Value = true;
