@@ -86,9 +86,9 @@ namespace JetBrains.Platform.UIInteractive.Ide.Controls
 
       control.Margin = new Padding(0, 0, 0, 0);
       outerWrapper.Controls.Add(control);
-      // Runs once at construction, so the snapshot reflects the content only as it was first laid
-      // out.
+      // Runs once at construction, then again whenever the content changes its size.
       Resize();
+      control.SizeChanged += (sender, args) => Resize();
       ResumeLayout();
     }
 
