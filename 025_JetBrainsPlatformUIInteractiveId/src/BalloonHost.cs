@@ -44,7 +44,7 @@ namespace JetBrains.Platform.UIInteractive.Ide.Controls
 
         try
         {
-          var provider = CreatePopupWindowContext(lifetime, locks, textControlManager, uiElement);
+          var provider = CreatePopupWindowContext(myDefinition.Lifetime, locks, textControlManager, uiElement);
           Assertion.AssertNotNull(provider, nameof(provider));
           // Kept in addition to the assertion so that a null context ends the child lifetime
           // instead of failing later.
