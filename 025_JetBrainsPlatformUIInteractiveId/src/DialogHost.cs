@@ -16,6 +16,7 @@ namespace JetBrains.Platform.UIInteractive.Ide.Controls
     {
       System.Windows.Window view = null;
       BeDialog dialog = null;
+      var dialogLifetimes = new SequentialLifetimes(lifetime);
       model.CurrentUIElement.Change.Advise(lifetime, uiElement =>
       {
         // A null current element cancels the last dialog before its window closes, so the dialog's
@@ -24,18 +25,22 @@ namespace JetBrains.Platform.UIInteractive.Ide.Controls
         {
           dialog?.Let(x => x.Result.Value = DialogResult.Cancel);
           view?.Close();
+          dialogLifetimes.TerminateCurrent();
         }
 
         if (uiElement is BeDialog d)
         {
+          var dialogLifetime = dialogLifetimes.Next();
           dialog = d;
-          view = DialogViewControl.GetDialog(lifetime, dialog);
+          view = DialogViewControl.GetDialog(dialogLifetime, dialog);
           view?.Show();
-          // On shutdown the dialog captured by this handler is cancelled and its window closed.
-          lifetime.OnTermination(() =>
+          var shownDialog = dialog;
+          var shownView = view;
+          // When the dialog is replaced, dismissed or the shell shuts down, the dialog captured by this handler is cancelled and its window closed.
+          dialogLifetime.OnTermination(() =>
           {
-            dialog.Result.Value = DialogResult.Cancel;
-            view?.Close();
+            shownDialog.Result.Value = DialogResult.Cancel;
+            shownView?.Close();
           });
         }
       });
