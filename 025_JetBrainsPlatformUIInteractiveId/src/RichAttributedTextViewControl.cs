@@ -32,9 +32,10 @@ namespace JetBrains.Platform.UIInteractive.Ide.Controls
       // underscore is recomputed from the model each time instead of accumulating.
       beRichText.Text.AdviseNotNull(lifetime, v =>
       {
-        // When no shortcut index is set this yields the default, and only -1 skips the marking
+        // When no shortcut index is set this yields -1, and only -1 skips the marking
         // step.
-        int shortcutIndex = beRichText.ShortcutIndex.Maybe.ValueOrDefault;
+        var shortcutIndexMaybe = beRichText.ShortcutIndex.Maybe;
+        int shortcutIndex = shortcutIndexMaybe.HasValue ? shortcutIndexMaybe.Value : -1;
         var richText = ToRichText(v, registry, environment);
         if (shortcutIndex != -1)
         {
