@@ -43,6 +43,12 @@ namespace JetBrains.Platform.UIInteractive.Ide.Controls
 
           try
           {
+            if (TryGetTextControl(textControlManager, uiElement) == null)
+            {
+              localDef.Terminate();
+              return;
+            }
+
             IPopupWindowContext popupWindowContext = CreatePopupWindowContext(localLifetime, locks, textControlManager, uiElement);
 
             uiElement.BindToLocalProtocol(localLifetime, locks);
@@ -94,7 +100,7 @@ namespace JetBrains.Platform.UIInteractive.Ide.Controls
     {
       var textControl = this.TryGetTextControl(textControlManager, popup);
 
-      // Assumes a text control was found; a null here throws inside the try above.
+      // The caller has made sure that a text control is found.
       return textControl
         .PopupWindowContextFactory
         .CreatePopupWindowContext(lifetime)
