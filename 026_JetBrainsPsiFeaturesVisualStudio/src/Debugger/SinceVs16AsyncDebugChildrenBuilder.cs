@@ -184,7 +184,8 @@ namespace JetBrains.PsiFeatures.VisualStudio.SinceVs16.Debugger
         if (CountSource is not null)
         {
           if (hr >= 0)
-            CountSource.SetResult((pDebugPropertyInfos.Count, pDebugPropertyInfos[pDebugPropertyInfos.Count - 1]));
+            CountSource.SetResult((pDebugPropertyInfos.Count,
+              pDebugPropertyInfos.Count > 0 ? pDebugPropertyInfos[pDebugPropertyInfos.Count - 1] : default));
           else if (hr == COR_E_OPERATIONCANCELED)
             CountSource.SetCanceled();
           else CountSource.SetException(new InvalidOperationException($"Operation failed with hresult {hr}."));
@@ -232,8 +233,8 @@ namespace JetBrains.PsiFeatures.VisualStudio.SinceVs16.Debugger
       public DEBUG_PROPERTY_INFO[] ToArray(Range range)
       {
         range = new Range(
-          new Index(range.Start.Value + offset, range.Start.IsFromEnd),
-          new Index(range.End.Value + (range.End.IsFromEnd ? range.End.Value : 0), range.End.IsFromEnd));
+          new Index(range.Start.Value - (range.Start.IsFromEnd ? 0 : offset), range.Start.IsFromEnd),
+          new Index(range.End.Value - (range.End.IsFromEnd ? 0 : offset), range.End.IsFromEnd));
         var (start, length) = range.GetOffsetAndLength(values.Length);
         return values.Slice(start, length).ToArray();
       }
