@@ -234,7 +234,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.SinceVs16.TextControl.TextControlCo
                 () => { myVsPredictionEnabled.Value = prevValue; });
             }
 
-            // Called without awaiting because the hide first yields to a free-threaded scheduler
+            // Called without awaiting because the hide first yields to the main guarded scheduler
             // before it writes the option.
             HideVsGrayText(lt).NoAwait();
             // The editor can show gray text again after it was disabled, so every later visibility
@@ -300,8 +300,8 @@ namespace JetBrains.PsiFeatures.VisualStudio.SinceVs16.TextControl.TextControlCo
       // No, VS doesn't provide a public API to hide/prohibit VS gray text.
 
       if (myVsPredictionEnabled != null && IsVsGrayTextVisible()) {
-        // The option write is moved off the calling context before it happens.
-        await myThreading.Tasks.YieldTo(lifetime, Scheduling.FreeThreaded);
+        // The option write is moved to the main guarded thread before it happens.
+        await myThreading.Tasks.YieldTo(lifetime, Scheduling.MainGuard);
 
         myLogger.Trace($"Disabling VS gray text using {myVsPredictionEnabledOptionKey.Name} text editor option.");
         myVsPredictionEnabled.Value = false;
