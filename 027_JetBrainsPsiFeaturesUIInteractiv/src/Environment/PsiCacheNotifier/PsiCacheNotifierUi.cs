@@ -181,7 +181,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Environment.PsiCacheNotif
             ? Strings.LoadingData_Text
             : Strings._LoadingData_Text.Format(callerName);
 
-          myUITasks.SingleThreaded.ExecuteTask(taskName, TaskCancelable.Yes, progress =>
+          myUITasks.SingleThreaded.ExecuteTask(taskName, cancelButtonContent == null ? TaskCancelable.No : TaskCancelable.Yes, progress =>
             {
               // Progress runs from 0.0 to 1.0 and is scaled to 256 steps; for example 0.5 becomes
               // step 128.
