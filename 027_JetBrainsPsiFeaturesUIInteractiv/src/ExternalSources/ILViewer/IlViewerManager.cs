@@ -496,6 +496,12 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.ExternalSources.ILViewer
         GetSrcDocumentOffset((Int32<DocLine>) (sequencePoint.EndLine - 1),
           (Int32<DocColumn>) (sequencePoint.EndColumn - 1));
 
+      if (startOffset < 0 || endOffset < 0)
+      {
+        myHighlightingManager.Hide(myTextControl);
+        return;
+      }
+
       HighlightInSrc(startOffset, endOffset);
     }
 
