@@ -139,7 +139,7 @@ namespace qAP9
 			{
 				for (int i = r.Length - 1; i >= 0; i--)
 				{
-					int other = ejsh(r.Length);
+					int other = ejsh(i + 1);
 					System.Object tmp = r[i];
 					r[i] = r[other];
 					r[other] = tmp;
