@@ -217,12 +217,12 @@ namespace qAP9
 
         private bool IsFirstSegment(zaldaNia.Algorithms.Edge edge, Bqwq edgeMap)
         {
-            return edge.Source.YAp5() != 1 || edgeMap.get_Item(edge.Source.CApn) == null;
+            return edge.Source == ((zaldaNia.Algorithms.Edge) edgeMap.get_Item(edge)).Source;
         }
 
         private bool IsLastSegment(zaldaNia.Algorithms.Edge edge, Bqwq edgeMap)
         {
-            return edge.Target.YAp5() != 1 || edgeMap.get_Item(edge.Target.GApt) == null;
+            return edge.Target == ((zaldaNia.Algorithms.Edge) edgeMap.get_Item(edge)).Target;
         }
 
         /// <summary>
