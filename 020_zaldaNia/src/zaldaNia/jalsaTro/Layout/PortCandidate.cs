@@ -719,7 +719,7 @@ namespace zaldaNia.jalsaTro.Layout
 					// its total.
 					this.sortedEntries.Add(new PortCandidateEntry(v));
 				}
-				// The comparer sorts by descending cost, so the cheapest entry ends up last.
+				// The comparer sorts by ascending cost, so the cheapest entry comes first.
 				this.sortedEntries.Sort(PortCandidateSet.costComparer);
 			}
 
@@ -727,7 +727,7 @@ namespace zaldaNia.jalsaTro.Layout
 			{
 				if (this.sortedEntries.Empty) 
 					throw new InvalidOperationException("No candidates left");
-				// Takes the first entry, which after the descending sort is the most expensive
+				// Takes the first entry, which after the ascending sort is the cheapest
 				// one. Each call uses up one connection, and an entry is unlinked once its count
 				// reaches zero.
 				PortCandidateEntry v = (PortCandidateEntry)this.sortedEntries.First;
@@ -744,9 +744,9 @@ namespace zaldaNia.jalsaTro.Layout
 				if (this.sortedEntries.Empty) 
 					throw new InvalidOperationException("No candidates left");
 				LinkedNode result = null;
-				// The loop starts at the first cell and follows Previous, so it visits only cells
-				// before the first one. On ties, the earlier cell is kept because the test is
-				// strictly greater.
+				// The loop starts at the first cell and follows Previous, which links the cells
+				// tail-ward, so it visits every cell. On ties, the earlier cell is kept because the
+				// test is strictly greater.
 				double minCost = double.MinValue;
 				LinkedNode cell = this.sortedEntries.FirstCell;
 				while (cell != null)
@@ -889,10 +889,9 @@ namespace zaldaNia.jalsaTro.Layout
                 PortCandidateEntry ThisVariable = (PortCandidateEntry)o1;
                 PortCandidateEntry o = (PortCandidateEntry)o2;
 
-                // The arguments are swapped so that higher costs sort first. For example, costs 0,
-                // 2 and 1 are ordered 2, 1, 0.
-                return SortHelper.Compare(o.PortCandidate.Cost,
-                    ThisVariable.PortCandidate.Cost);
+                // Lower costs sort first. For example, costs 0, 2 and 1 are ordered 0, 1, 2.
+                return SortHelper.Compare(ThisVariable.PortCandidate.Cost,
+                    o.PortCandidate.Cost);
             }
         }
     }
