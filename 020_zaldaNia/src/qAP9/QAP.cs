@@ -68,7 +68,7 @@ namespace qAP9
 
 		public virtual bool vjn8(rAp6 node)
 		{
-			return handles[node.mApJ()] != null;
+			return node.mApJ() < handles.Length && handles[node.mApJ()] != null;
 		}
 
 		public virtual bool dr()
@@ -103,6 +103,7 @@ namespace qAP9
 				}
 				cursor.fj57();
 			}
+			Array.Clear(handles, 0, handles.Length);
 			heap.a();
 		}
 
