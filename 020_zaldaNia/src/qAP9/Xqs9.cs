@@ -114,6 +114,7 @@ namespace qAP9
 				}
 				f.fj57();
 			}
+			Array.Clear(handles, 0, handles.Length);
 			queue.a();
 		}
 
