@@ -461,7 +461,7 @@ namespace zaldaNia.jalsaTro.Layout.Circular
 					previousPositions.Set(v, position);
 					// The position before scaling is stored first so that the step can be undone
 					// by RestorePositions.
-					Point2D newPosition = new Point2D((position.X - center.X) * factor, (position.Y - center.Y) * factor);
+					Point2D newPosition = new Point2D(center.X + (position.X - center.X) * factor, center.Y + (position.Y - center.Y) * factor);
 					layoutGraph.cjpolpqmf(v, newPosition);
 				}
 				RectangleD box = layoutGraph.tgpslgldspmr(v);
@@ -928,6 +928,11 @@ namespace zaldaNia.jalsaTro.Layout.Circular
 					RectangleD box = GetBoxAt(w, center);
 					bounds = l4.b(bounds, box);
 					subCursor.Next();
+				}
+				if (bounds == null)
+				{
+					cursor.Next();
+					continue;
 				}
 				circles.omjktkm(v, (Dimension2D) bounds);
 				circles.nanmlshktbm(v, bounds.Location);
