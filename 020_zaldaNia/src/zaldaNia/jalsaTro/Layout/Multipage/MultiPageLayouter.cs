@@ -404,6 +404,7 @@ namespace zaldaNia.jalsaTro.Layout.Multipage {
       FinalizePages();
       AssignPageIndices();
       PageGraphs result = new PageGraphs(pages, (IMultipageInfoProvider)context);
+      // Wrapped data providers on the result pages keep their own reference to the context.
       // release references to layout data
       pages = null;
       context = null;
@@ -1450,9 +1451,11 @@ namespace zaldaNia.jalsaTro.Layout.Multipage {
     /// <summary>
     /// A node counts as overlapping when any other node touches its rectangle grown by distance on
     /// all sides. With distance 5, a 20x20 node at (0,0) is checked against (-5,-5, 30x30). The
-    /// check runs over every pair of nodes, fixed and other.
+    /// check runs over every pair of nodes, fixed and other, except a node and the group nodes
+    /// that enclose it.
     /// </summary>
     private bool HasOverlaps(LayoutGraph graph, NodeSet nodes, double distance) {
+      IDataAccessor parents = graph.GetDataProvider(GroupingKeys.ParentNodeIdDpKey);
       for (INodeCursor nc = graph.CreateNodeCursor(); nc.Ok; nc.Next()) {
         Node node = nc.Node;
         if (!nodes.Contains(node)) {
@@ -1463,12 +1466,21 @@ namespace zaldaNia.jalsaTro.Layout.Multipage {
             rect.WidthValue + 2 * distance, rect.HeightValue + 2 * distance);
         for (INodeCursor other = graph.CreateNodeCursor(); other.Ok; other.Next()) {
           Node otherNode = other.Node;
-          if (otherNode == node) {
+          if (otherNode == node || Encloses(parents, otherNode, node)) {
             continue;
           }
           if (RectangleD.Intersects(graph.GetRectangle(otherNode), enlarged)) {
             return true;
           }
+        }
+      }
+      return false;
+    }
+
+    private static bool Encloses(IDataAccessor parents, Node group, Node node) {
+      for (object parent = parents == null ? null : parents.Get(node); parent != null; parent = parents.Get(parent)) {
+        if (parent == group) {
+          return true;
         }
       }
       return false;
@@ -1501,8 +1513,8 @@ namespace zaldaNia.jalsaTro.Layout.Multipage {
       long start = MathUtils.CurrentTimeMillis();
       DoublyLinkedList remaining = new DoublyLinkedList((ICollection)pageList);
       DataMap cellMap = new DataMap();
-      // The loop walks from FirstCell via Previous(), so cellMap only holds what that traversal
-      // reaches; RemoveCell below needs a cell for every page in the list.
+      // The list links its cells tail-ward through Previous(), so the walk from FirstCell puts a
+      // cell for every page in cellMap, as RemoveCell below needs.
       for (LinkedNode cell = remaining.FirstCell; cell != null; cell = cell.Previous()) {
         LayoutGraph page = (LayoutGraph)cell.Info;
         cellMap.Put(page, cell);
@@ -2019,9 +2031,11 @@ namespace zaldaNia.jalsaTro.Layout.Multipage {
       private DoubleDataProvider localValues;
       private readonly IDataAccessor original;
       private readonly MultiPageLayouter layouter;
+      private readonly MultipageContext context;
 
       internal GraphDataMap(MultiPageLayouter layouter, IDataAccessor original) {
         this.layouter = layouter;
+        this.context = layouter.context;
         if (original is GraphDataMap) {
           this.original = ((GraphDataMap)original).original;
           return;
@@ -2080,19 +2094,19 @@ namespace zaldaNia.jalsaTro.Layout.Multipage {
       }
 
       protected virtual object MapToOriginalKey(object id) {
-        object key = layouter.context.GetOriginalEdge(id);
+        object key = context.GetOriginalEdge(id);
         if (key == null) {
-          key = layouter.context.GetOriginalNode(id);
+          key = context.GetOriginalNode(id);
         }
         return key;
       }
 
       protected virtual object GetElementId(object element) {
         if (element is Node) {
-          return layouter.context.GetId((Node)element);
+          return context.GetId((Node)element);
         }
         if (element is Edge) {
-          return layouter.context.GetEdgePageInfo((Edge)element).Id;
+          return context.GetEdgePageInfo((Edge)element).Id;
         }
         return null;
       }
@@ -2124,8 +2138,8 @@ namespace zaldaNia.jalsaTro.Layout.Multipage {
       /// </summary>
       private object ResolveKey(object element) {
         object id = GetElementId(element);
-        if (layouter.context.GetRepresentativeId(id) != null) {
-          id = layouter.context.GetRepresentativeId(id);
+        if (context.GetRepresentativeId(id) != null) {
+          id = context.GetRepresentativeId(id);
         }
         return MapToOriginalKey(id);
       }
@@ -2544,6 +2558,7 @@ namespace zaldaNia.jalsaTro.Layout.Multipage {
       private readonly IDataAccessor pageMap;
       private readonly NodeSet nodeSet;
       private readonly MultiPageLayouter layouter;
+      internal EdgeList removedEdges = new EdgeList();
 
       internal PageCluster(MultiPageLayouter layouter, Edge edge, IDataAccessor pageMap) {
         this.layouter = layouter;
@@ -2577,7 +2592,7 @@ namespace zaldaNia.jalsaTro.Layout.Multipage {
       }
 
       private EdgeList GetInnerEdges() {
-        EdgeList edges = new EdgeList();
+        EdgeList edges = new EdgeList(removedEdges.Edges());
         for (INodeCursor nc = nodes.Nodes(); nc.Ok; nc.Next()) {
           for (IEdgeCursor ec = nc.Node.CreateOutEdgeCursor(); ec.Ok; ec.Next()) {
             Edge edge = ec.Edge;
@@ -2590,8 +2605,8 @@ namespace zaldaNia.jalsaTro.Layout.Multipage {
       }
 
       /// <summary>
-      /// Counts only edges whose source and target both lie in the cluster, each one once through
-      /// the out-edge cursors.
+      /// Counts only edges whose source and target both lie in the cluster: those taken out while
+      /// the cluster formed, and each remaining one once through the out-edge cursors.
       /// </summary>
       internal int GetWeight(INodeMap nodeWeights, IEdgeMap edgeWeights) {
         int weight = 0;
@@ -2719,6 +2734,7 @@ namespace zaldaNia.jalsaTro.Layout.Multipage {
         clusterSet.Add(current);
         int count = 1;
         NodeList frontier = new NodeList();
+        EdgeList removedEdges = new EdgeList();
         // The cluster grows by breadth from the current node along edges in sorted order and stops
         // at maxCount pages or when no new neighbours are left.
         while (count < maxCount) {
@@ -2740,6 +2756,7 @@ namespace zaldaNia.jalsaTro.Layout.Multipage {
               // Edges inside the cluster are taken out of the page graph right away, so a released
               // cluster cannot be offered again through the same edges.
               pageGraph.RemoveEdge(edge);
+              removedEdges.Add(edge);
             }
           }
           if (count >= maxCount || frontier.Empty) {
@@ -2747,7 +2764,9 @@ namespace zaldaNia.jalsaTro.Layout.Multipage {
           }
           current = frontier.Pop();
         }
-        return new PageCluster(layouter, clusterNodes, clusterSet, pageMap);
+        PageCluster cluster = new PageCluster(layouter, clusterNodes, clusterSet, pageMap);
+        cluster.removedEdges = removedEdges;
+        return cluster;
       }
 
       private EdgeList GetSortedEdges(Node node) {
