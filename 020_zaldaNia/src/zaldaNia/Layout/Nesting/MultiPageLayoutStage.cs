@@ -1375,6 +1375,7 @@ namespace zaldaNia.Layout.Nesting {
 		}
 
 		private bool Overlaps(LayoutGraph graph, ObjectHashSet nodes, double distance) {
+			IDataProvider parents = graph.GetDataProvider(GroupingKeys.ParentNodeIdDpKey);
 			for (INodeCursor nc = graph.GetNodeCursor(); nc.Ok; nc.Next()) {
 				Node node = nc.Node;
 				if (!nodes.Contains(node)) {
@@ -1384,12 +1385,21 @@ namespace zaldaNia.Layout.Nesting {
 				YRectangle enlarged = new YRectangle(rectangle.X - distance, rectangle.Y - distance, rectangle.Width + 2d * distance, rectangle.Height + 2d * distance);
 				for (INodeCursor other = graph.GetNodeCursor(); other.Ok; other.Next()) {
 					Node otherNode = other.Node;
-					if ((object)otherNode == (object)node) {
+					if ((object)otherNode == (object)node || Encloses(parents, otherNode, node)) {
 						continue;
 					}
 					if (YRectangle.Intersects(graph.GetRectangle(otherNode), enlarged)) {
 						return true;
 					}
+				}
+			}
+			return false;
+		}
+
+		private static bool Encloses(IDataProvider parents, Node group, Node node) {
+			for (object parent = parents == null ? null : parents.Get(node); parent != null; parent = parents.Get(parent)) {
+				if (parent == (object)group) {
+					return true;
 				}
 			}
 			return false;
@@ -1889,9 +1899,11 @@ namespace zaldaNia.Layout.Nesting {
 			private IDataMap localValues;
 			private readonly IDataProvider inner;
 			private readonly MultiPageLayoutStage layout;
+			private readonly LayoutContext context;
 
 			internal DataProviderWrapper(MultiPageLayoutStage layout, IDataProvider provider) {
 				this.layout = layout;
+				this.context = layout.context;
 				if (provider is DataProviderWrapper) {
 					inner = ((DataProviderWrapper)provider).inner;
 					return;
@@ -1947,19 +1959,19 @@ namespace zaldaNia.Layout.Nesting {
 			}
 
 			protected virtual object GetOriginalItem(object id) {
-				object original = layout.context.GetOriginalEdge(id);
+				object original = context.GetOriginalEdge(id);
 				if (original == null) {
-					original = layout.context.GetOriginalNode(id);
+					original = context.GetOriginalNode(id);
 				}
 				return original;
 			}
 
 			protected virtual object GetId(object item) {
 				if (item is Node) {
-					return layout.context.GetNodeId((Node)item);
+					return context.GetNodeId((Node)item);
 				}
 				if (item is Edge) {
-					IEdgeInfo info = layout.context.GetEdgeInfo((Edge)item);
+					IEdgeInfo info = context.GetEdgeInfo((Edge)item);
 					if (info == null) {
 						return null;
 					}
@@ -1994,8 +2006,8 @@ namespace zaldaNia.Layout.Nesting {
 					return layout.originalGraph;
 				}
 				object id = GetId(item);
-				if (layout.context.GetMappedId(id) != null) {
-					id = layout.context.GetMappedId(id);
+				if (context.GetMappedId(id) != null) {
+					id = context.GetMappedId(id);
 				}
 				return GetOriginalItem(id);
 			}
@@ -2413,6 +2425,7 @@ namespace zaldaNia.Layout.Nesting {
 			private readonly IDataProvider pageProvider;
 			private readonly ObjectHashSet nodeSet;
 			private readonly MultiPageLayoutStage layout;
+			internal EdgeList removedEdges = new EdgeList();
 
 			internal MergeCandidate(MultiPageLayoutStage layout, Edge edge, IDataProvider pageProvider) {
 				this.layout = layout;
@@ -2446,7 +2459,7 @@ namespace zaldaNia.Layout.Nesting {
 			}
 
 			private EdgeList GetInnerEdges() {
-				EdgeList result = new EdgeList();
+				EdgeList result = new EdgeList(removedEdges.Edges());
 				for (INodeCursor nc = nodes.Nodes(); nc.Ok; nc.Next()) {
 					for (IEdgeCursor ec = nc.Node.GetOutEdges(null); ec.Ok; ec.Next()) {
 						Edge edge = ec.Edge;
@@ -2581,6 +2594,7 @@ namespace zaldaNia.Layout.Nesting {
 				nodeSet.Add(current);
 				int count = 1;
 				NodeList pending = new NodeList();
+				EdgeList removedEdges = new EdgeList();
 				while (count < groupSize) {
 					for (IEdgeCursor ec = GetSortedEdges(current).Edges(); ec.Ok && count < groupSize; ec.Next()) {
 						Edge edge = ec.Edge;
@@ -2598,13 +2612,16 @@ namespace zaldaNia.Layout.Nesting {
 						pending.Add(added);
 						edgeQueue.Remove((object)edge);
 						graph.RemoveEdge(edge);
+						removedEdges.Add(edge);
 					}
 					if (count >= groupSize || pending.IsEmpty()) {
 						break;
 					}
 					current = pending.PopNode();
 				}
-				return new MergeCandidate(layout, nodes, nodeSet, (IDataProvider)pageMap);
+				MergeCandidate candidate = new MergeCandidate(layout, nodes, nodeSet, (IDataProvider)pageMap);
+				candidate.removedEdges = removedEdges;
+				return candidate;
 			}
 
 			private EdgeList GetSortedEdges(Node node) {
