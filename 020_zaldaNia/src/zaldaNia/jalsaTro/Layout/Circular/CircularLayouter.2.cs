@@ -112,8 +112,8 @@ public partial class CircularLayouter : AbstractLayouter {
   /// </summary>
   public virtual INodeCursorFactory NodeSequencer {
     get {
-      // Once a sequencer has been set, it wins even if it was set to null. FromSketchModeEnabled
-      // then no longer affects the order.
+      // Once a non-null sequencer has been set, it wins. FromSketchModeEnabled then no longer
+      // affects the order.
       if (customSequencerSet) {
         return customSequencer;
       } else if (nodeSequencer == null) {
@@ -127,7 +127,7 @@ public partial class CircularLayouter : AbstractLayouter {
     }
     set {
       customSequencer = value;
-      customSequencerSet = true;
+      customSequencerSet = value != null;
     }
   }
 
