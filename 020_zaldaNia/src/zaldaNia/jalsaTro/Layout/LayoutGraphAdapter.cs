@@ -353,12 +353,16 @@ namespace zaldaNia.jalsaTro.Layout
 		/// Copies the node layouts, edge paths and label data of this graph back to the original layout.
 		/// </summary>
 		public virtual void ApplyLayoutToOriginalGraph() {
-			// Writes back through origLayout, so every node and edge of this graph must still map
-			// to an original.
+			// Writes back through origLayout. Nodes and edges made on this graph without an
+			// original are skipped.
 			INodeCursor nc = CreateNodeCursor();
 			while (nc.Ok) {
 				Node n = nc.Node;
 				object origNode = nodeToOriginal.Get(n);
+				if (origNode == null) {
+					nc.Next();
+					continue;
+				}
 
 				// copy node layout back to original graph
 				INodeLayout nl = GetLayout(n);
@@ -388,6 +392,10 @@ namespace zaldaNia.jalsaTro.Layout
 			while (ec.Ok) {
 				Edge e = ec.Edge;
 				Object origEdge = edgeToOriginal.Get(e);
+				if (origEdge == null) {
+					ec.Next();
+					continue;
+				}
 
 				// copy edge layout back to original graph
 				IEdgeLayout el = GetLayout(e);
