@@ -130,7 +130,7 @@ namespace zaldaNia.jalsaTro.Layout.Orthogonal
 			{
 				useLabelLayout = value;
 				// The label layouter is installed whenever either flag is on. Turning both flags
-				// off only disables it and leaves it registered.
+				// off disables it and clears its flags, but leaves it registered.
 				if (useLabelLayout || considerNodelabelsValue)
 				{
 					LabelLayouter = labelLayoutTranslator;
@@ -148,6 +148,12 @@ namespace zaldaNia.jalsaTro.Layout.Orthogonal
 				}
 				else
 				{
+					if (LabelLayouter is NodeLabelLayouter)
+					{
+						((NodeLabelLayouter) LabelLayouter).TranslateEdgeLabels = false;
+						((NodeLabelLayouter) LabelLayouter).WriteBackEdgeLabels = false;
+						((NodeLabelLayouter) LabelLayouter).TranslateNodeLabels = false;
+					}
 					LabelLayouterEnabled = false;
 				}
 			}
