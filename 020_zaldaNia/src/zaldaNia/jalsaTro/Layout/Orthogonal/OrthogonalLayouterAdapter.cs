@@ -186,6 +186,12 @@ namespace zaldaNia.jalsaTro.Layout.Orthogonal
 				} 
 				else 
 				{
+					if (LabelLayouter is LabelLayoutTranslator) 
+					{
+						((LabelLayoutTranslator)LabelLayouter).TranslateEdgeLabels = false;
+						((LabelLayoutTranslator)LabelLayouter).WriteBackEdgeLabels = false;
+						((LabelLayoutTranslator)LabelLayouter).TranslateNodeLabels = false;
+					}
 					LabelLayouterEnabled = false;
 				}
 			}
