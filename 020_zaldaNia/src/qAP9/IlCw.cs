@@ -249,7 +249,7 @@ namespace qAP9
 				improved = vYui(current, temperature, labels.Length);
 				temperature = 0.25 * temperature;
 				round++;
-				if (round > maxRounds)
+				if (round >= maxRounds)
 				{
 					improved = false;
 				}
