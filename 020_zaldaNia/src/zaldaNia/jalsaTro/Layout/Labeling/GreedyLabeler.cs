@@ -123,8 +123,8 @@ namespace zaldaNia.jalsaTro.Layout.Labeling
             }
 
             /// <summary>
-            /// Preferred candidates sort first; among the rest, higher profit sorts first. Two
-            /// preferred candidates compare equal whatever their profits.
+            /// Preferred candidates sort first; among the preferred and among the rest, higher profit
+            /// sorts first.
             /// </summary>
             public virtual int Compare(Object o1, Object o2)
             {
@@ -134,7 +134,7 @@ namespace zaldaNia.jalsaTro.Layout.Labeling
                 bool weight1 = labels[outer.nodesToID.GetInt(n1)].isPreferred();
                 bool weight2 = labels[outer.nodesToID.GetInt(n2)].isPreferred();
 
-                if (weight1 && weight2) return 0;
+                if (weight1 && weight2) return outer.profits.GetDouble(n2).CompareTo(outer.profits.GetDouble(n1));
                 if (weight1) return -1;
                 if (weight2) return 1;
                 if (outer.profits.GetDouble(n1) < outer.profits.GetDouble(n2)) return 1;
