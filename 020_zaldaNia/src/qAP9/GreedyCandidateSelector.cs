@@ -32,7 +32,7 @@ namespace qAP9
 				bool secondFlag = labels[labelIndices.FjE7(second)].c();
 				if (firstFlag && secondFlag)
 				{
-					return 0;
+					return profits.yjEk(second).CompareTo(profits.yjEk(first));
 				}
 				if (firstFlag)
 				{
