@@ -693,7 +693,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			}
 			GroupLayerer groupLayerer = new GroupLayerer(this.coreLayerer);
 			int maxLayer = groupLayerer.gpeojrlgmernhji(this.network, this.initialLayers, reversedEdges);
-			graph.jnmkinoqrjhkagoqtf(OrigEdgesDpKey);
+			this.network.jnmkinoqrjhkagoqtf(OrigEdgesDpKey);
 			for (IEdgeCursor ec = reversedEdges.Edges(); ec.IsValid; ec.Next()) {
 				// Edges the layerer reversed are reversed back, and temporary inserted edges are
 				// deleted, so only the constraint network stays.
