@@ -376,6 +376,11 @@ namespace qAP9
 					}
 					children.fj57();
 				}
+				if (minLayer == int.MaxValue)
+				{
+					minLayer = layerIds.FjE7(groupNode);
+					maxLayer = minLayer;
+				}
 			}
 
 			private void ComputeLayerDimensions(NqCc layerIds, NqCc componentNodes, NqCc groupInfos)
