@@ -398,7 +398,7 @@ namespace qAP9 {
 							qqOh layer = this.layers[i];
 							this.SortEdges(layer, this.inEdgeSwapOrder, this.outEdgeSwapOrder);
 							sbyte flags = this.TransposeLayer(i, layer, true, true, positions);
-							changed = (flags & 4) != 0;
+							changed |= (flags & 4) != 0;
 							result |= flags;
 						}
 					}
@@ -414,7 +414,7 @@ namespace qAP9 {
 							qqOh layer2 = this.layers[j];
 							this.SortEdges(layer2, this.inEdgeSwapOrder, this.outEdgeSwapOrder);
 							sbyte flags2 = this.TransposeLayer(j, layer2, true, true, positions);
-							changed2 = (flags2 & 4) != 0;
+							changed2 |= (flags2 & 4) != 0;
 							result |= flags2;
 						}
 					}
