@@ -499,6 +499,11 @@ namespace qAP9
 					AssignGroupExtremes(child, grouping);
 					childTop = (rAp6)groupTop.sjEN(child);
 					childBottom = (rAp6)groupBottom.sjEN(child);
+					if (childTop == null)
+					{
+						cursor.fj57();
+						continue;
+					}
 					childTopLayer = borderLayer.FjE7(childTop);
 					childBottomLayer = borderLayer.FjE7(childBottom);
 				}
@@ -519,7 +524,7 @@ namespace qAP9
 				}
 				cursor.fj57();
 			}
-			if (group != null)
+			if (group != null && topNode != null)
 			{
 				groupTop.Set(group, topNode);
 				groupBottom.Set(group, bottomNode);
@@ -918,7 +923,7 @@ namespace qAP9
 							}
 							else
 							{
-								constraints.Tjr3(to, from, 1);
+								constraints.ijrO(to, from, 1, 100 * graph.E);
 							}
 						}
 					}
