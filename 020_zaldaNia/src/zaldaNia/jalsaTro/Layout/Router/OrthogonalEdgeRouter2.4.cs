@@ -871,7 +871,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
                 }
                 it.Next();
             }
-            IEdgeCursor outer = geometry.CreateEdgeCursor();
+            IEdgeCursor outer = zeroCost.Edges();
             while (outer.Ok)
             {
                 Edge potLoop = outer.Edge;
