@@ -231,6 +231,8 @@ namespace zaldaNia.jalsaTro.Layout.Router
 			{
 				return false;
 			}
+			minMax[0] = min;
+			minMax[1] = max;
 			return !(covered < Math.Abs(max - min));
 		}
 
