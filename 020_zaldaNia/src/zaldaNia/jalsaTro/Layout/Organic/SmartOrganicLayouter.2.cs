@@ -416,7 +416,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 		/// </summary>
 		protected virtual void RestoreComponentSpacing(LayoutGraph graph, GraphLayouter layouter)
 		{
-			if (smartComponentLayout)
+			if (smartComponentLayout && scope != 0 && graph.jhnrddgjtljrbas(NodeSubsetDpKey) != null)
 			{
 				graph.jnmkinoqrjhkagoqtf(zaldaNia.jalsaTro.Layout.qfrihmtdocbqroflf.GivenComponentDpKey);
 			}
