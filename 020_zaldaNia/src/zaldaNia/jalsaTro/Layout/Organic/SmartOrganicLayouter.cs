@@ -786,11 +786,11 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 					this.originalNodeSizes.Set(node, graph.GetSize(node));
 					Point2D center = graph.GetCenter(node);
 					// Half-sizes are measured from the fixed center to the farthest label edge, so
-					// the node stays centered. The small epsilon protects the floor from rounding
+					// the node stays centered. The small epsilon protects the ceiling from rounding
 					// errors. Example: center 50 with the union spanning 10..95 gives half-width
 					// 45, and the new width is 90.
-					double halfWidth = Math.Floor(Math.Max(center.X - bounds.X, bounds.X + bounds.Width - center.X) + 0.00001);
-					double halfHeight = Math.Floor(Math.Max(center.Y - bounds.Y, bounds.Y + bounds.Height - center.Y) + 0.00001);
+					double halfWidth = Math.Ceiling(Math.Max(center.X - bounds.X, bounds.X + bounds.Width - center.X) - 0.00001);
+					double halfHeight = Math.Ceiling(Math.Max(center.Y - bounds.Y, bounds.Y + bounds.Height - center.Y) - 0.00001);
 					graph.SetSize(node, 2 * halfWidth, 2 * halfHeight);
 					graph.SetCenter(node, center);
 				}
