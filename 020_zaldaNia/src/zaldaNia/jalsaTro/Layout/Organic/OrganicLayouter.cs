@@ -395,6 +395,10 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 								AddStressForce(vInfo, impulse);
 								AddTreeOptimizationForces(vInfo, impulse);
 							}
+							else
+							{
+								impulse.X = impulse.Y = impulse.Z = 0d;
+							}
 
 							if (useEdgeLengths)
 							{
@@ -2195,12 +2199,17 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 							groupHelper.Dispose();
 						}
 
-						CoreLayouter.PerformLayout(layoutGraph);
-
-						if (groupNodeIds != null)
+						try
 						{
-							layoutGraph.RemoveDataProvider(FixedGroupNodesDpKey);
-							layoutGraph.DisposeNodeMap(groupNodeIds);
+							CoreLayouter.PerformLayout(layoutGraph);
+						}
+						finally
+						{
+							if (groupNodeIds != null)
+							{
+								layoutGraph.RemoveDataProvider(FixedGroupNodesDpKey);
+								layoutGraph.DisposeNodeMap(groupNodeIds);
+							}
 						}
 						break;
 					}
