@@ -35,7 +35,7 @@ namespace qAP9
 
             NqCc cellIds = graph.IjbT();
             int bestCount = int.MaxValue;
-            int initialCellSize = Math.Min(a()/4, 200);
+            int initialCellSize = Math.Max(2, Math.Min(a()/4, 200));
             int bestCellSize = initialCellSize;
             khli cellMap = khli.shl7(graph);
 
@@ -446,7 +446,7 @@ namespace qAP9
             for (int z = 1; z < merge.Length; z++)
             {
                 DqDb aR = merge[z];
-                if (current.rjse() == aR.Ajs6() && current.ojsB() == aR.ojsB())
+                if (current.rjse() == aR.Ajs6() && current.ojsB() == aR.ojsB() && current.sjsb() == aR.sjsb())
                 {
                     resultVen.Remove(current);
                     resultVen.Remove(aR);
