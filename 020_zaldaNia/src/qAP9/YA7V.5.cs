@@ -160,6 +160,8 @@ namespace qAP9 {
             if (high < range[1]) {
                 return false;
             }
+            range[0] = low;
+            range[1] = high;
             return !(covered < Math.Abs(high - low));
         }
         private Double c(qqOh segments) {
