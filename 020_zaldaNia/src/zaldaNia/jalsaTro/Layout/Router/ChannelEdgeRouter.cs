@@ -109,39 +109,42 @@ namespace zaldaNia.jalsaTro.Layout.Router
 				remove = true;
 			}
 
-			// The core layout runs before routing, so routes follow node positions as the core
-			// leaves them.
-			ApplyCoreLayout(graph);
-			// With no edges neither routing step runs, though the core layout and the size check
-			// still do.
-			if (graph.EdgeCount > 0)
+			try
 			{
-				// path finding step
-				if (routingSubAlgorithm != null)
+				// The core layout runs before routing, so routes follow node positions as the core
+				// leaves them.
+				ApplyCoreLayout(graph);
+				// With no edges neither routing step runs, though the core layout and the size check
+				// still do.
+				if (graph.EdgeCount > 0)
 				{
-					// Routers of this type are wrapped so group nodes are handled by the group
-					// stage; any other strategy is called directly.
-					if (routingSubAlgorithm is OrthogonalEdgeRouter2)
+					// path finding step
+					if (routingSubAlgorithm != null)
 					{
-						new GroupNodeRouterStage(routingSubAlgorithm).PerformLayout(graph);
+						// Routers of this type are wrapped so group nodes are handled by the group
+						// stage; any other strategy is called directly.
+						if (routingSubAlgorithm is OrthogonalEdgeRouter2)
+						{
+							new GroupNodeRouterStage(routingSubAlgorithm).PerformLayout(graph);
+						}
+						else
+						{
+							routingSubAlgorithm.PerformLayout(graph);
+						}
 					}
-					else
+					// edge distribution step
+					if (edgeDistributionOrderingAlgorithm != null)
 					{
-						routingSubAlgorithm.PerformLayout(graph);
+						edgeDistributionOrderingAlgorithm.PerformLayout(graph);
 					}
-				}
-				// edge distribution step
-				if (edgeDistributionOrderingAlgorithm != null)
-				{
-					edgeDistributionOrderingAlgorithm.PerformLayout(graph);
 				}
 			}
-
-			// If a step throws, this removal is not reached and the marker stays on the graph,
-			// making later runs skip the size check.
-			if (remove)
+			finally
 			{
-				graph.RemoveDataProvider(nodeSizeCheckedDpKey);
+				if (remove)
+				{
+					graph.RemoveDataProvider(nodeSizeCheckedDpKey);
+				}
 			}
 		}
 
