@@ -1136,7 +1136,7 @@ namespace qAP9
               case 0:
                 return -1;
               case 2:
-                return 1;
+                return -1;
               default:
                 return 0;
             }
@@ -1146,7 +1146,7 @@ namespace qAP9
               case 0:
                 return 1;
               case 1:
-                return -1;
+                return 1;
               default:
                 return 0;
             }
