@@ -219,7 +219,7 @@ row3.ComputedHeight=row3.OriginalHeight;
 cursor.Next();
 }
 }
-else
+else if (CoreLayouter!=null)
 {
 CoreLayouter.PerformLayout(graph);
 }
