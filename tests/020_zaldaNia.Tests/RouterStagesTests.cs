@@ -1,0 +1,27 @@
+using System;
+using NUnit.Framework;
+using zaldaNia.jalsaTro.Algorithms;
+using zaldaNia.jalsaTro.Layout;
+using zaldaNia.jalsaTro.Layout.Router;
+
+namespace zaldaNia.Tests
+{
+	/// <summary>
+	/// The stages that the channel edge router and the orthogonal router are wrapped in: asked whether they can
+	/// lay out a graph, the group node stage and the partition grid stage put a probe in place of their core
+	/// layouter, run once, and ask the real core layouter; the channel edge router marks a graph's node sizes as
+	/// checked for the length of its run.
+	/// </summary>
+	public class RouterStagesTests
+	{
+		[Test]
+		public void TheGroupNodeStageAsksItsCoreLayouterAndPutsItBack()
+		{
+			var core = new ChannelEdgeRouter();
+			var stage = new GroupNodeRouterStage(core);
+
+			Assert.That(stage.CanLayout(new DefaultLayoutGraph()), Is.True);
+			Assert.That(stage.CoreLayouter, Is.SameAs(core));
+		}
+	}
+}
