@@ -23,5 +23,15 @@ namespace zaldaNia.Tests
 			Assert.That(stage.CanLayout(new DefaultLayoutGraph()), Is.True);
 			Assert.That(stage.CoreLayouter, Is.SameAs(core));
 		}
+
+		[Test]
+		public void ThePartitionGridStageAsksItsCoreLayouterAndPutsItBack()
+		{
+			var core = new ChannelEdgeRouter();
+			var stage = new HierarchicEdgeRouter(core);
+
+			Assert.That(stage.CanLayout(new DefaultLayoutGraph()), Is.True);
+			Assert.That(stage.CoreLayouter, Is.SameAs(core));
+		}
 	}
 }
