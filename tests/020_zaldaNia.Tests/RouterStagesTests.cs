@@ -33,5 +33,14 @@ namespace zaldaNia.Tests
 			Assert.That(stage.CanLayout(new DefaultLayoutGraph()), Is.True);
 			Assert.That(stage.CoreLayouter, Is.SameAs(core));
 		}
+
+		[Test]
+		public void ThePartitionGridStageWithoutACoreLayouterLeavesAGraphWithoutAGridAsItIs()
+		{
+			var graph = new DefaultLayoutGraph();
+
+			Assert.DoesNotThrow(() => new HierarchicEdgeRouter().PerformLayout(graph));
+			Assert.That(graph.DataProviderKeys, Is.Empty);
+		}
 	}
 }
