@@ -42,5 +42,28 @@ namespace zaldaNia.Tests
 			Assert.DoesNotThrow(() => new HierarchicEdgeRouter().PerformLayout(graph));
 			Assert.That(graph.DataProviderKeys, Is.Empty);
 		}
+
+		[Test]
+		public void AChannelRoutingThatFailsTakesBackItsNodeSizeMark()
+		{
+			var router = new ChannelEdgeRouter { CoreLayouter = new FailingStage() };
+			var graph = new DefaultLayoutGraph();
+
+			Assert.Throws<InvalidOperationException>(() => router.PerformLayout(graph));
+			Assert.That(graph.DataProviderKeys, Is.Empty);
+		}
+
+		private sealed class FailingStage : ILayoutStage
+		{
+			public bool CanLayout(LayoutGraph graph)
+			{
+				return true;
+			}
+
+			public void PerformLayout(LayoutGraph graph)
+			{
+				throw new InvalidOperationException();
+			}
+		}
 	}
 }
