@@ -249,8 +249,8 @@ namespace zaldaNia.jalsaTro.Layout.Transformer
 				// factor 0, so x stays at the center value.
 				position.X = center.X + (xoffset > 0 ? factor : -factor);
 
-				// Unlike the radial zoom, ratio multiplies the y distance here and the result is
-				// not divided back. A y offset of zero gives factor 0, so y returns to the center
+				// Unlike the radial zoom, ratio multiplies the y distance here, and the result is
+				// divided back below. A y offset of zero gives factor 0, so y returns to the center
 				// value.
 				double yRadius = System.Math.Abs(yoffset) * ratio;
 				
@@ -263,7 +263,7 @@ namespace zaldaNia.jalsaTro.Layout.Transformer
 
 				// A negative or zero y offset uses the negated factor; at zero this still gives
 				// center.Y.
-				position.Y = center.Y + (yoffset > 0 ? factor : -factor);
+				position.Y = center.Y + (yoffset > 0 ? factor : -factor) / ratio;
 			}
 		}
 		
