@@ -199,7 +199,7 @@ namespace zaldaNia.jalsaTro.Layout.Transformer {
                 else  {
                     scaled = this.outerOffset + distance - outerRadius;
                 }
-                position.Y = this.center.Y + (dy > 0 ? scaled : -scaled);
+                position.Y = this.center.Y + (dy > 0 ? scaled : -scaled) / this.ratio;
             }
         }
 
