@@ -411,9 +411,9 @@ namespace zaldaNia.jalsaTro.Layout.Transformer
 					multiplier = this.factor2 + distance - outerRadius;
 				}
 
-				// The multiplier becomes the new vertical offset as is; it is not divided by
-				// ratio. A zero height takes the negative branch.
-				position.Y = center.Y + (height > 0 ? multiplier : -multiplier);
+				// The multiplier is divided by ratio again to give the new vertical offset. A zero
+				// height takes the negative branch.
+				position.Y = center.Y + (height > 0 ? multiplier : -multiplier) / m_ratio;
 			}
 		}
 
