@@ -233,9 +233,9 @@ using System;
             double yOffset = position.Y - center.Y;
             double absXOffset = System.Math.Abs(xOffset);
             
-            // A node whose x equals the center's x is returned unchanged, including its y, even if
-            // its vertical offset is inside the zoom. Only the horizontal check guards the method.
-            if (absXOffset == 0) {
+            // Only a node on the center itself is returned unchanged; a node on the vertical line
+            // through the center keeps its x and still has its y zoomed.
+            if (absXOffset == 0 && yOffset == 0) {
                return ;
             }
             double xZoomedOffset;
@@ -260,10 +260,9 @@ using System;
             } else {
                yZoomedOffset = this.yOffset + absXOffset - outerRadius;
             }
-            // The zoomed vertical offset is not divided back by ratio, so the vertical result is
-            // measured in the scaled units. An offset of zero maps to zero, so its sign does not
-            // matter.
-            position.Y = this.center.Y + ((yOffset > 0)?yZoomedOffset:-yZoomedOffset);
+            // The zoomed vertical offset is divided back by ratio, so the vertical result is in
+            // unscaled units. An offset of zero maps to zero, so its sign does not matter.
+            position.Y = this.center.Y + ((yOffset > 0)?yZoomedOffset:-yZoomedOffset) / ratio;
          }
       }
    }
