@@ -287,8 +287,8 @@ namespace zaldaNia.jalsaTro.Layout.Transformer
                 // The sign of dx is restored after mapping the magnitude. When dx is 0, the minus
                 // branch is taken.
                 position.X = center.X + (dx > 0 ? r : -r);
-                // Vertical distance is scaled by ratio before mapping, and the result is not
-                // divided back.
+                // Vertical distance is scaled by ratio before mapping, and the result is divided
+                // back.
                 r = System.Math.Abs(dy) * ratio;
                 if (r < innerRadius)
                 {
@@ -306,7 +306,7 @@ namespace zaldaNia.jalsaTro.Layout.Transformer
                     }
                 }
                 // Same sign restoration for the vertical axis.
-                position.Y = center.Y + (dy > 0 ? r : -r);
+                position.Y = center.Y + (dy > 0 ? r : -r) / ratio;
             }
         }
         /// <summary>
