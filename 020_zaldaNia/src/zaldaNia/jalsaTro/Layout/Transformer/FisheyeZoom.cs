@@ -193,7 +193,7 @@ namespace zaldaNia.jalsaTro.Layout.Transformer
         // tested as distance 20.
         distance = Math.Abs(dy) * ratio;
         newDistance = ((!(distance < innerRadius)) ? ((!(distance < outerRadius)) ? (outerOffset + distance - outerRadius) : (distance * zoomFactor - (distance - innerRadius) * (distance - innerRadius) * curvature)) : (distance * zoomFactor));
-        position.b = center.b + ((dy > 0.0) ? newDistance : (-newDistance));
+        position.b = center.b + ((dy > 0.0) ? newDistance : (-newDistance)) / ratio;
       }
     }
   }
