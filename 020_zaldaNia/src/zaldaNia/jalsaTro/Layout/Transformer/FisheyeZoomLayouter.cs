@@ -178,7 +178,7 @@ namespace zaldaNia.jalsaTro.Layout.Transformer{
 				else{
 					scaled=offset+distance-outerRadius;
 				}
-				position.b=center.b + ((dy > 0)?scaled:-scaled);
+				position.b=center.b + ((dy > 0)?scaled:-scaled) / ratio;
 			}
 		}
 
