@@ -221,7 +221,7 @@ namespace zaldaNia.jalsaTro.Layout.Transformer {
             // The zoomed distance is applied with the sign of the original offset. When cX is 0, h
             // is 0 as well.
             position.x = center.x + ((cX > 0.0) ? h : -h);
-            // The vertical offset is scaled by ratio before zooming, and the result is not divided
+            // The vertical offset is scaled by ratio before zooming, and the result is divided
             // back by ratio.
             x = Math.Abs(cY) * ratio;
             if (x < innerRadius) {
@@ -231,7 +231,7 @@ namespace zaldaNia.jalsaTro.Layout.Transformer {
             } else {
                 h = m_y + x-outerRadius;
             }
-            position.y = center.y + ((cY > 0.0) ? h : -h);
+            position.y = center.y + ((cY > 0.0) ? h : -h) / ratio;
         }
     
 		/// <summary>
