@@ -324,10 +324,18 @@ namespace zaldaNia.jalsaTro.Layout.Tree
 					TransformableShape shape = (TransformableShape)iter.Next();
 					double minx = shape.GetMinX();
 					if(minx < bounds.x)
+					{
+						if(bounds.x != double.MaxValue)
+							bounds.width += bounds.x - minx;
 						bounds.x = minx;
+					}
 					double miny = shape.GetMinY();
 					if(miny < bounds.y)
+					{
+						if(bounds.y != double.MaxValue)
+							bounds.height += bounds.y - miny;
 						bounds.y = miny;
+					}
 					double maxx = shape.GetMaxX();
 					if(maxx > bounds.x + bounds.width)
 						bounds.width = maxx - bounds.x;
