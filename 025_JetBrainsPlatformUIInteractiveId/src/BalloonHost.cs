@@ -44,6 +44,12 @@ namespace JetBrains.Platform.UIInteractive.Ide.Controls
 
         try
         {
+          if (TryGetTextControl(textControlManager) == null)
+          {
+            myDefinition.Terminate();
+            return;
+          }
+
           var provider = CreatePopupWindowContext(myDefinition.Lifetime, locks, textControlManager, uiElement);
           Assertion.AssertNotNull(provider, nameof(provider));
           // Kept in addition to the assertion so that a null context ends the child lifetime
