@@ -35,7 +35,7 @@ namespace JetBrains.Platform.VisualStudio.Protocol.Resources
     /// With no culture instance, lookups go to the error manager instead of failing on null.
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Advanced)]
-    public static JetResourceManager ResourceManager => (ourResourceManager == null) ? ErrorJetResourceManager.Instance : ourResourceManager.Value;
+    public static JetResourceManager ResourceManager => ourResourceManager is { } resourceManager ? resourceManager.Value : ErrorJetResourceManager.Instance;
 
     /// <summary>
     /// Returns "???" when there is no choice formatter, instead of throwing.
