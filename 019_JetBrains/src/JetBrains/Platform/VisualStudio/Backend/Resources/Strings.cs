@@ -27,7 +27,7 @@ namespace JetBrains.Platform.VisualStudio.Backend.Resources
     }
 
     [EditorBrowsable(EditorBrowsableState.Advanced)]
-    public static JetResourceManager ResourceManager => ourResourceManager == null ? ErrorJetResourceManager.Instance : ourResourceManager.Value;
+    public static JetResourceManager ResourceManager => ourResourceManager is { } resourceManager ? resourceManager.Value : ErrorJetResourceManager.Instance;
 
     public static string AttachActionText => ResourceManager.GetString(@"AttachActionText", null);
 
