@@ -68,6 +68,20 @@ namespace JetBrains.PsiFeatures.VisualStudio.SinceVs16.Tests
       Assert.That(last.GetChildren().Cast<DebugProperty2>().Select(child => child.GetName()), Is.EqualTo(Enumerable.Range(200, 50).Select(i => $"[{i}]")));
     }
 
+    /// <summary>The host asks Visual Studio for the count of a value's children and the last of them: a value with none
+    /// counts 0.</summary>
+    [Test]
+    public void AValueWithNoChildrenCountsNone()
+    {
+      using var lifetime = new LifetimeDefinition();
+      var counted = new SinceVs16AsyncDebugChildrenBuilder(new ShellLocks()).CountChildrenAndGetLastAsync(lifetime.Lifetime,
+        DebugPropertyOrStackFrame.CreateAsProperty(new Value(0)));
+      JetDispatcher.Run(() => !counted.IsCompleted, TimeSpan.FromSeconds(30));
+
+      Assert.That(counted.Status, Is.EqualTo(System.Threading.Tasks.TaskStatus.RanToCompletion), counted.Exception?.ToString());
+      Assert.That(counted.Result.Item1, Is.Zero);
+    }
+
     private sealed class ServiceProvider : IServiceProvider
     {
       public object GetService(Type serviceType) => null;
