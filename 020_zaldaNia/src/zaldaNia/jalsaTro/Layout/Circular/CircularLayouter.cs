@@ -23,7 +23,7 @@ namespace zaldaNia.jalsaTro.Layout.Circular
 	public class CircularLayouter : MultiStageLayouter
 	{
 		/// <summary>
-		/// Epsilon absorbs rounding when node half-sizes are floored.
+		/// Epsilon absorbs rounding when node half-sizes are rounded up.
 		/// </summary>
 		private const double Epsilon = 1e-05;
 		/// <summary>
@@ -877,11 +877,11 @@ namespace zaldaNia.jalsaTro.Layout.Circular
 				originalSizes.Set(v, layoutGraph.bqladhk(v));
 				Point2D center = layoutGraph.pilmnjrqq(v);
 				// Half-extents are measured from the center so that the enlarged node stays
-				// centered where it was. The epsilon keeps a value like 29.9999999 from flooring
-				// to 29. For example, center x = 50 and bounds 30..80 give max(20, 30) = 30, so
+				// centered where it was. The epsilon keeps a value like 30.0000001 from rising
+				// to 31. For example, center x = 50 and bounds 30..80 give max(20, 30) = 30, so
 				// the width becomes 60.
-				double halfWidth = Math.Floor(Math.Max(center.X - bounds.X, bounds.X + bounds.Width - center.X) + Epsilon);
-				double halfHeight = Math.Floor(Math.Max(center.Y - bounds.Y, bounds.Y + bounds.Height - center.Y) + Epsilon);
+				double halfWidth = Math.Ceiling(Math.Max(center.X - bounds.X, bounds.X + bounds.Width - center.X) - Epsilon);
+				double halfHeight = Math.Ceiling(Math.Max(center.Y - bounds.Y, bounds.Y + bounds.Height - center.Y) - Epsilon);
 				layoutGraph.omjktkm(v, 2d * halfWidth, 2d * halfHeight);
 				// Setting the size can move the center, so the center is set again afterwards.
 				layoutGraph.cjpolpqmf(v, center);
