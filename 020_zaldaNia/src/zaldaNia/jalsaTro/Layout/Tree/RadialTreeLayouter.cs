@@ -335,10 +335,10 @@ namespace zaldaNia.jalsaTro.Layout.Tree
                 this.nodeSizeMap.Set(v, graph.GetSize(v));
                 Point2D center = graph.GetCenter(v);
                 // Half of the larger distance from the centre to either side of the label box, so
-                // the new box stays centred. The small addend keeps rounding errors from dropping
-                // a whole unit in the floor.
-                double val1 = Math.Floor(Math.Max(center.X - box.X, box.X + box.Width - center.X) + 1E-05);
-                double val2 = Math.Floor(Math.Max(center.Y - box.Y, box.Y + box.Height - center.Y) + 1E-05);
+                // the new box stays centred. The small addend keeps rounding errors from adding
+                // a whole unit in the ceiling.
+                double val1 = Math.Ceiling(Math.Max(center.X - box.X, box.X + box.Width - center.X) - 1E-05);
+                double val2 = Math.Ceiling(Math.Max(center.Y - box.Y, box.Y + box.Height - center.Y) - 1E-05);
                 graph.SetSize(v, 2 * val1, 2 * val2);
                 // Setting the size can move the centre, so it is set again.
                 graph.SetCenter(v, center);
