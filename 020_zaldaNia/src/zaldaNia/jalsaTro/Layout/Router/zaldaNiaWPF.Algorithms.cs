@@ -394,6 +394,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 						// router branch, not back into this branch.
 						OrthogonalEdgeRouter2 copy = this.CopyConfiguration(this);
 						copy.GridRouting = false;
+						copy.CoreLayouter = null;
 						copy.Scope = RoutingScope.RouteSelectedEdges;
 						object edgesKey = this.SelectedEdgesDpKey;
 						// The caller's selected-edges provider is swapped for the unrouted-edge
