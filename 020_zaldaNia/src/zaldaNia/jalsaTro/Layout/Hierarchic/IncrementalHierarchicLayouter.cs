@@ -216,7 +216,14 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 					else
 					{
 						// The label stage is disabled only when neither edge labels nor node
-						// labels are wanted.
+						// labels are wanted, and the translator's flags are cleared.
+						ICoreLayoutStage llot = LabelLayouter;
+						if (llot is LabelLayoutTranslator)
+						{
+							((LabelLayoutTranslator)llot).TranslateEdgeLabels = false;
+							((LabelLayoutTranslator)llot).WriteBackEdgeLabels = false;
+							((LabelLayoutTranslator)llot).TranslateNodeLabels = false;
+						}
 						LabelLayouterEnabled = false;
 						return ;
 					}
