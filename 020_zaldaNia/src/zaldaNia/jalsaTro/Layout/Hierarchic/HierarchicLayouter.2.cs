@@ -113,6 +113,15 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
                 return;
             }
 
+            if ((g.jhnrddgjtljrbas(PortConstraintKeys.SourceGroupIdDpKey) == null) != (g.jhnrddgjtljrbas(PortConstraintKeys.TargetGroupIdDpKey) == null))
+            {
+                throw new InvalidOperationException("No DataProvider " + (g.jhnrddgjtljrbas(PortConstraintKeys.SourceGroupIdDpKey) == null ? PortConstraintKeys.SourceGroupIdDpKey : PortConstraintKeys.TargetGroupIdDpKey) + " bound to graph!");
+            }
+            if ((hairqmemepfsefcopssfft() || GlobalSequencingActive) && (g.jhnrddgjtljrbas(LayoutDataKeys.NodeIdDpKey) == null) != (g.jhnrddgjtljrbas(LayoutDataKeys.EdgeIdDpKey) == null))
+            {
+                throw new InvalidOperationException("No DataProvider " + (g.jhnrddgjtljrbas(LayoutDataKeys.NodeIdDpKey) == null ? LayoutDataKeys.NodeIdDpKey : LayoutDataKeys.EdgeIdDpKey) + " bound to graph!");
+            }
+
             // Per-run maps are created here and freed in the finally block below; the fields are
             // cleared so no later run sees stale data.
             groupHierarchy = new zaldaNia.jalsaTro.Layout.Grouping.GroupHierarchy(g);
@@ -1172,7 +1181,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
                 // this group; it is reset in finally even when the layout throws.
                 if (nodeIdMap != null && root != null)
                 {
-                    ((HierarchicBaseLayouter.tb)(object)MementoSupport).a(nodeIdMap.Get(root));
+                    ((HierarchicBaseLayouter.tb)(object)MementoSupport).a(rootId);
                 }
                 coreLayouter.ApplyLayout(graph);
             }
