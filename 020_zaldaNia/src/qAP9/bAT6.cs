@@ -370,10 +370,16 @@ namespace qAP9
 				graph.ujeh(NodeSizeCheckedKey, Jh3E.oh3x(true));
 				keyAdded = true;
 			}
-			BuildLayoutChain().ApplyLayout(graph);
-			if (keyAdded)
+			try
 			{
-				graph.Ijbk(NodeSizeCheckedKey);
+				BuildLayoutChain().ApplyLayout(graph);
+			}
+			finally
+			{
+				if (keyAdded)
+				{
+					graph.Ijbk(NodeSizeCheckedKey);
+				}
 			}
 		}
 
@@ -390,10 +396,16 @@ namespace qAP9
 					graph.ujeh(bAT6.NodeSizeCheckedKey, Jh3E.oh3x(true));
 					keyAdded = true;
 				}
-				layout.Yji9(graph);
-				if (keyAdded)
+				try
 				{
-					graph.Ijbk(bAT6.NodeSizeCheckedKey);
+					layout.Yji9(graph);
+				}
+				finally
+				{
+					if (keyAdded)
+					{
+						graph.Ijbk(bAT6.NodeSizeCheckedKey);
+					}
 				}
 			}
 
