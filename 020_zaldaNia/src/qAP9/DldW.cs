@@ -2298,11 +2298,17 @@ namespace qAP9
 							groupHierarchy.TjeK();
 						}
 
-						fjMc.ApplyLayout(g);
-						if (fixedGroups != null)
+						try
 						{
-							g.Ijbk(DldW.QldK);
-							g.Djb6(fixedGroups);
+							fjMc.ApplyLayout(g);
+						}
+						finally
+						{
+							if (fixedGroups != null)
+							{
+								g.Ijbk(DldW.QldK);
+								g.Djb6(fixedGroups);
+							}
 						}
 
 						return;
