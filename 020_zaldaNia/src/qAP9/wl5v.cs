@@ -386,6 +386,7 @@ namespace qAP9
 		/// <param name="layouter">the core layouter</param>
 		protected virtual void PYPS([Ohps] LqyC @graph, [Ohps] KVln @layouter)
 		{
+			savedMinimumDistance = layouter.yjg1();
 			if (partialMode)
 			{
 				if (RequiresPlainLayout(graph))
@@ -412,8 +413,7 @@ namespace qAP9
 					}
 				}
 			}
-			savedMinimumDistance = layouter.yjg1();
-			layouter.Kjgm(System.Math.Max(savedMinimumDistance, minimumNodeDistance));
+			layouter.Kjgm(System.Math.Max(layouter.yjg1(), minimumNodeDistance));
 			layouter.Rjgl(CjMj());
 		}
 
@@ -742,7 +742,7 @@ namespace qAP9
 		/// </summary>
 		protected virtual void dYP4([Ohps] LqyC @graph, [Ohps] KVln @layouter)
 		{
-			if (partialMode)
+			if (partialMode && scope != 0 && graph.ijb7(Ql5s) != null)
 			{
 				graph.Ijbk(KVln.CVla);
 			}
