@@ -24,41 +24,44 @@ namespace qAP9
                 graph.ujeh(nodeSizeCheckedKey, Jh3E.oh3x((object)true));
                 nodeSizeCheckRegistered = true;
             }
-            Yji9(graph);
-            khli graphState = khli.shl7(graph);
-            graphState.nYq9();
-            if (graph.vAmy() > 0) {
-                xA2d affectedEdgeFinder = null;
-                IAMR originalAffectedEdges = graph.ijb7(Ol0O);
-                if (Bj7v() == Il6E.PathAsNeeded) {
-                    affectedEdgeFinder = new xA2d(this);
-                    IAMR affectedEdges = affectedEdgeFinder.a(graph, (jAYF)this, (IAMR)new AffectedEdgesPredicate(originalAffectedEdges));
-                    if (affectedEdges != null) {
-                        graph.ujeh(Ol0O, affectedEdges);
-                    }
-                }
-                if (pathFinder != null) {
-                    if (pathFinder is YA7V) {
-                        new zAN5(pathFinder).ApplyLayout(graph);
-                    } else {
-                        pathFinder.ApplyLayout(graph);
-                    }
-                }
+            try {
+                Yji9(graph);
+                khli graphState = khli.shl7(graph);
                 graphState.nYq9();
-                if (edgeDistributor != null) {
-                    edgeDistributor.ApplyLayout(graph);
-                }
-                if (affectedEdgeFinder != null) {
-                    if (originalAffectedEdges == null) {
-                        graph.Ijbk(Ol0O);
-                    } else {
-                        graph.ujeh(Ol0O, originalAffectedEdges);
+                if (graph.vAmy() > 0) {
+                    xA2d affectedEdgeFinder = null;
+                    IAMR originalAffectedEdges = graph.ijb7(Ol0O);
+                    if (Bj7v() == Il6E.PathAsNeeded) {
+                        affectedEdgeFinder = new xA2d(this);
+                        IAMR affectedEdges = affectedEdgeFinder.a(graph, (jAYF)this, (IAMR)new AffectedEdgesPredicate(originalAffectedEdges));
+                        if (affectedEdges != null) {
+                            graph.ujeh(Ol0O, affectedEdges);
+                        }
                     }
-                    affectedEdgeFinder.fjMD(graph);
+                    if (pathFinder != null) {
+                        if (pathFinder is YA7V) {
+                            new zAN5(pathFinder).ApplyLayout(graph);
+                        } else {
+                            pathFinder.ApplyLayout(graph);
+                        }
+                    }
+                    graphState.nYq9();
+                    if (edgeDistributor != null) {
+                        edgeDistributor.ApplyLayout(graph);
+                    }
+                    if (affectedEdgeFinder != null) {
+                        if (originalAffectedEdges == null) {
+                            graph.Ijbk(Ol0O);
+                        } else {
+                            graph.ujeh(Ol0O, originalAffectedEdges);
+                        }
+                        affectedEdgeFinder.fjMD(graph);
+                    }
                 }
-            }
-            if (nodeSizeCheckRegistered) {
-                graph.Ijbk(nodeSizeCheckedKey);
+            } finally {
+                if (nodeSizeCheckRegistered) {
+                    graph.Ijbk(nodeSizeCheckedKey);
+                }
             }
         }
         protected virtual void ijiU([Ohps] LqyC g)
