@@ -297,6 +297,7 @@ namespace qAP9
                {
                   YA7V subRouter = this.a(this);
                   subRouter.d(false);
+                  subRouter.fjMc = null;
                   subRouter.a(zaldaNia.Layout.Router.Scope.RouteAffectedEdges);
                   object selectionKey = r();
                   IAMR previousSelection = graph.ijb7(selectionKey);
