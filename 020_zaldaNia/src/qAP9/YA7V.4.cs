@@ -124,7 +124,7 @@ namespace qAP9
 				selectedCursor.fj57();
 			}
 
-			fqJR edgeCursor = PA7m.Cjbp();
+			fqJR edgeCursor = selected.thhs();
 			while (edgeCursor.vj5N())
 			{
 				Edge edge = edgeCursor.SjnK;
@@ -135,9 +135,12 @@ namespace qAP9
 					{
 						adjacent = edge.Source.QApv();
 					}
-					else if (d(edge.Target))
+					if (d(edge.Target))
 					{
-						adjacent = edge.Target.QApv();
+						for (fqJR targetEdges = edge.Target.QApv(); targetEdges.vj5N(); targetEdges.fj57())
+						{
+							marked.EjEg(targetEdges.SjnK, true);
+						}
 					}
 					if (adjacent != null)
 					{
