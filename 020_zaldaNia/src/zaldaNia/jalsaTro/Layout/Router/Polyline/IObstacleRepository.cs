@@ -1,6 +1,7 @@
 using System.Collections;
 using zaldaNia.jalsaTro.Algorithms.Geometry;
 using zaldaNia.jalsaTro.Util;
+using IList = zaldaNia.jalsaTro.Util.IList;
 
 namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 {
