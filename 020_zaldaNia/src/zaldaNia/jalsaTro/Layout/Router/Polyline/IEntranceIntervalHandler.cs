@@ -1,5 +1,6 @@
 using System.Collections;
 using zaldaNia.jalsaTro.Util;
+using IList = zaldaNia.jalsaTro.Util.IList;
 
 namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 {
