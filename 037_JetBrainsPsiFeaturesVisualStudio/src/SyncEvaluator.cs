@@ -141,8 +141,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
       }
 
       count = children.Count;
-      // With zero children this indexes at -1, so callers should expect children to exist.
-      last = children[count - 1];
+      last = count > 0 ? children[count - 1] : default;
     }
 
     internal VsDebugChildrenBuilt DebugBuiltChildrenLegacy(IDebugProperty2 property, enum_DEBUGPROP_INFO_FLAGS flags, int offset,
