@@ -16,7 +16,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.SinceVs10.Debugger
       if (!children.IsSucceeded)
         throw new InvalidOperationException("Cannot enumerate DebugProperty children");
       count = children.Fetched;
-      last = children[count - 1];
+      last = count > 0 ? children[count - 1] : default;
     }
 
     /// <summary>The children from start to end (not included), by child index; not succeeded when Visual Studio gives
