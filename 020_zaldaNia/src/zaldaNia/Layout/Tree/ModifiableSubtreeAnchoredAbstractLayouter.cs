@@ -351,10 +351,16 @@ namespace zaldaNia.Layout.Tree {
 					ModifiedSubtreeShape shape = (ModifiedSubtreeShape)it.next();
 					double x = shape.getMinX();
 					if (x < result.x) {
+						if (result.x != double.MaxValue) {
+							result.width += result.x - x;
+						}
 						result.x = x;
 					}
 					double y = shape.getMinY();
 					if (y < result.y) {
+						if (result.y != double.MaxValue) {
+							result.height += result.y - y;
+						}
 						result.y = y;
 					}
 					double mx = shape.getMaxX();
