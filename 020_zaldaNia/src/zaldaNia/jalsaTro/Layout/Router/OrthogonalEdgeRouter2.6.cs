@@ -143,8 +143,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 				forwardShift = this.FindMinimumPosition(forwardItems);
 			}
 
-			// ResolveSpan writes nothing into span, but it is reset anyway so that both passes
-			// start from the same bounds.
+			// ResolveSpan writes the covered range into span, so it is reset for the second pass.
 			span[0] = lower;
 			span[1] = upper;
 			DoublyLinkedList backwardItems = new DoublyLinkedList();
@@ -281,6 +280,8 @@ namespace zaldaNia.jalsaTro.Layout.Router
 			{
 				return false;
 			}
+			span[0] = min;
+			span[1] = max;
 			// Overlapping neighbours count twice in covered, so a gap is detected only when the
 			// summed lengths fall below the covered distance.
 			return !(covered < System.Math.Abs(max - min));
