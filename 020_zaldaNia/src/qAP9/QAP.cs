@@ -94,15 +94,6 @@ namespace qAP9
 
 		public virtual void ljnD()
 		{
-			gqJh cursor = graph.Vjbm();
-			while (cursor.vj5N())
-			{
-				if (vjn8(cursor.qjnJ))
-				{
-					handles[cursor.qjnJ.mApJ()] = null;
-				}
-				cursor.fj57();
-			}
 			Array.Clear(handles, 0, handles.Length);
 			heap.a();
 		}

@@ -104,16 +104,6 @@ namespace qAP9
 
 		public virtual void f()
 		{
-			gqJh f = graph.Vjbm();
-			while (f.vj5N())
-			{
-				rAp6 v = f.qjnJ;
-				if (a(v))
-				{
-					handles[v.mApJ()] = null;
-				}
-				f.fj57();
-			}
 			Array.Clear(handles, 0, handles.Length);
 			queue.a();
 		}

@@ -161,17 +161,8 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 		/// </summary>
 		public virtual void Clear()
 		{
-			// Slots of nodes that are still in the graph are cleared here; the whole array is
-			// cleared below as well, so no stale entry survives.
-			INodeCursor nc = this.graph.CreateNodeCursor();
-			while (nc.Ok)
-			{
-				if (Contains(nc.Node))
-				{
-					this.heapNodes[nc.Node.Index] = null;
-				}
-				nc.Next();
-			}
+			// The whole array is cleared, so a queued node that has since left the graph keeps no
+			// stale entry.
 			System.Array.Clear(this.heapNodes, 0, this.heapNodes.Length);
 			this.heap.Clear();
 		}
