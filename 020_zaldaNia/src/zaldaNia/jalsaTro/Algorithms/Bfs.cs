@@ -155,6 +155,13 @@ namespace zaldaNia.jalsaTro.Algorithms
 				layer = new NodeList();
 				// proceed next layer
 				++depth;
+				// The check runs after layer depth-1 is stored and before layer depth is filled, so
+				// with maxLayers = 2 layers 0 and 1 are returned, and nodes of layer 2 keep -1 in
+				// layerIDMap since they do not appear in the result.
+				if (maxLayers > 0 && depth == maxLayers)
+				{
+					break;
+				}
 				for (INodeCursor layerNodes = newLayer.Nodes(); layerNodes.Ok; layerNodes.Next())
 				{
 					Node c = layerNodes.Node;
@@ -169,17 +176,6 @@ namespace zaldaNia.jalsaTro.Algorithms
 							layer.AddLast(adjacentNode);
 						}
 					}
-				}
-				// The check runs after layer depth-1 is stored and layer depth has been filled.
-				// With maxLayers = 2, layers 0 and 1 are returned, and nodes of layer 2 are reset
-				// to -1 in layerIDMap since they do not appear in the result.
-				if (maxLayers > 0 && depth == maxLayers)
-				{
-					for (INodeCursor cutNodes = layer.Nodes(); cutNodes.Ok; cutNodes.Next())
-					{
-						layerIDMap.SetInt(cutNodes.Node, -1);
-					}
-					break;
 				}
 			}
 			return layers.ToArray();
