@@ -305,9 +305,9 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 			/// </summary>
 			public virtual void SetProvider(object dataProviderKey, IDataAccessor newDataProvider)
 			{
-				// Saves the provider that was current before this call, which may be null. Setting
-				// the same key twice records two entries.
-				this.savedProviders.Add(new SavedProvider(dataProviderKey, graph.GetDataProvider(dataProviderKey)));
+				// Saves the provider that was current before this call, which may be null, at the
+				// head of the list. Setting the same key twice records two entries.
+				this.savedProviders.AddFirst(new SavedProvider(dataProviderKey, graph.GetDataProvider(dataProviderKey)));
 				graph.AddDataProvider(dataProviderKey, newDataProvider);
 			}
 
@@ -317,17 +317,12 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 			public virtual void RestoreProviders()
 			{
 				zaldaNia.jalsaTro.Util.IIterator it = savedProviders.GetIterator();
-				// Entries are replayed newest first. If a key was set more than once, the oldest
-				// entry is applied last, so the provider registered before the first
-				// SetProvider comes back.
-				System.Collections.ArrayList entries = new System.Collections.ArrayList();
+				// SetProvider saves at the head, so entries are replayed newest first. If a key was
+				// set more than once, the oldest entry is applied last, so the provider registered
+				// before the first SetProvider comes back.
 				while (it.HasNext)
 				{
-					entries.Add(it.Next());
-				}
-				for (int i = entries.Count - 1; i >= 0; i--)
-				{
-					SavedProvider p = (SavedProvider) entries[i];
+					SavedProvider p = (SavedProvider) it.Next();
 					graph.RemoveDataProvider(p.key);
 					// A key that had no provider before SetProvider stays removed, not
 					// re-registered with null.
