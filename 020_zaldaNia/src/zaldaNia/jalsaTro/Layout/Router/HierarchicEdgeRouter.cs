@@ -219,9 +219,9 @@ row3.ComputedHeight=row3.OriginalHeight;
 cursor.Next();
 }
 }
-else if (CoreLayouter!=null)
+else
 {
-CoreLayouter.PerformLayout(graph);
+ApplyCoreLayout(graph);
 }
 }
 /// <summary>
