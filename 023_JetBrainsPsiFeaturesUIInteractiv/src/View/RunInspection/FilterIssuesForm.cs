@@ -175,15 +175,9 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.View.RunInspectio
       var itemsSet = new JetHashSet<IIssueType>(items);
       foreach (IIssueType item in myDescriptor.TreeModel.Items)
       {
-        if (itemsSet.Contains(item))
-        {
-          foreach (var node in myDescriptor.TreeModel.GetNodes(item))
-            ((CheckedRichTextLiveTreeNode) node).IsChecked.Value = false;
-          continue;
-        }
-
+        var isChecked = !itemsSet.Contains(item);
         foreach (var node in myDescriptor.TreeModel.GetNodes(item))
-          ((CheckedRichTextLiveTreeNode) node).IsChecked.Value = true;
+          ((CheckedRichTextLiveTreeNode) node).IsChecked.Value = isChecked;
       }
     }
 
