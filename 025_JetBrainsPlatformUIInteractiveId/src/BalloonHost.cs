@@ -44,13 +44,14 @@ namespace JetBrains.Platform.UIInteractive.Ide.Controls
 
         try
         {
-          if (TryGetTextControl(textControlManager) == null)
+          var textControl = TryGetTextControl(textControlManager);
+          if (textControl == null)
           {
             myDefinition.Terminate();
             return;
           }
 
-          var provider = CreatePopupWindowContext(myDefinition.Lifetime, locks, textControlManager, uiElement);
+          var provider = CreatePopupWindowContext(myDefinition.Lifetime, locks, textControl, uiElement);
           Assertion.AssertNotNull(provider, nameof(provider));
           // Kept in addition to the assertion so that a null context ends the child lifetime
           // instead of failing later.
@@ -97,10 +98,9 @@ namespace JetBrains.Platform.UIInteractive.Ide.Controls
 
     [NotNull]
     private IPopupWindowContext CreatePopupWindowContext(Lifetime myLifetime, IShellLocks myShellLocks, 
-      ITextControlManager textControlManager, BeBalloon balloon)
+      [NotNull] ITextControl textControl, BeBalloon balloon)
     {
       // Uses the last focused editor; the popup is anchored at its caret.
-      var textControl = TryGetTextControl(textControlManager);
       var provider = textControl.PopupWindowContextFactory.CreatePopupWindowContext(myLifetime).
         OverrideLayouter(myLifetime, lifetimeLayouter =>
         {

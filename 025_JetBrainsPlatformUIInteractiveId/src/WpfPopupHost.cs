@@ -43,13 +43,14 @@ namespace JetBrains.Platform.UIInteractive.Ide.Controls
 
           try
           {
-            if (TryGetTextControl(textControlManager, uiElement) == null)
+            var textControl = TryGetTextControl(textControlManager, uiElement);
+            if (textControl == null)
             {
               localDef.Terminate();
               return;
             }
 
-            IPopupWindowContext popupWindowContext = CreatePopupWindowContext(localLifetime, locks, textControlManager, uiElement);
+            IPopupWindowContext popupWindowContext = CreatePopupWindowContext(localLifetime, locks, textControl, uiElement);
 
             uiElement.BindToLocalProtocol(localLifetime, locks);
 
@@ -96,11 +97,8 @@ namespace JetBrains.Platform.UIInteractive.Ide.Controls
     }
 
     [NotNull]
-    private IPopupWindowContext CreatePopupWindowContext(Lifetime lifetime, IShellLocks shellLocks, ITextControlManager textControlManager, BePopup popup)
+    private IPopupWindowContext CreatePopupWindowContext(Lifetime lifetime, IShellLocks shellLocks, [NotNull] ITextControl textControl, BePopup popup)
     {
-      var textControl = this.TryGetTextControl(textControlManager, popup);
-
-      // The caller has made sure that a text control is found.
       return textControl
         .PopupWindowContextFactory
         .CreatePopupWindowContext(lifetime)
