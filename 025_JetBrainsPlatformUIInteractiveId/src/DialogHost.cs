@@ -14,33 +14,25 @@ namespace JetBrains.Platform.UIInteractive.Ide.Controls
     /// </summary>
     public DialogHost(UIAutomationInteractionModel model, AutomationViewsRegistry views, Lifetime lifetime)
     {
-      System.Windows.Window view = null;
-      BeDialog dialog = null;
       var dialogLifetimes = new SequentialLifetimes(lifetime);
       model.CurrentUIElement.Change.Advise(lifetime, uiElement =>
       {
-        // A null current element cancels the last dialog before its window closes, so the dialog's
-        // result is set to Cancel when it is dismissed this way.
+        // A null current element ends the last dialog's lifetime, which cancels the dialog before
+        // its window closes, so the dialog's result is set to Cancel when it is dismissed this way.
         if (uiElement == null)
-        {
-          dialog?.Let(x => x.Result.Value = DialogResult.Cancel);
-          view?.Close();
           dialogLifetimes.TerminateCurrent();
-        }
 
-        if (uiElement is BeDialog d)
+        if (uiElement is BeDialog dialog)
         {
           var dialogLifetime = dialogLifetimes.Next();
-          dialog = d;
-          view = DialogViewControl.GetDialog(dialogLifetime, dialog);
+          var view = DialogViewControl.GetDialog(dialogLifetime, dialog);
           view?.Show();
-          var shownDialog = dialog;
-          var shownView = view;
-          // When the dialog is replaced, dismissed or the shell shuts down, the dialog captured by this handler is cancelled and its window closed.
+          // When the dialog is replaced, dismissed or the shell shuts down, it is cancelled and its
+          // window closed.
           dialogLifetime.OnTermination(() =>
           {
-            shownDialog.Result.Value = DialogResult.Cancel;
-            shownView?.Close();
+            dialog.Result.Value = DialogResult.Cancel;
+            view?.Close();
           });
         }
       });
