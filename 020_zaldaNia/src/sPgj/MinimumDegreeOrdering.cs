@@ -48,13 +48,12 @@ internal class MinimumDegreeOrdering {
       nodes.mSNN();
     }
     
-    if (remaining.rr()) {
+    SelectMinimumDegree(remaining, candidates);
+    // Candidates are empty only when there are no nodes, since every listed node has some degree
+    // below int.MaxValue; an empty graph gets an empty order.
+    if (candidates.rr()) {
       return;
     }
-    
-    SelectMinimumDegree(remaining, candidates);
-    // Candidates are never empty here, since every listed node has some degree below int.MaxValue.
-    if (candidates.rr())         throw new         Exception("Graph consists only of directed circles");
     PlaceNext(remaining, candidates, neighbours, order);
     while (! remaining.rr()) {
       // Falls back to all remaining nodes when the last placed node has no unplaced neighbours.
