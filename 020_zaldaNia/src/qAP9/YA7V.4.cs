@@ -128,27 +128,18 @@ namespace qAP9
 			while (edgeCursor.vj5N())
 			{
 				Edge edge = edgeCursor.SjnK;
-				if (marked.VjEc(edge))
+				if (d(edge.Source))
 				{
-					fqJR adjacent = null;
-					if (d(edge.Source))
+					for (fqJR sourceEdges = edge.Source.QApv(); sourceEdges.vj5N(); sourceEdges.fj57())
 					{
-						adjacent = edge.Source.QApv();
+						marked.EjEg(sourceEdges.SjnK, true);
 					}
-					if (d(edge.Target))
+				}
+				if (d(edge.Target))
+				{
+					for (fqJR targetEdges = edge.Target.QApv(); targetEdges.vj5N(); targetEdges.fj57())
 					{
-						for (fqJR targetEdges = edge.Target.QApv(); targetEdges.vj5N(); targetEdges.fj57())
-						{
-							marked.EjEg(targetEdges.SjnK, true);
-						}
-					}
-					if (adjacent != null)
-					{
-						while (adjacent.vj5N())
-						{
-							marked.EjEg(adjacent.SjnK, true);
-							adjacent.fj57();
-						}
+						marked.EjEg(targetEdges.SjnK, true);
 					}
 				}
 				edgeCursor.fj57();

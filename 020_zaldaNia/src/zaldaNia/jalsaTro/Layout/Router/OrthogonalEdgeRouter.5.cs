@@ -796,27 +796,18 @@ namespace zaldaNia.jalsaTro.Layout.Router
 			for (IEdgeCursor edgeCursor = path.Edges(); edgeCursor.IsValid; edgeCursor.Next())
 			{
 				Edge e = edgeCursor.Edge;
-				if (!copyMap.GetBool(e))
-				{
-					continue;
-				}
-				IEdgeCursor adjacentCursor = null;
 				if (HasNodeMarker(e.Source))
 				{
-					adjacentCursor = e.Source.qetabofqmmnpr();
+					for (IEdgeCursor sourceCursor = e.Source.qetabofqmmnpr(); sourceCursor.IsValid; sourceCursor.Next())
+					{
+						copyMap.SetBool(sourceCursor.Edge, true);
+					}
 				}
 				if (HasNodeMarker(e.Target))
 				{
 					for (IEdgeCursor targetCursor = e.Target.qetabofqmmnpr(); targetCursor.IsValid; targetCursor.Next())
 					{
 						copyMap.SetBool(targetCursor.Edge, true);
-					}
-				}
-				if (adjacentCursor != null)
-				{
-					for (; adjacentCursor.IsValid; adjacentCursor.Next())
-					{
-						copyMap.SetBool(adjacentCursor.Edge, true);
 					}
 				}
 			}

@@ -875,27 +875,18 @@ namespace zaldaNia.jalsaTro.Layout.Router
             while (outer.Ok)
             {
                 Edge potLoop = outer.Edge;
-                if (ignoreFame.GetBool(potLoop))
+                if (HasNodeRoleMark(potLoop.Source))
                 {
-                    IEdgeCursor inner = null;
-                    if (HasNodeRoleMark(potLoop.Source))
+                    for (IEdgeCursor sc = potLoop.Source.CreateEdgeCursor(); sc.Ok; sc.Next())
                     {
-                        for (IEdgeCursor sc = potLoop.Source.CreateEdgeCursor(); sc.Ok; sc.Next())
-                        {
-                            ignoreFame.SetBool(sc.Edge, true);
-                        }
+                        ignoreFame.SetBool(sc.Edge, true);
                     }
-                    if (HasNodeRoleMark(potLoop.Target))
+                }
+                if (HasNodeRoleMark(potLoop.Target))
+                {
+                    for (IEdgeCursor tc = potLoop.Target.CreateEdgeCursor(); tc.Ok; tc.Next())
                     {
-                        inner = potLoop.Target.CreateEdgeCursor();
-                    }
-                    if (inner != null)
-                    {
-                        while (inner.Ok)
-                        {
-                            ignoreFame.SetBool(inner.Edge, true);
-                            inner.Next();
-                        }
+                        ignoreFame.SetBool(tc.Edge, true);
                     }
                 }
                 outer.Next();
