@@ -190,7 +190,7 @@ namespace qAP9
 				}
 				fhpl point = (fhpl)candidateCursor.sj55;
 				rAp6 node = FindClosestNode(point, graph, nodes, assigned, centerX, centerY);
-				if (node != null && !assigned.VjEc(node))
+				if (node != null)
 				{
 					points.Set(node, point);
 					orderedNodes.Add(node);

@@ -203,7 +203,7 @@ namespace qAP9
 				{
 					Gqsa.WqO9();
 				}
-				return ((Cqsf)Gqsa.HqOL).iqsw().qjnJ;
+				return ((Cqsf)Gqsa.HqOL).CqsZ();
 			}
 		}
 

@@ -357,7 +357,7 @@ namespace zaldaNia.jalsaTro.Layout.Tree
                 layoutGraph.bmkfmoraoiatd(second);
                 zaldaNia.jalsaTro.Algorithms.Geometry.Point2D firstLocation = NodePlacerBase.TransformPoint(this.placer.modificationMatrix, new zaldaNia.jalsaTro.Algorithms.Geometry.Point2D(layoutGraph.tmkp(first), layoutGraph.mtpk(first)));
                 zaldaNia.jalsaTro.Algorithms.Geometry.Point2D secondLocation = NodePlacerBase.TransformPoint(this.placer.modificationMatrix, new zaldaNia.jalsaTro.Algorithms.Geometry.Point2D(layoutGraph.tmkp(second), layoutGraph.mtpk(second)));
-                return firstLocation.XValue < secondLocation.XValue ? -1 : (firstLocation.XValue > secondLocation.XValue ? 1 : 0);
+                return zaldaNia.jalsaTro.Algorithms.Util.SortHelper.Compare(firstLocation.XValue, secondLocation.XValue);
             }
         }
 
