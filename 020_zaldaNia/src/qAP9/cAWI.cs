@@ -857,7 +857,6 @@ namespace qAP9
         private static NqCc EnlargeNodes(LqyC graph, jAWH bus, eAsJ edgeData)
         {
             double border = 0d;
-            NqCc originalSizes = graph.IjbT();
 
             fqJR edgeCursor = bus.f().thhs();
             while (edgeCursor.vj5N())
@@ -873,6 +872,7 @@ namespace qAP9
 
             if (border > 0d)
             {
+                NqCc originalSizes = graph.IjbT();
                 /* remember node size and position and change node size according to border width */
 
                 gqJh nodeCursor = bus.Vjew().iqsw();
@@ -893,7 +893,6 @@ namespace qAP9
                 return originalSizes;
             }
 
-            graph.Djb6(originalSizes);
             return null;
         }
 
