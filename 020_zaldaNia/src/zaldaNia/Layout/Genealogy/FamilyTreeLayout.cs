@@ -395,23 +395,7 @@ namespace zaldaNia.Layout.Genealogy
 			}
 			catch
 			{
-				DisposeMaps(graph);
-				if (groupDp != null)
-				{
-					graph.AddDataProvider(GroupingKeys.GroupDpKey, groupDp);
-				}
-				if (parentIdDp != null)
-				{
-					graph.AddDataProvider(GroupingKeys.ParentNodeIdDpKey, parentIdDp);
-				}
-				if (nodeIdDp != null)
-				{
-					graph.AddDataProvider(GroupingKeys.NodeIdDpKey, nodeIdDp);
-				}
-				if (insetsDp != null)
-				{
-					graph.AddDataProvider(GroupingKeys.GroupNodeInsetsDpKey, insetsDp);
-				}
+				RestoreInputGrouping(graph, groupDp, parentIdDp, nodeIdDp, insetsDp);
 				groupHider.UnhideAll();
 				edgeHider.UnhideAll();
 				if (interGroupEdges != null)
@@ -551,23 +535,7 @@ namespace zaldaNia.Layout.Genealogy
 			}
 			finally
 			{
-				DisposeMaps(graph);
-				if (groupDp != null)
-				{
-					graph.AddDataProvider(GroupingKeys.GroupDpKey, groupDp);
-				}
-				if (parentIdDp != null)
-				{
-					graph.AddDataProvider(GroupingKeys.ParentNodeIdDpKey, parentIdDp);
-				}
-				if (nodeIdDp != null)
-				{
-					graph.AddDataProvider(GroupingKeys.NodeIdDpKey, nodeIdDp);
-				}
-				if (insetsDp != null)
-				{
-					graph.AddDataProvider(GroupingKeys.GroupNodeInsetsDpKey, insetsDp);
-				}
+				RestoreInputGrouping(graph, groupDp, parentIdDp, nodeIdDp, insetsDp);
 			}
 			groupHider.UnhideAll();
 			if (commonGroups != null)
@@ -937,6 +905,28 @@ namespace zaldaNia.Layout.Genealogy
 					target.Add(otherFamily);
 					MoveConnectedMembers(otherFamily, source, target);
 				}
+			}
+		}
+
+		// Disposes this run's maps and registers the caller's grouping providers again.
+		private void RestoreInputGrouping(LayoutGraph graph, IDataProvider groupDp, IDataProvider parentIdDp, IDataProvider nodeIdDp, IDataProvider insetsDp)
+		{
+			DisposeMaps(graph);
+			if (groupDp != null)
+			{
+				graph.AddDataProvider(GroupingKeys.GroupDpKey, groupDp);
+			}
+			if (parentIdDp != null)
+			{
+				graph.AddDataProvider(GroupingKeys.ParentNodeIdDpKey, parentIdDp);
+			}
+			if (nodeIdDp != null)
+			{
+				graph.AddDataProvider(GroupingKeys.NodeIdDpKey, nodeIdDp);
+			}
+			if (insetsDp != null)
+			{
+				graph.AddDataProvider(GroupingKeys.GroupNodeInsetsDpKey, insetsDp);
 			}
 		}
 

@@ -404,23 +404,7 @@ namespace zaldaNia.jalsaTro.Layout.Genealogy
 			}
 			catch
 			{
-				this.Cleanup(graph);
-				if (groupDp != null)
-				{
-					graph.AddDataProvider(GroupingKeys.GroupDpKey, groupDp);
-				}
-				if (parentIdDp != null)
-				{
-					graph.AddDataProvider(GroupingKeys.ParentNodeIdDpKey, parentIdDp);
-				}
-				if (nodeIdDp != null)
-				{
-					graph.AddDataProvider(GroupingKeys.NodeIdDpKey, nodeIdDp);
-				}
-				if (insetsDp != null)
-				{
-					graph.AddDataProvider(GroupingKeys.GroupNodeInsetsDpKey, insetsDp);
-				}
+				RestoreInputGrouping(graph, groupDp, parentIdDp, nodeIdDp, insetsDp);
 				groupHider.UnhideAll();
 				edgeHider.UnhideAll();
 				if (groupEdges != null)
@@ -602,23 +586,7 @@ namespace zaldaNia.jalsaTro.Layout.Genealogy
 					}
 					helperGroups = null;
 				}
-				this.Cleanup(graph);
-				if (groupDp != null)
-				{
-					graph.AddDataProvider(GroupingKeys.GroupDpKey, groupDp);
-				}
-				if (parentIdDp != null)
-				{
-					graph.AddDataProvider(GroupingKeys.ParentNodeIdDpKey, parentIdDp);
-				}
-				if (nodeIdDp != null)
-				{
-					graph.AddDataProvider(GroupingKeys.NodeIdDpKey, nodeIdDp);
-				}
-				if (insetsDp != null)
-				{
-					graph.AddDataProvider(GroupingKeys.GroupNodeInsetsDpKey, insetsDp);
-				}
+				RestoreInputGrouping(graph, groupDp, parentIdDp, nodeIdDp, insetsDp);
 				edgeHider.UnhideAll();
 			}
 			// Group edges are routed only after the layout and cleanup, since they were hidden
@@ -996,6 +964,28 @@ namespace zaldaNia.jalsaTro.Layout.Genealogy
 			}
 		}
 		
+		// Disposes this run's maps and registers the caller's grouping providers again.
+		private void RestoreInputGrouping(LayoutGraph graph, IDataMapReader groupDp, IDataMapReader parentIdDp, IDataMapReader nodeIdDp, IDataMapReader insetsDp)
+		{
+			this.Cleanup(graph);
+			if (groupDp != null)
+			{
+				graph.AddDataProvider(GroupingKeys.GroupDpKey, groupDp);
+			}
+			if (parentIdDp != null)
+			{
+				graph.AddDataProvider(GroupingKeys.ParentNodeIdDpKey, parentIdDp);
+			}
+			if (nodeIdDp != null)
+			{
+				graph.AddDataProvider(GroupingKeys.NodeIdDpKey, nodeIdDp);
+			}
+			if (insetsDp != null)
+			{
+				graph.AddDataProvider(GroupingKeys.GroupNodeInsetsDpKey, insetsDp);
+			}
+		}
+
 		/// <summary>
 		/// Disposes and detaches everything that PrepareGraph and CreateGroups registered, and
 		/// removes the group nodes that were created. Each block runs only if its map exists, so a

@@ -439,23 +439,7 @@ namespace zaldaNia.jalsaTro.Layout.Genealogy
 			}
 			catch
 			{
-				DisposeMaps(graph);
-				if (groupDp != null)
-				{
-					graph.jbdmqjojorqbgle(gechrcedibmb.GroupDpKey, groupDp);
-				}
-				if (parentNodeIdDp != null)
-				{
-					graph.jbdmqjojorqbgle(gechrcedibmb.ParentNodeIdDpKey, parentNodeIdDp);
-				}
-				if (nodeIdDp != null)
-				{
-					graph.jbdmqjojorqbgle(gechrcedibmb.NodeIdDpKey, nodeIdDp);
-				}
-				if (groupNodeInsetsDp != null)
-				{
-					graph.jbdmqjojorqbgle(gechrcedibmb.GroupNodeInsetsDpKey, groupNodeInsetsDp);
-				}
+				RestoreInputGrouping(graph, groupDp, parentNodeIdDp, nodeIdDp, groupNodeInsetsDp);
 				nodeHider.UnhideAll();
 				edgeHider.UnhideAll();
 				if (interGroupEdges != null)
@@ -645,23 +629,7 @@ namespace zaldaNia.jalsaTro.Layout.Genealogy
 					}
 					virtualGroupNodes = null;
 				}
-				DisposeMaps(graph);
-				if (groupDp != null)
-				{
-					graph.jbdmqjojorqbgle(gechrcedibmb.GroupDpKey, groupDp);
-				}
-				if (parentNodeIdDp != null)
-				{
-					graph.jbdmqjojorqbgle(gechrcedibmb.ParentNodeIdDpKey, parentNodeIdDp);
-				}
-				if (nodeIdDp != null)
-				{
-					graph.jbdmqjojorqbgle(gechrcedibmb.NodeIdDpKey, nodeIdDp);
-				}
-				if (groupNodeInsetsDp != null)
-				{
-					graph.jbdmqjojorqbgle(gechrcedibmb.GroupNodeInsetsDpKey, groupNodeInsetsDp);
-				}
+				RestoreInputGrouping(graph, groupDp, parentNodeIdDp, nodeIdDp, groupNodeInsetsDp);
 				edgeHider.UnhideAll();
 			}
 
@@ -1053,6 +1021,28 @@ namespace zaldaNia.jalsaTro.Layout.Genealogy
 					to.Add(otherFamily);
 					MoveRelatives(otherFamily, from, to);
 				}
+			}
+		}
+
+		// Disposes this run's maps and registers the caller's grouping providers again.
+		private void RestoreInputGrouping(LayoutGraph graph, IDataAccessor groupDp, IDataAccessor parentNodeIdDp, IDataAccessor nodeIdDp, IDataAccessor groupNodeInsetsDp)
+		{
+			DisposeMaps(graph);
+			if (groupDp != null)
+			{
+				graph.jbdmqjojorqbgle(gechrcedibmb.GroupDpKey, groupDp);
+			}
+			if (parentNodeIdDp != null)
+			{
+				graph.jbdmqjojorqbgle(gechrcedibmb.ParentNodeIdDpKey, parentNodeIdDp);
+			}
+			if (nodeIdDp != null)
+			{
+				graph.jbdmqjojorqbgle(gechrcedibmb.NodeIdDpKey, nodeIdDp);
+			}
+			if (groupNodeInsetsDp != null)
+			{
+				graph.jbdmqjojorqbgle(gechrcedibmb.GroupNodeInsetsDpKey, groupNodeInsetsDp);
 			}
 		}
 
