@@ -174,11 +174,6 @@ namespace zaldaNia.jalsaTro.Layout
 
             public virtual object DefaultParameter
             {
-                get { return DefaultParameter2; }
-            }
-
-            public virtual object DefaultParameter2
-            {
                 get
                 {
                     LayoutGraph graph = (LayoutGraph)edge.Graph;
