@@ -865,8 +865,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 				if (improved)
 				{
 					SavePositions(array);
+					num2 = num7;
 				}
-				num2 = Math.Min(num2, num7);
 			}
 			RestorePositions(array);
 			RebuildLayers();
