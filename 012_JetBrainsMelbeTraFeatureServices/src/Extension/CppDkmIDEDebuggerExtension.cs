@@ -40,23 +40,18 @@ namespace JetBrains.MelbeTra.Feature.Services.Cpp.DkmDebugger.Extension
       get => ourSteppedIntoMethodName;
     }
     
-    [CanBeNull] private DkmProcess myProcess;
-
     public void OnProcessContinue(DkmProcess process)
     {
-      myProcess = process;
       ourSteppedIntoMethodName = null;
     }
 
     public void OnProcessCreate(DkmProcess process, DkmWorkList workList, DkmEventDescriptor eventDescriptor)
     {
-      myProcess = process;
       ourSteppedIntoMethodName = null;
     }
 
     public void OnProcessExit(DkmProcess process, int exitCode, DkmEventDescriptor eventDescriptor)
     {
-      myProcess = process;
       ourSteppedIntoMethodName = null;
     }
 
