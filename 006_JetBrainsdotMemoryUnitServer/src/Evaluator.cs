@@ -135,7 +135,6 @@ namespace JetBrains.dotMemoryUnit.Server
             "snapshot".AsDataProvider(),
             snapshotFilePath));
 
-          myPendingSnapshot.Set();
           myLogger.Verbose("myOrderedSnapshot.Set");
         }
         else
