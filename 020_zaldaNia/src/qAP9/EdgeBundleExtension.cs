@@ -837,12 +837,12 @@ namespace qAP9
 						}
 
 						EdgeBundle freeBundle = freeEdges.Count > 1 ? CreateBundle(data, node, freeEdges, false, true, id) : null;
-						if (freeBundle != null && freeEdges.Count > 1)
+						if (freeBundle != null)
 						{
 							bundles.Add(freeBundle);
 						}
 						EdgeBundle nestedBundle = nestedEdges.Count > 1 ? CreateBundle(data, node, nestedEdges, true, true, id) : null;
-						if (nestedBundle != null && nestedEdges.Count > 1)
+						if (nestedBundle != null)
 						{
 							bundles.Add(nestedBundle);
 						}

@@ -712,7 +712,7 @@ namespace qAP9
 			{
 				hider.XY6N(interGroupEdges);
 			}
-			if (!interGroupEdges.kqOp() && graph is LqyC layoutGraph)
+			if (graph is LqyC layoutGraph)
 			{
 				fqJR edges = interGroupEdges.thhs();
 				while (edges.vj5N())
