@@ -590,15 +590,15 @@ namespace qAP9
                     AjKW(angle);
                     base.NjKi(candidateNodes.iqsw(), 0d);
                     AjKg(candidateNodes);
-                    graph.Djb6(cycleNodes);
-                    PublishSequence();
-                    return;
                 }
-                double cycleAngle = 3.141592653589793/LjKx().Count;
-                AjKW(cycleAngle);
-                base.NjKi(LjKx().iqsw(), 0d);
-                ResetInteriorNodes();
-                RefineLayout(layouter, yjKs(), forces, yjKs()/Math.Sqrt(graph.qAm8()));
+                else
+                {
+                    double cycleAngle = 3.141592653589793/LjKx().Count;
+                    AjKW(cycleAngle);
+                    base.NjKi(LjKx().iqsw(), 0d);
+                    ResetInteriorNodes();
+                    RefineLayout(layouter, yjKs(), forces, yjKs()/Math.Sqrt(graph.qAm8()));
+                }
             }
             graph.Djb6(cycleNodes);
             PublishSequence();
