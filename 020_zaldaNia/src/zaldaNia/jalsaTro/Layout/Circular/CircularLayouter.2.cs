@@ -33,7 +33,6 @@ public partial class CircularLayouter : AbstractLayouter {
   internal double totalNodeSpan;
   internal bool fromSketchModeValue;
   private double rootAngle; //start angle for the node order
-  private bool customSequencerSet;
   private INodeCursorFactory nodeSequencer;
   private double initialAngle;
 
@@ -114,7 +113,7 @@ public partial class CircularLayouter : AbstractLayouter {
     get {
       // Once a non-null sequencer has been set, it wins. FromSketchModeEnabled then no longer
       // affects the order.
-      if (customSequencerSet) {
+      if (customSequencer != null) {
         return customSequencer;
       } else if (nodeSequencer == null) {
         if (fromSketchModeValue) {
@@ -127,7 +126,6 @@ public partial class CircularLayouter : AbstractLayouter {
     }
     set {
       customSequencer = value;
-      customSequencerSet = value != null;
     }
   }
 
@@ -150,7 +148,7 @@ public partial class CircularLayouter : AbstractLayouter {
    INodeCursorFactory sequencer = NodeSequencer;
    // The center is only updated for the built-in angle sequencer. A custom sequencer is never
    // cast, so setting one makes this branch skip.
-   if (!customSequencerSet && fromSketchModeValue) {
+   if (customSequencer == null && fromSketchModeValue) {
     zaldaNia.jalsaTro.Util.Geom.caclehkanbe bounds = EdgePathHelper.afsnfmjapbjckg(graph, graph.khrgpfroknjss());
     ((AngleNodeSequencer)sequencer).SetCenter(new Geom.Point2D(bounds.CenterX, bounds.CenterY));
    }

@@ -35,7 +35,6 @@ namespace zaldaNia.jalsaTro.Layout.Circular
 
     private double rootAngle;
 
-    private bool customSequencerSet;
 
     private INodeCursorProvider defaultSequencer;
 
@@ -198,7 +197,7 @@ namespace zaldaNia.jalsaTro.Layout.Circular
       {
         // Once a non-null sequencer has been assigned, it wins, and the
         // from-sketch setting is then ignored.
-        if (customSequencerSet)
+        if (customSequencer != null)
         {
           return customSequencer;
         }
@@ -213,7 +212,6 @@ namespace zaldaNia.jalsaTro.Layout.Circular
       set
       {
         customSequencer = value; 
-        customSequencerSet = value != null;
       }
     }
 
@@ -251,7 +249,7 @@ namespace zaldaNia.jalsaTro.Layout.Circular
       // The radial sequencer is only in use when no custom sequencer was set and from-sketch mode
       // is on, so only then is the cast safe; its center is set to the center of the current node
       // bounds before it sorts.
-      if (!customSequencerSet && fromSketchMode)
+      if (customSequencer == null && fromSketchMode)
       {
         RectangleBase nodeBounds;
 
