@@ -26,9 +26,9 @@ public class IlViewerToolWindowRegister
         // the solution's.
         var viewModel = new IlViewerViewModel(toolWindowLifetime, actionBarManager, uiapp);
         model.ViewModel = viewModel;
-        // The content factory takes the solution lifetime but follows the pane's visibility
+        // The content factory takes the pane's lifetime and follows the pane's visibility
         // property.
-        ilViewerManager.IlViewerContentFactory(lifetime, toolWindow.Visible);
+        ilViewerManager.IlViewerContentFactory(toolWindowLifetime, toolWindow.Visible);
         return viewModel;
       });
   }
