@@ -128,9 +128,9 @@ public class IlViewerViewModel : AAutomation
     var currentLine = textControl.Caret.Position.Value.ToDocLineColumn().Line;
     var lineCount = textControl.Document.GetLineCount();
     // Lines from the model can lie outside the document; both ends are clamped to between zero and
-    // the line count.
-    var line = ((Int32<DocLine>)linesRange.StartLine).Limited(Int32<DocLine>.O, lineCount);
-    var endLine = ((Int32<DocLine>)linesRange.EndLine).Limited(Int32<DocLine>.O, lineCount);
+    // the last line.
+    var line = ((Int32<DocLine>)linesRange.StartLine).Limited(Int32<DocLine>.O, lineCount - 1);
+    var endLine = ((Int32<DocLine>)linesRange.EndLine).Limited(Int32<DocLine>.O, lineCount - 1);
 
     // If the caret is already on the clamped start line, nothing is scrolled, so the user's view
     // is kept.
