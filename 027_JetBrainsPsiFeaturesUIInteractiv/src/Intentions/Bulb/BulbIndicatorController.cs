@@ -145,7 +145,11 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Intentions.Bulb
       // justShown is passed to Run so it can tell a hint that was already visible from one just
       // shown by this call.
       bool justShown = !myIndicatorShown;
-      if (justShown) myBulbIndicator.ShowIndicator();
+      if (justShown)
+      {
+        myIndicatorShown = true;
+        myBulbIndicator.ShowIndicator();
+      }
 
       // The null check guards against the lifetime ending while the indicator is being shown,
       // which clears the field through OnTermination.
