@@ -40,7 +40,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Intentions.Bulb
       : base(owner)
     {
       WantsResize = new SimpleSignal("WantsResize");
-      // Set at creation so a window that appears under the pointer already paints as hovered
+      // Set at creation and again when shown, so a window that appears under the pointer already paints as hovered
       // before any MouseEnter arrives.
       IsHot = ClientRectangle.Contains(PointToClient(MousePosition));
     }
@@ -72,6 +72,16 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Intentions.Bulb
         cp.ExStyle = unchecked((int) (WS_EX.NOACTIVATE | WS_EX.TOOLWINDOW | WS_EX.NOPARENTNOTIFY));
         return cp;
       }
+    }
+
+    protected override void OnVisibleChanged(EventArgs e)
+    {
+      if (Visible)
+      {
+        IsHot = ClientRectangle.Contains(PointToClient(MousePosition));
+        Invalidate();
+      }
+      base.OnVisibleChanged(e);
     }
 
     protected override void OnMouseEnter(EventArgs e)
