@@ -93,14 +93,18 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Internal.QuickStart
     {
       if (myPsiServices.CachesState.IsIdle.Value)
         return LoadPage(page + ".html");
-      myWaitingForCaches = myShellLocks.QueueRecurring("QSM.WaitingForCaches",
+      if (myWaitingForCaches != null)
+        myWaitingForCaches.Dispose();
+      IDisposable waiting = null;
+      waiting = myWaitingForCaches = myShellLocks.QueueRecurring("QSM.WaitingForCaches",
                                                        TimeSpan.FromSeconds(0.5),
                                                        () =>
                                                        {
                                                          if (!myPsiServices.CachesState.IsIdle.Value)
                                                            return;
-                                                         myViewControl.DocumentText = LoadPage(page + ".html");
-                                                         myWaitingForCaches.Dispose();
+                                                         if (myViewControl != null)
+                                                           myViewControl.DocumentText = LoadPage(page + ".html");
+                                                         waiting.Dispose();
                                                        });
       return LoadPage("WaitForCaches.html");
     }
@@ -143,8 +147,9 @@ A:visited {color: blue; cursor: hand; text-decoration: underline;}
           "JetBrains.MelbeTra.Features.Internal.Src.QuickStart." + pageName);
       if (stream == null)
         return ErrorPage(pageName);
-      StreamReader reader = new StreamReader(stream);
-      string docTextDraft = reader.ReadToEnd();
+      string docTextDraft;
+      using (StreamReader reader = new StreamReader(stream))
+        docTextDraft = reader.ReadToEnd();
       StringBuilder html = new StringBuilder();
       BuildHeader(html);
       html.Append(docTextDraft);
