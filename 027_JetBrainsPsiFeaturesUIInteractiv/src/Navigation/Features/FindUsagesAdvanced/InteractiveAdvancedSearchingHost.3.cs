@@ -13,7 +13,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Navigation.Features.FindU
   /// Shell-level component that adds flag model types on top of the stub host's behaviour.
   /// </summary>
   [ShellComponent]
-  public class InteractiveAdvancedSearchingHost : StubAdvancedSearchingHost
+  public partial class InteractiveAdvancedSearchingHost : StubAdvancedSearchingHost
   {
     /// <summary>
     /// Every flag model here is an empty sealed subclass, so the type alone distinguishes one
