@@ -95,9 +95,9 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Navigation.Features.Goto
           gotoSearchController.EnableShow(definition, findResultsFactory, true);
       };
 
-      // The popup lifetime hangs off the eternal lifetime, so only the popup itself ends it, not
-      // solution close.
-      Lifetime.Define(Lifetime.Eternal, action);
+      // The popup lifetime hangs off the solution lifetime, so either the popup itself or solution
+      // close ends it.
+      Lifetime.Define(solution.GetLifetime(), action);
     }
 
     protected abstract GotoByNameController CreateController(Lifetime lt, IPsiSourceFile psiSourceFile, IMainWindowPopupWindowContext mainWindowContext, IDataContext context);
