@@ -261,9 +261,9 @@ namespace GraphLayout
 		public ClusterTreeBuilder()
 		{
 			ClusterMode = ClusterMode2.Structural;
-			// The DefaultValue attribute on SkipIsolatedNodes says false, but a new instance
-			// starts with true.
-			SkipIsolatedNodes = true;
+			// The DefaultValue attribute on SkipIsolatedNodes says false, and a new instance
+			// starts with false.
+			SkipIsolatedNodes = false;
 			SelfLoopPolicy = SelfLoopPolicy2.Ignore;
 			MinClusterSize = 5;
 			MaxClusterSize = 10;
