@@ -107,7 +107,7 @@ namespace GraphLayout
                     ? null
                     : dataProvider.AsDataProvider<INode, object>(options.nodeValues);
 
-                var components = (IList<object>) AlgorithmHost.axeP(subgraph, depth, values);
+                var components = (IList<object>) AlgorithmHost.axeP(subgraph, options.depth, values);
 
                 // Each component is expected to be a PathSubgraph; any other type fails the cast
                 // and ends up as InvalidOperationException.
@@ -167,11 +167,13 @@ namespace GraphLayout
             pre.Initialize(graph, nodeSelection, edgeSelection);
             // Only values of the selected nodes are copied.
             pre.nodeValues = MappingExtensions.CopyMapperValues(nodeValues, pre.Nodes);
+            pre.depth = depth;
         }
 
         private sealed class ComponentOptions : ElementSelection
         {
             public EdgeBoundMap<INode, object> nodeValues;
+            public int depth;
         }
 
         /// <summary>
