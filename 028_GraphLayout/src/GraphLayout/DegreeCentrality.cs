@@ -136,7 +136,7 @@ namespace GraphLayout
             zaldaNia.Utils.IListEnumerable<IEdge> edges = graph.EdgesAt(owner, EdgeDirection.Incoming);
             // When an edge filter is active, Edges is always a HashSet, so each membership test is
             // a hash lookup.
-            if (scope.hasEdgeFilter) return edges.Count(e => scope.Edges.Contains(e));
+            if (scope.hasEdgeFilter || scope.hasNodeFilter) return edges.Count(e => scope.Edges.Contains(e));
             return edges.Count;
         }
 
@@ -144,7 +144,7 @@ namespace GraphLayout
             if (!graph.Contains((GraphElement)owner)) throw new ArgumentException("Port owner is not in this graph.", "owner");
             if (owner.GetAdjacentEdges().Count == 0) return 0;
             zaldaNia.Utils.IListEnumerable<IEdge> edges = graph.EdgesAt(owner, EdgeDirection.Outgoing);
-            if (scope.hasEdgeFilter) return edges.Count(e => scope.Edges.Contains(e));
+            if (scope.hasEdgeFilter || scope.hasNodeFilter) return edges.Count(e => scope.Edges.Contains(e));
             return edges.Count;
         }
 
