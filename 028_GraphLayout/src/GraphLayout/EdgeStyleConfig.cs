@@ -88,10 +88,10 @@ namespace GraphLayout
             {
                 if (edgeMaxLengths == null)
                 {
-                    // Unset edges default to a maximum length of 1 as well, so an edge with no
-                    // explicit values has equal minimum and maximum lengths.
+                    // Unset edges default to an unbounded maximum length, so an edge with no
+                    // explicit value is only limited by its minimum length.
                     edgeMaxLengths = new DataMap<IEdge, double>();
-                    edgeMaxLengths.SetDefault(1);
+                    edgeMaxLengths.SetDefault(double.MaxValue);
                 }
                 return edgeMaxLengths;
             }
@@ -183,7 +183,7 @@ namespace GraphLayout
 
         /// <summary>
         /// Uses the fields, not the properties, so maps never read or assigned reach the helpers as
-        /// null. The length defaults of 1 only take effect if the property was read at least once.
+        /// null. The length defaults only take effect if the property was read at least once.
         /// </summary>
         internal override void ApplyLayout(LayoutGraphAdapter graph, ArchiveScope scope, GraphLayoutData layoutData)
         {
