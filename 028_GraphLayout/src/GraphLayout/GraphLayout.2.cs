@@ -92,7 +92,7 @@ namespace GraphLayout {
 				SubgraphView view = new SubgraphView(graph, state.filterNodes ? state.Nodes : null, state.filterEdges ? state.Edges : null);
 				// The node and edge maps are passed only when Prepare produced them; a null map
 				// reaches FindGroups as a null provider.
-				IEnumerable<object> groups = (IEnumerable<object>) AlgorithmCore.AlgorithmHost.FindGroups(view.Subgraph, depthLimit, state.nodeMap != null ? view.AsDataProvider(state.nodeMap) : null, state.edgeMap != null ? view.AsDataProvider(state.edgeMap) : null);
+				IEnumerable<object> groups = (IEnumerable<object>) AlgorithmCore.AlgorithmHost.FindGroups(view.Subgraph, state.depthLimit, state.nodeMap != null ? view.AsDataProvider(state.nodeMap) : null, state.edgeMap != null ? view.AsDataProvider(state.edgeMap) : null);
 				// Select is lazy, but EdgeSelectionResult copies the groups into a list at once,
 				// so CreateGroup runs inside this try and its failures are wrapped as well.
 				return new EdgeSelectionResult(groups.Select(group => CreateGroup((AlgorithmCore.PathSubgraph) group, view)));
@@ -120,10 +120,12 @@ namespace GraphLayout {
 			// set is passed as null instead of a new empty map.
 			state.nodeMap = MappingExtensions.CopyMapperValues<zaldaNia.Graph.INode, object>(nodeValues, state.Nodes);
 			state.edgeMap = MappingExtensions.CopyMapperValues<GraphCore.IEdge, double>(edgeWeights, state.Edges);
+			state.depthLimit = depthLimit;
 		}
 		private sealed class EdgeSelectionState : ElementSelection {
 			public GraphCore.EdgeBoundMap<zaldaNia.Graph.INode, object> nodeMap;
 			public GraphCore.EdgeBoundMap<GraphCore.IEdge, double> edgeMap;
+			public int depthLimit;
 			public EdgeSelectionState() {
 			}
 		}
@@ -466,9 +468,9 @@ namespace GraphLayout {
 		private VisibleEdgeResult Compute(GraphCore.IGraph graph, VisibleEdgeState state) {
 			try {
 				SubgraphView view = new SubgraphView(graph, state.filterNodes ? state.Nodes : null, state.filterEdges ? state.Edges : null);
-				// IncludeHiddenEdges goes straight to the algorithm together with the visibility
-				// map built in Prepare.
-				AlgorithmCore.EdgeCollection edges = AlgorithmCore.EdgeAlgorithms.FindVisibleEdges(view.Subgraph, view.AsDataProvider(state.visibleMap), IncludeHiddenEdges);
+				// The IncludeHiddenEdges value read in Prepare goes to the algorithm together with
+				// the visibility map built in Prepare.
+				AlgorithmCore.EdgeCollection edges = AlgorithmCore.EdgeAlgorithms.FindVisibleEdges(view.Subgraph, view.AsDataProvider(state.visibleMap), state.includeHiddenEdges);
 				List<Edge> result = new List<Edge>(edges.Count);
 				foreach (zaldaNia.Algorithms.Edge edge in edges) {
 					zaldaNia.Graph.INode source = view.ToOriginalNode(edge.GetSourceNode());
@@ -498,9 +500,11 @@ namespace GraphLayout {
 				visibleMap[node] = visibleNodes.CreateFilter()[node];
 			}
 			state.visibleMap = visibleMap;
+			state.includeHiddenEdges = includeHiddenEdges;
 		}
 		private sealed class VisibleEdgeState : ElementSelection {
 			public GraphCore.EdgeBoundMap<zaldaNia.Graph.INode, bool> visibleMap;
+			public bool includeHiddenEdges;
 			public VisibleEdgeState() {
 			}
 		}
