@@ -86,8 +86,8 @@ namespace GraphLayout
             try
             {
                 // The directed case passes an array with one slot per graph node, not per filtered
-                // node. The undirected case delegates to IsStronglyConnected(false) instead.
-                return directed ? ComponentAlgorithms.XxSe(AlgorithmGraph, new int[graph.j0l1().Count]) : IsStronglyConnected(false);
+                // node. The undirected case checks that no considered edge closes a cycle.
+                return directed ? ComponentAlgorithms.XxSe(AlgorithmGraph, new int[graph.j0l1().Count]) : IsUndirectedForest();
             }
             catch (Exception e)
             {
@@ -96,6 +96,32 @@ namespace GraphLayout
                 // checks follow the same pattern.
                 throw new InvalidOperationException(e.Message, e);
             }
+        }
+
+        private bool IsUndirectedForest()
+        {
+            Dictionary<object, object> parents = new Dictionary<object, object>();
+            foreach (IEdge edge in new ElementSelection(graph, nodePredicate, edgePredicate).Edges)
+            {
+                object source = FindRoot(parents, edge.SourcePort.Owner);
+                object target = FindRoot(parents, edge.TargetPort.Owner);
+                if (source == target)
+                {
+                    return false;
+                }
+                parents[source] = target;
+            }
+            return true;
+        }
+
+        private static object FindRoot(Dictionary<object, object> parents, object item)
+        {
+            object parent;
+            while (parents.TryGetValue(item, out parent))
+            {
+                item = parent;
+            }
+            return item;
         }
 
         /// <summary>
