@@ -351,7 +351,7 @@ namespace GraphLayout
 			{
 				if (this.items == null)
 				{
-					this.items = new List<T>();
+					this.Items = new List<T>();
 				}
 				return this.items;
 			}
