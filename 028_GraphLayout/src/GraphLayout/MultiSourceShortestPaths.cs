@@ -176,8 +176,8 @@ namespace GraphLayout
 			// Costs and node lists are captured here, before any background task starts. The solve
 			// step only reads this snapshot.
 			c.Costs = MappingExtensions.CopyMapperValues<IEdge, double>(this.edgeCosts, c.Edges);
-			c.SourceNodes = MappingExtensions.ToMappedList<INode>(this.sources, c.Nodes);
-			c.SinkNodes = MappingExtensions.ToMappedList<INode>(this.sinks, c.Nodes);
+			c.SourceNodes = MappingExtensions.ToMappedList<INode>(this.Sources, c.Nodes);
+			c.SinkNodes = MappingExtensions.ToMappedList<INode>(this.Sinks, c.Nodes);
 			// These checks run after the lists are built, so they still fire if a filter is empty.
 			// An unset Sources or Sinks gets a lazily created empty filter, never null, so
 			// HasFilters is what detects a missing choice.
