@@ -188,7 +188,7 @@ namespace GraphLayout
                     double edgeCost = context.EdgeCosts[edge];
                     // Zero, negative and infinite weights are rejected, because the weights are
                     // used as betweenness costs.
-                    if ((edgeCost <= 0) || (double.IsPositiveInfinity(edgeCost))) {
+                    if ((edgeCost <= 0) || (double.IsPositiveInfinity(edgeCost)) || double.IsNaN(edgeCost)) {
                         throw new InvalidOperationException("Edge weights for edge betweenness centrality must be finite and positive.");
                     }
                 }
