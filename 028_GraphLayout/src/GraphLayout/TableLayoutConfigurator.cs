@@ -189,8 +189,8 @@ namespace GraphLayout
 					}
 					else
 					{
-						// FindRowIndex and FindColumnIndex return 0 when nothing matches, so this
-						// throw is reached only for negative indices.
+						// FindRowIndex and FindColumnIndex return the table's first row or column
+						// when nothing matches, so this throw is reached only for negative indices.
 						throw new System.ArgumentException("Found no row or column for node!! " + node);
 					}
 					continue;
@@ -557,8 +557,8 @@ namespace GraphLayout
 				index++;
 				start = end;
 			}
-			// A center outside every column falls back to column 0.
-			return 0;
+			// A center outside every column falls back to the table's first column.
+			return IsVertical() ? 0 : tableIndex.GetTableOffsets()[copy];
 		}
 
 		private int FindRowIndex(zaldaNia.Graph.INode a, GraphCore.ITable b)
@@ -593,8 +593,8 @@ namespace GraphLayout
 				index++;
 				start = end;
 			}
-			// A center outside every row falls back to row 0.
-			return 0;
+			// A center outside every row falls back to the table's first row.
+			return IsVertical() ? tableIndex.GetTableOffsets()[copy] : 0;
 		}
 
 		private void BuildHorizontalSpacers()
