@@ -648,7 +648,7 @@ namespace GraphML.GraphML
 			if (scope != KeyScope.All)
 			{
 				IList<GraphMLItem> scopeItems = items[scope];
-				int index = 0;
+				int index = items.Values.Sum(list => list.Count);
 				foreach (IInputHandler handler in handlers)
 				{
 					scopeItems.Add(new GraphMLItem(handler, id, index));
@@ -659,7 +659,7 @@ namespace GraphML.GraphML
 			{
 				// The index keeps increasing across all scopes, so the order between handlers
 				// inside each scope list stays the same.
-				int index = 0;
+				int index = items.Values.Sum(list => list.Count);
 				foreach (KeyValuePair<KeyScope, List<GraphMLItem>> entry in items)
 				{
 					foreach (IInputHandler handler in handlers)
