@@ -114,8 +114,12 @@ namespace zaldaNia.Canvas.Animation {
                                 // Unhooks as soon as every animation has finished, so idle frames
                                 // cost nothing.
                                 if (this.StepAll() || !this.running) {
-                                        this.renderingHooked = false;
-                                        CompositionTarget.Rendering -= new EventHandler(this.OnRendering);
+                                        lock (this.animations) {
+                                                if (this.animations.Count == 0 || !this.running) {
+                                                        this.renderingHooked = false;
+                                                        CompositionTarget.Rendering -= new EventHandler(this.OnRendering);
+                                                }
+                                        }
                                 }
                         }
                         // At most one RequestStep callback is queued at a time. The flag is
@@ -154,7 +158,7 @@ namespace zaldaNia.Canvas.Animation {
                                         // The wait state changes UI objects, so it must be set on
                                         // the dispatcher thread. Invoke blocks until that has been
                                         // done.
-                                        this.dispatcher.Invoke(DispatcherPriority.Normal, new EventHandler(waitingHandler.ActivateWaiting));
+                                        this.dispatcher.Invoke(DispatcherPriority.Normal, new EventHandler(waitingHandler.ActivateWaiting), this, EventArgs.Empty);
                                 }
                                 result = new EventHandler(waitingHandler.OnWaitingEnded);
                         }
@@ -222,23 +226,25 @@ namespace zaldaNia.Canvas.Animation {
                 /// exception is rethrown after the list is cleared.
                 /// </summary>
                 private void CompleteAll(bool terminate) {
+                        ActiveAnimation[] pending;
                         lock (this.animations) {
-                                Exception latestException = null;
-                                foreach (ActiveAnimation generator in this.animations) {
-                                        try {
-                                                if (this.dispatcher.CheckAccess() || terminate) {
-                                                        generator.Complete();
-                                                } else {
-                                                        this.dispatcher.Invoke(DispatcherPriority.Normal, new Action(generator.Complete));
-                                                }
-                                        } catch (Exception exception) {
-                                                latestException = exception;
-                                        }
-                                }
+                                pending = this.animations.ToArray();
                                 this.animations.Clear();
-                                if (latestException != null && !terminate) {
-                                        throw latestException;
+                        }
+                        Exception latestException = null;
+                        foreach (ActiveAnimation generator in pending) {
+                                try {
+                                        if (this.dispatcher.CheckAccess() || terminate) {
+                                                generator.Complete();
+                                        } else {
+                                                this.dispatcher.Invoke(DispatcherPriority.Normal, new Action(generator.Complete));
+                                        }
+                                } catch (Exception exception) {
+                                        latestException = exception;
                                 }
+                        }
+                        if (latestException != null && !terminate) {
+                                throw latestException;
                         }
                 }
                 /// <summary>
