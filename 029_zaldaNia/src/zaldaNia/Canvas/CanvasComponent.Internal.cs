@@ -511,6 +511,8 @@ namespace zaldaNia.Canvas
 
 					ICanvasObjectGroup old_group = Group;
 					CanvasObjectGroup core_group = (CanvasObjectGroup)value;
+					if (core_group.tree != tree)
+						throw new InvalidOperationException("Group not part of this CanvasObjectTree!");
 
 					// Walks from the target group up through its ancestors; meeting this node
 					// means the target lies inside this node's subtree, which would create a
@@ -570,6 +572,13 @@ namespace zaldaNia.Canvas
 				CanvasObjectNode compCore = (CanvasObjectNode)reference;
 				if (compCore.group == null)
 					throw new InvalidOperationException("Cannot insert before root group.");
+				if (compCore.tree != tree)
+					throw new InvalidOperationException("ICanvasObject not part of this CanvasObjectTree!");
+				for (ICanvasObjectGroup g = compCore.group; g != null; g = g.Group)
+				{
+					if (g == this)
+						throw new InvalidOperationException("Cannot make this item a child of itself!");
+				}
 
 				ICanvasObjectGroup oldgroup = Group;
 				// Old group and predecessor are read before Detach clears them, for the Moved
@@ -592,6 +601,13 @@ namespace zaldaNia.Canvas
 				CanvasObjectNode compCore = (CanvasObjectNode)reference;
 				if (compCore.group == null)
 					throw new InvalidOperationException("Cannot insert after root group.");
+				if (compCore.tree != tree)
+					throw new InvalidOperationException("ICanvasObject not part of this CanvasObjectTree!");
+				for (ICanvasObjectGroup g = compCore.group; g != null; g = g.Group)
+				{
+					if (g == this)
+						throw new InvalidOperationException("Cannot make this item a child of itself!");
+				}
 
 				ICanvasObjectGroup oldgroup = Group;
 				ICanvasObject prev = Previous;
@@ -875,7 +891,7 @@ namespace zaldaNia.Canvas
 			{
 				isDirty = false;
 				if (group != null)
-					group.ReplaceVisual(this, changeVisual ? visual : null);
+					group.ReplaceVisual(this, (changeVisual || isVisualAttached) ? visual : null);
 			}
 
 			internal void ReplaceVisual(CanvasObjectNode child, Visual previousVisual)
