@@ -49,6 +49,7 @@ namespace zaldaNia.Canvas
         Stop();
         IsEnabled = true;
         Start();
+        Tick -= OnTick;
         Tick += OnTick;
       }
 
