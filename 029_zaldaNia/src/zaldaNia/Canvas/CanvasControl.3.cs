@@ -54,8 +54,8 @@ namespace zaldaNia.Canvas
       // The event is stored before listeners run, so code they call can read the current input
       // event.
       this.lastInputEvent = e;
-      if (this.touch2DDownHandler != null) {
-        this.touch2DDownHandler(this, e);
+      if (this.touch2DSwiped != null) {
+        this.touch2DSwiped(this, e);
       }
     }
 
@@ -76,8 +76,8 @@ namespace zaldaNia.Canvas
     /// <param name="e">The <see cref="Touch2DEventArgs"/> containing the event data.</param>
     protected internal virtual void OnTouch2DPressed(Touch2DEventArgs e) {
       this.lastInputEvent = e;
-      if (this.touch2DPressed != null) {
-        this.touch2DPressed(this, e);
+      if (this.touch2DDownHandler != null) {
+        this.touch2DDownHandler(this, e);
       }
     }
 
@@ -87,8 +87,8 @@ namespace zaldaNia.Canvas
     /// <param name="e">The <see cref="Touch2DEventArgs"/> containing the event data.</param>
     protected internal virtual void OnTouch2DReleased(Touch2DEventArgs e) {
       this.lastInputEvent = e;
-      if (this.touch2DEnteredHandler != null) {
-        this.touch2DEnteredHandler(this, e);
+      if (this.touch2DPressed != null) {
+        this.touch2DPressed(this, e);
       }
     }
 
