@@ -280,11 +280,16 @@ namespace zaldaNia.Canvas
         [SecurityCritical]
         public virtual void SaveAsXps( string xpsFile, RectD worldRect )
         {
-            // The stream is closed only on success; if the export throws, the file handle stays
-            // open until it is finalized.
+            // The stream is closed whether or not the export succeeds.
             FileStream stream = new FileStream( xpsFile, FileMode.Create, FileAccess.Write );
-            SaveAsXps( stream, worldRect );
-            stream.Close();
+            try
+            {
+                SaveAsXps( stream, worldRect );
+            }
+            finally
+            {
+                stream.Close();
+            }
         }
 
         /// <summary>
@@ -318,10 +323,16 @@ namespace zaldaNia.Canvas
         [SecurityCritical]
         public virtual void SaveAsImage( string file, string format )
         {
-            // Same as for XPS: Close is skipped when SaveAsImage throws.
+            // Same as for XPS: the stream is closed even when SaveAsImage throws.
             FileStream stream = new FileStream( file, FileMode.Create, FileAccess.Write );
-            SaveAsImage( stream, format, ContentRect );
-            stream.Close();
+            try
+            {
+                SaveAsImage( stream, format, ContentRect );
+            }
+            finally
+            {
+                stream.Close();
+            }
         }
 
         /// <summary>
