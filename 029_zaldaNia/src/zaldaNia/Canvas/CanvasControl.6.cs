@@ -108,20 +108,22 @@ namespace zaldaNia.Canvas
     [SecuritySafeCritical]
     private void GetDefaultPrintQueue(out PrintQueue queue, out PrintTicket ticket)
     {
-      LocalPrintServer srvr = new LocalPrintServer();
-      PrintQueueCollection privs = srvr.GetPrintQueues();
-      IEnumerator values = privs.GetEnumerator();
-      // With no local queue both outputs are null, and callers must check before printing.
-      if (!values.MoveNext())
+      using (LocalPrintServer srvr = new LocalPrintServer())
+      using (PrintQueueCollection privs = srvr.GetPrintQueues())
       {
-        queue = null;
-        ticket = null;
-        return;
+        IEnumerator values = privs.GetEnumerator();
+        // With no local queue both outputs are null, and callers must check before printing.
+        if (!values.MoveNext())
+        {
+          queue = null;
+          ticket = null;
+          return;
+        }
+        // Only the first queue the print server enumerates is used, whatever the system's default
+        // printer is.
+        queue = (PrintQueue) values.Current;
+        ticket = queue.DefaultPrintTicket;
       }
-      // Only the first queue the print server enumerates is used, whatever the system's default
-      // printer is.
-      queue = (PrintQueue) values.Current;
-      ticket = queue.DefaultPrintTicket;
     }
     #endregion
 
