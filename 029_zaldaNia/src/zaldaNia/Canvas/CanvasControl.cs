@@ -114,7 +114,7 @@ namespace zaldaNia.Canvas
       DragTimeProperty = PropertyFactory.Register("DragTime", typeof (TimeSpan), typeof (CanvasControl), new FrameworkPropertyMetadata(TimeSpan.FromMilliseconds(300), new PropertyChangedCallback(OnDragTimeChanged)), new ValidateValueCallback(IsValidDragTime));
       DoubleClickTimeProperty = PropertyFactory.Register("DoubleClickTime", typeof (TimeSpan), typeof (CanvasControl), new FrameworkPropertyMetadata(TimeSpan.FromMilliseconds(500)), new ValidateValueCallback(IsValidDoubleClickTime));
       DoubleTapTimeProperty = PropertyFactory.Register("DoubleTapTime", typeof (TimeSpan), typeof (CanvasControl), new FrameworkPropertyMetadata(TimeSpan.FromMilliseconds(500)), new ValidateValueCallback(IsValidDoubleTapTime));
-      LongPressTimeProperty = PropertyFactory.Register("LongPressTime", typeof (TimeSpan), typeof (CanvasControl), new FrameworkPropertyMetadata(TimeSpan.FromMilliseconds(250), new PropertyChangedCallback(OnDoubleTapTimeChanged)), new ValidateValueCallback(GetWidth));
+      LongPressTimeProperty = PropertyFactory.Register("LongPressTime", typeof (TimeSpan), typeof (CanvasControl), new FrameworkPropertyMetadata(TimeSpan.FromMilliseconds(250), new PropertyChangedCallback(HandleLongPressTimeChanged)), new ValidateValueCallback(GetWidth));
       DragSizeProperty = DependencyProperty.Register("DragSize", typeof (SizeD), typeof (CanvasControl), new FrameworkPropertyMetadata(new SizeD(5.0, 5.0), new PropertyChangedCallback(HandleLongPressTimeChanged)));
       DoubleClickSizeProperty = DependencyProperty.Register("DoubleClickSize", typeof (SizeD), typeof (CanvasControl), new FrameworkPropertyMetadata(new SizeD(10.0, 10.0)));
       DoubleTapSizeProperty = DependencyProperty.Register("DoubleTapSize", typeof (SizeD), typeof (CanvasControl), new FrameworkPropertyMetadata(new SizeD(20.0, 20.0)));
@@ -227,7 +227,7 @@ namespace zaldaNia.Canvas
           double newZoom = Math.Max(canvasControl.GetViewWidth()/targetRect.Width, canvasControl.GetViewHeight()/targetRect.Height);
           // The animation runs only when the zoom changes by more than 0.1 percent or the view
           // point moves by more than one view pixel; otherwise the scroll is a no-op.
-          if (Math.Abs(newZoom/canvasControl.Zoom) - 1.0 > 0.001)
+          if (Math.Abs(newZoom/canvasControl.Zoom - 1.0) > 0.001)
             canvasControl.AnimateToViewPoint(targetRect.TopLeft, newZoom);
           else if (PointExtensions.DistanceTo(targetRect, canvasControl.ViewPoint)*canvasControl.Zoom > 1.0)
             canvasControl.AnimateToViewPoint(targetRect.TopLeft, newZoom);
