@@ -124,6 +124,10 @@ namespace zaldaNia.Canvas
       }
       else
       {
+        if (this.current == null)
+        {
+          return false;
+        }
         next = this.GetNextSibling(this.current);
       }
 
