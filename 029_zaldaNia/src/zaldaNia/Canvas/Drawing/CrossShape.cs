@@ -16,12 +16,12 @@ namespace zaldaNia.Canvas.Drawing
     /// <summary>
     /// Defines the <see cref="Center"/> property.
     /// </summary>
-    public static readonly System.Windows.DependencyProperty CenterProperty = System.Windows.DependencyProperty.Register("Center", typeof(System.Windows.Point), typeof(zaldaNia.Canvas.Drawing.CrossShape), new System.Windows.FrameworkPropertyMetadata((object)default(System.Windows.Point)));
+    public static readonly System.Windows.DependencyProperty CenterProperty = System.Windows.DependencyProperty.Register("Center", typeof(System.Windows.Point), typeof(zaldaNia.Canvas.Drawing.CrossShape), new System.Windows.FrameworkPropertyMetadata((object)default(System.Windows.Point), System.Windows.FrameworkPropertyMetadataOptions.AffectsRender | System.Windows.FrameworkPropertyMetadataOptions.AffectsMeasure));
         
     /// <summary>
     /// Defines the <see cref="Offset"/> property.
     /// </summary>
-    public static readonly System.Windows.DependencyProperty OffsetProperty = System.Windows.DependencyProperty.Register("Offset", typeof(double), typeof(zaldaNia.Canvas.Drawing.CrossShape), new System.Windows.UIPropertyMetadata((object)3d));
+    public static readonly System.Windows.DependencyProperty OffsetProperty = System.Windows.DependencyProperty.Register("Offset", typeof(double), typeof(zaldaNia.Canvas.Drawing.CrossShape), new System.Windows.FrameworkPropertyMetadata((object)3d, System.Windows.FrameworkPropertyMetadataOptions.AffectsRender | System.Windows.FrameworkPropertyMetadataOptions.AffectsMeasure));
     
     /// <summary>
     /// Gets or sets the center coordinates of the cross shape object.
