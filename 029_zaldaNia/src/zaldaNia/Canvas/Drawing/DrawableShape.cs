@@ -388,8 +388,8 @@ namespace zaldaNia.Canvas.Drawing
 			}
 
 			private void Update() {
-				// straight segments for two points or less or a straightness above 1
-				if(this.points.Count <= 2 || !(this.straightness <= 1.0)) {
+				// straight segments for two points or less or a straightness of 1 or above
+				if(this.points.Count <= 2 || !(this.straightness < 1.0)) {
 					path.Clear();
 					IPoint firstPoint = this.points[0];
 					path.MoveTo(firstPoint.X, firstPoint.Y);
@@ -474,11 +474,11 @@ namespace zaldaNia.Canvas.Drawing
 			}
 
 			public override RectD GetBounds(ICanvasContext ctx) {
-				return ComputeBounds(new Rectangle(), points, this.pen.Thickness);
+				return pen != null ? ComputeBounds(new Rectangle(), points, this.pen.Thickness) : RectD.Empty;
 			}
 
 			public override bool IsVisible(RectD clip, ICanvasContext ctx) {
-				return IntersectsPolylineBox(clip, ctx, points, this.pen.Thickness);
+				return pen != null && IntersectsPolylineBox(clip, ctx, points, this.pen.Thickness);
 			}
 		}
 		private class PointMarker : DrawableShape
@@ -519,8 +519,8 @@ namespace zaldaNia.Canvas.Drawing
 				p.X -= locationX;
 				p.Y -= locationY;
 				double zoom = ctx.Zoom;
-				p.X /= zoom;
-				p.Y /= zoom;
+				p.X *= zoom;
+				p.Y *= zoom;
 				
 				RectD ellipseBounds = new RectD(-width / 2.0, -height / 2.0, width, height);
 				return GeometryUtilities.IsPointInEllipse(ellipseBounds, p, ctx.HitTestRadius * zoom);
@@ -535,14 +535,14 @@ namespace zaldaNia.Canvas.Drawing
 				double maxSize = Math.Max(width, height);
 				double thickness = (pen != null) ? pen.Thickness : 1.0;
 				double size = (maxSize + thickness) / ctx.Zoom;
-				return new RectD(location.X - size, location.Y - size, size, size);
+				return new RectD(location.X - size, location.Y - size, size * 2.0, size * 2.0);
 			}
 
 			public override bool IsVisible(RectD clip, ICanvasContext ctx) {
 				double maxSize = Math.Max(width, height);
 				double thickness = (pen != null) ? pen.Thickness : 1.0;
 				double size = (maxSize + thickness) / ctx.Zoom;
-				return clip.Intersects(new RectD(location.X - size, location.Y - size, size, size));
+				return clip.Intersects(new RectD(location.X - size, location.Y - size, size * 2.0, size * 2.0));
 			}
 		}
 
@@ -682,11 +682,11 @@ namespace zaldaNia.Canvas.Drawing
 			}
 
 			public override RectD GetBounds(ICanvasContext ctx) {
-				return ComputeBounds(new Rectangle(), points, pen.Thickness);
+				return pen != null ? ComputeBounds(new Rectangle(), points, pen.Thickness) : RectD.Empty;
 			}
 
 			public override bool IsVisible(RectD clip, ICanvasContext ctx) {
-				return IntersectsPolylineBox(clip, ctx, points, pen.Thickness);
+				return pen != null && IntersectsPolylineBox(clip, ctx, points, pen.Thickness);
 			}
 		}
 
@@ -699,7 +699,7 @@ namespace zaldaNia.Canvas.Drawing
 			}
 
 			public override RectD GetBounds(ICanvasContext ctx) {
-				return ComputeBounds(new Rectangle(), points, pen.Thickness);
+				return pen != null ? ComputeBounds(new Rectangle(), points, pen.Thickness) : RectD.Empty;
 			}
 
 			public override void Paint(DrawingContext g, IPaintContext ctx) {
@@ -1374,8 +1374,11 @@ namespace zaldaNia.Canvas.Drawing
 				if(pen != null) {
 					double thickness = pen.Thickness;
 					// The bounds are grown by the full pen thickness on every side. Without a pen
-					// they are empty, even when a brush is set.
+					// they are the bare path bounds when a brush is set, and empty otherwise.
 					return xpath.GetBounds().Inflate(thickness);
+				}
+				if(brush != null) {
+					return xpath.GetBounds();
 				}
 				return RectD.Empty;
 			}
