@@ -532,9 +532,9 @@ namespace zaldaNia.Canvas.Drawing
             var x = coords[j++];
             var y = coords[j++];
             result.Figures.Add(current = new PathFigure());
-            // Unlike the untransformed overload, every figure here is filled whether it is closed
-            // or not.
-            current.IsFilled = true;
+            // As in the untransformed overload, filling depends on the fill mode and on whether
+            // the figure is closed.
+            current.IsFilled = fillMode == ClosedFigureFillMode.Always || (isClosed && fillMode == ClosedFigureFillMode.FillClosedFigures);
             current.IsClosed = isClosed;
             current.StartPoint = new System.Windows.Point(x * m00 + y * m10 + tx, x * m01 + y * m11 + ty);
             break;
@@ -3526,8 +3526,8 @@ namespace zaldaNia.Canvas.Drawing
             double bot = Math.Min(Math.Min(zy, p1y), Math.Min(qy, p0y));
             double right = Math.Max(Math.Max(zx, p1x), Math.Max(qx, p0x));
             double top = Math.Max(Math.Max(zy, p1y), Math.Max(qy, p0y));
-            // These eight arguments are the clip box followed by two points. Here the second pair
-            // is passed as width and height, not as an end point.
+            // These eight arguments are the clip box, whose diagonal is tested, followed by the
+            // hull box as x, y, width and height.
             if (RectangleExtensions.IntersectsLine(clipLeft, clipTop, clipWidth, clipHeight, left, bot, right - left, top - bot))
               return true;
             break;
@@ -3887,6 +3887,8 @@ namespace zaldaNia.Canvas.Drawing
     /// <see cref="Polyline"/> and <see cref="Path"/> shapes are converted.</remarks>
     public static GeometryPath CreateFromShape(Shape shape, zaldaNia.Canvas.Geometry.Structs.RectD layout)
     {
+      if (shape == null)
+        return new GeometryPath();
       // The layout size minus the margins is the space available for alignment and stretch.
       double width = layout.Width - shape.Margin.Left - shape.Margin.Right;
       double height = layout.Height - shape.Margin.Top - shape.Margin.Bottom;
@@ -3895,8 +3897,6 @@ namespace zaldaNia.Canvas.Drawing
       var stretch = shape.Stretch;
 
       GeometryPath result = new GeometryPath();
-      if (shape == null)
-        return result;
 
       // Rectangles and ellipses are built at the origin and placed by the single translation after
       // the ellipse branch.
@@ -4381,8 +4381,8 @@ namespace zaldaNia.Canvas.Drawing
         double rx = rg.RadiusX;
         double ry = rg.RadiusY;
 
-        // The rectangle is built at the origin with the size of Bounds. Its position is not taken
-        // into account here.
+        // The rectangle is built at the origin with the size of Bounds and then moved to the
+        // position of Bounds.
         if (rx == 0 || ry == 0)
         {
           result.MoveTo(0,0);
@@ -4407,6 +4407,7 @@ namespace zaldaNia.Canvas.Drawing
           result.CubicTo(0, ry - ay, rx - ax, 0, rx, 0);
           result.Close();
         }
+        result.Transform(new Matrix2D(1, 0, 0, 1, rg.Bounds.X, rg.Bounds.Y));
       }
       else if (g is GeometryGroup)
       {
@@ -4421,7 +4422,7 @@ namespace zaldaNia.Canvas.Drawing
       else if(g is EllipseGeometry)
       {
         EllipseGeometry eg = (EllipseGeometry) g;
-        // Unlike RectangleGeometry, the ellipse is placed at its actual bounds.
+        // As with RectangleGeometry, the ellipse is placed at its actual bounds.
         var rx = eg.Bounds.Width*0.5;
         var cx = rx + eg.Bounds.X;
         var ry = eg.Bounds.Height*0.5;
