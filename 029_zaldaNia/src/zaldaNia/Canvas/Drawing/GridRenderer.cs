@@ -90,7 +90,7 @@ namespace zaldaNia.Canvas.Drawing
             get { return pen; }
             set
             {
-                if (pen == null)
+                if (value == null)
                 {
                     throw new ArgumentNullException();
                 }
@@ -188,8 +188,8 @@ namespace zaldaNia.Canvas.Drawing
                     if (i % 2 != 0)
                     {
                         Pen pen = Pens.LightGray;
-                        PointD start = ctx.WorldToView(new PointD(i * hSpacing, minY));
-                        PointD end = ctx.WorldToView(new PointD(i * hSpacing, maxY * vSpacing));
+                        PointD start = ctx.WorldToView(new PointD(origin.X + (i * hSpacing), minY));
+                        PointD end = ctx.WorldToView(new PointD(origin.X + (i * hSpacing), origin.Y + (maxY * vSpacing)));
                         // The line starts at view Y = 0 rather than at the mapped start point, so
                         // it runs from the top edge of the view.
                         g.DrawLine(pen, new Point(start.X, 0), (Point)end);
@@ -200,8 +200,8 @@ namespace zaldaNia.Canvas.Drawing
                     if (j % 2 != 0)
                     {
                         Pen pen2 = Pens.LightGray;
-                        PointD start = ctx.WorldToView(new PointD(0, j * vSpacing));
-                        PointD end = ctx.WorldToView(new PointD(maxX * hSpacing, j * vSpacing));
+                        PointD start = ctx.WorldToView(new PointD(0, origin.Y + (j * vSpacing)));
+                        PointD end = ctx.WorldToView(new PointD(origin.X + (maxX * hSpacing), origin.Y + (j * vSpacing)));
                         g.DrawLine(pen2, new Point(0, start.Y), (Point)end);
                     }
                 }
@@ -213,8 +213,8 @@ namespace zaldaNia.Canvas.Drawing
                 if (k % 2 == 0)
                 {
                     Pen penBlack = Pens.Black;
-                    PointD start = ctx.WorldToView(new PointD(k * hSpacing, minY));
-                    PointD end = ctx.WorldToView(new PointD(k * hSpacing, maxY * vSpacing));
+                    PointD start = ctx.WorldToView(new PointD(origin.X + (k * hSpacing), minY));
+                    PointD end = ctx.WorldToView(new PointD(origin.X + (k * hSpacing), origin.Y + (maxY * vSpacing)));
                     g.DrawLine(penBlack, new Point(start.X, 0), (Point)end);
                 }
             }
@@ -223,8 +223,8 @@ namespace zaldaNia.Canvas.Drawing
                 if (l % 2 == 0)
                 {
                     Pen penBlack = Pens.Black;
-                    PointD start = ctx.WorldToView(new PointD(0, l * vSpacing));
-                    PointD end = ctx.WorldToView(new PointD(maxX * hSpacing, l * vSpacing));
+                    PointD start = ctx.WorldToView(new PointD(0, origin.Y + (l * vSpacing)));
+                    PointD end = ctx.WorldToView(new PointD(origin.X + (maxX * hSpacing), origin.Y + (l * vSpacing)));
                     g.DrawLine(penBlack, new Point(0, start.Y), (Point)end);
                 }
             }
@@ -249,7 +249,7 @@ namespace zaldaNia.Canvas.Drawing
             {
                 for (int j = minY; j <= maxY; j++)
                 {
-                    PointD point = ctx.WorldToView(new PointD(i * hSpacing, j * vSpacing));
+                    PointD point = ctx.WorldToView(new PointD(origin.X + (i * hSpacing), origin.Y + (j * vSpacing)));
                     // Full black crosses appear only where both indices are even; all other points
                     // get half-size light crosses.
                     if (i % 2 == 0 && j % 2 == 0)
