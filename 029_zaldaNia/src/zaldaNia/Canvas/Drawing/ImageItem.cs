@@ -159,11 +159,11 @@ namespace zaldaNia.Canvas.Drawing
                 if (image != null)
                 {
                     // In right-to-left flow, the image is mirrored about its own vertical center.
-                    // The matrix maps x to position.X + Width - x, so the image stays in the same
+                    // The matrix maps x to 2 * position.X + Width - x, so the image stays in the same
                     // spot.
                     if (ctx != null && ctx.Canvas != null && ctx.Canvas.FlowDirection == FlowDirection.RightToLeft)
                     {
-                        g.PushTransform(new MatrixTransform(-1, 0, 0, 1, position.X + image.Width, 0));
+                        g.PushTransform(new MatrixTransform(-1, 0, 0, 1, 2 * position.X + image.Width, 0));
                         g.DrawImage(image, new Rect(position.X, position.Y, image.Width, image.Height));
                         // Pop undoes the mirror transform so that later drawing is not flipped.
                         g.Pop();
