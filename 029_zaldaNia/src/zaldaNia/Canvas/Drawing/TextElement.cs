@@ -13,8 +13,8 @@ namespace zaldaNia.Canvas.Drawing
   public abstract class TextElement : IPaintable, IVisualCreator, IHitTestable, IBoundsProvider, IBoxHitTester, IVisibilityTest
   {
     /// <summary>
-    /// Incremented on every effective change to text, brush or font so cached bounds can detect
-    /// they are stale; Size changes do not increment it.
+    /// Incremented on every effective change to text, brush, font or size so cached bounds can
+    /// detect they are stale.
     /// </summary>
     internal int version = 1;
     protected double size = 12f;
@@ -62,7 +62,11 @@ namespace zaldaNia.Canvas.Drawing
       get { return size; }
       set
       {
-        size = value;
+        if(size != value)
+        {
+          size = value;
+          version++;
+        }
       }
     }
 
@@ -293,7 +297,7 @@ namespace zaldaNia.Canvas.Drawing
         {
           // An empty string yields bounds of width and height -1 so nothing can be hit or
           // intersect.
-          if(text.Length < 1)
+          if(text == null || text.Length < 1)
           {
             cachedX = xRequested;
             cachedY = yRequested;
