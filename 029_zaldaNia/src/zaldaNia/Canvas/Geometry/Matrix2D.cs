@@ -354,9 +354,9 @@ namespace zaldaNia.Canvas.Geometry {
 			System.Windows.Point p0 = transform.Transform(new System.Windows.Point(0, 0));
 			System.Windows.Point p1 = transform.Transform(new System.Windows.Point(1, 0));
 			System.Windows.Point p2 = transform.Transform(new System.Windows.Point(0, 1));
-			// The arguments look crossed, but they follow this class's layout and are passed
-			// through as they are.
-			return new Matrix2D(p1.X - p0.X, p1.Y - p0.Y, p2.X - p0.X, p2.Y - p0.Y, p0.X, p0.Y);
+			// The axis images are columns in this class's layout, so both X components come
+			// first, followed by both Y components.
+			return new Matrix2D(p1.X - p0.X, p2.X - p0.X, p1.Y - p0.Y, p2.Y - p0.Y, p0.X, p0.Y);
 		}
 
 		/// <summary>
