@@ -442,9 +442,9 @@ namespace zaldaNia.Canvas.Geometry.Structs {
       RectD r = (RectD)value;
       if (destinationType == typeof(string)) {
         var separator = GetListSeparator(culture);
-        // Numbers go through string.Format with the current thread culture, not the culture
-        // argument, while the separator comes from the culture argument.
-        return string.Format("{0}{1}{2}{1}{3}{1}{4}", r.X, separator, r.Y, r.Width, r.Height);
+        // Numbers go through string.Format with the culture argument, the same culture the
+        // separator comes from.
+        return string.Format(culture, "{0}{1}{2}{1}{3}{1}{4}", r.X, separator, r.Y, r.Width, r.Height);
       } else if (destinationType == typeof(InstanceDescriptor)) {
         ConstructorInfo constructorInfo = typeof(RectD).GetConstructor(new Type[] { typeof(double), typeof(double), typeof(double), typeof(double) });
         return new InstanceDescriptor(constructorInfo, new object[] { r.X, r.Y, r.Width, r.Height });
@@ -510,9 +510,8 @@ namespace zaldaNia.Canvas.Geometry.Structs {
           return i.Top.ToString(culture);
         } else {
           char separator = GetListSeparator(culture);
-          // As with RectD, the numbers use the thread culture while the separator uses the culture
-          // argument.
-          return string.Format("{0}{1}{2}{1}{3}{1}{4}", i.Left, separator, i.Top, i.Right, i.Bottom);
+          // As with RectD, the numbers and the separator both use the culture argument.
+          return string.Format(culture, "{0}{1}{2}{1}{3}{1}{4}", i.Left, separator, i.Top, i.Right, i.Bottom);
         }
       } else if (destinationType == typeof(InstanceDescriptor)) {
         // return instance descriptor that creates a new instance out of the parameters
