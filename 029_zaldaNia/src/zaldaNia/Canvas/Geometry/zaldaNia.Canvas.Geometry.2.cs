@@ -111,7 +111,7 @@ namespace zaldaNia.Canvas.Geometry
     public static IPoint CreateView(ISizeD size)
     {
       if (size == null)
-        throw new ArgumentNullException("size cannot be null!", "size");
+        throw new ArgumentNullException("size", "size cannot be null!");
       return new SizePoint(size);
     }
 
