@@ -357,6 +357,7 @@ namespace zaldaNia.Canvas.IO {
           BitmapScalingMode = BitmapScalingMode,
           EdgeMode = EdgeMode,
           Transform = transform,
+          Clip = clip,
         };
       }
 
