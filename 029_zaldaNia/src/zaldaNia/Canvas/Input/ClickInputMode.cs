@@ -77,8 +77,7 @@ namespace zaldaNia.Canvas.Input
                 do
                 {
                     newHandler = handler;
-                    newHandler = (EventHandler<ClickEventArgs>)Delegate.Combine(newHandler, value);
-                    handler = System.Threading.Interlocked.CompareExchange<EventHandler<ClickEventArgs>>(ref clicked, newHandler, handler);
+                    handler = System.Threading.Interlocked.CompareExchange<EventHandler<ClickEventArgs>>(ref clicked, (EventHandler<ClickEventArgs>)Delegate.Combine(newHandler, value), newHandler);
                 } while (ReferenceEquals(handler, newHandler) == false);
             }
             remove
@@ -90,8 +89,7 @@ namespace zaldaNia.Canvas.Input
                 do
                 {
                     newHandler = handler;
-                    newHandler = (EventHandler<ClickEventArgs>)Delegate.Remove(newHandler, value);
-                    handler = System.Threading.Interlocked.CompareExchange<EventHandler<ClickEventArgs>>(ref clicked, newHandler, handler);
+                    handler = System.Threading.Interlocked.CompareExchange<EventHandler<ClickEventArgs>>(ref clicked, (EventHandler<ClickEventArgs>)Delegate.Remove(newHandler, value), newHandler);
                 } while (ReferenceEquals(handler, newHandler) == false);
             }
         }
@@ -109,8 +107,7 @@ namespace zaldaNia.Canvas.Input
                 do
                 {
                     newHandler = handler;
-                    newHandler = (EventHandler<ClickEventArgs>)Delegate.Combine(newHandler, value);
-                    handler = System.Threading.Interlocked.CompareExchange<EventHandler<ClickEventArgs>>(ref doubleClicked, newHandler, handler);
+                    handler = System.Threading.Interlocked.CompareExchange<EventHandler<ClickEventArgs>>(ref doubleClicked, (EventHandler<ClickEventArgs>)Delegate.Combine(newHandler, value), newHandler);
                 } while (ReferenceEquals(handler, newHandler) == false);
             }
             remove
@@ -120,8 +117,7 @@ namespace zaldaNia.Canvas.Input
                 do
                 {
                     newHandler = handler;
-                    newHandler = (EventHandler<ClickEventArgs>)Delegate.Remove(newHandler, value);
-                    handler = System.Threading.Interlocked.CompareExchange<EventHandler<ClickEventArgs>>(ref doubleClicked, newHandler, handler);
+                    handler = System.Threading.Interlocked.CompareExchange<EventHandler<ClickEventArgs>>(ref doubleClicked, (EventHandler<ClickEventArgs>)Delegate.Remove(newHandler, value), newHandler);
                 } while (ReferenceEquals(handler, newHandler) == false);
             }
         }
