@@ -671,6 +671,7 @@ namespace zaldaNia.Canvas.Input
           foreach (HandlerPair pair in handlerPairs) {
             CanExecuteRoutedEventHandler handler = pair.CanExecuteHandler;
             if (handler == null) {
+              flag = true;
               args.CanExecute = true;
               if (args.Handled)
                 break;
