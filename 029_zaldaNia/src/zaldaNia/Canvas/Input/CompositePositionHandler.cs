@@ -198,6 +198,7 @@ namespace zaldaNia.Canvas.Input
         IPoint locatedObject = ph.Location;
         ph.SetPosition(delta + locatedObject.ToPointD());
       }
+      loc = location;
     }
 
     /// <summary>
@@ -476,11 +477,12 @@ namespace zaldaNia.Canvas.Input
       }
 
       public bool HandleMove(IInputModeContext ctx, PointD originalLocation, PointD newLocation) {
-        // Unlike the other handlers this one steps from the previous mouse point, not from the
-        // drag start; the delta is taken against orig, not originalLocation.
-        PointD delta = newLocation - orig;
+        // The target is computed from the drag start, and the item steps from the previously
+        // applied location; the delta is taken against orig, not originalLocation.
+        PointD target = initialLoc + (newLocation - originalLocation);
+        PointD delta = target - orig;
         bool moved = movable.Move(delta);
-        this.orig = newLocation;
+        this.orig = target;
         return moved;
       }
 
