@@ -104,7 +104,7 @@ namespace zaldaNia.Canvas.Input
                     contextMenu.Closed -= OnMenuClosed;
                     biqkhajlgnfm();
                 }
-                contextMenu = value;
+                contextMenu = value ?? (this.Canvas != null ? CreateMenu() : null);
                 if (contextMenu != null)
                 {
                     // A menu that arrives with items keeps them across openings. An empty one is
@@ -248,7 +248,7 @@ namespace zaldaNia.Canvas.Input
             biqkhajlgnfm();
             // These handlers are subscribed for each opening. OnMenuClosedAfterCapture removes
             // both when the menu closes.
-            if (CaptureMouseClicks && this.Canvas != null)
+            if (CaptureMouseClicks && this.Canvas != null && !e.Handled)
             {
                 this.Canvas.PreviewMouseDown += OnCanvasPreviewMouseDown;
                 contextMenu.Closed += OnMenuClosedAfterCapture;
