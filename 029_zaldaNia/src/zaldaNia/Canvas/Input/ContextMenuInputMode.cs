@@ -165,7 +165,7 @@ namespace zaldaNia.Canvas.Input
           // from this mode.
           if (contextMenu.IsVisible)
           {
-            contextMenu.Visibility = Visibility.Collapsed;
+            contextMenu.IsOpen = false;
           }
           contextMenu.Closed -= HandleMenuClosed;
           ReleaseOwnership();
@@ -211,9 +211,9 @@ namespace zaldaNia.Canvas.Input
         return;
       }
 
-      // Only the canvas's own request for this mode's current menu is handled. Menus opened by
-      // child elements or by another menu are left to WPF.
-      if (e.Source != this.Canvas || this.Canvas.ContextMenu != contextMenu)
+      // Only requests while this mode's current menu is the canvas menu are handled. Menus opened
+      // by child elements are left to WPF, unless this mode is disabled with SuppressChildMenus set.
+      if ((e.Source != this.Canvas && (Enabled || !SuppressChildMenus)) || this.Canvas.ContextMenu != contextMenu)
       {
         return;
       }
