@@ -15,6 +15,7 @@ namespace zaldaNia.Canvas.Input
     {
         private readonly Timer fireUpTimer;
         private Cursor guardCursor = Cursors.Arrow;
+        private System.Windows.Threading.Dispatcher leaseDispatcher;
 
         /// <summary>
         /// Instantiates a new CursorGuardBehavior.
@@ -53,6 +54,11 @@ namespace zaldaNia.Canvas.Input
             // System.Timers.Timer raises Elapsed on a thread-pool thread, not the UI thread;
             // stopping first makes it fire only once per lease.
             fireUpTimer.Stop();
+            if (leaseDispatcher != null && !leaseDispatcher.CheckAccess())
+            {
+                leaseDispatcher.BeginInvoke(new System.Action(() => OnUpTimerTime(sender, e)));
+                return;
+            }
             if (Controller != null)
             {
                 // this interval elapsed
@@ -125,6 +131,7 @@ namespace zaldaNia.Canvas.Input
                 if (Controller.CurrentOwner == null && CanStop())
                 {
                     PreferredCursor = GuardCursor;
+                    leaseDispatcher = System.Windows.Threading.Dispatcher.CurrentDispatcher;
                     RequestOwnership();
                     fireUpTimer.Start();
                 }
