@@ -2,6 +2,7 @@ using System;
 using System.Timers;
 using System.Windows;
 using System.Windows.Input;
+using System.Windows.Threading;
 using zaldaNia.Support.Extensions;
 
 namespace zaldaNia.Canvas.Input
@@ -16,6 +17,7 @@ namespace zaldaNia.Canvas.Input
     {
         private readonly Timer timer;
         private Cursor guardCursor = Cursors.Arrow;
+        private Dispatcher uiDispatcher;
         /// <summary>
         /// Constructs a new instance.
         /// </summary>
@@ -44,9 +46,12 @@ namespace zaldaNia.Canvas.Input
             // Stopping on the first tick makes the timer fire once. System.Timers.Timer raises
             // Elapsed on a thread-pool thread.
             timer.Stop();
-            // Ends only what this mode started, so it must still own the controller.
-            if (Controller != null && Controller.CurrentOwner == this && omargnpl()) biqkhajlgnfm();
-            PreferredCursor = null;
+            uiDispatcher.BeginInvoke(new Action(() =>
+            {
+                // Ends only what this mode started, so it must still own the controller.
+                if (Controller != null && Controller.CurrentOwner == this && omargnpl()) biqkhajlgnfm();
+                PreferredCursor = null;
+            }));
         }
 
         /// <summary>
@@ -102,6 +107,7 @@ namespace zaldaNia.Canvas.Input
             {
                 PreferredCursor = GuardCursor;
                 eifgqgqsbrlo();
+                uiDispatcher = Dispatcher.CurrentDispatcher;
                 timer.Start();
             }
         }
