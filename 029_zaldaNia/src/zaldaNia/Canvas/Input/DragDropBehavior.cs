@@ -279,7 +279,7 @@ namespace zaldaNia.Canvas.Input
                     canvasContentHost.Drop -= OnDrop;
                     canvasContentHost.DragLeave -= OnDragLeave;
                     canvasContentHost.DragOver -= OnDragOver;
-                    canvasControl.AllowDrop = canvasAllowDrop;
+                    canvasContentHost.AllowDrop = canvasAllowDrop;
                 }
             }
             base.Uninstall(context);
