@@ -252,7 +252,7 @@ namespace zaldaNia.Canvas.Input
                 contentHost.DragLeave -= OnDragLeave;
                 contentHost.DragOver -= OnDragOver;
 
-                canvasControl.AllowDrop = originalAllowDrop;
+                contentHost.AllowDrop = originalAllowDrop;
             }
             base.Uninstall(context);
         }
