@@ -43,6 +43,7 @@ namespace zaldaNia.Canvas.Input
       // A null or empty array is ignored, so the tag keeps any earlier mapping and nothing is
       // added to Handles.
       if (handleArray != null && handleArray.Length > 0) {
+        RemoveHandles(tag);
         foreach (IHandle handle in handleArray) {
           handles.Add(handle);
         }
@@ -56,9 +57,8 @@ namespace zaldaNia.Canvas.Input
         }
 
         HandleGroup wrapper = new HandleGroup(handlesList);
-        // The key map entry is replaced, but the earlier group is neither removed from
-        // taggedHandles nor from Handles, so registering the same tag twice leaves the old handles
-        // taking part in group drags.
+        // Any earlier group for this tag was removed above, from taggedHandles and from Handles,
+        // so the key map entry here replaces it.
         handleMap.SetValue(tag, wrapper);
         taggedHandles.Add(wrapper);
       }
