@@ -202,7 +202,7 @@ namespace zaldaNia.Canvas.Input
       // A touch release returns to the start state, because there is no hover that could keep the
       // mode armed.
       Machine.AddTransition(draggingState, Machine.StartState, new EventFilterPredicate(IsReleasedTouchEvent), new TransitionHandler(FinishDrag));
-      Machine.AddTransition(snappingDisabledState, draggingState, new EventFilterPredicate(IsDraggedTouchEvent), new TransitionHandler(UpdateDrag));
+      Machine.AddTransition(snappingDisabledState, snappingDisabledState, new EventFilterPredicate(IsDraggedTouchEvent), new TransitionHandler(UpdateDrag));
       Machine.AddTransition(snappingDisabledState, Machine.StartState, new EventFilterPredicate(IsReleasedTouchEvent), new TransitionHandler(FinishDrag));
     }
 
