@@ -266,7 +266,7 @@ namespace zaldaNia.Canvas.Input
         mouse,
         Machine.StartState,
         ReleasedRecognized,
-        End);
+        EndClick);
 
       Machine.AddTransition(
         mouse,
@@ -534,6 +534,11 @@ namespace zaldaNia.Canvas.Input
       OnDragCanceled(CreateEventArgs());
     }
 
+    private void EndClick(Transition transition)
+    {
+      OnCleanUp();
+    }
+
     private void InertiaCanceled(Transition transition)
     {
       // A cancelled glide is ended like a normal drag first, then the canceled event is raised.
@@ -661,14 +666,15 @@ namespace zaldaNia.Canvas.Input
     private void DoubleTouchScroll_mouse(Transition transition)
     {
       DoubleTouchScroll(transition);
-      // Ends a touch drag without inertia. The last move is applied before ownership is given up.
-      ReleaseOwnership();
+      // Ends a touch drag without inertia. The last move is applied before the drag is ended.
+      End(transition);
     }
 
     private void DoubleTouchScroll2_mouse(Transition transition)
     {
       DoubleTouchScroll2(transition);
-      ReleaseOwnership();
+      // Ends the remaining finger's drag without inertia, as DoubleTouchScroll_mouse does.
+      End(transition);
     }
 
     private void TouchScrollSecondaryStart(Transition transition)
