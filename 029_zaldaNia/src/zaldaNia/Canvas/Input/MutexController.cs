@@ -35,7 +35,7 @@ namespace zaldaNia.Canvas.Input {
                         if (mode == null) {
                                 // Checked after the state checks, so a null mode on a busy
                                 // controller reports the busy state instead.
-                                throw new ArgumentNullException("mode cannot be null!", "mode");
+                                throw new ArgumentNullException("mode", "mode cannot be null!");
                         }
                         this.mutex = new MutexLock(this, mode);
                         // The mutex is set first because DisableOtherModes records modes into its
