@@ -620,9 +620,9 @@ namespace zaldaNia.Canvas.Input {
             if(modifier == ModifierKeys.None) {
               return eventKeyArgs.KeyCode == data;
             }
-            // Any overlap with the required modifiers suffices: a trigger on Ctrl|Shift fires when
+            // All required modifiers must be held: a trigger on Ctrl|Shift does not fire when
             // only Ctrl is held.
-            if((eventKeyArgs.Modifiers & modifier) != 0) {
+            if((eventKeyArgs.Modifiers & modifier) == modifier) {
               return eventKeyArgs.KeyCode == data;
             }
             return false;
