@@ -561,8 +561,8 @@ namespace zaldaNia.Canvas.Input
                 CanvasControl.SetElementBounds(TextBox, new Rect(0, 0, textBoxWidth, textBoxHeight));
                 TransformGroup renderTransform = new TransformGroup();
                 renderTransform.Children.Add(new TranslateTransform(
-                                                    -textBoxWidth + Anchor.X * textBoxWidth,
-                                                    -textBoxHeight + Anchor.Y * textBoxHeight));
+                                                    -Anchor.X * textBoxWidth,
+                                                    -Anchor.Y * textBoxHeight));
                 double scale = Canvas.Zoom;
                 renderTransform.Children.Add(new ScaleTransform(1 / scale, 1 / scale));
                 renderTransform.Children.Add(
@@ -570,7 +570,7 @@ namespace zaldaNia.Canvas.Input
                 renderTransform.Freeze();
                 TextBox.RenderTransform = renderTransform;
             }
-            else if (UpVector == null || UpVector.Y == -1)
+            else if (UpVector == null || (UpVector.X == 0 && UpVector.Y == -1))
             {
                 // The unrotated case places the box directly in world coordinates. For example,
                 // with Location (100, 100), Anchor (0.5, 0.5) and a box of 80 by 20, the rect is
