@@ -143,7 +143,7 @@ namespace zaldaNia.Canvas.Model
     /// </summary>
     /// <param name="inputMode">The input mode to get the <see cref="CanvasControl"/> instance from.</param>
     public FocusHighlightModel(IInputModeOwner inputMode)
-      : this(inputMode.InputModeContext.CanvasControl)
+      : this(inputMode.Canvas)
     {
       // Replaces the NullInputModeContext set by the chained constructor, so lookups go through
       // the input mode owner.
