@@ -171,7 +171,7 @@ namespace zaldaNia.Canvas.Model
                 {
                     if (selectionModel.IsSelected(member))
                     {
-                        RemoveHighlight(member);
+                        Remove(member);
                     }
                 }
             }
