@@ -189,8 +189,8 @@ namespace zaldaNia.Canvas.Model
 
         private void OnItemRemoved(object source, ItemEventArgs<T> args)
         {                
-            // The selection model is read directly, so it must be set while a model is attached.
-            if (_selectionModel.IsSelected(args.Item))
+            // Without a selection model no item counts as selected.
+            if (_selectionModel != null && _selectionModel.IsSelected(args.Item))
             {
                 Remove(args.Item);
             }
@@ -207,7 +207,7 @@ namespace zaldaNia.Canvas.Model
 
         private void OnItemAdded(object source, ItemEventArgs<T> args)
         {
-            if (_selectionModel.IsSelected(args.Item))
+            if (_selectionModel != null && _selectionModel.IsSelected(args.Item))
             {
                 AddSelection(args.Item);
             }
