@@ -74,7 +74,7 @@ namespace zaldaNia.Canvas.Model
             {
                 if (_selectedItemsPositionHandler == null)
                 {
-                    // Made on first use; items selected before then are not added to it, since
+                    // Made on first use; Setup adds the items installed before then, since
                     // RegisterHandle only adds to a handler that already exists.
                     _selectedItemsPositionHandler = Setup();
                 }
@@ -85,6 +85,20 @@ namespace zaldaNia.Canvas.Model
         private CompositePositionHandler<IModelItem> Setup()
         {
             var jointPositionHandler = new CompositePositionHandler<IModelItem>();
+            foreach (T t in _installedItems)
+            {
+                IPositionHandle positionHandler = t.Lookup(typeof(IPositionHandle)) as IPositionHandle;
+                if (positionHandler != null)
+                {
+                    jointPositionHandler.AddPositionHandler(t, positionHandler);
+                    continue;
+                }
+                IHandle handle = t.Lookup(typeof(IHandle)) as IHandle;
+                if (handle != null)
+                {
+                    jointPositionHandler.AddHandle(t, handle);
+                }
+            }
             return jointPositionHandler;
         }
 
@@ -225,11 +239,11 @@ namespace zaldaNia.Canvas.Model
             if(fromItem != null)
             {
                 // The sequence is copied once so the cache keeps a fixed set; the add loop below
-                // enumerates the source sequence again.
+                // uses the same copy.
                 IHandle[] handlesArray = new List<IHandle>(fromItem).ToArray();
                 if(handlesArray != null && handlesArray.Length > 0)
                 {
-                    foreach (IHandle handler in fromItem)
+                    foreach (IHandle handler in handlesArray)
                     {
                         _selectedItemsHandlesCollection.Add(handler);
                     }
