@@ -597,7 +597,7 @@ namespace zaldaNia.Controls
             PointD currentCenter = currentBounds.Center;
             PointD targetCenter = targetBounds.Center;
             PointD delta = currentCenter - targetCenter;
-            return ToWorldCoordinatesAtZoom(point + delta, zoom);
+            return ToWorldCoordinatesAtZoom(point, zoom) + delta;
         }
 
         protected virtual void OnZoomChanged([NotNull] DependencyPropertyChangedEventArgs eventArgs)
