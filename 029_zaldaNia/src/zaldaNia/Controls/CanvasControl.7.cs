@@ -516,7 +516,15 @@ namespace zaldaNia.Controls
       if (inputModeContext != null && !inRaiseInvalidateKeyAction)
       {
         // A null modifier argument is passed, so the key action gets no explicit modifier state.
-        inputModeContext.ExecuteKeyAction(default(ModifierKeys?));
+        inRaiseInvalidateKeyAction = true;
+        try
+        {
+          inputModeContext.ExecuteKeyAction(default(ModifierKeys?));
+        }
+        finally
+        {
+          inRaiseInvalidateKeyAction = false;
+        }
       }
     }
 
