@@ -158,13 +158,11 @@ namespace zaldaNia.Controls {
     private void GetDefaultPrintQueue(out PrintQueue printQueue, out PrintTicket printTicket) {
       printQueue = null;
       printTicket = null;
-      // The first queue that the local print server reports is used. This is not necessarily the
-      // queue marked as the system default.
-      IEnumerator enumerator = new LocalPrintServer().GetPrintQueues().GetEnumerator();
-      if (!enumerator.MoveNext()) {
+      // The queue marked as the system default on the local print server is used.
+      printQueue = new LocalPrintServer().DefaultPrintQueue;
+      if (printQueue == null) {
         return;
       }
-      printQueue = (PrintQueue)enumerator.Current;
       printTicket = printQueue.DefaultPrintTicket;
     }
 
@@ -177,11 +175,10 @@ namespace zaldaNia.Controls {
     /// <returns><see langword="true" /> if the document has been printed and false otherwise.</returns>
     [SecurityCritical]    
     public virtual bool Print() {
-      // The default margins passed here are a value, not null. So explicit zero-default insets are
-      // used instead of margins derived from the imageable area.
+      // No margins are passed here, so the margins are derived from the imageable area.
       return HasProjection
-               ? Print(GetProjectedContentPoints(), true, false, default(InsetsD))
-               : Print(ContentRect, true, false, default(InsetsD));
+               ? Print(GetProjectedContentPoints(), true, false, null)
+               : Print(ContentRect, true, false, null);
     }
     #endregion
 
