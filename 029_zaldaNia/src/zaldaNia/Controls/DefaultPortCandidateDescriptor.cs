@@ -231,9 +231,8 @@ namespace zaldaNia.Controls {
 
     bool IVisibilityTestable.IsVisible(ICanvasContext context, RectD rect) {
       var d = (Math.Max(30.0, Size) + 1.0) / context.ZoomWithDpi;
-      // The rectangle starts at location minus d with width d, so it covers only the upper left
-      // quadrant beyond the location and not a centred square.
-      return rect.Intersects(new RectD(location.X - d, location.Y - d, d, d));
+      // The rectangle is a square of width d centred on the location.
+      return rect.Intersects(new RectD(location.X - d * 0.5, location.Y - d * 0.5, d, d));
     }
 
     bool IBoxCandidate.IsInBox(IInputModeContext context, RectD box) {
@@ -285,7 +284,7 @@ namespace zaldaNia.Controls {
           location = context.ToViewCoordinates(new PointD(x, y));
         }
         else {
-          location = context.ToWorldCoordinates(new PointD(x, y));
+          location = new PointD(x, y);
         }
         // With an unchanged template the element is reused and only its position and data context
         // are updated.
