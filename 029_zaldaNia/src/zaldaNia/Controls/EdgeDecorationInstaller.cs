@@ -346,7 +346,7 @@ namespace zaldaNia.Controls
 
 							var location = showClippedEdgePaths
 								? context.ToViewCoordinates(bend.Location.ToPointD())
-								: context.ToWorldCoordinates(bend.Location.ToPointD());
+								: bend.Location.ToPointD();
 							var translate = (TranslateTransform) bendVisual.Transform;
 							// Translations are written, and arrangement invalidated, only when a
 							// bend has actually moved.
