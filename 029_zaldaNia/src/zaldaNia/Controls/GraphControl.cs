@@ -197,9 +197,8 @@ namespace zaldaNia.Controls
                 }
                 finally
                 {
-                    // Unpausing happens whenever an undo engine was found, whether or not it was
-                    // paused above.
-                    if (undo != null)
+                    // Unpausing happens only if the undo engine was paused above.
+                    if (needPause)
                     {
                         undo.SetPausedNoNotify(false);
                     }
@@ -315,7 +314,7 @@ namespace zaldaNia.Controls
                 }
                 finally
                 {
-                    if (undo != null)
+                    if (needPause)
                     {
                         undo.SetPausedNoNotify(false);
                     }
