@@ -47,12 +47,13 @@ namespace zaldaNia.Controls.Input
         // skipped.
         if (size.Area > 0.0)
         {
+          // The corners run clockwise from the top left, the order the rules below assume.
           RectD[] corners = new RectD[]
           {
             RectD.Kxrp(mxor.Rxoi(node.Layout), size),
             RectD.Kxrp(mxor.Pxok(node.Layout), size),
-            RectD.Kxrp(mxor.Rxo6(node.Layout), size),
-            RectD.Kxrp(mxor.bxoA(node.Layout), size)
+            RectD.Kxrp(mxor.bxoA(node.Layout), size),
+            RectD.Kxrp(mxor.Rxo6(node.Layout), size)
           };
           // Corners are tested before sides, so a port inside both a corner band and a side band
           // takes the corner rule. Each corner allows only its two outward sides, and the pointer
@@ -64,7 +65,7 @@ namespace zaldaNia.Controls.Input
           if (corners[2].ExrU(portLocation, 0.0))
             return direction == KSRG.North || direction == KSRG.East ? KSRG.East : KSRG.South;
           if (corners[3].ExrU(portLocation, 0.0))
-            return direction == KSRG.North || direction == KSRG.West ? KSRG.East : KSRG.South;
+            return direction == KSRG.North || direction == KSRG.West ? KSRG.West : KSRG.South;
 
           PointD center = mxor.qxov(node.Layout);
           RectD[] sides = new RectD[4];
@@ -100,7 +101,7 @@ namespace zaldaNia.Controls.Input
 
       if (direction == KSRG.North || direction == KSRG.South)
         return delta.X > 0.0 ? KSRG.East : KSRG.West;
-      return delta.Y > 0.0 ? KSRG.North : KSRG.South;
+      return delta.Y > 0.0 ? KSRG.South : KSRG.North;
     }
 
     /// <summary>
@@ -122,7 +123,7 @@ namespace zaldaNia.Controls.Input
         // Only segments aligned within 0.001 on one axis count. Slanted segments keep side -1 and
         // never block a direction.
         if (Math.Abs(delta.X) < 0.001)
-          side = delta.Y > 0.0 ? 0 : 2;
+          side = delta.Y < 0.0 ? 0 : 2;
         else if (Math.Abs(delta.Y) < 0.001)
           side = delta.X > 0.0 ? 1 : 3;
         if (side == direction)
@@ -136,8 +137,8 @@ namespace zaldaNia.Controls.Input
             : Xx6i.yxvw(edge.TargetPort);
         PointD delta = neighbor - location;
         int side = -1;
-        // For this group of connections the vertical sign test is reversed, so a neighbour with
-        // larger Y maps to side 2 rather than side 0.
+        // For this group of connections, as above, a neighbour with larger Y maps to side 2
+        // rather than side 0.
         if (Math.Abs(delta.X) < 0.001)
           side = delta.Y < 0.0 ? 0 : 2;
         else if (Math.Abs(delta.Y) < 0.001)
@@ -450,7 +451,7 @@ namespace zaldaNia.Controls.Input
         PointD current = cxou.Ux5E(XgG9);
         // The snap result is only reported as snapped when the moved end actually landed on the
         // snapped location.
-        Jgjt.w0Za(location, new VVOM(current, current == targetLocation ? snapResult.KVOK() : nx2X.NotSnapped));
+        Jgjt.w0Za(location, new VVOM(current, current == snapResult.Location ? snapResult.KVOK() : nx2X.NotSnapped));
       }
     }
 
