@@ -3581,11 +3581,10 @@ namespace zaldaNia.Controls.Input
 				if (provider != null) {
 					HandlePositions available = provider.GetAvailableHandles(inputMode.InputModeContext);
 					int count = 0;
-					// This counts the set bits among the nine lowest positions of the mask to size
-					// the array. The loop below then fills slots only for the positions listed in
-					// HandleOrder.
-					for (int i = 0; i < 9; i++) {
-						var position = (HandlePositions) (1 << i);
+					// This counts the positions listed in HandleOrder that are set in the mask to
+					// size the array. The loop below then fills a slot for each of them.
+					for (int i = 0; i < HandleOrder.Length; i++) {
+						HandlePositions position = HandleOrder[i];
 						if ((available & position) == position) {
 							count++;
 						}
