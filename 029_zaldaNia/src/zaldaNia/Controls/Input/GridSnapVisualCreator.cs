@@ -35,9 +35,9 @@ namespace zaldaNia.Controls.Input
 			Configure(realSnapLineVisual, context);
 			realSnapLineVisual.Style = snapLineLayer;
 			result.Children.Add(realSnapLineVisual);
-			// The canvas takes the context's MatrixTransform, and Configure positions the control
-			// in view coordinates.
-			result.RenderTransform = context.MatrixTransform;
+			// Configure positions the control in view coordinates, so the canvas takes the context's
+			// ViewTransform.
+			result.RenderTransform = context.ViewTransform;
 			return result;
 		}
 
