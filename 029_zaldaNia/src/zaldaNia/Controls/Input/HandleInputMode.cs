@@ -575,7 +575,7 @@ namespace zaldaNia.Controls.Input
           var hLocation = handle.Location;
           // The handle location plus its per-direction offset. The same offset is used in hit
           // testing, so the drawing appears where it can be picked.
-          var location = context.ToWorld(new PointD(hLocation)) + mode.GetHandleOffset( handle, false );
+          var location = new PointD(hLocation) + mode.GetHandleOffset( handle, false );
           if ( mode.WantsFixedSizeHandles )
           {
             // In fixed size mode the container carries the zoom transform, so the world point is
@@ -905,7 +905,7 @@ namespace zaldaNia.Controls.Input
       // tear down the drag in mid-step.
       if ( args.Item == draggedHandle && draggedHandle != null && !initializingDrag && !finishingDrag )
       {
-        Cancel();
+        AbortDrag();
       }
       Invalidate();
     }
