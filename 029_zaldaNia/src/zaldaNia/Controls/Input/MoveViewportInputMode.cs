@@ -757,9 +757,9 @@ public class MoveViewportInputMode : IInputMode
 		{
 			if (horizontalLock && IsWithinTolerance(secondaryView.Y, secondaryReferenceView.Y))
 			{
-				// The projection branches here are the inverse of the ones in OnPrimaryDrag: the
-				// simple axis zeroing runs when a projection is present.
-				if (Canvas.HasProjection())
+				// The projection branches here match the ones in OnPrimaryDrag: the
+				// simple axis zeroing runs when no projection is present.
+				if (!Canvas.HasProjection())
 				{
 					delta = new PointD(delta.X, 0.0);
 				}
@@ -774,7 +774,7 @@ public class MoveViewportInputMode : IInputMode
 			}
 			else if (verticalLock && IsWithinTolerance(secondaryView.X, secondaryReferenceView.X))
 			{
-				if (Canvas.HasProjection())
+				if (!Canvas.HasProjection())
 				{
 					delta = new PointD(0.0, delta.Y);
 				}
@@ -809,7 +809,7 @@ public class MoveViewportInputMode : IInputMode
 		verticalLock = false;
 		OnPrimaryDrag(transition);
 		OnDragFinishing(GetEventArgs());
-		helper.ReleaseMutex();
+		ResetState();
 		OnDragFinished(GetEventArgs());
 	}
 	private void OnSecondaryDragFinished(Transition transition)
