@@ -243,9 +243,8 @@ namespace zaldaNia.Controls.Input
     private void supportedCommands_ItemAdded(object sender, ItemEventArgs<ICommand> e)
     {
       ICommand command = e.Item;
-      // Only commands from the built-in keyboard list are forwarded. Any other command added to
-      // SupportedCommands gets no keyboard binding.
-      if(keyboardCommands.Contains(command))
+      // Every supported command added to SupportedCommands gets a keyboard binding.
+      if(IsSupportedCommand(command))
       {
         KeyboardInputMode.AddCommand(command, ForwardExecuted, ForwardCanExecute);
       }
@@ -254,7 +253,7 @@ namespace zaldaNia.Controls.Input
     private void supportedCommands_ItemRemoved(object sender, ItemEventArgs<ICommand> e)
     {
       ICommand command = e.Item;
-      if(keyboardCommands.Contains(command))
+      if(IsSupportedCommand(command))
       {
         KeyboardInputMode.RemoveCommand(command, ForwardExecuted, ForwardCanExecute);
       }
