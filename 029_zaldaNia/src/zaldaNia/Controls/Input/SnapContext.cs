@@ -399,9 +399,8 @@ namespace zaldaNia.Controls.Input
         /// </summary>
         public virtual void Cancel()
         {
-            // A drag that is still initializing is not cleaned up by a cancel and stays marked as
-            // initializing.
-            if (IsInitialized)
+            // A drag that is still initializing is cleaned up by a cancel as well.
+            if (IsInitialized || IsInitializing)
             {
                 CleanUp();
             }
