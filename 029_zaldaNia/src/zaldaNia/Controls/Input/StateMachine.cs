@@ -364,9 +364,9 @@ namespace zaldaNia.Controls.Input
               if (transition.Enabled && transition.Target.Enabled && transition.IsTriggeredBy(eventSender, eventArgs))
               {
                 DoTransition(transition);
-                // After one transition the method returns, so events still in the queue wait for
-                // the next HandleEvent call. The finally block still clears the processing flag.
-                return;
+                // After one transition the loop moves on to the next queued event, so events queued
+                // meanwhile are processed here as well.
+                break;
               }
             }
           }
