@@ -605,6 +605,8 @@ namespace zaldaNia.Controls.Input
             {
                 CommitEditing();
                 isEditing = false;
+                OnStopped();
+                return true;
             }
 
             // Returns true when there is no controller or it still holds the mutex; false tells
