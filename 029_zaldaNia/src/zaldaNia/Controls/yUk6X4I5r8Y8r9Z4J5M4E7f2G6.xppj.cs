@@ -50,12 +50,12 @@ namespace zaldaNia.Controls
         // we have to wait until the layout pass is done
         bool done = false;
         // Two-party latch: the Render-priority dispatcher callback and the fit continuation each
-        // run this once, and whichever runs second completes the task. Both run on the dispatcher
-        // thread only when the fit task completes there, because the flag is a plain bool.
-        Action<Task> just = delegate { if (done) task.TrySetResult(null); else done = true;};
+        // run this once, and whichever runs second completes the task. The flag is guarded by a
+        // lock because the continuation may run on another thread.
+        Action<Task> just = delegate { lock (task) { if (done) task.TrySetResult(null); else done = true; } };
         // Render priority runs after the layout pass that the visibility change triggers, so the
         // new InnerSize is in effect by then.
-        Dispatcher.BeginInvoke(DispatcherPriority.Render, new EventHandler<EventArgs>(delegate { if (done) task.TrySetResult(null); else done = true;}), this, EventArgs.Empty);
+        Dispatcher.BeginInvoke(DispatcherPriority.Render, new EventHandler<EventArgs>(delegate { lock (task) { if (done) task.TrySetResult(null); else done = true; } }), this, EventArgs.Empty);
         
         // InnerSize is read before layout has run, so the fit uses the size from before the scroll
         // bars collapse; the layout wait only delays the result. The continuation also completes
@@ -592,8 +592,8 @@ namespace zaldaNia.Controls
         zoom = 1;
       }
       
-      // The look point is in view coordinates, which the inset shift below works in.
-      var newLookPoint = this.ToViewCoordinates(rect.Center);
+      // The look point is in world coordinates and is shifted by the insets below.
+      var newLookPoint = rect.Center;
       var xWorldBasisVector = (this.ToViewCoordinates(new PointD(1,0)) - this.ToViewCoordinates(new PointD(0,0))) / zoom;
       var yWorldBasisVector = (this.ToViewCoordinates(new PointD(0,1)) - this.ToViewCoordinates(new PointD(0,0))) / zoom;
       var widthDiff = padding.Left - padding.Right;
