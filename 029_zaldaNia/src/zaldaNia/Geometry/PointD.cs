@@ -424,18 +424,20 @@ namespace zaldaNia.Geometry
         public bool HitsPolyline([NotNull] IEnumerable<IPoint> points, double epsilon)
         {
             // With fewer than two points there is no segment, and the result is false.
-            IEnumerator<IPoint> enumerator = points.GetEnumerator();
-            if (enumerator.MoveNext())
+            using (IEnumerator<IPoint> enumerator = points.GetEnumerator())
             {
-                IPoint previous = enumerator.Current;
-                while (enumerator.MoveNext())
+                if (enumerator.MoveNext())
                 {
-                    IPoint current = enumerator.Current;
-                    if (GeometryUtilities.HitsSegment(previous.X, previous.Y, current.X, current.Y, x, y, epsilon))
+                    IPoint previous = enumerator.Current;
+                    while (enumerator.MoveNext())
                     {
-                        return true;
+                        IPoint current = enumerator.Current;
+                        if (GeometryUtilities.HitsSegment(previous.X, previous.Y, current.X, current.Y, x, y, epsilon))
+                        {
+                            return true;
+                        }
+                        previous = current;
                     }
-                    previous = current;
                 }
             }
             return false;
