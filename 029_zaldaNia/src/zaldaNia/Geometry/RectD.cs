@@ -786,7 +786,7 @@ namespace zaldaNia.Geometry {
 
       // A sequence with fewer than two points has no segment and yields false. Consecutive points
       // are tested as line segments.
-      var pointEnumerator = points.GetEnumerator();
+      using (var pointEnumerator = points.GetEnumerator()) {
       if (pointEnumerator.MoveNext()) {
         var lastPoint = pointEnumerator.Current;
         while (pointEnumerator.MoveNext()) {
@@ -796,6 +796,7 @@ namespace zaldaNia.Geometry {
               }
           lastPoint = currentPoint;
         }
+      }
       }
       return false;
     }
