@@ -203,9 +203,9 @@ namespace zaldaNia.Graph.Builder
     public void UpdateNodeLayout([NotNull] IGraph graph, [NotNull] INode node, [NotNull] TItem dataItem)
     {
       RectD layout = CreateLayout(graph, node, dataItem);
-      // Boxing to object uses the value comparison of RectD against the node's current layout;
+      // The node's current layout is converted to a RectD and compared by value;
       // SetNodeLayout is called only when they differ.
-      if (!layout.Equals((object)node.Layout)){
+      if (!layout.Equals(node.Layout.ToRectD())){
         graph.SetNodeLayout(node, layout);
       }
     }
