@@ -883,6 +883,12 @@ namespace zaldaNia.Graph.DataBinding
         if (nodeBusinessObjectDictionary[edgeEndpoint] == null)
         {
           CreateNewNode(edgeEndpoint);
+          edge = GetEdge(edgeItem);
+          if (edge != null)
+          {
+            edgeRefCounters[edge].AddReference(GetBusinessObject(node));
+            return;
+          }
         }
         other = nodeBusinessObjectDictionary[edgeEndpoint];
       }
@@ -940,9 +946,17 @@ namespace zaldaNia.Graph.DataBinding
           RemoveNodeTree(adjacentItem);
         }
       }
-      // CreateEdges evaluates the binding again and, with DynamicUpdates, attaches another handler
-      // to the collection.
-      CreateEdges(businessObject, incoming);
+      // The binding is evaluated again and the edges are rebuilt. The handler already attached to
+      // the collection stays in use.
+      BindingBase binding = incoming ? inEdgesBinding : outEdgesBinding;
+      IEnumerable edgeItems = binding != null ? enumerableEvaluator.Get(businessObject, binding) : null;
+      if (edgeItems != null)
+      {
+        foreach (object edgeItem in edgeItems)
+        {
+          CreateNewEdge(node, edgeItem, incoming);
+        }
+      }
     }
 
     /// <summary>
@@ -1181,8 +1195,8 @@ namespace zaldaNia.Graph.DataBinding
       // Groups come first, so nodes can find their parent group. All nodes are created before any
       // edges, so with an ID binding, edges can resolve to nodes listed later in Nodes.
       Graph.Clear();
-      // edgeRefCounters is not cleared here. Its entries for the old edges are no longer reachable
-      // through any edge in the cleared graph.
+      // edgeRefCounters is cleared too, since its entries belong to the edges of the cleared graph.
+      edgeRefCounters.Clear();
       nodeBusinessObjectDictionary.Clear();
       nodeIdDictionary.Clear();
       edgeBusinessObjectDictionary.Clear();
