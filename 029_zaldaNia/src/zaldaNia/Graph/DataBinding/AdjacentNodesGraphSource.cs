@@ -780,9 +780,12 @@ namespace zaldaNia.Graph.DataBinding
 						{
 							return;
 						}
-						foreach (object previousItem in ea.OldValue)
+						if (ea.OldValue != null)
 						{
-							DisconnectNode(GetNodeForBusinessObject(previousItem), previousItem, outgoing);
+							foreach (object previousItem in ea.OldValue)
+							{
+								DisconnectNode(GetNodeForBusinessObject(parentItem), previousItem, outgoing);
+							}
 						}
 						RegisterNodes(parentItem, ea.NewValue, outgoing);
 					};
