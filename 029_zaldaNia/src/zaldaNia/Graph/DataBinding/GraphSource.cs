@@ -508,18 +508,21 @@ namespace zaldaNia.Graph.DataBinding
 		}
 
 		/// <summary>
-		/// Reverses AddEdge. With LazyNodeDefinition it drops one reference from each endpoint, and
+		/// Reverses AddEdge. With LazyNodeDefinition and no NodeIdBinding it drops one reference from each endpoint, and
 		/// RemoveNode deletes a node only when its count is not above 1. The endpoints are
 		/// evaluated again from the item, so the bindings must still give the same values they gave
 		/// when the edge was added.
 		/// </summary>
 		private void RemoveEdge(object item) {
 			txO9 edge = edgesByItem[item];
+			if (edge == null) {
+				return;
+			}
 			if (Graph.BSo8(edge)) {
 				Graph.Remove(edge);
 			}
 			edgesByItem.H3Yj(item);
-			if (lazyNodeDefinition) {
+			if (lazyNodeDefinition && nodeIdBinding == null) {
 				RemoveNode(bindingEvaluator.Evaluate(item, sourceNodeBinding));
 				RemoveNode(bindingEvaluator.Evaluate(item, targetNodeBinding));
 			}
@@ -545,10 +548,10 @@ namespace zaldaNia.Graph.DataBinding
 				INode target;
 				if (nodeIdBinding == null) {
 					source = nodesByItem[value] ?? groupNodesByItem[value];
-					target = nodesByItem[value2] ?? groupNodesByItem[value2];
 					if (lazyNodeDefinition && source == null) {
 						source = CreateNodeForItem(value);
 					}
+					target = nodesByItem[value2] ?? groupNodesByItem[value2];
 					if (lazyNodeDefinition && target == null) {
 						target = CreateNodeForItem(value2);
 					}
@@ -559,10 +562,10 @@ namespace zaldaNia.Graph.DataBinding
 				if (source != null && target != null) {
 					edge = CreateEdge(Graph, source, target, item);
 					edgesByItem[item] = edge;
-					// Each edge adds one reference to both endpoint items, so a node made on
+					// Without NodeIdBinding, each edge adds one reference to both endpoint items, so a node made on
 					// demand stays alive until its last edge goes. For a self-loop, the same item
 					// is incremented twice.
-					if (lazyNodeDefinition) {
+					if (lazyNodeDefinition && nodeIdBinding == null) {
 						nodeReferenceCounts[value]++;
 						nodeReferenceCounts[value2]++;
 					}
