@@ -794,7 +794,7 @@ namespace zaldaNia.Graph.DataBinding
           var childData = new TrackedAttribute<IEnumerable>(businessObject, childBinding);
           childData.ValueChanged += delegate (object source, PropertyChangedEventArgs<IEnumerable> args)
           {
-            if (!dynamicUpdates) return;
+            if (!dynamicUpdates || !Graph.Contains(node)) return;
             if (args.OldValue != null)
             {
               foreach (var oldChild in args.OldValue)
@@ -975,6 +975,7 @@ namespace zaldaNia.Graph.DataBinding
             {
               // A reset rebuilds the parent's whole subtree from its current children.
               case NotifyCollectionChangedAction.Reset:
+                ((INotifyCollectionChanged)sender).CollectionChanged -= collectionChangeListener;
                 ChildUpdated(node);
                 return;
 
