@@ -2103,7 +2103,7 @@ namespace zaldaNia.Graph
               {
                 return false;
               }
-              if (parentFilter == null || !parentFilter(sourceOwner))
+              if (parentFilter != null && !parentFilter(sourceOwner))
               {
                 return false;
               }
@@ -2124,7 +2124,7 @@ namespace zaldaNia.Graph
               {
                 return false;
               }
-              if (parentFilter == null || !parentFilter(targetOwner))
+              if (parentFilter != null && !parentFilter(targetOwner))
               {
                 return false;
               }
@@ -3311,6 +3311,10 @@ namespace zaldaNia.Graph
         if (reparentNode != null)
         {
           return (INode) ToMasterOwner(reparentNode);
+        }
+        if ((owner.ParentNodeDetection & ParentNodeDetectionModes.PreviousParent) != ParentNodeDetectionModes.PreviousParent)
+        {
+          return null;
         }
         IGraph graph = targetFoldingView != null ? targetFoldingView.Manager.MasterGraph : targetGraph;
         INode parent = originalGraph.GetParent(node);
