@@ -350,10 +350,9 @@ namespace zaldaNia.Graph
       }
       set
       {
-        // The check compares against the local copy, which can differ from a bound label's tag, so
-        // assigning a value equal to the stale copy is ignored even when the label holds something
-        // else.
-        if (userData != value)
+        // The check compares against the current tag, read from the bound label if there is one, so
+        // assigning the value it already holds is ignored.
+        if (Tag != value)
         {
           // A bound label takes the tag directly, without the graph being involved, and this path
           // does not need the graph reference.
