@@ -643,7 +643,7 @@ namespace zaldaNia.Graph.LabelModels
             }
             PointD portLocation = port.GetLocation();
             // A port without a node owner gets a small fixed box around its location.
-            return new RectD(portLocation.X - 0.5, portLocation.Y - 0.5, 5, 5);
+            return new RectD(portLocation.X - 2.5, portLocation.Y - 2.5, 5, 5);
         }
 
         internal virtual void FromPoint(PointD center, PointD[] pointArray, int i, PointD leftLabelCenter, PointD rightLabelCenter, out double ratio, out double length) {
@@ -818,11 +818,8 @@ namespace zaldaNia.Graph.LabelModels
             }
             leftLabel.Size = srcLine.Label.PreferredSize;
             rightLabel.Size = srcLine.Label.PreferredSize;
-            // The left label keeps its current angle when the computed one is 0, while the right
-            // label always takes it.
-            if (num != 0) {
-                leftLabel.Angle = num;
-            }
+            // Both labels always take the computed angle.
+            leftLabel.Angle = num;
             if (leftMode == LabelPlacementMode.AtPoint) {
                 PlaceAtPoint(leftLabel, point, srcLine);
             } else if (leftMode == LabelPlacementMode.BesidePort) {
@@ -1009,7 +1006,7 @@ namespace zaldaNia.Graph.LabelModels
                     var start = topY2 ? leftX2 ? boundingBox.TopLeft : boundingBox.TopRight : leftX2 ? boundingBox.BottomLeft : boundingBox.BottomRight;
                     var other = GetCorner(rect, leftX2, true);
 
-                    result = FindNearestPointDistance(start, corner2, other);
+                    result = Math.Min(result, FindNearestPointDistance(start, corner2, other));
                 }
             }
 
