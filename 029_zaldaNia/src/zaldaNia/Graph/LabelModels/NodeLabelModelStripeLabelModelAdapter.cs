@@ -92,6 +92,8 @@ namespace zaldaNia.Graph.LabelModels
       /// </summary>
       public bool SupportsModel(ILabel label) => label.Owner is INode;
 
+      public bool Supports(ILabel label) => this.SupportsModel(label);
+
       public bool ShouldSerialize(IModelParameterDecorator context, object container) => true;
 
       public MarkupExtension SerializeModelParameter(IModelParameterDecorator context, object container)
