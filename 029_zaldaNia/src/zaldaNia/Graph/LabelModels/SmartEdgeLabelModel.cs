@@ -123,10 +123,9 @@ namespace zaldaNia.Graph.LabelModels
                     return CreateAtSourceParameter(segmentIndex, distance, segmentRatio);
                 }
             }
-            // Counted from the target, the index becomes -index - 1 and the ratio is mirrored
-            // before CreateAtTargetParameter mirrors it again; this stores the negative of the
-            // -index - 1 passed in.
-            return CreateAtTargetParameter(-segmentIndex - 1, distance, 1 - segmentRatio);
+            // Counted from the target, the index becomes count - 1 - index and the ratio 1 - ratio;
+            // CreateAtTargetParameter stores the index in the negative form and mirrors the ratio back.
+            return CreateAtTargetParameter(segmentCount - 1 - segmentIndex, distance, 1 - segmentRatio);
         }
 
         /// <summary>
