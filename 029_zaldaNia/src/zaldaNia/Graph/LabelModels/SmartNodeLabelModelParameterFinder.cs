@@ -122,7 +122,7 @@ namespace zaldaNia.Graph.LabelModels
             var y = absoluteCoordinate.Y - oppositeAnchor.Y;
 
             // apply inverse matrix of layout (that is transform the point into the "world space" of the layout)
-            var px = -dy*x + dx*y;
+            var px = -dy*( absoluteCoordinate.X - layout.AnchorX ) + dx*( absoluteCoordinate.Y - layout.AnchorY );
             var py = -dx*x - dy*y;
 
             //ratios are distance divided by height/width
