@@ -39,7 +39,7 @@ namespace zaldaNia.Graph
         ext.Style = sty;
       }
       var tag = port != null ? port.Tag : portCandidate.Tag;
-      if (!tagConstrained && tag != PortDefaults.Tag)
+      if (!tagConstrained && tag != null)
       {
         ext.Tag = tag;
       }
