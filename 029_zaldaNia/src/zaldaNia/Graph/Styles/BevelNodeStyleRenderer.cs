@@ -522,6 +522,7 @@ namespace zaldaNia.Graph.Styles
                     shadowShape = BevelNodeStyleRenderer.shadowCache.GetShape(rounding);
                     target.Children.Clear();
                 }
+                target.Children.Clear();
                 shadowShape.AddPath(target, x, y, w, h);
             }
         }
