@@ -358,7 +358,7 @@ namespace zaldaNia.Graph.Styles
         }
         
         // Configure buttonVisual layout
-        layoutLabel.LayoutParameter = decorator.ButtonPlacement;
+        layoutLabel.LayoutParameter = GetButtonLabelModelParameter();
         // Reuses the size stored on the button by CreateVisual instead of measuring it again.
         layoutLabel.PreferredSize = zxGs.dxTS.RxTB<SizeD>(toggleButton);
         zxGs.mxor.ixo4((zxGs.cxkp) ((zxGs.S3Co) layoutLabel.Owner).Layout, Layout);
