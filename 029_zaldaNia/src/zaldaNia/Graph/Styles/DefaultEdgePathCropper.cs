@@ -201,8 +201,8 @@ namespace zaldaNia.Graph.Styles
               return path;
             }
 
-            lastX = segment[4];
-            lastY = segment[5];
+            lastX = endPoint[0];
+            lastY = endPoint[1];
           }
           // Loads the segment that ends at the point just reached, so the next iteration tests
           // that segment's type.
