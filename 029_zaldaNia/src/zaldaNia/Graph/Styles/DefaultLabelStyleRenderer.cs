@@ -679,9 +679,9 @@ namespace zaldaNia.Graph.Styles
             if (rtlText)
             {
                 pushCount++;
-                // Mirrors horizontally about x = contentWidth / 2, so the text is laid out left to
-                // right and shows reversed within the content width.
-                drawingContext.PushTransform(new MatrixTransform(-1.0, 0.0, 0.0, 1.0, contentWidth, 0.0));
+                // Mirrors horizontally about x = width / 2, so the text is laid out left to
+                // right and shows reversed within the box width.
+                drawingContext.PushTransform(new MatrixTransform(-1.0, 0.0, 0.0, 1.0, width, 0.0));
             }
             if (this.ClipText())
             {
