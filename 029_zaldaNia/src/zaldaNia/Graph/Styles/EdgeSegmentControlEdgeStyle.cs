@@ -171,10 +171,9 @@ namespace zaldaNia.Graph.Styles {
         private static readonly System.ComponentModel.PropertyChangedEventArgs AutoFlipChangedArgs = new PropertyChangedEventArgs("AutoFlip");
         private static readonly System.ComponentModel.PropertyChangedEventArgs PathStyleChangedArgs = new PropertyChangedEventArgs("PathStyle");
         /// <summary>
-        /// The event names "SegmentWidth", not the SegmentThickness property, so listeners
-        /// filtering by property name will not match it.
+        /// The event names the SegmentThickness property.
         /// </summary>
-        private static readonly System.ComponentModel.PropertyChangedEventArgs SegmentThicknessChangedArgs = new PropertyChangedEventArgs("SegmentWidth");
+        private static readonly System.ComponentModel.PropertyChangedEventArgs SegmentThicknessChangedArgs = new PropertyChangedEventArgs("SegmentThickness");
 
         ///<summary>
         /// Resolves the style resource using the context's canvas, if possible.
