@@ -130,7 +130,7 @@ namespace zaldaNia.Graph.Styles
         /// Every property except BitmapSource is stored on this inner style, and all rendering is
         /// done against it rather than against this wrapper.
         /// </summary>
-        private readonly ImageNodeStyle realStyle;
+        private ImageNodeStyle realStyle;
         private readonly INodeStyleRenderer renderer;
         private BitmapSource bitmapSource;
 
@@ -290,9 +290,11 @@ namespace zaldaNia.Graph.Styles
         /// </summary>
         public virtual object Clone()
         {
-            // Shallow copy: realStyle is shared, so setting OutlineShape, KeepAspectRatio or
-            // BitmapSource on a clone also changes what the original draws.
-            return MemberwiseClone();
+            // Shallow copy with its own copy of realStyle, so setting OutlineShape, KeepAspectRatio
+            // or BitmapSource on a clone does not change what the original draws.
+            var clone = (MemoryImageNodeStyle) MemberwiseClone();
+            clone.realStyle = (ImageNodeStyle) realStyle.Clone();
+            return clone;
         }
     }
 
