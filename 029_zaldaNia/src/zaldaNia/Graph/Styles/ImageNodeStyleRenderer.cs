@@ -580,11 +580,10 @@ namespace zaldaNia.Graph.Styles
             {
                 return outline.AreaContains(p, 1);
             }
-            // A filled rectangle outline equals the bounds, and p was already found inside the
-            // layout.
+            // A filled rectangle outline equals the image bounds, so only they need to contain p.
             if (shape is Rectangle && shape.Stretch == Stretch.Fill)
             {
-                return true;
+                return bounds.Contains(p, 0);
             }
             // Lays the shape out in a unit square so p can be mapped to 0..1 coordinates; e.g. a
             // point 50 in from the left of a 200-wide box maps to 0.25.
