@@ -247,10 +247,16 @@ namespace zaldaNia.Graph.Styles
       double upX = orientedRectangle.UpX;
       double upY = orientedRectangle.UpY;
       // This projects the offset onto the label's axes. x1 runs along the reading direction (-upY,
-      // upX) and y1 along the up vector. For example, with up (0, -1), the offset (5, -3) maps to
-      // (5, 3).
+      // upX) and y1 runs down from the top edge, against the up vector. For example, with up (0, -1)
+      // and height 10, the offset (5, -3) maps to (5, 7). A flipped label is drawn turned by a half
+      // turn, so both axes are mirrored back.
       double x1 = pointD.X * -upY + pointD.Y * upX;
-      double y1 = pointD.X * upX + pointD.Y * upY;
+      double y1 = height - (pointD.X * upX + pointD.Y * upY);
+      if (ShouldLabelFlip(currentStyle) && upY > 0.0)
+      {
+        x1 = width - x1;
+        y1 = height - y1;
+      }
       PointD point = new PointD(x1, y1);
       if (path.AreaContains(point, context.HitTestRadius))
         return true;
