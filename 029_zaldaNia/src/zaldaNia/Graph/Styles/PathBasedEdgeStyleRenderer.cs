@@ -307,9 +307,9 @@ namespace zaldaNia.Graph.Styles
 		{
 			if (t == typeof (IPathProvider))
 			{
-				// Asking for the path provider only marks the path stale; the path is rebuilt
-				// lazily by the next query that needs it.
-				initialized = false;
+				// Asking for the path provider rebuilds the path for the current edge, so path and
+				// tangent queries see up-to-date geometry.
+				UpdatePath();
 				return this;
 			}
 
@@ -1025,7 +1025,7 @@ namespace zaldaNia.Graph.Styles
 
 				// Arrows are compared against the ones last drawn; if neither the path nor the
 				// arrows changed, the child visuals stay as they are.
-				if (!changed && _sourceArrow.Equals(sourceArrow) && _targetArrow.Equals(targetArrow))
+				if (!changed && object.Equals(_sourceArrow, sourceArrow) && object.Equals(_targetArrow, targetArrow))
 				{
 					return;
 				}
