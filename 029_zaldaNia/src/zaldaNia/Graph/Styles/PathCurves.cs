@@ -48,11 +48,11 @@ namespace zaldaNia.Graph.Styles
       // turn consistently to one side.
       double centerX = startX + 0.5 * (dx - normalX);
       double centerY = startY + 0.5 * (dy - normalY);
-      double startDx = 0.5 * (dx - normalX);
-      double startDy = 0.5 * (dy - normalY);
+      double startDx = endX - centerX;
+      double startDy = endY - centerY;
       double startScale = radius / Length(startDx, startDy);
-      double endDx = centerX - endX;
-      double endDy = centerY - endY;
+      double endDx = startX - centerX;
+      double endDy = startY - centerY;
       double endScale = radius / Length(endDx, endDy);
       // 0.5523 is the cubic control distance for a quarter circle, given as a fraction of the
       // radius.
