@@ -107,6 +107,7 @@ namespace zaldaNia.Graph.Styles
       // table and background style; the next two lines replace the table and background with the
       // results of the overridable clone hooks.
       var result = (TableNodeStyle)MemberwiseClone();
+      result.PropertyChanged = null;
       result.BackgroundStyle = CloneStyle(BackgroundStyle);
       // The table field is assigned directly rather than through the Table setter, so cloning
       // never raises PropertyChanged on the clone.
@@ -240,6 +241,7 @@ namespace zaldaNia.Graph.Styles
 
       public IBoundsProvider GetBoundsProvider(INode node, INodeStyle style)
       {
+        this.node = node;
         return this;
       }
 
@@ -313,9 +315,8 @@ namespace zaldaNia.Graph.Styles
       public RectD GetBounds(ICanvasContext context)
       {
         var layout = node.Layout;
-        // The bounds are measured from the origin and have the size of the layout, not its X and Y
-        // position.
-        return new RectD(0, 0, layout.Width, layout.Height);
+        // The bounds lie at the layout's X and Y position and have the size of the layout.
+        return new RectD(layout.X, layout.Y, layout.Width, layout.Height);
       }
 
       public override bool Equals(object obj)
