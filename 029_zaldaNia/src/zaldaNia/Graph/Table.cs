@@ -947,15 +947,16 @@ namespace zaldaNia.Graph
 
     private void SetStripeMinimumSize(IStripe stripe, double minimumSize)
     {
-      // The minimum size does not bump the layout version, so the cached layout is not recomputed
-      // for this change alone.
+      // The minimum size can change the actual size, so the layout version is bumped as well.
       if (stripe is Row)
       {
         ((Row) stripe).SetMinimumSize(minimumSize);
+        ++layoutVersion.Version;
       }
       else if (stripe is Column)
       {
         ((Column) stripe).SetMinimumSize(minimumSize);
+        ++layoutVersion.Version;
       }
       else
       {
@@ -1071,8 +1072,12 @@ namespace zaldaNia.Graph
       if (position == null)
       {
         // Appending uses the owner's current child count. When the row already sits under the same
-        // owner, this index counts the row itself before it is detached.
+        // owner, the row itself is not counted, because it is detached before it is inserted.
         position = owner.ChildRows.Count();
+        if (row.ParentRow == owner)
+        {
+          position = position.Value - 1;
+        }
       }
       Row tableRow = row as Row;
       if (tableRow == null)
@@ -1188,6 +1193,10 @@ namespace zaldaNia.Graph
       if (position == null)
       {
         position = owner.ChildColumns.Count();
+        if (column.ParentColumn == owner)
+        {
+          position = position.Value - 1;
+        }
       }
       Column tableColumn = column as Column;
       if (tableColumn == null)
