@@ -102,6 +102,8 @@ namespace zaldaNia.GraphML {
             // and labels stay empty. Only unflagged parts are copied.
             if (d || c || e || f) {
                 var extension = new FoldingEdgeStateExtension();
+                extension.SourcePort = SourcePort;
+                extension.TargetPort = TargetPort;
                 if (!e) {
                     extension.bends.AddRange(Bends);
                 }
