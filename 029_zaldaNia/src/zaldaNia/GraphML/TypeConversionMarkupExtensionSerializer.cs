@@ -194,9 +194,9 @@ namespace zxGs
                 }
             }
 
-            // Whitespace would otherwise be read as an argument separator, so such values are
-            // wrapped in single quotes.
-            if (WhitespacePattern.IsMatch(value))
+            // Whitespace, commas and '=' would otherwise be read as argument separators, so such
+            // values are wrapped in single quotes.
+            if (WhitespacePattern.IsMatch(value) || value.Contains(',') || value.Contains('='))
             {
                 return "'" + value + "'";
             }
@@ -354,8 +354,9 @@ namespace zxGs
         {
             // Commas and '=' separate arguments only at brace depth zero, which keeps nested
             // extension text intact. For example, "A, Name={x:Static B.C}" gives a positional "A"
-            // and a named " Name" with the value "{x:Static B.C}". Quotes are not tracked, so a
-            // comma inside quotes still splits.
+            // and a named " Name" with the value "{x:Static B.C}". A value that opens with a quote
+            // at brace depth zero is kept whole up to its closing quote.
+            char quote = '\0';
             int start = 0;
             int valueStart = 0;
             int position = 0;
@@ -365,6 +366,14 @@ namespace zxGs
             string name = null;
             foreach (char character in arguments)
             {
+                if (quote != '\0' || (depth == 0 && (character == '\'' || character == '"')
+                    && arguments.Substring(valueStart, position - valueStart).Trim().Length == 0))
+                {
+                    quote = character == quote ? '\0' : (quote == '\0' ? character : quote);
+                    position++;
+                    continue;
+                }
+
                 if (character == '{')
                 {
                     depth++;
