@@ -133,7 +133,7 @@ namespace zaldaNia.GraphML
 		{
 			BitmapImage source = value as BitmapImage;
 			IWriteContext mapping = context.GetService(typeof(IWriteContext)) as IWriteContext;
-			if (source != null)
+			if (source != null && source.UriSource != null)
 			{
 				Uri uri = source.UriSource;
 				bool produceRelativeUri = false;
