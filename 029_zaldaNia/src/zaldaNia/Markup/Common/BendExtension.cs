@@ -93,8 +93,11 @@ namespace zaldaNia.Markup.Common
 
             if (!ignoreTags)
             {
-                // When no tag was given, the Unset marker itself is assigned as the tag.
-                bend.Tag = tag;
+                // When no tag was given, the bend keeps its default tag.
+                if (!SpecialValue.Unset.Equals(tag))
+                {
+                    bend.Tag = tag;
+                }
             }
             return bend;
         }
