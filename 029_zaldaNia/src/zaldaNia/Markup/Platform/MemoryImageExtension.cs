@@ -50,8 +50,11 @@ namespace zaldaNia.Markup.Platform
       {
         using (MemoryStream memoryStream = new MemoryStream())
         {
-          // Copies from the stream's current position, so a stream that has already been read may
-          // give partial or empty data.
+          // Rewinds a seekable stream first, so data that has already been read is copied in full.
+          if (image.StreamSource.CanSeek)
+          {
+            image.StreamSource.Position = 0;
+          }
           image.StreamSource.CopyTo(memoryStream);
           // we need to pass the InsertLineBreaks flag here to play nice with the GML serialization
           ImageData = Convert.ToBase64String(memoryStream.ToArray(), Base64FormattingOptions.InsertLineBreaks);
