@@ -472,9 +472,13 @@ namespace zaldaNia.Support
             {
                 c.next.previous = c.previous;
             }
-            // Unlike the add paths, no Count property change is raised here.
+            // As on the add paths, a Count property change is raised here.
             count--;
             modificationCount++;
+            if (propertyChanged != null)
+            {
+                propertyChanged(this, countChangedArgs);
+            }
             if (collectionChanged != null)
             {
                 collectionChanged(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, c.data, removed));
@@ -536,7 +540,7 @@ namespace zaldaNia.Support
 
         /// <summary>
         /// Inserts before the element at index. An index equal to Count yields a null cell and
-        /// throws, so appending must go through Add. An index past Count throws from GetCell.
+        /// appends. An index past Count throws from GetCell.
         /// </summary>
         public void Insert(int index, T o)
         {
@@ -544,6 +548,10 @@ namespace zaldaNia.Support
             if (cell != null)
             {
                 InsertBefore(o, cell);
+            }
+            else if (index == count)
+            {
+                AddLast(o);
             }
             else
             {
