@@ -52,7 +52,7 @@ namespace zaldaNia.Support
     /// </summary>
     public int Count
     {
-      get { return list.Count; }
+      get { return disposed ? 0 : list.Count; }
     }
 
     /// <summary>
