@@ -3526,9 +3526,8 @@ namespace zaldaNia.Canvas.Drawing
             double bot = Math.Min(Math.Min(zy, p1y), Math.Min(qy, p0y));
             double right = Math.Max(Math.Max(zx, p1x), Math.Max(qx, p0x));
             double top = Math.Max(Math.Max(zy, p1y), Math.Max(qy, p0y));
-            // These eight arguments are the clip box, whose diagonal is tested, followed by the
-            // hull box as x, y, width and height.
-            if (RectangleExtensions.IntersectsLine(clipLeft, clipTop, clipWidth, clipHeight, left, bot, right - left, top - bot))
+            // The clip box's diagonal is tested against the hull box.
+            if (RectangleExtensions.IntersectsLine(left, bot, right - left, top - bot, clipLeft, clipTop, clipLeft + clipWidth, clipTop + clipHeight))
               return true;
             break;
           // Handle single points.
@@ -3569,7 +3568,7 @@ namespace zaldaNia.Canvas.Drawing
             bot = Math.Min(Math.Min(qay, cy1), Math.Min(cy, cy2));
             right = Math.Max(Math.Max(qax, cx1), Math.Max(cx, cx2));
             top = Math.Max(Math.Max(qay, cy1), Math.Max(cy, cy2));
-            if (RectangleExtensions.IntersectsLine(clipLeft, clipTop, clipWidth, clipHeight, left, bot, right - left, top - bot))
+            if (RectangleExtensions.IntersectsLine(left, bot, right - left, top - bot, clipLeft, clipTop, clipLeft + clipWidth, clipTop + clipHeight))
               return true;
 
             break;

@@ -348,16 +348,15 @@ namespace zaldaNia.Support.Extensions {
       return ContainsPoint(xbounds - t, ybounds - t, wbounds + t + t, hbounds + t + t, x, y);
     }
 
-    internal static bool IntersectsLine(double x1, double y1, double w1, double h1, double x2, double y2, double w2, double h2) {
-      if (w2 < 0 || h2 < 0) return false;
-      if (w1 < 0 || h1 < 0) return false;
-      // Treats (x1,y1,w1,h1) as a segment from (x1,y1) to (x1+w1,y1+h1) and tests it against the
-      // box (x2,y2,w2,h2).
-      var outcodesType1 = ComputeOutcode(x2, y2, x2 + w2, y2 + h2, x1, y1);
+    internal static bool IntersectsLine(double xbounds, double ybounds, double wbounds, double hbounds, double x1, double y1, double x2, double y2) {
+      if (wbounds < 0 || hbounds < 0) return false;
+      // Tests the segment from (x1,y1) to (x2,y2), in either direction, against the box
+      // (xbounds,ybounds,wbounds,hbounds), as ClipLine takes them.
+      var outcodesType1 = ComputeOutcode(xbounds, ybounds, xbounds + wbounds, ybounds + hbounds, x1, y1);
       // If the start point lies inside the box, the segment intersects it.
       if (outcodesType1 == 0) return true;
 
-      var outcodesType2 = ComputeOutcode(x2, y2, x2 + w2, y2 + h2, x1 + w1, y1 + h1);
+      var outcodesType2 = ComputeOutcode(xbounds, ybounds, xbounds + wbounds, ybounds + hbounds, x2, y2);
       // This only rules out segments whose two ends lie outside on the same side; a segment that
       // passes a corner diagonally can still return true.
       return (outcodesType1 & outcodesType2) == 0;
