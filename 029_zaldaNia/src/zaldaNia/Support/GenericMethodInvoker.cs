@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Reflection;
+using System.Threading;
 
 namespace zaldaNia.Support
 {
@@ -49,8 +50,8 @@ namespace zaldaNia.Support
         private static MethodInfo[] methods;
 
         /// <summary>
-        /// Lazy fill with no locking; concurrent first calls may each build the array, and a reader
-        /// can see it before its slots are filled.
+        /// Lazy fill with no locking; concurrent first calls may each build the array, and it is
+        /// published only after its slots are filled.
         /// </summary>
         private static void CacheInvocationMethods()
         {
@@ -59,7 +60,7 @@ namespace zaldaNia.Support
             if (methods == null)
             {
                 // use one slot per "MN" method
-                methods = new MethodInfo[3];
+                var filled = new MethodInfo[3];
 
                 // search all declared and public instance methods
                 var typeMethods = typeof (GenericMethodInvoker<TResult, TParam>).GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
@@ -80,10 +81,11 @@ namespace zaldaNia.Support
                         if (name.StartsWith("M"))
                         {
                             // store the method 
-                            methods[name[1] - '1'] = methodInfo;
+                            filled[name[1] - '1'] = methodInfo;
                         }
                     }
                 }
+                Volatile.Write(ref methods, filled);
             }
         }
 
