@@ -103,8 +103,8 @@ namespace zaldaNia.Support
       EnsureInitialized(context, false);
       T result;
       var name = value;
-      // Context must not be null here, unlike in EnsureInitialized.
-      var parseContext = context.GetService(typeof(IParseContext)) as IParseContext;
+      // Context may be null here, as in EnsureInitialized.
+      var parseContext = context != null ? context.GetService(typeof(IParseContext)) as IParseContext : null;
       if (parseContext != null)
         name = MarkupNames.ResolveName(parseContext, name);
       if (_valuesByName.TryGetValue(name, out result))
@@ -112,7 +112,7 @@ namespace zaldaNia.Support
       // Lenient matching compares against normalized names only when the parse option allows.
       if (parseContext != null && parseContext.GetOption<bool>(ParseOptions.LenientNames))
       {
-        if (NormalizedValues.TryGetValue(name, out result))
+        if (NormalizedValues.TryGetValue(MarkupNames.Normalize(name), out result))
           return result;
       }
       // Unknown names give default(T), which is null for IArrow.
@@ -123,13 +123,13 @@ namespace zaldaNia.Support
     {
       EnsureInitialized(context, false);
       var name = value;
-      var parseContext = context.GetService(typeof(IParseContext)) as IParseContext;
+      var parseContext = context != null ? context.GetService(typeof(IParseContext)) as IParseContext : null;
       if (parseContext != null)
         name = MarkupNames.ResolveName(parseContext, name);
       if (_valuesByName.ContainsKey(name))
         return true;
       if (parseContext != null && parseContext.GetOption<bool>(ParseOptions.LenientNames))
-        return NormalizedValues.ContainsKey(name);
+        return NormalizedValues.ContainsKey(MarkupNames.Normalize(name));
       return false;
     }
   }
