@@ -394,10 +394,9 @@ namespace zaldaNia.Support {
                 if (t.Enabled) {
                   if (t.Target.Enabled && t.Recognize(sd, ea)) {
                     TakeTransition(t);
-                    // The method returns as soon as a transition is taken, so events that
-                    // callbacks queued during this event stay in the list unprocessed until the
-                    // next outer Run call.
-                    return;
+                    // The search stops as soon as a transition is taken, and events that
+                    // callbacks queued during this event are processed next in the drain loop.
+                    break;
                   }
                 }
               }
