@@ -152,7 +152,7 @@ namespace zaldaNia.Support
 // Methods
       public override int GetHashCode()
       {
-        return node.GetHashCode();
+        return node == null ? 0 : node.GetHashCode();
       }
 
       public override bool Equals(object obj)
@@ -486,7 +486,7 @@ namespace zaldaNia.Support
       set
       {
         // A value of zero is accepted and empties the engine.
-        if (size < 0)
+        if (value < 0)
           throw new ArgumentOutOfRangeException("value");
         if (size != value)
         {
