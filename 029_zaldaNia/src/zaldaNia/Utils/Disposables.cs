@@ -149,6 +149,10 @@ namespace zaldaNia.Utils
 		/// </summary>
 		public ConsumeTrackingDisposable BeginEdit(string key, string description)
 		{
+			if (undoEngine == null)
+			{
+				return BeginPropertyEdit<IModelItem>(key, description, GraphItems.GetAll(graph), null);
+			}
 			ConsumeTrackingDisposable engineEdit = undoEngine.BeginCompoundEdit(key, description);
 			ConsumeTrackingDisposable itemEdit = BeginPropertyEdit<IModelItem>(key, description, GraphItems.GetAll(graph), null);
 			return new CompoundDisposable(engineEdit, itemEdit);
