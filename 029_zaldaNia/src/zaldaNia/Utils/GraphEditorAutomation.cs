@@ -83,6 +83,7 @@ namespace zaldaNia.Utils
           if (HasNonOrthogonalEndSegment(section, orientations))
           {
             RemoveBends(graph, section, containsFunc, beforeRemove, afterRemove);
+            orientations.Invalidate(dat.Key);
             continue;
           }
           if (IsSmallSelfLoop(section, orientations))
@@ -90,6 +91,7 @@ namespace zaldaNia.Utils
             // A small self loop loses all its bends, not just the section, still filtered by
             // containsFunc.
             RemoveBends(graph, section[0].Owner.Bends, containsFunc, beforeRemove, afterRemove);
+            orientations.Invalidate(dat.Key);
             continue;
           }
 
