@@ -259,7 +259,7 @@ namespace zaldaNia.jalsaTro.GraphML.Folding {
 
                     if (edgeState.TargetPort.Tag != TagMode.NotSet)
                     {
-                        editor.SetSourcePortTag(edgeState.TargetPort.Tag);
+                        editor.SetTargetPortTag(edgeState.TargetPort.Tag);
                     }
 
                     IPortLocationModelParameter targetParameter = edgeState.TargetPort.LocationModelParameter;
