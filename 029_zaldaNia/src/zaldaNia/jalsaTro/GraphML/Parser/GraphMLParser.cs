@@ -179,9 +179,11 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
     {
       // A base URI set earlier by the caller is kept; only when none is set does the document's
       // own base URI fill it, which may still be empty for documents loaded without SetBaseUri.
+      bool baseUriFromDocument = false;
       if (string.IsNullOrEmpty(GetValue(SerializationProperties.BaseUri)))
       {
         SetValue(SerializationProperties.BaseUri, document.BaseUri);
+        baseUriFromDocument = true;
       }
 
       // A fresh context is made for each Parse call, so its store does not carry over between
@@ -189,7 +191,17 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
       IParseContext context = CreateContext(graph);
 
       var ctx = new GraphMLDocumentReader(this, elementFactory);
-      ctx.Process(context, document, graph);
+      try
+      {
+        ctx.Process(context, document, graph);
+      }
+      finally
+      {
+        if (baseUriFromDocument)
+        {
+          RemoveValue(SerializationProperties.BaseUri);
+        }
+      }
     }
 
     /// <summary>
