@@ -69,8 +69,13 @@ namespace zaldaNia.jalsaTro.GraphML.Writer
             PropertySettings cacheData;
             // The cache is keyed by PropertyInfo, so the first owner instance determines the
             // cached default value and visibility for all later owners of that property. The
-            // static dictionary has no locking.
-            if (cache.TryGetValue(propertyInfo, out cacheData))
+            // static dictionary is accessed under a lock.
+            bool cached;
+            lock (cache)
+            {
+                cached = cache.TryGetValue(propertyInfo, out cacheData);
+            }
+            if (cached)
             {
                 data = cacheData;
                 return;
@@ -163,7 +168,10 @@ namespace zaldaNia.jalsaTro.GraphML.Writer
             settings.SetSerializer(s);
             // The constructor that wins a concurrent race overwrites the cache entry; settings are
             // rebuilt in full, so entries stay consistent.
-            cache[propertyInfo] = data = settings;
+            lock (cache)
+            {
+                cache[propertyInfo] = data = settings;
+            }
         }
         #endregion
 
@@ -274,14 +282,13 @@ namespace zaldaNia.jalsaTro.GraphML.Writer
             get
             {
                 // The getter is read at most once; a later value change on the owner is not seen,
-                // and the flag is set before the read, so after a failed read later calls return
-                // null without retrying.
+                // and the flag is set only after a successful read, so a failed read is retried.
                 if (!valueIsSet)
                 {
-                    valueIsSet = true;
                     try
                     {
                         value = AttributeReader.Get(propertyInfo, ownerInstance);
+                        valueIsSet = true;
                     }
                     catch (Exception t)
                     {
