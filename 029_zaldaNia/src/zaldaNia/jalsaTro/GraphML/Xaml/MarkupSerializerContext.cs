@@ -91,18 +91,25 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
 				return rh;
 			}
 
-			// Fallback for subclasses and implementers. The first assignable key in enumeration
-			// order wins. A runtime type object matches both the MemberInfo and Type keys, so the
-			// converter it gets depends on that order.
+			// Fallback for subclasses and implementers. The most specific assignable key wins,
+			// so a runtime type object gets the Type converter rather than the MemberInfo one.
+			Type bestKey = null;
+			ValueSerializer best = null;
 			foreach (KeyValuePair<Type, ValueSerializer> pair in serializers)
 			{
 				Type key = pair.Key;
-				if (key.IsAssignableFrom(type))
+				if (key.IsAssignableFrom(type) && (bestKey == null || bestKey.IsAssignableFrom(key)))
 				{
-					ValueSerializer value = pair.Value;
-					serializers[key] = value;
-					return value;
+					bestKey = key;
+					best = pair.Value;
 				}
+			}
+			if (best != null)
+			{
+				Type key = bestKey;
+				ValueSerializer value = best;
+				serializers[key] = value;
+				return value;
 			}
 
 			// Arrays of primitive or enum elements get a new generic array serializer on each
