@@ -25,7 +25,7 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
         var sb = new StringBuilder();
         var xw = XmlWriter.Create(sb);
         xw.WriteStartElement("Container");
-        var converter = TypeDescriptor.GetConverter(item, true);
+        var converter = item != null ? TypeDescriptor.GetConverter(item, true) : null;
         var typeDesriptorContext = new GraphMLWriteContextServiceProvider(context);
 
         // if the type supports converting to a markup extension
