@@ -206,7 +206,8 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
               continue;
             }
             
-            if (name == "Key" && XmlNodeHelper.Namespace(child) == "http://www.zaldania.com/xml/jalsatro-common/markup/2.0")
+            if (name == "Key" && (XmlNodeHelper.Namespace(child) == "http://www.zaldania.com/xml/jalsatro-common/markup/2.0" ||
+                                  XmlNodeHelper.Namespace(child) == "http://schemas.microsoft.com/winfx/2006/xaml"))
               continue;
 
             unknownChildNodesToContent.Add(child);
@@ -278,7 +279,7 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
         {
           object result = ParseContextExtensions.Deserialize<object>(context, element);
 
-          if(expectedType.IsAssignableFrom(result.GetType()))
+          if(result != null && expectedType.IsAssignableFrom(result.GetType()))
             return result;
         }
       }
