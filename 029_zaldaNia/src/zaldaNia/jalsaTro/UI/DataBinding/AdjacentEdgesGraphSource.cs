@@ -728,7 +728,7 @@ namespace zaldaNia.jalsaTro.UI.DataBinding
                 // Without node ids, the other endpoint is the business object itself, and it is
                 // added to the graph on demand even if it is not in Nodes; such extra nodes are
                 // later removed by RemoveBusinessObject once nothing references them.
-                if (nodesMap[otherBusinessObject] == null)
+                if (otherBusinessObject != null && nodesMap[otherBusinessObject] == null)
                 {
                     AddBusinessObject(otherBusinessObject);
                 }
@@ -902,7 +902,7 @@ namespace zaldaNia.jalsaTro.UI.DataBinding
             INode node = GetNode(businessObject);
             // With dynamic updates, each node's edge collection gets its own view and handler, so
             // later adds, removes and resets of that collection update the graph.
-            if (DynamicUpdates)
+            if (DynamicUpdates && edgesEnum != null)
             {
                 ICollectionView notifyingCollection = CreateCollectionView(edgesEnum);
                 // The handler is held in an array so the anonymous method can refer to itself and
@@ -956,8 +956,7 @@ namespace zaldaNia.jalsaTro.UI.DataBinding
                     };
                 notifyingCollection.CollectionChanged += handlers[0];
             }
-            // A null edge collection creates no edges but, with dynamic updates, still gets a
-            // view.
+            // A null edge collection creates no edges and gets no view.
             if (edgesEnum != null)
             {
                 foreach (object edge in edgesEnum)
@@ -1127,9 +1126,9 @@ namespace zaldaNia.jalsaTro.UI.DataBinding
                 hasUpdates = true;
                 return;
             }
-            // sourceAndTargetNodes is not cleared here; entries of edges from the previous build
-            // stay in the map keyed by edges no longer in the graph.
+            // All maps, including sourceAndTargetNodes, are cleared together with the graph.
             Graph.Clear();
+            sourceAndTargetNodes.Clear();
             nodesMap.Clear();
             nodeIdMap.Clear();
             edgesMap.Clear();
@@ -1475,9 +1474,12 @@ namespace zaldaNia.jalsaTro.UI.DataBinding
                     {
                         // Each edge object of the old collection is removed from this node's side
                         // before the new collection is applied.
-                        foreach (object edgeBusinessObject in a.OldValue)
+                        if (a.OldValue != null)
                         {
-                            RemoveEdge(edgeBusinessObject, incoming);
+                            foreach (object edgeBusinessObject in a.OldValue)
+                            {
+                                RemoveEdge(edgeBusinessObject, incoming);
+                            }
                         }
                         UpdateEdges(a.NewValue, businessObjectForNode, incoming);
                     }
