@@ -545,7 +545,7 @@ namespace zaldaNia.jalsaTro.UI.DataBinding
     private void ObserveRelated(object businessObject, IEnumerable related, bool incoming)
     {
       var node = GetNodeFor(businessObject);
-      if (DynamicUpdates)
+      if (DynamicUpdates && related != null)
       {
         ICollectionView view = CreateCollectionView(related);
         NotifyCollectionChangedEventHandler[] handlerHolder = new NotifyCollectionChangedEventHandler[1];
@@ -920,6 +920,7 @@ namespace zaldaNia.jalsaTro.UI.DataBinding
 
       nodes.Clear();
       groupNodes.Clear();
+      edgePairs.Clear();
 
       // Groups are added before nodes, so that CreateNode and AddGroup can find parent groups in
       // groupNodes. A group whose parent group is not yet mapped lands at the hierarchy root.
@@ -971,7 +972,7 @@ namespace zaldaNia.jalsaTro.UI.DataBinding
           }
           foreach (var oldObject in args.OldValue)
           {
-            UnrelateNode(GetNodeFor(oldObject), oldObject, incoming);
+            UnrelateNode(GetNodeFor(businessObject), oldObject, incoming);
           }
           ObserveRelated(businessObject, args.NewValue, incoming);
         });
