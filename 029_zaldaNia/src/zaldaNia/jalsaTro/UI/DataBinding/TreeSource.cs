@@ -260,7 +260,7 @@ namespace zaldaNia.jalsaTro.UI.DataBinding
     {
       if (ChildBinding != null)
       {
-        foreach (INode child in new List<INode>(Graph.GetPredecessors(parent)))
+        foreach (INode child in new List<INode>(Graph.GetSuccessors(parent)))
         {
           RemoveChildItem(GetBusinessObject(child));
         }
@@ -271,7 +271,7 @@ namespace zaldaNia.jalsaTro.UI.DataBinding
     {
       if (ChildBinding != null)
       {
-        foreach (INode child in new List<INode>(Graph.GetPredecessors(parent)))
+        foreach (INode child in new List<INode>(Graph.GetSuccessors(parent)))
         {
           object businessObject = GetBusinessObject(child);
           if (!IsInItemSourceCollection(NodesSource, businessObject))
