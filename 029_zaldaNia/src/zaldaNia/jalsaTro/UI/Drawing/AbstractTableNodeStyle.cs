@@ -118,7 +118,8 @@ namespace zaldaNia.jalsaTro.UI.Drawing
       }
 
       /// <summary>
-      /// CreateVisual, UpdateVisual and GetBounds use the node passed to the most recent call here.
+      /// CreateVisual, UpdateVisual and GetBounds use the node passed to the most recent call here
+      /// or to GetBoundsProvider.
       /// </summary>
       public IVisualCreator GetVisualCreator(INode item, INodeStyle style) {
         this.node = item;
@@ -126,6 +127,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
       }
 
       public IBoundsProvider GetBoundsProvider(INode item, INodeStyle style) {
+        this.node = item;
         return this;
       }
 
@@ -438,12 +440,11 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     }
 
     private int UpdateSelfDrawing(IStripe stripe, CanvasLayer parent, IPaintContext context, int index) {
-      // The child at index is the visual that this stripe produced in CreateVisual, given the same
-      // traversal order and the unchanged modification count.
-      Visual oldVisual = parent.Children[index];
-
       IVisualCreator visualCreator = LookupExtensions.Get<IVisualCreator>(stripe);
       if (visualCreator != null) {
+        // The child at index is the visual that this stripe produced in CreateVisual, given the same
+        // traversal order and the unchanged modification count.
+        Visual oldVisual = parent.Children[index];
 
         Visual newVisual = visualCreator.UpdateVisual(context, oldVisual);
         if (oldVisual != newVisual) {
