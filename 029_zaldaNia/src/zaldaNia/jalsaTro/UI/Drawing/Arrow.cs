@@ -485,8 +485,8 @@ namespace zaldaNia.jalsaTro.UI.Drawing {
         double length,
         Pen stroke, Brush brush) : base(anchor, direction, length) {
         using (StreamGeometryContext ggClip = arrowPath.Open()) {
-          // Fill is enabled only when a brush is given. Otherwise the geometry is an outline only.
-          ggClip.BeginFigure(controlPoints[0], isFilled: brush != null, isClosed: true);
+          // The figure is always fillable, so a brush assigned later still fills it.
+          ggClip.BeginFigure(controlPoints[0], isFilled: true, isClosed: true);
           for (int i = 1; i < controlPoints.Length; i++) {
             Point point = controlPoints[i];
             ggClip.LineTo(point, isStroked: true, isSmoothJoin: true);
@@ -701,9 +701,8 @@ namespace zaldaNia.jalsaTro.UI.Drawing {
 
       /// <inheritdoc/>
       public override RectD GetBounds(ICanvasContext ctx) {
-        // Half-width of d, which is below the d·√2 diagonal reach, so this box may not cover the
-        // arm tips when direction is not axis-aligned.
-        double diameter = BASE_DIAMETER * Scale;
+        // Half-width of d·(|dx|+|dy|), which covers the arm tips for any direction.
+        double diameter = BASE_DIAMETER * Scale * (System.Math.Abs(direction.X) + System.Math.Abs(direction.Y));
         return new RectD(anchor.X - diameter, anchor.Y - diameter, diameter * 2, diameter * 2);
       }
 
