@@ -56,9 +56,15 @@ namespace zaldaNia.jalsaTro.UI.Drawing
             ArrowControl arrowControl = null;
             if (Children.Count > 0)
             {
-                // Only the first child is used; if it is some other element a new arrow is
-                // appended and the first child is left unarranged.
-                arrowControl = Children[0] as ArrowControl;
+                // The first ArrowControl child is used; other children are left unarranged.
+                foreach (var child in Children)
+                {
+                    arrowControl = child as ArrowControl;
+                    if (arrowControl != null)
+                    {
+                        break;
+                    }
+                }
             }
             if (arrowControl == null)
             {
