@@ -286,9 +286,10 @@ namespace zaldaNia.jalsaTro.UI.Drawing
         var key = radius > 16d ? 16 : (int) Math.Round(radius);
         // Entries are weak references, so an image set no longer held by any visual can be
         // collected. A dead entry is rebuilt and overwritten here instead of returning null.
-        if (cache.ContainsKey(key) && cache[key].Target != null)
+        var target = cache.ContainsKey(key) ? cache[key].Target as BevelImageSet : null;
+        if (target != null)
         {
-          result = cache[key].Target as BevelImageSet;
+          result = target;
         }
         else
         {
@@ -727,10 +728,10 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 
       internal void DrawCornerImages(CanvasLayer container, double x, double y, double width, double height)
       {
-        if (imageSet == null)
+        if (imageSet == null || !imageSet.MatchesRadius(Math.Min(radius, 16d)))
         {
-          // The image set is fetched once per visual and then held strongly, which keeps its cache
-          // entry alive.
+          // The image set is fetched once per visual and radius and then held strongly, which keeps
+          // its cache entry alive.
           imageSet = imageCache.GetImageSet(radius);
         }
         imageSet.AddShadowImages(container, x, y, width, height, radius);
