@@ -279,9 +279,8 @@ namespace zaldaNia.jalsaTro.UI.Drawing
         }
       }
 
-      // Reads the style property directly rather than GetButtonLocationParameter, so overrides of
-      // that method do not affect updates.
-      labelWrapper.LabelModelParameter = style.ButtonLocationParameter;
+      // Uses GetButtonLocationParameter, so overrides of that method also apply to updates.
+      labelWrapper.LabelModelParameter = GetButtonLocationParameter();
       // Restores the size stored in CreateVisual; the button is not measured again.
       labelWrapper.PreferredSize = WindowsExtensions.GetData<SizeD>(toggle);
       ((Rectangle) ((DefaultNode) labelWrapper.Owner).Layout).Set(Layout);
