@@ -54,8 +54,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
       PenKey = new ComponentResourceKey(typeof(EdgeSelectionRenderer), "Pen");
       BendTemplateKey = new ComponentResourceKey(typeof(EdgeSelectionRenderer), "BendTemplateKey");
 
-      // A 3 px light gray line; GetBounds inflates by this pen's thickness even when a resource
-      // pen is used instead.
+      // A 3 px light gray line; GetBounds inflates by the thickness of whichever pen is used.
       PEN = new Pen(Brushes.LightGray, 3) { MiterLimit = 1.6f };
       PEN.Freeze();
       // Taken from the shared resource dictionary; if the entry is missing or is not a Drawing,
@@ -122,7 +121,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
       }
 
       /// <summary>
-      /// Calculates the bounds of the edge visual using the shared pen dimensions.
+      /// Calculates the bounds of the edge visual using the pen dimensions.
       /// Uses the <paramref name="ctx"/> zoom level to scale the visual appropriately.
       /// </summary>
       public RectD GetBounds(ICanvasContext ctx)
@@ -134,7 +133,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
           RectD pdb = p.GetBounds();
           // Dividing by zoom keeps the padding constant on screen; at zoom 2 a 3 px pen adds 1.5
           // world units on each side.
-          RectD shThickness = pdb.Inflate(PEN.Thickness / ctx.Zoom);
+          RectD shThickness = pdb.Inflate((pen ?? PEN).Thickness / ctx.Zoom);
           result = shThickness;
         }
         // Bends are added separately so their markers stay inside the bounds even if the path
