@@ -196,7 +196,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
             get { return innerStyle; }
             // A null value throws, so the inner style is never null once the constructor has
             // checked it.
-            set { innerStyle = value??throw new ArgumentNullException("value cannot be null!", "value"); }
+            set { innerStyle = value??throw new ArgumentNullException("value", "value cannot be null!"); }
         }
 
         /// <summary>
