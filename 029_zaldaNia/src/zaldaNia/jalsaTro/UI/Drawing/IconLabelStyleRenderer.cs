@@ -140,6 +140,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
             var image = visualGroup.Children[1] as System.Windows.Controls.Image;
             if (image != null)
             {
+              image.Source = GetIcon();
               if (!WindowsExtensions.GetData<SizeD>(image).Equals(iconSize))
               {
                 image.Width = iconSize.Width;
