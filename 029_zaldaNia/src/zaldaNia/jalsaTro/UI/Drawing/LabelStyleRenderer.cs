@@ -129,7 +129,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
         public override Visual UpdateVisual(IPaintContext ctx, Visual oldVisual)
         {
             UIElement old = oldVisual as UIElement;
-            if (old == null)
+            if (old == null || layout.Width < 0 || layout.Height < 0)
             {
                 return CreateVisual(ctx);
             }
@@ -276,9 +276,14 @@ namespace zaldaNia.jalsaTro.UI.Drawing
             double vx = layout.UpX;
             double vy = layout.UpY;
             // This maps the anchor-relative point into label coordinates using the right vector
-            // (-vy, vx) and the up vector. With up (0, -1), the point (3, -2) becomes (3, 2), so y
-            // grows downwards as it does in the outline box.
-            PointD p2 = new PointD(p.X * -vy + p.Y * vx, p.X * vx + p.Y * vy);
+            // (-vy, vx) and the up vector. With up (0, -1), the point (3, -2) becomes (3, h - 2), so y
+            // grows downwards as it does in the outline box. A flipped label is drawn turned by a
+            // half turn, so both axes are mirrored back.
+            PointD p2 = new PointD(p.X * -vy + p.Y * vx, h - (p.X * vx + p.Y * vy));
+            if (IsAutoFlip() && vy > 0.0)
+            {
+                p2 = new PointD(w - p2.X, h - p2.Y);
+            }
 
             if (nodeBox.Contains(p2, ctx.HitTestRadius))
             {
