@@ -233,8 +233,8 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 					Width = Math.Max(0, width);
 				if (Height != height)
 					Height = Math.Max(0, height);
-				// Bounds come straight from the layout, not from the clamped size.
-				WindowsExtensions.SetBounds(this, RectangleExtensions.ToRectD(node.Layout).ToRect());
+				// Bounds use the layout's position and the clamped size.
+				WindowsExtensions.SetBounds(this, new Rect(node.Layout.X, node.Layout.Y, Math.Max(0, width), Math.Max(0, height)));
 			}
 		}
 	}
