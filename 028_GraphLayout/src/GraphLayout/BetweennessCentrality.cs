@@ -86,9 +86,8 @@ namespace GraphLayout
                 foreach (GraphCore.IEdge edge in context.Edges)
                 {
                     double weight = context.Weights[edge];
-                    // This rejects zero and negative weights. A NaN weight fails both tests and is
-                    // not rejected here.
-                    if (weight <= 0.0)
+                    // This rejects zero, negative and NaN weights.
+                    if (weight <= 0.0 || double.IsNaN(weight))
                     {
                         throw new InvalidOperationException("Edge weights for betweenness centrality must be finite and positive.");
                     }
