@@ -139,9 +139,9 @@ namespace zaldaNia.jalsaTro.UI.Model {
                 if(owningTable != null) {
                     var rowIndex = _GetRowIndex(node, owningTable);
                     var columnIndex = _GetColumnIndex(node, owningTable);
-                    // The index methods return 0 rather than a negative value when nothing
-                    // matches, so a node whose center lies outside every strip lands in the first
-                    // strip instead of reaching this throw.
+                    // The index methods return the table's first strip rather than a negative
+                    // value when nothing matches, so a node whose center lies outside every strip
+                    // lands there instead of reaching this throw.
                     if(rowIndex < 0 || columnIndex < 0) {
                         throw new ArgumentException("Found no row or column for node!! " + node);
                     }
@@ -416,9 +416,8 @@ namespace zaldaNia.jalsaTro.UI.Model {
                 index++;
                 start = end;
             }
-            // A center left of or beyond every column falls back to the first grid column, not to
-            // the table's own offset.
-            return 0;
+            // A center left of or beyond every column falls back to the table's first column.
+            return HorizontalLayout ? 0 : layoutData.TableOffsetMap[proxyTable];
         }
         /// <summary>
         /// This is the row counterpart of _GetColumnIndex. In a horizontal layout, rows are per
@@ -449,8 +448,8 @@ namespace zaldaNia.jalsaTro.UI.Model {
                 index++;
                 start = end;
             }
-            // This fallback also ignores the table's offset.
-            return 0;
+            // A center outside every row falls back to the table's first row.
+            return HorizontalLayout ? layoutData.TableOffsetMap[proxyTable] : 0;
         }
         /// <summary>
         /// Builds the row segments shared by all tables and one run of column segments per table.
