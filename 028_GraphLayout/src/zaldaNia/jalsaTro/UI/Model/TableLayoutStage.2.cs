@@ -155,8 +155,8 @@ namespace zaldaNia.jalsaTro.UI.Model
 				{
 					a = GetRowIndex ( node, parentTable );
 					b = GetColumnIndex ( node, parentTable );
-					// GetRowIndex and GetColumnIndex return 0 rather than -1 when nothing matches,
-					// so in practice this check does not trigger for them.
+					// GetRowIndex and GetColumnIndex return the table's first row or column rather
+					// than -1 when nothing matches, so in practice this check does not trigger for them.
 					if ( a < 0 || b < 0 ) throw new System.ArgumentException ( "Found no row or column for node!! " + node );
 					cellIds [ node ] = partitionGrid.msnkmqbsiakq ( a, b );
 				}
@@ -705,7 +705,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 				cumulativeWidth += width;
 				firstIndex++;
 			}
-			return 0;
+			return HorizontalLayout ? 0 : builder.TableOffsets [ topMostTable ];
 		}
 		private int GetRowIndex ( INode node, ITable table )
 		{
@@ -728,7 +728,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 				cumulativeHeight += height;
 				firstIndex++;
 			}
-			return 0;
+			return HorizontalLayout ? builder.TableOffsets [ topMostTable ] : 0;
 		}
 		private class TableGraphBuilder
 		{
