@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -9,13 +10,16 @@ using JetBrains.Application.UI.Actions.ActionManager;
 using JetBrains.Application.UI.ActionsRevised.Shortcuts;
 using JetBrains.Application.UI.ToolWindowManagement;
 using JetBrains.Application.UI.UIAutomation;
+using JetBrains.DataFlow;
 using JetBrains.Lifetimes;
 using JetBrains.MelbeTra.Features.Internal.QuickStart;
 using JetBrains.MelbeTra.Psi;
+using JetBrains.MelbeTra.Psi.Caches;
 using JetBrains.MelbeTra.Psi.Files;
 using JetBrains.ProjectModel;
 using JetBrains.ProjectModel.Impl;
 using JetBrains.PsiFeatures.UIInteractive.Features.Internal.QuickStart;
+using JetBrains.Threading;
 using JetBrains.UI.Controls.Browser;
 using JetBrains.Util;
 using NUnit.Framework;
@@ -72,6 +76,47 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Tests
       StringAssert.Contains("Page Search.html couldn't be loaded.", view.DocumentText, "the caches are idle: the page itself");
       view.FollowLocalLink("nowhere");
       StringAssert.Contains("Page Search.html couldn't be loaded.", view.DocumentText, "a link without a target is not followed");
+
+      lifetime.Terminate();
+    }
+
+    private sealed class BuildingCaches : PsiServices, IPsiCachesState
+    {
+      public BuildingCaches() : base(new PsiFiles())
+      {
+      }
+
+      public IProperty<bool> IsInitialUpdateFinished { get; } = new Property<bool>("caches", false);
+    }
+
+    [Test]
+    public void APageWaitingForTheCachesIsReplacedByTheLastLinkFollowed()
+    {
+      var lifetime = new LifetimeDefinition();
+      var solution = new SolutionElement(FileSystemPath.Parse(Path.Combine(Path.GetTempPath(), "quickstart.sln")), null, null, null, null);
+      var locks = new ShellLocks();
+      var toolWindows = new ToolWindowManager();
+      var descriptor = new QuickStartManagerToolWindowDescriptor();
+      var caches = new BuildingCaches();
+      var container = new ComponentContainer(lifetime.Lifetime, "Solution");
+      foreach (var component in new object[]
+               {
+                 solution, new SolutionOwner(), locks, new UIApplication(locks), toolWindows, descriptor, new ActionManager(), new Hooks(),
+                 caches, new Shortcuts()
+               })
+        container.Register(component);
+      SolutionModelEx.AttachComponentContainer(solution, container);
+      container.Create(typeof(QuickStartManager));
+      var window = toolWindows.Classes[descriptor].Show(true);
+      var view = ((Control) ((EitherControl) window.Content).Control).Controls.OfType<HtmlViewControl>().Single();
+
+      // Two pages that need the caches are asked for while they build: the one asked for last shows once they are built.
+      view.FollowLocalLink("page:Search");
+      view.FollowLocalLink("page:Navigation");
+      StringAssert.Contains("Page WaitForCaches.html couldn't be loaded.", view.DocumentText);
+      caches.IsInitialUpdateFinished.Value = true;
+      JetDispatcher.Run(TimeSpan.FromSeconds(1.6));
+      StringAssert.Contains("Page Navigation.html couldn't be loaded.", view.DocumentText);
 
       lifetime.Terminate();
     }
