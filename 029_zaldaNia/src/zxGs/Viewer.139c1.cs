@@ -907,6 +907,10 @@ namespace zxGs
 					// the new parent. A new parent that is this item or one of its descendants is
 					// rejected.
 					CanvasObjectGroup newParent = (CanvasObjectGroup)value;
+					if (newParent.tree != tree)
+					{
+						throw new InvalidOperationException("Group not part of this CanvasObjectTree!");
+					}
 					for (uVeZ group = newParent; group != null; group = group.Group)
 					{
 						if (group == this)
@@ -964,6 +968,17 @@ namespace zxGs
 				{
 					throw new InvalidOperationException("Cannot insert before root group.");
 				}
+				if (reference.tree != tree)
+				{
+					throw new InvalidOperationException("ICanvasObject not part of this CanvasObjectTree!");
+				}
+				for (uVeZ group = reference.parent; group != null; group = group.Group)
+				{
+					if (group == this)
+					{
+						throw new InvalidOperationException("Cannot make this item a child of itself!");
+					}
+				}
 				parent.Unlink(this);
 				reference.parent.InsertBelow(this, reference);
 				tree.k390(this);
@@ -984,6 +999,17 @@ namespace zxGs
 				if (reference.parent == null)
 				{
 					throw new InvalidOperationException("Cannot insert after root group.");
+				}
+				if (reference.tree != tree)
+				{
+					throw new InvalidOperationException("ICanvasObject not part of this CanvasObjectTree!");
+				}
+				for (uVeZ group = reference.parent; group != null; group = group.Group)
+				{
+					if (group == this)
+					{
+						throw new InvalidOperationException("Cannot make this item a child of itself!");
+					}
 				}
 				parent.Unlink(this);
 				reference.parent.InsertAbove(this, reference);
