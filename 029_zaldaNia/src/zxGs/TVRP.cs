@@ -119,8 +119,14 @@ namespace zxGs
                 // instead of firing on every frame for no work.
                 if (Step() || !running)
                 {
-                    renderingHooked = false;
-                    CompositionTarget.Rendering -= OnRendering;
+                    lock (gate)
+                    {
+                        if (animations.Count == 0 || !running)
+                        {
+                            renderingHooked = false;
+                            CompositionTarget.Rendering -= OnRendering;
+                        }
+                    }
                 }
             }
             // Only one idle callback is queued at a time, so a busy dispatcher does not pile up
@@ -222,30 +228,32 @@ namespace zxGs
         private void CompleteAll(bool finalizing)
         {
             Exception exception = null;
+            RunningAnimation[] pending;
             Dictionary<jVVj, RunningAnimation> gate = animations;
             lock (gate)
             {
-                foreach (RunningAnimation entry in animations.Values)
+                pending = animations.Values.ToArray();
+                animations.Clear();
+            }
+            foreach (RunningAnimation entry in pending)
+            {
+                try
                 {
-                    try
+                    // From the finalizer the dispatcher may be gone, so completions run inline
+                    // instead of being marshalled.
+                    if (!finalizing && !dispatcher.CheckAccess())
                     {
-                        // From the finalizer the dispatcher may be gone, so completions run inline
-                        // instead of being marshalled.
-                        if (!finalizing && !dispatcher.CheckAccess())
-                        {
-                            dispatcher.Invoke(DispatcherPriority.Normal, new Action(entry.Complete));
-                        }
-                        else
-                        {
-                            entry.Complete();
-                        }
+                        dispatcher.Invoke(DispatcherPriority.Normal, new Action(entry.Complete));
                     }
-                    catch (Exception e)
+                    else
                     {
-                        exception = e;
+                        entry.Complete();
                     }
                 }
-                animations.Clear();
+                catch (Exception e)
+                {
+                    exception = e;
+                }
             }
             if (exception != null && !finalizing)
             {
