@@ -170,7 +170,7 @@ namespace zaldaNia.Canvas.Input
           contextMenu.Closed -= HandleMenuClosed;
           ReleaseOwnership();
         }
-        contextMenu = value;
+        contextMenu = value ?? (this.Canvas != null ? CreateMenu() : null);
 
         if (contextMenu != null )
         {
