@@ -99,7 +99,7 @@ namespace zaldaNia.Canvas.Input
                     // without an owner.
                     if (contextMenu.IsVisible)
                     {
-                        contextMenu.Visibility = Visibility.Collapsed;
+                        contextMenu.IsOpen = false;
                     }
                     contextMenu.Closed -= OnMenuClosed;
                     biqkhajlgnfm();
