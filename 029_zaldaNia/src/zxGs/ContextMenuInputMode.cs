@@ -345,14 +345,14 @@ namespace zxGs
 				{
 					if (contextMenu.IsVisible)
 					{
-						// A menu that is being replaced is collapsed and unhooked, so its Closed
-						// event no longer releases the controller.
-						contextMenu.Visibility = Visibility.Collapsed;
+						// A menu that is being replaced is closed, then unhooked, so its later Closed
+						// events no longer release the controller.
+						contextMenu.IsOpen = false;
 					}
 					contextMenu.Closed -= OnMenuClosed;
 					ReleaseController();
 				}
-				contextMenu = value;
+				contextMenu = value ?? (Canvas != null ? CreateMenu() : null);
 				if (contextMenu == null)
 				{
 					return;
@@ -399,9 +399,9 @@ namespace zxGs
 			{
 				source = xgsb.Keyboard;
 			}
-			// Ignores requests from other elements, and requests made while someone else's menu is
-			// set on the canvas.
-			if (eventArgs.Source != Canvas || Canvas.ContextMenu != contextMenu)
+			// Ignores requests from other elements, unless all menus are suppressed while inactive,
+			// and requests made while someone else's menu is set on the canvas.
+			if ((eventArgs.Source != Canvas && (controller.Active || !SuppressAllMenusWhenInactive)) || Canvas.ContextMenu != contextMenu)
 			{
 				return;
 			}
