@@ -346,9 +346,9 @@ namespace zxGs {
             machine.OVfS(prepared, machine.e(), new dVfz(IsReleasedTouch));
             machine.WVf0(dragging, dragging, new dVfz(IsDraggedTouch), new RVLW(ContinueMove));
             machine.WVf0(dragging, machine.e(), new dVfz(IsReleasedTouch), new RVLW(FinishAndDisarm));
-            // A touch drag in snappingOff returns to dragging, so touch input re-enables snapping
-            // without the enable recognizer.
-            machine.WVf0(snappingOff, dragging, new dVfz(IsDraggedTouch), new RVLW(ContinueMove));
+            // A touch drag in snappingOff stays there, like a mouse drag, so snapping comes back
+            // only through the enable recognizer.
+            machine.WVf0(snappingOff, snappingOff, new dVfz(IsDraggedTouch), new RVLW(ContinueMove));
             machine.WVf0(snappingOff, machine.e(), new dVfz(IsReleasedTouch), new RVLW(FinishAndDisarm));
         }
 
