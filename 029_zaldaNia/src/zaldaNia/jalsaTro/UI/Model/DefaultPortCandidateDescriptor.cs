@@ -342,7 +342,7 @@ namespace zaldaNia.jalsaTro.UI.Model
       // One extra view unit of margin. For example, at zoom 2 the value is (30+1)/2, which with
       // integer s is integer division and gives 15.
       double d = ((s + 1) / ctx.Zoom);
-      return clip.Intersects(new RectD(location.X - d, location.Y - d, d, d));
+      return clip.Intersects(new RectD(location.X - d * 0.5, location.Y - d * 0.5, d, d));
     }
 
     /// <summary>
