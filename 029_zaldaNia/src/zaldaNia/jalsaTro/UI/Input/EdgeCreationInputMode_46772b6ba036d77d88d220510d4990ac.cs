@@ -61,8 +61,8 @@ namespace zaldaNia.jalsaTro.UI.Input {
                     RectD[] corners = new RectD[] {
                         RectD.FromCenter(RectangleExtensions.GetLocation(sourceNode.Layout), borderSize),
                         RectD.FromCenter(RectangleExtensions.GetTopRight(sourceNode.Layout), borderSize),
-                        RectD.FromCenter(RectangleExtensions.GetBottomLeft(sourceNode.Layout), borderSize),
-                        RectD.FromCenter(RectangleExtensions.GetBottomRight(sourceNode.Layout), borderSize)
+                        RectD.FromCenter(RectangleExtensions.GetBottomRight(sourceNode.Layout), borderSize),
+                        RectD.FromCenter(RectangleExtensions.GetBottomLeft(sourceNode.Layout), borderSize)
                     };
                     // Corners are tested before sides, so a port near a corner is treated as a
                     // corner and gets one of its two outward directions, chosen from the drag
@@ -77,7 +77,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
                         return direction == CompassDirection.North || direction == CompassDirection.East ? CompassDirection.East : CompassDirection.South;
                     }
                     if (corners[3].Contains(sourceLocation)) {
-                        return direction == CompassDirection.North || direction == CompassDirection.West ? CompassDirection.East : CompassDirection.South;
+                        return direction == CompassDirection.North || direction == CompassDirection.West ? CompassDirection.West : CompassDirection.South;
                     }
                     // Sides must stay in the same order as the CompassDirection values, because
                     // the loop below casts the array index straight to the direction.
@@ -118,7 +118,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
             if (direction == CompassDirection.North || direction == CompassDirection.South) {
                 return dragVector.X > 0d ? CompassDirection.East : CompassDirection.West;
             }
-            return dragVector.Y > 0d ? CompassDirection.North : CompassDirection.South;
+            return dragVector.Y > 0d ? CompassDirection.South : CompassDirection.North;
         }
 
         /// <summary>
