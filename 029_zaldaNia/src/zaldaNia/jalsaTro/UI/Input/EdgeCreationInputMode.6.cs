@@ -65,7 +65,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
         PointD p = DragPoint.ToPointD();
         // The snap type is reported only if the final point equals the snapped location. If the
         // point was moved elsewhere, for example onto a candidate, it is reported as not snapped.
-        SnapTypes snapType = p == dragLocation ? snapState.SnapType : SnapTypes.NotSnapped;
+        SnapTypes snapType = p == snapState.Location ? snapState.SnapType : SnapTypes.NotSnapped;
         dragHandler.Dragged( location, new SnapState( p, snapType ) );
       }
     }
