@@ -402,7 +402,7 @@ namespace zaldaNia.Canvas.Input {
 		}
 		public virtual void CancelDrag()
 		{
-			if (IsInitialized) {
+			if (IsInitialized || IsInitializing) {
 				Reset();
 			}
 		}
