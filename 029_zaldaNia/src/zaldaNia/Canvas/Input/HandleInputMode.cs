@@ -905,7 +905,7 @@ namespace zaldaNia.Canvas.Input {
       machine.AddTransition( deniedState, allowedState, EnableSnapping, SnappingEnabled );
       machine.AddTransition( deniedState, deniedState, IsDragged, HandleDragUpdate );
       machine.AddTransition( deniedState, machine.StartState, Canceled, CancelDrag );
-      machine.AddTransition( deniedState, machine.StartState, Canceled, CancelDrag );
+      machine.AddTransition( deniedState, machine.StartState, CancelEventRecognizer, CancelDrag );
       machine.AddTransition( deniedState, armedState, Released, FinishDrag );
     }
 
