@@ -1177,18 +1177,22 @@ namespace zaldaNia.jalsaTro.UI.DataBinding
     #region Node/Edge handling
 
     /// <summary>
-    /// With LazyNodeDefinition on, removing an edge also releases one reference on each end. This
-    /// can remove end nodes that were created only for edges.
+    /// With LazyNodeDefinition on and no node id binding, removing an edge also releases one
+    /// reference on each end. This can remove end nodes that were created only for edges.
     /// </summary>
     void RemoveEdge(object businessObject)
     {
       IEdge toRemove = edgeBusinessObjectMap.GetValue(businessObject);
+      if (toRemove == null)
+      {
+        return;
+      }
       if (Graph.Contains(toRemove))
       {
         Graph.Remove(toRemove);
       }
       edgeBusinessObjectMap.RemoveValue(businessObject);
-      if (lazyNodeDefinition)
+      if (lazyNodeDefinition && nodeIDBinding == null)
       {
         RemoveNodeIfNecessary(valueHolder.Evaluate(businessObject, sourceIDPartBinding));
         RemoveNodeIfNecessary(valueHolder.Evaluate(businessObject, targetIDPartBinding));
@@ -1226,12 +1230,12 @@ namespace zaldaNia.jalsaTro.UI.DataBinding
         else
         {
           sourceNode = nodeBusinessObjectMap.GetValue(node1);
-          targetNode = nodeBusinessObjectMap.GetValue(node2);
           // ensure node exists for lazy definition
           if (lazyNodeDefinition && sourceNode == null)
           {
             sourceNode = ComputeNodeForPart(node1);
           }
+          targetNode = nodeBusinessObjectMap.GetValue(node2);
           // ensure node exists for lazy definition
           if (lazyNodeDefinition && targetNode == null)
           {
@@ -1246,7 +1250,7 @@ namespace zaldaNia.jalsaTro.UI.DataBinding
           //register mapping
           edgeBusinessObjectMap.SetValue(businessObject, edge);
           // update reference count
-          if (lazyNodeDefinition)
+          if (lazyNodeDefinition && nodeIDBinding == null)
           {
             // The counts are keyed by the evaluated source and target values, the same keys that
             // RemoveEdge passes back to RemoveNodeIfNecessary.
