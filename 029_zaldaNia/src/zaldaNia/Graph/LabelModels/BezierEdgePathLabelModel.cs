@@ -151,8 +151,8 @@ namespace zaldaNia.Graph.LabelModels
       if (port.Owner is INode owner)
         return RectangleExtensions.ToRectD(owner.Layout);
       PointD pointD = GraphExtensions.GetLocation(port);
-      // The box starts 0.5 before the port location but is 5 wide.
-      return new RectD(pointD.X - 0.5, pointD.Y - 0.5, 5.0, 5.0);
+      // A 5 by 5 box centered on the port location.
+      return new RectD(pointD.X - 2.5, pointD.Y - 2.5, 5.0, 5.0);
     }
 
     /// <summary>
