@@ -771,7 +771,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="owner">Specifies the row to be the new parent.</param>
     /// <param name="row">Specifies the row to become a sub row of the given row.</param>
     public static void SetParent([NotNull] this ITable table, [NotNull] IRow owner, [NotNull] IRow row) {
-      table.SetParent(owner, row, Enumerable.Count(owner.Rows));
+      table.SetParent(owner, row, Enumerable.Count(owner.Rows) - (row.Owner == owner ? 1 : 0));
     }
 
     /// <summary>
@@ -781,7 +781,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// <param name="owner">Specifies the row to be the new parent.</param>
     /// <param name="column">Specifies the row to become a sub row of the given row.</param>
     public static void SetParent([NotNull] this ITable table, [NotNull] IColumn owner, [NotNull] IColumn column) {
-      table.SetParent(owner, column, Enumerable.Count(owner.Columns));
+      table.SetParent(owner, column, Enumerable.Count(owner.Columns) - (column.Owner == owner ? 1 : 0));
     }
     #endregion
 
