@@ -29,7 +29,24 @@ namespace zaldaNia.Tests
       Assert.That(handled, Is.EqualTo(1));
     }
 
+    [Test]
+    public void AnEventRunFromAHandlerIsTakenInTheSameRun()
+    {
+      var machine = new StateMachine();
+      State pressed = machine.CreateState();
+      State released = machine.CreateState();
+      machine.AddTransition(machine.StartState, pressed, (source, args) => args is PressArgs, t => machine.Run(this, new ReleaseArgs()));
+      machine.AddTransition(pressed, released, (source, args) => args is ReleaseArgs, null);
+
+      machine.Run(this, new PressArgs());
+      Assert.That(machine.CurrentState, Is.SameAs(released));
+    }
+
     private sealed class PressArgs : EventArgs
+    {
+    }
+
+    private sealed class ReleaseArgs : EventArgs
     {
     }
   }
