@@ -22,7 +22,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     private static readonly PropertyChangedEventArgs STYLE_RESOURCE_KEY_CHANGED_EVENT_ARGS = new PropertyChangedEventArgs("StyleResourceKey");
     private static readonly PropertyChangedEventArgs AUTO_FLIP_PROPERTY_CHANGED_EVENT_ARGS = new PropertyChangedEventArgs("AutoFlip");
     private static readonly PropertyChangedEventArgs PATH_STYLE_PROPERTY_CHANGED_EVENT_ARGS = new PropertyChangedEventArgs("PathStyle");
-    private static readonly PropertyChangedEventArgs SEGMENT_WIDTH_PROPERTY_CHANGED_EVENT_ARGS = new PropertyChangedEventArgs("SegmentWidth");
+    private static readonly PropertyChangedEventArgs SEGMENT_WIDTH_PROPERTY_CHANGED_EVENT_ARGS = new PropertyChangedEventArgs("SegmentThickness");
 
     /// <summary>
     /// Created lazily by the Renderer property and kept for the lifetime of this style.
@@ -114,8 +114,6 @@ namespace zaldaNia.jalsaTro.UI.Drawing
           throw new ArgumentOutOfRangeException("value", value, "May not be negative!");
         }
         segmentThickness = value;
-        // The event name is "SegmentWidth", not "SegmentThickness", so listeners must watch that
-        // name.
         OnPropertyChanged(SEGMENT_WIDTH_PROPERTY_CHANGED_EVENT_ARGS);
       }
     }
