@@ -96,8 +96,14 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 				double ux = rect.UpX;
 				double uy = rect.UpY;
 				// Rotates the anchor-relative point into the label frame using the up vector (ux,
-				// uy). For the upright vector (0, -1), the point (3, -2) maps to (3, 2).
-				var localP = new PointD(p.X*-uy + p.Y*ux, p.X*ux + p.Y*uy);
+				// uy), with y running down from the top edge as in the shape's geometry. For the upright
+				// vector (0, -1) and height 10, the point (3, -2) maps to (3, 8). A flipped label is drawn
+				// turned by a half turn, so both axes are mirrored back.
+				var localP = new PointD(p.X*-uy + p.Y*ux, h - (p.X*ux + p.Y*uy));
+				if (IsAutoFlip(style) && uy > 0)
+				{
+					localP = new PointD(w - localP.X, h - localP.Y);
+				}
 				return gp.Contains(localP, ctx.HitTestRadius) || gp.OutlineContains(localP, ctx.HitTestRadius);
 			}
 			return rect.Contains(p, ctx.HitTestRadius);
