@@ -55,8 +55,11 @@ namespace zaldaNia.jalsaTro.UI.Markup
       {
         // yes - write entire stream
         Stream source = bi.StreamSource;
-        // The copy begins wherever the source stream's position currently is and does not rewind
-        // it. A stream already read to its end yields an empty string.
+        // Rewinds a seekable stream first, so data that has already been read is copied in full.
+        if (source.CanSeek)
+        {
+          source.Position = 0;
+        }
         using (MemoryStream copy = new MemoryStream())
         {
           int buflen = 1024;
