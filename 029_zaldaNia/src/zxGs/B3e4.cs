@@ -296,9 +296,7 @@ namespace zxGs
                     return;
                 }
 
-                // The check reads the current size rather than value, so a negative value is not
-                // rejected here.
-                if (size < 0)
+                if (value < 0)
                     throw new System.ArgumentOutOfRangeException("value");
 
                 bool oldCanRedo = CanRedo();
