@@ -28,7 +28,7 @@ namespace zxGs {
 
         public int Count {
             get {
-                return this.units.Count;
+                return this.disposed ? 0 : this.units.Count;
             }
         }
 
