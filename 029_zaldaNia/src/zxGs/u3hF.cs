@@ -102,13 +102,26 @@ namespace zxGs
 		public virtual void P0i4(ox6I graph, XDocument document, z3F7 elementFactory)
 		{
 			// Records the document's base URI only when no base URI setting is present yet, so a
-			// value set by the caller wins.
+			// value set by the caller wins; a base URI taken from the document is removed again
+			// after the load.
+			bool baseUriFromDocument = false;
 			if (string.IsNullOrEmpty(C0y8(kxfZ.Wxfk)))
 			{
 				B0iQ(kxfZ.Wxfk, document.BaseUri);
+				baseUriFromDocument = true;
 			}
 			YxaD context = d0i9(graph);
-			new w3Xi(this, elementFactory).r3X6(context, graph, document);
+			try
+			{
+				new w3Xi(this, elementFactory).r3X6(context, graph, document);
+			}
+			finally
+			{
+				if (baseUriFromDocument)
+				{
+					Y0iC(kxfZ.Wxfk);
+				}
+			}
 		}
 
 		public virtual void P0i4(ox6I graph, Stream stream, z3F7 elementFactory)
