@@ -396,8 +396,8 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml {
 			}
 		}
 		/// <summary>
-		/// Resolution order is exact key, then the first registered type the argument is assignable
-		/// to, then primitive or enum arrays. Any other type, such as an array of a class type,
+		/// Resolution order is exact key, then the most specific registered type the argument is
+		/// assignable to, then primitive or enum arrays. Any other type, such as an array of a class type,
 		/// yields null, and callers must handle that.
 		/// </summary>
 		public virtual ValueSerializer GetValueSerializerFor(Type type) {
@@ -409,17 +409,17 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml {
 				return serializer;
 			}
 			// Several registered types could accept the same argument, for example Type and
-			// MemberInfo. In that case the one the dictionary enumerates first wins, so adding a
-			// base type here can change which serializer an existing subtype gets.
+			// MemberInfo. The most specific one wins, so a runtime type object gets the Type
+			// serializer rather than the MemberInfo one.
+			Type bestKey = null;
 			foreach (KeyValuePair<Type, ValueSerializer> entry in TypeSerializerFactory.serializers) {
 				Type key = entry.Key;
-				if (key.IsAssignableFrom(type)) {
-					ValueSerializer value = entry.Value;
-					// The loop returns right after this write, so the enumerator is never advanced
-					// after the dictionary is modified.
-					TypeSerializerFactory.serializers[key] = value;
-					return value;
+				if (key.IsAssignableFrom(type) && (bestKey == null || bestKey.IsAssignableFrom(key))) {
+					bestKey = key;
 				}
+			}
+			if (bestKey != null) {
+				return TypeSerializerFactory.serializers[bestKey];
 			}
 			// This rule is reached only when no registered type is assignable from the array type.
 			if (type.IsArray) {
