@@ -117,18 +117,18 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml {
       // An exact type match wins first; a type derived from a registered one, such as a
       // SolidColorBrush for Brush, is only found by the loop that follows.
       if (cache.TryGetValue(type, out vs)) return vs;
-      // The first assignable key in dictionary order wins, so a type that fits two registered
-      // bases gets whichever the enumeration reaches first.
+      // The most specific assignable key wins, so a type that fits two registered bases, such
+      // as a runtime type object for MemberInfo and Type, gets the more derived one.
+      Type bestKey = null;
       foreach(KeyValuePair<Type, ValueSerializer> pair in cache)
       {
         Type key = pair.Key;
-        if(key.IsAssignableFrom(type))
+        if(key.IsAssignableFrom(type) && (bestKey == null || bestKey.IsAssignableFrom(key)))
         {
-          ValueSerializer value = pair.Value;
-          cache[key] = value;
-          return value;
+          bestKey = key;
         }
       }
+      if (bestKey != null) return cache[bestKey];
 
       // Fallback for arrays not in the cache: only primitive or enum element types are supported,
       // such as int[] or an enum array; string[] is neither, so it gets null.
