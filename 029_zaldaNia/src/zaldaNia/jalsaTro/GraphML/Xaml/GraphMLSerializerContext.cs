@@ -84,25 +84,23 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
     }
 
     /// <summary>
-    /// Looks up an exact type match first, then the first registered base type or interface that
-    /// the type can be assigned to. The order in which the dictionary enumerates its entries
-    /// decides which serializer wins when several match. Returns null when nothing applies.
+    /// Looks up an exact type match first, then the most specific registered base type or
+    /// interface that the type can be assigned to. Returns null when nothing applies.
     /// </summary>
     public virtual ValueSerializer GetValueSerializerFor(Type type) {
       ValueSerializer converterInstance;      
       if (valueSerializers.TryGetValue(type, out converterInstance)) {
         return converterInstance;
       }
+      Type best = null;
       foreach (KeyValuePair<Type, ValueSerializer> pair in valueSerializers) {
         Type matching = (Type) pair.Key;
-        if (matching.IsAssignableFrom(type)) {
-          ValueSerializer factory = (ValueSerializer) pair.Value;
-          // Caches the match under its existing key only, so a later call for the same subtype
-          // scans the table again. Writing to the dictionary after the loop has matched is safe
-          // only because the method returns at once.
-          valueSerializers[matching] = factory;
-          return factory;
+        if (matching.IsAssignableFrom(type) && (best == null || best.IsAssignableFrom(matching))) {
+          best = matching;
         }
+      }
+      if (best != null) {
+        return valueSerializers[best];
       }
       // Arrays whose element type is primitive or an enum get a fresh generic array serializer on
       // every call. These serializers are never cached. For example, int[] gets
