@@ -172,8 +172,8 @@ namespace zxGs {
 							if (childName == "Key") {
 								var keyNamespace = childElement.GetNamespaceName();
 								// keys are read by the enclosing dictionary
-								if (keyNamespace == Markup3Namespace || keyNamespace == Markup2Namespace) {
-									// A Key element in a markup namespace belongs to the enclosing
+								if (keyNamespace == Markup3Namespace || keyNamespace == Markup2Namespace || keyNamespace == XamlXmlNs) {
+									// A Key element in a markup or XAML namespace belongs to the enclosing
 									// dictionary entry and is read by GetGraphMlKey, not treated
 									// as content here.
 									continue;
