@@ -41,11 +41,14 @@ public class NewArrowControl : Panel
   protected override Size ArrangeOverride(Size arrangeSize)
   {
     ArrowControl? ach = null;
-    // Only the first child is used as the arrow; if it is not an ArrowControl, a new one is
-    // appended and any other children are never arranged.
-    if (Children.Count >= 1)
+    // The first ArrowControl child is used as the arrow; other children are never arranged.
+    foreach (var child in Children)
     {
-      ach = Children[0] as ArrowControl;
+      ach = child as ArrowControl;
+      if (ach != null)
+      {
+        break;
+      }
     }
     if (ach == null)
     {
