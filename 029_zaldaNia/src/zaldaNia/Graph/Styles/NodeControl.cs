@@ -154,9 +154,9 @@ namespace zaldaNia.Graph.Styles
           Width = width;
         if (Height != height)
           Height = height;
-        // The arrange bounds carry the node position as well as its size, in the same coordinates
-        // as the node layout.
-        ElementData.SetArrangeBounds(this, (Rect) bounds);
+        // The arrange bounds carry the node position and the clamped size, in the same
+        // coordinates as the node layout.
+        ElementData.SetArrangeBounds(this, new Rect(bounds.X, bounds.Y, width, height));
       }
     }
   }
