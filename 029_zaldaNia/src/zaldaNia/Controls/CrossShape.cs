@@ -22,7 +22,7 @@ public class CrossShape : Shape
       nameof(Center),
       typeof(Point),
       typeof(CrossShape),
-      new FrameworkPropertyMetadata(default(Point)));
+      new FrameworkPropertyMetadata(default(Point), FrameworkPropertyMetadataOptions.AffectsRender | FrameworkPropertyMetadataOptions.AffectsMeasure));
 
   /// <summary>
   /// Gets/sets the center of the cross.
@@ -35,8 +35,6 @@ public class CrossShape : Shape
     // On .NET 4.0 the return value of
     // GetValue method is object.
     get => (Point)GetValue(CenterProperty);
-    // Neither property is registered with AffectsRender, so setting it alone does not invalidate
-    // the drawn shape.
     set => SetValue(CenterProperty, value);
   }
 
@@ -50,7 +48,7 @@ public class CrossShape : Shape
       nameof(Offset),
       typeof(double),
       typeof(CrossShape),
-      new UIPropertyMetadata(3.0));
+      new FrameworkPropertyMetadata(3.0, FrameworkPropertyMetadataOptions.AffectsRender | FrameworkPropertyMetadataOptions.AffectsMeasure));
 
   /// <summary>
   /// Gets/sets the offset.
