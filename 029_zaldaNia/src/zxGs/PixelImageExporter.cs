@@ -253,7 +253,7 @@ namespace zxGs {
 			transform.Children.Add(new TranslateTransform(Configurator.tVb0().Left, Configurator.tVb0().Top));
 			Visual content = canvas.y0lQ(an);
 			// A content visual of type lxAF is reused and gets the clip directly. Any other visual
-			// is wrapped, and the wrapper gets no clip.
+			// is wrapped, and the wrapper gets the clip.
 			if (content is lxAF) {
 				lxAF contentContainer = (lxAF)content;
 				contentContainer.Clip = configurator.y06A();
@@ -265,6 +265,7 @@ namespace zxGs {
 				wrapper.KxTW(scalingMode);
 				wrapper.KxTc(edgeMode);
 				wrapper.Transform = transform;
+				wrapper.Clip = configurator.y06A();
 				content = wrapper;
 			}
 
