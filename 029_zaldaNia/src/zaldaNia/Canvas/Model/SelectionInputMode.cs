@@ -77,11 +77,10 @@ namespace zaldaNia.Canvas.Model
         /// </summary>
         /// <param name="inputMode">The input mode whose context is used for lookups of the installed items.
         /// Items will be synchronized with an <see cref="ISelectionModel{T}"/>.</param>
-        public SelectionInputMode(IInputModeOwner inputMode) : this(inputMode.InputModeContext.CanvasControl)
+        public SelectionInputMode(IInputModeOwner inputMode) : this(inputMode.Canvas)
         {
             // The chained constructor has already set an OwnerInputModeContext; it is replaced so
-            // lookups are answered through inputMode. inputMode.InputModeContext must not be null,
-            // since the chain reads its CanvasControl first.
+            // lookups are answered through inputMode.
             inputModeContext = new InputModeContextAdapter(inputMode);
         }
 
