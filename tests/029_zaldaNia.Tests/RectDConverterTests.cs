@@ -1,0 +1,32 @@
+using System.Globalization;
+using System.Threading;
+using NUnit.Framework;
+using zaldaNia.Canvas.Geometry.Structs;
+using zaldaNia.jalsaTro.GraphML.Xaml;
+
+namespace zaldaNia.Tests
+{
+  /// <summary>
+  /// A rectangle written as an attribute value reads back the same, whatever the thread's culture.
+  /// </summary>
+  public class RectDConverterTests
+  {
+    [Test]
+    public void ARectangleWrittenUnderACommaCultureReadsBack()
+    {
+      CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+      Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+      try
+      {
+        var serializer = new RectDValueSerializer();
+        string text = serializer.ConvertToString(new RectD(1.5, 2, 3.25, 4), null);
+
+        Assert.That(serializer.ConvertFromString(text, null), Is.EqualTo(new RectD(1.5, 2, 3.25, 4)));
+      }
+      finally
+      {
+        Thread.CurrentThread.CurrentCulture = culture;
+      }
+    }
+  }
+}
