@@ -880,7 +880,7 @@ namespace zaldaNia.Graph.DataBinding
       }
       else
       {
-        if (nodeBusinessObjectDictionary[edgeEndpoint] == null)
+        if (edgeEndpoint != null && nodeBusinessObjectDictionary[edgeEndpoint] == null)
         {
           CreateNewNode(edgeEndpoint);
           edge = GetEdge(edgeItem);
