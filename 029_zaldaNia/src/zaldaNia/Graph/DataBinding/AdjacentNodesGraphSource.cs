@@ -911,6 +911,7 @@ namespace zaldaNia.Graph.DataBinding
 			Graph.Clear();
 			_nodeDictionary.Reset();
 			_groupDictionary.Reset();
+			_edges.Reset();
 
 			// create new stuff
 			foreach (object group in Groups)
