@@ -764,7 +764,7 @@ namespace zaldaNia.jalsaTro.UI.DataBinding
           element.AddValueChangedHandler(
             delegate(object sender, GraphControl.ValueChangedEventArgs<IEnumerable> args)
             {
-              if (!dynamicUpdate)
+              if (!dynamicUpdate || !Graph.Contains(node))
               {
                 return;
               }
@@ -893,6 +893,7 @@ namespace zaldaNia.jalsaTro.UI.DataBinding
 
                   break;
                 case NotifyCollectionChangedAction.Reset:
+                  ((ICollectionView) sender).CollectionChanged -= handler;
                   UpdateItem(parent);
                   break;
                 default:
