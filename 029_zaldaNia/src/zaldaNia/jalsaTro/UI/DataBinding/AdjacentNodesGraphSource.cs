@@ -970,9 +970,12 @@ namespace zaldaNia.jalsaTro.UI.DataBinding
           {
             return;
           }
-          foreach (var oldObject in args.OldValue)
+          if (args.OldValue != null)
           {
-            UnrelateNode(GetNodeFor(businessObject), oldObject, incoming);
+            foreach (var oldObject in args.OldValue)
+            {
+              UnrelateNode(GetNodeFor(businessObject), oldObject, incoming);
+            }
           }
           ObserveRelated(businessObject, args.NewValue, incoming);
         });
