@@ -731,6 +731,12 @@ namespace zaldaNia.jalsaTro.UI.DataBinding
                 if (otherBusinessObject != null && nodesMap[otherBusinessObject] == null)
                 {
                     AddBusinessObject(otherBusinessObject);
+                    edge = GetEdge(businessObject);
+                    if (edge != null)
+                    {
+                        sourceAndTargetNodes[edge].AddValue(GetBusinessObject(node));
+                        return;
+                    }
                 }
                 otherNode = nodesMap[otherBusinessObject];
             }
@@ -801,8 +807,17 @@ namespace zaldaNia.jalsaTro.UI.DataBinding
                 RemoveBusinessObject(otherBusinessObject);
             }
 
-            // Recreates the edges from the current value of the edges binding.
-            AddEdges(businessObject, incoming);
+            // Recreates the edges from the current value of the edges binding. The handler already
+            // attached to the collection stays in use.
+            BindingBase edgesBinding = incoming ? InEdgesBinding : OutEdgesBinding;
+            IEnumerable edgesEnum = edgesBinding != null ? edgesBindingSource.Evaluate(businessObject, edgesBinding) : null;
+            if (edgesEnum != null)
+            {
+                foreach (object edge in edgesEnum)
+                {
+                    UpdateEdge(node, edge, incoming);
+                }
+            }
         }
 
         private void AddBusinessObject(object businessObject)
