@@ -196,9 +196,9 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 
       public RectD GetBounds(ICanvasContext ctx) {
         zaldaNia.Canvas.Geometry.IRectangle bounds = node.Layout;
-        // Bounds are local, anchored at the origin and sized to the node. This matches the
-        // descriptor layout used for the background.
-        return new RectD(0,0,bounds.Width, bounds.Height);
+        // The bounds lie at the node's position, where the visuals are placed, and are sized to the
+        // node.
+        return new RectD(bounds.X, bounds.Y, bounds.Width, bounds.Height);
       }
     }
 
@@ -546,6 +546,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
       // Only the shallow copy from the base is made, so the clone shares BackgroundStyle with this
       // instance.
       AbstractTableNodeStyle clone = (AbstractTableNodeStyle)base.Clone();
+      clone.PropertyChanged = null;
 
       return clone;
     }
