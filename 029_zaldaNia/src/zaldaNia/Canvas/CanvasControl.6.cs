@@ -78,7 +78,7 @@ namespace zaldaNia.Canvas
     [SecurityCritical]
     public virtual bool Print()
     {
-      return Print(ContentRect, true, false, new InsetsD());
+      return Print(ContentRect, true, false, null);
     }
 
     [SecuritySafeCritical]
@@ -103,25 +103,21 @@ namespace zaldaNia.Canvas
     }
 
     /// <summary>
-    /// Retrieves the first local print queue and its default print ticket.
+    /// Retrieves the local default print queue and its default print ticket.
     /// </summary>
     [SecuritySafeCritical]
     private void GetDefaultPrintQueue(out PrintQueue queue, out PrintTicket ticket)
     {
       using (LocalPrintServer srvr = new LocalPrintServer())
-      using (PrintQueueCollection privs = srvr.GetPrintQueues())
       {
-        IEnumerator values = privs.GetEnumerator();
-        // With no local queue both outputs are null, and callers must check before printing.
-        if (!values.MoveNext())
+        // The queue marked as the system default is used. With no default queue both outputs are
+        // null, and callers must check before printing.
+        queue = srvr.DefaultPrintQueue;
+        if (queue == null)
         {
-          queue = null;
           ticket = null;
           return;
         }
-        // Only the first queue the print server enumerates is used, whatever the system's default
-        // printer is.
-        queue = (PrintQueue) values.Current;
         ticket = queue.DefaultPrintTicket;
       }
     }
