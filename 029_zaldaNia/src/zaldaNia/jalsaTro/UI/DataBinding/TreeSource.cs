@@ -768,9 +768,12 @@ namespace zaldaNia.jalsaTro.UI.DataBinding
               {
                 return;
               }
-              foreach (object oldChild in args.OldValue)
+              if (args.OldValue != null)
               {
-                RemoveNodeItem(oldChild);
+                foreach (object oldChild in args.OldValue)
+                {
+                  RemoveNodeItem(oldChild);
+                }
               }
               PerformChildAdditions(node, args.NewValue);
             });
