@@ -854,6 +854,7 @@ namespace zaldaNia.Controls.Input
                             // A pair without a canExecute handler counts as executable. The loop
                             // stops here only if an earlier handler has already marked the event
                             // handled.
+                            result = true;
                             e.CanExecute = true;
                             // don't dispatch to the next listener.
                             if (!e.Handled)
