@@ -398,6 +398,8 @@ namespace zaldaNia.Graph.LabelModels
 				return label.Owner is INode;
 			}
 
+			public bool Supports(ILabel label) => SupportsModel(label);
+
 			// Parameters are immutable, so a clone can be the same object.
 			public object Clone()
 			{
