@@ -339,6 +339,8 @@ namespace zaldaNia.Graph.LabelModels
       // Only edge labels are valid. GetGeometry would fail for any other owner.
       public bool SupportsModel(ILabel label) => label.Owner is IEdge;
 
+      public bool Supports(ILabel label) => this.SupportsModel(label);
+
       public object Clone() => (object) this;
 
       bool IModelParameterSerialization.ShouldSerialize(IModelParameterDecorator context, object container) => true;
