@@ -818,9 +818,7 @@ public class MoveViewportInputMode : IInputMode
 		horizontalLock = false;
 		verticalLock = false;
 		OnSecondaryDrag(transition);
-		OnDragFinishing(GetEventArgs());
-		helper.ReleaseMutex();
-		OnDragFinished(GetEventArgs());
+		FinishDrag(transition);
 	}
 	private void DecideAxisLock(PointD delta)
 	{
