@@ -43,10 +43,8 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Tests
       public ShortcutScheme CurrentScheme => ShortcutScheme.VS;
     }
 
-    [Test]
-    public void TheQuickStartWindowShowsItsPageAndFollowsItsLinks()
+    private static HtmlViewControl ShowQuickStart(LifetimeDefinition lifetime, PsiServices services)
     {
-      var lifetime = new LifetimeDefinition();
       var solution = new SolutionElement(FileSystemPath.Parse(Path.Combine(Path.GetTempPath(), "quickstart.sln")), null, null, null, null);
       var locks = new ShellLocks();
       var toolWindows = new ToolWindowManager();
@@ -55,7 +53,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Tests
       foreach (var component in new object[]
                {
                  solution, new SolutionOwner(), locks, new UIApplication(locks), toolWindows, descriptor, new ActionManager(), new Hooks(),
-                 new PsiServices(new PsiFiles()), new Shortcuts()
+                 services, new Shortcuts()
                })
         container.Register(component);
       SolutionModelEx.AttachComponentContainer(solution, container);
@@ -64,7 +62,14 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Tests
       container.Create(typeof(QuickStartManager));
       var window = toolWindows.Classes[descriptor].Show(true);
       var panel = (Control) ((EitherControl) window.Content).Control;
-      var view = panel.Controls.OfType<HtmlViewControl>().Single();
+      return panel.Controls.OfType<HtmlViewControl>().Single();
+    }
+
+    [Test]
+    public void TheQuickStartWindowShowsItsPageAndFollowsItsLinks()
+    {
+      var lifetime = new LifetimeDefinition();
+      var view = ShowQuickStart(lifetime, new PsiServices(new PsiFiles()));
       // The product's pages are not in the repository: each page shows that it couldn't be loaded, in the page's frame.
       StringAssert.Contains("Page FirstStart.html couldn't be loaded.", view.DocumentText);
       StringAssert.StartsWith("<!DOCTYPE HTML", view.DocumentText);
@@ -93,22 +98,8 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Tests
     public void APageWaitingForTheCachesIsReplacedByTheLastLinkFollowed()
     {
       var lifetime = new LifetimeDefinition();
-      var solution = new SolutionElement(FileSystemPath.Parse(Path.Combine(Path.GetTempPath(), "quickstart.sln")), null, null, null, null);
-      var locks = new ShellLocks();
-      var toolWindows = new ToolWindowManager();
-      var descriptor = new QuickStartManagerToolWindowDescriptor();
       var caches = new BuildingCaches();
-      var container = new ComponentContainer(lifetime.Lifetime, "Solution");
-      foreach (var component in new object[]
-               {
-                 solution, new SolutionOwner(), locks, new UIApplication(locks), toolWindows, descriptor, new ActionManager(), new Hooks(),
-                 caches, new Shortcuts()
-               })
-        container.Register(component);
-      SolutionModelEx.AttachComponentContainer(solution, container);
-      container.Create(typeof(QuickStartManager));
-      var window = toolWindows.Classes[descriptor].Show(true);
-      var view = ((Control) ((EitherControl) window.Content).Control).Controls.OfType<HtmlViewControl>().Single();
+      var view = ShowQuickStart(lifetime, caches);
 
       // Two pages that need the caches are asked for while they build: the one asked for last shows once they are built.
       view.FollowLocalLink("page:Search");
