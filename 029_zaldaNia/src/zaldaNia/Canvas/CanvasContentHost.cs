@@ -38,6 +38,11 @@ namespace zaldaNia.Canvas
       public MouseInputEventArgs pendingEvent;
       public CanvasContentHost owner;
 
+      public PendingDragTimer()
+      {
+        Tick += OnTick;
+      }
+
       /// <summary>
       /// Refreshes the timer by resetting Enabled to <c>false</c>, stopping it, starting it again and resetting Enabled to <c>true</c>.
       /// </summary>
@@ -49,8 +54,6 @@ namespace zaldaNia.Canvas
         Stop();
         IsEnabled = true;
         Start();
-        Tick -= OnTick;
-        Tick += OnTick;
       }
 
       /// <summary>
