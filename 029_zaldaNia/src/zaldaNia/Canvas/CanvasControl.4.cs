@@ -912,10 +912,5 @@ namespace zaldaNia.Canvas
 				return ((TimeSpan)value).TotalMilliseconds >= 0.0;
 			return false;
 		}
-
-		private static void OnDoubleTapTimeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-		{
-			((CanvasControl)d).OnDoubleClickSizeChanged(e);
-		}
 	}
 }
