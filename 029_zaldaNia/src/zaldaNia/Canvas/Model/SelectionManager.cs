@@ -87,19 +87,26 @@ namespace zaldaNia.Canvas.Model
             var jointPositionHandler = new CompositePositionHandler<IModelItem>();
             foreach (T t in _installedItems)
             {
-                IPositionHandle positionHandler = t.Lookup(typeof(IPositionHandle)) as IPositionHandle;
-                if (positionHandler != null)
-                {
-                    jointPositionHandler.AddPositionHandler(t, positionHandler);
-                    continue;
-                }
-                IHandle handle = t.Lookup(typeof(IHandle)) as IHandle;
-                if (handle != null)
-                {
-                    jointPositionHandler.AddHandle(t, handle);
-                }
+                AddToPositionHandler(jointPositionHandler, t);
             }
             return jointPositionHandler;
+        }
+
+        // An item's own position handler is preferred; its IHandle is only used as a fallback when
+        // it has none.
+        private static void AddToPositionHandler(CompositePositionHandler<IModelItem> target, T t)
+        {
+            IPositionHandle positionHandler = t.Lookup(typeof(IPositionHandle)) as IPositionHandle;
+            if (positionHandler != null)
+            {
+                target.AddPositionHandler(t, positionHandler);
+                return;
+            }
+            IHandle handle = t.Lookup(typeof(IHandle)) as IHandle;
+            if(handle != null)
+            {
+                target.AddHandle(t, handle);
+            }
         }
 
         /// <summary>
@@ -259,19 +266,7 @@ namespace zaldaNia.Canvas.Model
                 _installedItems.Add(t);
                 if (_selectedItemsPositionHandler != null)
                 {
-                    // An item's own position handler is preferred; its IHandle is only used as a
-                    // fallback when it has none.
-                    IPositionHandle positionHandler = t.Lookup(typeof(IPositionHandle)) as IPositionHandle;
-                    if (positionHandler != null)
-                    {
-                        _selectedItemsPositionHandler.AddPositionHandler(t, positionHandler);
-                        return;
-                    }
-                    IHandle handle = t.Lookup(typeof(IHandle)) as IHandle;
-                    if(handle != null)
-                    {
-                        _selectedItemsPositionHandler.AddHandle(t, handle);
-                    }
+                    AddToPositionHandler(_selectedItemsPositionHandler, t);
                 }
             }
         }
