@@ -539,10 +539,7 @@ namespace zaldaNia.Canvas.Drawing
 			}
 
 			public override bool IsVisible(RectD clip, ICanvasContext ctx) {
-				double maxSize = Math.Max(width, height);
-				double thickness = (pen != null) ? pen.Thickness : 1.0;
-				double size = (maxSize + thickness) / ctx.Zoom;
-				return clip.Intersects(new RectD(location.X - size, location.Y - size, size * 2.0, size * 2.0));
+				return clip.Intersects(GetBounds(ctx));
 			}
 		}
 
