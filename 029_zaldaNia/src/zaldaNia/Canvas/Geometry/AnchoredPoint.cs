@@ -76,7 +76,7 @@ namespace zaldaNia.Canvas.Geometry {
         PointD relativeLocation) {
       // The anchor is the rectangle center object, so later changes to the rectangle move the
       // returned point.
-      return new AnchoredPoint(RectangleExtensions.GetCenter(rect), Point.Create(relativeLocation.X, relativeLocation.Y));
+      return CreateFromOffsets(RectangleExtensions.GetCenter(rect), relativeLocation.X, relativeLocation.Y);
     }
 
     /// <summary>
