@@ -206,8 +206,7 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
               continue;
             }
             
-            if (name == "Key" && (XmlNodeHelper.Namespace(child) == "http://www.zaldania.com/xml/jalsatro-common/markup/2.0" ||
-                                  XmlNodeHelper.Namespace(child) == "http://schemas.microsoft.com/winfx/2006/xaml"))
+            if (IsKeyElement(child))
               continue;
 
             unknownChildNodesToContent.Add(child);
@@ -486,6 +485,14 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
       }
     }
 
+    // An x:Key property element, in either the markup or the MS XAML namespace.
+    private static bool IsKeyElement(XElement element)
+    {
+      string ns = XmlNodeHelper.Namespace(element);
+      return XmlNodeHelper.LocalName(element) == "Key" &&
+             (ns == "http://www.zaldania.com/xml/jalsatro-common/markup/2.0" || ns == "http://schemas.microsoft.com/winfx/2006/xaml");
+    }
+
     private K GetKey<K>(IParseContext context, XElement child)
     {
       XAttribute attr = XmlNodeHelper.GetAttribute(child, "Key", "http://www.zaldania.com/xml/jalsatro-common/markup/2.0");
@@ -502,9 +509,7 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
           XElement keyElement = n as XElement;
           if (keyElement != null)
           {
-            if(XmlNodeHelper.LocalName(keyElement) == "Key" &&
-               (XmlNodeHelper.Namespace(keyElement) == "http://www.zaldania.com/xml/jalsatro-common/markup/2.0" ||
-                XmlNodeHelper.Namespace(keyElement) == "http://schemas.microsoft.com/winfx/2006/xaml"))
+            if (IsKeyElement(keyElement))
             {
               return ParseContextExtensions.Deserialize<K>(context, XmlNodeHelper.FirstChild(keyElement));
             }
