@@ -94,22 +94,17 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
 			// Fallback for subclasses and implementers. The most specific assignable key wins,
 			// so a runtime type object gets the Type converter rather than the MemberInfo one.
 			Type bestKey = null;
-			ValueSerializer best = null;
 			foreach (KeyValuePair<Type, ValueSerializer> pair in serializers)
 			{
 				Type key = pair.Key;
 				if (key.IsAssignableFrom(type) && (bestKey == null || bestKey.IsAssignableFrom(key)))
 				{
 					bestKey = key;
-					best = pair.Value;
 				}
 			}
-			if (best != null)
+			if (bestKey != null)
 			{
-				Type key = bestKey;
-				ValueSerializer value = best;
-				serializers[key] = value;
-				return value;
+				return serializers[bestKey];
 			}
 
 			// Arrays of primitive or enum elements get a new generic array serializer on each
