@@ -70,15 +70,13 @@ namespace zaldaNia.jalsaTro.GraphML.Writer
             // The cache is keyed by PropertyInfo, so the first owner instance determines the
             // cached default value and visibility for all later owners of that property. The
             // static dictionary is accessed under a lock.
-            bool cached;
             lock (cache)
             {
-                cached = cache.TryGetValue(propertyInfo, out cacheData);
-            }
-            if (cached)
-            {
-                data = cacheData;
-                return;
+                if (cache.TryGetValue(propertyInfo, out cacheData))
+                {
+                    data = cacheData;
+                    return;
+                }
             }
 
             var graphMLAttribute = GraphMLAttribute.GetAttribute(propertyInfo);
