@@ -645,10 +645,10 @@ namespace GraphML.GraphML
 				? (KeyScope)Enum.Parse(typeof(KeyScope), forAttribute.Value, true)
 				: KeyScope.All;
 			IList<IInputHandler> handlers = support.GetInputHandlers(context, element);
+			int index = items.Values.Sum(list => list.Count);
 			if (scope != KeyScope.All)
 			{
 				IList<GraphMLItem> scopeItems = items[scope];
-				int index = items.Values.Sum(list => list.Count);
 				foreach (IInputHandler handler in handlers)
 				{
 					scopeItems.Add(new GraphMLItem(handler, id, index));
@@ -659,7 +659,6 @@ namespace GraphML.GraphML
 			{
 				// The index keeps increasing across all scopes, so the order between handlers
 				// inside each scope list stays the same.
-				int index = items.Values.Sum(list => list.Count);
 				foreach (KeyValuePair<KeyScope, List<GraphMLItem>> entry in items)
 				{
 					foreach (IInputHandler handler in handlers)

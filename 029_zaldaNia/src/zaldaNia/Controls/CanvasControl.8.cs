@@ -58,7 +58,7 @@ namespace zaldaNia.Controls {
         doPrint = dialogResult == true;
       } else {
         GetDefaultPrintQueue(out printQueue, out printTicket);
-        // If there is no local print queue, nothing is printed and false is returned.
+        // If there is no default print queue, nothing is printed and false is returned.
         doPrint = printQueue != null && printTicket != null;
       }
       if (!doPrint) {
@@ -156,7 +156,6 @@ namespace zaldaNia.Controls {
 
     [SecuritySafeCritical]
     private void GetDefaultPrintQueue(out PrintQueue printQueue, out PrintTicket printTicket) {
-      printQueue = null;
       printTicket = null;
       // The queue marked as the system default on the local print server is used.
       printQueue = new LocalPrintServer().DefaultPrintQueue;

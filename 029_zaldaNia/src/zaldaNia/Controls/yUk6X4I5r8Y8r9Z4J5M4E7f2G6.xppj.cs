@@ -55,7 +55,7 @@ namespace zaldaNia.Controls
         Action<Task> just = delegate { lock (task) { if (done) task.TrySetResult(null); else done = true; } };
         // Render priority runs after the layout pass that the visibility change triggers, so the
         // new InnerSize is in effect by then.
-        Dispatcher.BeginInvoke(DispatcherPriority.Render, new EventHandler<EventArgs>(delegate { lock (task) { if (done) task.TrySetResult(null); else done = true; } }), this, EventArgs.Empty);
+        Dispatcher.BeginInvoke(DispatcherPriority.Render, new EventHandler<EventArgs>(delegate { just(null); }), this, EventArgs.Empty);
         
         // InnerSize is read before layout has run, so the fit uses the size from before the scroll
         // bars collapse; the layout wait only delays the result. The continuation also completes

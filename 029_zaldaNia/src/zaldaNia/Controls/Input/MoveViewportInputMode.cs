@@ -808,9 +808,7 @@ public class MoveViewportInputMode : IInputMode
 		horizontalLock = false;
 		verticalLock = false;
 		OnPrimaryDrag(transition);
-		OnDragFinishing(GetEventArgs());
-		ResetState();
-		OnDragFinished(GetEventArgs());
+		FinishDrag(transition);
 	}
 	private void OnSecondaryDragFinished(Transition transition)
 	{

@@ -516,11 +516,10 @@ namespace zaldaNia.Graph.Styles
             private void AddShadowPath(ShadowVisual target, double x, double y, double w, double h)
             {
                 // A shadow shape is only fetched again when the rounding changes. Old children are
-                // cleared so shadows from an earlier radius are not kept.
+                // always cleared, so shadow layers do not pile up when the node is redrawn.
                 if (shadowShape == null || !shadowShape.MatchRadius(rounding))
                 {
                     shadowShape = BevelNodeStyleRenderer.shadowCache.GetShape(rounding);
-                    target.Children.Clear();
                 }
                 target.Children.Clear();
                 shadowShape.AddPath(target, x, y, w, h);

@@ -305,14 +305,8 @@ namespace zaldaNia.Graph.Styles
 		/// </summary>
 		public virtual object Lookup(Type t)
 		{
-			if (t == typeof (IPathProvider))
-			{
-				// Asking for the path provider rebuilds the path for the current edge, so path and
-				// tangent queries see up-to-date geometry.
-				UpdatePath();
-				return this;
-			}
-
+			// Asking for the path provider (or any other interface of this renderer) rebuilds the
+			// path for the current edge, so path and tangent queries see up-to-date geometry.
 			if (t.IsInstanceOfType(this))
 			{
 				UpdatePath();
