@@ -195,10 +195,9 @@ namespace zaldaNia.jalsaTro.UI.Drawing
       }
 
       public RectD GetBounds(ICanvasContext ctx) {
-        zaldaNia.Canvas.Geometry.IRectangle bounds = node.Layout;
         // The bounds lie at the node's position, where the visuals are placed, and are sized to the
         // node.
-        return new RectD(bounds.X, bounds.Y, bounds.Width, bounds.Height);
+        return RectangleExtensions.ToRectD(node.Layout);
       }
     }
 

@@ -54,16 +54,13 @@ namespace zaldaNia.jalsaTro.UI.Drawing
         protected override Size ArrangeOverride(Size arrangeBounds)
         {
             ArrowControl arrowControl = null;
-            if (Children.Count > 0)
+            // The first ArrowControl child is used; other children are left unarranged.
+            foreach (var child in Children)
             {
-                // The first ArrowControl child is used; other children are left unarranged.
-                foreach (var child in Children)
+                arrowControl = child as ArrowControl;
+                if (arrowControl != null)
                 {
-                    arrowControl = child as ArrowControl;
-                    if (arrowControl != null)
-                    {
-                        break;
-                    }
+                    break;
                 }
             }
             if (arrowControl == null)

@@ -286,12 +286,9 @@ namespace zaldaNia.jalsaTro.UI.Drawing
         var key = radius > 16d ? 16 : (int) Math.Round(radius);
         // Entries are weak references, so an image set no longer held by any visual can be
         // collected. A dead entry is rebuilt and overwritten here instead of returning null.
-        var target = cache.ContainsKey(key) ? cache[key].Target as BevelImageSet : null;
-        if (target != null)
-        {
-          result = target;
-        }
-        else
+        WeakReference entry;
+        result = cache.TryGetValue(key, out entry) ? entry.Target as BevelImageSet : null;
+        if (result == null)
         {
           result = new BevelImageSet(key);
           cache[key] = new WeakReference(result);
