@@ -90,9 +90,9 @@ namespace GraphLayout
         }
 
         /// <summary>
-        /// Searches the filtered subgraph for components up to Depth and maps them back to the
-        /// original graph. Any failure is rethrown as InvalidOperationException with the same
-        /// message and the cause as inner exception.
+        /// Searches the filtered subgraph for components up to the Depth read in Preprocess and maps
+        /// them back to the original graph. Any failure is rethrown as InvalidOperationException
+        /// with the same message and the cause as inner exception.
         /// </summary>
         private ComponentResult GetResults(IGraph graph, ComponentOptions options)
         {

@@ -134,7 +134,7 @@ namespace GraphLayout
             // A node with no edges at all gets 0 without the directed edge lookup.
             if (owner.GetAdjacentEdges().Count == 0) return 0;
             zaldaNia.Utils.IListEnumerable<IEdge> edges = graph.EdgesAt(owner, EdgeDirection.Incoming);
-            // When an edge filter is active, Edges is always a HashSet, so each membership test is
+            // When a node or edge filter is active, Edges is always a HashSet, so each membership test is
             // a hash lookup.
             if (scope.hasEdgeFilter || scope.hasNodeFilter) return edges.Count(e => scope.Edges.Contains(e));
             return edges.Count;

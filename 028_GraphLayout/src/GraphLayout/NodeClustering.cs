@@ -186,7 +186,7 @@ namespace GraphLayout
             if (context.EdgeCosts != null) {
                 foreach (IEdge edge in context.Edges) {
                     double edgeCost = context.EdgeCosts[edge];
-                    // Zero, negative and infinite weights are rejected, because the weights are
+                    // Zero, negative, infinite and NaN weights are rejected, because the weights are
                     // used as betweenness costs.
                     if ((edgeCost <= 0) || (double.IsPositiveInfinity(edgeCost)) || double.IsNaN(edgeCost)) {
                         throw new InvalidOperationException("Edge weights for edge betweenness centrality must be finite and positive.");

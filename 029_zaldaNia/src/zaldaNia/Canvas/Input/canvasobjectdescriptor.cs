@@ -265,8 +265,8 @@ namespace zaldaNia.Canvas.Input {
 			results.Clear();
 			currentResults = new SnapResult[0];
 			CleanUp();
-			// CleanedUp fires while IsInitialized is still true and inputModeContext is still set,
-			// so handlers can still read the context.
+			// CleanedUp fires before the IsInitialized/IsInitializing flags are cleared and while
+			// inputModeContext is still set, so handlers can still read the context.
 			OnCleanedUp(EventArgs.Empty);
 			IsInitialized = false;
 			IsInitializing = false;

@@ -104,8 +104,8 @@ namespace zaldaNia.Graph.LabelModels
         // finds the relative coordinates in the oriented rectangle based on the given absolute coordinates
         private static PointD GetModelParameterPosition( PointD absoluteCoordinate, IOrientedRectangle layout )
         {
-            // Ratios are taken relative to the opposite anchor, the corner diagonal from the
-            // anchor.
+            // The width ratio is taken from the anchor and the height ratio from the opposite
+            // anchor, the corner diagonal from the anchor.
             var oppositeAnchor = layout.GetOppositeAnchorLocation();
 
             // special case that upvector is parallel to coordinate axes

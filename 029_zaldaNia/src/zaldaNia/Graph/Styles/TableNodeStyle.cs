@@ -104,8 +104,8 @@ namespace zaldaNia.Graph.Styles
     public virtual object Clone()
     {
       // MemberwiseClone copies every field, so the clone starts out sharing the same renderer,
-      // table and background style; the next two lines replace the table and background with the
-      // results of the overridable clone hooks.
+      // table, background style and PropertyChanged subscribers; the subscribers are dropped, and the
+      // table and background are replaced with the results of the overridable clone hooks.
       var result = (TableNodeStyle)MemberwiseClone();
       result.PropertyChanged = null;
       result.BackgroundStyle = CloneStyle(BackgroundStyle);

@@ -1277,7 +1277,8 @@ namespace zaldaNia.jalsaTro.UI.DataBinding
 
     /// <summary>
     /// This handles both nodes from NodesSource and nodes created on demand for edge end points.
-    /// With LazyNodeDefinition on, the node is kept while other references remain. Example: a
+    /// With LazyNodeDefinition on, the node is kept while other references remain; edges count only
+    /// when there is no node id binding. Example: a
     /// listed node with two edges has count 3; removing one edge leaves 2, and the node is removed
     /// only when the call comes in with a count of 1 or less.
     /// </summary>
@@ -1330,7 +1331,7 @@ namespace zaldaNia.jalsaTro.UI.DataBinding
 
     /// <summary>
     /// The count is set to 0 here. The callers add the references: AddNodeIfNecessary adds one for
-    /// the list entry, and AddEdgeIfNecessary adds one per edge end.
+    /// the list entry, and AddEdgeIfNecessary adds one per edge end when there is no node id binding.
     /// </summary>
     INode ComputeNodeForPart(object o)
     {
