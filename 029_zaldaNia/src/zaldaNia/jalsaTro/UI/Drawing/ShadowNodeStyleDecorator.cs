@@ -163,10 +163,10 @@ namespace zaldaNia.jalsaTro.UI.Drawing {
         // Only a non-empty wrapped box gets the shadow margin; otherwise the base bounds are grown
         // by the margin.
         if (actualBounds.Width > 0 && actualBounds.Height > 0) {
-          // Example: bounds (0,0,100,50) give shadow (-8,12,120,70), and the result is their
+          // Example: bounds (0,0,100,50) give shadow (-8,-8,120,70), and the result is their
           // union.
           double x = actualBounds.X - offset + ShadowDeltaX;
-          double y = actualBounds.Y + offset + ShadowDeltaY;
+          double y = actualBounds.Y - offset + ShadowDeltaY;
           double width = actualBounds.Width + offset + offset;
           double height = actualBounds.Height + offset + offset;
           RectD shadow = new RectD(x, y, width, height);
