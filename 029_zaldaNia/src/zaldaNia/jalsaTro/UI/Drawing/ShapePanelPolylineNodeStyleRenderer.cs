@@ -181,9 +181,10 @@ namespace zaldaNia.jalsaTro.UI.Drawing
                 {
                     return rect.IntersectsRect(box, ctx.HitTestRadius);
                 }
-                // BuildOutlinePath can return null for an empty layout, so this fallback relies on
-                // the node having a positive size.
-                return BuildOutlinePath(style.OutlineShape, item.Layout).IntersectsRect(box, ctx.HitTestRadius);
+                // BuildOutlinePath can return null for an empty layout, in which case the hit from
+                // the base test is accepted as it is.
+                GeometryPath outline = BuildOutlinePath(style.OutlineShape, item.Layout);
+                return outline == null || outline.IntersectsRect(box, ctx.HitTestRadius);
             }
             return false;
         }
@@ -337,16 +338,16 @@ namespace zaldaNia.jalsaTro.UI.Drawing
                 // Arranging a shape with no area gives no usable geometry, so null is returned.
                 if (bounds.Width > 0 && bounds.Height > 0)
                 {
-                    Rect r = new Rect(0, 0, bounds.Width, bounds.Height);
+                    shape.Measure(new System.Windows.Size(1, 1));
+                    Rect r = new Rect(0, 0, 1, 1);
                     shape.Arrange(r);
                     // A flattening tolerance of one part in the larger side keeps the error at
                     // about one pixel once the geometry is scaled by the matrix below.
                     double tolerance = 1.0 / Math.Max(bounds.Width, bounds.Height);
                     PathGeometry geom = shape.RenderedGeometry.GetFlattenedPathGeometry(tolerance, ToleranceType.Absolute);
                     res = new GeometryPath();
-                    // The geometry is built in the 0..Width by 0..Height box, and this matrix only
-                    // translates it to the node's position, since the width and height terms stand
-                    // as scale factors.
+                    // The geometry is built in the 1 by 1 box, and this matrix scales it by the
+                    // width and height and translates it to the node's position.
                     Matrix2D m = new Matrix2D(bounds.Width, 0, 0, bounds.Height, bounds.X, bounds.Y);
                     res.Append(geom, m, false);
                     return res;
