@@ -206,7 +206,8 @@ namespace zaldaNia.jalsaTro.UI.Drawing
                 // when no primitive one exists.
                 GeometryPath outline = ShapeRenderUtil.CreatePrimitiveGeometry(outlineShape, item.Layout);
                 if (outline == null) {
-                    return ShapeRenderUtil.GetShapeGeometry(GetOutlineShape(style), item.Layout).IntersectsRect(box, ctx.HitTestRadius);
+                    GeometryPath shapeOutline = ShapeRenderUtil.GetShapeGeometry(GetOutlineShape(style), item.Layout);
+                    return shapeOutline == null || shapeOutline.IntersectsRect(box, ctx.HitTestRadius);
                 }
                 return outline.IntersectsRect(box, ctx.HitTestRadius);
             } else {
