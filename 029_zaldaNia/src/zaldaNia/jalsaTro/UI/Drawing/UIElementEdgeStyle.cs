@@ -375,7 +375,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
             {
                 // Reference equality catches the same instance; the value comparison skips
                 // rebuilding the presenters when the geometry did not change.
-                if (newPath == path || ((IEquatable<GeometryPath>)path).Equals(newPath))
+                if (newPath == path || (path != null && ((IEquatable<GeometryPath>)path).Equals(newPath)))
                 {
                     return this;
                 }
@@ -385,7 +385,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 
                 // Each drawing segment becomes one presenter, indexed in path order, so presenters
                 // are reused by position across updates.
-                var cursor = newPath.GetCursor();
+                var cursor = newPath == null ? null : newPath.GetCursor();
                 double lastX = 0;
                 double lastY = 0;
                 double startX = 0;
@@ -394,7 +394,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
                 // point; only the end point is used to place a presenter.
                 double[] coordinates = new double[6];
                 int count = 0;
-                while (cursor.MoveNext())
+                while (cursor != null && cursor.MoveNext())
                 {
                     switch (cursor.GetSegment(coordinates))
                     {
