@@ -98,7 +98,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
       }
       if (Object.Equals("Lookups.EmptyContextLookup", value))
       {
-        return Lookups.EmptyContextLookup;
+        return Lookups.EmptyContextLookup as IUserTagProvider;
       }
       
       return null;
