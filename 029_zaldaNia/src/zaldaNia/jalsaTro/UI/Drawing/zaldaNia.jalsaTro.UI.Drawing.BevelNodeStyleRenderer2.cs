@@ -46,7 +46,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 
         public override Visual CreateVisual(IPaintContext ctx)
         {
-            return new BevelVisual().Update(style.Brush, style.Pen, Layout, style.Radius, IsShadowEnabled(), ctx);
+            return new BevelVisual().Update(Brush, Pen, Layout, Radius, IsShadowEnabled(), ctx);
         }
 
         public override Visual UpdateVisual(IPaintContext ctx, Visual oldVisual)
