@@ -473,11 +473,11 @@ namespace zaldaNia.jalsaTro.UI.Drawing
                         this.VisualYSnappingGuidelines = new DoubleCollection();
                     }
                     this.VisualXSnappingGuidelines.Clear();
-                    this.VisualXSnappingGuidelines.Add(layout.X + 8.0);
-                    this.VisualXSnappingGuidelines.Add(layout.X + layout.Width);
+                    this.VisualXSnappingGuidelines.Add(8.0);
+                    this.VisualXSnappingGuidelines.Add(layout.Width);
                     this.VisualYSnappingGuidelines.Clear();
-                    this.VisualYSnappingGuidelines.Add(layout.Y + 8);
-                    this.VisualYSnappingGuidelines.Add(layout.Y + layout.Height - 8.0);
+                    this.VisualYSnappingGuidelines.Add(8);
+                    this.VisualYSnappingGuidelines.Add(layout.Height - 8.0);
                     Image image = new Image()
                                       {
                                           Source = shadowTopLeftCorner,
@@ -660,6 +660,13 @@ namespace zaldaNia.jalsaTro.UI.Drawing
                         leftLine.MoveTo(0 + insets.Left, startY);
                         leftLine.LineTo(0 + insets.Left, endY);
                         this.Add(leftLine.CreatePath(null, pen1, null, ClosedFigureFillMode.Never));
+                    }
+                    if (insets.Right > 0)
+                    {
+                        GeometryPath rightLine = new GeometryPath();
+                        rightLine.MoveTo(0 + layout.Width - insets.Right, startY);
+                        rightLine.LineTo(0 + layout.Width - insets.Right, endY);
+                        this.Add(rightLine.CreatePath(null, pen1, null, ClosedFigureFillMode.Never));
                     }
                 }
 
