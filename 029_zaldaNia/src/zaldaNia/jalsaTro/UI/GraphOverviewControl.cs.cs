@@ -88,7 +88,13 @@ namespace zaldaNia.jalsaTro.UI {
         [System.Reflection.Obfuscation(StripAfterObfuscation = false, Exclude = true)]
         public OverviewInputMode OverviewInputMode {
             get { return overviewInputMode; }
-            set { overviewInputMode = value; }
+            set {
+                overviewInputMode = value;
+                InputMode = overviewInputMode;
+                if (overviewInputMode != null) {
+                    overviewInputMode.ClientCanvas = graphControl;
+                }
+            }
         }
 
         [System.Reflection.Obfuscation(StripAfterObfuscation = false, Exclude = true)]
@@ -170,7 +176,9 @@ namespace zaldaNia.jalsaTro.UI {
             graphControl = control;
             // The input mode moves the main control's view, so it has to follow the same control,
             // including when that control is null.
-            overviewInputMode.ClientCanvas = control;
+            if (overviewInputMode != null) {
+                overviewInputMode.ClientCanvas = control;
+            }
             if (graphControl != null) {
                 graphControl.GraphChanged += OnGraphChanged;
                 Graph = graphControl.Graph;
