@@ -522,12 +522,16 @@ namespace zaldaNia.jalsaTro.UI{
 			Configure(graph);
 		}
 
+		GraphWeakReference graphReference;
+		IGraph listenedGraph;
+
 		private void Configure(IGraph graph){
 			if(graph != null){
 				Support.LookupChain lookupChain = graph.Lookup(typeof(Support.LookupChain)) as Support.LookupChain;
-				if(lookupChain != null){
-					new GraphWeakReference(lookupChain, this, graph);
+				if(lookupChain != null && (graphReference == null || listenedGraph != graph)){
+					graphReference = new GraphWeakReference(lookupChain, this, graph);
 				}
+				listenedGraph = graph;
 				IFoldingView foldingView = 
 					Support.Extensions.LookupExtensions.Get<IFoldingView>(graph);
 				if(foldingView != null && ShowMasterHierarchy) {
@@ -540,6 +544,7 @@ namespace zaldaNia.jalsaTro.UI{
 					Hierarchy = null;
 				}
 			}else{
+				listenedGraph = null;
 				Hierarchy = null;
 			}
 		}
@@ -562,7 +567,7 @@ namespace zaldaNia.jalsaTro.UI{
 				NodeHierarchyView target = Target as NodeHierarchyView;
 				if(target != null)
 				{
-					if(target.Graph == graph)
+					if(target.Graph == graph && target.graphReference == this)
 					{
 						target.UpdateValues();
 						return;
