@@ -106,10 +106,10 @@ namespace zaldaNia.jalsaTro.UI.Input
                             {
                                 return result + 1;
                             }
-                            // This compares against the bend count after both insertions. The test
+                            // This compares against the bend count before both insertions. The test
                             // is true only when the split segment was the last one and the target
                             // end cannot be moved.
-                            if (result == edge.Bends.Count && !orthogonalMode.IsEndpointEditable(edge, false))
+                            if (result == edge.Bends.Count - 2 && !orthogonalMode.IsEndpointEditable(edge, false))
                             {
                                 return result;
                             }
@@ -128,7 +128,7 @@ namespace zaldaNia.jalsaTro.UI.Input
                             {
                                 return result + 1;
                             }
-                            if (result == edge.Bends.Count && !orthogonalMode.IsEndpointEditable(edge, false))
+                            if (result == edge.Bends.Count - 2 && !orthogonalMode.IsEndpointEditable(edge, false))
                             {
                                 return result;
                             }
