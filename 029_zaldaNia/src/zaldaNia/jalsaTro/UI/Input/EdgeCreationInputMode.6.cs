@@ -139,8 +139,9 @@ namespace zaldaNia.jalsaTro.UI.Input {
     protected virtual void DragUpdated( Transition t ) {
       var dragLocation = LastPrimaryLocation;
       UpdateDragLocation( dragLocation );
-      // A bend is appended at the drag point on every drag update. AddBend returns null, and
-      // nothing is added, when the edge's segment locator is EdgeBendCreator.NoBends.
+      // Runs only on a create-bend request (see the readyBend transitions), not on every move. A
+      // bend is appended at the drag point; AddBend returns null, and nothing is added, when the
+      // edge's segment locator is EdgeBendCreator.NoBends.
       AddSnappedBend( DragPoint.ToPointD() );
       Invalidate();
     }
@@ -367,11 +368,10 @@ namespace zaldaNia.jalsaTro.UI.Input {
     /// Sets the graph and notifies <see cref="OnGraphChanged"/> if it differs from the current one.
     /// </summary>
     protected void SetGraph( IGraph newGraph ) {
-      // The current value is read through the Graph getter, so the getter's rules apply: the old
-      // graph may come from the context, and the getter throws when there is no explicit graph and
-      // no context.
-      if(Graph != newGraph) {
-        IGraph oldGraph = Graph;
+      // The old graph is the explicit graph, else the one from the context, else null when there
+      // is no context.
+      IGraph oldGraph = graph ?? (InputModeContext != null ? InputModeContext.Get<IGraph>() : null);
+      if(oldGraph != newGraph) {
         graph = newGraph;
         OnGraphChanged( oldGraph, newGraph );
       } else {
@@ -629,7 +629,11 @@ namespace zaldaNia.jalsaTro.UI.Input {
             ? mode.closestCandidateDescriptor
             : mode.candidateDescriptor;
           // update existing candidate visuals
-          descriptor.GetVisualCreator( candidate ).UpdateVisual( ctx, candidateVisuals[index] );
+          Visual oldCandidateVisual = candidateVisuals[index];
+          Visual newCandidateVisual = descriptor.GetVisualCreator( candidate ).UpdateVisual( ctx, oldCandidateVisual );
+          if(newCandidateVisual != oldCandidateVisual) {
+            candidateVisuals[index] = newCandidateVisual;
+          }
           ++index;
         }
 
