@@ -571,9 +571,9 @@ namespace zaldaNia.jalsaTro.UI.Input
 
         private static bool IsLeftMouseClick(object source, System.EventArgs args)
         {
-            // Counts as a click on either the left press or the left release, so the default
-            // finish recognizer fires on both halves of a click.
-            return zaldaNia.Canvas.Input.MouseRecognizers.MouseLeftReleased.Filter(source, args) || zaldaNia.Canvas.Input.MouseRecognizers.MouseLeftPressed.Filter(source, args);
+            // Counts as a click on the left release only, so the default finish recognizer
+            // does not fire on the press.
+            return zaldaNia.Canvas.Input.MouseRecognizers.MouseLeftReleased.Filter(source, args);
         }
 
         [DefaultValue(true)]
@@ -704,7 +704,7 @@ namespace zaldaNia.jalsaTro.UI.Input
                                                RecognizerFactory.Create(IsCancelEvent),
                                                RecognizerFactory.Create(CanCancelOrRemoveBend)
                                            });
-            // Finishing by mouse defaults to the left press-or-release check defined in
+            // Finishing by mouse defaults to the left release check defined in
             // IsLeftMouseClick.
             FinishRecognizer = RecognizerFactory.Create(IsLeftMouseClick);
 
