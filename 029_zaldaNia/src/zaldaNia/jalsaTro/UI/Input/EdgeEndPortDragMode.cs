@@ -610,7 +610,7 @@ namespace zaldaNia.jalsaTro.UI.Input
       double zoom = context.CanvasControl != null ? context.CanvasControl.Zoom : 1;
       double maximumSafeDistance = maximumSnapDistance / zoom;
       double maximumSquaredSafeDistance = maximumSafeDistance * maximumSafeDistance;
-      bool resolutionActive = IsPortResolutionActive(context);
+      bool resolutionActive = ResolvePortCandidates && IsPortResolutionActive(context);
       foreach (var portCandidate in candidates)
       {
         IPortCandidate currentCandidate = portCandidate;
