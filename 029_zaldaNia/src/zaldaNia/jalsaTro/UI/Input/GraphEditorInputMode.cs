@@ -774,7 +774,10 @@ namespace zaldaNia.jalsaTro.UI.Input
       }
       else if (e.Command == GraphCommands.AdjustGroupNodeSizeCommand)
       {
-        GroupNodes(InputModeBase.GetNodesFromParameter(e.Parameter, GraphSelectionModel, graphControl, UseCurrentItemForCommands, false));
+        if (AdjustGroupNodeSizeAllowed)
+        {
+          GroupNodes(InputModeBase.GetNodesFromParameter(e.Parameter, GraphSelectionModel, graphControl, UseCurrentItemForCommands, false));
+        }
       }
       else if (e.Command == GraphCommands.UngroupSelectionCommand)
       {
@@ -2215,7 +2218,7 @@ namespace zaldaNia.jalsaTro.UI.Input
 
         if (clickedItem != null)
         {
-          handled = ProcessItemDoubleClick(InputModeContext2.Create(context.ParentInputMode, context,
+          handled |= ProcessItemDoubleClick(InputModeContext2.Create(context.ParentInputMode, context,
             Lookups.Single<MouseInputEventArgs2>(new MouseInputEventArgs2(context, location, modifierState, buttonState, clickCount))), clickedItem);
           return handled;
         }
