@@ -56,9 +56,9 @@ namespace zaldaNia.jalsaTro.UI.Input
             }
 
             distance = 1;
-            // Looking backward, the loop stops before index 0, so the first segment is never used
+            // Looking backward, the loop runs down to index 0, so the first segment is also used
             // as a reference.
-            for (int i = segmentIndex - 1; i > 0; i--, distance++)
+            for (int i = segmentIndex - 1; i >= 0; i--, distance++)
             {
                 SegmentOrientation? previous = GetOrientation(nodup[i + 1].ToPointD() - nodup[i].ToPointD());
                 if (previous == SegmentOrientation.NonOrthogonal)
