@@ -305,14 +305,14 @@ namespace zaldaNia.jalsaTro.UI.Input {
                 throw new InvalidOperationException("This instance is not currently being initialized.");
             }
 
-            IsInitializing = false;
-            // IsInitializing is already false here. Bends added by OnInitializationFinished are
-            // still recorded only because RecordAddedBend also accepts them while initializing. If
+            // IsInitializing is still true here. Bends added by OnInitializationFinished are
+            // recorded because RecordAddedBend also accepts them while initializing. If
             // the flag order changes, check that path.
             var graph = GraphExtensions.GetGraph(currentContext);
             if (graph != null) {
                 OnInitializationFinished(graph);
             }
+            IsInitializing = false;
             IsInitialized = true;
             OnInitialized(EventArgs.Empty);
         }
@@ -600,17 +600,17 @@ namespace zaldaNia.jalsaTro.UI.Input {
 
         private int AddStartBends(IGraph graph, IEdge edge, PointD[] locations, int offset, SegmentOrientation orientation, [CanBeNull] List<IBend> createdBends) {
             // Both start bends share one coordinate across the segment, which forms a step shape:
-            // source, bend, bend, next point. Each bend is inserted at index 0, so the second call
-            // places its bend before the first.
+            // source, bend, bend, next point. The first bend is inserted at index 0 and the second
+            // at index 1, right after the first.
             double sharedMagicCoordinate = ComputeSharedCoordinate(0, locations, edge, orientation);
             if (orientation == SegmentOrientation.Horizontal) {
                 // Two bends are always added, so the offset grows by 2. InsertOrthogonalBends
                 // depends on exactly this count.
                 this.CollectBend(graph.AddBend(edge, 0, new PointD(sharedMagicCoordinate, locations[0].Y)), createdBends);
-                this.CollectBend(graph.AddBend(edge, 0, new PointD(sharedMagicCoordinate, locations[1].Y)), createdBends);
+                this.CollectBend(graph.AddBend(edge, 1, new PointD(sharedMagicCoordinate, locations[1].Y)), createdBends);
             } else {
                 this.CollectBend(graph.AddBend(edge, 0, new PointD(locations[0].X, sharedMagicCoordinate)), createdBends);
-                this.CollectBend(graph.AddBend(edge, 0, new PointD(locations[1].X, sharedMagicCoordinate)), createdBends);
+                this.CollectBend(graph.AddBend(edge, 1, new PointD(locations[1].X, sharedMagicCoordinate)), createdBends);
             }
             offset += 2;
             return offset;
