@@ -338,7 +338,13 @@ namespace zaldaNia.jalsaTro.UI.Input
 			{
 				// The stored point is converted to a PointD and passed through ResolveCandidate,
 				// so a dynamic candidate becomes concrete before CreateInstance is called on it.
-				return provider.ResolveCandidate(inputModeContext, this, PointExtensions.ToPointD(portLocation)).CreateInstance(inputModeContext);
+				IPortCandidate resolved = provider.ResolveCandidate(inputModeContext, this, PointExtensions.ToPointD(portLocation));
+				if (resolved != this)
+				{
+					return resolved.CreateInstance(inputModeContext);
+				}
+				// A candidate that resolves to itself keeps no parameter, so one is made at the stored point.
+				return base.CreateInstance(inputModeContext, graph, parameter ?? base.WithLocation(inputModeContext, PointExtensions.ToPointD(portLocation)).LocationModelParameter, style ?? provider.Style, tag ?? provider.Tag);
 			}
 		}
 	}
