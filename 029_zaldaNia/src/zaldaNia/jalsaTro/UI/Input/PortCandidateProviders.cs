@@ -329,7 +329,7 @@ namespace zaldaNia.jalsaTro.UI.Input
         private bool IsLongSegment(double dx, double dy)
         {
             // Segments that fail this test get no candidates.
-            return dx > minimumSegmentLength || dy > minimumSegmentLength || dx * dx + dy * dy > minimumSegmentLength;
+            return dx > minimumSegmentLength || dy > minimumSegmentLength || dx * dx + dy * dy > minimumSegmentLength * minimumSegmentLength;
         }
 
         private IPortCandidate CreateCandidateAt(INode node, double x, double y)
