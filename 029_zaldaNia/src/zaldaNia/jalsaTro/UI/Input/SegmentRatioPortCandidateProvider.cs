@@ -140,9 +140,9 @@ namespace zaldaNia.jalsaTro.UI.Input
                 var endY = point[1];
                 var dx = x - endX;
                 var dy = y - endY;
-                // The squared length is compared with the plain minimum, so a 4 by 0 segment
-                // passes (16 > 10) even though it is shorter than 10.
-                if (dx > minimumSegmentLength || dy > minimumSegmentLength || dx * dx + dy * dy > minimumSegmentLength)
+                // The squared length is compared with the squared minimum, so a 4 by 0 segment
+                // is skipped (16 < 100) because it is shorter than 10.
+                if (dx > minimumSegmentLength || dy > minimumSegmentLength || dx * dx + dy * dy > minimumSegmentLength * minimumSegmentLength)
                 {
                   foreach (var ratio in ratios)
                   {
@@ -198,7 +198,7 @@ namespace zaldaNia.jalsaTro.UI.Input
               {
                 var dx = x - lx;
                 var dy = y - ly;
-                if (dx > minimumSegmentLength || dy > minimumSegmentLength || dx * dx + dy * dy > minimumSegmentLength)
+                if (dx > minimumSegmentLength || dy > minimumSegmentLength || dx * dx + dy * dy > minimumSegmentLength * minimumSegmentLength)
                 {
                   foreach (var ratio in ratios)
                   {
