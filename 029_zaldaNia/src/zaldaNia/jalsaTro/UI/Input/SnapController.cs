@@ -1895,9 +1895,9 @@ namespace zaldaNia.jalsaTro.UI.Input
         }
         int orientationIndex = orientation == Orientation2.Horizontal ? 0 : 1;
         int typeIndex = (int) snapTypes;
-        // The bound check uses GetUpperBound, which is 31, so only masks 1 to 30 are looked up
+        // The bound check uses GetUpperBound, which is 31, so masks 1 to 31 are looked up
         // here.
-        if (typeIndex < 0 || typeIndex >= buckets.GetUpperBound(1) || buckets[orientationIndex, typeIndex].Count <= 0)
+        if (typeIndex < 0 || typeIndex > buckets.GetUpperBound(1) || buckets[orientationIndex, typeIndex].Count <= 0)
         {
           return EmptyEnumerable<SnapLine>.Instance;
         }
