@@ -104,9 +104,8 @@ namespace zaldaNia.jalsaTro.UI.Input {
       // segment from X 40 to X 100 with an extension of 20 it runs from 20 to 120.
       double minScope = Math.Min(segmentStart.X, segmentEnd.X) - context.SnapLineExtension;
       double maxScope = Math.Max(segmentStart.X, segmentEnd.X) + context.SnapLineExtension;
-      // This test admits a node distance of zero, which places both node lines on the segment
-      // itself; the vertical case requires a value above zero, so the two orientations differ
-      // here.
+      // A node distance of zero still adds both node lines, right on the segment; only a negative
+      // value turns them off, as in the vertical case.
       if (nodeToEdgeDistance >= 0) {
         // The Top line lies nodeToEdgeDistance below the segment and the Bottom line the same
         // distance above, so a node edge can keep that gap on either side.
@@ -160,7 +159,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
       new SnapLine(Orientation2.Vertical, Alignment.Left, SnapLine.SnapLineVariableLineKey, bendLocation, owner, 0.2));
       args.AddFixedSegmentSnapLine(
       new SnapLine(Orientation2.Vertical, Alignment.Right, SnapLine.SnapLineVariableLineKey, bendLocation, owner, 0.2));
-      if (nodeToEdgeDistance > 0) {
+      if (nodeToEdgeDistance >= 0) {
         args.AddFixedNodeSnapLine(
           new PointSnapLine((IPoint) bendLocation, Orientation2.Vertical, Alignment.Left, SnapLine.SnapLineFixedDistanceKey,
             new PointD(bendLocation.X + nodeToEdgeDistance, bendLocation.Y), minScope, maxScope, owner,
