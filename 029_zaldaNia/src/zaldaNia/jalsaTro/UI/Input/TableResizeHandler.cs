@@ -100,9 +100,9 @@ namespace zaldaNia.jalsaTro.UI.Input
                 case 2:
                     // Measured from the stripe's left edge to the rightmost node edge, so the
                     // result is negative before Math.Abs.
-                    return stripeBounds.TopLeft.X - nodeBounds.GetBottomRight().X + insets.Right;
+                    return stripeBounds.TopLeft.X - nodeBounds.GetBottomRight().X - insets.Right;
                 case 3:
-                    return stripeBounds.TopLeft.Y - nodeBounds.GetBottomRight().Y + insets.Bottom;
+                    return stripeBounds.TopLeft.Y - nodeBounds.GetBottomRight().Y - insets.Bottom;
                 default:
                     return 0;
             }
