@@ -166,7 +166,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
                                     // The test uses the signed differences from the current point
                                     // to the segment end.
                                     if (dx > minimumSegmentLength || dy > minimumSegmentLength ||
-                                        dx * dx + dy * dy > minimumSegmentLength) {
+                                        dx * dx + dy * dy > minimumSegmentLength * minimumSegmentLength) {
                                         for (var i = 0; i < cardinalPositionRatios.Length; i++) {
                                             var pos = cardinalPositionRatios[i];
                                             var npos = 1.0 - pos;
@@ -194,7 +194,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
                                     var dx = x - startX;
                                     var dy = y - startY;
                                     if (dx > minimumSegmentLength || dy > minimumSegmentLength ||
-                                        dx * dx + dy * dy > minimumSegmentLength) {
+                                        dx * dx + dy * dy > minimumSegmentLength * minimumSegmentLength) {
                                         for (var i = 0; i < cardinalPositionRatios.Length; i++) {
                                             var pos = cardinalPositionRatios[i];
                                             var npos = 1.0 - pos;
