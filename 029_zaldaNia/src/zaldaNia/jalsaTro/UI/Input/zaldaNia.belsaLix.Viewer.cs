@@ -215,7 +215,7 @@ namespace zaldaNia.jalsaTro.UI.Input
                 // Enabled as soon as any one candidate qualifies; the executed handler expands the
                 // first such node.
                 args.CanExecute = nodes.FirstOrDefault(node => Graph.Contains(node) &&
-                                                    view.IsItemVisible(node) && CanExpandGroup(node)) != null;
+                                                    view.IsItemVisible(node) && !view.IsExpanded(node) && CanExpandGroup(node)) != null;
                 args.Handled = true;
             } else
                 if (args.Command == GraphCommands.EnterGroupCommand) {
@@ -398,7 +398,7 @@ namespace zaldaNia.jalsaTro.UI.Input
             
             foreach (var node in nodes) {
                 if (Graph.Contains(node) &&
-                    view.IsItemVisible(node) && CanExpandGroup(node)) {
+                    view.IsItemVisible(node) && !view.IsExpanded(node) && CanExpandGroup(node)) {
                     ExpandGroup(node);
                     break;
                 }
