@@ -863,6 +863,7 @@ namespace zaldaNia.jalsaTro.UI.Input
 				OnMultiSelectionStarted(new EventArgs());
 				if (selection.Count == 1 && selection.IsSelected(args.Item))
 				{
+					args.Handled = true;
 					OnMultiSelectionFinished(new EventArgs());
 					return;
 				}
