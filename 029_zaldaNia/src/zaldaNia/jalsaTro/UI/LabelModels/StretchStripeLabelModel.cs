@@ -175,7 +175,7 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
             return new OrientedRectangle2(
                 rect.X + insets.Left,
                 rect.Y + insets.Top,
-                rect.Height,
+                rect.Height - insets.VerticalInsets,
                 distance,
                 1, 0);
           }
@@ -193,10 +193,10 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
             // example, a strip of 20 with insets of 2 on every side gives a label 16 high.
             double distance = rect.Height - insets.VerticalInsets;
             // With the up vector (0, -1), the anchor is the lower left corner of the label, and
-            // here that corner is placed on the strip's top edge.
+            // here that corner is placed the bottom inset above the strip's top edge.
             return new OrientedRectangle2(
                 rect.X + insets.Left,
-                rect.Y,
+                rect.Y - insets.Bottom,
                 rect.Width - insets.HorizontalInsets,
                 distance,
                 0, -1);
