@@ -155,8 +155,8 @@ namespace zaldaNia.jalsaTro.UI.LabelModels{
             // The 10x10 size is only a start value. Arrange overwrites the anchor, width, height
             // and up vector.
             global::zaldaNia.Canvas.Geometry.OrientedRectangle2 rv = zaldaNia.Canvas.Geometry.OrientedRectangle2.Create(0, 0, 10, 10);
-            // Arrange reads label.Owner directly as IStripe. A label whose stripe is found only
-            // through lookup gets width and height -1 here.
+            // Arrange uses label.Owner as IStripe, or the IStripe that the owner supplies through
+            // lookup.
             parameterLayout.Arrange(this, label, rv);
             return rv;
         }
@@ -338,10 +338,13 @@ namespace zaldaNia.jalsaTro.UI.LabelModels{
                 zaldaNia.Canvas.Geometry.IMutableOrientedAnchor anchor)
             {
                 zaldaNia.jalsaTro.UI.Model.IStripe lod =
-                    label.Owner as zaldaNia.jalsaTro.UI.Model.IStripe;
+                    label.Owner as zaldaNia.jalsaTro.UI.Model.IStripe
+                    ?? (label.Owner != null
+                        ? label.Owner.Lookup(typeof (zaldaNia.jalsaTro.UI.Model.IStripe)) as zaldaNia.jalsaTro.UI.Model.IStripe
+                        : null);
                 if (lod == null) {
-                    // A non-stripe owner gets a negative size, which marks the label as not
-                    // placed.
+                    // An owner that neither is nor supplies a stripe gets a negative size, which
+                    // marks the label as not placed.
                     anchor.Width = -1;
                     anchor.Height = -1;
                     return;
