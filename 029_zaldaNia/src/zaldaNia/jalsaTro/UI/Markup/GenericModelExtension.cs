@@ -28,13 +28,13 @@ namespace zaldaNia.jalsaTro.UI.Markup {
 		public GenericModelExtension() {}
 
 		public GenericModelExtension(ILabelModelParameter defaultParameter) {
-			parameters.Add(new KeyValuePair<ILabelModelParameter, ILabelCandidateDescriptor>(defaultParameter, null));
+			parameters.Add(defaultParameter);
 		}
 
 		public GenericModelExtension(ILabelModelParameter defaultParameter, List<ILabelModelParameter> parameters) {
-			this.parameters.Add(new KeyValuePair<ILabelModelParameter, ILabelCandidateDescriptor>(defaultParameter, null));
+			this.parameters.Add(defaultParameter);
 			foreach (ILabelModelParameter pair in parameters) {
-				this.parameters.Add(new KeyValuePair<ILabelModelParameter, ILabelCandidateDescriptor>(pair, null));
+				this.parameters.Add(pair);
 			}
 		}
 
