@@ -68,6 +68,7 @@ namespace zaldaNia.jalsaTro.UI.Model
         edgeLabels = null;
         ports.Dispose();
         ports = null;
+        collectionModel.Dispose();
         otherGraph = null;
       }
       base.Dispose();
