@@ -94,7 +94,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 			get { return style; }
 			set
 			{
-				if (style == null)
+				if (value == null)
 				{
 					throw new global::System.ArgumentNullException();
 				}
