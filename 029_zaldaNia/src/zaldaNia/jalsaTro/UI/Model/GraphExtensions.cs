@@ -726,27 +726,27 @@ namespace zaldaNia.jalsaTro.UI.Model
 		}
 
 		/// <summary>
-		/// Enumerates the target owners of the outgoing edges of the given port owner.
+		/// Enumerates the source owners of the incoming edges of the given port owner.
 		/// </summary>
 		/// <typeparam name="T">Type parameter.</typeparam>
 		[NotNull]
 		public static IEnumerable<T> GetPredecessors<T>([NotNull] this IGraph graph, [NotNull] T portOwner) where T : class, IPortOwner
 		{
-			// Only target owners of outgoing edges are yielded. Self-loops and owners that are not
+			// Only source owners of incoming edges are yielded. Self-loops and owners that are not
 			// of type T are skipped.
-			return new PredecessorOwners<T>(portOwner, GetOutgoingEdges(graph, (IPortOwner)portOwner));
+			return new SuccessorOwners<T>(portOwner, GetIncomingEdges(graph, (IPortOwner)portOwner));
 		}
 
 		/// <summary>
-		/// Enumerates the source owners of the incoming edges of the given port owner.
+		/// Enumerates the target owners of the outgoing edges of the given port owner.
 		/// </summary>
 		/// <typeparam name="T">Type parameter.</typeparam>
 		[NotNull]
 		public static IEnumerable<T> GetSuccessors<T>([NotNull] this IGraph graph, [NotNull] T portOwner) where T : class, IPortOwner
 		{
-			// Only source owners of incoming edges are yielded. Self-loops and owners that are not
+			// Only target owners of outgoing edges are yielded. Self-loops and owners that are not
 			// of type T are skipped.
-			return new SuccessorOwners<T>(portOwner, GetIncomingEdges(graph, (IPortOwner)portOwner));
+			return new PredecessorOwners<T>(portOwner, GetOutgoingEdges(graph, (IPortOwner)portOwner));
 		}
 
 		/// <summary>
