@@ -239,7 +239,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 		{
 			if (mapper == null)
 			{
-				throw new ArgumentNullException("mapper cannot be null!", "mapper");
+				throw new ArgumentNullException("mapper", "mapper cannot be null!");
 			}
 			this.mapper = mapper;
 			HierarchyNode root = new HierarchyNode(rootValue);
