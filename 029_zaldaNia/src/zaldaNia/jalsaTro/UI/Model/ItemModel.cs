@@ -99,7 +99,7 @@ namespace zaldaNia.jalsaTro.UI.Model
             {
                 if (context == null)
                 {
-                    return Lookup(newItem, type, Lookups.Empty, Lookups.Empty);
+                    return Lookup(newItem, type, newItem, Lookups.Empty);
                 }
                 // The shared context stores the current item, so calls to this model on different
                 // threads that overlap would mix up their items.
