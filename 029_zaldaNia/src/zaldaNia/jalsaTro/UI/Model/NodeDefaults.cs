@@ -109,8 +109,8 @@ namespace zaldaNia.jalsaTro.UI.Model
       get { return style; }
       set
       {
-        // This check tests the current field and not the new value.
-        if (style == null)
+        // This check tests the new value.
+        if (value == null)
         {
           throw new ArgumentNullException();
         }       
