@@ -184,7 +184,7 @@ using zaldaNia.jalsaTro.UI.Drawing;
     }
     private bool HasVisiblePorts(IEdge edge)
     {
-      return (filteredPorts.Contains(edge.SourcePort) && filteredPorts.Contains(edge.TargetPort));
+      return (filteredEdges.Contains(edge) && filteredPorts.Contains(edge.SourcePort) && filteredPorts.Contains(edge.TargetPort));
     }
 
     public override IListEnumerable<IEdge> GetAdjacentEdges(IPortOwner portOwner, EdgeDirections adjacencyType) {
@@ -219,8 +219,21 @@ using zaldaNia.jalsaTro.UI.Drawing;
 
     public override void Dispose() {
       // A null graph marks a view that is already disposed. The collections are released once
-      // only, and the DisplaysInvalidated handler is detached.
+      // only, and the handlers on the underlying graph are detached.
       if (graph != null) {
+        graph.NodeCreated -= OnGraphNodeCreated;
+        graph.NodeRemoved -= OnGraphNodeRemoved;
+        graph.PortAdded -= OnGraphPortAdded;
+        graph.PortRemoved -= OnGraphPortRemoved;
+        graph.EdgeChanged -= OnGraphEdgeChanged;
+        graph.LabelAdded -= OnGraphLabelAdded;
+        graph.LabelRemoved -= OnGraphLabelRemoved;
+        graph.BendAdded -= OnGraphBendAdded;
+        graph.BendRemoved -= OnGraphBendRemoved;
+        if (groupHierarchyView != null) {
+          groupHierarchyView.DetachFromSourceGraph();
+          groupHierarchyView = null;
+        }
         filteredNodes.Dispose();
         filteredEdges.Dispose();
         filteredPorts.Dispose();
