@@ -941,8 +941,8 @@ namespace zaldaNia.jalsaTro.UI.Model{
                     // non-decisive answer for the edge to get it too. The first decisive owner
                     // result is returned right away.
                     if (pe.SourcePort.Owner is INode && pe.TargetPort.Owner is INode) {
-                        if (!Matches(pe.SourcePort.Owner)) {
-                            return false;
+                        if (ApplyUserFilter(Matches(pe.SourcePort.Owner))) {
+                            return ApplyUserFilter(true);
                         }
                         return Matches(pe.TargetPort.Owner);
                     }
