@@ -256,7 +256,7 @@ namespace zaldaNia.jalsaTro.UI.Model
       // Ports that are not visible in the folding view are skipped entirely. Neither their
       // location parameter nor their style is changed.
       if (foldedGraph.IsItemVisible(dummyEdge.SourcePort)) { if (this.resetDummyPorts) {
-          callback.SetSourceLocationParameter(GetTargetPortLocationModel(foldedGraph, dummyEdge, masterEdges)); }
+          callback.SetSourceLocationParameter(GetSourcePortLocationModel(foldedGraph, dummyEdge, masterEdges)); }
         // The port style template is assigned as is, not cloned, so all dummy edges share it.
         if (dummySourcePortStyle != null) {
           callback.SetSourcePortStyle(dummySourcePortStyle); }
@@ -264,7 +264,7 @@ namespace zaldaNia.jalsaTro.UI.Model
       }
       if (foldedGraph.IsItemVisible(dummyEdge.TargetPort)) {
         if (this.resetDummyPorts) {
-          callback.SetTargetLocationParameter(GetSourcePortLocationModel(foldedGraph, dummyEdge, masterEdges)); }
+          callback.SetTargetLocationParameter(GetTargetPortLocationModel(foldedGraph, dummyEdge, masterEdges)); }
         if (dummyTargetPortStyle != null) {
           callback.SetTargetPortStyle(dummyTargetPortStyle); }
         
@@ -434,11 +434,11 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// </remarks>
     /// <param name="collapsedNodeDefaults">The node defaults instance to copy properties from.</param>
     public CollapsedNodeConfigurator(INodeDefaults collapsedNodeDefaults) {
-      // CloneNodeStyle is taken from ShareStyleInstance as given, and ClonePortStyle likewise from
+      // CloneNodeStyle is the inverse of ShareStyleInstance, and ClonePortStyle likewise of
       // Ports.ShareStyleInstance. The node style stored here is a clone from CloneStyle(). The
       // port style, label style and label model parameter are stored as the same instances, not
       // copies. ResetPortLocation and CopyFirstLabel keep their default value of false.
-      collapsedNodeStyle = collapsedNodeDefaults.CloneStyle(); initialSize = new Canvas.Geometry.Structs.SizeD?(collapsedNodeDefaults.Size);this.cloneNodeStyle = collapsedNodeDefaults.ShareStyleInstance;clonePortStyle = collapsedNodeDefaults.Ports.ShareStyleInstance;
+      collapsedNodeStyle = collapsedNodeDefaults.CloneStyle(); initialSize = new Canvas.Geometry.Structs.SizeD?(collapsedNodeDefaults.Size);this.cloneNodeStyle = !collapsedNodeDefaults.ShareStyleInstance;clonePortStyle = !collapsedNodeDefaults.Ports.ShareStyleInstance;
       portStyle = collapsedNodeDefaults.Ports.Style; this.firstLabelModelParameter = collapsedNodeDefaults.Labels.LabelModelParameter;firstLabelStyle = collapsedNodeDefaults.Labels.Style;
     }
 
