@@ -103,10 +103,13 @@ namespace zaldaNia.jalsaTro.UI.Model
 			{
 				return new EdgeHandleProvider(null, edge);
 			}
-			// Unlike the path measure and hit test cases, this branch has no fallback for an edge
-			// without a style.
+			// An edge without a style is passed on to the last lookup in the chain for this type.
 			if (type == typeof(IBoxHitTester))
 			{
+				if (style == null)
+				{
+					return lastLookup.Lookup(type);
+				}
 				return style.Renderer.GetMarqueeTestable(edge, style);
 			}
 			if (type == typeof(IPathMeasure))
