@@ -60,14 +60,14 @@ namespace zaldaNia.layout.grouping
         {
             get
             {
-                // The count is read before placing pending items, which leaves it unchanged, so
-                // the bounds check stays valid.
-                int count = this.Count;
+                // Pending items are placed first, and only linked items are counted, so the
+                // bounds check stays valid.
+                this.IntegratePending();
+                int count = this.nodes.Count;
                 if (index < 0)
                     throw new ArgumentOutOfRangeException(nameof (index));
                 if (index >= count)
                     throw new ArgumentOutOfRangeException(nameof (index));
-                this.IntegratePending();
 
                 // The last index is served from the tail without walking the list.
                 if (index == count - 1)
