@@ -229,7 +229,7 @@ namespace zxGs
                         string namespaceName = attribute.Name.NamespaceName;
                         // Only an unqualified "id" or one in the GraphML namespace counts as the
                         // key id.
-                        if ((namespaceName == null || namespaceName == "http://graphml.graphdrawing.org/xmlns") && "id" == attribute.Name.LocalName)
+                        if ((string.IsNullOrEmpty(namespaceName) || namespaceName == "http://graphml.graphdrawing.org/xmlns") && "id" == attribute.Name.LocalName)
                         {
                             id = attribute.Value;
                             break;
@@ -367,7 +367,7 @@ namespace zxGs
             Dictionary<txO9, INode> dummyNodes = new Dictionary<txO9, INode>();
             // Placeholder nodes are written only in the top-level graph, one per edge that owns
             // ports. Each one carries copies of that edge's ports, so other edges can point at it.
-            if (parent == null)
+            if (parent == null && this.edgeReferenceEntry != null)
             {
                 foreach (txO9 edge in (IEnumerable<txO9>) this.edgeInfo.EdgesWithPorts)
                 {
