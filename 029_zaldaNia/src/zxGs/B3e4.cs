@@ -140,6 +140,7 @@ namespace zxGs
                     // The unit is enqueued while still empty, and later additions within the
                     // interval go into the same queued object.
                     Enqueue(currentUnit);
+                    currentUnit = units.Last.Value;
                 }
                 currentUnit.Add(unit);
             }
