@@ -76,7 +76,7 @@ namespace zxGs {
                 throw new NotSupportedException("Cannot add to a disposed unit.");
             }
 
-            if (!this.done) {
+            if (!this.done && !this.inUndoRedo) {
                 throw new Exception("Cannot add a unit to an undone compound unit.");
             }
 
