@@ -18,11 +18,11 @@ namespace zxGs
 
     IEnumerator<TResult> IEnumerable<TResult>.GetEnumerator()
     {
-      // The generic enumerator wraps the source enumerator in a converter, while the non-generic
-      // one returns raw source items unconverted.
+      // The generic enumerator wraps the source enumerator in a converter, and the non-generic
+      // one returns the same converted items.
       return (IEnumerator<TResult>) new B38r<TSource, TResult>(this.source.GetEnumerator());
     }
 
-    public IEnumerator GetEnumerator() => this.source.GetEnumerator();
+    public IEnumerator GetEnumerator() => ((IEnumerable<TResult>) this).GetEnumerator();
   }
 }
