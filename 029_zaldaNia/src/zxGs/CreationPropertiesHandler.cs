@@ -199,9 +199,10 @@ namespace zxGs
             {
                 parameter = Xx6i.Wxvr(graph, owner, null);
             }
+            YxZ2 port = null;
             try
             {
-                YxZ2 port = graph.r0of(owner, parameter, style, tag);
+                port = graph.r0of(owner, parameter, style, tag);
 
                 AddLabels(context, graph, port, labels);
                 return port;
@@ -210,8 +211,13 @@ namespace zxGs
             {
                 // When the context flag is set, port creation is retried with default location and
                 // style; the stored labels are then left out.
+                // A port that was already created is returned as it is.
                 if (context.C0y8<Boolean>(kxfZ.sxfT))
                 {
+                    if (port != null)
+                    {
+                        return port;
+                    }
                     return graph.r0of(owner, Xx6i.Wxvr(graph, owner, null), Xx6i.txv9(graph, owner), tag);
                 }
                 else
