@@ -33,6 +33,18 @@ namespace zxGs
                 callback(context, visual, true);
                 callbacks.Remove(visual);
             }
+            else if (pendingCallbacks != null)
+            {
+                foreach (KeyValuePair<WeakReference, wxTR> pending in pendingCallbacks)
+                {
+                    if ((object)pending.Key.Target == visual)
+                    {
+                        pending.Value(context, visual, true);
+                        pendingCallbacks.Remove(pending.Key);
+                        break;
+                    }
+                }
+            }
         }
 
         public Visual iVeX(BxAn context, Visual visual, bool keep)
@@ -79,7 +91,7 @@ namespace zxGs
             }
             foreach (KeyValuePair<WeakReference, wxTR> item in pendingCallbacks)
             {
-                if (item.Key.Target is Visual key)
+                if (item.Key.Target is Visual key && !callbacks.ContainsKey(key))
                 {
                     callbacks.Add(key, item.Value);
                 }
