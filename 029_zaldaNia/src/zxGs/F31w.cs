@@ -363,14 +363,13 @@ namespace zxGs
           // mapping is dropped and no edges are touched.
           if (graph.BSo8(node))
           {
-            // Only the first edge returned by Pxv8 is removed here, and it is reported with this
+            // Every edge returned by Pxv8 is removed here, and each is reported with this
             // node's own item. This matches H0UZ(edge), which takes an edge's item from its target
             // node.
-            var firstEdge = Xx6i.Pxv8(graph, node).FirstOrDefault();
-            if (firstEdge != null)
+            foreach (var incomingEdge in Xx6i.Pxv8(graph, node).ToList())
             {
-              RemoveEdge(firstEdge, associatedItem);
-              RemoveRows(firstEdge);
+              RemoveEdge(incomingEdge, associatedItem);
+              RemoveRows(incomingEdge);
             }
 
             // Edges from wxva are reported with the item of the node that owns their target port.
