@@ -1033,7 +1033,7 @@ namespace zxGs
                     {
                         return false;
                     }
-                    return dy > 0d;
+                    return dy < 0d;
                 case BridgeOrientationStyle.FlowLeft:
                 default:
                     return Math.Abs(dx) > Math.Abs(dy) ? dx >= 0d : dy >= 0d;
