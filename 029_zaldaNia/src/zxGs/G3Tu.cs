@@ -27,8 +27,10 @@ namespace zxGs {
             string version = "1.0";
             // Under format "1.0" an unset value leaves the edge as it is. In any other version,
             // the master edge's values (KxYn) fill in for unset ones.
-            if (formatVersion != version && viewState.Tag != (object)AxyV.Exyg) {
+            if (viewState.Tag != (object)AxyV.Exyg) {
                 edge.Tag = viewState.Tag;
+            } else if (formatVersion != version) {
+                edge.Tag = edgeId.KxYn.Tag;
             }
             
             if (viewState.Style == null || viewState.Style == J3pm.O3pF.U3ph) {
@@ -169,7 +171,7 @@ namespace zxGs {
                                 if (i == 0 || keyValue[i - 1] != '\\') {
                                     list.Add(c3pq.e3pi(keyValue.Substring(0, i)));
                                     keyValue = keyValue.Substring(i + 1);
-                                    i = 0;
+                                    i = -1;
                                 }
                             }
                         }
