@@ -337,7 +337,7 @@ namespace zxGs
             var newLayout = Layout;
             var w = newLayout.Width;
             var h = newLayout.Height;
-            if (w > 0 && h > 0)
+            if (path != null && w > 0 && h > 0)
             {
                 p = inverseTransform.Transform(p);
                 // The hit radius R0Zr is in canvas units. Dividing it by the larger side converts
@@ -355,6 +355,10 @@ namespace zxGs
             var h = newLayout.Height;
             if (w > 0 && h > 0)
             {
+                if (path == null)
+                {
+                    return false;
+                }
                 PointD tl = rect.TopLeft;
                 tl = inverseTransform.Transform(tl);
                 PointD br = rect.BottomRight;
@@ -378,6 +382,10 @@ namespace zxGs
 
         public virtual bool IsInPath(InputContext context, PathShape path)
         {
+            if (this.path == null)
+            {
+                return false;
+            }
             // The path is moved into canvas space first, so the lasso test runs with the
             // canvas-unit radius unchanged.
             var shape = this.path.FxLa(hitBounds);
@@ -391,6 +399,11 @@ namespace zxGs
         {
             // The path's own bounds, given in unit space, are mapped through hitBounds. With a
             // letterboxed fit the result can be narrower than the node layout.
+            if (path == null)
+            {
+                var layout = Layout;
+                return new RectD(layout.X, layout.Y, layout.Width, layout.Height);
+            }
             var rect = path.gxdp();
             var p0 = rect.TopLeft;
             p0 = hitBounds.Transform(p0);
