@@ -382,7 +382,7 @@ namespace zxGs {
 		/// Records the node under its id, then schedules follow-up work for this node; per
 		/// ProcessPendingActions these run before the work that was scheduled earlier.
 		/// </summary>
-		internal Action<object, INode, object> GetNodeCreatedHandler<T>(f36y<T> nodesSource) =>
+		internal Action<object, INode, object> GetNodeCreatedHandler<T>(f36y<T> nodesSource, bool update = false) =>
 			(id, node, item) => {
 				nodesById[id] = node;
 				nodeItemsById[id] = item;
@@ -396,8 +396,15 @@ namespace zxGs {
 				// Hands the node to pending requests for this id, so requests queued before the
 				// node existed can be satisfied.
 				nodeRequests.S3IT(id, node);
-				Schedule(ctx => nodesSource.g365(ctx, node, item));
-				Schedule(ctx => nodesSource.B36U(ctx, node, item));
+				// A node new in an update gets the update follow-ups, which reuse known parents
+				// and children and mark them touched.
+				if (update) {
+					Schedule(ctx => nodesSource.r364(ctx, node, item));
+					Schedule(ctx => nodesSource.d(ctx, node, item));
+				} else {
+					Schedule(ctx => nodesSource.g365(ctx, node, item));
+					Schedule(ctx => nodesSource.B36U(ctx, node, item));
+				}
 			};
 
 		/// <summary>
@@ -407,9 +414,7 @@ namespace zxGs {
 		internal Action<object, INode, object> GetNewNodeHandler<T>(f36y<T> nodesSource) =>
 			(id, node, item) => {
 				touchedNodeIds.Add(id);
-				GetNodeCreatedHandler(nodesSource)(id, node, item);
-				Schedule(ctx => nodesSource.r364(ctx, node, item));
-				Schedule(ctx => nodesSource.d(ctx, node, item));
+				GetNodeCreatedHandler(nodesSource, true)(id, node, item);
 			};
 
 		internal Action<object, INode, object> GetNodeUpdatedHandler<T>(f36y<T> nodesSource) =>
