@@ -415,6 +415,10 @@ namespace zxGs
             // pasted at (200, 100) give a delta of (150, 50).
             PointD? delta = GetPasteDelta(location);
             jVrE manager = ClipboardManager;
+            if (manager == null)
+            {
+                return;
+            }
             manager.eVrJ(location);
             if (delta.HasValue && manager != null)
             {
