@@ -313,12 +313,12 @@ namespace zxGs {
                             }
 
                             // With Bend requested, bends are reported here and again in the Bend
-                            // step below, so a bend can appear more than once in the result.
+                            // step below; a bend already in the result is not added again.
                             if ((types & GraphItemTypes.Bend) == GraphItemTypes.Bend) {
                                 TxDp bendHitTester = edge.Lookup(typeof(TxDp)) as TxDp;
                                 if (bendHitTester != null) {
                                     WxLX bend = bendHitTester.R04g(context, location);
-                                    if (bend != null) {
+                                    if (bend != null && !hits.Contains(bend)) {
                                         hits.Add(bend);
                                     }
                                 }
@@ -330,7 +330,7 @@ namespace zxGs {
                                         WxLX bend = bends.Current;
                                         // A bend counts as hit when the point lies within the
                                         // context's R0Zr radius of its location.
-                                        if (location.AxyR(cxou.Ux5E(bend.Location), radius)) {
+                                        if (location.AxyR(cxou.Ux5E(bend.Location), radius) && !hits.Contains(bend)) {
                                             hits.Add(bend);
                                         }
                                     }
@@ -366,14 +366,14 @@ namespace zxGs {
                         while(edges.MoveNext()) {
                             txO9 edge = edges.Current;
                             // Bends are tested both through their own ix1k lookup and by the
-                            // radius check below, so one bend may be added twice.
+                            // radius check below; a bend already in the result is skipped.
                             this.AddHits<GxZi>(location, edge.Bends, hits, context);
                             IEnumerator<WxLX> bends = edge.Bends.GetEnumerator();
 
                             try {
                                 while(bends.MoveNext()) {
                                     WxLX bend = bends.Current;
-                                    if (location.AxyR(cxou.Ux5E(bend.Location), radius)) {
+                                    if (location.AxyR(cxou.Ux5E(bend.Location), radius) && !hits.Contains(bend)) {
                                         hits.Add(bend);
                                     }
                                 }
@@ -399,7 +399,7 @@ namespace zxGs {
                             T item = enumerator.Current;
                             ix1k hitTestable = item.Lookup(typeof(ix1k)) as ix1k;
                             if (hitTestable != null) {
-                                if (hitTestable.IsHit(context, location)) {
+                                if (hitTestable.IsHit(context, location) && !hits.Contains(item)) {
                                     hits.Add(item);
                                 }
                             }
