@@ -292,7 +292,7 @@ namespace zxGs
       public zaldaNia.Geometry.RectD GetBounds(rxOl context)
       {
         GxoV aRect = node.Layout;
-        return new zaldaNia.Geometry.RectD(0, 0, aRect.Width, aRect.Height);
+        return new zaldaNia.Geometry.RectD(aRect.X, aRect.Y, aRect.Width, aRect.Height);
       }
     }
     /// <summary>
