@@ -76,9 +76,12 @@ namespace zxGs
         Array.Copy(samples, previous, point, 0, dimensions);
         Array.Copy(samples, last, direction, 0, dimensions);
 
-        // Two samples with equal times give a zero delta, so the direction becomes infinite or
-        // NaN.
+        // Two samples with equal times give a zero delta, so no segment is returned.
         double timeDelta = lastTime - previousTime;
+        if (timeDelta == 0)
+        {
+          return null;
+        }
 
         for (int i = 0; i < dimensions; i++)
         {
@@ -109,8 +112,8 @@ namespace zxGs
       // Least squares fit of each coordinate against time over samples in start..end, walking from
       // newest to oldest.
       int sampleCount = 0;
-      double minTime = start;
-      double maxTime = end;
+      double minTime = double.MaxValue;
+      double maxTime = double.MinValue;
 
       double sumTimeSquared = 0;
       double sumTime = 0;
