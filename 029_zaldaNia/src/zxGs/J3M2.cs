@@ -150,8 +150,8 @@ namespace zxGs {
             if (viewNode == null) continue;
             if (!otherView.IsExpanded(viewNode)) continue;
             NodeTracker tracker = new NodeTracker(otherView, viewNode);
-            // This context resolves ox6I and W3xJ against this view, not against otherView.
-            tracker.Start(new ViewContext(context.C0yJ, view));
+            // This context resolves ox6I and W3xJ against otherView.
+            tracker.Start(new ViewContext(context.C0yJ, otherView));
             trackers.Add(tracker);
           }
         }
