@@ -3,6 +3,7 @@ namespace zxGs
     using System;
     using System.ComponentModel;
     using System.Diagnostics.CodeAnalysis;
+    using System.Globalization;
     using System.Windows.Markup;
 
     /// <summary>
@@ -42,8 +43,8 @@ namespace zxGs
         /// </summary>
         public override string ConvertToString(object? value, IValueSerializerContext context)
         {
-            // This TypeConverter overload converts with the current culture.
-            return converter.ConvertToString(context, value)!;
+            // This TypeConverter overload converts with the invariant culture.
+            return converter.ConvertToString(context, CultureInfo.InvariantCulture, value)!;
         }
 
         /// <summary>
@@ -52,7 +53,7 @@ namespace zxGs
         public override object ConvertFromString(string value, IValueSerializerContext context)
         {
             // The result may be null even though the signature promises an object.
-            return converter.ConvertFromString(context, value)!;
+            return converter.ConvertFromString(context, CultureInfo.InvariantCulture, value)!;
         }
     }
     /// <summary>
