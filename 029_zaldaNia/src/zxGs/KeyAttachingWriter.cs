@@ -39,6 +39,7 @@ namespace zxGs {
 			this.value = value;
 			this.context = context;
 			typePending = true;
+			first = true;
 		}
 
     public Xxa2 R0yw(string text) {
@@ -124,7 +125,7 @@ namespace zxGs {
           if (type == null) {
             string prefix = Q0yb.O0Lt(markupNamespace);
             XAttribute keyAttribute = a3pt.C3XP(a3pt.J3XW(element), prefix, keyName, markupNamespace);
-            keyAttribute.Value = key;
+            keyAttribute.Value = EscapeKey(key);
             a3pt.u3Xw(element, keyAttribute);
             Q0yb.r0yW();
             inner.H0yg(document);
@@ -174,6 +175,7 @@ namespace zxGs {
       // content before the end tag.
       if (depth == 0 && typePending && type != null) {
         WriteKeyElement();
+        typePending = false;
       }
       inner.Y0ye();
       return this;
