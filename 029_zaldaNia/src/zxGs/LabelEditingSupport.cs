@@ -473,7 +473,11 @@ namespace zxGs
 					this.EditLabel(label);
 					return true;
 				}
-				// An owner with no editable, non-canceled label gets a new one instead.
+				// An owner with no editable, non-canceled label gets a new one instead, if adding is allowed.
+				if (!this.CanAddLabelTo(item))
+				{
+					continue;
+				}
 				this.AddLabel(owner);
 				return true;
 			}
