@@ -254,10 +254,12 @@ namespace zaldaNia.Graph.LabelModels
             public Tx8L p04q(sxyv label, Rxs3 model, qxot geometry)
             {
                 DescriptorWrapperLabelModel wrapper;
-                // Any model other than a wrapper is replaced by this finder's own wrapper.
+                // Any model other than a wrapper is replaced by this finder's own wrapper, and the
+                // inner finder receives that wrapper's inner model.
                 if (!(model is DescriptorWrapperLabelModel))
                 {
-                    model = wrapper = this.wrapperModel;
+                    wrapper = this.wrapperModel;
+                    model = wrapper.InnerModel;
                 }
                 else
                 {
