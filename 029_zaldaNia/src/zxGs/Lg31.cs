@@ -124,7 +124,7 @@ namespace zxGs {
             Edge = edge;
             kg3m = style as EdgeSegmentControlEdgeStyle;
             // Returned even when the style is not an EdgeSegmentControlEdgeStyle; Lookup then
-            // dereferences a null style and throws.
+            // yields null.
             return this;
         }
 
@@ -133,7 +133,7 @@ namespace zxGs {
         ///</summary>
         ///<param name="type">the type of the context information.</param>
         public virtual object Lookup(Type type) {
-            return s01j(kg3m, Edge, type);
+            return (kg3m != null) ? s01j(kg3m, Edge, type) : null;
         }
 
         ///<summary>
