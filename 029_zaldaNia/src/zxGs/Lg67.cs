@@ -82,7 +82,7 @@ namespace zxGs {
     public double Scale {
       get { return scale; }
       set {
-        if (scale <= 0) {
+        if (value <= 0) {
           throw new ArgumentException("Scale must be positive", "value");
         }
         scale = value;
@@ -659,7 +659,7 @@ namespace zxGs {
         RectD targetRectUnscaled = GetContentRect(page);
 
         TransformGroup transformGroup = new TransformGroup();
-        transformGroup.Children.Add(canvasControl.Projection);
+        transformGroup.Children.Add(Projection);
         // Projects the content, moves this page's part to the origin, then applies the print
         // scale; the order matters because the translation is in projected units.
         transformGroup.Children.Add(new TranslateTransform(-targetRectUnscaled.X, -targetRectUnscaled.Y));
