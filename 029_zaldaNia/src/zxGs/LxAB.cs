@@ -54,8 +54,8 @@ internal class LxAB : xxA0
   {
     return type switch
     {
-      JVU2.NoSelection => a() ?? FindTemplate(context, kxAG),
-      JVU2.Selected or JVU2.Highlighted or JVU2.Focused => null,
+      JVU2.NoSelection => null,
+      JVU2.Selected or JVU2.Highlighted or JVU2.Focused => a() ?? FindTemplate(context, kxAG),
       _ => throw new ArgumentOutOfRangeException("type"),
     };
   }
