@@ -1770,8 +1770,8 @@ namespace zxGs {
 
 			public override void Redo()
 			{
-				this.hierarchy.MoveNode(this.node, this.newParent, this.nextSibling);
 				this.StoreNextSibling();
+				this.hierarchy.MoveNode(this.node, this.newParent, null);
 			}
 
 			public override bool u05z(ExXi unit)
@@ -1829,7 +1829,7 @@ namespace zxGs {
 					{
 						foreach (INode node in hierarchy.detachedNodes)
 						{
-							if (hierarchy.GetParent(node) == this.parent)
+							if (node is ox5h.lx4U item && item.fx4I != null && item.fx4I.G3Ge == this.parent)
 							{
 								count--;
 							}
