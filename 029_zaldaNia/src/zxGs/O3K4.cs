@@ -1081,7 +1081,10 @@ namespace zxGs {
 				b3Kk.N0OV(port);
 			}
 			foreach (sxyv label in graph.Labels) {
-				GetLabelManager(label.Owner).N0OV(label);
+				qg1c<sxyv> labelManager = GetLabelManager(label.Owner);
+				if (labelManager != null) {
+					labelManager.N0OV(label);
+				}
 			}
 		}
 
@@ -1678,8 +1681,8 @@ namespace zxGs {
 							pendingEdges.RemoveAt(pendingEdges.Count - 1);
 							UpdateEdgesAtPort(edge2.SourcePort, visitedPorts, pendingEdges, edgeManager);
 							UpdateEdgesAtPort(edge2.TargetPort, visitedPorts, pendingEdges, edgeManager);
-							// These are ports owned by the first edge itself.
-							foreach (YxZ2 port in edge.S0yk) {
+							// These are ports owned by the edge being expanded.
+							foreach (YxZ2 port in edge2.S0yk) {
 								UpdateEdgesAtPort(port, visitedPorts, pendingEdges, edgeManager);
 							}
 						}
