@@ -377,7 +377,7 @@ namespace zxGs
             {
               return lineSegmentIndex + 1;
             }
-            if (lineSegmentIndex == edge.Bends.Count && !orthogonalEdgeEditingContext.S0ZI(edge, false))
+            if (lineSegmentIndex == edge.Bends.Count - 2 && !orthogonalEdgeEditingContext.S0ZI(edge, false))
             {
               return lineSegmentIndex;
             }
@@ -395,7 +395,7 @@ namespace zxGs
             {
               return lineSegmentIndex + 1;
             }
-            if (lineSegmentIndex == edge.Bends.Count && !orthogonalEdgeEditingContext.S0ZI(edge, false))
+            if (lineSegmentIndex == edge.Bends.Count - 2 && !orthogonalEdgeEditingContext.S0ZI(edge, false))
             {
               return lineSegmentIndex;
             }
@@ -504,7 +504,7 @@ namespace zxGs
       }
 
       int backwardCount = 1;
-      for (int i = index - 1; i > 0; --i)
+      for (int i = index - 1; i >= 0; --i)
       {
         int segmentDirection = Classify(cxou.Ux5E(points[i + 1]) - cxou.Ux5E(points[i]));
         if (segmentDirection != 3)
