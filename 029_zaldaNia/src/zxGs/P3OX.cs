@@ -203,7 +203,7 @@ namespace zxGs
             PointD normal = new PointD(-direction.Y * inverseLength, direction.X * inverseLength);
             // Rotation columns come from the unit direction, with the translation at the start
             // point.
-            return new MatrixTransform(-normal.Y, normal.X, normal.X, normal.Y, start.X, start.Y);
+            return new MatrixTransform(-normal.Y, normal.X, -normal.X, -normal.Y, start.X, start.Y);
         }
 
         public Visual UpdateVisual(BxAn context, Visual oldVisual)
