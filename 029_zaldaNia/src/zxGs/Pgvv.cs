@@ -41,12 +41,16 @@ namespace zxGs {
           // attached, so no decorator is left over from a former selection.
           if (selection != null) {
             selection.ItemSelectionChanged -= OnItemSelectionChanged;
-            RemoveSelectedItems();
+            if (model != null && Enabled) {
+              RemoveSelectedItems();
+            }
           }
           selection = value;
           if (selection != null) {
             selection.ItemSelectionChanged += OnItemSelectionChanged;
-            AddSelectedItems();
+            if (model != null && Enabled) {
+              AddSelectedItems();
+            }
           }
         }
       }
