@@ -36,10 +36,11 @@ namespace zxGs
             {
                 canvas.LayoutUpdated += OnPlacementChanged;
             }
-            // This subscribes again on every call, so calling it repeatedly adds the owner handler
-            // several times.
+            // The owner handler is removed before it is added, so repeated calls keep a single
+            // subscription.
             if (Owner != null)
             {
+                Owner.LocationChanged -= OnPlacementChanged;
                 Owner.LocationChanged += OnPlacementChanged;
             }
         }
@@ -54,14 +55,14 @@ namespace zxGs
             double widt = ActualWidth;
 
             // If the preview does not fit inside the canvas on either axis, it is centred over the
-            // owner window instead.
-            if (heig > neww) // Preview is higher than canvas, center to owner control
+            // owner window instead, when there is one.
+            if (Owner != null && heig > neww) // Preview is higher than canvas, center to owner control
             {
                 System.Windows.Point p = Owner.PointToScreen(new System.Windows.Point(0, 0));
                 Top = p.Y + Owner.ActualHeight/2 - heig/2;
                 Left = p.X + Owner.ActualWidth/2 - widt/2;
             }
-            else if (widt > newh) // Preview is wider than canvas, center to owner control
+            else if (Owner != null && widt > newh) // Preview is wider than canvas, center to owner control
             {
                 System.Windows.Point p = Owner.PointToScreen(new System.Windows.Point(0, 0));
                 Top = p.Y + Owner.ActualHeight/2 - heig/2;
