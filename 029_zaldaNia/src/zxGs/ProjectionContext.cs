@@ -13,7 +13,7 @@ namespace zxGs;
 internal class ProjectionContext : BxAn, rxOl, VxaX
 {
 	private readonly ProjectedImageRegion region;
-	private readonly HxlH transforms;
+	private readonly Transform transforms;
 	private EVep lookupService;
 
 	public ProjectionContext(
@@ -27,8 +27,8 @@ internal class ProjectionContext : BxAn, rxOl, VxaX
 		ProjectedImageRegion region)
 	{
 		SetCanvas(canvas);
-		// The cast fails unless the combined transform passed in is an HxlH.
-		this.transforms = (HxlH)transforms;
+		// The combined transform is stored as passed in.
+		this.transforms = transforms;
 		SetInverseScaling(inverseScaling);
 		SetInverseTransforms(inverseTransforms);
 		SetProjection(projection);
@@ -49,7 +49,7 @@ internal class ProjectionContext : BxAn, rxOl, VxaX
 
 	public PointD r05J(PointD point)
 	{
-		return transforms.Transform(point);
+		return (PointD)transforms.Transform(point);
 	}
 
 	/// <summary>
