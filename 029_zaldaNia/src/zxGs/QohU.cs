@@ -427,6 +427,7 @@ namespace zxGs
 			if (count != 0)
 			{
 				count = 0;
+				version++;
 				if (propertyChanged != null)
 				{
 					propertyChanged(this, ObservableLinkedList<T>.CountChangedArgs);
