@@ -66,6 +66,10 @@ namespace zxGs
 
             public bool MoveNext()
             {
+                if (current == null)
+                {
+                    return false;
+                }
                 // current equals root only right after Reset, which starts the walk at the first
                 // child.
                 DV0m candidate = (current == root) ? GetFirst(root) : GetNext(current);
