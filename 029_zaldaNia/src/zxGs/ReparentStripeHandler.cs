@@ -59,9 +59,13 @@ namespace zxGs {
 
     /// <summary>
     /// Counts the steps from the stripe up to the given ancestor, starting at 1; a null ancestor
-    /// gives 1. The ancestor must be on the parent chain, otherwise the walk reaches a null parent.
+    /// gives 1 and the stripe itself gives 0. The ancestor must be on the parent chain, otherwise
+    /// the walk reaches a null parent.
     /// </summary>
     private static int GetLevel(IStripe stripe, IStripe ancestor) {
+      if (stripe == ancestor) {
+        return 0;
+      }
       int level = 1;
       if (ancestor != null) {
         IStripe parent = stripe.GetParentStripe();
