@@ -281,28 +281,22 @@ namespace zxGs
             return delegate(xV8z transition)
             {
                 DispatcherTimer timer;
-                // Restarting an existing id reuses its timer and changes only its interval, so at
+                // Restarting an existing id stops its timer and replaces it with a new one, so at
                 // most one timer per id is pending in the dictionary.
                 if (timers.ContainsKey(timerId))
                 {
-                    timer = timers[timerId];
-                    timer.Interval = delay;
-                    timer.Stop();
+                    timers[timerId].Stop();
                 }
-                else
+                timer = new DispatcherTimer
                 {
-                    timer = new DispatcherTimer
-                    {
-                        Interval = delay
-                    };
-                    timers[timerId] = timer;
-                }
+                    Interval = delay
+                };
+                timers[timerId] = timer;
                 // The tick handler compares this snapshot with the current generation, so a timer
                 // started before a reset, cancel, stop or detach ticks without posting an event.
                 int startGeneration = generation;
-                // Each restart adds one more Tick handler to the reused timer, each holding its
-                // own generation snapshot; only handlers whose snapshot still matches post an
-                // event.
+                // Each timer gets a single Tick handler holding its own generation snapshot; only
+                // a handler whose snapshot still matches posts an event.
                 timer.Tick += new EventHandler(delegate {
                     // The timer is one-shot: it stops and leaves the dictionary on its first tick,
                     // whether or not an event is posted.
