@@ -27,14 +27,15 @@ namespace zxGs
             // Thickness above 16 maps to 16. Other values round half to even, so 2.5 and 1.6 both
             // give key 2.
             int roundedThickness = (thickness > 16.0) ? 16 : ((int)Math.Round(thickness));
-            if (!cache.ContainsKey(roundedThickness) || cache[roundedThickness].Target == null)
+            object target = cache.ContainsKey(roundedThickness) ? cache[roundedThickness].Target : null;
+            if (target == null)
             {
                 shadow = new S34r(roundedThickness);
                 cache[roundedThickness] = new WeakReference(shadow);
             }
             else
             {
-                shadow = (cache[roundedThickness].Target as S34r);
+                shadow = (target as S34r);
             }
             requestCount++;
             PruneCache();
