@@ -86,8 +86,11 @@ namespace zxGs
 
 					temp = accuLength;
 					segmentIt.Next();
-					source = segmentIt.Source;
-					target = segmentIt.Target;
+					if (segmentIt.IsNotDone)
+					{
+						source = segmentIt.Source;
+						target = segmentIt.Target;
+					}
 				}
 				// Reached only when rounding leaves the accumulated share below progress, and then
 				// yields the last point of the path.
