@@ -87,16 +87,18 @@ namespace zxGs
         /// </summary>
         public L34b W07t(string text, int offset, double remainingWidth, string extra)
         {
-            TextLine textLine = FormatLine(text, offset, remainingWidth);
-            if (textLine.Width > remainingWidth)
+            using (TextLine textLine = FormatLine(text, offset, remainingWidth))
             {
-                return new v34K(text, offset, 0, lineGap);
+                if (textLine.Width > remainingWidth)
+                {
+                    return new v34K(text, offset, 0, lineGap);
+                }
+                if (textLine.IsTruncated && textTrimming == TextTrimming.WordEllipsis)
+                {
+                    return new v34K(text, offset, 0, lineGap);
+                }
+                return new v34K(text, offset, textLine.Length, lineGap);
             }
-            if (textLine.IsTruncated && textTrimming == TextTrimming.WordEllipsis)
-            {
-                return new v34K(text, offset, 0, lineGap);
-            }
-            return new v34K(text, offset, textLine.Length, lineGap);
         }
 
         private TextLine FormatLine(string text, int offset, double remainingWidth)
