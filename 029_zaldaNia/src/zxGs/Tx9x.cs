@@ -1909,11 +1909,15 @@ namespace zxGs
                     }
                     // BinarySearch returns the complement of the insertion point on a miss. If
                     // several lines sit at the start coordinate, any one of them may be found, so
-                    // lines before the returned index at that same coordinate can be skipped.
+                    // the scan steps back to the first line at that same coordinate.
                     int index = sortedLines.BinarySearch(probe, comparer);
                     if (index < 0)
                     {
                         index = ~index;
+                    }
+                    while (index > 0 && comparer.Compare(sortedLines[index - 1], probe) == 0)
+                    {
+                        index--;
                     }
                     while (index < sortedLines.Count)
                     {
