@@ -38,6 +38,7 @@ namespace zxGs
                     // instance and later encounters become references.
                     if (context.i0Ln(kVPS.VVPj) != GraphMLSharingPolicy.Always)
                     {
+                        instanceReferences.Add(CreateReference(value, null, BVWJ.Bk));
                         return bVPx.BVPo;
                     }
                     // Under the Always policy even the first encounter becomes a reference, and
@@ -560,8 +561,11 @@ namespace zxGs
             }
             lock (propertiesByType)
             {
-                properties = CollectProperties(type);
-                propertiesByType.Add(type, properties);
+                if (!propertiesByType.TryGetValue(type, out properties))
+                {
+                    properties = CollectProperties(type);
+                    propertiesByType.Add(type, properties);
+                }
             }
             bool result;
             lock (properties)
