@@ -102,7 +102,7 @@ namespace zxGs
             if (args.IsResolved)
             {
                 name = args.XmlQualifiedName.LocalName;
-                nsp = args.XmlQualifiedName.NamespaceName;
+                nsp = string.IsNullOrEmpty(args.XmlQualifiedName.NamespaceName) ? null : args.XmlQualifiedName.NamespaceName;
             }
 
             // A handler may supply only the local name or only the namespace; whichever part it
