@@ -43,6 +43,7 @@ namespace zxGs {
                 // A null or empty array registers nothing and leaves any earlier entry for the
                 // owner untouched.
                 if ((handles.Length != 0)) {
+                    this.IVKq(owner);
                     foreach (sxO6 handle in handles) {
                         this.targets.Add(handle);
                     }
@@ -53,9 +54,8 @@ namespace zxGs {
                         relayHandles[j] = ((RelayHandle)(handles[j]));
                     }
                     Entry entry = new Entry(relayHandles);
-                    // A second call for the same owner replaces its map entry while the old entry
-                    // stays in entries and its handles stay in targets, so IVKq later removes only
-                    // the newer set.
+                    // A second call for the same owner first removes the earlier entry and its
+                    // handles from entries and targets, so IVKq later removes the current set.
                     this.entriesByOwner[owner] = entry;
                     this.entries.Add(entry);
                 }
