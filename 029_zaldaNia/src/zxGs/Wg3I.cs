@@ -217,6 +217,7 @@ namespace zxGs {
         /// values in place.
         /// </summary>
         internal void Fg32([Lxvk] BxAn context, [Fxfb] ye4M item, [Fxfb] sgxl<ye4M> style) {
+            Item = item;
             if (style != null) {
                 StyleTag = style.StyleTag;
             }
