@@ -67,10 +67,22 @@ namespace zxGs
             // FileMode.Create overwrites any existing package content in the stream. The document
             // is closed before the package so its parts are flushed first.
             Package package = System.IO.Packaging.Package.Open(stream, FileMode.Create);
-            XpsDocument document = new XpsDocument(package);
-            Export(canvas, document);
-            document.Close();
-            package.Close();
+            try
+            {
+                XpsDocument document = new XpsDocument(package);
+                try
+                {
+                    Export(canvas, document);
+                }
+                finally
+                {
+                    document.Close();
+                }
+            }
+            finally
+            {
+                package.Close();
+            }
         }
 
         /// <summary>
