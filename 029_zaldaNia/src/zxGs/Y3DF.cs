@@ -2322,7 +2322,7 @@ namespace zxGs
         {
             if ((e.Context.C0y8(kxfZ.Gxf5) & GraphItemTypes.Port) != GraphItemTypes.Port && !e.b3nu() && Y3DF.k3ms(e.h3nt, S3Di.Port, "PortLocationParameter", "http://www.zaldania.com/xml/jalsatro-common/2.0"))
             {
-                Y3DF.AddCreationPropertyHandler<txO9, fxZm>(e, "CreationProperties.PortLocationModelParameter");
+                Y3DF.AddCreationPropertyHandler<YxZ2, fxZm>(e, "CreationProperties.PortLocationModelParameter");
             }
         }
 
