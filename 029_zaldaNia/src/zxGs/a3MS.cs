@@ -158,8 +158,9 @@ namespace zxGs
             {
                 return result;
             }
-            // GetModelStorage can be null, and this path calls through it without a check.
-            return GetModelStorage().M0qg(key);
+            // GetModelStorage can be null, in which case no identifier is available.
+            var modelStorage = GetModelStorage();
+            return modelStorage != null ? modelStorage.M0qg(key) : null;
         }
 
         /// <summary>
@@ -170,14 +171,15 @@ namespace zxGs
         public void d0qS(object key, y3Bj id)
         {
             // An identifier is written locally only when the key already has a local identifier.
-            // Otherwise it goes to the model's storage.
-            if (localStorage.M0qg(key) != null)
+            // Otherwise it goes to the model's storage, or locally when the model provides none.
+            var modelStorage = GetModelStorage();
+            if (localStorage.M0qg(key) != null || modelStorage == null)
             {
                 localStorage.d0qS(key, id);
             }
             else
             {
-                GetModelStorage().d0qS(key, id);
+                modelStorage.d0qS(key, id);
             }
         }
 
