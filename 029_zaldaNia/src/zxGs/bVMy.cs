@@ -40,8 +40,8 @@ namespace zxGs
                 Stop();
                 base.IsEnabled = true;
                 Start();
-                // Tick handler is added on every restart, so each restart adds another
-                // subscription.
+                // Tick handler is removed before it is added, so only one subscription exists.
+                base.Tick -= new EventHandler(OnTick);
                 base.Tick += new EventHandler(OnTick);
             }
 
@@ -245,7 +245,7 @@ namespace zxGs
             ModifierKeys modifiers = Keyboard.Modifiers;
             ModifierKeys modifierKeys = lastModifiers ^ modifiers;
             canvas.X0Zz(new T3y8(vVBK.Up, location, device, lastModifiers = modifiers, modifierKeys));
-            if (!moved)
+            if (!moved && pendingDownEvent != null)
             {
                 DateTime dateTime = JVBj.b();
                 double zoom = canvas.Zoom;
