@@ -313,11 +313,12 @@ namespace zxGs
         {
             if (hoveredItem != item)
             {
-                // The cursor and the event are updated before the field changes, so the event
+                // The cursor and the field are updated before the event is raised, and the event
                 // receives both the new and the previous item.
                 Controller.JVaO = item != null ? HoverCursor : null;
-                OnHoveredItemChanged(new xSax(item, hoveredItem));
+                GxZi oldItem = hoveredItem;
                 hoveredItem = item;
+                OnHoveredItemChanged(new xSax(item, oldItem));
             }
         }
 
