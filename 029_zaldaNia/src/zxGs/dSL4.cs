@@ -14,13 +14,18 @@ namespace zxGs
 	public class dSL4 : Bg8w
 	{
 		private Fx5n previousValue;
+		private bool valueSwapped;
 
 		protected override void H0HN(vx7n context)
 		{
 			base.H0HN(context);
 			// The previous value is restored on this path too, so an interrupted gesture cannot
 			// leave the header's value in place.
-			ogaS = previousValue;
+			if (valueSwapped)
+			{
+				ogaS = previousValue;
+				valueSwapped = false;
+			}
 		}
 
 		protected override void i0HQ(vx7n context)
@@ -36,6 +41,7 @@ namespace zxGs
 					// restore puts that value back.
 					previousValue = ogaS;
 					ogaS = value;
+					valueSwapped = true;
 				}
 			}
 			base.i0HQ(context);
@@ -44,7 +50,11 @@ namespace zxGs
 		protected override void k0H7(vx7n context)
 		{
 			base.k0H7(context);
-			ogaS = previousValue;
+			if (valueSwapped)
+			{
+				ogaS = previousValue;
+				valueSwapped = false;
+			}
 			zaldaNia.Controls.Input.GraphEditorInputMode editorMode = PxaH.TxaJ<zaldaNia.Controls.Input.GraphEditorInputMode>(context.Context);
 			// The editor mode is asked to refresh; the content rectangle is updated directly only
 			// when there is no editor mode.
