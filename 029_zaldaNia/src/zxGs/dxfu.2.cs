@@ -288,11 +288,10 @@ namespace zxGs {
                         double segmentX2 = segmentX3 * 0.33333333 + controlX * 0.66666666;
                         double segmentY2 = segmentY3 * 0.33333333 + controlY * 0.66666666;
                         // Curved outline segments always use curve-against-curve subdivision, even
-                        // when exact is set. The outline segment is passed first, so the t that
-                        // comes back is measured along that outline segment and not along the
-                        // given curve.
-                        double value = DxLw(segmentX0, segmentY0, segmentX1, segmentY1, segmentX2, segmentY2, segmentX3, segmentY3, fromX, fromY, control1X, control1Y, control2X, control2Y, toX, toY, 0.0, 1.0, 10, epsilon);
-                        if (!double.IsNaN(value)) {
+                        // when exact is set. The given curve is passed first, so the t that
+                        // comes back is measured along the given curve.
+                        double value = DxLw(fromX, fromY, control1X, control1Y, control2X, control2Y, toX, toY, segmentX0, segmentY0, segmentX1, segmentY1, segmentX2, segmentY2, segmentX3, segmentY3, 0.0, 1.0, 10, epsilon);
+                        if (!double.IsNaN(value) && value < double.PositiveInfinity) {
                             if (findMinimum ? value < result : value > result) {
                                 result = value;
                             }
@@ -310,8 +309,8 @@ namespace zxGs {
                         double segmentY2 = GxLi[coordIndex++];
                         double segmentX3 = currentX = GxLi[coordIndex++];
                         double segmentY3 = currentY = GxLi[coordIndex++];
-                        double value = DxLw(segmentX0, segmentY0, segmentX1, segmentY1, segmentX2, segmentY2, segmentX3, segmentY3, fromX, fromY, control1X, control1Y, control2X, control2Y, toX, toY, 0.0, 1.0, 10, epsilon);
-                        if (!double.IsNaN(value)) {
+                        double value = DxLw(fromX, fromY, control1X, control1Y, control2X, control2Y, toX, toY, segmentX0, segmentY0, segmentX1, segmentY1, segmentX2, segmentY2, segmentX3, segmentY3, 0.0, 1.0, 10, epsilon);
+                        if (!double.IsNaN(value) && value < double.PositiveInfinity) {
                             if (findMinimum ? value < result : value > result) {
                                 result = value;
                             }
