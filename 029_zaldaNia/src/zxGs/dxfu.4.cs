@@ -132,10 +132,9 @@ namespace zxGs
                             }
                             double diff = toAngle - fromAngle;
                             // Roughly one cubic per 30 degrees of sweep, e.g. a half turn (pi)
-                            // gives 6 segments; an arc shorter than 30 degrees truncates to 0
-                            // segments, so delta becomes infinite or NaN and the loop adds
-                            // nothing.
-                            int segnums = (int) System.Math.Abs(diff / System.Math.PI * 3 * 2);
+                            // gives 6 segments; an arc shorter than 30 degrees still gets one
+                            // segment.
+                            int segnums = System.Math.Max(1, (int) System.Math.Abs(diff / System.Math.PI * 3 * 2));
                             double delta = diff / segnums;
                             HxlH rot270 = HxlH.zxlp(-angleInRadians);
 
