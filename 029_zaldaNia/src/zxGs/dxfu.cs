@@ -312,7 +312,7 @@ namespace zxGs
             System.Array.Copy(types, beginIndex, hxL6, SxL2, typeCount);
             // With connect set, a copied range that starts with a move is joined to the existing
             // path by turning that move into a line.
-            if ((SxL2 > 1 & connect) && hxL6[SxL2] == Ex5H.MoveTo)
+            if ((SxL2 > 0 & connect) && hxL6[SxL2] == Ex5H.MoveTo)
             {
                 hxL6[SxL2] = Ex5H.LineTo;
             }
