@@ -702,7 +702,7 @@ namespace zxGs
             if( factory.excluded )
             {
                 // An excluded edge is still reported to the manager under its owner key.
-                v3x0.d( new GxYm(masterEdge, sourceContainer, sourceCollapsed, targetContainer, targetCollapsed ) );
+                v3x0.d( key );
             }
             return res;
         }
@@ -3333,6 +3333,8 @@ namespace zxGs
             if(newTargetPort == null)
                 newTargetPort = AddCenterPort(targetContainer);
 
+            YxZ2 oldSourcePort = viewEdge.SourcePort;
+            YxZ2 oldTargetPort = viewEdge.TargetPort;
             viewGraph.x0ln(viewEdge, newSourcePort, newTargetPort);
             // Only called on dummy edges; d() throws when the edge stands for several masters.
             GxYm key = E3c0( state.d(), newSourcePort, newTargetPort );
@@ -3345,7 +3347,7 @@ namespace zxGs
                 InitializeFoldedEdge(viewEdge, state);
                 return;
             }
-            if(viewEdge.SourcePort != newSourcePort || viewEdge.TargetPort != newTargetPort)
+            if(oldSourcePort != newSourcePort || oldTargetPort != newTargetPort)
                 v3x0.N33o(key, s0C1<YxZ2>(newSourcePort), s0C1<YxZ2>(newTargetPort));
             CopyEdge( v3x0.c0Ct( key ).S3Ec(), viewEdge );
             UpdateFoldedEdge(viewEdge, state);
@@ -3398,7 +3400,7 @@ namespace zxGs
                 {
                     try
                     {
-                        bendInLocationChange = masterBend;
+                        bendInLocationChange = viewBend;
                         viewGraph.U0oa(viewBend, cxou.Ux5E(masterBend.Location));
                     }
                     finally
