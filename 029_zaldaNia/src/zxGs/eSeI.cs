@@ -1114,7 +1114,7 @@ namespace zxGs
             // Chooses which selection counts as current. With synchronization on, graph items and
             // stripes share one selection, so a plain click on a stripe also clears selected graph
             // items.
-            bool hasSelection = synchronizeWithGraphSelection ? combinedSelection.get_Count() > 0 : pSMr.Count > 0;
+            bool hasSelection = synchronizeWithGraphSelection && combinedSelection != null ? combinedSelection.get_Count() > 0 : pSMr.Count > 0;
             if (hasSelection)
             {
                 // Multi-selection is decided by the editor's recognizer when an editor exists, so
@@ -1126,7 +1126,7 @@ namespace zxGs
                     : editor.MultiSelectionRecognizer(context.Q0Zo, inputArgs);
                 if (!multiSelectionActive)
                 {
-                    if (synchronizeWithGraphSelection)
+                    if (synchronizeWithGraphSelection && combinedSelection != null)
                     {
                         combinedSelection.Clear();
                     }
@@ -1137,7 +1137,7 @@ namespace zxGs
                 }
             }
 
-            if (synchronizeWithGraphSelection)
+            if (synchronizeWithGraphSelection && combinedSelection != null)
             {
                 combinedSelection.SetSelected(stripe, true);
             }
@@ -2197,9 +2197,9 @@ namespace zxGs
         private bool IsEditLabelOnDoubleClickAllowed()
         {
             GraphEditorInputMode editor = GetGraphEditorInputMode();
-            if (AllowEditLabelOnDoubleClick && editor != null)
+            if (!AllowEditLabelOnDoubleClick || editor != null)
             {
-                return editor.AllowEditLabelOnDoubleClick;
+                return AllowEditLabelOnDoubleClick && editor.AllowEditLabelOnDoubleClick;
             }
             return true;
         }
