@@ -603,13 +603,13 @@ namespace zxGs
         {
             double coordinate = this.GetSegmentCoordinate(0, locations, edge, orientation);
             if (orientation == dx7Y.Horizontal) {
-                // Both bends are inserted at index 0 and share the computed coordinate, so
+                // The bends are inserted at indices 0 and 1 and share the computed coordinate, so
                 // together they turn one slanted segment into three straight ones.
                 this.RegisterBend(graph.Q0o8(edge, new PointD(coordinate, locations[0].Y), 0), addedBends);
-                this.RegisterBend(graph.Q0o8(edge, new PointD(coordinate, locations[1].Y), 0), addedBends);
+                this.RegisterBend(graph.Q0o8(edge, new PointD(coordinate, locations[1].Y), 1), addedBends);
             } else {
                 this.RegisterBend(graph.Q0o8(edge, new PointD(locations[0].X, coordinate), 0), addedBends);
-                this.RegisterBend(graph.Q0o8(edge, new PointD(locations[1].X, coordinate), 0), addedBends);
+                this.RegisterBend(graph.Q0o8(edge, new PointD(locations[1].X, coordinate), 1), addedBends);
             }
             insertedCount += 2;
             return insertedCount;
