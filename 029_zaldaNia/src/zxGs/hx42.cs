@@ -361,7 +361,8 @@ internal sealed class hx42 : ex9E, rxOl, VxaX
           movedItems?.Add(port);
           txO9[] array = edgeSet.ToArray<txO9>();
           this.ex4A(portAnchor, array);
-          this.Yx4J(portAnchor, array);
+          if (!this.deferredMode)
+            this.Yx4J(portAnchor, array);
         }
       }
     }
