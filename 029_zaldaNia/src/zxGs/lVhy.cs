@@ -222,7 +222,7 @@ namespace zxGs
 		/// </summary>
 		public void Remove([Fxfb] SxTo lookup)
 		{
-			this.decorator.C0yO(typeof(INode), lookup);
+			this.decorator?.C0yO(typeof(INode), lookup);
 		}
 	}
 }
