@@ -683,7 +683,7 @@ public class mggU:Nxna, MxnN,
                 if (tabBrush != null)
                 {
                     tabChecked = true;
-                    if (state.TabChanged(layout, radius, position, currentTabWidth, currentTabHeight, slope, inset, transparent))
+                    if (container.Tab == null && hasTab || state.TabChanged(layout, radius, position, currentTabWidth, currentTabHeight, slope, inset, transparent))
                     {
                         tabChanged = true;
                         // A changed tab whose height dropped to zero is removed rather than
