@@ -124,14 +124,14 @@ namespace zxGs
                     return graph.M0lp.Labels;
                 }
                 // This branch is reached only when the owner is neither an INode nor a txO9, so
-                // the inner checks as written never match and port owners get null.
-                if (owner is YxZ2)
+                // the inner checks test the owner of the port instead.
+                if (owner is YxZ2 port)
                 {
-                    if (owner is INode)
+                    if (port.Owner is INode)
                     {
                         return graph.w0lk.Ports.Labels;
                     }
-                    if (owner is txO9)
+                    if (port.Owner is txO9)
                     {
                         return graph.M0lp.Ports.Labels;
                     }
