@@ -108,9 +108,9 @@ namespace zxGs {
 						case 1:
 							return stripeBounds.BottomRight.Y - mxor.Rxoi(contentBounds).Y + insets.Top;
 						case 2:
-							return stripeBounds.TopLeft.X - mxor.bxoA(contentBounds).X + insets.Right;
+							return stripeBounds.TopLeft.X - mxor.bxoA(contentBounds).X - insets.Right;
 						case 3:
-							return stripeBounds.TopLeft.Y - mxor.bxoA(contentBounds).Y + insets.Bottom;
+							return stripeBounds.TopLeft.Y - mxor.bxoA(contentBounds).Y - insets.Bottom;
 					}
 				}
 			}
