@@ -108,7 +108,7 @@ namespace zxGs
          else 
          {
             owner.Layout = (GxoV)zaldaNia.Geometry.RectD.Kxrp(location, new zaldaNia.Geometry.SizeD(1, 1));
-            owner.Tag = portCopy.Owner.Tag;
+            owner.Tag = port.Owner.Tag;
          }
          parameter.SetLocation(location);
          portCopy.Style = port.Style;
