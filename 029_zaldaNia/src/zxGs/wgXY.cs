@@ -898,9 +898,9 @@ namespace zxGs {
 		}
 
 		private bool IsOtherButtonClick(object source, EventArgs arg) {
-			// Complementing the pending click's buttons matches a click with any button except the
-			// one that is waiting.
-			return _pendingClicks.Count > 0 && IsMouseEvent(arg, bVdW.Clicked, ~_pendingClicks[0].Event.P3yc());
+			// Complementing the pending click's buttons matches a click with any button of HgDi
+			// except the one that is waiting.
+			return _pendingClicks.Count > 0 && IsMouseEvent(arg, bVdW.Clicked, ~_pendingClicks[0].Event.P3yc() & HgDi);
 		}
 
 		private struct PendingClick {
