@@ -18,7 +18,7 @@ namespace zxGs
 			return !marqueeInputMode.QguP();
 		}
 
-		internal wgzW([Fxfb] ex9E context, zaldaNia.Geometry.PointD marqueeInputMode)
+		internal wgzW([Fxfb] ex9E context, zaldaNia.Controls.Input.MarqueeSelectionInputMode marqueeInputMode)
 			: base(context)
 		{
 			this.marqueeInputMode = marqueeInputMode;
