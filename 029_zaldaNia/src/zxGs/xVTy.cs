@@ -351,11 +351,11 @@ namespace zxGs
           this.labels.hxzJ(label);
           this.q05E(new ExXQ(label, edge));
         }
-        // Bends are reported with increasing indices, so the first bend is reported as index 0,
-        // the second as 1, and so on.
+        // Bends are reported in order, each at index 0, because every earlier bend has already
+        // been reported as removed.
         int num = 0;
         foreach (WxLX bend in (IEnumerable<WxLX>) edge.Bends)
-          this.i0Qb(new m3Sa(bend, edge, num++));
+          this.i0Qb(new m3Sa(bend, edge, num));
         // The edge leaves the view only after its ports, labels and bends are removed, so their
         // events still see the edge as visible.
         this.edges.hxzJ(edge);
