@@ -313,15 +313,15 @@ namespace zxGs
 		
 		protected virtual void o0kb([Lxvk()] exsO targetPortCandidate)
 		{
-			// When dgGV is off, only candidates owned by the same item as the source are accepted.
-			// Any other candidate is treated as no candidate.
+			// When dgGV is off, candidates owned by the same item as the source are rejected.
+			// Such a candidate is treated as no candidate.
 			if (targetPortCandidate != null && !dgGV) {
 				Lx9w sourceOwner = (GgRH != null ? GgRH.Owner : null);
-				if (sourceOwner != targetPortCandidate.Owner) {
+				if (sourceOwner == targetPortCandidate.Owner) {
 					targetPortCandidate = null;
 				}
 			}
-			YxZ2 oldPort = hgRn.TargetPort;
+			YxZ2 oldPort = (Og8c ? hgRn.SourcePort : hgRn.TargetPort);
 			YxZ2 oldFreePort = AgK9;
 			YxZ2 port;
 			if (targetPortCandidate == null) {
@@ -341,7 +341,7 @@ namespace zxGs
 					port = ngKo;
 				}
 			}
-			if (port == hgRn.TargetPort) {
+			if (port == oldPort) {
 				return;
 			}
 			YxZ2 changedPort;
