@@ -178,7 +178,7 @@ namespace zxGs
         private void vgBx(object sender, vxXj<YxZ2> args)
         {
             // A removed port first clears a fixed candidate it belongs to. The drawing is
-            // cancelled only when it is the source port and no candidate is fixed.
+            // cancelled when it is the source port.
             if (cgRk != null)
             {
                 if (ReferenceEquals(cgRk.O042, args.Item))
@@ -186,7 +186,7 @@ namespace zxGs
                     cgRk = null;
                 }
             }
-            else if (GgRH != null && ReferenceEquals(GgRH.O042, args.Item))
+            if (GgRH != null && ReferenceEquals(GgRH.O042, args.Item))
             {
                 NS9s();
             }
@@ -520,7 +520,7 @@ namespace zxGs
                 PxrR snappedLocation = new PxrR(movedBend.Location.X, movedBend.Location.Y);
                 if (gridSnapper.SnapToGrid(QgM9(), movedBend, snappedLocation, ExOf.Snap, ExOf.Snap))
                 {
-                    dxD5.cxDq<WxLX>(snappedLocation, cxou.Ux5E((jxy3)args.hxO3()), context, args, gridSnapper, movedBend, this);
+                    dxD5.cxDq<WxLX>(snappedLocation, cxou.Ux5E(movedBend.Location), context, args, gridSnapper, movedBend, this);
                 }
                 return;
             }
