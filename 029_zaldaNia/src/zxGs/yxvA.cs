@@ -49,6 +49,7 @@ namespace zxGs
 
             // A node resizer is only created when the edge owner has entries in S0yk; a zero count
             // leaves it null.
+            this.nodeResizer = null;
             if (bend.Owner.S0yk.Count > 0)
             {
                 this.nodeResizer = hx42.jx4p(context, bend.Owner, true);
@@ -194,8 +195,8 @@ namespace zxGs
             private AdjacentNode targetNode;
 
             /// <summary>
-            /// Only segments whose first or last bend is being dragged can reach an end node; those
-            /// ends are locked to Dependent so orthogonal editing leaves them to this class.
+            /// Only the first or last bend, or the third bend from either end, can reach an end node;
+            /// those ends are locked to Dependent so orthogonal editing leaves them to this class.
             /// </summary>
             private fxvu([Fxfb] ex9E context, [Fxfb] fxOv editingContext, [Lxvk] Tx9x adjacencySupport, [Fxfb] WxLX bend)
             {
@@ -210,7 +211,7 @@ namespace zxGs
                 int index = Xx6i.Jx6X(bend);
                 txO9 owner = bend.Owner;
               
-                if (index == 0)
+                if (index == 0 || index == 2)
                 {
                     dx7Y firstOrientation = editingContext.A0Z6(owner, 0);
                     if (firstOrientation != dx7Y.None && editingContext.S0ZI(owner, true))
@@ -220,9 +221,9 @@ namespace zxGs
                     }
                 }
                 // A bend that is both first and last is checked at both ends.
-                if (index == owner.Bends.Count - 1)
+                if (index == owner.Bends.Count - 1 || index == owner.Bends.Count - 3)
                 {
-                    dx7Y lastOrientation = editingContext.A0Z6(owner, index + 1);
+                    dx7Y lastOrientation = editingContext.A0Z6(owner, owner.Bends.Count);
                     if (lastOrientation != dx7Y.None && editingContext.S0ZI(owner, false))
                     {
                         editingContext.Gx7E(new ax7D(bend.Owner, false, Uxq4.Dependent, null), false);
