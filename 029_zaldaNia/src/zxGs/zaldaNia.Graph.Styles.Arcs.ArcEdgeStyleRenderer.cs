@@ -429,9 +429,9 @@ namespace zxGs
         renderer.AgPm = style;
         renderer.Edge = edge;
         renderer.t0Sm();
-        // Cancelling moves the height back to what the original location gives, without creating
+        // Cancelling restores the height saved when the drag began, without creating
         // an undo entry.
-        renderer.SetHeightFromLocation(d.X, d.Y);
+        style.Height = initialHeight;
       }
 
       public void DragFinished(ex9E c, PointD d, PointD e)
