@@ -628,9 +628,12 @@ namespace zxGs {
             TableRemovedCallback(table);
           }
           tableToNode.Remove(table);
+          table.A0on(OnStripeRemoved);
+          table.D0rT(OnLabelRemoved);
+          tableReferenceCounts.Remove(table);
         }
-        // The reference count and the table's event subscriptions are left in place here; only the
-        // node mappings are dropped.
+        // The reference count, the table's event subscriptions and the node mappings are all
+        // dropped here.
         nodeToTable.Remove(node);
       }
     }
@@ -753,12 +756,8 @@ namespace zxGs {
       // Only row and column stripes are handled; other stripe types are passed over without a
       // callback.
       if (stripe is uxTH || stripe is kxHu) {
-        // A stripe's table reference is released only if the stripe itself is selected according
-        // to the predicate. The predicate must be set before a table is subscribed, or this call
-        // throws.
-        if (IsSelectedPredicate((GxZi)stripe)) {
-          RemoveTableReference(table);
-        }
+        // Stripes hold no table reference of their own; references are released only for
+        // removed selected labels.
         if (StripeRemovedCallback != null) {
           StripeRemovedCallback(stripe);
         }
@@ -783,9 +782,8 @@ namespace zxGs {
     }
     
     public void Detach() {
-      // Only tables that were linked to a node are unsubscribed here; tables counted without a
-      // node keep their handlers.
-      foreach (WxkL table in tableToNode.Keys) {
+      // All counted tables are unsubscribed here, whether or not they were linked to a node.
+      foreach (WxkL table in tableReferenceCounts.Keys) {
         table.A0on(OnStripeRemoved);
         table.D0rT(OnLabelRemoved);
       }
