@@ -573,13 +573,20 @@ namespace zxGs
           if ((definition == null)) {
               return null;
           }
-          // A refid attribute redirects to another definition and is followed recursively.
-          // Definitions that refer to each other in a cycle would never terminate.
+          // A refid attribute redirects to another definition and is followed in turn.
+          // Definitions that refer to each other in a cycle yield no definition.
           if ((definition.NodeType == System.Xml.XmlNodeType.Element)) {
               System.Xml.Linq.XAttribute reference = (definition as System.Xml.Linq.XElement).Attribute("refid");
-              if ((reference != null) 
+              System.Collections.Generic.HashSet<string> visited = new System.Collections.Generic.HashSet<string>();
+              visited.Add(id);
+              while ((reference != null) 
                           && followReferences) {
-                  return FindDefinition(reference.Value, true);
+                  if ((visited.Add(reference.Value) == false)) {
+                      return null;
+                  }
+                  definition = FindDefinition(reference.Value, false);
+                  System.Xml.Linq.XElement target = (definition as System.Xml.Linq.XElement);
+                  reference = ((target != null) ? target.Attribute("refid") : null);
               }
           }
           return definition;
