@@ -71,7 +71,7 @@ public sealed class zxAp<T> : IListEnumerable<T>
         return ((Array)backing).GetLength(0);
       }
       int num = 0;
-      IEnumerator<T> enumerator = backing.GetEnumerator();
+      using IEnumerator<T> enumerator = backing.GetEnumerator();
       while (enumerator.MoveNext())
       {
         num++;
@@ -95,7 +95,7 @@ public sealed class zxAp<T> : IListEnumerable<T>
         return (T)((Array)backing).GetValue(i);
       }
       int num = 0;
-      IEnumerator<T> enumerator = backing.GetEnumerator();
+      using IEnumerator<T> enumerator = backing.GetEnumerator();
       while (enumerator.MoveNext())
       {
         if (num == i)
