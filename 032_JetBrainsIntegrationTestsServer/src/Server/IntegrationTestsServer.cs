@@ -336,6 +336,10 @@ namespace JetBrains.IntegrationTestsServer.Server
           
             var r = await RunTest_InvokeBody(lifetime, method, instance, boundargs.ParameterValues, flags);
             
+            if (boundargs.CleanupTask.Status == TaskStatus.Created)
+            {
+              boundargs.CleanupTask.Start(TaskScheduler.Default);
+            }
             await boundargs.CleanupTask;
             return r;
           }).Unwrap();
@@ -439,10 +443,10 @@ namespace JetBrains.IntegrationTestsServer.Server
           // Temp container that unregisters provided parameters upon clean-up.
           var defContainer = Lifetime.Define(lifetime, "TestMethodFactoryComponentContainer");
 
-          // Cleanup is scheduled at once but only terminates the temporary container's lifetime;
-          // the caller awaits it after the test body returns, so the parameters stay registered
-          // while the test runs.
-          cleanupTask = myInvocator.Tasks.Run(lifetime, Scheduling.FreeThreaded, () => defContainer.Terminate());
+          // Cleanup is created unstarted and only terminates the temporary container's lifetime;
+          // the caller starts and awaits it after the test body returns, so the parameters stay
+          // registered while the test runs.
+          cleanupTask = new Task(() => defContainer.Terminate());
 
           var tempContainer = new ComponentContainer(defContainer.Lifetime, "ServerParametersContainer");
           // Chaining lets parameters that were not passed in still resolve from the shell
@@ -486,8 +490,8 @@ namespace JetBrains.IntegrationTestsServer.Server
       // below checks that; the rest run under the main guard, which need not be that thread.
       var runScheduling = isMainThreadTest ? Scheduling.MainDispatcher : Scheduling.MainGuard;
 
-      // StartNew returns a task that wraps the async lambda's own task; awaiting it once gives the
-      // inner task, which is what this method returns.
+      // StartNew unwraps the async lambda's own task; awaiting it once gives the test's result,
+      // which is what this method returns.
       var task = await myInvocator.Tasks.StartNew(lifetime, runScheduling, async () =>
       { 
         if(isMainThreadTest)
