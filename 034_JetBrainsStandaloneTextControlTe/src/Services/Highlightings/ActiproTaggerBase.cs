@@ -40,12 +40,15 @@ namespace JetBrains.Standalone.TextControl.TextControl.Services.Highlightings
 		{
 			// While a batch is open, changed ranges are merged into one pending span, e.g. 10-20
 			// and 30-40 become 10-40, using the newest range's snapshot.
-			if (myBatchLevel > 0)
+			lock (mySyncObject)
 			{
-				myPendingSnapshotRange = myPendingSnapshotRange.IsDeleted
-					? textRange
-					: new TextSnapshotRange(textRange.Snapshot, TextRange.Union(myPendingSnapshotRange.TextRange, textRange.TextRange));
-				return;
+				if (myBatchLevel > 0)
+				{
+					myPendingSnapshotRange = myPendingSnapshotRange.IsDeleted
+						? textRange
+						: new TextSnapshotRange(textRange.Snapshot, TextRange.Union(myPendingSnapshotRange.TextRange, textRange.TextRange));
+					return;
+				}
 			}
 			OnTagsChanged(new TagsChangedEventArgs(textRange));
 		}
