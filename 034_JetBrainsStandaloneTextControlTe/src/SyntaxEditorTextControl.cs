@@ -154,6 +154,7 @@ namespace JetBrains.Standalone.TextControl.TextControl
                 // The debug info stored in Tag is what ExtractVisualTree prints when a coordinate
                 // conversion fails.
                 this.VisualElement.Tag = textControlDebugInfo;
+                this.SyntaxEditor.Tag = textControlDebugInfo;
 
                 IActionBarManagerAvalonEx.AttachPopupMenuToAvalonElement(actionBarManager, this.Lifetime, this.VisualElement, "SyntaxEditorContextMenu", shellLocks);
                 this.myCoords = new TextControlCoords(new SyntaxEditorTextControlCoordinateConversion(this));
