@@ -233,12 +233,14 @@ namespace JetBrains.Platform.VisualStudio.SinceVs16RoslynAware.IntraTextAdornmen
 	      "DisplayAllHintsWhilePressingAltF1",
       };
 
+      var foundNames = new HashSet<string>();
       foreach (var name in names)
       {
         // see Microsoft.VisualStudio.Text.Internal.Adornments.FileLocalOptions.Storage.cs for registered options with names
         var inlineHintsOptionsByMethod = FindOption(myOptionService, "InlineHintsOptions", name);
         if (inlineHintsOptionsByMethod != null)
         {
+          foundNames.Add(name);
           myOptions.Add(inlineHintsOptionsByMethod);
         }
       }
@@ -251,7 +253,7 @@ namespace JetBrains.Platform.VisualStudio.SinceVs16RoslynAware.IntraTextAdornmen
       foreach (var name in names)
       {
         var option = inlineHintsOptionsViewByReflection.TryGetOption(name);
-        if (option != null)
+        if (option != null && foundNames.Add(name))
           myOptions.Add(option);
       }
 
@@ -262,7 +264,7 @@ namespace JetBrains.Platform.VisualStudio.SinceVs16RoslynAware.IntraTextAdornmen
       foreach (var name in names)
       {
         var option = inlineHintsViewOptionsStorage.TryGetOption(name);
-        if (option != null)
+        if (option != null && foundNames.Add(name))
           myOptions.Add(option);
       }
 
@@ -273,7 +275,7 @@ namespace JetBrains.Platform.VisualStudio.SinceVs16RoslynAware.IntraTextAdornmen
       foreach (var name in names)
       {
         var option = inlineHintsOptionsByReflection.TryGetOption(name);
-        if (option != null)
+        if (option != null && foundNames.Add(name))
           myOptions.Add(option);
       }
 
