@@ -308,7 +308,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Actions
     /// <summary>
     /// Registered under the class-view id, but it shares the BuildSelection description.
     /// </summary>
-    [Action("SolBuilderDuo.ClassViewProjectBuild", typeof (Resources.Strings), "RebuildSelectionActionText", Icon = typeof (SolBuilderDuoThemedIcons.SolBuilderDuoBuildSelection), Id = 63321)]
+    [Action("SolBuilderDuo.ClassViewProjectBuild", typeof (Resources.Strings), "BuildSelectionActionText", Icon = typeof (SolBuilderDuoThemedIcons.SolBuilderDuoBuildSelection), Id = 63321)]
     [VsOverrideAction("({5efc7975-14bc-11cf-9b2b-00aa00573819}:892)")]
     public class SolBuilderBuildActionsClassViewProjectBuild : SolBuilderBuildActions
     {
