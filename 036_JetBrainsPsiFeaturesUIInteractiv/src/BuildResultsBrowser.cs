@@ -187,12 +187,11 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder
           buildSession.Projects.Add(projectItem);
         }
 
-        // Unlike navigation, this requires line, column, end line and end column all to be
-        // present, and throws if any is missing.
+        // Missing line, column, end line or end column values fall back to their defaults.
         var message2 = new SolBuildEventWithLocation(SolBuildEventKindToBugTypeConverter.Instance.ConvertBack(buildEventElement.Kind),
           new BuildEventPlainMessageHolder(message), null, DateTime.MinValue, null, buildEventElement.FilePath,
-          buildEventElement.Code, buildEventElement.TargetFramework, buildEventElement.Line.Value,
-          buildEventElement.Column.Value, buildEventElement.EndLine.Value, buildEventElement.EndColumn.Value, buildEventElement.Subcategory);
+          buildEventElement.Code, buildEventElement.TargetFramework, buildEventElement.Line.GetValueOrDefault(),
+          buildEventElement.Column.GetValueOrDefault(), buildEventElement.EndLine.GetValueOrDefault(), buildEventElement.EndColumn.GetValueOrDefault(), buildEventElement.Subcategory);
         projectItem.BuildEvents.Add(message2);
       }
 
