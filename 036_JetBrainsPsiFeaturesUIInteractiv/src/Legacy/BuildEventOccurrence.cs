@@ -370,7 +370,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Legacy
       if (buildEvent != null && (myFeatureFlags & (FeatureFlags.TrackLocationChanges | FeatureFlags.GroupBuildResultsByMembers)) == 0)
       {
         var document = new DocumentForFileCache().GetDocument(projectFile);
-        var line = Int32<DocLine>.Min((Int32<DocLine>)(buildEvent.LineNumber - 1), document.GetLineCount());
+        var line = ((Int32<DocLine>)(buildEvent.LineNumber - 1)).Limited(Int32<DocLine>.O, document.GetLineCount() - 1);
         var column = Int32<DocColumn>.Min((Int32<DocColumn>)((buildEvent.ColumnNumber > 0 ? buildEvent.ColumnNumber : 1) - 1), document.GetLineLength(line));
         var startOffset = document.GetOffsetByCoords(new DocumentCoords(line, column));
         int endOffset;
@@ -378,7 +378,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Legacy
           endOffset = startOffset;
         else
         {
-          var endLine = Int32<DocLine>.Min((Int32<DocLine>)(buildEvent.EndLineNumber - 1), document.GetLineCount());
+          var endLine = Int32<DocLine>.Min((Int32<DocLine>)(buildEvent.EndLineNumber - 1), document.GetLineCount() - 1);
           var endColumn = Int32<DocColumn>.Min((Int32<DocColumn>)((buildEvent.EndColumnNumber > 0 ? buildEvent.EndColumnNumber : 1) - 1), document.GetLineLength(endLine));
           endOffset = document.GetOffsetByCoords(new DocumentCoords(endLine, endColumn));
         }
