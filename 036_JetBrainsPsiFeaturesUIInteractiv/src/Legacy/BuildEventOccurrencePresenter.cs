@@ -115,17 +115,16 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Legacy
 
       string position = null;
       // When coordinates were captured they are 0-based, and the event's own line and column are
-      // used otherwise. Both are shown with Plus1, so the two sources display differently for the
-      // same event.
+      // used otherwise. Both are shown with Plus1, so the event's own values are made 0-based first.
       if (evt?.LineNumber > 0)
       {
         var coords = occurrence.DocumentCoords;
         var line = coords != null
           ? coords.Value.Line
-          : (Int32<DocLine>)evt.LineNumber;
+          : (Int32<DocLine>)(evt.LineNumber - 1);
         var column = coords != null
           ? coords.Value.Column
-          : (Int32<DocColumn>)evt.ColumnNumber;
+          : (Int32<DocColumn>)(evt.ColumnNumber - 1);
 
         // The column is shown only when the event reported one.
         position = evt.ColumnNumber > 0
