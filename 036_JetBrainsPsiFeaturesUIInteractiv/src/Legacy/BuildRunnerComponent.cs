@@ -130,7 +130,12 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Legacy
             else
             {
                 //wait for the property to receive a value
-                solbuilder.RunningRequest.Change.Advise_HasNew(myLifetime, args => Retry(args.New));
+                var waitLt = Lifetime.Define(myLifetime);
+                solbuilder.RunningRequest.Change.Advise_HasNew(waitLt.Lifetime, args =>
+                {
+                    waitLt.Terminate();
+                    Retry(args.New);
+                });
             }
 
             // Abort comes after the continuation is registered, so the end of the aborted request
