@@ -52,5 +52,22 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Tests
       Build(BuildEventKind.Error, succeeded: false);
       Assert.That(window.Instance?.Visible.Value, Is.True);
     }
+
+    [Test]
+    public void AProjectsErrorWithoutALineShowsInTheResults()
+    {
+      using var ide = new BuilderSolution(new UIApplication());
+      var app = ide.AddProject("App");
+      ide.Get<BuildResultsBrowser>();
+      ide.Get<ToolWindowContents>();
+      var builder = ide.Get<ISolutionBuilder>();
+      var window = ide.Get<ToolWindowManager>().Classes.GetItem<BuildResultsBrowserDescriptor>();
+
+      var request = builder.CreateBuildRequest(BuildSessionTarget.Build, new[] {app});
+      builder.ExecuteBuildRequest(request);
+      request.AddEvent(new BuildEvent(BuildEventKind.Error, "The project failed"), app);
+      request.Finish(false);
+      Assert.That(window.Instance?.Visible.Value, Is.True);
+    }
   }
 }
