@@ -37,5 +37,24 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Tests
       Assert.That(navigation.Key.Location, Is.EqualTo(path));
       Assert.That((navigation.Value.StartOffset, navigation.Value.EndOffset), Is.EqualTo((27, 33)));
     }
+
+    [Test]
+    public void ABuildEventPastTheFilesEndOpensTheFileAtItsEnd()
+    {
+      using var ide = new BuilderSolution(new MainWindow());
+      var path = ide.Solution.Location.Directory.Combine("Shortened.cs");
+      File.WriteAllText(path.FullPath, "class C\n{\n}");
+      var app = ide.AddProject("App", null, "Shortened.cs");
+      var builder = ide.Get<ISolutionBuilder>();
+      var request = builder.CreateBuildRequest(BuildSessionTarget.Build, new[] {app});
+      builder.ExecuteBuildRequest(request);
+      // The file was shortened after the build reported the warning.
+      var warning = request.AddEvent(new BuildEvent(BuildEventKind.Warning, "The variable is never used", path.FullPath, 7, 1, 9, 1, "CS0168"), app);
+      var navigations = NavigationRequests.Requests.Count;
+
+      Assert.That(ide.Get<ISolutionBuilderEventNavigationProvider>().Navigate(request, warning), Is.True);
+      var navigation = NavigationRequests.Requests.Skip(navigations).Single();
+      Assert.That((navigation.Value.StartOffset, navigation.Value.EndOffset), Is.EqualTo((10, 10)));
+    }
   }
 }
