@@ -5,13 +5,16 @@ using zaldaNia.Canvas.Geometry.Structs;
 using zaldaNia.Canvas.Model;
 using zaldaNia.jalsaTro.UI.Drawing;
 using zaldaNia.jalsaTro.UI.LabelModels;
+using zaldaNia.jalsaTro.UI.Markup;
 using zaldaNia.jalsaTro.UI.Model;
 
 namespace zaldaNia.Tests
 {
   /// <summary>
   /// The diagrams place a node's label inside the node with the interior label model: a label at the north east sits in
-  /// the node's top right corner, one at the center is centered on the node, whatever the node's position.
+  /// the node's top right corner, one at the center is centered on the node, whatever the node's position; a stripe's
+  /// label keeps its model's insets within its strip; a generic model made by markup with a default parameter places
+  /// the label there.
   /// </summary>
   public class InteriorLabelModelTests
   {
@@ -29,6 +32,34 @@ namespace zaldaNia.Tests
       RectD center = Bounds(InteriorLabelModel.Center, new Label(node, new SizeD(20, 10)));
       Assert.That(center.CenterX, Is.EqualTo(140).Within(1e-9));
       Assert.That(center.CenterY, Is.EqualTo(220).Within(1e-9));
+    }
+
+    [Test]
+    public void AStripeLabelKeepsTheModelsInsetsWithinItsStrip()
+    {
+      var node = new Node(new RectD(0, 0, 100, 50));
+      var model = new StretchStripeLabelModel { Insets = new InsetsD(2) };
+
+      // East: turned a quarter, the label runs down the right strip from 2 below the top to 2 above the bottom.
+      IOrientedAnchor east = model.GetGeometry(model.CreateParameter(StretchStripeLabelModel.Position.East), new Label(node, new SizeD(30, 10)));
+      Assert.That(east.AnchorY, Is.EqualTo(2).Within(1e-9));
+      Assert.That(east.Width, Is.EqualTo(46).Within(1e-9));
+
+      // South: the label's bottom sits the bottom inset above the node's bottom edge.
+      RectD south = Bounds(model.CreateParameter(StretchStripeLabelModel.Position.South), new Label(node, new SizeD(30, 10)));
+      Assert.That(south.Y, Is.EqualTo(42).Within(1e-9));
+      Assert.That(south.Height, Is.EqualTo(6).Within(1e-9));
+    }
+
+    [Test]
+    public void AGenericModelMadeWithADefaultParameterPlacesTheLabelThere()
+    {
+      var node = new Node(new RectD(100, 200, 80, 40));
+      var model = (ILabelModel) new GenericModelExtension(InteriorLabelModel.NorthEast).ProvideValue(null);
+
+      RectD northEast = Bounds(model.CreateParameter2(), new Label(node, new SizeD(20, 10)));
+      Assert.That(northEast.X, Is.EqualTo(160).Within(1e-9));
+      Assert.That(northEast.Y, Is.EqualTo(200).Within(1e-9));
     }
 
     // The label's box, read from its oriented layout (anchor at the lower left, upright).
