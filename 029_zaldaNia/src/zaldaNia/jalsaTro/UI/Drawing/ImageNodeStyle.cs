@@ -159,7 +159,9 @@ namespace zaldaNia.jalsaTro.UI.Drawing
       }
       else
       {
-        return ShapeRenderUtil.GetShapeGeometry(shape, layout).IntersectsRect(box, ctx.HitTestRadius);
+        // No path is built for an empty layout, so the base result stands.
+        GeometryPath outline = ShapeRenderUtil.GetShapeGeometry(shape, layout);
+        return outline == null || outline.IntersectsRect(box, ctx.HitTestRadius);
       }
     }
 
