@@ -83,9 +83,9 @@ namespace zaldaNia.jalsaTro.UI.Input {
                     // the loop below casts the array index straight to the direction.
                     RectD[] sides = new RectD[] {
                         RectD.FromCenter(new PointD(RectangleExtensions.GetCenterPoint(sourceNode.Layout).X, sourceNode.Layout.Y), new SizeD(sourceNode.Layout.Width, halfBorderHeight * 2d)),
+                        RectD.FromCenter(new PointD(RectangleExtensions.GetRight(sourceNode.Layout), RectangleExtensions.GetCenterPoint(sourceNode.Layout).Y), new SizeD(halfBorderWidth * 2d, sourceNode.Layout.Height)),
                         RectD.FromCenter(new PointD(RectangleExtensions.GetCenterPoint(sourceNode.Layout).X, RectangleExtensions.GetBottom(sourceNode.Layout)), new SizeD(sourceNode.Layout.Width, halfBorderHeight * 2d)),
-                        RectD.FromCenter(new PointD(sourceNode.Layout.X, RectangleExtensions.GetCenterPoint(sourceNode.Layout).Y), new SizeD(halfBorderWidth * 2d, sourceNode.Layout.Height)),
-                        RectD.FromCenter(new PointD(RectangleExtensions.GetBottom(sourceNode.Layout), RectangleExtensions.GetCenterPoint(sourceNode.Layout).Y), new SizeD(halfBorderWidth * 2d, sourceNode.Layout.Height))
+                        RectD.FromCenter(new PointD(sourceNode.Layout.X, RectangleExtensions.GetCenterPoint(sourceNode.Layout).Y), new SizeD(halfBorderWidth * 2d, sourceNode.Layout.Height))
                     };
                     for (int i = 0; i < 4; i++) {
                         if (sides[i].Contains(sourceLocation)) {
