@@ -60,7 +60,7 @@ namespace zaldaNia.Tests
       return parameter.Model.GetGeometry(parameter, label);
     }
 
-    private sealed class Port : IPort
+    internal sealed class Port : IPort
     {
       private readonly PointD location;
       public Port(PointD location) { this.location = location; }
@@ -72,7 +72,7 @@ namespace zaldaNia.Tests
       public object Lookup(Type type) { return null; }
     }
 
-    private sealed class Bend : IBend
+    internal sealed class Bend : IBend
     {
       private readonly PointD location;
       public Bend(IEdge owner, PointD location) { Owner = owner; this.location = location; }
@@ -82,7 +82,7 @@ namespace zaldaNia.Tests
       public object Lookup(Type type) { return null; }
     }
 
-    private sealed class Edge : IEdge
+    internal sealed class Edge : IEdge
     {
       private readonly List<IBend> bends = new List<IBend>();
 
