@@ -112,9 +112,8 @@ namespace zaldaNia.jalsaTro.UI.Model
       get { return style; }
       set
       {
-        // This test looks at the current style rather than the new value, so a null value passes
-        // once a style has been set.
-        if (style == null)
+        // This check tests the new value.
+        if (value == null)
         {
           throw new ArgumentNullException();
         }
