@@ -1161,7 +1161,7 @@ namespace zaldaNia.jalsaTro.UI.DataBinding
         get { return style; }
         set
         {
-          if (style == null)
+          if (value == null)
           {
             throw new ArgumentNullException();
           }
