@@ -1226,7 +1226,7 @@ namespace zaldaNia.Graph.DataBinding
         }
         set
         {
-          if (style == null) {
+          if (value == null) {
             throw new ArgumentNullException();
           }
           style = value;
