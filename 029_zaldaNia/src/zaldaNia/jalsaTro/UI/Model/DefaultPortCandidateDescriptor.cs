@@ -320,10 +320,10 @@ namespace zaldaNia.jalsaTro.UI.Model
     RectD IBoundsProvider.GetBounds(ICanvasContext ctx)
     {
       // Adjusts for zoom so the area stays the same size on screen. For example, size 3 at zoom 2
-      // gives max(30,3)/2 = 15 world units. The rectangle reaches only up and left of the
-      // location, because its width and height are d and not 2d.
+      // gives max(30,3)/2 = 15 world units. The rectangle is a square of width d centred on the
+      // location, like the visibility test.
       var d = Math.Max(30, effectiveSize)/ctx.Zoom;
-      return new RectD(location.X - d, location.Y - d, d, d);
+      return new RectD(location.X - d * 0.5, location.Y - d * 0.5, d, d);
     }
     
     bool IHitTestable.IsHit(PointD p, ICanvasContext ctx)
