@@ -645,9 +645,9 @@ namespace zxGs {
 			}
 			else if (element is XContainer)
 			{
-				// Only the first child node supplies the value; a property element with no
-				// children passes null to the setter.
-				var nodes = ((XContainer) element).Nodes();
+				// Only the first child node that is no comment supplies the value; a property
+				// element with no such child passes null to the setter.
+				var nodes = ((XContainer) element).Nodes().Where(node => node.NodeType != XmlNodeType.Comment);
 				if (nodes.Any())
 				{
 					var first = nodes.First();
