@@ -613,7 +613,7 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
       else if (value is XContainer)
       {
         var container = (XContainer) value;
-        IEnumerable<XNode> nodes = container.Nodes();
+        IEnumerable<XNode> nodes = container.Nodes().Where(node => node.NodeType != XmlNodeType.Comment);
         if (nodes.Count() > 0)
         {
           XNode first = nodes.First();
