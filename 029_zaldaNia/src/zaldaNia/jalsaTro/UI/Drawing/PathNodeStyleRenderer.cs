@@ -108,6 +108,10 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 
     public override bool IsHit(PointD p, ICanvasContext ctx)
     {
+      if (outline == null)
+      {
+        return false;
+      }
       p = inverseTransform.Transform(p);
       // The hit radius is given in view units, but the path lives in unit space; dividing by the
       // larger side converts it, e.g. a radius of 3 on a node 300 wide becomes 0.01.
@@ -118,6 +122,10 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 
     public override bool IsInBox(RectD box, ICanvasContext ctx)
     {
+      if (outline == null)
+      {
+        return false;
+      }
       double pX = box.X;
       double pY = box.Y;
       inverseTransform.Transform(ref pX, ref pY);
@@ -133,6 +141,10 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 
     public override RectD GetBounds(ICanvasContext ctx)
     {
+      if (outline == null)
+      {
+        return base.GetBounds(ctx);
+      }
       RectD box = outline.GetBounds();
       double pX = box.X;
       double pY = box.Y;
