@@ -115,7 +115,7 @@ namespace zaldaNia.Support
       {
         throw new NotSupportedException("Cannot add to a disposed unit.");
       }
-      if (!preserveState)
+      if (!preserveState && !isPerformingUndoRedo)
       {
         throw new Exception("Cannot add a unit to an undone compound unit.");
       }
