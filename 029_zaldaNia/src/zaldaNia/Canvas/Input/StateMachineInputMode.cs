@@ -501,20 +501,14 @@ namespace zaldaNia.Canvas.Input
             return new TransitionHandler(
                 transition =>
                     {
-                        // Starting a timer again with the same id reuses and restarts the existing
-                        // DispatcherTimer instead of running a second one alongside it.
+                        // Starting a timer again with the same id stops the existing DispatcherTimer
+                        // and replaces it, so only one tick handler per id is pending.
                         if (timers.ContainsKey(timerId))
                         {
                             timers[timerId].Stop();
                         }
-                        else
-                        {
-                            DispatcherTimer tmpTimer = new DispatcherTimer { Interval = ellapseDuration };
-                            timers[timerId] = tmpTimer;
-                        }
-                        DispatcherTimer timer = timers[timerId];
-                        timer.Interval = ellapseDuration;
-                        timer.Stop();
+                        DispatcherTimer timer = new DispatcherTimer { Interval = ellapseDuration };
+                        timers[timerId] = timer;
                         // The generation is captured when the timer starts. Cancel, Stop, reset,
                         // uninstall or mutex loss increase the generation, so a tick from before
                         // any of these is dropped.
