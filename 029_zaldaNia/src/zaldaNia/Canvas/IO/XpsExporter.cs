@@ -53,13 +53,11 @@ namespace zaldaNia.Canvas.IO {
 		public virtual void Export( CanvasControl canvas, Stream stream ) {
 			// FileMode.Create replaces any content already in the stream's package. The document
 			// is closed before its package so that its parts are written first.
-			Package package = Package.Open( stream, FileMode.Create );
-			XpsDocument xpsDoc = new XpsDocument( package );
-
-			Export( canvas, xpsDoc );
-
-			xpsDoc.Close();
-			package.Close();
+			// Both are closed even when the export throws.
+			using (Package package = Package.Open( stream, FileMode.Create ))
+			using (XpsDocument xpsDoc = new XpsDocument( package )) {
+				Export( canvas, xpsDoc );
+			}
 		}
 
 		/// <summary>
