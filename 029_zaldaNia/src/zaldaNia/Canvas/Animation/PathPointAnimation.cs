@@ -93,8 +93,10 @@ namespace zaldaNia.Canvas.Animation {
         }
         previous = soFar;
         pip.Advance();
-        p1 = pip.GetStart();
-        p2 = pip.GetEnd();
+        if (pip.HasCurrent()) {
+          p1 = pip.GetStart();
+          p2 = pip.GetEnd();
+        }
       }
       // Reached only when t exceeds the covered fraction, e.g. above 1; the point then stays at
       // the last segment's end.
