@@ -1354,8 +1354,8 @@ namespace zaldaNia.Canvas.Drawing
       // The types are copied before the connect fix-up, so the MoveTo being changed is the first
       // copied entry at index numTypes.
       Array.Copy(otherTypes, beginIndex, types, numTypes, endIndex - beginIndex);
-      // The connect fix-up applies only when this path already has more than one segment.
-      if (connect && numTypes > 1)
+      // The connect fix-up applies whenever this path already has a segment.
+      if (connect && numTypes > 0)
       {
         if (types[numTypes] == SEG_MOVETO)
           types[numTypes] = SEG_LINETO;
