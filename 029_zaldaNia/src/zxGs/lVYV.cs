@@ -82,7 +82,7 @@ public sealed class lVYV{
   /// Removes a lookup that was registered for txO9 through any of these helpers.
   /// </summary>
   public void Remove([Fxfb]SxTo lookup){
-    decorator.C0yO(typeof(txO9),lookup);
+    decorator?.C0yO(typeof(txO9),lookup);
   }
   }
   /// <summary>
@@ -97,7 +97,7 @@ public sealed class lVYV{
     {return new GVuB<sxyv,T>(decorator,decorateNulls,nullIsFallback);
   }
   public void Remove([Fxfb]SxTo lookup){
-    decorator.C0yO(typeof(sxyv),lookup);
+    decorator?.C0yO(typeof(sxyv),lookup);
   }
   [Fxfb]public GVuB<sxyv,Fx5n> vVYX{get{
     return new GVuB<sxyv,Fx5n>(decorator,false,true);
@@ -196,7 +196,7 @@ public sealed class lVYV{
     {return new GVuB<YxZ2,T>(decorator,decorateNulls,nullIsFallback);
   }
   public void Remove([Fxfb]SxTo lookup){
-    decorator.C0yO(typeof(YxZ2),lookup);
+    decorator?.C0yO(typeof(YxZ2),lookup);
   }
   }
   /// <summary>
@@ -247,7 +247,7 @@ public sealed class lVYV{
     {return new GVuB<WxLX,T>(decorator,decorateNulls,nullIsFallback);
   }
   public void Remove([Fxfb]SxTo lookup){
-    decorator.C0yO(typeof(WxLX),lookup);
+    decorator?.C0yO(typeof(WxLX),lookup);
   }
   }
   /// <summary>
