@@ -824,10 +824,10 @@ namespace zaldaNia.Canvas.Input
             if (touchedPoints.Count > 0)
             {
                 if (legacyClickMode)
-                    return new MouseRecognizers.DoubleClickRecognizer(~touchedPoints[0].Args.ChangedButtons).Filter(src, args);
-                // The complement mask matches every button except the pending one; with nothing
-                // pending, no click counts as another button.
-                return ConsumeMouseEvent(args, MouseEventKind.Clicked, ~touchedPoints[0].Args.ChangedButtons);
+                    return new MouseRecognizers.DoubleClickRecognizer(~touchedPoints[0].Args.ChangedButtons & ActiveButtons).Filter(src, args);
+                // The complement mask matches every active button except the pending one; with
+                // nothing pending, no click counts as another button.
+                return ConsumeMouseEvent(args, MouseEventKind.Clicked, ~touchedPoints[0].Args.ChangedButtons & ActiveButtons);
             }
             return false;
         }
