@@ -55,7 +55,7 @@ namespace zaldaNia.Canvas.Model
           return ((System.Array) backing).GetLength(0);
         } else {
           int c = 0;
-          System.Collections.Generic.IEnumerator<T> e = this.backing.GetEnumerator();
+          using System.Collections.Generic.IEnumerator<T> e = this.backing.GetEnumerator();
           while (e.MoveNext()) { ++c; }
           return c;
         }
@@ -73,7 +73,7 @@ namespace zaldaNia.Canvas.Model
           return (T) ((System.Array) backing).GetValue(i);
         } else {
           int j = 0;
-          System.Collections.Generic.IEnumerator<T> e = backing.GetEnumerator();
+          using System.Collections.Generic.IEnumerator<T> e = backing.GetEnumerator();
           while (e.MoveNext()) {
             // Position i is matched only after MoveNext succeeds. For i = 2 over the sequence a,
             // b, c, the third element c is returned.
