@@ -100,9 +100,9 @@ namespace zxGs {
             double dx = lastX - endX;
             double dy = lastY - endY;
             // Short segments get no candidates under this test. With threshold 10, last (0,0) to
-            // end (3,0) gives 9, which is not above 10, so nothing is added; ending at (4,0) gives
-            // 16, so candidates are added.
-            if (dx > segmentThreshold || dy > segmentThreshold || (dx * dx + dy * dy) > segmentThreshold) {
+            // end (4,0) gives 16, which is not above 100, so nothing is added; ending at (11,0)
+            // gives 121, so candidates are added.
+            if (dx > segmentThreshold || dy > segmentThreshold || (dx * dx + dy * dy) > segmentThreshold * segmentThreshold) {
               for (int index = 0; index < relativeCandidates.Length; ++index) {
                 double ratio = relativeCandidates[index];
                 // Ratio 0 is the segment start and 1 its end. For last (0,0), end (20,0) and ratio
@@ -122,7 +122,7 @@ namespace zxGs {
             double endY = startY;
             double dx = lastX - endX;
             double dy = lastY - endY;
-            if (dx > segmentThreshold || dy > segmentThreshold || (dx * dx + dy * dy) > segmentThreshold) {
+            if (dx > segmentThreshold || dy > segmentThreshold || (dx * dx + dy * dy) > segmentThreshold * segmentThreshold) {
               for (int index = 0; index < relativeCandidates.Length; ++index) {
                 double ratio = relativeCandidates[index];
                 double inverse = 1.0 - ratio;
