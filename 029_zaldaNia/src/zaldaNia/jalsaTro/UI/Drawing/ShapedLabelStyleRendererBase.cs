@@ -104,7 +104,8 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 				{
 					localP = new PointD(w - localP.X, h - localP.Y);
 				}
-				return gp.Contains(localP, ctx.HitTestRadius) || gp.OutlineContains(localP, ctx.HitTestRadius);
+				// An empty layout gives no shape geometry, so the rectangle hit above stands.
+				return gp == null || gp.Contains(localP, ctx.HitTestRadius) || gp.OutlineContains(localP, ctx.HitTestRadius);
 			}
 			return rect.Contains(p, ctx.HitTestRadius);
 		}
