@@ -285,7 +285,8 @@ namespace zaldaNia.jalsaTro.UI.Drawing
                 p2 = new PointD(w - p2.X, h - p2.Y);
             }
 
-            if (nodeBox.Contains(p2, ctx.HitTestRadius))
+            // An empty layout gives no outline path, so the rectangle hit above stands.
+            if (nodeBox == null || nodeBox.Contains(p2, ctx.HitTestRadius))
             {
                 return true;
             }
