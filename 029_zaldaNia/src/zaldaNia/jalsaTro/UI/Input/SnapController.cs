@@ -1989,6 +1989,12 @@ namespace zaldaNia.jalsaTro.UI.Input
           {
             index = ~index;
           }
+          // Of several lines at the start coordinate the search may find any one, so the scan
+          // steps back to the first of them.
+          while (index > 0 && comparer.Compare(lines[index - 1], probe) == 0)
+          {
+            index--;
+          }
           while (index < lines.Count)
           {
             SnapLine line = lines[index];
