@@ -491,15 +491,16 @@ namespace zaldaNia.jalsaTro.UI.Input
 
     private void OnPortRemoved(object sender, ItemEventArgs<IPort> args)
     {
-      // When a target candidate exists, only its port is checked. A removed source port cancels
-      // editing only while there is no target candidate.
+      // A removed target candidate port only clears that candidate. A removed source port
+      // cancels editing, whether or not a target candidate exists.
       if (TargetPortCandidate != null) {
         if (TargetPortCandidate.GetInstance() == args.Item) {
           IPortOwner owner = TargetPortCandidate.Owner;
           TargetPortCandidate = null;
           OnTargetOwnerChanged(owner, null);
         }
-      } else if (SourcePortCandidate != null && SourcePortCandidate.GetInstance() == args.Item) {
+      }
+      if (SourcePortCandidate != null && SourcePortCandidate.GetInstance() == args.Item) {
         Cancel();
       }
     }
