@@ -493,12 +493,10 @@ namespace zaldaNia.jalsaTro.UI.Input
     {
       // A removed target candidate port only clears that candidate. A removed source port
       // cancels editing, whether or not a target candidate exists.
-      if (TargetPortCandidate != null) {
-        if (TargetPortCandidate.GetInstance() == args.Item) {
-          IPortOwner owner = TargetPortCandidate.Owner;
-          TargetPortCandidate = null;
-          OnTargetOwnerChanged(owner, null);
-        }
+      if (TargetPortCandidate != null && TargetPortCandidate.GetInstance() == args.Item) {
+        IPortOwner owner = TargetPortCandidate.Owner;
+        TargetPortCandidate = null;
+        OnTargetOwnerChanged(owner, null);
       }
       if (SourcePortCandidate != null && SourcePortCandidate.GetInstance() == args.Item) {
         Cancel();

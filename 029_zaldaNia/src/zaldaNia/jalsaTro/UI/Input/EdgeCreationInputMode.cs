@@ -569,13 +569,6 @@ namespace zaldaNia.jalsaTro.UI.Input
             return EmptyEnumerable<IPortOwner>.Instance;
         }
 
-        private static bool IsLeftMouseClick(object source, System.EventArgs args)
-        {
-            // Counts as a click on the left release only, so the default finish recognizer
-            // does not fire on the press.
-            return zaldaNia.Canvas.Input.MouseRecognizers.MouseLeftReleased.Filter(source, args);
-        }
-
         [DefaultValue(true)]
         public bool SelfloopCreationAllowed
         {
@@ -704,9 +697,9 @@ namespace zaldaNia.jalsaTro.UI.Input
                                                RecognizerFactory.Create(IsCancelEvent),
                                                RecognizerFactory.Create(CanCancelOrRemoveBend)
                                            });
-            // Finishing by mouse defaults to the left release check defined in
-            // IsLeftMouseClick.
-            FinishRecognizer = RecognizerFactory.Create(IsLeftMouseClick);
+            // Finishing by mouse defaults to the left release only, so it does not fire on the
+            // press.
+            FinishRecognizer = MouseRecognizers.MouseLeftReleased;
 
             // The binding ties the begin-edge-creation graph command to this mode's execute and
             // can-execute handlers. It is created once and the field is readonly.

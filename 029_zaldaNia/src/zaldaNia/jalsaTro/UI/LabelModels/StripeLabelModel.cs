@@ -340,7 +340,7 @@ namespace zaldaNia.jalsaTro.UI.LabelModels{
                 zaldaNia.jalsaTro.UI.Model.IStripe lod =
                     label.Owner as zaldaNia.jalsaTro.UI.Model.IStripe
                     ?? (label.Owner != null
-                        ? label.Owner.Lookup(typeof (zaldaNia.jalsaTro.UI.Model.IStripe)) as zaldaNia.jalsaTro.UI.Model.IStripe
+                        ? zaldaNia.Support.Extensions.LookupExtensions.Get<zaldaNia.jalsaTro.UI.Model.IStripe>(label.Owner)
                         : null);
                 if (lod == null) {
                     // An owner that neither is nor supplies a stripe gets a negative size, which

@@ -734,7 +734,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 		{
 			// Only source owners of incoming edges are yielded. Self-loops and owners that are not
 			// of type T are skipped.
-			return new SuccessorOwners<T>(portOwner, GetIncomingEdges(graph, (IPortOwner)portOwner));
+			return new PredecessorOwners<T>(portOwner, GetIncomingEdges(graph, (IPortOwner)portOwner));
 		}
 
 		/// <summary>
@@ -746,7 +746,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 		{
 			// Only target owners of outgoing edges are yielded. Self-loops and owners that are not
 			// of type T are skipped.
-			return new PredecessorOwners<T>(portOwner, GetOutgoingEdges(graph, (IPortOwner)portOwner));
+			return new SuccessorOwners<T>(portOwner, GetOutgoingEdges(graph, (IPortOwner)portOwner));
 		}
 
 		/// <summary>
@@ -1678,12 +1678,12 @@ namespace zaldaNia.jalsaTro.UI.Model
 			}
 		}
 
-		private sealed class PredecessorOwners<T> : IEnumerable<T> where T : IPortOwner
+		private sealed class SuccessorOwners<T> : IEnumerable<T> where T : IPortOwner
 		{
 			private readonly T owner;
 			private readonly IListEnumerable<IEdge> edges;
 
-			public PredecessorOwners(T owner, IListEnumerable<IEdge> edges)
+			public SuccessorOwners(T owner, IListEnumerable<IEdge> edges)
 			{
 				this.owner = owner;
 				this.edges = edges;
@@ -1691,7 +1691,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 
 			public IEnumerator<T> GetEnumerator()
 			{
-				return new PredecessorEnumerator(owner, edges.GetEnumerator());
+				return new SuccessorEnumerator(owner, edges.GetEnumerator());
 			}
 
 			IEnumerator IEnumerable.GetEnumerator()
@@ -1699,13 +1699,13 @@ namespace zaldaNia.jalsaTro.UI.Model
 				return GetEnumerator();
 			}
 
-			private sealed class PredecessorEnumerator : IEnumerator<T>
+			private sealed class SuccessorEnumerator : IEnumerator<T>
 			{
 				private readonly IPortOwner owner;
 				private readonly IEnumerator<IEdge> edges;
 				private T current;
 
-				public PredecessorEnumerator(IPortOwner owner, IEnumerator<IEdge> edges)
+				public SuccessorEnumerator(IPortOwner owner, IEnumerator<IEdge> edges)
 				{
 					this.owner = owner;
 					this.edges = edges;
@@ -1757,12 +1757,12 @@ namespace zaldaNia.jalsaTro.UI.Model
 			}
 		}
 
-		private sealed class SuccessorOwners<T> : IEnumerable<T> where T : IPortOwner
+		private sealed class PredecessorOwners<T> : IEnumerable<T> where T : IPortOwner
 		{
 			private readonly T owner;
 			private readonly IListEnumerable<IEdge> edges;
 
-			public SuccessorOwners(T owner, IListEnumerable<IEdge> edges)
+			public PredecessorOwners(T owner, IListEnumerable<IEdge> edges)
 			{
 				this.owner = owner;
 				this.edges = edges;
@@ -1770,7 +1770,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 
 			public IEnumerator<T> GetEnumerator()
 			{
-				return new SuccessorEnumerator(owner, edges.GetEnumerator());
+				return new PredecessorEnumerator(owner, edges.GetEnumerator());
 			}
 
 			IEnumerator IEnumerable.GetEnumerator()
@@ -1778,13 +1778,13 @@ namespace zaldaNia.jalsaTro.UI.Model
 				return GetEnumerator();
 			}
 
-			private sealed class SuccessorEnumerator : IEnumerator<T>
+			private sealed class PredecessorEnumerator : IEnumerator<T>
 			{
 				private readonly IPortOwner owner;
 				private readonly IEnumerator<IEdge> edges;
 				private T current;
 
-				public SuccessorEnumerator(IPortOwner owner, IEnumerator<IEdge> edges)
+				public PredecessorEnumerator(IPortOwner owner, IEnumerator<IEdge> edges)
 				{
 					this.owner = owner;
 					this.edges = edges;

@@ -109,7 +109,6 @@ namespace zaldaNia.jalsaTro.UI.Model
       get { return style; }
       set
       {
-        // This check tests the new value.
         if (value == null)
         {
           throw new ArgumentNullException();

@@ -178,8 +178,8 @@ using zaldaNia.jalsaTro.UI.Drawing;
     }
 
     public override IListEnumerable<IEdge> GetAdjacentEdges(IPort port, EdgeDirections adjacencyType) {
-      // Adjacent edges come from the full graph and are filtered to those whose two ports are both
-      // visible.
+      // Adjacent edges come from the full graph and are filtered to those that this view shows
+      // and whose two ports are both visible.
       return new FilteredEnumerable<IEdge>(graph.GetAdjacentEdges(port, adjacencyType), HasVisiblePorts);
     }
     private bool HasVisiblePorts(IEdge edge)
