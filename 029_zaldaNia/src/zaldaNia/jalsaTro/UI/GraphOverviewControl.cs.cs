@@ -89,6 +89,10 @@ namespace zaldaNia.jalsaTro.UI {
         public OverviewInputMode OverviewInputMode {
             get { return overviewInputMode; }
             set {
+                // A replaced mode lets go of the main control, so its handlers stop following it.
+                if (overviewInputMode != null) {
+                    overviewInputMode.ClientCanvas = null;
+                }
                 overviewInputMode = value;
                 InputMode = overviewInputMode;
                 if (overviewInputMode != null) {
