@@ -136,10 +136,10 @@ namespace zxGs
                 {
                     // The merged unit takes its names from the first unit added to it. Later units
                     // only extend its contents.
-                    currentUnit = new J3oe(unit.N05h, unit.H05t);
-                    // The unit is enqueued while still empty, and later additions within the
-                    // interval go into the same queued object.
-                    Enqueue(currentUnit);
+                    // The unit is enqueued while still empty. Enqueue may merge it into the last
+                    // queued unit, so later additions within the interval go into the unit that
+                    // is last in the queue.
+                    Enqueue(new J3oe(unit.N05h, unit.H05t));
                     currentUnit = units.Last.Value;
                 }
                 currentUnit.Add(unit);

@@ -420,7 +420,7 @@ namespace zxGs
                 return;
             }
             manager.eVrJ(location);
-            if (delta.HasValue && manager != null)
+            if (delta.HasValue)
             {
                 manager.OVrZ(delta.Value);
             }

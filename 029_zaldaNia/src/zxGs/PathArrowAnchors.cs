@@ -72,9 +72,6 @@ namespace zxGs {
                         segment.kxd9(coordinates[0], coordinates[1], coordinates[2], coordinates[3], coordinates[4], coordinates[5]);
                         if (TryGetTargetAnchor(segment.PxdZ(1.0), arrow, out anchor, out direction))
                             return true;
-                        // Refreshed after every segment that yields no direction; once a straight
-                        // segment is seen with nonzero length the method returns.
-                        segmentType = cursor.GetCurrent(coordinates);
                     } else {
                         double dx = endX - x;
                         double dy = endY - y;
@@ -86,8 +83,10 @@ namespace zxGs {
                             direction = new zaldaNia.Geometry.PointD(dx, dy);
                             return true;
                         }
-                        segmentType = cursor.GetCurrent(coordinates);
                     }
+                    // Refreshed after every segment that yields no direction; once a straight
+                    // segment is seen with nonzero length the method returns.
+                    segmentType = cursor.GetCurrent(coordinates);
                 }
             }
             anchor = zaldaNia.Geometry.PointD.Origin;

@@ -2197,11 +2197,7 @@ namespace zxGs
         private bool IsEditLabelOnDoubleClickAllowed()
         {
             GraphEditorInputMode editor = GetGraphEditorInputMode();
-            if (!AllowEditLabelOnDoubleClick || editor != null)
-            {
-                return AllowEditLabelOnDoubleClick && editor.AllowEditLabelOnDoubleClick;
-            }
-            return true;
+            return AllowEditLabelOnDoubleClick && (editor == null || editor.AllowEditLabelOnDoubleClick);
         }
 
         /// <summary>

@@ -353,9 +353,8 @@ namespace zxGs
         }
         // Bends are reported in order, each at index 0, because every earlier bend has already
         // been reported as removed.
-        int num = 0;
         foreach (WxLX bend in (IEnumerable<WxLX>) edge.Bends)
-          this.i0Qb(new m3Sa(bend, edge, num));
+          this.i0Qb(new m3Sa(bend, edge, 0));
         // The edge leaves the view only after its ports, labels and bends are removed, so their
         // events still see the edge as visible.
         this.edges.hxzJ(edge);

@@ -179,12 +179,9 @@ namespace zxGs
         {
             // A removed port first clears a fixed candidate it belongs to. The drawing is
             // cancelled when it is the source port.
-            if (cgRk != null)
+            if (cgRk != null && ReferenceEquals(cgRk.O042, args.Item))
             {
-                if (ReferenceEquals(cgRk.O042, args.Item))
-                {
-                    cgRk = null;
-                }
+                cgRk = null;
             }
             if (GgRH != null && ReferenceEquals(GgRH.O042, args.Item))
             {

@@ -48,12 +48,8 @@ namespace zxGs
             this.segmentContext = fxvu.TryCreate(context, adjacencySupport, this.bend);
 
             // A node resizer is only created when the edge owner has entries in S0yk; a zero count
-            // leaves it null.
-            this.nodeResizer = null;
-            if (bend.Owner.S0yk.Count > 0)
-            {
-                this.nodeResizer = hx42.jx4p(context, bend.Owner, true);
-            }
+            // sets it to null, so none is left from the previous drag.
+            this.nodeResizer = bend.Owner.S0yk.Count > 0 ? hx42.jx4p(context, bend.Owner, true) : null;
             if (adjacencySupport != null && adjacencySupport.TxCU())
             {
                 // Without a segment context the bend is registered as freely movable.

@@ -752,7 +752,6 @@ namespace zxGs {
     
     private void OnStripeRemoved(object sender, CxXl args) {
       MxHz stripe = args.Item;
-      WxkL table = args.zxXo.O0o2;
       // Only row and column stripes are handled; other stripe types are passed over without a
       // callback.
       if (stripe is uxTH || stripe is kxHu) {
