@@ -81,11 +81,17 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.New
 
     public void AddProjectViewModel(ProjectBuildNodeValue projectViewModel)
     {
+      // A node added again keeps its registration: the folder nodes made under its lifetime may be
+      // shared with other projects and stay in use.
+      if (myProjectLifetimes.ContainsKey(projectViewModel))
+      {
+        myRefreshEvent.FireIncoming();
+        return;
+      }
+
       // Each project gets a child lifetime of the component, so its folder nodes end no later than
       // the component.
       var projectLifetime = Lifetime.Define(myLifetime);
-      // Adding the same node again overwrites the stored definition without terminating the
-      // earlier one.
       myProjectLifetimes[projectViewModel] = projectLifetime;
 
       myBuilderFoldersHolder.AddProjectViewModel(projectLifetime.Lifetime, projectViewModel);
