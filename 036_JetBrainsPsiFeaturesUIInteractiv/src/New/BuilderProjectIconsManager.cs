@@ -50,7 +50,8 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.New
           var projLifetime = projLifetimes.Next();
 
           // Nested subscription: when the view model is replaced, the old inner ViewModelData
-          // subscription stays alive until the next add or remove for this project.
+          // subscription ends before the new one is made.
+          var viewModelLifetimes = new SequentialLifetimes(projLifetime);
           args.Value.Value.ViewModel.Change.Advise(projLifetime, () =>
           {
             if (projLifetime.IsTerminated)
@@ -58,7 +59,8 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.New
               return;
             }
             var projViewModel = args.Value.Value.ViewModel.Value;
-            projViewModel.ViewModelData.Change.Advise(projLifetime, () =>
+            var viewModelLifetime = viewModelLifetimes.Next();
+            projViewModel.ViewModelData.Change.Advise(viewModelLifetime, () =>
             {
               if (projLifetime.IsTerminated)
               {
