@@ -114,10 +114,13 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.New
             myBuilderFolderIconsManager.RemoveProjectViewModel(projectViewModel);
             // The project's lifetime ends before its children are deleted, which unsubscribes its
             // build-event handler. Without this, late events could re-add children to a removed
-            // project. This throws if the project's node was never created, because no entry
-            // exists then.
-            myProjectsData[projectViewModel].LifetimeDefinition.Terminate();
-            myProjectsData.Remove(projectViewModel);
+            // project. If the project's node was never created, no entry exists and nothing is
+            // terminated.
+            if (myProjectsData.TryGetValue(projectViewModel, out var projectData))
+            {
+                projectData.LifetimeDefinition.Terminate();
+                myProjectsData.Remove(projectViewModel);
+            }
             // Children are deleted before the project itself, in a single batch, so no event node
             // is left pointing at a missing parent.
             myBuilderModelChangeManager.AddChanges(new BuilderModelDeleteChildrenChange(projectViewModel), new RemoveProjectChange(projectViewModel));
@@ -175,6 +178,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.New
             var lt = projectLifetimeDefinition.Lifetime;
             var pd = new ProjectData(projectLifetimeDefinition);
             myProjectsData[nodeValue] = pd;
+            LifetimeDefinition? viewModelLifetimeDefinition = null;
 
             nodeValue.ViewModel.Change.Advise(
                 lt,
@@ -186,6 +190,10 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.New
                     {
                         return;
                     }
+
+                    viewModelLifetimeDefinition?.Terminate();
+                    viewModelLifetimeDefinition = Lifetime.Define(lt, "BuilderTreeModel view model lifetime");
+                    var vlt = viewModelLifetimeDefinition.Lifetime;
 
                     var viewModel = nodeValue.ViewModel.Value;
 
@@ -225,9 +233,9 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.New
 
                     viewModel.BuildEvents.CollectionChanged += buildEventsOnCollectionChanged;
                     // The collection handler is a plain .NET event, so it is removed by hand when
-                    // the project lifetime ends.
-                    lt.AddAction(() => viewModel.BuildEvents.CollectionChanged -= buildEventsOnCollectionChanged);
-                    viewModel.ViewModelData.Change.Advise(lt, () =>
+                    // the view model is replaced or the project lifetime ends.
+                    vlt.AddAction(() => viewModel.BuildEvents.CollectionChanged -= buildEventsOnCollectionChanged);
+                    viewModel.ViewModelData.Change.Advise(vlt, () =>
                                                                    {
                                                                        // A change in the view model's data only refreshes
                                                                        // the project node's presentation and does not
