@@ -78,7 +78,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.New
             if (xSolutionEventNodeValue != null && ySolutionEventNodeValue != null)
             {
                 var xText = xSolutionEventNodeValue.Text;
-                var yText = xSolutionEventNodeValue.Text;
+                var yText = ySolutionEventNodeValue.Text;
 
                 return xText.CompareTo(yText);
             }
