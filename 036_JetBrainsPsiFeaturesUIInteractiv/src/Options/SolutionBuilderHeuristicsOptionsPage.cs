@@ -90,7 +90,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Options
                 // OnlyIfSupportedBySrc.
                 if (x is IOptionCanBeEnabled)
                 {
-                    AddBinding<SolBuilderDuoSettings, UseMsbuildSolutionBuilderFlag>(x, BindingStyle.IsChecked,
+                    AddBinding<SolBuilderDuoSettings, UseMsbuildSolutionBuilderFlag>(x, BindingStyle.IsEnabledProperty,
                         s => s.UseMsbuildSolutionBuilder, y => y.Equals(UseMsbuildSolutionBuilderFlag.OnlyIfSupportedBySrc));
                 }
             });
