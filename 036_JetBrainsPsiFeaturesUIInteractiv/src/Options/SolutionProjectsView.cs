@@ -82,7 +82,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Options
             void RescanSelection()
             {
                 // Any rescan still pending is handled now rather than waiting for its delay.
-                myRescanEvent.FireIncoming();
+                myRescanEvent.CancelIncoming();
                 // The set is rebuilt from the tree. Guids for projects not in the tree are dropped
                 // at this point, even if they were stored in settings.
                 automation.SelectedProjects.Clear();
