@@ -34,7 +34,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.View {
     private readonly ListEvents<ProjectViewModelAndView> myProjectViewModels;
 
     private SolutionRequestAdaptedViewModel myLastSolutionStateViewModel2;
-    private readonly Lazy<ContentPresenter> myLastSolutionStateView;
+    private Lazy<ContentPresenter> myLastSolutionStateView;
 
     private readonly Lazy<ContentPresenter> myProgressView;
 
@@ -88,8 +88,17 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.View {
           return;
         }
 
+        var oldSolutionStateView = myLastSolutionStateView;
+        if (oldSolutionStateView.IsValueCreated) {
+          BeginInvokeOnMainThread(() => {
+            RemoveLogicalChild(oldSolutionStateView.Value);
+            RemoveVisualChild(oldSolutionStateView.Value);
+          });
+        }
         myLastSolutionStateViewModel2 = new SolutionRequestAdaptedViewModel(myCurrentSubscriptionLifetime, request, viewModel.ErrorsWindowShowRequester, viewModel.Threading);
-        request.Progress.FlowInto(lifetime, mySolutionBuilderProgressViewModel2.Progress);
+        var newSolutionStateViewModel = myLastSolutionStateViewModel2;
+        myLastSolutionStateView = Lazy.Of(() => GetAddedView(newSolutionStateViewModel), true);
+        request.Progress.FlowInto(myCurrentSubscriptionLifetime, mySolutionBuilderProgressViewModel2.Progress);
 
         var projectRequests = myViewModel.Request.Value.Projects;
         projectRequests.CollectionChanged += ProjectsOnCollectionChanged;
