@@ -19,7 +19,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Actions
   [Action("DebugProperty.CreateObjectID",
     typeof(Strings),
     "CreateObjectIdActionText",
-    DescriptionResourceName = "CopyValueActionText",
+    DescriptionResourceName = "CreateObjectIdActionText",
     Icon = typeof(FeaturesInspectionsThemedIcons.AnonymousBookmarkNew))]
   public class DebugPropertyCreateObjectIdAction : IExecutableAction
   {
