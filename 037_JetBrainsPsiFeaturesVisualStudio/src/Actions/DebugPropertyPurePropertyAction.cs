@@ -36,8 +36,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Actions
       var settingHelper = new DebugVisualizerSettingHelper(settingsStore);
       foreach (var debugProperty in debugProperties)
       {
-        // Update counts only properties, but Execute does not test this, so non-property entries
-        // in a selection can still be toggled.
+        // Update counts only properties, and Execute skips the same non-property entries.
         if (!debugProperty.IsProperty)
           continue;
 
@@ -84,6 +83,9 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Actions
       var settingHelper = new DebugVisualizerSettingHelper(settingsStore);
       foreach (var debugProperty in debugProperties)
       {
+        if (!debugProperty.IsProperty)
+          continue;
+
         if (!(debugProperty.Parent is DebugProperty2 parent))
           continue;
 
