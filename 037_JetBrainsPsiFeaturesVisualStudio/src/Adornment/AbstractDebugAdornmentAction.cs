@@ -67,14 +67,20 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Adornment
         var textControl = FindTextControl(node.GetDocumentRange().Document);
         // No data tip opens unless an editor showing the node's document is visible now.
         if (textControl == null)
+        {
+          model.Dispose();
           return;
+        }
 
         var bounds = anchor.GetElementBoundsInScreenPixels();
 
         var dataTip = CreateDataTip(node);
 
         dataTip.ShowDataTip(myLifetime, model, textControl, bounds, false, node);
+        return;
       }
+
+      model.Dispose();
     }
 
     /// <summary>
