@@ -124,51 +124,56 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Adornment.Calculators
 
         if (debugExpression != null)
         {
-          var property =
-            await myEvaluator.Evaluate(debugExpression, enum_EVALFLAGS.EVAL_RETURNVALUE | enum_EVALFLAGS.EVAL_NOEVENTS,
-              DebugProperty2.EVALUATION_TIMEOUT);
-
-          if (property != null)
+          try
           {
-            var debugProperty2 = await DebugProperty2.CreateFromPropertyAsync(property,
-              expression.DisplayText ?? expression.Range.GetText().ToString(),
-              expressionInfo, debugExpressionContextHolder,
-              allowImplicitFunctionEvaluation, mySolution.GetSettingsStore());
+            var property =
+              await myEvaluator.Evaluate(debugExpression, enum_EVALFLAGS.EVAL_RETURNVALUE | enum_EVALFLAGS.EVAL_NOEVENTS,
+                DebugProperty2.EVALUATION_TIMEOUT);
 
-            if (debugProperty2 != null)
-              ReadLockCookie.Execute(() =>
-              {
-                var ptr = expression.Range.First.CreateTreeElementPointer();
-                var displayText = expression.DisplayText;
-                var text = expression.Range.GetText().ToString();
-                // The data tip builds a fresh DebugProperty2 from the stored property each time it
-                // opens, so it does not share the adornment's instance.
-                var action = new DebugAdornmentAction(lifetime, ptr, (n) =>
+            if (property != null)
+            {
+              var debugProperty2 = await DebugProperty2.CreateFromPropertyAsync(property,
+                expression.DisplayText ?? expression.Range.GetText().ToString(),
+                expressionInfo, debugExpressionContextHolder,
+                allowImplicitFunctionEvaluation, mySolution.GetSettingsStore());
+
+              if (debugProperty2 != null)
+                ReadLockCookie.Execute(() =>
                 {
-                  return new PropertyDebugDataTipTreeModel(lifetime, mySolution,
-                    () =>
-                    {
-                      return DebugProperty2.CreateFromProperty(property,
-                        displayText ?? text,
-                        expression,
-                        debugExpressionContextHolder,
-                        allowImplicitFunctionEvaluation,
-                        mySolution.GetSettingsStore());
-                    });
-                }, mySolution, myEventProvider,
-                  myTmpTextControlBackendFrontendMapping,
-                  myTextControlManager);
-                // The property shown inline is disposed when the lifetime ends.
-                lifetime.AddDispose(debugProperty2);
-                var colorTheme =
-                  mySolution.GetComponent<ITheming>().ColorThemeManager.CurrentTheme.Value;
-                Adornments.Add(
-                  new Adornment(expression.Range.First.CreateTreeElementPointer(), debugProperty2,
-                    action.Action, colorTheme));
-              });
-
-            // The parsed COM expression is released right after use. This runs only when
-            // evaluation returned a property.
+                  var ptr = expression.Range.First.CreateTreeElementPointer();
+                  var displayText = expression.DisplayText;
+                  var text = expression.Range.GetText().ToString();
+                  // The data tip builds a fresh DebugProperty2 from the stored property each time it
+                  // opens, so it does not share the adornment's instance.
+                  var action = new DebugAdornmentAction(lifetime, ptr, (n) =>
+                  {
+                    return new PropertyDebugDataTipTreeModel(lifetime, mySolution,
+                      () =>
+                      {
+                        return DebugProperty2.CreateFromProperty(property,
+                          displayText ?? text,
+                          expression,
+                          debugExpressionContextHolder,
+                          allowImplicitFunctionEvaluation,
+                          mySolution.GetSettingsStore());
+                      });
+                  }, mySolution, myEventProvider,
+                    myTmpTextControlBackendFrontendMapping,
+                    myTextControlManager);
+                  // The property shown inline is disposed when the lifetime ends.
+                  lifetime.AddDispose(debugProperty2);
+                  var colorTheme =
+                    mySolution.GetComponent<ITheming>().ColorThemeManager.CurrentTheme.Value;
+                  Adornments.Add(
+                    new Adornment(expression.Range.First.CreateTreeElementPointer(), debugProperty2,
+                      action.Action, colorTheme));
+                });
+            }
+          }
+          finally
+          {
+            // The parsed COM expression is released right after use, whether or not evaluation
+            // returned a property.
             if (debugExpression != null)
               Marshal.ReleaseComObject(debugExpression);
           }
