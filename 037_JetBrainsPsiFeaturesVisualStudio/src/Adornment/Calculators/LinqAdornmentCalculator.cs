@@ -111,7 +111,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Adornment.Calculators
         var lineText = editor.Document.GetLineText(lineNumber);
         
         // Find the first actual character of the expression (ignoring leading whitespace)
-        while (currentOffset <= endLineOffset && lineText[(currentOffset - offset)].IsPureWhitespace())
+        while (currentOffset < endLineOffset && lineText[(currentOffset - offset)].IsPureWhitespace())
           currentOffset++;
         
         // The range starts at the first non-whitespace character, so FindNodeAt returns the
@@ -204,7 +204,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Adornment.Calculators
       // This avoids calling ".Count()" on plain method chains.
       var anIterableExpressionExists = false;
       foreach (var info in expressionsAtLine)
-        anIterableExpressionExists = anIterableExpressionExists || IsEnumerable(info);
+        anIterableExpressionExists = anIterableExpressionExists || ReadLockCookie.Execute(() => IsEnumerable(info));
 
       if (!anIterableExpressionExists)
         return;
