@@ -130,11 +130,11 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Adornment.Calculators
         // below recreates properties from the same return value.
         lifetime.OnTermination(property.DisposeDontReleaseVsProperty);
 
-        // A value with children or without a value string ends the whole loop, not just this
-        // entry, so later return values get no mark.
-        if (property.HasChildren) return;
+        // A value with children or without a value string is skipped; later return values still
+        // get their marks.
+        if (property.HasChildren) continue;
 
-        if (property.OriginalDebugPropertyInfo.bstrValue == null) return;
+        if (property.OriginalDebugPropertyInfo.bstrValue == null) continue;
 
         ReadLockCookie.Execute(() =>
         {
