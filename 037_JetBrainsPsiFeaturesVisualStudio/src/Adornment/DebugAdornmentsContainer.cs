@@ -82,8 +82,8 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Adornment
       myAnnotations.Add(marker, list);
       if (elements != null)
         myControls.Add(marker, elements);
-      // The adornment is placed on the line holding the start of the range, while Highlight places
-      // it by the range end.
+      // The adornment is placed on the line holding the start of the range, as Highlight places
+      // it too.
       var line = myVSTextView.GetTextViewLineContainingBufferPosition(new SnapshotPoint(myVSTextView.TextSnapshot, range.StartOffset.Offset));
       AddAdornment(line, list, elements);
     }
@@ -126,7 +126,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Adornment
             // redrawn.
             if (range.IntersectsOrContacts(new TextRange(span.Start, span.End)))
             {
-              line = view.GetTextViewLineContainingBufferPosition(new SnapshotPoint(view.TextSnapshot, range.EndOffset));
+              line = view.GetTextViewLineContainingBufferPosition(new SnapshotPoint(view.TextSnapshot, range.StartOffset));
               var controls = myControls.GetValueSafe(pair.Key);
               AddAdornment(line, pair.Value, controls);
             }
