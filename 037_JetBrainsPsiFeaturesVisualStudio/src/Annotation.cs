@@ -109,13 +109,13 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
 
     public void Increment()
     {
-      // Interlocked returns the updated count, so the fired value is one above it: 0 to 1 fires 2.
-      Signal.Fire(Interlocked.Increment(ref myCounter) + 1);
+      // Interlocked returns the updated count, so the fired value is the new count: 0 to 1 fires 1.
+      Signal.Fire(Interlocked.Increment(ref myCounter));
     }
 
     public void Decrement()
     {
-      Signal.Fire(Interlocked.Decrement(ref myCounter) + 1);
+      Signal.Fire(Interlocked.Decrement(ref myCounter));
     }
 
     /// <summary>
