@@ -138,11 +138,13 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Breakpoints
             foreach (var change in projectItemChanges)
             {
               var fileSystemPath = change.ProjectItem.Location;
-              // Any project item change that touches a file with cached breakpoints drops the path
-              // index and resynchronizes. The return skips the document handling for this whole
+              // Any project item change that touches a file with cached breakpoints drops all the
+              // caches and resynchronizes. The return skips the document handling for this whole
               // change batch, because the full sync already covers it.
               if (myFileSystemPathCache.ContainsKey(fileSystemPath))
               {
+                All.Clear();
+                myDescriptorsCache.Clear();
                 Purge();
                 Synchronize();
                 return;
@@ -480,10 +482,15 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Breakpoints
         int column = (int) coords.Column.Plus1();
 
         var breakpoints = Breakpoints;
+        if (breakpoints == null)
+        {
+          Logger.Fail("Breakpoints are not available");
+          return;
+        }
         breakpoints.Add("", fileSystemPath.FullPath, line, column);
         // Assumes the breakpoint just added is the last item in the collection, and then turns it
         // into a tracepoint by giving it a message and clearing BreakWhenHit. Unlike
-        // CreateSimpleBreakpoint, there is no null check and no path length check here.
+        // CreateSimpleBreakpoint, there is no path length check here.
         var vsBreakpoint = breakpoints.OfType<IEnvDteBreakpoint>().Last();
         var debuggerBreakpoint = Assertion.NotNull(vsBreakpoint, "debuggerBreakpoint != null");
         debuggerBreakpoint.Message = traceMessage;
