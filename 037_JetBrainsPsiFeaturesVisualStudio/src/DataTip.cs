@@ -77,7 +77,10 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
       {
         var element = pointer.GetTreeNode();
         if (element == null)
+        {
+          model.Dispose();
           return;
+        }
         
         DoShowDataTip(lifetime, model, editor, anchor, showAsTooltip, element);
       });
@@ -130,10 +133,12 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
       // Closing the popup for any reason (click outside, mouse leave, wheel, Escape) ends the
       // popup lifetime, and with it the panel, the descriptor and every subscription below. It
       // also balances the BeginIgnoreStackFrameChangedEvents call made when the tip gained focus.
+      var stackFrameEventsIgnored = false;
       popup.Closed += (sender, args) =>
       {
         popupLifetime.Terminate();
-        myDebugVisualizer.EndIgnoreStackFrameChangedEvents();
+        if (stackFrameEventsIgnored)
+          myDebugVisualizer.EndIgnoreStackFrameChangedEvents();
       };
       // This is the reverse path: terminating the lifetime from Escape or the outer lifetime
       // closes the popup. Setting IsOpen to false raises Closed, which terminates an already
@@ -191,6 +196,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
           // click in tooltip mode or at once otherwise. Each path runs this just once per popup,
           // so it pairs with the single End call in Closed.
           myDebugVisualizer.BeginIgnoreStackFrameChangedEvents();
+          stackFrameEventsIgnored = true;
           focusTreeGrid();
 
           // Without this, context menu will always be opened + hook should not trigger if you clicked on items
@@ -225,6 +231,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
       else
       {
         myDebugVisualizer.BeginIgnoreStackFrameChangedEvents();
+        stackFrameEventsIgnored = true;
         focusTreeGrid();
       }
     }
@@ -281,14 +288,14 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
     }
 
     /// <summary>
-    /// Reads the system menu drop alignment through SystemParametersInfoW into a stack bool. The
+    /// Reads the system menu drop alignment through SystemParametersInfoW into a stack int. The
     /// return value of the call is not checked.
     /// </summary>
     public static unsafe bool IsMenuRightHanded()
     {
-      bool menuRightHanded;
+      int menuRightHanded = 0;
       User32Dll.SystemParametersInfoW(Constants.SPI.SPI_GETMENUDROPALIGNMENT, 0, &menuRightHanded, 0);
-      return menuRightHanded;
+      return menuRightHanded != 0;
     }
   }
   
