@@ -158,9 +158,9 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
             if (!range.IntersectsOrContacts(new TextRange(span.Start.Position, span.End.Position))) 
               continue;
             
-            // Tags are anchored to the line holding the end of the annotated range, whereas
-            // AddAnnotations uses its start.
-            var viewLineContainingBufferPosition = view.GetTextViewLineContainingBufferPosition(new SnapshotPoint(view.TextSnapshot, range.EndOffset));
+            // Tags are anchored to the line holding the start of the annotated range, as
+            // AddAnnotations does.
+            var viewLineContainingBufferPosition = view.GetTextViewLineContainingBufferPosition(new SnapshotPoint(view.TextSnapshot, range.StartOffset));
             AddAdornment(viewLineContainingBufferPosition, map.Value);
           }
         }
@@ -189,12 +189,13 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
       Canvas.SetLeft(control, line.TextRight + 10);
       Canvas.SetTop(control, line.TextTop);
 
-      CheckAndMoveAdornments(myLifetime, new List<UIElement> {control});
+      var adornmentLifetime = Lifetime.Define(myLifetime);
+      CheckAndMoveAdornments(adornmentLifetime.Lifetime, new List<UIElement> {control});
 
       // The tag's width reserves horizontal space after the line end, so the tag does not cover
       // text.
       var tag = new SpaceNegotiatingAdornmentTag(control.Width, 0, line.Baseline, line.TextHeight, 0, PositionAffinity.Successor, annotations, this);
-      myAdornmentLayer.AddAdornment(AdornmentPositioningBehavior.TextRelative, new SnapshotSpan(line.End, 1), tag, control, null);
+      myAdornmentLayer.AddAdornment(AdornmentPositioningBehavior.TextRelative, new SnapshotSpan(line.End, 1), tag, control, (removedTag, removedElement) => adornmentLifetime.Terminate());
     }
 
     /// <summary>
