@@ -102,11 +102,14 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
             if (amount <= 200)
             {
                 IDebugBuiltChildren childrenEnumerator = await mySyncEvaluator.DebugBuildChildrenAsync(lifetime, myWrapper, myFlags, myStart, amount);
-                // FillChildren asserts the main thread, so the continuation has to return to the
-                // main dispatcher before filling.
-                await mySyncEvaluator.Locks.Tasks.YieldTo(lifetime, Scheduling.MainDispatcher);
-                FillChildren(childrenEnumerator);
-                await ReevaluateIfNeededAsync(lifetime, pureProperties);
+                using (childrenEnumerator as IDisposable)
+                {
+                    // FillChildren asserts the main thread, so the continuation has to return to the
+                    // main dispatcher before filling.
+                    await mySyncEvaluator.Locks.Tasks.YieldTo(lifetime, Scheduling.MainDispatcher);
+                    FillChildren(childrenEnumerator);
+                    await ReevaluateIfNeededAsync(lifetime, pureProperties);
+                }
             }
             else
                 FillBlocks(amount, 100, myFlags);
@@ -167,6 +170,8 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
         private void FillChildren(IDebugBuiltChildren rawChildren)
         {
             mySyncEvaluator.Locks.AssertMainThread();
+            if (rawChildren == null)
+                return;
             for (int i = 0; i < rawChildren.Fetched; i++)
             {
                 DEBUG_PROPERTY_INFO info = rawChildren[myStart + i];
