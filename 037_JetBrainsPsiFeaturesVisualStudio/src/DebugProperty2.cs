@@ -234,7 +234,8 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
       int objectId;
       // Takes the text after the last '{' and strips the braces, so "obj {3}" gives 3. Returns -1
       // when that text is not an integer.
-      if (int.TryParse(value.Substring(value.LastIndexOf("{", StringComparison.Ordinal)).TrimStart('{').TrimEnd('}'), out objectId))
+      int braceIndex = value.LastIndexOf("{", StringComparison.Ordinal);
+      if (braceIndex >= 0 && int.TryParse(value.Substring(braceIndex).TrimStart('{').TrimEnd('}'), out objectId))
         return objectId;
 
       return -1;
@@ -439,7 +440,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
       {
         using (VsDebugChildrenBuilt children = mySyncEvaluator.DebugBuiltChildrenLegacy(property2, fields, default(int), count))
         {
-          if (!children.IsSucceeded)
+          if (children == null || !children.IsSucceeded)
             return;
           FillChildren(count, children);
           ReevaluateChildrenIfNeeded(pureProperties);
