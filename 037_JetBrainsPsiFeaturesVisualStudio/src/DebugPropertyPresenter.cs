@@ -661,7 +661,8 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
           }
         }
         
-        viewModel.NameAndTypeTooltip.Value = (RichText)value.GetValueSafe();
+        var typeName = value.DebugPropertyInfo.bstrType;
+        viewModel.NameAndTypeTooltip.Value = new RichText(value.GetName(), myTextStyle).Append(typeName != null ? " : " + typeName : "", myLolightStyle).NON_LOCALIZABLE();
       }
 
       // Values with errors get no recursion or member-kind icons.
