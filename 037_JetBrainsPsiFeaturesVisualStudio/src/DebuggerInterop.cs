@@ -68,8 +68,8 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
                 HResults.AssertSucceeded(documentContext.GetName(enum_GETNAME_TYPE.GN_FILENAME, out var documentName), "Unable to query document path");
 
                 // A suffix match lets a caller pass a longer path ending in the frame's file name.
-                // The comparison is case-sensitive.
-                if (!documentLocation.EndsWith(documentName, comparisonType: StringComparison.InvariantCulture))
+                // The comparison is case-insensitive.
+                if (!documentLocation.EndsWith(documentName, comparisonType: StringComparison.OrdinalIgnoreCase))
                 {
                     ourLog.Trace("Provided documentLocation does not equal to the document location of current frame");
                     ourLog.Trace("  query for: {0}", documentLocation);
