@@ -180,7 +180,11 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Navigation
       {
         // A newer batch has started; stop and leave the refresh to it.
         if (nextLifetime.IsTerminated)
+        {
+          lock (myLock)
+            myBag.UnionWith(current);
           return;
+        }
         using var _ = descriptor.RwLock.ReadLock.Using();
         if (descriptor.Model is not RichTextLiveTreeModel model)
           continue;
