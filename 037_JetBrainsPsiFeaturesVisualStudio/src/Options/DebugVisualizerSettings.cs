@@ -65,8 +65,12 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Options
       Expression<Func<DebugVisualizerSettings, TEntryValue>> expression,
       TEntryValue value)
     {
+      var typeName = GetKeyIndex(property);
+      if (typeName == null)
+        return;
+
       IDictionary<SettingsKey, object>
-        settingsKeyMap = new Dictionary<SettingsKey, object> {{myShemaKey, GetKeyIndex(property)}};
+        settingsKeyMap = new Dictionary<SettingsKey, object> {{myShemaKey, typeName}};
       // The indexed key is created before the value is written.
       mySettingsContext.CreateIndexedKey(myShemaKey, settingsKeyMap);
       mySettingsContext.SetValue(expression, value, settingsKeyMap);
