@@ -58,12 +58,12 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Predictive.Button
     {
       if (myCurrent != null)
       {
-        // A method seen first through Toggle is stored with the default, not flipped, so it needs
-        // a second toggle to leave the default.
+        // A method seen first through Toggle is stored with the opposite of the default, so one
+        // toggle leaves the default.
         if (myMethods.TryGetValue(myCurrent, out var enabled))
           myMethods[myCurrent] = !enabled;
         else
-          myMethods[myCurrent] = myDefault;
+          myMethods[myCurrent] = !myDefault;
       }
 
       Fire();
