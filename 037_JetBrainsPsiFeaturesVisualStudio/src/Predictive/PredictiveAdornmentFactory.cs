@@ -202,6 +202,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Predictive
             // The label is fixed when the adornment is created. The click handler rechecks the
             // container, so it still acts correctly if the state changed in the meantime.
             var isCurrentForestVisible = myCurrentCodeContainer.Container == container;
+            using var cookie = myShellLocks.UsingReadLock();
             var nodePtr = treeNode.CreateTreeElementPointer();
             var elementPtr = element.CreateElementPointer();
             return new CustomAdornment(nodePtr, isCurrentForestVisible ? 
