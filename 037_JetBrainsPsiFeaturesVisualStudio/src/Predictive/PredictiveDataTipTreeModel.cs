@@ -209,7 +209,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Predictive
       // Items come from the "Results View" child when the debugger provides one, and otherwise
       // from the property itself.
       var children = (property.LookupChild("Results View") ?? property).GetChildren();
-      var impl = ((IVSPredictiveEvaluation) predictiveEvaluation).GetResultView();
+      var impl = ((IVSPredictiveEvaluation) GetImplementation(predictiveEvaluation)).GetResultView();
       if (impl == null)
         impl = predictiveEvaluation;
       var view = impl;
