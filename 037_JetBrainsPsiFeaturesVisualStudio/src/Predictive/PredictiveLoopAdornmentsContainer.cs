@@ -45,8 +45,13 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Predictive
             myCurrentCode = currentCode;
             myParent = parent;
             // Iteration position is kept in the statement's persistent user data so it survives
-            // rebuilding this container; a fresh info is used when none was stored.
-            myInfo = statement.PersistentUserData.GetData(LoopIterationInfo.Key) ?? new LoopIterationInfo();
+            // rebuilding this container; a fresh info is created and stored when none was stored.
+            myInfo = statement.PersistentUserData.GetData(LoopIterationInfo.Key);
+            if (myInfo == null)
+            {
+                myInfo = new LoopIterationInfo();
+                statement.PersistentUserData.PutData(LoopIterationInfo.Key, myInfo);
+            }
         }
 
         public IPredictiveEvaluationContainer AddIteration()
