@@ -20,7 +20,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Predictive
                 {
                     var property = evaluation.Property;
                     var name = property.GetName();
-                    return name != null && name.First() == '[' && name.Last() == ']';
+                    return name != null && name.Length > 0 && name.First() == '[' && name.Last() == ']';
                 }
                 
                 return false;
