@@ -55,7 +55,9 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Predictive
       {
         // The debugger property name wins over the edge's own name. If neither gives a name, the
         // fallbacks below apply.
-        var name = (value.Evaluation as IVSPredictiveEvaluation)?.Property.GetName() ?? value.GetName();
+        var name = (value.Evaluation as IVSPredictiveEvaluation)?.Property.GetName();
+        if (string.IsNullOrEmpty(name))
+          name = value.GetName();
         if (string.IsNullOrEmpty(name))
         {
           var evaluation = value.Evaluation as IVSPredictiveEvaluation;
