@@ -173,7 +173,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Predictive
           return resolver.Void;
       }
 
-      if (IsNested(name, out src, out dest))
+      if (IsNested(name, out dest, out src))
       {
         // The text before the braces is tried first; the braced text is used only when that does
         // not resolve.
@@ -232,7 +232,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Predictive
           var typeUsageTypeElement = declaredType.GetTypeElement() ?? typeElement;
           // Type arguments are taken from every part of the qualified name, innermost last, and
           // matched to type parameters in order.
-          var typeParameters = typeUsageTypeElement.GetAllTypeParameters();
+          var typeParameters = typeUsageTypeElement?.GetAllTypeParameters();
           if (typeUsageTypeElement != null && typeParameters.Any())
           {
             var typeArguments = CollectTypeArguments(refName);
@@ -292,9 +292,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Predictive
         needDot = false;
       }
 
-      // Counts are collected innermost first and reversed to outermost first for ClrTypeName.
-      typeParameters.Reverse();
-
+      // Counts are collected outermost first, the order ClrTypeName expects.
       return new ClrTypeName(builder.ToString(), typeParameters);
     }
 
