@@ -312,9 +312,8 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Predictive
       var countAfter = await EvaluateAsync(countExpression);
       if (countAfter.Error != null)
       {
-        // The error wrapped here comes from the count read before the add, not the one just
-        // failed.
-        return WrapCountError(countBefore);
+        // The error wrapped here comes from the count read after the add.
+        return WrapCountError(countAfter);
       }
 
       myLogger.Verbose("Predictive list count after evaluation is {0}.", countAfter.Value);
@@ -448,9 +447,9 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Predictive
 
         await property.BuildChildrenAsync(myLifetime);
 
-        // When the frame has no __en0 the enumerable locals are absent, so numbering restarts at
+        // When the frame has no __en1 the enumerable locals are absent, so numbering restarts at
         // zero to keep names in step with what the debuggee holds.
-        if (property.LookupChild("__en0") == null)
+        if (property.LookupChild("__en1") == null)
         {
           myEnumerableVariablesCounter = 0;
         }
@@ -508,13 +507,13 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Predictive
         throw new Exception("debug expression context holder");
       }
 
+      var nested = myLifetime.CreateNested();
+      nested.Lifetime.AddDispose(expressionContextHolder);
+
       // Parsing uses radix 10, so numeric values such as __pd.Count come back in decimal and can
       // be passed to int.Parse.
       expressionContextHolder.Instance.ParseText(expression.GetText(), enum_PARSEFLAGS.PARSE_EXPRESSION, 10,
         out var property, out string errorMessage, out _).AssertSucceeded();
-
-      var nested = myLifetime.CreateNested();
-      nested.Lifetime.AddDispose(expressionContextHolder);
 
       var evalFlags = enum_EVALFLAGS.EVAL_NOEVENTS;
       // Pure evaluations forbid side effects in the debuggee; events are suppressed in every case.
@@ -545,7 +544,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Predictive
     {
       await myLocks.Tasks.YieldToIfNeeded(myLifetime, Scheduling.MainThreadAffinitized);
 
-      var ld = myLifetime.CreateNested();
+      using var ld = myLifetime.CreateNested();
 
       var debugProperty2 = await DebugProperty2.CreateFromStackFrameAsync(ld.Lifetime, myFrame,
         lightly: true, mySolution.GetSettingsStore());
