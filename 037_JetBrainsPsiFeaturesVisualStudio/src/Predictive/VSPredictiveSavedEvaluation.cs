@@ -74,9 +74,9 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Predictive
 
     public async Task<IPredictiveEvaluation> Reevaluate()
     {
-      // Re-evaluates with the timestamp-checked Expression, which may be null once the evaluator
-      // has moved on.
-      Evaluation = (VSPredictiveEvaluation) await myVSExpressionEvaluator.EvaluateAsync(Expression, true, IsShortenEnumerable);
+      // Re-evaluates with the captured expression regardless of timestamp, since the evaluator
+      // may have moved on.
+      Evaluation = (VSPredictiveEvaluation) await myVSExpressionEvaluator.EvaluateAsync(ExpressionThoughtTimestamp, true, IsShortenEnumerable);
       return Evaluation;
     }
 
