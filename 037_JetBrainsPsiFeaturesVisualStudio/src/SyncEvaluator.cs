@@ -134,7 +134,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
       // Offset 0 and length int.MaxValue request every child so the count and the last item are
       // exact.
       using var children = DebugBuiltChildrenLegacy(property, flags, 0, int.MaxValue);
-      if (!children.IsSucceeded)
+      if (children == null || !children.IsSucceeded)
       {
         // A failed enumeration throws rather than reporting a count of zero.
         throw new InvalidOperationException("Cannot enumerate DebugProperty children");
