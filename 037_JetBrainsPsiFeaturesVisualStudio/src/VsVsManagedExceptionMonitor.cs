@@ -83,10 +83,13 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
             {
               // State is published even on failure, so a break always reports the frame, with a
               // null exception when none could be read.
-              currentState.Value = new DebugInfo(frame, newValue);
-              // Ending the lifetime here unsubscribes from further frame changes until the next
-              // exception event.
-              processExceptionLt.TerminateCurrent();
+              if (lt.IsAlive)
+              {
+                currentState.Value = new DebugInfo(frame, newValue);
+                // Ending the lifetime here unsubscribes from further frame changes until the next
+                // exception event.
+                processExceptionLt.TerminateCurrent();
+              }
             }
           }
         });
