@@ -210,9 +210,9 @@ namespace JetBrains.PsiFeatures.Web.UIInteractive.Internal.EndpointsViewer
 
       public int GetHashCode(object obj)
       {
-        // The hash uses case-sensitive paths while Equals ignores case, so paths differing only in
-        // case can hash differently.
-        return obj is IEndpointsTreeNode node ? node.PsiModule.GetHashCode() * 397 ^ node.GetFullPath().GetHashCode() : obj.GetHashCode();
+        // The hash ignores case in paths, as Equals does, so paths differing only in case hash
+        // the same.
+        return obj is IEndpointsTreeNode node ? node.PsiModule.GetHashCode() * 397 ^ StringComparer.InvariantCultureIgnoreCase.GetHashCode(node.GetFullPath()) : obj.GetHashCode();
       }
     }
     /// <summary>
