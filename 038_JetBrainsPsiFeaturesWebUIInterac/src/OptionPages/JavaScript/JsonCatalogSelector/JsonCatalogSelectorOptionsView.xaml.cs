@@ -69,7 +69,7 @@ namespace JetBrains.PsiFeatures.Web.UIInteractive.OptionPages.JavaScript.JsonCat
       myNextPriority = infos.Count;
       foreach (var info in infos)
       {
-        if (info.CatalogInfo.Priority > myNextPriority)
+        if (info.CatalogInfo.Priority >= myNextPriority)
           myNextPriority = info.CatalogInfo.Priority + 1;
       }
 
@@ -219,10 +219,11 @@ namespace JetBrains.PsiFeatures.Web.UIInteractive.OptionPages.JavaScript.JsonCat
         return;
       
       var item = Selected;
+      var neighbour = Infos[index - 1];
       Infos.RemoveAt(index);
-      // The item swaps places with its neighbour, but only its own priority changes by one, so
-      // neighbouring priorities can become equal. The list position still decides the saved slot.
-      item.CatalogInfo.Priority--;
+      // The item swaps places and priorities with its neighbour. The list position still decides
+      // the saved slot.
+      (item.CatalogInfo.Priority, neighbour.CatalogInfo.Priority) = (neighbour.CatalogInfo.Priority, item.CatalogInfo.Priority);
       // The item is reselected after it is re-inserted, since removing it from the collection can
       // clear the ListView selection.
       Infos.Insert(index - 1, item);
@@ -243,8 +244,9 @@ namespace JetBrains.PsiFeatures.Web.UIInteractive.OptionPages.JavaScript.JsonCat
         return;
       
       var item = Selected;
+      var neighbour = Infos[index + 1];
       Infos.RemoveAt(index);
-      item.CatalogInfo.Priority++;
+      (item.CatalogInfo.Priority, neighbour.CatalogInfo.Priority) = (neighbour.CatalogInfo.Priority, item.CatalogInfo.Priority);
       Infos.Insert(index + 1, item);
 
       Selected = item;
@@ -255,7 +257,7 @@ namespace JetBrains.PsiFeatures.Web.UIInteractive.OptionPages.JavaScript.JsonCat
     {
       // A new source takes the next priority, and the counter moves forward even if the dialog is
       // cancelled, so priorities can have gaps.
-      var value = info ?? new CatalogInfo(string.Empty, true, myNextPriority++);
+      var value = info != null ? new CatalogInfo(info.Source, info.IsEnabled, info.Priority) : new CatalogInfo(string.Empty, true, myNextPriority++);
       var dialog = new JsonSchemaSelectionDialog(value, myHelpSystem, myLocks, myLifetime, myEnvironment) { Owner = Window.GetWindow(this) };
       if (dialog.ShowDialog() != true) 
         return null;
