@@ -122,10 +122,12 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.CodeCompletion.Lookup
       {
         // Load measures only while TextRect is empty, so an option info keeps its first layout.
         // New layouts come only from the fresh OptionInfo objects built when the list is rebuilt.
-        optionInfo.Load(graphics, x, y, RenderOptions);
         optionInfo.Font = Font;
+        optionInfo.Load(graphics, x, y, RenderOptions);
         y += optionInfo.Rect.Height;
       }
+
+      graphics.Dispose();
     }
 
     protected override void OnPaint(PaintEventArgs e)
@@ -285,7 +287,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.CodeCompletion.Lookup
 
       if (split.Count() == 2)
       {
-        if (!Enum.TryParse(split[1].First().ToString(), out myShortcut))
+        if (!Enum.TryParse(split[1].First().ToString(), true, out myShortcut))
           myShortcut = Keys.None;
       }
     }
