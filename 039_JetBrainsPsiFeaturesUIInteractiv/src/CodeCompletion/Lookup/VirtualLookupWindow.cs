@@ -262,21 +262,23 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.CodeCompletion.Lookup
       lifeComplete.Bracket(() => myLookup = lookup, () => myLookup = null);
       lifeComplete.OnTermination(() => { if (myPopupWindow != null) { myPopupWindow.HideWindow(); WindowHidden.Invoke(this, EventArgs.Empty); } });
 
-      // The handler is replaced with a no-op rather than removed, so on detach any other
-      // subscribers to ActiveFiltersChanged are dropped too.
-      lifeAttach.Bracket(
-        () => myFiltersControl.ActiveFiltersChanged += list =>
-        {
-          myFiltersControl.InvalidateFilters();
-          UpdateWindowSize(AutoSizeMode.GrowAndShrink);
-        },
-        () => myFiltersControl.ActiveFiltersChanged = _ => {});
+      // The handler is removed on detach, leaving other subscribers to ActiveFiltersChanged in place.
+      lifeComplete.Bracket(
+        () => myFiltersControl.ActiveFiltersChanged += OnActiveFiltersChanged,
+        () => myFiltersControl.ActiveFiltersChanged -= OnActiveFiltersChanged);
 
       var painter = new LookupItemPainter(lifeComplete, lookup.Options, lookup.Solution, myUiApplication.Theming, myLookupWindowsSharedCache);
 
       lifeComplete.Bracket(() => myListBox.ItemPainter = painter, () => myListBox.ItemPainter = null);
 
       myListBox.LookupOptions = lookup.Options;
+    }
+
+    private void OnActiveFiltersChanged(IEnumerable<ICompletionListFilter> list)
+    {
+      HandleActiveFiltersChanged(list);
+      myFiltersControl.InvalidateFilters();
+      UpdateWindowSize(AutoSizeMode.GrowAndShrink);
     }
 
     public void MoveSelectionPageUp()
@@ -482,7 +484,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.CodeCompletion.Lookup
         // Height counts at most myMaximumItems rows, so a long list scrolls instead of growing the
         // window. Example: 40 items at 18 px with a limit of 10 give 180 px plus the bottom
         // padding.
-        var newClientArea = new Size(maxItemWidthPhysicalPixels + scrollBarSize, itemHeight * Math.Min(myListBox.ItemsCount, myMaximumItems) + padding.Bottom);
+        var newClientArea = new Size(maxItemWidthPhysicalPixels + scrollBarSize, myListBox.ItemHeightPhysicalPixels * Math.Min(myListBox.ItemsCount, myMaximumItems) + padding.Bottom);
         // The list area is capped at the maximum width minus the horizontal margin; the left value
         // of MaximumWidth serves as that cap.
         newClientArea.Width = Math.Min(newClientArea.Width, clientSize - padding.Horizontal);
