@@ -108,7 +108,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.Controls
       {
         var value = (bool)t.NewValue;
         SetColors(value);
-        if (value) Validate(true);
+        if (value) Validate(myShowAdorners);
       };
       ToolTip = null;
     }
@@ -196,6 +196,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.Controls
 
       var validationResult = completionViewModel.ValidationResult;
       myValidationResult = validationResult.Maybe.ValueOrDefault;
+      var iconLifetimes = new SequentialLifetimes(myLifetime);
 
       validationResult.Change.Advise(myLifetime, e =>
       {
@@ -204,7 +205,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.Controls
         {
           // Each validation change subscribes again to the icon property, so the adorner follows
           // icon changes of the new result.
-          myValidationResult.Icon.Change.Advise(myLifetime, v => { SetAdorner(myShowAdorners); });
+          myValidationResult.Icon.Change.Advise(iconLifetimes.Next(), v => { SetAdorner(myShowAdorners); });
         }
         Validate(myShowAdorners);
       });
@@ -250,7 +251,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.Controls
 
       // With no item selected in the list, Tab and Return are passed on instead of being taken by
       // completion.
-      if (Settings.Value.CompletionModel.Value.SelectedIndex.Value < 0)
+      if (Settings.Value == null || Settings.Value.CompletionModel.Value.SelectedIndex.Value < 0)
       {
         if (e.Key == Key.Tab || e.Key == Key.Return)
           e.Handled = false;
