@@ -256,7 +256,8 @@ namespace JetBrains.MelbeTra.Feature.Services.Tree.NewGroupingTree.Prototype
 
     public void Clear()
     {
-      // Temporary wrappers are left in place here.
+      // Temporary wrappers are dropped along with the rest.
+      myTempIdToWrapper.Clear();
       myIdToNode.Clear();
       myNodeToId.Clear();
       myIdToWrapper.Clear();
