@@ -43,6 +43,9 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory
     [NotNull]
     private readonly IPsiServices myPsiServices;
 
+    [NotNull]
+    private readonly HashSet<ITextControl> myCaretSubscribedTextControls = new HashSet<ITextControl>();
+
     [CanBeNull]
     private FilterContextData myCurrentContext;
     /// <summary>
@@ -69,6 +72,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory
       myBoundSettingsStore = settingsStore.BindToContextLive(lifetime, ContextRange.Smart(solution.ToDataContext()));
       FilterContextProperty = myBoundSettingsStore.GetValueProperty(lifetime,
         (LocalHistorySettingsKey key) => key.ContextualFilter);
+      FilteredHistoryChanged = new Signal<IList<ILocalHistoryItem>>(lifetime, "FilteredHistory.FilteredHistoryChanged");
       // A new filter mode resets the cached count so the list is sent even if its size is
       // unchanged.
       FilterContextProperty.Change.Advise(lifetime,
@@ -77,7 +81,6 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory
           myFilteredItemsCount = -1;
           FireFilteredHistoryChanged();
         });
-      FilteredHistoryChanged = new Signal<IList<ILocalHistoryItem>>(lifetime, "FilteredHistory.FilteredHistoryChanged");
       // Subscribed only after FilteredHistoryChanged exists, because the handler fires it.
       myTextControlManager.FocusedTextControl.Change.Advise(lifetime, OnFocusedTextControlChanged);
     }
@@ -97,8 +100,11 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory
       ITextControl value = args.New;
       // The caret subscription lives as long as that text control, so it ends when the editor
       // closes.
-      if (value != null)
+      if (value != null && myCaretSubscribedTextControls.Add(value))
+      {
+        value.Lifetime.AddAction(() => myCaretSubscribedTextControls.Remove(value));
         value.Caret.Position.Change.Advise(value.Lifetime, OnTextControlPositionChanged);
+      }
       FireFilteredHistoryChanged();
     }
 
