@@ -20,10 +20,10 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory.Providers.Combin
     protected override void Execute(CombinedLocalHistoryItem item, ILocalHistoryManager historyManager)
     {
       var actionManager = historyManager.Solution.GetComponent<LocalHistoryActionManager>();
-      // The master's actions get the combined item and not the master, while each child's actions
+      // The master's actions get the master, while each child's actions
       // get the child itself.
       foreach (var action in actionManager.GetAvailableActions<IViewAtRevisionAction>(item.MasterItem))
-        action.Execute(item, historyManager);
+        action.Execute(item.MasterItem, historyManager);
       foreach (var childItem in item.ChildItems)
         foreach (var action in actionManager.GetAvailableActions<IViewAtRevisionAction>(childItem))
           action.Execute(childItem, historyManager);
