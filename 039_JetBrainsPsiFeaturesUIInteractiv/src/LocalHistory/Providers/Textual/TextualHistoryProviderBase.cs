@@ -114,6 +114,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory.Providers.Textua
         Diff.Calc(oldLines.Length, newLines.Length, (o, n) => oldLines[o] == newLines[n]).ToArray();
 
       var result = new List<TextDiffFragment>();
+      var onlyBlankLines = true;
       for (var i = 0; i < diffFragments.Length; i++)
       {
         var fragment = diffFragments[i];
@@ -124,6 +125,8 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory.Providers.Textua
 
           var newText = new string[fragment.RangeNew.Length];
           Array.Copy(newLines, fragment.RangeNew.StartOffset, newText, 0, fragment.RangeNew.Length);
+          if (oldText.Concat(newText).Any(line => !string.IsNullOrWhiteSpace(line)))
+            onlyBlankLines = false;
 
           string[] trailingContext;
 
@@ -170,8 +173,9 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory.Providers.Textua
         }
       }
 
-      // When nothing changed, no item is made and callers get null.
-      if (result.Count == 0)
+      // When nothing changed, or when empty changes are ignored and only blank lines changed, no
+      // item is made and callers get null.
+      if (result.Count == 0 || ignoreEmptyChanges && onlyBlankLines)
         return null;
 
       // Each item gets a fresh GUID and the local time. The reverted flag only picks the subclass,
