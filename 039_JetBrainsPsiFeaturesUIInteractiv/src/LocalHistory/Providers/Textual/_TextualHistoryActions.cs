@@ -178,10 +178,10 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory.Providers.Textua
         return false;
 
       int indexOfItem;
-      var historyAfterItem = LocalHistoryUtil.GetHistoryAfter<TextHistoryItem>(item, (x, y) => x.IsRelatedToSameFile(y), historyManager, out indexOfItem);
+      LocalHistoryUtil.GetHistoryAfter<TextHistoryItem>(item, (x, y) => x.IsRelatedToSameFile(y), historyManager, out indexOfItem);
       // Reverting a single change is offered only when it is the latest edit to its file.
       // Otherwise later fragment offsets would no longer line up.
-      return historyAfterItem.Length == 0;
+      return indexOfItem == 0;
     }
 
     protected override bool IncludeCurrentItem
@@ -215,9 +215,9 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory.Providers.Textua
 
       int indexOfItem;
       LocalHistoryUtil.GetHistoryBefore<TextHistoryItem>(item, (x, y) => x.IsRelatedToSameFile(y), historyManager, out indexOfItem);
-      // Index 0 means there are no newer entries to undo before this one. It is not clear whether
-      // that case is excluded on purpose.
-      return indexOfItem > 0;
+      // Index 0 means there are no newer entries to undo before this one. That case is allowed
+      // only when the item itself is undone.
+      return IncludeCurrentItem || indexOfItem > 0;
     }
 
     protected override ILocalHistoryItem DoRevert(TextHistoryItem item, bool includeCurrentItem, ILocalHistoryManager historyManager, ICollection<string> errorList)
