@@ -131,9 +131,9 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory.UI
       {
         Assertion.Assert(start <= end, "start <= end");
         Assertion.Assert(start >= 0, "start >= 0");
-        // End must be below the count, so the last child can never be requested through this
+        // End may equal the count, so the last page of children can be requested through this
         // method.
-        Assertion.Assert(end < myChildren.Count, "end < myChildren.Count");
+        Assertion.Assert(end <= myChildren.Count, "end <= myChildren.Count");
 
         var length = end - start;
         var items = new FrameworkElement[length];
