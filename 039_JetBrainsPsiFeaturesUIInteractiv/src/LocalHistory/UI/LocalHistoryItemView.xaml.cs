@@ -26,12 +26,20 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory.UI
 
       // Any change on the item refreshes both bound texts and rebuilds the highlighted name with
       // the filter captured at construction.
-      Item.PropertyChanged += (sender, args) =>
+      System.ComponentModel.PropertyChangedEventHandler itemChanged = (sender, args) =>
         {
           OnPropertyChanged("TimeStampText");
           OnPropertyChanged("AffectedFilesText");
           UpdateDisplayText(highlightFilter);
         };
+      Item.PropertyChanged += itemChanged;
+      Loaded += (sender, args) =>
+        {
+          Item.PropertyChanged -= itemChanged;
+          Item.PropertyChanged += itemChanged;
+          itemChanged(Item, null);
+        };
+      Unloaded += (sender, args) => Item.PropertyChanged -= itemChanged;
 
       // MelbeTra disable once ConvertToLambdaExpression
       MouseDoubleClick += (sender, args) =>
