@@ -27,9 +27,8 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory.UI
       // text change.
       myItemCountProperty = new Property<int>(lifetime, "LocalHistoryPagedSource.ItemCountProperty", GetItemsCount());
       historyManager.HistoryChanged.Advise(lifetime, () => locks.ExecuteOrQueueReadLock(lifetime, "UpdateItemCount", () => myItemCountProperty.Value = GetItemsCount()));
-      // This handler counts the list it is given, without the text filter, whereas the other two
-      // handlers apply it.
-      myFilteredHistory.FilteredHistoryChanged.Advise(lifetime, history => locks.ExecuteOrQueueReadLock(lifetime, "UpdateItemCount", () => myItemCountProperty.Value =GetItemsCount(history)));
+      // This handler, like the other two, counts the filtered history with the text filter applied.
+      myFilteredHistory.FilteredHistoryChanged.Advise(lifetime, history => locks.ExecuteOrQueueReadLock(lifetime, "UpdateItemCount", () => myItemCountProperty.Value =GetItemsCount()));
       myFilterText.Change.Advise(lifetime, () => locks.ExecuteOrQueueReadLock(lifetime, "UpdateItemCount", () => myItemCountProperty.Value = GetItemsCount()));
     }
 
