@@ -26,6 +26,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory.UI
     private readonly ResultListManager myResultListManager;
     private readonly IWindowsHookManager myWindowsHookManager;
     private readonly OptionsManager myOptionsManager;
+    private readonly SequentialLifetimes myContentLifetimes;
 
     public LocalHistoryView(Lifetime lifetime, IShellLocks locks,
       ILocalHistoryManager localHistoryManager, ILocalHistoryDisplay display, IFilteredHistory filteredHistory,
@@ -42,6 +43,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory.UI
       myOptionsManager = optionsManager;
       myLocalHistoryTreeModelBrowserDescriptor = localHistoryTreeModelBrowserDescriptor;
       myLifetime = lifetime;
+      myContentLifetimes = new SequentialLifetimes(lifetime);
       myLocalHistoryManager = localHistoryManager;
       myDisplay = display;
       myFilteredHistory = filteredHistory;
@@ -66,10 +68,11 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory.UI
     {
       // The enabled flag is read at reload time only; a change to it is not reflected until
       // ReloadContents fires again.
+      var contentLifetime = myContentLifetimes.Next();
       if (myLocalHistoryManager.IsLocalHistoryEnabled.Value)
       {
         // If the history is enabled, show the results
-        ContentControl.Content = new LocalHistoryTreePanel(myLifetime, myLocalHistoryTreeModelBrowserDescriptor, myEnvironment,
+        ContentControl.Content = new LocalHistoryTreePanel(contentLifetime, myLocalHistoryTreeModelBrowserDescriptor, myEnvironment,
           myActionBarManager, myChangeManager, myResultListManager, myWindowsHookManager, myFilteredHistory);
       }
       else
