@@ -74,12 +74,12 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory.UI
         : fragment.OldRange;
 
       // A range one unit long is treated as a single line, e.g. StartOffset 4, EndOffset 5 gives
-      // "Line 5 was modified"; 4 to 7 gives "Lines 4 to 7 were modified".
+      // "Line 5 was modified"; 4 to 7 gives "Lines 5 to 7 were modified".
       bool isSingleLine = range.EndOffset - range.StartOffset == 1;
       string firstPart = "Line" + (isSingleLine ? string.Empty : "s");
       string secondPart = isSingleLine
         ? range.EndOffset.ToString()
-        : string.Format("{0} to {1}", range.StartOffset, range.EndOffset);
+        : string.Format("{0} to {1}", range.StartOffset + 1, range.EndOffset);
 
       string thirdPart = isSingleLine ? "was" : "were";
       string fourthPart;
