@@ -63,12 +63,19 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.Navigation.SearchDialogs
                                   };
                 SetFromFlag(cb, flag);
                 cb.CheckedChanged += CheckedChanged;
-                // The flag keeps a reference to this control through this handler; it is never
-                // unsubscribed here, even when the checkboxes are rebuilt.
+                // The flag keeps a reference to this control through this handler until the
+                // checkbox is disposed, which happens on rebuild or when this control is disposed.
                 flag.Changed += FlagChanged;
+                cb.Disposed += CheckBoxDisposed;
                 Controls.Add(cb);
                 myFlagsHeight += cb.Height;
             }
+        }
+
+        private void CheckBoxDisposed(object sender, EventArgs e)
+        {
+            FindFlag flag = ((Control) sender).Tag as FindFlag;
+            if (flag != null) flag.Changed -= FlagChanged;
         }
 
         /// <summary>
