@@ -465,7 +465,8 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.ParameterInfo
       if (maxWidth >= 0)
       {
         var spaceToSpareForParams = maxWidth - 2 * PADDING.ToWinFormsPadding(gc.Dpi()).Left - DOCUMENTATION_SPACE.ToWinFormsSize(gc.Dpi()).Width;
-        return RichTextBlockFormatter.Format(result, spaceToSpareForParams, gc, renderParams);
+        if (spaceToSpareForParams >= 0)
+          return RichTextBlockFormatter.Format(result, spaceToSpareForParams, gc, renderParams);
       }
 
       return result;
