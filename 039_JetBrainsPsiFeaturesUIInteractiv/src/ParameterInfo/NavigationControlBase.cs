@@ -137,6 +137,12 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.ParameterInfo
       Show();
     }
 
+    protected override void Dispose(bool disposing)
+    {
+      base.Dispose(disposing);
+      if (disposing) ourImages.Dispose();
+    }
+
     public event EventHandler UpClick = null;
     public event EventHandler DownClick = null;
 
