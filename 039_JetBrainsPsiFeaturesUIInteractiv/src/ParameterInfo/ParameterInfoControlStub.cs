@@ -274,9 +274,9 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.ParameterInfo
           NavControl.IsLast = index == LastEnabled;
 
           Size navControlSize = NavControl.GetPreferredSize(NavControl.IsFirst, NavControl.IsLast);
-          // The signature text is measured against the full Width, while the strip is placed
-          // against the scroll-reduced width, so the strip sits just left of the scroll bar.
-          int invocableWidth = Width - navControlSize.Width;
+          // The signature text and the strip are both placed against the scroll-reduced width,
+          // so the strip sits just left of the scroll bar.
+          int invocableWidth = width - navControlSize.Width;
           desiredSize = invocable.GetPreferredSize(gc, invocableWidth, myRenderParams, ActiveInvocable.Value==index);
 
           NavControl.SetControlBounds(new Point(width - navControlSize.Width, y),
