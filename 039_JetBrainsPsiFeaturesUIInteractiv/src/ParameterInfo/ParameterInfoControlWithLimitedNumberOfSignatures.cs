@@ -94,7 +94,8 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.ParameterInfo
       if (topMargin > 0)
       {
         var dottedBounds = new Rectangle(0, 0, ClientRectangle.Width, topMargin);
-        gc.Graphics.FillRectangle(new SolidBrush(backgroundBrush), dottedBounds);
+        using (var solidBrush = new SolidBrush(backgroundBrush))
+          gc.Graphics.FillRectangle(solidBrush, dottedBounds);
         dottedBlock.Parameters =
           new RichTextBlockParameters(0, RichTextBlockParameters.ContentAlignment.TopCenter);
 
@@ -107,7 +108,8 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.ParameterInfo
       if (bottomMargin > 0)
       {
         var dottedBounds = new Rectangle(0, ClientRectangle.Height - bottomMargin, ClientRectangle.Width, bottomMargin);
-        gc.Graphics.FillRectangle(new SolidBrush(backgroundBrush), dottedBounds);
+        using (var solidBrush = new SolidBrush(backgroundBrush))
+          gc.Graphics.FillRectangle(solidBrush, dottedBounds);
 
         dottedBlock.Parameters =
           new RichTextBlockParameters(0, RichTextBlockParameters.ContentAlignment.BottomCenter);
