@@ -74,12 +74,13 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.Tree.CodePreview
                         {
                             AddRangeHighlighter(file, range, true);
                         }
-                        // This path returns without queuing Panel.Display, unlike the fallback
+                        // This path goes on to queue Panel.Display, like the fallback
                         // paths below.
-                        return;
                     }
-
-                    CodeRangeBuilder.BuildDefaultRange(myProjectFile, myMainRange, Ranges);
+                    else
+                    {
+                        CodeRangeBuilder.BuildDefaultRange(myProjectFile, myMainRange, Ranges);
+                    }
                 }
             }
             else
