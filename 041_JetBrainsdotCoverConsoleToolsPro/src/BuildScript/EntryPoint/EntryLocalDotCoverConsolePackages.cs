@@ -31,7 +31,7 @@ namespace JetBrains.dotCover.ConsoleTools.Product.BuildScript.EntryPoint
     }
 
     [BuildStep]
-    public async Task<EntryLocalDotCoverConsolePackages[]> Run(Lifetime lifetime, ILocalTwoStageBuild build)
+    public static async Task<EntryLocalDotCoverConsolePackages[]> Run(Lifetime lifetime, ILocalTwoStageBuild build)
     {
       // The two-stage build supplies the packages; each one's Content file becomes its own output
       // artifact, so an empty result yields an empty array.
