@@ -71,7 +71,7 @@ namespace JetBrains.dotCover.Interactive.Presentation.ContainersFactory
       // check below unless the delegate threw or did not run.
       this.myThreading.Dispatcher.Invoke("ComponentContainer.Compose", (Action) (() =>
       {
-        ComponentContainer newContainer = new ComponentContainer(lifetime, "ShellBasedPresentationContainersFactory" + Guid.NewGuid().ToUpperCurlyString(), (IInitializationStrategy) null, (IComponentAccessPolicy) null);
+        ComponentContainer newContainer = new ComponentContainer(lifetimeDefinition.Lifetime, "ShellBasedPresentationContainersFactory" + Guid.NewGuid().ToUpperCurlyString(), (IInitializationStrategy) null, (IComponentAccessPolicy) null);
         CatalogComponents.RegisterCatalog<TAttribute>((IComponentContainer) newContainer, this.myPartsCatalogSet, new IPartCatalogFilter[0]);
         // Chaining lets parts resolve dependencies not found here from the parent's container.
         DelegatingContainer.ChainTo((IComponentContainer) newContainer, shellBasedParentContainer.ComponentContainer);
