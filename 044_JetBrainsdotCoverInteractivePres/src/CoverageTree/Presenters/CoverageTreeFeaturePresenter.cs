@@ -153,7 +153,7 @@ namespace JetBrains.dotCover.Interactive.Presentation.CoverageTree.Presenters
     public Task<bool> PrepareQuickSearch(string quickSearchFilter)
     {
       // An unchanged filter returns at once without querying the service again.
-      // OnCoverageTreeStructureChanged passes the current filter, so it gets this shortcut too.
+      // OnCoverageTreeStructureChanged clears the stored filter first, so it always searches again.
       if (myQuickSearchFilter == quickSearchFilter)
         return Task.FromResult(true);
       myQuickSearchFilter = quickSearchFilter;
@@ -328,7 +328,9 @@ namespace JetBrains.dotCover.Interactive.Presentation.CoverageTree.Presenters
     {
       // The quick-search data is refreshed before the tree update is queued, so the rebuilt tree
       // never filters on stale node ids.
-      PrepareQuickSearch(myQuickSearchFilter).ContinueWith(_ => myTreeModelUpdateRequestedGroupingEvent.FireIncomingDontProlongate());
+      var quickSearchFilter = myQuickSearchFilter;
+      myQuickSearchFilter = null;
+      PrepareQuickSearch(quickSearchFilter).ContinueWith(_ => myTreeModelUpdateRequestedGroupingEvent.FireIncomingDontProlongate());
     }
 
     private void OnCoverageTreeDetailsChanged()
