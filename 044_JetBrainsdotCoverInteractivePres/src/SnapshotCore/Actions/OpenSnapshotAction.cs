@@ -250,7 +250,7 @@ namespace JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Actions
         throw new ApplicationException(
           $"A part of the snapshot can't be found. Please make sure that snapshot is saved or copied correctly.");
 
-      if (e is AccessViolationException)
+      if (e is UnauthorizedAccessException || e is AccessViolationException)
       {
         throw new ApplicationException(
           $"Cannot open snapshot because of access issues.");
