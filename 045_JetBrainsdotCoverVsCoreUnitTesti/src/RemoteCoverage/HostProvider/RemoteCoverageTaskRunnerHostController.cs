@@ -478,14 +478,14 @@ namespace JetBrains.dotCover.Vs.Core.UnitTesting.Model.RemoteCoverage.HostProvid
 
       public RemotePreparedProcess(
         [NotNull] IThreading threading,
-        [NotNull] IRemoteCoverageServerFacade remoteCoverageServerFacade,
+        [CanBeNull] IRemoteCoverageServerFacade remoteCoverageServerFacade,
         [NotNull] IUnitTestRun run,
         [NotNull] string processName,
         [NotNull] Task executeCoverageTask, [CanBeNull] ILogger logger)
       {
         myThreading = Assertion.NotNull(threading, "shellLocks != null");
-        myRemoteCoverageServerFacade = Assertion.NotNull(remoteCoverageServerFacade,
-          "remoteCoverageServerFacade != null");
+        // The facade may not be obtained yet when the process is prepared; Kill tolerates null.
+        myRemoteCoverageServerFacade = remoteCoverageServerFacade;
         myRun = Assertion.NotNull(run, "run != null");
         myExecuteCoverageTask = Assertion.NotNull(executeCoverageTask, "executeCoverageTask != null");
         myLogger = logger;
