@@ -225,7 +225,7 @@ namespace JetBrains.dotCover.Vs.Presentation.Highlighting.Views
 
       var popupWindowContextSource = new PopupWindowContextSource(
         lifetime => textControl.PopupWindowContextFactory.CreatePopupWindowContext(lifetime).OverrideLayouter(
-          lifetime, lt => new DockingLayouter(lifetime, StaticAnchoringRect.FromCurrentMousePosition(lifetime))));
+          lifetime, lt => new DockingLayouter(lt, StaticAnchoringRect.FromCurrentMousePosition(lt))));
 
       myPresenter.Items[index].MarkerPresentation.ShowPopupWindow(popupWindowContextSource, myMainWindow.TryGetPrimaryWindow());
     }
