@@ -312,7 +312,7 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.ContinuousTesting.Indic
                 myDirtyTests.Add(testPair);
                 myDirtyTestsEnumerator.AddTest(testPair);
               }
-              else if (results.Status == UnitTestStatus.Failed && !myFailedTests.Contains(testPair))
+              else if (!results.IsDirtyTest() && results.Status == UnitTestStatus.Failed && !myFailedTests.Contains(testPair))
               {
                 updated = true;
                 myFailedTests.Add(testPair);
@@ -524,7 +524,7 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.ContinuousTesting.Indic
                     }
                   }
                 },
-              FuncCompleted = () => taskCompletionSource.SetResult(Pair.Of(nextTest.Session, nextTest.Test)),
+              FuncCompleted = () => taskCompletionSource.SetResult(nextTest == null ? default(Pair<IUnitTestSession, IUnitTestElement>) : Pair.Of(nextTest.Session, nextTest.Test)),
               FuncCancelled = () => taskCompletionSource.SetCanceled(),
             }.DoStart();
           },

@@ -154,6 +154,8 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.ContinuousTesting.Indic
                 {
                     var session = t.Result.First;
                     var testElement = t.Result.Second;
+                    if (session == null)
+                        return;
                     myUnitTestSessionConductor.OpenSession(session).SelectedElement.Value = testElement;
                     myUnitTestNavigator.TryNavigateTo(testElement);
                 },
@@ -171,6 +173,8 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.ContinuousTesting.Indic
                 {
                     var session = t.Result.First;
                     var testElement = t.Result.Second;
+                    if (session == null)
+                        return;
                     myUnitTestSessionConductor.OpenSession(session).SelectedElement.Value = testElement;
                     myUnitTestNavigator.TryNavigateTo(testElement);
                 },
