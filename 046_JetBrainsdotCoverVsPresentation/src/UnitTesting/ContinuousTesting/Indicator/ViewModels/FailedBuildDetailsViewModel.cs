@@ -96,6 +96,7 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.ContinuousTesting.Indic
       myThreading.ExecuteOrQueue(myLifetimeDefinition.Lifetime, "BuildTaskDetailsViewModel.OnLabelClick",
         () =>
         {
+          var navigated = false;
           lock (myBuildErrorsAccess)
           {
             if (myNavigatableBuildErrors.Any())
@@ -103,7 +104,6 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.ContinuousTesting.Indic
               // Remembered start point so the loop stops after one full cycle when no error can be
               // navigated, instead of spinning forever.
               var firstNavigationErrorIndex = myCurrentErrorIndex;
-              var navigated = false;
               do
               {
                 var builderEvent = myNavigatableBuildErrors[myCurrentErrorIndex];
@@ -120,9 +120,9 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.ContinuousTesting.Indic
             }
           }
 
-          // The build results window is opened on every click, whether or not an error was
-          // navigated to.
-          myActionManager.ExecuteAction<ShowBuildResultsBrowserWindowActionHandler>();
+          // The build results window is opened only when no error was navigated to.
+          if (!navigated)
+            myActionManager.ExecuteAction<ShowBuildResultsBrowserWindowActionHandler>();
         });
     }
 
