@@ -56,9 +56,10 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.ContinuousTesting.Indic
             (on, count) => on && count > 0);
 
           // Changes are pushed into the public property under the reentrancy guard, and the
-          // current value is not replayed.
+          // current value is copied once directly.
           indicatorVisibleFreeThreaded.FlowIntoGuarded_NoReplay(lifetime, IndicatorVisible,
             threading.ReentrancyGuard);
+          IndicatorVisible.Value = indicatorVisibleFreeThreaded.Value;
         },
         CancellationToken.None,
         TaskContinuationOptions.None,
