@@ -36,8 +36,12 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.ContinuousTesting.Indic
 
     public override int CompareTo(IconId otherRaw)
     {
-      // Ordering uses only the base icon, while equality also compares the color.
-      return BaseIcon.CompareTo(otherRaw);
+      // Ordering uses the base icon first and then the color, as equality does.
+      var other = otherRaw as BorderIconId;
+      if (other == null)
+        return BaseIcon.CompareTo(otherRaw);
+      var result = BaseIcon.CompareTo(other.BaseIcon);
+      return result != 0 ? result : string.CompareOrdinal(Color.ToString(), other.Color.ToString());
     }
 
     public override bool Equals(object obj)
