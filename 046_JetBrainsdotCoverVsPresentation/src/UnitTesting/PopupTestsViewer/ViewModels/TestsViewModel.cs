@@ -267,7 +267,7 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.PopupTestsViewer.ViewMo
                             // Lets a newer search or lifetime end interrupt the pass partway
                             // through the list.
                             InterruptableActivityCookie.CheckAndThrow();
-                            testViewModel.IsFiltered.Value = matcher != null && !matcher.Matches((testViewModel.Presentation).ToString());
+                            testViewModel.IsFiltered.Value = matcher != null && !matcher.Matches(testViewModel.Presentation.Value.Text);
                         }
                     }
                 });
