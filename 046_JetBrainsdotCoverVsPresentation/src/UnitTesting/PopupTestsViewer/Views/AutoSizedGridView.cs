@@ -26,7 +26,7 @@ public class AutoSizedGridView : GridView
         foreach (var column in Columns)
         {
             // Saved first because the width changes below can overwrite it.
-            var desiredWidth = (double) ourDesiredWidthProperty.GetValue(column);
+            var desiredWidth = column.ActualWidth;
             // if column width is not set at design time
             // actual width should be used
             if (double.IsNaN(column.Width))
