@@ -361,7 +361,7 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.SolutionCoverageBrowser
             throw new OperationCanceledException();
           return myUnitTestsCoverageTreeConfigurator.SetActiveElementsAsync(sessionViewModel.Session.Id,
             t.Result.ToCustomEnumerable());
-        }, CancellationToken.None, TaskContinuationOptions.None, myThreading.Tasks.GuardedMainThreadScheduler);
+        }, CancellationToken.None, TaskContinuationOptions.None, myThreading.Tasks.GuardedMainThreadScheduler).Unwrap();
         setCoverageFilterTask.ContinueWith(t => myLogger.LogAggregatedException(t.Exception),
           TaskContinuationOptions.OnlyOnFaulted);
         myNotificationsSink.AddOperationNotification("Updating counters", setCoverageFilterTask);
