@@ -58,7 +58,7 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.SolutionCoverageBrowser
         }
 
         // Must run before the subscriptions below, which write into the containers it creates.
-        CreateContent();
+        CreateContent(valueLt);
 
         presenter.WorkspacePresentation.Change.Advise_HasNew(valueLt, args => { UpdateWorkspacePresentation(args.New); });
 
@@ -91,7 +91,7 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.SolutionCoverageBrowser
       Children.Add(new EitherControl(lifetime, visibleContent));
     }
 
-    private void CreateContent()
+    private void CreateContent([NotNull] Lifetime lifetime)
     {
       Children.Clear();
       // The star row gives the workspace all spare height; the auto row sizes to the notices
@@ -115,10 +115,9 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.SolutionCoverageBrowser
       myWorkspacePresentationContainer = new DockPanel();
       contentGrid.Children.Add(myWorkspacePresentationContainer.InGrid(row: 0, column: 0));
 
-      // Bound to the view's own lifetime, not the per-value one, so each rebuild of the grid adds
-      // another subscription that lives as long as the view.
-      var backgroundColor = myUIApplication.Theming.CreateLiveColor(myLifetime, ThemeColor.ToolWindowBackground);
-      backgroundColor.ForEachValue(myLifetime, (lt, color) =>
+      // Bound to the per-value lifetime, so the subscription ends when the grid is replaced.
+      var backgroundColor = myUIApplication.Theming.CreateLiveColor(lifetime, ThemeColor.ToolWindowBackground);
+      backgroundColor.ForEachValue(lifetime, (lt, color) =>
       {
         var brush = new System.Windows.Media.SolidColorBrush(color.WpfColor);
         // Frozen brushes cannot change, so each theme change creates a fresh brush shared by all
