@@ -187,10 +187,9 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.SolutionCoverageBrowser
                     {
                       if (statisticsType == StatisticsType.SelectedSession)
                       {
-                        // Bound to statisticsTypeLifetime, the outer lifetime, so this binding
-                        // outlives a change of the active session name until the statistics type
-                        // changes.
-                        presenter.TestsWithMissingCoverageInfoFound.FlowIntoVisibility(statisticsTypeLifetime,
+                        // Bound to activeSessionLifetime, so this binding ends when the active
+                        // session name changes.
+                        presenter.TestsWithMissingCoverageInfoFound.FlowIntoVisibility(activeSessionLifetime,
                           myTestsWithMissingCoverageInfoFoundLabel);
                         mySessionsInfoLabel.NotificationType = NotificationType.Info;
                         mySessionsInfoLabel.Message = $"Showing coverage info for session {sessionName}";
@@ -202,7 +201,7 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.SolutionCoverageBrowser
                       }
                       else
                       {
-                        presenter.ActiveSessionHasSelectedTests.ForEachValue(statisticsTypeLifetime,
+                        presenter.ActiveSessionHasSelectedTests.ForEachValue(activeSessionLifetime,
                           (selectionLifetime, hasSelectedTests) =>
                           {
                             // SelectedTests with nothing selected shows a warning instead of an
