@@ -97,15 +97,27 @@ namespace JetBrains.dotMemory.ConsoleSingleExe
           var path = entry.FullName;
           var fileName = Path.Combine(dstPath, path);
 
-          // Files already present are kept untouched, which is what makes reuse of an earlier
+          // Files already present in full are kept untouched, which is what makes reuse of an earlier
           // extraction cheap.
-          if (!File.Exists(fileName))
+          var fileInfo = new FileInfo(fileName);
+          if (!fileInfo.Exists || fileInfo.Length != entry.Length)
           {
             var dstFolder = Path.GetDirectoryName(fileName);
             Directory.CreateDirectory(dstFolder);
+            var tempFileName = fileName + "." + Guid.NewGuid().ToString("N") + ".tmp";
             using (var compressed = entry.Open())
-            using (var uncompressed = File.Create(fileName))
+            using (var uncompressed = File.Create(tempFileName))
               compressed.CopyTo(uncompressed);
+            if (fileInfo.Exists)
+              File.Delete(fileName);
+            try
+            {
+              File.Move(tempFileName, fileName);
+            }
+            catch (IOException) when (File.Exists(fileName))
+            {
+              File.Delete(tempFileName);
+            }
           }
 
           var newProgress = progress + step;
