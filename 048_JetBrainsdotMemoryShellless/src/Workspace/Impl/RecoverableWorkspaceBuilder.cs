@@ -70,7 +70,7 @@ namespace JetBrains.dotMemory.Shellless.Workspace.Impl
       // Save recovery info:
       // - Once on the first snapshot
       // - After forcefully saving the workspace (we need to remove RecoveryInfo in this case)
-      if (!recoveryFile.ExistsFile)
+      if (!myIsWorkspaceDirty || !recoveryFile.ExistsFile)
         recoveryFile.WriteAllText (WorkspaceRootFolder.FullPath, Encoding.UTF8);
 
       myIsWorkspaceDirty = true;
