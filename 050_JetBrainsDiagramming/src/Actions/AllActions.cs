@@ -53,7 +53,7 @@ public class ExportToPictureAction : IExecutableAction
     if (diagramDescriptor == null)
       return;
 
-    var saveFileDialog = new System.Windows.Forms.SaveFileDialog();
+    using var saveFileDialog = new System.Windows.Forms.SaveFileDialog();
     saveFileDialog.OverwritePrompt = true;
     string fileName = "Dependencies Graph";
     saveFileDialog.FileName = string.Format("{0}", fileName);
