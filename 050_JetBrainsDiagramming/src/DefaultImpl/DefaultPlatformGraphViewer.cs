@@ -79,8 +79,8 @@ namespace JetBrains.Diagramming.DefaultImpl
       // Initial layout runs after the descriptor and rules exist, before the control is returned.
       descriptor.JalsaTroWrapper.RefreshLayoutAll();
 
-      // The graph control is returned rather than the window control holding the toolbar.
-      return graphWrapper.GraphControl;
+      // The window control holding the toolbar and the graph control is returned.
+      return graphWrapper.WindowControl;
     }
 
     protected virtual AnyGraphDescriptor CreateGraphDescriptor(LifetimeDefinition definition, IDiagramGraph typeInheritanceGraph, IActionManager actionManager,
