@@ -61,10 +61,9 @@ namespace JetBrains.Diagramming.DefaultImpl
       // toolbar to, so the descriptor still works but only through its public methods.
       if (JalsaTroWrapper.GraphControl != null)
       {
-        // These subscriptions use the caller's lifetime rather than the wrapped one, so they end
-        // with the caller's definition.
-        JalsaTroWrapper.RedoEvent.Outgoing.Advise(lifetimeDefinition.Lifetime, Redo);
-        JalsaTroWrapper.UndoEvent.Outgoing.Advise(lifetimeDefinition.Lifetime, Undo);
+        // Like every subscription below, undo and redo are bound to the wrapped lifetime.
+        JalsaTroWrapper.RedoEvent.Outgoing.Advise(lifetime, Redo);
+        JalsaTroWrapper.UndoEvent.Outgoing.Advise(lifetime, Undo);
 
         // Two separate handlers are pushed, one for the selected model items and one for where the
         // context popup opens; both are removed when the lifetime ends.
@@ -321,6 +320,7 @@ namespace JetBrains.Diagramming.DefaultImpl
       {
         if (!currentElements.Contains(itemToAdd))
         {
+          currentElements.Add(itemToAdd);
           graphDiff.NewElements.Add(itemToAdd);
           JalsaTroWrapper.ViewModelGraph.AddElement(itemToAdd);
         }
