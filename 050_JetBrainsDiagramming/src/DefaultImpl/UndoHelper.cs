@@ -55,9 +55,8 @@ namespace JetBrains.Diagramming.DefaultImpl
 				return;
 			var action = myRedoStack.Pop();
 			myUndoStack.Push(action);
-			// Unlike Do and Undo elsewhere, redo runs the action directly on the calling thread,
-			// not through the read-lock queue.
-			action.Do();
+			// Like Do and Undo elsewhere, redo runs the action through the read-lock queue.
+			myLocks.ExecuteOrQueueReadLock(myLifetime, "UpdateJalsaTroGraph", () => action.Do());
 		}
 
 		public void ClearStack()
