@@ -108,6 +108,13 @@ namespace JetBrains.Diagramming.Wrapper
 			}
 			// These handlers only track the cursor position, which the timer and hide logic then
 			// check.
+			Canvas.Mouse2DMoved -= MouseMoved;
+			Canvas.Mouse2DExited -= MouseMoved;
+			Canvas.Mouse2DClicked -= MouseMoved;
+			Canvas.Mouse2DDragged -= MouseMoved;
+			Canvas.Mouse2DPressed -= MouseMoved;
+			Canvas.Mouse2DReleased -= MouseMoved;
+			Canvas.Mouse2DLostCapture -= MouseMoved;
 			Canvas.Mouse2DMoved += MouseMoved;
 			Canvas.Mouse2DExited += MouseMoved;
 			Canvas.Mouse2DClicked += MouseMoved;
@@ -116,9 +123,12 @@ namespace JetBrains.Diagramming.Wrapper
 			Canvas.Mouse2DReleased += MouseMoved;
 			Canvas.Mouse2DLostCapture += MouseMoved;
 
+			Canvas.LostMouseCapture -= Canvas_LostFocus;
 			Canvas.LostMouseCapture += Canvas_LostFocus;
+			myTimer.Tick -= TimerOnTick;
 			myTimer.Tick += TimerOnTick;
 			myTimer.Start();
+			Popup.MouseLeave -= PopupOnMouseLeave;
 			Popup.MouseLeave += PopupOnMouseLeave;
 		}
 
