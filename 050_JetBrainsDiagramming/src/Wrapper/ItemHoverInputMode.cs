@@ -57,6 +57,20 @@ namespace JetBrains.Diagramming.Wrapper
       Canvas.Mouse2DMoved += OnMouseMove;
     }
 
+    /// <summary>
+    /// Removes the mouse move listener from the current canvas control.
+    /// </summary>
+    /// <param name="context">The input context to uninstall from.</param>
+    public override void Uninstall(IInputModeContext context)
+    {
+      if (Canvas != null)
+      {
+        Canvas.Mouse2DMoved -= OnMouseMove;
+      }
+      hoverItem = null;
+      base.Uninstall(context);
+    }
+
 
     /// <summary>
     /// Updates the hovered item and fires <see cref="ItemHover"/> when it changes.
