@@ -61,7 +61,7 @@ namespace JetBrains.Platform.MsBuild.TaskCommon.Build
         /// client is listening for.
         /// </summary>
         private readonly Dictionary<int, List<IBuildEventArgsInfoForUser>> myOrphanForUserEvents = new Dictionary<int, List<IBuildEventArgsInfoForUser>>();
-        private readonly Dictionary<string, ProjectInfo> myProjectMap = new Dictionary<string, ProjectInfo>();
+        private readonly Dictionary<string, ProjectInfo> myProjectMap = new Dictionary<string, ProjectInfo>(StringComparer.InvariantCultureIgnoreCase);
 
         private readonly ProjectFileIdMapper myFileIdMapper;
 
@@ -358,6 +358,8 @@ namespace JetBrains.Platform.MsBuild.TaskCommon.Build
             foreach (var projectFinishedEventArgs in argsToMove)
             {
                 myOrphanFinishedEvents.Remove(projectFinishedEventArgs);
+                ProcessProjectFinishedEventArgs(projectFinishedEventArgs);
+                ProcessOrphanUserEvents(projectFinishedEventArgs.BuildEventContext.ProjectInstanceId);
             }
         }
 
