@@ -14,8 +14,8 @@ namespace JetBrains.Platform.MsBuild.TaskCommon.Build.Impl
     internal static List<RdProjectItem> GetItems(RdProject project)
     {
       var items = new List<RdProjectItem>();
-      // The copy is a List, so Contains compares item types case-sensitively even though the
-      // source set ignores case.
+      // The copy is a List, so Contains is given a comparer that ignores case, as the
+      // source set does.
       List<string> allowedItemTypes = CompileInputItemAnalyzerSettings.UsefulInputTypes.ToList();
       allowedItemTypes.AddRange(
         project.Items.Where(x => string.Compare(x.Id.ItemType, CompileInputItemAnalyzerSettings.ItemTypeWithAdditionalTypes, System.StringComparison.OrdinalIgnoreCase) == 0).
@@ -23,7 +23,7 @@ namespace JetBrains.Platform.MsBuild.TaskCommon.Build.Impl
 
       foreach (var projectItem in project.Items)
       {
-        var itemUsed = allowedItemTypes.Contains(projectItem.Id.ItemType);
+        var itemUsed = allowedItemTypes.Contains(projectItem.Id.ItemType, System.StringComparer.InvariantCultureIgnoreCase);
         if (itemUsed)
           items.Add(projectItem);
       }
