@@ -54,9 +54,9 @@ namespace JetBrains.Platform.MsBuild.TaskCommon.EditProperties
           if (attr == null)
             continue;
           var conditionAttr = node.Attributes["Condition"];
-          // Conditions are expanded against the final evaluated properties, not the values in
+          // Conditions are evaluated against the final evaluated properties, not the values in
           // effect at the point of import.
-          if ((conditionAttr != null) && !IsTrue(myProjectInstance.ExpandString(conditionAttr.Value)))
+          if ((conditionAttr != null) && !myProjectInstance.EvaluateCondition(conditionAttr.Value))
             continue;
           var projectPath = myProjectInstance.ExpandString(attr.Value);
           FileSystemPath relatedPath = FileSystemPath.TryParse(projectPath);
@@ -71,13 +71,6 @@ namespace JetBrains.Platform.MsBuild.TaskCommon.EditProperties
             Traverse(relatedPath);
         }
       });
-    }
-
-    private bool IsTrue(string value)
-    {
-      // Only a condition that expands to the word true counts. Any other text, such as "1",
-      // excludes the import.
-      return string.Equals(value.Trim(), "true", StringComparison.CurrentCultureIgnoreCase);
     }
 
     private FileSystemPath ResolvePath(FileSystemPath path, FileSystemPath directory)
