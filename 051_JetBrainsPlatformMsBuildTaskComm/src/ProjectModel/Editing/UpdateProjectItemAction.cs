@@ -55,7 +55,7 @@ namespace JetBrains.Platform.MsBuild.TaskCommon.ProjectModel.Editing
                     // it, and an empty map clears it.
                     if (myMetadata != null)
                     {
-                        foreach (var projectMetadata in projectItem.Metadata.ToList())
+                        foreach (var projectMetadata in projectItem.DirectMetadata.ToList())
                         {
                             projectItem.RemoveMetadata(projectMetadata.Name);
                         }
