@@ -45,6 +45,7 @@ namespace JetBrains.Platform.MsBuild.TaskCommon.ProjectModel
       var projectFile = FileSystemPath.Parse(session.ProjectFilePath);
 
       var buildManager = new BuildManager();
+      lifetime.AddDispose(buildManager);
       var collection = myProjectCollectionFactory.Create();
       // The collection lives as long as the session lifetime, not this call.
       lifetime.AddDispose(collection);
@@ -90,14 +91,14 @@ namespace JetBrains.Platform.MsBuild.TaskCommon.ProjectModel
           var map = new Dictionary<string, string>(propertiesMap, StringComparer.InvariantCultureIgnoreCase);
           var configuration = conditions.TryGetValue("Configuration");
           var platform = conditions.TryGetValue("Platform");
-          map["Configuration"] = configuration;
-          map["Platform"] = platform;
+          if (configuration != null) map["Configuration"] = configuration;
+          if (platform != null) map["Platform"] = platform;
 
           var project = collection.LoadProject(projectFilePath.FullPath, map, null);
           var instance = buildManager.GetProjectInstanceForBuild(project);
           var projectProperties = Bindings.BindProperties(project.Properties, instance.Properties);
-          // A condition naming only one of the two properties leaves the other null in the map and
-          // empty in the result.
+          // A condition naming only one of the two properties leaves the other at its session value
+          // in the map and empty in the result.
           return new RdEditProjectPropertiesConfiguration(platform ?? "", configuration ?? "", projectProperties);
         }
         return null;
