@@ -390,9 +390,9 @@ namespace JetBrains.Platform.MsBuild.TaskCommon.ProjectModel
       var targetFramework = project.GetPropertyValue(TargetFrameworksProperty);
       if (!targetFramework.IsNullOrEmpty())
       {
-        // Either semicolons or commas separate entries; empty entries are kept, so "a;;b" gives
-        // three.
-        return targetFramework.Split(';', ',');
+        // Either semicolons or commas separate entries; empty entries are dropped, so "a;;b" gives
+        // two.
+        return targetFramework.Split(new[] {';', ','}, StringSplitOptions.RemoveEmptyEntries);
       }
       
       // An empty or unset property gives no frameworks, which leads to the single-evaluation path.
@@ -410,7 +410,7 @@ namespace JetBrains.Platform.MsBuild.TaskCommon.ProjectModel
       // Clears the slot so later edits on this id see no project rather than a half-loaded one.
       myProjects[id] = null;
       ILoggerEx.Error(LoggingHelper.Logger, ex);
-      if (project != null)
+      if (project != null && ProjectCollection.LoadedProjects.Contains(project))
         ProjectCollection.UnloadProject(project);
     }
 
