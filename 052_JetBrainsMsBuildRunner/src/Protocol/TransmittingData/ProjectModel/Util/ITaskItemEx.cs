@@ -26,8 +26,8 @@ namespace JetBrains.MsBuildRunner.Protocol.TransmittingData.ProjectModel.Util
       var s = item.GetMetadata(name);
       if (string.IsNullOrEmpty(s))
         return defaultValue;
-      // Only the exact lowercase "true" counts, so "True" or "TRUE" gives false.
-      return "true".Equals(s);
+      // Any casing of "true" counts, so "True" or "TRUE" gives true.
+      return "true".Equals(s, StringComparison.OrdinalIgnoreCase);
     }
 
     public static FileSystemPath GetPathMetadata(this ITaskItem item, string name)
@@ -50,8 +50,8 @@ namespace JetBrains.MsBuildRunner.Protocol.TransmittingData.ProjectModel.Util
 
     public static bool DoReferenceOutputAssembly(this ITaskItem item)
     {
-      // A missing value gives false.
-      return GetBoolMetadata(item, "ReferenceOutputAssembly");
+      // A missing value gives true.
+      return GetBoolMetadata(item, "ReferenceOutputAssembly", true);
     }
 
     /// <summary>

@@ -129,7 +129,7 @@ namespace JetBrains.MsBuildRunner.Protocol.TransmittingData.ProjectModel.Util
       var referencedProjectLocation = TryGetReferencedProjectFilePath(item, baseLocation);
       if (!FileSystemPathEx.IsNullOrEmpty(referencedProjectLocation))
       {
-        // Without ReferenceOutputAssembly set to "true" nothing is recorded for this item.
+        // With ReferenceOutputAssembly set to "false" nothing is recorded for this item.
         if (item.DoReferenceOutputAssembly())
         {
           var key = new TargetFrameworkIdWithFileSystemPath
