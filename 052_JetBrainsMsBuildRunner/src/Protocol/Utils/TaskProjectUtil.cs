@@ -33,7 +33,7 @@ namespace JetBrains.MsBuildRunner.Protocol.Utils
       var sb = new StringBuilder();
 
       sb.AppendLine("<Project xmlns='http://schemas.microsoft.com/developer/msbuild/2003'>");
-      sb.Append(" <UsingTask AssemblyFile='").Append(FileSystemPathEx.GetPath(type.Assembly).FullPath).Append("' TaskName='").Append(type.FullName).AppendLine("' />");
+      sb.Append(" <UsingTask AssemblyFile='").Append(System.Security.SecurityElement.Escape(FileSystemPathEx.GetPath(type.Assembly).FullPath)).Append("' TaskName='").Append(type.FullName).AppendLine("' />");
       // The target name "ContollerTaskTarget" is what the generated build invokes, so renaming it
       // here changes the entry point.
       sb.AppendLine(" <Target Name='ContollerTaskTarget'>");
