@@ -119,7 +119,7 @@ namespace JetBrains.MsBuildRunner.Runner.Common
     /// These two maps, myArgsPerProjects and myArgsWithoutParents are touched only on the
     /// ProceedArgs thread, but myProjectToAllIds is read under mySyncForProjects.
     /// </summary>
-    private readonly IDictionary<string, JetHashSet<int>> myProjectToAllIds = new Dictionary<string, JetHashSet<int>>();
+    private readonly IDictionary<string, JetHashSet<int>> myProjectToAllIds = new Dictionary<string, JetHashSet<int>>(StringComparer.InvariantCultureIgnoreCase);
     private readonly IDictionary<int, string> myIDToProject = new Dictionary<int, string>();
 
     private void ProcessEventArgs(IBuildEventArgsInfo argsInfo)
@@ -180,15 +180,15 @@ namespace JetBrains.MsBuildRunner.Runner.Common
         List<ProjectStartedEventArgs> argsToStart;
         // Registering this id may unblock children that arrived before it. They are replayed
         // recursively, and each can in turn release its own children.
-        if (myArgsWithoutParents.TryGetValue(parentProjId, out argsToStart))
+        if (myArgsWithoutParents.TryGetValue(projId, out argsToStart))
         {
-          myLogger.Verbose("Start process args from queue for parentId: {0}", parentProjId);
-          myArgsWithoutParents.Remove(parentProjId);
+          myLogger.Verbose("Start process args from queue for parentId: {0}", projId);
+          myArgsWithoutParents.Remove(projId);
           foreach (ProjectStartedEventArgs projStartedArgs in argsToStart)
           {
             ProcessProjectStartedEventArgs(projStartedArgs, projStartedArgs.BuildEventContext.ProjectInstanceId);
           }
-          myLogger.Verbose("Stop process args from queue for parentId: {0}", parentProjId);
+          myLogger.Verbose("Stop process args from queue for parentId: {0}", projId);
         }
       }
       else
