@@ -34,6 +34,7 @@ namespace JetBrains.MsBuildRunner.Runner.Common
         readonly BuildEventStorage2 myBuildEventStorage2;
 
         readonly Lifetime myLifetime;
+        readonly LifetimeDefinition myLifetimeDefinition;
         readonly System.Threading.Tasks.Task myTaskForArgs;
 
         readonly RunnerExceptionHolder myRunnerExceptionHolder;
@@ -72,74 +73,82 @@ namespace JetBrains.MsBuildRunner.Runner.Common
                     
             });
 
+            myLifetimeDefinition = controllerTaskLifetimeDefinition;
             myLifetime = controllerTaskLifetimeDefinition.Lifetime;
         }
         
         public override bool Execute()
         {
-            var actualParams = SerializationUtil.Deserialize<ContollerTaskParams>(Params);
-            // A null result means Params could not be read, and nothing can run without the base
-            // id and flags, so the task fails at once.
-            if (actualParams == null)
+            try
             {
-                string message = $"Can't deserialize params: {Params}";
-                throw new ArgumentException(message);
+                var actualParams = SerializationUtil.Deserialize<ContollerTaskParams>(Params);
+                // A null result means Params could not be read, and nothing can run without the base
+                // id and flags, so the task fails at once.
+                if (actualParams == null)
+                {
+                    string message = $"Can't deserialize params: {Params}";
+                    throw new ArgumentException(message);
+                }
+
+                // Installed before the first Verbose call so the raw and parsed params reach the file
+                // log.
+                if (actualParams.EnableLogging)
+                    InstallLogger();
+
+                myLogger.Verbose(Params);
+                myLogger.Verbose(actualParams.ToString());
+                myLogger.Verbose("Processors are nice");
+
+                Action<IBuildEventArgsInfo> buildEventArgsInfoReceived = buildEventArgsInfo =>
+                {
+                    try
+                    {
+                        myLogger.Verbose("receive event args in process {0}: {1}", Process.GetCurrentProcess().SessionId, buildEventArgsInfo);
+                        // The flag picks exactly one storage per build; both are passed to the
+                        // processor, but each event goes to only one of them.
+                        if ( actualParams.UseOldBuildStorage )
+                            myBuildEventStorage.AddEvent(buildEventArgsInfo);
+                        else
+                            myBuildEventStorage2.AddEvent(buildEventArgsInfo);
+                    }
+                    catch(Exception x)
+                    {
+                        // Exceptions are captured rather than rethrown because this runs on the
+                        // listener's callback, where a throw would not reach Execute.
+                        myRunnerExceptionHolder.SetException(x);
+                    }
+                };
+
+                myTaskLoggerMessageListener = new TaskLoggerMessageListener(
+                    myLifetime, (int)PortArea.TaskToController, actualParams.BaseId, buildEventArgsInfoReceived, myLogger);
+
+                myControllerToExecutorTaskConnectionPoint = new ControllerToExecutorTaskConnectionPoint(
+                    myLifetime, actualParams.BaseId);
+
+                var builder = new ControllerTaskMessageProcessor2(
+                    myLifetime, BuildEngine3, 
+                    myBuildEventStorage, myBuildEventStorage2, 
+                    myControllerToExecutorTaskConnectionPoint, 
+                    myRunnerExceptionHolder,
+                    myLogger);
+
+                myLogger.Verbose("before sleep");
+
+                // The connection must be started before ProcessMessages, which blocks until the build
+                // ends and is the last step.
+                myControllerToExecutorTaskConnectionPoint.Start();
+                myTaskForArgs.Start();
+                
+                builder.ProcessMessages();
+
+                myLogger.Verbose("after sleep");
+
+                return true;
             }
-
-            // Installed before the first Verbose call so the raw and parsed params reach the file
-            // log.
-            if (actualParams.EnableLogging)
-                InstallLogger();
-
-            myLogger.Verbose(Params);
-            myLogger.Verbose(actualParams.ToString());
-            myLogger.Verbose("Processors are nice");
-
-            Action<IBuildEventArgsInfo> buildEventArgsInfoReceived = buildEventArgsInfo =>
+            finally
             {
-                try
-                {
-                    myLogger.Verbose("receive event args in process {0}: {1}", Process.GetCurrentProcess().SessionId, buildEventArgsInfo);
-                    // The flag picks exactly one storage per build; both are passed to the
-                    // processor, but each event goes to only one of them.
-                    if ( actualParams.UseOldBuildStorage )
-                        myBuildEventStorage.AddEvent(buildEventArgsInfo);
-                    else
-                        myBuildEventStorage2.AddEvent(buildEventArgsInfo);
-                }
-                catch(Exception x)
-                {
-                    // Exceptions are captured rather than rethrown because this runs on the
-                    // listener's callback, where a throw would not reach Execute.
-                    myRunnerExceptionHolder.SetException(x);
-                }
-            };
-
-            myTaskLoggerMessageListener = new TaskLoggerMessageListener(
-                myLifetime, (int)PortArea.TaskToController, actualParams.BaseId, buildEventArgsInfoReceived, myLogger);
-
-            myControllerToExecutorTaskConnectionPoint = new ControllerToExecutorTaskConnectionPoint(
-                myLifetime, actualParams.BaseId);
-
-            var builder = new ControllerTaskMessageProcessor2(
-                myLifetime, BuildEngine3, 
-                myBuildEventStorage, myBuildEventStorage2, 
-                myControllerToExecutorTaskConnectionPoint, 
-                myRunnerExceptionHolder,
-                myLogger);
-
-            myLogger.Verbose("before sleep");
-
-            // The connection must be started before ProcessMessages, which blocks until the build
-            // ends and is the last step.
-            myControllerToExecutorTaskConnectionPoint.Start();
-            myTaskForArgs.Start();
-            
-            builder.ProcessMessages();
-
-            myLogger.Verbose("after sleep");
-
-            return true;
+                myLifetimeDefinition.Terminate();
+            }
         }
 
         /// <summary>
@@ -167,7 +176,7 @@ namespace JetBrains.MsBuildRunner.Runner.Common
             var path = Logger.LogFolderPath.Combine(@"SolutionBuilder").Combine(fileNameWithSessionDate);
             myFileLogEventListener = new FileLogEventListener(path);
 
-            LogManager.Instance.AddOmnipresentLogger(EternalLifetime.Instance, myFileLogEventListener, LoggingLevel.VERBOSE);
+            LogManager.Instance.AddOmnipresentLogger(myLifetime, myFileLogEventListener, LoggingLevel.VERBOSE);
         }
     }
 }
