@@ -151,6 +151,7 @@ namespace JetBrains.MsBuildRunner.Starter
         }
       }
 
+      waitEvent.Dispose();
       return buildResult;
     }
 
