@@ -141,6 +141,12 @@ namespace JetBrains.MsBuildRunner.Starter
                                     processState.MarkStateAsExited(null);
                                     lifetimeDefinition.Terminate();
                                   };
+      // The process may have exited before the Exited handler was attached.
+      if (processMainNode.HasExited)
+      {
+        processState.MarkStateAsExited(null);
+        lifetimeDefinition.Terminate();
+      }
 
 
       var executor = new MsBuildExecutor(lifetimeDefinition.Lifetime, context.BaseId, context.ProjectsWithGlobalProperties, globalProperties, processState, acquiringContext.TimoutForSyncCall);
