@@ -312,7 +312,7 @@ namespace JetBrains.ProjectModel.MsBuild.Extensions
         if (fileSystemEntry == null) return;
 
         var filePath = fileSystemEntry.Path;
-        // Entries gone from disk since the scan push nothing, yet still get popped afterwards.
+        // Entries gone from disk since the scan push null, so the pop afterwards stays in step.
         if (fileSystemEntry.IsDirectory && filePath.ExistsDirectory)
         {
           var folderDescriptor = new ProjectFolderDescriptor(filePath);
@@ -326,6 +326,10 @@ namespace JetBrains.ProjectModel.MsBuild.Extensions
           descriptor.Items.Add(fileDescriptor);
           // A file pushes null so that every node with data pushes exactly once and
           // ProcessAfterChildren can always pop.
+          myDescriptorsStack.Push(null);
+        }
+        else
+        {
           myDescriptorsStack.Push(null);
         }
       }
