@@ -102,8 +102,7 @@ namespace JetBrains.ProjectModel.MsBuild.Extensions
     }
 
     /// <summary>
-    /// Here the fallback is Dynamic, not NotSet: only "StdWin" gives NotSet, and an empty or
-    /// unknown value gives Dynamic.
+    /// Anything other than "Dynamic" or "Static", including "StdWin" and empty, maps to NotSet.
     /// </summary>
     private UseOfMfc GetUseOfMfc(string value)
     {
@@ -117,7 +116,7 @@ namespace JetBrains.ProjectModel.MsBuild.Extensions
           return UseOfMfc.NotSet;
       }
 
-      return UseOfMfc.Dynamic;
+      return UseOfMfc.NotSet;
     }
 
 
