@@ -192,7 +192,7 @@ namespace JetBrains.ProjectModel.MsBuild.Internal
                 if (!linkedPath.IsNullOrEmpty() && !myFileSystemPath.IsPrefixOf(fileSystemPath))
                 {
                     var path = FileSystemPath.TryParse(linkedPath);
-                    if (StringUtil.IsEmpty(linkedPath))
+                    if (path.IsNullOrEmpty())
                     {
                         AssertionWithSensitiveData.Fail("Can not parse linked file path", Pair.Of("Path", (object) path));
                         return;
