@@ -60,6 +60,7 @@ namespace JetBrains.ProjectModel.MsBuild
                 if (solutionFile.HasErrors)
                 {
                     myConsumers.LogError(new SolutionFileParseError(solutionFile));
+                    collection.Dispose();
                     return null;
                 }
 
@@ -186,6 +187,7 @@ namespace JetBrains.ProjectModel.MsBuild
                                                       profile.ToolsVersion);
                 if (!success)
                 {
+                    collection.Dispose();
                     return null;
                 }
 
