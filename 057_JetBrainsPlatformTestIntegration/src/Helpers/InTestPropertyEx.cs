@@ -49,9 +49,16 @@ namespace JetBrains.Platform.Test.Integration.FrameworkCommon.Helpers
 
       // The outer lifetime, not the nested one, bounds the timeout, so the timeout still runs
       // after the subscription has ended.
-      T result = await taskSource.Task.GetResultWithTimeoutAsync(lifetime, timeout,
-        string.Format("WaitForValueAsync {0}", property.Id));
-      return result;
+      try
+      {
+        T result = await taskSource.Task.GetResultWithTimeoutAsync(lifetime, timeout,
+          string.Format("WaitForValueAsync {0}", property.Id));
+        return result;
+      }
+      finally
+      {
+        lifetimeDefinition.Terminate();
+      }
     }
   }
 }
