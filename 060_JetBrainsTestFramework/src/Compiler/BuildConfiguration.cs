@@ -153,9 +153,8 @@ namespace JetBrains.TestFramework.Compiler
         hashCode = (hashCode * 397) ^ (Win32Resource != null ? Win32Resource.GetHashCode() : 0);
         hashCode = (hashCode * 397) ^ (Win32Manifest != null ? Win32Manifest.GetHashCode() : 0);
         hashCode = (hashCode * 397) ^ (ApplicationConfig != null ? ApplicationConfig.GetHashCode() : 0);
-        // CompilerVersion is marked CanBeNull yet is dereferenced without a check, so hashing
-        // throws when it has been set to null.
-        hashCode = (hashCode * 397) ^ CompilerVersion.GetHashCode();
+        // CompilerVersion is marked CanBeNull, so a null value hashes as zero.
+        hashCode = (hashCode * 397) ^ (CompilerVersion != null ? CompilerVersion.GetHashCode() : 0);
         hashCode = (hashCode * 397) ^ (ProgramCsProjFile != null ? ProgramCsProjFile.GetHashCode() : 0);
         return hashCode;
       }
