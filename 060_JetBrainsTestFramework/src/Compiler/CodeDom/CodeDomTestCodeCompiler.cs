@@ -58,7 +58,9 @@ namespace JetBrains.TestFramework.Compiler.CodeDom
 
         // An empty logger list means MSBuild diagnostics are not shown; a failure is reported only
         // as "Build failed!".
-        BuildParameters buildParameters = new BuildParameters(new ProjectCollection())
+        var projectCollection = new ProjectCollection();
+        lt.AddDispose(projectCollection);
+        BuildParameters buildParameters = new BuildParameters(projectCollection)
         {
           Loggers = new List<Microsoft.Build.Framework.ILogger>()
         };
@@ -94,9 +96,15 @@ namespace JetBrains.TestFramework.Compiler.CodeDom
 
       if (configuration.ReferencedAssemblyFiles != null)
       {
-        // New references are placed before the first existing Reference element; this throws when
-        // the project has none, because the indexer returns null.
+        // New references are placed before the first existing Reference element; when the project
+        // has none, they go into a new ItemGroup at the end of the project.
         var referencesNode = root.GetElementsByTagName("Reference")[0];
+        XmlNode newItemGroup = null;
+        if (referencesNode == null)
+        {
+          newItemGroup = xmlDoc.CreateElement("ItemGroup", root.NamespaceURI);
+          root.AppendChild(newItemGroup);
+        }
         foreach (var referenceFile in configuration.ReferencedAssemblyFiles)
         {
           var referenceNode = xmlDoc.CreateElement("Reference", root.NamespaceURI);
@@ -109,7 +117,9 @@ namespace JetBrains.TestFramework.Compiler.CodeDom
             hintPathNode.AppendChild(xmlDoc.CreateTextNode(referenceFile.FullPath));
             referenceNode.AppendChild(hintPathNode);
           }
-          if (referencesNode.ParentNode != null)
+          if (referencesNode == null)
+            newItemGroup.AppendChild(referenceNode);
+          else if (referencesNode.ParentNode != null)
             referencesNode.ParentNode.InsertBefore(referenceNode, referencesNode);
         }
       }
