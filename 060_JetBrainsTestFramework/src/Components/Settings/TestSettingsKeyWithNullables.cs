@@ -9,17 +9,22 @@ namespace JetBrains.TestFramework.Components.Settings
 {
   /// <summary>
   /// Settings key for nullable scalars; the defaults of 'true', 'false', 0 and 1 that
-  /// AssertDefaults expects come only from the entry setup, since these fields carry no defaults
-  /// here.
+  /// AssertDefaults expects are declared on the entry attributes of these fields.
   /// </summary>
   [SettingsKey(typeof(TestSettingsRoot), "Nullables")]
   public class TestSettingsKeyWithNullables
   {
+    [SettingsEntry(null, "B")]
     public bool? B;
+    [SettingsEntry(true, "BTrue")]
     public bool? BTrue;
+    [SettingsEntry(false, "BFalse")]
     public bool? BFalse;
+    [SettingsEntry(null, "N")]
     public int? N;
+    [SettingsEntry(0, "N0")]
     public int? N0;
+    [SettingsEntry(1, "N1")]
     public int? N1;
 
 
