@@ -48,9 +48,8 @@ namespace JetBrains.TestFramework.TestCompiler
     [NotNull] private readonly Lifetime myLifetime;
 
     /// <summary>
-    /// Key is SDK archive name, solution file, framework, architecture and configuration; the Mono
-    /// archive is not part of it, because it follows from the framework and architecture when the
-    /// stable sources are deduced.
+    /// Key is SDK archive name joined with the Mono archive name, solution file, framework,
+    /// architecture and configuration.
     /// </summary>
     [NotNull]
     private readonly Dictionary<Tuple<string, FileSystemPath, TestTargetFramework,
@@ -109,7 +108,7 @@ namespace JetBrains.TestFramework.TestCompiler
       if (configuration == InvokeMsbuild.WellKnownConfiguration.Build) throw new ArgumentException(nameof(configuration));
 
       var key = new Tuple<string, FileSystemPath, TestTargetFramework,
-        ProcessorArchitecture, InvokeMsbuild.WellKnownConfiguration>(dotNetSdkSource.FileName, solutionFile, testTargetFramework, architecture, configuration);
+        ProcessorArchitecture, InvokeMsbuild.WellKnownConfiguration>(dotNetSdkSource.FileName + "|" + monoRuntimeSource?.FileName, solutionFile, testTargetFramework, architecture, configuration);
 
       CompileResult compileResult;
       // The lock guards only the dictionary, so two threads can miss at the same time and both
