@@ -31,6 +31,7 @@ namespace JetBrains.TestFramework.Utils
         // Blocks until the download has finished, so the package is on disk before the lookup
         // below.
         downloadTask.Wait();
+        downloadTask.Result.Dispose();
       }
 
       // The repository may have cached the id as missing before the download, so the cache is
