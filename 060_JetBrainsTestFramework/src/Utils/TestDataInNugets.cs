@@ -238,7 +238,7 @@ namespace JetBrains.TestFramework.Utils
         {
           // The highest matching package, listed only, is found first. It is then resolved by its
           // exact version, so the install pins that version.
-          var package = SourceRepository.FindPackage(dependency.Id, dependency.VersionSpec, null, AllowPrereleaseVersions, true);
+          var package = SourceRepository.FindPackage(dependency.Id, dependency.VersionSpec, null, AllowPrereleaseVersions, false);
           Assert.NotNull(package, "Can't resolve dependency {0}", dependency);
           var targetPackage = ResolveDependency(new PackageDependency(package.Id, new VersionSpec(package.Version)));
           Assert.NotNull(targetPackage, "Can't resolve package {0}", package);
