@@ -219,9 +219,9 @@ namespace JetBrains.Platform.UIInteractive.Text.TextControl.ErrorStripe
 
       public double GetDocumentPosition(double y)
       {
-        // Inverse of GetCanvasY, so it divides by the scaled height as well; the result is clamped
+        // Inverse of GetCanvasY; the result is clamped
         // to 0..1, and the negated comparisons send NaN to 0.
-        var position = y / (ActualHeight * myScaleRatio);
+        var position = y / ActualHeight;
         if (!(position >= 0)) return 0;
         if (!(position <= 1.0d)) return 1.0d;
         return position;
