@@ -135,6 +135,7 @@ namespace JetBrains.Platform.UIInteractive.Text.TextControl.ErrorStripe
                          // With no visible scroll bar there is no track to line up with, so a
                          // fixed small top gap is used.
                          myTopSpacer.Height = 4;
+                         myVerticalScrollBarTopSpacer.Height = 0;
                          myBottomSpacer.Height = 0;
                        }
                      });
