@@ -208,6 +208,7 @@ namespace JetBrains.Psi.Features.UI.DevExpressTreeView
     public void ResetNodeState()
     {
       Clear();
+      myRowBackColor = Color.Empty;
       base.Expanded = false;
       ImageIndex = -1;
       StateImageIndex = -1;
@@ -230,7 +231,7 @@ namespace JetBrains.Psi.Features.UI.DevExpressTreeView
       {
         return null;
       }
-      var parentNodes = ((DevExpressTreeNode) Parent).Nodes;
+      var parentNodes = ParentNode == null ? DevExpressTreeControl.Nodes : ParentNode.Nodes;
       int nextIndex = parentNodes.IndexOf(this) + 1;
       return (DevExpressTreeNode) (parentNodes.Count > nextIndex ? parentNodes[nextIndex] : null);
     }
@@ -241,7 +242,7 @@ namespace JetBrains.Psi.Features.UI.DevExpressTreeView
       {
         return null;
       }
-      var parentNodes = ((DevExpressTreeNode) Parent).Nodes;
+      var parentNodes = ParentNode == null ? DevExpressTreeControl.Nodes : ParentNode.Nodes;
       int prevIndex = parentNodes.IndexOf(this) - 1;
       return (DevExpressTreeNode) (prevIndex >= 0 ? parentNodes[prevIndex] : null);
     }
