@@ -50,6 +50,9 @@ namespace JetBrains.Psi.Features.UI.DevExpressTreeView
       myView.FocusedNodeChanged -= HandleFocusedNodeChanged;
       myView.KeyDown -= HandleKeyDown;
       myView.KeyUp -= HandleKeyUp;
+      StopTimer();
+      myTimer.Tick -= HandleTimerTick;
+      myTimer.Dispose();
     }
 
     private void HandleFocusedNodeChanged(object sender, FocusedNodeChangedEventArgs e)
