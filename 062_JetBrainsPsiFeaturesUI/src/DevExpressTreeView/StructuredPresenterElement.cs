@@ -48,6 +48,7 @@ namespace JetBrains.Psi.Features.UI.DevExpressTreeView
 
     protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
     {
+      base.OnPropertyChanged(e);
       // Both the presenter and the node in DataContext are needed, so a change to either one
       // queues the same keyed update.
       if (e.Property == StructuredPresenterProperty || e.Property == DataContextProperty)
