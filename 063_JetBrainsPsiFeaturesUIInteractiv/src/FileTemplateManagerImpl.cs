@@ -108,7 +108,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.LiveTemplates
       // The lifetime ends when the dialog returns, which releases whatever the chooser tied to it.
       var result = Lifetime.Using(lt =>
       {
-        using (var dlg = new TemplateChooserDialog(lt, QuickListSupports, realScopePoints, dataContext, TemplateApplicability.LiveTemplates))
+        using (var dlg = new TemplateChooserDialog(lt, QuickListSupports, realScopePoints, dataContext, TemplateApplicability.FILE))
         {
           var template = dlg.ShowDialog(myApplication);
           return template;
