@@ -148,8 +148,8 @@ namespace JetBrains.PsiFeatures.UIInteractive.LiveTemplates
         if (constantMacroParameter != null)
           typeChooserPopupDialog.TypeChooserText.Value = constantMacroParameter.Value;
 
-        // mainWindow is marked CanBeNull but is dereferenced here without a check.
-        if (typeChooserPopupDialog.ShowDialog(mainWindow.TryGetActiveWindow()) != DialogResult.OK)
+        // mainWindow may be null; the dialog then opens without an owner window.
+        if (typeChooserPopupDialog.ShowDialog(mainWindow?.TryGetActiveWindow()) != DialogResult.OK)
           return null;
 
         // Wraps whatever text the user confirmed; cancel gives null.
