@@ -49,10 +49,10 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.CommonContro
           {
             guard.ReentrancyGuard.ExecuteOrQueue("CodePreview.SetText", () =>
             {
-              ReadLockCookie.Execute(() =>
+              using (WriteLockCookie.Create())
               {
                 doc.SetText(v);
-              });
+              }
             });
           });
       
