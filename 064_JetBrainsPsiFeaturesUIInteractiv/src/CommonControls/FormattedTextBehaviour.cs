@@ -45,7 +45,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.CommonContro
             if (fragment.StartsWith("<b>", true, System.Globalization.CultureInfo.CurrentCulture) && fragment.EndsWith("</b>", true, System.Globalization.CultureInfo.CurrentCulture))
             {
               textBlock.Inlines.Add(new Bold(
-                new Run(fragment.Replace("<b>", "").Replace("</b>", "") + " ")
+                new Run(fragment.Substring(3, fragment.Length - 7) + " ")
               ));
             } else 
               textBlock.Inlines.Add(new Run(fragment + " "));
@@ -57,8 +57,9 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.CommonContro
           if (!(e.NewValue is string text)) 
             return;
           
-          // Unlike the TextBlock branch, nothing is cleared, so each change appends to the
-          // existing content.
+          // As in the TextBlock branch, old content is cleared first, so an empty string
+          // leaves the label blank.
+          checkBox.Content = "";
           if (text.Equals(""))
             return;
 
@@ -71,7 +72,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.CommonContro
               System.Globalization.CultureInfo.CurrentCulture))
             {
               // CheckBox content is plain text, so bold tags are stripped but not rendered.
-              checkBox.Content +=  fragment.Replace("<b>", "").Replace("</b>", "") + " ";
+              checkBox.Content +=  fragment.Substring(3, fragment.Length - 7) + " ";
             } else 
               checkBox.Content += fragment + " ";
           }
