@@ -29,11 +29,13 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.CommonContro
         var edit = new TranslateCompletionEdit(components, lifetime);
         if (TextViewControlModel is not null)
           edit.SetProperties(TextViewControlModel);
-        this.IsEnabledChanged += (e, t) =>
+        DependencyPropertyChangedEventHandler enabledHandler = (e, t) =>
         {
           var enabled = (bool) t.NewValue;
           edit.IsEnabled = enabled;
         };
+        this.IsEnabledChanged += enabledHandler;
+        lifetime.AddAction(() => this.IsEnabledChanged -= enabledHandler);
         if (TextViewControlModel is not null && !TextViewControlModel.Description.IsNullOrEmpty())
           edit.Margin = new Thickness(5, 0, 0, 0);
         edit.Name = "TranslateCompletionEdit";
