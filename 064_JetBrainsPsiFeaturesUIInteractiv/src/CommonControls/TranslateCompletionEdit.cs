@@ -85,6 +85,8 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.CommonContro
       // part.
       Validate(myValidationStates, myValidationMessage);
       SetColors(border, IsEnabled);
+      if (IsEnabled)
+        Validate(myValidationStates, myValidationMessage);
       // The template's label and search image are hidden rather than removed, so they keep their
       // layout space.
       textBlock.Opacity = 0;
