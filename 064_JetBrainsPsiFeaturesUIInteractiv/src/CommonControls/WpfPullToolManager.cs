@@ -23,6 +23,8 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.CommonContro
     {
       myToolWindowClass = toolWindowManager.Classes[descriptor];
       myToolWindowsAllowed = solution.GetComponent<ISolutionOwner>().IsRealSolutionOwner;
+      lifetime.AddAction(TerminateSession);
+      myToolWindowClass.QueryCloseInstances.Advise(lifetime, args => { TerminateSession();});
     }
 
     public override void Show(PullToolSession extSession)
@@ -34,11 +36,11 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.CommonContro
       }
       if (myToolWindowsAllowed)
       {
-        var panel = new PullParameterTreeView(extSession);
         foreach (var session in myCurrentSessions)
         {
           if (session.RootItems.IsEmpty())
             continue;
+          var panel = new PullParameterTreeView(session);
 
           var h = myToolWindowClass.RegisterInstance(myLifetime, null, null, (lt, twi) =>
           {
@@ -54,15 +56,12 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.CommonContro
           });
 
           h.EnsureControlCreated().Show();
-          myLifetime.AddAction(TerminateSession);
           var tabbed = myToolWindowClass as TabbedToolWindowClass;
           var frame = tabbed.GetFrame(h);
           frame.Closed.Advise(myLifetime.Intersect(h.Lifetime).Lifetime, TerminateSession);
         }
         if (myToolWindowClass.Instances.IsEmpty())
           TerminateSession();
-
-        myToolWindowClass.QueryCloseInstances.Advise(myLifetime, args => { TerminateSession();});
       }
     }
 
