@@ -61,6 +61,18 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.Inplace.ChangeSignatu
       NORMAL_COLOR = SystemColors.ControlText;
     }
 
+    protected override void Dispose(bool disposing)
+    {
+      if (disposing)
+      {
+        myFont.Dispose();
+        myBoldFont.Dispose();
+        myModifiedFont.Dispose();
+      }
+
+      base.Dispose(disposing);
+    }
+
     /// <summary>
     /// Must run before the first paint, because OnPaint and CalcWidth read myModel.
     /// </summary>
@@ -393,8 +405,10 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.Inplace.ChangeSignatu
       m.Scale(10, 10);
       m.Rotate(angle);
       path.Transform(m);
+      m.Dispose();
 
       g.DrawPath(pen, path);
+      path.Dispose();
     }
   }
 }
