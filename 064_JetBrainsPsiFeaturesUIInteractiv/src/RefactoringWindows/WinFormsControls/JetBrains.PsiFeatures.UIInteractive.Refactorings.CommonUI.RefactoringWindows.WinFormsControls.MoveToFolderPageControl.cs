@@ -185,6 +185,9 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.RefactoringW
       // Validation and presentation read PSI data, so they run under the read lock, now or queued.
       Shell.Instance.Locks.ExecuteOrQueueReadLock("MoveToFolderPageControl.TargetFolderChanged", () =>
       {
+        if (IsDisposed)
+          return;
+
         myTreeView.UpdateValidation();
         myTreeView.UpdateAllNodesPresentation();
       });
