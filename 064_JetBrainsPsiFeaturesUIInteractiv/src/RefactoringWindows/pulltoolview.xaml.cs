@@ -162,11 +162,13 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.RefactoringW
         {
             if (myTreeView == null)
             {
-                myTreeView = FindName("AllItems") as ScrollViewer;
+                if (FindName("AllItems") is TreeView treeView)
+                    myTreeView = FindScrollViewer(treeView);
             }
 
             if (myTreeView != null)
             {
+                myTreeView.ScrollChanged -= TreeViewScrollViewerScrollChanged;
                 myTreeView.ScrollChanged += TreeViewScrollViewerScrollChanged;
                 myResetScroll = true;
                 myScrollPosition = myTreeView.HorizontalOffset;
@@ -183,6 +185,18 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.RefactoringW
             myResetScroll = false;
         }
 
+        private static ScrollViewer FindScrollViewer(DependencyObject parent)
+        {
+            for (var i = 0; i < System.Windows.Media.VisualTreeHelper.GetChildrenCount(parent); i++)
+            {
+                var child = System.Windows.Media.VisualTreeHelper.GetChild(parent, i);
+                var result = child as ScrollViewer ?? FindScrollViewer(child);
+                if (result != null)
+                    return result;
+            }
+            return null;
+        }
+
         private bool myResetScroll;
         private double myScrollPosition;
         private ScrollViewer myTreeView;
@@ -193,7 +207,8 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.RefactoringW
         public TypeReferencePresentation(ProblemNode owner)
             : base(owner)
         {
-            TypeReferenceText = owner.TreeNode.GetText() + "<...>";
+            myDeclaredElementName = owner.TreeNode.GetText();
+            TypeReferenceText = myDeclaredElementName + "<...>";
         }
 
         protected override void SetPresentation()
