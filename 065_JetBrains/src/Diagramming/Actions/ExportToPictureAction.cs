@@ -28,27 +28,29 @@ namespace JetBrains.Diagramming.Actions
       if (diagramDescriptorBase == null)
         return;
 
-      var dialog = new SaveFileDialog();
-      dialog.OverwritePrompt = true;
+      using (var dialog = new SaveFileDialog())
+      {
+        dialog.OverwritePrompt = true;
 
-      // The proposed file name has no extension; DefaultExt adds .png when the user does not type
-      // one.
-      var defaultName = $@"Dependencies Graph";
+        // The proposed file name has no extension; DefaultExt adds .png when the user does not type
+        // one.
+        var defaultName = $@"Dependencies Graph";
 
-      dialog.FileName = $@"{defaultName}";
-      dialog.DefaultExt = "png";
-      dialog.Filter = @"Architecture Graph (*.png)|*.png";
-      dialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+        dialog.FileName = $@"{defaultName}";
+        dialog.DefaultExt = "png";
+        dialog.Filter = @"Architecture Graph (*.png)|*.png";
+        dialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
 
-      if (dialog.ShowDialog() != DialogResult.OK)
-        return; //Cancel - do nothig
+        if (dialog.ShowDialog() != DialogResult.OK)
+          return; //Cancel - do nothig
 
-      var fileName = FileSystemPath.TryParse(dialog.FileName);
-      // An unparsable path yields an empty path, and the export is skipped without notice.
-      if (fileName.IsEmpty)
-        return;
+        var fileName = FileSystemPath.TryParse(dialog.FileName);
+        // An unparsable path yields an empty path, and the export is skipped without notice.
+        if (fileName.IsEmpty)
+          return;
 
-      diagramDescriptorBase.JalsaTroWrapper.ExportToPng(fileName);
+        diagramDescriptorBase.JalsaTroWrapper.ExportToPng(fileName);
+      }
     }
   }
 }
