@@ -58,8 +58,8 @@ namespace JetBrains.Diagramming.DefaultImpl
       {
         // Undo and redo requests from the wrapper are routed through the shell read lock rather
         // than run directly, so stack changes happen under the same lock as graph updates.
-        JalsaTroWrapper.RedoEvent.Outgoing.Advise(lifetimeDefinition.Lifetime, _ => Redo());
-        JalsaTroWrapper.UndoEvent.Outgoing.Advise(lifetimeDefinition.Lifetime, _ => Undo());
+        JalsaTroWrapper.RedoEvent.Outgoing.Advise(lt, _ => Redo());
+        JalsaTroWrapper.UndoEvent.Outgoing.Advise(lt, _ => Undo());
 
         // Data rules are pushed per control and scoped to the lifetime, so actions queried from
         // this graph see the current selection and a popup anchor.
@@ -313,6 +313,7 @@ namespace JetBrains.Diagramming.DefaultImpl
         if (currentElements.Contains(element))
           continue;
 
+        currentElements.Add(element);
         diff.NewElements.Add(element);
         JalsaTroWrapper.ViewModelGraph.AddElement(element);
       }
@@ -452,9 +453,8 @@ namespace JetBrains.Diagramming.DefaultImpl
 
       var action = myRedoStack.Pop();
       myUndoStack.Push(action);
-      // Unlike Do and Undo, redo runs the action immediately on the calling thread instead of
-      // through the lock queue.
-      action.Do();
+
+      myLocks.ExecuteOrQueueReadLock(myLifetime, "UpdateJalsaTroGraph", () => { action.Do(); });
     }
 
     public void ClearStack()
