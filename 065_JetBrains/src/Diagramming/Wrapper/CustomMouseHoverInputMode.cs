@@ -158,6 +158,14 @@ namespace JetBrains.Diagramming.Wrapper
             
             // Every pointer event updates the stored pointer position, so the timer and OnHide see
             // the latest location, including after exit or lost capture.
+            Canvas.Mouse2DMoved -= MouseMoved;
+            Canvas.Mouse2DExited -= MouseMoved;
+            Canvas.Mouse2DClicked -= MouseMoved;
+            Canvas.Mouse2DDragged -= MouseMoved;
+            Canvas.Mouse2DPressed -= MouseMoved;
+            Canvas.Mouse2DReleased -= MouseMoved;
+            Canvas.Mouse2DLostCapture -= MouseMoved;
+            Canvas.LostMouseCapture -= Canvas_LostFocus;
             Canvas.Mouse2DMoved += MouseMoved;
             Canvas.Mouse2DExited += MouseMoved;
             Canvas.Mouse2DClicked += MouseMoved;
@@ -167,8 +175,10 @@ namespace JetBrains.Diagramming.Wrapper
             Canvas.Mouse2DLostCapture += MouseMoved;
             Canvas.LostMouseCapture += Canvas_LostFocus;
             
+            myTimer.Tick -= TimerOnTick;
             myTimer.Tick += TimerOnTick;
             myTimer.Start();
+            Popup.MouseLeave -= PopupOnMouseLeave;
             Popup.MouseLeave += PopupOnMouseLeave;
         }
 
