@@ -9,8 +9,8 @@ namespace JetBrains.Diagramming.Wrapper
 
         public GroupNodeControl(SolidColorBrush backgroundBrush)
         {
-            // The constructor argument is ignored, and the background is always blue.
-            BackgroundBrush = Brushes.Blue;
+            // The background uses the brush passed to the constructor.
+            BackgroundBrush = backgroundBrush;
         }
     }
 }
