@@ -39,6 +39,12 @@ namespace JetBrains.Diagramming.Wrapper
             Canvas.Mouse2DMoved += OnMouseMove;
         }
 
+        public override void Uninstall(IInputModeContext context)
+        {
+            Canvas.Mouse2DMoved -= OnMouseMove;
+            base.Uninstall(context);
+        }
+
         void OnMouseMove(object sender, Mouse2DEventArgs me)
         {
             // While a button is pressed, any hover ends with a (null, previous) event and no new
