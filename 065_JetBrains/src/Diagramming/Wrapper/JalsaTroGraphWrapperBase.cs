@@ -220,9 +220,8 @@ namespace JetBrains.Diagramming.Wrapper
       // the full graph and the id mappings.
       myLocks.ReentrancyGuard.AssertGuarded();
       myLocks.AssertReadAccessAllowed();
-      // New nodes are created in diff order, and edges are created in the same pass. An edge whose
-      // endpoint comes later in the diff is not yet mapped, so CreateEdge returns null and that
-      // edge is skipped.
+      // New nodes are created in diff order, and edges are created in a second pass, so both
+      // endpoints of a new edge are mapped when CreateEdge runs.
       foreach (var element in graphDiff.NewElements)
       {
         var node = element as IDiagramGraphNode;
@@ -234,7 +233,10 @@ namespace JetBrains.Diagramming.Wrapper
           InsertElement(element);
           CollapaseNodeIfNeeded(element as IDiagramGroupNode, yNode);
         }
+      }
 
+      foreach (var element in graphDiff.NewElements)
+      {
         var edge = element as IDiagramGraphEdge;
         if (edge != null)
           CreateEdge(edge);
@@ -1100,9 +1102,10 @@ namespace JetBrains.Diagramming.Wrapper
       var oldEdge = args.OldItem as IEdge;
       if (oldEdge != null)
       {
-        // The old edge can already be gone from the graph after a diff. In that case the hover
-        // state is cleared and no restyle is attempted.
-        myHoveredModelItem = null;
+        // The old edge can already be gone from the graph after a diff. In that case no restyle
+        // is attempted. The hover state is cleared only while it still points to the old edge.
+        if (myHoveredModelItem == oldEdge)
+          myHoveredModelItem = null;
         if (!GraphControl.Graph.Contains(oldEdge))
           return;
         var edgeTag = oldEdge.Tag as IDiagramGraphEdge;
@@ -1224,10 +1227,12 @@ namespace JetBrains.Diagramming.Wrapper
         // never transparent.
         pixelImageExporter.Background = GraphControl.Background ?? System.Windows.Media.Brushes.WhiteSmoke;
         pixelImageExporter.Quality = 1;
-        var stream = new System.IO.FileStream(path.FullPath, FileMode.Create, FileAccess.Write);
-        pixelImageExporter.Export(GraphControl, stream);
-        stream.Flush();
-        stream.Close();
+        using (var stream = new System.IO.FileStream(path.FullPath, FileMode.Create, FileAccess.Write))
+        {
+          pixelImageExporter.Export(GraphControl, stream);
+          stream.Flush();
+          stream.Close();
+        }
       }
       finally
       {
@@ -1679,10 +1684,9 @@ return labelText;
       // has not yet been laid out are dropped.
       myIncrementalNodes = addedNodes;
 
-      // RefreshLayoutAll clears myIncrementalNodes before firing the event. The nodes assigned
-      // just above are therefore gone by the time RefreshLayoutInternal runs, and it takes the
-      // full layout path.
-      RefreshLayoutAll();
+      // RefreshLayoutIncremental fires the event without clearing myIncrementalNodes, so
+      // RefreshLayoutInternal takes the incremental path for the nodes assigned just above.
+      RefreshLayoutIncremental();
     }
 
     protected virtual void LayoutIncrementalInternal()
