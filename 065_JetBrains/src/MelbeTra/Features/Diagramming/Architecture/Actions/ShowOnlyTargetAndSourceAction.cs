@@ -38,7 +38,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Actions
 
       // With several edges the label switches to the plural wording; one edge keeps the default
       // text.
-      if(edgesCount > 1) presentation.Description = "Show Only Sources And Targets";
+      if(edgesCount > 1) presentation.Text = "Show Only Sources And Targets";
 
       return true;
     }
