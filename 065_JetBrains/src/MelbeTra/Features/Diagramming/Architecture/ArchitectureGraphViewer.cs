@@ -69,17 +69,17 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture
       // closes or the solution closes.
       var definition = Lifetimes.Define(solution.GetLifetime(), "ArchitectureGraphDescriptor");
       var jalsaTroWrapper = CreateArchitectureWrapper(
-        new ArchitectureViewModelGraph(solution, persistentGraph, true, false), solution.GetLifetime(), solution);
+        new ArchitectureViewModelGraph(solution, persistentGraph, true, false), definition.Lifetime, solution);
       var actionManager = Shell.Instance.GetComponent<IActionManager>();
       var descriptor = CreateGraphDescriptor(solution, persistentGraph, actionManager, jalsaTroWrapper, definition);
       var gridControl = new ArchitectureGrid();
-      var toolBoxView = new ArchitectureToolBoxPanelWPF(descriptor.ToolboxDescriptor, solution.GetLifetime(),
+      var toolBoxView = new ArchitectureToolBoxPanelWPF(descriptor.ToolboxDescriptor, definition.Lifetime,
         Shell.Instance.GetComponent<IUIApplication>(), Shell.Instance.GetComponent<IActionBarManager>());
       var toolBox = new EitherControl(toolBoxView);
       gridControl.Toolbox.Children.Add(toolBox);
       gridControl.GraphControlContainer.Children.Add(jalsaTroWrapper.WindowControl);
-      // Detaches the graph control when the solution closes, so the grid no longer holds it.
-      solution.GetLifetime().AddAction(() => gridControl.GraphControlContainer.Children.Clear());
+      // Detaches the graph control when the tab or the solution closes, so the grid no longer holds it.
+      definition.Lifetime.AddAction(() => gridControl.GraphControlContainer.Children.Clear());
       // Both handlers answer data-context queries from inside the grid, so toolbox and diagram
       // actions can find their descriptors; they are removed when the descriptor lifetime ends.
       AvalonEx.PushHandler<GetDataRulesEventArgs.GetDataRulesEventHandler>(gridControl, definition.Lifetime,
