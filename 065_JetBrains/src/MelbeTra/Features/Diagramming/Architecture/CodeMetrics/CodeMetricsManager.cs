@@ -82,14 +82,23 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
         busyIndicator.IsBusy = true;
         addChild.AddChild((object) textBox);
       }
-      // All handlers are tied to the descriptor lifetime, so they are detached when the diagram
-      // goes away even if the scan has not finished.
-      couplingHelper.ProjectCalculationFinished.Advise(architectureGraphDescriptor.DescriptorLifetime, (Action<ProjectReferencesCoupling>) (couplingData => this.UpdateReferences(architectureGraphDescriptor, couplingData)));
-      couplingHelper.ProjectIsBeingAnalyzed.Advise(architectureGraphDescriptor.DescriptorLifetime, (Action<IProject>) (project => this.HighlightProject(project, textBox)));
-      // Interrupted and Done can both run on a null container when no Grid was found; their Remove
-      // calls would then throw.
-      couplingHelper.Interrupted.Advise(architectureGraphDescriptor.DescriptorLifetime, (Action<bool>) (project => this.Interrupted(busyIndicator, container, textBox)));
-      couplingHelper.Done.Advise(architectureGraphDescriptor.DescriptorLifetime, (Action<bool>) (project => this.Finish(busyIndicator, container, textBox, architectureGraphDescriptor)));
+      // All handlers are tied to a lifetime nested in the descriptor lifetime, so they are detached
+      // when the scan ends or when the diagram goes away even if the scan has not finished.
+      LifetimeDefinition calculationLifetimeDefinition = Lifetimes.Define(architectureGraphDescriptor.DescriptorLifetime, "CalculateCoupling");
+      couplingHelper.ProjectCalculationFinished.Advise(calculationLifetimeDefinition.Lifetime, (Action<ProjectReferencesCoupling>) (couplingData => this.UpdateReferences(architectureGraphDescriptor, couplingData)));
+      couplingHelper.ProjectIsBeingAnalyzed.Advise(calculationLifetimeDefinition.Lifetime, (Action<IProject>) (project => this.HighlightProject(project, textBox)));
+      // Interrupted and Done can both run on a null container when no Grid was found; they then
+      // skip removing the progress controls.
+      couplingHelper.Interrupted.Advise(calculationLifetimeDefinition.Lifetime, (Action<bool>) (project =>
+      {
+        this.Interrupted(busyIndicator, container, textBox);
+        calculationLifetimeDefinition.Terminate();
+      }));
+      couplingHelper.Done.Advise(calculationLifetimeDefinition.Lifetime, (Action<bool>) (project =>
+      {
+        this.Finish(busyIndicator, container, textBox, architectureGraphDescriptor);
+        calculationLifetimeDefinition.Terminate();
+      }));
       // Subscriptions are made before the scan starts so no signal fired early is lost.
       couplingHelper.CalculateCoupling(architectureGraphDescriptor.ProjectsToRescan);
     }
@@ -123,6 +132,8 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
       Grid container,
       TextBox processingProjectLabel)
     {
+      if (container == null)
+        return;
       container.Children.Remove((System.Windows.UIElement) busyIndicator);
       container.Children.Remove((System.Windows.UIElement) processingProjectLabel);
     }
@@ -136,8 +147,11 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
       TextBox processingProjectLabel,
       ArchitectureGraphDescriptor descriptor)
     {
-      container.Children.Remove((System.Windows.UIElement) busyIndicator);
-      container.Children.Remove((System.Windows.UIElement) processingProjectLabel);
+      if (container != null)
+      {
+        container.Children.Remove((System.Windows.UIElement) busyIndicator);
+        container.Children.Remove((System.Windows.UIElement) processingProjectLabel);
+      }
       descriptor.ArchitectureJalsaTroWrapper.RefreshStyles();
     }
 
