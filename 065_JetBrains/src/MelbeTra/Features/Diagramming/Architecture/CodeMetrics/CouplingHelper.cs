@@ -87,9 +87,11 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
               // decides whether to resume.
               InterruptableActivityCookie.CheckAndThrow((IProgressIndicator) null);
               ReferencesWeightConsumer weightConsumer = new ReferencesWeightConsumer(project);
+              bool completed = false;
               try
               {
                 List<IPsiSourceFile> list = this.myReferencedCodeSearcher.ConvertToSourceFiles((IEnumerable<IProjectItem>) new IProject[]{project}).ToList<IPsiSourceFile>();
+                completed = list.IsEmpty<IPsiSourceFile>();
                 // The continue still runs the finally block, so a project with no source files is
                 // dequeued and reported with all weights at zero.
                 if (list.IsEmpty<IPsiSourceFile>())
@@ -98,12 +100,13 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
                 // background read activity.
                 this.myShellLocks.Dispatcher.BeginInvoke("CouplingHelper.FireCouplingCalculated", (System.Action) (() => this.ProjectIsBeingAnalyzed.Fire(project)));
                 this.myReferencedCodeSearcher.ConsumeReferencedCodeUsages<IOccurrence>((ICollection<IPsiSourceFile>) list, (IFindResultConsumer<IOccurrence>) weightConsumer, NullProgressIndicator.Instance, false, false, true);
+                completed = true;
               }
               finally
               {
                 // After Stop or lifetime termination the project stays queued and no partial
                 // counts are published.
-                if (!this.FuncIsCancelled())
+                if (completed && !this.FuncIsCancelled())
                 {
                   this.myWorkQueue.Dequeue();
                   ProjectReferencesCoupling calcCoupling = weightConsumer.CalculatedCoupling;
