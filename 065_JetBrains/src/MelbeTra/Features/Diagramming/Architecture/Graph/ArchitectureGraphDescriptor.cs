@@ -444,23 +444,22 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Graph
     }
 
     /// <summary>
-    /// The selection is read immediately, but the checking is queued. Every selected element is
-    /// cast to an edge, so a selected node would give a null edge here.
+    /// The selection is read immediately, but the checking is queued. Only selected edges are
+    /// used; other selected elements are ignored.
     /// </summary>
     public void ShowOnlySourcesAndTargetsOfSelectedEdges(ISolution solution)
     {
-      var selectedEdges = ArchitectureJalsaTroWrapper.GetSelectedElements().Select(element => element as IDiagramGraphEdge);
+      var selectedEdges = ArchitectureJalsaTroWrapper.GetSelectedElements().OfType<IDiagramGraphEdge>();
       var elementsToRemain = new JetHashSet<IProject>();
       foreach (var selectedEdge in selectedEdges)
       {
-        // A source that cannot be resolved to a project fails the assertion, while an unresolved
-        // target is skipped. The continue also skips nothing further, since target is the last
-        // step.
+        // A source or target that cannot be resolved to a project is skipped. The continue also
+        // skips nothing further, since target is the last step.
         if (selectedEdge.Source is IArchitectureProjectNode node)
         {
           var project = node.GetElement(solution) as IProject;
-          Assertion.AssertNotNull(project, "project");
-          elementsToRemain.Add(project);
+          if (project != null)
+            elementsToRemain.Add(project);
         }
         if (selectedEdge.Target is IArchitectureProjectNode targetNode)
         {
