@@ -376,8 +376,11 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Graph
       myDefaultWeightedEdgeColor = IsDarkTheme ? new SolidColorBrush(Color.FromRgb(91, 144, 191)) : new SolidColorBrush(Color.FromRgb(50, 116, 175));
       // The System.Drawing font is used only to resolve the name of a generic sans-serif family
       // for the WPF typeface.
+      string fontName;
+      using (var font = new Font(FontFamily.GenericSansSerif, 35, System.Drawing.FontStyle.Bold))
+        fontName = font.Name;
       ReferencesWeightStyle = new zaldaNia.jalsaTro.UI.Drawing.SimpleLabelStyle(
-        new Typeface(new Font(FontFamily.GenericSansSerif, 35, System.Drawing.FontStyle.Bold).Name), 35, myDefaultWeightedEdgeColor);
+        new Typeface(fontName), 35, myDefaultWeightedEdgeColor);
     }
 
     protected override void InitializeItemNodesStyle()
