@@ -87,7 +87,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
         }
 
         /// <summary>
-        /// When constructed without a renderer, Renderer returns null.
+        /// When constructed without a renderer, Renderer returns the internal renderer.
         /// </summary>
         public MyCollapsibleNodeStyleDecorator()
             : this((INodeStyle)new ShapeNodeStyle())
@@ -115,7 +115,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
 
         public INodeStyleRenderer Renderer
         {
-            get { return renderer; }
+            get { return renderer ?? myRenderer; }
         }
     }
 }
