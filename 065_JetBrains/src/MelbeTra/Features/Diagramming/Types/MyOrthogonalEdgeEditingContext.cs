@@ -19,7 +19,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
       }
       catch (Exception e)
       {
-        Logger.LogMessage("Exception occurred while reparenting, {0}", e.InnerException);
+        Logger.LogMessage("Exception occurred while reparenting, {0}", e);
       }
     }
   }
