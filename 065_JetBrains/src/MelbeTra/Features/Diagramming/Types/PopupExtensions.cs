@@ -20,8 +20,8 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
 
         private static void PreparePopupForAutoClose(this Popup popup, TimeSpan durationToStayOpen)
         {
-            // The timer starts on the Opened event, not here, so the time counts from when the
-            // popup actually shows.
+            // The timer starts on the Opened event, or at once if the popup is already open, so the
+            // time counts from when the popup actually shows.
             var autoCloseTimer = new DispatcherTimer {Interval = durationToStayOpen};
             EventHandler onOpenedHandler = (sender1, args) => autoCloseTimer.Start();
             var stopCommand = new CommandBinding(ApplicationCommands.Stop);
@@ -37,6 +37,10 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
             };
             popup.CommandBindings.Add(stopCommand);
             popup.Opened += onOpenedHandler;
+            if (popup.IsOpen)
+            {
+                autoCloseTimer.Start();
+            }
         }
 
         private static void Open(this Popup popup)
