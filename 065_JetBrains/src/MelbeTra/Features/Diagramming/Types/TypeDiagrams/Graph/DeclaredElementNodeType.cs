@@ -14,7 +14,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams.Graph
     public static DeclaredElementNodeType AbstractClass = new DeclaredElementNodeType("AbsractClass");
     public static DeclaredElementNodeType Class = new DeclaredElementNodeType("Class");
     public static DeclaredElementNodeType SealedClass = new DeclaredElementNodeType("SealedClass");
-    public static DeclaredElementNodeType Interface = new DeclaredElementNodeType("SealedClass");
-    public static DeclaredElementNodeType StaticClass = new DeclaredElementNodeType("SealedClass");
+    public static DeclaredElementNodeType Interface = new DeclaredElementNodeType("Interface");
+    public static DeclaredElementNodeType StaticClass = new DeclaredElementNodeType("StaticClass");
   }
 }
