@@ -55,8 +55,9 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams.Graph.Impl
 
     public bool IsPsiValid()
     {
-      // Each access to DeclaredElement resolves the envoy again under its own read lock.
-      return DeclaredElement != null && DeclaredElement.IsValid();
+      // The envoy is resolved once, under its own read lock, and the result is checked.
+      var declaredElement = DeclaredElement;
+      return declaredElement != null && declaredElement.IsValid();
     }
 
     [CanBeNull]
