@@ -106,7 +106,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams.Graph
 
     /// <summary>
     /// Elements whose declared element is no longer valid are left out of the clone. The binding
-    /// map is shared, not copied, so changes through either graph show in both.
+    /// map is copied, so changes through one graph do not show in the other.
     /// </summary>
     public override IDiagramGraph Clone()
     {
@@ -126,7 +126,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams.Graph
       result.GroupingDepth = GroupingDepth;
       result.HierarchyMap.AddRange(HierarchyMap);
       result.MaxLevel = MaxLevel;
-      result.myBindingMap = this.myBindingMap;
+      result.myBindingMap = new Dictionary<ITypeElement, ITypeElementNode>(this.myBindingMap);
 
       return result;
     }
