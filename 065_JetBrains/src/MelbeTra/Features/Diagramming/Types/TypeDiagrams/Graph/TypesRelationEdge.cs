@@ -50,11 +50,12 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams.Graph
     }
 
     /// <summary>
-    /// Validity comes only from the dependency, and the setter always throws.
+    /// Validity comes only from the dependency (an edge without one counts as valid), and the
+    /// setter always throws.
     /// </summary>
     public bool IsValid
     {
-      get { return Dependency.IsValid(); }
+      get { return myDependency == null || myDependency.IsValid(); }
       set
       {
         throw new InvalidOperationException(
