@@ -91,8 +91,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams
       foreach (var typeElement in displayedElements)
       {
         var sourceGraphNode = graph.GetTypeElementNode(typeElement);
-        // An invalid element that has no node yet leaves a null entry in the source list, and the
-        // assertion further down then fails.
+        // An invalid element that has no node yet gets none and is left out of the source list.
         if (sourceGraphNode == null && typeElement.IsValid())
         {
           var sourceFile = typeElement.GetSingleOrDefaultSourceFile();
@@ -113,7 +112,8 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams
           }
         }
 
-        sourceNodes.Add(sourceGraphNode);
+        if (sourceGraphNode != null)
+          sourceNodes.Add(sourceGraphNode);
       }
 
       // Nodes are collected first and removed afterwards, because removing them while enumerating
