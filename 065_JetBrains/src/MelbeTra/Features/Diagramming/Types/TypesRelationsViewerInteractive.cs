@@ -134,12 +134,16 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
       }
 
       // A null graph here means the task was canceled or produced nothing. The lifetime defined
-      // above is then never terminated here, because no tool window owns it.
+      // above is then terminated here, because no tool window owns it.
       if (typesDependenciesGraph == null)
+      {
+        definition.Terminate();
         return null;
+      }
 
       if (typesDependenciesGraph.Nodes.IsEmpty())
       {
+        definition.Terminate();
         MessageBox.ShowInfo("No Usages were found");
         return null;
       }
@@ -188,7 +192,10 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
       }
 
       if (typesDependenciesGraph == null)
+      {
+        definition.Terminate();
         return null;
+      }
 
       // Forces a full blocking collection after the graph build, before the diagram is created;
       // with no graph built this line is never reached. Generation 3 is above GC.MaxGeneration, so
