@@ -56,6 +56,11 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Actions
           persistentGraph = graphPersistence.ReadGraphFromXml(xmlSolutionGraph);
         });
 
+      if (persistentGraph == null)
+      {
+        return;
+      }
+
       var solution = context.GetData(ProjectModelDataConstants.SOLUTION);
       if (solution != null)
       {
