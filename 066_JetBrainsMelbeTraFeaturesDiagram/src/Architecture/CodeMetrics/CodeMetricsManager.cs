@@ -78,13 +78,15 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
                 addParent.AddChild( processingProjectLabel );
             }
 
-            // All handlers are bound to the descriptor lifetime, so events stop once the diagram
-            // closes. They are subscribed before the calculation starts so that no early event is
-            // missed.
-            couplingHelper.ProjectCalculationFinished.Advise( architectureGraphDescriptor.DescriptorLifetime, couplingData => UpdateReferences( architectureGraphDescriptor, couplingData ) );
-            couplingHelper.ProjectIsBeingAnalyzed.Advise( architectureGraphDescriptor.DescriptorLifetime, project => HighlightProject( project, processingProjectLabel ) );
-            couplingHelper.Interrupted.Advise( architectureGraphDescriptor.DescriptorLifetime, project => Interrupted( busyIndicator, container, processingProjectLabel ) );
-            couplingHelper.Done.Advise( architectureGraphDescriptor.DescriptorLifetime, project => Finish( busyIndicator, container, processingProjectLabel, architectureGraphDescriptor ) );
+            // All handlers are bound to a lifetime nested in the descriptor lifetime, so events stop
+            // once this run is done or interrupted, or the diagram closes. They are subscribed before
+            // the calculation starts so that no early event is missed.
+            var runDefinition = Lifetime.Define( architectureGraphDescriptor.DescriptorLifetime, "CalculateCoupling" );
+            var runLifetime = runDefinition.Lifetime;
+            couplingHelper.ProjectCalculationFinished.Advise( runLifetime, couplingData => UpdateReferences( architectureGraphDescriptor, couplingData ) );
+            couplingHelper.ProjectIsBeingAnalyzed.Advise( runLifetime, project => HighlightProject( project, processingProjectLabel ) );
+            couplingHelper.Interrupted.Advise( runLifetime, project => { Interrupted( busyIndicator, container, processingProjectLabel ); runDefinition.Terminate(); } );
+            couplingHelper.Done.Advise( runLifetime, project => { Finish( busyIndicator, container, processingProjectLabel, architectureGraphDescriptor ); runDefinition.Terminate(); } );
             couplingHelper.CalculateCoupling( architectureGraphDescriptor.ProjectsToRescan );
         }
 
@@ -109,14 +111,19 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
 
         private void Interrupted( MetroBusyIndicatorPresentation busyIndicator, Grid container, TextBox processingProjectLabel )
         {
+            if( container == null )
+                return;
             container.Children.Remove( busyIndicator );
             container.Children.Remove( processingProjectLabel );
         }
 
         private void Finish( MetroBusyIndicatorPresentation busyIndicator, Grid container, TextBox processingProjectLabel, ArchitectureGraphDescriptor descriptor )
         {
-            container.Children.Remove( busyIndicator );
-            container.Children.Remove( processingProjectLabel );
+            if( container != null )
+            {
+                container.Children.Remove( busyIndicator );
+                container.Children.Remove( processingProjectLabel );
+            }
             descriptor.ArchitectureJalsaTroWrapper.RefreshStyles( );
         }
 
