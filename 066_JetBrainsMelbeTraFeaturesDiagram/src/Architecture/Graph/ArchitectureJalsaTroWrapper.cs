@@ -376,9 +376,12 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Graph
         new SolidColorBrush(Color.FromRgb(91, 144, 191));
       // The label font size of 35 is large because weight labels are drawn in graph coordinates
       // and shrink on zoom-out.
+      string fontName;
+      using (var font = new System.Drawing.Font(
+          System.Drawing.FontFamily.GenericSansSerif, 35, System.Drawing.FontStyle.Bold))
+        fontName = font.Name;
       ReferencesWeightStyle = new SimpleLabelStyle(
-        new Typeface(new System.Drawing.Font(
-            System.Drawing.FontFamily.GenericSansSerif, 35, System.Drawing.FontStyle.Bold).Name),
+        new Typeface(fontName),
         35.0f, myDefaultWeightedEdgeColor);
     }
 
