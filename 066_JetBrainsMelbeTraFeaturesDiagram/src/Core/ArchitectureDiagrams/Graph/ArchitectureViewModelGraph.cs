@@ -200,8 +200,8 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams.Grap
       var findedElement = myPersistentOwner.TryGetGraphElement(persistentId);
       if (findedElement != null)
       {
-        // maybe an architecture assembly node?
-        var maybeNode = findedElement as IArchitectureAssemblyNode;
+        // maybe node?
+        var maybeNode = findedElement as IDiagramGraphNode;
         if (maybeNode != null && this.ContainsNode(maybeNode))
         {
           return findedElement;
