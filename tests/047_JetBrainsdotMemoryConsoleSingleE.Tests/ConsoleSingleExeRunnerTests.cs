@@ -59,6 +59,13 @@ namespace JetBrains.dotMemory.ConsoleSingleExe.Tests
       Assert.That(exitCode, Is.EqualTo(42));
       Assert.That(text, Does.StartWith("Packed greeting"));
       Assert.That(text, Does.Contain("~~~~~~~~~~~~~~~").And.Contain("payload got one+two"));
+
+      // A file that an interrupted earlier run left cut short is unpacked again.
+      var unpacked = Path.Combine(Path.GetTempPath(), "JetBrains", "payload.exe", Path.GetFileName(dir), "payload.exe");
+      using (var file = File.OpenWrite(unpacked))
+        file.SetLength(100);
+      Run("mono", $"\"{Path.Combine(output, "047_JetBrainsdotMemoryConsoleSingleE.exe")}\" again", dir, out exitCode);
+      Assert.That(exitCode, Is.EqualTo(42));
     }
   }
 }
