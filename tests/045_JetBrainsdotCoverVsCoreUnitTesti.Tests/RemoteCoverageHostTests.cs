@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
@@ -53,6 +54,15 @@ namespace JetBrains.dotCover.Vs.Core.UnitTesting.Tests
       Assert.That(launch.Lines, Does.Contain("error: Remote coverage analysis: Connecting with remote coverage server failed: Remote Coverage Server is not available"));
       Assert.That(ide.SessionNotifications.Has("operation: Remote coverage analysis is in progress"), Is.True);
       Assert.That(used, Is.EqualTo(new[] {ide.LicensedEntity}));
+
+      // The run's process is prepared while no server facade is got: it starts and ends with the launch.
+      var exited = false;
+      var process = controller.StartProcess(new ProcessStartInfo("Tests.exe"), Mock.Of<IUnitTestRun>(r => r.Launch == launch),
+        JetBrains.Util.Logging.Logger.GetLogger<RemoteCoverageHostTests>());
+      process.Exited += (_, __) => exited = true;
+      process.Start();
+      JetDispatcher.Run(() => !exited, TimeSpan.FromSeconds(10));
+      Assert.That(exited, Is.True);
     }
 
     [Test]
