@@ -94,5 +94,26 @@ namespace JetBrains.dotCover.Interactive.Presentation.Tests
       Assert.That(tree.PrepareQuickSearch("").Result, Is.True);
       Assert.That(tree.NodeMatchesQuickSearch(nodes["Parser"]), Is.True);
     }
+
+    [Test]
+    public void QuickSearchIsDoneAgainWhenTheTreeIsRegrouped()
+    {
+      OpenForTest(
+        new CoveredMember("Tests.dll", "My.Core", "Calculator", "Add", new[] {true}),
+        new CoveredMember("Tests.dll", "My.Core", "Parser", "Parse", new[] {false}));
+      var tree = Presentation.GetComponent<ICoverageTreeFeaturePresenter>();
+      var prepared = tree.PrepareQuickSearch("clt");
+      RunUntil(() => prepared.IsCompleted);
+
+      // The namespaces' nodes are new once the tree is regrouped.
+      var context = new RulesContext(Presentation.GetComponent<IWorkspacePresenter>().GetDataRules());
+      ((ICheckableAction) Activator.CreateInstance(typeof(ICoverageTreeFeaturePresenter).Assembly.GetType(
+        "JetBrains.dotCover.Interactive.Presentation.NamespaceGrouping.Actions.EnableNamespaceGroupingAction"))).Execute(context);
+      RunUntil(() => DescribeTree(tree).Contains("My.Core"));
+      var nodes = tree.TreeModel.RootsUnsorted.SelectMany(root => root.GetSelfAndDescendants()).ToDictionary(node =>
+        ((SymbolCellData) ((CoverageTreeModelNodeData) node.DataValue).CellsData["Symbol"]).Text);
+      // The search is done again, for the new nodes.
+      RunUntil(() => tree.NodeHasQuickSearchMatchingChildren(nodes["My.Core"]));
+    }
   }
 }
