@@ -111,7 +111,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Predictive
                   // Names such as "[2]" or "[1,3]" are element indices. They are matched to the
                   // first indexer that yields a child; if none does, lookup falls through to
                   // members.
-                  if (name[0] == '[' && name.Last() == ']')
+                  if (name.Length > 0 && name[0] == '[' && name.Last() == ']')
                   {
                     var added = false;
                     var indicies = name.Substring(1, name.Length - 2).Split(',');
@@ -219,7 +219,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Predictive
         if (callmemaybe is DebugProperty2 prop)
         {
           var name = prop.GetName();
-          if (name[0] == '[' && name.Last() == ']')
+          if (name.Length > 0 && name[0] == '[' && name.Last() == ']')
           {
             // Only single integer indices such as "[4]" are taken. Other entries are skipped.
             if (int.TryParse(name.Substring(1, name.Length - 2), out var i))
