@@ -91,6 +91,16 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
       Assert.That(frame.Evaluations.Select(flags => (flags & enum_EVALFLAGS.EVAL_NOSIDEEFFECTS) != 0), Is.EqualTo(new[] {true, false}));
     }
 
+    /// <summary>The backend names the frame's file in other letter case than the debugger does, as Windows' paths may.</summary>
+    [Test]
+    public void MatchesTheFramesFileWhateverItsLetterCase()
+    {
+      var frame = myVisualStudio.Frame = new Frame("Main", @"C:\src\Program.cs");
+      frame.Expressions["order.Customer"] = new Value("order.Customer", "object {Shop.Customer}");
+
+      Assert.That(myInterop.QueryExpressionsType("order.Customer", true, false, @"c:\SRC\program.cs"), Is.EqualTo("Shop.Customer"));
+    }
+
     [Test]
     public void SplitsAValueOfManyChildrenIntoRangesThatFetchTheirOwnChildren()
     {
