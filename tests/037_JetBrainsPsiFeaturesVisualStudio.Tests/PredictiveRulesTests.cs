@@ -61,6 +61,17 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Tests
     }
 
     [Test]
+    public void OneToggleAfterAResetTurnsTheCurrentMethodAwayFromTheNewDefault()
+    {
+      var button = new Button();
+      button.SetMethod(new Declaration("Main"));
+      button.Reset(false);
+
+      button.Toggle();
+      Assert.That(button.PredictionEnabled.Value, Is.EqualTo(PredictiveDebuggerState.Called));
+    }
+
+    [Test]
     public void TheDebuggersTypeNamesBecomeTypesOfTheCodeModel()
     {
       var module = new Module();
