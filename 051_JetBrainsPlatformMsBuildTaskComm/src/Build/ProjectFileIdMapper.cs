@@ -10,7 +10,7 @@ namespace JetBrains.Platform.MsBuild.TaskCommon.Build
     public class ProjectFileIdMapper : IProjectFileIdStorage
     {
         private readonly ILogger myLogger;
-        private readonly IDictionary<string, JetHashSet<int>> myRealProjectToAllMap = new Dictionary<string, JetHashSet<int>>();
+        private readonly IDictionary<string, JetHashSet<int>> myRealProjectToAllMap = new Dictionary<string, JetHashSet<int>>(System.StringComparer.InvariantCultureIgnoreCase);
         private readonly IDictionary<int, string> myIdToRealProjectMap = new Dictionary<int, string>();
 
         public ProjectFileIdMapper(ILogger logger)
