@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using JetBrains.MsBuildRunner.Protocol.TransmittingData.SolutionBuilder;
+using JetBrains.MsBuildRunner.Runner.Common;
 using JetBrains.MsBuildRunner.Runner.SolutionBuilder;
 using JetBrains.MsBuildRunner.Runner.SolutionBuilder.BuildEvents;
 using JetBrains.Util;
@@ -44,6 +45,34 @@ namespace JetBrains.MsBuildRunner.Tests
       // Shown to the user only from the importance asked for.
       Assert.That(result.BugInfoTransmittingDatas.Datas, Is.Empty);
       Directory.Delete(dir, true);
+    }
+
+    private static BuildEventArgsInfoWithMsBuildEvent Started(string file, int id, int parentId) =>
+      new BuildEventArgsInfoWithMsBuildEvent {BuildEventArgs = new ProjectStartedEventArgs(id, "", null, file, "Build", null, null,
+        new BuildEventContext(1, 1, parentId, 1, 1, 1)) {BuildEventContext = new BuildEventContext(1, 1, id, 1, 1, 1)}};
+
+    [Test]
+    public void AListenedProjectCollectsTheEventsOfItsNestedBuildsWhenItFinishes()
+    {
+      var storage = new BuildEventStorage2();
+      // The build reports the project path in other letter case than the listener was given.
+      var listened = new ProjectWithEvents("/Sln/App/App.csproj");
+      storage.AddProjectForListening(listened);
+      var thread = new System.Threading.Thread(storage.ProceedArgs) {IsBackground = true};
+      thread.Start();
+
+      // The grandchild's start comes before its parent's.
+      var grandchild = Started("/sln/lib/lib.csproj", 3, 2);
+      storage.AddEvent(Started("/sln/app/app.csproj", 1, 0));
+      storage.AddEvent(grandchild);
+      storage.AddEvent(Started("/sln/lib/lib.csproj", 2, 1));
+      storage.AddEvent(new BuildEventArgsInfoWithMsBuildEvent
+        {BuildEventArgs = new ProjectFinishedEventArgs("", null, "/sln/app/app.csproj", true) {BuildEventContext = new BuildEventContext(1, 1, 1, 1, 1, 1)}});
+
+      Assert.That(listened.WaitHandle.WaitOne(System.TimeSpan.FromSeconds(10)), Is.True);
+      Assert.That(listened.Args.Count, Is.EqualTo(4));
+      Assert.That(listened.Args, Has.Member(grandchild));
+      storage.ShouldExit = true;
     }
   }
 }
