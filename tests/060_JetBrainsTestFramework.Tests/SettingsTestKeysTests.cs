@@ -42,6 +42,12 @@ namespace JetBrains.TestFramework.Tests
     }
 
     [Test]
+    public void TheNullablesKeyReadsTheDefaultsOfItsEntries()
+    {
+      TestSettingsKeyWithNullables.AssertDefaults(Store());
+    }
+
+    [Test]
     public void TheOneToSetMapKeepsASetOfValuesForEachIndex()
     {
       TestOneToSetMapSetting.AssertGetWithoutSet(Store());
