@@ -712,35 +712,44 @@ namespace JetBrains.Diagramming.Wrapper
       RemovedEdgesStyle = removedEdgeStyle;
 
       var newNodeBrush = myIsDarkTheme ? new SolidColorBrush(Color.FromRgb(174, 193, 174)) : new SolidColorBrush(Color.FromRgb(53, 101, 53));
-      NewNodeLabelStyle = new SimpleLabelStyle(new Typeface(new System.Drawing.Font(FamilyName, 30, System.Drawing.FontStyle.Bold).Name), 30, newNodeBrush);
+      NewNodeLabelStyle = new SimpleLabelStyle(new Typeface(GetFontName(30, System.Drawing.FontStyle.Bold)), 30, newNodeBrush);
 
       var removedNodeBrush = myIsDarkTheme ? new SolidColorBrush(Color.FromRgb(255, 255, 255)) : new SolidColorBrush(Color.FromRgb(152, 84, 84));
-      RemovedNodeLabelStyle = new SimpleLabelStyle(new Typeface(new System.Drawing.Font(FamilyName, 30, System.Drawing.FontStyle.Bold).Name), 30, removedNodeBrush);
+      RemovedNodeLabelStyle = new SimpleLabelStyle(new Typeface(GetFontName(30, System.Drawing.FontStyle.Bold)), 30, removedNodeBrush);
+    }
+
+    /// <summary>
+    /// Resolves the name of FamilyName's font; the font itself is disposed at once.
+    /// </summary>
+    private string GetFontName(float size, System.Drawing.FontStyle style = System.Drawing.FontStyle.Regular)
+    {
+      using (var font = new System.Drawing.Font(FamilyName, size, style))
+        return font.Name;
     }
 
     protected virtual void InitializeLabelsStyle()
     {
       var brushFont = myIsDarkTheme ? new SolidColorBrush(Color.FromRgb(178, 178, 178)) : new SolidColorBrush(Color.FromRgb(0, 0, 0));
-      ItemNodeLabelStyle = new SimpleLabelStyle(new Typeface(new System.Drawing.Font(FamilyName, 30, System.Drawing.FontStyle.Bold).Name), 30, brushFont);
-      GroupNodeLabelStyle = new SimpleLabelStyle(new Typeface(new System.Drawing.Font(FamilyName, 40).Name), 40, Brushes.DimGray);
+      ItemNodeLabelStyle = new SimpleLabelStyle(new Typeface(GetFontName(30, System.Drawing.FontStyle.Bold)), 30, brushFont);
+      GroupNodeLabelStyle = new SimpleLabelStyle(new Typeface(GetFontName(40)), 40, Brushes.DimGray);
 
       var highlightedFont = myIsDarkTheme ? new SolidColorBrush(Color.FromRgb(0, 0, 0)) : new SolidColorBrush(Color.FromRgb(255, 255, 255));
-      HighlightedNodeLabelStyle = new SimpleLabelStyle(new Typeface(new System.Drawing.Font(FamilyName, 30).Name), 30, highlightedFont);
+      HighlightedNodeLabelStyle = new SimpleLabelStyle(new Typeface(GetFontName(30)), 30, highlightedFont);
 
       var highlightedNewFont = myIsDarkTheme ? new SolidColorBrush(Color.FromRgb(0, 0, 0)) : new SolidColorBrush(Color.FromRgb(255, 255, 255));
-      HighlightedNewNodeLabelStyle = new SimpleLabelStyle(new Typeface(new System.Drawing.Font(FamilyName, 30).Name), 30, highlightedNewFont);
+      HighlightedNewNodeLabelStyle = new SimpleLabelStyle(new Typeface(GetFontName(30)), 30, highlightedNewFont);
 
       var highlightedRemovedFont = myIsDarkTheme ? new SolidColorBrush(Color.FromRgb(0, 0, 0)) : new SolidColorBrush(Color.FromRgb(255, 255, 255));
-      HighlightedRemovedNodeLabelStyle = new SimpleLabelStyle(new Typeface(new System.Drawing.Font(FamilyName, 30).Name), 30, highlightedRemovedFont);
+      HighlightedRemovedNodeLabelStyle = new SimpleLabelStyle(new Typeface(GetFontName(30)), 30, highlightedRemovedFont);
 
       var fadedFont = myIsDarkTheme ? new SolidColorBrush(Color.FromRgb(127, 127, 127)) : new SolidColorBrush(Color.FromRgb(76, 76, 76));
-      FadedNodeLabelStyle = new SimpleLabelStyle(new Typeface(new System.Drawing.Font(FamilyName, 30).Name), 30, fadedFont);
+      FadedNodeLabelStyle = new SimpleLabelStyle(new Typeface(GetFontName(30)), 30, fadedFont);
 
       var fadedNewFont = myIsDarkTheme ? new SolidColorBrush(Color.FromRgb(93, 132, 93)) : new SolidColorBrush(Color.FromRgb(113, 147, 113));
-      FadedNewNodeLabelStyle = new SimpleLabelStyle(new Typeface(new System.Drawing.Font(FamilyName, 30).Name), 30, fadedNewFont);
+      FadedNewNodeLabelStyle = new SimpleLabelStyle(new Typeface(GetFontName(30)), 30, fadedNewFont);
 
       var fadedRemovedFont = myIsDarkTheme ? new SolidColorBrush(Color.FromRgb(173, 118, 118)) : new SolidColorBrush(Color.FromRgb(183, 135, 135));
-      FadedRemovedNodeLabelStyle = new SimpleLabelStyle(new Typeface(new System.Drawing.Font(FamilyName, 30).Name), 30, fadedRemovedFont);
+      FadedRemovedNodeLabelStyle = new SimpleLabelStyle(new Typeface(GetFontName(30)), 30, fadedRemovedFont);
     }
 
     /// <summary>
