@@ -60,5 +60,19 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.Tests
 
       Assert.That(Coloured(listItem.RichText), Is.EqualTo("Get<T>[V][a][l]ue"));
     }
+
+    [Test]
+    public void AMatchInTextThatTheNameReplacesIsNotColoured()
+    {
+      // "V" typed matches "GetVal", which is shown as "Get<T>": the "V" is not in the name shown.
+      var diff = new[]
+      {
+        new DiffFragment(DiffFragmentType.NotChanged, new TextRange(0, 3), new TextRange(0, 3)),
+        new DiffFragment(DiffFragmentType.Modified, new TextRange(3, 6), new TextRange(3, 6))
+      };
+      var listItem = new LookupListItem(new MatchedLookupItem(new Item("Get<T>", diff), new MatchingResult(new[] {3}), 1), false, 1, JetRgbaColors.Blue);
+
+      Assert.That(Coloured(listItem.RichText), Is.EqualTo("Get<T>"));
+    }
   }
 }
