@@ -57,6 +57,32 @@ namespace JetBrains.dotCover.Vs.Presentation.Tests
     }
 
     [Test]
+    public void SearchingThePopupHidesTheTestsWhoseShownNamesDoNotMatch()
+    {
+      using var ide = new VsCoverageIde("class Calculator {}");
+      var session = Mock.Of<IUnitTestSession>(s => s.Id == "Nightly");
+      var adds = Test("AddsNumbers");
+      var divides = Test("DividesByZero");
+      var results = Mock.Of<IUnitTestResultManager>(r => r.GetResult(It.IsAny<IUnitTestElement>(), session) == new UnitTestResult(UnitTestStatus.Success, false, null)
+        && r.GetResultData(It.IsAny<IUnitTestElement>(), session) == new UnitTestResultData("", new string[0]));
+      var popup = new TestsViewModel(ide.Lifetime,
+        (lifetime, sink) => Task.Run(() =>
+        {
+          sink.Add(Pair.Of(adds, session));
+          sink.Add(Pair.Of(divides, session));
+        }),
+        (total, failed, outdated) => new RichText($"{total} tests"),
+        () => new JetBrains.Application.DataContext.IDataRule[0], "PopupTestsViewer.Toolbar", null, results, null, null,
+        ide.Get<IShellLocks>());
+      VsCoverageIde.RunUntil(() => popup.Caption.Value.Text == "2 tests");
+
+      popup.SearchCommand.Execute("Divides");
+      VsCoverageIde.RunUntil(() => !popup.SearchInProgress.Value);
+      Assert.That(popup.Tests.Where(t => !t.IsFiltered.Value).Select(t => t.Presentation.Value.Text),
+        Is.EqualTo(new[] {"App.Tests.DividesByZero [Nightly]"}));
+    }
+
+    [Test]
     public void ANodesCoveringTestsAreOfferedOnlyWhereTheSnapshotHoldsCoverageByTest()
     {
       using var ide = new VsCoverageIde("class Calculator {}");
