@@ -43,6 +43,20 @@ namespace JetBrains.dotCover.Vs.Presentation.Tests
     }
 
     [Test]
+    public void IndicatorIsVisibleWhenTestsAlreadyExistAsTheCachesLoad()
+    {
+      using var ide = new VsCoverageIde("class A { }");
+      var tests = new Tests {Mock.Of<IUnitTestElement>()};
+      ide.SolutionContainer.Register(Mock.Of<ILoadCachesTask>(t => t.Task == Task.CompletedTask))
+        .Register(Mock.Of<IUnitTestElementRepository>(r => r.Elements == tests));
+      var detector = Component(ide, "ViewModels.IContinuousTestingIndicatorVisibilityDetector");
+      var visible = (IProperty<bool>) detector.GetType().GetProperty("IndicatorVisible").GetValue(detector);
+
+      VsCoverageIde.RunUntil(() => tests.Followed);
+      VsCoverageIde.RunUntil(() => visible.Value);
+    }
+
+    [Test]
     public void LaunchesPresenterTellsWhileSessionsRunTestsAndHowManyAreWaitingForTheBuild()
     {
       using var ide = new VsCoverageIde("class A { }");
