@@ -102,6 +102,23 @@ namespace JetBrains.dotCover.Vs.Presentation.Tests
       VsCoverageIde.RunUntil(() => Counters() == "2 tests, 0 failed, 0 new or outdated");
     }
 
+    [Test]
+    public void KeeperCountsATestReportedAgainAsFailedAndOutdatedOnlyAsOutdated()
+    {
+      using var ide = new VsCoverageIde("class A { }");
+      var run = new SessionRun(ide);
+      var maintainer = Component(ide, "ViewModels.IFailedAndDirtyTestsMaintainer");
+      string Counters() => CountersText(maintainer.GetType().GetProperty("TestCounters").GetValue(maintainer));
+      run.Start();
+      VsCoverageIde.RunUntil(() => Counters() == "3 tests, 1 failed, 1 new or outdated");
+
+      // The outdated test fails and the framework reports it again.
+      run.Results.Setup(r => r.GetResult(run.Outdated, run.Session)).Returns(new UnitTestResult(UnitTestStatus.Failed, true));
+      run.Elements.Add(run.Outdated);
+      run.ResultUpdated.Fire(new UnitTestResultEventArgs(run.Failed, run.Session, new UnitTestResult(UnitTestStatus.Success)));
+      VsCoverageIde.RunUntil(() => Counters() == "3 tests, 0 failed, 1 new or outdated");
+    }
+
     private static Type Internal(string name) => typeof(UnitTesting.ContinuousTesting.Indicator.IContinuousTestingIndicatorPresenter).Assembly
       .GetType("JetBrains.dotCover.Vs.Presentation.UnitTesting.ContinuousTesting.Indicator." + name);
 
@@ -136,7 +153,7 @@ namespace JetBrains.dotCover.Vs.Presentation.Tests
         var passed = Test();
         Elements = new ObservableCollection<IUnitTestElement> {fixture, Failed, passed, Outdated};
         Session = Mock.Of<IUnitTestSession>(s => s.Lifetime == ide.Lifetime && s.Elements == Elements);
-        var results = new Mock<IUnitTestResultManager>();
+        var results = Results;
         results.Setup(r => r.GetResult(It.IsAny<IUnitTestElement>(), Session)).Returns(new UnitTestResult(UnitTestStatus.Success));
         results.Setup(r => r.GetResult(Failed, Session)).Returns(new UnitTestResult(UnitTestStatus.Failed));
         results.Setup(r => r.GetResult(Outdated, Session)).Returns(new UnitTestResult(UnitTestStatus.Success, true));
@@ -152,6 +169,7 @@ namespace JetBrains.dotCover.Vs.Presentation.Tests
       public IUnitTestElement Failed { get; }
       public IUnitTestElement Outdated { get; }
       public Signal<UnitTestResultEventArgs> ResultUpdated { get; } = new Signal<UnitTestResultEventArgs>();
+      public Mock<IUnitTestResultManager> Results { get; } = new Mock<IUnitTestResultManager>();
 
       /// <summary>Lets the framework find the tests, and opens the session once the indicator is shown and the keeper's
       /// routine waits for the sessions' changes.</summary>
