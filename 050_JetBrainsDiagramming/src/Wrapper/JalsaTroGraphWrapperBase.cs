@@ -268,9 +268,11 @@ namespace JetBrains.Diagramming.Wrapper {
             break;
           }
         }
+      }
 
-        // The edge is created only when both endpoints are already mapped. An edge listed before
-        // its endpoint node in NewElements is skipped by CreateEdge.
+      // Edges are created in a second pass, so both endpoints of a new edge are mapped when
+      // CreateEdge runs.
+      foreach (var content in graphDiff.NewElements) {
         switch (content) {
           case IDiagramGraphEdge edge:
             CreateEdge(edge);
@@ -1256,8 +1258,8 @@ namespace JetBrains.Diagramming.Wrapper {
           return;
         }
 
-        // The edge step runs first. It clears myHoveredModelItem when the previous item was an
-        // edge, then the node step may set it again for a newly hovered node.
+        // The edge step runs first. It clears myHoveredModelItem while it still points to the
+        // previous edge, then the node step may set it again for a newly hovered node.
         ProcessEdgeHover(args);
         ProcessNodeHover(args);
         GraphControl.Invalidate();
@@ -1282,7 +1284,8 @@ namespace JetBrains.Diagramming.Wrapper {
       // was removed meanwhile is skipped.
       switch (args.OldItem) {
         case IEdge oldEdgeData:
-          myHoveredModelItem = null;
+          if (myHoveredModelItem == oldEdgeData)
+            myHoveredModelItem = null;
           if (!GraphControl.Graph.Contains(oldEdgeData)) {
             return;
           }
@@ -1404,10 +1407,11 @@ namespace JetBrains.Diagramming.Wrapper {
         ige.OutputFormat = "image/png";
         ige.Background = GraphControl.Background ?? Brushes.WhiteSmoke;
         contextConfigurator.Scale = 1;
-        var outStream = new FileStream(path.FullPath, FileMode.Create, FileAccess.Write);
-        ige.Export(GraphControl, outStream);
-        outStream.Flush();
-        outStream.Close();
+        using (var outStream = new FileStream(path.FullPath, FileMode.Create, FileAccess.Write)) {
+          ige.Export(GraphControl, outStream);
+          outStream.Flush();
+          outStream.Close();
+        }
       }
       finally {
         var graphRegular = GraphControl.Graph.NodeLabels.Concat(GraphControl.Graph.EdgeLabels).ToList();
@@ -1852,7 +1856,7 @@ namespace JetBrains.Diagramming.Wrapper {
 
       myIncrementalNodes = elements;
 
-      RefreshLayoutAll();
+      RefreshLayoutIncremental();
     }
 
     protected virtual void LayoutIncrementalInternal() {
