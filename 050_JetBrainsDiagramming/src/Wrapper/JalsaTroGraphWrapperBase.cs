@@ -793,8 +793,7 @@ namespace JetBrains.Diagramming.Wrapper {
 
       NewNodeLabelStyle =
         new SimpleLabelStyle(
-          new Typeface(new Font(FamilyName,
-            30, FontStyle.Bold).Name),
+          new Typeface(GetFontName(30, FontStyle.Bold)),
           30, newLabelColor);
       var removedLabelColor = new SolidColorBrush(Color.FromRgb(152, 84, 84));
       if (!myIsDarkTheme)
@@ -803,8 +802,15 @@ namespace JetBrains.Diagramming.Wrapper {
         removedLabelColor = new SolidColorBrush(Color.FromRgb(255, 255, 255));
 
 
-      RemovedNodeLabelStyle = new SimpleLabelStyle(new Typeface(new Font(FamilyName,
-        30, FontStyle.Bold).Name), 30, removedLabelColor);
+      RemovedNodeLabelStyle = new SimpleLabelStyle(new Typeface(GetFontName(30, FontStyle.Bold)), 30, removedLabelColor);
+    }
+
+    /// <summary>
+    /// Resolves the name of FamilyName's font; the font itself is disposed at once.
+    /// </summary>
+    private string GetFontName(float size, FontStyle style = FontStyle.Regular) {
+      using (var font = new Font(FamilyName, size, style))
+        return font.Name;
     }
 
     protected virtual void InitializeLabelsStyle() {
@@ -813,28 +819,24 @@ namespace JetBrains.Diagramming.Wrapper {
         : new SolidColorBrush(Color.FromRgb(0, 0, 0));
 
       ItemNodeLabelStyle =
-        new SimpleLabelStyle(new Typeface(new Font(FamilyName,
-          30, FontStyle.Bold).Name),
+        new SimpleLabelStyle(new Typeface(GetFontName(30, FontStyle.Bold)),
           30, lightTextColor);
       GroupNodeLabelStyle =
-        new SimpleLabelStyle(new Typeface(new Font(FamilyName, 40)
-          .Name), 40,
+        new SimpleLabelStyle(new Typeface(GetFontName(40)), 40,
           Brushes.DimGray);
 
       var highlightedTextColor = !myIsDarkTheme
         ? new SolidColorBrush(Color.FromRgb(255, 255, 255))
         : new SolidColorBrush(Color.FromRgb(0, 0, 0));
       HighlightedNodeLabelStyle =
-        new SimpleLabelStyle(new Typeface(new Font(FamilyName, 30)
-          .Name), 30,
+        new SimpleLabelStyle(new Typeface(GetFontName(30)), 30,
           highlightedTextColor);
 
       var highlightedNewTextColor = !myIsDarkTheme
         ? new SolidColorBrush(Color.FromRgb(255, 255, 255))
         : new SolidColorBrush(Color.FromRgb(0, 0, 0));
       HighlightedNewNodeLabelStyle =
-        new SimpleLabelStyle(new Typeface(new Font(FamilyName, 30)
-          .Name), 30,
+        new SimpleLabelStyle(new Typeface(GetFontName(30)), 30,
           highlightedNewTextColor);
 
 
@@ -842,15 +844,14 @@ namespace JetBrains.Diagramming.Wrapper {
         ? new SolidColorBrush(Color.FromRgb(255, 255, 255))
         : new SolidColorBrush(Color.FromRgb(0, 0, 0));
       HighlightedRemovedNodeLabelStyle =
-        new SimpleLabelStyle(new Typeface(new Font(FamilyName, 30)
-          .Name), 30,
+        new SimpleLabelStyle(new Typeface(GetFontName(30)), 30,
           highlightedRemovedTextColor);
 
 
       var darkFadedNodeTextColor = !myIsDarkTheme
         ? new SolidColorBrush(Color.FromRgb(76, 76, 76))
         : new SolidColorBrush(Color.FromRgb(127, 127, 127));
-      FadedNodeLabelStyle = new SimpleLabelStyle(new Typeface(new Font(FamilyName, 30).Name), 30,
+      FadedNodeLabelStyle = new SimpleLabelStyle(new Typeface(GetFontName(30)), 30,
         darkFadedNodeTextColor);
 
       var addColor = !myIsDarkTheme
@@ -858,7 +859,7 @@ namespace JetBrains.Diagramming.Wrapper {
         : new SolidColorBrush(Color.FromRgb(93, 132, 93));
       FadedNewNodeLabelStyle =
         new SimpleLabelStyle(
-          new Typeface(new Font(FamilyName, 30).Name),
+          new Typeface(GetFontName(30)),
           30,
           addColor);
 
@@ -868,7 +869,7 @@ namespace JetBrains.Diagramming.Wrapper {
 
       FadedRemovedNodeLabelStyle =
         new SimpleLabelStyle(
-          new Typeface(new Font(FamilyName, 30).Name),
+          new Typeface(GetFontName(30)),
           30,
           removeColor);
     }
