@@ -34,7 +34,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Actions
           numEdges++;
       }
       // With several links selected the wording changes to the plural.
-      if (numEdges > 1) presentation.Description = "Show Only Sources And Targets";
+      if (numEdges > 1) presentation.Text = "Show Only Sources And Targets";
 
       return true;
     }
