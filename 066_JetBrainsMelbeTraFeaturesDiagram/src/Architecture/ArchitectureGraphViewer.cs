@@ -72,17 +72,16 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture
             // The descriptor lifetime is nested in the solution lifetime, so closing the solution
             // also ends it.
             var descriptorLifetimeDefinition = Lifetime.Define( solution.GetLifetime( ), "ArchitectureGraphDescriptor" );
-            var architectureWrapper = CreateArchitectureWrapper( new ArchitectureViewModelGraph( solution, persistentGraph, true, false ), solution.GetLifetime( ), solution );
+            var architectureWrapper = CreateArchitectureWrapper( new ArchitectureViewModelGraph( solution, persistentGraph, true, false ), descriptorLifetimeDefinition.Lifetime, solution );
             var actionManager = Shell.Instance.GetComponent<IActionManager>();
             var descriptor = CreateGraphDescriptor( solution, persistentGraph, actionManager, architectureWrapper, descriptorLifetimeDefinition );
             var gridControl = new ArchitectureGrid( );
-            var toolBoxView = new ArchitectureToolBoxPanelWPF(descriptor.ToolboxDescriptor, solution.GetLifetime(), Shell.Instance.GetComponent<IUIApplication>(), Shell.Instance.GetComponent<IActionBarManager>());
+            var toolBoxView = new ArchitectureToolBoxPanelWPF(descriptor.ToolboxDescriptor, descriptorLifetimeDefinition.Lifetime, Shell.Instance.GetComponent<IUIApplication>(), Shell.Instance.GetComponent<IActionBarManager>());
             var wrappedToolBoxView = new EitherControl( toolBoxView );
             gridControl.Toolbox.Children.Add( ( UIElement )wrappedToolBoxView );
             gridControl.GraphControlContainer.Children.Add( ( UIElement )architectureWrapper.WindowControl );
-            // The graph control is detached from the grid when the solution closes, which may be
-            // later than when the tab closes.
-            solution.GetLifetime( ).AddAction( ( ) => gridControl.GraphControlContainer.Children.Clear( ) );
+            // The graph control is detached from the grid when the tab or the solution closes.
+            descriptorLifetimeDefinition.Lifetime.AddAction( ( ) => gridControl.GraphControlContainer.Children.Clear( ) );
             // These rules expose the toolbox descriptor and the graph descriptor through the
             // grid's data context, so actions invoked inside the tab can find them.
             gridControl.PushHandler( descriptorLifetimeDefinition.Lifetime, GetDataRulesEventArgs.GetDataRulesEvent, new GetDataRulesEventArgs.GetDataRulesEventHandler( ( sender, args ) => args.DataRules.AddRule( "ArchitectureToolBoxDescriptor", ArchitectureToolboxDescriptor, dataContext => descriptor.ToolboxDescriptor ) ), false );
