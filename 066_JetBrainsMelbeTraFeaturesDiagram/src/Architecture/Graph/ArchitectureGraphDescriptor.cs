@@ -482,8 +482,8 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Graph
     }
 
     /// <summary>
-    /// Keeps only the projects at either end of the selected edges. A source node that does not
-    /// resolve to a project fails the assertion, while an unresolved target is skipped.
+    /// Keeps only the projects at either end of the selected edges. A source or target node that
+    /// does not resolve to a project is skipped.
     /// </summary>
     public void ShowOnlySourcesAndTargetsOfSelectedEdges(ISolution solution)
     {
@@ -497,8 +497,8 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Graph
         if (source != null)
         {
           var elementSource = source.GetElement(solution) as IProject;
-          Assertion.AssertNotNull(elementSource, "project");
-          elementsToRemain.Add(elementSource);
+          if (elementSource != null)
+            elementsToRemain.Add(elementSource);
         }
         
         var target = reference.Target as IArchitectureProjectNode;
