@@ -18,8 +18,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
       }
       catch (System.Exception e)
       {
-        // Only the inner exception is logged, which is null when the thrown exception has none.
-        Logger.LogMessage("Exception occurred while reparenting, {0}", e.InnerException);
+        Logger.LogMessage("Exception occurred while reparenting, {0}", e);
       }
     }
   }
