@@ -67,9 +67,9 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams.Graph.Impl
 
     public bool IsPsiValid()
     {
-      // Each use of DeclaredElement re-resolves under the lock, so the two reads may see different
-      // results.
-      return DeclaredElement!=null && DeclaredElement.IsValid();
+      // DeclaredElement re-resolves under the lock, so it is read once and that result is checked.
+      var declaredElement = DeclaredElement;
+      return declaredElement!=null && declaredElement.IsValid();
     }
 
     public IModule ContainingModule
