@@ -88,9 +88,9 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams
           var typeElementSourceFile = typeElement.GetSingleOrDefaultSourceFile();
           sourceNode = myNodesFactory.CreateAndAddNode(typeElement, graph, typeElementSourceFile);
         }
-        // A node may still be null here when the element is invalid and had no node; the assertion
-        // further down then fails.
-        sourceNodes.Add(sourceNode);
+        // An invalid element that had no node gets none and is left out of the source list.
+        if (sourceNode != null)
+          sourceNodes.Add(sourceNode);
       }
 
       //remove nodes
