@@ -121,10 +121,15 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
                                                                                 });
       }
 
-      if (typesDependenciesGraph == null) return null;
+      if (typesDependenciesGraph == null)
+      {
+        definition.Terminate();
+        return null;
+      }
 
       if (typesDependenciesGraph.Nodes.IsEmpty())
       {
+        definition.Terminate();
         // An empty result is reported to the user instead of opening an empty diagram.
         MessageBox.ShowInfo("No Usages were found", "");
         return null;
@@ -184,6 +189,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
       }
       if (typesDependenciesGraph == null)
       {
+        definition.Terminate();
         return null;
       }
       // Forces a full collection after the large build, before the diagram is created.
