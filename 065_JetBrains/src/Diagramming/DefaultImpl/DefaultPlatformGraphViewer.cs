@@ -68,7 +68,7 @@ namespace JetBrains.Diagramming.DefaultImpl
       });
       // Layout runs once here so the returned control already shows positioned nodes.
       descriptor.JalsaTroWrapper.RefreshLayoutAll();
-      return graphWrapper.GraphControl;
+      return graphWrapper.WindowControl;
     }
 
     /// <summary>
