@@ -53,6 +53,9 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Actions {
         persistentGraph = graphPersistence.ReadGraphFromXml(doc);
       });
 
+      if (persistentGraph == null)
+        return;
+
       var solution = context.GetData(ProjectModelDataConstants.SOLUTION).NotNull("so");
 
       // The snapshot must be bound to the live solution before opening, so that its saved nodes
