@@ -5,16 +5,15 @@ using JetBrains.Util;
 namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams.Graph.Impl
 {
   /// <summary>
-  /// AbstractClass has a misspelled name, and Interface and StaticClass share the name
-  /// "SealedClass", so comparisons by name cannot tell them apart.
+  /// AbstractClass has a misspelled name.
   /// </summary>
   public class DeclaredElementNodeType : EnumPattern
   {
     public static DeclaredElementNodeType AbstractClass = new DeclaredElementNodeType("AbsractClass");
     public static DeclaredElementNodeType Class = new DeclaredElementNodeType("Class");
     public static DeclaredElementNodeType SealedClass = new DeclaredElementNodeType("SealedClass");
-    public static DeclaredElementNodeType Interface = new DeclaredElementNodeType("SealedClass");
-    public static DeclaredElementNodeType StaticClass = new DeclaredElementNodeType("SealedClass");
+    public static DeclaredElementNodeType Interface = new DeclaredElementNodeType("Interface");
+    public static DeclaredElementNodeType StaticClass = new DeclaredElementNodeType("StaticClass");
 
     public DeclaredElementNodeType([NotNull] string name) : base(name)
     {
