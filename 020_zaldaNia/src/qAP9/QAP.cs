@@ -8,10 +8,8 @@ namespace qAP9
 	{
 		private Rqsg heap;
 		private Rqsg.iqsX[] handles;
-		private zaldaNia.Algorithms.Graph graph;
 		public WqaV(zaldaNia.Algorithms.Graph graph)
 		{
-			this.graph = graph;
 			heap = new Rqsg(graph.yAmf());
 			handles = new Rqsg.iqsX[graph.yAmf()];
 		}

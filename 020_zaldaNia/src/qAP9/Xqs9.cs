@@ -16,11 +16,8 @@ namespace qAP9
 		/// </summary>
 		private nqsO[] handles;
 
-		private zaldaNia.Algorithms.Graph graph;
-
 		public Xqs9(zaldaNia.Algorithms.Graph g)
 		{
-			graph = g;
 			queue = new nqsj(g.yAmf());
 			handles = new nqsO[g.yAmf()];
 		}

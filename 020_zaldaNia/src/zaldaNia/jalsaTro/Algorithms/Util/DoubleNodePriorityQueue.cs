@@ -8,11 +8,8 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 	{
 		private DoubleHeap heap;
 		private DoubleHeapNode[] heapNodes;
-		private Graph graph;
-
 		public DoubleNodePriorityQueue(Graph graph)
 		{
-			this.graph = graph;
 			// Sized for the current node count; heapNodes grows when a node with a higher index is
 			// added.
 			this.heap = new DoubleHeap(graph.NodeCount);
