@@ -100,7 +100,7 @@ namespace JetBrains.Platform.UIInteractive.Ide.Controls
     private IPopupWindowContext CreatePopupWindowContext(Lifetime myLifetime, IShellLocks myShellLocks, 
       [NotNull] ITextControl textControl, BeBalloon balloon)
     {
-      // Uses the last focused editor; the popup is anchored at its caret.
+      // The popup is anchored at the given editor's caret.
       var provider = textControl.PopupWindowContextFactory.CreatePopupWindowContext(myLifetime).
         OverrideLayouter(myLifetime, lifetimeLayouter =>
         {

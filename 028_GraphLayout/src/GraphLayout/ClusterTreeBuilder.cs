@@ -261,8 +261,6 @@ namespace GraphLayout
 		public ClusterTreeBuilder()
 		{
 			ClusterMode = ClusterMode2.Structural;
-			// The DefaultValue attribute on SkipIsolatedNodes says false, and a new instance
-			// starts with false.
 			SkipIsolatedNodes = false;
 			SelfLoopPolicy = SelfLoopPolicy2.Ignore;
 			MinClusterSize = 5;
