@@ -572,13 +572,7 @@ namespace zaldaNia.Canvas
 				CanvasObjectNode compCore = (CanvasObjectNode)reference;
 				if (compCore.group == null)
 					throw new InvalidOperationException("Cannot insert before root group.");
-				if (compCore.tree != tree)
-					throw new InvalidOperationException("ICanvasObject not part of this CanvasObjectTree!");
-				for (ICanvasObjectGroup g = compCore.group; g != null; g = g.Group)
-				{
-					if (g == this)
-						throw new InvalidOperationException("Cannot make this item a child of itself!");
-				}
+				CheckMoveNextTo(compCore);
 
 				ICanvasObjectGroup oldgroup = Group;
 				// Old group and predecessor are read before Detach clears them, for the Moved
@@ -601,13 +595,7 @@ namespace zaldaNia.Canvas
 				CanvasObjectNode compCore = (CanvasObjectNode)reference;
 				if (compCore.group == null)
 					throw new InvalidOperationException("Cannot insert after root group.");
-				if (compCore.tree != tree)
-					throw new InvalidOperationException("ICanvasObject not part of this CanvasObjectTree!");
-				for (ICanvasObjectGroup g = compCore.group; g != null; g = g.Group)
-				{
-					if (g == this)
-						throw new InvalidOperationException("Cannot make this item a child of itself!");
-				}
+				CheckMoveNextTo(compCore);
 
 				ICanvasObjectGroup oldgroup = Group;
 				ICanvasObject prev = Previous;
@@ -617,6 +605,19 @@ namespace zaldaNia.Canvas
 
 				tree.fireCanvasObjectMoved(this, oldgroup, prev);
 				return this;
+			}
+
+			// The reference must belong to this tree and must not lie inside this node's
+			// subtree, because moving next to it would make this node its own ancestor.
+			private void CheckMoveNextTo(CanvasObjectNode reference)
+			{
+				if (reference.tree != tree)
+					throw new InvalidOperationException("ICanvasObject not part of this CanvasObjectTree!");
+				for (ICanvasObjectGroup g = reference.group; g != null; g = g.Group)
+				{
+					if (g == this)
+						throw new InvalidOperationException("Cannot make this item a child of itself!");
+				}
 			}
 
 			/// <summary>
