@@ -393,12 +393,10 @@ namespace zaldaNia.Graph.LabelModels
 
 			public ILabelModel Model => owner;
 
-			public bool SupportsModel(ILabel label)
+			public bool Supports(ILabel label)
 			{
 				return label.Owner is INode;
 			}
-
-			public bool Supports(ILabel label) => SupportsModel(label);
 
 			// Parameters are immutable, so a clone can be the same object.
 			public object Clone()

@@ -337,9 +337,7 @@ namespace zaldaNia.Graph.LabelModels
       public ILabelModel Model => (ILabelModel) this.owner;
 
       // Only edge labels are valid. GetGeometry would fail for any other owner.
-      public bool SupportsModel(ILabel label) => label.Owner is IEdge;
-
-      public bool Supports(ILabel label) => this.SupportsModel(label);
+      public bool Supports(ILabel label) => label.Owner is IEdge;
 
       public object Clone() => (object) this;
 

@@ -90,9 +90,7 @@ namespace zaldaNia.Graph.LabelModels
       /// <summary>
       /// Only node labels are valid, matching the node owner that GetGeometry needs.
       /// </summary>
-      public bool SupportsModel(ILabel label) => label.Owner is INode;
-
-      public bool Supports(ILabel label) => this.SupportsModel(label);
+      public bool Supports(ILabel label) => label.Owner is INode;
 
       public bool ShouldSerialize(IModelParameterDecorator context, object container) => true;
 
