@@ -73,24 +73,24 @@ namespace zaldaNia.Canvas.Input
                 // thread replaced the field between the read and the write. Delegate.Combine
                 // ignores a null value, so adding null leaves the list unchanged.
                 EventHandler<ClickEventArgs> handler = clicked;
-                EventHandler<ClickEventArgs> newHandler;
+                EventHandler<ClickEventArgs> previous;
                 do
                 {
-                    newHandler = handler;
-                    handler = System.Threading.Interlocked.CompareExchange<EventHandler<ClickEventArgs>>(ref clicked, (EventHandler<ClickEventArgs>)Delegate.Combine(newHandler, value), newHandler);
-                } while (ReferenceEquals(handler, newHandler) == false);
+                    previous = handler;
+                    handler = System.Threading.Interlocked.CompareExchange<EventHandler<ClickEventArgs>>(ref clicked, (EventHandler<ClickEventArgs>)Delegate.Combine(previous, value), previous);
+                } while (ReferenceEquals(handler, previous) == false);
             }
             remove
             {
                 // Same retry loop as add. Delegate.Remove drops only the last occurrence of the
                 // value and returns the list unchanged if the value is not present.
                 EventHandler<ClickEventArgs> handler = clicked;
-                EventHandler<ClickEventArgs> newHandler;
+                EventHandler<ClickEventArgs> previous;
                 do
                 {
-                    newHandler = handler;
-                    handler = System.Threading.Interlocked.CompareExchange<EventHandler<ClickEventArgs>>(ref clicked, (EventHandler<ClickEventArgs>)Delegate.Remove(newHandler, value), newHandler);
-                } while (ReferenceEquals(handler, newHandler) == false);
+                    previous = handler;
+                    handler = System.Threading.Interlocked.CompareExchange<EventHandler<ClickEventArgs>>(ref clicked, (EventHandler<ClickEventArgs>)Delegate.Remove(previous, value), previous);
+                } while (ReferenceEquals(handler, previous) == false);
             }
         }
 
@@ -103,22 +103,22 @@ namespace zaldaNia.Canvas.Input
             add
             {
                 EventHandler<ClickEventArgs> handler = doubleClicked;
-                EventHandler<ClickEventArgs> newHandler;
+                EventHandler<ClickEventArgs> previous;
                 do
                 {
-                    newHandler = handler;
-                    handler = System.Threading.Interlocked.CompareExchange<EventHandler<ClickEventArgs>>(ref doubleClicked, (EventHandler<ClickEventArgs>)Delegate.Combine(newHandler, value), newHandler);
-                } while (ReferenceEquals(handler, newHandler) == false);
+                    previous = handler;
+                    handler = System.Threading.Interlocked.CompareExchange<EventHandler<ClickEventArgs>>(ref doubleClicked, (EventHandler<ClickEventArgs>)Delegate.Combine(previous, value), previous);
+                } while (ReferenceEquals(handler, previous) == false);
             }
             remove
             {
                 EventHandler<ClickEventArgs> handler = doubleClicked;
-                EventHandler<ClickEventArgs> newHandler;
+                EventHandler<ClickEventArgs> previous;
                 do
                 {
-                    newHandler = handler;
-                    handler = System.Threading.Interlocked.CompareExchange<EventHandler<ClickEventArgs>>(ref doubleClicked, (EventHandler<ClickEventArgs>)Delegate.Remove(newHandler, value), newHandler);
-                } while (ReferenceEquals(handler, newHandler) == false);
+                    previous = handler;
+                    handler = System.Threading.Interlocked.CompareExchange<EventHandler<ClickEventArgs>>(ref doubleClicked, (EventHandler<ClickEventArgs>)Delegate.Remove(previous, value), previous);
+                } while (ReferenceEquals(handler, previous) == false);
             }
         }
 

@@ -3580,27 +3580,15 @@ namespace zaldaNia.Controls.Input
 				var provider = item.Lookup<IReshapeHandleProvider>();
 				if (provider != null) {
 					HandlePositions available = provider.GetAvailableHandles(inputMode.InputModeContext);
-					int count = 0;
-					// This counts the positions listed in HandleOrder that are set in the mask to
-					// size the array. The loop below then fills a slot for each of them.
-					for (int i = 0; i < HandleOrder.Length; i++) {
-						HandlePositions position = HandleOrder[i];
+					// One handle per position listed in HandleOrder that is set in the mask.
+					var handleList = new List<IHandle>(HandleOrder.Length);
+					foreach (HandlePositions position in HandleOrder) {
 						if ((available & position) == position) {
-							count++;
+							IHandle handle = provider.GetHandle(inputMode.InputModeContext, position);
+							handleList.Add(CreateHandle(position, handle));
 						}
 					}
-					handles = new IHandle[count];
-					if (count > 0) {
-						// The counter is reused as the write index into the array it just sized.
-						count = 0;
-						for (int i = 0; i < HandleOrder.Length; i++) {
-							HandlePositions position = HandleOrder[i];
-							if ((available & position) == position) {
-								IHandle handle = provider.GetHandle(inputMode.InputModeContext, position);
-								handles[count++] = CreateHandle(position, handle);
-							}
-						}
-					}
+					handles = handleList.ToArray();
 				}
 				// A provider-less item still goes through SetHandles, with null, so any handles it
 				// had before are replaced.
