@@ -397,13 +397,14 @@ namespace zxGs
 
         public virtual RectD GetBounds(CanvasContext context)
         {
-            // The path's own bounds, given in unit space, are mapped through hitBounds. With a
-            // letterboxed fit the result can be narrower than the node layout.
+            // Without a path the node layout is the bounds.
             if (path == null)
             {
                 var layout = Layout;
                 return new RectD(layout.X, layout.Y, layout.Width, layout.Height);
             }
+            // The path's own bounds, given in unit space, are mapped through hitBounds. With a
+            // letterboxed fit the result can be narrower than the node layout.
             var rect = path.gxdp();
             var p0 = rect.TopLeft;
             p0 = hitBounds.Transform(p0);

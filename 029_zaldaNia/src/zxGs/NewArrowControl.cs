@@ -1,5 +1,6 @@
 namespace zxGs;
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using zaldaNia.Controls;
@@ -40,16 +41,8 @@ public class NewArrowControl : Panel
 
   protected override Size ArrangeOverride(Size arrangeSize)
   {
-    ArrowControl? ach = null;
     // The first ArrowControl child is used as the arrow; other children are never arranged.
-    foreach (var child in Children)
-    {
-      ach = child as ArrowControl;
-      if (ach != null)
-      {
-        break;
-      }
-    }
+    ArrowControl? ach = Children.OfType<ArrowControl>().FirstOrDefault();
     if (ach == null)
     {
       ach = new ArrowControl();

@@ -915,9 +915,14 @@ namespace zaldaNia.jalsaTro.UI.DataBinding
         void UpdateEdges(IEnumerable edgesEnum, object businessObject, bool incoming)
         {
             INode node = GetNode(businessObject);
+            // A null edge collection creates no edges and gets no view.
+            if (edgesEnum == null)
+            {
+                return;
+            }
             // With dynamic updates, each node's edge collection gets its own view and handler, so
             // later adds, removes and resets of that collection update the graph.
-            if (DynamicUpdates && edgesEnum != null)
+            if (DynamicUpdates)
             {
                 ICollectionView notifyingCollection = CreateCollectionView(edgesEnum);
                 // The handler is held in an array so the anonymous method can refer to itself and
@@ -971,13 +976,9 @@ namespace zaldaNia.jalsaTro.UI.DataBinding
                     };
                 notifyingCollection.CollectionChanged += handlers[0];
             }
-            // A null edge collection creates no edges and gets no view.
-            if (edgesEnum != null)
+            foreach (object edge in edgesEnum)
             {
-                foreach (object edge in edgesEnum)
-                {
-                    UpdateEdge(node, edge, incoming);
-                }
+                UpdateEdge(node, edge, incoming);
             }
         }
 

@@ -545,7 +545,11 @@ namespace zaldaNia.jalsaTro.UI.DataBinding
     private void ObserveRelated(object businessObject, IEnumerable related, bool incoming)
     {
       var node = GetNodeFor(businessObject);
-      if (DynamicUpdates && related != null)
+      if (related == null)
+      {
+        return;
+      }
+      if (DynamicUpdates)
       {
         ICollectionView view = CreateCollectionView(related);
         NotifyCollectionChangedEventHandler[] handlerHolder = new NotifyCollectionChangedEventHandler[1];
@@ -601,12 +605,9 @@ namespace zaldaNia.jalsaTro.UI.DataBinding
         view.CollectionChanged += handlerHolder[0];
       }
       // The current contents are related right away, whether or not changes are observed.
-      if (related != null)
+      foreach (var relatedObject in related)
       {
-        foreach (var relatedObject in related)
-        {
-          RelateNode(node, relatedObject, incoming);
-        }
+        RelateNode(node, relatedObject, incoming);
       }
     }
 

@@ -1,6 +1,7 @@
 namespace zaldaNia.jalsaTro.UI.Drawing
 {
     using System;
+    using System.Linq;
     using System.Windows;
     using System.Windows.Controls;
     using zaldaNia.jalsaTro.UI.Model;
@@ -53,16 +54,8 @@ namespace zaldaNia.jalsaTro.UI.Drawing
         /// <returns>Size of arranged control.</returns>
         protected override Size ArrangeOverride(Size arrangeBounds)
         {
-            ArrowControl arrowControl = null;
             // The first ArrowControl child is used; other children are left unarranged.
-            foreach (var child in Children)
-            {
-                arrowControl = child as ArrowControl;
-                if (arrowControl != null)
-                {
-                    break;
-                }
-            }
+            ArrowControl arrowControl = Children.OfType<ArrowControl>().FirstOrDefault();
             if (arrowControl == null)
             {
                 arrowControl = new ArrowControl();

@@ -371,11 +371,9 @@ namespace zaldaNia.jalsaTro.UI.Input {
       // The old graph is the explicit graph, else the one from the context, else null when there
       // is no context.
       IGraph oldGraph = graph ?? (InputModeContext != null ? InputModeContext.Get<IGraph>() : null);
+      graph = newGraph;
       if(oldGraph != newGraph) {
-        graph = newGraph;
         OnGraphChanged( oldGraph, newGraph );
-      } else {
-        graph = newGraph;
       }
     }
 

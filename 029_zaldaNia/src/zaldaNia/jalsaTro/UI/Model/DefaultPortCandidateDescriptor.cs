@@ -323,7 +323,7 @@ namespace zaldaNia.jalsaTro.UI.Model
       // gives max(30,3)/2 = 15 world units. The rectangle is a square of width d centred on the
       // location, like the visibility test.
       var d = Math.Max(30, effectiveSize)/ctx.Zoom;
-      return new RectD(location.X - d * 0.5, location.Y - d * 0.5, d, d);
+      return RectD.FromCenter(location.ToPointD(), new SizeD(d, d));
     }
     
     bool IHitTestable.IsHit(PointD p, ICanvasContext ctx)
@@ -342,7 +342,7 @@ namespace zaldaNia.jalsaTro.UI.Model
       // One extra view unit of margin. For example, at zoom 2 the value is (30+1)/2, which with
       // integer s is integer division and gives 15.
       double d = ((s + 1) / ctx.Zoom);
-      return clip.Intersects(new RectD(location.X - d * 0.5, location.Y - d * 0.5, d, d));
+      return clip.Intersects(RectD.FromCenter(location.ToPointD(), new SizeD(d, d)));
     }
 
     /// <summary>
