@@ -280,14 +280,13 @@ namespace zxGs
         {
             return delegate(xV8z transition)
             {
-                DispatcherTimer timer;
                 // Restarting an existing id stops its timer and replaces it with a new one, so at
                 // most one timer per id is pending in the dictionary.
-                if (timers.ContainsKey(timerId))
+                if (timers.TryGetValue(timerId, out DispatcherTimer previous))
                 {
-                    timers[timerId].Stop();
+                    previous.Stop();
                 }
-                timer = new DispatcherTimer
+                DispatcherTimer timer = new DispatcherTimer
                 {
                     Interval = delay
                 };

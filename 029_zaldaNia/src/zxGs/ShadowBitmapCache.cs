@@ -23,19 +23,14 @@ namespace zxGs
 
         internal S34r K34f(double thickness)
         {
-            S34r shadow;
             // Thickness above 16 maps to 16. Other values round half to even, so 2.5 and 1.6 both
             // give key 2.
             int roundedThickness = (thickness > 16.0) ? 16 : ((int)Math.Round(thickness));
-            object target = cache.ContainsKey(roundedThickness) ? cache[roundedThickness].Target : null;
-            if (target == null)
+            S34r shadow = cache.TryGetValue(roundedThickness, out WeakReference entry) ? entry.Target as S34r : null;
+            if (shadow == null)
             {
                 shadow = new S34r(roundedThickness);
                 cache[roundedThickness] = new WeakReference(shadow);
-            }
-            else
-            {
-                shadow = (target as S34r);
             }
             requestCount++;
             PruneCache();

@@ -548,19 +548,6 @@ namespace zxGs
             Dictionary<object, Property> properties;
             lock (propertiesByType)
             {
-                propertiesByType.TryGetValue(type, out properties);
-            }
-            if (properties != null)
-            {
-                bool contained;
-                lock (properties)
-                {
-                    contained = properties.ContainsKey(value);
-                }
-                return contained;
-            }
-            lock (propertiesByType)
-            {
                 if (!propertiesByType.TryGetValue(type, out properties))
                 {
                     properties = CollectProperties(type);

@@ -584,7 +584,7 @@ namespace zxGs
                   if ((visited.Add(reference.Value) == false)) {
                       return null;
                   }
-                  definition = FindDefinition(reference.Value, false);
+                  definitions.TryGetValue(reference.Value, out definition);
                   System.Xml.Linq.XElement target = (definition as System.Xml.Linq.XElement);
                   reference = ((target != null) ? target.Attribute("refid") : null);
               }
