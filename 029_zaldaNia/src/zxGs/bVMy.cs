@@ -32,6 +32,7 @@ namespace zxGs
             public LongPressTimer(TimeSpan interval)
             {
                 base.Interval = interval;
+                base.Tick += new EventHandler(OnTick);
             }
 
             public void Restart()
@@ -40,9 +41,6 @@ namespace zxGs
                 Stop();
                 base.IsEnabled = true;
                 Start();
-                // Tick handler is removed before it is added, so only one subscription exists.
-                base.Tick -= new EventHandler(OnTick);
-                base.Tick += new EventHandler(OnTick);
             }
 
             private void OnTick(object sender, EventArgs args)
