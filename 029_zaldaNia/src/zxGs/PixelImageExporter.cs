@@ -252,22 +252,14 @@ namespace zxGs {
 			transform.Children.Add(an.b052);
 			transform.Children.Add(new TranslateTransform(Configurator.tVb0().Left, Configurator.tVb0().Top));
 			Visual content = canvas.y0lQ(an);
-			// A content visual of type lxAF is reused and gets the clip directly. Any other visual
-			// is wrapped, and the wrapper gets the clip.
-			if (content is lxAF) {
-				lxAF contentContainer = (lxAF)content;
-				contentContainer.Clip = configurator.y06A();
-				contentContainer.Transform = transform;
-				contentContainer.KxTW(scalingMode);
-				contentContainer.KxTc(edgeMode);
-			} else {
-				ContentVisual wrapper = new ContentVisual(content);
-				wrapper.KxTW(scalingMode);
-				wrapper.KxTc(edgeMode);
-				wrapper.Transform = transform;
-				wrapper.Clip = configurator.y06A();
-				content = wrapper;
-			}
+			// A content visual of type lxAF is reused; any other visual is wrapped. Either way
+			// the container gets the clip, the transform and the render options.
+			lxAF contentContainer = content as lxAF ?? new ContentVisual(content);
+			contentContainer.Clip = configurator.y06A();
+			contentContainer.Transform = transform;
+			contentContainer.KxTW(scalingMode);
+			contentContainer.KxTc(edgeMode);
+			content = contentContainer;
 
 			if (System.Windows.FlowDirection.RightToLeft == canvas.FlowDirection) {
 				// Mirrors the output horizontally for right-to-left canvases, x' = PixelWidth - x.

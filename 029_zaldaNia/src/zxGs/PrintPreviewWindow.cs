@@ -56,13 +56,7 @@ namespace zxGs
 
             // If the preview does not fit inside the canvas on either axis, it is centred over the
             // owner window instead, when there is one.
-            if (Owner != null && heig > neww) // Preview is higher than canvas, center to owner control
-            {
-                System.Windows.Point p = Owner.PointToScreen(new System.Windows.Point(0, 0));
-                Top = p.Y + Owner.ActualHeight/2 - heig/2;
-                Left = p.X + Owner.ActualWidth/2 - widt/2;
-            }
-            else if (Owner != null && widt > newh) // Preview is wider than canvas, center to owner control
+            if (Owner != null && (heig > neww || widt > newh)) // Preview is higher or wider than canvas, center to owner control
             {
                 System.Windows.Point p = Owner.PointToScreen(new System.Windows.Point(0, 0));
                 Top = p.Y + Owner.ActualHeight/2 - heig/2;

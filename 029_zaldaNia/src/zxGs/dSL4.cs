@@ -21,11 +21,7 @@ namespace zxGs
 			base.H0HN(context);
 			// The previous value is restored on this path too, so an interrupted gesture cannot
 			// leave the header's value in place.
-			if (valueSwapped)
-			{
-				ogaS = previousValue;
-				valueSwapped = false;
-			}
+			RestorePreviousValue();
 		}
 
 		protected override void i0HQ(vx7n context)
@@ -50,11 +46,7 @@ namespace zxGs
 		protected override void k0H7(vx7n context)
 		{
 			base.k0H7(context);
-			if (valueSwapped)
-			{
-				ogaS = previousValue;
-				valueSwapped = false;
-			}
+			RestorePreviousValue();
 			zaldaNia.Controls.Input.GraphEditorInputMode editorMode = PxaH.TxaJ<zaldaNia.Controls.Input.GraphEditorInputMode>(context.Context);
 			// The editor mode is asked to refresh; the content rectangle is updated directly only
 			// when there is no editor mode.
@@ -65,6 +57,15 @@ namespace zxGs
 			else if (Canvas != null)
 			{
 				Canvas.UpdateContentRect(default(zaldaNia.Geometry.InsetsD), null);
+			}
+		}
+
+		private void RestorePreviousValue()
+		{
+			if (valueSwapped)
+			{
+				ogaS = previousValue;
+				valueSwapped = false;
 			}
 		}
 

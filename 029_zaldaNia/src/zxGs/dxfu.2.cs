@@ -291,7 +291,7 @@ namespace zxGs {
                         // when exact is set. The given curve is passed first, so the t that
                         // comes back is measured along the given curve.
                         double value = DxLw(fromX, fromY, control1X, control1Y, control2X, control2Y, toX, toY, segmentX0, segmentY0, segmentX1, segmentY1, segmentX2, segmentY2, segmentX3, segmentY3, 0.0, 1.0, 10, epsilon);
-                        if (!double.IsNaN(value) && value < double.PositiveInfinity) {
+                        if (value < double.PositiveInfinity) {
                             if (findMinimum ? value < result : value > result) {
                                 result = value;
                             }
@@ -310,7 +310,7 @@ namespace zxGs {
                         double segmentX3 = currentX = GxLi[coordIndex++];
                         double segmentY3 = currentY = GxLi[coordIndex++];
                         double value = DxLw(fromX, fromY, control1X, control1Y, control2X, control2Y, toX, toY, segmentX0, segmentY0, segmentX1, segmentY1, segmentX2, segmentY2, segmentX3, segmentY3, 0.0, 1.0, 10, epsilon);
-                        if (!double.IsNaN(value) && value < double.PositiveInfinity) {
+                        if (value < double.PositiveInfinity) {
                             if (findMinimum ? value < result : value > result) {
                                 result = value;
                             }

@@ -627,10 +627,7 @@ namespace zxGs {
             // still be enumerated and deselected.
             TableRemovedCallback(table);
           }
-          tableToNode.Remove(table);
-          table.A0on(OnStripeRemoved);
-          table.D0rT(OnLabelRemoved);
-          tableReferenceCounts.Remove(table);
+          ReleaseTable(table);
         }
         // The reference count, the table's event subscriptions and the node mappings are all
         // dropped here.
@@ -668,6 +665,12 @@ namespace zxGs {
       if (count > 0) {
         return;
       }
+      ReleaseTable(table);
+    }
+    /// <summary>
+    /// Unsubscribes the table and drops its count entry and node mapping.
+    /// </summary>
+    private void ReleaseTable(WxkL table) {
       // The handlers must be removed before the count entry is dropped, so that a later first
       // selection subscribes again exactly once.
       table.A0on(OnStripeRemoved);
