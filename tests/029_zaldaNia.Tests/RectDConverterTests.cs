@@ -1,5 +1,3 @@
-using System.Globalization;
-using System.Threading;
 using NUnit.Framework;
 using zaldaNia.Canvas.Geometry.Structs;
 using zaldaNia.jalsaTro.GraphML.Xaml;
@@ -12,21 +10,13 @@ namespace zaldaNia.Tests
   public class RectDConverterTests
   {
     [Test]
+    [SetCulture("de-DE")]
     public void ARectangleWrittenUnderACommaCultureReadsBack()
     {
-      CultureInfo culture = Thread.CurrentThread.CurrentCulture;
-      Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
-      try
-      {
-        var serializer = new RectDValueSerializer();
-        string text = serializer.ConvertToString(new RectD(1.5, 2, 3.25, 4), null);
+      var serializer = new RectDValueSerializer();
+      string text = serializer.ConvertToString(new RectD(1.5, 2, 3.25, 4), null);
 
-        Assert.That(serializer.ConvertFromString(text, null), Is.EqualTo(new RectD(1.5, 2, 3.25, 4)));
-      }
-      finally
-      {
-        Thread.CurrentThread.CurrentCulture = culture;
-      }
+      Assert.That(serializer.ConvertFromString(text, null), Is.EqualTo(new RectD(1.5, 2, 3.25, 4)));
     }
   }
 }
