@@ -27,7 +27,6 @@ internal class ProjectionContext : BxAn, rxOl, VxaX
 		ProjectedImageRegion region)
 	{
 		SetCanvas(canvas);
-		// The combined transform is stored as passed in.
 		this.transforms = transforms;
 		SetInverseScaling(inverseScaling);
 		SetInverseTransforms(inverseTransforms);

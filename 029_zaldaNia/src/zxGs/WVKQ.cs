@@ -43,6 +43,8 @@ namespace zxGs {
                 // A null or empty array registers nothing and leaves any earlier entry for the
                 // owner untouched.
                 if ((handles.Length != 0)) {
+                    // A second call for the same owner first removes the earlier entry and its
+                    // handles from entries and targets, so IVKq later removes the current set.
                     this.IVKq(owner);
                     foreach (sxO6 handle in handles) {
                         this.targets.Add(handle);
@@ -54,8 +56,6 @@ namespace zxGs {
                         relayHandles[j] = ((RelayHandle)(handles[j]));
                     }
                     Entry entry = new Entry(relayHandles);
-                    // A second call for the same owner first removes the earlier entry and its
-                    // handles from entries and targets, so IVKq later removes the current set.
                     this.entriesByOwner[owner] = entry;
                     this.entries.Add(entry);
                 }
