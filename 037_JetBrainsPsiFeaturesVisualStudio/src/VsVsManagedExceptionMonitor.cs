@@ -70,10 +70,6 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
               newValue = await PrepareException(lifetime, ourLog, solution, debugProperty, lt);
               ourLog.Info("Exception [HasException={0}, Type={1}, HasInnerExceptions={2}]",
                 newValue != null, newValue?.TypeName, newValue?.HasInnerExceptions);
-              // A newer exception may have ended this lifetime during the awaits, so its result is
-              // dropped to avoid overwriting the newer exception's state.
-              if (lt.IsNotAlive)
-                newValue = null;
             }
             catch (Exception e)
             {
@@ -82,7 +78,8 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
             finally
             {
               // State is published even on failure, so a break always reports the frame, with a
-              // null exception when none could be read.
+              // null exception when none could be read. A newer exception may have ended this
+              // lifetime during the awaits; then nothing is published, so its state is not overwritten.
               if (lt.IsAlive)
               {
                 currentState.Value = new DebugInfo(frame, newValue);

@@ -178,7 +178,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.New
             var lt = projectLifetimeDefinition.Lifetime;
             var pd = new ProjectData(projectLifetimeDefinition);
             myProjectsData[nodeValue] = pd;
-            LifetimeDefinition? viewModelLifetimeDefinition = null;
+            var viewModelLifetimes = new SequentialLifetimes(lt);
 
             nodeValue.ViewModel.Change.Advise(
                 lt,
@@ -191,9 +191,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.New
                         return;
                     }
 
-                    viewModelLifetimeDefinition?.Terminate();
-                    viewModelLifetimeDefinition = Lifetime.Define(lt, "BuilderTreeModel view model lifetime");
-                    var vlt = viewModelLifetimeDefinition.Lifetime;
+                    var vlt = viewModelLifetimes.Next();
 
                     var viewModel = nodeValue.ViewModel.Value;
 
