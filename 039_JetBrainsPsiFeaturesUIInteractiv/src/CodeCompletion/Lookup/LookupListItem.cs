@@ -163,14 +163,14 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.CodeCompletion.Lookup
             // length 2 followed by an equal fragment containing index 5 gives 7.
             int substitutionsAccum = 0;
             var newInd = index;
-            bool inEqualFragment = false;
             foreach (var fragment in diff)
             {
               if (fragment.Type == DiffFragmentType.NotChanged)
               {
                 if (!fragment.RangeOld.Contains(newInd)) continue;
                 newInd += substitutionsAccum;
-                inEqualFragment = true;
+                // Only an index inside an equal fragment is coloured.
+                richText.SetForeColor(matchingColor, newInd, 1);
                 break;
               }
               // We don't need to touch this if any of the parts is insertion part of the diff
@@ -178,9 +178,6 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.CodeCompletion.Lookup
               if (fragment.Type == DiffFragmentType.Inserted)
                 substitutionsAccum += fragment.RangeNew.Length;
             }
-            // If no equal fragment contains the index, it is not coloured.
-            if (inEqualFragment)
-              richText.SetForeColor(matchingColor, newInd, 1);
           }
         }
         else

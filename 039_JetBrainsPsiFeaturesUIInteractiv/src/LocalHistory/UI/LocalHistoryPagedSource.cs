@@ -44,13 +44,10 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory.UI
       return myFilteredHistory.FilteredHistory.Where(a => (string.IsNullOrEmpty(filterText) || a.DisplayName.Text.ToLowerInvariant().Contains(filterText)));
     }
 
-    private int GetItemsCount(IList<ILocalHistoryItem> history = null)
+    private int GetItemsCount()
     {
-      var itemsCount = 0;
-      // With a list given, its count is used as is; otherwise the filtered and text-matched
-      // history is counted.
-      itemsCount = history != null ? history.Count : GetFilteredHistory().Count();
-      return itemsCount;
+      // The filtered and text-matched history is counted.
+      return GetFilteredHistory().Count();
     }
 
     public IProperty<int> ItemCount

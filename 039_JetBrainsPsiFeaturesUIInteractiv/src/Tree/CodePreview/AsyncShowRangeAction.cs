@@ -74,8 +74,6 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.Tree.CodePreview
                         {
                             AddRangeHighlighter(file, range, true);
                         }
-                        // This path goes on to queue Panel.Display, like the fallback
-                        // paths below.
                     }
                     else
                     {

@@ -114,7 +114,6 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory.Providers.Textua
         Diff.Calc(oldLines.Length, newLines.Length, (o, n) => oldLines[o] == newLines[n]).ToArray();
 
       var result = new List<TextDiffFragment>();
-      var onlyBlankLines = true;
       for (var i = 0; i < diffFragments.Length; i++)
       {
         var fragment = diffFragments[i];
@@ -125,8 +124,6 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory.Providers.Textua
 
           var newText = new string[fragment.RangeNew.Length];
           Array.Copy(newLines, fragment.RangeNew.StartOffset, newText, 0, fragment.RangeNew.Length);
-          if (oldText.Concat(newText).Any(line => !string.IsNullOrWhiteSpace(line)))
-            onlyBlankLines = false;
 
           string[] trailingContext;
 
@@ -175,7 +172,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory.Providers.Textua
 
       // When nothing changed, or when empty changes are ignored and only blank lines changed, no
       // item is made and callers get null.
-      if (result.Count == 0 || ignoreEmptyChanges && onlyBlankLines)
+      if (result.Count == 0 || ignoreEmptyChanges && result.All(f => f.OldLines.Concat(f.NewLines).All(string.IsNullOrWhiteSpace)))
         return null;
 
       // Each item gets a fresh GUID and the local time. The reverted flag only picks the subclass,
