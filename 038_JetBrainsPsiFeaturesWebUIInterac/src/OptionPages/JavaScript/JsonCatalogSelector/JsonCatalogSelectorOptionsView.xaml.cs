@@ -64,7 +64,7 @@ namespace JetBrains.PsiFeatures.Web.UIInteractive.OptionPages.JavaScript.JsonCat
           return catalogItemViewModel;
         })
         .ToList();
-      // The next priority starts at the count and is raised past any larger stored priority. For
+      // The next priority starts at the count and is raised past any stored priority not below it. For
       // example, stored priorities 0, 5 and 2 give a count of 3, then 6, so a new source gets 6.
       myNextPriority = infos.Count;
       foreach (var info in infos)

@@ -9,7 +9,7 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.PopupTestsViewer.Views;
 public class AutoSizedGridView : GridView
 {
     /// <summary>
-    /// Internal WPF property read by reflection; it is null if the running WPF lacks it, and then
+    /// Internal WPF property set by reflection; it is null if the running WPF lacks it, and then
     /// PrepareItem throws.
     /// </summary>
     private static readonly PropertyInfo ourDesiredWidthProperty = typeof(GridViewColumn)

@@ -22,7 +22,6 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.SolutionCoverageBrowser
   /// </summary>
   internal class SolutionCoverageBrowserView : DockPanel
   {
-    [NotNull] private readonly Lifetime myLifetime;
     [NotNull] private readonly IActionManager myActionManager;
     [NotNull] private readonly IUIApplication myUIApplication;
 
@@ -39,7 +38,6 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.SolutionCoverageBrowser
       [NotNull] IActionManager actionManager,
       [NotNull] IUIApplication uiApplication)
     {
-      myLifetime = lifetime;
       myActionManager = actionManager;
       myUIApplication = uiApplication;
       var isContentAvailable = presenter.WorkspacePresentation.CreateIsNotNull(lifetime);
