@@ -318,9 +318,8 @@ namespace JetBrains.Diagramming.DefaultImpl
 
       foreach (var itemToAdd in itemsToAdd)
       {
-        if (!currentElements.Contains(itemToAdd))
+        if (currentElements.Add(itemToAdd))
         {
-          currentElements.Add(itemToAdd);
           graphDiff.NewElements.Add(itemToAdd);
           JalsaTroWrapper.ViewModelGraph.AddElement(itemToAdd);
         }

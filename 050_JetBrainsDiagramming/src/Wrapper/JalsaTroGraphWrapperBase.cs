@@ -1410,8 +1410,6 @@ namespace JetBrains.Diagramming.Wrapper {
         contextConfigurator.Scale = 1;
         using (var outStream = new FileStream(path.FullPath, FileMode.Create, FileAccess.Write)) {
           ige.Export(GraphControl, outStream);
-          outStream.Flush();
-          outStream.Close();
         }
       }
       finally {

@@ -1239,8 +1239,6 @@ namespace JetBrains.Diagramming.Wrapper
         using (var stream = new System.IO.FileStream(path.FullPath, FileMode.Create, FileAccess.Write))
         {
           pixelImageExporter.Export(GraphControl, stream);
-          stream.Flush();
-          stream.Close();
         }
       }
       finally

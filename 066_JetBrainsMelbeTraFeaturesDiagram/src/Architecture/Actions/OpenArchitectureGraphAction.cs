@@ -79,11 +79,8 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Actions
       {
         // Reached only when the solution was gone by the time the file was read, since Update
         // needs one.
-        if (persistentGraph != null)
-        {
-          var graphViewer = Shell.Instance.GetComponent<ArchitectureGraphViewer>();
-          graphViewer.Open(persistentGraph);
-        }
+        var graphViewer = Shell.Instance.GetComponent<ArchitectureGraphViewer>();
+        graphViewer.Open(persistentGraph);
       }
     }
   }

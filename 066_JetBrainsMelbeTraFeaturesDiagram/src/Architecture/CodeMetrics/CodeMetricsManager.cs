@@ -119,11 +119,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
 
         private void Finish( MetroBusyIndicatorPresentation busyIndicator, Grid container, TextBox processingProjectLabel, ArchitectureGraphDescriptor descriptor )
         {
-            if( container != null )
-            {
-                container.Children.Remove( busyIndicator );
-                container.Children.Remove( processingProjectLabel );
-            }
+            Interrupted( busyIndicator, container, processingProjectLabel );
             descriptor.ArchitectureJalsaTroWrapper.RefreshStyles( );
         }
 

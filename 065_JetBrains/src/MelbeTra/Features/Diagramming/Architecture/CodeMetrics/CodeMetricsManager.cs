@@ -147,11 +147,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
       TextBox processingProjectLabel,
       ArchitectureGraphDescriptor descriptor)
     {
-      if (container != null)
-      {
-        container.Children.Remove((System.Windows.UIElement) busyIndicator);
-        container.Children.Remove((System.Windows.UIElement) processingProjectLabel);
-      }
+      Interrupted(busyIndicator, container, processingProjectLabel);
       descriptor.ArchitectureJalsaTroWrapper.RefreshStyles();
     }
 

@@ -87,31 +87,23 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
               // decides whether to resume.
               InterruptableActivityCookie.CheckAndThrow((IProgressIndicator) null);
               ReferencesWeightConsumer weightConsumer = new ReferencesWeightConsumer(project);
-              bool completed = false;
-              try
+              List<IPsiSourceFile> list = this.myReferencedCodeSearcher.ConvertToSourceFiles((IEnumerable<IProjectItem>) new IProject[]{project}).ToList<IPsiSourceFile>();
+              // A project with no source files is not searched, so it is dequeued and reported with
+              // all weights at zero.
+              if (!list.IsEmpty<IPsiSourceFile>())
               {
-                List<IPsiSourceFile> list = this.myReferencedCodeSearcher.ConvertToSourceFiles((IEnumerable<IProjectItem>) new IProject[]{project}).ToList<IPsiSourceFile>();
-                completed = list.IsEmpty<IPsiSourceFile>();
-                // The continue still runs the finally block, so a project with no source files is
-                // dequeued and reported with all weights at zero.
-                if (list.IsEmpty<IPsiSourceFile>())
-                  continue;
                 // UI signals are marshalled to the dispatcher because this loop runs on a
                 // background read activity.
                 this.myShellLocks.Dispatcher.BeginInvoke("CouplingHelper.FireCouplingCalculated", (System.Action) (() => this.ProjectIsBeingAnalyzed.Fire(project)));
                 this.myReferencedCodeSearcher.ConsumeReferencedCodeUsages<IOccurrence>((ICollection<IPsiSourceFile>) list, (IFindResultConsumer<IOccurrence>) weightConsumer, NullProgressIndicator.Instance, false, false, true);
-                completed = true;
               }
-              finally
+              // After Stop or lifetime termination, or when the search throws, the project stays
+              // queued and no partial counts are published.
+              if (!this.FuncIsCancelled())
               {
-                // After Stop or lifetime termination the project stays queued and no partial
-                // counts are published.
-                if (completed && !this.FuncIsCancelled())
-                {
-                  this.myWorkQueue.Dequeue();
-                  ProjectReferencesCoupling calcCoupling = weightConsumer.CalculatedCoupling;
-                  this.myShellLocks.Dispatcher.BeginInvoke("CouplingHelper.CalcFinished", (System.Action) (() => this.ProjectCalculationFinished.Fire(calcCoupling)));
-                }
+                this.myWorkQueue.Dequeue();
+                ProjectReferencesCoupling calcCoupling = weightConsumer.CalculatedCoupling;
+                this.myShellLocks.Dispatcher.BeginInvoke("CouplingHelper.CalcFinished", (System.Action) (() => this.ProjectCalculationFinished.Fire(calcCoupling)));
               }
             }
           }
