@@ -112,8 +112,6 @@ namespace JetBrains.ProjectModel.MsBuild.Extensions
           return UseOfMfc.Dynamic;
         case "Static":
           return UseOfMfc.Static;
-        case "StdWin":
-          return UseOfMfc.NotSet;
       }
 
       return UseOfMfc.NotSet;

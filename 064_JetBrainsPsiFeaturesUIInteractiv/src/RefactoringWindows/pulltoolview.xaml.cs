@@ -16,6 +16,7 @@ using JetBrains.MelbeTra.Feature.Services.Navigation.NavigationExtensions;
 using JetBrains.MelbeTra.Psi.Tree;
 using JetBrains.MelbeTra.Refactorings.Common;
 using JetBrains.MelbeTra.Resources.Shell;
+using JetBrains.UI.Extensions;
 using JetBrains.UI.RichText;
 using JetBrains.Util;
 using Key = System.Windows.Input.Key;
@@ -163,7 +164,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.RefactoringW
             if (myTreeView == null)
             {
                 if (FindName("AllItems") is TreeView treeView)
-                    myTreeView = FindScrollViewer(treeView);
+                    myTreeView = treeView.FindVisualDescendant<ScrollViewer>();
             }
 
             if (myTreeView != null)
@@ -183,18 +184,6 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.RefactoringW
             }
 
             myResetScroll = false;
-        }
-
-        private static ScrollViewer FindScrollViewer(DependencyObject parent)
-        {
-            for (var i = 0; i < System.Windows.Media.VisualTreeHelper.GetChildrenCount(parent); i++)
-            {
-                var child = System.Windows.Media.VisualTreeHelper.GetChild(parent, i);
-                var result = child as ScrollViewer ?? FindScrollViewer(child);
-                if (result != null)
-                    return result;
-            }
-            return null;
         }
 
         private bool myResetScroll;

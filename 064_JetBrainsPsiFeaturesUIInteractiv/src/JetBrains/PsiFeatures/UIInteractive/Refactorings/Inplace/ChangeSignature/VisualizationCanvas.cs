@@ -390,7 +390,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.Inplace.ChangeSignatu
       // Heading of the line in degrees, used to rotate the arrow head.
       var angle = (float) (System.Math.Atan2(dy, dx) * 180 / System.Math.PI);
 
-      var path = new GraphicsPath();
+      using var path = new GraphicsPath();
       // A unit chevron with its tip at the origin, pointing along +X.
       var arrowPoint1 = new PointF(-1, 0.3f);
       var arrowPoint2 = new PointF(0, 0);
@@ -398,17 +398,15 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.Inplace.ChangeSignatu
       path.AddLine(arrowPoint1, arrowPoint2);
       path.AddLine(arrowPoint2, arrowPoint3);
 
-      var m = new Matrix();
+      using var m = new Matrix();
       m.Translate(target.X, target.Y);
       // After the transform, the head is 10 pixels long and 6 pixels wide, turned along the line
       // with its tip on the target.
       m.Scale(10, 10);
       m.Rotate(angle);
       path.Transform(m);
-      m.Dispose();
 
       g.DrawPath(pen, path);
-      path.Dispose();
     }
   }
 }
