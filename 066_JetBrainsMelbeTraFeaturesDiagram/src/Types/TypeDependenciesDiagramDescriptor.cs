@@ -314,7 +314,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
             // Focuses the type picker only for key codes 44 to 69 of the WPF Key enumeration, and
             // only when no modifier is held, so typing on the canvas goes into the picker.
             if (key >= 44 && key <=69)
-                myCompletionPickerEdit.Focus();
+                myCompletionPickerEdit?.Focus();
         }
 
         private CompletionPickerEditWpf myCompletionPickerEdit;
@@ -677,12 +677,12 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
             // invalid.
             GraphUtils.FilterGraph(clonedGraph, element =>
             {
-                var relationship = element as ITypesRelationEdge;
-                if (relationship == null)
-                    return true;
                 var declaredElementNode = element as IDeclaredElementNode;
                 if (declaredElementNode != null && !declaredElementNode.IsPsiValid())
                     return false;
+                var relationship = element as ITypesRelationEdge;
+                if (relationship == null)
+                    return true;
                 return myEntitiesFilter.Contains(relationship.Type);
             });
 
