@@ -117,9 +117,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams.Graph
       result.GroupingDepth = GroupingDepth;
       result.HierarchyMap.AddRange(HierarchyMap);
       result.MaxLevel = MaxLevel;
-      // The binding map is shared with the copy, not duplicated, so adding or removing type nodes
-      // in either graph changes the map seen by both.
-      result.myBindingMap = myBindingMap;
+      // The copy keeps its own binding map, which AddNode filled with just the type nodes copied.
       return result;
     }
 
