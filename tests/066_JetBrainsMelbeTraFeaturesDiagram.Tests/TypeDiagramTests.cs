@@ -77,9 +77,9 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Tests
         var returned = (ReturnTypeDependency) graph.Edges.Cast<ITypesRelationEdge>().Single(edge => edge.Type == TypeElementDependencyType.ReturnType).Dependency;
         Assert.That(returned.TypeMembers.Select(member => member.ShortName), Is.EquivalentTo(new[] {"Lines", "Find"}));
         var groups = graph.GroupNodes.ToDictionary(group => group.Name);
-        Assert.That(groups.Keys, Is.EquivalentTo(new[] {"Shop", "Shop.Orders", "Shop.Catalog"}));
-        Assert.That(groups["Shop.Orders"].NestedElements.Select(node => node.Name), Is.EquivalentTo(new[] {"Order", "Customer"}));
-        Assert.That(groups["Shop"].NestedElements, Is.EquivalentTo(new[] {groups["Shop.Orders"], groups["Shop.Catalog"]}));
+        Assert.That(groups.Keys, Is.EquivalentTo(new[] {"Shop", @"...\Orders", @"...\Catalog"}));
+        Assert.That(groups[@"...\Orders"].NestedElements.Select(node => node.Name), Is.EquivalentTo(new[] {"Order", "Customer"}));
+        Assert.That(groups["Shop"].NestedElements, Is.EquivalentTo(new[] {groups[@"...\Orders"], groups[@"...\Catalog"]}));
         Assert.That(graph.GroupingDepth, Is.EqualTo(3));
       }
     }

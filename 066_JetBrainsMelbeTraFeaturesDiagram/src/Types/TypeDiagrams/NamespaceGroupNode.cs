@@ -37,9 +37,10 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams
       if (immediateParent == null)
         return myNamespace.ShortName;
 
-      // The short name is prefixed with "...\" only when the parent group wraps this same
-      // namespace; otherwise the full qualified name is shown.
-      bool sameNamespace = myNamespace != null && myNamespace.Equals(immediateParent.Namespace);
+      // The short name is prefixed with "...\" only when the parent group wraps the directly
+      // enclosing namespace; otherwise the full qualified name is shown.
+      bool sameNamespace = myNamespace != null &&
+        DeclaredElementEqualityComparer.ElementComparer.Equals(myNamespace.GetContainingNamespace(), immediateParent.Namespace);
       if (sameNamespace)
         return string.Format(@"...\{0}", myNamespace.ShortName);
       return myNamespace.QualifiedName;
