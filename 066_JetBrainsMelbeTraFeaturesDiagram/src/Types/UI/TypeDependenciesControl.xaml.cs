@@ -127,9 +127,10 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.UI
             if (toggleButton != null)
             {
               myComponentToggleButton = toggleButton;
-              // This applies a layout chosen before the template loaded. Only IsChecked is set
-              // here, not IsEnabled.
+              // This applies a layout chosen before the template loaded. The checked button is
+              // also disabled so it cannot be unchecked.
               myComponentToggleButton.IsChecked = myCurrentLayouting == Layouting.Component;
+              myComponentToggleButton.IsEnabled = myCurrentLayouting != Layouting.Component;
             }
           });
     }
@@ -147,6 +148,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.UI
             {
               myHierarchicToggleButton = toggleButton;
               myHierarchicToggleButton.IsChecked = myCurrentLayouting == Layouting.Hierarchic;
+              myHierarchicToggleButton.IsEnabled = myCurrentLayouting != Layouting.Hierarchic;
             }
           });
     }
