@@ -180,6 +180,8 @@ namespace Amy
                         return _initialAmyresponseFromDocument;
                     case AmyType.EditModel:
                         return _initialAmyresponseBuilder;
+                    case AmyType.ReviewModel:
+                        return _initialAmyresponseReview;
                     case AmyType.AnalyseModel:
                         // This mode gets the generic introduction instead of a mode-specific
                         // sentence.
