@@ -87,7 +87,16 @@ namespace Amy
             // "Assistant: " and the reply can be appended to it afterwards.
             this.AppendResponse(string.Empty);
             parameters.Prompt = ConvertMessagesToString(this.messages);
-            CompletionResponse response = await this.anthropic.Completions.GetClaudeCompletionAsync(parameters);
+            CompletionResponse response;
+            try
+            {
+                response = await this.anthropic.Completions.GetClaudeCompletionAsync(parameters);
+            }
+            catch
+            {
+                this.messages.RemoveRange(this.messages.Count - 2, 2);
+                throw;
+            }
             var result = response.Completion;
             // Holds the stop reason reported by the service, which tells callers whether the reply
             // ended normally or was cut off.
@@ -114,8 +123,8 @@ namespace Amy
         }
 
         /// <summary>
-        /// Role names are matched as text, so "System" is capitalised while "user" and "assistant"
-        /// are lower case; any role that matches none of them throws.
+        /// Role names are matched as lower case text ("system", "user" and "assistant"); any role
+        /// that matches none of them throws.
         /// </summary>
         static private string ConvertMessagesToString(List<OpenAI_API.Chat.ChatMessage> messages)
         {
@@ -124,12 +133,13 @@ namespace Amy
             {
                 switch (messages[i].Role.ToString())
                 {
-                    case "System":
+                    case "system":
                         result.Append("System: ");
                         result.AppendLine(messages[i].Content);
                         continue;
-                    // User content is written without a role prefix.
+                    // User content is written with the human-turn prefix.
                     case "user":
+                        result.Append("Human: ");
                         result.AppendLine(messages[i].Content);
                         continue;
                     case "assistant":
