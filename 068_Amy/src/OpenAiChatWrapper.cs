@@ -131,8 +131,8 @@ internal sealed class OpenAiChatWrapper : AmyWrapperBase
 		var response = GetResponse(FewShotComponents(problemDescription, temperature, maxExamples), false);
 		// Wait blocks the calling thread for up to maxAITimeout; if it times out, the request
 		// keeps running and may still append its reply to the conversation later.
-		response.Wait(maxAITimeout);
-		if(response.IsCompleted)
+		try { response.Wait(maxAITimeout); } catch (AggregateException) { }
+		if(response.Status == TaskStatus.RanToCompletion)
 		{
 			return response.Result;
 		}
@@ -231,9 +231,9 @@ internal sealed class OpenAiChatWrapper : AmyWrapperBase
 		listConversation.AppendUserInput("\nWrite an Openbox model that uses these subprocesses, and which matches this original description by user: " + responseOutput.ToString());
 
 		var task = listConversation.GetResponseFromChatbotAsync();
-		task.Wait(maxAITimeout);
+		try { task.Wait(maxAITimeout); } catch (AggregateException) { }
 
-		return task.IsCompleted ? task.Result.ToString() : "List of Formulas failed to complete.";
+		return task.Status == TaskStatus.RanToCompletion ? task.Result.ToString() : "List of Formulas failed to complete.";
 	}
 	public override void UpdateCosts()
 	{
@@ -276,9 +276,9 @@ internal sealed class OpenAiChatWrapper : AmyWrapperBase
 				if (conversation.Messages[i].TextContent == _lastDocumentUploadedText)
 				{
 					conversation.Messages.RemoveAt(i);
-					// The message after the upload, normally the assistant reply to it, is removed
+					// The message after the upload, when it is the assistant reply to it, is removed
 					// as well; the bounds check covers an upload that is the last message.
-					if (i < conversation.Messages.Count)
+					if (i < conversation.Messages.Count && conversation.Messages[i].Role == ChatMessageRole.Assistant)
 						conversation.Messages.RemoveAt(i);
 					_lastDocumentUploadedText = string.Empty;
 					return true;
@@ -331,8 +331,8 @@ internal sealed class OpenAiChatWrapper : AmyWrapperBase
 	{
 		var relevantInfoPrompt = "We are transforming a maths word problem, shown below, into a list of Openbox formulas, as described below. It is important to include all external variables and to note all the contraints, so that your output can be used to generate a maths problem.  Please transform the word problem below into bullet points of the essential, formula-relevant information. Word problem:" + desc + StringResolver.GetString(-120905288);
 		var response = GetResponse(relevantInfoPrompt, false);
-		response.Wait(maxAITimeout);
-		return response.IsCompleted ? response.Result : "no relevant summary provided";
+		try { response.Wait(maxAITimeout); } catch (AggregateException) { }
+		return response.Status == TaskStatus.RanToCompletion ? response.Result : "no relevant summary provided";
 	}
 
 
@@ -349,8 +349,8 @@ internal sealed class OpenAiChatWrapper : AmyWrapperBase
 		// The original text is inserted twice: once quoted in the question and once just before
 		// the trailing instructions.
 		var response = GetResponse("How does this previous output apply to the original problem: \"" + original + "\". Please output one formula in Openbox syntax as the output, either to set an equals to a value \"<=smth>\" or to set an equals to a formula \"<smthElse> = 2*sin(X)+L\" (where X and L have been retrieved from the original problem, even if they were not used in your previous output), that can be combined with other formulas to make a component (not a result), and fit the syntax described above regarding \"Assumptions\", that must include \"Assume " + componentName + " exists\"" + original + StringResolver.GetString(-120903699), false);
-		response.Wait(maxAITimeout);
-		return response.IsCompleted ? response.Result : "Failed to produce single assumptions for: " + original;
+		try { response.Wait(maxAITimeout); } catch (AggregateException) { }
+		return response.Status == TaskStatus.RanToCompletion ? response.Result : "Failed to produce single assumptions for: " + original;
 	}
 
 
