@@ -46,7 +46,8 @@ internal sealed class FunctionCall
 		catch (Exception)
 		{
 			// Pauses only when a debugger is attached, then carries on and returns null.
-			Debugger.Break();
+			if (Debugger.IsAttached)
+				Debugger.Break();
 			return null;
 		}
 	}
