@@ -79,6 +79,27 @@ namespace JetBrains.MelbeTra.Build.Tools.Tests
     }
 
     [Test]
+    public void TaskFailsTheBuildWhenTheLibraryElementIsMissing()
+    {
+      var dir = NewDir();
+      File.WriteAllText(Path.Combine(dir, "lib.xml"), "<Lib/>");
+      var task = Path.Combine(TestContext.CurrentContext.TestDirectory, "070_JetBrains.exe");
+      File.WriteAllText(Path.Combine(dir, "gen.proj"),
+        "<Project DefaultTargets='Declarations'>" +
+        $"<UsingTask TaskName='JetBrains.MelbeTra.Build.Tools.TsLibGen' AssemblyFile='{task}' />" +
+        "<Target Name='Declarations'><TsLibGen InputFile='lib.xml' OutputFile='out/lib.d.ts' /></Target>" +
+        "</Project>");
+
+      var info = new ProcessStartInfo("dotnet", "msbuild gen.proj -nologo") { UseShellExecute = false, RedirectStandardOutput = true, WorkingDirectory = dir };
+      using (var process = Process.Start(info))
+      {
+        var log = process.StandardOutput.ReadToEnd();
+        process.WaitForExit();
+        Assert.That(process.ExitCode, Is.Not.EqualTo(0), log);
+      }
+    }
+
+    [Test]
     public void OnlyASingleUnionParameterExpandsIntoOverloads()
     {
       var dir = NewDir();
@@ -99,5 +120,6 @@ namespace JetBrains.MelbeTra.Build.Tools.Tests
         "declare function two(a: any, b: any): void;",
       }));
     }
+
   }
 }

@@ -22,8 +22,8 @@ namespace JetBrains.MelbeTra.Build.Tools
     }
 
     /// <summary>
-    /// Every failure is logged as an error and makes the task return false. Generate's return value
-    /// is ignored, so errors logged there still leave Execute returning true.
+    /// Every failure is logged as an error and makes the task return false, including a false result
+    /// from Generate, which logs its error itself.
     /// </summary>
     public override bool Execute()
     {
@@ -47,7 +47,10 @@ namespace JetBrains.MelbeTra.Build.Tools
         }
 
         var generator = new TsLibGenerator(inputFile, outputFile, Log);        
-        generator.Generate();
+        if (!generator.Generate())
+        {
+          return false;
+        }
       }
       catch (Exception exc)
       {
