@@ -121,5 +121,19 @@ namespace JetBrains.MelbeTra.Build.Tools.Tests
       }));
     }
 
+    [Test]
+    public void TraitResolvesTheContainingTypePlaceholderToItself()
+    {
+      var dir = NewDir();
+      var input = Path.Combine(dir, "lib.xml");
+      var output = Path.Combine(dir, "lib.d.ts");
+      File.WriteAllText(input,
+        "<Library><class name='Point'/>" +
+        "<trait name='Named'><method name='rename' returnType='$__Type__$'/></trait></Library>");
+
+      Assert.That(new TsLibGenerator(input, output, new TsLibGen().Log).Generate(), Is.True);
+
+      Assert.That(File.ReadAllLines(output), Has.Member("rename(): Named;"));
+    }
   }
 }

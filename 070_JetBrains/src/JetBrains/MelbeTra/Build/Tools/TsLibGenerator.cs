@@ -45,8 +45,8 @@ namespace JetBrains.MelbeTra.Build.Tools
     /// </summary>
     private const string ContainingTypeReference = "$__Type__$";
     /// <summary>
-    /// Only class elements set this, so traits, which are written after every class, resolve the
-    /// placeholder to the last class processed.
+    /// Class and trait elements both set this before they are written, so the placeholder
+    /// resolves to the type being processed.
     /// </summary>
     private string myCurrentType = null;
 
@@ -66,7 +66,7 @@ namespace JetBrains.MelbeTra.Build.Tools
       string text = File.ReadAllText(myInputFile);
       XDocument xdoc = XDocument.Parse(text);
       var dir = Path.GetDirectoryName(myOutputFile);
-      if (! Directory.Exists(dir))
+      if (!string.IsNullOrEmpty(dir) && ! Directory.Exists(dir))
         Directory.CreateDirectory(dir);
 
       var libraryNode = xdoc.Element("Library");
@@ -115,6 +115,7 @@ namespace JetBrains.MelbeTra.Build.Tools
             myLog.LogError("Class element name is not specified");
             return false;
           }
+          myCurrentType = traitNameAttr.Value;
           WriteTrait(traitElement, formattingWriter);
         }
       }
