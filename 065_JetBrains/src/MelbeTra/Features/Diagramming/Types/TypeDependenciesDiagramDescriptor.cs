@@ -296,7 +296,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
       {
         if (key < 44 || key > 69)
           return;
-        myCompletionPickerEdit.Focus();
+        myCompletionPickerEdit?.Focus();
       }
     }
 
@@ -611,12 +611,10 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
 
       resultGraph.FilterGraph(element =>
       {
+        if (element is IDeclaredElementNode declaredElementNode && !declaredElementNode.IsPsiValid())
+          return false;
         if (element is ITypesRelationEdge relationEdge)
-        {
-          if (element is IDeclaredElementNode declaredElementNode && !declaredElementNode.IsPsiValid())
-            return false;
           return myEntitiesFilter.Contains(relationEdge.Type);
-        }
         return true;
       });
 
