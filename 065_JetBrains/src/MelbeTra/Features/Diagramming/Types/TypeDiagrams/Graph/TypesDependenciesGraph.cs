@@ -105,8 +105,8 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams.Graph
 
 
     /// <summary>
-    /// Elements whose declared element is no longer valid are left out of the clone. The binding
-    /// map is copied, so changes through one graph do not show in the other.
+    /// Elements whose declared element is no longer valid are left out of the clone. The clone keeps
+    /// its own binding map, which AddNode filled with just the type nodes copied.
     /// </summary>
     public override IDiagramGraph Clone()
     {
@@ -126,7 +126,6 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams.Graph
       result.GroupingDepth = GroupingDepth;
       result.HierarchyMap.AddRange(HierarchyMap);
       result.MaxLevel = MaxLevel;
-      result.myBindingMap = new Dictionary<ITypeElement, ITypeElementNode>(this.myBindingMap);
 
       return result;
     }
