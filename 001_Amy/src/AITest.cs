@@ -597,7 +597,8 @@ namespace Amy
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);
-                Debugger.Break();
+                if (Debugger.IsAttached)
+                    Debugger.Break();
             }
         }
 
