@@ -20,8 +20,8 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
     private readonly CollapsibleNodeStyleDecoratorRenderer myDecoratorRenderer;
     /// <summary>
     /// myDecoratorRenderer installs items, while myRenderer is what Renderer returns. myRenderer is
-    /// set only by the constructor taking a ShapeNodeStyle, so the other constructors leave
-    /// Renderer null.
+    /// set only by the constructor taking a ShapeNodeStyle; when it is null, Renderer returns
+    /// myDecoratorRenderer.
     /// </summary>
     private INodeStyle myWrapped;
     private readonly MyCollapsibleNodeStyleDecoratorRenderer myRenderer;
@@ -140,6 +140,6 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
       return MemberwiseClone();
     }
 
-    public INodeStyleRenderer Renderer { get { return myRenderer; } }
+    public INodeStyleRenderer Renderer { get { return myRenderer ?? (INodeStyleRenderer)myDecoratorRenderer; } }
   }
 }
