@@ -122,6 +122,15 @@ internal sealed class OpenAiChatWrapper : AmyWrapperBase
 		throw new AmyException(response.FinishReason);
 	}
 
+	// Wait blocks the calling thread for up to maxAITimeout; if it times out, the request keeps
+	// running and may still append its reply to the conversation later. A failed request counts
+	// as not completed.
+	private static bool CompletedInTime(Task task)
+	{
+		try { task.Wait(maxAITimeout); } catch (AggregateException) { }
+		return task.Status == TaskStatus.RanToCompletion;
+	}
+
 	// Processes the function name and retrieves the relevant components
 	private string FewShotComponentsResponse(string problemDescription, double temperature = 0.0, int maxExamples = 3)
 	{
@@ -129,10 +138,7 @@ internal sealed class OpenAiChatWrapper : AmyWrapperBase
 		// a follow-up to it.
 		conversation.AppendExampleChatbotOutput(StringResolver.GetString(-120901982));
 		var response = GetResponse(FewShotComponents(problemDescription, temperature, maxExamples), false);
-		// Wait blocks the calling thread for up to maxAITimeout; if it times out, the request
-		// keeps running and may still append its reply to the conversation later.
-		try { response.Wait(maxAITimeout); } catch (AggregateException) { }
-		if(response.Status == TaskStatus.RanToCompletion)
+		if(CompletedInTime(response))
 		{
 			return response.Result;
 		}
@@ -231,9 +237,7 @@ internal sealed class OpenAiChatWrapper : AmyWrapperBase
 		listConversation.AppendUserInput("\nWrite an Openbox model that uses these subprocesses, and which matches this original description by user: " + responseOutput.ToString());
 
 		var task = listConversation.GetResponseFromChatbotAsync();
-		try { task.Wait(maxAITimeout); } catch (AggregateException) { }
-
-		return task.Status == TaskStatus.RanToCompletion ? task.Result.ToString() : "List of Formulas failed to complete.";
+		return CompletedInTime(task) ? task.Result.ToString() : "List of Formulas failed to complete.";
 	}
 	public override void UpdateCosts()
 	{
@@ -331,8 +335,7 @@ internal sealed class OpenAiChatWrapper : AmyWrapperBase
 	{
 		var relevantInfoPrompt = "We are transforming a maths word problem, shown below, into a list of Openbox formulas, as described below. It is important to include all external variables and to note all the contraints, so that your output can be used to generate a maths problem.  Please transform the word problem below into bullet points of the essential, formula-relevant information. Word problem:" + desc + StringResolver.GetString(-120905288);
 		var response = GetResponse(relevantInfoPrompt, false);
-		try { response.Wait(maxAITimeout); } catch (AggregateException) { }
-		return response.Status == TaskStatus.RanToCompletion ? response.Result : "no relevant summary provided";
+		return CompletedInTime(response) ? response.Result : "no relevant summary provided";
 	}
 
 
@@ -349,8 +352,7 @@ internal sealed class OpenAiChatWrapper : AmyWrapperBase
 		// The original text is inserted twice: once quoted in the question and once just before
 		// the trailing instructions.
 		var response = GetResponse("How does this previous output apply to the original problem: \"" + original + "\". Please output one formula in Openbox syntax as the output, either to set an equals to a value \"<=smth>\" or to set an equals to a formula \"<smthElse> = 2*sin(X)+L\" (where X and L have been retrieved from the original problem, even if they were not used in your previous output), that can be combined with other formulas to make a component (not a result), and fit the syntax described above regarding \"Assumptions\", that must include \"Assume " + componentName + " exists\"" + original + StringResolver.GetString(-120903699), false);
-		try { response.Wait(maxAITimeout); } catch (AggregateException) { }
-		return response.Status == TaskStatus.RanToCompletion ? response.Result : "Failed to produce single assumptions for: " + original;
+		return CompletedInTime(response) ? response.Result : "Failed to produce single assumptions for: " + original;
 	}
 
 
