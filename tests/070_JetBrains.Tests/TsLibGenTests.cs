@@ -24,6 +24,28 @@ namespace JetBrains.MelbeTra.Build.Tools.Tests
         Directory.Delete(myDir, true);
     }
 
+    /// <summary>
+    /// Runs the project of the README's example on dir's lib.xml through `dotnet msbuild`, and
+    /// returns its exit code and its log.
+    /// </summary>
+    private static int RunGenProject(string dir, out string log)
+    {
+      var task = Path.Combine(TestContext.CurrentContext.TestDirectory, "070_JetBrains.exe");
+      File.WriteAllText(Path.Combine(dir, "gen.proj"),
+        "<Project DefaultTargets='Declarations'>" +
+        $"<UsingTask TaskName='JetBrains.MelbeTra.Build.Tools.TsLibGen' AssemblyFile='{task}' />" +
+        "<Target Name='Declarations'><TsLibGen InputFile='lib.xml' OutputFile='out/lib.d.ts' /></Target>" +
+        "</Project>");
+
+      var info = new ProcessStartInfo("dotnet", "msbuild gen.proj -nologo") { UseShellExecute = false, RedirectStandardOutput = true, WorkingDirectory = dir };
+      using (var process = Process.Start(info))
+      {
+        log = process.StandardOutput.ReadToEnd();
+        process.WaitForExit();
+        return process.ExitCode;
+      }
+    }
+
     [Test]
     public void TaskWritesDeclarationsOfLibraryXmlWhenRunByMsBuild()
     {
@@ -39,21 +61,7 @@ namespace JetBrains.MelbeTra.Build.Tools.Tests
         "<class name='Global'><method name='log'><param name='items' type='*' rest='true'/></method><property name='version' type='String'/></class>" +
         "<trait name='Named' extends='Array'><property name='name' type='String' optional='true'/></trait>" +
         "</Library>");
-      var task = Path.Combine(TestContext.CurrentContext.TestDirectory, "070_JetBrains.exe");
-      // The project of the README's example.
-      File.WriteAllText(Path.Combine(dir, "gen.proj"),
-        "<Project DefaultTargets='Declarations'>" +
-        $"<UsingTask TaskName='JetBrains.MelbeTra.Build.Tools.TsLibGen' AssemblyFile='{task}' />" +
-        "<Target Name='Declarations'><TsLibGen InputFile='lib.xml' OutputFile='out/lib.d.ts' /></Target>" +
-        "</Project>");
-
-      var info = new ProcessStartInfo("dotnet", "msbuild gen.proj -nologo") { UseShellExecute = false, RedirectStandardOutput = true, WorkingDirectory = dir };
-      using (var process = Process.Start(info))
-      {
-        var log = process.StandardOutput.ReadToEnd();
-        process.WaitForExit();
-        Assert.That(process.ExitCode, Is.EqualTo(0), log);
-      }
+      Assert.That(RunGenProject(dir, out var log), Is.EqualTo(0), log);
 
       Assert.That(File.ReadAllLines(Path.Combine(dir, "out", "lib.d.ts")), Is.EqualTo(new[]
       {
@@ -83,20 +91,7 @@ namespace JetBrains.MelbeTra.Build.Tools.Tests
     {
       var dir = NewDir();
       File.WriteAllText(Path.Combine(dir, "lib.xml"), "<Lib/>");
-      var task = Path.Combine(TestContext.CurrentContext.TestDirectory, "070_JetBrains.exe");
-      File.WriteAllText(Path.Combine(dir, "gen.proj"),
-        "<Project DefaultTargets='Declarations'>" +
-        $"<UsingTask TaskName='JetBrains.MelbeTra.Build.Tools.TsLibGen' AssemblyFile='{task}' />" +
-        "<Target Name='Declarations'><TsLibGen InputFile='lib.xml' OutputFile='out/lib.d.ts' /></Target>" +
-        "</Project>");
-
-      var info = new ProcessStartInfo("dotnet", "msbuild gen.proj -nologo") { UseShellExecute = false, RedirectStandardOutput = true, WorkingDirectory = dir };
-      using (var process = Process.Start(info))
-      {
-        var log = process.StandardOutput.ReadToEnd();
-        process.WaitForExit();
-        Assert.That(process.ExitCode, Is.Not.EqualTo(0), log);
-      }
+      Assert.That(RunGenProject(dir, out var log), Is.Not.EqualTo(0), log);
     }
 
     [Test]
