@@ -39,9 +39,9 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams
 
       // The short name is prefixed with "...\" only when the parent group wraps the directly
       // enclosing namespace; otherwise the full qualified name is shown.
-      bool sameNamespace = myNamespace != null &&
+      bool parentIsEnclosingNamespace = myNamespace != null &&
         DeclaredElementEqualityComparer.ElementComparer.Equals(myNamespace.GetContainingNamespace(), immediateParent.Namespace);
-      if (sameNamespace)
+      if (parentIsEnclosingNamespace)
         return string.Format(@"...\{0}", myNamespace.ShortName);
       return myNamespace.QualifiedName;
     }
