@@ -99,9 +99,6 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
 
       var sourceTypeElements = GetTypeElementsFromSelection(sourceElements);
 
-      // This lifetime owns the diagram; it ends when the tool window closes, through the callback
-      // passed in ShowInToolWindows.
-      var definition = Lifetime.Define(mySolution.GetLifetime(), "TypesDependenciesDescriptor");
       TypesDependenciesGraph typesDependenciesGraph = null;
       using (var cookie = CommitCookie.AssertCommitted(mySolution).WaitForCaches("Search", "Cancel"))
       {
@@ -121,15 +118,10 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
                                                                                 });
       }
 
-      if (typesDependenciesGraph == null)
-      {
-        definition.Terminate();
-        return null;
-      }
+      if (typesDependenciesGraph == null) return null;
 
       if (typesDependenciesGraph.Nodes.IsEmpty())
       {
-        definition.Terminate();
         // An empty result is reported to the user instead of opening an empty diagram.
         MessageBox.ShowInfo("No Usages were found", "");
         return null;
@@ -137,7 +129,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
 
       // Only type nodes give the elements used for the title; module nodes are left out.
       var filteredTypes = typesDependenciesGraph.Nodes.SelectNotNull(node => (node as ITypeElementNode)?.TypeElement).ToList();
-      return ShowTypeDependencyGraph(filteredTypes, null, definition, typesDependenciesGraph);
+      return ShowTypeDependencyGraph(filteredTypes, null, typesDependenciesGraph);
     }
 
     /// <summary>
@@ -165,7 +157,6 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
       if (!cachesWaited)
         return null;
 
-      var definition = Lifetime.Define(mySolution.GetLifetime(), "TypesDependenciesDescriptor");
       TypesDependenciesGraph typesDependenciesGraph = null;
 
       using (var cookie = CommitCookie.AssertCommitted(mySolution).WaitForCaches("Search", "Cancel"))
@@ -189,20 +180,23 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
       }
       if (typesDependenciesGraph == null)
       {
-        definition.Terminate();
         return null;
       }
       // Forces a full collection after the large build, before the diagram is created.
       GC.Collect(3, GCCollectionMode.Forced);
-      return ShowTypeDependencyGraph(typeElements, typeDependenciesOptions, definition, typesDependenciesGraph);
+      return ShowTypeDependencyGraph(typeElements, typeDependenciesOptions, typesDependenciesGraph);
     }
 
     /// <summary>
     /// Wires the wrapper, descriptor, popup and move-to-folder helpers into one diagram bound to
     /// the given lifetime, then opens it.
     /// </summary>
-    private IDiagramDescriptor ShowTypeDependencyGraph(ICollection<ITypeElement> typeElements, TypeDependenciesOptions typeDependenciesOptions, LifetimeDefinition definition, TypesDependenciesGraph typesDependenciesGraph)
+    private IDiagramDescriptor ShowTypeDependencyGraph(ICollection<ITypeElement> typeElements, TypeDependenciesOptions typeDependenciesOptions, TypesDependenciesGraph typesDependenciesGraph)
     {
+      // This lifetime owns the diagram; it ends when the tool window closes, through the callback
+      // passed in ShowInToolWindows. It is defined only once a graph was built, so a cancelled or
+      // empty search leaves none behind.
+      var definition = Lifetime.Define(mySolution.GetLifetime(), "TypesDependenciesDescriptor");
       TypeDependenciesDiagramWrapper wrapper = CreateTypesDependenciesWrapper(null, definition.Lifetime);
 
       var descriptor = CreateGraphDescriptor(definition, typesDependenciesGraph, wrapper,

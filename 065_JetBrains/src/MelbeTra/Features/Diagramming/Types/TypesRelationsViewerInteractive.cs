@@ -105,10 +105,6 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
       }
 
       var sourceTypeElements = GetTypeElementsFromSelection(sourceElements);
-      // This lifetime is bound to the solution and owns the wrapper, the data-rule handlers and
-      // the descriptor. The tool window's close callback terminates it.
-      var definition = Lifetimes.Define(mySolution.GetLifetime(), "TypesDependenciesDescriptor");
-
       TypesDependenciesGraph typesDependenciesGraph = null;
       // The cookie is disposed only after the background task returns, so the graph is built while
       // commit state and caches stay as asserted here. Code after this block may read
@@ -133,17 +129,12 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
           });
       }
 
-      // A null graph here means the task was canceled or produced nothing. The lifetime defined
-      // above is then terminated here, because no tool window owns it.
+      // A null graph here means the task was canceled or produced nothing.
       if (typesDependenciesGraph == null)
-      {
-        definition.Terminate();
         return null;
-      }
 
       if (typesDependenciesGraph.Nodes.IsEmpty())
       {
-        definition.Terminate();
         MessageBox.ShowInfo("No Usages were found");
         return null;
       }
@@ -152,7 +143,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
       // descriptor.
       var typeElements = typesDependenciesGraph.Nodes.SelectNotNull(node => (node as ITypeElementNode)?.TypeElement)
         .ToList();
-      return ShowTypeDependencyGraph(typeElements, null, definition, typesDependenciesGraph);
+      return ShowTypeDependencyGraph(typeElements, null, typesDependenciesGraph);
     }
 
     public IDiagramDescriptor ShowTypesDependencies(ICollection<IProjectModelElement> projectModelElements,
@@ -173,7 +164,6 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
           return null;
       }
 
-      var definition = Lifetimes.Define(mySolution.GetLifetime(), "TypesDependenciesDescriptor");
       TypesDependenciesGraph typesDependenciesGraph = null;
       using (var c = CommitCookie.AssertCommitted(mySolution).WaitForCaches("Search", "Cancel"))
       {
@@ -192,22 +182,22 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
       }
 
       if (typesDependenciesGraph == null)
-      {
-        definition.Terminate();
         return null;
-      }
 
       // Forces a full blocking collection after the graph build, before the diagram is created;
       // with no graph built this line is never reached. Generation 3 is above GC.MaxGeneration, so
       // it collects all generations.
       GC.Collect(3, GCCollectionMode.Forced);
-      return ShowTypeDependencyGraph(typeElements, typeDependenciesOptions, definition, typesDependenciesGraph);
+      return ShowTypeDependencyGraph(typeElements, typeDependenciesOptions, typesDependenciesGraph);
     }
 
     private IDiagramDescriptor ShowTypeDependencyGraph(ICollection<ITypeElement> typeElements,
-      TypeDependenciesOptions typeDependenciesOptions, LifetimeDefinition definition,
-      TypesDependenciesGraph typesDependenciesGraph)
+      TypeDependenciesOptions typeDependenciesOptions, TypesDependenciesGraph typesDependenciesGraph)
     {
+      // This lifetime is bound to the solution and owns the wrapper, the data-rule handlers and
+      // the descriptor. The tool window's close callback terminates it. It is defined only once a
+      // graph was built, so a cancelled or empty search leaves none behind.
+      var definition = Lifetimes.Define(mySolution.GetLifetime(), "TypesDependenciesDescriptor");
       // The wrapper starts with an empty SimpleDiagramGraph, because null is passed. The real
       // graph reaches the view through the descriptor.
       var wrapper = CreateTypesDependenciesWrapper(null, definition.Lifetime);
