@@ -212,12 +212,15 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory.Providers.Textua
     {
       if (!base.IsAvailable(item, historyManager))
         return false;
+      // Undoing the item itself is allowed at any index here; TextualHistoryRevertAction checks its
+      // own index.
+      if (IncludeCurrentItem)
+        return true;
 
       int indexOfItem;
       LocalHistoryUtil.GetHistoryBefore<TextHistoryItem>(item, (x, y) => x.IsRelatedToSameFile(y), historyManager, out indexOfItem);
-      // Index 0 means there are no newer entries to undo before this one. That case is allowed
-      // only when the item itself is undone.
-      return IncludeCurrentItem || indexOfItem > 0;
+      // Index 0 means there are no newer entries to undo before this one.
+      return indexOfItem > 0;
     }
 
     protected override ILocalHistoryItem DoRevert(TextHistoryItem item, bool includeCurrentItem, ILocalHistoryManager historyManager, ICollection<string> errorList)
