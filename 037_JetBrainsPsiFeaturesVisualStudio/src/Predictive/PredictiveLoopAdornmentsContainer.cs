@@ -46,12 +46,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Predictive
             myParent = parent;
             // Iteration position is kept in the statement's persistent user data so it survives
             // rebuilding this container; a fresh info is created and stored when none was stored.
-            myInfo = statement.PersistentUserData.GetData(LoopIterationInfo.Key);
-            if (myInfo == null)
-            {
-                myInfo = new LoopIterationInfo();
-                statement.PersistentUserData.PutData(LoopIterationInfo.Key, myInfo);
-            }
+            myInfo = statement.PersistentUserData.GetOrCreateDataUnderLock(LoopIterationInfo.Key, statement, _ => new LoopIterationInfo());
         }
 
         public IPredictiveEvaluationContainer AddIteration()
