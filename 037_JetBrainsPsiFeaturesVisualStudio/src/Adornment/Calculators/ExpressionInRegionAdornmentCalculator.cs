@@ -174,8 +174,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Adornment.Calculators
           {
             // The parsed COM expression is released right after use, whether or not evaluation
             // returned a property.
-            if (debugExpression != null)
-              Marshal.ReleaseComObject(debugExpression);
+            Marshal.ReleaseComObject(debugExpression);
           }
         }
       }
