@@ -14,16 +14,15 @@ namespace JetBrains.Platform.MsBuild.TaskCommon.Build.Impl
     internal static List<RdProjectItem> GetItems(RdProject project)
     {
       var items = new List<RdProjectItem>();
-      // The copy is a List, so Contains is given a comparer that ignores case, as the
-      // source set does.
-      List<string> allowedItemTypes = CompileInputItemAnalyzerSettings.UsefulInputTypes.ToList();
-      allowedItemTypes.AddRange(
+      // The copy ignores case, as the source set does.
+      var allowedItemTypes = new HashSet<string>(CompileInputItemAnalyzerSettings.UsefulInputTypes, System.StringComparer.InvariantCultureIgnoreCase);
+      allowedItemTypes.UnionWith(
         project.Items.Where(x => string.Compare(x.Id.ItemType, CompileInputItemAnalyzerSettings.ItemTypeWithAdditionalTypes, System.StringComparison.OrdinalIgnoreCase) == 0).
         Select(x => x.EvaluatedInclude));
 
       foreach (var projectItem in project.Items)
       {
-        var itemUsed = allowedItemTypes.Contains(projectItem.Id.ItemType, System.StringComparer.InvariantCultureIgnoreCase);
+        var itemUsed = allowedItemTypes.Contains(projectItem.Id.ItemType);
         if (itemUsed)
           items.Add(projectItem);
       }
