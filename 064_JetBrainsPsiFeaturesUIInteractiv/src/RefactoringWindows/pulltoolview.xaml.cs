@@ -165,12 +165,12 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.RefactoringW
             {
                 if (FindName("AllItems") is TreeView treeView)
                     myTreeView = treeView.FindVisualDescendant<ScrollViewer>();
+                if (myTreeView != null)
+                    myTreeView.ScrollChanged += TreeViewScrollViewerScrollChanged;
             }
 
             if (myTreeView != null)
             {
-                myTreeView.ScrollChanged -= TreeViewScrollViewerScrollChanged;
-                myTreeView.ScrollChanged += TreeViewScrollViewerScrollChanged;
                 myResetScroll = true;
                 myScrollPosition = myTreeView.HorizontalOffset;
             }
