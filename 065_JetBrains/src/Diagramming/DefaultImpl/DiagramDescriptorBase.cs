@@ -310,10 +310,9 @@ namespace JetBrains.Diagramming.DefaultImpl
         .ToJetHashSet();
       foreach (var element in itemsToAdd)
       {
-        if (currentElements.Contains(element))
+        if (!currentElements.Add(element))
           continue;
 
-        currentElements.Add(element);
         diff.NewElements.Add(element);
         JalsaTroWrapper.ViewModelGraph.AddElement(element);
       }
