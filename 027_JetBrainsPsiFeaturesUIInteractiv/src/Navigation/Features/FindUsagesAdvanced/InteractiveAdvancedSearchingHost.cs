@@ -472,42 +472,42 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Navigation.Features.FindU
               ICollection<DeclaredElementInstance> instances)
             {
                 List<SearchFlagModel> searchFlagModelList = new List<SearchFlagModel>();
-                bool flag = false;
-                List<IDeclaredElement> list = instances.Select(instance => instance.Element).ToList();
-                if (list.All(element => element is IOverridableMember))
+                bool searchOverrides = false;
+                List<IDeclaredElement> elements = instances.Select(instance => instance.Element).ToList();
+                if (elements.All(element => element is IOverridableMember))
                 {
-                    flag = true;
+                    searchOverrides = true;
                     searchFlagModelList.Add(new UsagesSearchFlagModel(in lifetime, settingsStore, dataContext, (SearchPattern) 33));
                     searchFlagModelList.Add(new InheritorsSearchFlagModel(in lifetime, settingsStore, dataContext, (SearchPattern) 8));
                     // The overloads flag is offered unless every selected member is an event.
-                    if (list.Any(member => !(member is IEvent)))
+                    if (elements.Any(member => !(member is IEvent)))
                         searchFlagModelList.Add(new OverloadsSearchFlagModel(in lifetime, settingsStore, dataContext, default(SearchPattern)));
                     searchFlagModelList.Add(new TextualOccurrencesSearchFlagModel(in lifetime, settingsStore, dataContext, (SearchPattern) 64));
                     searchFlagModelList.Add(new LateBoundSearchFlagModel(in lifetime, settingsStore, dataContext, (SearchPattern) 128));
                 }
-                else if (list.All(element => element is IConstructor))
+                else if (elements.All(element => element is IConstructor))
                 {
                     searchFlagModelList.Add(new UsagesSearchFlagModel(in lifetime, settingsStore, dataContext, (SearchPattern) 33));
                     searchFlagModelList.Add(new OverloadsSearchFlagModel(in lifetime, settingsStore, dataContext, default(SearchPattern)));
                 }
-                else if (list.All(element => element is ITypeElement))
+                else if (elements.All(element => element is ITypeElement))
                 {
-                    List<ITypeElement> list2 = list.Cast<ITypeElement>().ToList();
+                    List<ITypeElement> typeElements = elements.Cast<ITypeElement>().ToList();
                     searchFlagModelList.Add(new UsagesSearchFlagModel(in lifetime, settingsStore, dataContext, (SearchPattern) 1));
                     // Member usages are offered only for a type that has members and is not a
                     // delegate.
-                    if (list2.Any(type => type.GetMembers().Any() && !(type is IDelegate)))
+                    if (typeElements.Any(type => type.GetMembers().Any() && !(type is IDelegate)))
                         searchFlagModelList.Add(new MembersUsagesSearchFlagModel(in lifetime, settingsStore, dataContext, (SearchPattern) 24));
                     // The else-if chain gives interfaces precedence over delegates, and delegates
                     // over unsealed classes. Only one of these inheritance flags is added.
-                    if (list2.Any(type => type is IInterface))
+                    if (typeElements.Any(type => type is IInterface))
                     {
                         searchFlagModelList.Add(new ExtendedInterfacesSearchFlagModel(in lifetime, settingsStore, dataContext, (SearchPattern) 4));
                         searchFlagModelList.Add(new ImplementersSearchFlagModel(in lifetime, settingsStore, dataContext, (SearchPattern) 2));
                     }
-                    else if (list2.Any(type => type is IDelegate))
+                    else if (typeElements.Any(type => type is IDelegate))
                         searchFlagModelList.Add(new DelegateTargetsSearchFlagModel(in lifetime, settingsStore, dataContext, (SearchPattern) 8));
-                    else if (list2.Any(type => type is IClass element && !element.IsSealed))
+                    else if (typeElements.Any(type => type is IClass element && !element.IsSealed))
                         searchFlagModelList.Add(new DerivedTypesSearchFlagModel(in lifetime, settingsStore, dataContext, (SearchPattern) 2));
                     searchFlagModelList.Add(new TextualOccurrencesSearchFlagModel(in lifetime, settingsStore, dataContext, (SearchPattern) 64));
                     searchFlagModelList.Add(new LateBoundSearchFlagModel(in lifetime, settingsStore, dataContext, (SearchPattern) 128));
@@ -518,7 +518,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Navigation.Features.FindU
                     searchFlagModelList.Add(new TextualOccurrencesSearchFlagModel(in lifetime, settingsStore, dataContext, (SearchPattern) 64));
                     searchFlagModelList.Add(new LateBoundSearchFlagModel(in lifetime, settingsStore, dataContext, (SearchPattern) 128));
                 }
-                return new SearchFlagsCollectionModel(searchFlagModelList, flag);
+                return new SearchFlagsCollectionModel(searchFlagModelList, searchOverrides);
             }
 
             public IReadOnlyCollection<SearchFlagModel> SearchFlagModels { get; }
