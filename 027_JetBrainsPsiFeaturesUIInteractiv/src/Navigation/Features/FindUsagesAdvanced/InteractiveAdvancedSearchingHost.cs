@@ -478,12 +478,12 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Navigation.Features.FindU
                 {
                     searchOverrides = true;
                     searchFlagModelList.Add(new UsagesSearchFlagModel(in lifetime, settingsStore, dataContext, (SearchPattern) 33));
-                    searchFlagModelList.Add(new InheritorsSearchFlagModel(in lifetime, settingsStore, dataContext, (SearchPattern) 8));
+                    searchFlagModelList.Add(new InheritorsSearchFlagModel(in lifetime, settingsStore, dataContext, SearchPattern.INHERITORS));
                     // The overloads flag is offered unless every selected member is an event.
                     if (elements.Any(member => !(member is IEvent)))
                         searchFlagModelList.Add(new OverloadsSearchFlagModel(in lifetime, settingsStore, dataContext, default(SearchPattern)));
-                    searchFlagModelList.Add(new TextualOccurrencesSearchFlagModel(in lifetime, settingsStore, dataContext, (SearchPattern) 64));
-                    searchFlagModelList.Add(new LateBoundSearchFlagModel(in lifetime, settingsStore, dataContext, (SearchPattern) 128));
+                    searchFlagModelList.Add(new TextualOccurrencesSearchFlagModel(in lifetime, settingsStore, dataContext, SearchPattern.FIND_TEXT_OCCURRENCES));
+                    searchFlagModelList.Add(new LateBoundSearchFlagModel(in lifetime, settingsStore, dataContext, SearchPattern.FIND_LATE_BOUND_USAGES));
                 }
                 else if (elements.All(element => element is IConstructor))
                 {
@@ -493,7 +493,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Navigation.Features.FindU
                 else if (elements.All(element => element is ITypeElement))
                 {
                     List<ITypeElement> typeElements = elements.Cast<ITypeElement>().ToList();
-                    searchFlagModelList.Add(new UsagesSearchFlagModel(in lifetime, settingsStore, dataContext, (SearchPattern) 1));
+                    searchFlagModelList.Add(new UsagesSearchFlagModel(in lifetime, settingsStore, dataContext, SearchPattern.FIND_USAGES));
                     // Member usages are offered only for a type that has members and is not a
                     // delegate.
                     if (typeElements.Any(type => type.GetMembers().Any() && !(type is IDelegate)))
@@ -506,17 +506,17 @@ namespace JetBrains.PsiFeatures.UIInteractive.Features.Navigation.Features.FindU
                         searchFlagModelList.Add(new ImplementersSearchFlagModel(in lifetime, settingsStore, dataContext, (SearchPattern) 2));
                     }
                     else if (typeElements.Any(type => type is IDelegate))
-                        searchFlagModelList.Add(new DelegateTargetsSearchFlagModel(in lifetime, settingsStore, dataContext, (SearchPattern) 8));
+                        searchFlagModelList.Add(new DelegateTargetsSearchFlagModel(in lifetime, settingsStore, dataContext, SearchPattern.INHERITORS));
                     else if (typeElements.Any(type => type is IClass element && !element.IsSealed))
                         searchFlagModelList.Add(new DerivedTypesSearchFlagModel(in lifetime, settingsStore, dataContext, (SearchPattern) 2));
-                    searchFlagModelList.Add(new TextualOccurrencesSearchFlagModel(in lifetime, settingsStore, dataContext, (SearchPattern) 64));
-                    searchFlagModelList.Add(new LateBoundSearchFlagModel(in lifetime, settingsStore, dataContext, (SearchPattern) 128));
+                    searchFlagModelList.Add(new TextualOccurrencesSearchFlagModel(in lifetime, settingsStore, dataContext, SearchPattern.FIND_TEXT_OCCURRENCES));
+                    searchFlagModelList.Add(new LateBoundSearchFlagModel(in lifetime, settingsStore, dataContext, SearchPattern.FIND_LATE_BOUND_USAGES));
                 }
                 else
                 {
                     searchFlagModelList.Add(new UsagesSearchFlagModel(in lifetime, settingsStore, dataContext, (SearchPattern) 33));
-                    searchFlagModelList.Add(new TextualOccurrencesSearchFlagModel(in lifetime, settingsStore, dataContext, (SearchPattern) 64));
-                    searchFlagModelList.Add(new LateBoundSearchFlagModel(in lifetime, settingsStore, dataContext, (SearchPattern) 128));
+                    searchFlagModelList.Add(new TextualOccurrencesSearchFlagModel(in lifetime, settingsStore, dataContext, SearchPattern.FIND_TEXT_OCCURRENCES));
+                    searchFlagModelList.Add(new LateBoundSearchFlagModel(in lifetime, settingsStore, dataContext, SearchPattern.FIND_LATE_BOUND_USAGES));
                 }
                 return new SearchFlagsCollectionModel(searchFlagModelList, searchOverrides);
             }
