@@ -259,19 +259,19 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Legacy
         var document = doccache.GetDocument(projectFile);
         try
         {
-          var num = evt2.LineNumber;
-          var num2 = evt2.ColumnNumber;
+          var lineNumber = evt2.LineNumber;
+          var columnNumber = evt2.ColumnNumber;
           int startOffset;
           // The build reports 1-based coordinates and a shift of 1 converts them. If that is out
           // of range, the numbers are retried as 0-based, e.g. line 1, column 1 becomes (0,0)
           // first and only as a fallback (1,1).
           try
           {
-            startOffset = GetOffsetByCoords(document, num, num2, 1);
+            startOffset = GetOffsetByCoords(document, lineNumber, columnNumber, 1);
           }
           catch (ArgumentOutOfRangeException)
           {
-            startOffset = GetOffsetByCoords(document, num, num2, 0);
+            startOffset = GetOffsetByCoords(document, lineNumber, columnNumber, 0);
           }
 
           var evtEndLineNumber = evt2.EndLineNumber;
