@@ -134,8 +134,8 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.CommonContro
 
     private static void UpdateIsChecked(DependencyObject d)
     {
-      bool flag = !VirtualToggleButton.GetIsChecked(d);
-      VirtualToggleButton.SetIsChecked(d, flag);
+      bool isChecked = !VirtualToggleButton.GetIsChecked(d);
+      VirtualToggleButton.SetIsChecked(d, isChecked);
     }
 
     private static void RaiseEvent(DependencyObject target, RoutedEventArgs args)
