@@ -100,14 +100,14 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.RefactoringW
       PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
       if (propertyChanged == null)
         return;
-      propertyChanged((object) this, new PropertyChangedEventArgs(propertyName));
+      propertyChanged(this, new PropertyChangedEventArgs(propertyName));
     }
 
     private void OnTreeGridPreviewKeyDown(object sender, KeyEventArgs e)
     {
       if (e.Key != Key.Space)
         return;
-      object focusedItem = (object) ((TreeGridView) sender).FocusedItem;
+      object focusedItem = ((TreeGridView) sender).FocusedItem;
       switch (focusedItem)
       {
         case CallPresentation _:
