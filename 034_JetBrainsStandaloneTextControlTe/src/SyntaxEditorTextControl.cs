@@ -168,7 +168,7 @@ namespace JetBrains.Standalone.TextControl.TextControl
 
             // Registering this instance in the editor view's properties under its own type lets
             // code that has only the view find the text control.
-            editorView.Properties.Add(typeof(SyntaxEditorTextControl), (object)this);
+            editorView.Properties.Add(typeof(SyntaxEditorTextControl), this);
 
             this.InitPreferemces(createParams.ReadOnly, textControlPreferences);
 
@@ -281,15 +281,15 @@ namespace JetBrains.Standalone.TextControl.TextControl
             this.myOptions.ReadOnly.Value = readOnly;
             // Current line highlighting is set on the language's highlighter service rather than
             // on the options.
-            prefs.HighlightCurrentLine.Change.Advise_HasNew(this.Lifetime, args => this.mySyntaxLanguage.GetService<ICurrentLineHighlighter>().HighlightCurrentLine = (bool)args.New.GetValueOrDefault());
-            prefs.WrapLongLines.Change.Advise_NewNotNull(this.Lifetime, args => this.myOptions.WordWrap.SetOverrideValue((bool)args.New.GetValueOrDefault()));
-            prefs.ShowLineNumbers.Change.Advise_NewNotNull(this.Lifetime, args => this.myOptions.LineNumbers.SetOverrideValue((bool)args.New.GetValueOrDefault()));
-            prefs.ShowWhiteSpaces.Change.Advise_NewNotNull(this.Lifetime, args => this.myOptions.WhiteSpaces.SetOverrideValue((bool)args.New.GetValueOrDefault()));
+            prefs.HighlightCurrentLine.Change.Advise_HasNew(this.Lifetime, args => this.mySyntaxLanguage.GetService<ICurrentLineHighlighter>().HighlightCurrentLine = args.New.GetValueOrDefault());
+            prefs.WrapLongLines.Change.Advise_NewNotNull(this.Lifetime, args => this.myOptions.WordWrap.SetOverrideValue(args.New.GetValueOrDefault()));
+            prefs.ShowLineNumbers.Change.Advise_NewNotNull(this.Lifetime, args => this.myOptions.LineNumbers.SetOverrideValue(args.New.GetValueOrDefault()));
+            prefs.ShowWhiteSpaces.Change.Advise_NewNotNull(this.Lifetime, args => this.myOptions.WhiteSpaces.SetOverrideValue(args.New.GetValueOrDefault()));
             // Scrollbar and zoom preferences default to true when unset; the other display
             // preferences default to false.
-            prefs.ShowHorizontalScrollbar.Change.Advise_NewNotNull(this.Lifetime, args => this.myOptions.HorizontalScrollbar.SetOverrideValue((bool)args.New.GetValueOrDefault(true)));
-            prefs.ShowVerticalScrollbar.Change.Advise_NewNotNull(this.Lifetime, args => this.myOptions.VerticalScrollbar.SetOverrideValue((bool)args.New.GetValueOrDefault(true)));
-            prefs.ShowZoomControl.Change.Advise_NewNotNull(this.Lifetime, args => this.myOptions.ZoomControl.SetOverrideValue((bool)args.New.GetValueOrDefault(true)));
+            prefs.ShowHorizontalScrollbar.Change.Advise_NewNotNull(this.Lifetime, args => this.myOptions.HorizontalScrollbar.SetOverrideValue(args.New.GetValueOrDefault(true)));
+            prefs.ShowVerticalScrollbar.Change.Advise_NewNotNull(this.Lifetime, args => this.myOptions.VerticalScrollbar.SetOverrideValue(args.New.GetValueOrDefault(true)));
+            prefs.ShowZoomControl.Change.Advise_NewNotNull(this.Lifetime, args => this.myOptions.ZoomControl.SetOverrideValue(args.New.GetValueOrDefault(true)));
         }
 
         public SyntaxEditor SyntaxEditor
