@@ -295,30 +295,30 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory
 
                         try
                         {
-                            string str;
+                            string contents;
                             using (var fileStream =
                                 projectFile.Location.OpenStream(FileMode.Open, FileAccess.Read, FileShare.Read))
                             {
                                 var reader = new StreamReader(fileStream);
-                                str = reader.ReadToEnd();
+                                contents = reader.ReadToEnd();
                             }
 
                             // A difference is reported only when earlier text existed; a first
                             // sighting or a generated entry just stores the text.
-                            if (wasStored && value.Contents != null && value.Contents != str)
+                            if (wasStored && value.Contents != null && value.Contents != contents)
                             {
                                 var oldText = StringUtil.SplitByNewLine(value.Contents, int.MaxValue);
-                                var newText = StringUtil.SplitByNewLine(str, int.MaxValue);
+                                var newText = StringUtil.SplitByNewLine(contents, int.MaxValue);
                                 myExternalChanges.Add(
                                     new Tuple<IProjectFile, string[], string[]>(
                                         projectFile, oldText, newText));
-                                myPersistentMap[key] = new FileTextInfo {IsGenerated = false, Contents = str};
+                                myPersistentMap[key] = new FileTextInfo {IsGenerated = false, Contents = contents};
                             }
                             else
                             {
                                 // Add is used only when the key is missing or its value has no
                                 // text, as with a generated marker.
-                                myPersistentMap.Add(key, new FileTextInfo {IsGenerated = false, Contents = str});
+                                myPersistentMap.Add(key, new FileTextInfo {IsGenerated = false, Contents = contents});
                             }
                         }
                         catch (Exception ex)
