@@ -282,8 +282,7 @@ namespace JetBrains.MelbeTra.Feature.Services.Tree.NewGroupingTree.Prototype
             // presenter that reads parent or children from the node sees nulls. Calling item
             // counts throws.
             myPresenter.UpdateItem(dataValue, new TreeModelNodeStub(), item, myPresentationState);
-            var vm = new RichTextTreeNodeViewModel2(id, item.RichText, item.Images);
-            return vm;
+            return new RichTextTreeNodeViewModel2(id, item.RichText, item.Images);
         }
 
         private class TreeModelNodeStub : TreeModelNode, IPresentableStructureElement
@@ -360,8 +359,7 @@ namespace JetBrains.MelbeTra.Feature.Services.Tree.NewGroupingTree.Prototype
             }
             // Only plain text survives the round trip, since Write casts the RichText to string,
             // so formatting is lost.
-            var vm = new RichTextTreeNodeViewModel2(id, text, new PresentableItemImageCollection(list));
-            return vm;
+            return new RichTextTreeNodeViewModel2(id, text, new PresentableItemImageCollection(list));
         }
 
         public void Write(UnsafeWriter writer, RichTextTreeNodeViewModel2 value)
@@ -573,8 +571,7 @@ namespace JetBrains.MelbeTra.Feature.Services.Tree.NewGroupingTree.Prototype
             myReadLock.AssertReadAccess();
 
             var id = GetId(node);
-            var r = myNodesChildren.Get(id).FetchChildren(index, count);
-            return r;
+            return myNodesChildren.Get(id).FetchChildren(index, count);
         }
 
         bool IChildrenProvider.HasChildren(object node)
@@ -584,8 +581,7 @@ namespace JetBrains.MelbeTra.Feature.Services.Tree.NewGroupingTree.Prototype
             var id = GetId(node);
             if (id != NodeId.Root && !IdToValue.ContainsKey(id)) return false;
 
-            var r = myNodesChildren.Get(id).HasChildren();
-            return r;
+            return myNodesChildren.Get(id).HasChildren();
         }
 
         int IChildrenProvider.IndexOf(object parent, object child)
@@ -605,8 +601,7 @@ namespace JetBrains.MelbeTra.Feature.Services.Tree.NewGroupingTree.Prototype
             if (id is TempNodeId) return 0;
             if (!IdToValue.ContainsKey(id)) return -1;
 
-            var r = myNodesChildren.Get(parentId).IndexOf(id);
-            return r;
+            return myNodesChildren.Get(parentId).IndexOf(id);
         }
 
         INotifyCollectionChanged IChildrenProvider.GetChangeProvider([CanBeNull] object node)
@@ -645,8 +640,7 @@ namespace JetBrains.MelbeTra.Feature.Services.Tree.NewGroupingTree.Prototype
         {
             // Null means the root. Any other object must be a NodeId, and anything else fails the
             // assertion.
-            var id = node != null ? Assertion.NotNull(node as NodeId) : NodeId.Root;
-            return id;
+            return node != null ? Assertion.NotNull(node as NodeId) : NodeId.Root;
         }
 
         INodeViewModel INodeViewModelStorage.TryGetViewModel(NodeId id)
