@@ -35,8 +35,7 @@ namespace JetBrains.PsiFeatures.Web.UIInteractive.StructuralSearch.PlaceHolders.
       var attributeSequencePlaceholder = placeholder as HtmlAttributeSequencePlaceholder ??
                                          new HtmlAttributeSequencePlaceholder();
       placeholder = attributeSequencePlaceholder;
-      var userControl = new UI.HtmlAttributeSequencePlaceholderEditor(lifetime, solution, attributeSequencePlaceholder);
-      return userControl;
+      return new UI.HtmlAttributeSequencePlaceholderEditor(lifetime, solution, attributeSequencePlaceholder);
     }
   }
 }

@@ -35,8 +35,7 @@ namespace JetBrains.PsiFeatures.Web.UIInteractive.StructuralSearch.PlaceHolders.
       var attributeValuePlaceholder = placeholder as HtmlAttributeValuePlaceholder ??
                                       new HtmlAttributeValuePlaceholder();
       placeholder = attributeValuePlaceholder;
-      var userControl = new UI.HtmlAttributeValuePlaceholderEditor(lifetime, solution, attributeValuePlaceholder);
-      return userControl;
+      return new UI.HtmlAttributeValuePlaceholderEditor(lifetime, solution, attributeValuePlaceholder);
     }
   }
 }

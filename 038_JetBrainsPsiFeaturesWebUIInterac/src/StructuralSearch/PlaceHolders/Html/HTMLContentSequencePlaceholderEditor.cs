@@ -34,8 +34,7 @@ namespace JetBrains.PsiFeatures.Web.UIInteractive.StructuralSearch.PlaceHolders.
       var contentSequencePlaceholder = placeholder as HtmlContentSequencePlaceholder ??
                                        new HtmlContentSequencePlaceholder();
       placeholder = contentSequencePlaceholder;
-      var userControl = new UI.HtmlContentSequencePlaceholderEditor(lifetime, solution, contentSequencePlaceholder);
-      return userControl;
+      return new UI.HtmlContentSequencePlaceholderEditor(lifetime, solution, contentSequencePlaceholder);
     }
   }
 }

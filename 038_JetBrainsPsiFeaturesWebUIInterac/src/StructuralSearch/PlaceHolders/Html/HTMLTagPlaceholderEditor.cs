@@ -34,8 +34,7 @@ namespace JetBrains.PsiFeatures.Web.UIInteractive.StructuralSearch.PlaceHolders.
       var htmlPlaceholder = placeholder as HtmlTagPlaceholder ??
                             new HtmlTagPlaceholder(placeholder.Name, null);
       placeholder = htmlPlaceholder;
-      var userControl = new UI.HtmlTagPlaceholderEditor(lifetime, solution, htmlPlaceholder);
-      return userControl;
+      return new UI.HtmlTagPlaceholderEditor(lifetime, solution, htmlPlaceholder);
     }
   }
 }
