@@ -77,8 +77,7 @@ namespace JetBrains.Psi.Features.UI.DevExpressTreeView
     {
       var item = (IPresentableItem)data;
       // Render parameters are cloned so the painter does not share them with the cell.
-      var painter = WindowlessControl.Create(item.RichText, renderParams.Clone());
-      return painter;
+      return WindowlessControl.Create(item.RichText, renderParams.Clone());
     }
 
     public string GetText(object data)

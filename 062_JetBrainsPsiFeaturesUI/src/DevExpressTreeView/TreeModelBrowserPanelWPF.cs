@@ -74,8 +74,7 @@ namespace JetBrains.Psi.Features.UI.DevExpressTreeView
 
       // The WPF tree is wrapped in an element host so the base class can treat it as a WinForms
       // Control.
-      var result = new JetElementHost(myTreeView) { Dock = DockStyle.Fill };
-      return result;
+      return new JetElementHost(myTreeView) { Dock = DockStyle.Fill };
     }
 
     /// <summary>
