@@ -110,8 +110,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.LiveTemplates
       {
         using (var dlg = new TemplateChooserDialog(lt, QuickListSupports, realScopePoints, dataContext, TemplateApplicability.FILE))
         {
-          var template = dlg.ShowDialog(myApplication);
-          return template;
+          return dlg.ShowDialog(myApplication);
         }
       });
       return result;

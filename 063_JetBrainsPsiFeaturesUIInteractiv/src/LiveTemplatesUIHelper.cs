@@ -70,8 +70,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.LiveTemplates
       // A WPF ShowDialog gives a nullable bool; a null or false result both count as cancel.
       if (!result.HasValue || !result.Value) return null;
 
-      var scopePoint = dlg.GetSelectedPoints().ToArray();
-      return scopePoint;
+      return dlg.GetSelectedPoints().ToArray();
     }
 
     public bool ChooseNewMacro(Lifetime chooseLifetime, ICollection<ITemplateScopePoint> templateScopePoints,
