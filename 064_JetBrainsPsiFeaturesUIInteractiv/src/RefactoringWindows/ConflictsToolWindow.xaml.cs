@@ -126,8 +126,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.RefactoringW
     {
       Conflicts = conflicts.Select(c =>
       {
-        var conflictInfo = new ConflictInfo(c, mySolution);
-        return conflictInfo;
+        return new ConflictInfo(c, mySolution);
       });
 
       SetResults(Conflicts.Cast<IOccurrence>().ToList(), null);
