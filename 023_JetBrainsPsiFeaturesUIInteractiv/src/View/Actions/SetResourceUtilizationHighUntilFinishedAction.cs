@@ -52,8 +52,8 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.View.Actions
 
       // Set "largest portion of pie" utilization to "High"
       component.ResourcesUtilization.Value = SolutionAnalysisResourcesUtilization.High;
-      var flag = component.ResourcesUtilizationHighEnabledUntilFinished;
-      flag.Value = !flag.Value;
+      var highUntilFinished = component.ResourcesUtilizationHighEnabledUntilFinished;
+      highUntilFinished.Value = !highUntilFinished.Value;
     }
   }
 }
