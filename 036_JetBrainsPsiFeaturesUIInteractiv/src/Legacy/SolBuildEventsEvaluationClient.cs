@@ -87,7 +87,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Legacy
     /// Hands all converted entries to the callback in build timestamp order, whatever order the
     /// conversions finished in.
     /// </summary>
-    private void fm()
+    private void HandOverConvertedOccurrences()
     {
       mySucceded(myConvertedOccurrences.OrderBy(occurrence => occurrence.BuildEvent.TimeStamp).Select(x => (IOccurrence) x).ToList());
     }

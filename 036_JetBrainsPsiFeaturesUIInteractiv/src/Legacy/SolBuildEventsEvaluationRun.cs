@@ -19,7 +19,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Legacy
         myProgress.Value = (double) myProcessedCount / myTotalCount;
       }
 
-      fm();
+      HandOverConvertedOccurrences();
     }
   }
 }
