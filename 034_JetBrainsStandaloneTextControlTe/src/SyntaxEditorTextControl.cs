@@ -147,7 +147,7 @@ namespace JetBrains.Standalone.TextControl.TextControl
 
             // Coordinate conversion, scrolling, window, caret, selection and error stripe objects
             // are built under the shell read lock, since they may read the document.
-            using (((IShellLocks) this.myShellLocks).UsingReadLock())
+            using (this.myShellLocks.UsingReadLock())
             {
                 var textControlDebugInfo = new TextControlDebugInfo(this.myDocument.Moniker, this.VisualElement);
 
