@@ -129,11 +129,11 @@ namespace JetBrains.Standalone.TextControl.TextControl
             this.myLifetimeDefinition = LifetimeEx.EnsureEverTerminated_FreeThreaded(Lifetime.Define(lifetime, "ActiproSyntaxEditorTextControl", (Action<LifetimeDefinition>) null), "ActiproSyntaxEditorTextControl", false);
             this.myShellLocks = shellLocks;
             this.myActionManager = actionManager;
-            ((IShellLocks) this.myShellLocks).LogAssertGuarded();
+            this.myShellLocks.LogAssertGuarded();
             this.myDocument = createParams.Document;
             this.mySyntaxEditor = syntaxEditor;
             this.myEditorView = editorView;
-            this.mySyntaxLanguage = ((ICodeDocument) syntaxEditor.Document).Language;
+            this.mySyntaxLanguage = syntaxEditor.Document.Language;
             // The signals are created after the lifetime definition, because they take
             // this.Lifetime, which reads that definition.
             this.myKeyboard = new Signal<EventArgs<ITextControl>>(this.Lifetime, "ActiProTextControl::Keyboard");
@@ -197,9 +197,9 @@ namespace JetBrains.Standalone.TextControl.TextControl
 
             // Editor to option direction: a document read-only change updates the option; setting
             // the same value back is expected to end the round trip without looping.
-            EventHandler FOnIsReadOnlyChanged = (_, x) => options.ReadOnly.Value = ((ITextDocument)this.SyntaxEditor.Document).IsReadOnly;
-            this.Lifetime.AddBracket(() => ((ITextDocument)this.SyntaxEditor.Document).IsReadOnlyChanged += FOnIsReadOnlyChanged,
-                                                      () => ((ITextDocument)this.SyntaxEditor.Document).IsReadOnlyChanged -= FOnIsReadOnlyChanged);
+            EventHandler FOnIsReadOnlyChanged = (_, x) => options.ReadOnly.Value = this.SyntaxEditor.Document.IsReadOnly;
+            this.Lifetime.AddBracket(() => this.SyntaxEditor.Document.IsReadOnlyChanged += FOnIsReadOnlyChanged,
+                                                      () => this.SyntaxEditor.Document.IsReadOnlyChanged -= FOnIsReadOnlyChanged);
 
             options.TabSize.Change.Advise_HasNew(this.Lifetime, args =>
             {

@@ -72,8 +72,8 @@ namespace JetBrains.Standalone.TextControl.TextControl
 
       // Both services must already be registered on the editor's language and properties; a
       // missing hint provider yields null, a wrong type throws.
-      var layerManager = ((ICodeDocument) mySyntaxEditorDocument).Language.GetService<SyntaxEditorLayerManager>();
-      var hintProvider = (SyntaxEditorHintProvider) ((ICodeDocument) mySyntaxEditorDocument).Properties[typeof(SyntaxEditorHintProvider)];
+      var layerManager = mySyntaxEditorDocument.Language.GetService<SyntaxEditorLayerManager>();
+      var hintProvider = (SyntaxEditorHintProvider) mySyntaxEditorDocument.Properties[typeof(SyntaxEditorHintProvider)];
 
       var documentModelChangeListener = new SyntaxEditorDocumentModelChangeListener(lifetime, invocator, document,
         syntaxEditor, gutterManager, tagManager, layerManager,
