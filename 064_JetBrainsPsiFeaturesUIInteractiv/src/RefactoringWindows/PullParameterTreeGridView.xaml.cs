@@ -23,7 +23,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.RefactoringW
   {
     public PullParameterTreeGridView(PullParameterSession session)
     {
-      this.Usages = new List<ProblemNodePresentation>(session.RootItems.Select<ProblemNode, ProblemNodePresentation>((Func<ProblemNode, ProblemNodePresentation>) (item => item.Presentation)));
+      this.Usages = new List<ProblemNodePresentation>(session.RootItems.Select<ProblemNode, ProblemNodePresentation>(item => item.Presentation));
       this.InitializeComponent();
       (this.FindName("AllItems") as TreeGridView).SelectedItems.Added += new Action<object>(this.OnSelectedItemAdded);
     }
@@ -71,13 +71,13 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.RefactoringW
 
     private void Navigate(ProblemNodePresentation callPresentation)
     {
-      ReadLockCookie.GuardedExecute((Action) (() =>
+      ReadLockCookie.GuardedExecute(() =>
       {
         ITreeNode treeNode = callPresentation.ProblemNode.TreeNode;
         if (treeNode == null || !treeNode.IsValid())
           return;
         treeNode.NavigateToTreeNode(false, (PopupWindowContextSource) null);
-      }));
+      });
     }
 
     private void OnSelected(object sender, RoutedEventArgs e)
