@@ -81,10 +81,10 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.View.Indicator
 
       // Priority 899 against the progress indicator's 900 keeps the two in a fixed relative order
       // on the status bar.
-      var statusBarIndicator2 = new JetStatusBarIndicator(Lifetime.Eternal, null, 899) {Content = {Value = statusBarIndicatorAutomation}, Cursor = {Value = Cursors.Hand}};
-      statusBarIndicator2.Margin.Value += new Padding(3, 0, 3, 0);
-      statusBarIndicator2.IsHot.FlowInto(lifetime, statusBarIndicatorAutomation.IsHot);
-      statusBarIndicator2.Click.Advise(lifetime, OnClickFilesCount);
+      var filesCountIndicator = new JetStatusBarIndicator(Lifetime.Eternal, null, 899) {Content = {Value = statusBarIndicatorAutomation}, Cursor = {Value = Cursors.Hand}};
+      filesCountIndicator.Margin.Value += new Padding(3, 0, 3, 0);
+      filesCountIndicator.IsHot.FlowInto(lifetime, statusBarIndicatorAutomation.IsHot);
+      filesCountIndicator.Click.Advise(lifetime, OnClickFilesCount);
 
       // Warnings make the files-count indicator appear only when the warnings mode is Warning.
       // Errors make it appear in any mode.
@@ -92,7 +92,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionAnalysis.View.Indicator
       var isWithWarnings = PropertyBinding.CreateAnd(lifetime, IncludeWarningsInSwea.Select(lifetime, "SwaWarningsModeToBool", mode => mode == SweaWarningsMode.Warning), State.Select(lifetime, "IsWithWarnings", state => state.Has(IndicatorState.WithWarnings)));
       // WhenTrue adds the indicator under a nested lifetime, so it is removed again each time the
       // condition goes false and re-added when it turns true.
-      PropertyBinding.CreateOr(lifetime, isWithErrors, isWithWarnings).WhenTrue(lifetime, lifeShowIndicator2 => myStatusBar.Indicators.Add(lifeShowIndicator2, statusBarIndicator2));
+      PropertyBinding.CreateOr(lifetime, isWithErrors, isWithWarnings).WhenTrue(lifetime, indicatorLifetime => myStatusBar.Indicators.Add(indicatorLifetime, filesCountIndicator));
     }
 
     private IAutomation CreateRoundProgress(Lifetime lifetime)
