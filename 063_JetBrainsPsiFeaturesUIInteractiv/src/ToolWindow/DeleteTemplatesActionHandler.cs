@@ -92,9 +92,8 @@ namespace JetBrains.PsiFeatures.UIInteractive.LiveTemplates.ToolWindow
             // including duplicates.
             foreach (Guid uid in selectedQuickItemUids)
             {
-              var uid1 = uid;
               IEnumerable<TemplateReference> templateReferences =
-                quickListEx.TemplateReferences.Where(reference => reference.UID.Equals(uid1));
+                quickListEx.TemplateReferences.Where(reference => reference.UID.Equals(uid));
 
               templateReferencesToRemove.AddRange(templateReferences);
             }
