@@ -257,14 +257,13 @@ namespace JetBrains.PsiFeatures.Web.UIInteractive.Internal.EndpointsViewer
       {
         // Throws when a newer refresh has cancelled this one.
         Interruption.Current.CheckAndThrow();
-        var providerCopy = provider;
-        model.Insert(null, providerCopy);
+        model.Insert(null, provider);
         using (CompilationContextCookie.GetExplicitUniversalContextIfNotSet())
         {
           foreach (var rootsByModule in provider.GetEndpointsTreeRoots())
           {
             var moduleNodeCopy = rootsByModule.PsiModule;
-            model.Insert(providerCopy, moduleNodeCopy);
+            model.Insert(provider, moduleNodeCopy);
             var count = 0;
             foreach (var childNode in rootsByModule.Children) { count += TreeNodeToModel(childNode, model, moduleNodeCopy); }
             // A module with no endpoint nodes under it is removed again, so empty modules are not
