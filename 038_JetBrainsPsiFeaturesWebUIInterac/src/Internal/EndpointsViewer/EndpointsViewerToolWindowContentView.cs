@@ -282,9 +282,9 @@ namespace JetBrains.PsiFeatures.Web.UIInteractive.Internal.EndpointsViewer
       EndpointsViewerToolWindowContent automation,
       IMainWindowPopupWindowContext mainWindowPopupWindowContext,
       Lifetime lifetime,
-      TreeModelNode obj)
+      TreeModelNode node)
     {
-      var dataValue = obj?.DataValue;
+      var dataValue = node?.DataValue;
       // Only declared elements can be navigated to; provider and module nodes are ignored.
       if (!(dataValue is IDeclaredElement declaredElement)) return;
       locks.ExecuteOrQueueReadLock(lifetime, "EndpointsViewer.NavigateFromPreview", () =>
