@@ -96,15 +96,14 @@ namespace JetBrains.Standalone.TextControl.TextControl.GutterMarks
       var request = propRequest.Value;
       if (request.IsDefault)
         return true;
-      // This flag actually means "unchanged". It starts true only when the counts match, and the
-      // result is negated on return.
-      var visibleLinesChanged = request.Length == myEditorView.VisibleViewLines.Count;
-      for (var lineIx = request.Length ; visibleLinesChanged &&  (--lineIx >= 0);)
+      // The flag starts true only when the counts match, and the result is negated on return.
+      var visibleLinesUnchanged = request.Length == myEditorView.VisibleViewLines.Count;
+      for (var lineIx = request.Length ; visibleLinesUnchanged &&  (--lineIx >= 0);)
       {
         var viewLine = myEditorView.VisibleViewLines[lineIx];
-        visibleLinesChanged &= IsLineIdentityEqual(viewLine, request[lineIx].Identity);
+        visibleLinesUnchanged &= IsLineIdentityEqual(viewLine, request[lineIx].Identity);
       }
-      return !visibleLinesChanged;
+      return !visibleLinesUnchanged;
     }
 
     private void MakeRequestForLines(Lifetime lifetime, IProperty<ImmutableArray<LineRequest>> propRequest)
