@@ -25,7 +25,7 @@ namespace JetBrains.dotCover.Interactive.Presentation.ContainersFactory
     public ShellBasedPresentationContainersFactory(IThreading threading, ShellPartCatalogSet partsCatalogSet)
     {
       this.myThreading = threading;
-      this.myPartsCatalogSet = (IPartCatalogSet) partsCatalogSet;
+      this.myPartsCatalogSet = partsCatalogSet;
     }
 
     public ILightContainer CreateWorkspacePresentationContainer(
@@ -65,29 +65,29 @@ namespace JetBrains.dotCover.Interactive.Presentation.ContainersFactory
       var lifetimeDefinition = Lifetime.Define(Lifetime.Eternal);
       // Termination is marshalled to the dispatcher, matching the thread the container was
       // composed on.
-      lifetime.OnTermination((Action) (() => this.myThreading.Dispatcher.Invoke("ComponentContainer.Dispose", (Action) (() => lifetimeDefinition.Terminate()))));
+      lifetime.OnTermination(() => this.myThreading.Dispatcher.Invoke("ComponentContainer.Dispose", () => lifetimeDefinition.Terminate()));
       ComponentContainer container = null;
       // Composition runs synchronously on the dispatcher, so container is set before the null
       // check below unless the delegate threw or did not run.
-      this.myThreading.Dispatcher.Invoke("ComponentContainer.Compose", (Action) (() =>
+      this.myThreading.Dispatcher.Invoke("ComponentContainer.Compose", () =>
       {
-        ComponentContainer newContainer = new ComponentContainer(lifetimeDefinition.Lifetime, "ShellBasedPresentationContainersFactory" + Guid.NewGuid().ToUpperCurlyString(), (IInitializationStrategy) null, (IComponentAccessPolicy) null);
-        CatalogComponents.RegisterCatalog<TAttribute>((IComponentContainer) newContainer, this.myPartsCatalogSet, new IPartCatalogFilter[0]);
+        ComponentContainer newContainer = new ComponentContainer(lifetimeDefinition.Lifetime, "ShellBasedPresentationContainersFactory" + Guid.NewGuid().ToUpperCurlyString(), null, null);
+        CatalogComponents.RegisterCatalog<TAttribute>(newContainer, this.myPartsCatalogSet, new IPartCatalogFilter[0]);
         // Chaining lets parts resolve dependencies not found here from the parent's container.
         DelegatingContainer.ChainTo((IComponentContainer) newContainer, shellBasedParentContainer.ComponentContainer);
         // Registering the inner lifetime lets parts take a Lifetime that ends when this container
         // is torn down.
-        ComponentContainerEx.Register((IComponentContainer) newContainer, (object) lifetimeDefinition.Lifetime);
+        ComponentContainerEx.Register(newContainer, lifetimeDefinition.Lifetime);
         foreach (object c in componentsToInject)
-          ComponentContainerEx.Register((IComponentContainer) newContainer, c);
+          ComponentContainerEx.Register(newContainer, c);
         // Compose must follow every registration, or injected components are missing from the
         // composed graph.
         newContainer.Compose();
         container = newContainer;
-      }));
+      });
       if (container == null)
         throw new ApplicationException("Failed to compose component container");
-      return (ILightContainer) new ShellBasedContainer((IComponentContainer) container);
+      return new ShellBasedContainer(container);
     }
   }
 }
