@@ -63,7 +63,7 @@ namespace JetBrains.dotCover.Vs.Presentation.Highlighting
               return;
             }
             // The first view starts the count at 1 before publishing the context.
-            textView.TextBuffer.Properties[ourTextBufferContextCounterKey] = (object) 1;
+            textView.TextBuffer.Properties[ourTextBufferContextCounterKey] = 1;
             contextProperty.Value = new TextBufferContextImpl(textControl.Document, documentCoverageMarkupProvider, threading);
           },
           () =>
@@ -79,13 +79,13 @@ namespace JetBrains.dotCover.Vs.Presentation.Highlighting
     private static void IncTextBufferContextCounter(IPropertyOwner textBuffer)
     {
       var counter = textBuffer.Properties.GetProperty<int>(ourTextBufferContextCounterKey) + 1;
-      textBuffer.Properties[ourTextBufferContextCounterKey] = (object) counter;
+      textBuffer.Properties[ourTextBufferContextCounterKey] = counter;
     }
 
     private static int DecTextBufferContextsCounter(IPropertyOwner textBuffer)
     {
       var counter = textBuffer.Properties.GetProperty<int>(ourTextBufferContextCounterKey) - 1;
-      textBuffer.Properties[ourTextBufferContextCounterKey] = (object) counter;
+      textBuffer.Properties[ourTextBufferContextCounterKey] = counter;
       return counter;
     }
 

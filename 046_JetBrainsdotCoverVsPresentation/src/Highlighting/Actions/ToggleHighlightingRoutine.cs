@@ -35,13 +35,13 @@ namespace JetBrains.dotCover.Vs.Presentation.Highlighting.Actions
     /// </summary>
     public bool CanToggleHighlighting([CanBeNull] WorkspaceId focusedWorkspaceId)
     {
-      return (focusedWorkspaceId != (WorkspaceId)null ? this.myWorkspacesRegistry.Workspaces.FirstOrDefault<IWorkspace>((Func<IWorkspace, bool>) (w => w.GetComponent<WorkspaceId>() == focusedWorkspaceId)) : this.myActiveWorkspaceTracker.ActiveWorkspace.Value) != null;
+      return (focusedWorkspaceId != null ? this.myWorkspacesRegistry.Workspaces.FirstOrDefault<IWorkspace>(w => w.GetComponent<WorkspaceId>() == focusedWorkspaceId) : this.myActiveWorkspaceTracker.ActiveWorkspace.Value) != null;
     }
 
     public void ToggleHighlighting([CanBeNull] WorkspaceId focusedWorkspaceId)
     {
       // Same resolution as CanToggleHighlighting, so both agree on which workspace is meant.
-      var workspace = focusedWorkspaceId != (WorkspaceId) null ? this.myWorkspacesRegistry.Workspaces.FirstOrDefault<IWorkspace>((Func<IWorkspace, bool>) (w => w.GetComponent<WorkspaceId>() == focusedWorkspaceId)) : this.myActiveWorkspaceTracker.ActiveWorkspace.Value;
+      var workspace = focusedWorkspaceId != null ? this.myWorkspacesRegistry.Workspaces.FirstOrDefault<IWorkspace>(w => w.GetComponent<WorkspaceId>() == focusedWorkspaceId) : this.myActiveWorkspaceTracker.ActiveWorkspace.Value;
       // A missing workspace or one without a loaded snapshot leaves everything unchanged.
       var snapshotContainer = workspace?.SnapshotContainer.Value;
       if (snapshotContainer == null)
@@ -50,7 +50,7 @@ namespace JetBrains.dotCover.Vs.Presentation.Highlighting.Actions
       // Unlike the presenter setter this always flips, so every call writes the default.
       highlightingState.HighlightingEnabled.Value = !highlightingState.HighlightingEnabled.Value;
       // The value just set becomes the default for views opened later.
-      this.myGlobalSettingsProvider.SetValue<HighlightingSettings, bool>((System.Linq.Expressions.Expression<Func<HighlightingSettings, bool>>) (s => s.HighlightingEnabledByDefault), highlightingState.HighlightingEnabled.Value);
+      this.myGlobalSettingsProvider.SetValue<HighlightingSettings, bool>(s => s.HighlightingEnabledByDefault, highlightingState.HighlightingEnabled.Value);
     }
   }
 }

@@ -42,7 +42,7 @@ namespace JetBrains.dotCover.Vs.Presentation.Highlighting.WorkspaceView.Presente
         // The snapshot state is set first and the default follows, so the current view always
         // reflects the choice even when only the stored default lags.
         this.mySnapshotHighlightingState.HighlightingEnabled.Value = value;
-        this.myGlobalSettingsProvider.SetValue<HighlightingSettings, bool>((System.Linq.Expressions.Expression<Func<HighlightingSettings, bool>>) (s => s.HighlightingEnabledByDefault), value);
+        this.myGlobalSettingsProvider.SetValue<HighlightingSettings, bool>(s => s.HighlightingEnabledByDefault, value);
       }
     }
 
@@ -52,7 +52,7 @@ namespace JetBrains.dotCover.Vs.Presentation.Highlighting.WorkspaceView.Presente
     /// </summary>
     public IEnumerable<IDataRule> GetDataRules()
     {
-      return DataRules.AddRule<IHighlightingFeaturePresenter>(nameof (HighlightingFeaturePresenter), HighlightingWorkspaceDataConstants.FeaturePresenter, (IHighlightingFeaturePresenter) this);
+      return DataRules.AddRule<IHighlightingFeaturePresenter>(nameof (HighlightingFeaturePresenter), HighlightingWorkspaceDataConstants.FeaturePresenter, this);
     }
   }
 }

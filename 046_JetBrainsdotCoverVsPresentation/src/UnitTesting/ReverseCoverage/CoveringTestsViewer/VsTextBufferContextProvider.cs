@@ -45,7 +45,7 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.ReverseCoverage.Coverin
             }
             // The counter is set before the context is published, so a close in the same pass
             // finds a count to decrement.
-            textBuffer.Properties[ourContextCounterKey] = (object)1;
+            textBuffer.Properties[ourContextCounterKey] = 1;
             contextProperty.Value = new ContextImpl(textControl.Document, coveredStatementHighlighter);
           },
           () =>
@@ -62,13 +62,13 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.ReverseCoverage.Coverin
     private static void IncContextCounter(IPropertyOwner textBuffer)
     {
       var counter = textBuffer.Properties.GetProperty<int>(ourContextCounterKey) + 1;
-      textBuffer.Properties[ourContextCounterKey] = (object)counter;
+      textBuffer.Properties[ourContextCounterKey] = counter;
     }
 
     private static int DecContextCounter(IPropertyOwner textBuffer)
     {
       var counter = textBuffer.Properties.GetProperty<int>(ourContextCounterKey) - 1;
-      textBuffer.Properties[ourContextCounterKey] = (object)counter;
+      textBuffer.Properties[ourContextCounterKey] = counter;
       return counter;
     }
 
