@@ -21,7 +21,7 @@ namespace JetBrains.dotCover.StandaloneRunner.History
       if (this._contentLoaded)
         return;
       this._contentLoaded = true;
-      System.Windows.Application.LoadComponent((object) this, new System.Uri("/dotCover.History;component/src/welcomescreencontrol.xaml", System.UriKind.Relative));
+      System.Windows.Application.LoadComponent(this, new System.Uri("/dotCover.History;component/src/welcomescreencontrol.xaml", System.UriKind.Relative));
     }
 
     [DebuggerNonUserCode]

@@ -63,7 +63,7 @@ namespace JetBrains.dotCover.StandaloneRunner.History.ViewModel
       CommandManager.RegisterClassCommandBinding(typeof (Window), new CommandSinkBinding
       {
         Command = WelcomeScreenCommands.LaunchNewProfile,
-        CommandSink = (ICommandSink) this
+        CommandSink = this
       });
       myHistoryManager = historyManager;
       myMaxDisplayedHistoryNodesCount = maxDisplayedHistoryNodesCount;
