@@ -20,7 +20,7 @@ namespace JetBrains.dotMemoryUnit.Server
   {
     private static readonly ILogger ourLogger = Logger.GetLogger<App>();
 
-    [NotNull] private readonly LifetimeDefinition myLtd = ((Lifetime)Lifetime.Eternal).CreateSubLifetimeDefinition("dotMemory Unit");
+    [NotNull] private readonly LifetimeDefinition myLtd = Lifetime.Eternal.CreateSubLifetimeDefinition("dotMemory Unit");
     [NotNull] private readonly LifetimeDefinition myPublicLtd;
     [NotNull] private readonly string myInstanceName;
     [NotNull] private readonly EventWaitHandle myCreateAbortUpEvent;
