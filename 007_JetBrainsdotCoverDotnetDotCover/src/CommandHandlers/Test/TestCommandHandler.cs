@@ -119,7 +119,7 @@ namespace JetBrains.dotCover.DotnetDotCover.CommandHandlers.Test
           // measurement.
           if (line == null)
             break;
-          var msg = (JObject) JObject.Parse(line);
+          var msg = JObject.Parse(line);
           if (msg.TryGetValue("command", out var command))
           {
             if (command.ToString() == "start")
