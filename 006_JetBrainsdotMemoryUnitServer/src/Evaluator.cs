@@ -988,8 +988,7 @@ namespace JetBrains.dotMemoryUnit.Server
           throw new ArgumentOutOfRangeException();
       }
 
-      var result = CreateTrafficTypeAggregateReference(parent, generator);
-      return result;
+      return CreateTrafficTypeAggregateReference(parent, generator);
     }
 
     private static ChunkList<TypeId> ConvertTypeStringsToTypeIdsForOpenGeneric(IObjectSetReference superSetReference,

@@ -79,8 +79,7 @@ namespace JetBrains.dotMemoryUnit.Server
         // writable.
         var snapshotFile = FileSystemDefinition.CreateTemporaryFile(snapshotIndexFile.Directory, ".dms");
         remoteSnapshotConverter.Value.Convert(snapshotIndexFile, snapshotFile, executionController);
-        var snapshotInfo = new SnapshotInfo(rawSnapshotInfo.SnapshotId, rawSnapshotInfo.OrderNumber, snapshotFile, rawSnapshotInfo.ProcessInfo);
-        return snapshotInfo;
+        return new SnapshotInfo(rawSnapshotInfo.SnapshotId, rawSnapshotInfo.OrderNumber, snapshotFile, rawSnapshotInfo.ProcessInfo);
       };
     }
   }

@@ -69,8 +69,7 @@ namespace JetBrains.dotMemoryUnit.Server.Model
       // The pattern parts are joined the same way as the type's namespace, so both sides are
       // compared as dotted strings.
       var wildcard = new Wildcard(@namespace.JoinNamespace(), true);
-      var matched = wildcard.IsMatch(objectNamespaces);
-      return matched;
+      return wildcard.IsMatch(objectNamespaces);
     }
 
     /// <summary>
