@@ -111,8 +111,7 @@ namespace JetBrains.dotCover.DotnetDotCover.CommandHandlers.Test
       if (!string.IsNullOrEmpty(reportParameter.DefaultExtension))
         fileName = fileName + "." + reportParameter.DefaultExtension;
 
-      var path = FileSystemUtil.GetCurrentDirectory() / fileName;
-      return path;
+      return FileSystemUtil.GetCurrentDirectory() / fileName;
     }
   }
 }

@@ -64,8 +64,7 @@ namespace JetBrains.dotCover.DotnetDotCover.CommandHandlers.Test
       var coreParameter = new CoreParameter(bag,
         new ConstantParameter<string>("1", "FinishProfilingAutomaticallyTimeout"));
 
-      var command = myCoverCommandFactory.Create(bag, parser, controlKindParameter, coreParameter);
-      return command;
+      return myCoverCommandFactory.Create(bag, parser, controlKindParameter, coreParameter);
     }
 
     private void ConfigureRunSettings(DotnetDotCoverArgumentsParser parser, int dataCollectorPort)
