@@ -32,8 +32,7 @@ namespace JetBrains.dotCover.Interactive.Presentation.HotSpots.Actions
 
       var provider = context.GetData(CoverageTreeDataConstants.ActiveNodeIdsConstant);
       // True only for exactly one id. The hot spots data rule supplies one id or null.
-      var isAtleastOneNodeSelected = provider != null && provider.IsSingle();
-      return isAtleastOneNodeSelected;
+      return provider != null && provider.IsSingle();
     }
 
     public void Execute(IDataContext context, DelegateExecute nextExecute)
