@@ -137,8 +137,7 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.ContinuousTesting.Indic
 
     private Color GetCheckedColor()
     {
-      var color = myTheming.GetCurrentColorTheme().GetWPFColor(ThemeColor.Highlight);
-      return color;
+      return myTheming.GetCurrentColorTheme().GetWPFColor(ThemeColor.Highlight);
     }
 
     private void ExecuteAction(EvaluatedAction evaluatedAction)
