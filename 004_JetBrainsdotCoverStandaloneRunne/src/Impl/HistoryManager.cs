@@ -384,7 +384,7 @@ namespace JetBrains.dotCover.StandaloneRunner.History.Impl
       Int32Ref recentId = new Int32Ref();
       SnapshotInfo[] sortedRecetsArr = sortedRecets.ToArray();
 
-      var raw1 = sortedHistoryes.Take(maxConfigurations).Select(x =>
+      var titledHistories = sortedHistoryes.Take(maxConfigurations).Select(x =>
       {
         IArgument argument = x.Configuration.Argument;
         if (argument == null)
@@ -401,15 +401,15 @@ namespace JetBrains.dotCover.StandaloneRunner.History.Impl
 
       // Only titles flagged Shortable are shortened, and path compaction is done per factory.
       // Titles of different argument kinds therefore never shorten against each other.
-      var step1 = new OneToListMap<IArgumentFactory, TitleProperty>();
-      foreach (var item in raw1)
+      var shortableTitlesByFactory = new OneToListMap<IArgumentFactory, TitleProperty>();
+      foreach (var item in titledHistories)
       {
         if (item.TitleValue != null && (item.TitleValue.Flags & TitlePropertyFlags.Shortable) != 0)
-          step1.Add(item.Factory, item.TitleValue);
+          shortableTitlesByFactory.Add(item.Factory, item.TitleValue);
       }
 
       var translate = new Dictionary<TitleProperty, string>();
-      foreach (var historyPair in step1)
+      foreach (var historyPair in shortableTitlesByFactory)
       {
         IList<TitleProperty> shortableTitleValues = historyPair.Value;
         string[] shortenItems = EllipsisUtil.CompactPathsSeparately("…", shortableTitleValues.Select(y => y.DisplayValue).ToArray());
@@ -420,7 +420,7 @@ namespace JetBrains.dotCover.StandaloneRunner.History.Impl
 
       var map = new OneToListMap<Pair<IArgumentFactory, TitleProperty>, ConfigurationInfo>(PairComparer.Instance);
       CollectionUtil.ForEach(
-        raw1,
+        titledHistories,
         x =>
           {
             TitleProperty titleValue = x.TitleValue;
@@ -436,7 +436,7 @@ namespace JetBrains.dotCover.StandaloneRunner.History.Impl
 
       int configurationId = 0;
       Int32Ref choiceId = new Int32Ref();
-      var raw2 = new List<Pair<long, IHistoryNode>>();
+      var nodesWithLastLaunch = new List<Pair<long, IHistoryNode>>();
 
       foreach (var historyPair in map)
       {
@@ -499,7 +499,7 @@ namespace JetBrains.dotCover.StandaloneRunner.History.Impl
         }
 
         TitleProperty title = historyPair.Key.Second;
-        raw2.Add(new Pair<long, IHistoryNode>(elements.Select(x => x.LastLaunchTicks).Max(),
+        nodesWithLastLaunch.Add(new Pair<long, IHistoryNode>(elements.Select(x => x.LastLaunchTicks).Max(),
                                               new HistoryNode
                                               {
                                                 Choice = notOne ? null : GetHistoryChoice(choiceId, recentId, sortedRecetsArr, elements.First()),
@@ -519,8 +519,8 @@ namespace JetBrains.dotCover.StandaloneRunner.History.Impl
                                               }));
       }
 
-      raw2.Sort((x, y) => -x.First.CompareTo(y.First));
-      histories = raw2.Select(x => x.Second).ToArray();
+      nodesWithLastLaunch.Sort((x, y) => -x.First.CompareTo(y.First));
+      histories = nodesWithLastLaunch.Select(x => x.Second).ToArray();
 
       // Recent ids continue after those used by the history choices, so they stay distinct within
       // one call.
