@@ -46,13 +46,13 @@ namespace JetBrains.dotCover.Interactive.Presentation.FilterableCoverageTree.Vie
       // All four live colors share the view lifetime, so their subscriptions end when the view is
       // disposed.
       var currentLifetime = lifetime;
-      var propertyFacadeEx = environment.Theming.CreateLiveColor(currentLifetime, ThemeColor.ToolWindowBackground);
-      var propertyFacadeEx1 = environment.Theming.CreateLiveColor(currentLifetime, ThemeColor.ToolWindowForeground);
-      var propertyFacadeEx2 = environment.Theming.CreateLiveColor(currentLifetime, ThemeColor.ControlLinkText);
-      var propertyFacadeEx3 = environment.Theming.CreateLiveColor(currentLifetime, ThemeColor.ControlLinkTextPressed);
+      var backgroundColor = environment.Theming.CreateLiveColor(currentLifetime, ThemeColor.ToolWindowBackground);
+      var foregroundColor = environment.Theming.CreateLiveColor(currentLifetime, ThemeColor.ToolWindowForeground);
+      var linkColor = environment.Theming.CreateLiveColor(currentLifetime, ThemeColor.ControlLinkText);
+      var pressedLinkColor = environment.Theming.CreateLiveColor(currentLifetime, ThemeColor.ControlLinkTextPressed);
       // ForEachValue runs once with the current color and again on every theme change, so the
       // banner follows theme switches without reopening the view.
-      propertyFacadeEx.ForEachValue(lifetime, (lt, color) =>
+      backgroundColor.ForEachValue(lifetime, (lt, color) =>
       {
         var brush = new System.Windows.Media.SolidColorBrush(color.WpfColor);
         // Frozen brushes are immutable and cheaper to render, and they can be shared across
@@ -60,13 +60,13 @@ namespace JetBrains.dotCover.Interactive.Presentation.FilterableCoverageTree.Vie
         brush.Freeze();
         myExcludedNodesLabel.Background = brush;
       });
-      propertyFacadeEx1.ForEachValue(lifetime, (lt, color) =>
+      foregroundColor.ForEachValue(lifetime, (lt, color) =>
       {
         var brush = new System.Windows.Media.SolidColorBrush(color.WpfColor);
         brush.Freeze();
         myExcludedNodesLabel.Foreground = brush;
       });
-      propertyFacadeEx2.ForEachValue(lifetime, (lt, color) =>
+      linkColor.ForEachValue(lifetime, (lt, color) =>
       {
         var brush = new System.Windows.Media.SolidColorBrush(color.WpfColor);
         brush.Freeze();
@@ -74,7 +74,7 @@ namespace JetBrains.dotCover.Interactive.Presentation.FilterableCoverageTree.Vie
         myExcludedNodesLabel.LinkForeground = brush;
         myExcludedNodesLabel.HoverLinkForeground = brush;
       });
-      propertyFacadeEx3.ForEachValue(lifetime, (lt, color) =>
+      pressedLinkColor.ForEachValue(lifetime, (lt, color) =>
       {
         var brush = new System.Windows.Media.SolidColorBrush(color.WpfColor);
         brush.Freeze();
