@@ -44,18 +44,18 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.SolutionCoverageBrowser
         var lifetimeIntersection = DataFlow.Lifetimes.CreateIntersection2(lifetime, workspaceLifetime).Lifetime;
         // Nested lifetime owning the presentation and its subscriptions; terminating it clears
         // WorkspacePresentation through the action registered below.
-        var lifetimeDefinition1 = DataFlow.Lifetimes.Define(lifetimeIntersection);
+        var presentationLifetimeDefinition = DataFlow.Lifetimes.Define(lifetimeIntersection);
 
-        var parentLifetime = lifetimeDefinition1.Lifetime;
+        var parentLifetime = presentationLifetimeDefinition.Lifetime;
 
         var presentation = workspacePresentationFactory.CreatePresentation(parentLifetime, workspace, contextComponentsList);
         var workspacePresenter = presentation.GetComponent<IWorkspacePresenter>();
         workspacePresenter.ActivationRequested.FlowInto(parentLifetime, ActivationRequested);
         // Separate sibling lifetime so OnBeforeClosed runs on its own termination, not inside the
         // presentation's lifetime teardown.
-        var lifetimeDefinition2 = DataFlow.Lifetimes.Define(lifetimeIntersection);
+        var closingLifetimeDefinition = DataFlow.Lifetimes.Define(lifetimeIntersection);
 
-        lifetimeDefinition2.Lifetime.AddAction(() => workspacePresenter.OnBeforeClosed());
+        closingLifetimeDefinition.Lifetime.AddAction(() => workspacePresenter.OnBeforeClosed());
         parentLifetime.AddAction(() => WorkspacePresentation.Value = null);
         // Assigned last, after all teardown actions are registered, so observers never see a
         // presentation whose cleanup is not wired.
