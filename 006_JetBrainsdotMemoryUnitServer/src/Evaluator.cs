@@ -774,8 +774,7 @@ namespace JetBrains.dotMemoryUnit.Server
             return result;
           }
           var runtimeType = metadataService.GetRuntimeType(typeId);
-          var namesWithGenerics = runtimeType.GetInterfaces().Select(GetNameWithGenerics).ToArray();
-          var actualInterfaceNames = namesWithGenerics;
+          var actualInterfaceNames = runtimeType.GetInterfaces().Select(GetNameWithGenerics).ToArray();
           var containAny = actualInterfaceNames.Any(isMatch);
           result = containAny == equal;
           cache.Add(typeId, result);
