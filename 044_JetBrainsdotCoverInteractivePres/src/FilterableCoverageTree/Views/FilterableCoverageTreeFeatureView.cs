@@ -45,11 +45,10 @@ namespace JetBrains.dotCover.Interactive.Presentation.FilterableCoverageTree.Vie
 
       // All four live colors share the view lifetime, so their subscriptions end when the view is
       // disposed.
-      var currentLifetime = lifetime;
-      var backgroundColor = environment.Theming.CreateLiveColor(currentLifetime, ThemeColor.ToolWindowBackground);
-      var foregroundColor = environment.Theming.CreateLiveColor(currentLifetime, ThemeColor.ToolWindowForeground);
-      var linkColor = environment.Theming.CreateLiveColor(currentLifetime, ThemeColor.ControlLinkText);
-      var pressedLinkColor = environment.Theming.CreateLiveColor(currentLifetime, ThemeColor.ControlLinkTextPressed);
+      var backgroundColor = environment.Theming.CreateLiveColor(lifetime, ThemeColor.ToolWindowBackground);
+      var foregroundColor = environment.Theming.CreateLiveColor(lifetime, ThemeColor.ToolWindowForeground);
+      var linkColor = environment.Theming.CreateLiveColor(lifetime, ThemeColor.ControlLinkText);
+      var pressedLinkColor = environment.Theming.CreateLiveColor(lifetime, ThemeColor.ControlLinkTextPressed);
       // ForEachValue runs once with the current color and again on every theme change, so the
       // banner follows theme switches without reopening the view.
       backgroundColor.ForEachValue(lifetime, (lt, color) =>
