@@ -60,7 +60,6 @@ namespace JetBrains.dotCover.Vs.Presentation.Highlighting.TextAdornments
         if (presentation == null)
           continue;
 
-        var tagSpanCopy = tagSpan;
         // Counts this tag's live adornments; the removal callback decrements the count.
         var adornmentsCount = new Property<int>(presentationLifetimeDef.Lifetime, "VsStatementCoverageTagsAdornmentsRenderer.AdornmentsCount");
         adornmentsCount.Change.Advise_NoAcknowledgement(
@@ -74,7 +73,7 @@ namespace JetBrains.dotCover.Vs.Presentation.Highlighting.TextAdornments
 
             presentationLifetimeDef.Terminate();
             if (adornmentsRemovedCallback != null)
-              adornmentsRemovedCallback(tagSpanCopy);
+              adornmentsRemovedCallback(tagSpan);
           });
 
         foreach (var span in tagSpan.Span.GetSpans(myTextView.TextSnapshot))

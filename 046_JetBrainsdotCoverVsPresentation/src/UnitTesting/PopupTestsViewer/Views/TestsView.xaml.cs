@@ -79,7 +79,6 @@ public partial class TestsView : IView<TestsViewModel>
 
     private void ShowTestException(TestsViewModel parentViewModel, string exceptionText, UIElement anchorElement)
     {
-        var view = this;
         // The child window's lifetime; it is terminated right away if the command will not run, so
         // nothing is left open.
         var lifetimeDefinition = DataFlow.Lifetimes.Define(EternalLifetime.Instance);
@@ -88,7 +87,7 @@ public partial class TestsView : IView<TestsViewModel>
         // Spans from the item's top-left to this view's right edge at the item's bottom, so the
         // details window lines up beside the whole row.
         var anchoringRect = new Rect(anchorElementBoundsInScreenPixels.TopLeft,
-            new Point(view.GetElementBoundsInScreenPixels().Right, anchorElementBoundsInScreenPixels.Bottom));
+            new Point(this.GetElementBoundsInScreenPixels().Right, anchorElementBoundsInScreenPixels.Bottom));
 
         var anchoringRectDescriptor =
             new StaticAnchoringRect(lifetimeDefinition.Lifetime, anchoringRect);

@@ -195,9 +195,8 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.ReverseCoverage.Actions
         () =>
         {
           var results = reverseCoverageProvider.GetTestsCoveringNode(coverageNodeId);
-          foreach (var result in results)
+          foreach (var id in results)
           {
-            var id = result;
             // Tests whose persistent id no longer resolves to an element are skipped rather than
             // reported.
             var test = unitTestElementManager.GetElementsByPersistentIds(new[] { id.UnitTestPersistentElementId }).FirstOrDefault();
