@@ -47,11 +47,8 @@ namespace JetBrains.dotCover.StandaloneRunner.History
         IDictionary<Guid, DescriptionPropertyCollector.Data> dictionary;
         if (!myStorage.TryGetValue(info.First, out dictionary))
         {
-          IDictionary<string, IDictionary<Guid, DescriptionPropertyCollector.Data>> storage = myStorage;
-          string key = info.First;
-          Dictionary<Guid, DescriptionPropertyCollector.Data> newDictionary = new Dictionary<Guid, DescriptionPropertyCollector.Data>();
-          dictionary = newDictionary;
-          storage.Add(key, newDictionary);
+          dictionary = new Dictionary<Guid, DescriptionPropertyCollector.Data>();
+          myStorage.Add(info.First, dictionary);
         }
         foreach (DescriptionProperty property in info.Second)
         {
