@@ -535,7 +535,7 @@ namespace JetBrains.dotMemoryUnit.Server
         var sizeOf = sizeOfReference.GetEntity(NullExecutionController.Instance, lifetime);
         var objectNumbers = superset.GetEntity(NullExecutionController.Instance, lifetime);
         var totalSize = objectNumbers.Sum(p => sizeOf[(int)p]);
-        return new MemoryInfo((long)totalSize, objectNumbers.Count);
+        return new MemoryInfo(totalSize, objectNumbers.Count);
       }
     }
 
