@@ -92,7 +92,7 @@ namespace JetBrains.dotCover.Interactive.Presentation.CoverageTree.Presenters
       coverageNodesSelector.SelectCoverageNodeRequested.Advise(lifetime, OnSelectCoverageNodeRequested);
       // Lets UI actions read the active node ids and the focus manager through the data context.
       myDataRules = DataRules.AddRule("ActiveNodeIds", CoverageTreeDataConstants.ActiveNodeIdsConstant, ctx => ActiveNodeIds)
-        .AddRule("FocusManager", CoverageTreeDataConstants.FocusManagerConstant, ctx => (ICoverageTreeFocusManager) this);
+        .AddRule("FocusManager", CoverageTreeDataConstants.FocusManagerConstant, ctx => this);
       myActivationRequested = new SimpleSignal(lifetime, $"{nameof(CoverageTreeFeaturePresenter)}.{nameof(ActivationRequested)}");
       myViewModeChanged = new Signal<SnapshotViewMode>(lifetime, "CoverageTreeFeaturePresenter.SnapshotViewModeChanged");
     }

@@ -241,7 +241,7 @@ namespace JetBrains.dotCover.Interactive.Presentation.SnapshotCore.Presenters
     {
       var dataRules = DataRules
         .AddRule("ActiveWorkspaceId", WorkspaceDataConstants.ActiveWorkspaceId, context => myWorkspaceId)
-        .AddRule("WorkspacePresenter", WorkspaceDataConstants.WorkspacePresenter, (IWorkspacePresenter)this)
+        .AddRule("WorkspacePresenter", WorkspaceDataConstants.WorkspacePresenter, this)
         .AddRule("WorkspaceHealthTracker", WorkspaceDataConstants.WorkspaceHealthTracker, context => myWorkspaceHealthTracker)
         .AddRule("SnapshotPresentationContainer", WorkspaceDataConstants.SnapshotPresentationContainer, context => mySnapshotPresentationProvider.SnapshotPresentationContainer.Value);
 

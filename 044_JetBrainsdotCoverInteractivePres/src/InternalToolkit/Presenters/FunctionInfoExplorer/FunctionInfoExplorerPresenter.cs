@@ -321,7 +321,7 @@ namespace JetBrains.dotCover.Interactive.Presentation.InternalToolkit.Presenters
         return null;
       }
 
-      return (uint)token;
+      return token;
     }
 
     [NotifyPropertyChangedInvocator]
