@@ -26,7 +26,7 @@ namespace JetBrains.dotCover.Vs.Presentation.Highlighting.WorkspaceView.Actions
       var presenter = context.GetData(HighlightingWorkspaceDataConstants.FeaturePresenter);
       if (presenter == null)
       {
-        ((ActionPresentation) presentation).Visible = false;
+        presentation.Visible = false;
         return false;
       }
       presentation.Checked = presenter.HighlightingEnabled;

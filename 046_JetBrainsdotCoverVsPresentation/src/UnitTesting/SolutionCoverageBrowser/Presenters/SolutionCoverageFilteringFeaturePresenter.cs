@@ -39,12 +39,12 @@ namespace JetBrains.dotCover.Vs.Presentation.UnitTesting.SolutionCoverageBrowser
 
     /// <summary>
     /// Publishes this presenter under the FilteringFeaturePresenter data constant so actions can
-    /// find it; the cast fixes the registered type to the interface.
+    /// find it.
     /// </summary>
     public IEnumerable<IDataRule> GetDataRules() =>
         DataRules.AddRule(
           "FilteringFeaturePresenter", 
         SolutionCoverageWorkspaceDataConstants.FilteringFeaturePresenter,
-        (ISolutionCoverageFilteringFeaturePresenter) this);
+        this);
   }
 }
