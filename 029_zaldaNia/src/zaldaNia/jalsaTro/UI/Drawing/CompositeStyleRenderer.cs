@@ -24,13 +24,13 @@ namespace zaldaNia.jalsaTro.UI.Drawing {
         /// Each Get call below first binds the user object, then returns this shared instance, so
         /// results are valid only until the next such call.
         /// </summary>
-        protected abstract void SetUserObject(object A_0);
+        protected abstract void SetUserObject(object userObject);
 
         protected abstract IModelItem GetItem();
         protected abstract IVisualCreator GetInnerVisualCreator();
         protected abstract IBoundsProvider GetInnerBoundsProvider();
         protected abstract CoordinateSpace GetCoordinateSpace();
-        protected abstract void Prepare(ICanvasContext A_0);
+        protected abstract void Prepare(ICanvasContext context);
         
         /// <summary>
         /// Forwards this call to the indicated style's renderer.
@@ -141,20 +141,20 @@ namespace zaldaNia.jalsaTro.UI.Drawing {
         /// </summary>
         public virtual bool IsVisible(RectD clip, ICanvasContext ctx) { return GetBounds(ctx).Intersects(clip); }
 
-        void UpdateTransform([NotNull] IPaintContext A_0, [NotNull] CanvasLayer A_1) {
-            if (IsScaledByZoom(A_0)) {
-                A_1.Transform = Transform.Identity;
+        void UpdateTransform([NotNull] IPaintContext context, [NotNull] CanvasLayer layer) {
+            if (IsScaledByZoom(context)) {
+                layer.Transform = Transform.Identity;
                 return;
             }
-            Transform viewTransform = A_0.ViewTransform;
+            Transform viewTransform = context.ViewTransform;
             // The transform is left alone when it already matches, which avoids needless
             // invalidation.
-            if (A_1.Transform ==  viewTransform)
+            if (layer.Transform ==  viewTransform)
                 return;
-            A_1.Transform = viewTransform;
+            layer.Transform = viewTransform;
         }
         
-        protected bool IsScaledByZoom([NotNull] ICanvasContext A_0) {
+        protected bool IsScaledByZoom([NotNull] ICanvasContext context) {
             switch (GetCoordinateSpace()) {
                 case CoordinateSpace.ViewCoordinates:
                     return false;
@@ -163,64 +163,64 @@ namespace zaldaNia.jalsaTro.UI.Drawing {
                 case CoordinateSpace.Mixed:
                     // In mixed mode the visual scales with the zoom only above 1. At a zoom of 1
                     // or less it keeps screen size.
-                    return A_0.Zoom > 1;
+                    return context.Zoom > 1;
             }
             // Unknown spaces are treated as screen coordinates.
             return false;
         }
 
-        internal static PointD ToViewPoint(ICanvasContext A_0, PointD A_1) {
+        internal static PointD ToViewPoint(ICanvasContext context, PointD worldPoint) {
             // The paint context's canvas is tried first, then a CanvasControl from the lookup, and
             // otherwise the point is returned as it is.
-            var orefc = (A_0 as IPaintContext ??
-                         A_0.Lookup(typeof (IPaintContext)) as IPaintContext);
-            if (orefc != null)
-                return orefc.Canvas.WorldToView(A_1);
-            CanvasControl canvasControl = A_0.Lookup(typeof(CanvasControl)) as CanvasControl;
+            var paintContext = (context as IPaintContext ??
+                         context.Lookup(typeof (IPaintContext)) as IPaintContext);
+            if (paintContext != null)
+                return paintContext.Canvas.WorldToView(worldPoint);
+            CanvasControl canvasControl = context.Lookup(typeof(CanvasControl)) as CanvasControl;
             if (canvasControl != null)
-                return canvasControl.WorldToView(A_1);
-            return A_1;
+                return canvasControl.WorldToView(worldPoint);
+            return worldPoint;
         }
 
-        internal static IRectangle ToViewLayout(ICanvasContext A_0, IRectangle A_1) {
-            var orefc = (A_0 as IPaintContext ??
-                         A_0.Lookup(typeof (IPaintContext)) as IPaintContext);
-            if (orefc != null) {
-                return (IRectangle) GetCanvasBounds(orefc.Canvas, A_1);
+        internal static IRectangle ToViewLayout(ICanvasContext context, IRectangle rectangle) {
+            var paintContext = (context as IPaintContext ??
+                         context.Lookup(typeof (IPaintContext)) as IPaintContext);
+            if (paintContext != null) {
+                return (IRectangle) GetCanvasBounds(paintContext.Canvas, rectangle);
             }
-            CanvasControl canvasControl = A_0.Lookup(typeof(CanvasControl)) as CanvasControl;
+            CanvasControl canvasControl = context.Lookup(typeof(CanvasControl)) as CanvasControl;
             if (canvasControl != null)
-                return (IRectangle) GetCanvasBounds(canvasControl, A_1);
+                return (IRectangle) GetCanvasBounds(canvasControl, rectangle);
             // Without a canvas, only the size is scaled by the zoom; for example, a width of 10 at
             // a zoom of 2 gives 20, and the position is kept.
-            return (IRectangle) new RectD(A_1.X, A_1.Y, A_1.Width * A_0.Zoom, A_1.Height * A_0.Zoom);
+            return (IRectangle) new RectD(rectangle.X, rectangle.Y, rectangle.Width * context.Zoom, rectangle.Height * context.Zoom);
         }
         
-        internal static RectD ToViewRect(ICanvasContext A_0, RectD A_1) {
-            var orefc = (A_0 as IPaintContext ??
-                         A_0.Lookup(typeof (IPaintContext)) as IPaintContext);
-            if (orefc != null)
-                return GetCanvasRect(orefc.Canvas, A_1);
-            CanvasControl canvasControl = A_0.Lookup(typeof(CanvasControl)) as CanvasControl;
+        internal static RectD ToViewRect(ICanvasContext context, RectD rect) {
+            var paintContext = (context as IPaintContext ??
+                         context.Lookup(typeof (IPaintContext)) as IPaintContext);
+            if (paintContext != null)
+                return GetCanvasRect(paintContext.Canvas, rect);
+            CanvasControl canvasControl = context.Lookup(typeof(CanvasControl)) as CanvasControl;
             if (canvasControl != null)
-                return GetCanvasRect(canvasControl, A_1);
+                return GetCanvasRect(canvasControl, rect);
             // This fallback divides by the zoom, so a zero zoom gives infinite sizes.
-            A_1.Width/= A_0.Zoom;
-            A_1.Height/= A_0.Zoom;
-            return A_1;
+            rect.Width/= context.Zoom;
+            rect.Height/= context.Zoom;
+            return rect;
         }
 
-        internal static RectD GetCanvasBounds(CanvasControl A_0, IRectangle A_1) {
-            PointD c1 = A_0.WorldToView(A_1.GetLocation()).Rounded(); PointD c2 = A_0.WorldToView(A_1.GetBottomRight()).Rounded();
+        internal static RectD GetCanvasBounds(CanvasControl canvas, IRectangle rectangle) {
+            PointD c1 = canvas.WorldToView(rectangle.GetLocation()).Rounded(); PointD c2 = canvas.WorldToView(rectangle.GetBottomRight()).Rounded();
             // The corners are rounded and negative sizes are clamped to 0, so the result is whole
             // pixels. For example, view corners 1.4 and 5.6 give 1 and 6, a width of 5.
             return new RectD(c1.X, c1.Y, (double) (int) Math.Max(0,c2.X - c1.X), (double) (int) Math.Max(0,c2.Y - c1.Y));
         }
         
-        internal static RectD GetCanvasRect(CanvasControl A_0, RectD A_1) {
+        internal static RectD GetCanvasRect(CanvasControl canvas, RectD rect) {
             // This maps from view to world, which is the inverse of GetCanvasBounds, with the same
             // rounding and clamping.
-            PointD c1 = A_0.ViewToWorld(((IRectangle) A_1).GetLocation()).Rounded(); PointD c2 = A_0.ViewToWorld(((IRectangle) A_1).GetBottomRight()).Rounded();
+            PointD c1 = canvas.ViewToWorld(((IRectangle) rect).GetLocation()).Rounded(); PointD c2 = canvas.ViewToWorld(((IRectangle) rect).GetBottomRight()).Rounded();
             return new RectD(c1.X, c1.Y, (double) (int) Math.Max(0, c2.X - c1.X), (double) (int) Math.Max(0,c2.Y - c1.Y));
         }
         
