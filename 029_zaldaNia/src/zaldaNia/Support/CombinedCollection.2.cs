@@ -43,51 +43,51 @@ namespace zaldaNia.Support
 		/**
 		 * Handle events which are thrown by the added element of the second child collection.
 		 */
-		private void ForwardItemAdded(object A_0 , ItemEventArgs<S> A_1) {
+		private void ForwardItemAdded(object sender , ItemEventArgs<S> args) {
 			// Handlers are checked for null each time because nobody may have subscribed; with no
 			// subscribers the child's event is simply dropped.
 			if( ItemAdded != null )
-				ItemAdded(this , new ItemEventArgs<T>((T)(object) A_1.Item));
+				ItemAdded(this , new ItemEventArgs<T>((T)(object) args.Item));
 		}
 
 		/**
 		 * Handle events which are thrown by the added element of the first child collection.
 		 */
-		private void ForwardItemAdded(object A_0 , ItemEventArgs<R> A_1) {
+		private void ForwardItemAdded(object sender , ItemEventArgs<R> args) {
 			if( ItemAdded != null )
-				ItemAdded(this , new ItemEventArgs<T>((T)(object) A_1.Item));
+				ItemAdded(this , new ItemEventArgs<T>((T)(object) args.Item));
 		}
 
 		/**
 		 * Handle events which are thrown by the modified element of the second child collection.
 		 */
-		private void ForwardItemChanged(object A_0 , ItemEventArgs<S> A_1) {
+		private void ForwardItemChanged(object sender , ItemEventArgs<S> args) {
 			if( ItemChanged != null )
-				ItemChanged(this , new ItemEventArgs<T>((T)(object) A_1.Item));
+				ItemChanged(this , new ItemEventArgs<T>((T)(object) args.Item));
 		}
 
 		/**
 		 * Handle events which are thrown by the modified element of the first child collection.
 		 */
-		private void ForwardItemChanged(object A_0 , ItemEventArgs<R> A_1) {
+		private void ForwardItemChanged(object sender , ItemEventArgs<R> args) {
 			if( ItemChanged != null )
-				ItemChanged(this , new ItemEventArgs<T>((T)(object) A_1.Item));
+				ItemChanged(this , new ItemEventArgs<T>((T)(object) args.Item));
 		}
 
 		/**
 		 * Handle events which are thrown by the removed element of the second child collection.
 		 */
-		private void ForwardItemRemoved( object A_0 , ItemEventArgs<S> A_1 ) {
+		private void ForwardItemRemoved( object sender , ItemEventArgs<S> args ) {
 			if( this.ItemRemoved != null )
-				this.ItemRemoved( this , new ItemEventArgs<T>( (T)(object)A_1.Item ) );
+				this.ItemRemoved( this , new ItemEventArgs<T>( (T)(object)args.Item ) );
 		}
 
 		/**
 		 * Handle events which are thrown by the removed element of the first child collection.
 		 */
-		private void ForwardItemRemoved( object A_0 , ItemEventArgs<R> A_1 ) {
+		private void ForwardItemRemoved( object sender , ItemEventArgs<R> args ) {
 			if( this.ItemRemoved != null )
-				this.ItemRemoved( this , new ItemEventArgs<T>( (T)(object)A_1.Item ) );
+				this.ItemRemoved( this , new ItemEventArgs<T>( (T)(object)args.Item ) );
 		}
 
 		/**

@@ -23,11 +23,11 @@ namespace zaldaNia.jalsaTro.UI.Input
       {
       }
 
-      public bool Matches(IPortCandidate A_0)
+      public bool Matches(IPortCandidate candidate)
       {
         // The owner is compared by reference, so an equal but distinct node does not match.
         // Candidates that are not Valid are rejected even when the owner matches.
-        return System.Object.ReferenceEquals(A_0.Owner, Node) && A_0.Validity == CandidateValidity.Valid;
+        return System.Object.ReferenceEquals(candidate.Owner, Node) && candidate.Validity == CandidateValidity.Valid;
       }
 
     }
