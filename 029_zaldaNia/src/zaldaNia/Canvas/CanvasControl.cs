@@ -169,23 +169,23 @@ namespace zaldaNia.Canvas
       CanvasControl canvasControl = e.Source as CanvasControl;
       if (canvasControl == null)
         return;
-      double num1 = 0.0;
-      double num2 = 0.0;
+      double stepX = 0.0;
+      double stepY = 0.0;
       if (e.Command == ComponentCommands.ScrollPageDown)
-        num2 = 1.0;
+        stepY = 1.0;
       else if (e.Command == ComponentCommands.ScrollPageUp)
-        num2 = -1.0;
+        stepY = -1.0;
       else if (e.Command == ComponentCommands.ScrollPageRight)
-        num1 = 1.0;
+        stepX = 1.0;
       else if (e.Command == ComponentCommands.ScrollPageLeft)
-        num1 = -1.0;
+        stepX = -1.0;
       // A double parameter scales the page step, so 0.5 scrolls half a page; the sign of the
       // command still sets the direction.
       if (e.Parameter is double)
       {
         double parameter = (double) e.Parameter;
-        num1 = num1*parameter;
-        num2 = num2*parameter;
+        stepX = stepX*parameter;
+        stepY = stepY*parameter;
       }
       else if (e.Parameter is string)
       {
@@ -194,9 +194,9 @@ namespace zaldaNia.Canvas
         // the step stays one full page.
         try
         {
-          double num3 = XmlConvert.ToDouble((string) e.Parameter);
-          num1 = num1*num3;
-          num2 = num2*num3;
+          double factor = XmlConvert.ToDouble((string) e.Parameter);
+          stepX = stepX*factor;
+          stepY = stepY*factor;
         }
         catch
         {
@@ -205,17 +205,17 @@ namespace zaldaNia.Canvas
       // In right-to-left layout the visible horizontal direction is mirrored, so page right must
       // move the view point towards smaller world X.
       if (canvasControl.FlowDirection == FlowDirection.RightToLeft)
-        num1 = - num1;
+        stepX = - stepX;
       // Any command other than the four page scrolls, or a zero parameter, leaves both steps at
       // zero and the command is not handled.
-      if (num1 != 0.0 || num2 != 0.0)
+      if (stepX != 0.0 || stepY != 0.0)
       {
         // Steps are in view units (pages) and become world units by dividing the view size by the
         // zoom. Example: a view 800 wide at zoom 2 gives a page step of 400 world units.
-        num1 = num1*(canvasControl.GetViewWidth()/canvasControl.Zoom);
-        num2 = num2*(canvasControl.GetViewHeight()/canvasControl.Zoom);
+        stepX = stepX*(canvasControl.GetViewWidth()/canvasControl.Zoom);
+        stepY = stepY*(canvasControl.GetViewHeight()/canvasControl.Zoom);
         PointD viewPoint = canvasControl.ViewPoint;
-        PointD newViewPoint = new PointD(viewPoint.X + num1, viewPoint.Y + num2);
+        PointD newViewPoint = new PointD(viewPoint.X + stepX, viewPoint.Y + stepY);
         if (canvasControl.AnimateScrollCommands)
         {
           // The target viewport is limited before animating, so the animation never heads for a

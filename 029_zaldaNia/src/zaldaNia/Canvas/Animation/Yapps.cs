@@ -92,8 +92,8 @@ namespace zaldaNia.Canvas.Animation
             // Fit zoom for the target size plus TargetViewMargins in the current view, capped by
             // MaximumTargetZoom. The logarithms below require both this value and startZoom to be
             // positive.
-            double num = global::System.Math.Min(MaximumTargetZoom, canvasControl.GetFitZoom(targetBounds.Size, size, TargetViewMargins));
-            targetLogZoom = global::System.Math.Log(num);
+            double targetZoom = global::System.Math.Min(MaximumTargetZoom, canvasControl.GetFitZoom(targetBounds.Size, size, TargetViewMargins));
+            targetLogZoom = global::System.Math.Log(targetZoom);
             targetLog2Zoom = targetLogZoom / Ln2;
             viewSize = size;
             // Depends on startLogZoom and startLog2Zoom, so it is valid only after Initialize has
@@ -102,7 +102,7 @@ namespace zaldaNia.Canvas.Animation
             curveRange = EvaluateCurve(1d) - curveStart;
             // Absolute tolerance, compared against the capped target zoom; nearly equal zooms take
             // the linear center path in Update.
-            zoomUnchanged = global::System.Math.Abs(startZoom - num) < 1E-08;
+            zoomUnchanged = global::System.Math.Abs(startZoom - targetZoom) < 1E-08;
         }
 
         /// <summary>
@@ -171,9 +171,9 @@ namespace zaldaNia.Canvas.Animation
                 // fraction is (0.5 − 1) / (0.25 − 1) ≈ 0.67. The center leads when zooming in;
                 // zooming from 4 to 1 gives about 0.33 at the same time, so it lags when zooming
                 // out.
-                double num = (EvaluateCurve(time) - curveStart) / curveRange;
-                double num2 = 1d - num;
-                SetCenter(num2 * startCenter + num * targetCenter);
+                double fraction = (EvaluateCurve(time) - curveStart) / curveRange;
+                double startWeight = 1d - fraction;
+                SetCenter(startWeight * startCenter + fraction * targetCenter);
             }
         }
 

@@ -97,7 +97,7 @@ namespace zaldaNia.Canvas.Model
     {
       if (accessCount > cleanupThreshold)
       {
-        int num = 0;
+        int removedCount = 0;
         // Maps with 16 or fewer entries are never scanned, so up to 16 dead entries can stay.
         if (entries.Count > 16)
         {
@@ -109,7 +109,7 @@ namespace zaldaNia.Canvas.Model
             if (!key.IsAlive())
               items.Add(kvp);
           }
-          num = items.Count;
+          removedCount = items.Count;
           // Removes the collected pairs after the scan, because the dictionary cannot be changed
           // while it is being enumerated.
           foreach (KeyValuePair<WeakKey<K>, V> kvp in items)
@@ -117,13 +117,13 @@ namespace zaldaNia.Canvas.Model
         }
         // Example: with 100 entries left, fewer than 5 pruned doubles the threshold, more than 50
         // pruned halves it, and anything in between leaves it as it is.
-        if (num < entries.Count*0.05)
+        if (removedCount < entries.Count*0.05)
         {
           // The cap keeps the doubled threshold within int range; the double cast makes the
           // multiplication happen in floating point.
           cleanupThreshold = (int)Math.Min((double)(cleanupThreshold*2), 858993458.8);
         }
-        else if (num > entries.Count*0.5)
+        else if (removedCount > entries.Count*0.5)
         {
           cleanupThreshold = Math.Max(cleanupThreshold/2, 32);
         }
