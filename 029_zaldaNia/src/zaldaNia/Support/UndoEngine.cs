@@ -339,8 +339,8 @@ namespace zaldaNia.Support
     /// </summary>
     private void AddUnitCore(IUndoUnit unit)
     {
-      bool flag1 = CanRedo();
-      bool flag2 = CanUndo();
+      bool couldRedo = CanRedo();
+      bool couldUndo = CanUndo();
       // A compound unit is dated by when its edit began, not when it ended. A long transaction is
       // therefore measured from its start against the previous add.
       DateTime autoAddTime = DateTime.Now;
@@ -377,7 +377,7 @@ namespace zaldaNia.Support
       RedoName = string.Empty;
       lastAddTime = autoAddTime;
 
-      UpdateState(flag1, flag2);
+      UpdateState(couldRedo, couldUndo);
     }
 
     /// <summary>
@@ -492,8 +492,8 @@ namespace zaldaNia.Support
         {
           // Captured before trimming, so UpdateState can raise change events only for flags that
           // actually flip.
-          bool flag1 = CanRedo();
-          bool flag2 = CanUndo();
+          bool couldRedo = CanRedo();
+          bool couldUndo = CanUndo();
           try
           {
             if (value == 0)
@@ -521,7 +521,7 @@ namespace zaldaNia.Support
           }
           finally
           {
-            UpdateState(flag1, flag2);
+            UpdateState(couldRedo, couldUndo);
           }
         }
       }
@@ -573,36 +573,36 @@ namespace zaldaNia.Support
     /// </summary>
     public virtual void Clear()
     {
-      bool flag1 = CanRedo();
-      bool flag2 = CanUndo();
+      bool couldRedo = CanRedo();
+      bool couldUndo = CanUndo();
       foreach (IUndoUnit unit in units)
         unit.Dispose();
       units.Clear();
       currentNode = null;
       // The wrapper was disposed with the list, so it must not take further units.
       autoCompoundUnit = null;
-      UpdateState(flag1, flag2);
+      UpdateState(couldRedo, couldUndo);
     }
 
     private void UpdateState(bool couldRedo, bool couldUndo)
     {
-      bool flag = false;
+      bool changed = false;
       if (couldRedo != CanRedo())
       {
         OnPropertyChanged("CanRedo");
-        flag = true;
+        changed = true;
       }
       if (couldUndo != CanUndo())
       {
         OnPropertyChanged("CanUndo");
-        flag = true;
+        changed = true;
       }
       // The names are refreshed on every state change even when neither flag flips, so bound
       // labels follow the top entry.
       UndoName = UndoText;
       RedoName = RedoText;
       // WPF re-queries command availability only when CanUndo or CanRedo actually changed.
-      if (flag)
+      if (changed)
         CommandManager.InvalidateRequerySuggested();
     }
 
@@ -620,7 +620,7 @@ namespace zaldaNia.Support
       if (currentEdit != null)
         currentEdit.Cancel();
       autoCompoundUnit = null;
-      bool flag1 = CanRedo();
+      bool couldRedo = CanRedo();
       if (currentNode == null)
         currentNode = units.Last;
       else
@@ -629,7 +629,7 @@ namespace zaldaNia.Support
       {
         // The previous flag is restored rather than cleared, and units reported during the undo
         // are disposed by AddUnit.
-        bool flag2 = performing;
+        bool wasPerforming = performing;
         performing = true;
         undoing = true;
         OnPropertyChanged("PerformingUndo");
@@ -640,11 +640,11 @@ namespace zaldaNia.Support
         }
         finally
         {
-          performing = flag2;
+          performing = wasPerforming;
         }
         OnPropertyChanged("PerformingUndo");
       }
-      UpdateState(flag1, true);
+      UpdateState(couldRedo, true);
     }
 
     /// <summary>
@@ -668,8 +668,8 @@ namespace zaldaNia.Support
       if (currentEdit != null)
         currentEdit.Cancel();
       autoCompoundUnit = null;
-      bool flag1 = CanUndo();
-      bool flag2 = performing;
+      bool couldUndo = CanUndo();
+      bool wasPerforming = performing;
       performing = true;
       undoing = false;
       OnPropertyChanged("PerformingRedo");
@@ -682,10 +682,10 @@ namespace zaldaNia.Support
       }
       finally
       {
-        performing = flag2;
+        performing = wasPerforming;
         OnPropertyChanged("PerformingRedo");
       }
-      UpdateState(true, flag1);
+      UpdateState(true, couldUndo);
     }
 
     /// <summary>

@@ -667,18 +667,18 @@ namespace zaldaNia.Canvas.Input
           // The result is the OR of the handlers' answers. A pair without a can-execute handler
           // counts as true. Example: the answers false then true give true. The loop stops once a
           // handler sets Handled.
-          bool flag = false;
+          bool canExecute = false;
           foreach (HandlerPair pair in handlerPairs) {
             CanExecuteRoutedEventHandler handler = pair.CanExecuteHandler;
             if (handler == null) {
-              flag = true;
+              canExecute = true;
               args.CanExecute = true;
               if (args.Handled)
                 break;
             } else {
               handler(sender, args);
-              flag |= args.CanExecute;
-              args.CanExecute = flag;
+              canExecute |= args.CanExecute;
+              args.CanExecute = canExecute;
               if (args.Handled)
                 break;
             }

@@ -267,16 +267,16 @@ namespace zaldaNia.Canvas.Input
 			if (args is Touch2DEventArgs)
 			{
 				var lastTouch2DEventArgs = (Touch2DEventArgs) args;
-				var pointD = lastTouch2DEventArgs.Location - this.tapStart.ToPointD();
+				var offset = lastTouch2DEventArgs.Location - this.tapStart.ToPointD();
 				// Without a canvas, a 10 by 10 area and a zoom of 1 are used as fallbacks.
 				var sizeD = this.Canvas != null ? this.Canvas.DoubleTapSize : new SizeD(10, 10);
-				var num = this.Canvas != null ? this.Canvas.Zoom : 1.0d;
+				var zoom = this.Canvas != null ? this.Canvas.Zoom : 1.0d;
 				// The offset is in world units and is multiplied by the zoom before the
 				// comparison, so DoubleTapSize acts as a view-space limit. For example, with zoom
 				// 2 and a size of 10 by 10, a world offset of 6 on either axis (12 in view) ends
 				// the wait.
-				var pointD1 = pointD*num;
-				return Math.Abs(pointD1.X) > sizeD.Width || Math.Abs(pointD1.Y) > sizeD.Height;
+				var viewOffset = offset*zoom;
+				return Math.Abs(viewOffset.X) > sizeD.Width || Math.Abs(viewOffset.Y) > sizeD.Height;
 			}
 			return false;
 		}
@@ -368,8 +368,8 @@ namespace zaldaNia.Canvas.Input
 
 		protected virtual bool IsTouchDownOnHit(object eventSource, EventArgs eventArg)
 		{
-			var flag = TouchRecognizers.TouchDownPrimary.Filter(eventSource, eventArg);
-			if (flag)
+			var isPrimaryTouchDown = TouchRecognizers.TouchDownPrimary.Filter(eventSource, eventArg);
+			if (isPrimaryTouchDown)
 			{
 				// With no hit testable, every primary touch down counts as a valid tap start.
 				if (this.validTapHitTestable == null)
@@ -383,8 +383,8 @@ namespace zaldaNia.Canvas.Input
 
 		protected virtual bool IsTouchDownOutsideHit(object eventSource, EventArgs eventArg)
 		{
-			var flag = TouchRecognizers.TouchDownPrimary.Filter(eventSource, eventArg);
-			if (flag)
+			var isPrimaryTouchDown = TouchRecognizers.TouchDownPrimary.Filter(eventSource, eventArg);
+			if (isPrimaryTouchDown)
 			{
 				// With no hit testable, no touch down counts as outside, so the filter transitions
 				// never fire.

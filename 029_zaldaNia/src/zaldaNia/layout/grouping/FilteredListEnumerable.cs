@@ -72,14 +72,14 @@ namespace zaldaNia.layout.grouping
                 // The last index is served from the tail without walking the list.
                 if (index == count - 1)
                     return this.tail.Item;
-                FilteredListEnumerable<T>.Node x = this.head;
-                int num = 0;
-                while (num < index)
+                FilteredListEnumerable<T>.Node node = this.head;
+                int i = 0;
+                while (i < index)
                 {
-                    x = x.Next;
-                    ++num;
+                    node = node.Next;
+                    ++i;
                 }
-                return x.Item;
+                return node.Item;
             }
         }
 

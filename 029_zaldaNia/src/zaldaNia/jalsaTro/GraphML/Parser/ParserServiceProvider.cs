@@ -26,14 +26,14 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
             {
                 // An empty or missing base URI skips the IUriContext answer and falls through to
                 // the context's general lookup instead.
-                string str = context.GetContextValue<string>(Writer.SerializationProperties.BaseUri);
-                if (!string.IsNullOrEmpty(str))
+                string baseUri = context.GetContextValue<string>(Writer.SerializationProperties.BaseUri);
+                if (!string.IsNullOrEmpty(baseUri))
                 {
-                    BaseUriContext itc = new BaseUriContext();
+                    BaseUriContext uriContext = new BaseUriContext();
                     // new Uri throws on a malformed or relative string, so the stored base URI
                     // must be absolute.
-                    itc.BaseUri = new Uri(str);
-                    return itc;
+                    uriContext.BaseUri = new Uri(baseUri);
+                    return uriContext;
                 }
             }
             return context.Lookup(serviceType);

@@ -243,21 +243,21 @@ namespace zaldaNia.jalsaTro.UI.Animation
     /// <returns>the index of the closest point, or -1</returns>
     private int FindIndexOfClosestBend(IPoint location, IPoint[] bends, int l, int n)
     {
-      var num = double.MaxValue;
-      var num2 = -1;
+      var minDistance = double.MaxValue;
+      var closestIndex = -1;
       // The loop stops n elements before the end of the array. If the range is empty, -1 is
       // returned.
       for(var i = l; i + n < bends.Length; i++)
       {
         var bend = bends[i];
-        var num3 = location.DistanceTo(bend.ToPointD());
-        if(num > num3)
+        var distance = location.DistanceTo(bend.ToPointD());
+        if(minDistance > distance)
         {
-          num2 = i;
-          num = num3;
+          closestIndex = i;
+          minDistance = distance;
         }
       }
-      return num2;
+      return closestIndex;
     }
 
     /// <summary>
@@ -340,9 +340,9 @@ namespace zaldaNia.jalsaTro.UI.Animation
         if(time < 1.0)
         {
           var r = 1.0 - time;
-          var value = Lerp(time, r, this.source.X, this.endTarget.X);
-          var value2 = Lerp(time, r, this.source.Y, this.endTarget.Y);
-          this.graph.MoveBend(edge.Bends[this.bendIndex], new PointD(value, value2));
+          var x = Lerp(time, r, this.source.X, this.endTarget.X);
+          var y = Lerp(time, r, this.source.Y, this.endTarget.Y);
+          this.graph.MoveBend(edge.Bends[this.bendIndex], new PointD(x, y));
         }
         else
         {

@@ -174,11 +174,11 @@ namespace zaldaNia.jalsaTro.UI.Drawing
             {
                 // The distance is measured from outer towards inner, so the result is a factor
                 // along outer to inner, or positive infinity when the line misses the outline.
-                double num = outline.GetDistanceToLine(outer, inner);
-                if (num < double.PositiveInfinity)
+                double factor = outline.GetDistanceToLine(outer, inner);
+                if (factor < double.PositiveInfinity)
                 {
                     // For example, outer (0,0), inner (10,0) and factor 0.4 give the point (4,0).
-                    return outer + num*(inner - outer);
+                    return outer + factor*(inner - outer);
                 }
             }
             else

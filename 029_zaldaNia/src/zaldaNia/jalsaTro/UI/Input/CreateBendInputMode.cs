@@ -150,12 +150,12 @@ namespace zaldaNia.jalsaTro.UI.Input
 			{
 				// A negative index means no insertion point was found, so null is returned; a
 				// non-negative index is read back from the edge's bend list.
-				int num =
+				int insertionIndex =
 					segmentLocator.GetInsertionIndex(CreateInputContext(), Graph, hitEdge,
 						location);
-				if (num >= 0)
+				if (insertionIndex >= 0)
 				{
-					bendToDrag = hitEdge.Bends[num];
+					bendToDrag = hitEdge.Bends[insertionIndex];
 				}
 			}
 			return bendToDrag;
