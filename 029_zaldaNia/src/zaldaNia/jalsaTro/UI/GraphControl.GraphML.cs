@@ -306,7 +306,7 @@ namespace zaldaNia.jalsaTro.UI
     [NotNull]
     protected virtual GraphMLIOHandler CreateGraphMLHandler()
     {
-      return LookupExtensions.Get<GraphMLIOHandler>(this) ?? LookupExtensions.Get<GraphMLIOHandler>(Graph) ?? ServiceRegistry.h().v().Invoke();
+      return LookupExtensions.Get<GraphMLIOHandler>(this) ?? LookupExtensions.Get<GraphMLIOHandler>(Graph) ?? ServiceRegistry.h().GetGraphMLIOHandlerFactory().Invoke();
     }
 
     public virtual void SaveGraph(string fileName)

@@ -25,37 +25,37 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 			{
 				collapsibleNodeStyleFactory = new CollapsibleNodeStyleFactory(CreateCollapsibleNodeStyle);
 			}
-			host.a(collapsibleNodeStyleFactory);
+			host.Register(collapsibleNodeStyleFactory);
 			if (labelStyleFactory == null)
 			{
 				labelStyleFactory = new LabelStyleFactory(CreateCenteredLabelStyle);
 			}
-			host.a(labelStyleFactory);
+			host.Register(labelStyleFactory);
 			if (polylineEdgeStyleFactory == null)
 			{
 				polylineEdgeStyleFactory = new PolylineEdgeStyleFactory(CreatePolylineEdgeStyle);
 			}
-			host.a(polylineEdgeStyleFactory);
+			host.Register(polylineEdgeStyleFactory);
 			if (arrowEdgeStyleFactory == null)
 			{
 				arrowEdgeStyleFactory = new ArrowEdgeStyleFactory(CreateArrowEdgeStyle);
 			}
-			host.a(arrowEdgeStyleFactory);
+			host.Register(arrowEdgeStyleFactory);
 			if (shapeNodeStyleFactory == null)
 			{
 				shapeNodeStyleFactory = new ShapeNodeStyleFactory(CreateShapeNodeStyle);
 			}
-			host.a(shapeNodeStyleFactory);
+			host.Register(shapeNodeStyleFactory);
 			if (styledShapeNodeStyleFactory == null)
 			{
 				styledShapeNodeStyleFactory = new StyledShapeNodeStyleFactory(CreateStyledShapeNodeStyle);
 			}
-			host.a(styledShapeNodeStyleFactory);
+			host.Register(styledShapeNodeStyleFactory);
 			if (defaultLabelStyleFactory == null)
 			{
 				defaultLabelStyleFactory = new DefaultLabelStyleFactory(CreateDefaultLabelStyle);
 			}
-			host.a(defaultLabelStyleFactory);
+			host.Register(defaultLabelStyleFactory);
 		}
 		/// <summary>
 		/// A null pen or brush keeps the ShapeNodeStyle defaults, a black pen and a white brush,

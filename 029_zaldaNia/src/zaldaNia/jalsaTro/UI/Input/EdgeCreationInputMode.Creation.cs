@@ -498,7 +498,7 @@ namespace zaldaNia.jalsaTro.UI.Input
                 {
                     return Graph.EdgeDefaults.CloneStyle();
                 }
-                return ServiceRegistry.GetInstance().ar().Invoke();
+                return ServiceRegistry.GetInstance().GetPolylineEdgeStyleFactory().Invoke();
             }
         }
 

@@ -498,8 +498,8 @@ namespace zaldaNia.jalsaTro.UI.Input
         /// </summary>
         protected virtual void FitContent()
         {
-            ServiceRegistry.eu service = ServiceRegistry.h().i();
-            if (service.am(InputModeContext)) {
+            ServiceRegistry.GroupNavigationHook service = ServiceRegistry.h().GetGroupNavigationHook();
+            if (service.SkipsFitContent(InputModeContext)) {
                 return;
             }
             if (FitContentAfterGroupActions) {
@@ -528,7 +528,7 @@ namespace zaldaNia.jalsaTro.UI.Input
                 OnGroupExited(new ItemEventArgs<INode>(exitedGroup));
                 
                 // Called after Exited and before the view refit.
-                ServiceRegistry.h().i().an(InputModeContext, view, exitedGroup);
+                ServiceRegistry.h().GetGroupNavigationHook().OnGroupExited(InputModeContext, view, exitedGroup);
                 FitContent();
             }
         }

@@ -58,7 +58,7 @@ namespace zaldaNia.jalsaTro.UI.Model
                 {
                     return null;
                 }
-                return ServiceRegistry.h().j().Invoke(point, Cursors.Hand, HandleType.Move, bend);
+                return ServiceRegistry.h().GetBendHandleFactory().Invoke(point, Cursors.Hand, HandleType.Move, bend);
             }
             if (type == typeof(IStateAccessor))
             {
@@ -66,7 +66,7 @@ namespace zaldaNia.jalsaTro.UI.Model
             }
             if (type == typeof(IBendPlacer))
             {
-                return ServiceRegistry.h().ac();
+                return ServiceRegistry.h().GetBendPlacer();
             }
             // Every other type is passed to the last-resort lookup, which is empty unless SetNext
             // was called.

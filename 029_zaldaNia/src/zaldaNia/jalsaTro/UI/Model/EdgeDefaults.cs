@@ -15,7 +15,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 		/// a <see cref="zaldaNia.jalsaTro.UI.PortLocationModels.BendAnchoredPortLocationModel.FirstBend">first-bend anchored</see>
 		/// port location model and the default edge style.
 		/// </remarks>
-		public EdgeDefaults() : this(ServiceRegistry.h().ar().Invoke(), 
+		public EdgeDefaults() : this(ServiceRegistry.h().GetPolylineEdgeStyleFactory().Invoke(), 
 			new LabelDefaults(new zaldaNia.jalsaTro.UI.LabelModels.RotatingEdgeLabelModel().CreateParameter2()),
 			new PortDefaults(zaldaNia.jalsaTro.UI.PortLocationModels.BendAnchoredPortLocationModel.FirstBend))
 		{

@@ -83,14 +83,14 @@ namespace zaldaNia.jalsaTro.UI.Model
 			      }
 			      if (type == typeof (IResizeGesture))
 			      {
-				        IResizeGesture gesture = ServiceRegistry.h().ad().Invoke(node);
+				        IResizeGesture gesture = ServiceRegistry.h().GetNodeResizeGestureFactory().Invoke(node);
 				        // A node without a table gets the plain gesture; with one, the gesture is
 				        // wrapped together with that table.
 				        if (LookupExtensions.Get<ITable>(node) == null)
 				        {
 					          return gesture;
 				        }
-				        return ServiceRegistry.h().q().Invoke(gesture, node, LookupExtensions.Get<ITable>(node));
+				        return ServiceRegistry.h().GetTableResizeGestureFactory().Invoke(gesture, node, LookupExtensions.Get<ITable>(node));
 			      }
 			      if (type == typeof (IPositionHandle))
 			      {
@@ -105,7 +105,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 				        {
 					          return null;
 				        }
-				        return ServiceRegistry.h().an().Invoke(node.Layout, shapeGeometry, node);
+				        return ServiceRegistry.h().GetNodeMoveHandleFactory().Invoke(node.Layout, shapeGeometry, node);
 			      }
 			      if (type == typeof (IShapeGeometry))
 			      {
@@ -126,7 +126,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 				        }
 				        var nodeCandidates = nextLookup.Lookup(
 				            typeof (IItemSizeProvider<INode>)) as IItemSizeProvider<INode>;
-				        ResizeHandleProvider createInstance = ServiceRegistry.h().l().Invoke(
+				        ResizeHandleProvider createInstance = ServiceRegistry.h().GetResizeHandleProviderFactory().Invoke(
 				            marquee, ResizeHandle2.Border,
 				            node);
 				        // Size limits are applied only when a size provider is found; otherwise
@@ -141,15 +141,15 @@ namespace zaldaNia.jalsaTro.UI.Model
 			      }
 			      if (type == typeof (IItemHandler))
 			      {
-				        return ServiceRegistry.h().o();
+				        return ServiceRegistry.h().GetNodeSnapLineProvider();
 			      }
 			      if (type == typeof (INodeLayoutHandler))
 			      {
-				        return ServiceRegistry.h().aa();
+				        return ServiceRegistry.h().GetNodeLayoutHandler();
 			      }
 			      if (type == typeof (INodeReshapeHandler))
 			      {
-				        return ServiceRegistry.h().y();
+				        return ServiceRegistry.h().GetNodeReshapeHandler();
 			      }
 			      // Types not handled here are delegated so that other lookups in the chain can
 			      // still answer them.

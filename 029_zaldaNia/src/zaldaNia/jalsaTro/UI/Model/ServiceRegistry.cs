@@ -27,7 +27,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     private readonly Input.INodeReshapeHandler nodeReshapeHandler = new Input.NodeReshapeSnapper();
     private readonly Input.IPortLocationHandler portLocationHandler = new Input.PortSnapper();
 
-    private readonly eu groupNavigationHook = new eu();
+    private readonly GroupNavigationHook groupNavigationHook = new GroupNavigationHook();
     private readonly TypeRegistry typeRegistry = new TypeRegistry();
 
     private ServiceRegistry()
@@ -58,37 +58,37 @@ namespace zaldaNia.jalsaTro.UI.Model
       return GetInstance();
     }
 
-    internal void a(CollapsibleNodeStyleFactory factory)
+    internal void Register(CollapsibleNodeStyleFactory factory)
     {
       collapsibleNodeStyleFactory = factory;
     }
 
-    internal void a(LabelStyleFactory factory)
+    internal void Register(LabelStyleFactory factory)
     {
       labelStyleFactory = factory;
     }
 
-    internal void a(PolylineEdgeStyleFactory factory)
+    internal void Register(PolylineEdgeStyleFactory factory)
     {
       polylineEdgeStyleFactory = factory;
     }
 
-    internal void a(ArrowEdgeStyleFactory factory)
+    internal void Register(ArrowEdgeStyleFactory factory)
     {
       arrowEdgeStyleFactory = factory;
     }
 
-    internal void a(ShapeNodeStyleFactory factory)
+    internal void Register(ShapeNodeStyleFactory factory)
     {
       shapeNodeStyleFactory = factory;
     }
 
-    internal void a(StyledShapeNodeStyleFactory factory)
+    internal void Register(StyledShapeNodeStyleFactory factory)
     {
       styledShapeNodeStyleFactory = factory;
     }
 
-    internal void a(DefaultLabelStyleFactory factory)
+    internal void Register(DefaultLabelStyleFactory factory)
     {
       defaultLabelStyleFactory = factory;
     }
@@ -118,7 +118,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     }
 
     /// <summary>The style of new edges of the edge defaults.</summary>
-    public PolylineEdgeStyleFactory ar()
+    public PolylineEdgeStyleFactory GetPolylineEdgeStyleFactory()
     {
       return polylineEdgeStyleFactory;
     }
@@ -136,7 +136,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     }
 
     /// <summary>The handle that moves a bend by its point, with the given cursor and type.</summary>
-    public System.Func<zaldaNia.Canvas.Geometry.IMutablePoint, System.Windows.Input.Cursor, zaldaNia.Canvas.Input.HandleType, IBend, zaldaNia.Canvas.Input.IHandle> j()
+    public System.Func<zaldaNia.Canvas.Geometry.IMutablePoint, System.Windows.Input.Cursor, zaldaNia.Canvas.Input.HandleType, IBend, zaldaNia.Canvas.Input.IHandle> GetBendHandleFactory()
     {
       return (point, cursor, handleType, bend) => zaldaNia.Canvas.Input.PointHandle.Create(point, cursor, handleType);
     }
@@ -177,24 +177,24 @@ namespace zaldaNia.jalsaTro.UI.Model
     }
 
     /// <summary>The hook that group navigation asks before it fits the view and tells after it left a group.</summary>
-    public eu i()
+    public GroupNavigationHook GetGroupNavigationHook()
     {
       return groupNavigationHook;
     }
 
     /// <summary>
-    /// The hook of group navigation: <see cref="am"/> true skips the fit of the view to the content
-    /// after a group was entered or left; <see cref="an"/> is told which group was left. The library's
+    /// The hook of group navigation: <see cref="SkipsFitContent"/> true skips the fit of the view to the content
+    /// after a group was entered or left; <see cref="OnGroupExited"/> is told which group was left. The library's
     /// own hook always fits and does nothing more when a group is left.
     /// </summary>
-    public class eu
+    public class GroupNavigationHook
     {
-      public virtual bool am(Canvas.Input.IInputModeContext context)
+      public virtual bool SkipsFitContent(Canvas.Input.IInputModeContext context)
       {
         return false;
       }
 
-      public virtual void an(Canvas.Input.IInputModeContext context, IFoldingView view, INode exitedGroup)
+      public virtual void OnGroupExited(Canvas.Input.IInputModeContext context, IFoldingView view, INode exitedGroup)
       {
       }
     }
@@ -231,13 +231,13 @@ namespace zaldaNia.jalsaTro.UI.Model
     }
 
     /// <summary>The snap lines of a node that the snap controller collects.</summary>
-    public Input.IItemHandler o()
+    public Input.IItemHandler GetNodeSnapLineProvider()
     {
       return Input.NodeSnapLineProvider.Instance;
     }
 
     /// <summary>The snap lines of an edge's segments that the snap controller collects.</summary>
-    public Input.IItemHandler ah()
+    public Input.IItemHandler GetEdgeSnapLineProvider()
     {
       return Input.SnapLineProvider.Instance;
     }
@@ -246,31 +246,31 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// The bend placer of a bend's lookup: none is registered, the snap controller moves bends
     /// itself and asks no bend for one.
     /// </summary>
-    public Input.IBendPlacer ac()
+    public Input.IBendPlacer GetBendPlacer()
     {
       return null;
     }
 
     /// <summary>The handler that snaps a node's layout while it is moved.</summary>
-    public Input.INodeLayoutHandler aa()
+    public Input.INodeLayoutHandler GetNodeLayoutHandler()
     {
       return nodeLayoutHandler;
     }
 
     /// <summary>The handler that snaps a node's layout while it is resized.</summary>
-    public Input.INodeReshapeHandler y()
+    public Input.INodeReshapeHandler GetNodeReshapeHandler()
     {
       return nodeReshapeHandler;
     }
 
     /// <summary>The locator of an edge's segments where bends are created.</summary>
-    public System.Func<IEdge, Input.IEdgeSegmentLocator> m()
+    public System.Func<IEdge, Input.IEdgeSegmentLocator> GetEdgeSegmentLocatorFactory()
     {
       return edge => new Input.EdgeBendCreator(edge);
     }
 
     /// <summary>The orthogonal editing of an edge: segment orientations and the cleanup of its bends.</summary>
-    public Input.IOrthogonalEdgeEditor ab()
+    public Input.IOrthogonalEdgeEditor GetOrthogonalEdgeEditor()
     {
       return Input.OrthogonalEdgeBendHandler.Instance;
     }
@@ -311,7 +311,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     }
 
     /// <summary>The gesture that resizes a node: its new bounds set through the graph of the input mode's context.</summary>
-    public System.Func<INode, Canvas.Input.IResizeGesture> ad()
+    public System.Func<INode, Canvas.Input.IResizeGesture> GetNodeResizeGestureFactory()
     {
       return node => new NodeResizeGesture(node);
     }
@@ -320,7 +320,7 @@ namespace zaldaNia.jalsaTro.UI.Model
     /// The resize gesture of a node that holds a table: the node's own gesture, wrapped so that the
     /// table's outer leaf stripes follow the node's new bounds (<see cref="Input.TableResizeHandler"/>).
     /// </summary>
-    public System.Func<Canvas.Input.IResizeGesture, INode, ITable, Canvas.Input.IResizeGesture> q()
+    public System.Func<Canvas.Input.IResizeGesture, INode, ITable, Canvas.Input.IResizeGesture> GetTableResizeGestureFactory()
     {
       return (gesture, node, table) => new Input.TableResizeHandler(gesture, node, table);
     }
@@ -341,13 +341,13 @@ namespace zaldaNia.jalsaTro.UI.Model
     }
 
     /// <summary>The handle that moves a node: its layout moved through the rectangle setter the node's lookup gives.</summary>
-    public System.Func<Canvas.Geometry.IRectangle, Canvas.Geometry.IRectangleSetter, INode, Canvas.Input.IPositionHandle> an()
+    public System.Func<Canvas.Geometry.IRectangle, Canvas.Geometry.IRectangleSetter, INode, Canvas.Input.IPositionHandle> GetNodeMoveHandleFactory()
     {
       return (layout, setter, node) => new RectangleMoveHandle(layout, setter);
     }
 
     /// <summary>The handles at the given positions that resize a node through its resize gesture.</summary>
-    public System.Func<Canvas.Input.IResizeGesture, Canvas.Input.HandlePositions, INode, Canvas.Input.ResizeHandleProvider> l()
+    public System.Func<Canvas.Input.IResizeGesture, Canvas.Input.HandlePositions, INode, Canvas.Input.ResizeHandleProvider> GetResizeHandleProviderFactory()
     {
       return (gesture, positions, node) => new GestureHandleProvider(gesture, positions);
     }

@@ -97,7 +97,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 			}
 			if (type == typeof(IOrthogonalEdgeEditor))
 			{
-				return ServiceRegistry.h().ab();
+				return ServiceRegistry.h().GetOrthogonalEdgeEditor();
 			}
 			if (type == typeof(IEdgeHandleProvider))
 			{
@@ -132,7 +132,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 			}
 			if (type == typeof(IEdgeSegmentLocator))
 			{
-				return ServiceRegistry.h().m().Invoke(edge);
+				return ServiceRegistry.h().GetEdgeSegmentLocatorFactory().Invoke(edge);
 			}
 			if (type == typeof(FocusPaintableKey))
 			{
@@ -144,7 +144,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 			}
 			if (type == typeof(IItemHandler))
 			{
-				return ServiceRegistry.h().ah();
+				return ServiceRegistry.h().GetEdgeSnapLineProvider();
 			}
 			else
 			{
