@@ -3,17 +3,17 @@ using zaldaNia.Canvas.Input;
 
 namespace zaldaNia.jalsaTro.UI.Model
 {
-  // The hierarchy manager's wrappers of a node's move handle, resize gesture and resize handles (named as the manager's
-  // lookup creates them): each hands the gesture on unchanged and, once it has finished or been canceled, adjusts the
+  // The hierarchy manager's wrappers of a node's move handle, resize gesture and resize handles, which the manager's
+  // lookup creates: each hands the gesture on unchanged and, once it has finished or been canceled, adjusts the
   // bounds of the node's parent group to its children, as the manager does when a node's parent changes.
 
   /// <summary>Wraps a node's move handle; the parent group's bounds follow the node when the move ends.</summary>
-  internal sealed class a3 : DelegatingPositionDragHandler
+  internal sealed class ParentBoundsMoveHandle : DelegatingPositionDragHandler
   {
     private readonly HierarchyManager manager;
     private readonly INode node;
 
-    internal a3(HierarchyManager manager, INode node, IPositionHandle wrapped) : base(wrapped)
+    internal ParentBoundsMoveHandle(HierarchyManager manager, INode node, IPositionHandle wrapped) : base(wrapped)
     {
       this.manager = manager;
       this.node = node;
@@ -36,12 +36,12 @@ namespace zaldaNia.jalsaTro.UI.Model
   }
 
   /// <summary>Wraps a node's resize gesture; the parent group's bounds follow the node when the resize ends.</summary>
-  internal sealed class gf : DelegatingRectangleDragHandler
+  internal sealed class ParentBoundsResizeGesture : DelegatingRectangleDragHandler
   {
     private readonly HierarchyManager manager;
     private readonly INode node;
 
-    internal gf(HierarchyManager manager, INode node, IResizeGesture wrapped) : base(wrapped)
+    internal ParentBoundsResizeGesture(HierarchyManager manager, INode node, IResizeGesture wrapped) : base(wrapped)
     {
       this.manager = manager;
       this.node = node;
@@ -64,12 +64,12 @@ namespace zaldaNia.jalsaTro.UI.Model
   }
 
   /// <summary>Wraps one of a node's resize handles; the parent group's bounds follow the node when the drag ends.</summary>
-  internal sealed class j4 : DelegatingHandle
+  internal sealed class ParentBoundsHandle : DelegatingHandle
   {
     private readonly HierarchyManager manager;
     private readonly INode node;
 
-    internal j4(HierarchyManager manager, INode node, IHandle wrapped) : base(wrapped)
+    internal ParentBoundsHandle(HierarchyManager manager, INode node, IHandle wrapped) : base(wrapped)
     {
       this.manager = manager;
       this.node = node;

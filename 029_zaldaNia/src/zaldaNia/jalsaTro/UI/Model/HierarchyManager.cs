@@ -807,7 +807,7 @@ namespace zaldaNia.jalsaTro.UI.Model
                     // innermost next to the original handle.
                     IPositionHandle result = new GroupDragHandler(manager, node, handle);
                     result = new ReparentDragHandler(manager, node, result);
-                    result = new a3(manager, node, result);
+                    result = new ParentBoundsMoveHandle(manager, node, result);
                     return result;
                 }
 
@@ -816,7 +816,7 @@ namespace zaldaNia.jalsaTro.UI.Model
                     var gesture = base.Lookup(item, type) as IResizeGesture;
                     if (gesture != null)
                     {
-                        return new gf(manager, node, gesture);
+                        return new ParentBoundsResizeGesture(manager, node, gesture);
                     }
 
                     return null;
@@ -875,7 +875,7 @@ namespace zaldaNia.jalsaTro.UI.Model
                     var handles = new List<IHandle>();
                     foreach (IHandle handle in inner.GetHandles(inputModeContext))
                     {
-                        handles.Add(new j4(manager, node, handle));
+                        handles.Add(new ParentBoundsHandle(manager, node, handle));
                     }
                     return handles;
                 }
@@ -887,7 +887,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 
                 public IHandle GetHandle(IInputModeContext inputModeContext, HandlePositions position)
                 {
-                    return new j4(manager, node, inner.GetHandle(inputModeContext, position));
+                    return new ParentBoundsHandle(manager, node, inner.GetHandle(inputModeContext, position));
                 }
             }
 
