@@ -62,7 +62,7 @@ namespace zaldaNia.jalsaTro.UI.Model
             }
             if (type == typeof(IStateAccessor))
             {
-                return l7.a;
+                return BendStates.StateAccessor;
             }
             if (type == typeof(IBendPlacer))
             {

@@ -5,12 +5,12 @@ using zaldaNia.Support;
 namespace zaldaNia.jalsaTro.UI.Model
 {
   /// <summary>
-  /// What every bend shares, under the name its lookup calls it by: the accessor of its state (its
+  /// What every bend shares: the accessor of its state (its
   /// location), through which the undo engine's mementos record and restore where a bend was.
   /// </summary>
-  internal static class l7
+  internal static class BendStates
   {
-    internal static readonly IStateAccessor a = new BendStateAccessor();
+    internal static readonly IStateAccessor StateAccessor = new BendStateAccessor();
 
     private sealed class BendStateAccessor : IStateAccessor
     {
