@@ -138,14 +138,14 @@ namespace zaldaNia.Canvas.Drawing
         if (numTypes > 0)
           switch (types[numTypes - 1])
           {
-            case 0:
-            case 1:
-            case 2:
-            case 3:
+            case SEG_MOVETO:
+            case SEG_LINETO:
+            case SEG_QUADTO:
+            case SEG_CUBICTO:
               // The end point of every segment kind except CLOSE is the last coordinate pair
               // written, so the final two entries of coords[] always hold it.
               return coords[numCoords - 2];
-            case 4:
+            case SEG_CLOSE:
               break;
           }
         return 0;
@@ -163,12 +163,12 @@ namespace zaldaNia.Canvas.Drawing
         if (numTypes > 0)
           switch (types[numTypes - 1])
           {
-            case 0:
-            case 1:
-            case 2:
-            case 3:
+            case SEG_MOVETO:
+            case SEG_LINETO:
+            case SEG_QUADTO:
+            case SEG_CUBICTO:
               return coords[numCoords - 1];
-            case 4:
+            case SEG_CLOSE:
               break;
           }
         return 0;
@@ -189,12 +189,12 @@ namespace zaldaNia.Canvas.Drawing
         if (numTypes > 0)
           switch (types[numTypes - 1])
           {
-            case 0:
-            case 1:
-            case 2:
-            case 3:
+            case SEG_MOVETO:
+            case SEG_LINETO:
+            case SEG_QUADTO:
+            case SEG_CUBICTO:
               return new zaldaNia.Canvas.Geometry.Structs.PointD(coords[numCoords - 2], coords[numCoords - 1]);
-            case 4:
+            case SEG_CLOSE:
               break;
           }
         return zaldaNia.Canvas.Geometry.Structs.PointD.Origin;
