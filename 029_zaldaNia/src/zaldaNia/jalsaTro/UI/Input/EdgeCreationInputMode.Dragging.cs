@@ -242,7 +242,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
       // corner is needed. It is removed so the edge gets no zero-length segment.
       if ( OrthogonalEdgeCreation && DummyEdge.Bends.Count > 0 ) {
         PointD lastBendPoint = DummyEdge.Bends[DummyEdge.Bends.Count - 1].Location.ToPointD();
-        if ( lastBendPoint.IsApproximately( DragPoint.ToPointD(), 0.001 ) ) {
+        if ( lastBendPoint.IsApproximately( DragPoint.ToPointD(), Epsilon ) ) {
           RemoveLastBend();
         }
       }

@@ -139,9 +139,9 @@ namespace zaldaNia.jalsaTro.UI.Input {
                 int edgeDirection = -1;
                 // Only segments that are axis-parallel within 0.001 count. Diagonal segments keep
                 // -1 and can never block a direction.
-                if (Math.Abs(delta.X) < 0.001) {
+                if (Math.Abs(delta.X) < Epsilon) {
                     edgeDirection = delta.Y < 0d ? 0 : 2;
-                } else if (Math.Abs(delta.Y) < 0.001) {
+                } else if (Math.Abs(delta.Y) < Epsilon) {
                     edgeDirection = delta.X > 0d ? 1 : 3;
                 }
                 if (edgeDirection == direction) {
@@ -157,9 +157,9 @@ namespace zaldaNia.jalsaTro.UI.Input {
                     : PointExtensions.ToPointD(edge.TargetPort.Location);
                 PointD delta = neighbor - portLocation;
                 int edgeDirection = -1;
-                if (Math.Abs(delta.X) < 0.001) {
+                if (Math.Abs(delta.X) < Epsilon) {
                     edgeDirection = delta.Y < 0d ? 0 : 2;
-                } else if (Math.Abs(delta.Y) < 0.001) {
+                } else if (Math.Abs(delta.Y) < Epsilon) {
                     edgeDirection = delta.X > 0d ? 1 : 3;
                 }
                 if (edgeDirection == direction) {
