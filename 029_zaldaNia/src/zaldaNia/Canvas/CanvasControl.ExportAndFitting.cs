@@ -743,8 +743,7 @@ namespace zaldaNia.Canvas
         /// </summary>
         protected virtual IInputModeContext CreateDefaultInputModeContext()
         {
-            InputModeContext2 result = new InputModeContext2( this, null, new DelegateLookup( new LookupHandler( ResolveService ), null ) );
-            return result;
+            return new InputModeContext2( this, null, new DelegateLookup( new LookupHandler( ResolveService ), null ) );
         }
 
         object ResolveService( object forObject, Type type )

@@ -367,8 +367,7 @@ namespace zaldaNia.Canvas {
                 // chosen area is printed even where the page tile is larger than it.
                 clip = new System.Windows.Media.RectangleGeometry(PrintRectangle.ToWpfRect());
                 System.Windows.Media.Visual visual = canvas.CreateRenderVisual(context);
-                CanvasLayer layer = new CanvasLayer(){Children = { visual }, Transform = transform, Clip = clip};
-                return layer;
+                return new CanvasLayer(){Children = { visual }, Transform = transform, Clip = clip};
             }
             return null;
         }

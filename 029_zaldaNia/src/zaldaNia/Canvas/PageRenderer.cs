@@ -172,8 +172,7 @@ namespace zaldaNia.Canvas {
 
       // The context reports identity transforms and zoom 1, so drawing happens in world units. All
       // mapping to pixels comes from the transform returned above.
-      ExportRenderContext context = new ExportRenderContext( canvas, worldBounds );
-      return context;
+      return new ExportRenderContext( canvas, worldBounds );
     }
 
     /// <summary>

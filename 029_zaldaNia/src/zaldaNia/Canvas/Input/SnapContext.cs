@@ -324,8 +324,7 @@ namespace zaldaNia.Canvas.Input {
 		{
 			// Before FinishInitialization runs, the pointer location passes through unchanged with
 			// NotSnapped.
-			var result = IsInitialized ? Snap(OriginalLocation, newLocation) : new SnapState(newLocation);
-			return result;
+			return IsInitialized ? Snap(OriginalLocation, newLocation) : new SnapState(newLocation);
 		}
 		SnapState Snap(PointD originalLocation, PointD newLocation)
 		{

@@ -615,8 +615,7 @@ namespace zaldaNia.jalsaTro.GraphML
 		[NotNull]
 		protected virtual IValueSerializerProvider CreatePropertySerializerProvider()
 		{
-			PropertySerializerProvider provider = new PropertySerializerProvider();
-			return provider;
+			return new PropertySerializerProvider();
 		}
 
 		/// <summary>
@@ -625,8 +624,7 @@ namespace zaldaNia.jalsaTro.GraphML
 		[NotNull]
 		protected virtual ITypeConverterProvider CreateTypeConverterProvider()
 		{
-			DefaultTypeConverterProvider provider = new DefaultTypeConverterProvider();
-			return provider;
+			return new DefaultTypeConverterProvider();
 		}
 
 		/// <summary>

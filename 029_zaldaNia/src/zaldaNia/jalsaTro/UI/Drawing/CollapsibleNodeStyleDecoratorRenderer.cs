@@ -315,8 +315,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     /// <returns>A paintable that paints the selection wireframe around the item's layout.</returns>
     protected virtual CanvasItemModel CreateSelectionPaintable()
     { 
-      RectangularSelectionPaintable paintable = new RectangularSelectionPaintable(item.Layout) {ClearFillProperty = true};
-      return paintable;
+      return new RectangularSelectionPaintable(item.Layout) {ClearFillProperty = true};
     }
 
     /// <summary>

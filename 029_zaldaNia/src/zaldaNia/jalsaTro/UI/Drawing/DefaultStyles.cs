@@ -76,8 +76,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 		}
 		private static INodeStyle CreateCollapsibleNodeStyle()
 		{
-			CollapsibleNodeStyleDecorator result = new CollapsibleNodeStyleDecorator();
-			return result;
+			return new CollapsibleNodeStyleDecorator();
 		}
 		/// <summary>
 		/// Centers the text on both axes. A plain SimpleLabelStyle starts with its vertical
@@ -94,8 +93,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 		}
 		private static IEdgeStyle CreatePolylineEdgeStyle()
 		{
-			PolylineEdgeStyle result = new PolylineEdgeStyle();
-			return result;
+			return new PolylineEdgeStyle();
 		}
 		/// <summary>
 		/// Only the target end gets the given arrow. The source arrow is left as EdgeStyleBase sets
@@ -109,8 +107,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 		}
 		private static INodeStyle CreateShapeNodeStyle()
 		{
-			ShapeNodeStyle result = new ShapeNodeStyle();
-			return result;
+			return new ShapeNodeStyle();
 		}
 		private static INodeStyle CreateStyledShapeNodeStyle(System.Windows.Media.Pen pen, System.Windows.Media.Brush brush)
 		{
@@ -118,8 +115,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 		}
 		private static ILabelStyle CreateDefaultLabelStyle()
 		{
-			SimpleLabelStyle result = new SimpleLabelStyle();
-			return result;
+			return new SimpleLabelStyle();
 		}
 	}
 }

@@ -124,8 +124,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     /// </summary>
     public virtual object Clone()
     {
-      GeneralPathNodeStyle c = (GeneralPathNodeStyle)MemberwiseClone();
-      return c;
+      return (GeneralPathNodeStyle)MemberwiseClone();
     }
   }
 }

@@ -329,8 +329,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
             INodeStyle style = GetNodeStyle(node);
             if (style != null)
             {
-                IVisualCreator creator = style.Renderer.GetVisualCreator(node, style);
-                return creator;
+                return style.Renderer.GetVisualCreator(node, style);
             }
             return null;
 		}
@@ -343,8 +342,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
             INodeStyle style = GetGroupNodeStyle(node);
             if (style != null)
             {
-                IVisualCreator creator = style.Renderer.GetVisualCreator(node, style);
-                return creator;
+                return style.Renderer.GetVisualCreator(node, style);
             }
             return null;
 		}
@@ -357,8 +355,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
             IEdgeStyle style = GetEdgeStyleRenderer(edge);
             if (style != null)
             {
-                IVisualCreator creator = style.Renderer.GetVisualCreator(edge, style);
-                return creator;
+                return style.Renderer.GetVisualCreator(edge, style);
             }
             return null;
 		}

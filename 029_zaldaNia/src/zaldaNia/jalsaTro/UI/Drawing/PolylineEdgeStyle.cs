@@ -92,8 +92,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     {
       // The cast requires EdgeStyleBase.Clone to return an instance of the runtime type. Otherwise
       // it throws InvalidCastException.
-      PolylineEdgeStyle clone = (PolylineEdgeStyle) base.Clone();
-      return clone;
+      return (PolylineEdgeStyle) base.Clone();
     }
 
     /// <summary>

@@ -141,8 +141,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     /// <remarks>Creates an ellipse of size 4x4 at the location of the port.</remarks>
     public override Visual CreateVisual(IPaintContext ctx)
     {
-      Visual v = DrawPort();
-      return v;
+      return DrawPort();
     }
 
     /// <inheritdoc/>

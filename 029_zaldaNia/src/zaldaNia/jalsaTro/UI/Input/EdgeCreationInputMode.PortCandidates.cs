@@ -29,8 +29,7 @@ namespace zaldaNia.jalsaTro.UI.Input {
             dummyNode.Ports = targetPorts;
 
             var bends = new zaldaNia.jalsaTro.UI.Model.Bends();
-            var edge = new zaldaNia.jalsaTro.UI.Model.FoldedEdge(zaldaNia.Support.EmptyList<zaldaNia.jalsaTro.UI.Model.ILabel>.Instance, sourcePort, targetPort, bends);
-            return edge;
+            return new zaldaNia.jalsaTro.UI.Model.FoldedEdge(zaldaNia.Support.EmptyList<zaldaNia.jalsaTro.UI.Model.ILabel>.Instance, sourcePort, targetPort, bends);
         }
         [zaldaNia.Support.Annotations.NotNull]
         protected virtual zaldaNia.jalsaTro.UI.Model.DefaultNode CreateDummyTargetNode()

@@ -515,8 +515,7 @@ namespace zaldaNia.jalsaTro.UI.Input
 		/// that allows neither collapsing nor expanding groups.</returns>
 		protected virtual GroupNavigationInputMode CreateNavigationInputMode()
 		{
-			var navigationInputMode = new GroupNavigationInputMode { CollapsingGroupsAllowed = false, ExpandingGroupsAllowed = false };
-			return navigationInputMode;
+			return new GroupNavigationInputMode { CollapsingGroupsAllowed = false, ExpandingGroupsAllowed = false };
 		}
 
 		/// <summary>

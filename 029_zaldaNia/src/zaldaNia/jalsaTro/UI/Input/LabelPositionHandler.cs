@@ -265,8 +265,7 @@ namespace zaldaNia.jalsaTro.UI.Input
 				CandidateTemplate = context.CanvasControl.TryGetResource(CandidateTemplateKey) as DataTemplate ?? defaultCandidateTemplate;
 			}
 			OrientedRectangleSelectionPaintable paintable = new OrientedRectangleSelectionPaintable();
-			ICanvasObjectDescriptor factory = paintable.CreateVisualCreator(highlight ? HighlightTemplate : CandidateTemplate);
-			return factory;
+			return paintable.CreateVisualCreator(highlight ? HighlightTemplate : CandidateTemplate);
 		}
 
 		/// <summary>

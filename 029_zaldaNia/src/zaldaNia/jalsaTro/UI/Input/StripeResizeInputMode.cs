@@ -510,8 +510,7 @@ namespace zaldaNia.jalsaTro.UI.Input
         protected virtual IVisualCreator CreateFeedbackVisual(IStripe tableItem, IInputModeContext ctx)
         {
             var provider = LookupExtensions.Get<ITableVisualProvider>(tableItem);
-            IVisualCreator visualCreator = provider.GetVisualCreator(ctx, currentNode, VisualRole.Resize);
-            return visualCreator;
+            return provider.GetVisualCreator(ctx, currentNode, VisualRole.Resize);
         }
 
         private void RemovePreview()

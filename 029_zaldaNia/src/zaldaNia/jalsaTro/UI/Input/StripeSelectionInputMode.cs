@@ -676,8 +676,7 @@ namespace zaldaNia.jalsaTro.UI.Input
     /// </summary>
     protected virtual TextEditorInputMode CreateTextEditorInputMode()
     {
-      var mode = new TextEditorInputMode { AutoStartEditing = false };
-      return mode;
+      return new TextEditorInputMode { AutoStartEditing = false };
     }
 
     /// <summary>

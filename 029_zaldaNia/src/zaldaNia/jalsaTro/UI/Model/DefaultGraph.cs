@@ -1518,8 +1518,7 @@ namespace zaldaNia.jalsaTro.UI.Model
       {
         throw new System.ArgumentOutOfRangeException("item", "Item needs to be either node or edge.");
       }
-      ILabel label = item is INode ? this.AddNodeLabel(item, labelModelParameter, style, text, preferredSize, tag) : this.AddEdgeLabel(item, labelModelParameter, style, text, preferredSize, tag);
-      return label;
+      return item is INode ? this.AddNodeLabel(item, labelModelParameter, style, text, preferredSize, tag) : this.AddEdgeLabel(item, labelModelParameter, style, text, preferredSize, tag);
     }
 
     // <summary>

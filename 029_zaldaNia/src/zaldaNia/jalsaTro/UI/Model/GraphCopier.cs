@@ -954,8 +954,7 @@ namespace zaldaNia.jalsaTro.UI.Model
       {
         if (item != null)
         {
-          var empty = emptyChildren;
-          return empty;
+          return emptyChildren;
         }
         return nodes;
       }
