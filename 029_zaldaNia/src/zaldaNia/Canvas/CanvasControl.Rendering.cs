@@ -52,7 +52,7 @@ namespace zaldaNia.Canvas
 			}
 			set
 			{
-				this.SetValue(CanvasControl.PrintCommandsEnabledProperty, (object)value);
+				this.SetValue(CanvasControl.PrintCommandsEnabledProperty, value);
 			}
 		}
 
@@ -78,7 +78,7 @@ namespace zaldaNia.Canvas
 			}
 			set
 			{
-				this.SetValue(CanvasControl.NavigationCommandsEnabledProperty, (object)value);
+				this.SetValue(CanvasControl.NavigationCommandsEnabledProperty, value);
 			}
 		}
 
@@ -107,7 +107,7 @@ namespace zaldaNia.Canvas
 			}
 			set
 			{
-				this.SetValue(CanvasControl.AutoDragProperty, (object)value);
+				this.SetValue(CanvasControl.AutoDragProperty, value);
 			}
 		}
 
@@ -129,7 +129,7 @@ namespace zaldaNia.Canvas
 			}
 			set
 			{
-				this.SetValue(CanvasControl.DragTimeProperty, (object)value);
+				this.SetValue(CanvasControl.DragTimeProperty, value);
 			}
 		}
 
@@ -152,7 +152,7 @@ namespace zaldaNia.Canvas
 			}
 			set
 			{
-				this.SetValue(CanvasControl.DoubleClickTimeProperty, (object)value);
+				this.SetValue(CanvasControl.DoubleClickTimeProperty, value);
 			}
 		}
 
@@ -175,7 +175,7 @@ namespace zaldaNia.Canvas
 			}
 			set
 			{
-				this.SetValue(CanvasControl.DoubleTapTimeProperty, (object)value);
+				this.SetValue(CanvasControl.DoubleTapTimeProperty, value);
 			}
 		}
 
@@ -390,7 +390,7 @@ namespace zaldaNia.Canvas
 		{
 			// The zoom is coerced first, and a value that coerces to the current zoom returns
 			// early without touching the view.
-			newZoom = (double)CoerceZoom((DependencyObject)this, (object)newZoom);
+			newZoom = (double)CoerceZoom(this, newZoom);
 			if (newZoom == this.Zoom)
 				return;
 			// The new view rectangle keeps the current center and is sized by the view dimensions
@@ -500,7 +500,7 @@ namespace zaldaNia.Canvas
 			// Listeners are notified only when at least one is attached.
 			if (this.AutoDragChanged == null)
 				return;
-			this.AutoDragChanged((object)this, eventArgs);
+			this.AutoDragChanged(this, eventArgs);
 		}
 
 		/// <summary>
@@ -514,7 +514,7 @@ namespace zaldaNia.Canvas
 			// callback has not run yet.
 			if (!this.needsVisualUpdate)
 				return;
-			this.UpdateVisual((object)this, EventArgs.Empty);
+			this.UpdateVisual(this, EventArgs.Empty);
 		}
 
 		/// <summary>
@@ -611,7 +611,7 @@ namespace zaldaNia.Canvas
 
 		protected virtual void OnUpdatedVisual()
 		{
-			this.RaiseEvent(new RoutedEventArgs(UpdatedVisualEvent, (object)this));
+			this.RaiseEvent(new RoutedEventArgs(UpdatedVisualEvent, this));
 		}
 
 		[Obfuscation(StripAfterObfuscation = false, Exclude = true)]
@@ -629,7 +629,7 @@ namespace zaldaNia.Canvas
 
 		protected virtual void OnUpdatingVisual()
 		{
-			this.RaiseEvent(new RoutedEventArgs(UpdatingVisualEvent, (object)this));
+			this.RaiseEvent(new RoutedEventArgs(UpdatingVisualEvent, this));
 		}
 
 		[Obfuscation(StripAfterObfuscation = false, Exclude = true)]
