@@ -197,10 +197,10 @@ namespace zaldaNia.Canvas
 			}
 			// System stylus gestures and feedback are turned off so flicks, press-and-hold and tap
 			// visuals do not intercept or decorate touch input that the control handles itself.
-			Stylus.SetIsFlicksEnabled((DependencyObject)this, false);
-			Stylus.SetIsTouchFeedbackEnabled((DependencyObject)this, false);
-			Stylus.SetIsPressAndHoldEnabled((DependencyObject)this, false);
-			Stylus.SetIsTapFeedbackEnabled((DependencyObject)this, false);
+			Stylus.SetIsFlicksEnabled(this, false);
+			Stylus.SetIsTouchFeedbackEnabled(this, false);
+			Stylus.SetIsPressAndHoldEnabled(this, false);
+			Stylus.SetIsTapFeedbackEnabled(this, false);
 			this.Limiter = new ViewportLimiter();
 			this.AnimateScrollCommands = true;
 			this.inputModes = new CanvasControl.ChangeTracker(this);
@@ -212,8 +212,8 @@ namespace zaldaNia.Canvas
 			// by these indices. Applied in this order, a world point maps to (world - ViewPoint) *
 			// Zoom. With ViewPoint (10,20) and Zoom 2, world (15,25) lands at screen (10,10).
 			TransformGroup transformGroup = new TransformGroup();
-			transformGroup.Children.Add((Transform)translateTransform);
-			transformGroup.Children.Add((Transform)scaleTransform);
+			transformGroup.Children.Add(translateTransform);
+			transformGroup.Children.Add(scaleTransform);
 			this.canvasVisual.Transform = transformGroup;
 			// The visual of the root group is the only child, so everything added under Root is
 			// drawn through the transform group above.
