@@ -299,7 +299,7 @@ namespace zaldaNia.Canvas
 			case IConvertible _:
 				// A convertible parameter is read with the invariant culture and used as the
 				// multiplication factor, so "2" doubles the zoom whatever the UI culture.
-				mzoom = canvasControl.Zoom * ((IConvertible)e.Parameter).ToDouble((IFormatProvider)CultureInfo.InvariantCulture);
+				mzoom = canvasControl.Zoom * ((IConvertible)e.Parameter).ToDouble(CultureInfo.InvariantCulture);
 				break;
 			}
 			canvasControl.SetZoom(mzoom);
@@ -348,7 +348,7 @@ namespace zaldaNia.Canvas
 				// commands, where it is a factor.
 				if (e.Parameter is IConvertible)
 				{
-					canvasControl.SetZoom(((IConvertible)e.Parameter).ToDouble((IFormatProvider)CultureInfo.InvariantCulture));
+					canvasControl.SetZoom(((IConvertible)e.Parameter).ToDouble(CultureInfo.InvariantCulture));
 					break;
 				}
 				// For an unrecognized parameter the command stays unhandled and can route on.
@@ -421,7 +421,7 @@ namespace zaldaNia.Canvas
 			case IConvertible _:
 				// A convertible parameter is the divisor here, so the same value undoes a zoom-in
 				// by that factor.
-				mzoom = canvasControl.Zoom / ((IConvertible)e.Parameter).ToDouble((IFormatProvider)CultureInfo.InvariantCulture);
+				mzoom = canvasControl.Zoom / ((IConvertible)e.Parameter).ToDouble(CultureInfo.InvariantCulture);
 				break;
 			}
 			canvasControl.SetZoom(mzoom);
@@ -596,7 +596,7 @@ namespace zaldaNia.Canvas
 
 		protected virtual void OnPrepareRenderContext(DrawingContextEventArgs args)
 		{
-			this.RaiseEvent((RoutedEventArgs)args);
+			this.RaiseEvent(args);
 		}
 
 		public virtual IPaintContext CreateVisual()
@@ -619,11 +619,11 @@ namespace zaldaNia.Canvas
 		{
 			add
 			{
-				this.AddHandler(UpdatedVisualEvent, (Delegate)value);
+				this.AddHandler(UpdatedVisualEvent, value);
 			}
 			remove
 			{
-				this.RemoveHandler(UpdatedVisualEvent, (Delegate)value);
+				this.RemoveHandler(UpdatedVisualEvent, value);
 			}
 		}
 
@@ -637,11 +637,11 @@ namespace zaldaNia.Canvas
 		{
 			add
 			{
-				this.AddHandler(UpdatingVisualEvent, (Delegate)value);
+				this.AddHandler(UpdatingVisualEvent, value);
 			}
 			remove
 			{
-				this.RemoveHandler(UpdatingVisualEvent, (Delegate)value);
+				this.RemoveHandler(UpdatingVisualEvent, value);
 			}
 		}
 
@@ -657,11 +657,11 @@ namespace zaldaNia.Canvas
 		{
 			add
 			{
-				this.AddHandler(PrepareRenderContextEvent, (Delegate)value);
+				this.AddHandler(PrepareRenderContextEvent, value);
 			}
 			remove
 			{
-				this.RemoveHandler(PrepareRenderContextEvent, (Delegate)value);
+				this.RemoveHandler(PrepareRenderContextEvent, value);
 			}
 		}
 
@@ -693,7 +693,7 @@ namespace zaldaNia.Canvas
 		[NotNull]
 		public IEnumerator<ICanvasObject> EnumerateHits(PointD location, [NotNull] ICanvasObjectGroup root)
 		{
-			return this.EnumerateHits(location, root, (Predicate<ICanvasObject>)null, (ICanvasContext)this.inputHost);
+			return this.EnumerateHits(location, root, (Predicate<ICanvasObject>)null, this.inputHost);
 		}
 
 		/// <summary>
@@ -703,7 +703,7 @@ namespace zaldaNia.Canvas
 		[NotNull]
 		public IEnumerator<ICanvasObject> EnumerateHits(PointD location, [NotNull] ICanvasObjectGroup root, [CanBeNull] Predicate<ICanvasObject> filter)
 		{
-			return this.EnumerateHits(location, root, filter, (ICanvasContext)this.inputHost);
+			return this.EnumerateHits(location, root, filter, this.inputHost);
 		}
 
 		/// <summary>
@@ -726,7 +726,7 @@ namespace zaldaNia.Canvas
 		public IEnumerator<ICanvasObject> EnumerateHits(PointD location)
 		{
 			ICanvasObjectGroup canvasObjectGroup = this.Root;
-			return this.EnumerateHits(location, canvasObjectGroup, (Predicate<ICanvasObject>)null, (ICanvasContext)this.inputHost);
+			return this.EnumerateHits(location, canvasObjectGroup, (Predicate<ICanvasObject>)null, this.inputHost);
 		}
 
 		/// <summary>
