@@ -73,7 +73,7 @@ namespace zaldaNia.Support
         do {
           previous = comparand;
           SelectionChangedHandler<T> combined = (SelectionChangedHandler<T>) Delegate.Combine(
-              (Delegate) previous, (Delegate) value);
+              previous, value);
           comparand = Interlocked.CompareExchange(ref addedHandlers, combined, previous);
         } while (comparand != previous);
       }
@@ -83,7 +83,7 @@ namespace zaldaNia.Support
         do {
           previous = comparand;
           SelectionChangedHandler<T> remaining = (SelectionChangedHandler<T>) Delegate.Remove(
-            (Delegate) previous, (Delegate) value);
+            previous, value);
           comparand = Interlocked.CompareExchange(ref addedHandlers, remaining, previous);
         } while (comparand != previous);
       }
@@ -99,7 +99,7 @@ namespace zaldaNia.Support
         do {
           previous = comparand;
           SelectionChangedHandler<T> combined = (SelectionChangedHandler<T>) Delegate.Combine(
-              (Delegate) previous, (Delegate) value);
+              previous, value);
           comparand = Interlocked.CompareExchange(ref itemRemovedHandlers, combined, previous);
         } while (comparand != previous);
       }
@@ -109,7 +109,7 @@ namespace zaldaNia.Support
         do {
           previous = comparand;
           SelectionChangedHandler<T> remaining = (SelectionChangedHandler<T>) Delegate.Remove(
-            (Delegate) previous, (Delegate) value);
+            previous, value);
           comparand = Interlocked.CompareExchange(ref itemRemovedHandlers, remaining, previous);
         } while (comparand != previous);
       }
@@ -125,7 +125,7 @@ namespace zaldaNia.Support
         do {
           previous = comparand;
           SelectionChangedHandler<T> combined = (SelectionChangedHandler<T>) Delegate.Combine(
-              (Delegate) previous, (Delegate) value);
+              previous, value);
           comparand = Interlocked.CompareExchange(ref changedHandlers, combined, previous);
         } while (comparand != previous);
       }
@@ -135,7 +135,7 @@ namespace zaldaNia.Support
         do {
           previous = comparand;
           SelectionChangedHandler<T> remaining = (SelectionChangedHandler<T>) Delegate.Remove(
-            (Delegate) previous, (Delegate) value);
+            previous, value);
           comparand = Interlocked.CompareExchange(ref changedHandlers, remaining, previous);
         } while (comparand != previous);
       }

@@ -1371,8 +1371,8 @@ namespace zaldaNia.jalsaTro.UI.Input
       var yb0 = Math.Max(layout.Y, layout2.Y);
       var yb1 = Math.Min(layout.Y + layout.Height, layout2.Y + layout2.Height);
 
-      object key0 = KeyFactory.Create(c1, (object) vertical);
-      object key1 = KeyFactory.Create(c2, (object) vertical);
+      object key0 = KeyFactory.Create(c1, vertical);
+      object key1 = KeyFactory.Create(c2, vertical);
 
       object nodeOrder;
       // nodeOrder is a key that does not depend on argument order: the node that is higher (or
@@ -1385,11 +1385,11 @@ namespace zaldaNia.jalsaTro.UI.Input
       }
       if (diff < 0)
       {
-        nodeOrder = KeyFactory.Create(c1, c2, (object) vertical);
+        nodeOrder = KeyFactory.Create(c1, c2, vertical);
       }
       else
       {
-        nodeOrder = KeyFactory.Create(c2, c1, (object) vertical);
+        nodeOrder = KeyFactory.Create(c2, c1, vertical);
       }
       double y = (yb0 + yb1)*0.5d;
 
@@ -1514,8 +1514,8 @@ namespace zaldaNia.jalsaTro.UI.Input
       var xb0 = Math.Max(layout.X, layout2.X);
       var xb1 = Math.Min(layout.X + layout.Width, layout2.X + layout2.Width);
 
-      object key0 = KeyFactory.Create(c1, (object) vertical);
-      object key1 = KeyFactory.Create(c2, (object) vertical);
+      object key0 = KeyFactory.Create(c1, vertical);
+      object key1 = KeyFactory.Create(c2, vertical);
 
       object nodeOrder;
       var diff = c1.Layout.X - c2.Layout.X;
@@ -1525,11 +1525,11 @@ namespace zaldaNia.jalsaTro.UI.Input
       }
       if (diff < 0)
       {
-        nodeOrder = KeyFactory.Create(c1, c2, (object) vertical);
+        nodeOrder = KeyFactory.Create(c1, c2, vertical);
       }
       else
       {
-        nodeOrder = KeyFactory.Create(c2, c1, (object) vertical);
+        nodeOrder = KeyFactory.Create(c2, c1, vertical);
       }
       double x = (xb0 + xb1)*0.5d;
 

@@ -154,10 +154,10 @@ namespace zaldaNia.jalsaTro.UI.Model
     protected virtual bool TryGetCopy<T>([zaldaNia.Support.Annotations.CanBeNull] T original, [zaldaNia.Support.Annotations.CanBeNull] out T copy) where T : class
     {
       // A cached null copy counts as found, so null is returned with true.
-      if ((object) original != null)
+      if (original != null)
       {
         object thisObj;
-        if (copies.TryGetValue((object) original, out thisObj))
+        if (copies.TryGetValue(original, out thisObj))
         {
           copy = thisObj as T;
           return true;
@@ -183,14 +183,14 @@ namespace zaldaNia.jalsaTro.UI.Model
     protected virtual void StoreCopy<T>([zaldaNia.Support.Annotations.CanBeNull] T original, [zaldaNia.Support.Annotations.CanBeNull] T copy) where T : class
     {
       // Null never becomes a dictionary key. Its copy goes into the default slot instead.
-      if ((object) original == null)
+      if (original == null)
       {
         defaultCopy = copy;
         this.hasDefaultCopy = true;
       }
       else
       {
-        copies[(object) original] = (object) copy;
+        copies[original] = copy;
       }
     }
 
