@@ -1111,11 +1111,11 @@ namespace zaldaNia.Canvas.Input {
       IHandle _handle = draggedHandle;
       if ( _handle != null ) {
         draggedHandle = null;
-        PointD finBmv = LastEventLocation;
+        PointD releaseLocation = LastEventLocation;
         // The new location is the original location plus the pointer's movement; for example, from
         // original (10, 10), pressed at (12, 12) and released at (20, 15), it is (18, 13), before
         // snapping.
-        PointD modelLocation = originalHandleLocation + ( finBmv - dragStartLocation );
+        PointD modelLocation = originalHandleLocation + ( releaseLocation - dragStartLocation );
         if ( activeSnapContext != null ) {
           // The snap context may move the final location and is then let go, so one drag never
           // reuses it.

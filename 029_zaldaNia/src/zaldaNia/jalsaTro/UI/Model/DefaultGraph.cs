@@ -1929,21 +1929,21 @@ namespace zaldaNia.jalsaTro.UI.Model
     {
       // The rectangle writer is looked up under IRectangleSetter first, then under GeometryBase.
       // If neither yields a writer, the bounds stay unchanged and no refresh is signalled.
-      zaldaNia.Canvas.Geometry.IRectangleSetter jknh = node.Lookup(typeof(zaldaNia.Canvas.Geometry.IRectangleSetter)) as zaldaNia.Canvas.Geometry.IRectangleSetter;
+      zaldaNia.Canvas.Geometry.IRectangleSetter setter = node.Lookup(typeof(zaldaNia.Canvas.Geometry.IRectangleSetter)) as zaldaNia.Canvas.Geometry.IRectangleSetter;
       var oldBounds = new zaldaNia.Canvas.Geometry.Structs.RectD(node.Layout.X, node.Layout.Y, node.Layout.Width, node.Layout.Height);
-      if (jknh != null)
+      if (setter != null)
       {
         // Bounds changes record no undo unit and raise no node changed event. Only the bounds
         // report and a display refresh are signalled.
-        jknh.SetBounds(bounds.X, bounds.Y, bounds.Width, bounds.Height);
+        setter.SetBounds(bounds.X, bounds.Y, bounds.Width, bounds.Height);
         boundsReporter.OnBoundsChanged(node, oldBounds);
         RefreshDisplays();
       } else
       {
-        jknh = node.Lookup(typeof(zaldaNia.Canvas.Geometry.GeometryBase)) as zaldaNia.Canvas.Geometry.IRectangleSetter;
-        if (jknh != null)
+        setter = node.Lookup(typeof(zaldaNia.Canvas.Geometry.GeometryBase)) as zaldaNia.Canvas.Geometry.IRectangleSetter;
+        if (setter != null)
         {
-          jknh.SetBounds(bounds.X, bounds.Y, bounds.Width, bounds.Height);
+          setter.SetBounds(bounds.X, bounds.Y, bounds.Width, bounds.Height);
           boundsReporter.OnBoundsChanged(node, oldBounds);
           RefreshDisplays();
         }
