@@ -19,9 +19,9 @@ namespace zaldaNia.Canvas
         /// <summary>
         /// Backing fields for HorizontalSpacing, VerticalSpacing and Origin, in that order.
         /// </summary>
-        private double a;
-        private double b;
-        private PointD c;
+        private double horizontalSpacing;
+        private double verticalSpacing;
+        private PointD origin;
 
         /// <summary>
         /// Creates a new instance of the GridInfo class with default values.
@@ -66,7 +66,7 @@ namespace zaldaNia.Canvas
         [DefaultValue(25d)]
         public double HorizontalSpacing
         {
-            get { return a; }
+            get { return horizontalSpacing; }
             set
             {
                 // Zero is rejected as well, because the grid painters divide by the spacing.
@@ -74,7 +74,7 @@ namespace zaldaNia.Canvas
                 {
                     throw new ArgumentOutOfRangeException("Value must be positive.");
                 }
-                a = value;
+                horizontalSpacing = value;
             }
         }
 
@@ -86,14 +86,14 @@ namespace zaldaNia.Canvas
         [DefaultValue(25d)]
         public double VerticalSpacing
         {
-            get { return b; }
+            get { return verticalSpacing; }
             set
             {
                 if (value <= 0)
                 {
                     throw new ArgumentOutOfRangeException("Value must be positive.");
                 }
-                b = value;
+                verticalSpacing = value;
             }
         }
 
@@ -104,8 +104,8 @@ namespace zaldaNia.Canvas
         [DefaultValue(typeof (PointD), "0,0")]
         public PointD Origin
         {
-            get { return c; }
-            set { c = value; }
+            get { return origin; }
+            set { origin = value; }
         }
     }
 }
