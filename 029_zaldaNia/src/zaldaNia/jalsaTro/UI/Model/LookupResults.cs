@@ -10,7 +10,7 @@ namespace zaldaNia.jalsaTro.UI.Model
   /// </summary>
   internal static class LookupResults
   {
-    internal static readonly IStateAccessor a = new NodeStateAccessor();
+    internal static readonly IStateAccessor StateAccessor = new NodeStateAccessor();
 
     private sealed class NodeStateAccessor : IStateAccessor
     {

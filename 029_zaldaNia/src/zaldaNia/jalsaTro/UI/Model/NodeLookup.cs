@@ -113,7 +113,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 			      }
 			      if (type == typeof (IStateAccessor))
 			      {
-				        return LookupResults.a;
+				        return LookupResults.StateAccessor;
 			      }
 			      if (type == typeof (IHandleProvider))
 			      {
