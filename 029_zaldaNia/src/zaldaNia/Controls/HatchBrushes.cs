@@ -22,9 +22,9 @@ internal static class HatchBrushes
   /// a <see cref="Brush"/> instance specifying
   /// the <see cref="HatchStyle.Percent50"/> hatch style.
   /// </returns>
-  public static Brush Hatch50 => Lgko;
+  public static Brush Hatch50 => hatch50;
 
-  private static readonly Brush Lgko;
+  private static readonly Brush hatch50;
 
   static HatchBrushes()
   {
@@ -48,6 +48,6 @@ internal static class HatchBrushes
     };
     // A frozen brush can be shared by all callers and across threads.
     brush.Freeze();
-    Lgko = brush;
+    hatch50 = brush;
   }
 }
