@@ -12,7 +12,7 @@ namespace zxGs
 		/// <summary>
 		/// This scale factor is 1/sqrt(3), roughly 0.577.
 		/// </summary>
-		private static readonly double f37F = 1/System.Math.Sqrt(3); /* = 0.577350269189626 = sqrt(3) / 3 */
+		private static readonly double IsometricSquash = 1/System.Math.Sqrt(3); /* = 0.577350269189626 = sqrt(3) / 3 */
 
 		/// <summary>
 		/// Returns an identity transformation, that does not change geometries.
@@ -42,7 +42,7 @@ namespace zxGs
 				var transformGroup = new System.Windows.Media.TransformGroup();
 				// The rotation is added first, so it is applied before the vertical squash.
 				transformGroup.Children.Add(new System.Windows.Media.RotateTransform(45));
-				transformGroup.Children.Add(new System.Windows.Media.ScaleTransform(1, f37F));
+				transformGroup.Children.Add(new System.Windows.Media.ScaleTransform(1, IsometricSquash));
 				return transformGroup;
 			}
 		}
