@@ -374,13 +374,13 @@ namespace zaldaNia.Canvas
 
 		internal void CenterAt(PointD proposed)
 		{
-			RectD rectD1 = RectD.FromCenter(proposed, new SizeD(this.GetViewWidth(), this.GetViewHeight()) / this.Zoom);
-			RectD rectD2 = this.Limiter.FitViewport(this, rectD1);
+			RectD centeredViewport = RectD.FromCenter(proposed, new SizeD(this.GetViewWidth(), this.GetViewHeight()) / this.Zoom);
+			RectD fittedViewport = this.Limiter.FitViewport(this, centeredViewport);
 			// If the limiter adjusts the centered rectangle, its result is applied as a whole.
 			// Otherwise only the center moves and the zoom stays.
-			if (rectD2 != rectD1)
+			if (fittedViewport != centeredViewport)
 			{
-				this.ZoomToRectangle(rectD2);
+				this.ZoomToRectangle(fittedViewport);
 				return;
 			}
 			this.Center = proposed;

@@ -238,13 +238,13 @@ namespace zaldaNia.Canvas
         {
           // Without animation the zoom is kept and only the view point moves, clamped by the
           // limiter.
-          RectD rectD = new RectD(newViewPoint, canvasControl.Viewport.Size);
-          rectD = canvasControl.Limiter.FitViewport(canvasControl, rectD);
-          canvasControl.ViewPoint = rectD.TopLeft;
-          PointD viewPoint2 = canvasControl.ViewPoint;
+          RectD limitedViewport = new RectD(newViewPoint, canvasControl.Viewport.Size);
+          limitedViewport = canvasControl.Limiter.FitViewport(canvasControl, limitedViewport);
+          canvasControl.ViewPoint = limitedViewport.TopLeft;
+          PointD appliedViewPoint = canvasControl.ViewPoint;
           // The command counts as handled when a handler already marked it or the limiter changed
           // the requested point. An unclamped scroll is not marked handled here.
-          e.Handled = e.Handled || viewPoint2.X != newViewPoint.X || viewPoint2.Y != newViewPoint.Y;
+          e.Handled = e.Handled || appliedViewPoint.X != newViewPoint.X || appliedViewPoint.Y != newViewPoint.Y;
         }
       }
     }

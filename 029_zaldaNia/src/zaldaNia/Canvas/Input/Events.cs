@@ -729,11 +729,11 @@ namespace zaldaNia.Canvas.Input
             {
                 // The array passed to the constructor is stored without copying, so later changes
                 // to it by the caller affect this filter.
-                IEventFilter[] numArray = recognizers;
+                IEventFilter[] filters = recognizers;
 
-                for (int index = 0; index < numArray.Length; index++)
+                for (int index = 0; index < filters.Length; index++)
                 {
-                    IEventFilter recognizer = numArray[index];
+                    IEventFilter recognizer = filters[index];
                     if (!recognizer.Filter(eventSource, eventArg))
                     {
                         return false;
@@ -756,10 +756,10 @@ namespace zaldaNia.Canvas.Input
             {
                 // The array passed to the constructor is stored without copying, so later changes
                 // to it by the caller affect this filter.
-                IEventFilter[] numArray = recognizers;
-                for (int index = 0; index < numArray.Length; index++)
+                IEventFilter[] filters = recognizers;
+                for (int index = 0; index < filters.Length; index++)
                 {
-                    IEventFilter recognizer = numArray[index];
+                    IEventFilter recognizer = filters[index];
                     if (recognizer.Filter(eventSource, eventArg))
                     {
                         return true;

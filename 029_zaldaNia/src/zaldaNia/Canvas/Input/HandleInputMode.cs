@@ -700,21 +700,21 @@ namespace zaldaNia.Canvas.Input {
            // The offset flags shift the visual a few view pixels, for example 2 east or 3 west,
            // and IsHandleHit applies the same shifts so the hit area follows the drawn position.
            HandleType t = current.Type & HandleType.OffsetMask;
-           PointD pointD = rtx.WorldToView( current.Location.ToPointD() );
+           PointD viewLocation = rtx.WorldToView( current.Location.ToPointD() );
            if ( ( t & HandleType.OffsetEast ) == HandleType.OffsetEast ) {
-             pointD.X += 2;
+             viewLocation.X += 2;
            }
            if ( ( t & HandleType.OffsetWest ) == HandleType.OffsetWest ) {
-             pointD.X -= 3;
+             viewLocation.X -= 3;
            }
            if ( ( t & HandleType.OffsetSouth ) == HandleType.OffsetSouth ) {
-             pointD.Y += 2;
+             viewLocation.Y += 2;
            }
            if ( ( t & HandleType.OffsetNorth ) == HandleType.OffsetNorth ) {
-             pointD.Y -= 3;
+             viewLocation.Y -= 3;
            }
           
-            VisualOffset = new Vector( pointD.X, pointD.Y );
+            VisualOffset = new Vector( viewLocation.X, viewLocation.Y );
          }
       }
 

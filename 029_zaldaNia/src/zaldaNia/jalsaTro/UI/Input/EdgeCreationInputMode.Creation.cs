@@ -217,17 +217,17 @@ namespace zaldaNia.jalsaTro.UI.Input
         /// </summary>
         protected virtual bool IsEdgeCreationAllowed(object source, EventArgs args)
         {
-            PointD pointD = LastPrimaryLocation;
+            PointD location = LastPrimaryLocation;
             if (beginHitTestable != null && this.Canvas != null)
             {
-                if (!beginHitTestable.IsHit(pointD, this.Canvas.Context))
+                if (!beginHitTestable.IsHit(location, this.Canvas.Context))
                 {
                     return false;
                 }
             }
             if (this.ConnectToCandidatesOnly)
             {
-                IPortOwner owner = FindPortOwnerAt2(pointD);
+                IPortOwner owner = FindPortOwnerAt2(location);
                 if (owner == null)
                 {
                     return false;
@@ -238,7 +238,7 @@ namespace zaldaNia.jalsaTro.UI.Input
                     return false;
                 }
                 bool resolve = ResolveSourcePortCandidates ? IsPortCandidateResolutionHit() : false;
-                return FindTargetPortCandidate(provider, pointD, resolve) != null;
+                return FindTargetPortCandidate(provider, location, resolve) != null;
             }
             return true;
         }

@@ -446,8 +446,8 @@ namespace zaldaNia.jalsaTro.UI.Input
 				ReleaseOwnership();
 				// Uses the location stored at press time, not the current pointer, so the same
 				// edge is found for every move of one gesture.
-				PointD pointD = Location;
-				IEdge hitEdge = FindEdge(pointD);
+				PointD location = Location;
+				IEdge hitEdge = FindEdge(location);
 				// No edge under the stored point means no events are raised and DragEdge is not
 				// called.
 				if (hitEdge != null)
@@ -456,7 +456,7 @@ namespace zaldaNia.jalsaTro.UI.Input
 					// pass state from one to the other.
 					InputContextEventArgs eventArgs = CreateEventArgs();
 					OnDragging(eventArgs);
-					DragEdge(hitEdge, pointD);
+					DragEdge(hitEdge, location);
 					OnDragged(eventArgs);
 				}
 			}
