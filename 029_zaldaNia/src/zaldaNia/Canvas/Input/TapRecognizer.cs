@@ -269,14 +269,14 @@ namespace zaldaNia.Canvas.Input
 				var lastTouch2DEventArgs = (Touch2DEventArgs) args;
 				var offset = lastTouch2DEventArgs.Location - this.tapStart.ToPointD();
 				// Without a canvas, a 10 by 10 area and a zoom of 1 are used as fallbacks.
-				var sizeD = this.Canvas != null ? this.Canvas.DoubleTapSize : new SizeD(10, 10);
+				var maxOffset = this.Canvas != null ? this.Canvas.DoubleTapSize : new SizeD(10, 10);
 				var zoom = this.Canvas != null ? this.Canvas.Zoom : 1.0d;
 				// The offset is in world units and is multiplied by the zoom before the
 				// comparison, so DoubleTapSize acts as a view-space limit. For example, with zoom
 				// 2 and a size of 10 by 10, a world offset of 6 on either axis (12 in view) ends
 				// the wait.
 				var viewOffset = offset*zoom;
-				return Math.Abs(viewOffset.X) > sizeD.Width || Math.Abs(viewOffset.Y) > sizeD.Height;
+				return Math.Abs(viewOffset.X) > maxOffset.Width || Math.Abs(viewOffset.Y) > maxOffset.Height;
 			}
 			return false;
 		}

@@ -156,8 +156,8 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 
       private void AdjustLabelBounds(IMutableOrientedAnchor layout)
       {
-        InsetsD insetsD = installer.Margin;
-        AdjustLabelBounds(layout, insetsD.Left, insetsD.Top, insetsD.Right, insetsD.Bottom);
+        InsetsD margin = installer.Margin;
+        AdjustLabelBounds(layout, margin.Left, margin.Top, margin.Right, margin.Bottom);
       }
 
       private static void AdjustLabelBounds(IMutableOrientedAnchor layout, double left, double top, double right, double bottom)

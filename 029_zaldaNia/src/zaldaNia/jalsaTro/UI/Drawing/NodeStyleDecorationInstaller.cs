@@ -140,8 +140,8 @@ namespace zaldaNia.jalsaTro.UI.Drawing
 
       private RectD AdjustNodeBounds(IRectangle layout)
       {
-        InsetsD insetsD = installer.Margin;
-        return AdjustNodeBounds(layout, insetsD.Left, insetsD.Top, insetsD.Right, insetsD.Bottom);
+        InsetsD margin = installer.Margin;
+        return AdjustNodeBounds(layout, margin.Left, margin.Top, margin.Right, margin.Bottom);
       }
 
       private static RectD AdjustNodeBounds(IRectangle layout, double left, double top, double right, double bottom)

@@ -35,7 +35,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
         /// </summary>
         protected override SizeD GetPreferredSize()
         {
-            SizeD sizeD = style.LabelStyle.Renderer.GetPreferredSize(item, style.LabelStyle);
+            SizeD labelSize = style.LabelStyle.Renderer.GetPreferredSize(item, style.LabelStyle);
             // The node insets are read from dummyNode, which holds the bounds of the last
             // configured label.
             ILookupSource context = style.NodeStyle.Renderer.GetContext(dummyNode, style.NodeStyle);
@@ -45,12 +45,12 @@ namespace zaldaNia.jalsaTro.UI.Drawing
             {
                 InsetsD insets = provider.GetInsets(dummyNode);
                 insets = insets.Union(GetLabelInsets());
-                return new SizeD(sizeD.Width + insets.HorizontalInsets, sizeD.Height + insets.VerticalInsets);
+                return new SizeD(labelSize.Width + insets.HorizontalInsets, labelSize.Height + insets.VerticalInsets);
             }
             else
             {
                 InsetsD insets = GetLabelInsets();
-                return new SizeD(sizeD.Width + insets.HorizontalInsets, sizeD.Height + insets.VerticalInsets);
+                return new SizeD(labelSize.Width + insets.HorizontalInsets, labelSize.Height + insets.VerticalInsets);
             }
         }
 
