@@ -182,12 +182,12 @@ namespace zaldaNia.Canvas.Input
           IInputModeContext ctx = parent.InputModeContext;
           if (ctx != null)
           {
-            object obj = ctx.Lookup( type );
-            if ( obj == null && type.IsInstanceOfType( parent ) )
+            object result = ctx.Lookup( type );
+            if ( result == null && type.IsInstanceOfType( parent ) )
             {
-              obj = parent;
+              result = parent;
             }
-            return obj;
+            return result;
           }
           else
           {
@@ -236,25 +236,25 @@ namespace zaldaNia.Canvas.Input
         // is the fallback.
         if ((object) context == lookup)
         { // query context only once
-          object obj = context.Lookup( type );
-          if ( obj == null && type.IsInstanceOfType( parent ) )
+          object result = context.Lookup( type );
+          if ( result == null && type.IsInstanceOfType( parent ) )
           { // fallback for InputModes
-            obj = parent;
+            result = parent;
           }
-          return obj;
+          return result;
         }
         else
         {
           // Own lookup first, then the parent context. In this branch the parent mode is not used
           // as a fallback.
-          object obj = lookup.Lookup( type );
-          if ( obj == null )
+          object result = lookup.Lookup( type );
+          if ( result == null )
           {
             return context.Lookup( type );
           }
           else
           {
-            return obj;
+            return result;
           }
         }
       }

@@ -33,11 +33,11 @@ namespace zaldaNia.jalsaTro.GraphML.Parser
       System.Collections.IEnumerable labels = null;
       if (cpk != null)
       {
-        object obj = cpk["CreationPropertyKeys.Layout"];
+        object layoutValue = cpk["CreationPropertyKeys.Layout"];
         // A layout of any type other than RectD is ignored and the default bounds are used.
-        if (obj is RectD)
+        if (layoutValue is RectD)
         {
-          layout = (RectD)obj;
+          layout = (RectD)layoutValue;
         }
         style = cpk["CreationPropertyKeys.Style"] as INodeStyle;
         tag = cpk["CreationPropertyKeys.Tag"];

@@ -15,10 +15,10 @@ namespace zaldaNia.jalsaTro.GraphML.Writer {
         public static void Serialize<T>([NotNull] this IWriteContext context, T item) {
             // The item currently being serialized is read back from the context to decide whether
             // a nested child context is needed.
-            object obj = context.GetContextValue<object>(SerializationProperties.CurrentSerializedItem);
+            object currentItem = context.GetContextValue<object>(SerializationProperties.CurrentSerializedItem);
             // Only a different item gets its own child context; serializing the current item again
             // reuses the caller's context unchanged.
-            if (obj != null && !obj.Equals(item)) {
+            if (currentItem != null && !currentItem.Equals(item)) {
                 var childContext = new ChildWriteContext(context);
                 // A nested item starts with automatic sharing instead of inheriting the parent's
                 // sharing setting.
