@@ -726,29 +726,29 @@ namespace zaldaNia.Support
         {
             add
             {
-                NotifyCollectionChangedEventHandler notifyCollectionChangedEventHandler = collectionChanged;
-                NotifyCollectionChangedEventHandler notifyCollectionChangedEventHandler2;
+                NotifyCollectionChangedEventHandler comparand = collectionChanged;
+                NotifyCollectionChangedEventHandler previous;
                 do
                 {
-                    notifyCollectionChangedEventHandler2 = notifyCollectionChangedEventHandler;
-                    NotifyCollectionChangedEventHandler value2 = (NotifyCollectionChangedEventHandler)Delegate.Combine(notifyCollectionChangedEventHandler2, value);
-                    notifyCollectionChangedEventHandler = Interlocked.CompareExchange <NotifyCollectionChangedEventHandler>(ref collectionChanged, value2, notifyCollectionChangedEventHandler2);
+                    previous = comparand;
+                    NotifyCollectionChangedEventHandler combined = (NotifyCollectionChangedEventHandler)Delegate.Combine(previous, value);
+                    comparand = Interlocked.CompareExchange <NotifyCollectionChangedEventHandler>(ref collectionChanged, combined, previous);
                 }
-                while (notifyCollectionChangedEventHandler != notifyCollectionChangedEventHandler2);
+                while (comparand != previous);
             }
             remove
             {
-                NotifyCollectionChangedEventHandler notifyCollectionChangedEventHandler = collectionChanged;
-                NotifyCollectionChangedEventHandler notifyCollectionChangedEventHandler2;
+                NotifyCollectionChangedEventHandler comparand = collectionChanged;
+                NotifyCollectionChangedEventHandler previous;
                 do
                 {
-                    notifyCollectionChangedEventHandler2 = notifyCollectionChangedEventHandler;
-                    NotifyCollectionChangedEventHandler value2 =
-                      (NotifyCollectionChangedEventHandler)Delegate.Remove(notifyCollectionChangedEventHandler2, value);
-                    notifyCollectionChangedEventHandler =
-                      Interlocked.CompareExchange<NotifyCollectionChangedEventHandler>(ref collectionChanged, value2, notifyCollectionChangedEventHandler2);
+                    previous = comparand;
+                    NotifyCollectionChangedEventHandler remaining =
+                      (NotifyCollectionChangedEventHandler)Delegate.Remove(previous, value);
+                    comparand =
+                      Interlocked.CompareExchange<NotifyCollectionChangedEventHandler>(ref collectionChanged, remaining, previous);
                 }
-                while (notifyCollectionChangedEventHandler != notifyCollectionChangedEventHandler2);
+                while (comparand != previous);
             }
         }
 
@@ -757,29 +757,29 @@ namespace zaldaNia.Support
         {
             add
             {
-                PropertyChangedEventHandler propertyChangedEventHandler = propertyChanged;
-                PropertyChangedEventHandler propertyChangedEventHandler2;
+                PropertyChangedEventHandler comparand = propertyChanged;
+                PropertyChangedEventHandler previous;
                 do
                 {
-                    propertyChangedEventHandler2 = propertyChangedEventHandler;
-                    PropertyChangedEventHandler value2 = (PropertyChangedEventHandler)Delegate.Combine(propertyChangedEventHandler2, value);
-                    propertyChangedEventHandler = Interlocked.CompareExchange <PropertyChangedEventHandler>(ref propertyChanged, value2, propertyChangedEventHandler2);
+                    previous = comparand;
+                    PropertyChangedEventHandler combined = (PropertyChangedEventHandler)Delegate.Combine(previous, value);
+                    comparand = Interlocked.CompareExchange <PropertyChangedEventHandler>(ref propertyChanged, combined, previous);
                 }
-                while (propertyChangedEventHandler != propertyChangedEventHandler2);
+                while (comparand != previous);
             }
             remove
             {
-                PropertyChangedEventHandler propertyChangedEventHandler = propertyChanged;
-                PropertyChangedEventHandler propertyChangedEventHandler2;
+                PropertyChangedEventHandler comparand = propertyChanged;
+                PropertyChangedEventHandler previous;
                 do
                 {
-                    propertyChangedEventHandler2 = propertyChangedEventHandler;
-                    PropertyChangedEventHandler value2 =
-                      (PropertyChangedEventHandler) Delegate.Remove(propertyChangedEventHandler2, value);
-                    propertyChangedEventHandler =
-                      Interlocked.CompareExchange<PropertyChangedEventHandler>(ref propertyChanged, value2, propertyChangedEventHandler2);
+                    previous = comparand;
+                    PropertyChangedEventHandler remaining =
+                      (PropertyChangedEventHandler) Delegate.Remove(previous, value);
+                    comparand =
+                      Interlocked.CompareExchange<PropertyChangedEventHandler>(ref propertyChanged, remaining, previous);
                 }
-                while (propertyChangedEventHandler != propertyChangedEventHandler2);
+                while (comparand != previous);
             }
         }
 

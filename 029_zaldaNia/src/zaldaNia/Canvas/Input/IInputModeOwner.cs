@@ -64,29 +64,29 @@ namespace zaldaNia.Canvas.Input
         // Lock-free update: delegates are immutable, so a new combined list is built and stored
         // only if the field still holds the list it was built from; otherwise another thread
         // changed it and the loop retries with the newer list.
-        EventHandler eventHandler = initializingHandler;
-        EventHandler eventHandler2;
+        EventHandler comparand = initializingHandler;
+        EventHandler previous;
         do
         {
-          eventHandler2 = eventHandler;
-          EventHandler value2 = (EventHandler)Delegate.Combine(eventHandler2, value);
-          eventHandler = Interlocked.CompareExchange(ref initializingHandler, value2, eventHandler2);
+          previous = comparand;
+          EventHandler combined = (EventHandler)Delegate.Combine(previous, value);
+          comparand = Interlocked.CompareExchange(ref initializingHandler, combined, previous);
         }
-        while (eventHandler != eventHandler2);
+        while (comparand != previous);
       }
       remove
       {
         // Same retry loop as in add; removing a handler that was never added leaves the list
         // unchanged.
-        EventHandler eventHandler = initializingHandler;
-        EventHandler eventHandler2;
+        EventHandler comparand = initializingHandler;
+        EventHandler previous;
         do
         {
-          eventHandler2 = eventHandler;
-          EventHandler value2 = (EventHandler)Delegate.Remove(eventHandler2, value);
-          eventHandler = Interlocked.CompareExchange(ref initializingHandler, value2, eventHandler2);
+          previous = comparand;
+          EventHandler remaining = (EventHandler)Delegate.Remove(previous, value);
+          comparand = Interlocked.CompareExchange(ref initializingHandler, remaining, previous);
         }
-        while (eventHandler != eventHandler2);
+        while (comparand != previous);
       }
     }
 
@@ -97,27 +97,27 @@ namespace zaldaNia.Canvas.Input
     {
       add
       {
-        EventHandler eventHandler = initializedHandler;
-        EventHandler eventHandler2;
+        EventHandler comparand = initializedHandler;
+        EventHandler previous;
         do
         {
-          eventHandler2 = eventHandler;
-          EventHandler value2 = (EventHandler)Delegate.Combine(eventHandler2, value);
-          eventHandler = Interlocked.CompareExchange(ref initializedHandler, value2, eventHandler2);
+          previous = comparand;
+          EventHandler combined = (EventHandler)Delegate.Combine(previous, value);
+          comparand = Interlocked.CompareExchange(ref initializedHandler, combined, previous);
         }
-        while (eventHandler != eventHandler2);
+        while (comparand != previous);
       }
       remove
       {
-        EventHandler eventHandler = initializedHandler;
-        EventHandler eventHandler2;
+        EventHandler comparand = initializedHandler;
+        EventHandler previous;
         do
         {
-          eventHandler2 = eventHandler;
-          EventHandler value2 = (EventHandler)Delegate.Remove(eventHandler2, value);
-          eventHandler = Interlocked.CompareExchange(ref initializedHandler, value2, eventHandler2);
+          previous = comparand;
+          EventHandler remaining = (EventHandler)Delegate.Remove(previous, value);
+          comparand = Interlocked.CompareExchange(ref initializedHandler, remaining, previous);
         }
-        while (eventHandler != eventHandler2);
+        while (comparand != previous);
       }
     }
 
@@ -152,27 +152,27 @@ namespace zaldaNia.Canvas.Input
     {
       add
       {
-        EventHandler<InputContextEventArgs> eventHandler = canceledHandler;
-        EventHandler<InputContextEventArgs> eventHandler2;
+        EventHandler<InputContextEventArgs> comparand = canceledHandler;
+        EventHandler<InputContextEventArgs> previous;
         do
         {
-          eventHandler2 = eventHandler;
-          EventHandler<InputContextEventArgs> value2 = (EventHandler<InputContextEventArgs>)Delegate.Combine(eventHandler2, value);
-          eventHandler = Interlocked.CompareExchange(ref canceledHandler, value2, eventHandler2);
+          previous = comparand;
+          EventHandler<InputContextEventArgs> combined = (EventHandler<InputContextEventArgs>)Delegate.Combine(previous, value);
+          comparand = Interlocked.CompareExchange(ref canceledHandler, combined, previous);
         }
-        while (eventHandler != eventHandler2);
+        while (comparand != previous);
       }
       remove
       {
-        EventHandler<InputContextEventArgs> eventHandler = canceledHandler;
-        EventHandler<InputContextEventArgs> eventHandler2;
+        EventHandler<InputContextEventArgs> comparand = canceledHandler;
+        EventHandler<InputContextEventArgs> previous;
         do
         {
-          eventHandler2 = eventHandler;
-          EventHandler<InputContextEventArgs> value2 = (EventHandler<InputContextEventArgs>)Delegate.Remove(eventHandler2, value);
-          eventHandler = Interlocked.CompareExchange(ref canceledHandler, value2, eventHandler2);
+          previous = comparand;
+          EventHandler<InputContextEventArgs> remaining = (EventHandler<InputContextEventArgs>)Delegate.Remove(previous, value);
+          comparand = Interlocked.CompareExchange(ref canceledHandler, remaining, previous);
         }
-        while (eventHandler != eventHandler2);
+        while (comparand != previous);
       }
     }
 
@@ -192,27 +192,27 @@ namespace zaldaNia.Canvas.Input
     {
       add
       {
-        EventHandler<InputContextEventArgs> eventHandler = stoppedHandler;
-        EventHandler<InputContextEventArgs> eventHandler2;
+        EventHandler<InputContextEventArgs> comparand = stoppedHandler;
+        EventHandler<InputContextEventArgs> previous;
         do
         {
-          eventHandler2 = eventHandler;
-          EventHandler<InputContextEventArgs> value2 = (EventHandler<InputContextEventArgs>)Delegate.Combine(eventHandler2, value);
-          eventHandler = Interlocked.CompareExchange(ref stoppedHandler, value2, eventHandler2);
+          previous = comparand;
+          EventHandler<InputContextEventArgs> combined = (EventHandler<InputContextEventArgs>)Delegate.Combine(previous, value);
+          comparand = Interlocked.CompareExchange(ref stoppedHandler, combined, previous);
         }
-        while (eventHandler != eventHandler2);
+        while (comparand != previous);
       }
       remove
       {
-        EventHandler<InputContextEventArgs> eventHandler = stoppedHandler;
-        EventHandler<InputContextEventArgs> eventHandler2;
+        EventHandler<InputContextEventArgs> comparand = stoppedHandler;
+        EventHandler<InputContextEventArgs> previous;
         do
         {
-          eventHandler2 = eventHandler;
-          EventHandler<InputContextEventArgs> value2 = (EventHandler<InputContextEventArgs>)Delegate.Remove(eventHandler2, value);
-          eventHandler = Interlocked.CompareExchange(ref stoppedHandler, value2, eventHandler2);
+          previous = comparand;
+          EventHandler<InputContextEventArgs> remaining = (EventHandler<InputContextEventArgs>)Delegate.Remove(previous, value);
+          comparand = Interlocked.CompareExchange(ref stoppedHandler, remaining, previous);
         }
-        while (eventHandler != eventHandler2);
+        while (comparand != previous);
       }
     }
 

@@ -204,28 +204,28 @@ namespace zaldaNia.Canvas.Model
             // was built from, so concurrent subscriptions are not lost.
             add
             {
-                SelectionChangedHandler<T> itemSelectedCopy = itemSelected;
-                SelectionChangedHandler<T> itemSelected2;
+                SelectionChangedHandler<T> comparand = itemSelected;
+                SelectionChangedHandler<T> previous;
                 do
                 {
-                    itemSelected2 = itemSelectedCopy;
-                    SelectionChangedHandler<T> value2 = (SelectionChangedHandler<T>) System.Delegate.Combine(itemSelected2, value);
-                    itemSelectedCopy = System.Threading.Interlocked.CompareExchange(ref itemSelected, value2, itemSelected2);
+                    previous = comparand;
+                    SelectionChangedHandler<T> combined = (SelectionChangedHandler<T>) System.Delegate.Combine(previous, value);
+                    comparand = System.Threading.Interlocked.CompareExchange(ref itemSelected, combined, previous);
                 }
-                while (itemSelectedCopy != itemSelected2);
+                while (comparand != previous);
             }
             // Same loop with Remove; removing an unknown handler leaves the list unchanged.
             remove
             {
-                SelectionChangedHandler<T> itemSelectedCopy = itemSelected;
-                SelectionChangedHandler<T> itemSelected2;
+                SelectionChangedHandler<T> comparand = itemSelected;
+                SelectionChangedHandler<T> previous;
                 do
                 {
-                    itemSelected2 = itemSelectedCopy;
-                    SelectionChangedHandler<T> value2 = (SelectionChangedHandler<T>) System.Delegate.Remove(itemSelected2, value);
-                    itemSelectedCopy = System.Threading.Interlocked.CompareExchange(ref itemSelected, value2, itemSelected2);
+                    previous = comparand;
+                    SelectionChangedHandler<T> remaining = (SelectionChangedHandler<T>) System.Delegate.Remove(previous, value);
+                    comparand = System.Threading.Interlocked.CompareExchange(ref itemSelected, remaining, previous);
                 }
-                while (itemSelectedCopy != itemSelected2);
+                while (comparand != previous);
             }
         }
         /// <summary>
@@ -239,27 +239,27 @@ namespace zaldaNia.Canvas.Model
             // Same compare-and-swap pattern as ItemSelected.
             add
             {
-                SelectionChangedHandler<T> itemDeselectedCopy = itemDeselected;
-                SelectionChangedHandler<T> itemDeselected2;
+                SelectionChangedHandler<T> comparand = itemDeselected;
+                SelectionChangedHandler<T> previous;
                 do
                 {
-                    itemDeselected2 = itemDeselectedCopy;
-                    SelectionChangedHandler<T> value2 = (SelectionChangedHandler<T>) System.Delegate.Combine(itemDeselected2, value);
-                    itemDeselectedCopy = System.Threading.Interlocked.CompareExchange(ref itemDeselected, value2, itemDeselected2);
+                    previous = comparand;
+                    SelectionChangedHandler<T> combined = (SelectionChangedHandler<T>) System.Delegate.Combine(previous, value);
+                    comparand = System.Threading.Interlocked.CompareExchange(ref itemDeselected, combined, previous);
                 }
-                while (itemDeselectedCopy != itemDeselected2);
+                while (comparand != previous);
             }
             remove
             {
-                SelectionChangedHandler<T> itemDeselectedCopy = itemDeselected;
-                SelectionChangedHandler<T> itemDeselected2;
+                SelectionChangedHandler<T> comparand = itemDeselected;
+                SelectionChangedHandler<T> previous;
                 do
                 {
-                    itemDeselected2 = itemDeselectedCopy;
-                    SelectionChangedHandler<T> value2 = (SelectionChangedHandler<T>) System.Delegate.Remove(itemDeselected2, value);
-                    itemDeselectedCopy = System.Threading.Interlocked.CompareExchange(ref itemDeselected, value2, itemDeselected2);
+                    previous = comparand;
+                    SelectionChangedHandler<T> remaining = (SelectionChangedHandler<T>) System.Delegate.Remove(previous, value);
+                    comparand = System.Threading.Interlocked.CompareExchange(ref itemDeselected, remaining, previous);
                 }
-                while (itemDeselectedCopy != itemDeselected2);
+                while (comparand != previous);
             }
         }
         #endregion

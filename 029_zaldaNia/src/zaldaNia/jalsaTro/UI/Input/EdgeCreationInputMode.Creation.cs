@@ -374,31 +374,31 @@ namespace zaldaNia.jalsaTro.UI.Input
             add
             {
                 {
-                    EventHandler<ItemEventArgs<IEdge>> edgeCreatedDelegate = this.edgeCreatedHandler;
-                    EventHandler<ItemEventArgs<IEdge>> edgeCreatedDelegate2;
+                    EventHandler<ItemEventArgs<IEdge>> comparand = this.edgeCreatedHandler;
+                    EventHandler<ItemEventArgs<IEdge>> previous;
                     do
                     {
-                        edgeCreatedDelegate2 = edgeCreatedDelegate;
-                        EventHandler<ItemEventArgs<IEdge>> value2 =
+                        previous = comparand;
+                        EventHandler<ItemEventArgs<IEdge>> combined =
                             (EventHandler<ItemEventArgs<IEdge>>)Delegate.Combine(
-                                edgeCreatedDelegate2, value);
-                        edgeCreatedDelegate = Interlocked.CompareExchange(ref this.edgeCreatedHandler, value2, edgeCreatedDelegate2);
-                    } while (edgeCreatedDelegate != edgeCreatedDelegate2);
+                                previous, value);
+                        comparand = Interlocked.CompareExchange(ref this.edgeCreatedHandler, combined, previous);
+                    } while (comparand != previous);
                 }
             }
             remove
             {
                 {
-                    EventHandler<ItemEventArgs<IEdge>> edgeCreatedDelegate = this.edgeCreatedHandler;
-                    EventHandler<ItemEventArgs<IEdge>> edgeCreatedDelegate2;
+                    EventHandler<ItemEventArgs<IEdge>> comparand = this.edgeCreatedHandler;
+                    EventHandler<ItemEventArgs<IEdge>> previous;
                     do
                     {
-                        edgeCreatedDelegate2 = edgeCreatedDelegate;
-                        EventHandler<ItemEventArgs<IEdge>> value2 =
+                        previous = comparand;
+                        EventHandler<ItemEventArgs<IEdge>> remaining =
                             (EventHandler<ItemEventArgs<IEdge>>)Delegate.Remove(
-                                edgeCreatedDelegate2, value);
-                        edgeCreatedDelegate = Interlocked.CompareExchange(ref this.edgeCreatedHandler, value2, edgeCreatedDelegate2);
-                    } while (edgeCreatedDelegate != edgeCreatedDelegate2);
+                                previous, value);
+                        comparand = Interlocked.CompareExchange(ref this.edgeCreatedHandler, remaining, previous);
+                    } while (comparand != previous);
                 }
             }
         }
@@ -439,31 +439,31 @@ namespace zaldaNia.jalsaTro.UI.Input
             add
             {
                 {
-                    SelectionChangedHandler<IPort> portAddedDelegate = this.itemChangedEvents;
-                    SelectionChangedHandler<IPort> portAddedDelegate2;
+                    SelectionChangedHandler<IPort> comparand = this.itemChangedEvents;
+                    SelectionChangedHandler<IPort> previous;
                     do
                     {
-                        portAddedDelegate2 = portAddedDelegate;
-                        SelectionChangedHandler<IPort> value2 =
+                        previous = comparand;
+                        SelectionChangedHandler<IPort> combined =
                             (SelectionChangedHandler<IPort>)Delegate.Combine(
-                                portAddedDelegate2, value);
-                        portAddedDelegate = Interlocked.CompareExchange(ref this.itemChangedEvents, value2, portAddedDelegate2);
-                    } while (portAddedDelegate != portAddedDelegate2);
+                                previous, value);
+                        comparand = Interlocked.CompareExchange(ref this.itemChangedEvents, combined, previous);
+                    } while (comparand != previous);
                 }
             }
             remove
             {
                 {
-                    SelectionChangedHandler<IPort> portAddedDelegate = this.itemChangedEvents;
-                    SelectionChangedHandler<IPort> portAddedDelegate2;
+                    SelectionChangedHandler<IPort> comparand = this.itemChangedEvents;
+                    SelectionChangedHandler<IPort> previous;
                     do
                     {
-                        portAddedDelegate2 = portAddedDelegate;
-                        SelectionChangedHandler<IPort> value2 =
+                        previous = comparand;
+                        SelectionChangedHandler<IPort> remaining =
                             (SelectionChangedHandler<IPort>)Delegate.Remove(
-                                portAddedDelegate2, value);
-                        portAddedDelegate = Interlocked.CompareExchange(ref this.itemChangedEvents, value2, portAddedDelegate2);
-                    } while (portAddedDelegate != portAddedDelegate2);
+                                previous, value);
+                        comparand = Interlocked.CompareExchange(ref this.itemChangedEvents, remaining, previous);
+                    } while (comparand != previous);
                 }
             }
         }

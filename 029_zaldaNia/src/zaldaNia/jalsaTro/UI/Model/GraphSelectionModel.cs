@@ -453,31 +453,31 @@ namespace zaldaNia.jalsaTro.UI.Model
             // retry with the newer value so no subscription is lost.
             add
             {
-                SelectionChangedHandler<IModelItem> itemSelectedCopy = itemSelected;
-                SelectionChangedHandler<IModelItem> itemSelected2;
+                SelectionChangedHandler<IModelItem> comparand = itemSelected;
+                SelectionChangedHandler<IModelItem> previous;
                 do
                 {
-                    itemSelected2 = itemSelectedCopy;
-                    SelectionChangedHandler<IModelItem> value2 = (SelectionChangedHandler<IModelItem>) System.Delegate.Combine(itemSelected2, value);
-                    itemSelectedCopy = 
-                        System.Threading.Interlocked.CompareExchange<SelectionChangedHandler<IModelItem>>(ref this.itemSelected, value2, itemSelected2);
+                    previous = comparand;
+                    SelectionChangedHandler<IModelItem> combined = (SelectionChangedHandler<IModelItem>) System.Delegate.Combine(previous, value);
+                    comparand = 
+                        System.Threading.Interlocked.CompareExchange<SelectionChangedHandler<IModelItem>>(ref this.itemSelected, combined, previous);
                 }
-                while (itemSelectedCopy != itemSelected2);
+                while (comparand != previous);
             }
             // Same loop with Remove. Removing a handler that was never added leaves the list
             // unchanged and still ends the loop.
             remove
             {
-                SelectionChangedHandler<IModelItem> itemSelectedCopy = itemSelected;
-                SelectionChangedHandler<IModelItem> itemSelected2;
+                SelectionChangedHandler<IModelItem> comparand = itemSelected;
+                SelectionChangedHandler<IModelItem> previous;
                 do
                 {
-                    itemSelected2 = itemSelectedCopy;
-                    SelectionChangedHandler<IModelItem> value2 = (SelectionChangedHandler<IModelItem>) System.Delegate.Remove(itemSelected2, value);
-                    itemSelectedCopy = 
-                        System.Threading.Interlocked.CompareExchange<SelectionChangedHandler<IModelItem>>(ref this.itemSelected, value2, itemSelected2);
+                    previous = comparand;
+                    SelectionChangedHandler<IModelItem> remaining = (SelectionChangedHandler<IModelItem>) System.Delegate.Remove(previous, value);
+                    comparand = 
+                        System.Threading.Interlocked.CompareExchange<SelectionChangedHandler<IModelItem>>(ref this.itemSelected, remaining, previous);
                 }
-                while (itemSelectedCopy != itemSelected2);
+                while (comparand != previous);
             }
         }
         /// <summary>
@@ -491,30 +491,30 @@ namespace zaldaNia.jalsaTro.UI.Model
             // Same compare-and-swap pattern as ItemSelected.
             add
             {
-                SelectionChangedHandler<IModelItem> itemDeselectedCopy = this.itemDeselected;
-                SelectionChangedHandler<IModelItem> itemDeselected2;
+                SelectionChangedHandler<IModelItem> comparand = this.itemDeselected;
+                SelectionChangedHandler<IModelItem> previous;
                 do
                 {
-                    itemDeselected2 = itemDeselectedCopy;
-                    SelectionChangedHandler<IModelItem> value2 = (SelectionChangedHandler<IModelItem>) System.Delegate.Combine(itemDeselected2, value);
-                    itemDeselectedCopy = 
-                        System.Threading.Interlocked.CompareExchange<SelectionChangedHandler<IModelItem>>(ref this.itemDeselected, value2, itemDeselected2);
+                    previous = comparand;
+                    SelectionChangedHandler<IModelItem> combined = (SelectionChangedHandler<IModelItem>) System.Delegate.Combine(previous, value);
+                    comparand = 
+                        System.Threading.Interlocked.CompareExchange<SelectionChangedHandler<IModelItem>>(ref this.itemDeselected, combined, previous);
                 }
-                while (itemDeselectedCopy != itemDeselected2);
+                while (comparand != previous);
             }
             // Same compare-and-swap pattern as the ItemSelected remove accessor.
             remove
             {
-                SelectionChangedHandler<IModelItem> itemDeselectedCopy = this.itemDeselected;
-                SelectionChangedHandler<IModelItem> itemDeselected2;
+                SelectionChangedHandler<IModelItem> comparand = this.itemDeselected;
+                SelectionChangedHandler<IModelItem> previous;
                 do
                 {
-                    itemDeselected2 = itemDeselectedCopy;
-                    SelectionChangedHandler<IModelItem> value2 = (SelectionChangedHandler<IModelItem>) System.Delegate.Remove(itemDeselected2, value);
-                    itemDeselectedCopy = 
-                        System.Threading.Interlocked.CompareExchange<SelectionChangedHandler<IModelItem>>(ref this.itemDeselected, value2, itemDeselected2);
+                    previous = comparand;
+                    SelectionChangedHandler<IModelItem> remaining = (SelectionChangedHandler<IModelItem>) System.Delegate.Remove(previous, value);
+                    comparand = 
+                        System.Threading.Interlocked.CompareExchange<SelectionChangedHandler<IModelItem>>(ref this.itemDeselected, remaining, previous);
                 }
-                while (itemDeselectedCopy != itemDeselected2);
+                while (comparand != previous);
             }
         }
 
