@@ -71,21 +71,21 @@ namespace zaldaNia.jalsaTro.Layout.Router
 			// Each edge contributes two order slots, one per vertical direction of its segments.
 			// Slot e is used by segments running top to bottom, slot e + E by segments running
 			// bottom to top.
-			int num = graph.E*2;
+			int slotCount = graph.E*2;
 			// Strict lower triangle of a (2E x 2E) matrix, indexed as i*(i-1)/2 + k with k < i.
 			// For example, with 3 edges there are 6 slots and 6*5/2 = 15 cells.
-			sbyte[] array = new sbyte[num*(num - 1)/2];
+			sbyte[] constraints = new sbyte[slotCount*(slotCount - 1)/2];
 			orientation = 0;
 			// Constraints are collected once in the current orientation and once more in the
 			// rotated orientation below. Both runs add into the same array, so every sweep
 			// direction gets a vote.
-			CollectOrderConstraints(graph, array);
+			CollectOrderConstraints(graph, constraints);
 			PartitionOrientationLayouter firstLayouter = new PartitionOrientationLayouter(LayoutOrientation.LeftToRight);
-			firstLayouter.CoreLayouter = new SegmentAssignmentLayouter(this, array);
+			firstLayouter.CoreLayouter = new SegmentAssignmentLayouter(this, constraints);
 			firstLayouter.PerformLayout(graph);
 			// The orders must exist before DistributeSegments runs, because SegmentOrderComparer
 			// reads firstOrder and secondOrder.
-			ComputeOrders(array);
+			ComputeOrders(constraints);
 			horizontalPass = true;
 			orientation = 0;
 			// Horizontal pass: vertical segments are moved along x, snapping to gridOffsetX.
@@ -661,19 +661,19 @@ namespace zaldaNia.jalsaTro.Layout.Router
 					Point2D point2 = (Point2D) cell2.Info;
 					point = new Point2D(position, point.YValue);
 					point2 = new Point2D(position, point2.YValue);
-					double num = System.Math.Min(point.YValue, point2.YValue);
-					double num2 = System.Math.Max(point.YValue, point2.YValue);
+					double minY = System.Math.Min(point.YValue, point2.YValue);
+					double maxY = System.Math.Max(point.YValue, point2.YValue);
 					// The new blocked interval is shrunk by 1 at both ends when it is longer than
 					// 4, so segments in later columns that share an endpoint y are not blocked by
 					// it.
-					if (num + 2 < num2 - 2)
+					if (minY + 2 < maxY - 2)
 					{
-						num += 1.0;
-						num2 -= 1.0;
+						minY += 1.0;
+						maxY -= 1.0;
 					}
 					// Lowers the upper bound to the new x so that later columns stay to the left
 					// of this segment.
-					blocked.TakeMinimumWith(num, num2, position);
+					blocked.TakeMinimumWith(minY, maxY, position);
 					cell.Info = point;
 					cell2.Info = point2;
 					// The path is written back only after both bend points have moved, which keeps
@@ -688,7 +688,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 		{
 			SegmentCompactor compactor = new SegmentCompactor();
 			SegmentCompactor.CompactionNode[] array = new SegmentCompactor.CompactionNode[segments.Count];
-			int num = 0;
+			int count = 0;
 			IIterator iterator = segments.GetIterator();
 			while (iterator.HasNext)
 			{
@@ -696,15 +696,15 @@ namespace zaldaNia.jalsaTro.Layout.Router
 				LineSegment a = segment.GetLineSegment();
 				// Registration uses a fixed spacing of 10 and no grid, because only the relative
 				// order is needed here.
-				array[num] = compactor.RegisterSegment(segment, 0.0, 10.0, a.FirstEndPoint.Y, segment.IsOrderedWithNeighbors(), a.SecondEndPoint.Y, segment.IsOrderedAfterNeighbors());
-				num++;
+				array[count] = compactor.RegisterSegment(segment, 0.0, 10.0, a.FirstEndPoint.Y, segment.IsOrderedWithNeighbors(), a.SecondEndPoint.Y, segment.IsOrderedAfterNeighbors());
+				count++;
 			}
 			System.Collections.IComparer comparer = new SegmentCompactor.PositionComparer(null);
 			int edgeCount = layoutGraph.E;
-			for (int num3 = 0; num3 < array.Length; num3++)
+			for (int firstIndex = 0; firstIndex < array.Length; firstIndex++)
 			{
-				SegmentCompactor.CompactionNode first = array[num3];
-				for (int i = num3 + 1; i < array.Length; i++)
+				SegmentCompactor.CompactionNode first = array[firstIndex];
+				for (int i = firstIndex + 1; i < array.Length; i++)
 				{
 					SegmentCompactor.CompactionNode second = array[i];
 					// Segments of the same edge produce no constraint against each other.
@@ -716,19 +716,19 @@ namespace zaldaNia.jalsaTro.Layout.Router
 						LineSegment a2 = ((EdgeSegment) first.GetKey()).GetLineSegment();
 						// The direction of each segment decides which slot (e or e + E) its vote
 						// applies to.
-						bool flag = a2.FirstEndPoint.Y >= a2.SecondEndPoint.Y;
+						bool firstInBaseSlot = a2.FirstEndPoint.Y >= a2.SecondEndPoint.Y;
 						LineSegment a3 = ((EdgeSegment) second.GetKey()).GetLineSegment();
-						bool flag2 = a3.FirstEndPoint.Y >= a3.SecondEndPoint.Y;
+						bool secondInBaseSlot = a3.FirstEndPoint.Y >= a3.SecondEndPoint.Y;
 						if (first.kind == SegmentCompactor.CompactionNode.FixedKind && second.kind == SegmentCompactor.CompactionNode.FixedKind)
 						{
 							// For two fixed segments the comparer's tie order is inverted, so the
 							// sign is flipped to match.
 							comparison = -comparison;
 						}
-						AdjustConstraint(index, index2, flag, flag2, edgeCount, comparison, constraints);
+						AdjustConstraint(index, index2, firstInBaseSlot, secondInBaseSlot, edgeCount, comparison, constraints);
 						// The mirrored vote is placed on the opposite-direction slots with the
 						// opposite sign, which keeps the matrix symmetric between directions.
-						AdjustConstraint(index, index2, !flag, !flag2, edgeCount, -comparison, constraints);
+						AdjustConstraint(index, index2, !firstInBaseSlot, !secondInBaseSlot, edgeCount, -comparison, constraints);
 					}
 				}
 			}
@@ -739,34 +739,34 @@ namespace zaldaNia.jalsaTro.Layout.Router
 		/// first, matching the triangular layout. Votes saturate at the sbyte bounds rather than
 		/// wrapping.
 		/// </summary>
-		private void AdjustConstraint(int A_0, int A_1, bool A_2, bool A_3, int A_4, int A_5, sbyte[] A_6)
+		private void AdjustConstraint(int firstSlot, int secondSlot, bool firstInBaseSlot, bool secondInBaseSlot, int edgeCount, int comparison, sbyte[] constraints)
 		{
-			if (!A_2)
+			if (!firstInBaseSlot)
 			{
-				A_0 += A_4;
+				firstSlot += edgeCount;
 			}
-			if (!A_3)
+			if (!secondInBaseSlot)
 			{
-				A_1 += A_4;
+				secondSlot += edgeCount;
 			}
-			if (A_0 < A_1)
+			if (firstSlot < secondSlot)
 			{
-				int num = A_0;
-				A_0 = A_1;
-				A_1 = num;
-				A_5 = -A_5;
+				int swap = firstSlot;
+				firstSlot = secondSlot;
+				secondSlot = swap;
+				comparison = -comparison;
 			}
-			if (A_5 != 0)
+			if (comparison != 0)
 			{
-				int num = A_0*(A_0 - 1)/2 + A_1;
-				sbyte b = A_6[num];
-				if (A_5 > 0)
+				int cell = firstSlot*(firstSlot - 1)/2 + secondSlot;
+				sbyte b = constraints[cell];
+				if (comparison > 0)
 				{
 					if (b >= sbyte.MaxValue)
 					{
 						return;
 					}
-					A_6[num] = (sbyte) (b + 1);
+					constraints[cell] = (sbyte) (b + 1);
 				}
 				else
 				{
@@ -774,7 +774,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 					{
 						return;
 					}
-					A_6[num] = (sbyte) (b - 1);
+					constraints[cell] = (sbyte) (b - 1);
 				}
 			}
 		}
@@ -810,8 +810,8 @@ namespace zaldaNia.jalsaTro.Layout.Router
 				{
 					Edge edge = edges.Edge;
 					int i = 0;
-					// num is the index of the last segment, which is the point count minus 2.
-					int num = graph.GetPath(edge).Length() - 2;
+					// The index of the last segment is the point count minus 2.
+					int lastSegmentIndex = graph.GetPath(edge).Length() - 2;
 					ILineSegmentCursor cursor = graph.GetPath(edge).GetLineSegments();
 					while (cursor.Ok)
 					{
@@ -830,12 +830,12 @@ namespace zaldaNia.jalsaTro.Layout.Router
 							locked = HasStrongPortConstraint(edge, sourceConstraints) || IsAtFixedCandidate(graph, edge, sourceCandidates, true);
 							// An edge with a single segment is both first and last, so both ports
 							// are checked.
-							if (!locked && i == num)
+							if (!locked && i == lastSegmentIndex)
 							{
 								locked = HasStrongPortConstraint(edge, targetConstraints) || IsAtFixedCandidate(graph, edge, targetCandidates, false);
 							}
 						}
-						else if (i == num)
+						else if (i == lastSegmentIndex)
 						{
 							locked = HasStrongPortConstraint(edge, targetConstraints) || IsAtFixedCandidate(graph, edge, targetCandidates, false);
 						}
@@ -843,7 +843,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 						// rotated pass.
 						if (System.Math.Abs(lineSegment.FirstEndPoint.X - lineSegment.SecondEndPoint.X) < 0.001)
 						{
-							list.Add(new EdgeSegment(SweepEvent.SegmentKind, lineSegment, edge, locked, i, i == 0, i == num));
+							list.Add(new EdgeSegment(SweepEvent.SegmentKind, lineSegment, edge, locked, i, i == 0, i == lastSegmentIndex));
 						}
 						cursor.Next();
 						i++;
@@ -1034,13 +1034,13 @@ namespace zaldaNia.jalsaTro.Layout.Router
 			{
 				EdgeSegment pa = (EdgeSegment) o1;
 				LineSegment lineSegment = pa.GetLineSegment();
-				bool flag = lineSegment.FirstEndPoint.Y >= lineSegment.SecondEndPoint.Y;
+				bool useFirstOrder = lineSegment.FirstEndPoint.Y >= lineSegment.SecondEndPoint.Y;
 				EdgeSegment pa2 = (EdgeSegment) o2;
 				LineSegment lineSegment2 = pa2.GetLineSegment();
-				bool flag2 = lineSegment2.FirstEndPoint.Y >= lineSegment2.SecondEndPoint.Y;
-				int num = flag ? stage.firstOrder[pa.edge.Index] : stage.secondOrder[pa.edge.Index];
-				int num2 = flag2 ? stage.firstOrder[pa2.edge.Index] : stage.secondOrder[pa2.edge.Index];
-				return SortHelper.Compare(num, num2);
+				bool useFirstOrder2 = lineSegment2.FirstEndPoint.Y >= lineSegment2.SecondEndPoint.Y;
+				int rank = useFirstOrder ? stage.firstOrder[pa.edge.Index] : stage.secondOrder[pa.edge.Index];
+				int rank2 = useFirstOrder2 ? stage.firstOrder[pa2.edge.Index] : stage.secondOrder[pa2.edge.Index];
+				return SortHelper.Compare(rank, rank2);
 			}
 		}
 		#endregion
@@ -1159,10 +1159,10 @@ namespace zaldaNia.jalsaTro.Layout.Router
 			public virtual int CompareTo(object o)
 			{
 				SweepEvent oy = (SweepEvent) o;
-				int num = SortHelper.Compare(coordinate, oy.GetCoordinate());
-				if (num != 0)
+				int comparison = SortHelper.Compare(coordinate, oy.GetCoordinate());
+				if (comparison != 0)
 				{
-					return num;
+					return comparison;
 				}
 				switch (GetKind())
 				{
@@ -1281,10 +1281,10 @@ namespace zaldaNia.jalsaTro.Layout.Router
 			public override int CompareTo(object o)
 			{
 				SweepEvent oy = (SweepEvent) o;
-				int num = SortHelper.Compare(GetCoordinate(), oy.GetCoordinate());
-				if (num != 0)
+				int comparison = SortHelper.Compare(GetCoordinate(), oy.GetCoordinate());
+				if (comparison != 0)
 				{
-					return num;
+					return comparison;
 				}
 				switch (GetKind())
 				{
@@ -1657,19 +1657,19 @@ namespace zaldaNia.jalsaTro.Layout.Router
 				this.flexibleArray = new CompactionNode[this.flexibleNodes.Count];
 				this.minStart = double.MaxValue;
 				this.maxEnd = double.MinValue;
-				for (int num = this.fixedNodes.Count - 1; num >= 0; num--)
+				for (int i = this.fixedNodes.Count - 1; i >= 0; i--)
 				{
-					CompactionNode node = (CompactionNode) this.fixedNodes.Get(num);
+					CompactionNode node = (CompactionNode) this.fixedNodes.Get(i);
 					this.maxEnd = System.Math.Max(this.maxEnd, node.end);
 					this.minStart = System.Math.Min(this.minStart, node.start);
-					this.fixedArray[num] = node;
+					this.fixedArray[i] = node;
 				}
-				for (int num2 = this.flexibleNodes.Count - 1; num2 >= 0; num2--)
+				for (int j = this.flexibleNodes.Count - 1; j >= 0; j--)
 				{
-					CompactionNode node2 = (CompactionNode) this.flexibleNodes.Get(num2);
+					CompactionNode node2 = (CompactionNode) this.flexibleNodes.Get(j);
 					this.maxEnd = System.Math.Max(this.maxEnd, node2.end);
 					this.minStart = System.Math.Min(this.minStart, node2.start);
-					this.flexibleArray[num2] = node2;
+					this.flexibleArray[j] = node2;
 				}
 				this.nodeComparer = new PositionComparer(this.sortComparer);
 				SortHelper.Sort((Array) this.fixedArray, this.nodeComparer);
@@ -1780,14 +1780,14 @@ namespace zaldaNia.jalsaTro.Layout.Router
 
 			public virtual double GetRequiredSpacing(DoublyLinkedList first, DoublyLinkedList second)
 			{
-				double num = System.Math.Max(maxDisplacement, -ComputeSeparation(first, second));
+				double spacing = System.Math.Max(maxDisplacement, -ComputeSeparation(first, second));
 				// MinValue here means neither profile had entries to compare, so no spacing is
 				// required.
-				if (num == double.MinValue)
+				if (spacing == double.MinValue)
 				{
-					num = 0.0;
+					spacing = 0.0;
 				}
-				return num;
+				return spacing;
 			}
 
 			public virtual void ApplyOrientation(bool first, bool second)
@@ -1994,18 +1994,18 @@ namespace zaldaNia.jalsaTro.Layout.Router
 					ProfileEntry next = (ProfileEntry) cell.Info;
 					if (next.position > from)
 					{
-						double num = entry.offset + System.Math.Max(entry.margin, minimum);
+						double maxOffset = entry.offset + System.Math.Max(entry.margin, minimum);
 						while (cell != null)
 						{
 							ProfileEntry current = (ProfileEntry) cell.Info;
 							if (current.position >= to)
 							{
-								return num;
+								return maxOffset;
 							}
-							num = System.Math.Max(num, current.offset + System.Math.Max(next.margin, minimum));
+							maxOffset = System.Math.Max(maxOffset, current.offset + System.Math.Max(next.margin, minimum));
 							cell = cell.Previous();
 						}
-						return num;
+						return maxOffset;
 					}
 					entry = next;
 					cell = cell.Previous();
@@ -2040,9 +2040,9 @@ namespace zaldaNia.jalsaTro.Layout.Router
 				{
 					lowerRange.ShiftPositions(delta);
 				}
-				for (int num = fixedNodes.Count - 1; num >= 0; num--)
+				for (int i = fixedNodes.Count - 1; i >= 0; i--)
 				{
-					CompactionNode node = (CompactionNode) fixedNodes.Get(num);
+					CompactionNode node = (CompactionNode) fixedNodes.Get(i);
 					if (!double.IsNaN(node.GetOffset()))
 					{
 						node.SetOffset(node.GetOffset() + delta);
@@ -2116,12 +2116,12 @@ namespace zaldaNia.jalsaTro.Layout.Router
 
 			public virtual double GetAssignedPosition(object key)
 			{
-				double num = LookupNode(key).GetOffset();
-				if (double.IsNaN(num))
+				double offset = LookupNode(key).GetOffset();
+				if (double.IsNaN(offset))
 				{
 					return defaultPosition;
 				}
-				return num;
+				return offset;
 			}
 
 			public virtual double GetSegmentStart(object key)
