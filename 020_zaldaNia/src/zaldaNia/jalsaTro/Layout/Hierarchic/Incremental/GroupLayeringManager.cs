@@ -479,24 +479,24 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 		/// A tie favours the upper position.
 		/// </summary>
 		private bool PrefersUpperPosition(ISet groupContent, Node node) {
-			int num1 = 0;
-			int num2 = 0;
+			int predecessorCount = 0;
+			int successorCount = 0;
 			int layer = nodeInfos.GetNodeData(node).Layer;
 			for(IEdgeCursor cursor = node.CreateInEdgeCursor(); cursor.Ok; cursor.Next()) {
 				Node opposite = cursor.Edge.Source;
 				// Counts predecessors inside the group that are not below this node.
 				if(groupContent.Contains(opposite) && !(nodeInfos.GetNodeData(opposite).Layer > layer)) {
-					num1++;
+					predecessorCount++;
 				}
 			}
 			for(IEdgeCursor cursor = node.CreateOutEdgeCursor(); cursor.Ok; cursor.Next()) {
 				Node opposite = cursor.Edge.Target;
 				// Counts successors inside the group that are not above this node.
 				if(groupContent.Contains(opposite) && !(nodeInfos.GetNodeData(opposite).Layer < layer)) {
-					num2++;
+					successorCount++;
 				}
 			}
-			return num1 <= num2;
+			return predecessorCount <= successorCount;
 		}
 
 		/// <summary>
@@ -505,8 +505,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 		/// upper.
 		/// </summary>
 		private bool IsGroupUpperPreferred(NodeList nodes, int minLayer, int maxLayer) {
-			int num1 = 0;
-			int num2 = 0;
+			int inEdgeCount = 0;
+			int outEdgeCount = 0;
 			ISet set = new NodeSet((ICollection)nodes);
 			for(INodeCursor cursor = nodes.Nodes(); cursor.Ok; cursor.Next()) {
 				int nodeLayer = nodeInfos.GetNodeData(cursor.Node).Layer;
@@ -517,7 +517,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 					}
 					int oppositeLayer = nodeInfos.GetNodeData(opposite).Layer;
 					if(oppositeLayer >= minLayer && oppositeLayer <= nodeLayer) {
-						num1++;
+						inEdgeCount++;
 					}
 				}
 				for(IEdgeCursor outEdges = cursor.Node.CreateOutEdgeCursor(); outEdges.Ok; outEdges.Next()) {
@@ -527,11 +527,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 					}
 					int oppositeLayer = nodeInfos.GetNodeData(opposite).Layer;
 					if(oppositeLayer <= maxLayer && oppositeLayer >= nodeLayer) {
-						num2++;
+						outEdgeCount++;
 					}
 				}
 			}
-			return num1 <= num2;
+			return inEdgeCount <= outEdgeCount;
 		}
 
 		internal virtual Node FindMergedNode(Node n1, Node n2) {
@@ -549,9 +549,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 				if(this.IsGroupNode(node)) {
 					this.MoveChildrenToLanes(node, layers, lanes, minLayer);
 				} else {
-					int num = this.nodeInfos.GetNodeData(node).Layer;
-					layers.GetRow(num).Remove(node);
-					lanes[num - minLayer].Add(node);
+					int layer = this.nodeInfos.GetNodeData(node).Layer;
+					layers.GetRow(layer).Remove(node);
+					lanes[layer - minLayer].Add(node);
 				}
 				nodes.Next();
 			}
@@ -616,9 +616,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 					if(dat == null) {
 						// Falls back to the group node data when the layering info carries no lane
 						// context.
-						object obj = this.groupNodeData.Get(node);
-						if(obj is LaneKey) {
-							dat = (LaneKey) obj;
+						object groupData = this.groupNodeData.Get(node);
+						if(groupData is LaneKey) {
+							dat = (LaneKey) groupData;
 						}
 					}
 					if(dat != null) {
@@ -747,11 +747,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 
 		private void StorePositions(DoublyLinkedList layer, int[] nodePosition) {
 			if(Active) {
-				int num = 0;
+				int position = 0;
 				for(LinkedNode cell = layer.FirstCell; cell != null; cell = cell.Previous()) {
 					Node node = (Node) cell.Info;
-					nodePosition[node.Index] = num;
-					num++;
+					nodePosition[node.Index] = position;
+					position++;
 				}
 			}
 		}
@@ -1256,12 +1256,12 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 							} else {
 								// Overlapping spans take the middle layer of the overlap. Example:
 								// 3..8 against 5..6 gives 5..6, so layer 5.
-								int num1 = Math.Max(topLayer.Index, targetGroup.TopLayer.Index);
-								int num2 = Math.Min(bottomLayer.Index, targetGroup.BottomLayer.Index);
-								if(num2 < num1) {
+								int overlapTop = Math.Max(topLayer.Index, targetGroup.TopLayer.Index);
+								int overlapBottom = Math.Min(bottomLayer.Index, targetGroup.BottomLayer.Index);
+								if(overlapBottom < overlapTop) {
 									throw new System.InvalidOperationException("huh?");
 								}
-								proxyLayer = layers.GetRow((num1 + num2) / 2);
+								proxyLayer = layers.GetRow((overlapTop + overlapBottom) / 2);
 							}
 						} else if(topLayer.Index > targetData.Layer) {
 							proxyLayer = topLayer;
@@ -1340,12 +1340,12 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 							} else if(bottomLayer.Index < sourceGroup.TopLayer.Index) {
 								proxyLayer = bottomLayer;
 							} else {
-								int num1 = Math.Max(topLayer.Index, sourceGroup.TopLayer.Index);
-								int num2 = Math.Min(bottomLayer.Index, sourceGroup.BottomLayer.Index);
-								if(num2 < num1) {
+								int overlapTop = Math.Max(topLayer.Index, sourceGroup.TopLayer.Index);
+								int overlapBottom = Math.Min(bottomLayer.Index, sourceGroup.BottomLayer.Index);
+								if(overlapBottom < overlapTop) {
 									throw new System.InvalidOperationException("huh?");
 								}
-								proxyLayer = layers.GetRow((num1 + num2) / 2);
+								proxyLayer = layers.GetRow((overlapTop + overlapBottom) / 2);
 							}
 						} else if(topLayer.Index > sourceData.Layer) {
 							proxyLayer = topLayer;
@@ -1950,14 +1950,14 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 			}
 			for(int i = 0; i < layers.Size(); i++) {
 				ILayer layer = layers.GetRow(i);
-				int num1 = 0;
+				int position = 0;
 				for(LinkedNode cell = layer.List.FirstCell; cell != null; cell = cell.Previous()) {
 					Node node = (Node) cell.Info;
 					INodeInfo nodeData = nodeInfos.GetNodeData(node);
 					if(nodeData is GroupedIncrementalLayerer.IEdgeCellHolder) {
-						((GroupedIncrementalLayerer.IEdgeCellHolder) nodeData).InsertLayer(num1);
+						((GroupedIncrementalLayerer.IEdgeCellHolder) nodeData).InsertLayer(position);
 					}
-					num1++;
+					position++;
 				}
 			}
 		}
@@ -2013,9 +2013,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 		}
 
 		private static bool IsDiagonal(Point2D p1, Point2D p2) {
-			double num1 = Math.Abs(p1.XValue - p2.XValue);
-			double num2 = Math.Abs(p1.YValue - p2.YValue);
-			return Math.Abs(num1 - num2) < GroupLayeringManager.Epsilon;
+			double dx = Math.Abs(p1.XValue - p2.XValue);
+			double dy = Math.Abs(p1.YValue - p2.YValue);
+			return Math.Abs(dx - dy) < GroupLayeringManager.Epsilon;
 		}
 
 		/// <summary>
@@ -2306,11 +2306,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 			// Visit all subgroups and nodes 
 			IIterator cursor = group.GetContents().GetIterator();
 			while(cursor.HasNext) {
-				object obj = cursor.Next();
-				if(obj is Node) {
-					visitor.VisitNode((Node) obj, group.GroupNode);
-				} else if(obj is GroupBounds) {
-					this.VisitGroup((GroupBounds) obj, visitor);
+				object content = cursor.Next();
+				if(content is Node) {
+					visitor.VisitNode((Node) content, group.GroupNode);
+				} else if(content is GroupBounds) {
+					this.VisitGroup((GroupBounds) content, visitor);
 				}
 			}
 		}
@@ -2336,11 +2336,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 
 			IIterator cursor = layer.GetContents().GetIterator();
 			while(cursor.HasNext) {
-				object obj = cursor.Next();
-				if(obj is Node) {
-					children.Add(obj);
+				object content = cursor.Next();
+				if(content is Node) {
+					children.Add(content);
 				} else {
-					GroupBounds childLayer = (GroupBounds) obj;
+					GroupBounds childLayer = (GroupBounds) content;
 					children.Add(childLayer.GroupNode);
 				}
 			}
