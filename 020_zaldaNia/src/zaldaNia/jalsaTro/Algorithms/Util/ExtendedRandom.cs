@@ -19,47 +19,47 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
     {
       if (n <= 0)
         throw new System.ArgumentException("n must be positive");
-      int num;
-      int num2;
+      int bits;
+      int value;
       do
       {
-        num = Next(31);
-        num2 = num%n;
-      } while (num - num2 + (n - 1) < 0);
-      return num2;
+        bits = Next(31);
+        value = bits%n;
+      } while (bits - value + (n - 1) < 0);
+      return value;
     }
     public virtual int[] SampleWithoutReplacement(int n, int min, int max)
     {
       // max is exclusive; with min 0 and max 5 the range holds 5 values, 0 to 4.
       max--;
       int[] result = null;
-      int num = (max - min) + 1;
+      int rangeSize = (max - min) + 1;
       // Returns null when n is zero or negative or exceeds the range size, rather than throwing.
-      if (num >= n && n > 0)
+      if (rangeSize >= n && n > 0)
       {
-        int[] array = new int[num];
+        int[] array = new int[rangeSize];
         result = new int[n];
-        int num3 = min;
+        int nextValue = min;
         int i;
-        for (i = 0; i < num; i++)
+        for (i = 0; i < rangeSize; i++)
         {
-          array[i] = num3;
-          num3++;
+          array[i] = nextValue;
+          nextValue++;
         }
         i = 0;
-        int num4 = num - 1;
+        int last = rangeSize - 1;
         while (i < n)
         {
-          int num5 = NextInt(num4 + 1);
-          result[i] = array[num5];
-          if (num5 < num4)
+          int pick = NextInt(last + 1);
+          result[i] = array[pick];
+          if (pick < last)
           {
             // Partial Fisher-Yates: the picked slot is filled from the shrinking tail so no value
             // repeats.
-            array[num5] = array[num4];
+            array[pick] = array[last];
           }
           i++;
-          num4--;
+          last--;
         }
       }
       return result;
@@ -85,8 +85,8 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
       int[] array = new int[bucketCount];
       for (int i = 0; i < ballCount; i++)
       {
-        int num = NextInt(array.Length);
-        array[num]++;
+        int bucket = NextInt(array.Length);
+        array[bucket]++;
       }
       return array;
     }
@@ -108,17 +108,17 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
       // within the unshuffled part.
       for (int i = 0; i < a.Length; i++)
       {
-        int num = NextInt(a.Length);
-        object obj2 = a[i];
-        a[i] = a[num];
-        a[num] = obj2;
+        int j = NextInt(a.Length);
+        object swap = a[i];
+        a[i] = a[j];
+        a[j] = swap;
       }
       for (int i = a.Length - 1; i >= 0; i--)
       {
-        int num = NextInt(i + 1);
-        object obj2 = a[num];
-        a[num] = a[i];
-        a[i] = obj2;
+        int j = NextInt(i + 1);
+        object swap = a[j];
+        a[j] = a[i];
+        a[i] = swap;
       }
     }
   }

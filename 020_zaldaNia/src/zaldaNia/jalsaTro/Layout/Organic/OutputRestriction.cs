@@ -46,15 +46,15 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 			
 			private readonly double height;
 			
-			public RectangularCageRestriction(double A_0, double A_1, double A_2, double A_3) : base()
+			public RectangularCageRestriction(double left, double top, double width, double height) : base()
 			{
-				x = A_0;
-				this.y = A_1;
-				this.width = A_2;
-				this.height = A_3;
+				x = left;
+				this.y = top;
+				this.width = width;
+				this.height = height;
 				// The cage object is built once and kept, so postprocessing removes exactly the
 				// instance that preprocessing added.
-				cage = new RectangularShape(new zaldaNia.jalsaTro.Util.Geom.RectangleBase.Double(A_0, A_1, A_2, A_3));
+				cage = new RectangularShape(new zaldaNia.jalsaTro.Util.Geom.RectangleBase.Double(left, top, width, height));
 			}
 
 			internal override void Configure(ILayoutSettings gol)
@@ -108,16 +108,16 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 			/// The argument order is centre x, radius, centre y, not x, y, radius;
 			/// CreateCircularCage passes them in this order.
 			/// </summary>
-			public CircularCageRestriction(double A_0, double A_1, double A_2) : base()
+			public CircularCageRestriction(double centerX, double radius, double centerY) : base()
 			{
-				this.centerX = A_0;
-				this.radius = A_1;
-				this.centerY = A_2;
+				this.centerX = centerX;
+				this.radius = radius;
+				this.centerY = centerY;
 				// The bounds are the square that encloses the circle, e.g. centre (10, 20) and
 				// radius 5 give the rectangle x 5, y 15, 10 wide and 10 high.
-				bounds = new RectangularShape(new zaldaNia.jalsaTro.Util.Geom.RectangleBase.Double(A_0 - A_1, A_2 - A_1, A_1 * 2, A_1 * 2));
+				bounds = new RectangularShape(new zaldaNia.jalsaTro.Util.Geom.RectangleBase.Double(centerX - radius, centerY - radius, radius * 2, radius * 2));
 				// A circle is an ellipse whose two radii both equal the radius.
-				shape = new EllipseShape(A_0, A_2, A_1, A_1);
+				shape = new EllipseShape(centerX, centerY, radius, radius);
 			}
 
 			internal override void Configure(ILayoutSettings gol)
@@ -165,16 +165,16 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 			
 			private readonly double height;
 			
-			public EllipticalCageRestriction(double A_0, double A_1, double A_2, double A_3) : base()
+			public EllipticalCageRestriction(double left, double top, double width, double height) : base()
 			{
-				x = A_0;
-				this.y = A_1;
-				this.width = A_2;
-				this.height = A_3;
-				this.bounds = new RectangularShape(new zaldaNia.jalsaTro.Util.Geom.RectangleBase.Double(A_0, A_1, A_2, A_3));
+				x = left;
+				this.y = top;
+				this.width = width;
+				this.height = height;
+				this.bounds = new RectangularShape(new zaldaNia.jalsaTro.Util.Geom.RectangleBase.Double(left, top, width, height));
 				// The centre is the middle of the rectangle and the radii are half its sides, e.g.
 				// x 0, y 0, w 100, h 40 give centre (50, 20) with radii 50 and 20.
-				this.shape = new EllipseShape(A_0 + A_2 * 0.5, A_1 + A_3 * 0.5, A_2 * 0.5, A_3 * 0.5);
+				this.shape = new EllipseShape(left + width * 0.5, top + height * 0.5, width * 0.5, height * 0.5);
 			}
 
 			internal override void Configure(ILayoutSettings gol)
@@ -211,9 +211,9 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 			
 			private readonly double ratio;
 			
-			public AspectRatioRestriction(double A_0) : base()
+			public AspectRatioRestriction(double ratio) : base()
 			{
-				this.ratio = A_0;
+				this.ratio = ratio;
 			}
 
 			internal override void Configure(ILayoutSettings gol)

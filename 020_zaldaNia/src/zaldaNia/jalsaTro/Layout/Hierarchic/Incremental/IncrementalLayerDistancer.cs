@@ -105,7 +105,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			// proxy nodes for vertical or backloop edges of the left and right node
 			// because these vertical edges are routed with octilinear edge routing the 
 			// distance depends on minimal octilinear segment length of these edges.
-			double num = 0.0;
+			double distance = 0.0;
 			if (left != null)
 			{
 				INodeInfo leftInfo = ldp.GetNodeData(left);
@@ -124,8 +124,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 							// A diagonal segment of length L spans L/√2 horizontally. For example,
 							// L = 30 gives about 21.2. Back loops have a diagonal at both ends, so
 							// they count twice, about 42.4.
-							double num2 = leftSettings.MinOctilinearSegmentLength / Sqrt2;
-							num += leftBackLoop ? 2.0 * num2 : num2;
+							double leftSpan = leftSettings.MinOctilinearSegmentLength / Sqrt2;
+							distance += leftBackLoop ? 2.0 * leftSpan : leftSpan;
 						}
 					}
 				}
@@ -145,13 +145,13 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 							|| (rightInfo.Type == NodeKind.SameLayerSideProxy && routing.SameLayerEdgeRoutingStyle == RoutingStyle.Octilinear)
 							|| (rightInfo.Type == NodeKind.SideProxy && routing.DefaultEdgeRoutingStyle == RoutingStyle.Octilinear))
 						{
-							double num3 = rightSettings.MinOctilinearSegmentLength / Sqrt2;
-							num += rightBackLoop ? 2.0 * num3 : num3;
+							double rightSpan = rightSettings.MinOctilinearSegmentLength / Sqrt2;
+							distance += rightBackLoop ? 2.0 * rightSpan : rightSpan;
 						}
 					}
 				}
 			}
-			return num;
+			return distance;
 		}
 
 		/// <summary>
@@ -198,38 +198,38 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					return 0.0;
 				}
 			}
-			double num = 0.0;
+			double distance = 0.0;
 			if (this.useAdaptiveMinEdgeDistance)
 			{
-				num = layerSpacingCalculator.GetSwapCost(graph, layer, ldp, left, right);
+				distance = layerSpacingCalculator.GetSwapCost(graph, layer, ldp, left, right);
 			}
 			// An adaptive value larger than the edge spacing is discarded, so the node distance
 			// calculator decides instead.
-			if (num > this.Edge2EdgeDistance)
+			if (distance > this.Edge2EdgeDistance)
 			{
-				num = 0.0;
+				distance = 0.0;
 			}
 			// Zero, a negative value and double.MaxValue all mean "no adaptive result" and fall
 			// back to the node distance calculator.
-			if (num == double.MaxValue || num <= 0.0)
+			if (distance == double.MaxValue || distance <= 0.0)
 			{
-				num = nodeDistanceCalculator.GetSwapCost(graph, layer, ldp, left, right);
+				distance = nodeDistanceCalculator.GetSwapCost(graph, layer, ldp, left, right);
 			}
 			// The edge ordering cost is added on top rather than compared. The Max keeps a
 			// negative cost from shrinking the distance.
-			num = System.Math.Max(num, num + edgeOrderingCalculator.GetSwapCost(graph, layer, ldp, left, right));
+			distance = System.Math.Max(distance, distance + edgeOrderingCalculator.GetSwapCost(graph, layer, ldp, left, right));
 			// Sequence constraints and swimlanes only raise the distance as a lower bound and
 			// never add to it.
-			num = System.Math.Max(num, sequenceConstraintCalculator.GetSwapCost(graph, layer, ldp, left, right));
+			distance = System.Math.Max(distance, sequenceConstraintCalculator.GetSwapCost(graph, layer, ldp, left, right));
 			SwimLaneDistanceHelper swimLaneHelper = SwimLaneDistanceHelper.Get(graph);
 			if (swimLaneHelper != null)
 			{
-				num = System.Math.Max(num, swimLaneHelper.GetMinimumDistance(graph, ldp, left, right));
+				distance = System.Math.Max(distance, swimLaneHelper.GetMinimumDistance(graph, ldp, left, right));
 			}
-			double num2 = this.CalculateOctilinearDistance(graph, layer, ldp, left, right);
+			double octilinearDistance = this.CalculateOctilinearDistance(graph, layer, ldp, left, right);
 			// The octilinear extra is added last, so it also extends any distance a constraint
 			// enforced. The Max ignores a negative sum.
-			return System.Math.Max(num, num + num2);
+			return System.Math.Max(distance, distance + octilinearDistance);
 		}
 
 		/// <summary>
