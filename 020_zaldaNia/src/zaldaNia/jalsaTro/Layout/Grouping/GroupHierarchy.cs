@@ -203,30 +203,30 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
         /// <summary>
         /// Creates the child list lazily, which also turns the parent into a group node.
         /// </summary>
-        private void AddChild(GroupInfo A_0, Node A_1)
+        private void AddChild(GroupInfo parentInfo, Node child)
         {
-            if (A_0.Children == null)
+            if (parentInfo.Children == null)
             {
-                A_0.Children = new NodeList();
+                parentInfo.Children = new NodeList();
             }
-            A_0.Children.Add(A_1);
+            parentInfo.Children.Add(child);
         }
 
         /// <summary>
         /// Null stands for the virtual root. Missing entries are created on demand, so every node
         /// visited in BuildHierarchy gets a GroupInfo.
         /// </summary>
-        private GroupInfo GetInfo(Node A_0)
+        private GroupInfo GetInfo(Node node)
         {
-            if (A_0 == null)
+            if (node == null)
             {
                 return rootInfo;
             }
-            GroupInfo info = (GroupInfo)groupMap.Get(A_0);
+            GroupInfo info = (GroupInfo)groupMap.Get(node);
             if (info == null)
             {
                 info = new GroupInfo(null, null);
-                groupMap.Set(A_0, info);
+                groupMap.Set(node, info);
             }
             return info;
         }
@@ -307,27 +307,27 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
         }
 
         /// <summary>
-        /// Depth-first, each node listed before its own descendants. Throws if A_0 is not a group,
+        /// Depth-first, each node listed before its own descendants. Throws if groupNode is not a group,
         /// since Children is then null.
         /// </summary>
-        private void AddChildren(Node A_0, NodeList A_1)
+        private void AddChildren(Node groupNode, NodeList result)
         {
             GroupInfo info;
-            if (A_0 == null)
+            if (groupNode == null)
             {
                 info = rootInfo;
             }
             else
             {
-                info = (GroupInfo)groupMap.Get(A_0);
+                info = (GroupInfo)groupMap.Get(groupNode);
             }
             LinkedNode cell = info.Children.FirstCell;
             while (cell != null)
             {
                 Node info2 = (Node)cell.Info;
-                A_1.Add(info2);
+                result.Add(info2);
                 if(IsGroupNode(info2))
-                    AddChildren(info2, A_1);
+                    AddChildren(info2, result);
                 cell = cell.Previous();
             }
         }

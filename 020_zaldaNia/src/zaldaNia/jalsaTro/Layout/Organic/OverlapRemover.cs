@@ -441,12 +441,12 @@ namespace zaldaNia.jalsaTro.Layout.Organic
             internal zaldaNia.jalsaTro.Algorithms.IEdgeMap EdgeLengths;
             internal double ScaleFactor;
             private readonly OverlapRemover owner;
-            internal IntersectionHelper(OverlapRemover A_0, 
-                    zaldaNia.jalsaTro.Algorithms.Graph A_1, zaldaNia.jalsaTro.Algorithms.Node[] A_2, zaldaNia.jalsaTro.Algorithms.INodeMap A_3, zaldaNia.jalsaTro.Algorithms.IEdgeMap A_4) : base()
+            internal IntersectionHelper(OverlapRemover remover, 
+                    zaldaNia.jalsaTro.Algorithms.Graph graph, zaldaNia.jalsaTro.Algorithms.Node[] nodes, zaldaNia.jalsaTro.Algorithms.INodeMap nodeValues, zaldaNia.jalsaTro.Algorithms.IEdgeMap edgeLengths) : base()
             {
-                owner = A_0;
+                owner = remover;
                 Rectangles = new zaldaNia.jalsaTro.Algorithms.DoublyLinkedList();
-                this.EdgeLengths = A_4;
+                this.EdgeLengths = edgeLengths;
                 for (int i = owner.NodeCenterX.Length - 1; i >= 0; --i)
                 {
                     zaldaNia.jalsaTro.Algorithms.Geometry.RectangleD rect = new zaldaNia.jalsaTro.Algorithms.Geometry.RectangleD(owner.NodeCenterX[i] - owner.NodeWidths[i] / 2.0, owner.NodeCenterY[i] - owner.NodeHeights[i] / 2.0, owner.NodeWidths[i], owner.NodeHeights[i]);
@@ -454,9 +454,9 @@ namespace zaldaNia.jalsaTro.Layout.Organic
                     // holds index 0.
                     Rectangles.AddFirst(new OverlapRemover.IndexedBox(i, rect));
                 }
-                LayoutNodes = A_2;
-                NodeValues = A_3;
-                WorkGraph = A_1;
+                LayoutNodes = nodes;
+                NodeValues = nodeValues;
+                WorkGraph = graph;
             }
             public virtual void UpdateRectangles()
             {
@@ -547,10 +547,10 @@ namespace zaldaNia.jalsaTro.Layout.Organic
         {
             internal int Index;
             internal zaldaNia.jalsaTro.Algorithms.Geometry.RectangleD Rectangle;
-            internal IndexedBox(int A_0, zaldaNia.jalsaTro.Algorithms.Geometry.RectangleD A_1) : base()
+            internal IndexedBox(int index, zaldaNia.jalsaTro.Algorithms.Geometry.RectangleD rectangle) : base()
             {
-                this.Index = A_0;
-                Rectangle = A_1;
+                this.Index = index;
+                Rectangle = rectangle;
             }
             public virtual zaldaNia.jalsaTro.Algorithms.Geometry.RectangleD BoundingBox
             {

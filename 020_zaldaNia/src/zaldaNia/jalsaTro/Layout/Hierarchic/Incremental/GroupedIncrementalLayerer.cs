@@ -240,16 +240,16 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			}
 		}
 
-		static EdgeList RemoveCriticalEdges(LayoutGraphAdapter A_0)
+		static EdgeList RemoveCriticalEdges(LayoutGraphAdapter graph)
 		{
 			// A forest has no cycles, so there is nothing to remove.
-			if (GraphPredicates.IsForest(A_0))
+			if (GraphPredicates.IsForest(graph))
 			{
 				return new EdgeList();
 			}
 			else
 			{
-				IDataAccessor critical_edge_dp = A_0.GetDataProvider(zaldaNia.jalsaTro.Layout.Hierarchic.IncrementalHierarchicLayouter.CriticalEdgeDpKey);
+				IDataAccessor critical_edge_dp = graph.GetDataProvider(zaldaNia.jalsaTro.Layout.Hierarchic.IncrementalHierarchicLayouter.CriticalEdgeDpKey);
 				// Without critical-edge data every edge weighs 1, so the cheapest cut is the one
 				// with the fewest edges.
 				if (critical_edge_dp == null)
@@ -258,7 +258,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				}
 
 				IEdgeMap weights = MapFactory.CreateHashedEdgeMap();
-				for (IEdgeCursor i = A_0.GetEdgeCursor(); i.Ok; i.Next())
+				for (IEdgeCursor i = graph.GetEdgeCursor(); i.Ok; i.Next())
 				{
 					Edge e = i.Edge;
 					weights.SetInt(e, critical_edge_dp.GetInt(e));
@@ -268,13 +268,13 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				EdgeList cycle;
 				// Each pass finds one remaining cycle and removes at least one of its edges, so
 				// the loop ends once no cycle is left.
-				while (!(cycle = CycleEdgeFinder.CollectDfsEdges(A_0, true)).Empty) {
+				while (!(cycle = CycleEdgeFinder.CollectDfsEdges(graph, true)).Empty) {
 					// A single-edge cycle (a self-loop) has no other edge to choose, so that edge
 					// is removed directly without touching the weights.
 					if (cycle.Count == 1) {
 						Edge el = cycle.FirstEdge();
 						back_edges.Add(el);
-						A_0.RemoveEdge(el);
+						graph.RemoveEdge(el);
 						continue;
 					}
 					// Finds the smallest remaining weight on this cycle. Weights are decreased as
@@ -300,7 +300,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 						if (remaining == 0)
 						{
 							back_edges.Add(e);
-							A_0.RemoveEdge(e);
+							graph.RemoveEdge(e);
 						}
 					}
 				}
@@ -311,17 +311,17 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				for (IEdgeCursor i = back_edges.Edges(); i.Ok; i.Next())
 				{
 					Edge e = i.Edge;
-					A_0.ReinsertEdge(e);
+					graph.ReinsertEdge(e);
 					// An edge stays in the graph only if the graph is still a forest afterwards.
 					// Such an edge is dropped from the returned list, so the list holds only edges
 					// that must stay removed.
-					if (GraphPredicates.IsForest(A_0))
+					if (GraphPredicates.IsForest(graph))
 					{
 						back_edges.RemoveAt(i);
 					}
 					else
 					{
-						A_0.RemoveEdge(e);
+						graph.RemoveEdge(e);
 					}
 				}
 				return back_edges;

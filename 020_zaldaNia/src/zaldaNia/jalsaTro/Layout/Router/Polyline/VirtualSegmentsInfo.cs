@@ -524,15 +524,15 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 					return;
 				}
 				CompositeSegmentInfo info = q;
-				double num;
+				double location;
 				if (q.Vertical)
 				{
-					num = value.XValue;
-					info.Location = num;
+					location = value.XValue;
+					info.Location = location;
 					return;
 				}
-				num = value.YValue;
-				info.Location = num;
+				location = value.YValue;
+				info.Location = location;
 			}
 		}
 
@@ -571,15 +571,15 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 					return;
 				}
 				CompositeSegmentInfo info = q;
-				double num;
+				double location;
 				if (q.Vertical)
 				{
-					num = value.XValue;
-					info.Location = num;
+					location = value.XValue;
+					info.Location = location;
 					return;
 				}
-				num = value.YValue;
-				info.Location = num;
+				location = value.YValue;
+				info.Location = location;
 			}
 		}
 
