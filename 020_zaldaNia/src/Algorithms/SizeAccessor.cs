@@ -210,18 +210,18 @@ namespace Algorithms {
 				if (collection != null) {
 					return collection.Count;
 				}
-				var num = 0;
+				var count = 0;
 				var enumerator = range.GetEnumerator();
 				try {
 					while (enumerator.MoveNext()) {
-						num++;
+						count++;
 					}
 				}
 				finally {
 					var disposable = enumerator as System.IDisposable;
 					disposable?.Dispose();
 				}
-				return num;
+				return count;
 			}
 
 			public bool IsReadOnly => true;

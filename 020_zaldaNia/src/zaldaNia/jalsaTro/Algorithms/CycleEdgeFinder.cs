@@ -25,10 +25,10 @@ namespace zaldaNia.jalsaTro.Algorithms
 					if (this.stateMap.Get(v) == Dfs.Gray)
 					{
 						this.cycleFound = true;
-						int num = this.path.Count;
+						int edgeCount = this.path.Count;
 						IEdgeCursor cursor = this.path.Edges();
 						cursor.SeekToEnd();
-						// Walks back from the end of the path to the last edge touching v; num
+						// Walks back from the end of the path to the last edge touching v; edgeCount
 						// ends as the count of edges up to and including it, 0 if none does.
 						while (cursor.Ok)
 						{
@@ -37,7 +37,7 @@ namespace zaldaNia.jalsaTro.Algorithms
 								break;
 							}
 							cursor.Previous2();
-							num--;
+							edgeCount--;
 						}
 						if (e.SelfLoop)
 						{
@@ -45,9 +45,9 @@ namespace zaldaNia.jalsaTro.Algorithms
 						}
 						else
 						{
-							// Pops from the front num-1 times so the path ends up as the edges
+							// Pops from the front edgeCount-1 times so the path ends up as the edges
 							// from v onward, before the closing edge is added.
-							while (--num > 0)
+							while (--edgeCount > 0)
 							{
 								this.path.Pop();
 							}

@@ -438,10 +438,10 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 				IDataAccessor dataProvider = src.Graph.GetDataProvider(this.dpKey);
 				if (dataProvider != null)
 				{
-					object obj = this.Copy(this.dpKey, src, dst, dataProvider.Get(src));
-					if (obj != null)
+					object copiedValue = this.Copy(this.dpKey, src, dst, dataProvider.Get(src));
+					if (copiedValue != null)
 					{
-						this.GetOrCreateDataMap(dst.Graph).Set(dst, obj);
+						this.GetOrCreateDataMap(dst.Graph).Set(dst, copiedValue);
 					}
 				}
 			}
@@ -451,10 +451,10 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 				IDataAccessor dataProvider = src.Graph.GetDataProvider(this.dpKey);
 				if (dataProvider != null)
 				{
-					object obj = this.Copy(this.dpKey, src, dst, dataProvider.Get(src));
-					if (obj != null)
+					object copiedValue = this.Copy(this.dpKey, src, dst, dataProvider.Get(src));
+					if (copiedValue != null)
 					{
-						this.GetOrCreateDataMap(dst.Graph).Set(dst, obj);
+						this.GetOrCreateDataMap(dst.Graph).Set(dst, copiedValue);
 					}
 				}
 			}

@@ -1173,8 +1173,8 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 		/// </summary>
 		private NodeData NextParticle(int step)
 		{
-			int num = vInfosSorted.Length;
-			int index = num - step % num - 1;
+			int count = vInfosSorted.Length;
+			int index = count - step % count - 1;
 			int chosen = rnd.NextInt(index + 1);
 			NodeData result = vInfosSorted[chosen];
 			vInfosSorted[chosen] = vInfosSorted[index];
@@ -1495,9 +1495,9 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 			double fx = 0d;
 			double fy = 0d;
 			double fz = 0d;
-			for (int num = vCount - 1; num >= 0; num--)
+			for (int i = vCount - 1; i >= 0; i--)
 			{
-				NodeData other = vInfos[num];
+				NodeData other = vInfos[i];
 				if (other.visitStamp == vInfo.visitStamp)
 				{
 					continue;
@@ -1795,9 +1795,9 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 			// Without grouping the stamps are ignored, so neighbours also repel here, unlike in
 			// AddLocalRepulsiveForces.
 			bool checkStamps = classArray != null;
-			for (int num = vCount - 1; num >= 0; num--)
+			for (int i = vCount - 1; i >= 0; i--)
 			{
-				NodeData other = vInfos[num];
+				NodeData other = vInfos[i];
 				if (checkStamps && other.visitStamp == vInfo.visitStamp)
 				{
 					continue;

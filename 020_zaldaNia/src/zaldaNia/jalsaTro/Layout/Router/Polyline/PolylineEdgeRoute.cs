@@ -453,21 +453,21 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 
 		/// <summary>
 		/// Determine if the center of range A is left of the center of range B if the
-		/// range A has the given direction. B must have the direction Direction.getMirror(A_1) or
+		/// range A has the given direction. B must have the direction Direction.getMirror(direction) or
 		/// the result will be nonsense.
 		/// </summary>
-		/// <param name="A_1">A given direction.
+		/// <param name="direction">A given direction.
 		/// </param>
 		/// <returns> <code>true</code> if A.center is left of B.center
 		/// </returns>
-		private static bool AreLeftOfCenter(CellInterval A_0, Direction A_1, CellInterval A_2)
+		private static bool AreLeftOfCenter(CellInterval first, Direction direction, CellInterval second)
 		{
-			double ct1 = A_0.Range.Center;
-			double ct2 = A_2.Range.Center;
+			double ct1 = first.Range.Center;
+			double ct2 = second.Range.Center;
 			// For Down and Left, "left" in travel direction means a smaller or equal coordinate,
 			// so equal centers count as left. For Up and Right a strictly greater center is
 			// required.
-			if (Direction.Down == A_1 || Direction.Left == A_1)
+			if (Direction.Down == direction || Direction.Left == direction)
 			{
 				return ct1 <= ct2;
 			}
