@@ -82,7 +82,7 @@ namespace Algorithms {
 					try {
 						while (enumerator.MoveNext()) {
 							var current = enumerator.Current;
-							if (item.Equals((object) current)) {
+							if (item.Equals(current)) {
 								return true;
 							}
 						}

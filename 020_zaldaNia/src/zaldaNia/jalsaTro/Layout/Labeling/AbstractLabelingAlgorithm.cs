@@ -360,7 +360,7 @@ namespace zaldaNia.jalsaTro.Layout.Labeling {
 		internal virtual void ResolveNodeOverlaps(LayoutGraph gd, LabelItem[] labels) {
 			zaldaNia.jalsaTro.Algorithms.DoublyLinkedList boxes = new zaldaNia.jalsaTro.Algorithms.DoublyLinkedList();
 			for (zaldaNia.jalsaTro.Algorithms.INodeCursor nodeCursor = gd.CreateNodeCursor(); nodeCursor.Ok; nodeCursor.Next()) {
-				boxes.Add((object) new NodeBox(gd.GetBounds(nodeCursor.Node), nodeCursor.Node));
+				boxes.Add(new NodeBox(gd.GetBounds(nodeCursor.Node), nodeCursor.Node));
 			}
 			for (int i = 0; i < labels.Length; i++) {
 				zaldaNia.jalsaTro.Algorithms.DoublyLinkedList candidates = labels[i].GetCandidates();
@@ -400,7 +400,7 @@ namespace zaldaNia.jalsaTro.Layout.Labeling {
 				zaldaNia.jalsaTro.Algorithms.Geometry.PointPath path = gd.GetPath(edgeCursor.Edge);
 				for (zaldaNia.jalsaTro.Algorithms.Geometry.ILineSegmentCursor segmentCursor = path.GetLineSegments(); segmentCursor.Ok; segmentCursor.Next()) {
 					zaldaNia.jalsaTro.Algorithms.Geometry.LineSegment segment = segmentCursor.LineSegment;
-					items.Add((object) new EdgeLineSegment(segment, edgeCursor.Edge));
+					items.Add(new EdgeLineSegment(segment, edgeCursor.Edge));
 				}
 			}
 			// Only marks penalties; candidates are removed below only when RemoveEdgeOverlaps is

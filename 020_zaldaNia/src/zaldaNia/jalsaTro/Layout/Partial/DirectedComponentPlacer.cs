@@ -59,11 +59,11 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 					Edge edge = edgeCursor.Edge;
 					if (members.GetBool(edge.Target) && !members.GetBool(edge.Source) && placedNodes.GetBool(edge.Source))
 					{
-						predecessors.Add((object)edge.Source);
+						predecessors.Add(edge.Source);
 					}
 					else if (members.GetBool(edge.Source) && !members.GetBool(edge.Target) && placedNodes.GetBool(edge.Target))
 					{
-						successors.Add((object)edge.Target);
+						successors.Add(edge.Target);
 					}
 					edgeCursor.Next();
 				}

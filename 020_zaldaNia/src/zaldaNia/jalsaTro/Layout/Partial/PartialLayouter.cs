@@ -582,7 +582,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 				Node node = nodeCursor.Node;
 				if (partialNodeProvider == null || !partialNodeProvider.GetBool(node))
 				{
-					fixedNodes.Add((object)node);
+					fixedNodes.Add(node);
 					if (lastPosition == null)
 					{
 						lastPosition = graph.GetLocation(node);
@@ -590,7 +590,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 				}
 				else
 				{
-					partialNodes.Add((object)node);
+					partialNodes.Add(node);
 					if (this.hierarchy.IsGroupNode(node))
 					{
 						partialGroupNodes.SetBool(node, true);
@@ -615,7 +615,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 						Edge edge = edgeCursor.Edge;
 						if (this.componentIds.Get(edge.Source) != this.componentIds.Get(edge.Target))
 						{
-							interEdges.Add((object)edge);
+							interEdges.Add(edge);
 						}
 						edgeCursor.Next();
 					}
@@ -640,7 +640,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 						if (partialNodeProvider == null
 							|| (!partialNodeProvider.GetBool(edge.Source) && !partialNodeProvider.GetBool(edge.Target)))
 						{
-							partialEdges.Add((object)edge);
+							partialEdges.Add(edge);
 						}
 					}
 					edgeCursor.Next();
@@ -660,7 +660,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 				{
 					Node node = nodeCursor.Node;
 					singleNodes[index] = new NodeList();
-					singleNodes[index].Add((object)node);
+					singleNodes[index].Add(node);
 					index++;
 					nodeCursor.Next();
 				}
@@ -721,7 +721,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 						else
 						{
 							Edge helperEdge = graph.CreateEdge((Node)representatives.Get(key), node);
-							helperEdges.Add((object)helperEdge);
+							helperEdges.Add(helperEdge);
 						}
 					}
 					nodeCursor.Next();
@@ -770,12 +770,12 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 					if (components == null)
 					{
 						components = new DoublyLinkedList();
-						components.Add((object)component);
+						components.Add(component);
 						this.groupComponents.Set(parent, components);
 					}
 					else
 					{
-						components.Add((object)component);
+						components.Add(component);
 					}
 				}
 			}
@@ -804,8 +804,8 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 						string oppositeId = (string)this.componentIds.Get(opposite);
 						if (oppositeId.Equals(RemainMarker))
 						{
-							neighbors.Add((object)opposite);
-							fixedEdges.Add((object)edge);
+							neighbors.Add(opposite);
+							fixedEdges.Add(edge);
 						}
 						// Inner edges are recorded only from their source side, so each appears
 						// once. Every other incident edge, including fixed ones, counts as outer.
@@ -813,12 +813,12 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 						{
 							if ((object)edge.Source == (object)node)
 							{
-								innerEdges.Add((object)edge);
+								innerEdges.Add(edge);
 							}
 						}
 						else
 						{
-							outerEdges.Add((object)edge);
+							outerEdges.Add(edge);
 						}
 						edgeCursor.Next();
 					}
@@ -1103,7 +1103,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 			maxY = Math.Max(maxY, oldBounds.originY + ((Dimension2D)oldBounds).HeightValue);
 			graph.SetSize(group, maxX - minX, maxY - minY);
 			graph.SetTopLeft(group, minX, minY);
-			return !graph.GetBounds(group).Equals((object)oldBounds);
+			return !graph.GetBounds(group).Equals(oldBounds);
 		}
 
 		private Insets GetInsets(Node group, Graph graph)
@@ -1158,7 +1158,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 					if ((object)fixedGroup != (object)parent && !groupBounds.Contains(firstBounds) && !firstBounds.Contains(groupBounds))
 					{
 						obstacle = new RectangleD(groupBounds.originX - this.minimalNodeDistance, groupBounds.originY - this.minimalNodeDistance, groupBounds.Width + 2 * this.minimalNodeDistance, groupBounds.Height + 2 * this.minimalNodeDistance);
-						placement.Obstacles.Add((object)obstacle);
+						placement.Obstacles.Add(obstacle);
 					}
 					groupCursor.Next();
 				}
@@ -1178,7 +1178,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 					{
 						siblingBounds = graph.GetBounds(sibling);
 						siblingObstacle = new RectangleD(siblingBounds.originX - this.minimalNodeDistance, siblingBounds.originY - this.minimalNodeDistance, siblingBounds.Width + 2 * this.minimalNodeDistance, siblingBounds.Height + 2 * this.minimalNodeDistance);
-						placement.Obstacles.Add((object)siblingObstacle);
+						placement.Obstacles.Add(siblingObstacle);
 					}
 				}
 				siblingCursor.Next();
@@ -1301,7 +1301,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 				Node child = childCursor.Node;
 				if (fixedContent.GetBool(child))
 				{
-					contentRectangles.Add((object)graph.GetBounds(child));
+					contentRectangles.Add(graph.GetBounds(child));
 					// Each child is stacked vertically when more room would be left in height than
 					// in width, and otherwise side by side. Spacing is added only along the axis
 					// that is being stacked.
@@ -1343,7 +1343,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 						if (childContent != null)
 						{
 							Insets insets = this.GetInsets(firstNode, (Graph)graph);
-							contentRectangles.Add((object)new RectangleD(childContent.originX - insets.left, childContent.originY - insets.top, ((Dimension2D)childContent).WidthValue + insets.left + insets.right, ((Dimension2D)childContent).HeightValue + insets.top + insets.bottom));
+							contentRectangles.Add(new RectangleD(childContent.originX - insets.left, childContent.originY - insets.top, ((Dimension2D)childContent).WidthValue + insets.left + insets.right, ((Dimension2D)childContent).HeightValue + insets.top + insets.bottom));
 						}
 					}
 					else
@@ -1386,7 +1386,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 			{
 				return false;
 			}
-			return !oldSize.Equals((object)newSize);
+			return !oldSize.Equals(newSize);
 		}
 
 		private void ComputePartialGroupSizes(LayoutGraph graph, bool polar, INodeMap fixedContent)
@@ -1536,7 +1536,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 							Edge edge = innerCursor.Edge;
 							if (placedNodes.GetBool(edge.Source))
 							{
-								neighbors.Add((object)edge.Source);
+								neighbors.Add(edge.Source);
 							}
 							innerCursor.Next();
 						}
@@ -1546,7 +1546,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 							Edge edge = outerCursor.Edge;
 							if (placedNodes.GetBool(edge.Target))
 							{
-								neighbors.Add((object)edge.Target);
+								neighbors.Add(edge.Target);
 							}
 							outerCursor.Next();
 						}
@@ -1651,7 +1651,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 								Edge edge = edgeCursor.Edge;
 								if (this.componentIds.Get(edge.Source) != this.componentIds.Get(edge.Target))
 								{
-									connectingEdges.Add((object)edge);
+									connectingEdges.Add(edge);
 								}
 								edgeCursor.Next();
 							}
@@ -1886,19 +1886,19 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 					// queue.
 					if (!partialGroupNodes.GetBool(node))
 					{
-						orderedNodes.Add((object)groupStart);
-						fixedGroupNodes.Add((object)node);
+						orderedNodes.Add(groupStart);
+						fixedGroupNodes.Add(node);
 					}
 					Node groupEnd = constraintGraph.CreateNode();
-					orderedNodes.Add((object)groupEnd);
+					orderedNodes.Add(groupEnd);
 					groupEndNodes.Set(node, groupEnd);
 				}
 				nodeCursor.Next();
 			}
 			Node rootStart = constraintGraph.CreateNode();
-			orderedNodes.Add((object)rootStart);
+			orderedNodes.Add(rootStart);
 			Node rootEnd = constraintGraph.CreateNode();
-			orderedNodes.Add((object)rootEnd);
+			orderedNodes.Add(rootEnd);
 			for (int i = 0; i < subgraphComponents.Length; i++)
 			{
 				NodeList component = subgraphComponents[i];
@@ -2058,9 +2058,9 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 						if (!oppositeId.Equals(RemainMarker) && !placedIds.Contains(oppositeId) && queue.Contains(oppositeComponent.FirstNode()))
 						{
 							NodeList neighbors = (NodeList)this.componentNeighbors.Get(oppositeId);
-							neighbors.Add((object)node);
+							neighbors.Add(node);
 							EdgeList fixedEdges = (EdgeList)componentFixedEdges.Get(oppositeId);
-							fixedEdges.Add((object)edge);
+							fixedEdges.Add(edge);
 							int priority = this.ComputePriority(oppositeComponent.FirstNode(), graph, neighbors);
 							queue.DecreasePriority(oppositeComponent.FirstNode(), priority);
 						}
@@ -2171,7 +2171,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 					Node node = nodeCursor.Node;
 					if (placedNodes.GetBool(node))
 					{
-						nearest.Add((object)node);
+						nearest.Add(node);
 					}
 					nodeCursor.Next();
 				}
@@ -2766,7 +2766,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 					Edge edge = edgeCursor.Edge;
 					SpanningCell sourceCell = (SpanningCell)cells.Get(edge.Source);
 					SpanningCell targetCell = (SpanningCell)cells.Get(edge.Target);
-					if (sourceCell != null && targetCell != null && !sourceCell.Equals((object)targetCell))
+					if (sourceCell != null && targetCell != null && !sourceCell.Equals(targetCell))
 					{
 						hider.HideEdge(edge);
 					}
@@ -2867,7 +2867,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 			for (int i = 0; i < nodeArray.Length; i++)
 			{
 				Node node = nodeArray[i];
-				clusters[clusterIds.GetInt(node)].Add((object)node);
+				clusters[clusterIds.GetInt(node)].Add(node);
 			}
 			graph.DisposeNodeMap(clusterIds);
 			return clusters;
@@ -3082,7 +3082,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 
 			public virtual void Add(Node n, int priority)
 			{
-				this.queuedNodes.Add((object)n);
+				this.queuedNodes.Add(n);
 				priorities.SetInt(n, priority);
 			}
 
@@ -3146,7 +3146,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 			public virtual Node RemoveMin()
 			{
 				Node min = Min;
-				this.queuedNodes.Remove((object)min);
+				this.queuedNodes.Remove(min);
 				Node constraintNode = (Node)this.constraintNodes.Get(min);
 				this.constraintGraph.RemoveNode(constraintNode);
 				return min;
