@@ -1118,7 +1118,7 @@ namespace zaldaNia.jalsaTro.Layout
 					this.RestoreHiddenEdges(hider);
 				}
 				
-				Logger.Log((object)this,(object)"done !");
+				Logger.Log(this,"done !");
 			}
 			finally
 			{

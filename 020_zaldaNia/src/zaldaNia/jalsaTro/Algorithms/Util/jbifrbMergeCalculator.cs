@@ -198,7 +198,7 @@ Edge edge=edgeCursor.Edge;
 Node opposite=edge.GetOpposite(node);
 Edge knownEdge=(Edge)edgeToOpposite.Get(opposite);
 // An edge met again at the same node is the kept one and stays.
-if((object)knownEdge==(object)edge){
+if(knownEdge==edge){
 continue;
 }
 if(knownEdge!=null){

@@ -167,7 +167,7 @@ namespace zaldaNia.jalsaTro.Layout.Labeling {
             }
 
             public override bool Equals(object o) {
-                if ((object) this == o) {
+                if (this == o) {
                     return true;
                 }
                 if (!(o is ProfitComparer)) {

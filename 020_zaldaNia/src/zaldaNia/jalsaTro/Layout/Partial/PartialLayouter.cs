@@ -811,7 +811,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 						// once. Every other incident edge, including fixed ones, counts as outer.
 						if (oppositeId.Equals(componentId))
 						{
-							if ((object)edge.Source == (object)node)
+							if (edge.Source == node)
 							{
 								innerEdges.Add(edge);
 							}
@@ -1155,7 +1155,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 					// While resizing is allowed, other fixed groups act as obstacles, grown by the
 					// minimal node distance on each side. The parent group is left out, and so is
 					// any group that nests with the component's first node.
-					if ((object)fixedGroup != (object)parent && !groupBounds.Contains(firstBounds) && !firstBounds.Contains(groupBounds))
+					if (fixedGroup != parent && !groupBounds.Contains(firstBounds) && !firstBounds.Contains(groupBounds))
 					{
 						obstacle = new RectangleD(groupBounds.originX - this.minimalNodeDistance, groupBounds.originY - this.minimalNodeDistance, groupBounds.Width + 2 * this.minimalNodeDistance, groupBounds.Height + 2 * this.minimalNodeDistance);
 						placement.Obstacles.Add(obstacle);
@@ -2932,7 +2932,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 
 			public override bool Equals(object o)
 			{
-				if ((object)this == o)
+				if (this == o)
 				{
 					return true;
 				}

@@ -287,7 +287,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				}
 				// The root is compared by reference. Root components go to rootInfo because
 				// groupInfos holds entries for real group nodes only.
-				if ((object) parent != (object) hierarchy.Root)
+				if (parent != hierarchy.Root)
 				{
 					GroupBoundsCalculator2 info = (GroupBoundsCalculator2) groupInfos.Get(parent);
 					info.AddComponent(component);

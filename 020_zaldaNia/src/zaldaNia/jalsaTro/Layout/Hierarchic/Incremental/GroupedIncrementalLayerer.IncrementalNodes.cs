@@ -74,7 +74,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				Node node = (Node) nodeIt.Next();
 				// Only direct children of the group are reinserted and marked. Other buffered
 				// nodes stay hidden but remain in the buffer.
-				if ((object) hierarchy.GetParent(node) == (object) group)
+				if (hierarchy.GetParent(node) == group)
 				{
 					graph.ReinsertNode(node);
 					incrementalNodes.SetBool(node, true);
@@ -282,7 +282,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 										groupCell = cell;
 									}
 									// Rows are compared by reference, not by index.
-									if ((object) groupCell.Row != (object) cell.Row)
+									if (groupCell.Row != cell.Row)
 									{
 										multiRowGroups.SetBool(group, true);
 										break;
@@ -459,7 +459,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			/// </summary>
 			public void VisitNode(Node node, Node parentNode)
 			{
-				if (parentNode != null && (object) parentNode != (object) rootNode)
+				if (parentNode != null && parentNode != rootNode)
 					nodes.Add(parentNode);
 				nodes.Add(node);
 			}
@@ -655,7 +655,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				graph.SetSize(proxy, 0d, 0d);
 				// Identity decides the end. A node that is not the source is treated as the target
 				// end.
-				bool atSource = (object) forNode == (object) sameLayer.Source;
+				bool atSource = forNode == sameLayer.Source;
 				Point2D port = atSource ? graph.GetAbsoluteSourcePoint(sameLayer) : graph.GetAbsoluteTargetPoint(sameLayer);
 				graph.SetCenter(proxy, port.XValue, port.YValue);
 				// The info ties the proxy to the real endpoint and the same-layer edge, and
@@ -673,7 +673,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				Node node = info.AssociatedNode;
 				Edge edge = info.AssociatedEdge;
 				IEdgeLayout edgeLayout = graph.GetLayout(edge);
-				if ((object) edge.Source == (object) node)
+				if (edge.Source == node)
 				{
 					// Prepends a bend by growing the list and shifting each point up one slot.
 					// Example: [A,B] becomes [A,B,(0,0)], then [A,A,B], and finally [P,A,B].

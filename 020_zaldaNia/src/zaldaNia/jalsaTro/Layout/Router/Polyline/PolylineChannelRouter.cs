@@ -325,7 +325,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 		{
 			// Segments without a group always count as different. Grouped segments are compared by
 			// reference.
-			return segmentA.FixedLocationSegmentGroup == null || !((object) segmentA.FixedLocationSegmentGroup == (object) segmentB.FixedLocationSegmentGroup);
+			return segmentA.FixedLocationSegmentGroup == null || !(segmentA.FixedLocationSegmentGroup == segmentB.FixedLocationSegmentGroup);
 		}
 		
 		///<summary>
