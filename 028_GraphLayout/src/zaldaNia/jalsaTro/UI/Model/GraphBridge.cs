@@ -346,7 +346,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 					// silently keeps its old value.
 					if (this.provider is INodeMap)
 					{
-						((INodeMap)this.provider).Set(this.bridge.GetYNode(key), (object)value);
+						((INodeMap)this.provider).Set(this.bridge.GetYNode(key), value);
 					}
 				}
 			}
@@ -392,13 +392,13 @@ namespace zaldaNia.jalsaTro.UI.Model
 					{
 						if (key is INode)
 						{
-							((DoubleDataProvider)this.provider).Set(this.bridge.GetYNode((INode)key), (object)value);
+							((DoubleDataProvider)this.provider).Set(this.bridge.GetYNode((INode)key), value);
 						}
 						else
 						{
 							if (key is IEdge)
 							{
-								((DoubleDataProvider)this.provider).Set(this.bridge.GetYEdge((IEdge)key), (object)value);
+								((DoubleDataProvider)this.provider).Set(this.bridge.GetYEdge((IEdge)key), value);
 							}
 						}
 					}
@@ -430,7 +430,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 					// dropped.
 					if (this.provider is IEdgeMap)
 					{
-						((IEdgeMap)this.provider).Set(this.bridge.GetYEdge(key), (object)value);
+						((IEdgeMap)this.provider).Set(this.bridge.GetYEdge(key), value);
 					}
 				}
 			}

@@ -218,16 +218,16 @@ namespace zaldaNia.jalsaTro.UI.Model {
         /// </summary>
         private void _PrepareNodesForLayout(IGraph graph) {
             ITagRegistry registry = graph.Tags;
-            previousGridMap = registry.GetMapper<object, PartitionGrid>((object)PartitionGrid.PartitionGridDpKey);
+            previousGridMap = registry.GetMapper<object, PartitionGrid>(PartitionGrid.PartitionGridDpKey);
             if(previousGridMap != null) {
-                registry.RemoveMapper((object)PartitionGrid.PartitionGridDpKey);
+                registry.RemoveMapper(PartitionGrid.PartitionGridDpKey);
             }
-            registry.SetConstantMapper<object, PartitionGrid>((object)PartitionGrid.PartitionGridDpKey, partitionGrid);
-            previousCellIdMap = registry.GetMapper<INode, SpanningCell>((object)PartitionGrid.PartitionCellDpKey);
+            registry.SetConstantMapper<object, PartitionGrid>(PartitionGrid.PartitionGridDpKey, partitionGrid);
+            previousCellIdMap = registry.GetMapper<INode, SpanningCell>(PartitionGrid.PartitionCellDpKey);
             if(previousCellIdMap != null) {
-                registry.RemoveMapper((object)PartitionGrid.PartitionCellDpKey);
+                registry.RemoveMapper(PartitionGrid.PartitionCellDpKey);
             }
-            registry.SetMapper<INode, SpanningCell>((object)PartitionGrid.PartitionCellDpKey, cellIdMap);
+            registry.SetMapper<INode, SpanningCell>(PartitionGrid.PartitionCellDpKey, cellIdMap);
         }
         /// <summary>
         /// Builds a flat proxy that has one row per leaf row and one column per leaf column of the
@@ -704,14 +704,14 @@ namespace zaldaNia.jalsaTro.UI.Model {
         private void _Cleanup(IGraph graph) {
             if(this.Prepared) {
                 ITagRegistry registry = graph.Tags;
-                registry.RemoveMapper((object)PartitionGrid.PartitionGridDpKey);
+                registry.RemoveMapper(PartitionGrid.PartitionGridDpKey);
                 if(previousGridMap != null) {
-                    registry.SetMapper<object, PartitionGrid>((object)PartitionGrid.PartitionGridDpKey, previousGridMap);
+                    registry.SetMapper<object, PartitionGrid>(PartitionGrid.PartitionGridDpKey, previousGridMap);
                     previousGridMap = null;
                 }
-                registry.RemoveMapper((object)PartitionGrid.PartitionCellDpKey);
+                registry.RemoveMapper(PartitionGrid.PartitionCellDpKey);
                 if(previousCellIdMap != null) {
-                    registry.SetMapper<INode, SpanningCell>((object)PartitionGrid.PartitionCellDpKey, previousCellIdMap);
+                    registry.SetMapper<INode, SpanningCell>(PartitionGrid.PartitionCellDpKey, previousCellIdMap);
                     previousCellIdMap = null;
                 }
             }
