@@ -338,7 +338,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 				{
 					// The provider is read with the algorithm node. If it returns null and T0 is a
 					// value type, the cast throws.
-					return (T0)((object)this.provider.Get(this.bridge.GetYNode(key)));
+					return (T0)this.provider.Get(this.bridge.GetYNode(key));
 				}
 				set
 				{
@@ -374,11 +374,11 @@ namespace zaldaNia.jalsaTro.UI.Model
 					// both kinds of element.
 					if (key is INode)
 					{
-						return (T0)((object)this.provider.Get(this.bridge.GetYNode((INode)key)));
+						return (T0)this.provider.Get(this.bridge.GetYNode((INode)key));
 					}
 					if (key is IEdge)
 					{
-						return (T0)((object)this.provider.Get(this.bridge.GetYEdge((IEdge)key)));
+						return (T0)this.provider.Get(this.bridge.GetYEdge((IEdge)key));
 					}
 					// Any key that is neither a node nor an edge reads as the default of T0 and
 					// never reaches the provider.
@@ -422,7 +422,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 			{
 				get
 				{
-					return (T0)((object)this.provider.Get(this.bridge.GetYEdge(key)));
+					return (T0)this.provider.Get(this.bridge.GetYEdge(key));
 				}
 				set
 				{
