@@ -24,8 +24,7 @@ namespace zaldaNia.jalsaTro.Algorithms
 			// The map is backed by an index array sized to graph.N, so it only covers nodes
 			// present at this moment; it is local and dropped after the call.
 			INodeMap layerIDMap = MapFactory.CreateIndexNodeMap(new int[graph.N]);
-			NodeList[] result = ComputeLayers(graph, coreNodes, layerIDMap);
-			return result;
+			return ComputeLayers(graph, coreNodes, layerIDMap);
 		}
 
 		/// <summary>

@@ -311,8 +311,7 @@ namespace zaldaNia.jalsaTro.Layout
             }
             else
             {
-                Point2D pn = new Point2D(GetCenterX(edge.Source) + p.X, GetCenterY(edge.Source) + p.Y);
-                return pn;
+                return new Point2D(GetCenterX(edge.Source) + p.X, GetCenterY(edge.Source) + p.Y);
             }
         }
         public virtual Point2D GetAbsoluteTargetPoint(Edge edge)
@@ -324,8 +323,7 @@ namespace zaldaNia.jalsaTro.Layout
             }
             else
             {
-                Point2D pn = new Point2D(GetCenterX(edge.Target) + p.X, GetCenterY(edge.Target) + p.Y);
-                return pn;
+                return new Point2D(GetCenterX(edge.Target) + p.X, GetCenterY(edge.Target) + p.Y);
             }
         }
         /// <summary>

@@ -571,8 +571,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 		/// <returns>A node cursor having all hidden nodes.</returns>
 		public virtual INodeCursor GetHiddenNodes()
 		{
-				INodeCursor myNodeCursor = hiddenNodes.Nodes();
-				return myNodeCursor;
+				return hiddenNodes.Nodes();
 		}
 
 		/// <summary> Returns an edge cursor of all hidden edges.
@@ -580,8 +579,7 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
 		/// <returns>An edge cursor having all hidden edges.</returns>
 		public virtual IEdgeCursor GetHiddenEdges()
 		{
-				IEdgeCursor myEdgeCursor = hiddenEdges.Edges();
-				return myEdgeCursor;
+				return hiddenEdges.Edges();
 		}
 	}
 }

@@ -2279,8 +2279,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 				return null;
 			}
 
-			GroupBounds layer = (GroupBounds) layering.GroupMap.Get(groupNode);
-			return layer;
+			return (GroupBounds) layering.GroupMap.Get(groupNode);
 		}
 
 		/// <summary>

@@ -96,8 +96,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 		internal virtual CellLocator GetEdgeInfo(Edge edge)
 		{
 			// Triggers the one-time fill of the map on the first call.
-			CellLocator info = (CellLocator)this.EdgeInfoMap.Get(edge);
-			return info;
+			return (CellLocator)this.EdgeInfoMap.Get(edge);
 		}
 
 
