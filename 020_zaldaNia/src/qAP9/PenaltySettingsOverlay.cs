@@ -372,12 +372,12 @@ namespace qAP9
             copy.isSet19 = this.isSet19;
             copy.isSet20 = this.isSet20;
             copy.isSet21 = this.isSet21;
-            return (GAIK)copy;
+            return copy;
         }
 
         protected override GAIK djda()
         {
-            return (GAIK)new PenaltySettingsOverlay(this.fallback);
+            return new PenaltySettingsOverlay(this.fallback);
         }
     }
 }

@@ -282,7 +282,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
 		
 		public static DoublyLinkedList NewInstance<T>(System.Collections.Generic.ICollection<T> c) {
 			// The cast selects the non-generic IEnumerator constructor.
-			return new DoublyLinkedList((System.Collections.IEnumerator) c.GetEnumerator());
+			return new DoublyLinkedList(c.GetEnumerator());
 		}
 		
 		/// <summary>
@@ -763,7 +763,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
 					}
 				} else {
 					object[] os = ToArray();
-					zaldaNia.jalsaTro.Algorithms.Util.SortHelper.Sort((Array) os, comp);
+					zaldaNia.jalsaTro.Algorithms.Util.SortHelper.Sort(os, comp);
 					int i = 0;
 					LinkedNode cell = headCell;
 					while(cell != null) {
@@ -778,7 +778,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
 		public virtual void Sort() {
 			if(cellCount > 1) {
 				object[] os = ToArray();
-				zaldaNia.jalsaTro.Algorithms.Util.SortHelper.Sort((Array) os, null);
+				zaldaNia.jalsaTro.Algorithms.Util.SortHelper.Sort(os, null);
 				int i = 0;
 				LinkedNode cell = headCell;
 				while(cell != null) {

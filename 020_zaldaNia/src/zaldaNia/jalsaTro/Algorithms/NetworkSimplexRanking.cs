@@ -19,13 +19,13 @@ namespace zaldaNia.jalsaTro.Algorithms {
     public static int Simplex(Graph g, INodeMap layer, IDataAccessor w, IDataAccessor minLength, IEdgeMap tree, Node _root, bool validRanking) 
     {
       SimplexSolver rankAlgo = new SimplexSolver();
-      return rankAlgo.Solve(g, layer, w, minLength, (IDataAccessor)tree, _root, validRanking);
+      return rankAlgo.Solve(g, layer, w, minLength, tree, _root, validRanking);
     }
 
     public static int Simplex(Graph g, INodeMap layer, IDataAccessor w, IDataAccessor minLength, IEdgeMap tree, Node _root, bool validRanking, long maximalDuration) 
     {
       SimplexSolver rankAlgo = new SimplexSolver();
-      return rankAlgo.Solve(g, layer, w, minLength, (IDataAccessor)tree, _root, validRanking, maximalDuration);
+      return rankAlgo.Solve(g, layer, w, minLength, tree, _root, validRanking, maximalDuration);
     }
 
     public static int Simple(Graph g, INodeMap rank, IEdgeMap minLength)

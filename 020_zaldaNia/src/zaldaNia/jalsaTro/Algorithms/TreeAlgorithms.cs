@@ -120,7 +120,7 @@ namespace zaldaNia.jalsaTro.Algorithms
 			// propagate completely visited subtrees towards their roots
 			while (!nodesToVisit.Empty)
 			{
-				Node s = (Node) nodesToVisit.PopNode();
+				Node s = nodesToVisit.PopNode();
 				// A node with no incoming edge is a root, so propagation stops there.
 				if (s.InDegree > 0)
 				{
@@ -209,13 +209,13 @@ namespace zaldaNia.jalsaTro.Algorithms
 				temdges[index] = new EdgeList();
 				IEdgeCursor eiter;
 				for (eiter = niter.Node.CreateEdgeCursor(); eiter.Ok; eiter.Next())
-					temdges[index].Add((System.Object)eiter.Edge);
+					temdges[index].Add(eiter.Edge);
 				if (temdges[index].Count == 1)
 					nbuffer.AddLast(niter.Node);
 			}
 			
 			while (nbuffer.Empty == false) {
-				Node cNode = (Node)nbuffer.PopNode();
+				Node cNode = nbuffer.PopNode();
 				// A node whose last edge was already removed (for example the final pair meeting
 				// in the middle) has nothing left to attach to.
 				if (temdges[cNode.Index].Count == 0)
@@ -227,7 +227,7 @@ namespace zaldaNia.jalsaTro.Algorithms
 				// neighbour is down to one edge it becomes a leaf in turn.
 				tnodes[oNode.Index].AppendAll(tnodes[cNode.Index]);
 				tnodes[oNode.Index].AddLast(cNode);
-				temdges[oNode.Index].Remove((System.Object)cEdge);
+				temdges[oNode.Index].Remove(cEdge);
 				if (temdges[oNode.Index].Count == 1)
 					nbuffer.AddLast(oNode);
 			}
@@ -238,7 +238,7 @@ namespace zaldaNia.jalsaTro.Algorithms
 				// first so the first element of each list is its root.
 				if (tnodes[n.Index].Count > 0) {
 					tnodes[n.Index].AddFirst(n);
-					rbuffer.Add((System.Object)tnodes[n.Index]);
+					rbuffer.Add(tnodes[n.Index]);
 				}
 			}
 			

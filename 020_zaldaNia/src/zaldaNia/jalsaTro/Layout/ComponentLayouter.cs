@@ -828,7 +828,7 @@ namespace zaldaNia.jalsaTro.Layout
 					
 					// The ids are sorted with the default ordering, so their component numbers
 					// follow id order. In the mixed case further down they keep encounter order.
-					SortHelper.Sort(ids,(System.Collections.IComparer)null);
+					SortHelper.Sort(ids,null);
 					for(int i = 0; i < ids.Count; i++)
 					{
 						IIterator it = ((IList)nodesById.Get(ids.Get(i))).GetIterator();
@@ -938,7 +938,7 @@ namespace zaldaNia.jalsaTro.Layout
 					pc.Next();
 				}
 				
-				int count = ConnectivityAlgorithms.LabelComponents((Graph)graph,compNumber);
+				int count = ConnectivityAlgorithms.LabelComponents(graph,compNumber);
 				while(helperEdges.Count > 0)
 				{
 					graph.RemoveEdge(helperEdges.PopEdge());
@@ -947,7 +947,7 @@ namespace zaldaNia.jalsaTro.Layout
 				return count;
 			}
 			
-			return ConnectivityAlgorithms.LabelComponents((Graph)graph,compNumber);
+			return ConnectivityAlgorithms.LabelComponents(graph,compNumber);
 		}
 
 		/// <summary>
@@ -1246,7 +1246,7 @@ namespace zaldaNia.jalsaTro.Layout
 					{
 						// The row is ordered by the pre-layout centroid x. Without the sketch
 						// modifier, it keeps component number order.
-						SortHelper.Sort((Array)order,new ComponentLayouter.ComponentXComparer(this));
+						SortHelper.Sort(order,new ComponentLayouter.ComponentXComparer(this));
 					}
 					
 					double x = 0d;
@@ -1271,7 +1271,7 @@ namespace zaldaNia.jalsaTro.Layout
 					
 					if((styleValue & FromSketchModifier) == FromSketchModifier)
 					{
-						SortHelper.Sort((Array)order,new ComponentLayouter.ComponentYComparer(this));
+						SortHelper.Sort(order,new ComponentLayouter.ComponentYComparer(this));
 					}
 					
 					double y = 0d;
@@ -1287,7 +1287,7 @@ namespace zaldaNia.jalsaTro.Layout
 				default:
 					// All other base styles pack the boxes in rows, aiming at the preferred
 					// width/height ratio.
-					LayoutHelper.ArrangeRectangleRows(boxes,(RectangleBase)null,preferredWidth / preferredHeight);
+					LayoutHelper.ArrangeRectangleRows(boxes,null,preferredWidth / preferredHeight);
 					break;
 			}
 			
@@ -1844,7 +1844,7 @@ namespace zaldaNia.jalsaTro.Layout
 			// Components are sorted largest first by occupied cells. The largest grid becomes the
 			// summary that all others are placed around, and that largest component is never
 			// translated.
-			SortHelper.Sort((Array)cells,new ComponentLayouter.CellSizeComparer());
+			SortHelper.Sort(cells,new ComponentLayouter.CellSizeComparer());
 			ComponentLayouter.OccupancyGrid placedSummary = cells[0].grid;
 			for(int i = 1; i < cells.Length; i++)
 			{

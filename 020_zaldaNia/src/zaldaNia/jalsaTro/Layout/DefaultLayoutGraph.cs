@@ -30,7 +30,7 @@ namespace zaldaNia.jalsaTro.Layout
             this.elm = CreateEdgeMap();
             edgeLabelMap = CreateEdgeMap();
         }
-        public DefaultLayoutGraph(LayoutGraph argGraph) : this(argGraph, (ICursor)argGraph.GetNodeCursor())
+        public DefaultLayoutGraph(LayoutGraph argGraph) : this(argGraph, argGraph.GetNodeCursor())
         {
         }
         /// <summary>

@@ -33,7 +33,7 @@ namespace zaldaNia.jalsaTro.Layout
             return new zaldaNia.jalsaTro.Util.Geom.Rectangle(x, y, (int)System.Math.Ceiling(box.X + box.Width) - x, (int)System.Math.Ceiling(box.Y + box.Height) - y);
         }
         public LayoutGraph(LayoutGraph argGraph)
-            : this(argGraph, (ICursor)argGraph.CreateNodeCursor())
+            : this(argGraph, argGraph.CreateNodeCursor())
         {
         }
         public LayoutGraph(LayoutGraph graph, ICursor nodeSubset)
@@ -159,7 +159,7 @@ namespace zaldaNia.jalsaTro.Layout
             {
                 path.Add(edgeLayout.GetPoint(pointCount));
             }
-            return new PointPath((zaldaNia.jalsaTro.Util.IList)path);
+            return new PointPath(path);
         }
         public virtual DoublyLinkedList GetEdgePathPoints(Edge edge)
         {
@@ -186,7 +186,7 @@ namespace zaldaNia.jalsaTro.Layout
                 cs.Next();
             }
             path.Add(GetAbsoluteTargetPoint(edge));
-            return new PointPath((zaldaNia.jalsaTro.Util.IList)path);
+            return new PointPath(path);
         }
         public virtual DoublyLinkedList GetFullPathPoints(Edge edge)
         {

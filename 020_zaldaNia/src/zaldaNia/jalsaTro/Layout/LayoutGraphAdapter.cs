@@ -52,7 +52,7 @@ namespace zaldaNia.jalsaTro.Layout
 		/// </remarks>
 		/// <param name="graph">the graph instance to wrap with a layout graph instance</param>
 		public LayoutGraphAdapter(LayoutGraph graph)
-			: this((IDataProviderHost)graph, (ILayoutDataProvider)graph)
+			: this(graph, graph)
 		{
 		}
 		
@@ -571,7 +571,7 @@ namespace zaldaNia.jalsaTro.Layout
 			}
 
 			public Graph CreateGraph() {
-				return new LayoutGraphAdapter((LayoutGraph)new DefaultLayoutGraph());
+				return new LayoutGraphAdapter(new DefaultLayoutGraph());
 			}
 
 			public void BeforeCopy(Graph originalGraph, Graph newGraph) {

@@ -94,14 +94,14 @@ namespace zaldaNia.jalsaTro.Layout
 			while (nc.Ok)
 			{
 				Node node = nc.Node;
-				comparableNodeMap.Set(node, (System.Object) node.Index);
+				comparableNodeMap.Set(node, node.Index);
 				nc.Next();
 			}
 			IEdgeCursor ec = graph.CreateEdgeCursor();
 			while (ec.Ok)
 			{
 				Edge edge = ec.Edge;
-				comparableEdgeMap.Set(edge, (System.Object) edge.Index);
+				comparableEdgeMap.Set(edge, edge.Index);
 				ec.Next();
 			}
 		}

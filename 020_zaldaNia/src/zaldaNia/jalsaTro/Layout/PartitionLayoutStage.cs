@@ -47,7 +47,7 @@ namespace zaldaNia.jalsaTro.Layout
 				// Inter-edges are hidden so the core layout sees each partition on its own, and
 				// they are unhidden before placing and routing.
 				GraphHider hider = new GraphHider(graph);
-				hider.HideEdges(new EdgeList(graph.CreateEdgeCursor(), (IDataAccessor) interEdgeDP));
+				hider.HideEdges(new EdgeList(graph.CreateEdgeCursor(), interEdgeDP));
 				CoreLayouter.PerformLayout(graph);
 				hider.UnhideAll();
 			}

@@ -592,7 +592,7 @@ namespace zaldaNia.jalsaTro.Layout {
 		private static Point2D GetBorderIntersection(RectangleD bounds, Point2D inside, Point2D outside) {
 			if (bounds.Contains(inside)) {
 				if (!bounds.Contains(outside)) {
-					AbstractPoint.Double intersection = CalculateBorderIntersection(bounds.originX, bounds.originY, bounds.Width, bounds.Height, inside.XValue, inside.YValue, outside.XValue, outside.YValue, (AbstractPoint.Double) null);
+					AbstractPoint.Double intersection = CalculateBorderIntersection(bounds.originX, bounds.originY, bounds.Width, bounds.Height, inside.XValue, inside.YValue, outside.XValue, outside.YValue, null);
 					return new Point2D(intersection.xCoord, intersection.yCoord);
 				}
 			}

@@ -523,7 +523,7 @@ for (int i = 0; i < nodeLabels.Length; ++i)
 INodeLabelModel lm = nodeLabels[i].LabelModel;
 RectangleD box = lm.CalculateLabelBox(nodeLabels[i].OrientedBox.Size, nodeLayout, nodeLabels[i].UserData).BoundingBox;
 rect.Add(box.originX, box.originY);
-rect.Add(box.originX + ((Dimension2D)box).WidthValue, box.originY + ((Dimension2D)box).HeightValue);
+rect.Add(box.originX + box.WidthValue, box.originY + box.HeightValue);
 }
 }
 nc.Next();
@@ -542,7 +542,7 @@ for (int i = 0; i < edgeLabels.Length; ++i)
 IEdgeLabelModel lm = edgeLabels[i].LabelModel;
 RectangleD box = lm.CalculateLabelBox(edgeLabels[i].OrientedBox.Size, edgeLayout, sourceLayout, targetLayout, edgeLabels[i].UserData).BoundingBox;
 rect.Add(box.originX, box.originY);
-rect.Add(box.originX + ((Dimension2D)box).WidthValue, box.originY + ((Dimension2D)box).HeightValue);
+rect.Add(box.originX + box.WidthValue, box.originY + box.HeightValue);
 }
 }
 ec.Next();
@@ -632,7 +632,7 @@ clipped.Add(points.Get(i));
 }
 if (end == points.Count - 1)
 {
-return new PointPath((IList)clipped);
+return new PointPath(clipped);
 }
 if (!clipped.Empty)
 {
@@ -644,7 +644,7 @@ else
 {
 clipped = points;
 }
-return new PointPath((IList)clipped);
+return new PointPath(clipped);
 }
 public static bool IsPathOutsideNodes(LayoutGraph gd, Edge edge)
 {
@@ -759,7 +759,7 @@ for (int i = 0; i < points.Count; ++i)
 {
 xpoints.Add(RoundPoint((Point2D)points.Get(i)));
 }
-gd.SetPath(edge, new PointPath((IList)xpoints));
+gd.SetPath(edge, new PointPath(xpoints));
 gd.SetSourcePoint(edge, RoundPoint(gd.GetSourcePoint(edge)));
 gd.SetTargetPoint(edge, RoundPoint(gd.GetTargetPoint(edge)));
 }
@@ -1037,7 +1037,7 @@ Point2D sp = new Point2D(loc.X + size.Width / 4.0, loc.Y + size.Height / 4.0);
 points.Add(new Point2D(loc.X + size.Width / 4.0, loc.Y - 20.0));
 points.Add(new Point2D(loc.X - 20.0, loc.Y - 20.0));
 points.Add(new Point2D(loc.X - 20.0, loc.Y + size.Height / 4.0));
-gd.SetPath(e, new PointPath((IList)points));
+gd.SetPath(e, new PointPath(points));
 gd.SetAbsoluteSourcePoint(e, sp);
 gd.SetAbsoluteTargetPoint(e, sp);
 }
@@ -1077,7 +1077,7 @@ return point.XValue >= location.XValue && point.YValue >= location.YValue && poi
 }
 private static Point2D ClipToBox(Point2D location, Dimension2D size, Point2D inside, Point2D outside)
 {
-AbstractPoint.Double p = ClipToBox(location.XValue, location.YValue, size.Width, size.Height, inside.XValue, inside.YValue, outside.XValue, outside.YValue, (AbstractPoint.Double)null);
+AbstractPoint.Double p = ClipToBox(location.XValue, location.YValue, size.Width, size.Height, inside.XValue, inside.YValue, outside.XValue, outside.YValue, null);
 return new Point2D(p.xCoord, p.yCoord);
 }
 /// <summary>

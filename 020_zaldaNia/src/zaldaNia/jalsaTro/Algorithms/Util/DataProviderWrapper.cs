@@ -36,11 +36,11 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
     }
     public static DataProviderWrapper WrapNodeProvider(Graph graph, object dataProviderKey)
     {
-      return new DataProviderWrapper((IDataAccessor) graph.CreateNodeMap(), graph, dataProviderKey);
+      return new DataProviderWrapper(graph.CreateNodeMap(), graph, dataProviderKey);
     }
     public static DataProviderWrapper WrapEdgeProvider(Graph graph, object dataProviderKey)
     {
-      return new DataProviderWrapper((IDataAccessor) graph.CreateEdgeMap(), graph, dataProviderKey);
+      return new DataProviderWrapper(graph.CreateEdgeMap(), graph, dataProviderKey);
     }
     public virtual void Wrap(Graph g, object dataProviderKey)
     {

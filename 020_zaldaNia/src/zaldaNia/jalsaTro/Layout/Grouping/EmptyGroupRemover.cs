@@ -188,7 +188,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 				Node n = pathStack.PopNode();
 				if (IsRecursiveGroup(n, hierarchy) && !IsLayoutedNode(n))
 				{
-					pathStack.AddAll((YCollection) hierarchy.GetChildren(n));
+					pathStack.AddAll(hierarchy.GetChildren(n));
 				}
 
 				Point2D center = (Point2D) originalCenters.Get(n);
@@ -282,9 +282,9 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
             for (IEdgeCursor ec = innerGraph.CreateEdgeCursor(); ec.Ok; ec.Next())
             {
                 Edge e = ec.Edge;
-                YCollection sourcePortCandidateList = EdgeAnchorUtil.GetPortCandidates((Graph) innerGraph, e, true);
+                YCollection sourcePortCandidateList = EdgeAnchorUtil.GetPortCandidates(innerGraph, e, true);
                 sourcePortCandidateList = EdgeAnchorUtil.FilterPortCandidates(innerGraph, e, sourcePortCandidateList, true);
-                YCollection targetPortCandidateList = EdgeAnchorUtil.GetPortCandidates((Graph) innerGraph, e, false);
+                YCollection targetPortCandidateList = EdgeAnchorUtil.GetPortCandidates(innerGraph, e, false);
                 targetPortCandidateList = EdgeAnchorUtil.FilterPortCandidates(innerGraph, e, targetPortCandidateList, false);
                 if (e.SelfLoop)
                 {
@@ -489,7 +489,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 			RestorePortData();
 			RestoreStrongPorts();
 			DropParentNodes();
-			EdgeList interEdges = GetInterEdges((IDataAccessor) groupMap);
+			EdgeList interEdges = GetInterEdges(groupMap);
 			RouteInterEdges(graph, interEdges);
 			if (existingNodeCandidates == null)
 			{
@@ -810,19 +810,19 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 			NodePortCandidates crossings = (NodePortCandidates) affectedNodeMap.Get(node);
 			if (candidate.HasDirection(PortDirections.North))
 			{
-				result.AddAll((YCollection) GetNorthPortCandidates(edge, source, offset, candidate.Cost, crossings.north));
+				result.AddAll(GetNorthPortCandidates(edge, source, offset, candidate.Cost, crossings.north));
 			}
 			if (candidate.HasDirection(PortDirections.South))
 			{
-				result.AddAll((YCollection) GetSouthPortCandidates(edge, source, offset, candidate.Cost, crossings.south));
+				result.AddAll(GetSouthPortCandidates(edge, source, offset, candidate.Cost, crossings.south));
 			}
 			if (candidate.HasDirection(PortDirections.West))
 			{
-				result.AddAll((YCollection) GetWestPortCandidates(edge, source, offset, candidate.Cost, crossings.west));
+				result.AddAll(GetWestPortCandidates(edge, source, offset, candidate.Cost, crossings.west));
 			}
 			if (candidate.HasDirection(PortDirections.East))
 			{
-				result.AddAll((YCollection) GetEastPortCandidates(edge, source, offset, candidate.Cost, crossings.east));
+				result.AddAll(GetEastPortCandidates(edge, source, offset, candidate.Cost, crossings.east));
 			}
 			return result;
 		}
@@ -1244,7 +1244,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 					else
 					{
 						edgeTargetPortCandidateMap.Set(edge, targetCandidates);
-						candidates.AddAll((YCollection) targetCandidates);
+						candidates.AddAll(targetCandidates);
 					}
 					ReconnectEdge(edge, edge.Source, group);
 					innerGraph.SetAbsoluteTargetPoint(edge, new Point2D(targetPoint.XValue + diff.XValue, targetPoint.YValue + diff.YValue));
@@ -1284,7 +1284,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 					else
 					{
 						edgeSourcePortCandidateMap.Set(edge, sourceCandidates);
-						candidates.AddAll((YCollection) sourceCandidates);
+						candidates.AddAll(sourceCandidates);
 					}
 					ReconnectEdge(edge, group, edge.Target);
 					innerGraph.SetAbsoluteSourcePoint(edge, new Point2D(sourcePoint.XValue + diff.XValue, sourcePoint.YValue + diff.YValue));
@@ -1521,7 +1521,7 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 					visible.Add(n);
 					if (layouter.IsRecursiveGroup(n, hierarchy) && !layouter.IsLayoutedNode(n))
 					{
-						pathStack.AddAll((YCollection) hierarchy.GetChildren(n));
+						pathStack.AddAll(hierarchy.GetChildren(n));
 					}
 				}
 				hider.UnhideNodes(visible, true);
@@ -1582,19 +1582,19 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
 				DoublyLinkedList result = new DoublyLinkedList();
 				if (north != null)
 				{
-					result.AddAll((YCollection) north);
+					result.AddAll(north);
 				}
 				if (south != null)
 				{
-					result.AddAll((YCollection) south);
+					result.AddAll(south);
 				}
 				if (west != null)
 				{
-					result.AddAll((YCollection) west);
+					result.AddAll(west);
 				}
 				if (east != null)
 				{
-					result.AddAll((YCollection) east);
+					result.AddAll(east);
 				}
 				return result;
 			}

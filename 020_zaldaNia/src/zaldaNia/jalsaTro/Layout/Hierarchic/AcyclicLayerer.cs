@@ -61,7 +61,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic {
             if (key != null) {
                 return ApplyGivenLayers(g, layer, reversedEdges, g.GetDataProvider(key));
             } else {
-                return ApplyGivenLayers(g, layer, reversedEdges, (IDataAccessor) null);
+                return ApplyGivenLayers(g, layer, reversedEdges, null);
             }
         }
 
@@ -168,9 +168,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic {
             // At 500 edges or fewer, the exact greedy search below is used. Larger graphs use the
             // cheaper finder.
             if (graph.EdgeCount <= 500) {
-                selectFeedbackEdges(graph, new SetBackedEdgeMap(cycleEdges), (IDataAccessor) weightSums);
+                selectFeedbackEdges(graph, new SetBackedEdgeMap(cycleEdges), weightSums);
             } else {
-                CycleEdgeFinder.SelectCostCycleEdges(graph, new SetBackedEdgeMap(cycleEdges), (IDataAccessor) weightSums);
+                CycleEdgeFinder.SelectCostCycleEdges(graph, new SetBackedEdgeMap(cycleEdges), weightSums);
             }
             hider.UnhideAll();
 
@@ -283,7 +283,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic {
         /// <param name="layer"></param>
         /// <returns></returns>
         public virtual int AssignSimplexLayers(Graph g, INodeMap layer) {
-            return NetworkSimplexRanking.Simplex(g, layer, weight, (IDataAccessor) null, maximalDuration);
+            return NetworkSimplexRanking.Simplex(g, layer, weight, null, maximalDuration);
         }
 
         public virtual int AssignLongestPathLayers(Graph g, INodeMap layer) {

@@ -272,7 +272,6 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 		private void CollectReversedEdges(LayoutGraph graph, INodeMap layer, EdgeList reversedEdges)
 		{
 			reversedEdges.AddAll(
-			(zaldaNia.jalsaTro.Util.ICollection)
 			FixedGraphLayerer.FindReversedEdges(graph,
 				layer));
 		}
@@ -417,7 +416,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 
 			// Connecting the components lets the core layerer produce one consistent initial
 			// layering for the whole constraint graph.
-			temporaryEdges.AddAll((zaldaNia.jalsaTro.Util.ICollection)ConnectivityAlgorithms.ConnectComponents(constraintGraph));
+			temporaryEdges.AddAll(ConnectivityAlgorithms.ConnectComponents(constraintGraph));
 			int maxLayer = coreLayerer.ApplyGivenLayers(constraintGraph, initialLayers, reversed);
 			IEdgeCursor reversedCursor = reversed.Edges();
 			while (reversedCursor.Ok)

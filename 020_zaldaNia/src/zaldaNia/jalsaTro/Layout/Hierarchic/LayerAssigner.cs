@@ -169,7 +169,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 			INodeMap subtreeSizes = MapFactory.CreateIndexNodeMap(new int[graph.N]);
 			ComputeSubtreeSizes(graph, subtreeSizes);
 			// Out-edges are sorted by the subtree size of their target.
-			graph.SortEdges((IComparer)null, SortHelper.CreateTargetIntComparer(subtreeSizes));
+			graph.SortEdges(null, SortHelper.CreateTargetIntComparer(subtreeSizes));
 			hider.UnhideEdges();
 
 			if (useGivenLayers) {

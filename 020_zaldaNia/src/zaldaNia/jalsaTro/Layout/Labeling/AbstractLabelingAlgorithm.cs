@@ -673,7 +673,7 @@ namespace zaldaNia.jalsaTro.Layout.Labeling {
 			/// Copies the node rectangle so it can be swept together with label boxes while still
 			/// naming its node.
 			/// </summary>
-			public NodeBox(zaldaNia.jalsaTro.Algorithms.Geometry.RectangleD rect, zaldaNia.jalsaTro.Algorithms.Node node) : base(rect.originX, rect.originY, ((zaldaNia.jalsaTro.Algorithms.Geometry.Dimension2D) rect).WidthValue, ((zaldaNia.jalsaTro.Algorithms.Geometry.Dimension2D) rect).HeightValue) {
+			public NodeBox(zaldaNia.jalsaTro.Algorithms.Geometry.RectangleD rect, zaldaNia.jalsaTro.Algorithms.Node node) : base(rect.originX, rect.originY, rect.WidthValue, rect.HeightValue) {
 				this.node = node;
 			}
 		}

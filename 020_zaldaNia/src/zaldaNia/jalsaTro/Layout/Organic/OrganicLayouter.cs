@@ -798,7 +798,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 			}
 
 			// Groups that ended up with no children keep their own bounds instead of collapsing.
-			new EmptyGroupRemover((ILayoutStage) null, new EmptyGroupBoundsCalculator()).PerformLayout(G);
+			new EmptyGroupRemover(null, new EmptyGroupBoundsCalculator()).PerformLayout(G);
 			workEdges = null;
 			fixedGroupAncestors = null;
 			classArray = null;

@@ -1382,7 +1382,7 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 			settings.SetPadWidth(PreferredEdgeLength);
 			settings.SetPadHeight(PreferredEdgeLength);
 			settings.SetDeterministic(this.deterministic);
-			LayoutScheduler scheduler = (LayoutScheduler)settings.GetScheduler();
+			LayoutScheduler scheduler = settings.GetScheduler();
 			// The refining pass gets 80% of the quality share of the budget. Example: 30000 ms at
 			// ratio 0.6 gives 14400 ms.
 			scheduler.SetMaximumDuration((long)Math.Round(this.maximum_duration * this.quality_time_ratio * 0.8));

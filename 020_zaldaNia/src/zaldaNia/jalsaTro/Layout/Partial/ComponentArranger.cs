@@ -123,7 +123,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 			}
 			if (placement != null)
 			{
-				obstacles.AddAll((ICollection)placement.Obstacles);
+				obstacles.AddAll(placement.Obstacles);
 			}
 			ObjectList segments = new ObjectList();
 			IEdgeCursor edgeCursor = graph.GetEdgeCursor();

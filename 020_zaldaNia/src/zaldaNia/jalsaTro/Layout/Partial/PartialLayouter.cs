@@ -550,8 +550,8 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 			CollectNodes(graph);
 			this.InitializePartitionRouter(graph);
 			ComputeComponents(graph);
-			this.CollectInterEdges((Graph)graph);
-			this.CollectPartialEdges((Graph)graph);
+			this.CollectInterEdges(graph);
+			this.CollectPartialEdges(graph);
 			IEdgeCursor edgeCursor = interEdges.Edges();
 			while (edgeCursor.Ok)
 			{
@@ -674,7 +674,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 				this.HideGroupEdges(graph, hider);
 				this.HideCrossCellEdges(graph, hider);
 				hider.HideNodes(fixedNodes);
-				subgraphComponents = ConnectivityAlgorithms.ConnectedComponents((Graph)graph);
+				subgraphComponents = ConnectivityAlgorithms.ConnectedComponents(graph);
 				hider.UnhideAll();
 			}
 			else if (this.partitionMode == 2)
@@ -682,7 +682,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 				GraphHider hider = new GraphHider(graph);
 				this.HideGroupEdges(graph, hider);
 				this.HideCrossCellEdges(graph, hider);
-				subgraphComponents = ClusterNodes((Graph)graph, partialNodes);
+				subgraphComponents = ClusterNodes(graph, partialNodes);
 				hider.UnhideAll();
 			}
 			else
@@ -726,7 +726,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 					}
 					nodeCursor.Next();
 				}
-				subgraphComponents = ConnectivityAlgorithms.ConnectedComponents((Graph)graph);
+				subgraphComponents = ConnectivityAlgorithms.ConnectedComponents(graph);
 				IEdgeCursor helperCursor = helperEdges.Edges();
 				while (helperCursor.Ok)
 				{
@@ -919,10 +919,10 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 			double groupHeight = height * 1.5;
 			if (contentBounds != null)
 			{
-				groupWidth = Math.Max(groupWidth, ((Dimension2D)contentBounds).WidthValue);
-				groupHeight = Math.Max(groupHeight, ((Dimension2D)contentBounds).HeightValue);
+				groupWidth = Math.Max(groupWidth, contentBounds.WidthValue);
+				groupHeight = Math.Max(groupHeight, contentBounds.HeightValue);
 			}
-			Insets insets = this.GetInsets(group, (Graph)graph);
+			Insets insets = this.GetInsets(group, graph);
 			groupWidth += insets.left + insets.right;
 			groupHeight += insets.top + insets.bottom;
 			IDataAccessor minimumSizes = graph.GetDataProvider(GroupingKeys.MinimumNodeSizeDpKey);
@@ -1099,8 +1099,8 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 			RectangleD oldBounds = graph.GetBounds(group);
 			minX = Math.Min(minX, oldBounds.originX);
 			minY = Math.Min(minY, oldBounds.originY);
-			maxX = Math.Max(maxX, oldBounds.originX + ((Dimension2D)oldBounds).WidthValue);
-			maxY = Math.Max(maxY, oldBounds.originY + ((Dimension2D)oldBounds).HeightValue);
+			maxX = Math.Max(maxX, oldBounds.originX + oldBounds.WidthValue);
+			maxY = Math.Max(maxY, oldBounds.originY + oldBounds.HeightValue);
 			graph.SetSize(group, maxX - minX, maxY - minY);
 			graph.SetTopLeft(group, minX, minY);
 			return !graph.GetBounds(group).Equals(oldBounds);
@@ -1130,8 +1130,8 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 			if (parent != null)
 			{
 				parentBounds = graph.GetBounds(parent);
-				parentInsets = this.GetInsets(parent, (Graph)graph);
-				placement.Area = new RectangleD(parentBounds.originX + parentInsets.left, parentBounds.originY + parentInsets.top, ((Dimension2D)parentBounds).WidthValue - parentInsets.left - parentInsets.right, ((Dimension2D)parentBounds).HeightValue - parentInsets.top - parentInsets.bottom);
+				parentInsets = this.GetInsets(parent, graph);
+				placement.Area = new RectangleD(parentBounds.originX + parentInsets.left, parentBounds.originY + parentInsets.top, parentBounds.WidthValue - parentInsets.left - parentInsets.right, parentBounds.HeightValue - parentInsets.top - parentInsets.bottom);
 				// Resizing is allowed when the parent is a fixed group and fixed-group resizing is
 				// enabled, or when the arranger allows it, since && binds tighter than ||.
 				placement.AllowGroupResizing = !partialGroupNodes.GetBool(parent) && this.fixedGroupResizingEnabled || this.arranger.IsGroupResizingAllowed();
@@ -1197,7 +1197,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 				if (freeArea != null)
 				{
 					RectangleD restricted = Intersect(placement.Area, freeArea);
-					if (((Dimension2D)restricted).WidthValue > 0d && ((Dimension2D)restricted).HeightValue > 0d)
+					if (restricted.WidthValue > 0d && restricted.HeightValue > 0d)
 					{
 						placement.Area = restricted;
 					}
@@ -1342,8 +1342,8 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 						RectangleD childContent = (RectangleD)groupContentBounds.Get(firstNode);
 						if (childContent != null)
 						{
-							Insets insets = this.GetInsets(firstNode, (Graph)graph);
-							contentRectangles.Add(new RectangleD(childContent.originX - insets.left, childContent.originY - insets.top, ((Dimension2D)childContent).WidthValue + insets.left + insets.right, ((Dimension2D)childContent).HeightValue + insets.top + insets.bottom));
+							Insets insets = this.GetInsets(firstNode, graph);
+							contentRectangles.Add(new RectangleD(childContent.originX - insets.left, childContent.originY - insets.top, childContent.WidthValue + insets.left + insets.right, childContent.HeightValue + insets.top + insets.bottom));
 						}
 					}
 					else
@@ -1560,9 +1560,9 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 							// each side, so the content stays inside the group. For example, a
 							// 300-wide group around 200 of content allows an x range from
 							// content.x - 100 to content.x + 300.
-							double extraWidth = groupSize.WidthValue - ((Dimension2D)content).WidthValue;
-							double extraHeight = groupSize.HeightValue - ((Dimension2D)content).HeightValue;
-							allowedArea = new RectangleD(content.originX - extraWidth, content.originY - extraHeight, ((Dimension2D)content).WidthValue + 2d * extraWidth, ((Dimension2D)content).HeightValue + 2d * extraHeight);
+							double extraWidth = groupSize.WidthValue - content.WidthValue;
+							double extraHeight = groupSize.HeightValue - content.HeightValue;
+							allowedArea = new RectangleD(content.originX - extraWidth, content.originY - extraHeight, content.WidthValue + 2d * extraWidth, content.HeightValue + 2d * extraHeight);
 						}
 						ComponentPlacement placement = this.CreatePlacement(component, graph, placedNodes, allowedArea);
 						Point2D position = this.ComputeComponentPosition(graph, placedList, placedNodes, component, placement, !polar, groupSizes);
@@ -1573,12 +1573,12 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 						// limit.
 						this.arranger.SetMaximalDuration(this.maximalDuration == int.MaxValue ? int.MaxValue : this.maximalDuration - MathUtils.CurrentTimeMillis() + this.startTime);
 						IDataAccessor groupObstacles = new GroupExclusionFilter(this, group, obstacleNodes);
-						this.arranger.PlaceComponent(graph, groupObstacles, (IDataAccessor)innerEdgeMap, component, placement, (RouteResult)this.componentRoutes.Get(component), this.considerDirection);
+						this.arranger.PlaceComponent(graph, groupObstacles, innerEdgeMap, component, placement, (RouteResult)this.componentRoutes.Get(component), this.considerDirection);
 						placedNodes.SetBool(group, true);
 					}
 					else
 					{
-						ComponentPlacement placement = this.CreatePlacement(component, graph, placedNodes, (RectangleD)null);
+						ComponentPlacement placement = this.CreatePlacement(component, graph, placedNodes, null);
 						Point2D position = this.ComputeComponentPosition(graph, placedList, placedNodes, component, placement, !polar, groupSizes);
 						RectangleBase bounds = this.GetBoundingBox(graph, component);
 						double dx = -(bounds.CenterX - position.XValue);
@@ -1586,14 +1586,14 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 						LayoutHelper.MoveSubgraph(graph, component.Nodes(), dx, dy);
 						this.arranger.SetConsiderNodeAlignment(ConsiderNodeAlignment);
 						this.arranger.SetMaximalDuration(this.maximalDuration == int.MaxValue ? int.MaxValue : this.maximalDuration - MathUtils.CurrentTimeMillis() + this.startTime);
-						this.arranger.PlaceComponent(graph, obstacleNodes, (IDataAccessor)innerEdgeMap, component, placement, (RouteResult)this.componentRoutes.Get(component), this.considerDirection);
+						this.arranger.PlaceComponent(graph, obstacleNodes, innerEdgeMap, component, placement, (RouteResult)this.componentRoutes.Get(component), this.considerDirection);
 						INodeCursor nodeCursor = component.Nodes();
 						while (nodeCursor.Ok)
 						{
 							placedNodes.SetBool(nodeCursor.Node, true);
 							nodeCursor.Next();
 						}
-						placedList.AddAll((ICollection)component);
+						placedList.AddAll(component);
 					}
 					Node parent = this.hierarchy.GetParent(component.FirstNode());
 					// After each placement the parent group is resized, and the change is passed
@@ -1783,7 +1783,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 						points.Add(new Point2D(-point.X, point.Y));
 						pointCursor.Next();
 					}
-					PointPath mirroredPath = new PointPath((IList)points);
+					PointPath mirroredPath = new PointPath(points);
 					graph.SetEdgeBends(edge, mirroredPath);
 					Point2D sourcePoint = graph.GetSourcePoint(edge);
 					Point2D mirroredSource = new Point2D(-sourcePoint.X, sourcePoint.Y);
@@ -1816,7 +1816,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 						points.Add(new Point2D(point.X, -point.Y));
 						pointCursor.Next();
 					}
-					PointPath mirroredPath = new PointPath((IList)points);
+					PointPath mirroredPath = new PointPath(points);
 					graph.SetEdgeBends(edge, mirroredPath);
 					Point2D sourcePoint = graph.GetSourcePoint(edge);
 					Point2D mirroredSource = new Point2D(sourcePoint.X, -sourcePoint.Y);
@@ -1964,7 +1964,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 							constraintGraph.CreateEdge(componentNode, ancestorStart);
 							if (partialGroupNodes.GetBool(firstNode) && this.groupComponents.Get(firstNode) != null)
 							{
-								pending.AddAll((ICollection)(DoublyLinkedList)this.groupComponents.Get(firstNode));
+								pending.AddAll((DoublyLinkedList)this.groupComponents.Get(firstNode));
 							}
 						}
 					}
@@ -2156,7 +2156,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 		private static NodeList FindNearestPlacedNodes(LayoutGraph graph, NodeList component, INodeMap placedNodes)
 		{
 			NodeList nearest = new NodeList();
-			NodeList[] layers = Bfs.ComputeLayers((Graph)graph, component);
+			NodeList[] layers = Bfs.ComputeLayers(graph, component);
 			// Layer 0 is the component itself. The first later BFS layer that contains any placed
 			// node gives the result.
 			for (int i = 1; i < layers.Length; i++)
@@ -2457,7 +2457,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 						if (placement != null && placement.Area != null)
 						{
 							double minY = placement.Area.originY + bounds.Height / 2d;
-							double maxY = placement.Area.originY + ((Dimension2D)placement.Area).HeightValue - bounds.Height / 2d;
+							double maxY = placement.Area.originY + placement.Area.HeightValue - bounds.Height / 2d;
 							if (minY > y)
 							{
 								y = minY;
@@ -2548,7 +2548,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 			}
 			else if (this.edgeRoutingStrategy == 3)
 			{
-				this.RouteOrganic(graph, (IDataAccessor)selection);
+				this.RouteOrganic(graph, selection);
 			}
 			graph.RemoveDataProvider(key);
 			if (previous != null)
@@ -2843,9 +2843,9 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 			INodeMap clusterIds = graph.CreateNodeMap();
 			// The clustering ids are sorted and renumbered to 0..k-1, so each cluster fills one
 			// array slot.
-			Clustering.PartitionGraphByCount(graph, clusterIds, false, 1, graph.NodeCount, (IDataAccessor)null);
+			Clustering.PartitionGraphByCount(graph, clusterIds, false, 1, graph.NodeCount, null);
 			Node[] nodeArray = nodes.ToNodeArray();
-			ArrayHelper.Sort((Array)nodeArray, SortHelper.CreateIntComparer(clusterIds));
+			ArrayHelper.Sort(nodeArray, SortHelper.CreateIntComparer(clusterIds));
 			int currentId = clusterIds.GetInt(nodeArray[0]);
 			int clusterIndex = 0;
 			for (int i = 0; i < nodeArray.Length; i++)
@@ -2906,7 +2906,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 			/// <summary>
 			/// The owner's LayoutPartialGraph runs as the core step inside the orientation stage.
 			/// </summary>
-			public PartialLayoutStage(PartialLayouter owner, PartialLayouter coreLayouter) : base((ILayoutStage)coreLayouter)
+			public PartialLayoutStage(PartialLayouter owner, PartialLayouter coreLayouter) : base(coreLayouter)
 			{
 				this.owner = owner;
 			}
@@ -3064,7 +3064,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 				this.queuedNodes = new NodeList();
 				priorities = MapFactory.CreateHashedNodeMap();
 				this.pendingConstraintNodes = orderedConstraintNodes;
-				orderedConstraintNodes.Sort((System.Collections.IComparer)new TopologicalOrderComparer(constraintGraph));
+				orderedConstraintNodes.Sort(new TopologicalOrderComparer(constraintGraph));
 			}
 
 			public virtual bool Empty

@@ -74,7 +74,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 				// patchCount is at least 1 because even a single leaf hands out one id, so this
 				// division cannot be by zero.
 				int nodesPerPatch = graph.N / patchCount;
-				ISet regions = SelectPatchNodes(graph, (IDataAccessor)patchIdMap);
+				ISet regions = SelectPatchNodes(graph, patchIdMap);
 				// Comparing nodesPerPatch with the region count makes the search prefer patch
 				// sizes where patches stay small relative to the free regions; a null result means
 				// no free region and is never chosen.
@@ -91,7 +91,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 			// The winning partitioning is recomputed because the search loop overwrote the patch
 			// map with its last, not its best, attempt.
 			int partitionCount = AssignPatchIds(graph, patchIdMap, bestMaxCount);
-			ISet freeRegions = SelectPatchNodes(graph, (IDataAccessor)patchIdMap);
+			ISet freeRegions = SelectPatchNodes(graph, patchIdMap);
 			INodeMap crossingNodes = graph.CreateNodeMap();
 			IEdgeMap crossingEdges = graph.CreateEdgeMap();
 			EdgeList longEdges = new EdgeList();
@@ -350,7 +350,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
                     nodeHasNeighbourInOtherPatch.SetBool(edgeI.Target, true);
                 }
             }
-            ISet result = SelectPatchNodes(graph, (IDataAccessor)nodeHasNeighbourInOtherPatch, avgNodeSize);
+            ISet result = SelectPatchNodes(graph, nodeHasNeighbourInOtherPatch, avgNodeSize);
             if (result == null) return null;
 
             double bestDim = avgNodeSize;
@@ -359,7 +359,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
             // try smaller cells
             for (double tDim = avgNodeSize / 2d; tDim > 10d; tDim /= 2d)
             {
-                result = SelectPatchNodes(graph, (IDataAccessor)nodeHasNeighbourInOtherPatch, tDim);
+                result = SelectPatchNodes(graph, nodeHasNeighbourInOtherPatch, tDim);
                 if (result != null && result.Count < bestCount)
                 {
                     bestCount = result.Count;
@@ -370,7 +370,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
             // try bigger cells
             for (double tDim = avgNodeSize * 2d; tDim < 1000d; tDim *= 2d)
             {
-                result = SelectPatchNodes(graph, (IDataAccessor)nodeHasNeighbourInOtherPatch, tDim);
+                result = SelectPatchNodes(graph, nodeHasNeighbourInOtherPatch, tDim);
                 if (result != null && result.Count < bestCount)
                 {
                     bestCount = result.Count;
@@ -379,7 +379,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
             }
             // The winning cell size is evaluated once more because the search loops kept only
             // counts, not the sets themselves.
-            return SelectPatchNodes(graph, (IDataAccessor)nodeHasNeighbourInOtherPatch, bestDim);
+            return SelectPatchNodes(graph, nodeHasNeighbourInOtherPatch, bestDim);
         }
 
 	    internal virtual ISet SelectPatchNodes(LayoutGraph graph, IDataAccessor excludedNodes, double tDim)
@@ -457,7 +457,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 	        }
 
 	        // merge horizontally adjacent rectangles
-	        RectangleBase.Double[] fits = (RectangleBase.Double[])((ICollection)insert).ToArray(new RectangleBase.Double[insert.Count]);
+	        RectangleBase.Double[] fits = (RectangleBase.Double[])(insert).ToArray(new RectangleBase.Double[insert.Count]);
 	        SortHelper.Sort(fits, new YThenXComparer());
 	        // After sorting by y then x, a rectangle is joined to its right neighbour only when
 	        // both share top and bottom edges; the merged rectangle keeps absorbing further neighbours in
@@ -478,7 +478,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 	        }
 
 	        // merge vertically adjacent rectangles
-	        RectangleBase.Double[] fits2 = (RectangleBase.Double[])((ICollection)insert).ToArray(new RectangleBase.Double[insert.Count]);
+	        RectangleBase.Double[] fits2 = (RectangleBase.Double[])(insert).ToArray(new RectangleBase.Double[insert.Count]);
 	        SortHelper.Sort(fits2, new XThenYComparer());
 	        bestFit = fits2[0];
 	        for (int i = 1; i < fits2.Length; i++)

@@ -192,7 +192,7 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 	 
 	private void CheckNodeSizes(LayoutGraph graph)
 	{
-		this.CheckNodeSizes((zaldaNia.jalsaTro.Algorithms.IDataProviderHost) graph, (ILayoutDataProvider) graph);
+		this.CheckNodeSizes(graph, graph);
 	}
 
 	private void CheckNodeSizes(zaldaNia.jalsaTro.Algorithms.IDataProviderHost graph, zaldaNia.jalsaTro.Layout.ILayoutDataProvider layout)
@@ -490,7 +490,7 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 		{
 			// Default: all four sides. A self-loop adds the eight near-corner candidates, each
 			// with a small extra cost of 0.1.
-			ienumerable = new ObjectList((zaldaNia.jalsaTro.Util.ICollection) defaultPortCandidates);
+			ienumerable = new ObjectList(defaultPortCandidates);
 			if (edge.SelfLoop)
 			{
 				zaldaNia.jalsaTro.Algorithms.Node loopNode = sourceToTarget ? edge.Source : edge.Target;
@@ -1976,7 +1976,7 @@ public class OrthogonalPatternEdgeRouter : zaldaNia.jalsaTro.Layout.CoreDelegati
 	private void SweepEvents(zaldaNia.jalsaTro.Util.IList events)
 	{
 		// Passing a null comparer makes the sort use SweepEvent.CompareTo.
-		zaldaNia.jalsaTro.Algorithms.Util.SortHelper.Sort(events, (System.Collections.IComparer) null);
+		zaldaNia.jalsaTro.Algorithms.Util.SortHelper.Sort(events, null);
 		zaldaNia.jalsaTro.Util.ISet openObstacles = new NodeSet();
 		int openEventCount = 0;
 		int openTotal = 0;

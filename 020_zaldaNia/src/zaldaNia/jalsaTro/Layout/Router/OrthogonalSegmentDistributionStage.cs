@@ -101,7 +101,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 		{
 			IList events = CreateEdgeSegments(graph);
 			events.AddAll(CreateNodeSideEvents(graph));
-			SortHelper.Sort(events, (System.Collections.IComparer) null);
+			SortHelper.Sort(events, null);
 			CollectConstraintsSweep(events, constraints);
 		}
 
@@ -109,7 +109,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 		{
 			IList events = CreateEdgeSegments(graph);
 			events.AddAll(CreateNodeSideEvents(graph));
-			SortHelper.Sort(events, (System.Collections.IComparer) null);
+			SortHelper.Sort(events, null);
 			DistributeSweep(events);
 		}
 
@@ -399,7 +399,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 					}
 				}
 			}
-			SortHelper.Sort(endpoints, (System.Collections.IComparer) null);
+			SortHelper.Sort(endpoints, null);
 			int open = 0;
 			double clusterStart = 0.0;
 			double clusterEnd = 0.0;
@@ -479,7 +479,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 					}
 				}
 			}
-			SortHelper.Sort(endpoints, (System.Collections.IComparer) null);
+			SortHelper.Sort(endpoints, null);
 			int open = 0;
 			IList cluster = new ObjectList();
 			IIterator endpointIterator = endpoints.GetIterator();
@@ -1672,8 +1672,8 @@ namespace zaldaNia.jalsaTro.Layout.Router
 					this.flexibleArray[j] = node2;
 				}
 				this.nodeComparer = new PositionComparer(this.sortComparer);
-				SortHelper.Sort((Array) this.fixedArray, this.nodeComparer);
-				SortHelper.Sort((Array) this.flexibleArray, this.nodeComparer);
+				SortHelper.Sort(this.fixedArray, this.nodeComparer);
+				SortHelper.Sort(this.flexibleArray, this.nodeComparer);
 				this.BuildProfiles();
 			}
 
@@ -1942,7 +1942,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 			{
 				// Entries are cloned, because InsertIntoProfile and ShiftAll mutate offsets and
 				// the originals must stay intact.
-				DoublyLinkedList copy = new DoublyLinkedList((ICollection) profile);
+				DoublyLinkedList copy = new DoublyLinkedList(profile);
 				LinkedNode cell = copy.FirstCell;
 				while (cell != null)
 				{

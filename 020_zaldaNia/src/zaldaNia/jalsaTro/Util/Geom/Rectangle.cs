@@ -130,7 +130,7 @@ namespace zaldaNia.jalsaTro.Util.Geom
 		/// <seealso cref="RectangleBase.Contains(RectangleBase)"/>
 		public virtual bool Contains(Rectangle r)
 		{
-			return base.Contains((RectangleBase) r);
+			return base.Contains(r);
 		}
 		
 		/// <summary>Computes the intersection of this <c>Rectangle</c> with the specified <c>Rectangle</c>.</summary>
@@ -153,7 +153,7 @@ namespace zaldaNia.jalsaTro.Util.Geom
 		/// <summary>Determines whether this <c>Rectangle</c> and the specified <c>Rectangle</c> intersect.</summary>
 		public virtual bool IntersectsRect(Rectangle r)
 		{
-			return base.IntersectsRect((RectangleBase) r);
+			return base.IntersectsRect(r);
 		}
 		
 		/// <summary>Computes the union of this <c>Rectangle</c> with the specified <c>Rectangle</c>.</summary>

@@ -302,7 +302,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                 while (nc.Ok) {
                     NodeList members = (NodeList)groupMembers.Get(nc.Node);
                     if (members != null) {
-                        componentMembers[c].AddAll((ICollection)members);
+                        componentMembers[c].AddAll(members);
                     }
                     nc.Next();
                 }
@@ -440,7 +440,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
             }
             // Existing skeleton edges are never reused for a constraint; a new parallel edge is
             // created instead, so the skeleton's length and weight stay as they are.
-            NodeSet skeletonEdges = new NodeSet((ICollection)layerEdges);
+            NodeSet skeletonEdges = new NodeSet(layerEdges);
             nc = edgeNodes.Nodes();
             while (nc.Ok) {
                 Node edgeNode = nc.Node;

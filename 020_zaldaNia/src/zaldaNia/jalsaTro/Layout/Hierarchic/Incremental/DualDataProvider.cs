@@ -20,17 +20,17 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
         private ValueAccessor accessor;
 
         public DualDataProvider(DoubleDataProvider map)
-            : this((IDataWriter)map, (IDataAccessor)map)
+            : this(map, map)
         {
         }
 
         public DualDataProvider(INodeMap map)
-            : this((IDataWriter)map, (IDataAccessor)map)
+            : this(map, map)
         {
         }
 
         public DualDataProvider(IEdgeMap map)
-            : this((IDataWriter)map, (IDataAccessor)map)
+            : this(map, map)
         {
         }
 

@@ -129,7 +129,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 		/// <c>ignoredNodes</c> map.
 		/// </summary>
 		internal virtual void ResetLayers(ILayerList layers) {
-			ResetLayers(layers, (INodeMap)null);
+			ResetLayers(layers, null);
 		}
 
 		internal virtual void ResetLayers(ILayerList layers, INodeMap ignoredNodes) {
@@ -231,7 +231,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 			IList topLevelNodes = new NodeList();
 			// The collector walks each node up to its top-level ancestor, so one top-level group
 			// shows up once for every node it holds.
-			this.VisitGroup((GroupBounds)this.layering, new AncestorPathCollector(this, topLevelNodes));
+			this.VisitGroup(this.layering, new AncestorPathCollector(this, topLevelNodes));
 			ISet added = new NodeSet();
 			IIterator cursor = topLevelNodes.GetIterator();
 			while(cursor.HasNext) {
@@ -507,7 +507,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 		private bool IsGroupUpperPreferred(NodeList nodes, int minLayer, int maxLayer) {
 			int inEdgeCount = 0;
 			int outEdgeCount = 0;
-			ISet set = new NodeSet((ICollection)nodes);
+			ISet set = new NodeSet(nodes);
 			for(INodeCursor cursor = nodes.Nodes(); cursor.Ok; cursor.Next()) {
 				int nodeLayer = nodeInfos.GetNodeData(cursor.Node).Layer;
 				for(IEdgeCursor inEdges = cursor.Node.CreateInEdgeCursor(); inEdges.Ok; inEdges.Next()) {
@@ -664,7 +664,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 				}
 				this.layering.ComputeNodeWeights(i, tmp, this.GetVarNodesData(), this.nodeInfos, true);
 				this.layering.SortLayer(i, true, this.GetVarNodesData());
-				((GroupBounds) this.layering).ReorderLayer(i, tmpList.FirstCell);
+				this.layering.ReorderLayer(i, tmpList.FirstCell);
 			}
 			this.ResetGroupLayers();
 		}
@@ -713,7 +713,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 				DoublyLinkedList currentLayer = layers[layerIndex];
 				this.layering.ComputeNodeWeights(layerIndex, nodeWeight, idp, this.nodeInfos, true);
 				this.layering.SortLayer(layerIndex, true, idp);
-				((GroupBounds) this.layering).ReorderLayer(layerIndex, currentLayer.FirstCell);
+				this.layering.ReorderLayer(layerIndex, currentLayer.FirstCell);
 				// Positions are refreshed after each layer so the next layer's weights see the new
 				// order.
 				this.StorePositions(currentLayer, nodePosition);
@@ -767,7 +767,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 			IDataAccessor idp = this.GetVarNodesData();
 			this.layering.ComputeNodeWeights(layerIndex, nodeWeight, idp, this.nodeInfos, topDown);
 			this.layering.SortLayer(layerIndex, topDown, idp);
-			((GroupBounds) this.layering).ReorderLayer(layerIndex, layer.FirstCell);
+			this.layering.ReorderLayer(layerIndex, layer.FirstCell);
 			this.StorePositions(layer, nodePosition);
 		}
 
@@ -1167,7 +1167,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 				INodeInfo dat = this.nodeInfos.GetNodeData(node);
 				if(dat.Type == NodeKind.SourceGroupNode || dat.Type == NodeKind.TargetGroupNode) {
 					((GroupedIncrementalLayerer.IEdgeCellHolder) dat).AddNode(null);
-					layering.AssignToGroup(node, (GroupBounds) layering);
+					layering.AssignToGroup(node, layering);
 				}
 			}
 			this.ResetLayers(layers);
@@ -1841,7 +1841,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 			this.layering.SyncLayers(layers, nodeInfos);
 			for(int i = 0; i < layers.Size(); i++) {
 				DoublyLinkedList list = layers.GetRow(i).List;
-				((GroupBounds) this.layering).ReorderLayer(i, list.FirstCell);
+				this.layering.ReorderLayer(i, list.FirstCell);
 				layers.GetRow(i).SetSameLayerEdges(list);
 			}
 		}
@@ -1918,7 +1918,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 				return;
 			}
 			for(int i = 0; i < layers.Size(); i++) {
-				((GroupBounds) this.layering).ApplyLayer(layers.GetRow(i), graph);
+				this.layering.ApplyLayer(layers.GetRow(i), graph);
 			}
 			Dimension2D portSize = this.GetNodePortSize();
 			if(portSize == null) {
@@ -2186,8 +2186,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 			int[] swimLaneMin, int[] swimLaneMax, System.Collections.IComparer freqQueueEntryHolderComparer,
 			int laneOffset) {
 			DoublyLinkedList layer = group.GetLayerItems(layerIndex);
-			ObjectList ringList = new ObjectList((ICollection)layer);
-			SortHelper.Sort((IList)ringList, freqQueueEntryHolderComparer);
+			ObjectList ringList = new ObjectList(layer);
+			SortHelper.Sort(ringList, freqQueueEntryHolderComparer);
 			for(int i = 0; i < ringList.Count; i++) {
 				object item = ringList.Get(i);
 				if(!(item is GroupBounds)) {

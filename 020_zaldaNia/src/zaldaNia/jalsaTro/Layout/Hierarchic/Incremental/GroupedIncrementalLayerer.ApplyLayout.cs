@@ -28,7 +28,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
       // Edges marked in connectingEdges are helper edges created above, so change collection can
       // tell them apart from real edges.
-      ChangeSet changes = CollectGroupChanges(graph, incrementalHints, groupLayering, (IDataAccessor) connectingEdges);
+      ChangeSet changes = CollectGroupChanges(graph, incrementalHints, groupLayering, connectingEdges);
       INodeMap virtualNodes = MapFactory.CreateHashedNodeMap();
 
       // The constraint layerer has to see the nodes of the change set, so they are unhidden and
@@ -65,7 +65,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
       }
 
       AssignRowIndices(graph, layers);
-      ProcessIncrementalNodes(incrementalLayerer, graph, layers, itemData, changes, (IDataWriter) layerIndices, virtualNodes);
+      ProcessIncrementalNodes(incrementalLayerer, graph, layers, itemData, changes, layerIndices, virtualNodes);
 
       // This undoes the edge substitution from above. It only runs under the same condition, so
       // the edge lists it uses are filled whenever it runs and empty otherwise.

@@ -22,7 +22,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			 */
 			public zaldaNia.jalsaTro.Algorithms.Node GetEdgeProxy(zaldaNia.jalsaTro.Algorithms.Edge edge, bool source)
 			{
-				return GetEdgeProxy(edge, source, (LaneKey)null);
+				return GetEdgeProxy(edge, source, null);
 			}
 
 			public zaldaNia.jalsaTro.Algorithms.Node GetEdgeProxy(zaldaNia.jalsaTro.Algorithms.Edge edge, bool source, LaneKey laneDescriptor)
@@ -252,7 +252,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
 			public zaldaNia.jalsaTro.Algorithms.Node CreateDummyNode(ILayer layer, zaldaNia.jalsaTro.Algorithms.Edge edge)
 			{
-				return CreateDummyNode(layer, edge, (LaneKey)null);
+				return CreateDummyNode(layer, edge, null);
 			}
 
 			public zaldaNia.jalsaTro.Algorithms.Node CreateDummyNode(ILayer layer, zaldaNia.jalsaTro.Algorithms.Edge edge, LaneKey laneDescriptor)
@@ -444,11 +444,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 						// predecessor, or before its successor when it was first.
 						if (prevOut != null)
 						{
-							this.graph.ChangeEdge(edge, edge.Source, prevOut, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After, dummy, (Edge) null, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After);
+							this.graph.ChangeEdge(edge, edge.Source, prevOut, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After, dummy, null, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After);
 						}
 						else
 						{
-							this.graph.ChangeEdge(edge, edge.Source, edge.NextOutEdge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.Before, dummy, (Edge) null, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After);
+							this.graph.ChangeEdge(edge, edge.Source, edge.NextOutEdge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.Before, dummy, null, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After);
 						}
 						this.ReconnectEdge(dummy, target, edge, false, false);
 					}
@@ -459,11 +459,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 						Edge prevIn = edge.PrevInEdge;
 						if (prevIn != null)
 						{
-							this.graph.ChangeEdge(edge, dummy, (Edge) null, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After, edge.Target, edge.PrevInEdge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After);
+							this.graph.ChangeEdge(edge, dummy, null, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After, edge.Target, edge.PrevInEdge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After);
 						}
 						else
 						{
-							this.graph.ChangeEdge(edge, dummy, (Edge) null, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After, edge.Target, edge.NextInEdge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.Before);
+							this.graph.ChangeEdge(edge, dummy, null, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After, edge.Target, edge.NextInEdge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.Before);
 						}
 						this.ReconnectEdge(source, dummy, edge, false, false);
 					}
@@ -475,11 +475,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					Edge prevOut = edge.PrevOutEdge;
 					if (prevOut != null)
 					{
-						this.graph.ChangeEdge(edge, edge.Source, prevOut, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After, dummy, (Edge) null, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After);
+						this.graph.ChangeEdge(edge, edge.Source, prevOut, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After, dummy, null, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After);
 					}
 					else
 					{
-						this.graph.ChangeEdge(edge, edge.Source, edge.NextOutEdge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.Before, dummy, (Edge) null, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After);
+						this.graph.ChangeEdge(edge, edge.Source, edge.NextOutEdge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.Before, dummy, null, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After);
 					}
 					this.ReconnectEdge(dummy, target, edge, false, false);
 				}
@@ -495,7 +495,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					{
 						dummy = this.CreateLaneDummyNode(layer, edge);
 						Edge connector = this.ReconnectEdge(edge.Source, dummy, edge, true, false);
-						this.graph.ChangeEdge(connector, connector.Source, edge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After, connector.Target, (Edge) null, zaldaNia.jalsaTro.Algorithms.RelativePlacement.Before);
+						this.graph.ChangeEdge(connector, connector.Source, edge, zaldaNia.jalsaTro.Algorithms.RelativePlacement.After, connector.Target, null, zaldaNia.jalsaTro.Algorithms.RelativePlacement.Before);
 						this.ReconnectEdge(dummy, edge.Target, edge, false, true);
 					} else
 					{
@@ -685,7 +685,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
 			public INodeInfo SetNodeInfo(zaldaNia.jalsaTro.Algorithms.Node proxyNode, zaldaNia.jalsaTro.Algorithms.Node realNode, zaldaNia.jalsaTro.Algorithms.Edge edge)
 			{
-				return this.SetNodeInfo(proxyNode, realNode, edge, (LaneKey)null);
+				return this.SetNodeInfo(proxyNode, realNode, edge, null);
 			}
 
 			public INodeInfo SetNodeInfo(zaldaNia.jalsaTro.Algorithms.Node proxyNode, zaldaNia.jalsaTro.Algorithms.Node realNode, zaldaNia.jalsaTro.Algorithms.Edge edge, LaneKey laneDescriptor)
@@ -697,7 +697,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
 			public INodeInfo CreateAuxNodeInfoDefault(zaldaNia.jalsaTro.Algorithms.Node proxyNode, zaldaNia.jalsaTro.Algorithms.Node realNode, zaldaNia.jalsaTro.Algorithms.Edge edge)
 			{
-				return this.CreateTargetNodeInfo(proxyNode, realNode, edge, (LaneKey)null);
+				return this.CreateTargetNodeInfo(proxyNode, realNode, edge, null);
 			}
 
 			public INodeInfo CreateTargetNodeInfo(zaldaNia.jalsaTro.Algorithms.Node proxyNode, zaldaNia.jalsaTro.Algorithms.Node realNode, zaldaNia.jalsaTro.Algorithms.Edge edge, LaneKey laneDescriptor)

@@ -409,11 +409,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					}
 					else if (this.auxiliaryData2 != null && this.auxiliaryData2.Get(edge) is HierarchicIncrementalSettings)
 					{
-						edgeData = new EdgePortState(edge, (HierarchicIncrementalSettings)this.auxiliaryData2.Get(edge), source ? pc : null, (zaldaNia.jalsaTro.Util.ICollection)null, source ? null : pc, (zaldaNia.jalsaTro.Util.ICollection)null);
+						edgeData = new EdgePortState(edge, (HierarchicIncrementalSettings)this.auxiliaryData2.Get(edge), source ? pc : null, null, source ? null : pc, null);
 					}
 					else
 					{
-						edgeData = new EdgePortState(edge, new HierarchicIncrementalSettings(), source ? pc : null, (zaldaNia.jalsaTro.Util.ICollection)null, source ? null : pc, (zaldaNia.jalsaTro.Util.ICollection)null);
+						edgeData = new EdgePortState(edge, new HierarchicIncrementalSettings(), source ? pc : null, null, source ? null : pc, null);
 					}
 				}
 				this.edgeMap.Set(edge, edgeData);

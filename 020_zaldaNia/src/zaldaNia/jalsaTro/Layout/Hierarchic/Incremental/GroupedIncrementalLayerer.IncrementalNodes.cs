@@ -645,7 +645,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 
 			public Node CreateProxy(ILayer layer, Node forNode, Edge sameLayer)
 			{
-				return CreateProxy(layer, forNode, sameLayer, (LaneKey) null);
+				return CreateProxy(layer, forNode, sameLayer, null);
 			}
 
 			public Node CreateProxy(ILayer layer, Node forNode, Edge sameLayer, LaneKey sld)

@@ -58,7 +58,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
             // The first leaf met on each layer becomes that layer's representative. Later leaves
             // on the same layer are tied to it, so one same-layer constraint links each leaf to
             // one fixed node.
-            int? layer = (int?)itemData.GetNodeData(node).Layer;
+            int? layer = itemData.GetNodeData(node).Layer;
             Node representative = (Node)layerToNode.Get(layer);
             if (representative != null)
             {

@@ -682,7 +682,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 
             ListSorter.Sort(candidateNodes, new NodeCandidateComparer(this, nodeItems));
             Node[] sortedCandidateNodes = new Node[candidateNodes.Count];
-            ((ICollection)candidateNodes).ToArray(sortedCandidateNodes);
+            candidateNodes.ToArray(sortedCandidateNodes);
             Node[] edgeNodes = new Node[edges.Length];
             // Usage is indexed by node index. It is sized after all candidate nodes exist and
             // before the edge nodes are created, so only candidate nodes are ever counted.

@@ -2079,7 +2079,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				nodeBuffer[position] = (zaldaNia.jalsaTro.Algorithms.Node) cell.Info;
 				position++;
 			}
-			zaldaNia.jalsaTro.Algorithms.Util.SortHelper.Sort((System.Array) nodeBuffer, 0, layer.Count, comparer);
+			zaldaNia.jalsaTro.Algorithms.Util.SortHelper.Sort(nodeBuffer, 0, layer.Count, comparer);
 			position = 0;
 			for (zaldaNia.jalsaTro.Algorithms.LinkedNode cell = layer.FirstCell; cell != null; cell = cell.Previous())
 			{

@@ -370,8 +370,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			{
 				ILayer layer = layers.GetRow(i);
 				double height = GetLayerMinimumHeight(graph, layoutDataProvider, layer);
-				height = Math.Max(height, this.GetMaxNodeHeight(graph, (DoublyLinkedList) layer.List));
-				this.PlaceLayer(graph, layoutDataProvider, i, (DoublyLinkedList) layer.List, height, y);
+				height = Math.Max(height, this.GetMaxNodeHeight(graph, layer.List));
+				this.PlaceLayer(graph, layoutDataProvider, i, layer.List, height, y);
 				y += height;
 			}
 		}
@@ -471,7 +471,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 			for (int i = 0; i < layers.Size(); i++)
 			{
 				ILayer layer = layers.GetRow(i);
-				layerHeights[i] = Math.Max(GetLayerMinimumHeight(graph, layoutDataProvider, layer), this.GetMaxNodeHeight(graph, (DoublyLinkedList) layer.List));
+				layerHeights[i] = Math.Max(GetLayerMinimumHeight(graph, layoutDataProvider, layer), this.GetMaxNodeHeight(graph, layer.List));
 				if (layer.Type != LayerItemType.Normal)
 				{
 					continue;
@@ -545,11 +545,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				ILayer layer = layers.GetRow(i);
 				if (anchors[i] == null)
 				{
-					this.PlaceLayer(graph, layoutDataProvider, i, (DoublyLinkedList) layer.List, layerHeights[i], layerY[i]);
+					this.PlaceLayer(graph, layoutDataProvider, i, layer.List, layerHeights[i], layerY[i]);
 				}
 				else
 				{
-					this.PlaceLayerWithAnchor(graph, layoutDataProvider, i, anchors[i], (DoublyLinkedList) layer.List, layerHeights[i], layerY[i]);
+					this.PlaceLayerWithAnchor(graph, layoutDataProvider, i, anchors[i], layer.List, layerHeights[i], layerY[i]);
 				}
 			}
 		}
@@ -2447,7 +2447,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 					return;
 				}
 				groups.Add(currentGroup);
-				this.ShiftSegments((EdgeEndPoint[]) shifted.ToArray((Array) new EdgeEndPoint[shifted.Count]), groups, graph, true, spacingOffset, false);
+				this.ShiftSegments((EdgeEndPoint[]) shifted.ToArray(new EdgeEndPoint[shifted.Count]), groups, graph, true, spacingOffset, false);
 				return;
 			}
 			DoublyLinkedList inEndPoints = this.CollectInEndPoints(node, layoutDataProvider, graph);
@@ -2483,7 +2483,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				return;
 			}
 			inGroups.Add(currentInGroup);
-			this.ShiftSegments((EdgeEndPoint[]) inShifted.ToArray((Array) new EdgeEndPoint[inShifted.Count]), inGroups, graph, false, spacingOffset, false);
+			this.ShiftSegments((EdgeEndPoint[]) inShifted.ToArray(new EdgeEndPoint[inShifted.Count]), inGroups, graph, false, spacingOffset, false);
 		}
 
 		private static bool CanShift(EdgeEndPoint endPoint, LayoutGraph graph, bool atStart)
@@ -2772,7 +2772,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				nodeToSegment.Set(segment.ProxyNode, segment);
 				cursor.Next();
 			}
-			DoublyLinkedList sortedSegments = new DoublyLinkedList((zaldaNia.jalsaTro.Util.ICollection) segments);
+			DoublyLinkedList sortedSegments = new DoublyLinkedList(segments);
 			sortedSegments.Sort(new ChainSegmentEndComparer());
 			ICursor outer = segments.Cursor();
 			while (outer.Ok)

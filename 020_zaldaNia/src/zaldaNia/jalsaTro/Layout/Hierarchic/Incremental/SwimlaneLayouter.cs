@@ -365,7 +365,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
       }
       // Lanes are numbered in creation order, so the columns must be sorted first. Otherwise the
       // lane index would not follow the column order.
-      Algo.Util.SortHelper.Sort((Util.IList) columns, (IComparer) null);
+      Algo.Util.SortHelper.Sort(columns, null);
       Util.IIterator it = columns.GetIterator();
       while (it.HasNext) {
         Algo.DoublyLinkedList skippedColumns = new Algo.DoublyLinkedList();
@@ -636,12 +636,12 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
       private readonly Util.ICollection laneView;
       internal SwimlaneFactory() {
         lanes = new ObjectList();
-        laneView = (Util.ICollection) lanes;
+        laneView = lanes;
       }
       internal LaneKey CreateLane(IncrementalNodeInfo column) {
         int index = lanes.Count;
         // Lanes are fixed in creation order; the lane index follows the sorted column order.
-        LaneKey lane = new LaneKey((IComparable) index);
+        LaneKey lane = new LaneKey(index);
         lane.SetComputedLaneIndex(index);
         lane.IndexFixed = true;
         lane.MinimumLaneWidth = column.MinimumWidth;

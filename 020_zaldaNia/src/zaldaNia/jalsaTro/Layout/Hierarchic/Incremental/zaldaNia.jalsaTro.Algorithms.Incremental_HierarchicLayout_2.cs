@@ -50,7 +50,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
       IEdgeMap labelLayoutMap = null;
       if (edgeLabelLayouts != null) {
         labelLayoutMap = graph.CreateEdgeMap();
-        labelLayoutWrapper = new DataProviderWrapper((IDataAccessor)labelLayoutMap, (Graph)graph, LabelLayoutKeys.EdgeLabelLayoutDpKey);
+        labelLayoutWrapper = new DataProviderWrapper(labelLayoutMap, graph, LabelLayoutKeys.EdgeLabelLayoutDpKey);
       }
       EdgeDummyNodeFactory itemFactory = new EdgeDummyNodeFactory(graph, layers, itemData, reversalStrategy, nodeMap, edgeMap, LookupNodeLayoutDescriptor(graph), LookupEdgeLayoutDescriptor(graph), nodeDescriptors, incrementalHints, labelLayoutMap, labelLayoutWrapper);
       IIncrementalLayerer defaultLayerer = CreateDefaultItemFactory();
@@ -80,7 +80,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
       EdgeLabelOrientationPlacer labelOrientationPlacer = new EdgeLabelOrientationPlacer();
       labelOrientationPlacer.SaveEdgeDescriptors(graph);
       SwimLaneDistanceHelper orientationHelper = CreateOrientationLayouter(labelOrientationPlacer);
-      SwimLaneDistanceHelper.Register(orientationHelper, (Graph)graph);
+      SwimLaneDistanceHelper.Register(orientationHelper, graph);
       LayerSequenceCalculator sequenceCalculator = CreateLayerSequenceCalculator();
       edgeDuplicator.SetSequenceCalculator(sequenceCalculator);
       itemFactory.SetLabelHandler(groupedSameLayerSupport);
@@ -245,22 +245,22 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
         groupManager.ApplyPortConstraints(layers, itemFactory);
         groupManager.CollectProxyEdges(graph, itemData);
         if (backloopRoutingEnabled) {
-          global::BackloopRoutingSupport.Apply(graph, layers, itemData, (ILayeredItemFactory)itemFactory, layoutOrientation, mirrorMask);
+          global::BackloopRoutingSupport.Apply(graph, layers, itemData, itemFactory, layoutOrientation, mirrorMask);
         }
         if (automaticEdgeGroupingEnabled) {
-          edgeGroupingSupport.Apply(graph, layers, itemData, (ILayeredItemFactory)itemFactory);
+          edgeGroupingSupport.Apply(graph, layers, itemData, itemFactory);
         }
         reversalStrategy.Prepare(graph, itemData);
-        edgeDuplicator.DuplicateEdges(graph, layers, itemData, (ILayeredItemFactory)itemFactory, labelLayoutMap, labelLayoutWrapper);
+        edgeDuplicator.DuplicateEdges(graph, layers, itemData, itemFactory, labelLayoutMap, labelLayoutWrapper);
         groupManager.ApplyLayerChanges(layers);
-        ApplyPortConstraints(portConstraintOptimizer, graph, layers, itemData, (ILayeredItemFactory)itemFactory);
+        ApplyPortConstraints(portConstraintOptimizer, graph, layers, itemData, itemFactory);
         groupManager.ResetLayers(layers);
         groupedSameLayerSupport.AfterLayering(graph, layers, itemData, itemFactory);
         groupManager.PurgeGroupLayers(layers);
         groupManager.RefreshGroupLayers(layers);
         groupManager.ResetLayers(layers);
         sameLayerEdgeHandler.Prepare(graph);
-        groupEdgeRouter.Prepare(graph, layers, itemData, (ILayeredItemFactory)itemFactory);
+        groupEdgeRouter.Prepare(graph, layers, itemData, itemFactory);
         groupManager.ApplyNodeData(layers);
         groupManager.ApplyLayerEdges(layers);
         groupManager.ApplyItemFactory(layers, itemFactory);
@@ -300,7 +300,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
           if (changes != null) {
             groupManager.SetVarNodesData(incrementalNodes);
             groupManager.FinalizeLayers();
-            ApplyCollectedChanges(changes, (IDataWriter)incrementalNodes, graph, layers, itemData);
+            ApplyCollectedChanges(changes, incrementalNodes, graph, layers, itemData);
             groupManager.ResetLayers(layers);
             groupManager.ApplyLayerEdges(layers);
             groupManager.ComputeLayerPositions(layers);
@@ -316,10 +316,10 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
           SetSequencerDuration(defaultSequencer, defaultSequencerDuration);
           defaultSequencer.AssignLayerCoordinates(graph, layers, itemData, itemFactory);
           groupManager.RemoveBendNodes(layers);
-          insertedSameLayerEdges = sameLayerEdgeHandler.InsertSameLayerEdges(graph, layers, itemData, (ILayeredItemFactory)itemFactory);
-          RunPortConstraintStage(portConstraintOptimizer, graph, layers, itemData, (ILayeredItemFactory)itemFactory);
+          insertedSameLayerEdges = sameLayerEdgeHandler.InsertSameLayerEdges(graph, layers, itemData, itemFactory);
+          RunPortConstraintStage(portConstraintOptimizer, graph, layers, itemData, itemFactory);
         }
-        zaldaNia.jalsaTro.Util.IList routingState = orientationHelper.Prepare(graph, layers, itemData, (ILayeredItemFactory)itemFactory);
+        zaldaNia.jalsaTro.Util.IList routingState = orientationHelper.Prepare(graph, layers, itemData, itemFactory);
         groupManager.InsertLabelsIntoLayers(layers, itemFactory);
         groupManager.SyncLayerCells(layers);
         sequenceCalculator.Update(graph, layers, itemData);
@@ -328,9 +328,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
         }
         // Same-layer edges are always taken out here. They are put back only if sequencing had
         // inserted any, so their count decides whether to restore them.
-        sameLayerEdgeHandler.RemoveSameLayerEdges(graph, layers, itemData, (ILayeredItemFactory)itemFactory);
+        sameLayerEdgeHandler.RemoveSameLayerEdges(graph, layers, itemData, itemFactory);
         if (insertedSameLayerEdges > 0) {
-          sameLayerEdgeHandler.InsertSameLayerEdges(graph, layers, itemData, (ILayeredItemFactory)itemFactory);
+          sameLayerEdgeHandler.InsertSameLayerEdges(graph, layers, itemData, itemFactory);
         }
         groupManager.CleanUpSameLayerEdges(layers);
         // Sequence numbers and constraints are refreshed again because removing and inserting
@@ -387,7 +387,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
         groupedSameLayerSupport.BeforeEdgeRouting(graph, layers, itemData, itemFactory);
         sameLayerEdgeHandler.Restore(graph);
         groupedSameLayerSupport.AfterEdgeRouting(graph, layers, itemData, itemFactory);
-        orientationHelper.Apply(graph, layers, itemData, (ILayeredItemFactory)itemFactory, routingState);
+        orientationHelper.Apply(graph, layers, itemData, itemFactory, routingState);
         groupManager.ApplyEdgeBindings();
         groupEdgeRouter.Finish(graph, itemData);
         groupManager.RerouteProxyEdges(graph);
@@ -420,7 +420,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
         if (edgeDuplicator != null) {
           edgeDuplicator.Release(graph);
         }
-        SwimLaneDistanceHelper.Unregister((Graph)graph);
+        SwimLaneDistanceHelper.Unregister(graph);
         // The wrapper is refreshed before its backing map is disposed, so the label layouts it
         // held are written back first.
         if (labelLayoutWrapper != null) {
@@ -482,7 +482,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
         }
         Node[] nodes = graph.GetNodeArray();
         LayerOrderComparer comparer = new LayerOrderComparer(partitionCells, layerIndices, averageRows);
-        SortHelper.Sort((Array)nodes, (System.Collections.IComparer)comparer);
+        SortHelper.Sort(nodes, comparer);
         int layerIndex = 0;
         ILayer currentLayer = layers.Insert(LayerItemType.Normal, layerIndex);
         for (int i = 0; i < nodes.Length; i++) {

@@ -1189,7 +1189,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 
         if (!failed)
         {
-          reroutedEdges.AddAll( (ICollection) bundle );
+          reroutedEdges.AddAll( bundle );
         }
         else
         {
@@ -1234,7 +1234,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
         }
         graph.AddDataProvider( key, edgesWithoutRoute );
         ChannelEdgeRouter channelEdgeRouter = new ChannelEdgeRouter();
-        NodeSet affectedEdges = new NodeSet( (ICollection) edges );
+        NodeSet affectedEdges = new NodeSet( edges );
         // Only the edges without a route are handed to the channel router. The filter key is
         // removed right afterwards.
         graph.AddDataProvider( ChannelEdgeRouter.AffectedEdgesDpKey, new AffectedEdgeFilter( affectedEdges ) );

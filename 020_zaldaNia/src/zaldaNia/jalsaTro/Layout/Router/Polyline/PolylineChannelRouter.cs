@@ -879,8 +879,8 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline {
 			
 			// Horizontal and vertical segments are built into separate channels and then joined
 			// into one list, horizontal first.
-			DoublyLinkedList horizontalChannels = BuildChannels((IList) horizontal);
-			DoublyLinkedList verticalChannels = BuildChannels((IList) vertical);
+			DoublyLinkedList horizontalChannels = BuildChannels(horizontal);
+			DoublyLinkedList verticalChannels = BuildChannels(vertical);
 			
 			DoublyLinkedList channels = horizontalChannels;
 			channels.AppendAll(verticalChannels);

@@ -371,7 +371,7 @@ using LineSegment = zaldaNia.jalsaTro.Algorithms.Geometry.LineSegment;
 			}
 
 			// join the groups of points that lie almost on the same location
-			DoublyLinkedList listCell = new DoublyLinkedList((ICollection) segmentInfoList.GetKeys());
+			DoublyLinkedList listCell = new DoublyLinkedList(segmentInfoList.GetKeys());
 			// Sorting with the tolerance comparer places nearly equal points next to each other,
 			// so comparing each point with its predecessor is enough. For example, (10, 20) and
 			// (10.0000005, 20) end up adjacent and are merged.

@@ -291,7 +291,7 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 				// info, which keeps segment numbering continuous along the path.
 				entranceInfo.EnterSegmentNo = segmentNo;
 				DoublyLinkedList cellSegmentInfos = entranceInfo.CellSegmentInfos;
-				result.AddAll((ICollection)cellSegmentInfos);
+				result.AddAll(cellSegmentInfos);
 				segmentNo = entranceInfo.ExitSegmentNo;
 			}
 			return result;
