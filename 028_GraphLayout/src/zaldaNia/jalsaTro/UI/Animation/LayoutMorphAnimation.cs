@@ -105,7 +105,7 @@ namespace zaldaNia.jalsaTro.UI.Animation
 				int index = 0;
 				foreach (zaldaNia.jalsaTro.UI.Model.ILabel label in node.Labels)
 				{
-					nodeLabelsMap[label] = (ILabelModelParameter)((ILabelLayout)labelLayouts[index]).UserData;
+					nodeLabelsMap[label] = (ILabelModelParameter)labelLayouts[index].UserData;
 					index++;
 				}
 			}
@@ -119,7 +119,7 @@ namespace zaldaNia.jalsaTro.UI.Animation
 				{
 					// Same positional pairing as for node labels. The array must be at least as
 					// long as edge.Labels.
-					edgeLabelsMap[label] = (ILabelModelParameter)((ILabelLayout)labelLayouts[index]).UserData;
+					edgeLabelsMap[label] = (ILabelModelParameter)labelLayouts[index].UserData;
 					index++;
 				}
 			}

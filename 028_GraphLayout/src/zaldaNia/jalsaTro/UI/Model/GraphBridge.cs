@@ -672,7 +672,7 @@ namespace zaldaNia.jalsaTro.UI.Model
 				get
 				{
 					// A key of the wrong type reads as null instead of throwing.
-					return (key is T1) ? (object)this.map[(T1)key] : null;
+					return (key is T1) ? this.map[(T1)key] : null;
 				}
 				set
 				{

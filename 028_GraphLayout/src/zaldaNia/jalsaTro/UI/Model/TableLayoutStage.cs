@@ -784,7 +784,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
                     var width = 0d;
                     if(index == lastIndex) {
                         var rectangle = (IRectangle)nodeLayout;
-                        var remaining = ((ISize)rectangle).Width - usedWidth;
+                        var remaining = rectangle.Width - usedWidth;
                         width = remaining;
                     } else {
                         width = gridColumn.ComputedWidth;
@@ -860,7 +860,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
                     double height;
                     if(index == lastIndex) {
                         var rectangle = (IRectangle)nodeLayout;
-                        var remaining = ((ISize)rectangle).Height - usedHeight;
+                        var remaining = rectangle.Height - usedHeight;
                         height = remaining;
                     } else {
                         height = gridRow.ComputedHeight;

@@ -36,7 +36,7 @@ namespace zaldaNia.jalsaTro.Util.Geom
 		{
 			// The casts pick the RectangleBase members, so the values match the RectangleBase
 			// overload exactly.
-			return new RectD(((RectangleBase)rect).X, ((RectangleBase)rect).Y, ((RectangleBase)rect).Width, ((RectangleBase)rect).Height);
+			return new RectD(rect.X, rect.Y, rect.Width, rect.Height);
 		}
 
 		/// <summary>
@@ -48,7 +48,7 @@ namespace zaldaNia.jalsaTro.Util.Geom
 		{
 			// Width and height are read through YDimension, while X and Y come from the rectangle
 			// itself.
-			return new RectD(rect.X, rect.Y, ((YDimension)rect).Width, ((YDimension)rect).Height);
+			return new RectD(rect.X, rect.Y, rect.Width, rect.Height);
 		}
 
 		/// <summary>
@@ -136,7 +136,7 @@ namespace zaldaNia.jalsaTro.Util.Geom
 			// The anchor, the size and the up vector are copied unchanged. The up vector is not
 			// normalised here, so both sides describe the same rotation only if the values already
 			// agree.
-			return new YOrientedRectangle(rect.AnchorX, rect.AnchorY, ((Canvas.Geometry.ISize)rect).Width, ((Canvas.Geometry.ISize)rect).Height, rect.UpX, rect.UpY);
+			return new YOrientedRectangle(rect.AnchorX, rect.AnchorY, rect.Width, rect.Height, rect.UpX, rect.UpY);
 		}
 
 		/// <summary>
