@@ -41,12 +41,12 @@ namespace zaldaNia.jalsaTro.Algorithms {
     public static int Simple(Graph g, INodeMap rank, IEdgeMap minLength, long maximalDuration)
     {
         SimpleRanker a = new SimpleRanker();
-        int[] array = new int[g.NodeCount];
+        int[] ranks = new int[g.NodeCount];
         
         for (INodeCursor nc = g.CreateNodeCursor(); nc.Ok; nc.Next())
         {
             Node n = nc.Node;
-            array[n.Index] = rank.GetInt(n);
+            ranks[n.Index] = rank.GetInt(n);
         }
 
         int[] lengths = new int[g.EdgeCount];
@@ -56,12 +56,12 @@ namespace zaldaNia.jalsaTro.Algorithms {
             lengths[e.Index] = minLength.GetInt(e);
         }
 
-        int result = a.Rank(g, array, lengths, maximalDuration);
+        int result = a.Rank(g, ranks, lengths, maximalDuration);
 
         for (INodeCursor nc = g.CreateNodeCursor(); nc.Ok; nc.Next())
         {
             Node n = nc.Node;
-            rank.SetInt(n, array[n.Index]);
+            rank.SetInt(n, ranks[n.Index]);
         }
 
         return result;

@@ -37,13 +37,13 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
       // Returns null when n is zero or negative or exceeds the range size, rather than throwing.
       if (rangeSize >= n && n > 0)
       {
-        int[] array = new int[rangeSize];
+        int[] pool = new int[rangeSize];
         result = new int[n];
         int nextValue = min;
         int i;
         for (i = 0; i < rangeSize; i++)
         {
-          array[i] = nextValue;
+          pool[i] = nextValue;
           nextValue++;
         }
         i = 0;
@@ -51,12 +51,12 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
         while (i < n)
         {
           int pick = NextInt(last + 1);
-          result[i] = array[pick];
+          result[i] = pool[pick];
           if (pick < last)
           {
             // Partial Fisher-Yates: the picked slot is filled from the shrinking tail so no value
             // repeats.
-            array[pick] = array[last];
+            pool[pick] = pool[last];
           }
           i++;
           last--;
@@ -70,25 +70,25 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
       if (trueCount > n)
         throw new System.Exception("YRandom.getBoolArray( " + n + ", " + trueCount + " )");
       // Null from sampling (trueCount of zero) leaves every entry false.
-      int[] array = SampleWithoutReplacement(trueCount, 0, n);
-      bool[] array2 = new bool[n];
-      if (array != null)
+      int[] trueIndices = SampleWithoutReplacement(trueCount, 0, n);
+      bool[] flags = new bool[n];
+      if (trueIndices != null)
       {
-        for (int i = 0; i < array.Length; i++)
-          array2[array[i]] = true;
+        for (int i = 0; i < trueIndices.Length; i++)
+          flags[trueIndices[i]] = true;
       }
-      return array2;
+      return flags;
     }
 
     public virtual int[] DistributeBalls(int bucketCount, int ballCount)
     {
-      int[] array = new int[bucketCount];
+      int[] buckets = new int[bucketCount];
       for (int i = 0; i < ballCount; i++)
       {
-        int bucket = NextInt(array.Length);
-        array[bucket]++;
+        int bucket = NextInt(buckets.Length);
+        buckets[bucket]++;
       }
-      return array;
+      return buckets;
     }
 
     public virtual double NextDoubleInRange(double minValue, double maxValue)

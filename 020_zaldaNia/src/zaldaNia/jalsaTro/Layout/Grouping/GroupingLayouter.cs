@@ -214,18 +214,18 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
         /// </summary>
         public override bool CanLayout(LayoutGraph graph)
         {
-            bool flag = true;
+            bool canLayout = true;
             if (CoreLayouter != null)
             {
                 HideEmptyGroups(graph);
                 RemoveGroupingKeys(graph);
                 // Not guarded by try/finally: an exception here leaves groups hidden and grouping
                 // providers removed.
-                flag = CoreLayouter.CanLayout(graph);
+                canLayout = CoreLayouter.CanLayout(graph);
                 RestoreGroupingKeys(graph);
                 RestoreHiddenGroups();
             }
-            return flag;
+            return canLayout;
         }
 
         public override void PerformLayout(LayoutGraph graph)

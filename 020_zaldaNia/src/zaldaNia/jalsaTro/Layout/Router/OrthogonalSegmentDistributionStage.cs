@@ -687,7 +687,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 		private void RecordConstraints(IList segments, sbyte[] constraints)
 		{
 			SegmentCompactor compactor = new SegmentCompactor();
-			SegmentCompactor.CompactionNode[] array = new SegmentCompactor.CompactionNode[segments.Count];
+			SegmentCompactor.CompactionNode[] nodes = new SegmentCompactor.CompactionNode[segments.Count];
 			int count = 0;
 			IIterator iterator = segments.GetIterator();
 			while (iterator.HasNext)
@@ -696,17 +696,17 @@ namespace zaldaNia.jalsaTro.Layout.Router
 				LineSegment a = segment.GetLineSegment();
 				// Registration uses a fixed spacing of 10 and no grid, because only the relative
 				// order is needed here.
-				array[count] = compactor.RegisterSegment(segment, 0.0, 10.0, a.FirstEndPoint.Y, segment.IsOrderedWithNeighbors(), a.SecondEndPoint.Y, segment.IsOrderedAfterNeighbors());
+				nodes[count] = compactor.RegisterSegment(segment, 0.0, 10.0, a.FirstEndPoint.Y, segment.IsOrderedWithNeighbors(), a.SecondEndPoint.Y, segment.IsOrderedAfterNeighbors());
 				count++;
 			}
 			System.Collections.IComparer comparer = new SegmentCompactor.PositionComparer(null);
 			int edgeCount = layoutGraph.E;
-			for (int firstIndex = 0; firstIndex < array.Length; firstIndex++)
+			for (int firstIndex = 0; firstIndex < nodes.Length; firstIndex++)
 			{
-				SegmentCompactor.CompactionNode first = array[firstIndex];
-				for (int i = firstIndex + 1; i < array.Length; i++)
+				SegmentCompactor.CompactionNode first = nodes[firstIndex];
+				for (int i = firstIndex + 1; i < nodes.Length; i++)
 				{
-					SegmentCompactor.CompactionNode second = array[i];
+					SegmentCompactor.CompactionNode second = nodes[i];
 					// Segments of the same edge produce no constraint against each other.
 					int index = ((EdgeSegment) first.GetKey()).edge.Index;
 					int index2 = ((EdgeSegment) second.GetKey()).edge.Index;

@@ -594,21 +594,21 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 			if(this.groupBorderCache.ContainsKey(groupNode)) {
 				return;
 			}
-			LaneKey[] array = new LaneKey[2];
+			LaneKey[] borderLanes = new LaneKey[2];
 			INodeCursor nodes = this.GetChildren(groupNode).Nodes();
 			while(nodes.Ok) {
 				Node node = nodes.Node;
 				if(this.IsGroupNode(node)) {
 					this.ComputeGroupBorderData(node);
-					LaneKey[] childArray = (LaneKey[])this.groupBorderCache.Get(node);
-					if(childArray[0] != null) {
-						if(array[0] == null || array[0].ComputedLaneIndex > childArray[0].ComputedLaneIndex) {
-							array[0] = childArray[0];
+					LaneKey[] childBorderLanes = (LaneKey[])this.groupBorderCache.Get(node);
+					if(childBorderLanes[0] != null) {
+						if(borderLanes[0] == null || borderLanes[0].ComputedLaneIndex > childBorderLanes[0].ComputedLaneIndex) {
+							borderLanes[0] = childBorderLanes[0];
 						}
 					}
-					if(childArray[1] != null) {
-						if(array[1] == null || array[1].ComputedLaneIndex < childArray[1].ComputedLaneIndex) {
-							array[1] = childArray[1];
+					if(childBorderLanes[1] != null) {
+						if(borderLanes[1] == null || borderLanes[1].ComputedLaneIndex < childBorderLanes[1].ComputedLaneIndex) {
+							borderLanes[1] = childBorderLanes[1];
 						}
 					}
 				} else {
@@ -622,17 +622,17 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 						}
 					}
 					if(dat != null) {
-						if(array[0] == null || array[0].ComputedLaneIndex > dat.ComputedLaneIndex) {
-							array[0] = dat;
+						if(borderLanes[0] == null || borderLanes[0].ComputedLaneIndex > dat.ComputedLaneIndex) {
+							borderLanes[0] = dat;
 						}
-						if(array[1] == null || array[1].ComputedLaneIndex < dat.ComputedLaneIndex) {
-							array[1] = dat;
+						if(borderLanes[1] == null || borderLanes[1].ComputedLaneIndex < dat.ComputedLaneIndex) {
+							borderLanes[1] = dat;
 						}
 					}
 				}
 				nodes.Next();
 			}
-			this.groupBorderCache.Put(groupNode, array);
+			this.groupBorderCache.Put(groupNode, borderLanes);
 		}
 
 		/// <summary>

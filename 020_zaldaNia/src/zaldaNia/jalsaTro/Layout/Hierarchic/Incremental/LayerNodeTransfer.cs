@@ -116,12 +116,12 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 		private void setRefLayerIndex(ILayerList srcLayers, ILayerList targetLayers, int offset, bool keepOrder)
 		{
 			// fill in necessary layers, for shifting
-			int num = 0;
+			int index = 0;
 			while (offset < 0)
 			{
 				// The type is taken from the source layer that will later land at this index.
-				targetLayers.Insert(srcLayers.GetRow(num).Type, num);
-				num++;
+				targetLayers.Insert(srcLayers.GetRow(index).Type, index);
+				index++;
 				offset++;
 			}
 			for (int i = 0; i < srcLayers.Size(); i++)

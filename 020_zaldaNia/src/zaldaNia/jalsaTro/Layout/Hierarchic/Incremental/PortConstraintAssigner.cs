@@ -1264,18 +1264,18 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                 Edge edge1 = (Edge)o1;
                 IEdgeData info1 = this.ldp.GetEdgeData(edge1);
                 PortConstraint pc1 = edge1.Source.Equals(this.node) ? info1.Spc : info1.Tpc;
-                bool result1 = IsPredefinedConstraint(pc1);
+                bool predefined1 = IsPredefinedConstraint(pc1);
 
                 Edge edge2 = (Edge)o2;
                 IEdgeData info2 = this.ldp.GetEdgeData(edge2);
                 PortConstraint pc2 = edge2.Source.Equals(this.node) ? info2.Spc : info2.Tpc;
-                bool result2 = IsPredefinedConstraint(pc2);
+                bool predefined2 = IsPredefinedConstraint(pc2);
 
                 // Only the presence of a predefined constraint is compared, so edges stay
                 // unordered within each group.
-                if (result1 == result2) {
+                if (predefined1 == predefined2) {
                     return 0;
-                } else if (result1) {
+                } else if (predefined1) {
                     return -1;
                 }
                 return 1;
