@@ -399,12 +399,12 @@ namespace zaldaNia.jalsaTro.UI.Model {
 		{
 			var e = edge as IEdge;
 			if( e != null ) {
-				IEdgeLabelLayout[] array = edgeLabelArrayMap[ e ];
-				if( array == null ) {
-					array = CreateLabelDataArray( e );
-					edgeLabelArrayMap[ e ] = array;
+				IEdgeLabelLayout[] labelLayouts = edgeLabelArrayMap[ e ];
+				if( labelLayouts == null ) {
+					labelLayouts = CreateLabelDataArray( e );
+					edgeLabelArrayMap[ e ] = labelLayouts;
 				}
-				return array;
+				return labelLayouts;
 			}
 			throw new ArgumentException("edge is not an edge in this graph");
 		}
