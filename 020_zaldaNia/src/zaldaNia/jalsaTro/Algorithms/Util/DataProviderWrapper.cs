@@ -75,8 +75,8 @@ namespace zaldaNia.jalsaTro.Algorithms.Util
     }
     public virtual object Get(object dataHolder)
     {
-      object obj = wrappingProvider.Get(dataHolder);
-      return obj != null || wrappedProvider == null ? obj : wrappedProvider.Get(dataHolder);
+      object value = wrappingProvider.Get(dataHolder);
+      return value != null || wrappedProvider == null ? value : wrappedProvider.Get(dataHolder);
     }
     public virtual bool GetBool(object dataHolder)
     {

@@ -693,10 +693,10 @@ namespace zaldaNia.jalsaTro.Layout.Router
 			while (iterator.HasNext)
 			{
 				EdgeSegment segment = (EdgeSegment) iterator.Next();
-				LineSegment a = segment.GetLineSegment();
+				LineSegment lineSegment = segment.GetLineSegment();
 				// Registration uses a fixed spacing of 10 and no grid, because only the relative
 				// order is needed here.
-				nodes[count] = compactor.RegisterSegment(segment, 0.0, 10.0, a.FirstEndPoint.Y, segment.IsOrderedWithNeighbors(), a.SecondEndPoint.Y, segment.IsOrderedAfterNeighbors());
+				nodes[count] = compactor.RegisterSegment(segment, 0.0, 10.0, lineSegment.FirstEndPoint.Y, segment.IsOrderedWithNeighbors(), lineSegment.SecondEndPoint.Y, segment.IsOrderedAfterNeighbors());
 				count++;
 			}
 			System.Collections.IComparer comparer = new SegmentCompactor.PositionComparer(null);
@@ -713,12 +713,12 @@ namespace zaldaNia.jalsaTro.Layout.Router
 					if (index != index2)
 					{
 						int comparison = comparer.Compare(first, second);
-						LineSegment a2 = ((EdgeSegment) first.GetKey()).GetLineSegment();
+						LineSegment firstLine = ((EdgeSegment) first.GetKey()).GetLineSegment();
 						// The direction of each segment decides which slot (e or e + E) its vote
 						// applies to.
-						bool firstInBaseSlot = a2.FirstEndPoint.Y >= a2.SecondEndPoint.Y;
-						LineSegment a3 = ((EdgeSegment) second.GetKey()).GetLineSegment();
-						bool secondInBaseSlot = a3.FirstEndPoint.Y >= a3.SecondEndPoint.Y;
+						bool firstInBaseSlot = firstLine.FirstEndPoint.Y >= firstLine.SecondEndPoint.Y;
+						LineSegment secondLine = ((EdgeSegment) second.GetKey()).GetLineSegment();
+						bool secondInBaseSlot = secondLine.FirstEndPoint.Y >= secondLine.SecondEndPoint.Y;
 						if (first.kind == SegmentCompactor.CompactionNode.FixedKind && second.kind == SegmentCompactor.CompactionNode.FixedKind)
 						{
 							// For two fixed segments the comparer's tie order is inverted, so the
@@ -1032,14 +1032,14 @@ namespace zaldaNia.jalsaTro.Layout.Router
 			/// </summary>
 			public int Compare(object o1, object o2)
 			{
-				EdgeSegment pa = (EdgeSegment) o1;
-				LineSegment lineSegment = pa.GetLineSegment();
+				EdgeSegment first = (EdgeSegment) o1;
+				LineSegment lineSegment = first.GetLineSegment();
 				bool useFirstOrder = lineSegment.FirstEndPoint.Y >= lineSegment.SecondEndPoint.Y;
-				EdgeSegment pa2 = (EdgeSegment) o2;
-				LineSegment lineSegment2 = pa2.GetLineSegment();
+				EdgeSegment second = (EdgeSegment) o2;
+				LineSegment lineSegment2 = second.GetLineSegment();
 				bool useFirstOrder2 = lineSegment2.FirstEndPoint.Y >= lineSegment2.SecondEndPoint.Y;
-				int rank = useFirstOrder ? stage.firstOrder[pa.edge.Index] : stage.secondOrder[pa.edge.Index];
-				int rank2 = useFirstOrder2 ? stage.firstOrder[pa2.edge.Index] : stage.secondOrder[pa2.edge.Index];
+				int rank = useFirstOrder ? stage.firstOrder[first.edge.Index] : stage.secondOrder[first.edge.Index];
+				int rank2 = useFirstOrder2 ? stage.firstOrder[second.edge.Index] : stage.secondOrder[second.edge.Index];
 				return SortHelper.Compare(rank, rank2);
 			}
 		}
@@ -1158,8 +1158,8 @@ namespace zaldaNia.jalsaTro.Layout.Router
 			/// </summary>
 			public virtual int CompareTo(object o)
 			{
-				SweepEvent oy = (SweepEvent) o;
-				int comparison = SortHelper.Compare(coordinate, oy.GetCoordinate());
+				SweepEvent other = (SweepEvent) o;
+				int comparison = SortHelper.Compare(coordinate, other.GetCoordinate());
 				if (comparison != 0)
 				{
 					return comparison;
@@ -1167,7 +1167,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 				switch (GetKind())
 				{
 					case SegmentKind:
-						switch (oy.GetKind())
+						switch (other.GetKind())
 						{
 							case SegmentKind:
 								return 0;
@@ -1178,7 +1178,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 						}
 						return 0;
 					case NodeSideKind:
-						switch (oy.GetKind())
+						switch (other.GetKind())
 						{
 							case SegmentKind:
 								return -1;
@@ -1189,7 +1189,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 						}
 						return 0;
 					case BendKind:
-						switch (oy.GetKind())
+						switch (other.GetKind())
 						{
 							case SegmentKind:
 								return 1;
@@ -1280,8 +1280,8 @@ namespace zaldaNia.jalsaTro.Layout.Router
 			/// </summary>
 			public override int CompareTo(object o)
 			{
-				SweepEvent oy = (SweepEvent) o;
-				int comparison = SortHelper.Compare(GetCoordinate(), oy.GetCoordinate());
+				SweepEvent other = (SweepEvent) o;
+				int comparison = SortHelper.Compare(GetCoordinate(), other.GetCoordinate());
 				if (comparison != 0)
 				{
 					return comparison;
@@ -1289,7 +1289,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 				switch (GetKind())
 				{
 					case EndKind:
-						switch (oy.GetKind())
+						switch (other.GetKind())
 						{
 							case StartKind:
 								return -1;
@@ -1298,7 +1298,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 						}
 						return 0;
 					case StartKind:
-						switch (oy.GetKind())
+						switch (other.GetKind())
 						{
 							case StartKind:
 								return 0;
@@ -1747,10 +1747,10 @@ namespace zaldaNia.jalsaTro.Layout.Router
 				double num = double.MinValue;
 				while (lowerCell != null && upperCell != null)
 				{
-					ProfileEntry pg = (ProfileEntry) lowerCell.Info;
-					ProfileEntry pg2 = (ProfileEntry) upperCell.Info;
-					double num2 = -(pg2.offset + pg2.gap) - (pg.offset + pg.gap);
-					num = System.Math.Max(num, System.Math.Max(pg.margin, pg2.margin) - num2);
+					ProfileEntry lowerEntry = (ProfileEntry) lowerCell.Info;
+					ProfileEntry upperEntry = (ProfileEntry) upperCell.Info;
+					double num2 = -(upperEntry.offset + upperEntry.gap) - (lowerEntry.offset + lowerEntry.gap);
+					num = System.Math.Max(num, System.Math.Max(lowerEntry.margin, upperEntry.margin) - num2);
 					if (lowerCell.Previous() != null && upperCell.Previous() != null)
 					{
 						if (((ProfileEntry) lowerCell.Previous().Info).position < ((ProfileEntry) upperCell.Previous().Info).position)
@@ -2337,135 +2337,135 @@ namespace zaldaNia.jalsaTro.Layout.Router
 
 				public virtual int Compare(object o1, object o2)
 				{
-					CompactionNode pm = (CompactionNode) o1;
-					CompactionNode pm2 = (CompactionNode) o2;
-					sbyte b2 = pm.GetKind();
-					sbyte b3 = pm2.GetKind();
-					if (b2 != b3)
+					CompactionNode first = (CompactionNode) o1;
+					CompactionNode second = (CompactionNode) o2;
+					sbyte firstKind = first.GetKind();
+					sbyte secondKind = second.GetKind();
+					if (firstKind != secondKind)
 					{
-						return SortHelper.Compare((int) b2, (int) b3);
+						return SortHelper.Compare((int) firstKind, (int) secondKind);
 					}
-					switch (b2)
+					switch (firstKind)
 					{
 						case CompactionNode.FixedKind:
-							if (pm.start == pm2.start && pm.end == pm2.end)
+							if (first.start == second.start && first.end == second.end)
 							{
 								if (this.tieBreaker != null)
 								{
 									// Fixed nodes tie-break with the arguments reversed, which is
 									// why RecordConstraints negates the comparison for fixed
 									// pairs.
-									return this.tieBreaker.Compare(pm2.GetKey(), pm.GetKey());
+									return this.tieBreaker.Compare(second.GetKey(), first.GetKey());
 								}
 								return 0;
 							}
-							if (pm.start >= pm2.start && pm.end <= pm2.end)
+							if (first.start >= second.start && first.end <= second.end)
 							{
 								return -1;
 							}
-							if (pm2.start >= pm.start && pm2.end <= pm.end)
+							if (second.start >= first.start && second.end <= first.end)
 							{
 								return 1;
 							}
-							if (pm.start < pm2.start)
+							if (first.start < second.start)
 							{
 								return -1;
 							}
-							if (pm2.start < pm.start)
+							if (second.start < first.start)
 							{
 								return 1;
 							}
 							return 0;
 						case CompactionNode.ReverseKind:
-							if (pm.start == pm2.start && pm.end == pm2.end)
+							if (first.start == second.start && first.end == second.end)
 							{
 								if (this.tieBreaker != null)
 								{
-									return this.tieBreaker.Compare(pm.GetKey(), pm2.GetKey());
+									return this.tieBreaker.Compare(first.GetKey(), second.GetKey());
 								}
 								return 0;
 							}
-							if (pm.start > pm2.start && pm.end < pm2.end)
+							if (first.start > second.start && first.end < second.end)
 							{
 								return -1;
 							}
-							if (pm2.start > pm.start && pm2.end < pm.end)
+							if (second.start > first.start && second.end < first.end)
 							{
 								return 1;
 							}
-							if (pm2.start == pm.start)
+							if (second.start == first.start)
 							{
-								return pm.end < pm2.end ? 1 : -1;
+								return first.end < second.end ? 1 : -1;
 							}
-							if (pm2.end == pm.end)
+							if (second.end == first.end)
 							{
-								return pm.start < pm2.start ? 1 : -1;
+								return first.start < second.start ? 1 : -1;
 							}
-							if (pm.start < pm2.start)
+							if (first.start < second.start)
 							{
 								return 1;
 							}
-							if (pm2.start < pm.start)
+							if (second.start < first.start)
 							{
 								return -1;
 							}
 							return 0;
 						case CompactionNode.ForwardKind:
-							if (pm.start == pm2.start && pm.end == pm2.end)
+							if (first.start == second.start && first.end == second.end)
 							{
 								if (this.tieBreaker != null)
 								{
-									return this.tieBreaker.Compare(pm.GetKey(), pm2.GetKey());
+									return this.tieBreaker.Compare(first.GetKey(), second.GetKey());
 								}
 								return 0;
 							}
-							if (pm.start > pm2.start && pm.end < pm2.end)
+							if (first.start > second.start && first.end < second.end)
 							{
 								return 1;
 							}
-							if (pm2.start > pm.start && pm2.end < pm.end)
+							if (second.start > first.start && second.end < first.end)
 							{
 								return -1;
 							}
-							if (pm2.start == pm.start)
+							if (second.start == first.start)
 							{
-								return pm.end < pm2.end ? -1 : 1;
+								return first.end < second.end ? -1 : 1;
 							}
-							if (pm2.end == pm.end)
+							if (second.end == first.end)
 							{
-								return pm.start < pm2.start ? -1 : 1;
+								return first.start < second.start ? -1 : 1;
 							}
-							if (pm.start < pm2.start)
+							if (first.start < second.start)
 							{
 								return -1;
 							}
-							if (pm2.start < pm.start)
+							if (second.start < first.start)
 							{
 								return 1;
 							}
 							return 0;
 						case CompactionNode.ZeroKind:
-							if (pm.start == pm2.start && pm.end == pm2.end)
+							if (first.start == second.start && first.end == second.end)
 							{
 								if (this.tieBreaker != null)
 								{
-									return this.tieBreaker.Compare(pm.GetKey(), pm2.GetKey());
+									return this.tieBreaker.Compare(first.GetKey(), second.GetKey());
 								}
 								return 0;
 							}
-							if (pm.start >= pm2.start && pm.end <= pm2.end)
+							if (first.start >= second.start && first.end <= second.end)
 							{
 								return -1;
 							}
-							if (pm2.start >= pm.start && pm2.end <= pm.end)
+							if (second.start >= first.start && second.end <= first.end)
 							{
 								return 1;
 							}
-							if (pm.start < pm2.start)
+							if (first.start < second.start)
 							{
 								return -1;
 							}
-							if (pm2.start < pm.start)
+							if (second.start < first.start)
 							{
 								return 1;
 							}
