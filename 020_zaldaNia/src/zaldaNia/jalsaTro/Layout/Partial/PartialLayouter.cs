@@ -86,7 +86,7 @@ namespace zaldaNia.jalsaTro.Layout.Partial
 		private bool routeInterEdgesImmediately;
 		private InterEdgeRouter2 partitionRouter;
 		private sbyte flowDirection = -1;
-		private long maximalDuration = 2147483647L;
+		private long maximalDuration = int.MaxValue;
 		private bool packComponents = true;
 
 		/// <summary>

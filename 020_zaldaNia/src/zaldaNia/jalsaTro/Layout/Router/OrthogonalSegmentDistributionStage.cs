@@ -770,7 +770,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 				}
 				else
 				{
-					if (b <= -128)
+					if (b <= sbyte.MinValue)
 					{
 						return;
 					}
@@ -1468,8 +1468,8 @@ namespace zaldaNia.jalsaTro.Layout.Router
 			/// <summary>
 			/// ±double.MaxValue, used as the open bounds of the profiles.
 			/// </summary>
-			private double lowestPosition = -1.7976931348623157E+308;
-			private double highestPosition = 1.7976931348623157E+308;
+			private double lowestPosition = double.MinValue;
+			private double highestPosition = double.MaxValue;
 			private double defaultSpacing = 10.0;
 			private bool snappingEnabled = true;
 			private double neighborTolerance = 1.0;
