@@ -6,9 +6,9 @@ namespace qAP9
 		private IComparer<object> innerComparer;
 		public abstract int Compare(object p0, object p1);
 		internal virtual IComparer<object> a() => innerComparer;
-		internal virtual void a(IComparer<object> A_0)
+		internal virtual void a(IComparer<object> comparer)
 		{
-			innerComparer = A_0;
+			innerComparer = comparer;
 		}
 		protected YVrf()
 		{

@@ -32,16 +32,16 @@ namespace qAP9
 
         internal virtual double b()
         {
-            double a = double.MaxValue;
-            double b = double.MinValue;
+            double min = double.MaxValue;
+            double max = double.MinValue;
 
             for (int i = 0; i < this.count; ++i)
             {
-                double num1 = this.values[i];
-                a = Math.Min(a, num1);
-                b = Math.Max(b, num1);
+                double value = this.values[i];
+                min = Math.Min(min, value);
+                max = Math.Max(max, value);
             }
-            return b - a;
+            return max - min;
         }
 
         internal virtual double c()
