@@ -95,7 +95,7 @@ namespace zaldaNia.jalsaTro.Layout
         /// </summary>
         public virtual bool HasDirection(PortDirections directionMask)
         {
-            return (((int)(mDirection & 255) & ((int)directionMask & 255)) != 0);
+            return (((mDirection & 255) & ((int)directionMask & 255)) != 0);
         }
 
         /// <summary>
@@ -215,7 +215,7 @@ namespace zaldaNia.jalsaTro.Layout
         {
             int result = Fixed ? 4096 : 0;
             result += mDirection;
-            result += (int)(MathUtils.ToDeterministicHashCode(mCost) + MathUtils.ToDeterministicHashCode(mXOffset) + MathUtils.ToDeterministicHashCode(mYOffset));
+            result += MathUtils.ToDeterministicHashCode(mCost) + MathUtils.ToDeterministicHashCode(mXOffset) + MathUtils.ToDeterministicHashCode(mYOffset);
             return result;
         }
 
