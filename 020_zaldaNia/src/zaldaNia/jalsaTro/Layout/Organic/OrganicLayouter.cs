@@ -1072,16 +1072,16 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 				useEdgeLengths = true;
 				attractionLengths = new double[graph.E];
 				repulsionLengths = new double[graph.E];
-				IEdgeCursor ecursy = graph.CreateEdgeCursor();
-				while (ecursy.Ok)
+				IEdgeCursor edgeCursor = graph.CreateEdgeCursor();
+				while (edgeCursor.Ok)
 				{
-					Edge edge = ecursy.Edge;
+					Edge edge = edgeCursor.Edge;
 					double edgeLength = ComputeEdgeLength(edge);
 					// Per-edge exponents must match the policies used by EdgeAttraction and
 					// EdgeRepulsion.
 					attractionLengths[edge.Index] = Math.Pow(edgeLength, -(attractionPolicy + 1));
 					repulsionLengths[edge.Index] = Math.Pow(edgeLength, repulsionPolicy + 1);
-					ecursy.Next();
+					edgeCursor.Next();
 				}
 			}
 			else

@@ -1219,10 +1219,10 @@ namespace zaldaNia.jalsaTro.Layout.Router
 			{
 				this.node = node;
 				INodeLayout layout = ((LayoutGraph) node.Graph).GetLayout(node);
-				Point2D hrnhjr = new Point2D(layout.X, layout.Y);
-				Point2D hrnhjr2 = new Point2D(layout.X + layout.Width, layout.Y);
-				Point2D hrnhjr3 = new Point2D(layout.X, layout.Y + layout.Height);
-				Point2D hrnhjr4 = new Point2D(layout.X + layout.Width, layout.Y + layout.Height);
+				Point2D topLeft = new Point2D(layout.X, layout.Y);
+				Point2D topRight = new Point2D(layout.X + layout.Width, layout.Y);
+				Point2D bottomLeft = new Point2D(layout.X, layout.Y + layout.Height);
+				Point2D bottomRight = new Point2D(layout.X + layout.Width, layout.Y + layout.Height);
 				switch (side)
 				{
 					// The two side names are swapped relative to their geometry. WestSide stores
@@ -1230,12 +1230,12 @@ namespace zaldaNia.jalsaTro.Layout.Router
 					// BendKind. The sweeps depend on these kinds, not on the names.
 					case WestSide:
 						SetKind(NodeSideKind);
-						segment = new LineSegment(hrnhjr2, hrnhjr4);
+						segment = new LineSegment(topRight, bottomRight);
 						SetCoordinate(segment.FirstEndPoint.X);
 						break;
 					case EastSide:
 						SetKind(BendKind);
-						segment = new LineSegment(hrnhjr, hrnhjr3);
+						segment = new LineSegment(topLeft, bottomLeft);
 						SetCoordinate(segment.FirstEndPoint.X);
 						break;
 				}

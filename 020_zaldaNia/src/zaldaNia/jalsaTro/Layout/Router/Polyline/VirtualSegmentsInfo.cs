@@ -727,14 +727,14 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 			// The two new segments take the lower of their two indices and are placed in index
 			// order. Every existing segment from that index on is shifted by two and has its index
 			// rewritten, so that GetSegment(i) stays consistent.
-			bool qfefge = segmentInfo1.SegmentIndex < segmentInfo2.SegmentIndex;
-			int i = qfefge ? segmentInfo1.SegmentIndex : segmentInfo2.SegmentIndex;
+			bool firstIsLower = segmentInfo1.SegmentIndex < segmentInfo2.SegmentIndex;
+			int i = firstIsLower ? segmentInfo1.SegmentIndex : segmentInfo2.SegmentIndex;
 			CompositeSegmentInfo[] targetSegments = new CompositeSegmentInfo[segments.Length + 2];
 			for (int j = 0; j < i; j++)
 			{
 				targetSegments[j] = segments[j];
 			}
-			if (qfefge)
+			if (firstIsLower)
 			{
 				targetSegments[i] = segmentInfo1;
 				targetSegments[i + 1] = segmentInfo2;
