@@ -243,15 +243,15 @@ namespace Amy
                 }
 
                 var result = await FetchResponse(input, isFollowUp, transcript, 0);
-                // Both branches add the same row, so the flag returned by cq does not change what
+                // Both branches add the same row, so the flag returned by IsError does not change what
                 // is shown.
-                if (result.cq())
+                if (result.IsError())
                 {
-                    conversationGrid.BeginInvoke(new MethodInvoker(() => conversationGrid.Rows.Add(Resources.Amy, result.cp())));
+                    conversationGrid.BeginInvoke(new MethodInvoker(() => conversationGrid.Rows.Add(Resources.Amy, result.GetText())));
                 }
                 else
                 {
-                    conversationGrid.BeginInvoke(new MethodInvoker(() => conversationGrid.Rows.Add(Resources.Amy, result.cp())));
+                    conversationGrid.BeginInvoke(new MethodInvoker(() => conversationGrid.Rows.Add(Resources.Amy, result.GetText())));
                 }
             }
             finally
@@ -263,14 +263,14 @@ namespace Amy
         }
 
         // Get AI response, asking for more while the response is cut off.
-        async Task<i> FetchResponse(string input, bool includeHistory, StringBuilder transcript, int turnIndex)
+        async Task<TurnResult> FetchResponse(string input, bool includeHistory, StringBuilder transcript, int turnIndex)
         {
             // Oversized input is rejected before any request is sent; the second argument marks
             // the result as an error message rather than an answer.
             if (input.Length > maxInputLength)
             {
                 // Something is wrong, the query is too large to process
-                return new i(StringLookup.bs(1318420857), true);
+                return new TurnResult(StringLookup.bs(1318420857), true);
             }
 
             try
@@ -291,7 +291,7 @@ namespace Amy
                     return await FetchResponse("These don't work.", false, transcript, turnIndex + 1);
                 }
 
-                return new i(transcript.ToString(), false);
+                return new TurnResult(transcript.ToString(), false);
 
             }
             catch (Exception ex)
@@ -302,10 +302,10 @@ namespace Amy
                 var x = (ex as AggregateException)?.InnerException;
                 if (x != null && x.Message.Contains("Too Many Requests"))
                 {
-                    return new i("The system is busy, please wait about a minute and try again.", true);
+                    return new TurnResult("The system is busy, please wait about a minute and try again.", true);
                 }
 
-                return new i("Something has gone wrong, please try again.", true);
+                return new TurnResult("Something has gone wrong, please try again.", true);
             }
         }
 

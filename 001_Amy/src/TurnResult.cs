@@ -4,23 +4,23 @@ namespace Amy
     /// One turn's outcome for the window: the text to show, and whether it tells of a failure
     /// rather than being the assistant's answer.
     /// </summary>
-    internal sealed class i
+    internal sealed class TurnResult
     {
         private readonly string text;
         private readonly bool isError;
 
-        internal i(string text, bool isError)
+        internal TurnResult(string text, bool isError)
         {
             this.text = text;
             this.isError = isError;
         }
 
-        internal string cp()
+        internal string GetText()
         {
             return text;
         }
 
-        internal bool cq()
+        internal bool IsError()
         {
             return isError;
         }
