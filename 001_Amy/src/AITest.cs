@@ -449,7 +449,7 @@ namespace Amy
 
         private void CreateReport()
         {
-            TextConverter.nl(mainScreen, false);
+            TextConverter.CreatePreview(mainScreen, false);
         }
 
         private void RestoreControls()

@@ -571,7 +571,7 @@ namespace Amy
         /// Has the main screen build the preview of the project's reports, after formulas and
         /// reports have been added.
         /// </summary>
-        internal static void nl(MainScreen mainScreen, bool show)
+        internal static void CreatePreview(MainScreen mainScreen, bool show)
         {
             mainScreen.CmdCreatePreview(show);
         }
