@@ -280,13 +280,12 @@ namespace Amy
 
                 transcript.AppendLine(initialText);
                 // A true result here means the reply was at least MaxResponseTokens characters
-                // long, so it is treated as cut off and another turn is requested; the name reads
-                // the opposite way.
-                if (PassesValidation(initialText, turnIndex))
+                // long, so it is treated as cut off and another turn is requested.
+                if (NeedsContinuation(initialText, turnIndex))
                 {
                     // Each follow-up appends to the same transcript, so the final reply is every
                     // partial answer joined by line breaks. turnIndex grows by one per call, and
-                    // PassesValidation stops once it exceeds 3, so at most five requests are made
+                    // NeedsContinuation stops once it exceeds 3, so at most five requests are made
                     // per turn (indexes 0 to 4).
                     return await FetchResponse("These don't work.", false, transcript, turnIndex + 1);
                 }
@@ -313,7 +312,7 @@ namespace Amy
         /// Compares a character count against a token limit. For example, with MaxResponseTokens at
         /// 2000, a 2000-character reply counts as truncated even if it used fewer tokens.
         /// </summary>
-        bool PassesValidation(string response, int tries)
+        bool NeedsContinuation(string response, int tries)
         {
             // Caps the continuation chain: with tries at 4 this returns false whatever the length,
             // ending recursion in FetchResponse.
