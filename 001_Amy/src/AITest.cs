@@ -376,11 +376,11 @@ namespace Amy
         /// Adds a user row, marshalling to the grid's thread if needed. Scrolling is then done on
         /// the calling thread even after Invoke.
         /// </summary>
-        private void Setvalue(string text)
+        private void AddUserRow(string text)
         {
             if (conversationGrid.InvokeRequired)
             {
-                conversationGrid.Invoke(new Action<string>(Setvalue), new object[]
+                conversationGrid.Invoke(new Action<string>(AddUserRow), new object[]
                 {
                     text
                 });
@@ -393,11 +393,11 @@ namespace Amy
             conversationGrid.FirstDisplayedScrollingRowIndex = conversationGrid.Rows.Count - 1;
         }
 
-        private void Setvalue2(string text)
+        private void AddAmyRow(string text)
         {
             if (conversationGrid.InvokeRequired)
             {
-                conversationGrid.Invoke(new Action<string>(Setvalue2), new object[]
+                conversationGrid.Invoke(new Action<string>(AddAmyRow), new object[]
                 {
                     text
                 });
@@ -437,7 +437,7 @@ namespace Amy
                     refreshTask.Start();
                 }
 
-                Setvalue2(StringLookup.bs(1318421838));
+                AddAmyRow(StringLookup.bs(1318421838));
             }
         }
 
@@ -610,20 +610,20 @@ namespace Amy
             switch (assistant.AmyType)
             {
                 case AmyType.FromDocument:
-                    Setvalue2(assistant.InitialAmyGreeting);
+                    AddAmyRow(assistant.InitialAmyGreeting);
                     break;
                 case AmyType.FromTranscript:
-                    Setvalue2(assistant.InitialAmyGreeting);
+                    AddAmyRow(assistant.InitialAmyGreeting);
                     break;
                 case AmyType.AnalyseModel:
                     var text1 = TextConverter.BuildProjectSummary(getProject(), true);
                     assistant.AppendUserInput("Here is the  model I am working on: " + text1, false);
                     assistant.AppendResponse("It looks like a very interesting and potentially useful model.  I would love the opportunity to look at the structure of your input and output worksheets and help generate some ideas and model formulas.");
-                    Setvalue2("It looks like a very interesting and potentially useful model.  I would love the opportunity to look at the structure of your input and output worksheets and help generate some ideas and model formulas.");
+                    AddAmyRow("It looks like a very interesting and potentially useful model.  I would love the opportunity to look at the structure of your input and output worksheets and help generate some ideas and model formulas.");
                     break;
                 case AmyType.EditModel:
                     var text2 = TextConverter.BuildProjectSummary(getProject(), true);
-                    Setvalue2("I'll help you plan what to do next with your model.");
+                    AddAmyRow("I'll help you plan what to do next with your model.");
                     await ProcessTurn("These are the marked up outputs I intend to insert into my model to produce reports that are better organized and easier to understand. Can you suggest what I should ask you to do next? \r\n" + text2,
                         false,
                         new StringBuilder());
