@@ -616,8 +616,7 @@ namespace Amy
                     AddAmyRow(assistant.InitialAmyGreeting);
                     break;
                 case AmyType.AnalyseModel:
-                    var text1 = TextConverter.BuildProjectSummary(getProject(), true);
-                    assistant.AppendUserInput("Here is the  model I am working on: " + text1, false);
+                    assistant.AppendUserInput("Here is the  model I am working on: " + TextConverter.BuildProjectSummary(getProject(), true), false);
                     assistant.AppendResponse("It looks like a very interesting and potentially useful model.  I would love the opportunity to look at the structure of your input and output worksheets and help generate some ideas and model formulas.");
                     AddAmyRow("It looks like a very interesting and potentially useful model.  I would love the opportunity to look at the structure of your input and output worksheets and help generate some ideas and model formulas.");
                     break;
