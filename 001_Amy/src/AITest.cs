@@ -621,9 +621,9 @@ namespace Amy
                     AddAmyRow("It looks like a very interesting and potentially useful model.  I would love the opportunity to look at the structure of your input and output worksheets and help generate some ideas and model formulas.");
                     break;
                 case AmyType.EditModel:
-                    var text2 = TextConverter.BuildProjectSummary(getProject(), true);
+                    var projectSummary = TextConverter.BuildProjectSummary(getProject(), true);
                     AddAmyRow("I'll help you plan what to do next with your model.");
-                    await ProcessTurn("These are the marked up outputs I intend to insert into my model to produce reports that are better organized and easier to understand. Can you suggest what I should ask you to do next? \r\n" + text2,
+                    await ProcessTurn("These are the marked up outputs I intend to insert into my model to produce reports that are better organized and easier to understand. Can you suggest what I should ask you to do next? \r\n" + projectSummary,
                         false,
                         new StringBuilder());
                     break;
