@@ -48,44 +48,44 @@ namespace JetBrains.TestFramework.TestCompiler
     {
       // Initial capacity 64 only avoids regrowth. Add still pads the list to whatever index the
       // enum value needs.
-      var local1 = new List<Impl>(64);
+      var list = new List<Impl>(64);
       // Runtime versions are shared across frameworks. For example, net20 through net35 all report
       // 2.0.50727, and net40 through net48 all report 4.0.30319.
-      var version1 = new Version(2, 0, 50727);
-      var version2 = new Version(4, 0, 22220);
-      var version3 = new Version(4, 0, 30319);
-      var version4 = new Version(3, 0, 0);
-      var version5 = new Version(3, 1, 0);
-      Add(TestTargetFramework.Net20, new Impl(TestTargetFrameworkPride.Net, version1, "net20"), ref local1);
-      Add(TestTargetFramework.Net30, new Impl(TestTargetFrameworkPride.Net, version1, "net30"), ref local1);
-      Add(TestTargetFramework.Net35, new Impl(TestTargetFrameworkPride.Net, version1, "net35"), ref local1);
-      Add(TestTargetFramework.Net40, new Impl(TestTargetFrameworkPride.Net, version3, "net40"), ref local1);
-      Add(TestTargetFramework.Net45, new Impl(TestTargetFrameworkPride.Net, version3, "net45"), ref local1);
-      Add(TestTargetFramework.Net451, new Impl(TestTargetFrameworkPride.Net, version3, "net451"), ref local1);
-      Add(TestTargetFramework.Net452, new Impl(TestTargetFrameworkPride.Net, version3, "net452"), ref local1);
-      Add(TestTargetFramework.Net46, new Impl(TestTargetFrameworkPride.Net, version3, "net46"), ref local1);
-      Add(TestTargetFramework.Net461, new Impl(TestTargetFrameworkPride.Net, version3, "net461"), ref local1);
-      Add(TestTargetFramework.Net462, new Impl(TestTargetFrameworkPride.Net, version3, "net462"), ref local1);
-      Add(TestTargetFramework.Net47, new Impl(TestTargetFrameworkPride.Net, version3, "net47"), ref local1);
-      Add(TestTargetFramework.Net471, new Impl(TestTargetFrameworkPride.Net, version3, "net471"), ref local1);
-      Add(TestTargetFramework.Net472, new Impl(TestTargetFrameworkPride.Net, version3, "net472"), ref local1);
-      Add(TestTargetFramework.Net48, new Impl(TestTargetFrameworkPride.Net, version3, "net48"), ref local1);
+      var clr2Version = new Version(2, 0, 50727);
+      var earlyCoreVersion = new Version(4, 0, 22220);
+      var clr4Version = new Version(4, 0, 30319);
+      var core30Version = new Version(3, 0, 0);
+      var core31Version = new Version(3, 1, 0);
+      Add(TestTargetFramework.Net20, new Impl(TestTargetFrameworkPride.Net, clr2Version, "net20"), ref list);
+      Add(TestTargetFramework.Net30, new Impl(TestTargetFrameworkPride.Net, clr2Version, "net30"), ref list);
+      Add(TestTargetFramework.Net35, new Impl(TestTargetFrameworkPride.Net, clr2Version, "net35"), ref list);
+      Add(TestTargetFramework.Net40, new Impl(TestTargetFrameworkPride.Net, clr4Version, "net40"), ref list);
+      Add(TestTargetFramework.Net45, new Impl(TestTargetFrameworkPride.Net, clr4Version, "net45"), ref list);
+      Add(TestTargetFramework.Net451, new Impl(TestTargetFrameworkPride.Net, clr4Version, "net451"), ref list);
+      Add(TestTargetFramework.Net452, new Impl(TestTargetFrameworkPride.Net, clr4Version, "net452"), ref list);
+      Add(TestTargetFramework.Net46, new Impl(TestTargetFrameworkPride.Net, clr4Version, "net46"), ref list);
+      Add(TestTargetFramework.Net461, new Impl(TestTargetFrameworkPride.Net, clr4Version, "net461"), ref list);
+      Add(TestTargetFramework.Net462, new Impl(TestTargetFrameworkPride.Net, clr4Version, "net462"), ref list);
+      Add(TestTargetFramework.Net47, new Impl(TestTargetFrameworkPride.Net, clr4Version, "net47"), ref list);
+      Add(TestTargetFramework.Net471, new Impl(TestTargetFrameworkPride.Net, clr4Version, "net471"), ref list);
+      Add(TestTargetFramework.Net472, new Impl(TestTargetFrameworkPride.Net, clr4Version, "net472"), ref list);
+      Add(TestTargetFramework.Net48, new Impl(TestTargetFrameworkPride.Net, clr4Version, "net48"), ref list);
       // netcoreapp1.x and 2.0 report 4.0.22220, while 2.1 and 2.2 report 4.0.30319. The two-part
       // form is 4.0 either way.
-      Add(TestTargetFramework.NetCoreApp10, new Impl(TestTargetFrameworkPride.NetCoreApp, version2, "netcoreapp1.0"), ref local1);
-      Add(TestTargetFramework.NetCoreApp11, new Impl(TestTargetFrameworkPride.NetCoreApp, version2, "netcoreapp1.1"), ref local1);
-      Add(TestTargetFramework.NetCoreApp20, new Impl(TestTargetFrameworkPride.NetCoreApp, version2, "netcoreapp2.0"), ref local1);
-      Add(TestTargetFramework.NetCoreApp21, new Impl(TestTargetFrameworkPride.NetCoreApp, version3, "netcoreapp2.1"), ref local1);
-      Add(TestTargetFramework.NetCoreApp22, new Impl(TestTargetFrameworkPride.NetCoreApp, version3, "netcoreapp2.2"), ref local1);
-      Add(TestTargetFramework.NetCoreApp30, new Impl(TestTargetFrameworkPride.NetCoreApp, version4, "netcoreapp3.0"), ref local1);
-      Add(TestTargetFramework.NetCoreApp31, new Impl(TestTargetFrameworkPride.NetCoreApp, version5, "netcoreapp3.1"), ref local1);
+      Add(TestTargetFramework.NetCoreApp10, new Impl(TestTargetFrameworkPride.NetCoreApp, earlyCoreVersion, "netcoreapp1.0"), ref list);
+      Add(TestTargetFramework.NetCoreApp11, new Impl(TestTargetFrameworkPride.NetCoreApp, earlyCoreVersion, "netcoreapp1.1"), ref list);
+      Add(TestTargetFramework.NetCoreApp20, new Impl(TestTargetFrameworkPride.NetCoreApp, earlyCoreVersion, "netcoreapp2.0"), ref list);
+      Add(TestTargetFramework.NetCoreApp21, new Impl(TestTargetFrameworkPride.NetCoreApp, clr4Version, "netcoreapp2.1"), ref list);
+      Add(TestTargetFramework.NetCoreApp22, new Impl(TestTargetFrameworkPride.NetCoreApp, clr4Version, "netcoreapp2.2"), ref list);
+      Add(TestTargetFramework.NetCoreApp30, new Impl(TestTargetFrameworkPride.NetCoreApp, core30Version, "netcoreapp3.0"), ref list);
+      Add(TestTargetFramework.NetCoreApp31, new Impl(TestTargetFrameworkPride.NetCoreApp, core31Version, "netcoreapp3.1"), ref list);
       // Mono targets compile against net461 and report the same runtime version as the .NET
       // Framework 4.x entries.
-      Add(TestTargetFramework.Mono510, new Impl(TestTargetFrameworkPride.Mono, version3, "net461"), ref local1);
-      Add(TestTargetFramework.Mono514, new Impl(TestTargetFrameworkPride.Mono, version3, "net461"), ref local1);
-      Add(TestTargetFramework.Mono520, new Impl(TestTargetFrameworkPride.Mono, version3, "net461"), ref local1);
-      Add(TestTargetFramework.Mono60, new Impl(TestTargetFrameworkPride.Mono, version3, "net461"), ref local1);
-      ourList = local1;
+      Add(TestTargetFramework.Mono510, new Impl(TestTargetFrameworkPride.Mono, clr4Version, "net461"), ref list);
+      Add(TestTargetFramework.Mono514, new Impl(TestTargetFrameworkPride.Mono, clr4Version, "net461"), ref list);
+      Add(TestTargetFramework.Mono520, new Impl(TestTargetFrameworkPride.Mono, clr4Version, "net461"), ref list);
+      Add(TestTargetFramework.Mono60, new Impl(TestTargetFrameworkPride.Mono, clr4Version, "net461"), ref list);
+      ourList = list;
     }
 
     /// <summary>
