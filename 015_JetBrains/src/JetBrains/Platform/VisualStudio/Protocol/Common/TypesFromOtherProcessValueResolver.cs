@@ -123,10 +123,10 @@ namespace JetBrains.Platform.VisualStudio.Protocol.Common
       myLogger.Trace("Creating proxy for {0}", requestedType.FullName);
       // The proxy is added to CreatedComponents before binding, so it stays registered even if
       // binding throws.
-      object obj = Activator.CreateInstance(RdShellRegistrar.ProxyGenerator.CreateType(requestedType));
-      CreatedComponents.Add(Lifetime, obj);
+      object proxy = Activator.CreateInstance(RdShellRegistrar.ProxyGenerator.CreateType(requestedType));
+      CreatedComponents.Add(Lifetime, proxy);
 
-      if (obj is IRdBindable be)
+      if (proxy is IRdBindable be)
       {
         // RdShell is fetched late from the container, because asking for it at construction can
         // recurse into this resolver.
@@ -138,7 +138,7 @@ namespace JetBrains.Platform.VisualStudio.Protocol.Common
         myRdShell.InitBind(be, Lifetime);
       }
 
-      return obj;
+      return proxy;
     }
   }
 }
