@@ -523,14 +523,14 @@ namespace Amy
             if (e.Result.Reason == ResultReason.RecognizedSpeech)
             {
                 // Recognized phrases are added directly after the existing text with no separator.
-                inputTextBox.Invoke(new Action<string>(InvokeTest), e.Result.Text);
+                inputTextBox.Invoke(new Action<string>(AppendRecognizedText), e.Result.Text);
             }
         }
 
-        private void InvokeTest(string obj)
+        private void AppendRecognizedText(string text)
         {
             var t = inputTextBox.Text;
-            var e = obj;
+            var e = text;
             inputTextBox.Text = t + e;
         }
 
