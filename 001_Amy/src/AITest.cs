@@ -529,9 +529,7 @@ namespace Amy
 
         private void AppendRecognizedText(string text)
         {
-            var t = inputTextBox.Text;
-            var e = text;
-            inputTextBox.Text = t + e;
+            inputTextBox.Text = inputTextBox.Text + text;
         }
 
         private void Recognizer_Recognizing(object sender, SpeechRecognitionEventArgs e)
