@@ -15,9 +15,7 @@ namespace JetBrains.MsBuildRunner.Protocol.Utils
             var jsonStr = JsonConvert.SerializeObject(obj);
             // Quotes are replaced before spaces, and Deserialize undoes the same two markers, so
             // both methods must change together.
-            var str = jsonStr.Replace("\"", "\\u022").Replace(" ", "\\u020");
-
-            return str;
+            return jsonStr.Replace("\"", "\\u022").Replace(" ", "\\u020");
         }
 
         [CanBeNull]
@@ -30,9 +28,7 @@ namespace JetBrains.MsBuildRunner.Protocol.Utils
             }
 
             var jsonStr = value.Replace("\\u022", "\"").Replace("\\u020", " ");
-            var obj = (T) JsonConvert.DeserializeObject(jsonStr, typeof (T));
-
-            return obj;
+            return (T) JsonConvert.DeserializeObject(jsonStr, typeof (T));
         }
     }
 }
