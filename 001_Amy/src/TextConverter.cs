@@ -132,8 +132,7 @@ namespace Amy
             readText.AppendLine();
             readText.AppendLine(text);
             readText.AppendLine("</DOCUMENT>");
-            var result = readText.ToString();
-            return result;
+            return readText.ToString();
         }
 
 
@@ -231,9 +230,7 @@ namespace Amy
 
                 // The stored name has its outer square brackets removed, and every later lookup
                 // compares against that bare name.
-                ParsedFormula baseModel = new ParsedFormula(parent.Trim(new[] { '[', ']' }), children, units, isConstant);
-
-                return baseModel;
+                return new ParsedFormula(parent.Trim(new[] { '[', ']' }), children, units, isConstant);
             }
             else
             {
