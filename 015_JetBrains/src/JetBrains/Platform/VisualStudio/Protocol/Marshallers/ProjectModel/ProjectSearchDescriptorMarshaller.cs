@@ -61,8 +61,7 @@ namespace JetBrains.Platform.VisualStudio.Protocol.Marshallers.ProjectModel
         case MsgType.Polymorphic:
           // Any descriptor that is not a project search descriptor goes through the
           // reflection-based polymorphic serializer.
-          var result = myPolyProjectElement.GetReader<IProjectModelElementSearchDescriptor>().Invoke(ctx, reader);
-          return result;
+          return myPolyProjectElement.GetReader<IProjectModelElementSearchDescriptor>().Invoke(ctx, reader);
         case MsgType.ProjectSearchDescriptor:
           return ProjectSearchDescriptor.Read(reader);
         default:
