@@ -236,8 +236,7 @@ namespace JetBrains.Platform.MsBuild.TaskCommon.Build
     private RdBuildResult OnBuildFailed(RdBuildRequest request, string message)
     {
       myLogger.Verbose("Build failed for project {0} with {1}", request.Path, message);
-      RdBuildResult result = new RdBuildResult(false, message, null, new List<RdProjectItem>(), new List<RdBuildEvent>(), new List<RdBuildOutputEvent>(), new List<RdCopyTaskResult>());
-      return result;
+      return new RdBuildResult(false, message, null, new List<RdProjectItem>(), new List<RdBuildEvent>(), new List<RdBuildOutputEvent>(), new List<RdCopyTaskResult>());
     }
   }
 }

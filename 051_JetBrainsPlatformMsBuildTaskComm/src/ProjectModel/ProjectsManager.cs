@@ -149,8 +149,7 @@ namespace JetBrains.Platform.MsBuild.TaskCommon.ProjectModel
     {
       var project = myProjects[id];
       var action = new AddProjectItemAction(project, itemId, metadata);
-      var projectItemId = action.Execute();
-      return projectItemId;
+      return action.Execute();
     }
 
     public RdProjectItemId UpdateItem([NotNull] RdProjectId id, [NotNull] RdProjectItemId itemId, string itemType, string unevaluatedInclude,
@@ -158,8 +157,7 @@ namespace JetBrains.Platform.MsBuild.TaskCommon.ProjectModel
     {
       var project = myProjects[id];
       var action = new UpdateProjectItemAction(project, itemId, itemType, unevaluatedInclude, metadata);
-      var projectItemId = action.Execute();
-      return projectItemId;
+      return action.Execute();
     }
 
     public void RemoveItem([NotNull] RdProjectId id, [NotNull] RdProjectItemId itemId)
@@ -297,25 +295,20 @@ namespace JetBrains.Platform.MsBuild.TaskCommon.ProjectModel
 
         // Position is appended as (line:column) for invalid project files.
         var errorMessage = $"{ex.Message} at ({ex.LineNumber}:{ex.ColumnNumber})";
-        var res = CreateRdProjectLoadResultFromError(errorMessage);
-
-        return res;
+        return CreateRdProjectLoadResultFromError(errorMessage);
       }
       catch (PathTooLongException ex)
       {
         Cleanup(id, project, ex);
 
         var errorMessage = "Path to project file or project components is too long";
-        var res = CreateRdProjectLoadResultFromError(errorMessage);
-
-        return res;
+        return CreateRdProjectLoadResultFromError(errorMessage);
       }
       catch (Exception ex)
       {
         Cleanup(id, project, ex);
 
-        var res = CreateRdProjectLoadResultFromError(ex.Message);
-        return res;
+        return CreateRdProjectLoadResultFromError(ex.Message);
       }
     }
 
@@ -434,8 +427,7 @@ namespace JetBrains.Platform.MsBuild.TaskCommon.ProjectModel
         var project = Load(path, properties);
         var projectInstance = LoadProjectInstance(project, path, properties);
         
-        var projectProperties = Bindings.BindProperties(project.Properties, projectInstance.Properties);
-        return projectProperties;
+        return Bindings.BindProperties(project.Properties, projectInstance.Properties);
       }
       catch (Exception ex)
       {
