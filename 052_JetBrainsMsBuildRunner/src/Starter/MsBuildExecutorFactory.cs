@@ -264,8 +264,7 @@ namespace JetBrains.MsBuildRunner.Starter
       // on this OS.
       cmd.AppendSwitchIfNotNull(string.Empty, loggerString);
 
-      string toolchainJob = cmd.ToString();
-      return toolchainJob;
+      return cmd.ToString();
     }
 
     private static string GetLoggerString(MsBuildExecutorContext context)
@@ -282,8 +281,7 @@ namespace JetBrains.MsBuildRunner.Starter
       var serializedArgs = args.Serialize(); 
       // Format is /logger:Type,AssemblyPath;Parameters; parameters are quoted when they contain
       // spaces or other characters that need quoting.
-      var loggerString = string.Format("/logger:{0},{1};{2}", loggerType.FullName, assemblyLocation, serializedArgs.QuoteIfNeeded());
-      return loggerString;
+      return string.Format("/logger:{0},{1};{2}", loggerType.FullName, assemblyLocation, serializedArgs.QuoteIfNeeded());
     }
   }
 }
