@@ -173,9 +173,7 @@ namespace JetBrains.ProjectModel.MsBuild.Extensions
       // created with its contents.
       UpdateProjectStructure(webSiteLocation, projectDescriptor);
 
-      var project = ProjectModelUpdater.UpdateOrCreateProject(projectDescriptor, UpdateFlags.IsLoadUpdate);
-
-      return project;
+      return ProjectModelUpdater.UpdateOrCreateProject(projectDescriptor, UpdateFlags.IsLoadUpdate);
     }
 
     /// <summary>
