@@ -32,8 +32,7 @@ namespace JetBrains.TestFramework.Utils
     {
       var isRunningInTeamCity = TeamCityProperties.GetIsRunningInTeamCity();
       var toolsDownloadHelper = new ToolsDownloadHelper(GetPersistentCacheFolder(), isRunningInTeamCity);
-      var result = await toolsDownloadHelper.DownloadAndExtractZipArtifact(artifactUrl, folderName).ConfigureAwait(false);
-      return result;
+      return await toolsDownloadHelper.DownloadAndExtractZipArtifact(artifactUrl, folderName).ConfigureAwait(false);
     }
 
     private const string StampFileName = "jet-file-stamp.txt";

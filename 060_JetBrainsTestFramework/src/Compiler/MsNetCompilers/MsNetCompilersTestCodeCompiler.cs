@@ -132,9 +132,7 @@ namespace JetBrains.TestFramework.Compiler.MsNetCompilers
       var packageId = new JetPackageIdentity("Microsoft.Net.Compilers", packageVersion);
       // Fails if the restored package has no csc.exe; if several are found, the first one is taken
       // rather than failing.
-      var csc = packageGetter.RestorePackageTo(packageId, packagesDir).GetChildFiles("csc.exe").SingleOrFirstOrDefaultErr("Can't find csc.exe");
-
-      return csc;
+      return packageGetter.RestorePackageTo(packageId, packagesDir).GetChildFiles("csc.exe").SingleOrFirstOrDefaultErr("Can't find csc.exe");
     }
   }
 }
