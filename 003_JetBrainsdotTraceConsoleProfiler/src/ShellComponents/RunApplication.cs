@@ -7,6 +7,7 @@ using JetBrains.Common.Util.Shell.ConsoleHelpers;
 using JetBrains.Common.Util.Updates;
 using JetBrains.DataFlow;
 using JetBrains.Diagnostics;
+using JetBrains.dotTrace.ConsoleProfiler.ProfileOptions;
 using JetBrains.dotTrace.ConsoleProfiler.ProfileOptions.Interafaces;
 using JetBrains.Interop.WinApi;
 using JetBrains.Lifetimes;
@@ -42,7 +43,7 @@ namespace JetBrains.dotTrace.ConsoleProfiler.ShellComponents
 
       // Start from success; later steps set 1024 on failure, or pass on the profiled application's
       // own code.
-      exitCodeController.ExitCode = 0;
+      exitCodeController.ExitCode = ExitCode.Success;
       using (var anyLifetime = new TransientLifetime("Main"))
       {
         var lifetime = (Lifetime) anyLifetime;
@@ -147,17 +148,17 @@ namespace JetBrains.dotTrace.ConsoleProfiler.ShellComponents
               }
               // 1024 set during the run means profiling failed; a failure must not be masked even
               // with propagate-exit-code.
-              if (exitCodeController.ExitCode == 1024) return;
+              if (exitCodeController.ExitCode == ExitCode.Failure) return;
 
               // When the runner gives no exit code, 1024 is reported.
               if (options.Command.TransparentExitCodeOption)
-                exitCodeController.ExitCode = exit ?? 1024;
+                exitCodeController.ExitCode = exit ?? ExitCode.Failure;
             }
             catch (CommandLineException ex)
             {
               // Each line of the message is logged as its own error entry.
               foreach (var error in StringUtil.SplitByNewLine(ex.Message)) logger.Error(error);
-              exitCodeController.ExitCode = 1024;
+              exitCodeController.ExitCode = ExitCode.Failure;
             }
             catch (NoConsoleOutputException)
             {
