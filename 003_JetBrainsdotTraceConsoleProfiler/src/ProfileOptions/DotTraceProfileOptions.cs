@@ -105,8 +105,8 @@ namespace JetBrains.dotTrace.ConsoleProfiler.ProfileOptions
       help.LocalizedText("A performance snapshot is taken either by timeout (set in config) or after the profiled application finishes working.")
           .Break().NewLine()
           .LocalizedText("Exit codes: ").NewLine()
-          .Text($"{0,6:D}").LocalizedText(" = Success").NewLine()
-          .Text($"{1024,6:D}").LocalizedText(" = Failure");
+          .Text($"{ExitCode.Success,6:D}").LocalizedText(" = Success").NewLine()
+          .Text($"{ExitCode.Failure,6:D}").LocalizedText(" = Failure");
 
       // This note applies only to macOS and Linux, where the only shown runtime pairings are .NET
       // Core with Sampling and Mono with Timeline.
