@@ -211,10 +211,10 @@ namespace Amy
                 // The units come from the first braced text anywhere in the match, so braces on a
                 // later line can still set the units of this formula. For "[Rate]=0.05 {%}" the
                 // units are "%" and the formula is "0.05".
-                MatchCollection test2 = replacementPopulatedRegex.Matches(m);
-                if (test2.Count > 0)
+                MatchCollection unitsMatches = replacementPopulatedRegex.Matches(m);
+                if (unitsMatches.Count > 0)
                 {
-                    units = test2[0].Groups[1].Value;
+                    units = unitsMatches[0].Groups[1].Value;
                     // Everything from the first "{" onward is dropped from the formula, so a
                     // braced value list written after the formula does not reach the equation.
                     children = children.Split(new[] { '{' }, 2)[0].Trim();
