@@ -35,11 +35,11 @@ namespace JetBrains.MelbeTra.Feature.Services.Cpp.DkmDebugger.Settings
          // The action runs on a throwaway nested transaction, and only the resulting differences
          // are replayed onto the target layer.
          Lifetime.Using(lifetime => {
-            var transaction = myStore.CreateNestedTransaction(lifetime, "SmartApplyToSettingsLayer.Dirty");
-            var dirty = transaction.BindToContextTransient(ContextRange.ApplicationWide);
+            var dirtyTransaction = myStore.CreateNestedTransaction(lifetime, "SmartApplyToSettingsLayer.Dirty");
+            var dirty = dirtyTransaction.BindToContextTransient(ContextRange.ApplicationWide);
 
-            var transaction1 = myStore.CreateNestedTransaction(lifetime, "SmartApplyToSettingsLayer.Clean");
-            var clean = transaction1.BindToContextTransient(ContextRange.ApplicationWide);
+            var cleanTransaction = myStore.CreateNestedTransaction(lifetime, "SmartApplyToSettingsLayer.Clean");
+            var clean = cleanTransaction.BindToContextTransient(ContextRange.ApplicationWide);
 
             action(dirty);
 
