@@ -22,11 +22,11 @@ namespace JetBrains.Platform.VisualStudio.Protocol.Frontend
 
       // Extensions created by container extenders are not returned by the direct query, so they
       // are collected separately.
-      var components2 = (await solution.GetComponentsAsync<IComponentContainerExtender>())
+      var extenderComponents = (await solution.GetComponentsAsync<IComponentContainerExtender>())
         .SelectMany(e => e.CreatedComponents)
         .OfType<RdExtReflectionBindableBase>();
 
-      return components2.Concat(components);
+      return extenderComponents.Concat(components);
     }
 
     public static async Task<IDictionary<string, bool>> QueryAllExtsAsync(ISolution solution)
