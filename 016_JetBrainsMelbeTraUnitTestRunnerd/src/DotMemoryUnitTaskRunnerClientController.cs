@@ -72,8 +72,8 @@ namespace JetBrains.MelbeTra.UnitTestRunner.dotMemoryUnit.ClientController
       KeyValuePair<TaskResult, string> result = new KeyValuePair<TaskResult, string>(originalTaskResult, originalMessage);
 
       // Copied because a ref parameter cannot be captured by an anonymous method.
-      var taskResult1 = originalTaskResult;
-      ReportOnError(remoteTask, delegate { result = AfterTaskFinished(remoteTask, taskResult1); });
+      var capturedTaskResult = originalTaskResult;
+      ReportOnError(remoteTask, delegate { result = AfterTaskFinished(remoteTask, capturedTaskResult); });
 
       originalTaskResult = result.Key;
       originalMessage = result.Value;
@@ -342,19 +342,19 @@ namespace JetBrains.MelbeTra.UnitTestRunner.dotMemoryUnit.ClientController
           string dotMemoryUnitAttribute = null;
           // Attributes are matched by their type name; when several match, the first one wins. A
           // missing one is passed as null.
-          var element1 = element.ChildNodes.OfType<XmlElement>().FirstOrDefault(o => o.GetAttribute(PacketConstants.DmUnitAttributeTypeAttribute) == PacketConstants.TypeName_DotMemoryUnitAttribute);
-          if (element1 != null)
-            dotMemoryUnitAttribute = element1.GetAttribute(PacketConstants.DmUnitAttributeValueAttribute);
+          var dotMemoryUnitElement = element.ChildNodes.OfType<XmlElement>().FirstOrDefault(o => o.GetAttribute(PacketConstants.DmUnitAttributeTypeAttribute) == PacketConstants.TypeName_DotMemoryUnitAttribute);
+          if (dotMemoryUnitElement != null)
+            dotMemoryUnitAttribute = dotMemoryUnitElement.GetAttribute(PacketConstants.DmUnitAttributeValueAttribute);
 
           string assertTrafficAttribute = null;
-          var element2 = element.ChildNodes.OfType<XmlElement>().FirstOrDefault(o => o.GetAttribute(PacketConstants.DmUnitAttributeTypeAttribute) == PacketConstants.TypeName_AssertTrafficAttribute);
-          if (element2 != null)
-            assertTrafficAttribute = element2.GetAttribute(PacketConstants.DmUnitAttributeValueAttribute);
+          var assertTrafficElement = element.ChildNodes.OfType<XmlElement>().FirstOrDefault(o => o.GetAttribute(PacketConstants.DmUnitAttributeTypeAttribute) == PacketConstants.TypeName_AssertTrafficAttribute);
+          if (assertTrafficElement != null)
+            assertTrafficAttribute = assertTrafficElement.GetAttribute(PacketConstants.DmUnitAttributeValueAttribute);
 
           string assemblyLevelDotMemoryUnitAttribute = null;
-          var element3 = element.ChildNodes.OfType<XmlElement>().FirstOrDefault(o => o.GetAttribute(PacketConstants.DmUnitAttributeTypeAttribute) == PacketConstants.AssemblyLevelPrefix + PacketConstants.TypeName_DotMemoryUnitAttribute);
-          if (element3 != null)
-            assemblyLevelDotMemoryUnitAttribute = element3.GetAttribute(PacketConstants.DmUnitAttributeValueAttribute);
+          var assemblyLevelElement = element.ChildNodes.OfType<XmlElement>().FirstOrDefault(o => o.GetAttribute(PacketConstants.DmUnitAttributeTypeAttribute) == PacketConstants.AssemblyLevelPrefix + PacketConstants.TypeName_DotMemoryUnitAttribute);
+          if (assemblyLevelElement != null)
+            assemblyLevelDotMemoryUnitAttribute = assemblyLevelElement.GetAttribute(PacketConstants.DmUnitAttributeValueAttribute);
 
           var newTaskDescription =
             new TaskDescription(
