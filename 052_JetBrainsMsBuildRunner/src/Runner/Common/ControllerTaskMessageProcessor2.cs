@@ -606,7 +606,7 @@ namespace JetBrains.MsBuildRunner.Runner.Common
       var sb = new StringBuilder();
 
       sb.AppendFormat("Project index = {0};", i);
-      var targetOutputs2 = new Dictionary<string, ITaskItem[]>();
+      var taskItemOutputs = new Dictionary<string, ITaskItem[]>();
       // Enumerating an IDictionary yields DictionaryEntry items. Entries with a null key or value
       // are dropped, and values that are not ITaskItem[] are only logged.
       foreach (object key in targetOutputs)
@@ -626,15 +626,15 @@ namespace JetBrains.MsBuildRunner.Runner.Common
           sb.AppendFormat("{0} = null {1}; ", pairKey, notITaskItem);
           continue;
         }
-        targetOutputs2[pairKey] = pairValue;
-        var sb2 = new StringBuilder();
+        taskItemOutputs[pairKey] = pairValue;
+        var itemsText = new StringBuilder();
         foreach (ITaskItem p in pairValue)
-          sb2.AppendFormat("{0}, ", p);
+          itemsText.AppendFormat("{0}, ", p);
 
-        sb.AppendFormat("{0} = count {1}, not null {2}; ", pairKey, pairValue.Count(), sb2);
+        sb.AppendFormat("{0} = count {1}, not null {2}; ", pairKey, pairValue.Count(), itemsText);
       }
 
-      ITargetOutputProcessingResult targetResult = targetOutputProcessor.Process(projectFilePath, targetOutputs2, buildRequestContext);
+      ITargetOutputProcessingResult targetResult = targetOutputProcessor.Process(projectFilePath, taskItemOutputs, buildRequestContext);
 
       var targetsBuildResult = new TargetsBuildResult
                                {

@@ -147,13 +147,13 @@ namespace JetBrains.MsBuildRunner.Protocol.TransmittingData.ProjectModel.Util
       var path = StringToAbsolutePath(value, baseLocation);
       if (FileSystemPathEx.IsNullOrEmpty(path)) return;
 
-      var key2 = new TargetFrameworkIdWithFileSystemPath
+      var assemblyKey = new TargetFrameworkIdWithFileSystemPath
                    {
                      TargetFrameworkId = TargetFrameworkId.Default.Name,
                      FileSystemPath = path.FullPath
                    };
 
-      data.ReferencedAssemblies[key2] = item.GetProjectReferenceProperties(isProjectReference: false);
+      data.ReferencedAssemblies[assemblyKey] = item.GetProjectReferenceProperties(isProjectReference: false);
     }
 
     /// <summary>
