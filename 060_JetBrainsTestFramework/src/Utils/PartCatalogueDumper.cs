@@ -113,8 +113,8 @@ namespace JetBrains.TestFramework.Utils
             // Array-valued attribute properties are not supported and abort the dump.
             if (type.IsArray) throw new NotImplementedException();
 
-            var value1 = value as string;
-            if (value1 != null) return value1;
+            var text = value as string;
+            if (text != null) return text;
 
             // Char and bool are tagged so they cannot be confused with a string of the same text.
             if (value is char) return "Char:" + value;

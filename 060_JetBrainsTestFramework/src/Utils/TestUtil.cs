@@ -144,10 +144,10 @@ namespace JetBrains.TestFramework.Utils
         // is used to name the missing gold file and is then deleted.
         if (pathGold == FileSystemPath.Empty)
         {
-          string str;
-          using (var reader2 = new StreamReader(new MemoryStream(testData, false), encoding))
-            str = reader2.ReadToEnd();
-          if (!StringUtil.IsNullOrEmpty(str))
+          string testText;
+          using (var testReader = new StreamReader(new MemoryStream(testData, false), encoding))
+            testText = testReader.ReadToEnd();
+          if (!StringUtil.IsNullOrEmpty(testText))
             throw new IOException(
               "There is no gold file at {0}.".FormatEx(pathTemp.ChangeExtension("gold").QuoteIfNeeded()));
           pathTemp.Delete();
@@ -159,11 +159,11 @@ namespace JetBrains.TestFramework.Utils
         if (!pathGold.ExistsFile)
           throw new IOException("There is no gold file at {0}.".FormatEx(pathGold.QuoteIfNeeded()));
 
-        using (var reader1 = new StreamReader(pathGold.OpenFileForReadingDenyWrite(), encoding))
-        using (var reader2 = new StreamReader(new MemoryStream(testData, false), encoding))
+        using (var goldReader = new StreamReader(pathGold.OpenFileForReadingDenyWrite(), encoding))
+        using (var testReader = new StreamReader(new MemoryStream(testData, false), encoding))
         {
-          var strGold = reader1.ReadToEnd();
-          var strTest = reader2.ReadToEnd();
+          var strGold = goldReader.ReadToEnd();
+          var strTest = testReader.ReadToEnd();
           // Comparison is ordinal; the encoding given is used to decode both the gold file and the
           // test data.
           if (strGold.Equals(strTest,
@@ -781,9 +781,9 @@ namespace JetBrains.TestFramework.Utils
         }
       }
 
-      var result2 = productHome / DefaultTestDataPath;
-      if (result2.ExistsDirectory)
-        return result2;
+      var rootTestDataPath = productHome / DefaultTestDataPath;
+      if (rootTestDataPath.ExistsDirectory)
+        return rootTestDataPath;
 
       // Fails when there is no attribute and no test/data folder exists anywhere from the
       // subplatform up to the product root.
