@@ -197,8 +197,7 @@ namespace Amy
         private void Assistant_UploadRequested(object sender, UploadFileOrProjectEventArgs e)
         {
             {
-                var t = e;
-                t.Text = TextConverter.GetTextFromDoc(GetFilePath()); // returned to requestor of the text
+                e.Text = TextConverter.GetTextFromDoc(GetFilePath()); // returned to requestor of the text
             }
         }
 
@@ -208,8 +207,7 @@ namespace Amy
             {
                 // The project summary is built on demand each time the assistant asks, so it
                 // reflects the model at that moment.
-                var t = e;
-                t.Text = TextConverter.BuildProjectSummary(getProject(), false);// returned to requestor of the text
+                e.Text = TextConverter.BuildProjectSummary(getProject(), false);// returned to requestor of the text
             }
         }
 
