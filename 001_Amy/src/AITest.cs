@@ -637,9 +637,9 @@ namespace Amy
             {
                 string preText =
                     "These formulas don't work.  Please produce only updated formulas, I already know the rest of the formulas in the table.  Here are updates to this formula:\r\n";
-                var t = $"{preText}{string.Join("\r\n", formulas)}";
+                var prompt = $"{preText}{string.Join("\r\n", formulas)}";
                 conversationGrid.Rows.Add(Resources.Amy, StringLookup.bs(1318421322));
-                await ProcessTurn(t, false, new StringBuilder());
+                await ProcessTurn(prompt, false, new StringBuilder());
             }
         }
 
