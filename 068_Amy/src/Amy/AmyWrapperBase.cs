@@ -280,9 +280,9 @@ namespace Amy
                 // The buffer is copied and cleared before the event is raised, so a handler that
                 // triggers more appends starts from an empty buffer rather than receiving the same
                 // text twice.
-                string res = responseTextBuilder;
+                string bufferedText = responseTextBuilder;
                 responseTextBuilder = string.Empty;
-                NewCompletionText?.Invoke(this, new CompletionTextEventArgs(res));
+                NewCompletionText?.Invoke(this, new CompletionTextEventArgs(bufferedText));
             }
         }
 
