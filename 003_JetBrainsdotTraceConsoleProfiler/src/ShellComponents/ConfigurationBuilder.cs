@@ -46,12 +46,12 @@ namespace JetBrains.dotTrace.ConsoleProfiler.ShellComponents
     {
       try
       {
-        var s = configFilename.ReadAllBytes();
+        var configBytes = configFilename.ReadAllBytes();
         var document = new XmlDocument();
         // A null resolver stops the config from pulling in external entities or DTDs while it
         // loads.
         document.XmlResolver = null;
-        using(var memoryStream = new MemoryStream(s))
+        using(var memoryStream = new MemoryStream(configBytes))
           document.Load(memoryStream);
 
         var configuration = new ProfileConfiguration();
