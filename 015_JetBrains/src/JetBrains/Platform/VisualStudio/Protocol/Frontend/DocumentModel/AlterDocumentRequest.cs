@@ -75,16 +75,16 @@ namespace JetBrains.Platform.VisualStudio.Protocol.Frontend.DocumentModel
       // Extends the differing range by the change in length to find the matching span in the old
       // text.
       var documentExtentFromRoot = rootRange.ExtendRight(self.OldText.Length - self.NewText.Length);
-      var a = rootRange.StartOffset;
-      // a is the number of equal leading characters and b the number of equal trailing characters
+      var equalPrefixLength = rootRange.StartOffset;
+      // The equal prefix and suffix are the equal leading and trailing characters
       // trimmed from both ends.
-      var b = self.NewText.Length - a - rootRange.Length;
+      var equalSuffixLength = self.NewText.Length - equalPrefixLength - rootRange.Length;
 
       var newText = self.NewText.Substring(rootRange.StartOffset, rootRange.Length);
       var oldText = self.OldText.Substring(documentExtentFromRoot.StartOffset, documentExtentFromRoot.Length);
       return new AlterDocumentRequest(
         self.DocumentId,
-        self.OldRange.TrimLeft(a).TrimRight(b),
+        self.OldRange.TrimLeft(equalPrefixLength).TrimRight(equalSuffixLength),
         oldText,
         newText,
         self.DocumentLength,
