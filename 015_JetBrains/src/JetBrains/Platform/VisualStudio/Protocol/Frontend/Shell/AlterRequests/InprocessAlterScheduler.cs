@@ -55,10 +55,10 @@ namespace JetBrains.Platform.VisualStudio.Protocol.Frontend.Shell.AlterRequests
       
       // Delay is in milliseconds; for example 50 runs the task about 50 ms later, and 0 or less
       // queues it right away.
-      var val = mySettings.Delay.Value;
-      if (val > 0)
+      var delayMilliseconds = mySettings.Delay.Value;
+      if (delayMilliseconds > 0)
       {
-        myThreading.QueueAt(myLt, "ProcessAlter", System.TimeSpan.FromMilliseconds(val), ProcessTask);
+        myThreading.QueueAt(myLt, "ProcessAlter", System.TimeSpan.FromMilliseconds(delayMilliseconds), ProcessTask);
       }
       else
       {
