@@ -63,8 +63,7 @@ namespace JetBrains.Profiler.ProfilingSessions.Sessions
           var data = reader.ReadBytes(size);
           // Drops the last 2 bytes of each record, the UTF-16 terminator. A record shorter than 2
           // bytes makes the count negative and throws.
-          var str = Encoding.Unicode.GetString(data, 0, data.Length - 2);
-          paths.Add(str);
+          paths.Add(Encoding.Unicode.GetString(data, 0, data.Length - 2));
         }
       }
     }
