@@ -183,10 +183,10 @@ namespace JetBrains.MelbeTra.UnitTestProvider.MSTest16
                 // window.
                 if (settings.AutomaticallyDetectRunSettings)
                 {
-                    string t = settings.GetAndUpdateSolutionRunSettingsFilePath();
-                    if (!string.IsNullOrEmpty(t))
+                    string solutionRunSettingsPath = settings.GetAndUpdateSolutionRunSettingsFilePath();
+                    if (!string.IsNullOrEmpty(solutionRunSettingsPath))
                     {
-                        return t;
+                        return solutionRunSettingsPath;
                     }
                 }
 
