@@ -10,10 +10,10 @@ namespace JetBrains.MsBuildRunner.Protocol.TransmittingData.SolutionBuilder
     /// </summary>
     public static bool? ReadNullableBool(this UnsafeReader reader)
     {
-      var val = reader.ReadByte();
-      if( val == 0 )
+      var storedByte = reader.ReadByte();
+      if( storedByte == 0 )
         return false;
-      if( val == 1 )
+      if( storedByte == 1 )
         return true;
 
       return null;

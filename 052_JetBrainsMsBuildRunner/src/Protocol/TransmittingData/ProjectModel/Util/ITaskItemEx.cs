@@ -23,11 +23,11 @@ namespace JetBrains.MsBuildRunner.Protocol.TransmittingData.ProjectModel.Util
 
     public static bool GetBoolMetadata(this ITaskItem item, string name, bool defaultValue = false)
     {
-      var s = item.GetMetadata(name);
-      if (string.IsNullOrEmpty(s))
+      var value = item.GetMetadata(name);
+      if (string.IsNullOrEmpty(value))
         return defaultValue;
       // Any casing of "true" counts, so "True" or "TRUE" gives true.
-      return "true".Equals(s, StringComparison.OrdinalIgnoreCase);
+      return "true".Equals(value, StringComparison.OrdinalIgnoreCase);
     }
 
     public static FileSystemPath GetPathMetadata(this ITaskItem item, string name)
