@@ -225,10 +225,10 @@ namespace JetBrains.ProjectModel.MsBuild.Extensions
       if (websiteProperties == null) return ProjectLanguage.UNKNOWN;
 
       // A missing entry becomes "", which goes to the language lookup as is.
-      var str = websiteProperties.Properties["DefaultWebSiteLanguage"].FirstOrDefault("");
-      str = RemoveQuotes(str);
+      var language = websiteProperties.Properties["DefaultWebSiteLanguage"].FirstOrDefault("");
+      language = RemoveQuotes(language);
 
-      return ProjectLanguageUtil.GetLanguageTypeForWebSite(str);
+      return ProjectLanguageUtil.GetLanguageTypeForWebSite(language);
     }
 
     private PlatformID GetTargetFramework(SlnFileProject slnProject)

@@ -256,19 +256,19 @@ namespace JetBrains.ProjectModel.MsBuild.Extensions
 				return FileSystemPath.Empty;
 			if (!targetProjectPath.ExistsFile)
 				return FileSystemPath.Empty;
-			var ret = FileSystemPath.Empty;
+			var outputPath = FileSystemPath.Empty;
 			// The project is loaded only to read its output path and is unloaded in the callback;
-			// on a load error ret stays Empty.
+			// on a load error outputPath stays Empty.
 			solution.ProjectCollection.LoadProject(
 				targetProjectPath,
 				project =>
 				{
-					ret = project.GetProjectOutput(targetProjectPath.Directory, buildManager);
+					outputPath = project.GetProjectOutput(targetProjectPath.Directory, buildManager);
 					solution.ProjectCollection.UnloadProject(project);
 				},
 				exception => myConsumers.LogError(new MsBuildProjectLoadError(exception))
 			);
-			return ret;
+			return outputPath;
 		}
 
 		protected virtual void ProcessNoStdLibProperty(bool noStdLibProperty, OneToListMap<string, Pair<IProjectReferenceDescriptor, IProjectReferenceProperties>> referencesByAssemblyNameIgnoreCase, IProjectProperties projectProperties)
