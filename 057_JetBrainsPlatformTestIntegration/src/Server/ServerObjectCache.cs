@@ -61,19 +61,19 @@ namespace JetBrains.Platform.Test.Integration.FrameworkCommon.Server
       
       if (ctorParameters == null)
       {
-        var cc = type.GetConstructor(EmptyArray<Type>.Instance);
-        if (cc == null) throw new InvalidOperationException("Could not find the default ctor in type " + type.AssemblyQualifiedName);
+        var defaultConstructor = type.GetConstructor(EmptyArray<Type>.Instance);
+        if (defaultConstructor == null) throw new InvalidOperationException("Could not find the default ctor in type " + type.AssemblyQualifiedName);
       }
       
-      var res = ctorParameters == null 
+      var testObject = ctorParameters == null 
         ? Activator.CreateInstance(type) 
         : Activator.CreateInstance(type, ctorParameters);
 
       var lifetime = Lifetime.Define(Lifetime.Eternal); // The test instance lifetime can be bound to the App Domain! 
 
-      objectCache.Add(key, Pair.Of(res, lifetime)); // for proper work we might use Weak References here.
+      objectCache.Add(key, Pair.Of(testObject, lifetime)); // for proper work we might use Weak References here.
 
-      var withSite = res as ITestWithSite;
+      var withSite = testObject as ITestWithSite;
       if (withSite == null && type.IsClosureForLambdaCallingStaticMethodsOnly() && type.DeclaringType != null)
       {
         var declaring = Activator.CreateInstance(type.DeclaringType);
@@ -82,7 +82,7 @@ namespace JetBrains.Platform.Test.Integration.FrameworkCommon.Server
       if (withSite != null)
         withSite.SetSite(lifetime.Lifetime, myComponentContainer);
       
-      return res;
+      return testObject;
     }
     
     public void DropObjectFromCache(string key)
