@@ -123,7 +123,7 @@ namespace JetBrains.TestFramework.TestCompiler
     [Pure]
     public static DotNetSdkSource DeduceNightly(DateTime date, Options options = 0)
     {
-      string s = date.ToString("yyyyMMdd");
+      string dateStamp = date.ToString("yyyyMMdd");
       ProcessorArchitecture architecture = ProcessorUtil.NativeArchitecture;
       switch (PlatformUtil.RuntimePlatform)
       {
@@ -131,7 +131,7 @@ namespace JetBrains.TestFramework.TestCompiler
           switch (architecture)
           {
             case ProcessorArchitecture.AMD64:
-              return new DotNetSdkSource("dotnet-sdk-latest-linux-x64." + s + ".tar.gz", true);
+              return new DotNetSdkSource("dotnet-sdk-latest-linux-x64." + dateStamp + ".tar.gz", true);
             default:
               throw new PlatformNotSupportedException();
           }
@@ -139,7 +139,7 @@ namespace JetBrains.TestFramework.TestCompiler
           switch (architecture)
           {
             case ProcessorArchitecture.AMD64:
-              return new DotNetSdkSource("dotnet-sdk-latest-osx-x64." + s + ".tar.gz", true);
+              return new DotNetSdkSource("dotnet-sdk-latest-osx-x64." + dateStamp + ".tar.gz", true);
             default:
               throw new PlatformNotSupportedException();
           }
@@ -147,11 +147,11 @@ namespace JetBrains.TestFramework.TestCompiler
           switch (architecture)
           {
             case ProcessorArchitecture.X86:
-              return new DotNetSdkSource("dotnet-sdk-latest-win-x86." + s + ".zip", true);
+              return new DotNetSdkSource("dotnet-sdk-latest-win-x86." + dateStamp + ".zip", true);
             case ProcessorArchitecture.AMD64:
               if ((options & Options.Prefer32Bit) != 0)
                 goto case ProcessorArchitecture.X86;
-              return new DotNetSdkSource("dotnet-sdk-latest-win-x64." + s + ".zip", true);
+              return new DotNetSdkSource("dotnet-sdk-latest-win-x64." + dateStamp + ".zip", true);
             default:
               throw new PlatformNotSupportedException();
           }

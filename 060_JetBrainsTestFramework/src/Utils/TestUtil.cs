@@ -293,8 +293,8 @@ namespace JetBrains.TestFramework.Utils
       // is returned unchanged.
       if (goldPath.EndsWith(extension, StringComparison.OrdinalIgnoreCase))
       {
-        var temp = goldPath.Substring(0,goldPath.Length - extension.Length);
-        var fsp = FileSystemPath.Parse(temp);
+        var basePath = goldPath.Substring(0,goldPath.Length - extension.Length);
+        var fsp = FileSystemPath.Parse(basePath);
         if (fsp.ExistsFile)
         {
           var p = fsp.TryGetCaseSensitivePath();
