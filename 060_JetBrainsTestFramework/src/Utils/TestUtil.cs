@@ -846,8 +846,7 @@ namespace JetBrains.TestFramework.Utils
     public static FileSystemPath GetCurrentDirectory()
     {
       // A trailing separator is appended so that the path is parsed as a directory.
-      var s = TestContext.CurrentContext.TestDirectory + "\\";
-      return FileSystemPath.Parse(s);
+      return FileSystemPath.Parse(TestContext.CurrentContext.TestDirectory + "\\");
     }
 
     public static FileSystemPath GetCurrentDirectoryBase()
