@@ -144,9 +144,7 @@ namespace Amy
         ///          (strips away the square brackets and equal signs)</returns>
         internal static List<ParsedFormula> ParseFormulasFromText(string text)
         {
-            string rText = text;
-            
-            return ParseFormulaMatches(rText);
+            return ParseFormulaMatches(text);
         }
 
         internal static List<ParsedFormula> ParseFormulasFromResponses(AmyWrapperBase ModelFileWrapper)
