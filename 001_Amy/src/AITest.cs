@@ -296,8 +296,8 @@ namespace Amy
                 // Only an AggregateException with an inner "Too Many Requests" message gets the
                 // busy text; every other failure, including a direct HttpRequestException, falls
                 // through to the generic message.
-                var x = (ex as AggregateException)?.InnerException;
-                if (x != null && x.Message.Contains("Too Many Requests"))
+                var innerException = (ex as AggregateException)?.InnerException;
+                if (innerException != null && innerException.Message.Contains("Too Many Requests"))
                 {
                     return new TurnResult("The system is busy, please wait about a minute and try again.", true);
                 }
