@@ -226,7 +226,7 @@ namespace Amy
             try
             {
                 UseWaitCursor = true;
-                Text = StringLookup.bs(1318420885);
+                Text = StringLookup.GetString(1318420885);
                 goButton.Enabled = false;
                 inputTextBox.Enabled = false;
                 uploadButton.Enabled = false;
@@ -268,7 +268,7 @@ namespace Amy
             if (input.Length > maxInputLength)
             {
                 // Something is wrong, the query is too large to process
-                return new TurnResult(StringLookup.bs(1318420857), true);
+                return new TurnResult(StringLookup.GetString(1318420857), true);
             }
 
             try
@@ -354,7 +354,7 @@ namespace Amy
                 // anything is added to the assistant's history.
                 if (userInput.Length > maxInputLength)
                 {
-                    conversationGrid.Rows.Add(Resources.Amy, StringLookup.bs(1318421739));
+                    conversationGrid.Rows.Add(Resources.Amy, StringLookup.GetString(1318421739));
                     return;
                 }
 
@@ -363,10 +363,10 @@ namespace Amy
                 assistant.RemoveLastUpload();
                 assistant.AppendUserInput(userInput, true);
 
-                assistant.AppendResponse(StringLookup.bs(1318421717));
-                conversationGrid.Rows.Add(Resources.Amy, StringLookup.bs(1318421717));
+                assistant.AppendResponse(StringLookup.GetString(1318421717));
+                conversationGrid.Rows.Add(Resources.Amy, StringLookup.GetString(1318421717));
 
-                await ProcessTurn(StringLookup.bs(1318421643), false, new StringBuilder());
+                await ProcessTurn(StringLookup.GetString(1318421643), false, new StringBuilder());
             }
         }
 
@@ -435,7 +435,7 @@ namespace Amy
                     refreshTask.Start();
                 }
 
-                AddAmyRow(StringLookup.bs(1318421838));
+                AddAmyRow(StringLookup.GetString(1318421838));
             }
         }
 
@@ -458,7 +458,7 @@ namespace Amy
             listenButton.Enabled = speechConfig != null;
             // The window title shows the accumulated cost, formatted with a looked-up format
             // string.
-            Text = StringLookup.bs(1318422670) + assistant.CostSoFar.ToString(StringLookup.bs(1318422634));
+            Text = StringLookup.GetString(1318422670) + assistant.CostSoFar.ToString(StringLookup.GetString(1318422634));
             inputTextBox.Text = string.Empty;
             if (isListening)
             {
@@ -587,7 +587,7 @@ namespace Amy
                 var content = assistant.ConversationSoFar();
 
                 Clipboard.SetText(content);
-                MessageBox.Show(StringLookup.bs(1318422201));
+                MessageBox.Show(StringLookup.GetString(1318422201));
             }
             catch (Exception ex)
             {
@@ -638,7 +638,7 @@ namespace Amy
                 string preText =
                     "These formulas don't work.  Please produce only updated formulas, I already know the rest of the formulas in the table.  Here are updates to this formula:\r\n";
                 var prompt = $"{preText}{string.Join("\r\n", formulas)}";
-                conversationGrid.Rows.Add(Resources.Amy, StringLookup.bs(1318421322));
+                conversationGrid.Rows.Add(Resources.Amy, StringLookup.GetString(1318421322));
                 await ProcessTurn(prompt, false, new StringBuilder());
             }
         }
@@ -673,10 +673,10 @@ namespace Amy
             goButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
             goButton.Location = new Point(626, 784);
             goButton.Margin = new Padding(2);
-            goButton.Name = StringLookup.bs(1318422123);
+            goButton.Name = StringLookup.GetString(1318422123);
             goButton.Size = new Size(90, 27);
             goButton.TabIndex = 2;
-            goButton.Text = StringLookup.bs(1318422139);
+            goButton.Text = StringLookup.GetString(1318422139);
             goButton.UseVisualStyleBackColor = true;
             goButton.Click += EventHandlerGo_Click;
             // 
@@ -687,7 +687,7 @@ namespace Amy
             inputTextBox.Location = new Point(11, 784);
             inputTextBox.Margin = new Padding(2);
             inputTextBox.Multiline = true;
-            inputTextBox.Name = StringLookup.bs(1318422134);
+            inputTextBox.Name = StringLookup.GetString(1318422134);
             inputTextBox.ScrollBars = ScrollBars.Vertical;
             inputTextBox.Size = new Size(513, 79);
             inputTextBox.TabIndex = 1;
@@ -709,7 +709,7 @@ namespace Amy
             conversationGrid.ColumnHeadersVisible = false;
             conversationGrid.Columns.AddRange(new DataGridViewColumn[] { speakerColumn, messageColumn });
             conversationGrid.Location = new Point(10, 2);
-            conversationGrid.Name = StringLookup.bs(1318422087);
+            conversationGrid.Name = StringLookup.GetString(1318422087);
             conversationGrid.ReadOnly = true;
             conversationGrid.RowHeadersVisible = false;
             conversationGrid.RowHeadersWidth = 51;
@@ -719,9 +719,9 @@ namespace Amy
             // 
             // speakerColumn
             // 
-            speakerColumn.HeaderText = StringLookup.bs(1318422061);
+            speakerColumn.HeaderText = StringLookup.GetString(1318422061);
             speakerColumn.MinimumWidth = 64;
-            speakerColumn.Name = StringLookup.bs(1318422061);
+            speakerColumn.Name = StringLookup.GetString(1318422061);
             speakerColumn.ReadOnly = true;
             speakerColumn.Width = 64;
             // 
@@ -732,9 +732,9 @@ namespace Amy
             messageCellStyle.Alignment = DataGridViewContentAlignment.MiddleLeft;
             messageCellStyle.WrapMode = DataGridViewTriState.True;
             messageColumn.DefaultCellStyle = messageCellStyle;
-            messageColumn.HeaderText = StringLookup.bs(1318422074);
+            messageColumn.HeaderText = StringLookup.GetString(1318422074);
             messageColumn.MinimumWidth = 6;
-            messageColumn.Name = StringLookup.bs(1318422074);
+            messageColumn.Name = StringLookup.GetString(1318422074);
             messageColumn.ReadOnly = true;
             messageColumn.Resizable = DataGridViewTriState.False;
             messageColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
@@ -742,28 +742,28 @@ namespace Amy
             // messageMenu
             // 
             messageMenu.Items.AddRange(new ToolStripItem[] { copyMenuItem, convertMenuItem, exportMenuItem });
-            messageMenu.Name = StringLookup.bs(1318422024);
+            messageMenu.Name = StringLookup.GetString(1318422024);
             messageMenu.Size = new Size(202, 92);
             // 
             // copyMenuItem
             // 
-            copyMenuItem.Name = StringLookup.bs(1318422037);
+            copyMenuItem.Name = StringLookup.GetString(1318422037);
             copyMenuItem.Size = new Size(201, 22);
-            copyMenuItem.Text = StringLookup.bs(1318422503);
+            copyMenuItem.Text = StringLookup.GetString(1318422503);
             copyMenuItem.Click += EventHandlerCopy_Click;
             // 
             // convertMenuItem
             // 
-            convertMenuItem.Name = StringLookup.bs(1318422519);
+            convertMenuItem.Name = StringLookup.GetString(1318422519);
             convertMenuItem.Size = new Size(201, 22);
-            convertMenuItem.Text = StringLookup.bs(1318422493);
+            convertMenuItem.Text = StringLookup.GetString(1318422493);
             convertMenuItem.Click += EventHandlerConvert_Click;
             // 
             // exportMenuItem
             // 
-            exportMenuItem.Name = StringLookup.bs(1318422458);
+            exportMenuItem.Name = StringLookup.GetString(1318422458);
             exportMenuItem.Size = new Size(201, 22);
-            exportMenuItem.Text = StringLookup.bs(1318422376);
+            exportMenuItem.Text = StringLookup.GetString(1318422376);
             exportMenuItem.Click += EventHandlerExport_Click;
             // 
             // auxiliaryButton
@@ -772,10 +772,10 @@ namespace Amy
             auxiliaryButton.BackColor = SystemColors.Window;
             auxiliaryButton.Location = new Point(638, 750);
             auxiliaryButton.Margin = new Padding(2);
-            auxiliaryButton.Name = StringLookup.bs(1318422344);
+            auxiliaryButton.Name = StringLookup.GetString(1318422344);
             auxiliaryButton.Size = new Size(79, 27);
             auxiliaryButton.TabIndex = 15;
-            auxiliaryButton.Text = StringLookup.bs(1318422360);
+            auxiliaryButton.Text = StringLookup.GetString(1318422360);
             auxiliaryButton.UseVisualStyleBackColor = true;
             // 
             // uploadButton
@@ -783,10 +783,10 @@ namespace Amy
             uploadButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
             uploadButton.Location = new Point(627, 815);
             uploadButton.Margin = new Padding(2);
-            uploadButton.Name = StringLookup.bs(1318422358);
+            uploadButton.Name = StringLookup.GetString(1318422358);
             uploadButton.Size = new Size(90, 27);
             uploadButton.TabIndex = 3;
-            uploadButton.Text = StringLookup.bs(1318422311);
+            uploadButton.Text = StringLookup.GetString(1318422311);
             uploadButton.UseVisualStyleBackColor = true;
             uploadButton.Click += EventHandlerUploadFile_Click;
             // 
@@ -795,11 +795,11 @@ namespace Amy
             listenButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
             listenButton.Location = new Point(528, 784);
             listenButton.Margin = new Padding(2);
-            listenButton.Name = StringLookup.bs(1318422325);
+            listenButton.Name = StringLookup.GetString(1318422325);
             listenButton.Size = new Size(55, 27);
             listenButton.TabIndex = 4;
             listenButton.TabStop = false;
-            listenButton.Text = StringLookup.bs(1318422274);
+            listenButton.Text = StringLookup.GetString(1318422274);
             listenButton.UseVisualStyleBackColor = true;
             listenButton.Click += EventHandlerStart_Click;
             // 
@@ -808,10 +808,10 @@ namespace Amy
             fixFormulasButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
             fixFormulasButton.Location = new Point(626, 846);
             fixFormulasButton.Margin = new Padding(2);
-            fixFormulasButton.Name = StringLookup.bs(1318422289);
+            fixFormulasButton.Name = StringLookup.GetString(1318422289);
             fixFormulasButton.Size = new Size(90, 27);
             fixFormulasButton.TabIndex = 5;
-            fixFormulasButton.Text = StringLookup.bs(1318422756);
+            fixFormulasButton.Text = StringLookup.GetString(1318422756);
             fixFormulasButton.UseVisualStyleBackColor = true;
             fixFormulasButton.Click += EventHandlerSuggestFormula_Click;
             // 
@@ -820,10 +820,10 @@ namespace Amy
             copyConversationButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
             copyConversationButton.Location = new Point(532, 846);
             copyConversationButton.Margin = new Padding(2);
-            copyConversationButton.Name = StringLookup.bs(1318422774);
+            copyConversationButton.Name = StringLookup.GetString(1318422774);
             copyConversationButton.Size = new Size(90, 27);
             copyConversationButton.TabIndex = 6;
-            copyConversationButton.Text = StringLookup.bs(1318422725);
+            copyConversationButton.Text = StringLookup.GetString(1318422725);
             copyConversationButton.UseVisualStyleBackColor = true;
             copyConversationButton.Click += EventHandlerCopyContents_Click;
             // 
@@ -842,13 +842,13 @@ namespace Amy
             Controls.Add(goButton);
             Controls.Add(conversationGrid);
             FormBorderStyle = FormBorderStyle.FixedSingle;
-            Icon = (Icon)resources.GetObject(StringLookup.bs(1318422738));
+            Icon = (Icon)resources.GetObject(StringLookup.GetString(1318422738));
             Margin = new Padding(2);
             MinimumSize = new Size(256, 256);
-            Name = StringLookup.bs(1318422691);
+            Name = StringLookup.GetString(1318422691);
             SizeGripStyle = SizeGripStyle.Show;
             StartPosition = FormStartPosition.CenterScreen;
-            Text = StringLookup.bs(1318422704);
+            Text = StringLookup.GetString(1318422704);
             Load += AITest_Load;
             ((ISupportInitialize)conversationGrid).EndInit();
             messageMenu.ResumeLayout(false);

@@ -6,7 +6,7 @@ namespace Amy
     /// </summary>
     internal static class StringLookup
     {
-        internal static string bs(int id)
+        internal static string GetString(int id)
         {
             return string.Empty;
         }
