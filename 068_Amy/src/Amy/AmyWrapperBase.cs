@@ -350,17 +350,17 @@ namespace Amy
     /// </summary>
     public class CompletionTextEventArgs : EventArgs
     {
-        private readonly string d;
-        public CompletionTextEventArgs(string res)
+        private readonly string text;
+        public CompletionTextEventArgs(string text)
         {
-            this.d = res;
+            this.text = text;
         }
 
         public string Text
         {
             get
             {
-                return this.d;
+                return this.text;
             }
         }
     }
