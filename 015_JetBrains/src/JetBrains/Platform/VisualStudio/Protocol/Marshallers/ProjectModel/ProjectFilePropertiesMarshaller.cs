@@ -21,9 +21,9 @@ namespace JetBrains.Platform.VisualStudio.Protocol.Marshallers.ProjectModel
     {
       // The owner factory guid comes first on the wire; Write emits it before the payload, so the
       // two orders must stay matched.
-      var fg = reader.ReadGuid();
+      var factoryGuid = reader.ReadGuid();
       // The guid picks which registered factory decodes the rest of the stream.
-      var factory = myProjectFilePropertiesFactory.GetFactory(fg);
+      var factory = myProjectFilePropertiesFactory.GetFactory(factoryGuid);
       return factory.ReadProjectFileProperties(reader, null);
     }
 

@@ -18,8 +18,8 @@ namespace JetBrains.Platform.VisualStudio.Protocol.Marshallers.ProjectModel
     {
       // Same layout as project file properties: the factory guid, then the data that the factory
       // reads back.
-      var fg = reader.ReadGuid();
-      var factory = myProjectPropertiesFactory.GetFactory(fg);
+      var factoryGuid = reader.ReadGuid();
+      var factory = myProjectPropertiesFactory.GetFactory(factoryGuid);
       return factory.Read(reader, null);
     }
 
