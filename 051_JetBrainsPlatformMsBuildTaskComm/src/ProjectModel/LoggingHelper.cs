@@ -67,10 +67,10 @@ namespace JetBrains.Platform.MsBuild.TaskCommon.ProjectModel
       foreach (var project in result.Projects) {
         // SingleItem gives null unless exactly one TargetFramework property exists, so zero or
         // several fall back to the placeholder text.
-        var tf = project.Properties.Where(item => item.Name == "TargetFramework").SingleItem()?.EvaluatedValue ??
+        var targetFramework = project.Properties.Where(item => item.Name == "TargetFramework").SingleItem()?.EvaluatedValue ??
                  "Unknown target framework";
 
-        Logger.Verbose("Project load result for: {0}", tf);
+        Logger.Verbose("Project load result for: {0}", targetFramework);
         Log(project);
       }
       return result;
