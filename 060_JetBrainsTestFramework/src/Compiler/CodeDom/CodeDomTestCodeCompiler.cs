@@ -129,10 +129,10 @@ namespace JetBrains.TestFramework.Compiler.CodeDom
         var constNodes = root.GetElementsByTagName("DefineConstants");
         foreach (var constsNode in constNodes)
         {
-          var xn = (XmlNode) constsNode;
+          var defineConstantsNode = (XmlNode) constsNode;
           // Defines are added to every DefineConstants node, so each configuration sees them; e.g.
           // "DEBUG;TRACE" plus ["A","B"] gives "DEBUG;TRACE;A;B".
-          xn.InnerText = xn.InnerText + ";" + StringUtil.Join(configuration.Defines, ";");
+          defineConstantsNode.InnerText = defineConstantsNode.InnerText + ";" + StringUtil.Join(configuration.Defines, ";");
         }
       }
 
