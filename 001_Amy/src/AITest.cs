@@ -214,9 +214,8 @@ namespace Amy
         private async void EventHandlerGo_Click(object sender, EventArgs e)
         {
             var input = inputTextBox.Text;
-            var displayText = input;
 
-            conversationGrid.Rows.Add(Resources.User, displayText);
+            conversationGrid.Rows.Add(Resources.User, input);
             await ProcessTurn(input, false, new StringBuilder());
         }
 
