@@ -79,9 +79,8 @@ namespace JetBrains.MelbeTra.Feature.Services.Cpp.DkmDebugger.Extension
       if (!stepFilter)
         ourSteppedIntoMethodName = methodName;
 
-      var messageValue = stepFilter;
       return DkmCustomMessage.Create(customMessage.Process.Connection, customMessage.Process, customMessage.SourceId,
-        customMessage.MessageCode, messageValue, null);
+        customMessage.MessageCode, stepFilter, null);
     }
 
     public DkmLanguageStepIntoFlags GetStepIntoFlags(
