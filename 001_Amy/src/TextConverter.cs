@@ -218,8 +218,6 @@ namespace Amy
                     children = children.Split(new[] { '{' }, 2)[0].Trim();
                 }
 
-                // The first argument passed to ParseEquation is the name and the second is the
-                // formula, even though its parameters are named the other way round.
                 children = ParseEquation(parent, children);
 
                 // The constant flag checks whether the whole trimmed match ends in "[]", not just
@@ -239,21 +237,21 @@ namespace Amy
         /// <summary>
         /// Replaces a multiplication or division by the named variable itself with a multiplier placeholder.
         /// </summary>
-        private static string ParseEquation(string child, string parent)
+        private static string ParseEquation(string name, string formula)
         {
             // The formula is only parsed into a tree when it contains "*" or "/". Any other
             // formula is returned unchanged without going through the parser.
-            if (parent.Contains("*") || parent.Contains("/"))
+            if (formula.Contains("*") || formula.Contains("/"))
             {
-                var tree = Parser.ParserCached.ParserTreeFor(parent);
-                return ParseRecursive(child, tree);
+                var tree = Parser.ParserCached.ParserTreeFor(formula);
+                return ParseRecursive(name, tree);
 
             }
-            return parent;
+            return formula;
             
         }
 
-        private static string ParseRecursive(string child, Parser.ParseNode tree)
+        private static string ParseRecursive(string name, Parser.ParseNode tree)
         {
             StringBuilder sb = new StringBuilder();
 
@@ -266,7 +264,7 @@ namespace Amy
                 Parser.ParseNode opNode = tree.Nodes[0];
                 if (opNode.Token.Text == "*" || opNode.Token.Text == "/")
                 {
-                    if (ParseRecursive(child, tree.Nodes[2]) == child)
+                    if (ParseRecursive(name, tree.Nodes[2]) == name)
                     {
                         return opNode.Token.Text + "_multiplier";
                     }
@@ -279,7 +277,7 @@ namespace Amy
             {
                 for (int i = 0; i < tree.Nodes.Count; i++)
                 {
-                    sb.Append(ParseRecursive(child, tree.Nodes[i]));
+                    sb.Append(ParseRecursive(name, tree.Nodes[i]));
                 }
                 return sb.ToString();  
             }   
