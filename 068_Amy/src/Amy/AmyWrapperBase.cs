@@ -260,7 +260,7 @@ namespace Amy
         /// Holds streamed text not yet passed to listeners. It is shared across calls, so text left
         /// from one reply stays until later appends push it past the threshold.
         /// </summary>
-        string responseTextBuilder = string.Empty;
+        string pendingResponseText = string.Empty;
         /// <summary>
         /// The threshold is measured in characters, not tokens.
         /// </summary>
@@ -270,18 +270,18 @@ namespace Amy
         /// triggerWhenCount characters, so listeners get fewer, larger updates. With 15-character
         /// chunks, the first two leave 30 characters buffered and the third brings it to 45, which
         /// fires one event carrying all 45. A buffer of exactly 40 does not fire. Whatever is below
-        /// the threshold stays in responseTextBuilder until a later chunk pushes it over.
+        /// the threshold stays in pendingResponseText until a later chunk pushes it over.
         /// </summary>
         internal void AppendCompletionText(string partialResponseText)
         {
-            responseTextBuilder += partialResponseText;
-            if (responseTextBuilder.Length > triggerWhenCount)
+            pendingResponseText += partialResponseText;
+            if (pendingResponseText.Length > triggerWhenCount)
             {
                 // The buffer is copied and cleared before the event is raised, so a handler that
                 // triggers more appends starts from an empty buffer rather than receiving the same
                 // text twice.
-                string bufferedText = responseTextBuilder;
-                responseTextBuilder = string.Empty;
+                string bufferedText = pendingResponseText;
+                pendingResponseText = string.Empty;
                 NewCompletionText?.Invoke(this, new CompletionTextEventArgs(bufferedText));
             }
         }
