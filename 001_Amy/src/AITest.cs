@@ -182,8 +182,7 @@ namespace Amy
 
             try
             {
-                var assembly = Assembly.LoadFrom(dllName);
-                loadedAssembly = assembly;
+                loadedAssembly = Assembly.LoadFrom(dllName);
             }
             catch (Exception)
             {
