@@ -547,7 +547,7 @@ namespace JetBrains.Diagramming.Wrapper {
         myGroupedGraph.GroupNodes(foldingNode, representedElements);
         // Bounds are set on the folded view's item. A group that is not visible in the view has no
         // folded item and keeps its size.
-        var groupNodeInAnonymousGraph = myCurrentFoldingGraph.FindLocalItem(foldingNode) as INode;
+        var groupNodeInAnonymousGraph = myCurrentFoldingGraph.FindLocalItem(foldingNode);
         if (groupNodeInAnonymousGraph == null) continue;
         var layout = CalculateCollapsedGroupNodeSize(groupNodeInAnonymousGraph, diagramDataNode);
 
@@ -576,7 +576,7 @@ namespace JetBrains.Diagramming.Wrapper {
       if (CollectionUtil.IsEmpty(representative.Labels)) {
         maxWidth = representative.Layout.Width * 2;
       } else {
-        maxWidth = representative.Labels.Max((System.Func<ILabel, double>) (label1 => label1.Layout.Width)) + 200;
+        maxWidth = representative.Labels.Max(label1 => label1.Layout.Width) + 200;
       }
 
       var groupNodeWidth = Math.Max(400, maxWidth);
@@ -747,7 +747,7 @@ namespace JetBrains.Diagramming.Wrapper {
         removeFill = new SolidColorBrush(Colors.Transparent);
 
       FadedRemovedNodeStyle =
-        new ShapeNodeStyle(ShapeNodeShape.RoundRectangle, new Pen(removeColor, 5), removeFill as Brush);
+        new ShapeNodeStyle(ShapeNodeShape.RoundRectangle, new Pen(removeColor, 5), removeFill);
 
 
       var addEdgeColor = new SolidColorBrush(Color.FromRgb(83, 124, 83));
@@ -773,7 +773,7 @@ namespace JetBrains.Diagramming.Wrapper {
 
 
       RemovedNodesStyle = new ShapeNodeStyle(ShapeNodeShape.RoundRectangle, new Pen(removedNodeColor, 5),
-        removedNodefill as Brush);
+        removedNodefill);
 
       var removedEdgeColor = new SolidColorBrush(Color.FromRgb(152, 84, 84));
       if (!myIsDarkTheme)
@@ -956,7 +956,7 @@ namespace JetBrains.Diagramming.Wrapper {
         : new SolidColorBrush(Color.FromRgb(96, 110, 115));
 
       FadedNodeStyle = new ShapeNodeStyle(ShapeNodeShape.RoundRectangle,
-        new Pen(fadedEdgeColor, 5), fadedItemNodeColor as Brush);
+        new Pen(fadedEdgeColor, 5), fadedItemNodeColor);
     }
 
     protected internal virtual void InitializeInputMode() {
@@ -1438,7 +1438,7 @@ namespace JetBrains.Diagramming.Wrapper {
     public void CollapseItem(IDiagramGroupNode diagramGraphNode) {
       var yNode = myContentToJalsaTroMapper.TryGetValue(diagramGraphNode) as INode;
       if (yNode == null) return;
-      var foldingNode = myCurrentFoldingGraph.FindLocalItem(yNode) as INode;
+      var foldingNode = myCurrentFoldingGraph.FindLocalItem(yNode);
       if (foldingNode == null) {
         return;
       }
@@ -1449,7 +1449,7 @@ namespace JetBrains.Diagramming.Wrapper {
     public void ExpandItem(IDiagramGroupNode diagramGraphNode) {
       var yNode = myContentToJalsaTroMapper.TryGetValue(diagramGraphNode) as INode;
       if (yNode == null) return;
-      var foldingNode = myCurrentFoldingGraph.FindLocalItem(yNode) as INode;
+      var foldingNode = myCurrentFoldingGraph.FindLocalItem(yNode);
       if (foldingNode == null) {
         return;
       }
@@ -1548,7 +1548,7 @@ namespace JetBrains.Diagramming.Wrapper {
     }
 
     protected virtual void AddLabel(IDiagramGraphElement node, INode yNode) {
-      var graph = (IGraph) FullGraph;
+      var graph = FullGraph;
       if (node is IDiagramGroupNode groupNode) {
         // A group's label goes on the visible view item when the node is in the folding view and
         // is not a local proxy. Otherwise it goes on the master graph.
