@@ -649,7 +649,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
       };
       // The cast to DiagramDescriptorBase is needed to call Navigate with a node instead of a type
       // element.
-      hyperlinkSource.OnEventC(Hyperlink.ClickEvent, new RoutedEventHandler((sender, args) => myLocks.ExecuteOrQueueReadLock(lifetime, "NavigateOnDiagram", () => ((DiagramDescriptorBase) myDescriptor).Navigate(sourceNode))));
+      hyperlinkSource.OnEventC(Hyperlink.ClickEvent, new RoutedEventHandler((sender, args) => myLocks.ExecuteOrQueueReadLock(lifetime, "NavigateOnDiagram", () => myDescriptor.Navigate(sourceNode))));
       textCaption.Inlines.Add(hyperlinkSource);
       var runSpace = new Run(" depends on ")
       {
@@ -667,7 +667,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
       {
         Foreground = new SolidColorBrush(Color.FromRgb(0x00, 0x9C, 0x00))
       };
-      hyperlinkTarget.OnEventC(Hyperlink.ClickEvent,new RoutedEventHandler((sender, args) =>myLocks.ExecuteOrQueueReadLock(lifetime, "NavigateOnDiagram", () => ((DiagramDescriptorBase) myDescriptor).Navigate(targetNode))));
+      hyperlinkTarget.OnEventC(Hyperlink.ClickEvent,new RoutedEventHandler((sender, args) =>myLocks.ExecuteOrQueueReadLock(lifetime, "NavigateOnDiagram", () => myDescriptor.Navigate(targetNode))));
       textCaption.Inlines.Add(hyperlinkTarget);
       textCaption.Inlines.Add(new TextBlock
       {

@@ -45,10 +45,10 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
       this.mySolution = solution;
       this.myLifetime = lifetime;
       this.myAsyncCommitService = AsyncCommitService.GetInstance(solution);
-      this.ProjectCalculationFinished = (ISignal<ProjectReferencesCoupling>) new Signal<ProjectReferencesCoupling>(lifetime, "ProjectCalculationFinished");
-      this.ProjectIsBeingAnalyzed = (ISignal<IProject>) new Signal<IProject>(lifetime, "ProjectIsBeingAnalyzed");
-      this.Interrupted = (ISignal<bool>) new Signal<bool>(lifetime, "Interrupted");
-      this.Done = (ISignal<bool>) new Signal<bool>(lifetime, "ProcessIsDone");
+      this.ProjectCalculationFinished = new Signal<ProjectReferencesCoupling>(lifetime, "ProjectCalculationFinished");
+      this.ProjectIsBeingAnalyzed = new Signal<IProject>(lifetime, "ProjectIsBeingAnalyzed");
+      this.Interrupted = new Signal<bool>(lifetime, "Interrupted");
+      this.Done = new Signal<bool>(lifetime, "ProcessIsDone");
       this.myReferencedCodeSearcher = ReferencedCodeSearcher.GetInstance(solution);
       this.myShellLocks = locks;
     }
@@ -59,16 +59,16 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
       // earlier run are dropped.
       this.myIsTurnedOff = false;
       this.myWorkQueue = new Queue<IProject>(projects);
-      this.myAsyncCommitService.RequestCommit((IAsyncCommitClient) this, new int?());
+      this.myAsyncCommitService.RequestCommit(this, new int?());
     }
 
     private void Run()
     {
       InterruptableReadActivityThe exceptionee = new InterruptableReadActivityThe(this.myLifetime, this.myShellLocks, new Func<bool>(this.FuncIsCancelled));
       exceptionee.Name = "CouplingHelper+AsyncOperation";
-      exceptionee.FuncRun = (Action) (() =>
+      exceptionee.FuncRun = () =>
       {
-        using (CompilationContextCookie.GetOrCreate((IModuleReferenceResolveContext) UniversalModuleReferenceContext.Instance))
+        using (CompilationContextCookie.GetOrCreate(UniversalModuleReferenceContext.Instance))
         {
           while (!this.myWorkQueue.IsEmpty())
           {
@@ -85,17 +85,17 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
             {
               // Exits through an exception when a write lock is pending; FuncCancelled then
               // decides whether to resume.
-              InterruptableActivityCookie.CheckAndThrow((IProgressIndicator) null);
+              InterruptableActivityCookie.CheckAndThrow(null);
               ReferencesWeightConsumer weightConsumer = new ReferencesWeightConsumer(project);
-              List<IPsiSourceFile> list = this.myReferencedCodeSearcher.ConvertToSourceFiles((IEnumerable<IProjectItem>) new IProject[]{project}).ToList<IPsiSourceFile>();
+              List<IPsiSourceFile> list = this.myReferencedCodeSearcher.ConvertToSourceFiles(new IProject[]{project}).ToList<IPsiSourceFile>();
               // A project with no source files is not searched, so it is dequeued and reported with
               // all weights at zero.
               if (!list.IsEmpty<IPsiSourceFile>())
               {
                 // UI signals are marshalled to the dispatcher because this loop runs on a
                 // background read activity.
-                this.myShellLocks.Dispatcher.BeginInvoke("CouplingHelper.FireCouplingCalculated", (System.Action) (() => this.ProjectIsBeingAnalyzed.Fire(project)));
-                this.myReferencedCodeSearcher.ConsumeReferencedCodeUsages<IOccurrence>((ICollection<IPsiSourceFile>) list, (IFindResultConsumer<IOccurrence>) weightConsumer, NullProgressIndicator.Instance, false, false, true);
+                this.myShellLocks.Dispatcher.BeginInvoke("CouplingHelper.FireCouplingCalculated", () => this.ProjectIsBeingAnalyzed.Fire(project));
+                this.myReferencedCodeSearcher.ConsumeReferencedCodeUsages<IOccurrence>(list, weightConsumer, NullProgressIndicator.Instance, false, false, true);
               }
               // After Stop or lifetime termination, or when the search throws, the project stays
               // queued and no partial counts are published.
@@ -103,27 +103,27 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
               {
                 this.myWorkQueue.Dequeue();
                 ProjectReferencesCoupling calcCoupling = weightConsumer.CalculatedCoupling;
-                this.myShellLocks.Dispatcher.BeginInvoke("CouplingHelper.CalcFinished", (System.Action) (() => this.ProjectCalculationFinished.Fire(calcCoupling)));
+                this.myShellLocks.Dispatcher.BeginInvoke("CouplingHelper.CalcFinished", () => this.ProjectCalculationFinished.Fire(calcCoupling));
               }
             }
           }
-          this.myShellLocks.Dispatcher.BeginInvoke("CouplingHelper.CalculationDone", (System.Action) (() => this.Done.Fire(true)));
+          this.myShellLocks.Dispatcher.BeginInvoke("CouplingHelper.CalculationDone", () => this.Done.Fire(true));
         }
-      });
-      exceptionee.FuncCancelled = (Action) (() =>
+      };
+      exceptionee.FuncCancelled = () =>
       {
         // An interruption that was not a cancellation only requeues the commit request, so the
         // scan continues after the write finishes.
         if (!this.FuncIsCancelled())
         {
-          this.myAsyncCommitService.RequestCommit((IAsyncCommitClient) this, new int?());
+          this.myAsyncCommitService.RequestCommit(this, new int?());
         }
         else
         {
-          this.myAsyncCommitService.DropRequest((IAsyncCommitClient) this);
+          this.myAsyncCommitService.DropRequest(this);
           this.Interrupted.Fire(true);
         }
-      });
+      };
       exceptionee.DoStart();
     }
 
@@ -137,7 +137,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
       this.myIsTurnedOff = true;
       // Throws when called inside the running activity so it ends at once; otherwise the flag is
       // checked at the next interruption.
-      InterruptableActivityCookie.CheckAndThrow((IProgressIndicator) null);
+      InterruptableActivityCookie.CheckAndThrow(null);
     }
 
     public System.Action BeforeCommit()
@@ -148,7 +148,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
 
     public void OnInterrupt()
     {
-      this.myAsyncCommitService.RequestCommit((IAsyncCommitClient) this, new int?());
+      this.myAsyncCommitService.RequestCommit(this, new int?());
     }
   }
 }

@@ -23,7 +23,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
         return false;
       // Applicable only when every selected item's tag is a diagram edge. An empty selection also
       // passes, because All is true for no items.
-      return data1.All<IModelItem>((Func<IModelItem, bool>) (item => item.Tag is IDiagramGraphEdge)) || false;
+      return data1.All<IModelItem>(item => item.Tag is IDiagramGraphEdge) || false;
     }
 
     protected override bool IsAvailableInternal(IDataContext context)
@@ -31,11 +31,11 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
       IEnumerable<IModelItem> data1 = context.GetData<IEnumerable<IModelItem>>(DiagramDescriptorBase.JalsaTroModelItems);
       // IsContextApplicable already returned false for null data, so null here would break the
       // applicability contract.
-      Assertion.AssertNotNull((object) data1, "applicability");
-      IEnumerable<IModelItem> modelItems = (IEnumerable<IModelItem>) data1.ToList<IModelItem>();
+      Assertion.AssertNotNull(data1, "applicability");
+      IEnumerable<IModelItem> modelItems = data1.ToList<IModelItem>();
       // If every selected edge has weight zero, there are no usages to find; those edges are left
       // to safe delete instead.
-      if (modelItems.All<IModelItem>((Func<IModelItem, bool>) (item => item.Tag is IArchitectureModuleToModuleReference toModuleReference && toModuleReference.Weight == 0)))
+      if (modelItems.All<IModelItem>(item => item.Tag is IArchitectureModuleToModuleReference toModuleReference && toModuleReference.Weight == 0))
         return false;
       foreach (IModelItem modelItem in modelItems)
       {

@@ -36,13 +36,13 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
       if (data1 == null)
         return false;
       // Empty selections also count as applicable, since All is true when there are no items.
-      return data1.All<IModelItem>((Func<IModelItem, bool>) (item => item is INode)) || false;
+      return data1.All<IModelItem>(item => item is INode) || false;
     }
 
     protected override bool IsAvailableInternal(IDataContext context)
     {
       IEnumerable<IModelItem> data1 = context.GetData<IEnumerable<IModelItem>>(DiagramDescriptorBase.JalsaTroModelItems);
-      Assertion.AssertNotNull((object) data1, "applicability");
+      Assertion.AssertNotNull(data1, "applicability");
       // Always unavailable, so node selections are claimed here but no search is ever offered.
       return false;
     }

@@ -21,7 +21,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
     private readonly object myLockObj = new object();
 
     public ReferencesWeightConsumer(IProject project) :
-      base((ProviderBasedOccurrenceFilter) null, null)
+      base(null, null)
     {
       this.myProject = project;
       this.myCalculatedCoupling = new ProjectReferencesCoupling(project);
@@ -46,7 +46,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
           // Quick-fix, rewriting and doc-comment references are skipped, so they never make a
           // reference look used.
           if (findResultReferencedCode.Kind == ReferencedCodeKind.QUICKFIX || findResultReferencedCode.Kind == ReferencedCodeKind.REWRITING || findResultReferencedCode.Reference is IDocCommentReference)
-            return (IOccurrence) null;
+            return null;
           // A usage is counted only when its target belongs to a project and the reference has a
           // valid document range.
           if (findResultReferencedCode.TargetElement is IClrDeclaredElement clrDeclaredElement && clrDeclaredElement.Module.ContainingProjectModule is IProject containingProjectModule && findResultReferencedCode.Reference != null && findResultReferencedCode.Reference.GetDocumentRange().IsValid())
@@ -54,7 +54,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
         }
       }
       // Always returns null, so the search keeps no results and only the counts remain.
-      return (IOccurrence) null;
+      return null;
     }
   }
 }

@@ -28,18 +28,18 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
       if (data1 == null)
         return false;
       // As in the other checks, an empty selection also satisfies All.
-      return data1.All<IModelItem>((Func<IModelItem, bool>) (item => item.Tag is IArchitectureModuleToModuleReference toModuleReference && toModuleReference.Weight == 0)) || false;
+      return data1.All<IModelItem>(item => item.Tag is IArchitectureModuleToModuleReference toModuleReference && toModuleReference.Weight == 0) || false;
     }
 
     public void Execute(IDataContext context, DelegateExecute nextExecute)
     {
       // Runs the shared SafeDelete action with a null data context, so that action has to work out
       // its targets by itself rather than from the diagram selection passed in here.
-      Shell.Instance.Invocator.ExecuteOrQueue("Safe delete reference", (System.Action) (() =>
+      Shell.Instance.Invocator.ExecuteOrQueue("Safe delete reference", () =>
       {
         IActionManager component = Shell.Instance.GetComponent<IActionManager>();
-        component.Defs.GetActionDefById("SafeDelete").EvaluateAndExecute(component, (IDataContext) null);
-      }));
+        component.Defs.GetActionDefById("SafeDelete").EvaluateAndExecute(component, null);
+      });
     }
   }
 }

@@ -52,7 +52,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeElementsDependencies
       myLocks.AssertReadAccessAllowed();
       // While this cookie is alive, PSI work running under it becomes interruptible, so cancelling
       // the progress indicator stops the jobs as well as the queueing.
-      using (new InterruptableActivityCookie((Func<bool>) (() => progressIndicator.IsCanceled)))
+      using (new InterruptableActivityCookie(() => progressIndicator.IsCanceled))
       {
         // Disposing the barrier waits for every enqueued job, so Stop below runs only after all
         // type elements are processed or the work is interrupted.
@@ -68,7 +68,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeElementsDependencies
             {
               // Each job captures its own copy of the current element.
               ITypeElement tmpTarget = typeElement;
-              barrier.EnqueueJob((Action) (() =>
+              barrier.EnqueueJob(() =>
               {
                 ProcessSingleTypeElement(tmpTarget, store);
                 // Jobs run in parallel and all report to the same progress indicator, so updates
@@ -79,7 +79,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeElementsDependencies
                   progressIndicator.CurrentItemText = tmpTarget.ShortName;
                   progressIndicator.Advance();
                 }
-              }), UniversalModuleReferenceContext.Instance);
+              }, UniversalModuleReferenceContext.Instance);
             }
           }
         }
@@ -122,7 +122,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeElementsDependencies
         ITypeElement typeElement = attributeInstance.GetAttributeType().GetTypeElement();
         if (typeElement != null)
         {
-          DeclaredElementOccurrence occurrence = new DeclaredElementOccurrence((IDeclaredElement) ownerTypeElement, OccurrenceType.OccurrenceElement);
+          DeclaredElementOccurrence occurrence = new DeclaredElementOccurrence(ownerTypeElement, OccurrenceType.OccurrenceElement);
           store.AddUsage(ownerTypeElement, typeElement, occurrence, true);
         }
 
@@ -140,7 +140,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeElementsDependencies
         ITypeElement typeElement = attributeValue.ArrayType.ElementType.GetScalarType()?.GetTypeElement();
         if (typeElement != null)
         {
-          DeclaredElementOccurrence occurrence = new DeclaredElementOccurrence((IDeclaredElement) ownerTypeElement, OccurrenceType.OccurrenceElement);
+          DeclaredElementOccurrence occurrence = new DeclaredElementOccurrence(ownerTypeElement, OccurrenceType.OccurrenceElement);
           store.AddUsage(ownerTypeElement, typeElement, occurrence, true);
         }
       }
@@ -150,7 +150,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeElementsDependencies
       ITypeElement typeElement1 = attributeValue.TypeValue.GetScalarType()?.GetTypeElement();
       if (typeElement1 == null)
         return;
-      DeclaredElementOccurrence occurrence1 = new DeclaredElementOccurrence((IDeclaredElement) ownerTypeElement, OccurrenceType.OccurrenceElement);
+      DeclaredElementOccurrence occurrence1 = new DeclaredElementOccurrence(ownerTypeElement, OccurrenceType.OccurrenceElement);
       store.AddUsage(ownerTypeElement, typeElement1, occurrence1, true);
     }
 
@@ -175,17 +175,17 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeElementsDependencies
       foreach (IDeclaredType typeArgument in immediateSuperTypes)
       {
         DelegatingTypeVisitor delegatingTypeVisitor = new DelegatingTypeVisitor();
-        delegatingTypeVisitor.ProcessDeclaredType = (DelegatingTypeVisitor.DeclaredTypeProcessor) (declaredType =>
+        delegatingTypeVisitor.ProcessDeclaredType = declaredType =>
         {
           if (immediateSuperTypes.Contains(declaredType))
             return;
           ITypeElement typeElement = declaredType.GetTypeElement();
           if (typeElement == null)
             return;
-          DeclaredElementOccurrence occurrence = new DeclaredElementOccurrence((IDeclaredElement) sourceTypeElement, OccurrenceType.OccurrenceElement);
+          DeclaredElementOccurrence occurrence = new DeclaredElementOccurrence(sourceTypeElement, OccurrenceType.OccurrenceElement);
           store.AddUsage(sourceTypeElement, typeElement, occurrence, false);
-        });
-        typeArgument.Accept((TypeVisitor) delegatingTypeVisitor);
+        };
+        typeArgument.Accept(delegatingTypeVisitor);
       }
       IDeclaredType[] allSuperTypes = sourceTypeElement.GetAllSuperTypes(null, null);
       foreach (IDeclaredType dt in allSuperTypes)
@@ -213,7 +213,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeElementsDependencies
 
     private void ProcessSingleTypeMember(ITypeMember targetTypeMember, ITypeElement ownerTypeElement, TypeElementsDependenciesStore store, JetHashSet<IClrDeclaredElement> allCtorParameters)
     {
-      if (IsCompilerGenerated((IDeclaredElement) targetTypeMember))
+      if (IsCompilerGenerated(targetTypeMember))
         return;
       if (targetTypeMember is IField field)
       {
@@ -241,7 +241,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeElementsDependencies
 
     private void ProcessEvent(IEvent @event, ITypeElement ownerTypeElement, TypeElementsDependenciesStore store)
     {
-      ProcessField((ITypeMember) @event, ownerTypeElement, store);
+      ProcessField(@event, ownerTypeElement, store);
     }
 
     private void ProcessField(ITypeMember field, ITypeElement ownerTypeElement, TypeElementsDependenciesStore store)
@@ -254,18 +254,18 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeElementsDependencies
       ITypeElement returnTypeElement = GetReturnTypeElement(fieldType);
       if (returnTypeElement != null)
       {
-        DeclaredElementOccurrence occurrence = new DeclaredElementOccurrence((IDeclaredElement) field, OccurrenceType.OccurrenceElement);
+        DeclaredElementOccurrence occurrence = new DeclaredElementOccurrence(field, OccurrenceType.OccurrenceElement);
         store.AddAggregation(ownerTypeElement, returnTypeElement, occurrence, field);
       }
-      fieldType.Accept((TypeVisitor) new DelegatingTypeVisitor()
+      fieldType.Accept(new DelegatingTypeVisitor()
       {
-        ProcessDeclaredType = ((DelegatingTypeVisitor.DeclaredTypeProcessor) (dt =>
+        ProcessDeclaredType = dt =>
         {
           ITypeElement typeElement = dt.GetTypeElement();
           if (typeElement == null)
             return;
           usedTypeElementsSet.Add(typeElement);
-        }))
+        }
       });
       foreach (ITypeElement typeElement in usedTypeElementsSet)
       {
@@ -273,7 +273,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeElementsDependencies
         // List<Foo> field aggregates List, and Foo gets a usage plus a UsagesDependency.
         if (!typeElement.Equals(returnTypeElement))
         {
-          DeclaredElementOccurrence occurrence = new DeclaredElementOccurrence((IDeclaredElement) field, OccurrenceType.OccurrenceElement);
+          DeclaredElementOccurrence occurrence = new DeclaredElementOccurrence(field, OccurrenceType.OccurrenceElement);
           store.AddUsage(ownerTypeElement, typeElement, occurrence, false);
           UsagesDependency dependency = new UsagesDependency(store, ownerTypeElement, typeElement);
           store.AddDependency(ownerTypeElement, dependency);
@@ -298,9 +298,9 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeElementsDependencies
           return typeElement;
       }
       if (!(fieldType is IArrayType arrayType1))
-        return (ITypeElement) null;
+        return null;
       if (!(arrayType1.ElementType is IDeclaredType declaredType2))
-        return (ITypeElement) null;
+        return null;
       ITypeElement typeElement1 = declaredType2.GetTypeElement();
       return typeElement1 ?? (ITypeElement) null;
     }
@@ -329,7 +329,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeElementsDependencies
 
     private void ProcessTypeMemberBodyAndAttrs([NotNull] IDeclaration declaration, ITypeElement ownerTypeElement, TypeElementsDependenciesStore store, IClrDeclaredElement member)
     {
-      new RecursiveReferenceProcessor((Action<IReference>) (reference =>
+      new RecursiveReferenceProcessor(reference =>
       {
         // References without a valid document range are ignored, so every usage recorded here has
         // a navigable location.
@@ -343,9 +343,9 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeElementsDependencies
         // References back to the owner type itself are not recorded.
         if (typeElement == null || DeclaredElementEqualityComparer.TypeElementComparer.Equals(typeElement, ownerTypeElement))
           return;
-        ReferenceOccurrence occurrence = new ReferenceOccurrence(reference, (IDeclaredElement) declaredElement1, OccurrenceType.OccurrenceElement);
+        ReferenceOccurrence occurrence = new ReferenceOccurrence(reference, declaredElement1, OccurrenceType.OccurrenceElement);
         store.AddUsage(ownerTypeElement, typeElement, occurrence, false);
-      })).Process(declaration);
+      }).Process(declaration);
       if (!(member is IAttributesOwner attributesOwner))
         return;
       ProcessAttributes(attributesOwner, store, ownerTypeElement);
@@ -357,22 +357,22 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeElementsDependencies
       foreach (IParameter parameter in list)
       {
         IParameter ctorParameter = parameter;
-        ctorParameter.Type.Accept((TypeVisitor) new DelegatingTypeVisitor()
+        ctorParameter.Type.Accept(new DelegatingTypeVisitor()
         {
-          ProcessDeclaredType = ((DelegatingTypeVisitor.DeclaredTypeProcessor) (dt =>
+          ProcessDeclaredType = dt =>
           {
             ITypeElement typeElement = dt.GetTypeElement();
             // Each type element found in the parameter types counts, including type arguments. For
             // example, a parameter of type IList<Foo> injects both IList and Foo.
-            if (typeElement == null || allCtorParameters.Contains((IClrDeclaredElement) typeElement))
+            if (typeElement == null || allCtorParameters.Contains(typeElement))
               return;
-            allCtorParameters.Add((IClrDeclaredElement) typeElement);
+            allCtorParameters.Add(typeElement);
             TypeElementsDependency dependency = new TypeElementsDependency(store, ownerTypeElement, typeElement, TypeElementDependencyType.Injection, ctor, typeElement);
             store.AddDependency(ownerTypeElement, dependency);
-          }))
+          }
         });
       }
-      new RecursiveReferenceProcessor((Action<IReference>) (reference =>
+      new RecursiveReferenceProcessor(reference =>
       {
         if (!reference.GetDocumentRange().IsValid())
           return;
@@ -385,9 +385,9 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeElementsDependencies
         ITypeElement typeElement = element1 as ITypeElement ?? element1.GetContainingType();
         if (typeElement == null || DeclaredElementEqualityComparer.TypeElementComparer.Equals(typeElement, ownerTypeElement))
           return;
-        ReferenceOccurrence occurrence = new ReferenceOccurrence(reference, (IDeclaredElement) element1, OccurrenceType.OccurrenceElement);
+        ReferenceOccurrence occurrence = new ReferenceOccurrence(reference, element1, OccurrenceType.OccurrenceElement);
         store.AddUsage(ownerTypeElement, typeElement, occurrence, false);
-      })).Process(declaration);
+      }).Process(declaration);
       // Attributes on the constructor are processed here because this path bypasses
       // ProcessTypeMemberBodyAndAttrs.
       ProcessAttributes((IAttributesOwner) ctor, store, ownerTypeElement);
