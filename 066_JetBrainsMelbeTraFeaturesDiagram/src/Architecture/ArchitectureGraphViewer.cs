@@ -61,7 +61,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture
             var gridControl = new ArchitectureGrid( );
             // The standalone view has no toolbox, so its column is collapsed to zero width.
             gridControl.Toolbox.Width = 0;
-            gridControl.GraphControlContainer.Children.Add( ( UIElement )descriptor.JalsaTroControl );
+            gridControl.GraphControlContainer.Children.Add( descriptor.JalsaTroControl );
             // An empty project list with no solution always yields the random-suffix title.
             IPersistableView view = Shell.Instance.GetComponent<PersistableViewManager>().CreatePersistableView( descriptorLifetimeDefinition, new PersistableDocument( CreateMoniker( EmptyList< IProject >.InstanceList ) ), gridControl );
             view.Open( );
@@ -79,7 +79,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture
             var toolBoxView = new ArchitectureToolBoxPanelWPF(descriptor.ToolboxDescriptor, descriptorLifetimeDefinition.Lifetime, Shell.Instance.GetComponent<IUIApplication>(), Shell.Instance.GetComponent<IActionBarManager>());
             var wrappedToolBoxView = new EitherControl( toolBoxView );
             gridControl.Toolbox.Children.Add( ( UIElement )wrappedToolBoxView );
-            gridControl.GraphControlContainer.Children.Add( ( UIElement )architectureWrapper.WindowControl );
+            gridControl.GraphControlContainer.Children.Add( architectureWrapper.WindowControl );
             // The graph control is detached from the grid when the tab or the solution closes.
             descriptorLifetimeDefinition.Lifetime.AddAction( ( ) => gridControl.GraphControlContainer.Children.Clear( ) );
             // These rules expose the toolbox descriptor and the graph descriptor through the

@@ -29,7 +29,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
     /// <summary>
     /// Creates a new decorator instance
     /// </summary>
-    public MyCollapsibleNodeStyleDecorator(ShapeNodeStyle masterStyle, MyCollapsibleNodeStyleDecoratorRenderer renderer) : this((INodeStyle)masterStyle)
+    public MyCollapsibleNodeStyleDecorator(ShapeNodeStyle masterStyle, MyCollapsibleNodeStyleDecoratorRenderer renderer) : this(masterStyle)
     {
       myRenderer = renderer;
     }

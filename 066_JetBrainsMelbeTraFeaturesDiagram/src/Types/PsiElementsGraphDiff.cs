@@ -30,7 +30,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
         {
           // An edge is dropped when either endpoint is invalid, even if the edge object itself was
           // not.
-          if (!((IDeclaredElementNode)relationEdge.Source).IsPsiValid() || !((IDeclaredElementNode)relationEdge.Target).IsPsiValid())
+          if (!relationEdge.Source.IsPsiValid() || !relationEdge.Target.IsPsiValid())
           {
             toRemove.Add(relationEdge);
           }

@@ -22,7 +22,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
         return;
       using (ReadLockCookie.Create())
       {
-        var element = ((zaldaNia.Support.ITaggable) eventArgs.Item).Tag as IDiagramGraphElement;
+        var element = eventArgs.Item.Tag as IDiagramGraphElement;
         if (element != null)
         {
           // The helper has content for types, project folders and dependencies (no other group's or edge's).

@@ -31,7 +31,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
     protected virtual IEdge AddFirstSeparateEdge(IEdgeFactory callback, IFoldingView foldedGraph, IEdge masterEdge,
       INode localSourceNode, bool sourceDummy, INode localTargetNode, bool targetDummy)
     {
-      return callback.CreateEdge((IPort) null, (IPort) null);
+      return callback.CreateEdge(null, null);
     }
 
     public override void CreateDummyEdgeAppearance(IEdgeEditor callback, IFoldingView foldedGraph, IEdge dummyEdge, System.Collections.Generic.IList<IEdge> masterEdges)

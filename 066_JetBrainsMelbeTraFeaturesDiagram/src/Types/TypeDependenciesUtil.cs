@@ -12,7 +12,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
     internal static IProjectItem GetProjectItemFromNode(INode node)
     {
       // Both branches assume the node is a jalsaTro TagOwner; the cast throws for any other INode.
-      var typeElementNode = ((zaldaNia.Support.ITaggable)node).Tag as ITypeElementNode;
+      var typeElementNode = node.Tag as ITypeElementNode;
       if (typeElementNode != null)
       {
         var sourceFile = typeElementNode.GetPsiSourceFile();
@@ -24,7 +24,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
         return projectFile;
       }
 
-      var folderNode = ((zaldaNia.Support.ITaggable)node).Tag as ProjectFolderGroupNode;
+      var folderNode = node.Tag as ProjectFolderGroupNode;
       if (folderNode != null)
         return folderNode.ProjectFolder;
 

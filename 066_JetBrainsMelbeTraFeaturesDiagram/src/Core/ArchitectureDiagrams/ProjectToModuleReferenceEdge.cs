@@ -20,7 +20,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams
 
     public ProjectToModuleReferenceEdge(IProjectToModuleReference reference, string id, string name, [NotNull] 
       IDiagramGraphNode source, IDiagramGraphNode target)
-      : base((IProjectModelElement) reference, id, name)
+      : base(reference, id, name)
     {
       IsBinded = true;
       mySource = source;

@@ -47,7 +47,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams
 
       // The target node is created even when the type has no single source file; only base types
       // and inheritors without one are skipped.
-      var targetNode = myNodesFactory.CreateAndAddNode(typeElement, graph, typeElement.GetSingleOrDefaultSourceFile()) as Graph.ITypeElementNode;
+      var targetNode = myNodesFactory.CreateAndAddNode(typeElement, graph, typeElement.GetSingleOrDefaultSourceFile());
       Assertion.AssertNotNull(targetNode, "targetNode");
 
       // CurrentTarget must be set before the walks so the graph knows which node the diagram is
@@ -92,7 +92,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams
             if (sourceFile == null)
               continue;
 
-            cachedInheritor = myNodesFactory.CreateAndAddNode(inheritor, graph, sourceFile) as Graph.ITypeElementNode;
+            cachedInheritor = myNodesFactory.CreateAndAddNode(inheritor, graph, sourceFile);
             cachedInheritors[inheritor] = cachedInheritor;
 
             // Edge runs from inheritor to base, the same direction MoveUp uses.
@@ -138,7 +138,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams
             if (psiSourceFile == null)
               continue;
 
-            cachedBaseType = myNodesFactory.CreateAndAddNode(baseTypeElement, graph, psiSourceFile) as Graph.ITypeElementNode;
+            cachedBaseType = myNodesFactory.CreateAndAddNode(baseTypeElement, graph, psiSourceFile);
             dictionay[baseTypeElement] = cachedBaseType;
 
             var typeRelationEdge = myNodesFactory.CreateImmediateInheritanceEdge(currentNode, cachedBaseType);
