@@ -35,18 +35,18 @@ namespace JetBrains.Platform.VisualStudio.Backend.ProjectModel
     {
       // Throws when the item cannot be found; a found item with no parent folder yields null
       // rather than an exception.
-      return myLocator.TryFindProjectItem( searchElement ).NotNull ( (object) searchElement ).ParentFolder?.ToProjectFolderSearchDescriptor ( );
+      return myLocator.TryFindProjectItem( searchElement ).NotNull ( searchElement ).ParentFolder?.ToProjectFolderSearchDescriptor ( );
     }
 
     public List<IProjectFolderSearchDescriptor> GetParentFolders(IProjectFileOrFolderSearchDescriptor searchElement)
     {
-      return myLocator.TryFindProjectItem( searchElement ).NotNull ( (object) searchElement ).GetParentFolders ( ).Select ( f => f.ToProjectFolderSearchDescriptor ( ) ).ToList ( );
+      return myLocator.TryFindProjectItem( searchElement ).NotNull ( searchElement ).GetParentFolders ( ).Select ( f => f.ToProjectFolderSearchDescriptor ( ) ).ToList ( );
     }
 
     public IEnumerable<IProjectModelElementSearchDescriptor> GetSubItems(IProjectFileOrFolderSearchDescriptor searchElement)
     {
       // Returns null, not an empty list, when the item is a file rather than a folder.
-      return ( myLocator.TryFindProjectItem( searchElement ).NotNull ( (object) searchElement ) as IProjectFolder )?.GetSubItems ( ).Select ( i => i.ToProjectModelElementSearchDescriptor ( ) ).ToList ( );
+      return ( myLocator.TryFindProjectItem( searchElement ).NotNull ( searchElement ) as IProjectFolder )?.GetSubItems ( ).Select ( i => i.ToProjectModelElementSearchDescriptor ( ) ).ToList ( );
     }
 
     public BuildAction GetBuildAction( IProjectFileSearchDescriptor projectFileDescriptor, TargetFrameworkId targetFrameworkId )

@@ -39,7 +39,7 @@ namespace JetBrains.Platform.VisualStudio.Backend.ProjectDocuments.Transactions.
       foreach (var projectItem in ProjectItemData.Keys)
       {
         var projectFile = projectItem as IProjectFile;
-        if ((object) projectFile != null)
+        if (projectFile != null)
         {
           // Creating the document makes sure its current text, including unsaved edits, is read.
           var document = myDocumentManager.GetOrCreateDocument(projectFile);
