@@ -58,7 +58,7 @@ namespace JetBrains.Platform.VisualStudio.SinceVs16.TextControl.Intellisense.Int
                     {
                         var selectedText = StringUtil.GetStringOrErrorMessage(() => StringUtil.QuoteIfNeeded(args.Items?.SelectedItem?.DisplayText));
                         var applicableTo = StringUtil.GetStringOrErrorMessage(() => StringUtil.QuoteIfNeeded(session.ApplicableToSpan?.ToString()));
-                        var usesSoft = StringUtil.GetStringOrErrorMessage(() => GeneralUtil.QuoteIfNeeded((object) args.Items?.UsesSoftSelection));
+                        var usesSoft = StringUtil.GetStringOrErrorMessage(() => GeneralUtil.QuoteIfNeeded(args.Items?.UsesSoftSelection));
                         LogEvent(session, $"items updated. Selected {selectedText}. ApplicableToSpan: {applicableTo}. UsesSoft: {usesSoft}");
                     }
 

@@ -111,7 +111,7 @@ namespace JetBrains.Platform.VisualStudio.SinceVs16.TextControl.Intellisense.MEF
                 TryCreateIntellisenseController(ITextView textView,
                     System.Collections.Generic.IList<ITextBuffer> subjectBuffers) =>
                 JetBrains.Util.Logging.Logger.Catch(() =>
-                    ((IPropertyOwner) textView).Properties.GetOrCreateSingletonProperty(
+                    textView.Properties.GetOrCreateSingletonProperty(
                         () => new VsAsyncIntellisenseControllerSinceVs16(textView, AsyncCompletionBroker)));
         }
     }
