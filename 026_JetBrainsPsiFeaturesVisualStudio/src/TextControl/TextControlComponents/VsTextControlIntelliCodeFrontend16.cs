@@ -152,7 +152,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.SinceVs16.TextControl.TextControlCo
       // Lazy. May be `null` before the Editor UI is fully loaded.
       myVsCascadingCompletionSource = Lazy.Of(() => myOnError.Catch(() => {
         // Null if VS gray text may never be shown.
-        var readOnlyCollection = ((IPropertyOwner) envoy.VsTextView).Properties?.PropertyList;
+        var readOnlyCollection = envoy.VsTextView.Properties?.PropertyList;
         if (readOnlyCollection == null) {
           logger.Trace("Text control view has no properties. No CascadingCompletionSource.");
           return default;
