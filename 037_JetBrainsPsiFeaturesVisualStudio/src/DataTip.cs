@@ -106,13 +106,13 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
       // mapped into the editor view's coordinates, which Relative placement uses as offsets.
       var localRect = anchor.ToLogicalRect(DpiResolution.DeviceIndependent96Dpi);
 
-      var rect = ((Visual) editorView.VisualElement).RectFromScreen(localRect.ToAvalonRect());
+      var rect = editorView.VisualElement.RectFromScreen(localRect.ToAvalonRect());
 
       var popup = new DataTipPopup
       {
         Focusable = true,
         StaysOpen = false,
-        PlacementTarget = (UIElement) editorView.VisualElement,
+        PlacementTarget = editorView.VisualElement,
         VerticalOffset = rect.Bottom,
         HorizontalOffset = menuRightHanded ? rect.Right : rect.Left,
         Placement = PlacementMode.Relative,

@@ -42,7 +42,7 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.CallStack
     public CallStackWindowContentView() : base(
       Renderer.From((Lifetime lifetime, CallStackWindowContent automation, IUIApplication application, IActionBarManager actionBarManager,
           ResultListManager resultListManager, IWindowsHookManager windowsHookManager, IFrameFocusHelper frameFocusHelper) =>
-        (UIElement) new CallStackViewPanel(lifetime, automation.Descriptor, application, actionBarManager, resultListManager, windowsHookManager, frameFocusHelper)))
+        new CallStackViewPanel(lifetime, automation.Descriptor, application, actionBarManager, resultListManager, windowsHookManager, frameFocusHelper)))
     {
     }
   }
