@@ -46,9 +46,7 @@ namespace JetBrains.Diagramming.DefaultImpl
 
     private AnyGraphWrapper CreateGraphWrapper(IDiagramGraph graph, Lifetime lifetime)
     {
-      var archGraphWrapper = new AnyGraphWrapper(graph, lifetime, myActionBarManager, myUiApplication, myColorThemeManager);
-
-      return archGraphWrapper;
+      return new AnyGraphWrapper(graph, lifetime, myActionBarManager, myUiApplication, myColorThemeManager);
     }
 
     public virtual Control GetDiagramControl(string name, IDiagramGraph graph, Lifetime lifetime)

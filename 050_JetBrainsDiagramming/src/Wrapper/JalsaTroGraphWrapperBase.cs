@@ -1570,8 +1570,7 @@ namespace JetBrains.Diagramming.Wrapper {
     protected virtual void CollapaseNodeIfNeeded(IDiagramGroupNode groupNode, INode yNode) { }
 
     protected virtual string GetNonGroupNodeName(IDiagramGraphElement node) {
-      var nodeName = node.Name;
-      return nodeName;
+      return node.Name;
     }
 
     protected virtual ILabelStyle GetNodeLabelStyle(IDiagramGraphElement node, ILabel label) {
