@@ -35,8 +35,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
       get 
       {
         var icon = myProjectModelElementPresentationService.GetIcon(myAssemblyGroupNode.Assembly);
-        var rawImageSource = myThemedIconManager.GetRawApi().GetIconImageSource(icon);
-        return rawImageSource; 
+        return myThemedIconManager.GetRawApi().GetIconImageSource(icon); 
       }
     }
 

@@ -30,8 +30,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
       get
       {
         var icon = PsiSymbolsThemedIcons.Namespace.Id;
-        var rawImageSource = myThemedIconManager.GetRawApi().GetIconImageSource(icon);
-        return rawImageSource;
+        return myThemedIconManager.GetRawApi().GetIconImageSource(icon);
       }
     }
 

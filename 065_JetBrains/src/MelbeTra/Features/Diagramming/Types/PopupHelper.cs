@@ -613,13 +613,12 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
         Background = Brushes.Transparent,
       });
 
-      Border res = new Border
+      return new Border
       {
         BorderThickness = new Thickness(1, 1, 1, 1),
         BorderBrush = new SolidColorBrush(Color.FromRgb(246, 241, 233)),
         Child = popupGrid
       };
-      return res;
     }
 
     private void RenderDummyEdgeCaption(
