@@ -34,9 +34,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming
       // itself comes from the shell-wide themed icon manager.
       IconId imageId = solution.GetComponent<PsiIconManager>().GetImage(typeElement, KnownLanguage.ANY, true);
       var iconApi = Shell.Instance.GetComponent<IThemedIconManager>().GetRawApi();
-      ImageSource image = iconApi.GetIconImageSource(imageId);
-
-      return image;
+      return iconApi.GetIconImageSource(imageId);
     }
 
     /// <summary>Converts a value. </summary>

@@ -134,16 +134,14 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture
         {
             var actionBarManager = Shell.Instance.GetComponent<IActionBarManager>();
             var uiApplication = Shell.Instance.GetComponent<IUIApplication>();
-            var architectureWrapper = new ArchitectureJalsaTroWrapper( viewGraph, lifetime, actionBarManager, uiApplication, solution );
-            return architectureWrapper;
+            return new ArchitectureJalsaTroWrapper( viewGraph, lifetime, actionBarManager, uiApplication, solution );
         }
 
         protected virtual ArchitectureGraphDescriptor CreateGraphDescriptor( ISolution solution, IArchitecturePersistentGraph persistentGraph, IActionManager actionManager, ArchitectureJalsaTroWrapper jalsaTroGraphWrapperBase,
             LifetimeDefinition lifetimeDefinition )
         {
             var solutionManager = Shell.Instance.GetComponent<SolutionsManager>();
-            var descriptor = new ArchitectureGraphDescriptor( persistentGraph, solution, jalsaTroGraphWrapperBase, actionManager, solutionManager.Solutions, lifetimeDefinition, myActionBarManager, mySettingsStore );
-            return descriptor;
+            return new ArchitectureGraphDescriptor( persistentGraph, solution, jalsaTroGraphWrapperBase, actionManager, solutionManager.Solutions, lifetimeDefinition, myActionBarManager, mySettingsStore );
         }
         
         /// <summary>

@@ -20,8 +20,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
         // item.
         if (sourceFile == null)
           return null;
-        var projectFile = sourceFile.ToProjectFile();
-        return projectFile;
+        return sourceFile.ToProjectFile();
       }
 
       var folderNode = node.Tag as ProjectFolderGroupNode;

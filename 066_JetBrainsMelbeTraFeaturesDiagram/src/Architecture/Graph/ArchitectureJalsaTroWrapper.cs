@@ -157,8 +157,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Graph
         if (edgeWithWeight.Weight > 0)
         {
           var width = GetWidthByWeight(edgeWithWeight.Weight);
-          IEdgeStyle result = GetWeightStyle(width, myDefaultWeightedEdgeColor);
-          return result;
+          return GetWeightStyle(width, myDefaultWeightedEdgeColor);
         }
       }
 
@@ -198,12 +197,11 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Graph
         Color levelBackgroundColor = GetLevelBackgroundColor(groupNode.Level, ArchitectureViewModelGraph.GroupingDepth);
         Color levelBorderColor = GetLevelBorderColor(groupNode.Level, ArchitectureViewModelGraph.GroupingDepth);
         var nodeStyle = new ShapeNodeStyle(ShapeNodeShape.Rectangle, new Pen(new SolidColorBrush(levelBorderColor), 1.0f), new SolidColorBrush(levelBackgroundColor));
-        var decorator = new CollapsibleNodeStyleDecorator(nodeStyle)
+        return new CollapsibleNodeStyleDecorator(nodeStyle)
         {
           Insets = new InsetsD(50, 90, 50, 50),
           ButtonStyle = myToggleButtonStyle
         };
-        return decorator;
       }
 
       var architectureNode = diagramNode as IProjectModelNode;
@@ -218,8 +216,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Graph
       if (!architectureNode.IsValid)
         return RemovedNodesStyle;
 
-      INodeStyle defaultNodeStyle = RegularItemNodeStyle;
-      return defaultNodeStyle;
+      return RegularItemNodeStyle;
     }
 
     protected override Color GetLevelBorderColor(int level, int maxLevel)

@@ -28,15 +28,13 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams
 
     public Graph.Impl.TypesRelationEdge CreateImmediateInheritanceEdge(ITypeElementNode inheritorsNode, ITypeElementNode baseNode)
     {
-      var edge = new Graph.Impl.TypesRelationEdge(inheritorsNode, baseNode, TypeElementDependencyType.Inheritance);
-      return edge;
+      return new Graph.Impl.TypesRelationEdge(inheritorsNode, baseNode, TypeElementDependencyType.Inheritance);
     }
 
     [CanBeNull]
     public Graph.Impl.TypesRelationEdge CreateTypesRelationEdge(ITypeElementNode source, ITypeElementNode target, TypeElementsDependencies.TypeElementsDependency dependency)
     {
-      var edge = new Graph.Impl.TypesRelationEdge(source, target, dependency);
-      return edge;
+      return new Graph.Impl.TypesRelationEdge(source, target, dependency);
     }
 
     /// <summary>

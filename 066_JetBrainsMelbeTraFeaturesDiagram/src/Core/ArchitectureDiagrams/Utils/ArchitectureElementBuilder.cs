@@ -15,14 +15,12 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams.Util
   {
     public IArchitectureProjectNode CreateProjectNode(IProject project)
     {
-      var projectNode = new ArchitectureProjectNode(project);
-      return projectNode;
+      return new ArchitectureProjectNode(project);
     }
 
     public IArchitectureAssemblyNode CreateAssemblyNode(IAssembly assembly)
     {
-      var assemblyNode = new ArchitectureAssemblyNode(assembly);
-      return assemblyNode;
+      return new ArchitectureAssemblyNode(assembly);
     }
 
     /// <summary>
