@@ -223,8 +223,7 @@ namespace JetBrains.Platform.VisualStudio.SinceVs16.Shell.Dpi
       logger.Verbose(propValueInt == NotSetPropertyValue ? "IsPerMonitorAware is not set (default = True)" : string.Format("{0} = {1}", IsPerMonitorAwarePropertyName, propValueInt));
 
       // Any nonzero value, including the sentinel 42, means enabled; only 0 means disabled.
-      var result = propValueInt != 0;
-      return result;
+      return propValueInt != 0;
     }
 
     private void FixAndRestart(VsSettingsEditor vsSettingsEditor, ApplicationShutdownRequests shutdownRequests, ILogger logger)
