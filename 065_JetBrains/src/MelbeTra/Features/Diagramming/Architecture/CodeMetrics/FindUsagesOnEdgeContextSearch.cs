@@ -18,21 +18,21 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
   {
     public override bool IsContextApplicable(IDataContext dataContext)
     {
-      IEnumerable<IModelItem> data1 = dataContext.GetData<IEnumerable<IModelItem>>(DiagramDescriptorBase.JalsaTroModelItems);
-      if (data1 == null)
+      IEnumerable<IModelItem> selectedItems = dataContext.GetData<IEnumerable<IModelItem>>(DiagramDescriptorBase.JalsaTroModelItems);
+      if (selectedItems == null)
         return false;
       // Applicable only when every selected item's tag is a diagram edge. An empty selection also
       // passes, because All is true for no items.
-      return data1.All<IModelItem>(item => item.Tag is IDiagramGraphEdge) || false;
+      return selectedItems.All<IModelItem>(item => item.Tag is IDiagramGraphEdge) || false;
     }
 
     protected override bool IsAvailableInternal(IDataContext context)
     {
-      IEnumerable<IModelItem> data1 = context.GetData<IEnumerable<IModelItem>>(DiagramDescriptorBase.JalsaTroModelItems);
+      IEnumerable<IModelItem> selectedItems = context.GetData<IEnumerable<IModelItem>>(DiagramDescriptorBase.JalsaTroModelItems);
       // IsContextApplicable already returned false for null data, so null here would break the
       // applicability contract.
-      Assertion.AssertNotNull(data1, "applicability");
-      IEnumerable<IModelItem> modelItems = data1.ToList<IModelItem>();
+      Assertion.AssertNotNull(selectedItems, "applicability");
+      IEnumerable<IModelItem> modelItems = selectedItems.ToList<IModelItem>();
       // If every selected edge has weight zero, there are no usages to find; those edges are left
       // to safe delete instead.
       if (modelItems.All<IModelItem>(item => item.Tag is IArchitectureModuleToModuleReference toModuleReference && toModuleReference.Weight == 0))
@@ -41,9 +41,9 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
       {
         // Any selected item that is not an edge, or an edge carrying a ModulesPathEdge tag, makes
         // the whole search unavailable.
-        if (!(modelItem is IEdge edge1))
+        if (!(modelItem is IEdge edge))
           return false;
-        ModulesPathEdge tag = edge1.Tag as ModulesPathEdge;
+        ModulesPathEdge tag = edge.Tag as ModulesPathEdge;
         if (tag != null)
           return false;
       }

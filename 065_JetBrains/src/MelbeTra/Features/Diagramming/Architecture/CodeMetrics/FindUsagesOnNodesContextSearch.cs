@@ -32,17 +32,17 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
 
     public override bool IsContextApplicable(IDataContext dataContext)
     {
-      IEnumerable<IModelItem> data1 = dataContext.GetData<IEnumerable<IModelItem>>(DiagramDescriptorBase.JalsaTroModelItems);
-      if (data1 == null)
+      IEnumerable<IModelItem> selectedItems = dataContext.GetData<IEnumerable<IModelItem>>(DiagramDescriptorBase.JalsaTroModelItems);
+      if (selectedItems == null)
         return false;
       // Empty selections also count as applicable, since All is true when there are no items.
-      return data1.All<IModelItem>(item => item is INode) || false;
+      return selectedItems.All<IModelItem>(item => item is INode) || false;
     }
 
     protected override bool IsAvailableInternal(IDataContext context)
     {
-      IEnumerable<IModelItem> data1 = context.GetData<IEnumerable<IModelItem>>(DiagramDescriptorBase.JalsaTroModelItems);
-      Assertion.AssertNotNull(data1, "applicability");
+      IEnumerable<IModelItem> selectedItems = context.GetData<IEnumerable<IModelItem>>(DiagramDescriptorBase.JalsaTroModelItems);
+      Assertion.AssertNotNull(selectedItems, "applicability");
       // Always unavailable, so node selections are claimed here but no search is ever offered.
       return false;
     }

@@ -24,11 +24,11 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
   {
     public bool Update(IDataContext context, ActionPresentation presentation, DelegateUpdate nextUpdate)
     {
-      IEnumerable<IModelItem> data1 = context.GetData<IEnumerable<IModelItem>>(DiagramDescriptorBase.JalsaTroModelItems);
-      if (data1 == null)
+      IEnumerable<IModelItem> selectedItems = context.GetData<IEnumerable<IModelItem>>(DiagramDescriptorBase.JalsaTroModelItems);
+      if (selectedItems == null)
         return false;
       // As in the other checks, an empty selection also satisfies All.
-      return data1.All<IModelItem>(item => item.Tag is IArchitectureModuleToModuleReference toModuleReference && toModuleReference.Weight == 0) || false;
+      return selectedItems.All<IModelItem>(item => item.Tag is IArchitectureModuleToModuleReference toModuleReference && toModuleReference.Weight == 0) || false;
     }
 
     public void Execute(IDataContext context, DelegateExecute nextExecute)
