@@ -147,11 +147,11 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeElementsDependencies
 
       if (!attributeValue.IsType || attributeValue.TypeValue == null)
         return;
-      ITypeElement typeElement1 = attributeValue.TypeValue.GetScalarType()?.GetTypeElement();
-      if (typeElement1 == null)
+      ITypeElement typeValueElement = attributeValue.TypeValue.GetScalarType()?.GetTypeElement();
+      if (typeValueElement == null)
         return;
-      DeclaredElementOccurrence occurrence1 = new DeclaredElementOccurrence(ownerTypeElement, OccurrenceType.OccurrenceElement);
-      store.AddUsage(ownerTypeElement, typeElement1, occurrence1, true);
+      DeclaredElementOccurrence typeValueOccurrence = new DeclaredElementOccurrence(ownerTypeElement, OccurrenceType.OccurrenceElement);
+      store.AddUsage(ownerTypeElement, typeValueElement, typeValueOccurrence, true);
     }
 
     private void ProcessExtendsList(ITypeElement sourceTypeElement, TypeElementsDependenciesStore store)
@@ -291,18 +291,18 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeElementsDependencies
     /// </summary>
     private static ITypeElement GetReturnTypeElement(IType fieldType)
     {
-      if (fieldType is IDeclaredType declaredType1)
+      if (fieldType is IDeclaredType declaredType)
       {
-        ITypeElement typeElement = declaredType1.GetTypeElement();
+        ITypeElement typeElement = declaredType.GetTypeElement();
         if (typeElement != null)
           return typeElement;
       }
-      if (!(fieldType is IArrayType arrayType1))
+      if (!(fieldType is IArrayType arrayType))
         return null;
-      if (!(arrayType1.ElementType is IDeclaredType declaredType2))
+      if (!(arrayType.ElementType is IDeclaredType elementDeclaredType))
         return null;
-      ITypeElement typeElement1 = declaredType2.GetTypeElement();
-      return typeElement1 ?? (ITypeElement) null;
+      ITypeElement elementTypeElement = elementDeclaredType.GetTypeElement();
+      return elementTypeElement ?? (ITypeElement) null;
     }
 
     private void ProcessMethodOrProperty(ITypeMember targetTypeMember, ITypeElement ownerTypeElement, TypeElementsDependenciesStore store, JetHashSet<IClrDeclaredElement> parameters)
@@ -335,15 +335,15 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeElementsDependencies
         // a navigable location.
         if (!reference.GetDocumentRange().IsValid())
           return;
-        if (!(reference.Resolve().DeclaredElement is IClrDeclaredElement declaredElement1))
+        if (!(reference.Resolve().DeclaredElement is IClrDeclaredElement declaredElement))
           return;
         // A reference to a member is attributed to the type that contains it. For example, a call
         // to Bar.Baz() gives a usage of Bar.
-        ITypeElement typeElement = declaredElement1 as ITypeElement ?? declaredElement1.GetContainingType();
+        ITypeElement typeElement = declaredElement as ITypeElement ?? declaredElement.GetContainingType();
         // References back to the owner type itself are not recorded.
         if (typeElement == null || DeclaredElementEqualityComparer.TypeElementComparer.Equals(typeElement, ownerTypeElement))
           return;
-        ReferenceOccurrence occurrence = new ReferenceOccurrence(reference, declaredElement1, OccurrenceType.OccurrenceElement);
+        ReferenceOccurrence occurrence = new ReferenceOccurrence(reference, declaredElement, OccurrenceType.OccurrenceElement);
         store.AddUsage(ownerTypeElement, typeElement, occurrence, false);
       }).Process(declaration);
       if (!(member is IAttributesOwner attributesOwner))
@@ -376,16 +376,16 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeElementsDependencies
       {
         if (!reference.GetDocumentRange().IsValid())
           return;
-        if (!(reference.Resolve().DeclaredElement is IClrDeclaredElement element1))
+        if (!(reference.Resolve().DeclaredElement is IClrDeclaredElement declaredElement))
           return;
         // Only references that resolve to one of the injected type elements themselves are skipped
         // here. References to their members still become usages.
-        if (allCtorParameters.Contains(element1))
+        if (allCtorParameters.Contains(declaredElement))
           return;
-        ITypeElement typeElement = element1 as ITypeElement ?? element1.GetContainingType();
+        ITypeElement typeElement = declaredElement as ITypeElement ?? declaredElement.GetContainingType();
         if (typeElement == null || DeclaredElementEqualityComparer.TypeElementComparer.Equals(typeElement, ownerTypeElement))
           return;
-        ReferenceOccurrence occurrence = new ReferenceOccurrence(reference, element1, OccurrenceType.OccurrenceElement);
+        ReferenceOccurrence occurrence = new ReferenceOccurrence(reference, declaredElement, OccurrenceType.OccurrenceElement);
         store.AddUsage(ownerTypeElement, typeElement, occurrence, false);
       }).Process(declaration);
       // Attributes on the constructor are processed here because this path bypasses
