@@ -64,9 +64,9 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
 
     private void Run()
     {
-      InterruptableReadActivityThe exceptionee = new InterruptableReadActivityThe(this.myLifetime, this.myShellLocks, new Func<bool>(this.FuncIsCancelled));
-      exceptionee.Name = "CouplingHelper+AsyncOperation";
-      exceptionee.FuncRun = () =>
+      InterruptableReadActivityThe activity = new InterruptableReadActivityThe(this.myLifetime, this.myShellLocks, new Func<bool>(this.FuncIsCancelled));
+      activity.Name = "CouplingHelper+AsyncOperation";
+      activity.FuncRun = () =>
       {
         using (CompilationContextCookie.GetOrCreate(UniversalModuleReferenceContext.Instance))
         {
@@ -110,7 +110,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
           this.myShellLocks.Dispatcher.BeginInvoke("CouplingHelper.CalculationDone", () => this.Done.Fire(true));
         }
       };
-      exceptionee.FuncCancelled = () =>
+      activity.FuncCancelled = () =>
       {
         // An interruption that was not a cancellation only requeues the commit request, so the
         // scan continues after the write finishes.
@@ -124,7 +124,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
           this.Interrupted.Fire(true);
         }
       };
-      exceptionee.DoStart();
+      activity.DoStart();
     }
 
     private bool FuncIsCancelled()
