@@ -576,7 +576,7 @@ namespace JetBrains.Diagramming.Wrapper {
       if (CollectionUtil.IsEmpty(representative.Labels)) {
         maxWidth = representative.Layout.Width * 2;
       } else {
-        maxWidth = representative.Labels.Max(label1 => label1.Layout.Width) + 200;
+        maxWidth = representative.Labels.Max(label => label.Layout.Width) + 200;
       }
 
       var groupNodeWidth = Math.Max(400, maxWidth);
@@ -662,8 +662,8 @@ namespace JetBrains.Diagramming.Wrapper {
       gridVisualCreator.Visible = false;
       GraphControl.CreateCanvasObject(gridVisualCreator, GraphControl.BackgroundGroup);
       GraphControl.Invalidate();
-      GraphControl.ZoomChanged += (param0, param1) => { GraphControl.Invalidate(); };
-      GraphControl.ViewportChanged += (param0, param1) => { GraphControl.Invalidate(); };
+      GraphControl.ZoomChanged += (sender, args) => { GraphControl.Invalidate(); };
+      GraphControl.ViewportChanged += (sender, args) => { GraphControl.Invalidate(); };
       graphSnapContext.NodeGridConstraintProvider = new GridConstraintProvider<INode>(gridInfo);
       graphSnapContext.BendGridConstraintProvider = new GridConstraintProvider<IBend>(gridInfo);
       var inputMode = new GraphEditorInputMode();
@@ -1334,8 +1334,8 @@ namespace JetBrains.Diagramming.Wrapper {
     /// 50; for example, a 200×40 label gives a 300×90 node.
     /// </summary>
     protected virtual void SetNodeSize(IDiagramGraphElement diagramGraphNode, INode targetNode) {
-      var nodeLabelWidth = targetNode.Labels.Max(label1 => label1.Layout.Width);
-      var nodeLabelHeight = targetNode.Labels.Max(label1 => label1.Layout.Height);
+      var nodeLabelWidth = targetNode.Labels.Max(label => label.Layout.Width);
+      var nodeLabelHeight = targetNode.Labels.Max(label => label.Layout.Height);
 
       var nodeWidth = nodeLabelWidth + 100;
       var nodeHeight = nodeLabelHeight + 50;
@@ -1766,7 +1766,7 @@ namespace JetBrains.Diagramming.Wrapper {
           TargetBoundsInsets = new InsetsD(30),
           UseTargetBounds = true,
           AnimateViewport = true,
-          FinishHandler = (param0, param1) => { myIsLayouting = false; }
+          FinishHandler = (sender, args) => { myIsLayouting = false; }
         };
 
       fitContentAnimationLayout.Start();
