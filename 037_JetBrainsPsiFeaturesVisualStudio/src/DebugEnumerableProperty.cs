@@ -186,8 +186,8 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger
         {
             // Ceiling division: one extra block for a partial remainder. For example, 250 / 100
             // gives 3.
-            int num = count / block + (count % block != 0 ? 1 : 0);
-            for (int i = 0; i < num; i++)
+            int blockCount = count / block + (count % block != 0 ? 1 : 0);
+            for (int i = 0; i < blockCount; i++)
             {
                 int start = i * block + myStart;
                 // The last block is clamped to count, and both bounds are shifted by myStart
