@@ -168,12 +168,12 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Graph
     {
       var node = n as IProjectModelNode;
       Assertion.AssertNotNull(node, "node");
-      var str = base.GetNonGroupNodeName(node);
+      var name = base.GetNonGroupNodeName(node);
       if (node.Kind == ElementKind.New)
-        str = string.Format("+ {0}", str);
+        name = string.Format("+ {0}", name);
       if (node.Kind == ElementKind.Removed)
-        str = string.Format("× {0}", str);
-      return str;
+        name = string.Format("× {0}", name);
+      return name;
     }
 
     protected override ILabelStyle GetNodeLabelStyle(IDiagramGraphElement node, ILabel label)
