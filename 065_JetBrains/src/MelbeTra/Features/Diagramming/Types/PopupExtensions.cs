@@ -23,7 +23,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
             // The timer starts on the Opened event, or at once if the popup is already open, so the
             // time counts from when the popup actually shows.
             var autoCloseTimer = new DispatcherTimer {Interval = durationToStayOpen};
-            EventHandler onOpenedHandler = (sender1, args) => autoCloseTimer.Start();
+            EventHandler onOpenedHandler = (sender, args) => autoCloseTimer.Start();
             var stopCommand = new CommandBinding(ApplicationCommands.Stop);
             // Stop removes this binding, the Opened handler and the timer, so only one auto-close
             // cycle is active on a popup.
