@@ -1118,10 +1118,10 @@ namespace JetBrains.Diagramming.Wrapper {
       var hoveredEdge = myHoveredModelItem as IEdge;
       if (hoveredEdge != null) {
         elementsToIgnore.Add(hoveredEdge);
-        if (hoveredEdge.SourcePort.Owner is INode sourceNode1)
-          elementsToIgnore.Add(sourceNode1);
-        if (hoveredEdge.TargetPort.Owner is INode targetNode1)
-          elementsToIgnore.Add(targetNode1);
+        if (hoveredEdge.SourcePort.Owner is INode sourceNode)
+          elementsToIgnore.Add(sourceNode);
+        if (hoveredEdge.TargetPort.Owner is INode targetNode)
+          elementsToIgnore.Add(targetNode);
       }
 
       // The hovered item itself is left out of the restore because it already carries its
