@@ -85,8 +85,8 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.CallStack
         if (stackFrame != null)
         {
           // A failing HRESULT fails the assertion instead of storing a stale range.
-          HResultHelpers.Assert(stackFrame.GetPhysicalStackRange(out ulong u, out ulong u1));
-          ActivePsysicalStackRange.Value = new PsysicalStackRange(u, u1);
+          HResultHelpers.Assert(stackFrame.GetPhysicalStackRange(out ulong min, out ulong max));
+          ActivePsysicalStackRange.Value = new PsysicalStackRange(min, max);
         }
         else
           ActivePsysicalStackRange.Value = default(PsysicalStackRange);

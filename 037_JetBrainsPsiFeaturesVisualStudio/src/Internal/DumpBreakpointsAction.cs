@@ -50,10 +50,10 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Internal
         /// Each nesting level indents child entries by four more spaces. The children header itself
         /// is written without indentation.
         /// </summary>
-        private static void DumpBreakpoint(StreamWriter w, int arg0, IEnvDteBreakpoint b, int indent = 0)
+        private static void DumpBreakpoint(StreamWriter w, int number, IEnvDteBreakpoint b, int indent = 0)
         {
             var ind = new string(' ', indent);
-            w.WriteLine($"{ind}# Breakpoint #{arg0} {b.Name}");
+            w.WriteLine($"{ind}# Breakpoint #{number} {b.Name}");
             w.WriteLine($"{ind}* GetHashCode {b.GetHashCode()}");
             w.WriteLine($"{ind}* Type = {b.Type}");
             w.WriteLine($"{ind}* LocationType = {b.LocationType}");
