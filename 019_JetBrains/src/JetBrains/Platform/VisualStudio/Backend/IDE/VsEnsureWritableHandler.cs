@@ -69,12 +69,12 @@ namespace JetBrains.Platform.VisualStudio.Backend.IDE
                               .ToList();
       myLockedDocumentIds.AddValueRange(documentOwner, lockedDocumentIds);
 
-      var args2 = new MakingWritableInteropArgs(lockedDocumentIds,
+      var interopArgs = new MakingWritableInteropArgs(lockedDocumentIds,
                                                 args.FilesToMakeWritable.Select(projectFile => projectFile.Location)
                                                     .Union(args.PathsToMakeWritable)
                                                     .Select(path => path.ToVirtualFileSystemPath())
                                                     .ToList(), args.IsInMemoryEditsAllowed);
-      var result = myVSEnsureWritableHandlerBackToFrontInterop.TryMakeWritable(args2);
+      var result = myVSEnsureWritableHandlerBackToFrontInterop.TryMakeWritable(interopArgs);
       args.Result = result.Result;
       args.Message = result.Message;
     }

@@ -195,8 +195,8 @@ namespace JetBrains.Platform.VisualStudio.Backend.DocumentModel.Whidbey
       return myLocks.ExecuteWithReadLock(() =>
       {
         var document = myRunningDocuments.TryFindRunningDocument(documentId);
-        var document2 = document as VsDocumentWhidbey;
-        return document2.Moniker;
+        var vsDocument = document as VsDocumentWhidbey;
+        return vsDocument.Moniker;
       });
     }
 
