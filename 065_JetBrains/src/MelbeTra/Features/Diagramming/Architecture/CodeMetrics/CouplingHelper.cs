@@ -87,15 +87,15 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
               // decides whether to resume.
               InterruptableActivityCookie.CheckAndThrow(null);
               ReferencesWeightConsumer weightConsumer = new ReferencesWeightConsumer(project);
-              List<IPsiSourceFile> list = this.myReferencedCodeSearcher.ConvertToSourceFiles(new IProject[]{project}).ToList<IPsiSourceFile>();
+              List<IPsiSourceFile> sourceFiles = this.myReferencedCodeSearcher.ConvertToSourceFiles(new IProject[]{project}).ToList<IPsiSourceFile>();
               // A project with no source files is not searched, so it is dequeued and reported with
               // all weights at zero.
-              if (!list.IsEmpty<IPsiSourceFile>())
+              if (!sourceFiles.IsEmpty<IPsiSourceFile>())
               {
                 // UI signals are marshalled to the dispatcher because this loop runs on a
                 // background read activity.
                 this.myShellLocks.Dispatcher.BeginInvoke("CouplingHelper.FireCouplingCalculated", () => this.ProjectIsBeingAnalyzed.Fire(project));
-                this.myReferencedCodeSearcher.ConsumeReferencedCodeUsages<IOccurrence>(list, weightConsumer, NullProgressIndicator.Instance, false, false, true);
+                this.myReferencedCodeSearcher.ConsumeReferencedCodeUsages<IOccurrence>(sourceFiles, weightConsumer, NullProgressIndicator.Instance, false, false, true);
               }
               // After Stop or lifetime termination, or when the search throws, the project stays
               // queued and no partial counts are published.

@@ -353,8 +353,8 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeElementsDependencies
 
     private void ProcessCtor(IDeclaration declaration, ITypeElement ownerTypeElement, TypeElementsDependenciesStore store, IConstructor ctor, JetHashSet<IClrDeclaredElement> allCtorParameters)
     {
-      List<IParameter> list = ctor.Parameters.ToList<IParameter>();
-      foreach (IParameter parameter in list)
+      List<IParameter> parameters = ctor.Parameters.ToList<IParameter>();
+      foreach (IParameter parameter in parameters)
       {
         IParameter ctorParameter = parameter;
         ctorParameter.Type.Accept(new DelegatingTypeVisitor()
