@@ -356,8 +356,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeElementsDependencies
       List<IParameter> parameters = ctor.Parameters.ToList<IParameter>();
       foreach (IParameter parameter in parameters)
       {
-        IParameter ctorParameter = parameter;
-        ctorParameter.Type.Accept(new DelegatingTypeVisitor()
+        parameter.Type.Accept(new DelegatingTypeVisitor()
         {
           ProcessDeclaredType = dt =>
           {
