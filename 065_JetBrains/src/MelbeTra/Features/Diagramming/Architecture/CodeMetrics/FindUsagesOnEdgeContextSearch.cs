@@ -23,7 +23,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
         return false;
       // Applicable only when every selected item's tag is a diagram edge. An empty selection also
       // passes, because All is true for no items.
-      return selectedItems.All<IModelItem>(item => item.Tag is IDiagramGraphEdge) || false;
+      return selectedItems.All<IModelItem>(item => item.Tag is IDiagramGraphEdge);
     }
 
     protected override bool IsAvailableInternal(IDataContext context)

@@ -36,7 +36,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
       if (selectedItems == null)
         return false;
       // Empty selections also count as applicable, since All is true when there are no items.
-      return selectedItems.All<IModelItem>(item => item is INode) || false;
+      return selectedItems.All<IModelItem>(item => item is INode);
     }
 
     protected override bool IsAvailableInternal(IDataContext context)

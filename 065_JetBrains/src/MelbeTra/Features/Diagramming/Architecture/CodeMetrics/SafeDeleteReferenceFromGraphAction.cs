@@ -28,7 +28,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
       if (selectedItems == null)
         return false;
       // As in the other checks, an empty selection also satisfies All.
-      return selectedItems.All<IModelItem>(item => item.Tag is IArchitectureModuleToModuleReference toModuleReference && toModuleReference.Weight == 0) || false;
+      return selectedItems.All<IModelItem>(item => item.Tag is IArchitectureModuleToModuleReference toModuleReference && toModuleReference.Weight == 0);
     }
 
     public void Execute(IDataContext context, DelegateExecute nextExecute)
