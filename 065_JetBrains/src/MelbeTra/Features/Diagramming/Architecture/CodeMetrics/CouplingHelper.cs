@@ -64,7 +64,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
 
     private void Run()
     {
-      InterruptableReadActivityThe activity = new InterruptableReadActivityThe(this.myLifetime, this.myShellLocks, new Func<bool>(this.FuncIsCancelled));
+      InterruptableReadActivityThe activity = new InterruptableReadActivityThe(this.myLifetime, this.myShellLocks, this.FuncIsCancelled);
       activity.Name = "CouplingHelper+AsyncOperation";
       activity.FuncRun = () =>
       {
@@ -143,7 +143,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.CodeMetrics
     public System.Action BeforeCommit()
     {
       // The async commit service runs the scan once all documents are committed.
-      return new System.Action(this.Run);
+      return this.Run;
     }
 
     public void OnInterrupt()
