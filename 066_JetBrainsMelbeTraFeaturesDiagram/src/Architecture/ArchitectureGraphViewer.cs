@@ -125,9 +125,9 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture
                 myMonikersCount++;
                 return moniker;
             }
-            var moniker1 = moniker + "_" + myMonikersCount;
+            var numberedMoniker = moniker + "_" + myMonikersCount;
             myMonikersCount++;
-            return moniker1;
+            return numberedMoniker;
         }
 
         protected virtual ArchitectureJalsaTroWrapper CreateArchitectureWrapper( IArcitectureViewGraph viewGraph, Lifetime lifetime, [CanBeNull] ISolution solution )

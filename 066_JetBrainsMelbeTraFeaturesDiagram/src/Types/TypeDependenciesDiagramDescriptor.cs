@@ -613,10 +613,10 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
             }
             var node = JalsaTroWrapper.GraphControl.Graph.Nodes.Where(yNode =>
             {
-                var node1 = yNode.Tag as ITypeElementNode;
-                if (node1 == null)
+                var typeElementNode = yNode.Tag as ITypeElementNode;
+                if (typeElementNode == null)
                     return false;
-                return DeclaredElementEqualityComparer.TypeElementComparer.Equals(node1.TypeElement, typeElement);
+                return DeclaredElementEqualityComparer.TypeElementComparer.Equals(typeElementNode.TypeElement, typeElement);
             }).FirstOrDefault();
             if (node == null)
                 return;

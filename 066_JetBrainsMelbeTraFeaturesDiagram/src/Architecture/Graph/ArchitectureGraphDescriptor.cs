@@ -180,9 +180,9 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Graph
         // Projects already shown in the diagram sort ahead of hidden ones, so their coupling is
         // recalculated first. Ties compare as 0, which keeps no other order among them.
         dirtyProjects.Sort(
-          (project, project1) => openedProjects.Contains(project) && !openedProjects.Contains(project1)
+          (project, otherProject) => openedProjects.Contains(project) && !openedProjects.Contains(otherProject)
           ? -1
-          : !openedProjects.Contains(project) && openedProjects.Contains(project1)
+          : !openedProjects.Contains(project) && openedProjects.Contains(otherProject)
             ? 1
             : 0);
         return dirtyProjects;

@@ -66,9 +66,9 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Architecture.Toolbox
           {
             CheckItemsViewOnly(occurrence =>
             {
-              var occurrence1 = occurrence as ProjectItemOccurrence;
-              if (occurrence1 != null &&
-                  occurrence1.ProjectItem is IProject inputProject)
+              var projectItemOccurrence = occurrence as ProjectItemOccurrence;
+              if (projectItemOccurrence != null &&
+                  projectItemOccurrence.ProjectItem is IProject inputProject)
               {                
                 return projects.Contains(inputProject);
               }

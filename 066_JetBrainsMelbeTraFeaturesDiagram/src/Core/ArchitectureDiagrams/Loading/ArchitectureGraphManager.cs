@@ -187,10 +187,10 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams.Load
                         if (userInputSettings.Scope.Contains(target) &&
                             userInputSettings.Scope.Contains(reference.OwnerModule))
                         {
-                          var graphElement2 = persistentGraph.TryGetGraphElement(reference);
-                          if (graphElement2 != null)
+                          var persistentElement = persistentGraph.TryGetGraphElement(reference);
+                          if (persistentElement != null)
                           {
-                            viewGraph.AddElement(graphElement2);
+                            viewGraph.AddElement(persistentElement);
                           }
                         }
                       });
