@@ -250,9 +250,9 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.Adornment.Calculators
       {
         foreach (var highlighting in myContainer.AllHighlightings())
         {
-          var document1 = highlighting.DocumentRange.Document;
+          var document = highlighting.DocumentRange.Document;
 
-          var documentMarkup = myDocumentMarkupManager.GetMarkupModel(document1);
+          var documentMarkup = myDocumentMarkupManager.GetMarkupModel(document);
           var highlighter = highlighting.CreateHighlighter(documentMarkup);
           // Removal is bound to the intersected lifetime, so each highlighter lasts exactly as
           // long as this pass.
