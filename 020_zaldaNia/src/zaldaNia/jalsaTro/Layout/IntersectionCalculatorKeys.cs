@@ -10,9 +10,9 @@ namespace zaldaNia.jalsaTro.Layout
         /// Data provider keys are compared by object identity as well as by value, so every lookup
         /// and registration must use these shared fields rather than a new string.
         /// </summary>
-        public static readonly object SourceIntersectionCalculatorDpKey = 
+        public static readonly object SourceIntersectionCalculatorDpKey =
                                    "y.layout.IntersectionCalculator.SOURCE_INTERSECTION_CALCULATOR_DPKEY";
-        public static readonly object TargetIntersectionCalculatorDpKey = 
+        public static readonly object TargetIntersectionCalculatorDpKey =
                                    "y.layout.IntersectionCalculator.TARGET_INTERSECTION_CALCULATOR_DPKEY";
     }
 }

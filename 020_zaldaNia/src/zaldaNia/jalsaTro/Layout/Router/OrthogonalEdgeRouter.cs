@@ -457,7 +457,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 	        }
 
 	        // merge horizontally adjacent rectangles
-	        RectangleBase.Double[] fits = (RectangleBase.Double[])(insert).ToArray(new RectangleBase.Double[insert.Count]);
+	        RectangleBase.Double[] fits = (RectangleBase.Double[])insert.ToArray(new RectangleBase.Double[insert.Count]);
 	        SortHelper.Sort(fits, new YThenXComparer());
 	        // After sorting by y then x, a rectangle is joined to its right neighbour only when
 	        // both share top and bottom edges; the merged rectangle keeps absorbing further neighbours in
@@ -478,7 +478,7 @@ namespace zaldaNia.jalsaTro.Layout.Router
 	        }
 
 	        // merge vertically adjacent rectangles
-	        RectangleBase.Double[] fits2 = (RectangleBase.Double[])(insert).ToArray(new RectangleBase.Double[insert.Count]);
+	        RectangleBase.Double[] fits2 = (RectangleBase.Double[])insert.ToArray(new RectangleBase.Double[insert.Count]);
 	        SortHelper.Sort(fits2, new XThenYComparer());
 	        bestFit = fits2[0];
 	        for (int i = 1; i < fits2.Length; i++)
