@@ -281,7 +281,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
 		}
 		
 		public static DoublyLinkedList NewInstance<T>(System.Collections.Generic.ICollection<T> c) {
-			// The cast selects the non-generic IEnumerator constructor.
+			// The generic enumerator goes to the constructor that takes a non-generic IEnumerator.
 			return new DoublyLinkedList(c.GetEnumerator());
 		}
 		
