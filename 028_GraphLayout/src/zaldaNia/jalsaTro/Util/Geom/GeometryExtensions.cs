@@ -34,8 +34,8 @@ namespace zaldaNia.jalsaTro.Util.Geom
 		/// <returns>The converted <see cref="RectD"/>.</returns>
 		public static RectD ToRectD(this Rectangle rect)
 		{
-			// The casts pick the RectangleBase members, so the values match the RectangleBase
-			// overload exactly.
+			// X, Y, Width and Height are the same virtual members the RectangleBase overload reads,
+			// so both overloads give the same values.
 			return new RectD(rect.X, rect.Y, rect.Width, rect.Height);
 		}
 
