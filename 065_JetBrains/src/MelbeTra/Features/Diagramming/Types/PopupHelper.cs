@@ -646,7 +646,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
       {
         Foreground = new SolidColorBrush(Color.FromRgb(0x00, 0x9C, 0x00))
       };
-      // The cast to DiagramDescriptorBase is needed to call Navigate with a node instead of a type
+      // Navigate with a node is DiagramDescriptorBase's; the descriptor's own Navigate takes a type
       // element.
       hyperlinkSource.OnEventC(Hyperlink.ClickEvent, new RoutedEventHandler((sender, args) => myLocks.ExecuteOrQueueReadLock(lifetime, "NavigateOnDiagram", () => myDescriptor.Navigate(sourceNode))));
       textCaption.Inlines.Add(hyperlinkSource);
