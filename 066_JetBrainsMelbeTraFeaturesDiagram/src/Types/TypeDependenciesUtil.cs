@@ -11,7 +11,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types
   {
     internal static IProjectItem GetProjectItemFromNode(INode node)
     {
-      // Both branches assume the node is a jalsaTro TagOwner; the cast throws for any other INode.
+      // Both branches read the node's tag; a tag of any other kind gives no project item.
       var typeElementNode = node.Tag as ITypeElementNode;
       if (typeElementNode != null)
       {
