@@ -2,7 +2,7 @@ using System;
 namespace jhp8
 {
     /// <summary>
-    /// Marker attribute with no members, like <see cref="zxGs.Lxvk"/>: the obfuscated build marks
+    /// Marker attribute with no members, like <see cref="zxGs.CanBeNullAttribute"/>: the obfuscated build marks
     /// parameters, return values, properties and fields with it. No file of the program holds it;
     /// written from its uses, it carries meaning only through where it is applied.
     /// </summary>

@@ -23,7 +23,7 @@ namespace zxGs
         /// <param name="context">The render context to create the visual for.</param>
         /// <param name="node">The node to create the visual for</param>
         /// <returns>The visual for the given node.</returns>
-        [Lxvk]
+        [CanBeNull]
         protected abstract TVisual CreateVisual([Fxfb] BxAn context, [Fxfb] INode node);
 
         /// <summary>The renderer that will create the rendering for this style.</summary>
@@ -55,7 +55,7 @@ namespace zxGs
         /// <param name="oldVisual">The visual that has been created previously.</param>
         /// <param name="node">The node to update the visual for.</param>
         /// <returns>The visual for the given node.</returns>
-        [Lxvk]
+        [CanBeNull]
         protected virtual TVisual UpdateVisual([Fxfb] BxAn context, [Fxfb] TVisual oldVisual, [Fxfb] INode node)
         {
             return CreateVisual(context, node);
@@ -141,7 +141,7 @@ namespace zxGs
         /// <param name="node">The node.</param>
         /// <param name="type">The context type to query.</param>
         /// <returns>The renderer if the type is matching else <code>null</code></returns>
-        [Lxvk]
+        [CanBeNull]
         protected virtual object Lookup([Fxfb] INode node, [Fxfb] Type type)
         {
             // Only the inner renderer is served, and only for types it implements; all other
@@ -163,7 +163,7 @@ namespace zxGs
         /// The intersection point, or <see langword="null"/>
         /// if there is no such intersection.
         /// </returns>
-        [Lxvk]
+        [CanBeNull]
         protected virtual PointD? v09M([Fxfb] INode node,
           PointD inner,
           PointD outer)
@@ -209,7 +209,7 @@ namespace zxGs
         /// </summary>
         /// <param name="node">The node.</param>
         /// <returns>A path enclosing the node, or <see langword="null"/> to use the node's layout.</returns>
-        [Lxvk]
+        [CanBeNull]
         protected virtual dxfu D09b([Fxfb] INode node)
         {
             return null;

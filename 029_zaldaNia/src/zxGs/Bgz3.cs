@@ -26,7 +26,7 @@ namespace zxGs
 			return location;
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		public object ToolTip
 		{
 			get
@@ -40,7 +40,7 @@ namespace zxGs
 			}
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		public Task<object> zgzB
 		{
 			get

@@ -14,7 +14,7 @@ namespace zxGs
         private CVaG controller;
         private EventHandler<vx7n> initializingHandler;
         private EventHandler<vx7n> initializedHandler;
-        [Lxvk]
+        [CanBeNull]
         private ex9E lastContext;
         private EventHandler<vx7n> canceledHandler;
         private EventHandler<vx7n> stoppedHandler;
@@ -80,7 +80,7 @@ namespace zxGs
         }
 
         [Fxfb]
-        protected virtual vx7n Y0Hf([Lxvk] ex9E context)
+        protected virtual vx7n Y0Hf([CanBeNull] ex9E context)
         {
             // Reuses one args object while the context is unchanged; a different context,
             // including a switch to or from null, builds a new one. A null context is replaced by
@@ -164,7 +164,7 @@ namespace zxGs
         /// <summary>
         /// The canvas that is the current input focus.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         internal CanvasControl Canvas
         {
             get
@@ -177,7 +177,7 @@ namespace zxGs
             }
         }
 
-        [Lxvk]
+        [CanBeNull]
         public ex9E g0lH
         {
             get
@@ -273,7 +273,7 @@ namespace zxGs
 
         [Browsable(false)]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        [Lxvk]
+        [CanBeNull]
         protected CVaG dgXo
         {
             get

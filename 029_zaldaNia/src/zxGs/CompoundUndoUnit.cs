@@ -20,7 +20,7 @@ namespace zxGs {
                 : this(null, null) {
         }
 
-        public CompoundUndoUnit([Lxvk]string undoName, [Lxvk]string redoName) {
+        public CompoundUndoUnit([CanBeNull]string undoName, [CanBeNull]string redoName) {
             this.units = new LinkedList<ExXi>();
             this.undoName = undoName;
             this.redoName = redoName;

@@ -18,7 +18,7 @@ namespace zxGs
         /// <param name="routedEvent"></param>
         /// <param name="source"></param>
         /// <param name="context"></param>
-        public ContextEventArgs([Fxfb] RoutedEvent routedEvent, [Lxvk] object source, [Fxfb] BxAn context) : base(routedEvent, source)
+        public ContextEventArgs([Fxfb] RoutedEvent routedEvent, [CanBeNull] object source, [Fxfb] BxAn context) : base(routedEvent, source)
         {
             // The context is never null; both the constructor and the setter reject null.
             if (context == null)

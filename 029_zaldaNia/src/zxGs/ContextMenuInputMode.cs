@@ -116,7 +116,7 @@ namespace zxGs
 		/// <summary>
 		/// Gets the canvas this mode is assigned to.
 		/// </summary>
-		[Lxvk]
+		[CanBeNull]
 		internal zaldaNia.Controls.CanvasControl Canvas
 		{
 			get
@@ -131,7 +131,7 @@ namespace zxGs
 		/// <summary>
 		/// Gets the controller of this mode.
 		/// </summary>
-		[Lxvk, global::System.ComponentModel.Browsable(false), global::System.ComponentModel.DesignerSerializationVisibility(global::System.ComponentModel.DesignerSerializationVisibility.Hidden)]
+		[CanBeNull, global::System.ComponentModel.Browsable(false), global::System.ComponentModel.DesignerSerializationVisibility(global::System.ComponentModel.DesignerSerializationVisibility.Hidden)]
 		protected CVaG Controller
 		{
 			get
@@ -275,7 +275,7 @@ namespace zxGs
 		/// Gets or sets the hit tester that decides at which locations the context menu may be shown.
 		/// </summary>
 		/// <value>The hit tester.</value>
-		[Lxvk]
+		[CanBeNull]
 		public ix1k ValidMenuLocationHitTester
 		{
 			get
@@ -303,7 +303,7 @@ namespace zxGs
 		/// </summary>
 		/// <value>The cursor that should be used if the current mouse location is valid for
 		/// the context menu.</value>
-		[Lxvk, global::System.Reflection.Obfuscation(StripAfterObfuscation=false, Exclude=true)]
+		[CanBeNull, global::System.Reflection.Obfuscation(StripAfterObfuscation=false, Exclude=true)]
 		public Cursor ValidMenuLocationCursor
 		{
 			get
@@ -325,7 +325,7 @@ namespace zxGs
 		/// Gets or sets the context menu.
 		/// </summary>
 		/// <value>The actual instance of the context menu.</value>
-		[Lxvk]
+		[CanBeNull]
 		public ContextMenu Menu
 		{
 			get
@@ -541,7 +541,7 @@ namespace zxGs
 		/// Initializes a new instance of the <see cref="ContextMenuInputMode"/> class.
 		/// </summary>
 		/// <param name="menu">An optional context menu for this mode.</param>
-		public ContextMenuInputMode([Lxvk] ContextMenu menu)
+		public ContextMenuInputMode([CanBeNull] ContextMenu menu)
 		{
 			// Set before Menu so the default is in place; Menu creates nothing here when it is
 			// given null, and the menu is created lazily on Install.

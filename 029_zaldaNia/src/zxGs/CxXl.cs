@@ -48,7 +48,7 @@ namespace zxGs
     /// <param name="stripe">The stripe.</param>
     /// <param name="parentStripe">The parent stripe.</param>
     /// <param name="table">The table, if any.</param>
-    public CxXl([Fxfb] MxHz stripe, [Fxfb] MxHz parentStripe, [Lxvk] WxkL table)
+    public CxXl([Fxfb] MxHz stripe, [Fxfb] MxHz parentStripe, [CanBeNull] WxkL table)
         : base(stripe)
     {
       this.parentStripe = parentStripe;
@@ -67,7 +67,7 @@ namespace zxGs
     /// <summary>
     /// Returns the table, which may be <c>null</c>.
     /// </summary>
-    [Lxvk]
+    [CanBeNull]
     public WxkL Table
     {
       get { return table; }

@@ -16,7 +16,7 @@ namespace zxGs
 			SetLocation(location);
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		public Fx5n zSWL
 		{
 			get

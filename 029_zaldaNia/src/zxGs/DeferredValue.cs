@@ -14,7 +14,7 @@ namespace zxGs
         bool hasValue;
         PropertyChangedEventHandler propertyChanged;
 
-        [Lxvk]
+        [CanBeNull]
         public T Value
         {
             get
@@ -33,7 +33,7 @@ namespace zxGs
             get { return hasValue; }
         }
 
-        public void SetValue([Lxvk] T value)
+        public void SetValue([CanBeNull] T value)
         {
             // Compared against the old field before it is overwritten; before the first set the
             // field holds default(T), so setting default first raises only HasValue.

@@ -23,7 +23,7 @@ namespace zxGs
 
 		public DeserializationException(
 			[Fxfb] string message,
-			[Lxvk] Exception inner) : base(message, inner)
+			[CanBeNull] Exception inner) : base(message, inner)
 		{
 		}
 

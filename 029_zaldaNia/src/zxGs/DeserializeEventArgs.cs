@@ -8,7 +8,7 @@ namespace zxGs
 		public DeserializeEventArgs(
 			[Fxfb] YxaD context,
 			[Fxfb] XObject xmlNode,
-			[Lxvk] Type targetType)
+			[CanBeNull] Type targetType)
 		{
 			Context = context;
 			XmlNode = xmlNode;
@@ -17,7 +17,7 @@ namespace zxGs
 
 		private object result;
 
-		[Lxvk]
+		[CanBeNull]
 		public Type TargetType
 		{
 			get
@@ -30,7 +30,7 @@ namespace zxGs
 			}
 		}
 		
-		[Lxvk]
+		[CanBeNull]
 		public object Result
 		{
 			get

@@ -27,16 +27,16 @@ public class DxFQ:sxO6,Gx5F{
 	[Fxfb]
 	private readonly YxZ2 draggedPort;
 	private CxFo locationModel;
-	[Lxvk]
+	[CanBeNull]
 	private ox6I graph;
 	private fxZm originalParameter;
 	private PxrR dynamicLocation;
 	private fxZm currentParameter;
-	[Lxvk]
+	[CanBeNull]
 	private xxFX snapResultProvider;
-	[Lxvk]
+	[CanBeNull]
 	private hx42 compoundEdit;
-	[Lxvk]
+	[CanBeNull]
 	private Tx9x snapContext;
 	private zaldaNia.Geometry.PointD originalLocation;
 
@@ -112,7 +112,7 @@ public class DxFQ:sxO6,Gx5F{
 	/// <param name="context">The context of the drag operation.</param>
 	/// <returns>The graph the port belongs to. Subclasses may
 	/// override this method to provide a custom graph.</returns>
-	[Lxvk]
+	[CanBeNull]
 	protected virtual ox6I w0jq([Fxfb]ex9E context){
 		return Xx6i.hx62(context);
 		}

@@ -44,7 +44,7 @@ namespace zxGs
       [Fxfb] o32C<TDataItem> edgeCreator
       ,[Fxfb] N3vZ<TDataItem, object> sourceIdProvider
       ,[Fxfb] N3vZ<TDataItem, object> targetIdProvider
-      ,[Lxvk] V3vy<TDataItem> idProvider = null)
+      ,[CanBeNull] V3vy<TDataItem> idProvider = null)
     {
       Y3vM = edgeCreator;
       p3vS = idProvider;
@@ -64,7 +64,7 @@ namespace zxGs
       get {return this.targetIdProviderValue;}
     }
 
-    [Lxvk]
+    [CanBeNull]
     public V3vy<TDataItem> p3vS {
       get => idProviderValue;
       set => idProviderValue = value;
@@ -76,13 +76,13 @@ namespace zxGs
       set => edgeCreatorValue = value;
     }
 
-    [Lxvk]
+    [CanBeNull]
     protected virtual object J0UI([Fxfb] TDataItem dataItem)
     {
       return J3vK.j3v8(this.sourceIdProviderValue,dataItem);
     }
 
-    [Lxvk]
+    [CanBeNull]
     protected virtual object A0Ui([Fxfb] TDataItem dataItem)
     {
       return J3vK.j3v8(this.targetIdProviderValue,dataItem);
@@ -126,7 +126,7 @@ namespace zxGs
       }
     }
 
-    [Lxvk]
+    [CanBeNull]
     private txO9 CreateEdge(
       J37Y<h3Is> context
       ,[Fxfb] TDataItem dataItem)

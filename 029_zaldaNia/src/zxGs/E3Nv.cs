@@ -20,7 +20,7 @@ namespace zxGs
 		/// The id provider may be left null; it is passed on to J3vK.L3vf when this source supplies
 		/// the related items of another source.
 		/// </summary>
-		public E3Nv([Fxfb] a3vl<TDataItem> nodeCreator, [Lxvk] V3vy<TDataItem> idProvider = default(V3vy<TDataItem>)) :
+		public E3Nv([Fxfb] a3vl<TDataItem> nodeCreator, [CanBeNull] V3vy<TDataItem> idProvider = default(V3vy<TDataItem>)) :
 			base()
 		{
 			this.y3IM = nodeCreator;
@@ -40,7 +40,7 @@ namespace zxGs
 			}
 		}
 		
-		[Lxvk]
+		[CanBeNull]
 		public V3vy<TDataItem> v3IR
 		{
 			get
@@ -63,7 +63,7 @@ namespace zxGs
 			return this.v3IR;
 		}
 		
-		[Lxvk]
+		[CanBeNull]
 		public N3vZ<TDataItem, object> P3Ij
 		{
 			get
@@ -109,7 +109,7 @@ namespace zxGs
 		/// source's creator, so later changes to l3vt here still apply.
 		/// </summary>
 		[Fxfb]
-		public E3Nv<TSuccessor> R3Nk<TSuccessor>([Fxfb] N3vZ<TDataItem, System.Collections.Generic.IEnumerable<TSuccessor>> successorsProvider, [Fxfb] o32C<TDataItem> edgeCreator, [Lxvk] V3vy<TSuccessor> idProvider = default(V3vy<TSuccessor>))
+		public E3Nv<TSuccessor> R3Nk<TSuccessor>([Fxfb] N3vZ<TDataItem, System.Collections.Generic.IEnumerable<TSuccessor>> successorsProvider, [Fxfb] o32C<TDataItem> edgeCreator, [CanBeNull] V3vy<TSuccessor> idProvider = default(V3vy<TSuccessor>))
 		{
 			E3Nv<TSuccessor> nodesSource = new E3Nv<TSuccessor>(new a3vl<TSuccessor>() { l3vt = new v3Iy(new System.Func<n3E7>(this.GetSuccessorNodeDefaults<TSuccessor>)) }, idProvider);
 			this.X3NJ<TSuccessor>(successorsProvider, nodesSource, edgeCreator);
@@ -117,7 +117,7 @@ namespace zxGs
 		}
 		
 		[Fxfb]
-		public E3Nv<TTarget> h3NA<TEdgeData, TTarget>([Fxfb] N3vZ<TDataItem, System.Collections.Generic.IEnumerable<TEdgeData>> edgeDataProvider, [Fxfb] N3vZ<TEdgeData, TTarget> targetDataProvider, [Fxfb] o32C<TEdgeData> edgeCreator, [Lxvk] V3vy<TTarget> targetIdProvider = default(V3vy<TTarget>))
+		public E3Nv<TTarget> h3NA<TEdgeData, TTarget>([Fxfb] N3vZ<TDataItem, System.Collections.Generic.IEnumerable<TEdgeData>> edgeDataProvider, [Fxfb] N3vZ<TEdgeData, TTarget> targetDataProvider, [Fxfb] o32C<TEdgeData> edgeCreator, [CanBeNull] V3vy<TTarget> targetIdProvider = default(V3vy<TTarget>))
 		{
 			E3Nv<TTarget> nodesSource = new E3Nv<TTarget>(new a3vl<TTarget>() { l3vt = new v3Iy(new System.Func<n3E7>(this.GetTargetNodeDefaults<TEdgeData, TTarget>)) }, targetIdProvider);
 			this.F3NF<TEdgeData, TTarget>(edgeDataProvider, targetDataProvider, nodesSource, edgeCreator, true);
@@ -148,7 +148,7 @@ namespace zxGs
 		}
 		
 		[Fxfb]
-		public E3Nv<TPredecessor> v3Nm<TPredecessor>([Fxfb] N3vZ<TDataItem, System.Collections.Generic.IEnumerable<TPredecessor>> predecessorsProvider, [Fxfb] o32C<TDataItem> edgeCreator, [Lxvk] V3vy<TPredecessor> idProvider = default(V3vy<TPredecessor>))
+		public E3Nv<TPredecessor> v3Nm<TPredecessor>([Fxfb] N3vZ<TDataItem, System.Collections.Generic.IEnumerable<TPredecessor>> predecessorsProvider, [Fxfb] o32C<TDataItem> edgeCreator, [CanBeNull] V3vy<TPredecessor> idProvider = default(V3vy<TPredecessor>))
 		{
 			E3Nv<TPredecessor> nodesSource = new E3Nv<TPredecessor>(new a3vl<TPredecessor>() { l3vt = new v3Iy(new System.Func<n3E7>(this.GetPredecessorNodeDefaults<TPredecessor>)) }, idProvider);
 			this.o3NX<TPredecessor>(predecessorsProvider, nodesSource, edgeCreator);
@@ -156,7 +156,7 @@ namespace zxGs
 		}
 		
 		[Fxfb]
-		public E3Nv<TSource> H3Ns<TEdgeData, TSource>([Fxfb] N3vZ<TDataItem, System.Collections.Generic.IEnumerable<TEdgeData>> edgeDataProvider, [Fxfb] N3vZ<TEdgeData, TSource> sourceDataProvider, [Fxfb] o32C<TEdgeData> edgeCreator, [Lxvk] V3vy<TSource> sourceIdProvider = default(V3vy<TSource>))
+		public E3Nv<TSource> H3Ns<TEdgeData, TSource>([Fxfb] N3vZ<TDataItem, System.Collections.Generic.IEnumerable<TEdgeData>> edgeDataProvider, [Fxfb] N3vZ<TEdgeData, TSource> sourceDataProvider, [Fxfb] o32C<TEdgeData> edgeCreator, [CanBeNull] V3vy<TSource> sourceIdProvider = default(V3vy<TSource>))
 		{
 			E3Nv<TSource> nodesSource = new E3Nv<TSource>(new a3vl<TSource>() { l3vt = new v3Iy(new System.Func<n3E7>(this.GetSourceNodeDefaults<TEdgeData, TSource>)) }, sourceIdProvider);
 			this.F3NF<TEdgeData, TSource>(edgeDataProvider, sourceDataProvider, nodesSource, edgeCreator, false);
@@ -277,7 +277,7 @@ namespace zxGs
 			}
 		}
 		
-		private void CreateRelatedNodes<TItem, TEdgeData, TRelated>([Lxvk] System.Collections.Generic.IEnumerable<TItem> items, [Fxfb] N3vZ<TItem, TRelated> relatedDataProvider, [Fxfb] N3vZ<TItem, TEdgeData> edgeDataProvider, [Fxfb] E3Nv<TRelated> relatedNodesSource, [Fxfb] J37Y<f3Uj> context, [Fxfb] object ownId, [Fxfb] zaldaNia.Graph.INode ownNode, [Fxfb] o32C<TEdgeData> edgeCreator, bool isSuccessor, object edgeKey)
+		private void CreateRelatedNodes<TItem, TEdgeData, TRelated>([CanBeNull] System.Collections.Generic.IEnumerable<TItem> items, [Fxfb] N3vZ<TItem, TRelated> relatedDataProvider, [Fxfb] N3vZ<TItem, TEdgeData> edgeDataProvider, [Fxfb] E3Nv<TRelated> relatedNodesSource, [Fxfb] J37Y<f3Uj> context, [Fxfb] object ownId, [Fxfb] zaldaNia.Graph.INode ownNode, [Fxfb] o32C<TEdgeData> edgeCreator, bool isSuccessor, object edgeKey)
 		{
 			// A null sequence means no related items; it is not an error.
 			if (items == null)
@@ -330,7 +330,7 @@ namespace zxGs
 			}
 		}
 		
-		private void CreateEdgesById<TItem, TEdgeData>([Lxvk] System.Collections.Generic.IEnumerable<TItem> items, [Fxfb] N3vZ<TItem, object> idProvider, [Fxfb] N3vZ<TItem, TEdgeData> edgeDataProvider, [Fxfb] J37Y<f3Uj> context, [Fxfb] object ownId, [Fxfb] zaldaNia.Graph.INode ownNode, [Fxfb] o32C<TEdgeData> edgeCreator, bool isSuccessor, object edgeKey)
+		private void CreateEdgesById<TItem, TEdgeData>([CanBeNull] System.Collections.Generic.IEnumerable<TItem> items, [Fxfb] N3vZ<TItem, object> idProvider, [Fxfb] N3vZ<TItem, TEdgeData> edgeDataProvider, [Fxfb] J37Y<f3Uj> context, [Fxfb] object ownId, [Fxfb] zaldaNia.Graph.INode ownNode, [Fxfb] o32C<TEdgeData> edgeCreator, bool isSuccessor, object edgeKey)
 		{
 			if (items == null)
 			{
@@ -453,7 +453,7 @@ namespace zxGs
 			}
 		}
 		
-		private void UpdateEdgesById<TItem, TEdgeData>([Lxvk] System.Collections.Generic.IEnumerable<TItem> items, [Fxfb] N3vZ<TItem, object> idProvider, [Fxfb] N3vZ<TItem, TEdgeData> edgeDataProvider, [Fxfb] J37Y<f3Uj> context, [Fxfb] object ownId, [Fxfb] zaldaNia.Graph.INode ownNode, [Fxfb] o32C<TEdgeData> edgeCreator, bool isSuccessor, object edgeKey)
+		private void UpdateEdgesById<TItem, TEdgeData>([CanBeNull] System.Collections.Generic.IEnumerable<TItem> items, [Fxfb] N3vZ<TItem, object> idProvider, [Fxfb] N3vZ<TItem, TEdgeData> edgeDataProvider, [Fxfb] J37Y<f3Uj> context, [Fxfb] object ownId, [Fxfb] zaldaNia.Graph.INode ownNode, [Fxfb] o32C<TEdgeData> edgeCreator, bool isSuccessor, object edgeKey)
 		{
 			if (items == null)
 			{
@@ -537,7 +537,7 @@ namespace zxGs
 		/// A null parent id provider is handled by J3vK.j3v8; override to derive the parent
 		/// differently.
 		/// </summary>
-		[Lxvk]
+		[CanBeNull]
 		protected virtual object J0U9([Fxfb] TDataItem dataItem)
 		{
 			return J3vK.j3v8<TDataItem, object>(this.P3Ij, dataItem);

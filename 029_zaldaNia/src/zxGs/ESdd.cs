@@ -131,7 +131,7 @@ namespace zxGs
 			}
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		public LxsH rSd9
 		{
 			get

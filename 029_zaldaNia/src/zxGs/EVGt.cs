@@ -38,7 +38,7 @@ namespace zxGs {
         /// and registers it at the given graph.
         /// </summary>
         /// <param name="graph">The graph that this selection model works on.</param>
-        public EVGt([Lxvk] ox6I graph) {
+        public EVGt([CanBeNull] ox6I graph) {
             // The per-type models must exist before the combined view is built over their
             // Selection collections, and before Graph is assigned, because the setter writes to
             // every one of them.
@@ -266,7 +266,7 @@ namespace zxGs {
         /// <summary>
         /// Gets or sets the graph the selection model operates on.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         public ox6I Graph {
             get {
                 return this.graph;

@@ -28,7 +28,7 @@ namespace zxGs
         /// Initializes a new instance of the <see cref="F31w" /> class.
         /// </summary>
         /// <param name="graph">If provided, the nodes and edges are added to the provided graph.</param>
-        public F31w([Lxvk] ox6I graph = null)
+        public F31w([CanBeNull] ox6I graph = null)
         {
             // Without a graph argument, a new nxtG becomes the container.
             this.graph = graph ?? new nxtG();
@@ -78,7 +78,7 @@ namespace zxGs
         /// <param name="idProvider">The id provider.</param>
         /// <returns></returns>
         [Fxfb]
-        public c3kf<ItemType> x31x<ItemType>([Fxfb] IEnumerable<ItemType> data, [Lxvk] V3vy<ItemType> idProvider = null)
+        public c3kf<ItemType> x31x<ItemType>([Fxfb] IEnumerable<ItemType> data, [CanBeNull] V3vy<ItemType> idProvider = null)
     {
       // The provider delegates read Graph lazily, so they use whatever Graph holds when they are
       // invoked.
@@ -112,7 +112,7 @@ namespace zxGs
     /// <param name="idProvider">The id provider.</param>
     /// <returns></returns>
     [Fxfb]
-    public c3kf<ItemType> c313<ItemType>([Fxfb] IEnumerable<ItemType> data, [Lxvk] V3vy<ItemType> idProvider = null)
+    public c3kf<ItemType> c313<ItemType>([Fxfb] IEnumerable<ItemType> data, [CanBeNull] V3vy<ItemType> idProvider = null)
     {
       // Unlike x31x, this uses Graph.B0oo as the source provider and sets a filter that accepts
       // every item.
@@ -228,7 +228,7 @@ namespace zxGs
     /// </summary>
     /// <param name="id">The item id.</param>
     /// <returns>The node. May be <c>null</c> if no node has been created for the id.</returns>
-    [Lxvk]
+    [CanBeNull]
     public virtual INode r0UL<IdType>([Fxfb] IdType id)
     {
       return nodesById.TryGetValue(id, out INode existingNode) ? existingNode : null;
@@ -242,7 +242,7 @@ namespace zxGs
     /// </remarks>
     /// <param name="item">The item.</param>
     /// <returns>The node. May be <c>null</c> if no node has been created for the item.</returns>
-    [Lxvk]
+    [CanBeNull]
     public virtual INode i0Uy<ItemType>([Fxfb] ItemType item)
     {
       // The reverse lookup is built on first use only. After that, UpdateLookup and
@@ -267,7 +267,7 @@ namespace zxGs
     /// </summary>
     /// <param name="node">The node.</param>
     /// <returns>The data item. May be <c>null</c> of the node was not created by this instance.</returns>
-    [Lxvk]
+    [CanBeNull]
     public virtual object H0UZ([Fxfb] INode node)
     {
       return itemsByNode.TryGetValue(node, out object existingItem) ? existingItem : null;
@@ -278,7 +278,7 @@ namespace zxGs
     /// </summary>
     /// <param name="edge">The edge.</param>
     /// <returns>The data item. May be <c>null</c> of the edge was not created by this instance.</returns>
-    [Lxvk]
+    [CanBeNull]
     public virtual object H0UZ([Fxfb] txO9 edge)
     {
       // An edge's data item is the item of the node returned by Xx6i.wx6k. It is null if that node

@@ -43,7 +43,7 @@ namespace zxGs
   /// </summary>
   public class GraphMLElementParsedEventArgs : EventArgs
   {
-    public GraphMLElementParsedEventArgs([Fxfb] YxaD context, [Lxvk] XElement element)
+    public GraphMLElementParsedEventArgs([Fxfb] YxaD context, [CanBeNull] XElement element)
     {
       Context = context;
       Element = element;
@@ -58,7 +58,7 @@ namespace zxGs
     /// <summary>
     /// Gets the <see cref="System.Xml.Linq.XElement"/> or null.
     /// </summary>
-    [Lxvk]
+    [CanBeNull]
     public XElement Element { get; private set; }
   }
 

@@ -91,7 +91,7 @@ namespace zxGs
         /// Gets or sets the cursor that is used while this mode is active.
         /// </summary>
         /// <value>The cursor that is used while this mode is active.</value>
-        [Lxvk]
+        [CanBeNull]
         public Cursor ActiveCursor
         {
             get

@@ -21,7 +21,7 @@ namespace zxGs
     private bool flushScheduled;
     private TouchEventArgs pendingMoveArgs;
 
-    [Lxvk]
+    [CanBeNull]
     private bVMy FindGesture(int id)
     {
       return activeGestures.ContainsKey(id) ? activeGestures[id] : null;

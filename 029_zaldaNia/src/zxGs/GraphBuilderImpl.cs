@@ -42,7 +42,7 @@ namespace zxGs {
 		/// Without a graph an nxtG is created. The context hands the source objects the lookup,
 		/// registration and label callbacks they use during a build or update.
 		/// </summary>
-		public GraphBuilderImpl([Lxvk] ox6I graph = null) {
+		public GraphBuilderImpl([CanBeNull] ox6I graph = null) {
 			this.graph = graph ?? new nxtG();
 
 			var builderContext = new J37Y<GraphBuilderImpl>();
@@ -71,7 +71,7 @@ namespace zxGs {
 		[Fxfb]
 		public f36y<T> CreateNodesSource<T>(
 			[Fxfb] IEnumerable<T> data,
-			[Lxvk] V3vy<T> idProvider = null) {
+			[CanBeNull] V3vy<T> idProvider = null) {
 			var nodesSource = new f36y<T>(
 				new a3vl<T> {
 					l3vt = new v3Iy(() => Graph.w0lk),
@@ -84,7 +84,7 @@ namespace zxGs {
 		[Fxfb]
 		public f36y<T> CreateFilteredNodesSource<T>(
 			[Fxfb] IEnumerable<T> data,
-			[Lxvk] V3vy<T> idProvider = null) {
+			[CanBeNull] V3vy<T> idProvider = null) {
 			var nodesSource = new f36y<T>(
 				new a3vl<T> {
 					l3vt = new v3Iy(() => Graph.B0oo),
@@ -118,7 +118,7 @@ namespace zxGs {
 			[Fxfb] IEnumerable<T> data,
 			[Fxfb] N3vZ<T, object> sourceIdProvider,
 			[Fxfb] N3vZ<T, object> targetIdProvider,
-			[Lxvk] V3vy<T> idProvider = null) {
+			[CanBeNull] V3vy<T> idProvider = null) {
 			var edgesSource = new Q36t<T>(
 				new o32C<T> {
 					m3HW = new R3I9(() => Graph.M0lp),
@@ -217,13 +217,13 @@ namespace zxGs {
 			context.x37z();
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		public virtual INode GetNodeById<T>([Fxfb] T id) {
 			INode node;
 			return nodesById.TryGetValue(id, out node) ? node : null;
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		public virtual INode GetNodeForItem<T>([Fxfb] T item) {
 			// The first lookup builds the cache from the id maps; only ids whose node still exists
 			// are included. Duplicate items keep the last node seen.
@@ -240,7 +240,7 @@ namespace zxGs {
 			return nodesByItem.TryGetValue(item, out result) ? result : null;
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		public virtual object GetDataItem([Fxfb] INode node) {
 			// Null here only after reassignment; it is rebuilt from the id maps in the same way as
 			// nodesByItem.
@@ -257,13 +257,13 @@ namespace zxGs {
 			return itemsByNode.TryGetValue(node, out item) ? item : null;
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		public virtual txO9 GetEdgeById<T>([Fxfb] T id) {
 			txO9 edge;
 			return edgesById.TryGetValue(id, out edge) ? edge : null;
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		public virtual txO9 GetEdgeForItem<T>([Fxfb] T item) {
 			if (edgesByItem == null) {
 				edgesByItem = new Dictionary<object, txO9>();
@@ -278,7 +278,7 @@ namespace zxGs {
 			return edgesByItem.TryGetValue(item, out result) ? result : null;
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		public virtual object GetDataItem([Fxfb] txO9 edge) {
 			if (itemsByEdge == null) {
 				itemsByEdge = new Dictionary<txO9, object>();

@@ -727,7 +727,7 @@ namespace zxGs
         /// Deletes the selected items that may be deleted.
         /// </summary>
         /// <param name="itemDeleted">Called for every deleted item.</param>
-        public virtual void DeleteSelection([Lxvk] Action<hVln> itemDeleted)
+        public virtual void DeleteSelection([CanBeNull] Action<hVln> itemDeleted)
         {
             // Candidates are taken up front, so an empty or fully filtered selection returns
             // before any undo unit is created.

@@ -26,8 +26,8 @@ namespace zxGs {
             enumerator = value;
         }
 
-        [Lxvk]
-        public virtual GxZi a(PointD location, [Fxfb] GraphItemTypes[] types, [Lxvk] Predicate<GxZi> filter, ex9E context) {
+        [CanBeNull]
+        public virtual GxZi a(PointD location, [Fxfb] GraphItemTypes[] types, [CanBeNull] Predicate<GxZi> filter, ex9E context) {
             // The source enumerator is created once and rewound with Reset for every type in the
             // priority list, so the enumerator returned by d0Ox must support Reset.
             IEnumerator<GxZi> hits = a().d0Ox(context, location).GetEnumerator();
@@ -59,7 +59,7 @@ namespace zxGs {
         }
 
         [Fxfb]
-        public virtual IEnumerable<GxZi> b(PointD location, GraphItemTypes[] types, [Lxvk] Predicate<GxZi> filter, [Fxfb] ex9E context) {
+        public virtual IEnumerable<GxZi> b(PointD location, GraphItemTypes[] types, [CanBeNull] Predicate<GxZi> filter, [Fxfb] ex9E context) {
             return new GraphHitTester.HitEnumerable(this, location, types, filter, context);
         }
 

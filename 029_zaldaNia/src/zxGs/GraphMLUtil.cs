@@ -43,7 +43,7 @@ namespace zxGs {
     /// <param name="value">The value that is mapped by the type.</param>
     public void kVEw(
         [Fxfb] Type type, 
-        [Lxvk] object value) {
+        [CanBeNull] object value) {
       // A null value is stored as an explicit mapping, so a later presence check returns true
       // while a lookup still gives null.
       if (value != null) {

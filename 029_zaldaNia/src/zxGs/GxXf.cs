@@ -12,7 +12,7 @@ namespace zxGs
     /// </summary>
     /// <param name="item">The item.</param>
     /// <param name="oldValue">The old value</param>
-    public GxXf([Fxfb] TItem item, [Lxvk] TValue oldValue)
+    public GxXf([Fxfb] TItem item, [CanBeNull] TValue oldValue)
         : base(item)
     {
       // The old value may be null or default, for example when there was no previous value.
@@ -23,7 +23,7 @@ namespace zxGs
     /// Returns the old value, which may be <c>null</c>.
     /// </summary>
     /// <returns>The old value.</returns>
-    [Lxvk]
+    [CanBeNull]
     public TValue FxXy
     {
       get { return oldVal; }

@@ -20,7 +20,7 @@ namespace zxGs
       XgHV = new SimpleNodeStyle(System.Windows.Media.Brushes.Transparent, zaldaNia.Controls.Pens.LightGray);
       EdgeStyle = new SimpleEdgeStyle(zaldaNia.Controls.Pens.Black);
     }
-    [Lxvk] public Fxkm NodeStyle
+    [CanBeNull] public Fxkm NodeStyle
     {
       get
       {
@@ -31,7 +31,7 @@ namespace zxGs
         nodeStyle = value;
       }
     }
-    [Lxvk] public Fxkm XgHV
+    [CanBeNull] public Fxkm XgHV
     {
       get
       {
@@ -42,7 +42,7 @@ namespace zxGs
         groupNodeStyle = value;
       }
     }
-    [Lxvk] public ExDs EdgeStyle
+    [CanBeNull] public ExDs EdgeStyle
     {
       get
       {
@@ -109,7 +109,7 @@ namespace zxGs
     /// <summary>
     /// A null style means no visual and no slot in the node group for this node.
     /// </summary>
-    [Lxvk] protected virtual Fxkm E0ku([Fxfb] zaldaNia.Graph.INode node)
+    [CanBeNull] protected virtual Fxkm E0ku([Fxfb] zaldaNia.Graph.INode node)
     {
       // void node style, return null to not paint it
       if(node.Style is zaldaNia.Graph.Styles.VoidNodeStyle)
@@ -119,7 +119,7 @@ namespace zxGs
       // normal node
       return NodeStyle;
     }
-    [Lxvk] protected virtual Fxkm v0AP([Fxfb] zaldaNia.Graph.INode node)
+    [CanBeNull] protected virtual Fxkm v0AP([Fxfb] zaldaNia.Graph.INode node)
     {
       // void node style, return null to not paint it
       if(node.Style is zaldaNia.Graph.Styles.VoidNodeStyle)
@@ -132,7 +132,7 @@ namespace zxGs
     /// <summary>
     /// A null style means no visual and no slot in the edge group for this edge.
     /// </summary>
-    [Lxvk] protected virtual ExDs w0AD([Fxfb] txO9 edge)
+    [CanBeNull] protected virtual ExDs w0AD([Fxfb] txO9 edge)
     {
       // void edge style, return null to not paint it
       if(edge.Style is zaldaNia.Graph.Styles.VoidEdgeStyle)
@@ -148,17 +148,17 @@ namespace zxGs
       visual.CreateChildren(context);
       return visual;
     }
-    [Lxvk] protected virtual mx2Q Y0Am([Fxfb] BxAn context, [Fxfb] zaldaNia.Graph.INode node)
+    [CanBeNull] protected virtual mx2Q Y0Am([Fxfb] BxAn context, [Fxfb] zaldaNia.Graph.INode node)
     {
       Fxkm style = E0ku(node);
       return style != null ? style.Renderer.GetVisualCreator(node, style) : null;
     }
-    [Lxvk] protected virtual mx2Q b0As([Fxfb] BxAn context, [Fxfb] zaldaNia.Graph.INode node)
+    [CanBeNull] protected virtual mx2Q b0As([Fxfb] BxAn context, [Fxfb] zaldaNia.Graph.INode node)
     {
       Fxkm style = v0AP(node);
       return style != null ? style.Renderer.GetVisualCreator(node, style) : null;
     }
-    [Lxvk] protected virtual mx2Q P0An([Fxfb] BxAn context, [Fxfb] txO9 edge)
+    [CanBeNull] protected virtual mx2Q P0An([Fxfb] BxAn context, [Fxfb] txO9 edge)
     {
       ExDs style = w0AD(edge);
       return style != null ? style.Renderer.GetVisualCreator(edge, style) : null;

@@ -29,7 +29,7 @@ namespace zxGs
     /// <param name="redoName">The name of the unit as displayed in the redo queue.
     /// If this parameter is omitted, <paramref name="undoName" /> is also used as the redo name.
     /// </param>
-    protected HxTD([Fxfb] string undoName, [Lxvk] string redoName = null)
+    protected HxTD([Fxfb] string undoName, [CanBeNull] string redoName = null)
     {
       this.undoName = undoName;
       // A null redo name falls back to the undo name, so H05t never returns null when undoName is

@@ -15,9 +15,9 @@ namespace zxGs
         /// <summary>
         /// Null when the object is not in any group.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         uVeZ Group { get; set; }
-        [Lxvk]
+        [CanBeNull]
         object UserObject { get; set; }
 
         [Fxfb]
@@ -46,9 +46,9 @@ namespace zxGs
         /// <summary>
         /// Null at the end of the group.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         ICanvasObject Next { get; }
-        [Lxvk]
+        [CanBeNull]
         ICanvasObject Previous { get; }
 
         void Invalidate();

@@ -5,7 +5,7 @@ namespace zxGs
 	/// </summary>
 	public interface IEdgeHandleProvider
     {
-        [Lxvk]
+        [CanBeNull]
         sxO6 GetHandle([Fxfb] ex9E context, [Fxfb] txO9 edge, bool atSource);
     }
 }

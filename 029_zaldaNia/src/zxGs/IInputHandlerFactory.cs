@@ -5,7 +5,7 @@ namespace zxGs
     /// </summary>
     public interface IInputHandlerFactory
     {
-        [Lxvk]
+        [CanBeNull]
         IInputHandler CreateInputHandler<TKey, TData>([Fxfb] k3nn args);
     }
 }

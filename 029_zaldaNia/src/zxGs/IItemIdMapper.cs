@@ -10,7 +10,7 @@ namespace zxGs
         /// <summary>
         /// Returns null when no item is known under the given id.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         GxZi GetItem([Fxfb] PVsq context, [Fxfb] object id);
     }
 }

@@ -8,7 +8,7 @@ namespace zxGs
         /// <summary>
         /// May return null when no descriptor applies to this candidate.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         ILabelCandidateDescriptor GetDescriptor([Fxfb] sxyv label, [Fxfb] Tx8L layoutParameter);
     }
 }

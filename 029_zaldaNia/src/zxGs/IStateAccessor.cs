@@ -3,7 +3,7 @@ namespace zxGs
     /// <summary>
     /// Makes an accessor for one item; the result may be null.
     /// </summary>
-    [Lxvk]
+    [CanBeNull]
     public delegate IStateAccessor StateAccessorFactory<in T>([Fxfb] T item);
 
     /// <summary>

@@ -13,8 +13,8 @@ namespace zxGs
 		/// Returns null when the name resolves to no type; typeArguments may be omitted for
 		/// non-generic types.
 		/// </summary>
-		[Lxvk]
-		Type ResolveType([Fxfb] YxaD context, [Fxfb] XName fqTagName, [Lxvk] IEnumerable<Type> typeArguments = null);
+		[CanBeNull]
+		Type ResolveType([Fxfb] YxaD context, [Fxfb] XName fqTagName, [CanBeNull] IEnumerable<Type> typeArguments = null);
 
 		[Fxfb]
 		XName GetName([Fxfb] exai context, [Fxfb] Type type);

@@ -539,14 +539,14 @@ namespace zaldaNia.Graph
     {
         [zxGs.Fxfb]
         private readonly IDictionary<WeakKey<K>, V> dictionary;
-        [zxGs.Lxvk]
+        [zxGs.CanBeNull]
         private V nullKeyValue;
-        [zxGs.Lxvk]
+        [zxGs.CanBeNull]
         private V defaultValue;
         private bool hasNullKey;
         private int accessCount;
 
-        [zxGs.Lxvk]
+        [zxGs.CanBeNull]
         public V C30q
         {
             get => defaultValue;
@@ -578,7 +578,7 @@ namespace zaldaNia.Graph
             accessCount = 0;
         }
 
-        private void SetValue([zxGs.Lxvk] K key, [zxGs.Lxvk] V value)
+        private void SetValue([zxGs.CanBeNull] K key, [zxGs.CanBeNull] V value)
         {
             // The null key lives outside the dictionary, so it is never weak and never removed by
             // cleanup.
@@ -593,7 +593,7 @@ namespace zaldaNia.Graph
         }
 
         [Obfuscation(Exclude = true, StripAfterObfuscation = false)]
-        public void RemoveValue([zxGs.Lxvk] K key)
+        public void RemoveValue([zxGs.CanBeNull] K key)
         {
             if (Equals(key, null))
             {
@@ -647,8 +647,8 @@ namespace zaldaNia.Graph
             }
         }
 
-        [zxGs.Lxvk]
-        private V GetValue([zxGs.Lxvk] K key)
+        [zxGs.CanBeNull]
+        private V GetValue([zxGs.CanBeNull] K key)
         {
             if (Equals(key, null))
             {
@@ -670,8 +670,8 @@ namespace zaldaNia.Graph
             return value;
         }
 
-        [zxGs.Lxvk]
-        public V this[[zxGs.Lxvk] K key]
+        [zxGs.CanBeNull]
+        public V this[[zxGs.CanBeNull] K key]
         {
             get => GetValue(key);
             set => SetValue(key, value);

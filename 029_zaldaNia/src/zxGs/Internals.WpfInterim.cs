@@ -106,7 +106,7 @@ namespace zxGs
     /// <param name="discretization">Step size on arc length.</param>
     /// <returns>The point and direction vector 
     /// describing the regression line.</returns>
-    [Lxvk]
+    [CanBeNull]
     public double[][] ComputeRegression(double start, double end, double discretization)
     {
       // Least squares fit of each coordinate against time over samples in start..end, walking from
@@ -251,7 +251,7 @@ namespace zxGs
     /// Fits over the last timeSpan seconds and returns the position at the current time and the
     /// velocity, or null.
     /// </summary>
-    [Lxvk]
+    [CanBeNull]
     public PointD[] EstimateMotion(double discretization = 0.05, double timeSpan = 0.2)
     {
       double now = JVBj.a();

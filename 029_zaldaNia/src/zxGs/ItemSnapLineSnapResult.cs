@@ -9,7 +9,7 @@ namespace zxGs
     /// </summary>
     internal class ItemSnapLineSnapResult : SnapLineSnapResult
     {
-        public ItemSnapLineSnapResult([Fxfb] Tx8L source, double weight, PointD delta, [Lxvk] object tag, [Lxvk] SnapLine snapLine, PointD snapPoint, [Lxvk] object snappedObject) : base(weight, delta, tag, snapLine, snapPoint, snappedObject, nx2X.Both)
+        public ItemSnapLineSnapResult([Fxfb] Tx8L source, double weight, PointD delta, [CanBeNull] object tag, [CanBeNull] SnapLine snapLine, PointD snapPoint, [CanBeNull] object snappedObject) : base(weight, delta, tag, snapLine, snapPoint, snappedObject, nx2X.Both)
         {
             this.SetSource(source);
         }

@@ -19,7 +19,7 @@ namespace zxGs {
       }
     }
     
-    public void Add([Lxvk] T item) {
+    public void Add([CanBeNull] T item) {
       if (item != null) {
         // Assigning through the indexer replaces a duplicate, where Dictionary.Add would throw.
         items[item] = item;
@@ -33,7 +33,7 @@ namespace zxGs {
       items.Clear();
     }
 
-    public bool Contains([Lxvk] T item) {
+    public bool Contains([CanBeNull] T item) {
       if (item != null) {
         return items.ContainsKey(item);
       } else {
@@ -60,7 +60,7 @@ namespace zxGs {
       }
     }
 
-    public bool Remove([Lxvk] T item) {
+    public bool Remove([CanBeNull] T item) {
       if (item != null) {
         return items.Remove(item);
       }

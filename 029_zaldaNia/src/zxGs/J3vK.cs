@@ -33,8 +33,8 @@ namespace zxGs
     /// <returns>
     /// The return value of the invocation or null.
     /// </returns>
-    [Lxvk]
-    internal static object z3vj<TData>([Lxvk] object provider, [Fxfb] TData dataItem)
+    [CanBeNull]
+    internal static object z3vj<TData>([CanBeNull] object provider, [Fxfb] TData dataItem)
     {
       // Non-generic providers cannot be either provider kind, so they are rejected before asking
       // for a generic type definition, which would throw.
@@ -79,7 +79,7 @@ namespace zxGs
     /// The return value of the invocation of the data provider.
     /// </returns>
     internal static TResult j3v8<TData, TResult>(
-      [Lxvk] N3vZ<TData, TResult> dataProvider,
+      [CanBeNull] N3vZ<TData, TResult> dataProvider,
       [Fxfb] TData dataItem)
     {
       // A null provider yields default, so a missing ID provider gives null for reference types
@@ -105,7 +105,7 @@ namespace zxGs
     /// The key-value pairs from the item and the respective ID.
     /// </returns>
     internal static System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<object, TData>>
-      A3va<TData>([Lxvk] System.Collections.Generic.IEnumerable<TData> source, [Lxvk] V3vy<TData> idProvider)
+      A3va<TData>([CanBeNull] System.Collections.Generic.IEnumerable<TData> source, [CanBeNull] V3vy<TData> idProvider)
     {
       return source == null
         ? xxDX<System.Collections.Generic.KeyValuePair<object, TData>>.YxDD
@@ -149,9 +149,9 @@ namespace zxGs
     /// A sequence of data item IDs, source node IDs and target node IDs.
     /// </returns>
     internal static System.Collections.Generic.IEnumerable<System.Tuple<object, TSourceId, TTargetId>>
-      L3vf<TData, TSourceId, TTargetId>([Lxvk] System.Collections.Generic.IEnumerable<TData> source,
+      L3vf<TData, TSourceId, TTargetId>([CanBeNull] System.Collections.Generic.IEnumerable<TData> source,
         [Fxfb] N3vZ<TData, TSourceId> sourceIdProvider, [Fxfb] N3vZ<TData, TTargetId> targetIdProvider,
-        [Lxvk] V3vy<TSourceId> idProvider = null)
+        [CanBeNull] V3vy<TSourceId> idProvider = null)
     {
       // A null source gives an empty sequence rather than throwing, so callers can enumerate
       // unconditionally.

@@ -60,7 +60,7 @@ namespace zxGs
       return this.key;
     }
 
-        [Lxvk]
+        [CanBeNull]
         public string MVfI => this.text;
 
     [System.Runtime.CompilerServices.SpecialName]

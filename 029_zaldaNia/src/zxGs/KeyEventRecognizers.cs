@@ -71,7 +71,7 @@ namespace zxGs
         }
 
         [Fxfb]
-        public static dVfz CreateTextRecognizer([Lxvk] string text)
+        public static dVfz CreateTextRecognizer([CanBeNull] string text)
         {
             return CreateKeyEventRecognizer(gVLP.Text, Key.None, ModifierKeys.None, text);
         }

@@ -37,7 +37,7 @@ namespace zxGs
         /// <summary>
         /// The <see cref="N3vZ{TDataItem,T}" /> that provides the text for each label.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         public N3vZ<TDataItem,string> TextProvider
         {
             get => textProvider;
@@ -47,7 +47,7 @@ namespace zxGs
         /// <summary>
         /// The <see cref="N3vZ{TDataItem,T}" /> that provides the preferred size for each label.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         public N3vZ<TDataItem,SizeD?> PreferredSizeProvider
         {
             get => preferredSizeProvider;
@@ -57,7 +57,7 @@ namespace zxGs
         /// <summary>
         /// The <see cref="N3vZ{TDataItem,T}" /> that provides the tag for each label.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         public N3vZ<TDataItem,object> TagProvider
         {
             get => tagProvider;
@@ -67,7 +67,7 @@ namespace zxGs
         /// <summary>
         /// The <see cref="N3vZ{TDataItem,T}" /> that provides the style for each label.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         public N3vZ<TDataItem,WxZ6> StyleProvider
         {
             get => styleProvider;
@@ -77,7 +77,7 @@ namespace zxGs
         /// <summary>
         /// The <see cref="N3vZ{TDataItem,T}" /> that provides the layout parameter for each label.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         public N3vZ<TDataItem,Tx8L> LayoutParameterProvider
         {
             get => layoutParameterProvider;
@@ -110,31 +110,31 @@ namespace zxGs
             set => labelDefaults = value;
         }
 
-        [Lxvk]
+        [CanBeNull]
         protected virtual Tx8L GetLayoutParameter([Fxfb] TDataItem dataItem)
         {
             return J3vK.j3v8(LayoutParameterProvider, dataItem);
         }
 
-        [Lxvk]
+        [CanBeNull]
         protected virtual SizeD? GetPreferredSize([Fxfb] TDataItem dataItem)
         {
             return J3vK.j3v8(PreferredSizeProvider, dataItem);
         }
 
-        [Lxvk]
+        [CanBeNull]
         protected virtual WxZ6 GetStyle([Fxfb] TDataItem dataItem)
         {
             return J3vK.j3v8(StyleProvider, dataItem);
         }
 
-        [Lxvk]
+        [CanBeNull]
         protected virtual string GetText([Fxfb] TDataItem dataItem)
         {
             return J3vK.j3v8(TextProvider, dataItem);
         }
 
-        [Lxvk]
+        [CanBeNull]
         protected virtual object GetTag([Fxfb] TDataItem dataItem)
         {
             return J3vK.j3v8(TagProvider, dataItem);
@@ -201,7 +201,7 @@ namespace zxGs
         /// <summary>
         /// Determines the tag.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         protected virtual object GetPreferredLabelTag([Fxfb] ox6I graph, [Fxfb] sxyv label, [Fxfb] TDataItem dataItem)
         {
             var tag = GetTag(dataItem);
@@ -212,7 +212,7 @@ namespace zxGs
         /// Creates a label on the owner for the item, or returns null when the text provider gives
         /// null. In that case nothing is added and no event is raised.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         public virtual sxyv AddLabel([Fxfb] ox6I graph, [Fxfb] zxZu owner, [Fxfb] TDataItem dataItem)
         {
             var text = GetText(dataItem);
@@ -243,7 +243,7 @@ namespace zxGs
         /// resolved all values.
         /// </summary>
         [Fxfb]
-        protected virtual sxyv AddLabel([Fxfb] ox6I graph, [Fxfb] zxZu owner, [Fxfb] string @text, [Fxfb] Tx8L layoutParameter, [Fxfb] WxZ6 style, [Lxvk] SizeD? preferredSize, [Lxvk] object tag)
+        protected virtual sxyv AddLabel([Fxfb] ox6I graph, [Fxfb] zxZu owner, [Fxfb] string @text, [Fxfb] Tx8L layoutParameter, [Fxfb] WxZ6 style, [CanBeNull] SizeD? preferredSize, [CanBeNull] object tag)
         {
             return graph.AddLabel(owner, text, layoutParameter, style, preferredSize, tag);
         }

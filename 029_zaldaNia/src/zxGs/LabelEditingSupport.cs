@@ -34,7 +34,7 @@ namespace zxGs
 		[Fxfb]
 		protected abstract ex9E GetEditContext();
 
-		[Lxvk]
+		[CanBeNull]
 		protected abstract sxyv CreateLabel([Fxfb] zxZu owner, [Fxfb] string text, SizeD? preferredSize, [Fxfb] Tx8L layoutParameter, [Fxfb] WxZ6 style, object tag);
 
 		internal abstract void ChangeLabelText([Fxfb] sxyv label, [Fxfb] string text);
@@ -190,8 +190,8 @@ namespace zxGs
 
 		internal void StartEditing(
 			[Fxfb] sxyv label,
-			[Lxvk] EventHandler<EventArgs> finishedHandler,
-			[Lxvk] EventHandler<EventArgs> canceledHandler,
+			[CanBeNull] EventHandler<EventArgs> finishedHandler,
+			[CanBeNull] EventHandler<EventArgs> canceledHandler,
 			IVZz configurator)
 		{
 			EditorHandlers handlers = new EditorHandlers { finishedHandler = finishedHandler, support = this, label = label, canceledHandler = canceledHandler };

@@ -100,7 +100,7 @@ namespace zaldaNia.Graph.LabelModels
         /// <value>
         /// The descriptor instance to use when creating parameters or context instances.
         /// </value>
-        [Lxvk]
+        [CanBeNull]
         [Obfuscation(StripAfterObfuscation = false, Exclude = true)]
         [zaldaNia.GraphML.GraphML(Name = "Descriptor")]
         public G3Tq Descriptor

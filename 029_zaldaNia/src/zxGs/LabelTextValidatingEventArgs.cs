@@ -65,7 +65,7 @@ namespace zxGs
             }
         }
 
-        [Lxvk]
+        [CanBeNull]
         public Task<string> ValidatedText
         {
             get

@@ -22,7 +22,7 @@ namespace zxGs
         /// </summary>
         /// <param name="labelCreator">The <see cref="LabelCreator{TDataItem}"/> that is used to create and update labels.</param>
         /// <param name="idProvider">The provider that determines the identity of the data items.</param>
-        public LabelUpdater([Fxfb] LabelCreator<TDataItem> labelCreator, [Lxvk] V3vy<TDataItem> idProvider = null)
+        public LabelUpdater([Fxfb] LabelCreator<TDataItem> labelCreator, [CanBeNull] V3vy<TDataItem> idProvider = null)
         {
             this.LabelCreator = labelCreator;
             this.IdProvider = idProvider;
@@ -37,21 +37,21 @@ namespace zxGs
         /// <summary>
         /// The provider that is used to determine when two data items represent the same entity based on identity.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         public V3vy<TDataItem> IdProvider { get; set; }
 
         /// <summary>
         /// The function that provides the mapping from data item id to label for a label owner. If it is not set,
         /// the labels are matched with the data items by their position.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         private Func<object, zxZu, IDictionary<object, sxyv>> dataToLabelMapping;
 
 
         /// <summary>
         /// The function that provides the mapping from data item id to data item for a label owner.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         private Func<object, zxZu, IDictionary<object, object>> labelToDataMapping;
 
         /// <summary>
@@ -69,7 +69,7 @@ namespace zxGs
         /// are dropped from both maps and reported as removed, and null is returned, so a new label
         /// is created.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         private sxyv GetExistingLabel(zxZu labelOwnerabel, object id, ox6I graph, Action<object, ox6I, sxyv, object> remove)
         {
             // Find existing label for this data item

@@ -157,7 +157,7 @@ namespace zxGs {
         /// Rebuilds the segment controls only when the path differs from the cached copy; an equal
         /// path only refreshes the state of the existing controls.
         /// </summary>
-        internal void ig3k(BxAn context, [Lxvk] dxfu path, Gg3F group) {
+        internal void ig3k(BxAn context, [CanBeNull] dxfu path, Gg3F group) {
             dxfu pathCache = group.Og3h;
             if (pathCache == null) {
                 pathCache = new dxfu(0);
@@ -335,7 +335,7 @@ namespace zxGs {
             return ((mx2Q)this).CreateVisual(context);
         }
 
-        [Lxvk]
+        [CanBeNull]
         protected virtual object s01j([Fxfb] EdgeSegmentControlEdgeStyle style,
                 [Fxfb] txO9 edge, [Fxfb] Type type) {
             return style.ContextLookup.Lookup(edge, type);

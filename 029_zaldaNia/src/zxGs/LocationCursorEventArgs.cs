@@ -57,7 +57,7 @@ namespace zxGs
 		/// <remarks>
 		/// Setting the cursor also marks it as set.
 		/// </remarks>
-		[Lxvk]
+		[CanBeNull]
 		public sxO6 Cursor
 		{
 			get

@@ -20,8 +20,8 @@ namespace zxGs {
 		/// <param name="copyDelegate">The delegate used to obtain the copy.</param>
 		/// <see cref="p0q7{T}"/>
 		/// <seealso cref="q0qO{T}" />
-		[Lxvk]
-		public T x3Rw<T>([Lxvk] T original,[Fxfb] Func<T,T> copyDelegate) where T:class {
+		[CanBeNull]
+		public T x3Rw<T>([CanBeNull] T original,[Fxfb] Func<T,T> copyDelegate) where T:class {
 			// Returns the registered copy when one exists, even if that copy is null. The delegate
 			// runs at most once per original until the cache is cleared.
 			T copy;
@@ -46,8 +46,8 @@ namespace zxGs {
 			}
 		}
 
-		[Lxvk]
-		private T GetCopy<T>(UVhW type, [Lxvk] T original)
+		[CanBeNull]
+		private T GetCopy<T>(UVhW type, [CanBeNull] T original)
 		 where T:class {
 			T copy;
 			// A type counts as cached only when every bit of type is set in l3RB, and the same
@@ -75,7 +75,7 @@ namespace zxGs {
 			return copy;
 		}
 
-		protected virtual void p0q7<T>([Lxvk] T original,[Lxvk] T copy) where T:class {
+		protected virtual void p0q7<T>([CanBeNull] T original,[CanBeNull] T copy) where T:class {
 			// A dictionary cannot take null keys, so the copy for a null original is kept in
 			// separate fields.
 			if(original==default){
@@ -86,7 +86,7 @@ namespace zxGs {
 			}
 		}
 
-		protected virtual bool q0qO<T>([Lxvk] T original,[Lxvk] out T copy) where T:class {
+		protected virtual bool q0qO<T>([CanBeNull] T original,[CanBeNull] out T copy) where T:class {
 			if(original==default){
 				// The copy can be null even when true is returned, if null was registered or the
 				// stored copy is not a T.
@@ -226,7 +226,7 @@ namespace zxGs {
 		/// <seealso cref="f0qC(ox6I, sxyv)"/>
 		/// <seealso cref="m0q2(ox6I, ox6I, zaldaNia.Graph.INode, zaldaNia.Graph.INode, PointD)" />
 		public virtual void b0qU([Fxfb] ox6I sourceGraph, [Fxfb] Predicate<GxZi> filter, [Fxfb] ox6I targetGraph,
-			PointD offset = default,[Lxvk] lV5c elementCopiedCallback = null) {
+			PointD offset = default,[CanBeNull] lV5c elementCopiedCallback = null) {
 			b0qU(sourceGraph, filter, targetGraph, null, offset, elementCopiedCallback);
 		}
 
@@ -268,8 +268,8 @@ namespace zxGs {
 		/// <seealso cref="j0qq(ox6I, YxZ2)"/>
 		/// <seealso cref="f0qC(ox6I, sxyv)"/>
 		/// <seealso cref="m0q2(ox6I, ox6I, zaldaNia.Graph.INode, zaldaNia.Graph.INode, PointD)" />
-		public virtual void b0qU([Fxfb] ox6I sourceGraph, [Fxfb] Predicate<GxZi> filter, [Fxfb] ox6I targetGraph, [Lxvk] zaldaNia.Graph.INode targetRootNode,
-			PointD offset = default, [Lxvk] lV5c elementCopiedCallback = null) {
+		public virtual void b0qU([Fxfb] ox6I sourceGraph, [Fxfb] Predicate<GxZi> filter, [Fxfb] ox6I targetGraph, [CanBeNull] zaldaNia.Graph.INode targetRootNode,
+			PointD offset = default, [CanBeNull] lV5c elementCopiedCallback = null) {
 			if(targetRootNode!=null&&!targetGraph.BSo8(targetRootNode)){
 				throw new ArgumentException("Target root node is not in target graph.","targetRootNode");
 			}
@@ -606,7 +606,7 @@ namespace zxGs {
 			g0qi();
 		}
 
-		private void ProcessParentNodes([Fxfb] ox6I graph, [Fxfb] IEnumerable<zaldaNia.Graph.INode> nodes, [Lxvk] ex9E context) {
+		private void ProcessParentNodes([Fxfb] ox6I graph, [Fxfb] IEnumerable<zaldaNia.Graph.INode> nodes, [CanBeNull] ex9E context) {
 			if(nodes.Any()){
 				List<zaldaNia.Graph.INode> list=new List<zaldaNia.Graph.INode>(nodes);
 				// Orders the parents so that a node is placed before another one when Sxz4(first,
@@ -647,7 +647,7 @@ namespace zxGs {
 			useFoldingState=value;
 		}
 
-		private void CopyBend(txO9 edge, WxLX bend, int index, ox6I sourceGraph, ox6I targetGraph, Predicate<GxZi> filter, PointD offset, [Lxvk] lV5c callback, m3bY copyContext) {
+		private void CopyBend(txO9 edge, WxLX bend, int index, ox6I sourceGraph, ox6I targetGraph, Predicate<GxZi> filter, PointD offset, [CanBeNull] lV5c callback, m3bY copyContext) {
 			if(!filter(bend)){
 				return;
 			}
@@ -679,7 +679,7 @@ namespace zxGs {
 			}
 		}
 
-		private void CopyPort(Lx9w owner, YxZ2 port, V3BR<YxZ2, YxZ2> portCopies, ox6I sourceGraph, ox6I targetGraph, Predicate<GxZi> filter, [Lxvk] lV5c callback, m3bY copyContext) {
+		private void CopyPort(Lx9w owner, YxZ2 port, V3BR<YxZ2, YxZ2> portCopies, ox6I sourceGraph, ox6I targetGraph, Predicate<GxZi> filter, [CanBeNull] lV5c callback, m3bY copyContext) {
 			if(!filter(port)){
 				foreach(sxyv label in new List<sxyv>(port.Labels)){
 					CopyLabel(null, label, sourceGraph, targetGraph, filter, callback, copyContext);
@@ -744,7 +744,7 @@ namespace zxGs {
 			A0qm(port,portCopy);
 		}
 
-		private void CopyLabel(zxZu owner, sxyv label, ox6I sourceGraph, ox6I targetGraph, Predicate<GxZi> filter, [Lxvk] lV5c callback, m3bY copyContext) {
+		private void CopyLabel(zxZu owner, sxyv label, ox6I sourceGraph, ox6I targetGraph, Predicate<GxZi> filter, [CanBeNull] lV5c callback, m3bY copyContext) {
 			if(!filter(label)){
 				return;
 			}
@@ -799,12 +799,12 @@ namespace zxGs {
 			}
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		protected virtual W3xJ j0qN([Fxfb] ox6I targetGraph) {
 			return PxaH.TxaJ<W3xJ>(targetGraph);
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		protected virtual W3xJ N0qI([Fxfb] ox6I sourceGraph) {
 			return PxaH.TxaJ<W3xJ>(sourceGraph);
 		}
@@ -830,7 +830,7 @@ namespace zxGs {
 		/// <param name="offset">The location offset for the new bend.</param>
 		/// <param name="index">The index where the new bend should be added.</param>
 		/// <returns>The newly created bend.</returns>
-		[Lxvk]
+		[CanBeNull]
 		protected virtual WxLX Q0o8([Fxfb] ox6I sourceGraph, [Fxfb] ox6I targetGraph, [Fxfb] txO9 targetEdge, [Fxfb] WxLX sourceBend, PointD offset, int index) {
 			WxLX newBend=targetGraph.Q0o8(targetEdge,cxou.Ux5E(sourceBend.Location)+offset,index);
 			// The tag is copied only when the new bend did not already get the same tag. Otherwise
@@ -850,7 +850,7 @@ namespace zxGs {
 		/// <param name="targetSourcePort">The <see cref="YxZ2"/> at the source of the newly created edge in the targetGraph.</param>
 		/// <param name="targetTargetPort">The <see cref="YxZ2"/> at the target of the newly created edge in the targetGraph.</param>
 		/// <returns>The newly created edge.</returns>
-		[Lxvk]
+		[CanBeNull]
 		protected virtual txO9 b0q6([Fxfb] ox6I sourceGraph, [Fxfb] ox6I targetGraph, [Fxfb] txO9 sourceEdge, [Fxfb] YxZ2 targetSourcePort, [Fxfb] YxZ2 targetTargetPort) {
 			return targetGraph.lSog(targetSourcePort, targetTargetPort, G0q5(sourceGraph, sourceEdge), o0qJ(sourceEdge, sourceEdge.Tag));
 		}
@@ -863,7 +863,7 @@ namespace zxGs {
 		/// <param name="targetOwner">The owner of the port to create.</param>
 		/// <param name="sourcePort">The current <see cref="YxZ2"/> of the sourceGraph.</param>
 		/// <returns>The newly created port.</returns>
-		[Lxvk]
+		[CanBeNull]
 		protected virtual YxZ2 r0of([Fxfb] ox6I sourceGraph, [Fxfb] ox6I targetGraph, [Fxfb] Lx9w targetOwner, [Fxfb] YxZ2 sourcePort) {
 			m3bY copyContext = PxaH.TxaJ<m3bY>(sourceGraph);
 			fxZm parameter;
@@ -885,7 +885,7 @@ namespace zxGs {
 		/// <param name="targetOwner">The owner of the copied label.</param>
 		/// <param name="sourceLabel">The label that is being copied.</param>
 		/// <returns>The newly created label.</returns>
-		[Lxvk]
+		[CanBeNull]
 		protected virtual sxyv AddLabel([Fxfb] ox6I sourceGraph, [Fxfb] ox6I targetGraph, [Fxfb] zxZu targetOwner, [Fxfb] sxyv sourceLabel) {
 			m3bY copyContext = PxaH.TxaJ<m3bY>(sourceGraph);
 			Tx8L parameter;
@@ -905,7 +905,7 @@ namespace zxGs {
 		/// <param name="node">The node that is being copied.</param>
 		/// <param name="offset">The location offset by which the new node is translated.</param>
 		/// <returns>The newly created node.</returns>
-		[Lxvk]
+		[CanBeNull]
 		protected virtual zaldaNia.Graph.INode n0qv([Fxfb] ox6I sourceGraph,[Fxfb] ox6I targetGraph, [Fxfb] zaldaNia.Graph.INode node, PointD offset) {
 			return targetGraph.ASoV(mxor.cxoI(node.Layout).oxrq(offset), Y0q9(sourceGraph,node),N0qk(node,node.Tag));
 		}
@@ -919,8 +919,8 @@ namespace zxGs {
 		/// <param name="targetParent">The parent node for the copied group node.</param>
 		/// <param name="offset">The location offset by which the new node is translated.</param>
 		/// <returns>The newly created group node.</returns>
-		[Lxvk]
-		protected virtual zaldaNia.Graph.INode m0q2([Fxfb] ox6I sourceGraph,[Fxfb] ox6I targetGraph, [Fxfb] zaldaNia.Graph.INode sourceGroupNode, [Lxvk] zaldaNia.Graph.INode targetParent, PointD offset) {
+		[CanBeNull]
+		protected virtual zaldaNia.Graph.INode m0q2([Fxfb] ox6I sourceGraph,[Fxfb] ox6I targetGraph, [Fxfb] zaldaNia.Graph.INode sourceGroupNode, [CanBeNull] zaldaNia.Graph.INode targetParent, PointD offset) {
 			return targetGraph.N0or(targetParent, mxor.cxoI(sourceGroupNode.Layout).oxrq(offset), Y0q9(sourceGraph,sourceGroupNode),N0qk(sourceGroupNode,sourceGroupNode.Tag));
 		}
 
@@ -933,8 +933,8 @@ namespace zxGs {
 		/// <param name="targetParent">The parent node for the copied node.</param>
 		/// <param name="offset">The location offset by which the new node is translated.</param>
 		/// <returns>The newly created node.</returns>
-		[Lxvk]
-		protected virtual zaldaNia.Graph.INode n0qv([Fxfb] ox6I sourceGraph, [Fxfb] ox6I targetGraph, [Fxfb] zaldaNia.Graph.INode node, [Lxvk] zaldaNia.Graph.INode targetParent, PointD offset) {
+		[CanBeNull]
+		protected virtual zaldaNia.Graph.INode n0qv([Fxfb] ox6I sourceGraph, [Fxfb] ox6I targetGraph, [Fxfb] zaldaNia.Graph.INode node, [CanBeNull] zaldaNia.Graph.INode targetParent, PointD offset) {
 			return targetGraph.ASoV(targetParent, mxor.cxoI(node.Layout).oxrq(offset), Y0q9(sourceGraph,node),N0qk(node,node.Tag));
 		}
 
@@ -945,8 +945,8 @@ namespace zxGs {
 		/// <param name="tag">The tag that should be assigned to the copy.</param>
 		/// <returns>The instance tag for the copy of the given label.</returns>
 		/// <seealso cref="P0qA"/>
-		[Lxvk]
-		protected virtual object N0qH([Fxfb] sxyv label,[Lxvk] object tag) {
+		[CanBeNull]
+		protected virtual object N0qH([Fxfb] sxyv label,[CanBeNull] object tag) {
 			return P0qA(label,tag);
 		}
 
@@ -957,8 +957,8 @@ namespace zxGs {
 		/// <param name="tag">The tag that should be assigned to the copy.</param>
 		/// <returns>The instance tag for the copy of the given edge.</returns>
 		/// <seealso cref="P0qA"/>
-		[Lxvk]
-		protected virtual object o0qJ([Fxfb] txO9 edge,[Lxvk] object tag) {
+		[CanBeNull]
+		protected virtual object o0qJ([Fxfb] txO9 edge,[CanBeNull] object tag) {
 			return P0qA(edge,tag);
 		}
 
@@ -969,8 +969,8 @@ namespace zxGs {
 		/// <param name="tag">The tag that should be assigned to the copy.</param>
 		/// <returns>The instance tag for the copy of the given port.</returns>
 		/// <seealso cref="P0qA"/>
-		[Lxvk]
-		protected virtual object t0q1([Fxfb] YxZ2 port,[Lxvk] object tag) {
+		[CanBeNull]
+		protected virtual object t0q1([Fxfb] YxZ2 port,[CanBeNull] object tag) {
 			return P0qA(port,tag);
 		}
 
@@ -981,8 +981,8 @@ namespace zxGs {
 		/// <param name="tag">The tag that should be assigned to the copy.</param>
 		/// <returns>The instance tag for the copy of the given node.</returns>
 		/// <seealso cref="P0qA"/>
-		[Lxvk]
-		protected virtual object N0qk([Fxfb] zaldaNia.Graph.INode node,[Lxvk] object tag) {
+		[CanBeNull]
+		protected virtual object N0qk([Fxfb] zaldaNia.Graph.INode node,[CanBeNull] object tag) {
 			return P0qA(node,tag);
 		}
 
@@ -992,8 +992,8 @@ namespace zxGs {
 		/// <param name="owner">The graph item that is copied.</param>
 		/// <param name="tag">The tag of the item that is copied.</param>
 		/// <returns>The instance tag for the copy of the given item.</returns>
-		[Lxvk]
-		protected internal virtual object P0qA([Fxfb] GxZi owner,[Lxvk] object tag) {
+		[CanBeNull]
+		protected internal virtual object P0qA([Fxfb] GxZi owner,[CanBeNull] object tag) {
 			return GetCopy<object>(UVhW.Tags,tag);
 		}
 
@@ -1005,7 +1005,7 @@ namespace zxGs {
 		/// <param name="edge">The edge whose state is copied.</param>
 		/// <param name="callback">An optional callback invoked for each copied element together with its copy.</param>
 		/// <param name="offset">The location offset for the copied bends.</param>
-		private void CopyFolderEdge(W3xJ manager, GxYm viewEdge, txO9 edge, [Lxvk] lV5c callback, PointD offset) {
+		private void CopyFolderEdge(W3xJ manager, GxYm viewEdge, txO9 edge, [CanBeNull] lV5c callback, PointD offset) {
 			M3Pn sourceState=PxaH.TxaJ<M3Pn>(edge);
 			// A port is passed to H33r only for an end whose source state is the default mode.
 			// Other ends get null.
@@ -1075,7 +1075,7 @@ namespace zxGs {
 		/// <param name="sourceState">The view state of the original node.</param>
 		/// <param name="callback">An optional callback invoked for each copied element together with its copy.</param>
 		/// <param name="offset">The location offset for the copied layout.</param>
-		private void CopyFolderNodeState(W3xJ manager, zaldaNia.Graph.INode node, N3SU sourceState, [Lxvk] lV5c callback, PointD offset) {
+		private void CopyFolderNodeState(W3xJ manager, zaldaNia.Graph.INode node, N3SU sourceState, [CanBeNull] lV5c callback, PointD offset) {
 			N3SU state = manager.j0CF(node);
 			state.A0qM();
 			state.O3Sp = Y0q9(manager.Q3g8,sourceState.k3S2());

@@ -8,12 +8,12 @@ namespace zxGs {
         private P3pr precedence;
         private bool hasDefaultData;
         
-        [Lxvk]
+        [CanBeNull]
         [System.Reflection.Obfuscation(Exclude = true, StripAfterObfuscation = false)]
         protected abstract TData ParseDataCore([Fxfb] YxaD context, [Fxfb] System.Xml.Linq.XObject node);
         
         [System.Reflection.Obfuscation(Exclude = true, StripAfterObfuscation = false)]
-        protected abstract void SetValue([Fxfb] YxaD context, [Lxvk] TItem key, [Lxvk] TData data);
+        protected abstract void SetValue([Fxfb] YxaD context, [CanBeNull] TItem key, [CanBeNull] TData data);
         
         protected M3pP() : this(P3pr.Default) {
         }
@@ -35,7 +35,7 @@ namespace zxGs {
             parseDefault = a;
         }
         
-        [Lxvk]
+        [CanBeNull]
         public TData I3pV {
             get {
                 return defaultData;

@@ -16,8 +16,8 @@ namespace zxGs
 		private V3BR<TKey, TData> mapper = new u3YR<TKey, TData>();
 
 		public MapperInputHandler(
-			[Lxvk] EventHandler<DeserializeEventArgs> deserializer,
-			[Lxvk] Type deserializerTargetType = null)
+			[CanBeNull] EventHandler<DeserializeEventArgs> deserializer,
+			[CanBeNull] Type deserializerTargetType = null)
 		{
 			Deserializer = deserializer;
 			DeserializerTargetType = deserializerTargetType;
@@ -66,7 +66,7 @@ namespace zxGs
 
 		private EventHandler<DeserializeEventArgs> deserializer;
 
-		[Lxvk]
+		[CanBeNull]
 		public EventHandler<DeserializeEventArgs> Deserializer
 		{
 			get
@@ -81,7 +81,7 @@ namespace zxGs
 
 		private Type deserializerTargetType;
 
-		[Lxvk]
+		[CanBeNull]
 		public Type DeserializerTargetType
 		{
 			get
@@ -143,7 +143,7 @@ namespace zxGs
 			return context.G0ya<TData>(context, dataNode);
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		protected virtual XObject GetDataNode(
 			[Fxfb] YxaD context,
 			[Fxfb] XObject node)

@@ -158,7 +158,7 @@ namespace zxGs
             }
         }
         
-        [Lxvk]
+        [CanBeNull]
         static System.Xml.Linq.XName GetElementName([Fxfb] exai context, [Fxfb] object subject)
         {
             return PxaH.ixa1<AxaI>(context).GetName(context, subject.GetType());

@@ -12,8 +12,8 @@ namespace zxGs
     public class MarkupWriteException : IOException
     {
         public MarkupWriteException() { }
-        public MarkupWriteException([Lxvk] string message) : base(message) { }
-        public MarkupWriteException([Lxvk] string message, [Lxvk] Exception inner) : base(message, inner) { }
+        public MarkupWriteException([CanBeNull] string message) : base(message) { }
+        public MarkupWriteException([CanBeNull] string message, [CanBeNull] Exception inner) : base(message, inner) { }
         protected MarkupWriteException([Fxfb] SerializationInfo info, StreamingContext context) : base(info, context) { }
     }
 }

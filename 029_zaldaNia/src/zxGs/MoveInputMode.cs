@@ -16,7 +16,7 @@ namespace zxGs {
 
         private PointD startLocation;
 
-        [Lxvk]
+        [CanBeNull]
         private ex9E inputModeContext;
 
         private TVyb<IEnumerable<GxZi>> moveCompletionSource;
@@ -129,7 +129,7 @@ namespace zxGs {
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         [Browsable(false)]
-        [Lxvk]
+        [CanBeNull]
         protected CVaG Controller {
             get { return stateMachineMode.z(); }
         }
@@ -443,7 +443,7 @@ namespace zxGs {
             set { hitTestable = value; }
         }
 
-        [Lxvk]
+        [CanBeNull]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         [Browsable(false)]
         public Fx5n PositionHandler {
@@ -494,7 +494,7 @@ namespace zxGs {
         /// Changing the cursor while armed updates the shown cursor right away; in other states it
         /// takes effect on the next arm.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         public Cursor ArmedCursor {
             get { return armedCursor; }
             set {
@@ -517,7 +517,7 @@ namespace zxGs {
         /// Changing the cursor while moving updates the shown cursor right away; otherwise it is
         /// applied at the next Prepare.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         public Cursor MoveCursor {
             get { return moveCursor; }
             set {
@@ -568,7 +568,7 @@ namespace zxGs {
             Arm(transition);
         }
 
-        [Lxvk]
+        [CanBeNull]
         public NxC9 SnapContext {
             get { return configuredSnapContext; }
             set { configuredSnapContext = value; }

@@ -7,7 +7,7 @@ namespace zxGs
    /// </summary>
    internal sealed class MultiFrameDoubleAnimation : jVVj
   {
-    [Lxvk]
+    [CanBeNull]
     private CVg8 callback;
     private readonly TimeSpan preferredDuration;
 	  /// <summary>
@@ -19,7 +19,7 @@ namespace zxGs
 	  /// <param name="animationDuration">
 	  ///     The total duration of the animation.
 	  /// </param>
-    public MultiFrameDoubleAnimation([Lxvk] CVg8 callback, TimeSpan animationDuration)
+    public MultiFrameDoubleAnimation([CanBeNull] CVg8 callback, TimeSpan animationDuration)
 	  {
       this.callback = callback;
 	    this.preferredDuration = animationDuration;

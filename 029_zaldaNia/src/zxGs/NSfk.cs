@@ -42,7 +42,7 @@ namespace zxGs
 		{
 		}
 
-		public NSfk([Fxfb] txO9 edge, zaldaNia.Geometry.PointD from, zaldaNia.Geometry.PointD to, zaldaNia.Geometry.PointD start, zaldaNia.Geometry.PointD end, double distance, int segmentIndex, [Lxvk] object tag, double weight) : base(fV7G.Center, zaldaNia.Controls.Input.SnapLine.SnapLineEdgeSegmentKey, (start + end) / 2.0, from, to, tag, weight)
+		public NSfk([Fxfb] txO9 edge, zaldaNia.Geometry.PointD from, zaldaNia.Geometry.PointD to, zaldaNia.Geometry.PointD start, zaldaNia.Geometry.PointD end, double distance, int segmentIndex, [CanBeNull] object tag, double weight) : base(fV7G.Center, zaldaNia.Controls.Input.SnapLine.SnapLineEdgeSegmentKey, (start + end) / 2.0, from, to, tag, weight)
 		{
 			Edge = edge;
 			SetSegmentStart(start);

@@ -500,7 +500,7 @@ namespace zxGs
         /// <param name="node">The node instance to query, may be null.</param>
         /// <param name="style">The style instance to query.</param>
         /// <returns>The preferred size of the node with the provided style.</returns>
-        public virtual SizeD GetPreferredSize([Lxvk] BxAn context, [Fxfb] INode node, [Fxfb] Fxkm style)
+        public virtual SizeD GetPreferredSize([CanBeNull] BxAn context, [Fxfb] INode node, [Fxfb] Fxkm style)
         {
             Node = node;
             Style = (NodeControlNodeStyle)style;
@@ -512,7 +512,7 @@ namespace zxGs
         /// </summary>
         /// <param name="style">The style to query the value from.</param>
         /// <returns><code>style.OutlineShape</code></returns>
-        [Lxvk]
+        [CanBeNull]
         protected virtual System.Windows.Shapes.Shape GetOutlineShape([Fxfb] NodeControlNodeStyle style)
         {
             return style.OutlineShape;
@@ -586,7 +586,7 @@ namespace zxGs
         /// </summary>
         /// <param name="context">The context in which the control for this style is supposed to be displayed; a default context is used if it is null.</param>
         /// <returns>The measured size of the created control, or a default size if no framework element is created.</returns>
-        protected virtual SizeD GetPreferredSize([Lxvk] BxAn context)
+        protected virtual SizeD GetPreferredSize([CanBeNull] BxAn context)
         {
             if (context == null)
             {

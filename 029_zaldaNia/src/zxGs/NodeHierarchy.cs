@@ -425,7 +425,7 @@ namespace zxGs {
 			}
 		}
 
-		public virtual void SetParent(INode node, [Lxvk] INode parent)
+		public virtual void SetParent(INode node, [CanBeNull] INode parent)
 		{
 			if (node == null)
 			{
@@ -480,7 +480,7 @@ namespace zxGs {
 			return new ParentChangeUndoUnit(this, node, newParent, oldParent);
 		}
 
-		public virtual INode CreateGroupNode([Lxvk] INode parent, RectD layout, [Fxfb] Fxkm style, [Lxvk] object tag)
+		public virtual INode CreateGroupNode([CanBeNull] INode parent, RectD layout, [Fxfb] Fxkm style, [CanBeNull] object tag)
 		{
 			if (!IsInHierarchy(parent))
 			{
@@ -499,7 +499,7 @@ namespace zxGs {
 			return graph.mxt8(layout, style, tag, parent, true);
 		}
 
-		public virtual INode CreateNode([Lxvk] INode parent, RectD layout, [Fxfb] Fxkm style, [Lxvk] object tag)
+		public virtual INode CreateNode([CanBeNull] INode parent, RectD layout, [Fxfb] Fxkm style, [CanBeNull] object tag)
 		{
 			if (!IsInHierarchy(parent))
 			{
@@ -554,7 +554,7 @@ namespace zxGs {
 		/// a shared entry. It returns null for the root or a null node, so callers must handle
 		/// null.
 		/// </summary>
-		[Lxvk]
+		[CanBeNull]
 		internal T3LO AcquireParentEntry([Fxfb] INode node)
 		{
 			if (node == null)

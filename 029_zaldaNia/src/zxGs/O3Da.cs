@@ -18,7 +18,7 @@ namespace zxGs
         /// </summary>
         private TValue defaultValue;
         private f3Dm typeName;
-        protected O3Da([Lxvk] string name)
+        protected O3Da([CanBeNull] string name)
           : this(Y3DF.l3mi(typeof(TItem)), name, Y3DF.t3mI(typeof(TValue)))
         {
         }
@@ -27,20 +27,20 @@ namespace zxGs
         bool enableDefault = true;
 
         readonly IDictionary<XName, string> attributeValues = new Dictionary<XName, string>();
-        protected O3Da(S3Di usageContext, [Lxvk] string name, z3D6 typeOfData)
+        protected O3Da(S3Di usageContext, [CanBeNull] string name, z3D6 typeOfData)
         {
             l3DL(typeOfData);
             N3Df(name);
             f3Dy(usageContext);
         }
 
-        public void N3Df([Lxvk] string name)
+        public void N3Df([CanBeNull] string name)
         {
             // Null or empty values are stored as null so J0Nj leaves the attribute out.
             attributeValues["attr.name"] = string.IsNullOrEmpty(name) ? null : name;
         }
 
-        public void k3Dd([Lxvk] string uri)
+        public void k3Dd([CanBeNull] string uri)
         {
             attributeValues[XName.Get("attr.uri", "http://www.zaldania.com/xml/jalsatro-common/3.0")] = string.IsNullOrEmpty(uri) ? null : uri;
         }
@@ -58,7 +58,7 @@ namespace zxGs
             attributeValues["for"] = usageContext == S3Di.Graphml ? null : usageContext.ToString().ToLowerInvariant();
         }
 
-        [Lxvk]
+        [CanBeNull]
         public TValue X3Dr
         {
             get { return defaultValue; }
@@ -149,10 +149,10 @@ namespace zxGs
         }
 
         [ObfuscationAttribute(Exclude = true, StripAfterObfuscation = false)]
-        protected abstract void WriteValueCore([Fxfb] exai context, [Lxvk] TValue data);
+        protected abstract void WriteValueCore([Fxfb] exai context, [CanBeNull] TValue data);
 
         [ObfuscationAttribute(Exclude = true, StripAfterObfuscation = false)]
-        [Lxvk]
+        [CanBeNull]
         protected abstract TValue GetValue([Fxfb] exai context, [Fxfb] TItem key);
 
         [System.ComponentModel.DefaultValueAttribute(true)]

@@ -41,7 +41,7 @@ namespace zxGs {
 
 		#endregion
 
-		public O3K4([Lxvk] zaldaNia.Controls.CanvasControl canvasControl = null, [Lxvk] uVeZ contentGroup = null) {
+		public O3K4([CanBeNull] zaldaNia.Controls.CanvasControl canvasControl = null, [CanBeNull] uVeZ contentGroup = null) {
 			this.canvasControl = canvasControl;
 			hasEdgeToEdgeConnections = false;
 			comparer = new ItemComparer(this);
@@ -152,7 +152,7 @@ namespace zxGs {
 
 		#region Backing Definitions
 
-		[Lxvk] public virtual DV0m c0OL([Fxfb] GxZi item) {
+		[CanBeNull] public virtual DV0m c0OL([Fxfb] GxZi item) {
 			if (item is zaldaNia.Graph.INode) {
 				return this.K3K2.c0OL((zaldaNia.Graph.INode)item);
 			}
@@ -172,7 +172,7 @@ namespace zxGs {
 			return null;
 		}
 
-		[Lxvk] public virtual DV0m q0Oy([Fxfb] GxZi item) {
+		[CanBeNull] public virtual DV0m q0Oy([Fxfb] GxZi item) {
 			uVeZ group = null;
 			if (item is zaldaNia.Graph.INode) {
 				group = GetNodeStrategy().GetItemGroup(item);
@@ -191,7 +191,7 @@ namespace zxGs {
 		/// item manager is asked in turn. After that, the item groups of the strategies are
 		/// checked. Labels of all three kinds are tried before ports.
 		/// </summary>
-		[Lxvk] public virtual GxZi f0Or([Fxfb] DV0m canvasObject) {
+		[CanBeNull] public virtual GxZi f0Or([Fxfb] DV0m canvasObject) {
 			object userObject = canvasObject.UserObject;
 			if (userObject is GxZi) {
 				GxZi modelItem = (GxZi) userObject;
@@ -269,7 +269,7 @@ namespace zxGs {
 			return new ItemEnumerable<T>(t, this);
 		}
 
-		[Lxvk] public ox6I Graph {
+		[CanBeNull] public ox6I Graph {
 			get {
 				return graph;
 			}
@@ -285,7 +285,7 @@ namespace zxGs {
 			}
 		}
 
-		protected virtual void V0Cg([Lxvk] ox6I oldGraph, [Lxvk] ox6I newGraph) {
+		protected virtual void V0Cg([CanBeNull] ox6I oldGraph, [CanBeNull] ox6I newGraph) {
 			if (oldGraph != null) {
 				Uninstall(oldGraph);
 			}
@@ -481,7 +481,7 @@ namespace zxGs {
 
 		#endregion
 
-		public virtual void N0OV([Lxvk] GxZi item) {
+		public virtual void N0OV([CanBeNull] GxZi item) {
 			if (item is zaldaNia.Graph.INode) {
 				K3K2.N0OV((zaldaNia.Graph.INode) item);
 			} else if (item is txO9) {
@@ -500,7 +500,7 @@ namespace zxGs {
 		/// <summary>
 		/// Gets the <see cref="zaldaNia.Controls.CanvasControl"/> this manager object was installed on.
 		/// </summary>
-		[Lxvk] protected zaldaNia.Controls.CanvasControl s3jn {
+		[CanBeNull] protected zaldaNia.Controls.CanvasControl s3jn {
 			get {
 				return this.canvasControl;
 			}
@@ -627,7 +627,7 @@ namespace zxGs {
 			return CreateOrderedGroup(5);
 		}
 
-		[Lxvk] private qg1c<sxyv> GetLabelManager(zxZu owner) {
+		[CanBeNull] private qg1c<sxyv> GetLabelManager(zxZu owner) {
 			if (owner is zaldaNia.Graph.INode) {
 				return y3KX;
 			}

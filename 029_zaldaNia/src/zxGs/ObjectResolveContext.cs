@@ -28,7 +28,7 @@ namespace zxGs
     [Fxfb]
     public YxaD ParentContext { get; private set; }
 
-    public ObjectResolveContext([Fxfb] YxaD parentContext, [Lxvk] object currentObject)
+    public ObjectResolveContext([Fxfb] YxaD parentContext, [CanBeNull] object currentObject)
     {
       this.ParentContext = parentContext;
       this.currentObject = currentObject;
@@ -72,7 +72,7 @@ namespace zxGs
     }
 
     /// <inheritdoc />
-    public virtual void h0CR<T>([Lxvk] T value)
+    public virtual void h0CR<T>([CanBeNull] T value)
     {
       if (this.lookupValues == null)
         this.lookupValues = new pVEc();
@@ -104,11 +104,11 @@ namespace zxGs
     public ox6I bS27 => this.ParentContext.bS27;
 
     /// <inheritdoc />
-    [Lxvk]
+    [CanBeNull]
     public virtual T C0y8<T>([Fxfb] SxfK<T> key) => this.properties != null && this.properties.TryGetValue((object) key, out object obj) && obj is T t ? t : this.ParentContext.C0y8<T>(key);
 
     /// <inheritdoc />
-    public virtual void B0iQ<T>([Fxfb] SxfK<T> key, [Lxvk] T value)
+    public virtual void B0iQ<T>([Fxfb] SxfK<T> key, [CanBeNull] T value)
     {
       // Properties set here shadow the parent's for the same key without changing the parent.
       if (this.properties == null)

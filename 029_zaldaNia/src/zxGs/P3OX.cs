@@ -141,7 +141,7 @@ namespace zxGs
         /// next point, starting at x=0, and the bar is centered on y=0. Returns null when there are
         /// fewer than two points or the bar would have no length.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         private MatrixTransform GetBarTransform()
         {
             Rxmh path = this.dummyEdge.EdgeStyle.Renderer.d040(this.dummyEdge, this.dummyEdge.EdgeStyle);

@@ -122,7 +122,7 @@ namespace zxGs {
 			}
 		}
 
-		[DefaultValue(null), Lxvk]
+		[DefaultValue(null), CanBeNull]
 		public System.Windows.Media.Brush Background {
 			get {
 				return background;

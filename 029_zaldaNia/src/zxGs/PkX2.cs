@@ -132,8 +132,8 @@ namespace zxGs
         /// <param name="dropTarget">The drop candidate object.</param>
         /// <param name="parameter">The desired position.</param>
         /// <returns>The newly created label.</returns>
-        [Lxvk]
-        protected virtual sxyv CreateLabel([Fxfb] ex9E context, [Lxvk] ox6I graph, [Fxfb] sxyv label, [Lxvk] zxZu dropTarget, [Lxvk] Tx8L parameter) {
+        [CanBeNull]
+        protected virtual sxyv CreateLabel([Fxfb] ex9E context, [CanBeNull] ox6I graph, [Fxfb] sxyv label, [CanBeNull] zxZu dropTarget, [CanBeNull] Tx8L parameter) {
             // A null graph or target yields null, which means no label is created.
             if (graph != null && dropTarget != null) {
                 tVZu c = PxaH.TxaJ<tVZu>(dropTarget);
@@ -162,8 +162,8 @@ namespace zxGs
         /// A valid parameter for the candidate, or <c>null</c> if the candidate isn't valid or the dragged label's
         /// parameter does not support the candidate.
         /// </returns>
-        [Lxvk]
-        protected virtual Tx8L GetLabelParameter([Lxvk] zxZu owner, [Fxfb] sxyv draggedLabel, PointD c) {
+        [CanBeNull]
+        protected virtual Tx8L GetLabelParameter([CanBeNull] zxZu owner, [Fxfb] sxyv draggedLabel, PointD c) {
             if (owner == null) {
                 return null;
             }
@@ -200,7 +200,7 @@ namespace zxGs
         /// <param name="owner">The new owner.</param>
         /// <param name="draggedLabel">The dragged label.</param>
         /// <returns>true if the new owner is suitable.</returns>
-        protected virtual bool IsValidOwner([Lxvk] zxZu owner, [Fxfb] sxyv draggedLabel) {
+        protected virtual bool IsValidOwner([CanBeNull] zxZu owner, [Fxfb] sxyv draggedLabel) {
             // The owner is tested at the current mouse position, because the finder result may
             // depend on it.
             if (GetLabelParameter(owner, draggedLabel, cxou.Ux5E(xSKO())) == null) {
@@ -291,7 +291,7 @@ namespace zxGs
         /// <summary>
         /// Returns the drop target at the specified location, or <c>null</c> if none was found.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         protected override GxZi x0pj(PointD c) {
             // Nothing can be dropped without a dragged item or a graph.
             if (l0pl == null || Xx6i.hx62(g0lH) == null) {
@@ -411,8 +411,8 @@ namespace zxGs
         /// <param name="dropTarget">The drop candidate object.</param>
         /// <param name="parameter">The desired position.</param>
         /// <returns>The newly created port.</returns>
-        [Lxvk]
-        protected virtual YxZ2 CreatePort([Fxfb] ex9E context, [Lxvk] ox6I graph, [Fxfb] YxZ2 draggedPort, [Lxvk] Lx9w dropTarget, [Lxvk] fxZm parameter) {
+        [CanBeNull]
+        protected virtual YxZ2 CreatePort([Fxfb] ex9E context, [CanBeNull] ox6I graph, [Fxfb] YxZ2 draggedPort, [CanBeNull] Lx9w dropTarget, [CanBeNull] fxZm parameter) {
             // The graph is not null-checked here, unlike in the label helper, so a null graph with
             // a valid port and target throws.
             if (draggedPort != null && dropTarget != null) {
@@ -441,8 +441,8 @@ namespace zxGs
         /// <returns>
         /// The parameter for a new port at point <paramref name="c" />, or <c>null</c> if the candidate is not valid.
         /// </returns>
-        [Lxvk]
-        protected virtual fxZm GetPortParameter([Lxvk] Lx9w owner, [Fxfb] YxZ2 draggedPort, PointD c) {
+        [CanBeNull]
+        protected virtual fxZm GetPortParameter([CanBeNull] Lx9w owner, [Fxfb] YxZ2 draggedPort, PointD c) {
             if (owner == null) {
                 return null;
             }
@@ -465,7 +465,7 @@ namespace zxGs
         /// Returns the drop target at the specified location, or <c>null</c> if none was found.
         /// </summary>
         /// <param name="c">The mouse position in world coordinates.</param>
-        [Lxvk]
+        [CanBeNull]
         protected override GxZi x0pj(PointD c) {
             if (l0pl == null || Xx6i.hx62(g0lH) == null) {
                 return null;
@@ -531,7 +531,7 @@ namespace zxGs
         /// <param name="owner">The current drop candidate.</param>
         /// <param name="draggedPort">The dragged port.</param>
         /// <returns><c>true</c> if the <paramref name="owner" /> is a valid target; <c>false</c> otherwise.</returns>
-        protected virtual bool IsValidOwner([Lxvk] Lx9w owner, [Fxfb] YxZ2 draggedPort) {
+        protected virtual bool IsValidOwner([CanBeNull] Lx9w owner, [Fxfb] YxZ2 draggedPort) {
             return GetPortParameter(owner, draggedPort, cxou.Ux5E(xSKO())) != null;
         }
 

@@ -19,8 +19,8 @@ namespace zxGs
         /// <param name="userObject">The associated data item if there is one. <c>null</c> is specified if there is no associated
         /// data item.</param>
         /// <returns>The point to visualize.</returns>
-        [Lxvk]
-        protected virtual jxy3 CreatePoint([Lxvk] object userObject)
+        [CanBeNull]
+        protected virtual jxy3 CreatePoint([CanBeNull] object userObject)
         {
             // The base implementation always returns the point passed to the constructor and
             // ignores the data item.
@@ -63,7 +63,7 @@ namespace zxGs
         /// <summary>
         /// Gets or sets the pen for drawing the outline of the point.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         public Pen Pen
         {
             get { return pointVisual.Pen; }
@@ -73,7 +73,7 @@ namespace zxGs
         /// <summary>
         /// Gets or sets the brush for drawing the point.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         public Brush Brush
         {
             get { return pointVisual.Brush; }
@@ -323,9 +323,9 @@ namespace zxGs
             }
 
             private readonly PxrR location;
-            [Lxvk]
+            [CanBeNull]
             public Brush Brush = System.Windows.Media.Brushes.Black;
-            [Lxvk]
+            [CanBeNull]
             public Pen Pen = zaldaNia.Controls.Pens.White;
             public bool UseViewCoordinates = true;
         }

@@ -999,7 +999,7 @@ namespace zxGs
 		/// <summary>
 		/// Items that are not in the collection are ignored, so listeners only hear about members.
 		/// </summary>
-		public void PublishItemChanged([Lxvk] T item)
+		public void PublishItemChanged([CanBeNull] T item)
 		{
 			if (items.Contains(item))
 			{
@@ -1007,7 +1007,7 @@ namespace zxGs
 			}
 		}
 
-		protected virtual void OnItemChanged([Lxvk] T item)
+		protected virtual void OnItemChanged([CanBeNull] T item)
 		{
 			// The handler is copied to a local first, so a concurrent unsubscribe between the null
 			// check and the call cannot leave a null delegate to invoke.
@@ -1018,7 +1018,7 @@ namespace zxGs
 			}
 		}
 
-		protected virtual void OnItemRemoved([Lxvk] T item)
+		protected virtual void OnItemRemoved([CanBeNull] T item)
 		{
 			EventHandler<vxXj<T>> eventHandler = itemRemoved;
 			if (eventHandler != null)
@@ -1027,7 +1027,7 @@ namespace zxGs
 			}
 		}
 
-		protected virtual void OnItemAdded([Lxvk] T item)
+		protected virtual void OnItemAdded([CanBeNull] T item)
 		{
 			EventHandler<vxXj<T>> eventHandler = itemAdded;
 			if (eventHandler != null)

@@ -153,7 +153,7 @@ namespace zxGs
 
         public ex9E g0lH => _context;
 
-        [Lxvk]
+        [CanBeNull]
         internal CanvasControl Canvas => _context.Q0Zo;
 
         public virtual bool g0l2()
@@ -179,7 +179,7 @@ namespace zxGs
             set => _machine.a(value);
         }
 
-        [Lxvk]
+        [CanBeNull]
         [Browsable(false)]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         protected CVaG VSwC => _machine.z();

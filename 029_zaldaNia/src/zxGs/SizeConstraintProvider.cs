@@ -16,7 +16,7 @@ namespace zxGs
         /// Initializes a new instance of the <see cref="SizeConstraintProvider"/> class.
         /// </summary>
         public SizeConstraintProvider([Fxfb] fxog minimumSize, [Fxfb] fxog maximumSize,
-          [Lxvk] GxoV minimumEnclosedArea = null)
+          [CanBeNull] GxoV minimumEnclosedArea = null)
         {
             this.minimumSize = minimumSize;
             this.maximumSize = maximumSize;

@@ -286,7 +286,7 @@ namespace zxGs
         /// disabled.
         /// </summary>
         [Fxfb]
-        internal static NxC9 GetSnapContext([Lxvk] NxC9 snapContext, [Lxvk] ex9E context)
+        internal static NxC9 GetSnapContext([CanBeNull] NxC9 snapContext, [CanBeNull] ex9E context)
         {
             NxC9 sc = snapContext;
             if (sc == null)

@@ -9,7 +9,7 @@ namespace zxGs
     /// </summary>
     internal class SnapLineSnapResult : Ix2O
     {
-        public SnapLineSnapResult(double weight, PointD delta, [Lxvk] object tag, [Lxvk] SnapLine snapLine, PointD snapPoint, [Lxvk] object snappedObject, nx2X snapType = nx2X.Both)
+        public SnapLineSnapResult(double weight, PointD delta, [CanBeNull] object tag, [CanBeNull] SnapLine snapLine, PointD snapPoint, [CanBeNull] object snappedObject, nx2X snapType = nx2X.Both)
         {
             this.snapType = snapType;
             this.nx2U(weight);
@@ -20,7 +20,7 @@ namespace zxGs
             this.SetSnappedObject(snappedObject);
         }
 
-        internal SnapLineSnapResult(double weight, double delta, [Lxvk] object tag, [Lxvk] OrthogonalSnapLine snapLine, PointD snapPoint, [Lxvk] object snappedObject, nx2X snapType)
+        internal SnapLineSnapResult(double weight, double delta, [CanBeNull] object tag, [CanBeNull] OrthogonalSnapLine snapLine, PointD snapPoint, [CanBeNull] object snappedObject, nx2X snapType)
         {
             this.snapType = snapType;
             this.nx2U(weight);

@@ -46,7 +46,7 @@ namespace zxGs
         public CanvasControl Control => canvasControl;
 
         [Fxfb]
-        public System.Threading.Tasks.Task IVRE([Lxvk] CVg8 callback, TimeSpan a, System.Threading.CancellationToken d = default)
+        public System.Threading.Tasks.Task IVRE([CanBeNull] CVg8 callback, TimeSpan a, System.Threading.CancellationToken d = default)
         => OVRc(iVRF.xVRt(callback, a), d);
 
         [Fxfb]

@@ -34,7 +34,7 @@ namespace zxGs
         private XV6j<SizeEntry> widthEntries;
         private XV6j<SizeEntry> heightEntries;
         private HashSet<INode> fixedNodes;
-        [Lxvk]
+        [CanBeNull]
         private ox6I graph;
         private List<EdgeHandleAligner> edgeAligners;
 
@@ -574,13 +574,13 @@ namespace zxGs
         [DefaultValue(true)]
         public bool zxQd { get => snapToCenterBetweenNodes; set => snapToCenterBetweenNodes = value; }
 
-        [Lxvk]
+        [CanBeNull]
         public Ex9P<INode> zxQZ { get => nodeGrid; set => nodeGrid = value; }
 
-        [Lxvk]
+        [CanBeNull]
         public Ex9P<WxLX> uxQo { get => bendGrid; set => bendGrid = value; }
 
-        [Lxvk]
+        [CanBeNull]
         public Ex9P<YxZ2> UxQ9 { get => portGrid; set => portGrid = value; }
 
         [DefaultValue(40d)]
@@ -717,7 +717,7 @@ namespace zxGs
         }
 
         // find the info for the source / target end of an edge
-        [Lxvk]
+        [CanBeNull]
         private CxqI GetEdgeEndInfo([Fxfb] txO9 edge, bool source)
         {
             if (edgeEndInfos == null)

@@ -37,7 +37,7 @@ namespace zxGs {
         /// Builds a temporary label that is never added to the table, only so the style renderer
         /// can measure the text with this style, parameter and tag.
         /// </summary>
-        public static SizeD dxkr([Fxfb] this WxkL table, [Fxfb] MxHz stripe, [Fxfb] WxZ6 style, [Fxfb] Tx8L layoutParameter, [Fxfb] string text, [Lxvk]object? tag) {
+        public static SizeD dxkr([Fxfb] this WxkL table, [Fxfb] MxHz stripe, [Fxfb] WxZ6 style, [Fxfb] Tx8L layoutParameter, [Fxfb] string text, [CanBeNull]object? tag) {
             YxkF sl = new(stripe, text, layoutParameter) {
                 Tag = tag,
                 Style = style,
@@ -46,13 +46,13 @@ namespace zxGs {
             return style.Renderer.GetPreferredSize(sl, style);
         }
         [Fxfb]
-        public static uxTH kxko([Fxfb] this WxkL table, [Lxvk]double? height = null, [Lxvk]double? minHeight = null, [Lxvk]InsetsD? insets = null, [Lxvk]kxly? style = null, [Lxvk]object? tag = null, [Lxvk]int? index = null) {
+        public static uxTH kxko([Fxfb] this WxkL table, [CanBeNull]double? height = null, [CanBeNull]double? minHeight = null, [CanBeNull]InsetsD? insets = null, [CanBeNull]kxly? style = null, [CanBeNull]object? tag = null, [CanBeNull]int? index = null) {
             // New rows are always added under the table's root row container, and omitted
             // arguments are passed through as null.
             return table.O0oJ(table.U05K, height, minHeight, insets, style, tag, index);
         }
         [Fxfb]
-        public static kxHu Mxk5([Fxfb] this WxkL table, [Lxvk]double? width = null, [Lxvk]double? minWidth = null, [Lxvk]InsetsD? insets = null, [Lxvk]kxly? style = null, [Lxvk]object? tag = null, [Lxvk]int? index = null) {
+        public static kxHu Mxk5([Fxfb] this WxkL table, [CanBeNull]double? width = null, [CanBeNull]double? minWidth = null, [CanBeNull]InsetsD? insets = null, [CanBeNull]kxly? style = null, [CanBeNull]object? tag = null, [CanBeNull]int? index = null) {
             // New columns are always added under the table's root column container, and omitted
             // arguments are passed through as null.
             return table.I0o1(table.m058, width, minWidth, insets, style, tag, index);
@@ -182,8 +182,8 @@ namespace zxGs {
             }
             table.jxk4(stripe);
         }
-        [Lxvk]
-        public static vgW3? zxkC(PointD p, StripeTypes type, yVzz direction, [Fxfb] CanvasControl canvasControl, [Lxvk] Predicate<vgW3>? filter = null) {
+        [CanBeNull]
+        public static vgW3? zxkC(PointD p, StripeTypes type, yVzz direction, [Fxfb] CanvasControl canvasControl, [CanBeNull] Predicate<vgW3>? filter = null) {
             foreach(var item in canvasControl.TxNQ(p)) {
                 if(item.UserObject is INode node && node.TxaJ<WxkL>() != null) {
                     var context = canvasControl.InputModeContext;
@@ -197,23 +197,23 @@ namespace zxGs {
             return null;
         }
         [Fxfb]
-        public static IEnumerable<MxHz> exkq([Fxfb] this WxkL table, [Fxfb] INode node, PointD p, StripeTypes type, [Lxvk] Predicate<MxHz>? filter = null) {
+        public static IEnumerable<MxHz> exkq([Fxfb] this WxkL table, [Fxfb] INode node, PointD p, StripeTypes type, [CanBeNull] Predicate<MxHz>? filter = null) {
             // Each enumeration is reversed so the innermost stripes come first in the results.
             IEnumerable<MxHz> rows = (type & StripeTypes.Row) == StripeTypes.Row ? table.U05K.vxk3().Reverse().Where(a => IsHit(node, p, filter, a)) : [];
             IEnumerable<MxHz> columns = (type & StripeTypes.Column) == StripeTypes.Column ? table.m058.vxk3().Reverse().Where(a => IsHit(node, p, filter, a)) : [];
             return rows.Concat(columns);
         }
-        [Lxvk]
-        public static uxTH? CxkO([Fxfb] this WxkL table, [Fxfb] INode node, PointD p, [Lxvk] Predicate<MxHz>? filter = null) {
+        [CanBeNull]
+        public static uxTH? CxkO([Fxfb] this WxkL table, [Fxfb] INode node, PointD p, [CanBeNull] Predicate<MxHz>? filter = null) {
             // Returns the innermost leaf row under the point, or null if none matches.
             return table.U05K.Hxkw().Reverse().FirstOrDefault(a => IsHit(node, p, filter, a));
         }
-        [Lxvk]
-        public static kxHu? zxk7([Fxfb] this WxkL table, [Fxfb] INode node, PointD p, [Lxvk] Predicate<MxHz>? filter = null) {
+        [CanBeNull]
+        public static kxHu? zxk7([Fxfb] this WxkL table, [Fxfb] INode node, PointD p, [CanBeNull] Predicate<MxHz>? filter = null) {
             // Returns the innermost leaf column under the point, or null if none matches.
             return table.m058.jxkx().Reverse().FirstOrDefault(a => IsHit(node, p, filter, a));
         }
-        static bool IsHit(INode node, PointD p, [Lxvk] Predicate<MxHz>? filter, MxHz stripe)
+        static bool IsHit(INode node, PointD p, [CanBeNull] Predicate<MxHz>? filter, MxHz stripe)
         {
             // A point counts as a hit only if it is strictly inside the stripe's bounds in the
             // node's coordinates, with zero tolerance.
@@ -221,7 +221,7 @@ namespace zxGs {
         }
 
         [Fxfb]
-        public static IEnumerable<vgW3> RxkN(PointD p, StripeTypes type, yVzz direction, [Fxfb] CanvasControl canvas, [Lxvk] Predicate<vgW3>? filter = null) {
+        public static IEnumerable<vgW3> RxkN(PointD p, StripeTypes type, yVzz direction, [Fxfb] CanvasControl canvas, [CanBeNull] Predicate<vgW3>? filter = null) {
             foreach(var item in canvas.TxNQ(p)) {
                 if(item.UserObject is INode node && node.TxaJ<WxkL>() != null) {
                     var context = canvas.InputModeContext;

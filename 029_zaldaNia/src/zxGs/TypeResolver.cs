@@ -411,7 +411,7 @@ namespace zxGs
         /// <summary>
         /// Gets/Sets the GraphML id for the current object.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         public string XVWX
         {
             get => id;

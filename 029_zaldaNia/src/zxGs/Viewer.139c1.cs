@@ -20,7 +20,7 @@ namespace zxGs
 			{
 				private readonly CanvasObjectGroup group;
 
-				[Lxvk]
+				[CanBeNull]
 				private CanvasObjectBase cachedChild;
 
 				private int cachedIndex;

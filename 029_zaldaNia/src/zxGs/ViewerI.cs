@@ -19,7 +19,7 @@ namespace zxGs
     public J36f
     (
       [Fxfb] System.Collections.Generic.IEnumerable<TItem> items
-      ,[Lxvk] f36y<TItem> nodesSource
+      ,[CanBeNull] f36y<TItem> nodesSource
     )
     {
       L36d = items;
@@ -83,7 +83,7 @@ public class f36y<TDataItem>:j3JF<TDataItem>
   /// </param>
   public f36y(
     [Fxfb] a3vl<TDataItem> nodeCreator,
-    [Lxvk] V3vy<TDataItem> idProvider = null)
+    [CanBeNull] V3vy<TDataItem> idProvider = null)
   {
     this.e36v = nodeCreator;
     this.e36J = idProvider;
@@ -95,7 +95,7 @@ public class f36y<TDataItem>:j3JF<TDataItem>
     set => nodeCreatorValue = value;
   }
 
-  [Lxvk]
+  [CanBeNull]
   public V3vy<TDataItem> e36J {
     get => idProviderValue;
     set => idProviderValue = value;
@@ -111,7 +111,7 @@ public class f36y<TDataItem>:j3JF<TDataItem>
     return this.e36J;
   }
 
-  [Lxvk]
+  [CanBeNull]
   public N3vZ<TDataItem, object> w36A {
     get => dataProviderValue;
     set => dataProviderValue = value;
@@ -120,7 +120,7 @@ public class f36y<TDataItem>:j3JF<TDataItem>
   [Fxfb]
   public f36y<TParent> x36Z<TParent>(
     [Fxfb] N3vZ<TDataItem, TParent> parentDataProvider,
-    [Lxvk] V3vy<TParent> idProvider = null)
+    [CanBeNull] V3vy<TParent> idProvider = null)
   {
     // The creator reads this source's creator lazily, so replacing e36v later also changes the
     // parent source; r3vH accepts every item.
@@ -233,7 +233,7 @@ public class f36y<TDataItem>:j3JF<TDataItem>
     }
   }
 
-  [Lxvk]
+  [CanBeNull]
   protected internal virtual object J0U9([Fxfb] TDataItem dataItem)
   {
     return J3vK.j3v8(this.w36A,dataItem);
@@ -267,7 +267,7 @@ public class f36y<TDataItem>:j3JF<TDataItem>
   [Fxfb]
   public f36y<TChild> D36C<TChild>(
    [Fxfb] N3vZ<TDataItem, System.Collections.Generic.IEnumerable<TChild>> childDataProvider,
-    [Lxvk] V3vy<TChild> idProvider = null)
+    [CanBeNull] V3vy<TChild> idProvider = null)
   {
     // Child sources share this source's creator style through a lazy read, like parent sources,
     // but keep the default item filter.

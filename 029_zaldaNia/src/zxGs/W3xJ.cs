@@ -312,7 +312,7 @@ public class W3xJ {
    /// A predicate that determines whether a node that is currently represented is
    /// expanded.
    /// </param>
-   [Fxfb] public virtual o3Ps M0Cm([Lxvk] INode root = default, [Lxvk] Predicate<INode> isExpanded = default) {
+   [Fxfb] public virtual o3Ps M0Cm([CanBeNull] INode root = default, [CanBeNull] Predicate<INode> isExpanded = default) {
       if (isExpanded == null) {
          isExpanded = IsExpandedByDefault;
       }
@@ -759,7 +759,7 @@ public class W3xJ {
    /// Returns null when the stored end is not a C303, for example when it is a folder or view port.
    /// The callers below skip updating the store in that case.
    /// </summary>
-   [Lxvk] internal C303 A33Q(MxtV edgeEnd) {
+   [CanBeNull] internal C303 A33Q(MxtV edgeEnd) {
       M3Pn state = H33r(edgeEnd.b());
       return ((!edgeEnd.a()) ? state.c3Ea : state.D3Ej) as C303;
    }

@@ -27,7 +27,7 @@ namespace zxGs {
         /// The canvas where this style is used.
         /// </summary>
         [System.Reflection.Obfuscation(Exclude = true, StripAfterObfuscation = false)]
-        [Lxvk]
+        [CanBeNull]
         public CanvasControl Canvas {
             get { return (CanvasControl)GetValue(CanvasProperty); }
             protected set { SetValue(CanvasProperty, value); }
@@ -205,7 +205,7 @@ namespace zxGs {
         /// Gets or sets the style's style tag-value.
         /// </summary>
         [System.Reflection.Obfuscation(Exclude = true, StripAfterObfuscation = false)]
-        [Lxvk]
+        [CanBeNull]
         public object StyleTag {
             get { return GetValue(StyleTagProperty); }
             protected set { SetValue(StyleTagProperty, value); }
@@ -216,7 +216,7 @@ namespace zxGs {
         /// property is assigned only when its service exists, so missing services leave the earlier
         /// values in place.
         /// </summary>
-        internal void Fg32([Lxvk] BxAn context, [Fxfb] ye4M item, [Fxfb] sgxl<ye4M> style) {
+        internal void Fg32([CanBeNull] BxAn context, [Fxfb] ye4M item, [Fxfb] sgxl<ye4M> style) {
             Item = item;
             if (style != null) {
                 StyleTag = style.StyleTag;

@@ -57,7 +57,7 @@ namespace zxGs
             return this.commands.Contains(d);
         }
 
-        protected void dVLV([Lxvk] ICommand d)
+        protected void dVLV([CanBeNull] ICommand d)
         {
             this.commands.Add(d);
         }
@@ -209,7 +209,7 @@ namespace zxGs
     /// <summary>
     /// Default: cannot execute, and the event is marked handled so it does not route further.
     /// </summary>
-    public virtual void b06D(object d, [Lxvk] CanExecuteRoutedEventArgs e)
+    public virtual void b06D(object d, [CanBeNull] CanExecuteRoutedEventArgs e)
     {
       e.CanExecute = false;
       ((RoutedEventArgs) e).Handled = true;
@@ -220,14 +220,14 @@ namespace zxGs
       ((RoutedEventArgs) e).Handled = false;
     }
 
-    [Lxvk]
+    [CanBeNull]
     protected virtual GxZi a(object parameter)
     {
       return XVLx.aVLS(parameter, this.u());
     }
 
-    [Lxvk]
-    internal static GxZi aVLS([Lxvk] object parameter, [Lxvk] VVGO<GxZi> selection)
+    [CanBeNull]
+    internal static GxZi aVLS([CanBeNull] object parameter, [CanBeNull] VVGO<GxZi> selection)
     {
       if (parameter != null)
         return parameter as GxZi;
@@ -236,7 +236,7 @@ namespace zxGs
       return (GxZi) null;
     }
 
-    [Lxvk]
+    [CanBeNull]
     protected virtual o3Ps y()
     {
       return PxaH.TxaJ<o3Ps>(this.v());
@@ -252,8 +252,8 @@ namespace zxGs
       ((RoutedCommand) CanvasControl.UpdateContentRectCommand).Execute((object) null, (IInputElement) this.q().Q0Zo);
     }
 
-    [Lxvk]
-    internal static INode dVL0([Lxvk] object parameter, [Lxvk] U3Bf selection, [Lxvk] GraphControl control, bool useCurrentItem)
+    [CanBeNull]
+    internal static INode dVL0([CanBeNull] object parameter, [CanBeNull] U3Bf selection, [CanBeNull] GraphControl control, bool useCurrentItem)
     {
       if (parameter == null)
       {
@@ -269,7 +269,7 @@ namespace zxGs
     }
 
     [Fxfb]
-    internal static IEnumerable<INode> pVLe([Lxvk] object parameter, [Lxvk] U3Bf selection, [Lxvk] GraphControl control, bool useCurrentItem, bool copySelection)
+    internal static IEnumerable<INode> pVLe([CanBeNull] object parameter, [CanBeNull] U3Bf selection, [CanBeNull] GraphControl control, bool useCurrentItem, bool copySelection)
     {
       if (parameter == null)
       {

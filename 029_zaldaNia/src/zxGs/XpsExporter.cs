@@ -44,7 +44,7 @@ namespace zxGs
         /// Defines the background brush of the exported image which defaults to null.
         /// A <see langword="null" /> or transparent brush will leave the background transparent.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         public Brush Background
         {
             get

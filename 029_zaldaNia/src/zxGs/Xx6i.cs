@@ -101,7 +101,7 @@ namespace zxGs {
 	     * The graph for this context.
 	     * @see zaldaNia.Controls.CanvasControl#Graph
 	     */
-	    [	Lxvk]	public static		ox6I		hx62(	[Lxvk]	this ex9E 	context	) {	// 3 
+	    [	CanBeNull]	public static		ox6I		hx62(	[CanBeNull]	this ex9E 	context	) {	// 3 
 	        if (context == null) {
 	            return null;
 	        }
@@ -132,7 +132,7 @@ namespace zxGs {
 	     * @see CanvasControl#invalidate()
 	     * @see CanvasControl#Graph
 	     */
-	    public static	void		hx6H(	[Lxvk]	this ex9E 	context	) {	// 4 
+	    public static	void		hx6H(	[CanBeNull]	this ex9E 	context	) {	// 4 
 	        if (context == null) {
 	            return;
 	        }
@@ -154,7 +154,7 @@ namespace zxGs {
 	     * The selection for this context.
 	     * @see zaldaNia.Controls.CanvasControl#Selection
 	     */
-	    [	Lxvk	]	internal static		U3Bf		fx6J(	[Lxvk	]	this ex9E 	context	) {	// 5 
+	    [	CanBeNull	]	internal static		U3Bf		fx6J(	[CanBeNull	]	this ex9E 	context	) {	// 5 
 	        if (context == null) {
 	            return null;
 	        }
@@ -178,13 +178,13 @@ namespace zxGs {
 	    }
 
 	    
-	    [Lxvk]	public static		INode		wx61(	[Fxfb]	this txO9 	edge	) {	// 7 
+	    [CanBeNull]	public static		INode		wx61(	[Fxfb]	this txO9 	edge	) {	// 7 
 	        // Returns null when the source port is owned by something other than a node, such as
 	        // an edge.
 	        return edge.SourcePort.Owner as INode;
 	    }
 	    
-	    [Lxvk]	public static		INode		wx6k(	[Fxfb]	this txO9 	edge	) {	// 8 
+	    [CanBeNull]	public static		INode		wx6k(	[Fxfb]	this txO9 	edge	) {	// 8 
 	        return edge.TargetPort.Owner as INode;
 	    }
 	    
@@ -342,7 +342,7 @@ namespace zxGs {
         }
         
         
-        [Fxfb] public static	k3gA		lx6n<TItem>(	[Fxfb]	this ox6I graph	,	[Fxfb]	string 				undoName	, 	[Fxfb] string 		redoName	,		[Fxfb]		IEnumerable<TItem> 		items 	,	[Lxvk]	C3gT<TItem>			provider = null	) {	// 20 
+        [Fxfb] public static	k3gA		lx6n<TItem>(	[Fxfb]	this ox6I graph	,	[Fxfb]	string 				undoName	, 	[Fxfb] string 		redoName	,		[Fxfb]		IEnumerable<TItem> 		items 	,	[CanBeNull]	C3gT<TItem>			provider = null	) {	// 20 
             if (undoName == null)
                 throw new ArgumentNullException("undoName");
             if (redoName == null)
@@ -440,7 +440,7 @@ namespace zxGs {
 	     * @param tag the tag for the new label
 	     * @return the preferred size given its parameters
 	     */
-	    public static		SizeD			Px6u(	[Fxfb	]	this ox6I 	graph	,	[Fxfb	]	zxZu 			owner	,	[Fxfb	]	string 					text,	[Lxvk	]	Tx8L 				layoutParameter = null,	[Lxvk	]	WxZ6  				style = null,	[Lxvk	]	object tag = null	) {	// 25 
+	    public static		SizeD			Px6u(	[Fxfb	]	this ox6I 	graph	,	[Fxfb	]	zxZu 			owner	,	[Fxfb	]	string 					text,	[CanBeNull	]	Tx8L 				layoutParameter = null,	[CanBeNull	]	WxZ6  				style = null,	[CanBeNull	]	object tag = null	) {	// 25 
 	        // The label defaults are only looked up when a parameter or the style is missing.
 	        // Values that are passed in are never overridden.
 	        if (layoutParameter == null || style == null) {
@@ -609,7 +609,7 @@ namespace zxGs {
 	        }
 	    }
 
-	    [Fxfb] public static YxZ2 yxvR([Fxfb] this ox6I graph, [Fxfb] Lx9w owner, PointD location, [Lxvk] uxZs style = null, [Lxvk] object tag = null) {
+	    [Fxfb] public static YxZ2 yxvR([Fxfb] this ox6I graph, [Fxfb] Lx9w owner, PointD location, [CanBeNull] uxZs style = null, [CanBeNull] object tag = null) {
 	        if (cxou.Ox5w(location)) {
 	            throw new ArgumentException("The location must not contain a NaN value.", "location");
 	        }
@@ -619,7 +619,7 @@ namespace zxGs {
 	    /**
 	     * Returns an edge from the given source owner to the given target owner or <code>null</code>.
 	     */
-	    [Lxvk] public static txO9 RxvG([Fxfb] this ox6I graph, [Fxfb] Lx9w from, [Fxfb] Lx9w to) {
+	    [CanBeNull] public static txO9 RxvG([Fxfb] this ox6I graph, [Fxfb] Lx9w from, [Fxfb] Lx9w to) {
 	        // The checks run in order: nulls, then graph membership.
 	        if (from == null)
 	            throw new ArgumentNullException("from");
@@ -664,7 +664,7 @@ namespace zxGs {
 	    /**
 	     * Returns an edge from the given source port to the given target port or <code>null</code>.
 	     */
-	    [Lxvk] public static txO9 lxvK([Fxfb] this ox6I graph, [Fxfb] YxZ2 sourcePort, [Fxfb] YxZ2 targetPort) {
+	    [CanBeNull] public static txO9 lxvK([Fxfb] this ox6I graph, [Fxfb] YxZ2 sourcePort, [Fxfb] YxZ2 targetPort) {
 	        if (sourcePort == null)
 	            throw new ArgumentNullException("sourcePort");
 	        if (targetPort == null)
@@ -745,7 +745,7 @@ namespace zxGs {
 	        return yxvR(graph, node, mxor.qxov(node.Layout) + relativeLocation, txv9(graph, node), null);
 	    }
 
-	    [Fxfb] public static INode TxvZ([Fxfb] this ox6I graph, PointD location, [Lxvk] Fxkm style = null, [Lxvk] object tag = null) {
+	    [Fxfb] public static INode TxvZ([Fxfb] this ox6I graph, PointD location, [CanBeNull] Fxkm style = null, [CanBeNull] object tag = null) {
 	        if (cxou.Ox5w(location)) {
 	            throw new ArgumentException("The location must not contain a NaN value.", "location");
 	        }
@@ -824,11 +824,11 @@ namespace zxGs {
 	        return dxv5(graph, owner).I0y5(owner);
 	    }
 
-	    [Lxvk] public static o3Ps QxvC([Fxfb] this ox6I graph) {
+	    [CanBeNull] public static o3Ps QxvC([Fxfb] this ox6I graph) {
 	        return PxaH.TxaJ<o3Ps>(graph);
 	    }
 
-	    [Lxvk] public static B3e4 vxvq([Fxfb] this ox6I graph) {
+	    [CanBeNull] public static B3e4 vxvq([Fxfb] this ox6I graph) {
 	        return PxaH.TxaJ<B3e4>(graph);
 	    }
 

@@ -260,7 +260,7 @@ namespace zxGs
             z0N5(args);
         }
 
-        public virtual void G0N4([Fxfb] string namespaceURI, [Lxvk] string shortName)
+        public virtual void G0N4([Fxfb] string namespaceURI, [CanBeNull] string shortName)
         {
             if (namespaceURI == null)
             {
@@ -269,7 +269,7 @@ namespace zxGs
             this.namespacePrefixes[namespaceURI] = shortName;
         }
 
-        public virtual void W0N9([Fxfb] string schemaNamespace, [Lxvk] string schemaLocation)
+        public virtual void W0N9([Fxfb] string schemaNamespace, [CanBeNull] string schemaLocation)
         {
             if (schemaNamespace == null)
             {
@@ -278,7 +278,7 @@ namespace zxGs
             this.schemaLocations[schemaNamespace] = schemaLocation;
         }
 
-        public virtual void q0NQ([Fxfb] ox6I graph, [Fxfb] Stream os, [Lxvk] Encoding encoding = null)
+        public virtual void q0NQ([Fxfb] ox6I graph, [Fxfb] Stream os, [CanBeNull] Encoding encoding = null)
         {
             if (graph == null)
             {
@@ -361,7 +361,7 @@ namespace zxGs
             xmlWriter.e0yB();
         }
 
-        public void C3Dz<feyZ, weyl>([Lxvk] string name, [Fxfb] V3BR<feyZ, weyl> mapper) where feyZ : class
+        public void C3Dz<feyZ, weyl>([CanBeNull] string name, [Fxfb] V3BR<feyZ, weyl> mapper) where feyZ : class
         {
             this.AddOutputHandlerQuery<feyZ, weyl>(MatchesScope<feyZ>, delegate(p3n2 query)
             {
@@ -375,7 +375,7 @@ namespace zxGs
             return scope == S3Di.All || query.Scope == scope;
         }
 
-        public void m3mP<beyo, eey5>([Lxvk] string name, [Lxvk] string uri, [Fxfb] V3BR<beyo, eey5> mapper, [Lxvk] EventHandler<zVWE> serializationCallback, z3D6 a) where beyo : class
+        public void m3mP<beyo, eey5>([CanBeNull] string name, [CanBeNull] string uri, [Fxfb] V3BR<beyo, eey5> mapper, [CanBeNull] EventHandler<zVWE> serializationCallback, z3D6 a) where beyo : class
         {
             this.AddOutputHandlerQuery<beyo, eey5>(MatchesScope<beyo>, delegate(p3n2 query)
             {
@@ -391,12 +391,12 @@ namespace zxGs
             }, new object());
         }
 
-        public void P3mE<hey4>([Lxvk] string name, [Fxfb] hey4 graphData, [Lxvk] EventHandler<zVWE> serializationCallback = null, Nullable<z3D6> a = default(Nullable<z3D6>), [Lxvk] string uri = null)
+        public void P3mE<hey4>([CanBeNull] string name, [Fxfb] hey4 graphData, [CanBeNull] EventHandler<zVWE> serializationCallback = null, Nullable<z3D6> a = default(Nullable<z3D6>), [CanBeNull] string uri = null)
         {
             this.M3mc<hey4>(name, (ox6I graph) => graphData, serializationCallback, a, uri);
         }
 
-        public void M3mc<wey9>([Lxvk] string name, [Fxfb] Func<ox6I, wey9> graphData, [Lxvk] EventHandler<zVWE> serializationCallback = null, Nullable<z3D6> a = default(Nullable<z3D6>), [Lxvk] string uri = null)
+        public void M3mc<wey9>([CanBeNull] string name, [Fxfb] Func<ox6I, wey9> graphData, [CanBeNull] EventHandler<zVWE> serializationCallback = null, Nullable<z3D6> a = default(Nullable<z3D6>), [CanBeNull] string uri = null)
         {
             this.AddOutputHandlerQuery<ox6I, wey9>(MatchesScope<ox6I>, delegate(p3n2 query)
             {
@@ -411,7 +411,7 @@ namespace zxGs
             }, new object());
         }
 
-        public void Y3mw<TeyQ>([Lxvk] string name, [Fxfb] Action<ox6I, TeyQ> graphData, [Lxvk] EventHandler<E3tC> deserializationCallback = null, [Lxvk] string uri = null)
+        public void Y3mw<TeyQ>([CanBeNull] string name, [Fxfb] Action<ox6I, TeyQ> graphData, [CanBeNull] EventHandler<E3tC> deserializationCallback = null, [CanBeNull] string uri = null)
         {
             Predicate<XElement> keyDefinitionPredicate = delegate(XElement definition)
             {
@@ -420,7 +420,7 @@ namespace zxGs
             this.f3mx<TeyQ>(keyDefinitionPredicate, graphData, deserializationCallback);
         }
 
-        public void f3mx<GeyC>([Fxfb] Predicate<XElement> keyDefinitionPredicate, [Fxfb] Action<ox6I, GeyC> graphData, [Lxvk] EventHandler<E3tC> deserializationCallback = null)
+        public void f3mx<GeyC>([Fxfb] Predicate<XElement> keyDefinitionPredicate, [Fxfb] Action<ox6I, GeyC> graphData, [CanBeNull] EventHandler<E3tC> deserializationCallback = null)
         {
             this.AddInputHandlerQuery<ox6I, GeyC>(delegate(k3nn query)
             {
@@ -431,12 +431,12 @@ namespace zxGs
             }, true);
         }
 
-        public void v3m3([Lxvk] string name, [Fxfb] object tag)
+        public void v3m3([CanBeNull] string name, [Fxfb] object tag)
         {
             this.G3mV(name, null, tag, null);
         }
 
-        public void G3mV([Lxvk] string name, [Lxvk] string uri, [Fxfb] object tag, [Lxvk] EventHandler<zVWE> serializationCallback)
+        public void G3mV([CanBeNull] string name, [CanBeNull] string uri, [Fxfb] object tag, [CanBeNull] EventHandler<zVWE> serializationCallback)
         {
             this.R3sN(delegate(object sender, p3n2 query)
             {
@@ -455,7 +455,7 @@ namespace zxGs
             });
         }
 
-        public void l3mg<reyq, VeyO>([Lxvk] string name, [Fxfb] object tag) where reyq : class
+        public void l3mg<reyq, VeyO>([CanBeNull] string name, [Fxfb] object tag) where reyq : class
         {
             this.AddOutputHandlerQuery<reyq, VeyO>(MatchesScope<reyq>, delegate(p3n2 query)
             {
@@ -463,7 +463,7 @@ namespace zxGs
             }, new object());
         }
 
-        public void L3mS<Yey7, eeyU>([Lxvk] string name, [Lxvk] string uri, [Fxfb] object tag, [Lxvk] EventHandler<zVWE> serializationCallback, z3D6 a) where Yey7 : class
+        public void L3mS<Yey7, eeyU>([CanBeNull] string name, [CanBeNull] string uri, [Fxfb] object tag, [CanBeNull] EventHandler<zVWE> serializationCallback, z3D6 a) where Yey7 : class
         {
             this.AddOutputHandlerQuery<Yey7, eeyU>(MatchesScope<Yey7>, delegate(p3n2 query)
             {
@@ -480,7 +480,7 @@ namespace zxGs
         }
 
         [Fxfb]
-        public static M3uL<QeyN, NeyI> t3m0<QeyN, NeyI>([Lxvk] string name, [Lxvk] V3BR<QeyN, NeyI> mapper, [Lxvk] EventHandler<zVWE> serializationCallback)
+        public static M3uL<QeyN, NeyI> t3m0<QeyN, NeyI>([CanBeNull] string name, [CanBeNull] V3BR<QeyN, NeyI> mapper, [CanBeNull] EventHandler<zVWE> serializationCallback)
         {
             M3uL<QeyN, NeyI> handler;
             if (typeof(string) == typeof(NeyI))
@@ -727,7 +727,7 @@ namespace zxGs
         }
 
         [Fxfb]
-        protected internal virtual IValueSerializerContext c0NU([Lxvk] object instance, [Lxvk] IContainer container, [Lxvk] PropertyDescriptor property)
+        protected internal virtual IValueSerializerContext c0NU([CanBeNull] object instance, [CanBeNull] IContainer container, [CanBeNull] PropertyDescriptor property)
         {
             ValueSerializerContext context = new ValueSerializerContext(instance, container, property);
             context.EnumMaps = this.enumMaps;
@@ -766,7 +766,7 @@ namespace zxGs
             this.y3sB.Tg73(new ParserPropertyVisitor(parser), new object[0]);
         }
 
-        [Lxvk]
+        [CanBeNull]
         protected virtual AxaI i0Nv()
         {
             foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
@@ -805,17 +805,17 @@ namespace zxGs
             return this.xmlNamespaceMapper;
         }
 
-        public void j3mb([Lxvk] string xmlNamespace, [Lxvk] string tagName, [Fxfb] Type type)
+        public void j3mb([CanBeNull] string xmlNamespace, [CanBeNull] string tagName, [Fxfb] Type type)
         {
             this.typeMappings[new Tuple<string, string>(xmlNamespace, tagName)] = type;
         }
 
-        public void x3mR([Lxvk] string xmlNamespace, [Fxfb] string clrNamespaceName, [Fxfb] Assembly assembly)
+        public void x3mR([CanBeNull] string xmlNamespace, [Fxfb] string clrNamespaceName, [Fxfb] Assembly assembly)
         {
             this.namespaceMappings.Add(new KeyValuePair<string, Tuple<string, Assembly>>(xmlNamespace, new Tuple<string, Assembly>(clrNamespaceName, assembly)));
         }
 
-        public void P3mG([Lxvk] string xmlNamespace, [Fxfb] Type type)
+        public void P3mG([CanBeNull] string xmlNamespace, [Fxfb] Type type)
         {
             this.x3mR(xmlNamespace, type.Namespace, type.Assembly);
         }
@@ -1005,7 +1005,7 @@ namespace zxGs
             }
         }
 
-        protected virtual void S0NT([Lxvk] object sender, [Fxfb] p3n2 e)
+        protected virtual void S0NT([CanBeNull] object sender, [Fxfb] p3n2 e)
         {
             if (!e.Context.i0Ln(kxfZ.fxfC))
             {
@@ -1016,7 +1016,7 @@ namespace zxGs
             }
         }
 
-        protected virtual void A0Np([Lxvk] object sender, [Fxfb] p3n2 e)
+        protected virtual void A0Np([CanBeNull] object sender, [Fxfb] p3n2 e)
         {
             if (e.Scope != S3Di.Graphml)
             {
@@ -1024,7 +1024,7 @@ namespace zxGs
             }
         }
 
-        protected virtual void v0NX([Lxvk] object sender, [Fxfb] p3n2 e)
+        protected virtual void v0NX([CanBeNull] object sender, [Fxfb] p3n2 e)
         {
             if ((e.Context.i0Ln(kxfZ.Gxf5) & GraphItemTypes.Node) != GraphItemTypes.Node && e.Scope == S3Di.Node)
             {
@@ -1038,17 +1038,17 @@ namespace zxGs
             }
         }
 
-        protected virtual void t0ND([Lxvk] object sender, [Fxfb] p3n2 e)
+        protected virtual void t0ND([CanBeNull] object sender, [Fxfb] p3n2 e)
         {
             Y3DF.AddLabelOutputHandler<INode>(e, GraphItemTypes.NodeLabel, S3Di.Node, "NodeLabels");
         }
 
-        protected virtual void t0Nm([Lxvk] object sender, [Fxfb] p3n2 e)
+        protected virtual void t0Nm([CanBeNull] object sender, [Fxfb] p3n2 e)
         {
             Y3DF.AddLabelOutputHandler<txO9>(e, GraphItemTypes.EdgeLabel, S3Di.Edge, "EdgeLabels");
         }
 
-        protected virtual void z0Ns([Lxvk] object sender, [Fxfb] p3n2 e)
+        protected virtual void z0Ns([CanBeNull] object sender, [Fxfb] p3n2 e)
         {
             Y3DF.AddLabelOutputHandler<YxZ2>(e, GraphItemTypes.PortLabel, S3Di.Port, "PortLabels");
         }
@@ -1063,7 +1063,7 @@ namespace zxGs
             }
         }
 
-        protected virtual void y0Nn([Lxvk] object sender, [Fxfb] p3n2 e)
+        protected virtual void y0Nn([CanBeNull] object sender, [Fxfb] p3n2 e)
         {
             if ((e.Context.i0Ln(kxfZ.gxfr) & GraphItemTypes.Edge) != GraphItemTypes.Edge && e.Scope == S3Di.Edge)
             {
@@ -1085,7 +1085,7 @@ namespace zxGs
             }
         }
 
-        protected virtual void u0NF([Lxvk] object sender, [Fxfb] p3n2 e)
+        protected virtual void u0NF([CanBeNull] object sender, [Fxfb] p3n2 e)
         {
             bool ignored = (e.Context.i0Ln(kxfZ.Gxf5) & GraphItemTypes.Edge) == GraphItemTypes.Edge
                 || (e.Context.i0Ln(kxfZ.Gxf5) & GraphItemTypes.Bend) == GraphItemTypes.Bend
@@ -1098,7 +1098,7 @@ namespace zxGs
             }
         }
 
-        protected virtual void z0Nh([Lxvk] object sender, [Fxfb] p3n2 e)
+        protected virtual void z0Nh([CanBeNull] object sender, [Fxfb] p3n2 e)
         {
             if ((e.Context.i0Ln(kxfZ.gxfr) & GraphItemTypes.Port) != GraphItemTypes.Port && e.Scope == S3Di.Port)
             {
@@ -1120,7 +1120,7 @@ namespace zxGs
             }
         }
 
-        protected virtual void a0NY([Lxvk] object sender, [Fxfb] p3n2 e)
+        protected virtual void a0NY([CanBeNull] object sender, [Fxfb] p3n2 e)
         {
             if ((e.Context.i0Ln(kxfZ.Gxf5) & GraphItemTypes.Port) != GraphItemTypes.Port && e.Scope == S3Di.Port)
             {
@@ -1185,7 +1185,7 @@ namespace zxGs
             }
         }
 
-        private void WriteGeometryPrimitive([Lxvk] object sender, [Fxfb] zVWE args)
+        private void WriteGeometryPrimitive([CanBeNull] object sender, [Fxfb] zVWE args)
         {
             if (!args.cVWS())
             {
@@ -1238,7 +1238,7 @@ namespace zxGs
             K3zz.UVWW(K3zz.UVWW(K3zz.UVWW(K3zz.UVWW(context.o0Lm.N0y3(prefix, "RectD", "http://www.zaldania.com/xml/jalsatro-common/3.0"), "X", XmlConvert.ToString(rect.X)), "Y", XmlConvert.ToString(rect.Y)), "Width", XmlConvert.ToString(rect.Width)), "Height", XmlConvert.ToString(rect.Height)).Y0ye();
         }
 
-        protected virtual void m0Nu([Lxvk] object sender, [Fxfb] zVWE e)
+        protected virtual void m0Nu([CanBeNull] object sender, [Fxfb] zVWE e)
         {
             IConvertible convertible = e.Item as IConvertible;
             if (convertible != null)
@@ -1269,7 +1269,7 @@ namespace zxGs
             }
         }
 
-        protected virtual void l0Nz([Lxvk] object sender, [Fxfb] zVWE e)
+        protected virtual void l0Nz([CanBeNull] object sender, [Fxfb] zVWE e)
         {
             if (!e.cVWS() && e.Item != null && e.Item.GetType().IsEnum)
             {
@@ -1303,7 +1303,7 @@ namespace zxGs
             }
         }
 
-        private static void WriteMapperEntry([Lxvk] object sender, [Fxfb] zVWE args)
+        private static void WriteMapperEntry([CanBeNull] object sender, [Fxfb] zVWE args)
         {
             p3Dv entry = args.Item as p3Dv;
             if (entry != null)
@@ -1328,7 +1328,7 @@ namespace zxGs
             }
         }
 
-        protected virtual void r0IW([Lxvk] object sender, [Fxfb] zVWE e)
+        protected virtual void r0IW([CanBeNull] object sender, [Fxfb] zVWE e)
         {
             bVWH reference = e.Item as bVWH;
             if (reference != null)
@@ -1341,7 +1341,7 @@ namespace zxGs
             }
         }
 
-        protected virtual void T0IP([Lxvk] object sender, [Fxfb] zVWE e)
+        protected virtual void T0IP([CanBeNull] object sender, [Fxfb] zVWE e)
         {
             if (e.Item is IEnumerable && !(e.Item is string))
             {
@@ -1372,7 +1372,7 @@ namespace zxGs
             return false;
         }
 
-        protected virtual void j0IE([Lxvk] object sender, [Fxfb] zVWE e)
+        protected virtual void j0IE([CanBeNull] object sender, [Fxfb] zVWE e)
         {
             if (e.Item != null)
             {
@@ -1385,7 +1385,7 @@ namespace zxGs
             }
         }
 
-        protected virtual void B0Ic([Lxvk] object sender, [Fxfb] zVWE e)
+        protected virtual void B0Ic([CanBeNull] object sender, [Fxfb] zVWE e)
         {
             Type item = e.Item as Type;
             if (item != (Type)null)
@@ -1397,7 +1397,7 @@ namespace zxGs
             }
         }
 
-        protected virtual void O0Iw([Lxvk] object sender, [Fxfb] zVWE e)
+        protected virtual void O0Iw([CanBeNull] object sender, [Fxfb] zVWE e)
         {
             zaldaNia.Markup.Primitives.TypeExtension typeExtension = e.Item as zaldaNia.Markup.Primitives.TypeExtension;
             if (typeExtension != null)
@@ -1417,7 +1417,7 @@ namespace zxGs
             }
         }
 
-        protected virtual void G0Ix([Lxvk] object sender, [Fxfb] zVWE e)
+        protected virtual void G0Ix([CanBeNull] object sender, [Fxfb] zVWE e)
         {
             object item = e.Item;
             if (item != null)
@@ -1431,7 +1431,7 @@ namespace zxGs
             }
         }
 
-        protected virtual void X0I3([Lxvk] object sender, [Fxfb] zVWE e)
+        protected virtual void X0I3([CanBeNull] object sender, [Fxfb] zVWE e)
         {
             if (e.Item != null)
             {
@@ -1443,7 +1443,7 @@ namespace zxGs
             }
         }
 
-        protected virtual void S0IV([Lxvk] object sender, [Fxfb] zVWE e)
+        protected virtual void S0IV([CanBeNull] object sender, [Fxfb] zVWE e)
         {
             if (e.Item != null)
             {
@@ -1496,7 +1496,7 @@ namespace zxGs
             }
         }
 
-        protected virtual void l0Ig([Lxvk] object sender, [Fxfb] zVWE e)
+        protected virtual void l0Ig([CanBeNull] object sender, [Fxfb] zVWE e)
         {
             ImageSource imageSource = e.Item as ImageSource;
             if (imageSource != null)
@@ -1513,7 +1513,7 @@ namespace zxGs
             }
         }
 
-        protected virtual void l0IS([Lxvk] object sender, [Fxfb] zVWE e)
+        protected virtual void l0IS([CanBeNull] object sender, [Fxfb] zVWE e)
         {
             Typeface typeface = e.Item as Typeface;
             if (typeface != null)
@@ -1523,7 +1523,7 @@ namespace zxGs
             }
         }
 
-        protected virtual void v0I0([Lxvk] object sender, [Fxfb] zVWE e)
+        protected virtual void v0I0([CanBeNull] object sender, [Fxfb] zVWE e)
         {
             if (e.Item == null)
             {
@@ -1531,12 +1531,12 @@ namespace zxGs
             }
         }
 
-        protected virtual void T0Ie([Lxvk] object sender, [Fxfb] zVWE e)
+        protected virtual void T0Ie([CanBeNull] object sender, [Fxfb] zVWE e)
         {
             this.p0IB(e);
         }
 
-        protected virtual void v0IM([Lxvk] object sender, [Fxfb] p3n2 e)
+        protected virtual void v0IM([CanBeNull] object sender, [Fxfb] p3n2 e)
         {
             this.U0Ib(e);
         }
@@ -1678,7 +1678,7 @@ namespace zxGs
         }
 
         [Fxfb]
-        public static S3tM<cey2, BeyH> J3m5<cey2, BeyH>([Lxvk] V3BR<cey2, BeyH> mapper, [Lxvk] EventHandler<E3tC> deserializationCallback) where cey2 : class
+        public static S3tM<cey2, BeyH> J3m5<cey2, BeyH>([CanBeNull] V3BR<cey2, BeyH> mapper, [CanBeNull] EventHandler<E3tC> deserializationCallback) where cey2 : class
         {
             S3tM<cey2, BeyH> handler;
             if (deserializationCallback != null)
@@ -1766,7 +1766,7 @@ namespace zxGs
             }, false);
         }
 
-        public void k3m9<Xeyk, veyA>([Fxfb] Predicate<XElement> keyDefinitionPredicate, [Fxfb] V3BR<Xeyk, veyA> mapper, [Lxvk] EventHandler<E3tC> deserializationCallback) where Xeyk : class
+        public void k3m9<Xeyk, veyA>([Fxfb] Predicate<XElement> keyDefinitionPredicate, [Fxfb] V3BR<Xeyk, veyA> mapper, [CanBeNull] EventHandler<E3tC> deserializationCallback) where Xeyk : class
         {
             this.AddInputHandlerQuery<Xeyk, veyA>(delegate(k3nn query)
             {
@@ -1788,7 +1788,7 @@ namespace zxGs
         }
 
         [Fxfb]
-        public Bg7o<V3BR<geyX, veyD>> D3mC<geyX, veyD>([Fxfb] Predicate<XElement> keyDefinitionPredicate, [Lxvk] EventHandler<E3tC> deserializationCallback) where geyX : class
+        public Bg7o<V3BR<geyX, veyD>> D3mC<geyX, veyD>([Fxfb] Predicate<XElement> keyDefinitionPredicate, [CanBeNull] EventHandler<E3tC> deserializationCallback) where geyX : class
         {
             return this.AddInputHandlerQuery<geyX, veyD>(delegate(k3nn query)
             {
@@ -1920,7 +1920,7 @@ namespace zxGs
         }
 
         [Fxfb]
-        public Bg7o<V3BR<ieyh, ieyY>> J3mN<ieyh, ieyY>([Fxfb] object tag, [Fxfb] Predicate<XElement> keyDefinitionPredicate, [Lxvk] EventHandler<E3tC> deserializationCallback) where ieyh : class
+        public Bg7o<V3BR<ieyh, ieyY>> J3mN<ieyh, ieyY>([Fxfb] object tag, [Fxfb] Predicate<XElement> keyDefinitionPredicate, [CanBeNull] EventHandler<E3tC> deserializationCallback) where ieyh : class
         {
             return this.AddInputHandlerQuery<ieyh, ieyY>(delegate(k3nn query)
             {
@@ -1998,7 +1998,7 @@ namespace zxGs
             return S3Di.All;
         }
 
-        public static bool a3m6([Fxfb] XElement definition, [Lxvk] string name)
+        public static bool a3m6([Fxfb] XElement definition, [CanBeNull] string name)
         {
             string attributeName = Y3DF.GetAttributeName(definition);
             if (name == null)
@@ -2008,7 +2008,7 @@ namespace zxGs
             return name == attributeName;
         }
 
-        public static bool t3mv([Fxfb] XElement definition, [Lxvk] string uri)
+        public static bool t3mv([Fxfb] XElement definition, [CanBeNull] string uri)
         {
             string attributeUri = Y3DF.GetAttributeUri(definition);
             if (uri == null)
@@ -2241,7 +2241,7 @@ namespace zxGs
             parser.v3ht(c3pq.P3p7);
         }
 
-        protected virtual void i0Iy([Lxvk] object sender, [Fxfb] k3nn e)
+        protected virtual void i0Iy([CanBeNull] object sender, [Fxfb] k3nn e)
         {
             if ((e.Context.C0y8(kxfZ.Gxf5) & GraphItemTypes.Node) != GraphItemTypes.Node && !e.b3nu() && Y3DF.k3ms(e.h3nt, S3Di.Node, "NodeGeometry", "http://www.zaldania.com/xml/jalsatro-common/2.0"))
             {
@@ -2261,7 +2261,7 @@ namespace zxGs
             query.z3nz(true);
         }
 
-        protected virtual void A0IZ([Lxvk] object sender, [Fxfb] k3nn e)
+        protected virtual void A0IZ([CanBeNull] object sender, [Fxfb] k3nn e)
         {
             if (!e.b3nu() && Y3DF.k3ms(e.h3nt, S3Di.Graph, "GraphSettings", "http://www.zaldania.com/xml/jalsatro-common/2.0") && !e.Context.C0y8(kxfZ.fxfC))
             {
@@ -2272,7 +2272,7 @@ namespace zxGs
             }
         }
 
-        protected virtual void a0Il([Lxvk] object sender, [Fxfb] k3nn e)
+        protected virtual void a0Il([CanBeNull] object sender, [Fxfb] k3nn e)
         {
             bool ignored = (e.Context.C0y8(kxfZ.Gxf5) & GraphItemTypes.Edge) == GraphItemTypes.Edge
                 || (e.Context.C0y8(kxfZ.Gxf5) & GraphItemTypes.Bend) == GraphItemTypes.Bend
@@ -2283,7 +2283,7 @@ namespace zxGs
             }
         }
 
-        protected virtual void G0Ir([Lxvk] object sender, [Fxfb] k3nn e)
+        protected virtual void G0Ir([CanBeNull] object sender, [Fxfb] k3nn e)
         {
             if (!e.b3nu() && Y3DF.k3ms(e.h3nt, S3Di.All, "UserTags", "http://www.zaldania.com/xml/jalsatro-common/2.0"))
             {
@@ -2294,7 +2294,7 @@ namespace zxGs
             }
         }
 
-        protected virtual void J0Io([Lxvk] object sender, [Fxfb] k3nn e)
+        protected virtual void J0Io([CanBeNull] object sender, [Fxfb] k3nn e)
         {
             if ((e.Context.C0y8(kxfZ.gxfr) & GraphItemTypes.Node) != GraphItemTypes.Node && !e.b3nu() && Y3DF.k3ms(e.h3nt, S3Di.Node, "NodeStyle", "http://www.zaldania.com/xml/jalsatro-common/2.0"))
             {
@@ -2302,7 +2302,7 @@ namespace zxGs
             }
         }
 
-        protected virtual void e0I5([Lxvk] object sender, [Fxfb] k3nn e)
+        protected virtual void e0I5([CanBeNull] object sender, [Fxfb] k3nn e)
         {
             if ((e.Context.C0y8(kxfZ.gxfr) & GraphItemTypes.Edge) != GraphItemTypes.Edge && !e.b3nu() && Y3DF.k3ms(e.h3nt, S3Di.Edge, "EdgeStyle", "http://www.zaldania.com/xml/jalsatro-common/2.0"))
             {
@@ -2310,7 +2310,7 @@ namespace zxGs
             }
         }
 
-        protected virtual void f0I4([Lxvk] object sender, [Fxfb] k3nn e)
+        protected virtual void f0I4([CanBeNull] object sender, [Fxfb] k3nn e)
         {
             if ((e.Context.C0y8(kxfZ.gxfr) & GraphItemTypes.Port) != GraphItemTypes.Port && !e.b3nu() && Y3DF.k3ms(e.h3nt, S3Di.Port, "PortStyle", "http://www.zaldania.com/xml/jalsatro-common/2.0"))
             {
@@ -2318,7 +2318,7 @@ namespace zxGs
             }
         }
 
-        protected virtual void V0I9([Lxvk] object sender, [Fxfb] k3nn e)
+        protected virtual void V0I9([CanBeNull] object sender, [Fxfb] k3nn e)
         {
             if ((e.Context.C0y8(kxfZ.Gxf5) & GraphItemTypes.Port) != GraphItemTypes.Port && !e.b3nu() && Y3DF.k3ms(e.h3nt, S3Di.Port, "PortLocationParameter", "http://www.zaldania.com/xml/jalsatro-common/2.0"))
             {
@@ -2326,22 +2326,22 @@ namespace zxGs
             }
         }
 
-        protected virtual void W0IQ([Lxvk] object sender, [Fxfb] k3nn e)
+        protected virtual void W0IQ([CanBeNull] object sender, [Fxfb] k3nn e)
         {
             Y3DF.AddLabelInputHandler<INode>(e, GraphItemTypes.NodeLabel, S3Di.Node, "NodeLabels");
         }
 
-        protected virtual void u0IC([Lxvk] object sender, [Fxfb] k3nn e)
+        protected virtual void u0IC([CanBeNull] object sender, [Fxfb] k3nn e)
         {
             Y3DF.AddLabelInputHandler<txO9>(e, GraphItemTypes.EdgeLabel, S3Di.Edge, "EdgeLabels");
         }
 
-        protected virtual void w0Iq([Lxvk] object sender, [Fxfb] k3nn e)
+        protected virtual void w0Iq([CanBeNull] object sender, [Fxfb] k3nn e)
         {
             Y3DF.AddLabelInputHandler<YxZ2>(e, GraphItemTypes.PortLabel, S3Di.Port, "PortLabels");
         }
 
-        private static void AddLabelInputHandler<TOwner>([Fxfb] k3nn query, GraphItemTypes labelType, S3Di scope, [Lxvk] string name) where TOwner : class, zxZu
+        private static void AddLabelInputHandler<TOwner>([Fxfb] k3nn query, GraphItemTypes labelType, S3Di scope, [CanBeNull] string name) where TOwner : class, zxZu
         {
             if ((query.Context.C0y8(kxfZ.Mxfo) & labelType) != labelType && !query.b3nu() && Y3DF.k3ms(query.h3nt, scope, name, "http://www.zaldania.com/xml/jalsatro-common/2.0"))
             {
@@ -2478,7 +2478,7 @@ namespace zxGs
             }
         }
 
-        protected virtual void N0Ii([Lxvk] object sender, [Fxfb] E3tC e)
+        protected virtual void N0Ii([CanBeNull] object sender, [Fxfb] E3tC e)
         {
             if (e.M3tI() || e.E3t1.NodeType != XmlNodeType.Element)
             {
@@ -2526,7 +2526,7 @@ namespace zxGs
             }
         }
 
-        protected void H3mY([Lxvk] object sender, [Fxfb] E3tC e)
+        protected void H3mY([CanBeNull] object sender, [Fxfb] E3tC e)
         {
             if (e.M3tI() || e.E3t1.NodeType != XmlNodeType.Element)
             {
@@ -2548,7 +2548,7 @@ namespace zxGs
             }
         }
 
-        protected virtual void v0I6([Lxvk] object source, [Fxfb] E3tC args)
+        protected virtual void v0I6([CanBeNull] object source, [Fxfb] E3tC args)
         {
             XObject node = args.E3t1;
             if (node.NodeType != XmlNodeType.Text && node.NodeType != XmlNodeType.CDATA)
@@ -2575,7 +2575,7 @@ namespace zxGs
             }
         }
 
-        protected virtual void f0Iv([Lxvk] object source, [Fxfb] E3tC args)
+        protected virtual void f0Iv([CanBeNull] object source, [Fxfb] E3tC args)
         {
             YxaD context = args.Context;
             XObject node = args.E3t1;
@@ -2598,7 +2598,7 @@ namespace zxGs
         }
 
         [System.Security.SecuritySafeCritical]
-        private static void ReadXamlContent([Lxvk] object sender, [Fxfb] E3tC args)
+        private static void ReadXamlContent([CanBeNull] object sender, [Fxfb] E3tC args)
         {
             YxaD context = args.Context;
             XElement element = (object)args.E3t1 as XElement;
@@ -3136,7 +3136,7 @@ namespace zxGs
                 base.q0Ne(a);
             }
 
-            protected override void SetValue([Fxfb] YxaD context, [Lxvk] Mxyi key, [Lxvk] object data)
+            protected override void SetValue([Fxfb] YxaD context, [CanBeNull] Mxyi key, [CanBeNull] object data)
             {
                 if (context.C0y8(kxfZ.axfN) == S3Di.Graph && key != null && data != null)
                 {

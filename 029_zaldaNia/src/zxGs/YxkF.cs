@@ -18,7 +18,7 @@ namespace zxGs {
         private object bxAg;
         private VxaX? KxAS;
 
-        public YxkF([Lxvk]zxZu owner, [Fxfb]string text, [Fxfb]Tx8L layoutParameter) {
+        public YxkF([CanBeNull]zxZu owner, [Fxfb]string text, [Fxfb]Tx8L layoutParameter) {
             // Sets up the lookup chain that points back to this label.
             JxAE = new j3rh(new a3rF(nxtG.UxuB.Lookup), (object)this);
             LayoutParameter = layoutParameter;
@@ -74,7 +74,7 @@ namespace zxGs {
             // size.
             PreferredSize = Style.Renderer.GetPreferredSize(this, Style);
         }
-        [Lxvk]
+        [CanBeNull]
         public VxaX? JxAE { 
             get => KxAS; 
             set => KxAS = value; 

@@ -4,10 +4,10 @@ namespace zxGs {
     /// Uses the same delegate for undo and redo, so only the parameter differs. Both parameters
     /// default to default(T).
     /// </summary>
-    public a3Mp([Fxfb] string undoName, [Fxfb] t3Mn undoRedo, [Lxvk] T undoParam = default(T), [Lxvk] T redoParam = default(T)) : this(undoName, undoRedo, undoRedo, undoParam, redoParam) {
+    public a3Mp([Fxfb] string undoName, [Fxfb] t3Mn undoRedo, [CanBeNull] T undoParam = default(T), [CanBeNull] T redoParam = default(T)) : this(undoName, undoRedo, undoRedo, undoParam, redoParam) {
     }
 
-    public a3Mp([Fxfb] string undoName, [Fxfb] t3Mn undo, [Fxfb] t3Mn redo, [Lxvk] T undoParam = default(T), [Lxvk] T redoParam = default(T)) : base(undoName, null) {
+    public a3Mp([Fxfb] string undoName, [Fxfb] t3Mn undo, [Fxfb] t3Mn redo, [CanBeNull] T undoParam = default(T), [CanBeNull] T redoParam = default(T)) : base(undoName, null) {
       this.undo = undo;
       this.redo = redo;
       this.undoParam = undoParam;

@@ -60,7 +60,7 @@ namespace zxGs
             set => highlightDropTarget = value;
         }
 
-        [Lxvk]
+        [CanBeNull]
         public NxC9 SnapContext
         {
             get => snapContext;
@@ -73,18 +73,18 @@ namespace zxGs
             private set => dropLocation = value;
         }
 
-        [Lxvk]
+        [CanBeNull]
         public GxZi DropTarget
         {
             get => dropTarget;
             protected set => SetDropTarget(value);
         }
 
-        [Lxvk]
+        [CanBeNull]
         protected virtual T DraggedItem =>
             Rgey as T;
 
-        [Lxvk]
+        [CanBeNull]
         public RSaw<T> ItemCreator
         {
             get => itemCreator;
@@ -167,7 +167,7 @@ namespace zxGs
             UpdateDropTarget(DropLocation);
         }
 
-        [Lxvk]
+        [CanBeNull]
         protected ox6I PreviewGraph =>
             preview == null ? null : preview.Graph;
 
@@ -216,7 +216,7 @@ namespace zxGs
             }
         }
 
-        [Lxvk]
+        [CanBeNull]
         protected virtual GxZi GetDropTarget(PointD location) =>
             null;
 

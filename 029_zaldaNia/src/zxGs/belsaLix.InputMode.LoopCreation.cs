@@ -30,7 +30,7 @@ namespace zxGs
         /// <summary>
         /// Creates a new snap line between the two given nodes.
         /// </summary>
-        public BetweenNodesSnapLine([Fxfb] INode firstNode, [Fxfb] INode secondNode, eVO7 startLocationMode, fV7G endLocationMode, [Fxfb] ResourceKey resourceKey, PointD currentLocation, [Lxvk] object tag, double lineWidth)
+        public BetweenNodesSnapLine([Fxfb] INode firstNode, [Fxfb] INode secondNode, eVO7 startLocationMode, fV7G endLocationMode, [Fxfb] ResourceKey resourceKey, PointD currentLocation, [CanBeNull] object tag, double lineWidth)
             : base(startLocationMode, endLocationMode, resourceKey, currentLocation, tag, lineWidth)
         {
             this.firstNode = firstNode;
@@ -40,7 +40,7 @@ namespace zxGs
         /// <summary>
         /// Creates a new snap line between the two given nodes.
         /// </summary>
-        public BetweenNodesSnapLine([Fxfb] INode firstNode, [Fxfb] INode secondNode, eVO7 startLocationMode, fV7G endLocationMode, [Fxfb] ResourceKey resourceKey, PointD currentLocation, double offset, double length, [Lxvk] object tag, double lineWidth)
+        public BetweenNodesSnapLine([Fxfb] INode firstNode, [Fxfb] INode secondNode, eVO7 startLocationMode, fV7G endLocationMode, [Fxfb] ResourceKey resourceKey, PointD currentLocation, double offset, double length, [CanBeNull] object tag, double lineWidth)
             : base(startLocationMode, endLocationMode, resourceKey, currentLocation, offset, length, tag, lineWidth)
         {
             this.firstNode = firstNode;

@@ -122,11 +122,11 @@ namespace zxGs
 
         public ex9E InputModeContext => inputModeContext;
 
-        [Lxvk]
+        [CanBeNull]
         internal CanvasControl Canvas => inputModeContext == null ? null : inputModeContext.Q0Zo;
 
         [Browsable(false)]
-        [Lxvk]
+        [CanBeNull]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         protected CVaG Controller
         {
@@ -193,7 +193,7 @@ namespace zxGs
         /// <summary>
         ///   The currently hovered item.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         public GxZi HoveredItem => hoveredItem;
 
         /// <summary>
@@ -309,7 +309,7 @@ namespace zxGs
             SetHoveredItem(newHoveredItem);
         }
 
-        private void SetHoveredItem([Lxvk] GxZi item)
+        private void SetHoveredItem([CanBeNull] GxZi item)
         {
             if (hoveredItem != item)
             {
@@ -325,7 +325,7 @@ namespace zxGs
         /// <summary>
         ///   Gets or sets the cursor that is shown while an item is hovered.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         public Cursor HoverCursor
         {
             get => hoverCursor;

@@ -113,7 +113,7 @@ public interface IFolderNodeConverter
 }
 public interface IFoldingEdgeConverter
 {
- [Lxvk]txO9 AddFoldingEdge([Fxfb]i3Pm factory,[Fxfb]o3Ps foldingView,[Fxfb]txO9 masterEdge,[Fxfb]INode source,bool sourceIsCollapsed,[Fxfb]INode target,bool targetIsCollapsed);
+ [CanBeNull]txO9 AddFoldingEdge([Fxfb]i3Pm factory,[Fxfb]o3Ps foldingView,[Fxfb]txO9 masterEdge,[Fxfb]INode source,bool sourceIsCollapsed,[Fxfb]INode target,bool targetIsCollapsed);
  void InitializeFoldingEdge([Fxfb]M3Pn state,[Fxfb]o3Ps foldingView,[Fxfb]txO9 foldingEdge,[Fxfb]IList<txO9> masterEdges);
  void UpdateFoldingEdge([Fxfb]M3Pn state,[Fxfb]o3Ps foldingView,[Fxfb]txO9 foldingEdge,[Fxfb]IList<txO9> masterEdges);
 }
@@ -130,13 +130,13 @@ public interface IStripeStyleRenderer
 }
 public interface IShapeGeometry
 {
- [Lxvk]PointD? GetIntersection(PointD inner,PointD outer);
+ [CanBeNull]PointD? GetIntersection(PointD inner,PointD outer);
  bool IsInside(PointD location);
- [Lxvk]dxfu GetOutline();
+ [CanBeNull]dxfu GetOutline();
 }
 public interface ITagOwner
 {
- [Lxvk]
+ [CanBeNull]
  object Tag
  {
   get;
@@ -151,7 +151,7 @@ public interface IBendValidator
 /// TDataItem is contravariant and TResult is covariant. A converter that takes a base type and
 /// returns a derived type therefore fits where a more specific signature is expected.
 /// </summary>
-[Lxvk]
+[CanBeNull]
 public delegate TResult DataItemConverter<in TDataItem,out TResult>([Fxfb]TDataItem dataItem);
 public interface IArrowOwner
 {
@@ -167,8 +167,8 @@ interface IEdgePathUpdater
 }
 public interface INamespaceResolver
 {
- [Lxvk]string GetPrefixOfNamespace([Fxfb]string ns);
- [Lxvk]string GetNamespaceOfPrefix([Lxvk]string prefix);
+ [CanBeNull]string GetPrefixOfNamespace([Fxfb]string ns);
+ [CanBeNull]string GetNamespaceOfPrefix([CanBeNull]string prefix);
 }
 public interface INodeStyleRenderer
 {
@@ -255,8 +255,8 @@ public delegate void NodeLayoutChangedHandler([Fxfb]object source,[Fxfb]INode no
 /// <summary>
 /// TItem is limited to reference types by the class constraint, so value types can't be used.
 /// </summary>
-[Lxvk]
-public delegate TItem ItemDropHandler<TItem>([Fxfb]ex9E context,[Fxfb]ox6I graph,[Fxfb]TItem draggedItem,[Lxvk]GxZi dropTarget,PointD dropLocation)where TItem:class;
+[CanBeNull]
+public delegate TItem ItemDropHandler<TItem>([Fxfb]ex9E context,[Fxfb]ox6I graph,[Fxfb]TItem draggedItem,[CanBeNull]GxZi dropTarget,PointD dropLocation)where TItem:class;
 delegate void ItemCallback(xV8z item);
 public interface INodeLayoutChangeHandler
 {
@@ -267,10 +267,10 @@ public interface INodeLayoutChangeHandler
 }
 public interface IPathGeometry
 {
- [Lxvk]p3Ts? GetTangent(double ratio);
- [Lxvk]p3Ts? GetTangent(int segmentIndex,double ratio);
+ [CanBeNull]p3Ts? GetTangent(double ratio);
+ [CanBeNull]p3Ts? GetTangent(int segmentIndex,double ratio);
  int GetSegmentCount();
- [Lxvk]dxfu GetPath();
+ [CanBeNull]dxfu GetPath();
 }
 public interface IHandleProvider
 {
@@ -325,11 +325,11 @@ public interface ILabelParameterFinder
 /// </summary>
 public interface ICanvasObjectDescriptor
 {
- [Fxfb]mx2Q GetVisualCreator([Lxvk]object forUserObject);
+ [Fxfb]mx2Q GetVisualCreator([CanBeNull]object forUserObject);
  bool IsDirty([Fxfb]rxOl context,[Fxfb]DV0m canvasObject);
- [Fxfb]IBoundsProvider GetBoundsProvider([Lxvk]object forUserObject);
- [Fxfb]v3CP GetVisibilityTestable([Lxvk]object forUserObject);
- [Fxfb]ix1k GetHitTestable([Lxvk]object forUserObject);
+ [Fxfb]IBoundsProvider GetBoundsProvider([CanBeNull]object forUserObject);
+ [Fxfb]v3CP GetVisibilityTestable([CanBeNull]object forUserObject);
+ [Fxfb]ix1k GetHitTestable([CanBeNull]object forUserObject);
 }
 /// <summary>
 /// Parameters can be cloned, so a label can hold its own copy instead of sharing one instance.
@@ -340,7 +340,7 @@ public interface ILabelModelParameter:ICloneable
 }
 public interface IBendFinder
 {
- [Lxvk]IBend GetBendAt([Fxfb]ex9E context,PointD location);
+ [CanBeNull]IBend GetBendAt([Fxfb]ex9E context,PointD location);
  [Fxfb]IEnumerable<IBend> GetBendsInside([Fxfb]ex9E context,RectD rectangle);
 }
 public delegate bool LocationPredicate(ex9E context,PointD location);
@@ -358,10 +358,10 @@ public interface IGraphSelection:ISelectionModel<GxZi>,IEnumerable<GxZi>,IEnumer
 }
 public interface IIdResolver
 {
- [Lxvk]INode ResolveNode([Fxfb]IParseContext context,[Fxfb]string id);
- [Lxvk]ox6I ResolveGraph([Fxfb]IParseContext context,[Fxfb]string id);
- [Lxvk]IPort ResolvePort([Fxfb]IParseContext context,[Fxfb]string ownerId,[Fxfb]string id);
- [Lxvk]txO9 ResolveEdge([Fxfb]IParseContext context,[Fxfb]string id);
+ [CanBeNull]INode ResolveNode([Fxfb]IParseContext context,[Fxfb]string id);
+ [CanBeNull]ox6I ResolveGraph([Fxfb]IParseContext context,[Fxfb]string id);
+ [CanBeNull]IPort ResolvePort([Fxfb]IParseContext context,[Fxfb]string ownerId,[Fxfb]string id);
+ [CanBeNull]txO9 ResolveEdge([Fxfb]IParseContext context,[Fxfb]string id);
 }
 interface IRenderContextVisualUpdater:IVisualUpdater
 {
@@ -398,34 +398,34 @@ public interface ISelectionModel<T>:IEnumerable<T>,IEnumerable
 }
 interface ITableItemCopier
 {
- [Lxvk]object CopyStripeTag([Lxvk]object tag,[Fxfb]IStripe stripe);
+ [CanBeNull]object CopyStripeTag([CanBeNull]object tag,[Fxfb]IStripe stripe);
  [Fxfb]kxly CopyStripeStyle([Fxfb]kxly style,[Fxfb]IStripe stripe);
  [Fxfb]ILabelModelParameter CopyLabelLayoutParameter([Fxfb]ILabelModelParameter layoutParameter,[Fxfb]sxyv label);
  [Fxfb]ILabelStyle CopyLabelStyle([Fxfb]ILabelStyle style,[Fxfb]sxyv label);
- [Lxvk]object CopyLabelTag([Lxvk]object tag,[Fxfb]sxyv label);
+ [CanBeNull]object CopyLabelTag([CanBeNull]object tag,[Fxfb]sxyv label);
 }
 /// <summary>
 /// Lookup returns a plain object, so callers cast the result to the requested Type.
 /// </summary>
 public interface ILookup
 {
- [Lxvk]object Lookup([Fxfb]Type type);
+ [CanBeNull]object Lookup([Fxfb]Type type);
 }
 interface IChangeListenerSource
 {
  void AddListener(J37Y<F31w> listener);
  void RemoveListener(J37Y<F31w> listener);
 }
-[Lxvk]
-public delegate INode NodeCreationCallback([Fxfb]ex9E context,[Fxfb]ox6I graph,PointD location,[Lxvk]INode parent);
-[Lxvk]
+[CanBeNull]
+public delegate INode NodeCreationCallback([Fxfb]ex9E context,[Fxfb]ox6I graph,PointD location,[CanBeNull]INode parent);
+[CanBeNull]
 public delegate TValue ValueFactory<TKey,TValue>([Fxfb]TKey key);
 public interface ICanvasObjectInstaller
 {
  /// <summary>
  /// The item argument is an object, so any kind of item can be passed to AddCanvasObject.
  /// </summary>
- [Obfuscation(StripAfterObfuscation = false,Exclude=true),Lxvk]DV0m AddCanvasObject([Fxfb]rxOl context,[Fxfb]uVeZ group,[Lxvk]object item);
+ [Obfuscation(StripAfterObfuscation = false,Exclude=true),CanBeNull]DV0m AddCanvasObject([Fxfb]rxOl context,[Fxfb]uVeZ group,[CanBeNull]object item);
 }
 /// <summary>
 /// Each button has its own power-of-two bit, so pressed buttons combine into one value. For
@@ -459,7 +459,7 @@ public interface IItemCollector
 }
 public interface IBend:GxZi,ILookup,ITagOwner
 {
- [Lxvk]txO9 Owner{get;}
+ [CanBeNull]txO9 Owner{get;}
  [Fxfb]jxy3 Location{get;}
 }
 /// <summary>
@@ -481,7 +481,7 @@ public interface ITable:ILookup
  /// Only owner and text are required. The layout parameter, style, preferred size and tag all
  /// default to null.
  /// </summary>
- [Fxfb]sxyv AddLabel([Fxfb]IStripe owner,[Fxfb]string text,[Lxvk]ILabelModelParameter layoutParameter = null,[Lxvk]ILabelStyle style = null,[Lxvk]SizeD? preferredSize = null,[Lxvk]object tag = null);
+ [Fxfb]sxyv AddLabel([Fxfb]IStripe owner,[Fxfb]string text,[CanBeNull]ILabelModelParameter layoutParameter = null,[CanBeNull]ILabelStyle style = null,[CanBeNull]SizeD? preferredSize = null,[CanBeNull]object tag = null);
  void SetLabelText([Fxfb]sxyv label,[Fxfb]string text);
  void Remove([Fxfb]sxyv label);
  void SetLabelPreferredSize([Fxfb]sxyv label,SizeD preferredSize);
@@ -497,12 +497,12 @@ public interface ITable:ILookup
  /// Every optional argument defaults to null, and index is an int? as well, so null and zero are
  /// distinct arguments.
  /// </summary>
- [Fxfb]uxTH CreateRow([Lxvk]uxTH owner,[Lxvk]double? height = null,[Lxvk]double? minHeight = null,[Lxvk]InsetsD? insets = null,[Lxvk]kxly style = null,[Lxvk]object tag = null,[Lxvk]int? index = null);
+ [Fxfb]uxTH CreateRow([CanBeNull]uxTH owner,[CanBeNull]double? height = null,[CanBeNull]double? minHeight = null,[CanBeNull]InsetsD? insets = null,[CanBeNull]kxly style = null,[CanBeNull]object tag = null,[CanBeNull]int? index = null);
  /// <summary>
  /// Every optional argument defaults to null, and index is an int? as well, so null and zero are
  /// distinct arguments.
  /// </summary>
- [Fxfb]kxHu CreateColumn([Lxvk]kxHu owner,[Lxvk]double? width = null,[Lxvk]double? minWidth = null,[Lxvk]InsetsD? insets = null,[Lxvk]kxly style = null,[Lxvk]object tag = null,[Lxvk]int? index = null);
+ [Fxfb]kxHu CreateColumn([CanBeNull]kxHu owner,[CanBeNull]double? width = null,[CanBeNull]double? minWidth = null,[CanBeNull]InsetsD? insets = null,[CanBeNull]kxly style = null,[CanBeNull]object tag = null,[CanBeNull]int? index = null);
  [SpecialName]void AddStripeChangedHandler(EventHandler<vxXj<IStripe>> eventHandler);
  [SpecialName]void RemoveStripeChangedHandler(EventHandler<vxXj<IStripe>> eventHandler);
  [SpecialName]void AddStripeAddedHandler(EventHandler<CxXl> eventHandler);
@@ -516,8 +516,8 @@ public interface ITable:ILookup
  /// <summary>
  /// There are overloads for rows and columns. index is nullable and defaults to null.
  /// </summary>
- void SetParent([Fxfb]uxTH owner,[Fxfb]uxTH row,[Lxvk]int? index = null);
- void SetParent([Fxfb]kxHu owner,[Fxfb]kxHu column,[Lxvk]int? index = null);
+ void SetParent([Fxfb]uxTH owner,[Fxfb]uxTH row,[CanBeNull]int? index = null);
+ void SetParent([Fxfb]kxHu owner,[Fxfb]kxHu column,[CanBeNull]int? index = null);
  void Remove([Fxfb]IStripe stripe);
 }
 delegate void EventCallback(EVfP source,nVfk args);
@@ -536,9 +536,9 @@ public interface IXmlWriter
  /// <summary>
  /// One overload takes an explicit prefix and one takes only the local name and namespace.
  /// </summary>
- [Fxfb]IXmlWriter WriteStartElement([Lxvk]string prefix,[Fxfb]string localName,[Lxvk]string ns);
- [Fxfb]IXmlWriter WriteStartElement([Fxfb]string localName,[Lxvk]string ns);
- [Fxfb]IXmlWriter WriteAttribute([Lxvk]string prefix,[Fxfb]string localName,[Lxvk]string ns,[Fxfb]string value);
+ [Fxfb]IXmlWriter WriteStartElement([CanBeNull]string prefix,[Fxfb]string localName,[CanBeNull]string ns);
+ [Fxfb]IXmlWriter WriteStartElement([Fxfb]string localName,[CanBeNull]string ns);
+ [Fxfb]IXmlWriter WriteAttribute([CanBeNull]string prefix,[Fxfb]string localName,[CanBeNull]string ns,[Fxfb]string value);
  [Fxfb]IXmlWriter WriteDocumentFragment([Fxfb]XDocument fragment);
  [Fxfb]IXmlWriter WriteProcessingInstruction([Fxfb]string target,[Fxfb]string data);
  [Fxfb]IXmlWriter WriteCData([Fxfb]string content);
@@ -560,7 +560,7 @@ public interface IMarkupExtensionConverter
 }
 public interface IPort:zxZu,GxZi,ILookup,ITagOwner
 {
- [Lxvk]Lx9w Owner{get;}
+ [CanBeNull]Lx9w Owner{get;}
  [Fxfb]uxZs Style{get;}
 }
 /// <summary>
@@ -569,11 +569,11 @@ public interface IPort:zxZu,GxZi,ILookup,ITagOwner
 /// </summary>
 public interface IParseContext:ILookup
 {
- [Lxvk]T GetCurrent<T>();
- [Lxvk]T GetProperty<T>([Fxfb]SxfK<T> key);
- [Lxvk]T Deserialize<T>([Fxfb]IParseContext context,[Fxfb]XObject targetNode);
+ [CanBeNull]T GetCurrent<T>();
+ [CanBeNull]T GetProperty<T>([Fxfb]SxfK<T> key);
+ [CanBeNull]T Deserialize<T>([Fxfb]IParseContext context,[Fxfb]XObject targetNode);
 }
-[Lxvk]
+[CanBeNull]
 public delegate object LookupCallback([Fxfb]object subject,[Fxfb]Type type);
 /// <summary>
 /// Flag set whose empty value is None (0). Compare with == to check for no changes.
@@ -607,10 +607,10 @@ interface IStyleFactory
 }
 public interface IMapperRegistry
 {
- [Lxvk]V3BR<TKey,TValue> GetMapper<TKey,TValue>([Fxfb]object tag);
+ [CanBeNull]V3BR<TKey,TValue> GetMapper<TKey,TValue>([Fxfb]object tag);
  void AddMapper<TKey,TValue>([Fxfb]object tag,[Fxfb]V3BR<TKey,TValue> mapper);
  void RemoveMapper([Fxfb]object tag);
- [Lxvk]y3Bj GetMetadata([Fxfb]object tag);
+ [CanBeNull]y3Bj GetMetadata([Fxfb]object tag);
  void SetMetadata([Fxfb]object tag,[Fxfb]y3Bj metadata);
 }
 /// <summary>

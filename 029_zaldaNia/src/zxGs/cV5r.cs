@@ -33,12 +33,12 @@ namespace zxGs
 
 		#region ISelectionInputModeContext
 
-		[Lxvk]
+		[CanBeNull]
 		public virtual ox6I bS27 {
 			get { return Xx6i.hx62(g0lH); }
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		public virtual U3Bf k0vv {
 			get { return Xx6i.fx6J(g0lH); }
 		}
@@ -47,7 +47,7 @@ namespace zxGs
 		private ex9E selectionEventArgsContext;
 
 		[Fxfb]
-		protected virtual DVlX<GxZi> R0vH([Lxvk] ex9E context)
+		protected virtual DVlX<GxZi> R0vH([CanBeNull] ex9E context)
 		{
 			// The args object is reused for as long as the same context is passed. A null context
 			// still gets a non-null context object from SVoF for the args, but null is what is
@@ -171,7 +171,7 @@ namespace zxGs
 
 		private Predicate<GxZi> selectablePredicate;
 
-		[Lxvk]
+		[CanBeNull]
 		public Predicate<GxZi> SV5h {
 			get { return selectablePredicate; }
 			set { selectablePredicate = value; }
@@ -284,7 +284,7 @@ namespace zxGs
 		}
 
 		protected virtual void E0vX(
-			[Lxvk] NgsU oldMode,
+			[CanBeNull] NgsU oldMode,
 			[Fxfb] NgsU newMode)
 		{
 			if (oldMode != null) {
@@ -498,7 +498,7 @@ namespace zxGs
 			}
 		}
 
-		protected virtual void W0vs([Lxvk] MouseHoverInputMode oldMode, [Fxfb] MouseHoverInputMode newMode)
+		protected virtual void W0vs([CanBeNull] MouseHoverInputMode oldMode, [Fxfb] MouseHoverInputMode newMode)
 		{
 			if (oldMode != null) {
 				oldMode.ogzh(OnQueryToolTip);
@@ -616,7 +616,7 @@ namespace zxGs
 			return mode;
 		}
 
-		protected virtual void k0vt([Lxvk] wgXY oldMode, [Fxfb] wgXY newMode)
+		protected virtual void k0vt([CanBeNull] wgXY oldMode, [Fxfb] wgXY newMode)
 		{
 			if (oldMode != null) {
 				oldMode.egDD(OnClicked);
@@ -660,7 +660,7 @@ namespace zxGs
 			return mode;
 		}
 
-		protected virtual void F0vz([Lxvk] RSwb oldMode, [Fxfb] RSwb newMode)
+		protected virtual void F0vz([CanBeNull] RSwb oldMode, [Fxfb] RSwb newMode)
 		{
 			if (oldMode != null) {
 				oldMode.MSwT(OnTapped);
@@ -894,7 +894,7 @@ namespace zxGs
 			}
 		}
 
-		private bool RaiseClick([Lxvk] jSjW<GxZi> clickArgs, [Lxvk] rgFK<GxZi> tapArgs)
+		private bool RaiseClick([CanBeNull] jSjW<GxZi> clickArgs, [CanBeNull] rgFK<GxZi> tapArgs)
 		{
 			bool isClick = clickArgs != null;
 			bool isTap = tapArgs != null;
@@ -960,7 +960,7 @@ namespace zxGs
 			}
 		}
 
-		private bool RaiseDoubleClick([Lxvk] jSjW<GxZi> clickArgs, [Lxvk] rgFK<GxZi> tapArgs)
+		private bool RaiseDoubleClick([CanBeNull] jSjW<GxZi> clickArgs, [CanBeNull] rgFK<GxZi> tapArgs)
 		{
 			bool isClick = clickArgs != null;
 			bool isTap = tapArgs != null;
@@ -1160,7 +1160,7 @@ namespace zxGs
 		}
 
 		protected virtual void P02M(
-			[Lxvk] MarqueeSelectionInputMode oldMode,
+			[CanBeNull] MarqueeSelectionInputMode oldMode,
 			[Fxfb] MarqueeSelectionInputMode newMode)
 		{
 			if (oldMode != null) {
@@ -1206,7 +1206,7 @@ namespace zxGs
 		}
 
 		protected virtual void a02b(
-			[Lxvk] LassoSelectionInputMode oldMode,
+			[CanBeNull] LassoSelectionInputMode oldMode,
 			[Fxfb] LassoSelectionInputMode newMode)
 		{
 			if (oldMode != null) {
@@ -1249,7 +1249,7 @@ namespace zxGs
 			return mode;
 		}
 
-		protected virtual void h02G([Lxvk] jV4z oldMode, [Fxfb] jV4z newMode) {}
+		protected virtual void h02G([CanBeNull] jV4z oldMode, [Fxfb] jV4z newMode) {}
 
 		#endregion
 
@@ -1279,7 +1279,7 @@ namespace zxGs
 
 		internal virtual void SelectItem(ex9E context, GxZi item) {}
 
-		public virtual void SetCurrentItem([Lxvk] GxZi item)
+		public virtual void SetCurrentItem([CanBeNull] GxZi item)
 		{
 			NavigationInputMode.SetCurrentItem(item);
 		}
@@ -1372,7 +1372,7 @@ namespace zxGs
 			[Fxfb] ex9E context,
 			RectD rect,
 			[Fxfb] IEnumerable<GxZi> items,
-			[Lxvk] Predicate<GxZi> predicate = null)
+			[CanBeNull] Predicate<GxZi> predicate = null)
 		{
 			var args = R0vH(context);
 			n02L(args);
@@ -1483,7 +1483,7 @@ namespace zxGs
 			[Fxfb] ex9E context,
 			[Fxfb] dxfu lassoBorder,
 			[Fxfb] IEnumerable<GxZi> items,
-			[Lxvk] Predicate<GxZi> predicate)
+			[CanBeNull] Predicate<GxZi> predicate)
 		{
 			var args = R0vH(context);
 			n02L(args);
@@ -1616,7 +1616,7 @@ namespace zxGs
 			return mode;
 		}
 
-		protected virtual void W02l([Lxvk] xgNv oldMode, [Fxfb] xgNv newMode) {}
+		protected virtual void W02l([CanBeNull] xgNv oldMode, [Fxfb] xgNv newMode) {}
 
 		#endregion
 
@@ -1653,7 +1653,7 @@ namespace zxGs
 			return mode;
 		}
 
-		protected virtual void u02o([Lxvk] cSjw oldMode, [Fxfb] cSjw newMode) {}
+		protected virtual void u02o([CanBeNull] cSjw oldMode, [Fxfb] cSjw newMode) {}
 
 		#endregion
 
@@ -1687,7 +1687,7 @@ namespace zxGs
 			return mode;
 		}
 
-		protected virtual void j025([Lxvk] MoveViewportInputMode oldMode, [Fxfb] MoveViewportInputMode newMode) {}
+		protected virtual void j025([CanBeNull] MoveViewportInputMode oldMode, [Fxfb] MoveViewportInputMode newMode) {}
 
 		#endregion
 
@@ -1713,7 +1713,7 @@ namespace zxGs
 			}
 		}
 
-		protected virtual void E024([Lxvk] tgFQ oldMode, [Fxfb] tgFQ newMode)
+		protected virtual void E024([CanBeNull] tgFQ oldMode, [Fxfb] tgFQ newMode)
 		{
 			if (oldMode != null) {
 				foreach (var command in FV4W) {
@@ -1952,7 +1952,7 @@ namespace zxGs
 		public virtual IEnumerable<GxZi> s02C(
 			PointD a,
 			[Fxfb] GraphItemTypes[] tests,
-			[Lxvk] Predicate<GxZi> filter = null)
+			[CanBeNull] Predicate<GxZi> filter = null)
 		{
 			return s02C(DV4Y.q(), a, tests, filter);
 		}
@@ -1962,7 +1962,7 @@ namespace zxGs
 			[Fxfb] ex9E context,
 			PointD a,
 			[Fxfb] GraphItemTypes[] tests,
-			[Lxvk] Predicate<GxZi> filter = null)
+			[CanBeNull] Predicate<GxZi> filter = null)
 		{
 			return DV4Y.b(a, tests, filter, context);
 		}

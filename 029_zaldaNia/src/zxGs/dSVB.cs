@@ -145,7 +145,7 @@ namespace zxGs {
 	      }
 	    }
 	    
-	    [Lxvk]
+	    [CanBeNull]
 	    internal CanvasControl Canvas {
 	      // Throws when the mode is not installed, because installedContext is then null.
 	      get {
@@ -155,7 +155,7 @@ namespace zxGs {
 	    
 	    [Browsable(false)]
 	    [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-	    [Lxvk]
+	    [CanBeNull]
 	    protected CVaG gSVq {
 	      get {
 	        return modeSupport.z();
@@ -227,7 +227,7 @@ namespace zxGs {
 	      while (current != previous);
 	    }
 	    
-	    [Lxvk]
+	    [CanBeNull]
 	    public Cursor RSVU {
 	      get {
 	        return hitCursor;
@@ -351,7 +351,7 @@ namespace zxGs {
 	      }
 	    }
 	    
-	    [Lxvk]
+	    [CanBeNull]
 	    [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 	    public ox6I Graph {
 	      get {
@@ -538,7 +538,7 @@ namespace zxGs {
 	      return SVoF.sVoY(this, null);
 	    }
 	    
-	    [Lxvk]
+	    [CanBeNull]
 	    protected virtual txO9 ySQh(PointD location) {
 	      if (g0lH != null) {
 	        G3Gs<txO9> hitTester = PxaH.TxaJ<G3Gs<txO9>>(g0lH);
@@ -642,7 +642,7 @@ namespace zxGs {
 	    /// miss, the edge's bend creator is asked to add one; a negative index means none was made
 	    /// and null is returned. With no creator, null is returned.
 	    /// </summary>
-	    [Lxvk]
+	    [CanBeNull]
 	    protected virtual WxLX I04d([Fxfb] txO9 edge, PointD location) {
 	      WxLX bend = null;
 	      if (ESgV) {

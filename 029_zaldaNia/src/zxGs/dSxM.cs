@@ -12,11 +12,11 @@ public class dSxM<TItem>(
     PointD a,
     [Fxfb] ContextMenu menu,
     xgsb c,
-    [Lxvk] TItem item) : kgs8(context, a, menu, c)
+    [CanBeNull] TItem item) : kgs8(context, a, menu, c)
     where TItem : class
 {
     private readonly TItem _item = item;
 
-    [Lxvk]
+    [CanBeNull]
     public TItem Item => _item;
 }

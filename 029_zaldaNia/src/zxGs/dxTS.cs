@@ -14,7 +14,7 @@ public static class dxTS
   /// <remarks>
   /// This covers <see cref="P:System.Windows.Shapes.Shape.Stroke" />, <see cref="P:System.Windows.Shapes.Shape.StrokeThickness" />, etc.
   /// </remarks>
-  public static void sxT0([Fxfb] this Shape shape, [Lxvk] Pen pen)
+  public static void sxT0([Fxfb] this Shape shape, [CanBeNull] Pen pen)
   {
     // No pen or no brush means no stroke; only the brush is cleared, and the other stroke settings
     // are left as they were.

@@ -15,7 +15,7 @@ namespace zxGs
         /// Creates a new graphics path from an existing <see cref="System.Windows.Media.Geometry"/>.
         /// </summary>
         [Fxfb]
-        public static dxfu YxLZ([Lxvk] System.Windows.Media.Geometry geometry)
+        public static dxfu YxLZ([CanBeNull] System.Windows.Media.Geometry geometry)
         {
             dxfu retval = new dxfu(16);
             if (geometry is System.Windows.Media.RectangleGeometry rect) {

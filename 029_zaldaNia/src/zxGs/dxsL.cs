@@ -103,7 +103,7 @@ namespace zxGs
     /// <summary>
     /// Gets or sets the port location model used for dynamically created ports.
     /// </summary>
-    [Lxvk]
+    [CanBeNull]
     public uxZs dxs4
     {
       get { return portLocationModel; }
@@ -177,7 +177,7 @@ namespace zxGs
     /// <summary>
     /// Gets or sets a user value that is used as the tag of dynamically created ports.
     /// </summary>
-    [Lxvk]
+    [CanBeNull]
     public object Tag
     {
       get { return tag; }

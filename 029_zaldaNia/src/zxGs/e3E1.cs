@@ -1502,7 +1502,7 @@ namespace zxGs
         /// </summary>
         /// <param name="item">the view item to get the master item for</param>
         /// <returns>the corresponding master item or null if not found</returns>
-        [Lxvk]
+        [CanBeNull]
         internal GxZi o3cr(GxZi item)
         {
             if(item is INode)
@@ -1723,7 +1723,7 @@ namespace zxGs
             v3x0.E3gP(this);
         }
 
-        public INode J0Cp([Lxvk] INode parent = null, RectD? bounds = null, [Fxfb] Fxkm style = null, [Lxvk] object tag = null)
+        public INode J0Cp([CanBeNull] INode parent = null, RectD? bounds = null, [Fxfb] Fxkm style = null, [CanBeNull] object tag = null)
         {
             if (parent != null && !BS2U().BSo8(parent))
             {
@@ -2234,7 +2234,7 @@ namespace zxGs
         /// </summary>
         /// <param name="viewNode">the view node to retrieve the state for</param>
         /// <returns>the state</returns>
-        [Lxvk]
+        [CanBeNull]
         internal S3gp p( [Fxfb] INode viewNode )
         {
             S3gp state;

@@ -118,7 +118,7 @@ namespace zxGs
             }
         }
 
-        protected virtual void I0Tt([Lxvk] rSgk oldMode, [Fxfb] rSgk newMode)
+        protected virtual void I0Tt([CanBeNull] rSgk oldMode, [Fxfb] rSgk newMode)
         {
         }
 
@@ -164,7 +164,7 @@ namespace zxGs
             }
         }
 
-        protected virtual void k0Tz([Lxvk] YS8p oldHandler, [Fxfb] YS8p newHandler)
+        protected virtual void k0Tz([CanBeNull] YS8p oldHandler, [Fxfb] YS8p newHandler)
         {
         }
 
@@ -199,7 +199,7 @@ namespace zxGs
             }
         }
 
-        protected virtual void n0pP([Lxvk] dSL4 oldHandler, [Fxfb] dSL4 newHandler)
+        protected virtual void n0pP([CanBeNull] dSL4 oldHandler, [Fxfb] dSL4 newHandler)
         {
         }
 
@@ -294,7 +294,7 @@ namespace zxGs
             return dropInputMode;
         }
 
-        protected virtual void F0pw([Lxvk] mSLT oldMode, [Fxfb] mSLT newMode)
+        protected virtual void F0pw([CanBeNull] mSLT oldMode, [Fxfb] mSLT newMode)
         {
         }
 
@@ -334,7 +334,7 @@ namespace zxGs
         /// only the commands that o02Q accepts. An override of o02Q therefore controls registration
         /// but never prevents removal.
         /// </summary>
-        protected virtual void E024([Lxvk] tgFQ oldMode, [Fxfb] tgFQ newMode)
+        protected virtual void E024([CanBeNull] tgFQ oldMode, [Fxfb] tgFQ newMode)
         {
             if (oldMode != null)
             {
@@ -549,7 +549,7 @@ namespace zxGs
             }
         }
 
-        protected virtual void k074([Lxvk] TextEditorInputMode oldMode, [Fxfb] TextEditorInputMode newMode)
+        protected virtual void k074([CanBeNull] TextEditorInputMode oldMode, [Fxfb] TextEditorInputMode newMode)
         {
         }
 
@@ -957,7 +957,7 @@ namespace zxGs
             }
         }
 
-        protected virtual void k0vt([Lxvk] wgXY oldMode, [Fxfb] wgXY newMode)
+        protected virtual void k0vt([CanBeNull] wgXY oldMode, [Fxfb] wgXY newMode)
         {
             if (oldMode != null)
             {
@@ -1051,7 +1051,7 @@ namespace zxGs
         /// handled the input. A tap is turned into click args with ModifierKeys.None and WVdP.None,
         /// so the later button checks treat a tap like a left click.
         /// </summary>
-        private bool HandleSelectionClick(qSyK hit, [Lxvk] ESyl<GxZi> clickArgs, [Lxvk] oSyC<GxZi> tapArgs)
+        private bool HandleSelectionClick(qSyK hit, [CanBeNull] ESyl<GxZi> clickArgs, [CanBeNull] oSyC<GxZi> tapArgs)
         {
             bool isClick = clickArgs != null;
             bool isTap = tapArgs != null;
@@ -1274,7 +1274,7 @@ namespace zxGs
         /// so a label lying over a header wins. Only the topmost table node at the location is
         /// considered. With no table node there, the result is an empty sequence.
         /// </summary>
-        private IEnumerable<qSyK> FindHits([Fxfb] ex9E context, PointD location, [Lxvk] Predicate<qSyK> filter = null)
+        private IEnumerable<qSyK> FindHits([Fxfb] ex9E context, PointD location, [CanBeNull] Predicate<qSyK> filter = null)
         {
             INode tableNode = zSMb(Canvas, context, location);
             if (tableNode != null)
@@ -1611,7 +1611,7 @@ namespace zxGs
             }
         }
 
-        [Lxvk]
+        [CanBeNull]
         private INode FindTableNode(WxkL table)
         {
             ox6I graph = Xx6i.hx62(g0lH);
@@ -1928,8 +1928,8 @@ namespace zxGs
             }
         }
 
-        [Lxvk]
-        public virtual vgW3 c0pS(PointD location, StripeTypes stripeTypes, yVzz regions, [Lxvk] Predicate<vgW3> filter = null)
+        [CanBeNull]
+        public virtual vgW3 c0pS(PointD location, StripeTypes stripeTypes, yVzz regions, [CanBeNull] Predicate<vgW3> filter = null)
         {
             var tableNode = zSMb(Canvas, g0lH, location);
             if (tableNode != null)
@@ -1973,7 +1973,7 @@ namespace zxGs
         }
 
         [Fxfb]
-        public virtual IEnumerable<vgW3> n0p0(PointD location, StripeTypes stripeTypes, yVzz regions, [Lxvk] Predicate<vgW3> filter = null)
+        public virtual IEnumerable<vgW3> n0p0(PointD location, StripeTypes stripeTypes, yVzz regions, [CanBeNull] Predicate<vgW3> filter = null)
         {
             return Txky.RxkN(location, stripeTypes, regions, Canvas, filter);
         }
@@ -1982,7 +1982,7 @@ namespace zxGs
         /// Inserts a stripe at index under owner. When no size is given, the column or row default
         /// size of the table is used. Returns null when the owner has no table.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         public virtual MxHz f0pe([Fxfb] MxHz owner, int index, double? size = null)
         {
             if (owner.O0o2 == null)
@@ -2157,7 +2157,7 @@ namespace zxGs
         /// hides any table beneath it, and the result is then null. The context's node hit tester
         /// takes precedence, and the canvas is queried only when the context has no such tester.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         internal static INode zSMb(CanvasControl canvas, ex9E context, PointD location)
         {
             if (context != null)
@@ -2233,7 +2233,7 @@ namespace zxGs
         /// As with single clicks, a tap becomes click args with no buttons and no modifiers, so
         /// handlers of the click events see taps too.
         /// </summary>
-        private bool HandleDoubleClickOrTap(qSyK hit, [Lxvk] ESyl<GxZi> clickArgs, [Lxvk] oSyC<GxZi> tapArgs)
+        private bool HandleDoubleClickOrTap(qSyK hit, [CanBeNull] ESyl<GxZi> clickArgs, [CanBeNull] oSyC<GxZi> tapArgs)
         {
             bool isClick = clickArgs != null;
             bool isTap = tapArgs != null;

@@ -40,7 +40,7 @@ namespace zxGs
         /// for an <see cref="Graph" /> instance.
         /// </summary>
         /// <param name="graph">A graph. If null, a new graph is used.</param>
-        public f3Uj([Lxvk]ox6I? graph = null)
+        public f3Uj([CanBeNull]ox6I? graph = null)
         {
             targetGraph = graph ?? new nxtG();
             // Packs the graph, the lookups and the callbacks into a single context object that is
@@ -132,7 +132,7 @@ namespace zxGs
         /// <returns>A configurable data structure for generating nodes.</returns>
         /// <see cref="t3Uf{Xeaz}"/>
         [Fxfb]
-        public E3Nv<seat> X3U8<seat>([Fxfb]IEnumerable<seat> data, [Lxvk]V3vy<seat>? idProvider = null)
+        public E3Nv<seat> X3U8<seat>([Fxfb]IEnumerable<seat> data, [CanBeNull]V3vy<seat>? idProvider = null)
         {
             var vector = new E3Nv<seat>(
                 new a3vl<seat>
@@ -157,7 +157,7 @@ namespace zxGs
         /// <returns>A configurable data structure for generating groups.</returns>
         /// <see cref="t3Uf{Xeaz}"/>
         [Fxfb]
-        public E3Nv<Ueau> Q3Ua<Ueau>([Fxfb]IEnumerable<Ueau> data, [Lxvk]V3vy<Ueau>? idProvider = null)
+        public E3Nv<Ueau> Q3Ua<Ueau>([Fxfb]IEnumerable<Ueau> data, [CanBeNull]V3vy<Ueau>? idProvider = null)
         {
             var vector = new E3Nv<Ueau>(
                 new a3vl<Ueau>
@@ -286,7 +286,7 @@ namespace zxGs
         /// <seealso cref="i0Uy{sefE}(sefE)"/>
         /// <seealso cref="H0UZ(INode)"/>
         /// <seealso cref="H0UZ(txO9)"/>
-        [Lxvk]
+        [CanBeNull]
         public virtual zaldaNia.Graph.INode r0UL<IefP>([Fxfb]IefP id)
         {
             return nodesById.TryGetValue(id, out var node) ? node : null;
@@ -302,7 +302,7 @@ namespace zxGs
         /// <seealso cref="r0UL{IefP}(IefP)"/>
         /// <seealso cref="H0UZ(INode)"/>
         /// <seealso cref="H0UZ(txO9)"/>
-        [Lxvk]
+        [CanBeNull]
         public virtual zaldaNia.Graph.INode i0Uy<sefE>([Fxfb]sefE item)
         {
             // The item-to-node map is built lazily on first lookup from nodesById and
@@ -334,7 +334,7 @@ namespace zxGs
         /// <seealso cref="r0UL{IefP}(IefP)"/>
         /// <seealso cref="i0Uy{sefE}(sefE)"/>
         /// <seealso cref="H0UZ(txO9)"/>
-        [Lxvk]
+        [CanBeNull]
         public virtual object H0UZ([Fxfb]zaldaNia.Graph.INode node)
         {
             // Lazily built reverse map from node to item, kept in step like nodesByItem.
@@ -363,7 +363,7 @@ namespace zxGs
         /// <seealso cref="r0UL{IefP}(IefP)"/>
         /// <seealso cref="i0Uy{sefE}(sefE)"/>
         /// <seealso cref="H0UZ(INode)"/>
-        [Lxvk]
+        [CanBeNull]
         public virtual object H0UZ([Fxfb]txO9 edge)
         {
             // Lazily built reverse map from edge to item, kept in step by CacheItemForEdge and

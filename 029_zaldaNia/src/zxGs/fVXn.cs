@@ -38,7 +38,7 @@ namespace zxGs
 
 		private bool cloneLabelLayoutParameter;
 
-		[Lxvk]
+		[CanBeNull]
 		public Fxkm tVXu
 		{
 			get
@@ -61,7 +61,7 @@ namespace zxGs
 			this.copyFirstLabel = value;
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		public WxZ6 RVDw
 		{
 			get
@@ -74,7 +74,7 @@ namespace zxGs
 			}
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		public WxZ6 bVDV
 		{
 			get
@@ -87,7 +87,7 @@ namespace zxGs
 			}
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		public Tx8L bVD0
 		{
 			get
@@ -100,7 +100,7 @@ namespace zxGs
 			}
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		public Tx8L zVDB
 		{
 			get
@@ -113,7 +113,7 @@ namespace zxGs
 			}
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		public uxZs PortStyle
 		{
 			get
@@ -126,7 +126,7 @@ namespace zxGs
 			}
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		public zaldaNia.Geometry.SizeD? mVDj
 		{
 			get
@@ -139,7 +139,7 @@ namespace zxGs
 			}
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		public fxZm PortLocationParameter
 		{
 			get
@@ -317,7 +317,7 @@ namespace zxGs
 			}
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		protected virtual Fxkm d0Jg([Fxfb] o3Ps foldingView, [Fxfb] zaldaNia.Graph.INode viewNode, [Fxfb] zaldaNia.Graph.INode masterNode)
 		{
 			// With cloning on, each node gets its own copy, so later edits to one node's style do
@@ -336,7 +336,7 @@ namespace zxGs
 			}
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		protected virtual uxZs F0JS([Fxfb] o3Ps foldingView, [Fxfb] YxZ2 localPort, [Fxfb] YxZ2 masterPort)
 		{
 			if (this.PortStyle != null)
@@ -353,7 +353,7 @@ namespace zxGs
 			}
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		protected virtual fxZm N0J0([Fxfb] o3Ps foldingView, [Fxfb] YxZ2 localPort, [Fxfb] YxZ2 masterPort)
 		{
 			if (this.PortLocationParameter != null)
@@ -405,8 +405,8 @@ namespace zxGs
 			return masterLabel.PreferredSize;
 		}
 
-		[Lxvk]
-		protected virtual WxZ6 E0Jw([Fxfb] o3Ps foldingView, [Lxvk] sxyv localLabel, [Fxfb] sxyv masterLabel)
+		[CanBeNull]
+		protected virtual WxZ6 E0Jw([Fxfb] o3Ps foldingView, [CanBeNull] sxyv localLabel, [Fxfb] sxyv masterLabel)
 		{
 			// Labels owned by a port use the port label defaults; all other labels use the node
 			// label defaults.
@@ -425,8 +425,8 @@ namespace zxGs
 			}
 		}
 
-		[Lxvk]
-		protected virtual Tx8L W0Jx([Fxfb] o3Ps foldingView, [Lxvk] sxyv localLabel, [Fxfb] sxyv masterLabel)
+		[CanBeNull]
+		protected virtual Tx8L W0Jx([Fxfb] o3Ps foldingView, [CanBeNull] sxyv localLabel, [Fxfb] sxyv masterLabel)
 		{
 			Tx8L layoutParameter = (masterLabel.Owner is YxZ2) ? this.zVDB : this.bVD0;
 			if (layoutParameter != null)

@@ -39,7 +39,7 @@ namespace zxGs
             weight = value;
         }
 
-        [Lxvk]
+        [CanBeNull]
         public object Tag
         {
             get => tag;

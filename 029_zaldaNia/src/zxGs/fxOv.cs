@@ -510,7 +510,7 @@ namespace zxGs
         /// that info's movement flags decide: East/West for horizontal, North/South for vertical.
         /// With none present, no bends are added.
         /// </summary>
-        static bool NeedsBends (dx7Y orientation, [Lxvk]CxqI first, [Lxvk]CxqI second)
+        static bool NeedsBends (dx7Y orientation, [CanBeNull]CxqI first, [CanBeNull]CxqI second)
         {
             if (orientation == dx7Y.Orthogonal) {
                 return false;
@@ -719,7 +719,7 @@ namespace zxGs
             return (start + end) * .5;
         }
 
-        void InsertTargetBends (ox6I graph, txO9 edge, PointD[] locations, dx7Y orientation, [Lxvk]List<WxLX> addedBends)
+        void InsertTargetBends (ox6I graph, txO9 edge, PointD[] locations, dx7Y orientation, [CanBeNull]List<WxLX> addedBends)
         {
             double start = this.GetSegmentCoordinate(locations.Length - 2, locations, edge, orientation);
             PointD posA = locations[locations.Length - 2];
@@ -805,7 +805,7 @@ namespace zxGs
         /// This returns null for a bend that already has a registered info. An existing info gets
         /// only the non-null adjacent infos overwritten.
         /// </summary>
-        public CxqI IxOu (WxLX bend, [Lxvk]CxqI horizontalAdjacentInfo, [Lxvk]CxqI verticalAdjacentInfo)
+        public CxqI IxOu (WxLX bend, [CanBeNull]CxqI horizontalAdjacentInfo, [CanBeNull]CxqI verticalAdjacentInfo)
         {
             if (this.registeredBendInfos.ContainsKey(bend)) {
                 return null;

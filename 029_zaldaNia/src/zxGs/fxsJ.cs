@@ -122,7 +122,7 @@ namespace zxGs
       }
     }
 
-    [Lxvk]
+    [CanBeNull]
     public LxsH ixsz
     {
       get { return oldHandlerProvider; }

@@ -19,7 +19,7 @@ namespace zxGs
 		private bool handled;
 		private bool labelChanged;
 
-		[Lxvk]
+		[CanBeNull]
 		public sxyv Label
 		{
 			get
@@ -61,7 +61,7 @@ namespace zxGs
 			this.handled = a;
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		public zxZu Owner
 		{
 			get
@@ -75,7 +75,7 @@ namespace zxGs
 			}
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		public WxZ6 IVLX
 		{
 			get
@@ -89,7 +89,7 @@ namespace zxGs
 			}
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		public SizeD? pVLs
 		{
 			get
@@ -103,7 +103,7 @@ namespace zxGs
 			}
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		public Tx8L gVLh
 		{
 			get
@@ -117,7 +117,7 @@ namespace zxGs
 			}
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		public object Tag
 		{
 			get
@@ -131,7 +131,7 @@ namespace zxGs
 			}
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		public IVZz AVyW
 		{
 			get
@@ -148,7 +148,7 @@ namespace zxGs
 		/// <summary>
 		/// The constructor assigns fields directly, so initial values leave the args unhandled.
 		/// </summary>
-		public gVLN([Fxfb] ex9E context, [Lxvk] zxZu owner, [Lxvk] sxyv label) : base(context)
+		public gVLN([Fxfb] ex9E context, [CanBeNull] zxZu owner, [CanBeNull] sxyv label) : base(context)
 		{
 			this.owner = owner;
 			this.label = label;

@@ -28,7 +28,7 @@ public static class gxTG
   /// </summary>
   /// <param name="context">The context this item collection resides in.</param>
   /// <param name="visual">The <see cref="T:Visual"/> that identifies the item collection.</param>
-  public static void JxTj([Fxfb] this BxAn context, [Lxvk] Visual visual)
+  public static void JxTj([Fxfb] this BxAn context, [CanBeNull] Visual visual)
   {
     if (visual != null)
     {
@@ -46,7 +46,7 @@ public static class gxTG
   /// <param name="context">The context this item collection resides in.</param>
   /// <param name="visual">The <see cref="T:System.Windows.Media.Visual"/> that identifies the item collection.</param>
   /// <param name="callback">The <see cref="T:zxGs.wxTR"/> that should be unregistered.</param>
-  public static void TxT8([Fxfb] this BxAn context, [Lxvk] Visual visual, [Fxfb] wxTR callback)
+  public static void TxT8([Fxfb] this BxAn context, [CanBeNull] Visual visual, [Fxfb] wxTR callback)
   {
     if (visual != null)
     {

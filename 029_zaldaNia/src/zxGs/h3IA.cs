@@ -698,7 +698,7 @@ namespace zxGs {
     }
 
   public static class c3XZ {
-    [Lxvk]
+    [CanBeNull]
     public static keyK b3Xl<keyK>([Fxfb] this YxaD context, [Fxfb] XObject targetNode) {
       return context.G0ya<keyK>(context, targetNode);
     }

@@ -208,7 +208,7 @@ namespace zxGs
 		/// If this stripe is a row, its parent is a row; if it is a column, its parent is a column.
 		/// If this stripe is not attached to a parent, <c>null</c> is returned.
 		/// </remarks>
-		[Lxvk]
+		[CanBeNull]
 		public static MxHz Bx1h([Fxfb] this MxHz stripe)
 		{
 			switch ( stripe )
@@ -352,7 +352,7 @@ namespace zxGs
 		/// <remarks>
 		/// If this stripe is a row, the result is a row; if it is a column, the result is a column.
 		/// </remarks>
-		[Lxvk]
+		[CanBeNull]
 		public static MxHz xxkW([Fxfb] this MxHz stripe)
 		{
 			return stripe switch

@@ -6,7 +6,7 @@ namespace zxGs
 	public interface j3JF<TDataItem>
 	{
         [Fxfb] a3vl<TDataItem> a();
-        [Lxvk] V3vy<TDataItem> b();
-        [Lxvk] object a([Fxfb] TDataItem dataItem);
+        [CanBeNull] V3vy<TDataItem> b();
+        [CanBeNull] object a([Fxfb] TDataItem dataItem);
     }
 }

@@ -12,7 +12,7 @@ namespace zxGs
 
         private readonly double zoom;
 
-        [Lxvk]
+        [CanBeNull]
         private readonly CanvasControl canvasControl;
 
         public jV0k(double zoom, double hitTestRadius)
@@ -20,7 +20,7 @@ namespace zxGs
         {
         }
 
-        public jV0k([Lxvk] CanvasControl canvasControl, double zoom = 0.0, double hitTestRadius = -1.0)
+        public jV0k([CanBeNull] CanvasControl canvasControl, double zoom = 0.0, double hitTestRadius = -1.0)
         {
             // A negative radius falls back to the canvas context's radius, and a zoom of exactly 0
             // falls back to the canvas zoom; either fallback dereferences canvasControl, so the

@@ -12,7 +12,7 @@ namespace zxGs
 	{
 		private readonly zaldaNia.Graph.INode node;
 
-		public kSLJ([Fxfb] zaldaNia.Graph.INode node, eVO7 orientation, fV7G snapType, [Fxfb] System.Windows.ResourceKey resourceKey, zaldaNia.Geometry.PointD coordinates, [Lxvk] object tag, double weight) : base(orientation, snapType, resourceKey, coordinates, tag, weight)
+		public kSLJ([Fxfb] zaldaNia.Graph.INode node, eVO7 orientation, fV7G snapType, [Fxfb] System.Windows.ResourceKey resourceKey, zaldaNia.Geometry.PointD coordinates, [CanBeNull] object tag, double weight) : base(orientation, snapType, resourceKey, coordinates, tag, weight)
 		{
 			this.node = node;
 		}
@@ -21,7 +21,7 @@ namespace zxGs
 		/// This form also takes from and to, which bound how far along its coordinate the line
 		/// reaches.
 		/// </summary>
-		public kSLJ([Fxfb] zaldaNia.Graph.INode node, eVO7 orientation, fV7G snapType, [Fxfb] System.Windows.ResourceKey resourceKey, zaldaNia.Geometry.PointD coordinates, double from, double to, [Lxvk] object tag, double weight) : base(orientation, snapType, resourceKey, coordinates, from, to, tag, weight)
+		public kSLJ([Fxfb] zaldaNia.Graph.INode node, eVO7 orientation, fV7G snapType, [Fxfb] System.Windows.ResourceKey resourceKey, zaldaNia.Geometry.PointD coordinates, double from, double to, [CanBeNull] object tag, double weight) : base(orientation, snapType, resourceKey, coordinates, from, to, tag, weight)
 		{
 			this.node = node;
 		}

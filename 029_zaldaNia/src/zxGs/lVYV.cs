@@ -6,8 +6,8 @@ namespace zxGs{
 /// changed on one instance do not carry over to the next read of that property.
 /// </summary>
 public sealed class lVYV{
-  [Lxvk]private readonly cxTC decorator;
-  public lVYV([Lxvk]cxTC decorator) {
+  [CanBeNull]private readonly cxTC decorator;
+  public lVYV([CanBeNull]cxTC decorator) {
     this.decorator=decorator;
   }
   /// <summary>
@@ -89,8 +89,8 @@ public sealed class lVYV{
   /// Same pattern as lVYV but keyed on sxyv.
   /// </summary>
   public sealed class eVYA{
-  [Lxvk]private readonly cxTC decorator;
-  public eVYA([Lxvk]cxTC decorator) {
+  [CanBeNull]private readonly cxTC decorator;
+  public eVYA([CanBeNull]cxTC decorator) {
     this.decorator=decorator;
   }
   [Fxfb]public GVuB<sxyv,T>RVYT<T>(bool decorateNulls=true,bool nullIsFallback=false)where T:class
@@ -146,8 +146,8 @@ public sealed class lVYV{
   /// Same pattern as lVYV but keyed on YxZ2.
   /// </summary>
   public sealed class bVtK{
-  [Lxvk]private readonly cxTC decorator;
-  public bVtK([Lxvk]cxTC decorator) {
+  [CanBeNull]private readonly cxTC decorator;
+  public bVtK([CanBeNull]cxTC decorator) {
     this.decorator=decorator;
   }
   [Fxfb]public GVuB<YxZ2,sxO6> gVta{get{
@@ -203,8 +203,8 @@ public sealed class lVYV{
   /// Same pattern as lVYV but keyed on WxLX.
   /// </summary>
   public sealed class NVtA{
-  [Lxvk]private readonly cxTC decorator;
-  public NVtA([Lxvk]cxTC decorator) {
+  [CanBeNull]private readonly cxTC decorator;
+  public NVtA([CanBeNull]cxTC decorator) {
     this.decorator=decorator;
   }
   [Fxfb]public GVuB<WxLX,sxO6> CVtX{get{
@@ -255,16 +255,16 @@ public sealed class lVYV{
   /// are read when each registration method runs.
   /// </summary>
   public sealed class GVuB<TItem,TValue>where TItem:class where TValue:class{
-  [Lxvk]private readonly cxTC decorator;
+  [CanBeNull]private readonly cxTC decorator;
   private bool decorateNulls;
   private bool nullIsFallback;
-public GVuB([Lxvk]cxTC decorator,bool decorateNulls,bool nullIsFallback)
+public GVuB([CanBeNull]cxTC decorator,bool decorateNulls,bool nullIsFallback)
     {
     this.decorator=decorator;
     this.decorateNulls=decorateNulls;
     this.nullIsFallback=nullIsFallback;
     }
-  [Lxvk]public cxTC iVuy{get{return decorator;}}
+  [CanBeNull]public cxTC iVuy{get{return decorator;}}
   public bool zVuZ(){return decorateNulls;}
   public void FVul(bool value){decorateNulls=value;}
   public bool TVuo(){return nullIsFallback;}
@@ -275,13 +275,13 @@ public GVuB([Lxvk]cxTC decorator,bool decorateNulls,bool nullIsFallback)
   /// implementation that exact item yields null and every other item keeps its existing value, so
   /// null here hides the value for the item.
   /// </summary>
-  [Lxvk]public SxTo aVub([Fxfb]TItem item,[Lxvk]TValue implementation){if(implementation==null)return PxaH.Add<TItem,TValue>(decorator,(TItem key,TValue existing)=>{if((object)item!=(object)key)return existing;return null;},true);else return PxaH.Add<TItem,TValue>(decorator,(TItem key)=>{if((object)key!=(object)item)return null;return implementation;},true);}
+  [CanBeNull]public SxTo aVub([Fxfb]TItem item,[CanBeNull]TValue implementation){if(implementation==null)return PxaH.Add<TItem,TValue>(decorator,(TItem key,TValue existing)=>{if((object)item!=(object)key)return existing;return null;},true);else return PxaH.Add<TItem,TValue>(decorator,(TItem key)=>{if((object)key!=(object)item)return null;return implementation;},true);}
   /// <summary>
   /// Same as the single-item overload but matched by the predicate. A null implementation hides the
   /// value for matching items; otherwise matching items get the implementation and all others get
   /// null.
   /// </summary>
-  [Lxvk]public SxTo gVuR([Fxfb]Predicate<TItem>predicate,[Lxvk]TValue implementation){if(implementation==null)return PxaH.Add<TItem,TValue>(decorator,(TItem key,TValue existing)=>{if(!predicate(key))return existing;return null;},true);else return PxaH.Add<TItem,TValue>(decorator,(TItem key)=>
+  [CanBeNull]public SxTo gVuR([Fxfb]Predicate<TItem>predicate,[CanBeNull]TValue implementation){if(implementation==null)return PxaH.Add<TItem,TValue>(decorator,(TItem key,TValue existing)=>{if(!predicate(key))return existing;return null;},true);else return PxaH.Add<TItem,TValue>(decorator,(TItem key)=>
       {if(!predicate(key))return null;return implementation;},
       true
     );
@@ -289,12 +289,12 @@ public GVuB([Lxvk]cxTC decorator,bool decorateNulls,bool nullIsFallback)
   /// <summary>
   /// Registers one fixed implementation for every item of TItem, with no per-item matching.
   /// </summary>
-  [Lxvk]public SxTo wVuG([Lxvk]TValue implementation){return PxaH.cxaT<TItem,TValue>(decorator,implementation);}
+  [CanBeNull]public SxTo wVuG([CanBeNull]TValue implementation){return PxaH.cxaT<TItem,TValue>(decorator,implementation);}
   /// <summary>
   /// The flag is copied into a local before the lambda is built, so later calls to vVu5 do not
   /// change registrations already made.
   /// </summary>
-  [Lxvk]public SxTo aVuK([Fxfb]Predicate<TItem>predicate,[Fxfb]Func<TItem,TValue>factory){bool fallback=nullIsFallback;return PxaH.Add<TItem,TValue>(decorator,(TItem key,TValue existing)=>
+  [CanBeNull]public SxTo aVuK([Fxfb]Predicate<TItem>predicate,[Fxfb]Func<TItem,TValue>factory){bool fallback=nullIsFallback;return PxaH.Add<TItem,TValue>(decorator,(TItem key,TValue existing)=>
       {if(predicate(key))
       { 
       TValue result=factory(key);
@@ -309,19 +309,19 @@ public GVuB([Lxvk]cxTC decorator,bool decorateNulls,bool nullIsFallback)
   /// Unlike aVuK, this reads decorateNulls when the call is made and passes it straight to PxaH.Add
   /// rather than always passing true.
   /// </summary>
-  [Lxvk]public SxTo JVuj([Fxfb]Predicate<TItem>predicate,[Fxfb]Func<TItem,TValue,TValue>factory){return PxaH.Add<TItem,TValue>(decorator,(TItem key,TValue existing)=>
+  [CanBeNull]public SxTo JVuj([Fxfb]Predicate<TItem>predicate,[Fxfb]Func<TItem,TValue,TValue>factory){return PxaH.Add<TItem,TValue>(decorator,(TItem key,TValue existing)=>
       {if(predicate(key))return factory(key,existing);return existing;},
       decorateNulls
     );
 }
-  [Lxvk]public SxTo OVu8([Fxfb]Func<TItem,TValue>factory)
+  [CanBeNull]public SxTo OVu8([Fxfb]Func<TItem,TValue>factory)
     {return PxaH.Add<TItem,TValue>(decorator,factory,nullIsFallback);}
-  [Lxvk]public SxTo FVua([Fxfb]Func<TItem,TValue,TValue>factory){return PxaH.Add<TItem,TValue>(decorator,factory,decorateNulls);}
+  [CanBeNull]public SxTo FVua([Fxfb]Func<TItem,TValue,TValue>factory){return PxaH.Add<TItem,TValue>(decorator,factory,decorateNulls);}
 /// <summary>
 /// With no predicate every item of TItem gets a null value. With a predicate only matching items
 /// get null and the rest keep their existing value.
 /// </summary>
-[Lxvk]public SxTo gVuf([Lxvk]Predicate<TItem>predicate=null)
+[CanBeNull]public SxTo gVuf([CanBeNull]Predicate<TItem>predicate=null)
     {if(predicate==null)return PxaH.cxaT<TItem,TValue>(decorator,null);
     return PxaH.Add<TItem,TValue>(decorator,(TItem key,TValue existing)=>{if(predicate(key))return null;return existing;},true);
     }
@@ -329,7 +329,7 @@ public GVuB([Lxvk]cxTC decorator,bool decorateNulls,bool nullIsFallback)
 /// Re-inserts a lookup that was registered earlier. Returns the same lookup on success, and null
 /// when there is no decorator, the lookup is null, or Y0yC rejects TItem.
 /// </summary>
-[Lxvk]public SxTo LVud([Lxvk]SxTo lookup){if(decorator!=null&&lookup!=null&&decorator.Y0yC(typeof(TItem)))
+[CanBeNull]public SxTo LVud([CanBeNull]SxTo lookup){if(decorator!=null&&lookup!=null&&decorator.Y0yC(typeof(TItem)))
 {
   decorator.a0yq(typeof(TItem),lookup);
   return lookup;

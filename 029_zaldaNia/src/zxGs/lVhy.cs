@@ -8,9 +8,9 @@ namespace zxGs
 		/// <summary>
 		/// The decorator may be null; the wrappers receive it unchanged.
 		/// </summary>
-		[Lxvk]
+		[CanBeNull]
 		private readonly cxTC decorator;
-		public lVhy([Lxvk] cxTC decorator)
+		public lVhy([CanBeNull] cxTC decorator)
 		{
 			this.decorator = decorator;
 		}

@@ -118,7 +118,7 @@ public class lxAF : UIElement, o39a
   /// <summary>
   /// Gets or sets the render transform of this element.
   /// </summary>
-  [Lxvk]
+  [CanBeNull]
   public Transform Transform
   {
     get
@@ -245,7 +245,7 @@ public class lxAF : UIElement, o39a
   /// <summary>
   /// Adds a visual to the children collection.
   /// </summary>
-  public void Add([Lxvk] Visual child)
+  public void Add([CanBeNull] Visual child)
   {
     pxT3.Add(child);
   }
@@ -253,7 +253,7 @@ public class lxAF : UIElement, o39a
   /// <summary>
   /// Removes a visual from the children collection.
   /// </summary>
-  public void Remove([Lxvk] Visual child)
+  public void Remove([CanBeNull] Visual child)
   {
     pxT3.Remove(child);
   }

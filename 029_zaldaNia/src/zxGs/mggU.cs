@@ -190,7 +190,7 @@ public class mggU:Nxna, MxnN,
     /// Returns null when the bounds are empty or when there is neither a background nor a
     /// foreground shape. The container then simply has no icon.
     /// </summary>
-    [Lxvk]
+    [CanBeNull]
     protected virtual Visual w01l([Fxfb]BxAn context,
        bool expanded, RectD bounds)
     {
@@ -398,9 +398,9 @@ public class mggU:Nxna, MxnN,
     /// Reuses the previous button when nothing structural changed. Only its position and brushes
     /// are refreshed.
     /// </summary>
-    [Lxvk]
+    [CanBeNull]
     protected virtual Visual Q01r(
-        [Fxfb]BxAn context, bool expanded, RectD bounds,[Lxvk]Visual oldVisual)
+        [Fxfb]BxAn context, bool expanded, RectD bounds,[CanBeNull]Visual oldVisual)
     {
         var button = oldVisual as Button;
         if (button != null)
@@ -1538,13 +1538,13 @@ public class mggU:Nxna, MxnN,
     protected virtual double s01q() { return sgSI.TabSlope; }
     protected virtual GroupNodeStyleTabPosition F01O() { return sgSI.TabPosition; }
     protected virtual GroupNodeStyleTabSizePolicy O017() { return sgSI.TabSizePolicy; }
-    [Lxvk] protected virtual Brush O01U() { return sgSI.TabBackgroundBrush; }
-    [Lxvk] protected virtual Brush U01N() { return sgSI.ContentAreaBrush; }
-    [Lxvk] protected virtual Brush k01I() { return sgSI.TabBrush; }
-    [Lxvk] protected virtual Pen GetPen() { return sgSI.Pen; }
+    [CanBeNull] protected virtual Brush O01U() { return sgSI.TabBackgroundBrush; }
+    [CanBeNull] protected virtual Brush U01N() { return sgSI.ContentAreaBrush; }
+    [CanBeNull] protected virtual Brush k01I() { return sgSI.TabBrush; }
+    [CanBeNull] protected virtual Pen GetPen() { return sgSI.Pen; }
     protected virtual bool T01i() { return sgSI.DrawShadow; }
-    [Lxvk] protected virtual Brush E016() { return sgSI.IconBackgroundBrush; }
-    [Lxvk] protected virtual Brush v01v() { return sgSI.IconForegroundBrush; }
+    [CanBeNull] protected virtual Brush E016() { return sgSI.IconBackgroundBrush; }
+    [CanBeNull] protected virtual Brush v01v() { return sgSI.IconForegroundBrush; }
     protected virtual GroupNodeStyleIconBackgroundShape l012() { return sgSI.IconBackgroundShape; }
     protected virtual GroupNodeStyleIconType U01H() { return sgSI.GroupIcon; }
     protected virtual GroupNodeStyleIconType E01J() { return sgSI.FolderIcon; }

@@ -12,7 +12,7 @@ namespace zxGs
     /// With no view transform and an up vector pointing straight up, the element is just positioned
     /// at the top-left corner and any non-identity transform is cleared.
     /// </summary>
-    internal static void O37C([Lxvk] BxAn context, [Fxfb] UIElement element, [Fxfb] qxot layout, bool autoFlip)
+    internal static void O37C([CanBeNull] BxAn context, [Fxfb] UIElement element, [Fxfb] qxot layout, bool autoFlip)
     {
       bool transformed = context != null && !ReferenceEquals(context.b052, R37D.Identity);
       if (!transformed && layout.UpY == -1.0)
@@ -63,7 +63,7 @@ namespace zxGs
       }
     }
 
-    internal static HxlH Q37q([Lxvk] BxAn context, [Fxfb] qxot layout, bool autoFlip)
+    internal static HxlH Q37q([CanBeNull] BxAn context, [Fxfb] qxot layout, bool autoFlip)
     {
       // The reading direction is the up vector rotated by 90 degrees and mapped through the view
       // transform when one is present.

@@ -65,7 +65,7 @@ namespace zxGs {
         ///  Returns the input gestures stored under stringKey + "Key" with the display strings stored under stringKey + "KeyDisplayString".
         /// </summary>
         /// <param name="stringKey">The input gesture stringKey</param>
-        [Lxvk]
+        [CanBeNull]
         internal static global::System.Windows.Input.InputGestureCollection GxTt(string stringKey) {
             return CreateGestures(stringKey + "Key", stringKey + "KeyDisplayString");
         }
@@ -75,7 +75,7 @@ namespace zxGs {
         ///  are looked up in the resources. For shortcuts with multiple gestures, 
         ///  the gestures and the display strings have to be separated by ';' in the resource file.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         private static global::System.Windows.Input.InputGestureCollection CreateGestures(string gestureKeys, string displayString) {
             if ((resourceManLocalized == null) && (resourceMan == null)) {
                 global::System.Windows.Input.InputGestureCollection returnValue = new global::System.Windows.Input.InputGestureCollection();

@@ -236,12 +236,12 @@ namespace zxGs
         }
 
         protected virtual void f09v(
-            [Lxvk]
+            [CanBeNull]
             VxaX lookup) {
             lookupImplementation = lookup;
         }
 
-        [Lxvk]
+        [CanBeNull]
         public virtual VxaX u092() {
             return lookupImplementation;
         }
@@ -756,7 +756,7 @@ namespace zxGs
         protected virtual void s09n(
             [Fxfb]
             INode node,
-            [Lxvk]
+            [CanBeNull]
             object oldTag) {
             var handler = nodeTagChangedHandler;
             if (handler != null) {
@@ -801,7 +801,7 @@ namespace zxGs
         protected virtual void R09h(
             [Fxfb]
             WxLX bend,
-            [Lxvk]
+            [CanBeNull]
             object oldTag) {
             var handler = bendTagChangedHandler;
             if (handler != null) {
@@ -866,7 +866,7 @@ namespace zxGs
         protected internal virtual void I0QW(
             [Fxfb]
             sxyv label,
-            [Lxvk]
+            [CanBeNull]
             object oldTag) {
             var delayedTagChangeHandler = labelTagChangedHandler;
             if (delayedTagChangeHandler != null) {
@@ -987,7 +987,7 @@ namespace zxGs
         protected virtual void d0Qx(
             [Fxfb]
             txO9 edge,
-            [Lxvk]
+            [CanBeNull]
             object oldTag) {
             var handler = edgeTagChangedHandler;
             if (handler != null) {
@@ -1046,7 +1046,7 @@ namespace zxGs
         protected virtual void h0Q0(
             [Fxfb]
             YxZ2 port,
-            [Lxvk]
+            [CanBeNull]
             object oldTag) {
             var handler = portTagChangedHandler;
             if (handler != null) {
@@ -1098,7 +1098,7 @@ namespace zxGs
             WxLX bend,
             txO9 edge,
             int index,
-            [Lxvk]
+            [CanBeNull]
             WxLX insertBefore,
             PointD location) {
 
@@ -2068,7 +2068,7 @@ namespace zxGs
         /// its owner is a node. If none qualifies, it stays null and ReroutePath may create a dummy
         /// node.
         /// </summary>
-        private YxZ2 RemoveEdgeAndReroute(txO9 edge, [Lxvk]
+        private YxZ2 RemoveEdgeAndReroute(txO9 edge, [CanBeNull]
             YxZ2 preferredPort) {
             YxZ2 sourcePort = edge.SourcePort;
             YxZ2 targetPort = edge.TargetPort;
@@ -2128,7 +2128,7 @@ namespace zxGs
         private void DiscardEdge(
             txO9 edge,
             YxZ2 keptPort,
-            [Lxvk]
+            [CanBeNull]
             YxZ2 preferredPort) {
             if (preferredPort != null && preferredPort.Owner == edge) {
                 return;
@@ -2154,7 +2154,7 @@ namespace zxGs
         /// own dependents are then handled by a recursive call. Returns the port that ended up
         /// holding the rerouted edges, or null if none was needed.
         /// </summary>
-        private YxZ2 ReroutePath(txO9 edge, YxZ2 keptPort, [Lxvk]
+        private YxZ2 ReroutePath(txO9 edge, YxZ2 keptPort, [CanBeNull]
             YxZ2 preferredPort) {
             List<txO9> list = new List<txO9>();
             list.Add(edge);
@@ -2878,7 +2878,7 @@ namespace zxGs
         protected virtual void e0Qz(
             [Fxfb]
             INode node,
-            [Lxvk]
+            [CanBeNull]
             INode oldParent,
             bool wasGroupNode) {
             Q3SW args = new Q3SW(node, oldParent, wasGroupNode);
@@ -2933,7 +2933,7 @@ namespace zxGs
             return lookupChain.Lookup(this, type);
         }
 
-        [Lxvk]
+        [CanBeNull]
         protected virtual object j0Cc(
             [Fxfb]
             Type type) {
@@ -2996,12 +2996,12 @@ namespace zxGs
         }
 
         protected virtual void G0Cw(
-            [Lxvk]
+            [CanBeNull]
             object newTag) {
         }
 
         protected virtual void a0Cx(
-            [Lxvk]
+            [CanBeNull]
             object oldTag) {
             var handler = graphTagChangedHandler;
             if (handler != null) {
@@ -3137,7 +3137,7 @@ namespace zxGs
         }
 
         public IListEnumerable<INode> j0jn(
-            [Lxvk]
+            [CanBeNull]
             INode node) {
             if (node != null && !Kxul.Ex40(node))
             {
@@ -3170,7 +3170,7 @@ namespace zxGs
         /// hierarchy, no real node is a group node.
         /// </summary>
         public bool z0jh(
-            [Lxvk]
+            [CanBeNull]
             INode node) {
             if (node != null) {
                 if (Kxul.Ex40(node)) {
@@ -3304,7 +3304,7 @@ namespace zxGs
         }
 
         [Fxfb]
-        protected virtual ExXi f0QQ([Fxfb]INode node, [Lxvk]INode parent, bool isGroupNode) {
+        protected virtual ExXi f0QQ([Fxfb]INode node, [CanBeNull]INode parent, bool isGroupNode) {
             return new CreateNodeUndoUnit(this, node, parent, isGroupNode);
         }
 
@@ -3371,7 +3371,7 @@ namespace zxGs
         }
 
         [Fxfb]
-        protected virtual ExXi q0QH([Fxfb]INode node, [Lxvk]INode oldParent, [Lxvk]INode newParent) {
+        protected virtual ExXi q0QH([Fxfb]INode node, [CanBeNull]INode oldParent, [CanBeNull]INode newParent) {
             return hierarchy.z3M5(node, oldParent, newParent);
         }
 
@@ -3400,32 +3400,32 @@ namespace zxGs
         }
 
         [Fxfb]
-        protected virtual ExXi r0QT([Fxfb]INode node, [Lxvk]object oldTag) {
+        protected virtual ExXi r0QT([Fxfb]INode node, [CanBeNull]object oldTag) {
             return new TagChangeUndoUnit(node, oldTag);
         }
 
         [Fxfb]
-        protected virtual ExXi e0Qp([Fxfb]WxLX bend, [Lxvk]object oldTag) {
+        protected virtual ExXi e0Qp([Fxfb]WxLX bend, [CanBeNull]object oldTag) {
             return new TagChangeUndoUnit(bend, oldTag);
         }
 
         [Fxfb]
-        protected virtual ExXi Y0QX([Fxfb]sxyv label, [Lxvk]object oldTag) {
+        protected virtual ExXi Y0QX([Fxfb]sxyv label, [CanBeNull]object oldTag) {
             return new TagChangeUndoUnit(label, oldTag);
         }
 
         [Fxfb]
-        protected virtual ExXi A0QD([Fxfb]txO9 edge, [Lxvk]object oldTag) {
+        protected virtual ExXi A0QD([Fxfb]txO9 edge, [CanBeNull]object oldTag) {
             return new TagChangeUndoUnit(edge, oldTag);
         }
 
         [Fxfb]
-        protected virtual ExXi X0Qm([Fxfb]YxZ2 port, [Lxvk]object oldTag) {
+        protected virtual ExXi X0Qm([Fxfb]YxZ2 port, [CanBeNull]object oldTag) {
             return new TagChangeUndoUnit(port, oldTag);
         }
 
         [Fxfb]
-        protected virtual ExXi g0Qs([Fxfb]Mxyi tagOwner, [Lxvk]object oldTag) {
+        protected virtual ExXi g0Qs([Fxfb]Mxyi tagOwner, [CanBeNull]object oldTag) {
             return new TagChangeUndoUnit(tagOwner, oldTag);
         }
 
@@ -3606,7 +3606,7 @@ namespace zxGs
                 nxtG graph,
                 [Fxfb]
                 INode node,
-                [Lxvk]
+                [CanBeNull]
                 INode parent,
                 bool isGroupNode)
                 : base(nxTn.d("CreateNode.UndoName"), nxTn.d("CreateNode.RedoName")) {
@@ -4073,7 +4073,7 @@ namespace zxGs
             [Fxfb]
             private readonly sxyv label;
 
-            [Lxvk]
+            [CanBeNull]
             private zxZu owner;
 
             [Fxfb]

@@ -85,7 +85,7 @@ public class oxFE:exsO{
 	/// </summary>
 	/// <value>The default value is <see langword="null"/>.</value>
 	[DefaultValue(null)]
-	[Lxvk]
+	[CanBeNull]
 	public object PxFg{get{
 		return tag;
 		}set{
@@ -114,7 +114,7 @@ public class oxFE:exsO{
 	/// <see cref="M:zxGs.oxFE.y04N(zxGs.ex9E,zaldaNia.Geometry.PointD)"/> method is called.
 	/// </summary>
 	/// <value>By default <see langword="null"/>.</value>
-	[Lxvk]
+	[CanBeNull]
 	[DefaultValue(null)]
 	public CxFo Model{get{
 		return model;
@@ -129,7 +129,7 @@ public class oxFE:exsO{
 	/// </summary>
 	/// <value>By default <see langword="null"/>.</value>
 	[DefaultValue(null)]
-	[Lxvk]
+	[CanBeNull]
 	public uxZs IxFb{get{
 		return style;
 		}set{
@@ -160,7 +160,7 @@ public class oxFE:exsO{
 	public virtual YxZ2 O042{
 		get{return boundPort;}
 		}
-	[Lxvk]
+	[CanBeNull]
 	private YxZ2 boundPort;
 
 	/// <summary>
@@ -207,7 +207,7 @@ else{
 	/// Binds this candidate to the given port.
 	/// </summary>
 	/// <param name="port">The port to bind or <see langword="null"/>.</param>
-	public virtual void M09j([Lxvk]YxZ2 port){
+	public virtual void M09j([CanBeNull]YxZ2 port){
 		boundPort=port;
 		}
 	/// <summary>
@@ -285,7 +285,7 @@ else{
 	/// <param name="tag">The tag value of the returned port.</param>
 	/// <returns>The newly created port for this candidate.</returns>
 	[Fxfb]
-	protected virtual YxZ2 ySNW([Fxfb]ex9E context,[Fxfb]ox6I graph,[Fxfb]fxZm locationParameter,[Fxfb]uxZs style,[Lxvk]object tag){
+	protected virtual YxZ2 ySNW([Fxfb]ex9E context,[Fxfb]ox6I graph,[Fxfb]fxZm locationParameter,[Fxfb]uxZs style,[CanBeNull]object tag){
 		return graph.r0of(Owner,locationParameter,style,tag);
 		}
 	}

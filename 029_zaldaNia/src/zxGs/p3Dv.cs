@@ -16,12 +16,12 @@ namespace zxGs
     /// <summary>
     /// A string key with an object value, typed as string and Object.
     /// </summary>
-    public p3Dv([Fxfb] string key, [Lxvk] object value)
+    public p3Dv([Fxfb] string key, [CanBeNull] object value)
         : this(key, typeof(string), value, typeof(Object))
     {
     }
 
-    public p3Dv([Fxfb] Object key, Type keyType, [Lxvk] Object value, Type valueType)
+    public p3Dv([Fxfb] Object key, Type keyType, [CanBeNull] Object value, Type valueType)
     {
       itemKey = key;
       this.keyType = keyType;

@@ -4,7 +4,7 @@ namespace zxGs
 {
     public static class r3Dk
     {
-        public static void R3DA<T>([Fxfb] this exai context, [Lxvk] T item)
+        public static void R3DA<T>([Fxfb] this exai context, [CanBeNull] T item)
         {
             // When another item is already marked shared, it is replaced in a child context using
             // the Auto sharing policy. Writing it as the same shared item would otherwise give a
@@ -21,7 +21,7 @@ namespace zxGs
             context.Y0LF(context, item);
         }
 
-        public static void A3DT([Fxfb] this exai context, [Lxvk] object item, [Fxfb] Type t)
+        public static void A3DT([Fxfb] this exai context, [CanBeNull] object item, [Fxfb] Type t)
         {
             // Dispatches on the runtime type t so R3DA is called with T bound to t rather than
             // object.
@@ -42,7 +42,7 @@ namespace zxGs
         /// Writes the replacement in a child context that records which original item it stands
         /// for, so references to the original resolve to it.
         /// </summary>
-        public static void a3Dp<T>([Fxfb] this exai context, [Lxvk] object originalItem, [Lxvk] T replacement)
+        public static void a3Dp<T>([Fxfb] this exai context, [CanBeNull] object originalItem, [CanBeNull] T replacement)
         {
             M3ui faked = new M3ui(context);
             faked.v0iU(kxfZ.qxf7, new kxfZ.pVEW(originalItem, replacement));

@@ -92,7 +92,7 @@ namespace zxGs
 			}
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		internal zaldaNia.Controls.CanvasControl Canvas
 		{
 			get
@@ -101,7 +101,7 @@ namespace zxGs
 			}
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		[Browsable(false)]
 		protected CVaG lSSf
@@ -888,7 +888,7 @@ namespace zxGs
 			}
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		public Cursor iSSH
 		{
 			get
@@ -907,7 +907,7 @@ namespace zxGs
 			}
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		public Cursor vSSk
 		{
 			get
@@ -926,7 +926,7 @@ namespace zxGs
 			}
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		public Cursor tSSp
 		{
 			get
@@ -943,7 +943,7 @@ namespace zxGs
 			}
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		public Cursor iSSm
 		{
 			get
@@ -960,7 +960,7 @@ namespace zxGs
 			}
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		public Cursor VSSF
 		{
 			get
@@ -977,7 +977,7 @@ namespace zxGs
 			}
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		public Cursor kSSt
 		{
 			get

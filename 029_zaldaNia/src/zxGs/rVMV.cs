@@ -15,7 +15,7 @@ namespace zxGs
 
         private EVep visualCallbacks;
 
-        public rVMV([Lxvk] CanvasControl canvasControl)
+        public rVMV([CanBeNull] CanvasControl canvasControl)
         {
             this.canvasControl = canvasControl;
         }

@@ -669,7 +669,7 @@ namespace zxGs {
 		/// <summary>
 		/// Gets the brush to use for rendering.
 		/// </summary>
-		[Lxvk]
+		[CanBeNull]
 		protected virtual System.Windows.Media.Brush m0Jh() {
 			return currentStyle.Brush;	
 		}
@@ -677,7 +677,7 @@ namespace zxGs {
 		/// <summary>
 		/// Gets the pen to be used for rendering the outline.
 		/// </summary>
-		[Lxvk]
+		[CanBeNull]
 		protected virtual System.Windows.Media.Pen GetPen() {
 			return currentStyle.Pen;
 		}

@@ -72,7 +72,7 @@ namespace zxGs
     /// <summary>
     /// The selection model to use for this visualization.
     /// </summary>
-    [Lxvk]
+    [CanBeNull]
     public VVGO<TItem> k3GD
     {
       get
@@ -196,7 +196,7 @@ namespace zxGs
       return PxaH.TxaJ<YxAj>(item);
     }
 
-    [Lxvk]
+    [CanBeNull]
     protected override uVeZ GetCanvasObjectGroup(TItem item)
     {
       CanvasControl canvasControl = Canvas;

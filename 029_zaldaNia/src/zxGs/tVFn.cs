@@ -81,7 +81,7 @@ namespace zxGs
 		}
 
 		[Fxfb]
-		public static V3BR<TKey, TValue> EVFt<TKey, TValue>([Fxfb] this b3S5 registry, [Fxfb] object tag, [Lxvk] TValue constant)
+		public static V3BR<TKey, TValue> EVFt<TKey, TValue>([Fxfb] this b3S5 registry, [Fxfb] object tag, [CanBeNull] TValue constant)
 		{
 			V3BR<TKey, TValue> mapper = kVWa.lVWd<TKey, TValue>(constant);
 			registry.P0qw<TKey, TValue>(tag, mapper);
@@ -93,7 +93,7 @@ namespace zxGs
 		/// the tag's registered key and value types. Returns null when the tag is unknown or the
 		/// adapter cannot be built.
 		/// </summary>
-		[Lxvk]
+		[CanBeNull]
 		public static V3BR<object, object> cVFu([Fxfb] this b3S5 registry, [Fxfb] object tag)
 		{
 			V3BR<object, object> mapper = registry.e0qc<object, object>(tag);

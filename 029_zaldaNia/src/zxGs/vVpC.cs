@@ -25,7 +25,7 @@ namespace zxGs
         /// <summary>
         /// Gets or sets the style for source ports of folding edges.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         public uxZs SourcePortStyle { get; set; }
 
         /// <summary>
@@ -36,7 +36,7 @@ namespace zxGs
         /// <summary>
         /// Gets or sets the style for target ports of folding edges.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         public uxZs TargetPortStyle { get; set; }
 
         /// <summary>
@@ -47,7 +47,7 @@ namespace zxGs
         /// <summary>
         /// Gets or sets the location parameter for source ports of folding edges.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         public fxZm SourcePortLocationParameter { get; set; }
 
         /// <summary>
@@ -58,7 +58,7 @@ namespace zxGs
         /// <summary>
         /// Gets or sets the location parameter for target ports of folding edges.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         public fxZm TargetPortLocationParameter { get; set; }
 
         /// <summary>
@@ -69,13 +69,13 @@ namespace zxGs
         /// <summary>
         /// Gets or sets the style for labels that belong to edges.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         public WxZ6 EdgeLabelStyle { get; set; }
 
         /// <summary>
         /// Gets or sets the style for labels that belong to ports.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         public WxZ6 PortLabelStyle { get; set; }
 
         /// <summary>
@@ -86,13 +86,13 @@ namespace zxGs
         /// <summary>
         /// Gets or sets the layout parameter for labels that belong to edges.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         public Tx8L EdgeLabelLayoutParameter { get; set; }
 
         /// <summary>
         /// Gets or sets the layout parameter for labels that belong to ports.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         public Tx8L PortLabelLayoutParameter { get; set; }
 
         /// <summary>
@@ -103,7 +103,7 @@ namespace zxGs
         /// <summary>
         /// Gets or sets the style for folding edges.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         public ExDs EdgeStyle { get; set; }
 
         /// <summary>
@@ -232,7 +232,7 @@ namespace zxGs
         /// Computes the edge style for the folding edge.
         /// </summary>
         /// <returns><see cref="EdgeStyle" />, cloned if <see cref="CloneEdgeStyle" /> is set, or <see langword="null" />.</returns>
-        [Lxvk]
+        [CanBeNull]
         protected virtual ExDs PropagateEdgeStyle([Fxfb] o3Ps foldingView, [Fxfb] txO9 foldingEdge, [Fxfb] IList<txO9> masterEdges)
         {
             if (EdgeStyle != null)
@@ -305,7 +305,7 @@ namespace zxGs
         /// Computes the source port style for the folding edge.
         /// </summary>
         /// <returns>The port style or <see langword="null" />.</returns>
-        [Lxvk]
+        [CanBeNull]
         protected virtual uxZs PropagateSourcePortStyle([Fxfb] o3Ps foldingView, [Fxfb] txO9 localEdge, [Fxfb] IList<txO9> masterEdges)
         {
             if (SourcePortStyle != null)
@@ -319,7 +319,7 @@ namespace zxGs
         /// Computes the target port style for the folding edge.
         /// </summary>
         /// <returns>The port style or <see langword="null" />.</returns>
-        [Lxvk]
+        [CanBeNull]
         protected virtual uxZs PropagateTargetPortStyle([Fxfb] o3Ps foldingView, [Fxfb] txO9 localEdge, [Fxfb] IList<txO9> masterEdges)
         {
             if (TargetPortStyle != null)
@@ -333,7 +333,7 @@ namespace zxGs
         /// Computes the source port location parameter for the folding edge.
         /// </summary>
         /// <returns>The location parameter or <see langword="null" />.</returns>
-        [Lxvk]
+        [CanBeNull]
         protected virtual fxZm PropagateSourcePortLocationParameter([Fxfb] o3Ps foldingView, [Fxfb] txO9 localEdge, [Fxfb] IList<txO9> masterEdges)
         {
             if (SourcePortLocationParameter != null)
@@ -347,7 +347,7 @@ namespace zxGs
         /// Computes the target port location parameter for the folding edge.
         /// </summary>
         /// <returns>The location parameter or <see langword="null" />.</returns>
-        [Lxvk]
+        [CanBeNull]
         protected virtual fxZm PropagateTargetPortLocationParameter([Fxfb] o3Ps foldingView, [Fxfb] txO9 localEdge, [Fxfb] IList<txO9> masterEdges)
         {
             if (TargetPortLocationParameter != null)
@@ -428,8 +428,8 @@ namespace zxGs
         /// <param name="localLabel">The label.</param>
         /// <param name="masterLabel">The master label.</param>
         /// <returns>The style or <see langword="null" />.</returns>
-        [Lxvk]
-        protected virtual WxZ6 PropagateLabelStyleForEdge([Fxfb] o3Ps foldingView, [Lxvk] sxyv localLabel, [Fxfb] sxyv masterLabel)
+        [CanBeNull]
+        protected virtual WxZ6 PropagateLabelStyleForEdge([Fxfb] o3Ps foldingView, [CanBeNull] sxyv localLabel, [Fxfb] sxyv masterLabel)
         {
             // An owner that is an edge uses the edge label style. Any other owner, such as a port,
             // uses the port label style.
@@ -450,8 +450,8 @@ namespace zxGs
         /// <param name="localLabel">The label.</param>
         /// <param name="masterLabel">The master label.</param>
         /// <returns>The layout parameter or <see langword="null" />.</returns>
-        [Lxvk]
-        protected virtual Tx8L PropagateLabelLayoutParameter([Fxfb] o3Ps foldingView, [Lxvk] sxyv localLabel, [Fxfb] sxyv masterLabel)
+        [CanBeNull]
+        protected virtual Tx8L PropagateLabelLayoutParameter([Fxfb] o3Ps foldingView, [CanBeNull] sxyv localLabel, [Fxfb] sxyv masterLabel)
         {
             // The layout parameter is chosen by owner in the same way as the style: edge owners
             // get EdgeLabelLayoutParameter and all others get PortLabelLayoutParameter.

@@ -12,12 +12,12 @@ namespace zxGs
         /// <summary>
         /// Unbounded overload; the other overload limits the line to from..to.
         /// </summary>
-        public wV7B([Fxfb] jxy3 point, eVO7 orientation, fV7G snapType, [Fxfb] ResourceKey resourceKey, PointD coordinates, [Lxvk] object tag, double weight) : base(orientation, snapType, resourceKey, coordinates, tag, weight)
+        public wV7B([Fxfb] jxy3 point, eVO7 orientation, fV7G snapType, [Fxfb] ResourceKey resourceKey, PointD coordinates, [CanBeNull] object tag, double weight) : base(orientation, snapType, resourceKey, coordinates, tag, weight)
         {
             this.point = point;
         }
 
-        public wV7B([Fxfb] jxy3 point, eVO7 orientation, fV7G snapType, [Fxfb] ResourceKey resourceKey, PointD coordinates, double from, double to, [Lxvk] object tag, double weight) : base(orientation, snapType, resourceKey, coordinates, from, to, tag, weight)
+        public wV7B([Fxfb] jxy3 point, eVO7 orientation, fV7G snapType, [Fxfb] ResourceKey resourceKey, PointD coordinates, double from, double to, [CanBeNull] object tag, double weight) : base(orientation, snapType, resourceKey, coordinates, from, to, tag, weight)
         {
             this.point = point;
         }

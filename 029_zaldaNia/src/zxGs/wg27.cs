@@ -11,29 +11,29 @@ namespace zxGs
         /// <summary>
         /// Gets or sets the style used for displaying nodes.
         /// </summary>
-        [zxGs.Lxvk]
+        [zxGs.CanBeNull]
         public Fxkm? NodeStyle { get; set; }
 
         /// <summary>
         /// Gets or sets the style used for displaying edges.
         /// </summary>
-        [zxGs.Lxvk]
+        [zxGs.CanBeNull]
         public ExDs? EdgeStyle { get; set; }
 
         /// <summary>
         /// Gets or sets the style used for displaying labels.
         /// </summary>
-        [zxGs.Lxvk]
+        [zxGs.CanBeNull]
         public WxZ6? rg22 { get; set; }
 
         /// <summary>
         /// Gets or sets the style used for displaying ports.
         /// </summary>
-        [zxGs.Lxvk]
+        [zxGs.CanBeNull]
         public uxZs? PortStyle { get; set; }
 
         /// <inheritdoc/>
-        [zxGs.Lxvk]
+        [zxGs.CanBeNull]
         protected override WVBZ? GetInstaller(GxZi a) =>
             a is zaldaNia.Graph.INode && NodeStyle != null ? new FVBL(new SVKj(NodeStyle)) :
             a is txO9 && EdgeStyle != null ? new FVBL(new fVK0(EdgeStyle, false)) :

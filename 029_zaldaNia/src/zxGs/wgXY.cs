@@ -93,11 +93,11 @@ namespace zxGs {
 			get { return _canvas; }
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		internal CanvasControl Canvas { get { return _canvas.Q0Zo; } }
 
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		[Browsable(false), Lxvk]
+		[Browsable(false), CanBeNull]
 		protected CVaG bgDZ { get { return _helper.z(); } }
 
 		/// <summary>
@@ -276,7 +276,7 @@ namespace zxGs {
 		/// <summary>
 		/// Gets or sets the hover cursor.
 		/// </summary>
-		[Lxvk]
+		[CanBeNull]
 		public Cursor agDU {
 			get { return _hoverCursor; }
 			set {

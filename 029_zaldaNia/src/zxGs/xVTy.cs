@@ -31,7 +31,7 @@ namespace zxGs
     [Fxfb]
     public Predicate<txO9> PVp0 => this.edgePredicate;
 
-    public xVTy([Fxfb] ox6I graph, [Fxfb] Predicate<zaldaNia.Graph.INode> nodePredicate, [Lxvk] Predicate<txO9> edgePredicate = null)
+    public xVTy([Fxfb] ox6I graph, [Fxfb] Predicate<zaldaNia.Graph.INode> nodePredicate, [CanBeNull] Predicate<txO9> edgePredicate = null)
       : base(graph)
     {
       if (graph == null)

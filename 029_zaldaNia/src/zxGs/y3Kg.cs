@@ -86,7 +86,7 @@ namespace zxGs
     /// Creates a new <see cref="y3Kg"/> instance for the given node.
     /// If no handler is provided, the node's own handler is looked up and wrapped.
     /// </summary>
-    public y3Kg([Fxfb]INode node, [Lxvk]Fx5n wrappedHandler = null)
+    public y3Kg([Fxfb]INode node, [CanBeNull]Fx5n wrappedHandler = null)
     {
       // With no handler given, the node's own Fx5n is looked up; if none is found, later calls
       // through wrappedHandler throw.
@@ -218,7 +218,7 @@ namespace zxGs
     /// <param name="parent">
     /// the node's new parent, may be <see langword="null"/> if the node should be removed from its group
     /// </param>
-    protected internal virtual void i0O3([Fxfb]ex9E context, [Fxfb]INode node, [Lxvk]INode parent)
+    protected internal virtual void i0O3([Fxfb]ex9E context, [Fxfb]INode node, [CanBeNull]INode parent)
     {
       if (undoSupport != null)
       {

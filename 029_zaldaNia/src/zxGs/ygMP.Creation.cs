@@ -50,7 +50,7 @@ namespace zxGs
         /// </summary>
         /// <param name="oldCandidate">The candidate that has been set before.</param>
         /// <param name="newCandidate">The new candidate.</param>
-        protected virtual void u01u([Lxvk] exsO oldCandidate, [Lxvk] exsO newCandidate)
+        protected virtual void u01u([CanBeNull] exsO oldCandidate, [CanBeNull] exsO newCandidate)
         {
             if (!FgRp)
             {
@@ -185,7 +185,7 @@ namespace zxGs
         /// Thrown when the mode has not been installed yet or is disabled, or the mutex cannot be obtained.
         /// </exception>
         [Fxfb]
-        public virtual Task<txO9> N0kP([Fxfb] exsO sourcePortCandidate, [Lxvk] jxy3 initialTargetLocation = null)
+        public virtual Task<txO9> N0kP([Fxfb] exsO sourcePortCandidate, [CanBeNull] jxy3 initialTargetLocation = null)
         {
             if (sourcePortCandidate == null)
             {
@@ -338,13 +338,13 @@ namespace zxGs
             return GgMq(hitCandidate, loc).sxyG(loc) < XgGo + model.R0Zr;
         }
 
-        [Lxvk]
+        [CanBeNull]
         protected virtual Lx9w GetSource(PointD location)
         {
             return X0ke(location);
         }
 
-        [Lxvk]
+        [CanBeNull]
         protected virtual Jxml P0kE(PointD location)
         {
             Lx9w source = GetSource(location);
@@ -366,7 +366,7 @@ namespace zxGs
         /// <returns>
         /// The created edge, or <see langword="null"/> if an edge has not been created.
         /// </returns>
-        [Lxvk]
+        [CanBeNull]
         protected virtual txO9 lSog()
         {
             ox6I graph = Graph;
@@ -476,8 +476,8 @@ namespace zxGs
         /// <returns>
         /// The created edge, or <see langword="null"/> if an edge has not been created.
         /// </returns>
-        [Lxvk]
-        protected virtual txO9 lSog([Fxfb] ox6I graph, [Fxfb] exsO sourcePortCandidate, [Lxvk] exsO targetPortCandidate)
+        [CanBeNull]
+        protected virtual txO9 lSog([Fxfb] ox6I graph, [Fxfb] exsO sourcePortCandidate, [CanBeNull] exsO targetPortCandidate)
         {
             EventHandler<vxXj<YxZ2>> handler = ugBZ;
             // ugBZ is subscribed only while fgRQ runs, so port events from this creation alone are
@@ -600,7 +600,7 @@ namespace zxGs
         /// </summary>
         /// <param name="location">The location.</param>
         /// <returns>The candidates at the given location.</returns>
-        [Lxvk]
+        [CanBeNull]
         protected virtual IEnumerable<exsO> I048(PointD location)
         {
             Jxml provider = P0kE(location);
@@ -663,7 +663,7 @@ namespace zxGs
         /// <returns>
         /// <c>null</c> if nothing has been found at the given location.
         /// </returns>
-        [Lxvk]
+        [CanBeNull]
         protected virtual exsO j0kc(PointD location)
         {
             IEnumerable<exsO> candidates = I048(location);
@@ -683,7 +683,7 @@ namespace zxGs
         /// <returns>
         /// <c>null</c> if nothing has been found at the given location.
         /// </returns>
-        [Lxvk]
+        [CanBeNull]
         protected virtual exsO j0kc([Fxfb] IEnumerable<exsO> candidates, PointD location, bool resolveAtLocation)
         {
             if (Graph == null)
@@ -866,7 +866,7 @@ namespace zxGs
             return BgRh.r0of(FgGW, FreeNodePortLocationModel.NodeCenterAnchored, VoidPortStyle.Instance, null);
         }
 
-        [Lxvk]
+        [CanBeNull]
         protected virtual Lx9w jSoO(PointD location)
         {
             return X0ke(location);
@@ -875,7 +875,7 @@ namespace zxGs
         /// <summary>
         /// Retrieves the provider of target candidates for the given source candidate.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         protected virtual Jxml L0kS([Fxfb] exsO sourcePortCandidate, PointD location)
         {
             // With hgKi set, only the item under the pointer supplies targets. An empty provider
@@ -901,7 +901,7 @@ namespace zxGs
         }
 
         [Fxfb]
-        private Jxml UgMQ(PointD location, [Lxvk] exsO sourcePortCandidate)
+        private Jxml UgMQ(PointD location, [CanBeNull] exsO sourcePortCandidate)
         {
             List<Jxml> providers = new List<Jxml>();
             foreach (Lx9w node in X01t())
@@ -925,7 +925,7 @@ namespace zxGs
         /// <param name="candidates">The candidates.</param>
         /// <param name="location">The point.</param>
         /// <returns>The closest target candidate for the given point.</returns>
-        [Lxvk]
+        [CanBeNull]
         protected virtual exsO j0k0([Fxfb] IEnumerable<exsO> candidates, PointD location)
         {
             if (igMl())
@@ -1024,7 +1024,7 @@ namespace zxGs
         /// The candidate that is closest to the given location or
         /// <c>null</c> if an appropriate candidate has not been found.
         /// </returns>
-        [Lxvk]
+        [CanBeNull]
         protected virtual exsO GetClosestSourceCandidate([Fxfb] IEnumerable<exsO> candidates, PointD location)
         {
             return t0HB(candidates, location);
@@ -1039,7 +1039,7 @@ namespace zxGs
         /// The candidate that is closest to the given location or
         /// <c>null</c> if an appropriate candidate has not been found.
         /// </returns>
-        [Lxvk]
+        [CanBeNull]
         protected virtual exsO t0HB([Fxfb] IEnumerable<exsO> candidates, PointD location)
         {
             return pgMO(candidates, location, double.MaxValue, QgM9(), f.tz.b, true);
@@ -1058,8 +1058,8 @@ namespace zxGs
         /// The candidate that is closest to the given location or
         /// <c>null</c> if an appropriate candidate has not been found.
         /// </returns>
-        [Lxvk]
-        private exsO pgMO([Fxfb] IEnumerable<exsO> candidates, PointD probe, double maximumDistance, [Fxfb] ex9E model, [Lxvk] Predicate<exsO> candidateCriterion, bool resolveDynamic)
+        [CanBeNull]
+        private exsO pgMO([Fxfb] IEnumerable<exsO> candidates, PointD probe, double maximumDistance, [Fxfb] ex9E model, [CanBeNull] Predicate<exsO> candidateCriterion, bool resolveDynamic)
         {
             exsO result = null;
             // Seeding with the maximum plus epsilon lets a candidate at exactly maximumDistance

@@ -6,13 +6,13 @@ namespace zxGs
 	/// </summary>
 	public partial class ygMP : qx6N
 	{
-		[Lxvk()]
-		protected virtual Jxml L0kS([Lxvk()] exsO sourcePortCandidate, [Fxfb()] Lx9w targetOwner, zaldaNia.Geometry.PointD location)
+		[CanBeNull()]
+		protected virtual Jxml L0kS([CanBeNull()] exsO sourcePortCandidate, [Fxfb()] Lx9w targetOwner, zaldaNia.Geometry.PointD location)
 		{
 			return PxaH.TxaJ<Jxml>(targetOwner);
 		}
 
-		[Lxvk()]
+		[CanBeNull()]
 		protected virtual Jxml P0kE([Fxfb()] Lx9w sourceOwner)
 		{
 			return PxaH.TxaJ<Jxml>(sourceOwner);
@@ -21,7 +21,7 @@ namespace zxGs
 		/// <summary>
 		/// Finds the item at the given location that could own a port.
 		/// </summary>
-		[Lxvk()]
+		[CanBeNull()]
 		protected virtual Lx9w X0ke(zaldaNia.Geometry.PointD location)
 		{
 			// Without a context no hit test is possible, so no owner is reported.
@@ -264,7 +264,7 @@ namespace zxGs
 			return xxDX<exsO>.YxDD;
 		}
 		
-		protected virtual void l0kB([Lxvk()] exsO sourcePortCandidate)
+		protected virtual void l0kB([CanBeNull()] exsO sourcePortCandidate)
 		{
 			YxZ2 oldPort = (Og8c ? hgRn.TargetPort : hgRn.SourcePort);
 			YxZ2 oldFreePort = sgK4;
@@ -311,7 +311,7 @@ namespace zxGs
 			}
 		}
 		
-		protected virtual void o0kb([Lxvk()] exsO targetPortCandidate)
+		protected virtual void o0kb([CanBeNull()] exsO targetPortCandidate)
 		{
 			// When dgGV is off, candidates owned by the same item as the source are rejected.
 			// Such a candidate is treated as no candidate.

@@ -186,7 +186,7 @@ namespace zxGs
 
         [Browsable(false)]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        [Lxvk]
+        [CanBeNull]
         protected CVaG Controller {
             get { return concurrencySupport.z(); }
         }
@@ -215,7 +215,7 @@ namespace zxGs
 
         protected virtual void OnCanceled() {}
 
-        [Lxvk]
+        [CanBeNull]
         public Cursor ValidBeginCursor {
             get { return validBeginCursor; }
             set {
@@ -229,7 +229,7 @@ namespace zxGs
             }
         }
 
-        [Lxvk]
+        [CanBeNull]
         public Cursor PrepareCursor {
             get { return prepareCursor; }
             set {
@@ -241,7 +241,7 @@ namespace zxGs
             }
         }
 
-        [Lxvk]
+        [CanBeNull]
         public Cursor DraggingCursor {
             get { return draggingCursor; }
             set {
@@ -255,7 +255,7 @@ namespace zxGs
             }
         }
 
-        [Lxvk]
+        [CanBeNull]
         public Cursor InvalidEndCursor {
             get { return invalidEndCursor; }
             set {
@@ -267,7 +267,7 @@ namespace zxGs
             }
         }
 
-        [Lxvk]
+        [CanBeNull]
         public Cursor ValidEndCursor {
             get { return validEndCursor; }
             set {
@@ -472,13 +472,13 @@ namespace zxGs
             }
         }
 
-        [Lxvk]
+        [CanBeNull]
         public NxC9 SnapContext {
             get { return snapContext; }
             set { snapContext = value; }
         }
 
-        [Lxvk]
+        [CanBeNull]
         private NxC9 GetSnapContext() {
             // An explicit SnapContext takes precedence over one looked up from the input mode
             // context.
@@ -794,7 +794,7 @@ namespace zxGs
             set { allowBegin = value; }
         }
 
-        [Lxvk]
+        [CanBeNull]
         public exsO SourcePortCandidate {
             get { return sourcePortCandidate; }
             set {
@@ -808,7 +808,7 @@ namespace zxGs
             }
         }
 
-        [Lxvk]
+        [CanBeNull]
         public exsO TargetPortCandidate {
             get { return targetPortCandidate; }
             set {

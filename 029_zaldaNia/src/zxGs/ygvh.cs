@@ -21,7 +21,7 @@ namespace zxGs
         /// <summary>
         /// Gets or sets the canvas this item manager decorates.
         /// </summary>
-        [zxGs.Lxvk]
+        [zxGs.CanBeNull]
         public zaldaNia.Controls.CanvasControl? Canvas { get; protected set; }
 
         /// <summary>
@@ -79,7 +79,7 @@ namespace zxGs
         /// The canvas object representing the installed decoration.
         /// </returns>
         /// <seealso cref="zxGs.ygvh{TItem}.v0AT(TItem)"/>
-        [zxGs.Lxvk]
+        [zxGs.CanBeNull]
         protected virtual DV0m? J01f([zxGs.Fxfb] TItem item)
         {
             // An item that is already stored is returned as it is, even when its value is null,
@@ -139,7 +139,7 @@ namespace zxGs
         /// <seealso cref="zxGs.ygvh{TItem}.J01f(TItem)"/>
         /// <seealso cref="zxGs.ygvh{TItem}.GetCanvasObjectGroup(TItem)"/>
         /// <seealso cref="zxGs.ygvh{TItem}.GetInstaller(TItem)"/>
-        [zxGs.Lxvk]
+        [zxGs.CanBeNull]
         protected virtual DV0m? v0AT([zxGs.Fxfb] TItem item)
         {
             WVBZ? iNstaller = GetInstaller(item);
@@ -176,13 +176,13 @@ namespace zxGs
         /// Gets the installer to create the canvas object for an item.
         /// </summary>
         /// <seealso cref="zxGs.ygvh{TItem}.v0AT(TItem)"/>
-        [zxGs.Lxvk]
+        [zxGs.CanBeNull]
         protected abstract WVBZ? GetInstaller([zxGs.Fxfb] TItem item);
 
         /// <summary>
         /// Gets a canvas object group used for decorating an item.
         /// </summary>
-        [zxGs.Lxvk]
+        [zxGs.CanBeNull]
         protected abstract uVeZ? GetCanvasObjectGroup([zxGs.Fxfb] TItem item);
 
         #region Implementation

@@ -179,7 +179,7 @@ namespace zxGs
         {
             private readonly ex9E innerContext;
             private readonly fxOv editingContext;
-            [Lxvk]
+            [CanBeNull]
             private readonly Tx9x adjacencySupport;
             private readonly WxLX movedBend;
             internal Uxq4 moveMask;
@@ -194,7 +194,7 @@ namespace zxGs
             /// Only the first or last bend, or the third bend from either end, can reach an end node;
             /// those ends are locked to Dependent so orthogonal editing leaves them to this class.
             /// </summary>
-            private fxvu([Fxfb] ex9E context, [Fxfb] fxOv editingContext, [Lxvk] Tx9x adjacencySupport, [Fxfb] WxLX bend)
+            private fxvu([Fxfb] ex9E context, [Fxfb] fxOv editingContext, [CanBeNull] Tx9x adjacencySupport, [Fxfb] WxLX bend)
             {
                 this.moveMask = Uxq4.Floating;
                 editingContext.ux79(this.OnEditStarted);
@@ -377,7 +377,7 @@ namespace zxGs
                 }
             }
 
-            internal static fxvu TryCreate([Fxfb] ex9E context, [Lxvk] Tx9x adjacencySupport, [Fxfb] WxLX bend)
+            internal static fxvu TryCreate([Fxfb] ex9E context, [CanBeNull] Tx9x adjacencySupport, [Fxfb] WxLX bend)
             {
                 fxOv editingContext = PxaH.TxaJ<fxOv>(context);
                 if (editingContext != null)
@@ -393,8 +393,8 @@ namespace zxGs
                 return null;
             }
 
-            [Lxvk]
-            private SharedSegment CreateSharedSegment([Fxfb] ex9E context, [Fxfb] fxOv editingContext, [Fxfb] WxLX bend, [Lxvk] Tx9x adjacencySupport)
+            [CanBeNull]
+            private SharedSegment CreateSharedSegment([Fxfb] ex9E context, [Fxfb] fxOv editingContext, [Fxfb] WxLX bend, [CanBeNull] Tx9x adjacencySupport)
             {
                 // Segment index is one past the lower bend index; for bends 3 and 4 it is segment
                 // 4.

@@ -471,7 +471,7 @@ namespace zxGs
 
         private readonly bool flag;
 
-        [Lxvk]
+        [CanBeNull]
         public zaldaNia.Graph.INode Parent
         {
             get
@@ -480,7 +480,7 @@ namespace zxGs
             }
         }
 
-        public Q3SW([Fxfb] zaldaNia.Graph.INode item, [Lxvk] zaldaNia.Graph.INode oldParent, bool flag) : base(item)
+        public Q3SW([Fxfb] zaldaNia.Graph.INode item, [CanBeNull] zaldaNia.Graph.INode oldParent, bool flag) : base(item)
         {
             this.oldParent = oldParent;
             this.flag = flag;
@@ -543,7 +543,7 @@ namespace zxGs
             }
         }
 
-        public c3SV([Fxfb] txO9 edge, [Lxvk] YxZ2 source = null, [Lxvk] YxZ2 target = null, [Lxvk] Lx9w sourceOwner = null, [Lxvk] Lx9w targetOwner = null) : base(edge)
+        public c3SV([Fxfb] txO9 edge, [CanBeNull] YxZ2 source = null, [CanBeNull] YxZ2 target = null, [CanBeNull] Lx9w sourceOwner = null, [CanBeNull] Lx9w targetOwner = null) : base(edge)
         {
             this.source = (source ?? edge.SourcePort);
             this.target = (target ?? edge.TargetPort);
@@ -720,7 +720,7 @@ namespace zxGs
 
         private N3SU.ViewNode viewNode;
 
-        [Lxvk]
+        [CanBeNull]
         internal zaldaNia.Graph.INode Y3SD
         {
             get
@@ -729,7 +729,7 @@ namespace zxGs
             }
         }
 
-        [Lxvk]
+        [CanBeNull]
         public object Tag
         {
             get
@@ -1140,7 +1140,7 @@ namespace zxGs
         }
 
         [Fxfb]
-        public abstract jxy2 AddLabel([Fxfb] string text, [Fxfb] Tx8L layoutParameter, [Fxfb] WxZ6 style, zaldaNia.Geometry.SizeD preferredSize, [Lxvk] object tag);
+        public abstract jxy2 AddLabel([Fxfb] string text, [Fxfb] Tx8L layoutParameter, [Fxfb] WxZ6 style, zaldaNia.Geometry.SizeD preferredSize, [CanBeNull] object tag);
 
         public abstract void Remove([Fxfb] jxy2 label);
 

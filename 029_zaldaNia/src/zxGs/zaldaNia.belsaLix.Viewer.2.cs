@@ -124,10 +124,10 @@ namespace zxGs {
     /// <returns>An animation that transforms the layout to the targeted diagram layout.</returns>
     [Fxfb]
     public static jVVj CreateGraphAnimation([Fxfb] ox6I graph,
-                            [Lxvk] V3BR<zaldaNia.Graph.INode, GxoV> targetNodeLayouts,
-                            [Lxvk] V3BR<txO9, jxy3[]> targetBendLocations,
-                            [Lxvk] V3BR<YxZ2, fxZm> targetPortLocations,
-                            [Lxvk] V3BR<sxyv, Tx8L> targetLayoutParameters,
+                            [CanBeNull] V3BR<zaldaNia.Graph.INode, GxoV> targetNodeLayouts,
+                            [CanBeNull] V3BR<txO9, jxy3[]> targetBendLocations,
+                            [CanBeNull] V3BR<YxZ2, fxZm> targetPortLocations,
+                            [CanBeNull] V3BR<sxyv, Tx8L> targetLayoutParameters,
                             System.TimeSpan duration) {
       return new VVVd(graph,
                       targetNodeLayouts,

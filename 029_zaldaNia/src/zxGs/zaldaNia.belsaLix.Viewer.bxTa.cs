@@ -50,7 +50,7 @@ namespace zxGs
     /// atSource tells which end of the path is cropped; arrow carries a different attribute from
     /// the other parameters.
     /// </summary>
-    [Fxfb] dxfu CropPath([Fxfb] txO9 edge, bool atSource, [Lxvk] Wx5L arrow, [Fxfb] dxfu path);
+    [Fxfb] dxfu CropPath([Fxfb] txO9 edge, bool atSource, [CanBeNull] Wx5L arrow, [Fxfb] dxfu path);
   }
 
   public interface ILookupDecorator
@@ -129,9 +129,9 @@ namespace zxGs
 
   public interface IWriteContext:VxaX
   {
-    void Serialize<T>([Fxfb] IWriteContext context,[Lxvk] T item);
-    [Lxvk] T GetSerializationProperty<T>([Fxfb] SxfK<T> key);
-    [Lxvk] T GetCurrent<T>();
+    void Serialize<T>([Fxfb] IWriteContext context,[CanBeNull] T item);
+    [CanBeNull] T GetSerializationProperty<T>([Fxfb] SxfK<T> key);
+    [CanBeNull] T GetCurrent<T>();
   }
 
    public interface IPortCandidate
@@ -217,8 +217,8 @@ namespace zxGs
   {
     bool IsReparentGesture([Fxfb] ex9E context, [Fxfb] zaldaNia.Graph.INode node);
     bool ShouldReparent([Fxfb] ex9E context, [Fxfb] zaldaNia.Graph.INode node);
-    bool IsValidParent([Fxfb] ex9E context, [Fxfb] zaldaNia.Graph.INode node, [Lxvk] zaldaNia.Graph.INode newParent);
-    void Reparent([Fxfb] ex9E context, [Fxfb] zaldaNia.Graph.INode node, [Lxvk] zaldaNia.Graph.INode newParent);
+    bool IsValidParent([Fxfb] ex9E context, [Fxfb] zaldaNia.Graph.INode node, [CanBeNull] zaldaNia.Graph.INode newParent);
+    void Reparent([Fxfb] ex9E context, [Fxfb] zaldaNia.Graph.INode node, [CanBeNull] zaldaNia.Graph.INode newParent);
   }
 
   /// <summary>
@@ -248,9 +248,9 @@ namespace zxGs
 
   public interface IFoldingEdgeProvider
   {
-    [Fxfb] txO9 FindEdge([Lxvk] YxZ2 sourcePort,[Lxvk] YxZ2 targetPort);
+    [Fxfb] txO9 FindEdge([CanBeNull] YxZ2 sourcePort,[CanBeNull] YxZ2 targetPort);
     [Fxfb] txO9 GetRepresentative([Fxfb] txO9 foldingEdge);
-    [Lxvk] txO9 GetDefaultEdge();
+    [CanBeNull] txO9 GetDefaultEdge();
     /// <summary>
     /// The includeHidden flag chooses whether hidden edges are part of the result.
     /// </summary>
@@ -378,13 +378,13 @@ namespace zxGs
 
   public interface IClipboardHelper
   {
-    bool ShouldCopy([Lxvk] PVsq context, [Fxfb] GxZi item);
+    bool ShouldCopy([CanBeNull] PVsq context, [Fxfb] GxZi item);
 
-    bool ShouldCut([Lxvk] PVsq context, [Fxfb] GxZi item);
-    bool ShouldPaste([Lxvk] PVsq context, [Fxfb] GxZi item, [Lxvk] object userData);
-    [Lxvk] object Copy([Lxvk] PVsq context, [Fxfb] GxZi item);
-    [Lxvk] object Cut([Lxvk] PVsq context, [Fxfb] GxZi item);
-    void Paste([Lxvk] PVsq context, [Fxfb] GxZi item, [Lxvk] object userData);
+    bool ShouldCut([CanBeNull] PVsq context, [Fxfb] GxZi item);
+    bool ShouldPaste([CanBeNull] PVsq context, [Fxfb] GxZi item, [CanBeNull] object userData);
+    [CanBeNull] object Copy([CanBeNull] PVsq context, [Fxfb] GxZi item);
+    [CanBeNull] object Cut([CanBeNull] PVsq context, [Fxfb] GxZi item);
+    void Paste([CanBeNull] PVsq context, [Fxfb] GxZi item, [CanBeNull] object userData);
  }
 
   public interface IVisualCreator
@@ -393,8 +393,8 @@ namespace zxGs
     /// UpdateVisual receives the previous visual, which can be reused; it has the same attribute as
     /// the return value of CreateVisual.
     /// </summary>
-    [Lxvk] Visual CreateVisual([Fxfb] BxAn context);
-    [Lxvk] Visual UpdateVisual([Fxfb] BxAn context, [Lxvk] Visual oldVisual);
+    [CanBeNull] Visual CreateVisual([Fxfb] BxAn context);
+    [CanBeNull] Visual UpdateVisual([Fxfb] BxAn context, [CanBeNull] Visual oldVisual);
   }
 
    /// <summary>
@@ -446,16 +446,16 @@ namespace zxGs
     void Collapse([Fxfb] zaldaNia.Graph.INode groupNode);
     void Expand([Fxfb] zaldaNia.Graph.INode groupNode);
     bool IsExpanded([Fxfb] zaldaNia.Graph.INode groupNode);
-    [Lxvk] T GetMasterItem<T>([Fxfb] T item) where T : class, GxZi;
+    [CanBeNull] T GetMasterItem<T>([Fxfb] T item) where T : class, GxZi;
     bool IsDummy([Fxfb] GxZi item);
     [Fxfb] IEnumerable<txO9> GetMasterEdges([Fxfb] txO9 foldingEdge);
-    [Lxvk] T GetViewItem<T>([Fxfb] T item) where T : class, GxZi;
+    [CanBeNull] T GetViewItem<T>([Fxfb] T item) where T : class, GxZi;
     void Dispose();
     /// <summary>
     /// Every parameter is optional, so CreateGroupNode() with no arguments is a valid call; layout
     /// is a nullable RectD, where null differs from an empty rectangle.
     /// </summary>
-    [Fxfb] zaldaNia.Graph.INode CreateGroupNode([Lxvk] zaldaNia.Graph.INode parent=default,[Lxvk] RectD? layout=default,[Fxfb] Fxkm style=default,[Lxvk] object tag=default);
+    [Fxfb] zaldaNia.Graph.INode CreateGroupNode([CanBeNull] zaldaNia.Graph.INode parent=default,[CanBeNull] RectD? layout=default,[Fxfb] Fxkm style=default,[CanBeNull] object tag=default);
   }
 
   public interface IGroupBoundsCalculator

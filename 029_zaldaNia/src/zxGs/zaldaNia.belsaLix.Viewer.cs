@@ -551,7 +551,7 @@ namespace zxGs
       public void NVEk(
           [Fxfb]
           string key, 
-          [Lxvk]
+          [CanBeNull]
           System.Xml.Linq.XObject definition)
       {
           // A duplicate key makes Dictionary.Add throw, so each key can be defined only once per
@@ -559,7 +559,7 @@ namespace zxGs
           definitions.Add(key, definition);
       }
 
-      [Lxvk]
+      [CanBeNull]
       private System.Xml.Linq.XObject FindDefinition([Fxfb] string id, bool followReferences)
       {
           System.Xml.Linq.XObject definition;
@@ -592,7 +592,7 @@ namespace zxGs
           return definition;
       }
 
-      [Lxvk]
+      [CanBeNull]
       public object EVET([Fxfb] YxaD context, [Fxfb] string id)
       {
           object result;
@@ -611,7 +611,7 @@ namespace zxGs
           return result;
       }
 
-      private bool TryCreateShared([Fxfb] YxaD context, [Fxfb] string id, [Lxvk] out object result)
+      private bool TryCreateShared([Fxfb] YxaD context, [Fxfb] string id, [CanBeNull] out object result)
       {
           object cached;
 

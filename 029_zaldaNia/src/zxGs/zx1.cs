@@ -110,19 +110,19 @@ namespace zxGs
 			return this.parentProvider();
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		private Fxkm style;
 
-		[Lxvk]
+		[CanBeNull]
 		private bool? shareStyleInstance;
 
-		[Lxvk]
+		[CanBeNull]
 		private e3EU ports;
 
-		[Lxvk]
+		[CanBeNull]
 		private kxlL labels;
 
-		[Lxvk]
+		[CanBeNull]
 		private SizeD? size;
 
 		[Fxfb]
@@ -206,16 +206,16 @@ namespace zxGs
 			return this.parentProvider();
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		private ExDs style;
 
-		[Lxvk]
+		[CanBeNull]
 		private bool? shareStyleInstance;
 
-		[Lxvk]
+		[CanBeNull]
 		private e3EU ports;
 
-		[Lxvk]
+		[CanBeNull]
 		private kxlL labels;
 
 		[Fxfb]
@@ -328,19 +328,19 @@ namespace zxGs
 			return this.parentProvider();
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		private WxZ6 style;
 
-		[Lxvk]
+		[CanBeNull]
 		private Tx8L layoutParameter;
 
-		[Lxvk]
+		[CanBeNull]
 		private bool? shareStyleInstance;
 
-		[Lxvk]
+		[CanBeNull]
 		private bool? shareLayoutParameterInstance;
 
-		[Lxvk]
+		[CanBeNull]
 		private bool? autoAdjustPreferredSize;
 
 		[Fxfb]
@@ -365,7 +365,7 @@ namespace zxGs
 			this.declaredKeys.Clear();
 		}
 
-		public void Register([Lxvk] object declaredKey, [Fxfb] object referencedKey, [Fxfb] Action<INode> callback)
+		public void Register([CanBeNull] object declaredKey, [Fxfb] object referencedKey, [Fxfb] Action<INode> callback)
 		{
 			// A null declared key only queues the callback and declares nothing.
 			if (declaredKey != null)

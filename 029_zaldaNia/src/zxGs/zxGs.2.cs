@@ -19,7 +19,7 @@ namespace zxGs
       /// the layout is optional.
       /// </summary>
       [Fxfb]
-      INode CreateNode(zaldaNia.Geometry.RectD layout, [Lxvk] Fxkm style = null, [Lxvk] object tag = null);
+      INode CreateNode(zaldaNia.Geometry.RectD layout, [CanBeNull] Fxkm style = null, [CanBeNull] object tag = null);
 
       void SetEdgePorts([Fxfb] IEdge edge, [Fxfb] YxZ2 sourcePort, [Fxfb] YxZ2 targetPort);
 
@@ -34,10 +34,10 @@ namespace zxGs
       IListEnumerable<IEdge> EdgesAt([Fxfb] Lx9w owner, Hxv2 type = Hxv2.All);
 
       [Fxfb]
-      IEdge CreateEdge([Fxfb] YxZ2 sourcePort, [Fxfb] YxZ2 targetPort, [Lxvk] ExDs style = null, [Lxvk] object tag = null);
+      IEdge CreateEdge([Fxfb] YxZ2 sourcePort, [Fxfb] YxZ2 targetPort, [CanBeNull] ExDs style = null, [CanBeNull] object tag = null);
 
       [Fxfb]
-      IEdge CreateEdge([Fxfb] INode source, [Fxfb] INode target, [Lxvk] ExDs style = null, [Lxvk] object tag = null);
+      IEdge CreateEdge([Fxfb] INode source, [Fxfb] INode target, [CanBeNull] ExDs style = null, [CanBeNull] object tag = null);
 
       void Remove([Fxfb] GxZi item);
 
@@ -223,7 +223,7 @@ namespace zxGs
 
       void SetStyle([Fxfb] YxZ2 port, [Fxfb] IPortStyle style);
 
-      bool Contains([Lxvk] GxZi item);
+      bool Contains([CanBeNull] GxZi item);
 
       /// <summary>
       /// An index of -1 is the default, so a caller who gives no index gets a bend without choosing
@@ -235,14 +235,14 @@ namespace zxGs
       void SetBendLocation([Fxfb] WxLX bend, zaldaNia.Geometry.PointD location);
 
       [Fxfb]
-      YxZ2 AddPort([Fxfb] Lx9w owner, [Lxvk] fxZm locationParameter = null, [Lxvk] IPortStyle style = null, [Lxvk] object tag = null);
+      YxZ2 AddPort([Fxfb] Lx9w owner, [CanBeNull] fxZm locationParameter = null, [CanBeNull] IPortStyle style = null, [CanBeNull] object tag = null);
 
       /// <summary>
       /// The preferred size is nullable and defaults to none. Leaving it out is not the same as
       /// passing a zero size.
       /// </summary>
       [Fxfb]
-      ILabel AddLabel([Fxfb] ILabelOwner owner, [Fxfb] string text, [Lxvk] Tx8L layoutParameter = null, [Lxvk] WxZ6 style = null, zaldaNia.Geometry.SizeD? preferredSize = default(zaldaNia.Geometry.SizeD?), [Lxvk] object tag = null);
+      ILabel AddLabel([Fxfb] ILabelOwner owner, [Fxfb] string text, [CanBeNull] Tx8L layoutParameter = null, [CanBeNull] WxZ6 style = null, zaldaNia.Geometry.SizeD? preferredSize = default(zaldaNia.Geometry.SizeD?), [CanBeNull] object tag = null);
 
       void SetLabelText([Fxfb] ILabel label, [Fxfb] string text);
 
@@ -258,29 +258,29 @@ namespace zxGs
       /// Here the parent and the layout are both optional, so a call with no arguments is allowed.
       /// </summary>
       [Fxfb]
-      INode CreateGroupNode([Lxvk] INode parent = null, [Lxvk] zaldaNia.Geometry.RectD? layout = default(zaldaNia.Geometry.RectD?), [Lxvk] Fxkm style = null, [Lxvk] object tag = null);
+      INode CreateGroupNode([CanBeNull] INode parent = null, [CanBeNull] zaldaNia.Geometry.RectD? layout = default(zaldaNia.Geometry.RectD?), [CanBeNull] Fxkm style = null, [CanBeNull] object tag = null);
 
       /// <summary>
       /// The parent may be null, unlike the node itself.
       /// </summary>
-      void SetParent([Fxfb] INode node, [Lxvk] INode parent);
+      void SetParent([Fxfb] INode node, [CanBeNull] INode parent);
 
       [Fxfb]
-      INode CreateNode([Lxvk] INode parent = null, [Lxvk] zaldaNia.Geometry.RectD? layout = default(zaldaNia.Geometry.RectD?), [Lxvk] Fxkm style = null, [Lxvk] object tag = null);
+      INode CreateNode([CanBeNull] INode parent = null, [CanBeNull] zaldaNia.Geometry.RectD? layout = default(zaldaNia.Geometry.RectD?), [CanBeNull] Fxkm style = null, [CanBeNull] object tag = null);
 
       /// <summary>
       /// The node may be null here, unlike in GetParent.
       /// </summary>
       [Fxfb]
-      IListEnumerable<INode> GetChildren([Lxvk] INode node);
+      IListEnumerable<INode> GetChildren([CanBeNull] INode node);
 
-      [Lxvk]
+      [CanBeNull]
       INode GetParent([Fxfb] INode node);
 
       /// <summary>
       /// Takes null without a contract violation, like Contains.
       /// </summary>
-      bool IsGroupNode([Lxvk] INode node);
+      bool IsGroupNode([CanBeNull] INode node);
 
       void SetIsGroupNode([Fxfb] INode node, bool isGroupNode);
 
@@ -322,7 +322,7 @@ namespace zxGs
   }
   public interface IContextLookup
   {
-      [Lxvk]
+      [CanBeNull]
       object Lookup([Fxfb] object item, [Fxfb] System.Type type);
   }
   public interface IPortHitTester
@@ -331,7 +331,7 @@ namespace zxGs
       /// May return null when no port lies at the location, while the rectangle query never returns
       /// null.
       /// </summary>
-      [Lxvk]
+      [CanBeNull]
       YxZ2 GetPortAt([Fxfb] ex9E context, zaldaNia.Geometry.PointD location);
 
       [Fxfb]
@@ -355,7 +355,7 @@ namespace zxGs
 
       void Uninstall([Fxfb] ex9E context);
 
-      [Lxvk]
+      [CanBeNull]
       ex9E InputModeContext { get; }
 
       /// <summary>
@@ -420,8 +420,8 @@ namespace zxGs
   /// The target candidate may be null while the source candidate may not, so a callback must handle
   /// a missing target.
   /// </summary>
-  [Lxvk]
-  public delegate IEdge EdgeCreator([Fxfb] ex9E context, [Fxfb] IGraph graph, [Fxfb] exsO sourcePortCandidate, [Lxvk] exsO targetPortCandidate, [Fxfb] IEdge templateEdge);
+  [CanBeNull]
+  public delegate IEdge EdgeCreator([Fxfb] ex9E context, [Fxfb] IGraph graph, [Fxfb] exsO sourcePortCandidate, [CanBeNull] exsO targetPortCandidate, [Fxfb] IEdge templateEdge);
 
   public interface IEventReceiver : Gx5F
   {
@@ -434,7 +434,7 @@ namespace zxGs
 
       SizeD PreferredSize { get; }
 
-      [Lxvk]
+      [CanBeNull]
       ILabelOwner Owner { get; }
 
       [Fxfb]
@@ -462,10 +462,10 @@ namespace zxGs
       [Fxfb]
       IListEnumerable<WxLX> Bends { get; }
 
-      [Lxvk]
+      [CanBeNull]
       YxZ2 SourcePort { get; }
 
-      [Lxvk]
+      [CanBeNull]
       YxZ2 TargetPort { get; }
 
       [Fxfb]
@@ -511,14 +511,14 @@ namespace zxGs
   }
   public interface ILayoutGroup : DV0m, IListEnumerable<DV0m>, System.Collections.Generic.IEnumerable<DV0m>, System.Collections.IEnumerable
   {
-      [Lxvk]
+      [CanBeNull]
       DV0m First { get; }
 
-      [Lxvk]
+      [CanBeNull]
       DV0m Last { get; }
 
       [Fxfb]
-      DV0m AddChild([Lxvk] object userObject, [Lxvk] TV0D descriptor = null);
+      DV0m AddChild([CanBeNull] object userObject, [CanBeNull] TV0D descriptor = null);
 
       [Fxfb]
       ILayoutGroup AddGroup();
@@ -591,7 +591,7 @@ namespace zxGs
   /// <summary>
   /// The returned visual may be null.
   /// </summary>
-  [Lxvk]
+  [CanBeNull]
   public delegate System.Windows.Media.Visual VisualRemovalCallback([Fxfb] BxAn context, [Fxfb] System.Windows.Media.Visual removedVisual, bool dispose);
 
   public enum ExtendedOptions
@@ -600,7 +600,7 @@ namespace zxGs
   }
   public interface IVisualFactory
   {
-      [Lxvk]
+      [CanBeNull]
       dxfu CreateVisual([Fxfb] BxAn context);
 
   }
@@ -622,10 +622,10 @@ namespace zxGs
       /// <summary>
       /// Returns null when the namespace has no prefix. GetOrCreatePrefix never returns null.
       /// </summary>
-      [Lxvk]
+      [CanBeNull]
       string GetPrefix([Fxfb] string ns);
 
-      [Lxvk]
+      [CanBeNull]
       string GetNamespace([Fxfb] string prefix);
 
       [Fxfb]
@@ -708,7 +708,7 @@ namespace zxGs
       /// created between nodes that have no chosen port.
       /// </summary>
       [Fxfb]
-      IEdge CreateEdge([Fxfb] YxaD context, [Fxfb] INode sourceNode, [Lxvk] YxZ2 sourcePort, [Fxfb] INode targetNode, [Lxvk] YxZ2 targetPort);
+      IEdge CreateEdge([Fxfb] YxaD context, [Fxfb] INode sourceNode, [CanBeNull] YxZ2 sourcePort, [Fxfb] INode targetNode, [CanBeNull] YxZ2 targetPort);
 
       [Fxfb]
       YxZ2 AddPort([Fxfb] YxaD context, [Fxfb] Lx9w owner);
@@ -722,8 +722,8 @@ namespace zxGs
 
       void Commit([Fxfb] exai context, [Fxfb] object subject);
 
-      [Lxvk]
-      bVWH GetFeedback([Fxfb] exai context, [Lxvk] object subject);
+      [CanBeNull]
+      bVWH GetFeedback([Fxfb] exai context, [CanBeNull] object subject);
   }
 
   public interface ILabelOwner : GxZi, VxaX, Mxyi

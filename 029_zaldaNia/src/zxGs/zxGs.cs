@@ -43,7 +43,7 @@ namespace zxGs
 	
 	public class TreeNodesSource<TDataItem> : j3JF<TDataItem>
 	{
-		public TreeNodesSource([Fxfb] a3vl<TDataItem> nodeCreator, [Fxfb] o32C<TDataItem> parentEdgeCreator, [Lxvk] V3vy<TDataItem> idProvider = null)
+		public TreeNodesSource([Fxfb] a3vl<TDataItem> nodeCreator, [Fxfb] o32C<TDataItem> parentEdgeCreator, [CanBeNull] V3vy<TDataItem> idProvider = null)
 		{
 			NodeCreator = nodeCreator;
 			IdProvider = idProvider;
@@ -67,7 +67,7 @@ namespace zxGs
 
 		private V3vy<TDataItem> idProvider;
 
-		[Lxvk]
+		[CanBeNull]
 		public V3vy<TDataItem> IdProvider
 		{
 			get
@@ -92,7 +92,7 @@ namespace zxGs
 
 		private N3vZ<TDataItem, object> parentIdProvider;
 
-		[Lxvk]
+		[CanBeNull]
 		public N3vZ<TDataItem, object> ParentIdProvider
 		{
 			get
@@ -127,7 +127,7 @@ namespace zxGs
 		/// time. Later changes to the parent's defaults therefore reach the children.
 		/// </summary>
 		[Fxfb]
-		public TreeNodesSource<TChild> CreateChildNodesSource<TChild>([Fxfb] N3vZ<TDataItem, System.Collections.Generic.IEnumerable<TChild>> childDataProvider, [Lxvk] V3vy<TChild> idProvider = null)
+		public TreeNodesSource<TChild> CreateChildNodesSource<TChild>([Fxfb] N3vZ<TDataItem, System.Collections.Generic.IEnumerable<TChild>> childDataProvider, [CanBeNull] V3vy<TChild> idProvider = null)
 		{
 			a3vl<TChild> childNodeCreator = new a3vl<TChild>();
 			childNodeCreator.l3vt = new v3Iy(GetNodeDefaults<TChild>);
@@ -216,7 +216,7 @@ namespace zxGs
 							});
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		protected virtual object GetParentId([Fxfb] TDataItem dataItem)
 		{
 			return J3vK.j3v8<TDataItem, object>(ParentIdProvider, dataItem);

@@ -18,7 +18,7 @@ namespace zxGs
       /// Starts with empty bends, ports and labels and a void style, so the edge is usable before
       /// its properties are copied in.
       /// </summary>
-      public DummyEdge([Lxvk]YxZ2 sourcePort, [Lxvk]YxZ2 targetPort)
+      public DummyEdge([CanBeNull]YxZ2 sourcePort, [CanBeNull]YxZ2 targetPort)
       {
          SourcePort = sourcePort;
          TargetPort = targetPort;
@@ -79,7 +79,7 @@ namespace zxGs
          set { tag = value; }
       }
 
-      [Lxvk]
+      [CanBeNull]
       public VxaX H3CB
       {
          get { return lookupContext; }

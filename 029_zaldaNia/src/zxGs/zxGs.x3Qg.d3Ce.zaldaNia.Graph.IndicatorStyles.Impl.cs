@@ -61,7 +61,7 @@ namespace zxGs
          set { tag = value; }
       }
 
-      [Lxvk]
+      [CanBeNull]
       public VxaX O3CO
       {
          get { return lookupContext; }

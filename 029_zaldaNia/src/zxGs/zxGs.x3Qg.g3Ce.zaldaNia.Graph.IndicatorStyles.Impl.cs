@@ -14,7 +14,7 @@ namespace zxGs
       /// <summary>
       /// The location must not be null. The Location setter throws for null.
       /// </summary>
-      public DummyBend([Lxvk] txO9 owner, [Fxfb] jxy3 location)
+      public DummyBend([CanBeNull] txO9 owner, [Fxfb] jxy3 location)
       {
          y3Ch = new j3rh(nxtG.jxu8.Lookup, this);
          Owner = owner;
@@ -64,7 +64,7 @@ namespace zxGs
          }
          return null;
       }
-      [Lxvk]
+      [CanBeNull]
       public VxaX y3Ch
       {
          get { return lookupContext; }

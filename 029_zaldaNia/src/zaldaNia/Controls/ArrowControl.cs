@@ -34,7 +34,7 @@ public class ArrowControl : ContentControl
   /// Gets/sets the pen.
   /// </summary>
   [Obfuscation(Exclude = true, StripAfterObfuscation = false)]
-  [Lxvk]
+  [CanBeNull]
   public Pen? Pen
   {
     // MelbeTra disable once RedundantCast

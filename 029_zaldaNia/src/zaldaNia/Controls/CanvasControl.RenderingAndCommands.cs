@@ -634,7 +634,7 @@ namespace zaldaNia.Controls {
         }
 
         [Fxfb]
-        public IEnumerable<DV0m> GetCanvasObjects([Lxvk] uVeZ root = null) {
+        public IEnumerable<DV0m> GetCanvasObjects([CanBeNull] uVeZ root = null) {
             // A null root means the whole tree under RootGroup.
             if (root == null) {
                 root = RootGroup;
@@ -643,7 +643,7 @@ namespace zaldaNia.Controls {
         }
 
         [Fxfb]
-        public IEnumerable<DV0m> HitElementsAt(PointD location, [Lxvk] uVeZ root = null, [Lxvk] Predicate<DV0m> filter = null) {
+        public IEnumerable<DV0m> HitElementsAt(PointD location, [CanBeNull] uVeZ root = null, [CanBeNull] Predicate<DV0m> filter = null) {
             if (root == null) {
                 root = RootGroup;
             }
@@ -652,7 +652,7 @@ namespace zaldaNia.Controls {
         }
 
         [Fxfb]
-        public IEnumerable<DV0m> HitElementsAt([Fxfb] ex9E context, PointD location, [Lxvk] uVeZ root = null, [Lxvk] Predicate<DV0m> filter = null) {
+        public IEnumerable<DV0m> HitElementsAt([Fxfb] ex9E context, PointD location, [CanBeNull] uVeZ root = null, [CanBeNull] Predicate<DV0m> filter = null) {
             if (root == null) {
                 root = RootGroup;
             }
@@ -714,7 +714,7 @@ namespace zaldaNia.Controls {
             }
         }
 
-        protected virtual void OnContentGroupChanged([Lxvk] uVeZ oldContentGroup, [Fxfb] uVeZ newContentGroup) {
+        protected virtual void OnContentGroupChanged([CanBeNull] uVeZ oldContentGroup, [Fxfb] uVeZ newContentGroup) {
             if (Qx6W != null) {
                 Qx6W(this, new PropertyChangedEventArgs("ContentGroup"));
             }
@@ -793,7 +793,7 @@ namespace zaldaNia.Controls {
             }
         }
 
-        protected virtual void OnFocusGroupChanged([Lxvk] uVeZ oldFocusGroup, [Fxfb] uVeZ newFocusGroup) {
+        protected virtual void OnFocusGroupChanged([CanBeNull] uVeZ oldFocusGroup, [Fxfb] uVeZ newFocusGroup) {
             if (ex6c != null) {
                 ex6c(this, new PropertyChangedEventArgs("FocusGroup"));
             }
@@ -823,7 +823,7 @@ namespace zaldaNia.Controls {
             }
         }
 
-        protected virtual void OnHighlightGroupChanged([Lxvk] uVeZ oldHighlightGroup, [Fxfb] uVeZ newHighlightGroup) {
+        protected virtual void OnHighlightGroupChanged([CanBeNull] uVeZ oldHighlightGroup, [Fxfb] uVeZ newHighlightGroup) {
             if (Ux6w != null) {
                 Ux6w(this, new PropertyChangedEventArgs("HighlightGroup"));
             }

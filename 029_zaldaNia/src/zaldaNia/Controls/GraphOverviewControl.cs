@@ -100,7 +100,7 @@ namespace zaldaNia.Controls
         /// <summary>
         /// Gets or sets the graph visual creator used to visualize the graph.
         /// </summary>
-        [zxGs.Lxvk]
+        [zxGs.CanBeNull]
         [Obfuscation(StripAfterObfuscation = false, Exclude = true)]
         public zxGs.HgHW? GraphVisualCreator
         {
@@ -128,7 +128,7 @@ namespace zaldaNia.Controls
         /// <see cref="zaldaNia.Controls.CanvasControl" />
         /// for convenience, to not require casting.
         /// </summary>
-        [zxGs.Lxvk]
+        [zxGs.CanBeNull]
         [Obfuscation(StripAfterObfuscation = false, Exclude = true)]
         public OverviewInputMode? OverviewInputMode
         {
@@ -139,7 +139,7 @@ namespace zaldaNia.Controls
         /// <summary>
         /// Gets or sets the current graph.
         /// </summary>
-        [zxGs.Lxvk]
+        [zxGs.CanBeNull]
         [Obfuscation(StripAfterObfuscation = false, Exclude = true)]
         public zxGs.ox6I? Graph
         {
@@ -252,7 +252,7 @@ namespace zaldaNia.Controls
         /// Gets or sets the <see cref="zaldaNia.Controls.GraphControl" /> that is represented by
         /// this overview component.
         /// </summary>
-        [zxGs.Lxvk]
+        [zxGs.CanBeNull]
         [Obfuscation(StripAfterObfuscation = false, Exclude = true)]
         public GraphControl? GraphControl
         {

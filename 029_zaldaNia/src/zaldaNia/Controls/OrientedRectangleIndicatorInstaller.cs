@@ -50,7 +50,7 @@ namespace zaldaNia.Controls
     /// A non-null fixedBounds is used for every item; otherwise bounds come from I04C per item. A
     /// null templateKey keeps the shared default template.
     /// </summary>
-    public OrientedRectangleIndicatorInstaller([Lxvk] qxot fixedBounds, [Lxvk] ResourceKey templateKey = null)
+    public OrientedRectangleIndicatorInstaller([CanBeNull] qxot fixedBounds, [CanBeNull] ResourceKey templateKey = null)
       : this()
     {
       this.fixedBounds = fixedBounds;
@@ -81,7 +81,7 @@ namespace zaldaNia.Controls
       return fixedBounds ?? I04C(item);
     }
 
-    [Lxvk]
+    [CanBeNull]
     [Obfuscation(StripAfterObfuscation=false, Exclude=true)]
     public DataTemplate Template
     {
@@ -95,8 +95,8 @@ namespace zaldaNia.Controls
     /// <summary>
     /// The base returns null, so without fixedBounds or an override nothing is installed.
     /// </summary>
-    [Lxvk]
-    protected virtual qxot I04C([Lxvk] object item)
+    [CanBeNull]
+    protected virtual qxot I04C([CanBeNull] object item)
     {
       return null;
     }

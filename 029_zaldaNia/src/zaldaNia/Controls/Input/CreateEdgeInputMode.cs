@@ -549,7 +549,7 @@ namespace zaldaNia.Controls.Input
       OgMc();
     }
 
-    [Lxvk]
+    [CanBeNull]
     protected virtual WxLX CreateBend(PointD location)
     {
       // No bend is created when the lookup returns FxmR.jxmG, and callers then get null.

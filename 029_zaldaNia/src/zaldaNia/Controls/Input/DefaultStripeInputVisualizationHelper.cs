@@ -58,7 +58,7 @@ namespace zaldaNia.Controls.Input {
     }
 
     // Using the context, provide those templates that have been assigned, and take the defaults if applicable
-    [Lxvk]
+    [CanBeNull]
     protected virtual DataTemplate P09U([Fxfb] ex9E context, JVU2 type) => type switch {
         JVU2.Selection => SxYO ?? FindTemplate(context, SelectedStripeTemplateKey),
         JVU2.DragSource => SxYN ?? FindTemplate(context, DragSourceStripeTemplateKey),
@@ -78,7 +78,7 @@ namespace zaldaNia.Controls.Input {
     /// <summary>
     /// Gets or sets the <see cref="DataTemplate"/> that is used to visualize a stripe that is resized.
     /// </summary>
-    [Lxvk]
+    [CanBeNull]
     public DataTemplate ExYQ {
       get => resizeStripeTemplate;
       set => resizeStripeTemplate = value;
@@ -87,7 +87,7 @@ namespace zaldaNia.Controls.Input {
     /// <summary>
     /// Gets or sets the <see cref="DataTemplate"/> that is used to visualize the selected stripe.
     /// </summary>
-    [Lxvk]
+    [CanBeNull]
     public DataTemplate SxYO {
       get => selectedStripeTemplate;
       set => selectedStripeTemplate = value;
@@ -97,7 +97,7 @@ namespace zaldaNia.Controls.Input {
     /// Gets or sets the <see cref="DataTemplate"/> that is used to visualize the drag source for a
     /// stripe.
     /// </summary>
-    [Lxvk]
+    [CanBeNull]
     public DataTemplate SxYN {
       get => dragSourceStripeTemplate;
       set => dragSourceStripeTemplate = value;
@@ -107,7 +107,7 @@ namespace zaldaNia.Controls.Input {
     /// Gets or sets the <see cref="DataTemplate"/> that is used to visualize the drop target for a
     /// stripe.
     /// </summary>
-    [Lxvk]
+    [CanBeNull]
     public DataTemplate sxY6 {
       get => dropTargetStripeTemplate;
       set => dropTargetStripeTemplate = value;

@@ -128,7 +128,7 @@ namespace zaldaNia.Controls.Input
 
 		public ex9E g0lH => context;
 
-		[Lxvk]
+		[CanBeNull]
 		internal CanvasControl Canvas
 		{
 			get
@@ -141,7 +141,7 @@ namespace zaldaNia.Controls.Input
 			}
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		protected CVaG Mgz7
@@ -228,7 +228,7 @@ namespace zaldaNia.Controls.Input
 
 		private ix1k validHoverLocationHitTestable = Vxka.Uxkd;
 
-		public MouseHoverInputMode([Lxvk] ToolTip toolTip, [Lxvk] EventHandler<Bgz3> textProvider)
+		public MouseHoverInputMode([CanBeNull] ToolTip toolTip, [CanBeNull] EventHandler<Bgz3> textProvider)
 		{
 			hoverTimer.Tick += OnHoverTimerTick;
 			if (textProvider != null)
@@ -272,7 +272,7 @@ namespace zaldaNia.Controls.Input
 			}
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public ix1k MgzI
 		{
@@ -296,7 +296,7 @@ namespace zaldaNia.Controls.Input
 			return true;
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		[Obfuscation(StripAfterObfuscation = false, Exclude = true)]
 		public Cursor ValidHoverLocationCursor
 		{
@@ -336,7 +336,7 @@ namespace zaldaNia.Controls.Input
 		}
 
 		[Fxfb]
-		public virtual Task<bool> Show(PointD c, [Lxvk] object content = null)
+		public virtual Task<bool> Show(PointD c, [CanBeNull] object content = null)
 		{
 			hoverTimer.IsEnabled = false;
 			if (showing)
@@ -383,7 +383,7 @@ namespace zaldaNia.Controls.Input
 		}
 
 		[Fxfb]
-		protected virtual Task<bool> z0TI(PointD c, [Lxvk] object content = null)
+		protected virtual Task<bool> z0TI(PointD c, [CanBeNull] object content = null)
 		{
 			object content2 = content ?? E0Tv(c);
 			Func<object, object, bool> inner = delegate(object obj, object task)
@@ -482,7 +482,7 @@ namespace zaldaNia.Controls.Input
 			return new ToolTip();
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		protected virtual object E0Tv(PointD c)
 		{
 			Bgz3 bgz = new Bgz3(q0TH(), c);

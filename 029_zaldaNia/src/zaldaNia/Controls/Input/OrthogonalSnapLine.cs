@@ -9,7 +9,7 @@ namespace zaldaNia.Controls.Input
         /// Unbounded overload: the line spans from negative to positive infinity along its
         /// orientation.
         /// </summary>
-        public OrthogonalSnapLine(zxGs.eVO7 orientation, zxGs.fV7G snapType, [global::zxGs.Fxfb] global::System.Windows.ResourceKey resourceKey, PointD coordinates, [global::zxGs.Lxvk] object tag, double weight) : this(orientation, snapType, resourceKey, coordinates, double.NegativeInfinity, double.PositiveInfinity, tag, weight)
+        public OrthogonalSnapLine(zxGs.eVO7 orientation, zxGs.fV7G snapType, [global::zxGs.Fxfb] global::System.Windows.ResourceKey resourceKey, PointD coordinates, [global::zxGs.CanBeNull] object tag, double weight) : this(orientation, snapType, resourceKey, coordinates, double.NegativeInfinity, double.PositiveInfinity, tag, weight)
         {
         }
 
@@ -17,7 +17,7 @@ namespace zaldaNia.Controls.Input
         /// From and To are built from the fixed coordinate plus the range: a vertical line keeps
         /// coordinates.X and spans Y from..to; otherwise it keeps coordinates.Y and spans X.
         /// </summary>
-        public OrthogonalSnapLine(zxGs.eVO7 orientation, zxGs.fV7G snapType, [global::zxGs.Fxfb] global::System.Windows.ResourceKey resourceKey, PointD coordinates, double from, double to, [global::zxGs.Lxvk] object tag, double weight) : base(snapType, resourceKey, coordinates, (orientation == zxGs.eVO7.Vertical) ? new PointD(coordinates.X, from) : new PointD(from, coordinates.Y), (orientation == zxGs.eVO7.Vertical) ? new PointD(coordinates.X, to) : new PointD(to, coordinates.Y), tag, weight)
+        public OrthogonalSnapLine(zxGs.eVO7 orientation, zxGs.fV7G snapType, [global::zxGs.Fxfb] global::System.Windows.ResourceKey resourceKey, PointD coordinates, double from, double to, [global::zxGs.CanBeNull] object tag, double weight) : base(snapType, resourceKey, coordinates, (orientation == zxGs.eVO7.Vertical) ? new PointD(coordinates.X, from) : new PointD(from, coordinates.Y), (orientation == zxGs.eVO7.Vertical) ? new PointD(coordinates.X, to) : new PointD(to, coordinates.Y), tag, weight)
         {
             this.orientation = orientation;
         }

@@ -172,7 +172,7 @@ namespace zaldaNia.Graph.DataBinding
 		/// <remarks>
 		/// If not set, the business items themselves will be used as ID.
 		/// </remarks>
-		[Lxvk]
+		[CanBeNull]
 		[Obfuscation(Exclude=true, StripAfterObfuscation=false)]
 		public BindingBase NodeIdBinding {
 			get {
@@ -187,7 +187,7 @@ namespace zaldaNia.Graph.DataBinding
 		/// <summary>
 		/// Gets or sets the path to the data-bound property on the business item that represents the edge's source node.
 		/// </summary>
-		[Lxvk]
+		[CanBeNull]
 		[Obfuscation(Exclude=true, StripAfterObfuscation=false)]
 		public BindingBase SourceNodeBinding {
 			get {
@@ -204,7 +204,7 @@ namespace zaldaNia.Graph.DataBinding
 		/// the node of the business item belongs to.
 		/// </summary>
 		[Obfuscation(Exclude=true, StripAfterObfuscation=false)]
-		[Lxvk]
+		[CanBeNull]
 		public BindingBase GroupBinding {
 			get {
 				return groupBinding;
@@ -219,7 +219,7 @@ namespace zaldaNia.Graph.DataBinding
 		/// Gets or sets the path to the data-bound property on the business item that is used for the text of the edge labels.
 		/// </summary>
 		[Obfuscation(Exclude=true, StripAfterObfuscation=false)]
-		[Lxvk]
+		[CanBeNull]
 		public BindingBase EdgeLabelBinding {
 			get {
 				return edgeLabelBinding;
@@ -239,7 +239,7 @@ namespace zaldaNia.Graph.DataBinding
 		/// <see cref="GroupsSource"/> collection.
 		/// </remarks>
 		[Obfuscation(Exclude=true, StripAfterObfuscation=false)]
-		[Lxvk]
+		[CanBeNull]
 		public BindingBase ParentGroupBinding {
 			get {
 				return parentGroupBinding;
@@ -254,7 +254,7 @@ namespace zaldaNia.Graph.DataBinding
 		/// Gets or sets the path to the data-bound property on the business item that represents the edge's target node.
 		/// </summary>
 		[Obfuscation(Exclude=true, StripAfterObfuscation=false)]
-		[Lxvk]
+		[CanBeNull]
 		public BindingBase TargetNodeBinding {
 			get {
 				return targetNodeBinding;
@@ -270,7 +270,7 @@ namespace zaldaNia.Graph.DataBinding
 		/// the zaldaNia node that represents the business item's X-location.
 		/// </summary>
 		[Obfuscation(Exclude=true, StripAfterObfuscation=false)]
-		[Lxvk]
+		[CanBeNull]
 		public BindingBase LocationXBinding {
 			get {
 				return locationXBinding;
@@ -288,7 +288,7 @@ namespace zaldaNia.Graph.DataBinding
 		/// the zaldaNia node that represents the business item's Y-location.
 		/// </summary>
 		[Obfuscation(Exclude=true, StripAfterObfuscation=false)]
-		[Lxvk]
+		[CanBeNull]
 		public BindingBase LocationYBinding {
 			get {
 				return locationYBinding;
@@ -327,7 +327,7 @@ namespace zaldaNia.Graph.DataBinding
 		/// </summary>
 		/// <seealso cref="DynamicUpdates"/>
 		[Obfuscation(Exclude=true, StripAfterObfuscation=false)]
-		[Lxvk]
+		[CanBeNull]
 		public IEnumerable NodesSource {
 			get {
 				return (IEnumerable) GetValue(NodesSourceProperty);
@@ -337,7 +337,7 @@ namespace zaldaNia.Graph.DataBinding
 			}
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		[Obfuscation(Exclude=true, StripAfterObfuscation=false)]
 		public IEnumerable GroupsSource {
 			get {
@@ -349,7 +349,7 @@ namespace zaldaNia.Graph.DataBinding
 		}
 
 		[Obfuscation(Exclude=true, StripAfterObfuscation=false)]
-		[Lxvk]
+		[CanBeNull]
 		public IEnumerable EdgesSource {
 			get {
 				return (IEnumerable) GetValue(EdgesSourceProperty);
@@ -762,7 +762,7 @@ namespace zaldaNia.Graph.DataBinding
 		}
 
 		[Fxfb]
-		protected virtual ICollectionView CreateCollectionView([Lxvk]IEnumerable enumerable) {
+		protected virtual ICollectionView CreateCollectionView([CanBeNull]IEnumerable enumerable) {
 			return new CollectionViewSource {Source = enumerable}.View;
 		}
 
@@ -952,7 +952,7 @@ namespace zaldaNia.Graph.DataBinding
 		/// </summary>
 		/// <seealso cref="NodesSource"/>
 		[Obfuscation(Exclude=true, StripAfterObfuscation=false)]
-		[Lxvk]
+		[CanBeNull]
 		public Style NodeControlStyle {
 			get {
 				return (Style) GetValue(NodeControlStyleProperty);
@@ -976,7 +976,7 @@ namespace zaldaNia.Graph.DataBinding
 		/// Gets or sets the <see cref="Style"/> used for the controls of bound group nodes of this instance.
 		/// </summary>
 		/// <seealso cref="GroupsSource"/>
-		[Lxvk]
+		[CanBeNull]
 		[Obfuscation(Exclude=true, StripAfterObfuscation=false)]
 		public Style GroupNodeControlStyle {
 			get {
@@ -1005,7 +1005,7 @@ namespace zaldaNia.Graph.DataBinding
 		/// Gets or sets the <see cref="Style"/> used for the controls of bound edge labels of this instance.
 		/// </summary>
 		/// <seealso cref="EdgesSource"/><seealso cref="EdgeLabelBinding"/>
-		[Lxvk]
+		[CanBeNull]
 		[Obfuscation(Exclude=true, StripAfterObfuscation=false)]
 		public Style EdgeLabelControlStyle {
 			get {
@@ -1048,7 +1048,7 @@ namespace zaldaNia.Graph.DataBinding
 		/// <summary>
 		/// Gets the business item object bound to the given node.
 		/// </summary>
-		[Lxvk]
+		[CanBeNull]
 		public object GetBusinessObject([Fxfb]GxZi item) {
 			return item.Tag;
 		}
@@ -1057,8 +1057,8 @@ namespace zaldaNia.Graph.DataBinding
 		/// Gets the visual node from <see cref="Graph"/> that represents the given business item object.
 		/// </summary>
 		/// <seealso cref="NodesSource"/>
-		[Lxvk]
-		public INode GetNode([Lxvk]object businessObject) {
+		[CanBeNull]
+		public INode GetNode([CanBeNull]object businessObject) {
 			return nodesByItem[businessObject];
 		}
 
@@ -1070,8 +1070,8 @@ namespace zaldaNia.Graph.DataBinding
 		/// when applied to the data item that is bound to a non-group zaldaNia node.
 		/// </remarks>
 		/// <seealso cref="GroupsSource"/>
-		[Lxvk]
-		public INode GetGroupNode([Lxvk]object businessObject) {
+		[CanBeNull]
+		public INode GetGroupNode([CanBeNull]object businessObject) {
 			return groupNodesByItem[businessObject];
 		}
 
@@ -1082,8 +1082,8 @@ namespace zaldaNia.Graph.DataBinding
 		/// The edge instances are those which have been created from the <see cref="EdgesSource"/> collection.
 		/// </remarks>
 		/// <seealso cref="EdgesSource"/>
-		[Lxvk]
-		public txO9 GetEdge([Lxvk]object businessObject) {
+		[CanBeNull]
+		public txO9 GetEdge([CanBeNull]object businessObject) {
 			return edgesByItem[businessObject];
 		}
 
@@ -1096,8 +1096,8 @@ namespace zaldaNia.Graph.DataBinding
 		/// then resized to the style's preferred size while keeping the location that was passed
 		/// in.
 		/// </summary>
-		[Lxvk]
-		protected virtual INode CreateNode([Fxfb]ox6I graph, [Lxvk]INode parent, [Fxfb]Fxkm style, PointD location, [Fxfb]object businessObject) {
+		[CanBeNull]
+		protected virtual INode CreateNode([Fxfb]ox6I graph, [CanBeNull]INode parent, [Fxfb]Fxkm style, PointD location, [Fxfb]object businessObject) {
 			// If the parent is not a group node yet, it is turned into one with the group
 			// defaults' style before the child is added. This is how a data node used as a group
 			// through GroupBinding becomes a container.
@@ -1121,12 +1121,12 @@ namespace zaldaNia.Graph.DataBinding
 			return ((BoundNodeStyle) node.Style).GetPreferredSize(null, node);
 		}
 		
-		[Lxvk]
-		protected virtual INode CreateGroupNode([Fxfb]ox6I graph, [Lxvk]INode parent, [Fxfb]Fxkm style, [Fxfb]object businessObject) {
+		[CanBeNull]
+		protected virtual INode CreateGroupNode([Fxfb]ox6I graph, [CanBeNull]INode parent, [Fxfb]Fxkm style, [Fxfb]object businessObject) {
 			return graph.N0or(parent, new RectD(0, 0, 50, 50), style, businessObject);
 		}
 
-		[Lxvk]
+		[CanBeNull]
 		protected virtual txO9 CreateEdge([Fxfb]ox6I graph, [Fxfb]INode source, [Fxfb]INode target, [Fxfb]object businessObject) {
 			return graph.lSog(source, target, graph.M0lp.I0y5(), businessObject);
 		}

@@ -55,7 +55,7 @@ namespace zaldaNia.Graph.Styles
     /// </summary>
     [System.Reflection.Obfuscation(StripAfterObfuscation = false, Exclude = true)]
     [DefaultValue(typeof(zxGs.BxKW), "System.Drawing.Pens.Black")]
-    [zxGs.Lxvk]
+    [zxGs.CanBeNull]
     public System.Windows.Media.Pen Pen
     {
       get => this.pen;

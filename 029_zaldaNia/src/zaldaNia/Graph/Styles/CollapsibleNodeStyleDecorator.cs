@@ -23,7 +23,7 @@ namespace zaldaNia.Graph.Styles
 		/// </summary>
 		[Obfuscation(Exclude = true, StripAfterObfuscation = false)]
 		[DefaultValue(null)]
-		[Lxvk]
+		[CanBeNull]
 		public System.Windows.Style ButtonStyle
 		{
 			get
@@ -92,7 +92,7 @@ namespace zaldaNia.Graph.Styles
 		/// </summary>
 		/// <param name="wrapped">The style to wrap.</param>
 		/// <param name="renderer">The renderer to use.</param>
-		public CollapsibleNodeStyleDecorator([Fxfb] Fxkm wrapped, [Lxvk] CollapsibleNodeStyleDecoratorRenderer renderer = null)
+		public CollapsibleNodeStyleDecorator([Fxfb] Fxkm wrapped, [CanBeNull] CollapsibleNodeStyleDecoratorRenderer renderer = null)
 		{
 			if (wrapped == null)
 			{

@@ -32,7 +32,7 @@ namespace zaldaNia.Graph.Styles {
         ///<param name="styleResourceKey">the resource key for the style that defines the control template,
         /// may be <c>null</c></param>
         ///<param name="renderer">the renderer for this style, must not be <c>null</c></param>
-        public EdgeSegmentControlEdgeStyle([zxGs.Lxvk] string styleResourceKey,
+        public EdgeSegmentControlEdgeStyle([zxGs.CanBeNull] string styleResourceKey,
                 [zxGs.Fxfb] zxGs.Lg31 renderer) {
             // Set before the null check on renderer, so a PropertyChanged for the key can be
             // raised even when the constructor then throws.
@@ -51,7 +51,7 @@ namespace zaldaNia.Graph.Styles {
         ///</remarks>
         ///<param name="styleResourceKey">the resource key for the style that defines the control template,
         /// may be <c>null</c></param>
-        public EdgeSegmentControlEdgeStyle([zxGs.Lxvk] string styleResourceKey) :
+        public EdgeSegmentControlEdgeStyle([zxGs.CanBeNull] string styleResourceKey) :
                 this(styleResourceKey, new zxGs.Lg31()) {
         }
 
@@ -63,7 +63,7 @@ namespace zaldaNia.Graph.Styles {
         /// </remarks>
         /// <seealso cref="zxGs.BxAn.Q0Zo"/>
         [System.ComponentModel.DefaultValue(null)]
-        [zxGs.Lxvk]
+        [zxGs.CanBeNull]
         [System.Reflection.Obfuscation(Exclude = true, StripAfterObfuscation = false)]
         public string StyleResourceKey {
             get {
@@ -187,8 +187,8 @@ namespace zaldaNia.Graph.Styles {
         /// </returns>
         /// <seealso cref="StyleResourceKey"/>
         ///<seealso cref="zxGs.BxAn.Q0Zo"/>
-        [zxGs.Lxvk]
-        protected internal virtual System.Windows.Style z0U6([zxGs.Lxvk] zxGs.BxAn context, [zxGs.Fxfb] zxGs.GxZi edge) {
+        [zxGs.CanBeNull]
+        protected internal virtual System.Windows.Style z0U6([zxGs.CanBeNull] zxGs.BxAn context, [zxGs.Fxfb] zxGs.GxZi edge) {
             string styleResourceKey = styleKey;
             if (styleResourceKey != null) {
                 System.Windows.Style resource = null;

@@ -2,7 +2,7 @@ using NodeStyleRendererBase = zxGs.Fxkm;
 using BrushResources = zxGs.BxKW;
 using DefaultBrushes = zxGs.GxKP;
 using GroupNodeStyleRenderer = zxGs.mggU;
-using IgnorePlatform = zxGs.Lxvk;
+using IgnorePlatform = zxGs.CanBeNullAttribute;
 using System;
 using System.ComponentModel;
 using System.Windows.Media;

@@ -26,7 +26,7 @@ public class IndicatorLabelStyleDecorator :
   /// Gets the style wrapped by this style.
   /// </summary>
   [DefaultValue(null)]
-  [Lxvk]
+  [CanBeNull]
   [Obfuscation(Exclude = true, StripAfterObfuscation = false)]
   public WxZ6 Wrapped { get; private set; }
 
@@ -62,7 +62,7 @@ public class IndicatorLabelStyleDecorator :
   /// class.
   /// </summary>
   /// <param name="wrapped">The style to be wrapped by this style.</param>
-  public IndicatorLabelStyleDecorator([Lxvk] WxZ6 wrapped = null) {
+  public IndicatorLabelStyleDecorator([CanBeNull] WxZ6 wrapped = null) {
     // Null is allowed. The renderer then uses the label's own style, or a default style if that
     // style is this decorator.
     Wrapped = wrapped;

@@ -30,7 +30,7 @@ namespace zaldaNia.Graph.Styles
         /// </remarks>
         [Obfuscation(Exclude = true, StripAfterObfuscation = false)]
         [DefaultValue(null)]
-        [zxGs.Lxvk]
+        [zxGs.CanBeNull]
         public zxGs.Fxkm Wrapped
         {
             get
@@ -85,7 +85,7 @@ namespace zaldaNia.Graph.Styles
         /// Initializes a new instance of the <see cref="T:zaldaNia.Graph.Styles.IndicatorNodeStyleDecorator" /> class.
         /// </summary>
         /// <param name="wrapped">The node style that is used for the indicator rendering, or <c>null</c> to use the node's own style.</param>
-        public IndicatorNodeStyleDecorator([zxGs.Lxvk] zxGs.Fxkm wrapped = null)
+        public IndicatorNodeStyleDecorator([zxGs.CanBeNull] zxGs.Fxkm wrapped = null)
         {
             this.Wrapped = wrapped;
             this.ZoomPolicy = StyleDecorationZoomPolicy.ViewCoordinates;

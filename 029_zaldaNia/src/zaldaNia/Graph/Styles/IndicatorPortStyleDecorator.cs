@@ -25,7 +25,7 @@ namespace zaldaNia.Graph.Styles
 		/// Set only through the constructor. Null means the port's own style is used, or a default
 		/// adapter when that style is this decorator.
 		/// </summary>
-		[zxGs.Lxvk]
+		[zxGs.CanBeNull]
 		[Obfuscation(Exclude = true, StripAfterObfuscation = false)]
 		[DefaultValue(null)]
 		public zxGs.uxZs Wrapped
@@ -63,7 +63,7 @@ namespace zaldaNia.Graph.Styles
 		/// Initializes a new instance of the <see cref="T:zaldaNia.Graph.Styles.IndicatorPortStyleDecorator" /> class.
 		/// </summary>
 		/// <param name="wrapped">The port style that is used for the indicator rendering, or <c>null</c> to use the port's own style.</param>
-		public IndicatorPortStyleDecorator([zxGs.Lxvk] zxGs.uxZs wrapped = null)
+		public IndicatorPortStyleDecorator([zxGs.CanBeNull] zxGs.uxZs wrapped = null)
 		{
 			this.Wrapped = wrapped;
 			this.ZoomPolicy = StyleDecorationZoomPolicy.ViewCoordinates;

@@ -47,7 +47,7 @@ public class PolylineEdgeStyle : ExDs, ICloneable, NgP7 {
   /// </summary>
   /// <value>The pen. Named color constants are available in
   /// <see cref="Pens"/>.</value>
-  [Lxvk]
+  [CanBeNull]
   [DefaultValue(typeof(BxKW), "System.Drawing.Pens.Black")]
   [Obfuscation(Exclude = true, StripAfterObfuscation = false)]
   public System.Windows.Media.Pen Pen {

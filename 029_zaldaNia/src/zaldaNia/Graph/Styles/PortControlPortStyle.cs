@@ -30,7 +30,7 @@ namespace zaldaNia.Graph.Styles
         /// Passes a null key, so no style is looked up and the control keeps its default look.
         /// </summary>
         public PortControlPortStyle() : this((String)null) { }
-        public PortControlPortStyle([Lxvk] global::System.String styleResourceKey, [Fxfb] ngLi renderer)
+        public PortControlPortStyle([CanBeNull] global::System.String styleResourceKey, [Fxfb] ngLi renderer)
         {
             // The renderer is required; every Renderer, preferred size and visual request goes
             // through it.
@@ -39,8 +39,8 @@ namespace zaldaNia.Graph.Styles
             this.StyleResourceKey = styleResourceKey;
             this.renderer = renderer;
         }
-        public PortControlPortStyle([Lxvk] global::System.String styleResourceKey) : this(styleResourceKey, new ngLi()) { }
-        [Lxvk]
+        public PortControlPortStyle([CanBeNull] global::System.String styleResourceKey) : this(styleResourceKey, new ngLi()) { }
+        [CanBeNull]
         [global::System.ComponentModel.DefaultValueAttribute(null)]
         [global::System.Reflection.Obfuscation(Exclude = true, StripAfterObfuscation = false)]
         public global::System.String StyleResourceKey
@@ -80,7 +80,7 @@ namespace zaldaNia.Graph.Styles
             set { offset = value; }
         }
         [global::System.ComponentModel.DefaultValueAttribute(null)]
-        [Lxvk]
+        [CanBeNull]
         [global::System.Reflection.Obfuscation(StripAfterObfuscation = false, Exclude = true)]
         public Shape OutlineShape
         {
@@ -99,8 +99,8 @@ namespace zaldaNia.Graph.Styles
         /// <summary>
         /// Resolves the control style for StyleResourceKey, or returns null when no key is set.
         /// </summary>
-        [Lxvk]
-        protected internal virtual Style z0U6([Lxvk] BxAn context, [Fxfb] GxZi port)
+        [CanBeNull]
+        protected internal virtual Style z0U6([CanBeNull] BxAn context, [Fxfb] GxZi port)
         {
             if (styleResourceKey != null)
             {
@@ -123,7 +123,7 @@ namespace zaldaNia.Graph.Styles
         {
             get { return renderer; }
         }
-        public virtual SizeD GetPreferredSize([Lxvk] BxAn context, [Fxfb] YxZ2 port)
+        public virtual SizeD GetPreferredSize([CanBeNull] BxAn context, [Fxfb] YxZ2 port)
         {
             return PgL9.GetPreferredSize(context, port, this);
         }
@@ -132,7 +132,7 @@ namespace zaldaNia.Graph.Styles
             get { return PgL9; }
         }
         [Fxfb]
-        public virtual PortControl CreateControl([Lxvk] BxAn context, [Fxfb] YxZ2 port)
+        public virtual PortControl CreateControl([CanBeNull] BxAn context, [Fxfb] YxZ2 port)
         {
             PortControl portControl = new PortControl();
             var style = z0U6(context, port);
@@ -348,7 +348,7 @@ namespace zxGs
         {
             return portStyle.Offset;
         }
-        public virtual global::System.Windows.Media.Visual UpdateVisual([Lxvk] BxAn context, [Fxfb] global::System.Windows.Media.Visual oldVisual)
+        public virtual global::System.Windows.Media.Visual UpdateVisual([CanBeNull] BxAn context, [Fxfb] global::System.Windows.Media.Visual oldVisual)
         {
             var control = oldVisual as zaldaNia.Graph.Styles.PortControl;
             // A new control is built when the old visual is not a PortControl or its style no
@@ -362,17 +362,17 @@ namespace zxGs
             this.Arrange(control);
             return control;
         }
-        [Lxvk]
+        [CanBeNull]
         protected virtual object LookupContext([Fxfb] zaldaNia.Graph.Styles.PortControlPortStyle style, [Fxfb] YxZ2 port, [Fxfb] Type type)
         {
             return style.ContextLookup.Lookup(port, type);
         }
-        [Lxvk]
+        [CanBeNull]
         protected virtual Shape GetOutlineShape([Fxfb] zaldaNia.Graph.Styles.PortControlPortStyle style)
         {
             return style.OutlineShape;
         }
-        public virtual SizeD GetPreferredSize([Lxvk] BxAn context, [Fxfb] YxZ2 port, [Fxfb] zaldaNia.Graph.Styles.PortControlPortStyle style)
+        public virtual SizeD GetPreferredSize([CanBeNull] BxAn context, [Fxfb] YxZ2 port, [Fxfb] zaldaNia.Graph.Styles.PortControlPortStyle style)
         {
             this.Port = port;
             this.Style = style;
@@ -382,7 +382,7 @@ namespace zxGs
         /// <summary>
         /// Measures a throwaway control with unbounded space to find the size it wants.
         /// </summary>
-        protected virtual SizeD GetPreferredSize([Lxvk] BxAn context)
+        protected virtual SizeD GetPreferredSize([CanBeNull] BxAn context)
         {
             if (context == null)
             {
@@ -420,7 +420,7 @@ namespace zxGs
     /// </summary>
     public abstract class vgLX<ce4C> : uxZs, global::System.ICloneable where ce4C : global::System.Windows.Media.Visual
     {
-        [Lxvk]
+        [CanBeNull]
         protected abstract ce4C CreateVisual([Fxfb] BxAn context, [Fxfb] YxZ2 port);
         protected abstract RectD GetBounds([Fxfb] rxOl context, [Fxfb] YxZ2 port);
         private readonly RendererAdapter renderer = new RendererAdapter();
@@ -428,7 +428,7 @@ namespace zxGs
         {
             get { return this.renderer; }
         }
-        [Lxvk]
+        [CanBeNull]
         protected virtual ce4C UpdateVisual([Fxfb] BxAn context, [Fxfb] ce4C oldVisual, [Fxfb] YxZ2 port)
         {
             // Default reuse policy rebuilds the visual every time; subclasses override to update
@@ -454,7 +454,7 @@ namespace zxGs
             RectD bounds = GetBounds(context, port);
             return path.DxLx((GxoV)bounds, context.R0Zr);
         }
-        [Lxvk]
+        [CanBeNull]
         protected virtual object Lookup([Fxfb] YxZ2 port, [Fxfb] global::System.Type type)
         {
             if (type.IsInstanceOfType(this.renderer))

@@ -115,7 +115,7 @@ namespace zaldaNia.Graph.Styles
         /// <returns>the Pen</returns>
         [global::System.Reflection.Obfuscation(Exclude = true, StripAfterObfuscation = false)]
         [DefaultValue(typeof(BxKW), "System.Drawing.Pens.Black")]
-        [Lxvk]
+        [CanBeNull]
         public System.Windows.Media.Pen Pen
         {
             get { return pen; }
@@ -132,7 +132,7 @@ namespace zaldaNia.Graph.Styles
         /// <returns>the Brush</returns>
         [DefaultValue(typeof(BxKW), "System.Drawing.Brushes.White")]
         [global::System.Reflection.Obfuscation(Exclude = true, StripAfterObfuscation = false)]
-        [Lxvk]
+        [CanBeNull]
         public Brush Brush
         {
             get { return brush; }

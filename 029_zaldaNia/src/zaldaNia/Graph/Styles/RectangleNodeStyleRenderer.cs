@@ -291,13 +291,13 @@ namespace zaldaNia.Graph.Styles
           return Style.Corners;
       }
 
-      [Lxvk]
+      [CanBeNull]
     protected virtual System.Windows.Media.Brush GetBrush()
     {
       return Style.Brush;
     }
 
-      [Lxvk]
+      [CanBeNull]
     protected virtual System.Windows.Media.Pen GetPen()
     {
       return Style.Pen;

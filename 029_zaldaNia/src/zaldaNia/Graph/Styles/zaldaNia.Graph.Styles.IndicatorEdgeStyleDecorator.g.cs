@@ -25,7 +25,7 @@ namespace zaldaNia.Graph.Styles {
     public class IndicatorEdgeStyleDecorator : zxGs.ExDs, global::System.ICloneable {
 
         zxGs.ExDs wrapped;
-        [zxGs.Lxvk]
+        [zxGs.CanBeNull]
         [System.Reflection.Obfuscation(Exclude=true,StripAfterObfuscation=false)]
         [DefaultValue(null)]
         public zxGs.ExDs Wrapped {
@@ -50,7 +50,7 @@ namespace zaldaNia.Graph.Styles {
             }
         }
 
-        public IndicatorEdgeStyleDecorator([zxGs.Lxvk] zxGs.ExDs wrapped = null) {
+        public IndicatorEdgeStyleDecorator([zxGs.CanBeNull] zxGs.ExDs wrapped = null) {
             Wrapped = wrapped;
             ZoomPolicy = zaldaNia.Controls.StyleDecorationZoomPolicy.ViewCoordinates;
         }

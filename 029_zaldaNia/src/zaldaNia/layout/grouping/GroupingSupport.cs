@@ -276,7 +276,7 @@ namespace zaldaNia.layout.grouping
         /// Depth-first, parents before their children; a null node lists the whole graph.
         /// </summary>
         [Fxfb]
-        public IEnumerable<INode> GetDescendants([Lxvk] INode node)
+        public IEnumerable<INode> GetDescendants([CanBeNull] INode node)
         {
             List<INode> iNodeList1 = new List<INode>();
             List<INode> iNodeList2 = new List<INode>();
@@ -304,7 +304,7 @@ namespace zaldaNia.layout.grouping
         /// from null.
         /// </summary>
         [Fxfb]
-        public IList<INode> GetPathToRoot([Lxvk] INode node)
+        public IList<INode> GetPathToRoot([CanBeNull] INode node)
         {
             if (node == null)
             {
@@ -327,7 +327,7 @@ namespace zaldaNia.layout.grouping
         /// Reverse of the pre-order walk, so every child comes before its parent.
         /// </summary>
         [Fxfb]
-        public IEnumerable<INode> GetDescendantsBottomUp([Lxvk] INode node)
+        public IEnumerable<INode> GetDescendantsBottomUp([CanBeNull] INode node)
         {
             List<INode> iNodeList1 = new List<INode>();
             List<INode> iNodeList2 = new List<INode>();
@@ -353,7 +353,7 @@ namespace zaldaNia.layout.grouping
         /// A node is not its own descendant. A null ancestor matches any node, since every chain
         /// ends at null.
         /// </summary>
-        public bool IsDescendant([Lxvk] INode node, [Lxvk] INode ancestor)
+        public bool IsDescendant([CanBeNull] INode node, [CanBeNull] INode ancestor)
         {
             if (node == ancestor)
                 return false;
@@ -365,7 +365,7 @@ namespace zaldaNia.layout.grouping
             return node == ancestor;
         }
 
-        [Lxvk]
+        [CanBeNull]
         public INode GetNearestCommonAncestor([Fxfb] params INode[] nodes)
         {
             return this.GetNearestCommonAncestor((IEnumerable<INode>) nodes);
@@ -375,7 +375,7 @@ namespace zaldaNia.layout.grouping
         /// Returns the deepest group containing every node's parent chain; null means the root, and
         /// also for an empty input.
         /// </summary>
-        [Lxvk]
+        [CanBeNull]
         public INode GetNearestCommonAncestor([Fxfb] IEnumerable<INode> nodes)
         {
             ICollection<INode> j3Mk = new J3Mk<INode>();
