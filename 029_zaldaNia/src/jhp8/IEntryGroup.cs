@@ -10,14 +10,14 @@ namespace jhp8
 		/// <summary>
 		/// First and Last are null when the group is empty.
 		/// </summary>
-		[yhJC]
+		[CanBeNull]
 		BGYs First { get; }
 
-		[yhJC]
+		[CanBeNull]
 		BGYs Last { get; }
 
 		[Lh03]
-		BGYs AddChild([yhJC] object userObject, [yhJC] QGYn descriptor = null);
+		BGYs AddChild([CanBeNull] object userObject, [CanBeNull] QGYn descriptor = null);
 
 		[Lh03]
 		IEntryGroup AddGroup();

@@ -10,7 +10,7 @@ namespace jhp8
 		/// <summary>
 		/// May return null; the flags tell whether each end lies in a collapsed group.
 		/// </summary>
-		[yhJC]
+		[CanBeNull]
 		Thdi CreateEdge([Lh03] PRAa factory, [Lh03] IFoldingView foldingView, [Lh03] Thdi masterEdge, [Lh03] zaldaNia.Graph.INode source, bool sourceCollapsed, [Lh03] zaldaNia.Graph.INode target, bool targetCollapsed);
 
 		/// <summary>

@@ -22,7 +22,7 @@ namespace jhp8
 		/// <summary>
 		/// Returns null when the item has no counterpart in the view.
 		/// </summary>
-		[yhJC]
+		[CanBeNull]
 		T GetViewItem<T>([Lh03] T item) where T : class, mhE5;
 
 		bool Contains([Lh03] mhE5 item);
@@ -36,7 +36,7 @@ namespace jhp8
 		/// <summary>
 		/// Returns null when the view item has no master counterpart.
 		/// </summary>
-		[yhJC]
+		[CanBeNull]
 		T GetMasterItem<T>([Lh03] T item) where T : class, mhE5;
 
 		void Dispose();
@@ -45,6 +45,6 @@ namespace jhp8
 		/// Here the style parameter is required, unlike the graph's CreateGroupNode.
 		/// </summary>
 		[Lh03]
-		zaldaNia.Graph.INode CreateGroupNode([yhJC] zaldaNia.Graph.INode parent = null, [yhJC] zaldaNia.Geometry.RectD? layout = default(zaldaNia.Geometry.RectD?), [Lh03] VhLs style = null, [yhJC] object tag = null);
+		zaldaNia.Graph.INode CreateGroupNode([CanBeNull] zaldaNia.Graph.INode parent = null, [CanBeNull] zaldaNia.Geometry.RectD? layout = default(zaldaNia.Geometry.RectD?), [Lh03] VhLs style = null, [CanBeNull] object tag = null);
 	}
 }

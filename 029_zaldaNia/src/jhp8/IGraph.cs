@@ -12,7 +12,7 @@ namespace jhp8
 		zaldaNia.Utils.IListEnumerable<HhBW> Labels { get; }
 
 		[Lh03]
-		zaldaNia.Graph.INode CreateNode(zaldaNia.Geometry.RectD layout, [yhJC] VhLs style = null, [yhJC] object tag = null);
+		zaldaNia.Graph.INode CreateNode(zaldaNia.Geometry.RectD layout, [CanBeNull] VhLs style = null, [CanBeNull] object tag = null);
 
 		/// <summary>
 		/// Replaces both end ports at once, so an edge never sits briefly with one stale end.
@@ -26,10 +26,10 @@ namespace jhp8
 		zaldaNia.Utils.IListEnumerable<Thdi> EdgesAt([Lh03] WhNV owner, chJX type = chJX.All);
 
 		[Lh03]
-		Thdi CreateEdge([Lh03] IPort sourcePort, [Lh03] IPort targetPort, [yhJC] Kh8a style = null, [yhJC] object tag = null);
+		Thdi CreateEdge([Lh03] IPort sourcePort, [Lh03] IPort targetPort, [CanBeNull] Kh8a style = null, [CanBeNull] object tag = null);
 
 		[Lh03]
-		Thdi CreateEdge([Lh03] zaldaNia.Graph.INode source, [Lh03] zaldaNia.Graph.INode target, [yhJC] Kh8a style = null, [yhJC] object tag = null);
+		Thdi CreateEdge([Lh03] zaldaNia.Graph.INode source, [Lh03] zaldaNia.Graph.INode target, [CanBeNull] Kh8a style = null, [CanBeNull] object tag = null);
 
 		void Remove([Lh03] mhE5 item);
 
@@ -99,7 +99,7 @@ namespace jhp8
 
 		void SetStyle([Lh03] IPort port, [Lh03] YhE8 style);
 
-		bool Contains([yhJC] mhE5 item);
+		bool Contains([CanBeNull] mhE5 item);
 
 		/// <summary>
 		/// An index of -1 is the default, unlike other indexes here, which must be non-negative
@@ -111,10 +111,10 @@ namespace jhp8
 		void SetBendLocation([Lh03] Thvs bend, zaldaNia.Geometry.PointD location);
 
 		[Lh03]
-		IPort AddPort([Lh03] WhNV owner, [yhJC] IPortLocationParameter locationParameter = null, [yhJC] YhE8 style = null, [yhJC] object tag = null);
+		IPort AddPort([Lh03] WhNV owner, [CanBeNull] IPortLocationParameter locationParameter = null, [CanBeNull] YhE8 style = null, [CanBeNull] object tag = null);
 
 		[Lh03]
-		HhBW AddLabel([Lh03] ILabelOwner owner, [Lh03] string text, [yhJC] JhF0 layoutParameter = null, [yhJC] xhEo style = null, zaldaNia.Geometry.SizeD? preferredSize = default(zaldaNia.Geometry.SizeD?), [yhJC] object tag = null);
+		HhBW AddLabel([Lh03] ILabelOwner owner, [Lh03] string text, [CanBeNull] JhF0 layoutParameter = null, [CanBeNull] xhEo style = null, zaldaNia.Geometry.SizeD? preferredSize = default(zaldaNia.Geometry.SizeD?), [CanBeNull] object tag = null);
 
 		void SetLabelText([Lh03] HhBW label, [Lh03] string text);
 
@@ -130,29 +130,29 @@ namespace jhp8
 		/// A null parent is allowed, as is a null layout, since both are marked optional.
 		/// </summary>
 		[Lh03]
-		zaldaNia.Graph.INode CreateGroupNode([yhJC] zaldaNia.Graph.INode parent = null, [yhJC] zaldaNia.Geometry.RectD? layout = default(zaldaNia.Geometry.RectD?), [yhJC] VhLs style = null, [yhJC] object tag = null);
+		zaldaNia.Graph.INode CreateGroupNode([CanBeNull] zaldaNia.Graph.INode parent = null, [CanBeNull] zaldaNia.Geometry.RectD? layout = default(zaldaNia.Geometry.RectD?), [CanBeNull] VhLs style = null, [CanBeNull] object tag = null);
 
 		/// <summary>
 		/// Passing a null parent is allowed by the annotation.
 		/// </summary>
-		void SetParent([Lh03] zaldaNia.Graph.INode node, [yhJC] zaldaNia.Graph.INode parent);
+		void SetParent([Lh03] zaldaNia.Graph.INode node, [CanBeNull] zaldaNia.Graph.INode parent);
 
 		[Lh03]
-		zaldaNia.Graph.INode CreateNode([yhJC] zaldaNia.Graph.INode parent = null, [yhJC] zaldaNia.Geometry.RectD? layout = default(zaldaNia.Geometry.RectD?), [yhJC] VhLs style = null, [yhJC] object tag = null);
+		zaldaNia.Graph.INode CreateNode([CanBeNull] zaldaNia.Graph.INode parent = null, [CanBeNull] zaldaNia.Geometry.RectD? layout = default(zaldaNia.Geometry.RectD?), [CanBeNull] VhLs style = null, [CanBeNull] object tag = null);
 
 		/// <summary>
 		/// The node argument may be null, unlike most node parameters in this interface.
 		/// </summary>
 		[Lh03]
-		zaldaNia.Utils.IListEnumerable<zaldaNia.Graph.INode> GetChildren([yhJC] zaldaNia.Graph.INode node);
+		zaldaNia.Utils.IListEnumerable<zaldaNia.Graph.INode> GetChildren([CanBeNull] zaldaNia.Graph.INode node);
 
-		[yhJC]
+		[CanBeNull]
 		zaldaNia.Graph.INode GetParent([Lh03] zaldaNia.Graph.INode node);
 
 		/// <summary>
 		/// Accepts null, so callers may query without checking first.
 		/// </summary>
-		bool IsGroupNode([yhJC] zaldaNia.Graph.INode node);
+		bool IsGroupNode([CanBeNull] zaldaNia.Graph.INode node);
 
 		void SetIsGroupNode([Lh03] zaldaNia.Graph.INode node, bool isGroupNode);
 

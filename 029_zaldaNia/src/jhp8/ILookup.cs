@@ -7,7 +7,7 @@ namespace jhp8
 	/// </summary>
 	public interface ILookup
 	{
-		[yhJC]
+		[CanBeNull]
 		object Lookup([Lh03] Type type);
 	}
 }

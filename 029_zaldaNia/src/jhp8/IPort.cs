@@ -5,7 +5,7 @@ namespace jhp8
 	/// </summary>
 	public interface IPort : ILabelOwner, mhE5, ILookup, ShB5
 	{
-		[yhJC]
+		[CanBeNull]
 		WhNV Owner { get; }
 
 		[Lh03]

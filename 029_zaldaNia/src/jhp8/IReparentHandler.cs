@@ -12,8 +12,8 @@ namespace jhp8
 		/// <summary>
 		/// A null newParent is permitted and means the top level.
 		/// </summary>
-		bool IsValidParent([Lh03] qhNH context, [Lh03] zaldaNia.Graph.INode node, [yhJC] zaldaNia.Graph.INode newParent);
+		bool IsValidParent([Lh03] qhNH context, [Lh03] zaldaNia.Graph.INode node, [CanBeNull] zaldaNia.Graph.INode newParent);
 
-		void Reparent([Lh03] qhNH context, [Lh03] zaldaNia.Graph.INode node, [yhJC] zaldaNia.Graph.INode newParent);
+		void Reparent([Lh03] qhNH context, [Lh03] zaldaNia.Graph.INode node, [CanBeNull] zaldaNia.Graph.INode newParent);
 	}
 }

@@ -17,7 +17,7 @@ namespace jhp8
 		rhbh Layout { get; }
 
 		[Lh03]
-		HhBW AddLabel([Lh03] ehCy owner, [Lh03] string text, [yhJC] JhF0 layoutParameter = null, [yhJC] xhEo style = null, [yhJC] zaldaNia.Geometry.SizeD? preferredSize = default(zaldaNia.Geometry.SizeD?), [yhJC] object tag = null);
+		HhBW AddLabel([Lh03] ehCy owner, [Lh03] string text, [CanBeNull] JhF0 layoutParameter = null, [CanBeNull] xhEo style = null, [CanBeNull] zaldaNia.Geometry.SizeD? preferredSize = default(zaldaNia.Geometry.SizeD?), [CanBeNull] object tag = null);
 
 		void SetLabelText([Lh03] HhBW label, [Lh03] string text);
 
@@ -39,13 +39,13 @@ namespace jhp8
 		/// All size, insets and index arguments are optional; a null owner is allowed.
 		/// </summary>
 		[Lh03]
-		zhsW CreateRow([yhJC] zhsW owner, [yhJC] double? height = default(double?), [yhJC] double? minHeight = default(double?), [yhJC] zaldaNia.Geometry.InsetsD? insets = default(zaldaNia.Geometry.InsetsD?), [yhJC] Vhe6 style = null, [yhJC] object tag = null, [yhJC] int? index = default(int?));
+		zhsW CreateRow([CanBeNull] zhsW owner, [CanBeNull] double? height = default(double?), [CanBeNull] double? minHeight = default(double?), [CanBeNull] zaldaNia.Geometry.InsetsD? insets = default(zaldaNia.Geometry.InsetsD?), [CanBeNull] Vhe6 style = null, [CanBeNull] object tag = null, [CanBeNull] int? index = default(int?));
 
 		/// <summary>
 		/// Mirrors CreateRow for columns, taking width in place of height.
 		/// </summary>
 		[Lh03]
-		ehCZ CreateColumn([yhJC] ehCZ owner, [yhJC] double? width = default(double?), [yhJC] double? minWidth = default(double?), [yhJC] zaldaNia.Geometry.InsetsD? insets = default(zaldaNia.Geometry.InsetsD?), [yhJC] Vhe6 style = null, [yhJC] object tag = null, [yhJC] int? index = default(int?));
+		ehCZ CreateColumn([CanBeNull] ehCZ owner, [CanBeNull] double? width = default(double?), [CanBeNull] double? minWidth = default(double?), [CanBeNull] zaldaNia.Geometry.InsetsD? insets = default(zaldaNia.Geometry.InsetsD?), [CanBeNull] Vhe6 style = null, [CanBeNull] object tag = null, [CanBeNull] int? index = default(int?));
 
 		event System.EventHandler<GhD1<ehCy>> StripeCreated;
 
@@ -67,9 +67,9 @@ namespace jhp8
 		/// <summary>
 		/// A null index leaves the position to the table.
 		/// </summary>
-		void SetParent([Lh03] zhsW owner, [Lh03] zhsW row, [yhJC] int? index = default(int?));
+		void SetParent([Lh03] zhsW owner, [Lh03] zhsW row, [CanBeNull] int? index = default(int?));
 
-		void SetParent([Lh03] ehCZ owner, [Lh03] ehCZ column, [yhJC] int? index = default(int?));
+		void SetParent([Lh03] ehCZ owner, [Lh03] ehCZ column, [CanBeNull] int? index = default(int?));
 
 		/// <summary>
 		/// Removing a stripe raises StripeRemoved.

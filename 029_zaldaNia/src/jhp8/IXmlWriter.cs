@@ -16,13 +16,13 @@ namespace jhp8
 		/// Prefix and namespace may be null.
 		/// </summary>
 		[Lh03]
-		IXmlWriter WriteStartElement([yhJC] string prefix, [Lh03] string localName, [yhJC] string ns);
+		IXmlWriter WriteStartElement([CanBeNull] string prefix, [Lh03] string localName, [CanBeNull] string ns);
 
 		[Lh03]
-		IXmlWriter WriteStartElement([Lh03] string localName, [yhJC] string ns);
+		IXmlWriter WriteStartElement([Lh03] string localName, [CanBeNull] string ns);
 
 		[Lh03]
-		IXmlWriter WriteAttribute([yhJC] string prefix, [Lh03] string localName, [yhJC] string ns, [Lh03] string value);
+		IXmlWriter WriteAttribute([CanBeNull] string prefix, [Lh03] string localName, [CanBeNull] string ns, [Lh03] string value);
 
 		[Lh03]
 		IXmlWriter WriteDocumentFragment([Lh03] XDocument fragment);

@@ -10,10 +10,10 @@ namespace jhp8
 		INode tjbA([Lh03] UhTa context);
 
 		/// <summary>
-		/// Ports are marked yhJC, unlike the nodes, so each may be passed as null.
+		/// Ports are marked CanBeNull, unlike the nodes, so each may be passed as null.
 		/// </summary>
 		[Lh03]
-		Thdi fjbV([Lh03] UhTa context, [Lh03] INode sourceNode, [yhJC] ohEX sourcePort, [Lh03] INode targetNode, [yhJC] ohEX targetPort);
+		Thdi fjbV([Lh03] UhTa context, [Lh03] INode sourceNode, [CanBeNull] ohEX sourcePort, [Lh03] INode targetNode, [CanBeNull] ohEX targetPort);
 
 		[Lh03]
 		ohEX gYbm([Lh03] UhTa context, [Lh03] WhNV owner);

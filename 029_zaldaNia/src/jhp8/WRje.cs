@@ -6,16 +6,16 @@ namespace jhp8
 	public interface WRje
 	{
 		/// <summary>
-		/// Marked yhJC, so this may return null for a tag that has no mapper.
+		/// Marked CanBeNull, so this may return null for a tag that has no mapper.
 		/// </summary>
-		[yhJC]
+		[CanBeNull]
 		jRO3<JuUe, BuU2> MYk4<JuUe, BuU2>([Lh03] object tag);
 
 		void HYkQ<ruUb, zuUi>([Lh03] object tag, [Lh03] jRO3<ruUb, zuUi> mapper);
 
 		void fYkz([Lh03] object tag);
 
-		[yhJC]
+		[CanBeNull]
 		KROm bYcV([Lh03] object tag);
 
 		void HYcq([Lh03] object tag, [Lh03] KROm metadata);

@@ -7,10 +7,10 @@ namespace jhp8
 	/// </summary>
 	public interface WhKi
 	{
-		[yhJC]
+		[CanBeNull]
 		Visual CreateVisual([Lh03] ihnD context);
 
-		[yhJC]
-		Visual UpdateVisual([Lh03] ihnD context, [yhJC] Visual oldVisual);
+		[CanBeNull]
+		Visual UpdateVisual([Lh03] ihnD context, [CanBeNull] Visual oldVisual);
 	}
 }

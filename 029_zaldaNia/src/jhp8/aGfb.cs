@@ -5,21 +5,21 @@ namespace jhp8
 	/// </summary>
 	public interface aGfb
 	{
-		bool JYrP([yhJC] WGfi context, [Lh03] mhE5 item);
+		bool JYrP([CanBeNull] WGfi context, [Lh03] mhE5 item);
 
-		bool zYrj([yhJC] WGfi context, [Lh03] mhE5 item);
+		bool zYrj([CanBeNull] WGfi context, [Lh03] mhE5 item);
 
 		/// <summary>
 		/// userData is handed to Paste, so what Cut or uYcN returns may be passed back there.
 		/// </summary>
-		bool JYrY([yhJC] WGfi context, [Lh03] mhE5 item, [yhJC] object userData);
+		bool JYrY([CanBeNull] WGfi context, [Lh03] mhE5 item, [CanBeNull] object userData);
 
-		[yhJC]
-		object uYcN([yhJC] WGfi context, [Lh03] mhE5 item);
+		[CanBeNull]
+		object uYcN([CanBeNull] WGfi context, [Lh03] mhE5 item);
 
-		[yhJC]
-		object Cut([yhJC] WGfi context, [Lh03] mhE5 item);
+		[CanBeNull]
+		object Cut([CanBeNull] WGfi context, [Lh03] mhE5 item);
 
-		void Paste([yhJC] WGfi context, [Lh03] mhE5 item, [yhJC] object userData);
+		void Paste([CanBeNull] WGfi context, [Lh03] mhE5 item, [CanBeNull] object userData);
 	}
 }

@@ -6,10 +6,10 @@ namespace jhp8
 	/// </summary>
 	public interface ahII
 	{
-		[yhJC]
+		[CanBeNull]
 		Nullable<yRsD> iYME(double ratio);
 
-		[yhJC]
+		[CanBeNull]
 		Nullable<yRsD> iYME(int segmentIndex, double ratio);
 
 		/// <summary>
@@ -17,7 +17,7 @@ namespace jhp8
 		/// </summary>
 		int dYMe();
 
-		[yhJC]
+		[CanBeNull]
 		Ph0S hja6();
 	}
 }

@@ -9,7 +9,7 @@ namespace jhp8
 
 		void TYXR([Lh03] NhT5 context, [Lh03] object subject);
 
-		[yhJC]
-		FGHX aYbk([Lh03] NhT5 context, [yhJC] object subject);
+		[CanBeNull]
+		FGHX aYbk([Lh03] NhT5 context, [CanBeNull] object subject);
 	}
 }

@@ -5,7 +5,7 @@ namespace jhp8
 	/// </summary>
 	public interface bP71
 	{
-		[yhJC]
+		[CanBeNull]
 		dRsN gY5H([Lh03] HhBW label, [Lh03] JhF0 layoutParameter);
 	}
 }

@@ -3,6 +3,6 @@ namespace jhp8
 	/// <summary>
 	/// Maps an item to an eh87; may return null.
 	/// </summary>
-	[yhJC]
+	[CanBeNull]
 	public delegate eh87 cRPt<in BuUE>([Lh03] BuUE item);
 }

@@ -7,8 +7,8 @@ namespace jhp8
 	/// </summary>
 	public interface chTg
 	{
-		[yhJC]
-		System.Type Uj83([Lh03] UhTa context, [Lh03] XName fqTagName, [yhJC] IEnumerable<System.Type> typeArguments = null);
+		[CanBeNull]
+		System.Type Uj83([Lh03] UhTa context, [Lh03] XName fqTagName, [CanBeNull] IEnumerable<System.Type> typeArguments = null);
 
 		[Lh03]
 		XName GetName([Lh03] NhT5 context, [Lh03] System.Type type);

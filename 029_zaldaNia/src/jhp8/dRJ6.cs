@@ -3,6 +3,6 @@ namespace jhp8
 	/// <summary>
 	/// Contravariant input and covariant output; the result may be null.
 	/// </summary>
-	[yhJC]
+	[CanBeNull]
 	public delegate pu6c dRJ6<in Nu6k, out pu6c>([Lh03] Nu6k dataItem);
 }

@@ -18,7 +18,7 @@ namespace jhp8
     private double handleDistance;
     private zaldaNia.Controls.Input.Visualization visualization;
 
-    [yhJC]
+    [CanBeNull]
     protected readonly fhXg GjEG;
 
     [Lh03]
@@ -101,7 +101,7 @@ namespace jhp8
     /// </summary>
     /// <param name="graph">The graph that is editable with this handle.</param>
     /// <param name="edge">The edge that should be modified.</param>
-    public CjBs([yhJC] fhXg graph, [Lh03] Thdi edge)
+    public CjBs([CanBeNull] fhXg graph, [Lh03] Thdi edge)
     {
       GjEG = graph;
       kjEP = edge;
@@ -158,8 +158,8 @@ namespace jhp8
     /// <param name="edge">The edge to modify</param>
     /// <param name="sourceHandle">Indicates whether the handle is the source port or the target port handle</param>
     /// <returns>A <see cref="zaldaNia.Controls.Input.PortRelocationHandle" /> instance.</returns>
-    [yhJC]
-    protected virtual Phdo fYag([yhJC] fhXg graph, [Lh03] Thdi edge, bool sourceHandle)
+    [CanBeNull]
+    protected virtual Phdo fYag([CanBeNull] fhXg graph, [Lh03] Thdi edge, bool sourceHandle)
     {
       // Every setting is copied onto the new handle at creation time, so later changes to this
       // provider only affect handles created afterwards.
@@ -231,7 +231,7 @@ namespace jhp8
     /// <summary>
     /// Returns a port handle for the given port.
     /// </summary>
-    [yhJC]
+    [CanBeNull]
     protected virtual Phdo aYbk([Lh03] ohEX port)
     {
       return port.Lookup(typeof(Phdo)) as Phdo;
@@ -345,10 +345,10 @@ namespace jhp8
 
     bool Dirty { get; set; }
 
-    [yhJC]
+    [CanBeNull]
     oGu0 Group { get; set; }
 
-    [yhJC]
+    [CanBeNull]
     object UserObject { get; set; }
 
     [Lh03]
@@ -372,10 +372,10 @@ namespace jhp8
     [Lh03]
     BGYs Below([Lh03] BGYs reference);
 
-    [yhJC]
+    [CanBeNull]
     BGYs Next { get; }
 
-    [yhJC]
+    [CanBeNull]
     BGYs Previous { get; }
 
     void Invalidate();
@@ -500,7 +500,7 @@ namespace jhp8
 
   public interface GPx3
   {
-    [yhJC]
+    [CanBeNull]
     YRDx gYnu<T1, T2>([Lh03] QRw8 args);
   }
 
@@ -584,7 +584,7 @@ namespace jhp8
 
   public interface GhFB
   {
-    [yhJC]
+    [CanBeNull]
     object Lookup([Lh03] object item, [Lh03] Type type);
   }
 
@@ -619,7 +619,7 @@ namespace jhp8
 
     SizeD PreferredSize { get; }
 
-    [yhJC]
+    [CanBeNull]
     hhES Owner { get; }
 
     [Lh03]
@@ -637,7 +637,7 @@ namespace jhp8
     Right = 0x5
   }
 
-  [yhJC]
+  [CanBeNull]
   public delegate object IR2I([Lh03] object subject, [Lh03] Type type);
 
   internal interface IRCo<in T>
@@ -651,7 +651,7 @@ namespace jhp8
 
   public interface IhfU
   {
-    [yhJC]
+    [CanBeNull]
     ohEX hYMi([Lh03] qhNH context, PointD location);
 
     [Lh03]
@@ -684,10 +684,10 @@ namespace jhp8
 
   public interface JhTW
   {
-    [yhJC]
+    [CanBeNull]
     string rYvD([Lh03] string ns);
 
-    [yhJC]
+    [CanBeNull]
     string XYv8([Lh03] string prefix);
 
     [Lh03]
@@ -777,7 +777,7 @@ namespace jhp8
 
   public interface NGQb
   {
-    [yhJC]
+    [CanBeNull]
     Ph0S HYq3([Lh03] ihnD context);
   }
 
@@ -802,13 +802,13 @@ namespace jhp8
 
   public interface NhT5 : ghTs
   {
-    [yhJC]
+    [CanBeNull]
     T GetCurrent<T>();
 
-    [yhJC]
+    [CanBeNull]
     TValue dYvs<TValue>([Lh03] Th0m<TValue> key);
 
-    void UYva<TItem>([Lh03] NhT5 context, [yhJC] TItem item);
+    void UYva<TItem>([Lh03] NhT5 context, [CanBeNull] TItem item);
   }
 
   public interface Nhfo
@@ -842,7 +842,7 @@ namespace jhp8
 
     void Uninstall([Lh03] qhNH context);
 
-    [yhJC]
+    [CanBeNull]
     qhNH kYe5 { get; }
 
     int YjL0();
@@ -865,12 +865,12 @@ namespace jhp8
   public interface PRAa
   {
     [Lh03]
-    Thdi hYkm([yhJC] ohEX sourcePort, [yhJC] ohEX targetPort);
+    Thdi hYkm([CanBeNull] ohEX sourcePort, [CanBeNull] ohEX targetPort);
 
     [Lh03]
     Thdi LYkp([Lh03] Thdi foldingEdge);
 
-    [yhJC]
+    [CanBeNull]
     Thdi LYk9();
 
     [Lh03]
@@ -881,7 +881,7 @@ namespace jhp8
 
   public interface Ph8t
   {
-    [yhJC]
+    [CanBeNull]
     Thvs VYMV([Lh03] qhNH context, PointD location);
 
     [Lh03]
@@ -912,18 +912,18 @@ namespace jhp8
   public interface QGYn
   {
     [Lh03]
-    WhKi GetVisualCreator([yhJC] object forUserObject);
+    WhKi GetVisualCreator([CanBeNull] object forUserObject);
 
     bool tYXk([Lh03] fhdB context, [Lh03] BGYs canvasObject);
 
     [Lh03]
-    ehtd GetBoundsProvider([yhJC] object forUserObject);
+    ehtd GetBoundsProvider([CanBeNull] object forUserObject);
 
     [Lh03]
-    TR7Q GetVisibilityTestable([yhJC] object forUserObject);
+    TR7Q GetVisibilityTestable([CanBeNull] object forUserObject);
 
     [Lh03]
-    LhtK GetHitTestable([yhJC] object forUserObject);
+    LhtK GetHitTestable([CanBeNull] object forUserObject);
   }
 
   public enum QGg5
@@ -988,8 +988,8 @@ namespace jhp8
 
   internal interface RhsF
   {
-    [yhJC]
-    object UYiJ([yhJC] object value, [Lh03] ehCy stripe);
+    [CanBeNull]
+    object UYiJ([CanBeNull] object value, [Lh03] ehCy stripe);
 
     [Lh03]
     Vhe6 zYiK([Lh03] Vhe6 style, [Lh03] ehCy stripe);
@@ -1000,13 +1000,13 @@ namespace jhp8
     [Lh03]
     xhEo mYir([Lh03] xhEo style, [Lh03] HhBW label);
 
-    [yhJC]
-    object NYit([yhJC] object value, [Lh03] HhBW label);
+    [CanBeNull]
+    object NYit([CanBeNull] object value, [Lh03] HhBW label);
   }
 
   public interface ShB5
   {
-    [yhJC]
+    [CanBeNull]
     object Tag { get; set; }
   }
 
@@ -1028,11 +1028,11 @@ namespace jhp8
 
   public interface ThTo
   {
-    [yhJC]
+    [CanBeNull]
     string rYvD([Lh03] string ns);
 
-    [yhJC]
-    string XYv8([yhJC] string prefix);
+    [CanBeNull]
+    string XYv8([CanBeNull] string prefix);
   }
 
   /// <summary>
@@ -1043,10 +1043,10 @@ namespace jhp8
     [Lh03]
     zaldaNia.Utils.IListEnumerable<Thvs> Bends { get; }
 
-    [yhJC]
+    [CanBeNull]
     ohEX SourcePort { get; }
 
-    [yhJC]
+    [CanBeNull]
     ohEX TargetPort { get; }
 
     [Lh03]
@@ -1072,7 +1072,7 @@ namespace jhp8
 
   public interface Thvs : mhE5, ghTs, ShB5
   {
-    [yhJC]
+    [CanBeNull]
     Thdi Owner { get; }
 
     [Lh03]
@@ -1082,19 +1082,19 @@ namespace jhp8
   public interface UGO0
   {
     [Obfuscation(StripAfterObfuscation = false, Exclude = true)]
-    [yhJC]
-    BGYs AddCanvasObject([Lh03] fhdB context, [Lh03] oGu0 group, [yhJC] object item);
+    [CanBeNull]
+    BGYs AddCanvasObject([Lh03] fhdB context, [Lh03] oGu0 group, [CanBeNull] object item);
   }
 
   public interface UhTa : ghTs
   {
-    [yhJC]
+    [CanBeNull]
     T GetCurrent<T>();
 
-    [yhJC]
+    [CanBeNull]
     TValue qYBO<TValue>([Lh03] Th0m<TValue> key);
 
-    [yhJC]
+    [CanBeNull]
     TResult VYB1<TResult>([Lh03] UhTa context, [Lh03] System.Xml.Linq.XObject targetNode);
   }
 }

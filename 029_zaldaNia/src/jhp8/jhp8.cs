@@ -155,19 +155,19 @@ namespace jhp8
             return lookup();
         }
 
-        [yhJC]
+        [CanBeNull]
         private VhLs style;
 
-        [yhJC]
+        [CanBeNull]
         private bool? shareStyleInstance;
 
-        [yhJC]
+        [CanBeNull]
         private WRVc ports;
 
-        [yhJC]
+        [CanBeNull]
         private the0 labels;
 
-        [yhJC]
+        [CanBeNull]
         private zaldaNia.Geometry.SizeD? size;
     }
     /// <summary>
@@ -270,16 +270,16 @@ namespace jhp8
             return lookup();
         }
 
-        [yhJC]
+        [CanBeNull]
         private Kh8a style;
 
-        [yhJC]
+        [CanBeNull]
         private bool? shareStyleInstance;
 
-        [yhJC]
+        [CanBeNull]
         private WRVc ports;
 
-        [yhJC]
+        [CanBeNull]
         private the0 labels;
     }
     /// <summary>
@@ -421,19 +421,19 @@ namespace jhp8
             return lookup();
         }
 
-        [yhJC]
+        [CanBeNull]
         private xhEo style;
 
-        [yhJC]
+        [CanBeNull]
         private JhF0 layoutParameter;
 
-        [yhJC]
+        [CanBeNull]
         private bool? shareStyleInstance;
 
-        [yhJC]
+        [CanBeNull]
         private bool? shareLayoutParameterInstance;
 
-        [yhJC]
+        [CanBeNull]
         private bool? autoAdjustPreferredSize;
     }
 
@@ -463,7 +463,7 @@ namespace jhp8
         /// knownKey is optional and need not equal key. Keys marked known are spared by
         /// ResolveUnknown and can only be settled by Resolve.
         /// </summary>
-        public void Register([yhJC] object knownKey, [Lh03] object key, [Lh03] Action<INode> callback)
+        public void Register([CanBeNull] object knownKey, [Lh03] object key, [Lh03] Action<INode> callback)
         {
             List<Action<zaldaNia.Graph.INode>> q;
             if (knownKey != null)

@@ -7,19 +7,19 @@ namespace jhp8
 	/// </summary>
 	public interface tRDB
 	{
-		[yhJC]
+		[CanBeNull]
 		INode GY5R([Lh03] UhTa context, [Lh03] string id);
 
-		[yhJC]
+		[CanBeNull]
 		fhXg KY5G([Lh03] UhTa context, [Lh03] string id);
 
 		/// <summary>
 		/// A port id is resolved relative to its owner's id, not globally.
 		/// </summary>
-		[yhJC]
+		[CanBeNull]
 		ohEX qY5P([Lh03] UhTa context, [Lh03] string ownerId, [Lh03] string id);
 
-		[yhJC]
+		[CanBeNull]
 		Thdi BY5j([Lh03] UhTa context, [Lh03] string id);
 	}
 }

@@ -6,6 +6,6 @@ namespace jhp8
 	public interface vhZL
 	{
 		[Lh03]
-		Ph0S hYNp([Lh03] Thdi edge, bool isSource, [yhJC] Thi0 arrow, [Lh03] Ph0S path);
+		Ph0S hYNp([Lh03] Thdi edge, bool isSource, [CanBeNull] Thi0 arrow, [Lh03] Ph0S path);
 	}
 }

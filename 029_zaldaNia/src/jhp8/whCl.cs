@@ -5,7 +5,7 @@ namespace jhp8
 	/// </summary>
 	public interface whCl
 	{
-		[yhJC]
+		[CanBeNull]
 		Phdo aYbk([Lh03] qhNH context, [Lh03] Thdi edge, bool isSource);
 	}
 }

@@ -8,7 +8,7 @@ namespace jhp8
 		[Lh03]
 		object CYYW([Lh03] WGfi context, [Lh03] mhE5 originalItem);
 
-		[yhJC]
+		[CanBeNull]
 		mhE5 bYr9([Lh03] WGfi context, [Lh03] object id);
 	}
 }

@@ -7,7 +7,7 @@ namespace jhp8
     /// written from its uses, it carries meaning only through where it is applied.
     /// </summary>
     [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.Property | AttributeTargets.Method | AttributeTargets.Field | AttributeTargets.Delegate, Inherited = true, AllowMultiple = false)]
-    public sealed class yhJC : Attribute
+    public sealed class CanBeNullAttribute : Attribute
     {
     }
 }
