@@ -14,7 +14,7 @@ namespace jhp8 {
         /// <param name="point">The point to split.</param>
         /// <param name="x">the X-coordinate of the point.</param>
         /// <param name="y">the Y-coordinate of the point.</param>
-        public static void Deconstruct([Lh03] this VhBl point, out double x, out double y) {
+        public static void Deconstruct([Lh03] this IPoint point, out double x, out double y) {
             { x = point.X; y = point.Y; return; };
         }
 
@@ -64,7 +64,7 @@ namespace jhp8 {
         /// <param name="size">the size to split.</param>
         /// <param name="width">Returns the width portion of the size.</param>
         /// <param name="height">Returns the height portion of the size.</param>
-        public static void Deconstruct([Lh03] this shbR size, out double width, out double height) {
+        public static void Deconstruct([Lh03] this ISize size, out double width, out double height) {
             { width = size.Width; height = size.Height; return; };
         }
 

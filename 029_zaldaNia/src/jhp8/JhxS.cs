@@ -18,7 +18,7 @@ namespace jhp8
 		/// <summary>
 		/// Read from the bend on every call, so it follows bend moves.
 		/// </summary>
-		public override VhBl LYEm()
+		public override IPoint LYEm()
 		{
 			return ((Thvs)ehcJ).Location;
 		}

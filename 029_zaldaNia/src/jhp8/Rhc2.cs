@@ -19,7 +19,7 @@ namespace jhp8
 		/// <summary>
 		/// Reads the layout live from the node, not the value captured at construction.
 		/// </summary>
-		public override VhBl LYEm()
+		public override IPoint LYEm()
 		{
 			return ((INode)ehcJ).Layout;
 		}

@@ -573,7 +573,7 @@ namespace jhp8
 
   internal interface Gh8I
   {
-    void TYMh(fhXg graph, Thdi edge, VhBl[] locations, PointD first, PointD second);
+    void TYMh(fhXg graph, Thdi edge, IPoint[] locations, PointD first, PointD second);
 
     void pYMR(fhXg graph, Thdi edge);
 
@@ -966,7 +966,7 @@ namespace jhp8
     bool AllowCrossTableSelection { get; set; }
   }
 
-  public interface RRdO : Rhby, shbR, Why2
+  public interface RRdO : Rhby, ISize, IMutableSize
   {
     double AnchorX { get; set; }
 
@@ -975,7 +975,7 @@ namespace jhp8
     void UYve(double x, double y);
   }
 
-  public interface Rhby : shbR
+  public interface Rhby : ISize
   {
     double AnchorX { get; }
 
@@ -1023,7 +1023,7 @@ namespace jhp8
 
     PointD DYAA();
 
-    bool SnapToGrid([Lh03] qhNH context, [Lh03] T item, [Lh03] dhdU location, GhdF xSnapPolicy, GhdF ySnapPolicy);
+    bool SnapToGrid([Lh03] qhNH context, [Lh03] T item, [Lh03] IMutablePoint location, GhdF xSnapPolicy, GhdF ySnapPolicy);
   }
 
   public interface ThTo
@@ -1076,7 +1076,7 @@ namespace jhp8
     Thdi Owner { get; }
 
     [Lh03]
-    VhBl Location { get; }
+    IPoint Location { get; }
   }
 
   public interface UGO0

@@ -7,7 +7,7 @@ namespace jhp8
 		/// <summary>
 		/// Keeps which end and the location passed in, instead of reading the edge.
 		/// </summary>
-		public qhxa([Lh03] Thdi edge, bool isSource, PointD point, khcb changeCallback, [Lh03] VhBl location) : base(point, changeCallback, edge)
+		public qhxa([Lh03] Thdi edge, bool isSource, PointD point, khcb changeCallback, [Lh03] IPoint location) : base(point, changeCallback, edge)
 		{
 			VhxD = isSource;
 			khx8 = location;
@@ -21,7 +21,7 @@ namespace jhp8
 		/// <summary>
 		/// Returns the location supplied at construction, not one re-read from the edge.
 		/// </summary>
-		public override VhBl LYEm()
+		public override IPoint LYEm()
 		{
 			return khx8;
 		}

@@ -18,7 +18,7 @@ namespace jhp8
 		/// <summary>
 		/// Recomputed from the port on every call, so it follows port moves.
 		/// </summary>
-		public override VhBl LYEm()
+		public override IPoint LYEm()
 		{
 			return ihX5.ChJq((ohEX)ehcJ);
 		}

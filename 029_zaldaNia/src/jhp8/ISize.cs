@@ -3,7 +3,7 @@ namespace jhp8
 	/// <summary>
 	/// Exposes a width and a height; nothing here constrains their range or units.
 	/// </summary>
-	public interface shbR
+	public interface ISize
 	{
 		double Width { get; }
 

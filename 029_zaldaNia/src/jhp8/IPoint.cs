@@ -1,9 +1,9 @@
 namespace jhp8
 {
 	/// <summary>
-	/// Read-only point; dhdU extends it with setters.
+	/// Read-only point; IMutablePoint extends it with setters.
 	/// </summary>
-	public interface VhBl
+	public interface IPoint
 	{
 		double X
 		{

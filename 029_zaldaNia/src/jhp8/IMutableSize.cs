@@ -1,9 +1,9 @@
 namespace jhp8
 {
 	/// <summary>
-	/// Adds settable Width and Height to shbR.
+	/// Adds settable Width and Height to ISize.
 	/// </summary>
-	public interface Why2 : shbR
+	public interface IMutableSize : ISize
 	{
 		double Width
 		{
