@@ -20,10 +20,10 @@ namespace jhp8
 		void SetEdgePorts([Lh03] Thdi edge, [Lh03] IPort sourcePort, [Lh03] IPort targetPort);
 
 		[Lh03]
-		zaldaNia.Utils.IListEnumerable<Thdi> EdgesAt([Lh03] IPort port, chJX type = chJX.All);
+		zaldaNia.Utils.IListEnumerable<Thdi> EdgesAt([Lh03] IPort port, AdjacencyTypes type = AdjacencyTypes.All);
 
 		[Lh03]
-		zaldaNia.Utils.IListEnumerable<Thdi> EdgesAt([Lh03] WhNV owner, chJX type = chJX.All);
+		zaldaNia.Utils.IListEnumerable<Thdi> EdgesAt([Lh03] WhNV owner, AdjacencyTypes type = AdjacencyTypes.All);
 
 		[Lh03]
 		Thdi CreateEdge([Lh03] IPort sourcePort, [Lh03] IPort targetPort, [CanBeNull] Kh8a style = null, [CanBeNull] object tag = null);

@@ -5,7 +5,7 @@ namespace jhp8
 	/// Flags where All = 3 covers two bits with no names here.
 	/// </summary>
 	[Flags]
-	public enum chJX
+	public enum AdjacencyTypes
 	{
 		None = 0,
 		All = 3
