@@ -305,5 +305,5 @@ public class ProjectedImageRegion
 	private double resolution = 1;
 	private double zoom = 1;
 	private InsetsD insets = new InsetsD(0, 0, 0, 0);
-	private Transform projection = R37D.Identity;
+	private Transform projection = TransformFactory.Identity;
 }

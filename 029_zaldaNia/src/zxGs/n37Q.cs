@@ -14,7 +14,7 @@ namespace zxGs
     /// </summary>
     internal static void O37C([CanBeNull] BxAn context, [Fxfb] UIElement element, [Fxfb] qxot layout, bool autoFlip)
     {
-      bool transformed = context != null && !ReferenceEquals(context.b052, R37D.Identity);
+      bool transformed = context != null && !ReferenceEquals(context.b052, TransformFactory.Identity);
       if (!transformed && layout.UpY == -1.0)
       {
         dxTS.NxTe(element, new Rect(layout.AnchorX, layout.AnchorY - layout.Height, layout.Width, layout.Height));
@@ -68,7 +68,7 @@ namespace zxGs
       // The reading direction is the up vector rotated by 90 degrees and mapped through the view
       // transform when one is present.
       PointD direction = new PointD(-layout.UpY, layout.UpX);
-      bool transformed = context != null && !ReferenceEquals(context.b052, R37D.Identity);
+      bool transformed = context != null && !ReferenceEquals(context.b052, TransformFactory.Identity);
       if (transformed)
       {
         direction = (PointD) ((GeneralTransform) context.b052).Transform((Point) direction)

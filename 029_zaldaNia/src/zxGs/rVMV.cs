@@ -115,7 +115,7 @@ namespace zxGs
         {
             if (canvasControl == null)
             {
-                return R37D.Identity;
+                return TransformFactory.Identity;
             }
             return canvasControl.Projection;
         }

@@ -7,7 +7,7 @@ namespace zxGs
 	/// </p>
 	/// </summary>
 	/// <seealso cref="T:System.Windows.Media.Transform"/>
-	public static class R37D
+	public static class TransformFactory
 	{
 		/// <summary>
 		/// This scale factor is 1/sqrt(3), roughly 0.577.
@@ -33,7 +33,7 @@ namespace zxGs
 		/// </p>
 		/// </summary>
 		[Fxfb]
-		public static System.Windows.Media.Transform g37n
+		public static System.Windows.Media.Transform Isometric
 		{
 			get
 			{
