@@ -297,11 +297,11 @@ namespace zxGs
 		public SingleItemList(T item) => this.item = item;
 
 		public IEnumerator<T>
-		GetEnumerator() => new aViz<T>(item);
+		GetEnumerator() => new SingleItemEnumerator<T>(item);
 
 
 		IEnumerator
-		IEnumerable.GetEnumerator() => new aViz<T>(item);
+		IEnumerable.GetEnumerator() => new SingleItemEnumerator<T>(item);
 
 
 		/// <summary>

@@ -934,12 +934,12 @@ namespace zxGs
 
         public IEnumerator<T> GetEnumerator()
         {
-            return new aViz<T>(element);
+            return new SingleItemEnumerator<T>(element);
         }
 
         IEnumerator IEnumerable.GetEnumerator()
         {
-            return new aViz<T>(element);
+            return new SingleItemEnumerator<T>(element);
         }
 
         public int Count => 1;

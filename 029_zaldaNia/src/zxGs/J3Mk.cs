@@ -85,7 +85,7 @@ namespace zxGs {
 
     public IEnumerator<T> GetEnumerator() {
       if (containsNull) {
-        return new i3L9<T, T, T>(items.Keys.GetEnumerator(), new aViz<T>(null));
+        return new i3L9<T, T, T>(items.Keys.GetEnumerator(), new SingleItemEnumerator<T>(null));
       } else {
         return items.Keys.GetEnumerator();
       }

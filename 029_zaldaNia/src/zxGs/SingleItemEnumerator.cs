@@ -4,11 +4,11 @@ using System.Collections.Generic;
 
 namespace zxGs {
   /// <summary>A simple enumerator that just returns one single value.</summary>
-  internal sealed class aViz<T> : IEnumerator<T>, IEnumerator, IDisposable {
+  internal sealed class SingleItemEnumerator<T> : IEnumerator<T>, IEnumerator, IDisposable {
     private readonly T value;
     private bool moved;
 
-    public aViz(T value) {
+    public SingleItemEnumerator(T value) {
       this.value = value;
     }
 
