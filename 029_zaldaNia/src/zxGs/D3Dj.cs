@@ -92,7 +92,7 @@ namespace zxGs
                     }
                     // Written through R3DA so a shared item in the context is replaced by this
                     // entry.
-                    context.R3DA(new p3Dv(entry.Key, foldingStateExtension));
+                    context.R3DA(new ReferenceEntryData(entry.Key, foldingStateExtension));
                 }
                 context.o0Lm.Y0ye();
             }

@@ -175,7 +175,7 @@ namespace zxGs
               data.Labels.Add(unit.Yxys());
             }
           }
-          r3Dk.R3DA<p3Dv>(context, new p3Dv(e.Key, data));
+          r3Dk.R3DA<ReferenceEntryData>(context, new ReferenceEntryData(e.Key, data));
         }
 
         context.o0Lm.Y0ye();
@@ -310,7 +310,7 @@ namespace zxGs
             o2 = new p3BL(new S3Co(), KxZn.NxZh) { Tag = AxyV.Exyg, Style = GxZY.OxZt };
           }
         }
-        r3Dk.R3DA<p3Dv>(context, new p3Dv(key, o2));
+        r3Dk.R3DA<ReferenceEntryData>(context, new ReferenceEntryData(key, o2));
         context.o0Lm.Y0ye();
       }
     }

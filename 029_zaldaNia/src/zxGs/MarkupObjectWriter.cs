@@ -148,7 +148,7 @@ namespace zxGs
                     object value = enumerator.Value;
                     itemContext.v0iU(kxfZ.hxfU, value);
                     // The value is put into the context before each entry is written.
-                    r3Dk.R3DA(itemContext, new p3Dv(key, typeof(object), value, typeof(object)));
+                    r3Dk.R3DA(itemContext, new ReferenceEntryData(key, typeof(object), value, typeof(object)));
                 }
                 return;
             }
@@ -511,7 +511,7 @@ namespace zxGs
                 foreach (KeyValuePair<TKey, TValue> entry in (IDictionary<TKey, TValue>)dictionary)
                 {
                     r3Dk.R3DA(
-                        itemContext, new p3Dv(entry.Key, typeof(TKey), entry.Value, typeof(TValue)));
+                        itemContext, new ReferenceEntryData(entry.Key, typeof(TKey), entry.Value, typeof(TValue)));
                 }
                 return null;
             }

@@ -1305,25 +1305,25 @@ namespace zxGs
 
         private static void WriteMapperEntry([CanBeNull] object sender, [Fxfb] zVWE args)
         {
-            p3Dv entry = args.Item as p3Dv;
+            ReferenceEntryData entry = args.Item as ReferenceEntryData;
             if (entry != null)
             {
-                object key = entry.a();
+                object value = entry.GetValue();
                 M3ui entryWriter = new M3ui(args.Context);
-                if (entry.d() == typeof(string))
+                if (entry.GetKeyType() == typeof(string))
                 {
-                    entryWriter.o3u2(new aVEg(args.hVWR, (string)entry.c()));
+                    entryWriter.o3u2(new aVEg(args.hVWR, (string)entry.GetKey()));
                 }
-                else if (entry.d().IsPrimitive || entry.d().IsEnum || typeof(IConvertible).IsAssignableFrom(entry.d()))
+                else if (entry.GetKeyType().IsPrimitive || entry.GetKeyType().IsEnum || typeof(IConvertible).IsAssignableFrom(entry.GetKeyType()))
                 {
-                    string text = ((IConvertible)entry.c()).ToString(CultureInfo.InvariantCulture);
+                    string text = ((IConvertible)entry.GetKey()).ToString(CultureInfo.InvariantCulture);
                     entryWriter.o3u2(new aVEg(args.hVWR, text));
                 }
                 else
                 {
-                    entryWriter.o3u2(new aVEg(args.hVWR, entry.d(), entry.c(), args.Context));
+                    entryWriter.o3u2(new aVEg(args.hVWR, entry.GetKeyType(), entry.GetKey(), args.Context));
                 }
-                r3Dk.A3DT(entryWriter, key, entry.b());
+                r3Dk.A3DT(entryWriter, value, entry.GetValueType());
                 args.vVW0(true);
             }
         }

@@ -6,7 +6,7 @@ namespace zxGs
   /// An immutable key/value pair, except that valueType is not readonly, with explicit types for
   /// the writer.
   /// </summary>
-  class p3Dv
+  class ReferenceEntryData
   {
     private readonly Object itemKey;
     private readonly Object itemValue;
@@ -16,12 +16,12 @@ namespace zxGs
     /// <summary>
     /// A string key with an object value, typed as string and Object.
     /// </summary>
-    public p3Dv([Fxfb] string key, [CanBeNull] object value)
+    public ReferenceEntryData([Fxfb] string key, [CanBeNull] object value)
         : this(key, typeof(string), value, typeof(Object))
     {
     }
 
-    public p3Dv([Fxfb] Object key, Type keyType, [CanBeNull] Object value, Type valueType)
+    public ReferenceEntryData([Fxfb] Object key, Type keyType, [CanBeNull] Object value, Type valueType)
     {
       itemKey = key;
       this.keyType = keyType;
@@ -29,22 +29,22 @@ namespace zxGs
       itemValue = value;
     }
 
-    public Object a()
+    public Object GetValue()
     {
       return itemValue;
     }
 
-    public Type b()
+    public Type GetValueType()
     {
       return valueType;
     }
 
-    public Object c()
+    public Object GetKey()
     {
       return itemKey;
     }
 
-    public Type d()
+    public Type GetKeyType()
     {
       return keyType;
     }
