@@ -74,9 +74,9 @@ namespace zxGs
 				// container is rebuilt; text, size, tag and parameter edits don't bump it and are
 				// picked up by the in-place label update.
 				stripe.labels.qxAa(label);
-				OxAL counter = stripe.changeCounter;
-				long next = counter.a() + 1;
-				counter.a(next);
+				ChangeCounter counter = stripe.changeCounter;
+				long next = counter.GetCount() + 1;
+				counter.SetCount(next);
 				return label;
 			}
 
@@ -89,9 +89,9 @@ namespace zxGs
 				}
 				stripeLabel.Owner = stripe;
 				stripe.labels.qxAa(stripeLabel);
-				OxAL counter = stripe.changeCounter;
-				long next = counter.a() + 1;
-				counter.a(next);
+				ChangeCounter counter = stripe.changeCounter;
+				long next = counter.GetCount() + 1;
+				counter.SetCount(next);
 			}
 
 			public void G055(sxyv label)
@@ -104,9 +104,9 @@ namespace zxGs
 					stripeLabel.Owner = null;
 				}
 				stripe.labels.rxAf(label);
-				OxAL counter = stripe.changeCounter;
-				long next = counter.a() + 1;
-				counter.a(next);
+				ChangeCounter counter = stripe.changeCounter;
+				long next = counter.GetCount() + 1;
+				counter.SetCount(next);
 			}
 
 			public void K054(sxyv label, SizeD preferredSize)
@@ -156,9 +156,9 @@ namespace zxGs
 						throw new InvalidOperationException("Cannot set the style of a label that is not bound to a table item.");
 					}
 					stripeLabel.Style = style;
-					OxAL counter = stripe.changeCounter;
-					long next = counter.a() + 1;
-					counter.a(next);
+					ChangeCounter counter = stripe.changeCounter;
+					long next = counter.GetCount() + 1;
+					counter.SetCount(next);
 				}
 			}
 
@@ -355,11 +355,11 @@ namespace zxGs
 
 			private static RenderState CreateRenderState(zxHk owner)
 			{
-				OxAL counter = PxaH.TxaJ<OxAL>(owner);
+				ChangeCounter counter = PxaH.TxaJ<ChangeCounter>(owner);
 				if (counter != null)
 				{
 					RenderState state = new RenderState();
-					state.Version = counter.a();
+					state.Version = counter.GetCount();
 					state.Owner = owner;
 					return state;
 				}
@@ -368,7 +368,7 @@ namespace zxGs
 
 			public Visual UpdateVisual(BxAn context, Visual oldVisual)
 			{
-				OxAL counter = PxaH.TxaJ<OxAL>(stripe);
+				ChangeCounter counter = PxaH.TxaJ<ChangeCounter>(stripe);
 				lxAF container = oldVisual as lxAF;
 				// Without a counter there is no version to compare, so every update is a full
 				// rebuild.
@@ -458,7 +458,7 @@ namespace zxGs
 
 		private kxly style = new NodeStyleStripeStyleAdapter();
 
-		private OxAL changeCounter = new OxAL();
+		private ChangeCounter changeCounter = new ChangeCounter();
 
 		private long lastChangeCount = -1L;
 
@@ -510,18 +510,18 @@ namespace zxGs
 				// always recomputes.
 				if (SSl6() != null)
 				{
-					OxAL counter = PxaH.TxaJ<OxAL>(SSl6());
-					LxTf layoutCounter = PxaH.TxaJ<LxTf>(SSl6());
+					ChangeCounter counter = PxaH.TxaJ<ChangeCounter>(SSl6());
+					StructureCounter layoutCounter = PxaH.TxaJ<StructureCounter>(SSl6());
 					// If the parent lacks either counter, staleness cannot be detected, so the
 					// layout is recomputed on every read.
 					if (layoutCounter == null || counter == null)
 					{
 						h0oi();
 					}
-					else if (lastLayoutCount != layoutCounter.a() || lastChangeCount != counter.a())
+					else if (lastLayoutCount != layoutCounter.GetCount() || lastChangeCount != counter.GetCount())
 					{
-						lastLayoutCount = layoutCounter.a();
-						lastChangeCount = counter.a();
+						lastLayoutCount = layoutCounter.GetCount();
+						lastChangeCount = counter.GetCount();
 						h0oi();
 					}
 				}
@@ -536,7 +536,7 @@ namespace zxGs
 
 		public virtual object Lookup(Type type)
 		{
-			if (type == typeof(OxAL))
+			if (type == typeof(ChangeCounter))
 			{
 				return changeCounter;
 			}
@@ -572,9 +572,9 @@ namespace zxGs
 			if (style != value)
 			{
 				style = value;
-				OxAL counter = changeCounter;
-				long next = counter.a() + 1;
-				counter.a(next);
+				ChangeCounter counter = changeCounter;
+				long next = counter.GetCount() + 1;
+				counter.SetCount(next);
 			}
 		}
 
@@ -611,7 +611,7 @@ namespace zxGs
 			// The copy gets its own counter, so later label or style changes on either stripe
 			// never bump the other's version; without it both would share one counter and redraw
 			// each other.
-			copy.changeCounter = new OxAL();
+			copy.changeCounter = new ChangeCounter();
 			copy.oxHY = new SxoS((GxoV)oxHY);
 			return copy;
 		}

@@ -173,7 +173,7 @@ namespace zaldaNia.Graph.Styles
       public Visual UpdateVisual(BxAn context, Visual oldVisual)
       {
         // A missing lookup result here forces a rebuild, and the old visual is released first.
-        if (PxaH.TxaJ<OxAL>(stripe) == null)
+        if (PxaH.TxaJ<ChangeCounter>(stripe) == null)
         {
           gxTG.JxTj(context, oldVisual);
           return CreateVisual(context);

@@ -3,16 +3,16 @@ namespace zxGs;
 /// <summary>
 /// Mutable holder for a single long value, defaulting to 0.
 /// </summary>
-internal class OxAL
+internal class ChangeCounter
 {
   private long value;
 
-  public long a()
+  public long GetCount()
   {
     return value;
   }
 
-  public void a(long value)
+  public void SetCount(long value)
   {
     this.value = value;
   }
