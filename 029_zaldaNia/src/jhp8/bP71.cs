@@ -6,6 +6,6 @@ namespace jhp8
 	public interface bP71
 	{
 		[CanBeNull]
-		dRsN gY5H([Lh03] HhBW label, [Lh03] JhF0 layoutParameter);
+		ILabelCandidateDescriptor gY5H([Lh03] HhBW label, [Lh03] JhF0 layoutParameter);
 	}
 }

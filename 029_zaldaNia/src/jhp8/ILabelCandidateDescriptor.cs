@@ -3,7 +3,7 @@ namespace jhp8
 	/// <summary>
 	/// Scores for one label candidate; the penalties and Profit are read when weighing candidates.
 	/// </summary>
-	public interface dRsN
+	public interface ILabelCandidateDescriptor
 	{
 		bool ExternalCandidate
 		{
