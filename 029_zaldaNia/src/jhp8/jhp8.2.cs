@@ -662,7 +662,7 @@ namespace jhp8
   {
     pRJv<T> a();
 
-    uRJ0<T> b();
+    DataItemSelector<T> b();
 
     object a([Lh03] T item);
   }

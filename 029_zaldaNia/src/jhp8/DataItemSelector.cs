@@ -4,5 +4,5 @@ namespace jhp8
 	/// Maps one data item to an object; the item must not be null.
 	/// </summary>
 	[Lh03]
-	public delegate object uRJ0<in TDataItem>([Lh03] TDataItem dataItem);
+	public delegate object DataItemSelector<in TDataItem>([Lh03] TDataItem dataItem);
 }

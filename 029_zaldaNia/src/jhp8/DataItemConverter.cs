@@ -4,5 +4,5 @@ namespace jhp8
 	/// Contravariant input and covariant output; the result may be null.
 	/// </summary>
 	[CanBeNull]
-	public delegate pu6c dRJ6<in Nu6k, out pu6c>([Lh03] Nu6k dataItem);
+	public delegate TResult DataItemConverter<in TDataItem, out TResult>([Lh03] TDataItem dataItem);
 }
