@@ -7,11 +7,11 @@ namespace jhp8
 	internal interface ehD7
 	{
 		[Lh03]
-		xRPr hYiy<Ru9X>(string name, string description, IEnumerable<Ru9X> items, cRPt<Ru9X> selector = null);
+		ICompoundEdit hYiy<Ru9X>(string name, string description, IEnumerable<Ru9X> items, cRPt<Ru9X> selector = null);
 
 		void BYiS(DhDx item);
 
 		[Lh03]
-		xRPr SYi4(string name, string description);
+		ICompoundEdit SYi4(string name, string description);
 	}
 }

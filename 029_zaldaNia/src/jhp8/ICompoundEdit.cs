@@ -5,7 +5,7 @@ namespace jhp8
 	/// <summary>
 	/// Disposable as well; two parameterless operations precede disposal.
 	/// </summary>
-	public interface xRPr : IDisposable
+	public interface ICompoundEdit : IDisposable
 	{
 		void CjNn();
 
