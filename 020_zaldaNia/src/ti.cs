@@ -3,18 +3,18 @@ using qAP9;
 
 internal interface ti
 {
-	[Ohps]
+	[NotNull]
 	IEnumerable<object> QjbM();
 
-	[Ohps]
+	[NotNull]
 	IEnumerable<object> fjbN();
 
 	object tjbb(object p0);
 
 	object ojbi(object p0);
 
-	[Nhpn]
-	IAMR ijb7([Ohps] object dataKey);
+	[CanBeNull]
+	IAMR ijb7([NotNull] object dataKey);
 
 	object[] sjbd();
 }

@@ -170,7 +170,7 @@ namespace qAP9
 
 	class DVRa : System.IComparable
 	{
-		[Ohps]
+		[NotNull]
 		public readonly fhpl VVRD;
 		public readonly double PVR8;
 
@@ -180,7 +180,7 @@ namespace qAP9
 			PVR8 = radius;
 		}
 
-		public DVRa([Ohps] fhpl start, [Ohps] fhpl end, double radius)
+		public DVRa([NotNull] fhpl start, [NotNull] fhpl end, double radius)
 		{
 			var half = new nhpx(end, start);
 			half.EjfS(0.5);
@@ -193,7 +193,7 @@ namespace qAP9
 			PVR8 = radius;
 		}
 
-		public DVRa([Ohps] fhpl first, [Ohps] fhpl second, [Ohps] fhpl third)
+		public DVRa([NotNull] fhpl first, [NotNull] fhpl second, [NotNull] fhpl third)
 		{
 			double x = first.X;
 			double y = first.Y;
@@ -211,7 +211,7 @@ namespace qAP9
 			PVR8 = fhpl.Distance(VVRD, first);
 		}
 
-		public DVRa([Ohps] fhpl center, double radius)
+		public DVRa([NotNull] fhpl center, double radius)
 		{
 			VVRD = center;
 			PVR8 = radius;
@@ -233,7 +233,7 @@ namespace qAP9
 			return PVR8;
 		}
 
-		[Nhpn]
+		[CanBeNull]
 		public virtual fhpl[] a(double y)
 		{
 			double linear = -2.0 * VVRD.X;
@@ -251,7 +251,7 @@ namespace qAP9
 			return array;
 		}
 
-		[Nhpn]
+		[CanBeNull]
 		public virtual fhpl[] b(double x)
 		{
 			double linear = -2.0 * VVRD.Y;
@@ -269,8 +269,8 @@ namespace qAP9
 			return array;
 		}
 
-		[Nhpn]
-		public virtual fhpl[] a([Ohps] ph1F line)
+		[CanBeNull]
+		public virtual fhpl[] a([NotNull] ph1F line)
 		{
 			double lineA = line.zY6o;
 			double lineB = line.tY6X;
@@ -318,8 +318,8 @@ namespace qAP9
 			return array2;
 		}
 
-		[Nhpn]
-		public virtual fhpl[] a([Ohps] fhpl origin, [Ohps] Bhm5 size)
+		[CanBeNull]
+		public virtual fhpl[] a([NotNull] fhpl origin, [NotNull] Bhm5 size)
 		{
 			fhpl[] array = null;
 
@@ -404,7 +404,7 @@ namespace qAP9
 			return array;
 		}
 
-		public override bool Equals([Nhpn] object o)
+		public override bool Equals([CanBeNull] object o)
 		{
 			if (this == o) return true;
 			if (!(o is DVRa)) return false;
@@ -421,7 +421,7 @@ namespace qAP9
 			return VVRD.GetHashCode() ^ (int)gqw7.f(PVR8);
 		}
 
-		public virtual int CompareTo([Ohps] object o)
+		public virtual int CompareTo([NotNull] object o)
 		{
 			DVRa c = (DVRa)o;
 			if (this.VVRD.rhp3 < c.VVRD.rhp3) { return -1; }

@@ -14,8 +14,8 @@ namespace qAP9
 		/// <param name="graph">The graph.</param>
 		/// <returns>For each connected component the nodes
 		/// that are included in the component.</returns>
-		[return: Ohps]
-		public static Cqsf[] XhRr([Ohps] Graph graph)
+		[return: NotNull]
+		public static Cqsf[] XhRr([NotNull] Graph graph)
 			{
 			NqCc cmap = uhOT.lhOB(new int[graph.qAm8()]);
 			int n = qhRt(graph,cmap);
@@ -26,7 +26,7 @@ namespace qAP9
 		/// Determines the number of connected components of a graph.
 		/// </summary>
 		/// <param name="graph">The graph.</param>
-		public static int qhRt([Ohps] Graph graph, [Ohps] NqCc compNum)
+		public static int qhRt([NotNull] Graph graph, [NotNull] NqCc compNum)
 			{
 			int n = 0;
 
@@ -53,8 +53,8 @@ namespace qAP9
 		/// </summary>
 		/// <param name="graph">The graph.</param>
 		/// <returns>The connecting edges.</returns>
-		[return: Ohps]
-		public static Phhn UhRL([Ohps] Graph graph)
+		[return: NotNull]
+		public static Phhn UhRL([NotNull] Graph graph)
 			{
 			Phhn pl = new Phhn();
 
@@ -74,8 +74,8 @@ namespace qAP9
 		/// </summary>
 		/// <param name="graph">The graph.</param>
 		/// <returns>For each component the nodes that are included in the component.</returns>
-		[return: Ohps]
-		public static Cqsf[] xhRn([Ohps] Graph graph, [Ohps] NqCc compNum, int b)
+		[return: NotNull]
+		public static Cqsf[] xhRn([NotNull] Graph graph, [NotNull] NqCc compNum, int b)
 			{
 			Cqsf[] cc = new Cqsf[b];
 
@@ -96,7 +96,7 @@ namespace qAP9
 		/// <param name="graph">The graph to check.</param>
 		/// <returns><span class="javakeyword">true</span> if the graph is connected,
 		/// <span class="javakeyword">false</span> otherwise.</returns>
-		public static bool khRs([Ohps] Graph graph)
+		public static bool khRs([NotNull] Graph graph)
 			{
 			if (graph.fAm4()) return true;
 			if (graph.E < graph.qAm8()-1) return false;
@@ -151,8 +151,8 @@ namespace qAP9
 		/// Determines the biconnected components of a graph.
 		/// </summary>
 		/// <param name="graph">The graph.</param>
-		[return: Ohps]
-		public static Phhn[] whRa([Ohps] Graph graph)
+		[return: NotNull]
+		public static Phhn[] whRa([NotNull] Graph graph)
 			{
 			//Return vector for the edge-array components: 
 			XqXT map4edge = uhOT.KhOi(new int[graph.E]);
@@ -160,7 +160,7 @@ namespace qAP9
 			return IhR8(graph,map4edge,n);
 			}
 		
-		public static int WhRD([Ohps] Graph graph, [Ohps] XqXT compNum, [Ohps] NqCc aPoint = null) {
+		public static int WhRD([NotNull] Graph graph, [NotNull] XqXT compNum, [NotNull] NqCc aPoint = null) {
 			if (aPoint == null) {
 				aPoint = uhOT.EhOE(new bool[graph.qAm8()]);
 			}
@@ -173,8 +173,8 @@ namespace qAP9
 		/// Collects the edges of each biconnected component from the component number of every edge.
 		/// </summary>
 		/// <param name="graph">The graph.</param>
-		[return: Ohps]
-		public static Phhn[] IhR8([Ohps] Graph graph, [Ohps] XqXT compNum, int b)
+		[return: NotNull]
+		public static Phhn[] IhR8([NotNull] Graph graph, [NotNull] XqXT compNum, int b)
 			{
 			//Return vector for the edge-array components: 
 			Phhn[] components = new Phhn[b];
@@ -197,8 +197,8 @@ namespace qAP9
 		/// </summary>
 		/// <param name="graph">The graph.</param>
 		/// <returns>The added edges.</returns>
-		[return: Ohps]
-		public static Phhn UhRI([Ohps] Graph graph)
+		[return: NotNull]
+		public static Phhn UhRI([NotNull] Graph graph)
 			{
 			Phhn ret = new Phhn();
 
@@ -312,7 +312,7 @@ namespace qAP9
     /// <param name="graph">The graph to check.</param>
     /// <returns><span class="javakeyword">true</span> if the graph is biconnected,
     /// <span class="javakeyword">false</span> otherwise.</returns>
-    public static bool zhRf([Ohps] Graph graph) {
+    public static bool zhRf([NotNull] Graph graph) {
       int n = WhRD(graph, uhOT.KhOi(new int[graph.E]), null ) ;
       return (n <= 1);
     }
@@ -324,11 +324,11 @@ namespace qAP9
     /// <param name="start">The node to start the search at.</param>
     /// <param name="reached">The marker for all the reached nodes, indexed by node index.</param>
     /// <param name="forbidden">The edges that must not be traversed, indexed by edge index.</param>
-    public static void HhRw([Ohps] Graph graph, [Ohps] rAp6 start, bool b, [Ohps] bool[] reached, [Nhpn] bool[] forbidden = null) {
+    public static void HhRw([NotNull] Graph graph, [NotNull] rAp6 start, bool b, [NotNull] bool[] reached, [CanBeNull] bool[] forbidden = null) {
       a(graph,start,b,forbidden,reached);
     }
 
-    internal static void a(Graph graph, rAp6 start, bool directed, bool[] forbidden, [Ohps] bool[] reached) {
+    internal static void a(Graph graph, rAp6 start, bool directed, bool[] forbidden, [NotNull] bool[] reached) {
       for(int i=0;i<reached.Length;i++) { reached[i] = false; }
       MarkReachable(start, directed,reached,forbidden);
     }
@@ -342,8 +342,8 @@ namespace qAP9
     /// <param name="graph">the graph where to perform the bfs traversal</param>
     /// <param name="startNodes">the base set of the search</param>
     /// <param name="b">the maximum number of edges traversed from the start nodes</param>
-    [return: Ohps]
-    public static Cqsf ehRZ([Ohps] Graph graph, [Ohps] Cqsf startNodes, int b)
+    [return: NotNull]
+    public static Cqsf ehRZ([NotNull] Graph graph, [NotNull] Cqsf startNodes, int b)
       => CollectNeighborhood(graph, startNodes, b, 1);
     
     /// <summary>
@@ -352,12 +352,12 @@ namespace qAP9
     /// <param name="graph">the graph where to perform the bfs traversal</param>
     /// <param name="startNodes">the base set of the search</param>
     /// <param name="b">the maximum number of edges traversed from the start nodes</param>
-    [return: Ohps]
-    public static Cqsf phRy([Ohps] Graph graph, [Ohps] Cqsf startNodes, int b) 
+    [return: NotNull]
+    public static Cqsf phRy([NotNull] Graph graph, [NotNull] Cqsf startNodes, int b) 
       => CollectNeighborhood(graph, startNodes, b, -1);
 
-    [return: Ohps]
-    public static Cqsf VhRS([Ohps] Graph graph, [Ohps] Cqsf startNodes, int b)
+    [return: NotNull]
+    public static Cqsf VhRS([NotNull] Graph graph, [NotNull] Cqsf startNodes, int b)
       => CollectNeighborhood(graph, startNodes, b, 0);
 
     private static Cqsf CollectNeighborhood(Graph graph, Cqsf startNodes, int levels, int direction) {
@@ -408,7 +408,7 @@ namespace qAP9
     /// <summary>
     /// Breadth-first search that marks the nodes reachable from the start node.
     /// </summary>
-    private static void MarkReachable(rAp6 start, bool directed, [Ohps] bool[] reached, bool[] forbidden) {
+    private static void MarkReachable(rAp6 start, bool directed, [NotNull] bool[] reached, bool[] forbidden) {
       Cqsf queue_sl = new Cqsf();
       queue_sl.zqOU(start);
       reached[start.mApJ()]= true;
@@ -433,8 +433,8 @@ namespace qAP9
     /// Computes the set of strongly connected components of a given graph. 
     /// </summary>
     /// <param name="graph">the graph to compute the components on</param>
-    [return: Ohps]
-    public static Cqsf[] UhR4([Ohps] Graph graph) {
+    [return: NotNull]
+    public static Cqsf[] UhR4([NotNull] Graph graph) {
       NqCc nodeMap_a = uhOT.lhOB(new int[graph.qAm8()]);
       return xhRn(graph,nodeMap_a,hhRQ(graph, nodeMap_a));
     }
@@ -445,7 +445,7 @@ namespace qAP9
     /// <param name="graph">the graph to compute the components on</param>
     /// <param name="compNum">receives for each node the number of its component</param>
     /// <returns>the number of strongly connected components</returns>
-    public static int hhRQ([Ohps] Graph graph, [Ohps] NqCc compNum) {
+    public static int hhRQ([NotNull] Graph graph, [NotNull] NqCc compNum) {
       gqJh nci;
 
       // init all compNum to -1
@@ -462,7 +462,7 @@ namespace qAP9
     /// <param name="graph">The graph to check.</param>
     /// <returns><span class="javakeyword">true</span> if the graph is strongly connected,
     /// <span class="javakeyword">false</span> otherwise.</returns>
-    public static bool EhRz([Ohps] Graph graph) {
+    public static bool EhRz([NotNull] Graph graph) {
       var nodeMap4Point = uhOT.lhOB(new int[graph.qAm8()]);
       return hhRQ(graph, nodeMap4Point)<=1;
     }
@@ -549,12 +549,12 @@ namespace qAP9
       return componentCounter_i;
     }
     
-    public static int VhGH([Ohps] Graph graph, [Ohps] NqCc kValue) { 
+    public static int VhGH([NotNull] Graph graph, [NotNull] NqCc kValue) { 
       return YqJO.a(graph,kValue);
     }
 
-    [return: Ohps]
-    public static Cqsf YhGA([Ohps] Graph graph, int b) {      
+    [return: NotNull]
+    public static Cqsf YhGA([NotNull] Graph graph, int b) {      
       return YqJO.a(graph,b);
     }
     

@@ -42,7 +42,7 @@ namespace qAP9
         /// Gets the source object of the link.
         /// </summary>
         /// <value>The source.</value>
-        [Ohps]
+        [NotNull]
         public virtual object Bj8O
         {
             get
@@ -58,7 +58,7 @@ namespace qAP9
         /// Gets the target object of the link.
         /// </summary>
         /// <value>The target.</value>
-        [Ohps]
+        [NotNull]
         public virtual object ej8m
         {
             get
@@ -74,7 +74,7 @@ namespace qAP9
         /// Gets an ordered list of points that can be used to represent the link.
         /// </summary>
         /// <value>The points.</value>
-        [Ohps]
+        [NotNull]
         public virtual IList<object> cj89
         {
             get

@@ -5,16 +5,16 @@ namespace qAP9
     /// </summary>
     public class BalloonLayout : bAT6
     {
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<bool> InterleavedNodesDpKey= new ThhK<bool>(typeof(BalloonLayout), "BalloonLayout", "InterleavedNodesDpKey");
 
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<bool> SelectedRootDpKey= new ThhK<bool>(typeof(BalloonLayout), "BalloonLayout", "SelectedRootDpKey");
 
-		[Ohps]
+		[NotNull]
 		internal static readonly phhg<bool> ReversedEdgesDpKey= new phhg<bool>(typeof(BalloonLayout), "BalloonLayout", "ReversedEdgesDpKey");
 
-		[Ohps]
+		[NotNull]
 		internal static readonly mhh5<System.Collections.Generic.IComparer<object>> OutEdgeComparerDpKey= new mhh5<System.Collections.Generic.IComparer<object>>(typeof(BalloonLayout), "BalloonLayout", "OutEdgeComparerDpKey");
 
 		private bool allowOverlaps;
@@ -31,7 +31,7 @@ namespace qAP9
 		private khli abortHandler;
 		private NodeInfo[] nodeInfos;
 		private lA0P groupingSupport;
-		[Nhpn]
+		[CanBeNull]
 		protected LqyC layoutGraph;
 		private System.Collections.Generic.IComparer<object> outEdgeComparer;
 		private NqCc originalNodeSizes;
@@ -189,7 +189,7 @@ namespace qAP9
 		    }
 		}
 
-		[Nhpn]
+		[CanBeNull]
         public virtual System.Collections.Generic.IComparer<object> OutEdgeComparer
         {
 			get
@@ -524,7 +524,7 @@ namespace qAP9
 			base.QjiD(g);
 		}
 
-		public override void Yji9([Ohps] LqyC graph)
+		public override void Yji9([NotNull] LqyC graph)
 		{
 			if (!ahuU.vhuB(graph))
 			{
@@ -779,13 +779,13 @@ namespace qAP9
 			}
 		}
 
-		[Nhpn]
-		protected internal virtual NodeInfo GetInfo([Ohps] rAp6 node)
+		[CanBeNull]
+		protected internal virtual NodeInfo GetInfo([NotNull] rAp6 node)
 		{
 			return nodeInfos[node.mApJ()];
 		}
 
-		[Ohps]
+		[NotNull]
 		protected virtual rAp6 DetermineRoot()
 		{
 			switch (rootNodePolicy)
@@ -805,7 +805,7 @@ namespace qAP9
 			return ahuU.vhui(layoutGraph);
 		}
 
-		protected virtual void CalcChildArrangement([Ohps] rAp6 root)
+		protected virtual void CalcChildArrangement([NotNull] rAp6 root)
 		{
 			double wAngle = GetWedgeAngle(root);
 			double r = 0.0;
@@ -920,7 +920,7 @@ namespace qAP9
 			}
 		}
 
-		protected virtual void SortChildNodes([Ohps] rAp6 root)
+		protected virtual void SortChildNodes([NotNull] rAp6 root)
 		{
 			if (fromSketchMode)
 			{
@@ -1206,7 +1206,7 @@ namespace qAP9
 		    }
 		}
 
-		protected virtual double GetWedgeAngle([Ohps] rAp6 root)
+		protected virtual double GetWedgeAngle([NotNull] rAp6 root)
 		{
 			if (root.YAp5() == 0)
 			{
@@ -1219,7 +1219,7 @@ namespace qAP9
 			return childWedge;
 		}
 
-		protected virtual double CalcAngleSum([Ohps] rAp6 root, double g = 1.0)
+		protected virtual double CalcAngleSum([NotNull] rAp6 root, double g = 1.0)
 		{
             if (IsInterleaved(root))
             {

@@ -29,7 +29,7 @@ namespace qAP9
 		/// </summary>
 		/// <param name="o">the other object to test.</param>
 		/// <returns><code>true</code> if both dimensions are equal.</returns>
-		public override bool Equals([Nhpn] Object o)
+		public override bool Equals([CanBeNull] Object o)
 		{
 			if (this == o)
 			{
@@ -58,7 +58,7 @@ namespace qAP9
 		/// <summary> Calculates a <code>String</code> representing
 		/// the parameter-state of this <code>Dimension</code> object.</summary>
 		///  <returns>a dump of this class.</returns>
-		[Ohps]
+		[NotNull]
 		public override System.String ToString()
 		{
 			return "W: " + EhmX + " H: " + rhmJ;
@@ -72,7 +72,7 @@ namespace qAP9
 		}
 
 
-		public virtual int CompareTo([Ohps] Object o)
+		public virtual int CompareTo([NotNull] Object o)
 		{
 			Bhm5 other = (Bhm5) o;
 			if (Equals(other))

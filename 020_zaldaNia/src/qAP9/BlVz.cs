@@ -20,7 +20,7 @@ namespace qAP9
 		/// <param name="coreLayouter"> the core layouter to which to defer the core layout </param>
 		/// <param name="a"> the minimum width </param>
 		/// <param name="b"> the minimum height </param>
-		public BlVz([Nhpn] jAYF coreLayouter, double a, double b) : base(null)
+		public BlVz([CanBeNull] jAYF coreLayouter, double a, double b) : base(null)
 		{
 			minHeight = b;
 			minWidth = a;
@@ -33,11 +33,11 @@ namespace qAP9
 		/// and min height = 1.
 		/// </summary>
 		/// <param name="coreLayouter"> the core layouter to which to defer the core layout </param>
-		public BlVz([Nhpn] jAYF coreLayouter) : this(coreLayouter, 1.0, 1.0)
+		public BlVz([CanBeNull] jAYF coreLayouter) : this(coreLayouter, 1.0, 1.0)
 		{
 		}
 
-		public override void ApplyLayout([Ohps] LqyC graph)
+		public override void ApplyLayout([NotNull] LqyC graph)
 		{
 			NqCc sizes = graph.IjbT();
 			Cqsf constraints = new Cqsf();

@@ -16,7 +16,7 @@ namespace qAP9
 		/// <summary>
 		/// The default data provider key that marks the edges routed by this stage.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly phhg<bool> Tlv5 = new phhg<bool>(typeof(Blvx), "OrthogonalPatternEdgeRouter", "DefaultAffectedEdgesDpKey");
 
 		private bool gridRoutingEnabled;
@@ -112,7 +112,7 @@ namespace qAP9
 			return this.monotonicPathRestriction == 2 || this.monotonicPathRestriction == 3;
 		}
 
-		public override void ApplyLayout([Ohps] LqyC graph)
+		public override void ApplyLayout([NotNull] LqyC graph)
 		{
 			bool changedGraph = false;
 			if (graph.ijb7(nodeSizeCheckedKey) == null)
@@ -228,7 +228,7 @@ namespace qAP9
 		/// Performs pre processing on the given graph to prepare for the routing of the edges. 
 		/// </summary>
 		/// <param name="g">the graph to be modified</param>
-		protected virtual void ijiU([Ohps] LqyC g)
+		protected virtual void ijiU([NotNull] LqyC g)
 		{
 			VlAI.a(g);
 		}
@@ -1332,7 +1332,7 @@ namespace qAP9
 		/// <param name="spc"> the source port constraint </param>
 		/// <param name="tpc"> the target port constraint </param>
 		/// <returns> the cost of the route </returns>
-		protected virtual double KYHZ([Ohps] zaldaNia.Algorithms.Edge edge, [Ohps] qqOh path, [Ohps] LllN spc, [Ohps] LllN tpc)
+		protected virtual double KYHZ([NotNull] zaldaNia.Algorithms.Edge edge, [NotNull] qqOh path, [NotNull] LllN spc, [NotNull] LllN tpc)
 		{
 			double lengthRating = this.OYHQ(edge, path, spc, tpc);
 			double bendRating = this.TYHS(edge, path, spc, tpc);
@@ -1472,14 +1472,14 @@ namespace qAP9
 		/// Determines additional costs for the edge routing.
 		/// </summary>
 		/// <returns> the additional weight </returns>
-		protected virtual double XYHy([Ohps] zaldaNia.Algorithms.Edge edge, [Ohps] qqOh path, [Ohps] LllN spc, [Ohps] LllN tpc)
+		protected virtual double XYHy([NotNull] zaldaNia.Algorithms.Edge edge, [NotNull] qqOh path, [NotNull] LllN spc, [NotNull] LllN tpc)
 		{
 			return spc.EjIW() + tpc.EjIW();
 		}
 
 		/// <param name="edge"> the to be routed edge </param>
 		/// <returns> the bend weight </returns>
-		protected virtual double TYHS([Ohps] zaldaNia.Algorithms.Edge edge, [Ohps] qqOh path, [Ohps] LllN spc, [Ohps] LllN tpc)
+		protected virtual double TYHS([NotNull] zaldaNia.Algorithms.Edge edge, [NotNull] qqOh path, [NotNull] LllN spc, [NotNull] LllN tpc)
 		{
 			return this.bendCost * (path.Count - 2);
 		}
@@ -1489,7 +1489,7 @@ namespace qAP9
 		/// <param name="spc"> its source port constraint </param>
 		/// <param name="tpc"> its target port constraint </param>
 		/// <returns> the port constraint rating </returns>
-		protected virtual double TYH4([Ohps] zaldaNia.Algorithms.Edge edge, [Ohps] qqOh path, [Ohps] LllN spc, [Ohps] LllN tpc)
+		protected virtual double TYH4([NotNull] zaldaNia.Algorithms.Edge edge, [NotNull] qqOh path, [NotNull] LllN spc, [NotNull] LllN tpc)
 		{
 			if (spc.WjI7() != tpc.WjI7())
 			{
@@ -1509,7 +1509,7 @@ namespace qAP9
 		/// <param name="spc"> the source port constraint </param>
 		/// <param name="tpc"> the target port constraint </param>
 		/// <returns> the route length rating </returns>
-		protected virtual double OYHQ([Ohps] zaldaNia.Algorithms.Edge edge, [Ohps] qqOh path, [Ohps] LllN spc, [Ohps] LllN tpc)
+		protected virtual double OYHQ([NotNull] zaldaNia.Algorithms.Edge edge, [NotNull] qqOh path, [NotNull] LllN spc, [NotNull] LllN tpc)
 		{
 			double visibility = 0.0;
 
@@ -1537,7 +1537,7 @@ namespace qAP9
 		/// <param name="spc"> the source port constraint </param>
 		/// <param name="tpc"> the target port constraint </param>
 		/// <returns> the crossing rating </returns>
-		protected virtual double jYHz([Ohps] zaldaNia.Algorithms.Edge edge, [Ohps] qqOh path, [Ohps] LllN spc, [Ohps] LllN tpc)
+		protected virtual double jYHz([NotNull] zaldaNia.Algorithms.Edge edge, [NotNull] qqOh path, [NotNull] LllN spc, [NotNull] LllN tpc)
 		{
 			double pathDirCost = 0.0;
 
@@ -2243,7 +2243,7 @@ namespace qAP9
 		/// Gets or sets the data provider key that marks the edges routed by this stage.
 		/// If no data is registered for the key, all edges are routed.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public virtual object PjkK
 		{
 			get
@@ -2308,7 +2308,7 @@ namespace qAP9
 		/// Gets or sets the grid origin.
 		/// </summary>
 		/// <returns> the grid origin </returns>
-		[Ohps]
+		[NotNull]
 		public virtual fhpl NYAH
 		{
 			get

@@ -24,7 +24,7 @@ namespace qAP9
         /// <summary>
         /// Create a new bus descriptor with the given ID. Not fixed and the default edge group ID.
         /// </summary>
-        public BusDescriptor([Nhpn] object busID)
+        public BusDescriptor([CanBeNull] object busID)
           : this(busID, false, DefaultEdgeGroupId, DefaultEdgeGroupId)
         {
         }
@@ -32,7 +32,7 @@ namespace qAP9
         /// <summary>
         /// Create a new bus descriptor with the given ID and given source and target group ID.
         /// </summary>
-        public BusDescriptor([Nhpn] object busID, [Nhpn] object sourceGroupID, [Nhpn] object targetGroupID)
+        public BusDescriptor([CanBeNull] object busID, [CanBeNull] object sourceGroupID, [CanBeNull] object targetGroupID)
           : this(busID, false, sourceGroupID, targetGroupID)
         {
         }
@@ -40,7 +40,7 @@ namespace qAP9
         /// <summary>
         /// Create a new bus descriptor with the given ID and given fixed status.
         /// </summary>
-        public BusDescriptor([Nhpn] object busID, bool isFixed)
+        public BusDescriptor([CanBeNull] object busID, bool isFixed)
           : this(busID, isFixed, DefaultEdgeGroupId, DefaultEdgeGroupId)
         {
         }
@@ -49,7 +49,7 @@ namespace qAP9
         /// Create a new bus descriptor with the given ID, given source and target groups and 
         /// given fixed status.
         /// </summary>
-        public BusDescriptor([Nhpn] object busID, bool isFixed, [Nhpn] object sourceGroupID, [Nhpn] object targetGroupID)
+        public BusDescriptor([CanBeNull] object busID, bool isFixed, [CanBeNull] object sourceGroupID, [CanBeNull] object targetGroupID)
           : this(busID, isFixed, sourceGroupID, targetGroupID, Il6E.Straight)
         {
         }
@@ -58,7 +58,7 @@ namespace qAP9
         /// Create a new bus descriptor with the given ID, given source and target groups and 
         /// given fixed status and routing policy.
         /// </summary>
-        public BusDescriptor([Nhpn] object busID, bool isFixed, [Nhpn] object sourceGroupID, [Nhpn] object targetGroupID, Il6E routingPolicy)
+        public BusDescriptor([CanBeNull] object busID, bool isFixed, [CanBeNull] object sourceGroupID, [CanBeNull] object targetGroupID, Il6E routingPolicy)
         {
             this.id = busID;
             this.isFixed = isFixed;
@@ -115,7 +115,7 @@ namespace qAP9
         /// all buses at a given node and must implement <code>Equals</code> and also 
         /// <code>GetHashCode</code>. 
         /// </summary>
-        [Nhpn]
+        [CanBeNull]
         public virtual object Id
         {
             get
@@ -150,7 +150,7 @@ namespace qAP9
             }
         }
 
-        [Nhpn]
+        [CanBeNull]
         public virtual object SourceGroupId
         {
             get
@@ -169,7 +169,7 @@ namespace qAP9
             }
         }
 
-        [Nhpn]
+        [CanBeNull]
         public virtual object TargetGroupId
         {
             get

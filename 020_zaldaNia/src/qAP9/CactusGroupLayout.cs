@@ -81,7 +81,7 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual IComparer<object> NodeComparer
 		{
 			get { return nodeComparer; }
@@ -161,13 +161,13 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual iq4j EdgeBundling
 		{
 			get { return edgeBundling; }
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual IComparer<object> DefaultNodeComparer
 		{
 			get { return defaultNodeComparer; }
@@ -228,7 +228,7 @@ namespace qAP9
 			return defaultParentOverlapRatio;
 		}
 
-		public override void Yji9([Ohps] LqyC graph)
+		public override void Yji9([NotNull] LqyC graph)
 		{
 			initDp(graph);
 			try
@@ -241,7 +241,7 @@ namespace qAP9
 			}
 		}
 
-		private void TryApplyLayout([Ohps] LqyC graph)
+		private void TryApplyLayout([NotNull] LqyC graph)
 		{
 			khli abortHandler = khli.shl7(graph);
 			this.graph = graph;
@@ -1388,13 +1388,13 @@ namespace qAP9
 			return !hierarchy.vYUD(node) || !hierarchy.gYU8(node);
 		}
 
-		[Ohps]public static readonly ThhK<bool> CollapsedSubtreeRootsDpKey = new ThhK<bool>(typeof(CactusGroupLayout),
+		[NotNull]public static readonly ThhK<bool> CollapsedSubtreeRootsDpKey = new ThhK<bool>(typeof(CactusGroupLayout),
 			"CactusGroupLayout", "CollapsedSubtreeRootsDpKey");
 
-		[Ohps]public static readonly ThhK<double> ParentOverlapRatioDpKey = new ThhK<double>(typeof(CactusGroupLayout),
+		[NotNull]public static readonly ThhK<double> ParentOverlapRatioDpKey = new ThhK<double>(typeof(CactusGroupLayout),
 			"CactusGroupLayout", "ParentOverlapRatioDpKey");
 
-		[Ohps]internal static readonly mhh5<IComparer<object>> NodeComparerDpKey = new mhh5<IComparer<object>>(typeof(CactusGroupLayout),
+		[NotNull]internal static readonly mhh5<IComparer<object>> NodeComparerDpKey = new mhh5<IComparer<object>>(typeof(CactusGroupLayout),
 			"CactusGroupLayout", "NodeComparerDpKey");
 
 		private sealed class NodeSizeComparer : IComparer<object>

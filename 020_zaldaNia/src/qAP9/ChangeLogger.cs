@@ -11,13 +11,13 @@ using zaldaNia.Algorithms;
     {
         private Graph graph;
 
-        [Ohps]
+        [NotNull]
         protected Phhn deletedEdges;
-        [Ohps]
+        [NotNull]
         protected Cqsf deletedNodes;
 
         private bool undoMode = true;
-        public ChangeLogger([Ohps] Graph g)
+        public ChangeLogger([NotNull] Graph g)
         {
             this.graph = g;
             this.deletedEdges = new Phhn();
@@ -151,7 +151,7 @@ using zaldaNia.Algorithms;
         /// Hides the specified node together with all its adjacent edges.
         /// </summary>
         /// <param name="v">the node to be hidden.</param>
-        public virtual void delete([Ohps] rAp6 v)
+        public virtual void delete([NotNull] rAp6 v)
         {
             Edge e = v.CApn;
             while (e != null)
@@ -198,7 +198,7 @@ using zaldaNia.Algorithms;
         /// Hides the specified edge.
         /// </summary>
         /// <param name="e">the edge to be hidden.</param>
-        public virtual void delete([Ohps] Edge e)
+        public virtual void delete([NotNull] Edge e)
         {
             deletedEdges.zqOU(e);
             if (undoMode)
@@ -214,7 +214,7 @@ using zaldaNia.Algorithms;
         /// <summary>
         /// Hides all edges of the given list.
         /// </summary>
-        public virtual void delete([Ohps] Phhn edges)
+        public virtual void delete([NotNull] Phhn edges)
         {
             HhGx cell = edges.kqOD;
             while (cell != null)
@@ -227,7 +227,7 @@ using zaldaNia.Algorithms;
         /// <summary>
         /// Hides all nodes of the given list.
         /// </summary>
-        public virtual void delete([Ohps] Cqsf nodes)
+        public virtual void delete([NotNull] Cqsf nodes)
         {
             HhGx cell = nodes.kqOD;
             while (cell != null)
@@ -240,7 +240,7 @@ using zaldaNia.Algorithms;
         /// <summary>
         /// Hides all edges of the given cursor.
         /// </summary>
-        public virtual void delete([Ohps] fqJR ec)
+        public virtual void delete([NotNull] fqJR ec)
         {
             while (ec.vj5N())
             {
@@ -252,7 +252,7 @@ using zaldaNia.Algorithms;
         /// <summary>
         /// Hides all nodes of the given cursor.
         /// </summary>
-        public virtual void delete([Ohps] gqJh nc)
+        public virtual void delete([NotNull] gqJh nc)
         {
             while (nc.vj5N())
             {
@@ -264,7 +264,7 @@ using zaldaNia.Algorithms;
         /// <summary>
         /// Hides all nodes and edges of the given cursor.
         /// </summary>
-        public virtual void delete([Ohps] WVYw cursor)
+        public virtual void delete([NotNull] WVYw cursor)
         {
             while (cursor.vj5N())
             {
@@ -290,7 +290,7 @@ using zaldaNia.Algorithms;
         /// </summary>
         /// <param name="graph">the graph to which the edges are returned.</param>
         /// <param name="ec">the edges to be returned.</param>
-        public static void addEdgesToGraph([Ohps] Graph graph, [Ohps] fqJR ec)
+        public static void addEdgesToGraph([NotNull] Graph graph, [NotNull] fqJR ec)
         {
             ec.nj5c();
             while (ec.vj5N())
@@ -319,7 +319,7 @@ using zaldaNia.Algorithms;
         /// </summary>
         /// <param name="graph">holding those edges.</param>
         /// <param name="ec">containing all edges that should be hidden.</param>
-        public static void removeEdgesFromGraph([Ohps] Graph graph, [Ohps] fqJR ec)
+        public static void removeEdgesFromGraph([NotNull] Graph graph, [NotNull] fqJR ec)
         {
             ec.nj5c();
             while (ec.vj5N())
@@ -344,13 +344,13 @@ using zaldaNia.Algorithms;
         /// <summary>
         /// The graph whose elements are hidden and restored.
         /// </summary>
-        [Ohps]
+        [NotNull]
         public virtual Graph Graph { get { return graph; } }
 
         /// <summary>
         /// Returns the specified edge to the graph.
         /// </summary>
-        protected virtual void reinsert([Ohps] Edge e)
+        protected virtual void reinsert([NotNull] Edge e)
         {
             if (undoMode)
             {
@@ -366,7 +366,7 @@ using zaldaNia.Algorithms;
         /// Restores an edge that has been hidden and removes it from the hidden edges.
         /// </summary>
         /// <param name="e">the edge to be restored.</param>
-        public virtual void undelete([Ohps] Edge e)
+        public virtual void undelete([NotNull] Edge e)
         {
             if (e.Graph == null)
             {
@@ -379,7 +379,7 @@ using zaldaNia.Algorithms;
         /// Restores the given edges and removes them from the hidden edges.
         /// </summary>
         /// <param name="edges">the edges to be restored.</param>
-        public virtual void undelete([Ohps] Phhn edges)
+        public virtual void undelete([NotNull] Phhn edges)
         {
             Phhn restored = new Phhn();
             HEdgeCells:
@@ -420,7 +420,7 @@ using zaldaNia.Algorithms;
         /// </summary>
         /// <param name="nodes">the nodes to be restored.</param>
         /// <param name="restoreEdges">whether adjacent hidden edges are restored.</param>
-        public virtual void undelete([Ohps] Cqsf nodes, bool restoreEdges)
+        public virtual void undelete([NotNull] Cqsf nodes, bool restoreEdges)
         {
             Cqsf restored = new Cqsf();
             HhGx cell = nodes.kqOD;
@@ -473,7 +473,7 @@ using zaldaNia.Algorithms;
         /// </summary>
         /// <param name="v">the node to be restored.</param>
         /// <param name="restoreEdges">whether adjacent hidden edges are restored.</param>
-        public virtual void undelete([Ohps] rAp6 v, bool restoreEdges)
+        public virtual void undelete([NotNull] rAp6 v, bool restoreEdges)
         {
             if (v.Graph == null)
             {
@@ -500,7 +500,7 @@ using zaldaNia.Algorithms;
         /// <summary>
         /// Returns the specified node to the graph.
         /// </summary>
-        protected virtual void reinsert([Ohps] rAp6 v)
+        protected virtual void reinsert([NotNull] rAp6 v)
         {
             if (undoMode)
             {
@@ -515,7 +515,7 @@ using zaldaNia.Algorithms;
         /// <summary>
         /// Returns a cursor over the hidden nodes.
         /// </summary>
-        [Ohps]
+        [NotNull]
         public virtual gqJh deletedNodeCursor()
         {
             return this.deletedNodes.iqsw();
@@ -524,7 +524,7 @@ using zaldaNia.Algorithms;
         /// <summary>
         /// Returns a cursor over the hidden edges.
         /// </summary>
-        [Ohps]
+        [NotNull]
         public virtual fqJR deletedEdgeCursor()
         {
             return this.deletedEdges.thhs();

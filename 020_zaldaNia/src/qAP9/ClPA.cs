@@ -4,7 +4,7 @@ namespace qAP9
 {
   public interface ClPA : qAP9.cAUo
   {
-    [Ohps]
+    [NotNull]
     IComparer<object> ijiO();
   }
 }

@@ -4,6 +4,6 @@ using qAP9;
 namespace qAP9{
 	public interface ClaR
 	{
-		void njip([Ohps] LqyC graph, [Ohps] TVhJ layers, [Ohps] pVhg ldp, [Ohps] Iqqv itemFactory);
+		void njip([NotNull] LqyC graph, [NotNull] TVhJ layers, [NotNull] pVhg ldp, [NotNull] Iqqv itemFactory);
 	}
 }

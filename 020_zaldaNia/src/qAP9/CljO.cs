@@ -23,7 +23,7 @@ namespace qAP9 {
 		/// <summary>
 		/// A data provider key used to determine the root node of the tree.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<bool> Alj9 = IlmA.slmG;
 		private IComparer<object> nodeComparator;
 		private int layoutOrientation;
@@ -139,7 +139,7 @@ namespace qAP9 {
 			sjiy(!value);
 		}
 
-		public override void Yji9([Ohps] LqyC graph) {
+		public override void Yji9([NotNull] LqyC graph) {
 			if(CanLayout(graph)) {
 				if(RequiresExtendedLayout(graph)) {
 					LayoutWithDescriptors(graph);
@@ -508,7 +508,7 @@ namespace qAP9 {
 		/// <summary>
 		/// Gets or sets the comparator that defines the preferred order of children attached to a parent node.
 		/// </summary>
-		[Nhpn]
+		[CanBeNull]
 		public virtual IComparer<object> MjLr {
 			get {
 				return nodeComparator;
@@ -719,7 +719,7 @@ namespace qAP9 {
 		/// The default setting is <see cref="KAFY.Ql1F.Default" />.
 		/// </para>
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public virtual KAFY.Ql1F yjil {
 			get {
 				return portConstraint;

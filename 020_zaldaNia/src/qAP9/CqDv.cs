@@ -76,7 +76,7 @@ namespace qAP9
 		/// </summary>
 		/// <param name="other">the source rectangle whose bounds are to be set.
 		/// </param>
-		public virtual void  a([Ohps] CqDv other)
+		public virtual void  a([NotNull] CqDv other)
 		{
 			a(other.hqDB, other.RqDE, other.HqD2, other.VqDe);
 		}
@@ -152,7 +152,7 @@ namespace qAP9
 		/// </summary>
 		/// <param name="other">the specified <code>Rectangle</code>.
 		/// </param>
-		public virtual void  b([Ohps] CqDv other)
+		public virtual void  b([NotNull] CqDv other)
 		{
 			DqDb.zqDM(this, other, this);
 		}
@@ -198,7 +198,7 @@ namespace qAP9
 		/// entirely contains the specified Rectangle;
 		/// <code>false</code> otherwise.
 		/// </returns>
-		public virtual bool c([Ohps] CqDv other)
+		public virtual bool c([NotNull] CqDv other)
 		{
 			return SjbO(other);
 		}
@@ -222,8 +222,8 @@ namespace qAP9
 		/// this <code>Rectangle</code>.
 		/// 
 		/// </returns>
-		[Ohps]
-		public override DqDb TjsG([Ohps] DqDb r)
+		[NotNull]
+		public override DqDb TjsG([NotNull] DqDb r)
 		{
 			CqDv result = new CqDv();
 			DqDb.JqDi(this, r, result);
@@ -249,8 +249,8 @@ namespace qAP9
 		/// this <code>Rectangle</code>.
 		/// 
 		/// </returns>
-		[Ohps]
-		public virtual CqDv d([Ohps] CqDv other)
+		[NotNull]
+		public virtual CqDv d([NotNull] CqDv other)
 		{
 			return (CqDv) TjsG(other);
 		}
@@ -265,7 +265,7 @@ namespace qAP9
 		/// intersects the interior of the specified Rectangle; <code>false</code>
 		/// otherwise.
 		/// </returns>
-		public virtual bool e([Ohps] CqDv other)
+		public virtual bool e([NotNull] CqDv other)
 		{
 			return vjxN(other);
 		}
@@ -286,8 +286,8 @@ namespace qAP9
 		/// the specified <code>Rectangle</code> and this
 		/// <code>Rectangle</code>.
 		/// </returns>
-		[Ohps]
-		public override DqDb tjsP([Ohps] DqDb r)
+		[NotNull]
+		public override DqDb tjsP([NotNull] DqDb r)
 		{
 			CqDv result = new CqDv();
 			DqDb.zqDM(this, r, result);
@@ -310,15 +310,15 @@ namespace qAP9
 		/// the specified <code>Rectangle</code> and this
 		/// <code>Rectangle</code>.
 		/// </returns>
-		[Ohps]
-		public virtual CqDv f([Ohps] CqDv other)
+		[NotNull]
+		public virtual CqDv f([NotNull] CqDv other)
 		{
 			CqDv result = (CqDv) Clone();
 			DqDb.zqDM(this, other, result);
 			return result;
 		}
 
-        public override bool Equals([Nhpn] object obj)
+        public override bool Equals([CanBeNull] object obj)
         {
             if (obj == this)
             {
@@ -407,7 +407,7 @@ namespace qAP9
         /// </summary>
         /// <returns> A clone of this <code>Rectangle</code>.
         /// </returns>
-        [Ohps]
+        [NotNull]
         public override object Clone()
         {
             return new CqDv(hqDB, RqDE, HqD2, VqDe);

@@ -11,24 +11,24 @@ namespace qAP9
 		}
 
 		/// <inheritdoc/>
-		public Cqsf([Ohps] gqJh c) : base((WVYw)c)
+		public Cqsf([NotNull] gqJh c) : base((WVYw)c)
 		{
 		}
 
 		/// <inheritdoc/>
-		public Cqsf([Ohps] gqJh nc, [Ohps] IAMR predicate) : base((WVYw)nc, predicate)
+		public Cqsf([NotNull] gqJh nc, [NotNull] IAMR predicate) : base((WVYw)nc, predicate)
 		{
 		}
 
 		/// <summary>
 		/// For internal use only (instantiation in streaming)
 		/// </summary>
-		internal Cqsf([Ohps] uV1w A_0) : base(A_0)
+		internal Cqsf([NotNull] uV1w A_0) : base(A_0)
 		{
 		}
 
 		/// <inheritdoc/>
-		public Cqsf([Ohps] rAp6[] a)
+		public Cqsf([NotNull] rAp6[] a)
 		{
 			for (int i = 0; i < a.Length; i++)
 			{
@@ -37,41 +37,41 @@ namespace qAP9
 		}
 
 		/// <inheritdoc/>
-		public Cqsf([Ohps] rAp6 v)
+		public Cqsf([NotNull] rAp6 v)
 		{
 			XqOG(v);
 		}
 
 		/// <inheritdoc/>
-		public Cqsf([Ohps] Cqsf list) : this(list.iqsw())
+		public Cqsf([NotNull] Cqsf list) : this(list.iqsw())
 		{
 		}
 
-		[Ohps]
+		[NotNull]
 		public gqJh iqsw()
 		{
 			return new phjR(this);
 		}
 
-		[Nhpn]
+		[CanBeNull]
 		public rAp6 CqsZ()
 		{
 			return (rAp6)HqOL;
 		}
 
-		[Nhpn]
+		[CanBeNull]
 		public rAp6 mqsy()
 		{
 			return (rAp6)AqOs;
 		}
 
-		[Nhpn]
+		[CanBeNull]
 		public rAp6 GqsS()
 		{
 			return (rAp6)WqO9();
 		}
 
-		[Ohps]
+		[NotNull]
 		public rAp6[] Mqs4()
 		{
 			return (rAp6[])fqOd(new rAp6[Count]);

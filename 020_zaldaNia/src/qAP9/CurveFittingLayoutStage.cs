@@ -9,7 +9,7 @@ namespace qAP9
         private double maximumAllowedError = 4.0;
         private double ratio = 0.33;
 
-        public CurveFittingLayoutStage([Nhpn] jAYF core = null) : base(core)
+        public CurveFittingLayoutStage([CanBeNull] jAYF core = null) : base(core)
         {
             affectedEdgesDpKey = DefaultAffectedEdgesDpKey;
         }
@@ -31,7 +31,7 @@ namespace qAP9
             }
             this.ratio = ratio;
         }
-        [Ohps]
+        [NotNull]
         public virtual object AffectedEdgesDpKey {
             set {
                 if (value == null) {
@@ -43,7 +43,7 @@ namespace qAP9
                 return this.affectedEdgesDpKey;
             }
         }
-        public override void ApplyLayout([Ohps] LqyC graph) {
+        public override void ApplyLayout([NotNull] LqyC graph) {
             if (fjMc != null) {
                 Yji9(graph);
             }
@@ -491,7 +491,7 @@ namespace qAP9
 
             return new Segment(fix, straight);
         }
-        [Ohps] public static readonly phhg<bool> DefaultAffectedEdgesDpKey =
+        [NotNull] public static readonly phhg<bool> DefaultAffectedEdgesDpKey =
             new phhg<bool>(typeof(CurveFittingLayoutStage), "CurveFittingLayoutStage", "DefaultAffectedEdgesDpKey");
         private readonly static double[] BCs = new double[4];
         private readonly static double[] tempX = new double[4];

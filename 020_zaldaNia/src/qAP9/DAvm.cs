@@ -33,7 +33,7 @@ namespace qAP9
     /// The data provider key under which the insets of group nodes are obtained from the graph.
     /// </param>
     /// <param name="defaultInsets">These insets will be used if either no provider is set or the provider returns no insets.</param>
-    public DAvm([Nhpn] object insetsDataProviderKey = null, [Nhpn] Xhml defaultInsets = null)
+    public DAvm([CanBeNull] object insetsDataProviderKey = null, [CanBeNull] Xhml defaultInsets = null)
       :
         base()
     {
@@ -142,8 +142,8 @@ namespace qAP9
     /// The rectangle containing the graph items that are to be enclosed by the group node.
     /// </param>
     /// <returns>A rectangle representing the bounds of the given group node.</returns>
-    [Ohps()]
-    protected internal virtual DqDb QjM9([Ohps] LqyC graph, [Ohps] rAp6 groupNode, [Ohps] Cqsf children, [Ohps] DqDb bounds)
+    [NotNull()]
+    protected internal virtual DqDb QjM9([NotNull] LqyC graph, [NotNull] rAp6 groupNode, [NotNull] Cqsf children, [NotNull] DqDb bounds)
     {
       double top = topInset;
       double bottom = bottomInset;
@@ -203,7 +203,7 @@ namespace qAP9
     /// Property designating the insets to use for those group nodes
     /// for which the configured provider returns no insets.
     /// </summary>
-    [Ohps()]
+    [NotNull()]
     public virtual Xhml ajMF
     {
       get
@@ -222,7 +222,7 @@ namespace qAP9
     /// <summary>
     /// The data provider key under which the insets of group nodes are obtained from the graph.
     /// </summary>
-    [Nhpn()]
+    [CanBeNull()]
     public virtual object CjM6
     {
       get

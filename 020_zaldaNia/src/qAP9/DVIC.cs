@@ -66,7 +66,7 @@ namespace qAP9
 			}
 		}
 
-		public virtual void ApplyLayout([Ohps] LqyC graph)
+		public virtual void ApplyLayout([NotNull] LqyC graph)
 		{
 			Prepare(graph);
 			layouter.ApplyLayout(graph);
@@ -129,8 +129,8 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
-		public virtual Thread PjJK([Ohps] LqyC graph)
+		[NotNull]
+		public virtual Thread PjJK([NotNull] LqyC graph)
 		{
 			LayoutRunner runner = new LayoutRunner();
 			runner.owner = this;
@@ -143,8 +143,8 @@ namespace qAP9
 			return thread;
 		}
 
-		[Ohps]
-		public virtual DVIC.AVII ijJn([Ohps] LqyC graph)
+		[NotNull]
+		public virtual DVIC.AVII ijJn([NotNull] LqyC graph)
 		{
 			Finish(currentGraph);
 			Prepare(graph);
@@ -191,7 +191,7 @@ namespace qAP9
 			return layouter.m();
 		}
 
-		public virtual void VjJf([Ohps] EventHandler handler, [Ohps] EventArgs args)
+		public virtual void VjJf([NotNull] EventHandler handler, [NotNull] EventArgs args)
 		{
 			layouter.f().CjXC(new EventTask(handler, args));
 		}
@@ -266,12 +266,12 @@ namespace qAP9
 			layouter.c(d);
 		}
 
-		public virtual void RjKj([Ohps] Edge edge, double d)
+		public virtual void RjKj([NotNull] Edge edge, double d)
 		{
 			layouter.f().xjXt(edge, d);
 		}
 
-		public virtual void VjKY([Ohps] rAp6 node, double d)
+		public virtual void VjKY([NotNull] rAp6 node, double d)
 		{
 			if (d < 0.0)
 			{
@@ -286,17 +286,17 @@ namespace qAP9
 			layouter.f().ejXn(node, d);
 		}
 
-		public virtual void djKu([Ohps] rAp6 node, double d, double e)
+		public virtual void djKu([NotNull] rAp6 node, double d, double e)
 		{
 			layouter.f().ojXw(node, d, e);
 		}
 
-		public virtual void djK3([Ohps] rAp6 node, double d)
+		public virtual void djK3([NotNull] rAp6 node, double d)
 		{
 			layouter.f().fjX8(node, d);
 		}
 
-		public virtual void wjKO([Ohps] rAp6 node, double d)
+		public virtual void wjKO([NotNull] rAp6 node, double d)
 		{
 			if (d < 0.0)
 			{
@@ -311,7 +311,7 @@ namespace qAP9
 			layouter.f().gjXL(node, d);
 		}
 
-		public virtual double JjK1([Ohps] rAp6 node)
+		public virtual double JjK1([NotNull] rAp6 node)
 		{
 			XV8d item = layouter.a((object) node);
 			if (item == null)
@@ -322,28 +322,28 @@ namespace qAP9
 			return item.lp();
 		}
 
-		public virtual void QjKm([Ohps] rAp6 node, double d)
+		public virtual void QjKm([NotNull] rAp6 node, double d)
 		{
 			layouter.f().cjXs(node, d);
 		}
 
-		public virtual void bjKp([Ohps] rAp6 node, double d)
+		public virtual void bjKp([NotNull] rAp6 node, double d)
 		{
 			layouter.f().VjXa(node, d);
 		}
 
-		[Nhpn]
-		public virtual fhpl JjK9([Ohps] rAp6 node)
+		[CanBeNull]
+		public virtual fhpl JjK9([NotNull] rAp6 node)
 		{
 			return layouter.a(node);
 		}
 
-		public virtual double ajKU([Ohps] rAp6 node)
+		public virtual double ajKU([NotNull] rAp6 node)
 		{
 			return layouter.a(node).X;
 		}
 
-		public virtual double EjKF([Ohps] rAp6 node)
+		public virtual double EjKF([NotNull] rAp6 node)
 		{
 			return layouter.a(node).Y;
 		}
@@ -450,7 +450,7 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual alWa yjKB
 		{
 			get

@@ -3,7 +3,7 @@ using System;
 namespace qAP9
 {
     public sealed class Direction {
-        [Ohps] 
+        [NotNull] 
         public Direction Clockwise {
             get {
                 switch (_direction) {
@@ -21,7 +21,7 @@ namespace qAP9
                 throw new ArgumentException("Invalid direction: " + _direction);
             }
         }
-        [Ohps]
+        [NotNull]
         public Direction CounterClockwise {
             get {
                 switch (_direction) {
@@ -39,7 +39,7 @@ namespace qAP9
                 throw new ArgumentException("Invalid direction: " + _direction);
             }
         }
-        [Ohps]
+        [NotNull]
         public Direction Clockwise180 {
             get {
                 switch (_direction) {
@@ -92,12 +92,12 @@ namespace qAP9
             _direction = a;
         }
 
-        [Ohps] public static readonly Direction Up = new Direction(0);
+        [NotNull] public static readonly Direction Up = new Direction(0);
 
-        [Ohps] public static readonly Direction Right = new Direction(1);
+        [NotNull] public static readonly Direction Right = new Direction(1);
 
-        [Ohps] public static readonly Direction Down = new Direction(2);
+        [NotNull] public static readonly Direction Down = new Direction(2);
 
-        [Ohps] public static readonly Direction Left = new Direction(3);
+        [NotNull] public static readonly Direction Left = new Direction(3);
     }
 }

@@ -2,7 +2,7 @@ namespace qAP9
 {
 	public class dlLg : MqA5, UqAo
 	{
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<bool> llL5;
 
 		public dlLg()
@@ -74,7 +74,7 @@ namespace qAP9
 			return this.njrP(graph, layerIds, reversedEdges);
 		}
 
-		public virtual void qjrj([Ohps] LqyC graph, [Ohps] TVhJ layers, [Ohps] pVhg ldp)
+		public virtual void qjrj([NotNull] LqyC graph, [NotNull] TVhJ layers, [NotNull] pVhg ldp)
 		{
 			new NqUY(this).qjrj(graph, layers, ldp);
 		}

@@ -15,13 +15,13 @@ namespace qAP9
 {
 	public class DldW : bAT6
 	{
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<bool> uldJ = new ThhK<bool>(typeof(DldW), "ClassicOrganicLayout", "AffectedNodesDpKey");
 
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<bool> QldK = new ThhK<bool>(typeof(DldW), "ClassicOrganicLayout", "FixedGroupNodesDpKey");
 
-		[Ohps]
+		[NotNull]
 		public static readonly phhg<double> aldr = new phhg<double>(typeof(DldW), "ClassicOrganicLayout", "PreferredEdgeLengthDpKey");
 
 		private sbyte scope = 0;
@@ -184,7 +184,7 @@ namespace qAP9
 			attraction = (sbyte)g;
 		}
 
-		[Nhpn]
+		[CanBeNull]
 		public virtual Hlxf IjQH
 		{
 			get

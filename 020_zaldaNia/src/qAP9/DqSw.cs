@@ -2,13 +2,13 @@ namespace qAP9
 {
   public interface DqSw
   {
-    [Ohps]
-    nhmK HjEM([Ohps] Bhm5 labelSize, [Ohps] RAY7 edgeLayout, [Ohps] eAYX sourceLayout, [Ohps] eAYX targetLayout, [Ohps] object parameter);
+    [NotNull]
+    nhmK HjEM([NotNull] Bhm5 labelSize, [NotNull] RAY7 edgeLayout, [NotNull] eAYX sourceLayout, [NotNull] eAYX targetLayout, [NotNull] object parameter);
 
-    [Ohps]
-    qqOh ejEi([Ohps] PAYe labelLayout, [Ohps] RAY7 edgeLayout, [Ohps] eAYX sourceLayout, [Ohps] eAYX targetLayout);
+    [NotNull]
+    qqOh ejEi([NotNull] PAYe labelLayout, [NotNull] RAY7 edgeLayout, [NotNull] eAYX sourceLayout, [NotNull] eAYX targetLayout);
 
-    [Ohps]
-    object GjEb([Ohps] nhmK labelBounds, [Ohps] RAY7 edgeLayout, [Ohps] eAYX sourceLayout, [Ohps] eAYX targetLayout);
+    [NotNull]
+    object GjEb([NotNull] nhmK labelBounds, [NotNull] RAY7 edgeLayout, [NotNull] eAYX sourceLayout, [NotNull] eAYX targetLayout);
   }
 }

@@ -16,7 +16,7 @@ namespace qAP9
         /// <remarks>
         /// The data provider is registered only while the dummy node layout stage runs.
         /// </remarks>
-        [Ohps]
+        [NotNull]
         public static readonly ThhK<bool> Wl1a = new ThhK<bool>(typeof(El1s), "TreeComponentLayout", "DummyNodeDpKey");
 
         // the layout stage that arranges the dummy nodes, if present
@@ -36,7 +36,7 @@ namespace qAP9
         ///  trees.</param>
         /// <exception cref="ArgumentException">If the specified core layout algorithm for the
         /// trees is <code>null</code>.</exception>
-        public El1s([Ohps] jAYF treeCoreLayouter)
+        public El1s([NotNull] jAYF treeCoreLayouter)
         {
             if (treeCoreLayouter == null)
             {
@@ -46,7 +46,7 @@ namespace qAP9
         }
 
 
-        public virtual void ApplyLayout([Ohps] LqyC graph)
+        public virtual void ApplyLayout([NotNull] LqyC graph)
         {
             // handle self-loops
             chOO selfLoops = null;
@@ -435,7 +435,7 @@ namespace qAP9
         /// <param name="graph">the graph to be layouted</param>
         /// <param name="dummyDp">the data provider that marks the dummy nodes which represent
         /// the (whole) tree components.</param>
-        protected virtual void tj4l([Ohps] LqyC graph, [Ohps] IAMR dummyDp)
+        protected virtual void tj4l([NotNull] LqyC graph, [NotNull] IAMR dummyDp)
         {
             jAYF stage = jjMd();
             if (stage != null)
@@ -480,7 +480,7 @@ namespace qAP9
         /// The core layout algorithm is applied to each of the spanning trees.
         /// </remarks>
         /// <returns>Returns the layout algorithm for the spanning trees.</returns>
-        [Ohps]
+        [NotNull]
         public virtual jAYF Mj4h
         {
             get { return coreLayout; }

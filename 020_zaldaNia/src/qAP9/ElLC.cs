@@ -92,7 +92,7 @@ namespace qAP9
 		/// Constructs a new instance using the argument layering algorithm to
 		/// calculate layerings.
 		/// </remarks>
-		public ElLC([Ohps] UqAo coreLayerer)
+		public ElLC([NotNull] UqAo coreLayerer)
 		{
 			incrementalNodes = null;
 			if (coreLayerer == null)
@@ -122,7 +122,7 @@ namespace qAP9
 			incrementalNodes = e;
 		}
 
-		public virtual void qjrj([Ohps] LqyC graph, [Ohps] TVhJ layers, [Ohps] pVhg ldp)
+		public virtual void qjrj([NotNull] LqyC graph, [NotNull] TVhJ layers, [NotNull] pVhg ldp)
 		{
 			if (HasVaryingEdgeWeights(graph))
 			{
@@ -1648,13 +1648,13 @@ namespace qAP9
 			return representative;
 		}
 
-		[Ohps]
+		[NotNull]
 		private static readonly phhg<zaldaNia.Algorithms.Edge> originalEdgesKey = new phhg<zaldaNia.Algorithms.Edge>(typeof(ElLC), "ConstraintIncrementalLayerer", "OriginalEdgesDpKey");
 
 		/// <remarks>
 		/// Key for an additional weight of the edges.
 		/// </remarks>
-		[Ohps]
+		[NotNull]
 		public static readonly phhg<int> PlLZ = new phhg<int>(typeof(ElLC), "ConstraintIncrementalLayerer", "AdditionalEdgeWeightDpKey");
 
 		internal sealed class uln1 : System.Collections.Generic.IComparer<object>

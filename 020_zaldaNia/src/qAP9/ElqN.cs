@@ -2,10 +2,10 @@ using zaldaNia.Algorithms;
 
 namespace qAP9 {
   public class ElqN : nAvr {
-    [Ohps]
+    [NotNull]
     protected Phhn Nlqx;
 
-    [Nhpn]
+    [CanBeNull]
     public XqXT Clqg;
     double lineDistance;
     internal bool Olqo;
@@ -15,16 +15,16 @@ namespace qAP9 {
     bool balanced = true;
     bool adjustLeadingEdge = true;
 
-    [Ohps] public static readonly phhg<bool> Elqk = new phhg<bool>(typeof(ElqN),
+    [NotNull] public static readonly phhg<bool> Elqk = new phhg<bool>(typeof(ElqN),
       "ParallelEdgeRouter", "AffectedEdgesDpKey");
 
-    [Ohps] public static readonly phhg<bool> clqc = new phhg<bool>(typeof(ElqN),
+    [NotNull] public static readonly phhg<bool> clqc = new phhg<bool>(typeof(ElqN),
       "ParallelEdgeRouter", "LeadingEdgeDpKey");
 
-    [Ohps] public static readonly phhg<bool> slqd = new phhg<bool>(typeof(ElqN),
+    [NotNull] public static readonly phhg<bool> slqd = new phhg<bool>(typeof(ElqN),
       "ParallelEdgeRouter", "RoutedParallelEdgesDpKey");
 
-    public ElqN([Nhpn] jAYF coreLayouter = null) : base(null) {
+    public ElqN([CanBeNull] jAYF coreLayouter = null) : base(null) {
       Nlqx = new Phhn();
       lineDistance = 10;
       this.fjMc = coreLayouter;
@@ -58,7 +58,7 @@ namespace qAP9 {
     }
 
 
-    public override void ApplyLayout([Ohps] LqyC graph) {
+    public override void ApplyLayout([NotNull] LqyC graph) {
       this.Clqg = graph.Cjb0();
       Fj8y(graph);
       Yji9(graph);
@@ -93,7 +93,7 @@ namespace qAP9 {
       return edges.Count + 2;
     }
 
-    protected virtual void Xj8Z([Ohps] LqyC graph, [Ohps] XqXT parallelEdges) {
+    protected virtual void Xj8Z([NotNull] LqyC graph, [NotNull] XqXT parallelEdges) {
       for (fqJR cursor = graph.Cjbp(); cursor.vj5N(); cursor.fj57()) {
         Edge leadingEdge = cursor.SjnK;
         if (parallelEdges.sjEN(leadingEdge) == null) {
@@ -404,7 +404,7 @@ namespace qAP9 {
       return edges;
     }
 
-    protected virtual void Fj8y([Ohps] zaldaNia.Algorithms.Graph graph) {
+    protected virtual void Fj8y([NotNull] zaldaNia.Algorithms.Graph graph) {
       NqCc edgesByNode = graph.IjbT();
       IAMR affectedMarks = graph.ijb7(Elqk);
       gqJh nodeCursor;

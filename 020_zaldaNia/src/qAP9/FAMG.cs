@@ -2,12 +2,12 @@ namespace qAP9
 {
   public interface FAMG
   {
-    void Set([Ohps] object dataHolder, [Nhpn] object value);
+    void Set([NotNull] object dataHolder, [CanBeNull] object value);
 
-    void JjEd([Ohps] object dataHolder, int p1);
+    void JjEd([NotNull] object dataHolder, int p1);
 
-    void qjEx([Ohps] object dataHolder, double p1);
+    void qjEx([NotNull] object dataHolder, double p1);
 
-    void EjEg([Ohps] object dataHolder, bool p1);
+    void EjEg([NotNull] object dataHolder, bool p1);
   }
 }

@@ -27,6 +27,6 @@ namespace qAP9
 
     public interface mlF1
     {
-        void njip([Ohps] LqyC graph, [Ohps] rAp6 node);
+        void njip([NotNull] LqyC graph, [NotNull] rAp6 node);
     }
 }

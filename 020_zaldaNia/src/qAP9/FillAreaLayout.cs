@@ -11,9 +11,9 @@ namespace qAP9
 		private bool routeEdges = true;
 		private sbyte layoutOrientation = -1;
 		private double spacing = 10d;
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<object> ComponentIdDpKey = new ThhK<object>(typeof(FillAreaLayout), "FillAreaLayout", "ComponentIdDpKey");
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<bool> FixedNodeDpKey = new ThhK<bool>(typeof(FillAreaLayout), "FillAreaLayout", "FixedNodeDpKey");
 		private long maximumDuration = 9223372036854775807L;
 		private sbyte componentAssignmentStrategy = 3;
@@ -68,7 +68,7 @@ namespace qAP9
 		{
 			return GetRemainingDuration() > 0;
 		}
-		[Nhpn]
+		[CanBeNull]
 		public virtual vAxE Area
 		{
 			get
@@ -139,7 +139,7 @@ namespace qAP9
 			}
 			layoutOrientation = (sbyte)orientation;
 		}
-		public virtual void ApplyLayout([Ohps] LqyC graph)
+		public virtual void ApplyLayout([NotNull] LqyC graph)
 		{
 			vAxE area = Area;
 			if (area == null || area.Width <= 0d || area.Height <= 0d)

@@ -6,7 +6,7 @@ namespace qAP9
         {
         }
 
-        public override void ApplyLayout([Ohps] LqyC graph)
+        public override void ApplyLayout([NotNull] LqyC graph)
         {
             var mal = new chOO(graph);
             // mark nodes without a valid location

@@ -16,7 +16,7 @@ namespace qAP9
 
 		private wl5v coreLayouter;
 
-		public FlWi([Nhpn] jAYF core)
+		public FlWi([CanBeNull] jAYF core)
 			: base(core)
 		{
 			coreLayouter = core as wl5v;
@@ -144,7 +144,7 @@ namespace qAP9
 			return result;
 		}
 
-		public override void ApplyLayout([Ohps] LqyC graph)
+		public override void ApplyLayout([NotNull] LqyC graph)
 		{
 			if (fjMc == null)
 			{
@@ -732,7 +732,7 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
+		[NotNull]
 		private static readonly mhh5<zAM9> OrientationDataKey = zAM9.FAMd;
 	}
 }

@@ -13,7 +13,7 @@ namespace qAP9
             overlapCriterion = 2;
         }
 
-        public virtual void ApplyLayout([Ohps] LqyC graph)
+        public virtual void ApplyLayout([NotNull] LqyC graph)
         {
             if (coreLayouter != null)
                 coreLayouter.ApplyLayout(graph);
@@ -540,11 +540,11 @@ namespace qAP9
                    inner.HqD2 > 0 && inner.RqDE + inner.VqDe <= outer.RqDE + outer.VqDe && inner.RqDE >= outer.RqDE && inner.VqDe > 0;
         }
 
-        [Ohps]
+        [NotNull]
         public static readonly ThhK<double> AlX7 = new ThhK<double>(typeof(FlXN), "ShuffleLayout",
             "MinimumDistanceDpKey");
 
-        [Ohps]
+        [NotNull]
         public static readonly ThhK<bool> klXk =
             new ThhK<bool>(typeof(FlXN), "ShuffleLayout", "FixedNodeDpKey");
 

@@ -1,16 +1,16 @@
 namespace qAP9 {
   public class GAIK {
     /** A default instance. */
-    [Ohps]
+    [NotNull]
     public static readonly GAIK UAIC;
 
-    [Ohps]
+    [NotNull]
     public static readonly GAIK nAIr;
 
-    [Ohps]
+    [NotNull]
     public static readonly GAIK lAIt;
 
-    [Ohps]
+    [NotNull]
     public static readonly GAIK FAIL;
 
     static GAIK() {
@@ -232,7 +232,7 @@ namespace qAP9 {
     /**
     * Create a mutable clone of this instance.
     */
-    [Ohps]
+    [NotNull]
     virtual public GAIK YjbH() {
       GAIK optionBuilder = djda();
       a(this, optionBuilder);
@@ -264,7 +264,7 @@ namespace qAP9 {
       target.fieldOfViewRadius = source.Hjd4();
     }
 
-    [Ohps]
+    [NotNull]
     protected virtual GAIK djda() {
       return new GAIK();
     }

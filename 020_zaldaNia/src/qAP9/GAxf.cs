@@ -20,7 +20,7 @@ namespace qAP9
 
         public virtual void a(int value) => maximumSize = value;
 
-        public override void ApplyLayout([Ohps] LqyC graph)
+        public override void ApplyLayout([NotNull] LqyC graph)
         {
             YA7V router = b();
             if (router == null)

@@ -17,7 +17,7 @@ namespace qAP9
 		/// <summary>
 		/// Data provider key used to mark the edges that are routed after the parts of the grid have been arranged.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly phhg<bool> SplitEdgesDpKey = new phhg<bool>(typeof(GenericPartitionGridStage), "GenericPartitionGridStage", "SplitEdgesDpKey");
 
 		private readonly blek edgeRouter;
@@ -30,7 +30,7 @@ namespace qAP9
 		/// Creates a new instance.
 		/// </summary>
 		/// <param name="coreLayouter">Core layout to execute for the parts of the grid</param>
-		public GenericPartitionGridStage([Nhpn] jAYF coreLayouter = null) : base(coreLayouter)
+		public GenericPartitionGridStage([CanBeNull] jAYF coreLayouter = null) : base(coreLayouter)
 		{
 			interEdgesKey = ElHJ.FlHt;
 			edgeRouter = new blek(null);
@@ -56,7 +56,7 @@ namespace qAP9
 		/// Specifies the algorithm that routes the edges between the parts of the grid.
 		/// If not set, an internal edge router is used.
 		/// </summary>
-		[Nhpn]
+		[CanBeNull]
 		public virtual jAYF InterEdgeRouter
 		{
 			get
@@ -72,7 +72,7 @@ namespace qAP9
 		/// <summary>
 		/// Specifies the data provider key under which the edges to route are registered.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public virtual object InterEdgesKey
 		{
 			get
@@ -104,7 +104,7 @@ namespace qAP9
 			}
 		}
 
-		public override void ApplyLayout([Ohps] LqyC graph)
+		public override void ApplyLayout([NotNull] LqyC graph)
 		{
 			if (fjMc == null)
 			{

@@ -22,7 +22,7 @@ namespace qAP9
 		
 		private static readonly object NullPartitionKey = new object();
 		
-		public GhOA([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] IAMR partitionId)
+		public GhOA([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] IAMR partitionId)
 		{
 			this.graph = graph;
 			this.hiddenEdges = new Lqf3(graph.E);
@@ -30,7 +30,7 @@ namespace qAP9
 			FY6T(partitionId);
 		}
 		
-		public virtual void FY6T([Ohps] IAMR partitionId)
+		public virtual void FY6T([NotNull] IAMR partitionId)
 		{
 			partitions = new Bqwq();
 			this.partitionIdProvider = partitionId;
@@ -73,7 +73,7 @@ namespace qAP9
 			}
 		}
 		
-		public virtual void dY60([Nhpn] object partitionId)
+		public virtual void dY60([CanBeNull] object partitionId)
 		{
 			Partition partition = (Partition) partitions[partitionId == null ? NullPartitionKey : partitionId];
 			if (partition != null)
@@ -86,7 +86,7 @@ namespace qAP9
 			}
 		}
 		
-		public virtual void dY66([Nhpn] object partitionId)
+		public virtual void dY66([CanBeNull] object partitionId)
 		{
 			Partition partition = (Partition) partitions[partitionId == null ? NullPartitionKey : partitionId];
 			if (partition == null)
@@ -123,7 +123,7 @@ namespace qAP9
 			}
 		}
 		
-		public virtual void OY6v([Nhpn] object partitionId)
+		public virtual void OY6v([CanBeNull] object partitionId)
 		{
 			gqJh nodes = graph.Vjbm();
 			while (nodes.vj5N())
@@ -272,7 +272,7 @@ namespace qAP9
 			hiddenEdges.Clear();
 		}
 		
-		public virtual void xjbP([Ohps] rAp6 v)
+		public virtual void xjbP([NotNull] rAp6 v)
 		{
 			if (!graph.SjbO(v))
 			{
@@ -316,7 +316,7 @@ namespace qAP9
 			}
 		}
 		
-		public virtual void xjbP([Ohps] zaldaNia.Algorithms.Edge e)
+		public virtual void xjbP([NotNull] zaldaNia.Algorithms.Edge e)
 		{
 			if (!graph.SjbO(e))
 			{
@@ -325,7 +325,7 @@ namespace qAP9
 			HideEdge(e);
 		}
 		
-		public virtual void xjbP([Ohps] Phhn el)
+		public virtual void xjbP([NotNull] Phhn el)
 		{
 			for (HhGx cell = el.kqOD; cell != null; cell = cell.ShGg())
 			{
@@ -333,7 +333,7 @@ namespace qAP9
 			}
 		}
 		
-		public virtual void xjbP([Ohps] Cqsf nl)
+		public virtual void xjbP([NotNull] Cqsf nl)
 		{
 			for (HhGx cell = nl.kqOD; cell != null; cell = cell.ShGg())
 			{
@@ -341,7 +341,7 @@ namespace qAP9
 			}
 		}
 		
-		public virtual void xjbP([Ohps] fqJR ec)
+		public virtual void xjbP([NotNull] fqJR ec)
 		{
 			while (true)
 			{
@@ -352,7 +352,7 @@ namespace qAP9
 			}
 		}
 		
-		public virtual void xjbP([Ohps] gqJh nc)
+		public virtual void xjbP([NotNull] gqJh nc)
 		{
 			while (true)
 			{
@@ -363,7 +363,7 @@ namespace qAP9
 			}
 		}
 		
-		public virtual void xjbP([Ohps] WVYw cursor)
+		public virtual void xjbP([NotNull] WVYw cursor)
 		{
 			while (cursor.vj5N())
 			{
@@ -384,7 +384,7 @@ namespace qAP9
 			}
 		}
 		
-		[Ohps]
+		[NotNull]
 		public virtual zaldaNia.Algorithms.Graph XjKM
 		{
 			get
@@ -393,7 +393,7 @@ namespace qAP9
 			}
 		}
 		
-		protected virtual void Ajbj([Ohps] zaldaNia.Algorithms.Edge e)
+		protected virtual void Ajbj([NotNull] zaldaNia.Algorithms.Edge e)
 		{
 			if (useHiding)
 			{
@@ -405,7 +405,7 @@ namespace qAP9
 			}
 		}
 		
-		protected virtual void Ajbj([Ohps] rAp6 v)
+		protected virtual void Ajbj([NotNull] rAp6 v)
 		{
 			if (useHiding)
 			{

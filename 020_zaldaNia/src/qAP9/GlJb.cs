@@ -2,6 +2,6 @@ namespace qAP9
 {
   public interface GlJb
   {
-    void LYY0([Ohps] qAP9.TlCC result);
+    void LYY0([NotNull] qAP9.TlCC result);
   }
 }

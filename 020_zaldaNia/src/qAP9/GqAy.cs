@@ -23,7 +23,7 @@ public class GlYB : UAFS {
         mirrored = false;
     }
 
-    public virtual void njip([Ohps] LqyC graph, [Ohps] rAp6 node) {
+    public virtual void njip([NotNull] LqyC graph, [NotNull] rAp6 node) {
         edgeSlots = uhOT.ahOd();
         nodeSideCounts = uhOT.chOk();
         if (node.CApn != null) {
@@ -42,7 +42,7 @@ public class GlYB : UAFS {
         nodeSideCounts = null;
     }
 
-    protected virtual void YjyP([Ohps] LqyC graph, [Ohps] rAp6 node, [Ohps] zaldaNia.Algorithms.Edge edge) {
+    protected virtual void YjyP([NotNull] LqyC graph, [NotNull] rAp6 node, [NotNull] zaldaNia.Algorithms.Edge edge) {
         Jlly placement = njyO(graph, edge);
         if (placement != null && placement.VjIt()) {
             return;
@@ -64,7 +64,7 @@ public class GlYB : UAFS {
         }
     }
 
-    protected virtual void njyj([Ohps] LqyC graph, [Ohps] rAp6 node, [Ohps] zaldaNia.Algorithms.Edge edge, int index) {
+    protected virtual void njyj([NotNull] LqyC graph, [NotNull] rAp6 node, [NotNull] zaldaNia.Algorithms.Edge edge, int index) {
         RAY7 edgeLayout = graph.Pj2h(edge);
         eAYX nodeLayout = graph.yj2l(node);
         Jlly placement = tjy3(graph, edge, index);
@@ -270,13 +270,13 @@ public class GlYB : UAFS {
         return (length - 2d * margin) / (ports - 1);
     }
 
-    [Nhpn]
-    protected virtual Jlly tjy3([Ohps] LqyC graph, [Ohps] zaldaNia.Algorithms.Edge edge, int index) {
+    [CanBeNull]
+    protected virtual Jlly tjy3([NotNull] LqyC graph, [NotNull] zaldaNia.Algorithms.Edge edge, int index) {
         return Jlly.zllz(graph, edge);
     }
 
-    [Nhpn]
-    protected virtual Jlly njyO([Ohps] LqyC graph, [Ohps] zaldaNia.Algorithms.Edge edge) {
+    [CanBeNull]
+    protected virtual Jlly njyO([NotNull] LqyC graph, [NotNull] zaldaNia.Algorithms.Edge edge) {
         return Jlly.QlhH(graph, edge);
     }
 
@@ -341,23 +341,23 @@ public class plY5 : KAFY {
     private readonly cAUo secondaryPlacer;
     private sbyte strategy;
 
-    public plY5([Ohps] KAFY.Ql1F modificationMatrix, [Nhpn] cAUo primaryPlacer, [Nhpn] cAUo secondaryPlacer)
+    public plY5([NotNull] KAFY.Ql1F modificationMatrix, [CanBeNull] cAUo primaryPlacer, [CanBeNull] cAUo secondaryPlacer)
         : base(modificationMatrix) {
         this.primaryPlacer = primaryPlacer;
         this.secondaryPlacer = secondaryPlacer;
     }
 
-    [Nhpn]
-    public override SAFK ajbZ([Ohps] IlmA layouter, [Ohps] LqyC graph, [Ohps] rAp6 currentRoot) {
+    [CanBeNull]
+    public override SAFK ajbZ([NotNull] IlmA layouter, [NotNull] LqyC graph, [NotNull] rAp6 currentRoot) {
         return new RootSplitter(this, graph, currentRoot);
     }
 
-    public override void Mjbf([Ohps] rAp6 localRoot, [Ohps] CAMh connectorMap) {
+    public override void Mjbf([NotNull] rAp6 localRoot, [NotNull] CAMh connectorMap) {
         // do nothing
     }
 
-    [Ohps]
-    public override IlmA.nlpX njbw([Ohps] IAMR nodeShapeProvider, [Ohps] IAMR subtreeShapeProvider, [Ohps] LqyC graph, [Ohps] rAp6 localRoot, hl3A placement) {
+    [NotNull]
+    public override IlmA.nlpX njbw([NotNull] IAMR nodeShapeProvider, [NotNull] IAMR subtreeShapeProvider, [NotNull] LqyC graph, [NotNull] rAp6 localRoot, hl3A placement) {
         if (localRoot.XApW() == 0) {
             return (IlmA.nlpX)nodeShapeProvider.sjEN(localRoot);
         }
@@ -413,8 +413,8 @@ public class plY5 : KAFY {
         return rootRect.njSC();
     }
 
-    [Ohps]
-    protected internal virtual Cqsf ujy0([Ohps] rAp6 localRoot, [Ohps] LqyC graph) {
+    [NotNull]
+    protected internal virtual Cqsf ujy0([NotNull] rAp6 localRoot, [NotNull] LqyC graph) {
         Cqsf list = new Cqsf();
         IAMR primaryNodes = graph.ijb7(zlYo);
         if (primaryNodes != null) {
@@ -436,8 +436,8 @@ public class plY5 : KAFY {
         return list;
     }
 
-    [Ohps]
-    protected internal virtual Cqsf Rjy6([Ohps] rAp6 localRoot, [Ohps] LqyC graph) {
+    [NotNull]
+    protected internal virtual Cqsf Rjy6([NotNull] rAp6 localRoot, [NotNull] LqyC graph) {
         Cqsf list = new Cqsf();
         IAMR primaryNodes = graph.ijb7(zlYo);
         if (primaryNodes != null) {
@@ -481,16 +481,16 @@ public class plY5 : KAFY {
         }
     }
 
-    [Ohps]
+    [NotNull]
     public static readonly ThhK<bool> zlYo = new ThhK<bool>(typeof(plY5), "DelegatingNodePlacer", "PrimaryNodesDpKey");
 
-    [Nhpn] public virtual cAUo pjyv {
+    [CanBeNull] public virtual cAUo pjyv {
         get {
             return secondaryPlacer;
         }
     }
 
-    [Nhpn] public virtual cAUo vjyE {
+    [CanBeNull] public virtual cAUo vjyE {
         get {
             return primaryPlacer;
         }
@@ -594,21 +594,21 @@ public class GlYs : ClPA, cAUo {
         MlYa = a;
     }
 
-    public virtual void Mjbf([Ohps] rAp6 localRoot, [Ohps] CAMh connectorMap) {
+    public virtual void Mjbf([NotNull] rAp6 localRoot, [NotNull] CAMh connectorMap) {
         for (zaldaNia.Algorithms.Edge edge = localRoot.GApt; edge != null; edge = edge.gAyd) {
             rAp6 element = edge.Target;
             connectorMap.JjEd(element, 0);
         }
     }
 
-    [Ohps]
+    [NotNull]
     public virtual IComparer<object> FjiR() {
         return new mA08();
     }
 
-    [Ohps]
-    public virtual IlmA.nlpX njbw([Ohps] IAMR nodeShapeProvider, [Ohps] IAMR subtreeShapeProvider,
-        [Ohps] LqyC graph, [Ohps] rAp6 localRoot, hl3A placement)
+    [NotNull]
+    public virtual IlmA.nlpX njbw([NotNull] IAMR nodeShapeProvider, [NotNull] IAMR subtreeShapeProvider,
+        [NotNull] LqyC graph, [NotNull] rAp6 localRoot, hl3A placement)
     {
         IlmA.nlpX localBounds = (IlmA.nlpX)nodeShapeProvider.sjEN(localRoot);
         if (localRoot.XApW() == 0) {
@@ -700,12 +700,12 @@ public class GlYs : ClPA, cAUo {
         return localBounds;
     }
 
-    [Nhpn]
-    public virtual SAFK ajbZ([Ohps] IlmA layouter, [Ohps] LqyC graph, [Ohps] rAp6 currentRoot) {
+    [CanBeNull]
+    public virtual SAFK ajbZ([NotNull] IlmA layouter, [NotNull] LqyC graph, [NotNull] rAp6 currentRoot) {
         return null;
     }
 
-    [Ohps]
+    [NotNull]
     public virtual IComparer<object> ijiO()
     {
         return FjiR();

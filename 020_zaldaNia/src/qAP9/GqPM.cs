@@ -4,12 +4,12 @@ namespace qAP9
   {
     void TjeK();
 
-    void Bjea([Ohps] object referenceId, [Ohps] object beforeId);
+    void Bjea([NotNull] object referenceId, [NotNull] object beforeId);
 
-    void BjeD([Ohps] object referenceId, [Ohps] object afterId);
+    void BjeD([NotNull] object referenceId, [NotNull] object afterId);
 
-    void sje8([Ohps] object id);
+    void sje8([NotNull] object id);
 
-    void bjeI([Ohps] object id);
+    void bjeI([NotNull] object id);
   }
 }

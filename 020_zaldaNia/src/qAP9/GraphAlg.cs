@@ -21,7 +21,7 @@ namespace qAP9
 		/// <summary>
 		/// The consumer that receives each event point.
 		/// </summary>
-		[Nhpn]
+		[CanBeNull]
 		private SweepLine.IEventListener listener;
 
 		/// <summary>
@@ -68,7 +68,7 @@ namespace qAP9
 		/// <param name="layout"> the layout whose graph is built </param>
 		/// <param name="pointData"> receives the point of each node </param>
 		/// <param name="segmentData"> receives the segment of each edge </param>
-		public virtual void Initialize([Ohps] cVuL geometry, [Ohps] ICollection<object> segments, [Ohps] eVYW layout, [Ohps] NqCc pointData, [Ohps] XqXT segmentData)
+		public virtual void Initialize([NotNull] cVuL geometry, [NotNull] ICollection<object> segments, [NotNull] eVYW layout, [NotNull] NqCc pointData, [NotNull] XqXT segmentData)
 		{
 			graph = layout.j();
 			graph.rjb3();
@@ -113,7 +113,7 @@ namespace qAP9
 		/// <param name="target"> the graph to build </param>
 		/// <param name="pointData"> receives the point of each node </param>
 		/// <param name="segmentData"> receives the segment of each edge </param>
-		public virtual void Initialize([Ohps] cVuL geometry, [Ohps] ICollection<object> segments, [Ohps] zaldaNia.Algorithms.Graph target, [Ohps] NqCc pointData, [Ohps] XqXT segmentData)
+		public virtual void Initialize([NotNull] cVuL geometry, [NotNull] ICollection<object> segments, [NotNull] zaldaNia.Algorithms.Graph target, [NotNull] NqCc pointData, [NotNull] XqXT segmentData)
 		{
 			graph = target;
 			target.rjb3();
@@ -139,7 +139,7 @@ namespace qAP9
 		/// </summary>
 		/// <param name="geometry"> the geometry </param>
 		/// <param name="segments"> the segments to sweep </param>
-		public virtual void Run([Ohps] cVuL geometry, [Ohps] ICollection<object> segments)
+		public virtual void Run([NotNull] cVuL geometry, [NotNull] ICollection<object> segments)
 		{
 			kernel = geometry;
 			zqwX events = new zqwX(geometry.e3());
@@ -209,7 +209,7 @@ namespace qAP9
 		/// <param name="segments"> the segments </param>
 		/// <param name="events"> the event structure to fill </param>
 		/// <param name="structure"> the sweep structure that receives the sentinels </param>
-		private void InsertSegments([Ohps] ICollection<object> segments, [Ohps] zqwX events, [Ohps] SweepLine.Structure structure)
+		private void InsertSegments([NotNull] ICollection<object> segments, [NotNull] zqwX events, [NotNull] SweepLine.Structure structure)
 		{
 			int id = 0;
 			IComparer<object> comparer = kernel.e3();
@@ -286,7 +286,7 @@ namespace qAP9
 		/// Adds the crossing of two neighbouring segments as a new event point
 		/// if it lies after the current point and within both segments.
 		/// </summary>
-		protected virtual void CheckCrossing([Ohps] object current, [Ohps] zqwX events, [Ohps] SweepLine.Segment first, [Ohps] SweepLine.Segment second)
+		protected virtual void CheckCrossing([NotNull] object current, [NotNull] zqwX events, [NotNull] SweepLine.Segment first, [NotNull] SweepLine.Segment second)
 		{
 			kVu8 crossing = first.line.c(second.line);
 			if (crossing == null)
@@ -336,30 +336,30 @@ namespace qAP9
 			/// The position in the sweep structure.
 			/// </summary>
 			internal HhGx treeNode;
-			[Ohps]
+			[NotNull]
 			internal kVu8 start;
-			[Ohps]
+			[NotNull]
 			internal kVu8 end;
 			/// <summary>
 			/// The segment as it was given.
 			/// </summary>
-			[Ohps]
+			[NotNull]
 			internal mV3u original;
 			/// <summary>
 			/// The insertion order.
 			/// </summary>
 			internal int id;
-			[Ohps]
+			[NotNull]
 			internal mV3u line;
 
 			/// <summary>
 			/// The next segment that shares the same position in the sweep structure.
 			/// </summary>
-			[Nhpn]
+			[CanBeNull]
 			internal SweepLine.Segment next;
 			private readonly SweepLine owner;
 
-			public Segment(SweepLine sweepLine, [Ohps] kVu8 start, [Ohps] kVu8 end, [Ohps] mV3u original, int id)
+			public Segment(SweepLine sweepLine, [NotNull] kVu8 start, [NotNull] kVu8 end, [NotNull] mV3u original, int id)
 			{
 				owner = sweepLine;
 				this.start = start;
@@ -370,7 +370,7 @@ namespace qAP9
 				next = null;
 			}
 
-			internal virtual void SetNext([Nhpn] SweepLine.Segment segment)
+			internal virtual void SetNext([CanBeNull] SweepLine.Segment segment)
 			{
 				next = segment;
 			}
@@ -404,12 +404,12 @@ namespace qAP9
 				return next != null;
 			}
 
-			internal virtual void SetTreeNode([Ohps] HhGx node)
+			internal virtual void SetTreeNode([NotNull] HhGx node)
 			{
 				treeNode = node;
 			}
 
-			[Ohps]
+			[NotNull]
 			public override string ToString()
 			{
 				return start?.ToString() + " " + end?.ToString();
@@ -437,18 +437,18 @@ namespace qAP9
 			/// <summary>
 			/// The segments that start at this point.
 			/// </summary>
-			[Ohps]
+			[NotNull]
 			public Lqf3 Starting;
 			/// <summary>
 			/// The segments that end at this point.
 			/// </summary>
-			[Ohps]
+			[NotNull]
 			public Lqf3 Ending;
 
-			[Ohps]
+			[NotNull]
 			internal kVu8 point;
 
-			public EventPoint([Ohps] kVu8 point)
+			public EventPoint([NotNull] kVu8 point)
 			{
 				this.point = point;
 				Starting = new Lqf3();
@@ -463,7 +463,7 @@ namespace qAP9
 				}
 			}
 
-			[Ohps]
+			[NotNull]
 			public override string ToString()
 			{
 				return point.ToString();
@@ -475,9 +475,9 @@ namespace qAP9
 		/// </summary>
 		private class Structure
 		{
-			[Ohps]
+			[NotNull]
 			private qqOh tree;
-			[Ohps]
+			[NotNull]
 			private SweepLine.SegmentComparer comparer;
 			private readonly SweepLine owner;
 
@@ -485,7 +485,7 @@ namespace qAP9
 			/// Gets all segments that contain the given point and the nearest
 			/// segments on either side of it.
 			/// </summary>
-			internal virtual void Collect([Ohps] kVu8 point, [Ohps] Lqf3 result, [Ohps] SweepLine.Segment[] neighbours)
+			internal virtual void Collect([NotNull] kVu8 point, [NotNull] Lqf3 result, [NotNull] SweepLine.Segment[] neighbours)
 			{
 				result.Clear();
 				HhGx node = tree.kqOD;
@@ -525,7 +525,7 @@ namespace qAP9
 			/// <summary>
 			/// Adds a segment that starts at the given point.
 			/// </summary>
-			internal virtual void Insert([Ohps] kVu8 point, [Ohps] SweepLine.Segment segment)
+			internal virtual void Insert([NotNull] kVu8 point, [NotNull] SweepLine.Segment segment)
 			{
 				HhGx node = tree.kqOD;
 				comparer.SetPoint(point);
@@ -568,7 +568,7 @@ namespace qAP9
 			/// <summary>
 			/// Removes a segment.
 			/// </summary>
-			internal virtual void Remove([Ohps] SweepLine.Segment segment)
+			internal virtual void Remove([NotNull] SweepLine.Segment segment)
 			{
 				SweepLine.Segment head = (SweepLine.Segment) tree.XqOe(segment.treeNode);
 				if (head != segment)
@@ -592,7 +592,7 @@ namespace qAP9
 			/// Reverses the order of the segments that contain the given point.
 			/// These segments must lie one after the other.
 			/// </summary>
-			internal virtual void Reverse([Ohps] kVu8 point)
+			internal virtual void Reverse([NotNull] kVu8 point)
 			{
 				Lqf3 swapList = new Lqf3();
 				HhGx node = tree.kqOD;
@@ -624,7 +624,7 @@ namespace qAP9
 			/// It is assumed that they lie one after the other.
 			/// </summary>
 			/// <param name="swapList"> the segments to reverse </param>
-			internal virtual void Swap([Ohps] Lqf3 swapList)
+			internal virtual void Swap([NotNull] Lqf3 swapList)
 			{
 				if (swapList.Count == 0)
 				{
@@ -658,7 +658,7 @@ namespace qAP9
 			/// </summary>
 			/// <param name="segment"> the current segment </param>
 			/// <returns> the next segment </returns>
-			internal virtual SweepLine.Segment Next([Ohps] SweepLine.Segment segment)
+			internal virtual SweepLine.Segment Next([NotNull] SweepLine.Segment segment)
 			{
 				HhGx node = tree.QqO6(segment.treeNode);
 				if (node == null)
@@ -673,7 +673,7 @@ namespace qAP9
 			/// </summary>
 			/// <param name="segment"> the current segment </param>
 			/// <returns> the previous segment </returns>
-			internal virtual SweepLine.Segment Previous([Ohps] SweepLine.Segment segment)
+			internal virtual SweepLine.Segment Previous([NotNull] SweepLine.Segment segment)
 			{
 				HhGx node = tree.mqOv(segment.treeNode);
 				if (node == null)
@@ -699,12 +699,12 @@ namespace qAP9
 			/// <summary>
 			/// The point at which the segments are compared.
 			/// </summary>
-			[Ohps]
+			[NotNull]
 			internal kVu8 point;
 			/// <summary>
 			/// Decides between segments on the same line.
 			/// </summary>
-			[Ohps]
+			[NotNull]
 			internal IComparer<object> tieBreaker;
 			private readonly SweepLine owner;
 
@@ -714,12 +714,12 @@ namespace qAP9
 				tieBreaker = new SweepLine.ReverseLineComparer(owner);
 			}
 
-			internal virtual void SetPoint([Ohps] kVu8 value)
+			internal virtual void SetPoint([NotNull] kVu8 value)
 			{
 				point = value;
 			}
 
-			public virtual int Compare([Ohps] object o1, [Ohps] object o2)
+			public virtual int Compare([NotNull] object o1, [NotNull] object o2)
 			{
 				SweepLine.Segment first = (SweepLine.Segment) o1;
 				SweepLine.Segment second = (SweepLine.Segment) o2;
@@ -738,21 +738,21 @@ namespace qAP9
 		internal class EdgeOrderComparer : IComparer<object>, aA0I.pA6A
 		{
 			/// <summary> The segment of each edge. </summary>
-			[Ohps]
+			[NotNull]
 			private XqXT edgeData;
 			/// <summary> The segment comparer. </summary>
-			[Ohps]
+			[NotNull]
 			private SweepLine.ReverseLineComparer segmentComparer;
 			private readonly SweepLine owner;
 
-			public EdgeOrderComparer(SweepLine sweepLine, [Ohps] XqXT segmentData)
+			public EdgeOrderComparer(SweepLine sweepLine, [NotNull] XqXT segmentData)
 			{
 				owner = sweepLine;
 				edgeData = segmentData;
 				segmentComparer = new SweepLine.ReverseLineComparer(owner);
 			}
 
-			public virtual int Compare([Ohps] object o1, [Ohps] object o2)
+			public virtual int Compare([NotNull] object o1, [NotNull] object o2)
 			{
 				if (o1 == o2)
 				{
@@ -774,11 +774,11 @@ namespace qAP9
 		internal class LineComparer : IComparer<object>, aA0I.pA6A
 		{
 			/// <summary> The wrapped comparer. </summary>
-			[Ohps]
+			[NotNull]
 			internal IComparer<object> lineComparer;
 			private readonly SweepLine owner;
 
-			public virtual int Compare([Ohps] object o1, [Ohps] object o2)
+			public virtual int Compare([NotNull] object o1, [NotNull] object o2)
 			{
 				if (o1 == o2)
 				{
@@ -802,11 +802,11 @@ namespace qAP9
 		internal class ReverseLineComparer : IComparer<object>, aA0I.pA6A
 		{
 			/// <summary> The wrapped comparer. </summary>
-			[Ohps]
+			[NotNull]
 			internal IComparer<object> lineComparer;
 			private readonly SweepLine owner;
 
-			public virtual int Compare([Ohps] object o1, [Ohps] object o2)
+			public virtual int Compare([NotNull] object o1, [NotNull] object o2)
 			{
 				if (o1 == o2)
 				{
@@ -829,7 +829,7 @@ namespace qAP9
 		/// </summary>
 		public interface IPairHandler
 		{
-			void Handle([Ohps] object first, [Ohps] object second);
+			void Handle([NotNull] object first, [NotNull] object second);
 		}
 
 		/// <summary>
@@ -839,7 +839,7 @@ namespace qAP9
 		{
 			/// <summary> Called for each event point before it is processed. </summary>
 			/// <param name="eventPoint"> the event point </param>
-			void Handle([Ohps] SweepLine.EventPoint eventPoint);
+			void Handle([NotNull] SweepLine.EventPoint eventPoint);
 		}
 	}
 

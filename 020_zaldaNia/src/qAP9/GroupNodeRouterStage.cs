@@ -99,7 +99,7 @@ namespace qAP9
 		{
 		}
 
-		public override void ApplyLayout([Ohps] LqyC graph)
+		public override void ApplyLayout([NotNull] LqyC graph)
 		{
 			YA7V router = FindRouter();
 			IAMR groupNodes = graph.ijb7(LlQv.KlQe);

@@ -29,14 +29,14 @@ namespace qAP9
     /**
       * Allows to get a reference to the next list element.
     */
-    [return: Nhpn]
+    [return: CanBeNull]
     public HhGx ShGg() {
       return(yhGJ);
     }
     /**
       * Allows to get a reference to the previous list element.
     */
-    [return: Nhpn]
+    [return: CanBeNull]
     public HhGx dhG5() {
       return(RhGK);
     }
@@ -44,7 +44,7 @@ namespace qAP9
     /**
       * Gets the element which is contained in the list element.
     */
-    [Nhpn]
+    [CanBeNull]
     public object AhGX {
       get { return dhGC; } set{ dhGC = value; } 
     }

@@ -51,7 +51,7 @@ namespace qAP9
 		{
 		}
 
-		public override void ApplyLayout([Ohps] LqyC graph)
+		public override void ApplyLayout([NotNull] LqyC graph)
 		{
 			System.Collections.Generic.IList<object> infos = new Lqf3();
 			IAMR affectedEdges = graph.ijb7(AffectedEdgesDpKey);

@@ -18,7 +18,7 @@ namespace qAP9
 			fjMc = coreLayout;
 		}
 
-		public override void ApplyLayout([Ohps] LqyC graph)
+		public override void ApplyLayout([NotNull] LqyC graph)
 		{
 			YA7V router = this.GetEdgeRouter();
 			if ( router == null )

@@ -361,7 +361,7 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
+		[NotNull]
 		protected virtual clnT DrawingDistanceCalculator
 		{
 			get
@@ -378,7 +378,7 @@ namespace qAP9
 		/// <summary>
 		/// Factory method for the core hierarchic layout algorithm.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		protected virtual Rl8D CreateCoreLayouter()
 		{
 			return new Rl8D();
@@ -387,7 +387,7 @@ namespace qAP9
 		/// <summary>
 		/// The core hierarchic layout algorithm.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public virtual Rl8D CoreLayouter
 		{
 			get
@@ -496,8 +496,8 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
-		public static zaldaNia.Algorithms.Edge GetOriginalEdge([Ohps] zaldaNia.Algorithms.Edge edge, [Ohps] pVhg layoutDataProvider)
+		[NotNull]
+		public static zaldaNia.Algorithms.Edge GetOriginalEdge([NotNull] zaldaNia.Algorithms.Edge edge, [NotNull] pVhg layoutDataProvider)
 		{
 			zaldaNia.Algorithms.Edge current = edge;
 			zaldaNia.Algorithms.Edge next = layoutDataProvider.Ajgf(current).Yjgo();
@@ -564,13 +564,13 @@ namespace qAP9
 			graph.Djb6(nodeToLane);
 		}
 
-		public override void ApplyLayout([Ohps] LqyC graph)
+		public override void ApplyLayout([NotNull] LqyC graph)
 		{
 			preparationStage.pqvU = this;
 			base.ApplyLayout(graph);
 		}
 
-		public override void Yji9([Ohps] LqyC graph)
+		public override void Yji9([NotNull] LqyC graph)
 		{
 			if (graph == null)
 			{
@@ -706,7 +706,7 @@ namespace qAP9
 			return false;
 		}
 
-		protected virtual void ConfigureCoreLayouter([Ohps] LqyC graph, [Ohps] Rl8D coreLayouter)
+		protected virtual void ConfigureCoreLayouter([NotNull] LqyC graph, [NotNull] Rl8D coreLayouter)
 		{
 			if (coreLayouter.cY18 == null)
 			{
@@ -805,7 +805,7 @@ namespace qAP9
 			return false;
 		}
 
-		protected virtual void RestoreCoreLayouter([Ohps] LqyC graph, [Ohps] Rl8D coreLayouter)
+		protected virtual void RestoreCoreLayouter([NotNull] LqyC graph, [NotNull] Rl8D coreLayouter)
 		{
 			if (coreStageInstalled)
 			{
@@ -824,25 +824,25 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual IlIg CreateIncrementalHintsFactory()
 		{
 			return CoreLayouter.tY11();
 		}
 
-		[Ohps]
-		public virtual GqPM CreateLayerConstraintFactory([Nhpn] LqyC graph)
+		[NotNull]
+		public virtual GqPM CreateLayerConstraintFactory([CanBeNull] LqyC graph)
 		{
 			return CoreLayouter.fY1m(graph);
 		}
 
-		[Ohps]
-		public virtual zqOz CreateSequenceConstraintFactory([Nhpn] zaldaNia.Algorithms.Graph graph)
+		[NotNull]
+		public virtual zqOz CreateSequenceConstraintFactory([CanBeNull] zaldaNia.Algorithms.Graph graph)
 		{
 			return CoreLayouter.rY1p(graph);
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual UqAo FromScratchLayerer
 		{
 			get
@@ -859,7 +859,7 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual XAQZ FromScratchSequencer
 		{
 			get
@@ -876,7 +876,7 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual MlfV NodePlacer
 		{
 			get
@@ -893,7 +893,7 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual UqAo FixedElementsLayerer
 		{
 			get
@@ -914,7 +914,7 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual XAQZ FixedElementsSequencer
 		{
 			get
@@ -962,7 +962,7 @@ namespace qAP9
 		/// Factory method for custom default descriptors.
 		/// </summary>
 		/// <seealso cref="EdgeLayoutDescriptor"/>
-		[Ohps]
+		[NotNull]
 		protected virtual ula6 CreateEdgeLayoutDescriptor()
 		{
 			return new ula6();
@@ -972,7 +972,7 @@ namespace qAP9
 		/// Specifies the default <see cref="ula6"/> descriptor that will be used for edges in the graph that
 		/// do not define a custom one.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public virtual ula6 EdgeLayoutDescriptor
 		{
 			get
@@ -997,7 +997,7 @@ namespace qAP9
 		/// Factory method for custom default descriptors.
 		/// </summary>
 		/// <seealso cref="NodeLayoutDescriptor"/>
-		[Ohps]
+		[NotNull]
 		protected virtual llfP CreateNodeLayoutDescriptor()
 		{
 			return new llfP();
@@ -1008,7 +1008,7 @@ namespace qAP9
 		/// do not define a custom one.
 		/// </summary>
 		/// <seealso cref="CreateNodeLayoutDescriptor()"/>
-		[Ohps]
+		[NotNull]
 		public virtual llfP NodeLayoutDescriptor
 		{
 			get
@@ -1029,61 +1029,61 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
+		[NotNull]
 		public static readonly phhg<double> EdgeDirectednessDpKey = new phhg<double>(typeof(HierarchicLayout), "HierarchicLayout", "EdgeDirectednessDpKey");
 
-		[Ohps]
+		[NotNull]
 		public static readonly phhg<double> EdgeCrossingCostDpKey = new phhg<double>(typeof(HierarchicLayout), "HierarchicLayout", "EdgeCrossingCostDpKey");
 
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<double> GroupBorderCrossingCostDpKey = new ThhK<double>(typeof(HierarchicLayout), "HierarchicLayout", "GroupBorderCrossingCostDpKey");
 
-		[Ohps]
+		[NotNull]
 		public static readonly phhg<int> CriticalEdgePriorityDpKey = new phhg<int>(typeof(HierarchicLayout), "HierarchicLayout", "CriticalEdgePriorityDpKey");
 
-		[Ohps]
+		[NotNull]
 		public static readonly phhg<double> EdgeThicknessDpKey = new phhg<double>(typeof(HierarchicLayout), "HierarchicLayout", "EdgeThicknessDpKey");
 
-		[Ohps]
+		[NotNull]
 		public static readonly phhg<ClLo> BusDescriptorDpKey = new phhg<ClLo>(typeof(HierarchicLayout), "HierarchicLayout", "BusDescriptorDpKey");
 
-		[Ohps]
+		[NotNull]
 		public static readonly ihho<object> IncrementalHintsDpKey = Rl8D.jlIH;
 
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<int> LayerIndexDpKey = Rl8D.mlIl;
 
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<int> SequenceIndexDpKey = Rl8D.xlIh;
 
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<NlyK> SwimlaneDescriptorDpKey = Rl8D.TlIq;
 
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<vAxE> AlternativeGroupBoundsDpKey = new ThhK<vAxE>(typeof(HierarchicLayout), "HierarchicLayout", "AlternativeGroupBoundsDpKey");
 
-		[Ohps]
+		[NotNull]
 		public static readonly phhg<mhpm> AlternativeEdgePathDpKey = new phhg<mhpm>(typeof(HierarchicLayout), "HierarchicLayout", "AlternativeEdgePathDpKey");
 
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<bool> FolderNodesDpKey = new ThhK<bool>(typeof(HierarchicLayout), "HierarchicLayout", "FolderNodesDpKey");
 
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<tlyo> SubcomponentDescriptorDpKey = new ThhK<tlyo>(typeof(HierarchicLayout), "HierarchicLayout", "SubcomponentDescriptorDpKey");
 
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<bool> UniformPortAssignmentGroupsDpKey = new ThhK<bool>(typeof(HierarchicLayout), "HierarchicLayout", "UniformPortAssignmentGroupsDpKey");
 
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<bool> TabularGroupsDpKey = new ThhK<bool>(typeof(HierarchicLayout), "HierarchicLayout", "TabularGroupsDpKey");
 
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<IComparer<object>> TabularGroupChildComparerDpKey = new ThhK<IComparer<object>>(typeof(HierarchicLayout), "HierarchicLayout", "TabularGroupChildComparerDpKey");
 
-		[Ohps]
+		[NotNull]
 		public static readonly mhh5<object> SequenceConstraintsMementoDpKey = new mhh5<object>(typeof(HierarchicLayout), "HierarchicLayout", "SequenceConstraintsMementoDpKey");
 
-		[Ohps]
+		[NotNull]
 		public static readonly mhh5<object> LayerConstraintsMementoDpKey = new mhh5<object>(typeof(HierarchicLayout), "HierarchicLayout", "LayerConstraintsMementoDpKey");
 
 		private sealed class FallbackDataProvider : tA3v

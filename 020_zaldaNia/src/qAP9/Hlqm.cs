@@ -21,23 +21,23 @@ namespace qAP9
         /// <summary>
         /// The data provider key for getting comparable values for the graph's nodes.
         /// </summary>
-        [Ohps]
+        [NotNull]
         public static readonly ThhK<System.IComparable> mlq9 = new ThhK<System.IComparable>(typeof(Hlqm), "NormalizeGraphElementOrderStage", "NodeComparableDpKey");
 
         /// <summary>
         /// The data provider key for getting comparable values for the graph's edges.
         /// </summary>
-        [Ohps]
+        [NotNull]
         public static readonly phhg<System.IComparable> DlqU = new phhg<System.IComparable>(typeof(Hlqm), "NormalizeGraphElementOrderStage", "EdgeComparableDpKey");
 
         /// <summary>
         /// Constructs a new instance with the default settings.
         /// </summary>
-        public Hlqm([Nhpn] jAYF coreLayouter = null) : base(coreLayouter)
+        public Hlqm([CanBeNull] jAYF coreLayouter = null) : base(coreLayouter)
         {
         }
 
-        public override void ApplyLayout([Ohps] LqyC graph)
+        public override void ApplyLayout([NotNull] LqyC graph)
         {
             rAp6[] nodes = graph.DAmL();
             zaldaNia.Algorithms.Edge[] edges = graph.yAmn();
@@ -93,7 +93,7 @@ namespace qAP9
         /// <param name="graph"> the graph being operated on </param>
         /// <param name="comparableNodeMap">  a data map to register the node values </param>
         /// <param name="comparableEdgeMap">  a data map to register the edge values </param>
-        public static void clqp([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] CAMh comparableNodeMap, [Ohps] CAMh comparableEdgeMap)
+        public static void clqp([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] CAMh comparableNodeMap, [NotNull] CAMh comparableEdgeMap)
         {
             for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
             {

@@ -2,7 +2,7 @@ namespace qAP9
 {
   public interface Hlxf
   {
-    [Ohps]
-    qAP9.DqDb mjMG([Ohps] LqyC graph, [Ohps] rAp6 groupNode, [Ohps] qAP9.Cqsf children);
+    [NotNull]
+    qAP9.DqDb mjMG([NotNull] LqyC graph, [NotNull] rAp6 groupNode, [NotNull] qAP9.Cqsf children);
   }
 }

@@ -2,13 +2,13 @@ namespace qAP9
 {
   public interface IAMR
   {
-    [Nhpn]
-    object sjEN([Ohps] object dataHolder);
+    [CanBeNull]
+    object sjEN([NotNull] object dataHolder);
 
-    int FjE7([Ohps] object dataHolder);
+    int FjE7([NotNull] object dataHolder);
 
-    double yjEk([Ohps] object dataHolder);
+    double yjEk([NotNull] object dataHolder);
 
-    bool VjEc([Ohps] object dataHolder);
+    bool VjEc([NotNull] object dataHolder);
   }
 }

@@ -35,7 +35,7 @@ namespace qAP9
         private chOO edgeHider;
         private static readonly Xhml ZeroInsets = new Xhml(0.0, 0.0, 0.0, 0.0);
         private bool spaceConstrained;
-        [Ohps] public static readonly ThhK<double> Hl9J = new ThhK<double>(typeof(Il9X), "TreeMapLayout", "NodeWeightDpKey");
+        [NotNull] public static readonly ThhK<double> Hl9J = new ThhK<double>(typeof(Il9X), "TreeMapLayout", "NodeWeightDpKey");
 
         public Il9X()
         {
@@ -58,7 +58,7 @@ namespace qAP9
             tilingPolicy = (sbyte) e;
         }
 
-        [Ohps]
+        [NotNull]
         public virtual IComparer<object> rjQR
         {
             get { return comparer; }
@@ -72,7 +72,7 @@ namespace qAP9
             }
         }
 
-        [Ohps]
+        [NotNull]
         public virtual Bhm5 vjQj
         {
             get { return minimumNodeSize; }
@@ -94,7 +94,7 @@ namespace qAP9
             }
         }
 
-        [Ohps]
+        [NotNull]
         public virtual Bhm5 rjxz
         {
             get { return preferredSize; }
@@ -142,7 +142,7 @@ namespace qAP9
             spacing = e;
         }
 
-        public virtual void ApplyLayout([Ohps] LqyC graph)
+        public virtual void ApplyLayout([NotNull] LqyC graph)
         {
             if (graph.yAmf() == 0)
             {

@@ -2,22 +2,22 @@ namespace qAP9
 {
   public interface IlIg
   {
-    [Ohps]
-    object xYm0([Ohps] object forNodeId);
+    [NotNull]
+    object xYm0([NotNull] object forNodeId);
 
-    [Ohps]
-    object JYm6([Ohps] object forItemId);
+    [NotNull]
+    object JYm6([NotNull] object forItemId);
 
-    [Ohps]
-    object VYmv([Ohps] object forItemId);
+    [NotNull]
+    object VYmv([NotNull] object forItemId);
 
-    [Ohps]
-    object uYmB([Ohps] object forNodeId);
+    [NotNull]
+    object uYmB([NotNull] object forNodeId);
 
-    [Ohps]
-    object NYmE([Ohps] object forNodeId);
+    [NotNull]
+    object NYmE([NotNull] object forNodeId);
 
-    [Ohps]
-    object iYme([Ohps] object forNodeId);
+    [NotNull]
+    object iYme([NotNull] object forNodeId);
   }
 }

@@ -27,7 +27,7 @@ namespace qAP9
       /// </summary>
       /// <param name="outerStage">the first stage of the list</param>
       /// <param name="innerStage">the second stage of the list</param>
-      public Iqye([Ohps] mqZr outerStage, [Ohps] mqZr innerStage) : this()
+      public Iqye([NotNull] mqZr outerStage, [NotNull] mqZr innerStage) : this()
       {
         stages.Add(outerStage);
         stages.Add(innerStage);
@@ -41,7 +41,7 @@ namespace qAP9
       /// stages used by this complex stage.
       /// </remarks>
       /// <param name="stage">the stage to add</param>
-      public virtual void wjiF([Ohps] mqZr stage)
+      public virtual void wjiF([NotNull] mqZr stage)
       {
         stages.Insert(0, stage);
       }
@@ -52,7 +52,7 @@ namespace qAP9
       /// <returns>
       /// the list of stages currently being used by this complex stage.
       /// </returns>
-      [Ohps]
+      [NotNull]
       public virtual IList<object> QjsQ
       {
         get
@@ -67,7 +67,7 @@ namespace qAP9
       /// stages used by this complex stage.
       /// </summary>
       /// <param name="stage">the stage to add</param>
-      public virtual void LjiT([Ohps] mqZr stage)
+      public virtual void LjiT([NotNull] mqZr stage)
       {
         stages.Add(stage);
       }
@@ -80,7 +80,7 @@ namespace qAP9
       /// values, where index values begin with zero.
       /// </remarks>
       /// <param name="graph">the graph to be layed out</param>
-      public override void ApplyLayout([Ohps] LqyC graph)
+      public override void ApplyLayout([NotNull] LqyC graph)
       {
         int j = stages.Count - 1;
         for(int i = 0; i < j; i++)

@@ -7,86 +7,86 @@ namespace qAP9
 	
 	public static class Jh3E
 	{
-		[Ohps]
-		public static IAMR Dh3e([Ohps] double[] data)
+		[NotNull]
+		public static IAMR Dh3e([NotNull] double[] data)
 		{
 			return new EdgeArrayDataProvider(data, null, null, null);
 		}
 		
-		[Ohps]
-		public static IAMR fh32([Ohps] int[] data)
+		[NotNull]
+		public static IAMR fh32([NotNull] int[] data)
 		{
 			return new EdgeArrayDataProvider(null, data, null, null);
 		}
 		
-		[Ohps]
-		public static IAMR Kh3b([Ohps] bool[] data)
+		[NotNull]
+		public static IAMR Kh3b([NotNull] bool[] data)
 		{
 			return new EdgeArrayDataProvider(null, null, data, null);
 		}
 		
-		[Ohps]
-		public static IAMR lh3i([Ohps] object[] data)
+		[NotNull]
+		public static IAMR lh3i([NotNull] object[] data)
 		{
 			return new EdgeArrayDataProvider(null, null, null, data);
 		}
 		
-		[Ohps]
-		public static IAMR Dh3M([Nhpn] double[] doubleData, [Nhpn] int[] intData, [Nhpn] bool[] boolData, [Nhpn] object[] objectData)
+		[NotNull]
+		public static IAMR Dh3M([CanBeNull] double[] doubleData, [CanBeNull] int[] intData, [CanBeNull] bool[] boolData, [CanBeNull] object[] objectData)
 		{
 			return new EdgeArrayDataProvider(doubleData, intData, boolData, objectData);
 		}
 		
-		[Ohps]
-		public static IAMR Bh3N([Ohps] double[] data)
+		[NotNull]
+		public static IAMR Bh3N([NotNull] double[] data)
 		{
 			return new NodeArrayDataProvider(data, null, null, null);
 		}
 		
-		[Ohps]
-		public static IAMR uh37([Ohps] int[] data)
+		[NotNull]
+		public static IAMR uh37([NotNull] int[] data)
 		{
 			return new NodeArrayDataProvider(null, data, null, null);
 		}
 		
-		[Ohps]
-		public static IAMR Vh3k([Ohps] bool[] data)
+		[NotNull]
+		public static IAMR Vh3k([NotNull] bool[] data)
 		{
 			return new NodeArrayDataProvider(null, null, data, null);
 		}
 		
-		[Ohps]
-		public static IAMR Th3c([Ohps] object[] data)
+		[NotNull]
+		public static IAMR Th3c([NotNull] object[] data)
 		{
 			return new NodeArrayDataProvider(null, null, null, data);
 		}
 		
-		[Ohps]
-		public static IAMR zh3d([Nhpn] double[] doubleData, [Nhpn] int[] intData, [Nhpn] bool[] boolData, [Nhpn] object[] objectData)
+		[NotNull]
+		public static IAMR zh3d([CanBeNull] double[] doubleData, [CanBeNull] int[] intData, [CanBeNull] bool[] boolData, [CanBeNull] object[] objectData)
 		{
 			return new NodeArrayDataProvider(doubleData, intData, boolData, objectData);
 		}
 		
-		[Ohps]
-		public static IAMR oh3x([Ohps] object data)
+		[NotNull]
+		public static IAMR oh3x([NotNull] object data)
 		{
 			return new ConstantDataProvider(data);
 		}
 		
-		[Ohps]
-		public static IAMR zh3g([Ohps] IAMR nodeData)
+		[NotNull]
+		public static IAMR zh3g([NotNull] IAMR nodeData)
 		{
 			return new EdgeEndDataProvider(nodeData, true);
 		}
 		
-		[Ohps]
-		public static IAMR bh35([Ohps] IAMR nodeData)
+		[NotNull]
+		public static IAMR bh35([NotNull] IAMR nodeData)
 		{
 			return new EdgeEndDataProvider(nodeData, false);
 		}
 		
-		[Ohps]
-		public static IAMR nh3o([Ohps] IAMR data)
+		[NotNull]
+		public static IAMR nh3o([NotNull] IAMR data)
 		{
 			return new InverseDataProvider(data);
 		}
@@ -259,13 +259,13 @@ namespace qAP9
 			
 			internal qqOh backups;
 
-            public Ih3y([Ohps] zaldaNia.Algorithms.Graph graph)
+            public Ih3y([NotNull] zaldaNia.Algorithms.Graph graph)
             {
                 this.graph = graph;
                 this.backups = new qqOh();
             }
 			
-			public virtual void ujeh([Ohps] object dataProviderKey, [Ohps] IAMR newDataProvider)
+			public virtual void ujeh([NotNull] object dataProviderKey, [NotNull] IAMR newDataProvider)
 			{
 				backups.Add(new ProviderBackup(dataProviderKey, graph.ijb7(dataProviderKey)));
 				graph.ujeh(dataProviderKey, newDataProvider);

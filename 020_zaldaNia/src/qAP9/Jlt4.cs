@@ -11,17 +11,17 @@ namespace qAP9
 		private double targetAspectRatio;
 		private bool considerNodeSize;
 		private static readonly Xhml EmptyInsets;
-		[Ohps]
+		[NotNull]
 		internal static readonly mhh5<wqYi> HlLq;
 
-		public Jlt4([Ohps] UqAo singleComponentLayerer)
+		public Jlt4([NotNull] UqAo singleComponentLayerer)
 		{
 			targetAspectRatio = 1;
 			considerNodeSize = true;
 			SingleComponentLayerer = singleComponentLayerer;
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual UqAo SingleComponentLayerer
 		{
 			get
@@ -80,7 +80,7 @@ namespace qAP9
 			return false;
 		}
 
-		public virtual void qjrj([Ohps] LqyC graph, [Ohps] TVhJ layers, [Ohps] pVhg ldp)
+		public virtual void qjrj([NotNull] LqyC graph, [NotNull] TVhJ layers, [NotNull] pVhg ldp)
 		{
 			this.graph = graph;
 			bool grouped = IsGroupingActive(graph);

@@ -26,13 +26,13 @@ namespace qAP9 {
 				labelDistance = value;
 			}
 		}
-		[Ohps]
+		[NotNull]
 		public virtual object RjDA {
 			get {
 				return (allowedPositions & 256) != 0 ? centerParameter : ((allowedPositions & 4) != 0 ? northEastParameter : ((allowedPositions & 1) != 0 ? northParameter : ((allowedPositions & 8) != 0 ? eastParameter : centerParameter)));
 			}
 		}
-		public virtual bool WjDV([Nhpn] object parameter) {
+		public virtual bool WjDV([CanBeNull] object parameter) {
 			if (parameter is int?) {
 				int flag = gqw7.b((System.IConvertible)((int?)parameter));
 				return (allowedPositions & flag) != 0;
@@ -56,8 +56,8 @@ namespace qAP9 {
 			}
 			return candidates;
 		}
-		[Ohps]
-		protected virtual nhmK HjEM([Ohps] Bhm5 labelSize, [Ohps] eAYX nodeLayout, WqQ6 position) {
+		[NotNull]
+		protected virtual nhmK HjEM([NotNull] Bhm5 labelSize, [NotNull] eAYX nodeLayout, WqQ6 position) {
 			double x = double.NaN;
 			double y = double.NaN;
 			switch ((int)position) {

@@ -5,10 +5,10 @@ namespace qAP9
 {
     public class KVln : nAvr
     {
-        [Ohps]
+        [NotNull]
         public static readonly ThhK<bool> rVls = new ThhK<bool>(typeof(KVln), "ComponentLayout", "AffectedComponentsDpKey");
 
-        [Ohps]
+        [NotNull]
         public static readonly ThhK<IComparable> CVla = new ThhK<IComparable>(typeof(KVln), "ComponentLayout", "ComponentIdDpKey");
 
         private static readonly object NoComponentId = new object();
@@ -525,7 +525,7 @@ namespace qAP9
             }
         }
 
-        public KVln([Nhpn] jAYF coreLayouter = null) : base(null)
+        public KVln([CanBeNull] jAYF coreLayouter = null) : base(null)
         {
             this.fjMc = coreLayouter;
             this.SetPreferredSize(400.0, 400.0);
@@ -548,7 +548,7 @@ namespace qAP9
             this.preferredHeight = height;
         }
 
-        [Ohps]
+        [NotNull]
         public virtual Bhm5 rjxz
         {
             get
@@ -574,7 +574,7 @@ namespace qAP9
             }
         }
 
-        protected internal virtual int ujxQ([Ohps] LqyC graph, [Ohps] NqCc compNumber)
+        protected internal virtual int ujxQ([NotNull] LqyC graph, [NotNull] NqCc compNumber)
         {
             IAMR componentIds = graph.ijb7(CVla);
             if (componentIds == null)
@@ -716,7 +716,7 @@ namespace qAP9
             return count;
         }
 
-        public override void ApplyLayout([Ohps] LqyC graph)
+        public override void ApplyLayout([NotNull] LqyC graph)
         {
             if (graph.fAm4())
             {
@@ -937,8 +937,8 @@ namespace qAP9
             return id;
         }
 
-        [Ohps]
-        protected virtual DqDb mjMG([Ohps] LqyC graph)
+        [NotNull]
+        protected virtual DqDb mjMG([NotNull] LqyC graph)
         {
             return VlAI.tlVm(graph, graph.Vjbm(), graph.Cjbp(), this.kjgq(), this.kjgq(), true);
         }
@@ -965,7 +965,7 @@ namespace qAP9
             return result;
         }
 
-        protected virtual void ejgh([Ohps] LqyC graph, [Ohps] Cqsf[] nodes, [Ohps] Phhn[] edges, [Ohps] vAxE[] bbox, [Ohps] DqDb[] boxes)
+        protected virtual void ejgh([NotNull] LqyC graph, [NotNull] Cqsf[] nodes, [NotNull] Phhn[] edges, [NotNull] vAxE[] bbox, [NotNull] DqDb[] boxes)
         {
             bool fromSketch = (this.style & 32) == 32;
             bool compact = (this.style & 31) == 14;
@@ -1173,7 +1173,7 @@ namespace qAP9
             this.arrangeComponents = c;
         }
 
-        protected virtual void Sjgj([Ohps] LqyC graph, [Ohps] Cqsf nodes, [Ohps] Phhn edges, [Ohps] fhpl origin, [Ohps] vAxE rectangle)
+        protected virtual void Sjgj([NotNull] LqyC graph, [NotNull] Cqsf nodes, [NotNull] Phhn edges, [NotNull] fhpl origin, [NotNull] vAxE rectangle)
         {
             double dx = -rectangle.X + origin.X;
             double dy = -rectangle.Y + origin.Y;
@@ -1628,7 +1628,7 @@ namespace qAP9
             return value < -2147483648L || value > 2147483647L;
         }
 
-        protected virtual void Fjg6([Ohps] LqyC graph, [Ohps] Cqsf[] nodes, [Ohps] Phhn[] edges, [Ohps] vAxE[] bbox, [Ohps] DqDb[] boxes, bool c, bool d, bool e)
+        protected virtual void Fjg6([NotNull] LqyC graph, [NotNull] Cqsf[] nodes, [NotNull] Phhn[] edges, [NotNull] vAxE[] bbox, [NotNull] DqDb[] boxes, bool c, bool d, bool e)
         {
             double cellWidth;
             double cellHeight;

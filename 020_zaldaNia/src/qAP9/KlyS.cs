@@ -40,7 +40,7 @@ namespace qAP9
 			normalizedPorts = a;
 		}
 
-		public override void ApplyLayout([Ohps] LqyC graph)
+		public override void ApplyLayout([NotNull] LqyC graph)
 		{
 			if (graph.fAm4())
 			{

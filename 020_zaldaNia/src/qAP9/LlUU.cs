@@ -300,7 +300,7 @@ namespace qAP9
             translateY = c;
         }
     
-    	public override void Yji9([Ohps] LqyC graph)
+    	public override void Yji9([NotNull] LqyC graph)
     	{
     		if (jjMd() != null)
     		{
@@ -493,13 +493,13 @@ namespace qAP9
             }
         }
     
-        public static double WlUF([Ohps] LqyC graph, double c, double d)
+        public static double WlUF([NotNull] LqyC graph, double c, double d)
         {
             double e = NlUT(graph, c, d);
             RotateGraph(graph, e, graph.Njax());
             return e;
         }
-        public static double NlUT([Ohps] LqyC graph, double c, double d)
+        public static double NlUT([NotNull] LqyC graph, double c, double d)
         {
             if (graph.yAmf() > 1)
             {
@@ -531,7 +531,7 @@ namespace qAP9
     	/// <param name="y">The y-coordinate of the area.</param>
     	/// <param name="width">The width of the area.</param>
     	/// <param name="height">The height of the area.</param>
-    	public static void ilU0([Ohps] LqyC graph, double x, double y, double width, double height)
+    	public static void ilU0([NotNull] LqyC graph, double x, double y, double width, double height)
     	{
             DqDb A1 = new DqDb(x, y, width, height);
     		if (graph.qAm8() == 0)
@@ -588,7 +588,7 @@ namespace qAP9
             	VlAI.clVP(graph, graph.Vjbm(), A1.djsi - bb.djsi, A1.pjsN - bb.pjsN);
     	}
         
-        public static void tlU6([Ohps] LqyC graph, double dx, double dy)
+        public static void tlU6([NotNull] LqyC graph, double dx, double dy)
         {
             gqJh nodeCursor = graph.Vjbm();
             while (nodeCursor.vj5N())

@@ -9,7 +9,7 @@ namespace qAP9 {
 			secondOption = true;
 			thirdOption = false;
 		}
-		public Lq4h([Ohps] Lq4h descriptor) {
+		public Lq4h([NotNull] Lq4h descriptor) {
 			firstOption = descriptor.xjDG();
 			secondOption = descriptor.GjDl();
 			thirdOption = descriptor.YjDY();

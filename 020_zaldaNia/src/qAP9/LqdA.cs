@@ -23,7 +23,7 @@ namespace qAP9
             circleIds = ids;
         }
 
-        public override void ApplyLayout([Ohps] LqyC graph)
+        public override void ApplyLayout([NotNull] LqyC graph)
         {
             // ensure preconditions
             IAMR dp = graph.ijb7(Pqca);

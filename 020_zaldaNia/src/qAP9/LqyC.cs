@@ -20,7 +20,7 @@ namespace qAP9{
 		/// Creates the layout map of this graph.
 		///</summary>
 		///
-		[Ohps]
+		[NotNull]
 		protected abstract flHX EjLX() ;
 		
 		///
@@ -30,8 +30,8 @@ namespace qAP9{
 		///<param name="node">The node whose layout should be retrieved.</param>
 		///<returns>The <see cref="zaldaNia.Algorithms.Graph.INodeLayout">INodeLayout</see> instance that contains layout information for the node.</returns>
 		///
-		[Ohps]
-		public abstract eAYX OjLx([Ohps] rAp6
+		[NotNull]
+		public abstract eAYX OjLx([NotNull] rAp6
 			node) ;
 		///
 		///<summary>
@@ -40,8 +40,8 @@ namespace qAP9{
 		///<param name="edge">The edge whose layout should be retrieved.</param>
 		///<returns>The <see cref="zaldaNia.Algorithms.Graph.IEdgeLayout">IEdgeLayout</see> instance that contains layout information for the edge.</returns>
 		///
-		[Ohps]
-		public abstract RAY7 OjLx([Ohps] zaldaNia.Algorithms.Edge
+		[NotNull]
+		public abstract RAY7 OjLx([NotNull] zaldaNia.Algorithms.Edge
 			edge) ;
 		///
 		///<summary>
@@ -50,8 +50,8 @@ namespace qAP9{
 		///<param name="node">The node whose label layouts should be retrieved.</param>
 		///<returns>The <see cref="zaldaNia.Algorithms.Graph.INodeLabelLayout">INodeLabelLayout</see> instances that contain layout information for the node's labels.</returns>
 		///
-		[Ohps]
-		public abstract gAYd[] bjL5([Ohps] rAp6
+		[NotNull]
+		public abstract gAYd[] bjL5([NotNull] rAp6
 			node) ;
 		///
 		///<summary>
@@ -60,8 +60,8 @@ namespace qAP9{
 		///<param name="edge">The edge whose label layouts should be retrieved.</param>
 		///<returns>The <see cref="zaldaNia.Algorithms.Graph.IEdgeLabelLayout">IEdgeLabelLayout</see> instances that contain layout information for the eadge's labels.</returns>
 		///
-		[Ohps]
-		public abstract PAYe[] bjL5([Ohps] zaldaNia.Algorithms.Edge
+		[NotNull]
+		public abstract PAYe[] bjL5([NotNull] zaldaNia.Algorithms.Edge
 			edge) ;
 		///
 		///<summary>
@@ -70,8 +70,8 @@ namespace qAP9{
 		///<param name="labelLayout">The node label layout whose node should be retrieved.</param>
 		///<returns>The node associated with the given layout.</returns>
 		///
-		[Ohps]
-		public abstract rAp6 AjLW([Ohps] gAYd
+		[NotNull]
+		public abstract rAp6 AjLW([NotNull] gAYd
 			labelLayout) ;
 		///
 		///<summary>
@@ -80,8 +80,8 @@ namespace qAP9{
 		///<param name="labelLayout">The edge label layout whose edge should be retrieved.</param>
 		///<returns>The edge associated with the given layout.</returns>
 		///
-		[Ohps]
-		public abstract zaldaNia.Algorithms.Edge AjLW([Ohps] PAYe
+		[NotNull]
+		public abstract zaldaNia.Algorithms.Edge AjLW([NotNull] PAYe
 			labelLayout) ;
 		public LqyC() {}
 		///
@@ -91,7 +91,7 @@ namespace qAP9{
 		///</summary>
 		///<param name="subgraph">The graph to copy nodes and edges to the instance from.</param>
 		///
-		public LqyC([Ohps]
+		public LqyC([NotNull]
 			LqyC subgraph): this(subgraph, (WVYw)subgraph.Vjbm()){}
 		///
 		///<summary>
@@ -101,9 +101,9 @@ namespace qAP9{
 		///<param name="graph">The graph to copy nodes and edges to the instance from.</param>
 		///<param name="nodeSubset">The nodes to copy from the specified graph.</param>
 		///
-		public LqyC([Ohps]
+		public LqyC([NotNull]
 			LqyC graph,
-			[Ohps]
+			[NotNull]
 			WVYw nodeSubset): base((zaldaNia.Algorithms.Graph) graph, nodeSubset){}
 		///
 		///<summary>
@@ -178,7 +178,7 @@ namespace qAP9{
 		///<param name="node">The node whose X location should be retrieved.</param>
 		///<returns>The center X location of the specified node.</returns>
 		///
-		public virtual double ajKU([Ohps]
+		public virtual double ajKU([NotNull]
 			rAp6
 			node) {
 			eAYX layout = OjLx(node) ;
@@ -192,7 +192,7 @@ namespace qAP9{
 		///<param name="node">The node whose Y location should be retrieved.</param>
 		///<returns>The center Y location of the specified node.</returns>
 		///
-		public virtual double EjKF([Ohps]
+		public virtual double EjKF([NotNull]
 			rAp6
 			node) {
 			eAYX layout = OjLx(node) ;
@@ -206,8 +206,8 @@ namespace qAP9{
 		///<param name="node">The node whose position should be retrieved.</param>
 		///<returns>The position of the specified node.</returns>
 		///
-		[Ohps]
-		public virtual fhpl JjK9([Ohps]
+		[NotNull]
+		public virtual fhpl JjK9([NotNull]
 			rAp6
 			node) {
 			return new fhpl(ajKU(node),
@@ -220,7 +220,7 @@ namespace qAP9{
 		///<param name="node">The node whose top-left X location should be retrieved.</param>
 		///<returns>The top-left X location of the specified node.</returns>
 		///
-		public virtual double nja3([Ohps]
+		public virtual double nja3([NotNull]
 			rAp6
 			node) {
 			return OjLx(node).X ;
@@ -232,7 +232,7 @@ namespace qAP9{
 		///<param name="node">The node whose top-left Y location should be retrieved.</param>
 		///<returns>The top-left Y location of the specified node.</returns>
 		///
-		public virtual double rjaO([Ohps]
+		public virtual double rjaO([NotNull]
 			rAp6
 			node) {
 			return OjLx(node).Y ;
@@ -244,8 +244,8 @@ namespace qAP9{
 		///<param name="node">The node whose top-left location should be retrieved.</param>
 		///<returns>The top left location of the specified node.</returns>
 		///
-		[Ohps]
-		public virtual fhpl Oja1([Ohps]
+		[NotNull]
+		public virtual fhpl Oja1([NotNull]
 			rAp6
 			node) {
 			eAYX layout = OjLx(node) ;
@@ -259,7 +259,7 @@ namespace qAP9{
 		///<param name="node">The node whose width should be retrieved.</param>
 		///<returns>The width of the specified node.</returns>
 		///
-		public virtual double rjam([Ohps]
+		public virtual double rjam([NotNull]
 			rAp6
 			node) {
 			return OjLx(node).Aj2A ;
@@ -271,7 +271,7 @@ namespace qAP9{
 		///<param name="node">The node whose height should be retrieved.</param>
 		///<returns>The height of the specified node.</returns>
 		///
-		public virtual double Cjap([Ohps]
+		public virtual double Cjap([NotNull]
 			rAp6
 			node) {
 			return OjLx(node).Vj2V ;
@@ -283,8 +283,8 @@ namespace qAP9{
 		///<param name="node">The node whose size should be retrieved.</param>
 		///<returns>Object that specifies the size of the specified node.</returns>
 		///
-		[Ohps]
-		public virtual Bhm5 Hja9([Ohps]
+		[NotNull]
+		public virtual Bhm5 Hja9([NotNull]
 			rAp6
 			node) {
 			return new Bhm5(rjam(node),
@@ -297,8 +297,8 @@ namespace qAP9{
 		///<param name="node">The node whose geometry should be retrieved.</param>
 		///<returns>Rectangle that specifies the geometry of the specified node.</returns>
 		///
-		[Ohps]
-		public virtual vAxE QjaU([Ohps]
+		[NotNull]
+		public virtual vAxE QjaU([NotNull]
 			rAp6
 			node) {
 			return new vAxE(Oja1(node),
@@ -311,9 +311,9 @@ namespace qAP9{
 		///<param name="node">The node whose position should be changed.</param>
 		///<param name="position">A point that contains the X and Y coordinates of the new node position.</param>
 		///
-		public virtual void djKu([Ohps]
+		public virtual void djKu([NotNull]
 			rAp6
-			node, [Ohps]
+			node, [NotNull]
 			fhpl
 			position) {
 			djKu(node, position.X, position.Y) ;
@@ -326,7 +326,7 @@ namespace qAP9{
 		///<param name="x">The X coordinate of the new center node position.</param>
 		///<param name="y">The Y coordinate of the new center node position.</param>
 		///
-		public virtual void djKu([Ohps]
+		public virtual void djKu([NotNull]
 			rAp6
 			node, double x, double y) {
 			eAYX layout = OjLx(node) ;
@@ -341,7 +341,7 @@ namespace qAP9{
 		///<param name="width">The width to be set.</param>
 		///<param name="height">The height to be set.</param>
 		///
-		public virtual void Mjem([Ohps]
+		public virtual void Mjem([NotNull]
 			rAp6
 			node, double width, double height) {
 			OjLx(node).Mjem(width, height) ;
@@ -353,9 +353,9 @@ namespace qAP9{
 		///<param name="node">The node whose size to change.</param>
 		///<param name="size">Size object to be set to the node.</param>
 		///
-		public virtual void Mjem([Ohps]
+		public virtual void Mjem([NotNull]
 			rAp6
-			node, [Ohps]
+			node, [NotNull]
 			Bhm5
 			size) {
 			Mjem(node, size.Width, size.Height) ;
@@ -368,7 +368,7 @@ namespace qAP9{
 		///<param name="x">The X coordinate of the new node position.</param>
 		///<param name="y">The Y coordinate of the new node position.</param>
 		///
-		public virtual void Hje1([Ohps]
+		public virtual void Hje1([NotNull]
 			rAp6
 			node, double x, double y) {
 			OjLx(node).Hje1(x, y) ;
@@ -380,9 +380,9 @@ namespace qAP9{
 		///<param name="node">The node whose position should be changed.</param>
 		///<param name="position">A point that contains the X and Y coordinates of the new node position.</param>
 		///
-		public virtual void Hje1([Ohps]
+		public virtual void Hje1([NotNull]
 			rAp6
-			node, [Ohps]
+			node, [NotNull]
 			fhpl
 			position) {
 			Hje1(node, position.X, position.Y) ;
@@ -395,7 +395,7 @@ namespace qAP9{
 		///<param name="dx">The amount to move the node horizontally.</param>
 		///<param name="dy">The amount to move the node vertically.</param>
 		///
-		public virtual void MjaF([Ohps]
+		public virtual void MjaF([NotNull]
 			rAp6
 			node, double dx, double dy) {
 			eAYX layout = OjLx(node) ;
@@ -412,8 +412,8 @@ namespace qAP9{
 		/// The returned path does not contain the endpoints of the edge.
 		///</remarks>
 		///
-		[Ohps]
-		public virtual mhpm VjaT([Ohps]
+		[NotNull]
+		public virtual mhpm VjaT([NotNull]
 			zaldaNia.Algorithms.Edge edge) {
 			RAY7 layout = OjLx(edge) ;
 			Lqf3 points = new Lqf3(layout.Jjep()) ;
@@ -434,8 +434,8 @@ namespace qAP9{
 		///<param name="edge">The edge whose edge control points should be retrieved.</param>
 		///<returns>The list of control points of the specified edge path.</returns>
 		///
-		[Ohps]
-		public virtual qqOh tja0([Ohps]
+		[NotNull]
+		public virtual qqOh tja0([NotNull]
 			zaldaNia.Algorithms.Edge edge) {
 			RAY7 layout = OjLx(edge) ;
 			qqOh points = new qqOh() ;
@@ -456,8 +456,8 @@ namespace qAP9{
 		///<param name="edge">The edge whose layout path should be retrieved.</param>
 		///<returns>Path instance that defines the shape of the edge.</returns>
 		///
-		[Ohps]
-		public virtual mhpm hja6([Ohps]
+		[NotNull]
+		public virtual mhpm hja6([NotNull]
 			zaldaNia.Algorithms.Edge edge) {
 			Lqf3 path = new Lqf3() ;
 			path.Add(ajbS(edge)) ;
@@ -479,8 +479,8 @@ namespace qAP9{
 		///<param name="edge">The edge whose control points should be retrieved.</param>
 		///<returns>List that specifies the control points of the specified edge path.</returns>
 		///
-		[Ohps]
-		public virtual qqOh njav([Ohps]
+		[NotNull]
+		public virtual qqOh njav([NotNull]
 			zaldaNia.Algorithms.Edge edge) {
 			qqOh path = new qqOh() ;
 			path.Add(ajbS(edge)) ;
@@ -506,8 +506,8 @@ namespace qAP9{
 		/// point as its target point. The points in between become the control points.
 		///</remarks>
 		///
-		public virtual void HjaB([Ohps]
-			zaldaNia.Algorithms.Edge edge, [Ohps]
+		public virtual void HjaB([NotNull]
+			zaldaNia.Algorithms.Edge edge, [NotNull]
 			mhpm
 			path) {
 			RAY7 layout = OjLx(edge) ;
@@ -534,8 +534,8 @@ namespace qAP9{
 		/// point as its target point. The points in between become the control points.
 		///</remarks>
 		///
-		public virtual void HjaB([Ohps]
-			zaldaNia.Algorithms.Edge edge, [Ohps]
+		public virtual void HjaB([NotNull]
+			zaldaNia.Algorithms.Edge edge, [NotNull]
 			qqOh
 			path) {
 			RAY7 layout = OjLx(edge) ;
@@ -567,8 +567,8 @@ namespace qAP9{
 		/// </para>
 		///</remarks>
 		///
-		public virtual void hjaE([Ohps]
-			zaldaNia.Algorithms.Edge edge, [Ohps]
+		public virtual void hjaE([NotNull]
+			zaldaNia.Algorithms.Edge edge, [NotNull]
 			mhpm
 			points) {
 			RAY7 layout = OjLx(edge) ;
@@ -599,8 +599,8 @@ namespace qAP9{
 		/// </para>
 		///</remarks>
 		///
-		public virtual void hjaE([Ohps]
-			zaldaNia.Algorithms.Edge edge, [Ohps]
+		public virtual void hjaE([NotNull]
+			zaldaNia.Algorithms.Edge edge, [NotNull]
 			qqOh
 			points) {
 			RAY7 layout = OjLx(edge) ;
@@ -618,9 +618,9 @@ namespace qAP9{
 		///<param name="source">The new source point.</param>
 		///<param name="target">The new target point.</param>
 		///
-		public virtual void djae([Ohps]
-			zaldaNia.Algorithms.Edge edge, [Ohps]
-			fhpl source, [Ohps]
+		public virtual void djae([NotNull]
+			zaldaNia.Algorithms.Edge edge, [NotNull]
+			fhpl source, [NotNull]
 			fhpl
 			target) {
 			Ija7(edge, source) ;
@@ -636,8 +636,8 @@ namespace qAP9{
 		/// The local coordinates are relative to the center of the edge's source node.
 		///</remarks>
 		///
-		[Ohps]
-		public virtual fhpl Fja2([Ohps]
+		[NotNull]
+		public virtual fhpl Fja2([NotNull]
 			zaldaNia.Algorithms.Edge
 			edge) {
 			return OjLx(edge).SourcePoint ;
@@ -652,8 +652,8 @@ namespace qAP9{
 		/// The local coordinates are relative to the center of the edge's target node.
 		///</remarks>
 		///
-		[Ohps]
-		public virtual fhpl Wjab([Ohps]
+		[NotNull]
+		public virtual fhpl Wjab([NotNull]
 			zaldaNia.Algorithms.Edge
 			edge) {
 			return OjLx(edge).TargetPoint ;
@@ -668,8 +668,8 @@ namespace qAP9{
 		/// The local coordinates are relative to the center of the edge's source node.
 		///</remarks>
 		///
-		public virtual void sjai([Ohps]
-			zaldaNia.Algorithms.Edge edge, [Ohps]
+		public virtual void sjai([NotNull]
+			zaldaNia.Algorithms.Edge edge, [NotNull]
 			fhpl
 			point) {
 			OjLx(edge).SourcePoint = point ;
@@ -684,8 +684,8 @@ namespace qAP9{
 		/// The local coordinates are relative to the center of the edge's target node.
 		///</remarks>
 		///
-		public virtual void PjaM([Ohps]
-			zaldaNia.Algorithms.Edge edge, [Ohps]
+		public virtual void PjaM([NotNull]
+			zaldaNia.Algorithms.Edge edge, [NotNull]
 			fhpl
 			point) {
 			OjLx(edge).TargetPoint = point ;
@@ -700,8 +700,8 @@ namespace qAP9{
 		/// The global coordinates relative to the graphs origin.
 		///</remarks>
 		///
-		[Ohps]
-		public virtual fhpl ajbS([Ohps]
+		[NotNull]
+		public virtual fhpl ajbS([NotNull]
 			zaldaNia.Algorithms.Edge
 			edge) {
 			fhpl offset = OjLx(edge).SourcePoint ;
@@ -723,8 +723,8 @@ namespace qAP9{
 		/// The global coordinates relative to the graphs origin.
 		///</remarks>
 		///
-		[Ohps]
-		public virtual fhpl wjaN([Ohps]
+		[NotNull]
+		public virtual fhpl wjaN([NotNull]
 			zaldaNia.Algorithms.Edge
 			edge) {
 			fhpl offset = OjLx(edge).TargetPoint ;
@@ -746,8 +746,8 @@ namespace qAP9{
 		/// The global coordinates relative to the graphs origin.
 		///</remarks>
 		///
-		public virtual void Ija7([Ohps]
-			zaldaNia.Algorithms.Edge edge, [Ohps]
+		public virtual void Ija7([NotNull]
+			zaldaNia.Algorithms.Edge edge, [NotNull]
 			fhpl point) {
 			fhpl offset = new fhpl(point.X -
 				ajKU(edge.Source),
@@ -765,8 +765,8 @@ namespace qAP9{
 		/// The global coordinates relative to the graphs origin.
 		///</remarks>
 		///
-		public virtual void djak([Ohps]
-			zaldaNia.Algorithms.Edge edge, [Ohps]
+		public virtual void djak([NotNull]
+			zaldaNia.Algorithms.Edge edge, [NotNull]
 			fhpl point) {
 			fhpl offset = new fhpl(point.X -
 				ajKU(edge.Target),
@@ -779,7 +779,7 @@ namespace qAP9{
 		/// Returns a list of the edges of this graph.
 		///</summary>
 		///
-		[Ohps]
+		[NotNull]
 		public virtual Phhn kjac {
 			get {
 				return new Phhn(Cjbp()) ;
@@ -800,7 +800,7 @@ namespace qAP9{
 		/// </para>
 		///</returns>
 		///
-		[Ohps]
+		[NotNull]
 		internal virtual CqDv Njax() {
 			double minX;
 			double minY;

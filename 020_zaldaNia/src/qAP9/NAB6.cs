@@ -61,7 +61,7 @@ namespace qAP9
         /// <param name="graph">
         /// graph whose edge labels are changed.
         /// </param>
-        public virtual void djM5([Ohps] zaldaNia.Algorithms.Graph graph)
+        public virtual void djM5([NotNull] zaldaNia.Algorithms.Graph graph)
         {
             IAMR labelProvider = graph.ijb7(DlAc.flAd);
             if (labelProvider != null)
@@ -97,7 +97,7 @@ namespace qAP9
         /// <param name="graph">
         /// graph whose edge labels are restored.
         /// </param>
-        public virtual void tjMo([Ohps] zaldaNia.Algorithms.Graph graph)
+        public virtual void tjMo([NotNull] zaldaNia.Algorithms.Graph graph)
         {
             IAMR labelProvider = graph.ijb7(DlAc.flAd);
             if (labelProvider != null)
@@ -138,9 +138,9 @@ namespace qAP9
         /// the direction to set this new descriptor and center to.
         /// </param>
         public virtual void cjMW(
-            [Ohps] zaldaNia.Algorithms.Graph graph,
-            [Ohps] YlAN label, 
-            [Ohps] hqSe segmentDirection)
+            [NotNull] zaldaNia.Algorithms.Graph graph,
+            [NotNull] YlAN label, 
+            [NotNull] hqSe segmentDirection)
         {
             if (centeringInfos.c(label))
             {
@@ -169,8 +169,8 @@ namespace qAP9
         /// <returns>
         /// The new descriptor derived from the ambiguous one.
         /// </returns>
-        [Ohps]
-        protected virtual YlRY RjMg([Ohps] YlRY ambiguous)
+        [NotNull]
+        protected virtual YlRY RjMg([NotNull] YlRY ambiguous)
         {
             YlRY descriptor = new YlRY(ambiguous);
             if (ambiguous.sjfe())
@@ -260,8 +260,8 @@ namespace qAP9
         /// the label in question.
         /// </param>
         public virtual void QjMX(
-            [Ohps] zaldaNia.Algorithms.Graph graph, 
-            [Ohps] YlAN label)
+            [NotNull] zaldaNia.Algorithms.Graph graph, 
+            [NotNull] YlAN label)
         {
             fhpl preferredOffset = label.zj8T.NYl1;
             fhpl adjustedOffset = AdjustOffset(graph, preferredOffset);
@@ -505,8 +505,8 @@ namespace qAP9
         /// <returns>
         /// a segment direction depending on the layout orientation.
         /// </returns>
-        [Ohps]
-        public static hqSe fABv([Ohps] hqSe direction, YqQ4 d, Wqzp e)
+        [NotNull]
+        public static hqSe fABv([NotNull] hqSe direction, YqQ4 d, Wqzp e)
         {
             hqSe result = direction;
             if (yABB(d, e) && direction.Horizontal)
@@ -591,7 +591,7 @@ namespace qAP9
         /// <param name="segmentDirection">
         /// the direction to center the label in.
         /// </param>
-        public static void oABE([Ohps] YlAN label, [Ohps] hqSe segmentDirection)
+        public static void oABE([NotNull] YlAN label, [NotNull] hqSe segmentDirection)
         {
             nhpx offset = zABe(label.mj2H, segmentDirection);
             nhmK layout = label.zj8T;
@@ -611,8 +611,8 @@ namespace qAP9
         /// <returns>
         /// the offset for a given direction.
         /// </returns>
-        [Ohps]
-        public static nhpx zABe([Ohps] YlRY descriptor, [Ohps] hqSe segmentDirection)
+        [NotNull]
+        public static nhpx zABe([NotNull] YlRY descriptor, [NotNull] hqSe segmentDirection)
         {
             double directionAngle = 0.0;
             if (descriptor.UjfW())
@@ -662,7 +662,7 @@ namespace qAP9
         /// <returns>
         /// The offset vector for the given angle.
         /// </returns>
-        [Ohps]
+        [NotNull]
         public static nhpx hAB2(double d)
         {
             return new nhpx(Math.Sin(d), 0.0 - Math.Cos(d));
@@ -674,7 +674,7 @@ namespace qAP9
         /// <param name="portLabel">
         /// port label in question.
         /// </param>
-        public virtual void GjMJ([Ohps] YlAN portLabel)
+        public virtual void GjMJ([NotNull] YlAN portLabel)
         {
             YlRY original = (YlRY) originalDescriptors.b(portLabel);
             if (original == null)

@@ -40,7 +40,7 @@ namespace qAP9
 		/// as a copy of the specified instance.
 		/// </summary>
 		/// <param name="source">The instance to copy.</param>
-		public NAYb([qAP9.Ohps] RAY7 source) : this()
+		public NAYb([qAP9.NotNull] RAY7 source) : this()
 		{
 			for (int i = 0; i < source.Jjep(); ++i)
 			{

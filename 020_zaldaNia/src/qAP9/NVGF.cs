@@ -276,7 +276,7 @@ namespace qAP9
             coreLayout.Yji9(graph);
         }
 
-        public override void ApplyLayout([Ohps] LqyC graph)
+        public override void ApplyLayout([NotNull] LqyC graph)
         {
             Phhn selectedEdges = new Phhn();
             XqXT edgeMarks = uhOT.ahOd();

@@ -39,7 +39,7 @@ namespace qAP9
 		/// If <code>edge</code> has been marked with <seealso cref="dYht(Edge,ElbN)"/>, the
 		/// marked instance is returned.
 		/// </summary>
-		public virtual ElbN wYhr([Ohps] Edge edge)
+		public virtual ElbN wYhr([NotNull] Edge edge)
 		{
 			Path path = hja6(edge);
 			ElbN s = null;

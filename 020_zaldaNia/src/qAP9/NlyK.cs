@@ -30,7 +30,7 @@ namespace qAP9
 			alignmentAllowed = a;
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual object kY9W
 		{
 			get
@@ -79,7 +79,7 @@ namespace qAP9
 			tightness = a;
 		}
 
-		[Nhpn]
+		[CanBeNull]
 		public virtual System.Collections.Generic.IComparer<object> MjLr
 		{
 			get
@@ -216,7 +216,7 @@ namespace qAP9
 		/// an exception is thrown.
 		/// </summary>
 		/// <param name="clientObject"> the client object. </param>
-		public NlyK([Ohps] System.IComparable clientObject)
+		public NlyK([NotNull] System.IComparable clientObject)
 		{
 			if (clientObject == null)
 			{
@@ -232,7 +232,7 @@ namespace qAP9
 		/// the <c>clientObject</c> is <c>IComparable</c>-implementing, else an
 		/// exception is thrown.
 		/// </summary>
-		public NlyK([Ohps] object clientObject, [Nhpn] System.Collections.Generic.IComparer<object> comparator)
+		public NlyK([NotNull] object clientObject, [CanBeNull] System.Collections.Generic.IComparer<object> comparator)
 		{
 			if (clientObject == null)
 			{

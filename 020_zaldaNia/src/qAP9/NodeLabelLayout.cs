@@ -14,13 +14,13 @@ namespace qAP9
 
     public interface hlJ2
     {
-        [Nhpn]
-        alJi vYYU([Nhpn] rAp6 node);
-        [Nhpn]
-        wlJE wYhr([Nhpn] zaldaNia.Algorithms.Edge edge);
-        [Nhpn]
-        alJM YYYF([Nhpn] gAYd nodeLabelLayout);
-        [Nhpn]
-        HlJe MYYT([Nhpn] PAYe edgeLabelLayout);
+        [CanBeNull]
+        alJi vYYU([CanBeNull] rAp6 node);
+        [CanBeNull]
+        wlJE wYhr([CanBeNull] zaldaNia.Algorithms.Edge edge);
+        [CanBeNull]
+        alJM YYYF([CanBeNull] gAYd nodeLabelLayout);
+        [CanBeNull]
+        HlJe MYYT([CanBeNull] PAYe edgeLabelLayout);
     }
 }

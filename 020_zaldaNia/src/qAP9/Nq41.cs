@@ -9,7 +9,7 @@ namespace qAP9 {
 		/// <param name="size">Determines the size of the label.</param>
 		/// <param name="param">The user data object that is encapsulated in the shared label.</param>
 		/// <param name="owner">The owner node of this shared label instance.</param>
-		public Nq41([Ohps] fhpl pos, [Ohps] Bhm5 size, [Ohps] object param, [Ohps] PAYe owner, bool flag = false) : base(pos, size, param, (CAY2)owner, flag) {
+		public Nq41([NotNull] fhpl pos, [NotNull] Bhm5 size, [NotNull] object param, [NotNull] PAYe owner, bool flag = false) : base(pos, size, param, (CAY2)owner, flag) {
 		}
 		/// <summary>
 		/// Initializes a new instance with the specified shared label
@@ -21,7 +21,7 @@ namespace qAP9 {
 		/// </param>
 		/// <param name="param">The user data object that is encapsulated in the shared label.</param>
 		/// <param name="owner">The owner node of this shared label instance.</param>
-		public Nq41([Ohps] nhmK labelBox, [Ohps] object param, [Ohps] PAYe owner, bool flag = false) : base(labelBox, param, (CAY2)owner, flag) {
+		public Nq41([NotNull] nhmK labelBox, [NotNull] object param, [NotNull] PAYe owner, bool flag = false) : base(labelBox, param, (CAY2)owner, flag) {
 		}
 	}
 }

@@ -4,7 +4,7 @@ namespace qAP9
 
     public interface OVrF
     {
-        [Ohps]
-        gqJh BjW4([Ohps] zaldaNia.Algorithms.Graph graph);
+        [NotNull]
+        gqJh BjW4([NotNull] zaldaNia.Algorithms.Graph graph);
     }
 }

@@ -23,7 +23,7 @@ namespace qAP9
 
 		private bool routeThroughBorders;
 
-		public Olh0([Nhpn] jAYF coreLayouter = null) : base(coreLayouter)
+		public Olh0([CanBeNull] jAYF coreLayouter = null) : base(coreLayouter)
 		{
 			this.router = new xl03();
 			this.routedEdgesKey = xl03.Ol0O;
@@ -40,7 +40,7 @@ namespace qAP9
 			this.routeThroughBorders = value;
 		}
 
-		public override void ApplyLayout([Ohps] LqyC graph)
+		public override void ApplyLayout([NotNull] LqyC graph)
 		{
 			if (graph.vAmy() == 0
 				|| (graph.ijb7(eqUe.wqU2) == null

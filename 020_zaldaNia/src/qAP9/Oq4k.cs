@@ -2,7 +2,7 @@ using qAP9;
 namespace qAP9 {
 	public class Oq4k : nAvr {
 		private bool addPathPoints = true;
-		public Oq4k([Nhpn] jAYF coreLayouter = null) : base(coreLayouter) {
+		public Oq4k([CanBeNull] jAYF coreLayouter = null) : base(coreLayouter) {
 		}
 		public virtual bool WjD8() {
 			return addPathPoints;
@@ -10,7 +10,7 @@ namespace qAP9 {
 		public virtual void DjDI(bool value) {
 			addPathPoints = value;
 		}
-		public override void ApplyLayout([Ohps] LqyC graph) {
+		public override void ApplyLayout([NotNull] LqyC graph) {
 			if (fjMc == null) {
 				return;
 			}

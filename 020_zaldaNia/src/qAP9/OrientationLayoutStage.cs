@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 namespace qAP9 {
 public class zAM9 : nAvr{
-	[Ohps] internal static readonly mhh5<zAM9> FAMd = new mhh5<zAM9>(typeof(zAM9), "OrientationLayout", "PartitionOrientationDpKey");
+	[NotNull] internal static readonly mhh5<zAM9> FAMd = new mhh5<zAM9>(typeof(zAM9), "OrientationLayout", "PartitionOrientationDpKey");
 	private int mirrorMask = 4;
 	private bool considerEdgeLabels = true;
 	sbyte orientation;
@@ -163,7 +163,7 @@ public class zAM9 : nAvr{
 			return constraint;
 		}
 	}
-	public zAM9([Nhpn] jAYF coreLayouter):this(){
+	public zAM9([CanBeNull] jAYF coreLayouter):this(){
 		fjMc=(jAYF)coreLayouter;
 		JjMQ=(YqQ4)0;
 	}
@@ -210,7 +210,7 @@ public class zAM9 : nAvr{
 	public virtual void sjMO(bool enabled){
 		considerEdgeLabels=(bool)enabled;
 	}
-	public override void ApplyLayout([Ohps] LqyC graph){
+	public override void ApplyLayout([NotNull] LqyC graph){
 		IAMR imap=(IAMR)((IAMR)graph.ijb7(FAMd));
 		graph.ujeh(FAMd,Jh3E.oh3x(this));
 		TlzK tracker=(TlzK)TlzK.qlzC(graph);
@@ -253,7 +253,7 @@ public class zAM9 : nAvr{
 		}
 		return (bool)mirrored;
 	}
-	protected internal virtual void GjMS([Ohps] LqyC graph){
+	protected internal virtual void GjMS([NotNull] LqyC graph){
 		PrepareNodeLayouts((LqyC)graph);
 		PrepareEdgeLayouts((LqyC)graph);
 		WrapPortConstraints((LqyC)graph);
@@ -314,7 +314,7 @@ public class zAM9 : nAvr{
 			graph.djKu(nodes.qjnJ,VjNG(center));
 		}
 	}
-	protected internal virtual void jjM4([Ohps] LqyC graph){
+	protected internal virtual void jjM4([NotNull] LqyC graph){
 		RestoreNodeLayouts((LqyC)graph);
 		RestoreEdgeLayouts((LqyC)graph);
 		UnwrapPortConstraints((LqyC)graph);
@@ -360,13 +360,13 @@ public class zAM9 : nAvr{
 			}
 		}
 	}
-	[Ohps] protected virtual fhpl Transform([Ohps] fhpl point,bool prepare){
+	[NotNull] protected virtual fhpl Transform([NotNull] fhpl point,bool prepare){
 		if (prepare)
 			return VjNG(point);
 		else  
 			return ajNP(point);
 	}
-	[Ohps] protected internal virtual fhpl VjNG([Ohps] fhpl point){
+	[NotNull] protected internal virtual fhpl VjNG([NotNull] fhpl point){
 		if (!MjNR((YqQ4)orientation))
 			switch (orientation){
 			case (sbyte)0:
@@ -391,7 +391,7 @@ public class zAM9 : nAvr{
 			}
 		return point;
 	}
-	[Ohps] protected internal virtual fhpl ajNP([Ohps] fhpl point){
+	[NotNull] protected internal virtual fhpl ajNP([NotNull] fhpl point){
 		if (!MjNR((YqQ4)orientation))
 			switch (orientation){
 			case (sbyte)0:
@@ -540,7 +540,7 @@ public class zAM9 : nAvr{
 			}
 		}
 	}
-	[Ohps] public virtual Xhml BjNj([Ohps] Xhml insets){
+	[NotNull] public virtual Xhml BjNj([NotNull] Xhml insets){
 		if(MjNR((YqQ4)orientation))
 			switch (orientation){
 			case (sbyte)1:
@@ -563,7 +563,7 @@ public class zAM9 : nAvr{
 			}
 		return (Xhml)insets;
 	}
-	[Ohps] public virtual Wlql rjNY([Ohps] Wlql halo){
+	[NotNull] public virtual Wlql rjNY([NotNull] Wlql halo){
 		if (MjNR((YqQ4)orientation))
 			switch (orientation){
 			case (sbyte)1:
@@ -586,7 +586,7 @@ public class zAM9 : nAvr{
 			}
 		return (Wlql)halo;
 	}
-	[Ohps] public virtual Bhm5 YjNu([Ohps] Bhm5 nodeSize){
+	[NotNull] public virtual Bhm5 YjNu([NotNull] Bhm5 nodeSize){
 		switch (orientation){
 		case (sbyte)1:
 		case (sbyte)3:

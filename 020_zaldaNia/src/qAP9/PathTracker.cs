@@ -4,16 +4,16 @@ namespace qAP9
 
     internal interface qVjf
     {
-        [Ohps]
-        qVjf Rj59([Ohps] qVjf other);
-        [Ohps]
-        qVjf Mj5U([Ohps] qVjf other);
-        [Ohps]
-        qVjf Bj5F([Ohps] qVjf other);
+        [NotNull]
+        qVjf Rj59([NotNull] qVjf other);
+        [NotNull]
+        qVjf Mj5U([NotNull] qVjf other);
+        [NotNull]
+        qVjf Bj5F([NotNull] qVjf other);
         int Ij5T();
-        [Ohps]
+        [NotNull]
         qVjf Sj50();
-        int Aj56([Ohps] object value);
+        int Aj56([NotNull] object value);
         double JuAY();
     }
 

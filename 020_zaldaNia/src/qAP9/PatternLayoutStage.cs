@@ -4,12 +4,12 @@ namespace qAP9
 
     public interface UqAo
     {
-        void qjrj([Ohps] LqyC graph, [Ohps] TVhJ layers, [Ohps] pVhg ldp);
+        void qjrj([NotNull] LqyC graph, [NotNull] TVhJ layers, [NotNull] pVhg ldp);
     }
 
     public interface NlHg
     {
-        [Nhpn]
-        fhpl sjeu([Ohps] eAYX nodeLayout, double p1, double p2, double p3, double p4);
+        [CanBeNull]
+        fhpl sjeu([NotNull] eAYX nodeLayout, double p1, double p2, double p3, double p4);
     }
 }

@@ -6,7 +6,7 @@ namespace qAP9
 	[Serializable]
 	public class Phlt : Exception
 	{
-		public Phlt([Nhpn] string msg)
+		public Phlt([CanBeNull] string msg)
 			: base(msg)
 		{
 		}

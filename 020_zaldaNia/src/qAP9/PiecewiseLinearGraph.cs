@@ -56,7 +56,7 @@ namespace qAP9
 		rightSegment.cell = this.segments.XqOG(rightSegment);
 	  }
 
-	  [Ohps]
+	  [NotNull]
 	  internal static PiecewiseLinearGraph create(double minimumX, double maximumX, double value, double slope)
 	  {
 		PiecewiseLinearGraph result = new PiecewiseLinearGraph();
@@ -77,7 +77,7 @@ namespace qAP9
 	  /// Creates a copy of this function whose offsets are both 0. The copy may be negated and/or mirrored
 	  /// at the vertical axis.
 	  /// </summary>
-	  [Ohps]
+	  [NotNull]
 	  public virtual PiecewiseLinearGraph createCopy(bool negate, bool mirror)
 	  {
 		// create a new list
@@ -142,7 +142,7 @@ namespace qAP9
 		this.combine(new PiecewiseLinearGraph(start, end, bound), true, true);
 	  }
 
-	  public virtual void reset([Ohps] PiecewiseLinearGraph other)
+	  public virtual void reset([NotNull] PiecewiseLinearGraph other)
 	  {
 		this.segments = other.segments;
 		this.xOffset = other.xOffset;
@@ -322,13 +322,13 @@ namespace qAP9
 		return this.getValue(cell, x);
 	  }
 
-	  public virtual double getValue([Ohps] HhGx cell, double x)
+	  public virtual double getValue([NotNull] HhGx cell, double x)
 	  {
 		PiecewiseLinearGraph.Segment segment = (PiecewiseLinearGraph.Segment) cell.AhGX;
 		return this.getValue(segment, x);
 	  }
 
-	  public virtual double getValue([Ohps] PiecewiseLinearGraph.Segment segment, double x)
+	  public virtual double getValue([NotNull] PiecewiseLinearGraph.Segment segment, double x)
 	  {
 		double tolerance = 0.01;
 		x -= this.xOffset;
@@ -342,8 +342,8 @@ namespace qAP9
 	  /// <summary>
 	  /// Returns a new function that is the pointwise maximum of this function and the other one.
 	  /// </summary>
-	  [Ohps]
-	  public virtual PiecewiseLinearGraph maximum([Ohps] PiecewiseLinearGraph other)
+	  [NotNull]
+	  public virtual PiecewiseLinearGraph maximum([NotNull] PiecewiseLinearGraph other)
 	  {
 		if (this.segments.Count < other.segments.Count)
 		{
@@ -359,8 +359,8 @@ namespace qAP9
 	  /// <summary>
 	  /// Returns a new function that is the pointwise minimum of this function and the other one.
 	  /// </summary>
-	  [Ohps]
-	  public virtual PiecewiseLinearGraph minimum([Ohps] PiecewiseLinearGraph other)
+	  [NotNull]
+	  public virtual PiecewiseLinearGraph minimum([NotNull] PiecewiseLinearGraph other)
 	  {
 		if (this.segments.Count < other.segments.Count)
 		{
@@ -373,12 +373,12 @@ namespace qAP9
 		return otherCopy;
 	  }
 
-	  public virtual void maximize([Ohps] PiecewiseLinearGraph other)
+	  public virtual void maximize([NotNull] PiecewiseLinearGraph other)
 	  {
 		this.combine(other, true, false);
 	  }
 
-	  public virtual void minimize([Ohps] PiecewiseLinearGraph other)
+	  public virtual void minimize([NotNull] PiecewiseLinearGraph other)
 	  {
 		this.combine(other, false, false);
 	  }
@@ -389,8 +389,8 @@ namespace qAP9
 	  /// <param name="segment1"> left segment </param>
 	  /// <param name="segment2"> right segment </param>
 	  /// <returns> The point representing the intersection or null </returns>
-	  [Nhpn]
-	  private static fhpl intersection([Ohps] Segment segment1, [Ohps] Segment segment2)
+	  [CanBeNull]
+	  private static fhpl intersection([NotNull] Segment segment1, [NotNull] Segment segment2)
 	  {
 		if (segment1.slope == segment2.slope)
 		{
@@ -429,7 +429,7 @@ namespace qAP9
 	  /// Replaces this function by the pointwise maximum or minimum of this function and the other one.
 	  /// If the other function may be consumed, its cells are moved instead of copied.
 	  /// </summary>
-	  private void combine([Ohps] PiecewiseLinearGraph other, bool maximum, bool consumeOther)
+	  private void combine([NotNull] PiecewiseLinearGraph other, bool maximum, bool consumeOther)
 	  {
 		// with a consumable other graph, the result may use the coordinates of the other graph
 		bool adoptOther = consumeOther && this.segments.Count <= other.segments.Count;
@@ -815,22 +815,22 @@ namespace qAP9
 		return Math.Abs(a - b) < 0.001;
 	  }
 
-	  private double cellValue([Ohps] HhGx cell)
+	  private double cellValue([NotNull] HhGx cell)
 	  {
 		return this.getSegmentValue((Segment) cell.AhGX);
 	  }
 
-	  private double cellMin([Ohps] HhGx cell)
+	  private double cellMin([NotNull] HhGx cell)
 	  {
 		return this.getSegmentMin((Segment) cell.AhGX);
 	  }
 
-	  private double cellSlope([Ohps] HhGx cell)
+	  private double cellSlope([NotNull] HhGx cell)
 	  {
 		return this.getSegmentSlope((Segment) cell.AhGX);
 	  }
 
-	  private double cellMax([Ohps] HhGx cell)
+	  private double cellMax([NotNull] HhGx cell)
 	  {
 		if (cell.ShGg() == null)
 		{
@@ -839,7 +839,7 @@ namespace qAP9
 		return ((Segment) cell.ShGg().AhGX).min + this.xOffset;
 	  }
 
-	  [Nhpn]
+	  [CanBeNull]
 	  private HhGx getCell(double x)
 	  {
 		HhGx cell = this.segments.kqOD;
@@ -866,17 +866,17 @@ namespace qAP9
 		return cell;
 	  }
 
-	  public virtual double getSegmentValue([Ohps] Segment s)
+	  public virtual double getSegmentValue([NotNull] Segment s)
 	  {
 		return this.yOffset + s.value;
 	  }
 
-	  public virtual double getSegmentMin([Ohps] Segment s)
+	  public virtual double getSegmentMin([NotNull] Segment s)
 	  {
 		return s.min + this.xOffset;
 	  }
 
-	  public virtual double getSegmentSlope([Ohps] Segment s)
+	  public virtual double getSegmentSlope([NotNull] Segment s)
 	  {
 		return s.slope;
 	  }
@@ -886,7 +886,7 @@ namespace qAP9
 	  /// </summary>
 	  /// <param name="x"> the horizontal coordinate to find the segment for </param>
 	  /// <returns> the segment that intersects the vertical line x or null if there is no such segment </returns>
-	  [Nhpn]
+	  [CanBeNull]
 	  public virtual Segment getSegment(double x)
 	  {
 		HhGx cell = this.getCell(x);
@@ -897,7 +897,7 @@ namespace qAP9
 		return (Segment) cell.AhGX;
 	  }
 
-	  public virtual double getSegmentMax([Ohps] Segment s)
+	  public virtual double getSegmentMax([NotNull] Segment s)
 	  {
 		if (s.cell.ShGg() == null)
 		{
@@ -906,7 +906,7 @@ namespace qAP9
 		return ((Segment) s.cell.ShGg().AhGX).min + this.xOffset;
 	  }
 
-	  [Nhpn]
+	  [CanBeNull]
 	  public virtual Segment getFirstSegment()
 	  {
 		HhGx cell = this.segments.kqOD;
@@ -917,14 +917,14 @@ namespace qAP9
 		return (Segment) cell.AhGX;
 	  }
 
-	  [Nhpn]
+	  [CanBeNull]
 	  public virtual Segment getLastSegment()
 	  {
 		return (Segment) this.segments.TqOI.dhG5().AhGX;
 	  }
 
-	  [Nhpn]
-	  public virtual Segment getPreviousSegment([Ohps] Segment s)
+	  [CanBeNull]
+	  public virtual Segment getPreviousSegment([NotNull] Segment s)
 	  {
 		if (s.cell.dhG5() != null)
 		{
@@ -933,8 +933,8 @@ namespace qAP9
 		return null;
 	  }
 
-	  [Nhpn]
-	  public virtual Segment getNextSegment([Ohps] Segment s)
+	  [CanBeNull]
+	  public virtual Segment getNextSegment([NotNull] Segment s)
 	  {
 		if ((object) s.cell.ShGg() != (object) this.segments.TqOI)
 		{
@@ -1033,7 +1033,7 @@ namespace qAP9
 	  /// Gets the smallest vertical distance from this function to the greater function within the range
 	  /// where both are defined.
 	  /// </summary>
-	  public virtual double getMinimumDistance([Ohps] PiecewiseLinearGraph greater)
+	  public virtual double getMinimumDistance([NotNull] PiecewiseLinearGraph greater)
 	  {
 		double thisMinX = this.MinX;
 		double otherMinX = greater.MinX;
@@ -1107,7 +1107,7 @@ namespace qAP9
 		return minDifference;
 	  }
 
-	  [Ohps]
+	  [NotNull]
 	  public override string ToString()
 	  {
 		StringBuilder buffer = new StringBuilder(this.segments.Count * 20);
@@ -1120,7 +1120,7 @@ namespace qAP9
 		return buffer.ToString();
 	  }
 
-	  private static double getExtremeValue([Ohps] Segment s, bool maximum)
+	  private static double getExtremeValue([NotNull] Segment s, bool maximum)
 	  {
 		if (s.slope != 0 && maximum == (s.slope > 0))
 		{
@@ -1129,8 +1129,8 @@ namespace qAP9
 		return s.value;
 	  }
 
-	  [Ohps]
-	  private static qqOh mergeEvents([Ohps] qqOh first, [Ohps] qqOh second)
+	  [NotNull]
+	  private static qqOh mergeEvents([NotNull] qqOh first, [NotNull] qqOh second)
 	  {
 		qqOh result = new qqOh();
 		while (!first.kqOp() && !second.kqOp())
@@ -1312,7 +1312,7 @@ namespace qAP9
 		  this.slope = slope;
 		}
 
-		[Ohps]
+		[NotNull]
 		internal static PiecewiseLinearGraph.Segment create(double min, double value, double slope)
 		{
 		  return new PiecewiseLinearGraph.Segment(min, value, slope);
@@ -1341,7 +1341,7 @@ namespace qAP9
 		  }
 		}
 
-		[Nhpn]
+		[CanBeNull]
 		public PiecewiseLinearGraph.Segment getPrevious()
 		{
 		  if (this.cell.dhG5() != null)
@@ -1351,7 +1351,7 @@ namespace qAP9
 		  return null;
 		}
 
-		[Nhpn]
+		[CanBeNull]
 		public PiecewiseLinearGraph.Segment getNext()
 		{
 		  if (this.cell.ShGg() != null && this.cell.ShGg().ShGg() != null)
@@ -1361,7 +1361,7 @@ namespace qAP9
 		  return null;
 		}
 
-		[Ohps]
+		[NotNull]
 		public override string ToString()
 		{
 		  return "Segment [" + this.min + " - " + this.Max + "], value=" + this.value + ", slope=" + this.slope;

@@ -6,7 +6,7 @@ namespace qAP9
 {
   public class PlBs : nAvr
   {
-    [Ohps]
+    [NotNull]
     public static readonly phhg<bool> HlBa = new phhg<bool>(typeof (PlBs), "OrthogonalSegmentDistributionStage", "DefaultAffectedEdgesDpKey");
     private LqyC currentGraph;
     private khli abortHandler;
@@ -25,7 +25,7 @@ namespace qAP9
     private bool reduceDistance;
     private YqQ4 orientation;
 
-    [Ohps]
+    [NotNull]
     public virtual object PjkK
     {
       get
@@ -49,7 +49,7 @@ namespace qAP9
       this.segmentComparer = (IComparer<object>) new PlBs.SegmentComparer(this);
     }
 
-    public override void ApplyLayout([Ohps] LqyC graph)
+    public override void ApplyLayout([NotNull] LqyC graph)
     {
       this.currentGraph = graph;
       this.Yji9(graph);

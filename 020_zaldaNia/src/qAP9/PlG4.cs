@@ -22,7 +22,7 @@ namespace qAP9
 		/// <summary>
 		/// The graph that is currently processed.
 		/// </summary>
-		[Nhpn] protected LqyC YlPH;
+		[CanBeNull] protected LqyC YlPH;
 	
 		/// <summary>
 		/// Returns the orientation of the given direct descendant of the root node currently being processed.
@@ -30,31 +30,31 @@ namespace qAP9
 		/// <param name="child">The direct child whose orientation to return.</param>
 		/// <returns> the orientation of the given direct child.</returns>
 		///<seealso cref="njbw(rAp6, hl3A)"/>
-		protected internal abstract hl3A bjby([Ohps] rAp6 child);
+		protected internal abstract hl3A bjby([NotNull] rAp6 child);
 	
-		[Ohps]
-		protected abstract IlmA.nlpX njbw([Ohps] rAp6 localRoot, hl3A p1);
+		[NotNull]
+		protected abstract IlmA.nlpX njbw([NotNull] rAp6 localRoot, hl3A p1);
 
 		public PlG4()
 		{
 		}
 
-		[Nhpn]
-		public virtual SAFK ajbZ([Ohps] IlmA layouter, [Ohps] LqyC graph, [Ohps] rAp6 currentRoot)
+		[CanBeNull]
+		public virtual SAFK ajbZ([NotNull] IlmA layouter, [NotNull] LqyC graph, [NotNull] rAp6 currentRoot)
 		{
 			return null;
 		}
 	
 		/// <returns>The current shape of the subtree with the given node as root.</returns>
-		[Nhpn]
-		protected virtual IlmA.nlpX SjiH([Ohps] rAp6 node)
+		[CanBeNull]
+		protected virtual IlmA.nlpX SjiH([NotNull] rAp6 node)
 		{
 			return (IlmA.nlpX) NlGQ.sjEN(node);
 		}
 	
 		/// <returns>The current shape of the given node.</returns>
-		[Nhpn]
-		protected virtual IlmA.nlpX Tjbz([Ohps] rAp6 node)
+		[CanBeNull]
+		protected virtual IlmA.nlpX Tjbz([NotNull] rAp6 node)
 		{
 			return (IlmA.nlpX) KlGz.sjEN(node);
 		}
@@ -64,7 +64,7 @@ namespace qAP9
 		/// </summary>
 		///<param name="localRoot">The root of the subtree to find orientations for.</param>
 		///<param name="connectorMap">The map that receives the orientations.</param>
-		public virtual void Mjbf([Ohps] rAp6 localRoot, [Ohps] CAMh connectorMap)
+		public virtual void Mjbf([NotNull] rAp6 localRoot, [NotNull] CAMh connectorMap)
 		{
 			YlPH = (LqyC) localRoot.Graph;
 			try
@@ -90,8 +90,8 @@ namespace qAP9
 		/// <param name="graph">The graph object that is laid out.</param>
 		/// <param name="localRoot">The root of the subtree for which to compute the polygon.</param>
 		///<param name="a">The orientation of the subtree in its parent's context.</param>
-		[Ohps]
-		public virtual IlmA.nlpX njbw([Ohps] IAMR nodeShapeProvider, [Ohps] IAMR subtreeShapeProvider, [Ohps] LqyC graph, [Ohps] rAp6 localRoot, hl3A a)
+		[NotNull]
+		public virtual IlmA.nlpX njbw([NotNull] IAMR nodeShapeProvider, [NotNull] IAMR subtreeShapeProvider, [NotNull] LqyC graph, [NotNull] rAp6 localRoot, hl3A a)
 		{
 			NlGQ = subtreeShapeProvider;
 			KlGz = nodeShapeProvider;
@@ -110,7 +110,7 @@ namespace qAP9
 		}
 
 		/// <returns>A copy of this strategy.</returns>
-		[Ohps]
+		[NotNull]
 		public virtual object Clone()
 		{
 			return MemberwiseClone();

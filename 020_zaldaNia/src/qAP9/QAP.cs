@@ -216,28 +216,28 @@ namespace qAP9
 		{
 			items = new List<object>(capacity);
 		}
-		public lqaY([Ohps] System.Collections.Generic.ICollection<object> collection)
+		public lqaY([NotNull] System.Collections.Generic.ICollection<object> collection)
 			: this(collection.Count)
 		{
 			items.AddRange(collection);
 		}
-		public lqaY([Ohps] lqaY other)
+		public lqaY([NotNull] lqaY other)
 			: this(other.a())
 		{
 			items.AddRange(other.items);
 		}
 
-		public void a([Nhpn] object item)
+		public void a([CanBeNull] object item)
 		{
 			items.Add(item);
 		}
 
-		public void a([Ohps] lqaY other)
+		public void a([NotNull] lqaY other)
 		{
 			items.AddRange(other.items);
 		}
 
-		[Nhpn]
+		[CanBeNull]
 		public object a(int index)
 		{
 			object item = items[index];
@@ -245,12 +245,12 @@ namespace qAP9
 			return item;
 		}
 
-		public void b([Nhpn] object item)
+		public void b([CanBeNull] object item)
 		{
 			items.Remove(item);
 		}
 
-		public int c([Nhpn] object item)
+		public int c([CanBeNull] object item)
 		{
 			return items.IndexOf(item);
 		}
@@ -265,7 +265,7 @@ namespace qAP9
 			items.Clear();
 		}
 
-		public bool d([Nhpn] object item)
+		public bool d([CanBeNull] object item)
 		{
 			return items.Contains(item);
 		}
@@ -280,17 +280,17 @@ namespace qAP9
 			items[index] = item;
 		}
 
-		public void b(int index, [Nhpn] object item)
+		public void b(int index, [CanBeNull] object item)
 		{
 			items.Insert(index, item);
 		}
 
-		public void a([Ohps] System.Collections.Generic.IComparer<object> comparer)
+		public void a([NotNull] System.Collections.Generic.IComparer<object> comparer)
 		{
 			items.Sort(comparer);
 		}
 
-		[Ohps]
+		[NotNull]
 		public System.Collections.Generic.IList<object> c()
 		{
 			return items;
@@ -313,7 +313,7 @@ namespace qAP9
 		{
 			map = new Dictionary<IdentityKey, object>(capacity);
 		}
-		public Vqa3([Ohps] Vqa3 other)
+		public Vqa3([NotNull] Vqa3 other)
 		{
 			map = new Dictionary<IdentityKey, object>(other.map);
 		}
@@ -328,18 +328,18 @@ namespace qAP9
 			map.Clear();
 		}
 
-		public void a([Nhpn] object key)
+		public void a([CanBeNull] object key)
 		{
 			map.Remove(new IdentityKey(key));
 		}
 
-		public void a([Nhpn] object key, [Nhpn] object value)
+		public void a([CanBeNull] object key, [CanBeNull] object value)
 		{
 			map[new IdentityKey(key)] = value;
 		}
 
-		[Nhpn]
-		public object b([Nhpn] object key)
+		[CanBeNull]
+		public object b([CanBeNull] object key)
 		{
 			object value;
 			if (!map.TryGetValue(new IdentityKey(key), out value))
@@ -349,12 +349,12 @@ namespace qAP9
 			return value;
 		}
 
-		public bool c([Nhpn] object key)
+		public bool c([CanBeNull] object key)
 		{
 			return map.ContainsKey(new IdentityKey(key));
 		}
 
-		[Ohps]
+		[NotNull]
 		public uV1w c()
 		{
 			return new mqf8.hqfy<object, object>(map.Select(entry => new System.Collections.Generic.KeyValuePair<object, object>(entry.Key.Target, entry.Value)).GetEnumerator());
@@ -392,11 +392,11 @@ namespace qAP9
 		{
 			items = new System.Collections.Generic.HashSet<object>();
 		}
-		public Iqap([Ohps] System.Collections.Generic.IEnumerable<object> collection)
+		public Iqap([NotNull] System.Collections.Generic.IEnumerable<object> collection)
 		{
 			items = new System.Collections.Generic.HashSet<object>(collection);
 		}
-		public Iqap([Ohps] Iqap other)
+		public Iqap([NotNull] Iqap other)
 		{
 			items = new System.Collections.Generic.HashSet<object>(other.items);
 		}
@@ -411,28 +411,28 @@ namespace qAP9
 			items.Clear();
 		}
 
-		public void a([Nhpn] object item)
+		public void a([CanBeNull] object item)
 		{
 			items.Remove(item);
 		}
 
-		public void b([Nhpn] object item)
+		public void b([CanBeNull] object item)
 		{
 			items.Add(item);
 		}
 
-		public bool c([Nhpn] object item)
+		public bool c([CanBeNull] object item)
 		{
 			return items.Contains(item);
 		}
 
-		[Ohps]
+		[NotNull]
 		public uV1w c()
 		{
 			return mqf8.c(items);
 		}
 
-		public void a([Ohps] Iqap other)
+		public void a([NotNull] Iqap other)
 		{
 			items.UnionWith(other.items);
 		}

@@ -462,7 +462,7 @@ namespace qAP9
 			qqXI = isVirtual;
 		}
 
-		[Nhpn]
+		[CanBeNull]
 		public virtual BqXD gjnb
 		{
 			get

@@ -161,7 +161,7 @@ namespace qAP9
 			oVsN = value;
 		}
 
-		public virtual void ApplyLayout([Ohps] LqyC graph)
+		public virtual void ApplyLayout([NotNull] LqyC graph)
 		{
 			double centerX = center.X;
 			double centerY = center.Y;

@@ -20,7 +20,7 @@ namespace qAP9
 		private sbyte interEdgeRoutingStyle;
 		private jAYF interEdgeRouter;
 
-		public Ql4L([Nhpn]jAYF core = null):base(core)
+		public Ql4L([CanBeNull]jAYF core = null):base(core)
 		{
 		}
 
@@ -54,7 +54,7 @@ namespace qAP9
 
 		/// <summary>
 		/// Gets or sets the inter-edge routing algorithm. </summary>
-		[Ohps]
+		[NotNull]
 		public virtual jAYF ijI1
 		{
 			get
@@ -83,7 +83,7 @@ namespace qAP9
 			return new Iqye(router, algorithm);
 		}
 
-        public override void ApplyLayout([Ohps] LqyC graph)
+        public override void ApplyLayout([NotNull] LqyC graph)
         {
             if (fjMc != null)
             {
@@ -266,13 +266,13 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<bool> Tl4n = new ThhK<bool>(typeof(Ql4L), "FixGroupLayoutStage", "FixedGroupNodesDpKey");
 
 		/// <summary>
 		/// The data provider key for marking the inter-edges.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		internal static readonly phhg<bool> ll4s = new phhg<bool>(typeof(Ql4L), "FixGroupLayoutStage", "InterEdgesDpKey");
 
 		private sealed class AllTrueProvider : tA3v
@@ -427,31 +427,31 @@ namespace qAP9
 		/// <summary>
 		/// The data provider key for the IDs of the nodes.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<object> QlQB = new ThhK<object>(typeof (LlQv), "GroupingKeys", "NodeIdDpKey");
 
 		/// <summary>
 		/// The data provider key for the IDs of the parent nodes.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<object> ilQE = new ThhK<object>(typeof (LlQv), "GroupingKeys", "ParentNodeIdDpKey");
 
 		/// <summary>
 		/// The data provider key for marking group nodes.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<bool> KlQe = new ThhK<bool>(typeof (LlQv), "GroupingKeys", "GroupDpKey");
 
 		/// <summary>
 		/// The data provider key for the insets of group nodes.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<Xhml> TlQ2 = new ThhK<Xhml>(typeof (LlQv), "GroupingKeys", "GroupNodeInsetsDpKey");
 
 		/// <summary>
 		/// The data provider key for the minimum sizes of group nodes.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<Bhm5> YlQb = new ThhK<Bhm5>(typeof (LlQv), "GroupingKeys", "MinimumNodeSizeDpKey");
 	}
 }

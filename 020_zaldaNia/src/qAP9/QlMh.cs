@@ -24,7 +24,7 @@ namespace qAP9
 		{
 		}
 
-		public QlMh([Ohps] vliw range, double location, bool vertical) 
+		public QlMh([NotNull] vliw range, double location, bool vertical) 
 		{
 			this.range = range ?? throw new ArgumentException("range must not be null");
 			this.location = location;
@@ -57,7 +57,7 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual vliw wYlE 
 		{
 			get
@@ -74,7 +74,7 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual fhpl NYl1 
 		{
 			get
@@ -84,7 +84,7 @@ namespace qAP9
 			}
 		}
 
-		public virtual bool nYl2([Ohps] QlMh other) {
+		public virtual bool nYl2([NotNull] QlMh other) {
 			if (vertical == other.vertical) {
 				throw new ArgumentException("orthogonal intervals have same orientation");
 			}
@@ -94,14 +94,14 @@ namespace qAP9
 			return other.range.SjbO(location);
 		}
 
-		public virtual double GYlp([Ohps] QlMh other) {
+		public virtual double GYlp([NotNull] QlMh other) {
 			if (vertical != other.vertical) {
 				throw new ArgumentException("orthogonal intervals have different orientation");
 			}
 			return wYlE.GYlp(other.wYlE);
 		}
 
-		public virtual double SYlb([Ohps] QlMh other) {
+		public virtual double SYlb([NotNull] QlMh other) {
 			if (vertical != other.vertical) {
 				return wYlE.GYlp(other.NjDB) + other.wYlE.GYlp(NjDB);
 			} else {
@@ -116,29 +116,29 @@ namespace qAP9
 			return System.Math.Abs(location - other.location);
 		}
 
-		public virtual bool vjxN([Ohps] QlMh other, double tolerance = 0) {
+		public virtual bool vjxN([NotNull] QlMh other, double tolerance = 0) {
 			if (vertical != other.vertical) {
 				throw new ArgumentException("orthogonal intervals have different orientation");
 			}
 			return range.vjxN(other.range, tolerance);
 		}
 
-		public virtual bool jYl9([Ohps] QlMh other) {
+		public virtual bool jYl9([NotNull] QlMh other) {
 			if (vertical != other.vertical) {
 				throw new ArgumentException("orthogonal intervals have different orientation");
 			}
 			return range.jYl9(other.range);
 		}
 
-		public virtual bool rYl0([Ohps] QlMh other) {
+		public virtual bool rYl0([NotNull] QlMh other) {
 			if (vertical != other.vertical) {
 				throw new ArgumentException("orthogonal intervals have different orientation");
 			}
 			return range.rYl0(other.range);
 		}
 
-		[Nhpn]
-		public static QlMh tlMR([Ohps] QlMh i1, [Ohps] QlMh i2) 
+		[CanBeNull]
+		public static QlMh tlMR([NotNull] QlMh i1, [NotNull] QlMh i2) 
 		{
 			if (i1.vertical != i2.vertical) 
 			{
@@ -152,8 +152,8 @@ namespace qAP9
 			return new QlMh(intersection.fYlu(), intersection.BYlO(), i2.location, i2.CYV2);
 		}
 
-		[Ohps]
-		public static QlMh ClMG([Ohps] QlMh i1, [Ohps] QlMh i2) {
+		[NotNull]
+		public static QlMh ClMG([NotNull] QlMh i1, [NotNull] QlMh i2) {
 			if (i1.vertical != i2.vertical) {
 				throw new ArgumentException("orthogonal intervals have different orientation");
 			}

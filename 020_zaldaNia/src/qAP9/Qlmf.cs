@@ -9,19 +9,19 @@ namespace qAP9
 {
     public class Qlmf : nAvr
     {
-        [Ohps]
+        [NotNull]
         public static readonly ThhK<TlzK> nlmS = new ThhK<TlzK>(typeof(Qlmf), "RecursiveGroupLayout", "GroupNodePartitionGridDpKey");
 
-        [Ohps]
+        [NotNull]
         public static readonly ThhK<jAYF> rlm4 = new ThhK<jAYF>(typeof(Qlmf), "RecursiveGroupLayout", "GroupNodeLayoutDpKey");
 
-        [Ohps]
+        [NotNull]
         public static readonly jAYF WlpH = new EmptyLayout();
 
-        [Ohps]
+        [NotNull]
         public static readonly phhg<object> BlmQ = new phhg<object>(typeof(Qlmf), "RecursiveGroupLayout", "SourceSplitIdDpKey");
 
-        [Ohps]
+        [NotNull]
         public static readonly phhg<object> Clmz = new phhg<object>(typeof(Qlmf), "RecursiveGroupLayout", "TargetSplitIdDpKey");
 
         private LqyC layoutGraph;
@@ -88,11 +88,11 @@ namespace qAP9
 
         private NqCc nodeCandidateSets;
 
-        public Qlmf([Nhpn] jAYF core = null) : this(core, (Hlxf)new dVl0())
+        public Qlmf([CanBeNull] jAYF core = null) : this(core, (Hlxf)new dVl0())
         {
         }
 
-        public Qlmf([Nhpn] jAYF core, [Nhpn] Hlxf gbc) : base(null)
+        public Qlmf([CanBeNull] jAYF core, [CanBeNull] Hlxf gbc) : base(null)
         {
             interEdgesKey = zaldaNia.Algorithms.ElHJ.FlHt;
             fjMc = core;
@@ -151,7 +151,7 @@ namespace qAP9
             includeEmptyGroups = g;
         }
 
-        [Nhpn]
+        [CanBeNull]
         public virtual jAYF ijI1
         {
             get
@@ -164,7 +164,7 @@ namespace qAP9
             }
         }
 
-        [Ohps]
+        [NotNull]
         public virtual object tj44
         {
             get
@@ -368,7 +368,7 @@ namespace qAP9
             return false;
         }
 
-        public override void ApplyLayout([Ohps] LqyC graph)
+        public override void ApplyLayout([NotNull] LqyC graph)
         {
             layoutGraph = graph;
             if (!ContainsGroups((zaldaNia.Algorithms.Graph)graph))
@@ -549,7 +549,7 @@ namespace qAP9
             }
         }
 
-        protected virtual void Cjdq([Ohps] LqyC graph, [Ohps] Phhn interEdges)
+        protected virtual void Cjdq([NotNull] LqyC graph, [NotNull] Phhn interEdges)
         {
             jAYF router = ijI1;
             if (router == null)
@@ -717,7 +717,7 @@ namespace qAP9
             }
         }
 
-        [Nhpn]
+        [CanBeNull]
         public virtual Hlxf IjQH
         {
             get

@@ -5,14 +5,14 @@ namespace qAP9
     public interface RAY7
     {
         int Jjep();
-        [Ohps]
+        [NotNull]
         fhpl kje9(int p0);
         void YjeU(int p0, double p1, double p2);
         void ojeF(double p0, double p1);
         void tjeT();
-        [Ohps]
+        [NotNull]
         fhpl SourcePoint { get; set; }
-        [Ohps]
+        [NotNull]
         fhpl TargetPoint { get; set; }
     }
 }

@@ -5,7 +5,7 @@ namespace qAP9
 {
 	public class xlQW : nAvr
 	{
-		public xlQW([Nhpn] jAYF coreLayouter = null) : base(null)
+		public xlQW([CanBeNull] jAYF coreLayouter = null) : base(null)
 		{
 			this.subgraphLayouter = new Qlmf((jAYF)null);
 			this.subgraphLayouter.ej4S(true);
@@ -32,13 +32,13 @@ namespace qAP9
 			this.subgraphLayouter.ej4S(value);
 		}
 
-		public virtual void KYu6([Ohps] LqyC graph)
+		public virtual void KYu6([NotNull] LqyC graph)
 		{
 			this.kYFq(graph);
 			this.kYFh(graph);
 		}
 
-		public virtual void HYFV([Ohps] LqyC graph)
+		public virtual void HYFV([NotNull] LqyC graph)
 		{
 			this.fYFR(graph);
 			this.QYFl();
@@ -120,7 +120,7 @@ namespace qAP9
 			}
 		}
 
-		[Nhpn]
+		[CanBeNull]
 		public virtual Hlxf IjQH
 		{
 			get
@@ -171,7 +171,7 @@ namespace qAP9
 			this.referenceKeyProvider = null;
 		}
 
-		public override void ApplyLayout([Ohps] LqyC graph)
+		public override void ApplyLayout([NotNull] LqyC graph)
 		{
 			bool flag = this.fjMc == null;
 			if (!flag)
@@ -202,12 +202,12 @@ namespace qAP9
 {
 	public class XlQL : KVln
 	{
-		public XlQL([Nhpn] jAYF coreLayouter = null) : base(coreLayouter)
+		public XlQL([CanBeNull] jAYF coreLayouter = null) : base(coreLayouter)
 		{
 			this.boundsCalculator = new dVl0();
 		}
 
-		protected virtual int SYFG([Ohps] LqyC graph, [Ohps] NqCc compNumber)
+		protected virtual int SYFG([NotNull] LqyC graph, [NotNull] NqCc compNumber)
 		{
 			Cqsf topLevelNodes = this.hierarchy.wYUa(this.hierarchy.kYUL);
 			topLevelNodes.LqOx();
@@ -259,7 +259,7 @@ namespace qAP9
 			return num;
 		}
 
-		public override void ApplyLayout([Ohps] LqyC graph)
+		public override void ApplyLayout([NotNull] LqyC graph)
 		{
 			if (graph.fAm4())
 			{

@@ -4,14 +4,14 @@ namespace qAP9
 {
     public class RlRN : nAvr
     {
-        [Ohps]
+        [NotNull]
         public static readonly phhg<bool> hlRk = new phhg<bool>(typeof(RlRN), "ReverseEdgesStage", "AffectedEdgesDpKey");
 
-        public RlRN([Nhpn] jAYF coreLayouter = null) : base(coreLayouter)
+        public RlRN([CanBeNull] jAYF coreLayouter = null) : base(coreLayouter)
         {
         }
 
-        public override void ApplyLayout([Ohps] LqyC graph)
+        public override void ApplyLayout([NotNull] LqyC graph)
         {
             IAMR sourcePorts = graph.ijb7(Ulh1.Wlhm);
             IAMR targetPorts = graph.ijb7(Ulh1.Rlhp);
@@ -121,7 +121,7 @@ namespace qAP9
             }
         }
 
-        public virtual void cjwV([Ohps] LqyC graph)
+        public virtual void cjwV([NotNull] LqyC graph)
         {
             IAMR affectedEdgesDpKey = graph.ijb7(hlRk);
             if (affectedEdgesDpKey != null)
@@ -148,7 +148,7 @@ namespace qAP9
             }
         }
 
-        public virtual void ReverseEdge([Ohps] LqyC graph, [Ohps] zaldaNia.Algorithms.Edge edge)
+        public virtual void ReverseEdge([NotNull] LqyC graph, [NotNull] zaldaNia.Algorithms.Edge edge)
         {
             PAYe[] eventsources = graph.tj2G(edge);
             nhmK[] labeltextsizes = new nhmK[eventsources.Length];
@@ -169,7 +169,7 @@ namespace qAP9
             }
         }
 
-        public static void blR7([Ohps] LqyC graph, [Ohps] rAp6 root, [Ohps] FAMG reversedEdges)
+        public static void blR7([NotNull] LqyC graph, [NotNull] rAp6 root, [NotNull] FAMG reversedEdges)
         {
             if (root == null || root.Graph != graph)
             {

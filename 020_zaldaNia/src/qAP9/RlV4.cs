@@ -24,7 +24,7 @@ namespace qAP9
 		/// </para>
 		/// </remarks>
 		/// <param name="graph">the graph to be laid out </param>
-		public override void ApplyLayout([Ohps] LqyC graph)
+		public override void ApplyLayout([NotNull] LqyC graph)
 		{
 			jAYF b = fj8n(graph);
 			if (b != null)
@@ -45,8 +45,8 @@ namespace qAP9
 		/// <returns> The layout algorithm that is configured with the specified
 		/// graph or <c>null</c> if no such layout algorithm
 		/// is present. </returns>
-		[Nhpn]
-		protected virtual jAYF fj8n([Ohps] LqyC graph)
+		[CanBeNull]
+		protected virtual jAYF fj8n([NotNull] LqyC graph)
 		{
 			jAYF layout = null;
 
@@ -68,7 +68,7 @@ namespace qAP9
 			return layout;
 		}
 
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<jAYF> rlVQ = new ThhK<jAYF>(typeof(RlV4), "LayoutMultiplexer", "LayoutDpKey");
 	}
 

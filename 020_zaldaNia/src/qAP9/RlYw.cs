@@ -11,13 +11,13 @@ namespace qAP9
         {
         }
 
-        protected override hl3A bjby([Ohps] rAp6 child)
+        protected override hl3A bjby([NotNull] rAp6 child)
         {
             return hl3A.None;
         }
 
-        [Ohps]
-        protected override jl1W njbw([Ohps] rAp6 localRoot, hl3A b)
+        [NotNull]
+        protected override jl1W njbw([NotNull] rAp6 localRoot, hl3A b)
         {
             jl1W returnValue = Tjbz(localRoot);
             if (localRoot.XApW() == 0)
@@ -132,8 +132,8 @@ namespace qAP9
             bounds.ljSd();
         }
 
-        [Nhpn]
-        public override SAFK ajbZ([Ohps] IlmA layouter, [Ohps] LqyC graph, [Ohps] rAp6 currentRoot)
+        [CanBeNull]
+        public override SAFK ajbZ([NotNull] IlmA layouter, [NotNull] LqyC graph, [NotNull] rAp6 currentRoot)
         {
             return new RlYw.DescendantPlacerAssignment(this, currentRoot);
         }

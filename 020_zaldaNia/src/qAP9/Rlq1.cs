@@ -10,7 +10,7 @@ namespace qAP9
 		/// <param name="labelBox"> the bounding box of the label's contents </param>
 		/// <param name="param"> the string representation of this object will be used as label content </param>
 		/// <param name="owner"> the model owner of this portion </param>
-		public Rlq1([Ohps] nhmK labelBox, [Ohps] object param, [Ohps] gAYd owner, bool b = false) : base(labelBox, param, (CAY2)owner, b)
+		public Rlq1([NotNull] nhmK labelBox, [NotNull] object param, [NotNull] gAYd owner, bool b = false) : base(labelBox, param, (CAY2)owner, b)
 		{
 		}
 
@@ -21,7 +21,7 @@ namespace qAP9
 		/// <param name="size"> the extent of the contents of this portion </param>
 		/// <param name="param"> the string representation of this object will be used as label content </param>
 		/// <param name="owner"> the model owner of this portion </param>
-		public Rlq1([Ohps] fhpl pos, [Ohps] Bhm5 size, [Ohps] object param, [Ohps] gAYd owner, bool b = false) : base(pos, size, param, (CAY2)owner, b)
+		public Rlq1([NotNull] fhpl pos, [NotNull] Bhm5 size, [NotNull] object param, [NotNull] gAYd owner, bool b = false) : base(pos, size, param, (CAY2)owner, b)
 		{
 		}
 

@@ -161,7 +161,7 @@ namespace qAP9 {
     /// node height and the minimum node edge distance.
     /// </returns>
     /// <seealso cref="DY3P(LqyC, rAp6)" />
-    protected virtual double QY3G([Ohps] LqyC graph, [Ohps] rAp6 node) {
+    protected virtual double QY3G([NotNull] LqyC graph, [NotNull] rAp6 node) {
       vAxE bounds = graph.QjaU(node);
       double height = Math.Max(minimumNodeSize, Math.Min(maximumNodeHeight, ((minimumNodeEdgeDistance * 2) + (bounds.Height * scalingFactor))));
       return bounds.Y + (0.5 * (bounds.Height - height));
@@ -181,7 +181,7 @@ namespace qAP9 {
     /// node height and the minimum node edge distance.
     /// </returns>
     /// <seealso cref="QY3G(LqyC, rAp6)" />
-    protected virtual double DY3P([Ohps] LqyC graph, [Ohps] rAp6 node) {
+    protected virtual double DY3P([NotNull] LqyC graph, [NotNull] rAp6 node) {
       vAxE bounds = graph.QjaU(node);
       double height = Math.Max(minimumNodeSize, Math.Min(maximumNodeHeight, ((minimumNodeEdgeDistance * 2) + (bounds.Height * scalingFactor))));
       return bounds.Y + (0.5 * (bounds.Height + height));
@@ -193,7 +193,7 @@ namespace qAP9 {
     /// <param name="graph">the layout graph</param>
     /// <param name="layers">the layers</param>
     /// <param name="ldp">the layer data provider</param>
-    public virtual void qjrj([Ohps] LqyC graph, [Ohps] TVhJ layers, [Ohps] pVhg ldp) {
+    public virtual void qjrj([NotNull] LqyC graph, [NotNull] TVhJ layers, [NotNull] pVhg ldp) {
       new NqUY(this).qjrj(graph, layers, ldp);
     }
     

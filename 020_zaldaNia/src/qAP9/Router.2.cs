@@ -15,7 +15,7 @@ namespace qAP9
         /// <summary>Creates a new instance without a core layouter.</summary>
         public cle7() : base(null){}
 		
-        public override void ApplyLayout([Ohps] LqyC graph)
+        public override void ApplyLayout([NotNull] LqyC graph)
         {
             gqJh nodeCursor = graph.Vjbm();
             while (nodeCursor.vj5N())
@@ -118,7 +118,7 @@ namespace qAP9
         private object edgeSelectionKey;
         private object nodeSelectionKey;
 
-        public blek([Nhpn] jAYF core = null): base(core)
+        public blek([CanBeNull] jAYF core = null): base(core)
         {
             this.edgeSelectionKey = ElHJ.FlHt; this.nodeSelectionKey = ElHJ.hlHr;
         }
@@ -158,7 +158,7 @@ namespace qAP9
         /// an edge is routed if its source or its target node is selected.
         /// Must not be null.
         /// </summary>
-        [Ohps]
+        [NotNull]
         public virtual
 		
         object ujkW
@@ -182,7 +182,7 @@ namespace qAP9
         /// this selection decides which edges are routed.
         /// Must not be null.
         /// </summary>
-        [Ohps]
+        [NotNull]
         public virtual
 		
         object PjkK
@@ -234,7 +234,7 @@ namespace qAP9
             }
         }
         
-        public override void ApplyLayout([Ohps] LqyC graph)
+        public override void ApplyLayout([NotNull] LqyC graph)
         {
             Yji9(graph);
             
@@ -331,7 +331,7 @@ namespace qAP9
     /// <summary>Holds settings of a backbone layout, such as the minimum backbone segment length.</summary>
     public class dleg
     {
-        [Nhpn]
+        [CanBeNull]
 		
         public virtual mhpm  lYAc
         {
@@ -347,7 +347,7 @@ namespace qAP9
             
         }
 
-        [Nhpn]
+        [CanBeNull]
 		
         public virtual mhpm  hYAg
         {
@@ -425,7 +425,7 @@ namespace qAP9
     public class JleK
     {
         /// <summary>Copy constructor.</summary>
-        public JleK([Ohps] JleK other)
+        public JleK([NotNull] JleK other)
             : this(other.cell)
         {
             this.predecessor = other.predecessor;
@@ -441,7 +441,7 @@ namespace qAP9
             this.info = other.info;
         }
         
-        public JleK([Ohps] wlMu cell)
+        public JleK([NotNull] wlMu cell)
         {
             this.cell = cell;
         }

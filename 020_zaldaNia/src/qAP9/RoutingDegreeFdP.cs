@@ -8,31 +8,31 @@ namespace qAP9
 	
 	public static class RlMN
 	{
-		[Ohps]
+		[NotNull]
 		public static readonly object slM7 = "y.layout.router.polyline.PartitionCellKeys.PARTITION_CELL_NODES_KEY";
 		
-		[Ohps]
+		[NotNull]
 		public static readonly object plMk = "y.layout.router.polyline.PartitionCellKeys.NODES_IN_NODE_TO_EDGE_DISTANCE_KEY";
 		
-		[Ohps]
+		[NotNull]
 		public static readonly object ElMc = "y.layout.router.polyline.PartitionCellKeys.NODE_LABEL_LAYOUTS_KEY";
 		
-		[Ohps]
+		[NotNull]
 		public static readonly object ylMd = "y.layout.router.polyline.PartitionCellKeys.NODE_LABEL_CROSSING_COST_FACTORS_KEY";
 		
-		[Ohps]
+		[NotNull]
 		public static readonly object rlMx = "y.layout.router.polyline.PartitionCellKeys.EDGE_LABEL_LAYOUTS_KEY";
 		
-		[Ohps]
+		[NotNull]
 		public static readonly object vlMg = "y.layout.router.polyline.PartitionCellKeys.EDGE_LABEL_CROSSING_COST_FACTORS_KEY";
 		
-		[Ohps]
+		[NotNull]
 		public static readonly object WlM5 = "y.layout.router.polyline.PartitionCellKeys.PARTITION_GRID_CELL_ID_KEY";
 		
-		[Ohps]
+		[NotNull]
 		public static readonly object klMo = "y.layout.router.polyline.PartitionCellKeys.PARTITION_GRID_ROW_INDEX_KEY";
 		
-		[Ohps]
+		[NotNull]
 		public static readonly object ElMW = "y.layout.router.polyline.PartitionCellKeys.PARTITION_GRID_COLUMN_INDEX_KEY";
 	}
 }

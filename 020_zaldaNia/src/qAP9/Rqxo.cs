@@ -18,7 +18,7 @@ namespace qAP9
         {
             LqxW = coreLayouter;
         }
-        public override void ApplyLayout([Ohps] LqyC layoutGraph)
+        public override void ApplyLayout([NotNull] LqyC layoutGraph)
         {
             XqXT addedEdgeMap = layoutGraph.Cjb0();
             Phhn addedEdges = new Phhn();

@@ -44,7 +44,7 @@ namespace qAP9
 			}
 			minimumSegmentLength = length;
 		}
-		[Ohps]
+		[NotNull]
 		public virtual SegmentLengthSettings Clone()
 		{
 			SegmentLengthSettings copy = new SegmentLengthSettings();

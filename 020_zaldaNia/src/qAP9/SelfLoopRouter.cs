@@ -25,7 +25,7 @@ namespace qAP9
         private int bottomLeft = 2;
         private int bottomRight = 3;
 
-        public SelfLoopRouter([Nhpn] jAYF coreLayouter = null) : base(null)
+        public SelfLoopRouter([CanBeNull] jAYF coreLayouter = null) : base(null)
         {
             this.removedSelfLoops = new Phhn();
             this.fjMc = coreLayouter;
@@ -104,7 +104,7 @@ namespace qAP9
         }
 
 
-        public override void ApplyLayout([Ohps] LqyC graph)
+        public override void ApplyLayout([NotNull] LqyC graph)
         {
             if (graph.ijb7(KeepSelfLoopLayoutDpKey) != null || this.keepSelfLoopLayout)
             {
@@ -183,7 +183,7 @@ namespace qAP9
 
         // Moves self-loops that keep their layout along with their nodes and routes all
         // other self-loops around one corner of their node.
-        protected virtual void RouteSelfLoops([Ohps] LqyC graph)
+        protected virtual void RouteSelfLoops([NotNull] LqyC graph)
         {
             if (originalCenters != null || keepSelfLoopLayout)
             {
@@ -733,7 +733,7 @@ namespace qAP9
         }
 
         // Data provider key marking the self-loops whose layout is kept.
-        [Ohps]
+        [NotNull]
         public static readonly phhg<bool> KeepSelfLoopLayoutDpKey =
             new phhg<bool>(typeof(SelfLoopRouter), "SelfLoopRouter", "KeepSelfLoopLayoutDpKey");
 

@@ -20,7 +20,7 @@ namespace qAP9
         // Applies all layout algorithms in the combination sequentially.
         // Param: graph the graph where the layout should take place
         // </summary>
-        public virtual void ApplyLayout([Ohps] LqyC graph)
+        public virtual void ApplyLayout([NotNull] LqyC graph)
         {
             if (this.layouters.Count > 0)
             {
@@ -36,7 +36,7 @@ namespace qAP9
         // Adds a layout algorithm at the end of the combination.
         // Param: layouter the layout algorithm to be added
         // </summary>
-        public virtual void AppendLayouter([Ohps] jAYF layouter)
+        public virtual void AppendLayouter([NotNull] jAYF layouter)
         {
             this.layouters.Insert(this.layouters.Count, layouter);
         }
@@ -46,7 +46,7 @@ namespace qAP9
         // Adds a collection of layout algorithms at the end of the combination.
         // Param: layouters the layout algorithms to be added
         // </summary>
-        public virtual void AppendLayouters([Ohps] ICollection<jAYF> layouters)
+        public virtual void AppendLayouters([NotNull] ICollection<jAYF> layouters)
         {
             foreach (jAYF lay in layouters)
             {
@@ -58,7 +58,7 @@ namespace qAP9
         // <summary>
         // Collection of layout algorithms to be executed in order.
         // </summary>
-        [Ohps]
+        [NotNull]
         public virtual IList<jAYF> Layouters
         {
             get { return this.layouters; }

@@ -56,13 +56,13 @@ namespace qAP9
 		/// </summary>
 		private bool reportAllErrors = false;
 
-		[Ohps]
+		[NotNull]
 		public static readonly phhg<PlTG> XlTn = new phhg<PlTG>(typeof(SlTt), "BusRouter", "EdgeDescriptorDpKey");
 
-		[Ohps]
+		[NotNull]
 		public static readonly phhg<bool> MlTs = new phhg<bool>(typeof(SlTt), "BusRouter", "DefaultAffectedEdgesDpKey");
 
-		[Ohps]
+		[NotNull]
 		private static readonly phhg<bool> SimpleRoutingEdgeDpKey = new phhg<bool>(typeof(SlTt), "BusRouter", "SimpleRoutingEdgeDpKey");
 
 		private static readonly int[] PortSideMasks = new int[] { 1, 4, 2, 8 };
@@ -158,7 +158,7 @@ namespace qAP9
 			return true;
 		}
 
-		public override void ApplyLayout([Ohps] LqyC graph)
+		public override void ApplyLayout([NotNull] LqyC graph)
 		{
 			Yji9(graph);
 
@@ -659,7 +659,7 @@ namespace qAP9
 			reconfigure = c;
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual object PjkK
 		{
 			get

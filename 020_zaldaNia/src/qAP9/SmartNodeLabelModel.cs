@@ -8,21 +8,21 @@ namespace qAP9
         /// <summary>
         /// Default key to store edge label layout data.
         /// </summary>
-        [Ohps]
+        [NotNull]
         public static readonly phhg<YlAN[]> flAd =
             new phhg<YlAN[]>(typeof (DlAc), "LabelLayoutKeys", "EdgeLabelLayoutDpKey");
 
         /// <summary>
         /// Default key to store node label layout data.
         /// </summary>
-        [Ohps]
+        [NotNull]
         public static readonly ThhK<YlAN[]> dlAx =
             new ThhK<YlAN[]>(typeof (DlAc), "LabelLayoutKeys", "NodeLabelLayoutDpKey");
 
         /// <summary>
         /// Key to specify labels that this layout stage should ignore.
         /// </summary>
-        [Ohps]
+        [NotNull]
         public static readonly dhhX<bool> DlAg =
             new dhhX<bool>(typeof(DlAc), "LabelLayoutKeys", "IgnoredLabelsDpKey");
     }
@@ -127,7 +127,7 @@ namespace qAP9
         /// the <c> LabelLayoutKeys.NodeLabelLayoutDpKey </c> and <c>
         /// LabelLayoutKeys.EdgeLabelLayoutDpKey </c> keys.
         /// </param>
-        public virtual void ApplyLayout([Ohps] LqyC graph)
+        public virtual void ApplyLayout([NotNull] LqyC graph)
         {if (coreLayout != null)
         {
             if (Rj8t() || mj8K())

@@ -350,7 +350,7 @@ namespace qAP9 {
 			base.sjiy(value);
 		}
 
-		public override void ApplyLayout([Ohps]
+		public override void ApplyLayout([NotNull]
 		LqyC graph) {
 			((KVln) zjiN).djg3(p());
 			base.ApplyLayout(graph);

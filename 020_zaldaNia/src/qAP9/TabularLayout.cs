@@ -10,7 +10,7 @@ namespace qAP9 {
   /// </summary>
   public class TabularLayout : jAYF {
 
-    [Ohps]
+    [NotNull]
     public static readonly ThhK<tlUo> NODE_LAYOUT_DESCRIPTOR_DP_KEY =
         new ThhK<tlUo>(typeof(TabularLayout), "TabularLayout", "NodeLayoutDescriptorDpKey");
 
@@ -56,7 +56,7 @@ namespace qAP9 {
     /// <summary>
     /// Specifies the node layout descriptor used for all nodes that have no individual descriptor.
     /// </summary>
-    [Ohps]
+    [NotNull]
     public virtual tlUo DefaultNodeLayoutDescriptor {
       get { return descriptor; }
       set {
@@ -92,7 +92,7 @@ namespace qAP9 {
     /// <summary>
     /// Gets or sets the comparer used to sort the nodes that have no given cell.
     /// </summary>
-    [Nhpn]
+    [CanBeNull]
     public virtual IComparer<object> NodeComparer {
       get { return nodeComparer; }
       set => nodeComparer = value;
@@ -103,7 +103,7 @@ namespace qAP9 {
     /// Applies the layout defined by this instance to the specified graph.
     /// </summary>
     /// <param name="graph"> the graph to apply a layout to. </param>
-    public virtual void ApplyLayout([Ohps] LqyC graph) {
+    public virtual void ApplyLayout([NotNull] LqyC graph) {
       if (graph.yAmf() == 0) {
         return;
       }

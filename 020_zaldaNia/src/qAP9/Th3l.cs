@@ -9,8 +9,8 @@ namespace qAP9
 	
 	public static class Th3l
 	{
-		[Ohps]
-		public static object[] hh3h([Ohps] WVYw cursor, [Nhpn] object[] dest)
+		[NotNull]
+		public static object[] hh3h([NotNull] WVYw cursor, [CanBeNull] object[] dest)
 		{
 			if (dest == null)
 			{
@@ -26,20 +26,20 @@ namespace qAP9
 			return dest;
 		}
 		
-		[Ohps]
-		public static WVYw eh3R<T>([Ohps] System.Collections.Generic.ICollection<T> c)
+		[NotNull]
+		public static WVYw eh3R<T>([NotNull] System.Collections.Generic.ICollection<T> c)
 		{
 			return new CollectionCursor<T>(c);
 		}
 		
-		[Ohps]
-		public static fqJR Ch3G<T>([Ohps] System.Collections.Generic.ICollection<T> c)
+		[NotNull]
+		public static fqJR Ch3G<T>([NotNull] System.Collections.Generic.ICollection<T> c)
 		{
 			return new CollectionEdgeCursor<T>(c);
 		}
 		
-		[Ohps]
-		public static gqJh kh3P<T>([Ohps] System.Collections.Generic.ICollection<T> c)
+		[NotNull]
+		public static gqJh kh3P<T>([NotNull] System.Collections.Generic.ICollection<T> c)
 		{
 			return new CollectionNodeCursor<T>(c);
 		}
@@ -54,8 +54,8 @@ namespace qAP9
 			return new BackwardCursorIterator(cursor);
 		}
 		
-		[Ohps]
-		public static WVYw mh3j([Ohps] WVYw c1, [Ohps] WVYw c2)
+		[NotNull]
+		public static WVYw mh3j([NotNull] WVYw c1, [NotNull] WVYw c2)
 		{
 			return new ConcatenatedCursor(c1, c2);
 		}

@@ -39,8 +39,8 @@ namespace qAP9
 		/// <param name="reverseEdgeMap">receives the reverse edge of each created edge. Given <code>null</code>,
 		/// a temporary map will be used.</param>
 		/// <returns>an edge of the triangulation or <code>null</code> if no edge was created.</returns>
-		[Nhpn]
-		public static zaldaNia.Algorithms.Edge hhmk([Ohps] zaldaNia.Algorithms.Graph result, [Ohps] IAMR pointData, [Nhpn] XqXT reverseEdgeMap)
+		[CanBeNull]
+		public static zaldaNia.Algorithms.Edge hhmk([NotNull] zaldaNia.Algorithms.Graph result, [NotNull] IAMR pointData, [CanBeNull] XqXT reverseEdgeMap)
 		{
 
 			// remove all "old" edges
@@ -69,8 +69,8 @@ namespace qAP9
 		/// <param name="reverseEdgeMap">receives the reverse edge of each created edge. Given <code>null</code>,
 		/// a temporary map will be used.</param>
 		/// <returns>an edge of the triangulation or <code>null</code> if no edge was created.</returns>
-		[Nhpn]
-		public static zaldaNia.Algorithms.Edge ihmc([Ohps] qqOh points, [Ohps] zaldaNia.Algorithms.Graph result, [Ohps] NqCc resultMap, [Nhpn] XqXT reverseEdgeMap)
+		[CanBeNull]
+		public static zaldaNia.Algorithms.Edge ihmc([NotNull] qqOh points, [NotNull] zaldaNia.Algorithms.Graph result, [NotNull] NqCc resultMap, [CanBeNull] XqXT reverseEdgeMap)
 		{
 			result.rjb3();
 
@@ -96,8 +96,8 @@ namespace qAP9
 		/// <param name="revMap">receives the reverse edge of each created edge. Given <code>null</code>,
 		/// a temporary map will be used.</param>
 		/// <returns>an edge of the triangulation or <code>null</code> if no edge was created.</returns>
-		[Nhpn]
-		public static zaldaNia.Algorithms.Edge ghmd([Ohps] zaldaNia.Algorithms.Graph result, [Ohps] IAMR pointData, [Nhpn] XqXT revMap)
+		[CanBeNull]
+		public static zaldaNia.Algorithms.Edge ghmd([NotNull] zaldaNia.Algorithms.Graph result, [NotNull] IAMR pointData, [CanBeNull] XqXT revMap)
 		{
 
 			bool created = false;
@@ -131,7 +131,7 @@ namespace qAP9
 		/// <param name="revMap">the reverse edge of each edge.</param>
 		/// <param name="e">an edge on the border of the triangulation.</param>
 		/// <returns>the number of flipped edges.</returns>
-		private static int performProhibitCrampedEdges([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] IAMR pointMap, [Ohps] XqXT revMap, [Ohps] zaldaNia.Algorithms.Edge e)
+		private static int performProhibitCrampedEdges([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] IAMR pointMap, [NotNull] XqXT revMap, [NotNull] zaldaNia.Algorithms.Edge e)
 		{
 			if (graph.yAmf() <= 3)
 			{
@@ -195,8 +195,8 @@ namespace qAP9
 		/// <param name="reverseEdgeMap">receives the reverse edge of each created edge. Given <code>null</code>,
 		/// a temporary map will be used.</param>
 		/// <returns>an edge of the triangulation or <code>null</code> if no edge was created.</returns>
-		[Nhpn]
-		private static zaldaNia.Algorithms.Edge Triangulate([Ohps] zaldaNia.Algorithms.Graph result, [Ohps] Cqsf sortedPoints, [Ohps] IAMR pointData, [Nhpn] XqXT reverseEdgeMap)
+		[CanBeNull]
+		private static zaldaNia.Algorithms.Edge Triangulate([NotNull] zaldaNia.Algorithms.Graph result, [NotNull] Cqsf sortedPoints, [NotNull] IAMR pointData, [CanBeNull] XqXT reverseEdgeMap)
 		{
 			zaldaNia.Algorithms.Graph t = result;
 			Cqsf points = sortedPoints;
@@ -288,8 +288,8 @@ namespace qAP9
 		/// <param name="e">the edge.</param>
 		/// <param name="reverseEdgeMap">the reverse edge of each edge.</param>
 		/// <returns>the reverse of the following edge.</returns>
-		[Ohps]
-		private static zaldaNia.Algorithms.Edge getNextIfNotBorder([Ohps] zaldaNia.Algorithms.Edge e, [Ohps] IAMR reverseEdgeMap)
+		[NotNull]
+		private static zaldaNia.Algorithms.Edge getNextIfNotBorder([NotNull] zaldaNia.Algorithms.Edge e, [NotNull] IAMR reverseEdgeMap)
 		{
 			zaldaNia.Algorithms.Edge revNext = e.gAyd;
 			if (revNext == null)
@@ -300,8 +300,8 @@ namespace qAP9
 			return (zaldaNia.Algorithms.Edge)reverseEdgeMap.sjEN(revNext);
 		}
 
-		[Ohps]
-		private static zaldaNia.Algorithms.Edge successor([Ohps] zaldaNia.Algorithms.Edge e, [Ohps] IAMR reverseEdgeMap)
+		[NotNull]
+		private static zaldaNia.Algorithms.Edge successor([NotNull] zaldaNia.Algorithms.Edge e, [NotNull] IAMR reverseEdgeMap)
 		{
 			zaldaNia.Algorithms.Edge revPred = (zaldaNia.Algorithms.Edge)reverseEdgeMap.sjEN(e);
 			zaldaNia.Algorithms.Edge suc = revPred.YAyo;
@@ -312,7 +312,7 @@ namespace qAP9
 			return revPred.Source.LApa;
 		}
 
-		private static bool leftOfEdge([Ohps] fhpl p, [Ohps] zaldaNia.Algorithms.Edge e, [Ohps] IAMR pointMap)
+		private static bool leftOfEdge([NotNull] fhpl p, [NotNull] zaldaNia.Algorithms.Edge e, [NotNull] IAMR pointMap)
 		{
 			return ih1s.Orientation(p,
 				(fhpl)pointMap.sjEN(e.Source),

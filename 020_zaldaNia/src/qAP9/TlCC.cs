@@ -28,7 +28,7 @@ namespace qAP9
 			return entries.get_Count();
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual LqyC mYub(int index)
 		{
 			try

@@ -9,7 +9,7 @@ namespace qAP9
         private iq4j edgeBundling;
         private bool reducedGraphIsNoTree;
 
-        public TreeReductionStage([Nhpn] jAYF coreLayout = null) : base(coreLayout)
+        public TreeReductionStage([CanBeNull] jAYF coreLayout = null) : base(coreLayout)
         {
             edgeBundling = new iq4j();
         }
@@ -87,7 +87,7 @@ namespace qAP9
             return root;
         }
 
-        public override void ApplyLayout([Ohps] LqyC graph)
+        public override void ApplyLayout([NotNull] LqyC graph)
         {
             IAMR nonTreeEdgeMarks = graph.ijb7(NonTreeEdgesDpKey);
             Phhn hiddenEdges = new Phhn();
@@ -198,7 +198,7 @@ namespace qAP9
             return groupNodes;
         }
 
-        protected virtual void RouteNonTreeEdges([Ohps] LqyC graph, [Ohps] XqXT nonTreeEdgeMap)
+        protected virtual void RouteNonTreeEdges([NotNull] LqyC graph, [NotNull] XqXT nonTreeEdgeMap)
         {
             bool useBundling = CountBundledNonTreeEdges(graph, EdgeBundling, nonTreeEdgeMap) > 1 && !reducedGraphIsNoTree;
             if (nonTreeEdgeRouter == null && !useBundling)
@@ -323,35 +323,35 @@ namespace qAP9
 
         public virtual bool MultiParentAllowed { get; set; }
 
-        [Nhpn]
+        [CanBeNull]
         public virtual jAYF NonTreeEdgeRouter
         {
             get { return nonTreeEdgeRouter; }
             set { nonTreeEdgeRouter = value; }
         }
 
-        [Nhpn]
+        [CanBeNull]
         public virtual object NonTreeEdgeSelectionKey
         {
             get { return nonTreeEdgeSelectionKey; }
             set { nonTreeEdgeSelectionKey = value; }
         }
 
-        [Nhpn]
+        [CanBeNull]
         public virtual jAYF NonTreeEdgeLabelingAlgorithm
         {
             get { return nonTreeEdgeLabelingAlgorithm; }
             set { nonTreeEdgeLabelingAlgorithm = value; }
         }
 
-        [Nhpn]
+        [CanBeNull]
         public virtual object NonTreeEdgeLabelSelectionKey
         {
             get { return nonTreeEdgeLabelSelectionKey; }
             set { nonTreeEdgeLabelSelectionKey = value; }
         }
 
-        [Ohps]
+        [NotNull]
         public virtual jAYF CreateStraightLineEdgeRouter()
         {
             return new StraightLineEdgeRouter();
@@ -437,13 +437,13 @@ namespace qAP9
             return new Lq4h(edgeBundling.XjDU);
         }
 
-        [Ohps]
+        [NotNull]
         public virtual iq4j EdgeBundling
         {
             get { return edgeBundling; }
         }
 
-        [Ohps]
+        [NotNull]
         public static readonly phhg<bool> NonTreeEdgesDpKey = new phhg<bool>(typeof(TreeReductionStage), "TreeReductionStage", "NonTreeEdgesDpKey");
 
         internal class StraightLineEdgeRouter : jAYF

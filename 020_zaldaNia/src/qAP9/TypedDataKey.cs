@@ -7,7 +7,7 @@ namespace qAP9
   /// </summary>
   internal sealed class TypedDataKey<T> : cqWj<T>
   {
-    public TypedDataKey([Nhpn] Type declaringType, [Nhpn] String name) : base(declaringType, name) { }
-    internal TypedDataKey([Nhpn] Type declaringType, String qualifier, [Nhpn] String name) : base(declaringType, qualifier, name) { }
+    public TypedDataKey([CanBeNull] Type declaringType, [CanBeNull] String name) : base(declaringType, name) { }
+    internal TypedDataKey([CanBeNull] Type declaringType, String qualifier, [CanBeNull] String name) : base(declaringType, qualifier, name) { }
   }
 }

@@ -27,7 +27,7 @@ namespace qAP9
 		/// Using this data provider, one can specify which groups are considered temporary.
 		/// </remarks>
 		/// <seealso cref="AlGg"/>
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<UlGb> blGx
             = new ThhK<UlGb>(typeof (UlGd), "TemporaryGroupNodeInsertionStage", "TemporaryGroupDescriptorDpKey");
 
@@ -35,7 +35,7 @@ namespace qAP9
 		/// Identifier for the data provider which specifies the inserted group nodes.
 		/// </summary>
 		/// <seealso cref="blGx"/>
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<bool> AlGg
             = new ThhK<bool>(typeof (UlGd), "TemporaryGroupNodeInsertionStage", "InsertedGroupNodeDpKey");
 
@@ -43,14 +43,14 @@ namespace qAP9
 		/// Creates a new instance that uses the given core layouter.
 		/// </summary>
 		/// <param name="core">The core layouter.</param>
-		public UlGd([Nhpn] jAYF core = null) : base(core)
+		public UlGd([CanBeNull] jAYF core = null) : base(core)
 		{
         }
 
 		/// <summary>
 		/// Calls the implementation of this stage.
 		/// </summary>
-		public override void ApplyLayout([Ohps] LqyC graph)
+		public override void ApplyLayout([NotNull] LqyC graph)
 		{
 			Vqa3 tempGroup2Root = new Vqa3();
 			Vqa3 originalRoot2TempGroup = new Vqa3();

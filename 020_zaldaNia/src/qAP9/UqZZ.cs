@@ -4,13 +4,13 @@ namespace qAP9
   public class UqZZ : nAvr
   {
     /// <param name="coreLayouter">the layouter that is applied by this stage</param>
-    public UqZZ([Nhpn] jAYF coreLayouter = null) : base(null)
+    public UqZZ([CanBeNull] jAYF coreLayouter = null) : base(null)
     {
       fjMc = coreLayouter;
     }
 
     /// <param name="graph">the graph to layout</param>
-    public override void ApplyLayout([Ohps] LqyC graph)
+    public override void ApplyLayout([NotNull] LqyC graph)
     {
       ApplyLayout((ti)graph, (hAuk)graph);
     }

@@ -9,15 +9,15 @@ namespace qAP9
 	public class VAWB
 	{
 		/// <summary> marks a node that has not been visited yet</summary>
-		[Ohps]
+		[NotNull]
 		protected static readonly System.Object White = null;
 		
 		/// <summary> marks a node that has been discovered but not finished</summary>
-		[Ohps]
+		[NotNull]
 		protected static readonly System.Object Gray = new System.Object();
 		
 		/// <summary> marks a node that has been finished</summary>
-		[Ohps]
+		[NotNull]
 		protected static readonly System.Object Black = new System.Object();
 		
 		/// <summary> marks the edges already passed in an undirected traversal</summary>
@@ -39,7 +39,7 @@ namespace qAP9
 		private bool cancelled;
 		
 		/// <summary> the state of each node during a traversal</summary>
-		[Nhpn]
+		[CanBeNull]
 		protected NqCc jAWN;
 		
 		private readonly sbyte[] orientation;
@@ -69,7 +69,7 @@ namespace qAP9
 		/// </summary>
 		/// <param name="graph">the graph to traverse
 		/// </param>
-		public virtual void Start([Ohps] zaldaNia.Algorithms.Graph graph)
+		public virtual void Start([NotNull] zaldaNia.Algorithms.Graph graph)
 		{
 			if (graph.yAmf() == 0)
 			{
@@ -88,7 +88,7 @@ namespace qAP9
 		/// </param>
 		/// <param name="start">the node to start the traversal with. If <CODE>null</CODE> nothing is traversed.
 		/// </param>
-		public virtual void Start([Ohps] zaldaNia.Algorithms.Graph graph, [Nhpn] rAp6 start)
+		public virtual void Start([NotNull] zaldaNia.Algorithms.Graph graph, [CanBeNull] rAp6 start)
 		{
 			if (start == null)
 				return ;
@@ -269,7 +269,7 @@ namespace qAP9
 		/// Callback method to signal discovery of a node during a traversal,
 		/// together with its discovery number.
 		/// </summary>
-		protected virtual void djNo([Ohps] rAp6 node, int b)
+		protected virtual void djNo([NotNull] rAp6 node, int b)
 		{
 			// empty body
 		}
@@ -278,7 +278,7 @@ namespace qAP9
 		/// Callback method to signal that all edges of a node have been considered,
 		/// together with its discovery number and its finishing number.
 		/// </summary>
-		protected virtual void JjNW([Ohps] rAp6 node, int b, int c)
+		protected virtual void JjNW([NotNull] rAp6 node, int b, int c)
 		{
 			// empty body
 		}
@@ -288,7 +288,7 @@ namespace qAP9
 		/// <p><CODE>b</CODE> is true if the edge leads to the newly discovered node <CODE>node</CODE>
 		/// and false if <CODE>node</CODE> has been seen before.</p>
 		/// </summary>
-		protected virtual void ajNt([Ohps] zaldaNia.Algorithms.Edge edge, [Ohps] rAp6 node, bool b)
+		protected virtual void ajNt([NotNull] zaldaNia.Algorithms.Edge edge, [NotNull] rAp6 node, bool b)
 		{
 			// empty body
 		}
@@ -297,7 +297,7 @@ namespace qAP9
 		/// Callback method to signal that the traversal goes back over the edge by which
 		/// the finished node <CODE>node</CODE> was discovered.
 		/// </summary>
-		protected virtual void yjNX([Ohps] zaldaNia.Algorithms.Edge edge, [Ohps] rAp6 node)
+		protected virtual void yjNX([NotNull] zaldaNia.Algorithms.Edge edge, [NotNull] rAp6 node)
 		{
 			// empty body
 		}
@@ -306,7 +306,7 @@ namespace qAP9
 		/// Callback method to signal that a new traversal begins at a node that has not
 		/// been reached from the previous start nodes.
 		/// </summary>
-		protected virtual void vjNL([Ohps] rAp6 v)
+		protected virtual void vjNL([NotNull] rAp6 v)
 		{
 			// empty body
 		}

@@ -7,8 +7,8 @@ namespace qAP9
     /// </summary>
     public static class VlAI
     {
-        [Ohps]
-        public static flHX zlAf([Ohps] LqyC graph)
+        [NotNull]
+        public static flHX zlAf([NotNull] LqyC graph)
         {
             return graph.ijau();
         }
@@ -19,7 +19,7 @@ namespace qAP9
         /// <param name="graph">The graph to examine.</param>
         /// <param name="considerEdges">The edges to take into account or <see langword="null"/> for all edges.</param>
         /// <returns>the dominating direction, or <c>-1</c> if no direction dominates.</returns>
-        public static Nqzh dlAw([Ohps] LqyC graph, [Nhpn] IAMR considerEdges)
+        public static Nqzh dlAw([NotNull] LqyC graph, [CanBeNull] IAMR considerEdges)
         {
             int segmentCount = 0;
             int[] directionCounts = new int[4];
@@ -50,7 +50,7 @@ namespace qAP9
         /// </summary>
         /// <param name="graph">The graph to examine.</param>
         /// <param name="considerEdges">The edges to take into account or <see langword="null"/> for all edges.</param>
-        public static bool qlAZ([Ohps] LqyC graph, [Nhpn] IAMR considerEdges)
+        public static bool qlAZ([NotNull] LqyC graph, [CanBeNull] IAMR considerEdges)
         {
             return IsMostlyAligned(graph, considerEdges, 1);
         }
@@ -60,7 +60,7 @@ namespace qAP9
         /// </summary>
         /// <param name="graph">The graph to examine.</param>
         /// <param name="considerEdges">The edges to take into account or <see langword="null"/> for all edges.</param>
-        public static bool vlAy([Ohps] LqyC graph, [Nhpn] IAMR considerEdges)
+        public static bool vlAy([NotNull] LqyC graph, [CanBeNull] IAMR considerEdges)
         {
             return IsMostlyAligned(graph, considerEdges, 0);
         }
@@ -160,7 +160,7 @@ namespace qAP9
         /// <returns>
         /// the Euclidean distance between the centers of the two nodes.
         /// </returns>
-        public static double llAS([Ohps] LqyC graph, [Ohps] rAp6 node1, [Ohps] rAp6 node2)
+        public static double llAS([NotNull] LqyC graph, [NotNull] rAp6 node1, [NotNull] rAp6 node2)
         {
             double x1 = graph.ajKU(node1);
             double y1 = graph.EjKF(node1);
@@ -175,7 +175,7 @@ namespace qAP9
         /// <param name="graph">the graph.</param>
         /// <param name="edge">the edge.</param>
         /// <returns>the length of the edge.</returns>
-        public static double TlA4([Ohps] LqyC graph, [Ohps] zaldaNia.Algorithms.Edge edge)
+        public static double TlA4([NotNull] LqyC graph, [NotNull] zaldaNia.Algorithms.Edge edge)
         {
             fhpl start = graph.ajbS(edge);
             double x1 = start.rhp3;
@@ -203,7 +203,7 @@ namespace qAP9
         /// source and target points are exchanged.
         /// </summary>
         /// <param name="el">the edge layout.</param>
-        public static void klAQ([Ohps] RAY7 el)
+        public static void klAQ([NotNull] RAY7 el)
         {
             if (el.Jjep() > 0)
             {
@@ -227,7 +227,7 @@ namespace qAP9
         /// Removes all bends of all edges of <code>graph</code>.
         /// If <paramref name="resetPorts"/> is set, the source and target ports of the edges are reset as well.
         /// </summary>
-        public static void blAz([Ohps] LqyC graph, bool resetPorts = true)
+        public static void blAz([NotNull] LqyC graph, bool resetPorts = true)
         {
             fqJR enumerator;
             if (!resetPorts)
@@ -257,7 +257,7 @@ namespace qAP9
         /// Removes all bends of the given edge.
         /// If <paramref name="resetPorts"/> is set, the source and target ports of the edge are reset as well.
         /// </summary>
-        public static void KlVH([Ohps] LqyC graph, [Ohps] zaldaNia.Algorithms.Edge edge, bool resetPorts = true)
+        public static void KlVH([NotNull] LqyC graph, [NotNull] zaldaNia.Algorithms.Edge edge, bool resetPorts = true)
         {
             if (resetPorts)
             {
@@ -272,7 +272,7 @@ namespace qAP9
         /// Removes duplicate consecutive points from the paths of all edges in the graph.
         /// </summary>
         /// <param name="graph">The graph.</param>
-        public static void hlVA([Ohps] LqyC graph)
+        public static void hlVA([NotNull] LqyC graph)
         {
             fqJR enumerator = graph.Cjbp();
             while (enumerator.vj5N())
@@ -283,7 +283,7 @@ namespace qAP9
         }
 
         /// <summary>Removes duplicate consecutive points from the path of the given edge.</summary>
-        public static void slVV([Ohps] LqyC graph, [Ohps] zaldaNia.Algorithms.Edge edge)
+        public static void slVV([NotNull] LqyC graph, [NotNull] zaldaNia.Algorithms.Edge edge)
         {
             RAY7 layout = graph.Pj2h(edge);
             bool duplicateFound = false;
@@ -320,7 +320,7 @@ namespace qAP9
         }
 
         /// <summary>Moves the bends of the specified edge by the given offset.</summary>
-        public static void SlVq([Ohps] LqyC graph, [Ohps] zaldaNia.Algorithms.Edge edge, double dx, double dy)
+        public static void SlVq([NotNull] LqyC graph, [NotNull] zaldaNia.Algorithms.Edge edge, double dx, double dy)
         {
             RAY7 layout = graph.Pj2h(edge);
             for (int index = layout.Jjep() - 1; index >= 0; --index)
@@ -331,7 +331,7 @@ namespace qAP9
         }
 
         /// <summary>Moves the bends of the specified edges by the given offset.</summary>
-        public static void klVl([Ohps] LqyC graph, [Ohps] fqJR edges, double dx, double dy)
+        public static void klVl([NotNull] LqyC graph, [NotNull] fqJR edges, double dx, double dy)
         {
             while (edges.vj5N())
             {
@@ -347,14 +347,14 @@ namespace qAP9
         }
 
         /// <summary>Moves the specified node by the given offset.</summary>
-        public static void HlVh([Ohps] LqyC graph, [Ohps] rAp6 node, double dx, double dy)
+        public static void HlVh([NotNull] LqyC graph, [NotNull] rAp6 node, double dx, double dy)
         {
             eAYX eayx = graph.yj2l(node);
             eayx.Hje1(eayx.X + dx, eayx.Y + dy);
         }
 
         /// <summary>Moves the specified nodes by the given offset.</summary>
-        public static void FlVR([Ohps] LqyC graph, [Ohps] gqJh nodes, double dx, double dy)
+        public static void FlVR([NotNull] LqyC graph, [NotNull] gqJh nodes, double dx, double dy)
         {
             while (nodes.vj5N())
             {
@@ -365,7 +365,7 @@ namespace qAP9
         }
 
         /// <summary>Moves the specified edges and their end nodes by the given offset.</summary>
-        public static void VlVG([Ohps] LqyC graph, [Ohps] fqJR edges, double dx, double dy)
+        public static void VlVG([NotNull] LqyC graph, [NotNull] fqJR edges, double dx, double dy)
         {
             ISet<object> endNodes = new oqwb();
             while (edges.vj5N())
@@ -386,7 +386,7 @@ namespace qAP9
         }
 
         /// <summary>Moves the specified nodes and the bends of their adjacent edges by the given offset.</summary>
-        public static void clVP([Ohps] LqyC graph, [Ohps] gqJh nodes, double dx, double dy)
+        public static void clVP([NotNull] LqyC graph, [NotNull] gqJh nodes, double dx, double dy)
         {
             ISet<object> movedNodes = new oqwb();
             while (nodes.vj5N())
@@ -413,8 +413,8 @@ namespace qAP9
         /// <param name="graph">the graph.</param>
         /// <param name="nodes">the nodes.</param>
         /// <param name="edges">the edges.</param>
-        [Ohps]
-        public static DqDb qlVj([Ohps] LqyC graph, [Ohps] gqJh nodes, [Ohps] fqJR edges)
+        [NotNull]
+        public static DqDb qlVj([NotNull] LqyC graph, [NotNull] gqJh nodes, [NotNull] fqJR edges)
         {
             DqDb bounds = slVu(graph, nodes);
             DqDb edgeBounds = VlVO(graph, edges);
@@ -429,8 +429,8 @@ namespace qAP9
         /// <summary>Returns the bounds of the given node.</summary>
         /// <param name="graph">The graph.</param>
         /// <param name="node">A node.</param>
-        [Ohps]
-        public static DqDb jlVY([Ohps] LqyC graph, [Ohps] rAp6 node)
+        [NotNull]
+        public static DqDb jlVY([NotNull] LqyC graph, [NotNull] rAp6 node)
         {
             eAYX eayx = graph.OjLx(node);
             return new DqDb(eayx.X, eayx.Y, eayx.Aj2A, eayx.Vj2V);
@@ -441,8 +441,8 @@ namespace qAP9
         /// </summary>
         /// <param name="graph">the graph.</param>
         /// <param name="nodes">the nodes.</param>
-        [Ohps]
-        public static DqDb slVu([Ohps] LqyC graph, [Ohps] gqJh nodes)
+        [NotNull]
+        public static DqDb slVu([NotNull] LqyC graph, [NotNull] gqJh nodes)
         {
             double x;
             double y;
@@ -475,8 +475,8 @@ namespace qAP9
         /// </summary>
         /// <param name="graph">the graph.</param>
         /// <param name="edge">the edge.</param>
-        [Ohps]
-        public static DqDb NlV3([Ohps] LqyC graph, [Ohps] zaldaNia.Algorithms.Edge edge)
+        [NotNull]
+        public static DqDb NlV3([NotNull] LqyC graph, [NotNull] zaldaNia.Algorithms.Edge edge)
         {
             fhpl point = graph.ajbS(edge);
             double minX = point.rhp3;
@@ -506,8 +506,8 @@ namespace qAP9
         /// </summary>
         /// <param name="graph">the graph.</param>
         /// <param name="edges">the edges.</param>
-        [Ohps]
-        public static DqDb VlVO([Ohps] LqyC graph, [Ohps] fqJR edges)
+        [NotNull]
+        public static DqDb VlVO([NotNull] LqyC graph, [NotNull] fqJR edges)
         {
             fhpl point;
             double minX;
@@ -560,8 +560,8 @@ namespace qAP9
         /// <param name="nodes">the nodes.</param>
         /// <param name="edges">the edges.</param>
         /// <param name="labels">whether to consider the node and edge labels.</param>
-        [Ohps]
-        public static DqDb klV1([Ohps] LqyC graph, [Ohps] gqJh nodes, [Ohps] fqJR edges, bool labels)
+        [NotNull]
+        public static DqDb klV1([NotNull] LqyC graph, [NotNull] gqJh nodes, [NotNull] fqJR edges, bool labels)
         {
             return GetBounds(graph, nodes, edges, labels, labels);
         }
@@ -625,8 +625,8 @@ namespace qAP9
         /// <param name="nodeLabels">whether to consider the node labels.</param>
         /// <param name="edgeLabels">whether to consider the edge labels.</param>
         /// <param name="includeNodeMargins">whether to consider the additional space reserved around the nodes.</param>
-        [Ohps]
-        public static DqDb tlVm([Ohps] LqyC graph, [Ohps] gqJh nodes, [Ohps] fqJR edges, bool nodeLabels, bool edgeLabels, bool includeNodeMargins = false)
+        [NotNull]
+        public static DqDb tlVm([NotNull] LqyC graph, [NotNull] gqJh nodes, [NotNull] fqJR edges, bool nodeLabels, bool edgeLabels, bool includeNodeMargins = false)
         {
             DqDb bounds = GetBounds(graph, nodes, edges, nodeLabels, edgeLabels);
             if (includeNodeMargins && Wlql.nlqh(graph))
@@ -656,8 +656,8 @@ namespace qAP9
         /// <param name="nodeLayout">The layout of the label's owner node.</param>
         /// <param name="param">The parameter to the lookup.</param>
         /// <returns>the calculated location.</returns>
-        [Ohps]
-        public static fhpl FlVp([Ohps] uq4l model, [Ohps] Bhm5 labelSize, [Ohps] eAYX nodeLayout, [Ohps] object param)
+        [NotNull]
+        public static fhpl FlVp([NotNull] uq4l model, [NotNull] Bhm5 labelSize, [NotNull] eAYX nodeLayout, [NotNull] object param)
         {
             return model.HjEM(labelSize, nodeLayout, param).Oje4.Location;
         }
@@ -670,8 +670,8 @@ namespace qAP9
         /// <param name="targetLayout">The layout of the label's owner edge's target node.</param>
         /// <param name="param">The parameter to the lookup.</param>
         /// <returns>the calculated location.</returns>
-        [Ohps]
-        public static fhpl WlV9([Ohps] DqSw model, [Ohps] Bhm5 labelSize, [Ohps] RAY7 edgeLayout, [Ohps] eAYX sourceLayout, [Ohps] eAYX targetLayout, [Ohps] object param)
+        [NotNull]
+        public static fhpl WlV9([NotNull] DqSw model, [NotNull] Bhm5 labelSize, [NotNull] RAY7 edgeLayout, [NotNull] eAYX sourceLayout, [NotNull] eAYX targetLayout, [NotNull] object param)
         {
             return model.HjEM(labelSize, edgeLayout, sourceLayout, targetLayout, param).Oje4.Location;
         }
@@ -680,7 +680,7 @@ namespace qAP9
         /// Resets the source and target ports of all edges.
         /// </summary>
         /// <param name="graph">the graph to operate on.</param>
-        public static void DlVU([Ohps] LqyC graph)
+        public static void DlVU([NotNull] LqyC graph)
         {
             fhpl zero = fhpl.qhp1;
             fqJR edgeCursor = graph.Cjbp();
@@ -698,8 +698,8 @@ namespace qAP9
         /// </summary>
         /// <param name="graph">the graph.</param>
         /// <param name="edge">the edge.</param>
-        [Ohps]
-        public static mhpm YlVF([Ohps] LqyC graph, [Ohps] zaldaNia.Algorithms.Edge edge)
+        [NotNull]
+        public static mhpm YlVF([NotNull] LqyC graph, [NotNull] zaldaNia.Algorithms.Edge edge)
         {
             return VlVT(graph.OjLx(edge), graph.OjLx(edge.Source), graph.OjLx(edge.Target), 0d);
         }
@@ -709,8 +709,8 @@ namespace qAP9
         /// <param name="source">The edge's source node.</param>
         /// <param name="target">The edge's target node.</param>
         /// <param name="width">The margin by which the node boxes are enlarged or <code>0</code> for the plain boxes.</param>
-        [Ohps]
-        public static mhpm VlVT([Ohps] RAY7 edge, [Ohps] eAYX source, [Ohps] eAYX target, double width = 0d)
+        [NotNull]
+        public static mhpm VlVT([NotNull] RAY7 edge, [NotNull] eAYX source, [NotNull] eAYX target, double width = 0d)
         {
             fhpl location1 = new fhpl(source.X - width, source.Y - width);
             Bhm5 size1 = new Bhm5(source.Aj2A + 2.0 * width, source.Vj2V + 2.0 * width);
@@ -730,8 +730,8 @@ namespace qAP9
         /// <param name="path">The path.</param>
         /// <param name="sourceBox">The box that is used for the source.</param>
         /// <param name="targetBox">The box that is used for the target.</param>
-        [Ohps]
-        public static mhpm xlV0([Ohps] mhpm path, [Ohps] vAxE sourceBox, [Ohps] vAxE targetBox)
+        [NotNull]
+        public static mhpm xlV0([NotNull] mhpm path, [NotNull] vAxE sourceBox, [NotNull] vAxE targetBox)
         {
             Lqf3 points = new Lqf3(path.EhpF());
             WVYw cursor = path.Cursor();
@@ -783,7 +783,7 @@ namespace qAP9
         /// </summary>
         /// <param name="graph">The graph.</param>
         /// <param name="edge">The edge.</param>
-        public static bool KlV6([Ohps] LqyC graph, [Ohps] zaldaNia.Algorithms.Edge edge)
+        public static bool KlV6([NotNull] LqyC graph, [NotNull] zaldaNia.Algorithms.Edge edge)
         {
             return zlVv(graph.OjLx(edge), graph.OjLx(edge.Source), graph.OjLx(edge.Target), 0.0);
         }
@@ -795,7 +795,7 @@ namespace qAP9
         /// <param name="source">the layout of the source node.</param>
         /// <param name="target">the layout of the target node.</param>
         /// <param name="slack">the margin by which the node boxes are enlarged.</param>
-        public static bool zlVv([Ohps] RAY7 edge, [Ohps] eAYX source, [Ohps] eAYX target, double slack)
+        public static bool zlVv([NotNull] RAY7 edge, [NotNull] eAYX source, [NotNull] eAYX target, double slack)
         {
             fhpl location1 = new fhpl(source.X - slack, source.Y - slack);
             Bhm5 size1 = new Bhm5(source.Aj2A + 2.0 * slack, source.Vj2V + 2.0 * slack);
@@ -833,7 +833,7 @@ namespace qAP9
         /// Clips the paths of all edges of the specified graph at the borders of their source and target nodes.
         /// </summary>
         /// <param name="graph">the graph.</param>
-        public static void YlVB([Ohps] LqyC graph)
+        public static void YlVB([NotNull] LqyC graph)
         {
             fqJR edgeCursor = graph.Cjbp();
             while (edgeCursor.vj5N())
@@ -849,7 +849,7 @@ namespace qAP9
         /// </summary>
         /// <param name="graph">the graph containing the edge.</param>
         /// <param name="edge">the edge.</param>
-        public static void UlVE([Ohps] LqyC graph, [Ohps] zaldaNia.Algorithms.Edge edge)
+        public static void UlVE([NotNull] LqyC graph, [NotNull] zaldaNia.Algorithms.Edge edge)
         {
             IList<object> points = YlVF(graph, edge).Jhpp();
             if (!mqf8.b<object>(points))
@@ -865,8 +865,8 @@ namespace qAP9
         /// <summary>
         /// Returns a string listing the points of the path of the given edge.
         /// </summary>
-        [Ohps]
-        public static string klVe([Ohps] LqyC graph, [Ohps] zaldaNia.Algorithms.Edge edge)
+        [NotNull]
+        public static string klVe([NotNull] LqyC graph, [NotNull] zaldaNia.Algorithms.Edge edge)
         {
             System.Text.StringBuilder buf = new System.Text.StringBuilder();
             WVYw cursor = graph.VjaT(edge).Cursor();
@@ -885,7 +885,7 @@ namespace qAP9
         /// </summary>
         /// <param name="graph">The graph.</param>
         /// <param name="node">The node.</param>
-        public static void vlV2([Ohps] LqyC graph, [Ohps] rAp6 node)
+        public static void vlV2([NotNull] LqyC graph, [NotNull] rAp6 node)
         {
             Bhm5 size = graph.Hja9(node);
             graph.Mjem(node, Round(size));
@@ -898,7 +898,7 @@ namespace qAP9
         /// </summary>
         /// <param name="graph">The graph.</param>
         /// <param name="edge">The edge.</param>
-        public static void QlVb([Ohps] LqyC graph, [Ohps] zaldaNia.Algorithms.Edge edge)
+        public static void QlVb([NotNull] LqyC graph, [NotNull] zaldaNia.Algorithms.Edge edge)
         {
             IList<object> points = graph.VjaT(edge).Jhpp();
             Lqf3 rounded = new Lqf3(points.Count);
@@ -913,7 +913,7 @@ namespace qAP9
         /// Rounds the layouts of all edges and nodes of the given graph to whole numbers.
         /// </summary>
         /// <param name="graph">The graph.</param>
-        public static void TlVi([Ohps] LqyC graph)
+        public static void TlVi([NotNull] LqyC graph)
         {
             fqJR edgeCursor = graph.Cjbp();
             while (edgeCursor.vj5N())
@@ -937,7 +937,7 @@ namespace qAP9
         /// <param name="edge1">The edge to copy the edge path from.</param>
         /// <param name="edge2">The edge to copy the edge path to.</param>
         /// <param name="dist">The distance of the edge paths to each other.</param>
-        public static void glVM([Ohps] LqyC graph, [Ohps] zaldaNia.Algorithms.Edge edge1, [Ohps] zaldaNia.Algorithms.Edge edge2, double dist, bool directed = false, double xDiff = 0d, double yDiff = 0d)
+        public static void glVM([NotNull] LqyC graph, [NotNull] zaldaNia.Algorithms.Edge edge1, [NotNull] zaldaNia.Algorithms.Edge edge2, double dist, bool directed = false, double xDiff = 0d, double yDiff = 0d)
         {
             int pointCount = graph.hja6(edge1).EhpF();
             fhpl[] points = new fhpl[pointCount];
@@ -1085,7 +1085,7 @@ namespace qAP9
         /// <param name="edges">The edges to route parallel to the reference edge.</param>
         /// <param name="distance">The distance between neighboring edges.</param>
         /// <param name="moveReferenceEdge">Whether the reference edge is moved as well so that the bundle is centered.</param>
-        public static void KlVN([Ohps] LqyC graph, [Ohps] zaldaNia.Algorithms.Edge edge, [Ohps] Phhn edges, double distance, bool moveReferenceEdge = false, bool directed = false, double xDiff = 0d, double yDiff = 0d)
+        public static void KlVN([NotNull] LqyC graph, [NotNull] zaldaNia.Algorithms.Edge edge, [NotNull] Phhn edges, double distance, bool moveReferenceEdge = false, bool directed = false, double xDiff = 0d, double yDiff = 0d)
         {
             double offset = distance;
             double shift = 0d;
@@ -1149,7 +1149,7 @@ namespace qAP9
         /// </summary>
         /// <param name="graph">The graph.</param>
         /// <param name="edge">The self-loop.</param>
-        public static void llV7([Ohps] LqyC graph, [Ohps] zaldaNia.Algorithms.Edge edge)
+        public static void llV7([NotNull] LqyC graph, [NotNull] zaldaNia.Algorithms.Edge edge)
         {
             Lqf3 bends = new Lqf3();
             fhpl location = graph.Oja1(edge.Source);
@@ -1169,7 +1169,7 @@ namespace qAP9
         /// <param name="graph">The graph.</param>
         /// <param name="edge1">The edge to copy to.</param>
         /// <param name="edge2">The edge to copy from.</param>
-        public static void SlVk([Ohps] LqyC graph, [Ohps] zaldaNia.Algorithms.Edge edge1, [Ohps] zaldaNia.Algorithms.Edge edge2)
+        public static void SlVk([NotNull] LqyC graph, [NotNull] zaldaNia.Algorithms.Edge edge1, [NotNull] zaldaNia.Algorithms.Edge edge2)
         {
             graph.Ija7(edge1, graph.wjaN(edge2));
             graph.djak(edge1, graph.ajbS(edge2));
@@ -1180,8 +1180,8 @@ namespace qAP9
         /// Returns a string describing the node positions for debugging.
         /// </summary>
         /// <param name="graph">The graph.</param>
-        [Ohps]
-        public static string rlVc([Ohps] LqyC graph)
+        [NotNull]
+        public static string rlVc([NotNull] LqyC graph)
         {
             System.Text.StringBuilder buf = new System.Text.StringBuilder("Node Positions:\n");
             gqJh cursor = graph.Vjbm();
@@ -1194,7 +1194,7 @@ namespace qAP9
             return buf.ToString();
         }
 
-        internal static void b([Ohps] LqyC graph)
+        internal static void b([NotNull] LqyC graph)
         {
             gqJh nodeCursor = graph.Vjbm();
             while (nodeCursor.vj5N())
@@ -1394,8 +1394,8 @@ namespace qAP9
         /// Arranges the given rectangles in a grid whose shape approximates the preferred aspect ratio.
         /// </summary>
         /// <returns>the dimensions of the grid.</returns>
-        [Ohps]
-        public static Bhm5 GlVd([Nhpn] DqDb[] rectangles, [Nhpn] DqDb finalRect, double preferredAspectRatio)
+        [NotNull]
+        public static Bhm5 GlVd([CanBeNull] DqDb[] rectangles, [CanBeNull] DqDb finalRect, double preferredAspectRatio)
         {
             if (preferredAspectRatio <= 0.0)
                 throw new System.ArgumentException("The aspect ratio must be greater than 0");
@@ -1408,7 +1408,7 @@ namespace qAP9
         /// Arranges the given rectangles in rows, taking the preferred width and height into account.
         /// </summary>
         /// <returns>the number of rows.</returns>
-        public static int WlVx([Nhpn] DqDb[] rectangles, [Nhpn] DqDb finalRect, double preferredWidth, double preferredHeight, bool compact, mqzl ordering, pqzH alignment = pqzH.Leading)
+        public static int WlVx([CanBeNull] DqDb[] rectangles, [CanBeNull] DqDb finalRect, double preferredWidth, double preferredHeight, bool compact, mqzl ordering, pqzH alignment = pqzH.Leading)
         {
             return a(Wrap(rectangles), finalRect, preferredWidth, preferredHeight, compact, (sbyte)ordering, (int)alignment, false);
         }
@@ -1813,8 +1813,8 @@ namespace qAP9
         /// <param name="preferredAspectRatio">the preferred ratio of width to height.</param>
         /// <param name="alignment">the alignment of the rectangles within their rows.</param>
         /// <returns>the number of rows which have been arranged</returns>
-        [Ohps]
-        public static int PlVg([Nhpn] DqDb[] rectangles, [Nhpn] DqDb finalRect, double preferredAspectRatio, pqzH alignment = pqzH.Leading)
+        [NotNull]
+        public static int PlVg([CanBeNull] DqDb[] rectangles, [CanBeNull] DqDb finalRect, double preferredAspectRatio, pqzH alignment = pqzH.Leading)
         {
             return a(Wrap(rectangles), finalRect, preferredAspectRatio, (int)alignment);
         }
@@ -2133,7 +2133,7 @@ namespace qAP9
         /// <summary>
         /// Returns whether a segment of the path of the given edge intersects the given rectangle.
         /// </summary>
-        public static bool GlV5([Ohps] LqyC graph, [Ohps] zaldaNia.Algorithms.Edge edge, [Ohps] DqDb rect)
+        public static bool GlV5([NotNull] LqyC graph, [NotNull] zaldaNia.Algorithms.Edge edge, [NotNull] DqDb rect)
         {
             qqOh points = graph.njav(edge);
             fhpl previous = (fhpl)points.WqO9();
@@ -2151,7 +2151,7 @@ namespace qAP9
         /// <summary>
         /// Copies the node layouts, the edge paths and the label parameters of the given layout to the graph.
         /// </summary>
-        internal static void a([Ohps] LqyC graph, [Ohps] hAuk source)
+        internal static void a([NotNull] LqyC graph, [NotNull] hAuk source)
         {
             gqJh nodeCursor = graph.Vjbm();
             while (nodeCursor.vj5N())
@@ -2232,7 +2232,7 @@ namespace qAP9
         /// <param name="referenceNode">the node to align to or <see langword="null"/>.</param>
         /// <param name="vertical">whether the nodes are aligned along the vertical axis.</param>
         /// <param name="alignment">the kind of alignment.</param>
-        public static void glVo([Ohps] LqyC graph, [Ohps] Cqsf nodes, [Nhpn] rAp6 referenceNode, bool vertical, PqzP alignment)
+        public static void glVo([NotNull] LqyC graph, [NotNull] Cqsf nodes, [CanBeNull] rAp6 referenceNode, bool vertical, PqzP alignment)
         {
             if (nodes.Count <= 1)
                 return;
@@ -2397,7 +2397,7 @@ namespace qAP9
         /// the anchor stays in place.
         /// </summary>
         /// <returns>whether the rectangle has been changed.</returns>
-        public static bool JlVW([Ohps] nhmK rect)
+        public static bool JlVW([NotNull] nhmK rect)
         {
             double upY = rect.lYvM();
             if (upY > 0.0)

@@ -22,13 +22,13 @@ namespace qAP9
         private double minimumEdgeToEdgeDistance = 5d;
         private double verticalAlignment = 0.5;
         private bool subgraphLayoutEnabled = true;
-        [Ohps]
+        [NotNull]
         public static readonly phhg<ylFm> alFi = new phhg<ylFm>(typeof(VlF2), "SeriesParallelLayout", "EdgeLayoutDescriptorDpKey");
-        [Ohps]
+        [NotNull]
         public static readonly ThhK<System.Collections.Generic.IComparer<object>> qlFM = new ThhK<System.Collections.Generic.IComparer<object>>(typeof(VlF2), "SeriesParallelLayout", "OutEdgeComparerDpKey");
-        [Ohps]
+        [NotNull]
         public static readonly ThhK<mlF1> GlFN = new ThhK<mlF1>(typeof(VlF2), "SeriesParallelLayout", "PortAssignmentDpKey");
-        [Ohps]
+        [NotNull]
         public static readonly khhW<bool> MlF7 = new khhW<bool>(typeof(VlF2), "SeriesParallelLayout", "NonSeriesParallelEdgeLabelsDpKey");
         public VlF2()
         {
@@ -78,7 +78,7 @@ namespace qAP9
             return pAvI.a((zaldaNia.Algorithms.Graph) graph, (zaldaNia.Algorithms.Graph) tree, treeHandler);
         }
 
-        public override void Yji9([Ohps] LqyC graph)
+        public override void Yji9([NotNull] LqyC graph)
         {
             if (graph.yAmf() < 2)
                 return;
@@ -452,7 +452,7 @@ namespace qAP9
             return nodes;
         }
 
-        public static bool flFb([Ohps] zaldaNia.Algorithms.Graph graph) => pAvI.b(graph);
+        public static bool flFb([NotNull] zaldaNia.Algorithms.Graph graph) => pAvI.b(graph);
 
         public virtual bool CjMj() => this.considerNodeLabels;
 
@@ -489,7 +489,7 @@ namespace qAP9
             this.LjiT(this.routingStage);
         }
 
-        [Ohps]
+        [NotNull]
         public virtual jAYF gjzB
         {
             get => this.routingStage.b();
@@ -501,7 +501,7 @@ namespace qAP9
             }
         }
 
-        [Ohps]
+        [NotNull]
         public virtual object Pjz2
         {
             get => this.routingStage.c();
@@ -513,14 +513,14 @@ namespace qAP9
             }
         }
 
-        [Nhpn]
+        [CanBeNull]
         public virtual jAYF ljzM
         {
             get => this.labelingStage.c();
             set => this.labelingStage.a(value);
         }
 
-        [Nhpn]
+        [CanBeNull]
         public virtual object njzk
         {
             get => this.labelingStage.b();
@@ -544,14 +544,14 @@ namespace qAP9
             }
         }
 
-        [Ohps]
+        [NotNull]
         public virtual mlF1 Wj4X
         {
             get => this.defaultPortAssignment;
             set => this.defaultPortAssignment = value != null ? value : throw new System.ArgumentException("Default series-parallel port assignment must not be null");
         }
 
-        [Nhpn]
+        [CanBeNull]
         public virtual System.Collections.Generic.IComparer<object> qj4C
         {
             get => this.defaultOutEdgeComparer;
@@ -589,7 +589,7 @@ namespace qAP9
             this.minimumPolylineSegmentLength = value;
         }
 
-        [Ohps]
+        [NotNull]
         public virtual ylFm PjkT
         {
             get => this.defaultEdgeLayoutDescriptor;

@@ -17,9 +17,9 @@ namespace qAP9
     private Vqa3 columnMap;
     private bool keepGrid;
 
-    [Ohps]
+    [NotNull]
     private static readonly ThhK<NlyK> ColumnNodeKey = rlDQ.Jl8j;
-    [Ohps]
+    [NotNull]
     private static readonly mhh5<zAM9> OrientationKey = zAM9.FAMd;
 
     public Vlf9()
@@ -45,7 +45,7 @@ namespace qAP9
       return false;
     }
 
-    public override void ApplyLayout([Ohps] LqyC graph)
+    public override void ApplyLayout([NotNull] LqyC graph)
     {
       TlzK grid = TlzK.qlzC(graph);
       if (grid == null)

@@ -124,7 +124,7 @@ namespace qAP9
 
         }
 
-        [Ohps]
+        [NotNull]
         public static object WqSW(int c)
         {
             if (c == (int)SqQj.TailLeft || c == (int)SqQj.Left || c == (int)SqQj.HeadLeft || c == (int)SqQj.TailRight || c == (int)SqQj.Right || c == (int)SqQj.HeadRight || c == (int)SqQj.Tail || c == (int)SqQj.Center || c == (int)SqQj.Head)
@@ -149,7 +149,7 @@ namespace qAP9
             }
         }
 
-        public static int WqSX([Ohps] object parameter)
+        public static int WqSX([NotNull] object parameter)
         {
             try
             {
@@ -161,7 +161,7 @@ namespace qAP9
             }
         }
 
-        public virtual bool WjDV([Nhpn] object parameter)
+        public virtual bool WjDV([CanBeNull] object parameter)
         {
             if (parameter is ModelParameter)
             {
@@ -214,8 +214,8 @@ namespace qAP9
             return candidates;
         }
 
-        [Ohps]
-        protected virtual nhmK HjEM([Ohps] Bhm5 labelSize, [Ohps] RAY7 edgeLayout, [Ohps] eAYX sourceLayout, [Ohps] eAYX targetLayout, SqQj c)
+        [NotNull]
+        protected virtual nhmK HjEM([NotNull] Bhm5 labelSize, [NotNull] RAY7 edgeLayout, [NotNull] eAYX sourceLayout, [NotNull] eAYX targetLayout, SqQj c)
         {
             nhmK bounds = new nhmK(new fhpl(0, 0), labelSize);
             bounds.hjay = 2 * System.Math.PI - this.angle;

@@ -135,8 +135,8 @@ namespace qAP9 {
 			return alignmentRatio >= 0.0 && alignmentRatio <= 1;
 		}
 
-		[Ohps]
-		protected override IlmA.nlpX njbw([Ohps] rAp6 localRoot, hl3A c) {
+		[NotNull]
+		protected override IlmA.nlpX njbw([NotNull] rAp6 localRoot, hl3A c) {
 			IlmA.nlpX data;
 			eAYX localRootLayout = YlPH.yj2l(localRoot);
 
@@ -848,7 +848,7 @@ namespace qAP9 {
 		/// <param name="parentEdge">The edge to the parent node of the local root.</param>
 		/// <param name="parentEdgeLayout">The layout of the edge to the parent node.</param>
 		/// <param name="c">The placement of the local root relative to its parent.</param>
-		protected virtual void ejZf([Ohps] LqyC graph, [Ohps] rAp6 localRoot, [Ohps] eAYX rootLayout, [Ohps] IlmA.nlpX subtreeShape, [Ohps] zaldaNia.Algorithms.Edge parentEdge, [Ohps] RAY7 parentEdgeLayout, sbyte c) {
+		protected virtual void ejZf([NotNull] LqyC graph, [NotNull] rAp6 localRoot, [NotNull] eAYX rootLayout, [NotNull] IlmA.nlpX subtreeShape, [NotNull] zaldaNia.Algorithms.Edge parentEdge, [NotNull] RAY7 parentEdgeLayout, sbyte c) {
 			if (c == -2 || c == -1) {
 				return;
 			}
@@ -1031,14 +1031,14 @@ namespace qAP9 {
 
 
 
-		protected virtual void AjZw([Nhpn] eAYX rootLayout, [Ohps] IlmA.nlpX childShape, [Ohps] zaldaNia.Algorithms.Edge edge) {
+		protected virtual void AjZw([CanBeNull] eAYX rootLayout, [NotNull] IlmA.nlpX childShape, [NotNull] zaldaNia.Algorithms.Edge edge) {
 			RAY7 edgeLayout = YlPH.Pj2h(edge);
 			edgeLayout.tjeT();
 		}
 
 
 
-		protected virtual void DjZZ([Ohps] eAYX rootLayout, [Ohps] IlmA.nlpX childShape, [Ohps] zaldaNia.Algorithms.Edge edge, double c, double d) {
+		protected virtual void DjZZ([NotNull] eAYX rootLayout, [NotNull] IlmA.nlpX childShape, [NotNull] zaldaNia.Algorithms.Edge edge, double c, double d) {
 			if (routingStyle != 1) {
 				MjZy(rootLayout, childShape, edge);
 			}
@@ -1048,7 +1048,7 @@ namespace qAP9 {
 
 
 
-		protected virtual void MjZy([Ohps] eAYX rootLayout, [Ohps] IlmA.nlpX childShape, [Ohps] zaldaNia.Algorithms.Edge edge) {
+		protected virtual void MjZy([NotNull] eAYX rootLayout, [NotNull] IlmA.nlpX childShape, [NotNull] zaldaNia.Algorithms.Edge edge) {
 			RouteEdge(childShape, edge, 0, 0);
 		}
 
@@ -1160,7 +1160,7 @@ namespace qAP9 {
 
 
 
-		protected internal override hl3A bjby([Ohps] rAp6 child) {
+		protected internal override hl3A bjby([NotNull] rAp6 child) {
 			return (hl3A) childPlacement;
 		}
 
@@ -1299,7 +1299,7 @@ namespace qAP9 {
 		/// Gets a comparer that sorts child edges by the position of their target nodes.
 		/// </summary>
 		/// <returns>a comparer that sorts edges by the coordinate of their target nodes.</returns>
-		[Ohps]
+		[NotNull]
 		public virtual System.Collections.Generic.IComparer<object> FjiR() {
 			if (IsAboveOrBelow()) {
 				return XComparer;
@@ -1312,7 +1312,7 @@ namespace qAP9 {
 		/// Gets a comparer that sorts the incoming child edges.
 		/// </summary>
 		/// <returns>the same comparer as <see cref="FjiR()"/>.</returns>
-		[Ohps]
+		[NotNull]
 		public virtual System.Collections.Generic.IComparer<object> ijiO() {
 			return FjiR();
 		}

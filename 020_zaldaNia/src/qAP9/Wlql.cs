@@ -15,13 +15,13 @@ namespace qAP9
 	{
 		/// <summary>
 		/// The data provider key used to register an instance of this class with a graph. </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<Wlql> LlqP = new ThhK<Wlql>(typeof(Wlql), "NodeHalo", "NodeHaloDpKey");
 
 		/// <summary>
 		/// A node halo where all values are <c>0</c>.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly Wlql Alqj = Create(0.0);
 
 		/// <summary>
@@ -67,7 +67,7 @@ namespace qAP9
 		/// <param name="bottom"> the bottom halo amount. </param>
 		/// <param name="right"> the right halo amount. </param>
 		/// <exception cref="ArgumentException"> if a specified value is negative, infinite or not a number </exception>
-		[Ohps]
+		[NotNull]
 		public static Wlql Create(double top, double left, double bottom, double right)
 		{
 			CheckAmount(top);
@@ -83,7 +83,7 @@ namespace qAP9
 		/// </summary>
 		/// <param name="value"> the amount for all sides. </param>
 		/// <exception cref="ArgumentException"> if the specified value is negative, infinite or not a number </exception>
-		[Ohps]
+		[NotNull]
 		public static Wlql Create(double value)
 		{
 			CheckAmount(value);
@@ -107,7 +107,7 @@ namespace qAP9
 		/// </summary>
 		/// <param name="graph"> the graph </param>
 		/// <returns> whether a data provider was found with the specified graph </returns>
-		public static bool nlqh([Ohps] LqyC graph)
+		public static bool nlqh([NotNull] LqyC graph)
 		{
 			return graph.ijb7(LlqP) != null;
 		}
@@ -123,8 +123,8 @@ namespace qAP9
 		/// <param name="node"> the node for which to get the halo </param>
 		/// <returns> the halo as specified or <see cref="Alqj"/> if none could be found
 		/// </returns>
-		[Ohps]
-		public static Wlql xlqR([Ohps] LqyC graph, [Ohps] rAp6 node)
+		[NotNull]
+		public static Wlql xlqR([NotNull] LqyC graph, [NotNull] rAp6 node)
 		{
 			IAMR map = graph.ijb7(LlqP);
 			if (map != null)
@@ -144,8 +144,8 @@ namespace qAP9
 		/// <param name="graph"> the graph that is laid out </param>
 		/// <param name="node"> the node </param>
 		/// <returns> the node rectangle that includes the node halo </returns>
-		[Ohps]
-		public static vAxE hlqG([Ohps] LqyC graph, [Ohps] rAp6 node)
+		[NotNull]
+		public static vAxE hlqG([NotNull] LqyC graph, [NotNull] rAp6 node)
 		{
 			eAYX b = graph.yj2l(node);
 			Wlql halo = xlqR(graph, node);

@@ -14,8 +14,8 @@ namespace qAP9{
 		/// <returns>
 		/// One edge list for each group of at least two edges connecting the same pair of nodes.
 		/// </returns>
-		[Ohps]	
-		public static Phhn[] Ehj2 ([Ohps] Graph graph ,bool b ,[Nhpn] rAp6 node = null){
+		[NotNull]	
+		public static Phhn[] Ehj2 ([NotNull] Graph graph ,bool b ,[CanBeNull] rAp6 node = null){
 			XqXT groups = FindGroups(graph, node, b, false);
 			return ToEdgeLists(graph, groups);
 		}

@@ -27,7 +27,7 @@ namespace qAP9
 			return r;
 		}
 
-		public override bool Equals([Nhpn] object o)
+		public override bool Equals([CanBeNull] object o)
 		{
 			if (o == this)
 				return true;
@@ -41,13 +41,13 @@ namespace qAP9
 			return false;
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual object Clone()
 		{
 			return this.MemberwiseClone();
 		}
 
-		[Ohps]
+		[NotNull]
 		public override System.String ToString()
 		{
 			return this.GetType().FullName + "[top=" + Qhmh + ";left=" + AhmR + ";bottom=" + GhmG + ";right=" + EhmP + "]";

@@ -39,7 +39,7 @@ namespace qAP9
             segments.Clear();
             maxTrack = -1;
         }
-        public virtual void LYH0([Ohps] object key, [Ohps] fhpl p1, [Ohps] fhpl p2)
+        public virtual void LYH0([NotNull] object key, [NotNull] fhpl p1, [NotNull] fhpl p2)
         {
             if (orientation == 0) {
                 p1 = fhpl.Swap(p1);
@@ -55,7 +55,7 @@ namespace qAP9
             segments.Add(segment);
             keys.Add(key);
         }
-        public virtual void AYH6([Ohps] object key, [Ohps] object groupId, [Ohps] fhpl p1, [Ohps] fhpl p2)
+        public virtual void AYH6([NotNull] object key, [NotNull] object groupId, [NotNull] fhpl p1, [NotNull] fhpl p2)
         {
             if (orientation == 0) {
                 p1 = fhpl.Swap(p1);
@@ -78,11 +78,11 @@ namespace qAP9
         {
             return mqf8.c<object>(keys);
         }
-        public virtual bool yYHB([Ohps] object key)
+        public virtual bool yYHB([NotNull] object key)
         {
             return keys.Contains(key);
         }
-        public virtual bool qYHE([Ohps] object groupId)
+        public virtual bool qYHE([NotNull] object groupId)
         {
             object group = groupsById[groupId];
             return group != null && segmentsByKey.ContainsKey(group);
@@ -152,7 +152,7 @@ namespace qAP9
                 segments.Add(groupSegment);
             }
         }
-        public virtual double sYH2([Ohps] object key)
+        public virtual double sYH2([NotNull] object key)
         {
             if (maxTrack == 0) {
                 return (minCoordinate + maxCoordinate) * 0.5;
@@ -164,11 +164,11 @@ namespace qAP9
         {
             return maxTrack + 1;
         }
-        public virtual int qYHM([Ohps] object key)
+        public virtual int qYHM([NotNull] object key)
         {
             return GetSegment(key).Track;
         }
-        public virtual int zYHN([Ohps] object groupId)
+        public virtual int zYHN([NotNull] object groupId)
         {
             return qYHM(groupsById[groupId]);
         }

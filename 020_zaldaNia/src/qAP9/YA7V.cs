@@ -225,7 +225,7 @@ namespace qAP9
          bAkz = false;
       }
 
-      public override void ApplyLayout([Ohps] LqyC graph)
+      public override void ApplyLayout([NotNull] LqyC graph)
       {
          bool markerAdded = false;
          if (graph.ijb7(nA71) == null)

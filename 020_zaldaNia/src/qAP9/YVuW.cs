@@ -26,7 +26,7 @@ namespace qAP9
         /// <param name="ps">The points of the polygon in order</param>
         /// <param name="p">The point to test</param>
         /// <returns>True iff the point lies inside the polygon.</returns>
-        public virtual bool Ej5L([Ohps] kVu8[] ps, [Ohps] kVu8 p)
+        public virtual bool Ej5L([NotNull] kVu8[] ps, [NotNull] kVu8 p)
         {
             hVu4 regionTest = new hVu4(ps, true, this);
             return regionTest.b(p) > 0;
@@ -37,7 +37,7 @@ namespace qAP9
         /// </summary>
         /// <param name="h">The point</param>
         /// <returns>The x coordinate of the point.</returns>
-        public virtual double uj5n([Ohps] kVu8 h)
+        public virtual double uj5n([NotNull] kVu8 h)
         {
             return h.d() / h.f();
         }
@@ -47,7 +47,7 @@ namespace qAP9
         /// </summary>
         /// <param name="h">The point</param>
         /// <returns>The y coordinate of the point.</returns>
-        public virtual double Tj5s([Ohps] kVu8 h)
+        public virtual double Tj5s([NotNull] kVu8 h)
         {
             return h.e() / h.f();
         }
@@ -109,7 +109,7 @@ namespace qAP9
         /// <returns>
         /// &lt; 0 if a, b, c are clockwise, 0 if they are collinear and &gt; 0 if they are anticlockwise
         /// </returns>
-        public virtual int gj5a([Ohps] kVu8 a, [Ohps] kVu8 b, [Ohps] kVu8 c)
+        public virtual int gj5a([NotNull] kVu8 a, [NotNull] kVu8 b, [NotNull] kVu8 c)
         {
             double ax = a.d();
             double ay = a.e();
@@ -150,7 +150,7 @@ namespace qAP9
         /// <summary>
         /// Returns the orientation of three given points using exact arithmetic.
         /// </summary>
-        protected virtual int a([Ohps] kVu8 first, [Ohps] kVu8 second, [Ohps] kVu8 third)
+        protected virtual int a([NotNull] kVu8 first, [NotNull] kVu8 second, [NotNull] kVu8 third)
         {
             qVjf ax = first.a();
             qVjf ay = first.b();
@@ -168,14 +168,14 @@ namespace qAP9
             return byawMinusAybw.Bj5F(axcwMinusCxaw).Aj56(bxawMinusAxbw.Bj5F(aycwMinusCyaw));
         }
 
-        [Ohps]
-        public virtual mV3u rj5D([Ohps] kVu8 s, [Ohps] kVu8 t)
+        [NotNull]
+        public virtual mV3u rj5D([NotNull] kVu8 s, [NotNull] kVu8 t)
         {
             return new mV3u(s, t, this);
         }
 
-        [Ohps]
-        public virtual kVu8 fj58([Ohps] fhpl p)
+        [NotNull]
+        public virtual kVu8 fj58([NotNull] fhpl p)
         {
             return nj5I(p.rhp3, p.LhpO);
         }
@@ -183,7 +183,7 @@ namespace qAP9
         /// <summary>
         /// Creates an exact point from double coordinates which are rounded to two decimal places.
         /// </summary>
-        [Ohps]
+        [NotNull]
         public virtual kVu8 nj5I(double x, double y)
         {
             long[] xvalFrac = Reduce(ToFraction(x, 100));
@@ -196,40 +196,40 @@ namespace qAP9
             return new kVu8(xNumerator.Bj5F(yDenominator), yNumerator.Bj5F(xDenominator), xDenominator.Bj5F(ToExact(yvalFrac[1])));
         }
 
-        [Ohps]
+        [NotNull]
         private static qVjf ToExact(long value)
         {
             return new iVjt(value);
         }
 
-        public virtual int aj5f([Ohps] mV3u t, [Ohps] kVu8 f)
+        public virtual int aj5f([NotNull] mV3u t, [NotNull] kVu8 f)
         {
             return gj5a(t.a(), t.b(), f);
         }
 
-        public virtual bool vj5w([Ohps] kVu8 a, [Ohps] kVu8 b, [Ohps] kVu8 c)
+        public virtual bool vj5w([NotNull] kVu8 a, [NotNull] kVu8 b, [NotNull] kVu8 c)
         {
             return gj5a(a, b, c) < 0;
         }
 
-        public virtual bool nj5Z([Ohps] kVu8 a, [Ohps] kVu8 b, [Ohps] kVu8 c)
+        public virtual bool nj5Z([NotNull] kVu8 a, [NotNull] kVu8 b, [NotNull] kVu8 c)
         {
             return gj5a(a, b, c) > 0;
         }
 
-        public virtual bool Ej5y([Ohps] kVu8 a, [Ohps] kVu8 b, [Ohps] kVu8 c)
+        public virtual bool Ej5y([NotNull] kVu8 a, [NotNull] kVu8 b, [NotNull] kVu8 c)
         {
             return gj5a(a, b, c) == 0;
         }
 
-        [Ohps]
-        public virtual fhpl Jj5S([Ohps] kVu8 h)
+        [NotNull]
+        public virtual fhpl Jj5S([NotNull] kVu8 h)
         {
             return new fhpl(uj5n(h), Tj5s(h));
         }
 
-        [Ohps]
-        internal static long[] Reduce([Ohps] long[] vector)
+        [NotNull]
+        internal static long[] Reduce([NotNull] long[] vector)
         {
             long gcd = Gcd(vector[0], vector[1]);
             vector[0] /= gcd;
@@ -250,32 +250,32 @@ namespace qAP9
             return Math.Abs(a);
         }
 
-        [Ohps]
+        [NotNull]
         private static long[] ToFraction(double value, int scale)
         {
             return new long[2] { gqw7.c(value * (double)scale), scale };
         }
 
-        [Ohps]
+        [NotNull]
         private static readonly YVuW Instance = new YVuW();
 
         private static readonly double MachineEpsilon = Math.Pow(0.5, 52.0);
 
-        [Ohps]
+        [NotNull]
         private static readonly IComparer<object> XYComparator = new YVuW.XYComparer();
 
-        [Ohps]
+        [NotNull]
         private static readonly IComparer<object> XComparator = new YVuW.XComparer();
 
-        [Ohps]
+        [NotNull]
         private static readonly IComparer<object> YComparator = new YVuW.YComparer();
 
-        [Ohps]
+        [NotNull]
         private static readonly IComparer<object> SlopeComparator = new YVuW.SlopeComparer();
 
         internal class XComparer : IComparer<object>, aA0I.pA6A
         {
-            public virtual int Compare([Ohps] object a, [Ohps] object b)
+            public virtual int Compare([NotNull] object a, [NotNull] object b)
             {
                 kVu8 a2 = (kVu8)a;
                 kVu8 b2 = (kVu8)b;
@@ -299,7 +299,7 @@ namespace qAP9
 
         internal class YComparer : IComparer<object>, aA0I.pA6A
         {
-            public virtual int Compare([Ohps] object a, [Ohps] object b)
+            public virtual int Compare([NotNull] object a, [NotNull] object b)
             {
                 kVu8 a2 = (kVu8)a;
                 kVu8 b2 = (kVu8)b;
@@ -323,7 +323,7 @@ namespace qAP9
 
         internal class XYComparer : IComparer<object>, aA0I.pA6A
         {
-            public virtual int Compare([Ohps] object a, [Ohps] object b)
+            public virtual int Compare([NotNull] object a, [NotNull] object b)
             {
                 kVu8 a2 = (kVu8)a;
                 kVu8 b2 = (kVu8)b;
@@ -365,7 +365,7 @@ namespace qAP9
 
         internal class SlopeComparer : IComparer<object>, aA0I.pA6A
         {
-            public virtual int Compare([Ohps] object a, [Ohps] object b)
+            public virtual int Compare([NotNull] object a, [NotNull] object b)
             {
                 mV3u a2 = (mV3u)a;
                 mV3u b2 = (mV3u)b;

@@ -24,7 +24,7 @@ namespace qAP9 {
         /// <summary>creates a new instance of a YLabel specifying its preferred
         /// placement
         /// </summary>
-        public YlAN([Ohps] nhmK bounds, [Nhpn] YlRY preferredPlacement = null) {
+        public YlAN([NotNull] nhmK bounds, [CanBeNull] YlRY preferredPlacement = null) {
             if (preferredPlacement == null) {
                 preferredPlacement =
                     YlRY.SlRu(default(DqQL));
@@ -36,7 +36,7 @@ namespace qAP9 {
         /// <summary>returns the bounding box of this instance
         /// </summary>
         /// <seealso cref="Aj2A"/> <seealso cref="Vj2V"/>
-        [Ohps]
+        [NotNull]
         public virtual nhmK zj8T {
             get { return labelBounds; }
 
@@ -97,7 +97,7 @@ namespace qAP9 {
         /// returns the preferred placement hints for this instance
         /// </summary>
         /// <seealso cref="YlRY.SlRu"/>
-        [Ohps]
+        [NotNull]
         public virtual YlRY mj2H {
             get { return this.placement; }
 

@@ -26,7 +26,7 @@ namespace qAP9
             distance = -1.0;
         }
 
-        public YlRY([Ohps] YlRY descriptor)
+        public YlRY([NotNull] YlRY descriptor)
         {
             placement = descriptor.placement;
             side = descriptor.side;
@@ -468,7 +468,7 @@ namespace qAP9
             return Mqfm.a(A_0, A_1);
         }
 
-        [Ohps]
+        [NotNull]
         public static YlRY SlRu(DqQL g)
         {
             lock (SharedDescriptors)

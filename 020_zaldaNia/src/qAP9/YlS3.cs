@@ -167,7 +167,7 @@ namespace qAP9
 
 		/// <summary>
 		/// computes the layering </summary>
-		public virtual void qjrj([Ohps] LqyC graph, [Ohps] TVhJ layers, [Ohps] pVhg ldp)
+		public virtual void qjrj([NotNull] LqyC graph, [NotNull] TVhJ layers, [NotNull] pVhg ldp)
 		{
 			new NqUY(this).qjrj(graph, layers, ldp);
 		}

@@ -123,12 +123,12 @@ namespace qAP9
 
     public virtual void HYG3(bool value) { preferParallelRoutes = value; }
 
-    [Ohps]
+    [NotNull]
     protected virtual Tlcn PYGO() {
       return new Tlcn();
     }
 
-    [Ohps]
+    [NotNull]
     public virtual Tlcn RjtC {
       get {
         if (defaultEdgeLayoutDescriptor == null) {
@@ -274,7 +274,7 @@ namespace qAP9
     }
 
     /// <inheritdoc />
-    public override void Yji9([Ohps] LqyC graph)
+    public override void Yji9([NotNull] LqyC graph)
     {
       IAMR bendCosts = graph.ijb7(TVRI.NVGu);
       bool edgesHaveIndividualBendCosts = bendCosts != null && (from k in graph.rApY
@@ -532,7 +532,7 @@ namespace qAP9
       graph.Fjbv(descriptors);
     }
 
-    public override void ApplyLayout([Ohps] LqyC graph)
+    public override void ApplyLayout([NotNull] LqyC graph)
     {
       IAMR nodeDescriptors = graph.ijb7(LlQv.KlQe);
       bool nodesHaveDescriptor = nodeDescriptors != null && graph.qApP.Any(node => nodeDescriptors.VjEc(node));
@@ -682,19 +682,19 @@ namespace qAP9
               select el).Any();
     }
 
-    [Ohps]
+    [NotNull]
     private static readonly ThhK<object> IncrementalNodesDpKey = new ThhK<object>(typeof(YldG), "OrthogonalLayout", "IncrementalNodesDpKey");
-    [Ohps]
+    [NotNull]
     private static readonly phhg<object> IncrementalEdgeDpKey = new phhg<object>(typeof(YldG), "OrthogonalLayout", "IncrementalEdgeDpKey");
-    [Ohps]
+    [NotNull]
     public static readonly phhg<Tlcn> VldY = new phhg<Tlcn>(typeof(YldG), "OrthogonalLayout", "EdgeLayoutDescriptorDpKey");
-    [Ohps]
+    [NotNull]
     public static readonly phhg<bool> Dldu = new phhg<bool>(typeof(YldG), "OrthogonalLayout", "DirectedEdgeDpKey");
-    [Ohps]
+    [NotNull]
     public static readonly phhg<double> Cld3 = new phhg<double>(typeof(YldG), "OrthogonalLayout", "EdgeDirectednessDpKey");
-    [Ohps]
+    [NotNull]
     public static readonly phhg<double> QldO = new phhg<double>(typeof(YldG), "OrthogonalLayout", "EdgeCrossingCostDpKey");
-    [Ohps]
+    [NotNull]
     public static readonly phhg<double> Pld1 = new phhg<double>(typeof(YldG), "OrthogonalLayout", "EdgeBendCostDpKey");
   }
 }

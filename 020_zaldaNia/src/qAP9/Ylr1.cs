@@ -4,9 +4,9 @@ namespace qAP9
 {
 	public abstract class Ylr1 : nAvr
 	{
-		[Ohps]
+		[NotNull]
 		public static readonly dhhX<object> Dlrm = new dhhX<object>(typeof(Ylr1), "LabelingBase", "LabelModelDpKey");
-		[Ohps]
+		[NotNull]
 		private static readonly ThhK<bool> AbstractLabelingAlgorithmNodeSizeCheckedDpKey = new ThhK<bool>(typeof(Ylr1), "LabelingBase", "AbstractLabelingAlgorithmNodeSizeCheckedDpKey");
 
 		private static readonly eAYX DefaultSupportingLabelPositions = new RAYx(0d, 0d, 30d, 30d);
@@ -37,7 +37,7 @@ namespace qAP9
 			candidateEvaluator = new tlRf();
 		}
 
-		[Nhpn]
+		[CanBeNull]
 		public virtual aV4M aYuM
 		{
 			get
@@ -118,7 +118,7 @@ namespace qAP9
 			labelCandidatePreferredPlacementEnabled = c;
 		}
 
-		[Nhpn]
+		[CanBeNull]
 		public virtual object CYur
 		{
 			get
@@ -141,7 +141,7 @@ namespace qAP9
 			enforceNonOverlappingNodeLabels = c;
 		}
 
-		public override void ApplyLayout([Ohps] LqyC graph)
+		public override void ApplyLayout([NotNull] LqyC graph)
 		{
 			if (fjMc != null)
 			{
@@ -157,7 +157,7 @@ namespace qAP9
 			VlAI.a(graph);
 		}
 
-		public virtual void Label([Ohps] LqyC graph, [Nhpn] object key = null)
+		public virtual void Label([NotNull] LqyC graph, [CanBeNull] object key = null)
 		{
 			if (key == null)
 			{
@@ -215,7 +215,7 @@ namespace qAP9
 			return false;
 		}
 
-		public virtual void Label([Ohps] LqyC graph, [Ohps] qqOh nodeLabels, [Ohps] qqOh edgeLabels)
+		public virtual void Label([NotNull] LqyC graph, [NotNull] qqOh nodeLabels, [NotNull] qqOh edgeLabels)
 		{
 			Bqwq labelModel = new Bqwq();
 			object placed = new object();
@@ -630,7 +630,7 @@ namespace qAP9
 			return c;
 		}
 
-		public virtual double PjEX([Ohps] dq4m candidate)
+		public virtual double PjEX([NotNull] dq4m candidate)
 		{
 			if (candidateEvaluator != null)
 			{

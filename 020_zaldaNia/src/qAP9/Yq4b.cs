@@ -4,7 +4,7 @@ namespace qAP9 {
 		private bool includeFixedEdges;
 		private bool boundsOption;
 		private sbyte policy = (sbyte)rqQ5.JqpM;
-		public Yq4b([Nhpn] jAYF coreLayouter = null) : base(coreLayouter) {
+		public Yq4b([CanBeNull] jAYF coreLayouter = null) : base(coreLayouter) {
 		}
 		public virtual rqQ5 vjDJ() {
 			return (rqQ5)policy;
@@ -29,7 +29,7 @@ namespace qAP9 {
 		public virtual void DjDs(bool value) {
 			boundsOption = value;
 		}
-		public override void ApplyLayout([Ohps] LqyC graph) {
+		public override void ApplyLayout([NotNull] LqyC graph) {
 			IAMR fixedMarker = graph.ijb7(uq4i);
 			if (fixedMarker != null) {
 				Cqsf fixedNodes = new Cqsf();
@@ -51,12 +51,12 @@ namespace qAP9 {
 				Yji9(graph);
 			}
 		}
-		[Nhpn]
-		protected virtual fhpl djDa([Ohps] LqyC graph, [Ohps] Cqsf fixedNodes) {
+		[CanBeNull]
+		protected virtual fhpl djDa([NotNull] LqyC graph, [NotNull] Cqsf fixedNodes) {
 			return djDa(mjMG(graph, fixedNodes));
 		}
-		[Nhpn]
-		protected virtual fhpl djDa([Ohps] DqDb bounds) {
+		[CanBeNull]
+		protected virtual fhpl djDa([NotNull] DqDb bounds) {
 			if (bounds == null || bounds.Aj2A < 0d || bounds.Vj2V < 0d) {
 				return null;
 			}
@@ -76,8 +76,8 @@ namespace qAP9 {
 					throw new System.ArgumentException("Invalid policy: " + ((sbyte)current).ToString());
 			}
 		}
-		[Ohps]
-		protected virtual DqDb mjMG([Ohps] LqyC graph, [Ohps] Cqsf fixedNodes) {
+		[NotNull]
+		protected virtual DqDb mjMG([NotNull] LqyC graph, [NotNull] Cqsf fixedNodes) {
 			if (fixedNodes.kqOp()) {
 				return new DqDb(0d, 0d, -1d, -1d);
 			}
@@ -104,7 +104,7 @@ namespace qAP9 {
 			}
 			return VlAI.klV1(graph, fixedNodes.iqsw(), edges.thhs(), FjDn());
 		}
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<bool> uq4i = new ThhK<bool>(typeof(Yq4b), "FixNodeLayoutStage", "FixedNodeDpKey");
 	}
 }

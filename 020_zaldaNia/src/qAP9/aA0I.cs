@@ -107,43 +107,43 @@ namespace qAP9
                 return comparable.CompareTo(other);
             }
         }
-        [Ohps]
-        public static IComparer<object> YA0f([Ohps] IAMR dp)
+        [NotNull]
+        public static IComparer<object> YA0f([NotNull] IAMR dp)
         {
             return new aA0I.SourceIntComparer(dp);
         }
-        [Ohps]
-        public static IComparer<object> yA0w([Ohps] IAMR dp)
+        [NotNull]
+        public static IComparer<object> yA0w([NotNull] IAMR dp)
         {
             return new aA0I.TargetIntComparer(dp);
         }
-        [Ohps]
-        public static IComparer<object> xA0Z([Ohps] IAMR dp)
+        [NotNull]
+        public static IComparer<object> xA0Z([NotNull] IAMR dp)
         {
             return new aA0I.SourceDoubleComparer(dp);
         }
-        [Ohps]
-        public static IComparer<object> EA0y([Ohps] IAMR dp)
+        [NotNull]
+        public static IComparer<object> EA0y([NotNull] IAMR dp)
         {
             return new aA0I.TargetDoubleComparer(dp);
         }
-        [Ohps]
-        public static IComparer<object> IA0S([Ohps] IAMR dp)
+        [NotNull]
+        public static IComparer<object> IA0S([NotNull] IAMR dp)
         {
             return new aA0I.IntComparer(dp);
         }
-        [Ohps]
-        public static IComparer<object> nA04([Ohps] IAMR dp)
+        [NotNull]
+        public static IComparer<object> nA04([NotNull] IAMR dp)
         {
             return new aA0I.DoubleComparer(dp);
         }
-        [Ohps]
+        [NotNull]
         public static IComparer<object> jA0Q()
         {
             return new aA0I.NaturalComparer();
         }
-        [Ohps]
-        public static IComparer<object> WA0z([Ohps] IAMR dp)
+        [NotNull]
+        public static IComparer<object> WA0z([NotNull] IAMR dp)
         {
             return new aA0I.ComparableValueComparer(dp);
         }

@@ -4,6 +4,6 @@ namespace qAP9
 
     public interface aV4M
     {
-        double PjEX([Ohps] dq4m candidate);
+        double PjEX([NotNull] dq4m candidate);
     }
 }

@@ -5,10 +5,10 @@ namespace qAP9 {
 	using Graph = zaldaNia.Algorithms.Graph;
 
 	public static class ahuU {
-		[Ohps]
+		[NotNull]
 		public static Phhn[] IhuF(
-				[Ohps] Graph graph,
-				[Nhpn] Cqsf[] treeNodes = null) {
+				[NotNull] Graph graph,
+				[CanBeNull] Cqsf[] treeNodes = null) {
 
 			if (treeNodes == null) {
 				treeNodes = hhuT(graph);
@@ -41,8 +41,8 @@ namespace qAP9 {
 		/// Collects the nodes of the maximal directed trees of the given graph.
 		/// Each list starts with the node at which its trees are rooted.
 		/// </summary>
-		[Ohps]
-		public static Cqsf[] hhuT([Ohps] Graph graph) {
+		[NotNull]
+		public static Cqsf[] hhuT([NotNull] Graph graph) {
 			int[] openChildCount = new int[graph.yAmf()];
 			qqOh treeNodes = new qqOh();
 			Cqsf solverNodes = new Cqsf();
@@ -90,13 +90,13 @@ namespace qAP9 {
 			return (Cqsf[])treeNodes.fqOd(new Cqsf[treeNodes.Count]);
 		}
 
-		[Ohps]
-		public static Cqsf[] Mhu0([Ohps] Graph graph) {
+		[NotNull]
+		public static Cqsf[] Mhu0([NotNull] Graph graph) {
 			return CollectUndirectedTreeNodes(graph, null);
 		}
 
-		[Ohps]
-		internal static Cqsf[] CollectUndirectedTreeNodes([Ohps] Graph graph, [Nhpn] IAMR edgeSubset) {
+		[NotNull]
+		internal static Cqsf[] CollectUndirectedTreeNodes([NotNull] Graph graph, [CanBeNull] IAMR edgeSubset) {
 			Cqsf[] treeComponentNodes = new Cqsf[graph.yAmf()];
 			Phhn[] remainingEdges = new Phhn[graph.yAmf()];
 			qqOh treeComponentSet = new qqOh();
@@ -142,7 +142,7 @@ namespace qAP9 {
 			return (Cqsf[])treeComponentSet.fqOd(new Cqsf[treeComponentSet.Count]);
 		}
 
-		public static bool thu6([Ohps] Graph graph, int maxOutDegree) {
+		public static bool thu6([NotNull] Graph graph, int maxOutDegree) {
 			if (!Rhuv(graph)) return false;
 			for (gqJh nodeIter = graph.Vjbm(); nodeIter.vj5N(); nodeIter.fj57()) {
 				rAp6 n = nodeIter.qjnJ;
@@ -151,7 +151,7 @@ namespace qAP9 {
 			return true;
 		}
 
-		public static bool Rhuv([Ohps] Graph graph) {
+		public static bool Rhuv([NotNull] Graph graph) {
 			if (graph.fAm4()) return true;
 			if (graph.qAm8() != graph.E + 1) return false;
 			bool rootFound = false;
@@ -171,7 +171,7 @@ namespace qAP9 {
 		/// <summary>
 		/// Determines whether the given graph is a tree when the directions of its edges are ignored.
 		/// </summary>
-		public static bool vhuB([Ohps] Graph graph) {
+		public static bool vhuB([NotNull] Graph graph) {
 			if (graph.fAm4()) return true;
 			if (graph.qAm8() != graph.E + 1) return false;
 
@@ -184,7 +184,7 @@ namespace qAP9 {
 			}
 		}
 
-		public static bool GhuE([Ohps] Graph graph) {
+		public static bool GhuE([NotNull] Graph graph) {
 			if (!graph.fAm4()) {
 				for (gqJh nodeIter = graph.Vjbm(); nodeIter.vj5N(); nodeIter.fj57()) {
 					if (nodeIter.qjnJ.YAp5() > 1) {
@@ -197,7 +197,7 @@ namespace qAP9 {
 			return ihRE.fhRe(graph);
 		}
 
-		public static bool Hhue([Ohps] Graph graph, bool directed) {
+		public static bool Hhue([NotNull] Graph graph, bool directed) {
 			if (graph.fAm4()) {
 				return true;
 			} else if (!directed) {
@@ -207,8 +207,8 @@ namespace qAP9 {
 			}
 		}
 
-		[Ohps]
-		public static Cqsf xhu2([Ohps] Graph tree, bool directed) {
+		[NotNull]
+		public static Cqsf xhu2([NotNull] Graph tree, bool directed) {
 			Cqsf result = new Cqsf();
 			for (gqJh iter = tree.Vjbm(); iter.vj5N(); iter.fj57()) {
 				rAp6 n = iter.qjnJ;
@@ -225,8 +225,8 @@ namespace qAP9 {
 			return result;
 		}
 
-		[Ohps]
-		public static rAp6 Khub([Ohps] Graph tree) {
+		[NotNull]
+		public static rAp6 Khub([NotNull] Graph tree) {
 			if (tree.qAm8() == 1) {
 				return tree.aApH;
 			}
@@ -242,8 +242,8 @@ namespace qAP9 {
 			return thjb.Ghjk(thjb.Khji(tree, start, end, false));
 		}
 
-		[Ohps]
-		public static rAp6 vhui([Ohps] Graph tree) {
+		[NotNull]
+		public static rAp6 vhui([NotNull] Graph tree) {
 			gqJh iter = tree.Vjbm();
 			rAp6 candidate = null;
 			int numCandidates = 0;
@@ -267,8 +267,8 @@ namespace qAP9 {
 			return whuM(tree);
 		}
 
-		[Ohps]
-		public static rAp6 whuM([Ohps] Graph tree, [Nhpn] NqCc intWeight = null) {
+		[NotNull]
+		public static rAp6 whuM([NotNull] Graph tree, [CanBeNull] NqCc intWeight = null) {
 			if (intWeight == null) {
 				intWeight = uhOT.lhOB(new int[tree.yAmf()]);
 			}
@@ -356,8 +356,8 @@ namespace qAP9 {
 		/// Reverses the edges of the given tree so that all of them point away from the given root
 		/// and returns the reversed edges.
 		/// </summary>
-		[Ohps]
-		public static Phhn ghuN([Ohps] Graph tree, [Nhpn] rAp6 root = null) {
+		[NotNull]
+		public static Phhn ghuN([NotNull] Graph tree, [CanBeNull] rAp6 root = null) {
 			if (root == null) {
 				root = vhui(tree);	
 			}
@@ -374,7 +374,7 @@ namespace qAP9 {
 		/// <summary>
 		/// Adds the nodes below the given node to the given list in a pre-order depth-first search manner.
 		/// </summary>
-		public static void Fhu7([Ohps] rAp6 root, [Ohps] Cqsf nodes) {
+		public static void Fhu7([NotNull] rAp6 root, [NotNull] Cqsf nodes) {
 			if (root.Graph.yAmf() > RecursionThreshold) {
 				CollectDescendantsIterative(root, nodes);
 			} else {
@@ -407,8 +407,8 @@ namespace qAP9 {
 		/// Returns the nearest proper common ancestor of the given nodes in the given tree,
 		/// or <c>null</c> if the list of nodes is empty.
 		/// </summary>
-		[Nhpn]
-		public static rAp6 phuk([Ohps] Graph tree, [Ohps] rAp6 root, bool directedFromRoot, [Ohps] Cqsf nodes) {
+		[CanBeNull]
+		public static rAp6 phuk([NotNull] Graph tree, [NotNull] rAp6 root, bool directedFromRoot, [NotNull] Cqsf nodes) {
 
 			if (nodes.Count == 0) {
 				return null;
@@ -464,7 +464,7 @@ namespace qAP9 {
 		/// </summary>
 		/// <param name="tree">Tree to be analyzed</param>
 		/// <param name="subtreeDepthMap">Storage</param>
-		public static void Phuc([Ohps] Graph tree, [Ohps] NqCc subtreeDepthMap) {
+		public static void Phuc([NotNull] Graph tree, [NotNull] NqCc subtreeDepthMap) {
 			rAp6 root = vhui(tree);
 			if (tree.yAmf() <= RecursionThreshold) {
 				CalculateSubtreeDepthsRecursive(root, subtreeDepthMap);
@@ -476,7 +476,7 @@ namespace qAP9 {
 		/// <summary>
 		/// Stores the size of the subtree rooted at each node of the given tree in the given map.
 		/// </summary>
-		public static void yhud([Ohps] Graph tree, [Ohps] NqCc subtreeSizeMap) {
+		public static void yhud([NotNull] Graph tree, [NotNull] NqCc subtreeSizeMap) {
 			rAp6 root = vhui(tree);
 			if (tree.yAmf() <= RecursionThreshold) {
 				CalculateSubtreeSizesRecursive(root, subtreeSizeMap);

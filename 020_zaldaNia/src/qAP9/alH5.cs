@@ -8,12 +8,12 @@ namespace qAP9
         /// <summary>
         /// Key to request or store the source intersection calculator for an edge.
         /// </summary>
-        [Ohps]
+        [NotNull]
         public static readonly phhg<NlHg> PlHo = new phhg<NlHg>(typeof(alH5), "IntersectionCalculatorKeys", "SourceIntersectionCalculatorDpKey");
         /// <summary>
         /// Key to request or store the target intersection calculator for an edge.
         /// </summary>
-        [Ohps]
+        [NotNull]
         public static readonly phhg<NlHg> elHW = new phhg<NlHg>(typeof(alH5), "IntersectionCalculatorKeys", "TargetIntersectionCalculatorDpKey");
     }
 }

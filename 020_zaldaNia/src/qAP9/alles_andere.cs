@@ -5,28 +5,28 @@ namespace qAP9
 
     public interface NqCc : IAMR, FAMG, CAMh
     {
-        void Set([Nhpn] object node, [Nhpn] object value);
-        [Nhpn]
-        object sjEN([Nhpn] object node);
-        void EjEg([Nhpn] object node, bool p1);
-        bool VjEc([Nhpn] object key);
-        void qjEx([Nhpn] object node, double p1);
-        double yjEk([Nhpn] object node);
-        void JjEd([Nhpn] object node, int p1);
-        int FjE7([Nhpn] object node);
+        void Set([CanBeNull] object node, [CanBeNull] object value);
+        [CanBeNull]
+        object sjEN([CanBeNull] object node);
+        void EjEg([CanBeNull] object node, bool p1);
+        bool VjEc([CanBeNull] object key);
+        void qjEx([CanBeNull] object node, double p1);
+        double yjEk([CanBeNull] object node);
+        void JjEd([CanBeNull] object node, int p1);
+        int FjE7([CanBeNull] object node);
     }
 
     public interface XqXT : IAMR, FAMG, CAMh
     {
-        void Set([Nhpn] object edge, [Nhpn] object value);
-        [Nhpn]
-        object sjEN([Nhpn] object edge);
-        void EjEg([Nhpn] object edge, bool p1);
-        bool VjEc([Nhpn] object edge);
-        void qjEx([Nhpn] object edge, double p1);
-        double yjEk([Nhpn] object edge);
-        void JjEd([Nhpn] object edge, int p1);
-        int FjE7([Nhpn] object edge);
+        void Set([CanBeNull] object edge, [CanBeNull] object value);
+        [CanBeNull]
+        object sjEN([CanBeNull] object edge);
+        void EjEg([CanBeNull] object edge, bool p1);
+        bool VjEc([CanBeNull] object edge);
+        void qjEx([CanBeNull] object edge, double p1);
+        double yjEk([CanBeNull] object edge);
+        void JjEd([CanBeNull] object edge, int p1);
+        int FjE7([CanBeNull] object edge);
     }
 
     internal interface LAzs
@@ -56,8 +56,8 @@ namespace qAP9
 
     public interface MlfV
     {
-        void fYm2([Ohps] LqyC graph, [Ohps] pVhg layoutDataProvider, [Ohps] TVhJ layers);
-        void bYmb([Ohps] LqyC graph, [Ohps] pVhg layoutDataProvider, [Ohps] TVhJ layers, [Nhpn] wqHl drawingDistanceCalculator);
+        void fYm2([NotNull] LqyC graph, [NotNull] pVhg layoutDataProvider, [NotNull] TVhJ layers);
+        void bYmb([NotNull] LqyC graph, [NotNull] pVhg layoutDataProvider, [NotNull] TVhJ layers, [CanBeNull] wqHl drawingDistanceCalculator);
     }
 
     internal interface MqA5
@@ -183,7 +183,7 @@ namespace qAP9
 
     public interface UAFS
     {
-        void njip([Ohps] LqyC graph, [Ohps] rAp6 node);
+        void njip([NotNull] LqyC graph, [NotNull] rAp6 node);
     }
 
     public enum UluX : sbyte
@@ -321,11 +321,11 @@ namespace qAP9
 
     public interface cAUo
     {
-        void Mjbf([Ohps] rAp6 localRoot, [Ohps] CAMh connectorMap);
-        [Ohps]
-        IlmA.nlpX njbw([Ohps] IAMR nodeShapeProvider, [Ohps] IAMR subtreeShapeProvider, [Ohps] LqyC graph, [Ohps] rAp6 localRoot, hl3A p4);
-        [Nhpn]
-        SAFK ajbZ([Ohps] IlmA layouter, [Ohps] LqyC graph, [Ohps] rAp6 currentRoot);
+        void Mjbf([NotNull] rAp6 localRoot, [NotNull] CAMh connectorMap);
+        [NotNull]
+        IlmA.nlpX njbw([NotNull] IAMR nodeShapeProvider, [NotNull] IAMR subtreeShapeProvider, [NotNull] LqyC graph, [NotNull] rAp6 localRoot, hl3A p4);
+        [CanBeNull]
+        SAFK ajbZ([NotNull] IlmA layouter, [NotNull] LqyC graph, [NotNull] rAp6 currentRoot);
     }
 
     internal interface cVTp
@@ -342,30 +342,30 @@ namespace qAP9
 
     internal interface cVuL
     {
-        double uj5n([Ohps] kVu8 point);
-        double Tj5s([Ohps] kVu8 point);
-        [Ohps]
-        fhpl Jj5S([Ohps] kVu8 point);
-        [Ohps]
+        double uj5n([NotNull] kVu8 point);
+        double Tj5s([NotNull] kVu8 point);
+        [NotNull]
+        fhpl Jj5S([NotNull] kVu8 point);
+        [NotNull]
         kVu8 nj5I(double p0, double p1);
-        [Ohps]
-        kVu8 fj58([Ohps] fhpl point);
+        [NotNull]
+        kVu8 fj58([NotNull] fhpl point);
         [System.Runtime.CompilerServices.SpecialName]
         System.Collections.Generic.IComparer<object> e3();
         [System.Runtime.CompilerServices.SpecialName]
         System.Collections.Generic.IComparer<object> e4();
         [System.Runtime.CompilerServices.SpecialName]
         System.Collections.Generic.IComparer<object> e5();
-        int gj5a([Ohps] kVu8 first, [Ohps] kVu8 second, [Ohps] kVu8 third);
-        int aj5f([Ohps] mV3u first, [Ohps] kVu8 second);
-        bool vj5w([Ohps] kVu8 first, [Ohps] kVu8 second, [Ohps] kVu8 third);
-        bool nj5Z([Ohps] kVu8 first, [Ohps] kVu8 second, [Ohps] kVu8 third);
-        bool Ej5y([Ohps] kVu8 first, [Ohps] kVu8 second, [Ohps] kVu8 third);
-        [Ohps]
-        mV3u rj5D([Ohps] kVu8 first, [Ohps] kVu8 second);
+        int gj5a([NotNull] kVu8 first, [NotNull] kVu8 second, [NotNull] kVu8 third);
+        int aj5f([NotNull] mV3u first, [NotNull] kVu8 second);
+        bool vj5w([NotNull] kVu8 first, [NotNull] kVu8 second, [NotNull] kVu8 third);
+        bool nj5Z([NotNull] kVu8 first, [NotNull] kVu8 second, [NotNull] kVu8 third);
+        bool Ej5y([NotNull] kVu8 first, [NotNull] kVu8 second, [NotNull] kVu8 third);
+        [NotNull]
+        mV3u rj5D([NotNull] kVu8 first, [NotNull] kVu8 second);
         [System.Runtime.CompilerServices.SpecialName]
         System.Collections.Generic.IComparer<object> e2();
-        bool Ej5L([Ohps] kVu8[] points, [Ohps] kVu8 point);
+        bool Ej5L([NotNull] kVu8[] points, [NotNull] kVu8 point);
     }
 
     internal interface dAtN

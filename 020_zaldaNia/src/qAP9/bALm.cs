@@ -38,16 +38,16 @@ namespace qAP9
     private XqXT selectedEdges;
     private XqXT affectedEdges;
 
-    [Ohps]
+    [NotNull]
     public static readonly phhg<qAKz> pALU = new phhg<qAKz>(typeof (bALm), "EdgeRouter", "EdgeLayoutDescriptorDpKey");
-    [Ohps]
+    [NotNull]
     public static readonly phhg<dleg> OALF = new phhg<dleg>(typeof (bALm), "EdgeRouter", "BusDescriptorDpKey");
-    [Ohps]
+    [NotNull]
     public static readonly dhhX<double> WALT = new dhhX<double>(typeof (bALm), "EdgeRouter", "LabelCrossingPenaltyFactorDpKey");
-    [Ohps]
+    [NotNull]
     internal static readonly OqWP<IList<object>> DALB = new OqWP<IList<object>>(typeof (bALm), "EdgeRouter", "RegisteredEdgeInfoDpKey");
 
-    public bALm([Nhpn] jAYF core = null)
+    public bALm([CanBeNull] jAYF core = null)
       : base(core)
     {
       this.affectedEdgesKey = (object) ElHJ.FlHt;
@@ -69,7 +69,7 @@ namespace qAP9
       this.maximumDuration = value;
     }
 
-    [Ohps]
+    [NotNull]
     public virtual qAKz PjkT
     {
       get
@@ -78,8 +78,8 @@ namespace qAP9
       }
     }
 
-    [Ohps]
-    protected internal virtual qAKz Ljk0([Ohps] Edge edge)
+    [NotNull]
+    protected internal virtual qAKz Ljk0([NotNull] Edge edge)
     {
       if (this.edgeInfos != null)
         return this.edgeInfos.b(edge);
@@ -185,7 +185,7 @@ namespace qAP9
       }
     }
 
-    [Ohps]
+    [NotNull]
     public virtual object ujkW
     {
       get
@@ -200,7 +200,7 @@ namespace qAP9
       }
     }
 
-    [Ohps]
+    [NotNull]
     public virtual object PjkK
     {
       get
@@ -215,7 +215,7 @@ namespace qAP9
       }
     }
 
-    [Nhpn]
+    [CanBeNull]
     public virtual IComparer<object> Tjkt
     {
       get
@@ -228,7 +228,7 @@ namespace qAP9
       }
     }
 
-    protected internal virtual bool Ujks([Ohps] Edge edge, [Ohps] Graph graph)
+    protected internal virtual bool Ujks([NotNull] Edge edge, [NotNull] Graph graph)
     {
       if (this.Qjkg == Scope.RouteAllEdges)
         return true;
@@ -609,7 +609,7 @@ namespace qAP9
       this.thirdOption = value;
     }
 
-    [Nhpn]
+    [CanBeNull]
     public virtual Grid mjkI
     {
       get
@@ -636,13 +636,13 @@ namespace qAP9
       this.minimumNodeToEdgeDistance = value;
     }
 
-    [Ohps]
-    protected internal virtual Plic kjk4([Ohps] Cl2s decomposition)
+    [NotNull]
+    protected internal virtual Plic kjk4([NotNull] Cl2s decomposition)
     {
       return new Plic(decomposition);
     }
 
-    protected virtual void OjkQ([Ohps] Plic partition)
+    protected virtual void OjkQ([NotNull] Plic partition)
     {
       uV1w uV1w = mqf8.c<object>(this.tjcH);
       while (uV1w.fh())
@@ -652,7 +652,7 @@ namespace qAP9
       }
     }
 
-    protected virtual void Ajkz([Ohps] Plic partition)
+    protected virtual void Ajkz([NotNull] Plic partition)
     {
       uV1w uV1w = mqf8.c<object>(this.tjcH);
       while (uV1w.fh())
@@ -663,7 +663,7 @@ namespace qAP9
       }
     }
 
-    [Ohps]
+    [NotNull]
     public virtual IList<object> tjcH
     {
       get
@@ -683,13 +683,13 @@ namespace qAP9
       }
     }
 
-    [Ohps]
+    [NotNull]
     protected virtual vlMK WjcV()
     {
       return new vlMK();
     }
 
-    protected virtual void rjcq([Ohps] vlMK pathSearch)
+    protected virtual void rjcq([NotNull] vlMK pathSearch)
     {
       uV1w uV1w = mqf8.c<object>(this.Fjcl);
       while (uV1w.fh())
@@ -699,7 +699,7 @@ namespace qAP9
       }
     }
 
-    [Ohps]
+    [NotNull]
     public virtual IList<object> Fjcl
     {
       get
@@ -740,26 +740,26 @@ namespace qAP9
       }
     }
 
-    [Ohps]
+    [NotNull]
     protected virtual hl2B qjcR()
     {
       return new hl2B();
     }
 
-    [Ohps]
+    [NotNull]
     protected virtual El27 hjcG()
     {
       return new El27();
     }
 
-    [Ohps]
-    protected virtual DlNB NjcP([Ohps] vlMK pathSearch, [Ohps] QlNU configuration)
+    [NotNull]
+    protected virtual DlNB NjcP([NotNull] vlMK pathSearch, [NotNull] QlNU configuration)
     {
       return new DlNB(pathSearch, configuration);
     }
 
-    [Ohps]
-    protected virtual QlNU ejcj([Ohps] LqyC graph, [Ohps] klQi grouping)
+    [NotNull]
+    protected virtual QlNU ejcj([NotNull] LqyC graph, [NotNull] klQi grouping)
     {
       return new QlNU(graph, grouping, this);
     }
@@ -891,7 +891,7 @@ namespace qAP9
       }
     }
 
-    public override void ApplyLayout([Ohps] LqyC graph)
+    public override void ApplyLayout([NotNull] LqyC graph)
     {
       if (this.fjMc != null)
         this.fjMc.ApplyLayout(graph);
@@ -1436,13 +1436,13 @@ namespace qAP9
       return new fhpl(second.X, first.Y);
     }
 
-    [Ohps]
-    protected virtual IComparer<object> Bjcm([Ohps] LqyC graph, [Ohps] QlNU configuration)
+    [NotNull]
+    protected virtual IComparer<object> Bjcm([NotNull] LqyC graph, [NotNull] QlNU configuration)
     {
       return (IComparer<object>) new tAXX(graph, configuration);
     }
 
-    protected virtual void ijiU([Ohps] LqyC g)
+    protected virtual void ijiU([NotNull] LqyC g)
     {
       VlAI.a(g);
     }
@@ -1809,7 +1809,7 @@ namespace qAP9
       router.oYhC(false);
     }
 
-    [Nhpn]
+    [CanBeNull]
     public virtual Plic ijcp
     {
       get

@@ -58,7 +58,7 @@ namespace qAP9
 			seventhStage = new xlQW(null);
 		}
 
-		public abstract void Yji9([Ohps] LqyC graph);
+		public abstract void Yji9([NotNull] LqyC graph);
 
 		/// <summary>Does a sanity check of the graph.</summary>
 		/// <remarks>
@@ -66,7 +66,7 @@ namespace qAP9
 		/// validate constraints of the input graph.
 		/// </remarks>
 		/// <param name="graph"></param>
-		protected virtual void ijiU([Ohps] LqyC graph)
+		protected virtual void ijiU([NotNull] LqyC graph)
 		{
 			VlAI.a(graph);
 		}
@@ -76,7 +76,7 @@ namespace qAP9
 		/// Stages that are added using this method are invoked before
 		/// sequence stages.
 		/// </remarks>
-		public virtual void wjiF([Ohps] mqZr stage)
+		public virtual void wjiF([NotNull] mqZr stage)
 		{
 			leadingStages.Add(stage);
 		}
@@ -86,13 +86,13 @@ namespace qAP9
 		/// The order in which sequence stages
 		/// are added is also the order in which they are invoked.
 		/// </remarks>
-		public virtual void LjiT([Ohps] mqZr stage)
+		public virtual void LjiT([NotNull] mqZr stage)
 		{
 			sequenceStages.Add(stage);
 		}
 
 		/// <summary>Removes a layout stage.</summary>
-		public virtual void fji0([Ohps] mqZr stage)
+		public virtual void fji0([NotNull] mqZr stage)
 		{
 			int index = leadingStages.IndexOf(stage);
 			if (index >= 0)
@@ -106,7 +106,7 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual mqZr mji6
 		{
 			get
@@ -119,7 +119,7 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual mqZr gjiE
 		{
 			get
@@ -132,7 +132,7 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual mqZr vjib
 		{
 			get
@@ -145,7 +145,7 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual mqZr zjiN
 		{
 			get
@@ -158,7 +158,7 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual mqZr ejic
 		{
 			get
@@ -171,7 +171,7 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual mqZr djig
 		{
 			get
@@ -184,7 +184,7 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual mqZr DjiW
 		{
 			get
@@ -361,7 +361,7 @@ namespace qAP9
 			return layouter;
 		}
 
-		public virtual void ApplyLayout([Ohps] LqyC graph)
+		public virtual void ApplyLayout([NotNull] LqyC graph)
 		{
 			bool keyAdded = false;
 			if (graph.ijb7(NodeSizeCheckedKey) == null)

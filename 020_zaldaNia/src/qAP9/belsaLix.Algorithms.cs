@@ -3,8 +3,8 @@ using zaldaNia.Algorithms;
 
 namespace qAP9 {
     public static class JhYG {
-        public static void Uniform([Ohps] Graph graph, [Ohps] rAp6 s, bool directed, [Ohps] double[] dist,
-                                   [Nhpn] zaldaNia.Algorithms.Edge[] pred = null)
+        public static void Uniform([NotNull] Graph graph, [NotNull] rAp6 s, bool directed, [NotNull] double[] dist,
+                                   [CanBeNull] zaldaNia.Algorithms.Edge[] pred = null)
         {
             if (pred == null) {
                 pred = new zaldaNia.Algorithms.Edge[graph.qAm8()];
@@ -62,8 +62,8 @@ namespace qAP9 {
         }
 
 
-        public static void Uniform([Ohps] Graph graph, [Ohps] rAp6 s, bool directed, [Ohps] NqCc dist,
-                                   [Ohps] NqCc pred)
+        public static void Uniform([NotNull] Graph graph, [NotNull] rAp6 s, bool directed, [NotNull] NqCc dist,
+                                   [NotNull] NqCc pred)
         {
             double[] distTemp = CreateDistArray(graph);
             zaldaNia.Algorithms.Edge[] predTemp = CreatePredArray(graph);
@@ -74,9 +74,9 @@ namespace qAP9 {
 
 
         // single source shortest paths on an acyclic graph, nodes are processed in topological order
-        public static bool FhYP([Ohps] Graph graph, [Ohps] rAp6 s, [Ohps] double[] cost,
-                                [Ohps] double[]                             dist,
-                                [Nhpn] zaldaNia.Algorithms.Edge[]             pred = null)
+        public static bool FhYP([NotNull] Graph graph, [NotNull] rAp6 s, [NotNull] double[] cost,
+                                [NotNull] double[]                             dist,
+                                [CanBeNull] zaldaNia.Algorithms.Edge[]             pred = null)
         {
             if (pred == null) {
                 pred = new zaldaNia.Algorithms.Edge[graph.qAm8()];
@@ -135,9 +135,9 @@ namespace qAP9 {
         }
 
 
-        public static bool EhYj([Ohps] Graph graph, [Ohps] rAp6 s, [Ohps] IAMR cost,
-                                [Ohps] NqCc                                   dist,
-                                [Ohps] NqCc                                   pred)
+        public static bool EhYj([NotNull] Graph graph, [NotNull] rAp6 s, [NotNull] IAMR cost,
+                                [NotNull] NqCc                                   dist,
+                                [NotNull] NqCc                                   pred)
         {
             double[] lengthTemp    = GetEdgeCosts(graph, cost);     // edge order length array
             double[] distTemp      = CreateDistArray(graph);        // node order dist array
@@ -151,10 +151,10 @@ namespace qAP9 {
         }
 
 
-        [Ohps]
-        public static Phhn rhYY([Ohps] Graph graph, [Ohps] rAp6 s, [Nhpn] rAp6 t, bool directed,
-                                [Ohps] double[]                           cost, 
-                                [Nhpn] double[]                           heuristicCost)
+        [NotNull]
+        public static Phhn rhYY([NotNull] Graph graph, [NotNull] rAp6 s, [CanBeNull] rAp6 t, bool directed,
+                                [NotNull] double[]                           cost, 
+                                [CanBeNull] double[]                           heuristicCost)
         {
             zaldaNia.Algorithms.Edge[]
                 predList = new zaldaNia.Algorithms.Edge[graph.yAmf()];  // link list from destination to start
@@ -171,10 +171,10 @@ namespace qAP9 {
         }
 
 
-        [Ohps]
-        public static Phhn IhYu([Ohps] Graph graph, [Ohps] rAp6 s, [Nhpn] rAp6 t, bool directed,
-                                [Ohps] IAMR cost, 
-                                [Ohps] IAMR heuristicCost)
+        [NotNull]
+        public static Phhn IhYu([NotNull] Graph graph, [NotNull] rAp6 s, [CanBeNull] rAp6 t, bool directed,
+                                [NotNull] IAMR cost, 
+                                [NotNull] IAMR heuristicCost)
         {
             var DPLength  = GetEdgeCosts(graph,   cost);  // edge order length array
             var DPHuritic = GetNodeCosts(graph, heuristicCost);  // node order HeuristicCost array
@@ -182,18 +182,18 @@ namespace qAP9 {
         }
 
 
-        public static double RhY3([Ohps] Graph graph, [Ohps] rAp6 s, [Nhpn] rAp6 t, bool directed, [Ohps] double[] cost,
-                                  [Nhpn] double[]                             heuristicCost, 
-                                  [Ohps] zaldaNia.Algorithms.Edge[]             pred)
+        public static double RhY3([NotNull] Graph graph, [NotNull] rAp6 s, [CanBeNull] rAp6 t, bool directed, [NotNull] double[] cost,
+                                  [CanBeNull] double[]                             heuristicCost, 
+                                  [NotNull] zaldaNia.Algorithms.Edge[]             pred)
         {
             var dist = new double[graph.yAmf()];
             return DijkstraCore(graph, s, t, directed, cost, heuristicCost, dist, pred);
         }
 
 
-        public static double mhYO([Ohps] Graph graph, [Ohps] rAp6 s, [Nhpn] rAp6 t, bool directed, [Ohps] IAMR cost,
-                                  [Ohps] IAMR                                        heuristicCost, 
-                                  [Ohps] NqCc                                        pred)
+        public static double mhYO([NotNull] Graph graph, [NotNull] rAp6 s, [CanBeNull] rAp6 t, bool directed, [NotNull] IAMR cost,
+                                  [NotNull] IAMR                                        heuristicCost, 
+                                  [NotNull] NqCc                                        pred)
         {
             double[] lengthTemp    = GetEdgeCosts(graph,   cost);  // edge order length array
             double[] heuriCostTemp = GetNodeCosts(graph, heuristicCost);  // node order HeuristicCost array
@@ -296,9 +296,9 @@ namespace qAP9 {
         }
 
 
-        public static void XhY1([Ohps] Graph graph, [Ohps] rAp6 s, bool directed, [Ohps] double[] cost,
-                                [Ohps] double[]                             dist,
-                                [Nhpn] zaldaNia.Algorithms.Edge[]             pred = null)
+        public static void XhY1([NotNull] Graph graph, [NotNull] rAp6 s, bool directed, [NotNull] double[] cost,
+                                [NotNull] double[]                             dist,
+                                [CanBeNull] zaldaNia.Algorithms.Edge[]             pred = null)
         {
             if (pred == null) {
                 pred = new zaldaNia.Algorithms.Edge[graph.qAm8()];
@@ -308,9 +308,9 @@ namespace qAP9 {
         }
 
 
-        public static void xhYm([Ohps] Graph graph, [Ohps] rAp6 s, bool directed, [Ohps] IAMR cost,
-                                [Ohps] NqCc                                  dist,
-                                [Ohps] NqCc                                  pred)
+        public static void xhYm([NotNull] Graph graph, [NotNull] rAp6 s, bool directed, [NotNull] IAMR cost,
+                                [NotNull] NqCc                                  dist,
+                                [NotNull] NqCc                                  pred)
         {
             var linkLength  = GetEdgeCosts(graph,   cost);  // load cost wrapper into plain array
             var distTemp   = CreateDistArray(graph);
@@ -323,17 +323,17 @@ namespace qAP9 {
         }
 
 
-        public static double ShYp([Ohps] Graph graph, [Ohps] rAp6 s, [Ohps] rAp6 t, bool directed,
-                                  [Ohps] double[]                            cost,
-                                  [Ohps] zaldaNia.Algorithms.Edge[]            pred)
+        public static double ShYp([NotNull] Graph graph, [NotNull] rAp6 s, [NotNull] rAp6 t, bool directed,
+                                  [NotNull] double[]                            cost,
+                                  [NotNull] zaldaNia.Algorithms.Edge[]            pred)
         {
             return BidirectionalDijkstra(graph, s, t, directed, cost, pred);
         }
 
 
-        [Ohps]
-        public static Phhn uhY9([Ohps] Graph graph, [Ohps] rAp6 s, [Ohps] rAp6 t, bool directed,
-                                [Ohps] double[]                           cost)
+        [NotNull]
+        public static Phhn uhY9([NotNull] Graph graph, [NotNull] rAp6 s, [NotNull] rAp6 t, bool directed,
+                                [NotNull] double[]                           cost)
         {
             zaldaNia.Algorithms.Edge[] predLink = new zaldaNia.Algorithms.Edge[graph.qAm8()];
             if (!double.IsPositiveInfinity(ShYp(graph, s, t, directed, cost, predLink))) {
@@ -344,17 +344,17 @@ namespace qAP9 {
         }
 
 
-        [Ohps]
-        public static Phhn FhYU([Ohps] Graph graph, [Ohps] rAp6 s, [Ohps] rAp6 t, bool directed,
-                                [Ohps] IAMR                              cost)
+        [NotNull]
+        public static Phhn FhYU([NotNull] Graph graph, [NotNull] rAp6 s, [NotNull] rAp6 t, bool directed,
+                                [NotNull] IAMR                              cost)
         {
             var lengthTemp = GetEdgeCosts(graph,   cost);
             return uhY9(graph, s, t, directed, lengthTemp);
         }
 
 
-        public static double yhYF([Ohps] Graph graph, [Ohps] rAp6 s, [Ohps] rAp6 t, bool directed, [Ohps] IAMR cost,
-                                  [Ohps] NqCc                                        pred)
+        public static double yhYF([NotNull] Graph graph, [NotNull] rAp6 s, [NotNull] rAp6 t, bool directed, [NotNull] IAMR cost,
+                                  [NotNull] NqCc                                        pred)
         {
             var linkLength = GetEdgeCosts(graph, cost);
             var predTemp  = CreatePredArray(graph);
@@ -487,9 +487,9 @@ namespace qAP9 {
 
 
         // Bellman-Ford in rounds separated by a null marker; negative cycles reachable from s give false
-        public static bool thYT([Ohps] Graph graph, [Ohps] rAp6 s, bool directed, [Ohps] double[] cost,
-                                [Ohps] double[]                             dist,
-                                [Nhpn] zaldaNia.Algorithms.Edge[]             pred = null)
+        public static bool thYT([NotNull] Graph graph, [NotNull] rAp6 s, bool directed, [NotNull] double[] cost,
+                                [NotNull] double[]                             dist,
+                                [CanBeNull] zaldaNia.Algorithms.Edge[]             pred = null)
         {
             if (pred == null) {
                 pred = new zaldaNia.Algorithms.Edge[graph.qAm8()];
@@ -616,9 +616,9 @@ namespace qAP9 {
         }
 
 
-        public static bool IhY0([Ohps] Graph graph, [Ohps] rAp6 s, bool directed, [Ohps] IAMR cost,
-                                [Ohps] NqCc                                  dist,
-                                [Ohps] NqCc                                  pred)
+        public static bool IhY0([NotNull] Graph graph, [NotNull] rAp6 s, bool directed, [NotNull] IAMR cost,
+                                [NotNull] NqCc                                  dist,
+                                [NotNull] NqCc                                  pred)
         {
             double[] lengthTemp    = GetEdgeCosts(graph,   cost);
             var    distTemp      = CreateDistArray(graph);
@@ -679,9 +679,9 @@ namespace qAP9 {
 
 
         // picks the acyclic, the Dijkstra or the Bellman-Ford computation
-        public static bool ShY6([Ohps] Graph graph, [Ohps] rAp6 s, bool directed, [Ohps] double[] cost,
-                                [Ohps] double[]                             dist,
-                                [Nhpn] zaldaNia.Algorithms.Edge[]             pred = null)
+        public static bool ShY6([NotNull] Graph graph, [NotNull] rAp6 s, bool directed, [NotNull] double[] cost,
+                                [NotNull] double[]                             dist,
+                                [CanBeNull] zaldaNia.Algorithms.Edge[]             pred = null)
         {
             if (pred == null) {
                 pred = new zaldaNia.Algorithms.Edge[graph.qAm8()];
@@ -713,9 +713,9 @@ namespace qAP9 {
         }
 
 
-        public static bool FhYv([Ohps] Graph graph, [Ohps] rAp6 s, bool directed, [Ohps] IAMR cost,
-                                [Ohps] NqCc                                  dist,
-                                [Ohps] NqCc                                  pred)
+        public static bool FhYv([NotNull] Graph graph, [NotNull] rAp6 s, bool directed, [NotNull] IAMR cost,
+                                [NotNull] NqCc                                  dist,
+                                [NotNull] NqCc                                  pred)
         {
             var lengthTemp    = GetEdgeCosts(graph,   cost);
             var distTemp      = CreateDistArray(graph);
@@ -730,7 +730,7 @@ namespace qAP9 {
 
 
         // all pairs shortest paths: potentials from an extra node, then reweighted Dijkstra per node
-        public static bool shYB([Ohps] Graph graph, bool directed, [Ohps] double[] cost, [Ohps] double[][] dist)
+        public static bool shYB([NotNull] Graph graph, bool directed, [NotNull] double[] cost, [NotNull] double[][] dist)
         {
             var edgeCount   = graph.E;
             var helperNode  = graph.tjbA();
@@ -795,10 +795,10 @@ namespace qAP9 {
 
 
         // marks all edges lying on shortest (unweighted) paths from start to end
-        public static void GhYE([Ohps] Graph graph, [Ohps] rAp6 start,
-                                [Ohps] rAp6 end,
+        public static void GhYE([NotNull] Graph graph, [NotNull] rAp6 start,
+                                [NotNull] rAp6 end,
                                 bool                              directed,
-                                [Ohps] XqXT                              pathMap)
+                                [NotNull] XqXT                              pathMap)
         {
             if (graph.fAm4()) {
                 return;
@@ -887,22 +887,22 @@ namespace qAP9 {
         }
 
 
-        [Ohps]
-        public static qqOh HhYe([Ohps] Graph graph, [Ohps] IAMR costDP, [Ohps] rAp6 start, [Ohps] rAp6 end, int count)
+        [NotNull]
+        public static qqOh HhYe([NotNull] Graph graph, [NotNull] IAMR costDP, [NotNull] rAp6 start, [NotNull] rAp6 end, int count)
         {
             return new oqJp().a(graph, costDP, start, end, count);
         }
 
 
-        [Ohps]
-        public static WVYw ahY2([Ohps] Graph graph, [Ohps] IAMR costDP, [Ohps] rAp6 start, [Ohps] rAp6 end, int count)
+        [NotNull]
+        public static WVYw ahY2([NotNull] Graph graph, [NotNull] IAMR costDP, [NotNull] rAp6 start, [NotNull] rAp6 end, int count)
         {
             return new oqJp().b(graph, costDP, start, end, count);
         }
 
 
-        [Ohps]
-        public static double[] JhYb([Ohps] Graph graph)
+        [NotNull]
+        public static double[] JhYb([NotNull] Graph graph)
         {  // for unweighted
             var cost = new double[graph.E];
             for (var i = 0; i < graph.E; i++)
@@ -914,17 +914,17 @@ namespace qAP9 {
         }
 
 
-        [Ohps]
-        public static Cqsf ThYi([Ohps] rAp6       s, [Ohps] rAp6                    t, 
-                                [Ohps] zaldaNia.Algorithms.Edge[] pred)
+        [NotNull]
+        public static Cqsf ThYi([NotNull] rAp6       s, [NotNull] rAp6                    t, 
+                                [NotNull] zaldaNia.Algorithms.Edge[] pred)
         {
             return jhYM(s, t, Jh3E.Th3c(pred));
         }
 
 
-        [Ohps]
-        public static Cqsf jhYM([Ohps] rAp6    s, [Ohps] rAp6                 t, 
-                                [Ohps] IAMR pred)
+        [NotNull]
+        public static Cqsf jhYM([NotNull] rAp6    s, [NotNull] rAp6                 t, 
+                                [NotNull] IAMR pred)
         {
             var path = new Cqsf();
             var link = (zaldaNia.Algorithms.Edge) pred.sjEN(t);
@@ -946,17 +946,17 @@ namespace qAP9 {
         }
 
 
-        [Ohps]
-        public static Phhn MhYN([Ohps] rAp6       s, [Ohps] rAp6                    t, 
-                                [Ohps] zaldaNia.Algorithms.Edge[] pred)
+        [NotNull]
+        public static Phhn MhYN([NotNull] rAp6       s, [NotNull] rAp6                    t, 
+                                [NotNull] zaldaNia.Algorithms.Edge[] pred)
         {
             return FhY7(s, t, Jh3E.Th3c(pred));
         }
 
 
-        [Ohps]
-        public static Phhn FhY7([Ohps] rAp6    s, [Ohps] rAp6                 t, 
-                                [Ohps] IAMR pred)
+        [NotNull]
+        public static Phhn FhY7([NotNull] rAp6    s, [NotNull] rAp6                 t, 
+                                [NotNull] IAMR pred)
         {
             var path = new Phhn();
             var link = (zaldaNia.Algorithms.Edge) pred.sjEN(t);
@@ -1043,9 +1043,9 @@ namespace qAP9 {
 
         // collects nodes and edges of all shortest (unweighted) paths from start up to the given length;
         // with a target map only the paths that end in target nodes are kept
-        public static void xhYk([Ohps] Graph graph, [Ohps] rAp6 start,
-                                [Ohps] IAMR targetMap, bool directed, int length,
-                                [Nhpn] Phhn pathEdges, [Nhpn] Cqsf pathNodes)
+        public static void xhYk([NotNull] Graph graph, [NotNull] rAp6 start,
+                                [NotNull] IAMR targetMap, bool directed, int length,
+                                [CanBeNull] Phhn pathEdges, [CanBeNull] Cqsf pathNodes)
         {
             if (start == null) {
                 return;
@@ -1245,12 +1245,12 @@ namespace qAP9 {
 
 
         // two disjoint paths between source and target, computed on a copy of the graph
-        [Nhpn]
-        public static Phhn[] rhYc([Ohps] Graph graph,
-                                  [Ohps] rAp6 source,
-                                  [Ohps] rAp6 target,
+        [CanBeNull]
+        public static Phhn[] rhYc([NotNull] Graph graph,
+                                  [NotNull] rAp6 source,
+                                  [NotNull] rAp6 target,
                                   bool                                directed,
-                                  [Ohps] IAMR                                costDP)
+                                  [NotNull] IAMR                                costDP)
         {
             var gph = new pqWq(graph);
             var costMap = uhOT.ahOd();

@@ -11,8 +11,8 @@ namespace qAP9 {
     ///<exclude/>
     public static class blAV {
 
-        [Ohps]
-        public static IList<AlHn> ulAq([Ohps] LqyC graph, uqQK c, [Nhpn] IEnumerable<object> affectedItems) {
+        [NotNull]
+        public static IList<AlHn> ulAq([NotNull] LqyC graph, uqQK c, [CanBeNull] IEnumerable<object> affectedItems) {
             qqOh affected = new qqOh();
             qqOh all = CollectPlaneObjects(graph, (sbyte)c, affected, affectedItems);
             if (affected.Count == 0) {

@@ -61,7 +61,7 @@ public class bqzS : nAvr
 
   public virtual void Jj8u(double d) => this.preferredWidth = d;
 
-  public override void ApplyLayout([Ohps] LqyC graph)
+  public override void ApplyLayout([NotNull] LqyC graph)
   {
     if (this.fjMc != null)
       this.fjMc.ApplyLayout(graph);

@@ -149,7 +149,7 @@ namespace qAP9
             autoRadius = enabled;
         }
 
-        [Nhpn]
+        [CanBeNull]
         public virtual OVrF zjKy
         {
             get
@@ -203,7 +203,7 @@ namespace qAP9
             base.QjiD(enabled);
         }
 
-        public override void Yji9([Ohps] LqyC graph)
+        public override void Yji9([NotNull] LqyC graph)
         {
             if (layoutGraph != graph)
             {

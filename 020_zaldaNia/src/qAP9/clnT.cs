@@ -190,11 +190,11 @@ namespace qAP9
             return (provider == null) ? ((double)0) : provider.a(graph, layoutData, left, right);
         }
         public virtual double QjrG(
-            [Ohps]LqyC graph,
-            [Ohps]UVhs layer,
-            [Ohps]pVhg ldp,
-            [Nhpn]rAp6 left,
-            [Nhpn]rAp6 right
+            [NotNull]LqyC graph,
+            [NotNull]UVhs layer,
+            [NotNull]pVhg ldp,
+            [CanBeNull]rAp6 left,
+            [CanBeNull]rAp6 right
             )
         {
             oVhv leftData = (left == null) ? null : ldp.rjgw(left);

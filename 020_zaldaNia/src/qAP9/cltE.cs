@@ -31,7 +31,7 @@ namespace qAP9
         {
         }
 
-        public virtual void bjxW([Ohps] LqyC graph, [Ohps] TVhJ layers, [Ohps] pVhg ldp, [Ohps] Iqqv itemFactory)
+        public virtual void bjxW([NotNull] LqyC graph, [NotNull] TVhJ layers, [NotNull] pVhg ldp, [NotNull] Iqqv itemFactory)
         {
             groupingSupport = (wqYi)graph.ijb7(Rl8D.IlIj).sjEN(graph);
             routingSupport = lqT7.a((zaldaNia.Algorithms.Graph)graph);

@@ -13,13 +13,13 @@ namespace qAP9
 
     private string name;
 
-    public cqWj([Nhpn] Type declaringType, [Nhpn] String name)
+    public cqWj([CanBeNull] Type declaringType, [CanBeNull] String name)
       :
                       this(declaringType, null, name)
     {
     }
 
-    internal cqWj([Nhpn] Type declaringType, String qualifier, [Nhpn] String name)
+    internal cqWj([CanBeNull] Type declaringType, String qualifier, [CanBeNull] String name)
     {
       this.qualifier = qualifier;
       this.mqWO = declaringType;
@@ -27,26 +27,26 @@ namespace qAP9
       hashCode = (mqWO != null ? mqWO.GetHashCode() : 0)*397 ^ (Name != null ? Name.GetHashCode() : 0);
     }
 
-    [Nhpn]
+    [CanBeNull]
     public Type mqWO
     {
       get { return declaringType; }
       private set { declaringType = value; }
     }
 
-    [Nhpn]
+    [CanBeNull]
     public String Name
     {
       get { return name; }
       private set { name = value; }
     }
 
-    protected bool DqWY([Ohps] cqWj<T> other)
+    protected bool DqWY([NotNull] cqWj<T> other)
     {
       return mqWO == other.mqWO && string.Equals(Name, other.Name);
     }
 
-    public override bool Equals([Nhpn] object obj)
+    public override bool Equals([CanBeNull] object obj)
     {
       if (ReferenceEquals(null, obj)) return false;
       if (ReferenceEquals(this, obj)) return true;

@@ -12,13 +12,13 @@ namespace qAP9
 		}
 		private double xAlignment = 0.5;
 		private double yAlignment = 0.5;
-		public dVl0([Nhpn] object minSizeDataProviderKey) : base(null, null)
+		public dVl0([CanBeNull] object minSizeDataProviderKey) : base(null, null)
 		{
 			minSizeKey = minSizeDataProviderKey;
 		}
 
-		[Ohps]
-		public override DqDb mjMG([Ohps] LqyC graph, [Ohps] rAp6 groupNode, [Ohps] Cqsf children)
+		[NotNull]
+		public override DqDb mjMG([NotNull] LqyC graph, [NotNull] rAp6 groupNode, [NotNull] Cqsf children)
 		{
 			double minWidth = minimumWidth;
 			double minHeight = minimumHeight;
@@ -118,7 +118,7 @@ namespace qAP9
 			yAlignment = alignment;
 		}
 
-		[Nhpn]
+		[CanBeNull]
 		public virtual object Wjxf
 		{
 			get
@@ -131,7 +131,7 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual Bhm5 fjxy
 		{
 			get

@@ -8,43 +8,43 @@ namespace qAP9
 		/// <summary>
 		/// Datamap key used to specify explicitly which node is the expanded node.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<bool> Ql7w = new ThhK<bool>(typeof(dl7s), "ClearAreaLayout", "ExpandedNodeDpKey");
 
 		/// <summary>
 		/// Datamap key providing the original bounds of the expanded node.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly mhh5<vAxE> ll7Z = new mhh5<vAxE>(typeof(dl7s), "ClearAreaLayout", "ExpandedNodeOriginalBoundsDpKey");
 
 		/// <summary>
 		/// Datamap key associating an edge with its original edge path.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly phhg<mhpm> Tl7y = new phhg<mhpm>(typeof(dl7s), "ClearAreaLayout", "ExpandedNodeOriginalEdgePathDpKey");
 
 		/// <summary>
 		/// Datamap key object used to denote which component a node belongs to.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<object> nl7S = new ThhK<object>(typeof(dl7s), "ClearAreaLayout", "ComponentIdDpKey");
 
 		/// <summary>
 		/// <seealso cref="T:bool" />-valued datamap key marking each node that is part of the area to clear.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<bool> ul74 = new ThhK<bool>(typeof(dl7s), "ClearAreaLayout", "AreaNodesDpKey");
 
 		/// <summary>
 		/// <seealso cref="T:bool" />-valued map key marking the group node that holds the area to clear.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<bool> ul7Q = new ThhK<bool>(typeof(dl7s), "ClearAreaLayout", "AreaGroupNodeDpKey");
 
 		/// <summary>
 		/// Datamap key marking the edges that should be routed.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly phhg<bool> vl7z = new phhg<bool>(typeof(dl7s), "ClearAreaLayout", "RouteEdgeDpKey");
 
 		/// <summary>
@@ -181,7 +181,7 @@ namespace qAP9
 		/// Gets or sets the edge router used in the layout.
 		/// </summary>
 		/// <seealso cref="fjcS" />
-		[Nhpn]
+		[CanBeNull]
 		public virtual jAYF AjcI
 		{
 			get
@@ -239,7 +239,7 @@ namespace qAP9
 			}
 		}
 
-		protected internal virtual void gjdh([Nhpn] jAYF edgeRouter)
+		protected internal virtual void gjdh([CanBeNull] jAYF edgeRouter)
 		{
 		}
 
@@ -342,7 +342,7 @@ namespace qAP9
 		/// Gets or sets the area that should be made accessible.
 		/// </summary>
 		/// <seealso cref="bYRi" />
-		[Nhpn]
+		[CanBeNull]
 		public virtual vAxE FYRe
 		{
 			get
@@ -380,7 +380,7 @@ namespace qAP9
 		/// Gets or sets the four border lines describing the area that should be made accessible.
 		/// </summary>
 		/// <seealso cref="FYRe" />
-		[Nhpn]
+		[CanBeNull]
 		public virtual zh1E[] bYRi
 		{
 			get
@@ -423,8 +423,8 @@ namespace qAP9
 		/// <summary>
 		/// Computes the border lines given the specified area nodes and area edges.
 		/// </summary>
-		[Ohps]
-		protected virtual zh1E[] sYR7([Ohps] LqyC graph, [Ohps] Cqsf areaNodes, [Ohps] Phhn areaEdges)
+		[NotNull]
+		protected virtual zh1E[] sYR7([NotNull] LqyC graph, [NotNull] Cqsf areaNodes, [NotNull] Phhn areaEdges)
 		{
 			Lqf3 points = new Lqf3(areaNodes.Count + areaEdges.Count);
 			fqJR edges = areaEdges.thhs();
@@ -585,7 +585,7 @@ namespace qAP9
 		/// <summary>
 		/// Prepares the graph to provide space for the expanded node.
 		/// </summary>
-		public virtual void ApplyLayout([Ohps] LqyC graph)
+		public virtual void ApplyLayout([NotNull] LqyC graph)
 		{
 			dl7s.CoreLayoutStage coreStage = new dl7s.CoreLayoutStage(this);
 			expandedNode = FindExpandedNode(graph);

@@ -18,7 +18,7 @@ namespace qAP9 {
 		/// <param name="size">Determines the size of the label.</param>
 		/// <param name="param">The user data object that is encapsulated in the shared label.</param>
 		/// <param name="owner">The owner node of this shared label instance.</param>
-		public dq4m([Ohps] fhpl pos, [Ohps] Bhm5 size, [Ohps] object param, [Ohps] CAY2 owner, bool flag = false) {
+		public dq4m([NotNull] fhpl pos, [NotNull] Bhm5 size, [NotNull] object param, [NotNull] CAY2 owner, bool flag = false) {
 			bounds = new nhmK(pos.rhp3, pos.LhpO + size.rhmJ, size.EhmX, size.rhmJ);
 			userData = param;
 			ownerNode = owner;
@@ -31,7 +31,7 @@ namespace qAP9 {
 		/// <param name="labelBox">A rectangle that contains the location and size of the label box.</param>
 		/// <param name="param">user data object the label is to encapsulate.</param>
 		/// <param name="owner">The owner node of this shared label instance.</param>
-		public dq4m([Ohps] nhmK labelBox, [Ohps] object param, [Ohps] CAY2 owner, bool flag = false) {
+		public dq4m([NotNull] nhmK labelBox, [NotNull] object param, [NotNull] CAY2 owner, bool flag = false) {
 			bounds = labelBox;
 			userData = param;
 			ownerNode = owner;
@@ -49,7 +49,7 @@ namespace qAP9 {
 		/// <summary>
 		/// Returns the user data object that is encapsulated in the shared label.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public virtual object djeQ {
 			get {
 				return userData;
@@ -58,7 +58,7 @@ namespace qAP9 {
 		/// <summary>
 		/// Returns the location of the shared label.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public virtual fhpl NjDB {
 			get {
 				vAxE orientedBox = GetOrientedBox(bounds);
@@ -68,7 +68,7 @@ namespace qAP9 {
 				return bounds.Oje4.Location;
 			}
 		}
-		[Ohps]
+		[NotNull]
 		public virtual Bhm5 lj5o {
 			get {
 				return Oje4;
@@ -109,7 +109,7 @@ namespace qAP9 {
 		/// <summary>
 		/// Returns the box of this shared label.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public virtual vAxE Oje4 {
 			get {
 				if (box == null) {
@@ -127,7 +127,7 @@ namespace qAP9 {
 		/// <summary>
 		/// Returns the bounds of this shared label instance.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public virtual nhmK FjDe {
 			get {
 				return bounds;
@@ -166,7 +166,7 @@ namespace qAP9 {
 		/// <summary>
 		/// Returns the shared label owner node.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public virtual CAY2 Owner {
 			get {
 				return ownerNode;

@@ -23,7 +23,7 @@ namespace qAP9
 			defaultLastSegmentLength = defaultFirstSegmentLength = minimumSegmentLength;
 		}
 
-		public virtual void VYp5([Ohps] LqyC graph, [Ohps] rAp6 node, [Ohps] IAMR spc, [Ohps] IAMR tpc)
+		public virtual void VYp5([NotNull] LqyC graph, [NotNull] rAp6 node, [NotNull] IAMR spc, [NotNull] IAMR tpc)
 		{
 			int count = 0;
 
@@ -59,7 +59,7 @@ namespace qAP9
 			CalculateLoops(graph, node, count, null, KqGK.a((zaldaNia.Algorithms.Graph) graph), Hqjg.a(graph), long.MaxValue);
 		}
 
-		public virtual void VYp5([Ohps] LqyC graph, [Ohps] rAp6 node, [Ohps] qqOh selfLoops, [Ohps] IAMR spc, [Ohps] IAMR tpc)
+		public virtual void VYp5([NotNull] LqyC graph, [NotNull] rAp6 node, [NotNull] qqOh selfLoops, [NotNull] IAMR spc, [NotNull] IAMR tpc)
 		{
 			VYp5(graph, node, selfLoops.kqOD, spc, tpc, null, KqGK.a((zaldaNia.Algorithms.Graph) graph), Hqjg.a(graph), graph.ijb7(rlDQ.ol8R), null, long.MaxValue);
 		}
@@ -1149,7 +1149,7 @@ namespace qAP9
 			return path;
 		}
 
-		protected virtual double ojyW([Ohps] LqyC graph, [Ohps] zaldaNia.Algorithms.Edge edge)
+		protected virtual double ojyW([NotNull] LqyC graph, [NotNull] zaldaNia.Algorithms.Edge edge)
 		{
 			IAMR idataMap = graph.ijb7(clwL);
 			if (idataMap != null)
@@ -1159,13 +1159,13 @@ namespace qAP9
 			return defaultFirstSegmentLength;
 		}
 
-		protected virtual bool vYpo([Ohps] LqyC graph, [Ohps] zaldaNia.Algorithms.Edge edge)
+		protected virtual bool vYpo([NotNull] LqyC graph, [NotNull] zaldaNia.Algorithms.Edge edge)
 		{
 			IAMR idataMap = graph.ijb7(slwr);
 			return idataMap != null && idataMap.VjEc(edge);
 		}
 
-		protected virtual double gYpW([Ohps] LqyC graph, [Ohps] zaldaNia.Algorithms.Edge edge)
+		protected virtual double gYpW([NotNull] LqyC graph, [NotNull] zaldaNia.Algorithms.Edge edge)
 		{
 			IAMR idataMap = graph.ijb7(Plwt);
 			if (idataMap != null)
@@ -1175,7 +1175,7 @@ namespace qAP9
 			return 0d;
 		}
 
-		protected virtual double BjyJ([Ohps] LqyC graph, [Ohps] zaldaNia.Algorithms.Edge edge)
+		protected virtual double BjyJ([NotNull] LqyC graph, [NotNull] zaldaNia.Algorithms.Edge edge)
 		{
 			IAMR idataMap = graph.ijb7(llwn);
 			if (idataMap != null)
@@ -1185,7 +1185,7 @@ namespace qAP9
 			return defaultLastSegmentLength;
 		}
 
-		protected virtual double RYpX([Ohps] LqyC graph, [Ohps] zaldaNia.Algorithms.Edge edge)
+		protected virtual double RYpX([NotNull] LqyC graph, [NotNull] zaldaNia.Algorithms.Edge edge)
 		{
 			IAMR idataMap = graph.ijb7(Hlws);
 			if (idataMap != null)
@@ -1195,7 +1195,7 @@ namespace qAP9
 			return defaultEdgeDistance;
 		}
 
-		protected virtual double EYpJ([Ohps] LqyC graph, [Ohps] rAp6 node)
+		protected virtual double EYpJ([NotNull] LqyC graph, [NotNull] rAp6 node)
 		{
 			IAMR idataMap = graph.ijb7(UlwC);
 			if (idataMap != null)
@@ -2119,19 +2119,19 @@ namespace qAP9
 		}
 
 		private static readonly double Sqrt2 = Math.Sqrt(2d);
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<double> UlwC = new ThhK<double>(typeof(elwx), "SelfLoopCalculator", "MinimumNodeDistanceDpKey");
-		[Ohps]
+		[NotNull]
 		public static readonly phhg<bool> slwr = new phhg<bool>(typeof(elwx), "SelfLoopCalculator", "OctilinearEdgesDpKey");
-		[Ohps]
+		[NotNull]
 		public static readonly phhg<double> Plwt = new phhg<double>(typeof(elwx), "SelfLoopCalculator", "MinimumOctilinearSegmentLengthDpKey");
-		[Ohps]
+		[NotNull]
 		public static readonly phhg<double> clwL = new phhg<double>(typeof(elwx), "SelfLoopCalculator", "MinimumFirstSegmentLengthDpKey");
-		[Ohps]
+		[NotNull]
 		public static readonly phhg<double> llwn = new phhg<double>(typeof(elwx), "SelfLoopCalculator", "MinimumLastSegmentLengthDpKey");
-		[Ohps]
+		[NotNull]
 		public static readonly phhg<double> Hlws = new phhg<double>(typeof(elwx), "SelfLoopCalculator", "MinimumEdgeDistanceDpKey");
-		[Ohps]
+		[NotNull]
 		internal static readonly phhg<double> clwa = new phhg<double>(typeof(elwx), "SelfLoopCalculator", "ThicknessDpKey");
 
 		internal sealed class klwS

@@ -108,7 +108,7 @@ namespace qAP9
         /// <summary>
         /// Initializes a new algorithm instance.
         /// </summary>
-        public eqZ6([Nhpn] jAYF coreLayout = null) : base(coreLayout)
+        public eqZ6([CanBeNull] jAYF coreLayout = null) : base(coreLayout)
         {
             alignment = new OA3L();
         }
@@ -117,7 +117,7 @@ namespace qAP9
         /// Calls the proper alignment routine
         /// </summary>
         /// <param name="graph">the layout to apply</param>
-        public override void ApplyLayout([Ohps] LqyC graph)
+        public override void ApplyLayout([NotNull] LqyC graph)
         {
             if (graph.fAm4())
             {
@@ -263,16 +263,16 @@ namespace qAP9
             }
         }
 
-        [Ohps]
+        [NotNull]
         internal static readonly ThhK<int> kqZv = new ThhK<int>(typeof(eqZ6), "AlignmentStage", "HorizontalAssignmentIndexDpKey");
 
-        [Ohps]
+        [NotNull]
         internal static readonly ThhK<int> hqZB = new ThhK<int>(typeof(eqZ6), "AlignmentStage", "VerticalAssignmentIndexDpKey");
 
         /// <summary>
         /// Key used to access the snap offsets.
         /// </summary>
-        [Ohps]
+        [NotNull]
         public static readonly ThhK<fhpl> nqZE = new ThhK<fhpl>(typeof(eqZ6), "AlignmentStage", "SnapOffsetDpKey");
     }
 }

@@ -19,7 +19,7 @@ namespace qAP9
             jl0o = b;
             tl0W = c;
         }
-        [Ohps]
+        [NotNull]
         public virtual fl0g NjDB
         {
             set
@@ -27,7 +27,7 @@ namespace qAP9
                 Hje1(value.X, value.Y);
             }
         }
-        [Ohps]
+        [NotNull]
         public override string ToString()
         {
             return GetType().FullName + "[x=" + X + ",y=" + Y + "]";
@@ -48,7 +48,7 @@ namespace qAP9
         {
             return Rl05(X, Y, b, c);
         }
-        public virtual double uYHo([Ohps] fl0g p)
+        public virtual double uYHo([NotNull] fl0g p)
         {
             return uYHo(p.X, p.Y);
         }
@@ -56,7 +56,7 @@ namespace qAP9
         {
             return Distance(X, Y, px, py);
         }
-        public virtual double Distance([Ohps] fl0g p)
+        public virtual double Distance([NotNull] fl0g p)
         {
             return this.Distance(p.X, p.Y);
         }
@@ -64,7 +64,7 @@ namespace qAP9
         {
             return 37 * a(X) + a(Y);
         }
-        public override bool Equals([Nhpn] object obj)
+        public override bool Equals([CanBeNull] object obj)
         {
             if (obj == (object)this) {
                 return true;
@@ -92,7 +92,7 @@ namespace qAP9
                 return tl0W;
             }
         }
-        [Ohps]
+        [NotNull]
         public virtual object Clone()
         {
             return new fl0g(X, Y);

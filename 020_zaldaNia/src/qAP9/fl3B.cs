@@ -32,14 +32,14 @@ namespace qAP9
         {
         }
 
-        public fl3B([Ohps] KAFY.Ql1F modificationMatrix) : this(modificationMatrix, il3g)
+        public fl3B([NotNull] KAFY.Ql1F modificationMatrix) : this(modificationMatrix, il3g)
         {
         }
 
 
         ///<param name="modificationMatrix"> 定义布局后处理的修改情况 </param>
         ///<param name="rootAlignment"> 定义根节点相对强制分支的位置 </param>
-        public fl3B([Ohps] KAFY.Ql1F modificationMatrix, [Ohps] KAFY.kl3C rootAlignment) : base(modificationMatrix)
+        public fl3B([NotNull] KAFY.Ql1F modificationMatrix, [NotNull] KAFY.kl3C rootAlignment) : base(modificationMatrix)
         {
             cjZz = rootAlignment;
         }
@@ -121,7 +121,7 @@ namespace qAP9
 
         #region 代码实现
 
-        [Ohps]
+        [NotNull]
         public static readonly ThhK<int> Al3E = new ThhK<int>(typeof(fl3B), "GridNodePlacer", "RowIndexDpKey");
 
         [System.Runtime.CompilerServices.SpecialName]
@@ -159,13 +159,13 @@ namespace qAP9
             computeGridRows = b;
         }
 
-        protected override hl3A bjby([Ohps] rAp6 child)
+        protected override hl3A bjby([NotNull] rAp6 child)
         {
             return (hl3A)0;
         }
 
-        [Ohps]
-        protected override jl1W njbw([Ohps] rAp6 localRoot, hl3A b)
+        [NotNull]
+        protected override jl1W njbw([NotNull] rAp6 localRoot, hl3A b)
         {
             jl1W returnValue = Tjbz(localRoot);
             if (localRoot.XApW() == 0)
@@ -412,7 +412,7 @@ namespace qAP9
             return new zh1E(double.MinValue, double.MaxValue, position);
         }
 
-        [Ohps]
+        [NotNull]
         public override System.Collections.Generic.IComparer<object> ijiO()
         {
             return new fl3B.ChildComparer(this);
@@ -509,7 +509,7 @@ namespace qAP9
             bounds.ljSd();
         }
 
-        [Ohps]
+        [NotNull]
         public virtual KAFY.kl3C cjZz
         {
             get { return alignment; }
@@ -534,7 +534,7 @@ namespace qAP9
             useInsetAlignment = b;
         }
         
-        [Ohps]
+        [NotNull]
         public static readonly KAFY.kl3C il3g = new fl3B.InsetRootAlignment();
 
         #endregion

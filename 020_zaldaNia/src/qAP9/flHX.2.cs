@@ -4,17 +4,17 @@ namespace qAP9
 
     public interface flHX
     {
-        void wjag([Ohps] rAp6 node, [Ohps] gAYd labelLayout);
-        void Cja5([Ohps] rAp6 node, [Ohps] gAYd labelLayout);
-        [Ohps]
-        gAYd Cjao([Ohps] rAp6 node, [Ohps] nhmK orientedBox);
-        [Ohps]
-        gAYd Cjao([Ohps] rAp6 node, [Ohps] nhmK orientedBox, [Ohps] uq4l model);
-        void wjag([Ohps] zaldaNia.Algorithms.Edge edge, [Ohps] PAYe labelLayout);
-        void Cja5([Ohps] zaldaNia.Algorithms.Edge edge, [Ohps] PAYe labelLayout);
-        [Ohps]
-        PAYe Cjao([Ohps] zaldaNia.Algorithms.Edge edge, [Ohps] nhmK orientedBox);
-        [Ohps]
-        PAYe Cjao([Ohps] zaldaNia.Algorithms.Edge edge, [Ohps] nhmK orientedBox, [Ohps] DqSw model, [Nhpn] YlRY descriptor);
+        void wjag([NotNull] rAp6 node, [NotNull] gAYd labelLayout);
+        void Cja5([NotNull] rAp6 node, [NotNull] gAYd labelLayout);
+        [NotNull]
+        gAYd Cjao([NotNull] rAp6 node, [NotNull] nhmK orientedBox);
+        [NotNull]
+        gAYd Cjao([NotNull] rAp6 node, [NotNull] nhmK orientedBox, [NotNull] uq4l model);
+        void wjag([NotNull] zaldaNia.Algorithms.Edge edge, [NotNull] PAYe labelLayout);
+        void Cja5([NotNull] zaldaNia.Algorithms.Edge edge, [NotNull] PAYe labelLayout);
+        [NotNull]
+        PAYe Cjao([NotNull] zaldaNia.Algorithms.Edge edge, [NotNull] nhmK orientedBox);
+        [NotNull]
+        PAYe Cjao([NotNull] zaldaNia.Algorithms.Edge edge, [NotNull] nhmK orientedBox, [NotNull] DqSw model, [CanBeNull] YlRY descriptor);
     }
 }

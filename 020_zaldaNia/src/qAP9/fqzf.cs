@@ -6,14 +6,14 @@ namespace qAP9
 		/// Creates a new instance with the given core layout algorithm.
 		/// </summary>
 		/// <param name="coreLayouter"> The core layout algorithm. </param>
-		public fqzf([Nhpn] jAYF coreLayouter = null) : base(coreLayouter)
+		public fqzf([CanBeNull] jAYF coreLayouter = null) : base(coreLayouter)
 		{
 		}
 
 		/// <summary>
 		/// Applies this layout algorithm to the given graph.
 		/// </summary>
-		public override void ApplyLayout([Ohps] LqyC graph)
+		public override void ApplyLayout([NotNull] LqyC graph)
 		{
 			IAMR locationDps = graph.ijb7(eqzw);
 			IAMR sizeDps = graph.ijb7(KqzZ);
@@ -80,17 +80,17 @@ namespace qAP9
 		/// <summary>
 		/// Data provider key required for the node position
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<fhpl> eqzw = new ThhK<fhpl>(typeof(fqzf), "GivenCoordinatesStage", "NodeLocationDpKey");
 		/// <summary>
 		/// Data provider key required for the node size
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<Bhm5> KqzZ = new ThhK<Bhm5>(typeof(fqzf), "GivenCoordinatesStage", "NodeSizeDpKey");
 		/// <summary>
 		/// Data provider key required for the edge path
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly phhg<mhpm> Gqzy = new phhg<mhpm>(typeof(fqzf), "GivenCoordinatesStage", "EdgePathDpKey");
 	}
 }

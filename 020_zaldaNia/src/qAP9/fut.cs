@@ -12,7 +12,7 @@ namespace qAP9
 
 		private readonly cAUo childPlacer;
 
-		public Wl3D([Ohps] cAUo groupPlacer, [Nhpn] cAUo childPlacer)
+		public Wl3D([NotNull] cAUo groupPlacer, [CanBeNull] cAUo childPlacer)
 		{
 			if (groupPlacer == null)
 			{
@@ -22,19 +22,19 @@ namespace qAP9
 			this.childPlacer = childPlacer;
 		}
 
-		public virtual void Mjbf([Ohps] rAp6 localRoot, [Ohps] CAMh connectorMap)
+		public virtual void Mjbf([NotNull] rAp6 localRoot, [NotNull] CAMh connectorMap)
 		{
 			this.groupPlacer.Mjbf(localRoot, connectorMap);
 		}
 
-		[Ohps]
-		public virtual IlmA.nlpX njbw([Ohps] IAMR nodeShapeProvider, [Ohps] IAMR subtreeShapeProvider, [Ohps] LqyC graph, [Ohps] rAp6 localRoot, hl3A b)
+		[NotNull]
+		public virtual IlmA.nlpX njbw([NotNull] IAMR nodeShapeProvider, [NotNull] IAMR subtreeShapeProvider, [NotNull] LqyC graph, [NotNull] rAp6 localRoot, hl3A b)
 		{
 			return this.groupPlacer.njbw(nodeShapeProvider, subtreeShapeProvider, graph, localRoot, b);
 		}
 
-		[Nhpn]
-		public virtual SAFK ajbZ([Ohps] IlmA layouter, [Ohps] LqyC graph, [Ohps] rAp6 currentRoot)
+		[CanBeNull]
+		public virtual SAFK ajbZ([NotNull] IlmA layouter, [NotNull] LqyC graph, [NotNull] rAp6 currentRoot)
 		{
 			return new Wl3D.GroupingStage(this, layouter, graph, currentRoot);
 		}
@@ -131,10 +131,10 @@ namespace qAP9
 		private double verticalAlignment = 0.5d;
 		private double busAlignment = 0.5d;
 		private double layerSpacing = 40.0d;
-		[Ohps]
+		[NotNull]
 		internal static readonly ThhK<Cl34.WlOk> el3Q = new ThhK<Cl34.WlOk>(typeof(Cl34), "LayeredNodePlacer", "DistanceToParentMapDpKey");
 
-		public Cl34([Ohps] KAFY.Ql1F modificationMatrix, [Ohps] object id) : base(modificationMatrix)
+		public Cl34([NotNull] KAFY.Ql1F modificationMatrix, [NotNull] object id) : base(modificationMatrix)
 		{
 			this.rootAlignment = KAFY.kl3C.Bl3s;
 			if (id == null)
@@ -157,13 +157,13 @@ namespace qAP9
 			this.dendrogramStyle = c;
 		}
 
-		protected override hl3A bjby([Ohps] rAp6 child)
+		protected override hl3A bjby([NotNull] rAp6 child)
 		{
 			return 0;
 		}
 
-		[Ohps]
-		protected override jl1W njbw([Ohps] rAp6 localRoot, hl3A c)
+		[NotNull]
+		protected override jl1W njbw([NotNull] rAp6 localRoot, hl3A c)
 		{
 			jl1W thisLoc = this.Tjbz(localRoot);
 			if (localRoot.XApW() == 0)
@@ -409,8 +409,8 @@ namespace qAP9
 			nodeLoc.ljSd();
 		}
 
-		[Nhpn]
-		public override SAFK ajbZ([Ohps] IlmA layouter, [Ohps] LqyC graph, [Ohps] rAp6 currentRoot)
+		[CanBeNull]
+		public override SAFK ajbZ([NotNull] IlmA layouter, [NotNull] LqyC graph, [NotNull] rAp6 currentRoot)
 		{
 			SAFK result;
 			if (this.dendrogramStyle)
@@ -438,7 +438,7 @@ namespace qAP9
 			return new jl1W(matrix, loc);
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual KAFY.kl3C cjZz
 		{
 			get
@@ -471,7 +471,7 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual object fjyZ
 		{
 			get

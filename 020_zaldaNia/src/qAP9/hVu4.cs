@@ -16,43 +16,43 @@ namespace qAP9
         /// <summary>
         /// The point orientation test implementation.
         /// </summary>
-        [Ohps]
+        [NotNull]
         private cVuL orientationTest;
 
         /// <summary>
         /// Stores the polygon being tested.
         /// </summary>
-        [Ohps]
+        [NotNull]
         private kVu8[] points;
 
         /// <summary>
         /// The segments of the polygon.
         /// </summary>
-        [Ohps]
+        [NotNull]
         private mV3u[] segments;
 
         /// <summary>
         /// The left most point of the polygon.
         /// </summary>
-        [Ohps]
+        [NotNull]
         private kVu8 leftMost;
 
         /// <summary>
         /// The right most point of the polygon.
         /// </summary>
-        [Ohps]
+        [NotNull]
         private kVu8 rightMost;
 
         /// <summary>
         /// The point of the polygon with the smallest y value.
         /// </summary>
-        [Ohps]
+        [NotNull]
         private kVu8 topMost;
 
         /// <summary>
         /// The point of the polygon with the largest y value.
         /// </summary>
-        [Ohps]
+        [NotNull]
         private kVu8 bottomMost;
 
         /// <summary>
@@ -67,7 +67,7 @@ namespace qAP9
         /// <param name="ps">The polygon's points in correct order.</param>
         /// <param name="closed">Whether the polygon is closed.</param>
         /// <param name="orientationChecker">The point order implementation.</param>
-        public hVu4([Ohps] kVu8[] ps, bool closed, [Ohps] cVuL orientationChecker)
+        public hVu4([NotNull] kVu8[] ps, bool closed, [NotNull] cVuL orientationChecker)
         {
             orientationTest = orientationChecker;
             bool additional = false;
@@ -124,7 +124,7 @@ namespace qAP9
         /// </remarks>
         /// <param name="p">The query point</param>
         /// <returns>The integer index for the query point's region.</returns>
-        public virtual int a([Ohps] kVu8 p)
+        public virtual int a([NotNull] kVu8 p)
         {
             IComparer<object> xyx = orientationTest.e4();
             IComparer<object> yComparer = orientationTest.e5();
@@ -195,7 +195,7 @@ namespace qAP9
         /// </remarks>
         /// <param name="p">The query point</param>
         /// <returns>The position of the point relative to the polygon.</returns>
-        public virtual int b([Ohps] kVu8 p)
+        public virtual int b([NotNull] kVu8 p)
         {
             int result = a(p);
             switch (result)
@@ -217,8 +217,8 @@ namespace qAP9
         ///
         /// <param name="l">The segment</param>
         /// <returns>The intersection points with the polygon's segments.</returns>
-        [Ohps]
-        public virtual kVu8[] a([Ohps] mV3u l)
+        [NotNull]
+        public virtual kVu8[] a([NotNull] mV3u l)
         {
             Lqf3 cutPoints = new Lqf3();
             for (int i = 0; i < segments.Length; ++i)
@@ -247,7 +247,7 @@ namespace qAP9
         ///
         /// <param name="ps">The list of points</param>
         /// <returns>1 if the polygon is clockwise, 0 otherwise</returns>
-        protected virtual int a([Ohps] kVu8[] ps)
+        protected virtual int a([NotNull] kVu8[] ps)
         {
             int n = ps.Length;
             kVu8 min = ps[0];

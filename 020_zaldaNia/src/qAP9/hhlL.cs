@@ -6,39 +6,39 @@ namespace qAP9
 	
 	public static class hhlL
 	{
-		[Ohps]
-		public static Cqsf[] lhln([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] Cqsf coreNodes)
+		[NotNull]
+		public static Cqsf[] lhln([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] Cqsf coreNodes)
 		{
 			NqCc layerIds = uhOT.lhOB(new int[graph.qAm8()]);
 			return AhlD(graph, coreNodes, layerIds);
 		}
 
-		[Ohps]
-		public static Cqsf[] thls([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] IAMR isCoreNode)
+		[NotNull]
+		public static Cqsf[] thls([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] IAMR isCoreNode)
 		{
 			return lhln(graph, new Cqsf(graph.Vjbm(), isCoreNode));
 		}
 
-		[Ohps]
-		public static Cqsf[] ihla([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] IAMR isCoreNode, [Ohps] NqCc layerIDMap)
+		[NotNull]
+		public static Cqsf[] ihla([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] IAMR isCoreNode, [NotNull] NqCc layerIDMap)
 		{
 			return AhlD(graph, new Cqsf(graph.Vjbm(), isCoreNode), layerIDMap);
 		}
 
-		[Ohps]
-		public static Cqsf[] AhlD([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] Cqsf coreNodes, [Ohps] NqCc layerIDMap)
+		[NotNull]
+		public static Cqsf[] AhlD([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] Cqsf coreNodes, [NotNull] NqCc layerIDMap)
 		{
 			return Fhl8(graph, coreNodes, false, layerIDMap, 0);
 		}
 
-		[Ohps]
-		public static Cqsf[] Fhl8([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] Cqsf coreNodes, bool alternativeDirection, [Ohps] NqCc layerIDMap, int maxLayers = 0)
+		[NotNull]
+		public static Cqsf[] Fhl8([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] Cqsf coreNodes, bool alternativeDirection, [NotNull] NqCc layerIDMap, int maxLayers = 0)
 		{
 			return xhlI(graph, coreNodes, (Dhh4)(alternativeDirection ? 2 : 3), layerIDMap, maxLayers);
 		}
 
-		[Ohps]
-		public static Cqsf[] xhlI([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] Cqsf coreNodes, [Ohps] Dhh4 direction, [Ohps] NqCc layerIDMap, int maxLayers = 0)
+		[NotNull]
+		public static Cqsf[] xhlI([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] Cqsf coreNodes, [NotNull] Dhh4 direction, [NotNull] NqCc layerIDMap, int maxLayers = 0)
 		{
 			int directionValue = (int)direction;
 			if (directionValue < 1 || directionValue > 3)

@@ -5,7 +5,7 @@ namespace qAP9
 	
 	public static class hhlQ
 	{
-		public static void shlz([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] NqCc centrality, bool directed, [Nhpn] IAMR edgeCosts)
+		public static void shlz([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] NqCc centrality, bool directed, [CanBeNull] IAMR edgeCosts)
 		{
 			for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 			{
@@ -21,7 +21,7 @@ namespace qAP9
 			}
 		}
 
-		public static void BhhH([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] XqXT centrality, bool directed, [Nhpn] IAMR edgeCosts)
+		public static void BhhH([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] XqXT centrality, bool directed, [CanBeNull] IAMR edgeCosts)
 		{
 			for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
 			{
@@ -37,7 +37,7 @@ namespace qAP9
 			}
 		}
 
-		public static void JhhA([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] NqCc nodeCentrality, [Ohps] XqXT edgeCentrality, bool directed, [Nhpn] IAMR edgeCosts)
+		public static void JhhA([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] NqCc nodeCentrality, [NotNull] XqXT edgeCentrality, bool directed, [CanBeNull] IAMR edgeCosts)
 		{
 			for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 			{
@@ -57,7 +57,7 @@ namespace qAP9
 			}
 		}
 
-		public static void ghhV([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] NqCc closeness, bool directed, [Nhpn] IAMR edgeCosts)
+		public static void ghhV([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] NqCc closeness, bool directed, [CanBeNull] IAMR edgeCosts)
 		{
 			if (edgeCosts == null)
 			{
@@ -69,7 +69,7 @@ namespace qAP9
 			}
 		}
 
-		public static void Qhhq([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] NqCc centrality, bool directed, [Nhpn] IAMR edgeCosts)
+		public static void Qhhq([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] NqCc centrality, bool directed, [CanBeNull] IAMR edgeCosts)
 		{
 			if (edgeCosts == null)
 			{
@@ -81,7 +81,7 @@ namespace qAP9
 			}
 		}
 
-		public static void Uhhl([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] NqCc centrality, bool considerInEdges, bool considerOutEdges)
+		public static void Uhhl([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] NqCc centrality, bool considerInEdges, bool considerOutEdges)
 		{
 			for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 			{
@@ -98,7 +98,7 @@ namespace qAP9
 			}
 		}
 
-		public static void jhhh([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] NqCc centrality, bool considerInEdges, bool considerOutEdges, [Nhpn] IAMR edgeWeights)
+		public static void jhhh([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] NqCc centrality, bool considerInEdges, bool considerOutEdges, [CanBeNull] IAMR edgeWeights)
 		{
 			if (edgeWeights == null)
 			{
@@ -126,7 +126,7 @@ namespace qAP9
 			}
 		}
 
-		public static void chhR([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] NqCc map)
+		public static void chhR([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] NqCc map)
 		{
 			double max = double.MinValue;
 			for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
@@ -147,7 +147,7 @@ namespace qAP9
 			}
 		}
 
-		public static void ahhG([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] XqXT map)
+		public static void ahhG([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] XqXT map)
 		{
 			double max = double.MinValue;
 			for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
@@ -168,12 +168,12 @@ namespace qAP9
 			}
 		}
 
-		public static bool RhhP([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] NqCc centralityMap, double precision = 0.001)
+		public static bool RhhP([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] NqCc centralityMap, double precision = 0.001)
 		{
 			return rqX0.a(graph, centralityMap, precision);
 		}
 
-		public static double PageRank([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] NqCc pageRank, [Nhpn] IAMR initialPageRank = null, [Nhpn] IAMR nodeWeight = null, [Nhpn] IAMR edgeWeight = null, [Nhpn] IAMR edgeDirectedness = null, double dampingFactor = 0.85, double precision = 0.001)
+		public static double PageRank([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] NqCc pageRank, [CanBeNull] IAMR initialPageRank = null, [CanBeNull] IAMR nodeWeight = null, [CanBeNull] IAMR edgeWeight = null, [CanBeNull] IAMR edgeDirectedness = null, double dampingFactor = 0.85, double precision = 0.001)
 		{
 			BqC5 pageRankAlgorithm = new BqC5();
 			double damping = System.Math.Max(0.0, System.Math.Min(1.0, dampingFactor));

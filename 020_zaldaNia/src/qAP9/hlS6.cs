@@ -7,15 +7,15 @@ namespace qAP9
 	{
 		private long maximumDuration;
 
-		[Nhpn]
+		[CanBeNull]
 		protected IAMR hlSE;
 
-		[Nhpn]
+		[CanBeNull]
 		protected object AlSe;
 
 		private bool weightedCycleRemoval;
 
-		public hlS6([Nhpn] object key = null)
+		public hlS6([CanBeNull] object key = null)
 		{
 			maximumDuration = long.MaxValue;
 			AlSe = key;
@@ -60,7 +60,7 @@ namespace qAP9
 			return njrP(graph, layerID, reversedEdges);
 		}
 
-		public virtual int njrP([Ohps] LqyC graph, [Ohps] NqCc layerID, [Ohps] Phhn reversedEdges, [Ohps] IAMR weight)
+		public virtual int njrP([NotNull] LqyC graph, [NotNull] NqCc layerID, [NotNull] Phhn reversedEdges, [NotNull] IAMR weight)
 		{
 			hlSE = weight;
 			bool weighted = nYUY();
@@ -210,12 +210,12 @@ namespace qAP9
 			hider.xY6i();
 		}
 
-		protected virtual double pYU3([Ohps] zaldaNia.Algorithms.Edge edge)
+		protected virtual double pYU3([NotNull] zaldaNia.Algorithms.Edge edge)
 		{
 			return 1.0;
 		}
 
-		public virtual void eYUO([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] Phhn reversedEdges)
+		public virtual void eYUO([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] Phhn reversedEdges)
 		{
 			XqXT reversedMap = uhOT.BhOM(new bool[graph.E]);
 			Hhhj.Lhhu(graph, reversedMap);
@@ -230,12 +230,12 @@ namespace qAP9
 			}
 		}
 
-		public virtual int qjrj([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] NqCc layerID)
+		public virtual int qjrj([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] NqCc layerID)
 		{
 			return ohYl.JhYh(graph, layerID, hlSE, null, maximumDuration);
 		}
 
-		public virtual int qYU1([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] NqCc layerID)
+		public virtual int qYU1([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] NqCc layerID)
 		{
 			Cqsf order = khjP.mhj3(graph);
 			order.LqOx();
@@ -264,7 +264,7 @@ namespace qAP9
 			return result + 1;
 		}
 
-		public virtual void qjrj([Ohps] LqyC graph, [Ohps] TVhJ layers, [Ohps] pVhg ldp)
+		public virtual void qjrj([NotNull] LqyC graph, [NotNull] TVhJ layers, [NotNull] pVhg ldp)
 		{
 			new NqUY(this).qjrj(graph, layers, ldp);
 		}

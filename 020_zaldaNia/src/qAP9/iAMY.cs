@@ -24,7 +24,7 @@ namespace qAP9
             fjMc = coreLayouter;
         }
 
-        public override void ApplyLayout([Ohps] LqyC graph)
+        public override void ApplyLayout([NotNull] LqyC graph)
         {
             YA7V router = GetOrthogonalEdgeRouter();
 

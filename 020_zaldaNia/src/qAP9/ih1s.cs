@@ -11,7 +11,7 @@ namespace qAP9
 		/// Returns 1 if the points are ordered in counterclockwise order, -1 if otherwise.
 		/// If the function returns 0 they are collinear.
 		/// </summary>
-		public static int Orientation([Ohps] fhpl p, [Ohps] fhpl q, [Ohps] fhpl r)
+		public static int Orientation([NotNull] fhpl p, [NotNull] fhpl q, [NotNull] fhpl r)
 		{
 			return Orientation(p.rhp3, p.LhpO, q.rhp3, q.LhpO, r.rhp3, r.LhpO);
 		}
@@ -42,7 +42,7 @@ namespace qAP9
 		/// <param name="q">the second point.</param>
 		/// <param name="r">the third point.</param>
 		/// <returns><code>true</code>, if in p, q, r there is a counterclockwise order of points.</returns>
-		public static bool Hh1a([Ohps] fhpl p, [Ohps] fhpl q, [Ohps] fhpl r)
+		public static bool Hh1a([NotNull] fhpl p, [NotNull] fhpl q, [NotNull] fhpl r)
 		{
 			return Orientation(p, q, r) > 0;
 		}
@@ -55,7 +55,7 @@ namespace qAP9
 		/// <param name="q">the second point.</param>
 		/// <param name="r">the third point.</param>
 		/// <returns><code>true</code>, if in p, q, r there is a clockwise order of points.</returns>
-		public static bool uh1D([Ohps] fhpl p, [Ohps] fhpl q, [Ohps] fhpl r)
+		public static bool uh1D([NotNull] fhpl p, [NotNull] fhpl q, [NotNull] fhpl r)
 		{
 			return Orientation(p, q, r) < 0;
 		}
@@ -68,7 +68,7 @@ namespace qAP9
 		/// <param name="q">the second point.</param>
 		/// <param name="r">the third point.</param>
 		/// <returns><code>true</code>, if in p, q, r there is a no order of points.</returns>
-		public static bool sh18([Ohps] fhpl p, [Ohps] fhpl q, [Ohps] fhpl r)
+		public static bool sh18([NotNull] fhpl p, [NotNull] fhpl q, [NotNull] fhpl r)
 		{
 			return Orientation(p, q, r) == 0;
 		}
@@ -87,7 +87,7 @@ namespace qAP9
 		/// 		<li>-1 if the point d is outside the circle of a, b, c.</li>
 		/// 	</ul>
 		/// </returns>
-		public static int Wh1I([Ohps] fhpl a, [Ohps] fhpl b, [Ohps] fhpl c, [Ohps] fhpl d)
+		public static int Wh1I([NotNull] fhpl a, [NotNull] fhpl b, [NotNull] fhpl c, [NotNull] fhpl d)
 		{
 			double ax = a.rhp3;
 			double ay = a.LhpO;
@@ -120,8 +120,8 @@ namespace qAP9
 		/// </summary>
 		/// <param name="points">the points.</param>
 		/// <returns>the points on the convex hull.</returns>
-		[Ohps]
-		public static qqOh Jh1f([Ohps] qqOh points)
+		[NotNull]
+		public static qqOh Jh1f([NotNull] qqOh points)
 		{
 			return oqDd.a(points);
 		}
@@ -153,10 +153,10 @@ namespace qAP9
 		/// fail in case of collinear or overlapping rays!</p>
 		/// </summary>
 		/// <returns>the intersection point or <code>null</code> if no intersections are found.</returns>
-		[Nhpn]
+		[CanBeNull]
 		public static fhpl Xh1y(
-			[Ohps] fhpl p1, [Ohps] nhpx d1,
-			[Ohps] fhpl p2, [Ohps] nhpx d2
+			[NotNull] fhpl p1, [NotNull] nhpx d1,
+			[NotNull] fhpl p2, [NotNull] nhpx d2
 			)
 		{
 			double p1x = p1.X;
@@ -177,8 +177,8 @@ namespace qAP9
 		/// <param name="p3">the first point of line 2.</param>
 		/// <param name="p4">the second point of line 2.</param>
 		/// <returns>the intersected point.</returns>
-		[Nhpn]
-		public static fhpl Uh1S([Ohps] fhpl p1, [Ohps] fhpl p2, [Ohps] fhpl p3, [Ohps] fhpl p4)
+		[CanBeNull]
+		public static fhpl Uh1S([NotNull] fhpl p1, [NotNull] fhpl p2, [NotNull] fhpl p3, [NotNull] fhpl p4)
 		{
 			return Yh14(p1.X, p1.Y, p2.X, p2.Y, p3.X, p3.Y, p4.X, p4.Y);
 		}
@@ -197,7 +197,7 @@ namespace qAP9
 		/// <param name="x4">x-value of point4</param>
 		/// <param name="y4">y-value of point4</param>
 		/// <returns>the intersecting point or <code>null</code> if the lines are parallel.</returns>
-		[Nhpn]
+		[CanBeNull]
 		public static fhpl Yh14(double x1, double y1, double x2, double y2, double x3, double y3, double x4, double y4)
 		{
 			double a1 = y2 - y1;
@@ -287,7 +287,7 @@ namespace qAP9
 		/// <param name="x2">x-value of the second segment point.</param>
 		/// <param name="y2">y-value of the second segment point.</param>
 		/// <returns>the closest point on the segment.</returns>
-		[Ohps]
+		[NotNull]
 		public static fhpl Ph1z(
 			double x, double y,
 			double x1, double y1,
@@ -331,8 +331,8 @@ namespace qAP9
 		/// <param name="dest">destination container; if <code>null</code> a new instance
 		/// will be returned containing the bounding rectangle.</param>
 		/// <returns>the destination.</returns>
-		[Ohps]
-		public static DqDb WhmA([Ohps] DqDb r1, [Ohps] DqDb r2, [Nhpn] DqDb dest)
+		[NotNull]
+		public static DqDb WhmA([NotNull] DqDb r1, [NotNull] DqDb r2, [CanBeNull] DqDb dest)
 		{
 			if (dest == null)
 			{
@@ -375,8 +375,8 @@ namespace qAP9
 		/// <param name="dest">destination container; if <code>null</code> a new instance
 		/// will be returned containing the intersecting rectangle.</param>
 		/// <returns>the destination.</returns>
-		[Ohps]
-		public static DqDb khmV([Ohps] DqDb r1, [Ohps] DqDb r2, [Nhpn] DqDb dest)
+		[NotNull]
+		public static DqDb khmV([NotNull] DqDb r1, [NotNull] DqDb r2, [CanBeNull] DqDb dest)
 		{
 			if (dest == null)
 			{
@@ -408,8 +408,8 @@ namespace qAP9
 			return dest;
 		}
 
-		[Ohps]
-		internal static DqDb a(double x, double y, double width, double height, [Ohps] yqDp transform, [Nhpn] DqDb dest)
+		[NotNull]
+		internal static DqDb a(double x, double y, double width, double height, [NotNull] yqDp transform, [CanBeNull] DqDb dest)
 		{
 			double[] coordinates = new double[8];
 			coordinates[0] = x;

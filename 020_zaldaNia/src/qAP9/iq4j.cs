@@ -30,7 +30,7 @@ namespace qAP9 {
 			}
 			bundlingStrength = value;
 		}
-		[Ohps]
+		[NotNull]
 		public virtual Lq4h XjDU {
 			get {
 				return defaultDescriptor;
@@ -45,7 +45,7 @@ namespace qAP9 {
 		/// <summary>
 		/// Identifies the EdgeBundleDescriptorDpKey data provider key.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly phhg<Lq4h> Yq4Y = new phhg<Lq4h>(typeof(iq4j), "EdgeBundling", "EdgeBundleDescriptorDpKey");
 	}
 }

@@ -12,8 +12,8 @@ namespace qAP9
 		/// </summary>
 		/// <param name="conflictGraph">the conflict graph</param>
 		/// <returns>the list of colour classes</returns>
-    [return: Ohps]
-		public static Cqsf[] hhGk([Ohps] Graph conflictGraph)
+    [return: NotNull]
+		public static Cqsf[] hhGk([NotNull] Graph conflictGraph)
 		{
 			qqOh coloring_al = new qqOh();
 			chOO gConflict = new chOO(conflictGraph);
@@ -37,8 +37,8 @@ namespace qAP9
 		/// </summary>
 		/// <param name="conflictGraph">the conflict graph</param>
 		/// <returns>a "large" stable set.</returns>
-		[return: Ohps]
-		public static Cqsf ehGc([Ohps] Graph conflictGraph)
+		[return: NotNull]
+		public static Cqsf ehGc([NotNull] Graph conflictGraph)
 		{
 			Cqsf stable_al = new Cqsf();
 			WqaV heap = new WqaV(conflictGraph);

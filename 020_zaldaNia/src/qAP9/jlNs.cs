@@ -33,7 +33,7 @@ namespace qAP9
 		/// <param name="coreLayouter">
 		///          the core layouter to use or <code>null</code> for the default core layouter
 		///          </param>
-		public jlNs([Nhpn] jAYF coreLayouter = null) : base(coreLayouter)
+		public jlNs([CanBeNull] jAYF coreLayouter = null) : base(coreLayouter)
 		{
 			affectedEdgesKey = ElHJ.FlHt;
 			affectedNodesKey = ElHJ.hlHr;
@@ -49,7 +49,7 @@ namespace qAP9
 		/// <para/>
 		/// The default value is <seealso cref="ElHJ.hlHr"/>.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public virtual object ujkW
 		{
 			get
@@ -71,7 +71,7 @@ namespace qAP9
 		/// <para/>
 		/// The default value is <seealso cref="ElHJ.FlHt"/>.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public virtual object PjkK
 		{
 			get
@@ -219,7 +219,7 @@ namespace qAP9
 		}
 
 		
-		public override void ApplyLayout([Ohps] LqyC graph)
+		public override void ApplyLayout([NotNull] LqyC graph)
 		{
 			Yji9(graph);
 			Phhn routedEdges = new Phhn();

@@ -8,7 +8,7 @@ namespace qAP9
 		{
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual object RjDA
 		{
 			get
@@ -17,8 +17,8 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
-		public virtual object GjEb([Ohps] nhmK labelBounds, [Ohps] RAY7 edgeLayout, [Ohps] eAYX sourceLayout, [Ohps] eAYX targetLayout)
+		[NotNull]
+		public virtual object GjEb([NotNull] nhmK labelBounds, [NotNull] RAY7 edgeLayout, [NotNull] eAYX sourceLayout, [NotNull] eAYX targetLayout)
 		{
 			if (VlAI.a(labelBounds))
 			{
@@ -126,8 +126,8 @@ namespace qAP9
 			return bounds;
 		}
 
-		[Ohps]
-		public virtual qqOh ejEi([Ohps] PAYe labelLayout, [Ohps] RAY7 edgeLayout, [Ohps] eAYX sourceLayout, [Ohps] eAYX targetLayout)
+		[NotNull]
+		public virtual qqOh ejEi([NotNull] PAYe labelLayout, [NotNull] RAY7 edgeLayout, [NotNull] eAYX sourceLayout, [NotNull] eAYX targetLayout)
 		{
 			qqOh result = new qqOh();
 
@@ -166,7 +166,7 @@ namespace qAP9
 				}
 			}
 
-			[Ohps]
+			[NotNull]
 			public virtual fhpl CjDf
 			{
 				get

@@ -82,7 +82,7 @@ namespace qAP9
         /// <summary>
         /// Routes all edges whose style requests it along the tree hierarchy of the graph.
         /// </summary>
-        public override void ApplyLayout([Ohps] LqyC graph) {
+        public override void ApplyLayout([NotNull] LqyC graph) {
             IAMR dp = originalGraph.ijb7(Pqca);
             // Test whether we are supposed to layout the specified graph.
             if (dp == null) {

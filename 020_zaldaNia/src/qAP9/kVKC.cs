@@ -16,7 +16,7 @@ namespace qAP9
             return this.kind;
         }
 
-        [Ohps]
+        [NotNull]
         internal static kVKC a(bool preferredWidth, double fixedAspectRatio)
         {
             if (fixedAspectRatio < 0.0)
@@ -26,7 +26,7 @@ namespace qAP9
             return kvkz;
         }
 
-        [Ohps]
+        [NotNull]
         internal static kVKC a(double fixedAspectRatio)
         {
             if (fixedAspectRatio < 0.0)

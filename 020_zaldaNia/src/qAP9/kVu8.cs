@@ -10,13 +10,13 @@ namespace qAP9
     /// </remarks>
     internal class kVu8
     {
-        [Ohps]
+        [NotNull]
         private readonly qVjf exactX;
 
-        [Ohps]
+        [NotNull]
         private readonly qVjf exactY;
 
-        [Ohps]
+        [NotNull]
         private readonly qVjf exactW;
 
         private readonly double approximateX;
@@ -35,7 +35,7 @@ namespace qAP9
         /// <param name="x">The exact value of the x component of this point</param>
         /// <param name="y">The exact value of the y component of this point</param>
         /// <param name="w">The value for the divisor in the points x- and y-components</param>
-        public kVu8([Ohps] qVjf x, [Ohps] qVjf y, [Ohps] qVjf w)
+        public kVu8([NotNull] qVjf x, [NotNull] qVjf y, [NotNull] qVjf w)
         {
             if (w.Ij5T() > 0)
             {
@@ -114,7 +114,7 @@ namespace qAP9
             return approximateW;
         }
 
-        public sealed override bool Equals([Nhpn] object o)
+        public sealed override bool Equals([CanBeNull] object o)
         {
             if (o == this)
                 return true;
@@ -134,7 +134,7 @@ namespace qAP9
             return 0;
         }
 
-        [Ohps]
+        [NotNull]
         public override string ToString()
         {
             return "X: " + exactX + " Y: " + exactY + " W: " + exactW;

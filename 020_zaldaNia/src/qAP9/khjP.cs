@@ -20,7 +20,7 @@ namespace qAP9{
 		/// The ordering is also written into <paramref name="order" />, indexed by node index.
 		/// Nodes that could not be ordered keep the value <c>-1</c>.
 		/// </remarks>
-		public static bool Bhjj ([Ohps] Graph graph ,[Ohps] int[] order){
+		public static bool Bhjj ([NotNull] Graph graph ,[NotNull] int[] order){
 			return TryTopologicalOrder(graph,order);
 		}
 		
@@ -38,8 +38,8 @@ namespace qAP9{
 		/// A node list that contains the graph's nodes in topological order.
 		/// </returns>
 		/// <exception cref="T:System.ArgumentException">Graph is not acyclic.</exception>
-		[Ohps]
-		public static Cqsf HhjY ([Ohps] Graph graph){
+		[NotNull]
+		public static Cqsf HhjY ([NotNull] Graph graph){
 			int[] num = new int[graph.qAm8()];
 			if (!Bhjj(graph, num)){
 				throw new ArgumentException("Graph is not acyclic");
@@ -61,7 +61,7 @@ namespace qAP9{
 		/// An array that has enough space available to store a number
 		/// for all the nodes in graph <paramref name="graph" />.
 		/// </param>
-		public static void Rhju ([Ohps] Graph graph ,[Ohps] int[] order){
+		public static void Rhju ([NotNull] Graph graph ,[NotNull] int[] order){
 			DepthFirstOrder sorter = new DepthFirstOrder();
 			sorter.Number(graph, order);
 		}
@@ -76,8 +76,8 @@ namespace qAP9{
 		/// <returns>
 		/// A node list that contains the graph's nodes in depth-first finishing order.
 		/// </returns>
-		[Ohps]
-		public static Cqsf mhj3 ([Ohps] Graph graph){
+		[NotNull]
+		public static Cqsf mhj3 ([NotNull] Graph graph){
 			return new DepthFirstOrder().Collect(graph);
 		}
 		
@@ -92,7 +92,7 @@ namespace qAP9{
 		/// <param name="stEdge">
 		/// An optional edge connecting the nodes s and t.
 		/// </param>
-		public static void BhjO ([Ohps] Graph graph ,[Ohps] int[] stOrder ,[Nhpn] Edge stEdge = null){
+		public static void BhjO ([NotNull] Graph graph ,[NotNull] int[] stOrder ,[CanBeNull] Edge stEdge = null){
 			if (stEdge == null){
 				WriteOrder(new zqL9(graph).a(), stOrder);
 				return;
@@ -109,8 +109,8 @@ namespace qAP9{
 		/// <returns>
 		/// A node list containing the st-ordering of this graph.
 		/// </returns>
-		[Ohps]
-		public static Cqsf Ohj1 ([Ohps] Graph graph){
+		[NotNull]
+		public static Cqsf Ohj1 ([NotNull] Graph graph){
 			return new zqL9(graph).a();
 		}
 
@@ -131,8 +131,8 @@ namespace qAP9{
 		/// <returns>
 		/// A node list that contains the nodes in the given order.
 		/// </returns>
-		[Ohps]
-		public static Cqsf Khjm ([Ohps] Graph graph ,[Ohps] int[] order){
+		[NotNull]
+		public static Cqsf Khjm ([NotNull] Graph graph ,[NotNull] int[] order){
 			rAp6[] nodes = new rAp6[graph.yAmf()];
 			gqJh cursor = graph.Vjbm();
 			do{
@@ -157,7 +157,7 @@ namespace qAP9{
 		/// <param name="order">An array containing values for each node of graph <paramref name="graph" />,
 		/// in the order in which the nodes of the graph are enumerated.</param>
 		/// <param name="result">The map to copy the values to.</param>
-		public static void khjp ([Ohps] Graph graph ,[Ohps] int[] order ,[Ohps] NqCc result){
+		public static void khjp ([NotNull] Graph graph ,[NotNull] int[] order ,[NotNull] NqCc result){
 			int num = 0;
 			gqJh cursor = graph.Vjbm();
 			do{
@@ -178,7 +178,7 @@ namespace qAP9{
 		/// <remarks>
 		/// <p>Runtime: O(V).</p>
 		/// </remarks>
-		public static void Jhj9 ([Ohps] Cqsf order ,[Ohps] NqCc result){
+		public static void Jhj9 ([NotNull] Cqsf order ,[NotNull] NqCc result){
 			int num = 0;
 			gqJh cursor = order.iqsw();
 			do{

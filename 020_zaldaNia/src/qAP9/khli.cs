@@ -22,7 +22,7 @@ namespace qAP9
 
 		private readonly object syncLock = new object();
 
-		[Ohps]
+		[NotNull]
 		public static readonly mhh5<khli> khlx = new mhh5<khli>(typeof(khli), "AbortHandler", "AbortHandlerDpKey");
 
 		private static readonly khli Inactive = new InactiveHandler();
@@ -163,8 +163,8 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
-		public static khli xhlM([Ohps] zaldaNia.Algorithms.Graph graph)
+		[NotNull]
+		public static khli xhlM([NotNull] zaldaNia.Algorithms.Graph graph)
 		{
 			khli handler = GetHandler(graph);
 			if (handler == null)
@@ -176,7 +176,7 @@ namespace qAP9
 			return handler;
 		}
 
-		public static void OhlN([Ohps] zaldaNia.Algorithms.Graph graph)
+		public static void OhlN([NotNull] zaldaNia.Algorithms.Graph graph)
 		{
 			if (Qhlc(graph))
 			{
@@ -184,13 +184,13 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
-		public static khli shl7([Ohps] zaldaNia.Algorithms.Graph graph)
+		[NotNull]
+		public static khli shl7([NotNull] zaldaNia.Algorithms.Graph graph)
 		{
 			return GetHandler(graph) ?? Inactive;
 		}
 
-		public static void Hhlk([Ohps] zaldaNia.Algorithms.Graph source, [Ohps] zaldaNia.Algorithms.Graph target)
+		public static void Hhlk([NotNull] zaldaNia.Algorithms.Graph source, [NotNull] zaldaNia.Algorithms.Graph target)
 		{
 			khli handler = GetHandler(source);
 			if (handler != null && target != null)
@@ -199,12 +199,12 @@ namespace qAP9
 			}
 		}
 
-		public static bool Qhlc([Ohps] zaldaNia.Algorithms.Graph graph)
+		public static bool Qhlc([NotNull] zaldaNia.Algorithms.Graph graph)
 		{
 			return GetHandler(graph) != null;
 		}
 
-		public static bool thld([Ohps] zaldaNia.Algorithms.Graph graph)
+		public static bool thld([NotNull] zaldaNia.Algorithms.Graph graph)
 		{
 			return GetHandler(graph)?.nYq9() ?? false;
 		}

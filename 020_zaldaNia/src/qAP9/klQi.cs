@@ -11,7 +11,7 @@ namespace qAP9
 		private NqCc infoMap;
 		private NodeInfo rootInfo;
 
-		public klQi([Ohps] zaldaNia.Algorithms.Graph graph)
+		public klQi([NotNull] zaldaNia.Algorithms.Graph graph)
 		{
 			this.graph = graph;
 			IYqP();
@@ -126,7 +126,7 @@ namespace qAP9
 			groupInfo.OutEdges = outEdges;
 		}
 
-		[Nhpn]
+		[CanBeNull]
 		public virtual zaldaNia.Algorithms.Graph XjKM
 		{
 			get
@@ -165,8 +165,8 @@ namespace qAP9
 		/// <summary>
 		/// Creates the node info map.
 		/// </summary>
-		[Ohps]
-		protected virtual NqCc nYUC([Ohps] zaldaNia.Algorithms.Graph graph)
+		[NotNull]
+		protected virtual NqCc nYUC([NotNull] zaldaNia.Algorithms.Graph graph)
 		{
 			return graph.IjbT();
 		}
@@ -174,7 +174,7 @@ namespace qAP9
 		/// <summary>
 		/// Disposes the node info map.
 		/// </summary>
-		protected virtual void MYUr([Nhpn]zaldaNia.Algorithms.Graph graph, [Nhpn]NqCc infoMap)
+		protected virtual void MYUr([CanBeNull]zaldaNia.Algorithms.Graph graph, [CanBeNull]NqCc infoMap)
 		{
 			if (graph != null && infoMap != null)
 			{
@@ -184,8 +184,8 @@ namespace qAP9
 
 		/// <summary>
 		/// Returns the parent of the given node. </summary>
-		[Nhpn]
-		public virtual rAp6 MYUt([Ohps]rAp6 node)
+		[CanBeNull]
+		public virtual rAp6 MYUt([NotNull]rAp6 node)
 		{
 			if (node == null)
 			{
@@ -197,7 +197,7 @@ namespace qAP9
 		/// <summary>
 		/// Returns the virtual root node.
 		/// </summary>
-		[Nhpn]
+		[CanBeNull]
 		public virtual rAp6 kYUL
 		{
 			get
@@ -209,8 +209,8 @@ namespace qAP9
 		/// <summary>
 		/// Returns the direct children of <code>parent</code>.
 		/// </summary>
-		[Nhpn]
-		public virtual Cqsf aYUs([Nhpn]rAp6 parent)
+		[CanBeNull]
+		public virtual Cqsf aYUs([CanBeNull]rAp6 parent)
 		{
 			if (parent != null)
 			{
@@ -225,8 +225,8 @@ namespace qAP9
 		/// <summary>
 		/// Returns all descendants of <code>parent</code>.
 		/// </summary>
-		[Ohps]
-		public virtual Cqsf wYUa([Nhpn]rAp6 parent)
+		[NotNull]
+		public virtual Cqsf wYUa([CanBeNull]rAp6 parent)
 		{
 			Cqsf descendants = new Cqsf();
 			CollectDescendants(parent, descendants);
@@ -247,12 +247,12 @@ namespace qAP9
 			}
 		}
 
-		public virtual bool vYUD([Nhpn]rAp6 node)
+		public virtual bool vYUD([CanBeNull]rAp6 node)
 		{
 			return node == null || ((NodeInfo) infoMap.sjEN(node)).Children != null;
 		}
 
-		public virtual bool gYU8([Ohps]rAp6 node)
+		public virtual bool gYU8([NotNull]rAp6 node)
 		{
 			return vYUD(node) && !aYUs(node).kqOp();
 		}
@@ -260,7 +260,7 @@ namespace qAP9
 		/// <summary>
 		/// Indicates whether source and target of the given edge have the same parent.
 		/// </summary>
-		public virtual bool EYUI([Ohps]zaldaNia.Algorithms.Edge edge)
+		public virtual bool EYUI([NotNull]zaldaNia.Algorithms.Edge edge)
 		{
 			return MYUt(edge.Source) == MYUt(edge.Target);
 		}
@@ -268,8 +268,8 @@ namespace qAP9
 		/// <summary>
 		/// Returns the edges that enter the given group from outside.
 		/// </summary>
-		[Nhpn]
-		public virtual Phhn DYUf([Nhpn]rAp6 group)
+		[CanBeNull]
+		public virtual Phhn DYUf([CanBeNull]rAp6 group)
 		{
 			return GetInfo(group).InEdges;
 		}
@@ -277,14 +277,14 @@ namespace qAP9
 		/// <summary>
 		/// Returns the edges that leave the given group.
 		/// </summary>
-		[Nhpn]
-		public virtual Phhn XYUw([Nhpn]rAp6 group)
+		[CanBeNull]
+		public virtual Phhn XYUw([CanBeNull]rAp6 group)
 		{
 			return GetInfo(group).OutEdges;
 		}
 
-		[Nhpn]
-		public virtual rAp6 gYUZ([Ohps]rAp6 node, [Nhpn]rAp6 group)
+		[CanBeNull]
+		public virtual rAp6 gYUZ([NotNull]rAp6 node, [CanBeNull]rAp6 group)
 		{
 			if (node == null)
 			{
@@ -311,12 +311,12 @@ namespace qAP9
 			rootInfo = null;
 		}
 
-		public static bool LlQM([Ohps] zaldaNia.Algorithms.Graph graph)
+		public static bool LlQM([NotNull] zaldaNia.Algorithms.Graph graph)
 		{
 			return graph.ijb7(LlQv.KlQe) != null && graph.ijb7(LlQv.QlQB) != null && graph.ijb7(LlQv.ilQE) != null;
 		}
 
-		public static bool XlQN([Ohps] zaldaNia.Algorithms.Graph graph)
+		public static bool XlQN([NotNull] zaldaNia.Algorithms.Graph graph)
 		{
 			if (LlQM(graph))
 			{
@@ -346,8 +346,8 @@ namespace qAP9
 		/// <summary>
 		/// Returns the lowest common ancestor of the two passed nodes.
 		/// </summary>
-		[Nhpn]
-		public virtual rAp6 fYUy([Nhpn]rAp6 node1, [Nhpn]rAp6 node2)
+		[CanBeNull]
+		public virtual rAp6 fYUy([CanBeNull]rAp6 node1, [CanBeNull]rAp6 node2)
 		{
 			if (node1 == null)
 			{

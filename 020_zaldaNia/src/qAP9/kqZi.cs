@@ -41,7 +41,7 @@ namespace qAP9
         {
         }
 
-        public kqZi([Nhpn] jAYF core) : this(1d)
+        public kqZi([CanBeNull] jAYF core) : this(1d)
         {
             coreLayout = core;
         }
@@ -60,7 +60,7 @@ namespace qAP9
             RqZC = ElHJ.FlHt;
         }
 
-        public virtual void ApplyLayout([Ohps] LqyC graph)
+        public virtual void ApplyLayout([NotNull] LqyC graph)
         {
             if (coreLayout != null)
             {
@@ -70,7 +70,7 @@ namespace qAP9
             }
         }
 
-        protected virtual void ojeb([Ohps] LqyC graph)
+        protected virtual void ojeb([NotNull] LqyC graph)
         {
             dummyNodesByEdge = new Bqwq();
             originalEdges = new Bqwq();
@@ -146,7 +146,7 @@ namespace qAP9
             }
         }
 
-        protected virtual void ijei([Ohps] LqyC graph)
+        protected virtual void ijei([NotNull] LqyC graph)
         {
             fqJR edges = convertedEdges.thhs();
             while (edges.vj5N())
@@ -232,7 +232,7 @@ namespace qAP9
         /// If this property is set to <c>null</c> this stage does nothing.
         /// </remarks>
         /// <returns>the current core layout. (Default: <c>null</c>)</returns>
-        [Nhpn]
+        [CanBeNull]
         public virtual jAYF fjMc
         {
             get
@@ -296,14 +296,14 @@ namespace qAP9
         /// <param name="graph">the layout being processed</param>
         /// <param name="edge">the converted edge</param>
         /// <param name="dummyNodes">the dummy nodes defining respective edge bends</param>
-        protected virtual void vjs4([Ohps] LqyC graph, [Ohps] zaldaNia.Algorithms.Edge edge, [Ohps] Cqsf dummyNodes) {
+        protected virtual void vjs4([NotNull] LqyC graph, [NotNull] zaldaNia.Algorithms.Edge edge, [NotNull] Cqsf dummyNodes) {
         }
 
         /// <summary>
         /// Gets the key used to mark edges that may be affected by conversions.
         /// </summary>
         /// <returns>the key of the data that marks affected edges</returns>
-        [Ohps]
+        [NotNull]
         public virtual object PjkK
         {
             get
@@ -320,7 +320,7 @@ namespace qAP9
             }
         }
 
-        [Ohps]
+        [NotNull]
         public static readonly phhg<bool> iqZM = new phhg<bool>(typeof(kqZi), "BendConverter", "DefaultAffectedEdgesDpKey");
 
       private sealed class SourcePortDataProvider : tA3v

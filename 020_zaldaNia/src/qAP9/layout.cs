@@ -12,7 +12,7 @@ namespace qAP9
 
     public interface jAYF
     {
-        void ApplyLayout([Ohps] LqyC graph);
+        void ApplyLayout([NotNull] LqyC graph);
     }
 
     public interface fADO
@@ -22,7 +22,7 @@ namespace qAP9
 
     public interface XAQZ
     {
-        void bjxW([Ohps] LqyC graph, [Ohps] TVhJ layers, [Ohps] pVhg ldp, [Ohps] Iqqv itemFactory);
+        void bjxW([NotNull] LqyC graph, [NotNull] TVhJ layers, [NotNull] pVhg ldp, [NotNull] Iqqv itemFactory);
     }
 
     public enum mlcj : sbyte
@@ -32,7 +32,7 @@ namespace qAP9
 
     public interface SAFK
     {
-        void Tji1([Ohps] CAMh nodePlacerDataProvider, [Ohps] CAMh portAssignmentDataProvider, [Ohps] CAMh childComparatorProvider);
+        void Tji1([NotNull] CAMh nodePlacerDataProvider, [NotNull] CAMh portAssignmentDataProvider, [NotNull] CAMh childComparatorProvider);
         void ojim();
     }
 }

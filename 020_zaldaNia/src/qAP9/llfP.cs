@@ -124,7 +124,7 @@ namespace qAP9
 			tableGroupNodeDistance = value;
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual fhpl FYmI
 		{
 			get

@@ -8,25 +8,25 @@ namespace qAP9
     /// </summary>
     internal class mV3u
     {
-        [Ohps]
+        [NotNull]
         private readonly cVuL orientationTest;
 
-        [Ohps]
+        [NotNull]
         private readonly kVu8 source;
 
-        [Ohps]
+        [NotNull]
         private readonly kVu8 target;
 
-        [Ohps]
+        [NotNull]
         private readonly kVu8 smaller;
 
-        [Ohps]
+        [NotNull]
         private readonly kVu8 larger;
 
-        [Ohps]
+        [NotNull]
         private readonly qVjf deltaX;
 
-        [Ohps]
+        [NotNull]
         private readonly qVjf deltaY;
 
         /// <summary>
@@ -36,7 +36,7 @@ namespace qAP9
         /// <param name="s">The source point of the segment</param>
         /// <param name="t">The target point of the segment</param>
         /// <param name="c">The point orientation implementation</param>
-        public mV3u([Ohps] kVu8 s, [Ohps] kVu8 t, [Ohps] cVuL c)
+        public mV3u([NotNull] kVu8 s, [NotNull] kVu8 t, [NotNull] cVuL c)
         {
             source = s;
             target = t;
@@ -110,7 +110,7 @@ namespace qAP9
         /// </summary>
         ///
         /// <param name="p">The point to test</param>
-        public virtual bool a([Ohps] kVu8 p)
+        public virtual bool a([NotNull] kVu8 p)
         {
             if (e())
                 return source.Equals(p);
@@ -130,7 +130,7 @@ namespace qAP9
         ///
         /// <param name="o">The other segment</param>
         /// <returns>Whether the other segment intersects with this one.</returns>
-        public virtual bool a([Ohps] mV3u o)
+        public virtual bool a([NotNull] mV3u o)
         {
             if (e())
                 return o.a(source);
@@ -163,8 +163,8 @@ namespace qAP9
         /// </remarks>
         /// <param name="o">The other segment.</param>
         /// <returns>The intersection point or null if the segments don't intersect.</returns>
-        [Nhpn]
-        public virtual kVu8 b([Ohps] mV3u o)
+        [CanBeNull]
+        public virtual kVu8 b([NotNull] mV3u o)
         {
             kVu8 s = source;
             kVu8 t = target;
@@ -213,8 +213,8 @@ namespace qAP9
         ///
         /// <param name="o">The other segment.</param>
         /// <returns>The intersection point or null if the lines are parallel.</returns>
-        [Nhpn]
-        public virtual kVu8 c([Ohps] mV3u o)
+        [CanBeNull]
+        public virtual kVu8 c([NotNull] mV3u o)
         {
             kVu8 s = source;
             kVu8 t = target;
@@ -230,7 +230,7 @@ namespace qAP9
             return new kVu8(numer1, numer2, denom);
         }
 
-        public override bool Equals([Nhpn] object o)
+        public override bool Equals([CanBeNull] object o)
         {
             if (o == this)
                 return true;
@@ -245,7 +245,7 @@ namespace qAP9
             return 31 * source.GetHashCode() + target.GetHashCode();
         }
 
-        [Nhpn]
+        [CanBeNull]
         public override string ToString()
         {
             return "[S: " + source + " - T:" + target + "]";

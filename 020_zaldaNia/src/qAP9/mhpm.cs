@@ -11,13 +11,13 @@ namespace qAP9
         /// <summary>
         /// The backing list.
         /// </summary>
-        [Ohps]
+        [NotNull]
         internal qqOh FhpM;
 
         /// <summary>
         /// A shared instance without points.
         /// </summary>
-        [Ohps]
+        [NotNull]
         public static readonly mhpm dhpi = new mhpm();
 
         /// <summary>
@@ -32,7 +32,7 @@ namespace qAP9
         /// Creates a path from the given list of points.
         /// </summary>
         /// <param name="l">may not be null</param>
-        public mhpm([Ohps] IList<object> l)
+        public mhpm([NotNull] IList<object> l)
         {
             FhpM = new qqOh();
             if (l != null && !mqf8.b<object>(l))
@@ -48,7 +48,7 @@ namespace qAP9
         /// Creates a path from an array of points.
         /// </summary>
         /// <param name="path">may not be null</param>
-        public mhpm([Ohps] fhpl[] path)
+        public mhpm([NotNull] fhpl[] path)
         {
             if (path == null)
             {
@@ -64,7 +64,7 @@ namespace qAP9
         /// <summary>
         /// The beginning of an iteration over the points of this instance.
         /// </summary>
-        [Ohps]
+        [NotNull]
         public WVYw Cursor()
         {
             return FhpM.Cursor();
@@ -73,7 +73,7 @@ namespace qAP9
         /// <summary>
         /// The beginning of an iteration over the points of this instance.
         /// </summary>
-        [Ohps]
+        [NotNull]
         public qhmN Points()
         {
             return new OhpN(FhpM.Cursor());
@@ -82,7 +82,7 @@ namespace qAP9
         /// <summary>
         /// Access to the underlying collection.
         /// </summary>
-        [Ohps]
+        [NotNull]
         internal uV1w a()
         {
             return FhpM.b();
@@ -91,7 +91,7 @@ namespace qAP9
         /// <summary>
         /// The point at the beginning of this path.
         /// </summary>
-        [Nhpn]
+        [CanBeNull]
         public fhpl UhpB
         {
             get { return (fhpl)FhpM.HqOL; }
@@ -100,7 +100,7 @@ namespace qAP9
         /// <summary>
         /// The point at the end of this path.
         /// </summary>
-        [Nhpn]
+        [CanBeNull]
         public fhpl ihpe
         {
             get { return (fhpl)FhpM.AqOs; }
@@ -110,7 +110,7 @@ namespace qAP9
         /// <summary>
         /// Returns a list with all points on this path.
         /// </summary>
-        [Ohps]
+        [NotNull]
         public IList<object> Jhpp()
         {
             Lqf3 points = new Lqf3(FhpM.Count);
@@ -125,7 +125,7 @@ namespace qAP9
         /// <summary>
         /// Returns all points on this path as an array.
         /// </summary>
-        [Ohps]
+        [NotNull]
         public fhpl[] Fhp9()
         {
             fhpl[] points = new fhpl[FhpM.Count];
@@ -141,7 +141,7 @@ namespace qAP9
         /// <summary>
         /// Creates a path with the reverse order of points than this instance.
         /// </summary>
-        [Ohps]
+        [NotNull]
         public mhpm AhpU()
         {
             Lqf3 points = new Lqf3();
@@ -177,7 +177,7 @@ namespace qAP9
         /// <summary>
         /// Returns the segments of this path.
         /// </summary>
-        [Ohps]
+        [NotNull]
         public ohmq ShpT()
         {
             return new Ghpk(Points());
@@ -186,7 +186,7 @@ namespace qAP9
         /// <summary>
         /// Returns the segment that starts at the point with the given index.
         /// </summary>
-        [Nhpn]
+        [CanBeNull]
         public AA4F chp0(int  b)
         {
             if (b + 1 < FhpM.Count)
@@ -207,7 +207,7 @@ namespace qAP9
         /// <summary>
         /// Returns a string representation of this instance.
         /// </summary>
-        [Ohps]
+        [NotNull]
         public override string ToString()
         {
             var sb = new StringBuilder();
@@ -251,10 +251,10 @@ namespace qAP9
             /// <summary>
             /// The backing cursor.
             /// </summary>
-            [Ohps]
+            [NotNull]
             internal WVYw Rhp7;
 
-            internal OhpN([Ohps] WVYw cursor)
+            internal OhpN([NotNull] WVYw cursor)
             {
                 Rhp7 = cursor;
             }
@@ -314,16 +314,16 @@ namespace qAP9
             /// <summary>
             /// The backing cursor.
             /// </summary>
-            [Ohps]
+            [NotNull]
             internal qhmN Nhpc;
 
             /// <summary>
             /// The first point of the current segment.
             /// </summary>
-            [Nhpn]
+            [CanBeNull]
             internal fhpl Uhpd;
 
-            internal Ghpk([Ohps] qhmN points)
+            internal Ghpk([NotNull] qhmN points)
             {
                 Uhpd = null;
                 Nhpc = points;

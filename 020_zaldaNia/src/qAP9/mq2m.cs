@@ -135,10 +135,10 @@ namespace qAP9
 
 		private double densityFactor = 1.0;
 
-		[Ohps]
+		[NotNull]
 		internal static readonly phhg<int> Xq22 = new phhg<int>(typeof(mq2m), "UndirectedLayerer", "AdditionalEdgeWeightDpKey");
 
-		[Ohps]
+		[NotNull]
 		internal static readonly phhg<bool> vq2b = new phhg<bool>(typeof(mq2m), "UndirectedLayerer", "SameLayerCandidateDpKey");
 
 		public mq2m(UqAo layerer)

@@ -15,7 +15,7 @@ namespace qAP9
 		/// <summary>
 		/// Provides the default model parameter.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public virtual object RjDA
 		{
 			get
@@ -46,8 +46,8 @@ namespace qAP9
 		/// <param name="labelLayout"> The used label layout. </param>
 		/// <param name="nodeLayout"> The layout of the node owning the label. </param>
 		/// <returns> The corresponding label preference. </returns>
-		[Ohps]
-		public virtual qqOh ejEi([Ohps] gAYd labelLayout, [Ohps] eAYX nodeLayout)
+		[NotNull]
+		public virtual qqOh ejEi([NotNull] gAYd labelLayout, [NotNull] eAYX nodeLayout)
 		{
 			Rlq1 emmp = new Rlq1(labelLayout.CjeS, labelLayout.djeQ, labelLayout, false);
 			qqOh managerModelPreference = new qqOh
@@ -63,8 +63,8 @@ namespace qAP9
 		/// <param name="labelBounds"> The bounds of the label in absolute coordinates. </param>
 		/// <param name="nodeLayout"> The layout of the node owning the label in absolute coordinates. </param>
 		/// <returns> The label model parameter. </returns>
-		[Ohps]
-		public virtual object GjEb([Ohps] nhmK labelBounds, [Ohps] eAYX nodeLayout)
+		[NotNull]
+		public virtual object GjEb([NotNull] nhmK labelBounds, [NotNull] eAYX nodeLayout)
 		{
 			if (VlAI.a(labelBounds))
 			{
@@ -120,7 +120,7 @@ namespace qAP9
 			/// <summary>
 			/// Retrieves the offset stored in this instance.
 			/// </summary>
-			[Ohps]
+			[NotNull]
 			public virtual fhpl CjDf
 			{
 				get

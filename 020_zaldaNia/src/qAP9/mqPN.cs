@@ -501,7 +501,7 @@ namespace qAP9
 			constraints.Build();
 		}
 
-		[Ohps]
+		[NotNull]
 		internal static readonly mhh5<TVhJ> dqP7 = new mhh5<TVhJ>(typeof(mqPN), "GraphBasedSequenceConstraintSupport", "LayersDpKey");
 
 		private sealed class LayerComparer : IComparer<object>

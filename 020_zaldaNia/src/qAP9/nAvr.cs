@@ -13,7 +13,7 @@ namespace qAP9
     /// Creates a new instance of this class.
     /// </summary>
     /// <param name="coreLayouter">the core layout for this layout</param>
-    public nAvr([Nhpn()] jAYF coreLayouter = null)
+    public nAvr([CanBeNull()] jAYF coreLayouter = null)
       :
         base()
     {
@@ -23,7 +23,7 @@ namespace qAP9
     /// <summary>
     /// Property designating the core layout.
     /// </summary>
-    [Nhpn()]
+    [CanBeNull()]
     public virtual jAYF fjMc
     {
       get
@@ -40,7 +40,7 @@ namespace qAP9
     /// Applies the core layout on the given graph, if one is set.
     /// </summary>
     /// <param name="graph">the graph on which to apply the core layout.</param>
-    protected virtual void Yji9([Ohps()] LqyC graph)
+    protected virtual void Yji9([NotNull()] LqyC graph)
     {
       if ((coreLayout != null))
       {

@@ -192,38 +192,38 @@ namespace qAP9
 		/// <summary>
 		/// This key is used to mark top level nodes in clusters.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<bool> hhPg = new ThhK<bool>(typeof(nhPx), "NodeAggregation", "TopLevelNodesDpKey");
 
 		/// <summary>
 		/// This key is used to specify the center of a node.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<fhpl> ghP5 = new ThhK<fhpl>(typeof(nhPx), "NodeAggregation", "NodeCenterDpKey");
 
 		/// <summary>
 		/// This key is used to specify the node type used for aggregation.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<object> bhPo = new ThhK<object>(typeof(nhPx), "NodeAggregation", "NodeTypeDpKey");
 
 		/// <summary>
 		/// This key is used to annotate nodes with a weight. If the graph provides no
 		/// node weights, they are calculated from the graph structure.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<double> JhPW = new ThhK<double>(typeof(nhPx), "NodeAggregation", "NodeWeightDpKey");
 
 		/// <summary>
 		/// This key is used to annotate edges with custom weight.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly phhg<double> AhPX = new phhg<double>(typeof(nhPx), "NodeAggregation", "EdgeWeightDpKey");
 
 		/// <summary>
 		/// This key is used to annotate edges with custom directedness.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly phhg<double> VhPJ = new phhg<double>(typeof(nhPx), "NodeAggregation", "EdgeDirectednessDpKey");
 
 		internal virtual UqJ3 XY6O()
@@ -247,7 +247,7 @@ namespace qAP9
 		/// </summary>
 		/// <param name="graph">   A graph</param>
 		/// <param name="aggregationResult">   Receives the aggregation result of above graph</param>
-		public virtual void VY6m([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] NqCc aggregationResult)
+		public virtual void VY6m([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] NqCc aggregationResult)
 		{
 			NqCc createdNodeWeights = null;
 			if (graph.ijb7(JhPW) == null)

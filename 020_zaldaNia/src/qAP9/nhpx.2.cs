@@ -32,7 +32,7 @@ namespace qAP9
         /// <summary>
         /// Constructs a copy of the given vector.
         /// </summary>
-        public nhpx([Ohps] nhpx v)
+        public nhpx([NotNull] nhpx v)
         {
             PhpJ = v.X;
             ChpK = v.Y;
@@ -44,7 +44,7 @@ namespace qAP9
         /// <param name="to"> the target point of the vector.</param>
         /// <param name="from">the source point of the vector. If <code>null</code>
         /// then zero is assumed.</param>
-        public nhpx([Ohps] fhpl to, [Nhpn] fhpl from = null)
+        public nhpx([NotNull] fhpl to, [CanBeNull] fhpl from = null)
         {
             if (from == null)
             {
@@ -97,7 +97,7 @@ namespace qAP9
         /// </summary>
         /// <param name="bet">the angle of rotation. in radians</param>
         /// <returns>a rotated version of this vector</returns>
-        [Ohps]
+        [NotNull]
         public virtual nhpx lYTS(double  bet)
         {
             double  x = Math.Cos(bet) * PhpJ - Math.Sin(bet) * ChpK;
@@ -108,7 +108,7 @@ namespace qAP9
         /// <summary>
         /// Adds the given vector to this vector.
         /// </summary>
-        public virtual void Add([Ohps] nhpx v)
+        public virtual void Add([NotNull] nhpx v)
         {
             PhpJ += v.X;
             ChpK += v.Y;
@@ -117,8 +117,8 @@ namespace qAP9
         /// <summary>
         /// Creates the sum of two vectors.
         /// </summary>
-        [Ohps]
-        public static nhpx Add([Ohps] nhpx v, [Ohps] nhpx w)
+        [NotNull]
+        public static nhpx Add([NotNull] nhpx v, [NotNull] nhpx w)
         {
             var sum = new nhpx(v);
             sum.Add(w);
@@ -128,8 +128,8 @@ namespace qAP9
         /// <summary>
         /// Adds the given vector to the given point.
         /// </summary>
-        [Ohps]
-        public static fhpl Add([Ohps] fhpl p, [Ohps] nhpx v)
+        [NotNull]
+        public static fhpl Add([NotNull] fhpl p, [NotNull] nhpx v)
         {
             return new fhpl(p.X + v.X, p.Y + v.Y);
         }
@@ -154,7 +154,7 @@ namespace qAP9
         /// <summary>
         /// Determines whether the front vector v2 points to the left of v1.
         /// </summary>
-        public static bool Phpg([Ohps] nhpx v1, [Ohps] nhpx v2)
+        public static bool Phpg([NotNull] nhpx v1, [NotNull] nhpx v2)
         {
             return v1.X * v2.Y - v1.Y * v2.X > 0;
         }
@@ -162,8 +162,8 @@ namespace qAP9
         /// <summary>
         /// Returns a normalized version of the given vector, i.e. a vector of length 1.
         /// </summary>
-        [Ohps]
-        public static nhpx Vhp5([Ohps] nhpx v)
+        [NotNull]
+        public static nhpx Vhp5([NotNull] nhpx v)
         {
             var dv = new nhpx(v.X, v.Y);
             dv.tYvc();
@@ -173,8 +173,8 @@ namespace qAP9
         /// <summary>
         /// Returns a normalized vector orthogonal to the given vector.
         /// </summary>
-        [Ohps]
-        public static nhpx whpo([Ohps] nhpx v)
+        [NotNull]
+        public static nhpx whpo([NotNull] nhpx v)
         {
             double  len = v.bjxM();
             return new nhpx(-v.Y / len, v.X / len);
@@ -183,7 +183,7 @@ namespace qAP9
         /// <summary>
         /// Computes the dot product of the given vectors.
         /// </summary>
-        public static double jhpW([Ohps] nhpx v1, [Ohps] nhpx v2)
+        public static double jhpW([NotNull] nhpx v1, [NotNull] nhpx v2)
         {
             return v1.X * v2.X + v1.Y * v2.Y;
         }
@@ -192,7 +192,7 @@ namespace qAP9
         /// Returns the counterclockwise angle between the given vectors.
         /// </summary>
         /// <returns>an angle in radians the range of which is [0 2*PI]</returns>
-        public static double Angle([Ohps] nhpx v1, [Ohps] nhpx v2)
+        public static double Angle([NotNull] nhpx v1, [NotNull] nhpx v2)
         {
             // Calculate the scalar product of both normalized vectors.
             // The scalar product is supposed to be in the range [-1;1] because normalized
@@ -241,7 +241,7 @@ namespace qAP9
         /// <summary>
         /// Returns a string representation of this vector.
         /// </summary>
-        [Ohps]
+        [NotNull]
         public override string ToString()
         {
             return "X: " + X + " Y: " + Y;

@@ -121,7 +121,7 @@ namespace qAP9
             }
             targetCurveConnectionStyle = (sbyte)a;
         }
-        [Ohps]
+        [NotNull]
         public virtual nl08 YjbH()
         {
             nl08 copy = new nl08();

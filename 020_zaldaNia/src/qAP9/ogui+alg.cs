@@ -8,8 +8,8 @@ namespace qAP9 {
         //</summary>
         //<returns>a sorted array of nodes.</returns>
         //<param name="graph">a graph.</param>
-        [Ohps]
-        public static rAp6[] xhYx([Ohps] zaldaNia.Algorithms.Graph graph) {
+        [NotNull]
+        public static rAp6[] xhYx([NotNull] zaldaNia.Algorithms.Graph graph) {
             IAMR keys = new hhYd.NodeIndexKeys();
             return OhYg(graph, keys);
         }
@@ -20,8 +20,8 @@ namespace qAP9 {
         //<returns>a sorted array of nodes.</returns>
         //<param name="graph">a graph.</param>
         //<param name="keys">a mapping providing one int-key per node of graph.</param>
-        [Ohps]
-        public static rAp6[] OhYg([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] IAMR keys) {
+        [NotNull]
+        public static rAp6[] OhYg([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] IAMR keys) {
             int maxkey = 0;
             rAp6[] sorted = new rAp6[graph.qAm8()];
             int[] count;
@@ -78,8 +78,8 @@ namespace qAP9 {
     //Provides methods to compute minimum spanning trees of a graph.
     //</summary>
     public static class ohYo {
-        [Ohps]
-        public static Phhn Minimum([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] IAMR cost) {
+        [NotNull]
+        public static Phhn Minimum([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] IAMR cost) {
             return ohYX(graph, cost);
         }
 
@@ -92,8 +92,8 @@ namespace qAP9 {
         //</returns>
         //<param name="graph">the graph whose minimum spanning tree is to be calculated.</param>
         //<param name="cost">a mapping of edges to doubles that specifies the edge cost for each edge of graph.</param>
-        [Ohps]
-        public static Phhn lhYW([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] IAMR cost) {
+        [NotNull]
+        public static Phhn lhYW([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] IAMR cost) {
             Phhn result = new Phhn();
             //union-find data structure on the nodes of the graph
             dqCd uf = new dqCd(graph);
@@ -118,8 +118,8 @@ namespace qAP9 {
             return result;
         }
 
-        [Ohps]
-        public static Phhn ohYX([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] IAMR cost) {
+        [NotNull]
+        public static Phhn ohYX([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] IAMR cost) {
             Phhn result = new Phhn();
             //preprocessing steps
             Xqs9 pq = new Xqs9(graph);
@@ -168,8 +168,8 @@ namespace qAP9 {
             return result;
         }
 
-        [Ohps]
-        public static Phhn Uniform([Ohps] zaldaNia.Algorithms.Graph graph) {
+        [NotNull]
+        public static Phhn Uniform([NotNull] zaldaNia.Algorithms.Graph graph) {
             Phhn result = new Phhn();
             dqCd uf = new dqCd(graph);
             fqJR edgeIt = graph.Cjbp();
@@ -186,7 +186,7 @@ namespace qAP9 {
             return result;
         }
 
-        public static double HhYJ([Ohps] Phhn treeEdges, [Ohps] IAMR edgeCost) {
+        public static double HhYJ([NotNull] Phhn treeEdges, [NotNull] IAMR edgeCost) {
             double result = 0;
             fqJR edgeIt = treeEdges.thhs();
             while (edgeIt.vj5N()) {
@@ -305,7 +305,7 @@ namespace qAP9 {
         //<summary>
         //Returns the nodes of the substructure.
         //</summary>
-        [Ohps]
+        [NotNull]
         public Cqsf LhYr {
             get {
                 return nodes;
@@ -315,7 +315,7 @@ namespace qAP9 {
         //<summary>
         //Returns the core edges of the substructure.
         //</summary>
-        [Ohps]
+        [NotNull]
         public Phhn fhYL {
             get {
                 return coreEdges;
@@ -325,7 +325,7 @@ namespace qAP9 {
         //<summary>
         //Returns the non-crossing edges of the substructure.
         //</summary>
-        [Ohps]
+        [NotNull]
         public Phhn FhYs {
             get {
                 return nonCrossingEdges;
@@ -340,19 +340,19 @@ namespace qAP9 {
         //<summary>
         //The data provider key for the directedness of each edge.
         //</summary>
-        [Ohps]
+        [NotNull]
         internal static readonly object yhul = "y.algo.Substructures.EDGE_DIRECTEDNESS_DPKEY";
 
         //<summary>
         //The data provider key for whether a node shall be ignored.
         //</summary>
-        [Ohps]
+        [NotNull]
         internal static readonly object Thuh = "y.algo.Substructures.IGNORE_NODE_DPKEY";
 
         //<summary>
         //The data provider key for the type of each node.
         //</summary>
-        [Ohps]
+        [NotNull]
         internal static readonly object RhuR = "y.algo.Substructures.NODE_TYPE_DPKEY";
 
         //<summary>
@@ -360,8 +360,8 @@ namespace qAP9 {
         //If a node type mapping is given, it is registered for the computation; afterwards the
         //graph's previous mapping is restored.
         //</summary>
-        [Ohps]
-        public static System.Collections.Generic.IList<object> BhYz([Ohps] zaldaNia.Algorithms.Graph graph, int a, [Nhpn] IAMR nodeType = null) {
+        [NotNull]
+        public static System.Collections.Generic.IList<object> BhYz([NotNull] zaldaNia.Algorithms.Graph graph, int a, [CanBeNull] IAMR nodeType = null) {
             IAMR oldNodeType = graph.ijb7(RhuR);
             if (nodeType != null) {
                 graph.ujeh(RhuR, nodeType);
@@ -388,8 +388,8 @@ namespace qAP9 {
         //Given node type and edge directedness mappings are registered for the computation; afterwards the
         //graph's previous mappings are restored.
         //</summary>
-        [Ohps]
-        public static System.Collections.Generic.IList<object> ChuH([Ohps] zaldaNia.Algorithms.Graph graph, int a, [Nhpn] IAMR nodeType = null, [Nhpn] IAMR edgeDirectedness = null) {
+        [NotNull]
+        public static System.Collections.Generic.IList<object> ChuH([NotNull] zaldaNia.Algorithms.Graph graph, int a, [CanBeNull] IAMR nodeType = null, [CanBeNull] IAMR edgeDirectedness = null) {
             IAMR oldNodeType = graph.ijb7(RhuR);
             if (nodeType != null) {
                 graph.ujeh(RhuR, nodeType);
@@ -431,8 +431,8 @@ namespace qAP9 {
         //Given node type and edge directedness mappings are registered for the computation; afterwards the
         //graph's previous mappings are restored.
         //</summary>
-        [Ohps]
-        public static System.Collections.Generic.IList<object> phuA([Ohps] zaldaNia.Algorithms.Graph graph, int a, [Nhpn] IAMR nodeType = null, [Nhpn] IAMR edgeDirectedness = null) {
+        [NotNull]
+        public static System.Collections.Generic.IList<object> phuA([NotNull] zaldaNia.Algorithms.Graph graph, int a, [CanBeNull] IAMR nodeType = null, [CanBeNull] IAMR edgeDirectedness = null) {
             IAMR oldNodeType = graph.ijb7(RhuR);
             if (nodeType != null) {
                 graph.ujeh(RhuR, nodeType);
@@ -475,8 +475,8 @@ namespace qAP9 {
         //Given node type and edge directedness mappings are registered for the computation; afterwards the
         //graph's previous mappings are restored.
         //</summary>
-        [Ohps]
-        public static System.Collections.Generic.IList<object> IhuV([Ohps] zaldaNia.Algorithms.Graph graph, int a, [Nhpn] IAMR nodeType = null, [Nhpn] IAMR edgeDirectedness = null) {
+        [NotNull]
+        public static System.Collections.Generic.IList<object> IhuV([NotNull] zaldaNia.Algorithms.Graph graph, int a, [CanBeNull] IAMR nodeType = null, [CanBeNull] IAMR edgeDirectedness = null) {
             IAMR oldNodeType = graph.ijb7(RhuR);
             if (nodeType != null) {
                 graph.ujeh(RhuR, nodeType);
@@ -513,8 +513,8 @@ namespace qAP9 {
             return result;
         }
 
-        [Ohps]
-        public static System.Collections.Generic.IList<object> Uhuq([Ohps] zaldaNia.Algorithms.Graph graph, int a, [Nhpn] IAMR nodeType = null, [Nhpn] IAMR edgeDirectedness = null) {
+        [NotNull]
+        public static System.Collections.Generic.IList<object> Uhuq([NotNull] zaldaNia.Algorithms.Graph graph, int a, [CanBeNull] IAMR nodeType = null, [CanBeNull] IAMR edgeDirectedness = null) {
             IAMR oldNodeType = graph.ijb7(RhuR);
             if (nodeType != null) {
                 graph.ujeh(RhuR, nodeType);

@@ -22,10 +22,10 @@ namespace qAP9
         /// <see cref="long.MaxValue"/> indicates to run the algorithm to its end.
         /// </param>
         public static int JhYh(
-              [Ohps] Graph graph,
-              [Ohps] NqCc layer,
-              [Nhpn] IAMR w,
-              [Nhpn] IAMR minLength,
+              [NotNull] Graph graph,
+              [NotNull] NqCc layer,
+              [CanBeNull] IAMR w,
+              [CanBeNull] IAMR minLength,
               long a = long.MaxValue)
         {
             return ihYR(graph, layer, w, minLength, null, null, false, a);
@@ -55,12 +55,12 @@ namespace qAP9
         /// <see cref="long.MaxValue"/> indicates to run the algorithm to its end.
         /// </param>
         public static int ihYR(
-              [Ohps] Graph graph,
-              [Ohps] NqCc layer,
-              [Nhpn] IAMR w,
-              [Nhpn] IAMR minLength,
-              [Nhpn] XqXT tree,
-              [Nhpn] rAp6 root,
+              [NotNull] Graph graph,
+              [NotNull] NqCc layer,
+              [CanBeNull] IAMR w,
+              [CanBeNull] IAMR minLength,
+              [CanBeNull] XqXT tree,
+              [CanBeNull] rAp6 root,
               bool a,
               long b = long.MaxValue)
         {
@@ -78,9 +78,9 @@ namespace qAP9
         /// <see cref="long.MaxValue"/> indicates to run the algorithm to its end.
         /// </param>
         public static int Simple(
-              [Ohps] Graph graph,
-              [Ohps] NqCc rank,
-              [Ohps] XqXT minLength,
+              [NotNull] Graph graph,
+              [NotNull] NqCc rank,
+              [NotNull] XqXT minLength,
               long maximalDuration = long.MaxValue)
         {
             iqLD cp = new iqLD();
@@ -120,9 +120,9 @@ namespace qAP9
         /// <see cref="long.MaxValue"/> indicates to run the algorithm to its end.
         /// </param>
         public static int Simple(
-              [Ohps] Graph graph,
-              [Ohps] int[] rank,
-              [Ohps] int[] minLength,
+              [NotNull] Graph graph,
+              [NotNull] int[] rank,
+              [NotNull] int[] minLength,
               long maximalDuration = long.MaxValue)
         {
             return new iqLD().a(graph, rank, minLength, maximalDuration);

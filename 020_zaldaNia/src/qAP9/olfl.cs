@@ -16,7 +16,7 @@ namespace qAP9
 		/// <summary>
 		/// Creates a new instance of <see cref="olfl"/> with default configuration.
 		/// </summary>
-		public olfl([Ohps] UqAo singleComponentLayerer) : this(singleComponentLayerer, new nlnd(), null)
+		public olfl([NotNull] UqAo singleComponentLayerer) : this(singleComponentLayerer, new nlnd(), null)
 		{
 		}
 
@@ -32,7 +32,7 @@ namespace qAP9
 		/// <param name="componentComparator">
 		/// A comparator that orders the node lists of the components; may be null.
 		/// </param>
-		public olfl([Ohps] UqAo singleComponentLayerer, [Ohps] qlng merger, [Nhpn] IComparer<Object> componentComparator)
+		public olfl([NotNull] UqAo singleComponentLayerer, [NotNull] qlng merger, [CanBeNull] IComparer<Object> componentComparator)
 		{
 			if (singleComponentLayerer == null || merger == null)
 			{
@@ -95,7 +95,7 @@ namespace qAP9
 		/// <summary>
 		/// Called after precomputing all component node sequences. Custom implementations can sort the sequences appropriately.
 		/// </summary>
-		protected virtual void SYmN([Ohps] Cqsf[] nodeLists, [Ohps] IAMR componentIndexProvider)
+		protected virtual void SYmN([NotNull] Cqsf[] nodeLists, [NotNull] IAMR componentIndexProvider)
 		{
 			IComparer<Object> nodeSequencer = this.qYmd;
 			if (nodeSequencer != null)
@@ -113,7 +113,7 @@ namespace qAP9
 		/// <exception cref="ArgumentException">
 		/// if <paramref name="value" /> is null.
 		/// </exception>
-		[Ohps]
+		[NotNull]
 		public virtual UqAo XY3j
 		{
 			get
@@ -139,7 +139,7 @@ namespace qAP9
 		/// <exception cref="ArgumentException">
 		/// if <paramref name="value" /> is null.
 		/// </exception>
-		[Ohps]
+		[NotNull]
 		public virtual qlng oYm7
 		{
 			get
@@ -165,7 +165,7 @@ namespace qAP9
 		/// <value>
 		/// the comparator that defines the ordering of the node lists of the components.
 		/// </value>
-		[Nhpn]
+		[CanBeNull]
 		public virtual IComparer<Object> qYmd
 		{
 			get

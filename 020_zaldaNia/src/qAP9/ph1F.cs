@@ -12,15 +12,15 @@ namespace qAP9
 		private double coefficientC;
 		
 		public ph1F(
-		[Ohps] fhpl p1,
-		[Ohps] nhpx v)
+		[NotNull] fhpl p1,
+		[NotNull] nhpx v)
 			: this(p1, nhpx.Add(p1, v))
 		{
 		}
 		
 		public ph1F(
-		[Ohps] fhpl p1,
-		[Ohps] fhpl p2)
+		[NotNull] fhpl p1,
+		[NotNull] fhpl p2)
 		{
 			if (AreEqual(p1.X, p2.X))
 			{
@@ -56,15 +56,15 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
+		[NotNull]
 		public override System.String ToString()
 		{
 			return "a: " + coefficientA.ToString() + " b: " + coefficientB.ToString() + " c: " + coefficientC.ToString();
 		}
 
-		[Nhpn]
+		[CanBeNull]
 		public virtual fhpl nY6r(
-		[Ohps] fhpl p)
+		[NotNull] fhpl p)
 		{
 			if (IsZero(coefficientB))
 				return null;
@@ -72,19 +72,19 @@ namespace qAP9
 			return new fhpl(p.X, y);
 		}
 			
-		[Nhpn]
+		[CanBeNull]
 		public virtual fhpl fY6t(
-		[Ohps] fhpl p)
+		[NotNull] fhpl p)
 		{
 			if (IsZero(coefficientA))
 				return null;
 			return new fhpl((- coefficientB * p.Y - coefficientC) / coefficientA, p.Y);
 		}
 		
-		[Nhpn]
+		[CanBeNull]
 		public static fhpl Gh1T(
-		[Ohps] ph1F l1,
-		[Ohps] ph1F l2)
+		[NotNull] ph1F l1,
+		[NotNull] ph1F l2)
 		{
 			if (IsZero(l1.zY6o) && IsZero(l2.zY6o))
 			{

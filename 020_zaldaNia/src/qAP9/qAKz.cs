@@ -144,7 +144,7 @@ namespace qAP9
 			throw new System.ArgumentException("Unknown routing policy: " + ((sbyte)value).ToString());
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual GAIK xj7x
 		{
 			get
@@ -173,7 +173,7 @@ namespace qAP9
 			this.extraRoutingOption = value;
 		}
 
-		[Nhpn]
+		[CanBeNull]
 		public virtual System.Collections.Generic.IList<object> Ej75
 		{
 			get
@@ -294,7 +294,7 @@ namespace qAP9
 			this.maximumOctilinearSegmentRatio = value;
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual qAKz YjbH()
 		{
 			qAKz copy = new qAKz();

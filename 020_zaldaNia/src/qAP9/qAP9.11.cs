@@ -8,7 +8,7 @@ namespace qAP9
 {
 	public class plWg : nAvr
 	{
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<bool> slW5 = new ThhK<bool>(typeof(plWg), "OrganicRemoveOverlapsStage", "FixedNodeDpKey");
 
 		internal static readonly ThhK<bool> jlWo = new ThhK<bool>(typeof(plWg), "OrganicRemoveOverlapsStage", "CircularNodeDpKey");
@@ -23,7 +23,7 @@ namespace qAP9
 
 		private long maximumDuration = long.MaxValue;
 
-		public plWg([Nhpn] jAYF core = null)
+		public plWg([CanBeNull] jAYF core = null)
 			: base(core)
 		{
 		}
@@ -55,7 +55,7 @@ namespace qAP9
 			}
 			minimumNodeDistance = b;
 		}
-		public override void ApplyLayout([Ohps] LqyC graph)
+		public override void ApplyLayout([NotNull] LqyC graph)
 		{
 			if (fjMc != null)
 			{
@@ -389,7 +389,7 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
+		[NotNull]
 		public static readonly alWa None = new NoneRestriction();
 
 		internal abstract void qYjL(SVDe p0);
@@ -422,7 +422,7 @@ namespace qAP9
 		{
 		}
 
-		[Ohps]
+		[NotNull]
 		public static alWa QlWD(double a, double b, double c, double d)
 		{
 			if (c <= 0.0)
@@ -436,7 +436,7 @@ namespace qAP9
 			return new RectangularCageRestriction(a, b, c, d);
 		}
 
-		[Ohps]
+		[NotNull]
 		public static alWa clW8(double a, double b, double c)
 		{
 			if (c <= 0.0)
@@ -446,7 +446,7 @@ namespace qAP9
 			return new CircularCageRestriction(a, c, b);
 		}
 
-		[Ohps]
+		[NotNull]
 		public static alWa qlWI(double a, double b, double c, double d)
 		{
 			if (c <= 0.0)
@@ -460,7 +460,7 @@ namespace qAP9
 			return new EllipticalCageRestriction(a, b, c, d);
 		}
 
-		[Ohps]
+		[NotNull]
 		public static alWa GlWf(double a)
 		{
 			if (a <= 0.0)
@@ -474,7 +474,7 @@ namespace qAP9
 	{
 		private Qlmf innerStage;
 
-		public blXm([Nhpn] jAYF core = null)
+		public blXm([CanBeNull] jAYF core = null)
 			: base(null)
 		{
 			if (core == null)
@@ -485,7 +485,7 @@ namespace qAP9
 			IYjs = core;
 		}
 
-		public override void ApplyLayout([Ohps] LqyC graph)
+		public override void ApplyLayout([NotNull] LqyC graph)
 		{
 			jAYF core = fjMc;
 			if (core != null)
@@ -495,7 +495,7 @@ namespace qAP9
 			innerStage.ApplyLayout(graph);
 		}
 
-		[Nhpn]
+		[CanBeNull]
 		public virtual Hlxf IjQH
 		{
 			get
@@ -508,7 +508,7 @@ namespace qAP9
 			}
 		}
 
-		[Nhpn]
+		[CanBeNull]
 		public virtual jAYF IYjs
 		{
 			get
@@ -564,7 +564,7 @@ namespace qAP9
 			}
 			minimumNodeDistance = a;
 		}
-		public virtual void ApplyLayout([Ohps] LqyC graph)
+		public virtual void ApplyLayout([NotNull] LqyC graph)
 		{
 			if (coreLayouter != null)
 			{
@@ -666,7 +666,7 @@ namespace qAP9
 			while (repeat);
 		}
 
-		[Nhpn]
+		[CanBeNull]
 		public virtual jAYF fjMc
 		{
 			get

@@ -9,7 +9,7 @@ namespace qAP9
         {
         }
 
-        public override void ApplyLayout([Ohps] LqyC graph)
+        public override void ApplyLayout([NotNull] LqyC graph)
         {
             if (!klQi.LlQM(graph))
             {

@@ -183,7 +183,7 @@ namespace qAP9
 		throw new System.ArgumentException("No valid center node policy");
 	  }
 
-	  [Ohps]
+	  [NotNull]
 	  public virtual object RjXT
 	  {
 		get
@@ -351,7 +351,7 @@ namespace qAP9
 		return jjXB() == yl76.Ywzk ? 4 : 50;
 	  }
 
-	  public override void Yji9([Ohps] LqyC graph)
+	  public override void Yji9([NotNull] LqyC graph)
 	  {
 		if (graph.fAm4())
 		{
@@ -1075,7 +1075,7 @@ namespace qAP9
 		}
 	  }
 
-	  internal virtual Cqsf fjXo([Ohps] LqyC graph)
+	  internal virtual Cqsf fjXo([NotNull] LqyC graph)
 	  {
 		if (jjXB() == yl76.Ywub)
 		{
@@ -1468,7 +1468,7 @@ namespace qAP9
 		OptimizeChildOrder(layers);
 	  }
 
-	  internal virtual double VjXW([Ohps] LqyC graph, [Ohps] rAp6 node)
+	  internal virtual double VjXW([NotNull] LqyC graph, [NotNull] rAp6 node)
 	  {
 		double width = graph.rjam(node);
 		double height = graph.Cjap(node);
@@ -2421,7 +2421,7 @@ namespace qAP9
 		}
 	  }
 
-	  [Ohps]
+	  [NotNull]
 	  public virtual iq4j WjXX
 	  {
 		  get
@@ -2458,13 +2458,13 @@ namespace qAP9
 		return count;
 	  }
 
-	  [Ohps]
+	  [NotNull]
 	  public static readonly ThhK<System.Collections.Generic.IComparer<object>> DVn0 = new ThhK<System.Collections.Generic.IComparer<object>>(typeof(qVn3), "RadialLayout", "OutEdgeComparerDpKey");
 
-	  [Ohps]
+	  [NotNull]
 	  public static readonly ThhK<jl7g> LVn6 = new ThhK<jl7g>(typeof(qVn3), "RadialLayout", "NodeInfoDpKey");
 
-	  [Ohps]
+	  [NotNull]
 	  public static readonly ThhK<int> wVnv = new ThhK<int>(typeof(qVn3), "RadialLayout", "LayerIdDpKey");
 
 	  internal static readonly object lVn4 = "y.layout.radial.bundles.PARENTS_DPKEY";
@@ -2629,7 +2629,7 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual fhpl iYRO
 		{
 			get

@@ -38,13 +38,13 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
+		[NotNull]
 		public static readonly object Red = "RED";
 
-		[Ohps]
+		[NotNull]
 		public static readonly object Blue = "BLUE";
 
-		public static bool Xhlw([Ohps] zaldaNia.Algorithms.Graph graph)
+		public static bool Xhlw([NotNull] zaldaNia.Algorithms.Graph graph)
 		{
 			NqCc markMap = graph.IjbT();
 			bool result = YhlZ(graph, markMap);
@@ -52,7 +52,7 @@ namespace qAP9
 			return result;
 		}
 
-		public static bool YhlZ([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] NqCc markMap)
+		public static bool YhlZ([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] NqCc markMap)
 		{
 			BipartitionMarker marker = new BipartitionMarker(markMap);
 			marker.Start(graph);

@@ -55,7 +55,7 @@ namespace qAP9
 			chain.Add(connector);
 		}
 
-		public virtual void ApplyLayout([Ohps] LqyC graph)
+		public virtual void ApplyLayout([NotNull] LqyC graph)
 		{
 
 			for (int i = 0; i < chain.Count - 1; i++)

@@ -13,12 +13,12 @@ namespace qAP9
 		internal int eApS;
 		internal int sAp4;
 		internal int rApQ;
-		protected internal rAp6([Ohps] zaldaNia.Algorithms.Graph g)
+		protected internal rAp6([NotNull] zaldaNia.Algorithms.Graph g)
 		{
 			g.jAmD(this);
 		}
-		[Ohps]
-		public virtual rAp6 YjbH([Ohps] zaldaNia.Algorithms.Graph g)
+		[NotNull]
+		public virtual rAp6 YjbH([NotNull] zaldaNia.Algorithms.Graph g)
 		{
 			return g.tjbA();
 		}
@@ -46,7 +46,7 @@ namespace qAP9
 			}
 			return rApQ;
 		}
-		[Nhpn]
+		[CanBeNull]
 		public zaldaNia.Algorithms.Graph Graph
 		{
 			get
@@ -54,7 +54,7 @@ namespace qAP9
 				return GApI;
 			}
 		}
-		[Nhpn]
+		[CanBeNull]
 		public zaldaNia.Algorithms.Edge GApt
 		{
 			get
@@ -62,7 +62,7 @@ namespace qAP9
 				return rApw;
 			}
 		}
-		[Nhpn]
+		[CanBeNull]
 		public zaldaNia.Algorithms.Edge CApn
 		{
 			get
@@ -70,7 +70,7 @@ namespace qAP9
 				return kApf;
 			}
 		}
-		[Nhpn]
+		[CanBeNull]
 		public zaldaNia.Algorithms.Edge LApa
 		{
 			get
@@ -78,7 +78,7 @@ namespace qAP9
 				return RApZ;
 			}
 		}
-		[Nhpn]
+		[CanBeNull]
 		public zaldaNia.Algorithms.Edge LAp8
 		{
 			get
@@ -86,13 +86,13 @@ namespace qAP9
 				return nApy;
 			}
 		}
-		[Ohps]
+		[NotNull]
 		public fqJR QApv()
 		{
 			return new rAp6.shGD(this);
 		}
-		[Ohps]
-		public fqJR mApB([Nhpn] zaldaNia.Algorithms.Edge startEdge = null)
+		[NotNull]
+		public fqJR mApB([CanBeNull] zaldaNia.Algorithms.Edge startEdge = null)
 		{
 			if (startEdge != null)
 			{
@@ -100,8 +100,8 @@ namespace qAP9
 			}
 			return new rAp6.ShGS(this);
 		}
-		[Ohps]
-		public fqJR BApE([Nhpn] zaldaNia.Algorithms.Edge startEdge = null)
+		[NotNull]
+		public fqJR BApE([CanBeNull] zaldaNia.Algorithms.Edge startEdge = null)
 		{
 			if (startEdge != null)
 			{
@@ -109,23 +109,23 @@ namespace qAP9
 			}
 			return new rAp6.dhGw(this);
 		}
-		[Ohps]
+		[NotNull]
 		public gqJh HApe()
 		{
 			return new rAp6.EhGz(this);
 		}
-		[Ohps]
+		[NotNull]
 		public gqJh cAp2()
 		{
 			return new rAp6.fhPA(this);
 		}
-		[Ohps]
+		[NotNull]
 		public gqJh LApb()
 		{
 			return new rAp6.JhPq(this);
 		}
-		[Nhpn]
-		public zaldaNia.Algorithms.Edge aApi([Ohps] rAp6 target)
+		[CanBeNull]
+		public zaldaNia.Algorithms.Edge aApi([NotNull] rAp6 target)
 		{
 			if (target.sAp4 >= eApS)
 			{
@@ -141,8 +141,8 @@ namespace qAP9
 			}
 			return target.EApM(this);
 		}
-		[Nhpn]
-		public zaldaNia.Algorithms.Edge EApM([Ohps] rAp6 source)
+		[CanBeNull]
+		public zaldaNia.Algorithms.Edge EApM([NotNull] rAp6 source)
 		{
 			if (source.eApS >= sAp4)
 			{
@@ -158,8 +158,8 @@ namespace qAP9
 			}
 			return source.aApi(this);
 		}
-		[Nhpn]
-		public zaldaNia.Algorithms.Edge MApN([Ohps] rAp6 opposite)
+		[CanBeNull]
+		public zaldaNia.Algorithms.Edge MApN([NotNull] rAp6 opposite)
 		{
 			zaldaNia.Algorithms.Edge edge;
 			edge = aApi(opposite);
@@ -169,7 +169,7 @@ namespace qAP9
 			}
 			return edge;
 		}
-		public void sAp7([Nhpn] IComparer<object> c)
+		public void sAp7([CanBeNull] IComparer<object> c)
 		{
 			if (sAp4 > 1)
 			{
@@ -183,7 +183,7 @@ namespace qAP9
 				}
 			}
 		}
-		public void RApk([Nhpn] IComparer<object> c)
+		public void RApk([CanBeNull] IComparer<object> c)
 		{
 			if (eApS > 1)
 			{
@@ -197,7 +197,7 @@ namespace qAP9
 				}
 			}
 		}
-		[Ohps]
+		[NotNull]
 		public override string ToString()
 		{
 			if (Graph != null)
@@ -532,7 +532,7 @@ namespace qAP9
 			nApy = edge;
 			edge.kAyK = null;
 		}
-		[Ohps]
+		[NotNull]
 		public virtual IEnumerable<zaldaNia.Algorithms.Edge> Njbg
 		{
 			get
@@ -540,7 +540,7 @@ namespace qAP9
 				return new rAp6.chPB(this);
 			}
 		}
-		[Ohps]
+		[NotNull]
 		public virtual IEnumerable<zaldaNia.Algorithms.Edge> Ejbo
 		{
 			get
@@ -548,7 +548,7 @@ namespace qAP9
 				return new rAp6.OhPM(this);
 			}
 		}
-		[Ohps]
+		[NotNull]
 		public virtual IEnumerable<zaldaNia.Algorithms.Edge> cjbX
 		{
 			get
@@ -556,7 +556,7 @@ namespace qAP9
 				return new rAp6.qhPU(this);
 			}
 		}
-		[Ohps]
+		[NotNull]
 		public virtual IEnumerable<rAp6> LjbK
 		{
 			get
@@ -564,7 +564,7 @@ namespace qAP9
 				return new rAp6.RhP1(this);
 			}
 		}
-		[Ohps]
+		[NotNull]
 		public virtual IEnumerable<rAp6> rjbr
 		{
 			get
@@ -572,7 +572,7 @@ namespace qAP9
 				return new rAp6.uhPh(this);
 			}
 		}
-		[Ohps]
+		[NotNull]
 		public virtual IEnumerable<rAp6> PjbL
 		{
 			get

@@ -9,7 +9,7 @@ namespace qAP9
     public class rhGd : ArgumentException
     {
 	    /// <param name="msg">The message.</param>
-	    public rhGd([Nhpn] string msg)
+	    public rhGd([CanBeNull] string msg)
 		    : base(msg)
 	    {
 	    }

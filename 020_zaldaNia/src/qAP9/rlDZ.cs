@@ -1,12 +1,12 @@
 namespace qAP9 {
 	public class rlDZ : MqA5, UqAo {
-        [Ohps]
+        [NotNull]
         public static readonly ThhK<int> KlDy = new ThhK<int>(typeof(rlDZ), "GivenLayersLayerer", "LayerIdDpKey");
 
         public rlDZ() {
         }
 
-        public virtual int RYON([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] IAMR layerId, [Ohps] FAMG normalizedLayerId) {
+        public virtual int RYON([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] IAMR layerId, [NotNull] FAMG normalizedLayerId) {
             if (graph.fAm4()) {
                 return 0;
             }
@@ -25,7 +25,7 @@ namespace qAP9 {
             return (previousLayer - offset) + 1;
         }
 
-        internal virtual int njrP([Ohps] LqyC graph, [Ohps] NqCc layerID, [Ohps] Phhn reversedEdges) {
+        internal virtual int njrP([NotNull] LqyC graph, [NotNull] NqCc layerID, [NotNull] Phhn reversedEdges) {
             if (graph.fAm4()) {
                 return 0;
             }
@@ -38,11 +38,11 @@ namespace qAP9 {
             return i;
         }
 
-        int MqA5.njrP([Ohps] LqyC graph, [Ohps] NqCc layerID, [Ohps] Phhn reversedEdges) {
+        int MqA5.njrP([NotNull] LqyC graph, [NotNull] NqCc layerID, [NotNull] Phhn reversedEdges) {
             return njrP(graph, layerID, reversedEdges);
         }
 
-        public virtual void qjrj([Ohps] LqyC graph, [Ohps] TVhJ layers, [Ohps] pVhg ldp) {
+        public virtual void qjrj([NotNull] LqyC graph, [NotNull] TVhJ layers, [NotNull] pVhg ldp) {
             new NqUY(this).qjrj(graph, layers, ldp);
         }
     }

@@ -86,7 +86,7 @@ namespace qAP9 {
 		/// Used internally to get the original graph.
 		/// </summary>
 		/// <value>The original graph.</value>
-		[Ohps]
+		[NotNull]
 		internal virtual ti OriginalGraph {
 			get {
 				return originalGraph;
@@ -97,7 +97,7 @@ namespace qAP9 {
 		/// Used internally to get the original layout.
 		/// </summary>
 		/// <value>The original layout.</value>
-		[Ohps]
+		[NotNull]
 		internal virtual hAuk OriginalLayout {
 			get {
 				return originalLayout;
@@ -121,7 +121,7 @@ namespace qAP9 {
 		/// Initializes a new instance of the rqyb class.
 		/// </summary>
 		/// <param name="graph">original graph.</param>
-		public rqyb([Ohps] LqyC graph) : this((ti)graph, (hAuk)graph) {
+		public rqyb([NotNull] LqyC graph) : this((ti)graph, (hAuk)graph) {
 		}
 
 		/// <summary>
@@ -129,11 +129,11 @@ namespace qAP9 {
 		/// </summary>
 		/// <param name="graph">original graph.</param>
 		/// <param name="layout">original layout.</param>
-		internal rqyb([Ohps] ti graph, [Ohps] hAuk layout) 
+		internal rqyb([NotNull] ti graph, [NotNull] hAuk layout) 
 			: this(graph, layout, true){
 		}
 
-		internal rqyb([Ohps] ti graph, [Ohps] hAuk layout, bool mapObjects) {
+		internal rqyb([NotNull] ti graph, [NotNull] hAuk layout, bool mapObjects) {
 			originalGraph = graph;
 			originalLayout = layout;
 
@@ -207,7 +207,7 @@ namespace qAP9 {
 			}
 		}
 
-		private void copyEdges([Ohps] ti graph) {
+		private void copyEdges([NotNull] ti graph) {
 			uV1w it = mqf8.b(graph);
 			while (it.fh()) {
 				fjbV(it.qjo3());
@@ -219,8 +219,8 @@ namespace qAP9 {
 		/// </summary>
 		/// <param name="originalEdge">the original edge to copy.</param>
 		/// <returns>a new edge in this graph.</returns>
-		[Ohps]
-		public virtual zaldaNia.Algorithms.Edge fjbV([Ohps] object originalEdge) {
+		[NotNull]
+		public virtual zaldaNia.Algorithms.Edge fjbV([NotNull] object originalEdge) {
 			rAp6 newSource = (rAp6) originalToNewMapping.b(originalGraph.tjbb(originalEdge));
 			rAp6 newTarget = (rAp6) originalToNewMapping.b(originalGraph.ojbi(originalEdge));
 			zaldaNia.Algorithms.Edge copyEdge = fjbV(newSource, newTarget);
@@ -257,8 +257,8 @@ namespace qAP9 {
 		/// </summary>
 		/// <param name="originalNode">the original node to copy.</param>
 		/// <returns>a new node in this graph.</returns>
-		[Ohps]
-		public virtual rAp6 tjbA([Ohps] object originalNode) {
+		[NotNull]
+		public virtual rAp6 tjbA([NotNull] object originalNode) {
 			rAp6 copyNode = tjbA();
 			originalToNewMapping.a(originalNode, copyNode);
 
@@ -285,9 +285,9 @@ namespace qAP9 {
 		/// </summary>
 		/// <param name="copiedNode">The copied node.</param>
 		/// <returns>Gets NodeLayout</returns>
-		[Ohps]
+		[NotNull]
 		public override eAYX OjLx(
-			[Ohps] rAp6 copiedNode) {
+			[NotNull] rAp6 copiedNode) {
 			eAYX nodeLayout = (eAYX) nodeLayoutDpKey.sjEN(copiedNode);
 			if (nodeLayout == null) {
 				nodeLayout = new RAYx();
@@ -302,9 +302,9 @@ namespace qAP9 {
 		/// </summary>
 		/// <param name="copiedEdge">The copied edge.</param>
 		/// <returns>Gets EdgeLayout</returns>
-		[Ohps]
+		[NotNull]
 		public override RAY7 OjLx(
-			[Ohps] zaldaNia.Algorithms.Edge copiedEdge) {
+			[NotNull] zaldaNia.Algorithms.Edge copiedEdge) {
 			RAY7 edgeLayout = (RAY7) edgeLayoutDpKey.sjEN(copiedEdge);
 			if (edgeLayout == null) {
 				edgeLayout = new NAYb();
@@ -319,9 +319,9 @@ namespace qAP9 {
 		/// </summary>
 		/// <param name="copiedNode">The copied node.</param>
 		/// <returns>Gets node label layouts of the specified node.</returns>
-		[Ohps]
+		[NotNull]
 		public override gAYd[] bjL5(
-			[Ohps] rAp6 copiedNode) {
+			[NotNull] rAp6 copiedNode) {
 			gAYd[] nodeLabelLayout
 				= (gAYd[]) nodeToNodeLayoutDpKey.sjEN(copiedNode);
 			if (nodeLabelLayout == null) {
@@ -337,9 +337,9 @@ namespace qAP9 {
 		/// </summary>
 		/// <param name="copiedEdge">The copied edge.</param>
 		/// <returns>Gets label layouts of the specified edge.</returns>
-		[Ohps]
+		[NotNull]
 		public override PAYe[] bjL5(
-			[Ohps] zaldaNia.Algorithms.Edge copiedEdge) {
+			[NotNull] zaldaNia.Algorithms.Edge copiedEdge) {
 			PAYe[] edgeLabelLayout
 				= (PAYe[]) edgeToEdgeLayoutDpKey.sjEN(copiedEdge);
 			if (edgeLabelLayout == null) {
@@ -355,8 +355,8 @@ namespace qAP9 {
 		/// </summary>
 		/// <param name="labelLayout">The label layout.</param>
 		/// <returns>The owner node of the label.</returns>
-		[Ohps]
-		public override rAp6 AjLW([Ohps] gAYd labelLayout) {
+		[NotNull]
+		public override rAp6 AjLW([NotNull] gAYd labelLayout) {
 			return (rAp6) nodeLayoutToNodeMap.b(labelLayout);
 		}
 
@@ -365,8 +365,8 @@ namespace qAP9 {
 		/// </summary>
 		/// <param name="labelLayout">The label layout.</param>
 		/// <returns>The owner edge of the label.</returns>
-		[Ohps]
-		public override zaldaNia.Algorithms.Edge AjLW([Ohps] PAYe labelLayout) {
+		[NotNull]
+		public override zaldaNia.Algorithms.Edge AjLW([NotNull] PAYe labelLayout) {
 			return (zaldaNia.Algorithms.Edge) edgeLayoutToEdgeMap.b(labelLayout);
 		}
 
@@ -374,7 +374,7 @@ namespace qAP9 {
 		/// A layout for the original graph which returns the layouts of the copied elements.
 		/// </summary>
 		/// <value>The layout view.</value>
-		[Ohps]
+		[NotNull]
 		internal virtual hAuk OriginalLayoutView {
 			get {
 				return new CopiedLayout(this);
@@ -462,8 +462,8 @@ namespace qAP9 {
 		/// </summary>
 		/// <param name="copiedNode">The copied node.</param>
 		/// <returns>The original node object.</returns>
-		[Nhpn]
-		public virtual object bjaq([Ohps] rAp6 copiedNode) {
+		[CanBeNull]
+		public virtual object bjaq([NotNull] rAp6 copiedNode) {
 			return origNodeDpKey.sjEN(copiedNode);
 		}
 
@@ -472,8 +472,8 @@ namespace qAP9 {
 		/// </summary>
 		/// <param name="copiedEdge">The copied edge.</param>
 		/// <returns>The original edge object.</returns>
-		[Nhpn]
-		public virtual object Ajal([Ohps] zaldaNia.Algorithms.Edge copiedEdge) {
+		[CanBeNull]
+		public virtual object Ajal([NotNull] zaldaNia.Algorithms.Edge copiedEdge) {
 			return origEdgeDpKey.sjEN(copiedEdge);
 		}
 
@@ -482,8 +482,8 @@ namespace qAP9 {
 		/// </summary>
 		/// <param name="originalNode">The original node.</param>
 		/// <returns>The copied node object.</returns>
-		[Nhpn]
-		public virtual rAp6 Ajah([Ohps] object originalNode) {
+		[CanBeNull]
+		public virtual rAp6 Ajah([NotNull] object originalNode) {
 			return (rAp6) originalToNewMapping.b(originalNode);
 		}
 
@@ -492,8 +492,8 @@ namespace qAP9 {
 		/// </summary>
 		/// <param name="originalEdge">The original edge.</param>
 		/// <returns>The copied edge object.</returns>
-		[Nhpn]
-		public virtual zaldaNia.Algorithms.Edge PjaR([Ohps] object originalEdge) {
+		[CanBeNull]
+		public virtual zaldaNia.Algorithms.Edge PjaR([NotNull] object originalEdge) {
 			return (zaldaNia.Algorithms.Edge) originalToNewMapping.b(originalEdge);
 		}
 
@@ -501,7 +501,7 @@ namespace qAP9 {
 		/// Creates the handler which keeps the label layouts of this graph.
 		/// </summary>
 		/// <returns>the label layout handler.</returns>
-		[Ohps]
+		[NotNull]
 		protected override flHX EjLX() {
 			return new LabelLayoutHandler(this);
 		}

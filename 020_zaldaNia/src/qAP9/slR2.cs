@@ -31,7 +31,7 @@ namespace qAP9
             keepReversals = value;
         }
 
-        public override void ApplyLayout([Ohps] LqyC graph)
+        public override void ApplyLayout([NotNull] LqyC graph)
         {
             Yji9(graph);
             fqJR edgeCursor = graph.Cjbp();

@@ -1,11 +1,11 @@
 namespace qAP9 {
   public abstract class tA3v : IAMR {
     
-    [Nhpn] public virtual object sjEN([Nhpn] object dataHolder) { throw new System.NotSupportedException(); }
-    public virtual int FjE7([Nhpn] object dataHolder) { throw new System.NotSupportedException(); }
+    [CanBeNull] public virtual object sjEN([CanBeNull] object dataHolder) { throw new System.NotSupportedException(); }
+    public virtual int FjE7([CanBeNull] object dataHolder) { throw new System.NotSupportedException(); }
     
-    public virtual double yjEk([Nhpn] object dataHolder) { throw new System.NotSupportedException(); }
-    public virtual bool VjEc([Nhpn] object dataHolder) { throw new System.NotSupportedException(); }
+    public virtual double yjEk([CanBeNull] object dataHolder) { throw new System.NotSupportedException(); }
+    public virtual bool VjEc([CanBeNull] object dataHolder) { throw new System.NotSupportedException(); }
 
     protected tA3v() { }
   }

@@ -4,10 +4,10 @@ namespace qAP9
 {
     internal class tVz8
     {
-        [Ohps]
+        [NotNull]
         private static readonly phhg<object> SourceGroupIdDpKey = new phhg<object>(typeof(tVz8), "AutoEdgeGroupConstraintHandler", "TestSourceGroupIdDpKey");
 
-        [Ohps]
+        [NotNull]
         private static readonly phhg<object> TargetGroupIdDpKey = new phhg<object>(typeof(tVz8), "AutoEdgeGroupConstraintHandler", "TestTargetGroupIdDpKey");
 
         private static bool IsMarked(Edge edge, IAMR marks)

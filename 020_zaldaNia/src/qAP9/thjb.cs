@@ -13,11 +13,11 @@ namespace qAP9
         /// Returns the path from startNode to endNode that is found by a search starting at startNode.
         /// If no such path is found, the returned path is empty.
         ///</summary>
-        [Ohps]
+        [NotNull]
         public static Phhn Khji(
-              [Ohps] Graph graph,
-              [Ohps] rAp6 startNode,
-              [Ohps] rAp6 endNode,
+              [NotNull] Graph graph,
+              [NotNull] rAp6 startNode,
+              [NotNull] rAp6 endNode,
               bool c)
         {
             Phhn path = new Phhn();
@@ -54,9 +54,9 @@ namespace qAP9
         /// Returns the longest path of the given graph, joined from the longest and
         /// the second longest path that end at the same node.
         /// </summary>
-        [Ohps]
+        [NotNull]
         public static Phhn BhjM(
-              [Ohps] Graph graph)
+              [NotNull] Graph graph)
         {
             NodeData[] nodeData = new NodeData[graph.yAmf()];
 
@@ -112,11 +112,11 @@ namespace qAP9
         /// following only the edges accepted by predicate.
         /// </summary>
         public static void dhjN(
-              [Ohps] Graph graph,
-              [Ohps] rAp6 startNode,
-              [Ohps] XqXT dist,
-              [Ohps] NqCc maxDist,
-              [Ohps] XqXT predicate)
+              [NotNull] Graph graph,
+              [NotNull] rAp6 startNode,
+              [NotNull] XqXT dist,
+              [NotNull] NqCc maxDist,
+              [NotNull] XqXT predicate)
         {
 
             Cqsf toCheck = khjP.HhjY(graph);
@@ -159,10 +159,10 @@ namespace qAP9
         /// <remarks>
         /// If no edge length is given, every edge has the length <c>1</c>.
         /// </remarks>
-        [Ohps]
+        [NotNull]
         public static Phhn Phj7(
-              [Ohps] Graph graph,
-              [Ohps] IAMR edgeLength = null)
+              [NotNull] Graph graph,
+              [NotNull] IAMR edgeLength = null)
         {
             //handle special cases
             if (graph.vAmy() == 0)
@@ -254,9 +254,9 @@ namespace qAP9
         /// <summary>
         /// Converts a list of edges describing a path into a list of nodes.
         /// </summary>
-        [Ohps]
+        [NotNull]
         public static Cqsf Ghjk(
-              [Ohps] Phhn path)
+              [NotNull] Phhn path)
         {
             Cqsf result = new Cqsf();
             if (!path.kqOp())
@@ -307,11 +307,11 @@ namespace qAP9
         /// <param name="endNode"> The end node.</param>
         /// <param name="predicate"> The predicate</param>
         public static bool ihjc(
-              [Ohps] Graph graph,
-              [Ohps] Cqsf topSort,
-              [Ohps] rAp6 startNode,
-              [Ohps] rAp6 endNode,
-              [Ohps] XqXT predicate)
+              [NotNull] Graph graph,
+              [NotNull] Cqsf topSort,
+              [NotNull] rAp6 startNode,
+              [NotNull] rAp6 endNode,
+              [NotNull] XqXT predicate)
         {
             NqCc reachable = graph.IjbT();
             for (gqJh nodesIt = graph.Vjbm(); nodesIt.vj5N(); nodesIt.fj57())
@@ -351,10 +351,10 @@ namespace qAP9
         /// whose target has a path to endNode.
         /// </summary>
         public static void Ahjd(
-              [Ohps] Graph graph,
-              [Ohps] rAp6 startNode,
-              [Ohps] rAp6 endNode,
-              [Ohps] XqXT pathEdges)
+              [NotNull] Graph graph,
+              [NotNull] rAp6 startNode,
+              [NotNull] rAp6 endNode,
+              [NotNull] XqXT pathEdges)
         {
             // find nodes reachable from start
             bool[] isAfterStart = new bool[graph.qAm8()];
@@ -380,9 +380,9 @@ namespace qAP9
         /// </remarks>
         /// <param name="graph"> The given graph.</param>
         /// <param name="c"> If true the edge directions are respected.</param>
-        [Ohps]
+        [NotNull]
         public static Phhn[] Phjx(
-              [Ohps] Graph graph,
+              [NotNull] Graph graph,
               bool c)
         {
             // the result collection
@@ -543,33 +543,33 @@ namespace qAP9
             }
         }
 
-        [Ohps]
+        [NotNull]
         public static Phhn[] Yhjg(
-              [Ohps] Graph graph,
-              [Ohps] rAp6 startNode,
-              [Ohps] rAp6 endNode,
+              [NotNull] Graph graph,
+              [NotNull] rAp6 startNode,
+              [NotNull] rAp6 endNode,
               bool c)
         {
             return uqXE.a(graph, startNode, endNode, c, (Predicate<Phhn>)null);
         }
 
-        [Ohps]
+        [NotNull]
         public static WVYw xhj5(
-              [Ohps] Graph graph,
-              [Ohps] rAp6 startNode,
-              [Ohps] rAp6 endNode,
+              [NotNull] Graph graph,
+              [NotNull] rAp6 startNode,
+              [NotNull] rAp6 endNode,
               bool c)
         {
             return uqXE.b(graph, startNode, endNode, c);
         }
 
-        [Ohps]
+        [NotNull]
         public static Phhn[] ahjo(
-              [Ohps] Graph graph,
-              [Ohps] rAp6 startNode,
-              [Ohps] rAp6 endNode,
+              [NotNull] Graph graph,
+              [NotNull] rAp6 startNode,
+              [NotNull] rAp6 endNode,
               bool c,
-              [Nhpn] Predicate<Phhn> filter)
+              [CanBeNull] Predicate<Phhn> filter)
         {
             return uqXE.a(graph, startNode, endNode, c, filter);
         }

@@ -37,7 +37,7 @@ namespace qAP9
     			horizontalAlignment = value;
     		}
         }
-        [Ohps]
+        [NotNull]
         public virtual tlUo YjbH()
         {
     		return new tlUo()

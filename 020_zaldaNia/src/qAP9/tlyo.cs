@@ -9,13 +9,13 @@ namespace qAP9
 
 		private sbyte placementPolicy = 2;
 
-		public tlyo([Nhpn] jAYF layoutAlgorithm = null, XlDn a = XlDn.LEAVE_RANK_POLICY)
+		public tlyo([CanBeNull] jAYF layoutAlgorithm = null, XlDn a = XlDn.LEAVE_RANK_POLICY)
 		{
 			placementPolicy = (sbyte)a;
 			this.layoutAlgorithm = layoutAlgorithm;
 		}
 
-		[Nhpn]
+		[CanBeNull]
 		public virtual jAYF hY92
 		{
 			get
@@ -57,8 +57,8 @@ namespace qAP9
 			presetRoot = a;
 		}
 
-		[Nhpn]
-		public virtual rAp6 zY9c([Ohps] LqyC graph)
+		[CanBeNull]
+		public virtual rAp6 zY9c([NotNull] LqyC graph)
 		{
 			if (presetRoot != null)
 			{

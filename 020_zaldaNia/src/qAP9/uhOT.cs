@@ -11,8 +11,8 @@ namespace qAP9
 		/// </summary>
 		/// <param name="entries">the entries to add, may be <code>null</code></param>
 		/// <returns>a new dictionary instance</returns>
-		[Ohps]
-		public static System.Collections.Generic.IDictionary<TKey, TValue> QhO0<TKey, TValue>([Nhpn] System.Collections.Generic.ICollection<System.Collections.Generic.KeyValuePair<TKey, TValue>> entries = null)
+		[NotNull]
+		public static System.Collections.Generic.IDictionary<TKey, TValue> QhO0<TKey, TValue>([CanBeNull] System.Collections.Generic.ICollection<System.Collections.Generic.KeyValuePair<TKey, TValue>> entries = null)
 		{
 			var result = new Bqwq();
 			if (entries != null)
@@ -30,8 +30,8 @@ namespace qAP9
 		/// </remarks>
 		/// <param name="items">the items for the collection, may be <code>null</code></param>
 		/// <returns>a collection instance for the items</returns>
-		[Ohps]
-		public static System.Collections.Generic.ICollection<T> VhO6<T>([Nhpn] System.Collections.Generic.IEnumerable<T> items = null)
+		[NotNull]
+		public static System.Collections.Generic.ICollection<T> VhO6<T>([CanBeNull] System.Collections.Generic.IEnumerable<T> items = null)
 		{
 			if ((items is System.Collections.Generic.ICollection<object>))
 				return (System.Collections.Generic.ICollection<T>) (object) new oqwb((System.Collections.Generic.ICollection<object>) (object) items);
@@ -43,8 +43,8 @@ namespace qAP9
 		/// <summary>
 		/// Creates a node map that stores <code>double</code> values in the given array, indexed by node index.
 		/// </summary>
-		[Ohps]
-		public static NqCc JhOv([Ohps] double[] data)
+		[NotNull]
+		public static NqCc JhOv([NotNull] double[] data)
 		{
 			return new uhOT.NodeArrayMap(data, null, null, null);
 		}
@@ -52,8 +52,8 @@ namespace qAP9
 		/// <summary>
 		/// Creates a node map that stores <code>int</code> values in the given array, indexed by node index.
 		/// </summary>
-		[Ohps]
-		public static NqCc lhOB([Ohps] int[] data)
+		[NotNull]
+		public static NqCc lhOB([NotNull] int[] data)
 		{
 			return new uhOT.NodeArrayMap(null, data, null, null);
 		}
@@ -61,8 +61,8 @@ namespace qAP9
 		/// <summary>
 		/// Creates a node map that stores <code>bool</code> values in the given array, indexed by node index.
 		/// </summary>
-		[Ohps]
-		public static NqCc EhOE([Ohps] bool[] data)
+		[NotNull]
+		public static NqCc EhOE([NotNull] bool[] data)
 		{
 			return new uhOT.NodeArrayMap(null, null, data, null);
 		}
@@ -70,8 +70,8 @@ namespace qAP9
 		/// <summary>
 		/// Creates a node map that stores object values in the given array, indexed by node index.
 		/// </summary>
-		[Ohps]
-		public static NqCc WhOe([Ohps] object[] data)
+		[NotNull]
+		public static NqCc WhOe([NotNull] object[] data)
 		{
 			return new uhOT.NodeArrayMap(null, null, null, data);
 		}
@@ -87,8 +87,8 @@ namespace qAP9
 		/// <param name="boolData">the elements to be wrapped for <code>bool</code> values</param>
 		/// <param name="objectData">the elements to be wrapped for <code>Object</code> values</param>
 		/// <returns>a node map instance that represents the data</returns>
-		[Ohps]
-		public static NqCc ChO2([Ohps] double[] doubleData, [Ohps] int[] intData, [Ohps] bool[] boolData, [Ohps] object[] objectData)
+		[NotNull]
+		public static NqCc ChO2([NotNull] double[] doubleData, [NotNull] int[] intData, [NotNull] bool[] boolData, [NotNull] object[] objectData)
 		{
 			return new uhOT.NodeArrayMap(doubleData, intData, boolData, objectData);
 		}
@@ -96,8 +96,8 @@ namespace qAP9
 		/// <summary>
 		/// Creates an edge map that stores <code>double</code> values in the given array, indexed by edge index.
 		/// </summary>
-		[Ohps]
-		public static XqXT hhOb([Ohps] double[] data)
+		[NotNull]
+		public static XqXT hhOb([NotNull] double[] data)
 		{
 			return new uhOT.EdgeArrayMap(data, null, null, null);
 		}
@@ -105,8 +105,8 @@ namespace qAP9
 		/// <summary>
 		/// Creates an edge map that stores <code>int</code> values in the given array, indexed by edge index.
 		/// </summary>
-		[Ohps]
-		public static XqXT KhOi([Ohps] int[] data)
+		[NotNull]
+		public static XqXT KhOi([NotNull] int[] data)
 		{
 			return new uhOT.EdgeArrayMap(null, data, null, null);
 		}
@@ -114,8 +114,8 @@ namespace qAP9
 		/// <summary>
 		/// Creates an edge map that stores <code>bool</code> values in the given array, indexed by edge index.
 		/// </summary>
-		[Ohps]
-		public static XqXT BhOM([Ohps] bool[] data)
+		[NotNull]
+		public static XqXT BhOM([NotNull] bool[] data)
 		{
 			return new uhOT.EdgeArrayMap(null, null, data, null);
 		}
@@ -123,8 +123,8 @@ namespace qAP9
 		/// <summary>
 		/// Creates an edge map that stores object values in the given array, indexed by edge index.
 		/// </summary>
-		[Ohps]
-		public static XqXT MhON([Ohps] object[] data)
+		[NotNull]
+		public static XqXT MhON([NotNull] object[] data)
 		{
 			return new uhOT.EdgeArrayMap(null, null, null, data);
 		}
@@ -140,8 +140,8 @@ namespace qAP9
 		/// <param name="boolData">the elements to be wrapped for <code>bool</code> values</param>
 		/// <param name="objectData">the elements to be wrapped for <code>Object</code> values</param>
 		/// <returns>an edge map instance that represents the data</returns>
-		[Ohps]
-		public static XqXT shO7([Ohps] double[] doubleData, [Ohps] int[] intData, [Ohps] bool[] boolData, [Ohps] object[] objectData)
+		[NotNull]
+		public static XqXT shO7([NotNull] double[] doubleData, [NotNull] int[] intData, [NotNull] bool[] boolData, [NotNull] object[] objectData)
 		{
 			return new uhOT.EdgeArrayMap(doubleData, intData, boolData, objectData);
 		}
@@ -150,7 +150,7 @@ namespace qAP9
 		/// Creates a node map on top of a new data model.
 		/// </summary>
 		/// <returns>a new map instance that may be used to map values to nodes</returns>
-		[Ohps]
+		[NotNull]
 		public static NqCc chOk()
 		{
 			return new uhOT.ModelNodeEdgeMapDelegate(new Vqa3());
@@ -165,8 +165,8 @@ namespace qAP9
 		/// </remarks>
 		/// <param name="map">the dictionary that holds the values</param>
 		/// <returns>a node map instance backed by the dictionary</returns>
-		[Ohps]
-		public static NqCc IhOc([Ohps] System.Collections.Generic.IDictionary<object, object> map)
+		[NotNull]
+		public static NqCc IhOc([NotNull] System.Collections.Generic.IDictionary<object, object> map)
 		{
 			return new uhOT.ValueNodeEdgeMapDelegate(map);
 		}
@@ -175,7 +175,7 @@ namespace qAP9
 		/// Creates an edge map on top of a new data model.
 		/// </summary>
 		/// <returns>a new map instance that may be used to map values to edges</returns>
-		[Ohps]
+		[NotNull]
 		public static XqXT ahOd()
 		{
 			return new uhOT.ModelNodeEdgeMapDelegate(new Vqa3());
@@ -190,8 +190,8 @@ namespace qAP9
 		/// </remarks>
 		/// <param name="map">the dictionary that holds the values</param>
 		/// <returns>an edge map instance backed by the dictionary</returns>
-		[Ohps]
-		public static XqXT XhOx([Ohps] System.Collections.Generic.IDictionary<object, object> map)
+		[NotNull]
+		public static XqXT XhOx([NotNull] System.Collections.Generic.IDictionary<object, object> map)
 		{
 			return new uhOT.ValueNodeEdgeMapDelegate(map);
 		}
@@ -200,7 +200,7 @@ namespace qAP9
 		/// Creates a map on top of a new dictionary.
 		/// </summary>
 		/// <returns>a new map instance that may be used to map values</returns>
-		[Ohps]
+		[NotNull]
 		public static CAMh ehOg()
 		{
 			return zhO5(new Bqwq());
@@ -215,8 +215,8 @@ namespace qAP9
 		/// </remarks>
 		/// <param name="map">the dictionary that holds the values</param>
 		/// <returns>a map instance backed by the dictionary</returns>
-		[Ohps]
-		public static CAMh zhO5([Ohps] System.Collections.Generic.IDictionary<object, object> map)
+		[NotNull]
+		public static CAMh zhO5([NotNull] System.Collections.Generic.IDictionary<object, object> map)
 		{
 			return new uhOT.ValueNodeEdgeMapDelegate(map);
 		}

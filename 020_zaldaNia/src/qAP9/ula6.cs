@@ -87,7 +87,7 @@ namespace qAP9 {
             secondOption = value;
         }
 
-        [Ohps]
+        [NotNull]
         public virtual UlwE zj7c {
             get {
                 return routingStyle;
@@ -111,7 +111,7 @@ namespace qAP9 {
             minimumSegmentLength = value;
         }
 
-        [Ohps]
+        [NotNull]
         public virtual ula6 YjbH() {
             ula6 copy = new ula6() {zj7c = zj7c};
             copy.aYHr(bYHC());

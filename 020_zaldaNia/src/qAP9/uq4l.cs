@@ -4,13 +4,13 @@ namespace qAP9
 {
 	public interface uq4l
 	{
-		[Ohps]
+		[NotNull]
 		object RjDA { get; }
-		[Ohps]
-		nhmK HjEM([param: Ohps] Bhm5 labelSize, [param: Ohps] eAYX nodeLayout, [param: Ohps] object param);
-		[Ohps]
-		qqOh ejEi([param: Ohps] gAYd labelLayout, [param: Ohps] eAYX nodeLayout);
-		[Ohps]
-		object GjEb([param: Ohps] nhmK labelBounds, [param: Ohps] eAYX nodeLayout);
+		[NotNull]
+		nhmK HjEM([param: NotNull] Bhm5 labelSize, [param: NotNull] eAYX nodeLayout, [param: NotNull] object param);
+		[NotNull]
+		qqOh ejEi([param: NotNull] gAYd labelLayout, [param: NotNull] eAYX nodeLayout);
+		[NotNull]
+		object GjEb([param: NotNull] nhmK labelBounds, [param: NotNull] eAYX nodeLayout);
 	}
 }

@@ -6,12 +6,12 @@ namespace qAP9
     {
         internal readonly double BAxN;
         internal readonly double cAx7;
-        [Nhpn]
+        [CanBeNull]
         private fhpl location;
 
         public vAxE() : base(0.0, 0.0) => BAxN = cAx7 = 0.0;
 
-        public vAxE([Ohps] fhpl pos, [Ohps] Bhm5 size) : base(size.EhmX, size.rhmJ)
+        public vAxE([NotNull] fhpl pos, [NotNull] Bhm5 size) : base(size.EhmX, size.rhmJ)
         {
             BAxN = pos.rhp3;
             cAx7 = pos.LhpO;
@@ -24,9 +24,9 @@ namespace qAP9
             cAx7 = y;
         }
 
-        public virtual double bjNm([Ohps] vAxE other) => a(BAxN, cAx7, EhmX, rhmJ, other.BAxN, other.cAx7, other.EhmX, other.rhmJ, true);
+        public virtual double bjNm([NotNull] vAxE other) => a(BAxN, cAx7, EhmX, rhmJ, other.BAxN, other.cAx7, other.EhmX, other.rhmJ, true);
 
-        public virtual double GjNp([Ohps] vAxE other) => a(BAxN, cAx7, EhmX, rhmJ, other.BAxN, other.cAx7, other.EhmX, other.rhmJ, false);
+        public virtual double GjNp([NotNull] vAxE other) => a(BAxN, cAx7, EhmX, rhmJ, other.BAxN, other.cAx7, other.EhmX, other.rhmJ, false);
 
         internal static double a(double x1, double y1, double width1, double height1, double x2, double y2, double width2, double height2, bool manhattan)
         {
@@ -76,7 +76,7 @@ namespace qAP9
         /// The upper left corner of this <see cref="vAxE"/>.
         /// </summary>
         /// <returns>the upper left corner of this <see cref="vAxE"/>.</returns>
-        [Ohps]
+        [NotNull]
         public fhpl Location
         {
             get
@@ -89,7 +89,7 @@ namespace qAP9
             }
         }
 
-        [Ohps]
+        [NotNull]
         public virtual vAxE Oje4 => this;
 
         /// <summary>
@@ -117,13 +117,13 @@ namespace qAP9
         /// Calculates whether this <see cref="vAxE"/> includes the given point.
         /// </summary>
         /// <param name="p"> the point.</param>
-        public virtual bool SjbO([Ohps] fhpl p) => SjbO(p.rhp3, p.LhpO);
+        public virtual bool SjbO([NotNull] fhpl p) => SjbO(p.rhp3, p.LhpO);
 
         /// <summary>
         /// Calculates whether this <see cref="vAxE"/> surrounds the given rectangle.
         /// </summary>
         /// <param name="p"> the bounds of the rectangle.</param>
-        public virtual bool SjbO([Ohps] vAxE p) => SjbO(p.BAxN, p.cAx7, p.EhmX, p.rhmJ);
+        public virtual bool SjbO([NotNull] vAxE p) => SjbO(p.BAxN, p.cAx7, p.EhmX, p.rhmJ);
 
         /// <summary>
         /// Calculates whether this <see cref="vAxE"/> includes both the top left and the
@@ -137,14 +137,14 @@ namespace qAP9
         /// <param name="r1">the first rectangle</param>
         /// <param name="r2">the second rectangle</param>
         /// <returns>true if r1 and r2 overlap</returns>
-        public static bool jAx2([Ohps] vAxE r1, [Ohps] vAxE r2) => Overlaps(r1.BAxN, r1.cAx7, r1.EhmX, r1.rhmJ, r2.BAxN, r2.cAx7, r2.EhmX, r2.rhmJ);
+        public static bool jAx2([NotNull] vAxE r1, [NotNull] vAxE r2) => Overlaps(r1.BAxN, r1.cAx7, r1.EhmX, r1.rhmJ, r2.BAxN, r2.cAx7, r2.EhmX, r2.rhmJ);
 
         private static bool Overlaps(double x1, double y1, double width1, double height1, double x2, double y2, double width2, double height2)
         {
             return x1 + width1 > x2 && y1 + height1 > y2 && x1 < x2 + width2 && y1 < y2 + height2;
         }
 
-        [Ohps]
+        [NotNull]
         public override string ToString() => "[" + BAxN + "," + cAx7 + "," + EhmX + "," + rhmJ + "]";
 
         public override int GetHashCode()
@@ -156,7 +156,7 @@ namespace qAP9
         /// <summary>
         /// Determines whether the specified obj is an instance of <see cref="vAxE"/> with equal bounds.
         /// </summary>
-        public override bool Equals([Nhpn] object o)
+        public override bool Equals([CanBeNull] object o)
         {
             if ((object)this == o)
             {
@@ -174,7 +174,7 @@ namespace qAP9
             return false;
         }
 
-        public override int CompareTo([Ohps] object o)
+        public override int CompareTo([NotNull] object o)
         {
             vAxE other = (vAxE)o;
             if (BAxN < other.BAxN)

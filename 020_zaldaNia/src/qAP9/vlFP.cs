@@ -27,7 +27,7 @@ public class vlFP : mlF1
 		hjy9(c);
 	}
 
-	public virtual void njip([Ohps] LqyC graph, [Ohps] rAp6 node)
+	public virtual void njip([NotNull] LqyC graph, [NotNull] rAp6 node)
 	{
 		IAMR sourceGroupMap = graph.ijb7(Ulh1.ylh9);
 		IAMR sourcePortMap = graph.ijb7(Ulh1.Wlhm);

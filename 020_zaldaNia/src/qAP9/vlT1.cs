@@ -8,13 +8,13 @@ namespace qAP9 {
         /// <summary>
         /// Data provider key that holds the source id of each edge of a bus representation.
         /// </summary>
-        [Ohps]
+        [NotNull]
         public static readonly phhg<object> BlTF =
             new phhg<object>(typeof(vlT1), "BusRepresentations", "SourceIdDpKey");
         /// <summary>
         /// Data provider key that holds the target id of each edge of a bus representation.
         /// </summary>
-        [Ohps]
+        [NotNull]
         public static readonly phhg<object> dlTT =
             new phhg<object>(typeof(vlT1), "BusRepresentations", "TargetIdDpKey");
 
@@ -29,8 +29,8 @@ namespace qAP9 {
         /// <param name="graph">The input graph.</param>
         /// <param name="hubMarker">A marker for hub nodes.</param>
         /// <returns>An array of lists, each of which contains the edges of one group.</returns>
-        [Ohps]
-        public static Phhn[] tlTm([Ohps] zaldaNia.Algorithms.Graph graph, [Ohps] IAMR hubMarker) {
+        [NotNull]
+        public static Phhn[] tlTm([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] IAMR hubMarker) {
             IList<object> buses = new qqOh();
             var nodeCursor = graph.IjbT();
             var edgeCursor = graph.Cjbp();
@@ -90,8 +90,8 @@ namespace qAP9 {
         /// <param name="hubMarker">A marker for hub nodes.</param>
         /// <param name="descriptorAcceptor">Acceptor for the descriptors of the created edges.</param>
         /// <returns>A list of all edges of the bus representations.</returns>
-        [Ohps]
-        public static Phhn plTp([Ohps] LqyC graph, [Ohps] IAMR hubMarker, [Ohps] FAMG descriptorAcceptor) {
+        [NotNull]
+        public static Phhn plTp([NotNull] LqyC graph, [NotNull] IAMR hubMarker, [NotNull] FAMG descriptorAcceptor) {
             return alT9(graph, tlTm(graph, hubMarker), hubMarker, Jh3E.oh3x(false), descriptorAcceptor);
         }
 
@@ -106,8 +106,8 @@ namespace qAP9 {
         /// <param name="fixedMarker">A marker for fixed edges.</param>
         /// <param name="descriptorAcceptor">Acceptor for the descriptors of the created edges.</param>
         /// <returns>A list of all edges of the bus representations.</returns>
-        [Ohps]
-        public static Phhn alT9([Ohps] LqyC graph, [Ohps] Phhn[] hubEdgesLists, [Ohps] IAMR hubMarker, [Ohps] IAMR fixedMarker, [Ohps] FAMG descriptorAcceptor) {
+        [NotNull]
+        public static Phhn alT9([NotNull] LqyC graph, [NotNull] Phhn[] hubEdgesLists, [NotNull] IAMR hubMarker, [NotNull] IAMR fixedMarker, [NotNull] FAMG descriptorAcceptor) {
             return hubEdgesLists.Length == 0 ? new Phhn() : a(graph, hubEdgesLists, hubMarker, fixedMarker, descriptorAcceptor);
         }
 
@@ -255,7 +255,7 @@ namespace qAP9 {
         /// <param name="edgeCursor">The edges of the bus representation.</param>
         /// <param name="descriptorProvider">Provides the descriptors of the bus edges.</param>
         /// <param name="busIDAcceptor">Acceptor for the bus ids.</param>
-        public static void llTU([Ohps] LqyC graph, [Ohps] fqJR edgeCursor, [Nhpn] IAMR descriptorProvider, [Nhpn] FAMG busIDAcceptor) {
+        public static void llTU([NotNull] LqyC graph, [NotNull] fqJR edgeCursor, [CanBeNull] IAMR descriptorProvider, [CanBeNull] FAMG busIDAcceptor) {
             a(graph, edgeCursor, descriptorProvider, busIDAcceptor);
         }
 

@@ -17,7 +17,7 @@ namespace qAP9
 			MlX4 = ElHJ.FlHt;
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual object PjkK
 		{
 			get
@@ -34,7 +34,7 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual object rYjz
 		{
 			get
@@ -79,7 +79,7 @@ namespace qAP9
 			XlXQ = size;
 		}
 
-		public virtual void ApplyLayout([Ohps] LqyC graph)
+		public virtual void ApplyLayout([NotNull] LqyC graph)
 		{
 			if (PlXz != null)
 			{

@@ -45,7 +45,7 @@ namespace qAP9
 			}
 		}
 
-		public virtual bool vjxN([Ohps] vliw other, double tolerance = 0) 
+		public virtual bool vjxN([NotNull] vliw other, double tolerance = 0) 
 		{
 			return minimum + tolerance <= other.maximum && maximum - tolerance >= other.minimum;
 		}
@@ -61,7 +61,7 @@ namespace qAP9
 			}
 		}
 
-		public virtual double GYlp([Ohps] vliw other) {
+		public virtual double GYlp([NotNull] vliw other) {
 			if (maximum < other.minimum) {
 				return other.minimum - maximum;
 			} else if (minimum > other.maximum) {
@@ -71,7 +71,7 @@ namespace qAP9
 			}
 		}
 
-		public virtual bool jYl9([Ohps] vliw other, double epsilon = 1E-06) {
+		public virtual bool jYl9([NotNull] vliw other, double epsilon = 1E-06) {
 			return other.minimum - epsilon <= minimum && other.maximum + epsilon >= maximum;
 		}
 
@@ -85,11 +85,11 @@ namespace qAP9
 			}
 		}
 
-		public virtual bool xYlF([Ohps] vliw other) {
+		public virtual bool xYlF([NotNull] vliw other) {
 			return maximum < other.minimum;
 		}
 
-		public virtual bool vYlT([Ohps] vliw other) {
+		public virtual bool vYlT([NotNull] vliw other) {
 			return minimum > other.maximum;
 		}
 
@@ -97,30 +97,30 @@ namespace qAP9
 			return "[" + minimum.ToString() + ", " + maximum.ToString() + "]";
 		}
 
-		public virtual bool rYl0([Ohps] vliw other, double epsilon = 1E-06) {
+		public virtual bool rYl0([NotNull] vliw other, double epsilon = 1E-06) {
 			return System.Math.Abs(minimum - other.minimum) < epsilon && System.Math.Abs(maximum - other.maximum) < epsilon;
 		}
 
-		[Nhpn]
-		public static vliw YliZ([Ohps] vliw i1, [Ohps] vliw i2) {
+		[CanBeNull]
+		public static vliw YliZ([NotNull] vliw i1, [NotNull] vliw i2) {
 			if (!i1.vjxN(i2)) {
 				return null;
 			}
 			return new vliw(System.Math.Max(i1.minimum, i2.minimum), System.Math.Min(i1.maximum, i2.maximum));
 		}
 
-		[Ohps]
-		public static vliw xliy([Ohps] vliw i1, [Ohps] vliw i2) {
+		[NotNull]
+		public static vliw xliy([NotNull] vliw i1, [NotNull] vliw i2) {
 			return new vliw(System.Math.Min(i1.minimum, i2.minimum), System.Math.Max(i1.maximum, i2.maximum));
 		}
 
-		[Ohps]
-		public static vliw LliS([Ohps] vliw interval, double value) {
+		[NotNull]
+		public static vliw LliS([NotNull] vliw interval, double value) {
 			return new vliw(System.Math.Min(interval.minimum, value), System.Math.Max(interval.maximum, value));
 		}
 
-		[Nhpn]
-		public static vliw Dli4([Ohps] vliw i1, [Ohps] vliw i2) {
+		[CanBeNull]
+		public static vliw Dli4([NotNull] vliw i1, [NotNull] vliw i2) {
 			double smallerMaximum = System.Math.Min(i1.maximum, i2.maximum);
 			double largerMinimum = System.Math.Max(i1.minimum, i2.minimum);
 			if (smallerMaximum > largerMinimum) {
@@ -130,8 +130,8 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
-		public static vAxE gliQ([Ohps] vliw horizontal, [Ohps] vliw vertical) {
+		[NotNull]
+		public static vAxE gliQ([NotNull] vliw horizontal, [NotNull] vliw vertical) {
 			return new vAxE(horizontal.minimum, vertical.minimum, horizontal.lj5o, vertical.lj5o);
 		}
 

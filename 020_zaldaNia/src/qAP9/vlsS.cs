@@ -60,7 +60,7 @@ namespace qAP9 {
 			this.offsetKey = c;
 		}
 
-		public virtual void njip([Ohps] LqyC graph, [Ohps] TVhJ layers, [Ohps] pVhg ldp, [Ohps] Iqqv itemFactory) {
+		public virtual void njip([NotNull] LqyC graph, [NotNull] TVhJ layers, [NotNull] pVhg ldp, [NotNull] Iqqv itemFactory) {
 			IList<object> dummyNodes = new Lqf3(64);
 			int portCount = 0;
 			gqJh nodeCursor = graph.Vjbm();
@@ -844,7 +844,7 @@ namespace qAP9 {
 			return end - last;
 		}
 
-		protected virtual double UjyY([Ohps] LqyC graph, [Ohps] pVhg ldp, [Ohps] rAp6 node, int c, double d, int e) {
+		protected virtual double UjyY([NotNull] LqyC graph, [NotNull] pVhg ldp, [NotNull] rAp6 node, int c, double d, int e) {
 			if (e > 1) {
 				double ratio = pYOO(graph, ldp, node, c, d, e);
 				if (ratio != double.PositiveInfinity) {
@@ -854,7 +854,7 @@ namespace qAP9 {
 			return d * 0.5;
 		}
 
-		protected virtual double ejyu([Ohps] LqyC graph, [Ohps] pVhg ldp, [Ohps] rAp6 node, int c, double d, int e, double f) {
+		protected virtual double ejyu([NotNull] LqyC graph, [NotNull] pVhg ldp, [NotNull] rAp6 node, int c, double d, int e, double f) {
 			if (e <= 1) {
 				return 0.0;
 			}
@@ -899,7 +899,7 @@ namespace qAP9 {
 			return (end - start - 2 * gap) / (count - 1);
 		}
 
-		protected virtual double pYOO([Ohps] LqyC graph, [Ohps] pVhg ldp, [Ohps] rAp6 node, int c, double d, int e) {
+		protected virtual double pYOO([NotNull] LqyC graph, [NotNull] pVhg ldp, [NotNull] rAp6 node, int c, double d, int e) {
 			llfP layout = ldp.rjgw(node).UjgD();
 			if (layout == null) {
 				return this.borderGapRatio;

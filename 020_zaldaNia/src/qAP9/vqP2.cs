@@ -10,10 +10,10 @@ namespace qAP9
 		{
 		}
 
-		[Ohps]
+		[NotNull]
 		internal static readonly ThhK<object> NqPb = new ThhK<object>(typeof(vqP2), "GraphBasedSequenceConstraintKeys", "Id2NodeDpKey");
 
-		[Ohps]
+		[NotNull]
 		internal static readonly ThhK<object> BqPi = new ThhK<object>(typeof(vqP2), "GraphBasedSequenceConstraintKeys", "HeadTailDpKey");
 	}
 }

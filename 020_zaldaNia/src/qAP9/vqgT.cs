@@ -16,11 +16,11 @@ namespace qAP9
 			IqgB = Cjb0();
 		}
 		
-		public vqgT([Ohps] LqyC argGraph):this(argGraph, (WVYw) argGraph.Vjbm())
+		public vqgT([NotNull] LqyC argGraph):this(argGraph, (WVYw) argGraph.Vjbm())
 		{
 		}
 		
-		public vqgT([Ohps] LqyC graph, [Ohps] WVYw nodeSubset):base(graph, nodeSubset)
+		public vqgT([NotNull] LqyC graph, [NotNull] WVYw nodeSubset):base(graph, nodeSubset)
 		{
 			yqgE = new Bqwq();
 			cqge = new Bqwq();
@@ -29,7 +29,7 @@ namespace qAP9
 			pqgv = IjbT();
 			IqgB = Cjb0();
 		}
-		internal vqgT([Ohps] vqgT A_0, [Ohps] WVYw A_1):this((LqyC) A_0, A_1)
+		internal vqgT([NotNull] vqgT A_0, [NotNull] WVYw A_1):this((LqyC) A_0, A_1)
 		{
 		}
 		
@@ -44,12 +44,12 @@ namespace qAP9
 			return lay;
 		}
 		
-		public virtual void djLg([Ohps] rAp6 node, [Ohps] eAYX layout)
+		public virtual void djLg([NotNull] rAp6 node, [NotNull] eAYX layout)
 		{
 			nodeLayouts.Set(node, layout);
 		}
 		
-		public virtual void djLg([Ohps] zaldaNia.Algorithms.Edge edge, [Ohps] RAY7 layout)
+		public virtual void djLg([NotNull] zaldaNia.Algorithms.Edge edge, [NotNull] RAY7 layout)
 		{
 			edgeLayouts.Set(edge, layout);
 		}
@@ -76,13 +76,13 @@ namespace qAP9
 			return layouts;
 		}
 		
-		public virtual void BjLo([Ohps] rAp6 node, [Ohps] gAYd layout)
+		public virtual void BjLo([NotNull] rAp6 node, [NotNull] gAYd layout)
 		{
 			gAYd[] newLabels = new gAYd[]{layout};
 			this.BjLo(node, newLabels);
 		}
 		
-		public virtual void BjLo([Ohps] rAp6 node, [Ohps] gAYd[] layout)
+		public virtual void BjLo([NotNull] rAp6 node, [NotNull] gAYd[] layout)
 		{
 			object lo = pqgv.sjEN(node);
 			if (lo is gAYd[])
@@ -100,7 +100,7 @@ namespace qAP9
 
 		}
 		
-		public virtual void BjLo([Ohps] zaldaNia.Algorithms.Edge edge, [Ohps] PAYe[] layout)
+		public virtual void BjLo([NotNull] zaldaNia.Algorithms.Edge edge, [NotNull] PAYe[] layout)
 		{
 			object lo = IqgB.sjEN(edge);
 			if (lo is PAYe[])
@@ -143,26 +143,26 @@ namespace qAP9
 			return new vqgT.VqSB(this);
 		}
 		
-		[Ohps()]
+		[NotNull()]
 		protected virtual RAY7 YjEZ()
 		{
 			return new NAYb();
 		}
 		
-		[Ohps()]
+		[NotNull()]
 		protected virtual eAYX jjE8()
 		{
 			return new RAYx();
 		}
 		private NqCc nodeLayouts;
 		private XqXT edgeLayouts;
-		[Ohps]
+		[NotNull]
 		protected internal NqCc pqgv;
-		[Ohps]
+		[NotNull]
 		protected internal XqXT IqgB;
-		[Ohps]
+		[NotNull]
 		protected internal IDictionary<object, object> yqgE;
-		[Ohps]
+		[NotNull]
 		protected internal IDictionary<object, object> cqge;
 		private class VqSB:LqyC.hqSj
 		{

@@ -46,7 +46,7 @@ namespace qAP9
         private bool routeInterEdgesImmediately;
         private NqCc nodeIds;
 
-        public wAnP([Nhpn] jAYF subgraphLayouter = null)
+        public wAnP([CanBeNull] jAYF subgraphLayouter = null)
             : base(null)
         {
             partialGroupNodes = uhOT.chOk();
@@ -66,7 +66,7 @@ namespace qAP9
         public virtual bool Tjc2() { return optimizeCandidates; }
         public virtual void sjcb(bool value) { optimizeCandidates = value; }
 
-        [Nhpn]
+        [CanBeNull]
         public override jAYF fjMc
         {
             get { return subgraphLayouter; }
@@ -123,7 +123,7 @@ namespace qAP9
         public virtual bool PjcD() { return orientComponents; }
         public virtual void cjc8(bool value) { orientComponents = value; }
 
-        [Nhpn]
+        [CanBeNull]
         public virtual jAYF AjcI
         {
             get { return edgeRouter != null ? edgeRouter.bjxC() : null; }
@@ -186,7 +186,7 @@ namespace qAP9
             }
         }
 
-        public override void ApplyLayout([Ohps]LqyC graph)
+        public override void ApplyLayout([NotNull]LqyC graph)
         {
             if (graph != null)
             {
@@ -275,7 +275,7 @@ namespace qAP9
             return graph.JjK9(anchorNode);
         }
 
-        internal virtual void fjdH([Ohps]LqyC graph)
+        internal virtual void fjdH([NotNull]LqyC graph)
         {
             IAMR previousGroupIds = null;
             if (klQi.LlQM(graph))
@@ -617,7 +617,7 @@ namespace qAP9
             hider.xY6i();
         }
 
-        protected virtual void yjdA([Ohps]LqyC subGraph)
+        protected virtual void yjdA([NotNull]LqyC subGraph)
         {
             new UqZZ(subgraphLayouter).ApplyLayout(subGraph);
         }
@@ -638,7 +638,7 @@ namespace qAP9
             return new fhpl(sumX / component.fjbI(), sumY / component.fjbI());
         }
 
-        protected virtual void mjdV([Ohps]LqyC graph, [Ohps]Cqsf[] subgraphComponents)
+        protected virtual void mjdV([NotNull]LqyC graph, [NotNull]Cqsf[] subgraphComponents)
         {
             PlaceComponents(graph);
         }
@@ -2092,19 +2092,19 @@ namespace qAP9
             return result;
         }
 
-        [Ohps]
+        [NotNull]
         public static readonly ThhK<bool> xAnp = new ThhK<bool>(typeof(wAnP), "PartialLayout", "AffectedNodesDpKey");
 
-        [Ohps]
+        [NotNull]
         public static readonly phhg<bool> nAn9 = new phhg<bool>(typeof(wAnP), "PartialLayout", "DirectedEdgesDpKey");
 
-        [Ohps]
+        [NotNull]
         public static readonly phhg<bool> HAnU = new phhg<bool>(typeof(wAnP), "PartialLayout", "AffectedEdgesDpKey");
 
-        [Ohps]
+        [NotNull]
         public static readonly phhg<bool> OAnF = new phhg<bool>(typeof(wAnP), "PartialLayout", "RouteEdgeDpKey");
 
-        [Ohps]
+        [NotNull]
         public static readonly ThhK<object> LAnT = new ThhK<object>(typeof(wAnP), "PartialLayout", "ComponentIdDpKey");
 
         private static readonly Xhml EmptyInsets = new Xhml(0.0d, 0.0d, 0.0d, 0.0d);
@@ -2470,13 +2470,13 @@ namespace qAP9
             return false;
         }
 
-        protected virtual void Cjdq([Ohps]LqyC graph, [Ohps]Phhn interEdges)
+        protected virtual void Cjdq([NotNull]LqyC graph, [NotNull]Phhn interEdges)
         {
             if (!interEdges.kqOp())
                 RouteEdges(graph, interEdges.thhs());
         }
 
-        protected virtual void Yjdl([Ohps]LqyC graph, [Ohps]Phhn partialEdges)
+        protected virtual void Yjdl([NotNull]LqyC graph, [NotNull]Phhn partialEdges)
         {
             RouteEdges(graph, partialEdges.thhs());
         }
@@ -2510,7 +2510,7 @@ namespace qAP9
             graph.Fjbv(selection);
         }
 
-        protected virtual void gjdh([Nhpn]jAYF edgeRouter)
+        protected virtual void gjdh([CanBeNull]jAYF edgeRouter)
         {
             this.edgeRouter.tjxX(routingData);
         }

@@ -22,66 +22,66 @@ namespace qAP9
 		/// <summary>
 		/// Datamap key under which the constraint wrapper of a graph is stored.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		internal static readonly mhh5<object> Ol5x = new mhh5<object>(typeof(wl5v), "OrganicLayout", "ConstraintsDpKey");
 		// DATAPROVIDER DEFINITIONS
 		/// <summary>
 		/// Datamap key for specifying the directedness of edges.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly phhg<double> Bl5g = new phhg<double>(typeof(wl5v), "OrganicLayout", "EdgeDirectednessDpKey");
 		/// <summary>
 		/// Datamap key for specifying the orientation of edges.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly phhg<double> bl55 = new phhg<double>(typeof(wl5v), "OrganicLayout", "EdgeOrientationDpKey");
 		/// <summary>
 		/// Datamap key for specifying the z-coordinate of a node.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<double> Kl5o = new ThhK<double>(typeof(wl5v), "OrganicLayout", "ZCoordinateDpKey");
 		/// <summary>
 		/// A data provider key to specify a node&#8217;s inertia.
 		/// </summary>
 		/// <remarks>The value must be in [0,1].</remarks>
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<double> Nl5W = new ThhK<double>(typeof(wl5v), "OrganicLayout", "NodeInertiaDpKey");
 		/// <summary>
 		/// A data provider key to specify a node&#8217;s stress level.
 		/// </summary>
 		/// <remarks>The value must be in [0,1].</remarks>
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<double> vl5X = new ThhK<double>(typeof(wl5v), "OrganicLayout", "NodeStressDpKey");
 		/// <summary>
 		/// A data provider key to specify a minimum edge length for individual edges.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly phhg<double> Dl5J = new phhg<double>(typeof(wl5v), "OrganicLayout", "MinimumEdgeLengthDpKey");
 		/// <summary>
 		/// A data provider key to specify that a node may overlap other nodes.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<bool> Ql5K = new ThhK<bool>(typeof(wl5v), "OrganicLayout", "OverlappingNodesDpKey");
 		/// <summary>
 		/// Key for data providers that provide node identifiers used when clustering is enabled.
 		/// All nodes with the same cluster identifier are grouped together.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<object> gl5n = new ThhK<object>(typeof(wl5v), "OrganicLayout", "ClusterIdDpKey");
 		/// <summary>
 		/// Datamap key that selects the nodes taking part in a partial layout.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<bool> Ql5s = DldW.uldJ;
 		/// <summary>
 		/// Datamap key that specifies how group nodes are handled.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<Hl51> rl5a = new ThhK<Hl51>(typeof(wl5v), "OrganicLayout", "GroupNodeModeDpKey");
 		/// <summary>
 		/// A data provider key to specify the length of individual edges.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly phhg<double> Xl5D = DldW.aldr;
 		private static readonly string ForceConstraintFrameworkKey = "y.layout.SmartOrganicLayouter.FORCE_CONSTRAINT_FRAMEWORK_DPKEY";
 		/// <summary>
@@ -177,8 +177,8 @@ namespace qAP9
 		/// </summary>
 		/// <param name="graph">the original graph</param>
 		/// <returns>the new wrapper</returns>
-		[Ohps]
-		public virtual wlg2 NYPi([Nhpn] zaldaNia.Algorithms.Graph graph)
+		[NotNull]
+		public virtual wlg2 NYPi([CanBeNull] zaldaNia.Algorithms.Graph graph)
 		{
 			wlg2 wrapper = new wlg2(graph);
 			if (graph != null)
@@ -348,7 +348,7 @@ namespace qAP9
 		/// <summary>
 		/// Gets or sets the bounds calculator used to calculate the bounds of each group node.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public virtual Hlxf IjQH
 		{
 			get
@@ -384,7 +384,7 @@ namespace qAP9
 		/// </summary>
 		/// <param name="graph">the graph that will be laid out</param>
 		/// <param name="layouter">the core layouter</param>
-		protected virtual void PYPS([Ohps] LqyC @graph, [Ohps] KVln @layouter)
+		protected virtual void PYPS([NotNull] LqyC @graph, [NotNull] KVln @layouter)
 		{
 			savedMinimumDistance = layouter.yjg1();
 			if (partialMode)
@@ -417,7 +417,7 @@ namespace qAP9
 			layouter.Rjgl(CjMj());
 		}
 
-		public override void ApplyLayout([Ohps] LqyC graph)
+		public override void ApplyLayout([NotNull] LqyC graph)
 		{
 			IAMR originalModes = graph.ijb7(rl5a);
 			if (originalModes != null)
@@ -740,7 +740,7 @@ namespace qAP9
 		/// <summary>
 		/// Restores the core layouter after the layout run.
 		/// </summary>
-		protected virtual void dYP4([Ohps] LqyC @graph, [Ohps] KVln @layouter)
+		protected virtual void dYP4([NotNull] LqyC @graph, [NotNull] KVln @layouter)
 		{
 			if (partialMode && scope != 0 && graph.ijb7(Ql5s) != null)
 			{
@@ -2169,7 +2169,7 @@ namespace qAP9
 		/// <summary>
 		/// Gets or sets the restriction on the type of input.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public virtual alWa yjKB
 		{
 			get

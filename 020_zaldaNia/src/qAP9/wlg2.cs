@@ -32,13 +32,13 @@ namespace qAP9
 			return constraints;
 		}
 
-		public virtual void DYPU([Ohps] object nodeId1, [Ohps] object nodeId2, double b, Wlgk c)
+		public virtual void DYPU([NotNull] object nodeId1, [NotNull] object nodeId2, double b, Wlgk c)
 		{
 			constraintsEmpty = false;
 			constraints.a(nodeId1, nodeId2, b, (sbyte) c);
 		}
 
-		public virtual void TYPF([Ohps] object nodeId1, [Ohps] object nodeId2, double b)
+		public virtual void TYPF([NotNull] object nodeId1, [NotNull] object nodeId2, double b)
 		{
 			if (b < 0)
 			{
@@ -49,63 +49,63 @@ namespace qAP9
 			constraints.a(nodeId1, nodeId2, b);
 		}
 
-		public virtual void vYPT([Ohps] System.Collections.Generic.IList<object> nodeIds, double b, double c)
+		public virtual void vYPT([NotNull] System.Collections.Generic.IList<object> nodeIds, double b, double c)
 		{
 			constraintsEmpty = false;
 			((SVJe) constraints).a(nodeIds, b, c);
 		}
 
-		public virtual void tYP0([Ohps] System.Collections.Generic.IList<object> nodeIds, double b, double c, double d, double e)
+		public virtual void tYP0([NotNull] System.Collections.Generic.IList<object> nodeIds, double b, double c, double d, double e)
 		{
 			constraintsEmpty = false;
 			constraints.a(nodeIds, b, c, d, e);
 		}
 
-		public virtual void hYP6([Ohps] System.Collections.Generic.IList<object> nodeIds, Wlgk b)
+		public virtual void hYP6([NotNull] System.Collections.Generic.IList<object> nodeIds, Wlgk b)
 		{
 			constraintsEmpty = false;
 			constraints.a(nodeIds, (sbyte) b);
 		}
 
-		public virtual void UYPv([Ohps] System.Collections.Generic.IList<object> idSetA, [Ohps] System.Collections.Generic.IList<object> idSetB, Wlgk b, double c)
+		public virtual void UYPv([NotNull] System.Collections.Generic.IList<object> idSetA, [NotNull] System.Collections.Generic.IList<object> idSetB, Wlgk b, double c)
 		{
 			constraintsEmpty = false;
 			constraints.a(idSetA, idSetB, (sbyte) b, c);
 		}
 
-		public virtual void aYPB([Ohps] System.Collections.Generic.IList<object> nodeIds, Wlgk b)
+		public virtual void aYPB([NotNull] System.Collections.Generic.IList<object> nodeIds, Wlgk b)
 		{
 			constraintsEmpty = false;
 			constraints.b(nodeIds, (sbyte) b);
 		}
 
-		public virtual void aYPB([Ohps] System.Collections.Generic.IList<object> nodeIds, Wlgk b, double c)
+		public virtual void aYPB([NotNull] System.Collections.Generic.IList<object> nodeIds, Wlgk b, double c)
 		{
 			constraintsEmpty = false;
 			((SVJe) constraints).a(nodeIds, (sbyte) b, c);
 		}
 
-		public virtual void iYPE([Ohps] System.Collections.Generic.IList<object> orderedNodeIds, Wlgk b)
+		public virtual void iYPE([NotNull] System.Collections.Generic.IList<object> orderedNodeIds, Wlgk b)
 		{
 			constraintsEmpty = false;
 			constraints.c(orderedNodeIds, (sbyte) b);
 		}
 
-		public virtual void jYPe([Ohps] System.Collections.Generic.IList<object> nodeIds, Wlgk b)
+		public virtual void jYPe([NotNull] System.Collections.Generic.IList<object> nodeIds, Wlgk b)
 		{
 			constraintsEmpty = false;
 			constraints.d(nodeIds, (sbyte) b);
 			constraints.b(nodeIds, (sbyte) b);
 		}
 
-		public virtual void jYPe([Ohps] System.Collections.Generic.IList<object> nodeIds, Wlgk b, double c)
+		public virtual void jYPe([NotNull] System.Collections.Generic.IList<object> nodeIds, Wlgk b, double c)
 		{
 			constraintsEmpty = false;
 			constraints.b(nodeIds, (sbyte) b, c);
 			constraints.b(nodeIds, (sbyte) b);
 		}
 
-		public virtual void rYP2([Ohps] System.Collections.Generic.IList<object> nodeIds, bool b, double c = 0)
+		public virtual void rYP2([NotNull] System.Collections.Generic.IList<object> nodeIds, bool b, double c = 0)
 		{
 			if (c < 0)
 			{
@@ -118,7 +118,7 @@ namespace qAP9
 			constraints.a(nodeIds, constraint);
 		}
 
-		public virtual void MYPb([Ohps] System.Collections.Generic.IList<object> nodeIds, double b = 0)
+		public virtual void MYPb([NotNull] System.Collections.Generic.IList<object> nodeIds, double b = 0)
 		{
 			if (b < 0)
 			{

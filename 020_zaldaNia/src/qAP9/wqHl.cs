@@ -4,8 +4,8 @@ namespace qAP9
 {
 	public interface wqHl
 	{
-		void Initialize([Ohps] LqyC graph, [Ohps] TVhJ layers, [Ohps] pVhg ldp);
-		double QjrG([Ohps] LqyC graph, [Ohps] UVhs layer, [Ohps] pVhg ldp, [Nhpn] rAp6 left, [Nhpn] rAp6 right);
-		void TjeK([Ohps] LqyC graph, [Ohps] TVhJ layers, [Ohps] pVhg ldp);
+		void Initialize([NotNull] LqyC graph, [NotNull] TVhJ layers, [NotNull] pVhg ldp);
+		double QjrG([NotNull] LqyC graph, [NotNull] UVhs layer, [NotNull] pVhg ldp, [CanBeNull] rAp6 left, [CanBeNull] rAp6 right);
+		void TjeK([NotNull] LqyC graph, [NotNull] TVhJ layers, [NotNull] pVhg ldp);
 	}
 }

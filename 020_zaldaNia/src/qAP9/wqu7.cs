@@ -4,7 +4,7 @@ namespace qAP9
 {
 	internal static class wqu7
 	{
-		[Ohps]
+		[NotNull]
 		public static readonly mhh5<object> Uquk = rlDQ.bl8U;
 	}
 }

@@ -16,7 +16,7 @@ namespace qAP9
             defaultDistributor.PjkK = Ol0O;
             edgeDistributor = defaultDistributor;
         }
-        public override void ApplyLayout([Ohps] LqyC graph)
+        public override void ApplyLayout([NotNull] LqyC graph)
         {
             bool nodeSizeCheckRegistered = false;
             if (graph.ijb7(nodeSizeCheckedKey) == null) {
@@ -64,11 +64,11 @@ namespace qAP9
                 }
             }
         }
-        protected virtual void ijiU([Ohps] LqyC g)
+        protected virtual void ijiU([NotNull] LqyC g)
         {
             VlAI.a(g);
         }
-        [Nhpn]
+        [CanBeNull]
         public virtual jAYF zYH1
         {
             get
@@ -80,7 +80,7 @@ namespace qAP9
                 pathFinder = value;
             }
         }
-        [Nhpn]
+        [CanBeNull]
         public virtual jAYF yYH9
         {
             get
@@ -105,7 +105,7 @@ namespace qAP9
             }
             routingPolicy = (sbyte)a;
         }
-        [Ohps]
+        [NotNull]
         public static readonly phhg<bool> Ol0O = new phhg<bool>(typeof(xl03), "ChannelEdgeRouter", "AffectedEdgesDpKey");
         private static readonly ThhK<bool> nodeSizeCheckedKey = new ThhK<bool>(typeof(xl03), "ChannelEdgeRouter", "ChannelEdgeRouterNodeSizeCheckedDpKey");
         private sealed class AffectedEdgesPredicate : tA3v
@@ -120,7 +120,7 @@ namespace qAP9
             {
                 b(xl03.Ol0O);
             }
-            public override void ApplyLayout([Ohps] LqyC graph)
+            public override void ApplyLayout([NotNull] LqyC graph)
             {
                 Yji9(graph);
                 if (graph.ijb7(r()) == null) {

@@ -13,7 +13,7 @@ namespace qAP9
             }
         }
 
-        [Ohps]
+        [NotNull]
         public static readonly ThhK<System.Nullable<double>> LlPq = new(typeof(vlPV), "AspectRatioTreeLayout", "SubtreeAspectRatioDpKey");
 
         private NqCc nodeInfos;
@@ -26,7 +26,7 @@ namespace qAP9
 
         private double edgeOffset = 5.0;
 
-        [Nhpn]
+        [CanBeNull]
         protected LqyC nlPj;
 
         private double defaultAspectRatio = 1.41;
@@ -87,7 +87,7 @@ namespace qAP9
             base.QjiD(value);
         }
 
-        public override void Yji9([Ohps] LqyC graph)
+        public override void Yji9([NotNull] LqyC graph)
         {
             if (ahuU.vhuB(graph) == false)
             {
@@ -124,7 +124,7 @@ namespace qAP9
             VlAI.hlVA(graph);
         }
 
-        protected virtual double HjZq([Ohps] rAp6 localRoot)
+        protected virtual double HjZq([NotNull] rAp6 localRoot)
         {
             IAMR provider = nlPj.ijb7(LlPq);
             if (provider != null)
@@ -143,8 +143,8 @@ namespace qAP9
             }
         }
 
-        [Ohps]
-        protected virtual gqJh fjZl([Ohps] rAp6 localRoot)
+        [NotNull]
+        protected virtual gqJh fjZl([NotNull] rAp6 localRoot)
         {
             if (childComparer != null)
             {
@@ -156,7 +156,7 @@ namespace qAP9
 
         internal System.Collections.Generic.IComparer<object> childComparer;
 
-        [Nhpn]
+        [CanBeNull]
         public virtual System.Collections.Generic.IComparer<object> MjLr
         {
             get
@@ -385,7 +385,7 @@ namespace qAP9
             }
         }
 
-        protected virtual void ijZh([Ohps] RAY7 edgeLayout, [Ohps] rAp6 localRoot, [Ohps] rAp6 child, PluV placement, gluh pCRPolicy)
+        protected virtual void ijZh([NotNull] RAY7 edgeLayout, [NotNull] rAp6 localRoot, [NotNull] rAp6 child, PluV placement, gluh pCRPolicy)
         {
             vlPV.SubtreeInfo localRootData = (vlPV.SubtreeInfo)nodeInfos.sjEN(localRoot);
             double localRootWidth = nlPj.rjam(localRoot);
@@ -443,7 +443,7 @@ namespace qAP9
             return;
         }
 
-        protected virtual gluh mjZR([Ohps] object localRoot)
+        protected virtual gluh mjZR([NotNull] object localRoot)
         {
             IAMR provider = nlPj.ijb7(BlPh);
             if (provider != null)
@@ -462,7 +462,7 @@ namespace qAP9
             }
         }
 
-        protected virtual PluV ujZG([Ohps] object localRoot)
+        protected virtual PluV ujZG([NotNull] object localRoot)
         {
             IAMR provider = nlPj.ijb7(blPl);
             if (provider != null)
@@ -481,13 +481,13 @@ namespace qAP9
             }
         }
 
-        [Ohps]
+        [NotNull]
         public static readonly ThhK<bool> alPR = IlmA.slmG;
 
-        [Ohps]
+        [NotNull]
         public static readonly ThhK<System.Nullable<PluV>> blPl = new(typeof(vlPV), "AspectRatioTreeLayout", "RootPlacementDpKey");
 
-        [Ohps]
+        [NotNull]
         public static readonly ThhK<System.Nullable<gluh>> BlPh = new(typeof(vlPV), "AspectRatioTreeLayout", "SubtreeRoutingPolicyDpKey");
 
         public virtual double fjwQ()
@@ -564,15 +564,15 @@ namespace qAP9
 
     public class tlPe : KAFY
     {
-        [Ohps]
+        [NotNull]
         public static readonly ThhK<bool> DlPb = new(typeof(tlPe), "AssistantNodePlacer", "AssistantNodeDpKey");
 
         private cAUo childNodePlacer;
 
         private ClOC assistantPlacer;
 
-        [Ohps]
-        public static System.Collections.Generic.IComparer<object> dlP2([Nhpn] System.Collections.Generic.IComparer<object> assistantComparator, [Nhpn] System.Collections.Generic.IComparer<object> childComparator)
+        [NotNull]
+        public static System.Collections.Generic.IComparer<object> dlP2([CanBeNull] System.Collections.Generic.IComparer<object> assistantComparator, [CanBeNull] System.Collections.Generic.IComparer<object> childComparator)
         {
             return new tlPe.AssistantFirstComparer(assistantComparator, childComparator);
         }
@@ -633,7 +633,7 @@ namespace qAP9
         {
         }
 
-        public tlPe([Ohps] KAFY.Ql1F modificationMatrix) : base(modificationMatrix)
+        public tlPe([NotNull] KAFY.Ql1F modificationMatrix) : base(modificationMatrix)
         {
             assistantPlacer = new ClOC(modificationMatrix);
             kl1C defaultChildPlacer = new kl1C(modificationMatrix, KAFY.kl3C.Center);
@@ -647,7 +647,7 @@ namespace qAP9
             throw new System.InvalidOperationException("Should not be called");
         }
 
-        public override void Mjbf([Ohps] rAp6 localRoot, [Ohps] CAMh connectorMap)
+        public override void Mjbf([NotNull] rAp6 localRoot, [NotNull] CAMh connectorMap)
         {
             LqyC graph = (LqyC)localRoot.Graph;
             zaldaNia.Algorithms.Edge firstChildEdge = FindFirstNonAssistantEdge(graph, localRoot);
@@ -664,8 +664,8 @@ namespace qAP9
             assistantPlacer.Mjbf(localRoot, connectorMap);
         }
 
-        [Nhpn]
-        public override SAFK ajbZ([Ohps] IlmA layouter, [Ohps] LqyC graph, [Ohps] rAp6 currentRoot)
+        [CanBeNull]
+        public override SAFK ajbZ([NotNull] IlmA layouter, [NotNull] LqyC graph, [NotNull] rAp6 currentRoot)
         {
             if (currentRoot.XApW() == 0)
             {
@@ -686,8 +686,8 @@ namespace qAP9
             assistantPlacer.Gjij(value);
         }
 
-        [Ohps]
-        public override IlmA.nlpX njbw([Ohps] IAMR nodeShapeProvider, [Ohps] IAMR subtreeShapeProvider, [Ohps] LqyC graph, [Ohps] rAp6 localRoot, hl3A b)
+        [NotNull]
+        public override IlmA.nlpX njbw([NotNull] IAMR nodeShapeProvider, [NotNull] IAMR subtreeShapeProvider, [NotNull] LqyC graph, [NotNull] rAp6 localRoot, hl3A b)
         {
             if (localRoot.XApW() == 0)
             {
@@ -741,7 +741,7 @@ namespace qAP9
             throw new System.InvalidOperationException("Should not be called");
         }
 
-        [Ohps]
+        [NotNull]
         public virtual cAUo YjZ9
         {
             get
@@ -765,7 +765,7 @@ namespace qAP9
             }
         }
 
-        [Nhpn]
+        [CanBeNull]
         public override System.Collections.Generic.IComparer<object> FjiR()
         {
             System.Collections.Generic.IComparer<object> assistantComparator = assistantPlacer.ijiO();

@@ -27,7 +27,7 @@ namespace qAP9
         /// This constructor will compute a planar embedding of the given graph and find its faces.
         /// </summary>
         /// <param name="graph">The graph whose faces should be computed </param>
-        public yhja([Ohps] Graph graph)
+        public yhja([NotNull] Graph graph)
         {
             // first of all, the graph must be planar
             if (!Khjw(graph))
@@ -44,7 +44,7 @@ namespace qAP9
             ComputeFaces(graph);
         }
 
-        [Ohps]
+        [NotNull]
         public IList<IList<Hhh9>> uhjy
         {
             get { return faces.AsReadOnly(); }
@@ -53,7 +53,7 @@ namespace qAP9
         /// <summary>
         /// Returns the outer face of the embedding.
         /// </summary>
-        [Ohps]
+        [NotNull]
         public IList<Hhh9> Rhj4
         {
             get { return outerFace; }
@@ -62,9 +62,9 @@ namespace qAP9
         /// <summary>
         /// Returns the darts stored for the given node.
         /// </summary>
-        [Ohps]
+        [NotNull]
         public IList<Hhh9> mhjD(
-              [Ohps] rAp6 node)
+              [NotNull] rAp6 node)
         {
             IList<Hhh9> list = (IList<Hhh9>)nodeFaces.sjEN(node);
             return list ?? Eqfc.Iqft<Hhh9>.NqfL;
@@ -73,9 +73,9 @@ namespace qAP9
         /// <summary>
         /// Returns the darts left and right of the given edge.
         /// </summary>
-        [Ohps]
+        [NotNull]
         public Hhh9[] qhj8(
-              [Ohps] Edge edge)
+              [NotNull] Edge edge)
         {
             Hhh9 fe = (Hhh9)edgeDarts.sjEN(edge);
             return new[] { fe, fe.bhhv };
@@ -84,9 +84,9 @@ namespace qAP9
         /// <summary>
         /// Returns the next edge in the given face.
         /// </summary>
-        [Ohps]
+        [NotNull]
         public Hhh9 BhjI(
-              [Ohps] Hhh9 dart)
+              [NotNull] Hhh9 dart)
         {
             Edge edge = embedding.p(dart.a());
             return (Hhh9)embeddingDarts.sjEN(edge);
@@ -95,9 +95,9 @@ namespace qAP9
         /// <summary>
         /// Returns the previous edge in the given face.
         /// </summary>
-        [Ohps]
+        [NotNull]
         public Hhh9 Ohjf(
-              [Ohps] Hhh9 dart)
+              [NotNull] Hhh9 dart)
         {
             Edge edge = embedding.q(dart.a());
             return (Hhh9)embeddingDarts.sjEN(edge);
@@ -114,7 +114,7 @@ namespace qAP9
         /// <see langword="true"/> iff the graph is planar
         /// </returns>
         public static bool Khjw(
-              [Ohps] Graph graph)
+              [NotNull] Graph graph)
         {
             uVOh pt = new uVOh();
             return pt.a(graph);

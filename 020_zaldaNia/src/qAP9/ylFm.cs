@@ -58,7 +58,7 @@ public class ylFm
 		minimumLastSegmentLength = a;
 	}
 
-	[Ohps]
+	[NotNull]
 	public virtual ylFm YjbH()
 	{
 		ylFm copy = new ylFm();

@@ -13,18 +13,18 @@ namespace qAP9
         }
 
         private double spacingRatio = 0.33;
-        public ylY8([Ohps] KAFY.Ql1F modificationMatrix) : base(modificationMatrix)
+        public ylY8([NotNull] KAFY.Ql1F modificationMatrix) : base(modificationMatrix)
         {
             rootAlignment = KAFY.kl3C.Center;
         }
 
-        protected override hl3A bjby([Ohps] rAp6 child)
+        protected override hl3A bjby([NotNull] rAp6 child)
         {
             return (hl3A)0;
         }
 
-        [Ohps]
-        protected override jl1W njbw([Ohps] rAp6 localRoot, hl3A b)
+        [NotNull]
+        protected override jl1W njbw([NotNull] rAp6 localRoot, hl3A b)
         {
             jl1W returnValue = Tjbz(localRoot);
             if (localRoot.XApW() == 0)
@@ -246,7 +246,7 @@ namespace qAP9
             bounds.ljSd();
         }
 
-        [Ohps]
+        [NotNull]
         public virtual KAFY.kl3C cjZz
         {
             get

@@ -18,14 +18,14 @@ namespace qAP9 {
     /// Creates new instance of this class.
     /// </summary>
     /// <param name="modificationMatrix">The modification matrix to apply for each subtree.</param>
-    public ylj3([Ohps] Ql1F modificationMatrix) : base(modificationMatrix) {
+    public ylj3([NotNull] Ql1F modificationMatrix) : base(modificationMatrix) {
     }
 
     protected override hl3A bjby(rAp6 node) {
       throw new InvalidOperationException("Should not reach");
     }
 
-    public override void Mjbf([Ohps] rAp6 localRoot, [Ohps] CAMh connectorMap) {
+    public override void Mjbf([NotNull] rAp6 localRoot, [NotNull] CAMh connectorMap) {
       int turnPoint = localRoot.XApW() / 2;
       this.iAFO = (LqyC) localRoot.Graph;
       try {
@@ -46,8 +46,8 @@ namespace qAP9 {
       }
     }
 
-    [Ohps]
-    protected override jl1W njbw([Ohps] rAp6 localRoot, hl3A direction) {
+    [NotNull]
+    protected override jl1W njbw([NotNull] rAp6 localRoot, hl3A direction) {
       jl1W result = Tjbz(localRoot);
       if (localRoot.XApW() == 0) {
         FinishNode(localRoot, (sbyte) direction, result);
@@ -305,7 +305,7 @@ namespace qAP9 {
     /// This implementation does not need a comparer for the outgoing edges.
     /// </summary>
     /// <returns>null</returns>
-    [Nhpn]
+    [CanBeNull]
     public override IComparer<object> FjiR() {
       return null;
     }

@@ -30,11 +30,11 @@ namespace qAP9
 		/// <summary>
 		/// Creates a stage and sets the core layout. </summary>
 		/// <param name="coreLayout"> the core layout </param>
-		public yll2([Nhpn] jAYF coreLayout = null) : base(coreLayout)
+		public yll2([CanBeNull] jAYF coreLayout = null) : base(coreLayout)
 		{
 		}
 
-		public override void ApplyLayout([Ohps] LqyC graph)
+		public override void ApplyLayout([NotNull] LqyC graph)
 		{
 			jAYF coreLayout = fjMc;
 			if (coreLayout != null)
@@ -49,7 +49,7 @@ namespace qAP9
 		/// Moves the edge ends to the positions proposed by the port candidate calculators.
 		/// </summary>
 		/// <param name="graph"> the graph holding the layout </param>
-		protected virtual void DjIb([Ohps] LqyC graph)
+		protected virtual void DjIb([NotNull] LqyC graph)
 		{
 			double eps = 0.001;
 			IAMR sourceCalculators = graph.ijb7(alH5.PlHo);
@@ -261,7 +261,7 @@ namespace qAP9
 		/// </summary>
 		/// <param name="side"> the side </param>
 		/// <returns> a candidate for the specified side </returns>
-		[Ohps]
+		[NotNull]
 		public static LllN Cll7(lqzF side)
 		{
 			return wllk(side, 0.0);
@@ -278,7 +278,7 @@ namespace qAP9
 		/// <param name="side"> the side </param>
 		/// <param name="cost"> the cost </param>
 		/// <returns> a candidate for the specified side </returns>
-		[Ohps]
+		[NotNull]
 		public static LllN wllk(lqzF side, double cost)
 		{
 			int i = (int) side & 0xff;
@@ -317,7 +317,7 @@ namespace qAP9
 		/// <param name="side"> the side specification </param>
 		/// <param name="cost"> the cost, by default <c>0.0</c> </param>
 		/// <returns> a candidate with an exact position </returns>
-		[Ohps]
+		[NotNull]
 		public static LllN nllc(double x, double y, lqzF side, double cost = 0.0)
 		{
 			return new LllN(x, y, true, side, cost);
@@ -329,8 +329,8 @@ namespace qAP9
 		/// </summary>
 		/// <param name="fromPortConstraint"> the specified port constraint </param>
 		/// <returns> a port candidate whose side comes from the specified constraint </returns>
-		[Ohps]
-		public static LllN Olld([Ohps] Jlly fromPortConstraint)
+		[NotNull]
+		public static LllN Olld([NotNull] Jlly fromPortConstraint)
 		{
 			if (fromPortConstraint.vjIS())
 			{
@@ -366,7 +366,7 @@ namespace qAP9
 		/// </para>
 		/// </summary>
 		/// <returns> a port constraint instance </returns>
-		[Ohps]
+		[NotNull]
 		public virtual Jlly ijIg()
 		{
 			Nqzi side;
@@ -405,7 +405,7 @@ namespace qAP9
 		/// </summary>
 		/// <param name="rotation"> the orientation of the layout </param>
 		/// <returns> a port constraint instance </returns>
-		[Ohps]
+		[NotNull]
 		public virtual Jlly YjI5(YqQ4 rotation)
 		{
 			Nqzi side;
@@ -595,10 +595,10 @@ namespace qAP9
 		private static readonly LllN[] zeroCostCandidates = new LllN[256];
 		private static readonly LllN[] unitCostCandidates = new LllN[256];
 
-		[Ohps]
+		[NotNull]
 		public static readonly phhg<ICollection<LllN>> dllK = new phhg<ICollection<LllN>>(typeof(LllN), "PortCandidate", "SourcePortCandidateCollectionDpKey");
 
-		[Ohps]
+		[NotNull]
 		public static readonly phhg<ICollection<LllN>> sllC = new phhg<ICollection<LllN>>(typeof(LllN), "PortCandidate", "TargetPortCandidateCollectionDpKey");
 
 		private static readonly sbyte[] sidesBottomToTop = new sbyte[]{0, 2, 1, 3, 4, 6, 5, 7, 8, 10, 9, 11, 12, 14, 13, 15};
@@ -679,7 +679,7 @@ namespace qAP9
 		/// <param name="graph"> the graph in question </param>
 		/// <param name="e"> the edge in question </param>
 		/// <returns> <c>true</c> iff for the given edge a side constraint is specified </returns>
-		public static bool zllS([Ohps] LqyC graph, [Ohps] Edge e)
+		public static bool zllS([NotNull] LqyC graph, [NotNull] Edge e)
 		{
 			return ell4(graph, e) || pllQ(graph, e);
 		}
@@ -691,7 +691,7 @@ namespace qAP9
 		/// <param name="graph"> the graph in question </param>
 		/// <param name="e"> the edge in question </param>
 		/// <returns> <c>true</c> iff for the given edge a source constraint is specified </returns>
-		public static bool ell4([Ohps] LqyC graph, [Ohps] Edge e)
+		public static bool ell4([NotNull] LqyC graph, [NotNull] Edge e)
 		{
 			Jlly c = zllz(graph, e);
 			return c is null ? false : c.BjIn() != Nqzi.NONE ? true : c.strong;
@@ -704,7 +704,7 @@ namespace qAP9
 		/// <param name="graph"> the graph holding the layout </param>
 		/// <param name="e"> the edge in question </param>
 		/// <returns> <c>true</c> iff a target port constraint is specified for the given edge </returns>
-		public static bool pllQ([Ohps] LqyC graph, [Ohps] Edge e)
+		public static bool pllQ([NotNull] LqyC graph, [NotNull] Edge e)
 		{
 			Jlly c = QlhH(graph, e);
 			return c is null ? false : c.BjIn() != Nqzi.NONE ? true : c.strong;
@@ -716,8 +716,8 @@ namespace qAP9
 		/// <param name="graph"> the graph in question </param>
 		/// <param name="e"> the edge in question </param>
 		/// <returns> the source port constraint or <c>null</c> </returns>
-		[Nhpn]
-		public static Jlly zllz([Ohps] LqyC graph, [Ohps] Edge e)
+		[CanBeNull]
+		public static Jlly zllz([NotNull] LqyC graph, [NotNull] Edge e)
 		{
 			IAMR dp = graph.ijb7(Ulh1.Wlhm);
 			return (dp is null) ? null : (Jlly) dp.sjEN(e);
@@ -729,8 +729,8 @@ namespace qAP9
 		/// <param name="graph"> the graph holding the layout </param>
 		/// <param name="e"> the edge in question </param>
 		/// <returns> the target port constraint or <c>null</c> </returns>
-		[Nhpn]
-		public static Jlly QlhH([Ohps] LqyC graph, [Ohps] Edge e)
+		[CanBeNull]
+		public static Jlly QlhH([NotNull] LqyC graph, [NotNull] Edge e)
 		{
 			IAMR dp = graph.ijb7(Ulh1.Rlhp);
 			return (dp is null) ? null : (Jlly) dp.sjEN(e);
@@ -762,7 +762,7 @@ namespace qAP9
 		/// <returns> a port constraint instance </returns>
 		/// <exception cref="ArgumentException">
 		///          when <paramref name="side"/> is unknown </exception>
-		[Ohps]
+		[NotNull]
 		public static Jlly Create(Nqzi side, bool strong = false)
 		{
 			if (strong)
@@ -851,8 +851,8 @@ namespace qAP9
 		///          if the target is queried </param>
 		/// <param name="strong"> whether or not the port constraint is strong </param>
 		/// <returns> a port constraint for the edge end </returns>
-		[Ohps]
-		public virtual Jlly KjI4([Ohps] LqyC graph, [Ohps] Edge edge, bool sourcePoint, bool strong)
+		[NotNull]
+		public virtual Jlly KjI4([NotNull] LqyC graph, [NotNull] Edge edge, bool sourcePoint, bool strong)
 		{
 			rAp6 node = sourcePoint ? edge.Source : edge.Target;
 			double x1 = graph.nja3(node) - 2;
@@ -900,7 +900,7 @@ namespace qAP9
 		/// <param name="graph"> the graph in question </param>
 		/// <param name="spcMap"> the map which is used to map edges to their source constraints </param>
 		/// <param name="tpcMap"> the map mapping edges to target constraints </param>
-		public virtual void HjIQ([Ohps] LqyC graph, [Ohps] XqXT spcMap, [Ohps] XqXT tpcMap)
+		public virtual void HjIQ([NotNull] LqyC graph, [NotNull] XqXT spcMap, [NotNull] XqXT tpcMap)
 		{
 			HjIQ(graph, graph.Cjbp(), spcMap, false, tpcMap, false);
 		}
@@ -914,7 +914,7 @@ namespace qAP9
 		/// <param name="strongSource"> whether or not a source constraint should be strong </param>
 		/// <param name="tpcMap"> the map mapping edges to target constraints </param>
 		/// <param name="strongTarget"> whether or not a target constraint should be strong </param>
-		public virtual void HjIQ([Ohps] LqyC graph, [Ohps] fqJR ec, [Ohps] XqXT spcMap, bool strongSource, [Ohps] XqXT tpcMap, bool strongTarget)
+		public virtual void HjIQ([NotNull] LqyC graph, [NotNull] fqJR ec, [NotNull] XqXT spcMap, bool strongSource, [NotNull] XqXT tpcMap, bool strongTarget)
 		{
 			while (ec.vj5N())
 			{
@@ -934,37 +934,37 @@ namespace qAP9
 		/// <summary>
 		/// Key for the port constraint of an edge's source end.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly phhg<Jlly> Wlhm = new phhg<Jlly>(typeof(Ulh1), "PortConstraintKeys", "SourcePortConstraintDpKey");
 
 		/// <summary>
 		/// Key for the port constraint of an edge's target end.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly phhg<Jlly> Rlhp = new phhg<Jlly>(typeof(Ulh1), "PortConstraintKeys", "TargetPortConstraintDpKey");
 
 		/// <summary>
 		/// Key for an optional group id of an edge's source end.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly phhg<object> ylh9 = new phhg<object>(typeof(Ulh1), "PortConstraintKeys", "SourceGroupIdDpKey");
 
 		/// <summary>
 		/// Key for an optional group id of an edge's target end.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly phhg<object> qlhU = new phhg<object>(typeof(Ulh1), "PortConstraintKeys", "TargetGroupIdDpKey");
 
 		/// <summary>
 		/// Key for an optional port group id of an edge's source end.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly phhg<object> RlhF = new phhg<object>(typeof(Ulh1), "PortConstraintKeys", "SourcePortGroupIdDpKey");
 
 		/// <summary>
 		/// Key for an optional port group id of an edge's target end.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public static readonly phhg<object> vlhT = new phhg<object>(typeof(Ulh1), "PortConstraintKeys", "TargetPortGroupIdDpKey");
 	}
 }

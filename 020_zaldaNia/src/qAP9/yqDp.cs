@@ -76,7 +76,7 @@ namespace qAP9
 		}
 		
 		/// <summary> Construct a transform respresented by 6 double values.</summary>
-		public yqDp([Ohps] double[] matrix)
+		public yqDp([NotNull] double[] matrix)
 		{
 			
 			m00 = matrix[0];
@@ -91,7 +91,7 @@ namespace qAP9
 		/// existing transform.
 		/// </summary>
 		/// <param name="original"> the original transform to be copied. </param>
-		public yqDp([Ohps] yqDp original)
+		public yqDp([NotNull] yqDp original)
 		{
 			double[] matrix = new double[6];
 			original.a(matrix);
@@ -119,7 +119,7 @@ namespace qAP9
 		/// <returns> an affine transformation that represents a transformation that
 		/// translates by <I>tx</I> and <I>ty</I>.
 		/// </returns>
-		[Ohps]
+		[NotNull]
 		public static yqDp b(double tx, double ty)
 		{
 			return new yqDp(1.0, 0.0, 0.0, 1.0, tx, ty);
@@ -142,7 +142,7 @@ namespace qAP9
 		/// <returns> an affine transformation that represents a scale transformation
 		/// with the specified scaling factors.
 		/// </returns>
-		[Ohps]
+		[NotNull]
 		public static yqDp a(double scaleX, double scaleY)
 		{
 			return new yqDp(scaleX, 0.0, 0.0, scaleY, 0.0, 0.0);
@@ -152,7 +152,7 @@ namespace qAP9
 		/// </summary>
 		/// <param name="transform">a nonzero transform
 		/// </param>
-		public virtual void a([Ohps] yqDp transform)
+		public virtual void a([NotNull] yqDp transform)
 		{
 			double[] tMatrix = new double[6];
 			transform.a(tMatrix);
@@ -209,7 +209,7 @@ namespace qAP9
 		/// </param>
 		/// <returns> either the destination point, if specified, or a new point representing the transformed original.
 		/// </returns>
-		public virtual fl0g a([Ohps] fl0g source, [Nhpn] fl0g dest)
+		public virtual fl0g a([NotNull] fl0g source, [CanBeNull] fl0g dest)
 		{
 			double x = source.X;
 			double y = source.Y;
@@ -242,7 +242,7 @@ namespace qAP9
 		/// <param name="count">the number of points to be transformed
 		/// 
 		/// </param>
-		public virtual void a([Ohps] double[] src, int srcOff, [Ohps] double[] dst, int dstOff, int count)
+		public virtual void a([NotNull] double[] src, int srcOff, [NotNull] double[] dst, int dstOff, int count)
 		{
 			int step = 2;
 			int max = srcOff + count * step;
@@ -296,7 +296,7 @@ namespace qAP9
 		/// </summary>
 		/// <param name="matrix">the array to write the matrix into.
 		/// </param>
-		public virtual void a([Ohps] double[] matrix)
+		public virtual void a([NotNull] double[] matrix)
 		{
 			if (matrix.Length == 6)
 			{
@@ -318,7 +318,7 @@ namespace qAP9
 		}
 		
 		/// <summary> Creates and returns a copy of this transform.</summary>
-		[Ohps]
+		[NotNull]
 		public virtual System.Object Clone()
 		{
 			return new yqDp(m00, m10, m01, m11, m02, m12);
@@ -343,7 +343,7 @@ namespace qAP9
 		/// has the same values as this transform by comparing its elements and the
 		/// elements of its matrix.
 		/// </summary>
-		public override bool Equals([Nhpn] System.Object obj)
+		public override bool Equals([CanBeNull] System.Object obj)
 		{
 			if (this == obj)
 				return true;
@@ -382,7 +382,7 @@ namespace qAP9
 		}
 		
 		/// <summary> Converts the matrix to a string representation.</summary>
-		[Ohps]
+		[NotNull]
 		public override System.String ToString()
 		{
 			return GetType().FullName + "[[" + m00.ToString() + "," + m01.ToString() + "," + m02.ToString() + "],[" + m10 + "," + m11 + "," + m12 + "]]";

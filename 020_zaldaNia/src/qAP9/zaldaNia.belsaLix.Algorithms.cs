@@ -362,7 +362,7 @@ namespace qAP9
       return AA4F.TA4T(this.mjxT, this.djx6);
     }
 
-    public static bool TA4T([Ohps] fhpl p1, [Ohps] fhpl p2)
+    public static bool TA4T([NotNull] fhpl p1, [NotNull] fhpl p2)
     {
       return Math.Abs(p1.rhp3 - p2.rhp3) < AA4F.Epsilon;
     }
@@ -373,12 +373,12 @@ namespace qAP9
       return AA4F.RA40(this.mjxT, this.djx6);
     }
 
-    public static bool RA40([Ohps] fhpl p1, [Ohps] fhpl p2)
+    public static bool RA40([NotNull] fhpl p1, [NotNull] fhpl p2)
     {
       return Math.Abs(p1.LhpO - p2.LhpO) < AA4F.Epsilon;
     }
 
-    [Ohps]
+    [NotNull]
     public virtual fhpl mjxT
     {
       get
@@ -387,7 +387,7 @@ namespace qAP9
       }
     }
 
-    [Ohps]
+    [NotNull]
     public virtual fhpl djx6
     {
       get
@@ -427,7 +427,7 @@ namespace qAP9
       return this.Bjx7().bjxM();
     }
 
-    [Ohps]
+    [NotNull]
     public virtual vAxE Oje4
     {
       get
@@ -444,19 +444,19 @@ namespace qAP9
       }
     }
 
-    public virtual bool vjxN([Ohps] vAxE box)
+    public virtual bool vjxN([NotNull] vAxE box)
     {
       return AA4F.TA4v(box, this.source.rhp3, this.source.LhpO, this.target.rhp3, this.target.LhpO);
     }
 
-    public virtual bool SjbO([Ohps] fhpl point)
+    public virtual bool SjbO([NotNull] fhpl point)
     {
       double left = point.rhp3 - AA4F.Epsilon;
       double top = point.LhpO - AA4F.Epsilon;
       return AA4F.DA4B(left, top, left + 2.0 * AA4F.Epsilon, top + 2.0 * AA4F.Epsilon, this.source.rhp3, this.source.LhpO, this.target.rhp3, this.target.LhpO);
     }
 
-    public virtual bool vjxN([Ohps] fhpl p)
+    public virtual bool vjxN([NotNull] fhpl p)
     {
       double tolerance = 0.01;
       double left = p.rhp3 - tolerance;
@@ -464,12 +464,12 @@ namespace qAP9
       return AA4F.DA4B(left, top, left + 2.0 * tolerance, top + 2.0 * tolerance, this.source.rhp3, this.source.LhpO, this.target.rhp3, this.target.LhpO);
     }
 
-    public static bool tA46([Ohps] vAxE box, [Ohps] fhpl s, [Ohps] fhpl t)
+    public static bool tA46([NotNull] vAxE box, [NotNull] fhpl s, [NotNull] fhpl t)
     {
       return AA4F.TA4v(box, s.rhp3, s.LhpO, t.rhp3, t.LhpO);
     }
 
-    public static bool TA4v([Ohps] vAxE box, double b, double c, double d, double e)
+    public static bool TA4v([NotNull] vAxE box, double b, double c, double d, double e)
     {
       return AA4F.DA4B(box.X, box.Y, box.X + box.Width, box.Y + box.Height, b, c, d, e);
     }
@@ -515,8 +515,8 @@ namespace qAP9
       return code;
     }
 
-    [Nhpn]
-    public static fhpl NA4E([Ohps] AA4F s1, [Ohps] AA4F s2)
+    [CanBeNull]
+    public static fhpl NA4E([NotNull] AA4F s1, [NotNull] AA4F s2)
     {
       if (s2.njx9())
       {
@@ -549,13 +549,13 @@ namespace qAP9
       return null;
     }
 
-    [Ohps]
+    [NotNull]
     public virtual nhpx Bjx7()
     {
       return new nhpx(this.target, this.source);
     }
 
-    [Ohps]
+    [NotNull]
     public virtual ph1F mjxk()
     {
       return new ph1F(this.target, this.source);
@@ -573,13 +573,13 @@ namespace qAP9
       return this.target.LhpO - this.source.LhpO;
     }
 
-    [Ohps]
+    [NotNull]
     public override string ToString()
     {
       return "SP: " + this.source.ToString() + " TP: " + this.target.ToString();
     }
 
-    public AA4F([Ohps] fhpl p1, [Ohps] fhpl p2)
+    public AA4F([NotNull] fhpl p1, [NotNull] fhpl p2)
     {
       this.source = p1;
       this.target = p2;

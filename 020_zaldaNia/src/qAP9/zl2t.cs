@@ -419,12 +419,12 @@ namespace qAP9
 		{
 		}
 
-		public kl1C([Ohps] Ql1F modificationMatrix)
+		public kl1C([NotNull] Ql1F modificationMatrix)
 			: this(modificationMatrix, kl3C.al3n)
 		{
 		}
 
-		public kl1C([Ohps] Ql1F modificationMatrix, [Ohps] kl3C rootAlignment)
+		public kl1C([NotNull] Ql1F modificationMatrix, [NotNull] kl3C rootAlignment)
 			: base(modificationMatrix)
 		{
 			cjZz = rootAlignment;
@@ -447,7 +447,7 @@ namespace qAP9
 			minimumChannelSegmentDistance = b;
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual kl3C cjZz
 		{
 			get
@@ -476,7 +476,7 @@ namespace qAP9
 			}
 		}
 
-		protected override hl3A bjby([Ohps] rAp6 child)
+		protected override hl3A bjby([NotNull] rAp6 child)
 		{
 			return hl3A.North;
 		}
@@ -493,8 +493,8 @@ namespace qAP9
 			separateRootFromBus = b;
 		}
 
-		[Ohps]
-		protected override jl1W njbw([Ohps] rAp6 localRoot, hl3A b)
+		[NotNull]
+		protected override jl1W njbw([NotNull] rAp6 localRoot, hl3A b)
 		{
 			jl1W rootShape = Tjbz(localRoot);
 			if (localRoot.XApW() == 0)

@@ -2,12 +2,12 @@ namespace qAP9 {
 	public class zlDS : XAQZ {
 		private System.Collections.Generic.IComparer<object> comparer; 
 
-		public zlDS([Nhpn] 
+		public zlDS([CanBeNull] 
 		            System.Collections.Generic.IComparer<object> nodeComparer = null) {
 			sYO7 = nodeComparer;
 		}
 
-		[Nhpn]
+		[CanBeNull]
 		public virtual System.Collections.Generic.IComparer<object> sYO7 {
 			get {
 				return comparer;

@@ -27,7 +27,7 @@ namespace qAP9
 			HjZV(fillStyle);
 		}
 
-		protected internal override hl3A bjby([Ohps] rAp6 child)
+		protected internal override hl3A bjby([NotNull] rAp6 child)
 		{
 			if (!alGf)
 			{
@@ -39,9 +39,9 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
+		[NotNull]
         protected override IlmA.nlpX njbw(
-            [Ohps] rAp6 localRoot,
+            [NotNull] rAp6 localRoot,
             hl3A a)
 		{
 			double r = elGw*0.5; //half of the horizontal spacing
@@ -281,7 +281,7 @@ namespace qAP9
 			}
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual IComparer<object> ijiO()
 		{
 			return new WlYV.dlY0(!Ejwa);

@@ -5,20 +5,20 @@ namespace qAP9
 	public interface zqOz
 	{
 		void TjeK();
-		[Ohps]
-		kq0X cjeC([Ohps] object referenceId, [Ohps] object belowId);
-		[Ohps]
-		kq0X cjeC([Ohps] object referenceId, [Ohps] object belowId, int p2, int p3 = 0);
-		[Ohps]
-		kq0X Jjer([Ohps] object referenceId, [Ohps] object aboveId);
-		[Ohps]
-		kq0X Jjer([Ohps] object referenceId, [Ohps] object aboveId, int p2, int p3 = 0);
-		[Ohps]
-		kq0X ijet([Ohps] object referenceId, [Ohps] object sameLayerId);
-		[Ohps]
-		kq0X IjeL([Ohps] object nodeId);
-		void kjes([Ohps] object nodeId);
-		[Ohps]
-		kq0X gjen([Ohps] object nodeId);
+		[NotNull]
+		kq0X cjeC([NotNull] object referenceId, [NotNull] object belowId);
+		[NotNull]
+		kq0X cjeC([NotNull] object referenceId, [NotNull] object belowId, int p2, int p3 = 0);
+		[NotNull]
+		kq0X Jjer([NotNull] object referenceId, [NotNull] object aboveId);
+		[NotNull]
+		kq0X Jjer([NotNull] object referenceId, [NotNull] object aboveId, int p2, int p3 = 0);
+		[NotNull]
+		kq0X ijet([NotNull] object referenceId, [NotNull] object sameLayerId);
+		[NotNull]
+		kq0X IjeL([NotNull] object nodeId);
+		void kjes([NotNull] object nodeId);
+		[NotNull]
+		kq0X gjen([NotNull] object nodeId);
 	}
 }

@@ -8,7 +8,7 @@ namespace ZENVARA.Algorithms
 	public class PortCandidateSet
 	{
 		internal static readonly IComparer<object> DEFAULT_CANDIDATE_COMPARATOR = new DefaultCandidateComparer();
-		[Ohps]
+		[NotNull]
 		public static readonly ThhK<PortCandidateSet> NODE_PORT_CANDIDATE_SET_DPKEY = new ThhK<PortCandidateSet>(typeof(PortCandidateSet), "PortCandidateSet", "NodePortCandidateSetDpKey");
 
 		private IList<object> mEntries;
@@ -25,7 +25,7 @@ namespace ZENVARA.Algorithms
 		/// <summary>
 		///Adds the specified candidate with the given capacity.
 		/// </summary>
-		public virtual void Add([Ohps] LllN p, int connections = 1)
+		public virtual void Add([NotNull] LllN p, int connections = 1)
 		{
 			if (connections <= 0)
 			{
@@ -50,7 +50,7 @@ namespace ZENVARA.Algorithms
 		///Removes a given entry from the list of candidates.
 		///If not part of the collection the method does silently nothing. 
 		/// </summary>
-		public virtual void Remove([Nhpn] IEntry entry)
+		public virtual void Remove([CanBeNull] IEntry entry)
 		{
 			int index = mEntries.IndexOf(entry);
 			if (index < 0)
@@ -64,7 +64,7 @@ namespace ZENVARA.Algorithms
 		/// <summary>
 		///The enumerator for all entries in this candidate set. 
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public virtual IEnumerator<object> Entries
 		{
 			get
@@ -73,7 +73,7 @@ namespace ZENVARA.Algorithms
 			}
 		}
 
-		[Ohps]
+		[NotNull]
 		internal virtual uV1w EntryCursor
 		{
 			get
@@ -82,19 +82,19 @@ namespace ZENVARA.Algorithms
 			}
 		}
 
-		[Ohps]
+		[NotNull]
 		public virtual ICandidateIterator CreateListCursor()
 		{
 			return new CandidateIterator(this, mEntries);
 		}
 
-		protected internal virtual double CalculateCosts([Ohps] IEntry entry, [Nhpn] zaldaNia.Algorithms.Edge edge, bool fromSource, double minheight, double maxheight)
+		protected internal virtual double CalculateCosts([NotNull] IEntry entry, [CanBeNull] zaldaNia.Algorithms.Edge edge, bool fromSource, double minheight, double maxheight)
 		{
 			bool isFixed = entry.Candidate.XjIk;
 			return entry.Candidate.EjIW();
 		}
 
-		protected internal virtual double CalculateScore([Ohps] IEntry entry, [Nhpn] zaldaNia.Algorithms.Edge edge, bool fromSource)
+		protected internal virtual double CalculateScore([NotNull] IEntry entry, [CanBeNull] zaldaNia.Algorithms.Edge edge, bool fromSource)
 		{
 			return -entry.Candidate.EjIW();
 		}
@@ -282,13 +282,13 @@ namespace ZENVARA.Algorithms
 		
 		public interface ICandidateIterator
 		{
-			[Ohps]
-			IEntry next([Ohps] zaldaNia.Algorithms.Edge edge, bool fromSource, double minheight, double maxheight, lqzF filter);
+			[NotNull]
+			IEntry next([NotNull] zaldaNia.Algorithms.Edge edge, bool fromSource, double minheight, double maxheight, lqzF filter);
 
-			[Ohps]
-			IEntry next([Ohps] zaldaNia.Algorithms.Edge edge, bool fromSource, lqzF filter);
+			[NotNull]
+			IEntry next([NotNull] zaldaNia.Algorithms.Edge edge, bool fromSource, lqzF filter);
 
-			[Ohps]
+			[NotNull]
 			IEntry next();
 		}
 

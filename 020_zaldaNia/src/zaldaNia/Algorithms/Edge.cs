@@ -29,7 +29,7 @@ namespace zaldaNia.Algorithms
 
 		internal Graph graph;
 
-		protected internal Edge([Ohps] Graph g, [Ohps] rAp6 v, [Nhpn] Edge e1, [Ohps] rAp6 w, [Nhpn] Edge e2, WhRH e, WhRH f)
+		protected internal Edge([NotNull] Graph g, [NotNull] rAp6 v, [CanBeNull] Edge e1, [NotNull] rAp6 w, [CanBeNull] Edge e2, WhRH e, WhRH f)
 		{
 			g.b(this, v, e1, w, e2, (int)e, (int)f);
 		}
@@ -41,8 +41,8 @@ namespace zaldaNia.Algorithms
 		/// <param name="v">The source node of the new edge.</param>
 		/// <param name="w">The target node of the new edge.</param>
 		/// <returns>The newly added edge.</returns>
-		[Ohps]
-		public virtual Edge YjbH([Ohps] Graph g, [Ohps] rAp6 v, [Ohps] rAp6 w)
+		[NotNull]
+		public virtual Edge YjbH([NotNull] Graph g, [NotNull] rAp6 v, [NotNull] rAp6 w)
 		{
 			return new Edge(g, v, null, w, null, default(WhRH), default(WhRH));
 		}
@@ -51,7 +51,7 @@ namespace zaldaNia.Algorithms
 		/// Gets the graph owning this edge.
 		/// </summary>
 		/// <returns>The graph owning this edge or <see langword="null"/> if the edge is not contained in a graph.</returns>
-		[Nhpn]
+		[CanBeNull]
 		public Graph Graph => graph;
 
 		/// <summary>
@@ -71,14 +71,14 @@ namespace zaldaNia.Algorithms
 		/// Returns the source node of this edge regardless of whether this edge is directed or not.
 		/// </summary>
 		/// <returns>The first node incident to this edge.</returns>
-		[Ohps]
+		[NotNull]
 		public rAp6 Source => source;
 
 		/// <summary>
 		/// Returns the target node of this edge regardless of whether this edge is directed or not.
 		/// </summary>
 		/// <returns>The second node incident to this edge.</returns>
-		[Ohps]
+		[NotNull]
 		public rAp6 Target => target;
 
 		/// <summary>
@@ -87,8 +87,8 @@ namespace zaldaNia.Algorithms
 		/// <param name="v">A node incident to this edge.</param>
 		/// <returns>The other node incident to this edge, i.e. a node different to <paramref name="v"/>.</returns>
 		/// <remarks>In case the edge is cyclic, i.e. the source and target node concide this method returns the source node.</remarks>
-		[Ohps]
-		public rAp6 jAye([Ohps] rAp6 v)
+		[NotNull]
+		public rAp6 jAye([NotNull] rAp6 v)
 		{
 			if (source != v)
 			{
@@ -110,7 +110,7 @@ namespace zaldaNia.Algorithms
 		/// Returns a string representation of this edge.
 		/// </summary>
 		/// <returns>The source node and the target node concatenated with ->.</returns>
-		[Ohps]
+		[NotNull]
 		public override string ToString()
 		{
 			return Source?.ToString() + " -> " + Target?.ToString();
@@ -132,7 +132,7 @@ namespace zaldaNia.Algorithms
 		/// The predecessor of this edge in some linear order or <see langword="null" /> if this is the edge list 
 		/// head.
 		/// </returns>
-		[Nhpn]
+		[CanBeNull]
 		public Edge gAyd => previousEdge;
 
 		/// <summary>
@@ -142,7 +142,7 @@ namespace zaldaNia.Algorithms
 		/// The successor of this edge in some linear order or <see langword="null" /> if this is the edge list 
 		/// tail.
 		/// </returns>
-		[Nhpn]
+		[CanBeNull]
 		public Edge cAyg => nextEdge;
 
 		/// <summary>
@@ -152,7 +152,7 @@ namespace zaldaNia.Algorithms
 		/// The successor of this edge in the in/out edge list of the shared target node or <see langword="null" /> if 
 		/// this is the edge list tail.
 		/// </returns>
-		[Nhpn]
+		[CanBeNull]
 		public Edge YAyo => nextInEdge;
 
 		/// <summary>
@@ -162,7 +162,7 @@ namespace zaldaNia.Algorithms
 		/// The successor of this edge in the in/out edge list of the shared source node or <see langword="null" /> if 
 		/// this is the edge list tail.
 		/// </returns>
-		[Nhpn]
+		[CanBeNull]
 		public Edge vAyX => nextOutEdge;
 
 		internal void Initialize(Graph owner, rAp6 sourceNode, rAp6 targetNode, int edgeIndex)

@@ -80,7 +80,7 @@ namespace zaldaNia.Algorithms
 		/// </seealso>
 		/// <seealso cref="M:zaldaNia.Algorithms.Graph.Cjb0">
 		/// </seealso>
-		public Graph([Ohps] Graph graph, [Nhpn] WVYw subNodes = null) : this()
+		public Graph([NotNull] Graph graph, [CanBeNull] WVYw subNodes = null) : this()
 		{
 			if (subNodes == null)
 			{
@@ -118,7 +118,7 @@ namespace zaldaNia.Algorithms
 		/// Creates a graph of the same type as this graph. Invoking this method is equivalent to <c>new
 		/// Graph(this)</c>
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public virtual Graph YjbH()
 		{
 			return new Graph(this, null);
@@ -130,7 +130,7 @@ namespace zaldaNia.Algorithms
 		/// <returns>
 		/// A new node.
 		/// </returns>
-		[Ohps]
+		[NotNull]
 		public virtual rAp6 tjbA()
 		{
 			return new rAp6(this);
@@ -148,8 +148,8 @@ namespace zaldaNia.Algorithms
 		/// <returns>
 		/// A new edge.
 		/// </returns>
-		[Ohps]
-		public virtual Edge fjbV([Ohps] rAp6 v, [Ohps] rAp6 w)
+		[NotNull]
+		public virtual Edge fjbV([NotNull] rAp6 v, [NotNull] rAp6 w)
 		{
 			return this.fjbV(v, null, w, null, default(WhRH), default(WhRH));
 		}
@@ -179,8 +179,8 @@ namespace zaldaNia.Algorithms
 		/// <returns>
 		/// A new edge.
 		/// </returns>
-		[Ohps]
-		public virtual Edge fjbV([Ohps] rAp6 v, [Nhpn] Edge e1, [Ohps] rAp6 w, [Nhpn] Edge e2, WhRH c, WhRH d)
+		[NotNull]
+		public virtual Edge fjbV([NotNull] rAp6 v, [CanBeNull] Edge e1, [NotNull] rAp6 w, [CanBeNull] Edge e2, WhRH c, WhRH d)
 		{
 			return new Edge(this, v, e1, w, e2, c, d);
 		}
@@ -191,7 +191,7 @@ namespace zaldaNia.Algorithms
 		/// <param name="v">
 		/// The node to be removed.
 		/// </param>
-		public virtual void ejbq([Ohps] rAp6 v)
+		public virtual void ejbq([NotNull] rAp6 v)
 		{
 			this.RemoveNode(v);
 		}
@@ -222,7 +222,7 @@ namespace zaldaNia.Algorithms
 		/// <param name="e">
 		/// The edge to be removed from the graph.
 		/// </param>
-		public virtual void kjbl([Ohps] Edge e)
+		public virtual void kjbl([NotNull] Edge e)
 		{
 			this.RemoveEdge(e);
 		}
@@ -247,7 +247,7 @@ namespace zaldaNia.Algorithms
 		/// <param name="v">
 		/// The node to be inserted into the graph.
 		/// </param>
-		public virtual void Ijbh([Ohps] rAp6 v)
+		public virtual void Ijbh([NotNull] rAp6 v)
 		{
 			if (v.Graph != null)
 			{
@@ -270,7 +270,7 @@ namespace zaldaNia.Algorithms
 		/// <param name="e">
 		/// The edge to be inserted into the graph.
 		/// </param>
-		public virtual void hjbR([Ohps] Edge e)
+		public virtual void hjbR([NotNull] Edge e)
 		{
 			if (e.Graph != null)
 			{
@@ -320,7 +320,7 @@ namespace zaldaNia.Algorithms
 		/// <param name="d">
 		/// insert e before/after e2
 		/// </param>
-		public virtual void xjbG([Ohps] Edge e, [Ohps] Edge e1, [Ohps] Edge e2, WhRH c, WhRH d)
+		public virtual void xjbG([NotNull] Edge e, [NotNull] Edge e1, [NotNull] Edge e2, WhRH c, WhRH d)
 		{
 			this.xjbG(e, e.Source, e1, c, e.Target, e2, d);
 		}
@@ -349,7 +349,7 @@ namespace zaldaNia.Algorithms
 		/// <param name="d">
 		/// insert e before/after targetReference
 		/// </param>
-		public virtual void xjbG([Ohps] Edge e, [Ohps] rAp6 newSource, [Ohps] Edge sourceReference, WhRH c, [Ohps] rAp6 newTarget, [Ohps] Edge targetReference, WhRH d)
+		public virtual void xjbG([NotNull] Edge e, [NotNull] rAp6 newSource, [NotNull] Edge sourceReference, WhRH c, [NotNull] rAp6 newTarget, [NotNull] Edge targetReference, WhRH d)
 		{
 			rAp6 source = e.Source;
 			rAp6 target = e.Target;
@@ -379,7 +379,7 @@ namespace zaldaNia.Algorithms
 		/// <param name="newTarget">
 		/// new edge target
 		/// </param>
-		public virtual void xjbG([Ohps] Edge e, [Ohps] rAp6 newSource, [Ohps] rAp6 newTarget)
+		public virtual void xjbG([NotNull] Edge e, [NotNull] rAp6 newSource, [NotNull] rAp6 newTarget)
 		{
 			rAp6 source = e.Source;
 			rAp6 target = e.Target;
@@ -409,7 +409,7 @@ namespace zaldaNia.Algorithms
 		/// <param name="e">
 		/// The edge to be reversed.
 		/// </param>
-		public virtual void ReverseEdge([Ohps] Edge e)
+		public virtual void ReverseEdge([NotNull] Edge e)
 		{
 			this.xjbG(e, e.Target, e.Source);
 		}
@@ -420,7 +420,7 @@ namespace zaldaNia.Algorithms
 		/// <param name="e">
 		/// The edge to be removed from the graph.
 		/// </param>
-		public virtual void xjbP([Ohps] Edge e)
+		public virtual void xjbP([NotNull] Edge e)
 		{
 			this.RemoveEdge(e);
 		}
@@ -435,7 +435,7 @@ namespace zaldaNia.Algorithms
 		/// Calls <see cref="M:zaldaNia.Algorithms.Graph.hjbR(zaldaNia.Algorithms.Edge)">
 		/// </see>
 		/// </remarks>
-		public virtual void Ajbj([Ohps] Edge e)
+		public virtual void Ajbj([NotNull] Edge e)
 		{
 			this.hjbR(e);
 		}
@@ -446,7 +446,7 @@ namespace zaldaNia.Algorithms
 		/// <param name="v">
 		/// The node to be removed.
 		/// </param>
-		public virtual void xjbP([Ohps] rAp6 v)
+		public virtual void xjbP([NotNull] rAp6 v)
 		{
 			this.ejbq(v);
 		}
@@ -457,7 +457,7 @@ namespace zaldaNia.Algorithms
 		/// <param name="v">
 		/// The node to be inserted into the graph.
 		/// </param>
-		public virtual void Ajbj([Ohps] rAp6 v)
+		public virtual void Ajbj([NotNull] rAp6 v)
 		{
 			this.Ijbh(v);
 		}
@@ -465,7 +465,7 @@ namespace zaldaNia.Algorithms
 		/// <summary>
 		/// Sets the given node as the head of the node list.
 		/// </summary>
-		public virtual void LjbY([Ohps] rAp6 v)
+		public virtual void LjbY([NotNull] rAp6 v)
 		{
 			if (v.Graph != this)
 			{
@@ -479,7 +479,7 @@ namespace zaldaNia.Algorithms
 		/// <summary>
 		/// Sets the given node as the last node of the node list.
 		/// </summary>
-		public virtual void tjbu([Ohps] rAp6 v)
+		public virtual void tjbu([NotNull] rAp6 v)
 		{
 			if (v.Graph != this)
 			{
@@ -493,7 +493,7 @@ namespace zaldaNia.Algorithms
 		/// <summary>
 		/// Sets the given edge as the head of the edge list.
 		/// </summary>
-		public virtual void LjbY([Ohps] Edge e)
+		public virtual void LjbY([NotNull] Edge e)
 		{
 			if (e.Graph != this)
 			{
@@ -507,7 +507,7 @@ namespace zaldaNia.Algorithms
 		/// <summary>
 		/// Sets the given edge as the last edge of the edge list.
 		/// </summary>
-		public virtual void tjbu([Ohps] Edge e)
+		public virtual void tjbu([NotNull] Edge e)
 		{
 			if (e.Graph != this)
 			{
@@ -576,7 +576,7 @@ namespace zaldaNia.Algorithms
 		/// <summary>
 		/// Returns whether or not the given node is associated with this graph.
 		/// </summary>
-		public virtual bool SjbO([Ohps] rAp6 v)
+		public virtual bool SjbO([NotNull] rAp6 v)
 		{
 			return v.Graph == this;
 		}
@@ -584,7 +584,7 @@ namespace zaldaNia.Algorithms
 		/// <summary>
 		/// Returns whether or not the given edge is associated with this graph.
 		/// </summary>
-		public virtual bool SjbO([Ohps] Edge e)
+		public virtual bool SjbO([NotNull] Edge e)
 		{
 			return e.Graph == this;
 		}
@@ -592,7 +592,7 @@ namespace zaldaNia.Algorithms
 		/// <summary>
 		/// Returns whether or not there exists an edge from source to target.
 		/// </summary>
-		public virtual bool Djb1([Ohps] rAp6 source, [Ohps] rAp6 target)
+		public virtual bool Djb1([NotNull] rAp6 source, [NotNull] rAp6 target)
 		{
 			if (source.Graph != this)
 			{
@@ -604,7 +604,7 @@ namespace zaldaNia.Algorithms
 		/// <summary>
 		/// Returns the head node of this graph's node list.
 		/// </summary>
-		[Nhpn]
+		[CanBeNull]
 		public rAp6 aApH
 		{
 			get
@@ -616,7 +616,7 @@ namespace zaldaNia.Algorithms
 		/// <summary>
 		/// Returns the head edge of this graph's edge list.
 		/// </summary>
-		[Nhpn]
+		[CanBeNull]
 		public Edge uApV
 		{
 			get
@@ -628,7 +628,7 @@ namespace zaldaNia.Algorithms
 		/// <summary>
 		/// Returns the last node of this graph's node list.
 		/// </summary>
-		[Nhpn]
+		[CanBeNull]
 		public rAp6 FApl
 		{
 			get
@@ -640,7 +640,7 @@ namespace zaldaNia.Algorithms
 		/// <summary>
 		/// Returns the last edge of this graph's edge list.
 		/// </summary>
-		[Nhpn]
+		[CanBeNull]
 		public Edge zApR
 		{
 			get
@@ -655,7 +655,7 @@ namespace zaldaNia.Algorithms
 		/// <returns>
 		/// An array containing all nodes of this graph.
 		/// </returns>
-		[Ohps]
+		[NotNull]
 		public rAp6[] DAmL()
 		{
 			rAp6[] array = new rAp6[this.yAmf()];
@@ -674,7 +674,7 @@ namespace zaldaNia.Algorithms
 		/// <returns>
 		/// An array containing all edges of this graph.
 		/// </returns>
-		[Ohps]
+		[NotNull]
 		public Edge[] yAmn()
 		{
 			Edge[] array = new Edge[this.vAmy()];
@@ -693,7 +693,7 @@ namespace zaldaNia.Algorithms
 		/// <returns>
 		/// A new node cursor containing all nodes.
 		/// </returns>
-		[Ohps]
+		[NotNull]
 		public virtual gqJh Vjbm()
 		{
 			return this.xApu.BjeZ();
@@ -705,7 +705,7 @@ namespace zaldaNia.Algorithms
 		/// <returns>
 		/// A new edge cursor containing all edges.
 		/// </returns>
-		[Ohps]
+		[NotNull]
 		public virtual fqJR Cjbp()
 		{
 			return this.hAp3.BjeZ();
@@ -714,7 +714,7 @@ namespace zaldaNia.Algorithms
 		/// <summary>
 		/// Creates an empty graph containing no nodes and edges.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public virtual Graph ojb9()
 		{
 			return new Graph();
@@ -723,7 +723,7 @@ namespace zaldaNia.Algorithms
 		/// <summary>
 		/// Sorts the edge list with respect to the given comparator.
 		/// </summary>
-		public virtual void hjbU([Nhpn] IComparer<object> comp)
+		public virtual void hjbU([CanBeNull] IComparer<object> comp)
 		{
 			if (comp == null || this.hAp3.b())
 			{
@@ -744,7 +744,7 @@ namespace zaldaNia.Algorithms
 		/// <summary>
 		/// Sorts the node list with respect to the given comparator.
 		/// </summary>
-		public virtual void WjbF([Nhpn] IComparer<object> comp)
+		public virtual void WjbF([CanBeNull] IComparer<object> comp)
 		{
 			if (comp == null || this.xApu.b())
 			{
@@ -765,7 +765,7 @@ namespace zaldaNia.Algorithms
 		/// <summary>
 		/// Forces every node to reorder its adjacency list.
 		/// </summary>
-		public virtual void hjbU([Nhpn] IComparer<object> inComp, [Nhpn] IComparer<object> outComp)
+		public virtual void hjbU([CanBeNull] IComparer<object> inComp, [CanBeNull] IComparer<object> outComp)
 		{
 			if (inComp == null && outComp == null)
 			{
@@ -806,7 +806,7 @@ namespace zaldaNia.Algorithms
 		/// </returns>
 		/// <seealso cref="M:zaldaNia.Algorithms.Graph.jjbB">
 		/// </seealso>
-		[Ohps]
+		[NotNull]
 		public virtual NqCc IjbT()
 		{
 			return this.nodeMaps.a(this.xApu, "ANONYMOUS");
@@ -820,7 +820,7 @@ namespace zaldaNia.Algorithms
 		/// </returns>
 		/// <seealso cref="M:zaldaNia.Algorithms.Graph.ojbe">
 		/// </seealso>
-		[Ohps]
+		[NotNull]
 		public virtual XqXT Cjb0()
 		{
 			return this.edgeMaps.b(this.hAp3, "ANONYMOUS");
@@ -829,7 +829,7 @@ namespace zaldaNia.Algorithms
 		/// <summary>
 		/// Assigns the specified map to this graph.
 		/// </summary>
-		public virtual void Djb6([Nhpn] NqCc map)
+		public virtual void Djb6([CanBeNull] NqCc map)
 		{
 			this.nodeMaps.a(map, this.xApu);
 		}
@@ -837,7 +837,7 @@ namespace zaldaNia.Algorithms
 		/// <summary>
 		/// Assigns the specified map to this graph.
 		/// </summary>
-		public virtual void Fjbv([Nhpn] XqXT map)
+		public virtual void Fjbv([CanBeNull] XqXT map)
 		{
 			this.edgeMaps.a(map, this.hAp3);
 		}
@@ -850,7 +850,7 @@ namespace zaldaNia.Algorithms
 		/// </returns>
 		/// <seealso cref="M:zaldaNia.Algorithms.Graph.IjbT">
 		/// </seealso>
-		[Ohps]
+		[NotNull]
 		public virtual NqCc[] jjbB
 		{
 			get
@@ -867,7 +867,7 @@ namespace zaldaNia.Algorithms
 		/// </returns>
 		/// <seealso cref="M:zaldaNia.Algorithms.Graph.Cjb0">
 		/// </seealso>
-		[Ohps]
+		[NotNull]
 		public virtual XqXT[] ojbe
 		{
 			get
@@ -921,13 +921,13 @@ namespace zaldaNia.Algorithms
 		/// </summary>
 		/// <seealso cref="M:zaldaNia.Algorithms.Graph.ujeh(System.Object,qAP9.IAMR)">
 		/// </seealso>
-		[Nhpn]
-		public virtual IAMR ijb7([Ohps] object providerKey)
+		[CanBeNull]
+		public virtual IAMR ijb7([NotNull] object providerKey)
 		{
 			return (IAMR)this.dataProviders[providerKey];
 		}
 
-		IAMR ti.ijb7([Ohps] object providerKey)
+		IAMR ti.ijb7([NotNull] object providerKey)
 		{
 			return this.ijb7(providerKey);
 		}
@@ -935,7 +935,7 @@ namespace zaldaNia.Algorithms
 		/// <summary>
 		/// Registers the given data provider for the specified provider key.
 		/// </summary>
-		public virtual void ujeh([Ohps] object providerKey, [Ohps] IAMR data)
+		public virtual void ujeh([NotNull] object providerKey, [NotNull] IAMR data)
 		{
 			if (data == null)
 			{
@@ -947,7 +947,7 @@ namespace zaldaNia.Algorithms
 		/// <summary>
 		/// Unregisters the data provider for the specified provider key.
 		/// </summary>
-		public virtual void Ijbk([Ohps] object providerKey)
+		public virtual void Ijbk([NotNull] object providerKey)
 		{
 			this.dataProviders.r5(providerKey);
 		}
@@ -958,7 +958,7 @@ namespace zaldaNia.Algorithms
 		/// <value>
 		/// A possibly empty array of keys.
 		/// </value>
-		[Ohps]
+		[NotNull]
 		public virtual object[] Ujbc
 		{
 			get
@@ -975,8 +975,8 @@ namespace zaldaNia.Algorithms
 		/// <summary>
 		/// Returns the first outgoing edge of the given node.
 		/// </summary>
-		[Nhpn]
-		protected static Edge kAms([Ohps] rAp6 v)
+		[CanBeNull]
+		protected static Edge kAms([NotNull] rAp6 v)
 		{
 			return v.rApw;
 		}
@@ -1013,14 +1013,14 @@ namespace zaldaNia.Algorithms
 			this.wAp1 = false;
 		}
 
-		internal void jAmD([Ohps] rAp6 node)
+		internal void jAmD([NotNull] rAp6 node)
 		{
 			node.a(this, this.nodeMaps.TqKv);
 			node.rApQ = this.xApu.a();
 			this.xApu.c(node);
 		}
 
-		internal void b([Ohps] Edge edge, [Ohps] rAp6 source, [Ohps] Edge sourceReference, [Ohps] rAp6 target, [Ohps] Edge targetReference, int sourceInsertion, int targetInsertion)
+		internal void b([NotNull] Edge edge, [NotNull] rAp6 source, [NotNull] Edge sourceReference, [NotNull] rAp6 target, [NotNull] Edge targetReference, int sourceInsertion, int targetInsertion)
 		{
 			if (source.Graph != this || target.Graph != this)
 			{
@@ -1051,7 +1051,7 @@ namespace zaldaNia.Algorithms
 		/// <summary>
 		/// Returns a string representation of this graph that lists all nodes first and then all edges.
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public override string ToString()
 		{
 			StringBuilder stringBuilder = new StringBuilder(128 + 4 * this.qAm8() + 4 * this.E);
@@ -1086,7 +1086,7 @@ namespace zaldaNia.Algorithms
 		/// <summary>
 		/// Node enumerable
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public IEnumerable<rAp6> qApP
 		{
 			get
@@ -1098,7 +1098,7 @@ namespace zaldaNia.Algorithms
 		/// <summary>
 		/// Edge enumerable
 		/// </summary>
-		[Ohps]
+		[NotNull]
 		public IEnumerable<Edge> rApY
 		{
 			get

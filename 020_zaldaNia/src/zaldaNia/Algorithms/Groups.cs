@@ -27,8 +27,8 @@ namespace zaldaNia.Algorithms
         /// <param name="maxGroupCount">The maximum number of groups that can be returned by the algorithm.</param>
         /// <param name="edgeCosts">The costs of the edges, or null if all edges are treated equal.</param>
         /// <returns>The number of clusters found, or 0 if the graph is empty.</returns>
-        public static int groupsByCostMinimization([qAP9.Ohps] Graph graph, [qAP9.Ohps] qAP9.NqCc clusterIDs, bool considerCutInCost,
-            int minGroupCount, int maxGroupCount, [qAP9.Nhpn] qAP9.IAMR edgeCosts)
+        public static int groupsByCostMinimization([qAP9.NotNull] Graph graph, [qAP9.NotNull] qAP9.NqCc clusterIDs, bool considerCutInCost,
+            int minGroupCount, int maxGroupCount, [qAP9.CanBeNull] qAP9.IAMR edgeCosts)
         {
             if (graph.fAm4())
             {
@@ -78,7 +78,7 @@ namespace zaldaNia.Algorithms
         /// <param name="respectInitialGroups">Specifies whether edges between nodes of different initial groups are
         /// ignored.</param>
         /// <returns>The number of communities found, or 0 if the graph is empty.</returns>
-        public static int groupsByModularity([qAP9.Ohps] Graph graph, [qAP9.Ohps] qAP9.NqCc clusterIDs, double performanceLimit,
+        public static int groupsByModularity([qAP9.NotNull] Graph graph, [qAP9.NotNull] qAP9.NqCc clusterIDs, double performanceLimit,
             int minGroupCount, int maxGroupCount, bool respectInitialGroups)
         {
             if (graph.fAm4())
@@ -142,7 +142,7 @@ namespace zaldaNia.Algorithms
         /// <param name="groupIDs">The result after calling this method. After calling this method,
         /// groupID[v] provides the group ID of node v.</param>
         /// <returns>The number of groups.</returns>
-        public static int findGroupsOfNodes([qAP9.Ohps] Graph graph, [qAP9.Ohps] qAP9.NqCc groupIDs)
+        public static int findGroupsOfNodes([qAP9.NotNull] Graph graph, [qAP9.NotNull] qAP9.NqCc groupIDs)
         {
             if (qAP9.ihRE.nhRi(graph))
             {
@@ -239,9 +239,9 @@ namespace zaldaNia.Algorithms
         /// <param name="edgeDirectedness">Optional directedness values of the edges, may be
         /// <see langword="null"/>.</param>
         /// <returns>The number of clusters found.</returns>
-        public static int groupsByLabelPropagation([qAP9.Ohps] Graph graph, [qAP9.Ohps] qAP9.NqCc finalLabel,
-            [qAP9.Nhpn] qAP9.IAMR initialLabel = null, [qAP9.Nhpn] qAP9.IAMR nodeWeight = null, [qAP9.Nhpn] qAP9.IAMR edgeWeight = null,
-            [qAP9.Nhpn] qAP9.IAMR edgeDirectedness = null)
+        public static int groupsByLabelPropagation([qAP9.NotNull] Graph graph, [qAP9.NotNull] qAP9.NqCc finalLabel,
+            [qAP9.CanBeNull] qAP9.IAMR initialLabel = null, [qAP9.CanBeNull] qAP9.IAMR nodeWeight = null, [qAP9.CanBeNull] qAP9.IAMR edgeWeight = null,
+            [qAP9.CanBeNull] qAP9.IAMR edgeDirectedness = null)
         {
             return qAP9.DqJD.a(graph, initialLabel, nodeWeight, edgeWeight, edgeDirectedness, finalLabel,
                 100);
@@ -254,8 +254,8 @@ namespace zaldaNia.Algorithms
         /// <param name="communityIndex">Holds the community indices after applying this method.</param>
         /// <param name="edgeWeight">The edge weights. Optional, may be <see langword="null"/>.</param>
         /// <returns>The number of communities found.</returns>
-        public static int groupsByEdgeBetweenness([qAP9.Ohps] Graph graph, [qAP9.Ohps] qAP9.NqCc communityIndex,
-            [qAP9.Nhpn] qAP9.IAMR edgeWeight = null)
+        public static int groupsByEdgeBetweenness([qAP9.NotNull] Graph graph, [qAP9.NotNull] qAP9.NqCc communityIndex,
+            [qAP9.CanBeNull] qAP9.IAMR edgeWeight = null)
         {
             return new qAP9.QqJS().a(graph, communityIndex, edgeWeight, (qAP9.FAMG)null);
         }
@@ -268,8 +268,8 @@ namespace zaldaNia.Algorithms
         /// <param name="edgeWeight">Edge data provider that stores weight values. If not specified, all edges are
         /// assumed to have weight of 1.</param>
         /// <returns>The modularity, or 0 if the graph has no nodes.</returns>
-        public static double communitySubgraphQuality([qAP9.Ohps] Graph graph, [qAP9.Ohps] qAP9.IAMR communityIndex,
-            [qAP9.Nhpn] qAP9.IAMR edgeWeight = null)
+        public static double communitySubgraphQuality([qAP9.NotNull] Graph graph, [qAP9.NotNull] qAP9.IAMR communityIndex,
+            [qAP9.CanBeNull] qAP9.IAMR edgeWeight = null)
         {
             if (communityIndex == null)
             {
@@ -422,8 +422,8 @@ namespace zaldaNia.Algorithms
         /// <param name="distances">Specifies the distance for any two nodes in the graph.</param>
         /// <param name="linkageMetric">Specifies the linkage used to compute distances between clusters.</param>
         /// <returns>The resulting cluster hierarchy, or <see langword="null"/> if the graph is empty.</returns>
-        [qAP9.Nhpn]
-        public static Dendrogram groupsByHierarchicalClustering([qAP9.Ohps] Graph graph, [qAP9.Ohps] Distances distances,
+        [qAP9.CanBeNull]
+        public static Dendrogram groupsByHierarchicalClustering([qAP9.NotNull] Graph graph, [qAP9.NotNull] Distances distances,
             qAP9.LhRP linkageMetric)
         {
             return HierarchicalClustering.buildDendrogram(graph, distances, (sbyte) linkageMetric);
@@ -439,9 +439,9 @@ namespace zaldaNia.Algorithms
         /// <param name="distanceThreshold">The distance threshold. Negative values are treated as zero.</param>
         /// <returns>The number of clusters found.</returns>
         public static int groupsByCompleteLinkage(
-            [qAP9.Ohps] Graph graph,
-            [qAP9.Ohps] qAP9.NqCc clusterIDs,
-            [qAP9.Ohps] Distances distances,
+            [qAP9.NotNull] Graph graph,
+            [qAP9.NotNull] qAP9.NqCc clusterIDs,
+            [qAP9.NotNull] Distances distances,
             qAP9.LhRP linkageMetric,
             double distanceThreshold)
         {
@@ -458,10 +458,10 @@ namespace zaldaNia.Algorithms
         /// <param name="linkageMetric">Specifies the linkage used to compute distances between clusters.</param>
         /// <returns>The number of clusters found.</returns>
         public static int groupsBySingleLinkage(
-            [qAP9.Ohps] Graph graph,
+            [qAP9.NotNull] Graph graph,
             int k,
-            [qAP9.Ohps] qAP9.NqCc clusterIDs,
-            [qAP9.Ohps] Distances distances,
+            [qAP9.NotNull] qAP9.NqCc clusterIDs,
+            [qAP9.NotNull] Distances distances,
             qAP9.LhRP linkageMetric)
         {
             return HierarchicalClustering.clusterByCount(graph, k, clusterIDs, distances, (sbyte) linkageMetric);
@@ -481,13 +481,13 @@ namespace zaldaNia.Algorithms
         /// from the node positions.</param>
         /// <returns>The number of clusters found.</returns>
         public static int groupsByKMeansClustering(
-            [qAP9.Ohps] Graph graph,
-            [qAP9.Ohps] qAP9.NqCc clusterIDs,
-            [qAP9.Ohps] qAP9.IAMR nodePositions,
+            [qAP9.NotNull] Graph graph,
+            [qAP9.NotNull] qAP9.NqCc clusterIDs,
+            [qAP9.NotNull] qAP9.IAMR nodePositions,
             qAP9.ihRq metric,
             int k,
             int recalculateInterval = 100,
-            [qAP9.Ohps] qAP9.fhpl[] centroids = null)
+            [qAP9.NotNull] qAP9.fhpl[] centroids = null)
         {
             if (centroids == null)
             {
@@ -503,7 +503,7 @@ namespace zaldaNia.Algorithms
         /// <param name="coefficientMap">The result after calling this method.</param>
         /// <param name="isDirected">Specifies whether the graph is directed.</param>
         /// <returns>The clustering coefficient of the graph.</returns>
-        public static double clusteringCoefficient([qAP9.Ohps] Graph graph, [qAP9.Ohps] qAP9.NqCc coefficientMap, bool isDirected)
+        public static double clusteringCoefficient([qAP9.NotNull] Graph graph, [qAP9.NotNull] qAP9.NqCc coefficientMap, bool isDirected)
         {
             return qAP9.Wqon.a(graph, coefficientMap, isDirected, (qAP9.IAMR)null);
         }
@@ -1145,7 +1145,7 @@ namespace zaldaNia.Algorithms
             /// <summary>
             /// Gets the root node of the hierarchy.
             /// </summary>
-            [qAP9.Ohps]
+            [qAP9.NotNull]
             public virtual qAP9.rAp6 Root
             {
                 get { return root; }
@@ -1161,8 +1161,8 @@ namespace zaldaNia.Algorithms
             /// </summary>
             /// <param name="parent">The parent node.</param>
             /// <returns>The children of the parent node.</returns>
-            [qAP9.Ohps]
-            public virtual qAP9.Cqsf getChildren([qAP9.Ohps] qAP9.rAp6 parent)
+            [qAP9.NotNull]
+            public virtual qAP9.Cqsf getChildren([qAP9.NotNull] qAP9.rAp6 parent)
             {
                 return new qAP9.Cqsf(parent.LApb());
             }
@@ -1179,7 +1179,7 @@ namespace zaldaNia.Algorithms
             /// </summary>
             /// <param name="node">The node whose level is to be determined.</param>
             /// <returns>The level of the node.</returns>
-            public virtual int getLevel([qAP9.Ohps] qAP9.rAp6 node)
+            public virtual int getLevel([qAP9.NotNull] qAP9.rAp6 node)
             {
                 return levels.FjE7(node);
             }
@@ -1189,7 +1189,7 @@ namespace zaldaNia.Algorithms
             /// </summary>
             /// <param name="level">The level.</param>
             /// <returns>The node of the given level.</returns>
-            [qAP9.Nhpn]
+            [qAP9.CanBeNull]
             public virtual qAP9.rAp6 getNodeOfLevel(int level)
             {
                 if (level < 0)
@@ -1216,8 +1216,8 @@ namespace zaldaNia.Algorithms
             /// </summary>
             /// <param name="node">A node of the hierarchy.</param>
             /// <returns>The node of the clustered graph, or <see langword="null"/> if the given node is not a leaf.</returns>
-            [qAP9.Nhpn]
-            public virtual qAP9.rAp6 getOriginalNode([qAP9.Ohps] qAP9.rAp6 node)
+            [qAP9.CanBeNull]
+            public virtual qAP9.rAp6 getOriginalNode([qAP9.NotNull] qAP9.rAp6 node)
             {
                 return (qAP9.rAp6) originalNodes.sjEN(node);
             }
@@ -1232,7 +1232,7 @@ namespace zaldaNia.Algorithms
             /// </summary>
             /// <param name="node">The cluster node.</param>
             /// <returns>The distance value of the given node.</returns>
-            public virtual double getDissimilarityValue([qAP9.Ohps] qAP9.rAp6 node)
+            public virtual double getDissimilarityValue([qAP9.NotNull] qAP9.rAp6 node)
             {
                 return dissimilarityValues.yjEk(node);
             }
@@ -1247,8 +1247,8 @@ namespace zaldaNia.Algorithms
             /// </summary>
             /// <param name="node">The cluster node.</param>
             /// <returns>The node sets of the merged clusters.</returns>
-            [qAP9.Ohps]
-            public virtual qAP9.Cqsf[] getClusterNodes([qAP9.Ohps] qAP9.rAp6 node)
+            [qAP9.NotNull]
+            public virtual qAP9.Cqsf[] getClusterNodes([qAP9.NotNull] qAP9.rAp6 node)
             {
                 return (qAP9.Cqsf[]) clusterNodes.sjEN(node);
             }
@@ -1260,7 +1260,7 @@ namespace zaldaNia.Algorithms
             /// <returns><see langword="true" /> if the node stands for a node of the clustered graph; otherwise,
             /// <see langword="false" />.</returns>
             /// <seealso cref="getOriginalNode"/>
-            public virtual bool isLeaf([qAP9.Ohps] qAP9.rAp6 node)
+            public virtual bool isLeaf([qAP9.NotNull] qAP9.rAp6 node)
             {
                 return getOriginalNode(node) != null;
             }
@@ -1322,7 +1322,7 @@ namespace zaldaNia.Algorithms
         /// </summary>
         public interface Distances
         {
-            double getDistance([qAP9.Ohps] qAP9.rAp6 n1, [qAP9.Ohps] qAP9.rAp6 n2);
+            double getDistance([qAP9.NotNull] qAP9.rAp6 n1, [qAP9.NotNull] qAP9.rAp6 n2);
         }
     }
 }

@@ -57,7 +57,7 @@ namespace zaldaNia.belsaLix.Algorithms
         /// 
         /// Constructs a new instance using the given core layout algorithm.
         /// 
-        public OrganicEdgeRouter([Nhpn] jAYF core) : this(10.0)
+        public OrganicEdgeRouter([CanBeNull] jAYF core) : this(10.0)
         {
             coreLayout = core;
         }
@@ -77,7 +77,7 @@ namespace zaldaNia.belsaLix.Algorithms
         /// Performs the layout for the given graph. The core layout is applied first,
         /// then the affected edges are routed.
         /// 
-        public virtual void ApplyLayout([Ohps] LqyC graph)
+        public virtual void ApplyLayout([NotNull] LqyC graph)
         {
             bool nodeSizeModified = false;
             if (graph.ijb7(OrganicEdgeRouterNodeSizeCheckedDpKey) == null)
@@ -1006,7 +1006,7 @@ namespace zaldaNia.belsaLix.Algorithms
         /// 
         /// Gets or sets the core layout algorithm that is applied before the edges are routed.
         /// 
-        [Nhpn]
+        [CanBeNull]
         public virtual jAYF CoreLayout
         {
             get { return coreLayout; }
@@ -1062,7 +1062,7 @@ namespace zaldaNia.belsaLix.Algorithms
         /// Creates a layout stage that enlarges the nodes while its core layout runs,
         /// so that there is room for the edge routes.
         /// 
-        [Ohps]
+        [NotNull]
         public virtual mqZr CreateNodeEnlargementStage()
         {
             return new NodeEnlargementStage(this);
@@ -1074,7 +1074,7 @@ namespace zaldaNia.belsaLix.Algorithms
         /// 
         /// Key of the data provider that marks the edges to be routed.
         /// 
-        [Ohps]
+        [NotNull]
         public static readonly phhg<bool> AffectedEdgesDpKey = new phhg<bool>(typeof(OrganicEdgeRouter), "OrganicEdgeRouter", "AffectedEdgesDpKey");
 
         internal class NodePositionComparer : System.Collections.Generic.IComparer<object>
