@@ -14,7 +14,7 @@ internal interface ti
 	object ojbi(object p0);
 
 	[CanBeNull]
-	IAMR ijb7([NotNull] object dataKey);
+	IDataProvider ijb7([NotNull] object dataKey);
 
 	object[] sjbd();
 }

@@ -10,7 +10,7 @@ namespace OrthogonalLayout
         private static bool solverFlag = false;
         protected Graph graph;
         protected mV0i representation;
-        protected IAMR ignoredEdges;
+        protected IDataProvider ignoredEdges;
         private int result;
         private int defaultBound = 10;
         private int nodeExtent = 5;
@@ -91,7 +91,7 @@ namespace OrthogonalLayout
             fqJR edgeEnumerator = edges.Cjbp();
             while (edgeEnumerator.vj5N())
             {
-                extendedEdgeLengths.JjEd(edgeEnumerator.SjnK, capacity);
+                extendedEdgeLengths.SetInt(edgeEnumerator.SjnK, capacity);
                 edgeEnumerator.fj57();
             }
             mVTb sDP = new mVTb();
@@ -99,7 +99,7 @@ namespace OrthogonalLayout
             sDP.a(pathEdges);
             sDP.ep(timeLimit);
             sDP.b(dual);
-            sDP.a((IAMR) extendedEdgeLengths);
+            sDP.a((IDataProvider) extendedEdgeLengths);
             sDP.a(solverFlag);
             XqXT pathLengths = graph.Cjb0();
             sDP.a(pathLengths);
@@ -129,7 +129,7 @@ namespace OrthogonalLayout
                         Edge edge = edgeEnumerator.SjnK;
                         if (!IsMarkedNode(edge.Target))
                         {
-                            marks.EjEg(representation.c(edge), true);
+                            marks.SetBool(representation.c(edge), true);
                         }
                         edgeEnumerator.fj57();
                     }
@@ -153,10 +153,10 @@ namespace OrthogonalLayout
                 while (edgeEnumerator.vj5N())
                 {
                     Edge edge = edgeEnumerator.SjnK;
-                    if (!ignoredEdges.VjEc(edge) && !ignoredEdges.VjEc(representation.c(edge)))
+                    if (!ignoredEdges.GetBool(edge) && !ignoredEdges.GetBool(representation.c(edge)))
                     {
                         double bendAngle = representation.Kj26(edge).b(2).Vjew() * Math.PI / 2.0;
-                        double incomingEdgeAngle = angles.yjEk(edge);
+                        double incomingEdgeAngle = angles.GetDouble(edge);
                         if (!double.IsNaN(incomingEdgeAngle))
                         {
                             double change = nhpx.JhpX(bendAngle, -incomingEdgeAngle);
@@ -183,7 +183,7 @@ namespace OrthogonalLayout
             return representation.e(node) || representation.sj2T(node);
         }
 
-        private void ComputeNodeAngles(LqyC layoutGraph, XqXT edgeAngles, IAMR skippedEdges, NqCc nodeAngles)
+        private void ComputeNodeAngles(LqyC layoutGraph, XqXT edgeAngles, IDataProvider skippedEdges, NqCc nodeAngles)
         {
             double[] numArray = new double[layoutGraph.vAmy()];
             var nhpD = new nhpx(0.0, 1.0);
@@ -191,11 +191,11 @@ namespace OrthogonalLayout
             while (edgeEnumerator.vj5N())
             {
                 zaldaNia.Algorithms.Edge edge1 = edgeEnumerator.SjnK;
-                if (!skippedEdges.VjEc(edge1))
+                if (!skippedEdges.GetBool(edge1))
                 {
                     double d = nhpx.Angle(nhpD, new nhpx(layoutGraph.wjaN(edge1), layoutGraph.ajbS(edge1)));
                     numArray[edge1.nAyb()] = d;
-                    edgeAngles.qjEx(edge1, d);
+                    edgeAngles.SetDouble(edge1, d);
                 }
                 edgeEnumerator.fj57();
             }
@@ -208,7 +208,7 @@ namespace OrthogonalLayout
                 fqJR countEnumerator = node.BApE(null);
                 while (countEnumerator.vj5N())
                 {
-                    if (!skippedEdges.VjEc(countEnumerator.SjnK))
+                    if (!skippedEdges.GetBool(countEnumerator.SjnK))
                     {
                         usedEdgeCount++;
                     }
@@ -218,7 +218,7 @@ namespace OrthogonalLayout
                 if (usedEdgeCount >= 2)
                 {
                     fqJR edgeEnumerator2 = node.BApE(null);
-                    while (skippedEdges.VjEc(edgeEnumerator2.SjnK))
+                    while (skippedEdges.GetBool(edgeEnumerator2.SjnK))
                     {
                         edgeEnumerator2.fj57();
                     }
@@ -231,7 +231,7 @@ namespace OrthogonalLayout
                     {
                         ets[1] = edgeEnumerator2.SjnK;
                         angle.AddEdge(ets[1]);
-                        if (!skippedEdges.VjEc(ets[1]))
+                        if (!skippedEdges.GetBool(ets[1]))
                         {
                             int num2;
                             var num3 = nhpx.JhpX(numArray[ets[1].nAyb()], -numArray[ets[0].nAyb()]);
@@ -276,9 +276,9 @@ namespace OrthogonalLayout
             }
         }
 
-        private sealed class FalseProvider : tA3v
+        private sealed class FalseProvider : DataProviderBase
         {
-            public override bool VjEc(object key)
+            public override bool GetBool(object key)
             {
                 return false;
             }

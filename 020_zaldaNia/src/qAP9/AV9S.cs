@@ -36,30 +36,30 @@ namespace qAP9
 		/// <param name="path"> The edges of the inserted path. </param>
 		public virtual void  lj5O(Edge edge, Edge[] path)
 		{
-			bool bicoBlock1 = bicoBlockBackup.VjEc(edge);
-			bool op1 = inliner.VjEc(edge);
-			bool multiBlock = multiBlockBackup.VjEc(edge);
-			bool op2 = opBackup.VjEc(edge);
-			bool outerPlanar = outerPlanarBackup.VjEc(edge);
+			bool bicoBlock1 = bicoBlockBackup.GetBool(edge);
+			bool op1 = inliner.GetBool(edge);
+			bool multiBlock = multiBlockBackup.GetBool(edge);
+			bool op2 = opBackup.GetBool(edge);
+			bool outerPlanar = outerPlanarBackup.GetBool(edge);
 			Edge edge2 = graph.n(edge);
-			bool bicoBlock2 = (edge2 != null) ? bicoBlockBackup.VjEc(edge2) : false;
-			bool op3 = (edge2 != null) ? inliner.VjEc(edge2) : false;
-			bool op5 = (edge2 != null) ? opBackup.VjEc(edge2) : false;
-			bool opMb = (edge2 != null) ? outerPlanarBackup.VjEc(edge2) : false;
+			bool bicoBlock2 = (edge2 != null) ? bicoBlockBackup.GetBool(edge2) : false;
+			bool op3 = (edge2 != null) ? inliner.GetBool(edge2) : false;
+			bool op5 = (edge2 != null) ? opBackup.GetBool(edge2) : false;
+			bool opMb = (edge2 != null) ? outerPlanarBackup.GetBool(edge2) : false;
 			for (int i = 0;i < path.Length;i++)
 			{
 				Edge pathEdge = path[i];
 				Edge backupEdge = graph.n(pathEdge);
-				bicoBlockBackup.EjEg(pathEdge, bicoBlock1);
-				bicoBlockBackup.EjEg(backupEdge, bicoBlock2);
-				opBackup.EjEg(pathEdge, op2);
-				opBackup.EjEg(backupEdge, op5);
-				inliner.EjEg(pathEdge, op1);
-				inliner.EjEg(backupEdge, op3);
-				outerPlanarBackup.EjEg(pathEdge, outerPlanar);
-				outerPlanarBackup.EjEg(backupEdge, opMb);
-				multiBlockBackup.EjEg(pathEdge, multiBlock);
-				multiBlockBackup.EjEg(backupEdge, multiBlock);
+				bicoBlockBackup.SetBool(pathEdge, bicoBlock1);
+				bicoBlockBackup.SetBool(backupEdge, bicoBlock2);
+				opBackup.SetBool(pathEdge, op2);
+				opBackup.SetBool(backupEdge, op5);
+				inliner.SetBool(pathEdge, op1);
+				inliner.SetBool(backupEdge, op3);
+				outerPlanarBackup.SetBool(pathEdge, outerPlanar);
+				outerPlanarBackup.SetBool(backupEdge, opMb);
+				multiBlockBackup.SetBool(pathEdge, multiBlock);
+				multiBlockBackup.SetBool(backupEdge, multiBlock);
 			}
 		}
 
@@ -72,27 +72,27 @@ namespace qAP9
 		/// <param name="edge"> The edge that receives the flags. </param>
 		public virtual void  lj51(Edge[] path, Edge edge)
 		{
-			bool bicoBlock1 = bicoBlockBackup.VjEc(path[0]);
-			bool multiBlock1 = multiBlockBackup.VjEc(path[0]);
-			bool op2 = opBackup.VjEc(path[0]);
-			bool op1 = inliner.VjEc(path[0]);
-			bool op5 = outerPlanarBackup.VjEc(path[0]);
+			bool bicoBlock1 = bicoBlockBackup.GetBool(path[0]);
+			bool multiBlock1 = multiBlockBackup.GetBool(path[0]);
+			bool op2 = opBackup.GetBool(path[0]);
+			bool op1 = inliner.GetBool(path[0]);
+			bool op5 = outerPlanarBackup.GetBool(path[0]);
 			Edge edge2 = graph.n(path[0]);
-			bool bicoBlock2 = bicoBlockBackup.VjEc(edge2);
-			bool op3 = opBackup.VjEc(edge2);
-			bool op4 = inliner.VjEc(edge2);
-			bool opMb = outerPlanarBackup.VjEc(edge2);
+			bool bicoBlock2 = bicoBlockBackup.GetBool(edge2);
+			bool op3 = opBackup.GetBool(edge2);
+			bool op4 = inliner.GetBool(edge2);
+			bool opMb = outerPlanarBackup.GetBool(edge2);
 			Edge edge3 = graph.n(edge);
-			bicoBlockBackup.EjEg(edge, bicoBlock1);
-			bicoBlockBackup.EjEg(edge3, bicoBlock2);
-			inliner.EjEg(edge, op1);
-			inliner.EjEg(edge3, op4);
-			opBackup.EjEg(edge, op2);
-			opBackup.EjEg(edge3, op3);
-			multiBlockBackup.EjEg(edge, multiBlock1);
-			multiBlockBackup.EjEg(edge3, multiBlock1);
-			outerPlanarBackup.EjEg(edge, op5);
-			outerPlanarBackup.EjEg(edge3, opMb);
+			bicoBlockBackup.SetBool(edge, bicoBlock1);
+			bicoBlockBackup.SetBool(edge3, bicoBlock2);
+			inliner.SetBool(edge, op1);
+			inliner.SetBool(edge3, op4);
+			opBackup.SetBool(edge, op2);
+			opBackup.SetBool(edge3, op3);
+			multiBlockBackup.SetBool(edge, multiBlock1);
+			multiBlockBackup.SetBool(edge3, multiBlock1);
+			outerPlanarBackup.SetBool(edge, op5);
+			outerPlanarBackup.SetBool(edge3, opMb);
 		}
 
 		public virtual void  Aj5m(Edge edge, VVY4[] first, VVY4[] second)

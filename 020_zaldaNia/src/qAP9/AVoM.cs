@@ -6,8 +6,8 @@ namespace qAP9
 {
     internal class AVoM
     {
-        private IAMR originalMinimumLengths;
-        private IAMR originalPreferredLengths;
+        private IDataProvider originalMinimumLengths;
+        private IDataProvider originalPreferredLengths;
         private XqXT labelLengths;
         private CAMh labelPositions;
         private XqXT placedEdges;
@@ -20,7 +20,7 @@ namespace qAP9
             this.placedEdges = graph.Cjb0();
             this.labelLengths = graph.Cjb0();
 
-            IAMR minimumLengths = new AVoM.MinimumLengthProvider(this);
+            IDataProvider minimumLengths = new AVoM.MinimumLengthProvider(this);
 
             graph.ujeh(wl5v.Dl5J, minimumLengths);
             graph.ujeh(wl5v.Xl5D, new AVoM.PreferredLengthProvider(this, minimumLengths, defaultLength));
@@ -29,7 +29,7 @@ namespace qAP9
         private double GetOriginalMinimumLength(Edge edge)
         {
             if (this.originalMinimumLengths != null)
-                return this.originalMinimumLengths.yjEk((object)edge);
+                return this.originalMinimumLengths.GetDouble((object)edge);
 
             return 0.0;
         }
@@ -37,12 +37,12 @@ namespace qAP9
         private double GetOriginalPreferredLength(Edge edge, double defaultLength)
         {
             if (this.originalPreferredLengths != null)
-                return this.originalPreferredLengths.yjEk((object)edge);
+                return this.originalPreferredLengths.GetDouble((object)edge);
 
             return defaultLength;
         }
 
-        internal virtual void a(LqyC graph, FVXo affectedNodes, IAMR nodeSizes)
+        internal virtual void a(LqyC graph, FVXo affectedNodes, IDataProvider nodeSizes)
         {
             jAYF labelingModel = AVoM.CreateLabeling();
             NqCc nodeRadii = uhOT.JhOv(new double[graph.yAmf()]);
@@ -52,7 +52,7 @@ namespace qAP9
             {
                 rAp6 node = nodes.qjnJ;
                 Bhm5 size = AVoM.GetNodeSize(node, graph, nodeSizes);
-                nodeRadii.qjEx(node, AVoM.GetNodeRadius(node, graph, size));
+                nodeRadii.SetDouble(node, AVoM.GetNodeRadius(node, graph, size));
                 nodes.fj57();
             }
 
@@ -64,18 +64,18 @@ namespace qAP9
                 if (labels != null && labels.Length != 0
                     && (affectedNodes == null || affectedNodes.a((object)currentEdge.Source) || affectedNodes.a((object)currentEdge.Target)))
                 {
-                    double length = this.CalculateLabelLength(graph, currentEdge, labelingModel) - nodeRadii.yjEk((object)currentEdge.Source) - nodeRadii.yjEk((object)currentEdge.Target);
-                    this.labelLengths.qjEx(currentEdge, length);
+                    double length = this.CalculateLabelLength(graph, currentEdge, labelingModel) - nodeRadii.GetDouble((object)currentEdge.Source) - nodeRadii.GetDouble((object)currentEdge.Target);
+                    this.labelLengths.SetDouble(currentEdge, length);
                 }
                 edges.fj57();
             }
         }
 
-        private static Bhm5 GetNodeSize(rAp6 node, LqyC graph, IAMR nodeSizes)
+        private static Bhm5 GetNodeSize(rAp6 node, LqyC graph, IDataProvider nodeSizes)
         {
             if (nodeSizes != null)
             {
-                Bhm5 size = (Bhm5)nodeSizes.sjEN((object)node);
+                Bhm5 size = (Bhm5)nodeSizes.Get((object)node);
                 if (size != null)
                     return size;
             }
@@ -157,12 +157,12 @@ namespace qAP9
             while (edges.vj5N())
             {
                 Edge currentEdge = edges.SjnK;
-                if (this.labelLengths.yjEk((object)currentEdge) != 0.0 && (excludedNodes == null || !excludedNodes.a(currentEdge.Source) && !excludedNodes.a(currentEdge.Target)))
+                if (this.labelLengths.GetDouble((object)currentEdge) != 0.0 && (excludedNodes == null || !excludedNodes.a(currentEdge.Source) && !excludedNodes.a(currentEdge.Target)))
                 {
                     PAYe[] labels = graph.tj2G(currentEdge);
                     for (int index = 0; index < labels.Length; ++index)
-                        ((AVoM.LabelPosition)this.labelPositions.sjEN((object)labels[index])).Apply(labels[index], currentEdge, graph);
-                    this.placedEdges.EjEg(currentEdge, true);
+                        ((AVoM.LabelPosition)this.labelPositions.Get((object)labels[index])).Apply(labels[index], currentEdge, graph);
+                    this.placedEdges.SetBool(currentEdge, true);
                 }
                 edges.fj57();
             }
@@ -191,8 +191,8 @@ namespace qAP9
 
                 helperGraph.BjLo(newEdge, newLabels);
                 khli.Hhlk(graph, helperGraph);
-                IAMR originalNodeMapper = graph.ijb7(Wlql.LlqP);
-                helperGraph.ujeh(Wlql.LlqP, (IAMR)new AVoM.NodeMapper(originalNodeMapper, node1, node2, edge));
+                IDataProvider originalNodeMapper = graph.ijb7(Wlql.LlqP);
+                helperGraph.ujeh(Wlql.LlqP, (IDataProvider)new AVoM.NodeMapper(originalNodeMapper, node1, node2, edge));
 
                 labelingModel.ApplyLayout(helperGraph);
 
@@ -214,7 +214,7 @@ namespace qAP9
             while (edges.vj5N())
             {
                 Edge currentEdge = edges.SjnK;
-                if (!this.placedEdges.VjEc(currentEdge))
+                if (!this.placedEdges.GetBool(currentEdge))
                 {
                     if (affectedNodes == null || affectedNodes.a((object)currentEdge.Source) || affectedNodes.a((object)currentEdge.Target))
                         this.PlaceLabels(currentEdge, graph, labelingModel);
@@ -226,20 +226,20 @@ namespace qAP9
         internal virtual void a(LqyC graph)
         {
             if (this.originalMinimumLengths != null)
-                graph.ujeh(wl5v.Dl5J, (IAMR)this.originalMinimumLengths);
+                graph.ujeh(wl5v.Dl5J, (IDataProvider)this.originalMinimumLengths);
             else if (graph.ijb7(wl5v.Dl5J) != null)
                 graph.Ijbk(wl5v.Dl5J);
             graph.Fjbv(this.labelLengths);
             graph.Fjbv(this.placedEdges);
             if (this.originalPreferredLengths != null)
-                graph.ujeh(wl5v.Xl5D, (IAMR)this.originalPreferredLengths);
+                graph.ujeh(wl5v.Xl5D, (IDataProvider)this.originalPreferredLengths);
             else if (graph.ijb7(wl5v.Xl5D) != null)
                 graph.Ijbk(wl5v.Xl5D);
         }
 
-        private sealed class NodeMapper : tA3v
+        private sealed class NodeMapper : DataProviderBase
         {
-            private readonly IAMR originalMapper;
+            private readonly IDataProvider originalMapper;
 
             private readonly rAp6 sourceNode;
 
@@ -247,7 +247,7 @@ namespace qAP9
 
             private readonly zaldaNia.Algorithms.Edge originalEdge;
 
-            public NodeMapper(IAMR originalMapper, rAp6 sourceNode, rAp6 targetNode, zaldaNia.Algorithms.Edge originalEdge)
+            public NodeMapper(IDataProvider originalMapper, rAp6 sourceNode, rAp6 targetNode, zaldaNia.Algorithms.Edge originalEdge)
             {
                 this.originalMapper = originalMapper;
                 this.sourceNode = sourceNode;
@@ -255,7 +255,7 @@ namespace qAP9
                 this.originalEdge = originalEdge;
             }
 
-            public override object sjEN(object key)
+            public override object Get(object key)
             {
                 if (this.originalMapper == null)
                 {
@@ -274,42 +274,42 @@ namespace qAP9
                 {
                     node = this.originalEdge.Target;
                 }
-                return this.originalMapper.sjEN(node);
+                return this.originalMapper.Get(node);
             }
         }
 
-        private sealed class PreferredLengthProvider : tA3v
+        private sealed class PreferredLengthProvider : DataProviderBase
         {
-            private readonly IAMR minimumLengths;
+            private readonly IDataProvider minimumLengths;
 
             private readonly double defaultLength;
 
             private readonly AVoM owner;
 
-            public PreferredLengthProvider(AVoM owner, IAMR minimumLengths, double defaultLength)
+            public PreferredLengthProvider(AVoM owner, IDataProvider minimumLengths, double defaultLength)
             {
                 this.owner = owner;
                 this.minimumLengths = minimumLengths;
                 this.defaultLength = defaultLength;
             }
 
-            public override double yjEk(object item)
+            public override double GetDouble(object item)
             {
                 if (!(item is zaldaNia.Algorithms.Edge))
                 {
                     return 0.0;
                 }
                 zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge)item;
-                return System.Math.Max(this.minimumLengths.yjEk(edge), this.owner.GetOriginalPreferredLength(edge, this.defaultLength));
+                return System.Math.Max(this.minimumLengths.GetDouble(edge), this.owner.GetOriginalPreferredLength(edge, this.defaultLength));
             }
 
-            public override object sjEN(object item)
+            public override object Get(object item)
             {
-                return this.yjEk(item);
+                return this.GetDouble(item);
             }
         }
 
-        private sealed class MinimumLengthProvider : tA3v
+        private sealed class MinimumLengthProvider : DataProviderBase
         {
             private readonly AVoM owner;
 
@@ -318,10 +318,10 @@ namespace qAP9
                 this.owner = owner;
             }
 
-            public override double yjEk(object item)
+            public override double GetDouble(object item)
             {
                 zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge)item;
-                return System.Math.Max(this.owner.labelLengths.yjEk(edge), this.owner.GetOriginalMinimumLength(edge));
+                return System.Math.Max(this.owner.labelLengths.GetDouble(edge), this.owner.GetOriginalMinimumLength(edge));
             }
         }
 

@@ -127,7 +127,7 @@ namespace qAP9
 
 		public virtual void tjxX(QVAM context) { }
 
-		public virtual void njxJ(QVAM context, IAMR state)
+		public virtual void njxJ(QVAM context, IDataProvider state)
 		{
 			router.ApplyLayout(context.h());
 		}

@@ -33,7 +33,7 @@ namespace qAP9
 			// init all compNum to -1
 			for (gqJh nci = graph.Vjbm(); nci.vj5N(); nci.fj57())
 				{
-				compNum.JjEd(nci.qjnJ,-1);
+				compNum.SetInt(nci.qjnJ,-1);
 				}
 
 			rqsR nl = new rqsR(graph.qAm8());
@@ -42,7 +42,7 @@ namespace qAP9
 				{
 				rAp6 v = nci.qjnJ;
 
-				if (compNum.FjE7(v) == -1) MarkComponent(v, nl, compNum, n++);
+				if (compNum.GetInt(v) == -1) MarkComponent(v, nl, compNum, n++);
 				}
 
 			return n;
@@ -84,7 +84,7 @@ namespace qAP9
 
 			for (gqJh nci = graph.Vjbm(); nci.vj5N(); nci.fj57())
 				{
-				cc[compNum.FjE7(nci.qjnJ)].XqOG(nci.qjnJ);
+				cc[compNum.GetInt(nci.qjnJ)].XqOG(nci.qjnJ);
 				}
 
 			return cc;
@@ -117,7 +117,7 @@ namespace qAP9
 		private static void MarkComponent(rAp6 start, rqsR stack, NqCc compNum, int component)
 			{
 			stack.a(start);
-			compNum.JjEd(start, component);
+			compNum.SetInt(start, component);
 
 			while (!stack.f())
 				{
@@ -127,9 +127,9 @@ namespace qAP9
 				for (Edge e = v.GApt; e != null; e = e.gAyd)
 					{
 					rAp6 w = e.Target;
-					if (compNum.FjE7(w) == -1)
+					if (compNum.GetInt(w) == -1)
 						{
-						compNum.JjEd(w, component);
+						compNum.SetInt(w, component);
 						stack.a(w);
 						}
 					}
@@ -138,9 +138,9 @@ namespace qAP9
 				for (Edge e = v.CApn; e != null; e = e.cAyg)
 					{
 					rAp6 w = e.Source;
-					if (compNum.FjE7(w) == -1)
+					if (compNum.GetInt(w) == -1)
 						{
-						compNum.JjEd(w, component);
+						compNum.SetInt(w, component);
 						stack.a(w);
 						}
 					}
@@ -184,7 +184,7 @@ namespace qAP9
 
 			for (fqJR ebci = graph.Cjbp(); ebci.vj5N(); ebci.fj57())
 				{
-				int sccni = compNum.FjE7(ebci.SjnK);
+				int sccni = compNum.GetInt(ebci.SjnK);
 				if (sccni > -1) components[sccni].Add(ebci.SjnK);
 				}
 
@@ -227,7 +227,7 @@ namespace qAP9
 							//find the only cut point of the component
 							for (fqJR edge_item = biCompPL.thhs(); edge_item.vj5N(); edge_item.fj57()) {
 								Edge e = edge_item.SjnK;
-								if (cutpointsNM.VjEc(e.Source)) {
+								if (cutpointsNM.GetBool(e.Source)) {
 									if (cutPoint == null) {
 										cutPoint = e.Source;
 									} else if (cutPoint != e.Source) {
@@ -235,7 +235,7 @@ namespace qAP9
 										break;
 									}
 								}
-								if (cutpointsNM.VjEc(e.Target)) {
+								if (cutpointsNM.GetBool(e.Target)) {
 									if (cutPoint == null) {
 										cutPoint = e.Target;
 									} else if (cutPoint != e.Target) {
@@ -367,7 +367,7 @@ namespace qAP9
         Cqsf layer = new Cqsf();
         for (gqJh l_ni = startNodes.iqsw(); l_ni.vj5N(); l_ni.fj57()) {
           rAp6 l_v = l_ni.qjnJ;
-          reachedNM.EjEg(l_v, true); 
+          reachedNM.SetBool(l_v, true); 
           layer.XqOG(l_v);
         }
         bool isStartLayer = true;
@@ -379,8 +379,8 @@ namespace qAP9
             if (direction >= 0) {
               for (Edge edge = u.GApt; edge != null; edge = edge.gAyd) {
                 rAp6 v = edge.Target;
-                if (!reachedNM.VjEc(v)) {
-                  reachedNM.EjEg(v, true);
+                if (!reachedNM.GetBool(v)) {
+                  reachedNM.SetBool(v, true);
                   layer.XqOG(v);
                 }
               }
@@ -388,8 +388,8 @@ namespace qAP9
             if (direction <= 0) {
               for (Edge edge = u.CApn; edge != null; edge = edge.cAyg) {
                 rAp6 v = edge.Source;
-                if (!reachedNM.VjEc(v)) {
-                  reachedNM.EjEg(v, true);
+                if (!reachedNM.GetBool(v)) {
+                  reachedNM.SetBool(v, true);
                   layer.XqOG(v);
                 }
               }
@@ -450,7 +450,7 @@ namespace qAP9
 
       // init all compNum to -1
       for (nci = graph.Vjbm(); nci.vj5N(); nci.fj57()) {
-        compNum.JjEd(nci.qjnJ,-1);
+        compNum.SetInt(nci.qjnJ,-1);
       }
 
       return ComputeStrongComponents(graph, compNum);
@@ -512,7 +512,7 @@ namespace qAP9
                 while (!sl1.f() && number_a[i] <= number_a[((rAp6) sl1.a()).mApJ()]) {
                   rAp6 lastV = (rAp6) sl1.b();
                   isInSTNM[lastV.mApJ()] = false;
-                  compNum.JjEd(lastV, componentCounter_i);
+                  compNum.SetInt(lastV, componentCounter_i);
                 }
                 componentCounter_i++;
               }
@@ -617,7 +617,7 @@ namespace qAP9
         shGh.a(back);
         if (!treeEdge) {
           if (back.gAy7()) {
-            ohGR.JjEd(back,-1);
+            ohGR.SetInt(back,-1);
             shGh.b();	
           } else {
             var v = back.jAye(node);
@@ -635,16 +635,16 @@ namespace qAP9
         
         if (jhGq[v.mApJ()] >= YhGl[sPI.mApJ()]) {			
           while (shGh.a() != ebci) {
-            ohGR.JjEd(shGh.b(),AhGj);
+            ohGR.SetInt(shGh.b(),AhGj);
           }
-          ohGR.JjEd(shGh.b(),AhGj);
+          ohGR.SetInt(shGh.b(),AhGj);
           AhGj++;
           if (!shGh.f()) {
-            ChGG.EjEg(sPI,true);
+            ChGG.SetBool(sPI,true);
           } else if (!RhGP) {
             RhGP = true;			
           } else {
-            ChGG.EjEg(sPI,true);
+            ChGG.SetBool(sPI,true);
           }
         }							
         jhGq[sPI.mApJ()] = System.Math.Min(jhGq[sPI.mApJ()],jhGq[v.mApJ()]);

@@ -32,7 +32,7 @@ namespace qAP9
 		/// </summary>
 		/// <param name="graph">The original graph.</param>
 		/// <param name="unionProvider">The data provider for the modular product graph nodes.</param>
-		internal Aqop(zaldaNia.Algorithms.Graph graph, IAMR unionProvider)
+		internal Aqop(zaldaNia.Algorithms.Graph graph, IDataProvider unionProvider)
 		{
 			this.originalGraph = graph;
 			this.bqo9 = new zaldaNia.Algorithms.Graph();
@@ -46,7 +46,7 @@ namespace qAP9
 			this.Build(graph, unionProvider);
 		}
 
-		private void Build(zaldaNia.Algorithms.Graph graph, IAMR unionProvider)
+		private void Build(zaldaNia.Algorithms.Graph graph, IDataProvider unionProvider)
 		{
 			this.sentinel = this.bqo9.tjbA();
 			oqwb visited;
@@ -54,7 +54,7 @@ namespace qAP9
 			while (cursor.vj5N())
 			{
 				var node = cursor.qjnJ;
-				BqXD union = (BqXD)unionProvider.sjEN(node);
+				BqXD union = (BqXD)unionProvider.Get(node);
 				this.unionOfNode.Set(node, union);
 				this.nodeOfUnion.set_Item(union, node);
 				rAp6 treeNode = this.bqo9.tjbA();
@@ -70,10 +70,10 @@ namespace qAP9
 			while (nodeCursor.vj5N())
 			{
 				var node = nodeCursor.qjnJ;
-				BqXD union = (BqXD)unionProvider.sjEN(node);
+				BqXD union = (BqXD)unionProvider.Get(node);
 				if (union == null || visited.Add(union))
 				{
-					rAp6 child = (rAp6)this.treeNodeOfNode.sjEN(node);
+					rAp6 child = (rAp6)this.treeNodeOfNode.Get(node);
 					if (union != null)
 					{
 						BqXD parentUnion = union.gjnb;
@@ -132,7 +132,7 @@ namespace qAP9
 		/// <returns>The associated original node, or null if there is none.</returns>
 		internal virtual rAp6 a(rAp6 treeNode)
 		{
-			return (rAp6)this.nodeOfTreeNode.sjEN(treeNode);
+			return (rAp6)this.nodeOfTreeNode.Get(treeNode);
 		}
 
 		/// <summary>
@@ -142,7 +142,7 @@ namespace qAP9
 		/// <returns>The associated tree node.</returns>
 		internal virtual rAp6 b(rAp6 node)
 		{
-			rAp6 treeNode = (rAp6)this.treeNodeOfNode.sjEN(node);
+			rAp6 treeNode = (rAp6)this.treeNodeOfNode.Get(node);
 			if (treeNode == null)
 			{
 				throw new InvalidOperationException();
@@ -157,7 +157,7 @@ namespace qAP9
 		/// <returns>The associated union in the modular product of the given node in graph tree.</returns>
 		internal virtual BqXD c(rAp6 treeNode)
 		{
-			BqXD union = (BqXD)this.unionOfTreeNode.sjEN(treeNode);
+			BqXD union = (BqXD)this.unionOfTreeNode.Get(treeNode);
 			if ((object)treeNode != (object)this.sentinel && union == null)
 			{
 				throw new InvalidOperationException();
@@ -190,7 +190,7 @@ namespace qAP9
 		/// <returns>The field index of the tree node.</returns>
 		internal virtual int d(rAp6 treeNode)
 		{
-			return this.indexMap.FjE7(treeNode);
+			return this.indexMap.GetInt(treeNode);
 		}
 
 		/// <summary>

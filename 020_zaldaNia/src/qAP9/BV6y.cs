@@ -56,8 +56,8 @@ namespace qAP9
 			
 			public virtual int Compare(object first, object second)
 			{
-				double firstKey = keys.yjEk(first);
-				double secondKey = keys.yjEk(second);
+				double firstKey = keys.GetDouble(first);
+				double secondKey = keys.GetDouble(second);
 				if (firstKey < secondKey)
 				{
 					if (descending)
@@ -114,11 +114,11 @@ namespace qAP9
 		}
 
 		
-		private static bool TouchesMarkedNode(Edge edge, IAMR marked)
+		private static bool TouchesMarkedNode(Edge edge, IDataProvider marked)
 		{
 			if (marked != null)
 			{
-				if (marked.sjEN(edge.Source) == null && marked.sjEN(edge.Target) == null)
+				if (marked.Get(edge.Source) == null && marked.Get(edge.Target) == null)
 				{
 					return false;
 				}
@@ -140,7 +140,7 @@ namespace qAP9
 		}
 
 		
-		public virtual void Ojoc(XV3n owner, IAMR labelsProvider, int spacing)
+		public virtual void Ojoc(XV3n owner, IDataProvider labelsProvider, int spacing)
 		{
 			wVvl = owner;
 			IVv3 = spacing;
@@ -154,19 +154,19 @@ namespace qAP9
 			GVvO = c();
 			GVvO.djM5(uVvh);
 			handlerInitialized = true;
-			IAMR marked = uVvh.ijb7(zVpf.wVpw);
+			IDataProvider marked = uVvh.ijb7(zVpf.wVpw);
 			fqJR edges = uVvh.Cjbp();
 			while (edges.vj5N())
 			{
 				Edge edge = edges.SjnK;
 				bool touchesMarked = TouchesMarkedNode(edge, marked);
-				YlAN[] labels = (YlAN[]) labelsProvider.sjEN(edge);
+				YlAN[] labels = (YlAN[]) labelsProvider.Get(edge);
 				if (labels != null)
 				{
 					Lqf3 list = new Lqf3(labels.Length);
 					for (int index = 0; index < labels.Length; index++)
 					{
-						sVvY.EjEg(labels[index], !touchesMarked);
+						sVvY.SetBool(labels[index], !touchesMarked);
 						list.Add(labels[index]);
 					}
 					mqf8.b<object>(pVv1, list);
@@ -216,13 +216,13 @@ namespace qAP9
 					while (edges.vj5N())
 					{
 						Edge edge = edges.SjnK;
-						IList<object> labels = (IList<object>) YVvR.sjEN(edge);
+						IList<object> labels = (IList<object>) YVvR.Get(edge);
 						if (labels != null)
 						{
 							uV1w labelCursor = mqf8.c<object>(labels);
 							while (labelCursor.fh())
 							{
-								sVvY.EjEg(labelCursor.qjo3(), false);
+								sVvY.SetBool(labelCursor.qjo3(), false);
 							}
 						}
 						edges.fj57();
@@ -251,7 +251,7 @@ namespace qAP9
 				Edge edge = edges[index];
 				if (!wVvl.Sj52(edge))
 				{
-					Lqf3 labels = (Lqf3) YVvR.sjEN(edge);
+					Lqf3 labels = (Lqf3) YVvR.Get(edge);
 					if (labels != null)
 					{
 						int count = labels.Count;
@@ -270,7 +270,7 @@ namespace qAP9
 		{
 			if (YVvR != null)
 			{
-				Lqf3 labels = (Lqf3) YVvR.sjEN(edge);
+				Lqf3 labels = (Lqf3) YVvR.Get(edge);
 				if (labels != null)
 				{
 					return labels.Count > 0;
@@ -341,12 +341,12 @@ namespace qAP9
 					if (AVvq.Kj26(node.GApt).d())
 					{
 						horizontalNodes.Add(node);
-						sortKeys.qjEx(node, uVvh.nja3(node));
+						sortKeys.SetDouble(node, uVvh.nja3(node));
 					}
 					else
 					{
 						verticalNodes.Add(node);
-						sortKeys.qjEx(node, uVvh.rjaO(node));
+						sortKeys.SetDouble(node, uVvh.rjaO(node));
 					}
 					labeledNodes.Add(node);
 				}
@@ -357,7 +357,7 @@ namespace qAP9
 				uVvh.Djb6(boundsMap);
 				return;
 			}
-			IAMR insets = uVvh.ijb7(bV7Y.eV73);
+			IDataProvider insets = uVvh.ijb7(bV7Y.eV73);
 			if (insets != null)
 			{
 				fqJR edges = uVvh.Cjbp();
@@ -369,7 +369,7 @@ namespace qAP9
 						fhpl source = uVvh.ajbS(edge);
 						fhpl target = uVvh.wjaN(edge);
 						VVeD direction = AVvq.Kj26(edge);
-						Wlql inset = (Wlql) insets.sjEN(edge);
+						Wlql inset = (Wlql) insets.Get(edge);
 						if (inset != null)
 						{
 							vAxE area = null;
@@ -404,7 +404,7 @@ namespace qAP9
 			{
 				rAp6 node = cursor.qjnJ;
 				YlAN label = b(node);
-				if (sVvY != null && !sVvY.VjEc(label))
+				if (sVvY != null && !sVvY.GetBool(label))
 				{
 					continue;
 				}
@@ -424,7 +424,7 @@ namespace qAP9
 				{
 					continue;
 				}
-				HhGx handle = (HhGx) boundsMap.sjEN(node);
+				HhGx handle = (HhGx) boundsMap.Get(node);
 				vAxE bounds = (vAxE) obstacles.WqOM(handle);
 				double limit = uVvh.nja3(limitEdge.Target) + uVvh.rjam(limitEdge.Target);
 				vAxE expanded = Enclose(bounds, uVvh.ajbS(labelEdge));
@@ -447,7 +447,7 @@ namespace qAP9
 			{
 				rAp6 node = cursor.qjnJ;
 				YlAN label = b(node);
-				if (sVvY != null && !sVvY.VjEc(label))
+				if (sVvY != null && !sVvY.GetBool(label))
 				{
 					continue;
 				}
@@ -467,7 +467,7 @@ namespace qAP9
 				{
 					continue;
 				}
-				HhGx handle = (HhGx) boundsMap.sjEN(node);
+				HhGx handle = (HhGx) boundsMap.Get(node);
 				vAxE bounds = (vAxE) obstacles.WqOM(handle);
 				double limit = uVvh.rjaO(limitEdge.Target) + uVvh.Cjap(limitEdge.Target);
 				vAxE expanded = Enclose(bounds, uVvh.ajbS(labelEdge));
@@ -492,7 +492,7 @@ namespace qAP9
 			{
 				rAp6 node = cursor.qjnJ;
 				YlAN label = b(node);
-				if (sVvY != null && !sVvY.VjEc(label))
+				if (sVvY != null && !sVvY.GetBool(label))
 				{
 					continue;
 				}
@@ -512,7 +512,7 @@ namespace qAP9
 				{
 					continue;
 				}
-				HhGx handle = (HhGx) boundsMap.sjEN(node);
+				HhGx handle = (HhGx) boundsMap.Get(node);
 				vAxE bounds = (vAxE) obstacles.WqOM(handle);
 				double limit = uVvh.nja3(limitEdge.Target);
 				vAxE expanded = Enclose(bounds, uVvh.ajbS(labelEdge));
@@ -535,7 +535,7 @@ namespace qAP9
 			{
 				rAp6 node = cursor.qjnJ;
 				YlAN label = b(node);
-				if (sVvY != null && !sVvY.VjEc(label))
+				if (sVvY != null && !sVvY.GetBool(label))
 				{
 					continue;
 				}
@@ -555,7 +555,7 @@ namespace qAP9
 				{
 					continue;
 				}
-				HhGx handle = (HhGx) boundsMap.sjEN(node);
+				HhGx handle = (HhGx) boundsMap.Get(node);
 				vAxE bounds = (vAxE) obstacles.WqOM(handle);
 				double limit = uVvh.rjaO(limitEdge.Target);
 				vAxE expanded = Enclose(bounds, uVvh.ajbS(labelEdge));
@@ -595,13 +595,13 @@ namespace qAP9
 			{
 				Lqf3 merged = new Lqf3();
 				merged.Add(label);
-				IList<object> previousLabels = (IList<object>) mergedLabels.sjEN(previousEdge);
+				IList<object> previousLabels = (IList<object>) mergedLabels.Get(previousEdge);
 				if (previousLabels != null)
 				{
 					merged.ro(previousLabels);
 					mergedLabels.Set(previousEdge, null);
 				}
-				IList<object> nextLabels = (IList<object>) mergedLabels.sjEN(nextEdge);
+				IList<object> nextLabels = (IList<object>) mergedLabels.Get(nextEdge);
 				if (nextLabels != null)
 				{
 					merged.ro(nextLabels);
@@ -615,7 +615,7 @@ namespace qAP9
 		
 		internal virtual IList<object> c(Edge edge)
 		{
-			return (IList<object>) mergedLabels.sjEN(edge);
+			return (IList<object>) mergedLabels.Get(edge);
 		}
 
 		
@@ -659,7 +659,7 @@ namespace qAP9
 		
 		public virtual void b(Edge edge, Edge[] segments)
 		{
-			Lqf3 labels = (Lqf3) YVvR.sjEN(edge);
+			Lqf3 labels = (Lqf3) YVvR.Get(edge);
 			if (labels == null || labels.rr())
 			{
 				return;
@@ -719,11 +719,11 @@ namespace qAP9
 		
 		public virtual void c(Edge edge, Edge[] segments)
 		{
-			Lqf3 labels = (Lqf3) YVvR.sjEN(edge);
+			Lqf3 labels = (Lqf3) YVvR.Get(edge);
 			hqSe direction = GetDirection(edge);
-			if (yVvj != null && yVvj.sjEN(edge) != null)
+			if (yVvj != null && yVvj.Get(edge) != null)
 			{
-				Tlcn current = (Tlcn) yVvj.sjEN(edge);
+				Tlcn current = (Tlcn) yVvj.Get(edge);
 				int required = 0;
 				for (int index = 0; index < labels.Count; index++)
 				{
@@ -918,7 +918,7 @@ namespace qAP9
 			Lqf3 merged = null;
 			for (int index = 0; index < segments.Length; index++)
 			{
-				Lqf3 labels = (Lqf3) YVvR.sjEN(segments[index]);
+				Lqf3 labels = (Lqf3) YVvR.Get(segments[index]);
 				if (labels != null)
 				{
 					if (merged == null)
@@ -947,7 +947,7 @@ namespace qAP9
 		
 		internal virtual YlAN b(rAp6 node)
 		{
-			return (YlAN) lVvG.sjEN(node);
+			return (YlAN) lVvG.Get(node);
 		}
 
 		

@@ -59,7 +59,7 @@ namespace qAP9
             do
             {
                 isHullEdge[edge1.nAyb()] = true;
-                edge1 = BVCG.NextInFace(edge1, (IAMR)A_1);
+                edge1 = BVCG.NextInFace(edge1, (IDataProvider)A_1);
             }
             while ((object)A_2 != (object)edge1);
             Lqf3 lqf3 = new Lqf3(graph.qAm8() * 6);
@@ -72,11 +72,11 @@ namespace qAP9
             while (!lqf3.rr())
             {
                 zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge)lqf3.rm(lqf3.Count - 1);
-                zaldaNia.Algorithms.Edge reverse = (zaldaNia.Algorithms.Edge)A_1.sjEN(edge);
+                zaldaNia.Algorithms.Edge reverse = (zaldaNia.Algorithms.Edge)A_1.Get(edge);
                 if (isHullEdge[edge.nAyb()] || isHullEdge[reverse.nAyb()])
                     continue;
-                zaldaNia.Algorithms.Edge edges0_1 = BVCG.NextInFace(reverse, (IAMR)A_1);
-                zaldaNia.Algorithms.Edge edges1_1 = BVCG.NextInFace(edge, (IAMR)A_1);
+                zaldaNia.Algorithms.Edge edges0_1 = BVCG.NextInFace(reverse, (IDataProvider)A_1);
+                zaldaNia.Algorithms.Edge edges1_1 = BVCG.NextInFace(edge, (IDataProvider)A_1);
                 hVXE h = A_0.b(edges0_1.Source);
                 hVXE hVxe1 = A_0.b(edges0_1.Target);
                 hVXE hVxe2 = A_0.b(edges1_1.Source);
@@ -85,8 +85,8 @@ namespace qAP9
                 {
                     if (BVCG.InCircle(h, hVxe1, hVxe2, hVxe3) > 0)
                     {
-                        zaldaNia.Algorithms.Edge e2 = BVCG.NextInFace(edges0_1, (IAMR)A_1);
-                        zaldaNia.Algorithms.Edge edges1_2 = BVCG.NextInFace(edges1_1, (IAMR)A_1);
+                        zaldaNia.Algorithms.Edge e2 = BVCG.NextInFace(edges0_1, (IDataProvider)A_1);
+                        zaldaNia.Algorithms.Edge edges1_2 = BVCG.NextInFace(edges1_1, (IDataProvider)A_1);
                         lqf3.Add(edges0_1);
                         lqf3.Add(e2);
                         lqf3.Add(edges1_1);
@@ -142,7 +142,7 @@ namespace qAP9
                 while (BVCG.IsLeftOf(current, edge, A_0));
                 do
                 {
-                    zaldaNia.Algorithms.Edge next = BVCG.NextInFace(edge, (IAMR)A_2);
+                    zaldaNia.Algorithms.Edge next = BVCG.NextInFace(edge, (IDataProvider)A_2);
                     zaldaNia.Algorithms.Edge forward = graph.fjbV(next.Source, next, current.a(), (zaldaNia.Algorithms.Edge)null, default(WhRH), default(WhRH));
                     zaldaNia.Algorithms.Edge backward = graph.fjbV(current.a(), next.Source);
                     A_2.Set(forward, backward);
@@ -154,17 +154,17 @@ namespace qAP9
             return graph.zApR;
         }
 
-        private static zaldaNia.Algorithms.Edge PreviousInFace(zaldaNia.Algorithms.Edge A_0, IAMR A_1)
+        private static zaldaNia.Algorithms.Edge PreviousInFace(zaldaNia.Algorithms.Edge A_0, IDataProvider A_1)
         {
             zaldaNia.Algorithms.Edge C_2 = A_0.gAyd;
             if (C_2 == null)
                 C_2 = A_0.Source.GApt;
-            return (zaldaNia.Algorithms.Edge)A_1.sjEN(C_2);
+            return (zaldaNia.Algorithms.Edge)A_1.Get(C_2);
         }
 
-        private static zaldaNia.Algorithms.Edge NextInFace(zaldaNia.Algorithms.Edge A_0, IAMR A_1)
+        private static zaldaNia.Algorithms.Edge NextInFace(zaldaNia.Algorithms.Edge A_0, IDataProvider A_1)
         {
-            zaldaNia.Algorithms.Edge C_1 = (zaldaNia.Algorithms.Edge)A_1.sjEN(A_0);
+            zaldaNia.Algorithms.Edge C_1 = (zaldaNia.Algorithms.Edge)A_1.Get(A_0);
             zaldaNia.Algorithms.Edge C_2 = C_1.YAyo;
             if (C_2 != null)
                 return C_2;

@@ -7,8 +7,8 @@ namespace qAP9
 	internal class BVtz : XVCj
 	{
 		private LqyC currentGraph;
-		private IAMR previousProvider;
-		private IAMR edgeFlags;
+		private IDataProvider previousProvider;
+		private IDataProvider edgeFlags;
 
 		internal BVtz(wl5v layouter, NqCc map) : base(layouter, map)
 		{
@@ -52,7 +52,7 @@ namespace qAP9
 			while (index < groups.Length)
 			{
 				Cqsf group = groups[index];
-				NodePair pair = (NodePair)pairMap.sjEN(group.CqsZ());
+				NodePair pair = (NodePair)pairMap.Get(group.CqsZ());
 				RVCM substructure;
 				if (mode == 2)
 				{
@@ -91,9 +91,9 @@ namespace qAP9
 				}
 			}
 			Edge firstEdge = node.MApN(first);
-			bool firstFlagged = edgeFlags != null && edgeFlags.yjEk(firstEdge) != 0;
+			bool firstFlagged = edgeFlags != null && edgeFlags.GetDouble(firstEdge) != 0;
 			Edge secondEdge = node.MApN(second);
-			bool secondFlagged = edgeFlags != null && edgeFlags.yjEk(secondEdge) != 0;
+			bool secondFlagged = edgeFlags != null && edgeFlags.GetDouble(secondEdge) != 0;
 			object category = DjWJ(node);
 			if (!firstFlagged && !secondFlagged)
 			{
@@ -200,7 +200,7 @@ namespace qAP9
 			return groups;
 		}
 
-		private sealed class CombinedProvider : tA3v
+		private sealed class CombinedProvider : DataProviderBase
 		{
 			private readonly XqXT fallback;
 			private readonly BVtz owner;
@@ -211,22 +211,22 @@ namespace qAP9
 				this.fallback = fallback;
 			}
 
-			public override double yjEk(object item)
+			public override double GetDouble(object item)
 			{
-				if (owner.previousProvider != null && owner.previousProvider.sjEN(item) != null)
+				if (owner.previousProvider != null && owner.previousProvider.Get(item) != null)
 				{
-					return owner.previousProvider.yjEk(item);
+					return owner.previousProvider.GetDouble(item);
 				}
-				return fallback.yjEk(item);
+				return fallback.GetDouble(item);
 			}
 
-			public override object sjEN(object item)
+			public override object Get(object item)
 			{
-				if (owner.previousProvider != null && owner.previousProvider.sjEN(item) != null)
+				if (owner.previousProvider != null && owner.previousProvider.Get(item) != null)
 				{
-					return owner.previousProvider.sjEN(item);
+					return owner.previousProvider.Get(item);
 				}
-				return fallback.sjEN(item);
+				return fallback.Get(item);
 			}
 		}
 

@@ -1,39 +1,39 @@
 namespace qAP9
 {
-	internal abstract class BVub : XqXT, IAMR, FAMG, CAMh
+	internal abstract class BVub : XqXT, IDataProvider, IDataAcceptor, CAMh
 	{
 		public virtual void Set(object a, object b)
 		{
 		}
 
-		public virtual object sjEN(object a)
+		public virtual object Get(object a)
 		{
 			return null;
 		}
 
-		public virtual void EjEg(object a, bool b)
+		public virtual void SetBool(object a, bool b)
 		{
 		}
 
-		public virtual bool VjEc(object a)
+		public virtual bool GetBool(object a)
 		{
 			return false;
 		}
 
-		public virtual void qjEx(object a, double b)
+		public virtual void SetDouble(object a, double b)
 		{
 		}
 
-		public virtual double yjEk(object a)
+		public virtual double GetDouble(object a)
 		{
 			return 0.0;
 		}
 
-		public virtual void JjEd(object a, int b)
+		public virtual void SetInt(object a, int b)
 		{
 		}
 
-		public virtual int FjE7(object a)
+		public virtual int GetInt(object a)
 		{
 			return 0;
 		}

@@ -1,6 +1,6 @@
 namespace qAP9
 {
-  internal interface BVuo : qAP9.IAMR
+  internal interface BVuo : qAP9.IDataProvider
   {
     void nj5K(VVY4 p0, object p1);
 

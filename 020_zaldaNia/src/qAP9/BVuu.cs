@@ -254,7 +254,7 @@ namespace qAP9
 				YEdge edge = edgeCursor.SjnK;
 				YNode source = edge.Source;
 				YNode target = edge.Target;
-				if (incidence.sjEN(source) == null)
+				if (incidence.Get(source) == null)
 				{
 					Phhn sourceEdges = new Phhn();
 					sourceEdges.Add(edge);
@@ -262,9 +262,9 @@ namespace qAP9
 				}
 				else
 				{
-					((Phhn)incidence.sjEN(source)).Add(edge);
+					((Phhn)incidence.Get(source)).Add(edge);
 				}
-				if (incidence.sjEN(target) == null)
+				if (incidence.Get(target) == null)
 				{
 					Phhn targetEdges = new Phhn();
 					targetEdges.Add(edge);
@@ -272,7 +272,7 @@ namespace qAP9
 				}
 				else
 				{
-					((Phhn)incidence.sjEN(target)).Add(edge);
+					((Phhn)incidence.Get(target)).Add(edge);
 				}
 				edgeCursor.fj57();
 			}
@@ -292,19 +292,19 @@ namespace qAP9
 			{
 				YNode node = nodeCursor.qjnJ;
 				Phhn embedding = new Phhn();
-				Phhn firstSide = (Phhn)firstIncidence.sjEN(node);
+				Phhn firstSide = (Phhn)firstIncidence.Get(node);
 				if (firstSide != null)
 				{
 					this.firstSideComparer.a(node);
 					firstSide.iqOg(this.firstSideComparer);
 				}
-				Phhn secondSide = (Phhn)secondIncidence.sjEN(node);
+				Phhn secondSide = (Phhn)secondIncidence.Get(node);
 				if (secondSide != null)
 				{
 					this.secondSideComparer.a(node);
 					secondSide.iqOg(this.secondSideComparer);
 				}
-				YEdge predecessorEdge = (YEdge)predecessorEdges.sjEN(node);
+				YEdge predecessorEdge = (YEdge)predecessorEdges.Get(node);
 				if (predecessorEdge != null)
 				{
 					if (predecessorEdge.Source == node)
@@ -337,7 +337,7 @@ namespace qAP9
 						firstCursor.fj57();
 					}
 				}
-				YEdge successorEdge = (YEdge)successorEdges.sjEN(node);
+				YEdge successorEdge = (YEdge)successorEdges.Get(node);
 				if (successorEdge != null)
 				{
 					if (successorEdge.Source == node)
@@ -438,9 +438,9 @@ namespace qAP9
 			while (nodeCursor.vj5N())
 			{
 				YNode node = nodeCursor.qjnJ;
-				XqsQ.b(0, " Node: " + node + " ->: " + ((YEdge)successorEdges.sjEN(node)));
-				XqsQ.b(0, " Node: " + node + " <-: " + ((YEdge)predecessorEdges.sjEN(node)));
-				Phhn edges = (Phhn)firstIncidence.sjEN(node);
+				XqsQ.b(0, " Node: " + node + " ->: " + ((YEdge)successorEdges.Get(node)));
+				XqsQ.b(0, " Node: " + node + " <-: " + ((YEdge)predecessorEdges.Get(node)));
+				Phhn edges = (Phhn)firstIncidence.Get(node);
 				if (edges != null)
 				{
 					fqJR firstCursor = edges.thhs();
@@ -450,7 +450,7 @@ namespace qAP9
 						firstCursor.fj57();
 					}
 				}
-				edges = (Phhn)secondIncidence.sjEN(node);
+				edges = (Phhn)secondIncidence.Get(node);
 				if (edges != null)
 				{
 					fqJR secondCursor = edges.thhs();
@@ -473,7 +473,7 @@ namespace qAP9
 				this.owner = owner;
 			}
 
-			public override int FjE7(object b)
+			public override int GetInt(object b)
 			{
 				if (b is YEdge)
 				{

@@ -204,11 +204,11 @@ namespace qAP9
 
 		private void PrepareOutEdgeComparer(LqyC A_0)
 		{
-			IAMR provider = A_0.ijb7(OutEdgeComparerDpKey);
-			if (provider != null && A_0.aApH != null && provider.sjEN(A_0.aApH) is System.Collections.Generic.IComparer<object>)
+			IDataProvider provider = A_0.ijb7(OutEdgeComparerDpKey);
+			if (provider != null && A_0.aApH != null && provider.Get(A_0.aApH) is System.Collections.Generic.IComparer<object>)
 			{
 				previousComparer = outEdgeComparer;
-				outEdgeComparer = (System.Collections.Generic.IComparer<object>) provider.sjEN(A_0.aApH);
+				outEdgeComparer = (System.Collections.Generic.IComparer<object>) provider.Get(A_0.aApH);
 				comparerReplaced = true;
 			}
 		}
@@ -546,20 +546,20 @@ namespace qAP9
             if (integratedEdgeLabeling)
             {
                 reversedEdges = graph.Cjb0();
-                IAMR edgeMap = graph.ijb7(ReversedEdgesDpKey);
-                FAMG reversedEdgeMap = null;
-                if (edgeMap is FAMG)
+                IDataProvider edgeMap = graph.ijb7(ReversedEdgesDpKey);
+                IDataAcceptor reversedEdgeMap = null;
+                if (edgeMap is IDataAcceptor)
                 {
-                    reversedEdgeMap = (FAMG) edgeMap;
+                    reversedEdgeMap = (IDataAcceptor) edgeMap;
                 }
                 fqJR ec = reversedToRoot.thhs();
                 while (ec.vj5N())
                 {
                     zaldaNia.Algorithms.Edge ed = ec.SjnK;
-                    reversedEdges.EjEg(ed, true);
+                    reversedEdges.SetBool(ed, true);
                     if (reversedEdgeMap != null)
                     {
-                        reversedEdgeMap.EjEg(ed, true);
+                        reversedEdgeMap.SetBool(ed, true);
                     }
                     ec.fj57();
                 }
@@ -732,7 +732,7 @@ namespace qAP9
 				{
 					rAp6 node = nodes.qjnJ;
 					fhpl c = A_0.JjK9(node);
-					object oldBox = originalNodeSizes.sjEN(node);
+					object oldBox = originalNodeSizes.Get(node);
 					if (oldBox != null)
 					{
 						A_0.Mjem(node, (Bhm5) oldBox);
@@ -771,9 +771,9 @@ namespace qAP9
 				rAp6 node = nodes.qjnJ;
 				eAYX nlabel = layoutGraph.yj2l(node);
 				double tmp = nlabel.Aj2A * nlabel.Vj2V;
-				A_1.qjEx(node, A_1.yjEk(node) + tmp);
+				A_1.SetDouble(node, A_1.GetDouble(node) + tmp);
                 if (node.YAp5() > 0) {
-                    A_1.qjEx(node.CApn.Source, A_1.yjEk(node.CApn.Source) + A_1.yjEk(node));
+                    A_1.SetDouble(node.CApn.Source, A_1.GetDouble(node.CApn.Source) + A_1.GetDouble(node));
                 }
 				nodes.fj57();
 			}
@@ -1407,7 +1407,7 @@ namespace qAP9
 			}
 			else if (interleavedMode == 2)
 			{
-                IAMR nodeMap = layoutGraph.ijb7(InterleavedNodesDpKey);
+                IDataProvider nodeMap = layoutGraph.ijb7(InterleavedNodesDpKey);
                 if (nodeMap != null)
                 {
                     gqJh nc = layoutGraph.Vjbm();
@@ -1417,7 +1417,7 @@ namespace qAP9
                         NodeInfo info = GetInfo(n);
                         bool interleaved;
                         if (n.XApW() > 1) {
-	                        interleaved = nodeMap.VjEc(n);
+	                        interleaved = nodeMap.GetBool(n);
                         } else {
                             interleaved = false;
                         }
@@ -1443,7 +1443,7 @@ namespace qAP9
 
 		private void InitGrouping(rAp6 g)
 		{
-			IAMR selectedProvider = layoutGraph.ijb7(ElHJ.QlHL);
+			IDataProvider selectedProvider = layoutGraph.ijb7(ElHJ.QlHL);
 			if (selectedProvider != null)
 			{
 				groupingSupport = new lA0P(layoutGraph, selectedProvider, new WeightComparer(this));
@@ -1673,7 +1673,7 @@ namespace qAP9
 			}
 			qqOh pbox = new qqOh();
 			PAYe[] edgeLabels = layoutGraph.tj2G(inedge);
-			bool isReversed = reversedEdges.VjEc(inedge);
+			bool isReversed = reversedEdges.GetBool(inedge);
 			if (edgeLabels.Length == 0)
 			{
 				return;
@@ -2255,8 +2255,8 @@ namespace qAP9
 		    {
                 rAp6 first = ((zaldaNia.Algorithms.Edge)g).Target;
                 rAp6 sec = ((zaldaNia.Algorithms.Edge)h).Target;
-                double fp = layout.nodeWeights.yjEk(first);
-                double sp = layout.nodeWeights.yjEk(sec);
+                double fp = layout.nodeWeights.GetDouble(first);
+                double sp = layout.nodeWeights.GetDouble(sec);
                 if (fp > sp + 1000)
                 {
                     return 1;

@@ -33,16 +33,16 @@ namespace qAP9
                 {
                     rAp6 node = nodes.qjnJ;
                     predecessors.Set(node, new Lqf3());
-                    dependencies.qjEx(node, 0d);
+                    dependencies.SetDouble(node, 0d);
                     if (node != source)
                     {
-                        pathCounts.qjEx(node, 0d);
-                        distances.JjEd(node, -1);
+                        pathCounts.SetDouble(node, 0d);
+                        distances.SetInt(node, -1);
                     }
                     else
                     {
-                        pathCounts.qjEx(node, 1d);
-                        distances.JjEd(node, 0);
+                        pathCounts.SetDouble(node, 1d);
+                        distances.SetInt(node, 0);
                     }
                     nodes.fj57();
                 }
@@ -55,19 +55,19 @@ namespace qAP9
                     for (Edge edge = current.GApt; edge != null; edge = edge.gAyd)
                     {
                         rAp6 target = edge.Target;
-                        if (distances.FjE7(target) < 0)
+                        if (distances.GetInt(target) < 0)
                         {
                             queue.a(target);
-                            distances.JjEd(target, distances.FjE7(current) + 1);
+                            distances.SetInt(target, distances.GetInt(current) + 1);
                         }
-                        if (distances.FjE7(target) == distances.FjE7(current) + 1)
+                        if (distances.GetInt(target) == distances.GetInt(current) + 1)
                         {
-                            if (pathCounts.yjEk(target) + pathCounts.yjEk(current) > double.MaxValue)
+                            if (pathCounts.GetDouble(target) + pathCounts.GetDouble(current) > double.MaxValue)
                             {
                                 throw new ArithmeticException("Number of Paths between " + source + " and " + target + " overflows double");
                             }
-                            pathCounts.qjEx(target, pathCounts.yjEk(target) + pathCounts.yjEk(current));
-                            Lqf3 targetPredecessors = (Lqf3)predecessors.sjEN(target);
+                            pathCounts.SetDouble(target, pathCounts.GetDouble(target) + pathCounts.GetDouble(current));
+                            Lqf3 targetPredecessors = (Lqf3)predecessors.Get(target);
                             targetPredecessors.Add(current);
                             predecessors.Set(target, targetPredecessors);
                         }
@@ -77,19 +77,19 @@ namespace qAP9
                         for (Edge inEdge = current.CApn; inEdge != null; inEdge = inEdge.cAyg)
                         {
                             rAp6 neighbor = inEdge.Source;
-                            if (distances.FjE7(neighbor) < 0)
+                            if (distances.GetInt(neighbor) < 0)
                             {
                                 queue.a(neighbor);
-                                distances.JjEd(neighbor, distances.FjE7(current) + 1);
+                                distances.SetInt(neighbor, distances.GetInt(current) + 1);
                             }
-                            if (distances.FjE7(neighbor) == distances.FjE7(current) + 1)
+                            if (distances.GetInt(neighbor) == distances.GetInt(current) + 1)
                             {
-                                if (pathCounts.yjEk(neighbor) + pathCounts.yjEk(current) > double.MaxValue)
+                                if (pathCounts.GetDouble(neighbor) + pathCounts.GetDouble(current) > double.MaxValue)
                                 {
                                     throw new ArithmeticException("Number of Paths between " + source + " and " + neighbor + " overflows double");
                                 }
-                                pathCounts.qjEx(neighbor, pathCounts.yjEk(neighbor) + pathCounts.yjEk(current));
-                                Lqf3 neighborPredecessors = (Lqf3)predecessors.sjEN(neighbor);
+                                pathCounts.SetDouble(neighbor, pathCounts.GetDouble(neighbor) + pathCounts.GetDouble(current));
+                                Lqf3 neighborPredecessors = (Lqf3)predecessors.Get(neighbor);
                                 neighborPredecessors.Add(current);
                                 predecessors.Set(neighbor, neighborPredecessors);
                             }
@@ -99,25 +99,25 @@ namespace qAP9
                 while (!order.rr())
                 {
                     rAp6 last = (rAp6)order.rm(order.get_Count() - 1);
-                    Lqf3 lastPredecessors = (Lqf3)predecessors.sjEN(last);
+                    Lqf3 lastPredecessors = (Lqf3)predecessors.Get(last);
                     for (int index = lastPredecessors.get_Count(); index != 0; index--)
                     {
                         rAp6 predecessor = (rAp6)lastPredecessors.get_Item(index - 1);
-                        dependency = dependencies.yjEk(predecessor) + pathCounts.yjEk(predecessor) * (1d + dependencies.yjEk(last)) / pathCounts.yjEk(last);
+                        dependency = dependencies.GetDouble(predecessor) + pathCounts.GetDouble(predecessor) * (1d + dependencies.GetDouble(last)) / pathCounts.GetDouble(last);
                         if (dependency == double.PositiveInfinity)
                         {
                             throw new ArithmeticException("Centrality index of " + predecessor + " too high");
                         }
-                        dependencies.qjEx(predecessor, dependency);
+                        dependencies.SetDouble(predecessor, dependency);
                     }
                     if (last != source)
                     {
-                        value = centrality.yjEk(last) + dependencies.yjEk(last);
+                        value = centrality.GetDouble(last) + dependencies.GetDouble(last);
                         if (value == double.PositiveInfinity)
                         {
                             throw new ArithmeticException("Centrality index of " + last + " too high");
                         }
-                        centrality.qjEx(last, value);
+                        centrality.SetDouble(last, value);
                     }
                 }
                 sources.fj57();
@@ -128,7 +128,7 @@ namespace qAP9
             graph.Djb6(distances);
         }
 
-        internal static void WeightedNodeBetweenness(Graph graph, NqCc centrality, IAMR edgeCosts, bool directed)
+        internal static void WeightedNodeBetweenness(Graph graph, NqCc centrality, IDataProvider edgeCosts, bool directed)
         {
             if (graph.vAmy() == 0)
             {
@@ -152,24 +152,24 @@ namespace qAP9
                 {
                     rAp6 node = nodes.qjnJ;
                     predecessors.Set(node, new Lqf3());
-                    dependencies.qjEx(node, 0d);
-                    pathCounts.qjEx(node, 0d);
-                    distances.qjEx(node, double.MaxValue);
-                    settled.EjEg(node, false);
+                    dependencies.SetDouble(node, 0d);
+                    pathCounts.SetDouble(node, 0d);
+                    distances.SetDouble(node, double.MaxValue);
+                    settled.SetBool(node, false);
                     nodes.fj57();
                 }
-                distances.qjEx(source, 0d);
-                pathCounts.qjEx(source, 1d);
-                settled.EjEg(source, true);
+                distances.SetDouble(source, 0d);
+                pathCounts.SetDouble(source, 1d);
+                settled.SetBool(source, true);
                 queue.f();
                 for (Edge edge = source.GApt; edge != null; edge = edge.gAyd)
                 {
                     rAp6 target = edge.Target;
                     double cost = GetCost(edgeCosts, edge);
                     CheckValue(cost, target);
-                    distances.qjEx(target, cost);
+                    distances.SetDouble(target, cost);
                     UpdatePriority(queue, target, cost);
-                    ((Lqf3)predecessors.sjEN(target)).Add(source);
+                    ((Lqf3)predecessors.Get(target)).Add(source);
                 }
                 if (!directed)
                 {
@@ -178,45 +178,45 @@ namespace qAP9
                         rAp6 neighbor = inEdge.Source;
                         double inCost = GetCost(edgeCosts, inEdge);
                         CheckValue(inCost, neighbor);
-                        distances.qjEx(neighbor, inCost);
+                        distances.SetDouble(neighbor, inCost);
                         UpdatePriority(queue, neighbor, inCost);
-                        ((Lqf3)predecessors.sjEN(neighbor)).Add(source);
+                        ((Lqf3)predecessors.Get(neighbor)).Add(source);
                     }
                 }
                 order.Add(source);
                 while (!queue.d())
                 {
                     rAp6 current = queue.a();
-                    double currentDistance = distances.yjEk(current);
+                    double currentDistance = distances.GetDouble(current);
                     order.Add(current);
-                    settled.EjEg(current, true);
-                    IList<object> currentPredecessors = (IList<object>)predecessors.sjEN(current);
+                    settled.SetBool(current, true);
+                    IList<object> currentPredecessors = (IList<object>)predecessors.Get(current);
                     for (int index = currentPredecessors.Count; index != 0; index--)
                     {
-                        pathCounts.qjEx(current, pathCounts.yjEk(current) + pathCounts.yjEk(currentPredecessors[index - 1]));
+                        pathCounts.SetDouble(current, pathCounts.GetDouble(current) + pathCounts.GetDouble(currentPredecessors[index - 1]));
                     }
-                    CheckValue(pathCounts.yjEk(current), current);
+                    CheckValue(pathCounts.GetDouble(current), current);
                     Edge outEdge = current.GApt;
                     while (outEdge != null)
                     {
                         rAp6 adjacent = outEdge.Target;
-                        if (settled.VjEc(adjacent))
+                        if (settled.GetBool(adjacent))
                         {
                             outEdge = outEdge.gAyd;
                             continue;
                         }
-                        double known = distances.yjEk(adjacent);
+                        double known = distances.GetDouble(adjacent);
                         double candidate = currentDistance + GetCost(edgeCosts, outEdge);
                         CheckValue(candidate, current);
                         if (System.Math.Abs(candidate - known) < 0.0001)
                         {
-                            ((Lqf3)predecessors.sjEN(adjacent)).Add(current);
+                            ((Lqf3)predecessors.Get(adjacent)).Add(current);
                         }
                         else if (candidate < known)
                         {
-                            distances.qjEx(adjacent, candidate);
+                            distances.SetDouble(adjacent, candidate);
                             UpdatePriority(queue, adjacent, candidate);
-                            Lqf3 adjacentPredecessors = (Lqf3)predecessors.sjEN(adjacent);
+                            Lqf3 adjacentPredecessors = (Lqf3)predecessors.Get(adjacent);
                             adjacentPredecessors.Clear();
                             adjacentPredecessors.Add(current);
                         }
@@ -227,22 +227,22 @@ namespace qAP9
                         for (Edge backEdge = current.CApn; backEdge != null; backEdge = backEdge.cAyg)
                         {
                             rAp6 origin = backEdge.Source;
-                            if (settled.VjEc(origin))
+                            if (settled.GetBool(origin))
                             {
                                 continue;
                             }
-                            double knownIn = distances.yjEk(origin);
+                            double knownIn = distances.GetDouble(origin);
                             double candidateIn = currentDistance + GetCost(edgeCosts, backEdge);
                             CheckValue(candidateIn, current);
                             if (System.Math.Abs(candidateIn - knownIn) < 0.0001)
                             {
-                                ((Lqf3)predecessors.sjEN(origin)).Add(current);
+                                ((Lqf3)predecessors.Get(origin)).Add(current);
                             }
                             else if (candidateIn < knownIn)
                             {
-                                distances.qjEx(origin, candidateIn);
+                                distances.SetDouble(origin, candidateIn);
                                 UpdatePriority(queue, origin, candidateIn);
-                                Lqf3 originPredecessors = (Lqf3)predecessors.sjEN(origin);
+                                Lqf3 originPredecessors = (Lqf3)predecessors.Get(origin);
                                 originPredecessors.Clear();
                                 originPredecessors.Add(current);
                             }
@@ -252,19 +252,19 @@ namespace qAP9
                 while (!mqf8.b(order))
                 {
                     rAp6 last = (rAp6)mqf8.a(order, order.Count - 1);
-                    IList<object> lastPredecessors = (IList<object>)predecessors.sjEN(last);
+                    IList<object> lastPredecessors = (IList<object>)predecessors.Get(last);
                     for (int index = lastPredecessors.Count; index != 0; index--)
                     {
                         rAp6 predecessor = (rAp6)lastPredecessors[index - 1];
-                        double dependency = dependencies.yjEk(predecessor) + pathCounts.yjEk(predecessor) * (1d + dependencies.yjEk(last)) / pathCounts.yjEk(last);
+                        double dependency = dependencies.GetDouble(predecessor) + pathCounts.GetDouble(predecessor) * (1d + dependencies.GetDouble(last)) / pathCounts.GetDouble(last);
                         CheckValue(dependency, predecessor);
-                        dependencies.qjEx(predecessor, dependency);
+                        dependencies.SetDouble(predecessor, dependency);
                     }
                     if (last != source)
                     {
-                        double value = centrality.yjEk(last) + dependencies.yjEk(last);
+                        double value = centrality.GetDouble(last) + dependencies.GetDouble(last);
                         CheckValue(value, last);
-                        centrality.qjEx(last, value);
+                        centrality.SetDouble(last, value);
                     }
                 }
                 sources.fj57();
@@ -296,7 +296,7 @@ namespace qAP9
                 fqJR edges = graph.Cjbp();
                 while (edges.vj5N())
                 {
-                    edgeDependencies.qjEx(edges.SjnK, 0d);
+                    edgeDependencies.SetDouble(edges.SjnK, 0d);
                     edges.fj57();
                 }
                 gqJh nodes = graph.Vjbm();
@@ -304,16 +304,16 @@ namespace qAP9
                 {
                     rAp6 node = nodes.qjnJ;
                     predecessors.Set(node, new Lqf3());
-                    dependencies.qjEx(node, 0d);
+                    dependencies.SetDouble(node, 0d);
                     if (node != source)
                     {
-                        pathCounts.qjEx(node, 0d);
-                        distances.JjEd(node, -1);
+                        pathCounts.SetDouble(node, 0d);
+                        distances.SetInt(node, -1);
                     }
                     else
                     {
-                        pathCounts.qjEx(node, 1d);
-                        distances.JjEd(node, 0);
+                        pathCounts.SetDouble(node, 1d);
+                        distances.SetInt(node, 0);
                     }
                     nodes.fj57();
                 }
@@ -326,19 +326,19 @@ namespace qAP9
                     for (Edge edge = current.GApt; edge != null; edge = edge.gAyd)
                     {
                         rAp6 target = edge.Target;
-                        if (distances.FjE7(target) < 0)
+                        if (distances.GetInt(target) < 0)
                         {
                             queue.a(target);
-                            distances.JjEd(target, distances.FjE7(current) + 1);
+                            distances.SetInt(target, distances.GetInt(current) + 1);
                         }
-                        if (distances.FjE7(target) == distances.FjE7(current) + 1)
+                        if (distances.GetInt(target) == distances.GetInt(current) + 1)
                         {
-                            if (pathCounts.yjEk(target) + pathCounts.yjEk(current) > double.MaxValue)
+                            if (pathCounts.GetDouble(target) + pathCounts.GetDouble(current) > double.MaxValue)
                             {
                                 throw new ArithmeticException("Number of Paths between " + source + " and " + target + " overflows double");
                             }
-                            pathCounts.qjEx(target, pathCounts.yjEk(target) + pathCounts.yjEk(current));
-                            Lqf3 targetPredecessors = (Lqf3)predecessors.sjEN(target);
+                            pathCounts.SetDouble(target, pathCounts.GetDouble(target) + pathCounts.GetDouble(current));
+                            Lqf3 targetPredecessors = (Lqf3)predecessors.Get(target);
                             targetPredecessors.Add(edge);
                             predecessors.Set(target, targetPredecessors);
                         }
@@ -348,19 +348,19 @@ namespace qAP9
                         for (Edge inEdge = current.CApn; inEdge != null; inEdge = inEdge.cAyg)
                         {
                             rAp6 neighbor = inEdge.Source;
-                            if (distances.FjE7(neighbor) < 0)
+                            if (distances.GetInt(neighbor) < 0)
                             {
                                 queue.a(neighbor);
-                                distances.JjEd(neighbor, distances.FjE7(current) + 1);
+                                distances.SetInt(neighbor, distances.GetInt(current) + 1);
                             }
-                            if (distances.FjE7(neighbor) == distances.FjE7(current) + 1)
+                            if (distances.GetInt(neighbor) == distances.GetInt(current) + 1)
                             {
-                                if (pathCounts.yjEk(neighbor) + pathCounts.yjEk(current) > double.MaxValue)
+                                if (pathCounts.GetDouble(neighbor) + pathCounts.GetDouble(current) > double.MaxValue)
                                 {
                                     throw new ArithmeticException("Number of Paths between " + source + " and " + neighbor + " overflows double");
                                 }
-                                pathCounts.qjEx(neighbor, pathCounts.yjEk(neighbor) + pathCounts.yjEk(current));
-                                Lqf3 neighborPredecessors = (Lqf3)predecessors.sjEN(neighbor);
+                                pathCounts.SetDouble(neighbor, pathCounts.GetDouble(neighbor) + pathCounts.GetDouble(current));
+                                Lqf3 neighborPredecessors = (Lqf3)predecessors.Get(neighbor);
                                 neighborPredecessors.Add(inEdge);
                                 predecessors.Set(neighbor, neighborPredecessors);
                             }
@@ -370,21 +370,21 @@ namespace qAP9
                 while (!order.rr())
                 {
                     rAp6 last = (rAp6)order.rm(order.get_Count() - 1);
-                    Lqf3 lastPredecessors = (Lqf3)predecessors.sjEN(last);
+                    Lqf3 lastPredecessors = (Lqf3)predecessors.Get(last);
                     for (int index = lastPredecessors.get_Count() - 1; index >= 0; index--)
                     {
                         Edge predecessorEdge = (Edge)lastPredecessors.get_Item(index);
                         rAp6 predecessor = predecessorEdge.jAye(last);
-                        dependencies.qjEx(predecessor, dependencies.yjEk(predecessor) + pathCounts.yjEk(predecessor) / pathCounts.yjEk(last) * (dependencies.yjEk(last) + 1d));
-                        edgeDependencies.qjEx(predecessorEdge, pathCounts.yjEk(predecessor) / pathCounts.yjEk(last) * (dependencies.yjEk(last) + 1d));
-                        centrality.qjEx(predecessorEdge, centrality.yjEk(predecessorEdge) + edgeDependencies.yjEk(predecessorEdge));
+                        dependencies.SetDouble(predecessor, dependencies.GetDouble(predecessor) + pathCounts.GetDouble(predecessor) / pathCounts.GetDouble(last) * (dependencies.GetDouble(last) + 1d));
+                        edgeDependencies.SetDouble(predecessorEdge, pathCounts.GetDouble(predecessor) / pathCounts.GetDouble(last) * (dependencies.GetDouble(last) + 1d));
+                        centrality.SetDouble(predecessorEdge, centrality.GetDouble(predecessorEdge) + edgeDependencies.GetDouble(predecessorEdge));
                     }
                 }
                 sources.fj57();
             }
         }
 
-        internal static void WeightedEdgeBetweenness(Graph graph, XqXT centrality, IAMR edgeCosts, bool directed)
+        internal static void WeightedEdgeBetweenness(Graph graph, XqXT centrality, IDataProvider edgeCosts, bool directed)
         {
             if (graph.vAmy() == 0)
             {
@@ -418,7 +418,7 @@ namespace qAP9
                 fqJR edges = graph.Cjbp();
                 while (edges.vj5N())
                 {
-                    edgeDependencies.qjEx(edges.SjnK, 0d);
+                    edgeDependencies.SetDouble(edges.SjnK, 0d);
                     edges.fj57();
                 }
                 gqJh nodes = graph.Vjbm();
@@ -426,20 +426,20 @@ namespace qAP9
                 {
                     rAp6 node = nodes.qjnJ;
                     predecessors.Set(node, new Lqf3());
-                    nodeScores.qjEx(node, 0d);
-                    dependencies.qjEx(node, 0d);
+                    nodeScores.SetDouble(node, 0d);
+                    dependencies.SetDouble(node, 0d);
                     if (node != source)
                     {
-                        settled.EjEg(node, false);
-                        pathCounts.qjEx(node, 0d);
-                        distances.qjEx(node, double.MaxValue);
-                        tentativeDistances.qjEx(node, double.MaxValue);
+                        settled.SetBool(node, false);
+                        pathCounts.SetDouble(node, 0d);
+                        distances.SetDouble(node, double.MaxValue);
+                        tentativeDistances.SetDouble(node, double.MaxValue);
                     }
                     else
                     {
-                        pathCounts.qjEx(node, 1d);
-                        distances.qjEx(node, 0d);
-                        settled.EjEg(node, true);
+                        pathCounts.SetDouble(node, 1d);
+                        distances.SetDouble(node, 0d);
+                        settled.SetBool(node, true);
                     }
                     nodes.fj57();
                 }
@@ -447,20 +447,20 @@ namespace qAP9
                 for (Edge edge = source.GApt; edge != null; edge = edge.gAyd)
                 {
                     rAp6 target = edge.Target;
-                    if (edgeCosts.yjEk(edge) == double.PositiveInfinity)
+                    if (edgeCosts.GetDouble(edge) == double.PositiveInfinity)
                     {
                         throw new ArithmeticException("Edge weight between " + source + " and " + target + " overflows double");
                     }
-                    tentativeDistances.qjEx(target, GetCost(edgeCosts, edge));
+                    tentativeDistances.SetDouble(target, GetCost(edgeCosts, edge));
                     if (!queue.a(target))
                     {
-                        queue.a(target, tentativeDistances.yjEk(target));
+                        queue.a(target, tentativeDistances.GetDouble(target));
                     }
                     else
                     {
-                        queue.d(target, tentativeDistances.yjEk(target));
+                        queue.d(target, tentativeDistances.GetDouble(target));
                     }
-                    Lqf3 targetPredecessors = (Lqf3)predecessors.sjEN(target);
+                    Lqf3 targetPredecessors = (Lqf3)predecessors.Get(target);
                     targetPredecessors.Add(edge);
                     predecessors.Set(target, targetPredecessors);
                 }
@@ -469,16 +469,16 @@ namespace qAP9
                     for (Edge inEdge = source.CApn; inEdge != null; inEdge = inEdge.cAyg)
                     {
                         rAp6 neighbor = inEdge.Source;
-                        tentativeDistances.qjEx(neighbor, GetCost(edgeCosts, inEdge));
+                        tentativeDistances.SetDouble(neighbor, GetCost(edgeCosts, inEdge));
                         if (!queue.a(neighbor))
                         {
-                            queue.a(neighbor, tentativeDistances.yjEk(neighbor));
+                            queue.a(neighbor, tentativeDistances.GetDouble(neighbor));
                         }
                         else
                         {
-                            queue.d(neighbor, tentativeDistances.yjEk(neighbor));
+                            queue.d(neighbor, tentativeDistances.GetDouble(neighbor));
                         }
-                        Lqf3 neighborPredecessors = (Lqf3)predecessors.sjEN(neighbor);
+                        Lqf3 neighborPredecessors = (Lqf3)predecessors.Get(neighbor);
                         neighborPredecessors.Add(inEdge);
                         predecessors.Set(neighbor, neighborPredecessors);
                     }
@@ -488,48 +488,48 @@ namespace qAP9
                 {
                     rAp6 current = queue.a();
                     order.Add(current);
-                    distances.qjEx(current, tentativeDistances.yjEk(current));
-                    settled.EjEg(current, true);
-                    Lqf3 currentPredecessors = (Lqf3)predecessors.sjEN(current);
+                    distances.SetDouble(current, tentativeDistances.GetDouble(current));
+                    settled.SetBool(current, true);
+                    Lqf3 currentPredecessors = (Lqf3)predecessors.Get(current);
                     for (int index = currentPredecessors.get_Count() - 1; index >= 0; index--)
                     {
-                        pathCounts.qjEx(current, pathCounts.yjEk(current) + pathCounts.yjEk(((Edge)currentPredecessors.get_Item(index)).jAye(current)));
+                        pathCounts.SetDouble(current, pathCounts.GetDouble(current) + pathCounts.GetDouble(((Edge)currentPredecessors.get_Item(index)).jAye(current)));
                     }
-                    if (pathCounts.yjEk(current) == double.PositiveInfinity)
+                    if (pathCounts.GetDouble(current) == double.PositiveInfinity)
                     {
                         throw new ArithmeticException("Number of Paths between " + source + " and " + current + " overflows double");
                     }
                     for (Edge outEdge = current.GApt; outEdge != null; outEdge = outEdge.gAyd)
                     {
                         rAp6 adjacent = outEdge.Target;
-                        if (settled.VjEc(adjacent))
+                        if (settled.GetBool(adjacent))
                         {
                             continue;
                         }
-                        candidate = distances.yjEk(current) + GetCost(edgeCosts, outEdge);
-                        known = tentativeDistances.yjEk(adjacent);
+                        candidate = distances.GetDouble(current) + GetCost(edgeCosts, outEdge);
+                        known = tentativeDistances.GetDouble(adjacent);
                         if (candidate == double.PositiveInfinity)
                         {
                             throw new ArithmeticException("Distance between " + source + " and " + current + " overflows double");
                         }
                         if (System.Math.Abs(candidate - known) < epsilon)
                         {
-                            Lqf3 adjacentPredecessors = (Lqf3)predecessors.sjEN(adjacent);
+                            Lqf3 adjacentPredecessors = (Lqf3)predecessors.Get(adjacent);
                             adjacentPredecessors.Add(outEdge);
                             predecessors.Set(adjacent, adjacentPredecessors);
                         }
                         else if (candidate < known)
                         {
-                            tentativeDistances.qjEx(adjacent, candidate);
+                            tentativeDistances.SetDouble(adjacent, candidate);
                             if (!queue.a(adjacent))
                             {
-                                queue.a(adjacent, tentativeDistances.yjEk(adjacent));
+                                queue.a(adjacent, tentativeDistances.GetDouble(adjacent));
                             }
                             else
                             {
-                                queue.d(adjacent, tentativeDistances.yjEk(adjacent));
+                                queue.d(adjacent, tentativeDistances.GetDouble(adjacent));
                             }
-                            Lqf3 adjacentPredecessors = (Lqf3)predecessors.sjEN(adjacent);
+                            Lqf3 adjacentPredecessors = (Lqf3)predecessors.Get(adjacent);
                             adjacentPredecessors.Clear();
                             adjacentPredecessors.Add(outEdge);
                             predecessors.Set(adjacent, adjacentPredecessors);
@@ -540,34 +540,34 @@ namespace qAP9
                         for (Edge backEdge = current.CApn; backEdge != null; backEdge = backEdge.cAyg)
                         {
                             rAp6 origin = backEdge.Source;
-                            if (settled.VjEc(origin))
+                            if (settled.GetBool(origin))
                             {
                                 continue;
                             }
-                            candidate = distances.yjEk(current) + GetCost(edgeCosts, backEdge);
-                            known = tentativeDistances.yjEk(origin);
+                            candidate = distances.GetDouble(current) + GetCost(edgeCosts, backEdge);
+                            known = tentativeDistances.GetDouble(origin);
                             if (candidate == double.PositiveInfinity)
                             {
                                 throw new ArithmeticException("Distance between " + source + " and " + current + " overflows double");
                             }
                             if (System.Math.Abs(candidate - known) < epsilon)
                             {
-                                Lqf3 originPredecessors = (Lqf3)predecessors.sjEN(origin);
+                                Lqf3 originPredecessors = (Lqf3)predecessors.Get(origin);
                                 originPredecessors.Add(backEdge);
                                 predecessors.Set(origin, originPredecessors);
                             }
                             else if (candidate < known)
                             {
-                                tentativeDistances.qjEx(origin, candidate);
+                                tentativeDistances.SetDouble(origin, candidate);
                                 if (!queue.a(origin))
                                 {
-                                    queue.a(origin, tentativeDistances.yjEk(origin));
+                                    queue.a(origin, tentativeDistances.GetDouble(origin));
                                 }
                                 else
                                 {
-                                    queue.d(origin, tentativeDistances.yjEk(origin));
+                                    queue.d(origin, tentativeDistances.GetDouble(origin));
                                 }
-                                Lqf3 originPredecessors = (Lqf3)predecessors.sjEN(origin);
+                                Lqf3 originPredecessors = (Lqf3)predecessors.Get(origin);
                                 originPredecessors.Clear();
                                 originPredecessors.Add(backEdge);
                                 predecessors.Set(origin, originPredecessors);
@@ -578,14 +578,14 @@ namespace qAP9
                 while (!order.rr())
                 {
                     rAp6 last = (rAp6)order.rm(order.get_Count() - 1);
-                    Lqf3 lastPredecessors = (Lqf3)predecessors.sjEN(last);
+                    Lqf3 lastPredecessors = (Lqf3)predecessors.Get(last);
                     for (int index = lastPredecessors.get_Count() - 1; index >= 0; index--)
                     {
                         Edge predecessorEdge = (Edge)lastPredecessors.get_Item(index);
                         rAp6 predecessor = predecessorEdge.jAye(last);
-                        dependencies.qjEx(predecessor, dependencies.yjEk(predecessor) + pathCounts.yjEk(predecessor) / pathCounts.yjEk(last) * (dependencies.yjEk(last) + 1d));
-                        edgeDependencies.qjEx(predecessorEdge, pathCounts.yjEk(predecessor) / pathCounts.yjEk(last) * (dependencies.yjEk(last) + 1d));
-                        centrality.qjEx(predecessorEdge, centrality.yjEk(predecessorEdge) + edgeDependencies.yjEk(predecessorEdge));
+                        dependencies.SetDouble(predecessor, dependencies.GetDouble(predecessor) + pathCounts.GetDouble(predecessor) / pathCounts.GetDouble(last) * (dependencies.GetDouble(last) + 1d));
+                        edgeDependencies.SetDouble(predecessorEdge, pathCounts.GetDouble(predecessor) / pathCounts.GetDouble(last) * (dependencies.GetDouble(last) + 1d));
+                        centrality.SetDouble(predecessorEdge, centrality.GetDouble(predecessorEdge) + edgeDependencies.GetDouble(predecessorEdge));
                     }
                 }
                 sources.fj57();
@@ -620,7 +620,7 @@ namespace qAP9
                 fqJR edges = graph.Cjbp();
                 while (edges.vj5N())
                 {
-                    edgeDependencies.qjEx(edges.SjnK, 0d);
+                    edgeDependencies.SetDouble(edges.SjnK, 0d);
                     edges.fj57();
                 }
                 gqJh nodes = graph.Vjbm();
@@ -628,17 +628,17 @@ namespace qAP9
                 {
                     rAp6 node = nodes.qjnJ;
                     predecessors.Set(node, new Lqf3());
-                    dependencies.qjEx(node, 0d);
-                    pairDependencies.qjEx(node, 0d);
+                    dependencies.SetDouble(node, 0d);
+                    pairDependencies.SetDouble(node, 0d);
                     if (node != source)
                     {
-                        pathCounts.qjEx(node, 0d);
-                        distances.JjEd(node, -1);
+                        pathCounts.SetDouble(node, 0d);
+                        distances.SetInt(node, -1);
                     }
                     else
                     {
-                        pathCounts.qjEx(node, 1d);
-                        distances.JjEd(node, 0);
+                        pathCounts.SetDouble(node, 1d);
+                        distances.SetInt(node, 0);
                     }
                     nodes.fj57();
                 }
@@ -651,19 +651,19 @@ namespace qAP9
                     for (Edge edge = current.GApt; edge != null; edge = edge.gAyd)
                     {
                         rAp6 target = edge.Target;
-                        if (distances.FjE7(target) < 0)
+                        if (distances.GetInt(target) < 0)
                         {
                             queue.a(target);
-                            distances.JjEd(target, distances.FjE7(current) + 1);
+                            distances.SetInt(target, distances.GetInt(current) + 1);
                         }
-                        if (distances.FjE7(target) == distances.FjE7(current) + 1)
+                        if (distances.GetInt(target) == distances.GetInt(current) + 1)
                         {
-                            if (pathCounts.yjEk(target) + pathCounts.yjEk(current) > double.MaxValue)
+                            if (pathCounts.GetDouble(target) + pathCounts.GetDouble(current) > double.MaxValue)
                             {
                                 throw new ArithmeticException("Number of Paths between " + source + " and " + target + " overflows double");
                             }
-                            pathCounts.qjEx(target, pathCounts.yjEk(target) + pathCounts.yjEk(current));
-                            Lqf3 targetPredecessors = (Lqf3)predecessors.sjEN(target);
+                            pathCounts.SetDouble(target, pathCounts.GetDouble(target) + pathCounts.GetDouble(current));
+                            Lqf3 targetPredecessors = (Lqf3)predecessors.Get(target);
                             targetPredecessors.Add(edge);
                             predecessors.Set(target, targetPredecessors);
                         }
@@ -673,19 +673,19 @@ namespace qAP9
                         for (Edge inEdge = current.CApn; inEdge != null; inEdge = inEdge.cAyg)
                         {
                             rAp6 neighbor = inEdge.Source;
-                            if (distances.FjE7(neighbor) < 0)
+                            if (distances.GetInt(neighbor) < 0)
                             {
                                 queue.a(neighbor);
-                                distances.JjEd(neighbor, distances.FjE7(current) + 1);
+                                distances.SetInt(neighbor, distances.GetInt(current) + 1);
                             }
-                            if (distances.FjE7(neighbor) == distances.FjE7(current) + 1)
+                            if (distances.GetInt(neighbor) == distances.GetInt(current) + 1)
                             {
-                                if (pathCounts.yjEk(neighbor) + pathCounts.yjEk(current) > double.MaxValue)
+                                if (pathCounts.GetDouble(neighbor) + pathCounts.GetDouble(current) > double.MaxValue)
                                 {
                                     throw new ArithmeticException("Number of Paths between " + source + " and " + neighbor + " overflows double");
                                 }
-                                pathCounts.qjEx(neighbor, pathCounts.yjEk(neighbor) + pathCounts.yjEk(current));
-                                Lqf3 neighborPredecessors = (Lqf3)predecessors.sjEN(neighbor);
+                                pathCounts.SetDouble(neighbor, pathCounts.GetDouble(neighbor) + pathCounts.GetDouble(current));
+                                Lqf3 neighborPredecessors = (Lqf3)predecessors.Get(neighbor);
                                 neighborPredecessors.Add(inEdge);
                                 predecessors.Set(neighbor, neighborPredecessors);
                             }
@@ -695,36 +695,36 @@ namespace qAP9
                 while (!order.rr())
                 {
                     rAp6 last = (rAp6)order.rm(order.get_Count() - 1);
-                    Lqf3 lastPredecessors = (Lqf3)predecessors.sjEN(last);
+                    Lqf3 lastPredecessors = (Lqf3)predecessors.Get(last);
                     for (int index = lastPredecessors.get_Count() - 1; index >= 0; index--)
                     {
                         Edge predecessorEdge = (Edge)lastPredecessors.get_Item(index);
                         rAp6 predecessor = predecessorEdge.jAye(last);
-                        dependency = dependencies.yjEk(predecessor) + pathCounts.yjEk(predecessor) * (1d + dependencies.yjEk(last)) / pathCounts.yjEk(last);
+                        dependency = dependencies.GetDouble(predecessor) + pathCounts.GetDouble(predecessor) * (1d + dependencies.GetDouble(last)) / pathCounts.GetDouble(last);
                         if (dependency == double.PositiveInfinity)
                         {
                             throw new ArithmeticException("Centrality index of " + predecessor + " too high");
                         }
-                        dependencies.qjEx(predecessor, dependency);
-                        pairDependencies.qjEx(predecessor, pairDependencies.yjEk(predecessor) + pathCounts.yjEk(predecessor) / pathCounts.yjEk(last) * (pairDependencies.yjEk(last) + 1d));
-                        edgeDependencies.qjEx(predecessorEdge, pathCounts.yjEk(predecessor) / pathCounts.yjEk(last) * (pairDependencies.yjEk(last) + 1d));
-                        edgeCentrality.qjEx(predecessorEdge, edgeCentrality.yjEk(predecessorEdge) + edgeDependencies.yjEk(predecessorEdge));
+                        dependencies.SetDouble(predecessor, dependency);
+                        pairDependencies.SetDouble(predecessor, pairDependencies.GetDouble(predecessor) + pathCounts.GetDouble(predecessor) / pathCounts.GetDouble(last) * (pairDependencies.GetDouble(last) + 1d));
+                        edgeDependencies.SetDouble(predecessorEdge, pathCounts.GetDouble(predecessor) / pathCounts.GetDouble(last) * (pairDependencies.GetDouble(last) + 1d));
+                        edgeCentrality.SetDouble(predecessorEdge, edgeCentrality.GetDouble(predecessorEdge) + edgeDependencies.GetDouble(predecessorEdge));
                     }
                     if (last != source)
                     {
-                        value = nodeCentrality.yjEk(last) + dependencies.yjEk(last);
+                        value = nodeCentrality.GetDouble(last) + dependencies.GetDouble(last);
                         if (value == double.PositiveInfinity)
                         {
                             throw new ArithmeticException("Centrality index of " + last + " too high");
                         }
-                        nodeCentrality.qjEx(last, value);
+                        nodeCentrality.SetDouble(last, value);
                     }
                 }
                 sources.fj57();
             }
         }
 
-        internal static void WeightedNodeEdgeBetweenness(Graph graph, NqCc nodeCentrality, XqXT edgeCentrality, IAMR edgeCosts, bool directed)
+        internal static void WeightedNodeEdgeBetweenness(Graph graph, NqCc nodeCentrality, XqXT edgeCentrality, IDataProvider edgeCosts, bool directed)
         {
             if (graph.vAmy() == 0)
             {
@@ -758,7 +758,7 @@ namespace qAP9
                 fqJR edges = graph.Cjbp();
                 while (edges.vj5N())
                 {
-                    edgeDependencies.qjEx(edges.SjnK, 0d);
+                    edgeDependencies.SetDouble(edges.SjnK, 0d);
                     edges.fj57();
                 }
                 gqJh nodes = graph.Vjbm();
@@ -766,20 +766,20 @@ namespace qAP9
                 {
                     rAp6 node = nodes.qjnJ;
                     predecessors.Set(node, new Lqf3());
-                    dependencies.qjEx(node, 0d);
-                    pairDependencies.qjEx(node, 0d);
+                    dependencies.SetDouble(node, 0d);
+                    pairDependencies.SetDouble(node, 0d);
                     if (node != source)
                     {
-                        settled.EjEg(node, false);
-                        pathCounts.qjEx(node, 0d);
-                        distances.qjEx(node, double.MaxValue);
-                        tentativeDistances.qjEx(node, double.MaxValue);
+                        settled.SetBool(node, false);
+                        pathCounts.SetDouble(node, 0d);
+                        distances.SetDouble(node, double.MaxValue);
+                        tentativeDistances.SetDouble(node, double.MaxValue);
                     }
                     else
                     {
-                        pathCounts.qjEx(node, 1d);
-                        distances.qjEx(node, 0d);
-                        settled.EjEg(node, true);
+                        pathCounts.SetDouble(node, 1d);
+                        distances.SetDouble(node, 0d);
+                        settled.SetBool(node, true);
                     }
                     nodes.fj57();
                 }
@@ -787,20 +787,20 @@ namespace qAP9
                 for (Edge edge = source.GApt; edge != null; edge = edge.gAyd)
                 {
                     rAp6 target = edge.Target;
-                    if (edgeCosts.yjEk(edge) == double.PositiveInfinity)
+                    if (edgeCosts.GetDouble(edge) == double.PositiveInfinity)
                     {
                         throw new ArithmeticException("Edge weight between " + source + " and " + target + " overflows double");
                     }
-                    tentativeDistances.qjEx(target, GetCost(edgeCosts, edge));
+                    tentativeDistances.SetDouble(target, GetCost(edgeCosts, edge));
                     if (!queue.a(target))
                     {
-                        queue.a(target, tentativeDistances.yjEk(target));
+                        queue.a(target, tentativeDistances.GetDouble(target));
                     }
                     else
                     {
-                        queue.d(target, tentativeDistances.yjEk(target));
+                        queue.d(target, tentativeDistances.GetDouble(target));
                     }
-                    Lqf3 targetPredecessors = (Lqf3)predecessors.sjEN(target);
+                    Lqf3 targetPredecessors = (Lqf3)predecessors.Get(target);
                     targetPredecessors.Add(edge);
                     predecessors.Set(target, targetPredecessors);
                 }
@@ -809,16 +809,16 @@ namespace qAP9
                     for (Edge inEdge = source.CApn; inEdge != null; inEdge = inEdge.cAyg)
                     {
                         rAp6 neighbor = inEdge.Source;
-                        tentativeDistances.qjEx(neighbor, GetCost(edgeCosts, inEdge));
+                        tentativeDistances.SetDouble(neighbor, GetCost(edgeCosts, inEdge));
                         if (!queue.a(neighbor))
                         {
-                            queue.a(neighbor, tentativeDistances.yjEk(neighbor));
+                            queue.a(neighbor, tentativeDistances.GetDouble(neighbor));
                         }
                         else
                         {
-                            queue.d(neighbor, tentativeDistances.yjEk(neighbor));
+                            queue.d(neighbor, tentativeDistances.GetDouble(neighbor));
                         }
-                        Lqf3 neighborPredecessors = (Lqf3)predecessors.sjEN(neighbor);
+                        Lqf3 neighborPredecessors = (Lqf3)predecessors.Get(neighbor);
                         neighborPredecessors.Add(inEdge);
                         predecessors.Set(neighbor, neighborPredecessors);
                     }
@@ -828,48 +828,48 @@ namespace qAP9
                 {
                     rAp6 current = queue.a();
                     order.Add(current);
-                    distances.qjEx(current, tentativeDistances.yjEk(current));
-                    settled.EjEg(current, true);
-                    Lqf3 currentPredecessors = (Lqf3)predecessors.sjEN(current);
+                    distances.SetDouble(current, tentativeDistances.GetDouble(current));
+                    settled.SetBool(current, true);
+                    Lqf3 currentPredecessors = (Lqf3)predecessors.Get(current);
                     for (int index = currentPredecessors.get_Count() - 1; index >= 0; index--)
                     {
-                        pathCounts.qjEx(current, pathCounts.yjEk(current) + pathCounts.yjEk(((Edge)currentPredecessors.get_Item(index)).jAye(current)));
+                        pathCounts.SetDouble(current, pathCounts.GetDouble(current) + pathCounts.GetDouble(((Edge)currentPredecessors.get_Item(index)).jAye(current)));
                     }
-                    if (pathCounts.yjEk(current) == double.PositiveInfinity)
+                    if (pathCounts.GetDouble(current) == double.PositiveInfinity)
                     {
                         throw new ArithmeticException("Number of Paths between " + source + " and " + current + " overflows double");
                     }
                     for (Edge outEdge = current.GApt; outEdge != null; outEdge = outEdge.gAyd)
                     {
                         rAp6 adjacent = outEdge.Target;
-                        if (settled.VjEc(adjacent))
+                        if (settled.GetBool(adjacent))
                         {
                             continue;
                         }
-                        candidate = distances.yjEk(current) + GetCost(edgeCosts, outEdge);
-                        known = tentativeDistances.yjEk(adjacent);
+                        candidate = distances.GetDouble(current) + GetCost(edgeCosts, outEdge);
+                        known = tentativeDistances.GetDouble(adjacent);
                         if (candidate == double.PositiveInfinity)
                         {
                             throw new ArithmeticException("Distance between " + source + " and " + current + " overflows double");
                         }
                         if (System.Math.Abs(candidate - known) < epsilon)
                         {
-                            Lqf3 adjacentPredecessors = (Lqf3)predecessors.sjEN(adjacent);
+                            Lqf3 adjacentPredecessors = (Lqf3)predecessors.Get(adjacent);
                             adjacentPredecessors.Add(outEdge);
                             predecessors.Set(adjacent, adjacentPredecessors);
                         }
                         else if (candidate < known)
                         {
-                            tentativeDistances.qjEx(adjacent, candidate);
+                            tentativeDistances.SetDouble(adjacent, candidate);
                             if (!queue.a(adjacent))
                             {
-                                queue.a(adjacent, tentativeDistances.yjEk(adjacent));
+                                queue.a(adjacent, tentativeDistances.GetDouble(adjacent));
                             }
                             else
                             {
-                                queue.d(adjacent, tentativeDistances.yjEk(adjacent));
+                                queue.d(adjacent, tentativeDistances.GetDouble(adjacent));
                             }
-                            Lqf3 adjacentPredecessors = (Lqf3)predecessors.sjEN(adjacent);
+                            Lqf3 adjacentPredecessors = (Lqf3)predecessors.Get(adjacent);
                             adjacentPredecessors.Clear();
                             adjacentPredecessors.Add(outEdge);
                             predecessors.Set(adjacent, adjacentPredecessors);
@@ -880,34 +880,34 @@ namespace qAP9
                         for (Edge backEdge = current.CApn; backEdge != null; backEdge = backEdge.cAyg)
                         {
                             rAp6 origin = backEdge.Source;
-                            if (settled.VjEc(origin))
+                            if (settled.GetBool(origin))
                             {
                                 continue;
                             }
-                            candidate = distances.yjEk(current) + GetCost(edgeCosts, backEdge);
-                            known = tentativeDistances.yjEk(origin);
+                            candidate = distances.GetDouble(current) + GetCost(edgeCosts, backEdge);
+                            known = tentativeDistances.GetDouble(origin);
                             if (candidate == double.PositiveInfinity)
                             {
                                 throw new ArithmeticException("Distance between " + source + " and " + current + " overflows double");
                             }
                             if (System.Math.Abs(candidate - known) < epsilon)
                             {
-                                Lqf3 originPredecessors = (Lqf3)predecessors.sjEN(origin);
+                                Lqf3 originPredecessors = (Lqf3)predecessors.Get(origin);
                                 originPredecessors.Add(backEdge);
                                 predecessors.Set(origin, originPredecessors);
                             }
                             else if (candidate < known)
                             {
-                                tentativeDistances.qjEx(origin, candidate);
+                                tentativeDistances.SetDouble(origin, candidate);
                                 if (!queue.a(origin))
                                 {
-                                    queue.a(origin, tentativeDistances.yjEk(origin));
+                                    queue.a(origin, tentativeDistances.GetDouble(origin));
                                 }
                                 else
                                 {
-                                    queue.d(origin, tentativeDistances.yjEk(origin));
+                                    queue.d(origin, tentativeDistances.GetDouble(origin));
                                 }
-                                Lqf3 originPredecessors = (Lqf3)predecessors.sjEN(origin);
+                                Lqf3 originPredecessors = (Lqf3)predecessors.Get(origin);
                                 originPredecessors.Clear();
                                 originPredecessors.Add(backEdge);
                                 predecessors.Set(origin, originPredecessors);
@@ -918,29 +918,29 @@ namespace qAP9
                 while (!order.rr())
                 {
                     rAp6 last = (rAp6)order.rm(order.get_Count() - 1);
-                    Lqf3 lastPredecessors = (Lqf3)predecessors.sjEN(last);
+                    Lqf3 lastPredecessors = (Lqf3)predecessors.Get(last);
                     for (int index = lastPredecessors.get_Count() - 1; index >= 0; index--)
                     {
                         Edge predecessorEdge = (Edge)lastPredecessors.get_Item(index);
                         rAp6 predecessor = predecessorEdge.jAye(last);
-                        dependency = dependencies.yjEk(predecessor) + pathCounts.yjEk(predecessor) * (1d + dependencies.yjEk(last)) / pathCounts.yjEk(last);
+                        dependency = dependencies.GetDouble(predecessor) + pathCounts.GetDouble(predecessor) * (1d + dependencies.GetDouble(last)) / pathCounts.GetDouble(last);
                         if (dependency == double.PositiveInfinity)
                         {
                             throw new ArithmeticException("Centrality index of " + predecessor + " too high");
                         }
-                        dependencies.qjEx(predecessor, dependency);
-                        pairDependencies.qjEx(predecessor, pairDependencies.yjEk(predecessor) + pathCounts.yjEk(predecessor) / pathCounts.yjEk(last) * (pairDependencies.yjEk(last) + 1d));
-                        edgeDependencies.qjEx(predecessorEdge, pathCounts.yjEk(predecessor) / pathCounts.yjEk(last) * (pairDependencies.yjEk(last) + 1d));
-                        edgeCentrality.qjEx(predecessorEdge, edgeCentrality.yjEk(predecessorEdge) + edgeDependencies.yjEk(predecessorEdge));
+                        dependencies.SetDouble(predecessor, dependency);
+                        pairDependencies.SetDouble(predecessor, pairDependencies.GetDouble(predecessor) + pathCounts.GetDouble(predecessor) / pathCounts.GetDouble(last) * (pairDependencies.GetDouble(last) + 1d));
+                        edgeDependencies.SetDouble(predecessorEdge, pathCounts.GetDouble(predecessor) / pathCounts.GetDouble(last) * (pairDependencies.GetDouble(last) + 1d));
+                        edgeCentrality.SetDouble(predecessorEdge, edgeCentrality.GetDouble(predecessorEdge) + edgeDependencies.GetDouble(predecessorEdge));
                     }
                     if (last != source)
                     {
-                        value = nodeCentrality.yjEk(last) + dependencies.yjEk(last);
+                        value = nodeCentrality.GetDouble(last) + dependencies.GetDouble(last);
                         if (value == double.PositiveInfinity)
                         {
                             throw new ArithmeticException("Centrality index of " + last + " too high");
                         }
-                        nodeCentrality.qjEx(last, value);
+                        nodeCentrality.SetDouble(last, value);
                     }
                 }
                 sources.fj57();
@@ -965,9 +965,9 @@ namespace qAP9
             queue.d(node, priority);
         }
 
-        private static double GetCost(IAMR edgeCosts, Edge edge)
+        private static double GetCost(IDataProvider edgeCosts, Edge edge)
         {
-            double cost = edgeCosts.yjEk(edge);
+            double cost = edgeCosts.GetDouble(edge);
             if (cost < 0.0001d)
             {
                 return 1d;

@@ -63,7 +63,7 @@ namespace qAP9
 			while (it.vj5N())
 			{
 				rAp6 node = it.qjnJ;
-				Bhm5 size = (Bhm5) sizes.sjEN(node);
+				Bhm5 size = (Bhm5) sizes.Get(node);
 				fhpl pos = graph.JjK9(node);
 
 				graph.Mjem(node, size);

@@ -47,7 +47,7 @@ namespace qAP9
 
 		private object affectedEdgesKey;
 
-		private IAMR affectedEdges;
+		private IDataProvider affectedEdges;
 		private double minimumDistance = 10.0;
 		private double bendCost = 1;
 		private double edgeCrossingCost = 5;
@@ -57,11 +57,11 @@ namespace qAP9
 		private double edgeOverlapCost = 0.0;
 
 		private sbyte monotonicPathRestriction;
-		private IAMR sourcePortCandidates;
-		private IAMR targetPortCandidates;
-		private IAMR sourcePortConstraints;
-		private IAMR targetPortConstraints;
-		private IAMR nodePortCandidateSets;
+		private IDataProvider sourcePortCandidates;
+		private IDataProvider targetPortCandidates;
+		private IDataProvider sourcePortConstraints;
+		private IDataProvider targetPortConstraints;
+		private IDataProvider nodePortCandidateSets;
 
 		private int rebalanceThreshold = 50;
 		private int rebalanceDistance = 20;
@@ -159,7 +159,7 @@ namespace qAP9
 						{
 							continue;
 						}
-						if (this.affectedEdges != null && !this.affectedEdges.VjEc(edge))
+						if (this.affectedEdges != null && !this.affectedEdges.GetBool(edge))
 						{
 							continue;
 						}
@@ -285,9 +285,9 @@ namespace qAP9
 		{
 			ySweepEvents.Clear();
 			xSweepEvents.Clear();
-			IAMR ordinateDP = graph.ijb7(LlQv.KlQe);
-			IAMR mpcProvider = graph.ijb7(LlQv.QlQB);
-			IAMR aiProvider = graph.ijb7(LlQv.ilQE);
+			IDataProvider ordinateDP = graph.ijb7(LlQv.KlQe);
+			IDataProvider mpcProvider = graph.ijb7(LlQv.QlQB);
+			IDataProvider aiProvider = graph.ijb7(LlQv.ilQE);
 
 			gqJh nodes = graph.Vjbm();
 			while (nodes.vj5N())
@@ -316,7 +316,7 @@ namespace qAP9
 				while (edgesOut.vj5N())
 				{
 					zaldaNia.Algorithms.Edge edge = edgesOut.SjnK;
-					if (this.affectedEdges != null && !this.affectedEdges.VjEc(edge))
+					if (this.affectedEdges != null && !this.affectedEdges.GetBool(edge))
 					{
 						fhpl prev = null;
 						uV1w points = graph.njav(edge).b();
@@ -406,19 +406,19 @@ namespace qAP9
 		/// <returns> a list of port candidates </returns>
 		private System.Collections.Generic.ICollection<object> GetPortCandidates(LqyC graph, zaldaNia.Algorithms.Edge edge, bool sourceSide)
 		{
-			IAMR candidateProvider = sourceSide ? this.sourcePortCandidates : this.targetPortCandidates;
+			IDataProvider candidateProvider = sourceSide ? this.sourcePortCandidates : this.targetPortCandidates;
 
 			System.Collections.Generic.ICollection<object> cList = null;
 			if (candidateProvider != null)
 			{
-				cList = mqfE.b(candidateProvider.sjEN(edge));
+				cList = mqfE.b(candidateProvider.Get(edge));
 			}
 			else
 			{
-				IAMR constraintProvider = sourceSide ? this.sourcePortConstraints : this.targetPortConstraints;
+				IDataProvider constraintProvider = sourceSide ? this.sourcePortConstraints : this.targetPortConstraints;
 				if (constraintProvider != null)
 				{
-					Jlly bp = (Jlly) constraintProvider.sjEN(edge);
+					Jlly bp = (Jlly) constraintProvider.Get(edge);
 					if (bp != null)
 					{
 						cList = new Lqf3();
@@ -442,7 +442,7 @@ namespace qAP9
 
 			if (cList == null && this.nodePortCandidateSets != null)
 			{
-				eqUe candidateSet = (eqUe) this.nodePortCandidateSets.sjEN(sourceSide ? sourceNode : targetNode);
+				eqUe candidateSet = (eqUe) this.nodePortCandidateSets.Get(sourceSide ? sourceNode : targetNode);
 				if (candidateSet != null)
 				{
 					cList = new Lqf3();
@@ -2573,16 +2573,16 @@ namespace qAP9
 			private readonly double minV;
 			private readonly double maxU;
 			private readonly double maxV;
-			private readonly IAMR groupProvider;
-			private readonly IAMR nodeFilter;
-			private readonly IAMR edgeGroupProvider;
+			private readonly IDataProvider groupProvider;
+			private readonly IDataProvider nodeFilter;
+			private readonly IDataProvider edgeGroupProvider;
 
 			/// <param name="node"> the represented node </param>
 			/// <param name="u"> the coordinate along the projection axis </param>
 			/// <param name="v"> the other coordinate </param>
 			/// <param name="du"> the extent along the projection axis </param>
 			/// <param name="dv"> the other extent </param>
-			internal NodeObject(rAp6 node, double u, double v, double du, double dv, IAMR groupProvider, IAMR nodeFilter, IAMR edgeGroupProvider)
+			internal NodeObject(rAp6 node, double u, double v, double du, double dv, IDataProvider groupProvider, IDataProvider nodeFilter, IDataProvider edgeGroupProvider)
 			{
 				this.node = node;
 				this.minU = u;
@@ -2597,11 +2597,11 @@ namespace qAP9
 			internal override double Cost(zaldaNia.Algorithms.Edge edge, double position, double minPeer, double maxPeer, Blvx router)
 			{
 				rAp6 sourceNode = edge.Source, targetNode = edge.Target;
-				if (this.groupProvider != null && this.edgeGroupProvider != null && this.nodeFilter != null && this.nodeFilter.VjEc(this.node))
+				if (this.groupProvider != null && this.edgeGroupProvider != null && this.nodeFilter != null && this.nodeFilter.GetBool(this.node))
 				{
-					object group = this.groupProvider.sjEN(this.node);
-					object sourceGroup = this.edgeGroupProvider.sjEN(sourceNode);
-					object targetGroup = this.edgeGroupProvider.sjEN(targetNode);
+					object group = this.groupProvider.Get(this.node);
+					object sourceGroup = this.edgeGroupProvider.Get(sourceNode);
+					object targetGroup = this.edgeGroupProvider.Get(targetNode);
 					if (sourceGroup != null && sourceGroup.Equals(group))
 					{
 						return 0.0;

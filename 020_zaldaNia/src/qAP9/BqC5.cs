@@ -83,15 +83,15 @@ namespace qAP9
 		public virtual double a(zaldaNia.Algorithms.Graph graph, NqCc result)
 		{
 			int nodeCount = graph.yAmf();
-			IAMR initialRanks = graph.ijb7(BqC5.uqCo);
+			IDataProvider initialRanks = graph.ijb7(BqC5.uqCo);
 			if (nodeCount == 0)
 			{
 				return 0.0;
 			}
 			if (nodeCount == 1)
 			{
-				double rank = (initialRanks != null) ? initialRanks.yjEk(graph.DAmL()[0]) : 1.0;
-				result.qjEx(graph.aApH, rank);
+				double rank = (initialRanks != null) ? initialRanks.GetDouble(graph.DAmL()[0]) : 1.0;
+				result.SetDouble(graph.aApH, rank);
 				return rank;
 			}
 			XqXT edgeWeights = graph.Cjb0();
@@ -146,14 +146,14 @@ namespace qAP9
 					break;
 				}
 				rAp6 node = nodes.qjnJ;
-				result.qjEx(node, ranks[node.mApJ()]);
+				result.SetDouble(node, ranks[node.mApJ()]);
 				nodes.fj57();
 			}
 		}
 
 		private chOO AggregateEdgeWeights(zaldaNia.Algorithms.Graph graph, XqXT edgeWeights)
 		{
-			IAMR weights = graph.ijb7(BqC5.WqCX);
+			IDataProvider weights = graph.ijb7(BqC5.WqCX);
 			chOO hider = new chOO(graph);
 			Phhn hiddenEdges = new Phhn();
 			Bqwq edgeByTarget = new Bqwq();
@@ -166,7 +166,7 @@ namespace qAP9
 				while (edges.vj5N())
 				{
 					zaldaNia.Algorithms.Edge edge = edges.SjnK;
-					double weight = (weights != null) ? weights.yjEk(edge) : 1.0;
+					double weight = (weights != null) ? weights.GetDouble(edge) : 1.0;
 					rAp6 target = edge.Target;
 					if (target == node)
 					{
@@ -175,12 +175,12 @@ namespace qAP9
 					else if (!edgeByTarget.ContainsKey(target))
 					{
 						edgeByTarget.set_Item(target, edge);
-						edgeWeights.qjEx(edge, weight);
+						edgeWeights.SetDouble(edge, weight);
 					}
 					else
 					{
 						zaldaNia.Algorithms.Edge existing = (zaldaNia.Algorithms.Edge)edgeByTarget.get_Item(target);
-						edgeWeights.qjEx(existing, edgeWeights.yjEk(existing) + weight);
+						edgeWeights.SetDouble(existing, edgeWeights.GetDouble(existing) + weight);
 						hiddenEdges.Add(edge);
 					}
 					edges.fj57();
@@ -194,7 +194,7 @@ namespace qAP9
 		private Phhn AddReverseEdges(zaldaNia.Algorithms.Graph graph, chOO hider, XqXT edgeWeights)
 		{
 			Phhn addedEdges = new Phhn();
-			IAMR directedness = graph.ijb7(BqC5.xqCJ);
+			IDataProvider directedness = graph.ijb7(BqC5.xqCJ);
 			if (directedness == null)
 			{
 				return addedEdges;
@@ -206,7 +206,7 @@ namespace qAP9
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
 				if (!handled.Contains(edge))
 				{
-					double directed = directedness.yjEk(edge);
+					double directed = directedness.GetDouble(edge);
 					if (directed <= 0.0)
 					{
 						zaldaNia.Algorithms.Edge reverse = edge.Target.aApi(edge.Source);
@@ -214,12 +214,12 @@ namespace qAP9
 						if (reverse != null)
 						{
 							handled.Add(reverse);
-							hideEdge = directedness.yjEk(reverse) > 0.0;
+							hideEdge = directedness.GetDouble(reverse) > 0.0;
 						}
 						else
 						{
 							zaldaNia.Algorithms.Edge newEdge = graph.fjbV(edge.Target, edge.Source);
-							edgeWeights.qjEx(newEdge, edgeWeights.yjEk(edge));
+							edgeWeights.SetDouble(newEdge, edgeWeights.GetDouble(edge));
 							addedEdges.Add(newEdge);
 						}
 						if (hideEdge && directed < 0.0)
@@ -233,7 +233,7 @@ namespace qAP9
 			return addedEdges;
 		}
 
-		private double InitializeRanks(zaldaNia.Algorithms.Graph graph, double[] ranks, IAMR initialRanks)
+		private double InitializeRanks(zaldaNia.Algorithms.Graph graph, double[] ranks, IDataProvider initialRanks)
 		{
 			double result;
 			if (initialRanks != null)
@@ -247,7 +247,7 @@ namespace qAP9
 						break;
 					}
 					rAp6 node = nodes.qjnJ;
-					double rank = System.Math.Max(0.0, initialRanks.yjEk(node));
+					double rank = System.Math.Max(0.0, initialRanks.GetDouble(node));
 					sum += rank;
 					ranks[node.mApJ()] = rank;
 					nodes.fj57();
@@ -266,7 +266,7 @@ namespace qAP9
 
 		private double[] ComputeTransitionWeights(zaldaNia.Algorithms.Graph graph, XqXT edgeWeights)
 		{
-			IAMR nodeWeights = graph.ijb7(BqC5.QqCW);
+			IDataProvider nodeWeights = graph.ijb7(BqC5.QqCW);
 			if (nodeWeights == null)
 			{
 				nodeWeights = Jh3E.oh3x((object)1.0);
@@ -285,9 +285,9 @@ namespace qAP9
 					{
 						zaldaNia.Algorithms.Edge edge = edges.SjnK;
 						rAp6 target = edge.Target;
-						double weight = edgeWeights.yjEk(edge) * nodeWeights.yjEk(target);
+						double weight = edgeWeights.GetDouble(edge) * nodeWeights.GetDouble(target);
 						sum += weight;
-						targetWeights.qjEx(target, weight);
+						targetWeights.SetDouble(target, weight);
 						edges.fj57();
 					}
 					if (this.propagationPolicy == 2)
@@ -307,12 +307,12 @@ namespace qAP9
 						while (successors.vj5N())
 						{
 							rAp6 successor = successors.qjnJ;
-							double baseWeight = targetWeights.yjEk(successor);
+							double baseWeight = targetWeights.GetDouble(successor);
 							double inFactor = successor.YAp5() / inDegreeSum;
 							double outFactor = (outDegreeSum > 0.0) ? successor.XApW() / outDegreeSum : 1.0;
 							double weight = baseWeight * inFactor * outFactor;
 							sum += weight;
-							targetWeights.qjEx(successor, weight);
+							targetWeights.SetDouble(successor, weight);
 							successors.fj57();
 						}
 					}
@@ -323,7 +323,7 @@ namespace qAP9
 						while (outEdges.vj5N())
 						{
 							zaldaNia.Algorithms.Edge edge = outEdges.SjnK;
-							transitions[edge.nAyb()] = targetWeights.yjEk(edge.Target) * factor;
+							transitions[edge.nAyb()] = targetWeights.GetDouble(edge.Target) * factor;
 							outEdges.fj57();
 						}
 					}
@@ -337,7 +337,7 @@ namespace qAP9
 		private double[] ComputeNodeWeights(zaldaNia.Algorithms.Graph graph)
 		{
 			double[] weights = new double[graph.yAmf()];
-			IAMR nodeWeights = graph.ijb7(BqC5.QqCW);
+			IDataProvider nodeWeights = graph.ijb7(BqC5.QqCW);
 			if (nodeWeights != null)
 			{
 				double sum = 0.0;
@@ -349,7 +349,7 @@ namespace qAP9
 						break;
 					}
 					rAp6 node = nodes.qjnJ;
-					sum += nodeWeights.yjEk(node);
+					sum += nodeWeights.GetDouble(node);
 					nodes.fj57();
 				}
 				if (sum > 0.0)
@@ -363,7 +363,7 @@ namespace qAP9
 							break;
 						}
 						rAp6 node = weightedNodes.qjnJ;
-						weights[node.mApJ()] = nodeWeights.yjEk(node) * factor;
+						weights[node.mApJ()] = nodeWeights.GetDouble(node) * factor;
 						weightedNodes.fj57();
 					}
 					return weights;

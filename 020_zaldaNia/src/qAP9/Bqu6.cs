@@ -178,7 +178,7 @@ namespace qAP9
 				{
 					nodeInfoFactory.mY3X(nodeInfoFactory.GY3W() + 15);
 				}
-				wqYi grouping = (wqYi)uAOS.ijb7(Rl8D.IlIj).sjEN(uAOS);
+				wqYi grouping = (wqYi)uAOS.ijb7(Rl8D.IlIj).Get(uAOS);
 				if (grouping != null && grouping.t())
 				{
 					Cqsf root = grouping.e();
@@ -262,13 +262,13 @@ namespace qAP9
 			base.fj2L();
 		}
 
-		protected override object Wj2a(Edge e, IAMR r, bool source)
+		protected override object Wj2a(Edge e, IDataProvider r, bool source)
 		{
 			EqhX si = layoutInfo.Ajgf(e);
 			return source ? si.Gjtb() : si.Pjti();
 		}
 
-		protected override object wj2D(Edge e, IAMR r, bool source)
+		protected override object wj2D(Edge e, IDataProvider r, bool source)
 		{
 			EqhX si = layoutInfo.Ajgf(e);
 			return source ? si.vjte() : si.Fjt2();
@@ -369,7 +369,7 @@ namespace qAP9
 			}
 			else if (aA1q != null)
 			{
-				YlAN[] edges = (YlAN[])aA1q.sjEN(e);
+				YlAN[] edges = (YlAN[])aA1q.Get(e);
 				if (edges != null)
 				{
 					for (int k = 0; k < edges.Length; k++)

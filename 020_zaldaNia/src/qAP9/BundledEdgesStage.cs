@@ -28,16 +28,16 @@ namespace qAP9
 		public virtual void ApplyLayout(LqyC g)
 		{
 			graph = g;
-			IAMR bundlingDataProvider = graph.ijb7(EdgeBundlingDpKey);
+			IDataProvider bundlingDataProvider = graph.ijb7(EdgeBundlingDpKey);
 			if (bundlingDataProvider == null)
 			{
 				throw new InvalidOperationException("No DataProvider holding EdgeBundling instance registered");
 			}
-			if (!(bundlingDataProvider.sjEN(g) is iq4j))
+			if (!(bundlingDataProvider.Get(g) is iq4j))
 			{
 				throw new InvalidOperationException("No DataProvider holding EdgeBundling instance registered");
 			}
-			bundling = (iq4j)bundlingDataProvider.sjEN(g);
+			bundling = (iq4j)bundlingDataProvider.Get(g);
 			nodeTags = g.IjbT();
 			chOO orientationSetter = new chOO(g);
 			this.makeTreeComponents();
@@ -105,7 +105,7 @@ namespace qAP9
 				Edge edge = edges.SjnK;
 				if (getBundleDescriptor(gc, edge).YjDY())
 				{
-					selection.EjEg(edge, true);
+					selection.SetBool(edge, true);
 					hasSelection = true;
 				}
 				edges.fj57();
@@ -537,10 +537,10 @@ namespace qAP9
 		/// Gets the per-edge data object. If no such data can be found, a new one created from the default value of the edge bundling is returned. </summary>
 		private Lq4h getBundleDescriptor(LqyC lg, Edge edge)
 		{
-			IAMR provider = lg.ijb7(iq4j.Yq4Y);
+			IDataProvider provider = lg.ijb7(iq4j.Yq4Y);
 			if (provider != null)
 			{
-				object so = provider.sjEN(edge);
+				object so = provider.Get(edge);
 				if (so != null)
 				{
 					return (Lq4h)so;
@@ -691,19 +691,19 @@ namespace qAP9
 		/// </summary>
 		private void setTreeParents()
 		{
-			IAMR parentDP = graph.ijb7(qVn3.lVn4);
+			IDataProvider parentDP = graph.ijb7(qVn3.lVn4);
 			gqJh nc = graph.Vjbm();
 			while (nc.vj5N())
 			{
 				rAp6 node = nc.qjnJ;
-				get(node).setTreeParent((rAp6)parentDP.sjEN(node));
+				get(node).setTreeParent((rAp6)parentDP.Get(node));
 				nc.fj57();
 			}
 		}
 
 		private NodeTag get(rAp6 node)
 		{
-			return (NodeTag)nodeTags.sjEN(node);
+			return (NodeTag)nodeTags.Get(node);
 		}
 
 		private void set(rAp6 node, NodeTag tag)

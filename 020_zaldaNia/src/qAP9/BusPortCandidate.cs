@@ -242,7 +242,7 @@ namespace qAP9
 
 			public virtual TopDownEdgeInfo getInfo(Edge edge)
 			{
-				return (TopDownEdgeInfo)edgeInfos.sjEN(edge);
+				return (TopDownEdgeInfo)edgeInfos.Get(edge);
 			}
 
 			public virtual double[] OutgoingCoordinates

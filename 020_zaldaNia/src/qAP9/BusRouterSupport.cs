@@ -289,7 +289,7 @@ namespace qAP9
     /// <param name="busses">The bus edges.</param>
     /// <param name="descriptors">The bus descriptors of the edges.</param>
     /// <returns>The bus structures in sorted order.</returns>
-    internal static BusStructure[] CreateBusStructures(LqyC graph, fqJR busses, IAMR descriptors)
+    internal static BusStructure[] CreateBusStructures(LqyC graph, fqJR busses, IDataProvider descriptors)
     {
       Bqwq busMap = new Bqwq();
       Lqf3 allBusses = new Lqf3();
@@ -299,8 +299,8 @@ namespace qAP9
           busses.fj57())
       {
         Edge hedgeOnBus = busses.SjnK;
-        PlTG desc = (descriptors != null && descriptors.sjEN(hedgeOnBus) != null)
-            ? (PlTG)descriptors.sjEN(hedgeOnBus) :
+        PlTG desc = (descriptors != null && descriptors.Get(hedgeOnBus) != null)
+            ? (PlTG)descriptors.Get(hedgeOnBus) :
                 new PlTG(new object());
 
         BusStructure wdata;
@@ -331,7 +331,7 @@ namespace qAP9
         {
             return 0;
         }
-        return graph.ijb7(DebugInfoDpKey).FjE7("LEVEL");
+        return graph.ijb7(DebugInfoDpKey).GetInt("LEVEL");
     }
 
     internal static void AddAll(ICollection<object> target, ICollection<object>[] collections)
@@ -350,7 +350,7 @@ namespace qAP9
         WVYw cursor = items.Cursor();
         while (cursor.vj5N())
         {
-            map.EjEg(cursor.sj55, true);
+            map.SetBool(cursor.sj55, true);
             cursor.fj57();
         }
     }
@@ -947,7 +947,7 @@ namespace qAP9
             if (sweepNode == null)
             {
                 sweepNode = new SweepNode(node, nodeId);
-                ((IDictionary<object, object>)sweepNodesByNode.sjEN(node))[nodeId] = sweepNode;
+                ((IDictionary<object, object>)sweepNodesByNode.Get(node))[nodeId] = sweepNode;
                 sweepNodes.Add(sweepNode);
                 projectionQueue.Add(sweepNode);
             }
@@ -1014,32 +1014,32 @@ namespace qAP9
 
         internal virtual bool Contains(Edge edge)
         {
-            return sourceSweepNodes.sjEN(edge) != null;
+            return sourceSweepNodes.Get(edge) != null;
         }
 
         internal virtual bool ContainsNode(rAp6 node)
         {
-            return sweepNodesByNode.sjEN(node) != null;
+            return sweepNodesByNode.Get(node) != null;
         }
 
         internal virtual ICollection<object> GetSweepNodes(rAp6 node)
         {
-            return ((IDictionary<object, object>)sweepNodesByNode.sjEN(node)).Values;
+            return ((IDictionary<object, object>)sweepNodesByNode.Get(node)).Values;
         }
 
         internal virtual SweepNode GetSweepNode(rAp6 node, object nodeId)
         {
-            return (SweepNode)((IDictionary<object, object>)sweepNodesByNode.sjEN(node))[nodeId];
+            return (SweepNode)((IDictionary<object, object>)sweepNodesByNode.Get(node))[nodeId];
         }
 
         internal virtual SweepNode GetSourceSweepNode(Edge edge)
         {
-            return (SweepNode)sourceSweepNodes.sjEN(edge);
+            return (SweepNode)sourceSweepNodes.Get(edge);
         }
 
         internal virtual SweepNode GetTargetSweepNode(Edge edge)
         {
-            return (SweepNode)targetSweepNodes.sjEN(edge);
+            return (SweepNode)targetSweepNodes.Get(edge);
         }
 
         internal virtual object GetId()
@@ -1391,7 +1391,7 @@ namespace qAP9
             while (pointIt.fh())
             {
                 rAp6 node = GetNode((fhpl)pointIt.qjo3());
-                if (visited.VjEc(node))
+                if (visited.GetBool(node))
                 {
                     continue;
                 }
@@ -1403,8 +1403,8 @@ namespace qAP9
                 chains.Add(chain);
                 for (fqJR edgeIt = chain.GetEdges().thhs(); edgeIt.vj5N(); edgeIt.fj57())
                 {
-                    visited.EjEg(edgeIt.SjnK.Source, true);
-                    visited.EjEg(edgeIt.SjnK.Target, true);
+                    visited.SetBool(edgeIt.SjnK.Source, true);
+                    visited.SetBool(edgeIt.SjnK.Target, true);
                 }
             }
             graph.Djb6(visited);
@@ -1499,7 +1499,7 @@ namespace qAP9
                             for (WVYw flagIt = fixedFlags.Cursor(); flagIt.vj5N(); flagIt.fj57())
                             {
                                 bool? flag = (bool?)flagIt.sj55;
-                                fixedEdges.EjEg(edges[index++], gqw7.Vqwk((System.IConvertible)flag));
+                                fixedEdges.SetBool(edges[index++], gqw7.Vqwk((System.IConvertible)flag));
                             }
                             points.Clear();
                             fixedFlags.Clear();
@@ -1546,11 +1546,11 @@ namespace qAP9
                     continue;
                 }
                 Edge[] edges = CreateEdges(points);
-                if (fixedEdges.VjEc(segment.GetEdge()))
+                if (fixedEdges.GetBool(segment.GetEdge()))
                 {
                     for (int i = 0; i < edges.Length; i++)
                     {
-                        fixedEdges.EjEg(edges[i], true);
+                        fixedEdges.SetBool(edges[i], true);
                     }
                 }
                 graph.xjbG(segment.GetEdge(), edges[0].Source, edges[0].Target);
@@ -1658,13 +1658,13 @@ namespace qAP9
                 Chain chain = (Chain)chains.qjo3();
                 for (fqJR it = chain.GetEdges().thhs(); it.vj5N(); it.fj57())
                 {
-                    if (respectFixed && fixedEdges.VjEc(it.SjnK))
+                    if (respectFixed && fixedEdges.GetBool(it.SjnK))
                     {
-                        weights.qjEx(it.SjnK, double.NaN);
+                        weights.SetDouble(it.SjnK, double.NaN);
                     }
                     else
                     {
-                        weights.qjEx(it.SjnK, chain.GetLength());
+                        weights.SetDouble(it.SjnK, chain.GetLength());
                     }
                 }
             }
@@ -1681,7 +1681,7 @@ namespace qAP9
             fqJR edgeIt = graph.Cjbp();
             while (edgeIt.vj5N())
             {
-                if (!inTree.VjEc(edgeIt.SjnK))
+                if (!inTree.GetBool(edgeIt.SjnK))
                 {
                     removable.Add(edgeIt.SjnK);
                 }
@@ -1917,7 +1917,7 @@ namespace qAP9
     /// <summary>
     /// Weight map that turns large values into small weights relative to the largest value set.
     /// </summary>
-    private class InvertedWeightMap : CAMh, IAMR, FAMG
+    private class InvertedWeightMap : CAMh, IDataProvider, IDataAcceptor
     {
         private double max;
         private readonly CAMh inner;
@@ -1939,27 +1939,27 @@ namespace qAP9
         {
             if (value is double)
             {
-                qjEx(key, gqw7.f((System.IConvertible)(double?)value));
+                SetDouble(key, gqw7.f((System.IConvertible)(double?)value));
             }
         }
 
-        public virtual void qjEx(object key, double value)
+        public virtual void SetDouble(object key, double value)
         {
-            inner.qjEx(key, value);
+            inner.SetDouble(key, value);
             if (!double.IsInfinity(value) && !double.IsNaN(value) && value > max)
             {
                 max = value;
             }
         }
 
-        public virtual object sjEN(object key)
+        public virtual object Get(object key)
         {
-            return yjEk(key);
+            return GetDouble(key);
         }
 
-        public virtual double yjEk(object key)
+        public virtual double GetDouble(object key)
         {
-            double value = inner.yjEk(key);
+            double value = inner.GetDouble(key);
             if (double.IsNaN(value) || double.IsInfinity(value))
             {
                 return 0;
@@ -1969,30 +1969,30 @@ namespace qAP9
 
         public virtual object a(object key)
         {
-            return inner.sjEN(key);
+            return inner.Get(key);
         }
 
         public virtual double b(object key)
         {
-            return inner.yjEk(key);
+            return inner.GetDouble(key);
         }
 
-        public virtual void JjEd(object key, int value)
+        public virtual void SetInt(object key, int value)
         {
             throw new NotSupportedException();
         }
 
-        public virtual void EjEg(object key, bool value)
+        public virtual void SetBool(object key, bool value)
         {
             throw new NotSupportedException();
         }
 
-        public virtual int FjE7(object key)
+        public virtual int GetInt(object key)
         {
             throw new NotSupportedException();
         }
 
-        public virtual bool VjEc(object key)
+        public virtual bool GetBool(object key)
         {
             throw new NotSupportedException();
         }

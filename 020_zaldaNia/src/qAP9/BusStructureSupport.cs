@@ -32,9 +32,9 @@ namespace qAP9
 		private bool typeProviderAdded;
 		private double minimumHeight;
 		private double spacing;
-		private IAMR previousIdProvider;
-		private IAMR previousFlagProvider;
-		private IAMR previousGroupProvider;
+		private IDataProvider previousIdProvider;
+		private IDataProvider previousFlagProvider;
+		private IDataProvider previousGroupProvider;
 		private NqCc dummyFlags;
 		private NqCc groupIds;
 		private Iqap excludedNodes;
@@ -79,20 +79,20 @@ namespace qAP9
 
 		internal virtual void collectBuses(Iqqv itemFactory, Rl8D.YlIy hints)
 		{
-			IAMR typeProvider = graph.ijb7(rlDQ.rl8h);
+			IDataProvider typeProvider = graph.ijb7(rlDQ.rl8h);
 			if (typeProvider == null)
 			{
 				return;
 			}
 			Iqap groupNodes = collectGroupNodes(graph);
-			IAMR weightProvider = graph.ijb7(rlDQ.sl8H);
-			IAMR flagProvider = graph.ijb7(LlQv.KlQe);
+			IDataProvider weightProvider = graph.ijb7(rlDQ.sl8H);
+			IDataProvider flagProvider = graph.ijb7(LlQv.KlQe);
 			Iqap roots = new Iqap();
 			gqJh nc = graph.Vjbm();
 			while (nc.vj5N())
 			{
 				rAp6 node = nc.qjnJ;
-				if (!groupNodes.c((object)node) && (flagProvider == null || !flagProvider.VjEc(node)))
+				if (!groupNodes.c((object)node) && (flagProvider == null || !flagProvider.GetBool(node)))
 				{
 					if (findBuses(node, typeProvider, groupNodes, weightProvider))
 					{
@@ -114,12 +114,12 @@ namespace qAP9
 			installProviders();
 			busByDummy = new Vqa3();
 			busEdgeInfoMap = uhOT.chOk();
-			IAMR labelProvider = graph.ijb7(DlAc.flAd);
-			IAMR sideProvider = graph.ijb7(ClLo.ClLX);
-			IAMR nodeMapping = graph.ijb7(ElHJ.FlHK);
-			IAMR edgeMapping = graph.ijb7(ElHJ.AlHC);
+			IDataProvider labelProvider = graph.ijb7(DlAc.flAd);
+			IDataProvider sideProvider = graph.ijb7(ClLo.ClLX);
+			IDataProvider nodeMapping = graph.ijb7(ElHJ.FlHK);
+			IDataProvider edgeMapping = graph.ijb7(ElHJ.AlHC);
 			graph.ujeh(InstanceDpKey, Jh3E.oh3x(this));
-			IAMR descriptorProvider = graph.ijb7(rlDZ.KlDy);
+			IDataProvider descriptorProvider = graph.ijb7(rlDZ.KlDy);
 			if (descriptorProvider != null && graph.ijb7(ClLo.KlLW) == null)
 			{
 				graph.ujeh(ClLo.KlLW, descriptorProvider);
@@ -131,7 +131,7 @@ namespace qAP9
 			{
 				Bus bus = (Bus)busIt.qjo3();
 				rAp6 root = bus.root;
-				Cqsf incrementalNodes = splitEdgeInfos(bus, (IAMR)hints);
+				Cqsf incrementalNodes = splitEdgeInfos(bus, (IDataProvider)hints);
 				if (sideProvider != null && !hasConstraintsInOriginalGraph(bus, nodeMapping, edgeMapping))
 				{
 					bus.sideProvider = sideProvider;
@@ -150,7 +150,7 @@ namespace qAP9
 				object groupId = null;
 				if (previousGroupProvider != null)
 				{
-					groupId = previousGroupProvider.sjEN(((BusEdgeInfo)bus.edgeInfos[0]).node);
+					groupId = previousGroupProvider.Get(((BusEdgeInfo)bus.edgeInfos[0]).node);
 				}
 				if (groupId != null)
 				{
@@ -165,10 +165,10 @@ namespace qAP9
 					rAp6 node = info.node;
 					busEdgeInfoMap.Set(node, info);
 					groupIds.Set(node, dummy);
-					IAMR testProvider = graph.ijb7("BUS_STRUCTURE_SUPPORT_YTF_TEST_DPKEY");
-					if (testProvider is FAMG)
+					IDataProvider testProvider = graph.ijb7("BUS_STRUCTURE_SUPPORT_YTF_TEST_DPKEY");
+					if (testProvider is IDataAcceptor)
 					{
-						((FAMG)testProvider).Set(node, bus.root);
+						((IDataAcceptor)testProvider).Set(node, bus.root);
 					}
 					if (incremental && hints != null)
 					{
@@ -177,7 +177,7 @@ namespace qAP9
 					YlAN[] labels = null;
 					if (labelProvider != null)
 					{
-						labels = (YlAN[])labelProvider.sjEN(edge);
+						labels = (YlAN[])labelProvider.Get(edge);
 						if (labels != null)
 						{
 							if (busEdgeLabels == null)
@@ -324,20 +324,20 @@ namespace qAP9
 			}
 		}
 
-		private bool hasConstraintsInOriginalGraph(Bus bus, IAMR nodeMapping, IAMR edgeMapping)
+		private bool hasConstraintsInOriginalGraph(Bus bus, IDataProvider nodeMapping, IDataProvider edgeMapping)
 		{
-			IAMR graphProvider = graph.ijb7(Lq3O.Hq31);
+			IDataProvider graphProvider = graph.ijb7(Lq3O.Hq31);
 			if (graphProvider == null)
 			{
 				return false;
 			}
-			Graph originalGraph = (Graph)graphProvider.sjEN(graph);
+			Graph originalGraph = (Graph)graphProvider.Get(graph);
 			if (originalGraph == null)
 			{
 				return false;
 			}
-			IDictionary<object, object> copies = (IDictionary<object, object>)originalGraph.ijb7(vqP2.NqPb).sjEN(graph);
-			IAMR fixedProvider = originalGraph.ijb7(vqP2.BqPi);
+			IDictionary<object, object> copies = (IDictionary<object, object>)originalGraph.ijb7(vqP2.NqPb).Get(graph);
+			IDataProvider fixedProvider = originalGraph.ijb7(vqP2.BqPi);
 			Iqap originals = new Iqap();
 			uV1w it = bus.edgeInfos.ri();
 			while (it.fh())
@@ -364,7 +364,7 @@ namespace qAP9
 					rAp6 node = nc.qjnJ;
 					if (originals.c((object)node))
 					{
-						object value = fixedProvider.sjEN(node);
+						object value = fixedProvider.Get(node);
 						if (true.Equals(value))
 						{
 							return true;
@@ -380,16 +380,16 @@ namespace qAP9
 			return false;
 		}
 
-		private static object mapToOriginal(object item, IAMR mapping)
+		private static object mapToOriginal(object item, IDataProvider mapping)
 		{
-			if (mapping != null && mapping.sjEN(item) != null)
+			if (mapping != null && mapping.Get(item) != null)
 			{
-				return mapping.sjEN(item);
+				return mapping.Get(item);
 			}
 			return item;
 		}
 
-		private Cqsf splitEdgeInfos(Bus bus, IAMR hints)
+		private Cqsf splitEdgeInfos(Bus bus, IDataProvider hints)
 		{
 			if (incremental)
 			{
@@ -417,7 +417,7 @@ namespace qAP9
 					incrementalNodes.Add(node);
 					continue;
 				}
-				Rl8D.hlI2 hint = (Rl8D.hlI2)hints.sjEN(node);
+				Rl8D.hlI2 hint = (Rl8D.hlI2)hints.Get(node);
 				if (hint == null || hint.a() != 0)
 				{
 					bus.incrementalEdgeInfos.Add(info);
@@ -436,7 +436,7 @@ namespace qAP9
 			rAp6 dummy = graph.tjbA();
 			graph.Mjem(dummy, 1.0, 1.0);
 			itemFactory.FjrD(dummy);
-			dummyFlags.EjEg(dummy, true);
+			dummyFlags.SetBool(dummy, true);
 			busByDummy.a((object)dummy, (object)bus);
 			return dummy;
 		}
@@ -462,7 +462,7 @@ namespace qAP9
 			{
 				return false;
 			}
-			return bus.sideProvider.VjEc(node);
+			return bus.sideProvider.GetBool(node);
 		}
 
 		private void installProviders()
@@ -516,7 +516,7 @@ namespace qAP9
 					{
 						Edge edge = ec.SjnK;
 						rAp6 opposite = edge.jAye(member);
-						if ((object)opposite != (object)root && !seen.c((object)opposite) && storedSources.sjEN(edge) == null)
+						if ((object)opposite != (object)root && !seen.c((object)opposite) && storedSources.Get(edge) == null)
 						{
 							redirectedEdges.Add(edge);
 							storedSources.Set(edge, (object)edge.Source == (object)member ? root : edge.Source);
@@ -537,7 +537,7 @@ namespace qAP9
 					Edge edge = ec.SjnK;
 					rAp6 source = edge.Source;
 					rAp6 target = edge.Target;
-					graph.xjbG(edge, (rAp6)storedSources.sjEN(edge), (rAp6)storedTargets.sjEN(edge));
+					graph.xjbG(edge, (rAp6)storedSources.Get(edge), (rAp6)storedTargets.Get(edge));
 					storedSources.Set(edge, source);
 					storedTargets.Set(edge, target);
 					ec.fj57();
@@ -748,30 +748,30 @@ namespace qAP9
 			layer.jqO1(anchor, lastMarked);
 		}
 
-		private bool findBuses(rAp6 root, IAMR typeProvider, Iqap groupNodes, IAMR weightProvider)
+		private bool findBuses(rAp6 root, IDataProvider typeProvider, Iqap groupNodes, IDataProvider weightProvider)
 		{
 			Bqwq edgesByKey = new Bqwq();
 			Lqf3 keys = new Lqf3();
-			IAMR groupProvider = graph.ijb7(LlQv.ilQE);
-			IAMR partitionProvider = graph.ijb7(TlzK.slza);
+			IDataProvider groupProvider = graph.ijb7(LlQv.ilQE);
+			IDataProvider partitionProvider = graph.ijb7(TlzK.slza);
 			bool found;
 			fqJR ec = root.QApv();
 			while (ec.vj5N())
 			{
 				Edge edge = ec.SjnK;
-				ClLo type = (ClLo)typeProvider.sjEN(edge);
+				ClLo type = (ClLo)typeProvider.Get(edge);
 				if (type != null && !groupNodes.c((object)edge.jAye(root)) && haveCompatibleLanes(root, edge, partitionProvider))
 				{
 					rAp6 opposite = edge.jAye(root);
-					bool negative = weightProvider == null ? false : weightProvider.yjEk(edge) < 0.0;
+					bool negative = weightProvider == null ? false : weightProvider.GetDouble(edge) < 0.0;
 					bool outgoing = ((object)edge.Source == (object)root) ^ negative;
-					object groupId = groupProvider == null ? null : groupProvider.sjEN(opposite);
+					object groupId = groupProvider == null ? null : groupProvider.Get(opposite);
 					BusKey key = new BusKey(type, outgoing, groupId);
 					if (edgesByKey.ContainsKey(key))
 					{
 						Phhn keyEdges = (Phhn)edgesByKey[key];
 						rAp6 other = keyEdges.Vhha().jAye(root);
-						if (groupProvider == null || groupProvider.sjEN(opposite) == groupProvider.sjEN(other))
+						if (groupProvider == null || groupProvider.Get(opposite) == groupProvider.Get(other))
 						{
 							keyEdges.Add(edge);
 							if (keyEdges.Count == 2)
@@ -834,7 +834,7 @@ namespace qAP9
 			return found;
 		}
 
-		private bool haveCompatibleLanes(rAp6 node, Edge edge, IAMR partitionProvider)
+		private bool haveCompatibleLanes(rAp6 node, Edge edge, IDataProvider partitionProvider)
 		{
 			rAp6 opposite = edge.jAye(node);
 			NlyK nodeLane = layoutData.rjgw(node).qjgI();
@@ -858,8 +858,8 @@ namespace qAP9
 			{
 				return true;
 			}
-			object nodePartition = partitionProvider.sjEN(node);
-			object oppositePartition = partitionProvider.sjEN(opposite);
+			object nodePartition = partitionProvider.Get(node);
+			object oppositePartition = partitionProvider.Get(opposite);
 			if (nodePartition == null)
 			{
 				return oppositePartition == null;
@@ -881,7 +881,7 @@ namespace qAP9
 				while (ec.vj5N())
 				{
 					Edge edge = ec.SjnK;
-					graph.xjbG(edge, (rAp6)storedSources.sjEN(edge), (rAp6)storedTargets.sjEN(edge));
+					graph.xjbG(edge, (rAp6)storedSources.Get(edge), (rAp6)storedTargets.Get(edge));
 					ec.fj57();
 				}
 				graph.Fjbv(storedSources);
@@ -997,7 +997,7 @@ namespace qAP9
 		{
 			int edgeCount = bus.edgeInfos.Count;
 			ClLo type = bus.type;
-			IAMR segmentProvider = graph.ijb7(ClLo.KlLW);
+			IDataProvider segmentProvider = graph.ijb7(ClLo.KlLW);
 			if (segmentProvider != null)
 			{
 				assignSegmentsByProvider(bus, segmentProvider);
@@ -1188,7 +1188,7 @@ namespace qAP9
 			return box.Y + 0.5 * (box.Vj2V + extent);
 		}
 
-		private void assignSegmentsByProvider(Bus bus, IAMR segmentProvider)
+		private void assignSegmentsByProvider(Bus bus, IDataProvider segmentProvider)
 		{
 			Iqap values = new Iqap();
 			Lqf3 sortedValues = new Lqf3();
@@ -1196,7 +1196,7 @@ namespace qAP9
 			while (it.fh())
 			{
 				BusEdgeInfo info = (BusEdgeInfo)it.qjo3();
-				int? value = new int?(Math.Max(1, segmentProvider.FjE7(info.node)));
+				int? value = new int?(Math.Max(1, segmentProvider.GetInt(info.node)));
 				if (!values.c((object)value))
 				{
 					values.b((object)value);
@@ -1207,7 +1207,7 @@ namespace qAP9
 			CAMh indices = uhOT.ehOg();
 			for (int i = 0; i < sortedValues.Count; i++)
 			{
-				indices.JjEd(sortedValues[i], i);
+				indices.SetInt(sortedValues[i], i);
 			}
 			bus.addSegments(values.a());
 			int[] counts = new int[values.a()];
@@ -1216,7 +1216,7 @@ namespace qAP9
 			while (it2.fh())
 			{
 				BusEdgeInfo info = (BusEdgeInfo)it2.qjo3();
-				int segment = indices.FjE7((object)Math.Max(1, segmentProvider.FjE7(info.node)));
+				int segment = indices.GetInt((object)Math.Max(1, segmentProvider.GetInt(info.node)));
 				info.segment = segment;
 				counts[segment]++;
 				if (counts[segment] > maxCount)
@@ -1311,7 +1311,7 @@ namespace qAP9
 					}
 					int? boxed = new int?(segment);
 					better.Add((object)boxed);
-					costs.JjEd((object)boxed, cost);
+					costs.SetInt((object)boxed, cost);
 				}
 				if (better.rr())
 				{
@@ -1602,7 +1602,7 @@ namespace qAP9
 			return false;
 		}
 
-		internal virtual void createBusStructures(TVhJ layers, Iqqv itemFactory, XqXT labelMap, IAMR labelProvider, Rl8D.YlIy hints)
+		internal virtual void createBusStructures(TVhJ layers, Iqqv itemFactory, XqXT labelMap, IDataProvider labelProvider, Rl8D.YlIy hints)
 		{
 			if (buses == null)
 			{
@@ -1630,7 +1630,7 @@ namespace qAP9
 			return "Bus.Id." + index.ToString();
 		}
 
-		private void createBusStructure(Bus bus, object busId, TVhJ layers, Iqqv itemFactory, XqXT labelMap, IAMR labelProvider, Rl8D.YlIy hints)
+		private void createBusStructure(Bus bus, object busId, TVhJ layers, Iqqv itemFactory, XqXT labelMap, IDataProvider labelProvider, Rl8D.YlIy hints)
 		{
 			rAp6 root = bus.root;
 			oVhv rootData = layoutData.rjgw(root);
@@ -1716,7 +1716,7 @@ namespace qAP9
 						}
 						YlAN[] remaining = split[0];
 						YlAN[] moved = split[1];
-						YlAN[] existing = (YlAN[])labelProvider.sjEN(firstBusEdge);
+						YlAN[] existing = (YlAN[])labelProvider.Get(firstBusEdge);
 						labelMap.Set(edge, remaining == null ? new YlAN[0] : remaining);
 						if (existing == null || existing.Length == 0)
 						{
@@ -1729,7 +1729,7 @@ namespace qAP9
 							Array.Copy(moved, 0, combined, existing.Length, moved.Length);
 							labelMap.Set(firstBusEdge, combined);
 						}
-						originalLabels.Set(edge, labelProvider.sjEN(edge));
+						originalLabels.Set(edge, labelProvider.Get(edge));
 					}
 					bus.segmentNodes[segment] = segmentNode;
 					previous = segmentNode;
@@ -1751,13 +1751,13 @@ namespace qAP9
 			}
 		}
 
-		private YlAN[][] splitLabels(Bus bus, Edge edge, IAMR labelProvider)
+		private YlAN[][] splitLabels(Bus bus, Edge edge, IDataProvider labelProvider)
 		{
 			if (labelProvider == null)
 			{
 				return null;
 			}
-			YlAN[] labels = (YlAN[])labelProvider.sjEN(edge);
+			YlAN[] labels = (YlAN[])labelProvider.Get(edge);
 			if (labels == null || labels.Length == 0)
 			{
 				return null;
@@ -1963,7 +1963,7 @@ namespace qAP9
 		{
 			if (originalLabels != null)
 			{
-				object labels = originalLabels.sjEN(edge);
+				object labels = originalLabels.Get(edge);
 				if (labels != null)
 				{
 					labelMap.Set(edge, labels);
@@ -2151,7 +2151,7 @@ namespace qAP9
 
 		private int getSegmentIndex(rAp6 node)
 		{
-			return ((BusEdgeInfo)busEdgeInfoMap.sjEN(node)).segment;
+			return ((BusEdgeInfo)busEdgeInfoMap.Get(node)).segment;
 		}
 
 		internal static bool isLabelOnReversedSide(pVhg layoutData, BusStructureSupport support, Edge edge, YlAN label)
@@ -2170,15 +2170,15 @@ namespace qAP9
 
 		internal static BusStructureSupport getInstance(Graph graph)
 		{
-			IAMR provider = graph.ijb7(InstanceDpKey);
+			IDataProvider provider = graph.ijb7(InstanceDpKey);
 			if (provider != null)
 			{
-				return (BusStructureSupport)provider.sjEN(graph);
+				return (BusStructureSupport)provider.Get(graph);
 			}
 			return null;
 		}
 
-		private sealed class IdProvider : tA3v
+		private sealed class IdProvider : DataProviderBase
 		{
 			private readonly BusStructureSupport support;
 
@@ -2187,9 +2187,9 @@ namespace qAP9
 				this.support = support;
 			}
 
-			public override object sjEN(object key)
+			public override object Get(object key)
 			{
-				object value = support.previousIdProvider != null ? support.previousIdProvider.sjEN(key) : null;
+				object value = support.previousIdProvider != null ? support.previousIdProvider.Get(key) : null;
 				if (value == null)
 				{
 					return key;
@@ -2198,7 +2198,7 @@ namespace qAP9
 			}
 		}
 
-		private sealed class FlagProvider : tA3v
+		private sealed class FlagProvider : DataProviderBase
 		{
 			private readonly BusStructureSupport support;
 
@@ -2207,17 +2207,17 @@ namespace qAP9
 				this.support = support;
 			}
 
-			public override bool VjEc(object key)
+			public override bool GetBool(object key)
 			{
-				if (support.previousFlagProvider != null && support.dummyFlags.sjEN(key) == null)
+				if (support.previousFlagProvider != null && support.dummyFlags.Get(key) == null)
 				{
-					return support.previousFlagProvider.VjEc(key);
+					return support.previousFlagProvider.GetBool(key);
 				}
-				return support.dummyFlags.VjEc(key);
+				return support.dummyFlags.GetBool(key);
 			}
 		}
 
-		private sealed class GroupIdProvider : tA3v
+		private sealed class GroupIdProvider : DataProviderBase
 		{
 			private readonly BusStructureSupport support;
 
@@ -2226,18 +2226,18 @@ namespace qAP9
 				this.support = support;
 			}
 
-			public override object sjEN(object key)
+			public override object Get(object key)
 			{
 				if (support.previousGroupProvider != null)
 				{
-					object value = support.groupIds.sjEN(key);
+					object value = support.groupIds.Get(key);
 					if (value == null)
 					{
-						return support.previousGroupProvider.sjEN(key);
+						return support.previousGroupProvider.Get(key);
 					}
 					return value;
 				}
-				return support.groupIds.sjEN(key);
+				return support.groupIds.Get(key);
 			}
 		}
 
@@ -2296,7 +2296,7 @@ namespace qAP9
 
 			public int Compare(object x, object y)
 			{
-				return aA0I.a(values.FjE7(x), values.FjE7(y));
+				return aA0I.a(values.GetInt(x), values.GetInt(y));
 			}
 		}
 
@@ -2311,7 +2311,7 @@ namespace qAP9
 			internal rAp6 dummy;
 			internal rAp6[] segmentNodes;
 			private bool outgoing;
-			internal IAMR sideProvider;
+			internal IDataProvider sideProvider;
 			private Lqf3 segments;
 			internal int[] firstSideCounts;
 			internal int maxFirstSide;

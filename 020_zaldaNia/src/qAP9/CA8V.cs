@@ -25,10 +25,10 @@ namespace qAP9 {
 			{
 				return;
 			}
-			IAMR weights = graph.XjKM.ijb7(bALm.WALT);
+			IDataProvider weights = graph.XjKM.ijb7(bALm.WALT);
 			bool skipInside = graph.AjcI.rjkD();
 			LqyC layoutGraph = graph.XjKM;
-			IAMR ignored = layoutGraph.ijb7(DlAc.DlAg);
+			IDataProvider ignored = layoutGraph.ijb7(DlAc.DlAg);
 			gqJh nodes = layoutGraph.Vjbm();
 			while (nodes.vj5N())
 			{
@@ -39,7 +39,7 @@ namespace qAP9 {
 				while (labelIndex < labels.Length)
 				{
 					gAYd label = labels[labelIndex];
-					if (ignored == null || !ignored.VjEc(label))
+					if (ignored == null || !ignored.GetBool(label))
 					{
 						vAxE bounds = a(label, nodeLayout);
 						bool inside = skipInside
@@ -53,7 +53,7 @@ namespace qAP9 {
 							double weight;
 							if (weights != null)
 							{
-								weight = weights.yjEk(label);
+								weight = weights.GetDouble(label);
 							}
 							else
 							{

@@ -8,7 +8,7 @@ namespace qAP9
 		private Cqsf nodes;
 		private NqCc layoutInfos;
 		private NqCc nodeMap;
-		private IAMR childrenProvider;
+		private IDataProvider childrenProvider;
 		private readonly AAU8 helper;
 
 		private oqwb excludedNodes;
@@ -19,7 +19,7 @@ namespace qAP9
 
 		private bool edgeLabelsConsidered;
 
-		public CAUe(cAUo layouter, rAp6 groupNode, Cqsf nodes, NqCc layoutInfos, NqCc nodeMap, IAMR childrenProvider, Xhml insets, bool considerNodeLabels, bool considerEdgeLabels, AAU8 helper, oqwb excludedNodes)
+		public CAUe(cAUo layouter, rAp6 groupNode, Cqsf nodes, NqCc layoutInfos, NqCc nodeMap, IDataProvider childrenProvider, Xhml insets, bool considerNodeLabels, bool considerEdgeLabels, AAU8 helper, oqwb excludedNodes)
 		{
 			this.layouter = layouter;
 			this.groupNode = groupNode;
@@ -50,7 +50,7 @@ namespace qAP9
 			layouter.Mjbf(node, context);
 		}
 
-		public virtual IlmA.nlpX njbw(IAMR first, IAMR second, LqyC graph, rAp6 node, hl3A context)
+		public virtual IlmA.nlpX njbw(IDataProvider first, IDataProvider second, LqyC graph, rAp6 node, hl3A context)
 		{
 			IlmA.nlpX next = layouter.njbw(first, second, graph, node, context);
 			vAxE bounds = CalculateGroupBounds(graph, node, next);
@@ -63,8 +63,8 @@ namespace qAP9
 
 		private vAxE CalculateContentBounds(LqyC graph, rAp6 parent, IlmA.nlpX parentInfo, bool includeChildren)
 		{
-			IAMR nodeLabels = graph.ijb7(DlAc.dlAx);
-			IAMR edgeLabels = graph.ijb7(DlAc.flAd);
+			IDataProvider nodeLabels = graph.ijb7(DlAc.dlAx);
+			IDataProvider edgeLabels = graph.ijb7(DlAc.flAd);
 			double num = double.MaxValue;
 			double num2 = double.MinValue;
 			double num3 = double.MaxValue;
@@ -97,7 +97,7 @@ namespace qAP9
 					fhpl origin;
 					if (isProxy)
 					{
-						rAp6 original = (rAp6)nodeMap.sjEN(node);
+						rAp6 original = (rAp6)nodeMap.Get(node);
 						fhpl originalOrigin = a(original, parent, graph, parentInfo, layoutInfos);
 						fhpl offset = graph.Oja1(node);
 						origin = fhpl.Add(originalOrigin, offset);
@@ -123,7 +123,7 @@ namespace qAP9
 						num4 = System.Math.Max(num4, origin.Y + graph.Cjap(node) + margins.Mlq3);
 						if (c() && nodeLabels != null)
 						{
-							YlAN[] labels = (YlAN[])nodeLabels.sjEN(node);
+							YlAN[] labels = (YlAN[])nodeLabels.Get(node);
 							if (labels != null)
 							{
 								for (int i = 0; i < labels.Length; i++)
@@ -165,7 +165,7 @@ namespace qAP9
 										num4 = System.Math.Max(num4, point.Y + dy);
 									}
 								}
-								YlAN[] edgeLabelArray = useEdgeLabels ? ((YlAN[])edgeLabels.sjEN(edge)) : null;
+								YlAN[] edgeLabelArray = useEdgeLabels ? ((YlAN[])edgeLabels.Get(edge)) : null;
 								if (edgeLabelArray != null)
 								{
 									for (int j = 0; j < edgeLabelArray.Length; j++)
@@ -197,7 +197,7 @@ namespace qAP9
 
 		private vAxE CalculateGroupBounds(LqyC graph, rAp6 node, IlmA.nlpX info)
 		{
-			vAxE content = CalculateContentBounds(graph, node, info, childrenProvider != null && childrenProvider.VjEc(node));
+			vAxE content = CalculateContentBounds(graph, node, info, childrenProvider != null && childrenProvider.GetBool(node));
 			Wlql arg = Wlql.xlqR(graph, groupNode);
 			double num = content.X - insets.AhmR;
 			double num2 = content.Y - insets.Qhmh;
@@ -206,7 +206,7 @@ namespace qAP9
 			object obj = graph.ijb7(LlQv.YlQb);
 			if (obj != null)
 			{
-				Bhm5 minSize = (Bhm5)((IAMR)obj).sjEN(groupNode);
+				Bhm5 minSize = (Bhm5)((IDataProvider)obj).Get(groupNode);
 				if (minSize != null)
 				{
 					double ehmX = minSize.EhmX;
@@ -240,7 +240,7 @@ namespace qAP9
 			return new vAxE(num, num2, num3, num4);
 		}
 
-		internal virtual fhpl a(rAp6 node, rAp6 parent, LqyC graph, IlmA.nlpX parentInfo, IAMR infos)
+		internal virtual fhpl a(rAp6 node, rAp6 parent, LqyC graph, IlmA.nlpX parentInfo, IDataProvider infos)
 		{
 			return a(node, parent, graph, parentInfo, infos, helper);
 		}
@@ -254,7 +254,7 @@ namespace qAP9
 			return node.CApn;
 		}
 
-		internal static fhpl a(rAp6 node, rAp6 parent, LqyC graph, IlmA.nlpX parentInfo, IAMR infos, AAU8 helper)
+		internal static fhpl a(rAp6 node, rAp6 parent, LqyC graph, IlmA.nlpX parentInfo, IDataProvider infos, AAU8 helper)
 		{
 			double num = 0.0;
 			double num2 = 0.0;
@@ -288,9 +288,9 @@ namespace qAP9
 			return result;
 		}
 
-		private static IlmA.nlpX GetLayoutInfo(rAp6 node, IAMR infos)
+		private static IlmA.nlpX GetLayoutInfo(rAp6 node, IDataProvider infos)
 		{
-			return (IlmA.nlpX)infos.sjEN(node);
+			return (IlmA.nlpX)infos.Get(node);
 		}
 
 		private oqwb CollectNodes()

@@ -24,7 +24,7 @@ namespace qAP9
 		/// </summary>
 		private IlmA nodeDirectednessValues;
 
-		internal virtual DA9c a(LqyC graph, Cqsf nodes, IAMR edgeProvider, IAMR nodeScalings, IlmA nodeDirectedness)
+		internal virtual DA9c a(LqyC graph, Cqsf nodes, IDataProvider edgeProvider, IDataProvider nodeScalings, IlmA nodeDirectedness)
 		{
 			dataSide = new DA9c(graph, edgeProvider, nodeDirectedness);
 			nodeDirectednessValues = nodeDirectedness;
@@ -40,9 +40,9 @@ namespace qAP9
 		/// <summary>
 		/// Assigns the possible side strategies to each node of the graph
 		/// </summary>
-		private void InitStrategies(LqyC graph, IAMR nodeScalings)
+		private void InitStrategies(LqyC graph, IDataProvider nodeScalings)
 		{
-			IAMR typeProvider = graph.ijb7(bljL.Sljn);
+			IDataProvider typeProvider = graph.ijb7(bljL.Sljn);
 			System.Collections.Generic.IList<object>[] possibleSidesPerNodeCombinationArray = CreateDefaultStrategies();
 			gqJh nc = graph.Vjbm();
 			while (nc.vj5N())
@@ -53,10 +53,10 @@ namespace qAP9
 					nc.fj57();
 					continue;
 				}
-				bljL.tlYH m = typeProvider == null ? null : (bljL.tlYH)typeProvider.sjEN(node);
+				bljL.tlYH m = typeProvider == null ? null : (bljL.tlYH)typeProvider.Get(node);
 				if (dataSide.b(node) || d(node))
 				{
-					int scaling = nodeScalings.FjE7(node);
+					int scaling = nodeScalings.GetInt(node);
 					if (scaling == 1)
 					{
 						gridValues.Set(node, possibleSidesPerNodeCombinationArray[1]);
@@ -152,7 +152,7 @@ namespace qAP9
 				while (nc.vj5N())
 				{
 					rAp6 neighbour = nc.qjnJ;
-					dataSide.b(neighbour, rows.FjE7(neighbour));
+					dataSide.b(neighbour, rows.GetInt(neighbour));
 					nc.fj57();
 				}
 			}
@@ -216,7 +216,7 @@ namespace qAP9
 			rAp6 otherNode = node.cAp2().qjnJ;
 			Bhm5 best = dataSide.sj2T(otherNode);
 			int strategyId = dataSide.i(otherNode);
-			uV1w result = mqf8.c<object>((System.Collections.Generic.IList<object>)gridValues.sjEN(otherNode));
+			uV1w result = mqf8.c<object>((System.Collections.Generic.IList<object>)gridValues.Get(otherNode));
 			while (result.fh())
 			{
 				zA9V strategy = (zA9V)result.qjo3();
@@ -287,7 +287,7 @@ namespace qAP9
 
 		private void ApplyStrategies(rAp6 n, nAUU xs, nAUU ys, nAUU[] arrays)
 		{
-			uV1w result = mqf8.c<object>((System.Collections.Generic.IList<object>)gridValues.sjEN(n));
+			uV1w result = mqf8.c<object>((System.Collections.Generic.IList<object>)gridValues.Get(n));
 			while (result.fh())
 			{
 				((zA9V)result.qjo3()).pjbs(n, xs, ys, arrays, dataSide);
@@ -467,14 +467,14 @@ namespace qAP9
 			return System.Math.Sqrt((aspect_ratio - tempD) * (aspect_ratio - tempD));
 		}
 
-		private sealed class GridIndexProvider : tA3v
+		private sealed class GridIndexProvider : DataProviderBase
 		{
 			private readonly CAUl owner;
 			public GridIndexProvider(CAUl e)
 			{
 				owner = e;
 			}
-			public override int FjE7(object e)
+			public override int GetInt(object e)
 			{
 				return owner.dataSide.fjbI((rAp6) e);
 			}

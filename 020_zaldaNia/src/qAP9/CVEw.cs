@@ -191,11 +191,11 @@ namespace qAP9
 			}
 		}
 
-		internal virtual Tlcn a(IAMR edgeData, zaldaNia.Algorithms.Edge edge)
+		internal virtual Tlcn a(IDataProvider edgeData, zaldaNia.Algorithms.Edge edge)
 		{
 			if (edgeData != null)
 			{
-				Tlcn result = (Tlcn)edgeData.sjEN(edge);
+				Tlcn result = (Tlcn)edgeData.Get(edge);
 				if (result != null)
 				{
 					return result;
@@ -522,10 +522,10 @@ namespace qAP9
 			fqJR cursor = node.BApE(null);
 			while (cursor.vj5N())
 			{
-				positions.qjEx(cursor.SjnK, position++);
+				positions.SetDouble(cursor.SjnK, position++);
 				cursor.fj57();
 			}
-			double referencePosition = positions.yjEk(referenceEdge);
+			double referencePosition = positions.GetDouble(referenceEdge);
 			double newPosition;
 			if (after)
 			{
@@ -535,17 +535,17 @@ namespace qAP9
 			{
 				newPosition = referencePosition - 0.5;
 			}
-			positions.qjEx(movedEdge, newPosition);
+			positions.SetDouble(movedEdge, newPosition);
 			node.RApk(new PositionComparer(positions));
 		}
 
-		internal virtual bool a(Cqsf nodeList, IAMR edgeWeights, IAMR nodeGroups)
+		internal virtual bool a(Cqsf nodeList, IDataProvider edgeWeights, IDataProvider nodeGroups)
 		{
 			gqJh cursor = nodeList.iqsw();
 			return this.a(cursor, edgeWeights, nodeGroups);
 		}
 
-		internal virtual bool a(gqJh nodes, IAMR edgeWeights, IAMR nodeGroups)
+		internal virtual bool a(gqJh nodes, IDataProvider edgeWeights, IDataProvider nodeGroups)
 		{
 			if (j() == default(FlcQ))
 			{
@@ -583,14 +583,14 @@ namespace qAP9
 				return false;
 			}
 			zaldaNia.Algorithms.Edge edge = end.QApv().SjnK;
-			if (edgeWeights.yjEk(edge) != 0.0)
+			if (edgeWeights.GetDouble(edge) != 0.0)
 			{
 				return IsConsistentlyDirected(end, edge, edgeWeights);
 			}
 			rAp6 previous = end;
 			while (edge != null)
 			{
-				if (edgeWeights.yjEk(edge) != 0.0)
+				if (edgeWeights.GetDouble(edge) != 0.0)
 				{
 					return false;
 				}
@@ -610,7 +610,7 @@ namespace qAP9
 			return true;
 		}
 
-		private static bool HaveSameGroup(gqJh nodes, IAMR nodeGroups)
+		private static bool HaveSameGroup(gqJh nodes, IDataProvider nodeGroups)
 		{
 			if (nodeGroups == null)
 			{
@@ -628,11 +628,11 @@ namespace qAP9
 			return true;
 		}
 
-		private static object GetGroup(rAp6 node, IAMR nodeGroups)
+		private static object GetGroup(rAp6 node, IDataProvider nodeGroups)
 		{
 			if (nodeGroups != null)
 			{
-				object result = nodeGroups.sjEN(node);
+				object result = nodeGroups.Get(node);
 				if (result != null)
 				{
 					return result;
@@ -641,9 +641,9 @@ namespace qAP9
 			return NoGroupKey;
 		}
 
-		private static bool IsConsistentlyDirected(rAp6 start, zaldaNia.Algorithms.Edge firstEdge, IAMR edgeWeights)
+		private static bool IsConsistentlyDirected(rAp6 start, zaldaNia.Algorithms.Edge firstEdge, IDataProvider edgeWeights)
 		{
-			double weight = edgeWeights.yjEk(firstEdge);
+			double weight = edgeWeights.GetDouble(firstEdge);
 			bool outgoing;
 			if (weight > 0.0 && firstEdge.Source == start)
 			{
@@ -671,7 +671,7 @@ namespace qAP9
 					cursor.fj57();
 				}
 				zaldaNia.Algorithms.Edge edge = cursor.SjnK;
-				double edgeWeight = edgeWeights.yjEk(edge);
+				double edgeWeight = edgeWeights.GetDouble(edge);
 				if (edgeWeight == 0.0)
 				{
 					return false;
@@ -769,7 +769,7 @@ namespace qAP9
 
 			public int Compare(object first, object second)
 			{
-				return aA0I.uA6H(positions.yjEk(first), positions.yjEk(second));
+				return aA0I.uA6H(positions.GetDouble(first), positions.GetDouble(second));
 			}
 		}
 

@@ -70,7 +70,7 @@ namespace qAP9
                     hider.xjbP(node);
             }
 
-            IAMR directions = graph.ijb7(wl5v.Bl5g);
+            IDataProvider directions = graph.ijb7(wl5v.Bl5g);
             System.Collections.Generic.IList<object> groups = this.GetGroups(graph);
             GhOA groupFilter = null;
             if (groups.Count > 1)
@@ -88,7 +88,7 @@ namespace qAP9
                 bool allUndirected = directionInfo[0];
                 bool mixed = directionInfo[1];
 
-                bool singleCycle = AllDegreesUnchanged(graph.Vjbm(), (IAMR)originalDegrees) && IsSingleCycle(graph, directionInfo);
+                bool singleCycle = AllDegreesUnchanged(graph.Vjbm(), (IDataProvider)originalDegrees) && IsSingleCycle(graph, directionInfo);
                 if (singleCycle)
                 {
                     if (graph.yAmf() >= this.TVCp)
@@ -102,7 +102,7 @@ namespace qAP9
                     for (gqJh nodeCursor = graph.Vjbm(); nodeCursor.vj5N(); nodeCursor.fj57())
                     {
                         rAp6 node = nodeCursor.qjnJ;
-                        if (node.EApx() != originalDegrees.FjE7(node))
+                        if (node.EApx() != originalDegrees.GetInt(node))
                         {
                             if (first == null)
                             {
@@ -179,7 +179,7 @@ namespace qAP9
             for (gqJh nodeCursor = graph.Vjbm(); nodeCursor.vj5N(); nodeCursor.fj57())
             {
                 rAp6 node = nodeCursor.qjnJ;
-                degrees.JjEd(node, node.EApx());
+                degrees.SetInt(node, node.EApx());
             }
         }
 
@@ -192,7 +192,7 @@ namespace qAP9
                 for (gqJh nodeCursor = graph.Vjbm(); nodeCursor.vj5N(); nodeCursor.fj57())
                 {
                     rAp6 node = nodeCursor.qjnJ;
-                    object group = this.LVCm.sjEN(node);
+                    object group = this.LVCm.Get(node);
                     if (seen.Add(group))
                         list.Add(group);
                 }
@@ -204,7 +204,7 @@ namespace qAP9
 
         private bool[] AnalyzeDirections(
           zaldaNia.Algorithms.Graph graph,
-          IAMR directions,
+          IDataProvider directions,
           Phhn reversedEdges)
         {
             bool allUndirected = true;
@@ -215,7 +215,7 @@ namespace qAP9
                 for (fqJR edgeCursor = graph.Cjbp(); edgeCursor.vj5N(); edgeCursor.fj57())
                 {
                     zaldaNia.Algorithms.Edge edge = edgeCursor.SjnK;
-                    double direction = directions.yjEk(edge);
+                    double direction = directions.GetDouble(edge);
                     if (direction == 0.0)
                     {
                         hasUndirected = true;
@@ -234,12 +234,12 @@ namespace qAP9
             return new bool[2] { allUndirected, !allUndirected && hasUndirected };
         }
 
-        private static bool AllDegreesUnchanged(gqJh nodeCursor, IAMR degrees)
+        private static bool AllDegreesUnchanged(gqJh nodeCursor, IDataProvider degrees)
         {
             for (; nodeCursor.vj5N(); nodeCursor.fj57())
             {
                 rAp6 node = nodeCursor.qjnJ;
-                if (degrees.FjE7(node) != node.EApx())
+                if (degrees.GetInt(node) != node.EApx())
                     return false;
             }
             return true;
@@ -259,7 +259,7 @@ namespace qAP9
 
         private static System.Collections.Generic.IList<object> CollectCycles(
           zaldaNia.Algorithms.Graph graph,
-          IAMR directions,
+          IDataProvider directions,
           bool allUndirected,
           bool mixed,
           int minSize)
@@ -283,7 +283,7 @@ namespace qAP9
 
         private static System.Collections.Generic.IList<object> CollectBranches(
           zaldaNia.Algorithms.Graph graph,
-          IAMR directions,
+          IDataProvider directions,
           int minSize)
         {
             Lqf3 result = new Lqf3();
@@ -362,7 +362,7 @@ namespace qAP9
             while (!undirectedQueue.kqOp())
             {
                 rAp6 leaf = undirectedQueue.GqsS();
-                rAp6 parent = ((zaldaNia.Algorithms.Edge)parentEdges.sjEN(leaf)).jAye(leaf);
+                rAp6 parent = ((zaldaNia.Algorithms.Edge)parentEdges.Get(leaf)).jAye(leaf);
                 int parentIndex = parent.mApJ();
                 if (undirectedBranches[parentIndex] == null)
                     undirectedBranches[parentIndex] = new Cqsf();
@@ -413,9 +413,9 @@ namespace qAP9
                 graph.ReverseEdge(edgeCursor.SjnK);
         }
 
-        private static bool IsUndirected(zaldaNia.Algorithms.Edge edge, IAMR directions)
+        private static bool IsUndirected(zaldaNia.Algorithms.Edge edge, IDataProvider directions)
         {
-            return directions.yjEk(edge) == 0.0;
+            return directions.GetDouble(edge) == 0.0;
         }
     }
 }

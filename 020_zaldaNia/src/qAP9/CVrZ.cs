@@ -31,7 +31,7 @@ namespace qAP9
 			NqCc sourceCount = uhOT.lhOB(new int[g.yAmf()]);
 			NqCc targetCount = uhOT.lhOB(new int[g.yAmf()]);
 			NqCc used = uhOT.EhOE(new bool[g.yAmf()]);
-			IAMR directedness = g.ijb7(wl5v.Bl5g);
+			IDataProvider directedness = g.ijb7(wl5v.Bl5g);
 			for (int i = 0; i < chains.Length; i++)
 			{
 				Phhn chain = chains[i];
@@ -48,39 +48,39 @@ namespace qAP9
 				while (edges.vj5N())
 				{
 					zaldaNia.Algorithms.Edge edge = edges.SjnK;
-					if (directedness != null && directedness.yjEk(edge) != 0.0)
+					if (directedness != null && directedness.GetDouble(edge) != 0.0)
 					{
 						directedCount++;
 					}
 					rAp6 source = edge.Source;
-					if (sourceCount.FjE7(source) + targetCount.FjE7(source) == 0)
+					if (sourceCount.GetInt(source) + targetCount.GetInt(source) == 0)
 					{
 						nodes.Add(source);
 						degreeSum += source.EApx();
-						if (grouping.MYUt(source) != groupNode || !c(source) || used.VjEc(source))
+						if (grouping.MYUt(source) != groupNode || !c(source) || used.GetBool(source))
 						{
 							valid = false;
 							break;
 						}
 					}
-					sourceCount.JjEd(source, sourceCount.FjE7(source) + 1);
+					sourceCount.SetInt(source, sourceCount.GetInt(source) + 1);
 					rAp6 target = edge.Target;
 					if (!a(source, target))
 					{
 						valid = false;
 						break;
 					}
-					if (sourceCount.FjE7(target) + targetCount.FjE7(target) == 0)
+					if (sourceCount.GetInt(target) + targetCount.GetInt(target) == 0)
 					{
 						nodes.Add(target);
 						degreeSum += target.EApx();
-						if (grouping.MYUt(target) != groupNode || !c(target) || used.VjEc(target))
+						if (grouping.MYUt(target) != groupNode || !c(target) || used.GetBool(target))
 						{
 							valid = false;
 							break;
 						}
 					}
-					targetCount.JjEd(target, targetCount.FjE7(target) + 1);
+					targetCount.SetInt(target, targetCount.GetInt(target) + 1);
 					edges.fj57();
 				}
 				if (valid && nodes.Count == chain.Count && degreeSum - 2 * nodes.Count <= 2 && (directedCount == 0 || directedCount == chain.Count))
@@ -98,8 +98,8 @@ namespace qAP9
 							break;
 						}
 						bool degreeMismatch = directedCount != 0
-							? sourceCount.FjE7(node) != 1 || targetCount.FjE7(node) != 1
-							: sourceCount.FjE7(node) + targetCount.FjE7(node) != 2;
+							? sourceCount.GetInt(node) != 1 || targetCount.GetInt(node) != 1
+							: sourceCount.GetInt(node) + targetCount.GetInt(node) != 2;
 						if (degreeMismatch)
 						{
 							accepted = false;
@@ -113,7 +113,7 @@ namespace qAP9
 						gqJh marker = nodes.iqsw();
 						while (marker.vj5N())
 						{
-							used.EjEg(marker.qjnJ, true);
+							used.SetBool(marker.qjnJ, true);
 							marker.fj57();
 						}
 					}
@@ -121,8 +121,8 @@ namespace qAP9
 				gqJh resetter = nodes.iqsw();
 				while (resetter.vj5N())
 				{
-					sourceCount.JjEd(resetter.qjnJ, 0);
-					targetCount.JjEd(resetter.qjnJ, 0);
+					sourceCount.SetInt(resetter.qjnJ, 0);
+					targetCount.SetInt(resetter.qjnJ, 0);
 					resetter.fj57();
 				}
 			}

@@ -3,7 +3,7 @@ namespace qAP9
     internal class CVtM : IVCf
 	{
 		private readonly IVCf innerStage;
-		private IAMR nodeDataProvider;
+		private IDataProvider nodeDataProvider;
 		private rAp6 anchorNode;
 		private readonly Hlxf boundsCalculator;
 
@@ -13,7 +13,7 @@ namespace qAP9
 			boundsCalculator = calculator;
 		}
 
-		internal virtual void a(IAMR provider)
+		internal virtual void a(IDataProvider provider)
 		{
 			nodeDataProvider = provider;
 		}
@@ -62,7 +62,7 @@ namespace qAP9
 			{
 				rAp6 node = nodes.qjnJ;
 				rAp6 original = c(node);
-				data.Set(node, nodeDataProvider.sjEN(original));
+				data.Set(node, nodeDataProvider.Get(original));
 				nodes.fj57();
 			}
 		}

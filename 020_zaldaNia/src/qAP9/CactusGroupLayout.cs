@@ -90,10 +90,10 @@ namespace qAP9
 
 		private void initDp(LqyC graph)
 		{
-			IAMR provider = graph.ijb7(NodeComparerDpKey);
+			IDataProvider provider = graph.ijb7(NodeComparerDpKey);
 			rAp6 key = graph.aApH;
 			if (provider != null && key != null)
-				providedNodeComparer = provider.sjEN(key) as IComparer<object>;
+				providedNodeComparer = provider.Get(key) as IComparer<object>;
 			else
 				providedNodeComparer = null;
 		}
@@ -287,7 +287,7 @@ namespace qAP9
 		private void InitChildOrder(rAp6 root)
 		{
 			childOrder = graph.IjbT();
-			childOrder.JjEd(root, 0);
+			childOrder.SetInt(root, 0);
 			AssignChildOrder(root, false);
 		}
 
@@ -303,7 +303,7 @@ namespace qAP9
 			while (cell != null)
 			{
 				rAp6 child = (rAp6) cell.AhGX;
-				childOrder.JjEd(child, index);
+				childOrder.SetInt(child, index);
 				AssignChildOrder(child, !reverse);
 				index++;
 				cell = forward ? cell.ShGg() : cell.dhG5();
@@ -425,23 +425,23 @@ namespace qAP9
 			NqCc parentIds = uhOT.chOk();
 			NqCc groupFlags = uhOT.chOk();
 			NqCc nodeIds = uhOT.chOk();
-			IAMR parentIdProvider = graph.ijb7(LlQv.ilQE);
-			IAMR groupFlagProvider = graph.ijb7(LlQv.KlQe);
-			IAMR nodeIdProvider = graph.ijb7(LlQv.QlQB);
+			IDataProvider parentIdProvider = graph.ijb7(LlQv.ilQE);
+			IDataProvider groupFlagProvider = graph.ijb7(LlQv.KlQe);
+			IDataProvider nodeIdProvider = graph.ijb7(LlQv.QlQB);
 			bool grouped = klQi.LlQM(graph);
 			rAp6 virtualRoot = graph.tjbA();
 			for (gqJh it = graph.Vjbm(); it.vj5N(); it.fj57())
 			{
 				rAp6 node = it.qjnJ;
-				parentIds.Set(node, !grouped ? virtualRoot : parentIdProvider.sjEN(node));
-				groupFlags.EjEg(node, grouped && groupFlagProvider.VjEc(node));
+				parentIds.Set(node, !grouped ? virtualRoot : parentIdProvider.Get(node));
+				groupFlags.SetBool(node, grouped && groupFlagProvider.GetBool(node));
 				object id = node;
-				if (nodeIdProvider != null && nodeIdProvider.sjEN(node) != null)
-					id = nodeIdProvider.sjEN(node);
+				if (nodeIdProvider != null && nodeIdProvider.Get(node) != null)
+					id = nodeIdProvider.Get(node);
 				nodeIds.Set(node, id);
 			}
 			parentIds.Set(virtualRoot, null);
-			groupFlags.EjEg(virtualRoot, true);
+			groupFlags.SetBool(virtualRoot, true);
 			nodeIds.Set(virtualRoot, virtualRoot);
 			for (gqJh it = topLevelNodes.iqsw(); it.vj5N(); it.fj57())
 			{
@@ -466,7 +466,7 @@ namespace qAP9
 			for (gqJh it = graph.Vjbm(); it.vj5N(); it.fj57())
 			{
 				rAp6 node = it.qjnJ;
-				subtreeSizes.qjEx(node, subtreeSizes.yjEk(node) / minimumLeafSize);
+				subtreeSizes.SetDouble(node, subtreeSizes.GetDouble(node) / minimumLeafSize);
 			}
 		}
 
@@ -475,7 +475,7 @@ namespace qAP9
 			if (IsLeaf(node))
 			{
 				double size = Math.Max(graph.rjam(node), graph.Cjap(node));
-				subtreeSizes.qjEx(node, size);
+				subtreeSizes.SetDouble(node, size);
 				return size;
 			}
 			Cqsf children = hierarchy.aYUs(node);
@@ -485,16 +485,16 @@ namespace qAP9
 			{
 				rAp6 child = it.qjnJ;
 				minimum = Math.Min(minimum, ComputeSubtreeSize(child));
-				sum += subtreeSizes.yjEk(child);
+				sum += subtreeSizes.GetDouble(child);
 			}
-			subtreeSizes.qjEx(node, sum);
+			subtreeSizes.SetDouble(node, sum);
 			return minimum;
 		}
 
 		private void InitCollapsedSubtrees()
 		{
 			hasCollapsedSubtrees = false;
-			IAMR provider = graph.ijb7(CollapsedSubtreeRootsDpKey);
+			IDataProvider provider = graph.ijb7(CollapsedSubtreeRootsDpKey);
 			if (provider == null)
 				return;
 			collapsedSubtreeRoots = uhOT.chOk();
@@ -503,8 +503,8 @@ namespace qAP9
 			for (gqJh it = graph.Vjbm(); it.vj5N(); it.fj57())
 			{
 				rAp6 node = it.qjnJ;
-				bool collapsed = provider.VjEc(node);
-				collapsedSubtreeRoots.EjEg(node, collapsed);
+				bool collapsed = provider.GetBool(node);
+				collapsedSubtreeRoots.SetBool(node, collapsed);
 				if (collapsed)
 					MarkCollapsedDescendants(node);
 			}
@@ -512,7 +512,7 @@ namespace qAP9
 
 		private double PlaceSubtree(rAp6 node)
 		{
-			nodeAngles.qjEx(node, ThreeHalfPi);
+			nodeAngles.SetDouble(node, ThreeHalfPi);
 			if (IsLeaf(node))
 			{
 				graph.djKu(node, 0d, 0d);
@@ -533,7 +533,7 @@ namespace qAP9
 					radius = Math.Max(radius, Gq2w.a(graph, node, nodeLabelSpacing));
 				PlaceChildren(node, children, radius);
 				PlaceLabels(node);
-				if (hasCollapsedSubtrees && collapsedSubtreeRoots.VjEc(node))
+				if (hasCollapsedSubtrees && collapsedSubtreeRoots.GetBool(node))
 					PlaceCollapsedSubtree(node);
 			}
 			return Math.Min(graph.rjam(node), graph.Cjap(node)) / 2d;
@@ -572,18 +572,18 @@ namespace qAP9
 					minRadius = middle;
 			}
 			if (isTopLevel)
-				nodeAngles.qjEx(parent, ThreeHalfPi);
+				nodeAngles.SetDouble(parent, ThreeHalfPi);
 
 			rAp6[] ordered = new rAp6[children.Count];
 			for (gqJh it = children.iqsw(); it.vj5N(); it.fj57())
 			{
 				rAp6 child = it.qjnJ;
-				ordered[childOrder.FjE7(child)] = child;
+				ordered[childOrder.GetInt(child)] = child;
 			}
 			double occupied = 0d;
 			for (gqJh it = children.iqsw(); it.vj5N(); it.fj57())
 			{
-				lqDV extent = (lqDV) extents.sjEN(it.qjnJ);
+				lqDV extent = (lqDV) extents.Get(it.qjnJ);
 				occupied += gqw7.f((IConvertible)(double?) extent.kqDl) - gqw7.f((IConvertible)(double?) extent.VqDq);
 			}
 			ArrangeChildren(parent, new fhpl(0d, 0d), radius, ordered, extents, wedge, occupied);
@@ -598,7 +598,7 @@ namespace qAP9
 				if (alwaysConsiderDescendantExtents)
 					considerDescendants = true;
 				else if (hasCollapsedSubtrees)
-					considerDescendants = collapsedSubtreeRoots.VjEc(parent);
+					considerDescendants = collapsedSubtreeRoots.GetBool(parent);
 				else
 					considerDescendants = false;
 				if (considerDescendants)
@@ -616,7 +616,7 @@ namespace qAP9
 
 		private double GetParentOverlapRatio(rAp6 node)
 		{
-			return hasParentOverlapRatios ? parentOverlapRatios.yjEk(node) : defaultParentOverlapRatio;
+			return hasParentOverlapRatios ? parentOverlapRatios.GetDouble(node) : defaultParentOverlapRatio;
 		}
 
 		private double ComputeChildExtents(rAp6 parent, Cqsf children, double radius, NqCc extents, bool descendants)
@@ -652,7 +652,7 @@ namespace qAP9
 				double distance = radius + halfSize * (1d - GetParentOverlapRatio(child));
 				nhpx offset = new nhpx(new fhpl(center.rhp3 + distance * Math.Cos(ThreeHalfPi), center.LhpO + distance * Math.Sin(ThreeHalfPi)), graph.JjK9(child));
 				placer.a(child, offset);
-				nodeAngles.qjEx(child, ThreeHalfPi);
+				nodeAngles.SetDouble(child, ThreeHalfPi);
 			}
 
 			double gap = (wedge - occupied) / (orderedChildren.Length + 1);
@@ -668,11 +668,11 @@ namespace qAP9
 				}
 			}
 
-			double angle = nodeAngles.yjEk(parent) - wedge / 2d + start;
+			double angle = nodeAngles.GetDouble(parent) - wedge / 2d + start;
 			for (int index = 0; index < orderedChildren.Length; index++)
 			{
 				rAp6 child = orderedChildren[index];
-				lqDV extent = (lqDV) extents.sjEN(child);
+				lqDV extent = (lqDV) extents.Get(child);
 				double from = gqw7.f((IConvertible)(double?) extent.VqDq);
 				double width = gqw7.f((IConvertible)(double?) extent.kqDl) - from;
 				placer.a(child, angle - from, labelingEnabled);
@@ -691,16 +691,16 @@ namespace qAP9
 				double distance = radius + halfSize * (1d - GetParentOverlapRatio(child));
 				nhpx offset = new nhpx(new fhpl(center.rhp3 + distance * Math.Cos(ThreeHalfPi), center.LhpO + distance * Math.Sin(ThreeHalfPi)), graph.JjK9(child));
 				placer.a(child, offset);
-				nodeAngles.qjEx(child, ThreeHalfPi);
+				nodeAngles.SetDouble(child, ThreeHalfPi);
 			}
 
 			double wedge = hierarchy.MYUt(parent) == null ? wedgeInRad : Math.PI;
 			double gap = (wedge - occupied) / (children.Count + 1);
-			double angle = nodeAngles.yjEk(parent) - wedge / 2d + gap;
+			double angle = nodeAngles.GetDouble(parent) - wedge / 2d + gap;
 			for (gqJh it = children.iqsw(); it.vj5N(); it.fj57())
 			{
 				rAp6 child = it.qjnJ;
-				lqDV extent = (lqDV) extents.sjEN(child);
+				lqDV extent = (lqDV) extents.Get(child);
 				double from = gqw7.f((IConvertible)(double?) extent.VqDq);
 				double width = gqw7.f((IConvertible)(double?) extent.kqDl) - from;
 				placer.b(parent, child, angle - from, labelingEnabled);
@@ -719,28 +719,28 @@ namespace qAP9
 		private void PlaceRadially(rAp6 node, double x, double y, double angle, bool isRoot)
 		{
 			double wedge = isRoot ? wedgeInRad : Math.PI;
-			nodeAngles.qjEx(node, nhpx.JhpX(angle, wedge / 2d));
+			nodeAngles.SetDouble(node, nhpx.JhpX(angle, wedge / 2d));
 			bool leaf = IsLeaf(node);
 			if (!leaf)
 			{
-				if (hasCollapsedSubtrees && collapsedSubtreeRoots.VjEc(node))
+				if (hasCollapsedSubtrees && collapsedSubtreeRoots.GetBool(node))
 				{
 					PlaceCollapsedRadially(node, x, y, angle, isRoot);
 				}
 				else
 				{
-					double total = subtreeSizes.yjEk(node);
+					double total = subtreeSizes.GetDouble(node);
 					Cqsf children = hierarchy.aYUs(node);
 					rAp6[] ordered = new rAp6[children.Count];
 					for (gqJh it = children.iqsw(); it.vj5N(); it.fj57())
 					{
 						rAp6 child = it.qjnJ;
-						ordered[childOrder.FjE7(child)] = child;
+						ordered[childOrder.GetInt(child)] = child;
 					}
 					for (int index = 0; index < ordered.Length; index++)
 					{
 						rAp6 child = ordered[index];
-						double share = subtreeSizes.yjEk(child);
+						double share = subtreeSizes.GetDouble(child);
 						angle += share / total * wedge / 2d;
 						double childX = x + GetChildDistance(node, child) * Math.Cos(angle);
 						double childY = y + GetChildDistance(node, child) * Math.Sin(angle);
@@ -749,7 +749,7 @@ namespace qAP9
 					}
 				}
 			}
-			double size = radii.yjEk(node) * 2d;
+			double size = radii.GetDouble(node) * 2d;
 			if (!leaf)
 				graph.Mjem(node, size, size);
 			graph.djKu(node, x, y);
@@ -768,7 +768,7 @@ namespace qAP9
 			for (gqJh it = leaves.iqsw(); it.vj5N(); it.fj57())
 			{
 				rAp6 leaf = it.qjnJ;
-				nodeAngles.qjEx(leaf, ThreeHalfPi);
+				nodeAngles.SetDouble(leaf, ThreeHalfPi);
 				PlaceLabels(leaf);
 			}
 			double occupied = ComputeChildExtents(node, leaves, radius, extents, true);
@@ -780,7 +780,7 @@ namespace qAP9
 			for (gqJh it = groups.iqsw(); it.vj5N(); it.fj57())
 			{
 				rAp6 group = it.qjnJ;
-				nodeAngles.qjEx(group, ThreeHalfPi);
+				nodeAngles.SetDouble(group, ThreeHalfPi);
 				double size = graph.Cjap(group);
 				if (previousSize - size < minDifference && previousSize - minDifference > 0d)
 				{
@@ -799,14 +799,14 @@ namespace qAP9
 			Cqsf leaves = new Cqsf();
 			CollectDescendants(node, groups, leaves);
 			Bqwq sizeCounts = new Bqwq();
-			int sizeKey = (int) gqw7.d(subtreeSizes.yjEk(node));
+			int sizeKey = (int) gqw7.d(subtreeSizes.GetDouble(node));
 			sizeCounts[sizeKey] = 1;
 			for (gqJh it = groups.iqsw(); it.vj5N(); it.fj57())
 			{
 				rAp6 group = it.qjnJ;
-				nodeAngles.qjEx(group, nhpx.JhpX(angle, wedge / 2d));
-				double size = radii.yjEk(group) * 2d;
-				sizeKey = (int) gqw7.d(subtreeSizes.yjEk(group));
+				nodeAngles.SetDouble(group, nhpx.JhpX(angle, wedge / 2d));
+				double size = radii.GetDouble(group) * 2d;
+				sizeKey = (int) gqw7.d(subtreeSizes.GetDouble(group));
 				int? key = sizeKey;
 				if (sizeCounts.ContainsKey(key))
 				{
@@ -823,11 +823,11 @@ namespace qAP9
 				graph.djKu(group, x, y);
 			}
 
-			double total = subtreeSizes.yjEk(node);
+			double total = subtreeSizes.GetDouble(node);
 			for (gqJh it = leaves.iqsw(); it.vj5N(); it.fj57())
 			{
 				rAp6 leaf = it.qjnJ;
-				double share = subtreeSizes.yjEk(leaf);
+				double share = subtreeSizes.GetDouble(leaf);
 				angle += share / total * wedge / 2d;
 				double childX = x + GetChildDistance(node, leaf) * Math.Cos(angle);
 				double childY = y + GetChildDistance(node, leaf) * Math.Sin(angle);
@@ -845,7 +845,7 @@ namespace qAP9
 			for (gqJh it = children.iqsw(); it.vj5N(); it.fj57())
 			{
 				rAp6 child = it.qjnJ;
-				ordered[childOrder.FjE7(child)] = child;
+				ordered[childOrder.GetInt(child)] = child;
 			}
 			for (int index = 0; index < ordered.Length; index++)
 			{
@@ -865,8 +865,8 @@ namespace qAP9
 		private double GetChildDistance(rAp6 parent, rAp6 child)
 		{
 			double ratio = GetParentOverlapRatio(child);
-			double parentRadius = radii.yjEk(parent);
-			double childRadius = radii.yjEk(child);
+			double parentRadius = radii.GetDouble(parent);
+			double childRadius = radii.GetDouble(child);
 			return parentRadius + childRadius * (1d - ratio);
 		}
 
@@ -919,7 +919,7 @@ namespace qAP9
 			}
 			double offset = -0.5 * stackHeight;
 			bool alongParentDirection = nodeLabelingPolicy == 0 && hierarchy.MYUt(node) != null;
-			double angle = alongParentDirection ? nodeAngles.yjEk(node) + HalfPi : ThreeHalfPi;
+			double angle = alongParentDirection ? nodeAngles.GetDouble(node) + HalfPi : ThreeHalfPi;
 			if (Math.Sin(angle) < 0d)
 				angle += Math.PI;
 			nhpx up = new nhpx(-Math.Cos(angle), -Math.Sin(angle));
@@ -945,7 +945,7 @@ namespace qAP9
 			Lqf3 sortedLabels = new Lqf3((ICollection<object>) Mqfm.a((Array) labels));
 			SortAlternating((IList<object>) sortedLabels, new RayLabelComparer());
 			double step = GetLabelAngleStep(sortedLabels.Count);
-			double angle = nodeAngles.yjEk(node) - step * Math.Floor(labels.Length / 2d);
+			double angle = nodeAngles.GetDouble(node) - step * Math.Floor(labels.Length / 2d);
 			if (labels.Length % 2 == 0)
 				angle += step / 2d;
 			double distance = Math.Max(graph.rjam(node), graph.Cjap(node)) / 2d + nodeLabelSpacing;
@@ -1004,7 +1004,7 @@ namespace qAP9
 			Cqsf children = hierarchy.aYUs(node);
 			if (children == null || children.Count == 0)
 				return;
-			innerCollapsedGroups.EjEg(node, true);
+			innerCollapsedGroups.SetBool(node, true);
 			for (gqJh it = children.iqsw(); it.vj5N(); it.fj57())
 			{
 				MarkInnerGroups(it.qjnJ);
@@ -1019,7 +1019,7 @@ namespace qAP9
 			bool stop = abortHandler.nYq9();
 			int checkInterval = 50;
 			int countdown = checkInterval;
-			IAMR descriptors = graph.ijb7(iq4j.Yq4Y);
+			IDataProvider descriptors = graph.ijb7(iq4j.Yq4Y);
 			for (fqJR it = graph.Cjbp(); it.vj5N(); it.fj57())
 			{
 				zaldaNia.Algorithms.Edge edge = it.SjnK;
@@ -1055,12 +1055,12 @@ namespace qAP9
 			}
 		}
 
-		private void ConfigureBundling(zaldaNia.Algorithms.Edge edge, IAMR descriptors)
+		private void ConfigureBundling(zaldaNia.Algorithms.Edge edge, IDataProvider descriptors)
 		{
 			Lq4h descriptor = edgeBundling.XjDU;
 			if (descriptors != null)
 			{
-				Lq4h edgeDescriptor = (Lq4h) descriptors.sjEN(edge);
+				Lq4h edgeDescriptor = (Lq4h) descriptors.Get(edge);
 				if (edgeDescriptor != null)
 					descriptor = edgeDescriptor;
 			}
@@ -1080,7 +1080,7 @@ namespace qAP9
 			if (addEndPoints && source != GetRoot() && source != commonAncestor)
 			{
 				if (useSidePoints)
-					points.Add(IsLeaf(source) ? firstSidePoints.sjEN(source) : firstSideBorderPoints.sjEN(source));
+					points.Add(IsLeaf(source) ? firstSidePoints.Get(source) : firstSideBorderPoints.Get(source));
 				else
 					points.Add(graph.JjK9(source));
 			}
@@ -1094,12 +1094,12 @@ namespace qAP9
 					ascending = false;
 					points.Add(graph.JjK9(node));
 				}
-				else if (!hasCollapsedSubtrees || !innerCollapsedGroups.VjEc(node))
+				else if (!hasCollapsedSubtrees || !innerCollapsedGroups.GetBool(node))
 				{
 					if (addBorderPoints && !ascending)
 						points.Add(GetBorderPoint(node, hierarchy.MYUt(node)));
 					if (useSidePoints)
-						points.Add(ascending ? firstSidePoints.sjEN(node) : secondSidePoints.sjEN(node));
+						points.Add(ascending ? firstSidePoints.Get(node) : secondSidePoints.Get(node));
 					else
 						points.Add(graph.JjK9(node));
 					if (addBorderPoints && ascending)
@@ -1109,7 +1109,7 @@ namespace qAP9
 			if (addEndPoints && target != GetRoot() && target != commonAncestor)
 			{
 				if (useSidePoints)
-					points.Add(IsLeaf(target) ? secondSidePoints.sjEN(target) : secondSideBorderPoints.sjEN(target));
+					points.Add(IsLeaf(target) ? secondSidePoints.Get(target) : secondSideBorderPoints.Get(target));
 				else
 					points.Add(graph.JjK9(target));
 			}
@@ -1171,10 +1171,10 @@ namespace qAP9
 			double angle;
 			if (onBorder)
 			{
-				angle = Math.PI + nodeAngles.yjEk(node) + CalculateAngle(center, graph.JjK9(parent), GetSidePoint(parent, firstSide, false));
+				angle = Math.PI + nodeAngles.GetDouble(node) + CalculateAngle(center, graph.JjK9(parent), GetSidePoint(parent, firstSide, false));
 				return center.ghpj(halfWidth * Math.Cos(angle), halfWidth * Math.Sin(angle));
 			}
-			angle = nodeAngles.yjEk(node);
+			angle = nodeAngles.GetDouble(node);
 			if (firstSide)
 				angle += HalfPi;
 			else
@@ -1222,7 +1222,7 @@ namespace qAP9
 		{
 			if (node == null || node.Equals(stop))
 				return;
-			if (!hasCollapsedSubtrees || !innerCollapsedGroups.VjEc(node))
+			if (!hasCollapsedSubtrees || !innerCollapsedGroups.GetBool(node))
 				nodes.Add(node);
 			AddAncestors(nodes, hierarchy.MYUt(node), stop);
 		}
@@ -1232,7 +1232,7 @@ namespace qAP9
 			if (node == null || node.Equals(stop))
 				return;
 			AddAncestorsReversed(nodes, hierarchy.MYUt(node), stop);
-			if (!hasCollapsedSubtrees || !innerCollapsedGroups.VjEc(node))
+			if (!hasCollapsedSubtrees || !innerCollapsedGroups.GetBool(node))
 				nodes.Add(node);
 		}
 
@@ -1295,7 +1295,7 @@ namespace qAP9
 
 		private void InitParentOverlapRatios()
 		{
-			IAMR provider = graph.ijb7(ParentOverlapRatioDpKey);
+			IDataProvider provider = graph.ijb7(ParentOverlapRatioDpKey);
 			if (provider == null)
 			{
 				defaultParentOverlapRatio = 0.2;
@@ -1307,17 +1307,17 @@ namespace qAP9
 			for (gqJh it = graph.Vjbm(); it.vj5N(); it.fj57())
 			{
 				rAp6 node = it.qjnJ;
-				double ratio = provider.yjEk(node);
+				double ratio = provider.GetDouble(node);
 				ratio = Math.Max(0d, Math.Min(ratio, 1d));
-				parentOverlapRatios.qjEx(node, ratio);
+				parentOverlapRatios.SetDouble(node, ratio);
 			}
 		}
 
 		private void BackupGroupingData()
 		{
-			IAMR parentIdProvider = graph.ijb7(LlQv.ilQE);
-			IAMR groupFlagProvider = graph.ijb7(LlQv.KlQe);
-			IAMR nodeIdProvider = graph.ijb7(LlQv.QlQB);
+			IDataProvider parentIdProvider = graph.ijb7(LlQv.ilQE);
+			IDataProvider groupFlagProvider = graph.ijb7(LlQv.KlQe);
+			IDataProvider nodeIdProvider = graph.ijb7(LlQv.QlQB);
 			bool hasParentIds = parentIdProvider != null;
 			bool hasGroupFlags = groupFlagProvider != null;
 			bool hasNodeIds = nodeIdProvider != null;
@@ -1328,11 +1328,11 @@ namespace qAP9
 			{
 				rAp6 node = it.qjnJ;
 				if (hasParentIds)
-					backupParentIds.Set(node, parentIdProvider.sjEN(node));
+					backupParentIds.Set(node, parentIdProvider.Get(node));
 				if (hasGroupFlags)
-					backupGroupFlags.EjEg(node, groupFlagProvider.VjEc(node));
+					backupGroupFlags.SetBool(node, groupFlagProvider.GetBool(node));
 				if (hasNodeIds)
-					backupNodeIds.Set(node, nodeIdProvider.sjEN(node));
+					backupNodeIds.Set(node, nodeIdProvider.Get(node));
 			}
 		}
 
@@ -1486,7 +1486,7 @@ namespace qAP9
 			{
 				rAp6 subtreeOneRoot = (rAp6) firstChild;
 				rAp6 subtreeTwoRoot = (rAp6) secondChild;
-				var result = aA0I.uA6H(parent.subtreeSizes.yjEk(subtreeOneRoot), parent.subtreeSizes.yjEk(subtreeTwoRoot));
+				var result = aA0I.uA6H(parent.subtreeSizes.GetDouble(subtreeOneRoot), parent.subtreeSizes.GetDouble(subtreeTwoRoot));
 				if (result == 0)
 				{
 					result = aA0I.a(parent.GetDepth(subtreeOneRoot), parent.GetDepth(subtreeTwoRoot));

@@ -232,12 +232,12 @@ namespace qAP9
 				nodes.nj5c();
 				while (nodes.vj5N())
 				{
-					DqDb cell = (DqDb)nodeCells.sjEN(nodes.qjnJ);
+					DqDb cell = (DqDb)nodeCells.Get(nodes.qjnJ);
 					weight += System.Math.Min(System.Math.Abs(GetDistance(s1.c(), cell, true)), xSpread);
 					weight += System.Math.Min(System.Math.Abs(GetDistance(s1.c(), cell, false)), ySpread);
 					nodes.fj57();
 				}
-				weights.qjEx(s1.Vjew(), System.Math.Floor(weight + 0.5));
+				weights.SetDouble(s1.Vjew(), System.Math.Floor(weight + 0.5));
 			}
 			graph.Djb6(nodeCells);
 			Eqfc.a(segments, this.CreateWeightComparer(weights));
@@ -597,7 +597,7 @@ namespace qAP9
 			{
 				double handleThickness = GetHandleThickness();
 
-				IAMR portOwnerMap = graph.ijb7(LlQv.KlQe);
+				IDataProvider portOwnerMap = graph.ijb7(LlQv.KlQe);
 
 				nodes.nj5c();
 				while (nodes.vj5N())
@@ -605,7 +605,7 @@ namespace qAP9
 					rAp6 node = nodes.qjnJ;
 					eAYX bounds = graph.yj2l(node);
 					DqDb nodeCell = lAb4.a(bounds.X, bounds.Y, bounds.Aj2A, bounds.Vj2V, handleThickness);
-					if (portOwnerMap != null && portOwnerMap.VjEc(node))
+					if (portOwnerMap != null && portOwnerMap.GetBool(node))
 					{
 						PA5Z[] segments = lAb4.a(bounds);
 						if (finder.useAllNodeSides)
@@ -697,7 +697,7 @@ namespace qAP9
 			{
 				kAbD segment1 = (kAbD) d;
 				kAbD segment2 = (kAbD) e;
-				int result = lAb4.a(weights.yjEk(segment1.Vjew()), weights.yjEk(segment2.Vjew()));
+				int result = lAb4.a(weights.GetDouble(segment1.Vjew()), weights.GetDouble(segment2.Vjew()));
 				if (result != 0)
 					return result;
 				if (segment1.f() != segment2.f())

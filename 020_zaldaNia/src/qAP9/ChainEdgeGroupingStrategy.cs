@@ -21,12 +21,12 @@ namespace qAP9
       a(graph, degrees);
       chOO hider = new chOO(graph);
       a(graph, hider);
-      IAMR weights = graph.ijb7(bhYQ.yhul);
+      IDataProvider weights = graph.ijb7(bhYQ.yhul);
       IList<object> components = a(graph);
       GhOA componentHider = null;
       if (components.Count > 1)
       {
-        IAMR componentIds = graph.ijb7(bhYQ.RhuR);
+        IDataProvider componentIds = graph.ijb7(bhYQ.RhuR);
         componentHider = new GhOA(graph, componentIds);
       }
 
@@ -48,7 +48,7 @@ namespace qAP9
         for (int n = 0; n < nodes.Length; n++)
         {
           rAp6 node = nodes[n];
-          if (node.EApx() != degrees.FjE7(node))
+          if (node.EApx() != degrees.GetInt(node))
           {
             rAp6 dummy = graph.tjbA();
             graph.fjbV(node, dummy);
@@ -132,7 +132,7 @@ namespace qAP9
               rAp6 previous = center;
               Edge previousEdge = first;
               rAp6 current = first.Source == center ? first.Target : first.Source;
-              bool zeroWeights = ignoreWeights || weights.yjEk(first) == 0d;
+              bool zeroWeights = ignoreWeights || weights.GetDouble(first) == 0d;
 
               while (zeroWeights ? current.EApx() == 2 : current.YAp5() == 1 && current.XApW() == 1)
               {
@@ -146,7 +146,7 @@ namespace qAP9
                 }
                 rAp6 following = next.jAye(current);
                 if (following == previous) break;
-                if (zeroWeights ? weights != null && weights.yjEk(next) != 0d : weights.yjEk(next) == 0d) break;
+                if (zeroWeights ? weights != null && weights.GetDouble(next) != 0d : weights.GetDouble(next) == 0d) break;
                 chainEdges.Add(next);
                 if (following == center)
                 {

@@ -89,7 +89,7 @@ using zaldaNia.Algorithms;
                 {
                     Edge adjEdge = ec.SjnK;
                     rAp6 neighbor = adjEdge.jAye(node);
-                    Edge knownEdge = (Edge) edgeByNeighbor.sjEN(neighbor);
+                    Edge knownEdge = (Edge) edgeByNeighbor.Get(neighbor);
                     if (knownEdge != adjEdge)
                     {
                         if (knownEdge != null)
@@ -399,14 +399,14 @@ using zaldaNia.Algorithms;
             cell = restored.kqOD;
             while (cell != null)
             {
-                isRestored.EjEg(cell.AhGX, true);
+                isRestored.SetBool(cell.AhGX, true);
                 cell = cell.ShGg();
             }
             cell = deletedEdges.kqOD;
             while (cell != null)
             {
                 Edge e = (Edge) cell.AhGX;
-                if (e.Graph == graph && isRestored.VjEc(e))
+                if (e.Graph == graph && isRestored.GetBool(e))
                 {
                     deletedEdges.WqOM(cell);
                 }
@@ -438,7 +438,7 @@ using zaldaNia.Algorithms;
             cell = restored.kqOD;
             while (cell != null)
             {
-                isRestored.EjEg(cell.AhGX, true);
+                isRestored.SetBool(cell.AhGX, true);
                 cell = cell.ShGg();
             }
             cell = deletedNodes.kqOD;
@@ -457,7 +457,7 @@ using zaldaNia.Algorithms;
                 {
                     Edge e = (Edge) cell.AhGX;
                     if (e.Source.Graph == graph && e.Target.Graph == graph
-                        && (isRestored.VjEc(e.Target) || isRestored.VjEc(e.Source)))
+                        && (isRestored.GetBool(e.Target) || isRestored.GetBool(e.Source)))
                     {
                         deletedEdges.WqOM(cell);
                         reinsert(e);

@@ -3,9 +3,9 @@ namespace qAP9 {
 
 	internal class EdgeComparer : IComparer<object> {
 		private rAp6 node;
-		private IAMR dataMap;
+		private IDataProvider dataMap;
 
-		public EdgeComparer(rAp6 node, IAMR dataMap) {
+		public EdgeComparer(rAp6 node, IDataProvider dataMap) {
 			this.node = node;
 			this.dataMap = dataMap;
 		}
@@ -15,8 +15,8 @@ namespace qAP9 {
 			zaldaNia.Algorithms.Edge secondEdge = (zaldaNia.Algorithms.Edge)second;
 			rAp6 firstOpposite = firstEdge.jAye(node);
 			rAp6 secondOpposite = secondEdge.jAye(node);
-			LAc7.aAd3 firstData = (LAc7.aAd3)dataMap.sjEN(firstOpposite);
-			LAc7.aAd3 secondData = (LAc7.aAd3)dataMap.sjEN(secondOpposite);
+			LAc7.aAd3 firstData = (LAc7.aAd3)dataMap.Get(firstOpposite);
+			LAc7.aAd3 secondData = (LAc7.aAd3)dataMap.Get(secondOpposite);
 			double firstValue = ((LAc7.MAdT)firstData.a()).KAd6;
 			double secondValue = ((LAc7.MAdT)secondData.a()).KAd6;
 			if (firstValue < secondValue) {
@@ -406,7 +406,7 @@ namespace qAP9 {
 			}
 		}
 
-		public virtual int GetTrackCount(IAMR firstMap, IAMR secondMap) {
+		public virtual int GetTrackCount(IDataProvider firstMap, IDataProvider secondMap) {
 			if (trackCount != -1) {
 				return trackCount;
 			}

@@ -20,7 +20,7 @@ namespace qAP9
 
 		internal virtual object GetGroupId(rAp6 node)
 		{
-			object groupId = (this.groupIdMap != null) ? this.groupIdMap.sjEN(node) : null;
+			object groupId = (this.groupIdMap != null) ? this.groupIdMap.Get(node) : null;
 			if (groupId == null)
 			{
 				return ChildCreatorFilter.NoGroup;
@@ -28,7 +28,7 @@ namespace qAP9
 			return groupId;
 		}
 
-		internal virtual Lqf3 CreateChildGroups(LqyC graph, int minimumChildCount, IAMR edgeDirectionMap, bool considerDirection)
+		internal virtual Lqf3 CreateChildGroups(LqyC graph, int minimumChildCount, IDataProvider edgeDirectionMap, bool considerDirection)
 		{
 			if (minimumChildCount < 2)
 			{
@@ -72,7 +72,7 @@ namespace qAP9
 				rAp6 child = edge.jAye(parent);
 				if (child.EApx() == 1 && !tree.vYUD(child) && tree.MYUt(child) == parentOwner && this.AcceptChild(child, parent) && this.AcceptNode(child))
 				{
-					bool directed = considerDirection && this.directedMap != null && this.directedMap.yjEk(edge) != 0.0;
+					bool directed = considerDirection && this.directedMap != null && this.directedMap.GetDouble(edge) != 0.0;
 					GroupKey key = new GroupKey(parent, edge, this.GetGroupId(child), directed);
 					if (!groupsByKey.ContainsKey(key))
 					{
@@ -114,9 +114,9 @@ namespace qAP9
 
 		private static readonly object NoGroup = new object();
 
-		private IAMR directedMap;
+		private IDataProvider directedMap;
 
-		private IAMR groupIdMap;
+		private IDataProvider groupIdMap;
 
 		private class GroupKey
 		{

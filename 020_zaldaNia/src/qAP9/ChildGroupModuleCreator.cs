@@ -13,7 +13,7 @@ namespace qAP9
 		{
 			sbyte style = (sbyte)this.gVC3.fYjm();
 			bool considerDirection = style == 4;
-			IAMR directedMap = considerDirection ? graph.ijb7(wl5v.Bl5g) : null;
+			IDataProvider directedMap = considerDirection ? graph.ijb7(wl5v.Bl5g) : null;
 			Lqf3 groups = new ChildGroupModuleCreator.DelegatingChildFilter(this).CreateChildGroups(graph, this.TVCp - 1, directedMap, considerDirection);
 			IList<object> list = new Lqf3(groups.get_Count());
 			uV1w cursor = groups.ri();

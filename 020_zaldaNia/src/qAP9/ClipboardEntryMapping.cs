@@ -10,12 +10,12 @@ namespace qAP9
 
 		internal static CAMh GetMap(LqyC graph)
 		{
-			IAMR provider = graph.ijb7(wqu7.Uquk);
+			IDataProvider provider = graph.ijb7(wqu7.Uquk);
 			CAMh map = null;
 			bool flag = provider != null;
 			if (flag)
 			{
-				object obj = provider.sjEN(graph);
+				object obj = provider.Get(graph);
 				bool flag2 = obj is CAMh;
 				if (flag2)
 				{
@@ -49,12 +49,12 @@ namespace qAP9
 
 		private static IList<object> GetOrCreateList(object item, CAMh map)
 		{
-			bool num = map.sjEN(item) == null;
+			bool num = map.Get(item) == null;
 			if (num)
 			{
 				map.Set(item, new qqOh());
 			}
-			return (IList<object>)map.sjEN(item);
+			return (IList<object>)map.Get(item);
 		}
 
 		internal static void RemoveEntries(CAMh map, IList<object> addedEntries)
@@ -66,7 +66,7 @@ namespace qAP9
 				while (cursor.fh())
 				{
 					ClipboardEntryMapping.AddedEntry added = (ClipboardEntryMapping.AddedEntry)cursor.qjo3();
-					IList<object> list = (IList<object>)map.sjEN(added.GetOwner());
+					IList<object> list = (IList<object>)map.Get(added.GetOwner());
 					bool num2 = list == null;
 					if (!num2)
 					{
@@ -91,7 +91,7 @@ namespace qAP9
 				while (itemCursor.fh())
 				{
 					object item = itemCursor.qjo3();
-					IList<object> list = (IList<object>)map.sjEN(item);
+					IList<object> list = (IList<object>)map.Get(item);
 					bool flag = list != null;
 					if (flag)
 					{

@@ -153,12 +153,12 @@ namespace qAP9 {
 		}
 
 		private IComparer<object> GetNodeComparator(LqyC graph) {
-			IAMR dpKey = graph.ijb7(ElHJ.QlHL);
+			IDataProvider dpKey = graph.ijb7(ElHJ.QlHL);
 			IComparer<object> rootScoreComparator = MjLr;
 			if(dpKey != null) {
 				gqJh nodes = graph.Vjbm();
 				while(nodes.vj5N()) {
-					if(dpKey.sjEN(nodes.qjnJ) != null) {
+					if(dpKey.Get(nodes.qjnJ) != null) {
 						rootScoreComparator = new lA0P(graph, dpKey, rootScoreComparator);
 						break;
 					}
@@ -378,7 +378,7 @@ namespace qAP9 {
 						zaldaNia.Algorithms.Edge e = n.CApn;
 						rAp6 t = e.Source;
 						bool is_out = HasLabels(e, graph);
-						object nodelDescriptor = nodeLayoutDescriptors.sjEN(t);
+						object nodelDescriptor = nodeLayoutDescriptors.Get(t);
 						if(nodelDescriptor == centerAlignedBusNld) {
 							if(!is_out) {
 								edgeRoutingPolicies.Set(n, inEdgeRouter);
@@ -446,12 +446,12 @@ namespace qAP9 {
 		}
 
 		private bool HasLabels(zaldaNia.Algorithms.Edge edge, zaldaNia.Algorithms.Graph graph) {
-			IAMR links = graph.ijb7(DlAc.flAd);
+			IDataProvider links = graph.ijb7(DlAc.flAd);
 			if(!Ejkv() || links == null) {
 				return false;
 			}
 
-			YlAN[] linkArr = (YlAN[])links.sjEN(edge);
+			YlAN[] linkArr = (YlAN[])links.Get(edge);
 			return ((linkArr != null) && (linkArr.Length > 0));
 		}
 
@@ -741,13 +741,13 @@ namespace qAP9 {
 			base.QjiD(value);
 		}
 
-		private sealed class ConstantDataProvider : tA3v {
+		private sealed class ConstantDataProvider : DataProviderBase {
 			private readonly Vl1l value;
 			public ConstantDataProvider(Vl1l value) {
 				this.value = value;
 			}
 
-			public override object sjEN(object key) {
+			public override object Get(object key) {
 				return value;
 			}
 		}
@@ -762,7 +762,7 @@ namespace qAP9 {
 
 			public virtual void njip(LqyC graph, rAp6 node) {
 				cAUo nl;
-				nl = (cAUo)graph.ijb7(IlmA.BlmV).sjEN(node);
+				nl = (cAUo)graph.ijb7(IlmA.BlmV).Get(node);
 				KAFY.Ql1F portConstraint = KAFY.Ql1F.Default;
 				if (nl is KAFY)
 				{

@@ -9,7 +9,7 @@ namespace qAP9
         private bool integrateNodeLabels;
         private sbyte layoutStyle;
         private lqaY disks;
-        internal IAMR NodeSizes;
+        internal IDataProvider NodeSizes;
         private static readonly object PeripheralSequenceKey = "y.layout.circular.CompactDiskSubLayouter.PERIPHERAL_SEQUENCE_DPKEY";
 
         // Constructors
@@ -138,10 +138,10 @@ namespace qAP9
         private void PublishPeripheralSequence()
         {
             LqyC graph = this.XjKM;
-            IAMR map = graph.ijb7(CompactDiskLayouter.PeripheralSequenceKey);
-            if (map is FAMG)
+            IDataProvider map = graph.ijb7(CompactDiskLayouter.PeripheralSequenceKey);
+            if (map is IDataAcceptor)
             {
-                ((FAMG)map).Set(graph, new Cqsf(this.LjKx().iqsw()));
+                ((IDataAcceptor)map).Set(graph, new Cqsf(this.LjKx().iqsw()));
             }
         }
 
@@ -157,7 +157,7 @@ namespace qAP9
         }
 
         // Nested Types
-        private sealed class NodeSizeMap : tA3v
+        private sealed class NodeSizeMap : DataProviderBase
         {
             // Fields
             private readonly CompactDiskLayouter owner;
@@ -169,7 +169,7 @@ namespace qAP9
             }
 
             // Methods
-            public override double yjEk(object c)
+            public override double GetDouble(object c)
             {
                 rAp6 node = (rAp6)c;
                 return Math.Max(this.owner.XjKM.rjam(node), this.owner.XjKM.Cjap(node));

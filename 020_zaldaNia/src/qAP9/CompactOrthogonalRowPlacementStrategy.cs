@@ -102,7 +102,7 @@ namespace qAP9
                 while (cursor.vj5N())
                 {
                     rAp6 child = cursor.qjnJ;
-                    coordinateProvider.b(child, childValues.FjE7(child));
+                    coordinateProvider.b(child, childValues.GetInt(child));
                     cursor.fj57();
                 }
             }

@@ -30,7 +30,7 @@ namespace qAP9
             while (nodes.vj5N())
             {
                 rAp6 node = nodes.qjnJ;
-                int index = componentIndex.FjE7((object)node);
+                int index = componentIndex.GetInt((object)node);
                 ConstrainedComponentLayouter.Component component = components[index];
                 component.Index = index;
                 component.Nodes.Add((object)node);
@@ -52,7 +52,7 @@ namespace qAP9
             if (arrangeGroups)
             {
                 NqCc groups = CreateGroupMap();
-                IAMR previous = graph.ijb7(KVln.CVla);
+                IDataProvider previous = graph.ijb7(KVln.CVla);
                 graph.ujeh(KVln.CVla, (object)groups);
                 new KVln(null).ApplyLayout(graph);
                 graph.Ijbk(KVln.CVla);
@@ -75,7 +75,7 @@ namespace qAP9
                     while (nodes.vj5N())
                     {
                         rAp6 node = nodes.qjnJ;
-                        groupMap.JjEd((object)node, groupIndex);
+                        groupMap.SetInt((object)node, groupIndex);
                         nodes.fj57();
                     }
                 }
@@ -146,14 +146,14 @@ namespace qAP9
                 while (firstNodes.vj5N())
                 {
                     rAp6 node = firstNodes.qjnJ;
-                    balance[owner.componentIndex.FjE7((object)node)]--;
+                    balance[owner.componentIndex.GetInt((object)node)]--;
                     firstNodes.fj57();
                 }
                 gqJh secondNodes = d.iqsw();
                 while (secondNodes.vj5N())
                 {
                     rAp6 node = secondNodes.qjnJ;
-                    balance[owner.componentIndex.FjE7((object)node)]++;
+                    balance[owner.componentIndex.GetInt((object)node)]++;
                     secondNodes.fj57();
                 }
                 lqaY firstComponents = new lqaY();
@@ -211,7 +211,7 @@ namespace qAP9
             {
             }
             
-            public virtual void ijWG(Phhn c, IAMR d)
+            public virtual void ijWG(Phhn c, IDataProvider d)
             {
             }
             
@@ -295,7 +295,7 @@ namespace qAP9
                 while (cursor.vj5N())
                 {
                     rAp6 node = cursor.qjnJ;
-                    Counts[this.owner.componentIndex.FjE7((object)node)]++;
+                    Counts[this.owner.componentIndex.GetInt((object)node)]++;
                     cursor.fj57();
                 }
                 Left.PositionX = x;

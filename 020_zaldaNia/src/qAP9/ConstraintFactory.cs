@@ -20,7 +20,7 @@ if (pairDistances == null)
 pairDistances = new PairDistanceCollector(this);
 pairDistances.Add(source, target, distance);
 }
-internal virtual IAMR GetShapeConstraints(LqyC graph)
+internal virtual IDataProvider GetShapeConstraints(LqyC graph)
 {
 if (shapeConstraints == null)
 return null;
@@ -40,7 +40,7 @@ gqJh e = graph.Vjbm();
 while (e.vj5N())
 {
 rAp6 node = e.qjnJ;
-nodesById[idProvider.sjEN(node)] = node;
+nodesById[idProvider.Get(node)] = node;
 e.fj57();
 }
 }
@@ -146,7 +146,7 @@ internal class ConstraintFactory
 {
 private LqyC graph;
 private readonly lqaY constraints;
-protected IAMR idProvider;
+protected IDataProvider idProvider;
 /// <summary>
 /// Caches the mapping of unique IDs to the actual nodes.
 /// </summary>
@@ -169,7 +169,7 @@ gqJh e = graph.Vjbm();
 while (e.vj5N())
 {
 rAp6 node = e.qjnJ;
-nodesById[idProvider.sjEN(node)] = node;
+nodesById[idProvider.Get(node)] = node;
 e.fj57();
 }
 int i = 0;
@@ -186,9 +186,9 @@ ResetOrientation();
 }
 protected internal virtual void InitializeOrientation()
 {
-IAMR oplData = graph.ijb7(OrientationDpKey);
+IDataProvider oplData = graph.ijb7(OrientationDpKey);
 if (oplData != null)
-orientationData = (zAM9) oplData.sjEN(graph);
+orientationData = (zAM9) oplData.Get(graph);
 else
 orientationData = null;
 if (orientationData != null)
@@ -239,7 +239,7 @@ return constraints.a() > 0;
 }
 private void ApplyEdgeDirectedness(RVdK modifier)
 {
-IAMR list = graph.ijb7(EdgeDirectednessDpKey);
+IDataProvider list = graph.ijb7(EdgeDirectednessDpKey);
 if (list != null)
 modifier.ijWG(graph.kjac, list);
 }
@@ -361,9 +361,9 @@ list.Add(node);
 }
 return list;
 }
-protected static IAMR GetIdProvider(zaldaNia.Algorithms.Graph graph)
+protected static IDataProvider GetIdProvider(zaldaNia.Algorithms.Graph graph)
 {
-IAMR list = graph.ijb7(ElHJ.FlHK);
+IDataProvider list = graph.ijb7(ElHJ.FlHK);
 if (list != null)
 return list;
 return new IdentityProvider();
@@ -440,9 +440,9 @@ return new bool[] { flag, flag2 };
 }
 public static readonly phhg<double> EdgeDirectednessDpKey = new phhg<double>(typeof(ConstraintFactory), "ConstraintFactory", "EdgeDirectednessDpKey");
 private static readonly mhh5<zAM9> OrientationDpKey = zAM9.FAMd;
-private sealed class IdentityProvider : tA3v
+private sealed class IdentityProvider : DataProviderBase
 {
-public override object sjEN(object item)
+public override object Get(object item)
 {
 return item;
 }

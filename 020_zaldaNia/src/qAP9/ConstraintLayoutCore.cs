@@ -18,8 +18,8 @@ namespace qAP9 {
    using OverlapItemBase = pAuO;
    using LayoutHost = khli;
    using RandomSource = SqD1;
-   using CellProvider = IAMR;
-   using CellMapping = tA3v;
+   using CellProvider = IDataProvider;
+   using CellMapping = DataProviderBase;
    using CellInfo = ihHA;
    using GridInfo = TlzK;
    using GridRow = zhHu;
@@ -285,12 +285,12 @@ namespace qAP9 {
       }
       private void ValidateCellAssignment(LayoutNode node,CellProvider provider) {
          if(node.bj2e().a() > 0) {
-            CellInfo cell = (CellInfo)provider.sjEN(node);
+            CellInfo cell = (CellInfo)provider.Get(node);
             if(cell != null && !Sequences.a((System.Collections.IEnumerable)cell.MYFw)) {
                if(cell.MYFw.Count() > 1) throw new ArgumentException("A group node may not span multiple cells.");
             }
             if(node.ij22() != null) {
-               CellInfo other = (CellInfo)provider.sjEN(node.ij22());
+               CellInfo other = (CellInfo)provider.Get(node.ij22());
                if(other != cell && !other.Equals(cell)) throw new ArgumentException("Nodes must be assigned to the same cell as their enclosing group nodes.");
             }
          }
@@ -1648,7 +1648,7 @@ namespace qAP9 {
             LayoutNode node = (LayoutNode) cellNodes.b(g);
             if(node.ij22() != null)continue;
             NodeInfo info = (NodeInfo) owner.infoByNode.b(node);
-            CellInfo cell = (CellInfo) mapping.sjEN(node);
+            CellInfo cell = (CellInfo) mapping.Get(node);
             if(cell == null)continue;
             GridRow[] rows = GetRowSpan(cell);
             GridRow firstRow = rows[0];

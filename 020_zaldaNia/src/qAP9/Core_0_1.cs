@@ -177,11 +177,11 @@ namespace qAP9
 
 	internal static class EdgeItemCollections
 	{
-		internal static ICollection<object> Collect(Edge edge, IAMR provider)
+		internal static ICollection<object> Collect(Edge edge, IDataProvider provider)
 		{
 			if (provider != null)
 			{
-				IEnumerable enumerable = mqfE.a(provider.sjEN(edge));
+				IEnumerable enumerable = mqfE.a(provider.Get(edge));
 				if (enumerable != null)
 				{
 					return new Lqf3(enumerable);

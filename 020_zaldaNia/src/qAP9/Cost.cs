@@ -6,14 +6,14 @@ namespace qAP9
 {
 	internal static class yqoK
 	{
-		internal static void a(Graph graph, NqCc closeness, IAMR edgeCosts, bool directed)
+		internal static void a(Graph graph, NqCc closeness, IDataProvider edgeCosts, bool directed)
 		{
 			double[] costs = new double[graph.vAmy()];
 			int index = 0;
 			fqJR edges;
 			for (edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
 			{
-				costs[index] = edgeCosts.yjEk(edges.SjnK);
+				costs[index] = edgeCosts.GetDouble(edges.SjnK);
 				index++;
 			}
 			int nodeCount = graph.yAmf();
@@ -27,7 +27,7 @@ namespace qAP9
 				{
 					sum += distances[i][j];
 				}
-				closeness.qjEx(nodes.qjnJ, (sum != 0.0) ? (1.0 / sum) : double.PositiveInfinity);
+				closeness.SetDouble(nodes.qjnJ, (sum != 0.0) ? (1.0 / sum) : double.PositiveInfinity);
 				nodes.fj57();
 			}
 		}
@@ -45,7 +45,7 @@ namespace qAP9
 				{
 					sum += distances[i];
 				}
-				closeness.qjEx(node, (sum != 0.0) ? (1.0 / sum) : double.PositiveInfinity);
+				closeness.SetDouble(node, (sum != 0.0) ? (1.0 / sum) : double.PositiveInfinity);
 			}
 		}
 	}
@@ -74,7 +74,7 @@ namespace qAP9
 				zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge)cursor.qjo3();
 				if (edge.Source.EApx() == 1 || edge.Target.EApx() == 1)
 				{
-					values.qjEx(edge, 0.0);
+					values.SetDouble(edge, 0.0);
 				}
 			}
 		}
@@ -99,7 +99,7 @@ namespace qAP9
 				{
 					break;
 				}
-				target.JjEd(nodes.qjnJ, source.FjE7(nodes.qjnJ));
+				target.SetInt(nodes.qjnJ, source.GetInt(nodes.qjnJ));
 				nodes.fj57();
 			}
 		}
@@ -123,7 +123,7 @@ namespace qAP9
 			uV1w cursor = mqf8.c<object>(edges);
 			while (cursor.fh())
 			{
-				values.qjEx(cursor.qjo3(), 0.0);
+				values.SetDouble(cursor.qjo3(), 0.0);
 			}
 		}
 
@@ -155,7 +155,7 @@ namespace qAP9
 			}
 			for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 			{
-				((Lqf3)result[components.FjE7(nodes.qjnJ)]).Add(nodes.qjnJ);
+				((Lqf3)result[components.GetInt(nodes.qjnJ)]).Add(nodes.qjnJ);
 			}
 			return result;
 		}
@@ -168,8 +168,8 @@ namespace qAP9
 			{
 				for (int i = edgeCount - 1; i >= 0; i--)
 				{
-					int source = components.FjE7(edges[i].Source);
-					int target = components.FjE7(edges[i].Target);
+					int source = components.GetInt(edges[i].Source);
+					int target = components.GetInt(edges[i].Target);
 					matrix[source][target] += 1.0;
 				}
 			}
@@ -177,8 +177,8 @@ namespace qAP9
 			{
 				for (int i = edgeCount - 1; i >= 0; i--)
 				{
-					int source = components.FjE7(edges[i].Source);
-					int target = components.FjE7(edges[i].Target);
+					int source = components.GetInt(edges[i].Source);
+					int target = components.GetInt(edges[i].Target);
 					matrix[source][target] += 1.0;
 					matrix[target][source] += 1.0;
 				}
@@ -225,7 +225,7 @@ namespace qAP9
 				return componentCount;
 			}
 			IList<object> newGroup = new Lqf3();
-			IList<object> oldGroup = (Lqf3)groups[components.FjE7((rAp6)nodes[0])];
+			IList<object> oldGroup = (Lqf3)groups[components.GetInt((rAp6)nodes[0])];
 			uV1w members = mqf8.c<object>(nodes);
 			while (members.fh())
 			{
@@ -234,7 +234,7 @@ namespace qAP9
 				{
 					continue;
 				}
-				components.JjEd(node, componentCount);
+				components.SetInt(node, componentCount);
 				newGroup.Add(node);
 				int index = oldGroup.IndexOf(node);
 				if (index >= 0)
@@ -255,10 +255,10 @@ namespace qAP9
 			while (cursor.fh())
 			{
 				zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge)cursor.qjo3();
-				if (values.yjEk(edge) > max)
+				if (values.GetDouble(edge) > max)
 				{
-					max = values.yjEk(edge);
-					result.value = values.yjEk(edge);
+					max = values.GetDouble(edge);
+					result.value = values.GetDouble(edge);
 					result.edge = edge;
 				}
 			}
@@ -282,18 +282,18 @@ namespace qAP9
 					while (cursor.fh())
 					{
 						zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge)cursor.qjo3();
-						if (components.FjE7(edge.Source) != group)
+						if (components.GetInt(edge.Source) != group)
 						{
-							if (values.yjEk(edge) > maxInNewGroup)
+							if (values.GetDouble(edge) > maxInNewGroup)
 							{
-								maxInNewGroup = values.yjEk(edge);
+								maxInNewGroup = values.GetDouble(edge);
 								inNewGroup.edge = edge;
 								inNewGroup.value = maxInNewGroup;
 							}
 						}
-						else if (values.yjEk(edge) > maxInGroup)
+						else if (values.GetDouble(edge) > maxInGroup)
 						{
-							maxInGroup = values.yjEk(edge);
+							maxInGroup = values.GetDouble(edge);
 							inGroup.edge = edge;
 							inGroup.value = maxInGroup;
 						}
@@ -310,9 +310,9 @@ namespace qAP9
 					while (cursor.fh())
 					{
 						zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge)cursor.qjo3();
-						if (values.yjEk(edge) > max)
+						if (values.GetDouble(edge) > max)
 						{
-							max = values.yjEk(edge);
+							max = values.GetDouble(edge);
 							best.value = max;
 							best.edge = edge;
 						}
@@ -334,7 +334,7 @@ namespace qAP9
 			return selected;
 		}
 
-		internal virtual int a(Graph graph, NqCc components, int minClusters, int maxClusters, bool directed, IAMR filter)
+		internal virtual int a(Graph graph, NqCc components, int minClusters, int maxClusters, bool directed, IDataProvider filter)
 		{
 			if (graph.E == 0)
 			{
@@ -378,7 +378,7 @@ namespace qAP9
 			{
 				zaldaNia.Algorithms.Edge removed = SelectEdge(candidates, groupEdges, betweenness, components, split, group);
 				graph.xjbP(removed);
-				group = components.FjE7(removed.Source);
+				group = components.GetInt(removed.Source);
 				Lqf3 changedNodes = Copy((Lqf3)groups[group]);
 				int newCount = SplitComponent(graph, changedNodes, components, groups, componentCount);
 				if (newCount > componentCount)
@@ -478,7 +478,7 @@ namespace qAP9
 			return Wqon.a(graph, coefficients, directed, null);
 		}
 
-		public static double a(Graph graph, NqCc coefficients, bool directed, IAMR filter)
+		public static double a(Graph graph, NqCc coefficients, bool directed, IDataProvider filter)
 		{
 			chOO hider = new chOO(graph);
 			if (filter != null)
@@ -486,7 +486,7 @@ namespace qAP9
 				for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 				{
 					rAp6 node = nodes.qjnJ;
-					if (!filter.VjEc(node))
+					if (!filter.GetBool(node))
 					{
 						hider.xjbP(node);
 					}
@@ -503,7 +503,7 @@ namespace qAP9
 			{
 				rAp6 node = nodes.qjnJ;
 				double coefficient = LocalCoefficient(node, directed);
-				coefficients.qjEx(node, coefficient);
+				coefficients.SetDouble(node, coefficient);
 				sum += coefficient;
 			}
 			double result = sum / (double)graph.yAmf();

@@ -16,7 +16,7 @@ namespace qAP9
 		}
 
 		/// <inheritdoc/>
-		public Cqsf([NotNull] gqJh nc, [NotNull] IAMR predicate) : base((WVYw)nc, predicate)
+		public Cqsf([NotNull] gqJh nc, [NotNull] IDataProvider predicate) : base((WVYw)nc, predicate)
 		{
 		}
 

@@ -47,11 +47,11 @@ namespace qAP9
             if (fjMc != null) {
                 Yji9(graph);
             }
-            IAMR selectedEdges = graph.ijb7(AffectedEdgesDpKey);
+            IDataProvider selectedEdges = graph.ijb7(AffectedEdgesDpKey);
             fqJR ec = graph.Cjbp();
             while (ec.vj5N()) {
                 Edge e = ec.SjnK;
-                if (selectedEdges == null || selectedEdges.VjEc(e)) {
+                if (selectedEdges == null || selectedEdges.GetBool(e)) {
                     qqOh p = graph.njav(e);
                     //only bends may exists - dont alter simple edges
                     if (p.Count > 2 && !(e.gAy7() && p.Count == 3)) {

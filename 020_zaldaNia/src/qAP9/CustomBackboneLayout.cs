@@ -213,8 +213,8 @@ namespace qAP9
 			fqJR edges = intersectionGraph.Cjbp();
 			while (edges.vj5N()) {
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
-				Candidate source = (Candidate)candidateMap.sjEN(edge.Source);
-				Candidate target = (Candidate)candidateMap.sjEN(edge.Target);
+				Candidate source = (Candidate)candidateMap.Get(edge.Source);
+				Candidate target = (Candidate)candidateMap.Get(edge.Target);
 				double cost = CalculateCost(source, target, nodes, graph, parameters, boundsSize);
 				if (cost < min) {
 					result.Clear();
@@ -233,12 +233,12 @@ namespace qAP9
 			while (graphNodes.vj5N()) {
 				rAp6 node = graphNodes.qjnJ;
 				if (node.EApx() >= 2) {
-					Candidate center = (Candidate)candidateMap.sjEN(node);
+					Candidate center = (Candidate)candidateMap.Get(node);
 					rAp6[] neighbors = new Cqsf(node.HApe()).Mqs4();
 					for (int first = 0; first < neighbors.Length - 1; ++first) {
-						Candidate firstNeighbor = (Candidate)candidateMap.sjEN(neighbors[first]);
+						Candidate firstNeighbor = (Candidate)candidateMap.Get(neighbors[first]);
 						for (int second = first + 1; second < neighbors.Length; ++second) {
-							Candidate secondNeighbor = (Candidate)candidateMap.sjEN(neighbors[second]);
+							Candidate secondNeighbor = (Candidate)candidateMap.Get(neighbors[second]);
 							Lqf3 combination = new Lqf3();
 							combination.Add(center);
 							combination.Add(firstNeighbor);
@@ -381,21 +381,21 @@ namespace qAP9
 			gqJh nodes = graph.Vjbm();
 			while (nodes.vj5N()) {
 				rAp6 node = nodes.qjnJ;
-				AA4F segment = (AA4F)segmentMap.sjEN(node);
+				AA4F segment = (AA4F)segmentMap.Get(node);
 				qqOh path = new qqOh();
 				path.Add(segment);
 				double length = segment.bjxM();
 				zaldaNia.Algorithms.Edge firstEdge = FindHeaviestEdge(node, null, weights);
 				if (firstEdge != null) {
 					rAp6 firstNeighbor = firstEdge.jAye(node);
-					AA4F firstSegment = (AA4F)segmentMap.sjEN(firstNeighbor);
+					AA4F firstSegment = (AA4F)segmentMap.Get(firstNeighbor);
 					length += firstSegment.bjxM();
 					path.Add(firstSegment);
 					if (segmentCount > 2) {
 						zaldaNia.Algorithms.Edge secondEdge = FindHeaviestEdge(node, firstEdge, weights);
 						if (secondEdge != null) {
 							rAp6 secondNeighbor = secondEdge.jAye(node);
-							AA4F secondSegment = (AA4F)segmentMap.sjEN(secondNeighbor);
+							AA4F secondSegment = (AA4F)segmentMap.Get(secondNeighbor);
 							length += secondSegment.bjxM();
 							path.Add(secondSegment);
 						}
@@ -413,7 +413,7 @@ namespace qAP9
 			return result;
 		}
 
-		private static zaldaNia.Algorithms.Edge FindHeaviestEdge(rAp6 node, zaldaNia.Algorithms.Edge excluded, IAMR weights)
+		private static zaldaNia.Algorithms.Edge FindHeaviestEdge(rAp6 node, zaldaNia.Algorithms.Edge excluded, IDataProvider weights)
 		{
 			zaldaNia.Algorithms.Edge heaviest = null;
 			double max = -1.0;
@@ -421,7 +421,7 @@ namespace qAP9
 			while (edges.vj5N()) {
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
 				if (edge != excluded) {
-					double weight = weights.yjEk(edge);
+					double weight = weights.GetDouble(edge);
 					if (weight > max) {
 						heaviest = edge;
 						max = weight;
@@ -513,7 +513,7 @@ namespace qAP9
 				if (firstEntry.IsVertical() != secondEntry.IsVertical() &&
 				    firstEntry.GetNode().MApN(secondEntry.GetNode()) == null) {
 					zaldaNia.Algorithms.Edge edge = graph.fjbV(firstEntry.GetNode(), secondEntry.GetNode());
-					weights.qjEx(edge, firstEntry.GetLength() + secondEntry.GetLength());
+					weights.SetDouble(edge, firstEntry.GetLength() + secondEntry.GetLength());
 				}
 			}
 		}

@@ -59,12 +59,12 @@ namespace qAP9
 	    public virtual Phhn ContainedEdges => containedEdges;
 	    public virtual Phhn BackEdge => backEdge;
 
-	    private static Tlcn getInterval(zaldaNia.Algorithms.Edge e, IAMR cyclyLayerAssignment,
+	    private static Tlcn getInterval(zaldaNia.Algorithms.Edge e, IDataProvider cyclyLayerAssignment,
 	        Tlcn defaultValue)
 	    {
 	        if (cyclyLayerAssignment == null) return defaultValue;
-	        if (cyclyLayerAssignment.sjEN(e) == null) return defaultValue;
-	        return (Tlcn) cyclyLayerAssignment.sjEN(e);
+	        if (cyclyLayerAssignment.Get(e) == null) return defaultValue;
+	        return (Tlcn) cyclyLayerAssignment.Get(e);
 	    }
 
 	    internal virtual void setupBackEdgeInterval(XqXT cyclyLayerAssignment,
@@ -75,7 +75,7 @@ namespace qAP9
 	            return;
 	        }
 	        zaldaNia.Algorithms.Edge be = backEdge.Vhha();
-	        Tlcn e = getInterval(be, (IAMR) cyclyLayerAssignment, defaultValue);
+	        Tlcn e = getInterval(be, (IDataProvider) cyclyLayerAssignment, defaultValue);
 	        double min = e == null ? 0 : e.ljNy();
 	        double max = e == null ? 0 : e.ajN4();
 	        double pos = e == null ? 0 : e.xYRt();
@@ -83,7 +83,7 @@ namespace qAP9
 	        while (it.vj5N())
 	        {
 	            zaldaNia.Algorithms.Edge edge = it.SjnK;
-	            Tlcn x = getInterval(edge, (IAMR) cyclyLayerAssignment, defaultValue);
+	            Tlcn x = getInterval(edge, (IDataProvider) cyclyLayerAssignment, defaultValue);
 
 	            if (x != null)
 	            {

@@ -33,8 +33,8 @@ namespace qAP9
 				return;
 			}
 			this.hider = new chOO(graph);
-			IAMR firstData = graph.ijb7(YldG.Cld3);
-			IAMR secondData = graph.ijb7(ElHJ.QlHL);
+			IDataProvider firstData = graph.ijb7(YldG.Cld3);
+			IDataProvider secondData = graph.ijb7(ElHJ.QlHL);
 			IList<object> found = bhYQ.IhuV(graph, this.limit, secondData, firstData);
 			this.coversWholeGraph = false;
 			uV1w cursor = mqf8.c<object>(found);

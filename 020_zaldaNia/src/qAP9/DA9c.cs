@@ -12,11 +12,11 @@ namespace qAP9
 		/// </summary>
 		private readonly NqCc nodeData;
 
-		private readonly IAMR rootMarks;
+		private readonly IDataProvider rootMarks;
 
 		private readonly rAp6 root;
 
-		private IAMR constraintMap;
+		private IDataProvider constraintMap;
 
 		/// <summary>
 		///     maximum circumference used for calculating the grid size
@@ -50,7 +50,7 @@ namespace qAP9
 		/// </summary>
 		internal double nA9s;
 
-		internal DA9c(LqyC layoutGraph, IAMR marks, IlmA candidateSet) : base()
+		internal DA9c(LqyC layoutGraph, IDataProvider marks, IlmA candidateSet) : base()
 		{
 			graph = layoutGraph;
 			root = ahuU.vhui(graph);
@@ -68,7 +68,7 @@ namespace qAP9
 
 		internal virtual bool b(rAp6 node)
 		{
-			return rootMarks.VjEc(node);
+			return rootMarks.GetBool(node);
 		}
 
 		private void ComputeWeights()
@@ -79,14 +79,14 @@ namespace qAP9
 			while(nodes.vj5N())
 			{
 				rAp6 node = nodes.qjnJ;
-				GetData(node).Weight = weights.FjE7(node);
+				GetData(node).Weight = weights.GetInt(node);
 				nodes.fj57();
 			}
 		}
 
 		private Data GetData(rAp6 node)
 		{
-			Data data = (Data)nodeData.sjEN(node);
+			Data data = (Data)nodeData.Get(node);
 			if(data == null)
 			{
 				data = new Data();
@@ -421,7 +421,7 @@ namespace qAP9
 			return candidates;
 		}
 
-		internal virtual IAMR i()
+		internal virtual IDataProvider i()
 		{
 			return constraintMap;
 		}

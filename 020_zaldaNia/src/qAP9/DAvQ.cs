@@ -30,7 +30,7 @@ namespace qAP9
 			affectedEdgesKey = ElHJ.FlHt;
 		}
 
-		private static Phhn SelectCheapestInEdges(Graph graph, IAMR costs)
+		private static Phhn SelectCheapestInEdges(Graph graph, IDataProvider costs)
 		{
 			Phhn result = new Phhn();
 			gqJh nodeCursor = graph.Vjbm();
@@ -45,7 +45,7 @@ namespace qAP9
 					{
 						best = edgeCursor.SjnK;
 					}
-					else if (costs.yjEk(best) > costs.yjEk(edgeCursor.SjnK))
+					else if (costs.GetDouble(best) > costs.GetDouble(edgeCursor.SjnK))
 					{
 						best = edgeCursor.SjnK;
 					}
@@ -76,7 +76,7 @@ namespace qAP9
 			return pAvI.a((Graph)graph, (Graph)null, planarityTester);
 		}
 
-		private void ReplaceArtificialOutEdges(LqyC graph, Cqsf candidates, ISet<object> keptEdges, IAMR originalEdges, IA6J planarityTester)
+		private void ReplaceArtificialOutEdges(LqyC graph, Cqsf candidates, ISet<object> keptEdges, IDataProvider originalEdges, IA6J planarityTester)
 		{
 			Cqsf replaceableNodes = new Cqsf();
 			NqCc originalOutEdges = uhOT.chOk();
@@ -90,7 +90,7 @@ namespace qAP9
 				while (edgeCursor.vj5N())
 				{
 					Edge edge = edgeCursor.SjnK;
-					if (originalEdges.VjEc(edge))
+					if (originalEdges.GetBool(edge))
 					{
 						outEdges.Add(edge);
 					}
@@ -114,8 +114,8 @@ namespace qAP9
 				while (nodeCursor.vj5N())
 				{
 					rAp6 node = nodeCursor.qjnJ;
-					Edge artificialEdge = (Edge)artificialOutEdge.sjEN(node);
-					fqJR edgeCursor = ((Phhn)originalOutEdges.sjEN(node)).thhs();
+					Edge artificialEdge = (Edge)artificialOutEdge.Get(node);
+					fqJR edgeCursor = ((Phhn)originalOutEdges.Get(node)).thhs();
 					while (edgeCursor.vj5N())
 					{
 						Edge edge = edgeCursor.SjnK;
@@ -176,14 +176,14 @@ namespace qAP9
 			edgeHider.xY6i();
 		}
 
-		private void AddPlanarEdges(LqyC graph, ISet<object> keptEdges, IAMR originalEdges, IA6J planarityTester)
+		private void AddPlanarEdges(LqyC graph, ISet<object> keptEdges, IDataProvider originalEdges, IA6J planarityTester)
 		{
 			Phhn candidates = new Phhn();
 			fqJR edgeCursor = graph.Cjbp();
 			while (edgeCursor.vj5N())
 			{
 				Edge edge = edgeCursor.SjnK;
-				if (originalEdges.VjEc(edge) && !keptEdges.Contains(edge))
+				if (originalEdges.GetBool(edge) && !keptEdges.Contains(edge))
 				{
 					candidates.Add(edge);
 				}
@@ -219,7 +219,7 @@ namespace qAP9
 			abortHandler = khli.shl7(graph);
 			bool small = graph.vAmy() < 300;
 			IA6J planarityTester = small && !klQi.XlQN(graph) ? new IA6J(graph, null) : null;
-			IAMR originalData = graph.ijb7(LlQv.QlQB);
+			IDataProvider originalData = graph.ijb7(LlQv.QlQB);
 			if (originalData != null)
 			{
 				graph.ujeh(LlQv.QlQB, new FallbackProvider(originalData));
@@ -228,7 +228,7 @@ namespace qAP9
 			fqJR edgeCursor = graph.Cjbp();
 			while (edgeCursor.vj5N())
 			{
-				originalEdges.EjEg(edgeCursor.SjnK, true);
+				originalEdges.SetBool(edgeCursor.SjnK, true);
 				edgeCursor.fj57();
 			}
 			ISet<object> hiddenNodeEdges = new oqwb();
@@ -240,7 +240,7 @@ namespace qAP9
 			while (edgeCursor.vj5N())
 			{
 				Edge cycleEdge = edgeCursor.SjnK;
-				if (cycleEdges.VjEc(cycleEdge))
+				if (cycleEdges.GetBool(cycleEdge))
 				{
 					ReverseEdge(cycleEdge, graph);
 					reversedEdges.Add(cycleEdge);
@@ -251,10 +251,10 @@ namespace qAP9
 			edgeCursor = reversedEdges.thhs();
 			while (edgeCursor.vj5N())
 			{
-				reversedMark.EjEg(edgeCursor.SjnK, true);
+				reversedMark.SetBool(edgeCursor.SjnK, true);
 				edgeCursor.fj57();
 			}
-			IAMR labelData = graph.ijb7(DlAc.flAd);
+			IDataProvider labelData = graph.ijb7(DlAc.flAd);
 			NAB6 labelStage = new ReversingLabelStage();
 			if (labelData != null && !reversedEdges.kqOp())
 			{
@@ -264,7 +264,7 @@ namespace qAP9
 				while (edgeCursor.vj5N())
 				{
 					Edge reversedEdge = edgeCursor.SjnK;
-					YlAN[] labels = ReverseLabels((YlAN[])labelData.sjEN(reversedEdge));
+					YlAN[] labels = ReverseLabels((YlAN[])labelData.Get(reversedEdge));
 					reversedLabels.Set(reversedEdge, labels);
 					edgeCursor.fj57();
 				}
@@ -377,24 +377,24 @@ namespace qAP9
 			AddChainEdges(graph, reversedEdges, keptEdges, chains);
 			if (small && !abortHandler.nYq9())
 			{
-				ReplaceArtificialOutEdges(graph, candidates, keptEdges, (IAMR)originalEdges, planarityTester);
+				ReplaceArtificialOutEdges(graph, candidates, keptEdges, (IDataProvider)originalEdges, planarityTester);
 				RedirectConnectingEdges(graph, connectingEdges, root, keptEdges, planarityTester);
-				AddPlanarEdges(graph, keptEdges, (IAMR)originalEdges, planarityTester);
+				AddPlanarEdges(graph, keptEdges, (IDataProvider)originalEdges, planarityTester);
 			}
 			HideEdgesExcept(graph, edgeHider, keptEdges);
-			IAMR sourceData = graph.ijb7(Ulh1.Wlhm);
-			IAMR targetData = graph.ijb7(Ulh1.Rlhp);
+			IDataProvider sourceData = graph.ijb7(Ulh1.Wlhm);
+			IDataProvider targetData = graph.ijb7(Ulh1.Rlhp);
 			if ((sourceData != null || targetData != null) && !reversedEdges.kqOp())
 			{
-				graph.ujeh(Ulh1.Wlhm, CreateSwappingProvider((IAMR)reversedMark, sourceData, targetData));
-				graph.ujeh(Ulh1.Rlhp, CreateSwappingProvider((IAMR)reversedMark, targetData, sourceData));
+				graph.ujeh(Ulh1.Wlhm, CreateSwappingProvider((IDataProvider)reversedMark, sourceData, targetData));
+				graph.ujeh(Ulh1.Rlhp, CreateSwappingProvider((IDataProvider)reversedMark, targetData, sourceData));
 			}
-			IAMR sourcePortData = graph.ijb7(Ulh1.ylh9);
-			IAMR targetPortData = graph.ijb7(Ulh1.qlhU);
+			IDataProvider sourcePortData = graph.ijb7(Ulh1.ylh9);
+			IDataProvider targetPortData = graph.ijb7(Ulh1.qlhU);
 			if ((sourcePortData != null || targetPortData != null) && !reversedEdges.kqOp())
 			{
-				graph.ujeh(Ulh1.ylh9, CreateSwappingProvider((IAMR)reversedMark, sourcePortData, targetPortData));
-				graph.ujeh(Ulh1.qlhU, CreateSwappingProvider((IAMR)reversedMark, targetPortData, sourcePortData));
+				graph.ujeh(Ulh1.ylh9, CreateSwappingProvider((IDataProvider)reversedMark, sourcePortData, targetPortData));
+				graph.ujeh(Ulh1.qlhU, CreateSwappingProvider((IDataProvider)reversedMark, targetPortData, sourcePortData));
 			}
 			Yji9(graph);
 			edgeHider.xY6i();
@@ -448,7 +448,7 @@ namespace qAP9
 			edgeCursor = graph.Cjbp();
 			while (edgeCursor.vj5N())
 			{
-				if (!originalEdges.VjEc(edgeCursor.SjnK))
+				if (!originalEdges.GetBool(edgeCursor.SjnK))
 				{
 					graph.kjbl(edgeCursor.SjnK);
 				}
@@ -462,7 +462,7 @@ namespace qAP9
 			{
 				graph.ejbq(extraRoot);
 			}
-			IAMR routedEdges = new RouteEdgeFilter(keptEdges, hiddenNodeEdges);
+			IDataProvider routedEdges = new RouteEdgeFilter(keptEdges, hiddenNodeEdges);
 			a(graph, routedEdges);
 			routingContext.a(routedEdges);
 			if (planarityTester != null)
@@ -511,7 +511,7 @@ namespace qAP9
 			return new YlAN(label.zj8T, reversed);
 		}
 
-		private static IAMR CreateSwappingProvider(IAMR reversedEdges, IAMR normalData, IAMR swappedData)
+		private static IDataProvider CreateSwappingProvider(IDataProvider reversedEdges, IDataProvider normalData, IDataProvider swappedData)
 		{
 			return new SwappingProvider(reversedEdges, swappedData, normalData);
 		}
@@ -829,9 +829,9 @@ namespace qAP9
 			qlmf.ApplyLayout(A_0);
 		}
 
-		protected virtual void a(LqyC A_0, IAMR A_1)
+		protected virtual void a(LqyC A_0, IDataProvider A_1)
 		{
-			IAMR previous = null;
+			IDataProvider previous = null;
 			if (affectedEdgesKey != null)
 			{
 				previous = A_0.ijb7(affectedEdgesKey);
@@ -885,18 +885,18 @@ namespace qAP9
 			affectedEdgesKey = A_0;
 		}
 
-		private sealed class FallbackProvider : tA3v
+		private sealed class FallbackProvider : DataProviderBase
 		{
-			private readonly IAMR inner;
+			private readonly IDataProvider inner;
 
-			public FallbackProvider(IAMR inner)
+			public FallbackProvider(IDataProvider inner)
 			{
 				this.inner = inner;
 			}
 
-			public override object sjEN(object key)
+			public override object Get(object key)
 			{
-				object value = inner.sjEN(key);
+				object value = inner.Get(key);
 				if (value != null)
 				{
 					return value;
@@ -905,32 +905,32 @@ namespace qAP9
 			}
 		}
 
-		private sealed class ReversedLabelProvider : tA3v
+		private sealed class ReversedLabelProvider : DataProviderBase
 		{
 			private readonly XqXT reversedEdges;
 
 			private readonly CAMh reversedLabels;
 
-			private readonly IAMR originalLabels;
+			private readonly IDataProvider originalLabels;
 
-			public ReversedLabelProvider(XqXT reversedEdges, CAMh reversedLabels, IAMR originalLabels)
+			public ReversedLabelProvider(XqXT reversedEdges, CAMh reversedLabels, IDataProvider originalLabels)
 			{
 				this.reversedEdges = reversedEdges;
 				this.reversedLabels = reversedLabels;
 				this.originalLabels = originalLabels;
 			}
 
-			public override object sjEN(object key)
+			public override object Get(object key)
 			{
-				if (reversedEdges.VjEc(key))
+				if (reversedEdges.GetBool(key))
 				{
-					return reversedLabels.sjEN(key);
+					return reversedLabels.Get(key);
 				}
-				return originalLabels.sjEN(key);
+				return originalLabels.Get(key);
 			}
 		}
 
-		private sealed class RouteEdgeFilter : tA3v
+		private sealed class RouteEdgeFilter : DataProviderBase
 		{
 			private readonly ISet<object> keptEdges;
 
@@ -942,34 +942,34 @@ namespace qAP9
 				this.hiddenNodeEdges = hiddenNodeEdges;
 			}
 
-			public override bool VjEc(object key)
+			public override bool GetBool(object key)
 			{
 				return !keptEdges.Contains(key) || hiddenNodeEdges.Contains(key);
 			}
 		}
 
-		private sealed class SwappingProvider : tA3v
+		private sealed class SwappingProvider : DataProviderBase
 		{
-			private readonly IAMR reversedEdges;
+			private readonly IDataProvider reversedEdges;
 
-			private readonly IAMR reversedData;
+			private readonly IDataProvider reversedData;
 
-			private readonly IAMR otherData;
+			private readonly IDataProvider otherData;
 
-			public SwappingProvider(IAMR reversedEdges, IAMR reversedData, IAMR otherData)
+			public SwappingProvider(IDataProvider reversedEdges, IDataProvider reversedData, IDataProvider otherData)
 			{
 				this.reversedEdges = reversedEdges;
 				this.reversedData = reversedData;
 				this.otherData = otherData;
 			}
 
-			public override object sjEN(object key)
+			public override object Get(object key)
 			{
-				if (reversedEdges.VjEc(key))
+				if (reversedEdges.GetBool(key))
 				{
-					return reversedData == null ? null : reversedData.sjEN(key);
+					return reversedData == null ? null : reversedData.Get(key);
 				}
-				return otherData == null ? null : otherData.sjEN(key);
+				return otherData == null ? null : otherData.Get(key);
 			}
 		}
 

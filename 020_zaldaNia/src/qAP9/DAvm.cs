@@ -151,10 +151,10 @@ namespace qAP9
       double left = leftInset;
       if (insetsKey != null)
       {
-        IAMR provider = graph.ijb7(insetsKey);
+        IDataProvider provider = graph.ijb7(insetsKey);
         if (provider != null)
         {
-          Xhml insets = gqw7.a(provider.sjEN(groupNode));
+          Xhml insets = gqw7.a(provider.Get(groupNode));
           if (insets != null)
           {
             top = insets.Qhmh;

@@ -11,7 +11,7 @@ namespace qAP9
 
         public int Compare(object first, object second)
         {
-            return -aA0I.a(counts.FjE7(first), counts.FjE7(second));
+            return -aA0I.a(counts.GetInt(first), counts.GetInt(second));
         }
     }
 }

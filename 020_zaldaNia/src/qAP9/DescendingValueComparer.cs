@@ -11,7 +11,7 @@ namespace qAP9
 
         public int Compare(object first, object second)
         {
-            return -aA0I.uA6H(values.yjEk(first), values.yjEk(second));
+            return -aA0I.uA6H(values.GetDouble(first), values.GetDouble(second));
         }
     }
 }

@@ -16,14 +16,14 @@ namespace qAP9
 				return 0;
 			}
 			Cqsf[] result = null;
-			IAMR coreNodeProvider = graph.ijb7(llL5);
+			IDataProvider coreNodeProvider = graph.ijb7(llL5);
 			Cqsf coreNodes = new Cqsf();
 			if (coreNodeProvider != null)
 			{
 				gqJh nodes = graph.Vjbm();
 				while (nodes.vj5N())
 				{
-					if (coreNodeProvider.VjEc(nodes.qjnJ))
+					if (coreNodeProvider.GetBool(nodes.qjnJ))
 					{
 						coreNodes.Add(nodes.qjnJ);
 					}
@@ -59,7 +59,7 @@ namespace qAP9
 			while (edges.vj5N())
 			{
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
-				if (layerIds.FjE7(edge.Source) > layerIds.FjE7(edge.Target))
+				if (layerIds.GetInt(edge.Source) > layerIds.GetInt(edge.Target))
 				{
 					reversedEdges.zqOU(edge);
 					graph.ReverseEdge(edge);

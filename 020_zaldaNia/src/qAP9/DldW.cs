@@ -577,7 +577,7 @@ namespace qAP9
 
 			hierarchy = new klQi(layoutGraph);
 			insertedEdges = new List<Edge>(500);
-			IAMR fixedGroups = layoutGraph.ijb7(QldK);
+			IDataProvider fixedGroups = layoutGraph.ijb7(QldK);
 			fixedGroupRoots = new int[layoutGraph.qAm8()];
 			rAp6 root = hierarchy.kYUL;
 			bool handleFixedGroups = fixedGroups != null && accelerator == null;
@@ -601,7 +601,7 @@ namespace qAP9
 				{
 					while (ancestor != root)
 					{
-						if (fixedGroups.VjEc(ancestor))
+						if (fixedGroups.GetBool(ancestor))
 						{
 							insideFixedGroup = true;
 							break;
@@ -616,7 +616,7 @@ namespace qAP9
 					rAp6 outermost = ancestor;
 					for (ancestor = hierarchy.MYUt(ancestor); ancestor != root; ancestor = hierarchy.MYUt(ancestor))
 					{
-						if (fixedGroups.VjEc(ancestor))
+						if (fixedGroups.GetBool(ancestor))
 						{
 							outermost = ancestor;
 						}
@@ -708,7 +708,7 @@ namespace qAP9
 						info.a((sbyte)0);
 					}
 				}
-				else if (fixedGroups != null && fixedGroups.VjEc(node))
+				else if (fixedGroups != null && fixedGroups.GetBool(node))
 				{
 					if (accelerator != null)
 					{
@@ -865,13 +865,13 @@ namespace qAP9
 				}
 
 				Hlxf boundsCalculator = new EmptyGroupBoundsCalculator(calculator);
-				IAMR groupProvider = graph.ijb7(Qlmf.rlm4);
+				IDataProvider groupProvider = graph.ijb7(Qlmf.rlm4);
 				if (groupProvider != null)
 				{
 					graph.Ijbk(Qlmf.rlm4);
 				}
 
-				IAMR insetsProvider = graph.ijb7(RlV4.rlVQ);
+				IDataProvider insetsProvider = graph.ijb7(RlV4.rlVQ);
 				if (insetsProvider != null)
 				{
 					graph.Ijbk(RlV4.rlVQ);
@@ -1119,7 +1119,7 @@ namespace qAP9
 
 			if (accelerator != null)
 			{
-				IAMR fixedGroups = layoutGraph.ijb7(QldK);
+				IDataProvider fixedGroups = layoutGraph.ijb7(QldK);
 				for (int index = 0; index < nodeInfos.Length; index++)
 				{
 					DldW.glxw info = nodeInfos[index];
@@ -1130,7 +1130,7 @@ namespace qAP9
 				for (int index = 0; index < activeNodes.Length; index++)
 				{
 					DldW.glxw info = activeNodes[index];
-					if (fixedGroups == null || !fixedGroups.VjEc(info.ylxZ))
+					if (fixedGroups == null || !fixedGroups.GetBool(info.ylxZ))
 					{
 						info.FlgU.hVxR = true;
 					}
@@ -1231,7 +1231,7 @@ namespace qAP9
 				for (gqJh neighbors = node.HApe(); neighbors.vj5N(); neighbors.fj57())
 				{
 					rAp6 neighbor = neighbors.qjnJ;
-					if (partialHelper.c(neighbor) && states.sjEN(neighbor) == null)
+					if (partialHelper.c(neighbor) && states.Get(neighbor) == null)
 					{
 						states.Set(neighbor, queued);
 						queue.XqOG(neighbor);
@@ -1248,13 +1248,13 @@ namespace qAP9
 				for (gqJh neighbors = current.HApe(); neighbors.vj5N(); neighbors.fj57())
 				{
 					rAp6 neighbor = neighbors.qjnJ;
-					if (states.sjEN(neighbor) == null && partialHelper.c(neighbor))
+					if (states.Get(neighbor) == null && partialHelper.c(neighbor))
 					{
 						states.Set(neighbor, queued);
 						queue.XqOG(neighbor);
 					}
 
-					if (partialHelper.c(neighbor) || states.sjEN(neighbor) == done)
+					if (partialHelper.c(neighbor) || states.Get(neighbor) == done)
 					{
 						sumX = (int)(sumX + nodeInfos[neighbor.mApJ()].flgH);
 						sumY = (int)(sumY + nodeInfos[neighbor.mApJ()].SlgA);
@@ -1291,7 +1291,7 @@ namespace qAP9
 				for (gqJh neighbors = node.HApe(); neighbors.vj5N(); neighbors.fj57())
 				{
 					rAp6 neighbor = neighbors.qjnJ;
-					if (nodeInfos[neighbor.mApJ()].FlgU.hVxR && partialHelper.c(neighbor) && states.sjEN(neighbor) == null)
+					if (nodeInfos[neighbor.mApJ()].FlgU.hVxR && partialHelper.c(neighbor) && states.Get(neighbor) == null)
 					{
 						states.Set(neighbor, queued);
 						queue.XqOG(neighbor);
@@ -1309,13 +1309,13 @@ namespace qAP9
 				{
 					rAp6 neighbor = neighbors.qjnJ;
 					DldW.glxw info = nodeInfos[neighbor.mApJ()];
-					if (states.sjEN(neighbor) == null && partialHelper.c(neighbor) && info.FlgU.hVxR)
+					if (states.Get(neighbor) == null && partialHelper.c(neighbor) && info.FlgU.hVxR)
 					{
 						states.Set(neighbor, queued);
 						queue.XqOG(neighbor);
 					}
 
-					if ((info.FlgU.hVxR && partialHelper.c(neighbor)) || states.sjEN(neighbor) == done)
+					if ((info.FlgU.hVxR && partialHelper.c(neighbor)) || states.Get(neighbor) == done)
 					{
 						sumX = (int)(sumX + nodeInfos[neighbor.mApJ()].flgH);
 						sumY = (int)(sumY + nodeInfos[neighbor.mApJ()].SlgA);
@@ -2183,7 +2183,7 @@ namespace qAP9
 				}
 			}
 
-			FAMG depthMap = graph.ijb7(wl5v.Kl5o) as FAMG;
+			IDataAcceptor depthMap = graph.ijb7(wl5v.Kl5o) as IDataAcceptor;
 			for (int index = nodeInfos.Length - 1; index >= 0; index--)
 			{
 				DldW.glxw info = nodeInfos[index];
@@ -2191,7 +2191,7 @@ namespace qAP9
 				graph.djKu(info.ylxZ, info.flgH, info.SlgA);
 				if (depthMap != null)
 				{
-					depthMap.qjEx(info.ylxZ, info.PlgV);
+					depthMap.SetDouble(info.ylxZ, info.PlgV);
 				}
 			}
 		}
@@ -2209,10 +2209,10 @@ namespace qAP9
 		private double GetPreferredEdgeLength(Edge edge)
 		{
 			double length = preferredEdgeLength;
-			IAMR lengths = graph.ijb7(aldr);
-			if (lengths != null && lengths.yjEk(edge) > 0)
+			IDataProvider lengths = graph.ijb7(aldr);
+			if (lengths != null && lengths.GetDouble(edge) > 0)
 			{
-				length = lengths.yjEk(edge);
+				length = lengths.GetDouble(edge);
 			}
 
 			if (scope == 1 || scope == 3)
@@ -2292,7 +2292,7 @@ namespace qAP9
 							for (HhGx cell = groupHierarchy.aYUs(groupHierarchy.kYUL).kqOD; cell != null; cell = cell.ShGg())
 							{
 								rAp6 node = (rAp6)cell.AhGX;
-								fixedGroups.EjEg(node, groupHierarchy.vYUD(node));
+								fixedGroups.SetBool(node, groupHierarchy.vYUD(node));
 							}
 
 							groupHierarchy.TjeK();
@@ -2594,9 +2594,9 @@ namespace qAP9
 				}
 			}
 
-			public virtual bool OjWv(rAp6 g, IAMR h)
+			public virtual bool OjWv(rAp6 g, IDataProvider h)
 			{
-				if (h != null && h.VjEc(g))
+				if (h != null && h.GetBool(g))
 				{
 					return true;
 				}

@@ -27,7 +27,7 @@ namespace qAP9
 		/// <param name="initialLabels">Optional initial community of each node; negative values mean none.</param>
 		/// <param name="result">Receives the community of each node.</param>
 		/// <returns>The number of communities found.</returns>
-		public static int a(Graph G, IAMR initialLabels, NqCc result)
+		public static int a(Graph G, IDataProvider initialLabels, NqCc result)
 		{
 			return a(G, initialLabels, null, null, null, result, 100);
 		}
@@ -46,7 +46,7 @@ namespace qAP9
 		/// <param name="result">Receives the community of each node.</param>
 		/// <param name="maxIterations">The maximum number of propagation rounds.</param>
 		/// <returns>The number of communities found.</returns>
-		public static int a(Graph G, IAMR initialLabels, IAMR nodeWeights, IAMR edgeWeights, IAMR edgeDirectedness, NqCc result, int maxIterations)
+		public static int a(Graph G, IDataProvider initialLabels, IDataProvider nodeWeights, IDataProvider edgeWeights, IDataProvider edgeDirectedness, NqCc result, int maxIterations)
 		{
 			Community[] communities = new Community[G.yAmf()];
 			Bqwq map = new Bqwq();
@@ -55,10 +55,10 @@ namespace qAP9
 			for (int i = 0; i < nodes.Length; i++)
 			{
 				rAp6 node = nodes[i];
-				nodeWeightValues[node.mApJ()] = nodeWeights == null ? 1d : nodeWeights.yjEk(node);
+				nodeWeightValues[node.mApJ()] = nodeWeights == null ? 1d : nodeWeights.GetDouble(node);
 				if (initialLabels != null)
 				{
-					int label = initialLabels.FjE7(node);
+					int label = initialLabels.GetInt(node);
 					if (label >= 0)
 					{
 						communities[node.mApJ()] = GetCommunity(label, (IDictionary<object, object>)map);
@@ -75,10 +75,10 @@ namespace qAP9
 			{
 				Edge edge = edges.SjnK;
 				int edgeIndex = edge.nAyb();
-				edgeWeightValues[edgeIndex] = edgeWeights == null ? 1d : edgeWeights.yjEk(edge);
+				edgeWeightValues[edgeIndex] = edgeWeights == null ? 1d : edgeWeights.GetDouble(edge);
 				if (directedness != null)
 				{
-					directedness[edgeIndex] = edgeDirectedness.yjEk(edge);
+					directedness[edgeIndex] = edgeDirectedness.GetDouble(edge);
 				}
 			}
 			hqDO random = new hqDO(42L);
@@ -144,11 +144,11 @@ namespace qAP9
 				{
 					if (community == null)
 					{
-						result.JjEd(node, - 1);
+						result.SetInt(node, - 1);
 					}
 					else
 					{
-						result.JjEd(node, renumber ? community.Index : community.Id);
+						result.SetInt(node, renumber ? community.Index : community.Id);
 					}
 				}
 				coll.fj57();

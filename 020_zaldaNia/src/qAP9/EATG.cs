@@ -240,19 +240,19 @@ namespace qAP9
 			}
 			NqCc layerIndex = uhOT.chOk();
 			rAp6 root = tree.b();
-			layerIndex.JjEd(root, 0);
+			layerIndex.SetInt(root, 0);
 			layers[0].XqOG(root);
 			qqOh queue = new qqOh();
 			queue.zqOU(root);
 			while (!queue.kqOp())
 			{
 				rAp6 node = (rAp6) queue.WqO9();
-				int layer = layerIndex.FjE7(node);
+				int layer = layerIndex.GetInt(node);
 				gqJh children = node.LApb();
 				while (children.vj5N())
 				{
 					rAp6 child = children.qjnJ;
-					layerIndex.JjEd(child, layer + 1);
+					layerIndex.SetInt(child, layer + 1);
 					layers[layer + 1].XqOG(child);
 					queue.zqOU(child);
 					children.fj57();
@@ -277,7 +277,7 @@ namespace qAP9
 				while (children.vj5N())
 				{
 					rAp6 child = children.qjnJ;
-					Subtree subtree = (Subtree) subtreeData.sjEN(child);
+					Subtree subtree = (Subtree) subtreeData.Get(child);
 					graph.djKu(child, graph.ajKU(parent) + subtree.offset, graph.EjKF(child));
 					queue.zqOU(child);
 					children.fj57();
@@ -296,7 +296,7 @@ namespace qAP9
 			while (!stack.kqOp())
 			{
 				rAp6 node = (rAp6) stack.nqOF();
-				if (!expanded.VjEc(node))
+				if (!expanded.GetBool(node))
 				{
 					gqJh childCursor = node.LApb();
 					while (childCursor.vj5N())
@@ -304,7 +304,7 @@ namespace qAP9
 						stack.zqOU(childCursor.qjnJ);
 						childCursor.fj57();
 					}
-					expanded.EjEg(node, true);
+					expanded.SetBool(node, true);
 					continue;
 				}
 
@@ -316,7 +316,7 @@ namespace qAP9
 				}
 
 				Cqsf children = new Cqsf(node.LApb());
-				Subtree child = (Subtree) subtreeData.sjEN(children.CqsZ());
+				Subtree child = (Subtree) subtreeData.Get(children.CqsZ());
 				Subtree merged = new Subtree(this, child.leftContour, child.rightContour, 0.0);
 				if (children.Count == 1)
 				{
@@ -332,7 +332,7 @@ namespace qAP9
 					rAp6 childNode = cursor.qjnJ;
 					if (!childNode.Equals(children.CqsZ()))
 					{
-						child = (Subtree) subtreeData.sjEN(childNode);
+						child = (Subtree) subtreeData.Get(childNode);
 						WVYw right = merged.rightContour.Cursor();
 						WVYw left = child.leftContour.Cursor();
 						double minGap = int.MaxValue;
@@ -384,7 +384,7 @@ namespace qAP9
 				gqJh shiftCursor = children.iqsw();
 				while (shiftCursor.vj5N())
 				{
-					Subtree shifted = (Subtree) subtreeData.sjEN(shiftCursor.qjnJ);
+					Subtree shifted = (Subtree) subtreeData.Get(shiftCursor.qjnJ);
 					shifted.offset += centerShift;
 					ContourEntry entry = (ContourEntry) shifted.rightContour.HqOL;
 					entry.offset += centerShift;

@@ -360,7 +360,7 @@ namespace qAP9
                 while (preset.fh())
                 {
                     rAp6 presetNode = (rAp6) preset.qjo3();
-                    cycleNodes.EjEg(presetNode, true);
+                    cycleNodes.SetBool(presetNode, true);
                 }
             }
             rAp6[] order = candidateNodes.Mqs4();
@@ -370,7 +370,7 @@ namespace qAP9
             while (candidates.vj5N())
             {
                 rAp6 candidate = candidates.qjnJ;
-                indices.JjEd(candidate, index);
+                indices.SetInt(candidate, index);
                 candidates.fj57();
                 index++;
             }
@@ -378,13 +378,13 @@ namespace qAP9
             for (int position = 0; position < order.Length; position++)
             {
                 rAp6 node = order[position];
-                if (cycleNodes.VjEc(node))
+                if (cycleNodes.GetBool(node))
                 {
-                    spread.JjEd(node, -1);
+                    spread.SetInt(node, -1);
                 }
                 else if (leafRule && node.EApx() == 1)
                 {
-                    spread.JjEd(node, 0);
+                    spread.SetInt(node, 0);
                 }
                 else
                 {
@@ -393,7 +393,7 @@ namespace qAP9
                     while (edges.vj5N())
                     {
                         zaldaNia.Algorithms.Edge edge = edges.SjnK;
-                        int other = indices.FjE7(edge.jAye(node));
+                        int other = indices.GetInt(edge.jAye(node));
                         int distance;
                         if (position <= other)
                         {
@@ -406,7 +406,7 @@ namespace qAP9
                         total += distance;
                         edges.fj57();
                     }
-                    spread.JjEd(node, total);
+                    spread.SetInt(node, total);
                 }
             }
             Mqfm.a(order, aA0I.IA0S(spread));
@@ -414,9 +414,9 @@ namespace qAP9
             for (int position = 0; position < limit; position++)
             {
                 rAp6 node = order[position];
-                if (marked < minimumCount || spread.FjE7(node) <= 0)
+                if (marked < minimumCount || spread.GetInt(node) <= 0)
                 {
-                    cycleNodes.EjEg(node, true);
+                    cycleNodes.SetBool(node, true);
                     marked++;
                 }
             }
@@ -425,7 +425,7 @@ namespace qAP9
             while (remaining.vj5N())
             {
                 rAp6 node = remaining.qjnJ;
-                if (cycleNodes.VjEc(node))
+                if (cycleNodes.GetBool(node))
                 {
                     selected.Add(node);
                 }
@@ -452,7 +452,7 @@ namespace qAP9
             while (nodes.vj5N())
             {
                 rAp6 node = nodes.qjnJ;
-                if (!cycleNodes.VjEc(node))
+                if (!cycleNodes.GetBool(node))
                 {
                     interior.Add(node);
                 }
@@ -471,7 +471,7 @@ namespace qAP9
                     while (neighbors.vj5N())
                     {
                         rAp6 neighbor = neighbors.qjnJ;
-                        if (cycleNodes.VjEc(neighbor))
+                        if (cycleNodes.GetBool(neighbor))
                         {
                             cycleNeighbors.Add(neighbor);
                         }
@@ -486,14 +486,14 @@ namespace qAP9
                         if (cycle.eqOB(firstCell) == secondCell)
                         {
                             cycle.WqOm(node, firstCell);
-                            cycleNodes.EjEg(node, true);
+                            cycleNodes.SetBool(node, true);
                             interior.Remove(node);
                             changed = true;
                         }
                         else if (cycle.eqOB(secondCell) == firstCell)
                         {
                             cycle.WqOm(node, secondCell);
-                            cycleNodes.EjEg(node, true);
+                            cycleNodes.SetBool(node, true);
                             interior.Remove(node);
                             changed = true;
                         }
@@ -514,7 +514,7 @@ namespace qAP9
             while (nodes.vj5N())
             {
                 rAp6 node = nodes.qjnJ;
-                if (!cycleNodes.VjEc(node))
+                if (!cycleNodes.GetBool(node))
                 {
                     double x = graph.ajKU(node);
                     double y = graph.EjKF(node);
@@ -552,9 +552,9 @@ namespace qAP9
                 double y = graph.EjKF(node);
                 if (Math.Sqrt(x*x + y*y) >= radius - tolerance)
                 {
-                    cycleNodes.EjEg(node, true);
+                    cycleNodes.SetBool(node, true);
                 }
-                if (cycleNodes.VjEc(node))
+                if (cycleNodes.GetBool(node))
                 {
                     cycle.Add(node);
                 }
@@ -607,10 +607,10 @@ namespace qAP9
         private void PublishSequence()
         {
             LqyC graph = XjKM;
-            IAMR provider = graph.ijb7(PeripheralSequenceKey);
-            if (provider is FAMG)
+            IDataProvider provider = graph.ijb7(PeripheralSequenceKey);
+            if (provider is IDataAcceptor)
             {
-                ((FAMG) provider).Set(graph, new Cqsf(LjKx().iqsw()));
+                ((IDataAcceptor) provider).Set(graph, new Cqsf(LjKx().iqsw()));
             }
         }
 
@@ -621,7 +621,7 @@ namespace qAP9
             while (nodes.vj5N())
             {
                 rAp6 node = nodes.qjnJ;
-                if (!cycleNodes.VjEc(node))
+                if (!cycleNodes.GetBool(node))
                 {
                     graph.djKu(node, 0d, 0d);
                 }
@@ -698,7 +698,7 @@ namespace qAP9
                 rAp6 node = remaining.qjnJ;
                 if (center.XhpR(graph.JjK9(node)) >= mean - vjKk())
                 {
-                    cycleNodes.EjEg(node, true);
+                    cycleNodes.SetBool(node, true);
                 }
                 remaining.fj57();
             }
@@ -708,7 +708,7 @@ namespace qAP9
                 while (preset.fh())
                 {
                     rAp6 presetNode = (rAp6) preset.qjo3();
-                    cycleNodes.EjEg(presetNode, true);
+                    cycleNodes.SetBool(presetNode, true);
                 }
             }
             AjKg(new Cqsf());
@@ -722,7 +722,7 @@ namespace qAP9
             while (sequence.vj5N())
             {
                 rAp6 node = sequence.qjnJ;
-                if (cycleNodes.VjEc(node))
+                if (cycleNodes.GetBool(node))
                 {
                     LjKx().XqOG(node);
                 }
@@ -900,7 +900,7 @@ namespace qAP9
             public override iVIq cjJl(XV8d node, fVsQ step, DVIV force)
             {
                 base.cjJl(node, step, force);
-                owner.radialForceMap.qjEx(node.lr(), force.GjJo());
+                owner.radialForceMap.SetDouble(node.lr(), force.GjJo());
                 return force;
             }
 
@@ -947,10 +947,10 @@ namespace qAP9
                     while (nodes.vj5N())
                     {
                         rAp6 node = nodes.qjnJ;
-                        if (!owner.cycleNodes.VjEc(node))
+                        if (!owner.cycleNodes.GetBool(node))
                         {
                             double weight = state.GjJE(node).lp()*scale;
-                            average += owner.radialForceMap.yjEk(node)*weight;
+                            average += owner.radialForceMap.GetDouble(node)*weight;
                         }
                         nodes.fj57();
                     }

@@ -41,18 +41,18 @@ namespace qAP9 {
         interruption.nYq9();
         Lqf3 stack = new Lqf3();
         foreach (object e in edges) {
-          edgeBc.qjEx(e, 0d);
+          edgeBc.SetDouble(e, 0d);
         }
 
         foreach (rAp6 w1 in nodes) {
           followingPathEdges.Set(w1, new Lqf3());
-          nodeBc.qjEx(w1, 0d);
+          nodeBc.SetDouble(w1, 0d);
           if (w1 != v) {
-            distance.qjEx(w1, 0d);
-            predecessor.JjEd(w1, -1);
+            distance.SetDouble(w1, 0d);
+            predecessor.SetInt(w1, -1);
           } else {
-            distance.qjEx(w1, 1.0);
-            predecessor.JjEd(w1, 0);
+            distance.SetDouble(w1, 1.0);
+            predecessor.SetInt(w1, 0);
           }
         }
 
@@ -63,14 +63,14 @@ namespace qAP9 {
           stack.Add(node);
           for (Edge edge1 = node.GApt; edge1 != null; edge1 = edge1.gAyd) {
             rAp6 target = edge1.Target;
-            if (predecessor.FjE7(target) < 0) {
+            if (predecessor.GetInt(target) < 0) {
               queue.a(target);
-              predecessor.JjEd(target, predecessor.FjE7(node) + 1);
+              predecessor.SetInt(target, predecessor.GetInt(node) + 1);
             }
-            if (predecessor.FjE7(target) == predecessor.FjE7(node) + 1) {
-              if ((distance.yjEk(target) + distance.yjEk(node)) > double.MaxValue) throw new ArithmeticException("Number of Paths between " + v + " and " + target + " overflows double");
-              distance.qjEx(target, distance.yjEk(target) + distance.yjEk(node));
-              Lqf3 list = (Lqf3) (followingPathEdges.sjEN(target));
+            if (predecessor.GetInt(target) == predecessor.GetInt(node) + 1) {
+              if ((distance.GetDouble(target) + distance.GetDouble(node)) > double.MaxValue) throw new ArithmeticException("Number of Paths between " + v + " and " + target + " overflows double");
+              distance.SetDouble(target, distance.GetDouble(target) + distance.GetDouble(node));
+              Lqf3 list = (Lqf3) (followingPathEdges.Get(target));
               list.Add(edge1);
               followingPathEdges.Set(target, list);
             }
@@ -78,14 +78,14 @@ namespace qAP9 {
           if (!directed) {
             for (Edge edge2 = node.CApn; edge2 != null; edge2 = edge2.cAyg) {
               rAp6 source = edge2.Source;
-              if (predecessor.FjE7(source) < 0) {
+              if (predecessor.GetInt(source) < 0) {
                 queue.a(source);
-                predecessor.JjEd(source, predecessor.FjE7(node) + 1);
+                predecessor.SetInt(source, predecessor.GetInt(node) + 1);
               }
-              if (predecessor.FjE7(source) == predecessor.FjE7(node) + 1) {
-                if ((distance.yjEk(source) + distance.yjEk(node)) > double.MaxValue) throw new ArithmeticException("Number of Paths between " + v + " and " + source + " overflows double");
-                distance.qjEx(source, distance.yjEk(source) + distance.yjEk(node));
-                Lqf3 list = (Lqf3) (followingPathEdges.sjEN(source));
+              if (predecessor.GetInt(source) == predecessor.GetInt(node) + 1) {
+                if ((distance.GetDouble(source) + distance.GetDouble(node)) > double.MaxValue) throw new ArithmeticException("Number of Paths between " + v + " and " + source + " overflows double");
+                distance.SetDouble(source, distance.GetDouble(source) + distance.GetDouble(node));
+                Lqf3 list = (Lqf3) (followingPathEdges.Get(source));
                 list.Add(edge2);
                 followingPathEdges.Set(source, list);
               }
@@ -94,13 +94,13 @@ namespace qAP9 {
         }
         while (!stack.rr()) {
           rAp6 node = (rAp6) stack.rm(stack.Count - 1);
-          Lqf3 edgesOnShPath = (Lqf3) (followingPathEdges.sjEN(node));
+          Lqf3 edgesOnShPath = (Lqf3) (followingPathEdges.Get(node));
           for (int l = edgesOnShPath.Count - 1; l >= 0; l--) {
             Edge edge = (Edge) edgesOnShPath[l];
             rAp6 adjacent = edge.jAye(node);
-            nodeBc.qjEx(adjacent, nodeBc.yjEk(adjacent) + distance.yjEk(adjacent) * (nodeBc.yjEk(node) + 1) / distance.yjEk(node));
-            edgeBc.qjEx(edge, distance.yjEk(adjacent) * (nodeBc.yjEk(node) + 1) / distance.yjEk(node));
-            centrality.qjEx(edge, centrality.yjEk(edge) + edgeBc.yjEk(edge));
+            nodeBc.SetDouble(adjacent, nodeBc.GetDouble(adjacent) + distance.GetDouble(adjacent) * (nodeBc.GetDouble(node) + 1) / distance.GetDouble(node));
+            edgeBc.SetDouble(edge, distance.GetDouble(adjacent) * (nodeBc.GetDouble(node) + 1) / distance.GetDouble(node));
+            centrality.SetDouble(edge, centrality.GetDouble(edge) + edgeBc.GetDouble(edge));
           }
         }
       }
@@ -111,7 +111,7 @@ namespace qAP9 {
       graph.Djb6(nodeBc);
     }
 
-    internal static void Calculate(Graph graph, IList<object> nodes, IList<object> edges, XqXT centrality, bool directed, IAMR weights) {
+    internal static void Calculate(Graph graph, IList<object> nodes, IList<object> edges, XqXT centrality, bool directed, IDataProvider weights) {
       if (graph.vAmy() == 0)
         return;
       int numberOfNodes = graph.yAmf();
@@ -128,45 +128,45 @@ namespace qAP9 {
       foreach (rAp6 v in nodes) {
         interruption.nYq9();
         foreach (object e in edges) {
-          edgeBc.qjEx(e, 0d);
+          edgeBc.SetDouble(e, 0d);
         }
 
         foreach (rAp6 w1 in nodes) {
           followingPathEdges.Set(w1, new Lqf3());
-          helpBC.qjEx(w1, 0d);
+          helpBC.SetDouble(w1, 0d);
           if (w1 != v) {
-            scanned.EjEg(w1, false);
-            numPaths.qjEx(w1, 0d);
-            distance.qjEx(w1, double.MaxValue);
-            delta1.qjEx(w1, double.MaxValue);
+            scanned.SetBool(w1, false);
+            numPaths.SetDouble(w1, 0d);
+            distance.SetDouble(w1, double.MaxValue);
+            delta1.SetDouble(w1, double.MaxValue);
           } else {
-            numPaths.qjEx(w1, 1.0);
-            distance.qjEx(w1, 0d);
-            scanned.EjEg(w1, true);
+            numPaths.SetDouble(w1, 1.0);
+            distance.SetDouble(w1, 0d);
+            scanned.SetBool(w1, true);
           }
         }
         queue.f();
         for (Edge edge1 = v.GApt; edge1 != null; edge1 = edge1.gAyd) {
           rAp6 target = edge1.Target;
-          if (weights.yjEk(edge1) == double.PositiveInfinity) throw new ArithmeticException("Edge weight between " + v + " and " + target + " overflows double");
-          delta1.qjEx(target, weights.yjEk(edge1));
+          if (weights.GetDouble(edge1) == double.PositiveInfinity) throw new ArithmeticException("Edge weight between " + v + " and " + target + " overflows double");
+          delta1.SetDouble(target, weights.GetDouble(edge1));
           if (!queue.a(target))
-            queue.a(target, delta1.yjEk(target));
+            queue.a(target, delta1.GetDouble(target));
           else
-            queue.d(target, delta1.yjEk(target));
-          Lqf3 list = (Lqf3) (followingPathEdges.sjEN(target));
+            queue.d(target, delta1.GetDouble(target));
+          Lqf3 list = (Lqf3) (followingPathEdges.Get(target));
           list.Add(edge1);
           followingPathEdges.Set(target, list);
         }
         if (!directed) {
           for (Edge edge2 = v.CApn; edge2 != null; edge2 = edge2.cAyg) {
             rAp6 source = edge2.Source;
-            delta1.qjEx(source, weights.yjEk(edge2));
+            delta1.SetDouble(source, weights.GetDouble(edge2));
             if (!queue.a(source))
-              queue.a(source, delta1.yjEk(source));
+              queue.a(source, delta1.GetDouble(source));
             else
-              queue.d(source, delta1.yjEk(source));
-            Lqf3 list = (Lqf3) (followingPathEdges.sjEN(source));
+              queue.d(source, delta1.GetDouble(source));
+            Lqf3 list = (Lqf3) (followingPathEdges.Get(source));
             list.Add(edge2);
             followingPathEdges.Set(source, list);
           }
@@ -176,32 +176,32 @@ namespace qAP9 {
         while (!queue.d()) {
           rAp6 sourceNode = queue.a();
           stack.Add(sourceNode);
-          distance.qjEx(sourceNode, delta1.yjEk(sourceNode));
-          scanned.EjEg(sourceNode, true);
+          distance.SetDouble(sourceNode, delta1.GetDouble(sourceNode));
+          scanned.SetBool(sourceNode, true);
 
-          Lqf3 edgesOnShPath = (Lqf3) (followingPathEdges.sjEN(sourceNode));
+          Lqf3 edgesOnShPath = (Lqf3) (followingPathEdges.Get(sourceNode));
           for (int l = edgesOnShPath.Count - 1; l >= 0; l--) {
-            numPaths.qjEx(sourceNode, numPaths.yjEk(sourceNode) + numPaths.yjEk(((Edge) edgesOnShPath[l]).jAye(sourceNode)));
+            numPaths.SetDouble(sourceNode, numPaths.GetDouble(sourceNode) + numPaths.GetDouble(((Edge) edgesOnShPath[l]).jAye(sourceNode)));
           }
-          if (numPaths.yjEk(sourceNode) == double.PositiveInfinity) throw new ArithmeticException("Number of Paths between " + v + " and " + sourceNode + " overflows double");
+          if (numPaths.GetDouble(sourceNode) == double.PositiveInfinity) throw new ArithmeticException("Number of Paths between " + v + " and " + sourceNode + " overflows double");
          
           for (Edge edge1 = sourceNode.GApt; edge1 != null; edge1 = edge1.gAyd) {
             rAp6 target = edge1.Target;
-            if (!scanned.VjEc(target)) {
-              double newDistance = distance.yjEk(sourceNode) + weights.yjEk(edge1);
-              double oldDistance = delta1.yjEk(target);
+            if (!scanned.GetBool(target)) {
+              double newDistance = distance.GetDouble(sourceNode) + weights.GetDouble(edge1);
+              double oldDistance = delta1.GetDouble(target);
               if (newDistance == double.PositiveInfinity) throw new ArithmeticException("Distance between " + v + " and " + sourceNode + " overflows double");
               if (Math.Abs(newDistance - oldDistance) < delta) {
-                Lqf3 list = (Lqf3) (followingPathEdges.sjEN(target));
+                Lqf3 list = (Lqf3) (followingPathEdges.Get(target));
                 list.Add(edge1);
                 followingPathEdges.Set(target, list);
               } else if (newDistance < oldDistance) {
-                delta1.qjEx(target, newDistance);
+                delta1.SetDouble(target, newDistance);
                 if (!queue.a(target))
-                  queue.a(target, delta1.yjEk(target));
+                  queue.a(target, delta1.GetDouble(target));
                 else
-                  queue.d(target, delta1.yjEk(target));
-                Lqf3 list = (Lqf3) (followingPathEdges.sjEN(target));
+                  queue.d(target, delta1.GetDouble(target));
+                Lqf3 list = (Lqf3) (followingPathEdges.Get(target));
                 list.Clear();
                 list.Add(edge1);
                 followingPathEdges.Set(target, list);
@@ -212,21 +212,21 @@ namespace qAP9 {
           if (!directed) {
             for (Edge edge2 = sourceNode.CApn; edge2 != null; edge2 = edge2.cAyg) {
               rAp6 source = edge2.Source;
-              if (!scanned.VjEc(source)) {
-                double newDistance = distance.yjEk(sourceNode) + weights.yjEk(edge2);
-                double oldDistance = delta1.yjEk(source);
+              if (!scanned.GetBool(source)) {
+                double newDistance = distance.GetDouble(sourceNode) + weights.GetDouble(edge2);
+                double oldDistance = delta1.GetDouble(source);
                 if (newDistance == double.PositiveInfinity) throw new ArithmeticException("Distance between " + v + " and " + sourceNode + " overflows double");
                 if (Math.Abs(newDistance - oldDistance) < delta) {
-                  Lqf3 list = (Lqf3) (followingPathEdges.sjEN(source));
+                  Lqf3 list = (Lqf3) (followingPathEdges.Get(source));
                   list.Add(edge2);
                   followingPathEdges.Set(source, list);
                 } else if (newDistance < oldDistance) {
-                  delta1.qjEx(source, newDistance);
+                  delta1.SetDouble(source, newDistance);
                   if (!queue.a(source))
-                    queue.a(source, delta1.yjEk(source));
+                    queue.a(source, delta1.GetDouble(source));
                   else
-                    queue.d(source, delta1.yjEk(source));
-                  Lqf3 list = (Lqf3) (followingPathEdges.sjEN(source));
+                    queue.d(source, delta1.GetDouble(source));
+                  Lqf3 list = (Lqf3) (followingPathEdges.Get(source));
                   list.Clear();
                   list.Add(edge2);
                   followingPathEdges.Set(source, list);
@@ -238,13 +238,13 @@ namespace qAP9 {
 
         while (!stack.rr()) {
           rAp6 node = (rAp6) stack.rm(stack.Count - 1);
-          Lqf3 edgesOnShPath = (Lqf3) (followingPathEdges.sjEN(node));
+          Lqf3 edgesOnShPath = (Lqf3) (followingPathEdges.Get(node));
           for (int l = edgesOnShPath.Count - 1; l >= 0; l--) {
             Edge edge = (Edge) edgesOnShPath[l];
             rAp6 adjacent = edge.jAye(node);
-            helpBC.qjEx(adjacent, helpBC.yjEk(adjacent) + numPaths.yjEk(adjacent) * (helpBC.yjEk(node) + 1) / numPaths.yjEk(node));
-            edgeBc.qjEx(edge, numPaths.yjEk(adjacent) * (helpBC.yjEk(node) + 1) / numPaths.yjEk(node));
-            centrality.qjEx(edge, centrality.yjEk(edge) + edgeBc.yjEk(edge));
+            helpBC.SetDouble(adjacent, helpBC.GetDouble(adjacent) + numPaths.GetDouble(adjacent) * (helpBC.GetDouble(node) + 1) / numPaths.GetDouble(node));
+            edgeBc.SetDouble(edge, numPaths.GetDouble(adjacent) * (helpBC.GetDouble(node) + 1) / numPaths.GetDouble(node));
+            centrality.SetDouble(edge, centrality.GetDouble(edge) + edgeBc.GetDouble(edge));
           }
         }
       }

@@ -111,7 +111,7 @@ namespace qAP9
 
 		protected virtual EdgeBundlingLayoutBase.NodeInfo GetNodeInfo(rAp6 node)
 		{
-			return (EdgeBundlingLayoutBase.NodeInfo)this.nodeInfoMap.sjEN(node);
+			return (EdgeBundlingLayoutBase.NodeInfo)this.nodeInfoMap.Get(node);
 		}
 
 		protected virtual void SetNodeInfo(rAp6 node, EdgeBundlingLayoutBase.NodeInfo info)
@@ -135,7 +135,7 @@ namespace qAP9
 				}
 				else
 				{
-					selection.EjEg(edge, true);
+					selection.SetBool(edge, true);
 					hasMarkedEdges = true;
 					edges.fj57();
 				}
@@ -314,10 +314,10 @@ namespace qAP9
 
 		private Lq4h GetEdgeBundleDescriptor(LqyC graph, Edge edge)
 		{
-			IAMR descriptors = graph.ijb7(iq4j.Yq4Y);
+			IDataProvider descriptors = graph.ijb7(iq4j.Yq4Y);
 			if (descriptors != null)
 			{
-				object descriptor = descriptors.sjEN(edge);
+				object descriptor = descriptors.Get(edge);
 				if (descriptor != null)
 				{
 					return (Lq4h)descriptor;

@@ -103,7 +103,7 @@ namespace qAP9
 					}
 				}
 
-				this.categories.JjEd(edge, category);
+				this.categories.SetInt(edge, category);
 			}
 		}
 
@@ -114,8 +114,8 @@ namespace qAP9
 		{
 			ql7P e = (ql7P)x;
 			ql7P f = (ql7P)y;
-			int g = this.categories.FjE7(e);
-			int h = this.categories.FjE7(f);
+			int g = this.categories.GetInt(e);
+			int h = this.categories.GetInt(f);
 			if (!AvoidCrossings())
 			{
 				int j = CompareByPolicy(e, f);
@@ -198,7 +198,7 @@ namespace qAP9
 
 		private int CompareByExtent(ql7P first, ql7P second)
 		{
-			int category = this.categories.FjE7(first);
+			int category = this.categories.GetInt(first);
 			if (category != 1 && category != 2)
 			{
 				return 0;

@@ -31,7 +31,7 @@ namespace qAP9
 			}
 			for (WVYw cursor = group.Edges.Cursor(); cursor.vj5N(); cursor.fj57())
 			{
-				Rl8D.hlI2 mark = (Rl8D.hlI2)marks.sjEN(cursor.sj55);
+				Rl8D.hlI2 mark = (Rl8D.hlI2)marks.Get(cursor.sj55);
 				if (mark == null || mark.a() != cqP1.Marked)
 				{
 					return false;
@@ -42,7 +42,7 @@ namespace qAP9
 
 		private void AddOriginalEdge(zaldaNia.Algorithms.Edge replacement, zaldaNia.Algorithms.Edge original)
 		{
-			Phhn originals = (Phhn)this.originalEdges.sjEN(replacement);
+			Phhn originals = (Phhn)this.originalEdges.Get(replacement);
 			if (originals == null)
 			{
 				originals = new Phhn();
@@ -55,15 +55,15 @@ namespace qAP9
 		{
 			if (this.originalEdges != null)
 			{
-				return (Phhn)this.originalEdges.sjEN(edge);
+				return (Phhn)this.originalEdges.Get(edge);
 			}
 			return null;
 		}
 
 		public virtual void InsertGroupNodes(LqyC graph, TVhJ layers, pVhg layoutData, Iqqv factory, XqXT candidateMap, gqDh candidateProvider, Rl8D.YlIy edgeMarks, xqHP constraints)
 		{
-			IAMR provider = graph.ijb7(Rl8D.IlIj);
-			wqYi settings = provider != null ? (wqYi)provider.sjEN(graph) : null;
+			IDataProvider provider = graph.ijb7(Rl8D.IlIj);
+			wqYi settings = provider != null ? (wqYi)provider.Get(graph) : null;
 			bool alignGroupNodes = settings != null && settings.b() && this.positionLookup != null;
 			lqT7 filter = lqT7.a(graph);
 			bool useFilter = filter != null && filter.a();
@@ -196,7 +196,7 @@ namespace qAP9
 
 							if (candidateMap != null)
 							{
-								YlAN[] candidates = (YlAN[])candidateProvider.sjEN(edge);
+								YlAN[] candidates = (YlAN[])candidateProvider.Get(edge);
 								if (candidates != null)
 								{
 									for (int c = candidates.Length - 1; c >= 0; c--)
@@ -230,7 +230,7 @@ namespace qAP9
 								group.ReplacementEdges.a(edge, remainder);
 								if (edgeMarks != null)
 								{
-									edgeMarks.a(remainder, (Rl8D.hlI2)edgeMarks.sjEN(edge));
+									edgeMarks.a(remainder, (Rl8D.hlI2)edgeMarks.Get(edge));
 								}
 								if (otherCandidates.Count > 0)
 								{
@@ -351,7 +351,7 @@ namespace qAP9
 
 							if (candidateMap != null)
 							{
-								YlAN[] candidates = (YlAN[])candidateProvider.sjEN(edge);
+								YlAN[] candidates = (YlAN[])candidateProvider.Get(edge);
 								if (candidates != null)
 								{
 									for (int c = candidates.Length - 1; c >= 0; c--)
@@ -384,7 +384,7 @@ namespace qAP9
 								this.InheritFromOriginal(inEdge, edge, layoutData, factory);
 								if (edgeMarks != null)
 								{
-									edgeMarks.a(inEdge, (Rl8D.hlI2)edgeMarks.sjEN(edge));
+									edgeMarks.a(inEdge, (Rl8D.hlI2)edgeMarks.Get(edge));
 								}
 								current.ReplacementEdges.a(edge, inEdge);
 								if (otherCandidates.Count > 0)
@@ -434,7 +434,7 @@ namespace qAP9
 									this.InheritFromOriginal(link, edge, layoutData, factory);
 									if (otherCandidates.Count > 0)
 									{
-										YlAN[] existing = (YlAN[])candidateMap.sjEN(link);
+										YlAN[] existing = (YlAN[])candidateMap.Get(link);
 										if (existing != null)
 										{
 											for (int k = existing.Length - 1; k >= 0; k--)

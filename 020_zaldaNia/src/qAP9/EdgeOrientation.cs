@@ -54,24 +54,24 @@ namespace qAP9
 		}
 		public virtual int GetDirection(Edge edge)
 		{
-			return directions.FjE7(edge);
+			return directions.GetInt(edge);
 		}
 		public virtual void SetDirection(Edge edge, int direction)
 		{
-			directions.JjEd(edge, direction);
+			directions.SetInt(edge, direction);
 		}
 		public virtual void lj5O(Edge splitEdge, Edge[] parts)
 		{
 			rAp6 source = splitEdge.Source;
 			rAp6 target = splitEdge.Target;
-			int direction = directions.FjE7(splitEdge);
+			int direction = directions.GetInt(splitEdge);
 			int reverseDirection = Opposite(direction);
 			Edge reverse = embedding.n(splitEdge);
 			var firstPart = parts[0];
 			for (int i = 0; i < parts.Length; i++)
 			{
-				directions.JjEd(parts[i], direction);
-				directions.JjEd(embedding.n(parts[i]), reverseDirection);
+				directions.SetInt(parts[i], direction);
+				directions.SetInt(embedding.n(parts[i]), reverseDirection);
 			}
 			Edge lastReverse = embedding.n(parts[parts.Length - 1]);
 			if (splitEdge == GetFirstIncoming(source))
@@ -115,19 +115,19 @@ namespace qAP9
 			{
 				SetFirstIncoming(secondReverse.Source, mergedReverse);
 			}
-			directions.JjEd(mergedEdge, directions.FjE7(firstPart));
-			directions.JjEd(mergedReverse, Opposite(directions.FjE7(mergedEdge)));
+			directions.SetInt(mergedEdge, directions.GetInt(firstPart));
+			directions.SetInt(mergedReverse, Opposite(directions.GetInt(mergedEdge)));
 		}
 		public virtual void Aj5m(Edge edge, VVY4[] oldFaces, VVY4[] newFaces)
 		{
-			int direction = directions.FjE7(edge);
-			directions.JjEd(embedding.n(edge), Opposite(direction));
+			int direction = directions.GetInt(edge);
+			directions.SetInt(embedding.n(edge), Opposite(direction));
 		}
 		public virtual void jj5p(Edge edge, VVY4[] oldFaces, VVY4[] newFaces)
 		{
 		}
 		[SpecialName]
-		public virtual IAMR GetDirectionProvider()
+		public virtual IDataProvider GetDirectionProvider()
 		{
 			return new DirectionProvider(this);
 		}
@@ -174,17 +174,17 @@ namespace qAP9
 				if (!source.Equals(nodes.qjnJ) && !sink.Equals(nodes.qjnJ))
 				{
 					fqJR edges = nodes.qjnJ.BApE(null);
-					while (edges.vj5N() && directions.FjE7(edges.SjnK) == 0)
+					while (edges.vj5N() && directions.GetInt(edges.SjnK) == 0)
 					{
 						edges.qjnW();
 					}
-					int firstDirection = directions.FjE7(edges.SjnK);
+					int firstDirection = directions.GetInt(edges.SjnK);
 					int otherDirection = firstDirection == 2 ? 1 : 2;
-					while (edges.vj5N() && directions.FjE7(edges.SjnK) != otherDirection)
+					while (edges.vj5N() && directions.GetInt(edges.SjnK) != otherDirection)
 					{
 						edges.qjnW();
 					}
-					if (directions.FjE7(edges.SjnK) == 2)
+					if (directions.GetInt(edges.SjnK) == 2)
 					{
 						SetFirstIncoming(nodes.qjnJ, edges.SjnK);
 					}
@@ -192,11 +192,11 @@ namespace qAP9
 					{
 						SetFirstOutgoing(nodes.qjnJ, edges.SjnK);
 					}
-					while (edges.vj5N() && directions.FjE7(edges.SjnK) != firstDirection)
+					while (edges.vj5N() && directions.GetInt(edges.SjnK) != firstDirection)
 					{
 						edges.qjnW();
 					}
-					if (directions.FjE7(edges.SjnK) == 2)
+					if (directions.GetInt(edges.SjnK) == 2)
 					{
 						SetFirstIncoming(nodes.qjnJ, edges.SjnK);
 					}
@@ -236,7 +236,7 @@ namespace qAP9
 		}
 		protected virtual NodeInfo GetNodeInfo(rAp6 node)
 		{
-			NodeInfo info = (NodeInfo)nodeInfos.sjEN(node);
+			NodeInfo info = (NodeInfo)nodeInfos.Get(node);
 			if (info == null)
 			{
 				info = CreateNodeInfo();
@@ -248,14 +248,14 @@ namespace qAP9
 		{
 			return new NodeInfo();
 		}
-		private sealed class DirectionProvider : tA3v
+		private sealed class DirectionProvider : DataProviderBase
 		{
 			private readonly EdgeOrientation owner;
 			public DirectionProvider(EdgeOrientation orientation)
 			{
 				owner = orientation;
 			}
-			public override int FjE7(object g)
+			public override int GetInt(object g)
 			{
 				return owner.GetDirection((Edge)g);
 			}

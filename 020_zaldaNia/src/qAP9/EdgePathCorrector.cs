@@ -5,10 +5,10 @@ namespace qAP9 {
 
 	internal class EdgePathCorrector {
 		private readonly LqyC graph;
-		private readonly IAMR sourcePortConstraints;
-		private readonly IAMR targetPortConstraints;
-		private readonly IAMR sourcePortCandidates;
-		private readonly IAMR targetPortCandidates;
+		private readonly IDataProvider sourcePortConstraints;
+		private readonly IDataProvider targetPortConstraints;
+		private readonly IDataProvider sourcePortCandidates;
+		private readonly IDataProvider targetPortCandidates;
 		private readonly qAEz context;
 
 		private static readonly nhpx VerticalDirection = new nhpx(0.0d, 1.0d);
@@ -107,17 +107,17 @@ namespace qAP9 {
 		}
 
 		internal virtual bool IsEndFree(Edge edge, bool atSource) {
-			IAMR constraints = atSource ? sourcePortConstraints : targetPortConstraints;
+			IDataProvider constraints = atSource ? sourcePortConstraints : targetPortConstraints;
 			if (constraints != null) {
-				Jlly constraint = (Jlly) constraints.sjEN(edge);
+				Jlly constraint = (Jlly) constraints.Get(edge);
 				if (constraint != null && constraint.VjIt()) {
 					return false;
 				}
 			}
 
-			IAMR candidates = atSource ? sourcePortCandidates : targetPortCandidates;
+			IDataProvider candidates = atSource ? sourcePortCandidates : targetPortCandidates;
 			if (candidates != null) {
-				ICollection<object> collection = mqfE.b(candidates.sjEN(edge));
+				ICollection<object> collection = mqfE.b(candidates.Get(edge));
 				if (collection != null) {
 					uV1w iterator = mqf8.c<object>(collection);
 					while (iterator.fh()) {

@@ -9,17 +9,17 @@ namespace qAP9
 		public static IEnumerable GetPortCandidates(Graph graph, Edge edge, bool source)
 		{
 			object collection = (!source) ? LllN.sllC : LllN.dllK;
-			IAMR iamr = graph.ijb7(collection);
-			return (iamr != null) ? (IEnumerable)iamr.sjEN(edge) : null;
+			IDataProvider iamr = graph.ijb7(collection);
+			return (iamr != null) ? (IEnumerable)iamr.Get(edge) : null;
 		}
 
 		public static ICollection<object> GetPortCandidateCollection(Graph graph, Edge edge, bool source)
 		{
 			object collection = (!source) ? LllN.sllC : LllN.dllK;
-			IAMR iamr = graph.ijb7(collection);
+			IDataProvider iamr = graph.ijb7(collection);
 			if (iamr != null)
 			{
-				IEnumerable candidates = mqfE.a(iamr.sjEN(edge));
+				IEnumerable candidates = mqfE.a(iamr.Get(edge));
 				if (candidates != null)
 				{
 					return new Lqf3(candidates);

@@ -54,19 +54,19 @@ namespace qAP9
 		/// </summary>
 		/// <param name="hints"> the hints of this stage </param>
 		/// <param name="affectedEdges"> the edges that are to be routed </param>
-		public virtual void njxJ(QVAM hints, IAMR affectedEdges)
+		public virtual void njxJ(QVAM hints, IDataProvider affectedEdges)
 		{
 			LqyC graph = hints.h();
 
-			IAMR sourceConstraints = graph.ijb7(Ulh1.Wlhm);
-			IAMR targetConstraints = graph.ijb7(Ulh1.Rlhp);
+			IDataProvider sourceConstraints = graph.ijb7(Ulh1.Wlhm);
+			IDataProvider targetConstraints = graph.ijb7(Ulh1.Rlhp);
 
-			IAMR sourceCandidates = graph.ijb7(LllN.dllK);
-			IAMR targetCandidates = graph.ijb7(LllN.sllC);
-			IAMR edgeDataProvider = graph.ijb7(bALm.pALU);
+			IDataProvider sourceCandidates = graph.ijb7(LllN.dllK);
+			IDataProvider targetCandidates = graph.ijb7(LllN.sllC);
+			IDataProvider edgeDataProvider = graph.ijb7(bALm.pALU);
 			if (hints.g())
 			{
-				IAMR scopeEdges = graph.ijb7(wAnP.nAn9);
+				IDataProvider scopeEdges = graph.ijb7(wAnP.nAn9);
 
 				qAKz verticalData = this.router.PjkT.YjbH();
 				verticalData.yj7l(Rl6M.Vertical);
@@ -79,22 +79,22 @@ namespace qAP9
 
 				NqCc newSourceConstraints = uhOT.chOk();
 				NqCc newTargetConstraints = uhOT.chOk();
-				graph.ujeh(Ulh1.Wlhm, sourceConstraints != null ? (IAMR)new gqDh(newSourceConstraints, sourceConstraints) : newSourceConstraints);
-				graph.ujeh(Ulh1.Rlhp, targetConstraints != null ? (IAMR)new gqDh(newTargetConstraints, targetConstraints) : newTargetConstraints);
+				graph.ujeh(Ulh1.Wlhm, sourceConstraints != null ? (IDataProvider)new gqDh(newSourceConstraints, sourceConstraints) : newSourceConstraints);
+				graph.ujeh(Ulh1.Rlhp, targetConstraints != null ? (IDataProvider)new gqDh(newTargetConstraints, targetConstraints) : newTargetConstraints);
 
 				for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
 				{
 					zaldaNia.Algorithms.Edge edge = edges.SjnK;
-					bool inScope = scopeEdges == null || scopeEdges.VjEc(edge);
+					bool inScope = scopeEdges == null || scopeEdges.GetBool(edge);
 
 					qAKz data;
-					if (edgeDataProvider == null || edgeDataProvider.sjEN(edge) == null)
+					if (edgeDataProvider == null || edgeDataProvider.Get(edge) == null)
 					{
 						data = inScope ? verticalData : plainData;
 					}
 					else
 					{
-						data = ((qAKz) edgeDataProvider.sjEN(edge)).YjbH();
+						data = ((qAKz) edgeDataProvider.Get(edge)).YjbH();
 						data.yj7l(inScope ? Rl6M.Vertical : Rl6M.None);
 					}
 					double requiredSpace = data.ljNy() + data.ajN4() + 5;
@@ -109,7 +109,7 @@ namespace qAP9
 						requiredSpace += sourceInfo.ilqY + targetInfo.Mlq3;
 					}
 
-					if (affectedEdges.VjEc(edge) && inScope && EdgeRoutingStage.GetVerticalGap(edge, graph) >= requiredSpace)
+					if (affectedEdges.GetBool(edge) && inScope && EdgeRoutingStage.GetVerticalGap(edge, graph) >= requiredSpace)
 					{
 						bool sourceAbove = graph.EjKF(edge.Source) < graph.EjKF(edge.Target);
 						if (!wAnP.a(edge, sourceConstraints) && !wAnP.b(edge, sourceCandidates))

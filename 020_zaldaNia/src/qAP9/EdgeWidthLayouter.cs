@@ -77,17 +77,17 @@ namespace qAP9
 			gridSizes = graph.IjbT();
 			gridOffsets = graph.IjbT();
 			double scale = gridSpacing;
-			IAMR insetProvider = graph.ijb7(zV6O.RV61);
-			IAMR borderProvider = graph.ijb7(fVBV.SVBq);
+			IDataProvider insetProvider = graph.ijb7(zV6O.RV61);
+			IDataProvider borderProvider = graph.ijb7(fVBV.SVBq);
 			for (gqJh cursor = graph.Vjbm(); cursor.vj5N(); cursor.fj57())
 			{
 				rAp6 node = cursor.qjnJ;
 				if (!data.Vjew(node))
 				{
-					includedNodes.EjEg(node, false);
+					includedNodes.SetBool(node, false);
 					continue;
 				}
-				includedNodes.EjEg(node, true);
+				includedNodes.SetBool(node, true);
 				int[][] portCounts = data.a(node, (jVb7) null);
 				int[] sideCounts = new int[4];
 				for (int side = 0; side < 4; side++)
@@ -107,7 +107,7 @@ namespace qAP9
 				int inset = 0;
 				if (insetProvider != null)
 				{
-					inset = insetProvider.FjE7(node);
+					inset = insetProvider.GetInt(node);
 				}
 				int top = 0;
 				int bottom = 0;
@@ -115,7 +115,7 @@ namespace qAP9
 				int right = 0;
 				if (borderProvider != null)
 				{
-					fVBV.rVB3 borders = (fVBV.rVB3) borderProvider.sjEN(node);
+					fVBV.rVB3 borders = (fVBV.rVB3) borderProvider.Get(node);
 					if (borders != null)
 					{
 						top = borders.a();
@@ -177,7 +177,7 @@ namespace qAP9
 				int inset = 0;
 				if (insetProvider != null)
 				{
-					inset = insetProvider.FjE7(node);
+					inset = insetProvider.GetInt(node);
 				}
 				int top = 0;
 				int bottom = 0;
@@ -185,7 +185,7 @@ namespace qAP9
 				int right = 0;
 				if (borderProvider != null)
 				{
-					fVBV.rVB3 borders = (fVBV.rVB3) borderProvider.sjEN(node);
+					fVBV.rVB3 borders = (fVBV.rVB3) borderProvider.Get(node);
 					if (borders != null)
 					{
 						top = borders.a();
@@ -241,27 +241,27 @@ namespace qAP9
 
 		public virtual int Ljoe(rAp6 node)
 		{
-			return ((BV0j) gridOffsets.sjEN(node)).b();
+			return ((BV0j) gridOffsets.Get(node)).b();
 		}
 
 		public virtual int Vjo2(rAp6 node)
 		{
-			return ((BV0j) gridOffsets.sjEN(node)).a();
+			return ((BV0j) gridOffsets.Get(node)).a();
 		}
 
 		public virtual bool Yjo0(rAp6 node)
 		{
-			return includedNodes.VjEc(node);
+			return includedNodes.GetBool(node);
 		}
 
 		public virtual int rjo6(rAp6 node)
 		{
-			return ((BV0j) gridSizes.sjEN(node)).b();
+			return ((BV0j) gridSizes.Get(node)).b();
 		}
 
 		public virtual int Yjov(rAp6 node)
 		{
-			return ((BV0j) gridSizes.sjEN(node)).a();
+			return ((BV0j) gridSizes.Get(node)).a();
 		}
 
 		public virtual bool MjoB(rAp6 node)

@@ -128,7 +128,7 @@ namespace qAP9
                 // mark the root node of the component
                 if (nodeMarks != null)
                 {
-                    nodeMarks.EjEg(component.CqsZ(), true);
+                    nodeMarks.SetBool(component.CqsZ(), true);
                 }
 
                 // layout the tree
@@ -199,7 +199,7 @@ namespace qAP9
                     nodeCursor.fj57();
                 }
             }
-            IAMR dummyProvider = new DummyNodeProvider(dummyNodes);
+            IDataProvider dummyProvider = new DummyNodeProvider(dummyNodes);
             tj4l(graph, dummyProvider);
 
             hider.xY6i();
@@ -435,7 +435,7 @@ namespace qAP9
         /// <param name="graph">the graph to be layouted</param>
         /// <param name="dummyDp">the data provider that marks the dummy nodes which represent
         /// the (whole) tree components.</param>
-        protected virtual void tj4l([NotNull] LqyC graph, [NotNull] IAMR dummyDp)
+        protected virtual void tj4l([NotNull] LqyC graph, [NotNull] IDataProvider dummyDp)
         {
             jAYF stage = jjMd();
             if (stage != null)
@@ -553,7 +553,7 @@ namespace qAP9
         /// An implementation of the node data provider that is used to determine
         /// whether nodes are dummy nodes.
         /// </summary>
-        internal sealed class DummyNodeProvider : IAMR
+        internal sealed class DummyNodeProvider : IDataProvider
         {
             // the dummy nodes
             private ISet<object> dummyNodes;
@@ -563,22 +563,22 @@ namespace qAP9
                 this.dummyNodes = dummyNodes;
             }
 
-            public object sjEN(object dataHolder)
+            public object Get(object dataHolder)
             {
                 throw new NotSupportedException("Objects not supported!");
             }
 
-            public bool VjEc(object dataHolder)
+            public bool GetBool(object dataHolder)
             {
                 return dummyNodes.Contains(dataHolder);
             }
 
-            public double yjEk(object dataHolder)
+            public double GetDouble(object dataHolder)
             {
                 throw new NotSupportedException("doubles not supported!");
             }
 
-            public int FjE7(object dataHolder)
+            public int GetInt(object dataHolder)
             {
                 throw new NotSupportedException("ints not supported!");
             }

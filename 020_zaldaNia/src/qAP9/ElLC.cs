@@ -43,7 +43,7 @@ namespace qAP9
 		/// <remarks>
 		/// provides access to the user defined layer constraints
 		/// </remarks>
-		private IAMR nodeConstraints;
+		private IDataProvider nodeConstraints;
 
 		private Bqwq nodeById;
 
@@ -70,7 +70,7 @@ namespace qAP9
 		/// </remarks>
 		private NqCc representatives;
 
-		private IAMR additionalWeights;
+		private IDataProvider additionalWeights;
 
 		private int helperWeight;
 
@@ -126,7 +126,7 @@ namespace qAP9
 		{
 			if (HasVaryingEdgeWeights(graph))
 			{
-				IAMR additional = graph.ijb7(PlLZ);
+				IDataProvider additional = graph.ijb7(PlLZ);
 				if (additional != null)
 				{
 					graph.ujeh(mq2m.Xq22, additional);
@@ -164,7 +164,7 @@ namespace qAP9
 			}
 			bool noLayers = layers.Size() == 0;
 			Lqf3 nodesToAssign = new Lqf3(64);
-			IAMR layeredNodes;
+			IDataProvider layeredNodes;
 			if (noLayers)
 			{
 				NqCc layeredMap = uhOT.chOk();
@@ -172,14 +172,14 @@ namespace qAP9
 				for (gqJh cursor = graph.Vjbm(); cursor.vj5N(); cursor.fj57())
 				{
 					rAp6 node = cursor.qjnJ;
-					if (incrementalNodes != null && incrementalNodes.VjEc(node))
+					if (incrementalNodes != null && incrementalNodes.GetBool(node))
 					{
-						layeredMap.EjEg(node, false);
+						layeredMap.SetBool(node, false);
 					}
 					else
 					{
 						nodesToAssign.Add(node);
-						layeredMap.EjEg(node, true);
+						layeredMap.SetBool(node, true);
 					}
 				}
 				if (nodesToAssign.Count == graph.yAmf() && graph.ijb7(PlLZ) == null && CoreLayeringFitsGrid(graph, coreLayerer))
@@ -198,20 +198,20 @@ namespace qAP9
 				for (gqJh cursor = graph.Vjbm(); cursor.vj5N(); cursor.fj57())
 				{
 					rAp6 node = cursor.qjnJ;
-					if (layeredNodes.VjEc(node))
+					if (layeredNodes.GetBool(node))
 					{
 						nodesToAssign.Add(node);
 					}
 				}
 			}
-			IAMR constraintProvider = graph.ijb7(wqu7.Uquk);
+			IDataProvider constraintProvider = graph.ijb7(wqu7.Uquk);
 			if (constraintProvider == null)
 			{
 				nodeConstraints = null;
 			}
 			else
 			{
-				nodeConstraints = (IAMR)constraintProvider.sjEN(graph);
+				nodeConstraints = (IDataProvider)constraintProvider.Get(graph);
 			}
 			noLayerConstraints = !HasLayerConstraints(graph);
 			workGraph = new vqgT();
@@ -238,19 +238,19 @@ namespace qAP9
 					representatives.Set(member, layerNode);
 					if (existingLayerNodes.Length == 1)
 					{
-						layerPositions.JjEd(member, 4);
+						layerPositions.SetInt(member, 4);
 					}
 					else if (index == 0)
 					{
-						layerPositions.JjEd(member, 2);
+						layerPositions.SetInt(member, 2);
 					}
 					else if (index == existingLayerNodes.Length - 1)
 					{
-						layerPositions.JjEd(member, 3);
+						layerPositions.SetInt(member, 3);
 					}
 					else
 					{
-						layerPositions.JjEd(member, 1);
+						layerPositions.SetInt(member, 1);
 					}
 				}
 				groupedNodes.Set(layerNode, new Cqsf(layers.Hjgy(index).fj5h));
@@ -258,12 +258,12 @@ namespace qAP9
 				{
 					rAp6 previous = existingLayerNodes[index - 1];
 					zaldaNia.Algorithms.Edge chainEdge = workGraph.fjbV(previous, layerNode);
-					layerChainEdges.EjEg(chainEdge, true);
-					minLengths.JjEd(chainEdge, 2);
-					edgeWeights.JjEd(chainEdge, weight);
+					layerChainEdges.SetBool(chainEdge, true);
+					minLengths.SetInt(chainEdge, 2);
+					edgeWeights.SetInt(chainEdge, weight);
 				}
 			}
-			IAMR originalNodes = graph.ijb7(ElHJ.FlHK);
+			IDataProvider originalNodes = graph.ijb7(ElHJ.FlHK);
 			nodeById = new Bqwq();
 			if (originalNodes == null)
 			{
@@ -278,14 +278,14 @@ namespace qAP9
 				for (gqJh cursor = graph.Vjbm(); cursor.vj5N(); cursor.fj57())
 				{
 					rAp6 node = cursor.qjnJ;
-					object original = originalNodes.sjEN(node) != null ? originalNodes.sjEN(node) : node;
+					object original = originalNodes.Get(node) != null ? originalNodes.Get(node) : node;
 					nodeById[original] = node;
 				}
 			}
 			sameLayerEdges = new Phhn();
 			if (!noLayerConstraints || additionalWeights != null)
 			{
-				BuildLayerStructure(graph, (IAMR)layerPositions, (IAMR)layerChainEdges);
+				BuildLayerStructure(graph, (IDataProvider)layerPositions, (IDataProvider)layerChainEdges);
 			}
 			chOO hider = new chOO(graph);
 			if (incrementalNodes != null)
@@ -293,7 +293,7 @@ namespace qAP9
 				for (gqJh cursor = graph.Vjbm(); cursor.vj5N(); cursor.fj57())
 				{
 					rAp6 node = cursor.qjnJ;
-					if (incrementalNodes.VjEc(node))
+					if (incrementalNodes.GetBool(node))
 					{
 						hider.xjbP(node);
 					}
@@ -326,8 +326,8 @@ namespace qAP9
 			int layerCount = 0;
 			for (int index = 0; index < existingLayerNodes.Length; index++)
 			{
-				rAp6 member = ((Cqsf)groupedNodes.sjEN(existingLayerNodes[index])).CqsZ();
-				int targetLayer = layering.FjE7(member);
+				rAp6 member = ((Cqsf)groupedNodes.Get(existingLayerNodes[index])).CqsZ();
+				int targetLayer = layering.GetInt(member);
 				while (targetLayer > layerCount)
 				{
 					layers.HjgS(olD3.Normal, layerCount);
@@ -339,7 +339,7 @@ namespace qAP9
 			while (iterator.fh())
 			{
 				rAp6 node = (rAp6)iterator.qjo3();
-				int layer = layering.FjE7(node);
+				int layer = layering.GetInt(node);
 				while (layer >= layers.Size())
 				{
 					layers.HjgS(olD3.Normal, layers.Size());
@@ -355,22 +355,22 @@ namespace qAP9
 		/// </remarks>
 		private static bool HasNodeConstraints(LqyC graph)
 		{
-			IAMR constraintProvider = graph.ijb7(wqu7.Uquk);
+			IDataProvider constraintProvider = graph.ijb7(wqu7.Uquk);
 			if (constraintProvider != null)
 			{
-				if (constraintProvider.sjEN(graph) != null)
+				if (constraintProvider.Get(graph) != null)
 				{
-					IAMR constraints = (IAMR)constraintProvider.sjEN(graph);
-					IAMR originalNodes = graph.ijb7(ElHJ.FlHK);
+					IDataProvider constraints = (IDataProvider)constraintProvider.Get(graph);
+					IDataProvider originalNodes = graph.ijb7(ElHJ.FlHK);
 					for (gqJh cursor = graph.Vjbm(); cursor.vj5N(); cursor.fj57())
 					{
 						rAp6 node = cursor.qjnJ;
 						object key = node;
-						if (originalNodes != null && originalNodes.sjEN(node) != null)
+						if (originalNodes != null && originalNodes.Get(node) != null)
 						{
-							key = originalNodes.sjEN(node);
+							key = originalNodes.Get(node);
 						}
-						if (constraints.sjEN(key) != null)
+						if (constraints.Get(key) != null)
 						{
 							return true;
 						}
@@ -385,7 +385,7 @@ namespace qAP9
 		/// </remarks>
 		private void CompactComponents(LqyC graph, NqCc layering)
 		{
-			IAMR gridCells = graph.ijb7(TlzK.slza);
+			IDataProvider gridCells = graph.ijb7(TlzK.slza);
 			if (boundaryEdges == null || layerNodes == null || layerNodes.Length < 2)
 			{
 				return;
@@ -411,7 +411,7 @@ namespace qAP9
 				componentMembers[i] = new Cqsf();
 				for (gqJh cursor = component.iqsw(); cursor.vj5N(); cursor.fj57())
 				{
-					Cqsf members = (Cqsf)groupedNodes.sjEN(cursor.qjnJ);
+					Cqsf members = (Cqsf)groupedNodes.Get(cursor.qjnJ);
 					if (members != null)
 					{
 						componentMembers[i].WqOY(members);
@@ -427,9 +427,9 @@ namespace qAP9
 			for (gqJh cursor = graph.Vjbm(); cursor.vj5N(); cursor.fj57())
 			{
 				rAp6 node = cursor.qjnJ;
-				int layer = layering.FjE7(node);
+				int layer = layering.GetInt(node);
 				maxLayer = Math.Max(maxLayer, layer);
-				ihHA cell = gridCells != null ? (ihHA)gridCells.sjEN(node) : null;
+				ihHA cell = gridCells != null ? (ihHA)gridCells.Get(node) : null;
 				if (cell != null && cell.Bj5G != null && cell.Bj5G.jjg4() >= 0)
 				{
 					rowMinLayer[cell.Bj5G.jjg4()] = Math.Min(rowMinLayer[cell.Bj5G.jjg4()], layer);
@@ -465,12 +465,12 @@ namespace qAP9
 					continue;
 				}
 				gqJh cursor = members.iqsw();
-				int minLayer = layering.FjE7(cursor.qjnJ);
+				int minLayer = layering.GetInt(cursor.qjnJ);
 				int row = rowOfLayer[minLayer];
 				bool sameRow = true;
 				for (; cursor.vj5N(); cursor.fj57())
 				{
-					int layer = layering.FjE7(cursor.qjnJ);
+					int layer = layering.GetInt(cursor.qjnJ);
 					if (rowOfLayer[layer] != row)
 					{
 						sameRow = false;
@@ -490,7 +490,7 @@ namespace qAP9
 				for (gqJh memberCursor = members.iqsw(); memberCursor.vj5N(); memberCursor.fj57())
 				{
 					rAp6 member = memberCursor.qjnJ;
-					layering.JjEd(member, layering.FjE7(member) - shift);
+					layering.SetInt(member, layering.GetInt(member) - shift);
 				}
 			}
 		}
@@ -509,12 +509,12 @@ namespace qAP9
 				zaldaNia.Algorithms.Edge e = cursor.SjnK;
 				if (excludedNodes != null)
 				{
-					if (excludedNodes.VjEc(e.Source) || excludedNodes.VjEc(e.Target))
+					if (excludedNodes.GetBool(e.Source) || excludedNodes.GetBool(e.Target))
 					{
 						continue;
 					}
 				}
-				if (layering.FjE7(e.Source) == layering.FjE7(e.Target))
+				if (layering.GetInt(e.Source) == layering.GetInt(e.Target))
 				{
 					return true;
 				}
@@ -550,8 +550,8 @@ namespace qAP9
 				rAp6 helper = cursor.qjnJ;
 				rAp6 first = (rAp6)firstEnds.b((object)helper);
 				rAp6 second = (rAp6)secondEnds.b((object)helper);
-				int firstLayer = layering.FjE7(((Cqsf)groupedNodes.sjEN(first)).CqsZ());
-				int secondLayer = layering.FjE7(((Cqsf)groupedNodes.sjEN(second)).CqsZ());
+				int firstLayer = layering.GetInt(((Cqsf)groupedNodes.Get(first)).CqsZ());
+				int secondLayer = layering.GetInt(((Cqsf)groupedNodes.Get(second)).CqsZ());
 				if (first == second)
 				{
 					continue;
@@ -567,13 +567,13 @@ namespace qAP9
 					if (edge == null || boundary.c((object)edge))
 					{
 						edge = workGraph.fjbV(first, second);
-						minLengths.JjEd(edge, 2 * (secondLayer - firstLayer));
-						edgeWeights.JjEd(edge, 1);
+						minLengths.SetInt(edge, 2 * (secondLayer - firstLayer));
+						edgeWeights.SetInt(edge, 1);
 					}
 					else
 					{
-						minLengths.JjEd(edge, Math.Max(minLengths.FjE7(edge), 2 * (secondLayer - firstLayer)));
-						edgeWeights.JjEd(edge, Math.Max(edgeWeights.FjE7(edge), 1));
+						minLengths.SetInt(edge, Math.Max(minLengths.GetInt(edge), 2 * (secondLayer - firstLayer)));
+						edgeWeights.SetInt(edge, Math.Max(edgeWeights.GetInt(edge), 1));
 					}
 				}
 				else
@@ -582,13 +582,13 @@ namespace qAP9
 					if (edge == null || boundary.c((object)edge))
 					{
 						edge = workGraph.fjbV(second, first);
-						minLengths.JjEd(edge, 2 * (firstLayer - secondLayer));
-						edgeWeights.JjEd(edge, 1);
+						minLengths.SetInt(edge, 2 * (firstLayer - secondLayer));
+						edgeWeights.SetInt(edge, 1);
 					}
 					else
 					{
-						minLengths.JjEd(edge, Math.Max(minLengths.FjE7(edge), 2 * (firstLayer - secondLayer)));
-						edgeWeights.JjEd(edge, Math.Max(edgeWeights.FjE7(edge), 1));
+						minLengths.SetInt(edge, Math.Max(minLengths.GetInt(edge), 2 * (firstLayer - secondLayer)));
+						edgeWeights.SetInt(edge, Math.Max(edgeWeights.GetInt(edge), 1));
 					}
 				}
 			}
@@ -598,21 +598,21 @@ namespace qAP9
 			{
 				rAp6 helper = cursor.qjnJ;
 				rAp6 first = (rAp6)firstEnds.b((object)helper);
-				int firstIndex = topologicalLayering.FjE7(first);
+				int firstIndex = topologicalLayering.GetInt(first);
 				rAp6 second = (rAp6)secondEnds.b((object)helper);
-				int secondIndex = topologicalLayering.FjE7(second);
+				int secondIndex = topologicalLayering.GetInt(second);
 				if (firstIndex > secondIndex)
 				{
 					zaldaNia.Algorithms.Edge edge = first.EApM(second);
 					if (edge == null || boundary.c((object)edge))
 					{
 						edge = workGraph.fjbV(second, first);
-						minLengths.JjEd(edge, 2);
-						edgeWeights.JjEd(edge, 1);
+						minLengths.SetInt(edge, 2);
+						edgeWeights.SetInt(edge, 1);
 					}
 					else
 					{
-						minLengths.JjEd(edge, Math.Max(minLengths.FjE7(edge), 2));
+						minLengths.SetInt(edge, Math.Max(minLengths.GetInt(edge), 2));
 					}
 				}
 				else
@@ -621,12 +621,12 @@ namespace qAP9
 					if (edge == null || boundary.c((object)edge))
 					{
 						edge = workGraph.fjbV(first, second);
-						minLengths.JjEd(edge, 2);
-						edgeWeights.JjEd(edge, 1);
+						minLengths.SetInt(edge, 2);
+						edgeWeights.SetInt(edge, 1);
 					}
 					else
 					{
-						minLengths.JjEd(edge, Math.Max(minLengths.FjE7(edge), 2));
+						minLengths.SetInt(edge, Math.Max(minLengths.GetInt(edge), 2));
 					}
 				}
 			}
@@ -637,7 +637,7 @@ namespace qAP9
 		/// Removes edges until the graph is acyclic and returns the removed edges.
 		/// Edges with the lowest weight are removed first.
 		/// </remarks>
-		internal static Phhn b(zaldaNia.Algorithms.Graph graph, IAMR weights)
+		internal static Phhn b(zaldaNia.Algorithms.Graph graph, IDataProvider weights)
 		{
 			Phhn removedEdges = new Phhn();
 			if (ihRE.fhRe(graph))
@@ -650,7 +650,7 @@ namespace qAP9
 			}
 			bool weighted = false;
 			XqXT remainingWeights = uhOT.ahOd();
-			int firstWeight = weights.FjE7(graph.uApV);
+			int firstWeight = weights.GetInt(graph.uApV);
 			for (fqJR cursor = graph.Cjbp(); cursor.vj5N(); cursor.fj57())
 			{
 				zaldaNia.Algorithms.Edge edge = cursor.SjnK;
@@ -659,8 +659,8 @@ namespace qAP9
 					removedEdges.Add(edge);
 					graph.kjbl(edge);
 				}
-				int weight = weights.FjE7(edge);
-				remainingWeights.JjEd(edge, weight);
+				int weight = weights.GetInt(edge);
+				remainingWeights.SetInt(edge, weight);
 				if (weight != firstWeight)
 				{
 					weighted = true;
@@ -690,7 +690,7 @@ namespace qAP9
 					minWeight = int.MaxValue;
 					for (fqJR cycleCursor = cycle.thhs(); cycleCursor.vj5N(); cycleCursor.fj57())
 					{
-						int weight = remainingWeights.FjE7(cycleCursor.SjnK);
+						int weight = remainingWeights.GetInt(cycleCursor.SjnK);
 						if (weight < minWeight)
 						{
 							minWeight = weight;
@@ -709,8 +709,8 @@ namespace qAP9
 					}
 					else
 					{
-						int rest = remainingWeights.FjE7(edge) - minWeight;
-						remainingWeights.JjEd(edge, rest);
+						int rest = remainingWeights.GetInt(edge) - minWeight;
+						remainingWeights.SetInt(edge, rest);
 						if (rest == 0)
 						{
 							cycleEdges.Add(edge);
@@ -819,8 +819,8 @@ namespace qAP9
 
 		private void AddEdgeConstraint(zaldaNia.Algorithms.Edge edge, LqyC graph)
 		{
-			rAp6 source = (rAp6)representatives.sjEN(edge.Source);
-			rAp6 target = (rAp6)representatives.sjEN(edge.Target);
+			rAp6 source = (rAp6)representatives.Get(edge.Source);
+			rAp6 target = (rAp6)representatives.Get(edge.Target);
 			// May occur if both nodes are represented by the same node.
 			if (source == target)
 			{
@@ -840,12 +840,12 @@ namespace qAP9
 					constraintEdge = workGraph.fjbV(target, source);
 				}
 				int weight = GetEdgeWeight(edge);
-				edgeWeights.JjEd(constraintEdge, weight);
-				minLengths.JjEd(constraintEdge, 2);
+				edgeWeights.SetInt(constraintEdge, weight);
+				minLengths.SetInt(constraintEdge, 2);
 				return;
 			}
-			int sourceLayer = layerIndices.FjE7(source);
-			int targetLayer = layerIndices.FjE7(target);
+			int sourceLayer = layerIndices.GetInt(source);
+			int targetLayer = layerIndices.GetInt(target);
 			if (sourceLayer < targetLayer)
 			{
 				AddHelperNode(source, target, edge, false);
@@ -867,7 +867,7 @@ namespace qAP9
 		{
 			if (additionalWeights != null)
 			{
-				return System.Math.Max(0, additionalWeights.FjE7(edge));
+				return System.Math.Max(0, additionalWeights.GetInt(edge));
 			}
 			return 1;
 		}
@@ -881,12 +881,12 @@ namespace qAP9
 			helperNodes.Add(helper);
 			helperNodeEdges.Set(helper, edge);
 			zaldaNia.Algorithms.Edge e1 = workGraph.fjbV(helper, first);
-			edgeWeights.JjEd(e1, helperWeight);
-			minLengths.JjEd(e1, 0);
+			edgeWeights.SetInt(e1, helperWeight);
+			minLengths.SetInt(e1, 0);
 			zaldaNia.Algorithms.Edge e2 = workGraph.fjbV(helper, second);
 			int len = GetEdgeWeight(edge);
-			edgeWeights.JjEd(e2, sameLayer ? helperWeight : len);
-			minLengths.JjEd(e2, sameLayer ? 0 : 2);
+			edgeWeights.SetInt(e2, sameLayer ? helperWeight : len);
+			minLengths.SetInt(e2, sameLayer ? 0 : 2);
 		}
 
 		/// <remarks>
@@ -918,7 +918,7 @@ namespace qAP9
 		/// <remarks>
 		/// Computes the layering the specified layerer would create for the graph.
 		/// </remarks>
-		private static IAMR ComputeCoreLayering(LqyC graph, UqAo layerer)
+		private static IDataProvider ComputeCoreLayering(LqyC graph, UqAo layerer)
 		{
 			if (layerer == null)
 			{
@@ -936,7 +936,7 @@ namespace qAP9
 			for (gqJh cursor = graph.Vjbm(); cursor.vj5N(); cursor.fj57())
 			{
 				rAp6 copyNode = copy.Ajah(cursor.qjnJ);
-				layering.JjEd(cursor.qjnJ, copyLayers.FjE7(copyNode));
+				layering.SetInt(cursor.qjnJ, copyLayers.GetInt(copyNode));
 			}
 			return layering;
 		}
@@ -962,9 +962,9 @@ namespace qAP9
 		/// <see langword="true"/> if the layering places the nodes of each layer in a single partition row
 		/// and the rows do not decrease with the layers, <see langword="false"/> otherwise
 		/// </returns>
-		private static bool IsLayeringCompatible(LqyC graph, IAMR layering)
+		private static bool IsLayeringCompatible(LqyC graph, IDataProvider layering)
 		{
-			IAMR gridCells = graph.ijb7(TlzK.slza);
+			IDataProvider gridCells = graph.ijb7(TlzK.slza);
 			if (layering == null)
 			{
 				return false;
@@ -979,12 +979,12 @@ namespace qAP9
 			for (gqJh cursor = nodes.iqsw(); cursor.vj5N(); cursor.fj57())
 			{
 				rAp6 node = cursor.qjnJ;
-				ihHA cell = (ihHA)gridCells.sjEN(node);
+				ihHA cell = (ihHA)gridCells.Get(node);
 				if (cell == null)
 				{
 					continue;
 				}
-				int layer = layering.FjE7(node);
+				int layer = layering.GetInt(node);
 				int row = cell.Bj5G.jjg4();
 				if (row < lastRow)
 				{
@@ -1003,7 +1003,7 @@ namespace qAP9
 		/// <remarks>
 		/// Assigns preliminary layer indices to the nodes of the modified graph.
 		/// </remarks>
-		private void AssignComponentLayers(zaldaNia.Algorithms.Graph graph, IAMR layeredNodes)
+		private void AssignComponentLayers(zaldaNia.Algorithms.Graph graph, IDataProvider layeredNodes)
 		{
 			layerIndices = workGraph.IjbT();
 			crossComponentEdges = new Phhn();
@@ -1025,28 +1025,28 @@ namespace qAP9
 			int defaultWeight = graph.vAmy() + 1;
 			for (fqJR cursor = workGraph.Cjbp(); cursor.vj5N(); cursor.fj57())
 			{
-				weights.JjEd(cursor.SjnK, defaultWeight);
+				weights.SetInt(cursor.SjnK, defaultWeight);
 			}
 			XqXT originalEdges = uhOT.ahOd();
 			workGraph.ujeh(originalEdgesKey, originalEdges);
 			for (fqJR cursor = graph.Cjbp(); cursor.vj5N(); cursor.fj57())
 			{
 				zaldaNia.Algorithms.Edge edge = cursor.SjnK;
-				if (!layeredNodes.VjEc(edge.Source) && !layeredNodes.VjEc(edge.Target))
+				if (!layeredNodes.GetBool(edge.Source) && !layeredNodes.GetBool(edge.Target))
 				{
 					continue;
 				}
-				rAp6 source = (rAp6)representatives.sjEN(edge.Source);
-				rAp6 target = (rAp6)representatives.sjEN(edge.Target);
+				rAp6 source = (rAp6)representatives.Get(edge.Source);
+				rAp6 target = (rAp6)representatives.Get(edge.Target);
 				if (source == target)
 				{
 					continue;
 				}
-				int sourceComponent = componentIds.FjE7(source);
-				int targetComponent = componentIds.FjE7(target);
+				int sourceComponent = componentIds.GetInt(source);
+				int targetComponent = componentIds.GetInt(target);
 				zaldaNia.Algorithms.Edge temporaryEdge = workGraph.fjbV(source, target);
 				originalEdges.Set(temporaryEdge, edge);
-				weights.JjEd(temporaryEdge, 1);
+				weights.SetInt(temporaryEdge, 1);
 				temporaryEdges.Add(temporaryEdge);
 				if (sourceComponent == targetComponent)
 				{
@@ -1057,7 +1057,7 @@ namespace qAP9
 					crossComponentEdges.Add(edge);
 				}
 			}
-			b((zaldaNia.Algorithms.Graph)workGraph, (IAMR)weights);
+			b((zaldaNia.Algorithms.Graph)workGraph, (IDataProvider)weights);
 			Cqsf[] components = AhRC.XhRr(workGraph);
 			for (int i = 0; i < components.Length; i++)
 			{
@@ -1093,11 +1093,11 @@ namespace qAP9
 			hider.xY6i();
 			if (topLayerNode != null)
 			{
-				layerIndices.JjEd(topLayerNode, -1);
+				layerIndices.SetInt(topLayerNode, -1);
 			}
 			if (bottomLayerNode != null)
 			{
-				layerIndices.JjEd(bottomLayerNode, maxLayer + 1);
+				layerIndices.SetInt(bottomLayerNode, maxLayer + 1);
 			}
 			workGraph.Djb6(componentIds);
 		}
@@ -1120,8 +1120,8 @@ namespace qAP9
 				for (gqJh cursor = workGraph.Vjbm(); cursor.vj5N(); cursor.fj57())
 				{
 					rAp6 node = cursor.qjnJ;
-					int layer = workLayering.FjE7(node);
-					Cqsf members = (Cqsf)groupedNodes.sjEN(node);
+					int layer = workLayering.GetInt(node);
+					Cqsf members = (Cqsf)groupedNodes.Get(node);
 					if (members == null)
 					{
 						continue;
@@ -1129,9 +1129,9 @@ namespace qAP9
 					for (gqJh memberCursor = members.iqsw(); memberCursor.vj5N(); memberCursor.fj57())
 					{
 						rAp6 member = memberCursor.qjnJ;
-						if (excludedNodes == null || !excludedNodes.VjEc(member))
+						if (excludedNodes == null || !excludedNodes.GetBool(member))
 						{
-							nodeLayers.JjEd(member, layer);
+							nodeLayers.SetInt(member, layer);
 						}
 					}
 				}
@@ -1168,7 +1168,7 @@ namespace qAP9
 		/// </remarks>
 		private static bool HasVaryingEdgeWeights(LqyC graph)
 		{
-			IAMR weights = graph.ijb7(rlDQ.sl8H);
+			IDataProvider weights = graph.ijb7(rlDQ.sl8H);
 			if (weights == null)
 			{
 				return false;
@@ -1177,10 +1177,10 @@ namespace qAP9
 			{
 				return false;
 			}
-			double firstWeight = weights.yjEk(graph.uApV);
+			double firstWeight = weights.GetDouble(graph.uApV);
 			for (fqJR edgeCursor = graph.Cjbp(); edgeCursor.vj5N(); edgeCursor.fj57())
 			{
-				double edgeWeight = weights.yjEk(edgeCursor.SjnK);
+				double edgeWeight = weights.GetDouble(edgeCursor.SjnK);
 				if (edgeWeight <= 0)
 				{
 					return true;
@@ -1224,10 +1224,10 @@ namespace qAP9
 				return null;
 			}
 			Cqsf path = new Cqsf();
-			int length = FindLongestPath(workGraph, source, target, (IAMR)minLengths, path);
+			int length = FindLongestPath(workGraph, source, target, (IDataProvider)minLengths, path);
 			if (path.kqOp())
 			{
-				int reverseLength = FindLongestPath(workGraph, target, source, (IAMR)minLengths, path);
+				int reverseLength = FindLongestPath(workGraph, target, source, (IDataProvider)minLengths, path);
 				if (path.kqOp())
 				{
 					path.Add(source);
@@ -1251,7 +1251,7 @@ namespace qAP9
 		/// Computes a longest path from <code>source</code> to <code>target</code> in topological order.
 		/// The path is stored in <code>path</code> and its length is returned.
 		/// </remarks>
-		private static int FindLongestPath(zaldaNia.Algorithms.Graph graph, rAp6 source, rAp6 target, IAMR lengths, Cqsf path)
+		private static int FindLongestPath(zaldaNia.Algorithms.Graph graph, rAp6 source, rAp6 target, IDataProvider lengths, Cqsf path)
 		{
 			path.Clear();
 			int[] distance = new int[graph.qAm8()];
@@ -1286,10 +1286,10 @@ namespace qAP9
 				{
 					zaldaNia.Algorithms.Edge edge = outCursor.SjnK;
 					int targetIndex = edge.Target.mApJ();
-					if (predecessors[targetIndex] == null || distance[node.mApJ()] + lengths.FjE7(edge) > distance[targetIndex])
+					if (predecessors[targetIndex] == null || distance[node.mApJ()] + lengths.GetInt(edge) > distance[targetIndex])
 					{
 						predecessors[targetIndex] = node;
-						distance[targetIndex] = distance[node.mApJ()] + lengths.FjE7(edge);
+						distance[targetIndex] = distance[node.mApJ()] + lengths.GetInt(edge);
 					}
 				}
 			}
@@ -1300,9 +1300,9 @@ namespace qAP9
 		/// Creates the layer nodes of the partition rows, connects the represented nodes to them
 		/// and applies the user defined layer constraints.
 		/// </remarks>
-		private void BuildLayerStructure(LqyC graph, IAMR layerPositions, IAMR layerChainEdges)
+		private void BuildLayerStructure(LqyC graph, IDataProvider layerPositions, IDataProvider layerChainEdges)
 		{
-			IAMR originalNodes = graph.ijb7(ElHJ.FlHK);
+			IDataProvider originalNodes = graph.ijb7(ElHJ.FlHK);
 			topLayerNode = workGraph.tjbA();
 			groupedNodes.Set(topLayerNode, new Cqsf());
 			bottomLayerNode = workGraph.tjbA();
@@ -1318,8 +1318,8 @@ namespace qAP9
 				layerNodes[1] = bottomLayerNode;
 				zaldaNia.Algorithms.Edge edge = workGraph.fjbV(layerNodes[0], layerNodes[1]);
 				boundaryEdges.Add(edge);
-				minLengths.JjEd(edge, 0);
-				edgeWeights.JjEd(edge, 0);
+				minLengths.SetInt(edge, 0);
+				edgeWeights.SetInt(edge, 0);
 				rowCount = 1;
 			}
 			else
@@ -1334,24 +1334,24 @@ namespace qAP9
 					zaldaNia.Algorithms.Edge edge = workGraph.fjbV(layerNodes[i - 1], layerNodes[i]);
 					if (i == 1)
 					{
-						minLengths.JjEd(edge, 1);
+						minLengths.SetInt(edge, 1);
 					}
 					else
 					{
-						minLengths.JjEd(edge, 2);
+						minLengths.SetInt(edge, 2);
 					}
-					edgeWeights.JjEd(edge, 0);
+					edgeWeights.SetInt(edge, 0);
 				}
 				zaldaNia.Algorithms.Edge lastEdge = workGraph.fjbV(layerNodes[rowCount - 1], layerNodes[rowCount]);
-				minLengths.JjEd(lastEdge, 1);
-				edgeWeights.JjEd(lastEdge, 0);
+				minLengths.SetInt(lastEdge, 1);
+				edgeWeights.SetInt(lastEdge, 0);
 			}
 			qqOh mergeConstraints = new qqOh();
 			qqOh orderConstraints = new qqOh();
 			for (gqJh cursor = graph.Vjbm(); cursor.vj5N(); cursor.fj57())
 			{
 				rAp6 node = cursor.qjnJ;
-				int position = layerPositions.FjE7(node);
+				int position = layerPositions.GetInt(node);
 				rAp6 representative = GetRepresentative(node);
 				Fq1H rows = Fq1H.a(node, graph);
 				rAp6 rowStart = layerNodes[rows.b()];
@@ -1368,8 +1368,8 @@ namespace qAP9
 						minLength = 0;
 						boundaryEdges.Add(edge);
 					}
-					minLengths.JjEd(edge, minLength);
-					edgeWeights.JjEd(edge, 0);
+					minLengths.SetInt(edge, minLength);
+					edgeWeights.SetInt(edge, 0);
 				}
 				rAp6 rowEnd = layerNodes[rows.a() + 1];
 				if (rowEnd != representative)
@@ -1385,21 +1385,21 @@ namespace qAP9
 						minLength = 0;
 						boundaryEdges.Add(edge);
 					}
-					minLengths.JjEd(edge, minLength);
-					edgeWeights.JjEd(edge, 0);
+					minLengths.SetInt(edge, minLength);
+					edgeWeights.SetInt(edge, 0);
 				}
 				kq0M topConstraint = null;
 				kq0M bottomConstraint = null;
 				object key = node;
-				if (originalNodes != null && originalNodes.sjEN(node) != null)
+				if (originalNodes != null && originalNodes.Get(node) != null)
 				{
-					key = originalNodes.sjEN(node);
+					key = originalNodes.Get(node);
 				}
 				if (nodeConstraints == null)
 				{
 					continue;
 				}
-				qqOh constraints = (qqOh)nodeConstraints.sjEN(key);
+				qqOh constraints = (qqOh)nodeConstraints.Get(key);
 				if (constraints == null)
 				{
 					continue;
@@ -1416,7 +1416,7 @@ namespace qAP9
 					if ((type == 0 || type == -1 || type == 1) && nodeById[constraint.c()] != null)
 					{
 						rAp6 other = (rAp6)nodeById[constraint.c()];
-						if (layerPositions.FjE7(other) != 0 && position != 0)
+						if (layerPositions.GetInt(other) != 0 && position != 0)
 						{
 							continue;
 						}
@@ -1489,14 +1489,14 @@ namespace qAP9
 				{
 					continue;
 				}
-				Cqsf members = (Cqsf)groupedNodes.sjEN(representative);
+				Cqsf members = (Cqsf)groupedNodes.Get(representative);
 				if (members != null)
 				{
-					Cqsf targetMembers = (Cqsf)groupedNodes.sjEN(target);
+					Cqsf targetMembers = (Cqsf)groupedNodes.Get(target);
 					for (gqJh memberCursor = members.iqsw(); memberCursor.vj5N(); memberCursor.fj57())
 					{
 						rAp6 member = memberCursor.qjnJ;
-						if (representatives.sjEN(member) != (object)target)
+						if (representatives.Get(member) != (object)target)
 						{
 							targetMembers.Add(member);
 							representatives.Set(member, target);
@@ -1508,7 +1508,7 @@ namespace qAP9
 					for (fqJR edgeCursor = new Phhn(representative.QApv()).thhs(); edgeCursor.vj5N(); edgeCursor.fj57())
 					{
 						zaldaNia.Algorithms.Edge edge = edgeCursor.SjnK;
-						if (!layerChainEdges.VjEc(edge))
+						if (!layerChainEdges.GetBool(edge))
 						{
 							continue;
 						}
@@ -1549,21 +1549,21 @@ namespace qAP9
 					{
 						continue;
 					}
-					priorities.JjEd(edge, constraint.b());
+					priorities.SetInt(edge, constraint.b());
 					maxPriority = Math.Max(maxPriority, constraint.b());
-					minLengths.JjEd(edge, constraint.SlnF.d() * 2);
-					edgeWeights.JjEd(edge, constraint.SlnF.a());
+					minLengths.SetInt(edge, constraint.SlnF.d() * 2);
+					edgeWeights.SetInt(edge, constraint.SlnF.a());
 				}
 				maxPriority *= workGraph.vAmy() + 1;
 				for (fqJR edgeCursor = workGraph.Cjbp(); edgeCursor.vj5N(); edgeCursor.fj57())
 				{
 					zaldaNia.Algorithms.Edge edge = edgeCursor.SjnK;
-					if (priorities.FjE7(edge) == 0)
+					if (priorities.GetInt(edge) == 0)
 					{
-						priorities.JjEd(edge, maxPriority);
+						priorities.SetInt(edge, maxPriority);
 					}
 				}
-				b((zaldaNia.Algorithms.Graph)workGraph, (IAMR)priorities);
+				b((zaldaNia.Algorithms.Graph)workGraph, (IDataProvider)priorities);
 			}
 			if (!mergeConstraints.kqOp())
 			{
@@ -1586,7 +1586,7 @@ namespace qAP9
 							MergeNodes(source, pathCursor.qjnJ);
 						}
 					}
-					b((zaldaNia.Algorithms.Graph)workGraph, (IAMR)null);
+					b((zaldaNia.Algorithms.Graph)workGraph, (IDataProvider)null);
 				}
 			}
 		}
@@ -1605,8 +1605,8 @@ namespace qAP9
 			{
 				workGraph.xjbG(inCursor.SjnK, inCursor.SjnK.Source, target);
 			}
-			Cqsf targetMembers = (Cqsf)groupedNodes.sjEN(target);
-			Cqsf mergedMembers = (Cqsf)groupedNodes.sjEN(merged);
+			Cqsf targetMembers = (Cqsf)groupedNodes.Get(target);
+			Cqsf mergedMembers = (Cqsf)groupedNodes.Get(merged);
 			if (targetMembers != null && mergedMembers != null)
 			{
 				for (gqJh cursor = mergedMembers.iqsw(); cursor.vj5N(); cursor.fj57())
@@ -1636,7 +1636,7 @@ namespace qAP9
 			{
 				return null;
 			}
-			rAp6 representative = (rAp6)representatives.sjEN(node);
+			rAp6 representative = (rAp6)representatives.Get(node);
 			if (representative == null)
 			{
 				representative = workGraph.tjbA();
@@ -1677,16 +1677,16 @@ namespace qAP9
 
 		internal sealed class slnm : System.Collections.Generic.IComparer<object>
 		{
-			private IAMR olnp;
-			internal slnm(IAMR e)
+			private IDataProvider olnp;
+			internal slnm(IDataProvider e)
 			{
 				olnp = e;
 			}
 
 			public int Compare(object e, object f)
 			{
-				int n1 = olnp.FjE7(e);
-				int n2 = olnp.FjE7(f);
+				int n1 = olnp.GetInt(e);
+				int n2 = olnp.GetInt(f);
 				if (n1 > n2)
 				{
 					return -1;

@@ -96,10 +96,10 @@ namespace qAP9 {
     protected virtual void Xj8Z([NotNull] LqyC graph, [NotNull] XqXT parallelEdges) {
       for (fqJR cursor = graph.Cjbp(); cursor.vj5N(); cursor.fj57()) {
         Edge leadingEdge = cursor.SjnK;
-        if (parallelEdges.sjEN(leadingEdge) == null) {
+        if (parallelEdges.Get(leadingEdge) == null) {
           continue;
         }
-        Phhn edges = (Phhn)parallelEdges.sjEN(leadingEdge);
+        Phhn edges = (Phhn)parallelEdges.Get(leadingEdge);
         mhpm path = GetPath(leadingEdge, graph);
         if (IsDegeneratePath(path)) {
           for (fqJR edgeCursor = edges.thhs(); edgeCursor.vj5N(); edgeCursor.fj57()) {
@@ -406,7 +406,7 @@ namespace qAP9 {
 
     protected virtual void Fj8y([NotNull] zaldaNia.Algorithms.Graph graph) {
       NqCc edgesByNode = graph.IjbT();
-      IAMR affectedMarks = graph.ijb7(Elqk);
+      IDataProvider affectedMarks = graph.ijb7(Elqk);
       gqJh nodeCursor;
       for (nodeCursor = graph.Vjbm(); nodeCursor.vj5N(); nodeCursor.fj57()) {
         rAp6 node = nodeCursor.qjnJ;
@@ -420,12 +420,12 @@ namespace qAP9 {
         Cqsf oppositeNodes = new Cqsf();
         for (fqJR edgeCursor = nodeEdges.thhs(); edgeCursor.vj5N(); edgeCursor.fj57()) {
           Edge edge = edgeCursor.SjnK;
-          if (affectedMarks != null && !affectedMarks.VjEc(edge)) {
+          if (affectedMarks != null && !affectedMarks.GetBool(edge)) {
             continue;
           }
           rAp6 opposite = edge.jAye(node);
-          if (edgesByNode.sjEN(opposite) != null) {
-            ((Phhn)edgesByNode.sjEN(opposite)).Add(edge);
+          if (edgesByNode.Get(opposite) != null) {
+            ((Phhn)edgesByNode.Get(opposite)).Add(edge);
           } else {
             edgesByNode.Set(opposite, new Phhn(edge));
             oppositeNodes.Add(opposite);
@@ -433,7 +433,7 @@ namespace qAP9 {
         }
         for (gqJh oppositeCursor = oppositeNodes.iqsw(); oppositeCursor.vj5N(); oppositeCursor.fj57()) {
           rAp6 opposite = oppositeCursor.qjnJ;
-          Phhn edges = (Phhn)edgesByNode.sjEN(opposite);
+          Phhn edges = (Phhn)edgesByNode.Get(opposite);
           if (edges != null && edges.Count > 1) {
             Edge leadingEdge = SelectLeadingEdge(edges, graph);
             Clqg.Set(leadingEdge, edges);
@@ -455,7 +455,7 @@ namespace qAP9 {
 
     // Bestimme die Kante, die vom Knoten anliegen soll
     Edge SelectLeadingEdge(Phhn edges, zaldaNia.Algorithms.Graph graph) {
-      IAMR leadingMarks = graph.ijb7(clqc);
+      IDataProvider leadingMarks = graph.ijb7(clqc);
       if (leadingMarks == null && Olqo) {
         return edges.Ohh8();
       }
@@ -464,7 +464,7 @@ namespace qAP9 {
       HhGx firstOpposite = null;
       for (HhGx cell = edges.kqOD; cell != null; cell = cell.ShGg()) {
         Edge edge = (Edge)cell.AhGX;
-        if (leadingMarks != null && leadingMarks.VjEc(edge)) {
+        if (leadingMarks != null && leadingMarks.GetBool(edge)) {
           return (Edge)edges.WqOM(cell);
         }
         if (first.Source == edge.Source) {
@@ -479,14 +479,14 @@ namespace qAP9 {
       return edges.Ohh8();
     }
 
-    void RestoreEdges(zaldaNia.Algorithms.Graph graph, IAMR routedMarks) {
+    void RestoreEdges(zaldaNia.Algorithms.Graph graph, IDataProvider routedMarks) {
       while (!Nlqx.kqOp()) {
         Edge edge = Nlqx.Ohh8();
         graph.Ajbj(edge);
-        if (!(routedMarks is FAMG)) {
+        if (!(routedMarks is IDataAcceptor)) {
           continue;
         }
-        ((FAMG)routedMarks).EjEg(edge, true);
+        ((IDataAcceptor)routedMarks).SetBool(edge, true);
       }
     }
 

@@ -15,7 +15,7 @@ namespace qAP9
 		/// <summary>
 		/// Does nothing.
 		/// </summary>
-		public virtual void njxJ(QVAM context, IAMR hints)
+		public virtual void njxJ(QVAM context, IDataProvider hints)
 		{
 		}
 

@@ -482,14 +482,14 @@ namespace qAP9
           if (order > 0)
           {
            Edge edge = graph.fjbV(graphNodes[first], graphNodes[second]);
-           minLengths.JjEd(edge, order);
-           weights.JjEd(edge, 1);
+           minLengths.SetInt(edge, order);
+           weights.SetInt(edge, 1);
           }
           else
           {
            Edge edge = graph.fjbV(graphNodes[second], graphNodes[first]);
-           minLengths.JjEd(edge, -order);
-           weights.JjEd(edge, 1);
+           minLengths.SetInt(edge, -order);
+           weights.SetInt(edge, 1);
           }
          }
         }
@@ -499,7 +499,7 @@ namespace qAP9
      rAp6 source = graph.tjbA();
      rAp6 sink = graph.tjbA();
      Edge spine = graph.fjbV(source, sink);
-     minLengths.JjEd(spine, 0);
+     minLengths.SetInt(spine, 0);
      for (gqJh cursor = graph.Vjbm(); cursor.vj5N(); cursor.fj57())
      {
       rAp6 graphNode = cursor.qjnJ;
@@ -507,7 +507,7 @@ namespace qAP9
       {
        continue;
       }
-      oqm3 node = (oqm3)nodeInfo.sjEN(graphNode);
+      oqm3 node = (oqm3)nodeInfo.Get(graphNode);
       if (node == null)
       {
        continue;
@@ -515,19 +515,19 @@ namespace qAP9
       if (node.a() == 0)
       {
        Edge edge = graph.fjbV(graphNode, source);
-       minLengths.JjEd(edge, 0);
+       minLengths.SetInt(edge, 0);
       }
       else if (node.a() == 3)
       {
        Edge edge = graph.fjbV(sink, graphNode);
-       minLengths.JjEd(edge, 0);
+       minLengths.SetInt(edge, 0);
       }
       else
       {
        Edge toNode = graph.fjbV(source, graphNode);
-       minLengths.JjEd(toNode, 0);
+       minLengths.SetInt(toNode, 0);
        Edge toSink = graph.fjbV(graphNode, sink);
-       minLengths.JjEd(toSink, 0);
+       minLengths.SetInt(toSink, 0);
       }
      }
      int[] levelCounts = new int[4];
@@ -535,11 +535,11 @@ namespace qAP9
      while (!(cycle = Hhhj.Hhh3(graph, true)).kqOp())
      {
       Edge weakest = cycle.Vhha();
-      int weakestLength = minLengths.FjE7(weakest);
+      int weakestLength = minLengths.GetInt(weakest);
       for (fqJR edges = cycle.thhs(); edges.vj5N(); edges.fj57())
       {
        Edge edge = edges.SjnK;
-       int length = minLengths.FjE7(edge);
+       int length = minLengths.GetInt(edge);
        if (length < weakestLength)
        {
         weakestLength = length;
@@ -548,7 +548,7 @@ namespace qAP9
       }
       rAp6 split = graph.tjbA();
       Edge replacement = graph.fjbV(weakest.Target, split);
-      minLengths.JjEd(replacement, -weakestLength);
+      minLengths.SetInt(replacement, -weakestLength);
       levelCounts[weakestLength]++;
       graph.xjbG(weakest, weakest.Source, split);
      }
@@ -563,17 +563,17 @@ namespace qAP9
      for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
      {
       Edge edge = edges.SjnK;
-      int length = minLengths.FjE7(edge);
+      int length = minLengths.GetInt(edge);
       if (length < 0)
       {
-       lengths.JjEd(edge, factors[-length]);
+       lengths.SetInt(edge, factors[-length]);
       }
      }
      ohYl.JhYh(graph, ranks, lengths, weights, timeLimit);
      for (int index = 0; index < graphNodes.Length; ++index)
      {
       oqm3 node = (oqm3)component[index];
-      node.Mqm6 = ranks.FjE7(graphNodes[index]);
+      node.Mqm6 = ranks.GetInt(graphNodes[index]);
       if (node.Bqmd == 0)
       {
        node.Mqm6 -= 0.25;
@@ -591,7 +591,7 @@ namespace qAP9
       {
        for (gqJh cursor = parts[part].iqsw(); cursor.vj5N(); cursor.fj57())
        {
-        ((oqm3)helperNodeInfo.sjEN(cursor.qjnJ)).Mqm6 += step * part;
+        ((oqm3)helperNodeInfo.Get(cursor.qjnJ)).Mqm6 += step * part;
        }
       }
      }
@@ -607,8 +607,8 @@ namespace qAP9
 
   private static void MarkEdge(Edge edge, XqXT minLengths, XqXT weights)
   {
-   minLengths.JjEd(edge, 3);
-   weights.JjEd(edge, 1);
+   minLengths.SetInt(edge, 3);
+   weights.SetInt(edge, 1);
   }
 
   private bool IsMarker(oqm3 node)

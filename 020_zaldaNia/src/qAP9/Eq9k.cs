@@ -12,12 +12,12 @@ namespace qAP9 {
     private pq9p crossingCounter;
     private qqOh[] layers;
     private int[] positions;
-    private IAMR groupProvider;
+    private IDataProvider groupProvider;
     private bool enabled;
     private Lqf3[] layerGroups;
     private int groupedNodeCount;
     private object[] nodeGroups;
-    private IAMR movableNodes;
+    private IDataProvider movableNodes;
     private readonly long timeLimit;
     private readonly long startTime;
     private readonly khli abortHandler;
@@ -49,7 +49,7 @@ namespace qAP9 {
     /// Sets the provider that tells which nodes may be moved.
     /// If it is <c>null</c>, all nodes may be moved.
     /// </summary>
-    internal virtual void SetMovableNodes(IAMR provider) {
+    internal virtual void SetMovableNodes(IDataProvider provider) {
       movableNodes = provider;
       if (crossingCounter != null) {
         crossingCounter.Dq9B = provider;
@@ -282,7 +282,7 @@ namespace qAP9 {
       }
       HhGx end = segment.End.ShGg();
       for (HhGx cell = segment.Start; cell != end; cell = cell.ShGg()) {
-        if (!movableNodes.VjEc(cell.AhGX)) {
+        if (!movableNodes.GetBool(cell.AhGX)) {
           return true;
         }
       }
@@ -595,7 +595,7 @@ namespace qAP9 {
         return nodeGroups[node.mApJ()];
       }
       if (groupProvider != null) {
-        return groupProvider.sjEN(node);
+        return groupProvider.Get(node);
       }
       return null;
     }
@@ -646,10 +646,10 @@ namespace qAP9 {
       private int GetRank(rAp6 node) {
         object group = owner.GetGroup(node);
         if (group != null) {
-          if (rankMap.sjEN(group) == null) {
-            rankMap.JjEd(group, groupRanks[nextRank++]);
+          if (rankMap.Get(group) == null) {
+            rankMap.SetInt(group, groupRanks[nextRank++]);
           }
-          return rankMap.FjE7(group);
+          return rankMap.GetInt(group);
         }
         return 0;
       }
@@ -755,7 +755,7 @@ namespace qAP9 {
       }
       for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57()) {
         rAp6 node = nodes.qjnJ;
-        int layer = layerIds.FjE7(node);
+        int layer = layerIds.GetInt(node);
         layers.Hjgy(layer).Add(node);
       }
       for (HhGx cell = reversedEdges.kqOD; cell != null; cell = cell.ShGg()) {

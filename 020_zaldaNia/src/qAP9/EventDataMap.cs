@@ -1,12 +1,12 @@
 namespace qAP9 {
-	internal class EventDataMap : tA3v {
+	internal class EventDataMap : DataProviderBase {
 		private Bqwq data;
 
 		public EventDataMap() {
 			data = new Bqwq();
 		}
 
-		public override object sjEN(object key) {
+		public override object Get(object key) {
 			return data[key];
 		}
 

@@ -28,18 +28,18 @@ namespace qAP9 {
     [System.Runtime.CompilerServices.SpecialName] public virtual rAp6 i() { return yA3J; }
     [System.Runtime.CompilerServices.SpecialName] public virtual LqyC j() { return jA3r; }
     [System.Runtime.CompilerServices.SpecialName] public virtual Wlql k() {
-      IAMR node = jA3r.ijb7(Wlql.LlqP);
+      IDataProvider node = jA3r.ijb7(Wlql.LlqP);
       if (node != null) {
-        Wlql demarcator = (Wlql)node.sjEN(yA3J);
+        Wlql demarcator = (Wlql)node.Get(yA3J);
         if (demarcator != null) return demarcator;
       }
       return Wlql.Alqj;
     }
 
     public override Xhml p2() {
-      IAMR bCorrect = jA3r.ijb7(LlQv.TlQ2);
+      IDataProvider bCorrect = jA3r.ijb7(LlQv.TlQ2);
       DAvm corrector = new DAvm(LlQv.TlQ2, null);
-      Xhml result = bCorrect == null ? null : (Xhml)bCorrect.sjEN(yA3J);
+      Xhml result = bCorrect == null ? null : (Xhml)bCorrect.Get(yA3J);
       if (result == null) {
         Xhml correct = corrector.ajMF;
         return new Xhml(correct.Qhmh, correct.AhmR, correct.GhmG, correct.EhmP);

@@ -134,11 +134,11 @@ namespace qAP9 {
       enumerator = mqf8.c<object>(ports);
       while (enumerator.fh()) {
         LllN port = (LllN) enumerator.qjo3();
-        penalties.qjEx(port, port.EjIW() - minimum);
+        penalties.SetDouble(port, port.EjIW() - minimum);
       }
     }
     public virtual double GetColumnRowPenalty(LllN port) {
-      return penalties.yjEk(port);
+      return penalties.GetDouble(port);
     }
     public virtual IList<object> GetRefinedPorts(IList<object> ports) {
       if (ports != null) {

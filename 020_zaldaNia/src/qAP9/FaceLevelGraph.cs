@@ -87,7 +87,7 @@ namespace qAP9
 					for (int i = 0; i < maxLevel - minLevel; i++)
 					{
 						rAp6 levelNode = dualGraph.tjbA();
-						nodeLabels.JjEd(levelNode, minLevel + i);
+						nodeLabels.SetInt(levelNode, minLevel + i);
 						levelNodes.Add(levelNode);
 					}
 					SetFaceNodeList(face, levelNodes);
@@ -136,18 +136,18 @@ namespace qAP9
 				{
 					reverseNodes = rightOuterNodes;
 				}
-				int offset = faceMinLevels.FjE7(face);
-				int reverseOffset = faceMinLevels.FjE7(reverseFace);
-				int lowLevel = System.Math.Min(nodeLevels.FjE7(current.Source), nodeLevels.FjE7(current.Target));
-				int highLevel = System.Math.Max(nodeLevels.FjE7(current.Source), nodeLevels.FjE7(current.Target));
+				int offset = faceMinLevels.GetInt(face);
+				int reverseOffset = faceMinLevels.GetInt(reverseFace);
+				int lowLevel = System.Math.Min(nodeLevels.GetInt(current.Source), nodeLevels.GetInt(current.Target));
+				int highLevel = System.Math.Max(nodeLevels.GetInt(current.Source), nodeLevels.GetInt(current.Target));
 				for (int level = lowLevel; level < highLevel; level++)
 				{
 					Edge dualEdge = dualGraph.fjbV((rAp6)nodes[level - offset], (rAp6)reverseNodes[level - reverseOffset]);
-					if (lowCostEdges != null && lowCostEdges.VjEc(current))
+					if (lowCostEdges != null && lowCostEdges.GetBool(current))
 					{
 						SetCost(dualEdge, 1.0);
 					}
-					else if (highCostEdges != null && (highCostEdges.VjEc(current) || highCostEdges.VjEc(reverse)))
+					else if (highCostEdges != null && (highCostEdges.GetBool(current) || highCostEdges.GetBool(reverse)))
 					{
 						int weight = sourceEmbedding.d(current);
 						SetCost(dualEdge, weight == 1 ? 100.0 : weight);
@@ -170,11 +170,11 @@ namespace qAP9
 		}
 		protected virtual rAp6 GetFaceNode(VVY4 face)
 		{
-			return (rAp6)faceNodes.sjEN(face);
+			return (rAp6)faceNodes.Get(face);
 		}
 		protected internal virtual Edge GetOriginalEdge(Edge edge)
 		{
-			return (Edge)originalEdges.sjEN(edge);
+			return (Edge)originalEdges.Get(edge);
 		}
 		protected virtual void SetOriginalEdge(Edge edge, Edge original)
 		{
@@ -186,7 +186,7 @@ namespace qAP9
 			fqJR edges = j().Cjbp();
 			while (edges.vj5N())
 			{
-				edgeCosts.qjEx(edges.SjnK, cost);
+				edgeCosts.SetDouble(edges.SjnK, cost);
 				edges.fj57();
 			}
 		}
@@ -197,11 +197,11 @@ namespace qAP9
 		}
 		protected virtual double GetCost(Edge edge)
 		{
-			return edgeCosts.yjEk(edge);
+			return edgeCosts.GetDouble(edge);
 		}
 		protected internal virtual void SetCost(Edge edge, double cost)
 		{
-			edgeCosts.qjEx(edge, cost);
+			edgeCosts.SetDouble(edge, cost);
 		}
 		protected internal virtual void SetLabel(rAp6 node, object label)
 		{
@@ -209,19 +209,19 @@ namespace qAP9
 		}
 		protected virtual object GetLabel(rAp6 node)
 		{
-			return nodeLabels.sjEN(node);
+			return nodeLabels.Get(node);
 		}
 		protected internal virtual int GetFaceMinLevel(VVY4 face)
 		{
-			return faceMinLevels.FjE7(face);
+			return faceMinLevels.GetInt(face);
 		}
 		protected internal virtual int GetLevel(rAp6 node)
 		{
-			return nodeLevels.FjE7(node);
+			return nodeLevels.GetInt(node);
 		}
 		private IList<object> GetFaceNodeList(VVY4 face)
 		{
-			return (IList<object>)faceNodeLists.sjEN(face);
+			return (IList<object>)faceNodeLists.Get(face);
 		}
 		private void SetFaceNodeList(VVY4 face, IList<object> nodes)
 		{
@@ -282,8 +282,8 @@ namespace qAP9
 				}
 				edges.fj57();
 			}
-			IAMR edgeWeights = new NonLowCostEdgeProvider(this);
-			IAMR minimumLengths = Jh3E.oh3x(1);
+			IDataProvider edgeWeights = new NonLowCostEdgeProvider(this);
+			IDataProvider minimumLengths = Jh3E.oh3x(1);
 			int result = ohYl.JhYh(sourceGraph, levels, edgeWeights, minimumLengths, long.MaxValue);
 			hider.xY6i();
 			fqJR removed = extraEdges.thhs();
@@ -306,16 +306,16 @@ namespace qAP9
 			graph.Djb6(nodeLabels);
 			base.Yj5E();
 		}
-		private sealed class NonLowCostEdgeProvider : tA3v
+		private sealed class NonLowCostEdgeProvider : DataProviderBase
 		{
 			private readonly FaceLevelGraph owner;
 			public NonLowCostEdgeProvider(FaceLevelGraph levelGraph)
 			{
 				owner = levelGraph;
 			}
-			public override int FjE7(object g)
+			public override int GetInt(object g)
 			{
-				return (owner.lowCostEdges == null || !owner.lowCostEdges.VjEc(g)) ? 1 : 0;
+				return (owner.lowCostEdges == null || !owner.lowCostEdges.GetBool(g)) ? 1 : 0;
 			}
 		}
 	}

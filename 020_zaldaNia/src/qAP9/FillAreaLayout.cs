@@ -151,7 +151,7 @@ namespace qAP9
 			SVh8 state = new SVh8(graph);
 			state.a();
 			resolvedOrientation = dl7s.a(graph, layoutOrientation);
-			IAMR fixedNodes = graph.ijb7(FixedNodeDpKey);
+			IDataProvider fixedNodes = graph.ijb7(FixedNodeDpKey);
 			NqCc fixedMap = graph.IjbT();
 			bool grouped = klQi.LlQM(graph);
 			bool hasFixedNodes = false;
@@ -167,18 +167,18 @@ namespace qAP9
 				while (nodes.vj5N())
 				{
 					rAp6 node = nodes.qjnJ;
-					if (fixedNodes.VjEc(node))
+					if (fixedNodes.GetBool(node))
 					{
 						hasFixedNodes = true;
-						if (grouped && !fixedMap.VjEc(node))
+						if (grouped && !fixedMap.GetBool(node))
 						{
-							fixedMap.EjEg(node, true);
+							fixedMap.SetBool(node, true);
 							if (hierarchy.vYUD(node))
 							{
 								gqJh descendants = hierarchy.wYUa(node).iqsw();
 								while (descendants.vj5N())
 								{
-									fixedMap.EjEg(descendants.qjnJ, true);
+									fixedMap.SetBool(descendants.qjnJ, true);
 									descendants.fj57();
 								}
 							}
@@ -244,7 +244,7 @@ namespace qAP9
 				vAxE area = Area;
 				NqCc fixedGroups = uhOT.chOk();
 				klQi hierarchy = new klQi(graph);
-				IAMR fixedNodes = graph.ijb7(FixedNodeDpKey);
+				IDataProvider fixedNodes = graph.ijb7(FixedNodeDpKey);
 				gqJh nodes = graph.Vjbm();
 				while (nodes.vj5N())
 				{
@@ -253,17 +253,17 @@ namespace qAP9
 					{
 						if (vAxE.jAx2(area, graph.QjaU(node)))
 						{
-							fixedGroups.EjEg(node, true);
+							fixedGroups.SetBool(node, true);
 						}
-						else if (fixedNodes != null && !fixedNodes.VjEc(node) && HasFixedDescendant(node, hierarchy, fixedNodes))
+						else if (fixedNodes != null && !fixedNodes.GetBool(node) && HasFixedDescendant(node, hierarchy, fixedNodes))
 						{
-							fixedGroups.EjEg(node, true);
+							fixedGroups.SetBool(node, true);
 						}
 					}
 					nodes.fj57();
 				}
 				hierarchy.TjeK();
-				IAMR previousFixedGroups = graph.ijb7(Ql4L.Tl4n);
+				IDataProvider previousFixedGroups = graph.ijb7(Ql4L.Tl4n);
 				graph.ujeh(Ql4L.Tl4n, Jh3E.nh3o(fixedGroups));
 				LAzs groupBounds = dl7s.b(2);
 				PVR1 placement = new PVR1(graph, this, groupBounds);
@@ -284,7 +284,7 @@ namespace qAP9
 				}
 			}
 		}
-		private static bool HasFixedDescendant(rAp6 group, klQi hierarchy, IAMR fixedNodes)
+		private static bool HasFixedDescendant(rAp6 group, klQi hierarchy, IDataProvider fixedNodes)
 		{
 			if (fixedNodes == null)
 			{
@@ -293,7 +293,7 @@ namespace qAP9
 			gqJh descendants = hierarchy.wYUa(group).iqsw();
 			while (descendants.vj5N())
 			{
-				if (fixedNodes.VjEc(descendants.qjnJ))
+				if (fixedNodes.GetBool(descendants.qjnJ))
 				{
 					return true;
 				}

@@ -4,7 +4,7 @@ namespace qAP9
 {
 	public class FlWi : nAvr
 	{
-		private IAMR originalGrids;
+		private IDataProvider originalGrids;
 
 		private sbyte orientation;
 
@@ -42,11 +42,11 @@ namespace qAP9
 			{
 				return false;
 			}
-			IAMR marks = graph.ijb7(wl5v.Ql5s);
+			IDataProvider marks = graph.ijb7(wl5v.Ql5s);
 			gqJh nodes = graph.Vjbm();
 			while (nodes.vj5N())
 			{
-				if (marks.VjEc(nodes.qjnJ))
+				if (marks.GetBool(nodes.qjnJ))
 				{
 					return true;
 				}
@@ -66,13 +66,13 @@ namespace qAP9
 				return;
 			}
 			klQi hierarchy = new klQi(graph);
-			IAMR cellIds = graph.ijb7(TlzK.slza);
+			IDataProvider cellIds = graph.ijb7(TlzK.slza);
 			NqCc groupCellIds = uhOT.chOk();
 			gqJh nodes = hierarchy.aYUs(hierarchy.kYUL).iqsw();
 			while (nodes.vj5N())
 			{
 				rAp6 node = nodes.qjnJ;
-				ihHA cellId = (ihHA)cellIds.sjEN(node);
+				ihHA cellId = (ihHA)cellIds.Get(node);
 				groupCellIds.Set(node, cellId);
 				if (hierarchy.vYUD(node))
 				{
@@ -81,7 +81,7 @@ namespace qAP9
 					gqJh childCursor = children.iqsw();
 					while (childCursor.vj5N())
 					{
-						ihHA childCellId = (ihHA)cellIds.sjEN(childCursor.qjnJ);
+						ihHA childCellId = (ihHA)cellIds.Get(childCursor.qjnJ);
 						if (childCellId != null)
 						{
 							if (groupCellId == null)
@@ -114,7 +114,7 @@ namespace qAP9
 
 		private bool HasFixedGroups(LqyC graph)
 		{
-			IAMR groupModes = graph.ijb7(wl5v.rl5a);
+			IDataProvider groupModes = graph.ijb7(wl5v.rl5a);
 			if (groupModes == null)
 			{
 				return false;
@@ -131,7 +131,7 @@ namespace qAP9
 				rAp6 node = nodes.qjnJ;
 				if (hierarchy.vYUD(node))
 				{
-					object mode = groupModes.sjEN(node);
+					object mode = groupModes.Get(node);
 					if (Hl51.FixContents.Equals(mode) || Hl51.FixBounds.Equals(mode))
 					{
 						result = true;
@@ -161,7 +161,7 @@ namespace qAP9
 				throw new rhGd("Found group that has fixed contents or bounds!");
 			}
 			originalGrids = graph.ijb7(TlzK.Mlzs);
-			IAMR originalCellIds = graph.ijb7(TlzK.slza);
+			IDataProvider originalCellIds = graph.ijb7(TlzK.slza);
 			if (!HasMarkedNodes(graph) && !graph.fAm4())
 			{
 				if (grid.aYF5())
@@ -174,7 +174,7 @@ namespace qAP9
 				}
 			}
 			grid = CreateOrientedGrid(graph, grid);
-			IAMR groupRepresentatives = graph.ijb7(LlQv.ilQE);
+			IDataProvider groupRepresentatives = graph.ijb7(LlQv.ilQE);
 			Cqsf multiCellGroups = new Cqsf();
 			chOO groupHider = new chOO(graph);
 			if (klQi.LlQM(graph))
@@ -192,12 +192,12 @@ namespace qAP9
 				Yji9(graph);
 			}
 			groupHider.xY6i();
-			IAMR cellIds = graph.ijb7(TlzK.slza);
+			IDataProvider cellIds = graph.ijb7(TlzK.slza);
 			gqJh groups = multiCellGroups.iqsw();
 			while (groups.vj5N())
 			{
 				rAp6 group = groups.qjnJ;
-				ihHA cellId = (ihHA)cellIds.sjEN(group);
+				ihHA cellId = (ihHA)cellIds.Get(group);
 				double minX = double.MaxValue;
 				double minY = double.MaxValue;
 				double maxX = double.MinValue;
@@ -243,7 +243,7 @@ namespace qAP9
 
 		private void WriteBackGrid(LqyC graph)
 		{
-			TlzK grid = (TlzK)originalGrids.sjEN(graph);
+			TlzK grid = (TlzK)originalGrids.Get(graph);
 			switch (orientation)
 			{
 			case 0:
@@ -387,7 +387,7 @@ namespace qAP9
 
 		private void PrepareMultiCellGroups(Cqsf multiCellGroups, LqyC graph)
 		{
-			IAMR groupTargets = graph.ijb7(LlQv.QlQB);
+			IDataProvider groupTargets = graph.ijb7(LlQv.QlQB);
 			TlzK grid = TlzK.qlzC(graph);
 			if (grid == null)
 			{
@@ -395,12 +395,12 @@ namespace qAP9
 			}
 			klQi hierarchy = new klQi(graph);
 			NqCc representatives = uhOT.chOk();
-			IAMR cellIds = graph.ijb7(TlzK.slza);
+			IDataProvider cellIds = graph.ijb7(TlzK.slza);
 			gqJh nodes = graph.Vjbm();
 			while (nodes.vj5N())
 			{
 				rAp6 node = nodes.qjnJ;
-				ihHA cellId = (ihHA)cellIds.sjEN(node);
+				ihHA cellId = (ihHA)cellIds.Get(node);
 				if (hierarchy.vYUD(node) && cellId != null && cellId.kYFS())
 				{
 					multiCellGroups.Add(node);
@@ -408,20 +408,20 @@ namespace qAP9
 				else
 				{
 					rAp6 parent = hierarchy.MYUt(node);
-					ihHA parentCellId = parent != null ? (ihHA)cellIds.sjEN(parent) : null;
+					ihHA parentCellId = parent != null ? (ihHA)cellIds.Get(parent) : null;
 					while (parentCellId != null && parentCellId.kYFS())
 					{
 						parent = hierarchy.MYUt(parent);
-						parentCellId = parent != null ? (ihHA)cellIds.sjEN(parent) : null;
+						parentCellId = parent != null ? (ihHA)cellIds.Get(parent) : null;
 					}
 					object target;
-					if (groupTargets == null || parent == null || groupTargets.sjEN(parent) == null)
+					if (groupTargets == null || parent == null || groupTargets.Get(parent) == null)
 					{
 						target = parent;
 					}
 					else
 					{
-						target = groupTargets.sjEN(parent);
+						target = groupTargets.Get(parent);
 					}
 					representatives.Set(node, target);
 				}
@@ -436,7 +436,7 @@ namespace qAP9
 			while (copyCursor.vj5N())
 			{
 				rAp6 node = copyCursor.qjnJ;
-				newCellIds.Set(node, cellIds.sjEN(node));
+				newCellIds.Set(node, cellIds.Get(node));
 				copyCursor.fj57();
 			}
 			gqJh groups = graph.Vjbm();
@@ -451,7 +451,7 @@ namespace qAP9
 					while (childCursor.vj5N())
 					{
 						rAp6 child = childCursor.qjnJ;
-						ihHA childCellId = (ihHA)newCellIds.sjEN(child);
+						ihHA childCellId = (ihHA)newCellIds.Get(child);
 						if (childCellId != null)
 						{
 							if (!childCellId.kYFS())
@@ -484,10 +484,10 @@ namespace qAP9
 
 		private static zAM9 GetOrientationData(LqyC graph)
 		{
-			IAMR provider = graph.ijb7(OrientationDataKey);
+			IDataProvider provider = graph.ijb7(OrientationDataKey);
 			if (provider != null)
 			{
-				return (zAM9)provider.sjEN(graph);
+				return (zAM9)provider.Get(graph);
 			}
 			return null;
 		}
@@ -508,7 +508,7 @@ namespace qAP9
 			mirrored = orientationData != null && orientationData.MjNR(orientationData.JjMQ);
 			rowMap = new Bqwq();
 			columnMap = new Bqwq();
-			IAMR cellIds = graph.ijb7(TlzK.slza);
+			IDataProvider cellIds = graph.ijb7(TlzK.slza);
 			TlzK orientedGrid = null;
 			NqCc orientedCellIds = uhOT.chOk();
 			switch (orientation)
@@ -693,7 +693,7 @@ namespace qAP9
 			return orientedGrid;
 		}
 
-		private void MapCellIds(LqyC graph, TlzK orientedGrid, IAMR cellIds, NqCc orientedCellIds, bool keepAxes)
+		private void MapCellIds(LqyC graph, TlzK orientedGrid, IDataProvider cellIds, NqCc orientedCellIds, bool keepAxes)
 		{
 			Bqwq rowSource = keepAxes ? rowMap : columnMap;
 			Bqwq columnSource = keepAxes ? columnMap : rowMap;
@@ -701,7 +701,7 @@ namespace qAP9
 			while (nodes.vj5N())
 			{
 				rAp6 node = nodes.qjnJ;
-				ihHA cellId = (ihHA)cellIds.sjEN(node);
+				ihHA cellId = (ihHA)cellIds.Get(node);
 				if (cellId != null)
 				{
 					if (cellId.kYFS())

@@ -73,7 +73,7 @@ namespace qAP9
             var sizes = new double[graph.qAm8()*2];
             var locations = new double[graph.qAm8()*2];
             fixedNodes = graph.ijb7(klXk);
-            IAMR distanceProvider = graph.ijb7(AlX7);
+            IDataProvider distanceProvider = graph.ijb7(AlX7);
             var distance = ojcJ();
             if (distance == 0.0 && distanceProvider == null)
             {
@@ -98,7 +98,7 @@ namespace qAP9
                     var margin = distance*0.5;
                     if (distanceProvider != null)
                     {
-                        double nodeDistance = distanceProvider.yjEk(nodes[k]);
+                        double nodeDistance = distanceProvider.GetDouble(nodes[k]);
                         if (nodeDistance > 0.0)
                             margin = nodeDistance*0.5;
                     }
@@ -521,7 +521,7 @@ namespace qAP9
 
         internal bool IsFixed(rAp6 node)
         {
-            return fixedNodes != null && fixedNodes.VjEc(node);
+            return fixedNodes != null && fixedNodes.GetBool(node);
         }
 
         public virtual bool JYj4()
@@ -559,7 +559,7 @@ namespace qAP9
         private rAp6[] nodes;
         private IComparer<object> comparer;
         private bool averageCompaction;
-        private IAMR fixedNodes;
+        private IDataProvider fixedNodes;
         internal sealed class NodeComparer : IComparer<object>, aA0I.pA6A
         {
             public int Compare(object f, object g)

@@ -43,7 +43,7 @@ namespace qAP9
 
     public virtual bool Bjna(zaldaNia.Algorithms.Graph /*!*/ graph, NqCc nodeData, RqtS settings)
     {
-      IAMR partitionIds = graph.ijb7(nhPx.bhPo);
+      IDataProvider partitionIds = graph.ijb7(nhPx.bhPo);
 
       sbyte mode = settings.BjeZ();
       bool separate;
@@ -72,13 +72,13 @@ namespace qAP9
       {
         rAp6 node = nodes.qjnJ;
         object partition;
-        if (partitionIds.sjEN(node) == null)
+        if (partitionIds.Get(node) == null)
         {
           partition = NullKey;
         }
         else
         {
-          partition = partitionIds.sjEN(node);
+          partition = partitionIds.Get(node);
         }
 
         if (!seen.Add(partition))
@@ -106,7 +106,7 @@ namespace qAP9
 
         if (!componentWise)
         {
-          FindLast((BqXD) nodeData.sjEN(graph.aApH)).bjnM(next);
+          FindLast((BqXD) nodeData.Get(graph.aApH)).bjnM(next);
         }
         else
         {

@@ -60,13 +60,13 @@ namespace qAP9 {
 
 			knotByNode = new Bqwq();
 
-			IAMR oldProvider = graph.ijb7(LlQv.QlQB);
+			IDataProvider oldProvider = graph.ijb7(LlQv.QlQB);
 			if (oldProvider != null) {
-				IAMR fallbackProvider = new IdentityFallbackProvider(oldProvider);
+				IDataProvider fallbackProvider = new IdentityFallbackProvider(oldProvider);
 				graph.ujeh(LlQv.QlQB, fallbackProvider);
 			}
 
-			IAMR oldCandidates = graph.ijb7(eqUe.wqU2);
+			IDataProvider oldCandidates = graph.ijb7(eqUe.wqU2);
 			NqCc candidates = busModel.b();
 			graph.ujeh(eqUe.wqU2, candidates);
 
@@ -110,7 +110,7 @@ namespace qAP9 {
 			
 			LqyC graph = busModel.d();
 
-			IAMR oldEdgeGroups = graph.ijb7(LllN.sllC);
+			IDataProvider oldEdgeGroups = graph.ijb7(LllN.sllC);
 
 			XqXT edgeGroups = graph.Cjb0();
 			graph.ujeh(LllN.sllC, edgeGroups);
@@ -124,7 +124,7 @@ namespace qAP9 {
 			uV1w knotIter = mqf8.c(knots);
 			while (knotIter.fh()) {
 				rAp6 knotNode = ((kAbD)knotIter.qjo3()).Vjew();
-				ranks.JjEd(knotNode, knots.Count - index);
+				ranks.SetInt(knotNode, knots.Count - index);
 				knotNodes.Add(knotNode);
 				index++;
 			}
@@ -137,9 +137,9 @@ namespace qAP9 {
 					rAp6 knotNode = nodeCursor.qjnJ;
 					Edge edge = graph.fjbV(knotNode, path.b());
 					knotEdges.Add(edge);
-					ConnectorInfo info = new ConnectorInfo(edge, path, ranks.FjE7(knotNode));
+					ConnectorInfo info = new ConnectorInfo(edge, path, ranks.GetInt(knotNode));
 					connectorInfos.Set(edge, info);
-					routedEdges.EjEg(edge, true);
+					routedEdges.SetBool(edge, true);
 					edgeGroups.Set(edge, path.d());
 					nodeCursor.fj57();
 				}
@@ -171,7 +171,7 @@ namespace qAP9 {
 			fqJR edgeCursor = knotEdges.thhs();
 			while (edgeCursor.vj5N()) {
 				Edge edge = edgeCursor.SjnK;
-				((ConnectorInfo)connectorInfos.sjEN(edge)).Cost = GetEdgeCost(graph, edge, false);
+				((ConnectorInfo)connectorInfos.Get(edge)).Cost = GetEdgeCost(graph, edge, false);
 				edgeCursor.fj57();
 			}
 
@@ -182,7 +182,7 @@ namespace qAP9 {
 				path.a(costComparer);
 				HhGx cell = path.BjeZ().kqOD;
 				while (cell != null) {
-					((ConnectorInfo)connectorInfos.sjEN(cell.AhGX)).Cell = cell;
+					((ConnectorInfo)connectorInfos.Get(cell.AhGX)).Cell = cell;
 					cell = cell.ShGg();
 				}
 			}
@@ -192,7 +192,7 @@ namespace qAP9 {
 			while (sourceIter.fh()) {
 				lAb4.pAiP path = (lAb4.pAiP)sourceIter.qjo3();
 				rAp6 knotNode = path.i().Source;
-				ISet<object> knotPaths = (ISet<object>)pathsByKnot.sjEN(knotNode);
+				ISet<object> knotPaths = (ISet<object>)pathsByKnot.Get(knotNode);
 				if (knotPaths == null) {
 					knotPaths = new oqwb();
 					pathsByKnot.Set(knotNode, knotPaths);
@@ -205,7 +205,7 @@ namespace qAP9 {
 			knotNodes.iqOg(knotComparer);
 			while (knotNodes.Count > 1) {
 				rAp6 knotNode = knotNodes.CqsZ();
-				ISet<object> knotPaths = (ISet<object>)pathsByKnot.sjEN(knotNode);
+				ISet<object> knotPaths = (ISet<object>)pathsByKnot.Get(knotNode);
 				if (knotPaths != null && knotPaths.Count >= minimumPathCount) {
 					break;
 				}
@@ -218,13 +218,13 @@ namespace qAP9 {
 				fqJR connectorCursor = knotNode.BApE(null);
 				while (connectorCursor.vj5N()) {
 					Edge connector = connectorCursor.SjnK;
-					ConnectorInfo info = (ConnectorInfo)connectorInfos.sjEN(connector);
+					ConnectorInfo info = (ConnectorInfo)connectorInfos.Get(connector);
 					bool isFirst = connector.Equals(info.Owner.i());
 					graph.kjbl(connector);
 					info.a();
 					if (isFirst) {
 						rAp6 nextKnot = info.Owner.i().Source;
-						ISet<object> nextPaths = (ISet<object>)pathsByKnot.sjEN(nextKnot);
+						ISet<object> nextPaths = (ISet<object>)pathsByKnot.Get(nextKnot);
 						if (nextPaths == null) {
 							nextPaths = new oqwb();
 							pathsByKnot.Set(nextKnot, nextPaths);
@@ -306,7 +306,7 @@ namespace qAP9 {
 		private static double GetCostDifference(lAb4.pAiP path, XqXT connectorInfos) {
 			Edge keyBegin = path.i();
 			Edge keyEnd = (Edge)path.BjeZ()[1];
-			double offset = ((ConnectorInfo)connectorInfos.sjEN(keyEnd)).Cost - ((ConnectorInfo)connectorInfos.sjEN(keyBegin)).Cost;
+			double offset = ((ConnectorInfo)connectorInfos.Get(keyEnd)).Cost - ((ConnectorInfo)connectorInfos.Get(keyBegin)).Cost;
 			return offset;
 		}
 
@@ -386,7 +386,7 @@ namespace qAP9 {
 					fl0g overlap = lAb4.a(knotArray[i].b(), knotArray[j].b(), true);
                     if (overlap == null)
                     {
-                        routedEdges.EjEg(edge, true);
+                        routedEdges.SetBool(edge, true);
                     }
                     else
                     {
@@ -409,7 +409,7 @@ namespace qAP9 {
 			fqJR edgeCursor = knotGraph.Cjbp();
 			while (edgeCursor.vj5N()) {
 				Edge edge = edgeCursor.SjnK;
-				costs.qjEx(edge, GetEdgeCost(graph, (Edge)originalEdges[edge], true));
+				costs.SetDouble(edge, GetEdgeCost(graph, (Edge)originalEdges[edge], true));
 				edgeCursor.fj57();
 			}
 
@@ -419,7 +419,7 @@ namespace qAP9 {
 			fqJR treeCursor = knotGraph.Cjbp();
 			while (treeCursor.vj5N()) {
 				Edge edge = treeCursor.SjnK;
-				if (!inTree.VjEc(edge)) {
+				if (!inTree.GetBool(edge)) {
 					graph.kjbl((Edge)originalEdges[edge]);
 				}
 
@@ -447,7 +447,7 @@ namespace qAP9 {
 			edgeModel.a(tangent);
 		}
 
-		private void AlignKnotEdges(LqyC graph, ICollection<object> knots, IAMR connectorInfos) {
+		private void AlignKnotEdges(LqyC graph, ICollection<object> knots, IDataProvider connectorInfos) {
 			uV1w knotIter = mqf8.c(knots);
 			while (knotIter.fh()) {
 				kAbD knot = (kAbD)knotIter.qjo3();
@@ -455,7 +455,7 @@ namespace qAP9 {
 				fqJR outEdges = knot.Vjew().BApE(null);
 				while (outEdges.vj5N()) {
 					Edge edge = outEdges.SjnK;
-					ConnectorInfo info = (ConnectorInfo)connectorInfos.sjEN(edge);
+					ConnectorInfo info = (ConnectorInfo)connectorInfos.Get(edge);
 					fhpl[] points = graph.hja6(edge).Fhp9();
 					bool horizontal = Math.Abs(points[0].LhpO - points[1].LhpO) < Math.Abs(points[0].rhp3 - points[1].rhp3);
 					if (knot.a() & horizontal) {
@@ -623,16 +623,16 @@ namespace qAP9 {
             return null;
 		}
 
-		private sealed class IdentityFallbackProvider : tA3v {
-			public IdentityFallbackProvider(IAMR inner) {
+		private sealed class IdentityFallbackProvider : DataProviderBase {
+			public IdentityFallbackProvider(IDataProvider inner) {
 				this.inner = inner;
 			}
 
-			private readonly IAMR inner;
+			private readonly IDataProvider inner;
 
-			public override object sjEN(object key) {
+			public override object Get(object key) {
 				object o;
-    			return ((o = inner.sjEN(key)) == null) ? key : o;
+    			return ((o = inner.Get(key)) == null) ? key : o;
 			}
 		}
 
@@ -642,8 +642,8 @@ namespace qAP9 {
 			}
 
 			public int Compare(object first, object second) {
-				ConnectorInfo info1 = (ConnectorInfo) infos.sjEN(first);
-				ConnectorInfo info2 = (ConnectorInfo) infos.sjEN(second);
+				ConnectorInfo info1 = (ConnectorInfo) infos.Get(first);
+				ConnectorInfo info2 = (ConnectorInfo) infos.Get(second);
 				int num = lAb4.a(info1.Cost, info2.Cost);
 				if (num != 0)
 					return num;
@@ -662,9 +662,9 @@ namespace qAP9 {
 
 			public int Compare(object first, object second) {
 				ISet<object>
-					knotsOfNodeA = (ISet<object>) this.knotsByNode.sjEN(first);
+					knotsOfNodeA = (ISet<object>) this.knotsByNode.Get(first);
 				ISet<object>
-					knotsOfNodeB = (ISet<object>) this.knotsByNode.sjEN(second);
+					knotsOfNodeB = (ISet<object>) this.knotsByNode.Get(second);
 				if (knotsOfNodeA == null && knotsOfNodeB != null
 				                         || knotsOfNodeA != null && knotsOfNodeB == null) {
 					return knotsOfNodeA == null ? -1 : 1;
@@ -676,7 +676,7 @@ namespace qAP9 {
 				}
 
 				return value == 0
-					? aA0I.a(this.ranks.FjE7(first), this.ranks.FjE7(second))
+					? aA0I.a(this.ranks.GetInt(first), this.ranks.GetInt(second))
 					: value;
 			}
 

@@ -28,9 +28,9 @@ namespace qAP9
         private readonly double expansionFactor;
         private readonly double edgeSpacing;
         private readonly double minimumBorderDistance;
-        private readonly IAMR originalEdgeLayoutProvider;
+        private readonly IDataProvider originalEdgeLayoutProvider;
         private readonly XqXT edgeLayoutDescriptors;
-        private IAMR nodeGeometryProvider;
+        private IDataProvider nodeGeometryProvider;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="GABk"/> class.
@@ -119,13 +119,13 @@ namespace qAP9
         /// </summary>
         public virtual DAEp b(rAp6 node)
         {
-            DAEp result = (DAEp) this.nodeGeometries.sjEN(node);
+            DAEp result = (DAEp) this.nodeGeometries.Get(node);
             if (result != null)
             {
                 return result;
             }
 
-            NA6v info = (NA6v) node.Graph.ijb7(pAvI.HAvf).sjEN(node);
+            NA6v info = (NA6v) node.Graph.ijb7(pAvI.HAvf).Get(node);
             if (info.a() == 0)
             {
                 zaldaNia.Algorithms.Edge edge = info.b().MApN(info.c());
@@ -194,13 +194,13 @@ namespace qAP9
         /// </summary>
         public virtual mlF1 c(rAp6 node)
         {
-            IAMR dataProvider = layoutGraph.ijb7(VlF2.GlFN);
+            IDataProvider dataProvider = layoutGraph.ijb7(VlF2.GlFN);
             if (dataProvider == null)
             {
                 return defaultRoutingStyle;
             }
 
-            return dataProvider.sjEN(node) == null ? defaultRoutingStyle : (mlF1) dataProvider.sjEN(node);
+            return dataProvider.Get(node) == null ? defaultRoutingStyle : (mlF1) dataProvider.Get(node);
         }
 
         public virtual NAB6 e()
@@ -213,12 +213,12 @@ namespace qAP9
             return borderOffset;
         }
 
-        public virtual FAMG g()
+        public virtual IDataAcceptor g()
         {
             return firstKeyState == null ? null : (CAMh) firstKeyState.d();
         }
 
-        public virtual FAMG h()
+        public virtual IDataAcceptor h()
         {
             return secondKeyState == null ? null : (CAMh) secondKeyState.d();
         }
@@ -233,13 +233,13 @@ namespace qAP9
         /// </summary>
         public virtual ylFm b(zaldaNia.Algorithms.Edge edge)
         {
-            IAMR dataProvider = layoutGraph.ijb7(VlF2.alFi);
+            IDataProvider dataProvider = layoutGraph.ijb7(VlF2.alFi);
             if (dataProvider == null)
             {
                 return defaultEdgeLayoutDescriptor;
             }
 
-            return dataProvider.sjEN(edge) == null ? defaultEdgeLayoutDescriptor : (ylFm) dataProvider.sjEN(edge);
+            return dataProvider.Get(edge) == null ? defaultEdgeLayoutDescriptor : (ylFm) dataProvider.Get(edge);
         }
 
         /// <summary>
@@ -255,15 +255,15 @@ namespace qAP9
         /// </summary>
         public virtual IComparer<object> d(rAp6 node)
         {
-            IAMR dataProvider = layoutGraph.ijb7(VlF2.qlFM);
+            IDataProvider dataProvider = layoutGraph.ijb7(VlF2.qlFM);
             if (dataProvider == null)
             {
                 return defaultComparer;
             }
 
-            return (dataProvider.sjEN(node) == null)
+            return (dataProvider.Get(node) == null)
                 ? this.defaultComparer
-                : (IComparer<object>)dataProvider.sjEN(node);
+                : (IComparer<object>)dataProvider.Get(node);
         }
 
 
@@ -344,12 +344,12 @@ namespace qAP9
             return this.q() == 1;
         }
 
-        internal virtual void a(IAMR provider)
+        internal virtual void a(IDataProvider provider)
         {
             nodeGeometryProvider = provider;
         }
 
-        internal virtual IAMR v()
+        internal virtual IDataProvider v()
         {
             return nodeGeometryProvider;
         }
@@ -404,7 +404,7 @@ namespace qAP9
 
         private static readonly double Sqrt2 = Math.Sqrt(2.0);
 
-        private sealed class EdgeLayoutDescriptorProvider : tA3v
+        private sealed class EdgeLayoutDescriptorProvider : DataProviderBase
         {
             private readonly GABk owner;
 
@@ -413,14 +413,14 @@ namespace qAP9
                 this.owner = owner;
             }
 
-            public override object sjEN(object key)
+            public override object Get(object key)
             {
-                if (owner.originalEdgeLayoutProvider != null && owner.originalEdgeLayoutProvider.sjEN(key) != null)
+                if (owner.originalEdgeLayoutProvider != null && owner.originalEdgeLayoutProvider.Get(key) != null)
                 {
-                    return owner.originalEdgeLayoutProvider.sjEN(key);
+                    return owner.originalEdgeLayoutProvider.Get(key);
                 }
 
-                return owner.edgeLayoutDescriptors.sjEN(key);
+                return owner.edgeLayoutDescriptors.Get(key);
             }
         }
 

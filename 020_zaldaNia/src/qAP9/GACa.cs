@@ -30,7 +30,7 @@ namespace qAP9
 		private Wlql targetInsets;
 		private Wlql sourceInsets;
 		private eAYX sourceBounds;
-		private IAMR nodeFilter;
+		private IDataProvider nodeFilter;
 		private JleK startSegment;
 		private hqSe lastLBDirection;
 		private Bqwq endCellByApproachCell;
@@ -194,7 +194,7 @@ namespace qAP9
 
 		private bool IsFilteredNode(rAp6 node)
 		{
-			return nodeFilter != null && nodeFilter.VjEc(node);
+			return nodeFilter != null && nodeFilter.GetBool(node);
 		}
 
 		private zaldaNia.Layout.Router.Polyline.Path RouteWithFallbacks(hqSe entryDirection)
@@ -550,7 +550,7 @@ namespace qAP9
 			{
 				return 0.0;
 			}
-			double usage = segmentUsage.yjEk(key);
+			double usage = segmentUsage.GetDouble(key);
 			if (!(usage > 0.0))
 			{
 				return 0.0;
@@ -660,7 +660,7 @@ namespace qAP9
 				if (segment.sYAs() != null)
 				{
 					string key = GetCellKey(segment.sYAs(), segment.HYAt);
-					segmentUsage.qjEx(key, segmentUsage.yjEk(key) + 1.0);
+					segmentUsage.SetDouble(key, segmentUsage.GetDouble(key) + 1.0);
 				}
 			}
 		}
@@ -1316,9 +1316,9 @@ namespace qAP9
 
 		private double GetCellPenalty(DlNB currentRouter, QlNU layoutContext, wlMu cell, CAMh cache)
 		{
-			if (cache != null && cache.sjEN(cell) != null)
+			if (cache != null && cache.Get(cell) != null)
 			{
-				return cache.yjEk(cell);
+				return cache.GetDouble(cell);
 			}
 			Plic mapping = layoutContext.AjcI.ijcp;
 			GAIK settings = currentRouter.NYh0().xj7x;
@@ -1329,7 +1329,7 @@ namespace qAP9
 			{
 				if (cache != null)
 				{
-					cache.qjEx(cell, 0.0);
+					cache.SetDouble(cell, 0.0);
 				}
 				return 0.0;
 			}
@@ -1356,7 +1356,7 @@ namespace qAP9
 			}
 			if (cache != null)
 			{
-				cache.qjEx(cell, penalty);
+				cache.SetDouble(cell, penalty);
 			}
 			return penalty;
 		}
@@ -1395,44 +1395,44 @@ namespace qAP9
 			}
 		}
 
-		private class QueueKeyAccessor : CAMh, IAMR, FAMG
+		private class QueueKeyAccessor : CAMh, IDataProvider, IDataAcceptor
 		{
 			public virtual void Set(object item, object value)
 			{
 				((JleK)item).MYVY(value);
 			}
 
-			public virtual void JjEd(object item, int value)
+			public virtual void SetInt(object item, int value)
 			{
 				throw new NotSupportedException();
 			}
 
-			public virtual void qjEx(object item, double value)
+			public virtual void SetDouble(object item, double value)
 			{
 				throw new NotSupportedException();
 			}
 
-			public virtual void EjEg(object item, bool value)
+			public virtual void SetBool(object item, bool value)
 			{
 				throw new NotSupportedException();
 			}
 
-			public virtual object sjEN(object item)
+			public virtual object Get(object item)
 			{
 				return ((JleK)item).qYVj();
 			}
 
-			public virtual int FjE7(object item)
+			public virtual int GetInt(object item)
 			{
 				throw new NotSupportedException();
 			}
 
-			public virtual double yjEk(object item)
+			public virtual double GetDouble(object item)
 			{
 				throw new NotSupportedException();
 			}
 
-			public virtual bool VjEc(object item)
+			public virtual bool GetBool(object item)
 			{
 				throw new NotSupportedException();
 			}

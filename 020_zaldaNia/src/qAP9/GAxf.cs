@@ -45,7 +45,7 @@ namespace qAP9
                 cellMap.nYq9();
                 int candidateCount = a(graph, cellIds, cellSize);
                 int nodesPerCell = graph.qAm8() / candidateCount;
-                ISet<object> candidateAreas = a(graph, (IAMR) cellIds);
+                ISet<object> candidateAreas = a(graph, (IDataProvider) cellIds);
                 if (candidateAreas != null && candidateAreas.Count < bestCount && nodesPerCell < bestCount)
                 {
                     bestCount = candidateAreas.Count;
@@ -54,7 +54,7 @@ namespace qAP9
             }
 
             int cellCount = a(graph, cellIds, bestCellSize);
-            ISet<object> areas = a(graph, (IAMR) cellIds);
+            ISet<object> areas = a(graph, (IDataProvider) cellIds);
             NqCc nodesAtCrossingEdges = graph.IjbT();
             XqXT crossingEdges = graph.Cjb0();
             Phhn crossingEdgeList = new Phhn();
@@ -64,12 +64,12 @@ namespace qAP9
             while (edges.vj5N())
             {
                 zaldaNia.Algorithms.Edge edge = edges.SjnK;
-                if (cellIds.FjE7(edge.Source) != cellIds.FjE7(edge.Target))
+                if (cellIds.GetInt(edge.Source) != cellIds.GetInt(edge.Target))
                 {
-                    crossingEdges.EjEg(edge, true);
+                    crossingEdges.SetBool(edge, true);
                     crossingEdgeList.Add(edge);
-                    nodesAtCrossingEdges.EjEg(edge.Source, true);
-                    nodesAtCrossingEdges.EjEg(edge.Target, true);
+                    nodesAtCrossingEdges.SetBool(edge.Source, true);
+                    nodesAtCrossingEdges.SetBool(edge.Target, true);
                 }
 
                 edges.fj57();
@@ -79,7 +79,7 @@ namespace qAP9
             fqJR allEdges = graph.Cjbp();
             while (allEdges.vj5N())
             {
-                if (!crossingEdges.VjEc(allEdges.SjnK))
+                if (!crossingEdges.GetBool(allEdges.SjnK))
                 {
                     edgeHider.xjbP(allEdges.SjnK);
                 }
@@ -91,7 +91,7 @@ namespace qAP9
             gqJh nodes = graph.Vjbm();
             while (nodes.vj5N())
             {
-                if (!nodesAtCrossingEdges.VjEc(nodes.qjnJ))
+                if (!nodesAtCrossingEdges.GetBool(nodes.qjnJ))
                 {
                     nodeHider.xjbP(nodes.qjnJ);
                 }
@@ -132,7 +132,7 @@ namespace qAP9
             // Route the crossing edges again for each cell.
             zaldaNia.Layout.Router.Scope oldScope = router.ae();
             object affectedEdgesKey = router.r();
-            IAMR oldAffectedEdges = graph.ijb7(affectedEdgesKey);
+            IDataProvider oldAffectedEdges = graph.ijb7(affectedEdgesKey);
             router.a(zaldaNia.Layout.Router.Scope.RouteAffectedEdges);
             graph.ujeh(affectedEdgesKey, Jh3E.nh3o(crossingEdges));
             GhOA cellFilter = new GhOA(graph, cellIds);
@@ -280,7 +280,7 @@ namespace qAP9
             {
                 for (int i = start; i < end; i++)
                 {
-                    cellIds.JjEd(nodes[i], cellId);
+                    cellIds.SetInt(nodes[i], cellId);
                 }
 
                 cellId++;
@@ -316,7 +316,7 @@ namespace qAP9
             return 0.0;
         }
 
-        internal virtual ISet<object> a(LqyC graph, IAMR cellIds)
+        internal virtual ISet<object> a(LqyC graph, IDataProvider cellIds)
         {
             double avgSize = a(graph);
             NqCc visited = uhOT.EhOE(new bool[graph.qAm8()]); // nodes at edges between different cells
@@ -324,16 +324,16 @@ namespace qAP9
             while (edges.vj5N())
             {
                 zaldaNia.Algorithms.Edge edge = edges.SjnK;
-                if (cellIds.FjE7(edge.Source) != cellIds.FjE7(edge.Target))
+                if (cellIds.GetInt(edge.Source) != cellIds.GetInt(edge.Target))
                 {
-                    visited.EjEg(edge.Source, true);
-                    visited.EjEg(edge.Target, true);
+                    visited.SetBool(edge.Source, true);
+                    visited.SetBool(edge.Target, true);
                 }
 
                 edges.fj57();
             }
 
-            ISet<object> rr = a(graph, (IAMR) visited, avgSize);
+            ISet<object> rr = a(graph, (IDataProvider) visited, avgSize);
             if (rr == null)
             {
                 return null;
@@ -343,7 +343,7 @@ namespace qAP9
             double minSize = rr.Count;
             for (double increment = avgSize/2.0; increment > 10.0; increment /= 2.0)
             {
-                rr = a(graph, (IAMR) visited, increment);
+                rr = a(graph, (IDataProvider) visited, increment);
                 if (rr != null && rr.Count < minSize)
                 {
                     minSize = rr.Count;
@@ -353,7 +353,7 @@ namespace qAP9
 
             for (double size = avgSize*2.0; size < 1000.0; size *= 2.0)
             {
-                rr = a(graph, (IAMR) visited, size);
+                rr = a(graph, (IDataProvider) visited, size);
                 if (rr != null && rr.Count < minSize)
                 {
                     minSize = rr.Count;
@@ -361,11 +361,11 @@ namespace qAP9
                 }
             }
 
-            return a(graph, (IAMR) visited, res);
+            return a(graph, (IDataProvider) visited, res);
         }
 
 
-        internal virtual ISet<object> a(LqyC graph, IAMR markedNodes, double cellSize)
+        internal virtual ISet<object> a(LqyC graph, IDataProvider markedNodes, double cellSize)
         {
             ISet<object> resultVen = new oqwb();
             ISet<object> buffer = new oqwb();
@@ -376,7 +376,7 @@ namespace qAP9
             while (nodes.vj5N())
             {
                 rAp6 n = nodes.qjnJ;
-                if (markedNodes.VjEc(n))
+                if (markedNodes.GetBool(n))
                 {
                     double x = graph.nja3(n);
                     double y = graph.rjaO(n);
@@ -403,7 +403,7 @@ namespace qAP9
             while (otherNodes.vj5N())
             {
                 rAp6 n = otherNodes.qjnJ;
-                if (!markedNodes.VjEc(n))
+                if (!markedNodes.GetBool(n))
                 {
                     double x = graph.nja3(n);
                     double y = graph.rjaO(n);

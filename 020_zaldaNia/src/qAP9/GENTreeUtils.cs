@@ -78,8 +78,8 @@ namespace qAP9
 		internal static double GetMaxEdgeDistance(wl5v layout, LqyC graph, Cqsf nodes, bool innerEdgesOnly)
 		{
 			double distance = layout.VjKl();
-			IAMR primaryMap = graph.ijb7(wl5v.Xl5D);
-			IAMR secondaryMap = graph.ijb7(wl5v.Dl5J);
+			IDataProvider primaryMap = graph.ijb7(wl5v.Xl5D);
+			IDataProvider secondaryMap = graph.ijb7(wl5v.Dl5J);
 			if (primaryMap != null || secondaryMap != null)
 			{
 				oqwb nodeSet = innerEdgesOnly ? new oqwb(nodes) : null;
@@ -95,11 +95,11 @@ namespace qAP9
 						{
 							if (secondaryMap != null)
 							{
-								distance = Math.Max(distance, secondaryMap.yjEk(edge));
+								distance = Math.Max(distance, secondaryMap.GetDouble(edge));
 							}
-							if (primaryMap != null && primaryMap.sjEN(edge) != null)
+							if (primaryMap != null && primaryMap.Get(edge) != null)
 							{
-								distance = Math.Max(distance, primaryMap.yjEk(edge));
+								distance = Math.Max(distance, primaryMap.GetDouble(edge));
 							}
 						}
 						ec.fj57();
@@ -110,13 +110,13 @@ namespace qAP9
 			return distance;
 		}
 
-		internal static IAMR GetGroupingMap(RVCM context)
+		internal static IDataProvider GetGroupingMap(RVCM context)
 		{
 			if (context.IVCc.Count > 1)
 			{
 				return jVtC.a(context);
 			}
-			IAMR map = context.GVCk.ijb7(ElHJ.QlHL);
+			IDataProvider map = context.GVCk.ijb7(ElHJ.QlHL);
 			if (map != null)
 			{
 				return HVts.a(context.GVCk, map);

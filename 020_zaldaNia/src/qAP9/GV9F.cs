@@ -31,34 +31,34 @@ namespace qAP9
 		/// </param>
 		public virtual void  lj5O(zaldaNia.Algorithms.Edge oldEdge, zaldaNia.Algorithms.Edge[] newEdges)
 		{
-			bool isFirst = firstFlags.VjEc(oldEdge);
-			bool isSecond = secondFlags.VjEc(oldEdge);
-			bool isMarked = markerFlags.VjEc(oldEdge);
-			int cluster = clusterValues.FjE7(oldEdge);
+			bool isFirst = firstFlags.GetBool(oldEdge);
+			bool isSecond = secondFlags.GetBool(oldEdge);
+			bool isMarked = markerFlags.GetBool(oldEdge);
+			int cluster = clusterValues.GetInt(oldEdge);
 			zaldaNia.Algorithms.Edge reverse = reverseEdges.n(oldEdge);
-			bool reverseIsFirst = reverse == null?false:firstFlags.VjEc(reverse);
-			bool reverseIsSecond = reverse == null?false:secondFlags.VjEc(reverse);
-			bool reverseIsMarked = reverse != null ? markerFlags.VjEc(reverseEdges.n(oldEdge)) : false;
+			bool reverseIsFirst = reverse == null?false:firstFlags.GetBool(reverse);
+			bool reverseIsSecond = reverse == null?false:secondFlags.GetBool(reverse);
+			bool reverseIsMarked = reverse != null ? markerFlags.GetBool(reverseEdges.n(oldEdge)) : false;
 			zaldaNia.Algorithms.Edge newReverse = null;
 		    int i = 0;
 			while (i < newEdges.Length)
 			{
 				zaldaNia.Algorithms.Edge newEdge = newEdges[i];
 				newReverse = reverseEdges.n(newEdge);
-				firstFlags.EjEg(newEdge, isFirst);
-				firstFlags.EjEg(newReverse, reverseIsFirst);
-				secondFlags.EjEg(newEdge, isSecond);
-				secondFlags.EjEg(newReverse, reverseIsSecond);
-				clusterValues.JjEd(newEdge, cluster);
-				clusterValues.JjEd(newReverse, cluster);
+				firstFlags.SetBool(newEdge, isFirst);
+				firstFlags.SetBool(newReverse, reverseIsFirst);
+				secondFlags.SetBool(newEdge, isSecond);
+				secondFlags.SetBool(newReverse, reverseIsSecond);
+				clusterValues.SetInt(newEdge, cluster);
+				clusterValues.SetInt(newReverse, cluster);
 				i++;
 			}
 			
 			if (reverseIsMarked == true)
-				markerFlags.EjEg(newReverse, true);
+				markerFlags.SetBool(newReverse, true);
 			
 			if (isMarked == true)
-				markerFlags.EjEg(newEdges[0], true);
+				markerFlags.SetBool(newEdges[0], true);
 		}
 		
 		/// <summary> Copies the attributes of the merged old edges and of their reverse edges 
@@ -80,12 +80,12 @@ namespace qAP9
 			{
 				zaldaNia.Algorithms.Edge oldEdge = oldEdges[i];
 				zaldaNia.Algorithms.Edge reverse = reverseEdges.n(oldEdge);
-				if (markerFlags.VjEc(oldEdge))
+				if (markerFlags.GetBool(oldEdge))
 				{
 					anyMarked = true;
 				}
 
-			    if (markerFlags.VjEc(reverse))
+			    if (markerFlags.GetBool(reverse))
 			    {
 			        anyReverseMarked = true;
 			    }
@@ -94,27 +94,27 @@ namespace qAP9
 			
 			if (anyMarked == true)
 			{
-				markerFlags.EjEg(newEdge, true);
+				markerFlags.SetBool(newEdge, true);
 			}
 			
 			if (anyReverseMarked)
 			{
-				markerFlags.EjEg(reverseEdges.n(newEdge), true);
+				markerFlags.SetBool(reverseEdges.n(newEdge), true);
 			}
 			
-			bool isFirst = firstFlags.VjEc(oldEdges[0]);
-			bool isSecond = secondFlags.VjEc(oldEdges[0]);
-			int cluster = clusterValues.FjE7(oldEdges[0]);
+			bool isFirst = firstFlags.GetBool(oldEdges[0]);
+			bool isSecond = secondFlags.GetBool(oldEdges[0]);
+			int cluster = clusterValues.GetInt(oldEdges[0]);
 			zaldaNia.Algorithms.Edge oldReverse = reverseEdges.n(oldEdges[0]);
-			bool reverseIsFirst = firstFlags.VjEc(oldReverse);
-			bool reverseIsSecond = secondFlags.VjEc(oldReverse);
+			bool reverseIsFirst = firstFlags.GetBool(oldReverse);
+			bool reverseIsSecond = secondFlags.GetBool(oldReverse);
 			zaldaNia.Algorithms.Edge newReverse = reverseEdges.n(newEdge);
-			firstFlags.EjEg(newEdge, isFirst);
-			firstFlags.EjEg(newReverse, reverseIsFirst);
-			secondFlags.EjEg(newEdge, isSecond);
-			secondFlags.EjEg(newReverse, reverseIsSecond);
-			clusterValues.JjEd(newEdge, cluster);
-			clusterValues.JjEd(newReverse, cluster);
+			firstFlags.SetBool(newEdge, isFirst);
+			firstFlags.SetBool(newReverse, reverseIsFirst);
+			secondFlags.SetBool(newEdge, isSecond);
+			secondFlags.SetBool(newReverse, reverseIsSecond);
+			clusterValues.SetInt(newEdge, cluster);
+			clusterValues.SetInt(newReverse, cluster);
 		}
 		public virtual void  Aj5m(zaldaNia.Algorithms.Edge edge, VVY4[] first, VVY4[] second)
 		{

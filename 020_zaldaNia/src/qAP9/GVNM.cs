@@ -8,8 +8,8 @@ namespace qAP9
 	{
 	  public override void ej5P()
 	  {
-		IAMR sourcePortSegmentLengths = EV6p.ijb7(bV7Y.YV7u);
-		IAMR targetPortSegmentLengths = EV6p.ijb7(bV7Y.eV73);
+		IDataProvider sourcePortSegmentLengths = EV6p.ijb7(bV7Y.YV7u);
+		IDataProvider targetPortSegmentLengths = EV6p.ijb7(bV7Y.eV73);
 		if (sourcePortSegmentLengths != null || targetPortSegmentLengths != null)
 		{
 		   fqJR edgeEnum = EV6p.Cjbp();
@@ -21,8 +21,8 @@ namespace qAP9
 			edgeEnum.fj57();
 			continue;
 			  }
-			  Xhml sourceOffset = sourcePortSegmentLengths == null ? null : (Xhml)sourcePortSegmentLengths.sjEN(edge);
-			  Wlql targetOffset = targetPortSegmentLengths == null ? null : (Wlql)targetPortSegmentLengths.sjEN(edge);
+			  Xhml sourceOffset = sourcePortSegmentLengths == null ? null : (Xhml)sourcePortSegmentLengths.Get(edge);
+			  Wlql targetOffset = targetPortSegmentLengths == null ? null : (Wlql)targetPortSegmentLengths.Get(edge);
 			  if (sourceOffset != null || targetOffset != null)
 			  {
 			VVeD sourcePortDirection = zV6m.Kj26(edge);
@@ -60,8 +60,8 @@ namespace qAP9
 		   }
 		}
 
-		IAMR sufficiencyInlayAndOutlayLengths = EV6p.ijb7(LlQv.YlQb);
-		IAMR offsetDependentSourcePortConstraints = EV6p.ijb7(bV7Y.AV7O);
+		IDataProvider sufficiencyInlayAndOutlayLengths = EV6p.ijb7(LlQv.YlQb);
+		IDataProvider offsetDependentSourcePortConstraints = EV6p.ijb7(bV7Y.AV7O);
 		if (sufficiencyInlayAndOutlayLengths != null && offsetDependentSourcePortConstraints != null)
 		{
 		  Cqsf foldedNodeSides = new Cqsf();
@@ -71,11 +71,11 @@ namespace qAP9
 		  while (foldedEdgeEnum.vj5N())
 		  {
 		zaldaNia.Algorithms.Edge foldedEdge = foldedEdgeEnum.SjnK;
-		rAp6 playRoleNode = (rAp6)offsetDependentSourcePortConstraints.sjEN(foldedEdge);
+		rAp6 playRoleNode = (rAp6)offsetDependentSourcePortConstraints.Get(foldedEdge);
 		    
 		if (!zV6m.f(foldedEdge) && playRoleNode != null)
 		{
-		  Phhn foldedEdgeList = (Phhn)nodeToSidesHavingFoldedInOrOutEdges.sjEN(playRoleNode);
+		  Phhn foldedEdgeList = (Phhn)nodeToSidesHavingFoldedInOrOutEdges.Get(playRoleNode);
 		  if (foldedEdgeList != null)
 		  {
 			foldedEdgeList.Add(foldedEdge);
@@ -90,14 +90,14 @@ namespace qAP9
 		foldedEdgeEnum.fj57();
 		  }
 
-		  IAMR nodeSideConstraints = EV6p.ijb7(LlQv.TlQ2);
+		  IDataProvider nodeSideConstraints = EV6p.ijb7(LlQv.TlQ2);
 
 		  gqJh foldedNodeSideEnum = foldedNodeSides.iqsw();
 		  while (foldedNodeSideEnum.vj5N())
 		  {
 		rAp6 node = foldedNodeSideEnum.qjnJ;
-		  Phhn edgesAtNodeSide = (Phhn)nodeToSidesHavingFoldedInOrOutEdges.sjEN(node);
-		  Bhm5 insetsBox = (Bhm5)sufficiencyInlayAndOutlayLengths.sjEN(node);
+		  Phhn edgesAtNodeSide = (Phhn)nodeToSidesHavingFoldedInOrOutEdges.Get(node);
+		  Bhm5 insetsBox = (Bhm5)sufficiencyInlayAndOutlayLengths.Get(node);
 		    
 		  if (insetsBox != null)
 		  {
@@ -153,9 +153,9 @@ namespace qAP9
 	  /// <summary>
 	  /// Retrieves the constraint registered for the node, or zero insets if there is none.
 	  /// </summary>
-	  private static Xhml GetEdgeSideConstraintOfRole(rAp6 node, IAMR offsetDependentSourcePortConstraints)
+	  private static Xhml GetEdgeSideConstraintOfRole(rAp6 node, IDataProvider offsetDependentSourcePortConstraints)
 	  {
-		return offsetDependentSourcePortConstraints == null ? OffsetDependentSourcePortConstraints : (gqw7.a(offsetDependentSourcePortConstraints.sjEN(node)) ?? OffsetDependentSourcePortConstraints);
+		return offsetDependentSourcePortConstraints == null ? OffsetDependentSourcePortConstraints : (gqw7.a(offsetDependentSourcePortConstraints.Get(node)) ?? OffsetDependentSourcePortConstraints);
 	  }
 
 	  /// <summary>

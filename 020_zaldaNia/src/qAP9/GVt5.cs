@@ -46,14 +46,14 @@ namespace qAP9
                 for (int column = 0; column < columnCount && nodes.vj5N(); column++)
                 {
                     double size = EVnq.a(graph, nodes.qjnJ);
-                    sizes.qjEx(nodes.qjnJ, size);
+                    sizes.SetDouble(nodes.qjnJ, size);
                     rowHeight = Math.Max(rowHeight, size);
                     nodes.fj57();
                 }
                 rowHeights[row] = rowHeight;
             }
             nodes.nj5c();
-            double x = sizes.yjEk(nodes.qjnJ) * 0.5;
+            double x = sizes.GetDouble(nodes.qjnJ) * 0.5;
             double y = 0;
             bool leftToRight = true;
             for (int row = 0; row < rowCount; row++)
@@ -63,7 +63,7 @@ namespace qAP9
                 for (int column = 0; column < columnCount && nodes.vj5N(); column++)
                 {
                     rAp6 node = nodes.qjnJ;
-                    double size = sizes.yjEk(node);
+                    double size = sizes.GetDouble(node);
                     if (column > 0)
                     {
                         double step = previousSize * 0.5 + spacing + size * 0.5;

@@ -118,17 +118,17 @@ namespace qAP9
 				return;
 			}
 
-			IAMR cellData = graph.ijb7(TlzK.slza);
+			IDataProvider cellData = graph.ijb7(TlzK.slza);
 			Phhn splitEdgeList = new Phhn();
 			if (!splitEdges)
 			{
-				IAMR splitEdgeData = graph.ijb7(SplitEdgesDpKey);
+				IDataProvider splitEdgeData = graph.ijb7(SplitEdgesDpKey);
 				if (splitEdgeData != null)
 				{
 					for (fqJR edgeIt = graph.Cjbp(); edgeIt.vj5N(); edgeIt.fj57())
 					{
 						Edge edge = edgeIt.SjnK;
-						if (splitEdgeData.VjEc(edge))
+						if (splitEdgeData.GetBool(edge))
 						{
 							graph.xjbP(edge);
 							splitEdgeList.Add(edge);
@@ -137,7 +137,7 @@ namespace qAP9
 				}
 			}
 
-			IAMR parentData = graph.ijb7(LlQv.ilQE);
+			IDataProvider parentData = graph.ijb7(LlQv.ilQE);
 			Cqsf spanningGroups = CollectSpanningGroups(graph, cellData);
 			oqwb ignoredGroups = new oqwb(spanningGroups);
 			chOO spanningGroupHider = new chOO(graph);
@@ -150,7 +150,7 @@ namespace qAP9
 				dividedGroupHider.xjbP(dividedGroups);
 			}
 
-			IAMR gridData = graph.ijb7(TlzK.Mlzs);
+			IDataProvider gridData = graph.ijb7(TlzK.Mlzs);
 			NqCc partitionMap = graph.IjbT();
 			object[] partitions = Partition(graph, grid, partitionMap);
 			GhOA partitionHider = new GhOA(graph, partitionMap);
@@ -206,14 +206,14 @@ namespace qAP9
 			for (gqJh groupIt = spanningGroups.iqsw(); groupIt.vj5N(); groupIt.fj57())
 			{
 				rAp6 group = groupIt.qjnJ;
-				vAxE bounds = ComputeBoundingBox((ihHA) cellData.sjEN(group));
+				vAxE bounds = ComputeBoundingBox((ihHA) cellData.Get(group));
 				graph.Mjem(group, (Bhm5) bounds);
 				graph.Hje1(group, bounds.Location);
 			}
 
 			if (splitEdges)
 			{
-				IAMR interEdges = new InterPartitionEdges(partitionMap, ignoredGroups);
+				IDataProvider interEdges = new InterPartitionEdges(partitionMap, ignoredGroups);
 				RouteEdges(graph, interEdges);
 			}
 			else if (!splitEdgeList.kqOp())
@@ -223,9 +223,9 @@ namespace qAP9
 				{
 					Edge edge = edgeIt.SjnK;
 					graph.Ajbj(edge);
-					edgesToRoute.EjEg(edge, true);
+					edgesToRoute.SetBool(edge, true);
 				}
-				RouteEdges(graph, (IAMR) edgesToRoute);
+				RouteEdges(graph, (IDataProvider) edgesToRoute);
 			}
 
 			graph.Djb6(partitionMap);
@@ -233,16 +233,16 @@ namespace qAP9
 			graph.ujeh(TlzK.slza, cellData);
 		}
 
-		private void RouteEdges(LqyC graph, IAMR edgesToRoute)
+		private void RouteEdges(LqyC graph, IDataProvider edgesToRoute)
 		{
-			bool existingMap = graph.ijb7(interEdgesKey) is FAMG;
+			bool existingMap = graph.ijb7(interEdgesKey) is IDataAcceptor;
 			if (existingMap)
 			{
-				FAMG edgeMap = (FAMG) graph.ijb7(interEdgesKey);
+				IDataAcceptor edgeMap = (IDataAcceptor) graph.ijb7(interEdgesKey);
 				for (fqJR edgeIt = graph.Cjbp(); edgeIt.vj5N(); edgeIt.fj57())
 				{
 					Edge edge = edgeIt.SjnK;
-					edgeMap.EjEg(edge, edgesToRoute.VjEc(edge));
+					edgeMap.SetBool(edge, edgesToRoute.GetBool(edge));
 				}
 			}
 			else
@@ -270,7 +270,7 @@ namespace qAP9
 		/// Collects the group nodes whose children lie in different cells, together with all their ancestors.
 		/// These groups are ignored as parents while the parts of the grid are arranged.
 		/// </summary>
-		private static Cqsf CollectDividedGroups(LqyC graph, IAMR cellData)
+		private static Cqsf CollectDividedGroups(LqyC graph, IDataProvider cellData)
 		{
 			Cqsf result = new Cqsf();
 			if (!klQi.LlQM(graph))
@@ -292,7 +292,7 @@ namespace qAP9
 			}
 			groups.LqOx();
 
-			IAMR idData = graph.ijb7(LlQv.QlQB);
+			IDataProvider idData = graph.ijb7(LlQv.QlQB);
 			oqwb collected = new oqwb();
 			oqwb ignoredIds = new oqwb();
 			for (gqJh groupIt = groups.iqsw(); groupIt.vj5N(); groupIt.fj57())
@@ -302,10 +302,10 @@ namespace qAP9
 				{
 					continue;
 				}
-				ihHA groupCell = (ihHA) cellData.sjEN(group);
+				ihHA groupCell = (ihHA) cellData.Get(group);
 				for (gqJh childIt = grouping.aYUs(group).iqsw(); childIt.vj5N(); childIt.fj57())
 				{
-					ihHA childCell = (ihHA) cellData.sjEN(childIt.qjnJ);
+					ihHA childCell = (ihHA) cellData.Get(childIt.qjnJ);
 					if (childCell == null)
 					{
 						continue;
@@ -328,16 +328,16 @@ namespace qAP9
 			}
 			grouping.TjeK();
 
-			IAMR parentData = graph.ijb7(LlQv.ilQE);
+			IDataProvider parentData = graph.ijb7(LlQv.ilQE);
 			graph.ujeh(LlQv.ilQE, new IgnoredParentData(parentData, ignoredIds));
 			return result;
 		}
 
-		private static object GetId(rAp6 node, IAMR idData)
+		private static object GetId(rAp6 node, IDataProvider idData)
 		{
-			if (node != null && idData != null && idData.sjEN(node) != null)
+			if (node != null && idData != null && idData.Get(node) != null)
 			{
-				return idData.sjEN(node);
+				return idData.Get(node);
 			}
 			return node;
 		}
@@ -346,7 +346,7 @@ namespace qAP9
 		/// Collects the group nodes that span several cells. Nodes inside such groups are assigned to the
 		/// nearest ancestor that does not span several cells.
 		/// </summary>
-		private static Cqsf CollectSpanningGroups(LqyC graph, IAMR cellData)
+		private static Cqsf CollectSpanningGroups(LqyC graph, IDataProvider cellData)
 		{
 			Cqsf result = new Cqsf();
 			if (!klQi.LlQM(graph))
@@ -354,14 +354,14 @@ namespace qAP9
 				return result;
 			}
 
-			IAMR parentData = graph.ijb7(LlQv.ilQE);
-			IAMR idData = graph.ijb7(LlQv.QlQB);
+			IDataProvider parentData = graph.ijb7(LlQv.ilQE);
+			IDataProvider idData = graph.ijb7(LlQv.QlQB);
 			NqCc newParents = uhOT.chOk();
 			klQi grouping = new klQi(graph);
 			for (gqJh nodeIt = graph.Vjbm(); nodeIt.vj5N(); nodeIt.fj57())
 			{
 				rAp6 node = nodeIt.qjnJ;
-				ihHA cell = (ihHA) cellData.sjEN(node);
+				ihHA cell = (ihHA) cellData.Get(node);
 				if (grouping.vYUD(node) && cell != null && cell.kYFS())
 				{
 					result.Add(node);
@@ -369,12 +369,12 @@ namespace qAP9
 				}
 
 				rAp6 parent = grouping.MYUt(node);
-				ihHA parentCell = parent != null ? (ihHA) cellData.sjEN(parent) : null;
+				ihHA parentCell = parent != null ? (ihHA) cellData.Get(parent) : null;
 				bool reassigned = false;
 				while (parentCell != null && parentCell.kYFS())
 				{
 					parent = grouping.MYUt(parent);
-					parentCell = parent != null ? (ihHA) cellData.sjEN(parent) : null;
+					parentCell = parent != null ? (ihHA) cellData.Get(parent) : null;
 					reassigned = true;
 				}
 				if (reassigned)
@@ -517,7 +517,7 @@ namespace qAP9
 		/// Creates the grid that covers the rows and columns of the currently visible nodes and registers
 		/// the cells of these nodes with respect to it.
 		/// </summary>
-		private SubGrid CreateSubGrid(LqyC graph, IAMR cellData, TlzK grid)
+		private SubGrid CreateSubGrid(LqyC graph, IDataProvider cellData, TlzK grid)
 		{
 			GridRange range = new GridRange(graph.Vjbm(), cellData);
 			SubGrid subGrid = new SubGrid(grid, range);
@@ -532,7 +532,7 @@ namespace qAP9
 				for (gqJh nodeIt = graph.Vjbm(); nodeIt.vj5N(); nodeIt.fj57())
 				{
 					rAp6 node = nodeIt.qjnJ;
-					ihHA cell = (ihHA) cellData.sjEN(node);
+					ihHA cell = (ihHA) cellData.Get(node);
 					if (cell == null)
 					{
 						continue;
@@ -594,8 +594,8 @@ namespace qAP9
 			Phhn groupingEdges = new Phhn();
 			if (klQi.LlQM(graph))
 			{
-				IAMR idData = graph.ijb7(LlQv.QlQB);
-				IAMR parentData = graph.ijb7(LlQv.ilQE);
+				IDataProvider idData = graph.ijb7(LlQv.QlQB);
+				IDataProvider parentData = graph.ijb7(LlQv.ilQE);
 				Bqwq nodesById = new Bqwq();
 				for (gqJh nodeIt = graph.Vjbm(); nodeIt.vj5N(); nodeIt.fj57())
 				{
@@ -604,7 +604,7 @@ namespace qAP9
 				for (gqJh nodeIt = graph.Vjbm(); nodeIt.vj5N(); nodeIt.fj57())
 				{
 					rAp6 node = nodeIt.qjnJ;
-					object parentId = parentData.sjEN(node);
+					object parentId = parentData.Get(node);
 					rAp6 parent = parentId != null ? (rAp6) nodesById[parentId] : null;
 					if (parent != null)
 					{
@@ -668,7 +668,7 @@ namespace qAP9
 				rowIt.fj57();
 			}
 
-			IAMR cellData = graph.ijb7(TlzK.slza);
+			IDataProvider cellData = graph.ijb7(TlzK.slza);
 			bool merged = true;
 			while (merged)
 			{
@@ -680,7 +680,7 @@ namespace qAP9
 		/// <summary>
 		/// Merges all components whose row or column ranges overlap. Returns whether any components were merged.
 		/// </summary>
-		private static bool MergeOverlappingComponents(IList<object> components, IAMR cellData, Graph overlapGraph, rAp6[] rowNodes, rAp6[] columnNodes)
+		private static bool MergeOverlappingComponents(IList<object> components, IDataProvider cellData, Graph overlapGraph, rAp6[] rowNodes, rAp6[] columnNodes)
 		{
 			if (components.Count == 1)
 			{
@@ -721,7 +721,7 @@ namespace qAP9
 				Component target = null;
 				for (gqJh nodeIt = connected[i].iqsw(); nodeIt.vj5N(); nodeIt.fj57())
 				{
-					Component component = (Component) componentData.sjEN(nodeIt.qjnJ);
+					Component component = (Component) componentData.Get(nodeIt.qjnJ);
 					if (component == null)
 					{
 						continue;
@@ -759,12 +759,12 @@ namespace qAP9
 		{
 			qqOh representatives = new qqOh();
 			Bqwq representativeByCell = new Bqwq();
-			IAMR cellData = graph.ijb7(TlzK.slza);
+			IDataProvider cellData = graph.ijb7(TlzK.slza);
 			klQi grouping = new klQi(graph);
 			for (gqJh nodeIt = graph.Vjbm(); nodeIt.vj5N(); nodeIt.fj57())
 			{
 				rAp6 node = nodeIt.qjnJ;
-				ihHA cell = (ihHA) cellData.sjEN(node);
+				ihHA cell = (ihHA) cellData.Get(node);
 				if (cell == null)
 				{
 					cell = GetCompressedPosition(node, cellData, grouping, grid);
@@ -798,7 +798,7 @@ namespace qAP9
 		/// <summary>
 		/// Determines the cell of a node without an assigned cell from its neighbors and its group hierarchy.
 		/// </summary>
-		private static ihHA GetCompressedPosition(rAp6 node, IAMR cellData, klQi grouping, TlzK grid)
+		private static ihHA GetCompressedPosition(rAp6 node, IDataProvider cellData, klQi grouping, TlzK grid)
 		{
 			rAp6 scope;
 			if (grouping.vYUD(node))
@@ -825,7 +825,7 @@ namespace qAP9
 			for (gqJh neighborIt = node.HApe(); neighborIt.vj5N(); neighborIt.fj57())
 			{
 				rAp6 neighbor = neighborIt.qjnJ;
-				ihHA pos = (ihHA) cellData.sjEN(neighbor);
+				ihHA pos = (ihHA) cellData.Get(neighbor);
 				if (pos == null)
 				{
 					continue;
@@ -841,7 +841,7 @@ namespace qAP9
 			{
 				for (gqJh scopeIt = scopeNodes.iqsw(); scopeIt.vj5N(); scopeIt.fj57())
 				{
-					ihHA pos = (ihHA) cellData.sjEN(scopeIt.qjnJ);
+					ihHA pos = (ihHA) cellData.Get(scopeIt.qjnJ);
 					if (pos != null)
 					{
 						return GetCompressedPosition(pos);
@@ -852,7 +852,7 @@ namespace qAP9
 				{
 					for (gqJh childIt = grouping.aYUs(ancestor).iqsw(); childIt.vj5N(); childIt.fj57())
 					{
-						ihHA pos = (ihHA) cellData.sjEN(childIt.qjnJ);
+						ihHA pos = (ihHA) cellData.Get(childIt.qjnJ);
 						if (pos != null)
 						{
 							return GetCompressedPosition(pos);
@@ -890,7 +890,7 @@ namespace qAP9
 		/// <summary>
 		/// Selects the edges that connect different parts or that are incident to ignored groups.
 		/// </summary>
-		private sealed class InterPartitionEdges : tA3v
+		private sealed class InterPartitionEdges : DataProviderBase
 		{
 			private readonly NqCc partitionMap;
 			private readonly oqwb ignoredGroups;
@@ -901,10 +901,10 @@ namespace qAP9
 				this.ignoredGroups = ignoredGroups;
 			}
 
-			public override bool VjEc(object dataHolder)
+			public override bool GetBool(object dataHolder)
 			{
 				Edge edge = (Edge) dataHolder;
-				if (object.Equals(partitionMap.sjEN(edge.Source), partitionMap.sjEN(edge.Target)))
+				if (object.Equals(partitionMap.Get(edge.Source), partitionMap.Get(edge.Target)))
 				{
 					return ignoredGroups.Contains(edge.Source) || ignoredGroups.Contains(edge.Target);
 				}
@@ -912,20 +912,20 @@ namespace qAP9
 			}
 		}
 
-		private sealed class IgnoredParentData : tA3v
+		private sealed class IgnoredParentData : DataProviderBase
 		{
-			private readonly IAMR parentData;
+			private readonly IDataProvider parentData;
 			private readonly oqwb ignoredIds;
 
-			public IgnoredParentData(IAMR parentData, oqwb ignoredIds)
+			public IgnoredParentData(IDataProvider parentData, oqwb ignoredIds)
 			{
 				this.parentData = parentData;
 				this.ignoredIds = ignoredIds;
 			}
 
-			public override object sjEN(object dataHolder)
+			public override object Get(object dataHolder)
 			{
-				object parentId = parentData.sjEN(dataHolder);
+				object parentId = parentData.Get(dataHolder);
 				if (!ignoredIds.Contains(parentId))
 				{
 					return parentId;
@@ -934,25 +934,25 @@ namespace qAP9
 			}
 		}
 
-		private sealed class ReassignedParentData : tA3v
+		private sealed class ReassignedParentData : DataProviderBase
 		{
 			private readonly NqCc newParents;
-			private readonly IAMR parentData;
+			private readonly IDataProvider parentData;
 
-			public ReassignedParentData(NqCc newParents, IAMR parentData)
+			public ReassignedParentData(NqCc newParents, IDataProvider parentData)
 			{
 				this.newParents = newParents;
 				this.parentData = parentData;
 			}
 
-			public override object sjEN(object dataHolder)
+			public override object Get(object dataHolder)
 			{
-				object parentId = newParents.sjEN(dataHolder);
+				object parentId = newParents.Get(dataHolder);
 				if (parentId != null)
 				{
 					return parentId;
 				}
-				return parentData.sjEN(dataHolder);
+				return parentData.Get(dataHolder);
 			}
 		}
 
@@ -1078,11 +1078,11 @@ namespace qAP9
 			private int minColumn;
 			private int maxColumn;
 
-			internal GridRange(Component component, IAMR cellData) : this(component.Nodes.iqsw(), cellData)
+			internal GridRange(Component component, IDataProvider cellData) : this(component.Nodes.iqsw(), cellData)
 			{
 			}
 
-			internal GridRange(gqJh nodeIt, IAMR cellData)
+			internal GridRange(gqJh nodeIt, IDataProvider cellData)
 			{
 				minRow = int.MaxValue;
 				maxRow = -2147483647;
@@ -1090,7 +1090,7 @@ namespace qAP9
 				maxColumn = -2147483647;
 				while (nodeIt.vj5N())
 				{
-					ihHA cell = (ihHA) cellData.sjEN(nodeIt.qjnJ);
+					ihHA cell = (ihHA) cellData.Get(nodeIt.qjnJ);
 					if (cell != null)
 					{
 						uV1w cellIt = mqf8.b((System.Collections.IEnumerable) cell.MYFw);

@@ -14,7 +14,7 @@ namespace qAP9
 		
 		private System.Collections.Generic.IList<object> hiddenNodes;
 		
-		private IAMR partitionIdProvider;
+		private IDataProvider partitionIdProvider;
 		
         private System.Collections.Generic.IDictionary<object, object> partitions;
 
@@ -22,7 +22,7 @@ namespace qAP9
 		
 		private static readonly object NullPartitionKey = new object();
 		
-		public GhOA([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] IAMR partitionId)
+		public GhOA([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] IDataProvider partitionId)
 		{
 			this.graph = graph;
 			this.hiddenEdges = new Lqf3(graph.E);
@@ -30,7 +30,7 @@ namespace qAP9
 			FY6T(partitionId);
 		}
 		
-		public virtual void FY6T([NotNull] IAMR partitionId)
+		public virtual void FY6T([NotNull] IDataProvider partitionId)
 		{
 			partitions = new Bqwq();
 			this.partitionIdProvider = partitionId;
@@ -38,7 +38,7 @@ namespace qAP9
 			while (nodes.vj5N())
 			{
 				rAp6 node = nodes.qjnJ;
-				object nodePartition = partitionId.sjEN(node);
+				object nodePartition = partitionId.Get(node);
 				Partition partition = (Partition) partitions[nodePartition == null ? NullPartitionKey : nodePartition];
 				if (partition == null)
 				{
@@ -48,7 +48,7 @@ namespace qAP9
 				partition.Nodes.Add(node);
 				for (zaldaNia.Algorithms.Edge inEdge = node.CApn; inEdge != null; inEdge = inEdge.cAyg)
 				{
-					object sourcePartition = partitionId.sjEN(inEdge.Source);
+					object sourcePartition = partitionId.Get(inEdge.Source);
 					if (sourcePartition != nodePartition)
 					{
 						if (sourcePartition == null || !sourcePartition.Equals(nodePartition))
@@ -59,7 +59,7 @@ namespace qAP9
 				}
 				for (zaldaNia.Algorithms.Edge outEdge = node.GApt; outEdge != null; outEdge = outEdge.gAyd)
 				{
-					object targetPartition = partitionId.sjEN(outEdge.Target);
+					object targetPartition = partitionId.Get(outEdge.Target);
 					if (targetPartition == nodePartition || (targetPartition != null && targetPartition.Equals(nodePartition)))
 					{
 						partition.InnerEdges.Add(outEdge);
@@ -129,7 +129,7 @@ namespace qAP9
 			while (nodes.vj5N())
 			{
 				rAp6 node = nodes.qjnJ;
-				object nodePartition = partitionIdProvider.sjEN(node);
+				object nodePartition = partitionIdProvider.Get(node);
 				if (nodePartition != partitionId && (partitionId == null || !partitionId.Equals(nodePartition)))
 				{
 					xjbP(node);
@@ -214,7 +214,7 @@ namespace qAP9
 				{
 					zaldaNia.Algorithms.Edge edge = edges.SjnK;
 					rAp6 neighbor = edge.jAye(node);
-					zaldaNia.Algorithms.Edge known = (zaldaNia.Algorithms.Edge) edgeToNeighbor.sjEN(neighbor);
+					zaldaNia.Algorithms.Edge known = (zaldaNia.Algorithms.Edge) edgeToNeighbor.Get(neighbor);
 					if (!ReferenceEquals(known, edge))
 					{
 						if (known != null)

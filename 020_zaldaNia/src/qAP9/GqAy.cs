@@ -88,11 +88,11 @@ public class GlYB : UAFS {
             return;
         }
 
-        if (nodeSideCounts.sjEN(node) == null || edgeSlots.sjEN(edge) == null) {
+        if (nodeSideCounts.Get(node) == null || edgeSlots.Get(edge) == null) {
             AssignSides(node, graph);
         }
-        SideCounts counts = (SideCounts)nodeSideCounts.sjEN(node);
-        EdgeSlot slot = (EdgeSlot)edgeSlots.sjEN(edge);
+        SideCounts counts = (SideCounts)nodeSideCounts.Get(node);
+        EdgeSlot slot = (EdgeSlot)edgeSlots.Get(edge);
         int slotIndex = slot.Index;
         double width = nodeLayout.Aj2A;
         double height = nodeLayout.Vj2V;
@@ -129,7 +129,7 @@ public class GlYB : UAFS {
     }
 
     private void AssignSides(rAp6 node, LqyC graph) {
-        IAMR groupIds = graph.ijb7(Ulh1.ylh9);
+        IDataProvider groupIds = graph.ijb7(Ulh1.ylh9);
         int northCount = 0;
         int southCount = 0;
         int eastCount = 0;
@@ -193,7 +193,7 @@ public class GlYB : UAFS {
     }
 
     private void PlaceGroupedEdges(LqyC graph, rAp6 node) {
-        IAMR groupIds = graph.ijb7(Ulh1.ylh9);
+        IDataProvider groupIds = graph.ijb7(Ulh1.ylh9);
         Phhn edges = GroupOutEdges(node, groupIds);
         int index = -1;
         object lastGroupId = null;
@@ -213,7 +213,7 @@ public class GlYB : UAFS {
         }
     }
 
-    internal static Phhn GroupOutEdges(rAp6 node, IAMR groupIds) {
+    internal static Phhn GroupOutEdges(rAp6 node, IDataProvider groupIds) {
         Bqwq edgesByGroup = new Bqwq();
         IList<object> groupOrder = new Lqf3();
         for (fqJR cursor = node.BApE(null); cursor.vj5N(); cursor.fj57()) {
@@ -237,18 +237,18 @@ public class GlYB : UAFS {
         return result;
     }
 
-    internal static object GetGroupId(zaldaNia.Algorithms.Edge edge, IAMR groupIds) {
+    internal static object GetGroupId(zaldaNia.Algorithms.Edge edge, IDataProvider groupIds) {
         if (groupIds == null) {
             return null;
         }
-        return groupIds.sjEN(edge);
+        return groupIds.Get(edge);
     }
 
     private static bool HasGroupedEdges(rAp6 node, LqyC graph) {
-        IAMR groupIds = graph.ijb7(Ulh1.ylh9);
+        IDataProvider groupIds = graph.ijb7(Ulh1.ylh9);
         if (groupIds != null) {
             for (fqJR cursor = node.BApE(null); cursor.vj5N(); cursor.fj57()) {
-                if (groupIds.sjEN(cursor.SjnK) != null) {
+                if (groupIds.Get(cursor.SjnK) != null) {
                     return true;
                 }
             }
@@ -357,9 +357,9 @@ public class plY5 : KAFY {
     }
 
     [NotNull]
-    public override IlmA.nlpX njbw([NotNull] IAMR nodeShapeProvider, [NotNull] IAMR subtreeShapeProvider, [NotNull] LqyC graph, [NotNull] rAp6 localRoot, hl3A placement) {
+    public override IlmA.nlpX njbw([NotNull] IDataProvider nodeShapeProvider, [NotNull] IDataProvider subtreeShapeProvider, [NotNull] LqyC graph, [NotNull] rAp6 localRoot, hl3A placement) {
         if (localRoot.XApW() == 0) {
-            return (IlmA.nlpX)nodeShapeProvider.sjEN(localRoot);
+            return (IlmA.nlpX)nodeShapeProvider.Get(localRoot);
         }
 
         gAFp = nodeShapeProvider;
@@ -416,11 +416,11 @@ public class plY5 : KAFY {
     [NotNull]
     protected internal virtual Cqsf ujy0([NotNull] rAp6 localRoot, [NotNull] LqyC graph) {
         Cqsf list = new Cqsf();
-        IAMR primaryNodes = graph.ijb7(zlYo);
+        IDataProvider primaryNodes = graph.ijb7(zlYo);
         if (primaryNodes != null) {
             for (fqJR cursor = localRoot.BApE(null); cursor.vj5N(); cursor.fj57()) {
                 zaldaNia.Algorithms.Edge edge = cursor.SjnK;
-                if (!primaryNodes.VjEc(edge.Target)) {
+                if (!primaryNodes.GetBool(edge.Target)) {
                     list.bqOR(edge.Target);
                 }
             }
@@ -439,11 +439,11 @@ public class plY5 : KAFY {
     [NotNull]
     protected internal virtual Cqsf Rjy6([NotNull] rAp6 localRoot, [NotNull] LqyC graph) {
         Cqsf list = new Cqsf();
-        IAMR primaryNodes = graph.ijb7(zlYo);
+        IDataProvider primaryNodes = graph.ijb7(zlYo);
         if (primaryNodes != null) {
             for (fqJR cursor = localRoot.BApE(null); cursor.vj5N(); cursor.fj57()) {
                 zaldaNia.Algorithms.Edge edge = cursor.SjnK;
-                if (primaryNodes.VjEc(edge.Target)) {
+                if (primaryNodes.GetBool(edge.Target)) {
                     list.Add(edge.Target);
                 }
             }
@@ -516,16 +516,16 @@ public class plY5 : KAFY {
             m.Mjem(rootLayout.Aj2A, rootLayout.Vj2V);
             m.Hje1(rootLayout.X, rootLayout.Y);
             placerMap.Set(primaryDummy, owner.primaryPlacer);
-            firstDataMap.Set(primaryDummy, firstDataMap.sjEN(root));
-            secondDataMap.Set(primaryDummy, secondDataMap.sjEN(root));
+            firstDataMap.Set(primaryDummy, firstDataMap.Get(root));
+            secondDataMap.Set(primaryDummy, secondDataMap.Get(root));
 
             secondaryDummy = graph.tjbA();
             eAYX n = graph.OjLx(secondaryDummy);
             n.Mjem(rootLayout.Aj2A, rootLayout.Vj2V);
             n.Hje1(rootLayout.X, rootLayout.Y);
             placerMap.Set(secondaryDummy, owner.secondaryPlacer);
-            firstDataMap.Set(secondaryDummy, firstDataMap.sjEN(root));
-            secondDataMap.Set(secondaryDummy, secondDataMap.sjEN(root));
+            firstDataMap.Set(secondaryDummy, firstDataMap.Get(root));
+            secondDataMap.Set(secondaryDummy, secondDataMap.Get(root));
 
             Cqsf pplacers = owner.Rjy6(root, graph);
             Cqsf splacers = owner.ujy0(root, graph);
@@ -597,7 +597,7 @@ public class GlYs : ClPA, cAUo {
     public virtual void Mjbf([NotNull] rAp6 localRoot, [NotNull] CAMh connectorMap) {
         for (zaldaNia.Algorithms.Edge edge = localRoot.GApt; edge != null; edge = edge.gAyd) {
             rAp6 element = edge.Target;
-            connectorMap.JjEd(element, 0);
+            connectorMap.SetInt(element, 0);
         }
     }
 
@@ -607,10 +607,10 @@ public class GlYs : ClPA, cAUo {
     }
 
     [NotNull]
-    public virtual IlmA.nlpX njbw([NotNull] IAMR nodeShapeProvider, [NotNull] IAMR subtreeShapeProvider,
+    public virtual IlmA.nlpX njbw([NotNull] IDataProvider nodeShapeProvider, [NotNull] IDataProvider subtreeShapeProvider,
         [NotNull] LqyC graph, [NotNull] rAp6 localRoot, hl3A placement)
     {
-        IlmA.nlpX localBounds = (IlmA.nlpX)nodeShapeProvider.sjEN(localRoot);
+        IlmA.nlpX localBounds = (IlmA.nlpX)nodeShapeProvider.Get(localRoot);
         if (localRoot.XApW() == 0) {
             return localBounds;
         }
@@ -625,7 +625,7 @@ public class GlYs : ClPA, cAUo {
         for (zaldaNia.Algorithms.Edge outEdge = localRoot.GApt; outEdge != null; outEdge = outEdge.gAyd) {
             rAp6 target = outEdge.Target;
             graph.hjaE(outEdge, new qqOh());
-            IlmA.nlpX subtreeShape = (IlmA.nlpX)subtreeShapeProvider.sjEN(target);
+            IlmA.nlpX subtreeShape = (IlmA.nlpX)subtreeShapeProvider.Get(target);
 
             double moveDown = subtreeShape.Olps(2).UYvP(referenceBorder);
             subtreeShape.zlpa(0d, moveDown);
@@ -661,7 +661,7 @@ public class GlYs : ClPA, cAUo {
         // realize the subtrees
         for (zaldaNia.Algorithms.Edge outEdge = localRoot.GApt; outEdge != null; outEdge = outEdge.gAyd) {
             rAp6 target = outEdge.Target;
-            IlmA.nlpX subtreeShape = (IlmA.nlpX)subtreeShapeProvider.sjEN(target);
+            IlmA.nlpX subtreeShape = (IlmA.nlpX)subtreeShapeProvider.Get(target);
             subtreeShape.Mlpt(subtreeShape.wlpy(), subtreeShape.tlp4(), subtreeShape.wlpy(), x);
             subtreeShape.flpK(subtreeShape.wlpy(), x);
 

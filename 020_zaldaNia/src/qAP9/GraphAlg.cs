@@ -91,7 +91,7 @@ namespace qAP9
 				zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge) edges[i];
 				zaldaNia.Algorithms.Edge bend = graph.fjbV(edge.Target, edge.Target.GApt, edge.Source, null, WhRH.Before, WhRH.Before);
 				layout.c(edge, bend);
-				SweepLine.Segment segment = (SweepLine.Segment) segmentData.sjEN(edge);
+				SweepLine.Segment segment = (SweepLine.Segment) segmentData.Get(edge);
 				if (segment.SameDirection)
 				{
 					layout.rj5e(edge);
@@ -128,7 +128,7 @@ namespace qAP9
 			while (cursor.vj5N())
 			{
 				zaldaNia.Algorithms.Edge edge = cursor.SjnK;
-				object original = ((SweepLine.Segment) segmentData.sjEN(edge)).original;
+				object original = ((SweepLine.Segment) segmentData.Get(edge)).original;
 				segmentData.Set(edge, original);
 				cursor.fj57();
 			}
@@ -758,13 +758,13 @@ namespace qAP9
 				{
 					return 0;
 				}
-				int cmp = segmentComparer.Compare(edgeData.sjEN(o1), edgeData.sjEN(o2));
+				int cmp = segmentComparer.Compare(edgeData.Get(o1), edgeData.Get(o2));
 				if (cmp != 0)
 				{
 					return cmp;
 				}
-				SweepLine.Segment first = (SweepLine.Segment) edgeData.sjEN(o1);
-				return aA0I.a(((SweepLine.Segment) edgeData.sjEN(o2)).GetId(), first.GetId());
+				SweepLine.Segment first = (SweepLine.Segment) edgeData.Get(o1);
+				return aA0I.a(((SweepLine.Segment) edgeData.Get(o2)).GetId(), first.GetId());
 			}
 		}
 

@@ -39,29 +39,29 @@ namespace qAP9
 
     public virtual Edge b(Edge edge) { return (Edge)copies[edge]; }
     
-    public virtual void a(WVYw keys, IAMR source, CAMh target) {
+    public virtual void a(WVYw keys, IDataProvider source, CAMh target) {
       while (keys.vj5N()) 
       {
         object key = keys.sj55;
-        target.JjEd(key, source.FjE7(originals[key]));
+        target.SetInt(key, source.GetInt(originals[key]));
         keys.fj57();
       }
     }
 
-    public virtual void b(WVYw keys, IAMR source, CAMh target) {
+    public virtual void b(WVYw keys, IDataProvider source, CAMh target) {
       while (keys.vj5N())
       {
         object key = keys.sj55;
-        target.qjEx(key, source.yjEk(originals[key]));
+        target.SetDouble(key, source.GetDouble(originals[key]));
         keys.fj57();
       }
     }
 
-    public virtual void c(WVYw keys, IAMR source, CAMh target) {
+    public virtual void c(WVYw keys, IDataProvider source, CAMh target) {
       while (keys.vj5N()) 
       {
         object key = keys.sj55;
-        target.JjEd(key, source.FjE7(copies[key]));
+        target.SetInt(key, source.GetInt(copies[key]));
         keys.fj57();
       }
     }

@@ -28,11 +28,11 @@ namespace qAP9
 			{
 				rAp6 first = (rAp6)x;
 				rAp6 second = (rAp6)y;
-				bool firstFlag = labels[labelIndices.FjE7(first)].c();
-				bool secondFlag = labels[labelIndices.FjE7(second)].c();
+				bool firstFlag = labels[labelIndices.GetInt(first)].c();
+				bool secondFlag = labels[labelIndices.GetInt(second)].c();
 				if (firstFlag && secondFlag)
 				{
-					return profits.yjEk(second).CompareTo(profits.yjEk(first));
+					return profits.GetDouble(second).CompareTo(profits.GetDouble(first));
 				}
 				if (firstFlag)
 				{
@@ -42,11 +42,11 @@ namespace qAP9
 				{
 					return 1;
 				}
-				if (profits.yjEk(first) < profits.yjEk(second))
+				if (profits.GetDouble(first) < profits.GetDouble(second))
 				{
 					return 1;
 				}
-				if (profits.yjEk(second) < profits.yjEk(first))
+				if (profits.GetDouble(second) < profits.GetDouble(first))
 				{
 					return -1;
 				}
@@ -104,7 +104,7 @@ namespace qAP9
 
 			public void cjCD(rAp6 candidate)
 			{
-				queue.a(candidate, -100.0 - profits.yjEk(candidate));
+				queue.a(candidate, -100.0 - profits.GetDouble(candidate));
 			}
 
 			public void QjC8(rAp6 candidate)
@@ -125,7 +125,7 @@ namespace qAP9
 
 			public void jjCf(rAp6 candidate, double profit)
 			{
-				profits.qjEx(candidate, profit);
+				profits.SetDouble(candidate, profit);
 				queue.c(candidate, -100.0 - profit);
 			}
 		}
@@ -146,13 +146,13 @@ namespace qAP9
 			{
 				rAp6 candidate = queue.yjCI();
 				abortHandler.nYq9();
-				if (labelDone[labelIndices.FjE7(candidate)])
+				if (labelDone[labelIndices.GetInt(candidate)])
 				{
 					candidateDone[candidate.mApJ()] = true;
 					continue;
 				}
 				selected.Add(candidate);
-				labelDone[labelIndices.FjE7(candidate)] = true;
+				labelDone[labelIndices.GetInt(candidate)] = true;
 				fqJR edges = candidate.QApv();
 				while (true)
 				{
@@ -167,12 +167,12 @@ namespace qAP9
 						edges.fj57();
 						continue;
 					}
-					if (labelDone[labelIndices.FjE7(neighbor)])
+					if (labelDone[labelIndices.GetInt(neighbor)])
 					{
 						edges.fj57();
 						continue;
 					}
-					double profit = profits.yjEk(neighbor) - edgePenalties.yjEk(edge) * penaltyFactor;
+					double profit = profits.GetDouble(neighbor) - edgePenalties.GetDouble(edge) * penaltyFactor;
 					if (profit < -100.0)
 					{
 						queue.QjC8(neighbor);
@@ -202,8 +202,8 @@ namespace qAP9
 				gqJh cursor = selector.VV4S.Vjbm();
 				while (cursor.vj5N())
 				{
-					dq4m candidateInfo = (dq4m)selector.WV44.sjEN(cursor.qjnJ);
-					profits.qjEx(cursor.qjnJ, selector.PjEX(candidateInfo));
+					dq4m candidateInfo = (dq4m)selector.WV44.Get(cursor.qjnJ);
+					profits.SetDouble(cursor.qjnJ, selector.PjEX(candidateInfo));
 					cursor.fj57();
 				}
 				Cqsf result = SelectWithPenalties(labels, selector.VV4S, selector.dV4y, selector.vV4z, selector.lV4x, profits, selector.VjCX());
@@ -227,13 +227,13 @@ namespace qAP9
 			{
 				rAp6 candidate = cursor.qjnJ;
 				abortHandler.nYq9();
-				if (blocked[candidate.mApJ()] || labelDone[labelIndices.FjE7(candidate)])
+				if (blocked[candidate.mApJ()] || labelDone[labelIndices.GetInt(candidate)])
 				{
 					cursor.fj57();
 					continue;
 				}
 				selected.Add(candidate);
-				labelDone[labelIndices.FjE7(candidate)] = true;
+				labelDone[labelIndices.GetInt(candidate)] = true;
 				gqJh neighbors = candidate.HApe();
 				while (neighbors.vj5N())
 				{

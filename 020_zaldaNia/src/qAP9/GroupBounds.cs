@@ -36,7 +36,7 @@ namespace qAP9
 
         internal DldW.Tlxt accumulatedForce;
 
-        private readonly FAMG brokenGroups;
+        private readonly IDataAcceptor brokenGroups;
 
         internal GroupBounds(LqyC graph, Cqsf groupNodes, double boxWidth, double boxHeight) : this(null, graph, groupNodes, 0, 0, boxWidth, boxHeight, false)
         {
@@ -60,15 +60,15 @@ namespace qAP9
             isRigid = rigid;
             SetCenter(left + boxWidth / 2, top + boxHeight / 2);
             AddNodes(groupNodes);
-            IAMR provider = graph.ijb7("YTF.ConstraintFactorySetter.BrokenGroups.DpKey");
-            FAMG acceptor;
-            if (!(provider is FAMG))
+            IDataProvider provider = graph.ijb7("YTF.ConstraintFactorySetter.BrokenGroups.DpKey");
+            IDataAcceptor acceptor;
+            if (!(provider is IDataAcceptor))
             {
                 acceptor = null;
             }
             else
             {
-                acceptor = (FAMG) provider;
+                acceptor = (IDataAcceptor) provider;
             }
             brokenGroups = acceptor;
         }
@@ -202,7 +202,7 @@ namespace qAP9
                 rAp6 node = GetGroupNode();
                 if (node != null)
                 {
-                    brokenGroups.EjEg(node, true);
+                    brokenGroups.SetBool(node, true);
                 }
             }
         }

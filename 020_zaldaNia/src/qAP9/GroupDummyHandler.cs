@@ -49,11 +49,11 @@ namespace qAP9
 
 		private readonly Phhn interGroupEdges;
 
-		private IAMR originalEdgeLabels;
+		private IDataProvider originalEdgeLabels;
 
-		private IAMR originalComparers;
+		private IDataProvider originalComparers;
 
-		private sealed class EdgeLabelProvider : tA3v
+		private sealed class EdgeLabelProvider : DataProviderBase
 		{
 			private readonly XqXT fallback;
 
@@ -65,17 +65,17 @@ namespace qAP9
 				this.fallback = fallback;
 			}
 
-			public override object sjEN(object key)
+			public override object Get(object key)
 			{
-				if (owner.originalEdgeLabels.sjEN(key) != null)
+				if (owner.originalEdgeLabels.Get(key) != null)
 				{
-					return owner.originalEdgeLabels.sjEN(key);
+					return owner.originalEdgeLabels.Get(key);
 				}
-				return fallback.sjEN(key);
+				return fallback.Get(key);
 			}
 		}
 
-		private sealed class ComparerProvider : tA3v
+		private sealed class ComparerProvider : DataProviderBase
 		{
 			private readonly Bqwq fallback;
 
@@ -87,11 +87,11 @@ namespace qAP9
 				this.fallback = fallback;
 			}
 
-			public override object sjEN(object key)
+			public override object Get(object key)
 			{
-				if (owner.originalComparers.sjEN(key) != null)
+				if (owner.originalComparers.Get(key) != null)
 				{
-					return owner.originalComparers.sjEN(key);
+					return owner.originalComparers.Get(key);
 				}
 				return fallback[key];
 			}
@@ -149,7 +149,7 @@ namespace qAP9
 				DqDb bounds = GetContentBounds(graph, group);
 				if (layouter.p())
 				{
-					IAMR nodeLabels = graph.ijb7(DlAc.dlAx);
+					IDataProvider nodeLabels = graph.ijb7(DlAc.dlAx);
 					if (nodeLabels != null)
 					{
 						gqJh nodes = graph.Vjbm();
@@ -158,7 +158,7 @@ namespace qAP9
 							rAp6 node = nodes.qjnJ;
 							if (!groupNodes.Contains(node))
 							{
-								YlAN[] labels = (YlAN[])nodeLabels.sjEN(node);
+								YlAN[] labels = (YlAN[])nodeLabels.Get(node);
 								if (labels != null)
 								{
 									for (int index = 0; index < labels.Length; index++)
@@ -180,14 +180,14 @@ namespace qAP9
 				}
 				if (layouter.m())
 				{
-					IAMR edgeLabels = graph.ijb7(DlAc.flAd);
+					IDataProvider edgeLabels = graph.ijb7(DlAc.flAd);
 					if (edgeLabels != null)
 					{
 						fqJR edges = graph.Cjbp();
 						while (edges.vj5N())
 						{
 							Edge edge = edges.SjnK;
-							YlAN[] labels = (YlAN[])edgeLabels.sjEN(edge);
+							YlAN[] labels = (YlAN[])edgeLabels.Get(edge);
 							if (labels != null)
 							{
 								for (int index = 0; index < labels.Length; index++)
@@ -286,10 +286,10 @@ namespace qAP9
 
 			internal bool IsMirrored(Graph graph)
 			{
-				IAMR provider = graph.ijb7(GroupDummyHandler.orientationKey);
+				IDataProvider provider = graph.ijb7(GroupDummyHandler.orientationKey);
 				if (provider != null)
 				{
-					zAM9 orientation = (zAM9)provider.sjEN(graph);
+					zAM9 orientation = (zAM9)provider.Get(graph);
 					return orientation.MjNR(orientation.JjMQ);
 				}
 				return false;
@@ -297,10 +297,10 @@ namespace qAP9
 
 			internal sbyte GetOrientation(Graph graph)
 			{
-				IAMR provider = graph.ijb7(GroupDummyHandler.orientationKey);
+				IDataProvider provider = graph.ijb7(GroupDummyHandler.orientationKey);
 				if (provider != null)
 				{
-					return (sbyte)((zAM9)provider.sjEN(graph)).JjMQ;
+					return (sbyte)((zAM9)provider.Get(graph)).JjMQ;
 				}
 				return 0;
 			}
@@ -607,7 +607,7 @@ namespace qAP9
 						AddDummyEdge(segment);
 					}
 					path.Add(segment);
-					if (originalEdges.sjEN(segment) == null)
+					if (originalEdges.Get(segment) == null)
 					{
 						originalEdges.Set(segment, edge);
 					}
@@ -627,7 +627,7 @@ namespace qAP9
 						AddDummyEdge(segment);
 					}
 					path.Insert(insertIndex, segment);
-					if (originalEdges.sjEN(segment) == null)
+					if (originalEdges.Get(segment) == null)
 					{
 						originalEdges.Set(segment, edge);
 					}
@@ -641,13 +641,13 @@ namespace qAP9
 					AddDummyEdge(link);
 				}
 				path.Insert(insertIndex, link);
-				if (originalEdges.sjEN(link) == null)
+				if (originalEdges.Get(link) == null)
 				{
 					originalEdges.Set(link, edge);
 				}
-				if (layouter != null && layouter.m() && dummyEdgeLabels != null && originalEdgeLabels.sjEN(edge) != null)
+				if (layouter != null && layouter.m() && dummyEdgeLabels != null && originalEdgeLabels.Get(edge) != null)
 				{
-					YlAN[] labels = (YlAN[])originalEdgeLabels.sjEN(edge);
+					YlAN[] labels = (YlAN[])originalEdgeLabels.Get(edge);
 					IList<object> sourceLabels = new Lqf3();
 					IList<object> targetLabels = new Lqf3();
 					NAB6 placer = layouter.e();
@@ -667,7 +667,7 @@ namespace qAP9
 					if (!mqf8.b<object>((ICollection<object>)sourceLabels))
 					{
 						Edge firstEdge = path.Vhha();
-						IList<object> firstLabels = (IList<object>)labelLists.sjEN(firstEdge);
+						IList<object> firstLabels = (IList<object>)labelLists.Get(firstEdge);
 						if (firstLabels == null)
 						{
 							firstLabels = new Lqf3();
@@ -679,7 +679,7 @@ namespace qAP9
 					if (!mqf8.b<object>((ICollection<object>)targetLabels))
 					{
 						Edge lastEdge = path.RhhD();
-						IList<object> lastLabels = (IList<object>)labelLists.sjEN(lastEdge);
+						IList<object> lastLabels = (IList<object>)labelLists.Get(lastEdge);
 						if (lastLabels == null)
 						{
 							lastLabels = new Lqf3();
@@ -698,7 +698,7 @@ namespace qAP9
 				while (edges.vj5N())
 				{
 					Edge edge = edges.SjnK;
-					Phhn path = (Phhn)edgePaths.sjEN(edge);
+					Phhn path = (Phhn)edgePaths.Get(edge);
 					layouter.a(edge, path);
 					edges.fj57();
 				}
@@ -718,7 +718,7 @@ namespace qAP9
 				while (edges.vj5N())
 				{
 					Edge edge = edges.SjnK;
-					Phhn path = (Phhn)edgePaths.sjEN(edge);
+					Phhn path = (Phhn)edgePaths.Get(edge);
 					RAY7 edgeLayout = layoutGraph.OjLx(edge);
 					edgeLayout.SourcePoint = layoutGraph.Fja2(path.Vhha());
 					edgeLayout.TargetPoint = layoutGraph.Wjab(path.RhhD());
@@ -755,9 +755,9 @@ namespace qAP9
 
 		public virtual Edge GetOriginalEdge(Edge edge)
 		{
-			if (originalEdges.sjEN(edge) != null)
+			if (originalEdges.Get(edge) != null)
 			{
-				return (Edge)originalEdges.sjEN(edge);
+				return (Edge)originalEdges.Get(edge);
 			}
 			return edge;
 		}
@@ -799,9 +799,9 @@ namespace qAP9
 				if (!leaves.kqOp())
 				{
 					rAp6 ancestor = FindCommonAncestor(root, leaves, depths);
-					if (groupsByAncestor.sjEN(ancestor) != null)
+					if (groupsByAncestor.Get(ancestor) != null)
 					{
-						((Cqsf)groupsByAncestor.sjEN(ancestor)).Add(group);
+						((Cqsf)groupsByAncestor.Get(ancestor)).Add(group);
 					}
 					else
 					{
@@ -871,12 +871,12 @@ namespace qAP9
 					successors.fj57();
 				}
 			}
-			IAMR treeInfo = graph.ijb7(pAvI.HAvf);
+			IDataProvider treeInfo = graph.ijb7(pAvI.HAvf);
 			gqJh nodes = treeNodes.iqsw();
 			while (nodes.vj5N())
 			{
 				rAp6 node = nodes.qjnJ;
-				NA6v info = (NA6v)treeInfo.sjEN(node);
+				NA6v info = (NA6v)treeInfo.Get(node);
 				if (node.Equals(root))
 				{
 					treeNodeMap.Set(info.b(), node);
@@ -884,8 +884,8 @@ namespace qAP9
 				}
 				if (info.a() == 1)
 				{
-					NA6v firstInfo = (NA6v)treeInfo.sjEN(node.GApt.Target);
-					NA6v lastInfo = (NA6v)treeInfo.sjEN(node.LApa.Target);
+					NA6v firstInfo = (NA6v)treeInfo.Get(node.GApt.Target);
+					NA6v lastInfo = (NA6v)treeInfo.Get(node.LApa.Target);
 					rAp6 firstStart = firstInfo.b();
 					rAp6 lastStart = lastInfo.b();
 					if (firstStart.Equals(lastInfo.c()))
@@ -903,12 +903,12 @@ namespace qAP9
 
 		public virtual rAp6 FindCommonAncestor(rAp6 root, Cqsf nodes, NqCc depths)
 		{
-			rAp6 ancestor = (rAp6)treeNodeMap.sjEN(nodes.CqsZ());
+			rAp6 ancestor = (rAp6)treeNodeMap.Get(nodes.CqsZ());
 			gqJh cursor = nodes.iqsw();
 			while (cursor.vj5N())
 			{
 				rAp6 node = cursor.qjnJ;
-				ancestor = GetCommonAncestor(ancestor, (rAp6)treeNodeMap.sjEN(node), depths);
+				ancestor = GetCommonAncestor(ancestor, (rAp6)treeNodeMap.Get(node), depths);
 				if ((object)ancestor == root)
 				{
 					break;
@@ -926,11 +926,11 @@ namespace qAP9
 			}
 			rAp6 left = first;
 			rAp6 right = second;
-			while (depths.FjE7(left) < depths.FjE7(right))
+			while (depths.GetInt(left) < depths.GetInt(right))
 			{
 				right = right.CApn.Source;
 			}
-			while (depths.FjE7(left) > depths.FjE7(right))
+			while (depths.GetInt(left) > depths.GetInt(right))
 			{
 				left = left.CApn.Source;
 			}
@@ -960,9 +960,9 @@ namespace qAP9
 
 		public virtual MA6T ChainGroups(MA6T chain, rAp6 node)
 		{
-			if (groupsByAncestor.sjEN(node) != null)
+			if (groupsByAncestor.Get(node) != null)
 			{
-				Cqsf groups = (Cqsf)groupsByAncestor.sjEN(node);
+				Cqsf groups = (Cqsf)groupsByAncestor.Get(node);
 				MA6T result = null;
 				gqJh cursor = groups.iqsw();
 				while (cursor.vj5N())
@@ -1006,10 +1006,10 @@ namespace qAP9
 		internal static DqDb ApplyMinimumSize(LqyC graph, rAp6 node, double x, double y, double width, double height)
 		{
 			DqDb bounds = new DqDb(x, y, width, height);
-			IAMR provider = graph.ijb7(LlQv.YlQb);
+			IDataProvider provider = graph.ijb7(LlQv.YlQb);
 			if (provider != null)
 			{
-				Bhm5 minimumSize = (Bhm5)provider.sjEN(node);
+				Bhm5 minimumSize = (Bhm5)provider.Get(node);
 				if (minimumSize != null)
 				{
 					double minWidth = minimumSize.EhmX;
@@ -1057,7 +1057,7 @@ namespace qAP9
 						{
 							rAp6 dummy = cursor.qjnJ;
 							nodeIds.Set(dummy, dummy);
-							parentIds.Set(dummy, GetNodeIdProvider(graph).sjEN(group));
+							parentIds.Set(dummy, GetNodeIdProvider(graph).Get(group));
 							cursor.fj57();
 						}
 					}
@@ -1097,15 +1097,15 @@ namespace qAP9
 			rAp6 parent;
 			if (IsEntryDummy(source))
 			{
-				parent = (rAp6)dummyGroups.sjEN(source);
+				parent = (rAp6)dummyGroups.Get(source);
 			}
 			else if (IsExitDummy(source))
 			{
-				parent = (rAp6)parentMap.sjEN((rAp6)dummyGroups.sjEN(source));
+				parent = (rAp6)parentMap.Get((rAp6)dummyGroups.Get(source));
 			}
 			else
 			{
-				parent = (rAp6)parentMap.sjEN(source);
+				parent = (rAp6)parentMap.Get(source);
 			}
 			gqDh nodeIdData = GetNodeIdProvider(graph);
 			gqDh parentIdData = GetParentIdProvider(graph);
@@ -1114,8 +1114,8 @@ namespace qAP9
 			nodeIds.Set(node, node);
 			if (parent != null)
 			{
-				parentIds.Set(node, nodeIdData.sjEN(parent));
-				parentMap.Set(node, nodeIdData.sjEN(parent));
+				parentIds.Set(node, nodeIdData.Get(parent));
+				parentMap.Set(node, nodeIdData.Get(parent));
 			}
 			hierarchyValid = false;
 		}

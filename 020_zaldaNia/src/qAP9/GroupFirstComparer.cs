@@ -2,9 +2,9 @@ namespace qAP9
 {
     internal class GroupFirstComparer : System.Collections.Generic.IComparer<object>
     {
-        private readonly IAMR groupRanks;
+        private readonly IDataProvider groupRanks;
 
-        internal GroupFirstComparer(IAMR groupRanks)
+        internal GroupFirstComparer(IDataProvider groupRanks)
         {
             this.groupRanks = groupRanks;
         }
@@ -15,7 +15,7 @@ namespace qAP9
             WApz second = (WApz)e;
             if (groupRanks != null)
             {
-                int byGroup = aA0I.a(groupRanks.FjE7(first.a()), groupRanks.FjE7(second.a()));
+                int byGroup = aA0I.a(groupRanks.GetInt(first.a()), groupRanks.GetInt(second.a()));
                 if (byGroup != 0)
                     return byGroup;
             }

@@ -5,17 +5,17 @@ namespace qAP9
 {
 	internal class GroupNodeRouterStage : nAvr
 	{
-		private sealed class FirstPassEdgeFilter : tA3v
+		private sealed class FirstPassEdgeFilter : DataProviderBase
 		{
 			private readonly Scope scope;
 
-			private readonly IAMR affectedEdges;
+			private readonly IDataProvider affectedEdges;
 
-			private readonly IAMR affectedNodes;
+			private readonly IDataProvider affectedNodes;
 
 			private readonly NqCc borderNodes;
 
-			public FirstPassEdgeFilter(Scope scope, IAMR affectedEdges, IAMR affectedNodes, NqCc borderNodes)
+			public FirstPassEdgeFilter(Scope scope, IDataProvider affectedEdges, IDataProvider affectedNodes, NqCc borderNodes)
 			{
 				this.scope = scope;
 				this.affectedEdges = affectedEdges;
@@ -23,34 +23,34 @@ namespace qAP9
 				this.borderNodes = borderNodes;
 			}
 
-			public override bool VjEc(object item)
+			public override bool GetBool(object item)
 			{
 				Edge edge = (Edge)item;
-				if (scope == Scope.RouteAffectedEdges && !affectedEdges.VjEc(edge))
+				if (scope == Scope.RouteAffectedEdges && !affectedEdges.GetBool(edge))
 				{
 					return false;
 				}
 				if (scope == Scope.RouteEdgesAtAffectedNodes)
 				{
-					return affectedNodes.VjEc(edge.Source) || affectedNodes.VjEc(edge.Target);
+					return affectedNodes.GetBool(edge.Source) || affectedNodes.GetBool(edge.Target);
 				}
-				return !borderNodes.VjEc(edge.Source);
+				return !borderNodes.GetBool(edge.Source);
 			}
 		}
 
-		private sealed class GroupEdgeFilter : tA3v
+		private sealed class GroupEdgeFilter : DataProviderBase
 		{
 			private readonly Scope scope;
 
-			private readonly IAMR affectedEdges;
+			private readonly IDataProvider affectedEdges;
 
-			private readonly IAMR affectedNodes;
+			private readonly IDataProvider affectedNodes;
 
 			private readonly NqCc borderNodes;
 
-			private readonly IAMR groupNodes;
+			private readonly IDataProvider groupNodes;
 
-			public GroupEdgeFilter(Scope scope, IAMR affectedEdges, IAMR affectedNodes, NqCc borderNodes, IAMR groupNodes)
+			public GroupEdgeFilter(Scope scope, IDataProvider affectedEdges, IDataProvider affectedNodes, NqCc borderNodes, IDataProvider groupNodes)
 			{
 				this.scope = scope;
 				this.affectedEdges = affectedEdges;
@@ -59,27 +59,27 @@ namespace qAP9
 				this.groupNodes = groupNodes;
 			}
 
-			public override bool VjEc(object item)
+			public override bool GetBool(object item)
 			{
 				Edge edge = (Edge)item;
-				if (scope == Scope.RouteAffectedEdges && !affectedEdges.VjEc(edge))
+				if (scope == Scope.RouteAffectedEdges && !affectedEdges.GetBool(edge))
 				{
 					return false;
 				}
 				if (scope == Scope.RouteEdgesAtAffectedNodes)
 				{
-					if (!affectedNodes.VjEc(edge.Source) && !affectedNodes.VjEc(edge.Target))
+					if (!affectedNodes.GetBool(edge.Source) && !affectedNodes.GetBool(edge.Target))
 					{
 						return false;
 					}
 				}
-				else if (borderNodes.VjEc(edge.Source))
+				else if (borderNodes.GetBool(edge.Source))
 				{
 					return false;
 				}
-				if (!groupNodes.VjEc(edge.Source))
+				if (!groupNodes.GetBool(edge.Source))
 				{
-					return groupNodes.VjEc(edge.Target);
+					return groupNodes.GetBool(edge.Target);
 				}
 				return true;
 			}
@@ -102,7 +102,7 @@ namespace qAP9
 		public override void ApplyLayout([NotNull] LqyC graph)
 		{
 			YA7V router = FindRouter();
-			IAMR groupNodes = graph.ijb7(LlQv.KlQe);
+			IDataProvider groupNodes = graph.ijb7(LlQv.KlQe);
 			if (!klQi.XlQN(graph))
 			{
 				if (router == null)
@@ -130,7 +130,7 @@ namespace qAP9
 				while (nodeCursor.vj5N())
 				{
 					rAp6 groupNode = nodeCursor.qjnJ;
-					if (groupNodes.VjEc(groupNode))
+					if (groupNodes.GetBool(groupNode))
 					{
 						fqJR edgeCursor = groupNode.QApv();
 						while (edgeCursor.vj5N())
@@ -155,17 +155,17 @@ namespace qAP9
 							loopPoints.Add(new fhpl(bounds.X, bounds.Y + bounds.Vj2V));
 							Edge borderLoop = graph.fjbV(borderNode, borderNode);
 							graph.hjaE(borderLoop, loopPoints);
-							borderNodes.EjEg(borderNode, true);
+							borderNodes.SetBool(borderNode, true);
 						}
 						graph.xjbP(groupNode);
 					}
 					nodeCursor.fj57();
 				}
 				object affectedEdgesKey = router.r();
-				IAMR originalAffectedEdges = graph.ijb7(affectedEdgesKey);
-				IAMR affectedNodes = graph.ijb7(router.q());
+				IDataProvider originalAffectedEdges = graph.ijb7(affectedEdgesKey);
+				IDataProvider affectedNodes = graph.ijb7(router.q());
 				Scope scope = router.ae();
-				IAMR decider = new FirstPassEdgeFilter(scope, originalAffectedEdges, affectedNodes, borderNodes);
+				IDataProvider decider = new FirstPassEdgeFilter(scope, originalAffectedEdges, affectedNodes, borderNodes);
 				router.a(Scope.RouteAffectedEdges);
 				graph.ujeh(affectedEdgesKey, decider);
 				fjMc.ApplyLayout(graph);
@@ -231,7 +231,7 @@ namespace qAP9
 					while (routedCursor.vj5N())
 					{
 						Edge edge = routedCursor.SjnK;
-						if (groupNodes.VjEc(edge.Source))
+						if (groupNodes.GetBool(edge.Source))
 						{
 							rAp6 sourceDummy = graph.tjbA();
 							graph.Mjem(sourceDummy, 5.0, 5.0);
@@ -242,7 +242,7 @@ namespace qAP9
 							graph.HjaB(edge, path);
 							originalSources.Set(edge, originalSource);
 						}
-						if (groupNodes.VjEc(edge.Target))
+						if (groupNodes.GetBool(edge.Target))
 						{
 							rAp6 targetDummy = graph.tjbA();
 							graph.Mjem(targetDummy, 5.0, 5.0);
@@ -278,7 +278,7 @@ namespace qAP9
 				while (edgeRestoreCursor.vj5N())
 				{
 					Edge edge = edgeRestoreCursor.SjnK;
-					rAp6 source = (rAp6)originalSources.sjEN(edge);
+					rAp6 source = (rAp6)originalSources.Get(edge);
 					rAp6 sourceDummy = null;
 					rAp6 targetDummy = null;
 					if (source != null)
@@ -289,7 +289,7 @@ namespace qAP9
 					{
 						source = edge.Source;
 					}
-					rAp6 target = (rAp6)originalTargets.sjEN(edge);
+					rAp6 target = (rAp6)originalTargets.Get(edge);
 					if (target != null)
 					{
 						targetDummy = edge.Target;
@@ -314,7 +314,7 @@ namespace qAP9
 				gqJh cleanupCursor = graph.Vjbm();
 				while (cleanupCursor.vj5N())
 				{
-					if (borderNodes.VjEc(cleanupCursor.qjnJ))
+					if (borderNodes.GetBool(cleanupCursor.qjnJ))
 					{
 						graph.ejbq(cleanupCursor.qjnJ);
 					}

@@ -64,7 +64,7 @@ namespace qAP9
 					gqJh members = group.b();
 					while (members.vj5N())
 					{
-						groupIndices.JjEd(members.qjnJ, i);
+						groupIndices.SetInt(members.qjnJ, i);
 						members.fj57();
 					}
 				}
@@ -107,7 +107,7 @@ namespace qAP9
 					while (ec.vj5N())
 					{
 						zaldaNia.Algorithms.Edge edge = ec.SjnK;
-						rAp6 node = (rAp6)this.hVCr.sjEN(edge);
+						rAp6 node = (rAp6)this.hVCr.Get(edge);
 						if (edge.Source == this.RVCK)
 						{
 							this.GVCk.fjbV(node, this.hubNode);
@@ -183,7 +183,7 @@ namespace qAP9
 
 			public int Compare(object first, object second)
 			{
-				return aA0I.a(this.groupIndices.FjE7(first), this.groupIndices.FjE7(second));
+				return aA0I.a(this.groupIndices.GetInt(first), this.groupIndices.GetInt(second));
 			}
 		}
 
@@ -206,7 +206,7 @@ namespace qAP9
 				{
 					this.context.AVC7.Add(this.context.hubNode);
 				}
-				IAMR map = GenTreeUtils.GetGroupingMap(module);
+				IDataProvider map = GenTreeUtils.GetGroupingMap(module);
 				if (map != null)
 				{
 					graph.ujeh(RVrW.mVrX, map);

@@ -328,7 +328,7 @@ namespace qAP9
                         Lqf3 path = paths[edgeIndex];
                         path.Clear();
                         path.ro(currentPath);
-                        currentWeight += edgeWeights.FjE7(edge);
+                        currentWeight += edgeWeights.GetInt(edge);
                         pathWeights[edgeIndex] = currentWeight;
                     }
                 }

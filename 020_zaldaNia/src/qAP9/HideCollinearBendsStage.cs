@@ -54,12 +54,12 @@ namespace qAP9
 		public override void ApplyLayout([NotNull] LqyC graph)
 		{
 			System.Collections.Generic.IList<object> infos = new Lqf3();
-			IAMR affectedEdges = graph.ijb7(AffectedEdgesDpKey);
+			IDataProvider affectedEdges = graph.ijb7(AffectedEdgesDpKey);
 			fqJR edgeCursor = graph.Cjbp();
 			while (edgeCursor.vj5N())
 			{
 				Edge edge = edgeCursor.SjnK;
-				if (affectedEdges == null || affectedEdges.VjEc(edge))
+				if (affectedEdges == null || affectedEdges.GetBool(edge))
 				{
 					qqOh path = graph.njav(edge);
 					HhGx cell = path.kqOD;

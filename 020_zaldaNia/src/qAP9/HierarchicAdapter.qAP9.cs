@@ -34,13 +34,13 @@ namespace qAP9
 			Cqsf affectedNodes = new Cqsf();
 			if ( router.ae() == Scope.RouteEdgesAtAffectedNodes )
 			{
-				IAMR nodeProvider = graph.ijb7( router.q() );
+				IDataProvider nodeProvider = graph.ijb7( router.q() );
 				if ( nodeProvider != null )
 				{
 					gqJh nodes = graph.Vjbm();
 					while ( nodes.vj5N() )
 					{
-						if ( nodeProvider.VjEc( nodes.qjnJ ) )
+						if ( nodeProvider.GetBool( nodes.qjnJ ) )
 						{
 							affectedNodes.Add( nodes.qjnJ );
 							gqJh neighbors = nodes.qjnJ.HApe();
@@ -56,13 +56,13 @@ namespace qAP9
 			}
 			else if ( router.ae() == Scope.RouteAffectedEdges )
 			{
-				IAMR edgeProvider = graph.ijb7( router.r() );
+				IDataProvider edgeProvider = graph.ijb7( router.r() );
 				if ( edgeProvider != null )
 				{
 					fqJR edges = graph.Cjbp();
 					while ( edges.vj5N() )
 					{
-						if ( edgeProvider.VjEc( edges.SjnK ) )
+						if ( edgeProvider.GetBool( edges.SjnK ) )
 						{
 							affectedNodes.Add( edges.SjnK.Source );
 							affectedNodes.Add( edges.SjnK.Target );

@@ -6,8 +6,8 @@ namespace qAP9
 {
 	public class HierarchicLayout : bAT6
 	{
-		private IAMR sourceGroupIdBackup;
-		private IAMR targetGroupIdBackup;
+		private IDataProvider sourceGroupIdBackup;
+		private IDataProvider targetGroupIdBackup;
 		private readonly wqvj preparationStage;
 		private bool groupCompaction;
 		private Rl8D core;
@@ -511,7 +511,7 @@ namespace qAP9
 
 		private void ArrangeSwimlanes(LqyC graph)
 		{
-			IAMR swimlaneProvider = graph.ijb7(SwimlaneDescriptorDpKey);
+			IDataProvider swimlaneProvider = graph.ijb7(SwimlaneDescriptorDpKey);
 			if (swimlaneProvider == null)
 			{
 				return;
@@ -523,7 +523,7 @@ namespace qAP9
 			for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 			{
 				rAp6 node = nodes.qjnJ;
-				NlyK lane = (NlyK) swimlaneProvider.sjEN(node);
+				NlyK lane = (NlyK) swimlaneProvider.Get(node);
 				if (lane == null)
 				{
 					continue;
@@ -553,10 +553,10 @@ namespace qAP9
 				for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 				{
 					rAp6 node = nodes.qjnJ;
-					NlyK lane = (NlyK) swimlaneProvider.sjEN(node);
+					NlyK lane = (NlyK) swimlaneProvider.Get(node);
 					if (lane != null)
 					{
-						nlGU.XlGv info = (nlGU.XlGv) nodeToLane.sjEN(node);
+						nlGU.XlGv info = (nlGU.XlGv) nodeToLane.Get(node);
 						lane.kY9W = info.Kjwb();
 					}
 				}
@@ -579,14 +579,14 @@ namespace qAP9
 			ArrangeSwimlanes(graph);
 			Rl8D coreLayouter = CoreLayouter;
 			ConfigureCoreLayouter(graph, coreLayouter);
-			IAMR edgeDescriptors = graph.ijb7(Rl8D.PlIA);
-			IAMR curvedEdgeDescriptors = CreateCurvedEdgeDescriptors(graph, edgeDescriptors);
+			IDataProvider edgeDescriptors = graph.ijb7(Rl8D.PlIA);
+			IDataProvider curvedEdgeDescriptors = CreateCurvedEdgeDescriptors(graph, edgeDescriptors);
 			graph.ujeh(Rl8D.PlIA, new FallbackDataProvider(curvedEdgeDescriptors != null ? curvedEdgeDescriptors : edgeDescriptors, EdgeLayoutDescriptor));
-			IAMR nodeDescriptors = graph.ijb7(Rl8D.FlIV);
+			IDataProvider nodeDescriptors = graph.ijb7(Rl8D.FlIV);
 			graph.ujeh(Rl8D.FlIV, new FallbackDataProvider(nodeDescriptors, NodeLayoutDescriptor));
-			IAMR incrementalHints = null;
-			IAMR alternativeGroupBounds = null;
-			IAMR alternativeEdgePaths = null;
+			IDataProvider incrementalHints = null;
+			IDataProvider alternativeGroupBounds = null;
+			IDataProvider alternativeEdgePaths = null;
 			if (LayoutMode != Dlaz.Incremental)
 			{
 				incrementalHints = graph.ijb7(IncrementalHintsDpKey);
@@ -628,7 +628,7 @@ namespace qAP9
 			}
 		}
 
-		private IAMR CreateCurvedEdgeDescriptors(LqyC graph, IAMR edgeDescriptors)
+		private IDataProvider CreateCurvedEdgeDescriptors(LqyC graph, IDataProvider edgeDescriptors)
 		{
 			if (edgeDescriptors == null && !IsCurved(EdgeLayoutDescriptor.zj7c))
 			{
@@ -640,9 +640,9 @@ namespace qAP9
 			{
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
 				ula6 descriptor;
-				if (edgeDescriptors != null && edgeDescriptors.sjEN(edge) != null)
+				if (edgeDescriptors != null && edgeDescriptors.Get(edge) != null)
 				{
-					descriptor = (ula6) edgeDescriptors.sjEN(edge);
+					descriptor = (ula6) edgeDescriptors.Get(edge);
 				}
 				else
 				{
@@ -682,14 +682,14 @@ namespace qAP9
 
 		private bool HasEdgeLabelsToConsider(LqyC graph)
 		{
-			IAMR labelProvider = graph.ijb7(DlAc.flAd);
+			IDataProvider labelProvider = graph.ijb7(DlAc.flAd);
 			if (labelProvider == null || !integratedEdgeLabeling)
 			{
 				return false;
 			}
 			for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
 			{
-				YlAN[] labels = (YlAN[]) labelProvider.sjEN(edges.SjnK);
+				YlAN[] labels = (YlAN[]) labelProvider.Get(edges.SjnK);
 				if (labels == null)
 				{
 					continue;
@@ -788,15 +788,15 @@ namespace qAP9
 
 		private static bool HasVaryingEdgeDirectedness(LqyC graph)
 		{
-			IAMR directedness = graph.ijb7(EdgeDirectednessDpKey);
+			IDataProvider directedness = graph.ijb7(EdgeDirectednessDpKey);
 			if (directedness == null || graph.vAmy() == 0)
 			{
 				return false;
 			}
-			double firstValue = directedness.yjEk(graph.uApV);
+			double firstValue = directedness.GetDouble(graph.uApV);
 			for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
 			{
-				double value = directedness.yjEk(edges.SjnK);
+				double value = directedness.GetDouble(edges.SjnK);
 				if (value <= 0.0 || value != firstValue)
 				{
 					return true;
@@ -1086,20 +1086,20 @@ namespace qAP9
 		[NotNull]
 		public static readonly mhh5<object> LayerConstraintsMementoDpKey = new mhh5<object>(typeof(HierarchicLayout), "HierarchicLayout", "LayerConstraintsMementoDpKey");
 
-		private sealed class FallbackDataProvider : tA3v
+		private sealed class FallbackDataProvider : DataProviderBase
 		{
-			private readonly IAMR provider;
+			private readonly IDataProvider provider;
 			private readonly object fallback;
 
-			public FallbackDataProvider(IAMR provider, object fallback)
+			public FallbackDataProvider(IDataProvider provider, object fallback)
 			{
 				this.provider = provider;
 				this.fallback = fallback;
 			}
 
-			public override object sjEN(object key)
+			public override object Get(object key)
 			{
-				object value = provider != null ? provider.sjEN(key) : null;
+				object value = provider != null ? provider.Get(key) : null;
 				return value ?? fallback;
 			}
 		}

@@ -42,8 +42,8 @@ namespace qAP9
             rAp6[] nodes = graph.DAmL();
             zaldaNia.Algorithms.Edge[] edges = graph.yAmn();
 
-            IAMR comparableNodeMap = graph.ijb7(mlq9);
-            IAMR comparableEdgeMap = graph.ijb7(DlqU);
+            IDataProvider comparableNodeMap = graph.ijb7(mlq9);
+            IDataProvider comparableEdgeMap = graph.ijb7(DlqU);
 
             if (comparableNodeMap == null)
             {

@@ -9,8 +9,8 @@ namespace qAP9 {
 
     internal class HqUs {
         private readonly LqyC graph;
-        private readonly IAMR sourceGroups;
-        private readonly IAMR targetGroups;
+        private readonly IDataProvider sourceGroups;
+        private readonly IDataProvider targetGroups;
         private readonly NqCc nodeGroups;
 
         public HqUs(LqyC c) {
@@ -21,7 +21,7 @@ namespace qAP9 {
         }
 
         public virtual void a() {
-            IAMR currentSource = graph.ijb7(Ulh1.RlhF);
+            IDataProvider currentSource = graph.ijb7(Ulh1.RlhF);
             if (currentSource != null && !ReferenceEquals(currentSource, sourceGroups)) {
                 if (sourceGroups != null) {
                     graph.ujeh(Ulh1.RlhF, sourceGroups);
@@ -30,7 +30,7 @@ namespace qAP9 {
                 }
             }
 
-            IAMR currentTarget = graph.ijb7(Ulh1.vlhT);
+            IDataProvider currentTarget = graph.ijb7(Ulh1.vlhT);
             if (currentTarget != null && !ReferenceEquals(currentTarget, targetGroups)) {
                 if (targetGroups != null) {
                     graph.ujeh(Ulh1.vlhT, targetGroups);
@@ -41,9 +41,9 @@ namespace qAP9 {
         }
 
         public virtual void b() {
-            IAMR sourceFallback = graph.ijb7(Ulh1.ylh9);
+            IDataProvider sourceFallback = graph.ijb7(Ulh1.ylh9);
             if (sourceFallback != null) {
-                IAMR sourceLookup;
+                IDataProvider sourceLookup;
                 if (sourceGroups != null) {
                     sourceLookup = new SourceGroupLookup(this, sourceFallback);
                 } else {
@@ -53,9 +53,9 @@ namespace qAP9 {
                 graph.ujeh(Ulh1.RlhF, sourceLookup);
             }
 
-            IAMR targetFallback = graph.ijb7(Ulh1.qlhU);
+            IDataProvider targetFallback = graph.ijb7(Ulh1.qlhU);
             if (targetFallback != null) {
-                IAMR targetLookup;
+                IDataProvider targetLookup;
                 if (targetGroups != null) {
                     targetLookup = new TargetGroupLookup(this, targetFallback);
                 } else {
@@ -67,8 +67,8 @@ namespace qAP9 {
         }
 
         public virtual void a(pVhg result, Iqqv sink) {
-            IAMR sourceIds = graph.ijb7(Ulh1.RlhF);
-            IAMR targetIds = graph.ijb7(Ulh1.vlhT);
+            IDataProvider sourceIds = graph.ijb7(Ulh1.RlhF);
+            IDataProvider targetIds = graph.ijb7(Ulh1.vlhT);
             jqed layers = jqed.a((Graph)graph);
             if (sourceIds == null && targetIds == null) {
                 return;
@@ -77,7 +77,7 @@ namespace qAP9 {
             var nodes = graph.Vjbm();
             while (nodes.vj5N()) {
                 var node = nodes.qjnJ;
-                var groups = (IList<object>)nodeGroups.sjEN(node);
+                var groups = (IList<object>)nodeGroups.Get(node);
                 if (groups != null) {
                     var groupCursor = mqf8.c<object>(groups);
                     while (groupCursor.fh()) {
@@ -174,28 +174,28 @@ namespace qAP9 {
                 rAp6 source = edge.Source;
                 if (constrained && !excluded) {
                     if (sides.f(source) && sides.a(target, source)) {
-                        sourceMarks.EjEg(edge, true);
+                        sourceMarks.SetBool(edge, true);
                     }
 
                     if (sides.f(target) && sides.a(source, target)) {
-                        targetMarks.EjEg(edge, true);
+                        targetMarks.SetBool(edge, true);
                     }
                 }
 
                 edges.fj57();
             }
 
-            IAMR sourceIds = graph.ijb7(Ulh1.RlhF);
-            IAMR targetIds = graph.ijb7(Ulh1.vlhT);
+            IDataProvider sourceIds = graph.ijb7(Ulh1.RlhF);
+            IDataProvider targetIds = graph.ijb7(Ulh1.vlhT);
             if (sourceIds == null && targetIds == null) {
                 sides.c();
                 return;
             }
 
-            IAMR candidateData = graph.ijb7(eqUe.wqU2);
+            IDataProvider candidateData = graph.ijb7(eqUe.wqU2);
             var candidateFactory = new LqU3(mode, offset, result, candidateData);
             var groups = new Bqwq();
-            IAMR weights = graph.ijb7(rlDQ.sl8H);
+            IDataProvider weights = graph.ijb7(rlDQ.sl8H);
             var nodes = graph.Vjbm();
             while (nodes.vj5N()) {
                 rAp6 node = nodes.qjnJ;
@@ -240,7 +240,7 @@ namespace qAP9 {
                             sink.jjt3(groupEdge, atSource, candidate);
                             var info = result.Ajgf(groupEdge);
                             object id = atSource ? info.Gjtb() : info.Pjti();
-                            bool marked = atSource ? sourceMarks.VjEc(groupEdge) : targetMarks.VjEc(groupEdge);
+                            bool marked = atSource ? sourceMarks.GetBool(groupEdge) : targetMarks.GetBool(groupEdge);
                             if (id != null) {
                                 if (marked) {
                                     markedEdges.Add(groupEdge);
@@ -263,9 +263,9 @@ namespace qAP9 {
                             object markedId = markedAtSource ? result.Ajgf(markedEdge).Gjtb() : result.Ajgf(markedEdge).Pjti();
                             if (conflictingIds.Contains(markedId)) {
                                 if (markedAtSource) {
-                                    sourceMarks.EjEg(markedEdge, false);
+                                    sourceMarks.SetBool(markedEdge, false);
                                 } else {
-                                    targetMarks.EjEg(markedEdge, false);
+                                    targetMarks.SetBool(markedEdge, false);
                                 }
                             }
 
@@ -280,7 +280,7 @@ namespace qAP9 {
             sides.c();
         }
 
-        private static sbyte DetermineDirection(Phhn group, rAp6 node, pVhg result, wqYi sides, IAMR weights) {
+        private static sbyte DetermineDirection(Phhn group, rAp6 node, pVhg result, wqYi sides, IDataProvider weights) {
             var side = sides.BjeZ(node);
             var lower = side.Hqjn.jjg4();
             var upper = side.Jqjs.jjg4();
@@ -295,7 +295,7 @@ namespace qAP9 {
                     return (sbyte)candidate.BjIn();
                 }
 
-                if (weights != null && weights.yjEk(edge) == 0.0) {
+                if (weights != null && weights.GetDouble(edge) == 0.0) {
                     edges.fj57();
                     continue;
                 }
@@ -428,8 +428,8 @@ namespace qAP9 {
         }
 
         public virtual void a(pVhg result) {
-            IAMR sourceIds = graph.ijb7(Ulh1.RlhF);
-            IAMR targetIds = graph.ijb7(Ulh1.vlhT);
+            IDataProvider sourceIds = graph.ijb7(Ulh1.RlhF);
+            IDataProvider targetIds = graph.ijb7(Ulh1.vlhT);
             if (sourceIds == null && targetIds == null) {
                 return;
             }
@@ -495,39 +495,39 @@ namespace qAP9 {
 
         internal static readonly object nqUD = "PortGroupHelper.TARGET_PORT_GROUP_MASTER_EDGE_DPKEY";
 
-        private sealed class TargetGroupLookup : tA3v {
-            private readonly IAMR fallback;
+        private sealed class TargetGroupLookup : DataProviderBase {
+            private readonly IDataProvider fallback;
             private readonly HqUs owner;
-            public TargetGroupLookup(HqUs c, IAMR d) {
+            public TargetGroupLookup(HqUs c, IDataProvider d) {
                 owner = c;
                 fallback = d;
             }
 
-            public override object sjEN(object c) {
-                var d = owner.targetGroups.sjEN(c);
+            public override object Get(object c) {
+                var d = owner.targetGroups.Get(c);
                 if (d != null) {
                     return d;
                 }
 
-                return fallback.sjEN(c);
+                return fallback.Get(c);
             }
         }
 
-        private sealed class SourceGroupLookup : tA3v {
-            private readonly IAMR fallback;
+        private sealed class SourceGroupLookup : DataProviderBase {
+            private readonly IDataProvider fallback;
             private readonly HqUs owner;
-            public SourceGroupLookup(HqUs c, IAMR d) {
+            public SourceGroupLookup(HqUs c, IDataProvider d) {
                 owner = c;
                 fallback = d;
             }
 
-            public override object sjEN(object c) {
-                var d = owner.sourceGroups.sjEN(c);
+            public override object Get(object c) {
+                var d = owner.sourceGroups.Get(c);
                 if (d != null) {
                     return d;
                 }
 
-                return fallback.sjEN(c);
+                return fallback.Get(c);
             }
         }
 

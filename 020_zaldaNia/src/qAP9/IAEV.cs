@@ -8,10 +8,10 @@ namespace qAP9
 	{
 		private readonly rAp6 node;
 		private readonly LqyC graph;
-		private readonly IAMR nodeInfos;
+		private readonly IDataProvider nodeInfos;
 		private readonly XqXT edgeInfos;
 
-		internal IAEV(rAp6 node, LqyC graph, IAMR nodeInfos, XqXT edgeInfos)
+		internal IAEV(rAp6 node, LqyC graph, IDataProvider nodeInfos, XqXT edgeInfos)
 		{
 			this.node = node;
 			this.graph = graph;
@@ -21,7 +21,7 @@ namespace qAP9
 
 		internal virtual void a(DAEp bounds, GABk layoutData, IList<object> outEdges, IList<object> inEdges)
 		{
-			IAMR edgeLabels = graph.ijb7(DlAc.flAd);
+			IDataProvider edgeLabels = graph.ijb7(DlAc.flAd);
 			if (edgeLabels == null)
 			{
 				return;
@@ -46,15 +46,15 @@ namespace qAP9
 
 		private bool HasSingleEdge()
 		{
-			return nodeInfos.sjEN(node) is VlF2.SlF4;
+			return nodeInfos.Get(node) is VlF2.SlF4;
 		}
 
-		private void PlaceSingleEdgeLabels(DAEp bounds, IAMR edgeLabels, GABk layoutData)
+		private void PlaceSingleEdgeLabels(DAEp bounds, IDataProvider edgeLabels, GABk layoutData)
 		{
-			Edge edge = ((VlF2.SlF4)nodeInfos.sjEN(node)).a();
+			Edge edge = ((VlF2.SlF4)nodeInfos.Get(node)).a();
 			IDictionary<object, object> positions = new Bqwq();
 			IList<object> labels = new Lqf3();
-			YlAN[] labelArray = (YlAN[])edgeLabels.sjEN(edge);
+			YlAN[] labelArray = (YlAN[])edgeLabels.Get(edge);
 			if (labelArray != null)
 			{
 				for (int index = 0; index < labelArray.Length; index++)
@@ -82,7 +82,7 @@ namespace qAP9
 			}
 		}
 
-		private void PlaceSideLabels(DAEp bounds, IAMR edgeLabels, IList<object> outEdges, IList<object> inEdges, GABk layoutData, bool atSource)
+		private void PlaceSideLabels(DAEp bounds, IDataProvider edgeLabels, IList<object> outEdges, IList<object> inEdges, GABk layoutData, bool atSource)
 		{
 			IDictionary<object, object> positions = new Bqwq();
 			IList<object> labels = new Lqf3();
@@ -121,11 +121,11 @@ namespace qAP9
 					{
 						end = edge.Target;
 					}
-					if (nodeData.sjEN(end) is VlF2.SlF4)
+					if (nodeData.Get(end) is VlF2.SlF4)
 					{
-						edge = ((VlF2.SlF4)nodeData.sjEN(end)).a();
+						edge = ((VlF2.SlF4)nodeData.Get(end)).a();
 					}
-					YlAN[] labelArray = (YlAN[])edgeLabels.sjEN(edge);
+					YlAN[] labelArray = (YlAN[])edgeLabels.Get(edge);
 					if (labelArray != null)
 					{
 						for (int index = 0; index < labelArray.Length; index++)
@@ -174,7 +174,7 @@ namespace qAP9
 				while (edgeCursor.vj5N())
 				{
 					Edge edge = edgeCursor.SjnK;
-					YlAN[] labelArray = (YlAN[])edgeLabels.sjEN(edge);
+					YlAN[] labelArray = (YlAN[])edgeLabels.Get(edge);
 					if (labelArray != null)
 					{
 						for (int index = 0; index < labelArray.Length; index++)
@@ -219,7 +219,7 @@ namespace qAP9
 			{
 				return parameter.Sjfb();
 			}
-			object info = edgeInfos.sjEN(edge);
+			object info = edgeInfos.Get(edge);
 			bool allowed = true;
 			if (info is VlF2.MlFz)
 			{
@@ -439,12 +439,12 @@ namespace qAP9
 		internal virtual void a(DAEp bounds)
 		{
 			eAYX nodeBox = graph.yj2l(node);
-			IAMR nodeLabels = graph.ijb7(DlAc.dlAx);
+			IDataProvider nodeLabels = graph.ijb7(DlAc.dlAx);
 			if (nodeLabels == null)
 			{
 				return;
 			}
-			YlAN[] labelArray = (YlAN[])nodeLabels.sjEN(node);
+			YlAN[] labelArray = (YlAN[])nodeLabels.Get(node);
 			if (labelArray == null)
 			{
 				return;

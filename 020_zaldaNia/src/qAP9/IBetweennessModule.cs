@@ -17,12 +17,12 @@ namespace qAP9 {
         return chains;
       }
 
-      IAMR markedNodes = graph.ijb7(bhYQ.Thuh);
+      IDataProvider markedNodes = graph.ijb7(bhYQ.Thuh);
       Cqsf hiddenNodes = new Cqsf();
       gqJh nodeCursor = graph.Vjbm();
       while (nodeCursor.vj5N()) {
         rAp6 node = nodeCursor.qjnJ;
-        if (node.EApx() > 2 || (markedNodes != null && markedNodes.VjEc(node))) {
+        if (node.EApx() > 2 || (markedNodes != null && markedNodes.GetBool(node))) {
           hiddenNodes.Add(node);
         }
         nodeCursor.fj57();
@@ -30,7 +30,7 @@ namespace qAP9 {
 
       chOO hider = new chOO(graph);
       hider.xjbP(hiddenNodes);
-      IAMR groupIds = graph.ijb7(bhYQ.RhuR);
+      IDataProvider groupIds = graph.ijb7(bhYQ.RhuR);
       if (groupIds != null) {
         fqJR edgeCursor = graph.Cjbp();
         while (edgeCursor.vj5N()) {
@@ -42,7 +42,7 @@ namespace qAP9 {
         }
       }
 
-      IAMR weights = graph.ijb7(bhYQ.yhul);
+      IDataProvider weights = graph.ijb7(bhYQ.yhul);
       Phhn reversedEdges = new Phhn();
       if (!this.ReverseNegativeEdges(graph, weights, reversedEdges)[0]) {
         gqJh degreeCursor = graph.Vjbm();
@@ -51,10 +51,10 @@ namespace qAP9 {
           if (node.EApx() == 2) {
             fqJR incidentEdges = node.QApv();
             Edge firstEdge = incidentEdges.SjnK;
-            bool firstWeighted = weights.yjEk(firstEdge) != 0d;
+            bool firstWeighted = weights.GetDouble(firstEdge) != 0d;
             incidentEdges.fj57();
             Edge secondEdge = incidentEdges.SjnK;
-            bool secondWeighted = weights.yjEk(secondEdge) != 0d;
+            bool secondWeighted = weights.GetDouble(secondEdge) != 0d;
             if (firstWeighted != secondWeighted || (firstWeighted && (node.XApW() != 1 || node.YAp5() != 1))) {
               hider.xjbP(secondEdge);
             }
@@ -138,10 +138,10 @@ namespace qAP9 {
       return chains;
     }
 
-    private static bool ConnectsDifferentGroups(Edge edge, IAMR groupIds) {
+    private static bool ConnectsDifferentGroups(Edge edge, IDataProvider groupIds) {
       if (groupIds != null) {
-        object tValue = groupIds.sjEN(edge.Source);
-        object iValue = groupIds.sjEN(edge.Target);
+        object tValue = groupIds.Get(edge.Source);
+        object iValue = groupIds.Get(edge.Target);
         if (tValue != null) {
           if (tValue.Equals(iValue)) {
             return false;
@@ -173,7 +173,7 @@ namespace qAP9 {
       gqJh nodeCursor = graph.Vjbm();
       while (nodeCursor.vj5N()) {
         rAp6 node = nodeCursor.qjnJ;
-        degrees.JjEd(node, node.EApx());
+        degrees.SetInt(node, node.EApx());
         nodeCursor.fj57();
       }
     }
@@ -182,12 +182,12 @@ namespace qAP9 {
     protected virtual void HideMarkedNodes(Graph graph, chOO hider)
     #pragma warning restore 1591
     {
-      IAMR markedNodes = graph.ijb7(bhYQ.Thuh);
+      IDataProvider markedNodes = graph.ijb7(bhYQ.Thuh);
       if (markedNodes != null) {
         gqJh nodeCursor = graph.Vjbm();
         while (nodeCursor.vj5N()) {
           rAp6 node = nodeCursor.qjnJ;
-          if (markedNodes.VjEc(node)) {
+          if (markedNodes.GetBool(node)) {
             hider.xjbP(node);
           }
           nodeCursor.fj57();
@@ -199,13 +199,13 @@ namespace qAP9 {
     protected virtual IList<object> GetGroupIds(Graph graph)
     #pragma warning restore 1591
     {
-      IAMR groupIds = graph.ijb7(bhYQ.RhuR);
+      IDataProvider groupIds = graph.ijb7(bhYQ.RhuR);
       Lqf3 list = new Lqf3();
       if (groupIds != null) {
         oqwb hashSet = new oqwb();
         gqJh nodeCursor = graph.Vjbm();
         while (nodeCursor.vj5N()) {
-          object obj = groupIds.sjEN(nodeCursor.qjnJ);
+          object obj = groupIds.Get(nodeCursor.qjnJ);
           if (hashSet.Add(obj)) {
             list.Add(obj);
           }
@@ -232,7 +232,7 @@ namespace qAP9 {
     }
 
     #pragma warning disable 1591
-    protected virtual bool[] ReverseNegativeEdges(Graph graph, IAMR weights, Phhn reversedEdges)
+    protected virtual bool[] ReverseNegativeEdges(Graph graph, IDataProvider weights, Phhn reversedEdges)
     #pragma warning restore 1591
     {
       bool flag1 = true;
@@ -241,7 +241,7 @@ namespace qAP9 {
         fqJR edgeCursor = graph.Cjbp();
         while (edgeCursor.vj5N()) {
           Edge edge = edgeCursor.SjnK;
-          double d = weights.yjEk(edge);
+          double d = weights.GetDouble(edge);
           if (d == 0.0)
             flag2 = true;
           if (d != 0.0)

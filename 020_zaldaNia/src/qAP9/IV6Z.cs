@@ -29,8 +29,8 @@ namespace qAP9
 					{
 						e = AVvq.c(e);
 					}
-					Lqf3 bns = (Lqf3) YVvR.sjEN(e);
-					Lqf3 obns = (Lqf3) YVvR.sjEN(other);
+					Lqf3 bns = (Lqf3) YVvR.Get(e);
+					Lqf3 obns = (Lqf3) YVvR.Get(other);
 					YVvR.Set(e, null);
 					if (obns != null && bns != null)
 					{

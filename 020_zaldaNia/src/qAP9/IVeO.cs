@@ -115,13 +115,13 @@ namespace qAP9
 			}
 			ISet<object> ignoredNodes = this.a() != null ? this.a().a() : null;
 			int nodeCount = graph.yAmf();
-			IAMR previousIgnoreData = graph.ijb7(fVeb);
+			IDataProvider previousIgnoreData = graph.ijb7(fVeb);
 			if (ignoredNodes != null)
 			{
 				graph.ujeh(fVeb, new IgnoredNodesPredicate(ignoredNodes));
 			}
-			IAMR secondaryData = graph.ijb7(YldG.Cld3);
-			IAMR primaryData = graph.ijb7(ElHJ.QlHL);
+			IDataProvider secondaryData = graph.ijb7(YldG.Cld3);
+			IDataProvider primaryData = graph.ijb7(ElHJ.QlHL);
 			IList<object> foundChains = bhYQ.Uhuq(graph, minimumSize, primaryData, secondaryData);
 			if (ignoredNodes != null)
 			{
@@ -140,8 +140,8 @@ namespace qAP9
 			{
 				thYK chain = (thYK) found.qjo3();
 				Cqsf chainNodes = chain.LhYr;
-				marked.EjEg(chainNodes.CqsZ(), true);
-				marked.EjEg(chainNodes.mqsy(), true);
+				marked.SetBool(chainNodes.CqsZ(), true);
+				marked.SetBool(chainNodes.mqsy(), true);
 				chains.Add(new ChainInfo(chainNodes, chain.fhYL));
 			}
 			nodeHider = new chOO(graph);
@@ -159,8 +159,8 @@ namespace qAP9
 					info.BothEndsAttached = false;
 					if (fixedNodes != null && (fixedNodes.Contains(first) || fixedNodes.Contains(last)))
 					{
-						marked.EjEg(first, false);
-						marked.EjEg(last, false);
+						marked.SetBool(first, false);
+						marked.SetBool(last, false);
 						iterator.hjoO();
 						singleCycle = false;
 						continue;
@@ -179,10 +179,10 @@ namespace qAP9
 						info.EndNode = nodes.GqsS();
 						zaldaNia.Algorithms.Edge outerEdge = FindOtherEdge(info.EndNode, edges.Vhha());
 						info.AttachNode = outerEdge.jAye(info.EndNode);
-						if (marked.VjEc(info.AttachNode))
+						if (marked.GetBool(info.AttachNode))
 						{
-							marked.EjEg(first, false);
-							marked.EjEg(last, false);
+							marked.SetBool(first, false);
+							marked.SetBool(last, false);
 							iterator.hjoO();
 							continue;
 						}
@@ -211,8 +211,8 @@ namespace qAP9
 					rAp6 innerLast = last;
 					if (startNeighbor == endNeighbor)
 					{
-						marked.EjEg(first, false);
-						marked.EjEg(last, false);
+						marked.SetBool(first, false);
+						marked.SetBool(last, false);
 						bool tooLarge = sizeLimitMode != 0 && nodes.Count >= sizeLimit;
 						if (tooLarge || nodes.Count - 2 < minimum)
 						{
@@ -223,15 +223,15 @@ namespace qAP9
 						innerFirst = nodes.CqsZ();
 						endNeighbor = (rAp6) nodes.NqOT();
 						innerLast = nodes.mqsy();
-						marked.EjEg(innerFirst, true);
-						marked.EjEg(innerLast, true);
+						marked.SetBool(innerFirst, true);
+						marked.SetBool(innerLast, true);
 						startEdge = (zaldaNia.Algorithms.Edge) edges.WqO9();
 						endEdge = (zaldaNia.Algorithms.Edge) edges.NqOT();
 					}
-					if (marked.VjEc(startNeighbor) || marked.VjEc(endNeighbor))
+					if (marked.GetBool(startNeighbor) || marked.GetBool(endNeighbor))
 					{
-						marked.EjEg(innerFirst, false);
-						marked.EjEg(innerLast, false);
+						marked.SetBool(innerFirst, false);
+						marked.SetBool(innerLast, false);
 						iterator.hjoO();
 						continue;
 					}
@@ -826,9 +826,9 @@ namespace qAP9
 		private void AddTurnEdge(rAp6 startNode, rAp6 endNode, VVeD direction, bool clockwise, NqCc incomingEdges)
 		{
 			zaldaNia.Algorithms.Edge edge = graphTools.j().fjbV(startNode, endNode);
-			if (incomingEdges.sjEN(startNode) != null)
+			if (incomingEdges.Get(startNode) != null)
 			{
-				zaldaNia.Algorithms.Edge startNeighbor = (zaldaNia.Algorithms.Edge) incomingEdges.sjEN(startNode);
+				zaldaNia.Algorithms.Edge startNeighbor = (zaldaNia.Algorithms.Edge) incomingEdges.Get(startNode);
 				if (startNeighbor.Target == startNode)
 				{
 					startNeighbor = layoutGraph.c(startNeighbor);
@@ -837,9 +837,9 @@ namespace qAP9
 				graphTools.Kj26(edge);
 			}
 			zaldaNia.Algorithms.Edge counterpart = graphTools.GjMK(edge);
-			if (incomingEdges.sjEN(endNode) != null)
+			if (incomingEdges.Get(endNode) != null)
 			{
-				zaldaNia.Algorithms.Edge endNeighbor = (zaldaNia.Algorithms.Edge) incomingEdges.sjEN(endNode);
+				zaldaNia.Algorithms.Edge endNeighbor = (zaldaNia.Algorithms.Edge) incomingEdges.Get(endNode);
 				if (endNeighbor.Target == endNode)
 				{
 					endNeighbor = layoutGraph.c(endNeighbor);
@@ -916,7 +916,7 @@ namespace qAP9
 			}
 		}
 
-		private sealed class IgnoredNodesPredicate : tA3v
+		private sealed class IgnoredNodesPredicate : DataProviderBase
 		{
 			private readonly ISet<object> nodes;
 
@@ -925,7 +925,7 @@ namespace qAP9
 				nodes = ignoredNodes;
 			}
 
-			public override bool VjEc(object node)
+			public override bool GetBool(object node)
 			{
 				return nodes.Contains(node);
 			}

@@ -13,8 +13,8 @@ namespace qAP9
                     Weights == null
                         ? 0
                         : -aA0I.uA6H(
-                            Weights.yjEk(e),
-                            Weights.yjEk(f));
+                            Weights.GetDouble(e),
+                            Weights.GetDouble(f));
             }
 
             internal NqCc Weights;
@@ -29,7 +29,7 @@ namespace qAP9
         private NqCc nodeWeights;
         private NqCc summedWeights;
         private NqCc relativeOffsets;
-        private IAMR insetsProvider;
+        private IDataProvider insetsProvider;
         private Phhn dummyEdges;
         private rAp6 dummyRoot;
         private chOO edgeHider;
@@ -221,7 +221,7 @@ namespace qAP9
                     for (var cursor = parent.LApb(); cursor.vj5N(); cursor.fj57())
                     {
                         var child = cursor.qjnJ;
-                        var offset = (fhpl) relativeOffsets.sjEN(child);
+                        var offset = (fhpl) relativeOffsets.Get(child);
                         graph.Hje1(child, origin.X + offset.X, origin.Y + offset.Y);
                         queue.zqOU(child);
                     }
@@ -295,7 +295,7 @@ namespace qAP9
                 for (var cursor = graph.Vjbm(); cursor.vj5N(); cursor.fj57())
                 {
                     var node = cursor.qjnJ;
-                    double weight = weights.yjEk(node);
+                    double weight = weights.GetDouble(node);
                     if (weight < 0.0)
                     {
                         throw new ArgumentException("Node weights must not be negative.");
@@ -306,7 +306,7 @@ namespace qAP9
                         throw new ArgumentException("Leaf node must not have a weight value of zero.");
                     }
 
-                    nodeWeights.qjEx(node, weight);
+                    nodeWeights.SetDouble(node, weight);
                 }
             }
             else
@@ -314,7 +314,7 @@ namespace qAP9
                 for (var cursor = graph.Vjbm(); cursor.vj5N(); cursor.fj57())
                 {
                     var node = cursor.qjnJ;
-                    nodeWeights.qjEx(node, node.XApW() != 0 ? 0.0 : 1.0);
+                    nodeWeights.SetDouble(node, node.XApW() != 0 ? 0.0 : 1.0);
                 }
             }
         }
@@ -374,14 +374,14 @@ namespace qAP9
             for (var cursor = nodes.iqsw(); cursor.vj5N(); cursor.fj57())
             {
                 var node = cursor.qjnJ;
-                var sum = nodeWeights.yjEk(node);
+                var sum = nodeWeights.GetDouble(node);
                 for (var edges = node.BApE(null); edges.vj5N(); edges.fj57())
                 {
                     var target = edges.SjnK.Target;
-                    sum += summedWeights.yjEk(target);
+                    sum += summedWeights.GetDouble(target);
                 }
 
-                summedWeights.qjEx(node, sum);
+                summedWeights.SetDouble(node, sum);
             }
         }
 
@@ -407,14 +407,14 @@ namespace qAP9
         {
             return summedWeights == null
                 ? 0.0
-                : summedWeights.yjEk(node);
+                : summedWeights.GetDouble(node);
         }
 
         private Xhml GetInsets(rAp6 node)
         {
             if (insetsProvider != null)
             {
-                var insets = (Xhml) insetsProvider.sjEN(node);
+                var insets = (Xhml) insetsProvider.Get(node);
                 if (insets != null)
                 {
                     return insets;
@@ -485,7 +485,7 @@ namespace qAP9
                         var children = new Cqsf(node.LApb());
                         SortChildren(children);
                         var rectangle = GetContentBounds(graph, node, ignoreInsets);
-                        if (depths.FjE7(node) % 2 != 0)
+                        if (depths.GetInt(node) % 2 != 0)
                         {
                             LayoutRow(graph, children, rectangle, GetWeight(node));
                         }

@@ -188,7 +188,7 @@ namespace qAP9
 		private double NodeCost(rAp6 node)
 		{
 			double cost = 0.0;
-			dq4m candidate = (dq4m)WV44.sjEN(node);
+			dq4m candidate = (dq4m)WV44.Get(node);
 			if (candidate.MjD5() > 0.0 && ojCB() == FlCn.None)
 			{
 				cost = 1.0;
@@ -221,7 +221,7 @@ namespace qAP9
 					}
 					else
 					{
-						double weight = lV4x.yjEk(edge) * VjCX();
+						double weight = lV4x.GetDouble(edge) * VjCX();
 						overlapCosts[i] += weight;
 						cost += weight;
 					}
@@ -291,12 +291,12 @@ namespace qAP9
 					{
 						continue;
 					}
-					int otherLabel = vV4z.FjE7(other);
+					int otherLabel = vV4z.GetInt(other);
 					if (otherLabel == label)
 					{
 						continue;
 					}
-					double weight = lV4x.yjEk(edge) * VjCX();
+					double weight = lV4x.GetDouble(edge) * VjCX();
 					overlapCosts[otherLabel] -= weight;
 					overlapCosts[label] -= weight;
 					totalCost -= 2.0 * weight;
@@ -309,12 +309,12 @@ namespace qAP9
 					{
 						continue;
 					}
-					int otherLabel = vV4z.FjE7(other);
+					int otherLabel = vV4z.GetInt(other);
 					if (otherLabel == label)
 					{
 						continue;
 					}
-					double weight = lV4x.yjEk(edge) * VjCX();
+					double weight = lV4x.GetDouble(edge) * VjCX();
 					overlapCosts[otherLabel] += weight;
 					overlapCosts[label] += weight;
 					totalCost += 2.0 * weight;
@@ -335,10 +335,10 @@ namespace qAP9
 						{
 							continue;
 						}
-						int otherLabel = vV4z.FjE7(other);
+						int otherLabel = vV4z.GetInt(other);
 						if (otherLabel != label)
 						{
-							overlapCosts[otherLabel] += lV4x.yjEk(edge) * VjCX();
+							overlapCosts[otherLabel] += lV4x.GetDouble(edge) * VjCX();
 						}
 					}
 					for (fqJR edges = newCandidate.QApv(); edges.vj5N(); edges.fj57())
@@ -349,10 +349,10 @@ namespace qAP9
 						{
 							continue;
 						}
-						int otherLabel = vV4z.FjE7(other);
+						int otherLabel = vV4z.GetInt(other);
 						if (otherLabel != label)
 						{
-							overlapCosts[otherLabel] -= lV4x.yjEk(edge) * VjCX();
+							overlapCosts[otherLabel] -= lV4x.GetDouble(edge) * VjCX();
 						}
 					}
 				}
@@ -407,7 +407,7 @@ namespace qAP9
 					{
 						continue;
 					}
-					int otherLabel = vV4z.FjE7(neighbor);
+					int otherLabel = vV4z.GetInt(neighbor);
 					if (otherLabel == label)
 					{
 						continue;
@@ -426,7 +426,7 @@ namespace qAP9
 					{
 						continue;
 					}
-					int otherLabel = vV4z.FjE7(neighbor);
+					int otherLabel = vV4z.GetInt(neighbor);
 					if (otherLabel == label)
 					{
 						continue;
@@ -458,7 +458,7 @@ namespace qAP9
 					for (gqJh neighbors = oldCandidate.HApe(); neighbors.vj5N(); neighbors.fj57())
 					{
 						rAp6 neighbor = neighbors.qjnJ;
-						int otherLabel = vV4z.FjE7(neighbor);
+						int otherLabel = vV4z.GetInt(neighbor);
 						if (otherLabel != label && selected[neighbor.mApJ()])
 						{
 							overlapCosts[otherLabel]++;
@@ -467,7 +467,7 @@ namespace qAP9
 					for (gqJh neighbors = newCandidate.HApe(); neighbors.vj5N(); neighbors.fj57())
 					{
 						rAp6 neighbor = neighbors.qjnJ;
-						int otherLabel = vV4z.FjE7(neighbor);
+						int otherLabel = vV4z.GetInt(neighbor);
 						if (otherLabel != label && selected[neighbor.mApJ()])
 						{
 							overlapCosts[otherLabel]--;

@@ -21,19 +21,19 @@ namespace qAP9 {
      */
     internal virtual Cqsf GetComponentNodes(rAp6 node) {
       if (componentNodes != null) {
-        object nodes = componentNodes.sjEN(node);
+        object nodes = componentNodes.Get(node);
         if (nodes != null) {
           return (Cqsf) nodes;
         }
       }
       if (nestedComponentNodes != null) {
-        return (Cqsf) nestedComponentNodes.sjEN(node);
+        return (Cqsf) nestedComponentNodes.Get(node);
       }
       return null;
     }
 
-    internal virtual void Setup(LqyC graph, IAMR componentData, bool ignoreNestedComponents) {
-      IAMR originalNodes = graph.ijb7(ElHJ.FlHK);
+    internal virtual void Setup(LqyC graph, IDataProvider componentData, bool ignoreNestedComponents) {
+      IDataProvider originalNodes = graph.ijb7(ElHJ.FlHK);
       bool hasFirstData = graph.ijb7(Rl8D.mlIl) != null;
       bool hasSecondData = graph.ijb7(Rl8D.xlIh) != null;
       orderRelations = Aq3z.a(graph);
@@ -45,7 +45,7 @@ namespace qAP9 {
       for (gqJh cursor = graph.Vjbm(); cursor.vj5N(); cursor.fj57()) {
         rAp6 node = cursor.qjnJ;
         object original = GetOriginal(node, originalNodes);
-        object[] data = componentData.sjEN(node) as object[];
+        object[] data = componentData.Get(node) as object[];
         if (data != null && data[0] is Lqf3) {
           integratedNodes.Add(node);
           if (hasFirstData | hasSecondData) {
@@ -64,9 +64,9 @@ namespace qAP9 {
 
       relationBackup = Aq3z.a(keys, orderRelations, substitutes);
 
-      IAMR infoMap = GetIntegratedComponentsInfo(graph);
+      IDataProvider infoMap = GetIntegratedComponentsInfo(graph);
       if (infoMap != null) {
-        object[][] infos = (object[][]) infoMap.sjEN(graph);
+        object[][] infos = (object[][]) infoMap.Get(graph);
         if (infos != null && infos.Length != 0) {
           for (int index = 0; index < infos.Length; index++) {
             if (infos[index] == null || infos[index][0] == null) {
@@ -74,7 +74,7 @@ namespace qAP9 {
             }
             rAp6 node = (rAp6) infos[index][0];
             object original = GetOriginal(node, originalNodes);
-            object[] data = componentData.sjEN(infos[index][1]) as object[];
+            object[] data = componentData.Get(infos[index][1]) as object[];
             if (data == null) {
               continue;
             }
@@ -121,12 +121,12 @@ namespace qAP9 {
       if (nestedComponentNodes == null) {
         nestedComponentNodes = uhOT.chOk();
       }
-      if (nestedComponentNodes.sjEN(node) == null) {
+      if (nestedComponentNodes.Get(node) == null) {
         nestedComponentNodes.Set(node, data[1]);
         return;
       }
       Cqsf merged = new Cqsf((Cqsf) data[1]);
-      merged.WqOY((Cqsf) nestedComponentNodes.sjEN(node));
+      merged.WqOY((Cqsf) nestedComponentNodes.Get(node));
       nestedComponentNodes.Set(node, merged);
     }
 
@@ -142,7 +142,7 @@ namespace qAP9 {
 
       if (constraintGraph != null) {
         IDictionary<object, object> nodeMapping =
-            (IDictionary<object, object>) constraintGraph.ijb7(vqP2.NqPb).sjEN(constraintGraph);
+            (IDictionary<object, object>) constraintGraph.ijb7(vqP2.NqPb).Get(constraintGraph);
         if (!integratedNodes.kqOp()) {
           for (gqJh cursor = integratedNodes.iqsw(); cursor.vj5N(); cursor.fj57()) {
             rAp6 node = cursor.qjnJ;
@@ -177,9 +177,9 @@ namespace qAP9 {
       constraintGraph = null;
     }
 
-    private static object GetOriginal(rAp6 node, IAMR originalNodes) {
+    private static object GetOriginal(rAp6 node, IDataProvider originalNodes) {
       if (originalNodes != null) {
-        object original = originalNodes.sjEN(node);
+        object original = originalNodes.Get(node);
         if (original != null) {
           return original;
         }
@@ -188,18 +188,18 @@ namespace qAP9 {
     }
 
     internal virtual void StoreNodeIndices(LqyC graph, wqYi layout, bool reserved) {
-      IAMR infoMap = GetIntegratedComponentsInfo(graph);
-      IAMR indexMap = graph.ijb7(rlDQ.Rl8G);
+      IDataProvider infoMap = GetIntegratedComponentsInfo(graph);
+      IDataProvider indexMap = graph.ijb7(rlDQ.Rl8G);
       if (!layout.t() && infoMap == null) {
         return;
       }
-      FAMG indices = indexMap as FAMG;
+      IDataAcceptor indices = indexMap as IDataAcceptor;
       if (indices == null) {
         return;
       }
       for (gqJh cursor = graph.Vjbm(); cursor.vj5N(); cursor.fj57()) {
         rAp6 mapped = layout.l(cursor.qjnJ);
-        if (mapped != null && indexMap.sjEN(mapped) == null) {
+        if (mapped != null && indexMap.Get(mapped) == null) {
           vqjC range = layout.BjeZ(mapped);
           indices.Set(mapped, new int[] { range.Hqjn.jjg4(), range.Jqjs.jjg4() });
         }
@@ -207,7 +207,7 @@ namespace qAP9 {
     }
 
     internal virtual void ApplyIntegrationConstraints(LqyC graph, bool enabled) {
-      IAMR infoMap = GetIntegratedComponentsInfo(graph);
+      IDataProvider infoMap = GetIntegratedComponentsInfo(graph);
       if (infoMap == null || !enabled) {
         return;
       }
@@ -215,19 +215,19 @@ namespace qAP9 {
       AdjustToConstraintGraph(graph, infoMap);
     }
 
-    private static IAMR GetIntegratedComponentsInfo(LqyC graph) {
+    private static IDataProvider GetIntegratedComponentsInfo(LqyC graph) {
       return graph.ijb7("SubcomponentStage.IntegratedComponentsInfoDpKey");
     }
 
-    private void AdjustToOrderRelations(LqyC graph, IAMR infoMap) {
+    private void AdjustToOrderRelations(LqyC graph, IDataProvider infoMap) {
       if (orderRelations == null) {
         return;
       }
-      object[][] infos = (object[][]) infoMap.sjEN(graph);
+      object[][] infos = (object[][]) infoMap.Get(graph);
       if (infos == null || infos.Length == 0) {
         return;
       }
-      IAMR originalNodes = graph.ijb7(ElHJ.FlHK);
+      IDataProvider originalNodes = graph.ijb7(ElHJ.FlHK);
       Bqwq infoByNode = new Bqwq(infos.Length);
       for (int i = 0; i < infos.Length; i++) {
         object[] info = infos[i];
@@ -249,7 +249,7 @@ namespace qAP9 {
 
       for (int index = 0; index < nodes.Count; index++) {
         object node = nodes[index];
-        IList<object> relations = (IList<object>) orderRelations.sjEN(node);
+        IList<object> relations = (IList<object>) orderRelations.Get(node);
         if (relations == null) {
           continue;
         }
@@ -282,8 +282,8 @@ namespace qAP9 {
       }
     }
 
-    private bool HasRelation(sbyte relation, rAp6 node, IAMR originalNodes) {
-      IList<object> relations = (IList<object>) orderRelations.sjEN(GetOriginal(node, originalNodes));
+    private bool HasRelation(sbyte relation, rAp6 node, IDataProvider originalNodes) {
+      IList<object> relations = (IList<object>) orderRelations.Get(GetOriginal(node, originalNodes));
       if (relations != null) {
         uV1w iterator = mqf8.c<object>(relations);
         while (iterator.fh()) {
@@ -295,14 +295,14 @@ namespace qAP9 {
       return false;
     }
 
-    private void AdjustToConstraintGraph(LqyC graph, IAMR infoMap) {
-      object[][] infos = (object[][]) infoMap.sjEN(graph);
+    private void AdjustToConstraintGraph(LqyC graph, IDataProvider infoMap) {
+      object[][] infos = (object[][]) infoMap.Get(graph);
       if (infos == null || infos.Length == 0 || constraintGraph == null) {
         return;
       }
-      IAMR originalNodes = graph.ijb7(ElHJ.FlHK);
+      IDataProvider originalNodes = graph.ijb7(ElHJ.FlHK);
       IDictionary<object, object> representatives =
-          (IDictionary<object, object>) constraintGraph.ijb7(vqP2.NqPb).sjEN(graph);
+          (IDictionary<object, object>) constraintGraph.ijb7(vqP2.NqPb).Get(graph);
       NqCc components = (NqCc) constraintGraph.ijb7(vqP2.BqPi);
       if (representatives == null || components == null) {
         return;
@@ -316,8 +316,8 @@ namespace qAP9 {
         }
         rAp6 first = (rAp6) representatives[GetOriginal((rAp6) info[0], originalNodes)];
         rAp6 second = (rAp6) representatives[GetOriginal((rAp6) info[1], originalNodes)];
-        if (second != null && components.sjEN(second) != null && first != null
-            && components.sjEN(second) != components.sjEN(first)) {
+        if (second != null && components.Get(second) != null && first != null
+            && components.Get(second) != components.Get(first)) {
           info[2] = false;
           continue;
         }

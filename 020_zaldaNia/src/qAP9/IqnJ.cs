@@ -66,7 +66,7 @@ namespace qAP9
 		/// the provider that gives the initial integer value of the keys (the
 		/// nodes)
 		/// </param>
-		public IqnJ(YGraph graph, IAMR valueProvider)
+		public IqnJ(YGraph graph, IDataProvider valueProvider)
 		{
 			values = null;
 			buckets = null;
@@ -78,14 +78,14 @@ namespace qAP9
 			gqJh nodes = graph.Vjbm();
 			while (nodes.vj5N())
 			{
-				maxValue = System.Math.Max(valueProvider.FjE7(nodes.qjnJ), maxValue);
+				maxValue = System.Math.Max(valueProvider.GetInt(nodes.qjnJ), maxValue);
 				nodes.fj57();
 			}
 			Initialize(graph, values, maxValue);
 			gqJh cursor = this.graph.Vjbm();
 			while (cursor.vj5N())
 			{
-				BjnI(cursor.qjnJ, valueProvider.FjE7(cursor.qjnJ));
+				BjnI(cursor.qjnJ, valueProvider.GetInt(cursor.qjnJ));
 				cursor.fj57();
 			}
 			ownsValues = true;
@@ -141,7 +141,7 @@ namespace qAP9
 			while (cursor.vj5N())
 			{
 				rAp6 node = (rAp6) cursor.sj55;
-				buckets[values.FjE7((object) node)].Clear();
+				buckets[values.GetInt((object) node)].Clear();
 				entries[node.mApJ()].contained = false;
 				cursor.fj57();
 			}
@@ -179,7 +179,7 @@ namespace qAP9
         public virtual void BjnI(rAp6 node, int value)
 		{
 			int index = node.mApJ();
-			values.JjEd((object) node, (object) value);
+			values.SetInt((object) node, (object) value);
 			entries[index].contained = true;
 			GetBucket(value).MqOP((object) entries[index].bucketCell);
 			members.MqOP((object) entries[index].memberCell);
@@ -199,7 +199,7 @@ namespace qAP9
 		{
 			int index = node.mApJ();
 			entries[index].contained = false;
-			buckets[values.FjE7((object) node)].WqOM(entries[index].bucketCell);
+			buckets[values.GetInt((object) node)].WqOM(entries[index].bucketCell);
 			members.WqOM(entries[index].memberCell);
 			// Search for new minimal node
 			if (members.Count > 0)
@@ -240,11 +240,11 @@ namespace qAP9
 		/// <param name="value">new value.</param>
         public virtual void Yjnf(rAp6 node, int value)
 		{
-			qqOh bucket = buckets[values.FjE7((object) node)];
+			qqOh bucket = buckets[values.GetInt((object) node)];
 			HhGx cell = entries[node.mApJ()].bucketCell;
 			bucket.WqOM(cell);
 			GetBucket(value).MqOP(cell);
-			values.JjEd((object) node, (object) value);
+			values.SetInt((object) node, (object) value);
 			if (value < minValue)
 			{
 				minNode = node;
@@ -261,12 +261,12 @@ namespace qAP9
 		/// <param name="value">new (higher) value of the node</param>
         public virtual void a(rAp6 node, int value)
 		{
-			int bucketIndex = values.FjE7((object) node);
+			int bucketIndex = values.GetInt((object) node);
 			qqOh bucket = buckets[bucketIndex];
 			HhGx cell = entries[node.mApJ()].bucketCell;
 			bucket.WqOM(cell);
 			GetBucket(value).MqOP(cell);
-			values.JjEd((object) node, (object) value);
+			values.SetInt((object) node, (object) value);
 			if ((object) node == (object) minNode)
 			{
 				while (bucket == null || bucket.kqOp())
@@ -314,7 +314,7 @@ namespace qAP9
 		/// <returns>the value of the specified node</returns>
         public virtual int BjnZ(rAp6 node)
 		{
-			return values.FjE7((object) node);
+			return values.GetInt((object) node);
 		}
 
 		/// <summary>

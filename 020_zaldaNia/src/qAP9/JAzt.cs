@@ -11,7 +11,7 @@ namespace qAP9 {
             inner.tjxX(info);
         }
 
-        public virtual void njxJ(QVAM info, IAMR filter) {
+        public virtual void njxJ(QVAM info, IDataProvider filter) {
             inner.njxJ(info, filter);
         }
 
@@ -20,9 +20,9 @@ namespace qAP9 {
         }
 
         protected virtual LAzs ujxK(LqyC graph, QVAM info) {
-            IAMR nodeFilter = graph.ijb7(wAnP.xAnp);
-            IAMR edgeFilter = graph.ijb7(wAnP.HAnU);
-            IAMR filter = new JAzt.EdgeFilter(nodeFilter, edgeFilter);
+            IDataProvider nodeFilter = graph.ijb7(wAnP.xAnp);
+            IDataProvider edgeFilter = graph.ijb7(wAnP.HAnU);
+            IDataProvider filter = new JAzt.EdgeFilter(nodeFilter, edgeFilter);
             bool firstCheck = b(graph, filter);
             if (firstCheck || a(graph, filter)) {
                 info.a(firstCheck ? (sbyte)0 : (sbyte)4);
@@ -32,11 +32,11 @@ namespace qAP9 {
             return new dVRt();
         }
 
-        internal static bool b(LqyC graph, IAMR filter) {
+        internal static bool b(LqyC graph, IDataProvider filter) {
             return VlAI.qlAZ(graph, filter);
         }
 
-        internal static bool a(LqyC graph, IAMR filter) {
+        internal static bool a(LqyC graph, IDataProvider filter) {
             var edgeCount = 0;
             var matchingCount = 0;
             var otherCount = 0;
@@ -44,7 +44,7 @@ namespace qAP9 {
             while (edges.vj5N()) {
                 edgeCount++;
                 var edge = edges.SjnK;
-                if (filter == null || filter.VjEc(edge)) {
+                if (filter == null || filter.GetBool(edge)) {
                     var path = graph.hja6(edge);
                     if (path.EhpF() != 2) {
                         otherCount++;
@@ -82,22 +82,22 @@ namespace qAP9 {
             return null;
         }
 
-        private sealed class EdgeFilter : tA3v {
-            private readonly IAMR nodeFilter;
+        private sealed class EdgeFilter : DataProviderBase {
+            private readonly IDataProvider nodeFilter;
 
-            private readonly IAMR edgeFilter;
+            private readonly IDataProvider edgeFilter;
 
-            public EdgeFilter(IAMR nodeFilter, IAMR edgeFilter) {
+            public EdgeFilter(IDataProvider nodeFilter, IDataProvider edgeFilter) {
                 this.nodeFilter = nodeFilter;
                 this.edgeFilter = edgeFilter;
             }
 
-            public override bool VjEc(object item) {
+            public override bool GetBool(object item) {
                 var edge = (Edge)item;
-                if (nodeFilter != null && (nodeFilter.VjEc(edge.Source) || nodeFilter.VjEc(edge.Target))) {
+                if (nodeFilter != null && (nodeFilter.GetBool(edge.Source) || nodeFilter.GetBool(edge.Target))) {
                     return false;
                 }
-                return edgeFilter == null || !edgeFilter.VjEc(edge);
+                return edgeFilter == null || !edgeFilter.GetBool(edge);
             }
         }
     }

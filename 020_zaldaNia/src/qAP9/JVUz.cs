@@ -19,13 +19,13 @@ namespace qAP9
         internal Lqf3 candidates;
         internal bool queueChanged;
         internal Cqsf queue;
-        internal IAMR edgeOracle;
+        internal IDataProvider edgeOracle;
 
         public JVUz() 
         {
         }
 		
-        public virtual void a(IAMR oracle) 
+        public virtual void a(IDataProvider oracle) 
         {
             edgeOracle = oracle;
         }
@@ -94,7 +94,7 @@ namespace qAP9
                     while (ec.vj5N())
                     {
                         Edge edge = ec.SjnK;
-                        if (edgeOracle.VjEc(edge))
+                        if (edgeOracle.GetBool(edge))
                         {
                             queue.zqOU(edge.Source);
                         }
@@ -155,7 +155,7 @@ namespace qAP9
                     Edge edge = ec.SjnK;
                     if (IsDirected(edge))
                     {
-                        if (edgeOracle.VjEc(edge))
+                        if (edgeOracle.GetBool(edge))
                         {
                             oracleEdges++;
                             hasOracleEdge[edge.Source.mApJ()] = true;
@@ -279,7 +279,7 @@ namespace qAP9
 
         private bool IsDirectedFrom(Node node, Edge edge) 
         {
-            if (!edgeOracle.VjEc(edge) && IsDirected(edge))
+            if (!edgeOracle.GetBool(edge) && IsDirected(edge))
             {
                 return (object)edge.Source == (object)node;
             }
@@ -288,7 +288,7 @@ namespace qAP9
 
         private bool IsDirected(Edge edge) 
         {
-            return AVFY.FjE7(edge) == 1;
+            return AVFY.GetInt(edge) == 1;
         }
 
         public override void Yj5Q(Cqsf c)

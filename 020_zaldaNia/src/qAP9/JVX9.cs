@@ -16,10 +16,10 @@ namespace qAP9
 		/// </summary>
 		/// <param name="graph">the graph to process</param>
 		/// <param name="desiredLengths">the desired length of each edge</param>
-		internal void a(LqyC graph, IAMR desiredLengths)
+		internal void a(LqyC graph, IDataProvider desiredLengths)
 		{
 			TlzK topology = TlzK.qlzC(graph);
-			IAMR assignedCells = graph.ijb7(TlzK.slza);
+			IDataProvider assignedCells = graph.ijb7(TlzK.slza);
 			this.graph = graph;
 
 			lqaY edges = this.CollectEdges(desiredLengths);
@@ -28,7 +28,7 @@ namespace qAP9
 				return;
 			}
 
-			IAMR nodeCells = this.AssignCells(topology, assignedCells);
+			IDataProvider nodeCells = this.AssignCells(topology, assignedCells);
 
 			edges.a(new EdgeSpanComparer(this, nodeCells));
 
@@ -43,14 +43,14 @@ namespace qAP9
 			this.ApplyCharges(topology, nodeCells);
 		}
 
-		private lqaY CollectEdges(IAMR desiredLengths)
+		private lqaY CollectEdges(IDataProvider desiredLengths)
 		{
 			lqaY edges = new lqaY();
 			fqJR edgeNc = this.graph.Cjbp();
 			while (edgeNc.vj5N())
 			{
 				zaldaNia.Algorithms.Edge edge = edgeNc.SjnK;
-				if (desiredLengths.yjEk(edge) > GetLength(edge) + 0.001)
+				if (desiredLengths.GetDouble(edge) > GetLength(edge) + 0.001)
 				{
 					edges.a(edge);
 				}
@@ -59,7 +59,7 @@ namespace qAP9
 			return edges;
 		}
 
-		private IAMR AssignCells(TlzK topology, IAMR assignedCells)
+		private IDataProvider AssignCells(TlzK topology, IDataProvider assignedCells)
 		{
 			NqCc nodeCells = uhOT.WhOe(new object[this.graph.yAmf()]);
 
@@ -74,7 +74,7 @@ namespace qAP9
 			while (nc.vj5N())
 			{
 				rAp6 v = nc.qjnJ;
-				ihHA nodeInfo = (ihHA) assignedCells.sjEN(v);
+				ihHA nodeInfo = (ihHA) assignedCells.Get(v);
 				if (nodeInfo != null)
 				{
 					nodeCells.Set(v, nodeInfo);
@@ -130,15 +130,15 @@ namespace qAP9
 		}
 
 
-		private void StretchEdge(zaldaNia.Algorithms.Edge edge, IAMR nodeCells, IAMR desiredLengths)
+		private void StretchEdge(zaldaNia.Algorithms.Edge edge, IDataProvider nodeCells, IDataProvider desiredLengths)
 		{
-			double desiredLength = desiredLengths.yjEk(edge);
-			int sourceIndex = ((ihHA) nodeCells.sjEN(edge.Source)).gYF4.jjg4();
-			int targetIndex = ((ihHA) nodeCells.sjEN(edge.Target)).gYF4.jjg4();
+			double desiredLength = desiredLengths.GetDouble(edge);
+			int sourceIndex = ((ihHA) nodeCells.Get(edge.Source)).gYF4.jjg4();
+			int targetIndex = ((ihHA) nodeCells.Get(edge.Target)).gYF4.jjg4();
 			int minX = Math.Min(sourceIndex, targetIndex);
 			int maxX = Math.Max(sourceIndex, targetIndex);
-			int sourceIndexY = ((ihHA) nodeCells.sjEN(edge.Source)).Bj5G.jjg4();
-			int targetIndexY = ((ihHA) nodeCells.sjEN(edge.Target)).Bj5G.jjg4();
+			int sourceIndexY = ((ihHA) nodeCells.Get(edge.Source)).Bj5G.jjg4();
+			int targetIndexY = ((ihHA) nodeCells.Get(edge.Target)).Bj5G.jjg4();
 			int minY = Math.Min(sourceIndexY, targetIndexY);
 			int maxY = Math.Max(sourceIndexY, targetIndexY);
 
@@ -217,22 +217,22 @@ namespace qAP9
 			return new nhpx(x, y);
 		}
 
-		private int GetSpan(zaldaNia.Algorithms.Edge edge, IAMR nodeCells)
+		private int GetSpan(zaldaNia.Algorithms.Edge edge, IDataProvider nodeCells)
 		{
 			return this.GetXSpan(edge, nodeCells) + this.GetYSpan(edge, nodeCells);
 		}
 
-		private int GetXSpan(zaldaNia.Algorithms.Edge edge, IAMR nodeCells)
+		private int GetXSpan(zaldaNia.Algorithms.Edge edge, IDataProvider nodeCells)
 		{
-			ihHA targetInfo = (ihHA) nodeCells.sjEN(edge.Target);
-			ihHA sourceInfo = (ihHA) nodeCells.sjEN(edge.Source);
+			ihHA targetInfo = (ihHA) nodeCells.Get(edge.Target);
+			ihHA sourceInfo = (ihHA) nodeCells.Get(edge.Source);
 			return Math.Abs(sourceInfo.gYF4.jjg4() - targetInfo.gYF4.jjg4());
 		}
 
-		private int GetYSpan(zaldaNia.Algorithms.Edge edge, IAMR nodeCells)
+		private int GetYSpan(zaldaNia.Algorithms.Edge edge, IDataProvider nodeCells)
 		{
-			ihHA targetInfo = (ihHA) nodeCells.sjEN(edge.Target);
-			ihHA sourceInfo = (ihHA) nodeCells.sjEN(edge.Source);
+			ihHA targetInfo = (ihHA) nodeCells.Get(edge.Target);
+			ihHA sourceInfo = (ihHA) nodeCells.Get(edge.Source);
 			return Math.Abs(sourceInfo.Bj5G.jjg4() - targetInfo.Bj5G.jjg4());
 		}
 
@@ -241,7 +241,7 @@ namespace qAP9
 			return fhpl.Distance(this.graph.ajbS(edge), this.graph.wjaN(edge));
 		}
 
-		private void ApplyCharges(TlzK topology, IAMR nodeCells)
+		private void ApplyCharges(TlzK topology, IDataProvider nodeCells)
 		{
 			AccumulateCharges();
 			qqOh columns = topology.eYFs();
@@ -306,9 +306,9 @@ namespace qAP9
 			}
 		}
 
-		private void PlaceNode(rAp6 node, IAMR nodeCells)
+		private void PlaceNode(rAp6 node, IDataProvider nodeCells)
 		{
-			ihHA nodeInfo = (ihHA) nodeCells.sjEN(node);
+			ihHA nodeInfo = (ihHA) nodeCells.Get(node);
 			int xOrder = nodeInfo.gYF4.jjg4();
 			int yOrder = nodeInfo.Bj5G.jjg4();
 			double x = xOrder == 0
@@ -326,7 +326,7 @@ namespace qAP9
 
 		private sealed class EdgeSpanComparer : System.Collections.Generic.IComparer<Object>
 		{
-			public EdgeSpanComparer(JVX9 router, IAMR nodeCells)
+			public EdgeSpanComparer(JVX9 router, IDataProvider nodeCells)
 			{
 				this.nodeCells = nodeCells;
 				this.router = router;
@@ -339,7 +339,7 @@ namespace qAP9
 					this.router.GetSpan((zaldaNia.Algorithms.Edge) second, nodeCells));
 			}
 
-			private readonly IAMR nodeCells;
+			private readonly IDataProvider nodeCells;
 			private readonly JVX9 router;
 		}
 	}

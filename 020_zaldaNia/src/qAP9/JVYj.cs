@@ -67,7 +67,7 @@ namespace qAP9
                 for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
                 {
                     rAp6 node = nodes.qjnJ;
-                    if (!nodeMarks.VjEc(node))
+                    if (!nodeMarks.GetBool(node))
                     {
                         continue;
                     }
@@ -75,7 +75,7 @@ namespace qAP9
                     for (fqJR edges = node.QApv(); edges.vj5N(); edges.fj57())
                     {
                         rAp6 neighbor = edges.SjnK.jAye(node);
-                        if (!nodeMarks.VjEc(neighbor))
+                        if (!nodeMarks.GetBool(neighbor))
                         {
                             unmarkedNeighbors++;
                         }
@@ -107,7 +107,7 @@ namespace qAP9
                         {
                             graph.xjbP(edge);
                             if (edgeMarks != null)
-                                edgeMarks.EjEg(edge, true);
+                                edgeMarks.SetBool(edge, true);
                         }
                     }
                     graph.xjbP(node);
@@ -120,7 +120,7 @@ namespace qAP9
                 for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
                 {
                     zaldaNia.Algorithms.Edge edge = edges.SjnK;
-                    if (edgeMarks.VjEc(edge) && graph.SjbO(edge))
+                    if (edgeMarks.GetBool(edge) && graph.SjbO(edge))
                     {
                         graph.xjbP(edge);
                         hiddenEdges.Add(edge);
@@ -143,7 +143,7 @@ namespace qAP9
                 {
                     rAp6 node = nodes.qjnJ;
                     graph.Ajbj(node);
-                    Phhn edges = (Phhn) nodeEdges.sjEN(node);
+                    Phhn edges = (Phhn) nodeEdges.Get(node);
                     if (edges.kqOp())
                     {
                         continue;
@@ -208,7 +208,7 @@ namespace qAP9
                 {
                     rAp6 node = nodes.qjnJ;
                     graph.Ajbj(node);
-                    for (fqJR edges = ((Phhn) nodeEdges.sjEN(node)).thhs(); edges.vj5N(); edges.fj57())
+                    for (fqJR edges = ((Phhn) nodeEdges.Get(node)).thhs(); edges.vj5N(); edges.fj57())
                     {
                         zaldaNia.Algorithms.Edge edge = edges.SjnK;
                         if (!graph.SjbO(edge))
@@ -233,20 +233,20 @@ namespace qAP9
                     for (fqJR parts = planarGraph.i(edges.SjnK); parts.vj5N(); parts.fj57())
                     {
                         zaldaNia.Algorithms.Edge part = parts.SjnK;
-                        edgeMarks.EjEg(part, true);
-                        edgeMarks.EjEg(planarGraph.n(part), true);
+                        edgeMarks.SetBool(part, true);
+                        edgeMarks.SetBool(planarGraph.n(part), true);
                     }
                 }
                 for (gqJh nodes = removedNodes.iqsw(); nodes.vj5N(); nodes.fj57())
                 {
                     rAp6 node = nodes.qjnJ;
-                    for (fqJR edges = ((Phhn) nodeEdges.sjEN(node)).thhs(); edges.vj5N(); edges.fj57())
+                    for (fqJR edges = ((Phhn) nodeEdges.Get(node)).thhs(); edges.vj5N(); edges.fj57())
                     {
                         for (fqJR parts = planarGraph.i(edges.SjnK); parts.vj5N(); parts.fj57())
                         {
                             zaldaNia.Algorithms.Edge part = parts.SjnK;
-                            edgeMarks.EjEg(part, true);
-                            edgeMarks.EjEg(planarGraph.n(part), true);
+                            edgeMarks.SetBool(part, true);
+                            edgeMarks.SetBool(planarGraph.n(part), true);
                         }
                     }
                 }
@@ -342,7 +342,7 @@ namespace qAP9
                 Lqf3 list = (Lqf3) nodesAtPoint[point];
                 for (int i = 1; i < list.Count; i++)
                 {
-                    duplicateNodes.EjEg((rAp6) list[i], true);
+                    duplicateNodes.SetBool((rAp6) list[i], true);
                 }
                 firstNodeAtPoint[point] = list[0];
             }
@@ -351,7 +351,7 @@ namespace qAP9
             for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
             {
                 zaldaNia.Algorithms.Edge edge = edges.SjnK;
-                if (duplicateNodes.VjEc(edge.Source) || duplicateNodes.VjEc(edge.Target)
+                if (duplicateNodes.GetBool(edge.Source) || duplicateNodes.GetBool(edge.Target)
                     || !IsPortOnBorder(edge, true, graph) || !IsPortOnBorder(edge, false, graph))
                 {
                     hiddenEdges.Add(edge);
@@ -363,7 +363,7 @@ namespace qAP9
             for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
             {
                 rAp6 node = nodes.qjnJ;
-                if (duplicateNodes.VjEc(node))
+                if (duplicateNodes.GetBool(node))
                 {
                     hiddenNodes.Add(node);
                     graph.xjbP(node);
@@ -381,8 +381,8 @@ namespace qAP9
             {
                 zaldaNia.Algorithms.Edge edge = edges.SjnK;
                 Lqf3 points = new Lqf3();
-                kVu8 sourcePoint = (kVu8) nodePoints.sjEN(edge.Source);
-                kVu8 targetPoint = (kVu8) nodePoints.sjEN(edge.Target);
+                kVu8 sourcePoint = (kVu8) nodePoints.Get(edge.Source);
+                kVu8 targetPoint = (kVu8) nodePoints.Get(edge.Target);
                 points.Add(sourcePoint);
                 kVu8 lastPoint = sourcePoint;
                 for (qhmN bends = graph.hja6(edge).Points(); bends.vj5N(); bends.fj57())
@@ -421,7 +421,7 @@ namespace qAP9
             for (fqJR edges = arrangement.Cjbp(); edges.vj5N(); edges.fj57())
             {
                 zaldaNia.Algorithms.Edge edge = edges.SjnK;
-                object segment = arrangementSegments.sjEN(edge);
+                object segment = arrangementSegments.Get(edge);
                 zaldaNia.Algorithms.Edge original = (zaldaNia.Algorithms.Edge) segmentEdges[JVYj.IdentityKey.Of(segment)];
                 originalEdges.Set(edge, original);
                 originalEdges.Set(arrangementGraph.n(edge), original);
@@ -435,10 +435,10 @@ namespace qAP9
                 int index = 0;
                 for (fqJR edges = node.BApE(null); edges.vj5N(); edges.fj57())
                 {
-                    edgeOrder.JjEd(edges.SjnK, index++);
+                    edgeOrder.SetInt(edges.SjnK, index++);
                 }
 
-                object point = arrangementPoints.sjEN(node);
+                object point = arrangementPoints.Get(node);
                 rAp6 layoutNode = (rAp6) nodesAtPoint[point];
                 if (layoutNode != null)
                 {
@@ -446,16 +446,16 @@ namespace qAP9
                     {
                         mappedNodes.Set(node, layoutNode);
                         zaldaNia.Algorithms.Edge edge = edges.SjnK;
-                        object segment = arrangementSegments.sjEN(edge);
-                        zaldaNia.Algorithms.Edge original = (zaldaNia.Algorithms.Edge) originalEdges.sjEN(edge);
-                        Lqf3 route = (Lqf3) edgeRoutes.sjEN(original);
+                        object segment = arrangementSegments.Get(edge);
+                        zaldaNia.Algorithms.Edge original = (zaldaNia.Algorithms.Edge) originalEdges.Get(edge);
+                        Lqf3 route = (Lqf3) edgeRoutes.Get(original);
                         object firstSegment = route[0];
                         object lastSegment = route[route.Count - 1];
                         bool startsHere = original.Source == layoutNode && segment == firstSegment;
                         bool endsHere = original.Target == layoutNode && segment == lastSegment;
                         if (!startsHere && !endsHere)
                         {
-                            removedEdges.EjEg(original, true);
+                            removedEdges.SetBool(original, true);
                         }
                     }
                 }
@@ -477,21 +477,21 @@ namespace qAP9
 
                     if (node.XApW() == 2 && node.YAp5() == 2)
                     {
-                        consistent = originalEdges.sjEN(outEdges[0]) == originalEdges.sjEN(outEdges[1])
-                                     && originalEdges.sjEN(inEdges[0]) == originalEdges.sjEN(inEdges[1]);
+                        consistent = originalEdges.Get(outEdges[0]) == originalEdges.Get(outEdges[1])
+                                     && originalEdges.Get(inEdges[0]) == originalEdges.Get(inEdges[1]);
                     }
                     else if (node.XApW() == 4 && node.YAp5() == 4)
                     {
-                        consistent = originalEdges.sjEN(outEdges[0]) == originalEdges.sjEN(outEdges[2])
-                                     && originalEdges.sjEN(outEdges[1]) == originalEdges.sjEN(outEdges[3])
-                                     && originalEdges.sjEN(outEdges[0]) != originalEdges.sjEN(outEdges[1]);
+                        consistent = originalEdges.Get(outEdges[0]) == originalEdges.Get(outEdges[2])
+                                     && originalEdges.Get(outEdges[1]) == originalEdges.Get(outEdges[3])
+                                     && originalEdges.Get(outEdges[0]) != originalEdges.Get(outEdges[1]);
                     }
                     else
                     {
                         for (fqJR edges = node.BApE(null); edges.vj5N(); edges.fj57())
                         {
-                            zaldaNia.Algorithms.Edge original = (zaldaNia.Algorithms.Edge) originalEdges.sjEN(edges.SjnK);
-                            removedEdges.EjEg(original, true);
+                            zaldaNia.Algorithms.Edge original = (zaldaNia.Algorithms.Edge) originalEdges.Get(edges.SjnK);
+                            removedEdges.SetBool(original, true);
                         }
                     }
 
@@ -499,8 +499,8 @@ namespace qAP9
                     {
                         for (fqJR edges = node.BApE(null); edges.vj5N(); edges.fj57())
                         {
-                            zaldaNia.Algorithms.Edge original = (zaldaNia.Algorithms.Edge) originalEdges.sjEN(edges.SjnK);
-                            removedEdges.EjEg(original, true);
+                            zaldaNia.Algorithms.Edge original = (zaldaNia.Algorithms.Edge) originalEdges.Get(edges.SjnK);
+                            removedEdges.SetBool(original, true);
                         }
                     }
                 }
@@ -513,15 +513,15 @@ namespace qAP9
                 for (gqJh nodes = arrangement.Vjbm(); nodes.vj5N(); nodes.fj57())
                 {
                     rAp6 node = nodes.qjnJ;
-                    if (mappedNodes.sjEN(node) != null)
+                    if (mappedNodes.Get(node) != null)
                     {
                         continue;
                     }
                     int degree = 0;
                     for (fqJR edges = node.BApE(null); edges.vj5N(); edges.fj57())
                     {
-                        zaldaNia.Algorithms.Edge original = (zaldaNia.Algorithms.Edge) originalEdges.sjEN(edges.SjnK);
-                        if (!removedEdges.VjEc(original))
+                        zaldaNia.Algorithms.Edge original = (zaldaNia.Algorithms.Edge) originalEdges.Get(edges.SjnK);
+                        if (!removedEdges.GetBool(original))
                         {
                             degree++;
                         }
@@ -530,8 +530,8 @@ namespace qAP9
                     {
                         for (fqJR edges = node.BApE(null); edges.vj5N(); edges.fj57())
                         {
-                            zaldaNia.Algorithms.Edge original = (zaldaNia.Algorithms.Edge) originalEdges.sjEN(edges.SjnK);
-                            removedEdges.EjEg(original, true);
+                            zaldaNia.Algorithms.Edge original = (zaldaNia.Algorithms.Edge) originalEdges.Get(edges.SjnK);
+                            removedEdges.SetBool(original, true);
                         }
                         arrangement.ejbq(node);
                         changed = true;
@@ -542,7 +542,7 @@ namespace qAP9
             for (fqJR edges = arrangement.Cjbp(); edges.vj5N(); edges.fj57())
             {
                 zaldaNia.Algorithms.Edge edge = edges.SjnK;
-                if (removedEdges.VjEc(originalEdges.sjEN(edge)))
+                if (removedEdges.GetBool(originalEdges.Get(edge)))
                 {
                     arrangement.kjbl(edge);
                 }
@@ -551,14 +551,14 @@ namespace qAP9
             for (gqJh nodes = arrangement.Vjbm(); nodes.vj5N(); nodes.fj57())
             {
                 rAp6 node = nodes.qjnJ;
-                if (mappedNodes.sjEN(node) != null)
+                if (mappedNodes.Get(node) != null)
                 {
                     continue;
                 }
                 rAp6 dummy = graph.tjbA();
                 graph.Mjem(dummy, 0.0, 0.0);
-                nodePoints.Set(dummy, arrangementPoints.sjEN(node));
-                graph.djKu(dummy, geometry.Jj5S((kVu8) arrangementPoints.sjEN(node)));
+                nodePoints.Set(dummy, arrangementPoints.Get(node));
+                graph.djKu(dummy, geometry.Jj5S((kVu8) arrangementPoints.Get(node)));
                 mappedNodes.Set(node, dummy);
                 if (node.XApW() == 4)
                 {
@@ -578,7 +578,7 @@ namespace qAP9
                 qqOh facePoints = new qqOh();
                 for (fqJR edges = face.b(); edges.vj5N(); edges.fj57())
                 {
-                    facePoints.Add(arrangementPoints.sjEN(edges.SjnK.Source));
+                    facePoints.Add(arrangementPoints.Get(edges.SjnK.Source));
                 }
                 if (new hVu4((kVu8[]) facePoints.fqOd(new kVu8[0]), true, geometry).a() == 0)
                 {
@@ -595,7 +595,7 @@ namespace qAP9
             for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
             {
                 zaldaNia.Algorithms.Edge edge = edges.SjnK;
-                if (removedEdges.VjEc(edge))
+                if (removedEdges.GetBool(edge))
                 {
                     hiddenEdges.Add(edge);
                     graph.xjbP(edge);
@@ -609,8 +609,8 @@ namespace qAP9
             for (fqJR edges = arrangement.Cjbp(); edges.vj5N(); edges.fj57())
             {
                 zaldaNia.Algorithms.Edge edge = edges.SjnK;
-                rAp6 source = (rAp6) mappedNodes.sjEN(edge.Source);
-                rAp6 target = (rAp6) mappedNodes.sjEN(edge.Target);
+                rAp6 source = (rAp6) mappedNodes.Get(edge.Source);
+                rAp6 target = (rAp6) mappedNodes.Get(edge.Target);
                 if (arrangementGraph.Sj52(edge))
                 {
                     continue;
@@ -618,7 +618,7 @@ namespace qAP9
                 zaldaNia.Algorithms.Edge layoutEdge;
                 if (planarGraph.BjeZ(source) && planarGraph.BjeZ(target))
                 {
-                    layoutEdge = (zaldaNia.Algorithms.Edge) originalEdges.sjEN(edge);
+                    layoutEdge = (zaldaNia.Algorithms.Edge) originalEdges.Get(edge);
                 }
                 else
                 {
@@ -626,30 +626,30 @@ namespace qAP9
                 }
                 arrangementEdges.Set(layoutEdge, edge);
                 layoutEdges.Set(edge, layoutEdge);
-                edgeRanks.JjEd(layoutEdge, edgeOrder.FjE7(edge));
+                edgeRanks.SetInt(layoutEdge, edgeOrder.GetInt(edge));
             }
 
             for (fqJR edges = arrangement.Cjbp(); edges.vj5N(); edges.fj57())
             {
                 zaldaNia.Algorithms.Edge edge = edges.SjnK;
-                rAp6 source = (rAp6) mappedNodes.sjEN(edge.Source);
-                rAp6 target = (rAp6) mappedNodes.sjEN(edge.Target);
+                rAp6 source = (rAp6) mappedNodes.Get(edge.Source);
+                rAp6 target = (rAp6) mappedNodes.Get(edge.Target);
                 if (!arrangementGraph.Sj52(edge))
                 {
                     continue;
                 }
                 zaldaNia.Algorithms.Edge layoutEdge = graph.fjbV(source, target);
                 planarGraph.rj5e(layoutEdge);
-                planarGraph.c(layoutEdge, (zaldaNia.Algorithms.Edge) layoutEdges.sjEN(arrangementGraph.n(edge)));
+                planarGraph.c(layoutEdge, (zaldaNia.Algorithms.Edge) layoutEdges.Get(arrangementGraph.n(edge)));
                 arrangementEdges.Set(layoutEdge, edge);
                 layoutEdges.Set(edge, layoutEdge);
-                edgeRanks.JjEd(layoutEdge, edgeOrder.FjE7(edge));
+                edgeRanks.SetInt(layoutEdge, edgeOrder.GetInt(edge));
             }
 
             for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
             {
                 zaldaNia.Algorithms.Edge edge = edges.SjnK;
-                if (arrangementEdges.sjEN(edge) == null)
+                if (arrangementEdges.Get(edge) == null)
                 {
                     graph.xjbP(edge);
                 }
@@ -670,7 +670,7 @@ namespace qAP9
                         continue;
                     }
                     Phhn chain = new Phhn();
-                    zaldaNia.Algorithms.Edge original = (zaldaNia.Algorithms.Edge) originalEdges.sjEN(arrangementEdges.sjEN(edge));
+                    zaldaNia.Algorithms.Edge original = (zaldaNia.Algorithms.Edge) originalEdges.Get(arrangementEdges.Get(edge));
                     while (!planarGraph.BjeZ(edge.Target))
                     {
                         rAp6 target = edge.Target;
@@ -678,7 +678,7 @@ namespace qAP9
                         for (fqJR next = target.BApE(null); next.vj5N(); next.fj57())
                         {
                             edge = next.SjnK;
-                            if (originalEdges.sjEN(arrangementEdges.sjEN(edge)) == original)
+                            if (originalEdges.Get(arrangementEdges.Get(edge)) == original)
                             {
                                 break;
                             }
@@ -700,7 +700,7 @@ namespace qAP9
             {
                 planarGraph.cjdR();
                 zaldaNia.Algorithms.Edge outerEdge = arrangementGraph.l().b().SjnK;
-                planarGraph.d(planarGraph.cjdR((zaldaNia.Algorithms.Edge) layoutEdges.sjEN(outerEdge)));
+                planarGraph.d(planarGraph.cjdR((zaldaNia.Algorithms.Edge) layoutEdges.Get(outerEdge)));
             }
 
             if (adjustPorts)
@@ -718,11 +718,11 @@ namespace qAP9
                         zaldaNia.Algorithms.Edge edge = edges.SjnK;
                         fhpl sourcePort = null;
                         fhpl targetPort = null;
-                        kVu8[] corners = (kVu8[]) nodeCorners.sjEN(node);
+                        kVu8[] corners = (kVu8[]) nodeCorners.Get(node);
                         while (planarGraph.Vjew(edge.Target))
                         {
                             rAp6 bend = edge.Target;
-                            kVu8 bendPoint = (kVu8) nodePoints.sjEN(bend);
+                            kVu8 bendPoint = (kVu8) nodePoints.Get(bend);
                             if (!geometry.Ej5L(corners, bendPoint))
                             {
                                 break;
@@ -1420,7 +1420,7 @@ namespace qAP9
 
             public virtual int Compare(object c, object d)
             {
-                return aA0I.a(ranks.FjE7(c), ranks.FjE7(d));
+                return aA0I.a(ranks.GetInt(c), ranks.GetInt(d));
             }
         }
     }

@@ -8,90 +8,90 @@ namespace qAP9
 	public static class Jh3E
 	{
 		[NotNull]
-		public static IAMR Dh3e([NotNull] double[] data)
+		public static IDataProvider Dh3e([NotNull] double[] data)
 		{
 			return new EdgeArrayDataProvider(data, null, null, null);
 		}
 		
 		[NotNull]
-		public static IAMR fh32([NotNull] int[] data)
+		public static IDataProvider fh32([NotNull] int[] data)
 		{
 			return new EdgeArrayDataProvider(null, data, null, null);
 		}
 		
 		[NotNull]
-		public static IAMR Kh3b([NotNull] bool[] data)
+		public static IDataProvider Kh3b([NotNull] bool[] data)
 		{
 			return new EdgeArrayDataProvider(null, null, data, null);
 		}
 		
 		[NotNull]
-		public static IAMR lh3i([NotNull] object[] data)
+		public static IDataProvider lh3i([NotNull] object[] data)
 		{
 			return new EdgeArrayDataProvider(null, null, null, data);
 		}
 		
 		[NotNull]
-		public static IAMR Dh3M([CanBeNull] double[] doubleData, [CanBeNull] int[] intData, [CanBeNull] bool[] boolData, [CanBeNull] object[] objectData)
+		public static IDataProvider Dh3M([CanBeNull] double[] doubleData, [CanBeNull] int[] intData, [CanBeNull] bool[] boolData, [CanBeNull] object[] objectData)
 		{
 			return new EdgeArrayDataProvider(doubleData, intData, boolData, objectData);
 		}
 		
 		[NotNull]
-		public static IAMR Bh3N([NotNull] double[] data)
+		public static IDataProvider Bh3N([NotNull] double[] data)
 		{
 			return new NodeArrayDataProvider(data, null, null, null);
 		}
 		
 		[NotNull]
-		public static IAMR uh37([NotNull] int[] data)
+		public static IDataProvider uh37([NotNull] int[] data)
 		{
 			return new NodeArrayDataProvider(null, data, null, null);
 		}
 		
 		[NotNull]
-		public static IAMR Vh3k([NotNull] bool[] data)
+		public static IDataProvider Vh3k([NotNull] bool[] data)
 		{
 			return new NodeArrayDataProvider(null, null, data, null);
 		}
 		
 		[NotNull]
-		public static IAMR Th3c([NotNull] object[] data)
+		public static IDataProvider Th3c([NotNull] object[] data)
 		{
 			return new NodeArrayDataProvider(null, null, null, data);
 		}
 		
 		[NotNull]
-		public static IAMR zh3d([CanBeNull] double[] doubleData, [CanBeNull] int[] intData, [CanBeNull] bool[] boolData, [CanBeNull] object[] objectData)
+		public static IDataProvider zh3d([CanBeNull] double[] doubleData, [CanBeNull] int[] intData, [CanBeNull] bool[] boolData, [CanBeNull] object[] objectData)
 		{
 			return new NodeArrayDataProvider(doubleData, intData, boolData, objectData);
 		}
 		
 		[NotNull]
-		public static IAMR oh3x([NotNull] object data)
+		public static IDataProvider oh3x([NotNull] object data)
 		{
 			return new ConstantDataProvider(data);
 		}
 		
 		[NotNull]
-		public static IAMR zh3g([NotNull] IAMR nodeData)
+		public static IDataProvider zh3g([NotNull] IDataProvider nodeData)
 		{
 			return new EdgeEndDataProvider(nodeData, true);
 		}
 		
 		[NotNull]
-		public static IAMR bh35([NotNull] IAMR nodeData)
+		public static IDataProvider bh35([NotNull] IDataProvider nodeData)
 		{
 			return new EdgeEndDataProvider(nodeData, false);
 		}
 		
 		[NotNull]
-		public static IAMR nh3o([NotNull] IAMR data)
+		public static IDataProvider nh3o([NotNull] IDataProvider data)
 		{
 			return new InverseDataProvider(data);
 		}
 		
-		internal class EdgeArrayDataProvider: IAMR
+		internal class EdgeArrayDataProvider: IDataProvider
 		{
 			internal double[] doubleData;
 			
@@ -109,28 +109,28 @@ namespace qAP9
 				this.objectData = objectData;
 			}
 			
-			public virtual double yjEk(object dataHolder)
+			public virtual double GetDouble(object dataHolder)
 			{
 				return doubleData[((zaldaNia.Algorithms.Edge) dataHolder).nAyb()];
 			}
 			
-			public virtual int FjE7(object dataHolder)
+			public virtual int GetInt(object dataHolder)
 			{
 				return intData[((zaldaNia.Algorithms.Edge) dataHolder).nAyb()];
 			}
 			
-			public virtual bool VjEc(object dataHolder)
+			public virtual bool GetBool(object dataHolder)
 			{
 				return boolData[((zaldaNia.Algorithms.Edge) dataHolder).nAyb()];
 			}
 			
-			public virtual object sjEN(object dataHolder)
+			public virtual object Get(object dataHolder)
 			{
 				return objectData[((zaldaNia.Algorithms.Edge) dataHolder).nAyb()];
 			}
 		}
 		
-		internal class ConstantDataProvider: tA3v
+		internal class ConstantDataProvider: DataProviderBase
 		{
 			private object value;
 			
@@ -139,28 +139,28 @@ namespace qAP9
 				this.value = value;
 			}
 			
-			public override object sjEN(object dataHolder)
+			public override object Get(object dataHolder)
 			{
 				return value;
 			}
 			
-			public override double yjEk(object dataHolder)
+			public override double GetDouble(object dataHolder)
 			{
 				return gqw7.f((System.IConvertible) value);
 			}
 			
-			public override int FjE7(object dataHolder)
+			public override int GetInt(object dataHolder)
 			{
 				return gqw7.b((System.IConvertible) value);
 			}
 			
-			public override bool VjEc(object dataHolder)
+			public override bool GetBool(object dataHolder)
 			{
 				return gqw7.Vqwk((System.IConvertible) (bool?) value);
 			}
 		}
 		
-		internal class NodeArrayDataProvider: IAMR
+		internal class NodeArrayDataProvider: IDataProvider
 		{
 			internal double[] doubleData;
 			
@@ -178,72 +178,72 @@ namespace qAP9
 				this.objectData = objectData;
 			}
 			
-			public virtual double yjEk(object dataHolder)
+			public virtual double GetDouble(object dataHolder)
 			{
 				return doubleData[((rAp6) dataHolder).mApJ()];
 			}
 			
-			public virtual int FjE7(object dataHolder)
+			public virtual int GetInt(object dataHolder)
 			{
 				return intData[((rAp6) dataHolder).mApJ()];
 			}
 			
-			public virtual bool VjEc(object dataHolder)
+			public virtual bool GetBool(object dataHolder)
 			{
 				return boolData[((rAp6) dataHolder).mApJ()];
 			}
 			
-			public virtual object sjEN(object dataHolder)
+			public virtual object Get(object dataHolder)
 			{
 				return objectData[((rAp6) dataHolder).mApJ()];
 			}
 		}
 		
-		internal class InverseDataProvider: tA3v
+		internal class InverseDataProvider: DataProviderBase
 		{
-			internal IAMR inner;
+			internal IDataProvider inner;
 			
-			internal InverseDataProvider(IAMR inner)
+			internal InverseDataProvider(IDataProvider inner)
 			{
 				this.inner = inner;
 			}
 			
-			public override bool VjEc(object dataHolder)
+			public override bool GetBool(object dataHolder)
 			{
-				return !inner.VjEc(dataHolder);
+				return !inner.GetBool(dataHolder);
 			}
 		}
 		
-		internal class EdgeEndDataProvider: IAMR
+		internal class EdgeEndDataProvider: IDataProvider
 		{
-			internal IAMR nodeData;
+			internal IDataProvider nodeData;
 			
 			internal bool useSource;
 			
-			internal EdgeEndDataProvider(IAMR nodeData, bool useSource)
+			internal EdgeEndDataProvider(IDataProvider nodeData, bool useSource)
 			{
 				this.nodeData = nodeData;
 				this.useSource = useSource;
 			}
 			
-			public virtual object sjEN(object dataHolder)
+			public virtual object Get(object dataHolder)
 			{
-				return nodeData.sjEN(GetEnd(dataHolder));
+				return nodeData.Get(GetEnd(dataHolder));
 			}
 			
-			public virtual bool VjEc(object dataHolder)
+			public virtual bool GetBool(object dataHolder)
 			{
-				return nodeData.VjEc(GetEnd(dataHolder));
+				return nodeData.GetBool(GetEnd(dataHolder));
 			}
 			
-			public virtual int FjE7(object dataHolder)
+			public virtual int GetInt(object dataHolder)
 			{
-				return nodeData.FjE7(GetEnd(dataHolder));
+				return nodeData.GetInt(GetEnd(dataHolder));
 			}
 			
-			public virtual double yjEk(object dataHolder)
+			public virtual double GetDouble(object dataHolder)
 			{
-				return nodeData.yjEk(GetEnd(dataHolder));
+				return nodeData.GetDouble(GetEnd(dataHolder));
 			}
 			
 			private rAp6 GetEnd(object dataHolder)
@@ -265,7 +265,7 @@ namespace qAP9
                 this.backups = new qqOh();
             }
 			
-			public virtual void ujeh([NotNull] object dataProviderKey, [NotNull] IAMR newDataProvider)
+			public virtual void ujeh([NotNull] object dataProviderKey, [NotNull] IDataProvider newDataProvider)
 			{
 				backups.Add(new ProviderBackup(dataProviderKey, graph.ijb7(dataProviderKey)));
 				graph.ujeh(dataProviderKey, newDataProvider);
@@ -290,9 +290,9 @@ namespace qAP9
 			{
 				internal object Key;
 				
-				internal IAMR Provider;
+				internal IDataProvider Provider;
 				
-				internal ProviderBackup(object key, IAMR provider)
+				internal ProviderBackup(object key, IDataProvider provider)
 				{
 					this.Key = key;
 					this.Provider = provider;

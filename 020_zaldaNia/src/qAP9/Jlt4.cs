@@ -68,10 +68,10 @@ namespace qAP9
 
 		private bool IsGroupingActive(LqyC graph)
 		{
-			IAMR provider = graph.ijb7(HlLq);
+			IDataProvider provider = graph.ijb7(HlLq);
 			if (provider != null)
 			{
-				wqYi support = (wqYi)provider.sjEN(graph);
+				wqYi support = (wqYi)provider.Get(graph);
 				if (support != null)
 				{
 					return support.t();
@@ -94,7 +94,7 @@ namespace qAP9
 				while (nodes.vj5N())
 				{
 					rAp6 node = nodes.qjnJ;
-					int id = componentIds.FjE7(node);
+					int id = componentIds.GetInt(node);
 					if (components[id] != null)
 					{
 						components[id].AddNode(node);
@@ -134,13 +134,13 @@ namespace qAP9
 						gqJh layerNodes = composedLayers.Hjgy(y).fj5h.iqsw();
 						while (layerNodes.vj5N())
 						{
-							layerIds.JjEd(layerNodes.qjnJ, y);
+							layerIds.SetInt(layerNodes.qjnJ, y);
 							layerNodes.fj57();
 						}
 					}
 
 					Cqsf allNodes = new Cqsf(graph.Vjbm());
-					wqYi groupingSupport = (wqYi)graph.ijb7(HlLq).sjEN(graph);
+					wqYi groupingSupport = (wqYi)graph.ijb7(HlLq).Get(graph);
 					groupingSupport.d();
 					klQi hierarchy = new klQi(graph);
 					Cqsf groupNodes = GetGroupNodes(hierarchy);
@@ -158,25 +158,25 @@ namespace qAP9
 					while (arrangeCursor.vj5N())
 					{
 						rAp6 group = arrangeCursor.qjnJ;
-						((GroupInfo)groupInfos.sjEN(group)).Arrange(layerIds, groupInfos);
+						((GroupInfo)groupInfos.Get(group)).Arrange(layerIds, groupInfos);
 						arrangeCursor.fj57();
 					}
 					rootInfo.Arrange(layerIds, groupInfos);
 
 					allNodes.iqOg(new LayerIndexComparer(layerIds));
 					int layerIndex = 0;
-					int lastLayer = layerIds.FjE7(allNodes.CqsZ());
+					int lastLayer = layerIds.GetInt(allNodes.CqsZ());
 					gqJh sortedCursor = allNodes.iqsw();
 					while (sortedCursor.vj5N())
 					{
 						rAp6 node = sortedCursor.qjnJ;
-						int layer = layerIds.FjE7(node);
+						int layer = layerIds.GetInt(node);
 						if (layer != lastLayer)
 						{
 							layerIndex++;
 							lastLayer = layer;
 						}
-						layerIds.JjEd(node, layerIndex);
+						layerIds.SetInt(node, layerIndex);
 						sortedCursor.fj57();
 					}
 					for (int i = 0; i <= layerIndex; i++)
@@ -188,7 +188,7 @@ namespace qAP9
 					while (placeCursor.vj5N())
 					{
 						rAp6 node = placeCursor.qjnJ;
-						int layer = layerIds.FjE7(node);
+						int layer = layerIds.GetInt(node);
 						layers.Hjgy(layer).Add(node);
 						placeCursor.fj57();
 					}
@@ -210,10 +210,10 @@ namespace qAP9
 				return EmptyInsets;
 			}
 			Xhml result = null;
-			IAMR provider = graph.ijb7(LlQv.TlQ2);
+			IDataProvider provider = graph.ijb7(LlQv.TlQ2);
 			if (provider != null)
 			{
-				result = gqw7.a(provider.sjEN(node));
+				result = gqw7.a(provider.Get(node));
 			}
 			if (result == null)
 			{
@@ -271,7 +271,7 @@ namespace qAP9
 				{
 					if (!object.ReferenceEquals(parent, hierarchy.kYUL))
 					{
-						((GroupInfo)groupInfos.sjEN(parent)).AddComponent(component);
+						((GroupInfo)groupInfos.Get(parent)).AddComponent(component);
 					}
 					else
 					{
@@ -323,7 +323,7 @@ namespace qAP9
 
 			public int Compare(object x, object y)
 			{
-				return aA0I.a(layerIds.FjE7(x), layerIds.FjE7(y));
+				return aA0I.a(layerIds.GetInt(x), layerIds.GetInt(y));
 			}
 		}
 
@@ -364,13 +364,13 @@ namespace qAP9
 					rAp6 child = children.qjnJ;
 					if (!hierarchy.gYU8(child))
 					{
-						int layer = layerIds.FjE7(child);
+						int layer = layerIds.GetInt(child);
 						minLayer = System.Math.Min(minLayer, layer);
 						maxLayer = System.Math.Max(maxLayer, layer);
 					}
 					else
 					{
-						GroupInfo childInfo = (GroupInfo)groupInfos.sjEN(child);
+						GroupInfo childInfo = (GroupInfo)groupInfos.Get(child);
 						minLayer = System.Math.Min(minLayer, childInfo.minLayer);
 						maxLayer = System.Math.Max(maxLayer, childInfo.maxLayer);
 					}
@@ -378,7 +378,7 @@ namespace qAP9
 				}
 				if (minLayer == int.MaxValue)
 				{
-					minLayer = layerIds.FjE7(groupNode);
+					minLayer = layerIds.GetInt(groupNode);
 					maxLayer = minLayer;
 				}
 			}
@@ -391,11 +391,11 @@ namespace qAP9
 				while (children.vj5N())
 				{
 					rAp6 child = children.qjnJ;
-					if (!componentNodes.VjEc(child))
+					if (!componentNodes.GetBool(child))
 					{
 						if (hierarchy.gYU8(child))
 						{
-							GroupInfo childInfo = (GroupInfo)groupInfos.sjEN(child);
+							GroupInfo childInfo = (GroupInfo)groupInfos.Get(child);
 							int shift = childInfo.minLayer - minLayer;
 							for (int i = 0; i < childInfo.maxLayer + 1 - childInfo.minLayer; i++)
 							{
@@ -406,7 +406,7 @@ namespace qAP9
 						}
 						else
 						{
-							int index = layerIds.FjE7(child) - minLayer;
+							int index = layerIds.GetInt(child) - minLayer;
 							layerDimensions[index][0] = System.Math.Max(layerDimensions[index][0], owner.GetHeight(child));
 							layerDimensions[index][1] += owner.GetWidth(child) + ((layerDimensions[index][1] == 0.0) ? 0.0 : 30.0);
 						}
@@ -429,7 +429,7 @@ namespace qAP9
 					while (nodes.vj5N())
 					{
 						rAp6 node = nodes.qjnJ;
-						componentNodes.EjEg(node, true);
+						componentNodes.SetBool(node, true);
 						nodes.fj57();
 					}
 					cursor.fj57();
@@ -510,7 +510,7 @@ namespace qAP9
 					gqJh nodes = componentLayers.Hjgy(j).fj5h.iqsw();
 					while (nodes.vj5N())
 					{
-						layerIds.JjEd(nodes.qjnJ, minLayer + offset + j);
+						layerIds.SetInt(nodes.qjnJ, minLayer + offset + j);
 						nodes.fj57();
 					}
 				}

@@ -40,7 +40,7 @@ namespace qAP9
 
             public int Compare(object c, object d)
             {
-                return -aA0I.a(this.frequencies.FjE7(c), this.frequencies.FjE7(d));
+                return -aA0I.a(this.frequencies.GetInt(c), this.frequencies.GetInt(d));
             }
         }
 
@@ -491,11 +491,11 @@ namespace qAP9
         {
             private readonly ComponentInfo[] infos;
             private readonly bool useCenters;
-            private readonly IAMR order;
+            private readonly IDataProvider order;
             private readonly bool horizontal;
             private readonly WApz[] boxes;
 
-            internal ComponentOrderComparer(ComponentInfo[] c, bool d, IAMR e, bool f, WApz[] g)
+            internal ComponentOrderComparer(ComponentInfo[] c, bool d, IDataProvider e, bool f, WApz[] g)
             {
                 infos = c;
                 useCenters = d;
@@ -521,7 +521,7 @@ namespace qAP9
                 }
                 object firstId = this.boxes[first].a();
                 object secondId = this.boxes[second].a();
-                return aA0I.a(this.order.FjE7(firstId), this.order.FjE7(secondId));
+                return aA0I.a(this.order.GetInt(firstId), this.order.GetInt(secondId));
             }
         }
 
@@ -576,7 +576,7 @@ namespace qAP9
 
         protected internal virtual int ujxQ([NotNull] LqyC graph, [NotNull] NqCc compNumber)
         {
-            IAMR componentIds = graph.ijb7(CVla);
+            IDataProvider componentIds = graph.ijb7(CVla);
             if (componentIds == null)
             {
                 return this.ComputeComponents(graph, compNumber);
@@ -589,7 +589,7 @@ namespace qAP9
             while (nodeCursor.vj5N())
             {
                 rAp6 node = nodeCursor.qjnJ;
-                object id = componentIds.sjEN(node);
+                object id = componentIds.Get(node);
                 IList<object> list = (IList<object>)nodesById[id];
                 if (list == null)
                 {
@@ -610,7 +610,7 @@ namespace qAP9
                     nodeCursor = graph.Vjbm();
                     while (nodeCursor.vj5N())
                     {
-                        compNumber.JjEd(nodeCursor.qjnJ, 0);
+                        compNumber.SetInt(nodeCursor.qjnJ, 0);
                         nodeCursor.fj57();
                     }
                     return 1;
@@ -623,7 +623,7 @@ namespace qAP9
                     while (cursor.fh())
                     {
                         rAp6 node = (rAp6)cursor.qjo3();
-                        compNumber.JjEd(node, i);
+                        compNumber.SetInt(node, i);
                     }
                 }
                 return ids.get_Count();
@@ -645,7 +645,7 @@ namespace qAP9
                 while (cursor.fh())
                 {
                     rAp6 node = (rAp6)cursor.qjo3();
-                    mapping[compNumber.FjE7(node)] = i;
+                    mapping[compNumber.GetInt(node)] = i;
                 }
             }
             int nextComponent = ids.get_Count();
@@ -660,7 +660,7 @@ namespace qAP9
             while (withoutIdCursor.fh())
             {
                 rAp6 node = (rAp6)withoutIdCursor.qjo3();
-                compNumber.JjEd(node, mapping[compNumber.FjE7(node)]);
+                compNumber.SetInt(node, mapping[compNumber.GetInt(node)]);
             }
             for (int i = 0; i < ids.get_Count(); i++)
             {
@@ -668,7 +668,7 @@ namespace qAP9
                 while (cursor.fh())
                 {
                     rAp6 node = (rAp6)cursor.qjo3();
-                    compNumber.JjEd(node, i);
+                    compNumber.SetInt(node, i);
                 }
             }
             return nextComponent;
@@ -681,13 +681,13 @@ namespace qAP9
                 return AhRC.qhRt(graph, compNumber);
             }
 
-            IAMR nodeIds = graph.ijb7(LlQv.QlQB);
-            IAMR parentIds = graph.ijb7(LlQv.ilQE);
+            IDataProvider nodeIds = graph.ijb7(LlQv.QlQB);
+            IDataProvider parentIds = graph.ijb7(LlQv.ilQE);
             IDictionary<object, object> nodesById = new Bqwq();
             gqJh nodeCursor = graph.Vjbm();
             while (nodeCursor.vj5N())
             {
-                nodesById[nodeIds.sjEN(nodeCursor.qjnJ)] = nodeCursor.qjnJ;
+                nodesById[nodeIds.Get(nodeCursor.qjnJ)] = nodeCursor.qjnJ;
                 nodeCursor.fj57();
             }
 
@@ -696,7 +696,7 @@ namespace qAP9
             while (nodeCursor.vj5N())
             {
                 rAp6 node = nodeCursor.qjnJ;
-                object parentId = parentIds.sjEN(node);
+                object parentId = parentIds.Get(node);
                 if (parentId != null)
                 {
                     rAp6 parent = (rAp6)nodesById[parentId];
@@ -727,7 +727,7 @@ namespace qAP9
             try
             {
                 chOO hider = new chOO(graph);
-                IAMR componentIds = graph.ijb7(CVla);
+                IDataProvider componentIds = graph.ijb7(CVla);
                 if (componentIds != null)
                 {
                     this.HideEdgesBetweenIds(hider, graph, componentIds);
@@ -735,11 +735,11 @@ namespace qAP9
                 int count = this.ujxQ(graph, compNumber);
                 if (componentIds != null)
                 {
-                    this.HideEdgesBetweenComponents(hider, graph, (IAMR)compNumber);
+                    this.HideEdgesBetweenComponents(hider, graph, (IDataProvider)compNumber);
                 }
 
                 this.componentInfos = new ComponentInfo[count];
-                IAMR affected = graph.ijb7(rVls);
+                IDataProvider affected = graph.ijb7(rVls);
                 for (int i = 0; i < count; i++)
                 {
                     this.componentInfos[i] = new ComponentInfo();
@@ -751,7 +751,7 @@ namespace qAP9
                 while (edgeCursor.vj5N())
                 {
                     zaldaNia.Algorithms.Edge edge = edgeCursor.SjnK;
-                    this.componentInfos[compNumber.FjE7(edge.Source)].Edges.Add(edge);
+                    this.componentInfos[compNumber.GetInt(edge.Source)].Edges.Add(edge);
                     if (count > 1)
                     {
                         graph.xjbP(edge);
@@ -763,11 +763,11 @@ namespace qAP9
                 while (nodeCursor.vj5N())
                 {
                     rAp6 node = nodeCursor.qjnJ;
-                    if (affected != null && affected.VjEc(node))
+                    if (affected != null && affected.GetBool(node))
                     {
-                        this.componentInfos[compNumber.FjE7(node)].Affected = true;
+                        this.componentInfos[compNumber.GetInt(node)].Affected = true;
                     }
-                    this.componentInfos[compNumber.FjE7(node)].Nodes.Add(node);
+                    this.componentInfos[compNumber.GetInt(node)].Nodes.Add(node);
                     if (count > 1)
                     {
                         graph.xjbP(node);
@@ -904,7 +904,7 @@ namespace qAP9
             }
         }
 
-        internal static object GetComponentId(Cqsf nodes, IAMR ids)
+        internal static object GetComponentId(Cqsf nodes, IDataProvider ids)
         {
             if (ids == null)
             {
@@ -927,9 +927,9 @@ namespace qAP9
             return id;
         }
 
-        private static object GetNodeId(rAp6 node, IAMR ids)
+        private static object GetNodeId(rAp6 node, IDataProvider ids)
         {
-            object id = ids.sjEN(node);
+            object id = ids.Get(node);
             if (id == null)
             {
                 return NoComponentId;
@@ -956,7 +956,7 @@ namespace qAP9
         private static WApz[] CreateBoxes(LqyC graph, Cqsf[] nodes, DqDb[] boxes)
         {
             WApz[] result = new WApz[boxes.Length];
-            IAMR ids = graph.ijb7(ElHJ.QlHL);
+            IDataProvider ids = graph.ijb7(ElHJ.QlHL);
             for (int i = 0; i < result.Length; i++)
             {
                 object id = KVln.GetComponentId(nodes[i], ids);
@@ -1088,7 +1088,7 @@ namespace qAP9
                 indices[i] = new int?(i);
                 maxWidth = Math.Max(maxWidth, this.componentInfos[i].Bounds.Aj2A);
             }
-            IAMR order = this.CreateComponentOrder(graph, boxes);
+            IDataProvider order = this.CreateComponentOrder(graph, boxes);
             if (fromSketch || order != null)
             {
                 Mqfm.a(indices, new KVln.ComponentOrderComparer(this.componentInfos, fromSketch, order, false, boxes));
@@ -1112,7 +1112,7 @@ namespace qAP9
                 indices[i] = new int?(i);
                 maxHeight = Math.Max(maxHeight, this.componentInfos[i].Bounds.Vj2V);
             }
-            IAMR order = this.CreateComponentOrder(graph, boxes);
+            IDataProvider order = this.CreateComponentOrder(graph, boxes);
             if (fromSketch || order != null)
             {
                 Mqfm.a(indices, new KVln.ComponentOrderComparer(this.componentInfos, fromSketch, order, true, boxes));
@@ -1127,7 +1127,7 @@ namespace qAP9
             }
         }
 
-        private IAMR CreateComponentOrder(LqyC graph, WApz[] boxes)
+        private IDataProvider CreateComponentOrder(LqyC graph, WApz[] boxes)
         {
             if (graph.ijb7(ElHJ.QlHL) == null)
             {
@@ -1138,14 +1138,14 @@ namespace qAP9
             for (int i = 0; i < boxes.Length; i++)
             {
                 object id = boxes[i].a();
-                if (frequencies.sjEN(id) == null)
+                if (frequencies.Get(id) == null)
                 {
                     ids.Add(id);
-                    frequencies.JjEd(id, 1);
+                    frequencies.SetInt(id, 1);
                 }
                 else
                 {
-                    frequencies.JjEd(id, frequencies.FjE7(id) + 1);
+                    frequencies.SetInt(id, frequencies.GetInt(id) + 1);
                 }
             }
             if (ids.get_Count() < 2)
@@ -1158,7 +1158,7 @@ namespace qAP9
             uV1w cursor = ids.ri();
             while (cursor.fh())
             {
-                order.JjEd(cursor.qjo3(), rank++);
+                order.SetInt(cursor.qjo3(), rank++);
             }
             return order;
         }
@@ -1203,13 +1203,13 @@ namespace qAP9
             this.MoveEdgeLabels(graph, nodes, edges, origin, rectangle);
         }
 
-        private void HideEdgesBetweenIds(chOO hider, LqyC graph, IAMR ids)
+        private void HideEdgesBetweenIds(chOO hider, LqyC graph, IDataProvider ids)
         {
             fqJR edgeCursor = graph.Cjbp();
             while (edgeCursor.vj5N())
             {
                 zaldaNia.Algorithms.Edge edge = edgeCursor.SjnK;
-                if (ids.sjEN(edge.Source) != null && ids.sjEN(edge.Target) != null && !ids.sjEN(edge.Source).Equals(ids.sjEN(edge.Target)))
+                if (ids.Get(edge.Source) != null && ids.Get(edge.Target) != null && !ids.Get(edge.Source).Equals(ids.Get(edge.Target)))
                 {
                     hider.xjbP(edge);
                 }
@@ -1217,13 +1217,13 @@ namespace qAP9
             }
         }
 
-        private void HideEdgesBetweenComponents(chOO hider, LqyC graph, IAMR components)
+        private void HideEdgesBetweenComponents(chOO hider, LqyC graph, IDataProvider components)
         {
             fqJR edgeCursor = graph.Cjbp();
             while (edgeCursor.vj5N())
             {
                 zaldaNia.Algorithms.Edge edge = edgeCursor.SjnK;
-                if (components.FjE7(edge.Source) != components.FjE7(edge.Target))
+                if (components.GetInt(edge.Source) != components.GetInt(edge.Target))
                 {
                     hider.xjbP(edge);
                 }
@@ -1233,7 +1233,7 @@ namespace qAP9
 
         private void MoveEdgeLabels(LqyC graph, Cqsf nodes, Phhn edges, fhpl origin, vAxE rectangle)
         {
-            IAMR edgeLabels = graph.ijb7(DlAc.flAd);
+            IDataProvider edgeLabels = graph.ijb7(DlAc.flAd);
             if (edgeLabels != null)
             {
                 double dx = -rectangle.X + origin.X;
@@ -1241,7 +1241,7 @@ namespace qAP9
                 fqJR edgeCursor = edges.thhs();
                 while (edgeCursor.vj5N())
                 {
-                    YlAN[] labels = (YlAN[])edgeLabels.sjEN(edgeCursor.SjnK);
+                    YlAN[] labels = (YlAN[])edgeLabels.Get(edgeCursor.SjnK);
                     if (labels != null)
                     {
                         for (int i = 0; i < labels.Length; i++)
@@ -1326,7 +1326,7 @@ namespace qAP9
                 labelBoxes = null;
             }
             double halfSpacing = this.yjg1() * 0.5;
-            IAMR nodeLabels = graph.ijb7(DlAc.dlAx);
+            IDataProvider nodeLabels = graph.ijb7(DlAc.dlAx);
             gqJh nodeCursor = nodes.iqsw();
             while (nodeCursor.vj5N())
             {
@@ -1343,7 +1343,7 @@ namespace qAP9
                 nodeCursor.fj57();
             }
 
-            IAMR edgeLabels = graph.ijb7(DlAc.flAd);
+            IDataProvider edgeLabels = graph.ijb7(DlAc.flAd);
             fqJR edgeCursor = edges.thhs();
             while (edgeCursor.vj5N())
             {
@@ -1423,11 +1423,11 @@ namespace qAP9
             return occupancy;
         }
 
-        private static void CollectEdgeLabelBoxes(LqyC graph, zaldaNia.Algorithms.Edge edge, IAMR labelMap, Lqf3 result)
+        private static void CollectEdgeLabelBoxes(LqyC graph, zaldaNia.Algorithms.Edge edge, IDataProvider labelMap, Lqf3 result)
         {
             if (labelMap != null)
             {
-                KVln.AddLabelBoxes((YlAN[])labelMap.sjEN(edge), result);
+                KVln.AddLabelBoxes((YlAN[])labelMap.Get(edge), result);
                 return;
             }
             PAYe[] labels = graph.bjL5(edge);
@@ -1439,11 +1439,11 @@ namespace qAP9
             }
         }
 
-        private static void CollectNodeLabelBoxes(LqyC graph, rAp6 node, IAMR labelMap, Lqf3 result)
+        private static void CollectNodeLabelBoxes(LqyC graph, rAp6 node, IDataProvider labelMap, Lqf3 result)
         {
             if (labelMap != null)
             {
-                KVln.AddLabelBoxes((YlAN[])labelMap.sjEN(node), result);
+                KVln.AddLabelBoxes((YlAN[])labelMap.Get(node), result);
                 return;
             }
             gAYd[] labels = graph.bjL5(node);

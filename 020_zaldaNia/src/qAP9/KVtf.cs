@@ -59,10 +59,10 @@ namespace qAP9
 				while (nodes.vj5N())
 				{
 					rAp6 node = nodes.qjnJ;
-					if (originalSizes.sjEN(node) != null)
+					if (originalSizes.Get(node) != null)
 					{
 						fhpl center = graph.JjK9(node);
-						graph.Mjem(node, (Bhm5)originalSizes.sjEN(node));
+						graph.Mjem(node, (Bhm5)originalSizes.Get(node));
 						graph.djKu(node, center);
 					}
 					nodes.fj57();
@@ -74,7 +74,7 @@ namespace qAP9
 				this.owner = owner;
 			}
 
-			private sealed class RootPredicate : tA3v
+			private sealed class RootPredicate : DataProviderBase
 			{
 				private readonly rAp6 root;
 
@@ -83,7 +83,7 @@ namespace qAP9
 					this.root = root;
 				}
 
-				public override bool VjEc(object item)
+				public override bool GetBool(object item)
 				{
 					return item.Equals(root);
 				}

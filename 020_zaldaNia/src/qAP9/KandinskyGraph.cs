@@ -337,11 +337,11 @@ namespace qAP9 {
 			zaldaNia.Algorithms.Edge first = GetReverseEdge(startEdge);
 			VVY4 startFace = GetFace(first);
 			SetShape(GetReverseEdge(first), startSide.ToString());
-			entryEdges[faceMap.FjE7(startFace)] = first;
+			entryEdges[faceMap.GetInt(startFace)] = first;
 			int finished = 0;
 			face = startFace;
 			while (finished < GetFaceCount()) {
-				while (done[faceMap.FjE7(face)] || entryEdges[faceMap.FjE7(face)] == null) {
+				while (done[faceMap.GetInt(face)] || entryEdges[faceMap.GetInt(face)] == null) {
 					faces.fj57();
 					if (!faces.vj5N()) {
 						faces = GetFaces();
@@ -349,7 +349,7 @@ namespace qAP9 {
 					face = faces.eu();
 				}
 				
-				zaldaNia.Algorithms.Edge edge = entryEdges[faceMap.FjE7(face)];
+				zaldaNia.Algorithms.Edge edge = entryEdges[faceMap.GetInt(face)];
 				VVeD lastSide = VVeD.a(GetShape(GetReverseEdge(edge))[0]);
 				lastSide = lastSide.c();
 				fqJR cursor = face.b();
@@ -363,7 +363,7 @@ namespace qAP9 {
 					VVeD side = lastSide;
 					side = side.c();
 					side = side.b(GetAngle(edge));
-					string turns = (string) turnSequences.sjEN(edge);
+					string turns = (string) turnSequences.Get(edge);
 					string shape;
 					if (turns.Length <= 0) {
 						shape = side.ToString();
@@ -381,12 +381,12 @@ namespace qAP9 {
 						shape = builder.ToString();
 					}
 					SetShape(edge, shape);
-					entryEdges[faceMap.FjE7(GetFace(GetReverseEdge(edge)))] = GetReverseEdge(edge);
+					entryEdges[faceMap.GetInt(GetFace(GetReverseEdge(edge)))] = GetReverseEdge(edge);
 					lastSide = VVeD.a(shape[shape.Length - 1]);
 				}
 				while (edge != first);
 				
-				done[faceMap.FjE7(face)] = true;
+				done[faceMap.GetInt(face)] = true;
 				finished++;
 			}
 			
@@ -1263,7 +1263,7 @@ namespace qAP9 {
 		}
 		
 		protected virtual KandinskyGraph.NodeInfo GetNodeInfo(rAp6 node) {
-			KandinskyGraph.NodeInfo info = (KandinskyGraph.NodeInfo) nodeInfoMap.sjEN(node);
+			KandinskyGraph.NodeInfo info = (KandinskyGraph.NodeInfo) nodeInfoMap.Get(node);
 			if (info == null) {
 				info = CreateNodeInfo();
 				nodeInfoMap.Set(node, info);
@@ -1277,7 +1277,7 @@ namespace qAP9 {
 		}
 		
 		protected virtual KandinskyGraph.EdgeInfo GetEdgeInfo(zaldaNia.Algorithms.Edge edge) {
-			KandinskyGraph.EdgeInfo info = (KandinskyGraph.EdgeInfo) edgeInfoMap.sjEN(edge);
+			KandinskyGraph.EdgeInfo info = (KandinskyGraph.EdgeInfo) edgeInfoMap.Get(edge);
 			if (info == null) {
 				info = CreateEdgeInfo();
 				edgeInfoMap.Set(edge, info);

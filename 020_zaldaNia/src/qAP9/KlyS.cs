@@ -46,9 +46,9 @@ namespace qAP9
 			{
 				return;
 			}
-			IAMR keyDPKey = graph.ijb7(LlQv.KlQe);
-			IAMR alignmentKey = graph.ijb7(LlQv.QlQB);
-			IAMR matrixHelper = graph.ijb7(LlQv.ilQE);
+			IDataProvider keyDPKey = graph.ijb7(LlQv.KlQe);
+			IDataProvider alignmentKey = graph.ijb7(LlQv.QlQB);
+			IDataProvider matrixHelper = graph.ijb7(LlQv.ilQE);
 
 			if (keyDPKey == null || alignmentKey == null || matrixHelper == null)
 			{
@@ -59,20 +59,20 @@ namespace qAP9
 			oqwb nodeIds = new oqwb();
 			for (gqJh nit = graph.Vjbm(); nit.vj5N(); nit.fj57())
 			{
-				nodeIds.Add(alignmentKey.sjEN(nit.qjnJ));
+				nodeIds.Add(alignmentKey.Get(nit.qjnJ));
 			}
 
 			Cqsf ngroups = new Cqsf();
 			Vqa3 newClients = new Vqa3();
 			System.Collections.Generic.IDictionary<object, object> nodeMap = new Bqwq();
 			int id = 0;
-			IAMR graphOwner = graph.ijb7(LlQv.TlQ2);
-			IAMR nodeOwner = graph.ijb7(LlQv.YlQb);
+			IDataProvider graphOwner = graph.ijb7(LlQv.TlQ2);
+			IDataProvider nodeOwner = graph.ijb7(LlQv.YlQb);
 			for (gqJh nit = graph.Vjbm(); nit.vj5N(); nit.fj57())
 			{
 				rAp6 n = nit.qjnJ;
-				nodeMap[alignmentKey.sjEN(n)] = n;
-				if (!keyDPKey.VjEc(n) || nodeIds.Contains(matrixHelper.sjEN(n)) || ngroups.Contains(n))
+				nodeMap[alignmentKey.Get(n)] = n;
+				if (!keyDPKey.GetBool(n) || nodeIds.Contains(matrixHelper.Get(n)) || ngroups.Contains(n))
 				{
 					continue;
 				}
@@ -83,7 +83,7 @@ namespace qAP9
 				nnc.eY9D(0.0);
 				if (graphOwner != null)
 				{
-					Xhml insets = gqw7.a(graphOwner.sjEN(n));
+					Xhml insets = gqw7.a(graphOwner.Get(n));
 					if (insets != null)
 					{
 						nnc.eY9D(insets.AhmR);
@@ -92,7 +92,7 @@ namespace qAP9
 				}
 				if (nodeOwner != null)
 				{
-					object size = nodeOwner.sjEN(n);
+					object size = nodeOwner.Get(n);
 					if (size is Bhm5)
 					{
 						nnc.cY9n(((Bhm5)size).Width);
@@ -142,7 +142,7 @@ namespace qAP9
 			defaultClient.OY9o(false);
 			defaultClient.eY9D(0.0);
 			defaultClient.rY9f(spacing);
-			tA3v ownerProvider = new GroupOwnerProvider(matrixHelper, nodeMap, ngroups);
+			DataProviderBase ownerProvider = new GroupOwnerProvider(matrixHelper, nodeMap, ngroups);
 			graph.Ijbk(LlQv.ilQE);
 			graph.ujeh(LlQv.ilQE, ownerProvider);
 			NqCc clientMap = graph.IjbT();
@@ -150,7 +150,7 @@ namespace qAP9
 			for (gqJh nit = graph.Vjbm(); nit.vj5N(); nit.fj57())
 			{
 				rAp6 n = nit.qjnJ;
-				object owner = matrixHelper.sjEN(n);
+				object owner = matrixHelper.Get(n);
 				NlyK client = defaultClient;
 				// walk up to the enclosing top level group node
 				while (nodeIds.Contains(owner))
@@ -162,7 +162,7 @@ namespace qAP9
 						filledGroups.b(ownerNode);
 						break;
 					}
-					owner = matrixHelper.sjEN(ownerNode);
+					owner = matrixHelper.Get(ownerNode);
 				}
 				clientMap.Set(n, client);
 			}
@@ -198,7 +198,7 @@ namespace qAP9
 				}
 			}
 
-			IAMR oldClients = graph.ijb7(rlDQ.Jl8j);
+			IDataProvider oldClients = graph.ijb7(rlDQ.Jl8j);
 			if (oldClients != null)
 			{
 				graph.Ijbk(oldClients);
@@ -230,7 +230,7 @@ namespace qAP9
 			{
 				for (gqJh ngit = ngroups.iqsw(); ngit.vj5N(); ngit.fj57())
 				{
-					Xhml insets = gqw7.a(graphOwner.sjEN(ngit.qjnJ));
+					Xhml insets = gqw7.a(graphOwner.Get(ngit.qjnJ));
 					if (insets != null)
 					{
 						top = System.Math.Min(box.RqDE - insets.Qhmh, top);
@@ -244,7 +244,7 @@ namespace qAP9
 			{
 				for (gqJh ngit = ngroups.iqsw(); ngit.vj5N(); ngit.fj57())
 				{
-					object size = nodeOwner.sjEN(ngit.qjnJ);
+					object size = nodeOwner.Get(ngit.qjnJ);
 					if (size is Bhm5)
 					{
 						double minHeight = ((Bhm5)size).Height;
@@ -349,26 +349,26 @@ namespace qAP9
 			}
 		}
 
-		private sealed class GroupOwnerProvider : tA3v
+		private sealed class GroupOwnerProvider : DataProviderBase
 		{
-			private readonly IAMR owners;
+			private readonly IDataProvider owners;
 			private readonly System.Collections.Generic.IDictionary<object, object> nodeMap;
 			private readonly Cqsf groups;
 
-			public GroupOwnerProvider(IAMR owners, System.Collections.Generic.IDictionary<object, object> nodeMap, Cqsf groups)
+			public GroupOwnerProvider(IDataProvider owners, System.Collections.Generic.IDictionary<object, object> nodeMap, Cqsf groups)
 			{
 				this.owners = owners;
 				this.nodeMap = nodeMap;
 				this.groups = groups;
 			}
 
-			public override object sjEN(object a)
+			public override object Get(object a)
 			{
-				object owner = owners.sjEN(a);
+				object owner = owners.Get(a);
 				object ownerNode = nodeMap[owner];
 				if (groups.Contains(ownerNode))
 				{
-					return owners.sjEN(ownerNode);
+					return owners.Get(ownerNode);
 				}
 				return owner;
 			}

@@ -25,8 +25,8 @@ namespace qAP9
 				layoutOrientation = (sbyte) ((bAT6)fjMc).ojiL();
 			}
 
-			IAMR originalSourceEdges = graph.ijb7(LllN.dllK);
-			IAMR originalTargetEdges = graph.ijb7(LllN.sllC);
+			IDataProvider originalSourceEdges = graph.ijb7(LllN.dllK);
+			IDataProvider originalTargetEdges = graph.ijb7(LllN.sllC);
 			
 			if (originalSourceEdges == null && originalTargetEdges == null)
 			{
@@ -34,8 +34,8 @@ namespace qAP9
 				return;
 			}
 
-			IAMR oldSourcePortCandidates = graph.ijb7(Ulh1.Wlhm);
-			IAMR oldTargetPortCandidates = graph.ijb7(Ulh1.Rlhp);
+			IDataProvider oldSourcePortCandidates = graph.ijb7(Ulh1.Wlhm);
+			IDataProvider oldTargetPortCandidates = graph.ijb7(Ulh1.Rlhp);
 			XqXT srcPointsMapper = graph.Cjb0();
 			graph.ujeh(Ulh1.Wlhm, srcPointsMapper);
 			XqXT tgtPointsMapper = graph.Cjb0();
@@ -71,19 +71,19 @@ namespace qAP9
 		}
 		
 		/// <returns> the existing value for the edge, or the value derived from its single original edge </returns>
-		private Jlly GetPortCandidate(YEdge edge, bool source, IAMR sourcePortCandidates, IAMR targetPortCandidates, IAMR originalSourceEdges, IAMR originalTargetEdges, LqyC graph)
+		private Jlly GetPortCandidate(YEdge edge, bool source, IDataProvider sourcePortCandidates, IDataProvider targetPortCandidates, IDataProvider originalSourceEdges, IDataProvider originalTargetEdges, LqyC graph)
 		{
 			Jlly result = null;
 			if (source)
 			{
 				if (sourcePortCandidates != null)
 				{
-					result = (Jlly) sourcePortCandidates.sjEN(edge);
+					result = (Jlly) sourcePortCandidates.Get(edge);
 				}
 			}
 			else if (targetPortCandidates != null)
 			{
-				result = (Jlly) targetPortCandidates.sjEN(edge);
+				result = (Jlly) targetPortCandidates.Get(edge);
 			}
 			if (result == null)
 			{
@@ -91,7 +91,7 @@ namespace qAP9
 				{
 					if (originalSourceEdges != null)
 					{
-						ICollection<object> origEdges = mqfE.b(originalSourceEdges.sjEN(edge));
+						ICollection<object> origEdges = mqfE.b(originalSourceEdges.Get(edge));
 						if (origEdges != null && origEdges.Count == 1)
 						{
 							LllN originalBendList = (LllN) mqf8.c(origEdges).qjo3();
@@ -110,7 +110,7 @@ namespace qAP9
 				{
 					if (originalTargetEdges != null)
 					{
-						ICollection<object> origEdges = mqfE.b(originalTargetEdges.sjEN(edge));
+						ICollection<object> origEdges = mqfE.b(originalTargetEdges.Get(edge));
 						if (origEdges != null && origEdges.Count == 1)
 						{
 							LllN originalBendList = (LllN) mqf8.c(origEdges).qjo3();

@@ -20,7 +20,7 @@ namespace qAP9
 
             for (fqJR it = node.QApv(); it.vj5N(); it.fj57()) {
                 zaldaNia.Algorithms.Edge e = it.SjnK;
-                if (edgeMap.sjEN(e) is VlF2.MlFz) {
+                if (edgeMap.Get(e) is VlF2.MlFz) {
                     hiddenEdges.xjbP(e);
                 }
             }
@@ -65,7 +65,7 @@ namespace qAP9
             for (fqJR it = hiddenEdges.DY65(); it.vj5N(); it.fj57()) {
                 zaldaNia.Algorithms.Edge e = it.SjnK;
                 hiddenEdges.kY6d(e);
-                object value = edgeMap.sjEN(e);
+                object value = edgeMap.Get(e);
                 if (value is VlF2.MlFz) {
                     VlF2.MlFz tuple = (VlF2.MlFz)value;
                     graph.sjai(e, graph.Fja2(tuple.a(true)));
@@ -507,10 +507,10 @@ namespace qAP9
             {
                 zaldaNia.Algorithms.Edge e = (zaldaNia.Algorithms.Edge)l;
                 zaldaNia.Algorithms.Edge e2 = (zaldaNia.Algorithms.Edge)m;
-                if (this.positionMap.sjEN(e) != null) {
-                    if (this.positionMap.sjEN(e2) != null) {
-                        double x = ((fhpl)this.positionMap.sjEN(e)).X;
-                        double x2 = ((fhpl)this.positionMap.sjEN(e2)).X;
+                if (this.positionMap.Get(e) != null) {
+                    if (this.positionMap.Get(e2) != null) {
+                        double x = ((fhpl)this.positionMap.Get(e)).X;
+                        double x2 = ((fhpl)this.positionMap.Get(e2)).X;
                         return aA0I.uA6H(x, x2);
                     }
                 }

@@ -202,7 +202,7 @@ namespace qAP9
 					if (previous != null)
 					{
 						zaldaNia.Algorithms.Edge edge = grid.fjbV(previous, gridNode);
-						directions.EjEg(edge, true);
+						directions.SetBool(edge, true);
 					}
 					gridNodeOf.Set(node, gridNode);
 					layoutNodeOf.Set(gridNode, node);
@@ -218,12 +218,12 @@ namespace qAP9
 				while (cursor.vj5N())
 				{
 					rAp6 node = cursor.qjnJ;
-					rAp6 gridNode = (rAp6)gridNodeOf.sjEN(node);
+					rAp6 gridNode = (rAp6)gridNodeOf.Get(node);
 					columnOf[gridNode.mApJ()] = column;
 					if (previous != null)
 					{
 						zaldaNia.Algorithms.Edge edge = grid.fjbV(previous, gridNode);
-						directions.EjEg(edge, false);
+						directions.SetBool(edge, false);
 					}
 					gridNodeOf.Set(node, gridNode);
 					layoutNodeOf.Set(gridNode, node);
@@ -268,7 +268,7 @@ namespace qAP9
 
 			AddBorderNodes(grid, graph, matrix, rowOf, columnOf);
 
-			IAMR directions = grid.ijb7(EdgeDirectionsKey);
+			IDataProvider directions = grid.ijb7(EdgeDirectionsKey);
 
 			XqXT crossingsOf = uhOT.ahOd();
 
@@ -282,12 +282,12 @@ namespace qAP9
 				zaldaNia.Algorithms.Edge second = (zaldaNia.Algorithms.Edge)crossing.ej8m;
 
 				zaldaNia.Algorithms.Edge horizontal = second;
-				if (directions.VjEc(first))
+				if (directions.GetBool(first))
 				{
 					horizontal = first;
 				}
 
-				lqaY list = (lqaY)crossingsOf.sjEN(horizontal);
+				lqaY list = (lqaY)crossingsOf.Get(horizontal);
 				if (list == null)
 				{
 					list = new lqaY();
@@ -301,13 +301,13 @@ namespace qAP9
 			{
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
 
-				if (!directions.VjEc(edge))
+				if (!directions.GetBool(edge))
 				{
 					edges.fj57();
 					continue;
 				}
 
-				lqaY edgeCrossings = (lqaY)crossingsOf.sjEN(edge);
+				lqaY edgeCrossings = (lqaY)crossingsOf.Get(edge);
 				if (edgeCrossings == null)
 				{
 					edges.fj57();
@@ -373,7 +373,7 @@ namespace qAP9
 					rAp6 left = CreateDummyNode(grid, x, y);
 					matrix[rowOf[node.mApJ()] + 1][0] = left;
 					zaldaNia.Algorithms.Edge edge = grid.fjbV(left, node);
-					directions.EjEg(edge, true);
+					directions.SetBool(edge, true);
 					isDummy[left.mApJ()] = true;
 				}
 				if (HasNoHorizontalOutEdge(node, directions))
@@ -385,7 +385,7 @@ namespace qAP9
 					int row = rowOf[node.mApJ()];
 					matrix[row + 1][matrix[row].Length - 1] = right;
 					zaldaNia.Algorithms.Edge edge = grid.fjbV(node, right);
-					directions.EjEg(edge, true);
+					directions.SetBool(edge, true);
 					isDummy[right.mApJ()] = true;
 				}
 				if (HasNoVerticalInEdge(node, directions))
@@ -434,7 +434,7 @@ namespace qAP9
 			{
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
 
-				if (directions.VjEc(edge))
+				if (directions.GetBool(edge))
 				{
 					return false;
 				}
@@ -450,7 +450,7 @@ namespace qAP9
 			while (edges.vj5N())
 			{
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
-				if (directions.VjEc(edge))
+				if (directions.GetBool(edge))
 				{
 					return false;
 				}
@@ -467,7 +467,7 @@ namespace qAP9
 			{
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
 
-				if (!directions.VjEc(edge))
+				if (!directions.GetBool(edge))
 				{
 					return false;
 				}
@@ -485,7 +485,7 @@ namespace qAP9
 			{
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
 
-				if (!directions.VjEc(edge))
+				if (!directions.GetBool(edge))
 				{
 					return false;
 				}
@@ -580,19 +580,19 @@ namespace qAP9
 			{
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
 
-				lqaY route = (lqaY)routes.sjEN(edge);
+				lqaY route = (lqaY)routes.Get(edge);
 				LAPv.iAP4 first = (LAPv.iAP4)route.b(0);
 				LAPv.iAP4 last = (LAPv.iAP4)route.b(route.a() - 1);
 
 				zaldaNia.Algorithms.Edge sourceEdge = FindPortEdge(edge.Source, first);
-				LAPv.CellBridges sourceBridges = (LAPv.CellBridges)bridges.sjEN(sourceEdge);
+				LAPv.CellBridges sourceBridges = (LAPv.CellBridges)bridges.Get(sourceEdge);
 				if (sourceBridges == null)
 				{
 					sourceBridges = new LAPv.CellBridges();
 					bridges.Set(sourceEdge, sourceBridges);
 				}
 				zaldaNia.Algorithms.Edge targetEdge = FindPortEdge(edge.Target, last);
-				LAPv.CellBridges targetBridges = (LAPv.CellBridges)bridges.sjEN(targetEdge);
+				LAPv.CellBridges targetBridges = (LAPv.CellBridges)bridges.Get(targetEdge);
 				if (targetBridges == null)
 				{
 					targetBridges = new LAPv.CellBridges();
@@ -600,8 +600,8 @@ namespace qAP9
 				}
 				if (route.a() == 1)
 				{
-					rAp6 sourceNode = (rAp6)gridNodeOf.sjEN(edge.Source);
-					rAp6 targetNode = (rAp6)gridNodeOf.sjEN(edge.Target);
+					rAp6 sourceNode = (rAp6)gridNodeOf.Get(edge.Source);
+					rAp6 targetNode = (rAp6)gridNodeOf.Get(edge.Target);
 					if (rowIndex[sourceNode.mApJ()] == rowIndex[targetNode.mApJ()])
 					{
 						sourceBridges.RowAligned.Add(edge);
@@ -647,7 +647,7 @@ namespace qAP9
 			{
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
 
-				lqaY route = (lqaY)routes.sjEN(edge);
+				lqaY route = (lqaY)routes.Get(edge);
 
 				LAPv.iAP4 previous = null;
 				for (int i = 0; i < route.a(); i++)
@@ -677,7 +677,7 @@ namespace qAP9
 
 		private zaldaNia.Algorithms.Edge FindPortEdge(rAp6 node, LAPv.iAP4 cell)
 		{
-			rAp6 placementNode = (rAp6)HAPX.sjEN(node);
+			rAp6 placementNode = (rAp6)HAPX.Get(node);
 
 			rAp6 cellNode = cell.zAjV;
 			fqJR edges = placementNode.BApE(null);
@@ -742,7 +742,7 @@ namespace qAP9
 
 				zaldaNia.Algorithms.Edge rowSegment = segments[0];
 				zaldaNia.Algorithms.Edge columnSegment = segments[1];
-				LAPv.CellBridges cellBridges = (LAPv.CellBridges)bridges.sjEN(connection);
+				LAPv.CellBridges cellBridges = (LAPv.CellBridges)bridges.Get(connection);
 
 				if (!cellBridges.RowAligned.kqOp())
 				{
@@ -781,8 +781,8 @@ namespace qAP9
 			zaldaNia.Algorithms.Edge[] result = new zaldaNia.Algorithms.Edge[2];
 			rAp6 cellNode = connection.Target;
 
-			rAp6 layoutNode = (rAp6)layoutNodeOfPlacementNode.sjEN(connection.Source);
-			rAp6 gridNode = (rAp6)gridNodeOf.sjEN(layoutNode);
+			rAp6 layoutNode = (rAp6)layoutNodeOfPlacementNode.Get(connection.Source);
+			rAp6 gridNode = (rAp6)gridNodeOf.Get(layoutNode);
 			int row = rowIndex[gridNode.mApJ()];
 			int column = columnIndex[gridNode.mApJ()];
 
@@ -924,7 +924,7 @@ namespace qAP9
 
 			fhpl current = points[0];
 
-			LAPv.iAP4 cell = GetCellAround((rAp6)gridNodeOf.sjEN(edge.Source), points[1]);
+			LAPv.iAP4 cell = GetCellAround((rAp6)gridNodeOf.Get(edge.Source), points[1]);
 			LAPv.cAPI crossing = null;
 			for (int j = 1; j < points.Length; j++)
 			{
@@ -1271,7 +1271,7 @@ namespace qAP9
 			{
 				return;
 			}
-			rAp6 gridNode = (rAp6)gridNodeOf.sjEN(edge.Source);
+			rAp6 gridNode = (rAp6)gridNodeOf.Get(edge.Source);
 
 			mhpm path = layoutGraph.VjaT(edge);
 			if (path.EhpF() <= 0)
@@ -1610,8 +1610,8 @@ namespace qAP9
 			while (edges.vj5N())
 			{
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
-				rAp6 source = (rAp6)HAPX.sjEN(edge.Source);
-				rAp6 target = (rAp6)HAPX.sjEN(edge.Target);
+				rAp6 source = (rAp6)HAPX.Get(edge.Source);
+				rAp6 target = (rAp6)HAPX.Get(edge.Target);
 				this.a(placementGraph, edge, source, true);
 				this.a(placementGraph, edge, target, false);
 				edges.fj57();
@@ -1621,7 +1621,7 @@ namespace qAP9
 
 		internal virtual zaldaNia.Algorithms.Edge a(LqyC placementGraph, zaldaNia.Algorithms.Edge edge, rAp6 port, bool atSource)
 		{
-			lqaY route = (lqaY)routes.sjEN(edge);
+			lqaY route = (lqaY)routes.Get(edge);
 
 			LAPv.iAP4 cell;
 			if (atSource)
@@ -1668,7 +1668,7 @@ namespace qAP9
 			{
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
 
-				lqaY route = (lqaY)routes.sjEN(edge);
+				lqaY route = (lqaY)routes.Get(edge);
 				qqOh points = new qqOh();
 				for (int m = 0; m < route.a(); m++)
 				{
@@ -1683,7 +1683,7 @@ namespace qAP9
 				zaldaNia.Algorithms.Edge connection = connections.SjnK;
 
 				LAPv.iAP4 cell = cellOfPlacementNode[connection.Target.mApJ()];
-				LAPv.CellBridges cellBridges = (LAPv.CellBridges)bridges.sjEN(connection);
+				LAPv.CellBridges cellBridges = (LAPv.CellBridges)bridges.Get(connection);
 				if (cellBridges != null)
 				{
 					Phhn columnAligned = cellBridges.ColumnAligned;
@@ -1702,8 +1702,8 @@ namespace qAP9
 			{
 				zaldaNia.Algorithms.Edge edge = cursor.SjnK;
 
-				rAp6 source = (rAp6)HAPX.sjEN(edge.Source);
-				rAp6 target = (rAp6)HAPX.sjEN(edge.Target);
+				rAp6 source = (rAp6)HAPX.Get(edge.Source);
+				rAp6 target = (rAp6)HAPX.Get(edge.Target);
 
 				if (source == connection.Source)
 				{

@@ -16,9 +16,9 @@ namespace qAP9
 		private XqXT edgeData;
 		private qqOh channels;
 		private qqOh borderChannels;
-		private IAMR channelSides;
-		private IAMR nodeSides;
-		private IAMR channelNeighbours;
+		private IDataProvider channelSides;
+		private IDataProvider nodeSides;
+		private IDataProvider channelNeighbours;
 		private rAgZ channelNodes;
 		private NqCc nodeChannels;
 		private NqCc sideOrders;
@@ -125,7 +125,7 @@ namespace qAP9
 			while (edges.vj5N())
 			{
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
-				TAMn info = (TAMn)edgeData.sjEN(edge);
+				TAMn info = (TAMn)edgeData.Get(edge);
 				Jlly sourceConstraint = Jlly.zllz(graph, edge);
 				Jlly targetConstraint = Jlly.QlhH(graph, edge);
 				if (sourceConstraint != null && sourceConstraint.VjIt())
@@ -182,16 +182,16 @@ namespace qAP9
 					channelNodes.a(channel, channelNode);
 					nodeChannels.Set(channelNode, channel);
 					DqDb bounds = new DqDb(channel.eAgM.rhp3, channel.eAgM.LhpO, channel.OAgN.rhp3 - channel.eAgM.rhp3, channel.OAgN.LhpO - channel.eAgM.LhpO);
-					WVYw neighbourCursor = ((qqOh)channelNeighbours.sjEN(channel)).Cursor();
+					WVYw neighbourCursor = ((qqOh)channelNeighbours.Get(channel)).Cursor();
 					while (neighbourCursor.vj5N())
 					{
 						aAgi neighbour = (aAgi)neighbourCursor.sj55;
 						if (neighbour.u() != neighbour.v())
 						{
 							DqDb neighbourBounds = new DqDb(neighbour.eAgM.rhp3, neighbour.eAgM.LhpO, neighbour.OAgN.rhp3 - neighbour.eAgM.rhp3, neighbour.OAgN.LhpO - neighbour.eAgM.LhpO);
-							if ((rAp6)channelNodes.sjEN(neighbour) != null && bounds.vjxN(neighbourBounds))
+							if ((rAp6)channelNodes.Get(neighbour) != null && bounds.vjxN(neighbourBounds))
 							{
-								channelGraph.fjbV(channelNode, (rAp6)channelNodes.sjEN(neighbour));
+								channelGraph.fjbV(channelNode, (rAp6)channelNodes.Get(neighbour));
 							}
 						}
 						neighbourCursor.fj57();
@@ -232,7 +232,7 @@ namespace qAP9
 			while (edges.vj5N())
 			{
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
-				if (!ignoredEdges.VjEc(edge))
+				if (!ignoredEdges.GetBool(edge))
 				{
 					AssignChannels(edge);
 				}
@@ -245,7 +245,7 @@ namespace qAP9
 			fhpl start, end;
 			OA5E channel, nextChannel;
 			rAp6 source = edge.Source;
-			TAMn info = (TAMn)edgeData.sjEN(edge);
+			TAMn info = (TAMn)edgeData.Get(edge);
 			if (info == null)
 			{
 				info = new TAMn(edge);
@@ -257,13 +257,13 @@ namespace qAP9
 			end = segment.djx6;
 			if (graph.QjaU(source).SjbO(start) && graph.QjaU(source).SjbO(end))
 			{
-				ignoredEdges.EjEg(edge, true);
+				ignoredEdges.SetBool(edge, true);
 				return;
 			}
 			channel = FindStartChannel(edge, start, end, source);
 			if (channel == null)
 			{
-				ignoredEdges.EjEg(edge, true);
+				ignoredEdges.SetBool(edge, true);
 				return;
 			}
 			if (channel.y())
@@ -285,7 +285,7 @@ namespace qAP9
 				nextChannel = FindNextChannel(edge, start, end, channel);
 				if (nextChannel == null)
 				{
-					ignoredEdges.EjEg(edge, true);
+					ignoredEdges.SetBool(edge, true);
 					return;
 				}
 				if (nextChannel.y())
@@ -307,7 +307,7 @@ namespace qAP9
 		{
 			sbyte[] sides = new sbyte[] { 1, 2, 8, 4 };
 			OA5E result = null;
-			vANU nodeState = (vANU)nodeSides.sjEN(node);
+			vANU nodeState = (vANU)nodeSides.Get(node);
 			int side = GetSide(node, point, nextPoint);
 			if (side == -9)
 			{
@@ -352,13 +352,13 @@ namespace qAP9
 		private OA5E FindNextChannel(zaldaNia.Algorithms.Edge edge, fhpl point, fhpl nextPoint, OA5E previousChannel)
 		{
 			OA5E result = null;
-			rAp6 channelNode = (rAp6)channelNodes.sjEN(previousChannel);
+			rAp6 channelNode = (rAp6)channelNodes.Get(previousChannel);
 			double position = previousChannel.y() ? point.LhpO : point.rhp3;
 			bool found = false;
 			fqJR neighbourEdges = channelNode.QApv();
 			while (neighbourEdges.vj5N() && !found)
 			{
-				OA5E candidate = (OA5E)nodeChannels.sjEN(neighbourEdges.SjnK.jAye(channelNode));
+				OA5E candidate = (OA5E)nodeChannels.Get(neighbourEdges.SjnK.jAye(channelNode));
 				if (position >= candidate.u() && position < candidate.v())
 				{
 					found = true;
@@ -418,8 +418,8 @@ namespace qAP9
 				while (nodes.vj5N())
 				{
 					node = nodes.qjnJ;
-					ResetDirections((vANU)nodeSides.sjEN(node));
-					LAdh sideOrder = (LAdh)sideOrders.sjEN(node);
+					ResetDirections((vANU)nodeSides.Get(node));
+					LAdh sideOrder = (LAdh)sideOrders.Get(node);
 					sideOrder.c();
 					count = sideOrder.e().Count;
 					if (count > 0)
@@ -439,7 +439,7 @@ namespace qAP9
 			while (!queue.dr())
 			{
 				rAp6 node = queue.du();
-				LAdh sideOrder = (LAdh)sideOrders.sjEN(node);
+				LAdh sideOrder = (LAdh)sideOrders.Get(node);
 				ArrangeEdges(node, sideOrder.e());
 				orderGraph.rjb3();
 				if (sideOrder.d())
@@ -514,11 +514,11 @@ namespace qAP9
 						layoutGraph.djKu(splitNode, (fhpl)points.HqOL);
 						zaldaNia.Algorithms.Edge firstEdge = layoutGraph.fjbV(edge.Source, splitNode);
 						TAMn firstInfo = new TAMn(firstEdge);
-						if (((TAMn)edgeData.sjEN(edge)).b(true))
+						if (((TAMn)edgeData.Get(edge)).b(true))
 						{
 							firstInfo.b(true, true);
 						}
-						if (((TAMn)edgeData.sjEN(edge)).b(false))
+						if (((TAMn)edgeData.Get(edge)).b(false))
 						{
 							firstInfo.b(false, true);
 						}
@@ -569,12 +569,12 @@ namespace qAP9
 			WqaV queue = new WqaV(graph);
 			sideOrders = graph.IjbT();
 			int count;
-			IAMR scopeProvider = graph.ijb7(jAdA);
+			IDataProvider scopeProvider = graph.ijb7(jAdA);
 			gqJh nodes = graph.Vjbm();
 			while (nodes.vj5N())
 			{
 				node = nodes.qjnJ;
-				if (scopeProvider.VjEc(node))
+				if (scopeProvider.GetBool(node))
 				{
 					LAdh sideOrder = new LAdh(this, node, null);
 					sideOrders.Set(node, sideOrder);
@@ -593,10 +593,10 @@ namespace qAP9
 				while (nodes.vj5N())
 				{
 					node = nodes.qjnJ;
-					if (scopeProvider.VjEc(node))
+					if (scopeProvider.GetBool(node))
 					{
-						ResetDirections((vANU)nodeSides.sjEN(node));
-						LAdh sideOrder = (LAdh)sideOrders.sjEN(node);
+						ResetDirections((vANU)nodeSides.Get(node));
+						LAdh sideOrder = (LAdh)sideOrders.Get(node);
 						sideOrder.c();
 						count = sideOrder.e().Count;
 						if (count > 0)
@@ -618,7 +618,7 @@ namespace qAP9
 		internal virtual void h()
 		{
 			Cqsf scopeNodes = new Cqsf();
-			IAMR scopeProvider = graph.ijb7(QAdV);
+			IDataProvider scopeProvider = graph.ijb7(QAdV);
 			NqCc marked = graph.IjbT();
 			gqJh nodes = graph.Vjbm();
 			while (nodes.vj5N())
@@ -628,10 +628,10 @@ namespace qAP9
 				while (edges.vj5N())
 				{
 					zaldaNia.Algorithms.Edge edge = edges.SjnK;
-					if (!ignoredEdges.VjEc(edge) && scopeProvider.VjEc(edge) && !marked.VjEc(node))
+					if (!ignoredEdges.GetBool(edge) && scopeProvider.GetBool(edge) && !marked.GetBool(node))
 					{
 						scopeNodes.Add(node);
-						marked.EjEg(node, true);
+						marked.SetBool(node, true);
 						break;
 					}
 					edges.fj57();
@@ -662,8 +662,8 @@ namespace qAP9
 				while (scopeCursor.vj5N())
 				{
 					rAp6 node = scopeCursor.qjnJ;
-					ResetDirections((vANU)nodeSides.sjEN(node));
-					LAdh sideOrder = (LAdh)sideOrders.sjEN(node);
+					ResetDirections((vANU)nodeSides.Get(node));
+					LAdh sideOrder = (LAdh)sideOrders.Get(node);
 					sideOrder.c();
 					count = sideOrder.e().Count;
 					if (count > 0)
@@ -686,9 +686,9 @@ namespace qAP9
 			}
 			dANS edgeComparer = new dANS(graph, node);
 			edges.iqOg(edgeComparer);
-			LAdh sideOrder = (LAdh)sideOrders.sjEN(node);
+			LAdh sideOrder = (LAdh)sideOrders.Get(node);
 			sbyte[] sides = new sbyte[] { 1, 2, 8, 4 };
-			vANU nodeState = (vANU)nodeSides.sjEN(node);
+			vANU nodeState = (vANU)nodeSides.Get(node);
 			qqOh sideChannels = null;
 			bool forward = false;
 			switch (sides[sideOrder.f()])
@@ -748,8 +748,8 @@ namespace qAP9
 			{
 				zaldaNia.Algorithms.Edge edge = edgeCursor.SjnK;
 				bool atSource = (object)edge.Source == (object)node;
-				TAMn info = (TAMn)edgeData.sjEN(edge);
-				if (!info.b(atSource) && !info.d(atSource) && !info.d() && !ignoredEdges.VjEc(edge))
+				TAMn info = (TAMn)edgeData.Get(edge);
+				if (!info.b(atSource) && !info.d(atSource) && !info.d() && !ignoredEdges.GetBool(edge))
 				{
 					rAp6 edgeNode = orderGraph.tjbA();
 					info.a(edgeNode);
@@ -772,7 +772,7 @@ namespace qAP9
 						segmentCursor.wj5d();
 					}
 					AA4F segment = (AA4F)segmentCursor.sj55;
-					OA5E channel = (OA5E)segmentChannels.sjEN(segment);
+					OA5E channel = (OA5E)segmentChannels.Get(segment);
 					double bound = forward ? channel.w() : channel.x();
 					double min, max, position;
 					if (channel.y())
@@ -811,7 +811,7 @@ namespace qAP9
 			while (orderNodes.vj5N())
 			{
 				rAp6 orderNode = orderNodes.qjnJ;
-				aAd3 orderData = (aAd3)nodeData.sjEN(orderNode);
+				aAd3 orderData = (aAd3)nodeData.Get(orderNode);
 				if (!orderData.SAdO)
 				{
 					zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge)orderData.a();
@@ -846,20 +846,20 @@ namespace qAP9
 			aAd3 currentData = null;
 			lanes = new qqOh();
 			gqJh nodes = orderGraph.Vjbm();
-			aAd3 firstData = (aAd3)nodeData.sjEN(nodes.qjnJ);
+			aAd3 firstData = (aAd3)nodeData.Get(nodes.qjnJ);
 			if (!firstData.SAdO)
 			{
 				return;
 			}
 			double firstPosition = ((MAdT)firstData.a()).KAd6;
-			while (nodes.vj5N() && ((aAd3)nodeData.sjEN(nodes.sj55)).SAdO)
+			while (nodes.vj5N() && ((aAd3)nodeData.Get(nodes.sj55)).SAdO)
 			{
 				nodes.fj57();
 			}
 			while (nodes.vj5N())
 			{
 				current = nodes.qjnJ;
-				currentData = (aAd3)nodeData.sjEN(current);
+				currentData = (aAd3)nodeData.Get(current);
 				b(lanes, currentData.g());
 				nodes.fj57();
 			}
@@ -867,7 +867,7 @@ namespace qAP9
 			while (nodes.vj5N())
 			{
 				current = nodes.qjnJ;
-				currentData = (aAd3)nodeData.sjEN(current);
+				currentData = (aAd3)nodeData.Get(current);
 				if (!currentData.SAdO)
 				{
 					break;
@@ -881,10 +881,10 @@ namespace qAP9
 					rAp6 opposite = edge.jAye(current);
 					if (opposite.EApx() == 1)
 					{
-						aAd3 oppositeData = (aAd3)nodeData.sjEN(opposite);
+						aAd3 oppositeData = (aAd3)nodeData.Get(opposite);
 						ReleaseLanes(lanes, currentData.g(), oppositeData.g());
-						fixedEdges.EjEg(edge, true);
-						finishedNodes.EjEg(opposite, true);
+						fixedEdges.SetBool(edge, true);
+						finishedNodes.SetBool(opposite, true);
 						removed = true;
 					}
 					edges.fj57();
@@ -895,13 +895,13 @@ namespace qAP9
 					while (remaining.vj5N())
 					{
 						zaldaNia.Algorithms.Edge edge = remaining.SjnK;
-						if (!fixedEdges.VjEc(edge))
+						if (!fixedEdges.GetBool(edge))
 						{
 							orderGraph.kjbl(edge);
 						}
 						remaining.fj57();
 					}
-					finishedNodes.EjEg(current, true);
+					finishedNodes.SetBool(current, true);
 				}
 				nodes.fj57();
 			}
@@ -910,11 +910,11 @@ namespace qAP9
 			while (nodes.vj5N())
 			{
 				current = nodes.qjnJ;
-				currentData = (aAd3)nodeData.sjEN(current);
-				if (finishedNodes.VjEc(current))
+				currentData = (aAd3)nodeData.Get(current);
+				if (finishedNodes.GetBool(current))
 				{
 					rAp6 neighbour = current.QApv().SjnK.jAye(current);
-					aAd3 neighbourData = (aAd3)nodeData.sjEN(neighbour);
+					aAd3 neighbourData = (aAd3)nodeData.Get(neighbour);
 					maxPosition = Math.Max(maxPosition, ((MAdT)neighbourData.a()).KAd6);
 				}
 				else
@@ -932,9 +932,9 @@ namespace qAP9
 					{
 						zaldaNia.Algorithms.Edge edge = edgeCursor.SjnK;
 						rAp6 neighbour = edge.jAye(current);
-						aAd3 neighbourData = (aAd3)nodeData.sjEN(neighbour);
+						aAd3 neighbourData = (aAd3)nodeData.Get(neighbour);
 						double neighbourPosition = ((MAdT)neighbourData.a()).KAd6;
-						if (!finishedNodes.VjEc(current) && CanOccupy(lanes, neighbourData.g(), currentData.g()))
+						if (!finishedNodes.GetBool(current) && CanOccupy(lanes, neighbourData.g(), currentData.g()))
 						{
 							candidates.Add(edge);
 						}
@@ -949,7 +949,7 @@ namespace qAP9
 						selected = (zaldaNia.Algorithms.Edge)candidates.NqOT();
 						selectedNeighbour = selected.jAye(current);
 						placed = laneCheck.b(selectedNeighbour);
-						selectedData = (aAd3)nodeData.sjEN(selectedNeighbour);
+						selectedData = (aAd3)nodeData.Get(selectedNeighbour);
 						maxPosition = Math.Max(maxPosition, ((MAdT)selectedData.a()).KAd6);
 					}
 					if (selected == null)
@@ -957,9 +957,9 @@ namespace qAP9
 						return;
 					}
 					ReleaseLanes(lanes, selectedData.g(), currentData.g());
-					fixedEdges.EjEg(selected, true);
-					finishedNodes.EjEg(current, true);
-					finishedNodes.EjEg(selectedNeighbour, true);
+					fixedEdges.SetBool(selected, true);
+					finishedNodes.SetBool(current, true);
+					finishedNodes.SetBool(selectedNeighbour, true);
 					fqJR neighbourEdges = selectedNeighbour.QApv();
 					while (neighbourEdges.vj5N())
 					{
@@ -968,7 +968,7 @@ namespace qAP9
 						{
 							rAp6 chainNode = other.jAye(selectedNeighbour);
 							orderGraph.kjbl(other);
-							if (!finishedNodes.VjEc(chainNode) && chainNode.EApx() == 1)
+							if (!finishedNodes.GetBool(chainNode) && chainNode.EApx() == 1)
 							{
 								chainNodes.Add(chainNode);
 								RemoveChains(chainNodes);
@@ -983,7 +983,7 @@ namespace qAP9
 			while (nodes.vj5N())
 			{
 				current = nodes.qjnJ;
-				currentData = (aAd3)nodeData.sjEN(current);
+				currentData = (aAd3)nodeData.Get(current);
 				if (currentData.SAdO)
 				{
 					OA5E laneChannel = ((MAdT)currentData.a()).lAd0;
@@ -994,7 +994,7 @@ namespace qAP9
 					while (edgeCursor.vj5N() && !found)
 					{
 						zaldaNia.Algorithms.Edge edge = edgeCursor.SjnK;
-						if (fixedEdges.VjEc(edge))
+						if (fixedEdges.GetBool(edge))
 						{
 							fixedEdge = edge;
 							found = true;
@@ -1004,9 +1004,9 @@ namespace qAP9
 					if (found)
 					{
 						rAp6 edgeNode = fixedEdge.jAye(current);
-						aAd3 edgeNodeData = (aAd3)nodeData.sjEN(edgeNode);
+						aAd3 edgeNodeData = (aAd3)nodeData.Get(edgeNode);
 						zaldaNia.Algorithms.Edge routedEdge = (zaldaNia.Algorithms.Edge)edgeNodeData.a();
-						TAMn info = (TAMn)edgeData.sjEN(routedEdge);
+						TAMn info = (TAMn)edgeData.Get(routedEdge);
 						WVYw segmentCursor = info.c();
 						bool atSource = (object)node == (object)routedEdge.Source;
 						if (atSource)
@@ -1017,7 +1017,7 @@ namespace qAP9
 						{
 							segmentCursor.wj5d();
 						}
-						OA5E segmentChannel = (OA5E)segmentChannels.sjEN(segmentCursor.sj55);
+						OA5E segmentChannel = (OA5E)segmentChannels.Get(segmentCursor.sj55);
 						OA5E.aA57 crossing = segmentChannel.a(routedEdge, forward);
 						if ((object)laneChannel != (object)segmentChannel && crossing != null)
 						{
@@ -1049,7 +1049,7 @@ namespace qAP9
 								segmentCursor.pj5k();
 							}
 							AA4F nextSegment = (AA4F)segmentCursor.sj55;
-							OA5E nextChannel = (OA5E)segmentChannels.sjEN(nextSegment);
+							OA5E nextChannel = (OA5E)segmentChannels.Get(nextSegment);
 							OA5E.aA57 nextCrossing = nextChannel.a(routedEdge);
 							nextChannel.a(nextCrossing, nextSegment.mjxT, nextSegment.djx6);
 						}
@@ -1061,7 +1061,7 @@ namespace qAP9
 
 		private void RebindSegments(zaldaNia.Algorithms.Edge edge)
 		{
-			TAMn info = (TAMn)edgeData.sjEN(edge);
+			TAMn info = (TAMn)edgeData.Get(edge);
 			ohmq pathSegments = graph.hja6(edge).ShpT();
 			WVYw oldSegments = info.c();
 			qqOh newSegments = new qqOh();
@@ -1069,7 +1069,7 @@ namespace qAP9
 			{
 				AA4F oldSegment = (AA4F)oldSegments.sj55;
 				AA4F newSegment = (AA4F)pathSegments.sj55;
-				OA5E channel = (OA5E)segmentChannels.sjEN(oldSegment);
+				OA5E channel = (OA5E)segmentChannels.Get(oldSegment);
 				segmentChannels.a(oldSegment, null);
 				segmentChannels.a(newSegment, channel);
 				newSegments.Add(newSegment);
@@ -1081,7 +1081,7 @@ namespace qAP9
 
 		private void MoveEndSegment(zaldaNia.Algorithms.Edge edge, bool atSource, double position, OA5E newChannel)
 		{
-			TAMn info = (TAMn)edgeData.sjEN(edge);
+			TAMn info = (TAMn)edgeData.Get(edge);
 			WVYw segmentCursor = info.c();
 			if (atSource)
 			{
@@ -1092,7 +1092,7 @@ namespace qAP9
 				segmentCursor.wj5d();
 			}
 			AA4F segment = (AA4F)segmentCursor.sj55;
-			OA5E channel = (OA5E)segmentChannels.sjEN(segment);
+			OA5E channel = (OA5E)segmentChannels.Get(segment);
 			RAY7 path = graph.OjLx(edge);
 			fhpl endPoint = null;
 			fhpl nextPoint = null;
@@ -1168,11 +1168,11 @@ namespace qAP9
 		private qqOh FindAlignedChannels(rAp6 node, zaldaNia.Algorithms.Edge edge, qqOh sideChannels)
 		{
 			qqOh result = new qqOh();
-			WVYw segmentCursor = ((TAMn)edgeData.sjEN(edge)).c();
+			WVYw segmentCursor = ((TAMn)edgeData.Get(edge)).c();
 			segmentCursor.nj5c();
-			aAgi channel = (aAgi)segmentChannels.sjEN(segmentCursor.sj55);
+			aAgi channel = (aAgi)segmentChannels.Get(segmentCursor.sj55);
 			double width = channel.r();
-			vANU sides = (vANU)channelSides.sjEN(channel);
+			vANU sides = (vANU)channelSides.Get(channel);
 			qqOh firstSide = channel.y() ? sides.dANF : sides.XANv;
 			qqOh secondSide = channel.y() ? sides.uAN0 : sides.AANE;
 			if (firstSide.kqOp())
@@ -1191,7 +1191,7 @@ namespace qAP9
 				aAgi candidate = (aAgi)cursor.sj55;
 				if ((object)candidate != (object)channel && candidate.r() == width)
 				{
-					vANU candidateSides = (vANU)channelSides.sjEN(candidate);
+					vANU candidateSides = (vANU)channelSides.Get(candidate);
 					rAp6 candidateFirst, candidateSecond;
 					if (channel.y())
 					{
@@ -1216,32 +1216,32 @@ namespace qAP9
 		private qqOh FindConnectedChannels(rAp6 node, zaldaNia.Algorithms.Edge edge, qqOh sideChannels)
 		{
 			qqOh result = new qqOh();
-			WVYw segmentCursor = ((TAMn)edgeData.sjEN(edge)).c();
+			WVYw segmentCursor = ((TAMn)edgeData.Get(edge)).c();
 			AA4F nextSegment;
 			aAgi channel;
 			if ((object)node == (object)edge.Source)
 			{
 				segmentCursor.nj5c();
-				channel = (aAgi)segmentChannels.sjEN(segmentCursor.sj55);
+				channel = (aAgi)segmentChannels.Get(segmentCursor.sj55);
 				segmentCursor.fj57();
 				nextSegment = (AA4F)segmentCursor.sj55;
 			}
 			else
 			{
 				segmentCursor.wj5d();
-				channel = (aAgi)segmentChannels.sjEN(segmentCursor.sj55);
+				channel = (aAgi)segmentChannels.Get(segmentCursor.sj55);
 				segmentCursor.pj5k();
 				nextSegment = (AA4F)segmentCursor.sj55;
 			}
-			aAgi nextChannel = (aAgi)segmentChannels.sjEN(nextSegment);
-			rAp6 nextChannelNode = (rAp6)channelNodes.sjEN(nextChannel);
+			aAgi nextChannel = (aAgi)segmentChannels.Get(nextSegment);
+			rAp6 nextChannelNode = (rAp6)channelNodes.Get(nextChannel);
 			WVYw cursor = sideChannels.Cursor();
 			while (cursor.vj5N())
 			{
 				aAgi candidate = (aAgi)cursor.sj55;
 				if ((object)candidate != (object)channel)
 				{
-					gqJh neighbours = ((rAp6)channelNodes.sjEN(candidate)).HApe();
+					gqJh neighbours = ((rAp6)channelNodes.Get(candidate)).HApe();
 					while (neighbours.vj5N())
 					{
 						if ((object)neighbours.qjnJ == (object)nextChannelNode)
@@ -1275,10 +1275,10 @@ namespace qAP9
 		private void CollectCrossings(OA5E channel)
 		{
 			channel.e();
-			gqJh neighbours = ((rAp6)channelNodes.sjEN(channel)).HApe();
+			gqJh neighbours = ((rAp6)channelNodes.Get(channel)).HApe();
 			while (neighbours.vj5N())
 			{
-				OA5E neighbour = (OA5E)nodeChannels.sjEN(neighbours.qjnJ);
+				OA5E neighbour = (OA5E)nodeChannels.Get(neighbours.qjnJ);
 				if (neighbour != null)
 				{
 					WVYw crossings = neighbour.a();
@@ -1301,7 +1301,7 @@ namespace qAP9
 
 		private void AddLanes(OA5E channel, bool forward)
 		{
-			vANU sides = (vANU)channelSides.sjEN(channel);
+			vANU sides = (vANU)channelSides.Get(channel);
 			qqOh sideNodes;
 			if (channel.y())
 			{
@@ -1406,7 +1406,7 @@ namespace qAP9
 						{
 							if (crossing.rA5d == channel.w())
 							{
-								TAMn info = (TAMn)edgeData.sjEN(crossing.RA5k);
+								TAMn info = (TAMn)edgeData.Get(crossing.RA5k);
 								bool atSource = (object)crossing.RA5k.Source == (object)sideNode;
 								blocked = info.b(atSource) || info.d(atSource);
 								blocked |= crossing.yA5x == channel.x() && info.d();
@@ -1421,7 +1421,7 @@ namespace qAP9
 						}
 						else if (crossing.yA5x == channel.x())
 						{
-							TAMn info = (TAMn)edgeData.sjEN(crossing.RA5k);
+							TAMn info = (TAMn)edgeData.Get(crossing.RA5k);
 							bool atSource = (object)crossing.RA5k.Source == (object)sideNode;
 							blocked = info.b(atSource) || info.d(atSource);
 							blocked |= crossing.rA5d == channel.w() && info.d();
@@ -1630,7 +1630,7 @@ namespace qAP9
 					{
 						channel.x();
 					}
-					_ = (aAd3)nodeData.sjEN(edgeNode);
+					_ = (aAd3)nodeData.Get(edgeNode);
 					if ((object)edgeNode.Graph == (object)orderGraph && (object)lane.MA5X.Graph == (object)orderGraph)
 					{
 						orderGraph.fjbV(edgeNode, lane.MA5X);
@@ -1654,7 +1654,7 @@ namespace qAP9
 				if (lane.aA5W >= length)
 				{
 					double bound = forward ? channel.w() + length : channel.x() - length;
-					aAd3 edgeNodeData = (aAd3)nodeData.sjEN(edgeNode);
+					aAd3 edgeNodeData = (aAd3)nodeData.Get(edgeNode);
 					if (!channel.a(lane.lA5o, bound, (zaldaNia.Algorithms.Edge)edgeNodeData.a()))
 					{
 						if ((object)edgeNode.Graph == (object)orderGraph && (object)lane.MA5X.Graph == (object)orderGraph)
@@ -1808,24 +1808,24 @@ namespace qAP9
 			while (cursor.vj5N())
 			{
 				rAp6 chainNode = cursor.qjnJ;
-				aAd3 chainData = (aAd3)nodeData.sjEN(chainNode);
+				aAd3 chainData = (aAd3)nodeData.Get(chainNode);
 				zaldaNia.Algorithms.Edge chainEdge = chainNode.QApv().SjnK;
 				rAp6 opposite = chainEdge.jAye(chainNode);
-				aAd3 oppositeData = (aAd3)nodeData.sjEN(opposite);
+				aAd3 oppositeData = (aAd3)nodeData.Get(opposite);
 				ReleaseLanes(lanes, oppositeData.g(), chainData.g());
-				fixedEdges.EjEg(chainEdge, true);
-				finishedNodes.EjEg(chainNode, true);
-				finishedNodes.EjEg(opposite, true);
+				fixedEdges.SetBool(chainEdge, true);
+				finishedNodes.SetBool(chainNode, true);
+				finishedNodes.SetBool(opposite, true);
 				chainNodes.GqON(cursor);
 				fqJR oppositeEdges = opposite.QApv();
 				while (oppositeEdges.vj5N())
 				{
 					zaldaNia.Algorithms.Edge other = oppositeEdges.SjnK;
-					if (!fixedEdges.VjEc(other))
+					if (!fixedEdges.GetBool(other))
 					{
 						rAp6 next = other.jAye(opposite);
 						orderGraph.kjbl(other);
-						if (!finishedNodes.VjEc(next) && next.EApx() == 1)
+						if (!finishedNodes.GetBool(next) && next.EApx() == 1)
 						{
 							chainNodes.Add(next);
 						}
@@ -1836,7 +1836,7 @@ namespace qAP9
 			}
 		}
 
-		internal virtual LAdh a(rAp6 node, IAMR priorityEdges)
+		internal virtual LAdh a(rAp6 node, IDataProvider priorityEdges)
 		{
 			return new LAdh(this, node, priorityEdges);
 		}
@@ -1877,7 +1877,7 @@ namespace qAP9
 			private LqyC graph;
 			private readonly LAc7 owner;
 
-			public LAdh(LAc7 owner, rAp6 node, IAMR priorityEdges)
+			public LAdh(LAc7 owner, rAp6 node, IDataProvider priorityEdges)
 			{
 				this.owner = owner;
 				this.sideEdges = new Phhn[4];
@@ -1899,14 +1899,14 @@ namespace qAP9
 				this.ComputeSequence();
 			}
 
-			private void CollectEdges(IAMR priorityEdges)
+			private void CollectEdges(IDataProvider priorityEdges)
 			{
 				bool[] sideUsed = new bool[4];
 				fqJR edges = this.node.QApv();
 				while (edges.vj5N())
 				{
 					zaldaNia.Algorithms.Edge edge = edges.SjnK;
-					if (!this.owner.ignoredEdges.VjEc(edge))
+					if (!this.owner.ignoredEdges.GetBool(edge))
 					{
 						bool atSource = (object)this.node == (object)edge.Source;
 						qqOh points = this.graph.njav(edge);
@@ -1927,7 +1927,7 @@ namespace qAP9
 						if (side != -9)
 						{
 							this.sideEdges[side].Add(edge);
-							if (priorityEdges.VjEc(edge))
+							if (priorityEdges.GetBool(edge))
 							{
 								sideUsed[side] = true;
 							}
@@ -2215,7 +2215,7 @@ namespace qAP9
 
 			public virtual void a(rAp6 node)
 			{
-				aAd3 data = (aAd3)owner.nodeData.sjEN(node);
+				aAd3 data = (aAd3)owner.nodeData.Get(node);
 				if (data.SAdO)
 				{
 					return;
@@ -2230,8 +2230,8 @@ namespace qAP9
 					}
 					else
 					{
-						data = (aAd3)owner.nodeData.sjEN(node);
-						if (!owner.finishedNodes.VjEc(node))
+						data = (aAd3)owner.nodeData.Get(node);
+						if (!owner.finishedNodes.GetBool(node))
 						{
 							owner.b(lanes, data.AAdF);
 						}
@@ -2241,7 +2241,7 @@ namespace qAP9
 
 			public virtual bool b(rAp6 node)
 			{
-				aAd3 data = (aAd3)owner.nodeData.sjEN(node);
+				aAd3 data = (aAd3)owner.nodeData.Get(node);
 				if (!data.SAdO)
 				{
 					return false;
@@ -2256,8 +2256,8 @@ namespace qAP9
 					}
 					else
 					{
-						data = (aAd3)owner.nodeData.sjEN(node);
-						if (!owner.finishedNodes.VjEc(node))
+						data = (aAd3)owner.nodeData.Get(node);
+						if (!owner.finishedNodes.GetBool(node))
 						{
 							owner.c(lanes, data.AAdF);
 						}

@@ -343,7 +343,7 @@ namespace qAP9
 
         internal static double GetPreferredDistance(LqyC graph, zaldaNia.Algorithms.Edge edge, YlRY descriptor, XqXT distanceProvider)
         {
-            double[] distances = (double[])distanceProvider.sjEN(edge);
+            double[] distances = (double[])distanceProvider.Get(edge);
             if (distances == null)
             {
                 throw new System.InvalidOperationException("No distances found!");

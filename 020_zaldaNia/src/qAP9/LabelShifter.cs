@@ -25,8 +25,8 @@ namespace qAP9
 
         internal void Shift(pVhg nodeInfo)
         {
-            IAMR labelMap = this.graph.ijb7(DlAc.flAd);
-            IAMR marginMap = this.graph.ijb7(Wlql.LlqP);
+            IDataProvider labelMap = this.graph.ijb7(DlAc.flAd);
+            IDataProvider marginMap = this.graph.ijb7(Wlql.LlqP);
             qqOh boxes = new qqOh();
             oqwb movedLabels = new oqwb(this.graph.vAmy());
             NqCc topLimits = this.graph.IjbT();
@@ -36,8 +36,8 @@ namespace qAP9
                 rAp6 node = this.layoutData.cqeX[index].vqeZ;
                 eAYX nodeBox = this.graph.yj2l(node);
                 Wlql margins = wqFz.a(this.graph, node, marginMap, null);
-                topLimits.qjEx(node, nodeBox.Y - margins.ilqY - 1.0);
-                bottomLimits.qjEx(node, nodeBox.Y + nodeBox.Vj2V + margins.Mlq3 + 1.0);
+                topLimits.SetDouble(node, nodeBox.Y - margins.ilqY - 1.0);
+                bottomLimits.SetDouble(node, nodeBox.Y + nodeBox.Vj2V + margins.Mlq3 + 1.0);
             }
             bool shifted = false;
             gqJh nodes = this.graph.Vjbm();
@@ -64,7 +64,7 @@ namespace qAP9
                         AA4F segment = segments.xYv3;
                         boxes.Add(new EdgeSegmentBox(edge, segment));
                     }
-                    YlAN[] labels = (YlAN[])labelMap.sjEN(edge);
+                    YlAN[] labels = (YlAN[])labelMap.Get(edge);
                     if (labels != null)
                     {
                         foreach (YlAN label in labels)
@@ -120,7 +120,7 @@ namespace qAP9
         private bool ShiftLabelsAtNode(
           rAp6 node,
           bool outgoing,
-          IAMR labelMap,
+          IDataProvider labelMap,
           oqwb movedLabels,
           NqCc topLimits,
           NqCc bottomLimits,
@@ -134,7 +134,7 @@ namespace qAP9
             while (edges.vj5N())
             {
                 Edge edge = edges.SjnK;
-                YlAN[] labels = (YlAN[])labelMap.sjEN(edge);
+                YlAN[] labels = (YlAN[])labelMap.Get(edge);
                 if (labels != null)
                 {
                     fhpl[] points = this.graph.hja6(edge).Fhp9();
@@ -198,8 +198,8 @@ namespace qAP9
                             {
                                 double dx = onCrossingSegment ? 0.0 : crossing.mjxT.rhp3 - points[segmentIndex].rhp3;
                                 double dy = downward != outgoing
-                                    ? topLimits.yjEk(referenceNode) - (bounds.Y + bounds.Height)
-                                    : bottomLimits.yjEk(referenceNode) - bounds.Y;
+                                    ? topLimits.GetDouble(referenceNode) - (bounds.Y + bounds.Height)
+                                    : bottomLimits.GetDouble(referenceNode) - bounds.Y;
                                 for (int index = 0; index < candidates.Count; ++index)
                                 {
                                     YlAN label = (YlAN)candidates[index];

@@ -39,14 +39,14 @@ namespace qAP9
 			for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 			{
 				rAp6 node = nodes.qjnJ;
-				this.layerIndices.JjEd(nodes.qjnJ, -1);
+				this.layerIndices.SetInt(nodes.qjnJ, -1);
 
 				oVhv info = new NodeInfo(null, null, null);
 				nodeInfos.Set(node, info);
 			}
 
 			TVhJ layers = new LayerList(lookup);
-			IAMR incrementalNodes = graph.ijb7(wAnP.xAnp);
+			IDataProvider incrementalNodes = graph.ijb7(wAnP.xAnp);
 			chOO hider = new chOO(graph);
 			Cqsf hiddenIncrementalNodes = new Cqsf();
 
@@ -57,7 +57,7 @@ namespace qAP9
 				{
 					hider.xjbP(node);
 				}
-				else if (incrementalNodes.VjEc(node))
+				else if (incrementalNodes.GetBool(node))
 				{
 					hiddenIncrementalNodes.Add(node);
 					hider.xjbP(node);
@@ -78,11 +78,11 @@ namespace qAP9
 
 			hider.vY6M(hiddenIncrementalNodes, true);
 
-			IAMR edgeFilter = graph.ijb7(wAnP.nAn9);
+			IDataProvider edgeFilter = graph.ijb7(wAnP.nAn9);
 			for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
 			{
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
-				if (edge.gAy7() || (edgeFilter != null && !edgeFilter.VjEc(edge)))
+				if (edge.gAy7() || (edgeFilter != null && !edgeFilter.GetBool(edge)))
 				{
 					hider.xjbP(edge);
 				}
@@ -107,9 +107,9 @@ namespace qAP9
 				{
 					rAp6 node = members.qjnJ;
 					this.layerExtents[layer] = Math.Max(this.layerExtents[layer], graph.Cjap(node));
-					this.layerIndices.JjEd(node, layer);
+					this.layerIndices.SetInt(node, layer);
 
-					if (incrementalNodes.VjEc(node))
+					if (incrementalNodes.GetBool(node))
 					{
 						continue;
 					}
@@ -135,7 +135,7 @@ namespace qAP9
 		/// <returns> the index of the layer, or -1 if the node has no layer </returns>
 		public virtual int GetLayerIndex(rAp6 node)
 		{
-			return this.layerIndices.FjE7(node);
+			return this.layerIndices.GetInt(node);
 		}
 
 		/// <summary>
@@ -148,7 +148,7 @@ namespace qAP9
 		/// <returns> the available area, or null if the node has no layer </returns>
 		internal virtual vAxE GetLayerRectangle(rAp6 node, LqyC graph, System.Collections.Generic.ISet<object> consideredNodes)
 		{
-			int layer = this.layerIndices.FjE7(node);
+			int layer = this.layerIndices.GetInt(node);
 			if (layer < 0)
 			{
 				return null;
@@ -470,12 +470,12 @@ namespace qAP9
 
 			public EqhX Ajgf(zaldaNia.Algorithms.Edge edge)
 			{
-				return (EqhX)edgeInfos.sjEN(edge);
+				return (EqhX)edgeInfos.Get(edge);
 			}
 
 			public oVhv rjgw(rAp6 node)
 			{
-				return (oVhv)nodeInfos.sjEN(node);
+				return (oVhv)nodeInfos.Get(node);
 			}
 		}
 

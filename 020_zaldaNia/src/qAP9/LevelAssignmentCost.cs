@@ -15,7 +15,7 @@ namespace qAP9
     /// <param name="assignments">The node assignments</param>
     /// <param name="maximumAssignment">The number of assignment levels</param>
     /// <returns>The cost of this assignment</returns>
-    internal abstract double GetInducedCost(Edge[] edges, IAMR assignments, int maximumAssignment);
+    internal abstract double GetInducedCost(Edge[] edges, IDataProvider assignments, int maximumAssignment);
 
     /// <summary>
     /// Creates a new cost which uses a tradeoff mechanism with the weights 0.2, 0.4 and 0.4
@@ -78,10 +78,10 @@ namespace qAP9
     /// <param name="assignments">The node assignments</param>
     /// <param name="maximumAssignment">The number of assignment levels</param>
     /// <returns>An array of size <paramref name="maximumAssignment"/></returns>
-    internal static int[] CountNodes(Graph graph, IAMR assignments, int maximumAssignment) {
+    internal static int[] CountNodes(Graph graph, IDataProvider assignments, int maximumAssignment) {
       int[] res = new int[maximumAssignment];
       for (gqJh nc = graph.Vjbm(); nc.vj5N(); nc.fj57()) {
-        res[assignments.FjE7(nc.qjnJ)]++;
+        res[assignments.GetInt(nc.qjnJ)]++;
       }
       return res;
     }
@@ -95,16 +95,16 @@ namespace qAP9
     /// <param name="assignments">the node assignments</param>
     /// <param name="maximumAssignment">the number of assignment levels</param>
     /// <returns>an array of size [2][M] where M is the number of assignment levels</returns>
-    internal static double[][] CountEdges(Edge[] edges, IAMR assignments, int maximumAssignment)
+    internal static double[][] CountEdges(Edge[] edges, IDataProvider assignments, int maximumAssignment)
     {
       double[][] res = (double[][])gqw7.a(typeof(double), 2, maximumAssignment);
       for (int i = 0; i < edges.Length; i++) {
         Edge e = edges[i];
-        if (assignments.FjE7(e.Source) == assignments.FjE7(e.Target)) {
-          res[0][assignments.FjE7(e.Source)]++;
+        if (assignments.GetInt(e.Source) == assignments.GetInt(e.Target)) {
+          res[0][assignments.GetInt(e.Source)]++;
         } else {
-          res[1][assignments.FjE7(e.Source)]++;
-          res[1][assignments.FjE7(e.Target)]++;
+          res[1][assignments.GetInt(e.Source)]++;
+          res[1][assignments.GetInt(e.Target)]++;
         }
       }
       return res;
@@ -131,7 +131,7 @@ namespace qAP9
         balanceCost = new BalanceCost();
       }
 
-      internal override double GetInducedCost(Edge[] edges, IAMR assignments, int maximumAssignment) {
+      internal override double GetInducedCost(Edge[] edges, IDataProvider assignments, int maximumAssignment) {
         return weightSelfInduced * selfInducedCost.GetInducedCost(edges, assignments, maximumAssignment) +
                weightSpread * spreadCost.GetInducedCost(edges, assignments, maximumAssignment) +
                weightBalance * balanceCost.GetInducedCost(edges, assignments, maximumAssignment);
@@ -141,7 +141,7 @@ namespace qAP9
     private class SelfInducedCost : LevelAssignmentCost 
     {
 
-      internal override double GetInducedCost(Edge[] edges, IAMR assignments, int maximumAssignment) {
+      internal override double GetInducedCost(Edge[] edges, IDataProvider assignments, int maximumAssignment) {
         if (edges.Length == 0) {
           return 0;
         }
@@ -151,7 +151,7 @@ namespace qAP9
 
     private class BalanceCost : LevelAssignmentCost
     {
-      internal override double GetInducedCost(Edge[] edges, IAMR assignments, int maximumAssignment) {
+      internal override double GetInducedCost(Edge[] edges, IDataProvider assignments, int maximumAssignment) {
         if (edges.Length == 0) {
           return -0.5;
         }
@@ -171,11 +171,11 @@ namespace qAP9
     /// </summary>
     private class CrossingEdgeCount : LevelAssignmentCost
     {
-      internal override double GetInducedCost(Edge[] edges, IAMR assignments, int maximumAssignment) {
+      internal override double GetInducedCost(Edge[] edges, IDataProvider assignments, int maximumAssignment) {
         int res = 0;
         for (int i = 0; i < edges.Length; i++) {
           Edge e = edges[i];
-          if (assignments.FjE7(e.Source) == assignments.FjE7(e.Target)) {
+          if (assignments.GetInt(e.Source) == assignments.GetInt(e.Target)) {
             continue;
           }
           res++;
@@ -186,11 +186,11 @@ namespace qAP9
 
     private class InnerEdgeCount : LevelAssignmentCost
     {
-      internal override double GetInducedCost(Edge[] edges, IAMR assignments, int maximumAssignment) {
+      internal override double GetInducedCost(Edge[] edges, IDataProvider assignments, int maximumAssignment) {
         int res = 0;
         for (int i = 0; i < edges.Length; i++) {
           Edge e = edges[i];
-          if (assignments.FjE7(e.Source) != assignments.FjE7(e.Target)) {
+          if (assignments.GetInt(e.Source) != assignments.GetInt(e.Target)) {
             continue;
           } 
           res++;
@@ -201,7 +201,7 @@ namespace qAP9
 
     private class SpreadCost : LevelAssignmentCost
     {
-      internal override double GetInducedCost(Edge[] edges, IAMR assignments, int maximumAssignment) {
+      internal override double GetInducedCost(Edge[] edges, IDataProvider assignments, int maximumAssignment) {
         if (edges.Length == 0) {
           return 0;
         }

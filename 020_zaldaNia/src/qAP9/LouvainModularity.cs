@@ -68,7 +68,7 @@ namespace qAP9
 
 			private readonly LouvainModularity owner;
 
-			internal Solver(LouvainModularity owner, Graph graph, IAMR weights)
+			internal Solver(LouvainModularity owner, Graph graph, IDataProvider weights)
 			{
 				this.owner = owner;
 				this.graph = graph;
@@ -82,7 +82,7 @@ namespace qAP9
 				Initialize(weights);
 			}
 
-			private void Initialize(IAMR weights)
+			private void Initialize(IDataProvider weights)
 			{
 				ReadEdgeWeights(weights);
 				CreateSingletonCommunities();
@@ -179,7 +179,7 @@ namespace qAP9
 					{
 						weight *= 2.0;
 					}
-					aggregatedWeights.qjEx(aggregateEdge, aggregatedWeights.yjEk(aggregateEdge) + weight);
+					aggregatedWeights.SetDouble(aggregateEdge, aggregatedWeights.GetDouble(aggregateEdge) + weight);
 					edges.fj57();
 				}
 				graph = aggregated;
@@ -196,7 +196,7 @@ namespace qAP9
 				return source.EApM(target);
 			}
 
-			private void ReadEdgeWeights(IAMR weights)
+			private void ReadEdgeWeights(IDataProvider weights)
 			{
 				totalEdgeWeight = 0.0;
 				edgeWeights = new double[graph.vAmy()];
@@ -204,7 +204,7 @@ namespace qAP9
 				while (edges.vj5N())
 				{
 					Edge edge = edges.SjnK;
-					double weight = weights.yjEk(edge);
+					double weight = weights.GetDouble(edge);
 					edgeWeights[edge.nAyb()] = weight;
 					if (edge.gAy7())
 					{
@@ -425,7 +425,7 @@ namespace qAP9
 						gqJh members = ((Community)iterator.qjo3()).originalNodes.iqsw();
 						while (members.vj5N())
 						{
-							clusterIds.JjEd(members.qjnJ, clusterId);
+							clusterIds.SetInt(members.qjnJ, clusterId);
 							members.fj57();
 						}
 						clusterId++;
@@ -437,7 +437,7 @@ namespace qAP9
 					while (nodes.vj5N())
 					{
 						rAp6 node = nodes.qjnJ;
-						clusterIds.JjEd(node, clusterId);
+						clusterIds.SetInt(node, clusterId);
 						clusterId++;
 						nodes.fj57();
 					}
@@ -445,7 +445,7 @@ namespace qAP9
 				return clusterId;
 			}
 
-			internal void BuildHierarchy(Graph originalGraph, FAMG aggregationInfo)
+			internal void BuildHierarchy(Graph originalGraph, IDataAcceptor aggregationInfo)
 			{
 				NqCc groupOfNode = originalGraph.IjbT();
 				gqJh nodes = originalGraph.Vjbm();
@@ -475,7 +475,7 @@ namespace qAP9
 						while (members.vj5N())
 						{
 							rAp6 member = members.qjnJ;
-							BqXD previous = (BqXD)groupOfNode.sjEN(member);
+							BqXD previous = (BqXD)groupOfNode.Get(member);
 							if (previous.gjnb == null)
 							{
 								previous.bjnM(group);
@@ -492,7 +492,7 @@ namespace qAP9
 					while (allNodes.vj5N())
 					{
 						rAp6 node = allNodes.qjnJ;
-						BqXD group = (BqXD)groupOfNode.sjEN(node);
+						BqXD group = (BqXD)groupOfNode.Get(node);
 						if (group.gjnb == null)
 						{
 							group.bjnM(root);
@@ -531,12 +531,12 @@ namespace qAP9
 			}
 		}
 
-		internal virtual double ComputeModularity(Graph graph, NqCc clusterIds, IAMR weights)
+		internal virtual double ComputeModularity(Graph graph, NqCc clusterIds, IDataProvider weights)
 		{
 			return Run(graph, weights, clusterIds).modularity;
 		}
 
-		public virtual int Cluster(Graph graph, NqCc clusterIds, IAMR weights, FAMG aggregationInfo)
+		public virtual int Cluster(Graph graph, NqCc clusterIds, IDataProvider weights, IDataAcceptor aggregationInfo)
 		{
 			Solver solver = Run(graph, weights, clusterIds);
 			if (aggregationInfo != null)
@@ -546,14 +546,14 @@ namespace qAP9
 			return solver.AssignClusterIds(clusterIds);
 		}
 
-		internal static Cqsf[] GroupByCluster(Graph graph, IAMR clusterIds, int clusterCount)
+		internal static Cqsf[] GroupByCluster(Graph graph, IDataProvider clusterIds, int clusterCount)
 		{
 			Cqsf[] groups = new Cqsf[clusterCount];
 			gqJh nodes = graph.Vjbm();
 			while (nodes.vj5N())
 			{
 				rAp6 node = nodes.qjnJ;
-				int clusterId = clusterIds.FjE7(node);
+				int clusterId = clusterIds.GetInt(node);
 				if (groups[clusterId] == null)
 				{
 					groups[clusterId] = new Cqsf();
@@ -564,7 +564,7 @@ namespace qAP9
 			return groups;
 		}
 
-		private Solver Run(Graph graph, IAMR weights, NqCc clusterIds)
+		private Solver Run(Graph graph, IDataProvider weights, NqCc clusterIds)
 		{
 			chOO hider = new chOO(graph);
 			hider.UY6e();
@@ -583,22 +583,22 @@ namespace qAP9
 				while (edges.vj5N())
 				{
 					Edge edge = edges.SjnK;
-					if (parallelEdges != null && parallelEdges.sjEN(edge) != null)
+					if (parallelEdges != null && parallelEdges.Get(edge) != null)
 					{
-						double weight = ((weights == null || weights.yjEk(edge) == 0.0) ? 1.0 : weights.yjEk(edge));
-						weightSums.qjEx(edge, weight);
-						fqJR parallel = ((Phhn)parallelEdges.sjEN(edge)).thhs();
+						double weight = ((weights == null || weights.GetDouble(edge) == 0.0) ? 1.0 : weights.GetDouble(edge));
+						weightSums.SetDouble(edge, weight);
+						fqJR parallel = ((Phhn)parallelEdges.Get(edge)).thhs();
 						while (parallel.vj5N())
 						{
 							Edge parallelEdge = parallel.SjnK;
-							if (weights != null && weights.yjEk(edge) != 0.0)
+							if (weights != null && weights.GetDouble(edge) != 0.0)
 							{
-								double parallelWeight = weights.yjEk(parallelEdge);
-								weightSums.qjEx(edge, weightSums.yjEk(edge) + parallelWeight);
+								double parallelWeight = weights.GetDouble(parallelEdge);
+								weightSums.SetDouble(edge, weightSums.GetDouble(edge) + parallelWeight);
 							}
 							else
 							{
-								weightSums.qjEx(edge, weightSums.yjEk(edge) + 1.0);
+								weightSums.SetDouble(edge, weightSums.GetDouble(edge) + 1.0);
 							}
 							hider.xjbP(parallelEdge);
 							parallel.fj57();
@@ -606,7 +606,7 @@ namespace qAP9
 					}
 					else
 					{
-						weightSums.qjEx(edge, (weights != null) ? weights.yjEk(edge) : 1.0);
+						weightSums.SetDouble(edge, (weights != null) ? weights.GetDouble(edge) : 1.0);
 					}
 					edges.fj57();
 				}
@@ -618,7 +618,7 @@ namespace qAP9
 					gqJh nodes = graph.Vjbm();
 					while (nodes.vj5N())
 					{
-						clusterIds.JjEd(nodes.qjnJ, -1);
+						clusterIds.SetInt(nodes.qjnJ, -1);
 						nodes.fj57();
 					}
 				}

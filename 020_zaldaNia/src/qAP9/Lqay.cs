@@ -37,7 +37,7 @@ namespace qAP9
 		/// </param>
 		/// <param name="values"> the provider of the initial values.
 		/// </param>
-		public Lqay(GraphBase sourceGraph, IAMR values)
+		public Lqay(GraphBase sourceGraph, IDataProvider values)
 		{
 			data = null;
 			binarySearchTree = null;
@@ -47,7 +47,7 @@ namespace qAP9
 			GbqI enumx = graph.Vjbm();
 			while (enumx.vj5N())
 			{
-				BjnI(enumx.qjnJ, values.FjE7(enumx.qjnJ));
+				BjnI(enumx.qjnJ, values.GetInt(enumx.qjnJ));
 				enumx.fj57();
 			}
 			hasPendingData = true;
@@ -90,7 +90,7 @@ namespace qAP9
 		/// <summary> Insert node with the given value.</summary>
 		public virtual void BjnI(rAp6 node, int value)
 		{
-			data.JjEd(node, value);
+			data.SetInt(node, value);
 			binarySearchTree.MjnS(node);
 		}
 		
@@ -125,7 +125,7 @@ namespace qAP9
 		public virtual void Yjnf(rAp6 node, int value)
 		{
 			binarySearchTree.hjn4(node);
-			data.JjEd(node, value);
+			data.SetInt(node, value);
 			binarySearchTree.MjnS(node);
 		}
 		
@@ -137,7 +137,7 @@ namespace qAP9
 		
 		public virtual int BjnZ(rAp6 node)
 		{
-			return data.FjE7(node);
+			return data.GetInt(node);
 		}
 		
 		public virtual void fjny()
@@ -160,8 +160,8 @@ namespace qAP9
 			{
 				rAp6 source = (rAp6) first;
 				rAp6 target = (rAp6) second;
-				int sVal = values.FjE7(source);
-				int tVal = values.FjE7(target);
+				int sVal = values.GetInt(source);
+				int tVal = values.GetInt(target);
 				if (sVal < tVal)
 				{
 					return - 1;

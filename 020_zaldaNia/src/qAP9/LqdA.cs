@@ -15,9 +15,9 @@ namespace qAP9
         NqCc positions;
         rAp6 centerNode;
         Cqsf nodes;
-        IAMR circleIds;
+        IDataProvider circleIds;
 
-        public LqdA(double distance, gqJh nodesToPlace, IAMR ids) {
+        public LqdA(double distance, gqJh nodesToPlace, IDataProvider ids) {
             nodeDistance = distance;
             nodes = new Cqsf(nodesToPlace);
             circleIds = ids;
@@ -26,16 +26,16 @@ namespace qAP9
         public override void ApplyLayout([NotNull] LqyC graph)
         {
             // ensure preconditions
-            IAMR dp = graph.ijb7(Pqca);
+            IDataProvider dp = graph.ijb7(Pqca);
             if (dp == null) {
                 throw new InvalidOperationException("No DataProvider holding EdgeBundling instance registered");
             } else {
-                if (!(dp.sjEN(graph) is iq4j)) {
+                if (!(dp.Get(graph) is iq4j)) {
                     throw new InvalidOperationException("No DataProvider holding EdgeBundling instance registered");
                 }
             }
             // store settings
-            dqcs = (iq4j) dp.sjEN(graph);
+            dqcs = (iq4j) dp.Get(graph);
             mqcL = graph.IjbT();
             Sqcn = graph;
 
@@ -160,7 +160,7 @@ namespace qAP9
             while (it.vj5N()) {
                 var node = it.qjnJ;
                 if (a(node)) {
-                    Sqcn.djKu(node, (fhpl) positions.sjEN(node));
+                    Sqcn.djKu(node, (fhpl) positions.Get(node));
                 }
                 it.fj57();
             }
@@ -190,7 +190,7 @@ namespace qAP9
             while (circleIt.fh()) {
                 rAp6 owner = (rAp6) circleIt.qjo3();
                 int ownerId = b(owner).BjeZ();
-                ownerIds.JjEd(owner, ownerId);
+                ownerIds.SetInt(owner, ownerId);
             }
 
             for (int ringIndex = 0; ringIndex < rings; ringIndex++) {
@@ -260,14 +260,14 @@ namespace qAP9
                 weight = 0;
             }
 
-            fhpl firstPosition = (fhpl) positions.sjEN(first);
+            fhpl firstPosition = (fhpl) positions.Get(first);
             nhpx direction = new nhpx(firstPosition.rhp3, firstPosition.LhpO, layoutCenter.rhp3, layoutCenter.LhpO);
             if (last == null) {
                 direction.tYvc();
                 direction.EjfS(radius);
                 positions.Set(target, new fhpl(layoutCenter.rhp3 + direction.X, layoutCenter.LhpO + direction.Y));
             } else {
-                fhpl lastPosition = (fhpl) positions.sjEN(last);
+                fhpl lastPosition = (fhpl) positions.Get(last);
                 nhpx lastDirection = new nhpx(lastPosition.rhp3, lastPosition.LhpO, layoutCenter.rhp3, layoutCenter.LhpO);
                 nhpx combined = a(direction, lastDirection, weight);
                 combined.EjfS(radius);
@@ -383,14 +383,14 @@ namespace qAP9
         /**
          * Creates a circle node for each of the given nodes.
          */
-        Cqsf CreateCircleNodes(Cqsf children, IAMR owners) {
+        Cqsf CreateCircleNodes(Cqsf children, IDataProvider owners) {
             Cqsf circles = new Cqsf();
             gqJh it = children.iqsw();
             while (it.vj5N()) {
                 rAp6 child = it.qjnJ;
                 rAp6 parent = Sqcn.tjbA();
                 QqcD wq = new QqcD(0);
-                wq.a(owners.FjE7(child));
+                wq.a(owners.GetInt(child));
                 wq.Vjew(child);
                 wq.a(child);
                 mqcL.Set(parent, wq);
@@ -465,10 +465,10 @@ namespace qAP9
             public int Compare(object x, object y) {
                 rAp6 first = (rAp6) x;
                 rAp6 second = (rAp6) y;
-                if (ownerIds.FjE7(first) < ownerIds.FjE7(second)) {
+                if (ownerIds.GetInt(first) < ownerIds.GetInt(second)) {
                     return -1;
                 }
-                if (ownerIds.FjE7(first) != ownerIds.FjE7(second)) {
+                if (ownerIds.GetInt(first) != ownerIds.GetInt(second)) {
                     return 1;
                 }
                 return 0;

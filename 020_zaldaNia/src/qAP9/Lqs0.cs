@@ -10,11 +10,11 @@ namespace qAP9
 		/// <summary>
 		/// maps objects to heap elements of queue
 		/// </summary>
-		private FAMG handleWriter;
+		private IDataAcceptor handleWriter;
 
-		private IAMR handleReader;
+		private IDataProvider handleReader;
 
-		public Lqs0(int nodeCount, IAMR map, FAMG map2)
+		public Lqs0(int nodeCount, IDataProvider map, IDataAcceptor map2)
 		{
 			handleReader = map;
 			handleWriter = map2;
@@ -30,19 +30,19 @@ namespace qAP9
 		public virtual void b(object obj, double p)
 		{
 
-			nqsj.nqsO f = (nqsj.nqsO)handleReader.sjEN(obj);
+			nqsj.nqsO f = (nqsj.nqsO)handleReader.Get(obj);
 			queue.a(f, p);
 		}
 
 		public virtual void c(object obj, double p)
 		{
-			nqsj.nqsO f = (nqsj.nqsO)handleReader.sjEN(obj);
+			nqsj.nqsO f = (nqsj.nqsO)handleReader.Get(obj);
 			queue.b(f, p);
 		}
 
 		public virtual void d(object obj, double p)
 		{
-			nqsj.nqsO f = (nqsj.nqsO)handleReader.sjEN(obj);
+			nqsj.nqsO f = (nqsj.nqsO)handleReader.Get(obj);
 			queue.c(f, p);
 		}
 
@@ -67,7 +67,7 @@ namespace qAP9
 
 		public virtual bool a(object obj)
 		{
-			return handleReader.sjEN(obj) != null;
+			return handleReader.Get(obj) != null;
 		}
 
 		public virtual bool d()
@@ -82,12 +82,12 @@ namespace qAP9
 
 		public virtual double b(object obj)
 		{
-			return ((nqsj.nqsO)handleReader.sjEN(obj)).fqs1;
+			return ((nqsj.nqsO)handleReader.Get(obj)).fqs1;
 		}
 
 		public virtual void c(object obj)
 		{
-			nqsj.nqsO f = (nqsj.nqsO)handleReader.sjEN(obj);
+			nqsj.nqsO f = (nqsj.nqsO)handleReader.Get(obj);
 			queue.a(f);
 			handleWriter.Set(obj, null);
 		}

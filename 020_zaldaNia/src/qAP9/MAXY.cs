@@ -327,7 +327,7 @@ namespace qAP9
             {
                 this.registrations = new lqaY();
             }
-            Lqf3 list = (Lqf3)map.sjEN(key);
+            Lqf3 list = (Lqf3)map.Get(key);
             if (list == null)
             {
                 list = new Lqf3(5);
@@ -773,7 +773,7 @@ namespace qAP9
                 IList<object> sourcePorts = ports.a(true);
                 IList<object> targetPorts = ports.a(false);
                 int score = this.ScorePorts(sourcePorts) + this.ScorePorts(targetPorts);
-                this.portScores.JjEd(edge, score);
+                this.portScores.SetInt(edge, score);
                 cursor.fj57();
             }
         }
@@ -830,8 +830,8 @@ namespace qAP9
             {
                 return -1;
             }
-            int firstScore = this.portScores.FjE7(first);
-            int secondScore = this.portScores.FjE7(second);
+            int firstScore = this.portScores.GetInt(first);
+            int secondScore = this.portScores.GetInt(second);
             if (firstScore < secondScore)
             {
                 return 1;

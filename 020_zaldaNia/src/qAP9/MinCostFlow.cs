@@ -83,7 +83,7 @@ namespace qAP9
         /// <param name="potentialMap"> Will be filled with the node potentials or null
         /// if these are not needed. </param>
         /// <returns> The cost of the minimum cost flow. </returns>
-        public virtual int Solve(Graph g, IAMR lower, IAMR upper, IAMR costs, IAMR supplies, XqXT flowMap, NqCc potentialMap)
+        public virtual int Solve(Graph g, IDataProvider lower, IDataProvider upper, IDataProvider costs, IDataProvider supplies, XqXT flowMap, NqCc potentialMap)
         {
             // init statistics logging 
             statistics.Reset();
@@ -361,7 +361,7 @@ namespace qAP9
                 i = edge.nAyb();
                 flow[i] += lowerCapacity[i];
                 totalCost += flow[i] * cost[i];
-                flowMap.JjEd(edge, flow[i]);
+                flowMap.SetInt(edge, flow[i]);
                 ec.fj57();
             }
 
@@ -381,7 +381,7 @@ namespace qAP9
                 while (nc.vj5N())
                 {
                     rAp6 node = nc.qjnJ;
-                    potentialMap.JjEd(node, potential[node.mApJ()] - minPotential);
+                    potentialMap.SetInt(node, potential[node.mApJ()] - minPotential);
                     nc.fj57();
                 }
             }
@@ -410,15 +410,15 @@ namespace qAP9
         /// Used to solve the integral minimum cost flow problem for g
         /// with lower edge capacities of 0. </summary>
         /// <param name="g"> The graph on which to operate. </param>
-        /// <param name="upper"> IAMR with nonnegative integer entries for bounding
+        /// <param name="upper"> IDataProvider with nonnegative integer entries for bounding
         /// edge capacities. </param>
-        /// <param name="costs"> IAMR with integer entries for edge costs. </param>
-        /// <param name="supplies"> IAMR with integer entries indicating positive supply,
+        /// <param name="costs"> IDataProvider with integer entries for edge costs. </param>
+        /// <param name="supplies"> IDataProvider with integer entries indicating positive supply,
         /// negative demand or transit nodes. </param>
         /// <param name="flowMap"> Returned with feasible min cost flow values. </param>
         /// <param name="potentialMap"> Returned with the node potentials or null. </param>
         /// <returns> The cost of the minimum cost flow. </returns>
-        public virtual int Solve(Graph g, IAMR upper, IAMR costs, IAMR supplies, XqXT flowMap, NqCc potentialMap)
+        public virtual int Solve(Graph g, IDataProvider upper, IDataProvider costs, IDataProvider supplies, XqXT flowMap, NqCc potentialMap)
         {
             // lower capacities are all zero 
             XqXT lower = g.Cjb0();
@@ -447,15 +447,15 @@ namespace qAP9
         /// <param name="flowMap"> Returned with feasible min cost flow values. </param>
         /// <param name="potentialMap"> Returned with the node potentials or null. </param>
         /// <returns> The cost of the minimum cost flow. </returns>
-        public virtual int Solve(Graph g, rAp6 source, rAp6 target, IAMR upper, IAMR costs, XqXT flowMap, NqCc potentialMap)
+        public virtual int Solve(Graph g, rAp6 source, rAp6 target, IDataProvider upper, IDataProvider costs, XqXT flowMap, NqCc potentialMap)
         {
             // determine supply of node 
             int supplyValue = phGr.ahGs(g, source, target, upper, flowMap);
 
             // create supply node map 
             NqCc supplyMap = g.IjbT();
-            supplyMap.JjEd(source, supplyValue);
-            supplyMap.JjEd(target, -supplyValue);
+            supplyMap.SetInt(source, supplyValue);
+            supplyMap.SetInt(target, -supplyValue);
 
             // perform algorithm 
             int minCost = Solve(g, upper, costs, supplyMap, flowMap, potentialMap);
@@ -469,7 +469,7 @@ namespace qAP9
         // used to initialize the solution procedure
         // fills the instance variables with values that are needed
         // during the calculation
-        private void Initialize(Graph g, IAMR lower, IAMR upper, IAMR costs, IAMR supplies)
+        private void Initialize(Graph g, IDataProvider lower, IDataProvider upper, IDataProvider costs, IDataProvider supplies)
         {
             this.graph = g;
             edgeCount = graph.vAmy();
@@ -498,7 +498,7 @@ namespace qAP9
                 rAp6 v = nc.qjnJ;
                 int vIndex = v.mApJ();
                 queueItems[vIndex] = new QueueItem(v, vIndex);
-                this.supply[vIndex] = supplies.FjE7(v);
+                this.supply[vIndex] = supplies.GetInt(v);
                 if (this.supply[vIndex] > 0)
                 {
                     capacityBound += this.supply[vIndex];
@@ -510,12 +510,12 @@ namespace qAP9
             {
                 Edge e = ec.SjnK;
                 int i = e.nAyb();
-                cost[i] = costs.FjE7(e);
+                cost[i] = costs.GetInt(e);
                 if (lower != null)
                 {
-                    lowerCapacity[i] = lower.FjE7(e);
+                    lowerCapacity[i] = lower.GetInt(e);
                 }
-                upperCapacity[i] = upper.FjE7(e);
+                upperCapacity[i] = upper.GetInt(e);
                 if (lowerCapacity[i] < 0 || upperCapacity[i] < 0)
                 {
                     throw new rhGd("found negative capacity");

@@ -16,7 +16,7 @@ namespace qAP9
 
 		public virtual bool Bjna(zaldaNia.Algorithms.Graph graph, NqCc result, RqtS settings)
 		{
-			IAMR types = graph.ijb7(nhPx.bhPo);
+			IDataProvider types = graph.ijb7(nhPx.bhPo);
 			if (types == null)
 			{
 				return this.core.Bjna(graph, result, settings);
@@ -47,7 +47,7 @@ namespace qAP9
 						if (childInfo != null && !childInfo.qqXI)
 						{
 							rAp6 original = aggregation.a(child);
-							object type = (original != null) ? types.sjEN(original) : null;
+							object type = (original != null) ? types.Get(original) : null;
 							if (type != null)
 							{
 								if (childrenByType.get_Item(type) == null)
@@ -73,7 +73,7 @@ namespace qAP9
 								rAp6 originalMember = aggregation.a(member);
 								if (originalMember != null)
 								{
-									((BqXD)result.sjEN(originalMember)).bjnM(groupInfo);
+									((BqXD)result.Get(originalMember)).bjnM(groupInfo);
 								}
 								groupCursor.fj57();
 							}

@@ -229,13 +229,13 @@ namespace qAP9
 			return this.lanes[index];
 		}
 
-		internal virtual IAMR a(LqyC graph, IAMR descriptors)
+		internal virtual IDataProvider a(LqyC graph, IDataProvider descriptors)
 		{
 			if (descriptors != null)
 			{
-				IAMR ids = graph.ijb7(LlQv.QlQB);
-				IAMR parentIds = graph.ijb7(LlQv.ilQE);
-				IAMR groupFlags = graph.ijb7(LlQv.KlQe);
+				IDataProvider ids = graph.ijb7(LlQv.QlQB);
+				IDataProvider parentIds = graph.ijb7(LlQv.ilQE);
+				IDataProvider groupFlags = graph.ijb7(LlQv.KlQe);
 				if (ids == null || parentIds == null || groupFlags == null)
 					return descriptors;
 
@@ -269,7 +269,7 @@ namespace qAP9
 				if (i > 0)
 					constraints.fjbV(layerNodes[i - 1], layerNodes[i]);
 			}
-			IAMR cells = graph.ijb7(TlzK.slza);
+			IDataProvider cells = graph.ijb7(TlzK.slza);
 			NqCc layerIndices = uhOT.chOk();
 			int[] layerRows = new int[layers.Size()];
 			int row = 0;
@@ -284,8 +284,8 @@ namespace qAP9
 					Fq1H info = Fq1H.a(node, graph);
 					constraints.fjbV(rowNodes[info.b()], layerNodes[i]);
 					constraints.fjbV(layerNodes[i], rowNodes[info.a() + 1]);
-					layerIndices.JjEd(node, i);
-					if (cells.sjEN(node) != null)
+					layerIndices.SetInt(node, i);
+					if (cells.Get(node) != null)
 					{
 						sum += info.b();
 						++count;
@@ -362,7 +362,7 @@ namespace qAP9
 			zhHu currentRow = null;
 			for (gqJh cursor = order.iqsw(); cursor.vj5N(); cursor.fj57())
 			{
-				MqEo.ConstraintNode data = (MqEo.ConstraintNode) nodeData.sjEN(cursor.qjnJ);
+				MqEo.ConstraintNode data = (MqEo.ConstraintNode) nodeData.Get(cursor.qjnJ);
 				if (!data.IsRowNode)
 				{
 					data.Row = currentRow;
@@ -382,7 +382,7 @@ namespace qAP9
 			Cqsf conflicting = new Cqsf();
 			NqCc conflicts = uhOT.chOk();
 			Cqsf groups = MqEo.CollectGroupNodes(hierarchy);
-			IAMR cells = graph.ijb7(TlzK.slza);
+			IDataProvider cells = graph.ijb7(TlzK.slza);
 			for (gqJh groupCursor = groups.iqsw(); groupCursor.vj5N(); groupCursor.fj57())
 			{
 				rAp6 group = groupCursor.qjnJ;
@@ -391,14 +391,14 @@ namespace qAP9
 				{
 					rAp6 child = childCursor.qjnJ;
 					object value;
-					if (assignedCells.sjEN(child) != null)
-						value = assignedCells.sjEN(child);
+					if (assignedCells.Get(child) != null)
+						value = assignedCells.Get(child);
 					else
-						value = cells.sjEN(child);
+						value = cells.Get(child);
 					ihHA cell = (ihHA) value;
-					if (conflicts.VjEc(child))
+					if (conflicts.GetBool(child))
 					{
-						conflicts.EjEg(group, true);
+						conflicts.SetBool(group, true);
 						break;
 					}
 					if (cell == null)
@@ -407,18 +407,18 @@ namespace qAP9
 					{
 						if ((object) groupCell.Bj5G == (object) cell.Bj5G)
 							continue;
-						conflicts.EjEg(group, true);
+						conflicts.SetBool(group, true);
 						break;
 					}
 					groupCell = cell;
 				}
-				if (!conflicts.VjEc(group))
+				if (!conflicts.GetBool(group))
 				{
 					assignedCells.Set(group, groupCell);
 					for (gqJh childCursor = hierarchy.aYUs(group).iqsw(); childCursor.vj5N(); childCursor.fj57())
 					{
 						rAp6 child = childCursor.qjnJ;
-						ihHA cell = (ihHA) cells.sjEN(child);
+						ihHA cell = (ihHA) cells.Get(child);
 						if (cell != null && cell.kYFS())
 							assignedCells.Set(child, grid.WYFD(cell.Bj5G, cell.gYF4));
 					}
@@ -426,7 +426,7 @@ namespace qAP9
 				else
 				{
 					for (gqJh childCursor = hierarchy.aYUs(group).iqsw(); childCursor.vj5N(); childCursor.fj57())
-						marked.EjEg(childCursor.qjnJ, true);
+						marked.SetBool(childCursor.qjnJ, true);
 					conflicting.Add(group);
 				}
 			}
@@ -545,13 +545,13 @@ namespace qAP9
 
 		private sealed class DescriptorResolver
 		{
-			private readonly IAMR descriptors;
+			private readonly IDataProvider descriptors;
 			internal readonly NqCc result;
-			private readonly IAMR groupFlags;
+			private readonly IDataProvider groupFlags;
 			private readonly Cqsf roots;
 			private readonly NqCc childrenMap;
 
-			internal DescriptorResolver(LqyC graph, IAMR descriptors, IAMR groupFlags)
+			internal DescriptorResolver(LqyC graph, IDataProvider descriptors, IDataProvider groupFlags)
 			{
 				this.descriptors = descriptors;
 				this.result = uhOT.chOk();
@@ -562,7 +562,7 @@ namespace qAP9
 
 			internal NlyK GetDescriptor(rAp6 node)
 			{
-				return (NlyK) this.descriptors.sjEN(node);
+				return (NlyK) this.descriptors.Get(node);
 			}
 
 			internal void SetDescriptor(rAp6 node, NlyK descriptor)
@@ -577,28 +577,28 @@ namespace qAP9
 
 			internal gqJh Children(rAp6 node)
 			{
-				return ((Cqsf) this.childrenMap.sjEN(node)).iqsw();
+				return ((Cqsf) this.childrenMap.Get(node)).iqsw();
 			}
 
 			internal bool IsGroup(rAp6 node)
 			{
-				return this.groupFlags.VjEc(node);
+				return this.groupFlags.GetBool(node);
 			}
 
-			internal void Build(LqyC graph, IAMR ids, IAMR parentIds)
+			internal void Build(LqyC graph, IDataProvider ids, IDataProvider parentIds)
 			{
 				IDictionary<object, object> nodesById = new Bqwq();
 				for (gqJh cursor = graph.Vjbm(); cursor.vj5N(); cursor.fj57())
 				{
-					nodesById[ids.sjEN(cursor.qjnJ)] = cursor.qjnJ;
+					nodesById[ids.Get(cursor.qjnJ)] = cursor.qjnJ;
 				}
 				for (gqJh cursor = graph.Vjbm(); cursor.vj5N(); cursor.fj57())
 				{
 					rAp6 node = cursor.qjnJ;
-					rAp6 parent = (rAp6) nodesById[parentIds.sjEN(node)];
+					rAp6 parent = (rAp6) nodesById[parentIds.Get(node)];
 					if (parent != null)
 					{
-						Cqsf children = (Cqsf) this.childrenMap.sjEN(parent);
+						Cqsf children = (Cqsf) this.childrenMap.Get(parent);
 						if (children == null)
 						{
 							children = new Cqsf();
@@ -612,12 +612,12 @@ namespace qAP9
 					}
 					if (this.IsGroup(node))
 					{
-						if (this.childrenMap.sjEN(node) == null)
+						if (this.childrenMap.Get(node) == null)
 							this.childrenMap.Set(node, new Cqsf());
 					}
 					else
 					{
-						this.result.Set(node, this.descriptors.sjEN(node));
+						this.result.Set(node, this.descriptors.Get(node));
 					}
 				}
 			}
@@ -652,11 +652,11 @@ namespace qAP9
 
 		private class LayerOrderComparer : IComparer<object>
 		{
-			private IAMR cells;
-			private IAMR layerIndices;
+			private IDataProvider cells;
+			private IDataProvider layerIndices;
 			private int[] layerRows;
 
-			internal LayerOrderComparer(IAMR cells, IAMR layerIndices, int[] layerRows)
+			internal LayerOrderComparer(IDataProvider cells, IDataProvider layerIndices, int[] layerRows)
 			{
 				this.cells = cells;
 				this.layerIndices = layerIndices;
@@ -665,10 +665,10 @@ namespace qAP9
 
 			public virtual int Compare(object x, object y)
 			{
-				int layerX = this.layerIndices.FjE7(x);
-				int layerY = this.layerIndices.FjE7(y);
-				ihHA cellX = (ihHA) this.cells.sjEN(x);
-				ihHA cellY = (ihHA) this.cells.sjEN(y);
+				int layerX = this.layerIndices.GetInt(x);
+				int layerY = this.layerIndices.GetInt(y);
+				ihHA cellX = (ihHA) this.cells.Get(x);
+				ihHA cellY = (ihHA) this.cells.Get(y);
 				int rowX = cellX != null ? cellX.Bj5G.jjg4() : this.layerRows[layerX];
 				int rowY = cellY != null ? cellY.Bj5G.jjg4() : this.layerRows[layerY];
 				int result = aA0I.a(rowX, rowY);

@@ -27,12 +27,12 @@ namespace qAP9
 
         private Mqd9() { }
 
-        private class AffectedEdgesProvider : tA3v {
+        private class AffectedEdgesProvider : DataProviderBase {
             internal AffectedEdgesProvider(oqwb edges) {
                 affectedEdges = edges;
             }
 
-            public override bool VjEc(object item) {
+            public override bool GetBool(object item) {
                 return affectedEdges.Contains(item);
             }
             readonly oqwb affectedEdges;

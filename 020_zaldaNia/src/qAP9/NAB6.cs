@@ -43,15 +43,15 @@ namespace qAP9
         {
             if (centeringLabel)
             {
-                IAMR supportProvider = graph.ijb7(orientationSupportKey);
+                IDataProvider supportProvider = graph.ijb7(orientationSupportKey);
                 if (supportProvider != null)
                 {
-                    return (zAM9) supportProvider.sjEN(graph);
+                    return (zAM9) supportProvider.Get(graph);
                 }
             }
 
-            IAMR provider = graph.ijb7(orientationKey);
-            return provider != null ? (zAM9) provider.sjEN(graph) : null;
+            IDataProvider provider = graph.ijb7(orientationKey);
+            return provider != null ? (zAM9) provider.Get(graph) : null;
         }
 
         /// <summary>
@@ -63,14 +63,14 @@ namespace qAP9
         /// </param>
         public virtual void djM5([NotNull] zaldaNia.Algorithms.Graph graph)
         {
-            IAMR labelProvider = graph.ijb7(DlAc.flAd);
+            IDataProvider labelProvider = graph.ijb7(DlAc.flAd);
             if (labelProvider != null)
             {
                 zaldaNia.Algorithms.Edge edge;
                 for (fqJR cursor = graph.Cjbp(); cursor.vj5N(); cursor.fj57())
                 {
                     edge = cursor.SjnK;
-                    YlAN[] labels = (YlAN[]) labelProvider.sjEN(edge);
+                    YlAN[] labels = (YlAN[]) labelProvider.Get(edge);
                     if (labels == null)
                     {
                         continue;
@@ -99,14 +99,14 @@ namespace qAP9
         /// </param>
         public virtual void tjMo([NotNull] zaldaNia.Algorithms.Graph graph)
         {
-            IAMR labelProvider = graph.ijb7(DlAc.flAd);
+            IDataProvider labelProvider = graph.ijb7(DlAc.flAd);
             if (labelProvider != null)
             {
                 zaldaNia.Algorithms.Edge edge;
                 for (fqJR cursor = graph.Cjbp(); cursor.vj5N(); cursor.fj57())
                 {
                     edge = cursor.SjnK;
-                    YlAN[] labels = (YlAN[]) labelProvider.sjEN(edge);
+                    YlAN[] labels = (YlAN[]) labelProvider.Get(edge);
                     if (labels == null)
                     {
                         continue;

@@ -77,11 +77,11 @@ namespace qAP9
                 pathCursor.fj57();
             }
             sVYn pathBuilder = new sVYn(this.graphMapping);
-            Edge mappedEdge = (Edge)originalEdges.sjEN(shortestPath.Vhha());
+            Edge mappedEdge = (Edge)originalEdges.Get(shortestPath.Vhha());
             fqJR adjacentCursor = edge.Source.BApE(mappedEdge);
             adjacentCursor.RjnX();
             Edge firstEdge = this.graphMapping.n(adjacentCursor.SjnK);
-            mappedEdge = (Edge)originalEdges.sjEN(shortestPath.RhhD());
+            mappedEdge = (Edge)originalEdges.Get(shortestPath.RhhD());
             adjacentCursor = edge.Target.BApE(mappedEdge);
             adjacentCursor.RjnX();
             Edge lastEdge = this.graphMapping.n(adjacentCursor.SjnK);

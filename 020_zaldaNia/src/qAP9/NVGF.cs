@@ -291,7 +291,7 @@ namespace qAP9
                     if (edge.gAy7() && nodeFilter.vYUD(edge.Source))
                     {
                         selectedEdges.Add(edge);
-                        edgeMarks.EjEg(edge, true);
+                        edgeMarks.SetBool(edge, true);
                         edgeHider.xjbP(edge);
                     }
 
@@ -316,7 +316,7 @@ namespace qAP9
             }
 
             edgeHider.xY6i();
-            IAMR previousProvider = graph.ijb7(KlRg.DlRo);
+            IDataProvider previousProvider = graph.ijb7(KlRg.DlRo);
             graph.ujeh(KlRg.DlRo, Jh3E.nh3o(edgeMarks));
             new KlRg(null).ApplyLayout(graph);
             graph.Ijbk(KlRg.DlRo);

@@ -16,7 +16,7 @@ namespace qAP9
 			{
 				zV6L group = (zV6L) groups[groupIndex];
 				Edge[] groupEdges = group.c();
-				capacities.JjEd(groupEdges[0], group.a());
+				capacities.SetInt(groupEdges[0], group.a());
 
 				for (int i = 1; i < groupEdges.Length; i++)
 				{
@@ -26,7 +26,7 @@ namespace qAP9
 
 			NqCc lowerBounds = uhOT.chOk();
 
-			IAMR supply = new SupplyProvider(source, requiredFlow, sink);
+			IDataProvider supply = new SupplyProvider(source, requiredFlow, sink);
 
 			int result;
 			try
@@ -41,7 +41,7 @@ namespace qAP9
 			return result;
 		}
 
-		private sealed class SupplyProvider : tA3v
+		private sealed class SupplyProvider : DataProviderBase
 		{
 			private readonly rAp6 source;
 
@@ -56,7 +56,7 @@ namespace qAP9
 				this.sink = sink;
 			}
 
-			public override int FjE7(object node)
+			public override int GetInt(object node)
 			{
 				if (source.Equals(node))
 				{
@@ -132,10 +132,10 @@ namespace qAP9
 			{
 				Edge edge = cursor.SjnK;
 				int edgeIndex = edge.nAyb();
-				costs[edgeIndex] = costProvider.FjE7(edge);
+				costs[edgeIndex] = costProvider.GetInt(edge);
 				residuals[edgeIndex] = capacities[edgeIndex];
-				nextEdges[edge.nAyb()] = (Edge) nextProvider.sjEN(edge);
-				cyclicNextEdges[edge.nAyb()] = (Edge) cyclicNextProvider.sjEN(edge);
+				nextEdges[edge.nAyb()] = (Edge) nextProvider.Get(edge);
+				cyclicNextEdges[edge.nAyb()] = (Edge) cyclicNextProvider.Get(edge);
 			}
 			khli abortHandler = khli.shl7(graph);
 			while (remaining >= 1)
@@ -199,8 +199,8 @@ namespace qAP9
 			{
 				Edge edge = cursor.SjnK;
 				int edgeIndex = edge.nAyb();
-				totalCost += flows[edgeIndex] * costProvider.FjE7(edge);
-				flowResult.JjEd(edge, flows[edgeIndex]);
+				totalCost += flows[edgeIndex] * costProvider.GetInt(edge);
+				flowResult.SetInt(edge, flows[edgeIndex]);
 			}
 			return totalCost;
 		}

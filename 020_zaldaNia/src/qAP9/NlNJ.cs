@@ -56,15 +56,15 @@ namespace qAP9
 				return s;
 			}
 			// check marked collapse
-			if (markedCollapses.sjEN(edge) != null)
+			if (markedCollapses.Get(edge) != null)
 			{
-				return (ElbN) markedCollapses.sjEN(edge);
+				return (ElbN) markedCollapses.Get(edge);
 			}
 			if (e.fjbI(edge))
 			{
 				return s;
 			}
-			s = (ElbN) cachedCollapses.sjEN(edge);
+			s = (ElbN) cachedCollapses.Get(edge);
 			if (s != null)
 			{
 				return s;
@@ -288,7 +288,7 @@ namespace qAP9
 		/// </summary>
 		public virtual Path hja6(Edge edge)
 		{
-			return (Path) paths.sjEN(edge);
+			return (Path) paths.Get(edge);
 		}
 
 		internal virtual void dYht(Edge edge, ElbN collapsed)

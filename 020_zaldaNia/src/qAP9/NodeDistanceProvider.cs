@@ -43,7 +43,7 @@ namespace qAP9
                 for (HhGx cell = layers.Hjgy(layerIndex).fj5h.kqOD; cell != null; cell = cell.ShGg())
                 {
                     rAp6 node = (rAp6)cell.AhGX;
-                    result.qjEx(node, -1.0);
+                    result.SetDouble(node, -1.0);
                     if (nodeData.rjgw(node).Wjg7 == KlD9.Bend)
                     {
                         continue;
@@ -105,7 +105,7 @@ namespace qAP9
                                     distance += minimumDistance;
                                 }
 
-                                result.qjEx(previous, distance);
+                                result.SetDouble(previous, distance);
                                 distanceSet = true;
                             }
                         }
@@ -124,11 +124,11 @@ namespace qAP9
 
                                 if (!distanceSet)
                                 {
-                                    result.qjEx(previous, distance);
+                                    result.SetDouble(previous, distance);
                                 }
                                 else
                                 {
-                                    result.qjEx(previous, System.Math.Max(distance, result.yjEk(previous)));
+                                    result.SetDouble(previous, System.Math.Max(distance, result.GetDouble(previous)));
                                 }
                             }
                         }
@@ -177,7 +177,7 @@ namespace qAP9
                 return 0.0;
             }
 
-            return this.distances.yjEk(node);
+            return this.distances.GetDouble(node);
         }
 
         private static double GetMinimumDistance(rAp6 node, oVhv data, pVhg nodeData)

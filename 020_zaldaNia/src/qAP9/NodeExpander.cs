@@ -115,7 +115,7 @@ namespace qAP9
 				fqJR nodeEdgeCursor = null;
 				rAp6 node = nodes.qjnJ;
 				rAp6[] corners = new rAp6[4];
-				NodeExpander.ICorners nodeCornerSet = (NodeExpander.ICorners) nodeCorners.sjEN(node);
+				NodeExpander.ICorners nodeCornerSet = (NodeExpander.ICorners) nodeCorners.Get(node);
 				corners[0] = nodeCornerSet.TopLeft();
 				corners[1] = nodeCornerSet.TopRight();
 				corners[2] = nodeCornerSet.BottomRight();
@@ -138,11 +138,11 @@ namespace qAP9
 							onSide = false;
 							continue;
 						}
-						rAp6 sourceNode = (rAp6) edgeSourceNodes.sjEN(edge);
-						rAp6 targetNode = (rAp6) edgeTargetNodes.sjEN(edge);
+						rAp6 sourceNode = (rAp6) edgeSourceNodes.Get(edge);
+						rAp6 targetNode = (rAp6) edgeTargetNodes.Get(edge);
 						zaldaNia.Algorithms.Edge segment = ConnectSegment(node, previous, sourceNode, side, segmentCost, weight);
 						nodeEdges.Set(node, segment);
-						previous = (rAp6) edgeSourceNodes.sjEN(edge);
+						previous = (rAp6) edgeSourceNodes.Get(edge);
 						zaldaNia.Algorithms.Edge compactionEdge = compactionGraph.fjbV(sourceNode, targetNode);
 						if (edgeFlags[edge.nAyb()])
 						{
@@ -183,13 +183,13 @@ namespace qAP9
 				if (edge.Target.mApJ() < edge.Source.mApJ())
 				{
 					zaldaNia.Algorithms.Edge reverse = representation.c(edge);
-					compactionRepresentation.a((zaldaNia.Algorithms.Edge) edgeMap.sjEN(edge), (zaldaNia.Algorithms.Edge) edgeMap.sjEN(reverse));
+					compactionRepresentation.a((zaldaNia.Algorithms.Edge) edgeMap.Get(edge), (zaldaNia.Algorithms.Edge) edgeMap.Get(reverse));
 				}
 				edges.fj57();
 			}
 			compactionRepresentation.Vjew();
 			NormalizeFaceDirections();
-			zaldaNia.Algorithms.Edge referenceCompactionEdge = (zaldaNia.Algorithms.Edge) edgeMap.sjEN(referenceEdge);
+			zaldaNia.Algorithms.Edge referenceCompactionEdge = (zaldaNia.Algorithms.Edge) edgeMap.Get(referenceEdge);
 			compactionRepresentation.a(compactionRepresentation.d(referenceCompactionEdge));
 			nodeFaces = new qqOh();
 			gqJh faceNodes = graph.Vjbm();
@@ -198,7 +198,7 @@ namespace qAP9
 				rAp6 node = faceNodes.qjnJ;
 				if (nodeModel.Yjo0(node))
 				{
-					zaldaNia.Algorithms.Edge nodeEdge = (zaldaNia.Algorithms.Edge) nodeEdges.sjEN(node);
+					zaldaNia.Algorithms.Edge nodeEdge = (zaldaNia.Algorithms.Edge) nodeEdges.Get(node);
 					VVY4 face = compactionRepresentation.d(nodeEdge);
 					nodeFaces.Add(face);
 				}
@@ -219,7 +219,7 @@ namespace qAP9
 			fqJR offsetEdges = graph.Cjbp();
 			while (offsetEdges.vj5N())
 			{
-				edgeOffsets.qjEx(offsetEdges.SjnK, 0d);
+				edgeOffsets.SetDouble(offsetEdges.SjnK, 0d);
 				offsetEdges.fj57();
 			}
 			AddPortConstraints(edgeMap);
@@ -243,8 +243,8 @@ namespace qAP9
 			rAp6 source = constraint.a();
 			rAp6 target = constraint.b();
 			uVez result;
-			NodeExpander.ICorners sourceCorners = (NodeExpander.ICorners) nodeCorners.sjEN(source);
-			NodeExpander.ICorners targetCorners = (NodeExpander.ICorners) nodeCorners.sjEN(target);
+			NodeExpander.ICorners sourceCorners = (NodeExpander.ICorners) nodeCorners.Get(source);
+			NodeExpander.ICorners targetCorners = (NodeExpander.ICorners) nodeCorners.Get(target);
 			VVeD direction = constraint.e();
 			if (direction == VVeD.QVef)
 			{
@@ -439,8 +439,8 @@ namespace qAP9
 			{
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
 				zaldaNia.Algorithms.Edge reverse = representation.c(edge);
-				edgeTargetNodes.Set(edge, edgeSourceNodes.sjEN(reverse));
-				edgeTargetNodes.Set(reverse, edgeSourceNodes.sjEN(edge));
+				edgeTargetNodes.Set(edge, edgeSourceNodes.Get(reverse));
+				edgeTargetNodes.Set(reverse, edgeSourceNodes.Get(edge));
 				edges.fj57();
 			}
 		}
@@ -449,7 +449,7 @@ namespace qAP9
 		{
 			if (!nodeModel.Yjo0(edge.Source))
 			{
-				return ((NodeExpander.ICorners) nodeCorners.sjEN(edge.Source)).TopLeft();
+				return ((NodeExpander.ICorners) nodeCorners.Get(edge.Source)).TopLeft();
 			}
 			rAp6 portNode;
 			portNode = compactionGraph.tjbA();
@@ -467,7 +467,7 @@ namespace qAP9
 				node = nodes.qjnJ;
 				if (nodeModel.Yjo0(node))
 				{
-					NodeExpander.ICorners corners = (NodeExpander.ICorners) nodeCorners.sjEN(node);
+					NodeExpander.ICorners corners = (NodeExpander.ICorners) nodeCorners.Get(node);
 					rAp6 topLeft = corners.TopLeft(), bottomRight = corners.BottomRight();
 					int weight = nodeModel.MjoB(node) ? 0 : 1;
 					uVez widthConstraint = new uVez(topLeft, bottomRight, nodeModel.rjo6(node), weight, VVeD.pVeI);
@@ -541,8 +541,8 @@ namespace qAP9
 						current = cursor.SjnK;
 						if (previous != null)
 						{
-							rAp6 from = (rAp6) edgeSourceNodes.sjEN(previous);
-							rAp6 to = (rAp6) edgeSourceNodes.sjEN(current);
+							rAp6 from = (rAp6) edgeSourceNodes.Get(previous);
+							rAp6 to = (rAp6) edgeSourceNodes.Get(current);
 							uVez constraint = new uVez(from, to, 1, 1, VVeD.a(symbol));
 							compactionRepresentation.a(constraint);
 						}
@@ -555,7 +555,7 @@ namespace qAP9
 
 		private void AddPortDistributionConstraints(XqXT edgeMap)
 		{
-			IAMR nodeInfoMap = representation.a().ijb7(BV6y.GV6S), insetsMap = representation.a().ijb7(fVBV.SVBq);
+			IDataProvider nodeInfoMap = representation.a().ijb7(BV6y.GV6S), insetsMap = representation.a().ijb7(fVBV.SVBq);
 			bool useNodeInfo = nodeModel is DVEE && nodeInfoMap != null;
 			gqJh nodes;
 			nodes = graph.Vjbm();
@@ -565,7 +565,7 @@ namespace qAP9
 				node = nodes.qjnJ;
 				if (nodeModel.Yjo0(node))
 				{
-					NodeExpander.ICorners corners = (NodeExpander.ICorners) nodeCorners.sjEN(node);
+					NodeExpander.ICorners corners = (NodeExpander.ICorners) nodeCorners.Get(node);
 					int[][] counts = representation.GjMK(node);
 					for (int side = 0; side < 4; side++)
 					{
@@ -598,7 +598,7 @@ namespace qAP9
 						int secondCells = extentCells;
 						if (insetsMap != null && representation.Vjew(node))
 						{
-							fVBV.rVB3 insets = (fVBV.rVB3) insetsMap.sjEN(node);
+							fVBV.rVB3 insets = (fVBV.rVB3) insetsMap.Get(node);
 							if (insets != null)
 							{
 								double cellSize = (double) gridDistance / (double) subdivision;
@@ -621,9 +621,9 @@ namespace qAP9
 						DistributePorts(before, corners, sideLength, margin, subdivision, secondExtent + firstExtent, firstCells, true, useMiddleEdge && middle == null, distribution.GetFirstEntries());
 						if (middle != null)
 						{
-							if (useNodeInfo && nodeInfoMap.sjEN(node) != null)
+							if (useNodeInfo && nodeInfoMap.Get(node) != null)
 							{
-								YlRY nodeInfo = ((YlAN) nodeInfoMap.sjEN(node)).mj2H;
+								YlRY nodeInfo = ((YlAN) nodeInfoMap.Get(node)).mj2H;
 								VVeD middleDirection = representation.f(middle) ? direction.c() : direction;
 								bool reversed = middleDirection == VVeD.rVe8 || middleDirection == VVeD.pVeI;
 								int beforeDistance = margin + extentCells;
@@ -646,7 +646,7 @@ namespace qAP9
 							}
 						}
 						DistributePorts(after, corners, sideLength, margin, subdivision, secondExtent + firstExtent, firstCells, false, useMiddleEdge && middle == null, distribution.GetSecondEntries());
-						distribution.ApplyGroupConstraints(node, gridDistance, compactionRepresentation, (IAMR) edgeMap);
+						distribution.ApplyGroupConstraints(node, gridDistance, compactionRepresentation, (IDataProvider) edgeMap);
 					}
 				}
 				nodes.fj57();
@@ -725,8 +725,8 @@ namespace qAP9
 						zaldaNia.Algorithms.Edge edge = cursor.SjnK;
 						AddPortPositionConstraints(edge, corners, distance, sideLength - distance);
 						cursor.fj57();
-						edgeOffsets.qjEx(edge, sign * shift);
-						edgeOffsets.qjEx(representation.c(edge), sign * shift);
+						edgeOffsets.SetDouble(edge, sign * shift);
+						edgeOffsets.SetDouble(representation.c(edge), sign * shift);
 					}
 					if (entries != null)
 					{
@@ -743,7 +743,7 @@ namespace qAP9
 		private void AddPortPositionConstraints(zaldaNia.Algorithms.Edge edge, NodeExpander.ICorners corners, int before, int after)
 		{
 			uVez first = null, second = null;
-			rAp6 portNode = (rAp6) edgeSourceNodes.sjEN(edge);
+			rAp6 portNode = (rAp6) edgeSourceNodes.Get(edge);
 			VVeD direction = representation.Kj26(edge);
 			if (direction.b(VVeD.SVew))
 			{
@@ -878,9 +878,9 @@ namespace qAP9
 				rAp6 node;
 				NodeExpander.ICorners corners;
 				node = nodes.qjnJ;
-				corners = (NodeExpander.ICorners) nodeCorners.sjEN(node);
-				fhpl topLeft = (fhpl) positions.sjEN(corners.TopLeft());
-				fhpl bottomRight = (fhpl) positions.sjEN(corners.BottomRight());
+				corners = (NodeExpander.ICorners) nodeCorners.Get(node);
+				fhpl topLeft = (fhpl) positions.Get(corners.TopLeft());
+				fhpl bottomRight = (fhpl) positions.Get(corners.BottomRight());
 				double width = (bottomRight.X - topLeft.X) * scaleX;
 				double height = (bottomRight.Y - topLeft.Y) * scaleY;
 				if (!representation.Vjew(node))
@@ -913,15 +913,15 @@ namespace qAP9
 				double offsetY = 0.0;
 				if (representation.Kj26(edge).e())
 				{
-					offsetX = edgeOffsets.yjEk(edge) * gridDistance / nodeModel.gl();
+					offsetX = edgeOffsets.GetDouble(edge) * gridDistance / nodeModel.gl();
 				}
 				else
 				{
-					offsetY = edgeOffsets.yjEk(edge) * gridDistance / nodeModel.gl();
+					offsetY = edgeOffsets.GetDouble(edge) * gridDistance / nodeModel.gl();
 				}
-				fhpl sourceGrid = (fhpl) positions.sjEN(edgeSourceNodes.sjEN(edge));
+				fhpl sourceGrid = (fhpl) positions.Get(edgeSourceNodes.Get(edge));
 				fhpl sourcePoint = new fhpl(sourceGrid.X * scaleX + offsetX, sourceGrid.Y * scaleY + offsetY);
-				fhpl targetGrid = (fhpl) positions.sjEN(edgeTargetNodes.sjEN(edge));
+				fhpl targetGrid = (fhpl) positions.Get(edgeTargetNodes.Get(edge));
 				fhpl targetPoint = new fhpl(targetGrid.X * scaleX + offsetX, targetGrid.Y * scaleY + offsetY);
 				if (!resizeNodes)
 				{
@@ -1019,14 +1019,14 @@ namespace qAP9
 							zaldaNia.Algorithms.Edge replacement = info.j(edge.Target);
 							info.Kj26(replacement);
 							zaldaNia.Algorithms.Edge replacementPartner = info.n(replacement);
-							edgeOffsets.qjEx(replacement, edgeOffsets.yjEk(first));
-							edgeOffsets.qjEx(replacementPartner, edgeOffsets.yjEk(first));
+							edgeOffsets.SetDouble(replacement, edgeOffsets.GetDouble(first));
+							edgeOffsets.SetDouble(replacementPartner, edgeOffsets.GetDouble(first));
 							representation.a(replacement, representation.BjeZ(first));
 							representation.a(replacementPartner, representation.BjeZ(firstPartner));
-							edgeSourceNodes.Set(replacement, edgeSourceNodes.sjEN(first));
-							edgeTargetNodes.Set(replacement, edgeTargetNodes.sjEN(first));
-							edgeTargetNodes.Set(replacementPartner, edgeSourceNodes.sjEN(first));
-							edgeSourceNodes.Set(replacementPartner, edgeTargetNodes.sjEN(first));
+							edgeSourceNodes.Set(replacement, edgeSourceNodes.Get(first));
+							edgeTargetNodes.Set(replacement, edgeTargetNodes.Get(first));
+							edgeTargetNodes.Set(replacementPartner, edgeSourceNodes.Get(first));
+							edgeSourceNodes.Set(replacementPartner, edgeTargetNodes.Get(first));
 							zaldaNia.Algorithms.Edge current = replacement;
 							while (info.d(current.Source))
 							{
@@ -1040,8 +1040,8 @@ namespace qAP9
 									candidate = around.SjnK;
 								}
 								zaldaNia.Algorithms.Edge candidatePartner = info.n(candidate);
-								edgeOffsets.qjEx(candidatePartner, edgeOffsets.yjEk(first));
-								edgeOffsets.qjEx(candidate, edgeOffsets.yjEk(first));
+								edgeOffsets.SetDouble(candidatePartner, edgeOffsets.GetDouble(first));
+								edgeOffsets.SetDouble(candidate, edgeOffsets.GetDouble(first));
 								current = candidatePartner;
 							}
 							current = replacement;
@@ -1057,8 +1057,8 @@ namespace qAP9
 									candidate = around.SjnK;
 								}
 								zaldaNia.Algorithms.Edge candidatePartner = info.n(candidate);
-								edgeOffsets.qjEx(candidate, edgeOffsets.yjEk(first));
-								edgeOffsets.qjEx(candidatePartner, edgeOffsets.yjEk(first));
+								edgeOffsets.SetDouble(candidate, edgeOffsets.GetDouble(first));
+								edgeOffsets.SetDouble(candidatePartner, edgeOffsets.GetDouble(first));
 								current = candidate;
 							}
 						}
@@ -1143,7 +1143,7 @@ namespace qAP9
 				return secondEntries;
 			}
 
-			internal void ApplyGroupConstraints(rAp6 node, int gridDistance, uV02 compactionRepresentation, IAMR edgeMap)
+			internal void ApplyGroupConstraints(rAp6 node, int gridDistance, uV02 compactionRepresentation, IDataProvider edgeMap)
 			{
 				uV1w groupCursor = mqf8.c<object>(groups);
 				while (groupCursor.fh())
@@ -1161,7 +1161,7 @@ namespace qAP9
 						if (!entry.IsDummy)
 						{
 							masterOffset = entry.Offset;
-							master = (zaldaNia.Algorithms.Edge) edgeMap.sjEN(entry.Edge);
+							master = (zaldaNia.Algorithms.Edge) edgeMap.Get(entry.Edge);
 						}
 						min = System.Math.Min(entry.Offset, min);
 						max = System.Math.Max(entry.Offset, max);

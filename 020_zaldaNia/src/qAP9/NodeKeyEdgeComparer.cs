@@ -5,7 +5,7 @@ namespace qAP9
 {
 	internal class NodeKeyEdgeComparer : IComparer<object>
 	{
-		private readonly IAMR keyProvider;
+		private readonly IDataProvider keyProvider;
 
 		private NqCc assignedKeys;
 
@@ -19,7 +19,7 @@ namespace qAP9
 
 		private static readonly object NoKey = new object();
 
-		internal NodeKeyEdgeComparer(LqyC graph, IAMR keyProvider, IComparer<object> baseComparer)
+		internal NodeKeyEdgeComparer(LqyC graph, IDataProvider keyProvider, IComparer<object> baseComparer)
 		{
 			this.keyProvider = keyProvider;
 			this.baseComparer = baseComparer;
@@ -71,13 +71,13 @@ namespace qAP9
 		internal virtual object GetKey(rAp6 node)
 		{
 			object key;
-			if (this.assignedKeys == null || this.assignedKeys.sjEN(node) == null)
+			if (this.assignedKeys == null || this.assignedKeys.Get(node) == null)
 			{
-				key = this.keyProvider.sjEN(node);
+				key = this.keyProvider.Get(node);
 			}
 			else
 			{
-				key = this.assignedKeys.sjEN(node);
+				key = this.assignedKeys.Get(node);
 			}
 			if (key == null)
 			{
@@ -101,11 +101,11 @@ namespace qAP9
 			{
 				return 0;
 			}
-			if (this.keyOrder.sjEN(key) == null)
+			if (this.keyOrder.Get(key) == null)
 			{
-				this.keyOrder.JjEd(key, this.nextKeyIndex++);
+				this.keyOrder.SetInt(key, this.nextKeyIndex++);
 			}
-			return this.keyOrder.FjE7(key);
+			return this.keyOrder.GetInt(key);
 		}
 
 		private void InitializeKeyOrder(LqyC graph)
@@ -117,14 +117,14 @@ namespace qAP9
 			{
 				rAp6 node = nodes.qjnJ;
 				object key = this.GetKey(node);
-				if (counts.sjEN(key) != null)
+				if (counts.Get(key) != null)
 				{
-					counts.JjEd(key, counts.FjE7(key) + 1);
+					counts.SetInt(key, counts.GetInt(key) + 1);
 				}
 				else
 				{
 					keys.Add(key);
-					counts.JjEd(key, 1);
+					counts.SetInt(key, 1);
 				}
 				nodes.fj57();
 			}
@@ -135,7 +135,7 @@ namespace qAP9
 			while (iterator.fh())
 			{
 				object key = iterator.qjo3();
-				this.keyOrder.JjEd(key, this.nextKeyIndex++);
+				this.keyOrder.SetInt(key, this.nextKeyIndex++);
 			}
 		}
 
@@ -193,7 +193,7 @@ namespace qAP9
 
 			public int Compare(object x, object y)
 			{
-				return -aA0I.a(this.counts.FjE7(x), this.counts.FjE7(y));
+				return -aA0I.a(this.counts.GetInt(x), this.counts.GetInt(y));
 			}
 		}
 	}

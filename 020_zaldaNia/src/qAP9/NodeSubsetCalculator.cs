@@ -5,16 +5,16 @@ namespace qAP9
     internal class NodeSubsetCalculator
     {
         private double minimumDistance;
-        private FAMG testingAcceptor;
+        private IDataAcceptor testingAcceptor;
         private NqCc subsetDistances;
 
         private NodeSubsetCalculator(LqyC graph)
         {
             subsetDistances = graph.IjbT();
-            IAMR acceptor = graph.ijb7("NodeSubsetCalculator.TESTING_ACCEPTOR_DPKEY");
-            if (acceptor is FAMG)
+            IDataProvider acceptor = graph.ijb7("NodeSubsetCalculator.TESTING_ACCEPTOR_DPKEY");
+            if (acceptor is IDataAcceptor)
             {
-                testingAcceptor = (FAMG) acceptor;
+                testingAcceptor = (IDataAcceptor) acceptor;
             }
         }
 
@@ -30,15 +30,15 @@ namespace qAP9
 
         internal virtual void Calculate(LqyC graph, sbyte scope)
         {
-            IAMR subset = graph.ijb7(wl5v.Ql5s);
+            IDataProvider subset = graph.ijb7(wl5v.Ql5s);
             if (subset == null)
             {
                 return;
             }
-            IAMR acceptor = graph.ijb7("NodeSubsetCalculator.TESTING_ACCEPTOR_DPKEY");
-            if (acceptor is FAMG)
+            IDataProvider acceptor = graph.ijb7("NodeSubsetCalculator.TESTING_ACCEPTOR_DPKEY");
+            if (acceptor is IDataAcceptor)
             {
-                testingAcceptor = (FAMG) acceptor;
+                testingAcceptor = (IDataAcceptor) acceptor;
             }
             if (scope == 1)
             {
@@ -58,13 +58,13 @@ namespace qAP9
                         while (nodes.vj5N())
                         {
                             rAp6 node = nodes.qjnJ;
-                            if (subset.VjEc(node))
+                            if (subset.GetBool(node))
                             {
-                                subsetDistances.JjEd(node, 0);
+                                subsetDistances.SetInt(node, 0);
                             }
                             else
                             {
-                                subsetDistances.JjEd(node, -1);
+                                subsetDistances.SetInt(node, -1);
                             }
                             nodes.fj57();
                         }
@@ -91,12 +91,12 @@ namespace qAP9
 
         internal virtual bool IsNearSubset(object node)
         {
-            return subsetDistances != null && subsetDistances.FjE7(node) > 0;
+            return subsetDistances != null && subsetDistances.GetInt(node) > 0;
         }
 
         internal virtual bool IsInSubset(object node)
         {
-            return subsetDistances == null || subsetDistances.FjE7(node) == 0;
+            return subsetDistances == null || subsetDistances.GetInt(node) == 0;
         }
 
         internal virtual int GetSubsetDistance(object node)
@@ -105,10 +105,10 @@ namespace qAP9
             {
                 throw new System.InvalidOperationException("Can not get mainly subset distance: no subset nodes defined!");
             }
-            return subsetDistances.FjE7(node);
+            return subsetDistances.GetInt(node);
         }
 
-        private void CalculateGraphDistances(LqyC graph, NqCc distances, IAMR subset)
+        private void CalculateGraphDistances(LqyC graph, NqCc distances, IDataProvider subset)
         {
             NqCc hopDistances = uhOT.lhOB(new int[graph.qAm8()]);
             hhlL.ihla(graph, subset, hopDistances);
@@ -116,20 +116,20 @@ namespace qAP9
             while (nodes.vj5N())
             {
                 rAp6 node = nodes.qjnJ;
-                int distance = hopDistances.FjE7(node);
-                distances.JjEd(node, -1);
-                if (subset.VjEc(node))
+                int distance = hopDistances.GetInt(node);
+                distances.SetInt(node, -1);
+                if (subset.GetBool(node))
                 {
-                    distances.JjEd(node, 0);
+                    distances.SetInt(node, 0);
                 }
                 else
                 {
                     if (distance >= 0 && distance < 5)
                     {
-                        distances.JjEd(node, distance);
+                        distances.SetInt(node, distance);
                         if (testingAcceptor != null)
                         {
-                            testingAcceptor.EjEg(node, true);
+                            testingAcceptor.SetBool(node, true);
                         }
                     }
                 }
@@ -137,7 +137,7 @@ namespace qAP9
             }
         }
 
-        private void CalculateGeometricDistances(LqyC graph, NqCc distances, IAMR subset)
+        private void CalculateGeometricDistances(LqyC graph, NqCc distances, IDataProvider subset)
         {
             NqCc componentIds = graph.IjbT();
             int componentCount = AhRC.qhRt(graph, componentIds);
@@ -151,7 +151,7 @@ namespace qAP9
             graph.Djb6(componentIds);
         }
 
-        private void CalculateGeometricDistancesInComponent(LqyC graph, NqCc distances, IAMR subset)
+        private void CalculateGeometricDistancesInComponent(LqyC graph, NqCc distances, IDataProvider subset)
         {
             Cqsf subsetNodes = new Cqsf();
             bool hasOutsideNeighbors = false;
@@ -160,15 +160,15 @@ namespace qAP9
             while (nodes.vj5N())
             {
                 rAp6 node = nodes.qjnJ;
-                if (subset.VjEc(node))
+                if (subset.GetBool(node))
                 {
-                    distances.JjEd(node, 0);
+                    distances.SetInt(node, 0);
                     subsetNodes.Add(node);
                     int count = 0;
                     gqJh neighbors = node.HApe();
                     while (neighbors.vj5N())
                     {
-                        if (!subset.VjEc(neighbors.qjnJ))
+                        if (!subset.GetBool(neighbors.qjnJ))
                         {
                             count++;
                         }
@@ -177,12 +177,12 @@ namespace qAP9
                     if (count > 0)
                     {
                         hasOutsideNeighbors = true;
-                        outsideNeighborCounts.JjEd(node, count);
+                        outsideNeighborCounts.SetInt(node, count);
                     }
                 }
                 else
                 {
-                    distances.JjEd(node, -1);
+                    distances.SetInt(node, -1);
                 }
                 nodes.fj57();
             }
@@ -197,7 +197,7 @@ namespace qAP9
             {
                 rAp6 node = subsetCursor.qjnJ;
                 originalPositions.Set(node, graph.JjK9(node));
-                queue.BjnI(node, -outsideNeighborCounts.FjE7(node));
+                queue.BjnI(node, -outsideNeighborCounts.GetInt(node));
                 subsetCursor.fj57();
             }
             while (!queue.dr())
@@ -222,7 +222,7 @@ namespace qAP9
             {
                 rAp6 node = allNodes.qjnJ;
                 eAYX layout = graph.yj2l(node);
-                if (subset.VjEc(node))
+                if (subset.GetBool(node))
                 {
                     vAxE enlarged = new vAxE(layout.X - margin, layout.Y - margin, layout.Aj2A + margin * 2, layout.Vj2V + margin * 2);
                     boxes.Add(new NodeSubsetCalculator.NodeBox(enlarged, true, node));
@@ -239,16 +239,16 @@ namespace qAP9
             while (restoreCursor.vj5N())
             {
                 rAp6 node = restoreCursor.qjnJ;
-                if (originalPositions.sjEN(node) != null)
+                if (originalPositions.Get(node) != null)
                 {
-                    graph.djKu(node, (fhpl) originalPositions.sjEN(node));
+                    graph.djKu(node, (fhpl) originalPositions.Get(node));
                 }
                 restoreCursor.fj57();
             }
             graph.Djb6(originalPositions);
         }
 
-        private static void MoveToNeighborCenter(LqyC graph, rAp6 node, IAMR subset, WqaV queue)
+        private static void MoveToNeighborCenter(LqyC graph, rAp6 node, IDataProvider subset, WqaV queue)
         {
             double sumX = 0d;
             double sumY = 0d;
@@ -257,7 +257,7 @@ namespace qAP9
             while (neighbors.vj5N())
             {
                 rAp6 neighbor = neighbors.qjnJ;
-                if (!subset.VjEc(neighbor) || !queue.vjn8(neighbor))
+                if (!subset.GetBool(neighbor) || !queue.vjn8(neighbor))
                 {
                     fhpl position = graph.JjK9(neighbor);
                     sumX += position.X;
@@ -316,17 +316,17 @@ namespace qAP9
                     double steps = System.Math.Max(1, System.Math.Ceiling(distance / stepSize));
                     if (steps <= 5)
                     {
-                        if (distances.FjE7(node) == -1)
+                        if (distances.GetInt(node) == -1)
                         {
-                            distances.JjEd(node, gqw7.a(steps));
+                            distances.SetInt(node, gqw7.a(steps));
                         }
                         else
                         {
-                            distances.JjEd(node, System.Math.Min(distances.FjE7(node), gqw7.a(steps)));
+                            distances.SetInt(node, System.Math.Min(distances.GetInt(node), gqw7.a(steps)));
                         }
                         if (calculator.testingAcceptor != null)
                         {
-                            calculator.testingAcceptor.EjEg(node, true);
+                            calculator.testingAcceptor.SetBool(node, true);
                         }
                     }
                 }

@@ -1,6 +1,6 @@
 namespace qAP9
 {
-	internal class NodeValueMap : tA3v
+	internal class NodeValueMap : DataProviderBase
 	{
 		private Vqa3 values;
 
@@ -9,7 +9,7 @@ namespace qAP9
 			values = new Vqa3();
 		}
 
-		public override object sjEN(object key)
+		public override object Get(object key)
 		{
 			return values.b(key);
 		}

@@ -132,7 +132,7 @@ namespace qAP9
 			{
 				edgeInfos = uhOT.ahOd();
 			}
-			IAMR groupMap = graph.ijb7(rlDQ.ol8R);
+			IDataProvider groupMap = graph.ijb7(rlDQ.ol8R);
 			HhGx cell = edgeList.kqOD;
 			while (cell != null)
 			{
@@ -489,16 +489,16 @@ namespace qAP9
 		public virtual void a(LqyC graph, TVhJ layers, pVhg data, long timeLimit)
 		{
 			portCalculators.a();
-			IAMR groupMap = graph.ijb7(rlDQ.ol8R);
-			IAMR sourcePortProvider = new SourcePortProvider(this);
-			IAMR targetPortProvider = new TargetPortProvider(this);
-			IAMR edgeSpacingProvider = new EdgeSpacingProvider(this, data);
-			IAMR edgeMarginProvider = new EdgeMarginProvider(this, data);
-			IAMR segmentLengthProvider = new EdgeSegmentLengthProvider(this, data);
-			IAMR nodeSpacingProvider = new NodeSpacingProvider(this, data);
-			IAMR edgeFlagProvider = new EdgeFlagProvider(data);
-			IAMR edgeOffsetProvider = new EdgeOffsetProvider(data);
-			IAMR thicknessProvider = new EdgeThicknessProvider(data);
+			IDataProvider groupMap = graph.ijb7(rlDQ.ol8R);
+			IDataProvider sourcePortProvider = new SourcePortProvider(this);
+			IDataProvider targetPortProvider = new TargetPortProvider(this);
+			IDataProvider edgeSpacingProvider = new EdgeSpacingProvider(this, data);
+			IDataProvider edgeMarginProvider = new EdgeMarginProvider(this, data);
+			IDataProvider segmentLengthProvider = new EdgeSegmentLengthProvider(this, data);
+			IDataProvider nodeSpacingProvider = new NodeSpacingProvider(this, data);
+			IDataProvider edgeFlagProvider = new EdgeFlagProvider(data);
+			IDataProvider edgeOffsetProvider = new EdgeOffsetProvider(data);
+			IDataProvider thicknessProvider = new EdgeThicknessProvider(data);
 			graph.ujeh(elwx.Hlws, segmentLengthProvider);
 			graph.ujeh(elwx.llwn, edgeMarginProvider);
 			graph.ujeh(elwx.UlwC, nodeSpacingProvider);
@@ -554,7 +554,7 @@ namespace qAP9
 							zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge) edgeCell.AhGX;
 							RAY7 bends = graph.Pj2h(edge);
 							bool grouped = grouping != null && grouping.b(edge.Source) != null;
-							double thickness = thicknessProvider.yjEk(edge);
+							double thickness = thicknessProvider.GetDouble(edge);
 							fhpl previous = graph.ajbS(edge);
 							for (int j = 0; j < bends.Jjep(); j++)
 							{
@@ -1053,22 +1053,22 @@ namespace qAP9
 			return constraint;
 		}
 
-		internal static bool a(zaldaNia.Algorithms.Edge edge, bool includeAll, IAMR groupMap)
+		internal static bool a(zaldaNia.Algorithms.Edge edge, bool includeAll, IDataProvider groupMap)
 		{
 			if (includeAll)
 			{
 				return true;
 			}
-			if (groupMap == null || groupMap.sjEN(edge) == null)
+			if (groupMap == null || groupMap.Get(edge) == null)
 			{
 				return false;
 			}
-			return groupMap.sjEN(edge) != (object) Rl8D.hlI2.YlIb;
+			return groupMap.Get(edge) != (object) Rl8D.hlI2.YlIb;
 		}
 
 		private elwx.klwS GetEdgeInfo(zaldaNia.Algorithms.Edge edge)
 		{
-			elwx.klwS info = (edgeInfos == null) ? null : (elwx.klwS) edgeInfos.sjEN(edge);
+			elwx.klwS info = (edgeInfos == null) ? null : (elwx.klwS) edgeInfos.Get(edge);
 			if (info == null)
 			{
 				throw new ArgumentException("No EdgeInfo available for this edge");
@@ -1212,12 +1212,12 @@ namespace qAP9
 
 		internal static mhpm a(zaldaNia.Algorithms.Edge edge, LqyC graph)
 		{
-			IAMR pathMap = graph.ijb7(rlDQ.Xl8u);
+			IDataProvider pathMap = graph.ijb7(rlDQ.Xl8u);
 			if (pathMap != null)
 			{
-				if (pathMap.sjEN(edge) != null)
+				if (pathMap.Get(edge) != null)
 				{
-					return (mhpm) pathMap.sjEN(edge);
+					return (mhpm) pathMap.Get(edge);
 				}
 			}
 			return graph.hja6(edge);
@@ -1225,12 +1225,12 @@ namespace qAP9
 
 		internal static vAxE a(rAp6 node, LqyC graph)
 		{
-			IAMR boundsMap = graph.ijb7(rlDQ.Wl8Y);
+			IDataProvider boundsMap = graph.ijb7(rlDQ.Wl8Y);
 			if (boundsMap != null)
 			{
-				if (boundsMap.sjEN(node) != null)
+				if (boundsMap.Get(node) != null)
 				{
-					return (vAxE) boundsMap.sjEN(node);
+					return (vAxE) boundsMap.Get(node);
 				}
 			}
 			return graph.QjaU(node);
@@ -1328,14 +1328,14 @@ namespace qAP9
 		{
 			Jlly south = Jlly.Create(Nqzi.South, false);
 			Jlly north = Jlly.Create(Nqzi.North, false);
-			IAMR directionMap = graph.ijb7(rlDQ.sl8H);
-			IAMR groupMap = graph.ijb7(rlDQ.ol8R);
+			IDataProvider directionMap = graph.ijb7(rlDQ.sl8H);
+			IDataProvider groupMap = graph.ijb7(rlDQ.ol8R);
 			fqJR cursor = edges.thhs();
 			while (cursor.vj5N())
 			{
 				zaldaNia.Algorithms.Edge edge = cursor.SjnK;
 				bool flag = a(edge, includeAllEdges, groupMap);
-				double direction = (directionMap == null) ? 1 : directionMap.yjEk(edge);
+				double direction = (directionMap == null) ? 1 : directionMap.GetDouble(edge);
 				if (flag && (direction != 0))
 				{
 					EqhX edgeData = data.Ajgf(edge);
@@ -1354,14 +1354,14 @@ namespace qAP9
 
 		internal virtual void c(LqyC graph)
 		{
-			IAMR nodeMap = graph.ijb7(rlDQ.Ml83);
+			IDataProvider nodeMap = graph.ijb7(rlDQ.Ml83);
 			if (nodeMap != null)
 			{
 				fqJR cursor = edges.thhs();
 				while (cursor.vj5N())
 				{
 					zaldaNia.Algorithms.Edge edge = cursor.SjnK;
-					if (graph.SjbO(edge) && nodeMap.VjEc(edge.Source))
+					if (graph.SjbO(edge) && nodeMap.GetBool(edge.Source))
 					{
 						graph.xjbP(edge);
 					}
@@ -1372,14 +1372,14 @@ namespace qAP9
 
 		internal virtual void d(LqyC graph)
 		{
-			IAMR nodeMap = graph.ijb7(rlDQ.Ml83);
+			IDataProvider nodeMap = graph.ijb7(rlDQ.Ml83);
 			if (nodeMap != null)
 			{
 				fqJR cursor = edges.thhs();
 				while (cursor.vj5N())
 				{
 					zaldaNia.Algorithms.Edge edge = cursor.SjnK;
-					if (!graph.SjbO(edge) && nodeMap.VjEc(edge.Source))
+					if (!graph.SjbO(edge) && nodeMap.GetBool(edge.Source))
 					{
 						graph.Ajbj(edge);
 					}
@@ -1393,7 +1393,7 @@ namespace qAP9
 			includeAllEdges = value;
 		}
 
-		private sealed class SourcePortProvider : tA3v
+		private sealed class SourcePortProvider : DataProviderBase
 		{
 			private readonly Nq0S owner;
 
@@ -1402,13 +1402,13 @@ namespace qAP9
 				this.owner = owner;
 			}
 
-			public override object sjEN(object key)
+			public override object Get(object key)
 			{
 				return owner.d((zaldaNia.Algorithms.Edge) key);
 			}
 		}
 
-		private sealed class TargetPortProvider : tA3v
+		private sealed class TargetPortProvider : DataProviderBase
 		{
 			private readonly Nq0S owner;
 
@@ -1417,13 +1417,13 @@ namespace qAP9
 				this.owner = owner;
 			}
 
-			public override object sjEN(object key)
+			public override object Get(object key)
 			{
 				return owner.e((zaldaNia.Algorithms.Edge) key);
 			}
 		}
 
-		private sealed class EdgeSpacingProvider : tA3v
+		private sealed class EdgeSpacingProvider : DataProviderBase
 		{
 			private readonly pVhg data;
 			private readonly Nq0S owner;
@@ -1433,7 +1433,7 @@ namespace qAP9
 				this.data = data;
 			}
 
-			public override double yjEk(object key)
+			public override double GetDouble(object key)
 			{
 				ula6 legacyPortCandidateSet = data.Ajgf((zaldaNia.Algorithms.Edge) key).SjtE();
 				if (legacyPortCandidateSet == null)
@@ -1444,7 +1444,7 @@ namespace qAP9
 			}
 		}
 
-		private sealed class EdgeMarginProvider : tA3v
+		private sealed class EdgeMarginProvider : DataProviderBase
 		{
 			private readonly pVhg data;
 			private readonly Nq0S owner;
@@ -1454,7 +1454,7 @@ namespace qAP9
 				this.data = data;
 			}
 
-			public override double yjEk(object key)
+			public override double GetDouble(object key)
 			{
 				ula6 legacyPortCandidateSet = data.Ajgf((zaldaNia.Algorithms.Edge) key).SjtE();
 				if (legacyPortCandidateSet == null)
@@ -1465,7 +1465,7 @@ namespace qAP9
 			}
 		}
 
-		private sealed class EdgeSegmentLengthProvider : tA3v
+		private sealed class EdgeSegmentLengthProvider : DataProviderBase
 		{
 			private readonly pVhg data;
 			private readonly Nq0S owner;
@@ -1475,7 +1475,7 @@ namespace qAP9
 				this.data = data;
 			}
 
-			public override double yjEk(object key)
+			public override double GetDouble(object key)
 			{
 				ula6 legacyPortCandidateSet = data.Ajgf((zaldaNia.Algorithms.Edge) key).SjtE();
 				if (legacyPortCandidateSet == null)
@@ -1486,7 +1486,7 @@ namespace qAP9
 			}
 		}
 
-		private sealed class NodeSpacingProvider : tA3v
+		private sealed class NodeSpacingProvider : DataProviderBase
 		{
 			private readonly pVhg data;
 			private readonly Nq0S owner;
@@ -1496,7 +1496,7 @@ namespace qAP9
 				this.data = data;
 			}
 
-			public override double yjEk(object key)
+			public override double GetDouble(object key)
 			{
 				llfP nodeSettings = data.rjgw((rAp6) key).UjgD();
 				if (nodeSettings == null)
@@ -1507,7 +1507,7 @@ namespace qAP9
 			}
 		}
 
-		private sealed class EdgeFlagProvider : tA3v
+		private sealed class EdgeFlagProvider : DataProviderBase
 		{
 			private readonly pVhg data;
 			public EdgeFlagProvider(pVhg data)
@@ -1515,14 +1515,14 @@ namespace qAP9
 				this.data = data;
 			}
 
-			public override bool VjEc(object key)
+			public override bool GetBool(object key)
 			{
 				ula6 legacyPortCandidateSet = data.Ajgf((zaldaNia.Algorithms.Edge) key).SjtE();
 				return legacyPortCandidateSet != null && ((sbyte) legacyPortCandidateSet.zj7c.CYpx()) != 0;
 			}
 		}
 
-		private sealed class EdgeOffsetProvider : tA3v
+		private sealed class EdgeOffsetProvider : DataProviderBase
 		{
 			private readonly pVhg data;
 			public EdgeOffsetProvider(pVhg data)
@@ -1530,7 +1530,7 @@ namespace qAP9
 				this.data = data;
 			}
 
-			public override double yjEk(object key)
+			public override double GetDouble(object key)
 			{
 				ula6 legacyPortCandidateSet = data.Ajgf((zaldaNia.Algorithms.Edge) key).SjtE();
 				if (legacyPortCandidateSet != null)
@@ -1541,7 +1541,7 @@ namespace qAP9
 			}
 		}
 
-		private sealed class EdgeThicknessProvider : tA3v
+		private sealed class EdgeThicknessProvider : DataProviderBase
 		{
 			private readonly pVhg data;
 			public EdgeThicknessProvider(pVhg data)
@@ -1549,7 +1549,7 @@ namespace qAP9
 				this.data = data;
 			}
 
-			public override double yjEk(object key)
+			public override double GetDouble(object key)
 			{
 				return Math.Max(data.Ajgf((zaldaNia.Algorithms.Edge) key).Thickness, 1);
 			}

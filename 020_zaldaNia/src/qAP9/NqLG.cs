@@ -35,14 +35,14 @@ namespace qAP9
 		{
 			Lqf3 list = new Lqf3();
 			int minCount = Math.Max(1, this.minimumGroupSize - 1);
-			IAMR EdgeLengths = graph.ijb7(bhYQ.yhul);
-			IAMR NodeLabels = graph.ijb7(bhYQ.RhuR);
-			IAMR ProjNodes = graph.ijb7(bhYQ.Thuh);
+			IDataProvider EdgeLengths = graph.ijb7(bhYQ.yhul);
+			IDataProvider NodeLabels = graph.ijb7(bhYQ.RhuR);
+			IDataProvider ProjNodes = graph.ijb7(bhYQ.Thuh);
 			gqJh NodeCursor = graph.Vjbm();
 			while (NodeCursor.vj5N())
 			{
 				rAp6 node = NodeCursor.qjnJ;
-				if (node.EApx() >= minCount && (ProjNodes == null || !ProjNodes.VjEc(node)))
+				if (node.EApx() >= minCount && (ProjNodes == null || !ProjNodes.GetBool(node)))
 				{
 					Cqsf[] path = GroupLeaves(node, EdgeLengths, NodeLabels, ProjNodes);
 					if (path.Length > 0)
@@ -59,11 +59,11 @@ namespace qAP9
 						}
 						else
 						{
-							object label = NodeLabels != null ? NodeLabels.sjEN(node) : null;
+							object label = NodeLabels != null ? NodeLabels.Get(node) : null;
 							Cqsf largest = null;
 							for (int i = 0; i < path.Length; i++)
 							{
-								object leafLabel = NodeLabels != null ? NodeLabels.sjEN(path[i].CqsZ()) : null;
+								object leafLabel = NodeLabels != null ? NodeLabels.Get(path[i].CqsZ()) : null;
 								bool sameLabel = label == null ? leafLabel == null : label.Equals(leafLabel);
 								if (sameLabel && (largest == null || largest.Count < path[i].Count))
 								{
@@ -104,7 +104,7 @@ namespace qAP9
 			return o;
 		}
 
-		private static Cqsf[] GroupLeaves(rAp6 center, IAMR edgeValues, IAMR labels, IAMR excluded)
+		private static Cqsf[] GroupLeaves(rAp6 center, IDataProvider edgeValues, IDataProvider labels, IDataProvider excluded)
 		{
 			qqOh keys = new qqOh();
 			Bqwq groups = new Bqwq();
@@ -113,18 +113,18 @@ namespace qAP9
 			{
 				IEdge edg = EdgeCursor.SjnK;
 				rAp6 node = edg.jAye(center);
-				if (node.EApx() == 1 && (excluded == null || !excluded.VjEc(node)))
+				if (node.EApx() == 1 && (excluded == null || !excluded.GetBool(node)))
 				{
 					double d = 0;
 					if (edgeValues != null)
 					{
-						d = edgeValues.yjEk(edg);
+						d = edgeValues.GetDouble(edg);
 					}
 					double iel = d;
 					object graphId = null;
 					if (labels != null)
 					{
-						graphId = labels.sjEN(node);
+						graphId = labels.Get(node);
 					}
 					LeafKey id = new LeafKey(center, edg, iel, graphId);
 					if (!groups.ContainsKey(id))

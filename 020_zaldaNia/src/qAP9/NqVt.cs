@@ -17,23 +17,23 @@ namespace qAP9
 		private wq0J sameLayerEdgeHandler;
 		private Nq0S selfLoopHandler;
 		private wqYi partitionGrid;
-		private readonly IAMR sourcePortConstraintMap;
-		private readonly IAMR targetPortConstraintMap;
-		private readonly IAMR sourcePortCandidateMap;
-		private readonly IAMR targetPortCandidateMap;
-		private readonly IAMR sourceGroupMap;
-		private readonly IAMR targetGroupMap;
-		private readonly IAMR sourcePortGroupMap;
-		private readonly IAMR targetPortGroupMap;
-		private readonly IAMR nodeAlignmentMap;
-		private readonly IAMR edgeDescriptorMap;
-		private readonly IAMR nodeDescriptorMap;
-		private readonly IAMR nodeCellMap;
-		private readonly IAMR nodeKindMap;
-		private readonly IAMR edgeMinimumLengthMap;
-		private readonly IAMR edgeWeightMap;
-		private readonly IAMR nodeSpacingMap;
-		private readonly IAMR edgePriorityMap;
+		private readonly IDataProvider sourcePortConstraintMap;
+		private readonly IDataProvider targetPortConstraintMap;
+		private readonly IDataProvider sourcePortCandidateMap;
+		private readonly IDataProvider targetPortCandidateMap;
+		private readonly IDataProvider sourceGroupMap;
+		private readonly IDataProvider targetGroupMap;
+		private readonly IDataProvider sourcePortGroupMap;
+		private readonly IDataProvider targetPortGroupMap;
+		private readonly IDataProvider nodeAlignmentMap;
+		private readonly IDataProvider edgeDescriptorMap;
+		private readonly IDataProvider nodeDescriptorMap;
+		private readonly IDataProvider nodeCellMap;
+		private readonly IDataProvider nodeKindMap;
+		private readonly IDataProvider edgeMinimumLengthMap;
+		private readonly IDataProvider edgeWeightMap;
+		private readonly IDataProvider nodeSpacingMap;
+		private readonly IDataProvider edgePriorityMap;
 		private readonly XqXT splitEdgeLabelMap;
 		private readonly gqDh edgeLabelMap;
 		private readonly Bqu6 routingPolicy;
@@ -41,7 +41,7 @@ namespace qAP9
 		private readonly Vqa3 savedTargetPorts;
 		internal IComparer<object> jqq0;
 		internal IComparer<object> Lqq6;
-		public NqVt(LqyC graph, TVhJ layers, pVhg layoutData, XqAZ edgeReverser, NqCc nodeDataMap, XqXT edgeDataMap, IAMR nodeDescriptorMap, IAMR edgeDescriptorMap, IAMR nodeCellMap, IAMR nodeKindMap, XqXT splitEdgeLabelMap, gqDh edgeLabelMap, Bqu6 routingPolicy)
+		public NqVt(LqyC graph, TVhJ layers, pVhg layoutData, XqAZ edgeReverser, NqCc nodeDataMap, XqXT edgeDataMap, IDataProvider nodeDescriptorMap, IDataProvider edgeDescriptorMap, IDataProvider nodeCellMap, IDataProvider nodeKindMap, XqXT splitEdgeLabelMap, gqDh edgeLabelMap, Bqu6 routingPolicy)
 		{
 			savedSourcePorts = new Vqa3();
 			savedTargetPorts = new Vqa3();
@@ -377,7 +377,7 @@ namespace qAP9
 			a(sourceLayer, incoming, targetLayer, null);
 		}
 
-		internal qqOh a(UVhs sourceLayer, bool incoming, UVhs targetLayer, IAMR skippedEdges)
+		internal qqOh a(UVhs sourceLayer, bool incoming, UVhs targetLayer, IDataProvider skippedEdges)
 		{
 			qqOh result = new qqOh();
 			if (incoming)
@@ -395,7 +395,7 @@ namespace qAP9
 					for (int index = 0; index < edges.Length; index++)
 					{
 						Edge edge = edges[index];
-						if (skippedEdges != null && skippedEdges.VjEc(edge))
+						if (skippedEdges != null && skippedEdges.GetBool(edge))
 							continue;
 						NqqB record = new NqqB(edge, edgeDataMap);
 						rAp6 dummy = SplitEdge(edge, targetLayer, incoming);
@@ -419,7 +419,7 @@ namespace qAP9
 					for (int index = 0; index < edges.Length; index++)
 					{
 						Edge edge = edges[index];
-						if (skippedEdges != null && skippedEdges.VjEc(edge))
+						if (skippedEdges != null && skippedEdges.GetBool(edge))
 							continue;
 						NqqB record = new NqqB(edge, edgeDataMap);
 						rAp6 dummy = SplitEdge(edge, targetLayer, incoming);
@@ -434,7 +434,7 @@ namespace qAP9
 
 		private rAp6 CreateEdgeDummy(UVhs layer, Edge edge, NlyK cell)
 		{
-			oVhv sourceData = (oVhv) nodeDataMap.sjEN(edge.Source);
+			oVhv sourceData = (oVhv) nodeDataMap.Get(edge.Source);
 			NlyK dummyCell;
 			if (sourceData.Wjg7 == KlD9.ChannelLeft || sourceData.Wjg7 == KlD9.ChannelRight)
 			{
@@ -452,8 +452,8 @@ namespace qAP9
 
 		private rAp6 SplitEdge(Edge edge, UVhs layer, bool incoming)
 		{
-			oVhv sourceData = (oVhv) nodeDataMap.sjEN(edge.Source);
-			oVhv targetData = (oVhv) nodeDataMap.sjEN(edge.Target);
+			oVhv sourceData = (oVhv) nodeDataMap.Get(edge.Source);
+			oVhv targetData = (oVhv) nodeDataMap.Get(edge.Target);
 			bool sourceIsDummy = sourceData.Wjg7 == KlD9.NodeDummy;
 			bool targetIsDummy = targetData.Wjg7 == KlD9.NodeDummy;
 			rAp6 dummy = null;
@@ -513,7 +513,7 @@ namespace qAP9
 			else
 			{
 				Edge sourceSegment = null;
-				if (((EqhX) edgeDataMap.sjEN(edge)).Wjg7 == zlat.MultiSourceCrossing)
+				if (((EqhX) edgeDataMap.Get(edge)).Wjg7 == zlat.MultiSourceCrossing)
 				{
 					dummy = ajrI(sourceData.kjge(), layer, sourceData.Wjg7);
 					layer.Add(dummy);
@@ -600,60 +600,60 @@ namespace qAP9
 			ula6 descriptor = null;
 			if (sourcePortConstraintMap != null)
 			{
-				sourceConstraint = (Jlly) sourcePortConstraintMap.sjEN(edge);
+				sourceConstraint = (Jlly) sourcePortConstraintMap.Get(edge);
 			}
 
 			if (targetPortConstraintMap != null)
 			{
-				targetConstraint = (Jlly) targetPortConstraintMap.sjEN(edge);
+				targetConstraint = (Jlly) targetPortConstraintMap.Get(edge);
 			}
 
 			if (sourcePortCandidateMap != null)
 			{
-				var candidates = mqfE.a(sourcePortCandidateMap.sjEN(edge));
+				var candidates = mqfE.a(sourcePortCandidateMap.Get(edge));
 				if (candidates != null)
 					sourceCandidates = new Lqf3(candidates);
 			}
 
 			if (targetPortCandidateMap != null)
 			{
-				var candidates = mqfE.a(targetPortCandidateMap.sjEN(edge));
+				var candidates = mqfE.a(targetPortCandidateMap.Get(edge));
 				if (candidates != null)
 					targetCandidates = new Lqf3(candidates);
 			}
 
-			double minimumLength = edgeMinimumLengthMap != null ? edgeMinimumLengthMap.yjEk(edge) : 0d;
+			double minimumLength = edgeMinimumLengthMap != null ? edgeMinimumLengthMap.GetDouble(edge) : 0d;
 			if (sourceGroupMap != null)
 			{
-				sourceGroup = sourceGroupMap.sjEN(edge);
+				sourceGroup = sourceGroupMap.Get(edge);
 			}
 
 			if (targetGroupMap != null)
 			{
-				targetGroup = targetGroupMap.sjEN(edge);
+				targetGroup = targetGroupMap.Get(edge);
 			}
 
 			if (sourcePortGroupMap != null)
 			{
-				sourcePortGroup = sourcePortGroupMap.sjEN(edge);
+				sourcePortGroup = sourcePortGroupMap.Get(edge);
 			}
 
 			if (targetPortGroupMap != null)
 			{
-				targetPortGroup = targetPortGroupMap.sjEN(edge);
+				targetPortGroup = targetPortGroupMap.Get(edge);
 			}
 
-			if (edgeDescriptorMap != null && edgeDescriptorMap.sjEN(edge) is ula6)
+			if (edgeDescriptorMap != null && edgeDescriptorMap.Get(edge) is ula6)
 			{
-				descriptor = (ula6) edgeDescriptorMap.sjEN(edge);
+				descriptor = (ula6) edgeDescriptorMap.Get(edge);
 			}
 
 			var candidateExpansionMap = graph.ijb7(LlQv.KlQe);
 			if (candidateExpansionMap != null)
 			{
-				if (candidateExpansionMap.VjEc(edge.Source))
+				if (candidateExpansionMap.GetBool(edge.Source))
 					sourceCandidates = ExpandPortCandidates(sourceCandidates);
-				if (candidateExpansionMap.VjEc(edge.Target))
+				if (candidateExpansionMap.GetBool(edge.Target))
 					targetCandidates = ExpandPortCandidates(targetCandidates);
 			}
 
@@ -687,7 +687,7 @@ namespace qAP9
 		{
 			if (edgeWeightMap != null)
 			{
-				double weight = edgeWeightMap.yjEk(edge);
+				double weight = edgeWeightMap.GetDouble(edge);
 				if (weight >= 0d)
 				{
 					return weight;
@@ -701,7 +701,7 @@ namespace qAP9
 		{
 			if (nodeSpacingMap != null)
 			{
-				double spacing = nodeSpacingMap.yjEk(node);
+				double spacing = nodeSpacingMap.GetDouble(node);
 				if (spacing >= 0d)
 				{
 					return spacing;
@@ -715,7 +715,7 @@ namespace qAP9
 		{
 			if (edgePriorityMap != null)
 			{
-				int priority = edgePriorityMap.FjE7(edge);
+				int priority = edgePriorityMap.GetInt(edge);
 				if (priority >= 0)
 				{
 					return priority;
@@ -775,7 +775,7 @@ namespace qAP9
 			Rl8D.hlI2 kind = null;
 			if (nodeDescriptorMap != null)
 			{
-				var value = nodeDescriptorMap.sjEN(node);
+				var value = nodeDescriptorMap.Get(node);
 				if (value is llfP)
 				{
 					descriptor = (llfP) value;
@@ -784,7 +784,7 @@ namespace qAP9
 
 			if (nodeCellMap != null)
 			{
-				var value = nodeCellMap.sjEN(node);
+				var value = nodeCellMap.Get(node);
 				if (value is NlyK)
 				{
 					cell = (NlyK) value;
@@ -793,7 +793,7 @@ namespace qAP9
 
 			if (nodeKindMap != null)
 			{
-				var value = nodeKindMap.sjEN(node);
+				var value = nodeKindMap.Get(node);
 				if (value is Rl8D.hlI2)
 				{
 					kind = (Rl8D.hlI2) value;
@@ -828,7 +828,7 @@ namespace qAP9
 		public oVhv b(rAp6 node, rAp6 owner, Edge edge, NlyK cell)
 		{
 			xq33 data = new lqpO.NqpZ(owner, edge, cell);
-			KlD9 ownerType = ((oVhv) nodeDataMap.sjEN(owner)).Wjg7;
+			KlD9 ownerType = ((oVhv) nodeDataMap.Get(owner)).Wjg7;
 			if (ownerType == KlD9.ChannelLeft || ownerType == KlD9.ChannelRight || ownerType == KlD9.ChannelConnector)
 			{
 				rAp6 channelOwner = partitionGrid.Kj26(layoutData.rjgw(owner).kjge());
@@ -885,7 +885,7 @@ namespace qAP9
 			Wlql alignment = Wlql.Alqj;
 			if (nodeAlignmentMap != null)
 			{
-				var value = nodeAlignmentMap.sjEN(node);
+				var value = nodeAlignmentMap.Get(node);
 				if (value is Wlql)
 				{
 					alignment = (Wlql) value;
@@ -938,7 +938,7 @@ namespace qAP9
 
 		public oVhv d(rAp6 node)
 		{
-			oVhv data = new lqpO.CqpW((oVhv) nodeDataMap.sjEN(node));
+			oVhv data = new lqpO.CqpW((oVhv) nodeDataMap.Get(node));
 			nodeDataMap.Set(node, data);
 			return data;
 		}
@@ -956,13 +956,13 @@ namespace qAP9
 		{
 			rAp6 opposite = edge.jAye(owner);
 			NlyK cell = null;
-			if (nodeDataMap.sjEN(opposite) is oVhv)
+			if (nodeDataMap.Get(opposite) is oVhv)
 			{
-				cell = ((oVhv) nodeDataMap.sjEN(opposite)).qjgI();
+				cell = ((oVhv) nodeDataMap.Get(opposite)).qjgI();
 			}
-			else if (nodeCellMap.sjEN(opposite) is NlyK)
+			else if (nodeCellMap.Get(opposite) is NlyK)
 			{
-				cell = (NlyK) nodeCellMap.sjEN(opposite);
+				cell = (NlyK) nodeCellMap.Get(opposite);
 			}
 
 			NlyK leftCell = partitionGrid.c(owner);
@@ -1002,7 +1002,7 @@ namespace qAP9
 		public rAp6 cjr4(rAp6 owner, object value, UVhs layer, Edge edge)
 		{
 			rAp6 dummy = mjrS(owner, value, layer, edge);
-			((lqpO.wqpL) nodeDataMap.sjEN(dummy)).a();
+			((lqpO.wqpL) nodeDataMap.Get(dummy)).a();
 			return dummy;
 		}
 
@@ -1126,8 +1126,8 @@ namespace qAP9
 		public Edge jjtR(rAp6 source, rAp6 target, Edge original)
 		{
 			Edge edge = graph.fjbV(source, target);
-			oVhv sourceData = (oVhv) nodeDataMap.sjEN(source);
-			oVhv targetData = (oVhv) nodeDataMap.sjEN(target);
+			oVhv sourceData = (oVhv) nodeDataMap.Get(source);
+			oVhv targetData = (oVhv) nodeDataMap.Get(target);
 			EqhX originalData = original == null ? null : layoutData.Ajgf(original);
 			EqhX data = new rqhM.mqRR(sourceData.Jjgd(), targetData.Jjgd(), originalData != null ? originalData.vjte() : null, originalData != null ? originalData.Fjt2() : null, original, originalData != null ? originalData.SjtE() : null, originalData != null ? originalData.Thickness : 0d, originalData != null ? originalData.bjtB() : 1d, originalData != null ? originalData.sjtv() : 0);
 			edgeDataMap.Set(edge, data);
@@ -1136,8 +1136,8 @@ namespace qAP9
 
 		public void njtG(Edge edge)
 		{
-			((xq33) nodeDataMap.sjEN(edge.Source)).n(edge);
-			xq33 targetData = (xq33) nodeDataMap.sjEN(edge.Target);
+			((xq33) nodeDataMap.Get(edge.Source)).n(edge);
+			xq33 targetData = (xq33) nodeDataMap.Get(edge.Target);
 			targetData.n(edge);
 			layers.Hjgy(targetData.JjgX()).cj5q(edge);
 		}
@@ -1234,7 +1234,7 @@ namespace qAP9
 			var targetLabels = new Lqf3();
 			if (edgeLabelMap != null)
 			{
-				var labels = (YlAN[]) edgeLabelMap.sjEN(edge);
+				var labels = (YlAN[]) edgeLabelMap.Get(edge);
 				if (labels != null)
 				{
 					foreach (YlAN label in labels)
@@ -1309,7 +1309,7 @@ namespace qAP9
 
 		public EqhX jjt3(Edge edge, bool atSource, Jlly constraint)
 		{
-			EqhX data = (EqhX) edgeDataMap.sjEN(edge);
+			EqhX data = (EqhX) edgeDataMap.Get(edge);
 			if (data is MqhW)
 			{
 				data = ((MqhW) data).Ajtd(atSource, constraint);
@@ -1320,12 +1320,12 @@ namespace qAP9
 			}
 			else
 			{
-				double minimumLength = edgeMinimumLengthMap == null ? 0d : edgeMinimumLengthMap.yjEk(edge);
-				object sourcePortGroup = sourcePortGroupMap == null ? null : sourcePortGroupMap.sjEN(edge);
-				object targetPortGroup = targetPortGroupMap == null ? null : targetPortGroupMap.sjEN(edge);
-				if (edgeDescriptorMap != null && edgeDescriptorMap.sjEN(edge) is ula6)
+				double minimumLength = edgeMinimumLengthMap == null ? 0d : edgeMinimumLengthMap.GetDouble(edge);
+				object sourcePortGroup = sourcePortGroupMap == null ? null : sourcePortGroupMap.Get(edge);
+				object targetPortGroup = targetPortGroupMap == null ? null : targetPortGroupMap.Get(edge);
+				if (edgeDescriptorMap != null && edgeDescriptorMap.Get(edge) is ula6)
 				{
-					data = new rqhM.SqhC(edge, (ula6) edgeDescriptorMap.sjEN(edge), atSource ? constraint : null, null, atSource ? null : constraint, null, sourcePortGroup, targetPortGroup, minimumLength, GetEdgeWeight(edge), GetEdgePriority(edge));
+					data = new rqhM.SqhC(edge, (ula6) edgeDescriptorMap.Get(edge), atSource ? constraint : null, null, atSource ? null : constraint, null, sourcePortGroup, targetPortGroup, minimumLength, GetEdgeWeight(edge), GetEdgePriority(edge));
 				}
 				else
 				{
@@ -1339,7 +1339,7 @@ namespace qAP9
 
 		public EqhX ajtO(Edge edge, double value)
 		{
-			EqhX data = (EqhX) edgeDataMap.sjEN(edge);
+			EqhX data = (EqhX) edgeDataMap.Get(edge);
 			data = new rqhM.UqRM(data, value);
 			edgeDataMap.Set(edge, data);
 			return data;
@@ -1347,7 +1347,7 @@ namespace qAP9
 
 		public EqhX qjt1(Edge edge, double value)
 		{
-			EqhX data = (EqhX) edgeDataMap.sjEN(edge);
+			EqhX data = (EqhX) edgeDataMap.Get(edge);
 			data = new rqhM.rqRk(data, value);
 			edgeDataMap.Set(edge, data);
 			return data;
@@ -1355,7 +1355,7 @@ namespace qAP9
 
 		public EqhX Xjtm(Edge edge, int value)
 		{
-			EqhX data = (EqhX) edgeDataMap.sjEN(edge);
+			EqhX data = (EqhX) edgeDataMap.Get(edge);
 			data = new rqhM.vqRd(data, value);
 			edgeDataMap.Set(edge, data);
 			return data;
@@ -1363,7 +1363,7 @@ namespace qAP9
 
 		public EqhX djtp(Edge edge, object sourceGroup, object targetGroup)
 		{
-			EqhX data = (EqhX) edgeDataMap.sjEN(edge);
+			EqhX data = (EqhX) edgeDataMap.Get(edge);
 			Jlly sourceConstraint;
 			if (data.njtM())
 			{
@@ -1421,7 +1421,7 @@ namespace qAP9
 
 		public void ejtU(rAp6 node)
 		{
-			lqpO.HqpK data = (lqpO.HqpK) nodeDataMap.sjEN(node);
+			lqpO.HqpK data = (lqpO.HqpK) nodeDataMap.Get(node);
 			UVhs layer = layers.Hjgy(data.JjgX());
 			eAYX center = graph.yj2l(node);
 			double deltaX = center.X - data.Tqpt;
@@ -1443,7 +1443,7 @@ namespace qAP9
 
 		public void PjtF(Edge edge)
 		{
-			MqhW data = (MqhW) edgeDataMap.sjEN(edge);
+			MqhW data = (MqhW) edgeDataMap.Get(edge);
 			data = new rqhM.wqR7(data);
 			edgeDataMap.Set(edge, data);
 		}
@@ -1468,7 +1468,7 @@ namespace qAP9
 			internal NqqB(Edge edge, XqXT edgeDataMap)
 			{
 				this.edge = edge;
-				edgeData = (EqhX) edgeDataMap.sjEN(edge);
+				edgeData = (EqhX) edgeDataMap.Get(edge);
 				this.edgeDataMap = edgeDataMap;
 				source = edge.Source;
 				target = edge.Target;

@@ -489,10 +489,10 @@ namespace qAP9
 
 		private Xhml GetGroupInsets(rAp6 group)
 		{
-			IAMR insetsProvider = tAuL.ijb7(LlQv.TlQ2);
+			IDataProvider insetsProvider = tAuL.ijb7(LlQv.TlQ2);
 			if (insetsProvider != null)
 			{
-				Xhml xhml = (Xhml) insetsProvider.sjEN(group);
+				Xhml xhml = (Xhml) insetsProvider.Get(group);
 				if (xhml != null)
 				{
 					return xhml;
@@ -648,7 +648,7 @@ namespace qAP9
 					EA3d eA3d = (EA3d) item.an();
 					node = eA3d.i();
 				}
-				ihHA cell = (ihHA) WAuw.sjEN(node);
+				ihHA cell = (ihHA) WAuw.Get(node);
 				if (cell != null)
 				{
 					return cell;
@@ -888,7 +888,7 @@ namespace qAP9
 				rAp6 group = ((DA34) an()).c();
 				if (owner.WAuw != null)
 				{
-					ihHA cell = (ihHA) owner.WAuw.sjEN(group);
+					ihHA cell = (ihHA) owner.WAuw.Get(group);
 					if (cell != null)
 					{
 						return new int[] {cell.Bj5G.jjg4(), cell.gYF4.jjg4()};

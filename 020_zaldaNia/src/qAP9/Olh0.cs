@@ -57,8 +57,8 @@ namespace qAP9
 			LayoutContext context = new LayoutContext(graph);
 			this.Yji9(graph);
 			Bqwq edgeGroups = null;
-			IAMR sourceGroupIds = graph.ijb7(Ulh1.RlhF);
-			IAMR targetGroupIds = graph.ijb7(Ulh1.vlhT);
+			IDataProvider sourceGroupIds = graph.ijb7(Ulh1.RlhF);
+			IDataProvider targetGroupIds = graph.ijb7(Ulh1.vlhT);
 			if (sourceGroupIds != null || targetGroupIds != null)
 			{
 				edgeGroups = new Bqwq();
@@ -196,13 +196,13 @@ namespace qAP9
 			}
 		}
 
-		private void RegisterGroupedEdge(rAp6 node, zaldaNia.Algorithms.Edge edge, Bqwq edgeGroups, IAMR groupIds)
+		private void RegisterGroupedEdge(rAp6 node, zaldaNia.Algorithms.Edge edge, Bqwq edgeGroups, IDataProvider groupIds)
 		{
 			if (groupIds == null)
 			{
 				return;
 			}
-			object groupId = groupIds.sjEN(edge);
+			object groupId = groupIds.Get(edge);
 			if (groupId == null)
 			{
 				return;
@@ -291,7 +291,7 @@ namespace qAP9
 					hider.xjbP(edge);
 				}
 			}
-			IAMR previousProvider = null;
+			IDataProvider previousProvider = null;
 			object key = this.GetRoutedEdgesKey();
 			if (key != null)
 			{
@@ -321,8 +321,8 @@ namespace qAP9
 				qqOh originalPoints = graph.tja0(original);
 				qqOh proxyPoints = graph.tja0(proxy);
 				int side = context.GetCandidateDirection(graph, proxy, atSource);
-				fhpl fixedSource = (fhpl)context.fixedSourcePoints.sjEN(proxy);
-				fhpl fixedTarget = (fhpl)context.fixedTargetPoints.sjEN(proxy);
+				fhpl fixedSource = (fhpl)context.fixedSourcePoints.Get(proxy);
+				fhpl fixedTarget = (fhpl)context.fixedTargetPoints.Get(proxy);
 				fhpl proxySource = fixedSource != null ? fixedSource : graph.wjaN(proxy);
 				fhpl proxyTarget = fixedTarget != null ? fixedTarget : graph.ajbS(proxy);
 				if (atSource)
@@ -607,9 +607,9 @@ namespace qAP9
 			}
 			XqXT fixedPoints = atSource ? context.fixedSourcePoints : context.fixedTargetPoints;
 			fhpl point;
-			if (fixedPoints.sjEN(edge) != null)
+			if (fixedPoints.Get(edge) != null)
 			{
-				point = (fhpl)fixedPoints.sjEN(edge);
+				point = (fhpl)fixedPoints.Get(edge);
 			}
 			else
 			{
@@ -767,11 +767,11 @@ namespace qAP9
 			return this.routedEdgesKey;
 		}
 
-		private static CandidateSelector CreateSelector(IAMR candidateSets, rAp6 node)
+		private static CandidateSelector CreateSelector(IDataProvider candidateSets, rAp6 node)
 		{
 			if (candidateSets != null)
 			{
-				eqUe candidateSet = (eqUe)candidateSets.sjEN(node);
+				eqUe candidateSet = (eqUe)candidateSets.Get(node);
 				if (candidateSet != null)
 				{
 					return new CandidateSelector(candidateSet.PjL3);
@@ -784,9 +784,9 @@ namespace qAP9
 		{
 			private readonly vAxE bounds;
 
-			private readonly IAMR portPoints;
+			private readonly IDataProvider portPoints;
 
-			internal PortLocationComparer(vAxE bounds, IAMR portPoints)
+			internal PortLocationComparer(vAxE bounds, IDataProvider portPoints)
 			{
 				this.bounds = bounds;
 				this.portPoints = portPoints;
@@ -794,8 +794,8 @@ namespace qAP9
 
 			public virtual int Compare(object first, object second)
 			{
-				fhpl firstPoint = (fhpl)portPoints.sjEN(first);
-				fhpl secondPoint = (fhpl)portPoints.sjEN(second);
+				fhpl firstPoint = (fhpl)portPoints.Get(first);
+				fhpl secondPoint = (fhpl)portPoints.Get(second);
 				int firstSide = Olh0.GetBorderSide(bounds, firstPoint);
 				int secondSide = Olh0.GetBorderSide(bounds, secondPoint);
 				int result = aA0I.a(firstSide, secondSide);
@@ -847,7 +847,7 @@ namespace qAP9
 			internal LllN Select(zaldaNia.Algorithms.Edge edge, bool atSource, LqyC graph, LayoutContext context)
 			{
 				Jlly constraint = GetConstraint(edge, graph, atSource);
-				object fixedPoint = atSource ? context.fixedSourcePoints.sjEN(edge) : context.fixedTargetPoints.sjEN(edge);
+				object fixedPoint = atSource ? context.fixedSourcePoints.Get(edge) : context.fixedTargetPoints.Get(edge);
 				fhpl point = (fhpl)fixedPoint;
 				fhpl endPoint = point != null ? point : Olh0.GetEndPoint(edge, graph, atSource);
 				ICollection<object> candidates = GetCandidates(edge, graph, atSource, context);
@@ -977,11 +977,11 @@ namespace qAP9
 
 			private static ICollection<object> GetCandidates(zaldaNia.Algorithms.Edge edge, LqyC graph, bool atSource, LayoutContext context)
 			{
-				IAMR provider = atSource ? context.OriginalSourceCandidates : context.OriginalTargetCandidates;
+				IDataProvider provider = atSource ? context.OriginalSourceCandidates : context.OriginalTargetCandidates;
 				ICollection<object> candidates = null;
 				if (provider != null)
 				{
-					candidates = mqfE.b(provider.sjEN(edge));
+					candidates = mqfE.b(provider.Get(edge));
 				}
 				if (candidates != null && !mqf8.b<object>(candidates))
 				{
@@ -1004,10 +1004,10 @@ namespace qAP9
 
 			private static eqUe GetCandidateSet(rAp6 node, LqyC graph)
 			{
-				IAMR provider = graph.ijb7(eqUe.wqU2);
+				IDataProvider provider = graph.ijb7(eqUe.wqU2);
 				if (provider != null)
 				{
-					return (eqUe)provider.sjEN(node);
+					return (eqUe)provider.Get(node);
 				}
 				return null;
 			}
@@ -1100,15 +1100,15 @@ namespace qAP9
 		{
 			private readonly LqyC graph;
 
-			private readonly IAMR originalNodeIds;
+			private readonly IDataProvider originalNodeIds;
 
-			private readonly IAMR originalGroupFlags;
+			private readonly IDataProvider originalGroupFlags;
 
-			private readonly IAMR originalParentIds;
+			private readonly IDataProvider originalParentIds;
 
-			private readonly IAMR originalSourceCandidates;
+			private readonly IDataProvider originalSourceCandidates;
 
-			private readonly IAMR originalTargetCandidates;
+			private readonly IDataProvider originalTargetCandidates;
 
 			private readonly Cqsf helperNodes;
 
@@ -1134,7 +1134,7 @@ namespace qAP9
 
 			private readonly NqCc parentOverrides;
 
-			private readonly IAMR nodeIdProvider;
+			private readonly IDataProvider nodeIdProvider;
 
 			private readonly XqXT sourceCandidateLists;
 
@@ -1168,8 +1168,8 @@ namespace qAP9
 				targetCandidates = uhOT.ahOd();
 				fixedSourcePoints = uhOT.ahOd();
 				fixedTargetPoints = uhOT.ahOd();
-				IAMR sourceConstraints = graph.ijb7(Ulh1.Wlhm);
-				IAMR targetConstraints = graph.ijb7(Ulh1.Rlhp);
+				IDataProvider sourceConstraints = graph.ijb7(Ulh1.Wlhm);
+				IDataProvider targetConstraints = graph.ijb7(Ulh1.Rlhp);
 				for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
 				{
 					zaldaNia.Algorithms.Edge edge = edges.SjnK;
@@ -1208,7 +1208,7 @@ namespace qAP9
 				}
 			}
 
-			public virtual IAMR OriginalSourceCandidates
+			public virtual IDataProvider OriginalSourceCandidates
 			{
 				get
 				{
@@ -1216,7 +1216,7 @@ namespace qAP9
 				}
 			}
 
-			public virtual IAMR OriginalTargetCandidates
+			public virtual IDataProvider OriginalTargetCandidates
 			{
 				get
 				{
@@ -1226,19 +1226,19 @@ namespace qAP9
 
 			internal bool HasCandidates(zaldaNia.Algorithms.Edge edge, bool atSource)
 			{
-				IAMR provider = atSource ? originalSourceCandidates : originalTargetCandidates;
-				if (provider != null && provider.sjEN(edge) != null)
+				IDataProvider provider = atSource ? originalSourceCandidates : originalTargetCandidates;
+				if (provider != null && provider.Get(edge) != null)
 				{
-					return !mqf8.a(mqfE.a(provider.sjEN(edge)));
+					return !mqf8.a(mqfE.a(provider.Get(edge)));
 				}
 				return false;
 			}
 
-			private static bool IsStrongConstraint(zaldaNia.Algorithms.Edge edge, IAMR constraints)
+			private static bool IsStrongConstraint(zaldaNia.Algorithms.Edge edge, IDataProvider constraints)
 			{
-				if (constraints != null && constraints.sjEN(edge) != null)
+				if (constraints != null && constraints.Get(edge) != null)
 				{
-					return ((Jlly)constraints.sjEN(edge)).VjIt();
+					return ((Jlly)constraints.Get(edge)).VjIt();
 				}
 				return false;
 			}
@@ -1252,7 +1252,7 @@ namespace qAP9
 					zaldaNia.Algorithms.Edge edge = edges.SjnK;
 					if (edge.Source.Equals(node))
 					{
-						if (sourceCandidates.sjEN(edge) == null)
+						if (sourceCandidates.Get(edge) == null)
 						{
 							continue;
 						}
@@ -1264,12 +1264,12 @@ namespace qAP9
 						}
 						else
 						{
-							edgesToRoute.EjEg(edge, true);
+							edgesToRoute.SetBool(edge, true);
 						}
 					}
 					else
 					{
-						if (targetCandidates.sjEN(edge) == null)
+						if (targetCandidates.Get(edge) == null)
 						{
 							continue;
 						}
@@ -1281,7 +1281,7 @@ namespace qAP9
 						}
 						else
 						{
-							edgesToRoute.EjEg(edge, true);
+							edgesToRoute.SetBool(edge, true);
 						}
 					}
 				}
@@ -1295,35 +1295,35 @@ namespace qAP9
 				layoutGraph.Mjem(borderNode, layout.Aj2A + 2.0 * space, layout.Vj2V + 2.0 * space);
 				layoutGraph.Hje1(borderNode, layout.X - space, layout.Y - space);
 				borderNodeMap.Set(node, borderNode);
-				borderGroupFlags.EjEg(borderNode, true);
-				parentOverrides.Set(node, nodeIdProvider.sjEN(borderNode));
+				borderGroupFlags.SetBool(borderNode, true);
+				parentOverrides.Set(node, nodeIdProvider.Get(borderNode));
 				helperNodes.Add(borderNode);
 				return borderNode;
 			}
 
 			public virtual void MarkForRouting(zaldaNia.Algorithms.Edge edge)
 			{
-				edgesToRoute.EjEg(edge, true);
+				edgesToRoute.SetBool(edge, true);
 			}
 
 			public virtual bool IsMarkedForRouting(zaldaNia.Algorithms.Edge edge)
 			{
-				return edgesToRoute.sjEN(edge) != null;
+				return edgesToRoute.Get(edge) != null;
 			}
 
 			public virtual bool HasSourceCandidate(zaldaNia.Algorithms.Edge edge)
 			{
-				return sourceCandidates.sjEN(edge) != null;
+				return sourceCandidates.Get(edge) != null;
 			}
 
 			public virtual bool HasTargetCandidate(zaldaNia.Algorithms.Edge edge)
 			{
-				return targetCandidates.sjEN(edge) != null;
+				return targetCandidates.Get(edge) != null;
 			}
 
 			public virtual void RemoveProxyEdge(zaldaNia.Algorithms.Edge edge, LqyC layoutGraph)
 			{
-				zaldaNia.Algorithms.Edge proxy = (zaldaNia.Algorithms.Edge)proxyByEdge.sjEN(edge);
+				zaldaNia.Algorithms.Edge proxy = (zaldaNia.Algorithms.Edge)proxyByEdge.Get(edge);
 				if (proxy != null)
 				{
 					proxyEdges.Remove(proxy);
@@ -1351,11 +1351,11 @@ namespace qAP9
 					proxyEdges.Add(proxy);
 					proxyInfos.Set(proxy, new ProxyEdgeInfo(true, edge));
 					proxyByEdge.Set(edge, proxy);
-					Olh0.ApplyCandidate(proxy, node, (LllN)sourceCandidates.sjEN(edge), layoutGraph, true);
+					Olh0.ApplyCandidate(proxy, node, (LllN)sourceCandidates.Get(edge), layoutGraph, true);
 					Lqf3 candidates = new Lqf3();
-					if (sourceCandidates.sjEN(edge) != null)
+					if (sourceCandidates.Get(edge) != null)
 					{
-						candidates.Add(sourceCandidates.sjEN(edge));
+						candidates.Add(sourceCandidates.Get(edge));
 					}
 					sourceCandidateLists.Set(proxy, candidates);
 					targetCandidateLists.Set(proxy, CreateBorderCandidates(portCenter, borderLayout));
@@ -1368,11 +1368,11 @@ namespace qAP9
 				proxyEdges.Add(incomingProxy);
 				proxyInfos.Set(incomingProxy, new ProxyEdgeInfo(false, edge));
 				proxyByEdge.Set(edge, incomingProxy);
-				Olh0.ApplyCandidate(incomingProxy, node, (LllN)targetCandidates.sjEN(edge), layoutGraph, false);
+				Olh0.ApplyCandidate(incomingProxy, node, (LllN)targetCandidates.Get(edge), layoutGraph, false);
 				Lqf3 targetList = new Lqf3();
-				if (targetCandidates.sjEN(edge) != null)
+				if (targetCandidates.Get(edge) != null)
 				{
-					targetList.Add(targetCandidates.sjEN(edge));
+					targetList.Add(targetCandidates.Get(edge));
 				}
 				sourceCandidateLists.Set(incomingProxy, CreateBorderCandidates(center, borderLayout));
 				targetCandidateLists.Set(incomingProxy, targetList);
@@ -1408,7 +1408,7 @@ namespace qAP9
 
 			internal int GetCandidateDirection(LqyC layoutGraph, zaldaNia.Algorithms.Edge edge, bool atSource)
 			{
-				IAMR provider;
+				IDataProvider provider;
 				if (atSource)
 				{
 					provider = layoutGraph.ijb7(LllN.sllC);
@@ -1417,17 +1417,17 @@ namespace qAP9
 				{
 					provider = layoutGraph.ijb7(LllN.dllK);
 				}
-				return (int)((LllN)((IList<object>)provider.sjEN(edge))[0]).WjI7();
+				return (int)((LllN)((IList<object>)provider.Get(edge))[0]).WjI7();
 			}
 
 			public virtual ProxyEdgeInfo GetProxyInfo(zaldaNia.Algorithms.Edge edge)
 			{
-				return (ProxyEdgeInfo)proxyInfos.sjEN(edge);
+				return (ProxyEdgeInfo)proxyInfos.Get(edge);
 			}
 
 			public virtual rAp6 GetBorderNode(rAp6 node)
 			{
-				return (rAp6)borderNodeMap.sjEN(node);
+				return (rAp6)borderNodeMap.Get(node);
 			}
 
 			public virtual void SetSourceCandidate(zaldaNia.Algorithms.Edge edge, LllN candidate)
@@ -1448,12 +1448,12 @@ namespace qAP9
 
 			public virtual LllN GetSourceCandidate(zaldaNia.Algorithms.Edge edge)
 			{
-				return (LllN)sourceCandidates.sjEN(edge);
+				return (LllN)sourceCandidates.Get(edge);
 			}
 
 			public virtual LllN GetTargetCandidate(zaldaNia.Algorithms.Edge edge)
 			{
-				return (LllN)targetCandidates.sjEN(edge);
+				return (LllN)targetCandidates.Get(edge);
 			}
 
 			internal void Restore()
@@ -1502,7 +1502,7 @@ namespace qAP9
 				fixedTargetPoints = null;
 			}
 
-			private sealed class NodeIdProvider : tA3v
+			private sealed class NodeIdProvider : DataProviderBase
 			{
 				private readonly LayoutContext context;
 
@@ -1511,17 +1511,17 @@ namespace qAP9
 					this.context = context;
 				}
 
-				public override object sjEN(object item)
+				public override object Get(object item)
 				{
-					if (context.originalNodeIds != null && context.originalNodeIds.sjEN(item) != null)
+					if (context.originalNodeIds != null && context.originalNodeIds.Get(item) != null)
 					{
-						return context.originalNodeIds.sjEN(item);
+						return context.originalNodeIds.Get(item);
 					}
 					return item;
 				}
 			}
 
-			private sealed class GroupFlagProvider : tA3v
+			private sealed class GroupFlagProvider : DataProviderBase
 			{
 				private readonly LayoutContext context;
 
@@ -1530,21 +1530,21 @@ namespace qAP9
 					this.context = context;
 				}
 
-				public override bool VjEc(object item)
+				public override bool GetBool(object item)
 				{
-					if (context.borderGroupFlags.sjEN(item) != null)
+					if (context.borderGroupFlags.Get(item) != null)
 					{
-						return context.borderGroupFlags.VjEc(item);
+						return context.borderGroupFlags.GetBool(item);
 					}
 					if (context.originalGroupFlags == null)
 					{
 						return false;
 					}
-					return context.originalGroupFlags.VjEc(item);
+					return context.originalGroupFlags.GetBool(item);
 				}
 			}
 
-			private sealed class ParentIdProvider : tA3v
+			private sealed class ParentIdProvider : DataProviderBase
 			{
 				private readonly LayoutContext context;
 
@@ -1553,17 +1553,17 @@ namespace qAP9
 					this.context = context;
 				}
 
-				public override object sjEN(object item)
+				public override object Get(object item)
 				{
-					if (context.parentOverrides.sjEN(item) != null)
+					if (context.parentOverrides.Get(item) != null)
 					{
-						return context.parentOverrides.sjEN(item);
+						return context.parentOverrides.Get(item);
 					}
 					if (context.originalParentIds == null)
 					{
 						return null;
 					}
-					return context.originalParentIds.sjEN(item);
+					return context.originalParentIds.Get(item);
 				}
 			}
 		}

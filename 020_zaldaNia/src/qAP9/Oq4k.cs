@@ -14,8 +14,8 @@ namespace qAP9 {
 			if (fjMc == null) {
 				return;
 			}
-			IAMR sourceMarker = graph.ijb7(Ulh1.Wlhm);
-			IAMR targetMarker = graph.ijb7(Ulh1.Rlhp);
+			IDataProvider sourceMarker = graph.ijb7(Ulh1.Wlhm);
+			IDataProvider targetMarker = graph.ijb7(Ulh1.Rlhp);
 			if (sourceMarker == null && targetMarker == null) {
 				Yji9(graph);
 				return;
@@ -32,7 +32,7 @@ namespace qAP9 {
 				}
 				if (IsMarked(edge, targetMarker)) {
 					targetPoints.Set(edge, graph.Wjab(edge));
-					if (sourcePoints.sjEN(edge) == null) {
+					if (sourcePoints.Get(edge) == null) {
 						edges.Add(edge);
 					}
 				}
@@ -43,7 +43,7 @@ namespace qAP9 {
 			while (edgeCursor.vj5N()) {
 				zaldaNia.Algorithms.Edge edge = edgeCursor.SjnK;
 				qqOh path = null;
-				fhpl sourcePoint = (fhpl)sourcePoints.sjEN(edge);
+				fhpl sourcePoint = (fhpl)sourcePoints.Get(edge);
 				if (sourcePoint != null && !graph.Fja2(edge).Equals(sourcePoint)) {
 					if (addPathPoints) {
 						path = graph.njav(edge);
@@ -53,7 +53,7 @@ namespace qAP9 {
 						graph.sjai(edge, sourcePoint);
 					}
 				}
-				fhpl targetPoint = (fhpl)targetPoints.sjEN(edge);
+				fhpl targetPoint = (fhpl)targetPoints.Get(edge);
 				if (targetPoint != null && !graph.Wjab(edge).Equals(targetPoint)) {
 					if (addPathPoints) {
 						if (path == null) {
@@ -75,9 +75,9 @@ namespace qAP9 {
         {
             return new fhpl(graph.ajKU(node) + offset.X, graph.EjKF(node) + offset.Y);
 		}
-		private static bool IsMarked(zaldaNia.Algorithms.Edge edge, IAMR marker)
+		private static bool IsMarked(zaldaNia.Algorithms.Edge edge, IDataProvider marker)
         {
-            return marker != null && marker.sjEN(edge) != null && ((Jlly) marker.sjEN(edge)).VjIt();
+            return marker != null && marker.Get(edge) != null && ((Jlly) marker.Get(edge)).VjIt();
 		}
 	}
 }

@@ -15,9 +15,9 @@ namespace qAP9
     private zaldaNia.Algorithms.Graph graph;
     private chOO hider;
 
-    private IAMR savedNodeIds;
-    private IAMR savedParentIds;
-    private IAMR savedGroupMarks;
+    private IDataProvider savedNodeIds;
+    private IDataProvider savedParentIds;
+    private IDataProvider savedGroupMarks;
 
     private Bqwq originalSources;
     private Bqwq originalTargets;
@@ -58,9 +58,9 @@ namespace qAP9
           continue;
         }
 
-        BqXD nodeItem = (BqXD) nodeData.sjEN(node);
+        BqXD nodeItem = (BqXD) nodeData.Get(node);
         rAp6 firstChild = children.CqsZ();
-        BqXD last = FindLast((BqXD) nodeData.sjEN(firstChild));
+        BqXD last = FindLast((BqXD) nodeData.Get(firstChild));
         if (!last.qqXI)
         {
           last.bjnM(nodeItem);
@@ -71,7 +71,7 @@ namespace qAP9
         for (gqJh childCursor = children.iqsw(); childCursor.vj5N(); childCursor.fj57())
         {
           rAp6 child = childCursor.qjnJ;
-          BqXD current = (BqXD) nodeData.sjEN(child);
+          BqXD current = (BqXD) nodeData.Get(child);
           BqXD next = current.gjnb;
           while (next != null && !ReferenceEquals(next, last) && visited.Add(current))
           {
@@ -167,10 +167,10 @@ namespace qAP9
     {
       if (klQi.LlQM(graph))
       {
-        IAMR groupMarks = graph.ijb7(LlQv.KlQe);
+        IDataProvider groupMarks = graph.ijb7(LlQv.KlQe);
         for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
         {
-          if (groupMarks.VjEc(nodes.qjnJ))
+          if (groupMarks.GetBool(nodes.qjnJ))
           {
             return true;
           }
@@ -248,11 +248,11 @@ namespace qAP9
           }
 
           flag = true;
-          groupMarks.EjEg(node, true);
+          groupMarks.SetBool(node, true);
           for (gqJh children = hierarchy.aYUs(node).iqsw(); children.vj5N(); children.fj57())
           {
             rAp6 child = children.qjnJ;
-            parentIds.Set(child, savedNodeIds.sjEN(node));
+            parentIds.Set(child, savedNodeIds.Get(node));
           }
         }
       }
@@ -350,7 +350,7 @@ namespace qAP9
       }
     }
 
-    private sealed class NodeIdProvider : tA3v
+    private sealed class NodeIdProvider : DataProviderBase
     {
       private readonly OqCS owner;
 
@@ -359,9 +359,9 @@ namespace qAP9
         this.owner = owner;
       }
 
-      public override object sjEN(object key)
+      public override object Get(object key)
       {
-        return owner.savedNodeIds.sjEN(key);
+        return owner.savedNodeIds.Get(key);
       }
     }
 

@@ -15,11 +15,11 @@ namespace qAP9
         {
             graphHider = new chOO(graph);
 
-            IAMR excludedIdsProvider = graph.ijb7(wlg2.slg7);
+            IDataProvider excludedIdsProvider = graph.ijb7(wlg2.slg7);
             if (excludedIdsProvider != null)
             {
                 nodeIdProvider = graph.ijb7(ElHJ.FlHK);
-                excludedIds = (oqwb)excludedIdsProvider.sjEN(graph);
+                excludedIds = (oqwb)excludedIdsProvider.Get(graph);
             }
 
             optionalFixedNodes = graph.ijb7(wl5v.flor);
@@ -52,7 +52,7 @@ namespace qAP9
                 return false;
             }
 
-            if (!layout.qYPa() && optionalFixedNodes != null && optionalFixedNodes.VjEc(node))
+            if (!layout.qYPa() && optionalFixedNodes != null && optionalFixedNodes.GetBool(node))
             {
                 return false;
             }
@@ -64,36 +64,36 @@ namespace qAP9
 
             if (IsProxy(node))
             {
-                return ((ProxyGroup)proxyToGroup.sjEN(node)).Movable;
+                return ((ProxyGroup)proxyToGroup.Get(node)).Movable;
             }
 
             return true;
         }
 
-        private static object GetId(rAp6 node, IAMR idProvider)
+        private static object GetId(rAp6 node, IDataProvider idProvider)
         {
-            object obj = (idProvider != null) ? idProvider.sjEN(node) : null;
+            object obj = (idProvider != null) ? idProvider.Get(node) : null;
             return (obj != null) ? obj : node;
         }
 
         protected virtual bool IsProxy(rAp6 node)
         {
-            return proxyToGroup != null && proxyToGroup.sjEN(node) != null;
+            return proxyToGroup != null && proxyToGroup.Get(node) != null;
         }
 
         protected virtual bool IsExcluded(rAp6 node)
         {
-            return affectedNodes != null && !affectedNodes.VjEc(node);
+            return affectedNodes != null && !affectedNodes.GetBool(node);
         }
 
         protected virtual bool IsFixed(rAp6 node)
         {
-            return fixedNodes != null && fixedNodes.VjEc(node);
+            return fixedNodes != null && fixedNodes.GetBool(node);
         }
 
         protected internal virtual object GetComponentId(rAp6 node)
         {
-            object obj = (componentIdProvider != null) ? componentIdProvider.sjEN(node) : null;
+            object obj = (componentIdProvider != null) ? componentIdProvider.Get(node) : null;
             return (obj != null) ? obj : DefaultComponentId;
         }
 
@@ -104,8 +104,8 @@ namespace qAP9
                 return true;
             }
 
-            ihHA firstGroup = (ihHA) nodeGroupProvider.sjEN(first);
-            ihHA secondGroup = (ihHA) nodeGroupProvider.sjEN(second);
+            ihHA firstGroup = (ihHA) nodeGroupProvider.Get(first);
+            ihHA secondGroup = (ihHA) nodeGroupProvider.Get(second);
             return (firstGroup != null) ? firstGroup.Equals((object) secondGroup) : secondGroup == null;
         }
 
@@ -144,7 +144,7 @@ namespace qAP9
             {
                 ProxyGroup group = (ProxyGroup)cursor.qjo3();
                 if (group.ProxyNode != null)
-                    movableMap.EjEg(group.ProxyNode, group.IsProxyMovable());
+                    movableMap.SetBool(group.ProxyNode, group.IsProxyMovable());
             }
         }
 
@@ -158,18 +158,18 @@ namespace qAP9
 
         protected internal IList<object> groups;
 
-        protected IAMR componentIdProvider;
+        protected IDataProvider componentIdProvider;
 
         protected int counter;
 
-        private IAMR affectedNodes;
+        private IDataProvider affectedNodes;
 
-        private IAMR fixedNodes;
+        private IDataProvider fixedNodes;
 
-        private IAMR optionalFixedNodes;
-        private IAMR nodeGroupProvider;
+        private IDataProvider optionalFixedNodes;
+        private IDataProvider nodeGroupProvider;
 
-        private IAMR nodeIdProvider;
+        private IDataProvider nodeIdProvider;
 
         private oqwb excludedIds;
 
@@ -311,13 +311,13 @@ namespace qAP9
 
         private readonly NqCc nodeDataMap;
 
-        private readonly IAMR nodeDataProvider;
+        private readonly IDataProvider nodeDataProvider;
 
         protected internal readonly Cqsf Nodes;
 
-        private readonly IAMR sourceGroupProvider;
+        private readonly IDataProvider sourceGroupProvider;
 
-        private readonly IAMR targetGroupProvider;
+        private readonly IDataProvider targetGroupProvider;
 
         protected internal rAp6 ProxyNode;
 
@@ -350,10 +350,10 @@ namespace qAP9
 
         internal virtual object GetEdgeGroup(zaldaNia.Algorithms.Edge edge, bool atSource)
         {
-            IAMR provider = atSource ? sourceGroupProvider : targetGroupProvider;
+            IDataProvider provider = atSource ? sourceGroupProvider : targetGroupProvider;
             if (provider != null)
             {
-                object group = provider.sjEN(edge);
+                object group = provider.Get(edge);
                 if (group != null)
                     return group;
             }
@@ -370,9 +370,9 @@ namespace qAP9
             rAp6 proxy = Graph.tjbA();
             Graph.Mjem(proxy, 1d, 1d);
             if (representative != null && nodeDataProvider != null && nodeDataMap != null)
-                nodeDataMap.Set(proxy, nodeDataProvider.sjEN(representative));
+                nodeDataMap.Set(proxy, nodeDataProvider.Get(representative));
             if (affectedMap != null)
-                affectedMap.EjEg(proxy, true);
+                affectedMap.SetBool(proxy, true);
             return proxy;
         }
 
@@ -424,14 +424,14 @@ namespace qAP9
             return true;
         }
 
-        private static object GetCommonValue(Cqsf nodes, IAMR provider)
+        private static object GetCommonValue(Cqsf nodes, IDataProvider provider)
         {
             object common = null;
             gqJh cursor = nodes.iqsw();
             while (cursor.vj5N())
             {
                 rAp6 node = cursor.qjnJ;
-                object value = provider.sjEN(node);
+                object value = provider.Get(node);
                 if (value != null)
                 {
                     if (common == null)
@@ -506,7 +506,7 @@ namespace qAP9
                 while (cursor.vj5N())
                 {
                     zaldaNia.Algorithms.Edge edge = cursor.SjnK;
-                    var originalEnd = (rAp6) originalEndNodes.sjEN(edge);
+                    var originalEnd = (rAp6) originalEndNodes.Get(edge);
                     if (edge.Source == ProxyNode)
                         Graph.xjbG(edge, originalEnd, edge.Target);
                     else if (edge.Target == ProxyNode)
@@ -569,14 +569,14 @@ namespace qAP9
 
         internal class OrganicStrategy : ProxyLayoutStrategy
         {
-            private sealed class NodeEqualsPredicate : tA3v
+            private sealed class NodeEqualsPredicate : DataProviderBase
             {
                 public NodeEqualsPredicate(rAp6 node)
                 {
                     this.node = node;
                 }
 
-                public override bool VjEc(object candidate)
+                public override bool GetBool(object candidate)
                 {
                     return candidate.Equals(node);
                 }
@@ -694,7 +694,7 @@ namespace qAP9
         {
             LqyC graph = group.Graph;
             YVrf comparer = new pVtL(graph);
-            IAMR componentIds = graph.ijb7(ElHJ.QlHL);
+            IDataProvider componentIds = graph.ijb7(ElHJ.QlHL);
             if (componentIds != null)
             {
                 HVts componentComparer = new HVts(graph, componentIds);
@@ -756,22 +756,22 @@ namespace qAP9
 
         internal virtual rAp6 GetCopyNode(rAp6 original)
         {
-            return (originalToCopy != null) ? ((rAp6) originalToCopy.sjEN(original)) : null;
+            return (originalToCopy != null) ? ((rAp6) originalToCopy.Get(original)) : null;
         }
 
         internal virtual rAp6 GetOriginalNode(rAp6 copy)
         {
-            return (copyToOriginal != null) ? ((rAp6) copyToOriginal.sjEN(copy)) : null;
+            return (copyToOriginal != null) ? ((rAp6) copyToOriginal.Get(copy)) : null;
         }
 
         internal virtual zaldaNia.Algorithms.Edge GetCopyEdge(zaldaNia.Algorithms.Edge original)
         {
-            return (originalToCopyEdge != null) ? ((zaldaNia.Algorithms.Edge) originalToCopyEdge.sjEN(original)) : null;
+            return (originalToCopyEdge != null) ? ((zaldaNia.Algorithms.Edge) originalToCopyEdge.Get(original)) : null;
         }
 
         internal virtual zaldaNia.Algorithms.Edge GetOriginalEdge(zaldaNia.Algorithms.Edge copy)
         {
-            return (copyToOriginalEdge != null) ? ((zaldaNia.Algorithms.Edge) copyToOriginalEdge.sjEN(copy)) : null;
+            return (copyToOriginalEdge != null) ? ((zaldaNia.Algorithms.Edge) copyToOriginalEdge.Get(copy)) : null;
         }
 
         internal virtual void BeforeCopy(ProxyGroup group, LqyC graph)
@@ -788,14 +788,14 @@ namespace qAP9
         private vqgT CreateCopy(Cqsf nodes, LqyC graph)
         {
             vqgT copy = new vqgT();
-            IAMR firstDataProvider = graph.ijb7(LlQv.TlQ2);
+            IDataProvider firstDataProvider = graph.ijb7(LlQv.TlQ2);
             NqCc firstDataMap = null;
             if (firstDataProvider != null)
             {
                 firstDataMap = uhOT.chOk();
                 copy.ujeh(LlQv.TlQ2, firstDataMap);
             }
-            IAMR secondDataProvider = graph.ijb7(LlQv.YlQb);
+            IDataProvider secondDataProvider = graph.ijb7(LlQv.YlQb);
             NqCc secondDataMap = null;
             if (secondDataProvider != null)
             {
@@ -812,20 +812,20 @@ namespace qAP9
                 copy.Hje1(copyNode, graph.Oja1(original));
                 originalToCopy.Set(original, copyNode);
                 copyToOriginal.Set(copyNode, original);
-                secondDataMap?.Set(copyNode, secondDataProvider.sjEN(original));
-                firstDataMap?.Set(copyNode, firstDataProvider.sjEN(original));
+                secondDataMap?.Set(copyNode, secondDataProvider.Get(original));
+                firstDataMap?.Set(copyNode, firstDataProvider.Get(original));
                 nodeCursor.fj57();
             }
             gqJh sourceCursor = nodes.iqsw();
             while (sourceCursor.vj5N())
             {
                 var original = sourceCursor.qjnJ;
-                var copySource = (rAp6) originalToCopy.sjEN(original);
+                var copySource = (rAp6) originalToCopy.Get(original);
                 fqJR edgeCursor = original.BApE(null);
                 while (edgeCursor.vj5N())
                 {
                     zaldaNia.Algorithms.Edge edge = edgeCursor.SjnK;
-                    rAp6 copyTarget = (rAp6) originalToCopy.sjEN(edge.Target);
+                    rAp6 copyTarget = (rAp6) originalToCopy.Get(edge.Target);
                     if (copyTarget != null)
                     {
                         zaldaNia.Algorithms.Edge copyEdge = copy.fjbV(copySource, copyTarget);

@@ -6,65 +6,65 @@ public class zAM9 : nAvr{
 	private int mirrorMask = 4;
 	private bool considerEdgeLabels = true;
 	sbyte orientation;
-	internal IAMR XAME;
-	internal IAMR HAMe;
-	internal IAMR UAM2;
-	internal IAMR PAMb;
+	internal IDataProvider XAME;
+	internal IDataProvider HAMe;
+	internal IDataProvider UAM2;
+	internal IDataProvider PAMb;
 	private Vqa3 originalPlacements;
 	private CAMh mirroredPlacements;
-	internal class clqF : tA3v{
+	internal class clqF : DataProviderBase{
 		private readonly zAM9 owner;
-		internal IAMR UlqT;
-		internal clqF(zAM9 owner,IAMR inner):base(){
+		internal IDataProvider UlqT;
+		internal clqF(zAM9 owner,IDataProvider inner):base(){
 			this.owner=owner;
-			UlqT=(IAMR)inner;
+			UlqT=(IDataProvider)inner;
 		}
-		public override object sjEN (object key){
-			Xhml insets=gqw7.a(UlqT.sjEN(key));
+		public override object Get (object key){
+			Xhml insets=gqw7.a(UlqT.Get(key));
 			if ((Xhml)insets!=null)
 				return owner.BjNj(insets);
 			else 
 				return insets;
 		}
 	}
-	internal class flq6 : tA3v{
+	internal class flq6 : DataProviderBase{
 		private readonly zAM9 owner;
-		internal IAMR slqv;
-		internal flq6(zAM9 owner,IAMR inner):base(){
+		internal IDataProvider slqv;
+		internal flq6(zAM9 owner,IDataProvider inner):base(){
 			this.owner=owner;
-			slqv=(IAMR)inner;
+			slqv=(IDataProvider)inner;
 		}
-		public override object sjEN (object key){
-			if (slqv.sjEN(key) is Wlql){
-				Wlql halo=((Wlql)slqv.sjEN(key));
+		public override object Get (object key){
+			if (slqv.Get(key) is Wlql){
+				Wlql halo=((Wlql)slqv.Get(key));
 				return owner.rjNY(halo);
 			}
 			return null;
 		}
 	}
-	internal class LlqE : tA3v{
+	internal class LlqE : DataProviderBase{
 		private readonly zAM9 owner;
-		internal IAMR Slqe;
-		internal LlqE(zAM9 owner,IAMR inner):base(){
+		internal IDataProvider Slqe;
+		internal LlqE(zAM9 owner,IDataProvider inner):base(){
 			this.owner=owner;
-			Slqe=(IAMR)inner;
+			Slqe=(IDataProvider)inner;
 		}
-		public override object sjEN (object key){
-			object size=Slqe.sjEN(key);
+		public override object Get (object key){
+			object size=Slqe.Get(key);
 			if (size is Bhm5)
 				size=owner.YjNu((Bhm5)size);
 			return size;
 		}
 	}
-	private class PortConstraintWrapper : tA3v{
+	private class PortConstraintWrapper : DataProviderBase{
 		private readonly zAM9 owner;
-		internal IAMR inner;
-		internal PortConstraintWrapper(zAM9 owner,IAMR inner):base(){
+		internal IDataProvider inner;
+		internal PortConstraintWrapper(zAM9 owner,IDataProvider inner):base(){
 			this.owner=owner;
-			this.inner=(IAMR)inner;
+			this.inner=(IDataProvider)inner;
 		}
-		public override object sjEN (object key){
-			Jlly constraint=(Jlly)inner.sjEN(key);
+		public override object Get (object key){
+			Jlly constraint=(Jlly)inner.Get(key);
 			if (constraint==null || constraint.vjIS())
 				return constraint;
 			bool strong=constraint.VjIt();
@@ -211,7 +211,7 @@ public class zAM9 : nAvr{
 		considerEdgeLabels=(bool)enabled;
 	}
 	public override void ApplyLayout([NotNull] LqyC graph){
-		IAMR imap=(IAMR)((IAMR)graph.ijb7(FAMd));
+		IDataProvider imap=(IDataProvider)((IDataProvider)graph.ijb7(FAMd));
 		graph.ujeh(FAMd,Jh3E.oh3x(this));
 		TlzK tracker=(TlzK)TlzK.qlzC(graph);
 		if (tracker!=null)
@@ -227,7 +227,7 @@ public class zAM9 : nAvr{
 		if (tracker!=null)
 			tracker.EYFf(this);
 		if (imap!=null){
-			graph.ujeh(FAMd,(IAMR)imap);
+			graph.ujeh(FAMd,(IDataProvider)imap);
 			return;
 		}
 		graph.Ijbk(FAMd);
@@ -263,45 +263,45 @@ public class zAM9 : nAvr{
 		WrapNodeSizes((LqyC)graph);
 	}
 	private void WrapNodeSizes(LqyC graph){
-		IAMR provider=(IAMR)graph.ijb7(LlQv.YlQb);
-		if ((IAMR)provider!=null){
-			provider=(IAMR)new zAM9.LlqE(this,(IAMR)provider);
-			graph.ujeh(LlQv.YlQb,(IAMR)provider);
+		IDataProvider provider=(IDataProvider)graph.ijb7(LlQv.YlQb);
+		if ((IDataProvider)provider!=null){
+			provider=(IDataProvider)new zAM9.LlqE(this,(IDataProvider)provider);
+			graph.ujeh(LlQv.YlQb,(IDataProvider)provider);
 		}
 	}
 	private void UnwrapNodeSizes(LqyC graph){
-		IAMR provider=(IAMR)graph.ijb7(LlQv.YlQb);
-		if ((IAMR)provider!=null){
-			provider=(IAMR)((zAM9.LlqE)provider).Slqe;
+		IDataProvider provider=(IDataProvider)graph.ijb7(LlQv.YlQb);
+		if ((IDataProvider)provider!=null){
+			provider=(IDataProvider)((zAM9.LlqE)provider).Slqe;
 			graph.Ijbk(LlQv.YlQb);
-			graph.ujeh(LlQv.YlQb,(IAMR)provider);
+			graph.ujeh(LlQv.YlQb,(IDataProvider)provider);
 		}
 	}
 	private void WrapHalos(LqyC graph){
-		IAMR provider=(IAMR)graph.ijb7(Wlql.LlqP);
+		IDataProvider provider=(IDataProvider)graph.ijb7(Wlql.LlqP);
 		if(provider!=null)
-			graph.ujeh(Wlql.LlqP,(IAMR)new zAM9.flq6(this,(IAMR)provider));
+			graph.ujeh(Wlql.LlqP,(IDataProvider)new zAM9.flq6(this,(IDataProvider)provider));
 	}
 	private void UnwrapHalos(LqyC graph){
-		IAMR provider=(IAMR)graph.ijb7(Wlql.LlqP);
+		IDataProvider provider=(IDataProvider)graph.ijb7(Wlql.LlqP);
 		if (provider is zAM9.flq6){
 			graph.Ijbk(Wlql.LlqP);
-			graph.ujeh(Wlql.LlqP,(IAMR)((zAM9.flq6)provider).slqv);
+			graph.ujeh(Wlql.LlqP,(IDataProvider)((zAM9.flq6)provider).slqv);
 		}
 	}
 	private void WrapInsets(LqyC graph){
-		IAMR provider=(IAMR)graph.ijb7(LlQv.TlQ2);
+		IDataProvider provider=(IDataProvider)graph.ijb7(LlQv.TlQ2);
 		if (klQi.LlQM(graph) && provider!=null){
-			provider=(IAMR)new zAM9.clqF(this,(IAMR)provider);
-			graph.ujeh(LlQv.TlQ2,(IAMR)provider);
+			provider=(IDataProvider)new zAM9.clqF(this,(IDataProvider)provider);
+			graph.ujeh(LlQv.TlQ2,(IDataProvider)provider);
 		}
 	}
 	private void UnwrapInsets(LqyC graph){
-		IAMR provider=(IAMR)graph.ijb7(LlQv.TlQ2);
+		IDataProvider provider=(IDataProvider)graph.ijb7(LlQv.TlQ2);
 		if (klQi.LlQM(graph) && provider is zAM9.clqF){
-			provider=(IAMR)((zAM9.clqF)provider).UlqT;
+			provider=(IDataProvider)((zAM9.clqF)provider).UlqT;
 			graph.Ijbk(LlQv.TlQ2);
-			graph.ujeh(LlQv.TlQ2,(IAMR)provider);
+			graph.ujeh(LlQv.TlQ2,(IDataProvider)provider);
 		}
 	}
 	private void PrepareNodeLayouts(LqyC graph){
@@ -418,12 +418,12 @@ public class zAM9 : nAvr{
 	}
 	private void UnwrapPortConstraints(LqyC graph){
 		if (XAME!=null){
-			graph.ujeh(Ulh1.Wlhm,(IAMR)XAME);
+			graph.ujeh(Ulh1.Wlhm,(IDataProvider)XAME);
 			XAME=null;
 			UAM2=null;
 		}
 		if (HAMe!=null){
-			graph.ujeh(Ulh1.Rlhp,(IAMR)HAMe);
+			graph.ujeh(Ulh1.Rlhp,(IDataProvider)HAMe);
 			HAMe=null;
 			PAMb=null;
 		}
@@ -432,14 +432,14 @@ public class zAM9 : nAvr{
 		TransformLabels((LqyC)graph,false);
 	}
 	private void WrapPortConstraints(LqyC graph){
-		XAME=(IAMR)graph.ijb7(Ulh1.Wlhm);
-		if ((IAMR)XAME!=null){
-			UAM2=(IAMR)new zAM9.PortConstraintWrapper(this,(IAMR)XAME);
-			graph.ujeh(Ulh1.Wlhm,(IAMR)UAM2);
+		XAME=(IDataProvider)graph.ijb7(Ulh1.Wlhm);
+		if ((IDataProvider)XAME!=null){
+			UAM2=(IDataProvider)new zAM9.PortConstraintWrapper(this,(IDataProvider)XAME);
+			graph.ujeh(Ulh1.Wlhm,(IDataProvider)UAM2);
 		}
-		if ((IAMR)(HAMe=(IAMR)graph.ijb7(Ulh1.Rlhp))!=null){
-			PAMb=(IAMR)new zAM9.PortConstraintWrapper(this,(IAMR)HAMe);
-			graph.ujeh(Ulh1.Rlhp,(IAMR)PAMb);
+		if ((IDataProvider)(HAMe=(IDataProvider)graph.ijb7(Ulh1.Rlhp))!=null){
+			PAMb=(IDataProvider)new zAM9.PortConstraintWrapper(this,(IDataProvider)HAMe);
+			graph.ujeh(Ulh1.Rlhp,(IDataProvider)PAMb);
 		}
 	}
 	private void PrepareLabels(LqyC graph){
@@ -451,10 +451,10 @@ public class zAM9 : nAvr{
 			TransformEdgeLabels((LqyC)graph,(bool)prepare);
 	}
 	private void TransformEdgeLabels(LqyC graph,bool prepare){
-		IAMR provider=(IAMR)graph.ijb7(DlAc.flAd);
-		if ((IAMR)provider!=null)
+		IDataProvider provider=(IDataProvider)graph.ijb7(DlAc.flAd);
+		if ((IDataProvider)provider!=null)
 			for (fqJR edges=graph.Cjbp(); edges.vj5N(); edges.fj57()){
-				YlAN[] labels=(YlAN[])((YlAN[])provider.sjEN(edges.SjnK));
+				YlAN[] labels=(YlAN[])((YlAN[])provider.Get(edges.SjnK));
 				if (labels!=null && labels.Length!=0)
 					for (int j=0; j<labels.Length; j++){
 						YlAN label=(YlAN)labels[j];
@@ -463,10 +463,10 @@ public class zAM9 : nAvr{
 			}
 	}
 	private void TransformNodeLabels(LqyC graph,bool prepare){
-		IAMR provider=(IAMR)graph.ijb7(DlAc.dlAx);
-		if ((IAMR)provider!=null)
+		IDataProvider provider=(IDataProvider)graph.ijb7(DlAc.dlAx);
+		if ((IDataProvider)provider!=null)
 			for (gqJh nodes=graph.Vjbm(); nodes.vj5N(); nodes.fj57()){
-				YlAN[] labels=(YlAN[])((YlAN[])provider.sjEN(nodes.qjnJ));
+				YlAN[] labels=(YlAN[])((YlAN[])provider.Get(nodes.qjnJ));
 				if (labels!=null && labels.Length!=0)
 					for (int j=0; j<labels.Length; j++){
 						YlAN label=(YlAN)labels[j];
@@ -525,7 +525,7 @@ public class zAM9 : nAvr{
 					swapped|=(sbyte)64;
 				if ((sbyte)scope.LjfR()!=swapped){
 					originalPlacements.a(label,scope);
-					YlRY swappedScope=(YlRY)mirroredPlacements.sjEN(scope);
+					YlRY swappedScope=(YlRY)mirroredPlacements.Get(scope);
 					if (swappedScope==null){
 						swappedScope=new YlRY(scope);
 						swappedScope.qjfG((DqQL)swapped);

@@ -4,7 +4,7 @@ namespace qAP9
 {
 	internal class OrientedNodeOrdering : hV10
 	{
-		protected IAMR edgeDirections;
+		protected IDataProvider edgeDirections;
 		protected int[] pendingIncomingCounts;
 		[SpecialName]
 		public override void gd(Graph graph)
@@ -13,7 +13,7 @@ namespace qAP9
 			pendingIncomingCounts = new int[graph.yAmf()];
 		}
 		[SpecialName]
-		public virtual void SetEdgeDirections(IAMR directions)
+		public virtual void SetEdgeDirections(IDataProvider directions)
 		{
 			edgeDirections = directions;
 		}
@@ -28,7 +28,7 @@ namespace qAP9
 			while (edges.vj5N())
 			{
 				Edge edge = edges.SjnK;
-				if (edgeDirections.FjE7(edge) == 1)
+				if (edgeDirections.GetInt(edge) == 1)
 				{
 					pendingIncomingCounts[edge.Target.mApJ()]++;
 				}
@@ -84,7 +84,7 @@ namespace qAP9
 				int neighborIndex = neighbor.mApJ();
 				if (!nV1E[neighborIndex])
 				{
-					if (edgeDirections.FjE7(edge) == 1)
+					if (edgeDirections.GetInt(edge) == 1)
 					{
 						pendingIncomingCounts[neighborIndex]--;
 					}

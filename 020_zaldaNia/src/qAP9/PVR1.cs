@@ -13,10 +13,10 @@ namespace qAP9
 		private LAzs router;
 		private QVAM routingData;
 		private object selectionKey;
-		private IAMR sourcePortConstraints;
-		private IAMR sourcePortCandidates;
-		private IAMR targetPortConstraints;
-		private IAMR targetPortCandidates;
+		private IDataProvider sourcePortConstraints;
+		private IDataProvider sourcePortCandidates;
+		private IDataProvider targetPortConstraints;
+		private IDataProvider targetPortCandidates;
 		private XqXT edgeInfos;
 		private Bqwq storedProviders;
 		private double margin;
@@ -136,12 +136,12 @@ namespace qAP9
 			while (infoCursor.fh())
 			{
 				XVRR info = (XVRR)infoCursor.qjo3();
-				selection.EjEg(info.a(), true);
+				selection.SetBool(info.a(), true);
 				this.StoreConstraint(info, sourceConstraints, true);
 				this.StoreConstraint(info, targetConstraints, false);
 			}
-			IAMR nodeIds = this.graph.ijb7(LlQv.QlQB);
-			IAMR parentIds = this.graph.ijb7(LlQv.ilQE);
+			IDataProvider nodeIds = this.graph.ijb7(LlQv.QlQB);
+			IDataProvider parentIds = this.graph.ijb7(LlQv.ilQE);
 			rAp6 dummyNode = null;
 			if (this.routingData.k() && bounds != null)
 			{
@@ -151,7 +151,7 @@ namespace qAP9
 					this.graph.ujeh(LlQv.QlQB, new NodeIdProvider(nodeIds));
 					if (parentIds != null && sourceNode != null)
 					{
-						object parentId = sourceNode.Graph != null ? nodeIds.sjEN(sourceNode) : null;
+						object parentId = sourceNode.Graph != null ? nodeIds.Get(sourceNode) : null;
 						this.graph.ujeh(LlQv.ilQE, new ParentIdProvider(dummyNode, parentId, parentIds));
 					}
 				}
@@ -208,17 +208,17 @@ namespace qAP9
 			this.graph.Fjbv(targetConstraints);
 		}
 
-		private sealed class NodeIdProvider : tA3v
+		private sealed class NodeIdProvider : DataProviderBase
 		{
-            private readonly IAMR ids;
-			public NodeIdProvider(IAMR ids)
+            private readonly IDataProvider ids;
+			public NodeIdProvider(IDataProvider ids)
 			{
 				this.ids = ids;
 			}
 
-			public override object sjEN(object item)
+			public override object Get(object item)
 			{
-				object id = ids.sjEN(item);
+				object id = ids.Get(item);
 				if (id != null)
 				{
 					return id;
@@ -227,25 +227,25 @@ namespace qAP9
 			}
 		}
 
-		private sealed class ParentIdProvider : tA3v
+		private sealed class ParentIdProvider : DataProviderBase
 		{
             private readonly rAp6 node;
             private readonly object parentId;
-            private readonly IAMR fallback;
-			public ParentIdProvider(rAp6 node, object parentId, IAMR fallback)
+            private readonly IDataProvider fallback;
+			public ParentIdProvider(rAp6 node, object parentId, IDataProvider fallback)
 			{
 				this.node = node;
 				this.parentId = parentId;
 				this.fallback = fallback;
 			}
 
-			public override object sjEN(object item)
+			public override object Get(object item)
 			{
 				if (item == (object)node)
 				{
 					return parentId;
 				}
-				return fallback.sjEN(item);
+				return fallback.Get(item);
 			}
 		}
 
@@ -280,14 +280,14 @@ namespace qAP9
 				}
 			}
 		}
-		private IAMR Backup(object key)
+		private IDataProvider Backup(object key)
 		{
 			return this.Backup(key, null);
 		}
 
-		private IAMR Backup(object key, XqXT replacement)
+		private IDataProvider Backup(object key, XqXT replacement)
 		{
-			IAMR provider = this.graph.ijb7(key);
+			IDataProvider provider = this.graph.ijb7(key);
 			this.storedProviders.set_Item(key, provider);
 			if (replacement != null)
 			{
@@ -302,7 +302,7 @@ namespace qAP9
 
 		private void Restore(object key)
 		{
-			IAMR provider = (IAMR)this.storedProviders.get_Item(key);
+			IDataProvider provider = (IDataProvider)this.storedProviders.get_Item(key);
 			if (provider != null)
 			{
 				this.graph.ujeh(key, provider);
@@ -311,7 +311,7 @@ namespace qAP9
 			this.graph.Ijbk(key);
 		}
 
-		private sealed class SelectionProvider : tA3v
+		private sealed class SelectionProvider : DataProviderBase
 		{
             private readonly System.Collections.Generic.ISet<object> items;
 			public SelectionProvider(System.Collections.Generic.ISet<object> items)
@@ -319,7 +319,7 @@ namespace qAP9
 				this.items = items;
 			}
 
-			public override bool VjEc(object item)
+			public override bool GetBool(object item)
 			{
 				return items.Contains(item);
 			}
@@ -369,7 +369,7 @@ namespace qAP9
 
 		internal virtual XVRR a(Edge edge)
 		{
-			XVRR info = (XVRR)this.edgeInfos.sjEN(edge);
+			XVRR info = (XVRR)this.edgeInfos.Get(edge);
 			if (info == null)
 			{
 				info = b(edge);
@@ -461,8 +461,8 @@ namespace qAP9
 				fhpl point = atSource ? this.graph.Fja2(edge) : this.graph.Wjab(edge);
 				return LllN.nllc(point.X, point.Y, candidate.WjI7(), 0.0);
 			}
-			IAMR provider = atSource ? sourcePortCandidates : targetPortCandidates;
-			System.Collections.Generic.ICollection<object> candidates = provider != null ? mqfE.b(provider.sjEN(edge)) : null;
+			IDataProvider provider = atSource ? sourcePortCandidates : targetPortCandidates;
+			System.Collections.Generic.ICollection<object> candidates = provider != null ? mqfE.b(provider.Get(edge)) : null;
             return this.SelectCandidate(candidates, edge, atSource);
 		}
 
@@ -506,13 +506,13 @@ namespace qAP9
 		{
 			if (atSource)
 			{
-				IAMR constraints = sourcePortConstraints;
-				return constraints == null ? null : (Jlly)constraints.sjEN(edge);
+				IDataProvider constraints = sourcePortConstraints;
+				return constraints == null ? null : (Jlly)constraints.Get(edge);
 			}
 			else
 			{
-				IAMR constraints = targetPortConstraints;
-				return constraints == null ? null : (Jlly)constraints.sjEN(edge);
+				IDataProvider constraints = targetPortConstraints;
+				return constraints == null ? null : (Jlly)constraints.Get(edge);
 			}
 		}
 
@@ -560,7 +560,7 @@ namespace qAP9
 				edgeRouter.ijkS(5.0);
 			}
 
-			public virtual void njxJ(QVAM data, IAMR selection)
+			public virtual void njxJ(QVAM data, IDataProvider selection)
 			{
 				LqyC layoutGraph = data.h();
 				edgeRouter.wjkF(data.e());
@@ -576,7 +576,7 @@ namespace qAP9
 					edgeRouter.PjkT.xj7x.cjdv(10.0);
 				}
 				XqXT styles = layoutGraph.Cjb0();
-				IAMR previousStyles = layoutGraph.ijb7(bALm.pALU);
+				IDataProvider previousStyles = layoutGraph.ijb7(bALm.pALU);
 				layoutGraph.ujeh(bALm.pALU, styles);
 				qAKz defaultStyle = edgeRouter.PjkT;
 				uV1w infos = mqf8.c(data.d());
@@ -638,7 +638,7 @@ namespace qAP9
 
 			internal static sbyte a(LqyC layoutGraph)
 			{
-				IAMR markers = Jh3E.oh3x((object)true);
+				IDataProvider markers = Jh3E.oh3x((object)true);
 				if (JAzt.b(layoutGraph, markers))
 				{
 					return 0;
@@ -666,7 +666,7 @@ namespace qAP9
 			{
 			}
 
-			public virtual void njxJ(QVAM data, IAMR selection)
+			public virtual void njxJ(QVAM data, IDataProvider selection)
 			{
 				edgeRouter.ApplyLayout(data.h());
 			}

@@ -79,7 +79,7 @@ namespace qAP9
 		/// <returns>True if any changes were applied, false otherwise</returns>
 		private bool MoveDegreeOneNodes(LqyC graph)
 		{
-			IAMR degreeOneMarks = graph.ijb7(EVol);
+			IDataProvider degreeOneMarks = graph.ijb7(EVol);
 			if (degreeOneMarks == null)
 			{
 				return false;
@@ -90,7 +90,7 @@ namespace qAP9
 			while (nodeCursor.vj5N())
 			{
 				rAp6 markedNode = nodeCursor.qjnJ;
-				if (degreeOneMarks.VjEc(markedNode))
+				if (degreeOneMarks.GetBool(markedNode))
 				{
 					degreeOneNodes.Add(markedNode);
 					fqJR edgeCursor = markedNode.QApv();
@@ -104,9 +104,9 @@ namespace qAP9
 				nodeCursor.fj57();
 			}
 			int maxMarkedNeighbors = System.Math.Min(5, settings.TYjk());
-			IAMR excludedNodes = graph.ijb7(XVoh);
+			IDataProvider excludedNodes = graph.ijb7(XVoh);
 			klQi grouping = klQi.LlQM(graph) ? new klQi(graph) : null;
-			IAMR assignments = graph.ijb7(TlzK.slza);
+			IDataProvider assignments = graph.ijb7(TlzK.slza);
 			bool changed = false;
 			gqJh cursor = degreeOneNodes.iqsw();
 			while (cursor.vj5N())
@@ -137,9 +137,9 @@ namespace qAP9
 			return changed;
 		}
 
-		private static bool IsMarked(rAp6 node, IAMR marks)
+		private static bool IsMarked(rAp6 node, IDataProvider marks)
 		{
-			return marks != null && marks.VjEc(node);
+			return marks != null && marks.GetBool(node);
 		}
 
 		private static Cqsf GetNeighbors(rAp6 node)
@@ -160,7 +160,7 @@ namespace qAP9
 			return neighbors;
 		}
 
-		private bool CanMove(rAp6 node, rAp6 neighbor, double distance, klQi grouping, IAMR assignments)
+		private bool CanMove(rAp6 node, rAp6 neighbor, double distance, klQi grouping, IDataProvider assignments)
 		{
 			if (distance < minMoveDistance)
 			{
@@ -175,8 +175,8 @@ namespace qAP9
 			}
 			if (assignments != null)
 			{
-				object neighborValue = assignments.sjEN(neighbor);
-				object nodeValue = assignments.sjEN(node);
+				object neighborValue = assignments.Get(neighbor);
+				object nodeValue = assignments.Get(node);
 				if (neighborValue != null)
 				{
 					return neighborValue.Equals(nodeValue);

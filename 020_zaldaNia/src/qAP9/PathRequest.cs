@@ -395,7 +395,7 @@ namespace qAP9 {
 
 		internal virtual void Tjk1(Graph graph) {
 			CAMh map = (CAMh) graph.ijb7(bALm.DALB);
-			storedEntries = (Lqf3) map.sjEN(this);
+			storedEntries = (Lqf3) map.Get(this);
 			if (storedEntries != null) {
 				for (int i = 0; i < storedEntries.get_Count(); i++) {
 					((MAXY.LAXM) storedEntries.get_Item(i)).c();

@@ -254,11 +254,11 @@ namespace qAP9
       Array.Copy((Array) ranks, this.upwardRanks.Length, (Array) this.downwardRanks, 0, this.downwardRanks.Length);
     }
 
-    private IAMR GetAffectedEdges(LqyC graph)
+    private IDataProvider GetAffectedEdges(LqyC graph)
     {
-      IAMR iamr = graph.ijb7(this.affectedEdgesKey);
+      IDataProvider iamr = graph.ijb7(this.affectedEdgesKey);
       if (iamr == null)
-        iamr = (IAMR) new PlBs.AllEdgesProvider();
+        iamr = (IDataProvider) new PlBs.AllEdgesProvider();
       return iamr;
     }
 
@@ -599,12 +599,12 @@ namespace qAP9
 
     private IList<object> CollectSegments(LqyC graph)
     {
-      IAMR affectedEdges = this.GetAffectedEdges(graph);
+      IDataProvider affectedEdges = this.GetAffectedEdges(graph);
       IList<object> segments = (IList<object>) new Lqf3();
-      IAMR sourcePortConstraints = graph.ijb7(Ulh1.Wlhm);
-      IAMR targetPortConstraints = graph.ijb7(Ulh1.Rlhp);
-      IAMR sourceCandidates = graph.ijb7(LllN.dllK);
-      IAMR targetCandidates = graph.ijb7(LllN.sllC);
+      IDataProvider sourcePortConstraints = graph.ijb7(Ulh1.Wlhm);
+      IDataProvider targetPortConstraints = graph.ijb7(Ulh1.Rlhp);
+      IDataProvider sourceCandidates = graph.ijb7(LllN.dllK);
+      IDataProvider targetCandidates = graph.ijb7(LllN.sllC);
       gqJh nodes = graph.Vjbm();
       while (nodes.vj5N())
       {
@@ -619,7 +619,7 @@ namespace qAP9
           {
             AA4F line = cursor.xYv3;
             bool locked;
-            if (!affectedEdges.VjEc((object) edge))
+            if (!affectedEdges.GetBool((object) edge))
               locked = true;
             else if (this.lockEndSegments && (segmentIndex == 0 || segmentIndex + 1 == cursor.lj5o))
               locked = true;
@@ -638,11 +638,11 @@ namespace qAP9
       return segments;
     }
 
-    private bool HasFixedPortCandidate(LqyC graph, zaldaNia.Algorithms.Edge edge, IAMR candidatesProvider, bool atSource)
+    private bool HasFixedPortCandidate(LqyC graph, zaldaNia.Algorithms.Edge edge, IDataProvider candidatesProvider, bool atSource)
     {
       if (candidatesProvider == null)
         return false;
-      System.Collections.IEnumerable candidates = mqfE.a(candidatesProvider.sjEN(edge));
+      System.Collections.IEnumerable candidates = mqfE.a(candidatesProvider.Get(edge));
       if (candidates == null)
         return false;
       uV1w cursor = mqf8.b(candidates);
@@ -671,11 +671,11 @@ namespace qAP9
       return false;
     }
 
-    private bool HasStrongPortConstraint(zaldaNia.Algorithms.Edge edge, IAMR constraints)
+    private bool HasStrongPortConstraint(zaldaNia.Algorithms.Edge edge, IDataProvider constraints)
     {
       if (constraints != null)
       {
-        Jlly constraint = (Jlly) constraints.sjEN(edge);
+        Jlly constraint = (Jlly) constraints.Get(edge);
         if (constraint != null && constraint.VjIt())
           return true;
       }
@@ -692,7 +692,7 @@ namespace qAP9
       while (cursor.vj5N())
       {
         zaldaNia.Algorithms.Edge edge = cursor.SjnK;
-        if (graph.SjbO(edge) && cycleEdges.VjEc((object) edge))
+        if (graph.SjbO(edge) && cycleEdges.GetBool((object) edge))
         {
           graph.kjbl(edge);
           int source = edge.Source.mApJ();
@@ -859,13 +859,13 @@ namespace qAP9
       }
     }
 
-    private sealed class AllEdgesProvider : tA3v
+    private sealed class AllEdgesProvider : DataProviderBase
     {
       public AllEdgesProvider()
       {
       }
 
-      public override bool VjEc(object item)
+      public override bool GetBool(object item)
       {
         return item is zaldaNia.Algorithms.Edge;
       }

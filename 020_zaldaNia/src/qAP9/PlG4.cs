@@ -12,12 +12,12 @@ namespace qAP9
 		/// <summary>
 		/// Provides the shapes of the subtrees of the nodes.
 		/// </summary>
-		internal IAMR NlGQ = null;
+		internal IDataProvider NlGQ = null;
 	
 		/// <summary>
 		/// Provides the shapes of the nodes.
 		/// </summary>
-		internal IAMR KlGz = null;
+		internal IDataProvider KlGz = null;
 	
 		/// <summary>
 		/// The graph that is currently processed.
@@ -49,14 +49,14 @@ namespace qAP9
 		[CanBeNull]
 		protected virtual IlmA.nlpX SjiH([NotNull] rAp6 node)
 		{
-			return (IlmA.nlpX) NlGQ.sjEN(node);
+			return (IlmA.nlpX) NlGQ.Get(node);
 		}
 	
 		/// <returns>The current shape of the given node.</returns>
 		[CanBeNull]
 		protected virtual IlmA.nlpX Tjbz([NotNull] rAp6 node)
 		{
-			return (IlmA.nlpX) KlGz.sjEN(node);
+			return (IlmA.nlpX) KlGz.Get(node);
 		}
 
 		/// <summary>
@@ -73,7 +73,7 @@ namespace qAP9
 				{
 					rAp6 child = ae.Target;
 					sbyte ahx = (sbyte)bjby(child);
-					connectorMap.JjEd(child, ahx);
+					connectorMap.SetInt(child, ahx);
 				}
 			}
 			finally
@@ -91,7 +91,7 @@ namespace qAP9
 		/// <param name="localRoot">The root of the subtree for which to compute the polygon.</param>
 		///<param name="a">The orientation of the subtree in its parent's context.</param>
 		[NotNull]
-		public virtual IlmA.nlpX njbw([NotNull] IAMR nodeShapeProvider, [NotNull] IAMR subtreeShapeProvider, [NotNull] LqyC graph, [NotNull] rAp6 localRoot, hl3A a)
+		public virtual IlmA.nlpX njbw([NotNull] IDataProvider nodeShapeProvider, [NotNull] IDataProvider subtreeShapeProvider, [NotNull] LqyC graph, [NotNull] rAp6 localRoot, hl3A a)
 		{
 			NlGQ = subtreeShapeProvider;
 			KlGz = nodeShapeProvider;

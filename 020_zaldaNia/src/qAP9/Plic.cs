@@ -103,14 +103,14 @@ namespace qAP9
 				}
 				edgeCursor.fj57();
 			}
-			IAMR nodeInsetsMap = graph.ijb7(Wlql.LlqP);
+			IDataProvider nodeInsetsMap = graph.ijb7(Wlql.LlqP);
 			if (nodeInsetsMap != null) 
 			{
 				gqJh nodeCursor = graph.Vjbm();
 				while (nodeCursor.vj5N()) 
 				{
 					rAp6 node = nodeCursor.qjnJ;
-					Wlql insets = (Wlql)nodeInsetsMap.sjEN(node);
+					Wlql insets = (Wlql)nodeInsetsMap.Get(node);
 					if (insets != null) 
 					{
 						margin = Math.Max(margin, insets.ilqY);

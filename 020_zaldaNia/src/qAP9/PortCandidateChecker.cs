@@ -6,15 +6,15 @@ namespace qAP9
     
     internal class PortCandidateChecker
 	{
-		private readonly IAMR nodePortCandidateSets;
+		private readonly IDataProvider nodePortCandidateSets;
 		
-		private readonly IAMR sourcePortCandidates;
+		private readonly IDataProvider sourcePortCandidates;
 		
-		private readonly IAMR sourcePortConstraints;
+		private readonly IDataProvider sourcePortConstraints;
 		
-		private readonly IAMR targetPortCandidates;
+		private readonly IDataProvider targetPortCandidates;
 		
-		private readonly IAMR targetPortConstraints;
+		private readonly IDataProvider targetPortConstraints;
 		
 		internal PortCandidateChecker(LqyC graph)
 		{
@@ -168,14 +168,14 @@ namespace qAP9
 				{
 					if (this.sourcePortCandidates != null)
 					{
-						result = mqfE.b(this.sourcePortCandidates.sjEN(edge));
+						result = mqfE.b(this.sourcePortCandidates.Get(edge));
                         return result;
                     }
                     return null;
                 }
                 if (this.targetPortCandidates != null)
                 {
-                    result = mqfE.b(this.targetPortCandidates.sjEN(edge));
+                    result = mqfE.b(this.targetPortCandidates.Get(edge));
                     return result;
                 }
                 return null;
@@ -190,7 +190,7 @@ namespace qAP9
 			{
                 if (this.sourcePortConstraints != null)
                 {
-                    return (Jlly)sourcePortConstraints.sjEN(edge);
+                    return (Jlly)sourcePortConstraints.Get(edge);
                 }
 			    return null;
             }
@@ -198,7 +198,7 @@ namespace qAP9
             {
                 if (this.targetPortConstraints != null)
                 {
-                    return (Jlly)targetPortConstraints.sjEN(edge);
+                    return (Jlly)targetPortConstraints.Get(edge);
                 }
                 return null;
             }
@@ -226,7 +226,7 @@ namespace qAP9
 		{
             if (this.nodePortCandidateSets != null)
             {
-                eqUe candidateSet = (eqUe)this.nodePortCandidateSets.sjEN(node);
+                eqUe candidateSet = (eqUe)this.nodePortCandidateSets.Get(node);
                 if (candidateSet != null)
                 {
                     return new qqOh(candidateSet.PjL3);

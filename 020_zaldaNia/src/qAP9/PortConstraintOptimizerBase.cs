@@ -249,17 +249,17 @@ namespace qAP9
 
 			public virtual zaldaNia.Algorithms.Edge GetOriginalEdge(rAp6 dummy)
 			{
-				return (zaldaNia.Algorithms.Edge) originalEdges.sjEN(dummy);
+				return (zaldaNia.Algorithms.Edge) originalEdges.Get(dummy);
 			}
 		}
 
 		internal class PortCandidateComparer : IComparer<object>, aA0I.pA6A
 		{
-			private readonly IAMR candidateProvider;
+			private readonly IDataProvider candidateProvider;
 			private readonly IComparer<object> baseComparer;
 			private readonly sbyte layoutOrientation;
 			private readonly int mirrorMask;
-			internal PortCandidateComparer(IAMR candidateProvider, IComparer<object> baseComparer, sbyte layoutOrientation, int mirrorMask)
+			internal PortCandidateComparer(IDataProvider candidateProvider, IComparer<object> baseComparer, sbyte layoutOrientation, int mirrorMask)
 			{
 				this.candidateProvider = candidateProvider;
 				this.baseComparer = baseComparer;
@@ -279,8 +279,8 @@ namespace qAP9
 					return 0;
 				}
 
-				System.Collections.IEnumerable firstCandidates = mqfE.a(candidateProvider.sjEN(first));
-				System.Collections.IEnumerable secondCandidates = mqfE.a(candidateProvider.sjEN(second));
+				System.Collections.IEnumerable firstCandidates = mqfE.a(candidateProvider.Get(first));
+				System.Collections.IEnumerable secondCandidates = mqfE.a(candidateProvider.Get(second));
 				if (firstCandidates == null && secondCandidates == null)
 				{
 					return 0;

@@ -1,7 +1,7 @@
 using System;
 namespace qAP9
 {
-	internal sealed class PqC2 : NqCc, IAMR, FAMG, CAMh
+	internal sealed class PqC2 : NqCc, IDataProvider, IDataAcceptor, CAMh
 	{
 		internal static readonly int?[] DqC7 = jqXO.sqXU;
 
@@ -46,7 +46,7 @@ namespace qAP9
 			}
 		}
 
-		public object sjEN(object item)
+		public object Get(object item)
 		{
 			try
 			{
@@ -64,7 +64,7 @@ namespace qAP9
 			}
 		}
 
-		public void EjEg(object item, bool value)
+		public void SetBool(object item, bool value)
 		{
 			try
 			{
@@ -75,7 +75,7 @@ namespace qAP9
 				{
 					MhhC holder = (MhhC)item;
 					uqCN.a(holder, holder.fhhL.Length, uqCN.TqKv);
-					EjEg(item, value);
+					SetBool(item, value);
 					return;
 				}
 				((MhhC)item).fhhL[oqCb] = (value ? true : false);
@@ -84,11 +84,11 @@ namespace qAP9
 			{
 				MhhC holder = (MhhC)item;
 				uqCN.a(holder, holder.fhhL.Length, uqCN.TqKv);
-				EjEg(item, value);
+				SetBool(item, value);
 			}
 		}
 
-		public bool VjEc(object item)
+		public bool GetBool(object item)
 		{
 			try
 			{
@@ -107,11 +107,11 @@ namespace qAP9
 			{
 				MhhC holder = (MhhC)item;
 				uqCN.a(holder, holder.fhhL.Length, uqCN.TqKv);
-				return VjEc(item);
+				return GetBool(item);
 			}
 		}
 
-		public void JjEd(object item, int value)
+		public void SetInt(object item, int value)
 		{
 			try
 			{
@@ -142,18 +142,18 @@ namespace qAP9
 				{
 					MhhC holder = (MhhC)item;
 					uqCN.a(holder, holder.fhhL.Length, uqCN.TqKv);
-					JjEd(item, value);
+					SetInt(item, value);
 				}
 			}
 			catch (System.IndexOutOfRangeException)
 			{
 				MhhC holder = (MhhC)item;
 				uqCN.a(holder, holder.fhhL.Length, uqCN.TqKv);
-				JjEd(item, value);
+				SetInt(item, value);
 			}
 		}
 
-		public int FjE7(object item)
+		public int GetInt(object item)
 		{
 			try
 			{
@@ -172,11 +172,11 @@ namespace qAP9
 			{
 				MhhC holder = (MhhC)item;
 				uqCN.a(holder, holder.fhhL.Length, uqCN.TqKv);
-				return FjE7(item);
+				return GetInt(item);
 			}
 		}
 
-		public void qjEx(object item, double value)
+		public void SetDouble(object item, double value)
 		{
 			try
 			{
@@ -187,7 +187,7 @@ namespace qAP9
 				{
 					MhhC holder = (MhhC)item;
 					uqCN.a(holder, holder.fhhL.Length, uqCN.TqKv);
-					qjEx(item, value);
+					SetDouble(item, value);
 					return;
 				}
 				((MhhC)item).fhhL[oqCb] = value;
@@ -196,11 +196,11 @@ namespace qAP9
 			{
 				MhhC holder = (MhhC)item;
 				uqCN.a(holder, holder.fhhL.Length, uqCN.TqKv);
-				qjEx(item, value);
+				SetDouble(item, value);
 			}
 		}
 
-		public double yjEk(object item)
+		public double GetDouble(object item)
 		{
 			try
 			{
@@ -219,7 +219,7 @@ namespace qAP9
 			{
 				MhhC holder = (MhhC)item;
 				uqCN.a(holder, holder.fhhL.Length, uqCN.TqKv);
-				return yjEk(item);
+				return GetDouble(item);
 			}
 		}
 

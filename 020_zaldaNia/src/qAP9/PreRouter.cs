@@ -730,7 +730,7 @@ namespace qAP9
 				if (this.router.XjKM.QjaU(node).SjbO(area))
 				{
 					this.enclosingNodes.Add(node);
-					lqaY cellList = (lqaY)this.obstacleNodeCells.sjEN(node);
+					lqaY cellList = (lqaY)this.obstacleNodeCells.Get(node);
 					if (cellList != null)
 					{
 						for (int i = 0; i < cellList.a(); i++)
@@ -766,7 +766,7 @@ namespace qAP9
 
 		private void ClearCoveredCellCosts(rAp6 node)
 		{
-			lqaY cellList = (lqaY)this.coveringNodeCells.sjEN(node);
+			lqaY cellList = (lqaY)this.coveringNodeCells.Get(node);
 			if (cellList != null)
 			{
 				for (int i = 0; i < cellList.a(); i++)
@@ -848,7 +848,7 @@ namespace qAP9
 				for (int j = 0; j < list.Count; j++)
 				{
 					rAp6 node = (rAp6)list[j];
-					lqaY cellList = (lqaY)this.coveringNodeCells.sjEN(node);
+					lqaY cellList = (lqaY)this.coveringNodeCells.Get(node);
 					if (cellList == null)
 					{
 						cellList = new lqaY();
@@ -939,7 +939,7 @@ namespace qAP9
 				rAp6 node = cursor.qjnJ;
 				if (!parents.Contains(node))
 				{
-					lqaY cellList = (lqaY)this.obstacleNodeCells.sjEN(node);
+					lqaY cellList = (lqaY)this.obstacleNodeCells.Get(node);
 					if (cellList == null)
 					{
 						cellList = new lqaY();

@@ -104,9 +104,9 @@ namespace qAP9
 	internal class IqaR
 	{
 		private Rqsg heap;
-		private IAMR handleProvider;
-		private FAMG handleAcceptor;
-		public IqaR(int capacity, IAMR handleProvider, FAMG handleAcceptor)
+		private IDataProvider handleProvider;
+		private IDataAcceptor handleAcceptor;
+		public IqaR(int capacity, IDataProvider handleProvider, IDataAcceptor handleAcceptor)
 		{
 			this.handleProvider = handleProvider;
 			this.handleAcceptor = handleAcceptor;
@@ -121,19 +121,19 @@ namespace qAP9
 
 		public virtual void b(object item, int priority)
 		{
-			Rqsg.iqsX handle = (Rqsg.iqsX)handleProvider.sjEN(item);
+			Rqsg.iqsX handle = (Rqsg.iqsX)handleProvider.Get(item);
 			heap.a(handle, priority);
 		}
 
 		public virtual void c(object item, int priority)
 		{
-			Rqsg.iqsX handle = (Rqsg.iqsX)handleProvider.sjEN(item);
+			Rqsg.iqsX handle = (Rqsg.iqsX)handleProvider.Get(item);
 			heap.b(handle, priority);
 		}
 
 		public virtual void d(object item, int priority)
 		{
-			Rqsg.iqsX handle = (Rqsg.iqsX)handleProvider.sjEN(item);
+			Rqsg.iqsX handle = (Rqsg.iqsX)handleProvider.Get(item);
 			heap.c(handle, priority);
 		}
 
@@ -158,7 +158,7 @@ namespace qAP9
 
 		public virtual bool a(object item)
 		{
-			return handleProvider.sjEN(item) != null;
+			return handleProvider.Get(item) != null;
 		}
 
 		public virtual bool d()
@@ -173,12 +173,12 @@ namespace qAP9
 
 		public virtual int b(object item)
 		{
-			return ((Rqsg.iqsX)handleProvider.sjEN(item)).XqsJ;
+			return ((Rqsg.iqsX)handleProvider.Get(item)).XqsJ;
 		}
 
 		public virtual void c(object item)
 		{
-			Rqsg.iqsX handle = (Rqsg.iqsX)handleProvider.sjEN(item);
+			Rqsg.iqsX handle = (Rqsg.iqsX)handleProvider.Get(item);
 			heap.a(handle);
 			handleAcceptor.Set(item, null);
 		}

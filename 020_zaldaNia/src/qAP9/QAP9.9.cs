@@ -18,7 +18,7 @@ namespace qAP9
 
 		private nVsT forceProcessor;
 
-		private IAMR originalDataProvider;
+		private IDataProvider originalDataProvider;
 
 		private IList<object> setupHandlers;
 
@@ -58,16 +58,16 @@ namespace qAP9
 			prepareGraph = value;
 		}
 
-		private sealed class FallbackDataProvider : tA3v
+		private sealed class FallbackDataProvider : DataProviderBase
 		{
 			public FallbackDataProvider(SVDe owner)
 			{
 				this.owner = owner;
 			}
 
-			public override object sjEN(object key)
+			public override object Get(object key)
 			{
-				object value = owner.originalDataProvider.sjEN(key);
+				object value = owner.originalDataProvider.Get(key);
 				if (value != null)
 				{
 					return value;
@@ -635,7 +635,7 @@ namespace qAP9
 			while (edges.vj5N())
 			{
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
-				pV8m info = (pV8m) edgeMap.sjEN(edge);
+				pV8m info = (pV8m) edgeMap.Get(edge);
 				if (info == null)
 				{
 					info = CreateEdgeInfo(edge);
@@ -662,7 +662,7 @@ namespace qAP9
 			while (nodes.vj5N())
 			{
 				rAp6 node = nodes.qjnJ;
-				DV8p info = (DV8p) nodeMap.sjEN(node);
+				DV8p info = (DV8p) nodeMap.Get(node);
 				if (info == null)
 				{
 					info = a(node);
@@ -698,7 +698,7 @@ namespace qAP9
 			while (nodes.vj5N())
 			{
 				rAp6 node = nodes.qjnJ;
-				DV8p info = (DV8p) nodeMap.sjEN(node);
+				DV8p info = (DV8p) nodeMap.Get(node);
 				if (info == null || info.ls() < 1.0)
 				{
 					weightedNodeCount++;
@@ -771,12 +771,12 @@ namespace qAP9
 
 		public virtual XV8d GjJE(rAp6 node)
 		{
-			return (XV8d) nodeMap.sjEN(node);
+			return (XV8d) nodeMap.Get(node);
 		}
 
 		public virtual DV8p b(rAp6 node)
 		{
-			return (DV8p) nodeMap.sjEN(node);
+			return (DV8p) nodeMap.Get(node);
 		}
 
 		private void Initialize()
@@ -790,7 +790,7 @@ namespace qAP9
 
 		public virtual void BjeZ()
 		{
-			FAMG zValues = graph.ijb7(wl5v.Kl5o) as FAMG;
+			IDataAcceptor zValues = graph.ijb7(wl5v.Kl5o) as IDataAcceptor;
 			gqJh nodes = graph.Vjbm();
 			while (nodes.vj5N())
 			{
@@ -801,7 +801,7 @@ namespace qAP9
 				layout.Mjem(info.lo(), info.ln());
 				if (zValues != null)
 				{
-					zValues.qjEx(node, info.lm());
+					zValues.SetDouble(node, info.lm());
 				}
 				nodes.fj57();
 			}
@@ -836,12 +836,12 @@ namespace qAP9
 
 		public virtual pV8m fjJ2(zaldaNia.Algorithms.Edge edge)
 		{
-			return (pV8m) edgeMap.sjEN(edge);
+			return (pV8m) edgeMap.Get(edge);
 		}
 
 		public virtual DV8P b(zaldaNia.Algorithms.Edge edge)
 		{
-			return (DV8P) edgeMap.sjEN(edge);
+			return (DV8P) edgeMap.Get(edge);
 		}
 
 		public virtual void c(LqyC layoutGraph)

@@ -177,7 +177,7 @@ namespace qAP9
 		{
 			for (int i = 0; i < children.Length; i++)
 			{
-				assignment.JjEd(children[i], rowOf[i]);
+				assignment.SetInt(children[i], rowOf[i]);
 			}
 			return true;
 		}
@@ -209,7 +209,7 @@ namespace qAP9
 				while (children.vj5N())
 				{
 					rAp6 child = children.qjnJ;
-					layoutContext.b(child, assignment.FjE7(child));
+					layoutContext.b(child, assignment.GetInt(child));
 					children.fj57();
 				}
 			}

@@ -33,7 +33,7 @@ namespace qAP9
 					Edge other = it.SjnK;
 					if (edgeData.BjeZ(other) == group && !edgeData.fjbI(other))
 					{
-						Lqf3 list = (Lqf3)pathMap.sjEN(other);
+						Lqf3 list = (Lqf3)pathMap.Get(other);
 						if (list != null)
 						{
 							for (int i = 0; i < list.get_Count(); i++)
@@ -73,7 +73,7 @@ namespace qAP9
 		{
 			Lqf3 result = new Lqf3();
 			flHX helpAccessor;
-			IAMR helpEdgeProvider;
+			IDataProvider helpEdgeProvider;
 			fqJR edgeIt = new Phhn(graph.Cjbp()).thhs();
 			while (edgeIt.vj5N())
 			{
@@ -215,9 +215,9 @@ namespace qAP9
 					sA54 originalSegments = layoutData.Fjc3(info.zAa5);
 					if (layoutData.yALS)
 					{
-						if (helpEdgeProvider != null && helpEdgeProvider.sjEN(info.zAa5) != null)
+						if (helpEdgeProvider != null && helpEdgeProvider.Get(info.zAa5) != null)
 						{
-							YlAN[] helpEdges = (YlAN[])helpEdgeProvider.sjEN(info.zAa5);
+							YlAN[] helpEdges = (YlAN[])helpEdgeProvider.Get(info.zAa5);
 							if (helpEdges.Length != 0)
 							{
 								if (helpAccessor == null)
@@ -472,14 +472,14 @@ namespace qAP9
 		private static void AddHelpEdge(Edge edge, YlAN helpEdge, XqXT helpEdgeMap)
 		{
 			YlAN[] arr;
-			if (helpEdgeMap.sjEN(edge) == null)
+			if (helpEdgeMap.Get(edge) == null)
 			{
 				arr = new YlAN[] {helpEdge};
 				helpEdgeMap.Set(edge, arr);
 			}
 			else
 			{
-				YlAN[] oldHelpEdges = (YlAN[])helpEdgeMap.sjEN(edge);
+				YlAN[] oldHelpEdges = (YlAN[])helpEdgeMap.Get(edge);
 				arr = new YlAN[oldHelpEdges.Length + 1];
 
 				Array.Copy(oldHelpEdges, 0, arr, 0, oldHelpEdges.Length);
@@ -702,27 +702,27 @@ namespace qAP9
 			return true;
 		}
 
-		private sealed class ChainedHelpEdgeProvider : tA3v
+		private sealed class ChainedHelpEdgeProvider : DataProviderBase
 		{
 			private readonly XqXT primary;
-			private readonly IAMR fallback;
+			private readonly IDataProvider fallback;
 
-			public ChainedHelpEdgeProvider(XqXT primary, IAMR fallback)
+			public ChainedHelpEdgeProvider(XqXT primary, IDataProvider fallback)
 			{
 				this.primary = primary;
 				this.fallback = fallback;
 			}
 
-			public override object sjEN(object key)
+			public override object Get(object key)
 			{
-				object obj = primary.sjEN(key);
+				object obj = primary.Get(key);
 				if (obj != null)
 				{
 					return obj;
 				}
 				if (fallback != null)
 				{
-					return fallback.sjEN(key);
+					return fallback.Get(key);
 				}
 				return null;
 			}

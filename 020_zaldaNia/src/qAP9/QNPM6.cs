@@ -65,13 +65,13 @@ namespace qAP9
 		/// </summary>
 		public virtual void a(zaldaNia.Algorithms.Graph graph)
 		{
-			IAMR acceptorProvider = graph.ijb7(RqXo);
-			FAMG acceptor = acceptorProvider as FAMG;
+			IDataProvider acceptorProvider = graph.ijb7(RqXo);
+			IDataAcceptor acceptor = acceptorProvider as IDataAcceptor;
 			if (acceptor == null)
 			{
 				throw new ArgumentException("No data acceptor registered with key " + RqXo);
 			}
-			IAMR topLevelProvider = graph.ijb7(AqXW);
+			IDataProvider topLevelProvider = graph.ijb7(AqXW);
 			if (topLevelProvider == null)
 			{
 				throw new ArgumentException("No data provider registered with key " + AqXW);
@@ -90,7 +90,7 @@ namespace qAP9
 			for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 			{
 				rAp6 node = nodes.qjnJ;
-				if (topLevelProvider.VjEc(node))
+				if (topLevelProvider.GetBool(node))
 				{
 					topLevelNodes.Add(node);
 					topLevelSet.Add(node);
@@ -116,11 +116,11 @@ namespace qAP9
 				while (!queue.kqOp())
 				{
 					rAp6 current = queue.GqsS();
-					GroupInfo currentInfo = (GroupInfo)groupInfos.sjEN(current);
+					GroupInfo currentInfo = (GroupInfo)groupInfos.Get(current);
 					for (gqJh neighbors = CollectNeighbors(current, groupInfos, topLevelSet); neighbors.vj5N(); neighbors.fj57())
 					{
 						rAp6 neighbor = neighbors.qjnJ;
-						if (topLevelSet.Contains(neighbor) || groupInfos.sjEN(neighbor) != null)
+						if (topLevelSet.Contains(neighbor) || groupInfos.Get(neighbor) != null)
 						{
 							continue;
 						}
@@ -129,9 +129,9 @@ namespace qAP9
 						if (currentInfo.childCount >= maxChildCount - 1)
 						{
 							GroupInfo virtualGroup = null;
-							if (virtualGroups.sjEN(current) != null)
+							if (virtualGroups.Get(current) != null)
 							{
-								uV1w candidates = mqf8.c<object>((IList<object>)virtualGroups.sjEN(current));
+								uV1w candidates = mqf8.c<object>((IList<object>)virtualGroups.Get(current));
 								while (candidates.fh())
 								{
 									GroupInfo candidate = (GroupInfo)candidates.qjo3();
@@ -147,11 +147,11 @@ namespace qAP9
 								virtualGroup = new GroupInfo("Virtual" + virtualCount, currentInfo, true);
 								currentInfo.childCount++;
 								virtualCount++;
-								if (virtualGroups.sjEN(current) == null)
+								if (virtualGroups.Get(current) == null)
 								{
 									virtualGroups.Set(current, new Lqf3());
 								}
-								((IList<object>)virtualGroups.sjEN(current)).Add(virtualGroup);
+								((IList<object>)virtualGroups.Get(current)).Add(virtualGroup);
 							}
 							parent = virtualGroup;
 						}
@@ -167,7 +167,7 @@ namespace qAP9
 			for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 			{
 				rAp6 node = nodes.qjnJ;
-				BqXD info = (BqXD)groupInfos.sjEN(node);
+				BqXD info = (BqXD)groupInfos.Get(node);
 				if (info == null)
 				{
 					groupInfos.Set(node, new BqXD(root, false));
@@ -180,7 +180,7 @@ namespace qAP9
 			for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 			{
 				rAp6 node = nodes.qjnJ;
-				acceptor.Set(node, groupInfos.sjEN(node));
+				acceptor.Set(node, groupInfos.Get(node));
 			}
 			graph.Djb6(groupInfos);
 			graph.Djb6(virtualGroups);
@@ -189,8 +189,8 @@ namespace qAP9
 
 		private void HideNonTreeEdges(Cqsf topLevelNodes, zaldaNia.Algorithms.Graph graph, chOO hider)
 		{
-			IAMR edgeCosts = graph.ijb7(nhPx.AhPX);
-			IAMR nodeCosts = graph.ijb7(nhPx.JhPW);
+			IDataProvider edgeCosts = graph.ijb7(nhPx.AhPX);
+			IDataProvider nodeCosts = graph.ijb7(nhPx.JhPW);
 			XqXT costs = graph.Cjb0();
 			double maxCost = 0d;
 			for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
@@ -199,7 +199,7 @@ namespace qAP9
 				double cost;
 				if (edgeCosts != null)
 				{
-					cost = edgeCosts.yjEk(edge);
+					cost = edgeCosts.GetDouble(edge);
 				}
 				else if (nodeCosts == null)
 				{
@@ -207,9 +207,9 @@ namespace qAP9
 				}
 				else
 				{
-					cost = Math.Max(nodeCosts.yjEk(edge.Source), nodeCosts.yjEk(edge.Target));
+					cost = Math.Max(nodeCosts.GetDouble(edge.Source), nodeCosts.GetDouble(edge.Target));
 				}
-				costs.qjEx(edge, Math.Max(0d, cost));
+				costs.SetDouble(edge, Math.Max(0d, cost));
 				if (cost > maxCost)
 				{
 					maxCost = cost;
@@ -220,7 +220,7 @@ namespace qAP9
 			for (gqJh nodes = topLevelNodes.iqsw(); nodes.vj5N(); nodes.fj57())
 			{
 				zaldaNia.Algorithms.Edge edge = graph.fjbV(virtualRoot, nodes.qjnJ);
-				costs.qjEx(edge, rootCost);
+				costs.SetDouble(edge, rootCost);
 			}
 			oqwb treeEdges = new oqwb((ICollection<object>)ohYo.Minimum(graph, new InvertedCost(rootCost, costs)));
 			graph.ejbq(virtualRoot);
@@ -242,7 +242,7 @@ namespace qAP9
 			for (fqJR edges = node.BApE(null); edges.vj5N(); edges.fj57())
 			{
 				rAp6 target = edges.SjnK.Target;
-				if (chained.Contains(target) || seen.Contains(target) || target.Equals(node) || topLevelSet.Contains(target) || groupInfos.sjEN(target) != null)
+				if (chained.Contains(target) || seen.Contains(target) || target.Equals(node) || topLevelSet.Contains(target) || groupInfos.Get(target) != null)
 				{
 					continue;
 				}
@@ -288,7 +288,7 @@ namespace qAP9
 			for (gqJh neighbors = node.HApe(); neighbors.vj5N(); neighbors.fj57())
 			{
 				rAp6 neighbor = neighbors.qjnJ;
-				if (!topLevelSet.Contains(neighbor) && groupInfos.sjEN(neighbor) == null)
+				if (!topLevelSet.Contains(neighbor) && groupInfos.Get(neighbor) == null)
 				{
 					result.Add(neighbor);
 				}
@@ -305,7 +305,7 @@ namespace qAP9
 					for (gqJh chain = CollectChain(current, groupInfos, topLevelSet, seen, chained).iqsw(); chain.vj5N(); chain.fj57())
 					{
 						rAp6 candidate = chain.qjnJ;
-						if (candidate.Equals(node) || topLevelSet.Contains(candidate) || groupInfos.sjEN(candidate) != null)
+						if (candidate.Equals(node) || topLevelSet.Contains(candidate) || groupInfos.Get(candidate) != null)
 						{
 							continue;
 						}
@@ -374,10 +374,10 @@ namespace qAP9
 			for (gqJh cursor = nodes.iqsw(); cursor.vj5N(); cursor.fj57())
 			{
 				rAp6 node = cursor.qjnJ;
-				rAp6 copy = (rAp6)copies.sjEN(node);
+				rAp6 copy = (rAp6)copies.Get(node);
 				for (gqJh adjacent = node.LApb(); adjacent.vj5N(); adjacent.fj57())
 				{
-					rAp6 adjacentCopy = (rAp6)copies.sjEN(adjacent.qjnJ);
+					rAp6 adjacentCopy = (rAp6)copies.Get(adjacent.qjnJ);
 					if (adjacentCopy != null)
 					{
 						subgraph.fjbV(copy, adjacentCopy);
@@ -387,7 +387,7 @@ namespace qAP9
 			return AhRC.khRs(subgraph);
 		}
 
-		private sealed class InvertedCost : tA3v
+		private sealed class InvertedCost : DataProviderBase
 		{
 			private readonly double offset;
 			private readonly XqXT costs;
@@ -398,10 +398,10 @@ namespace qAP9
 				this.costs = costs;
 			}
 
-			public override double yjEk(object item)
+			public override double GetDouble(object item)
 			{
 				zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge)item;
-				return offset - costs.yjEk(edge);
+				return offset - costs.GetDouble(edge);
 			}
 		}
 

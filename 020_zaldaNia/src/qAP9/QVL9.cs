@@ -29,7 +29,7 @@ namespace qAP9
 			}
 		}
 
-		private sealed class RootPredicate : tA3v
+		private sealed class RootPredicate : DataProviderBase
 		{
 			private readonly rAp6 root;
 
@@ -38,7 +38,7 @@ namespace qAP9
 				this.root = root;
 			}
 
-			public override bool VjEc(object item)
+			public override bool GetBool(object item)
 			{
 				return item.Equals(root);
 			}

@@ -60,7 +60,7 @@ namespace qAP9
         {
             if (!this.dualComputed)
                 throw new Exception("Wrong execution order: call computeDualGraph() first!");
-            return (VVY4)this.faceOfNode.sjEN((object)node);
+            return (VVY4)this.faceOfNode.Get((object)node);
         }
 
         public virtual rAp6 a(VVY4 face)
@@ -73,7 +73,7 @@ namespace qAP9
         public virtual Edge a(Edge dualEdge)
         {
             if (this.dualComputed)
-                return (Edge)this.primalEdgeOfDual.sjEN((object)dualEdge);
+                return (Edge)this.primalEdgeOfDual.Get((object)dualEdge);
             throw new Exception("Wrong execution order: call computeDualGraph() first!");
         }
 
@@ -81,7 +81,7 @@ namespace qAP9
         {
             if (!this.dualComputed)
                 throw new Exception("Wrong execution order: call computeDualGraph() first!");
-            return (Edge)this.dualEdgeOfPrimal.sjEN((object)primalEdge);
+            return (Edge)this.dualEdgeOfPrimal.Get((object)primalEdge);
         }
 
         public virtual void c()
@@ -106,7 +106,7 @@ namespace qAP9
                     Edge reverseDual = null;
                     Edge edge = edges.SjnK;
                     Edge reverse = embedding.n(edge);
-                    reverseDual = (Edge)dualEdgeOfPrimal.sjEN(reverse);
+                    reverseDual = (Edge)dualEdgeOfPrimal.Get(reverse);
                     rAp6 target = (rAp6)nodeOfFace[(object)embedding.cjdR(reverse)];
                     Edge dualEdge = dual.fjbV(source, target);
                     if (reverseDual != null)
@@ -136,8 +136,8 @@ namespace qAP9
                 int index = 0;
                 while (edges.vj5N())
                 {
-                    Edge primalEdge = (Edge)primalEdgeOfDual.sjEN(edges.SjnK);
-                    edgeOrder.JjEd(embedding.n(primalEdge), index++);
+                    Edge primalEdge = (Edge)primalEdgeOfDual.Get(edges.SjnK);
+                    edgeOrder.SetInt(embedding.n(primalEdge), index++);
                     edges.fj57();
                 }
                 faces.fj57();
@@ -324,8 +324,8 @@ namespace qAP9
             {
                 Edge first = (Edge)x;
                 Edge second = (Edge)y;
-                int firstIndex = this.edgeOrder.FjE7((object)first);
-                int secondIndex = this.edgeOrder.FjE7((object)second);
+                int firstIndex = this.edgeOrder.GetInt((object)first);
+                int secondIndex = this.edgeOrder.GetInt((object)second);
                 if (firstIndex == secondIndex)
                     return 0;
                 return firstIndex >= secondIndex ? -1 : 1;

@@ -94,7 +94,7 @@ namespace qAP9
 			for (int i = 0; i < nodes.Length; i++)
 			{
 				rAp6 node = nodes[i];
-				if (assigned.VjEc(node))
+				if (assigned.GetBool(node))
 				{
 					continue;
 				}
@@ -196,10 +196,10 @@ namespace qAP9
 					orderedNodes.Add(node);
 					if (markedNodes != null)
 					{
-						markedNodes.EjEg(node, true);
+						markedNodes.SetBool(node, true);
 					}
 					assignedCount++;
-					assigned.EjEg(node, true);
+					assigned.SetBool(node, true);
 				}
 				candidateCursor.fj57();
 			}
@@ -208,7 +208,7 @@ namespace qAP9
 				for (gqJh nodeCursor = graph.Vjbm(); nodeCursor.vj5N(); nodeCursor.fj57())
 				{
 					rAp6 node = nodeCursor.qjnJ;
-					fhpl point = (fhpl)points.sjEN(node);
+					fhpl point = (fhpl)points.Get(node);
 					if (point != null)
 					{
 						graph.djKu(node, point);
@@ -284,7 +284,7 @@ namespace qAP9
 
 			private fhpl GetPoint(object node)
 			{
-				return (fhpl)points.sjEN(node);
+				return (fhpl)points.Get(node);
 			}
 
 			public virtual int Compare(object first, object second)

@@ -14,9 +14,9 @@ namespace qAP9
 		private IDictionary<object, object> originalSources;
 		private IDictionary<object, object> originalTargets;
 		private IDictionary<object, object> groupOffsets;
-		private IAMR savedNodeIds;
-		private IAMR savedParentNodeIds;
-		private IAMR savedGroups;
+		private IDataProvider savedNodeIds;
+		private IDataProvider savedParentNodeIds;
+		private IDataProvider savedGroups;
 		private sbyte interEdgeRoutingStyle;
 		private jAYF interEdgeRouter;
 
@@ -121,8 +121,8 @@ namespace qAP9
 			originalTargets = new Bqwq();
 			groupOffsets = new Bqwq();
 			klQi grouping = new klQi(graph);
-			IAMR fixedGroupsProvider = graph.ijb7(Tl4n);
-			IAMR fixedGroups = fixedGroupsProvider != null ? fixedGroupsProvider : new AllTrueProvider();
+			IDataProvider fixedGroupsProvider = graph.ijb7(Tl4n);
+			IDataProvider fixedGroups = fixedGroupsProvider != null ? fixedGroupsProvider : new AllTrueProvider();
 			bool[] allFixed = new bool[]{true};
 			Cqsf fixedGroupNodes = new Cqsf();
 			VisitGroups(grouping, new FixedGroupCollector(this, fixedGroups, fixedGroupNodes, allFixed, grouping, graph));
@@ -163,7 +163,7 @@ namespace qAP9
 				fhpl sourcePoint = graph.ajbS(edge);
 				graph.xjbG(edge, (rAp6) originalSources[edge], edge.Target);
 				graph.Ija7(edge, sourcePoint);
-				changedEdges.EjEg(edge, true);
+				changedEdges.SetBool(edge, true);
 			}
 			for (uV1w e = mqf8.c<object>(originalTargets.Keys); e.fh();)
 			{
@@ -171,14 +171,14 @@ namespace qAP9
 				fhpl targetPoint = graph.wjaN(edge);
 				graph.xjbG(edge, edge.Source, (rAp6) originalTargets[edge]);
 				graph.djak(edge, targetPoint);
-				changedEdges.EjEg(edge, true);
+				changedEdges.SetBool(edge, true);
 			}
 			if (interEdgeRoutingStyle == ResetPathRoutingStyle)
 			{
 				for (fqJR cursor = graph.Cjbp(); cursor.vj5N(); cursor.fj57())
 				{
 					zaldaNia.Algorithms.Edge edge = cursor.SjnK;
-					if (changedEdges.VjEc(edge))
+					if (changedEdges.GetBool(edge))
 					{
 						VlAI.KlVH(graph, edge, true);
 					}
@@ -187,7 +187,7 @@ namespace qAP9
 			else if (interEdgeRoutingStyle == RouterRoutingStyle)
 			{
 				object key = ll4s;
-				IAMR previousProvider = graph.ijb7(key);
+				IDataProvider previousProvider = graph.ijb7(key);
 				graph.ujeh(key, changedEdges);
 				ijI1.ApplyLayout(graph);
 				if (previousProvider != null)
@@ -201,7 +201,7 @@ namespace qAP9
 			}
 			else if (interEdgeRoutingStyle == AdoptRoutingStyle)
 			{
-				IAMR portConstraints = graph.ijb7(Ulh1.Wlhm);
+				IDataProvider portConstraints = graph.ijb7(Ulh1.Wlhm);
 				for (uV1w k = mqf8.c<object>(originalSources.Keys); k.fh();)
 				{
 					zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge) k.qjo3();
@@ -228,9 +228,9 @@ namespace qAP9
 			groupOffsets = null;
 		}
 
-		internal virtual bool BYUX(zaldaNia.Algorithms.Edge b, IAMR c)
+		internal virtual bool BYUX(zaldaNia.Algorithms.Edge b, IDataProvider c)
 		{
-			return c == null ? false : c.sjEN(b) is Jlly ? ((Jlly) c.sjEN(b)).VjIt() : false;
+			return c == null ? false : c.Get(b) is Jlly ? ((Jlly) c.Get(b)).VjIt() : false;
 		}
 
 		private void VisitGroups(klQi grouping, IGroupVisitor visitor)
@@ -275,16 +275,16 @@ namespace qAP9
 		[NotNull]
 		internal static readonly phhg<bool> ll4s = new phhg<bool>(typeof(Ql4L), "FixGroupLayoutStage", "InterEdgesDpKey");
 
-		private sealed class AllTrueProvider : tA3v
+		private sealed class AllTrueProvider : DataProviderBase
 		{
 			public AllTrueProvider()
 			{
 			}
-			public override object sjEN(object b)
+			public override object Get(object b)
 			{
 				return true;
 			}
-			public override bool VjEc(object b)
+			public override bool GetBool(object b)
 			{
 				return true;
 			}
@@ -292,13 +292,13 @@ namespace qAP9
 
 		private sealed class FixedGroupCollector : IGroupVisitor
 		{
-			private readonly IAMR fixedGroups;
+			private readonly IDataProvider fixedGroups;
 			private readonly Cqsf fixedGroupNodes;
 			private readonly bool[] allFixed;
 			private readonly klQi grouping;
 			private readonly LqyC graph;
 			private readonly Ql4L stage;
-			public FixedGroupCollector(Ql4L stage, IAMR fixedGroups, Cqsf fixedGroupNodes, bool[] allFixed, klQi grouping, LqyC graph)
+			public FixedGroupCollector(Ql4L stage, IDataProvider fixedGroups, Cqsf fixedGroupNodes, bool[] allFixed, klQi grouping, LqyC graph)
 			{
 				this.stage = stage;
 				this.fixedGroups = fixedGroups;
@@ -309,7 +309,7 @@ namespace qAP9
 			}
 			public bool Accepts(rAp6 group)
 			{
-				if (this.fixedGroups.VjEc(group))
+				if (this.fixedGroups.GetBool(group))
 				{
 					this.fixedGroupNodes.Add(group);
 					return true;
@@ -350,30 +350,30 @@ namespace qAP9
 			}
 		}
 
-		private sealed class UnfixedGroupProvider : tA3v
+		private sealed class UnfixedGroupProvider : DataProviderBase
 		{
-			private readonly IAMR groups;
-			private readonly IAMR fixedGroups;
+			private readonly IDataProvider groups;
+			private readonly IDataProvider fixedGroups;
 			private readonly Ql4L stage;
-			public UnfixedGroupProvider(Ql4L stage, IAMR fixedGroups)
+			public UnfixedGroupProvider(Ql4L stage, IDataProvider fixedGroups)
 			{
 				this.stage = stage;
 				this.fixedGroups = fixedGroups;
 				this.groups = this.stage.savedGroups;
 			}
-			public override object sjEN(object b)
+			public override object Get(object b)
 			{
-				return this.VjEc(b);
+				return this.GetBool(b);
 			}
-			public override bool VjEc(object b)
+			public override bool GetBool(object b)
 			{
-				return this.groups.VjEc(b) && !this.fixedGroups.VjEc(b);
+				return this.groups.GetBool(b) && !this.fixedGroups.GetBool(b);
 			}
 		}
 
 		private sealed class GroupContentMover : IGroupVisitor
 		{
-			private readonly IAMR fixedGroups;
+			private readonly IDataProvider fixedGroups;
 			private readonly LqyC graph;
 			private readonly klQi grouping;
 			private readonly Ql4L stage;
@@ -382,12 +382,12 @@ namespace qAP9
 				this.stage = stage;
 				this.graph = graph;
 				this.grouping = grouping;
-				IAMR fixedGroupsProvider = graph.ijb7(Ql4L.Tl4n);
+				IDataProvider fixedGroupsProvider = graph.ijb7(Ql4L.Tl4n);
 				this.fixedGroups = fixedGroupsProvider != null ? fixedGroupsProvider : new AllGroupsProvider();
 			}
 			public bool Accepts(rAp6 group)
 			{
-				return this.fixedGroups.VjEc(group);
+				return this.fixedGroups.GetBool(group);
 			}
 			public void Visit(rAp6 group)
 			{
@@ -396,16 +396,16 @@ namespace qAP9
 				DqDb bounds = VlAI.slVu(this.graph, descendants.iqsw());
 				VlAI.clVP(this.graph, descendants.iqsw(), this.graph.nja3(group) + offset.rhp3 - bounds.X, this.graph.rjaO(group) + offset.LhpO - bounds.Y);
 			}
-			private sealed class AllGroupsProvider : tA3v
+			private sealed class AllGroupsProvider : DataProviderBase
 			{
 				public AllGroupsProvider()
 				{
 				}
-				public override object sjEN(object b)
+				public override object Get(object b)
 				{
 					return true;
 				}
-				public override bool VjEc(object b)
+				public override bool GetBool(object b)
 				{
 					return true;
 				}

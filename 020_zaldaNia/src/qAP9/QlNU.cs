@@ -20,11 +20,11 @@ namespace qAP9
 		public QlNU(LqyC graph, klQi helper, bALm configuration)
 		{
 			this.graph = graph;
-			IAMR visitedProvider = graph.ijb7(vlMK.LlMC);
+			IDataProvider visitedProvider = graph.ijb7(vlMK.LlMC);
 			if (visitedProvider is CAMh)
 			{
 				rlN6 = (CAMh) visitedProvider;
-				if (rlN6.sjEN("VISITED") == null)
+				if (rlN6.Get("VISITED") == null)
 				{
 					rlN6.Set("VISITED", new Lqf3());
 				}

@@ -34,7 +34,7 @@ namespace qAP9
 
         private bool createPortCandidates;
 
-        private IAMR groupLayouts;
+        private IDataProvider groupLayouts;
 
         private bool useSketch;
 
@@ -46,15 +46,15 @@ namespace qAP9
 
         private pqbc groupEdgeHelper;
 
-        private IAMR savedNodeIds;
+        private IDataProvider savedNodeIds;
 
-        private IAMR savedParentIds;
+        private IDataProvider savedParentIds;
 
-        private IAMR savedGroupFlags;
+        private IDataProvider savedGroupFlags;
 
-        private IAMR savedPartitionGrid;
+        private IDataProvider savedPartitionGrid;
 
-        private IAMR groupPartitionGrids;
+        private IDataProvider groupPartitionGrids;
 
         private NqCc sketchCenters;
 
@@ -66,13 +66,13 @@ namespace qAP9
 
         private IDictionary<object, object> fixedTargetPoints;
 
-        private IAMR sourcePortConstraints;
+        private IDataProvider sourcePortConstraints;
 
-        private IAMR targetPortConstraints;
+        private IDataProvider targetPortConstraints;
 
-        private IAMR sourcePortCandidates;
+        private IDataProvider sourcePortCandidates;
 
-        private IAMR targetPortCandidates;
+        private IDataProvider targetPortCandidates;
 
         private XqXT initialSourceCandidates;
 
@@ -183,7 +183,7 @@ namespace qAP9
 
         internal bool IsLaidOutSeparately(rAp6 node)
         {
-            return groupLayouts == null || groupLayouts.sjEN(node) != null;
+            return groupLayouts == null || groupLayouts.Get(node) != null;
         }
 
         private void RestoreSketchCenters(rAp6 group, klQi hierarchy)
@@ -196,7 +196,7 @@ namespace qAP9
                 {
                     pending.WqOY(hierarchy.aYUs(node));
                 }
-                fhpl center = (fhpl)sketchCenters.sjEN(node);
+                fhpl center = (fhpl)sketchCenters.Get(node);
                 if (center != null)
                 {
                     layoutGraph.djKu(node, center);
@@ -253,7 +253,7 @@ namespace qAP9
             {
                 return fjMc;
             }
-            return (jAYF)groupLayouts.sjEN(group);
+            return (jAYF)groupLayouts.Get(group);
         }
 
         private void ConvertPortConstraints()
@@ -262,10 +262,10 @@ namespace qAP9
             initialTargetCandidates = layoutGraph.Cjb0();
             sourceCandidateLists = layoutGraph.Cjb0();
             targetCandidateLists = layoutGraph.Cjb0();
-            IAMR sourceCandidateProvider = layoutGraph.ijb7(LllN.dllK);
-            IAMR targetCandidateProvider = layoutGraph.ijb7(LllN.sllC);
-            IAMR sourceConstraintProvider = layoutGraph.ijb7(Ulh1.Wlhm);
-            IAMR targetConstraintProvider = layoutGraph.ijb7(Ulh1.Rlhp);
+            IDataProvider sourceCandidateProvider = layoutGraph.ijb7(LllN.dllK);
+            IDataProvider targetCandidateProvider = layoutGraph.ijb7(LllN.sllC);
+            IDataProvider sourceConstraintProvider = layoutGraph.ijb7(Ulh1.Wlhm);
+            IDataProvider targetConstraintProvider = layoutGraph.ijb7(Ulh1.Rlhp);
             fqJR edges = layoutGraph.Cjbp();
             while (edges.vj5N())
             {
@@ -273,7 +273,7 @@ namespace qAP9
                 ICollection<object> sourceCandidates = nqbk.a(edge, sourceCandidateProvider);
                 if (replacePortConstraints && sourceConstraintProvider != null)
                 {
-                    Jlly sourceConstraint = (Jlly)sourceConstraintProvider.sjEN(edge);
+                    Jlly sourceConstraint = (Jlly)sourceConstraintProvider.Get(edge);
                     if (sourceConstraint != null)
                     {
                         sourceCandidates = nqbk.a(layoutGraph, edge, sourceConstraint, sourceCandidates, true);
@@ -282,7 +282,7 @@ namespace qAP9
                 ICollection<object> targetCandidates = nqbk.a(edge, targetCandidateProvider);
                 if (replacePortConstraints && targetConstraintProvider != null)
                 {
-                    Jlly targetConstraint = (Jlly)targetConstraintProvider.sjEN(edge);
+                    Jlly targetConstraint = (Jlly)targetConstraintProvider.Get(edge);
                     if (targetConstraint != null)
                     {
                         targetCandidates = nqbk.a(layoutGraph, edge, targetConstraint, targetCandidates, false);
@@ -348,13 +348,13 @@ namespace qAP9
         {
             if (klQi.LlQM(graph))
             {
-                IAMR groupFlags = graph.ijb7(LlQv.KlQe);
+                IDataProvider groupFlags = graph.ijb7(LlQv.KlQe);
                 gqJh nodes = graph.Vjbm();
                 while (true)
                 {
                     if (nodes.vj5N())
                     {
-                        if (!groupFlags.VjEc(nodes.qjnJ))
+                        if (!groupFlags.GetBool(nodes.qjnJ))
                         {
                             nodes.fj57();
                             continue;
@@ -425,12 +425,12 @@ namespace qAP9
             while (nodes.vj5N())
             {
                 rAp6 node = nodes.qjnJ;
-                nodeDegrees.JjEd(node, node.EApx());
+                nodeDegrees.SetInt(node, node.EApx());
                 candidateCaches.Set(node, new CandidateCache());
                 nodes.fj57();
             }
             nodeCandidateSets = graph.IjbT();
-            IAMR userCandidateSets = graph.ijb7(eqUe.wqU2);
+            IDataProvider userCandidateSets = graph.ijb7(eqUe.wqU2);
             if (userCandidateSets == null)
             {
                 graph.ujeh(eqUe.wqU2, nodeCandidateSets);
@@ -510,7 +510,7 @@ namespace qAP9
             {
                 graph.Ijbk(eqUe.wqU2);
             }
-            Phhn interEdges = CollectInterEdges((IAMR)layoutRoots);
+            Phhn interEdges = CollectInterEdges((IDataProvider)layoutRoots);
             Cjdq(graph, interEdges);
             groupEdgeHelper.Vjew();
             if (groupLayouts != null)
@@ -529,7 +529,7 @@ namespace qAP9
             hierarchy.TjeK();
         }
 
-        private Phhn CollectInterEdges(IAMR roots)
+        private Phhn CollectInterEdges(IDataProvider roots)
         {
             Phhn interEdges = new Phhn();
             fqJR edges = layoutGraph.Cjbp();
@@ -538,7 +538,7 @@ namespace qAP9
                 if (edges.vj5N())
                 {
                     zaldaNia.Algorithms.Edge edge = edges.SjnK;
-                    if (roots.sjEN(edge.Source) != roots.sjEN(edge.Target) && !groupEdgeHelper.a(edge))
+                    if (roots.Get(edge.Source) != roots.Get(edge.Target) && !groupEdgeHelper.a(edge))
                     {
                         interEdges.Add(edge);
                     }
@@ -572,14 +572,14 @@ namespace qAP9
                 }
                 return;
             }
-            IAMR previousSelection = graph.ijb7(interEdgesKey);
+            IDataProvider previousSelection = graph.ijb7(interEdgesKey);
             XqXT selection = uhOT.ahOd();
             fqJR selected = interEdges.thhs();
             while (true)
             {
                 if (selected.vj5N())
                 {
-                    selection.EjEg(selected.SjnK, true);
+                    selection.SetBool(selected.SjnK, true);
                     selected.fj57();
                     continue;
                 }
@@ -615,7 +615,7 @@ namespace qAP9
                 while (outEdges.vj5N())
                 {
                     zaldaNia.Algorithms.Edge edge = outEdges.SjnK;
-                    if (!movedEdges.VjEc(edge))
+                    if (!movedEdges.GetBool(edge))
                     {
                         rAp6 opposite = edge.jAye(node);
                         bool move;
@@ -634,7 +634,7 @@ namespace qAP9
                         if (move)
                         {
                             MoveBends(edge, dx, dy);
-                            movedEdges.EjEg(edge, true);
+                            movedEdges.SetBool(edge, true);
                         }
                     }
                     outEdges.fj57();
@@ -645,14 +645,14 @@ namespace qAP9
                     while (enteringEdges.vj5N())
                     {
                         zaldaNia.Algorithms.Edge edge = enteringEdges.SjnK;
-                        if (!movedEdges.VjEc(edge))
+                        if (!movedEdges.GetBool(edge))
                         {
                             rAp6 source = edge.Source;
                             rAp6 target = edge.Target;
                             if (hierarchy.gYUZ(source, hierarchy.MYUt(target)) == null && hierarchy.gYUZ(target, hierarchy.MYUt(source)) == null)
                             {
                                 MoveBends(edge, dx, dy);
-                                movedEdges.EjEg(edge, true);
+                                movedEdges.SetBool(edge, true);
                             }
                         }
                         enteringEdges.fj57();
@@ -661,19 +661,19 @@ namespace qAP9
                     while (leavingEdges.vj5N())
                     {
                         zaldaNia.Algorithms.Edge edge = leavingEdges.SjnK;
-                        if (!movedEdges.VjEc(edge))
+                        if (!movedEdges.GetBool(edge))
                         {
                             rAp6 source = edge.Source;
                             rAp6 target = edge.Target;
                             if (hierarchy.gYUZ(source, hierarchy.MYUt(target)) == null && hierarchy.gYUZ(target, hierarchy.MYUt(source)) == null)
                             {
                                 MoveBends(edge, dx, dy);
-                                movedEdges.EjEg(edge, true);
+                                movedEdges.SetBool(edge, true);
                             }
                         }
                         leavingEdges.fj57();
                     }
-                    fl0g offset = (fl0g)groupOffsets.sjEN(node);
+                    fl0g offset = (fl0g)groupOffsets.Get(node);
                     if (offset != null)
                     {
                         MoveContent(hierarchy, node, box.X - offset.jl0o, box.Y - offset.tl0W);
@@ -688,7 +688,7 @@ namespace qAP9
             }
             if (groupPartitionGrids != null && group != null)
             {
-                TlzK grid = (TlzK)groupPartitionGrids.sjEN(group);
+                TlzK grid = (TlzK)groupPartitionGrids.Get(group);
                 if (grid != null)
                 {
                     uV1w columns = grid.DYFa().b();
@@ -789,11 +789,11 @@ namespace qAP9
                 if (IsGroup(node, hierarchy) && (!IsLaidOutSeparately(node) || node == group))
                 {
                     hasGroups = true;
-                    groupFlags.EjEg(node, true);
+                    groupFlags.SetBool(node, true);
                     gqJh children = hierarchy.aYUs(node).iqsw();
                     while (children.vj5N())
                     {
-                        parentIds.Set(children.qjnJ, savedNodeIds.sjEN(node));
+                        parentIds.Set(children.qjnJ, savedNodeIds.Get(node));
                         children.fj57();
                     }
                 }
@@ -809,7 +809,7 @@ namespace qAP9
             {
                 return;
             }
-            TlzK grid = (TlzK)groupPartitionGrids.sjEN(group);
+            TlzK grid = (TlzK)groupPartitionGrids.Get(group);
             if (grid != null)
             {
                 layoutGraph.ujeh(TlzK.Mlzs, Jh3E.oh3x(grid));
@@ -882,7 +882,7 @@ namespace qAP9
                 return translated;
             }
             rAp6 node = atSource ? edge.Source : edge.Target;
-            BorderCrossings crossings = (BorderCrossings)crossingsBySide.sjEN(node);
+            BorderCrossings crossings = (BorderCrossings)crossingsBySide.Get(node);
             if (candidate.WjIM(lqzF.qlmy))
             {
                 translated.WqOY(CreateNorthCandidates(edge, atSource, offset, candidate.EjIW(), crossings.North));
@@ -906,7 +906,7 @@ namespace qAP9
         {
             if (edge.Target == node)
             {
-                qqOh initial = (qqOh)initialTargetCandidates.sjEN(edge);
+                qqOh initial = (qqOh)initialTargetCandidates.Get(edge);
                 if (initial != null && !initial.kqOp())
                 {
                     qqOh translated = new qqOh();
@@ -927,7 +927,7 @@ namespace qAP9
             }
             if (edge.Source == node)
             {
-                qqOh initial = (qqOh)initialSourceCandidates.sjEN(edge);
+                qqOh initial = (qqOh)initialSourceCandidates.Get(edge);
                 if (initial != null && !initial.kqOp())
                 {
                     qqOh translated = new qqOh();
@@ -1025,7 +1025,7 @@ namespace qAP9
         private void RecordEdgeCrossing(zaldaNia.Algorithms.Edge edge, bool atSource, mhpm path)
         {
             rAp6 node = atSource ? edge.Source : edge.Target;
-            BorderCrossings crossings = (BorderCrossings)crossingsBySide.sjEN(node);
+            BorderCrossings crossings = (BorderCrossings)crossingsBySide.Get(node);
             vAxE bounds = layoutGraph.QjaU(node);
             if (!atSource)
             {
@@ -1041,13 +1041,13 @@ namespace qAP9
 
         private qqOh CreateNorthCandidates(zaldaNia.Algorithms.Edge edge, bool atSource, fhpl offset, double cost, qqOh crossings)
         {
-            CandidateCache cache = (CandidateCache)(atSource ? candidateCaches.sjEN(edge.Source) : candidateCaches.sjEN(edge.Target));
+            CandidateCache cache = (CandidateCache)(atSource ? candidateCaches.Get(edge.Source) : candidateCaches.Get(edge.Target));
             if (cache != null && cache.North != null)
             {
                 return cache.North;
             }
             qqOh candidates = new qqOh();
-            int degree = nodeDegrees.FjE7(atSource ? edge.Source : edge.Target);
+            int degree = nodeDegrees.GetInt(atSource ? edge.Source : edge.Target);
             int count = degree % 2 == 0 ? degree + 1 : degree;
             Bhm5 size = layoutGraph.Hja9(atSource ? edge.Source : edge.Target);
             WVYw cursor = crossings.Cursor();
@@ -1084,13 +1084,13 @@ namespace qAP9
 
         private qqOh CreateSouthCandidates(zaldaNia.Algorithms.Edge edge, bool atSource, fhpl offset, double cost, qqOh crossings)
         {
-            CandidateCache cache = (CandidateCache)(atSource ? candidateCaches.sjEN(edge.Source) : candidateCaches.sjEN(edge.Target));
+            CandidateCache cache = (CandidateCache)(atSource ? candidateCaches.Get(edge.Source) : candidateCaches.Get(edge.Target));
             if (cache != null && cache.South != null)
             {
                 return cache.South;
             }
             qqOh candidates = new qqOh();
-            int degree = nodeDegrees.FjE7(atSource ? edge.Source : edge.Target);
+            int degree = nodeDegrees.GetInt(atSource ? edge.Source : edge.Target);
             int count = degree % 2 == 0 ? degree + 1 : degree;
             Bhm5 size = layoutGraph.Hja9(atSource ? edge.Source : edge.Target);
             WVYw cursor = crossings.Cursor();
@@ -1127,13 +1127,13 @@ namespace qAP9
 
         private qqOh CreateWestCandidates(zaldaNia.Algorithms.Edge edge, bool atSource, fhpl offset, double cost, qqOh crossings)
         {
-            CandidateCache cache = (CandidateCache)(atSource ? candidateCaches.sjEN(edge.Source) : candidateCaches.sjEN(edge.Target));
+            CandidateCache cache = (CandidateCache)(atSource ? candidateCaches.Get(edge.Source) : candidateCaches.Get(edge.Target));
             if (cache != null && cache.West != null)
             {
                 return cache.West;
             }
             qqOh candidates = new qqOh();
-            int degree = nodeDegrees.FjE7(atSource ? edge.Source : edge.Target);
+            int degree = nodeDegrees.GetInt(atSource ? edge.Source : edge.Target);
             int count = degree % 2 == 0 ? degree + 1 : degree;
             Bhm5 size = layoutGraph.Hja9(atSource ? edge.Source : edge.Target);
             WVYw cursor = crossings.Cursor();
@@ -1170,13 +1170,13 @@ namespace qAP9
 
         private qqOh CreateEastCandidates(zaldaNia.Algorithms.Edge edge, bool atSource, fhpl offset, double cost, qqOh crossings)
         {
-            CandidateCache cache = (CandidateCache)(atSource ? candidateCaches.sjEN(edge.Source) : candidateCaches.sjEN(edge.Target));
+            CandidateCache cache = (CandidateCache)(atSource ? candidateCaches.Get(edge.Source) : candidateCaches.Get(edge.Target));
             if (cache != null && cache.East != null)
             {
                 return cache.East;
             }
             qqOh candidates = new qqOh();
-            int degree = nodeDegrees.FjE7(atSource ? edge.Source : edge.Target);
+            int degree = nodeDegrees.GetInt(atSource ? edge.Source : edge.Target);
             int count = degree % 2 == 0 ? degree + 1 : degree;
             Bhm5 size = layoutGraph.Hja9(atSource ? edge.Source : edge.Target);
             WVYw cursor = crossings.Cursor();
@@ -1214,12 +1214,12 @@ namespace qAP9
         private qqOh CreateCandidates(zaldaNia.Algorithms.Edge edge, bool atSource, fhpl offset, double cost)
         {
             rAp6 node = atSource ? edge.Source : edge.Target;
-            BorderCrossings crossings = (BorderCrossings)crossingsBySide.sjEN(node);
+            BorderCrossings crossings = (BorderCrossings)crossingsBySide.Get(node);
             CreateNorthCandidates(edge, atSource, offset, cost, crossings.North);
             CreateSouthCandidates(edge, atSource, offset, cost, crossings.South);
             CreateWestCandidates(edge, atSource, offset, cost, crossings.West);
             CreateEastCandidates(edge, atSource, offset, cost, crossings.East);
-            object cache = atSource ? candidateCaches.sjEN(edge.Source) : candidateCaches.sjEN(edge.Target);
+            object cache = atSource ? candidateCaches.Get(edge.Source) : candidateCaches.Get(edge.Target);
             return ((CandidateCache)cache)?.All;
         }
 
@@ -1374,7 +1374,7 @@ namespace qAP9
             while (visited.vj5N())
             {
                 rAp6 group = visited.qjnJ;
-                eqUe candidateSet = (eqUe)nodeCandidateSets.sjEN(group);
+                eqUe candidateSet = (eqUe)nodeCandidateSets.Get(group);
                 if (candidateSet != null)
                 {
                     fqJR outEdges = group.BApE(null);
@@ -1383,7 +1383,7 @@ namespace qAP9
                         zaldaNia.Algorithms.Edge edge = outEdges.SjnK;
                         if (!leavingEdges.Contains(edge))
                         {
-                            qqOh initial = (qqOh)initialSourceCandidates.sjEN(edge);
+                            qqOh initial = (qqOh)initialSourceCandidates.Get(edge);
                             if (initial != null && !initial.kqOp())
                             {
                                 for (HhGx cell = initial.kqOD; cell != null; cell = cell.ShGg())
@@ -1400,7 +1400,7 @@ namespace qAP9
                         zaldaNia.Algorithms.Edge edge = inEdges.SjnK;
                         if (!enteringEdges.Contains(edge))
                         {
-                            qqOh initial = (qqOh)initialTargetCandidates.sjEN(edge);
+                            qqOh initial = (qqOh)initialTargetCandidates.Get(edge);
                             if (initial != null && !initial.kqOp())
                             {
                                 for (HhGx cell = initial.kqOD; cell != null; cell = cell.ShGg())
@@ -1432,7 +1432,7 @@ namespace qAP9
 
         private void AssignDefaultCandidates(zaldaNia.Algorithms.Edge edge, rAp6 node, eqUe candidateSet, XqXT candidateLists)
         {
-            IList<object> existing = (IList<object>)candidateLists.sjEN(edge);
+            IList<object> existing = (IList<object>)candidateLists.Get(edge);
             IList<object> candidates = existing != null ? existing : new Lqf3();
             if (mqf8.b<object>((ICollection<object>)candidates))
             {
@@ -1560,9 +1560,9 @@ namespace qAP9
             }
         }
 
-        private bool IsStrong(zaldaNia.Algorithms.Edge edge, IAMR constraints)
+        private bool IsStrong(zaldaNia.Algorithms.Edge edge, IDataProvider constraints)
         {
-            Jlly constraint = (Jlly)constraints.sjEN(edge);
+            Jlly constraint = (Jlly)constraints.Get(edge);
             return constraint?.VjIt() ?? false;
         }
 
@@ -1572,7 +1572,7 @@ namespace qAP9
             eAYX box = layoutGraph.yj2l(node);
             if (groupOffsets != null)
             {
-                fl0g origin = (fl0g)groupOffsets.sjEN(node);
+                fl0g origin = (fl0g)groupOffsets.Get(node);
                 if (origin != null)
                 {
                     offset = new fhpl(box.X - origin.jl0o, box.Y - origin.tl0W);
@@ -1684,8 +1684,8 @@ namespace qAP9
                     while (rows.fh())
                     {
                         zhHu row = (zhHu)rows.qjo3();
-                        positions.qjEx(row, row.XYFe());
-                        sizes.qjEx(row, row.HYT3());
+                        positions.SetDouble(row, row.XYFe());
+                        sizes.SetDouble(row, row.HYT3());
                         row.CYF2(row.IYFi());
                         row.uYTO(row.aYTj());
                     }
@@ -1693,8 +1693,8 @@ namespace qAP9
                     while (columns.fh())
                     {
                         alzP column = (alzP)columns.qjo3();
-                        positions.qjEx(column, column.XYFe());
-                        sizes.qjEx(column, column.MYFv());
+                        positions.SetDouble(column, column.XYFe());
+                        sizes.SetDouble(column, column.MYFv());
                         column.CYF2(column.IYFi());
                         column.WYFB(column.wYFT());
                     }
@@ -1708,20 +1708,20 @@ namespace qAP9
                 while (restoredRows.fh())
                 {
                     zhHu row = (zhHu)restoredRows.qjo3();
-                    row.CYF2(positions.yjEk(row));
-                    row.uYTO(sizes.yjEk(row));
+                    row.CYF2(positions.GetDouble(row));
+                    row.uYTO(sizes.GetDouble(row));
                 }
                 uV1w restoredColumns = grid.DYFa().b();
                 while (restoredColumns.fh())
                 {
                     alzP column = (alzP)restoredColumns.qjo3();
-                    column.CYF2(positions.yjEk(column));
-                    column.WYFB(sizes.yjEk(column));
+                    column.CYF2(positions.GetDouble(column));
+                    column.WYFB(sizes.GetDouble(column));
                 }
             }
         }
 
-        private sealed class NodeIdProvider : tA3v
+        private sealed class NodeIdProvider : DataProviderBase
         {
             private readonly Qlmf owner;
 
@@ -1730,9 +1730,9 @@ namespace qAP9
                 owner = layout;
             }
 
-            public override object sjEN(object key)
+            public override object Get(object key)
             {
-                return owner.savedNodeIds.sjEN(key);
+                return owner.savedNodeIds.Get(key);
             }
         }
 

@@ -32,7 +32,7 @@ namespace qAP9
 		  zaldaNia.Algorithms.Edge edge = edgeEnum.SjnK;
 		  int value = ranking.e(edge);
 		  maxValue = System.Math.Max(maxValue, value);
-		  edgeValues.JjEd(edge, value);
+		  edgeValues.SetInt(edge, value);
 		  edgeEnum.fj57();
 		}
 
@@ -41,12 +41,12 @@ namespace qAP9
 		while (collectedEnum.vj5N())
 		{
 		  zaldaNia.Algorithms.Edge edge = collectedEnum.SjnK;
-		  edgeValues.JjEd(lVTn.c(edge), 50000 + maxValue);
-		  markedEdges.EjEg(edge, true);
+		  edgeValues.SetInt(lVTn.c(edge), 50000 + maxValue);
+		  markedEdges.SetBool(edge, true);
 		  collectedEnum.fj57();
 		}
 
-		((mVTb)this).a((IAMR)edgeValues);
+		((mVTb)this).a((IDataProvider)edgeValues);
 		WVTL.ujeh(TV6R.TV6G, markedEdges);
 		base.Oj5u();
 		WVTL.Ijbk(TV6R.TV6G);

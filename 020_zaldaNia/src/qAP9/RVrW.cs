@@ -3,7 +3,7 @@ namespace qAP9
 {
 	internal class RVrW : IVCf
 	{
-		private IAMR swimlaneIds;
+		private IDataProvider swimlaneIds;
 		[System.Runtime.CompilerServices.SpecialName]
 		public virtual bool a() => mergeSmallGroups;
 		[System.Runtime.CompilerServices.SpecialName]
@@ -105,7 +105,7 @@ namespace qAP9
 		{
 			if (swimlaneIds != null)
 			{
-				IAMR laneMap = new SwimlaneIdMap(this);
+				IDataProvider laneMap = new SwimlaneIdMap(this);
 				Cqsf[] groups = UVra.a(graph, laneMap);
 				if (a())
 				{
@@ -172,7 +172,7 @@ namespace qAP9
 		{
 		}
 
-		private sealed class SwimlaneIdMap : tA3v
+		private sealed class SwimlaneIdMap : DataProviderBase
 		{
 			private readonly RVrW owner;
 
@@ -181,10 +181,10 @@ namespace qAP9
 				owner = e;
 			}
 
-			public override int FjE7(object e)
+			public override int GetInt(object e)
 			{
 				rAp6 node = owner.c((rAp6)e);
-				return owner.swimlaneIds.FjE7(node);
+				return owner.swimlaneIds.GetInt(node);
 			}
 		}
 	}

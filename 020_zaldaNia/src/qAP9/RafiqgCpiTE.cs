@@ -46,28 +46,28 @@ namespace qAP9
 
 		internal virtual void kYFq(zaldaNia.Algorithms.Graph graph)
 		{
-			IAMR selection = graph.ijb7(LlQv.KlQe);
+			IDataProvider selection = graph.ijb7(LlQv.KlQe);
 			if (selection != null)
 			{
 				bool includeAll = this.bYFH();
 				oqwb referencedKeys = new oqwb();
 				if (!includeAll)
 				{
-					IAMR referenceKeys = graph.ijb7(LlQv.ilQE);
+					IDataProvider referenceKeys = graph.ijb7(LlQv.ilQE);
 					gqJh referenceCursor = graph.Vjbm();
 					while (referenceCursor.vj5N())
 					{
-						referencedKeys.Add(referenceKeys.sjEN(referenceCursor.qjnJ));
+						referencedKeys.Add(referenceKeys.Get(referenceCursor.qjnJ));
 						referenceCursor.fj57();
 					}
 				}
 				this.subgraph = new chOO(graph);
-				IAMR nodeKeys = graph.ijb7(LlQv.QlQB);
+				IDataProvider nodeKeys = graph.ijb7(LlQv.QlQB);
 				gqJh nodes = graph.Vjbm();
 				while (nodes.vj5N())
 				{
 					rAp6 node = nodes.qjnJ;
-					if (selection.VjEc(node) && (includeAll || referencedKeys.Contains(nodeKeys.sjEN(node))))
+					if (selection.GetBool(node) && (includeAll || referencedKeys.Contains(nodeKeys.Get(node))))
 					{
 						this.subgraph.xjbP(node);
 					}
@@ -186,11 +186,11 @@ namespace qAP9
 
 		private chOO subgraph;
 
-		private IAMR selectionProvider;
+		private IDataProvider selectionProvider;
 
-		private IAMR nodeKeyProvider;
+		private IDataProvider nodeKeyProvider;
 
-		private IAMR referenceKeyProvider;
+		private IDataProvider referenceKeyProvider;
 
 		private bool resetEdges;
 
@@ -214,7 +214,7 @@ namespace qAP9
 			gqJh nodes = graph.Vjbm();
 			while (nodes.vj5N())
 			{
-				compNumber.JjEd(nodes.qjnJ, -1);
+				compNumber.SetInt(nodes.qjnJ, -1);
 				nodes.fj57();
 			}
 			int num = 0;
@@ -245,9 +245,9 @@ namespace qAP9
 			while (children.vj5N())
 			{
 				rAp6 child = children.qjnJ;
-				if (compNumber.FjE7(child) < 0)
+				if (compNumber.GetInt(child) < 0)
 				{
-					compNumber.JjEd(child, component);
+					compNumber.SetInt(child, component);
 					num++;
 					if (this.hierarchy.vYUD(child))
 					{
@@ -283,7 +283,7 @@ namespace qAP9
 			while (edges.vj5N())
 			{
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
-				componentEdges[compNumber.FjE7(edge.Source)].Add(edge);
+				componentEdges[compNumber.GetInt(edge.Source)].Add(edge);
 				graph.xjbP(edge);
 				edges.fj57();
 			}
@@ -291,7 +291,7 @@ namespace qAP9
 			while (nodes.vj5N())
 			{
 				rAp6 node = nodes.qjnJ;
-				componentNodes[compNumber.FjE7(node)].Add(node);
+				componentNodes[compNumber.GetInt(node)].Add(node);
 				graph.xjbP(node);
 				nodes.fj57();
 			}
@@ -314,7 +314,7 @@ namespace qAP9
 				while (nodes.vj5N())
 				{
 					rAp6 parent = this.hierarchy.MYUt(nodes.qjnJ);
-					if (parent != null && compNumber.FjE7(parent) > i)
+					if (parent != null && compNumber.GetInt(parent) > i)
 					{
 						groupNodes[i] = parent;
 						break;

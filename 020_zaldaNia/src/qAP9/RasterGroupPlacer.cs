@@ -896,12 +896,12 @@ namespace qAP9
 				NqCc nodeMarks = uhOT.chOk();
 				for (gqJh cursor = nodes.iqsw(); cursor.vj5N(); cursor.fj57()) {
 					rAp6 node = cursor.qjnJ;
-					nodeMarks.EjEg(node, true);
+					nodeMarks.SetBool(node, true);
 				}
-				Initialize((IAMR)nodeMarks, relevantItems);
+				Initialize((IDataProvider)nodeMarks, relevantItems);
 			}
 
-			private void Initialize(IAMR nodeMarks, ISet<object> relevantItems) {
+			private void Initialize(IDataProvider nodeMarks, ISet<object> relevantItems) {
 				elements = new qqOh();
 				Phhn edges = new Phhn();
 				XqXT edgeMarks = uhOT.ahOd();
@@ -909,9 +909,9 @@ namespace qAP9
 					rAp6 node = cursor.qjnJ;
 					for (fqJR edgeCursor = node.QApv(); edgeCursor.vj5N(); edgeCursor.fj57()) {
 						zaldaNia.Algorithms.Edge edge = edgeCursor.SjnK;
-						if (!edgeMarks.VjEc(edge)) {
+						if (!edgeMarks.GetBool(edge)) {
 							edges.Add(edge);
-							edgeMarks.EjEg(edge, true);
+							edgeMarks.SetBool(edge, true);
 						}
 					}
 					elements.Add(new GraphElement(placer, node, node, 0));
@@ -921,7 +921,7 @@ namespace qAP9
 					if (relevantItems != null && !relevantItems.Contains(edge)) {
 						continue;
 					}
-					if (!nodeMarks.VjEc(edge.Source) || !nodeMarks.VjEc(edge.Target)) {
+					if (!nodeMarks.GetBool(edge.Source) || !nodeMarks.GetBool(edge.Target)) {
 						continue;
 					}
 					elements.Add(new GraphElement(placer, edge, edge, 1));

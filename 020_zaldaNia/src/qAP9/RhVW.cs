@@ -23,7 +23,7 @@ namespace qAP9
         private bool placeNodeLabels;
         private Lqf3 layers;
         private readonly fhpl center;
-        private readonly IAMR nodeSizeProvider;
+        private readonly IDataProvider nodeSizeProvider;
         private bool preferBoxSize = true;
         private sbyte labelingPolicy = (sbyte)LqzO.Vertex;
         private double nodeLabelSpacing = 4.0;
@@ -207,7 +207,7 @@ namespace qAP9
             ComputeNodeDiameters();
             ComputeMaxNodeDiameter();
 
-            IAMR partitionMap = g.ijb7(ElHJ.QlHL);
+            IDataProvider partitionMap = g.ijb7(ElHJ.QlHL);
             hasPartitionMap = partitionMap != null;
             groupedByComponents = false;
 
@@ -561,7 +561,7 @@ namespace qAP9
             return new SketchData(this, sketchCenter, radii, angles, nodeGroup);
         }
 
-        private NodeGroup[] CreatePartitionGroups(IAMR partitionMap)
+        private NodeGroup[] CreatePartitionGroups(IDataProvider partitionMap)
         {
             Bqwq partitionedNodesMap = new Bqwq();
             Lqf3 groupList = new Lqf3();
@@ -571,7 +571,7 @@ namespace qAP9
             while (nodeList.vj5N())
             {
                 rAp6 node = nodeList.qjnJ;
-                object partitionGroup = partitionMap.sjEN(node);
+                object partitionGroup = partitionMap.Get(node);
                 NodeGroup group;
                 if (partitionedNodesMap.ContainsKey(partitionGroup))
                 {
@@ -623,7 +623,7 @@ namespace qAP9
                         {
                             zaldaNia.Algorithms.Edge adjEdge = currentAdj.SjnK;
                             rAp6 adj = adjEdge.jAye(current);
-                            if (componentIndex[adj.mApJ()] == -1 && nodeMap.sjEN(adj) == nodeMap.sjEN(current))
+                            if (componentIndex[adj.mApJ()] == -1 && nodeMap.Get(adj) == nodeMap.Get(current))
                             {
                                 componentIndex[adj.mApJ()] = totalGroupCount;
                                 preorder[adj.mApJ()] = preorder[current.mApJ()] + ((adjEdge.Source == current) ? 1 : -1);
@@ -810,7 +810,7 @@ namespace qAP9
         internal virtual lqDV NY03(qhqb layer, bool atStart)
         {
             rAp6 currentNode = !atStart ? layer.Bhq7.CqsZ() : layer.Bhq7.mqsy();
-            NodeGroup currentNodeGroup = (NodeGroup)groupMap.sjEN(currentNode);
+            NodeGroup currentNodeGroup = (NodeGroup)groupMap.Get(currentNode);
             rAp6 nextNode = currentNode;
             gqJh nodes = layer.Bhq7.iqsw();
             if (atStart)
@@ -820,7 +820,7 @@ namespace qAP9
             while (nodes.vj5N())
             {
                 rAp6 n = nodes.qjnJ;
-                if (groupMap.sjEN(n) != currentNodeGroup)
+                if (groupMap.Get(n) != currentNodeGroup)
                 {
                     break;
                 }
@@ -853,7 +853,7 @@ namespace qAP9
 
         private bool EndsWithGroup(qhqb layer, NodeGroup nodeGroup)
         {
-            return ((NodeGroup)groupMap.sjEN(layer.Bhq7.mqsy())).Equals(nodeGroup);
+            return ((NodeGroup)groupMap.Get(layer.Bhq7.mqsy())).Equals(nodeGroup);
         }
 
         private void RotateLayer(qhqb layer, double shift)
@@ -889,7 +889,7 @@ namespace qAP9
                     RotateLayer(layer, angleshift);
                 }
                 shift = GetBoundaryAngle(layer, false);
-                firstNodeGroup = (NodeGroup)groupMap.sjEN(layer.Bhq7.CqsZ());
+                firstNodeGroup = (NodeGroup)groupMap.Get(layer.Bhq7.CqsZ());
             }
         }
 
@@ -990,7 +990,7 @@ namespace qAP9
             while (distanceCursor.vj5N())
             {
                 rAp6 nd = distanceCursor.qjnJ;
-                int distance = dists.FjE7(nd);
+                int distance = dists.GetInt(nd);
                 if (distance > bestDistance)
                 {
                     bestDistance = distance;
@@ -1030,9 +1030,9 @@ namespace qAP9
             return gqw7.d(x * tol) / tol;
         }
 
-        private static Wlql GetConfiguration(rAp6 node, IAMR configurationMap)
+        private static Wlql GetConfiguration(rAp6 node, IDataProvider configurationMap)
         {
-            return configurationMap != null ? (Wlql)configurationMap.sjEN(node) : null;
+            return configurationMap != null ? (Wlql)configurationMap.Get(node) : null;
         }
 
         private void ComputeNodeDiameters()
@@ -1041,7 +1041,7 @@ namespace qAP9
             outerLayerDiameters = graph.IjbT();
             wqxa rayOptimizer = new wqxa(graph, nodeLabelSpacing, new fhpl(0, 0), nodeSizeProvider, true);
             Rqxf vertexOptimizer = new Rqxf(graph, nodeLabelSpacing);
-            IAMR configurationMap = graph.ijb7(Wlql.LlqP);
+            IDataProvider configurationMap = graph.ijb7(Wlql.LlqP);
             gqJh nodeList = graph.Vjbm();
             while (nodeList.vj5N())
             {
@@ -1051,7 +1051,7 @@ namespace qAP9
             }
         }
 
-        private void ComputeNodeDiameter(rAp6 node, wqxa rayOptimizer, Rqxf vertexOptimizer, IAMR configurationMap)
+        private void ComputeNodeDiameter(rAp6 node, wqxa rayOptimizer, Rqxf vertexOptimizer, IDataProvider configurationMap)
         {
             fhpl position = graph.JjK9(node);
             double width = graph.rjam(node);
@@ -1075,8 +1075,8 @@ namespace qAP9
 
             if (!considerNodeLabels && !placeNodeLabels)
             {
-                innerLayerDiameters.qjEx(node, Math.Max(max, radius));
-                outerLayerDiameters.qjEx(node, Math.Max(max, radius));
+                innerLayerDiameters.SetDouble(node, Math.Max(max, radius));
+                outerLayerDiameters.SetDouble(node, Math.Max(max, radius));
                 return;
             }
 
@@ -1089,8 +1089,8 @@ namespace qAP9
                     vAxE labelBounds = label.hjez.HjEM(label.CjeS.lj5o, graph.yj2l(node), label.djeQ).Oje4;
                     max = Math.Max(max, GetEnclosingDiameter(position, labelBounds));
                 }
-                innerLayerDiameters.qjEx(node, Math.Max(max, radius));
-                outerLayerDiameters.qjEx(node, Math.Max(max, radius));
+                innerLayerDiameters.SetDouble(node, Math.Max(max, radius));
+                outerLayerDiameters.SetDouble(node, Math.Max(max, radius));
                 return;
             }
 
@@ -1099,7 +1099,7 @@ namespace qAP9
             rayOptimizer.a(true);
             nhmK outerDistances = rayOptimizer.d(node);
             double outerExtent = outerDistances != null ? outerDistances.Vj2V : 0;
-            outerLayerDiameters.qjEx(node, Math.Max(max, Math.Max(radius, outerExtent)));
+            outerLayerDiameters.SetDouble(node, Math.Max(max, Math.Max(radius, outerExtent)));
             rayOptimizer.a(false);
 
             Vqxt orientationOptimizer;
@@ -1121,7 +1121,7 @@ namespace qAP9
             {
                 innerExtent = 0.0d;
             }
-            innerLayerDiameters.qjEx(node, Math.Max(max, Math.Max(radius, innerExtent)));
+            innerLayerDiameters.SetDouble(node, Math.Max(max, Math.Max(radius, innerExtent)));
         }
 
         private double GetEnclosingDiameter(fhpl center, vAxE bounds)
@@ -1133,7 +1133,7 @@ namespace qAP9
 
         internal double b(rAp6 node)
         {
-            return Math.Max(innerLayerDiameters.yjEk(node), outerLayerDiameters.yjEk(node));
+            return Math.Max(innerLayerDiameters.GetDouble(node), outerLayerDiameters.GetDouble(node));
         }
 
         private double GetNodeRadius(rAp6 node)
@@ -1168,7 +1168,7 @@ namespace qAP9
             return a(layerRadius, chordLength) - b(r1, layerRadius) / 2.0d - b(r2, layerRadius) / 2.0d;
         }
 
-        private sealed class NodeSizeProvider : tA3v
+        private sealed class NodeSizeProvider : DataProviderBase
         {
             private readonly RhVW layout;
 
@@ -1177,7 +1177,7 @@ namespace qAP9
                 layout = value;
             }
 
-            public override double yjEk(object key)
+            public override double GetDouble(object key)
             {
                 rAp6 node = (rAp6)key;
                 return Math.Max(layout.graph.rjam(node), layout.graph.Cjap(node));
@@ -1305,7 +1305,7 @@ namespace qAP9
             {
                 rAp6 n1 = (rAp6)dn;
                 rAp6 n2 = (rAp6)dn2;
-                return distances.FjE7(n1) - distances.FjE7(n2);
+                return distances.GetInt(n1) - distances.GetInt(n2);
             }
         }
 
@@ -1561,9 +1561,9 @@ namespace qAP9
             {
                 if (!sY0O())
                 {
-                    return layout.innerLayerDiameters.yjEk(node);
+                    return layout.innerLayerDiameters.GetDouble(node);
                 }
-                return layout.outerLayerDiameters.yjEk(node);
+                return layout.outerLayerDiameters.GetDouble(node);
             }
 
             private double GetRadius(rAp6 node)

@@ -26,22 +26,22 @@ namespace qAP9
 			copiedNodesById = new Bqwq();
 			copiedEdgesById = new Bqwq();
 			klQi hierarchy = new klQi(graph);
-			IAMR nodeIds = graph.ijb7(VlJK.wlJI);
-			IAMR nodeLabelData = graph.ijb7(VlJK.AlJZ);
-			IAMR nodeData = graph.ijb7(VlJK.KlJ8);
+			IDataProvider nodeIds = graph.ijb7(VlJK.wlJI);
+			IDataProvider nodeLabelData = graph.ijb7(VlJK.AlJZ);
+			IDataProvider nodeData = graph.ijb7(VlJK.KlJ8);
 			gqJh nodes = graph.Vjbm();
 			while (nodes.vj5N())
 			{
 				rAp6 node = nodes.qjnJ;
-				object key = nodeIds.sjEN(node);
+				object key = nodeIds.Get(node);
 				nodesById.set_Item(key, node);
-				CjnF(node, new VlJK.olKy(node, key, hierarchy.vYUD(node), nodeData == null ? null : nodeData.sjEN(node), this));
+				CjnF(node, new VlJK.olKy(node, key, hierarchy.vYUD(node), nodeData == null ? null : nodeData.Get(node), this));
 				gAYd[] labels = graph.Ej2R(node);
 				for (int j = 0;
 				j < labels.Length;
 				j++)
 				{
-					CjnF(labels[j], new VlJK.glKn(labels[j], nodeLabelData.sjEN(labels[j])));
+					CjnF(labels[j], new VlJK.glKn(labels[j], nodeLabelData.Get(labels[j])));
 				}
 				nodes.fj57();
 			}
@@ -49,13 +49,13 @@ namespace qAP9
 			edgeInfos = uhOT.ahOd();
 			edgeLabelInfos = new Bqwq();
 			edgesById = new Bqwq();
-			IAMR edgeIds = graph.ijb7(VlJK.clJf);
-			IAMR edgeLabelData = graph.ijb7(VlJK.QlJw);
+			IDataProvider edgeIds = graph.ijb7(VlJK.clJf);
+			IDataProvider edgeLabelData = graph.ijb7(VlJK.QlJw);
 			fqJR edges = graph.Cjbp();
 			while (edges.vj5N())
 			{
 				Edge edge = edges.SjnK;
-				object key = edgeIds.sjEN(edge);
+				object key = edgeIds.Get(edge);
 				edgesById.set_Item(key, edge);
 				CjnF(edge, new VlJK.xlKD(edge, key, 0, this));
 				PAYe[] labels = graph.tj2G(edge);
@@ -63,7 +63,7 @@ namespace qAP9
 				k < labels.Length;
 				k++)
 				{
-					CjnF(labels[k], new VlJK.slKr(labels[k], edgeLabelData.sjEN(labels[k])));
+					CjnF(labels[k], new VlJK.slKr(labels[k], edgeLabelData.Get(labels[k])));
 				}
 				edges.fj57();
 			}
@@ -344,7 +344,7 @@ namespace qAP9
 		{
 			if (nodeInfos != null)
 			{
-				return (alJi)nodeInfos.sjEN(node);
+				return (alJi)nodeInfos.Get(node);
 			}
 			return null;
 		}
@@ -353,7 +353,7 @@ namespace qAP9
 		{
 			if (edgeInfos != null)
 			{
-				return (wlJE)edgeInfos.sjEN(edge);
+				return (wlJE)edgeInfos.Get(edge);
 			}
 			return null;
 		}

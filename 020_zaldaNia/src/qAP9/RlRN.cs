@@ -13,15 +13,15 @@ namespace qAP9
 
         public override void ApplyLayout([NotNull] LqyC graph)
         {
-            IAMR sourcePorts = graph.ijb7(Ulh1.Wlhm);
-            IAMR targetPorts = graph.ijb7(Ulh1.Rlhp);
-            IAMR sourceGroups = graph.ijb7(Ulh1.ylh9);
-            IAMR targetGroups = graph.ijb7(Ulh1.qlhU);
+            IDataProvider sourcePorts = graph.ijb7(Ulh1.Wlhm);
+            IDataProvider targetPorts = graph.ijb7(Ulh1.Rlhp);
+            IDataProvider sourceGroups = graph.ijb7(Ulh1.ylh9);
+            IDataProvider targetGroups = graph.ijb7(Ulh1.qlhU);
             graph.Ijbk(Ulh1.Wlhm);
             graph.Ijbk(Ulh1.Rlhp);
             graph.Ijbk(Ulh1.ylh9);
             graph.Ijbk(Ulh1.qlhU);
-            IAMR affectedEdgesDpKey = graph.ijb7(hlRk);
+            IDataProvider affectedEdgesDpKey = graph.ijb7(hlRk);
             if (affectedEdgesDpKey != null)
             {
                 var sourcePortMap = new Bqwq();
@@ -32,7 +32,7 @@ namespace qAP9
                 while (edges.vj5N())
                 {
                     zaldaNia.Algorithms.Edge edge = edges.SjnK;
-                    if (affectedEdgesDpKey.VjEc(edge))
+                    if (affectedEdgesDpKey.GetBool(edge))
                     {
                         Store(edge, sourcePorts, targetPortMap);
                         Store(edge, targetPorts, sourcePortMap);
@@ -123,14 +123,14 @@ namespace qAP9
 
         public virtual void cjwV([NotNull] LqyC graph)
         {
-            IAMR affectedEdgesDpKey = graph.ijb7(hlRk);
+            IDataProvider affectedEdgesDpKey = graph.ijb7(hlRk);
             if (affectedEdgesDpKey != null)
             {
                 fqJR edges = graph.Cjbp();
                 while (edges.vj5N())
                 {
                     zaldaNia.Algorithms.Edge edge = edges.SjnK;
-                    if (affectedEdgesDpKey.VjEc(edge))
+                    if (affectedEdgesDpKey.GetBool(edge))
                     {
                         ReverseEdge(graph, edge);
                     }
@@ -169,7 +169,7 @@ namespace qAP9
             }
         }
 
-        public static void blR7([NotNull] LqyC graph, [NotNull] rAp6 root, [NotNull] FAMG reversedEdges)
+        public static void blR7([NotNull] LqyC graph, [NotNull] rAp6 root, [NotNull] IDataAcceptor reversedEdges)
         {
             if (root == null || root.Graph != graph)
             {
@@ -184,11 +184,11 @@ namespace qAP9
             dfs.Start(graph, root);
         }
 
-        private static void Store(zaldaNia.Algorithms.Edge edge, IAMR provider, System.Collections.Generic.IDictionary<object, object> map)
+        private static void Store(zaldaNia.Algorithms.Edge edge, IDataProvider provider, System.Collections.Generic.IDictionary<object, object> map)
         {
             if (provider != null)
             {
-                var lobj = provider.sjEN(edge);
+                var lobj = provider.Get(edge);
                 if (lobj != null)
                 {
                     map[edge] = lobj;
@@ -199,9 +199,9 @@ namespace qAP9
         private sealed class BackEdgeCollector : VAWB
         {
             private readonly NqCc dfsNumbers;
-            private readonly FAMG reversedEdges;
+            private readonly IDataAcceptor reversedEdges;
 
-            public BackEdgeCollector(NqCc dfsNumbers, FAMG reversedEdges)
+            public BackEdgeCollector(NqCc dfsNumbers, IDataAcceptor reversedEdges)
             {
                 this.dfsNumbers = dfsNumbers;
                 this.reversedEdges = reversedEdges;
@@ -209,12 +209,12 @@ namespace qAP9
 
             protected override void ajNt(zaldaNia.Algorithms.Edge b, rAp6 c, bool d)
             {
-                if (dfsNumbers.FjE7(b.Source) <= dfsNumbers.FjE7(b.Target))
+                if (dfsNumbers.GetInt(b.Source) <= dfsNumbers.GetInt(b.Target))
                 {
                     return;
                 }
 
-                reversedEdges.EjEg(b, true);
+                reversedEdges.SetBool(b, true);
             }
         }
     }

@@ -50,13 +50,13 @@ namespace qAP9
 		{
 			jAYF layout = null;
 
-			IAMR dataProvider = graph.ijb7(rlVQ);
+			IDataProvider dataProvider = graph.ijb7(rlVQ);
 			if (dataProvider != null)
 			{
 				gqJh nodes = graph.Vjbm();
 				while (nodes.vj5N())
 				{
-					layout = (jAYF) dataProvider.sjEN(nodes.qjnJ);
+					layout = (jAYF) dataProvider.Get(nodes.qjnJ);
 					if (layout != null)
 					{
 						break;

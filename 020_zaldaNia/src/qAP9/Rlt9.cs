@@ -130,7 +130,7 @@ namespace qAP9 {
       Mqfm.a(nodes, new UpperBoundComparer(this, sortGraph));
       int layer = 0;
       double lowestBound = this.DY3P(graph, nodes[0]);
-      layerMap.JjEd(nodes[0], layer);
+      layerMap.SetInt(nodes[0], layer);
       for(int index = 1; index < nodes.Length; index++) {
         rAp6 node = nodes[index];
         double upper = this.QY3G(graph, node);
@@ -141,7 +141,7 @@ namespace qAP9 {
         } else if(lower > lowestBound) {
           lowestBound = lower;
         }
-        layerMap.JjEd(node, layer);
+        layerMap.SetInt(node, layer);
       }
       result.sqOo(mqP3.a(graph, layerMap));
       return (layer + 1);

@@ -68,11 +68,11 @@ namespace qAP9
 			int height = 1;
 			qqOh queue = new qqOh();
 			queue.zqOU(start);
-			depths.JjEd(start, height);
+			depths.SetInt(start, height);
 			while (!queue.kqOp())
 			{
 				rAp6 node = (rAp6)queue.WqO9();
-				int depth = depths.FjE7(node);
+				int depth = depths.GetInt(node);
 				if (depth > height)
 				{
 					height = depth;
@@ -81,7 +81,7 @@ namespace qAP9
 				while (children.vj5N())
 				{
 					rAp6 child = children.qjnJ;
-					depths.JjEd(child, depth + 1);
+					depths.SetInt(child, depth + 1);
 					queue.zqOU(child);
 					children.fj57();
 				}

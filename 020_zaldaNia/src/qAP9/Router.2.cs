@@ -248,8 +248,8 @@ namespace qAP9
 
                 fhpl point = fhpl.qhp1;
 
-                IAMR jackStyleSelectedEdgesMap = graph.ijb7(Ulh1.Wlhm);
-                IAMR jackStyleSelectedNodesMap = graph.ijb7(Ulh1.Rlhp);
+                IDataProvider jackStyleSelectedEdgesMap = graph.ijb7(Ulh1.Wlhm);
+                IDataProvider jackStyleSelectedNodesMap = graph.ijb7(Ulh1.Rlhp);
 
                 fqJR edgeCursor = graph.Cjbp();
                 while (edgeCursor.vj5N())
@@ -258,7 +258,7 @@ namespace qAP9
                     if (rerouteCrossingEdgePredicate.Invoke(edge))
                     {
                         VlAI.KlVH(graph, edge, false);
-                        object o_sourcePortCon = jackStyleSelectedEdgesMap != null ? jackStyleSelectedEdgesMap.sjEN(edge) : null;
+                        object o_sourcePortCon = jackStyleSelectedEdgesMap != null ? jackStyleSelectedEdgesMap.Get(edge) : null;
                         if (o_sourcePortCon is Jlly)
                         {
                             if (!((Jlly) o_sourcePortCon).VjIt())
@@ -270,7 +270,7 @@ namespace qAP9
                         {
                             graph.sjai(edge, point);
                         }
-                        object o_targetPortCon = jackStyleSelectedNodesMap != null ? jackStyleSelectedNodesMap.sjEN(edge) : null;
+                        object o_targetPortCon = jackStyleSelectedNodesMap != null ? jackStyleSelectedNodesMap.Get(edge) : null;
                         if (o_targetPortCon is Jlly)
                         {
                             if (!((Jlly) o_targetPortCon).VjIt())
@@ -297,18 +297,18 @@ namespace qAP9
             {
 					
                 case 1: 
-                    IAMR edgeSelectionMap = graph.ijb7(PjkK);
+                    IDataProvider edgeSelectionMap = graph.ijb7(PjkK);
                     if (edgeSelectionMap != null)
                     {
-                        return edge => edgeSelectionMap.VjEc(edge);
+                        return edge => edgeSelectionMap.GetBool(edge);
                     }
                     break;
 					
                 case 4: 
-                    IAMR nodeSelectionMap = graph.ijb7(ujkW);
+                    IDataProvider nodeSelectionMap = graph.ijb7(ujkW);
                     if (nodeSelectionMap != null)
                     {
-                        return edge => nodeSelectionMap.VjEc(edge.Source) || nodeSelectionMap.VjEc(edge.Target);
+                        return edge => nodeSelectionMap.GetBool(edge.Source) || nodeSelectionMap.GetBool(edge.Target);
                     }
                     break;
 					

@@ -506,9 +506,9 @@ namespace qAP9
 	}
 	internal class PVms : jAYF
 	{
-		private IAMR sourceGroupIds;
+		private IDataProvider sourceGroupIds;
 
-		private IAMR targetGroupIds;
+		private IDataProvider targetGroupIds;
 
 		private bool compactMode;
 
@@ -826,7 +826,7 @@ namespace qAP9
 
 		public virtual void ApplyLayout(LqyC graph)
 		{
-			zAM9 previousOrientation = (zAM9)graph.ijb7(orientationKey).sjEN(graph);
+			zAM9 previousOrientation = (zAM9)graph.ijb7(orientationKey).Get(graph);
 			graph.ujeh(orientationKey, Jh3E.oh3x(this.orientation));
 			if (this.preStage != null)
 			{
@@ -845,7 +845,7 @@ namespace qAP9
 			gqJh nodes = graph.Vjbm();
 			while (nodes.vj5N())
 			{
-				nodeMarks.JjEd(nodes.qjnJ, 5);
+				nodeMarks.SetInt(nodes.qjnJ, 5);
 				nodes.fj57();
 			}
 			zVpf grouping = new zVpf();
@@ -908,7 +908,7 @@ namespace qAP9
 				groupSequencer.a(edgeCache);
 				groupSequencer.c(sourceData);
 				groupSequencer.a(this.sequenceOption);
-				groupSequencer.a((IAMR)portData);
+				groupSequencer.a((IDataProvider)portData);
 				groupSequencer.a(groupMarks);
 				groupSequencer.d(targetData);
 				groupSequencer.e(grouping.a());
@@ -982,13 +982,13 @@ namespace qAP9
 
 			public virtual void lj5O(Edge original, Edge[] parts)
 			{
-				Tlcn descriptor = (Tlcn)this.descriptors.sjEN(original);
+				Tlcn descriptor = (Tlcn)this.descriptors.Get(original);
 				if (descriptor != null)
 				{
 					for (int i = 0; i < parts.Length; i++)
 					{
 						Edge part = parts[i];
-						Tlcn partDescriptor = (Tlcn)this.descriptors.sjEN(part);
+						Tlcn partDescriptor = (Tlcn)this.descriptors.Get(part);
 						if (partDescriptor == null)
 						{
 							this.descriptors.Set(part, descriptor.YjbH());

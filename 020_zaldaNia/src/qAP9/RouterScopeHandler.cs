@@ -9,7 +9,7 @@ namespace qAP9
 		private LqyC graph;
 		private YA7V router;
 		private Scope originalScope;
-		private IAMR originalSelection;
+		private IDataProvider originalSelection;
 		private XqXT affectedEdges;
 		public RouterScopeHandler(LqyC graph, YA7V router)
 		{
@@ -46,14 +46,14 @@ namespace qAP9
 		{
 			ReplaceSelection();
 			object obj = router.r();
-			IAMR selection = graph.ijb7(obj);
+			IDataProvider selection = graph.ijb7(obj);
 			if (selection != null)
 			{
 				affectedEdges = uhOT.ahOd();
 				fqJR cursor = graph.Cjbp();
 				while (cursor.vj5N())
 				{
-					affectedEdges.EjEg(cursor.SjnK, selection.VjEc(cursor.SjnK));
+					affectedEdges.SetBool(cursor.SjnK, selection.GetBool(cursor.SjnK));
 					cursor.fj57();
 				}
 				graph.ujeh(obj, affectedEdges);
@@ -66,8 +66,8 @@ namespace qAP9
 			router.a(Scope.RouteAffectedEdges);
 			object obj = router.r();
 			originalSelection = graph.ijb7(obj);
-			IAMR nodeSelection = graph.ijb7(router.q());
-			IAMR selection = null;
+			IDataProvider nodeSelection = graph.ijb7(router.q());
+			IDataProvider selection = null;
 			if (originalScope == Scope.RouteAllEdges)
 			{
 				selection = new AcceptAllProvider();
@@ -101,39 +101,39 @@ namespace qAP9
 			affectedEdges = null;
 		}
 
-		private sealed class AcceptAllProvider : tA3v
+		private sealed class AcceptAllProvider : DataProviderBase
 		{
 			public AcceptAllProvider()
 			{
 			}
 
-			public override bool VjEc(object f)
+			public override bool GetBool(object f)
 			{
 				return true;
 			}
 		}
 
-		private sealed class EdgesAtNodesProvider : tA3v
+		private sealed class EdgesAtNodesProvider : DataProviderBase
 		{
-			private readonly IAMR nodeSelection;
+			private readonly IDataProvider nodeSelection;
 
-			public EdgesAtNodesProvider(IAMR nodeSelection)
+			public EdgesAtNodesProvider(IDataProvider nodeSelection)
 			{
 				this.nodeSelection = nodeSelection;
 			}
 
-			public override bool VjEc(object f)
+			public override bool GetBool(object f)
 			{
 				Edge edge = (Edge)f;
 				if (nodeSelection == null)
 				{
 					return true;
 				}
-				if (nodeSelection.VjEc(edge.Source))
+				if (nodeSelection.GetBool(edge.Source))
 				{
 					return true;
 				}
-				return nodeSelection.VjEc(edge.Target);
+				return nodeSelection.GetBool(edge.Target);
 			}
 		}
 	}

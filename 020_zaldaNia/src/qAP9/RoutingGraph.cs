@@ -251,7 +251,7 @@ namespace qAP9
         
         private EdgeData GetData(zaldaNia.Algorithms.Edge edge)
         {
-            EdgeData data = (EdgeData)edgeDataMap.sjEN(edge);
+            EdgeData data = (EdgeData)edgeDataMap.Get(edge);
             if (data == null)
             {
                 data = CreateData();

@@ -22,14 +22,14 @@ namespace qAP9
         {
             XqXT addedEdgeMap = layoutGraph.Cjb0();
             Phhn addedEdges = new Phhn();
-            IAMR groupIds = layoutGraph.ijb7(GhA2.MhAM);
+            IDataProvider groupIds = layoutGraph.ijb7(GhA2.MhAM);
             if (groupIds != null)
             {
                 var firstNodeById = new Bqwq();
                 for (gqJh nodes = layoutGraph.Vjbm(); nodes.vj5N(); nodes.fj57())
                 {
                     rAp6 node = nodes.qjnJ;
-                    object id = groupIds.sjEN(node);
+                    object id = groupIds.Get(node);
                     if (id == null)
                     {
                         continue;
@@ -44,7 +44,7 @@ namespace qAP9
                         if (node.MApN(firstNode) == null)
                         {
                             Edge newEdge = layoutGraph.fjbV(node, firstNode);
-                            addedEdgeMap.EjEg(newEdge, true);
+                            addedEdgeMap.SetBool(newEdge, true);
                             addedEdges.Add(newEdge);
                         }
                     }
@@ -81,7 +81,7 @@ namespace qAP9
                     for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
                     {
                         Edge edge = edges.SjnK;
-                        if (addedEdgeMap.VjEc(edge))
+                        if (addedEdgeMap.GetBool(edge))
                         {
                             hiddenEdges.Add(edge);
                             graph.xjbP(edge);

@@ -103,20 +103,20 @@ namespace qAP9
 
                 fqJR edges = node.BApE(null);
                 Edge firstEdge = edges.SjnK;
-                rAp6 previous = (rAp6) sourceReps.sjEN(firstEdge);
+                rAp6 previous = (rAp6) sourceReps.Get(firstEdge);
                 edges.qjnW();
                 while (edges.vj5N())
                 {
                     Edge edge = edges.SjnK;
-                    rAp6 source = (rAp6) sourceReps.sjEN(edge);
-                    rAp6 target = (rAp6) targetReps.sjEN(edge);
+                    rAp6 source = (rAp6) sourceReps.Get(edge);
+                    rAp6 target = (rAp6) targetReps.Get(edge);
                     Edge link = ConnectRepresentatives(previous, source);
                     if (node.XApW() > maxDegree)
                     {
                         nodeMap.Set(node, link);
                     }
 
-                    previous = (rAp6) sourceReps.sjEN(edge);
+                    previous = (rAp6) sourceReps.Get(edge);
                     Edge copyEdge = copyGraph.fjbV(source, target);
                     edgeMap.Set(edge, copyEdge);
                     if (ReferenceEquals(edge, firstEdge))
@@ -133,15 +133,15 @@ namespace qAP9
                 Edge edge = edges.SjnK;
                 if (splitter.Sj52(edge))
                 {
-                    copySplitter.rj5e((Edge) edgeMap.sjEN(edge));
+                    copySplitter.rj5e((Edge) edgeMap.Get(edge));
                 }
                 else
                 {
-                    copySplitter.Kj26((Edge) edgeMap.sjEN(edge));
+                    copySplitter.Kj26((Edge) edgeMap.Get(edge));
                 }
 
                 Edge reverse = splitter.n(edge);
-                copySplitter.c((Edge) edgeMap.sjEN(edge), (Edge) edgeMap.sjEN(reverse));
+                copySplitter.c((Edge) edgeMap.Get(edge), (Edge) edgeMap.Get(reverse));
             }
 
             BVuo groupFlags = copySplitter.p();
@@ -151,7 +151,7 @@ namespace qAP9
             nodeSizes = copySplitter.j().IjbT();
             copyGraph.ujeh(gVGt, new NodeSizeProvider(groupSizes, nodeSizes));
             copySplitter.cjdR();
-            Edge copyStart = (Edge) edgeMap.sjEN(startEdge);
+            Edge copyStart = (Edge) edgeMap.Get(startEdge);
             copySplitter.d(copySplitter.cjdR(copyStart));
             for (FVuA cursor = copySplitter.Kj26(); cursor.vj5N(); cursor.fj57())
             {
@@ -166,13 +166,13 @@ namespace qAP9
                     Bhm5 size = graph.Hja9(node);
                     if (size.EhmX > 0d || size.rhmJ > 0d)
                     {
-                        rAp6 copyNode = (rAp6) nodeMap.sjEN(node);
+                        rAp6 copyNode = (rAp6) nodeMap.Get(node);
                         nodeSizes.Set(copyNode, graph.Hja9(node));
                     }
                 }
                 else
                 {
-                    Edge link = (Edge) nodeMap.sjEN(node);
+                    Edge link = (Edge) nodeMap.Get(node);
                     VVY4 group = copySplitter.cjdR(link);
                     nodeMap.Set(node, group);
                     groupFlags.Bj5C(group, true);
@@ -186,7 +186,7 @@ namespace qAP9
             for (WVYw groups = copySplitter.Kj26(); groups.vj5N(); groups.fj57())
             {
                 VVY4 group = (VVY4) groups.sj55;
-                if (groupFlags.VjEc(group))
+                if (groupFlags.GetBool(group))
                 {
                     for (fqJR groupEdges = group.b(); groupEdges.vj5N(); groupEdges.fj57())
                     {
@@ -243,8 +243,8 @@ namespace qAP9
             {
                 Edge edge = edges.SjnK;
                 Edge reverse = splitter.n(edge);
-                toReps.Set(edge, fromReps.sjEN(reverse));
-                toReps.Set(reverse, fromReps.sjEN(edge));
+                toReps.Set(edge, fromReps.Get(reverse));
+                toReps.Set(reverse, fromReps.Get(edge));
             }
         }
 
@@ -256,7 +256,7 @@ namespace qAP9
                 return copyGraph.tjbA();
             }
 
-            return (rAp6) nodeMap.sjEN(edge.Source);
+            return (rAp6) nodeMap.Get(edge.Source);
         }
 
         public virtual void Hj5Y ()
@@ -275,12 +275,12 @@ namespace qAP9
                 qqOh points = new qqOh();
                 if (node.XApW() <= maxDegree)
                 {
-                    rAp6 copyNode = (rAp6) nodeMap.sjEN(node);
+                    rAp6 copyNode = (rAp6) nodeMap.Get(node);
                     points.Add(copyGraph.JjK9(copyNode));
                 }
                 else
                 {
-                    for (fqJR groupEdges = ((VVY4) nodeMap.sjEN(node)).b(); groupEdges.vj5N(); groupEdges.fj57())
+                    for (fqJR groupEdges = ((VVY4) nodeMap.Get(node)).b(); groupEdges.vj5N(); groupEdges.fj57())
                     {
                         Edge groupEdge = groupEdges.SjnK;
                         points.Add(copyGraph.JjK9(groupEdge.Source));
@@ -298,7 +298,7 @@ namespace qAP9
                 int maxX = int.MinValue;
                 int minY = int.MaxValue;
                 int maxY = int.MinValue;
-                for (WVYw points = ((qqOh) nodePoints.sjEN(node)).Cursor(); points.vj5N(); points.fj57())
+                for (WVYw points = ((qqOh) nodePoints.Get(node)).Cursor(); points.vj5N(); points.fj57())
                 {
                     fhpl point = (fhpl) points.sj55;
                     if (point.X < minX)
@@ -338,7 +338,7 @@ namespace qAP9
                     continue;
                 }
 
-                for (fqJR groupEdges = ((VVY4) nodeMap.sjEN(node)).b(); groupEdges.vj5N(); groupEdges.fj57())
+                for (fqJR groupEdges = ((VVY4) nodeMap.Get(node)).b(); groupEdges.vj5N(); groupEdges.fj57())
                 {
                     Edge groupEdge = groupEdges.SjnK;
                     fhpl position = copyGraph.JjK9(groupEdge.Source);
@@ -382,10 +382,10 @@ namespace qAP9
                 {
                     Edge edge = edges.SjnK;
                     rAp6 end = edge.Source;
-                    qqOh path = copyGraph.tja0((Edge) edgeMap.sjEN(edge));
+                    qqOh path = copyGraph.tja0((Edge) edgeMap.Get(edge));
                     if (end.XApW() > maxDegree)
                     {
-                        fhpl representative = copyGraph.JjK9((rAp6) sourceReps.sjEN(edge));
+                        fhpl representative = copyGraph.JjK9((rAp6) sourceReps.Get(edge));
                         box.Mjsp(graph.nja3(end) - 1d, graph.rjaO(end) - 1d, graph.rjam(end) + 2d, graph.Cjap(end) + 2d);
                         if (box.SjbO(representative.rhp3, representative.LhpO))
                         {
@@ -404,7 +404,7 @@ namespace qAP9
                     end = edge.Target;
                     if (end.XApW() > maxDegree)
                     {
-                        fhpl representative = copyGraph.JjK9((rAp6) targetReps.sjEN(edge));
+                        fhpl representative = copyGraph.JjK9((rAp6) targetReps.Get(edge));
                         box.Mjsp(graph.nja3(end) - 1d, graph.rjaO(end) - 1d, graph.rjam(end) + 2d, graph.Cjap(end) + 2d);
                         if (box.SjbO(representative.rhp3, representative.LhpO))
                         {
@@ -428,7 +428,7 @@ namespace qAP9
                 for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
                 {
                     Edge edge = edges.SjnK;
-                    qqOh path = copyGraph.njav((Edge) edgeMap.sjEN(edge));
+                    qqOh path = copyGraph.njav((Edge) edgeMap.Get(edge));
                     if (!splitter.Sj52(edge))
                     {
                         SetPath(edge, path);
@@ -885,22 +885,22 @@ namespace qAP9
         }
 
         /// <summary>Small data provider that communicates node sizes. </summary>
-        internal class NodeSizeProvider : tA3v
+        internal class NodeSizeProvider : DataProviderBase
         {
             internal BVuo groupSizes;
 
             internal NqCc nodeSizes;
 
-            public override object sjEN (object key)
+            public override object Get (object key)
             {
                 if (key is VVY4)
                 {
-                    return this.groupSizes.sjEN(key);
+                    return this.groupSizes.Get(key);
                 }
 
                 if (key is rAp6)
                 {
-                    return this.nodeSizes.sjEN(key);
+                    return this.nodeSizes.Get(key);
                 }
 
                 throw new System.InvalidOperationException("Illegal Type " + key);

@@ -8,11 +8,11 @@ namespace qAP9
 
 		private readonly Vqa3 nodeMap;
 
-		private IAMR groupFlagMap;
+		private IDataProvider groupFlagMap;
 
 		protected lqaY NVgF;
 
-		protected IAMR iVg0;
+		protected IDataProvider iVg0;
 
 		protected LqyC SVg6;
 
@@ -24,7 +24,7 @@ namespace qAP9
 
 		protected bool gVgT = true;
 
-		protected SVgm(LqyC b, IAMR e, IAMR f)
+		protected SVgm(LqyC b, IDataProvider e, IDataProvider f)
 		{
 			TVgp = new lqaY();
 			nodeMap = new Vqa3();
@@ -119,7 +119,7 @@ namespace qAP9
 			TVgp.a(new KeepSpacingCommand(this, b, e));
 		}
 
-		public virtual void ijWG(Phhn b, IAMR e)
+		public virtual void ijWG(Phhn b, IDataProvider e)
 		{
 			TVgp.a(new EdgeDirectionCommand(this, b, e));
 		}
@@ -227,7 +227,7 @@ namespace qAP9
 			}
 			if (isGroup)
 			{
-				item.e(groupFlagMap != null && groupFlagMap.VjEc(A_1));
+				item.e(groupFlagMap != null && groupFlagMap.GetBool(A_1));
 			}
 			if (item.jb())
 			{
@@ -284,11 +284,11 @@ namespace qAP9
 
 		internal bool d(rAp6 A_0, rAp6 A_1)
 		{
-			IAMR map = A_0.Graph.ijb7(TlzK.slza);
+			IDataProvider map = A_0.Graph.ijb7(TlzK.slza);
 			if (map != null)
 			{
-				ihHA first = (ihHA)map.sjEN(A_0);
-				ihHA second = (ihHA)map.sjEN(A_1);
+				ihHA first = (ihHA)map.Get(A_0);
+				ihHA second = (ihHA)map.Get(A_1);
 				if (first == null)
 				{
 					return true;
@@ -545,8 +545,8 @@ namespace qAP9
 
 			private double Distance(rAp6 A_0, rAp6 A_1, sbyte A_2)
 			{
-				fhpl target = (fhpl)owner.iVg0.sjEN(A_1);
-				fhpl source = (fhpl)owner.iVg0.sjEN(A_0);
+				fhpl target = (fhpl)owner.iVg0.Get(A_1);
+				fhpl source = (fhpl)owner.iVg0.Get(A_0);
 				if (A_2 != 0)
 				{
 					return target.LhpO - source.LhpO;
@@ -559,11 +559,11 @@ namespace qAP9
 		{
 			private readonly Phhn edges;
 
-			private readonly IAMR directionMap;
+			private readonly IDataProvider directionMap;
 
 			private readonly SVgm owner;
 
-			internal EdgeDirectionCommand(SVgm b, Phhn e, IAMR f)
+			internal EdgeDirectionCommand(SVgm b, Phhn e, IDataProvider f)
 			{
 				owner = b;
 				edges = e;
@@ -576,7 +576,7 @@ namespace qAP9
 				while (cursor.vj5N())
 				{
 					zaldaNia.Algorithms.Edge edge = cursor.SjnK;
-					double direction = directionMap.yjEk(edge);
+					double direction = directionMap.GetDouble(edge);
 					rAp6 target = edge.Target;
 					rAp6 source = edge.Source;
 					if (owner.c(source, target))
@@ -713,8 +713,8 @@ namespace qAP9
 
 			public virtual void UjWm(XV51 b)
 			{
-				TlzK hierarchy = (TlzK)graph.ijb7(TlzK.Mlzs).sjEN(graph);
-				IAMR map = graph.ijb7(TlzK.slza);
+				TlzK hierarchy = (TlzK)graph.ijb7(TlzK.Mlzs).Get(graph);
+				IDataProvider map = graph.ijb7(TlzK.slza);
 				if (hierarchy != null && map != null)
 				{
 					b.a(hierarchy, new GroupLookup(map));
@@ -726,19 +726,19 @@ namespace qAP9
 				return 9;
 			}
 
-			private sealed class GroupLookup : tA3v
+			private sealed class GroupLookup : DataProviderBase
 			{
-				private readonly IAMR map;
+				private readonly IDataProvider map;
 
-				public GroupLookup(IAMR b)
+				public GroupLookup(IDataProvider b)
 				{
 					map = b;
 				}
 
-				public override object sjEN(object b)
+				public override object Get(object b)
 				{
 					FA3X item = (FA3X)b;
-					return map.sjEN(item.i());
+					return map.Get(item.i());
 				}
 			}
 		}

@@ -68,19 +68,19 @@ namespace qAP9
 				{
 					fqJR edgeIt = node.BApE(null);
 					zaldaNia.Algorithms.Edge firstEdge = edgeIt.SjnK;
-					rAp6 previousSource = (rAp6)this.sourceNodes.sjEN(firstEdge);
+					rAp6 previousSource = (rAp6)this.sourceNodes.Get(firstEdge);
 					edgeIt.qjnW();
 					while (edgeIt.vj5N())
 					{
 						zaldaNia.Algorithms.Edge edge = edgeIt.SjnK;
-						rAp6 source = (rAp6)this.sourceNodes.sjEN(edge);
-						rAp6 target = (rAp6)this.targetNodes.sjEN(edge);
+						rAp6 source = (rAp6)this.sourceNodes.Get(edge);
+						rAp6 target = (rAp6)this.targetNodes.Get(edge);
 						zaldaNia.Algorithms.Edge dualEdge = this.GenerateEdgeCopy(previousSource, source);
 						if (node.XApW() > 4)
 						{
 							this.nodeMap.Set(node, dualEdge);
 						}
-						previousSource = (rAp6)this.sourceNodes.sjEN(edge);
+						previousSource = (rAp6)this.sourceNodes.Get(edge);
 						zaldaNia.Algorithms.Edge copy = this.dualGraph.fjbV(source, target);
 						this.edgeMap.Set(edge, copy);
 						if (edge == firstEdge)
@@ -98,20 +98,20 @@ namespace qAP9
 				zaldaNia.Algorithms.Edge e = edgeIt2.SjnK;
 				if (!this.planarInformation.Sj52(e))
 				{
-					this.dualPlanarInformation.Kj26((zaldaNia.Algorithms.Edge)this.edgeMap.sjEN(e));
+					this.dualPlanarInformation.Kj26((zaldaNia.Algorithms.Edge)this.edgeMap.Get(e));
 				}
 				else
 				{
-					this.dualPlanarInformation.rj5e((zaldaNia.Algorithms.Edge)this.edgeMap.sjEN(e));
+					this.dualPlanarInformation.rj5e((zaldaNia.Algorithms.Edge)this.edgeMap.Get(e));
 				}
 				zaldaNia.Algorithms.Edge s = this.planarInformation.n(e);
-				this.dualPlanarInformation.c((zaldaNia.Algorithms.Edge)this.edgeMap.sjEN(e), (zaldaNia.Algorithms.Edge)this.edgeMap.sjEN(s));
+				this.dualPlanarInformation.c((zaldaNia.Algorithms.Edge)this.edgeMap.Get(e), (zaldaNia.Algorithms.Edge)this.edgeMap.Get(s));
 				edgeIt2.fj57();
 			}
 			BVuo faces = this.dualPlanarInformation.p();
 			this.dualGraph.ujeh(YV2s.rV2a, faces);
 			this.dualPlanarInformation.cjdR();
-			zaldaNia.Algorithms.Edge dualReferenceEdge = (zaldaNia.Algorithms.Edge)this.edgeMap.sjEN(referenceEdge);
+			zaldaNia.Algorithms.Edge dualReferenceEdge = (zaldaNia.Algorithms.Edge)this.edgeMap.Get(referenceEdge);
 			this.dualPlanarInformation.d(this.dualPlanarInformation.cjdR(dualReferenceEdge));
 			FVuA faceIt = this.dualPlanarInformation.Kj26();
 			while (faceIt.vj5N())
@@ -125,7 +125,7 @@ namespace qAP9
 				rAp6 bigNode = nodeIt3.qjnJ;
 				if (bigNode.XApW() > 4)
 				{
-					zaldaNia.Algorithms.Edge nodeEdge = (zaldaNia.Algorithms.Edge)this.nodeMap.sjEN(bigNode);
+					zaldaNia.Algorithms.Edge nodeEdge = (zaldaNia.Algorithms.Edge)this.nodeMap.Get(bigNode);
 					VVY4 nodeFace = this.dualPlanarInformation.cjdR(nodeEdge);
 					this.nodeMap.Set(bigNode, nodeFace);
 					faces.Bj5C(nodeFace, true);
@@ -136,7 +136,7 @@ namespace qAP9
 			while (faceCursor.vj5N())
 			{
 				VVY4 face = (VVY4)faceCursor.sj55;
-				if (faces.VjEc(face))
+				if (faces.GetBool(face))
 				{
 					fqJR faceEdges = face.b();
 					while (faceEdges.vj5N())
@@ -237,8 +237,8 @@ namespace qAP9
 			{
 				zaldaNia.Algorithms.Edge edge = edgeIt.SjnK;
 				zaldaNia.Algorithms.Edge reverse = this.planarInformation.n(edge);
-				targetNodes.Set(edge, sourceNodes.sjEN(reverse));
-				targetNodes.Set(reverse, sourceNodes.sjEN(edge));
+				targetNodes.Set(edge, sourceNodes.Get(reverse));
+				targetNodes.Set(reverse, sourceNodes.Get(edge));
 				edgeIt.fj57();
 			}
 		}
@@ -248,7 +248,7 @@ namespace qAP9
 			rAp6 result;
 			if (edge.Source.XApW() < 5)
 			{
-				result = (rAp6)this.nodeMap.sjEN(edge.Source);
+				result = (rAp6)this.nodeMap.Get(edge.Source);
 			}
 			else
 			{
@@ -267,12 +267,12 @@ namespace qAP9
 				qqOh points = new qqOh();
 				if (n.XApW() <= 4)
 				{
-					rAp6 dualNode = (rAp6)this.nodeMap.sjEN(n);
+					rAp6 dualNode = (rAp6)this.nodeMap.Get(n);
 					points.Add(this.dualGraph.JjK9(dualNode));
 				}
 				else
 				{
-					fqJR faceEdges = ((VVY4)this.nodeMap.sjEN(n)).b();
+					fqJR faceEdges = ((VVY4)this.nodeMap.Get(n)).b();
 					while (faceEdges.vj5N())
 					{
 						zaldaNia.Algorithms.Edge faceEdge = faceEdges.SjnK;
@@ -291,7 +291,7 @@ namespace qAP9
 				int maxX = int.MinValue;
 				int minY = int.MaxValue;
 				int maxY = int.MinValue;
-				WVYw pointIt = ((qqOh)pointMap.sjEN(node)).Cursor();
+				WVYw pointIt = ((qqOh)pointMap.Get(node)).Cursor();
 				while (pointIt.vj5N())
 				{
 					fhpl p = (fhpl)pointIt.sj55;
@@ -326,7 +326,7 @@ namespace qAP9
 					}
 					else
 					{
-						fqJR faceEdges = ((VVY4)this.nodeMap.sjEN(node)).b();
+						fqJR faceEdges = ((VVY4)this.nodeMap.Get(node)).b();
 						while (faceEdges.vj5N())
 						{
 							zaldaNia.Algorithms.Edge faceEdge = faceEdges.SjnK;
@@ -374,14 +374,14 @@ namespace qAP9
 				while (edgeIt.vj5N())
 				{
 					zaldaNia.Algorithms.Edge edge = edgeIt.SjnK;
-					IList<object> bends = this.dualGraph.VjaT((zaldaNia.Algorithms.Edge)this.edgeMap.sjEN(edge)).Jhpp();
+					IList<object> bends = this.dualGraph.VjaT((zaldaNia.Algorithms.Edge)this.edgeMap.Get(edge)).Jhpp();
 					if (edge.Source.XApW() > 4)
 					{
-						bends.Insert(0, this.dualGraph.JjK9((rAp6)this.sourceNodes.sjEN(edge)));
+						bends.Insert(0, this.dualGraph.JjK9((rAp6)this.sourceNodes.Get(edge)));
 					}
 					if (edge.Target.XApW() > 4)
 					{
-						bends.Add(this.dualGraph.JjK9((rAp6)this.targetNodes.sjEN(edge)));
+						bends.Add(this.dualGraph.JjK9((rAp6)this.targetNodes.Get(edge)));
 					}
 					this.graph.hjaE(edge, new mhpm(bends));
 					this.graph.sjai(edge, new fhpl(0.0, 0.0));
@@ -395,9 +395,9 @@ namespace qAP9
 				while (edgeIt.vj5N())
 				{
 					zaldaNia.Algorithms.Edge edge = edgeIt.SjnK;
-					this.graph.Ija7(edge, this.dualGraph.JjK9((rAp6)this.sourceNodes.sjEN(edge)));
-					this.graph.djak(edge, this.dualGraph.JjK9((rAp6)this.targetNodes.sjEN(edge)));
-					this.graph.hjaE(edge, this.dualGraph.VjaT((zaldaNia.Algorithms.Edge)this.edgeMap.sjEN(edge)));
+					this.graph.Ija7(edge, this.dualGraph.JjK9((rAp6)this.sourceNodes.Get(edge)));
+					this.graph.djak(edge, this.dualGraph.JjK9((rAp6)this.targetNodes.Get(edge)));
+					this.graph.hjaE(edge, this.dualGraph.VjaT((zaldaNia.Algorithms.Edge)this.edgeMap.Get(edge)));
 					edgeIt.fj57();
 				}
 			}
@@ -528,7 +528,7 @@ namespace qAP9
 			while (nodeIt.vj5N())
 			{
 				rAp6 node = nodeIt.qjnJ;
-				Phhn order = (Phhn)edgeOrder.sjEN(node);
+				Phhn order = (Phhn)edgeOrder.Get(node);
 				if (order == null)
 				{
 					order = new Phhn();
@@ -550,7 +550,7 @@ namespace qAP9
 			while (nodeIt.vj5N())
 			{
 				rAp6 node = nodeIt.qjnJ;
-				Phhn order = (Phhn)edgeOrder.sjEN(node);
+				Phhn order = (Phhn)edgeOrder.Get(node);
 				node.RApk(new EVj2.EdgeOrderComparer(order));
 				nodeIt.fj57();
 			}
@@ -611,8 +611,8 @@ namespace qAP9
 
 		private static XqXT createCostMap(LqyC graph)
 		{
-			IAMR firstProvider = graph.ijb7(YldG.QldO);
-			IAMR secondProvider = graph.ijb7(YldG.Pld1);
+			IDataProvider firstProvider = graph.ijb7(YldG.QldO);
+			IDataProvider secondProvider = graph.ijb7(YldG.Pld1);
 			if (firstProvider == null && secondProvider == null)
 			{
 				return null;
@@ -625,13 +625,13 @@ namespace qAP9
 			while (edgeIt.vj5N())
 			{
 				zaldaNia.Algorithms.Edge edge = edgeIt.SjnK;
-				double firstValue = firstProvider != null ? firstProvider.yjEk(edge) : 1d;
+				double firstValue = firstProvider != null ? firstProvider.GetDouble(edge) : 1d;
 				if (firstValue > 0 && firstValue < double.MaxValue)
 				{
 					firstMin = Math.Min(firstMin, firstValue);
 					firstMax = Math.Max(firstMax, firstValue);
 				}
-				double secondValue = secondProvider != null ? secondProvider.yjEk(edge) : 1d;
+				double secondValue = secondProvider != null ? secondProvider.GetDouble(edge) : 1d;
 				if (secondValue > 0 && secondValue < double.MaxValue)
 				{
 					secondMin = Math.Min(secondMin, secondValue);
@@ -676,8 +676,8 @@ namespace qAP9
 			while (edgeIt2.vj5N())
 			{
 				zaldaNia.Algorithms.Edge edge = edgeIt2.SjnK;
-				double firstValue = firstProvider != null ? firstProvider.yjEk(edge) : 1d;
-				double secondValue = secondProvider != null ? secondProvider.yjEk(edge) : 1d;
+				double firstValue = firstProvider != null ? firstProvider.GetDouble(edge) : 1d;
+				double secondValue = secondProvider != null ? secondProvider.GetDouble(edge) : 1d;
 				double firstCost;
 				if (firstValue == double.MaxValue || firstValue == double.PositiveInfinity)
 				{
@@ -708,11 +708,11 @@ namespace qAP9
 			{
 				return this.defaultCosts;
 			}
-			CVjx.EdgeCosts costs = (CVjx.EdgeCosts)this.costMap.sjEN(edge);
+			CVjx.EdgeCosts costs = (CVjx.EdgeCosts)this.costMap.Get(edge);
 			if (costs == null && this.planarInformation != null)
 			{
 				zaldaNia.Algorithms.Edge reverse = this.planarInformation.n(edge);
-				costs = (CVjx.EdgeCosts)this.costMap.sjEN(reverse);
+				costs = (CVjx.EdgeCosts)this.costMap.Get(reverse);
 			}
 			if (costs != null)
 			{

@@ -688,13 +688,13 @@ namespace qAP9
 
             if (originalCenters != null)
             {
-                IAMR original = graph.ijb7(KeepSelfLoopLayoutDpKey);
+                IDataProvider original = graph.ijb7(KeepSelfLoopLayoutDpKey);
                 if (original == null)
                 {
                     return true;
                 }
 
-                return !original.VjEc(edge);
+                return !original.GetBool(edge);
             }
 
             return true;

@@ -27,8 +27,8 @@ namespace qAP9
 			portSpacing = this.edgeExpansions == null ? 10d : this.edgeExpansions.c();
 			this.node = node;
 			portOffsets = new Vqa3();
-			IAMR portMap = edgeExpansions == null ? null : edgeExpansions.b();
-			ports = portMap == null ? new Lqf3(0) : (Lqf3)portMap.sjEN(node);
+			IDataProvider portMap = edgeExpansions == null ? null : edgeExpansions.b();
+			ports = portMap == null ? new Lqf3(0) : (Lqf3)portMap.Get(node);
 			bool marked = isFirstEdgeMarked(node, portAssignments);
 			extent = this.computeExtent(marked, start.rhp3 < end.rhp3, edge, portAssignments);
 			sbyte requiredSide = marked == startsAtFirst ? (sbyte)2 : (sbyte)1;

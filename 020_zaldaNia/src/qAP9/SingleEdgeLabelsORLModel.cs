@@ -43,43 +43,43 @@ namespace qAP9 {
                 if (key.Equals(edgeMap.c(o, false))) {
                     if (considerNodeLabels) {
                         if (o.Target == node) {
-                            targetEdges.EjEg(o, true);
+                            targetEdges.SetBool(o, true);
                             if (onEdgeElementsOutgoing)
                                 edgeMap.b(o, null, false);
                         } else {
-                            sourceEdges.EjEg(o, true);
+                            sourceEdges.SetBool(o, true);
                             if (!onEdgeElementsOutgoing)
                                 edgeMap.a(o, null, true);
                         }
                     } else if (onEdgeElementsOutgoing) {
-                        targetEdges.EjEg(o, true);
+                        targetEdges.SetBool(o, true);
                         edgeMap.b(o, null, false);
                     }
                 } else if (key.Equals(edgeMap.c(o, true))) {
                     if (considerNodeLabels) {
                         if (o.Source == node) {
-                            sourceEdges.EjEg(o, true);
+                            sourceEdges.SetBool(o, true);
                             if (!onEdgeElementsOutgoing)
                                 edgeMap.a(o, null, true);
                         } else {
-                            targetEdges.EjEg(o, true);
+                            targetEdges.SetBool(o, true);
                             if (onEdgeElementsOutgoing)
                                 edgeMap.b(o, null, true);
                         }
                     } else if (!onEdgeElementsOutgoing) {
-                        sourceEdges.EjEg(o, true);
+                        sourceEdges.SetBool(o, true);
                         edgeMap.a(o, null, true);
                     }
                 } else if (considerNodeLabels) {
                     if (o.Source == node) {
                         if (key.Equals(edgeMap.d(o, true))) {
-                            sourceEdges.EjEg(o, true);
+                            sourceEdges.SetBool(o, true);
                             if (!onEdgeElementsOutgoing)
                                 edgeMap.a(o, null, true);
                         }
                     } else if (o.Target == node) {
                         if (key.Equals(edgeMap.d(o, false))) {
-                            targetEdges.EjEg(o, true);
+                            targetEdges.SetBool(o, true);
                             if (onEdgeElementsOutgoing)
                                 edgeMap.b(o, null, true);
                         }
@@ -105,19 +105,19 @@ namespace qAP9 {
         }
 
         internal virtual bool IsSourceEdge(Edge edge) {
-            return sourceEdges.VjEc(edge);
+            return sourceEdges.GetBool(edge);
         }
 
         internal virtual bool IsTargetEdge(Edge edge) {
-            return targetEdges.VjEc(edge);
+            return targetEdges.GetBool(edge);
         }
 
         internal virtual void SwitchEnds(Edge edge) {
-            bool g = sourceEdges.VjEc(edge);
-            bool h = targetEdges.VjEc(edge);
+            bool g = sourceEdges.GetBool(edge);
+            bool h = targetEdges.GetBool(edge);
 
-            targetEdges.EjEg(edge, g);
-            sourceEdges.EjEg(edge, h);
+            targetEdges.SetBool(edge, g);
+            sourceEdges.SetBool(edge, h);
         }
 
         internal virtual rAp6 GetLabelBasedGroupRepresentative() {
@@ -155,7 +155,7 @@ namespace qAP9 {
 
         internal virtual Path GetLockedEdgePathForMetaLabeling(Edge edge) {
             if (lockedEdgePaths != null) {
-                return ((Path) lockedEdgePaths.sjEN(edge));
+                return ((Path) lockedEdgePaths.Get(edge));
             }
             return null;
         }

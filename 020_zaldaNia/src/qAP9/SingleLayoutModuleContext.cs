@@ -30,7 +30,7 @@ namespace qAP9
 			hider.xjbP(this.RVCK);
 			if (this.edgeLengths != null)
 			{
-				this.edgeLengths.qjEx(this.connector, this.GVCk.Cjap(this.RVCK) + 2.0 * Math.Max(GenTreeUtils.GetMinimumDistance(this.AVCE), edgeDistance));
+				this.edgeLengths.SetDouble(this.connector, this.GVCk.Cjap(this.RVCK) + 2.0 * Math.Max(GenTreeUtils.GetMinimumDistance(this.AVCE), edgeDistance));
 			}
 		}
 

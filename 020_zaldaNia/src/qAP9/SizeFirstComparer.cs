@@ -2,9 +2,9 @@ namespace qAP9
 {
     internal class SizeFirstComparer : System.Collections.Generic.IComparer<object>
     {
-        private readonly IAMR groupRanks;
+        private readonly IDataProvider groupRanks;
 
-        internal SizeFirstComparer(IAMR groupRanks)
+        internal SizeFirstComparer(IDataProvider groupRanks)
         {
             this.groupRanks = groupRanks;
         }
@@ -20,7 +20,7 @@ namespace qAP9
                 return byHeight;
             int byGroup = 0;
             if (groupRanks != null)
-                byGroup = aA0I.a(groupRanks.FjE7(first.a()), groupRanks.FjE7(second.a()));
+                byGroup = aA0I.a(groupRanks.GetInt(first.a()), groupRanks.GetInt(second.a()));
             if (byGroup != 0)
                 return byGroup;
             return aA0I.a(gqw7.a(secondRect.Aj2A), gqw7.a(firstRect.Aj2A));

@@ -104,16 +104,16 @@ namespace qAP9
 		private Phhn CollectAffectedEdges(LqyC graph, chOO hider, XqXT originalPaths)
 		{
 			Phhn result = new Phhn();
-			IAMR descriptors = graph.ijb7(XlTn);
+			IDataProvider descriptors = graph.ijb7(XlTn);
 			if (descriptors == null)
 			{
 				return result;
 			}
-			IAMR selection = graph.ijb7(PjkK);
+			IDataProvider selection = graph.ijb7(PjkK);
 			for (fqJR cursor = graph.Cjbp(); cursor.vj5N(); cursor.fj57())
 			{
 				zaldaNia.Algorithms.Edge edge = cursor.SjnK;
-				PlTG descriptor = (PlTG)descriptors.sjEN(edge);
+				PlTG descriptor = (PlTG)descriptors.Get(edge);
 				if (descriptor == null || !descriptor.XjIk)
 				{
 					continue;
@@ -145,7 +145,7 @@ namespace qAP9
 			return result;
 		}
 
-		internal virtual bool WjzD(zaldaNia.Algorithms.Edge c, IAMR d)
+		internal virtual bool WjzD(zaldaNia.Algorithms.Edge c, IDataProvider d)
 		{
 			if (scope != 0)
 			{
@@ -153,7 +153,7 @@ namespace qAP9
 				{
 					return false;
 				}
-				return d.VjEc(c);
+				return d.GetBool(c);
 			}
 			return true;
 		}
@@ -163,7 +163,7 @@ namespace qAP9
 			Yji9(graph);
 
 			lA2q decorator = null;
-			IAMR descriptors = graph.ijb7(XlTn);
+			IDataProvider descriptors = graph.ijb7(XlTn);
 			if (descriptors != null)
 			{
 				decorator = new lA2q(this);
@@ -221,7 +221,7 @@ namespace qAP9
 			for (fqJR cursor = affectedEdges.thhs(); cursor.vj5N(); cursor.fj57())
 			{
 				zaldaNia.Algorithms.Edge edge = cursor.SjnK;
-				qqOh path = (qqOh)originalPaths.sjEN(edge);
+				qqOh path = (qqOh)originalPaths.Get(edge);
 				graph.HjaB(edge, path);
 			}
 			affectedHider.xY6i();
@@ -237,7 +237,7 @@ namespace qAP9
 		/// <summary>
 		/// Splits each bus descriptor into descriptors of its connected parts.
 		/// </summary>
-		private static lAb4.CAip[] SplitDescriptors(lAb4.CAip[] descriptors, IAMR edgeDescriptors)
+		private static lAb4.CAip[] SplitDescriptors(lAb4.CAip[] descriptors, IDataProvider edgeDescriptors)
 		{
 			if (edgeDescriptors == null)
 			{
@@ -267,7 +267,7 @@ namespace qAP9
 		/// Splits the specified bus descriptor into one descriptor per group of edges whose
 		/// segments touch each other.
 		/// </summary>
-		private static System.Collections.Generic.IList<object> SplitDescriptor(lAb4.CAip descriptor, IAMR edgeDescriptors)
+		private static System.Collections.Generic.IList<object> SplitDescriptor(lAb4.CAip descriptor, IDataProvider edgeDescriptors)
 		{
 			qqOh segments = new qqOh();
 			zaldaNia.Algorithms.Graph helperGraph = new zaldaNia.Algorithms.Graph();
@@ -303,8 +303,8 @@ namespace qAP9
 					result.Add(part);
 					for (gqJh nodeCursor = component.iqsw(); nodeCursor.vj5N(); nodeCursor.fj57())
 					{
-						zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge)nodeToEdge.sjEN(nodeCursor.qjnJ);
-						PlTG oldDescriptor = (PlTG)edgeDescriptors.sjEN(edge);
+						zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge)nodeToEdge.Get(nodeCursor.qjnJ);
+						PlTG oldDescriptor = (PlTG)edgeDescriptors.Get(edge);
 						PlTG newDescriptor = new PlTG(busId, oldDescriptor.XjIk, oldDescriptor.QjzK, oldDescriptor.vjzt);
 						part.a(edge, newDescriptor);
 					}
@@ -313,7 +313,7 @@ namespace qAP9
 						for (fqJR cursor = descriptor.Vjew(); cursor.vj5N(); cursor.fj57())
 						{
 							zaldaNia.Algorithms.Edge edge = cursor.SjnK;
-							PlTG edgeDescriptor = (PlTG)edgeDescriptors.sjEN(edge);
+							PlTG edgeDescriptor = (PlTG)edgeDescriptors.Get(edge);
 							part.a(edge, edgeDescriptor);
 						}
 					}
@@ -504,7 +504,7 @@ namespace qAP9
 			}
 			else if (1 == scope)
 			{
-				IAMR selection = graph.ijb7(PjkK);
+				IDataProvider selection = graph.ijb7(PjkK);
 				Phhn edges;
 				if (selection != null)
 				{
@@ -749,11 +749,11 @@ namespace qAP9
 			{
 				base.ApplyLayout(j);
 
-				IAMR k = j.ijb7(r());
+				IDataProvider k = j.ijb7(r());
 				for (fqJR l = j.Cjbp(); l.vj5N(); l.fj57())
 				{
 					zaldaNia.Algorithms.Edge m = l.SjnK;
-					if (ae() == zaldaNia.Layout.Router.Scope.RouteAllEdges || (k != null && k.VjEc(m)))
+					if (ae() == zaldaNia.Layout.Router.Scope.RouteAllEdges || (k != null && k.GetBool(m)))
 					{
 						// rectilinearize routes of replaced edges
 						Rectilinearize(j, m);
@@ -905,20 +905,20 @@ namespace qAP9
 			/// </summary>
 			internal virtual void a(lAb4.CAip A_0)
 			{
-				IAMR candidateProvider = A_0.d().ijb7(eqUe.wqU2);
+				IDataProvider candidateProvider = A_0.d().ijb7(eqUe.wqU2);
 				for (gqJh cursor = A_0.BjeZ(); cursor.vj5N(); cursor.fj57())
 				{
 					rAp6 node = cursor.qjnJ;
 					int edgeCount = A_0.c(cursor.qjnJ).Count;
 					int sides = 0;
 					eqUe candidates = new eqUe();
-					if (candidateProvider == null || candidateProvider.sjEN(node) == null)
+					if (candidateProvider == null || candidateProvider.Get(node) == null)
 					{
 						sides = 255;
 					}
 					else
 					{
-						uV1w candidateCursor = ((eqUe)candidateProvider.sjEN(node)).PjL3;
+						uV1w candidateCursor = ((eqUe)candidateProvider.Get(node)).PjL3;
 						while (candidateCursor.fh())
 						{
 							LllN candidate = ((eqUe.zqUN)candidateCursor.qjo3()).OjL9;

@@ -201,8 +201,8 @@ namespace qAP9
         }
 
         private void PrepareLabelLayouts(LqyC graph)
-        {IAMR edgeLayoutProvider = graph.ijb7(DlAc.flAd);
-            IAMR ignoredLabels = graph.ijb7(DlAc.DlAg);
+        {IDataProvider edgeLayoutProvider = graph.ijb7(DlAc.flAd);
+            IDataProvider ignoredLabels = graph.ijb7(DlAc.DlAg);
             if (edgeLayoutProvider == null && Rj8t())
             {
                 edgeLabelLayouts = graph.Cjb0();
@@ -217,7 +217,7 @@ namespace qAP9
                     Lqf3 layouts = new Lqf3(labels.Length);
                     for (int index = 0; index < labels.Length; index++)
                     {
-                        if (ignoredLabels != null && ignoredLabels.VjEc(labels[index]))
+                        if (ignoredLabels != null && ignoredLabels.GetBool(labels[index]))
                         {
                             continue;
                         }
@@ -250,7 +250,7 @@ namespace qAP9
                 Lqf3 layouts = new Lqf3(labels.Length);
                 for (int index = 0; index < labels.Length; index++)
                 {
-                    if (ignoredLabels != null && ignoredLabels.VjEc(labels[index]))
+                    if (ignoredLabels != null && ignoredLabels.GetBool(labels[index]))
                     {
                         continue;
                     }
@@ -381,9 +381,9 @@ namespace qAP9
         }
 
         private void WriteBackLabelLayouts(LqyC graph)
-        {IAMR edgeLayoutProvider = graph.ijb7(DlAc.flAd);
-            IAMR nodeLayoutProvider = graph.ijb7(DlAc.dlAx);
-            IAMR ignoredLabels = graph.ijb7(DlAc.DlAg);
+        {IDataProvider edgeLayoutProvider = graph.ijb7(DlAc.flAd);
+            IDataProvider nodeLayoutProvider = graph.ijb7(DlAc.dlAx);
+            IDataProvider ignoredLabels = graph.ijb7(DlAc.DlAg);
             if (edgeLayoutProvider == null && nodeLayoutProvider == null)
             {
                 return;
@@ -398,7 +398,7 @@ namespace qAP9
                 rAp6 node = nodes.qjnJ;
                 if (nodeLayoutProvider != null && writeBackNodeLabels)
                 {
-                    YlAN[] layouts = (YlAN[]) nodeLayoutProvider.sjEN(node);
+                    YlAN[] layouts = (YlAN[]) nodeLayoutProvider.Get(node);
                     gAYd[] labels = graph.Ej2R(node);
                     if (layouts != null && labels != null)
                     {
@@ -407,7 +407,7 @@ namespace qAP9
                             int layoutIndex = 0;
                             for (int index = 0; index < labels.Length; index++)
                             {
-                                if (!ignoredLabels.VjEc(labels[index]))
+                                if (!ignoredLabels.GetBool(labels[index]))
                                 {
                                     WriteBackNodeLabel(graph, node, labels[index], layouts[layoutIndex++]);
                                 }
@@ -427,7 +427,7 @@ namespace qAP9
                 {
                     for (zaldaNia.Algorithms.Edge edge = node.GApt; edge != null; edge = edge.gAyd)
                     {
-                        YlAN[] layouts = (YlAN[]) edgeLayoutProvider.sjEN(edge);
+                        YlAN[] layouts = (YlAN[]) edgeLayoutProvider.Get(edge);
                         PAYe[] labels = graph.tj2G(edge);
                         if (layouts == null || labels == null)
                         {
@@ -438,7 +438,7 @@ namespace qAP9
                             int layoutIndex = 0;
                             for (int index = 0; index < labels.Length; index++)
                             {
-                                if (!ignoredLabels.VjEc(labels[index]))
+                                if (!ignoredLabels.GetBool(labels[index]))
                                 {
                                     WriteBackEdgeLabel(graph, edge, labels[index], layouts[layoutIndex++]);
                                 }

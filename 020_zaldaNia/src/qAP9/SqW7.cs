@@ -31,32 +31,32 @@ namespace qAP9
 		private double batchFactor;
 		private bool batched;
 
-		internal static void AddValues(WVYw cursor, CAMh target, IAMR values)
+		internal static void AddValues(WVYw cursor, CAMh target, IDataProvider values)
 		{
 			cursor.nj5c();
 			while (cursor.vj5N())
 			{
-				target.qjEx(cursor.sj55, target.yjEk(cursor.sj55) + values.yjEk(cursor.sj55));
+				target.SetDouble(cursor.sj55, target.GetDouble(cursor.sj55) + values.GetDouble(cursor.sj55));
 				cursor.fj57();
 			}
 		}
 
-		internal static void SubtractValues(WVYw cursor, CAMh target, IAMR values)
+		internal static void SubtractValues(WVYw cursor, CAMh target, IDataProvider values)
 		{
 			cursor.nj5c();
 			while (cursor.vj5N())
 			{
-				target.qjEx(cursor.sj55, target.yjEk(cursor.sj55) - values.yjEk(cursor.sj55));
+				target.SetDouble(cursor.sj55, target.GetDouble(cursor.sj55) - values.GetDouble(cursor.sj55));
 				cursor.fj57();
 			}
 		}
 
-		internal static void CopyInts(WVYw cursor, IAMR source, FAMG target)
+		internal static void CopyInts(WVYw cursor, IDataProvider source, IDataAcceptor target)
 		{
 			cursor.nj5c();
 			while (cursor.vj5N())
 			{
-				target.JjEd(cursor.sj55, source.FjE7(cursor.sj55));
+				target.SetInt(cursor.sj55, source.GetInt(cursor.sj55));
 				cursor.fj57();
 			}
 		}
@@ -68,25 +68,25 @@ namespace qAP9
 		{
 			Cqsf queue = new Cqsf();
 			queue.Add(removed.Source);
-			labels.JjEd(removed.Source, label);
+			labels.SetInt(removed.Source, label);
 			queue.Add(removed.Target);
-			labels.JjEd(removed.Target, -label);
+			labels.SetInt(removed.Target, -label);
 			while (!queue.kqOp())
 			{
 				rAp6 node = queue.GqsS();
-				int nodeLabel = labels.FjE7(node);
+				int nodeLabel = labels.GetInt(node);
 				fqJR edges = node.QApv();
 				while (edges.vj5N())
 				{
 					rAp6 opposite = edges.SjnK.jAye(node);
-					int oppositeLabel = labels.FjE7(opposite);
+					int oppositeLabel = labels.GetInt(opposite);
 					if (oppositeLabel != nodeLabel)
 					{
 						if (oppositeLabel == -nodeLabel)
 						{
 							return 1;
 						}
-						labels.JjEd(opposite, nodeLabel);
+						labels.SetInt(opposite, nodeLabel);
 						queue.Add(opposite);
 					}
 					edges.fj57();
@@ -107,28 +107,28 @@ namespace qAP9
 			XqXT visited = uhOT.ahOd();
 			Cqsf queue = new Cqsf();
 			queue.Add(edge.Source);
-			distances.JjEd(edge.Source, 1);
+			distances.SetInt(edge.Source, 1);
 			queue.Add(edge.Target);
-			distances.JjEd(edge.Target, 1);
+			distances.SetInt(edge.Target, 1);
 			while (!queue.kqOp())
 			{
 				rAp6 node = queue.GqsS();
-				int distance = distances.FjE7(node);
+				int distance = distances.GetInt(node);
 				nodes.Add(node);
 				fqJR cursor = node.QApv();
 				while (cursor.vj5N())
 				{
 					Edge current = cursor.SjnK;
 					rAp6 opposite = current.jAye(node);
-					if (distance + 1 <= depth && distances.FjE7(opposite) <= 0)
+					if (distance + 1 <= depth && distances.GetInt(opposite) <= 0)
 					{
-						distances.JjEd(opposite, distance + 1);
+						distances.SetInt(opposite, distance + 1);
 						queue.Add(opposite);
 					}
-					if (distances.FjE7(opposite) > 0 && !visited.VjEc(current))
+					if (distances.GetInt(opposite) > 0 && !visited.GetBool(current))
 					{
 						edges.Add(current);
-						visited.EjEg(current, true);
+						visited.SetBool(current, true);
 					}
 					cursor.fj57();
 				}
@@ -392,7 +392,7 @@ namespace qAP9
 					throw new System.InvalidOperationException("There shouldn't be more than 2 components after an edge removal.");
 				}
 			}
-			CopyInts((WVYw) graph.Vjbm(), (IAMR) best.GetComponents(), (FAMG) nodeComponents);
+			CopyInts((WVYw) graph.Vjbm(), (IDataProvider) best.GetComponents(), (IDataAcceptor) nodeComponents);
 			strategy.Release();
 			hider.XY6N();
 			return best.GetComponentCount();
@@ -408,7 +408,7 @@ namespace qAP9
 			internal static Solution Create(Graph graph, NqCc nodeComponents, int componentCount, double quality)
 			{
 				NqCc copy = uhOT.lhOB(new int[graph.qAm8()]);
-				CopyInts((WVYw) graph.Vjbm(), (IAMR) nodeComponents, (FAMG) copy);
+				CopyInts((WVYw) graph.Vjbm(), (IDataProvider) nodeComponents, (IDataAcceptor) copy);
 				return new Solution(graph, copy, componentCount, quality);
 			}
 
@@ -469,7 +469,7 @@ namespace qAP9
 			internal override Cqsf[] SplitComponent(Cqsf component, NqCc labels)
 			{
 				owner.weighter.a(graph, component, distances, localWeights);
-				AddValues((WVYw) localEdges.thhs(), (CAMh) weights, (IAMR) localWeights);
+				AddValues((WVYw) localEdges.thhs(), (CAMh) weights, (IDataProvider) localWeights);
 				fqJR cursor = localEdges.thhs();
 				while (cursor.vj5N())
 				{
@@ -491,7 +491,7 @@ namespace qAP9
 				distances = uhOT.lhOB(new int[graph.qAm8()]);
 				CollectNeighborhood(edge, owner.weighter.b(), localNodes, localEdges, distances);
 				owner.weighter.a(graph, localNodes, distances, localWeights);
-				SubtractValues((WVYw) localEdges.thhs(), (CAMh) weights, (IAMR) localWeights);
+				SubtractValues((WVYw) localEdges.thhs(), (CAMh) weights, (IDataProvider) localWeights);
 				localEdges.Remove(edge);
 				return edge;
 			}
@@ -533,7 +533,7 @@ namespace qAP9
 				gqJh cursor = component.iqsw();
 				while (cursor.vj5N())
 				{
-					nodeComponents.JjEd(cursor.qjnJ, componentCount);
+					nodeComponents.SetInt(cursor.qjnJ, componentCount);
 					cursor.fj57();
 				}
 				components.Add(component);
@@ -545,7 +545,7 @@ namespace qAP9
 					{
 						for (Edge edge = nodes.qjnJ.GApt; edge != null; edge = edge.gAyd)
 						{
-							queue.a((object) edge, -weights.yjEk(edge));
+							queue.a((object) edge, -weights.GetDouble(edge));
 						}
 						nodes.fj57();
 					}
@@ -561,20 +561,20 @@ namespace qAP9
 				{
 					parts[i] = new Cqsf();
 				}
-				int oldIndex = nodeComponents.FjE7(component.CqsZ());
+				int oldIndex = nodeComponents.GetInt(component.CqsZ());
 				int newIndex = componentCount;
 				gqJh cursor = component.iqsw();
 				while (cursor.vj5N())
 				{
-					if (labels.FjE7(cursor.qjnJ) <= 0)
+					if (labels.GetInt(cursor.qjnJ) <= 0)
 					{
 						parts[0].XqOG(cursor.qjnJ);
-						nodeComponents.JjEd(cursor.qjnJ, oldIndex);
+						nodeComponents.SetInt(cursor.qjnJ, oldIndex);
 					}
 					else
 					{
 						parts[1].XqOG(cursor.qjnJ);
-						nodeComponents.JjEd(cursor.qjnJ, newIndex);
+						nodeComponents.SetInt(cursor.qjnJ, newIndex);
 					}
 					cursor.fj57();
 				}
@@ -589,7 +589,7 @@ namespace qAP9
 
 			internal virtual void UpdateComponent(Cqsf component)
 			{
-				components[nodeComponents.FjE7(component.CqsZ())] = component;
+				components[nodeComponents.GetInt(component.CqsZ())] = component;
 				if (component.Count > Math.Max(owner.splitSize, 1))
 				{
 					EnqueueEdges(component);
@@ -624,7 +624,7 @@ namespace qAP9
 						return;
 					}
 				}
-				queue.d((object) edge, -weights.yjEk(edge));
+				queue.d((object) edge, -weights.GetDouble(edge));
 			}
 
 			internal virtual void DequeueEdges(Cqsf component)
@@ -696,7 +696,7 @@ namespace qAP9
 
 			internal virtual Cqsf GetComponent(rAp6 node)
 			{
-				return (Cqsf) components[nodeComponents.FjE7(node)];
+				return (Cqsf) components[nodeComponents.GetInt(node)];
 			}
 
 			internal virtual int GetComponentCount()
@@ -754,7 +754,7 @@ namespace qAP9
 
 			internal override void UpdateComponent(Cqsf component)
 			{
-				components[nodeComponents.FjE7(component.CqsZ())] = component;
+				components[nodeComponents.GetInt(component.CqsZ())] = component;
 				if (component.Count <= Math.Max(owner.splitSize, 1))
 				{
 					pending.Remove((object) component);

@@ -14,7 +14,7 @@ namespace qAP9
 		
 		internal virtual Cqsf a(rAp6 biccompCore)
 		{
-			return (Cqsf) memberLists.sjEN(biccompCore);
+			return (Cqsf) memberLists.Get(biccompCore);
 		}
 		
 		internal virtual void a(rAp6 biccompCore, Cqsf edges)
@@ -24,7 +24,7 @@ namespace qAP9
 		
 		internal virtual Cqsf b(rAp6 biccompCore)
 		{
-			return (Cqsf) attachedNodeLists.sjEN(biccompCore);
+			return (Cqsf) attachedNodeLists.Get(biccompCore);
 		}
 		
 		public virtual void a()
@@ -92,17 +92,17 @@ namespace qAP9
 					zaldaNia.Algorithms.Edge orgEdge = cut.SjnK;
 					rAp6 a1 = orgEdge.Source;
 					rAp6 a2 = orgEdge.Target;
-					if (!attachedMarks.VjEc(a1))
+					if (!attachedMarks.GetBool(a1))
 					{
-						rAp6 centralNode = (rAp6) columnOfNode.sjEN(a1);
+						rAp6 centralNode = (rAp6) columnOfNode.Get(a1);
 						b(centralNode).Add(a1);
-						attachedMarks.EjEg(a1, true);
+						attachedMarks.SetBool(a1, true);
 					}
-					if (!attachedMarks.VjEc(a2))
+					if (!attachedMarks.GetBool(a2))
 					{
-						rAp6 centralNode = (rAp6) columnOfNode.sjEN(a2);
+						rAp6 centralNode = (rAp6) columnOfNode.Get(a2);
 						b(centralNode).Add(a2);
-						attachedMarks.EjEg(a2, true);
+						attachedMarks.SetBool(a2, true);
 					}
 					cut.fj57();
 				}
@@ -112,12 +112,12 @@ namespace qAP9
 		
 		internal virtual Phhn c(rAp6 n)
 		{
-			return (Phhn) innerEdgeLists.sjEN(n);
+			return (Phhn) innerEdgeLists.Get(n);
 		}
 		
 		internal virtual Phhn a(zaldaNia.Algorithms.Edge e)
 		{
-			return (Phhn) edgeCuts.sjEN(e);
+			return (Phhn) edgeCuts.Get(e);
 		}
 		
 		internal virtual void a(zaldaNia.Algorithms.Edge e, Phhn cut)
@@ -159,13 +159,13 @@ namespace qAP9
 			sj2T();
 		}
 		
-		protected virtual void a(IAMR components)
+		protected virtual void a(IDataProvider components)
 		{
 			b(components);
 			c();
 		}
 		
-		internal virtual void b(IAMR components)
+		internal virtual void b(IDataProvider components)
 		{
 			Bqwq compToNode = new Bqwq();
 			Cqsf column;
@@ -173,7 +173,7 @@ namespace qAP9
 			while (nodes.vj5N())
 			{
 				rAp6 orgnode = nodes.qjnJ;
-				object comp = components.sjEN(orgnode);
+				object comp = components.Get(orgnode);
 				if (comp == null)
 				{
 					rAp6 colnode = tjbA();
@@ -194,7 +194,7 @@ namespace qAP9
 				else
 				{
 					rAp6 colnode = (rAp6) compToNode[comp];
-					column = (Cqsf) memberLists.sjEN(colnode);
+					column = (Cqsf) memberLists.Get(colnode);
 					column.Add(orgnode);
 					columnOfNode.Set(orgnode, colnode);
 				}
@@ -204,8 +204,8 @@ namespace qAP9
 			while (edges.vj5N())
 			{
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
-				rAp6 sourcesubnode = (rAp6) columnOfNode.sjEN(edge.Source);
-				rAp6 targetsubnode = (rAp6) columnOfNode.sjEN(edge.Target);
+				rAp6 sourcesubnode = (rAp6) columnOfNode.Get(edge.Source);
+				rAp6 targetsubnode = (rAp6) columnOfNode.Get(edge.Target);
 				if ((object) sourcesubnode != (object) targetsubnode)
 				{
 					zaldaNia.Algorithms.Edge subedge = sourcesubnode.MApN(targetsubnode);
@@ -233,7 +233,7 @@ namespace qAP9
 			{
 				zaldaNia.Algorithms.Edge e = edge_pedgesp.SjnK;
 				int x = a(e).Count;
-				weight.qjEx(e, (1.0 / (x * x)));
+				weight.SetDouble(e, (1.0 / (x * x)));
 				edge_pedgesp.fj57();
 			}
 			
@@ -273,7 +273,7 @@ namespace qAP9
 			while (nodes.vj5N())
 			{
 				rAp6 cutNode = nodes.qjnJ;
-				if (subnet.VjEc(cutNode))
+				if (subnet.GetBool(cutNode))
 				{
 					rAp6 colnode = tjbA();
 					Cqsf cutMembers = new Cqsf();
@@ -292,7 +292,7 @@ namespace qAP9
 				if (cutEdges.Count == 1)
 				{
 					zaldaNia.Algorithms.Edge onlyEdge = cutEdges.Vhha();
-					if (subnet.VjEc(onlyEdge.Source) && subnet.VjEc(onlyEdge.Target))
+					if (subnet.GetBool(onlyEdge.Source) && subnet.GetBool(onlyEdge.Target))
 					{
 						zaldaNia.Algorithms.Edge bridge = fjbV((rAp6) cutNodeToColNode[onlyEdge.Source], (rAp6) cutNodeToColNode[onlyEdge.Target]);
 						Phhn bridgeEdges = new Phhn();
@@ -309,14 +309,14 @@ namespace qAP9
 				{
 					zaldaNia.Algorithms.Edge e = ec.SjnK;
 					rAp6 orgsource = e.Source;
-					if (!used[orgsource.mApJ()] && !subnet.VjEc(orgsource))
+					if (!used[orgsource.mApJ()] && !subnet.GetBool(orgsource))
 					{
 						orgnodes.Add(orgsource);
 						used[orgsource.mApJ()] = true;
 						columnOfNode.Set(orgsource, bicomp);
 					}
 					rAp6 orgtarget = e.Target;
-					if (!used[orgtarget.mApJ()] && !subnet.VjEc(orgtarget))
+					if (!used[orgtarget.mApJ()] && !subnet.GetBool(orgtarget))
 					{
 						orgnodes.Add(orgtarget);
 						used[orgtarget.mApJ()] = true;
@@ -353,7 +353,7 @@ namespace qAP9
 					{
 						rAp6 cutNode = ends[j];
 						rAp6 colNode = (rAp6) cutNodeToColNode[cutNode];
-						if (subnet.VjEc(cutNode) && colNode.MApN(bicomp) == null)
+						if (subnet.GetBool(cutNode) && colNode.MApN(bicomp) == null)
 						{
 							Phhn components = new Phhn();
 							fqJR uninterest = cutNode.QApv();
@@ -361,7 +361,7 @@ namespace qAP9
 							{
 								zaldaNia.Algorithms.Edge uninterestingEdge = uninterest.SjnK;
 								rAp6 other = uninterestingEdge.jAye(cutNode);
-								if (!subnet.VjEc(other) && (object) componentOfEdge[uninterestingEdge.nAyb()] == (object) cutEdges)
+								if (!subnet.GetBool(other) && (object) componentOfEdge[uninterestingEdge.nAyb()] == (object) cutEdges)
 								{
 									components.Add(uninterestingEdge);
 								}
@@ -495,7 +495,7 @@ namespace qAP9
 
 		public virtual rAp6 f(rAp6 n)
 		{
-			return (rAp6) columnOfNode.sjEN(n);
+			return (rAp6) columnOfNode.Get(n);
 		}
 		
 		public virtual void e(rAp6 node)

@@ -36,13 +36,13 @@ namespace qAP9
             substructures.Clear();
             roots.Clear();
             Phhn reversedEdges = new Phhn();
-            IAMR edgeWeights = graph.ijb7(GhA2.BhAb);
+            IDataProvider edgeWeights = graph.ijb7(GhA2.BhAb);
             if (edgeWeights != null)
             {
                 for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
                 {
                     zaldaNia.Algorithms.Edge edge = edges.SjnK;
-                    if (edgeWeights.yjEk(edge) < 0d)
+                    if (edgeWeights.GetDouble(edge) < 0d)
                     {
                         graph.ReverseEdge(edge);
                         reversedEdges.Add(edge);
@@ -50,8 +50,8 @@ namespace qAP9
                 }
                 graph.ujeh(GhA2.BhAb, new NonZeroIndicatorMap(edgeWeights));
             }
-            IAMR marks = layouter.rjwY() == MarkedNodesMode ? graph.ijb7(GhA2.MhAM) : null;
-            IAMR indicators = graph.ijb7(GhA2.BhAb);
+            IDataProvider marks = layouter.rjwY() == MarkedNodesMode ? graph.ijb7(GhA2.MhAM) : null;
+            IDataProvider indicators = graph.ijb7(GhA2.BhAb);
             StarSubstructureFinder finder = new StarSubstructureFinder(marks, layouter.WYj3());
             bool useDummyRoot = UsesDummyRoot();
             Lqf3 found = finder.a(graph, layouter.TYjk(), indicators, useDummyRoot);
@@ -131,21 +131,21 @@ namespace qAP9
         }
 
         // Nested Types
-        private sealed class NonZeroIndicatorMap : tA3v
+        private sealed class NonZeroIndicatorMap : DataProviderBase
         {
             // Fields
-            private readonly IAMR weights;
+            private readonly IDataProvider weights;
 
             // Constructors
-            public NonZeroIndicatorMap(IAMR weights)
+            public NonZeroIndicatorMap(IDataProvider weights)
             {
                 this.weights = weights;
             }
 
             // Methods
-            public override double yjEk(object c)
+            public override double GetDouble(object c)
             {
-                return weights.yjEk(c) != 0d ? 1 : 0;
+                return weights.GetDouble(c) != 0d ? 1 : 0;
             }
         }
 
@@ -178,7 +178,7 @@ namespace qAP9
                 StarNodeComparer comparer = new StarNodeComparer(c, center);
                 diskLayouter.VjQP(comparer);
                 diskLayouter.SY0A(true);
-                IAMR original = c.ijb7(Wlql.LlqP);
+                IDataProvider original = c.ijb7(Wlql.LlqP);
                 c.ujeh(Wlql.LlqP, new DefaultFallbackMap(original));
                 diskLayouter.ApplyLayout(c);
                 if (original != null)
@@ -206,21 +206,21 @@ namespace qAP9
             }
 
             // Nested Types
-            private class DefaultFallbackMap : tA3v
+            private class DefaultFallbackMap : DataProviderBase
             {
                 // Fields
-                private readonly IAMR inner;
+                private readonly IDataProvider inner;
 
                 // Constructors
-                internal DefaultFallbackMap(IAMR inner)
+                internal DefaultFallbackMap(IDataProvider inner)
                 {
                     this.inner = inner;
                 }
 
                 // Methods
-                public override object sjEN(object c)
+                public override object Get(object c)
                 {
-                    Wlql value = inner != null ? (Wlql)inner.sjEN(c) : null;
+                    Wlql value = inner != null ? (Wlql)inner.Get(c) : null;
                     if (value != null)
                     {
                         return value;
@@ -234,14 +234,14 @@ namespace qAP9
                 // Fields
                 private readonly LqyC graph;
                 private readonly rAp6 center;
-                private readonly IAMR order;
+                private readonly IDataProvider order;
 
                 // Constructors
                 internal StarNodeComparer(LqyC graph, rAp6 center)
                 {
                     this.graph = graph;
                     this.center = center;
-                    IAMR orderData = graph.ijb7(ElHJ.QlHL);
+                    IDataProvider orderData = graph.ijb7(ElHJ.QlHL);
                     order = HVts.a(graph, orderData);
                 }
 
@@ -250,7 +250,7 @@ namespace qAP9
                 {
                     if (order != null)
                     {
-                        return aA0I.a(order.FjE7(first), order.FjE7(second));
+                        return aA0I.a(order.GetInt(first), order.GetInt(second));
                     }
                     return 0;
                 }
@@ -288,12 +288,12 @@ namespace qAP9
         private class StarSubstructureFinder : wVLo
         {
             // Fields
-            private readonly IAMR marks;
+            private readonly IDataProvider marks;
             private readonly bool separateGroups;
             private static readonly object SharedGroup = new object();
 
             // Constructors
-            public StarSubstructureFinder(IAMR marks, bool separateGroups)
+            public StarSubstructureFinder(IDataProvider marks, bool separateGroups)
             {
                 this.marks = marks;
                 this.separateGroups = separateGroups;
@@ -302,7 +302,7 @@ namespace qAP9
             // Methods
             internal override bool MjWQ(rAp6 c)
             {
-                return marks == null || marks.sjEN(c) == null;
+                return marks == null || marks.Get(c) == null;
             }
 
             internal override object NjXH(rAp6 c)
@@ -411,7 +411,7 @@ namespace qAP9
                 for (gqJh nodeCursor = nodes.iqsw(); nodeCursor.vj5N(); nodeCursor.fj57())
                 {
                     rAp6 node = nodeCursor.qjnJ;
-                    fhpl offset = (fhpl)offsets.sjEN(node);
+                    fhpl offset = (fhpl)offsets.Get(node);
                     graph.Hje1(node, origin.X + offset.X, origin.Y + offset.Y);
                 }
                 if (useDummyRoot)

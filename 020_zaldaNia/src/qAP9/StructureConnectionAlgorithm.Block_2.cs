@@ -895,14 +895,14 @@ namespace qAP9
 		{
 			phhg<System.Collections.Generic.ICollection<LllN>> key = (atTarget ? LllN.dllK : LllN.sllC);
 			object keyObject = key;
-			IAMR provider = graph.ijb7(keyObject);
+			IDataProvider provider = graph.ijb7(keyObject);
 			if (provider == null)
 			{
 				return null;
 			}
-			if (provider.sjEN(edge) != null)
+			if (provider.Get(edge) != null)
 			{
-				System.Collections.IEnumerable candidates = mqfE.a(provider.sjEN(edge));
+				System.Collections.IEnumerable candidates = mqfE.a(provider.Get(edge));
 				LllN result = null;
 				for (uV1w enumerator = mqf8.b(candidates); enumerator.fh(); )
 				{

@@ -64,14 +64,14 @@ namespace qAP9
 
 		public virtual bool Bjna(zaldaNia.Algorithms.Graph graph, NqCc nodeData, RqtS options)
 		{
-			IAMR nodeTypes = null;
+			IDataProvider nodeTypes = null;
 			if (options.BjeZ() != 0)
 			{
 				nodeTypes = graph.ijb7(nhPx.bhPo);
 			}
-			IAMR ignoreNodes = graph.ijb7(IgnoreNodesDpKey);
-			IAMR dataProvider = new NodeTypeProvider(nodeTypes, ignoreNodes);
-			IAMR substructureDataProvider = graph.ijb7(nhPx.VhPJ);
+			IDataProvider ignoreNodes = graph.ijb7(IgnoreNodesDpKey);
+			IDataProvider dataProvider = new NodeTypeProvider(nodeTypes, ignoreNodes);
+			IDataProvider substructureDataProvider = graph.ijb7(nhPx.VhPJ);
 			qqOh layers = new qqOh();
 			int tmp = Math.Max(3, options.f());
 			if (treesEnabled)
@@ -133,7 +133,7 @@ namespace qAP9
 		{
 			internal virtual void Restore(zaldaNia.Algorithms.Graph graph, NqCc nodeData, RqtS options)
 			{
-				BqXD currentHierarchyDepth = (BqXD)nodeData.sjEN(representative);
+				BqXD currentHierarchyDepth = (BqXD)nodeData.Get(representative);
 				for (gqJh it = nodes.iqsw(); it.vj5N(); it.fj57())
 				{
 					rAp6 next = it.qjnJ;
@@ -248,29 +248,29 @@ namespace qAP9
 			private readonly rAp6 target;
 		}
 
-		private class NodeTypeProvider : tA3v
+		private class NodeTypeProvider : DataProviderBase
 		{
-			public override System.Object sjEN(System.Object item)
+			public override System.Object Get(System.Object item)
 			{
-				if (ignoreNodes != null && ignoreNodes.VjEc(item))
+				if (ignoreNodes != null && ignoreNodes.GetBool(item))
 				{
 					return "ignore-" + (item == null ? null : item.ToString());
 				}
 				if (nodeTypes != null)
 				{
-					return nodeTypes.sjEN(item);
+					return nodeTypes.Get(item);
 				}
 				return null;
 			}
 
-			internal NodeTypeProvider(IAMR nodeTypes, IAMR ignoreNodes)
+			internal NodeTypeProvider(IDataProvider nodeTypes, IDataProvider ignoreNodes)
 			{
 				this.nodeTypes = nodeTypes;
 				this.ignoreNodes = ignoreNodes;
 			}
 
-			private readonly IAMR nodeTypes;
-			private readonly IAMR ignoreNodes;
+			private readonly IDataProvider nodeTypes;
+			private readonly IDataProvider ignoreNodes;
 		}
 	}
 }

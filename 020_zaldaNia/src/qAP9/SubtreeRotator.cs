@@ -8,7 +8,7 @@ namespace qAP9
         private readonly tlS7 layouter;
         private readonly klQi tree;
         private readonly LqyC graph;
-        private IAMR haloProvider;
+        private IDataProvider haloProvider;
         private readonly NqCc bundledNodes;
         private readonly NqCc dummyNodes;
         private readonly NqCc nodeAngles;
@@ -180,10 +180,10 @@ namespace qAP9
 
         internal static double GetExtraSizeRadius(LqyC layoutGraph, rAp6 node)
         {
-            IAMR val = layoutGraph.ijb7(LlQv.YlQb);
+            IDataProvider val = layoutGraph.ijb7(LlQv.YlQb);
             if (val != null)
             {
-                Bhm5 val2 = (Bhm5)val.sjEN(node);
+                Bhm5 val2 = (Bhm5)val.Get(node);
                 if (val2 != null)
                 {
                     return Math.Max(val2.Height, val2.Width) / 2.0;
@@ -215,7 +215,7 @@ namespace qAP9
             stage.djQt(factor);
             stage.QjQb(HlU3.Scale);
             stage.CjQC(true);
-            IAMR savedProvider = graph.ijb7(LlQv.KlQe);
+            IDataProvider savedProvider = graph.ijb7(LlQv.KlQe);
             graph.Ijbk(LlQv.KlQe);
 
             stage.ApplyLayout(graph);
@@ -245,14 +245,14 @@ namespace qAP9
                         double childDist;
                         if (useChildDistances)
                         {
-                            childDist = childDistances.yjEk(node2);
+                            childDist = childDistances.GetDouble(node2);
                         }
                         else
                         {
                             childDist = defaultChildDistance;
                         }
                         double distance = parentRadius + nodeRadius * (1.0 - childDist);
-                        double angle = nodeAngles.yjEk(node2);
+                        double angle = nodeAngles.GetDouble(node2);
                         nhpx offset = new nhpx(distance * Math.Cos(angle), distance * Math.Sin(angle));
                         graph.djKu(node2, parentLocation.ghpj(offset.X, offset.Y));
                     }
@@ -268,7 +268,7 @@ namespace qAP9
             {
                 if (val != null && useDummyNodes)
                 {
-                    if (!dummyNodes.VjEc(val))
+                    if (!dummyNodes.GetBool(val))
                     {
                         break;
                     }
@@ -335,12 +335,12 @@ namespace qAP9
                 bool isLeaf = !tree.vYUD(node) || !tree.gYU8(node);
 
                 // dummy nodes are left out
-                if (isLeaf || !useDummyNodes || !dummyNodes.VjEc(node))
+                if (isLeaf || !useDummyNodes || !dummyNodes.GetBool(node))
                 {
                     Wlql halo = null;
                     if (this.haloProvider != null)
                     {
-                        halo = (Wlql)haloProvider.sjEN(node);
+                        halo = (Wlql)haloProvider.Get(node);
                     }
                     elements.Add(new NodeElement(graph, node, halo));
 
@@ -405,7 +405,7 @@ namespace qAP9
             {
                 return;
             }
-            if (useDummyNodes && dummyNodes.VjEc(subtreeRoot))
+            if (useDummyNodes && dummyNodes.GetBool(subtreeRoot))
             {
                 return;
             }
@@ -417,7 +417,7 @@ namespace qAP9
             // saved at position index + 1. The first and the last position hold the bounds of the parent.
             lqDV[] bounds = new lqDV[children.Length + 2];
             double availableAngle = this.GetAvailableAngle(subtreeRoot);
-            double startAngle = nodeAngles.yjEk(subtreeRoot) - availableAngle / 2.0;
+            double startAngle = nodeAngles.GetDouble(subtreeRoot) - availableAngle / 2.0;
             double freeSpace = this.ComputeFreeSpace(subtreeRoot, children, bounds, availableAngle, startAngle);
             bool noFreeSpace = freeSpace < 0.0;
             double gap;
@@ -490,7 +490,7 @@ namespace qAP9
                 previousAngle = alpha;
             }
 
-            double endAngle = nodeAngles.yjEk(parent) + availableAngle / 2.0;
+            double endAngle = nodeAngles.GetDouble(parent) + availableAngle / 2.0;
             zh1E endBound = new zh1E(0.0, double.MaxValue, endAngle);
 
             bounds[bounds.Length - 1] = new lqDV(endBound, endBound);
@@ -754,7 +754,7 @@ namespace qAP9
             {
                 angle = (angle % 6.283185307179586 + 6.283185307179586) % 6.283185307179586;
             }
-            nodeAngles.qjEx(node, nhpx.JhpX(nodeAngles.yjEk(node), angle));
+            nodeAngles.SetDouble(node, nhpx.JhpX(nodeAngles.GetDouble(node), angle));
 
             fhpl centerLocation = graph.JjK9(center);
             fhpl location = graph.JjK9(node);
@@ -823,7 +823,7 @@ namespace qAP9
         {
             Cqsf nodes = new Cqsf();
             rAp6[] children;
-            if (useDummyNodes && bundledNodes.VjEc(parent))
+            if (useDummyNodes && bundledNodes.GetBool(parent))
             {
                 this.CollectLeaves(parent, nodes);
                 children = new rAp6[nodes.Count];
@@ -844,7 +844,7 @@ namespace qAP9
             while (enumerator2.vj5N())
             {
                 rAp6 child = enumerator2.qjnJ;
-                children[childIndices.FjE7(child)] = child;
+                children[childIndices.GetInt(child)] = child;
                 enumerator2.fj57();
             }
             return children;
@@ -863,7 +863,7 @@ namespace qAP9
             while (enumerator.vj5N())
             {
                 rAp6 child = enumerator.qjnJ;
-                children[childIndices.FjE7(child)] = child;
+                children[childIndices.GetInt(child)] = child;
                 enumerator.fj57();
             }
             for (int i = 0; i < children.Length; i++)
@@ -1112,11 +1112,11 @@ namespace qAP9
                 }
                 if (owner.useDummyNodes)
                 {
-                    if (owner.bundledNodes.VjEc(secondNode) && owner.IsSelfOrAncestor(firstNode, secondNode))
+                    if (owner.bundledNodes.GetBool(secondNode) && owner.IsSelfOrAncestor(firstNode, secondNode))
                     {
                         return true;
                     }
-                    if (owner.bundledNodes.VjEc(firstNode) && owner.IsSelfOrAncestor(secondNode, firstNode))
+                    if (owner.bundledNodes.GetBool(firstNode) && owner.IsSelfOrAncestor(secondNode, firstNode))
                     {
                         return true;
                     }
@@ -1141,7 +1141,7 @@ namespace qAP9
                     rAp6 ancestor = owner.tree.fYUy(first, second);
                     while (ancestor != null)
                     {
-                        if (owner.bundledNodes.VjEc(ancestor))
+                        if (owner.bundledNodes.GetBool(ancestor))
                         {
                             return true;
                         }

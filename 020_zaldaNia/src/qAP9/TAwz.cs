@@ -80,8 +80,8 @@ namespace qAP9
 				BuildComponentGraph(nodes);
 				componentsDirty = false;
 			}
-			rAp6 source = (rAp6)componentNodes.sjEN(c(result.a()));
-			rAp6 target = (rAp6)componentNodes.sjEN(c(result.b()));
+			rAp6 source = (rAp6)componentNodes.Get(c(result.a()));
+			rAp6 target = (rAp6)componentNodes.Get(c(result.b()));
 			Lqf3 cheapestPaths = new Lqf3();
 			int bestCost = int.MaxValue;
 			WVYw paths = JhYG.ahY2(componentGraph, edgeCosts, source, target, 10);
@@ -92,7 +92,7 @@ namespace qAP9
 				fqJR edges = path.thhs();
 				while (edges.vj5N())
 				{
-					cost += edgeCosts.FjE7(edges.SjnK);
+					cost += edgeCosts.GetInt(edges.SjnK);
 					edges.fj57();
 				}
 				if (cost > bestCost)
@@ -118,7 +118,7 @@ namespace qAP9
 					rAp6 node = edges.SjnK.Target;
 					if ((object)node != (object)target)
 					{
-						uV1w members = ((qqOh)componentMembers.sjEN(node)).b();
+						uV1w members = ((qqOh)componentMembers.Get(node)).b();
 						while (members.fh())
 						{
 							wlMu member = (wlMu)members.qjo3();
@@ -203,10 +203,10 @@ namespace qAP9
 			{
 				wlMu node = (wlMu)nodeIterator.qjo3();
 				object root = c(node);
-				rAp6 component = (rAp6)componentNodes.sjEN(root);
+				rAp6 component = (rAp6)componentNodes.Get(root);
 				if (component != null)
 				{
-					((qqOh)componentMembers.sjEN(component)).Add(node);
+					((qqOh)componentMembers.Get(component)).Add(node);
 				}
 				else
 				{
@@ -215,14 +215,14 @@ namespace qAP9
 					qqOh members = new qqOh();
 					componentMembers.Set(newComponent, members);
 					members.Add(node);
-					attached.EjEg(newComponent, HasAttachments(node));
+					attached.SetBool(newComponent, HasAttachments(node));
 				}
 			}
 			gqJh components = componentGraph.Vjbm();
 			while (components.vj5N())
 			{
 				rAp6 component = components.qjnJ;
-				qqOh members = (qqOh)componentMembers.sjEN(component);
+				qqOh members = (qqOh)componentMembers.Get(component);
 				oqwb seenRoots = new oqwb();
 				uV1w memberIterator = members.b();
 				while (memberIterator.fh())
@@ -241,7 +241,7 @@ namespace qAP9
 						{
 							continue;
 						}
-						rAp6 other = (rAp6)componentNodes.sjEN(neighborRoot);
+						rAp6 other = (rAp6)componentNodes.Get(neighborRoot);
 						if (other.EApM(component) != null)
 						{
 							continue;
@@ -256,13 +256,13 @@ namespace qAP9
 			while (edges.vj5N())
 			{
 				Edge edge = edges.SjnK;
-				if (!attached.VjEc(edge.Target))
+				if (!attached.GetBool(edge.Target))
 				{
-					edgeCosts.JjEd(edge, 0);
+					edgeCosts.SetInt(edge, 0);
 				}
 				else
 				{
-					edgeCosts.JjEd(edge, 1);
+					edgeCosts.SetInt(edge, 1);
 				}
 				edges.fj57();
 			}
@@ -724,7 +724,7 @@ namespace qAP9
 			while (pendingIterator.fh())
 			{
 				wlMu candidate = (wlMu)pendingIterator.qjo3();
-				rAp6 source = (rAp6)nodeMap.sjEN(candidate);
+				rAp6 source = (rAp6)nodeMap.Get(candidate);
 				int count = 0;
 				Phhn path = JhYG.FhYU(searchGraph, sink, source, true, costs);
 				while (count < 16 && !path.kqOp())
@@ -761,7 +761,7 @@ namespace qAP9
 				while (edges.vj5N())
 				{
 					rAp6 pathNode = edges.SjnK.Target;
-					wlMu member = (wlMu)memberMap.sjEN(pathNode);
+					wlMu member = (wlMu)memberMap.Get(pathNode);
 					if (placed.Add(member))
 					{
 						result.a((object)member);
@@ -790,7 +790,7 @@ namespace qAP9
 			fqJR edges = path.thhs();
 			while (edges.vj5N())
 			{
-				cost += costs.yjEk(edges.SjnK);
+				cost += costs.GetDouble(edges.SjnK);
 				edges.fj57();
 			}
 			return cost;
@@ -807,7 +807,7 @@ namespace qAP9
 			while (nodeIterator.fh())
 			{
 				wlMu node = (wlMu)nodeIterator.qjo3();
-				if (nodeMap.sjEN(node) != null)
+				if (nodeMap.Get(node) != null)
 				{
 					continue;
 				}
@@ -820,7 +820,7 @@ namespace qAP9
 			while (!queue.kqOp())
 			{
 				wlMu current = (wlMu)queue.WqO9();
-				rAp6 currentCopy = (rAp6)nodeMap.sjEN(current);
+				rAp6 currentCopy = (rAp6)nodeMap.Get(current);
 				bool sinkConnected = false;
 				uV1w neighbors = mqf8.c<object>(graph.tYqu(current));
 				while (neighbors.fh())
@@ -838,12 +838,12 @@ namespace qAP9
 						{
 							Edge sinkEdge = searchGraph.fjbV(sink, currentCopy);
 							double sinkWeight = GetAttachmentWeight(current, (IDictionary<object, object>)weights);
-							costs.qjEx(sinkEdge, sinkWeight);
+							costs.SetDouble(sinkEdge, sinkWeight);
 							sinkConnected = true;
 						}
 						continue;
 					}
-					rAp6 neighborCopy = (rAp6)nodeMap.sjEN(neighbor);
+					rAp6 neighborCopy = (rAp6)nodeMap.Get(neighbor);
 					if (neighborCopy == null)
 					{
 						neighborCopy = searchGraph.tjbA();
@@ -858,12 +858,12 @@ namespace qAP9
 					Edge forward = searchGraph.fjbV(currentCopy, neighborCopy);
 					if (HasExtraAttachments(current, neighbor))
 					{
-						costs.qjEx(forward, weight);
+						costs.SetDouble(forward, weight);
 					}
 					Edge backward = searchGraph.fjbV(neighborCopy, currentCopy);
 					if (HasExtraAttachments(neighbor, current))
 					{
-						costs.qjEx(backward, GetAttachmentWeight(current, (IDictionary<object, object>)weights));
+						costs.SetDouble(backward, GetAttachmentWeight(current, (IDictionary<object, object>)weights));
 					}
 				}
 			}

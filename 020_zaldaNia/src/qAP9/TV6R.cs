@@ -20,7 +20,7 @@ namespace qAP9
 		public static void a(mV0i network)
 		{
 			Graph graph = network.a();
-			IAMR set = graph.ijb7(TV6G);
+			IDataProvider set = graph.ijb7(TV6G);
 			XqXT map = uhOT.hhOb(new double[graph.vAmy()]);
 			bool changed = true;
 			while (changed)
@@ -51,11 +51,11 @@ namespace qAP9
 			rAp6 source = border.Source;
 
 			fqJR edgeIt = source.BApE(border);
-			nodeEdgeOrder.qjEx(edgeIt.SjnK, 1.0);
+			nodeEdgeOrder.SetDouble(edgeIt.SjnK, 1.0);
 			edgeIt.qjnW();
-			nodeEdgeOrder.qjEx(edgeIt.SjnK, 0.0);
+			nodeEdgeOrder.SetDouble(edgeIt.SjnK, 0.0);
 			edgeIt.qjnW();
-			nodeEdgeOrder.qjEx(edgeIt.SjnK, 2.0);
+			nodeEdgeOrder.SetDouble(edgeIt.SjnK, 2.0);
 			source.RApk(new TV6R.EdgeOrderComparer(nodeEdgeOrder));
 
 			XV3n graphWrapper = (XV3n) network.b();
@@ -137,7 +137,7 @@ namespace qAP9
 		/// <param name="node"> node </param>
 		/// <param name="network"> network of edges and nodes </param>
 		/// <param name="set"> groups </param>
-		private static Edge FindFlippableBorder(rAp6 node, mV0i network, IAMR set)
+		private static Edge FindFlippableBorder(rAp6 node, mV0i network, IDataProvider set)
 		{
 			if (network.Vjew(node))
 			{
@@ -182,7 +182,7 @@ namespace qAP9
 					Edge cand = graphWrapper.q(result);
 					VVY4 candType = graphWrapper.cjdR(cand);
 
-					if (set != null && set.VjEc(cand))
+					if (set != null && set.GetBool(cand))
 					{
 						return null;
 					}
@@ -234,14 +234,14 @@ namespace qAP9
 		/// <param name="type"> hierarchy node </param>
 		/// <param name="set"> group nodes </param>
 		/// <returns> whether one outgoing elements of a node is in the given group </returns>
-		private static bool HasOutgoingInSet(VVY4 type, IAMR set)
+		private static bool HasOutgoingInSet(VVY4 type, IDataProvider set)
 		{
 			if (set != null)
 			{
 				fqJR outIt = type.b();
 				while (outIt.vj5N())
 				{
-					if (set.VjEc(outIt.SjnK))
+					if (set.GetBool(outIt.SjnK))
 					{
 						return true;
 					}
@@ -296,8 +296,8 @@ namespace qAP9
 
 			public int Compare(object obj1, object obj2)
 			{
-				double d1 = order.yjEk(obj1);
-				double d2 = order.yjEk(obj2);
+				double d1 = order.GetDouble(obj1);
+				double d2 = order.GetDouble(obj2);
 				return aA0I.uA6H(d1, d2);
 			}
 		}

@@ -356,9 +356,9 @@ namespace qAP9 {
 			base.ApplyLayout(graph);
 		}
 
-		private Tlcn GetEdgeLayoutDescriptor(IAMR descriptors, Edge edge) {
+		private Tlcn GetEdgeLayoutDescriptor(IDataProvider descriptors, Edge edge) {
 			if (descriptors != null) {
-				Tlcn descriptor = (Tlcn) descriptors.sjEN(edge);
+				Tlcn descriptor = (Tlcn) descriptors.Get(edge);
 				if (descriptor != null) {
 					return descriptor;
 				}
@@ -379,7 +379,7 @@ namespace qAP9 {
 					optimizeBends = false;
 				}
 			}
-			IAMR originalDescriptors = graph.ijb7(XVRf);
+			IDataProvider originalDescriptors = graph.ijb7(XVRf);
 			bool preferTargetGroups = PrefersTargetGroups(graph);
 			YqQ4 groupOrientation;
 			if (preferTargetGroups) {
@@ -400,7 +400,7 @@ namespace qAP9 {
 				descriptors.Set(edge, GetEdgeLayoutDescriptor(originalDescriptors, edge).YjbH());
 			}
 			graph.ujeh(XVRf, descriptors);
-			IAMR originalDirectedEdges = graph.ijb7(NVGu);
+			IDataProvider originalDirectedEdges = graph.ijb7(NVGu);
 			jVb7 degreeOneHandler = null;
 			if (!fromSketchMode && j()) {
 				degreeOneHandler = new jVb7();
@@ -414,10 +414,10 @@ namespace qAP9 {
 					graph.ujeh(NVGu, directedEdges);
 					for (fqJR ec = graph.Cjbp(); ec.vj5N(); ec.fj57()) {
 						Edge edge = ec.SjnK;
-						directedEdges.EjEg(edge, originalDirectedEdges.VjEc(edge));
+						directedEdges.SetBool(edge, originalDirectedEdges.GetBool(edge));
 					}
 					for (fqJR ec = degreeOneHandler.d().thhs(); ec.vj5N(); ec.fj57()) {
-						directedEdges.EjEg(ec.SjnK, false);
+						directedEdges.SetBool(ec.SjnK, false);
 					}
 				}
 			}
@@ -751,14 +751,14 @@ namespace qAP9 {
 		}
 
 		internal virtual void d(LqyC graph) {
-			IAMR edgeLabels = graph.ijb7(DlAc.flAd);
+			IDataProvider edgeLabels = graph.ijb7(DlAc.flAd);
 			originalLabelParameters = new Bqwq();
 			for (fqJR ec = graph.Cjbp(); ec.vj5N(); ec.fj57()) {
 				Edge edge = ec.SjnK;
 				if (edgeLabels == null) {
 					continue;
 				}
-				YlAN[] labels = (YlAN[]) edgeLabels.sjEN(edge);
+				YlAN[] labels = (YlAN[]) edgeLabels.Get(edge);
 				if (labels == null) {
 					continue;
 				}
@@ -801,12 +801,12 @@ namespace qAP9 {
 		}
 
 		private void PlaceEdgeLabels(LqyC graph) {
-			IAMR edgeLabels = graph.ijb7(DlAc.flAd);
+			IDataProvider edgeLabels = graph.ijb7(DlAc.flAd);
 			if (edgeLabels != null) {
 				NAB6 labelPlacer = new NAB6();
 				for (fqJR ec = graph.Cjbp(); ec.vj5N(); ec.fj57()) {
 					Edge edge = ec.SjnK;
-					YlAN[] labels = (YlAN[]) edgeLabels.sjEN(edge);
+					YlAN[] labels = (YlAN[]) edgeLabels.Get(edge);
 					if (labels == null) {
 						continue;
 					}
@@ -819,13 +819,13 @@ namespace qAP9 {
 		}
 
 		private void RestoreLabelParameters(LqyC graph) {
-			IAMR edgeLabels = graph.ijb7(DlAc.flAd);
+			IDataProvider edgeLabels = graph.ijb7(DlAc.flAd);
 			for (fqJR ec = graph.Cjbp(); ec.vj5N(); ec.fj57()) {
 				Edge edge = ec.SjnK;
 				if (edgeLabels == null) {
 					continue;
 				}
-				YlAN[] labels = (YlAN[]) edgeLabels.sjEN(edge);
+				YlAN[] labels = (YlAN[]) edgeLabels.Get(edge);
 				if (labels == null) {
 					continue;
 				}
@@ -849,8 +849,8 @@ namespace qAP9 {
 				path.LqOx();
 				graph.HjaB(edge, path);
 			}
-			IAMR sourceGroups = graph.ijb7(Ulh1.ylh9);
-			IAMR targetGroups = graph.ijb7(Ulh1.qlhU);
+			IDataProvider sourceGroups = graph.ijb7(Ulh1.ylh9);
+			IDataProvider targetGroups = graph.ijb7(Ulh1.qlhU);
 			if (targetGroups != null) {
 				graph.ujeh(Ulh1.ylh9, targetGroups);
 			}
@@ -864,9 +864,9 @@ namespace qAP9 {
 				graph.Ijbk(Ulh1.qlhU);
 			}
 			edges.nj5c();
-			IAMR descriptors = graph.ijb7(XVRf);
+			IDataProvider descriptors = graph.ijb7(XVRf);
 			for (; edges.vj5N(); edges.fj57()) {
-				Tlcn descriptor = (Tlcn) descriptors.sjEN(edges.SjnK);
+				Tlcn descriptor = (Tlcn) descriptors.Get(edges.SjnK);
 				if (descriptor != null) {
 					SwapSourceAndTargetValues(descriptor);
 				}
@@ -882,8 +882,8 @@ namespace qAP9 {
 		internal virtual void a(LqyC graph, XqXT sourceInfos, XqXT targetInfos) {
 			chOO hider = new chOO(graph);
 			for (fqJR ec = graph.Cjbp(); ec.vj5N(); ec.fj57()) {
-				iVpx sourceInfo = (iVpx) sourceInfos.sjEN(ec.SjnK);
-				iVpx targetInfo = (iVpx) targetInfos.sjEN(ec.SjnK);
+				iVpx sourceInfo = (iVpx) sourceInfos.Get(ec.SjnK);
+				iVpx targetInfo = (iVpx) targetInfos.Get(ec.SjnK);
 				if (sourceInfo.h()) {
 					continue;
 				}
@@ -900,13 +900,13 @@ namespace qAP9 {
 				if (order[edge.Source.mApJ()] >= order[edge.Target.mApJ()]) {
 					continue;
 				}
-				iVpx sourceInfo = (iVpx) sourceInfos.sjEN(ec.SjnK);
+				iVpx sourceInfo = (iVpx) sourceInfos.Get(ec.SjnK);
 				iVpx replacement = (iVpx) replacements[sourceInfo];
 				if (replacement == null && sourceInfo.h()) {
 					replacement = new iVpx(sourceInfo.a(), sourceInfo.b(), 1, false, 1);
 					replacements[sourceInfo] = replacement;
 				}
-				iVpx targetInfo = (iVpx) targetInfos.sjEN(ec.SjnK);
+				iVpx targetInfo = (iVpx) targetInfos.Get(ec.SjnK);
 				replacement = (iVpx) replacements[targetInfo];
 				if (replacement != null) {
 					continue;
@@ -919,12 +919,12 @@ namespace qAP9 {
 			}
 			for (fqJR ec = graph.Cjbp(); ec.vj5N(); ec.fj57()) {
 				Edge edge = ec.SjnK;
-				iVpx sourceInfo = (iVpx) sourceInfos.sjEN(edge);
+				iVpx sourceInfo = (iVpx) sourceInfos.Get(edge);
 				if (sourceInfo != null && replacements.ContainsKey(sourceInfo)) {
 					iVpx replacement = (iVpx) replacements[sourceInfo];
 					sourceInfos.Set(edge, replacement);
 				}
-				iVpx targetInfo = (iVpx) targetInfos.sjEN(edge);
+				iVpx targetInfo = (iVpx) targetInfos.Get(edge);
 				if (targetInfo == null) {
 					continue;
 				}
@@ -940,8 +940,8 @@ namespace qAP9 {
 		internal virtual void b(LqyC graph, XqXT sourceInfos, XqXT targetInfos) {
 			chOO hider = new chOO(graph);
 			for (fqJR ec = graph.Cjbp(); ec.vj5N(); ec.fj57()) {
-				iVpx sourceInfo = (iVpx) sourceInfos.sjEN(ec.SjnK);
-				iVpx targetInfo = (iVpx) targetInfos.sjEN(ec.SjnK);
+				iVpx sourceInfo = (iVpx) sourceInfos.Get(ec.SjnK);
+				iVpx targetInfo = (iVpx) targetInfos.Get(ec.SjnK);
 				if (sourceInfo.d()) {
 					continue;
 				}
@@ -954,25 +954,25 @@ namespace qAP9 {
 			NqCc reachedTargets = uhOT.EhOE(new bool[graph.yAmf()]);
 			for (fqJR ec = graph.Cjbp(); ec.vj5N(); ec.fj57()) {
 				Edge edge = ec.SjnK;
-				if (reachedTargets.VjEc(edge.Target)) {
+				if (reachedTargets.GetBool(edge.Target)) {
 					continue;
 				}
-				firstIncomingEdges.EjEg(edge, true);
-				reachedTargets.EjEg(edge.Target, true);
+				firstIncomingEdges.SetBool(edge, true);
+				reachedTargets.SetBool(edge.Target, true);
 			}
 			IDictionary<object, object> replacements = new Bqwq();
 			for (fqJR ec = graph.Cjbp(); ec.vj5N(); ec.fj57()) {
 				Edge edge = ec.SjnK;
-				if (firstIncomingEdges.VjEc(edge)) {
+				if (firstIncomingEdges.GetBool(edge)) {
 					continue;
 				}
-				iVpx sourceInfo = (iVpx) sourceInfos.sjEN(ec.SjnK);
+				iVpx sourceInfo = (iVpx) sourceInfos.Get(ec.SjnK);
 				iVpx replacement = (iVpx) replacements[sourceInfo];
 				if (replacement == null && sourceInfo.d()) {
 					replacement = new iVpx(sourceInfo.a(), sourceInfo.b(), sourceInfo.c(), false, 1);
 					replacements[sourceInfo] = replacement;
 				}
-				iVpx targetInfo = (iVpx) targetInfos.sjEN(ec.SjnK);
+				iVpx targetInfo = (iVpx) targetInfos.Get(ec.SjnK);
 				replacement = (iVpx) replacements[targetInfo];
 				if (replacement != null) {
 					continue;
@@ -985,12 +985,12 @@ namespace qAP9 {
 			}
 			for (fqJR ec = graph.Cjbp(); ec.vj5N(); ec.fj57()) {
 				Edge edge = ec.SjnK;
-				iVpx sourceInfo = (iVpx) sourceInfos.sjEN(edge);
+				iVpx sourceInfo = (iVpx) sourceInfos.Get(edge);
 				if (sourceInfo != null && replacements.ContainsKey(sourceInfo)) {
 					iVpx replacement = (iVpx) replacements[sourceInfo];
 					sourceInfos.Set(edge, replacement);
 				}
-				iVpx targetInfo = (iVpx) targetInfos.sjEN(edge);
+				iVpx targetInfo = (iVpx) targetInfos.Get(edge);
 				if (targetInfo == null) {
 					continue;
 				}
@@ -1004,12 +1004,12 @@ namespace qAP9 {
 		}
 
 		private void AssignGroupInfos(LqyC graph, XqXT sourceInfos, XqXT targetInfos, IVeO chainHandler) {
-			IAMR directedEdges = graph.ijb7(NVGu);
-			IAMR sourceGroups = graph.ijb7(Ulh1.ylh9);
-			IAMR targetGroups = graph.ijb7(Ulh1.qlhU);
+			IDataProvider directedEdges = graph.ijb7(NVGu);
+			IDataProvider sourceGroups = graph.ijb7(Ulh1.ylh9);
+			IDataProvider targetGroups = graph.ijb7(Ulh1.qlhU);
 			for (fqJR ec = graph.Cjbp(); ec.vj5N(); ec.fj57()) {
 				Edge edge = ec.SjnK;
-				if (directedEdges != null && directedEdges.VjEc(edge)) {
+				if (directedEdges != null && directedEdges.GetBool(edge)) {
 					iVpx info = new iVpx(1, 2, 2, false, 1);
 					sourceInfos.Set(edge, info);
 					targetInfos.Set(edge, info);
@@ -1025,8 +1025,8 @@ namespace qAP9 {
 		}
 
 		private bool PrefersTargetGroups(LqyC graph) {
-			IAMR sourceGroups = graph.ijb7(Ulh1.ylh9);
-			IAMR targetGroups = graph.ijb7(Ulh1.qlhU);
+			IDataProvider sourceGroups = graph.ijb7(Ulh1.ylh9);
+			IDataProvider targetGroups = graph.ijb7(Ulh1.qlhU);
 			if (sourceGroups == null) {
 				return true;
 			}
@@ -1037,29 +1037,29 @@ namespace qAP9 {
 			int sourceGroupCount = 0;
 			for (fqJR ec = graph.Cjbp(); ec.vj5N(); ec.fj57()) {
 				Edge edge = ec.SjnK;
-				if (sourceGroups.sjEN(edge) != null) {
+				if (sourceGroups.Get(edge) != null) {
 					++sourceGroupCount;
 				}
-				if (targetGroups.sjEN(edge) != null) {
+				if (targetGroups.Get(edge) != null) {
 					++targetGroupCount;
 				}
 			}
 			return targetGroupCount >= sourceGroupCount;
 		}
 
-		private void AssignEdgeGroups(Graph graph, IAMR groupIds, bool atSource, IAMR directedEdges, XqXT infos, IVeO chainHandler) {
+		private void AssignEdgeGroups(Graph graph, IDataProvider groupIds, bool atSource, IDataProvider directedEdges, XqXT infos, IVeO chainHandler) {
 			if (groupIds != null) {
 				qqOh groups = new qqOh();
 				IDictionary<object, object> groupsByKey = new Bqwq();
 				for (fqJR ec = graph.Cjbp(); ec.vj5N(); ec.fj57()) {
 					Edge edge = ec.SjnK;
-					if (groupIds.sjEN(edge) == null) {
+					if (groupIds.Get(edge) == null) {
 						continue;
 					}
 					if (chainHandler != null && chainHandler.c(edge)) {
 						continue;
 					}
-					object groupId = groupIds.sjEN(edge);
+					object groupId = groupIds.Get(edge);
 					rAp6 node = atSource ? edge.Source : edge.Target;
 					object key = new lqDV(groupId, node);
 					Phhn group = (Phhn) groupsByKey[key];
@@ -1079,7 +1079,7 @@ namespace qAP9 {
 					}
 					bool containsDirected = false;
 					for (fqJR ec = group.thhs(); ec.vj5N(); ec.fj57()) {
-						if (directedEdges != null && directedEdges.VjEc(ec.SjnK)) {
+						if (directedEdges != null && directedEdges.GetBool(ec.SjnK)) {
 							containsDirected = true;
 							break;
 						}

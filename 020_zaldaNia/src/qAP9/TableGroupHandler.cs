@@ -14,7 +14,7 @@ namespace qAP9
 		private TlzK tableInfo;
 		private Cqsf hiddenGroups;
 		private chOO hider;
-		private IAMR previousParentProvider;
+		private IDataProvider previousParentProvider;
 
 		internal TableGroupHandler(LqyC graph)
 		{
@@ -40,14 +40,14 @@ namespace qAP9
 			}
 
 			hiddenGroups = new Cqsf();
-			IAMR groupMapping = graph.ijb7(LlQv.QlQB);
-			IAMR tables = graph.ijb7(TlzK.slza);
+			IDataProvider groupMapping = graph.ijb7(LlQv.QlQB);
+			IDataProvider tables = graph.ijb7(TlzK.slza);
 			klQi grouping = new klQi(graph);
 			NqCc parents = uhOT.chOk();
 			for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 			{
 				rAp6 node = nodes.qjnJ;
-				ihHA table = (ihHA)tables.sjEN(node);
+				ihHA table = (ihHA)tables.Get(node);
 				bool hide = grouping.vYUD(node) && table != null && table.kYFS();
 				if (hide)
 				{
@@ -56,17 +56,17 @@ namespace qAP9
 				}
 
 				rAp6 parent = grouping.MYUt(node);
-				ihHA parentTable = parent == null ? null : (ihHA)tables.sjEN(parent);
+				ihHA parentTable = parent == null ? null : (ihHA)tables.Get(parent);
 				while (parentTable != null && parentTable.kYFS())
 				{
 					parent = grouping.MYUt(parent);
-					parentTable = parent == null ? null : (ihHA)tables.sjEN(parent);
+					parentTable = parent == null ? null : (ihHA)tables.Get(parent);
 				}
 
 				object mappedParent;
-				if (groupMapping != null && parent != null && groupMapping.sjEN(parent) != null)
+				if (groupMapping != null && parent != null && groupMapping.Get(parent) != null)
 				{
-					mappedParent = groupMapping.sjEN(parent);
+					mappedParent = groupMapping.Get(parent);
 				}
 				else
 				{
@@ -95,12 +95,12 @@ namespace qAP9
 			}
 
 			hider.xY6i();
-			IAMR tables = graph.ijb7(TlzK.slza);
+			IDataProvider tables = graph.ijb7(TlzK.slza);
 			for (gqJh groups = hiddenGroups.iqsw(); groups.vj5N(); groups.fj57())
 			{
 				rAp6 group = groups.qjnJ;
 
-				ihHA table = (ihHA) tables.sjEN(group);
+				ihHA table = (ihHA) tables.Get(group);
 				double minX = double.MaxValue;
 				double minY = double.MaxValue;
 				double maxX = double.MinValue;

@@ -23,10 +23,10 @@ namespace qAP9
 		/// Registers the given hints with the graph, runs the table layout and then restores
 		/// the hints that were registered before.
 		/// </summary>
-		public virtual void njxJ(QVAM context, IAMR hints)
+		public virtual void njxJ(QVAM context, IDataProvider hints)
 		{
 			LqyC graph = context.h();
-			IAMR previousHints = graph.ijb7(gl6N.Tl6Z);
+			IDataProvider previousHints = graph.ijb7(gl6N.Tl6Z);
 			graph.ujeh(gl6N.Tl6Z, hints);
 			tableLayout.ApplyLayout(graph);
 			graph.Ijbk(gl6N.Tl6Z);

@@ -7,7 +7,6 @@ using LayeredGraph = LqyC;
 using Node = rAp6;
 using Edge = zaldaNia.Algorithms.Edge;
 using Graph = zaldaNia.Algorithms.Graph;
-using IDataProvider = IAMR;
 using NodeMap = NqCc;
 using EdgeMap = XqXT;
 using NodeList = Cqsf;
@@ -34,7 +33,7 @@ using HashMap = Bqwq;
 using ObjectList = Lqf3;
 using Maps = uhOT;
 using DataProviders = Jh3E;
-using DataProviderAdapter = tA3v;
+using DataProviderAdapter = DataProviderBase;
 using IncrementalHints = TlzK;
 using IncrementalHint = ihHA;
 using IncrementalHintMap = Rl8D.YlIy;
@@ -90,7 +89,7 @@ internal class TabularGroupSupport
 	{
 		if (node != null && node2TabularGroup != null)
 		{
-			return (Node) node2TabularGroup.sjEN(node);
+			return (Node) node2TabularGroup.Get(node);
 		}
 		return null;
 	}
@@ -103,9 +102,9 @@ internal class TabularGroupSupport
 		}
 		if (data != null && (data.Wjg7 == NodeDataType.ProxyForEdgeAtGroup || data.Wjg7 == NodeDataType.BackLoopCorner || data.Wjg7 == NodeDataType.BackLoopConnector))
 		{
-			return (Node) node2TabularGroup.sjEN(data.kjge());
+			return (Node) node2TabularGroup.Get(data.kjge());
 		}
-		return (Node) node2TabularGroup.sjEN(node);
+		return (Node) node2TabularGroup.Get(node);
 	}
 
 	internal virtual bool isInTabularGroup(Node node, NodeData data)
@@ -267,7 +266,7 @@ internal class TabularGroupSupport
 	private static void propagateIncrementalHint(Node node, GraphGrouping membership, LayeredGraph graph, IncrementalHints hints, NodeMap propagatedHints)
 	{
 		IDataProvider hintProvider = graph.ijb7(IncrementalHints.slza);
-		IncrementalHint hint = (IncrementalHint) hintProvider.sjEN(node);
+		IncrementalHint hint = (IncrementalHint) hintProvider.Get(node);
 		NodeList descendants = null;
 
 		if (hint == null)
@@ -276,7 +275,7 @@ internal class TabularGroupSupport
 			descendants = membership.wYUa(node);
 			for (NodeCursor it = descendants.iqsw(); it.vj5N(); it.fj57())
 			{
-				IncrementalHint descendantHint = (IncrementalHint) hintProvider.sjEN(it.qjnJ);
+				IncrementalHint descendantHint = (IncrementalHint) hintProvider.Get(it.qjnJ);
 				if (descendantHint != null)
 				{
 					hint = descendantHint;
@@ -386,7 +385,7 @@ internal class TabularGroupSupport
 			{
 				continue;
 			}
-			if (tabularGroupFlags.VjEc(node))
+			if (tabularGroupFlags.GetBool(node))
 			{
 				result.Add(node);
 			}
@@ -432,9 +431,9 @@ internal class TabularGroupSupport
 
 	private static object getId(Node node, IDataProvider ids)
 	{
-		if (ids != null && ids.sjEN(node) != null)
+		if (ids != null && ids.Get(node) != null)
 		{
-			return ids.sjEN(node);
+			return ids.Get(node);
 		}
 		return node;
 	}
@@ -455,8 +454,8 @@ internal class TabularGroupSupport
 		for (int i = 0; i < tableGroups.Length; i++)
 		{
 			TabularGroup group = tableGroups[i];
-			int layerId = originalLayerIds.FjE7(group.groupNode);
-			layerIds.JjEd(group.replacementNode, layerId);
+			int layerId = originalLayerIds.GetInt(group.groupNode);
+			layerIds.SetInt(group.replacementNode, layerId);
 		}
 		layeredGraph.ujeh(LayerIdKeys.KlDy, new LayerIdProvider(this, layerIds));
 	}
@@ -491,7 +490,7 @@ internal class TabularGroupSupport
 				{
 					continue;
 				}
-				if (excluded != null && excluded.VjEc(member))
+				if (excluded != null && excluded.GetBool(member))
 				{
 					continue;
 				}
@@ -552,7 +551,7 @@ internal class TabularGroupSupport
 		IDataProvider provider = graph.ijb7(InstanceDpKey);
 		if (provider != null)
 		{
-			return (TabularGroupSupport) provider.sjEN(graph);
+			return (TabularGroupSupport) provider.Get(graph);
 		}
 		return null;
 	}
@@ -579,7 +578,7 @@ internal class TabularGroupSupport
 			sketch = SketchGraphs.a(layeredGraph);
 			result.sketchCreated = true;
 		}
-		IDictionary<object, object> id2SketchNode = (IDictionary<object, object>) sketch.ijb7(SketchGraphKeys.NqPb).sjEN(layeredGraph);
+		IDictionary<object, object> id2SketchNode = (IDictionary<object, object>) sketch.ijb7(SketchGraphKeys.NqPb).Get(layeredGraph);
 		NodeMapping sketch2Node = new NodeMapping(layeredGraph.yAmf());
 		for (NodeCursor it = layeredGraph.Vjbm(); it.vj5N(); it.fj57())
 		{
@@ -596,7 +595,7 @@ internal class TabularGroupSupport
 		while (!queue.kqOp())
 		{
 			Node groupNode = queue.GqsS();
-			IComparer<object> childOrder = (IComparer<object>) childOrders.sjEN(groupNode);
+			IComparer<object> childOrder = (IComparer<object>) childOrders.Get(groupNode);
 			NodeList children = grouping.aYUs(groupNode);
 			for (NodeCursor it = children.iqsw(); it.vj5N(); it.fj57())
 			{
@@ -619,7 +618,7 @@ internal class TabularGroupSupport
 				for (NodeCursor it = children.iqsw(); it.vj5N(); it.fj57())
 				{
 					Node child = it.qjnJ;
-					if (hints.sjEN(child) == null && !grouping.vYUD(child))
+					if (hints.Get(child) == null && !grouping.vYUD(child))
 					{
 						anchor = child;
 						break;
@@ -628,7 +627,7 @@ internal class TabularGroupSupport
 				for (NodeCursor it = children.iqsw(); it.vj5N(); it.fj57())
 				{
 					Node child = it.qjnJ;
-					if (child == anchor || hints.sjEN(child) != null)
+					if (child == anchor || hints.Get(child) != null)
 					{
 						continue;
 					}
@@ -661,7 +660,7 @@ internal class TabularGroupSupport
 					{
 						continue;
 					}
-					result.originalValues.set_Item(id2SketchNode[id], sketchData.sjEN(id2SketchNode[id]));
+					result.originalValues.set_Item(id2SketchNode[id], sketchData.Get(id2SketchNode[id]));
 					sketchData.Set(id2SketchNode[id], null);
 					if (childSet == null)
 					{
@@ -790,14 +789,14 @@ internal class TabularGroupSupport
 			this.originalHints = originalHints;
 		}
 
-		public override object sjEN(object item)
+		public override object Get(object item)
 		{
-			IncrementalHint hint = (IncrementalHint) propagatedHints.sjEN(item);
+			IncrementalHint hint = (IncrementalHint) propagatedHints.Get(item);
 			if (hint != null)
 			{
 				return hint;
 			}
-			return originalHints.sjEN(item);
+			return originalHints.Get(item);
 		}
 	}
 
@@ -812,13 +811,13 @@ internal class TabularGroupSupport
 			this.layerIds = layerIds;
 		}
 
-		public override int FjE7(object item)
+		public override int GetInt(object item)
 		{
-			if (layerIds.sjEN(item) != null)
+			if (layerIds.Get(item) != null)
 			{
-				return layerIds.FjE7(item);
+				return layerIds.GetInt(item);
 			}
-			return support.originalLayerIds.FjE7(item);
+			return support.originalLayerIds.GetInt(item);
 		}
 	}
 
@@ -846,7 +845,7 @@ internal class TabularGroupSupport
 			for (NodeCursor it = descendants.iqsw(); it.vj5N(); it.fj57())
 			{
 				Node node = it.qjnJ;
-				if (excluded != null && excluded.VjEc(node))
+				if (excluded != null && excluded.GetBool(node))
 				{
 					continue;
 				}
@@ -865,9 +864,9 @@ internal class TabularGroupSupport
 				throw new InvalidOperationException("Found no replacement node for tabular group.");
 			}
 			object original;
-			if (originalNodes != null && originalNodes.sjEN(groupNode) != null)
+			if (originalNodes != null && originalNodes.Get(groupNode) != null)
 			{
-				original = originalNodes.sjEN(groupNode);
+				original = originalNodes.Get(groupNode);
 			}
 			else
 			{
@@ -914,7 +913,7 @@ internal class TabularGroupSupport
 
 		private Node getOriginalSource(Edge e, EdgeMap originalSources)
 		{
-			Node source = (Node) originalSources.sjEN(e);
+			Node source = (Node) originalSources.Get(e);
 			if (source != null)
 			{
 				return source;
@@ -924,7 +923,7 @@ internal class TabularGroupSupport
 
 		private Node getOriginalTarget(Edge e, EdgeMap originalTargets)
 		{
-			Node target = (Node) originalTargets.sjEN(e);
+			Node target = (Node) originalTargets.Get(e);
 			if (target != null)
 			{
 				return target;

@@ -15,12 +15,12 @@ namespace qAP9 {
         new ThhK<tlUo>(typeof(TabularLayout), "TabularLayout", "NodeLayoutDescriptorDpKey");
 
     private tlUo descriptor;
-    private IAMR nodeLayoutDescriptors;
+    private IDataProvider nodeLayoutDescriptors;
     private TlUd placement;
     private IComparer<object> nodeComparer;
     private rAp6[] nodeMatrix;
     private ihHA[] cellMatrix;
-    private IAMR originalCellDescriptors;
+    private IDataProvider originalCellDescriptors;
     private bool cellDescriptorsReplaced;
     private NqCc horizontalOffsets;
     private NqCc verticalOffsets;
@@ -204,11 +204,11 @@ namespace qAP9 {
         Cqsf nodes = new Cqsf(hiddenNodes.TY6g());
         hiddenNodes.xY6i();
 
-        IAMR layouts = graph.ijb7(TlzK.slza);
+        IDataProvider layouts = graph.ijb7(TlzK.slza);
         gqJh ie = nodes.iqsw();
         while (ie.vj5N()) {
           rAp6 v = ie.qjnJ;
-          ihHA seq = (ihHA)layouts.sjEN(v);
+          ihHA seq = (ihHA)layouts.Get(v);
           double minx = double.MaxValue;
           double miny = double.MaxValue;
           double maxx = double.MinValue;
@@ -235,13 +235,13 @@ namespace qAP9 {
       if (klQi.LlQM(graph)) {
         chOO ids = new chOO(graph);
         Cqsf set = new Cqsf();
-        IAMR cellDescriptors = graph.ijb7(TlzK.slza);
+        IDataProvider cellDescriptors = graph.ijb7(TlzK.slza);
         if (cellDescriptors != null) {
           klQi it = new klQi(graph);
           gqJh ie = graph.Vjbm();
           while (ie.vj5N()) {
             rAp6 v = ie.qjnJ;
-            ihHA cell = (ihHA)cellDescriptors.sjEN(v);
+            ihHA cell = (ihHA)cellDescriptors.Get(v);
             if (it.vYUD(v) && cell != null && cell.kYFS()) {
               set.Add(v);
             }
@@ -264,7 +264,7 @@ namespace qAP9 {
         gqJh ie = ids.iqsw();
         while (ie.vj5N()) {
           rAp6 v = ie.qjnJ;
-          NodeOffset pp = (NodeOffset)nodeMap.sjEN(v);
+          NodeOffset pp = (NodeOffset)nodeMap.Get(v);
           if (pp != null) {
             eAYX center = graph.yj2l(pp.Group);
             graph.Hje1(v, center.X + pp.Dx, center.Y + pp.Dy);
@@ -336,7 +336,7 @@ namespace qAP9 {
       int numberOfRows = cells.eYFs().Count;
       int numberOfCols = cells.DYFa().Count;
       bool ignoreGivenCells = placement == TlUd.AutoSize;
-      IAMR cellDescriptors = graph.ijb7(TlzK.slza);
+      IDataProvider cellDescriptors = graph.ijb7(TlzK.slza);
 
       int tableSize = numberOfCols * numberOfRows;
       // the cells that have a dedicated node assignment
@@ -350,7 +350,7 @@ namespace qAP9 {
         rAp6 node = ie.qjnJ;
         bool placed = false;
         if (cellDescriptors != null && !ignoreGivenCells) {
-          ihHA tableCellLayout = (ihHA)cellDescriptors.sjEN(node);
+          ihHA tableCellLayout = (ihHA)cellDescriptors.Get(node);
           if (tableCellLayout != null) {
             IEnumerable<ihHA.Cell> nodeCells = tableCellLayout.MYFw;
             if (nodeCells.Count() > 1) {
@@ -387,10 +387,10 @@ namespace qAP9 {
         gqJh nodes = graph.Vjbm();
         while (nodes.vj5N()) {
           rAp6 node = nodes.qjnJ;
-          int row = rowIndices.FjE7(node);
-          int col = colIndices.FjE7(node);
+          int row = rowIndices.GetInt(node);
+          int col = colIndices.GetInt(node);
           ihHA tableCellLayout = cells.WYFD(row, col);
-          if (cellDescriptors is FAMG map) {
+          if (cellDescriptors is IDataAcceptor map) {
             map.Set(node, tableCellLayout);
           }
           int index = GetInt(numberOfCols, row, col);
@@ -417,7 +417,7 @@ namespace qAP9 {
         rAp6 n2 = ungivenNodes.GqsS();
         int[] gridGetY = GetGridPointFromInt(currentMatrixPosition, numberOfCols);
         ihHA tableCellLayout = cells.WYFD(gridGetY[0], gridGetY[1]);
-        if (cellDescriptors is FAMG map) {
+        if (cellDescriptors is IDataAcceptor map) {
           map.Set(n2, tableCellLayout);
         }
         cellMatrix[currentMatrixPosition] = tableCellLayout;
@@ -496,7 +496,7 @@ namespace qAP9 {
             rAp6 v = nodeMatrix[colIt];
             if (v != null) {
               double proportion = GetNodeLayoutDescriptor(v).BjZK;
-              verticalOffsets.qjEx(v, topSpace + (maxRowNodeHeight - graph.Cjap(v)) * proportion);
+              verticalOffsets.SetDouble(v, topSpace + (maxRowNodeHeight - graph.Cjap(v)) * proportion);
             }
           }
         }
@@ -558,7 +558,7 @@ namespace qAP9 {
             rAp6 v = nodeMatrix[rowIt];
             if (v != null) {
               double proportion = GetNodeLayoutDescriptor(v).HjQQ;
-              horizontalOffsets.qjEx(v, leftSpace + (maxColNodeWidth - graph.rjam(v)) * proportion);
+              horizontalOffsets.SetDouble(v, leftSpace + (maxColNodeWidth - graph.rjam(v)) * proportion);
             }
           }
         }
@@ -595,7 +595,7 @@ namespace qAP9 {
           rowBottom = bottom;
         }
         currentRow.Add(v);
-        rowIndices.JjEd(v, rows.Count - 1);
+        rowIndices.SetInt(v, rows.Count - 1);
         maxRowSize = System.Math.Max(maxRowSize, currentRow.Count);
       }
 
@@ -619,7 +619,7 @@ namespace qAP9 {
           columnRight = right;
         }
         currentColumn.Add(v);
-        colIndices.JjEd(v, columns.Count - 1);
+        colIndices.SetInt(v, columns.Count - 1);
         maxColSize = System.Math.Max(maxColSize, currentColumn.Count);
       }
 
@@ -629,7 +629,7 @@ namespace qAP9 {
       gqJh ie = graph.Vjbm();
       while (ie.vj5N()) {
         rAp6 v = ie.qjnJ;
-        int index = GetInt(columns.Count, rowIndices.FjE7(v), colIndices.FjE7(v));
+        int index = GetInt(columns.Count, rowIndices.GetInt(v), colIndices.GetInt(v));
         if (cellContents.ContainsKey(index)) {
           unique = false;
           break;
@@ -700,13 +700,13 @@ namespace qAP9 {
         }
       }
 
-      IAMR cellDescriptors = graph.ijb7(TlzK.slza);
-      if (!(cellDescriptors is FAMG)) {
+      IDataProvider cellDescriptors = graph.ijb7(TlzK.slza);
+      if (!(cellDescriptors is IDataAcceptor)) {
         graph.ujeh(TlzK.slza, uhOT.chOk());
         originalCellDescriptors = cellDescriptors;
         cellDescriptorsReplaced = true;
       }
-      FAMG cellMap = (FAMG)graph.ijb7(TlzK.slza);
+      IDataAcceptor cellMap = (IDataAcceptor)graph.ijb7(TlzK.slza);
       for (int i = 0; i < rowCount * colCount; i++) {
         rAp6 v = (rAp6)cellContents[i];
         if (v != null) {
@@ -749,7 +749,7 @@ namespace qAP9 {
         ihHA cell = cellMatrix[i];
         rAp6 node = nodeMatrix[i];
         if (node != null) {
-          graph.Hje1(node, xCoord + horizontalOffsets.yjEk(node), yCoord + verticalOffsets.yjEk(node));
+          graph.Hje1(node, xCoord + horizontalOffsets.GetDouble(node), yCoord + verticalOffsets.GetDouble(node));
         }
         alzP col = cell.gYF4;
         col.LYFM(xCoord);
@@ -764,17 +764,17 @@ namespace qAP9 {
     }
 
     private tlUo GetNodeLayoutDescriptor(rAp6 node) {
-      if (nodeLayoutDescriptors != null && nodeLayoutDescriptors.sjEN(node) != null) {
-        return (tlUo)nodeLayoutDescriptors.sjEN(node);
+      if (nodeLayoutDescriptors != null && nodeLayoutDescriptors.Get(node) != null) {
+        return (tlUo)nodeLayoutDescriptors.Get(node);
       }
       return descriptor;
     }
 
     private static TlzK GetPartitionGrid(LqyC graph) {
       TlzK grid = null;
-      IAMR provider = graph.ijb7(TlzK.Mlzs);
+      IDataProvider provider = graph.ijb7(TlzK.Mlzs);
       if (provider != null) {
-        grid = (TlzK)provider.sjEN(graph);
+        grid = (TlzK)provider.Get(graph);
       }
       return grid;
     }

@@ -12,7 +12,7 @@ namespace qAP9
 		
 		private sealed class PointComparer : IComparer<object>
 		{
-			public PointComparer(IAMR pointData)
+			public PointComparer(IDataProvider pointData)
 			{
 				this.pointData = pointData;
 			}
@@ -20,11 +20,11 @@ namespace qAP9
 
 			public int Compare(Object x, Object y)
 			{
-				return ((fhpl) pointData.sjEN(x)).CompareTo(pointData.sjEN(y));
+				return ((fhpl) pointData.Get(x)).CompareTo(pointData.Get(y));
 			}
 
 
-			private readonly IAMR pointData;
+			private readonly IDataProvider pointData;
 			
 		}
 		
@@ -40,7 +40,7 @@ namespace qAP9
 		/// a temporary map will be used.</param>
 		/// <returns>an edge of the triangulation or <code>null</code> if no edge was created.</returns>
 		[CanBeNull]
-		public static zaldaNia.Algorithms.Edge hhmk([NotNull] zaldaNia.Algorithms.Graph result, [NotNull] IAMR pointData, [CanBeNull] XqXT reverseEdgeMap)
+		public static zaldaNia.Algorithms.Edge hhmk([NotNull] zaldaNia.Algorithms.Graph result, [NotNull] IDataProvider pointData, [CanBeNull] XqXT reverseEdgeMap)
 		{
 
 			// remove all "old" edges
@@ -97,7 +97,7 @@ namespace qAP9
 		/// a temporary map will be used.</param>
 		/// <returns>an edge of the triangulation or <code>null</code> if no edge was created.</returns>
 		[CanBeNull]
-		public static zaldaNia.Algorithms.Edge ghmd([NotNull] zaldaNia.Algorithms.Graph result, [NotNull] IAMR pointData, [CanBeNull] XqXT revMap)
+		public static zaldaNia.Algorithms.Edge ghmd([NotNull] zaldaNia.Algorithms.Graph result, [NotNull] IDataProvider pointData, [CanBeNull] XqXT revMap)
 		{
 
 			bool created = false;
@@ -131,7 +131,7 @@ namespace qAP9
 		/// <param name="revMap">the reverse edge of each edge.</param>
 		/// <param name="e">an edge on the border of the triangulation.</param>
 		/// <returns>the number of flipped edges.</returns>
-		private static int performProhibitCrampedEdges([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] IAMR pointMap, [NotNull] XqXT revMap, [NotNull] zaldaNia.Algorithms.Edge e)
+		private static int performProhibitCrampedEdges([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] IDataProvider pointMap, [NotNull] XqXT revMap, [NotNull] zaldaNia.Algorithms.Edge e)
 		{
 			if (graph.yAmf() <= 3)
 			{
@@ -152,7 +152,7 @@ namespace qAP9
 			while (!faceit.kqOp())
 			{
 				zaldaNia.Algorithms.Edge e1 = faceit.Ohh8();
-				zaldaNia.Algorithms.Edge e2 = (zaldaNia.Algorithms.Edge)revMap.sjEN(e1);
+				zaldaNia.Algorithms.Edge e2 = (zaldaNia.Algorithms.Edge)revMap.Get(e1);
 				if (bb[e1.nAyb()] || bb[e2.nAyb()])
 				{
 					continue;
@@ -161,10 +161,10 @@ namespace qAP9
 				zaldaNia.Algorithms.Edge e1Next = successor(e2, revMap);
 				zaldaNia.Algorithms.Edge e2Pred = successor(e1, revMap);
 
-				fhpl e1Next_src = (fhpl) pointMap.sjEN(e1Next.Source);
-				fhpl e1Next_tar = (fhpl) pointMap.sjEN(e1Next.Target);
-				fhpl e2Pred_src = (fhpl) pointMap.sjEN(e2Pred.Source);
-				fhpl e2Pred_tar = (fhpl) pointMap.sjEN(e2Pred.Target);
+				fhpl e1Next_src = (fhpl) pointMap.Get(e1Next.Source);
+				fhpl e1Next_tar = (fhpl) pointMap.Get(e1Next.Target);
+				fhpl e2Pred_src = (fhpl) pointMap.Get(e2Pred.Source);
+				fhpl e2Pred_tar = (fhpl) pointMap.Get(e2Pred.Target);
 				if (ih1s.Hh1a(e2Pred_tar, e1Next_src, e1Next_tar) && ih1s.Hh1a(e1Next_tar, e2Pred_src, e2Pred_tar))
 				{
 					if (ih1s.Wh1I(e1Next_src, e1Next_tar, e2Pred_src, e2Pred_tar) > 0)
@@ -196,7 +196,7 @@ namespace qAP9
 		/// a temporary map will be used.</param>
 		/// <returns>an edge of the triangulation or <code>null</code> if no edge was created.</returns>
 		[CanBeNull]
-		private static zaldaNia.Algorithms.Edge Triangulate([NotNull] zaldaNia.Algorithms.Graph result, [NotNull] Cqsf sortedPoints, [NotNull] IAMR pointData, [CanBeNull] XqXT reverseEdgeMap)
+		private static zaldaNia.Algorithms.Edge Triangulate([NotNull] zaldaNia.Algorithms.Graph result, [NotNull] Cqsf sortedPoints, [NotNull] IDataProvider pointData, [CanBeNull] XqXT reverseEdgeMap)
 		{
 			zaldaNia.Algorithms.Graph t = result;
 			Cqsf points = sortedPoints;
@@ -214,10 +214,10 @@ namespace qAP9
 			}
 
 			rAp6 lastPoint = points.GqsS();
-			fhpl lastCoords = (fhpl) pointData.sjEN(lastPoint);
+			fhpl lastCoords = (fhpl) pointData.Get(lastPoint);
 
 			// skip points identical to the first one
-			while (!points.kqOp() && lastCoords.Equals(pointData.sjEN(points.HqOL)))
+			while (!points.kqOp() && lastCoords.Equals(pointData.Get(points.HqOL)))
 			{
 				points.WqO9();
 			}
@@ -227,7 +227,7 @@ namespace qAP9
 			if (!points.kqOp())
 			{
 				rAp6 secondPoint = points.GqsS();
-				lastCoords = (fhpl) pointData.sjEN(secondPoint);
+				lastCoords = (fhpl) pointData.Get(secondPoint);
 
 				tmpC = t.fjbV(lastPoint, secondPoint);
 				tmpP = t.fjbV(secondPoint, lastPoint);
@@ -241,7 +241,7 @@ namespace qAP9
 			{
 				zaldaNia.Algorithms.Edge current = lastPoint.LApa;
 				rAp6 nextPoint = cIt.qjnJ;
-				fhpl lastPoint_coord = (fhpl) pointData.sjEN(nextPoint);
+				fhpl lastPoint_coord = (fhpl) pointData.Get(nextPoint);
 				if (lastPoint_coord.Equals(lastCoords))
 				{
 					// the given nodes should be distinct
@@ -289,7 +289,7 @@ namespace qAP9
 		/// <param name="reverseEdgeMap">the reverse edge of each edge.</param>
 		/// <returns>the reverse of the following edge.</returns>
 		[NotNull]
-		private static zaldaNia.Algorithms.Edge getNextIfNotBorder([NotNull] zaldaNia.Algorithms.Edge e, [NotNull] IAMR reverseEdgeMap)
+		private static zaldaNia.Algorithms.Edge getNextIfNotBorder([NotNull] zaldaNia.Algorithms.Edge e, [NotNull] IDataProvider reverseEdgeMap)
 		{
 			zaldaNia.Algorithms.Edge revNext = e.gAyd;
 			if (revNext == null)
@@ -297,13 +297,13 @@ namespace qAP9
 				revNext = e.Source.GApt;
 			}
 
-			return (zaldaNia.Algorithms.Edge)reverseEdgeMap.sjEN(revNext);
+			return (zaldaNia.Algorithms.Edge)reverseEdgeMap.Get(revNext);
 		}
 
 		[NotNull]
-		private static zaldaNia.Algorithms.Edge successor([NotNull] zaldaNia.Algorithms.Edge e, [NotNull] IAMR reverseEdgeMap)
+		private static zaldaNia.Algorithms.Edge successor([NotNull] zaldaNia.Algorithms.Edge e, [NotNull] IDataProvider reverseEdgeMap)
 		{
-			zaldaNia.Algorithms.Edge revPred = (zaldaNia.Algorithms.Edge)reverseEdgeMap.sjEN(e);
+			zaldaNia.Algorithms.Edge revPred = (zaldaNia.Algorithms.Edge)reverseEdgeMap.Get(e);
 			zaldaNia.Algorithms.Edge suc = revPred.YAyo;
 			if (suc != null)
 			{
@@ -312,11 +312,11 @@ namespace qAP9
 			return revPred.Source.LApa;
 		}
 
-		private static bool leftOfEdge([NotNull] fhpl p, [NotNull] zaldaNia.Algorithms.Edge e, [NotNull] IAMR pointMap)
+		private static bool leftOfEdge([NotNull] fhpl p, [NotNull] zaldaNia.Algorithms.Edge e, [NotNull] IDataProvider pointMap)
 		{
 			return ih1s.Orientation(p,
-				(fhpl)pointMap.sjEN(e.Source),
-				(fhpl)pointMap.sjEN(e.Target)) > 0;
+				(fhpl)pointMap.Get(e.Source),
+				(fhpl)pointMap.Get(e.Target)) > 0;
 		}
 	}
 }

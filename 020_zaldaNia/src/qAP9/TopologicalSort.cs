@@ -25,7 +25,7 @@ namespace qAP9
 					fqJR incoming = node.mApB(null);
 					while (incoming.vj5N())
 					{
-						if (edgeFilter.VjEc(incoming.SjnK))
+						if (edgeFilter.GetBool(incoming.SjnK))
 						{
 							incomingCount++;
 						}
@@ -38,12 +38,12 @@ namespace qAP9
 					while (!stack.kqOp())
 					{
 						rAp6 current = (rAp6)stack.WqO9();
-						if (states.sjEN(current) == InProgress)
+						if (states.Get(current) == InProgress)
 						{
 							states.Set(current, Finished);
 							result.bqOR(current);
 						}
-						else if (states.sjEN(current) == Unvisited)
+						else if (states.Get(current) == Unvisited)
 						{
 							states.Set(current, InProgress);
 							stack.zqOU(current);
@@ -51,10 +51,10 @@ namespace qAP9
 							while (outgoing.vj5N())
 							{
 								Edge edge = outgoing.SjnK;
-								if (edgeFilter == null || edgeFilter.VjEc(edge))
+								if (edgeFilter == null || edgeFilter.GetBool(edge))
 								{
 									rAp6 target = edge.Target;
-									if (states.sjEN(target) == Unvisited)
+									if (states.Get(target) == Unvisited)
 									{
 										stack.zqOU(target);
 									}

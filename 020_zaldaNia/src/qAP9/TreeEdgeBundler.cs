@@ -133,17 +133,17 @@ namespace qAP9
 
 		private oqwb reversedEdges;
 
-		private IAMR bundledEdgesProvider;
+		private IDataProvider bundledEdgesProvider;
 
 		public virtual void ApplyLayout(LqyC layoutGraph)
 		{
 			this.graph = layoutGraph;
-			IAMR provider = this.graph.ijb7(EdgeBundlingDpKey);
-			if (provider == null || !(provider.sjEN(layoutGraph) is iq4j))
+			IDataProvider provider = this.graph.ijb7(EdgeBundlingDpKey);
+			if (provider == null || !(provider.Get(layoutGraph) is iq4j))
 			{
 				throw new InvalidOperationException("No DataProvider holding EdgeBundling instance registered");
 			}
-			this.edgeBundling = (iq4j)provider.sjEN(layoutGraph);
+			this.edgeBundling = (iq4j)provider.Get(layoutGraph);
 			Phhn bundledEdges = this.GetBundledEdges(layoutGraph);
 			if (bundledEdges == null || bundledEdges.kqOp())
 			{
@@ -178,7 +178,7 @@ namespace qAP9
 				while (edges.vj5N())
 				{
 					Edge edge = edges.SjnK;
-					if (this.bundledEdgesProvider.VjEc(edge))
+					if (this.bundledEdgesProvider.GetBool(edge))
 					{
 						result.Add(edge);
 					}
@@ -296,7 +296,7 @@ namespace qAP9
 
 		private NodeInfo GetInfo(rAp6 node)
 		{
-			return (NodeInfo)this.nodeInfos.sjEN(node);
+			return (NodeInfo)this.nodeInfos.Get(node);
 		}
 
 		private void SetInfo(rAp6 node, NodeInfo info)
@@ -742,7 +742,7 @@ namespace qAP9
 					edges.fj57();
 					continue;
 				}
-				selection.EjEg(edge, true);
+				selection.SetBool(edge, true);
 				hasEdges = true;
 				edges.fj57();
 			}
@@ -756,10 +756,10 @@ namespace qAP9
 
 		private Lq4h GetDescriptor(LqyC layoutGraph, Edge edge)
 		{
-			IAMR provider = layoutGraph.ijb7(iq4j.Yq4Y);
+			IDataProvider provider = layoutGraph.ijb7(iq4j.Yq4Y);
 			if (provider != null)
 			{
-				object descriptor = provider.sjEN(edge);
+				object descriptor = provider.Get(edge);
 				if (descriptor != null)
 				{
 					return (Lq4h)descriptor;
@@ -793,7 +793,7 @@ namespace qAP9
 			return false;
 		}
 
-		internal virtual void SetBundledEdgesProvider(IAMR provider)
+		internal virtual void SetBundledEdgesProvider(IDataProvider provider)
 		{
 			this.bundledEdgesProvider = provider;
 		}

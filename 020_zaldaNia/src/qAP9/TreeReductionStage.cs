@@ -14,7 +14,7 @@ namespace qAP9
             edgeBundling = new iq4j();
         }
 
-        private static Phhn ConnectComponentRoots(rAp6 groupNode, klQi grouping, IAMR componentIds, rAp6[] componentRoots)
+        private static Phhn ConnectComponentRoots(rAp6 groupNode, klQi grouping, IDataProvider componentIds, rAp6[] componentRoots)
         {
             Phhn addedEdges = new Phhn();
             zaldaNia.Algorithms.Graph graph = grouping.XjKM;
@@ -25,7 +25,7 @@ namespace qAP9
                 rAp6 child = children.qjnJ;
                 if (!grouping.vYUD(child))
                 {
-                    int component = componentIds.FjE7(child);
+                    int component = componentIds.GetInt(child);
                     rAp6 root = componentRoots[component];
                     if (firstRoot == null)
                     {
@@ -89,14 +89,14 @@ namespace qAP9
 
         public override void ApplyLayout([NotNull] LqyC graph)
         {
-            IAMR nonTreeEdgeMarks = graph.ijb7(NonTreeEdgesDpKey);
+            IDataProvider nonTreeEdgeMarks = graph.ijb7(NonTreeEdgesDpKey);
             Phhn hiddenEdges = new Phhn();
             if (nonTreeEdgeMarks != null)
             {
                 fqJR edges = graph.Cjbp();
                 while (edges.vj5N())
                 {
-                    if (nonTreeEdgeMarks.VjEc(edges.SjnK))
+                    if (nonTreeEdgeMarks.GetBool(edges.SjnK))
                     {
                         graph.xjbP(edges.SjnK);
                         hiddenEdges.Add(edges.SjnK);
@@ -158,18 +158,18 @@ namespace qAP9
             nonTreeEdges.sqOo(hiddenEdges);
             if (nonTreeEdges.kqOp())
                 return;
-            FAMG selection = null;
-            if (nonTreeEdgeSelectionKey != null && graph.ijb7(nonTreeEdgeSelectionKey) is FAMG)
+            IDataAcceptor selection = null;
+            if (nonTreeEdgeSelectionKey != null && graph.ijb7(nonTreeEdgeSelectionKey) is IDataAcceptor)
             {
-                selection = (FAMG)graph.ijb7(nonTreeEdgeSelectionKey);
+                selection = (IDataAcceptor)graph.ijb7(nonTreeEdgeSelectionKey);
             }
             XqXT nonTreeEdgeMap = graph.Cjb0();
             fqJR nonTree = nonTreeEdges.thhs();
             while (nonTree.vj5N())
             {
-                nonTreeEdgeMap.EjEg(nonTree.SjnK, true);
+                nonTreeEdgeMap.SetBool(nonTree.SjnK, true);
                 if (selection != null)
-                    selection.EjEg(nonTree.SjnK, true);
+                    selection.SetBool(nonTree.SjnK, true);
                 nonTree.fj57();
             }
             RouteNonTreeEdges(graph, nonTreeEdgeMap);
@@ -203,10 +203,10 @@ namespace qAP9
             bool useBundling = CountBundledNonTreeEdges(graph, EdgeBundling, nonTreeEdgeMap) > 1 && !reducedGraphIsNoTree;
             if (nonTreeEdgeRouter == null && !useBundling)
                 return;
-            IAMR previousSelection = null;
+            IDataProvider previousSelection = null;
             if (useBundling)
             {
-                IAMR previousBundling = graph.ijb7(fA00.pA07);
+                IDataProvider previousBundling = graph.ijb7(fA00.pA07);
                 graph.ujeh(fA00.pA07, Jh3E.oh3x(EdgeBundling));
                 fA00 bundler = new fA00();
                 bundler.a(nonTreeEdgeMap);
@@ -216,8 +216,8 @@ namespace qAP9
                 while (edges.vj5N())
                 {
                     zaldaNia.Algorithms.Edge edge = edges.SjnK;
-                    if (edge.gAy7() || (nonTreeEdgeMap.VjEc(edge) && !GetBundleDescriptor(graph, edge).xjDG()))
-                        unbundledEdges.EjEg(edge, true);
+                    if (edge.gAy7() || (nonTreeEdgeMap.GetBool(edge) && !GetBundleDescriptor(graph, edge).xjDG()))
+                        unbundledEdges.SetBool(edge, true);
                     edges.fj57();
                 }
                 if (nonTreeEdgeSelectionKey != null)
@@ -272,21 +272,21 @@ namespace qAP9
                 PAYe[] labels = graph.tj2G(edge);
                 for (int i = 0; i < labels.Length; ++i)
                 {
-                    selectedLabels.EjEg(labels[i], true);
+                    selectedLabels.SetBool(labels[i], true);
                     hasLabels = true;
                 }
                 edges.fj57();
             }
             if (!hasLabels)
                 return;
-            IAMR previousSelection = null;
+            IDataProvider previousSelection = null;
             if (nonTreeEdgeLabelSelectionKey != null)
             {
                 previousSelection = graph.ijb7(nonTreeEdgeLabelSelectionKey);
                 graph.ujeh(nonTreeEdgeLabelSelectionKey, selectedLabels);
             }
             nonTreeEdgeLabelingAlgorithm.ApplyLayout(graph);
-            IAMR labelParameters = graph.ijb7(DlAc.flAd);
+            IDataProvider labelParameters = graph.ijb7(DlAc.flAd);
             if (labelParameters != null)
                 UpdateLabelParameters(graph, nonTreeEdges, labelParameters);
             graph.Ijbk(nonTreeEdgeLabelSelectionKey);
@@ -296,7 +296,7 @@ namespace qAP9
             }
         }
 
-        private static void UpdateLabelParameters(LqyC graph, Phhn nonTreeEdges, IAMR labelParameters)
+        private static void UpdateLabelParameters(LqyC graph, Phhn nonTreeEdges, IDataProvider labelParameters)
         {
             fqJR edges = nonTreeEdges.thhs();
             while (edges.vj5N())
@@ -305,7 +305,7 @@ namespace qAP9
                 PAYe[] labels = graph.tj2G(edge);
                 if (labels != null && labels.Length != 0)
                 {
-                    YlAN[] parameters = (YlAN[])labelParameters.sjEN(edge);
+                    YlAN[] parameters = (YlAN[])labelParameters.Get(edge);
                     if (parameters.Length == labels.Length)
                     {
                         RAY7 edgeLayout = graph.Pj2h(edge);
@@ -357,9 +357,9 @@ namespace qAP9
             return new StraightLineEdgeRouter();
         }
 
-        private static bool IsAdjacentToMarkedNode(zaldaNia.Algorithms.Edge edge, IAMR marks)
+        private static bool IsAdjacentToMarkedNode(zaldaNia.Algorithms.Edge edge, IDataProvider marks)
         {
-            return marks.sjEN(edge.Source) != null || marks.sjEN(edge.Target) != null;
+            return marks.Get(edge.Source) != null || marks.Get(edge.Target) != null;
         }
 
         private static Phhn FindNonTreeEdges(LqyC graph, bool multiParentAllowed)
@@ -396,12 +396,12 @@ namespace qAP9
 
         private static int CountBundledNonTreeEdges(LqyC graph, iq4j bundling, XqXT nonTreeEdgeMap)
         {
-            IAMR descriptors = graph.ijb7(iq4j.Yq4Y);
+            IDataProvider descriptors = graph.ijb7(iq4j.Yq4Y);
             int nonTreeEdgeCount = 0;
             fqJR edges = graph.Cjbp();
             while (edges.vj5N())
             {
-                if (nonTreeEdgeMap.VjEc(edges.SjnK))
+                if (nonTreeEdgeMap.GetBool(edges.SjnK))
                     nonTreeEdgeCount++;
                 edges.fj57();
             }
@@ -413,8 +413,8 @@ namespace qAP9
             edges = graph.Cjbp();
             while (edges.vj5N())
             {
-                object descriptor = descriptors.sjEN(edges.SjnK);
-                if (nonTreeEdgeMap.VjEc(edges.SjnK))
+                object descriptor = descriptors.Get(edges.SjnK);
+                if (nonTreeEdgeMap.GetBool(edges.SjnK))
                 {
                     bool bundled = descriptor != null ? ((Lq4h)descriptor).xjDG() : bundling.XjDU.xjDG();
                     if (bundled)
@@ -427,10 +427,10 @@ namespace qAP9
 
         private Lq4h GetBundleDescriptor(LqyC graph, zaldaNia.Algorithms.Edge edge)
         {
-            IAMR descriptors = graph.ijb7(iq4j.Yq4Y);
+            IDataProvider descriptors = graph.ijb7(iq4j.Yq4Y);
             if (descriptors != null)
             {
-                object descriptor = descriptors.sjEN(edge);
+                object descriptor = descriptors.Get(edge);
                 if (descriptor != null)
                     return (Lq4h)descriptor;
             }
@@ -448,7 +448,7 @@ namespace qAP9
 
         internal class StraightLineEdgeRouter : jAYF
         {
-            internal IAMR selectedEdges;
+            internal IDataProvider selectedEdges;
 
             public virtual void ApplyLayout(LqyC graph)
             {
@@ -457,7 +457,7 @@ namespace qAP9
                     fqJR edges = graph.Cjbp();
                     while (edges.vj5N())
                     {
-                        if (selectedEdges.VjEc(edges.SjnK))
+                        if (selectedEdges.GetBool(edges.SjnK))
                             VlAI.KlVH(graph, edges.SjnK, true);
                         edges.fj57();
                     }
@@ -465,7 +465,7 @@ namespace qAP9
             }
         }
 
-        private sealed class MarkedNodeEdgeCosts : tA3v
+        private sealed class MarkedNodeEdgeCosts : DataProviderBase
         {
             private readonly NqCc markedNodes;
 
@@ -474,7 +474,7 @@ namespace qAP9
                 this.markedNodes = markedNodes;
             }
 
-            public override double yjEk(object edge)
+            public override double GetDouble(object edge)
             {
                 return IsAdjacentToMarkedNode((zaldaNia.Algorithms.Edge)edge, markedNodes) ? 1 : 10;
             }

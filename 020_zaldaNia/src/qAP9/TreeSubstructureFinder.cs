@@ -17,12 +17,12 @@ namespace qAP9
 			this.a(graph, dpMap);
 			chOO hider = new chOO(graph);
 			this.a(graph, hider);
-			IAMR directedness = graph.ijb7(bhYQ.yhul);
+			IDataProvider directedness = graph.ijb7(bhYQ.yhul);
 			System.Collections.Generic.IList<object> partitions = this.a(graph);
 			GhOA partitionView = null;
 			if (partitions.Count > 1)
 			{
-				IAMR partitionIds = graph.ijb7(bhYQ.RhuR);
+				IDataProvider partitionIds = graph.ijb7(bhYQ.RhuR);
 				partitionView = new GhOA(graph, partitionIds);
 			}
 			for (uV1w it = mqf8.c<object>(partitions); it.fh();)
@@ -37,7 +37,7 @@ namespace qAP9
 				bool useDirectedComponents = flags[0];
 				bool searchAttachedTrees = flags[1];
 				bool isTree = false;
-				if (HasOriginalDegrees(graph.Vjbm(), (IAMR)dpMap))
+				if (HasOriginalDegrees(graph.Vjbm(), (IDataProvider)dpMap))
 				{
 					isTree = IsTree(graph, flags);
 				}
@@ -53,7 +53,7 @@ namespace qAP9
 					for (gqJh mit = graph.Vjbm(); mit.vj5N(); mit.fj57())
 					{
 						rAp6 node = mit.qjnJ;
-						if (node.EApx() == dpMap.FjE7(node))
+						if (node.EApx() == dpMap.GetInt(node))
 						{
 							continue;
 						}
@@ -85,12 +85,12 @@ namespace qAP9
 			return evil;
 		}
 
-		private static bool HasOriginalDegrees(gqJh nodes, IAMR degrees)
+		private static bool HasOriginalDegrees(gqJh nodes, IDataProvider degrees)
 		{
 			for (; nodes.vj5N(); nodes.fj57())
 			{
 				rAp6 n = nodes.qjnJ;
-				if (degrees.FjE7(n) != n.EApx())
+				if (degrees.GetInt(n) != n.EApx())
 				{
 					return false;
 				}
@@ -114,7 +114,7 @@ namespace qAP9
 			return result;
 		}
 
-		private static System.Collections.Generic.IList<object> FindTrees(zaldaNia.Algorithms.Graph graph, IAMR directedness, bool useDirectedComponents, bool searchAttachedTrees, int minSize)
+		private static System.Collections.Generic.IList<object> FindTrees(zaldaNia.Algorithms.Graph graph, IDataProvider directedness, bool useDirectedComponents, bool searchAttachedTrees, int minSize)
 		{
 			Lqf3 evil = new Lqf3();
 			bool undirectedComponents = !useDirectedComponents && !searchAttachedTrees;
@@ -137,12 +137,12 @@ namespace qAP9
 			return evil;
 		}
 
-		private static bool IsUndirected(zaldaNia.Algorithms.Edge edge, IAMR directedness)
+		private static bool IsUndirected(zaldaNia.Algorithms.Edge edge, IDataProvider directedness)
 		{
-			return directedness.yjEk(edge) == 0.0;
+			return directedness.GetDouble(edge) == 0.0;
 		}
 
-		private static System.Collections.Generic.IList<object> FindAttachedTrees(zaldaNia.Algorithms.Graph graph, IAMR directedness, int minSize)
+		private static System.Collections.Generic.IList<object> FindAttachedTrees(zaldaNia.Algorithms.Graph graph, IDataProvider directedness, int minSize)
 		{
 			System.Collections.Generic.IList<object> evil = new Lqf3();
 			Cqsf[] bfsLayers = new Cqsf[graph.yAmf()];
@@ -217,7 +217,7 @@ namespace qAP9
 			while (!currentDfsLayer.kqOp())
 			{
 				rAp6 child = currentDfsLayer.GqsS();
-				rAp6 parent = ((zaldaNia.Algorithms.Edge)peDP.sjEN(child)).jAye(child);
+				rAp6 parent = ((zaldaNia.Algorithms.Edge)peDP.Get(child)).jAye(child);
 				int id = parent.mApJ();
 				if (dfsLayers[id] == null)
 				{

@@ -14,7 +14,7 @@ namespace qAP9 {
 			base.ijNa(context, factory);
 			LqyC graph = context.XjKM;
 			eAsJ owner = context.Hjkq();
-			IAMR candidateMap = graph.ijb7(eqUe.wqU2);
+			IDataProvider candidateMap = graph.ijb7(eqUe.wqU2);
 			if (!owner.Vjew() && candidateMap == null && !owner.f()) {
 				return;
 			}
@@ -43,14 +43,14 @@ namespace qAP9 {
 						targetCandidates.ro(targetList);
 					}
 				} else if (HasMappedCandidates(edge, candidateMap)) {
-					eqUe sourceEntry = (eqUe) candidateMap.sjEN(source);
+					eqUe sourceEntry = (eqUe) candidateMap.Get(source);
 					if (sourceEntry != null) {
 						uV1w iterator = sourceEntry.PjL3;
 						while (iterator.fh()) {
 							sourceCandidates.Add(((eqUe.zqUN) iterator.qjo3()).OjL9);
 						}
 					}
-					eqUe targetEntry = (eqUe) candidateMap.sjEN(target);
+					eqUe targetEntry = (eqUe) candidateMap.Get(target);
 					if (targetEntry != null) {
 						uV1w iterator = targetEntry.PjL3;
 						while (iterator.fh()) {
@@ -156,12 +156,12 @@ namespace qAP9 {
 		/// </param>
 		/// <param name="candidateMap">the map
 		/// </param>
-		private bool HasMappedCandidates(zaldaNia.Algorithms.Edge edge, IAMR candidateMap) {
+		private bool HasMappedCandidates(zaldaNia.Algorithms.Edge edge, IDataProvider candidateMap) {
 			if (candidateMap != null) {
-				if (candidateMap.sjEN(edge.Source) != null) {
+				if (candidateMap.Get(edge.Source) != null) {
 					return true;
 				} else
-					return candidateMap.sjEN(edge.Target) != null;
+					return candidateMap.Get(edge.Target) != null;
 			}
 			return false;
 		}

@@ -227,7 +227,7 @@ namespace qAP9
 			for (int i = 0; i < circle.zAjX.a(); i++)
 			{
 				rAp6 nAp = ((BAuJ.EA3d) ((iAjG.vAjI) circle.zAjX.b(i)).an()).i();
-				ihHA result = (ihHA) this.WAuw.sjEN(nAp);
+				ihHA result = (ihHA) this.WAuw.Get(nAp);
 				if (result == null)
 				{
 					continue;

@@ -17,14 +17,14 @@ namespace qAP9
         private readonly bool flipPlacement;
         private readonly zAM9 outerLayout;
         private readonly IVeO dummyNodeHandler;
-        private IAMR oldNodeMarginProvider;
+        private IDataProvider oldNodeMarginProvider;
         private NqCc nodeMargins;
-        private IAMR oldPortGroupProvider;
+        private IDataProvider oldPortGroupProvider;
         private bool portGroupProviderReplaced;
-        private IAMR oldRootSelectionProvider;
-        private IAMR nodeLabelProvider;
-        private IAMR edgeLabelProvider;
-        private IAMR oldAffectedItemsProvider;
+        private IDataProvider oldRootSelectionProvider;
+        private IDataProvider nodeLabelProvider;
+        private IDataProvider edgeLabelProvider;
+        private IDataProvider oldAffectedItemsProvider;
         private ISet<object> affectedItems;
         private static readonly mhh5<zAM9> PreferredPlacementDpKey = new mhh5<zAM9>(typeof (UV2P),
             "GenericTreeTool", "PreferredPlacementOrientationDpKey");
@@ -81,8 +81,8 @@ namespace qAP9
                 return false;
             }
             Lqf3 subtrees = null;
-            IAMR markProvider = graph.ijb7(YldG.Cld3);
-            IAMR filterProvider = graph.ijb7(ElHJ.QlHL);
+            IDataProvider markProvider = graph.ijb7(YldG.Cld3);
+            IDataProvider filterProvider = graph.ijb7(ElHJ.QlHL);
             if (((CVEw) this).a(graph.Vjbm(), markProvider, filterProvider))
             {
                 ((CVEw) this).a(false);
@@ -127,7 +127,7 @@ namespace qAP9
             {
                 dummyNodes = new oqwb();
             }
-            IAMR edgeDescriptorProvider = graph.ijb7(YldG.VldY);
+            IDataProvider edgeDescriptorProvider = graph.ijb7(YldG.VldY);
             XqXT edgeDescriptors = e();
             Lqf3 edgeLists = CVEw.a((zaldaNia.Algorithms.Graph) graph, subtrees);
             chOO hider = new chOO(graph);
@@ -299,7 +299,7 @@ namespace qAP9
                 for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
                 {
                     rAp6 node = nodes.qjnJ;
-                    YlAN[] labels = (YlAN[]) nodeLabelProvider.sjEN(node);
+                    YlAN[] labels = (YlAN[]) nodeLabelProvider.Get(node);
                     if (labels != null)
                     {
                         for (int i = 0; i < labels.Length; i++)
@@ -315,7 +315,7 @@ namespace qAP9
                 for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
                 {
                     zaldaNia.Algorithms.Edge edge = edges.SjnK;
-                    YlAN[] labels = (YlAN[]) edgeLabelProvider.sjEN(edge);
+                    YlAN[] labels = (YlAN[]) edgeLabelProvider.Get(edge);
                     if (labels != null)
                     {
                         foreach (YlAN label in labels)
@@ -356,7 +356,7 @@ namespace qAP9
                 ((OAOJ) subtreeLayout).a((object) node, (eAYX) new RAYx(graph.yj2l(node)));
                 if (nodeLabelProvider != null)
                 {
-                    YlAN[] labels = (YlAN[]) nodeLabelProvider.sjEN(node);
+                    YlAN[] labels = (YlAN[]) nodeLabelProvider.Get(node);
                     if (labels != null && labels.Length != 0)
                     {
                         nhmK[] labelLayouts = new nhmK[labels.Length];
@@ -382,7 +382,7 @@ namespace qAP9
                 ((OAOJ) subtreeLayout).a((object) edge, (RAY7) new NAYb(graph.Pj2h(edge)));
                 if (edgeLabelProvider != null)
                 {
-                    YlAN[] labels = (YlAN[]) edgeLabelProvider.sjEN(edge);
+                    YlAN[] labels = (YlAN[]) edgeLabelProvider.Get(edge);
                     if (labels != null && labels.Length != 0)
                     {
                         nhmK[] labelLayouts = new nhmK[labels.Length];
@@ -643,7 +643,7 @@ namespace qAP9
         {
             double num = 0;
             double num2 = 0;
-            IAMR dpKey = graph.ijb7(YldG.VldY);
+            IDataProvider dpKey = graph.ijb7(YldG.VldY);
             fqJR cursor = graph.Cjbp();
             while (cursor.vj5N())
             {
@@ -659,12 +659,12 @@ namespace qAP9
             return new double[] {num, num2};
         }
 
-        private static double GetMinX(SubtreeLayout layout, zaldaNia.Algorithms.Edge edge, IAMR marginProvider)
+        private static double GetMinX(SubtreeLayout layout, zaldaNia.Algorithms.Edge edge, IDataProvider marginProvider)
         {
             double num = double.MaxValue;
             rAp6 target = edge.Target;
             Wlql value = (marginProvider != null)
-                ? ((marginProvider.sjEN(target) != null) ? (Wlql) marginProvider.sjEN(target) : Wlql.Alqj)
+                ? ((marginProvider.Get(target) != null) ? (Wlql) marginProvider.Get(target) : Wlql.Alqj)
                 : Wlql.Alqj;
             Wlql modelParameter = value;
             num = layout.yj2l(target).X - modelParameter.plqu;
@@ -687,12 +687,12 @@ namespace qAP9
             return num;
         }
 
-        private static double GetMaxX(SubtreeLayout layout, zaldaNia.Algorithms.Edge edge, IAMR marginProvider)
+        private static double GetMaxX(SubtreeLayout layout, zaldaNia.Algorithms.Edge edge, IDataProvider marginProvider)
         {
             double num = double.MinValue;
             rAp6 target = edge.Target;
             Wlql value = (marginProvider != null)
-                ? ((marginProvider.sjEN(target) != null) ? (Wlql) marginProvider.sjEN(target) : Wlql.Alqj)
+                ? ((marginProvider.Get(target) != null) ? (Wlql) marginProvider.Get(target) : Wlql.Alqj)
                 : Wlql.Alqj;
             Wlql modelParameter = value;
             eAYX bounds = layout.yj2l(target);
@@ -718,12 +718,12 @@ namespace qAP9
             return num;
         }
 
-        private static double GetMinY(SubtreeLayout layout, zaldaNia.Algorithms.Edge edge, IAMR marginProvider)
+        private static double GetMinY(SubtreeLayout layout, zaldaNia.Algorithms.Edge edge, IDataProvider marginProvider)
         {
             double num = double.MaxValue;
             rAp6 target = edge.Target;
             Wlql value = (marginProvider != null)
-                ? ((marginProvider.sjEN(target) != null) ? (Wlql) marginProvider.sjEN(target) : Wlql.Alqj)
+                ? ((marginProvider.Get(target) != null) ? (Wlql) marginProvider.Get(target) : Wlql.Alqj)
                 : Wlql.Alqj;
             Wlql modelParameter = value;
             num = layout.yj2l(target).Y - modelParameter.ilqY;
@@ -746,12 +746,12 @@ namespace qAP9
             return num;
         }
 
-        private static double GetMaxY(SubtreeLayout layout, zaldaNia.Algorithms.Edge edge, IAMR marginProvider)
+        private static double GetMaxY(SubtreeLayout layout, zaldaNia.Algorithms.Edge edge, IDataProvider marginProvider)
         {
             double num = double.MinValue;
             rAp6 target = edge.Target;
             Wlql value = (marginProvider != null)
-                ? ((marginProvider.sjEN(target) != null) ? (Wlql) marginProvider.sjEN(target) : Wlql.Alqj)
+                ? ((marginProvider.Get(target) != null) ? (Wlql) marginProvider.Get(target) : Wlql.Alqj)
                 : Wlql.Alqj;
             Wlql modelParameter = value;
             eAYX bounds = layout.yj2l(target);
@@ -782,7 +782,7 @@ namespace qAP9
             bool isLeftOrTop = placement == 0 || placement == 1;
             bool isVertical = placement == 1 || placement == 3;
             double num = isLeftOrTop ? double.MaxValue : double.MinValue;
-            IAMR iamr = graph.ijb7(Wlql.LlqP);
+            IDataProvider iamr = graph.ijb7(Wlql.LlqP);
             fqJR cursor = root.BApE(null);
             while (cursor.vj5N())
             {
@@ -873,7 +873,7 @@ namespace qAP9
                 graph.MjaF(node, dx, dy);
                 if (nodeLabelProvider != null)
                 {
-                    YlAN[] locations = (YlAN[]) nodeLabelProvider.sjEN(node);
+                    YlAN[] locations = (YlAN[]) nodeLabelProvider.Get(node);
                     if (locations != null)
                     {
                         for (int i = 0; i < locations.Length; i++)
@@ -900,7 +900,7 @@ namespace qAP9
                 graph.hjaE(edge5, points2);
                 if (edgeLabelProvider != null)
                 {
-                    YlAN[] locations = (YlAN[]) edgeLabelProvider.sjEN(edge5);
+                    YlAN[] locations = (YlAN[]) edgeLabelProvider.Get(edge5);
                     if (locations != null)
                     {
                         for (int i = 0; i < locations.Length; i++)
@@ -918,7 +918,7 @@ namespace qAP9
         {
             SubtreeLayout toolLayoutInfo = info.Layouts[info.Placement];
 
-            IAMR dpKey = graph.ijb7(Wlql.LlqP);
+            IDataProvider dpKey = graph.ijb7(Wlql.LlqP);
             double minX = double.MaxValue;
             double minY = double.MaxValue;
             double maxX = double.MinValue;
@@ -928,7 +928,7 @@ namespace qAP9
             {
                 rAp6 node = cursor.qjnJ;
                 eAYX exE = toolLayoutInfo.yj2l(node);
-                Wlql modelParameter = (dpKey.sjEN(node) != null) ? (Wlql) dpKey.sjEN(node) : Wlql.Alqj;
+                Wlql modelParameter = (dpKey.Get(node) != null) ? (Wlql) dpKey.Get(node) : Wlql.Alqj;
                 minX = Math.Min(minX, exE.X - modelParameter.plqu);
                 minY = Math.Min(minY, exE.Y - modelParameter.ilqY);
                 maxX = Math.Max(maxX, exE.X + exE.Aj2A + modelParameter.ilqO);
@@ -1170,7 +1170,7 @@ namespace qAP9
                 }
                 if (nodeLabelProvider != null)
                 {
-                    YlAN[] orgLocations = (YlAN[]) nodeLabelProvider.sjEN(node);
+                    YlAN[] orgLocations = (YlAN[]) nodeLabelProvider.Get(node);
                     nhmK[] newLocations = (toolLayoutInfo.GetNodeLabels(node));
                     if (orgLocations != null && newLocations != null)
                     {
@@ -1202,7 +1202,7 @@ namespace qAP9
                 }
                 if (edgeLabelProvider != null)
                 {
-                    YlAN[] orgLocations = (YlAN[]) edgeLabelProvider.sjEN(edge);
+                    YlAN[] orgLocations = (YlAN[]) edgeLabelProvider.Get(edge);
                     nhmK[] newLocations = (toolLayoutInfo.GetEdgeLabels(edge));
                     if (orgLocations != null && newLocations != null)
                     {
@@ -1222,17 +1222,17 @@ namespace qAP9
             IList<object> infos = this.c();
             if (infos != null && !mqf8.b<object>((ICollection<object>) infos))
             {
-                IAMR markerProvider = graph.ijb7(CVEw.mVEZ);
-                if (markerProvider is FAMG)
+                IDataProvider markerProvider = graph.ijb7(CVEw.mVEZ);
+                if (markerProvider is IDataAcceptor)
                 {
-                    FAMG famg = (FAMG) (object) markerProvider;
+                    IDataAcceptor famg = (IDataAcceptor) (object) markerProvider;
                     uV1w infoEnum = mqf8.c<object>(infos);
                     while (infoEnum.fh())
                     {
                         fqJR enum2 = ((SubtreeInfo) infoEnum.qjo3()).Edges.thhs();
                         while (enum2.vj5N())
                         {
-                            famg.EjEg(enum2.SjnK, true);
+                            famg.SetBool(enum2.SjnK, true);
                             enum2.fj57();
                         }
                     }
@@ -1259,14 +1259,14 @@ namespace qAP9
             }
             if (l())
             {
-                IAMR markerProvider = graph.ijb7(CVEw.mVEZ);
-                if (markerProvider is FAMG)
+                IDataProvider markerProvider = graph.ijb7(CVEw.mVEZ);
+                if (markerProvider is IDataAcceptor)
                 {
-                    FAMG famg = (FAMG) (object) markerProvider;
+                    IDataAcceptor famg = (IDataAcceptor) (object) markerProvider;
                     fqJR enum2 = graph.Cjbp();
                     while (enum2.vj5N())
                     {
-                        famg.EjEg(enum2.SjnK, true);
+                        famg.SetBool(enum2.SjnK, true);
                         enum2.fj57();
                     }
                 }
@@ -1327,7 +1327,7 @@ namespace qAP9
             }
         }
 
-        private sealed class AffectedItemsProvider : tA3v
+        private sealed class AffectedItemsProvider : DataProviderBase
         {
             private readonly UV2P owner;
 
@@ -1336,17 +1336,17 @@ namespace qAP9
                 this.owner = owner;
             }
 
-            public override bool VjEc(object item)
+            public override bool GetBool(object item)
             {
                 return ((owner.affectedItems.Contains(item) || (owner.oldAffectedItemsProvider == null))
                         ? (owner.affectedItems.Contains(item)
                             ? true
                             : false)
-                        : owner.oldAffectedItemsProvider.VjEc(item));
+                        : owner.oldAffectedItemsProvider.GetBool(item));
             }
         }
 
-        private sealed class SubtreeRootSelector : tA3v
+        private sealed class SubtreeRootSelector : DataProviderBase
         {
             private readonly rAp6 root;
 
@@ -1355,13 +1355,13 @@ namespace qAP9
                 this.root = root;
             }
 
-            public override bool VjEc(object item)
+            public override bool GetBool(object item)
             {
                 return (item == (object) root);
             }
         }
 
-        private sealed class TreeRootSelector : tA3v
+        private sealed class TreeRootSelector : DataProviderBase
         {
             private readonly rAp6 root;
 
@@ -1370,13 +1370,13 @@ namespace qAP9
                 this.root = root;
             }
 
-            public override bool VjEc(object item)
+            public override bool GetBool(object item)
             {
                 return (item == (object) root);
             }
         }
 
-        private sealed class NodeMarginProvider : tA3v
+        private sealed class NodeMarginProvider : DataProviderBase
         {
             private readonly UV2P owner;
 
@@ -1385,13 +1385,13 @@ namespace qAP9
                 this.owner = owner;
             }
 
-            public override object sjEN(object item)
+            public override object Get(object item)
             {
-                if (owner.oldNodeMarginProvider != null && owner.oldNodeMarginProvider.sjEN(item) != null)
+                if (owner.oldNodeMarginProvider != null && owner.oldNodeMarginProvider.Get(item) != null)
                 {
-                    return owner.oldNodeMarginProvider.sjEN(item);
+                    return owner.oldNodeMarginProvider.Get(item);
                 }
-                return owner.nodeMargins.sjEN(item);
+                return owner.nodeMargins.Get(item);
             }
         }
 
@@ -1422,7 +1422,7 @@ namespace qAP9
                 {
                     return null;
                 }
-                return (nhmK[]) edgeLabelLayouts.sjEN(edge);
+                return (nhmK[]) edgeLabelLayouts.Get(edge);
             }
 
             public void SetNodeLabels(rAp6 node, nhmK[] labels)
@@ -1440,7 +1440,7 @@ namespace qAP9
                 {
                     return null;
                 }
-                return (nhmK[]) nodeLabelLayouts.sjEN(node);
+                return (nhmK[]) nodeLabelLayouts.Get(node);
             }
         }
 

@@ -175,9 +175,9 @@ namespace qAP9
 		{
 			if (structure.Sj52(edge))
 			{
-				return edgeInfo.FjE7(structure.n(edge));
+				return edgeInfo.GetInt(structure.n(edge));
 			}
-			return edgeInfo.FjE7(edge);
+			return edgeInfo.GetInt(edge);
 		}
 
 		private Phhn ToOriginalEdges(QVY7 dual, Phhn path)

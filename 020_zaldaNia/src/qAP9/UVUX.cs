@@ -14,10 +14,10 @@ namespace qAP9
         private kVFp edgeAssignment;
         private FastList addedEdges;
         private FastList assignedEdges;
-        private IAMR assignmentProvider;
+        private IDataProvider assignmentProvider;
         private bool addConnectors;
         private bool assignUndirected;
-        protected IAMR wVUs;
+        protected IDataProvider wVUs;
         private bool useEdgeRanks = true;
 
         public UVUX() 
@@ -192,27 +192,27 @@ namespace qAP9
                 Edge outEdge = null;
                 bool inEdgeFixed = false;
 
-                FastList firstEdges = (FastList)nodeMap.sjEN(node);
+                FastList firstEdges = (FastList)nodeMap.Get(node);
                 if (firstEdges != null)
                 {
                     hVuO.a(node);
                     firstEdges.iqOg(hVuO);
                 }
-                FastList secondEdges = (FastList)nodeMap2.sjEN(node);
+                FastList secondEdges = (FastList)nodeMap2.Get(node);
                 if (secondEdges != null)
                 {
                     VVu1.a(node);
                     secondEdges.iqOg(VVu1);
                 }
 
-                Edge connector = (Edge)incomingMap.sjEN(node);
+                Edge connector = (Edge)incomingMap.Get(node);
                 if (connector != null)
                 {
                     if ((object)connector.Source == (object)node)
                         edgeOrder.Add(connector);
                     else
                         edgeOrder.Add(kVum.n(connector));
-                    int direction = assignmentProvider.FjE7(connector);
+                    int direction = assignmentProvider.GetInt(connector);
                     if (direction == 1)
                         inEdge = connector;
                     else if (direction == 2)
@@ -231,7 +231,7 @@ namespace qAP9
                             edgeOrder.Add(kVum.n(current));
                         if ((object)node == (object)CVuT && YVuF == null)
                             YVuF = (Edge)edgeOrder.AqOs;
-                        int direction = assignmentProvider.FjE7(current);
+                        int direction = assignmentProvider.GetInt(current);
                         if (direction == 1)
                         {
                             if ((object)current.Target == (object)node && inEdge == null)
@@ -250,19 +250,19 @@ namespace qAP9
                     }
                 }
 
-                connector = (Edge)outgoingMap.sjEN(node);
+                connector = (Edge)outgoingMap.Get(node);
                 if (connector != null)
                 {
                     if ((object)connector.Source == (object)node)
                     {
                         edgeOrder.Add(connector);
-                        if (assignmentProvider.FjE7(connector) == 1 && outEdge == null)
+                        if (assignmentProvider.GetInt(connector) == 1 && outEdge == null)
                             outEdge = connector;
                     }
                     else
                     {
                         edgeOrder.Add(kVum.n(connector));
-                        if (assignmentProvider.FjE7(connector) == 2 && outEdge == null)
+                        if (assignmentProvider.GetInt(connector) == 2 && outEdge == null)
                             outEdge = kVum.n(connector);
                     }
                     if ((object)node == (object)CVuT && YVuF == null)
@@ -281,7 +281,7 @@ namespace qAP9
                             edgeOrder.Add(kVum.n(current));
                         if ((object)node == (object)CVuT && YVuF == null)
                             YVuF = (Edge)edgeOrder.AqOs;
-                        int direction = assignmentProvider.FjE7(current);
+                        int direction = assignmentProvider.GetInt(current);
                         if (direction == 1)
                         {
                             if (outEdge == null && (object)current.Source == (object)node)
@@ -357,7 +357,7 @@ namespace qAP9
             {
                 Node previous = current;
                 current = nc.qjnJ;
-                if (incomingMap.sjEN(current) == null && (isSink[previous.mApJ()] || isSource[current.mApJ()]))
+                if (incomingMap.Get(current) == null && (isSink[previous.mApJ()] || isSource[current.mApJ()]))
                 {
                     Edge edge = MVup.fjbV(previous, current);
                     kVum.Kj26(edge);
@@ -420,19 +420,19 @@ namespace qAP9
         {
         }
 
-        private sealed class EmptyEdgeOracle : tA3v
+        private sealed class EmptyEdgeOracle : DataProviderBase
         {
             public EmptyEdgeOracle()
             {
             }
 
-            public override bool VjEc(object key)
+            public override bool GetBool(object key)
             {
                 return false;
             }
         }
 
-        private sealed class AssignmentProvider : tA3v
+        private sealed class AssignmentProvider : DataProviderBase
         {
             private readonly UVUX owner;
 
@@ -441,7 +441,7 @@ namespace qAP9
                 this.owner = owner;
             }
 
-            public override int FjE7(object key)
+            public override int GetInt(object key)
             {
                 return owner.edgeAssignment.a((Edge)key);
             }
@@ -456,12 +456,12 @@ namespace qAP9
                 this.owner = owner;
             }
 
-            public override int FjE7(object key)
+            public override int GetInt(object key)
             {
                 int weight = owner.kVum.d((Edge)key);
                 if (weight == 1)
                 {
-                    if (owner.wVUs.VjEc(key))
+                    if (owner.wVUs.GetBool(key))
                     {
                         return 1000;
                     }

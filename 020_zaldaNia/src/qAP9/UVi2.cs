@@ -123,16 +123,16 @@ namespace qAP9
 			{
 				return m_defaultEdgeSetting;
 			}
-			IAMR settings = edge.Graph.ijb7(YldG.VldY);
+			IDataProvider settings = edge.Graph.ijb7(YldG.VldY);
 			if (settings == null)
 			{
 				return m_defaultEdgeSetting;
 			}
-			if (settings.sjEN(origin) == null)
+			if (settings.Get(origin) == null)
 			{
 				return m_defaultEdgeSetting;
 			}
-			return (Tlcn)settings.sjEN(origin);
+			return (Tlcn)settings.Get(origin);
 		}
 		
 		public override void Yji9(LqyC graph)
@@ -151,7 +151,7 @@ namespace qAP9
 			structure.a(listener);
 			if (h())
 			{
-				IAMR nodeData = graph.ijb7(DlAc.flAd);
+				IDataProvider nodeData = graph.ijb7(DlAc.flAd);
 				if (nodeData != null)
 				{
 					if (m_groupStage != null)
@@ -268,7 +268,7 @@ namespace qAP9
 				structure = qVi5.d7();
 				if (customNodeHandler)
 				{
-					IAMR nodeData = graph.ijb7(DlAc.flAd);
+					IDataProvider nodeData = graph.ijb7(DlAc.flAd);
 					if (nodeData != null)
 					{
 						((YVkt)iVio).a(m_nodeHelper, structure, nodeData, initialEdges);
@@ -306,7 +306,7 @@ namespace qAP9
 					{
 						mqf8.b<object>(excludedNodes, (IEnumerable<object>)m_labelStage.c());
 					}
-					addedEdges.sqOo(CreateChainEdges(layoutGraph, (IAMR)edgeMarks, excludedNodes, structure));
+					addedEdges.sqOo(CreateChainEdges(layoutGraph, (IDataProvider)edgeMarks, excludedNodes, structure));
 				}
 			}
 			if (!kVii)
@@ -384,7 +384,7 @@ namespace qAP9
 				Edge edge = lengthCursor.SjnK;
 				if (!layoutGraph.f(edge))
 				{
-					Tlcn setting = (Tlcn)edgeSettings.sjEN(edge);
+					Tlcn setting = (Tlcn)edgeSettings.Get(edge);
 					if (setting != null)
 					{
 						int extent = GetNeighborExtent(edge, resultGraph, layoutGraph);
@@ -585,7 +585,7 @@ namespace qAP9
 			return false;
 		}
 
-		private Phhn CreateChainEdges(mV0i layoutGraph, IAMR edgeMarks, ISet<object> excludedNodes, XV3n structure)
+		private Phhn CreateChainEdges(mV0i layoutGraph, IDataProvider edgeMarks, ISet<object> excludedNodes, XV3n structure)
 		{
 			qqOh sides = new qqOh();
 			gqJh nodes = layoutGraph.a().Vjbm();
@@ -619,12 +619,12 @@ namespace qAP9
 			return result;
 		}
 
-		private static bool ContainsMarkedEdge(Phhn edges, IAMR edgeMarks)
+		private static bool ContainsMarkedEdge(Phhn edges, IDataProvider edgeMarks)
 		{
 			fqJR cursor = edges.thhs();
 			while (cursor.vj5N())
 			{
-				if (edgeMarks.VjEc(cursor.SjnK))
+				if (edgeMarks.GetBool(cursor.SjnK))
 				{
 					return true;
 				}

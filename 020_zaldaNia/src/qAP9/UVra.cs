@@ -4,7 +4,7 @@ namespace qAP9
 {
 	internal class UVra : IVCf
 	{
-		private IAMR swimlaneIds;
+		private IDataProvider swimlaneIds;
 		[System.Runtime.CompilerServices.SpecialName]
 		public virtual double a() => groupDistance;
 		[System.Runtime.CompilerServices.SpecialName]
@@ -27,11 +27,11 @@ namespace qAP9
 				rectangleLayout.yjWw(e);
 				return;
 			}
-			IAMR laneMap = new SwimlaneIdMap(this);
+			IDataProvider laneMap = new SwimlaneIdMap(this);
 			Cqsf[] groups = a(e, laneMap);
 			ArrangeGroups(e, groups, rectangleLayout);
 		}
-		internal static Cqsf[] a(LqyC A_0, IAMR A_1)
+		internal static Cqsf[] a(LqyC A_0, IDataProvider A_1)
 		{
 			rAp6[] nodes = A_0.DAmL();
 			if (nodes.Length == 0)
@@ -109,7 +109,7 @@ namespace qAP9
 		{
 		}
 
-		private sealed class SwimlaneIdMap : tA3v
+		private sealed class SwimlaneIdMap : DataProviderBase
 		{
 			private readonly UVra owner;
 
@@ -118,10 +118,10 @@ namespace qAP9
 				owner = e;
 			}
 
-			public override int FjE7(object e)
+			public override int GetInt(object e)
 			{
 				rAp6 node = owner.c((rAp6)e);
-				return owner.swimlaneIds.FjE7(node);
+				return owner.swimlaneIds.GetInt(node);
 			}
 		}
 	}

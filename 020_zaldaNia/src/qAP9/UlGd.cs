@@ -86,7 +86,7 @@ namespace qAP9
 				rAp6 node = (rAp6) tempGroup2Root.b(copy);
 				if (node != null)
 				{
-					LabelManager.SetValue(node, TemporaryGroupShapeManager.sjEN(parent));
+					LabelManager.SetValue(node, TemporaryGroupShapeManager.Get(parent));
 				}
 				else
 				{
@@ -96,7 +96,7 @@ namespace qAP9
 					tempGroupCursor.Add(node);
 
 					CenterNodeManager.SetBool(node, true);
-					LabelManager.SetValue(node, TemporaryGroupShapeManager.sjEN(parent));
+					LabelManager.SetValue(node, TemporaryGroupShapeManager.Get(parent));
 
 					UlGb descriptor = (UlGb) originalRoot2TempGroup.b(copy);
 					if (descriptor != null)
@@ -107,7 +107,7 @@ namespace qAP9
 						foldedLabel.SetValue(node, descriptor.GjwC);
 					}
 
-					insertedNodes.EjEg(node, true);
+					insertedNodes.SetBool(node, true);
 				}
 
 				subgraphCursor.LqOu(copy.LApb());
@@ -117,7 +117,7 @@ namespace qAP9
 			for (gqJh cursor = tempGroupCursor.iqsw(); cursor.vj5N(); cursor.fj57())
 			{
 				rAp6 node = cursor.qjnJ;
-				UlGb descriptor = (UlGb) node2Descriptor.sjEN(node);
+				UlGb descriptor = (UlGb) node2Descriptor.Get(node);
 				if (descriptor != null && descriptor.Sjwk != null)
 				{
 					AssignLayouter(node, graph, descriptor.Sjwk);
@@ -130,7 +130,7 @@ namespace qAP9
 			for (gqJh cursor = tempGroupCursor.iqsw(); cursor.vj5N(); cursor.fj57())
 			{
 				rAp6 node = cursor.qjnJ;
-				UlGb descriptor = (UlGb) node2Descriptor.sjEN(node);
+				UlGb descriptor = (UlGb) node2Descriptor.Get(node);
 				if (descriptor != null)
 				{
 					descriptor.hjws(graph.QjaU(node));
@@ -227,12 +227,12 @@ namespace qAP9
 			}
 		}
 
-		private class PreservingIdProvider : tA3v
+		private class PreservingIdProvider : DataProviderBase
 		{
             readonly zaldaNia.Algorithms.Graph graph;
-            readonly IAMR original;
+            readonly IDataProvider original;
 
-            internal PreservingIdProvider(zaldaNia.Algorithms.Graph graph, IAMR preserveHandler)
+            internal PreservingIdProvider(zaldaNia.Algorithms.Graph graph, IDataProvider preserveHandler)
             {
                 this.graph = graph;
                 this.original = preserveHandler;
@@ -250,11 +250,11 @@ namespace qAP9
                 }
             }
 
-            public override object sjEN(object node)
+            public override object Get(object node)
             {
                 if (original != null)
                 {
-                    object temp = original.sjEN(node);
+                    object temp = original.Get(node);
                     if (temp == null)
                         return node;
                     return temp;
@@ -264,12 +264,12 @@ namespace qAP9
         }
 
 		//stores values on top of the provider registered under a key and re-registers that provider on Restore
-		class PreservingDataProvider : tA3v
+		class PreservingDataProvider : DataProviderBase
 		{
             readonly zaldaNia.Algorithms.Graph graph;
             readonly object key;
             readonly NqCc values;
-            readonly IAMR original;
+            readonly IDataProvider original;
 
             internal PreservingDataProvider(zaldaNia.Algorithms.Graph graph, object key)
 			{
@@ -293,18 +293,18 @@ namespace qAP9
 				}
 			}
 
-			public override object sjEN(object key)
+			public override object Get(object key)
 			{
 				if (original == null)
 				{
-					return values.sjEN(key);
+					return values.Get(key);
 				}
 				else
 				{
-					object temp = values.sjEN(key);
+					object temp = values.Get(key);
 					if (temp == null)
 					{
-						return original.sjEN(key);
+						return original.Get(key);
 					}
 					else
 					{
@@ -313,21 +313,21 @@ namespace qAP9
 				}
 			}
 
-			public override bool VjEc(object key)
+			public override bool GetBool(object key)
 			{
 				if (original == null)
 				{
-					return values.VjEc(key);
+					return values.GetBool(key);
 				}
 				else
 				{
-					if (values.sjEN(key) == null)
+					if (values.Get(key) == null)
 					{
-						return original.VjEc(key);
+						return original.GetBool(key);
 					}
 					else
 					{
-						return values.VjEc(key);
+						return values.GetBool(key);
 					}
 				}
 			}
@@ -339,14 +339,14 @@ namespace qAP9
 
 			public virtual void SetBool(object key, bool value)
 			{
-				values.EjEg(key, value);
+				values.SetBool(key, value);
 			}
 		}
 
 		//copies the grouping hierarchy into a tree and inserts a node for each temporary group
 		static zaldaNia.Algorithms.Graph CopyAndCollapseTempGroups(Vqa3 tempGroup2Root, Vqa3 originalRoot2TempGroup, LqyC graph)
 		{
-			IAMR nodeToTempGroupHandler = graph.ijb7(blGx);
+			IDataProvider nodeToTempGroupHandler = graph.ijb7(blGx);
 			if (nodeToTempGroupHandler == null)
 			{
 				return null;
@@ -374,7 +374,7 @@ namespace qAP9
 				if (originalParent != null)
 				{
 					CheckSameTemporaryGroup(originalParent, origNode, nodeToTempGroupHandler);
-					rAp6 parentCopy = (rAp6) origNode2TempGroupOrRootCopy.sjEN(originalParent);
+					rAp6 parentCopy = (rAp6) origNode2TempGroupOrRootCopy.Get(originalParent);
 					tempGroupSubgraph.fjbV(parentCopy, copiedNode);
 				}
 				else
@@ -395,7 +395,7 @@ namespace qAP9
 			while (!tempGroupCursor.kqOp())
 			{
 				rAp6 origNode = tempGroupCursor.GqsS();
-				UlGb descriptor = (UlGb) nodeToTempGroupHandler.sjEN(origNode);
+				UlGb descriptor = (UlGb) nodeToTempGroupHandler.Get(origNode);
 				if (descriptor == null)
 				{
 					if (tempGroupDescriptorCursor.vYUD(origNode))
@@ -405,7 +405,7 @@ namespace qAP9
 					continue;
 				}
 
-				zaldaNia.Algorithms.Edge inEdge = ((rAp6) origNode2TempGroupOrRootCopy.sjEN(origNode)).CApn;
+				zaldaNia.Algorithms.Edge inEdge = ((rAp6) origNode2TempGroupOrRootCopy.Get(origNode)).CApn;
 				rAp6 parentCopy = inEdge.Source;
 
 				//insert a node for the temporary group and all of its enclosing temporary groups
@@ -414,7 +414,7 @@ namespace qAP9
 					rAp6 tempGroupNode = (rAp6) descriptor2TempGroup[current];
 					if (tempGroupNode != null)
 					{
-						if (!ReferenceEquals(parentCopy, tempGroup2Parent.sjEN(tempGroupNode)))
+						if (!ReferenceEquals(parentCopy, tempGroup2Parent.Get(tempGroupNode)))
 						{
 							throw new ArgumentException(
 								"The specified temporary groups have to be hierarchically nested and comply with the current grouping structure.");
@@ -438,11 +438,11 @@ namespace qAP9
 			return tempGroupSubgraph;
 		}
 
-        private static void CheckSameTemporaryGroup(rAp6 origNode, rAp6 copiedNode, IAMR nodeToTempGroupHandler)
+        private static void CheckSameTemporaryGroup(rAp6 origNode, rAp6 copiedNode, IDataProvider nodeToTempGroupHandler)
         {
-            UlGb tempGroup = (UlGb) nodeToTempGroupHandler.sjEN(origNode);
+            UlGb tempGroup = (UlGb) nodeToTempGroupHandler.Get(origNode);
 
-            if (tempGroup != null && !tempGroup.Equals(nodeToTempGroupHandler.sjEN(copiedNode)))
+            if (tempGroup != null && !tempGroup.Equals(nodeToTempGroupHandler.Get(copiedNode)))
             {
                 throw new ArgumentException(
                     "Original group node is assigned to temporary group but not all descendant nodes are in the same temporary group.");

@@ -9,16 +9,16 @@ namespace qAP9
 	{
 		private sealed class DescendingWeightComparer : IComparer<object>
 		{
-			private readonly IAMR weights;
+			private readonly IDataProvider weights;
 
-			public DescendingWeightComparer(IAMR weights)
+			public DescendingWeightComparer(IDataProvider weights)
 			{
 				this.weights = weights;
 			}
 
 			public int Compare(object first, object second)
 			{
-				return aA0I.uA6H(0.0 - weights.yjEk(first), 0.0 - weights.yjEk(second));
+				return aA0I.uA6H(0.0 - weights.GetDouble(first), 0.0 - weights.GetDouble(second));
 			}
 		}
 
@@ -47,7 +47,7 @@ namespace qAP9
 
 		public virtual void qjrj(LqyC graph, TVhJ layers, pVhg layoutData)
 		{
-			IAMR incrementalHints = graph.ijb7(Rl8D.UlIR);
+			IDataProvider incrementalHints = graph.ijb7(Rl8D.UlIR);
 			if (incrementalHints == null)
 			{
 				return;
@@ -57,7 +57,7 @@ namespace qAP9
 			while (nodeCursor.vj5N())
 			{
 				rAp6 node = nodeCursor.qjnJ;
-				if (incrementalHints.VjEc(node))
+				if (incrementalHints.GetBool(node))
 				{
 					incrementalNodes.Add(node);
 				}
@@ -76,7 +76,7 @@ namespace qAP9
 			XqXT minLengths = componentGraph.Cjb0();
 			NqCc layerIds = componentGraph.IjbT();
 			rAp6[] layerNodes = new rAp6[layers.Size()];
-			int fixedComponent = (layers.Size() > 0) ? componentIds.FjE7(layers.Hjgy(0).fj5h.CqsZ()) : -1;
+			int fixedComponent = (layers.Size() > 0) ? componentIds.GetInt(layers.Hjgy(0).fj5h.CqsZ()) : -1;
 			Phhn layerChain = new Phhn();
 			for (int layer = 0; layer < layerNodes.Length; layer++)
 			{
@@ -88,23 +88,23 @@ namespace qAP9
 					rAp6 member = (rAp6)cell.AhGX;
 					weight += member.YAp5();
 					representatives[member.mApJ()] = layerNode;
-					componentMapping[componentIds.FjE7(member)] = fixedComponent;
+					componentMapping[componentIds.GetInt(member)] = fixedComponent;
 				}
 				if (layer > 0)
 				{
 					Edge chainEdge = componentGraph.fjbV(layerNodes[layer - 1], layerNode);
 					layerChain.Add(chainEdge);
-					minLengths.JjEd(chainEdge, 1);
-					edgeWeights.JjEd(chainEdge, weight);
+					minLengths.SetInt(chainEdge, 1);
+					edgeWeights.SetInt(chainEdge, weight);
 				}
 			}
 			gqJh allNodes = graph.Vjbm();
 			while (allNodes.vj5N())
 			{
 				rAp6 node = allNodes.qjnJ;
-				if (componentMapping[componentIds.FjE7(node)] == fixedComponent)
+				if (componentMapping[componentIds.GetInt(node)] == fixedComponent)
 				{
-					componentIds.JjEd(node, fixedComponent);
+					componentIds.SetInt(node, fixedComponent);
 				}
 				allNodes.fj57();
 			}
@@ -113,7 +113,7 @@ namespace qAP9
 			while (incrementalCursor.fh())
 			{
 				rAp6 node = (rAp6)incrementalCursor.qjo3();
-				if (componentIds.FjE7(node) != fixedComponent)
+				if (componentIds.GetInt(node) != fixedComponent)
 				{
 					continue;
 				}
@@ -134,14 +134,14 @@ namespace qAP9
 					Edge existing = sourceRepresentative.aApi(nodeCopy);
 					if (existing != null)
 					{
-						edgeWeights.JjEd(existing, edgeWeights.FjE7(existing) + 1);
+						edgeWeights.SetInt(existing, edgeWeights.GetInt(existing) + 1);
 					}
 					else
 					{
 						Edge newEdge = componentGraph.fjbV(sourceRepresentative, nodeCopy);
 						connectingEdges.Add(newEdge);
-						edgeWeights.JjEd(newEdge, 1);
-						minLengths.JjEd(newEdge, 1);
+						edgeWeights.SetInt(newEdge, 1);
+						minLengths.SetInt(newEdge, 1);
 					}
 				}
 				for (Edge outEdge = node.GApt; outEdge != null; outEdge = outEdge.gAyd)
@@ -159,14 +159,14 @@ namespace qAP9
 					Edge existing = nodeCopy.aApi(targetRepresentative);
 					if (existing != null)
 					{
-						edgeWeights.JjEd(existing, edgeWeights.FjE7(existing) + 1);
+						edgeWeights.SetInt(existing, edgeWeights.GetInt(existing) + 1);
 					}
 					else
 					{
 						Edge newEdge = componentGraph.fjbV(nodeCopy, targetRepresentative);
 						connectingEdges.Add(newEdge);
-						edgeWeights.JjEd(newEdge, 1);
-						minLengths.JjEd(newEdge, 1);
+						edgeWeights.SetInt(newEdge, 1);
+						minLengths.SetInt(newEdge, 1);
 					}
 				}
 			}
@@ -176,22 +176,22 @@ namespace qAP9
 			fqJR chainCursor = layerChain.thhs();
 			while (chainCursor.vj5N())
 			{
-				cycleCosts.JjEd(chainCursor.SjnK, chainCost);
+				cycleCosts.SetInt(chainCursor.SjnK, chainCost);
 				chainCursor.fj57();
 			}
 			for (int i = 0; i < connectingEdges.Count; i++)
 			{
 				Edge edge = (Edge)connectingEdges[i];
-				cycleCosts.JjEd(edge, normalCost);
+				cycleCosts.SetInt(edge, normalCost);
 			}
 			XqXT reversedEdges = uhOT.ahOd();
-			MarkEdgesToReverse(componentGraph, reversedEdges, (IAMR)cycleCosts);
+			MarkEdgesToReverse(componentGraph, reversedEdges, (IDataProvider)cycleCosts);
 			Phhn reversedList = new Phhn();
 			uV1w edgeCursor = mqf8.c<object>(connectingEdges);
 			while (edgeCursor.fh())
 			{
 				Edge edge = (Edge)edgeCursor.qjo3();
-				if (reversedEdges.VjEc(edge))
+				if (reversedEdges.GetBool(edge))
 				{
 					componentGraph.ReverseEdge(edge);
 					reversedList.Add(edge);
@@ -208,13 +208,13 @@ namespace qAP9
 			gqJh layerCursor = componentGraph.Vjbm();
 			while (layerCursor.vj5N())
 			{
-				minLayer = Math.Min(minLayer, layerIds.FjE7(layerCursor.qjnJ));
+				minLayer = Math.Min(minLayer, layerIds.GetInt(layerCursor.qjnJ));
 				layerCursor.fj57();
 			}
 			int targetLayer = 0;
 			for (int index = 0; index < layerNodes.Length; index++)
 			{
-				int assignedLayer = layerIds.FjE7(layerNodes[index]) - minLayer;
+				int assignedLayer = layerIds.GetInt(layerNodes[index]) - minLayer;
 				while (assignedLayer > targetLayer)
 				{
 					layers.HjgS(olD3.Normal, targetLayer);
@@ -226,7 +226,7 @@ namespace qAP9
 			while (placementCursor.fh())
 			{
 				rAp6 node = (rAp6)placementCursor.qjo3();
-				if (componentIds.FjE7(node) != fixedComponent)
+				if (componentIds.GetInt(node) != fixedComponent)
 				{
 					continue;
 				}
@@ -240,7 +240,7 @@ namespace qAP9
 					layers.Hjgy(0).Add(node);
 					continue;
 				}
-				int layerIndex = layerIds.FjE7(representative) - minLayer;
+				int layerIndex = layerIds.GetInt(representative) - minLayer;
 				while (layerIndex >= layers.Size())
 				{
 					layers.HjgS(olD3.Normal, layers.Size());
@@ -263,7 +263,7 @@ namespace qAP9
 			graph.Djb6(componentIds);
 		}
 
-		private static void MarkEdgesToReverse(Graph graph, XqXT reversed, IAMR costs)
+		private static void MarkEdgesToReverse(Graph graph, XqXT reversed, IDataProvider costs)
 		{
 			if (ihRE.fhRe(graph))
 			{
@@ -275,12 +275,12 @@ namespace qAP9
 			while (edgeCursor.vj5N())
 			{
 				Edge edge = edgeCursor.SjnK;
-				remainingCosts.qjEx(edge, costs.yjEk(edge));
-				reversed.EjEg(edge, false);
+				remainingCosts.SetDouble(edge, costs.GetDouble(edge));
+				reversed.SetBool(edge, false);
 				if (edge.gAy7())
 				{
 					hider.xjbP(edge);
-					reversed.EjEg(edge, true);
+					reversed.SetBool(edge, true);
 				}
 				edgeCursor.fj57();
 			}
@@ -291,7 +291,7 @@ namespace qAP9
 				double minCost = double.MaxValue;
 				for (fqJR cycleCursor = cycle.thhs(); cycleCursor.vj5N(); cycleCursor.fj57())
 				{
-					double cost = remainingCosts.yjEk(cycleCursor.SjnK);
+					double cost = remainingCosts.GetDouble(cycleCursor.SjnK);
 					if (cost < minCost)
 					{
 						minCost = cost;
@@ -300,8 +300,8 @@ namespace qAP9
 				for (fqJR cycleCursor = cycle.thhs(); cycleCursor.vj5N(); cycleCursor.fj57())
 				{
 					Edge edge = cycleCursor.SjnK;
-					double cost = remainingCosts.yjEk(edge) - minCost;
-					remainingCosts.qjEx(edge, cost);
+					double cost = remainingCosts.GetDouble(edge) - minCost;
+					remainingCosts.SetDouble(edge, cost);
 					if (cost < 0.001)
 					{
 						hider.xjbP(edge);
@@ -318,7 +318,7 @@ namespace qAP9
 				if (!ihRE.fhRe(graph))
 				{
 					hider.xjbP(edge);
-					reversed.EjEg(edge, true);
+					reversed.SetBool(edge, true);
 				}
 				hiddenCursor.fj57();
 			}

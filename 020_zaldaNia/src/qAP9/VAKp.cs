@@ -44,8 +44,8 @@ namespace qAP9
 			if (this.xAKF)
 			{
 				LqyC graph = configuration.XjKM;
-				IAMR weightMap = graph.ijb7(bALm.WALT);
-				IAMR ignoreMap = graph.ijb7(VAKp.mAK9);
+				IDataProvider weightMap = graph.ijb7(bALm.WALT);
+				IDataProvider ignoreMap = graph.ijb7(VAKp.mAK9);
 				fqJR cursor = graph.Cjbp();
 				while (cursor.vj5N())
 				{
@@ -59,7 +59,7 @@ namespace qAP9
 						for (int i = 0; i < labels.Length; i++)
 						{
 							PAYe label = labels[i];
-							if (ignoreMap == null || !ignoreMap.VjEc(label))
+							if (ignoreMap == null || !ignoreMap.GetBool(label))
 							{
 								vAxE bounds = VAKp.a(label, edgeLayout, sourceLayout, targetLayout, 3.0);
 								partition.uYlP(bounds, VAKp.a(label, weightMap));
@@ -83,9 +83,9 @@ namespace qAP9
 			return label.hjez.HjEM(size, edgeLayout, sourceLayout, targetLayout, label.djeQ);
 		}
 
-		internal static VAKp.gAKv a(object owner, IAMR weightMap)
+		internal static VAKp.gAKv a(object owner, IDataProvider weightMap)
 		{
-			return new VAKp.gAKv(owner, (weightMap == null) ? 1.0 : weightMap.yjEk(owner));
+			return new VAKp.gAKv(owner, (weightMap == null) ? 1.0 : weightMap.GetDouble(owner));
 		}
 
 		public override void YjND(wlMu cell)

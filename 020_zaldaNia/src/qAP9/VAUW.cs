@@ -54,7 +54,7 @@ namespace qAP9
 				while (gqJh.vj5N())
 				{
 					rAp6 qjnJ = gqJh.qjnJ;
-					data.b(qjnJ, map.FjE7(qjnJ));
+					data.b(qjnJ, map.GetInt(qjnJ));
 					gqJh.fj57();
 				}
 			}

@@ -119,7 +119,7 @@ namespace qAP9
 							return;
 						}
 						rAp6 n = nodeCursor.qjnJ;
-						if (jAWN.sjEN(n) == null)
+						if (jAWN.Get(n) == null)
 						{
 							// begin a new traversal tree at node n
 							vjNL(n);
@@ -209,7 +209,7 @@ namespace qAP9
 				// traverse all edges of the current node
 				while (edge != null)
 				{
-					if (!directed && edgeMarks.VjEc(edge))
+					if (!directed && edgeMarks.GetBool(edge))
 					{
 						// edge already passed
 						edge = NextEdge(node, edge, orientation);
@@ -224,11 +224,11 @@ namespace qAP9
 					}
 					else
 					{
-						edgeMarks.EjEg(edge, true);
+						edgeMarks.SetBool(edge, true);
 						other = edge.jAye(node);
 					}
 					
-					if (jAWN.sjEN(other) != null)
+					if (jAWN.Get(other) != null)
 					{
 						// node already seen
 						ajNt(edge, other, false);

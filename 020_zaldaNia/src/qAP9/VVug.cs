@@ -1,6 +1,6 @@
 namespace qAP9
 {
-	internal class VVug : BVuo, IAMR
+	internal class VVug : BVuo, IDataProvider
 	{
 		private Bqwq values;
 
@@ -9,7 +9,7 @@ namespace qAP9
 			this.values[key] = value;
 		}
 
-		public virtual object sjEN(object key)
+		public virtual object Get(object key)
 		{
 			return this.values[key];
 		}
@@ -19,7 +19,7 @@ namespace qAP9
 			this.values[key] = value;
 		}
 
-		public virtual bool VjEc(object key)
+		public virtual bool GetBool(object key)
 		{
 			object obj = this.values[key];
 			if (obj == null)
@@ -34,7 +34,7 @@ namespace qAP9
 			this.values[key] = value;
 		}
 
-		public virtual double yjEk(object key)
+		public virtual double GetDouble(object key)
 		{
 			object obj = this.values[key];
 			if (obj == null)
@@ -49,7 +49,7 @@ namespace qAP9
 			this.values[key] = value;
 		}
 
-		public virtual int FjE7(object key)
+		public virtual int GetInt(object key)
 		{
 			object obj = this.values[key];
 			if (obj == null)

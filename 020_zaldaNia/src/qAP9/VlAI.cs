@@ -19,7 +19,7 @@ namespace qAP9
         /// <param name="graph">The graph to examine.</param>
         /// <param name="considerEdges">The edges to take into account or <see langword="null"/> for all edges.</param>
         /// <returns>the dominating direction, or <c>-1</c> if no direction dominates.</returns>
-        public static Nqzh dlAw([NotNull] LqyC graph, [CanBeNull] IAMR considerEdges)
+        public static Nqzh dlAw([NotNull] LqyC graph, [CanBeNull] IDataProvider considerEdges)
         {
             int segmentCount = 0;
             int[] directionCounts = new int[4];
@@ -27,7 +27,7 @@ namespace qAP9
             while (cur.vj5N())
             {
                 zaldaNia.Algorithms.Edge edge = cur.SjnK;
-                if (considerEdges == null || considerEdges.VjEc(edge))
+                if (considerEdges == null || considerEdges.GetBool(edge))
                 {
                     mhpm path = graph.hja6(edge);
                     segmentCount += path.EhpF() - 1;
@@ -50,7 +50,7 @@ namespace qAP9
         /// </summary>
         /// <param name="graph">The graph to examine.</param>
         /// <param name="considerEdges">The edges to take into account or <see langword="null"/> for all edges.</param>
-        public static bool qlAZ([NotNull] LqyC graph, [CanBeNull] IAMR considerEdges)
+        public static bool qlAZ([NotNull] LqyC graph, [CanBeNull] IDataProvider considerEdges)
         {
             return IsMostlyAligned(graph, considerEdges, 1);
         }
@@ -60,12 +60,12 @@ namespace qAP9
         /// </summary>
         /// <param name="graph">The graph to examine.</param>
         /// <param name="considerEdges">The edges to take into account or <see langword="null"/> for all edges.</param>
-        public static bool vlAy([NotNull] LqyC graph, [CanBeNull] IAMR considerEdges)
+        public static bool vlAy([NotNull] LqyC graph, [CanBeNull] IDataProvider considerEdges)
         {
             return IsMostlyAligned(graph, considerEdges, 0);
         }
 
-        private static bool IsMostlyAligned(LqyC graph, IAMR considerEdges, sbyte mode)
+        private static bool IsMostlyAligned(LqyC graph, IDataProvider considerEdges, sbyte mode)
         {
             int edgeCount = 0;
             int alignedCount = 0;
@@ -74,7 +74,7 @@ namespace qAP9
             while (cur.vj5N())
             {
                 zaldaNia.Algorithms.Edge edge = cur.SjnK;
-                if (considerEdges == null || considerEdges.VjEc(edge))
+                if (considerEdges == null || considerEdges.GetBool(edge))
                 {
                     ++edgeCount;
                     mhpm path = graph.hja6(edge);
@@ -1438,7 +1438,7 @@ namespace qAP9
                 minWidth = System.Math.Min(minWidth, rectWidth);
             }
 
-            IAMR groupRanks = GetGroupRanksByCount(sorted);
+            IDataProvider groupRanks = GetGroupRanksByCount(sorted);
             bool groupFirst = (groupRanks != null && ordering == 0) & sortByGroup;
             if (groupFirst)
                 Mqfm.a((System.Array)sorted, (IComparer<object>)new GroupFirstComparer(groupRanks));
@@ -1857,7 +1857,7 @@ namespace qAP9
             if (minHeight / maxHeight > 0.95 && minWidth / maxWidth > 0.95)
             {
                 int[] gridSize = new int[2];
-                IAMR groupRanks = GetGroupRanksByCount(rectangles);
+                IDataProvider groupRanks = GetGroupRanksByCount(rectangles);
                 if (groupRanks != null)
                 {
                     WApz[] sorted = new WApz[rectangles.Length];
@@ -1879,7 +1879,7 @@ namespace qAP9
                 totalArea += rect.Aj2A * rect.Vj2V;
             }
 
-            IAMR heightRanks = GetGroupRanksByHeight(rectangles);
+            IDataProvider heightRanks = GetGroupRanksByHeight(rectangles);
             remaining.iqOg(new GroupFirstComparer(heightRanks));
             double arrangedWidth = 0.0;
             double arrangedHeight = 0.0;
@@ -2045,14 +2045,14 @@ namespace qAP9
             return rows.Count;
         }
 
-        private static IAMR GetGroupRanksByHeight(WApz[] rectangles)
+        private static IDataProvider GetGroupRanksByHeight(WApz[] rectangles)
         {
             Lqf3 groups = new Lqf3();
             CAMh members = uhOT.ehOg();
             for (int index = 0; index < rectangles.Length; ++index)
             {
                 object group = rectangles[index].a();
-                if (members.sjEN(group) == null)
+                if (members.Get(group) == null)
                 {
                     groups.Add(group);
                     Lqf3 list = new Lqf3();
@@ -2060,7 +2060,7 @@ namespace qAP9
                     members.Set(group, list);
                 }
                 else
-                    ((Lqf3)members.sjEN(group)).Add(rectangles[index].b());
+                    ((Lqf3)members.Get(group)).Add(rectangles[index].b());
             }
 
             if (((IList<object>)groups).Count < 2)
@@ -2069,33 +2069,33 @@ namespace qAP9
             while (groupIterator.fh())
             {
                 object group = groupIterator.qjo3();
-                Lqf3 list = (Lqf3)members.sjEN(group);
+                Lqf3 list = (Lqf3)members.Get(group);
                 double heightSum = 0.0;
                 uV1w memberIterator = list.ri();
                 while (memberIterator.fh())
                     heightSum += ((DqDb)memberIterator.qjo3()).Vj2V;
                 double averageHeight = heightSum / ((IList<object>)list).Count;
-                members.qjEx(group, averageHeight);
+                members.SetDouble(group, averageHeight);
             }
 
             Eqfc.a((IList<object>)groups, (IComparer<object>)new DescendingValueComparer(members));
             return GetRanks(groups);
         }
 
-        private static IAMR GetGroupRanksByCount(WApz[] rectangles)
+        private static IDataProvider GetGroupRanksByCount(WApz[] rectangles)
         {
             Lqf3 groups = new Lqf3();
             CAMh counts = uhOT.ehOg();
             for (int index = 0; index < rectangles.Length; ++index)
             {
                 object group = rectangles[index].a();
-                if (counts.sjEN(group) == null)
+                if (counts.Get(group) == null)
                 {
                     groups.Add(group);
-                    counts.JjEd(group, 1);
+                    counts.SetInt(group, 1);
                 }
                 else
-                    counts.JjEd(group, counts.FjE7(group) + 1);
+                    counts.SetInt(group, counts.GetInt(group) + 1);
             }
 
             if (((IList<object>)groups).Count < 2)
@@ -2110,7 +2110,7 @@ namespace qAP9
             int rank = 1;
             uV1w iterator = groups.ri();
             while (iterator.fh())
-                ranks.JjEd(iterator.qjo3(), rank++);
+                ranks.SetInt(iterator.qjo3(), rank++);
             return ranks;
         }
 
@@ -2421,14 +2421,14 @@ namespace qAP9
 
         private static void CheckNodeSizes(ti graph, hAuk layouts)
         {
-            IAMR groupNodes = graph.ijb7(LlQv.KlQe);
+            IDataProvider groupNodes = graph.ijb7(LlQv.KlQe);
             if (groupNodes == null)
                 groupNodes = Jh3E.oh3x((object)false);
             uV1w iterator = mqf8.a(graph);
             while (iterator.fh())
             {
                 object node = iterator.qjo3();
-                if (groupNodes.VjEc(node))
+                if (groupNodes.GetBool(node))
                     a(layouts, node);
                 else
                     b(layouts, node);

@@ -93,14 +93,14 @@ namespace qAP9
                 VlAI.blAz(graph, true);
             }
             this.layoutAlgorithmCache = uhOT.chOk();
-            IAMR previousComparers = graph.ijb7(qlFM);
+            IDataProvider previousComparers = graph.ijb7(qlFM);
             Cqsf dummyNodes = new Cqsf();
-            IAMR originalProvider = graph.ijb7(LlQv.QlQB);
+            IDataProvider originalProvider = graph.ijb7(LlQv.QlQB);
             if (graph.vAmy() <= 1)
             {
                 if (graph.vAmy() == 0)
                 {
-                    IAMR excludedNodes = graph.ijb7(LlQv.KlQe);
+                    IDataProvider excludedNodes = graph.ijb7(LlQv.KlQe);
                     rAp6[] nodes = graph.DAmL();
                     rAp6 source = graph.tjbA();
                     dummyNodes.Add(source);
@@ -108,7 +108,7 @@ namespace qAP9
                     dummyNodes.Add(sink);
                     for (int index = 0; index < nodes.Length; ++index)
                     {
-                        if (excludedNodes != null && excludedNodes.VjEc(nodes[index]))
+                        if (excludedNodes != null && excludedNodes.GetBool(nodes[index]))
                             continue;
                         graph.fjbV(source, nodes[index]);
                         graph.fjbV(nodes[index], sink);
@@ -187,7 +187,7 @@ namespace qAP9
             while (cursor.vj5N())
             {
                 rAp6 node = cursor.qjnJ;
-                if (markers.sjEN(node) is VlF2.SlF4)
+                if (markers.Get(node) is VlF2.SlF4)
                     toRemove.Add(node);
                 cursor.fj57();
             }
@@ -261,14 +261,14 @@ namespace qAP9
 
         private void TranslateNodeLabels(LqyC graph, gqJh nodes)
         {
-            IAMR labelMap = graph.ijb7(DlAc.dlAx);
+            IDataProvider labelMap = graph.ijb7(DlAc.dlAx);
             if (labelMap == null)
                 return;
             while (nodes.vj5N())
             {
                 rAp6 node = nodes.qjnJ;
                 eAYX box = graph.yj2l(node);
-                YlAN[] labels = (YlAN[]) labelMap.sjEN((object) node);
+                YlAN[] labels = (YlAN[]) labelMap.Get((object) node);
                 if (labels != null)
                 {
                     for (int index = 0; index < labels.Length; ++index)
@@ -285,7 +285,7 @@ namespace qAP9
 
         private void TranslateEdgeLabels(LqyC graph, GABk layoutData)
         {
-            IAMR labelMap = graph.ijb7(DlAc.flAd);
+            IDataProvider labelMap = graph.ijb7(DlAc.flAd);
             if (labelMap == null)
                 return;
             fqJR cursor = graph.Cjbp();
@@ -294,7 +294,7 @@ namespace qAP9
                 zaldaNia.Algorithms.Edge edge = cursor.SjnK;
                 eAYX targetBox = graph.yj2l(edge.Target);
                 eAYX sourceBox = graph.yj2l(edge.Source);
-                YlAN[] labels = (YlAN[]) labelMap.sjEN((object) edge);
+                YlAN[] labels = (YlAN[]) labelMap.Get((object) edge);
                 if (labels != null)
                 {
                     for (int index = 0; index < labels.Length; ++index)
@@ -347,12 +347,12 @@ namespace qAP9
             DAEp nodeData = layoutData.b(node);
             nodeData.a(dx, dy);
             LqyC graph = layoutData.b();
-            IAMR edgeLabels = graph.ijb7(DlAc.flAd);
+            IDataProvider edgeLabels = graph.ijb7(DlAc.flAd);
             gqJh cursor = nodeData.g();
             while (cursor.vj5N())
             {
                 rAp6 child = cursor.qjnJ;
-                object marker = layoutData.c().sjEN((object) child);
+                object marker = layoutData.c().Get((object) child);
                 if (marker is VlF2.SlF4)
                 {
                     zaldaNia.Algorithms.Edge originalEdge = ((VlF2.SlF4) marker).a();
@@ -375,9 +375,9 @@ namespace qAP9
                         originalPath.ojeF(point.X, point.Y);
                     }
                     originalPath.TargetPoint = outPath.TargetPoint;
-                    if (this.Ejkv() && edgeLabels.sjEN((object) originalEdge) != null)
+                    if (this.Ejkv() && edgeLabels.Get((object) originalEdge) != null)
                     {
-                        YlAN[] labels = (YlAN[]) edgeLabels.sjEN((object) originalEdge);
+                        YlAN[] labels = (YlAN[]) edgeLabels.Get((object) originalEdge);
                         for (int index = 0; index < labels.Length; ++index)
                         {
                             YlAN label = labels[index];
@@ -401,7 +401,7 @@ namespace qAP9
 
         private MA6T GetLayoutAlgorithm(rAp6 node, IA6J treeHandler)
         {
-            MA6T cached = (MA6T) this.layoutAlgorithmCache.sjEN((object) node);
+            MA6T cached = (MA6T) this.layoutAlgorithmCache.Get((object) node);
             if (cached != null)
                 return cached;
             MA6T created = this.CreateLayoutAlgorithm(node, treeHandler);
@@ -411,7 +411,7 @@ namespace qAP9
 
         private MA6T CreateLayoutAlgorithm(rAp6 node, IA6J treeHandler)
         {
-            NA6v info = (NA6v) node.Graph.ijb7(pAvI.HAvf).sjEN((object) node);
+            NA6v info = (NA6v) node.Graph.ijb7(pAvI.HAvf).Get((object) node);
             MA6T algorithm;
             if (2 == info.a())
                 algorithm = new qA6M();
@@ -631,15 +631,15 @@ namespace qAP9
 
         public override void QjiD(bool value) => base.QjiD(value);
 
-        private sealed class FallbackProvider : tA3v
+        private sealed class FallbackProvider : DataProviderBase
         {
-            private readonly IAMR mapping;
+            private readonly IDataProvider mapping;
 
-            public FallbackProvider(IAMR mapping) => this.mapping = mapping;
+            public FallbackProvider(IDataProvider mapping) => this.mapping = mapping;
 
-            public override object sjEN(object key)
+            public override object Get(object key)
             {
-                object obj = this.mapping.sjEN(key);
+                object obj = this.mapping.Get(key);
                 return obj != null ? obj : key;
             }
         }
@@ -711,22 +711,22 @@ namespace qAP9
                 return aA0I.uA6H(this.GetPosition(edge1), this.GetPosition(edge2));
             }
 
-            private double GetPosition(zaldaNia.Algorithms.Edge edge) => !this.hasPosition.VjEc(edge) ? this.graph.ajKU(edge.Target) : this.positions.yjEk(edge);
+            private double GetPosition(zaldaNia.Algorithms.Edge edge) => !this.hasPosition.GetBool(edge) ? this.graph.ajKU(edge.Target) : this.positions.GetDouble(edge);
 
             private void Initialize(LqyC graph, zaldaNia.Algorithms.Graph tree)
             {
-                IAMR decomposition = tree.ijb7(pAvI.HAvf);
+                IDataProvider decomposition = tree.ijb7(pAvI.HAvf);
                 Cqsf branchNodes = new Cqsf();
                 oqwb seen = new oqwb();
                 gqJh leaves = ahuU.xhu2(tree, true).iqsw();
                 while (leaves.vj5N())
                 {
                     rAp6 parent = leaves.qjnJ.CApn.Source;
-                    NA6v info = (NA6v) decomposition.sjEN((object) parent);
+                    NA6v info = (NA6v) decomposition.Get((object) parent);
                     if (info.a() == 2)
                     {
                         zaldaNia.Algorithms.Edge edge = info.b().MApN(info.c());
-                        this.hasPosition.EjEg(edge, true);
+                        this.hasPosition.SetBool(edge, true);
                         if (seen.Add(info.b()))
                             branchNodes.Add(info.b());
                     }
@@ -741,7 +741,7 @@ namespace qAP9
                     while (firstPass.vj5N())
                     {
                         zaldaNia.Algorithms.Edge edge = firstPass.SjnK;
-                        if (!this.hasPosition.VjEc(edge))
+                        if (!this.hasPosition.GetBool(edge))
                             minY = System.Math.Min(minY, graph.EjKF(edge.Target));
                         firstPass.fj57();
                     }
@@ -781,7 +781,7 @@ namespace qAP9
                             previous = current;
                             points.fj57();
                         }
-                        this.positions.qjEx(edge, position);
+                        this.positions.SetDouble(edge, position);
                         secondPass.fj57();
                     }
                     branchCursor.fj57();

@@ -6,11 +6,11 @@ namespace qAP9
   public class Vlf9 : nAvr
   {
     private Vqa3 columnNodes;
-    private IAMR previousColumnNodeData;
+    private IDataProvider previousColumnNodeData;
     private Vqa3 mergedColumns;
     private qqOh trailingColumns;
     private alzP lastBoundaryColumn;
-    private IAMR originalGridData;
+    private IDataProvider originalGridData;
     private sbyte orientation;
     private bool mirrored;
     private Vqa3 rowMap;
@@ -27,7 +27,7 @@ namespace qAP9
     {
     }
 
-    private static bool AreAllChildrenSpanningGroups(rAp6 node, klQi grouping, IAMR cellIds)
+    private static bool AreAllChildrenSpanningGroups(rAp6 node, klQi grouping, IDataProvider cellIds)
     {
       if (grouping.vYUD(node))
       {
@@ -35,7 +35,7 @@ namespace qAP9
         while (children.vj5N())
         {
           rAp6 child = children.qjnJ;
-          ihHA cellId = (ihHA) cellIds.sjEN(child);
+          ihHA cellId = (ihHA) cellIds.Get(child);
           if (!grouping.vYUD(child) || cellId == null || !cellId.kYFS())
             return false;
           children.fj57();
@@ -55,25 +55,25 @@ namespace qAP9
         return;
       }
       this.originalGridData = graph.ijb7(TlzK.Mlzs);
-      IAMR originalCellIds = graph.ijb7(TlzK.slza);
+      IDataProvider originalCellIds = graph.ijb7(TlzK.slza);
       jqed.b(graph);
-      IAMR cellIds = graph.ijb7(TlzK.slza);
+      IDataProvider cellIds = graph.ijb7(TlzK.slza);
       bool hasSpanningCells = false;
       bool noCellAssigned = true;
-      IAMR lookupCellIds = graph.ijb7(TlzK.slza);
-      IAMR originalMarks = graph.ijb7(LlQv.KlQe);
+      IDataProvider lookupCellIds = graph.ijb7(TlzK.slza);
+      IDataProvider originalMarks = graph.ijb7(LlQv.KlQe);
       klQi grouping = new klQi(graph);
       NqCc marks = uhOT.chOk();
       gqJh nodes = graph.Vjbm();
       while (nodes.vj5N())
       {
         rAp6 node = nodes.qjnJ;
-        ihHA cellId = (ihHA) lookupCellIds.sjEN(node);
+        ihHA cellId = (ihHA) lookupCellIds.Get(node);
         bool isGroup = grouping.vYUD(node);
         bool isSpanning = isGroup && cellId != null && cellId.kYFS();
         if (isSpanning || (isGroup && !Vlf9.AreAllChildrenSpanningGroups(node, grouping, lookupCellIds)))
         {
-          marks.EjEg(node, true);
+          marks.SetBool(node, true);
         }
         else if (cellId != null)
         {
@@ -92,11 +92,11 @@ namespace qAP9
         if (!hasSpanningCells && grid.TYFX())
           grid.aYF8(graph);
         ihHA defaultCellId = noCellAssigned ? grid.WYFD(0, 0) : null;
-        IAMR provider = new Vlf9.CellIdProvider(cellIds, marks, defaultCellId);
+        IDataProvider provider = new Vlf9.CellIdProvider(cellIds, marks, defaultCellId);
         graph.ujeh(TlzK.slza, provider);
       }
       grid = this.CreateTransformedGrid(graph, grid);
-      IAMR originalAncestors = graph.ijb7(LlQv.ilQE);
+      IDataProvider originalAncestors = graph.ijb7(LlQv.ilQE);
       Cqsf spanningGroups = this.CollectSpanningGroups(graph);
       chOO hider = new chOO(graph);
       hider.xjbP(spanningGroups);
@@ -121,12 +121,12 @@ namespace qAP9
       }
       if (!this.keepGrid)
       {
-        IAMR transformedCellIds = graph.ijb7(TlzK.slza);
+        IDataProvider transformedCellIds = graph.ijb7(TlzK.slza);
         gqJh groups = spanningGroups.iqsw();
         while (groups.vj5N())
         {
           rAp6 group = groups.qjnJ;
-          ihHA cellId = (ihHA) transformedCellIds.sjEN(group);
+          ihHA cellId = (ihHA) transformedCellIds.Get(group);
           double minX = double.MaxValue;
           double minY = double.MaxValue;
           double maxX = double.MinValue;
@@ -178,7 +178,7 @@ namespace qAP9
 
     private void ApplyTransformedGeometry(LqyC graph)
     {
-      TlzK grid = (TlzK) this.originalGridData.sjEN(graph);
+      TlzK grid = (TlzK) this.originalGridData.Get(graph);
       if (this.orientation == 0)
       {
         WVYw columns = grid.DYFa().Cursor();
@@ -358,8 +358,8 @@ namespace qAP9
       Cqsf spanningGroups = new Cqsf();
       if (!klQi.LlQM(graph))
         return spanningGroups;
-      IAMR representatives = graph.ijb7(LlQv.QlQB);
-      IAMR cellIds = graph.ijb7(TlzK.slza);
+      IDataProvider representatives = graph.ijb7(LlQv.QlQB);
+      IDataProvider cellIds = graph.ijb7(TlzK.slza);
       if (cellIds == null)
         return spanningGroups;
       klQi grouping = new klQi(graph);
@@ -368,7 +368,7 @@ namespace qAP9
       while (nodes.vj5N())
       {
         rAp6 node = nodes.qjnJ;
-        ihHA cellId = (ihHA) cellIds.sjEN(node);
+        ihHA cellId = (ihHA) cellIds.Get(node);
         bool isSpanning = false;
         if (grouping.vYUD(node) && cellId != null)
           isSpanning = cellId.kYFS();
@@ -379,15 +379,15 @@ namespace qAP9
         else
         {
           rAp6 ancestor = grouping.MYUt(node);
-          ihHA ancestorCellId = ancestor != null ? (ihHA) cellIds.sjEN(ancestor) : null;
+          ihHA ancestorCellId = ancestor != null ? (ihHA) cellIds.Get(ancestor) : null;
           while (ancestorCellId != null && ancestorCellId.kYFS())
           {
             ancestor = grouping.MYUt(ancestor);
-            ancestorCellId = ancestor != null ? (ihHA) cellIds.sjEN(ancestor) : null;
+            ancestorCellId = ancestor != null ? (ihHA) cellIds.Get(ancestor) : null;
           }
           object value = ancestor;
-          if (representatives != null && ancestor != null && representatives.sjEN(ancestor) != null)
-            value = representatives.sjEN(ancestor);
+          if (representatives != null && ancestor != null && representatives.Get(ancestor) != null)
+            value = representatives.Get(ancestor);
           ancestors.Set(node, value);
         }
         nodes.fj57();
@@ -399,10 +399,10 @@ namespace qAP9
 
     private static bool IsMarked(rAp6 node, LqyC graph)
     {
-      IAMR marks = graph.ijb7(LlQv.KlQe);
+      IDataProvider marks = graph.ijb7(LlQv.KlQe);
       if (marks == null)
         return false;
-      return marks.VjEc(node);
+      return marks.GetBool(node);
     }
 
     private static ihHA[][] BuildCellMatrix(LqyC graph)
@@ -411,12 +411,12 @@ namespace qAP9
       if (grid == null)
         return null;
       ihHA[][] cellMatrix = (ihHA[][]) gqw7.a(typeof (ihHA), grid.DYFa().Count, grid.eYFs().Count);
-      IAMR cellIds = graph.ijb7(TlzK.slza);
+      IDataProvider cellIds = graph.ijb7(TlzK.slza);
       gqJh nodes = graph.Vjbm();
       while (nodes.vj5N())
       {
         rAp6 node = nodes.qjnJ;
-        ihHA cellId = (ihHA) cellIds.sjEN(node);
+        ihHA cellId = (ihHA) cellIds.Get(node);
         if (cellId != null && !Vlf9.IsMarked(node, graph))
         {
           uV1w cells = mqf8.b((System.Collections.IEnumerable) cellId.MYFw);
@@ -444,12 +444,12 @@ namespace qAP9
       this.trailingColumns = null;
       Iqap boundaries = new Iqap();
       boundaries.b((object) null);
-      IAMR cellIds = graph.ijb7(TlzK.slza);
+      IDataProvider cellIds = graph.ijb7(TlzK.slza);
       gqJh nodes = graph.Vjbm();
       while (nodes.vj5N())
       {
         rAp6 node = nodes.qjnJ;
-        ihHA cellId = (ihHA) cellIds.sjEN(node);
+        ihHA cellId = (ihHA) cellIds.Get(node);
         if (cellId != null && (!Vlf9.IsMarked(node, graph) || !cellId.kYFS()))
           boundaries.b((object) cellId.gYF4);
         nodes.fj57();
@@ -501,7 +501,7 @@ namespace qAP9
       while (allNodes.vj5N())
       {
         rAp6 node = allNodes.qjnJ;
-        ihHA cellId = (ihHA) cellIds.sjEN(node);
+        ihHA cellId = (ihHA) cellIds.Get(node);
         if (cellId != null && !Vlf9.IsMarked(node, graph))
         {
           NlyK columnNode = (NlyK) this.columnNodes.b((object) cellId.gYF4);
@@ -547,9 +547,9 @@ namespace qAP9
 
     private static zAM9 GetOrientation(LqyC graph)
     {
-      IAMR data = graph.ijb7(Vlf9.OrientationKey);
+      IDataProvider data = graph.ijb7(Vlf9.OrientationKey);
       if (data != null)
-        return (zAM9) data.sjEN(graph);
+        return (zAM9) data.Get(graph);
       return null;
     }
 
@@ -560,7 +560,7 @@ namespace qAP9
       this.mirrored = settings != null && settings.MjNR(settings.JjMQ);
       this.rowMap = new Vqa3();
       this.columnMap = new Vqa3();
-      IAMR cellIds = graph.ijb7(TlzK.slza);
+      IDataProvider cellIds = graph.ijb7(TlzK.slza);
       TlzK transformed = null;
       NqCc transformedCellIds = uhOT.chOk();
       if (this.orientation == 0)
@@ -607,7 +607,7 @@ namespace qAP9
         while (nodes.vj5N())
         {
           rAp6 node = nodes.qjnJ;
-          ihHA cellId = (ihHA) cellIds.sjEN(node);
+          ihHA cellId = (ihHA) cellIds.Get(node);
           if (cellId != null)
           {
             if (!cellId.kYFS())
@@ -689,7 +689,7 @@ namespace qAP9
         while (nodes.vj5N())
         {
           rAp6 node = nodes.qjnJ;
-          ihHA cellId = (ihHA) cellIds.sjEN(node);
+          ihHA cellId = (ihHA) cellIds.Get(node);
           if (cellId != null)
           {
             if (!cellId.kYFS())
@@ -772,7 +772,7 @@ namespace qAP9
         while (nodes.vj5N())
         {
           rAp6 node = nodes.qjnJ;
-          ihHA cellId = (ihHA) cellIds.sjEN(node);
+          ihHA cellId = (ihHA) cellIds.Get(node);
           if (cellId != null)
           {
             if (!cellId.kYFS())
@@ -855,7 +855,7 @@ namespace qAP9
         while (nodes.vj5N())
         {
           rAp6 node = nodes.qjnJ;
-          ihHA cellId = (ihHA) cellIds.sjEN(node);
+          ihHA cellId = (ihHA) cellIds.Get(node);
           if (cellId != null)
           {
             if (!cellId.kYFS())
@@ -908,29 +908,29 @@ namespace qAP9
       this.keepGrid = f;
     }
 
-    private sealed class CellIdProvider : tA3v
+    private sealed class CellIdProvider : DataProviderBase
     {
-      private readonly IAMR originalCellIds;
+      private readonly IDataProvider originalCellIds;
       private readonly NqCc marks;
       private readonly ihHA defaultCellId;
 
-      public CellIdProvider(IAMR originalCellIds, NqCc marks, ihHA defaultCellId)
+      public CellIdProvider(IDataProvider originalCellIds, NqCc marks, ihHA defaultCellId)
       {
         this.originalCellIds = originalCellIds;
         this.marks = marks;
         this.defaultCellId = defaultCellId;
       }
 
-      public override object sjEN(object key)
+      public override object Get(object key)
       {
-        if (this.originalCellIds != null && this.originalCellIds.sjEN(key) != null)
+        if (this.originalCellIds != null && this.originalCellIds.Get(key) != null)
         {
-          ihHA cellId = (ihHA) this.originalCellIds.sjEN(key);
-          if (!this.marks.VjEc(key) || cellId.kYFS())
+          ihHA cellId = (ihHA) this.originalCellIds.Get(key);
+          if (!this.marks.GetBool(key) || cellId.kYFS())
             return cellId;
           return null;
         }
-        if (this.marks.VjEc(key))
+        if (this.marks.GetBool(key))
           return null;
         return this.defaultCellId;
       }

@@ -99,12 +99,12 @@ namespace qAP9 {
 			double baseDistance = System.Math.Max(5d, System.Math.Max(stepSize, settings.rjiP())); 
 			int factor = settings.qYRJ() ? 2 : 5; 
 			double searchDistance = baseDistance * factor; 
-			IAMR fixedNodes = graph.ijb7(tlkJ.hlkC); 
+			IDataProvider fixedNodes = graph.ijb7(tlkJ.hlkC); 
 			for (int index = 0; index < directions.get_Count(); index++)
 			{ 
 				hqSe direction = (hqSe) directions.get_Item(index); 
 				bool positive = hqSe.Right.Equals((object) direction) || hqSe.nqSg.Equals((object) direction); 
-				Cqsf moved = pVVU.a(CollectFixedNodes(graph, direction, fixedNodes, dummyMap), graph, direction, (ISet<object>) null, (IAMR) groupMap); 
+				Cqsf moved = pVVU.a(CollectFixedNodes(graph, direction, fixedNodes, dummyMap), graph, direction, (ISet<object>) null, (IDataProvider) groupMap); 
 				ISet<object> movedSet = new oqwb((ICollection<object>) moved); 
 				double totalShift = 0; 
 				while (moved.Count < graph.yAmf())
@@ -126,7 +126,7 @@ namespace qAP9 {
 						border.pY68(delta); 
 					} 
 					Cqsf blocking = CollectBlockingNodes(movedSet, border, graph, direction.HqSk, searchDistance); 
-					Cqsf added = pVVU.a(blocking, graph, direction, movedSet, (IAMR) groupMap); 
+					Cqsf added = pVVU.a(blocking, graph, direction, movedSet, (IDataProvider) groupMap); 
 					moved.WqOY(added); 
 					mqf8.b<object>((ICollection<object>) movedSet, (IEnumerable<object>) added); 
 					if (blocking.kqOp())
@@ -166,7 +166,7 @@ namespace qAP9 {
 
 				for (gqJh cursor = graph.Vjbm(); cursor.vj5N(); cursor.fj57())
 				{ 
-					NodeInfo info = (NodeInfo) nodeInfoMap.sjEN(cursor.qjnJ); 
+					NodeInfo info = (NodeInfo) nodeInfoMap.Get(cursor.qjnJ); 
 					graph.djKu(cursor.qjnJ, info.GetCenterX(), info.GetCenterY()); 
 				} 
 			} 
@@ -178,7 +178,7 @@ namespace qAP9 {
 			directions.Remove(bestDirection); 
 			for (gqJh cursor = graph.Vjbm(); cursor.vj5N(); cursor.fj57())
 			{ 
-				graph.djKu(cursor.qjnJ, (fhpl) bestPositions.sjEN(cursor.qjnJ)); 
+				graph.djKu(cursor.qjnJ, (fhpl) bestPositions.Get(cursor.qjnJ)); 
 			} 
 			graph.Djb6(bestPositions); 
 			return true; 
@@ -216,7 +216,7 @@ namespace qAP9 {
 				} 
 				else
 				{ 
-					info = (NodeInfo) nodeInfoMap.sjEN(node); 
+					info = (NodeInfo) nodeInfoMap.Get(node); 
 				} 
 				vAxE bounds = graph.QjaU(node); 
 				info.SetBounds(bounds); 
@@ -267,8 +267,8 @@ namespace qAP9 {
 			} 
 		} 
 		private bool HaveSameGroup(zaldaNia.Algorithms.Edge edge, NqCc groupMap){ 
-			System.Object sourceGroup = groupMap.sjEN(edge.Source); 
-			System.Object targetGroup = groupMap.sjEN(edge.Target); 
+			System.Object sourceGroup = groupMap.Get(edge.Source); 
+			System.Object targetGroup = groupMap.Get(edge.Target); 
 			return sourceGroup != null && sourceGroup == targetGroup; 
 		} 
 		private bool IsStraightNonOrthogonal(LqyC graph, zaldaNia.Algorithms.Edge edge, RAY7 edgeLayout){ 
@@ -308,8 +308,8 @@ namespace qAP9 {
 					zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge) cursor.qjo3(); 
 					RAY7 edgeLayout = graph.Pj2h(edge); 
 					edgeLayout.tjeT(); 
-					edgeLayout.SourcePoint = (fhpl) sourcePoints.sjEN(edge); 
-					edgeLayout.TargetPoint = (fhpl) targetPoints.sjEN(edge); 
+					edgeLayout.SourcePoint = (fhpl) sourcePoints.Get(edge); 
+					edgeLayout.TargetPoint = (fhpl) targetPoints.Get(edge); 
 				} 
 				graph.Fjbv(sourcePoints); 
 				graph.Fjbv(targetPoints); 
@@ -377,7 +377,7 @@ namespace qAP9 {
 			return result; 
 		} 
 		private Xhml GetEdgeInfo(zaldaNia.Algorithms.Edge edge){ 
-			Xhml info = edgeInfoMap != null ? (Xhml) edgeInfoMap.sjEN(edge) : null; 
+			Xhml info = edgeInfoMap != null ? (Xhml) edgeInfoMap.Get(edge) : null; 
 			return info != null ? info : pVVU.sVVB; 
 		} 
 		private static Phhn GetConnectingEdges(Cqsf nodes, ISet<object> nodeSet){ 
@@ -531,19 +531,19 @@ namespace qAP9 {
 			} 
 			return result; 
 		} 
-		private Cqsf CollectFixedNodes(LqyC graph, hqSe direction, IAMR fixedNodes, NqCc dummyMap){ 
+		private Cqsf CollectFixedNodes(LqyC graph, hqSe direction, IDataProvider fixedNodes, NqCc dummyMap){ 
 			vAxE area = settings.FYRe; 
 			Cqsf result = new Cqsf (); 
 			for (gqJh cursor = graph.Vjbm(); cursor.vj5N(); cursor.fj57())
 			{ 
 				rAp6 node = cursor.qjnJ; 
-				if (fixedNodes != null && fixedNodes.VjEc(node))
+				if (fixedNodes != null && fixedNodes.GetBool(node))
 				{ 
 					result.Add(node); 
 					continue; 
 				} 
-				pVVU.RVqH dummy = (pVVU.RVqH) dummyMap.sjEN(node); 
-				if (dummy != null && fixedNodes != null && fixedNodes.VjEc(dummy.a()))
+				pVVU.RVqH dummy = (pVVU.RVqH) dummyMap.Get(node); 
+				if (dummy != null && fixedNodes != null && fixedNodes.GetBool(dummy.a()))
 				{ 
 					result.Add(node); 
 					continue; 
@@ -580,12 +580,12 @@ namespace qAP9 {
 			} 
 			return result; 
 		} 
-		private sealed class ReroutedEdgeFilter: tA3v { 
+		private sealed class ReroutedEdgeFilter: DataProviderBase { 
 			private readonly WVAz stage; 
 			public ReroutedEdgeFilter(WVAz stage) { 
 				this.stage = stage; 
 			} 
-			public override bool VjEc(System.Object edge){ 
+			public override bool GetBool(System.Object edge){ 
 				return stage.reroutedEdges.Contains(edge); 
 			} 
 		} 

@@ -68,7 +68,7 @@ namespace qAP9
 			DqDb timeBounds = VlAI.slVu(graph, timeGraph.c());
 			double timeTop = timeBounds.ojsB();
 
-			IAMR edgeFilter = graph.ijb7(wAnP.nAn9);
+			IDataProvider edgeFilter = graph.ijb7(wAnP.nAn9);
 
 			if (!timeGraph.b())
 			{
@@ -78,7 +78,7 @@ namespace qAP9
 				{
 					rAp6 node = nodeCursor.qjnJ;
 					double offset = graph.Oja1(node).Y - timeTop;
-					offsets.qjEx(node, offset);
+					offsets.SetDouble(node, offset);
 					nodeCursor.fj57();
 				}
 
@@ -88,17 +88,17 @@ namespace qAP9
 				while (edgeCursor.vj5N())
 				{
 					zaldaNia.Algorithms.Edge edge = edgeCursor.SjnK;
-					if (edgeFilter == null || edgeFilter.VjEc(edge))
+					if (edgeFilter == null || edgeFilter.GetBool(edge))
 					{
 						if (nodes.Contains(edge.Source))
 						{
-							double lowerLimit = graph.EjKF(edge.Source) + graph.Cjap(edge.Source) / 2 + this.spacing - offsets.yjEk(edge.Target);
+							double lowerLimit = graph.EjKF(edge.Source) + graph.Cjap(edge.Source) / 2 + this.spacing - offsets.GetDouble(edge.Target);
 							positions[edgeIndex] = new nVqt(lowerLimit, 0);
 						}
 						if (nodes.Contains(edge.Target))
 						{
 							double sourceSize = graph.Cjap(edge.Source);
-							double upperLimit = graph.EjKF(edge.Target) - graph.Cjap(edge.Target) / 2 - this.spacing - sourceSize - offsets.yjEk(edge.Source);
+							double upperLimit = graph.EjKF(edge.Target) - graph.Cjap(edge.Target) / 2 - this.spacing - sourceSize - offsets.GetDouble(edge.Source);
 							positions[edgeIndex] = new nVqt(upperLimit, 1);
 						}
 					}
@@ -180,7 +180,7 @@ namespace qAP9
 			while (cursor.vj5N())
 			{
 				zaldaNia.Algorithms.Edge edge = cursor.SjnK;
-				if ((edgeFilter == null || edgeFilter.VjEc(edge)) && graph.EjKF(edge.Source) > lowerBound)
+				if ((edgeFilter == null || edgeFilter.GetBool(edge)) && graph.EjKF(edge.Source) > lowerBound)
 				{
 					lowerBound = graph.EjKF(edge.Source);
 					hasLower = true;
@@ -194,7 +194,7 @@ namespace qAP9
 			while (cursor.vj5N())
 			{
 				zaldaNia.Algorithms.Edge edge = cursor.SjnK;
-				if ((edgeFilter == null || edgeFilter.VjEc(edge)) && graph.EjKF(edge.Target) < upperBound)
+				if ((edgeFilter == null || edgeFilter.GetBool(edge)) && graph.EjKF(edge.Target) < upperBound)
 				{
 					upperBound = graph.EjKF(edge.Target);
 					hasUpper = true;
@@ -219,7 +219,7 @@ namespace qAP9
 			graph.Mjem(timeNode, newSize);
 
 			double center = 0;
-			Xhml insets = gqw7.a(graph.ijb7(LlQv.TlQ2).sjEN(timeNode));
+			Xhml insets = gqw7.a(graph.ijb7(LlQv.TlQ2).Get(timeNode));
 			if (hasLower & hasUpper)
 			{
 				center = (upperBound + lowerBound) / 2;

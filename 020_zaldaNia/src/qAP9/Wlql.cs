@@ -126,10 +126,10 @@ namespace qAP9
 		[NotNull]
 		public static Wlql xlqR([NotNull] LqyC graph, [NotNull] rAp6 node)
 		{
-			IAMR map = graph.ijb7(LlqP);
+			IDataProvider map = graph.ijb7(LlqP);
 			if (map != null)
 			{
-				Wlql halo = (Wlql) map.sjEN(node);
+				Wlql halo = (Wlql) map.Get(node);
 				if (halo != null)
 				{
 					return halo;

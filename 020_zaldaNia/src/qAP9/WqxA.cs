@@ -73,7 +73,7 @@ namespace qAP9
 			int n = circle.Length;
 			for (int i = 0; i < n; i++)
 			{
-				nodeIndices.JjEd(circle[i], i);
+				nodeIndices.SetInt(circle[i], i);
 				rAp6 previousNode = circle[i == 0 ? n - 1 : i - 1];
 				rAp6 nextNode = circle[i == n - 1 ? 0 : i + 1];
 				fqJR edges = circle[i].BApE(null);
@@ -172,7 +172,7 @@ namespace qAP9
 
 		private static Phhn SelectMarkedEdges(LqyC layoutGraph, rAp6[] circle, oqwb excludedEdges)
 		{
-			IAMR marker = layoutGraph.ijb7(GhA2.whAN);
+			IDataProvider marker = layoutGraph.ijb7(GhA2.whAN);
 			if (marker == null)
 			{
 				return null;
@@ -184,7 +184,7 @@ namespace qAP9
 				while (edges.vj5N())
 				{
 					zaldaNia.Algorithms.Edge edge = edges.SjnK;
-					if (marker.VjEc(edge) && (excludedEdges == null || !excludedEdges.Contains(edge)))
+					if (marker.GetBool(edge) && (excludedEdges == null || !excludedEdges.Contains(edge)))
 					{
 						result.Add(edge);
 					}
@@ -389,7 +389,7 @@ namespace qAP9
 			for (int j = 0; j < edgeOrder.Length; j++)
 			{
 				zaldaNia.Algorithms.Edge edge = edgeOrder[j];
-				edgeIndices.JjEd(edge, j);
+				edgeIndices.SetInt(edge, j);
 				bool flipped = metrics.a(j);
 				AddToBundle(edge, edge.Source, flipped ? forwardBundles : backwardBundles);
 				AddToBundle(edge, edge.Target, flipped ? backwardBundles : forwardBundles);
@@ -398,8 +398,8 @@ namespace qAP9
 			while (nodeCursor.vj5N())
 			{
 				rAp6 node = nodeCursor.qjnJ;
-				Phhn list = (Phhn)forwardBundles.sjEN(node);
-				Phhn list2 = (Phhn)backwardBundles.sjEN(node);
+				Phhn list = (Phhn)forwardBundles.Get(node);
+				Phhn list2 = (Phhn)backwardBundles.Get(node);
 				int edgeCount = (list == null ? 0 : list.Count) + (list2 == null ? 0 : list2.Count);
 				if (edgeCount > 1)
 				{
@@ -480,7 +480,7 @@ namespace qAP9
 			while (iterator.vj5N())
 			{
 				zaldaNia.Algorithms.Edge edge = iterator.SjnK;
-				int index = edgeIndices.FjE7(edge);
+				int index = edgeIndices.GetInt(edge);
 				maxBundle = Math.Max(maxBundle, metrics.b(index));
 				iterator.fj57();
 			}
@@ -556,11 +556,11 @@ namespace qAP9
 				zaldaNia.Algorithms.Edge edge = iterator.SjnK;
 				if (edge.Source == node)
 				{
-					metrics.a(edgeIndices.FjE7(edge), angle);
+					metrics.a(edgeIndices.GetInt(edge), angle);
 				}
 				else
 				{
-					metrics.b(edgeIndices.FjE7(edge), angle);
+					metrics.b(edgeIndices.GetInt(edge), angle);
 				}
 				angle += angleStep;
 				iterator.fj57();
@@ -569,7 +569,7 @@ namespace qAP9
 
 		private static void AddToBundle(zaldaNia.Algorithms.Edge edge, rAp6 node, NqCc bundles)
 		{
-			Phhn bundle = (Phhn)bundles.sjEN(node);
+			Phhn bundle = (Phhn)bundles.Get(node);
 			if (bundle == null)
 			{
 				bundle = new Phhn();
@@ -925,7 +925,7 @@ namespace qAP9
 			}
 		}
 
-		private sealed class AffectedEdgesProvider : tA3v
+		private sealed class AffectedEdgesProvider : DataProviderBase
 		{
 			private readonly oqwb edges;
 
@@ -934,7 +934,7 @@ namespace qAP9
 				this.edges = edges;
 			}
 
-			public override bool VjEc(object item)
+			public override bool GetBool(object item)
 			{
 				return edges.Contains(item);
 			}
@@ -1039,8 +1039,8 @@ namespace qAP9
 
 			private void Register(zaldaNia.Algorithms.Edge edge)
 			{
-				int sourceIndex = nodeIndices.FjE7(edge.Source);
-				int targetIndex = nodeIndices.FjE7(edge.Target);
+				int sourceIndex = nodeIndices.GetInt(edge.Source);
+				int targetIndex = nodeIndices.GetInt(edge.Target);
 				if (sourceIndex < targetIndex)
 				{
 					Register(edge, sourceIndex, targetIndex);
@@ -1083,7 +1083,7 @@ namespace qAP9
 			{
 				zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge)first;
 				zaldaNia.Algorithms.Edge edge2 = (zaldaNia.Algorithms.Edge)second;
-				return -aA0I.a(metrics.b(edgeIndices.FjE7(edge)), metrics.b(edgeIndices.FjE7(edge2)));
+				return -aA0I.a(metrics.b(edgeIndices.GetInt(edge)), metrics.b(edgeIndices.GetInt(edge2)));
 			}
 		}
 	}

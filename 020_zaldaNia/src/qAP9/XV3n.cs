@@ -246,7 +246,7 @@ namespace qAP9
             createdFaces[1] = secondFace;
             if (this.l(edge).f())
             {
-                HhGx cell = (HhGx)this.splitEdgeCells.sjEN(edge);
+                HhGx cell = (HhGx)this.splitEdgeCells.Get(edge);
                 if (cell != null)
                 {
                     this.splitEdges.WqOM(cell);
@@ -476,7 +476,7 @@ namespace qAP9
             removed.ru(removedFaces);
             if (this.l(edge).f())
             {
-                HhGx cell = (HhGx)this.splitEdgeCells.sjEN(edge);
+                HhGx cell = (HhGx)this.splitEdgeCells.Get(edge);
                 if (cell != null)
                 {
                     this.splitEdges.WqOM(cell);
@@ -758,7 +758,7 @@ namespace qAP9
                     outEdge = firstOut;
                     reverseOut = secondOut;
                 }
-                Edge original = (Edge)this.segmentsToEdge.sjEN(inEdge);
+                Edge original = (Edge)this.segmentsToEdge.Get(inEdge);
                 Edge restored;
                 if (inEdge.Source == original.Source && outEdge.Target == original.Target)
                 {
@@ -841,18 +841,18 @@ namespace qAP9
 
         public virtual fqJR i(Edge edge)
         {
-            if ((HhGx)splitEdgeCells.sjEN(edge) == null)
+            if ((HhGx)splitEdgeCells.Get(edge) == null)
             {
                 Phhn single = new Phhn();
                 single.Add(edge);
                 return single.thhs();
             }
-            return ((Phhn)edgeToSegments.sjEN(edge)).thhs();
+            return ((Phhn)edgeToSegments.Get(edge)).thhs();
         }
 
         public virtual Edge j(Edge segment)
         {
-            Edge original = (Edge)segmentsToEdge.sjEN(segment);
+            Edge original = (Edge)segmentsToEdge.Get(segment);
             if (original == null)
             {
                 original = segment;
@@ -866,7 +866,7 @@ namespace qAP9
             {
                 if (this.l(edge).f())
                 {
-                    if (splitEdgeCells.sjEN(edge) == null)
+                    if (splitEdgeCells.Get(edge) == null)
                     {
                         splitEdgeCells.Set(edge, splitEdges.XqOG(edge));
                     }
@@ -880,9 +880,9 @@ namespace qAP9
                 }
                 else
                 {
-                    Phhn path = (Phhn)edgeToSegments.sjEN(edge);
+                    Phhn path = (Phhn)edgeToSegments.Get(edge);
                     HhGx cell = path.uqOk(edge);
-                    Edge original = (Edge)segmentsToEdge.sjEN(cell.AhGX);
+                    Edge original = (Edge)segmentsToEdge.Get(cell.AhGX);
                     HhGx insertCell = cell;
                     for (fqJR cursor = segments.thhs(); cursor.vj5N(); cursor.fj57())
                     {
@@ -905,9 +905,9 @@ namespace qAP9
                     throw new Exception("UNSPECIFIED EDGE RECOVERY");
                 }
                 fqJR cursor = segments.thhs();
-                edgeToSegments.Set(edge, edgeToSegments.sjEN(cursor.SjnK));
-                segmentsToEdge.Set(edge, segmentsToEdge.sjEN(cursor.SjnK));
-                Phhn path = (Phhn)edgeToSegments.sjEN(edge);
+                edgeToSegments.Set(edge, edgeToSegments.Get(cursor.SjnK));
+                segmentsToEdge.Set(edge, segmentsToEdge.Get(cursor.SjnK));
+                Phhn path = (Phhn)edgeToSegments.Get(edge);
                 HhGx cell = path.uqOk(cursor.SjnK);
                 path.qqO3(edge, cell);
                 while (cursor.vj5N())
@@ -923,7 +923,7 @@ namespace qAP9
                 }
                 if (path.Count == 1)
                 {
-                    splitEdges.WqOM((HhGx)splitEdgeCells.sjEN(edge));
+                    splitEdges.WqOM((HhGx)splitEdgeCells.Get(edge));
                     splitEdgeCells.Set(edge, null);
                     this.Kj26(edge);
                 }
@@ -940,7 +940,7 @@ namespace qAP9
                 points.Clear();
                 Edge edge = splitCursor.SjnK;
                 this.a(edge);
-                fqJR segmentCursor = ((Phhn)edgeToSegments.sjEN(edge)).thhs();
+                fqJR segmentCursor = ((Phhn)edgeToSegments.Get(edge)).thhs();
                 if (segmentCursor != null && segmentCursor.vj5N())
                 {
                     while (segmentCursor.vj5N())
@@ -981,11 +981,11 @@ namespace qAP9
             while (edgeCursor.vj5N())
             {
                 Edge edge = edgeCursor.SjnK;
-                HhGx cell = (HhGx)this.splitEdgeCells.sjEN(edge);
+                HhGx cell = (HhGx)this.splitEdgeCells.Get(edge);
                 if (cell != null)
                 {
                     Cqsf crossings = new Cqsf();
-                    Phhn segments = (Phhn)this.edgeToSegments.sjEN(edge);
+                    Phhn segments = (Phhn)this.edgeToSegments.Get(edge);
                     this.splitEdges.WqOM(cell);
                     this.splitEdgeCells.Set(edge, null);
                     for (fqJR segmentCursor = segments.thhs(); segmentCursor.vj5N(); segmentCursor.fj57())
@@ -1017,7 +1017,7 @@ namespace qAP9
 
         protected virtual XV3n.TV34 Kj26(rAp6 node)
         {
-            XV3n.TV34 info = (XV3n.TV34)nodeInfos.sjEN(node);
+            XV3n.TV34 info = (XV3n.TV34)nodeInfos.Get(node);
             if (info == null)
             {
                 info = this.Vjew();
@@ -1090,7 +1090,7 @@ namespace qAP9
             while (splitCursor.vj5N())
             {
                 Edge edge = splitCursor.SjnK;
-                Phhn path = (Phhn)this.edgeToSegments.sjEN(edge);
+                Phhn path = (Phhn)this.edgeToSegments.Get(edge);
                 if (path.Vhha().Source != edge.Source)
                 {
                     throw new Exception("Path has wrong source !!");
@@ -1104,7 +1104,7 @@ namespace qAP9
                 while (segmentCursor.vj5N())
                 {
                     Edge segment = segmentCursor.SjnK;
-                    if (this.segmentsToEdge.sjEN(segment) != edge)
+                    if (this.segmentsToEdge.Get(segment) != edge)
                     {
                         throw new Exception("Wrong backlink in segmentsToEdge : " + edge);
                     }
@@ -1137,9 +1137,9 @@ namespace qAP9
                 while (splitCursor.vj5N())
                 {
                     Edge edge = splitCursor.SjnK;
-                    for (fqJR segmentCursor = ((Phhn)this.edgeToSegments.sjEN(edge)).thhs(); segmentCursor.vj5N(); segmentCursor.fj57())
+                    for (fqJR segmentCursor = ((Phhn)this.edgeToSegments.Get(edge)).thhs(); segmentCursor.vj5N(); segmentCursor.fj57())
                     {
-                        XqsQ.b(0, "    segment: " + segmentCursor.SjnK + " org. Edge: " + (Edge)this.segmentsToEdge.sjEN(segmentCursor.SjnK));
+                        XqsQ.b(0, "    segment: " + segmentCursor.SjnK + " org. Edge: " + (Edge)this.segmentsToEdge.Get(segmentCursor.SjnK));
                     }
                     splitCursor.fj57();
                 }
@@ -1149,7 +1149,7 @@ namespace qAP9
                 while (splitCursor.vj5N())
                 {
                     Edge edge = splitCursor.SjnK;
-                    Phhn segments = (Phhn)this.edgeToSegments.sjEN(edge);
+                    Phhn segments = (Phhn)this.edgeToSegments.Get(edge);
                     XqsQ.b(0, "edge: " + edge + " segments: " + segments);
                     splitCursor.fj57();
                 }

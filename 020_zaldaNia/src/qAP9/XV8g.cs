@@ -55,8 +55,8 @@ namespace qAP9
             {
                 fjMc.ApplyLayout(graph);
             }
-            IAMR insetsProvider = graph.ijb7(LlQv.TlQ2);
-            IAMR marker = graph.ijb7(eVDR.gVDG);
+            IDataProvider insetsProvider = graph.ijb7(LlQv.TlQ2);
+            IDataProvider marker = graph.ijb7(eVDR.gVDG);
             if (klQi.XlQN(graph))
             {
                 return;
@@ -74,7 +74,7 @@ namespace qAP9
             while (nodeCursor.vj5N())
             {
                 rAp6 node = nodeCursor.qjnJ;
-                if (hierarchy.vYUD(node) && marker.VjEc(node))
+                if (hierarchy.vYUD(node) && marker.GetBool(node))
                 {
                     if (visited.Add(node))
                     {
@@ -84,7 +84,7 @@ namespace qAP9
                 else
                 {
                     rAp6 ancestor = hierarchy.MYUt(node);
-                    while (ancestor != hierarchy.kYUL && !marker.VjEc(ancestor))
+                    while (ancestor != hierarchy.kYUL && !marker.GetBool(ancestor))
                     {
                         ancestor = hierarchy.MYUt(ancestor);
                     }
@@ -101,7 +101,7 @@ namespace qAP9
                 Xhml insets = defaultInsets;
                 if (insetsProvider != null)
                 {
-                    Xhml groupInsets = gqw7.a(insetsProvider.sjEN(group));
+                    Xhml groupInsets = gqw7.a(insetsProvider.Get(group));
                     if (groupInsets != null)
                     {
                         insets = groupInsets;
@@ -112,14 +112,14 @@ namespace qAP9
                 double width = graph.rjam(group) - insets.AhmR - insets.EhmP;
                 double height = graph.Cjap(group) - insets.Qhmh - insets.GhmG;
                 chOO hider = new chOO(graph);
-                IAMR includedNodes = graph.ijb7(DldW.uldJ);
+                IDataProvider includedNodes = graph.ijb7(DldW.uldJ);
                 if (includedNodes != null)
                 {
                     gqJh cursor = graph.Vjbm();
                     while (cursor.vj5N())
                     {
                         rAp6 candidate = cursor.qjnJ;
-                        if (!includedNodes.VjEc(candidate))
+                        if (!includedNodes.GetBool(candidate))
                         {
                             hider.xjbP(candidate);
                         }

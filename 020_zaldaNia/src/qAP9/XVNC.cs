@@ -236,7 +236,7 @@ namespace qAP9
 		/// </summary>
 		private void RemapEdgeWeights(zaldaNia.Algorithms.Edge oldEdge, Phhn newEdges, XqXT edgeWeightMap, bool alternativeRule)
 		{
-		  Lqf3 edgeWeights = (Lqf3) edgeWeightMap.sjEN(oldEdge);
+		  Lqf3 edgeWeights = (Lqf3) edgeWeightMap.Get(oldEdge);
 		  if (edgeWeights == null)
 		  {
 		return;
@@ -283,11 +283,11 @@ namespace qAP9
 		/// <summary>
 		/// Unified access to the optional bend info and the default bend info. 
 		/// </summary>
-		private Tlcn GetBendInfo(zaldaNia.Algorithms.Edge edge, IAMR bendInfos)
+		private Tlcn GetBendInfo(zaldaNia.Algorithms.Edge edge, IDataProvider bendInfos)
 		{
-		  if (bendInfos != null && bendInfos.sjEN(edge) != null)
+		  if (bendInfos != null && bendInfos.Get(edge) != null)
 		  {
-		return (Tlcn) bendInfos.sjEN(edge);
+		return (Tlcn) bendInfos.Get(edge);
 		  }
 		  return defaultInfo;
 		}
@@ -297,7 +297,7 @@ namespace qAP9
 		/// </summary>
 		private void RemapBendInfo(zaldaNia.Algorithms.Edge oldEdge, Phhn newEdges, XqXT bendInfos)
 		{
-		  Tlcn topleftDeco = (Tlcn) bendInfos.sjEN(oldEdge);
+		  Tlcn topleftDeco = (Tlcn) bendInfos.Get(oldEdge);
 		  if (topleftDeco != null)
 		  {
 		int i = 0;
@@ -305,7 +305,7 @@ namespace qAP9
 		while (newEdgeEnum.vj5N())
 		{
 		  zaldaNia.Algorithms.Edge newEdge = newEdgeEnum.SjnK;
-		  Tlcn chemin = (Tlcn) bendInfos.sjEN(newEdge);
+		  Tlcn chemin = (Tlcn) bendInfos.Get(newEdge);
 		  if (chemin == null)
 		  {
 			chemin = topleftDeco.YjbH();

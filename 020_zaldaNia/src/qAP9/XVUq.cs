@@ -59,15 +59,15 @@ namespace qAP9
 		/// <param name="A_0"> the graph which has to be examined. </param>
 		public virtual void  a(XV3n A_0)
 		{
-			IAMR graphSearcher = A_0.j().ijb7(zVpf.wVpw);
+			IDataProvider graphSearcher = A_0.j().ijb7(zVpf.wVpw);
 			gqJh leaves = A_0.j().Vjbm();
 			while (leaves.vj5N())
 			{
 				rAp6 node = leaves.qjnJ;
-				if (inlineExtern.VjEc(node))
+				if (inlineExtern.GetBool(node))
 				{
 					fqJR iterator = node.BApE(null);
-					if (graphSearcher.sjEN(node) != null)
+					if (graphSearcher.Get(node) != null)
 					{
 						int[] counts = CountEdges(node, A_0);
 						bool singleMarked = counts[0] == 1;
@@ -147,7 +147,7 @@ namespace qAP9
 				Edge existingEdge = src.MApN(tgt);
 				if (existingEdge != null)
 				{
-					bicoBlockBackup.EjEg(existingEdge, true);
+					bicoBlockBackup.SetBool(existingEdge, true);
 					continue;
 				}
 				Edge srcEdge = null;
@@ -187,7 +187,7 @@ namespace qAP9
 					if (matches == 2 && srcFace == tgtFace)
 					{
 						Edge newEdge = graph.fjbV(src, tgt);
-						bicoBlockBackup.EjEg(newEdge, true);
+						bicoBlockBackup.SetBool(newEdge, true);
 						newEdges.Add(newEdge);
 						treeListener.a(newEdge, 0);
 						A_0.Kj26(newEdge);

@@ -89,8 +89,8 @@ namespace qAP9{
 			while (edgeCursor.vj5N()){
 				Edge edge = edgeCursor.SjnK;
 				rAp6 opposite = edge.jAye(node);
-				if ((Phhn) groupsByNode.sjEN(opposite) != null){
-					((Phhn) groupsByNode.sjEN(opposite)).Add(edge);
+				if ((Phhn) groupsByNode.Get(opposite) != null){
+					((Phhn) groupsByNode.Get(opposite)).Add(edge);
 				}
 				else{
 					groupsByNode.Set(opposite, new Phhn(edge));
@@ -101,7 +101,7 @@ namespace qAP9{
 			gqJh nodeCursor = opposites.iqsw();
 			while (nodeCursor.vj5N()){
 				rAp6 opposite = nodeCursor.qjnJ;
-				Phhn group = (Phhn) groupsByNode.sjEN(opposite);
+				Phhn group = (Phhn) groupsByNode.Get(opposite);
 				if (group != null && group.Count > 1){
 					Edge representative;
 					if (balanced){
@@ -172,7 +172,7 @@ namespace qAP9{
 			while (cursor.vj5N()){
 				Edge edge = cursor.SjnK;
 				if (seen.Add(edge)){
-					Phhn group = (Phhn) groups.sjEN(edge);
+					Phhn group = (Phhn) groups.Get(edge);
 					if (group != null){
 						seen.ro(group);
 						lists.Add(group);

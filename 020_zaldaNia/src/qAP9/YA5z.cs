@@ -8,8 +8,8 @@ namespace qAP9
     internal partial class YA5z : qAEz
     {
         private readonly bALm router;
-        private IAMR groupProvider;
-        private IAMR originalGroupProvider;
+        private IDataProvider groupProvider;
+        private IDataProvider originalGroupProvider;
         internal YA5z(bALm router)
         {
             this.router = router;
@@ -19,7 +19,7 @@ namespace qAP9
         {
             return xAem;
         }
-        protected override bool vjML(LqyC graph, jAYF data, IAMR selection)
+        protected override bool vjML(LqyC graph, jAYF data, IDataProvider selection)
         {
             dAeP = !router.njM3() && !router.Ejkv();
             aAeG = !router.CjMj();
@@ -47,7 +47,7 @@ namespace qAP9
             for (fqJR cursor = graph.Cjbp(); cursor.vj5N(); cursor.fj57())
             {
                 Edge edge = cursor.SjnK;
-                if (selection.VjEc(edge))
+                if (selection.GetBool(edge))
                 {
                     qAKz descriptor = router.Ljk0(edge);
                     if (descriptor.Bj7v() == Il6E.PathAsNeeded || descriptor.Bj7v() == Il6E.SegmentsAsNeeded)
@@ -70,9 +70,9 @@ namespace qAP9
         {
             return router.Ojky();
         }
-        protected override AAEX BjMa(IAMR selection, Edge edge)
+        protected override AAEX BjMa(IDataProvider selection, Edge edge)
         {
-            return new sA54(router.Ljk0(edge), selection.VjEc(edge));
+            return new sA54(router.Ljk0(edge), selection.GetBool(edge));
         }
         protected internal override AAEX PjMr(Edge edge)
         {
@@ -101,9 +101,9 @@ namespace qAP9
         }
         protected override bool ejMs(Edge first, Edge second)
         {
-            if (groupProvider != null && groupProvider.sjEN(first) != null)
+            if (groupProvider != null && groupProvider.Get(first) != null)
             {
-                return groupProvider.sjEN(first).Equals(groupProvider.sjEN(second));
+                return groupProvider.Get(first).Equals(groupProvider.Get(second));
             }
             return false;
         }
@@ -177,7 +177,7 @@ namespace qAP9
             lAu0.MAu6(segments, detector);
             return detector.a();
         }
-        private sealed class ExcludingGroupProvider : tA3v
+        private sealed class ExcludingGroupProvider : DataProviderBase
         {
             private readonly oqwb excludedEdges;
             private readonly YA5z owner;
@@ -186,13 +186,13 @@ namespace qAP9
                 this.owner = owner;
                 this.excludedEdges = excludedEdges;
             }
-            public override Object sjEN(Object item)
+            public override Object Get(Object item)
             {
                 if (excludedEdges.Contains(item))
                 {
                     return null;
                 }
-                return owner.originalGroupProvider.sjEN(item);
+                return owner.originalGroupProvider.Get(item);
             }
         }
         private class OverlapDetector : lAu0.wAuB

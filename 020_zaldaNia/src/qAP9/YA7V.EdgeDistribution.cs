@@ -16,7 +16,7 @@ namespace qAP9
             bool handled;
             bool lower;
             double limit;
-            rAp6 segmentNode = (rAp6)BA77.sjEN(segment);
+            rAp6 segmentNode = (rAp6)BA77.Get(segment);
             edges.a(segmentNode);
             Phhn edgeList = new Phhn(segmentNode.QApv());
             edgeList.iqOg(edges);
@@ -36,7 +36,7 @@ namespace qAP9
                 while (cursor.vj5N() && !handled)
                 {
                     zaldaNia.Algorithms.Edge edge = cursor.SjnK;
-                    aAgi other = (aAgi)wA7k.sjEN(edge.jAye(segmentNode));
+                    aAgi other = (aAgi)wA7k.Get(edge.jAye(segmentNode));
                     if (other != null)
                     {
                         bool passed = lower ? other.v() <= limit : other.u() >= limit;
@@ -247,7 +247,7 @@ namespace qAP9
                 while (cursor.vj5N() && !handled)
                 {
                     zaldaNia.Algorithms.Edge edge = cursor.SjnK;
-                    aAgi other = (aAgi)wA7k.sjEN(edge.jAye(segmentNode));
+                    aAgi other = (aAgi)wA7k.Get(edge.jAye(segmentNode));
                     if (other != null)
                     {
                         bool passed = lower ? other.v() <= limit : other.u() >= limit;
@@ -460,7 +460,7 @@ namespace qAP9
             WVYw cursor;
             for (cursor = nodes.Cursor(); cursor.vj5N(); cursor.fj57())
             {
-                vANU data = (vANU)pA7M.sjEN((rAp6)cursor.sj55);
+                vANU data = (vANU)pA7M.Get((rAp6)cursor.sj55);
                 switch (side)
                 {
                     case 2:
@@ -510,7 +510,7 @@ namespace qAP9
 
         private void a(aAgi segment, sbyte side)
         {
-            vANU data = (vANU)this.MA7i.sjEN(segment);
+            vANU data = (vANU)this.MA7i.Get(segment);
             if (data != null)
             {
                 switch (side)
@@ -557,7 +557,7 @@ namespace qAP9
             double[] range = new double[2];
             double start = part.w();
             double end = part.x();
-            rAp6 segmentNode = (rAp6)BA77.sjEN(segment);
+            rAp6 segmentNode = (rAp6)BA77.Get(segment);
             rAp6 partNode = FA7v.tjbA();
             wA7k.Set(partNode, part);
             BA77.a(part, partNode);
@@ -566,7 +566,7 @@ namespace qAP9
             {
                 zaldaNia.Algorithms.Edge edge = cursor.SjnK;
                 rAp6 neighbor = edge.jAye(segmentNode);
-                aAgi other = (aAgi)wA7k.sjEN(neighbor);
+                aAgi other = (aAgi)wA7k.Get(neighbor);
                 if (other != null)
                 {
                     if (!segment.y())
@@ -582,7 +582,7 @@ namespace qAP9
                     if (range[0] < end && range[1] > start)
                     {
                         zaldaNia.Algorithms.Edge created = FA7v.fjbV(partNode, neighbor);
-                        rA7N.Set(created, rA7N.sjEN(edge));
+                        rA7N.Set(created, rA7N.Get(edge));
                     }
                 }
                 cursor.fj57();
@@ -658,12 +658,12 @@ namespace qAP9
         {
             zaldaNia.Algorithms.Edge edge;
             ICollection<object> sourceItems, targetItems;
-            IAMR marker;
+            IDataProvider marker;
             fqJR edges = this.PA7m.Cjbp();
             while (edges.vj5N())
             {
                 edge = edges.SjnK;
-                TAMn data = (TAMn)this.pA7d.sjEN(edge);
+                TAMn data = (TAMn)this.pA7d.Get(edge);
                 sourceItems = oAxz.a((zaldaNia.Algorithms.Graph)this.PA7m, edge, true);
                 sourceItems = oAxz.a(this.PA7m, edge, sourceItems, true);
                 targetItems = oAxz.a((zaldaNia.Algorithms.Graph)this.PA7m, edge, false);
@@ -691,14 +691,14 @@ namespace qAP9
                 while (nodes.vj5N())
                 {
                     rAp6 node = nodes.qjnJ;
-                    if (marker.sjEN(node) != null)
+                    if (marker.Get(node) != null)
                     {
                         YA7V.yAcu info = this.b(node);
                         fqJR nodeEdges = node.QApv();
                         while (nodeEdges.vj5N())
                         {
                             edge = nodeEdges.SjnK;
-                            TAMn data = (TAMn)pA7d.sjEN(edge);
+                            TAMn data = (TAMn)pA7d.Get(edge);
                             bool atSource = edge.Source.Equals((object)node);
                             if (!YA7V.a(data.c(atSource)))
                             {
@@ -753,7 +753,7 @@ namespace qAP9
         private void gA7P()
         {
             this.rA7G();
-            IAMR marker = this.PA7m.ijb7(this.r());
+            IDataProvider marker = this.PA7m.ijb7(this.r());
             fqJR cursor = this.lA7B.thhs();
             while (cursor.vj5N())
             {
@@ -766,7 +766,7 @@ namespace qAP9
             while (edges.vj5N())
             {
                 zaldaNia.Algorithms.Edge edge = edges.SjnK;
-                if (!marker.VjEc(edge))
+                if (!marker.GetBool(edge))
                 {
                     this.a(edge, true);
                     this.a(edge, false);

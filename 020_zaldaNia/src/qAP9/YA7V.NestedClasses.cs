@@ -81,7 +81,7 @@ namespace qAP9
 			}
 		}
 
-		private sealed class TAcG : tA3v
+		private sealed class TAcG : DataProviderBase
 		{
 			private readonly YA7V router;
 
@@ -90,13 +90,13 @@ namespace qAP9
 				router = routerArg;
 			}
 
-			public override object sjEN(object j)
+			public override object Get(object j)
 			{
 				return Jlly.Create(default(Nqzi), router.c((zaldaNia.Algorithms.Edge)j, true));
 			}
 		}
 
-		private sealed class pAcj : tA3v
+		private sealed class pAcj : DataProviderBase
 		{
 			private readonly YA7V router;
 
@@ -105,7 +105,7 @@ namespace qAP9
 				router = routerArg;
 			}
 
-			public override object sjEN(object j)
+			public override object Get(object j)
 			{
 				return Jlly.Create(default(Nqzi), router.c((zaldaNia.Algorithms.Edge)j, false));
 			}
@@ -321,8 +321,8 @@ namespace qAP9
 			{
 				rAp6 first = ((zaldaNia.Algorithms.Edge)j).jAye(node);
 				rAp6 second = ((zaldaNia.Algorithms.Edge)k).jAye(node);
-				aAgi firstInterval = (aAgi)router.wA7k.sjEN(first);
-				aAgi secondInterval = (aAgi)router.wA7k.sjEN(second);
+				aAgi firstInterval = (aAgi)router.wA7k.Get(first);
+				aAgi secondInterval = (aAgi)router.wA7k.Get(second);
 				double w;
 				if (firstInterval != null)
 				{
@@ -414,10 +414,10 @@ namespace qAP9
 
 		internal virtual bool d(rAp6 A_0)
 		{
-			IAMR iamr = PA7m.ijb7(iAMY.LAMu);
+			IDataProvider iamr = PA7m.ijb7(iAMY.LAMu);
 			if (iamr != null)
 			{
-				if (iamr.sjEN(A_0) != null)
+				if (iamr.Get(A_0) != null)
 				{
 					return true;
 				}
@@ -427,14 +427,14 @@ namespace qAP9
 
 		internal virtual bool e(rAp6 A_0)
 		{
-			IAMR iamr = PA7m.ijb7(iAMY.LAMu);
-			return iamr != null && iAMY.vAM3.Equals(iamr.sjEN(A_0));
+			IDataProvider iamr = PA7m.ijb7(iAMY.LAMu);
+			return iamr != null && iAMY.vAM3.Equals(iamr.Get(A_0));
 		}
 
 		internal virtual bool f(rAp6 A_0)
 		{
-			IAMR iamr = PA7m.ijb7(iAMY.LAMu);
-			return iamr != null && iAMY.nAMO.Equals(iamr.sjEN(A_0));
+			IDataProvider iamr = PA7m.ijb7(iAMY.LAMu);
+			return iamr != null && iAMY.nAMO.Equals(iamr.Get(A_0));
 		}
 	}
 }

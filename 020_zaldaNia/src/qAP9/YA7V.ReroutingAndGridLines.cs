@@ -8,9 +8,9 @@ namespace qAP9
 	{
 		internal virtual void a(rAp6 node, rAp6 target, NqCc copies, rAp6 reference, rAp6 sink, XqXT edgeCosts)
 		{
-			aAgi nodeInfo = (aAgi)wA7k.sjEN(node);
-			_ = (aAgi)wA7k.sjEN(target);
-			if (nodeInfo == null || copies.sjEN(node) != null)
+			aAgi nodeInfo = (aAgi)wA7k.Get(node);
+			_ = (aAgi)wA7k.Get(target);
+			if (nodeInfo == null || copies.Get(node) != null)
 			{
 				return;
 			}
@@ -34,11 +34,11 @@ namespace qAP9
 			for (int i = 0; i < edgeCount; i++)
 			{
 				rAp6 opposite = edges[i].jAye(node);
-				aAgi currentInfo = (aAgi)wA7k.sjEN(opposite);
+				aAgi currentInfo = (aAgi)wA7k.Get(opposite);
 				bool closeGroup = i == edgeCount - 1;
 				if (!closeGroup)
 				{
-					aAgi nextInfo = (aAgi)wA7k.sjEN(edges[i + 1].jAye(node));
+					aAgi nextInfo = (aAgi)wA7k.Get(edges[i + 1].jAye(node));
 					if (nextInfo != null)
 					{
 						if (currentInfo != null && nextInfo.u() - currentInfo.v() > 0.01)
@@ -75,9 +75,9 @@ namespace qAP9
 					copy = rAkD.a();
 					wA7k.Set(copy, nodeInfo);
 					copies.Set(copy, node);
-					bAkw.JjEd(copy, 0);
-					oAkZ.qjEx(copy, double.PositiveInfinity);
-					hAky.qjEx(copy, double.PositiveInfinity);
+					bAkw.SetInt(copy, 0);
+					oAkZ.SetDouble(copy, double.PositiveInfinity);
+					hAky.SetDouble(copy, double.PositiveInfinity);
 					while (firstUnassigned <= i)
 					{
 						Edge edge = edges[firstUnassigned++];
@@ -96,7 +96,7 @@ namespace qAP9
 				if (previousCopy != null)
 				{
 					Edge link = rAkD.a(previousCopy, copy);
-					edgeCosts.qjEx(link, BAkn);
+					edgeCosts.SetDouble(link, BAkn);
 				}
 				previousCopy = copy;
 				containsTarget = false;
@@ -116,8 +116,8 @@ namespace qAP9
 			while (selectedCursor.vj5N())
 			{
 				Edge edge = selectedCursor.SjnK;
-				marked.EjEg(edge, true);
-				if (IAkk && !hAkX.VjEc(edge))
+				marked.SetBool(edge, true);
+				if (IAkk && !hAkX.GetBool(edge))
 				{
 					this.a(edge, PA7m);
 				}
@@ -132,21 +132,21 @@ namespace qAP9
 				{
 					for (fqJR sourceEdges = edge.Source.QApv(); sourceEdges.vj5N(); sourceEdges.fj57())
 					{
-						marked.EjEg(sourceEdges.SjnK, true);
+						marked.SetBool(sourceEdges.SjnK, true);
 					}
 				}
 				if (d(edge.Target))
 				{
 					for (fqJR targetEdges = edge.Target.QApv(); targetEdges.vj5N(); targetEdges.fj57())
 					{
-						marked.EjEg(targetEdges.SjnK, true);
+						marked.SetBool(targetEdges.SjnK, true);
 					}
 				}
 				edgeCursor.fj57();
 			}
 
 			object key = r();
-			IAMR previousData = PA7m.ijb7(key);
+			IDataProvider previousData = PA7m.ijb7(key);
 			sbyte previousMode = bA7p;
 			bA7p = 1;
 			PA7m.ujeh(key, marked);
@@ -166,12 +166,12 @@ namespace qAP9
 		internal virtual Phhn ad()
 		{
 			int[] crossingCounts = new int[PA7m.E];
-			IAMR selectedEdges = PA7m.ijb7(r());
+			IDataProvider selectedEdges = PA7m.ijb7(r());
 			int remaining = lA7B.Count;
 			Edge[] candidates = new Edge[remaining];
 			for (fqJR cursor = PA7m.Cjbp(); cursor.vj5N(); cursor.fj57())
 			{
-				if (selectedEdges.VjEc(cursor.SjnK))
+				if (selectedEdges.GetBool(cursor.SjnK))
 				{
 					candidates[--remaining] = cursor.SjnK;
 				}
@@ -247,7 +247,7 @@ namespace qAP9
 			for (int i = 0; i < verticalSegments.Count; i++)
 			{
 				YA7V.SAcb vertical = (YA7V.SAcb)verticalSegments[i];
-				int verticalPriority = ((TAMn)pA7d.sjEN(vertical.dAcN)).HANA;
+				int verticalPriority = ((TAMn)pA7d.Get(vertical.dAcN)).HANA;
 				double x = vertical.CAci.rhp3;
 				double minY, maxY;
 				if (vertical.CAci.LhpO < vertical.rAcM.LhpO)
@@ -294,7 +294,7 @@ namespace qAP9
 					{
 						continue;
 					}
-					int horizontalPriority = ((TAMn)pA7d.sjEN(horizontal.dAcN)).HANA;
+					int horizontalPriority = ((TAMn)pA7d.Get(horizontal.dAcN)).HANA;
 					if (verticalPriority > horizontalPriority)
 					{
 						crossingCounts[horizontal.dAcN.nAyb()]++;
@@ -324,14 +324,14 @@ namespace qAP9
 		private double a(rAp6 node)
 		{
 			double maximum = 0d;
-			bool vertical = ((aAgi)wA7k.sjEN(node)).y();
+			bool vertical = ((aAgi)wA7k.Get(node)).y();
 			for (Edge edge = node.GApt; edge != null; edge = edge.gAyd)
 			{
 				if (edge.gAy7())
 				{
 					continue;
 				}
-				aAgi info = (aAgi)wA7k.sjEN(edge.jAye(node));
+				aAgi info = (aAgi)wA7k.Get(edge.jAye(node));
 				if (info != null)
 				{
 					double extent = vertical ? info.OAgN.LhpO - info.eAgM.LhpO : info.OAgN.rhp3 - info.eAgM.rhp3;
@@ -347,7 +347,7 @@ namespace qAP9
 				{
 					continue;
 				}
-				aAgi info = (aAgi)wA7k.sjEN(edge.jAye(node));
+				aAgi info = (aAgi)wA7k.Get(edge.jAye(node));
 				if (info == null)
 				{
 					continue;
@@ -370,7 +370,7 @@ namespace qAP9
 			current = middle;
 			while (current != start)
 			{
-				edge = (Edge)mAkI.sjEN(current);
+				edge = (Edge)mAkI.Get(current);
 				path.Add(edge);
 				current = edge.jAye(current);
 			}
@@ -379,7 +379,7 @@ namespace qAP9
 			current = middle;
 			while (current != end)
 			{
-				edge = (Edge)wAkf.sjEN(current);
+				edge = (Edge)wAkf.Get(current);
 				path.Add(edge);
 				current = edge.jAye(current);
 			}
@@ -423,7 +423,7 @@ namespace qAP9
 			bool found = false;
 			aAgi info;
 			aAgi result = null;
-			vANU data = (vANU)pA7M.sjEN(node);
+			vANU data = (vANU)pA7M.Get(node);
 
 			switch (side)
 			{
@@ -587,7 +587,7 @@ namespace qAP9
 					{
 						continue;
 					}
-					node = (rAp6)BA77.sjEN(info);
+					node = (rAp6)BA77.Get(info);
 					if (!(info.q() < minimalWidth))
 					{
 						continue;
@@ -596,11 +596,11 @@ namespace qAP9
 					{
 						for (fqJR edges = node.QApv(); edges.vj5N(); edges.fj57())
 						{
-							rA7N.qjEx(edges.SjnK, 100d);
+							rA7N.SetDouble(edges.SjnK, 100d);
 						}
 						if (uAku)
 						{
-							BA7x.EjEg(node, true);
+							BA7x.SetBool(node, true);
 						}
 						result = false;
 					}
@@ -615,18 +615,18 @@ namespace qAP9
 					{
 						continue;
 					}
-					node = (rAp6)BA77.sjEN(info);
+					node = (rAp6)BA77.Get(info);
 					if (this.a(info.u(), info.v()) - qA7O(info) >= 1)
 					{
 						continue;
 					}
 					for (fqJR edges = node.QApv(); edges.vj5N(); edges.fj57())
 					{
-						rA7N.qjEx(edges.SjnK, 100d);
+						rA7N.SetDouble(edges.SjnK, 100d);
 					}
 					if (uAku)
 					{
-						BA7x.EjEg(node, true);
+						BA7x.SetBool(node, true);
 					}
 					result = false;
 				}

@@ -29,7 +29,7 @@ namespace qAP9
 
             for (gqJh it = FA7v.Vjbm(); it.vj5N(); it.fj57())
             {
-                aAgi ti = (aAgi) wA7k.sjEN(it.qjnJ);
+                aAgi ti = (aAgi) wA7k.Get(it.qjnJ);
                 if (ti.y())
                     continue;
                 if (ti.eAgM.rhp3 < inf)
@@ -104,30 +104,30 @@ namespace qAP9
             /* Reset all dummy penalties first */
             for (gqJh it = FA7v.Vjbm(); it.vj5N(); it.fj57())
             {
-                hAg9 d2 = (hAg9) wA7k.sjEN(it.qjnJ);
+                hAg9 d2 = (hAg9) wA7k.Get(it.qjnJ);
                 if (d2 != null)
                     d2.a(0);
             }
 
             cd = null;
-            li = (vANU) pA7M.sjEN(lowerLeftNode);
+            li = (vANU) pA7M.Get(lowerLeftNode);
             cd = d(li.XANv);
             if (cd != null)
                 this.a(cd, svd);
 
-            li = (vANU) pA7M.sjEN(upperLeftNode);
+            li = (vANU) pA7M.Get(upperLeftNode);
             cd = null;
             cd = d(li.dANF);
             if (cd != null)
                 this.a(cd, svd);
 
-            li = (vANU) pA7M.sjEN(upperRightNode);
+            li = (vANU) pA7M.Get(upperRightNode);
             cd = null;
             cd = d(li.AANE);
             if (cd != null)
                 this.a(cd, tvd);
 
-            li = (vANU) pA7M.sjEN(lowerRightNode);
+            li = (vANU) pA7M.Get(lowerRightNode);
             cd = null;
             cd = d(li.uAN0);
             if (cd != null)
@@ -154,7 +154,7 @@ namespace qAP9
 
         private void a(aAgi descriptor, NAgQ comparer)
         {
-            rAp6 source = (rAp6) BA77.sjEN(descriptor);
+            rAp6 source = (rAp6) BA77.Get(descriptor);
             comparer.a(source);
             Phhn p = new Phhn(source.QApv());
             p.iqOg(comparer);
@@ -162,7 +162,7 @@ namespace qAP9
             for (fqJR it = p.thhs(); it.vj5N(); it.fj57())
             {
                 zaldaNia.Algorithms.Edge e = it.SjnK;
-                hAg9 hg = (hAg9) wA7k.sjEN(e.jAye(source));
+                hAg9 hg = (hAg9) wA7k.Get(e.jAye(source));
                 if (hg == null)
                     continue;
                 int v;
@@ -265,9 +265,9 @@ namespace qAP9
             backwardQueue = new Lqs0(graph.yAmf(), backwardPriorities, backwardPriorities);
 
             forwardQueue.a(start, 0);
-            bAkw.JjEd(start, FORWARD_QUEUED);
+            bAkw.SetInt(start, FORWARD_QUEUED);
             backwardQueue.a(end, 0);
-            bAkw.JjEd(end, BACKWARD_QUEUED);
+            bAkw.SetInt(end, BACKWARD_QUEUED);
 
             backwardDist = 0;
             forwardDist = 0;
@@ -292,8 +292,8 @@ namespace qAP9
                         break;
                     }
                     source = (rAp6) forwardQueue.a();
-                    bAkw.JjEd(source, FORWARD_DONE);
-                    aAgi ti = (aAgi) wA7k.sjEN(source);
+                    bAkw.SetInt(source, FORWARD_DONE);
+                    aAgi ti = (aAgi) wA7k.Get(source);
                     double endOfPort = reversed ? exitPort : entryPort;
                     if (LA7q() && ti != null && ti.y())
                     {
@@ -301,8 +301,8 @@ namespace qAP9
                         rAp6 contPropNode = source;
                         for (;cont4prop != null && cont4prop.y();)
                         {
-                            contPropNode = ((zaldaNia.Algorithms.Edge) mAkI.sjEN(contPropNode)).jAye(contPropNode);
-                            cont4prop = contPropNode == null?null:(aAgi)wA7k.sjEN(contPropNode);
+                            contPropNode = ((zaldaNia.Algorithms.Edge) mAkI.Get(contPropNode)).jAye(contPropNode);
+                            cont4prop = contPropNode == null?null:(aAgi)wA7k.Get(contPropNode);
                         }
                         if (cont4prop != null)
                             endOfPort = reversed ? cont4prop.u() : cont4prop.v();
@@ -314,8 +314,8 @@ namespace qAP9
                         rAp6 contPropNode = source;
                         for (;cont4prop != null && ! cont4prop.y();)
                         {
-                            contPropNode = ((zaldaNia.Algorithms.Edge) mAkI.sjEN(contPropNode)).jAye(contPropNode);
-                            cont4prop = contPropNode == null?null:(aAgi)wA7k.sjEN(contPropNode);
+                            contPropNode = ((zaldaNia.Algorithms.Edge) mAkI.Get(contPropNode)).jAye(contPropNode);
+                            cont4prop = contPropNode == null?null:(aAgi)wA7k.Get(contPropNode);
                         }
                         if (cont4prop != null)
                             endOfCor = rightPort ? cont4prop.u() : cont4prop.v();
@@ -343,9 +343,9 @@ namespace qAP9
                         }
                         target = actEdge.jAye(source);
 
-                        int state = bAkw.FjE7(target);
+                        int state = bAkw.GetInt(target);
                         /* Check if this is a chain node/ edge */
-                        aAgi et1 = (aAgi) wA7k.sjEN(target);
+                        aAgi et1 = (aAgi) wA7k.Get(target);
                         /* here it is to check wether an edge may perform a 180 degree turn at a port */
                         bool ignore180TurnCheck = !n() || et1 == null;
 
@@ -358,9 +358,9 @@ namespace qAP9
                         {
                             double edgeC = 0;
                             hAg9 dmyOftarget = null;
-                            double pathCostOfActEdge = edgeCosts.yjEk(actEdge);
+                            double pathCostOfActEdge = edgeCosts.GetDouble(actEdge);
                             edgeC = forwardDist + pathCostOfActEdge;
-                            double extraCost = CAkS.yjEk(actEdge);
+                            double extraCost = CAkS.GetDouble(actEdge);
                             if (PAkU && ti != null && et1 != null)
                             {
                                 bool vertical = ti.y();
@@ -378,14 +378,14 @@ namespace qAP9
 
                             if (VAcA)
                             {
-                                dmyOftarget = (hAg9) wA7k.sjEN(target);
+                                dmyOftarget = (hAg9) wA7k.Get(target);
                                 if (dmyOftarget != null)
                                     extraCost += dmyOftarget.k();
                             }
 
                             edgeC += extraCost;
 
-                            CAkS.qjEx(actEdge, extraCost);
+                            CAkS.SetDouble(actEdge, extraCost);
 
                             switch (state)
                             {
@@ -394,8 +394,8 @@ namespace qAP9
                                         this.a(target, source, VAk8, start, end, edgeCosts);
 
                                     forwardQueue.a(target, edgeC);
-                                    oAkZ.qjEx(target, edgeC);
-                                    bAkw.JjEd(target, FORWARD_QUEUED);
+                                    oAkZ.SetDouble(target, edgeC);
+                                    bAkw.SetInt(target, FORWARD_QUEUED);
 
                                     mAkI.Set(target, actEdge);
 
@@ -406,7 +406,7 @@ namespace qAP9
                                     if (edgeC < forwardQueue.b(target))
                                     {
                                         forwardQueue.b(target, edgeC);
-                                        oAkZ.qjEx(target, edgeC);
+                                        oAkZ.SetDouble(target, edgeC);
                                         mAkI.Set(target, actEdge);
                                     }
                                     break;
@@ -416,7 +416,7 @@ namespace qAP9
                                     if (this.a(source, ti, target, et1, true, reversed, rightPort))
                                     {
                                         mAkI.Set(target, actEdge);
-                                        double overallPathCost = edgeC + hAky.yjEk(target);
+                                        double overallPathCost = edgeC + hAky.GetDouble(target);
                                         if (overallPathCost < bestCost)
                                         {
                                             result = this.a(start, target, end);
@@ -443,8 +443,8 @@ namespace qAP9
                     }
 
                     source = (rAp6) backwardQueue.a();
-                    bAkw.JjEd(source, BACKWARD_DONE);
-                    aAgi ti = (aAgi) wA7k.sjEN(source);
+                    bAkw.SetInt(source, BACKWARD_DONE);
+                    aAgi ti = (aAgi) wA7k.Get(source);
                     double endOfPort = reversed ? trgtEntryPort : trgtExitPort;
                     if (LA7q() && ti != null && ti.y())
                     {
@@ -452,8 +452,8 @@ namespace qAP9
                         rAp6 contPropNode = source;
                         for (;cont4prop != null && cont4prop.y();)
                         {
-                            contPropNode = ((zaldaNia.Algorithms.Edge) wAkf.sjEN(contPropNode)).jAye(contPropNode);
-                            cont4prop = contPropNode == null?null:(aAgi)wA7k.sjEN(contPropNode);
+                            contPropNode = ((zaldaNia.Algorithms.Edge) wAkf.Get(contPropNode)).jAye(contPropNode);
+                            cont4prop = contPropNode == null?null:(aAgi)wA7k.Get(contPropNode);
                         }
                         if (cont4prop != null)
                             endOfPort = reversed ? cont4prop.v() : cont4prop.u();
@@ -465,8 +465,8 @@ namespace qAP9
                         rAp6 contPropNode = source;
                         for (;cont4prop != null && ! cont4prop.y();)
                         {
-                            contPropNode = ((zaldaNia.Algorithms.Edge) wAkf.sjEN(contPropNode)).jAye(contPropNode);
-                            cont4prop = contPropNode == null?null:(aAgi)wA7k.sjEN(contPropNode);
+                            contPropNode = ((zaldaNia.Algorithms.Edge) wAkf.Get(contPropNode)).jAye(contPropNode);
+                            cont4prop = contPropNode == null?null:(aAgi)wA7k.Get(contPropNode);
                         }
                         if (cont4prop != null)
                             endOfCor = rightPort ? cont4prop.v() : cont4prop.u();
@@ -491,9 +491,9 @@ namespace qAP9
                         }
                         target = actEdge.jAye(source);
 
-                        int state = bAkw.FjE7(target);
+                        int state = bAkw.GetInt(target);
                         /* Check if this is a chain node/ edge */
-                        aAgi et1 = (aAgi) wA7k.sjEN(target);
+                        aAgi et1 = (aAgi) wA7k.Get(target);
                         /* here it is to check wether an edge may perform a 180 degree turn at a port */
                         bool ignore180TurnCheck = !n() || et1 == null;
                         if (! ignore180TurnCheck && LA7q())
@@ -504,8 +504,8 @@ namespace qAP9
                         {
                             double edgeC = 0;
                             hAg9 dmyOftarget = null;
-                            edgeC = backwardDist + edgeCosts.yjEk(actEdge);
-                            double extraCost = CAkS.yjEk(actEdge);
+                            edgeC = backwardDist + edgeCosts.GetDouble(actEdge);
+                            double extraCost = CAkS.GetDouble(actEdge);
                             if (PAkU && ti != null && et1 != null)
                             {
                                 bool vertical = ti.y();
@@ -523,13 +523,13 @@ namespace qAP9
 
                             if (VAcA)
                             {
-                                dmyOftarget = (hAg9) wA7k.sjEN(target);
+                                dmyOftarget = (hAg9) wA7k.Get(target);
                                 if (dmyOftarget != null)
                                     extraCost += dmyOftarget.k();
                             }
 
                             edgeC += extraCost;
-                            CAkS.qjEx(actEdge, extraCost);
+                            CAkS.SetDouble(actEdge, extraCost);
 
                             switch (state)
                             {
@@ -538,8 +538,8 @@ namespace qAP9
                                         this.a(target, source, VAk8, start, end, edgeCosts);
 
                                     backwardQueue.a(target, edgeC);
-                                    hAky.qjEx(target, edgeC);
-                                    bAkw.JjEd(target, BACKWARD_QUEUED);
+                                    hAky.SetDouble(target, edgeC);
+                                    bAkw.SetInt(target, BACKWARD_QUEUED);
                                     wAkf.Set(target, actEdge);
 
                                     break;
@@ -548,7 +548,7 @@ namespace qAP9
                                     if (edgeC < backwardQueue.b(target))
                                     {
                                         backwardQueue.b(target, edgeC);
-                                        hAky.qjEx(target, edgeC);
+                                        hAky.SetDouble(target, edgeC);
                                         wAkf.Set(target, actEdge);
                                     }
                                     break;
@@ -558,7 +558,7 @@ namespace qAP9
                                     if (this.a(source, ti, target, et1, false, reversed, rightPort))
                                     {
                                         wAkf.Set(target, actEdge);
-                                        double overallPathCost = edgeC + oAkZ.yjEk(target);
+                                        double overallPathCost = edgeC + oAkZ.GetDouble(target);
                                         if (overallPathCost < bestCost)
                                         {
                                             result = this.a(start, target, end);
@@ -605,9 +605,9 @@ namespace qAP9
 
                 for (; curNode != null && curNode.y();)
                 {
-                    zaldaNia.Algorithms.Edge actEdge = (zaldaNia.Algorithms.Edge) mAkI.sjEN(curPNode);
+                    zaldaNia.Algorithms.Edge actEdge = (zaldaNia.Algorithms.Edge) mAkI.Get(curPNode);
                     curPNode = actEdge == null?null:actEdge.jAye(curPNode);
-                    curNode = curPNode == null?null:(aAgi)wA7k.sjEN(curPNode);
+                    curNode = curPNode == null?null:(aAgi)wA7k.Get(curPNode);
                 }
 
                 if (curNode != null)
@@ -621,9 +621,9 @@ namespace qAP9
 
                     for (; current != null && current.y();)
                     {
-                        zaldaNia.Algorithms.Edge actEdge = (zaldaNia.Algorithms.Edge) wAkf.sjEN(curP);
+                        zaldaNia.Algorithms.Edge actEdge = (zaldaNia.Algorithms.Edge) wAkf.Get(curP);
                         curP = actEdge == null?null:actEdge.jAye(curP);
-                        current = curP == null?null:(aAgi)wA7k.sjEN(curP);
+                        current = curP == null?null:(aAgi)wA7k.Get(curP);
                     }
                     if (current != null && !ReferenceEquals(current, curNode))
                     {
@@ -644,9 +644,9 @@ namespace qAP9
 
                 for (; curNode != null && ! curNode.y();)
                 {
-                    zaldaNia.Algorithms.Edge actEdge = (zaldaNia.Algorithms.Edge) mAkI.sjEN(curPNode);
+                    zaldaNia.Algorithms.Edge actEdge = (zaldaNia.Algorithms.Edge) mAkI.Get(curPNode);
                     curPNode = actEdge == null?null:actEdge.jAye(curPNode);
-                    curNode = curPNode == null?null:(aAgi)wA7k.sjEN(curPNode);
+                    curNode = curPNode == null?null:(aAgi)wA7k.Get(curPNode);
                 }
 
                 if (curNode != null)
@@ -660,9 +660,9 @@ namespace qAP9
 
                     for (; current != null && ! current.y();)
                     {
-                        zaldaNia.Algorithms.Edge actEdge = (zaldaNia.Algorithms.Edge) wAkf.sjEN(curP);
+                        zaldaNia.Algorithms.Edge actEdge = (zaldaNia.Algorithms.Edge) wAkf.Get(curP);
                         curP = actEdge == null?null:actEdge.jAye(curP);
-                        current = curP == null?null:(aAgi)wA7k.sjEN(curP);
+                        current = curP == null?null:(aAgi)wA7k.Get(curP);
                     }
                     if (current != null && !ReferenceEquals(current, curNode))
                     {
@@ -703,10 +703,10 @@ namespace qAP9
             return BAkn > 0;
         }
 
-        internal virtual bool a(zaldaNia.Algorithms.Edge edge, IAMR map)
+        internal virtual bool a(zaldaNia.Algorithms.Edge edge, IDataProvider map)
         {
-            object sourceValue = map.sjEN(edge.Source);
-            object targetValue = map.sjEN(edge.Target);
+            object sourceValue = map.Get(edge.Source);
+            object targetValue = map.Get(edge.Target);
             return sourceValue != null && sourceValue == targetValue;
         }
 
@@ -725,7 +725,7 @@ namespace qAP9
             for (gqJh j = graph.Vjbm(); j.vj5N(); j.fj57())
             {
                 rAp6 pg = j.qjnJ;
-                rAp6 dmy_target = (rAp6) dummyMap.sjEN(pg);
+                rAp6 dmy_target = (rAp6) dummyMap.Get(pg);
                 if (dmy_target == null)
                     continue;
                 if (ReferenceEquals(dmy_target, pg))
@@ -774,8 +774,8 @@ namespace qAP9
                 zaldaNia.Algorithms.Edge acedges = (zaldaNia.Algorithms.Edge) ptr.AhGX;
 
                 /* First Get the source and target dummy nodes of the current edge */
-                rAp6 dmysrc = (rAp6) dummyMap.sjEN(acedges.Source);
-                rAp6 dmytrgt = (rAp6) dummyMap.sjEN(acedges.Target);
+                rAp6 dmysrc = (rAp6) dummyMap.Get(acedges.Source);
+                rAp6 dmytrgt = (rAp6) dummyMap.Get(acedges.Target);
 
                 if (dmysrc == null)
                     continue;

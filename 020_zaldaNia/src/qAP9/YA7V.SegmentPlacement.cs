@@ -225,15 +225,15 @@ namespace qAP9 {
                 while (cursor.vj5N()) {
                     aAgi cell = (aAgi)cursor.sj55;
                     if (cell != null) {
-                        rAp6 node = (rAp6)BA77.sjEN(cell);
+                        rAp6 node = (rAp6)BA77.Get(cell);
                         if (this.a(cell.u(), cell.v()) < 1) {
                             fqJR edges = node.QApv();
                             while (edges.vj5N()) {
-                                rA7N.qjEx(edges.SjnK, 100.0);
+                                rA7N.SetDouble(edges.SjnK, 100.0);
                                 edges.fj57();
                             }
                             if (uAku) {
-                                BA7x.EjEg(node, true);
+                                BA7x.SetBool(node, true);
                             }
                             result = false;
                         }
@@ -247,16 +247,16 @@ namespace qAP9 {
                     if (cell == null) {
                         continue;
                     }
-                    rAp6 node = (rAp6)BA77.sjEN(cell);
+                    rAp6 node = (rAp6)BA77.Get(cell);
                     if (cell.q() < limit) {
                         if (cell.q() < kA76 + 1 || !this.a(cells, limit, i)) {
                             fqJR edges = node.QApv();
                             while (edges.vj5N()) {
-                                rA7N.qjEx(edges.SjnK, 100.0);
+                                rA7N.SetDouble(edges.SjnK, 100.0);
                                 edges.fj57();
                             }
                             if (uAku) {
-                                BA7x.EjEg(node, true);
+                                BA7x.SetBool(node, true);
                             }
                             result = false;
                         }
@@ -271,19 +271,19 @@ namespace qAP9 {
                 fqJR edges = FA7v.Cjbp();
                 while (edges.vj5N()) {
                     Edge edge = edges.SjnK;
-                    aAgi source = (aAgi)wA7k.sjEN(edge.Source);
-                    aAgi target = (aAgi)wA7k.sjEN(edge.Target);
+                    aAgi source = (aAgi)wA7k.Get(edge.Source);
+                    aAgi target = (aAgi)wA7k.Get(edge.Target);
                     Int32 sourceCapacity = this.a(source.u(), source.v());
                     Int32 targetCapacity = this.a(target.u(), target.v());
                     if (sourceCapacity < 1) {
-                        rA7N.qjEx(edge, 100.0);
+                        rA7N.SetDouble(edge, 100.0);
                         if (uAku) {
-                            BA7x.EjEg(edge.Source, true);
+                            BA7x.SetBool(edge.Source, true);
                         }
                     } else if (targetCapacity < 1) {
-                        rA7N.qjEx(edge, 100.0);
+                        rA7N.SetDouble(edge, 100.0);
                         if (uAku) {
-                            BA7x.EjEg(edge.Target, true);
+                            BA7x.SetBool(edge.Target, true);
                         }
                     }
                     edges.fj57();
@@ -293,17 +293,17 @@ namespace qAP9 {
                 fqJR edges = FA7v.Cjbp();
                 while (edges.vj5N()) {
                     Edge edge = edges.SjnK;
-                    aAgi source = (aAgi)wA7k.sjEN(edge.Source);
-                    aAgi target = (aAgi)wA7k.sjEN(edge.Target);
+                    aAgi source = (aAgi)wA7k.Get(edge.Source);
+                    aAgi target = (aAgi)wA7k.Get(edge.Target);
                     if (source.q() < limit && !source.TAgd) {
-                        rA7N.qjEx(edge, 100.0);
+                        rA7N.SetDouble(edge, 100.0);
                         if (uAku) {
-                            BA7x.EjEg(edge.Source, true);
+                            BA7x.SetBool(edge.Source, true);
                         }
                     } else if (target.q() < limit && !target.TAgd) {
-                        rA7N.qjEx(edge, 100.0);
+                        rA7N.SetDouble(edge, 100.0);
                         if (uAku) {
-                            BA7x.EjEg(edge.Target, true);
+                            BA7x.SetBool(edge.Target, true);
                         }
                     }
                     edges.fj57();
@@ -315,16 +315,16 @@ namespace qAP9 {
                 gqJh nodes = FA7v.Vjbm();
                 while (nodes.vj5N()) {
                     rAp6 node = nodes.qjnJ;
-                    if (BA7x.VjEc(node)) {
-                        aAgi cell = (aAgi)wA7k.sjEN(node);
+                    if (BA7x.GetBool(node)) {
+                        aAgi cell = (aAgi)wA7k.Get(node);
                         if (this.a(cell.u(), cell.v()) >= 1) {
                             fqJR edges = node.QApv();
                             while (edges.vj5N()) {
                                 Edge edge = edges.SjnK;
-                                rA7N.qjEx(edge, 1.0);
+                                rA7N.SetDouble(edge, 1.0);
                                 edges.fj57();
                             }
-                            BA7x.EjEg(node, false);
+                            BA7x.SetBool(node, false);
                         }
                     }
                     nodes.fj57();
@@ -334,16 +334,16 @@ namespace qAP9 {
                 gqJh nodes = FA7v.Vjbm();
                 while (nodes.vj5N()) {
                     rAp6 node = nodes.qjnJ;
-                    if (BA7x.VjEc(node)) {
-                        aAgi cell = (aAgi)wA7k.sjEN(node);
+                    if (BA7x.GetBool(node)) {
+                        aAgi cell = (aAgi)wA7k.Get(node);
                         if (!(cell.q() < limit && !cell.TAgd)) {
                             fqJR edges = node.QApv();
                             while (edges.vj5N()) {
                                 Edge edge = edges.SjnK;
-                                rA7N.qjEx(edge, 1.0);
+                                rA7N.SetDouble(edge, 1.0);
                                 edges.fj57();
                             }
-                            BA7x.EjEg(node, false);
+                            BA7x.SetBool(node, false);
                         }
                     }
                     nodes.fj57();
@@ -362,7 +362,7 @@ namespace qAP9 {
             fqJR edges = edgeList.thhs();
             while (edges.vj5N()) {
                 Edge edge = edges.SjnK;
-                aAgi cell = (aAgi)wA7k.sjEN(edge.jAye(reference));
+                aAgi cell = (aAgi)wA7k.Get(edge.jAye(reference));
                 if (cell.y()) {
                     if (cell.t() < bounds.LhpO) {
                         groups[0].Add(edge);
@@ -384,7 +384,7 @@ namespace qAP9 {
                 fqJR candidates = groups[group].thhs();
                 while (candidates.vj5N()) {
                     Edge candidate = candidates.SjnK;
-                    aAgi other = (aAgi)wA7k.sjEN(candidate.jAye(reference));
+                    aAgi other = (aAgi)wA7k.Get(candidate.jAye(reference));
                     if (other.y()) {
                         if (bounds.rhp3 >= other.eAgM.rhp3 && bounds.rhp3 <= other.OAgN.rhp3) {
                             closest[group] = candidate;
@@ -422,9 +422,9 @@ namespace qAP9 {
                 while (members.vj5N()) {
                     Edge member = members.SjnK;
                     if (member == closest[group]) {
-                        rA7N.qjEx(member, baseCost);
+                        rA7N.SetDouble(member, baseCost);
                     } else {
-                        rA7N.qjEx(member, baseCost + extraCost);
+                        rA7N.SetDouble(member, baseCost + extraCost);
                     }
                     members.fj57();
                 }
@@ -433,11 +433,11 @@ namespace qAP9 {
                 fqJR all = edgeList.thhs();
                 while (all.vj5N()) {
                     Edge edge = all.SjnK;
-                    if (((aAgi)wA7k.sjEN(edge.jAye(reference))).TAgd) {
+                    if (((aAgi)wA7k.Get(edge.jAye(reference))).TAgd) {
                         if (edgeOfNode.Target == node) {
-                            rA7N.qjEx(edge, 0.0);
+                            rA7N.SetDouble(edge, 0.0);
                         } else if (edgeOfNode.Source == node) {
-                            rA7N.qjEx(edge, 0.5);
+                            rA7N.SetDouble(edge, 0.5);
                         }
                     }
                     all.fj57();
@@ -449,7 +449,7 @@ namespace qAP9 {
             fqJR edges = edgeList.thhs();
             while (edges.vj5N()) {
                 Edge edge = edges.SjnK;
-                rA7N.qjEx(edge, cost);
+                rA7N.SetDouble(edge, cost);
                 edges.fj57();
             }
             this.a(edgeList);
@@ -460,7 +460,7 @@ namespace qAP9 {
                 Edge edge = edges.SjnK;
                 LllN extra = (LllN)JAki[edge];
                 if (extra != null) {
-                    rA7N.qjEx(edge, rA7N.yjEk(edge) + extra.EjIW());
+                    rA7N.SetDouble(edge, rA7N.GetDouble(edge) + extra.EjIW());
                 }
                 edges.fj57();
             }
@@ -469,7 +469,7 @@ namespace qAP9 {
             WVYw cursor = nodes.Cursor();
             while (cursor.vj5N()) {
                 rAp6 node = (rAp6)cursor.sj55;
-                vANU info = (vANU)pA7M.sjEN(node);
+                vANU info = (vANU)pA7M.Get(node);
                 if (side == 1) {
                     info.dANF.Add(cell);
                 } else if (side == 2) {
@@ -491,7 +491,7 @@ namespace qAP9 {
             }
         }
         private void b(aAgi original, aAgi copy, sbyte side) {
-            vANU source = (vANU)MA7i.sjEN(original);
+            vANU source = (vANU)MA7i.Get(original);
             if (source == null) {
                 return;
             }
@@ -520,7 +520,7 @@ namespace qAP9 {
             ((rAgZ)MA7i).a(copy, target);
         }
         private void b(aAgi original, aAgi copy) {
-            rAp6 originalNode = (rAp6)BA77.sjEN(original);
+            rAp6 originalNode = (rAp6)BA77.Get(original);
             rAp6 copyNode = FA7v.tjbA();
             wA7k.Set(copyNode, copy);
             BA77.a(copy, copyNode);
@@ -530,16 +530,16 @@ namespace qAP9 {
             while (edges.vj5N()) {
                 Edge edge = edges.SjnK;
                 rAp6 opposite = edge.jAye(originalNode);
-                aAgi oppositeCell = (aAgi)wA7k.sjEN(opposite);
+                aAgi oppositeCell = (aAgi)wA7k.Get(opposite);
                 if (oppositeCell == null || (oppositeCell.w() < end && oppositeCell.x() > start)) {
                     Edge created = FA7v.fjbV(copyNode, opposite);
-                    rA7N.Set(created, rA7N.sjEN(edge));
+                    rA7N.Set(created, rA7N.Get(edge));
                 }
                 edges.fj57();
             }
         }
         private void a(aAgi original, aAgi copy, Boolean first, Boolean second) {
-            vANU source = (vANU)MA7i.sjEN(original);
+            vANU source = (vANU)MA7i.Get(original);
             if (source == null) {
                 return;
             }

@@ -8,7 +8,7 @@ namespace qAP9
     {
         private void a(aAgi oldCell, aAgi newCell, bool vertical)
         {
-            vANU oldSides = (vANU) MA7i.sjEN(oldCell);
+            vANU oldSides = (vANU) MA7i.Get(oldCell);
             if (oldSides == null)
                 return;
             vANU newSides = new vANU();
@@ -48,7 +48,7 @@ namespace qAP9
                 hAg9.FAg5 entry = (hAg9.FAg5) cursor.sj55;
                 if (entry.WAgW >= newCell.u() && entry.WAgW < newCell.v())
                 {
-                    TAMn owner = (TAMn) this.pA7d.sjEN(entry.AAgo);
+                    TAMn owner = (TAMn) this.pA7d.Get(entry.AAgo);
                     qqOh list = owner.e(true);
                     if (list != null)
                     {
@@ -93,7 +93,7 @@ namespace qAP9
                 hAg9.FAg5 entry = (hAg9.FAg5) cursor.sj55;
                 if (entry.TAgX == side && entry.WAgW >= newCell.u() && entry.WAgW < newCell.v())
                 {
-                    TAMn owner = (TAMn) this.pA7d.sjEN(entry.AAgo);
+                    TAMn owner = (TAMn) this.pA7d.Get(entry.AAgo);
                     qqOh list = owner.e(true);
                     if (list != null)
                     {
@@ -344,7 +344,7 @@ namespace qAP9
                     }
                 }
             }
-            this.c((rAp6) this.BA77.sjEN(cellItem));
+            this.c((rAp6) this.BA77.Get(cellItem));
         }
 
         private void c(aAgi cellItem, fhpl start, fhpl end)
@@ -447,7 +447,7 @@ namespace qAP9
                     this.a(part, neighbours, true);
                 }
             }
-            this.c((rAp6) this.BA77.sjEN(cellItem));
+            this.c((rAp6) this.BA77.Get(cellItem));
         }
 
         private void a(hAg9 cell, qqOh candidates, bool side)
@@ -562,7 +562,7 @@ namespace qAP9
                         this.a(part, neighbours, true);
                     }
                 }
-                this.c((rAp6) this.BA77.sjEN(cellItem));
+                this.c((rAp6) this.BA77.Get(cellItem));
             }
             else
                 throw new ArgumentException("Segment is not horizontal.");
@@ -572,14 +572,14 @@ namespace qAP9
         {
             if (node == null)
                 return;
-            aAgi cell = (aAgi) this.wA7k.sjEN(node);
+            aAgi cell = (aAgi) this.wA7k.Get(node);
             if (cell == null)
                 return;
             DqDb bounds = new DqDb(cell.eAgM.rhp3, cell.eAgM.LhpO, cell.OAgN.rhp3 - cell.eAgM.rhp3, cell.OAgN.LhpO - cell.eAgM.LhpO);
             for (fqJR edges = node.QApv(); edges.vj5N(); edges.fj57())
             {
                 rAp6 opposite = edges.SjnK.jAye(node);
-                aAgi other = (aAgi) this.wA7k.sjEN(opposite);
+                aAgi other = (aAgi) this.wA7k.Get(opposite);
                 if (other != null && !bounds.vjxN(other.eAgM.rhp3, other.eAgM.LhpO, other.OAgN.rhp3 - other.eAgM.rhp3, other.OAgN.LhpO - other.eAgM.LhpO))
                     node.Graph.kjbl(edges.SjnK);
             }
@@ -613,12 +613,12 @@ namespace qAP9
             rAp6 partNode = this.FA7v.tjbA();
             this.wA7k.Set(partNode, part);
             this.BA77.a(part, partNode);
-            rAp6 sourceNode = (rAp6) this.BA77.sjEN(source);
+            rAp6 sourceNode = (rAp6) this.BA77.Get(source);
             for (fqJR edges = sourceNode.QApv(); edges.vj5N(); edges.fj57())
             {
                 Edge edge = edges.SjnK;
                 rAp6 opposite = edge.jAye(sourceNode);
-                aAgi other = (aAgi) this.wA7k.sjEN(opposite);
+                aAgi other = (aAgi) this.wA7k.Get(opposite);
                 if (other == null)
                     continue;
                 if (vertical)
@@ -634,7 +634,7 @@ namespace qAP9
                 if (span[0] < range[1] && span[1] > range[0])
                 {
                     Edge newEdge = this.FA7v.fjbV(partNode, opposite);
-                    this.rA7N.Set(newEdge, this.rA7N.sjEN(edge));
+                    this.rA7N.Set(newEdge, this.rA7N.Get(edge));
                 }
             }
             this.b(source, part, side);
@@ -659,7 +659,7 @@ namespace qAP9
                 range[3] = xs[3];
                 side = 4;
             }
-            rAp6 sourceNode = (rAp6) this.BA77.sjEN(source);
+            rAp6 sourceNode = (rAp6) this.BA77.Get(source);
             if (!(range[2] < range[3]))
                 return part;
             if (vertical)
@@ -674,7 +674,7 @@ namespace qAP9
             {
                 Edge edge = edges.SjnK;
                 rAp6 opposite = edge.jAye(sourceNode);
-                aAgi other = (aAgi) this.wA7k.sjEN(opposite);
+                aAgi other = (aAgi) this.wA7k.Get(opposite);
                 if (other == null)
                     continue;
                 if (vertical)
@@ -690,7 +690,7 @@ namespace qAP9
                 if (span[0] < range[3] && span[1] > range[2])
                 {
                     Edge newEdge = this.FA7v.fjbV(partNode, opposite);
-                    this.rA7N.Set(newEdge, this.rA7N.sjEN(edge));
+                    this.rA7N.Set(newEdge, this.rA7N.Get(edge));
                 }
             }
             this.b(source, part, side);
@@ -715,11 +715,11 @@ namespace qAP9
                 position = first.t();
             else
                 position = first.s();
-            rAp6 node = (rAp6) this.BA77.sjEN(first);
+            rAp6 node = (rAp6) this.BA77.Get(first);
             double bestDistance = double.MaxValue;
             for (gqJh neighbours = node.HApe(); neighbours.vj5N(); neighbours.fj57())
             {
-                aAgi candidate = (aAgi) this.wA7k.sjEN(neighbours.qjnJ);
+                aAgi candidate = (aAgi) this.wA7k.Get(neighbours.qjnJ);
                 if (candidate == null)
                     continue;
                 double otherPosition;

@@ -7,7 +7,7 @@ namespace qAP9
         private void a(zaldaNia.Algorithms.Edge edge, qqOh segments, bool assign)
         {
             qqOh points = new qqOh();
-            TAMn portInfo = (TAMn)pA7d.sjEN(edge);
+            TAMn portInfo = (TAMn)pA7d.Get(edge);
             fhpl center = a(edge);
             YA72 = edge;
             fhpl sourceCandidate;

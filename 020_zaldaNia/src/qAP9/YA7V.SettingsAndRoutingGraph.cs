@@ -336,7 +336,7 @@ namespace qAP9
 
         private void a(rAp6 A_0, rAp6 A_1, Phhn A_2)
         {
-            vANU sides = (vANU)pA7M.sjEN(A_0);
+            vANU sides = (vANU)pA7M.Get(A_0);
             this.a(sides.dANF, A_1, A_2, null);
             this.a(sides.uAN0, A_1, A_2, null);
             this.a(sides.XANv, A_1, A_2, null);
@@ -357,7 +357,7 @@ namespace qAP9
                     aAgi segment = (aAgi)cursor.sj55;
                     if (segment != null && this.a(segment.u(), segment.v()) > 0)
                     {
-                        rAp6 target = (rAp6)BA77.sjEN(segment);
+                        rAp6 target = (rAp6)BA77.Get(segment);
                         zaldaNia.Algorithms.Edge edge = FA7v.fjbV(source, target);
                         edges.Add(edge);
                         if (constraint != null)
@@ -377,7 +377,7 @@ namespace qAP9
                     aAgi segment = (aAgi)cursor.sj55;
                     if (segment != null && (segment.q() >= minimumLength || segment.TAgd))
                     {
-                        rAp6 target = (rAp6)BA77.sjEN(segment);
+                        rAp6 target = (rAp6)BA77.Get(segment);
                         zaldaNia.Algorithms.Edge edge = FA7v.fjbV(source, target);
                         edges.Add(edge);
                         if (constraint != null)
@@ -398,7 +398,7 @@ namespace qAP9
             while (cursor.vj5N())
             {
                 rAp6 next = cursor.SjnK.jAye(current);
-                aAgi segment = (aAgi)wA7k.sjEN(next);
+                aAgi segment = (aAgi)wA7k.Get(next);
                 if (segment == null)
                 {
                     break;
@@ -412,14 +412,14 @@ namespace qAP9
 
         private Phhn[] c()
         {
-            IAMR selection = PA7m.ijb7(r());
+            IDataProvider selection = PA7m.ijb7(r());
             Phhn[] groups = new Phhn[2];
             groups[0] = new Phhn();
             groups[1] = new Phhn();
             fqJR cursor = PA7m.Cjbp();
             while (cursor.vj5N())
             {
-                if (selection.VjEc(cursor.SjnK))
+                if (selection.GetBool(cursor.SjnK))
                 {
                     groups[0].Add(cursor.SjnK);
                 }
@@ -441,7 +441,7 @@ namespace qAP9
 
             qqOh allSegments = sweepline.z();
             qqOh segments = sweepline.aa();
-            IAMR neighbours = sweepline.ad();
+            IDataProvider neighbours = sweepline.ad();
             MA7i = sweepline.ab();
             pA7M = sweepline.ac();
             if (qA7f)
@@ -489,7 +489,7 @@ namespace qAP9
                     wA7k.Set(node, segment);
                     DqDb bounds = new DqDb(segment.eAgM.rhp3, segment.eAgM.LhpO, segment.OAgN.rhp3
                         - segment.eAgM.rhp3, segment.OAgN.LhpO - segment.eAgM.LhpO);
-                    WVYw inner = ((qqOh)neighbours.sjEN(segment)).Cursor();
+                    WVYw inner = ((qqOh)neighbours.Get(segment)).Cursor();
                     while (inner.vj5N())
                     {
                         aAgi other = (aAgi)inner.sj55;
@@ -497,9 +497,9 @@ namespace qAP9
                         {
                             DqDb otherBounds = new DqDb(other.eAgM.rhp3, other.eAgM.LhpO, other.OAgN.rhp3
                                 - other.eAgM.rhp3, other.OAgN.LhpO - other.eAgM.LhpO);
-                            if ((rAp6)BA77.sjEN(other) != null && bounds.vjxN(otherBounds))
+                            if ((rAp6)BA77.Get(other) != null && bounds.vjxN(otherBounds))
                             {
-                                FA7v.fjbV(node, (rAp6)BA77.sjEN(other));
+                                FA7v.fjbV(node, (rAp6)BA77.Get(other));
                             }
                         }
                         inner.fj57();
@@ -538,7 +538,7 @@ namespace qAP9
         private bool b(aAgi A_0)
         {
             bool result = false;
-            vANU sides = (vANU)MA7i.sjEN(A_0);
+            vANU sides = (vANU)MA7i.Get(A_0);
             if (A_0.y())
             {
                 WVYw first = sides.dANF.Cursor();
@@ -602,7 +602,7 @@ namespace qAP9
             sbyte side;
             double low = A_1.u();
             double high = A_1.v();
-            IAMR selection = PA7m.ijb7(r());
+            IDataProvider selection = PA7m.ijb7(r());
             if (A_1.y())
             {
                 side = A_1.t() < PA7m.EjKF(A_0) ? (sbyte)1 : (sbyte)2;
@@ -616,7 +616,7 @@ namespace qAP9
             while (outEdges.vj5N())
             {
                 zaldaNia.Algorithms.Edge edge = outEdges.SjnK;
-                if (selection.VjEc(edge))
+                if (selection.GetBool(edge))
                 {
                     Jlly portConstraint = Jlly.QlhH(PA7m, edge);
                     if (portConstraint != null)
@@ -654,7 +654,7 @@ namespace qAP9
             while (inEdges.vj5N())
             {
                 zaldaNia.Algorithms.Edge edge = inEdges.SjnK;
-                if (selection.VjEc(edge))
+                if (selection.GetBool(edge))
                 {
                     Jlly portConstraint = Jlly.zllz(PA7m, edge);
                     if (portConstraint != null)
@@ -719,7 +719,7 @@ namespace qAP9
 
         private void a(aAgi A_0)
         {
-            vANU sides = (vANU)MA7i.sjEN(A_0);
+            vANU sides = (vANU)MA7i.Get(A_0);
             if (A_0.y())
             {
                 b(sides.dANF, A_0, (sbyte)2);

@@ -16,8 +16,8 @@ namespace qAP9
       private rAp6 rA7e;
       private zaldaNia.Algorithms.Edge YA72;
       private bool fA7b;
-      private IAMR MA7i;
-      private IAMR pA7M;
+      private IDataProvider MA7i;
+      private IDataProvider pA7M;
       private uhOT.th1A rA7N;
       private rAgZ BA77;
       private NqCc wA7k;
@@ -242,7 +242,7 @@ namespace qAP9
          zAgr stage = new zAgr(graph, this);
          stage.b();
          stage.d();
-         IAMR selection = graph.ijb7(r());
+         IDataProvider selection = graph.ijb7(r());
          if (this.a(graph, selection))
          {
             uAkc = khli.shl7(graph);
@@ -265,7 +265,7 @@ namespace qAP9
             while (edges.vj5N())
             {
                zaldaNia.Algorithms.Edge edge = edges.SjnK;
-               if (bA7p != 0 && selection != null && !selection.VjEc(edge))
+               if (bA7p != 0 && selection != null && !selection.GetBool(edge))
                {
                   b(edge, graph);
                }
@@ -300,7 +300,7 @@ namespace qAP9
                   subRouter.fjMc = null;
                   subRouter.a(zaldaNia.Layout.Router.Scope.RouteAffectedEdges);
                   object selectionKey = r();
-                  IAMR previousSelection = graph.ijb7(selectionKey);
+                  IDataProvider previousSelection = graph.ijb7(selectionKey);
                   graph.ujeh(selectionKey, HAkJ);
                   subRouter.ApplyLayout(graph);
                   graph.Ijbk(selectionKey);
@@ -390,7 +390,7 @@ namespace qAP9
          router.PjkT.xj7x.HjdO(cost);
       }
 
-      private bool a(LqyC graph, IAMR selection)
+      private bool a(LqyC graph, IDataProvider selection)
       {
          if (bA7p == 0)
          {
@@ -403,7 +403,7 @@ namespace qAP9
          fqJR edges = graph.Cjbp();
          while (edges.vj5N())
          {
-            if (selection.VjEc(edges.SjnK))
+            if (selection.GetBool(edges.SjnK))
             {
                return true;
             }
@@ -497,7 +497,7 @@ namespace qAP9
          while (nodes.vj5N())
          {
             rAp6 node = nodes.qjnJ;
-            vANU sides = (vANU)pA7M.sjEN(node);
+            vANU sides = (vANU)pA7M.Get(node);
             if (e(node))
             {
                e(sides.dANF);
@@ -548,7 +548,7 @@ namespace qAP9
 
       private bool c(zaldaNia.Algorithms.Edge edge, bool atSource)
       {
-         TAMn info = (TAMn)pA7d.sjEN(edge);
+         TAMn info = (TAMn)pA7d.Get(edge);
          bool candidate;
          if (info.a(atSource))
          {
@@ -597,17 +597,17 @@ namespace qAP9
          settings.xAc4 = GA7F;
          settings.QAcQ = iA7T;
          settings.sAcz = lA70;
-         IAMR sourceProvider = new YA7V.TAcG(this);
-         IAMR targetProvider = new YA7V.pAcj(this);
-         IAMR previousSource = PA7m.ijb7(Ulh1.Wlhm);
-         IAMR previousTarget = PA7m.ijb7(Ulh1.Rlhp);
+         IDataProvider sourceProvider = new YA7V.TAcG(this);
+         IDataProvider targetProvider = new YA7V.pAcj(this);
+         IDataProvider previousSource = PA7m.ijb7(Ulh1.Wlhm);
+         IDataProvider previousTarget = PA7m.ijb7(Ulh1.Rlhp);
          PA7m.ujeh(Ulh1.Wlhm, sourceProvider);
          PA7m.ujeh(Ulh1.Rlhp, targetProvider);
          chOO hider = new chOO(PA7m);
          fqJR edges = PA7m.Cjbp();
          while (edges.vj5N())
          {
-            if (hAkX.VjEc(edges.SjnK))
+            if (hAkX.GetBool(edges.SjnK))
             {
                hider.xjbP(edges.SjnK);
             }
@@ -760,7 +760,7 @@ namespace qAP9
             if (!d(node))
             {
                area = new NAgQ(PA7m.JjK9(node), wA7k);
-               sides = (vANU)pA7M.sjEN(node);
+               sides = (vANU)pA7M.Get(node);
                side = d(sides.dANF);
                if (side != null)
                {

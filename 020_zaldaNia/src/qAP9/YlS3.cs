@@ -87,7 +87,7 @@ namespace qAP9
 			int ig = 0;
 			for (gqJh gq = t.iqsw(); gq.vj5N(); gq.fj57())
 			{
-				c.JjEd(gq.qjnJ, -1);
+				c.SetInt(gq.qjnJ, -1);
 			}
 			for (gqJh gq = t.iqsw(); gq.vj5N(); gq.fj57())
 			{
@@ -95,9 +95,9 @@ namespace qAP9
 				rAp6 n = gq.qjnJ;
 				for (gqJh it1 = n.cAp2(); it1.vj5N(); it1.fj57())
 				{
-					treeIndegMax = System.Math.Max(treeIndegMax, c.FjE7(it1.qjnJ));
+					treeIndegMax = System.Math.Max(treeIndegMax, c.GetInt(it1.qjnJ));
 				}
-				c.JjEd(n, treeIndegMax + 1);
+				c.SetInt(n, treeIndegMax + 1);
 				ig = System.Math.Max(ig, treeIndegMax + 1);
 			}
 			return ig + 1;
@@ -117,7 +117,7 @@ namespace qAP9
 			}
 			for (gqJh nit = graph.Vjbm(); nit.vj5N(); nit.fj57())
 			{
-				buckets[layers.FjE7(nit.qjnJ)].XqOG(nit.qjnJ);
+				buckets[layers.GetInt(nit.qjnJ)].XqOG(nit.qjnJ);
 			}
 			for (int currLayer = maxLayer - 1; currLayer >= 0; currLayer--)
 			{
@@ -131,15 +131,15 @@ namespace qAP9
 					int assign = maxLayer;
 					for (gqJh eit = n.LApb(); eit.vj5N(); eit.fj57())
 					{
-						assign = System.Math.Min(assign, layers.FjE7(eit.qjnJ));
+						assign = System.Math.Min(assign, layers.GetInt(eit.qjnJ));
 					}
-					if (assign <= layers.FjE7(n) + 1)
+					if (assign <= layers.GetInt(n) + 1)
 					{
 						continue;
 					}
 					if (n.XApW() >= n.YAp5())
 					{
-						layers.JjEd(n, assign - 1);
+						layers.SetInt(n, assign - 1);
 					}
 				}
 			}
@@ -151,7 +151,7 @@ namespace qAP9
 			for (gqJh nit = graph.Vjbm(); nit.vj5N(); nit.fj57())
 			{
 				rAp6 n = nit.qjnJ;
-				dist[n.mApJ()] = layers.FjE7(n);
+				dist[n.mApJ()] = layers.GetInt(n);
 			}
 			int[] weights = new int[graph.E];
 			Mqfm.b(weights, 1);
@@ -159,7 +159,7 @@ namespace qAP9
 			for (gqJh nit = graph.Vjbm(); nit.vj5N(); nit.fj57())
 			{
 				rAp6 n = nit.qjnJ;
-				layers.JjEd(n, dist[n.mApJ()]);
+				layers.SetInt(n, dist[n.mApJ()]);
 			}
 
 			return height;

@@ -276,13 +276,13 @@ namespace qAP9
     /// <inheritdoc />
     public override void Yji9([NotNull] LqyC graph)
     {
-      IAMR bendCosts = graph.ijb7(TVRI.NVGu);
+      IDataProvider bendCosts = graph.ijb7(TVRI.NVGu);
       bool edgesHaveIndividualBendCosts = bendCosts != null && (from k in graph.rApY
-                                                           where bendCosts.VjEc(k)
+                                                           where bendCosts.GetBool(k)
                                                            select k).Any();
-      IAMR nodeDescriptors = graph.ijb7(LlQv.KlQe);
+      IDataProvider nodeDescriptors = graph.ijb7(LlQv.KlQe);
       bool nodesHaveDescriptor = nodeDescriptors != null && (from n in graph.qApP
-                                                       where nodeDescriptors.VjEc(n)
+                                                       where nodeDescriptors.GetBool(n)
                                                        select n).Any() && graph.yAmf() > 1;
       if (nodesHaveDescriptor)
       {
@@ -324,13 +324,13 @@ namespace qAP9
         return;
       }
 
-      IAMR originalDescriptors = graph.ijb7(VldY);
+      IDataProvider originalDescriptors = graph.ijb7(VldY);
       XqXT descriptors = graph.Cjb0();
       graph.ujeh(VldY, descriptors);
       if (originalDescriptors != null) {
         fqJR edges = graph.Cjbp();
         while (edges.vj5N()) {
-          descriptors.Set(edges.SjnK, originalDescriptors.sjEN(edges.SjnK));
+          descriptors.Set(edges.SjnK, originalDescriptors.Get(edges.SjnK));
           edges.fj57();
         }
       }
@@ -534,8 +534,8 @@ namespace qAP9
 
     public override void ApplyLayout([NotNull] LqyC graph)
     {
-      IAMR nodeDescriptors = graph.ijb7(LlQv.KlQe);
-      bool nodesHaveDescriptor = nodeDescriptors != null && graph.qApP.Any(node => nodeDescriptors.VjEc(node));
+      IDataProvider nodeDescriptors = graph.ijb7(LlQv.KlQe);
+      bool nodesHaveDescriptor = nodeDescriptors != null && graph.qApP.Any(node => nodeDescriptors.GetBool(node));
       bool oldConsiderSetting = Tjia();
 
       mqZr oldLabelLayoutTranslator = gjiE;
@@ -645,40 +645,40 @@ namespace qAP9
     }
 
     private void CopyIncrementalHints(LqyC graph, NqCc nodeHints, XqXT edgeHints) {
-      IAMR edgeHintMap = graph.ijb7(IncrementalEdgeDpKey);
+      IDataProvider edgeHintMap = graph.ijb7(IncrementalEdgeDpKey);
       if (edgeHintMap != null) {
         fqJR edges = graph.Cjbp();
         while (edges.vj5N()) {
           zaldaNia.Algorithms.Edge edge = edges.SjnK;
-          edgeHints.EjEg(edge, edgeHintMap.VjEc(edge));
+          edgeHints.SetBool(edge, edgeHintMap.GetBool(edge));
           edges.fj57();
         }
       }
-      IAMR nodeHintMap = graph.ijb7(IncrementalNodesDpKey);
+      IDataProvider nodeHintMap = graph.ijb7(IncrementalNodesDpKey);
       if (nodeHintMap == null) {
         return;
       }
       gqJh nodes = graph.Vjbm();
       while (nodes.vj5N()) {
         rAp6 node = nodes.qjnJ;
-        nodeHints.EjEg(node, nodeHintMap.VjEc(node));
+        nodeHints.SetBool(node, nodeHintMap.GetBool(node));
         nodes.fj57();
       }
     }
 
     private bool HasLabelCandidates(LqyC graph) {
-      IAMR firstCandidates = graph.ijb7(Ulh1.ylh9);
+      IDataProvider firstCandidates = graph.ijb7(Ulh1.ylh9);
       if (firstCandidates != null && (from k in graph.rApY
-                              where firstCandidates.sjEN(k) != null
+                              where firstCandidates.Get(k) != null
                               select k).Any()) {
         return true;
       }
-      IAMR secondCandidates = graph.ijb7(Ulh1.qlhU);
+      IDataProvider secondCandidates = graph.ijb7(Ulh1.qlhU);
       if (secondCandidates == null) {
         return false;
       }
       return (from el in graph.rApY
-              where secondCandidates.sjEN(el) != null
+              where secondCandidates.Get(el) != null
               select el).Any();
     }
 

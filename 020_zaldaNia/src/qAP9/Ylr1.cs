@@ -167,7 +167,7 @@ namespace qAP9
 			this.RunLabeling(graph, graph.ijb7(key));
 		}
 
-		private void RunLabeling(LqyC graph, IAMR selection)
+		private void RunLabeling(LqyC graph, IDataProvider selection)
 		{
 			if (graph.ijb7(AbstractLabelingAlgorithmNodeSizeCheckedDpKey) == null)
 			{
@@ -231,7 +231,7 @@ namespace qAP9
 				labelModel.set_Item(edgeLabel, placed);
 			}
 
-			IAMR model = new Ylr1.SelectionFilter(labelModel);
+			IDataProvider model = new Ylr1.SelectionFilter(labelModel);
 
 			this.RunLabeling(graph, model);
 		}
@@ -241,7 +241,7 @@ namespace qAP9
 			return newNodesHelper;
 		}
 
-		internal virtual void njCd(LqyC c, IAMR d, int e)
+		internal virtual void njCd(LqyC c, IDataProvider d, int e)
 		{
 			dVQP tp = new dVQP();
 			int labelCount = c.yAmf() + c.vAmy() + e;
@@ -289,9 +289,9 @@ namespace qAP9
 			return true;
 		}
 
-		private hVSi[] CreateLabelInfos(LqyC graph, IAMR selection)
+		private hVSi[] CreateLabelInfos(LqyC graph, IDataProvider selection)
 		{
-			IAMR labelModel = graph.ijb7(Ylr1.Dlrm);
+			IDataProvider labelModel = graph.ijb7(Ylr1.Dlrm);
 			hVSi[] labels = new hVSi[CountLabels(graph)];
 			int k = 0;
 
@@ -307,7 +307,7 @@ namespace qAP9
 					bool excluded;
 					if (!considerPathOccurrenceEnabled
 						|| (!findReferencePoints && CoversNode(bounds, nodeLabels[j]))
-						|| (selection != null && !selection.VjEc(nodeLabels[j]))
+						|| (selection != null && !selection.GetBool(nodeLabels[j]))
 						|| region.Aj2A <= 0d)
 					{
 						excluded = true;
@@ -318,7 +318,7 @@ namespace qAP9
 					}
 					labels[k].a(excluded);
 
-					uq4l anchor = labelModel == null ? null : (uq4l)labelModel.sjEN(nodeLabels[j]);
+					uq4l anchor = labelModel == null ? null : (uq4l)labelModel.Get(nodeLabels[j]);
 					qqOh result = SVQL.a(graph, node, nodeLabels[j], anchor, excluded);
 					labels[k].a(result);
 					k++;
@@ -336,7 +336,7 @@ namespace qAP9
 					nhmK region = edgeLabels[i].CjeS;
 					bool excluded;
 					if (!labelCandidatePreferredPlacementEnabled
-						|| (selection != null && !selection.VjEc(edgeLabels[i]))
+						|| (selection != null && !selection.GetBool(edgeLabels[i]))
 						|| region.Aj2A <= 0d)
 					{
 						excluded = true;
@@ -347,7 +347,7 @@ namespace qAP9
 					}
 					labels[k].a(excluded);
 
-					DqSw ecdes = labelModel == null ? null : (DqSw)labelModel.sjEN(edgeLabels[i]);
+					DqSw ecdes = labelModel == null ? null : (DqSw)labelModel.Get(edgeLabels[i]);
 					if (labelCandidatePreferredPlacementEnabled)
 					{
 						this.ComputeEdgeDistances(graph, edge, newNodesHelper, selection);
@@ -369,15 +369,15 @@ namespace qAP9
 			return labels;
 		}
 
-		private void ComputeEdgeDistances(LqyC graph, zaldaNia.Algorithms.Edge edge, XqXT distances, IAMR selection)
+		private void ComputeEdgeDistances(LqyC graph, zaldaNia.Algorithms.Edge edge, XqXT distances, IDataProvider selection)
 		{
 			this.ComputeNodeDistances(graph, edge.Source, selection, distances);
 			this.ComputeNodeDistances(graph, edge.Target, selection, distances);
 		}
 
-		private void ComputeNodeDistances(LqyC graph, rAp6 node, IAMR selection, XqXT distances)
+		private void ComputeNodeDistances(LqyC graph, rAp6 node, IDataProvider selection, XqXT distances)
 		{
-			if (distances.sjEN(node) != null)
+			if (distances.Get(node) != null)
 			{
 				return;
 			}
@@ -405,7 +405,7 @@ namespace qAP9
 					continue;
 				}
 
-				double[] ds = (double[])distances.sjEN(edge);
+				double[] ds = (double[])distances.Get(edge);
 				if (ds == null)
 				{
 					ds = new double[4];
@@ -422,7 +422,7 @@ namespace qAP9
 					{
 						continue;
 					}
-					if (selection != null && !selection.VjEc(label))
+					if (selection != null && !selection.GetBool(label))
 					{
 						continue;
 					}
@@ -480,7 +480,7 @@ namespace qAP9
 			return coff;
 		}
 
-		private static int CountOwnedLabels(LqyC graph, rAp6 node, IAMR selection)
+		private static int CountOwnedLabels(LqyC graph, rAp6 node, IDataProvider selection)
 		{
 			int c = 0;
 			for (fqJR edgesCursor = node.QApv(); edgesCursor.vj5N(); edgesCursor.fj57())
@@ -501,7 +501,7 @@ namespace qAP9
 					{
 						continue;
 					}
-					if (selection != null && !selection.VjEc(label))
+					if (selection != null && !selection.GetBool(label))
 					{
 						continue;
 					}
@@ -559,7 +559,7 @@ namespace qAP9
 				for (HhGx ref1 = lc.kqOD; ref1 != null; ref1 = ref1.ShGg())
 				{
 					dq4m dlabel = (dq4m)ref1.AhGX;
-					if (dlabel.VjD7() > 0d && overlapping.VjEc(dlabel))
+					if (dlabel.VjD7() > 0d && overlapping.GetBool(dlabel))
 					{
 						lc.WqOM(ref1);
 					}
@@ -608,7 +608,7 @@ namespace qAP9
 				for (HhGx ref1 = lc.kqOD; ref1 != null; ref1 = ref1.ShGg())
 				{
 					dq4m dlabel = (dq4m)ref1.AhGX;
-					if (dlabel.KjDd() > 0d && overlapping.VjEc(dlabel))
+					if (dlabel.KjDd() > 0d && overlapping.GetBool(dlabel))
 					{
 						lc.WqOM(ref1);
 					}
@@ -689,7 +689,7 @@ namespace qAP9
 			this.collectPlaceableLabels = c;
 		}
 
-		private sealed class SelectionFilter : tA3v
+		private sealed class SelectionFilter : DataProviderBase
 		{
 			private readonly Bqwq selection;
 
@@ -698,7 +698,7 @@ namespace qAP9
 				this.selection = c;
 			}
 
-			public override bool VjEc(object c)
+			public override bool GetBool(object c)
 			{
 				return selection.get_Item(c) != null;
 			}
@@ -804,7 +804,7 @@ namespace qAP9
 					}
 				}
 
-				overlapping.EjEg(label, true);
+				overlapping.SetBool(label, true);
 			}
 
 			private static bool Encloses(eAYX bounds, vAxE region)
@@ -868,16 +868,16 @@ namespace qAP9
 				if (qlrD && copy.a() != null && label.Owner is PAYe)
 				{
 					zaldaNia.Algorithms.Edge edge = copy.a();
-					IAMR groups = clra.ijb7(Ulh1.ylh9);
-					object group = groups == null ? null : groups.sjEN(edge);
-					if (group != null && group.Equals(groups.sjEN(clra.AjLW((PAYe)label.Owner))))
+					IDataProvider groups = clra.ijb7(Ulh1.ylh9);
+					object group = groups == null ? null : groups.Get(edge);
+					if (group != null && group.Equals(groups.Get(clra.AjLW((PAYe)label.Owner))))
 					{
 						return;
 					}
 
 					groups = clra.ijb7(Ulh1.qlhU);
-					group = groups == null ? null : groups.sjEN(edge);
-					if (group != null && group.Equals(groups.sjEN(clra.AjLW((PAYe)label.Owner))))
+					group = groups == null ? null : groups.Get(edge);
+					if (group != null && group.Equals(groups.Get(clra.AjLW((PAYe)label.Owner))))
 					{
 						return;
 					}
@@ -890,7 +890,7 @@ namespace qAP9
 
 				if (nhmK.dhmD(label.FjDe, copy, 0.001))
 				{
-					overlapping.EjEg(label, true);
+					overlapping.SetBool(label, true);
 				}
 			}
 		}

@@ -30,13 +30,13 @@ namespace qAP9 {
 			boundsOption = value;
 		}
 		public override void ApplyLayout([NotNull] LqyC graph) {
-			IAMR fixedMarker = graph.ijb7(uq4i);
+			IDataProvider fixedMarker = graph.ijb7(uq4i);
 			if (fixedMarker != null) {
 				Cqsf fixedNodes = new Cqsf();
 				fhpl after;
 				fhpl before;
 				for (gqJh cursor = graph.Vjbm(); cursor.vj5N(); cursor.fj57()) {
-					if (fixedMarker.VjEc(cursor.qjnJ)) {
+					if (fixedMarker.GetBool(cursor.qjnJ)) {
 						fixedNodes.Add(cursor.qjnJ);
 					}
 				}

@@ -17,24 +17,24 @@ protected bool xAem;
 YAef[][] segments;
 XqXT edgeInfoMap;
 EAgV endHelper;
-FAMG scopeMap;
-IAMR scopeProvider;
-IAMR sourceGroupMap;
-IAMR targetGroupMap;
-IAMR sourcePortGroupMap;
-IAMR targetPortGroupMap;
+IDataAcceptor scopeMap;
+IDataProvider scopeProvider;
+IDataProvider sourceGroupMap;
+IDataProvider targetGroupMap;
+IDataProvider sourcePortGroupMap;
+IDataProvider targetPortGroupMap;
 private static readonly object ScopeInfoKey = "AUTO_SCOPE_INFO_DPKEY";
-protected abstract bool vjML(LqyC p0, jAYF p1, IAMR p2);
+protected abstract bool vjML(LqyC p0, jAYF p1, IDataProvider p2);
 protected internal double EAeu = 1e-06;
 protected abstract double br{ get; }
 protected abstract void tjMn(LqyC p0);
 protected abstract bool ejMs(Edge p0, Edge p1);
-protected abstract AAEX BjMa(IAMR p0, Edge p1);
+protected abstract AAEX BjMa(IDataProvider p0, Edge p1);
 protected internal virtual AAEX PjMr(Edge g)
 {
 if (edgeInfoMap != null)
 {
-return (AAEX) edgeInfoMap.sjEN(g);
+return (AAEX) edgeInfoMap.Get(g);
 }
 return null;
 }
@@ -42,7 +42,7 @@ protected internal virtual int FjMt(Edge g)
 {
 return 0;
 }
-public virtual IAMR a(LqyC graph, jAYF data, IAMR selection)
+public virtual IDataProvider a(LqyC graph, jAYF data, IDataProvider selection)
 {
 if (!vjML(graph, data, selection))
 {
@@ -51,11 +51,11 @@ return null;
 segments = new YAef[graph.vAmy()][];
 endHelper = new EAgV(graph, this);
 edgeInfoMap = graph.Cjb0();
-IAMR scopeData = graph.ijb7(ScopeInfoKey);
-if (scopeData is FAMG)
+IDataProvider scopeData = graph.ijb7(ScopeInfoKey);
+if (scopeData is IDataAcceptor)
 {
 scopeProvider = scopeData;
-scopeMap = (FAMG) scopeData;
+scopeMap = (IDataAcceptor) scopeData;
 }
 else
 {
@@ -120,12 +120,12 @@ sourceGroupMap = graph.ijb7(Ulh1.ylh9);
 targetGroupMap = graph.ijb7(Ulh1.qlhU);
 sourcePortGroupMap = graph.ijb7(Ulh1.RlhF);
 targetPortGroupMap = graph.ijb7(Ulh1.vlhT);
-IAMR markedNodes = graph.ijb7(LlQv.KlQe), insets = graph.ijb7(Wlql.LlqP);
+IDataProvider markedNodes = graph.ijb7(LlQv.KlQe), insets = graph.ijb7(Wlql.LlqP);
 gqJh nodes = graph.Vjbm();
 while (nodes.vj5N())
 {
 rAp6 node = nodes.qjnJ;
-bool marked = markedNodes != null && markedNodes.VjEc(node);
+bool marked = markedNodes != null && markedNodes.GetBool(node);
 vAxE outer = GetNodeBounds(graph, node, insets, br > 0.51 ? br - 0.51 : 0d), inner = GetNodeBounds(graph, node, insets, 0d);
 boxes.Add(new NodeBox(node, outer, inner, marked));
 hasLabels = true;
@@ -202,12 +202,12 @@ fqJR selectedEdges = graph.Cjbp();
 while (selectedEdges.vj5N())
 {
 Edge edge = selectedEdges.SjnK;
-if (selection.VjEc(edge))
+if (selection.GetBool(edge))
 {
 AAEX info = PjMr(edge);
 if (info.c() || info.d() != null)
 {
-result.EjEg(edge, true);
+result.SetBool(edge, true);
 }
 }
 selectedEdges.fj57();
@@ -249,7 +249,7 @@ edges.fj57();
 }
 protected virtual void d(LqyC graph)
 {
-IAMR sourceGroups = Combine(graph.ijb7(Ulh1.ylh9), graph.ijb7(Ulh1.RlhF)), targetGroups = Combine(graph.ijb7(Ulh1.qlhU), graph.ijb7(Ulh1.vlhT));
+IDataProvider sourceGroups = Combine(graph.ijb7(Ulh1.ylh9), graph.ijb7(Ulh1.RlhF)), targetGroups = Combine(graph.ijb7(Ulh1.qlhU), graph.ijb7(Ulh1.vlhT));
 if (sourceGroups == null && targetGroups == null)
 {
 return;
@@ -327,7 +327,7 @@ continue;
 gqJh members = parts[s].iqsw();
 while (members.vj5N())
 {
-EdgeEnd member = (EdgeEnd) nodeMap.sjEN(members.qjnJ);
+EdgeEnd member = (EdgeEnd) nodeMap.Get(members.qjnJ);
 AAEX memberInfo = PjMr(member.edge);
 if (memberInfo.b())
 {
@@ -337,7 +337,7 @@ members.fj57();
 }
 }
 }
-static IList<object>[] GetEdgeGroups(rAp6 node, IAMR sourceGroups, IAMR targetGroups)
+static IList<object>[] GetEdgeGroups(rAp6 node, IDataProvider sourceGroups, IDataProvider targetGroups)
 {
 Lqf3 result = new Lqf3();
 Bqwq groups = new Bqwq();
@@ -345,7 +345,7 @@ fqJR outEdges = node.BApE(null);
 while (outEdges.vj5N())
 {
 Edge edge = outEdges.SjnK;
-object key = sourceGroups == null ? null : sourceGroups.sjEN(edge);
+object key = sourceGroups == null ? null : sourceGroups.Get(edge);
 if (key != null)
 {
 if (!groups.ContainsKey(key))
@@ -365,7 +365,7 @@ fqJR inEdges = node.mApB(null);
 while (inEdges.vj5N())
 {
 Edge edge = inEdges.SjnK;
-object key = targetGroups == null ? null : targetGroups.sjEN(edge);
+object key = targetGroups == null ? null : targetGroups.Get(edge);
 if (key != null)
 {
 if (!groups.ContainsKey(key))
@@ -427,7 +427,7 @@ graph.fjbV((rAp6) i.eAeQ, (rAp6) j.eAeQ);
 }
 }
 }
-static IAMR Combine(IAMR first, IAMR second)
+static IDataProvider Combine(IDataProvider first, IDataProvider second)
 {
 if (first == null)
 {
@@ -439,29 +439,29 @@ return first;
 }
 return new CombinedMap(first, second);
 }
-private sealed class CombinedMap : tA3v
+private sealed class CombinedMap : DataProviderBase
 {
-private readonly IAMR first;
-private readonly IAMR second;
-public CombinedMap(IAMR g, IAMR h)
+private readonly IDataProvider first;
+private readonly IDataProvider second;
+public CombinedMap(IDataProvider g, IDataProvider h)
 {
 first = g;
 second = h;
 }
-public override object sjEN(object g)
+public override object Get(object g)
 {
-object h = first.sjEN(g);
+object h = first.Get(g);
 if (h != null)
 {
 return h;
 }
-return second.sjEN(g);
+return second.Get(g);
 }
 }
-static vAxE GetNodeBounds(LqyC graph, rAp6 node, IAMR insetsMap, double margin)
+static vAxE GetNodeBounds(LqyC graph, rAp6 node, IDataProvider insetsMap, double margin)
 {
 eAYX g = graph.yj2l(node);
-Wlql h = insetsMap == null || insetsMap.sjEN(node) == null ? Wlql.Alqj : (Wlql) insetsMap.sjEN(node);
+Wlql h = insetsMap == null || insetsMap.Get(node) == null ? Wlql.Alqj : (Wlql) insetsMap.Get(node);
 return new vAxE(g.X - h.plqu - margin, g.Y - h.ilqY - margin, g.Aj2A + h.plqu + h.ilqO + margin * 2d,
 g.Vj2V + h.ilqY + h.Mlq3 + margin * 2d);
 }
@@ -591,9 +591,9 @@ object[] GetScopeInfo(Edge edge)
 {
 if (scopeMap != null)
 {
-if (scopeProvider.sjEN(edge) != null)
+if (scopeProvider.Get(edge) != null)
 {
-return (object[]) scopeProvider.sjEN(edge);
+return (object[]) scopeProvider.Get(edge);
 }
 object[] g = new object[2];
 scopeMap.Set(edge, g);
@@ -716,44 +716,44 @@ private bool ShareGroup(Edge first, Edge second)
 {
 if (first.Source.Equals(second.Source))
 {
-if (sourceGroupMap != null && sourceGroupMap.sjEN(first) != null && sourceGroupMap.sjEN(first).Equals(sourceGroupMap.sjEN(second)))
+if (sourceGroupMap != null && sourceGroupMap.Get(first) != null && sourceGroupMap.Get(first).Equals(sourceGroupMap.Get(second)))
 {
 return true;
 }
-if (sourcePortGroupMap != null && sourcePortGroupMap.sjEN(first) != null && sourcePortGroupMap.sjEN(first).Equals(sourcePortGroupMap.sjEN(second)))
+if (sourcePortGroupMap != null && sourcePortGroupMap.Get(first) != null && sourcePortGroupMap.Get(first).Equals(sourcePortGroupMap.Get(second)))
 {
 return true;
 }
 }
 if (first.Target.Equals(second.Target))
 {
-if (targetGroupMap != null && targetGroupMap.sjEN(first) != null && targetGroupMap.sjEN(first).Equals(targetGroupMap.sjEN(second)))
+if (targetGroupMap != null && targetGroupMap.Get(first) != null && targetGroupMap.Get(first).Equals(targetGroupMap.Get(second)))
 {
 return true;
 }
-if (targetPortGroupMap != null && targetPortGroupMap.sjEN(first) != null && targetPortGroupMap.sjEN(first).Equals(targetPortGroupMap.sjEN(second)))
+if (targetPortGroupMap != null && targetPortGroupMap.Get(first) != null && targetPortGroupMap.Get(first).Equals(targetPortGroupMap.Get(second)))
 {
 return true;
 }
 }
 if (first.Source.Equals(second.Target))
 {
-if (sourceGroupMap != null && targetGroupMap != null && sourceGroupMap.sjEN(first) != null && sourceGroupMap.sjEN(first).Equals(targetGroupMap.sjEN(second)))
+if (sourceGroupMap != null && targetGroupMap != null && sourceGroupMap.Get(first) != null && sourceGroupMap.Get(first).Equals(targetGroupMap.Get(second)))
 {
 return true;
 }
-if (sourcePortGroupMap != null && targetPortGroupMap != null && sourcePortGroupMap.sjEN(first) != null && sourcePortGroupMap.sjEN(first).Equals(targetPortGroupMap.sjEN(second)))
+if (sourcePortGroupMap != null && targetPortGroupMap != null && sourcePortGroupMap.Get(first) != null && sourcePortGroupMap.Get(first).Equals(targetPortGroupMap.Get(second)))
 {
 return true;
 }
 }
 if (first.Target.Equals(second.Source))
 {
-if (sourceGroupMap != null && targetGroupMap != null && targetGroupMap.sjEN(first) != null && targetGroupMap.sjEN(first).Equals(sourceGroupMap.sjEN(second)))
+if (sourceGroupMap != null && targetGroupMap != null && targetGroupMap.Get(first) != null && targetGroupMap.Get(first).Equals(sourceGroupMap.Get(second)))
 {
 return true;
 }
-if (sourcePortGroupMap != null && targetPortGroupMap != null && targetPortGroupMap.sjEN(first) != null && targetPortGroupMap.sjEN(first).Equals(sourcePortGroupMap.sjEN(second)))
+if (sourcePortGroupMap != null && targetPortGroupMap != null && targetPortGroupMap.Get(first) != null && targetPortGroupMap.Get(first).Equals(sourcePortGroupMap.Get(second)))
 {
 return true;
 }
@@ -1475,7 +1475,7 @@ qqOh boxes = new qqOh();
 gqJh nodes = components.Vjbm();
 while (nodes.vj5N())
 {
-YAef[] nodeSegments = (YAef[]) segmentMap.sjEN(nodes.qjnJ);
+YAef[] nodeSegments = (YAef[]) segmentMap.Get(nodes.qjnJ);
 for (int u = 0; u < nodeSegments.Length; u++)
 {
 boxes.Add(nodeSegments[u]);
@@ -1524,7 +1524,7 @@ continue;
 gqJh nodes = parts[k].iqsw();
 while (nodes.vj5N())
 {
-result.Add(((YAef[]) segmentMap.sjEN(nodes.qjnJ))[0].d());
+result.Add(((YAef[]) segmentMap.Get(nodes.qjnJ))[0].d());
 components.ejbq(nodes.qjnJ);
 nodes.fj57();
 }

@@ -14,9 +14,9 @@ namespace qAP9
         }
         private class SourceIntComparer : IComparer<object>
         {
-            internal IAMR dataProvider;
+            internal IDataProvider dataProvider;
 
-            public SourceIntComparer(IAMR dataProvider)
+            public SourceIntComparer(IDataProvider dataProvider)
             {
                 this.dataProvider = dataProvider;
             }
@@ -24,13 +24,13 @@ namespace qAP9
             {
                 rAp6 source = ((Edge)x).Source;
                 rAp6 source2 = ((Edge)y).Source;
-                return aA0I.a(dataProvider.FjE7(source), dataProvider.FjE7(source2));
+                return aA0I.a(dataProvider.GetInt(source), dataProvider.GetInt(source2));
             }
         }
         private class TargetIntComparer : IComparer<object>
         {
-            internal IAMR dataProvider;
-            public TargetIntComparer(IAMR dataProvider)
+            internal IDataProvider dataProvider;
+            public TargetIntComparer(IDataProvider dataProvider)
             {
                 this.dataProvider = dataProvider;
             }
@@ -38,13 +38,13 @@ namespace qAP9
             {
                 rAp6 target = ((Edge)x).Target;
                 rAp6 target2 = ((Edge)y).Target;
-                return aA0I.a(dataProvider.FjE7(target), dataProvider.FjE7(target2));
+                return aA0I.a(dataProvider.GetInt(target), dataProvider.GetInt(target2));
             }
         }
         private class SourceDoubleComparer : IComparer<object>
         {
-            internal IAMR dataProvider;
-            public SourceDoubleComparer(IAMR dataProvider)
+            internal IDataProvider dataProvider;
+            public SourceDoubleComparer(IDataProvider dataProvider)
             {
                 this.dataProvider = dataProvider;
             }
@@ -52,13 +52,13 @@ namespace qAP9
             {
                 rAp6 source = ((Edge)x).Source;
                 rAp6 source2 = ((Edge)y).Source;
-                return aA0I.uA6H(dataProvider.yjEk(source), dataProvider.yjEk(source2));
+                return aA0I.uA6H(dataProvider.GetDouble(source), dataProvider.GetDouble(source2));
             }
         }
         private class TargetDoubleComparer : IComparer<object>
         {
-            internal IAMR dataProvider;
-            public TargetDoubleComparer(IAMR dataProvider)
+            internal IDataProvider dataProvider;
+            public TargetDoubleComparer(IDataProvider dataProvider)
             {
                 this.dataProvider = dataProvider;
             }
@@ -66,74 +66,74 @@ namespace qAP9
             {
                 rAp6 target = ((Edge)x).Target;
                 rAp6 target2 = ((Edge)y).Target;
-                return aA0I.uA6H(dataProvider.yjEk(target), dataProvider.yjEk(target2));
+                return aA0I.uA6H(dataProvider.GetDouble(target), dataProvider.GetDouble(target2));
             }
         }
         private class DoubleComparer : IComparer<object>
         {
-            internal IAMR dataProvider;
-            public DoubleComparer(IAMR dataProvider)
+            internal IDataProvider dataProvider;
+            public DoubleComparer(IDataProvider dataProvider)
             {
                 this.dataProvider = dataProvider;
             }
             public virtual int Compare(object x, object y)
             {
-                return aA0I.uA6H(dataProvider.yjEk(x), dataProvider.yjEk(y));
+                return aA0I.uA6H(dataProvider.GetDouble(x), dataProvider.GetDouble(y));
             }
         }
         private class IntComparer : IComparer<object>
         {
-            internal IAMR dataProvider;
-            public IntComparer(IAMR nodeIdProvider)
+            internal IDataProvider dataProvider;
+            public IntComparer(IDataProvider nodeIdProvider)
             {
                 dataProvider = nodeIdProvider;
             }
             public virtual int Compare(object x, object y)
             {
-                return aA0I.a(dataProvider.FjE7(x), dataProvider.FjE7(y));
+                return aA0I.a(dataProvider.GetInt(x), dataProvider.GetInt(y));
             }
         }
         private class ComparableValueComparer : IComparer<object>, pA6A
         {
-            internal IAMR dataProvider;
-            public ComparableValueComparer(IAMR dataProvider)
+            internal IDataProvider dataProvider;
+            public ComparableValueComparer(IDataProvider dataProvider)
             {
                 this.dataProvider = dataProvider;
             }
             public virtual int Compare(object x, object y)
             {
-                IComparable comparable = (IComparable)dataProvider.sjEN(x);
-                IComparable other = (IComparable)dataProvider.sjEN(y);
+                IComparable comparable = (IComparable)dataProvider.Get(x);
+                IComparable other = (IComparable)dataProvider.Get(y);
                 return comparable.CompareTo(other);
             }
         }
         [NotNull]
-        public static IComparer<object> YA0f([NotNull] IAMR dp)
+        public static IComparer<object> YA0f([NotNull] IDataProvider dp)
         {
             return new aA0I.SourceIntComparer(dp);
         }
         [NotNull]
-        public static IComparer<object> yA0w([NotNull] IAMR dp)
+        public static IComparer<object> yA0w([NotNull] IDataProvider dp)
         {
             return new aA0I.TargetIntComparer(dp);
         }
         [NotNull]
-        public static IComparer<object> xA0Z([NotNull] IAMR dp)
+        public static IComparer<object> xA0Z([NotNull] IDataProvider dp)
         {
             return new aA0I.SourceDoubleComparer(dp);
         }
         [NotNull]
-        public static IComparer<object> EA0y([NotNull] IAMR dp)
+        public static IComparer<object> EA0y([NotNull] IDataProvider dp)
         {
             return new aA0I.TargetDoubleComparer(dp);
         }
         [NotNull]
-        public static IComparer<object> IA0S([NotNull] IAMR dp)
+        public static IComparer<object> IA0S([NotNull] IDataProvider dp)
         {
             return new aA0I.IntComparer(dp);
         }
         [NotNull]
-        public static IComparer<object> nA04([NotNull] IAMR dp)
+        public static IComparer<object> nA04([NotNull] IDataProvider dp)
         {
             return new aA0I.DoubleComparer(dp);
         }
@@ -143,7 +143,7 @@ namespace qAP9
             return new aA0I.NaturalComparer();
         }
         [NotNull]
-        public static IComparer<object> WA0z([NotNull] IAMR dp)
+        public static IComparer<object> WA0z([NotNull] IDataProvider dp)
         {
             return new aA0I.ComparableValueComparer(dp);
         }

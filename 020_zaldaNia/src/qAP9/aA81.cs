@@ -76,7 +76,7 @@ namespace qAP9
 			{
 				var edge = cursor.SjnK;
 				var descriptor = XjNv().AjcI.Ljk0(edge);
-				if (edgeGroups.sjEN(edge) != null)
+				if (edgeGroups.Get(edge) != null)
 				{
 					edgeData.b(edge, new GroupedEdgeDescriptor(this, descriptor, edge));
 				}
@@ -100,7 +100,7 @@ namespace qAP9
 			var groups = new Lqf3(2);
 			for (var cursor = c.cjbJ(); cursor.vj5N(); cursor.fj57())
 			{
-				var edgeGroup = (EdgeGroup)edgeGroups.sjEN(cursor.SjnK);
+				var edgeGroup = (EdgeGroup)edgeGroups.Get(cursor.SjnK);
 				if (edgeGroup != null && seenGroups.Add(edgeGroup))
 				{
 					groups.Add(edgeGroup);
@@ -155,7 +155,7 @@ namespace qAP9
 			{
 				return;
 			}
-			currentGroup = (EdgeGroup)edgeGroups.sjEN(c.RYh1());
+			currentGroup = (EdgeGroup)edgeGroups.Get(c.RYh1());
 			if (previousGroup == null || !previousGroup.Equals(currentGroup))
 			{
 				ClearCaches();
@@ -196,9 +196,9 @@ namespace qAP9
 			for (var cursor = context.cjbJ(); cursor.vj5N(); cursor.fj57())
 			{
 				var edge = cursor.SjnK;
-				if (edgeGroups != null && edgeGroups.sjEN(edge) != null && mqf8.a<object>(seenGroups, edgeGroups.sjEN(edge)))
+				if (edgeGroups != null && edgeGroups.Get(edge) != null && mqf8.a<object>(seenGroups, edgeGroups.Get(edge)))
 				{
-					groups.Add(edgeGroups.sjEN(edge));
+					groups.Add(edgeGroups.Get(edge));
 				}
 			}
 			return groups;
@@ -548,7 +548,7 @@ namespace qAP9
 			{
 				owner = c;
 				inner = d;
-				edgeGroup = (EdgeGroup)owner.edgeGroups.sjEN(e);
+				edgeGroup = (EdgeGroup)owner.edgeGroups.Get(e);
 			}
 
 			public override double ljNy()

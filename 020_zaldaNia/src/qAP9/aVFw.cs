@@ -71,8 +71,8 @@ namespace qAP9
             while (cursor.vj5N())
             {
                 zaldaNia.Algorithms.Edge edge = cursor.SjnK;
-                this.predecessorEdges[edge.nAyb()] = (zaldaNia.Algorithms.Edge)predecessorDataMap.sjEN(edge);
-                this.successorEdges[edge.nAyb()] = (zaldaNia.Algorithms.Edge)successorDataMap.sjEN(edge);
+                this.predecessorEdges[edge.nAyb()] = (zaldaNia.Algorithms.Edge)predecessorDataMap.Get(edge);
+                this.successorEdges[edge.nAyb()] = (zaldaNia.Algorithms.Edge)successorDataMap.Get(edge);
                 cursor.fj57();
             }
             this.DVTO = new BVTv[this.nodeCount];
@@ -105,18 +105,18 @@ namespace qAP9
                             int firstLength = 0;
                             while (this.flows[current.nAyb()] == 1)
                             {
-                                firstLength += costDataMap.FjE7(this.YVFZ[current.nAyb()].b(current));
+                                firstLength += costDataMap.GetInt(this.YVFZ[current.nAyb()].b(current));
                                 current = this.successorEdges[current.nAyb()];
                             }
-                            firstLength += costDataMap.FjE7(this.YVFZ[current.nAyb()].b(current));
+                            firstLength += costDataMap.GetInt(this.YVFZ[current.nAyb()].b(current));
                             int secondLength = 0;
                             current = this.successorEdges[pair.OV6s[1].nAyb()];
                             while (this.flows[current.nAyb()] == 1)
                             {
-                                secondLength += costDataMap.FjE7(this.YVFZ[current.nAyb()].b(current));
+                                secondLength += costDataMap.GetInt(this.YVFZ[current.nAyb()].b(current));
                                 current = this.successorEdges[current.nAyb()];
                             }
-                            secondLength += costDataMap.FjE7(this.YVFZ[current.nAyb()].b(current));
+                            secondLength += costDataMap.GetInt(this.YVFZ[current.nAyb()].b(current));
                             if (secondLength > 400 || firstLength > 400)
                             {
                                 if (secondLength >= firstLength)
@@ -163,7 +163,7 @@ namespace qAP9
             {
                 zaldaNia.Algorithms.Edge resultEdge = cursor.SjnK;
                 int resultIndex = resultEdge.nAyb();
-                flowDataMap.JjEd(resultEdge, this.flows[resultIndex]);
+                flowDataMap.SetInt(resultEdge, this.flows[resultIndex]);
                 cursor.fj57();
             }
             return totalCost;
@@ -226,7 +226,7 @@ namespace qAP9
             {
                 zaldaNia.Algorithms.Edge edge = cursor.SjnK;
                 int edgeIndex = edge.nAyb();
-                this.costs[edgeIndex] = this.KVT3.FjE7(edge);
+                this.costs[edgeIndex] = this.KVT3.GetInt(edge);
                 this.residualCapacities[edgeIndex] = this.capacities[edgeIndex];
                 this.flows[edgeIndex] = 0;
                 cursor.fj57();

@@ -275,7 +275,7 @@ namespace qAP9
                 while (nodes.vj5N())
                 {
                     rAp6 node = nodes.qjnJ;
-                    fhpl p = (fhpl)positions.sjEN(node);
+                    fhpl p = (fhpl)positions.Get(node);
                     minX = System.Math.Min(minX, p.X);
                     maxX = System.Math.Max(maxX, p.X);
                     minY = System.Math.Min(minY, p.Y);
@@ -291,8 +291,8 @@ namespace qAP9
                 while (edges.vj5N())
                 {
                     zaldaNia.Algorithms.Edge edge = edges.SjnK;
-                    double length = fhpl.Distance((fhpl)positions.sjEN(edge.Source),
-                        (fhpl)this.positions.sjEN(edge.Target));
+                    double length = fhpl.Distance((fhpl)positions.Get(edge.Source),
+                        (fhpl)this.positions.Get(edge.Target));
                     this.squaredEdgeLengths += length * length;
                     edges.fj57();
                 }
@@ -305,7 +305,7 @@ namespace qAP9
 
             public virtual fhpl a(rAp6 node)
             {
-                return (fhpl)this.positions.sjEN(node);
+                return (fhpl)this.positions.Get(node);
             }
         }
 

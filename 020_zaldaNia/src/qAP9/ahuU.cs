@@ -96,7 +96,7 @@ namespace qAP9 {
 		}
 
 		[NotNull]
-		internal static Cqsf[] CollectUndirectedTreeNodes([NotNull] Graph graph, [CanBeNull] IAMR edgeSubset) {
+		internal static Cqsf[] CollectUndirectedTreeNodes([NotNull] Graph graph, [CanBeNull] IDataProvider edgeSubset) {
 			Cqsf[] treeComponentNodes = new Cqsf[graph.yAmf()];
 			Phhn[] remainingEdges = new Phhn[graph.yAmf()];
 			qqOh treeComponentSet = new qqOh();
@@ -108,7 +108,7 @@ namespace qAP9 {
 				remainingEdges[nodeIndex] = new Phhn();
 
 				for (fqJR edgeIter = nodesIter.qjnJ.QApv(); edgeIter.vj5N(); edgeIter.fj57()) {
-					if (edgeSubset != null && !edgeSubset.VjEc(edgeIter.SjnK)) {
+					if (edgeSubset != null && !edgeSubset.GetBool(edgeIter.SjnK)) {
 						continue;
 					}
 					remainingEdges[nodeIndex].Add(edgeIter.SjnK);
@@ -312,7 +312,7 @@ namespace qAP9 {
 				}
 			}
 
-			pairCountMap.JjEd(node, pairCount);
+			pairCountMap.SetInt(node, pairCount);
 			subtreeSizes[node.mApJ()] = subtreeTotalWeight + 1;
 
 			if (pairCount > maxPairCount) {
@@ -334,16 +334,16 @@ namespace qAP9 {
 				int candidatePairCount = 0;
 				int candidateSubtreeSize = 0;
 				for (Edge iterOut = candidate.GApt; iterOut != null; iterOut = iterOut.gAyd) {
-					candidateSubtreeSize += subtreeSizeMap.FjE7(iterOut.Target);
+					candidateSubtreeSize += subtreeSizeMap.GetInt(iterOut.Target);
 					for (Edge otherOut = iterOut.gAyd; otherOut != null; otherOut = otherOut.gAyd) {
-						candidatePairCount += subtreeSizeMap.FjE7(iterOut.Target) * subtreeSizeMap.FjE7(otherOut.Target);
+						candidatePairCount += subtreeSizeMap.GetInt(iterOut.Target) * subtreeSizeMap.GetInt(otherOut.Target);
 					}
 				}
 
 				candidatePairCount += candidateSubtreeSize * (nodeCount - 1 - candidateSubtreeSize);
 
-				subtreeSizeMap.JjEd(candidate, candidateSubtreeSize + 1);
-				pairCountMap.JjEd(candidate, candidatePairCount);
+				subtreeSizeMap.SetInt(candidate, candidateSubtreeSize + 1);
+				pairCountMap.SetInt(candidate, candidatePairCount);
 				if (candidatePairCount > maxPairCount) {
 					maxPairCount = candidatePairCount;
 					centroid = candidate;
@@ -496,7 +496,7 @@ namespace qAP9 {
 				rAp6 target = outEdgesIter.Target;
 				subTreeSize += CalculateSubtreeSizesRecursive(target, subtreeSizeMap);
 			}
-			subtreeSizeMap.JjEd(node, subTreeSize);
+			subtreeSizeMap.SetInt(node, subTreeSize);
 			return subTreeSize;
 		}
 
@@ -512,7 +512,7 @@ namespace qAP9 {
 				rAp6 target = outEdgesIter.Target;
 				mySubTreeDepth = Math.Max(mySubTreeDepth, CalculateSubtreeDepthsRecursive(target, subtreeDepthMap));
 			}
-			subtreeDepthMap.JjEd(node, mySubTreeDepth + 1);
+			subtreeDepthMap.SetInt(node, mySubTreeDepth + 1);
 			return mySubTreeDepth + 1;
 		}
 
@@ -542,15 +542,15 @@ namespace qAP9 {
 
 			for (gqJh iter = GetBottomUpNodes(root).iqsw(); iter.vj5N(); iter.fj57()) {
 				rAp6 node = iter.qjnJ;
-				subtreeDepthMap.JjEd(node, subtreeDepthMap.FjE7(node) + 1);
+				subtreeDepthMap.SetInt(node, subtreeDepthMap.GetInt(node) + 1);
 
 				if (node.CApn == null) continue;
 
 				rAp6 parent = node.CApn.Source;
 
 				//take over the maximum depth of parent node and node itself
-				int depth = Math.Max(subtreeDepthMap.FjE7(parent), subtreeDepthMap.FjE7(node));
-				subtreeDepthMap.JjEd(parent, depth);
+				int depth = Math.Max(subtreeDepthMap.GetInt(parent), subtreeDepthMap.GetInt(node));
+				subtreeDepthMap.SetInt(parent, depth);
 			}
 		}
 
@@ -560,15 +560,15 @@ namespace qAP9 {
 		private static void CalculateSubtreeSizesIterative(rAp6 root, NqCc subtreeSizeMap) {
 			for (gqJh iter = GetBottomUpNodes(root).iqsw(); iter.vj5N(); iter.fj57()) {
 				rAp6 node = iter.qjnJ;
-				subtreeSizeMap.JjEd(node, subtreeSizeMap.FjE7(node) + 1);
+				subtreeSizeMap.SetInt(node, subtreeSizeMap.GetInt(node) + 1);
 
 				if (node.CApn == null) continue;
 
 				rAp6 parent = node.CApn.Source;
 
 				//add the size of the node's subtree to the parent node
-				int size = subtreeSizeMap.FjE7(parent) + subtreeSizeMap.FjE7(node);
-				subtreeSizeMap.JjEd(parent, size);
+				int size = subtreeSizeMap.GetInt(parent) + subtreeSizeMap.GetInt(node);
+				subtreeSizeMap.SetInt(parent, size);
 			}
 		}
 

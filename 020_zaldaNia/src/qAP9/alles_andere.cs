@@ -3,36 +3,36 @@ namespace qAP9
     using zaldaNia.Algorithms;
     using System.Collections.Generic;
 
-    public interface NqCc : IAMR, FAMG, CAMh
+    public interface NqCc : IDataProvider, IDataAcceptor, CAMh
     {
         void Set([CanBeNull] object node, [CanBeNull] object value);
         [CanBeNull]
-        object sjEN([CanBeNull] object node);
-        void EjEg([CanBeNull] object node, bool p1);
-        bool VjEc([CanBeNull] object key);
-        void qjEx([CanBeNull] object node, double p1);
-        double yjEk([CanBeNull] object node);
-        void JjEd([CanBeNull] object node, int p1);
-        int FjE7([CanBeNull] object node);
+        object Get([CanBeNull] object node);
+        void SetBool([CanBeNull] object node, bool p1);
+        bool GetBool([CanBeNull] object key);
+        void SetDouble([CanBeNull] object node, double p1);
+        double GetDouble([CanBeNull] object node);
+        void SetInt([CanBeNull] object node, int p1);
+        int GetInt([CanBeNull] object node);
     }
 
-    public interface XqXT : IAMR, FAMG, CAMh
+    public interface XqXT : IDataProvider, IDataAcceptor, CAMh
     {
         void Set([CanBeNull] object edge, [CanBeNull] object value);
         [CanBeNull]
-        object sjEN([CanBeNull] object edge);
-        void EjEg([CanBeNull] object edge, bool p1);
-        bool VjEc([CanBeNull] object edge);
-        void qjEx([CanBeNull] object edge, double p1);
-        double yjEk([CanBeNull] object edge);
-        void JjEd([CanBeNull] object edge, int p1);
-        int FjE7([CanBeNull] object edge);
+        object Get([CanBeNull] object edge);
+        void SetBool([CanBeNull] object edge, bool p1);
+        bool GetBool([CanBeNull] object edge);
+        void SetDouble([CanBeNull] object edge, double p1);
+        double GetDouble([CanBeNull] object edge);
+        void SetInt([CanBeNull] object edge, int p1);
+        int GetInt([CanBeNull] object edge);
     }
 
     internal interface LAzs
     {
         void tjxX(QVAM p0);
-        void njxJ(QVAM p0, IAMR p1);
+        void njxJ(QVAM p0, IDataProvider p1);
         jAYF bjxC();
     }
 
@@ -149,7 +149,7 @@ namespace qAP9
         void xjWH(rAp6 p0, rAp6 p1, double p2, sbyte p3);
         void BjWh();
         void KjWR(bool p0);
-        void ijWG(Phhn p0, IAMR p1);
+        void ijWG(Phhn p0, IDataProvider p1);
     }
 
     public enum Rl6M : sbyte
@@ -323,7 +323,7 @@ namespace qAP9
     {
         void Mjbf([NotNull] rAp6 localRoot, [NotNull] CAMh connectorMap);
         [NotNull]
-        IlmA.nlpX njbw([NotNull] IAMR nodeShapeProvider, [NotNull] IAMR subtreeShapeProvider, [NotNull] LqyC graph, [NotNull] rAp6 localRoot, hl3A p4);
+        IlmA.nlpX njbw([NotNull] IDataProvider nodeShapeProvider, [NotNull] IDataProvider subtreeShapeProvider, [NotNull] LqyC graph, [NotNull] rAp6 localRoot, hl3A p4);
         [CanBeNull]
         SAFK ajbZ([NotNull] IlmA layouter, [NotNull] LqyC graph, [NotNull] rAp6 currentRoot);
     }

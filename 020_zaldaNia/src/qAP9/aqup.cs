@@ -18,9 +18,9 @@ namespace qAP9
             this.Squ9 = graph;
             this.cquU = layoutData;
             this.qquT = new Lqf3();
-            IAMR groupMarkers = graph.ijb7(LlQv.KlQe);
-            IAMR nodeIds = graph.ijb7(LlQv.QlQB);
-            IAMR parentIds = graph.ijb7(LlQv.ilQE);
+            IDataProvider groupMarkers = graph.ijb7(LlQv.KlQe);
+            IDataProvider nodeIds = graph.ijb7(LlQv.QlQB);
+            IDataProvider parentIds = graph.ijb7(LlQv.ilQE);
             if (groupMarkers == null || nodeIds == null || parentIds == null)
             {
                 this.Aqu0 = false;
@@ -54,7 +54,7 @@ namespace qAP9
             {
                 rAp6 node = allNodes.qjnJ;
                 object key = GetKey(node, nodeIds);
-                object parentKey = parentIds.sjEN(node);
+                object parentKey = parentIds.Get(node);
                 object element = itemsById[key];
                 object parent = itemsById[parentKey];
                 object parentElement = this;
@@ -78,12 +78,12 @@ namespace qAP9
             grouping.TjeK();
         }
 
-        private static object GetKey(rAp6 node, IAMR ids)
+        private static object GetKey(rAp6 node, IDataProvider ids)
         {
             object key = null;
             if (ids != null)
             {
-                key = ids.sjEN(node);
+                key = ids.Get(node);
             }
             if (key != null)
             {
@@ -119,7 +119,7 @@ namespace qAP9
                 for (HhGx cell = layer.fj5h.kqOD; cell != null; cell = cell.ShGg())
                 {
                     rAp6 node = (rAp6) cell.AhGX;
-                    if (excluded == null || !excluded.VjEc(node))
+                    if (excluded == null || !excluded.GetBool(node))
                     {
                         vqjC item = b((object) node);
                         if (item == null)
@@ -191,9 +191,9 @@ namespace qAP9
                 if (data.Wjg7 == KlD9.Bend)
                 {
                     Edge edge = data.Yjgo();
-                    if (!visited.VjEc(node) && node.CApn.Source == edge.Source)
+                    if (!visited.GetBool(node) && node.CApn.Source == edge.Source)
                     {
-                        visited.EjEg(node, true);
+                        visited.SetBool(node, true);
                         while (data.Wjg7 == KlD9.Bend)
                         {
                             qqOh sourceChain = this.GetParentChain(edge.Source);

@@ -17,7 +17,7 @@ namespace qAP9
 			this.context = c;
 		}
 
-		internal virtual void a(rAp6 node, uq6n firstGroup, uq6n secondGroup, IAMR nodeMap)
+		internal virtual void a(rAp6 node, uq6n firstGroup, uq6n secondGroup, IDataProvider nodeMap)
 		{
 			int firstCount = firstGroup.BjeZ().Count;
 			int secondCount;
@@ -112,7 +112,7 @@ namespace qAP9
 			}
 		}
 
-		private void RestrictToAllowedSides(zaldaNia.Algorithms.Edge edge, aqvq.PortSideRestriction restriction, bool atSource, IAMR nodeMap)
+		private void RestrictToAllowedSides(zaldaNia.Algorithms.Edge edge, aqvq.PortSideRestriction restriction, bool atSource, IDataProvider nodeMap)
 		{
 			foreach (int side in restriction.GetAllowedSides(atSource))
 			{
@@ -129,12 +129,12 @@ namespace qAP9
 			return orientation == 0 || orientation == 2;
 		}
 
-		private static bool HasEqualEndValues(zaldaNia.Algorithms.Edge edge, IAMR nodeMap)
+		private static bool HasEqualEndValues(zaldaNia.Algorithms.Edge edge, IDataProvider nodeMap)
 		{
-			return nodeMap != null && nodeMap.FjE7(edge.Source) == nodeMap.FjE7(edge.Target);
+			return nodeMap != null && nodeMap.GetInt(edge.Source) == nodeMap.GetInt(edge.Target);
 		}
 
-		private bool IsSideAllowed(zaldaNia.Algorithms.Edge edge, int side, bool atSource, IAMR nodeMap)
+		private bool IsSideAllowed(zaldaNia.Algorithms.Edge edge, int side, bool atSource, IDataProvider nodeMap)
 		{
 			Jlly constraint = this.context.d(edge, atSource);
 			ICollection<object> edgeCandidates = this.context.c(edge, atSource);
@@ -186,7 +186,7 @@ namespace qAP9
 			return side == 8 || side == 4;
 		}
 
-		private bool ExcludeTargetGroupSides(zaldaNia.Algorithms.Edge edge, lqaY groups, aqvq.PortSideRestriction restriction, IAMR nodeMap)
+		private bool ExcludeTargetGroupSides(zaldaNia.Algorithms.Edge edge, lqaY groups, aqvq.PortSideRestriction restriction, IDataProvider nodeMap)
 		{
 			if (!restriction.HasAllowedSide(false))
 			{

@@ -15,7 +15,7 @@ namespace qAP9
     private hl2B channelRouter;
     private eAsJ edgeInfos;
     private YA5z layoutData;
-    private IAMR edgeDataProvider;
+    private IDataProvider edgeDataProvider;
     private qAKz defaultEdgeLayoutDescriptor;
     private sbyte scope;
     private object affectedEdgesKey;
@@ -88,10 +88,10 @@ namespace qAP9
 
     private qAKz GetDescriptorFromGraph(Edge edge)
     {
-      IAMR provider = edge.Graph.ijb7(bALm.pALU);
+      IDataProvider provider = edge.Graph.ijb7(bALm.pALU);
       if (provider != null)
       {
-        qAKz descriptor = (qAKz) provider.sjEN((object) edge);
+        qAKz descriptor = (qAKz) provider.Get((object) edge);
         if (descriptor != null)
           return descriptor;
       }
@@ -234,7 +234,7 @@ namespace qAP9
         return true;
       if (this.selectedEdges == null)
         return false;
-      return this.selectedEdges.VjEc(edge);
+      return this.selectedEdges.GetBool(edge);
     }
 
     internal static bool f(Edge edge, LqyC graph)
@@ -904,13 +904,13 @@ namespace qAP9
       preparation.c();
       this.layoutData = preparation.a();
       this.selectedEdges = graph.Cjb0();
-      IAMR iamr = graph.ijb7(this.PjkK);
+      IDataProvider iamr = graph.ijb7(this.PjkK);
       if (iamr != null)
       {
         for (fqJR fqJr = graph.Cjbp(); fqJr.vj5N(); fqJr.fj57())
         {
           Edge sjnK = fqJr.SjnK;
-          this.selectedEdges.EjEg(sjnK, iamr.VjEc(sjnK));
+          this.selectedEdges.SetBool(sjnK, iamr.GetBool(sjnK));
         }
       }
       bool flag = false;
@@ -920,7 +920,7 @@ namespace qAP9
         Edge sjnK = fqJr.SjnK;
         if (this.Ujks(sjnK, graph))
         {
-          this.affectedEdges.EjEg(sjnK, true);
+          this.affectedEdges.SetBool(sjnK, true);
           flag = true;
         }
       }
@@ -933,7 +933,7 @@ namespace qAP9
         preparation.d();
         return;
       }
-      IAMR labelSelection = graph.ijb7(DlAc.DlAg);
+      IDataProvider labelSelection = graph.ijb7(DlAc.DlAg);
       if (labelSelection != null)
         graph.ujeh(VAKp.mAK9, labelSelection);
       try
@@ -985,18 +985,18 @@ namespace qAP9
         while (fqJr.vj5N())
         {
           Edge edge = fqJr.SjnK;
-          if (!this.affectedEdges.VjEc(edge))
+          if (!this.affectedEdges.GetBool(edge))
           {
             PAYe[] labels = graph.bjL5(edge);
             if (labels != null)
             {
               for (int index = 0; index < labels.Length; ++index)
-                excludedLabels.EjEg(labels[index], true);
+                excludedLabels.SetBool(labels[index], true);
             }
           }
           fqJr.fj57();
         }
-        IAMR previous = graph.ijb7(DlAc.DlAg);
+        IDataProvider previous = graph.ijb7(DlAc.DlAg);
         graph.ujeh(DlAc.DlAg, new bALm.CombinedProvider(excludedLabels, previous));
         core.SetPreviousProvider(previous);
         return flA5;
@@ -1059,7 +1059,7 @@ namespace qAP9
             cAWI.a(g, alternative, this.edgeInfos);
             if (alternativeCost > cost)
             {
-              bALm.RestorePaths(bus.f(), (IAMR) storedPaths, g);
+              bALm.RestorePaths(bus.f(), (IDataProvider) storedPaths, g);
               busDescriptor.OYAo(previousPath);
               this.edgeInfos.a(bus);
             }
@@ -1093,19 +1093,19 @@ namespace qAP9
 
     internal virtual sA54 Fjc3(Edge edge)
     {
-      if (this.edgeDataProvider != null && this.edgeDataProvider.sjEN((object) edge) != null)
-        return (sA54) this.edgeDataProvider.sjEN((object) edge);
+      if (this.edgeDataProvider != null && this.edgeDataProvider.Get((object) edge) != null)
+        return (sA54) this.edgeDataProvider.Get((object) edge);
       if (this.layoutData != null)
         return (sA54) (object) this.layoutData.PjMr(edge);
       return (sA54) null;
     }
 
-    internal virtual IAMR mjcO()
+    internal virtual IDataProvider mjcO()
     {
       return this.edgeDataProvider;
     }
 
-    internal virtual void jjc1(IAMR provider)
+    internal virtual void jjc1(IDataProvider provider)
     {
       this.edgeDataProvider = provider;
     }
@@ -1158,13 +1158,13 @@ namespace qAP9
       }
     }
 
-    private static void RestorePaths(Phhn edges, IAMR paths, LqyC graph)
+    private static void RestorePaths(Phhn edges, IDataProvider paths, LqyC graph)
     {
       fqJR fqJr = edges.thhs();
       while (fqJr.vj5N())
       {
         Edge sjnK = fqJr.SjnK;
-        mhpm path = (mhpm) paths.sjEN(sjnK);
+        mhpm path = (mhpm) paths.Get(sjnK);
         graph.HjaB(sjnK, path);
         fqJr.fj57();
       }
@@ -1238,7 +1238,7 @@ namespace qAP9
       XqXT portCandidates = SAXt.a(graph, this, this.edgeInfos);
       this.partition = this.kjk4(this.GetDecomposition());
       this.OjkQ(this.partition);
-      IAMR labelProvider = graph.ijb7(DlAc.flAd);
+      IDataProvider labelProvider = graph.ijb7(DlAc.flAd);
       XqXT polylineSelection = this.yALS ? uhOT.ahOd() : (XqXT) null;
       Lqf3 fixedEdges = QAab.a(graph, this, this.edgeInfos, polylineSelection);
       Lqf3 portEdges = YAXy.a(graph, this.edgeInfos, portCandidates);
@@ -1297,7 +1297,7 @@ namespace qAP9
             {
               if (polylineEdges == null)
                 polylineEdges = uhOT.ahOd();
-              polylineEdges.EjEg(edge, true);
+              polylineEdges.SetBool(edge, true);
             }
           }
           else
@@ -1338,11 +1338,11 @@ namespace qAP9
             Edge edge = fqJr.SjnK;
             if (result.hja6(edge) != null)
             {
-              routedEdges.EjEg(edge, true);
+              routedEdges.SetBool(edge, true);
               routedList.Add((object) edge);
             }
             else
-              routedEdges.EjEg(edge, false);
+              routedEdges.SetBool(edge, false);
           }
         }
         this.abortHandler.nYq9();
@@ -1404,7 +1404,7 @@ namespace qAP9
       for (fqJR fqJr = graph.Cjbp(); fqJr.vj5N(); fqJr.fj57())
       {
         Edge sjnK = fqJr.SjnK;
-        qqOh path = (qqOh) paths.sjEN(sjnK);
+        qqOh path = (qqOh) paths.Get(sjnK);
         if (path != null)
           graph.HjaB(sjnK, path);
       }
@@ -1452,7 +1452,7 @@ namespace qAP9
       chOO chOO = new chOO(graph);
       Phhn restoredEdges = new Phhn();
       XqXT previousPaths = uhOT.ahOd();
-      IAMR iamr = graph.ijb7(LlQv.KlQe);
+      IDataProvider iamr = graph.ijb7(LlQv.KlQe);
       for (fqJR fqJr1 = graph.Cjbp(); fqJr1.vj5N(); fqJr1.fj57())
       {
         Edge sjnK = fqJr1.SjnK;
@@ -1476,9 +1476,9 @@ namespace qAP9
         mhpm checkedPath;
         if (unrestricted | fixedPorts)
           checkedPath = mhpm;
-        else if (iamr.VjEc(sjnK.Source) && sourceBox.SjbO(targetBox))
+        else if (iamr.GetBool(sjnK.Source) && sourceBox.SjbO(targetBox))
           checkedPath = VlAI.xlV0(mhpm, sourceBox, sourceBox);
-        else if (iamr.VjEc(sjnK.Target) && targetBox.SjbO(sourceBox))
+        else if (iamr.GetBool(sjnK.Target) && targetBox.SjbO(sourceBox))
           checkedPath = VlAI.xlV0(mhpm, targetBox, targetBox);
         else
           checkedPath = mhpm;
@@ -1511,7 +1511,7 @@ namespace qAP9
           }
           if (!found)
           {
-            graph.hjaE(edge, (qqOh) previousPaths.sjEN(edge));
+            graph.hjaE(edge, (qqOh) previousPaths.Get(edge));
             break;
           }
         }
@@ -1547,11 +1547,11 @@ namespace qAP9
       for (fqJR fqJr = edges.thhs(); fqJr.vj5N() && selected.Count < maximum; fqJr.fj57())
       {
         Edge edge = fqJr.SjnK;
-        if (((bALm.EdgeStats) statistics.sjEN(edge)).GetScore() < 1)
+        if (((bALm.EdgeStats) statistics.Get(edge)).GetScore() < 1)
           break;
-        if (!this.BelongsToGroup(edge) && !selectedSet.VjEc(edge))
+        if (!this.BelongsToGroup(edge) && !selectedSet.GetBool(edge))
         {
-          selectedSet.EjEg(edge, true);
+          selectedSet.SetBool(edge, true);
           selected.Add((object) edge);
         }
       }
@@ -1770,7 +1770,7 @@ namespace qAP9
           aACe key = router.pYqn(edge);
           this.ResetEdge(edge, router);
           router.wYhY.eYlZ(router, edge, null);
-          Lqf3 infos = (Lqf3) registeredInfos.sjEN(key);
+          Lqf3 infos = (Lqf3) registeredInfos.Get(key);
           previousInfos.Set(key, infos);
           registeredInfos.Set(key, null);
           for (int index = 0; index < infos.get_Count(); ++index)
@@ -1782,7 +1782,7 @@ namespace qAP9
         for (fqJR fqJr = group.thhs(); fqJr.vj5N(); fqJr.fj57())
         {
           aACe key = router.pYqn(fqJr.SjnK);
-          if (registeredInfos.sjEN(key) == null)
+          if (registeredInfos.Get(key) == null)
           {
             failed = true;
             break;
@@ -1797,7 +1797,7 @@ namespace qAP9
           for (fqJR fqJr = group.thhs(); fqJr.vj5N(); fqJr.fj57())
           {
             aACe key = router.pYqn(fqJr.SjnK);
-            Lqf3 infos = (Lqf3) previousInfos.sjEN(key);
+            Lqf3 infos = (Lqf3) previousInfos.Get(key);
             registeredInfos.Set(key, infos);
             for (int index = 0; index < infos.get_Count(); ++index)
               ((MAXY.LAXM) infos.get_Item(index)).a();
@@ -1935,7 +1935,7 @@ namespace qAP9
       }
     }
 
-    private sealed class DescriptorProvider : tA3v
+    private sealed class DescriptorProvider : DataProviderBase
     {
       private readonly bALm router;
 
@@ -1944,13 +1944,13 @@ namespace qAP9
         this.router = router;
       }
 
-      public override object sjEN(object item)
+      public override object Get(object item)
       {
         return (object) this.router.Ljk0((Edge) item);
       }
     }
 
-    private sealed class EdgeFilterProvider : tA3v
+    private sealed class EdgeFilterProvider : DataProviderBase
     {
       private readonly eAsJ edgeInfos;
       private readonly bool includeLabels;
@@ -1965,7 +1965,7 @@ namespace qAP9
         this.graph = graph;
       }
 
-      public override bool VjEc(object item)
+      public override bool GetBool(object item)
       {
         Edge edge = (Edge) item;
         if (!this.edgeInfos.fjbI(edge))
@@ -2007,12 +2007,12 @@ namespace qAP9
           vAxE enlarged = new vAxE(bounds.X - 1E-06, bounds.Y - 1E-06, bounds.Width + 2E-06, bounds.Height + 2E-06);
           if (item2.TliO.vjxN(enlarged))
           {
-            if (this.routedEdges.VjEc(item1.qli1) && !this.router.BelongsToGroup(item1.qli1))
+            if (this.routedEdges.GetBool(item1.qli1) && !this.router.BelongsToGroup(item1.qli1))
             {
-              if (!this.selectedSet.VjEc(item1.qli1) && !this.selectedSet.VjEc(item2.qli1))
+              if (!this.selectedSet.GetBool(item1.qli1) && !this.selectedSet.GetBool(item2.qli1))
                 this.Select(item1.qli1);
             }
-            else if (this.routedEdges.VjEc(item2.qli1) && !this.router.BelongsToGroup(item2.qli1) && !this.selectedSet.VjEc(item1.qli1) && !this.selectedSet.VjEc(item2.qli1))
+            else if (this.routedEdges.GetBool(item2.qli1) && !this.router.BelongsToGroup(item2.qli1) && !this.selectedSet.GetBool(item1.qli1) && !this.selectedSet.GetBool(item2.qli1))
               this.Select(item2.qli1);
           }
         }
@@ -2020,35 +2020,35 @@ namespace qAP9
           return;
         if (!this.router.ShareGroup(item1, item2))
         {
-          ((bALm.EdgeStats) this.statistics.sjEN(item1.qli1)).crossingCount++;
-          ((bALm.EdgeStats) this.statistics.sjEN(item2.qli1)).crossingCount++;
+          ((bALm.EdgeStats) this.statistics.Get(item1.qli1)).crossingCount++;
+          ((bALm.EdgeStats) this.statistics.Get(item2.qli1)).crossingCount++;
           return;
         }
-        ((bALm.EdgeStats) this.statistics.sjEN(item1.qli1)).crossingCount++;
-        if (this.routedEdges.VjEc(item1.qli1) && !this.router.BelongsToGroup(item1.qli1) && !this.selectedSet.VjEc(item1.qli1))
+        ((bALm.EdgeStats) this.statistics.Get(item1.qli1)).crossingCount++;
+        if (this.routedEdges.GetBool(item1.qli1) && !this.router.BelongsToGroup(item1.qli1) && !this.selectedSet.GetBool(item1.qli1))
           this.Select(item1.qli1);
       }
 
       private void Select(Edge edge)
       {
         this.selected.Add((object) edge);
-        this.selectedSet.EjEg(edge, true);
+        this.selectedSet.SetBool(edge, true);
       }
     }
 
     private class CrossingComparer : IComparer<object>
     {
-      private IAMR statistics;
+      private IDataProvider statistics;
 
-      internal CrossingComparer(IAMR statistics)
+      internal CrossingComparer(IDataProvider statistics)
       {
         this.statistics = statistics;
       }
 
       public virtual int Compare(object first, object second)
       {
-        int num1 = ((bALm.EdgeStats) this.statistics.sjEN(first)).GetScore();
-        int num2 = ((bALm.EdgeStats) this.statistics.sjEN(second)).GetScore();
+        int num1 = ((bALm.EdgeStats) this.statistics.Get(first)).GetScore();
+        int num2 = ((bALm.EdgeStats) this.statistics.Get(second)).GetScore();
         if (num1 < num2)
           return 1;
         return num1 <= num2 ? 0 : -1;
@@ -2087,30 +2087,30 @@ namespace qAP9
       }
     }
 
-    private class CombinedProvider : tA3v
+    private class CombinedProvider : DataProviderBase
     {
       private readonly CAMh first;
-      private readonly IAMR second;
+      private readonly IDataProvider second;
 
-      public CombinedProvider(CAMh first, IAMR second)
+      public CombinedProvider(CAMh first, IDataProvider second)
       {
         this.first = first;
         this.second = second;
       }
 
-      public override bool VjEc(object item)
+      public override bool GetBool(object item)
       {
-        if (this.first.VjEc(item))
+        if (this.first.GetBool(item))
           return true;
         if (this.second != null)
-          return this.second.VjEc(item);
+          return this.second.GetBool(item);
         return false;
       }
     }
 
     private class CoreLayout : jAYF
     {
-      private IAMR previousProvider;
+      private IDataProvider previousProvider;
       private bool restoreProvider;
       private readonly bALm router;
 
@@ -2137,7 +2137,7 @@ namespace qAP9
         }
       }
 
-      internal virtual void SetPreviousProvider(IAMR provider)
+      internal virtual void SetPreviousProvider(IDataProvider provider)
       {
         this.previousProvider = provider;
         this.restoreProvider = true;

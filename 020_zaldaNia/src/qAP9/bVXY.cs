@@ -17,7 +17,7 @@ namespace qAP9
 		/// <param name="graph">the graph</param>
 		/// <param name="margin">the margin that is added to the width and the height of each node</param>
 		/// <param name="circularNodes">a map that marks the nodes that are handled as circles</param>
-		internal bVXY(LqyC graph, double margin, IAMR circularNodes)
+		internal bVXY(LqyC graph, double margin, IDataProvider circularNodes)
 		{
 			this.graph = graph;
 			this.edgeInfoCount = 0;
@@ -26,13 +26,13 @@ namespace qAP9
 			this.movableNodeInfos = new Lqf3(graph.qAm8());
 			this.allNodeInfos = new qqOh();
 
-			IAMR fixedNodes = graph.ijb7(plWg.slW5);
+			IDataProvider fixedNodes = graph.ijb7(plWg.slW5);
 			gqJh nc = graph.Vjbm();
 			while (nc.vj5N())
 			{
 				rAp6 v = nc.qjnJ;
-				bool isFixed = fixedNodes != null && fixedNodes.VjEc(v);
-				bool isCircular = circularNodes != null && circularNodes.VjEc(v);
+				bool isFixed = fixedNodes != null && fixedNodes.GetBool(v);
+				bool isCircular = circularNodes != null && circularNodes.GetBool(v);
 				hVXE nodeInfo = new hVXE(v, isFixed, graph.QjaU(v), margin, isCircular);
 				if (!isFixed)
 				{

@@ -13,7 +13,7 @@ namespace qAP9
 		{
 		}
 
-		public static void a(Graph graph, mV0i orthogonal, IAMR fixedEdges, XqXT edgeLabels)
+		public static void a(Graph graph, mV0i orthogonal, IDataProvider fixedEdges, XqXT edgeLabels)
 		{
 			eVYW representation = orthogonal.b();
 			bool handleLeaves = edgeLabels != null;
@@ -235,7 +235,7 @@ namespace qAP9
 				hider.gY6x(leaf, true);
 
 				Edge leafEdge = leaf.CApn;
-				Phhn edges = (Phhn)ownerEdges.sjEN(leafEdge.Source);
+				Phhn edges = (Phhn)ownerEdges.Get(leafEdge.Source);
 				HhGx cell = FindBendCell(orthogonal, edges);
 				edges.qqO3(leafEdge, cell);
 
@@ -262,12 +262,12 @@ namespace qAP9
 			for (gqJh ownerCursor = leafOwners.iqsw(); ownerCursor.vj5N(); ownerCursor.fj57())
 			{
 				rAp6 owner = ownerCursor.qjnJ;
-				Phhn edges = (Phhn)ownerEdges.sjEN(owner);
+				Phhn edges = (Phhn)ownerEdges.Get(owner);
 				int position = 0;
 
 				for (fqJR edgeCursor = edges.thhs(); edgeCursor.vj5N(); edgeCursor.fj57())
 				{
-					edgeOrder.JjEd(edgeCursor.SjnK, position++);
+					edgeOrder.SetInt(edgeCursor.SjnK, position++);
 				}
 
 				owner.RApk(aA0I.IA0S(edgeOrder));
@@ -439,7 +439,7 @@ namespace qAP9
 			return node.XApW() == 1;
 		}
 
-		private static bool HasTwoFreeInnerEdges(rAp6 node, IAMR fixedEdges)
+		private static bool HasTwoFreeInnerEdges(rAp6 node, IDataProvider fixedEdges)
 		{
 			int degree = node.XApW();
 
@@ -460,9 +460,9 @@ namespace qAP9
 			}
 		}
 
-		private static bool IsFixed(Edge edge, IAMR fixedEdges)
+		private static bool IsFixed(Edge edge, IDataProvider fixedEdges)
 		{
-			return fixedEdges != null && fixedEdges.VjEc(edge);
+			return fixedEdges != null && fixedEdges.GetBool(edge);
 		}
 
 		private static HhGx FindBendCell(mV0i orthogonal, Phhn edges)

@@ -135,7 +135,7 @@ namespace qAP9 {
         }
 
 
-        public static bool EhYj([NotNull] Graph graph, [NotNull] rAp6 s, [NotNull] IAMR cost,
+        public static bool EhYj([NotNull] Graph graph, [NotNull] rAp6 s, [NotNull] IDataProvider cost,
                                 [NotNull] NqCc                                   dist,
                                 [NotNull] NqCc                                   pred)
         {
@@ -173,8 +173,8 @@ namespace qAP9 {
 
         [NotNull]
         public static Phhn IhYu([NotNull] Graph graph, [NotNull] rAp6 s, [CanBeNull] rAp6 t, bool directed,
-                                [NotNull] IAMR cost, 
-                                [NotNull] IAMR heuristicCost)
+                                [NotNull] IDataProvider cost, 
+                                [NotNull] IDataProvider heuristicCost)
         {
             var DPLength  = GetEdgeCosts(graph,   cost);  // edge order length array
             var DPHuritic = GetNodeCosts(graph, heuristicCost);  // node order HeuristicCost array
@@ -191,8 +191,8 @@ namespace qAP9 {
         }
 
 
-        public static double mhYO([NotNull] Graph graph, [NotNull] rAp6 s, [CanBeNull] rAp6 t, bool directed, [NotNull] IAMR cost,
-                                  [NotNull] IAMR                                        heuristicCost, 
+        public static double mhYO([NotNull] Graph graph, [NotNull] rAp6 s, [CanBeNull] rAp6 t, bool directed, [NotNull] IDataProvider cost,
+                                  [NotNull] IDataProvider                                        heuristicCost, 
                                   [NotNull] NqCc                                        pred)
         {
             double[] lengthTemp    = GetEdgeCosts(graph,   cost);  // edge order length array
@@ -308,7 +308,7 @@ namespace qAP9 {
         }
 
 
-        public static void xhYm([NotNull] Graph graph, [NotNull] rAp6 s, bool directed, [NotNull] IAMR cost,
+        public static void xhYm([NotNull] Graph graph, [NotNull] rAp6 s, bool directed, [NotNull] IDataProvider cost,
                                 [NotNull] NqCc                                  dist,
                                 [NotNull] NqCc                                  pred)
         {
@@ -346,14 +346,14 @@ namespace qAP9 {
 
         [NotNull]
         public static Phhn FhYU([NotNull] Graph graph, [NotNull] rAp6 s, [NotNull] rAp6 t, bool directed,
-                                [NotNull] IAMR                              cost)
+                                [NotNull] IDataProvider                              cost)
         {
             var lengthTemp = GetEdgeCosts(graph,   cost);
             return uhY9(graph, s, t, directed, lengthTemp);
         }
 
 
-        public static double yhYF([NotNull] Graph graph, [NotNull] rAp6 s, [NotNull] rAp6 t, bool directed, [NotNull] IAMR cost,
+        public static double yhYF([NotNull] Graph graph, [NotNull] rAp6 s, [NotNull] rAp6 t, bool directed, [NotNull] IDataProvider cost,
                                   [NotNull] NqCc                                        pred)
         {
             var linkLength = GetEdgeCosts(graph, cost);
@@ -616,7 +616,7 @@ namespace qAP9 {
         }
 
 
-        public static bool IhY0([NotNull] Graph graph, [NotNull] rAp6 s, bool directed, [NotNull] IAMR cost,
+        public static bool IhY0([NotNull] Graph graph, [NotNull] rAp6 s, bool directed, [NotNull] IDataProvider cost,
                                 [NotNull] NqCc                                  dist,
                                 [NotNull] NqCc                                  pred)
         {
@@ -713,7 +713,7 @@ namespace qAP9 {
         }
 
 
-        public static bool FhYv([NotNull] Graph graph, [NotNull] rAp6 s, bool directed, [NotNull] IAMR cost,
+        public static bool FhYv([NotNull] Graph graph, [NotNull] rAp6 s, bool directed, [NotNull] IDataProvider cost,
                                 [NotNull] NqCc                                  dist,
                                 [NotNull] NqCc                                  pred)
         {
@@ -808,18 +808,18 @@ namespace qAP9 {
             var visited  = uhOT.EhOE(new bool[graph.qAm8()]);
 
             var bi = hhlL.Fhl8(graph, new Cqsf(start), directed, distance, 0);
-            var stoppingDistance = distance.FjE7(end);
+            var stoppingDistance = distance.GetInt(end);
 
             var itr = end.CApn;
             while (itr != null)
             {
-                if (distance.FjE7(itr.Source) + 1 != distance.FjE7(itr.Target)) {
+                if (distance.GetInt(itr.Source) + 1 != distance.GetInt(itr.Target)) {
                     itr = itr.cAyg;
                     continue;
                 }
 
-                pathMap.EjEg(itr, true);
-                visited.EjEg(itr.Source, true);
+                pathMap.SetBool(itr, true);
+                visited.SetBool(itr.Source, true);
 
                 itr = itr.cAyg;
             }
@@ -828,13 +828,13 @@ namespace qAP9 {
                 itr = end.GApt;
                 while (itr != null)
                 {
-                    if (distance.FjE7(itr.Target) + 1 != distance.FjE7(itr.Source)) {
+                    if (distance.GetInt(itr.Target) + 1 != distance.GetInt(itr.Source)) {
                         itr = itr.gAyd;
                         continue;
                     }
 
-                    pathMap.EjEg(itr, true);
-                    visited.EjEg(itr.Target, true);
+                    pathMap.SetBool(itr, true);
+                    visited.SetBool(itr.Target, true);
 
                     itr = itr.gAyd;
                 }
@@ -846,7 +846,7 @@ namespace qAP9 {
                 while (itrPath.vj5N())
                 {
                     var node = itrPath.qjnJ;
-                    if (!visited.VjEc(node)) {
+                    if (!visited.GetBool(node)) {
                         itrPath.fj57();
                         continue;
                     }
@@ -854,13 +854,13 @@ namespace qAP9 {
                     var itrEdge = node.CApn;
                     while (itrEdge != null)
                     {
-                        if (distance.FjE7(itrEdge.Source) + 1 != distance.FjE7(itrEdge.Target)) {
+                        if (distance.GetInt(itrEdge.Source) + 1 != distance.GetInt(itrEdge.Target)) {
                             itrEdge = itrEdge.cAyg;
                             continue;
                         }
 
-                        pathMap.EjEg(itrEdge, true);
-                        visited.EjEg(itrEdge.Source, true);
+                        pathMap.SetBool(itrEdge, true);
+                        visited.SetBool(itrEdge.Source, true);
 
                         itrEdge = itrEdge.cAyg;
                     }
@@ -869,13 +869,13 @@ namespace qAP9 {
                         itrEdge = node.GApt;
                         while (itrEdge != null)
                         {
-                            if (distance.FjE7(itrEdge.Target) + 1 != distance.FjE7(itrEdge.Source)) {
+                            if (distance.GetInt(itrEdge.Target) + 1 != distance.GetInt(itrEdge.Source)) {
                                 itrEdge = itrEdge.gAyd;
                                 continue;
                             }
 
-                            pathMap.EjEg(itrEdge, true);
-                            visited.EjEg(itrEdge.Target, true);
+                            pathMap.SetBool(itrEdge, true);
+                            visited.SetBool(itrEdge.Target, true);
 
                             itrEdge = itrEdge.gAyd;
                         }
@@ -888,14 +888,14 @@ namespace qAP9 {
 
 
         [NotNull]
-        public static qqOh HhYe([NotNull] Graph graph, [NotNull] IAMR costDP, [NotNull] rAp6 start, [NotNull] rAp6 end, int count)
+        public static qqOh HhYe([NotNull] Graph graph, [NotNull] IDataProvider costDP, [NotNull] rAp6 start, [NotNull] rAp6 end, int count)
         {
             return new oqJp().a(graph, costDP, start, end, count);
         }
 
 
         [NotNull]
-        public static WVYw ahY2([NotNull] Graph graph, [NotNull] IAMR costDP, [NotNull] rAp6 start, [NotNull] rAp6 end, int count)
+        public static WVYw ahY2([NotNull] Graph graph, [NotNull] IDataProvider costDP, [NotNull] rAp6 start, [NotNull] rAp6 end, int count)
         {
             return new oqJp().b(graph, costDP, start, end, count);
         }
@@ -924,10 +924,10 @@ namespace qAP9 {
 
         [NotNull]
         public static Cqsf jhYM([NotNull] rAp6    s, [NotNull] rAp6                 t, 
-                                [NotNull] IAMR pred)
+                                [NotNull] IDataProvider pred)
         {
             var path = new Cqsf();
-            var link = (zaldaNia.Algorithms.Edge) pred.sjEN(t);
+            var link = (zaldaNia.Algorithms.Edge) pred.Get(t);
             if (link != null) {
                 path.zqOU(t);
                 for (;;)
@@ -938,7 +938,7 @@ namespace qAP9 {
 
                     t = link.jAye(t);
                     path.zqOU(t);
-                    link = (zaldaNia.Algorithms.Edge) pred.sjEN(t);
+                    link = (zaldaNia.Algorithms.Edge) pred.Get(t);
                 }
             }
 
@@ -956,10 +956,10 @@ namespace qAP9 {
 
         [NotNull]
         public static Phhn FhY7([NotNull] rAp6    s, [NotNull] rAp6                 t, 
-                                [NotNull] IAMR pred)
+                                [NotNull] IDataProvider pred)
         {
             var path = new Phhn();
-            var link = (zaldaNia.Algorithms.Edge) pred.sjEN(t);
+            var link = (zaldaNia.Algorithms.Edge) pred.Get(t);
             for (;;)
             {
                 if (link == null) {
@@ -968,21 +968,21 @@ namespace qAP9 {
 
                 path.zqOU(link);
                 t    = link.jAye(t);
-                link = (zaldaNia.Algorithms.Edge) pred.sjEN(t);
+                link = (zaldaNia.Algorithms.Edge) pred.Get(t);
             }
 
             return path;
         }
 
 
-        private static double[] GetEdgeCosts(Graph  graph, IAMR SDPMethod)
+        private static double[] GetEdgeCosts(Graph  graph, IDataProvider SDPMethod)
         {
             var linkLength = new double[graph.E];
             var itr             = graph.Cjbp();
             while (itr.vj5N())
             {
                 var edge = itr.SjnK;
-                linkLength[edge.nAyb()] = SDPMethod.yjEk(edge);
+                linkLength[edge.nAyb()] = SDPMethod.GetDouble(edge);
                 itr.fj57();
             }
 
@@ -990,14 +990,14 @@ namespace qAP9 {
         }
 
 
-        private static double[] GetNodeCosts(Graph graph, IAMR SDPMethod)
+        private static double[] GetNodeCosts(Graph graph, IDataProvider SDPMethod)
         {
             var dist = new double[graph.qAm8()];
             var itr  = graph.Vjbm();
             while (itr.vj5N())
             {
                 var node = itr.qjnJ;
-                dist[node.mApJ()] = SDPMethod.yjEk(node);
+                dist[node.mApJ()] = SDPMethod.GetDouble(node);
                 itr.fj57();
             }
 
@@ -1023,7 +1023,7 @@ namespace qAP9 {
             while (itr.vj5N())
             {
                 var node = itr.qjnJ;
-                dst.qjEx(node, src[node.mApJ()]);
+                dst.SetDouble(node, src[node.mApJ()]);
                 itr.fj57();
             }
         }
@@ -1044,7 +1044,7 @@ namespace qAP9 {
         // collects nodes and edges of all shortest (unweighted) paths from start up to the given length;
         // with a target map only the paths that end in target nodes are kept
         public static void xhYk([NotNull] Graph graph, [NotNull] rAp6 start,
-                                [NotNull] IAMR targetMap, bool directed, int length,
+                                [NotNull] IDataProvider targetMap, bool directed, int length,
                                 [CanBeNull] Phhn pathEdges, [CanBeNull] Cqsf pathNodes)
         {
             if (start == null) {
@@ -1084,7 +1084,7 @@ namespace qAP9 {
             Q.a(start);
             Q.a(indeterminateMark);
 
-            dist.JjEd(start, 1);
+            dist.SetInt(start, 1);
 
             pathNodesLocal.Add(start);
 
@@ -1108,11 +1108,11 @@ namespace qAP9 {
                 while (outLink != null)
                 {
                     var    succVertex = outLink.Target;
-                    var    succLayer  = dist.FjE7(succVertex);
+                    var    succLayer  = dist.GetInt(succVertex);
 
                     if (succLayer == 0) {
                         Q.a(succVertex);
-                        dist.JjEd(succVertex, layer);
+                        dist.SetInt(succVertex, layer);
 
                         if (pathEdges != null) {
                             pathEdges.Add(outLink);
@@ -1136,11 +1136,11 @@ namespace qAP9 {
                 while (inLink != null)
                 {
                     var    predVertex = inLink.Source;
-                    var    predLayer  = dist.FjE7(predVertex);
+                    var    predLayer  = dist.GetInt(predVertex);
 
                     if (predLayer == 0) {
                         Q.a(predVertex);
-                        dist.JjEd(predVertex, layer);
+                        dist.SetInt(predVertex, layer);
 
                         if (pathEdges != null) {
                             pathEdges.Add(inLink);
@@ -1167,8 +1167,8 @@ namespace qAP9 {
             while (iterVtx.vj5N())
             {
                 visNode = iterVtx.qjnJ;
-                if (targetMap.VjEc(visNode)) {
-                    dist.JjEd(visNode,  -dist.FjE7(visNode));  // negative sign marks nodes on a kept path
+                if (targetMap.GetBool(visNode)) {
+                    dist.SetInt(visNode,  -dist.GetInt(visNode));  // negative sign marks nodes on a kept path
                     Q.a(visNode);
                 }
 
@@ -1186,7 +1186,7 @@ namespace qAP9 {
             while (!Q.g())
             {
                 visNode = (rAp6) Q.b();
-                var visLayer = -dist.FjE7(visNode);
+                var visLayer = -dist.GetInt(visNode);
                 if (pathNodes != null) {
                     pathNodes.Add(visNode);
                 }
@@ -1195,7 +1195,7 @@ namespace qAP9 {
                 while (inLink != null)
                 {
                     var    pred      = inLink.Source;
-                    var    predLayer = dist.FjE7(pred);
+                    var    predLayer = dist.GetInt(pred);
 
                     if (predLayer < 0) {
                         if (-predLayer + 1 == visLayer && pathEdges != null) {
@@ -1208,7 +1208,7 @@ namespace qAP9 {
                         }
 
                         Q.a(pred);
-                        dist.JjEd(pred, -predLayer);
+                        dist.SetInt(pred, -predLayer);
                     }
 
                     inLink = inLink.cAyg;
@@ -1222,7 +1222,7 @@ namespace qAP9 {
                 while (outLink != null)
                 {
                     var    succ      = outLink.Target;
-                    var    succLayer = dist.FjE7(succ);
+                    var    succLayer = dist.GetInt(succ);
 
                     if (succLayer < 0) {
                         if (-succLayer + 1 == visLayer && pathEdges != null) {
@@ -1235,7 +1235,7 @@ namespace qAP9 {
                         }
 
                         Q.a(succ);
-                        dist.JjEd(succ, -succLayer);
+                        dist.SetInt(succ, -succLayer);
                     }
 
                     outLink = outLink.gAyd;
@@ -1250,7 +1250,7 @@ namespace qAP9 {
                                   [NotNull] rAp6 source,
                                   [NotNull] rAp6 target,
                                   bool                                directed,
-                                  [NotNull] IAMR                                costDP)
+                                  [NotNull] IDataProvider                                costDP)
         {
             var gph = new pqWq(graph);
             var costMap = uhOT.ahOd();
@@ -1268,7 +1268,7 @@ namespace qAP9 {
 
 
         // returns NULL if no second path was found
-        private static Phhn[] FindDisjointPathPair(Graph graph, rAp6 s, rAp6 t, bool directed, IAMR cost)
+        private static Phhn[] FindDisjointPathPair(Graph graph, rAp6 s, rAp6 t, bool directed, IDataProvider cost)
         {
             var addedEdges    = new Phhn();
             var resCost       = uhOT.ahOd();
@@ -1282,11 +1282,11 @@ namespace qAP9 {
                 while (edgeCount > 0)
                 {
                     var edge = itrEdge.SjnK;
-                    resCost.qjEx(edge, cost.yjEk(edge));
+                    resCost.SetDouble(edge, cost.GetDouble(edge));
                     var reverse = graph.fjbV(edge.Target, edge.Source);
                     originalEdges.Set(reverse, edge);
                     addedEdges.Add(reverse);
-                    resCost.qjEx(reverse, cost.yjEk(edge));
+                    resCost.SetDouble(reverse, cost.GetDouble(edge));
                     itrEdge.fj57();
                     edgeCount--;
                 }
@@ -1298,7 +1298,7 @@ namespace qAP9 {
             var realCost = uhOT.chOk();
             var predRBX  = uhOT.chOk();
             FhYv(graph, s, true, cost, realCost, predRBX);
-            if (predRBX.sjEN(t) == null) {
+            if (predRBX.Get(t) == null) {
                 var itrAdded = addedEdges.thhs();
                 while (itrAdded.vj5N())
                 {
@@ -1314,9 +1314,9 @@ namespace qAP9 {
             while (itr.vj5N())
             {
                 var edge         = itr.SjnK;
-                var dist         = realCost.yjEk(edge.Source);
-                var distBackInfo = realCost.yjEk(edge.Target);
-                resCost.qjEx(edge, cost.yjEk(edge) - distBackInfo + dist);
+                var dist         = realCost.GetDouble(edge.Source);
+                var distBackInfo = realCost.GetDouble(edge.Target);
+                resCost.SetDouble(edge, cost.GetDouble(edge) - distBackInfo + dist);
                 if (edge.Target == s) {
                     hider.xjbP(edge);
                 }
@@ -1331,7 +1331,7 @@ namespace qAP9 {
             {
                 var edge = itrPath.SjnK;
                 graph.ReverseEdge(edge);
-                pathMarks.JjEd(edge, 1);
+                pathMarks.SetInt(edge, 1);
                 itrPath.fj57();
             }
 
@@ -1340,13 +1340,13 @@ namespace qAP9 {
             FhYv(graph, s, true, resCost, distFinal, predFinal);
 
             Phhn[] paths = null;
-            if (predFinal.sjEN(t) != null) {
+            if (predFinal.Get(t) != null) {
                 itrPath = FhY7(s, t, predFinal).thhs();
                 while (itrPath.vj5N())
                 {
                     var edge = itrPath.SjnK;
-                    if (pathMarks.FjE7(edge) == 1) {
-                        pathMarks.JjEd(edge, 2);  // used by both paths
+                    if (pathMarks.GetInt(edge) == 1) {
+                        pathMarks.SetInt(edge, 2);  // used by both paths
                     }
 
                     itrPath.fj57();
@@ -1364,7 +1364,7 @@ namespace qAP9 {
             while (itr.vj5N())
             {
                 var edge = itr.SjnK;
-                if (pathMarks.FjE7(edge) != 0) {
+                if (pathMarks.GetInt(edge) != 0) {
                     graph.ReverseEdge(edge);
                 }
 
@@ -1384,20 +1384,20 @@ namespace qAP9 {
 
         // follows one pred map back from t and switches to the other map at edges used by both paths
         private static Phhn BuildAlternatingPath(Graph graph, rAp6 s, rAp6 t, NqCc pred, NqCc otherPred,
-                                                 IAMR pathMarks, IAMR originalEdges)
+                                                 IDataProvider pathMarks, IDataProvider originalEdges)
         {
             var path = new Phhn();
-            var link = (zaldaNia.Algorithms.Edge) pred.sjEN(t);
+            var link = (zaldaNia.Algorithms.Edge) pred.Get(t);
             path.zqOU(GetOriginalEdge(link, originalEdges));
             var node = link.jAye(t);
             while (node != s)
             {
-                link = (zaldaNia.Algorithms.Edge) pred.sjEN(node);
-                if (pathMarks.FjE7(link) == 2) {
+                link = (zaldaNia.Algorithms.Edge) pred.Get(node);
+                if (pathMarks.GetInt(link) == 2) {
                     var swap = pred;
                     pred      = otherPred;
                     otherPred = swap;
-                    link      = (zaldaNia.Algorithms.Edge) pred.sjEN(node);
+                    link      = (zaldaNia.Algorithms.Edge) pred.Get(node);
                 }
 
                 path.zqOU(GetOriginalEdge(link, originalEdges));
@@ -1408,10 +1408,10 @@ namespace qAP9 {
         }
 
 
-        private static zaldaNia.Algorithms.Edge GetOriginalEdge(zaldaNia.Algorithms.Edge edge, IAMR originalEdges)
+        private static zaldaNia.Algorithms.Edge GetOriginalEdge(zaldaNia.Algorithms.Edge edge, IDataProvider originalEdges)
         {
             if (originalEdges != null) {
-                var original = (zaldaNia.Algorithms.Edge) originalEdges.sjEN(edge);
+                var original = (zaldaNia.Algorithms.Edge) originalEdges.Get(edge);
                 if (original != null) {
                     return original;
                 }

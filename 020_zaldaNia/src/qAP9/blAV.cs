@@ -52,8 +52,8 @@ namespace qAP9 {
             bool nodeLabels = (flags & 4) != 0;
             bool edges = (flags & 2) != 0;
             bool edgeLabels = (flags & 8) != 0;
-            IAMR nodeLabelMap = graph.ijb7(DlAc.dlAx);
-            IAMR edgeLabelMap = graph.ijb7(DlAc.flAd);
+            IDataProvider nodeLabelMap = graph.ijb7(DlAc.dlAx);
+            IDataProvider edgeLabelMap = graph.ijb7(DlAc.flAd);
             qqOh all = new qqOh();
             if (nodes || nodeLabels) {
                 gqJh nodeCursor = graph.Vjbm();
@@ -94,7 +94,7 @@ namespace qAP9 {
                                 }
                             }
                         } else {
-                            YlAN[] labels = (YlAN[])nodeLabelMap.sjEN(node);
+                            YlAN[] labels = (YlAN[])nodeLabelMap.Get(node);
                             if (labels != null) {
                                 for (int index = 0; index < labels.Length; index++) {
                                     YlAN label = labels[index];
@@ -156,7 +156,7 @@ namespace qAP9 {
                                 }
                             }
                         } else {
-                            YlAN[] labels = (YlAN[])edgeLabelMap.sjEN(edge);
+                            YlAN[] labels = (YlAN[])edgeLabelMap.Get(edge);
                             if (labels != null) {
                                 for (int index = 0; index < labels.Length; index++) {
                                     YlAN label = labels[index];
@@ -223,8 +223,8 @@ namespace qAP9 {
                 }
                 zaldaNia.Algorithms.Edge firstEdge = (zaldaNia.Algorithms.Edge)crossing.Bj8O;
                 zaldaNia.Algorithms.Edge secondEdge = (zaldaNia.Algorithms.Edge)crossing.ej8m;
-                Lqf3 firstEdgeCrossings = (Lqf3)crossingsByEdge.sjEN(firstEdge);
-                Lqf3 secondEdgeCrossings = (Lqf3)crossingsByEdge.sjEN(secondEdge);
+                Lqf3 firstEdgeCrossings = (Lqf3)crossingsByEdge.Get(firstEdge);
+                Lqf3 secondEdgeCrossings = (Lqf3)crossingsByEdge.Get(secondEdge);
                 RemoveDuplicates(crossing, firstEdge, secondEdge, crossings, point, firstEdgeCrossings, handled);
                 RemoveDuplicates(crossing, firstEdge, secondEdge, crossings, point, secondEdgeCrossings, handled);
             }
@@ -533,12 +533,12 @@ namespace qAP9 {
             private AlHn CreateSegmentCrossing(AA4F firstSegment, AA4F secondSegment, zaldaNia.Algorithms.Edge firstEdge,
                     zaldaNia.Algorithms.Edge secondEdge, int firstIndex, int secondIndex) {
                 AlHn crossing = new AlHn(1, firstEdge, secondEdge, firstSegment, secondSegment, firstIndex, secondIndex);
-                Lqf3 firstEdgeCrossings = (Lqf3)this.crossingsByEdge.sjEN(firstEdge);
+                Lqf3 firstEdgeCrossings = (Lqf3)this.crossingsByEdge.Get(firstEdge);
                 if (firstEdgeCrossings == null) {
                     firstEdgeCrossings = new Lqf3();
                     this.crossingsByEdge.Set(firstEdge, firstEdgeCrossings);
                 }
-                Lqf3 secondEdgeCrossings = (Lqf3)this.crossingsByEdge.sjEN(secondEdge);
+                Lqf3 secondEdgeCrossings = (Lqf3)this.crossingsByEdge.Get(secondEdge);
                 if (secondEdgeCrossings == null) {
                     secondEdgeCrossings = new Lqf3();
                     this.crossingsByEdge.Set(secondEdge, secondEdgeCrossings);

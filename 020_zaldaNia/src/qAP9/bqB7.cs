@@ -947,7 +947,7 @@ namespace qAP9 {
 			return crossings;
 		}
 
-		private bool CollectMarkedNodes(LqyC graph, TVhJ sequence, IAMR markedNodeMap) {
+		private bool CollectMarkedNodes(LqyC graph, TVhJ sequence, IDataProvider markedNodeMap) {
 			rAp6[][] marked = new rAp6[sequence.Size()][];
 			rAp6[][] unmarked = new rAp6[sequence.Size()][];
 			int first = 2147483647;
@@ -960,7 +960,7 @@ namespace qAP9 {
 				unmarkedList.Clear();
 				for (HhGx cell = sequence.Hjgy(i).fj5h.kqOD; cell != null; cell = cell.ShGg()) {
 					rAp6 node = (rAp6)cell.AhGX;
-					if (!markedNodeMap.VjEc(node)) {
+					if (!markedNodeMap.GetBool(node)) {
 						unmarkedList.Add(node);
 					} else {
 						markedList.Add(node);
@@ -1003,23 +1003,23 @@ namespace qAP9 {
 		}
 
 		private static AqPJ GetSubgraphSupport(zaldaNia.Algorithms.Graph graph) {
-			IAMR parentMap = graph.ijb7(Lq3O.Hq31);
+			IDataProvider parentMap = graph.ijb7(Lq3O.Hq31);
 			if (parentMap == null) {
 				return null;
 			}
-			zaldaNia.Algorithms.Graph parent = (zaldaNia.Algorithms.Graph)parentMap.sjEN(graph);
+			zaldaNia.Algorithms.Graph parent = (zaldaNia.Algorithms.Graph)parentMap.Get(graph);
 			if (parent == null || parent.fAm4()) {
 				return null;
 			}
-			return (AqPJ)graph.ijb7(Rl8D.hlIP).sjEN(graph);
+			return (AqPJ)graph.ijb7(Rl8D.hlIP).Get(graph);
 		}
 
 		public virtual void bjxW(LqyC graph, TVhJ sequence, pVhg layoutData, Iqqv itemFactory) {
-			this.groupSupport = (wqYi)graph.ijb7(Rl8D.IlIj).sjEN(graph);
+			this.groupSupport = (wqYi)graph.ijb7(Rl8D.IlIj).Get(graph);
 			this.subgraphSupport = bqB7.GetSubgraphSupport(graph);
 			this.sequenceSupport = lqT7.a(graph);
 			this.partitionSupport = xqHP.a(graph);
-			IAMR markedNodeMap = graph.ijb7(Rl8D.UlIR);
+			IDataProvider markedNodeMap = graph.ijb7(Rl8D.UlIR);
 			bool hasMarkedNodes = markedNodeMap != null && this.CollectMarkedNodes(graph, sequence, markedNodeMap);
 			if (hasMarkedNodes && this.markedNodeCount == 0) {
 				return;

@@ -38,7 +38,7 @@ namespace qAP9 {
             var bounds = layout.QjaU(node);
             var obstacle = configuration.ijcp.uYlP(bounds, node);
             registry?.MYq1(obstacle, 0d);
-            markedNodes.EjEg(node, true);
+            markedNodes.SetBool(node, true);
         }
 
         private IList<object> RouteCells(Edge edge) {
@@ -273,10 +273,10 @@ namespace qAP9 {
 
         private static vAxE GetInnerBounds(LqyC layout, rAp6 node) {
             var bounds = layout.QjaU(node);
-            IAMR insetsProvider = layout.ijb7(LlQv.TlQ2);
+            IDataProvider insetsProvider = layout.ijb7(LlQv.TlQ2);
             Xhml nodeInsets;
             if (insetsProvider != null) {
-                nodeInsets = (Xhml)insetsProvider.sjEN(node);
+                nodeInsets = (Xhml)insetsProvider.Get(node);
             }
             else {
                 nodeInsets = null;
@@ -351,21 +351,21 @@ namespace qAP9 {
         }
 
         private rAp6 GetParent(rAp6 node) {
-            if (markedNodes.VjEc(node)) {
+            if (markedNodes.GetBool(node)) {
                 return null;
             }
             return hierarchy.MYUt(node);
         }
 
         private bool IsGroup(rAp6 node) {
-            if (markedNodes.VjEc(node)) {
+            if (markedNodes.GetBool(node)) {
                 return false;
             }
             return hierarchy.vYUD(node);
         }
 
         private Cqsf GetChildren(rAp6 node) {
-            if (markedNodes.VjEc(node)) {
+            if (markedNodes.GetBool(node)) {
                 return new Cqsf();
             }
             return hierarchy.wYUa(node);
@@ -672,7 +672,7 @@ namespace qAP9 {
                 var edge = cursor.SjnK;
                 var opposite = edge.jAye(node);
                 bool outside;
-                if (!markedNodes.VjEc(opposite)) {
+                if (!markedNodes.GetBool(opposite)) {
                     outside = !children.Contains(opposite);
                 }
                 else {

@@ -302,7 +302,7 @@ namespace qAP9
         internal static IList<object> a(LqyC graph, IDictionary<object, object> groupEdges)
         {
             var result = new Lqf3();
-            IAMR groupMap = graph.ijb7(bALm.OALF);
+            IDataProvider groupMap = graph.ijb7(bALm.OALF);
             if (groupMap == null)
             {
                 return result;
@@ -312,7 +312,7 @@ namespace qAP9
             while (cursor.vj5N())
             {
                 zaldaNia.Algorithms.Edge edge = cursor.SjnK;
-                dleg group = (dleg) groupMap.sjEN(edge);
+                dleg group = (dleg) groupMap.Get(edge);
                 if (group != null)
                 {
                     if (!groupEdges.ContainsKey(group))
@@ -456,7 +456,7 @@ namespace qAP9
                 gqJh nodeCursor = components[index].iqsw();
                 while (nodeCursor.vj5N())
                 {
-                    conflicts.Add(nodeToEdge.sjEN(nodeCursor.qjnJ));
+                    conflicts.Add(nodeToEdge.Get(nodeCursor.qjnJ));
                     nodeCursor.fj57();
                 }
             }
@@ -659,7 +659,7 @@ namespace qAP9
             while (busEdgeCursor.vj5N())
             {
                 zaldaNia.Algorithms.Edge busEdge = busEdgeCursor.SjnK;
-                var represented = (Phhn) originalEdges.sjEN(busEdge);
+                var represented = (Phhn) originalEdges.Get(busEdge);
                 if (represented != null && !represented.kqOp())
                 {
                     qAKz busEdgeData = edgeData.b(represented.Vhha()).YjbH();
@@ -717,7 +717,7 @@ namespace qAP9
             }
 
             bus.a(edge, busEdge, atSource);
-            ((Phhn) originalEdges.sjEN(busEdge)).Add(edge);
+            ((Phhn) originalEdges.Get(busEdge)).Add(edge);
         }
 
         private static void CopyPortConstraints(zaldaNia.Algorithms.Edge source, zaldaNia.Algorithms.Edge target, eAsJ edgeData)
@@ -843,7 +843,7 @@ namespace qAP9
                 while (cursor.vj5N())
                 {
                     rAp6 node = cursor.qjnJ;
-                    var size = (Bhm5) originalSizes.sjEN(node);
+                    var size = (Bhm5) originalSizes.Get(node);
                     fhpl center = graph.JjK9(node);
                     graph.Mjem(node, size.Width, size.Height);
                     graph.djKu(node, center);
@@ -927,9 +927,9 @@ namespace qAP9
                     var crossingPath = (Cqsf) pathCursor.qjo3();
 
                     rAp6 crossingNode = crossingPath.GqsS();
-                    zaldaNia.Algorithms.Edge crossedEdge = (zaldaNia.Algorithms.Edge) nodeToEdge.sjEN(crossingNode);
+                    zaldaNia.Algorithms.Edge crossedEdge = (zaldaNia.Algorithms.Edge) nodeToEdge.Get(crossingNode);
 
-                    var crossedPath = (Cqsf) edgePaths.sjEN(crossedEdge);
+                    var crossedPath = (Cqsf) edgePaths.Get(crossedEdge);
                     HhGx cell = crossedPath.kqOD;
                     while (cell != null)
                     {
@@ -956,7 +956,7 @@ namespace qAP9
                 zaldaNia.Algorithms.Edge edge = finalCursor.SjnK;
                 if (edgeData.fjbI(edge))
                 {
-                    var path = (Cqsf) edgePaths.sjEN(edge);
+                    var path = (Cqsf) edgePaths.Get(edge);
                     zaldaNia.Algorithms.Edge sourcePart = bus.a(edge, true);
                     MergeEdgePath(graph, edge, sourcePart, bus.a(edge, false), bus.a(path));
                 }

@@ -407,7 +407,7 @@ namespace qAP9
                         rAp6 node = nodes.qjnJ;
                         double angle = Math.Atan2(layoutGraph.EjKF(node) - y, layoutGraph.ajKU(node) - x) - owner.angleOffset;
                         angle = GhA2.a(angle);
-                        angles.qjEx(node, angle);
+                        angles.SetDouble(node, angle);
                         nodes.fj57();
                     }
                     sequence.iqOg(aA0I.nA04(angles));
@@ -505,7 +505,7 @@ namespace qAP9
                 while (groupedNodes.vj5N())
                 {
                     rAp6 node = groupedNodes.qjnJ;
-                    int groupId = yhlv.FjE7(node);
+                    int groupId = yhlv.GetInt(node);
                     int? key = new int?(groupId);
                     if (groups[key] == null)
                     {

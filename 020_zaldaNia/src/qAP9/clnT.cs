@@ -37,10 +37,10 @@ namespace qAP9
             borderCalculator.Initialize(c, d, e);
             borderCalculator.a(SY3c());
             extraCalculator.Initialize(c, d, e);
-            IAMR borderLineData = c.ijb7("y.layout.hierarchic.incremental.HierarchicLayouter.minBorderLineDist");
+            IDataProvider borderLineData = c.ijb7("y.layout.hierarchic.incremental.HierarchicLayouter.minBorderLineDist");
             if (borderLineData != null)
             {
-                minBorderLineDistance = borderLineData.yjEk(c);
+                minBorderLineDistance = borderLineData.GetDouble(c);
             }
             distanceProvider = KqGK.a(c);
             groupLookup = jqed.a(c);

@@ -33,18 +33,18 @@ namespace qAP9
 
         public virtual void bjxW([NotNull] LqyC graph, [NotNull] TVhJ layers, [NotNull] pVhg ldp, [NotNull] Iqqv itemFactory)
         {
-            groupingSupport = (wqYi)graph.ijb7(Rl8D.IlIj).sjEN(graph);
+            groupingSupport = (wqYi)graph.ijb7(Rl8D.IlIj).Get(graph);
             routingSupport = lqT7.a((zaldaNia.Algorithms.Graph)graph);
-            IAMR fixedNodeBounds = graph.ijb7(rlDQ.Wl8Y);
+            IDataProvider fixedNodeBounds = graph.ijb7(rlDQ.Wl8Y);
             NqCc fixedNodes = groupingSupport.a(graph, ldp, fixedNodeBounds, (NqCc)null);
             oqwb fixedGroups = new oqwb();
             if (fixedNodeBounds != null) {
                 for (int layerIndex = 0; layerIndex < layers.Size(); layerIndex++) {
                     for (HhGx cell = layers.Hjgy(layerIndex).fj5h.kqOD; cell != null; cell = cell.ShGg()) {
                         rAp6 node = (rAp6)cell.AhGX;
-                        if (fixedNodes.VjEc(node)) {
+                        if (fixedNodes.GetBool(node)) {
                             rAp6 owner = groupingSupport.Kj26(node);
-                            while (fixedNodeBounds.sjEN(owner) == null && owner != null) {
+                            while (fixedNodeBounds.Get(owner) == null && owner != null) {
                                 owner = groupingSupport.Kj26(owner);
                             }
 
@@ -67,13 +67,13 @@ namespace qAP9
                     UVhs copy = null;
                     for (HhGx cell = layer.fj5h.kqOD; cell != null; cell = cell.ShGg()) {
                         rAp6 node = (rAp6)cell.AhGX;
-                        if (!fixedNodes.VjEc(node)) {
+                        if (!fixedNodes.GetBool(node)) {
                             hider.xjbP(node);
                         }
                         else {
                             if (copy == null) {
                                 copy = groupLayers.HjgS(olD3.Normal, groupLayers.Size());
-                                layerAssignment.JjEd(copy, layerIndex);
+                                layerAssignment.SetInt(copy, layerIndex);
                             }
 
                             copy.Add(node);
@@ -97,7 +97,7 @@ namespace qAP9
                     double maxY = double.MinValue;
                     for (HhGx cell = layer.fj5h.kqOD; cell != null; cell = cell.ShGg()) {
                         rAp6 node = (rAp6)cell.AhGX;
-                        if (fixedNodes.VjEc(node)) {
+                        if (fixedNodes.GetBool(node)) {
                             hider.xjbP(node);
                         }
                         else {
@@ -176,8 +176,8 @@ namespace qAP9
 
         private void AssignPositions(LqyC graph, TVhJ layers, pVhg ldp, Iqqv itemFactory, bool insideFixedGroup)
         {
-            IAMR fixedNodeBounds = graph.ijb7(rlDQ.Wl8Y);
-            IAMR fixedEdgePaths = graph.ijb7(rlDQ.Xl8u);
+            IDataProvider fixedNodeBounds = graph.ijb7(rlDQ.Wl8Y);
+            IDataProvider fixedEdgePaths = graph.ijb7(rlDQ.Xl8u);
             int layerCount = layers.Size();
             double[] layerTops = new double[layerCount];
             double[] layerBottoms = new double[layerCount];
@@ -322,7 +322,7 @@ namespace qAP9
 
                                 qqOh path = GetInnerPath(graph, edge);
                                 zaldaNia.Algorithms.Edge firstEdge = (zaldaNia.Algorithms.Edge)data.ljgM().AhGX;
-                                bool isFixed = fixedEdgePaths != null && fixedEdgePaths.sjEN(edge) != null;
+                                bool isFixed = fixedEdgePaths != null && fixedEdgePaths.Get(edge) != null;
                                 path.bqOR(GetSourcePoint(graph, isFixed ? edge : firstEdge));
                                 path.XqOG(GetTargetPoint(graph, edge));
                                 fhpl lower = (fhpl)path.AqOs;
@@ -354,7 +354,7 @@ namespace qAP9
 
                                 qqOh path = GetInnerPath(graph, edge);
                                 zaldaNia.Algorithms.Edge firstEdge = (zaldaNia.Algorithms.Edge)data.ljgM().AhGX;
-                                bool isFixed = fixedEdgePaths != null && fixedEdgePaths.sjEN(edge) != null;
+                                bool isFixed = fixedEdgePaths != null && fixedEdgePaths.Get(edge) != null;
                                 path.XqOG(GetTargetPoint(graph, isFixed ? edge : firstEdge));
                                 path.bqOR(GetSourcePoint(graph, edge));
                                 fhpl lower = (fhpl)path.AqOs;
@@ -552,7 +552,7 @@ namespace qAP9
                                         if (sourcePoint != null) {
                                             path.bqOR(sourcePoint);
                                         }
-                                        else if (fixedEdgePaths != null && fixedEdgePaths.sjEN(edge) != null) {
+                                        else if (fixedEdgePaths != null && fixedEdgePaths.Get(edge) != null) {
                                             path.bqOR(GetSourcePoint(graph, edge));
                                         }
                                         else {
@@ -572,7 +572,7 @@ namespace qAP9
                                         if (targetPoint != null) {
                                             path.XqOG(targetPoint);
                                         }
-                                        else if (fixedEdgePaths != null && fixedEdgePaths.sjEN(edge) != null) {
+                                        else if (fixedEdgePaths != null && fixedEdgePaths.Get(edge) != null) {
                                             path.XqOG(GetTargetPoint(graph, edge));
                                         }
                                         else {
@@ -668,7 +668,7 @@ namespace qAP9
                         }
                         else {
                             if (fixedNodeBounds != null) {
-                                vAxE bounds = (vAxE)fixedNodeBounds.sjEN(node);
+                                vAxE bounds = (vAxE)fixedNodeBounds.Get(node);
                                 if (bounds != null) {
                                     graph.djKu(node, bounds.X + bounds.Width * 0.5, centerY);
                                 }
@@ -883,14 +883,14 @@ namespace qAP9
 
         private void PrepareFixedPaths(LqyC graph, pVhg ldp, double[] layerTops, double[] layerBottoms, TVhJ layers, bool clipToGroups)
         {
-            IAMR fixedEdgePaths = graph.ijb7(rlDQ.Xl8u);
-            IAMR fixedNodeBounds = graph.ijb7(rlDQ.Wl8Y);
+            IDataProvider fixedEdgePaths = graph.ijb7(rlDQ.Xl8u);
+            IDataProvider fixedNodeBounds = graph.ijb7(rlDQ.Wl8Y);
             Phhn fixedEdges = groupingSupport.rj5e();
             if (fixedEdges != null && !fixedEdges.kqOp()) {
                 precomputedPaths = uhOT.ahOd();
                 for (fqJR edgeCursor = fixedEdges.thhs(); edgeCursor.vj5N(); edgeCursor.fj57()) {
                     zaldaNia.Algorithms.Edge edge = edgeCursor.SjnK;
-                    qqOh path = new qqOh(((mhpm)fixedEdgePaths.sjEN(edge)).Cursor());
+                    qqOh path = new qqOh(((mhpm)fixedEdgePaths.Get(edge)).Cursor());
                     if (ldp.Ajgf(edge).njtM()) {
                         path.LqOx();
                     }
@@ -907,10 +907,10 @@ namespace qAP9
                             continue;
                         }
 
-                        bool sourceInside = insideNodes.VjEc(edge.Source);
+                        bool sourceInside = insideNodes.GetBool(edge.Source);
                         rAp6 endNode = sourceInside ? edge.Source : edge.Target;
                         rAp6 group = endNode;
-                        while (group != null && fixedNodeBounds.sjEN(group) == null) {
+                        while (group != null && fixedNodeBounds.Get(group) == null) {
                             group = groupingSupport.Kj26(group);
                         }
 
@@ -1061,8 +1061,8 @@ namespace qAP9
 
         private fhpl GetTargetPoint(LqyC graph, zaldaNia.Algorithms.Edge edge)
         {
-            if (precomputedPaths != null && precomputedPaths.sjEN(edge) != null) {
-                return (fhpl)((qqOh)precomputedPaths.sjEN(edge)).AqOs;
+            if (precomputedPaths != null && precomputedPaths.Get(edge) != null) {
+                return (fhpl)((qqOh)precomputedPaths.Get(edge)).AqOs;
             }
 
             return graph.wjaN(edge);
@@ -1070,8 +1070,8 @@ namespace qAP9
 
         private fhpl GetSourcePoint(LqyC graph, zaldaNia.Algorithms.Edge edge)
         {
-            if (precomputedPaths != null && precomputedPaths.sjEN(edge) != null) {
-                return (fhpl)((qqOh)precomputedPaths.sjEN(edge)).HqOL;
+            if (precomputedPaths != null && precomputedPaths.Get(edge) != null) {
+                return (fhpl)((qqOh)precomputedPaths.Get(edge)).HqOL;
             }
 
             return graph.ajbS(edge);
@@ -1087,8 +1087,8 @@ namespace qAP9
 
         private qqOh GetPath(LqyC graph, zaldaNia.Algorithms.Edge edge)
         {
-            if (precomputedPaths != null && precomputedPaths.sjEN(edge) != null) {
-                return (qqOh)precomputedPaths.sjEN(edge);
+            if (precomputedPaths != null && precomputedPaths.Get(edge) != null) {
+                return (qqOh)precomputedPaths.Get(edge);
             }
 
             return graph.njav(edge);
@@ -1313,10 +1313,10 @@ namespace qAP9
             }
         }
 
-        private static vAxE GetBounds(rAp6 node, LqyC graph, IAMR fixedNodeBounds)
+        private static vAxE GetBounds(rAp6 node, LqyC graph, IDataProvider fixedNodeBounds)
         {
             if (fixedNodeBounds != null) {
-                vAxE bounds = (vAxE)fixedNodeBounds.sjEN(node);
+                vAxE bounds = (vAxE)fixedNodeBounds.Get(node);
                 if (bounds != null) {
                     return bounds;
                 }
@@ -1413,8 +1413,8 @@ namespace qAP9
 
             public int Compare(object first, object second)
             {
-                bool firstFixed = fixedNodes.VjEc(first);
-                bool secondFixed = fixedNodes.VjEc(second);
+                bool firstFixed = fixedNodes.GetBool(first);
+                bool secondFixed = fixedNodes.GetBool(second);
                 if (firstFixed != secondFixed) {
                     if (firstFixed) {
                         return aA0I.uA6H(groupCenterX, graph.ajKU((rAp6)second));

@@ -135,23 +135,23 @@ namespace qAP9
 
       for (gqJh nc = nodes.iqsw(); nc.vj5N(); nc.fj57())
       {
-        visited.EjEg(nc.qjnJ, true);
+        visited.SetBool(nc.qjnJ, true);
       }
 
       for (gqJh nc = nodes.iqsw(); nc.vj5N(); nc.fj57())
       {
         for (Edge e = nc.qjnJ.CApn; e != null; e = e.cAyg)
         {
-          if (visited.VjEc(e.Source))
+          if (visited.GetBool(e.Source))
           {
-            weights.qjEx(e, randNumber.b());
+            weights.SetDouble(e, randNumber.b());
           }
         }
         for (Edge e = nc.qjnJ.GApt; e != null; e = e.gAyd)
         {
-          if (visited.VjEc(e.Target))
+          if (visited.GetBool(e.Target))
           {
-            weights.qjEx(e, randNumber.b());
+            weights.SetDouble(e, randNumber.b());
           }
         }
       }
@@ -227,13 +227,13 @@ namespace qAP9
             {
               double share = wInfo.dependency + 1d;
               vInfo.dependency += share;
-              weights.qjEx(e, weights.yjEk(e) + share * vInfo.pathCount);
+              weights.SetDouble(e, weights.GetDouble(e) + share * vInfo.pathCount);
             }
             else
             {
               double share = wInfo.pathCount > 0d ? (wInfo.dependency + 1d) * vInfo.pathCount / wInfo.pathCount : 0d;
               vInfo.dependency += share;
-              weights.qjEx(e, weights.yjEk(e) + share);
+              weights.SetDouble(e, weights.GetDouble(e) + share);
             }
           }
         }
@@ -343,13 +343,13 @@ namespace qAP9
         if (!IsIncluded(v)) continue;
         for (Edge e = v.CApn; e != null; e = e.cAyg)
         {
-          if (IsIncluded(e.jAye(v))) weights.qjEx(e, value);
+          if (IsIncluded(e.jAye(v))) weights.SetDouble(e, value);
         }
         for (Edge e = v.GApt; e != null; e = e.gAyd)
         {
           if (IsIncluded(e.jAye(v)))
           {
-            weights.qjEx(e, value);
+            weights.SetDouble(e, value);
           }
         }
       }
@@ -357,7 +357,7 @@ namespace qAP9
 
     protected virtual bool IsIncluded(rAp6 node)
     {
-      return nodeFilter == null || nodeFilter.FjE7(node) > 0;
+      return nodeFilter == null || nodeFilter.GetInt(node) > 0;
     }
 
     protected virtual Cqsf SelectStartNodes(Cqsf nodes)

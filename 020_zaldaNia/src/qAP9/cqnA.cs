@@ -23,7 +23,7 @@ namespace qAP9
 
 		private long maximumDuration = 9223372036854775807L;
 
-		private IAMR groupIds;
+		private IDataProvider groupIds;
 
 		internal cqnA(UqJ3 core)
 		{
@@ -203,7 +203,7 @@ namespace qAP9
 				tree.Djb6(nodeEdges);
 				graph.Fjbv(edgePaths);
 			}
-			IAMR groupNodes = graph.ijb7(nhPx.hhPg);
+			IDataProvider groupNodes = graph.ijb7(nhPx.hhPg);
 			oqwb processed = new oqwb();
 			gqJh cursor = sortedNodes.iqsw();
 			while (cursor.vj5N() && CanContinue())
@@ -244,7 +244,7 @@ namespace qAP9
 			while (originalNodes.vj5N())
 			{
 				rAp6 original = originalNodes.qjnJ;
-				BqXD data = (BqXD)dataMap.sjEN(original);
+				BqXD data = (BqXD)dataMap.Get(original);
 				if (data != null)
 				{
 					rAp6 parent = hierarchy.GetParent(hierarchy.GetTreeNode(original));
@@ -263,13 +263,13 @@ namespace qAP9
 			}
 		}
 
-		private void FillSharedEdgeInfo(zaldaNia.Algorithms.Graph tree, NqCc candidates, IAMR nodeEdges, IAMR edgePaths)
+		private void FillSharedEdgeInfo(zaldaNia.Algorithms.Graph tree, NqCc candidates, IDataProvider nodeEdges, IDataProvider edgePaths)
 		{
 			gqJh cursor = tree.Vjbm();
 			while (cursor.vj5N())
 			{
 				rAp6 node = cursor.qjnJ;
-				Phhn edges = (Phhn)nodeEdges.sjEN(node);
+				Phhn edges = (Phhn)nodeEdges.Get(node);
 				if (edges != null)
 				{
 					SharedEdgeInfo info = new SharedEdgeInfo(node);
@@ -278,7 +278,7 @@ namespace qAP9
 					while (edgeCursor.vj5N())
 					{
 						zaldaNia.Algorithms.Edge edge = edgeCursor.SjnK;
-						gqJh pathCursor = ((Cqsf)edgePaths.sjEN(edge)).iqsw();
+						gqJh pathCursor = ((Cqsf)edgePaths.Get(edge)).iqsw();
 						while (pathCursor.vj5N())
 						{
 							rAp6 other = pathCursor.qjnJ;
@@ -289,7 +289,7 @@ namespace qAP9
 									info.Neighbors.Add(other);
 								}
 								NqCc counts = info.Counts;
-								counts.JjEd(other, counts.FjE7(other) + 1);
+								counts.SetInt(other, counts.GetInt(other) + 1);
 							}
 							pathCursor.fj57();
 						}
@@ -358,7 +358,7 @@ namespace qAP9
 			}
 		}
 
-		private void SplitCluster(zaldaNia.Algorithms.Graph tree, rAp6 cluster, ClusterTree hierarchy, IAMR groupNodes, oqwb processed)
+		private void SplitCluster(zaldaNia.Algorithms.Graph tree, rAp6 cluster, ClusterTree hierarchy, IDataProvider groupNodes, oqwb processed)
 		{
 			int size = hierarchy.Degree(cluster);
 			int averageSize = gqw7.a((maximumSize + minimumSize) * 0.5);
@@ -544,7 +544,7 @@ namespace qAP9
 						while (cursor.vj5N())
 						{
 							rAp6 node = cursor.qjnJ;
-							infos[index] = (SharedEdgeInfo)candidates.sjEN(node);
+							infos[index] = (SharedEdgeInfo)candidates.Get(node);
 							cursor.fj57();
 							index++;
 						}
@@ -571,14 +571,14 @@ namespace qAP9
 			maximumSize = size;
 		}
 
-		private bool IsGroupNode(rAp6 node, ClusterTree hierarchy, IAMR groupNodes)
+		private bool IsGroupNode(rAp6 node, ClusterTree hierarchy, IDataProvider groupNodes)
 		{
 			if (groupNodes != null)
 			{
 				rAp6 original = hierarchy.GetOriginal(node);
 				if (original != null)
 				{
-					return groupNodes.VjEc(original);
+					return groupNodes.GetBool(original);
 				}
 			}
 			return false;
@@ -634,7 +634,7 @@ namespace qAP9
 						rAp6 other = cursor.qjnJ;
 						if (remaining.Contains(other))
 						{
-							int count = info.Counts.FjE7(other);
+							int count = info.Counts.GetInt(other);
 							if (best < count && CanMerge(node, other, hierarchy))
 							{
 								best = Math.Max(best, count);
@@ -762,10 +762,10 @@ namespace qAP9
 			while (cursor.vj5N())
 			{
 				rAp6 node = cursor.qjnJ;
-				SharedEdgeInfo info = (SharedEdgeInfo)candidates.sjEN(node);
+				SharedEdgeInfo info = (SharedEdgeInfo)candidates.Get(node);
 				if (info != null)
 				{
-					weights.JjEd(node, info.Counts.FjE7(preferred));
+					weights.SetInt(node, info.Counts.GetInt(preferred));
 				}
 				cursor.fj57();
 			}
@@ -798,7 +798,7 @@ namespace qAP9
 			while (cursor.vj5N())
 			{
 				rAp6 node = cursor.qjnJ;
-				if (nodeEdges.sjEN(node) == null)
+				if (nodeEdges.Get(node) == null)
 				{
 					nodeEdges.Set(node, new Phhn());
 					registered.Set(node, new oqwb());
@@ -844,12 +844,12 @@ namespace qAP9
 				{
 					break;
 				}
-				oqwb seen = (oqwb)registered.sjEN(node);
+				oqwb seen = (oqwb)registered.Get(node);
 				if (seen.Add(edge))
 				{
-					((Phhn)nodeEdges.sjEN(node)).Add(edge);
+					((Phhn)nodeEdges.Get(node)).Add(edge);
 				}
-				((Cqsf)edgePaths.sjEN(edge)).Add(node);
+				((Cqsf)edgePaths.Get(edge)).Add(node);
 				cursor.fj57();
 			}
 		}
@@ -912,7 +912,7 @@ namespace qAP9
 				{
 					return 1;
 				}
-				return -aA0I.a(weights.FjE7(first), weights.FjE7(second));
+				return -aA0I.a(weights.GetInt(first), weights.GetInt(second));
 			}
 		}
 
@@ -948,7 +948,7 @@ namespace qAP9
 
 			private readonly cqnA owner;
 
-			internal ClusterTree(cqnA owner, zaldaNia.Algorithms.Graph graph, IAMR dataMap, sbyte policy)
+			internal ClusterTree(cqnA owner, zaldaNia.Algorithms.Graph graph, IDataProvider dataMap, sbyte policy)
 			{
 				this.owner = owner;
 				this.sourceGraph = graph;
@@ -967,7 +967,7 @@ namespace qAP9
 				this.Build(graph, dataMap);
 			}
 
-			private void Build(zaldaNia.Algorithms.Graph graph, IAMR dataMap)
+			private void Build(zaldaNia.Algorithms.Graph graph, IDataProvider dataMap)
 			{
 				if (graph.yAmf() == 0)
 				{
@@ -976,13 +976,13 @@ namespace qAP9
 				rAp6 rootNode = this.Tree.tjbA();
 				BqXD rootData = new BqXD((BqXD)null, true);
 				this.nodeData.Set(rootNode, rootData);
-				this.innerFlags.EjEg(rootNode, true);
+				this.innerFlags.SetBool(rootNode, true);
 				this.InnerNodes.Add(rootNode);
 				gqJh nodes = graph.Vjbm();
 				while (nodes.vj5N())
 				{
 					rAp6 node = nodes.qjnJ;
-					BqXD data = (BqXD)dataMap.sjEN(node);
+					BqXD data = (BqXD)dataMap.Get(node);
 					this.originalData.Set(node, data);
 					rAp6 treeNode = this.Tree.tjbA();
 					this.treeNodeOf.Set(node, treeNode);
@@ -990,7 +990,7 @@ namespace qAP9
 					if (data.qqXI)
 					{
 						this.InnerNodes.Add(treeNode);
-						this.innerFlags.EjEg(treeNode, true);
+						this.innerFlags.SetBool(treeNode, true);
 					}
 					this.treeNodeByData.set_Item(data, treeNode);
 					this.nodeData.Set(treeNode, data);
@@ -1001,10 +1001,10 @@ namespace qAP9
 				while (nodes.vj5N())
 				{
 					rAp6 node = nodes.qjnJ;
-					BqXD data = (BqXD)dataMap.sjEN(node);
+					BqXD data = (BqXD)dataMap.Get(node);
 					if (seen.Add(data))
 					{
-						rAp6 child = (rAp6)this.treeNodeOf.sjEN(node);
+						rAp6 child = (rAp6)this.treeNodeOf.Get(node);
 						if (data == null)
 						{
 							this.Tree.fjbV(rootNode, child);
@@ -1029,7 +1029,7 @@ namespace qAP9
 											if (parentData.qqXI)
 											{
 												this.InnerNodes.Add(parent);
-												this.innerFlags.EjEg(parent, true);
+												this.innerFlags.SetBool(parent, true);
 											}
 											this.treeNodeByData.set_Item(parentData, parent);
 											this.nodeData.Set(parent, parentData);
@@ -1084,10 +1084,10 @@ namespace qAP9
 					{
 						rAp6 target = edges.SjnK.Target;
 						pending.zqOU(target);
-						rAp6 original = (rAp6)this.originalNodeOf.sjEN(target);
+						rAp6 original = (rAp6)this.originalNodeOf.Get(target);
 						if (original != null)
 						{
-							this.SetGroupId(target, this.owner.groupIds.sjEN(original));
+							this.SetGroupId(target, this.owner.groupIds.Get(original));
 						}
 						edges.fj57();
 					}
@@ -1100,9 +1100,9 @@ namespace qAP9
 					while (edges.vj5N())
 					{
 						rAp6 target = edges.SjnK.Target;
-						if (!((BqXD)this.nodeData.sjEN(target)).qqXI)
+						if (!((BqXD)this.nodeData.Get(target)).qqXI)
 						{
-							object groupId = this.groupIdOf.sjEN(target);
+							object groupId = this.groupIdOf.Get(target);
 							if (groupId != null)
 							{
 								this.SetAssignedGroup(inner, groupId);
@@ -1122,7 +1122,7 @@ namespace qAP9
 
 			public virtual object GetGroupId(rAp6 node)
 			{
-				return this.groupIdOf.sjEN(node);
+				return this.groupIdOf.Get(node);
 			}
 
 			public virtual void SetGroupId(rAp6 node, object groupId)
@@ -1132,7 +1132,7 @@ namespace qAP9
 
 			public virtual object GetAssignedGroup(rAp6 node)
 			{
-				return this.assignedGroupOf.sjEN(node);
+				return this.assignedGroupOf.Get(node);
 			}
 
 			public virtual void SetAssignedGroup(rAp6 node, object groupId)
@@ -1148,7 +1148,7 @@ namespace qAP9
 
 			public virtual bool IsInner(rAp6 node)
 			{
-				return this.innerFlags.VjEc(node);
+				return this.innerFlags.GetBool(node);
 			}
 
 			internal rAp6 CommonAncestor(rAp6 first, rAp6 second)
@@ -1187,7 +1187,7 @@ namespace qAP9
 
 			internal virtual Cqsf GetAncestors(rAp6 node)
 			{
-				return (Cqsf)this.ancestorsOf.sjEN(node);
+				return (Cqsf)this.ancestorsOf.Get(node);
 			}
 
 			private Cqsf CollectAncestors(rAp6 node)
@@ -1215,12 +1215,12 @@ namespace qAP9
 
 			internal rAp6 GetOriginal(rAp6 node)
 			{
-				return (rAp6)this.originalNodeOf.sjEN(node);
+				return (rAp6)this.originalNodeOf.Get(node);
 			}
 
 			internal rAp6 GetTreeNode(rAp6 node)
 			{
-				rAp6 treeNode = (rAp6)this.treeNodeOf.sjEN(node);
+				rAp6 treeNode = (rAp6)this.treeNodeOf.Get(node);
 				if (treeNode == null)
 				{
 					throw new System.InvalidOperationException();
@@ -1230,13 +1230,13 @@ namespace qAP9
 
 			internal virtual BqXD GetData(rAp6 node)
 			{
-				return (BqXD)this.nodeData.sjEN(node);
+				return (BqXD)this.nodeData.Get(node);
 			}
 
 			internal virtual void SetData(rAp6 node, BqXD data)
 			{
 				this.nodeData.Set(node, data);
-				this.innerFlags.EjEg(node, data.qqXI);
+				this.innerFlags.SetBool(node, data.qqXI);
 			}
 
 			public virtual void Release()
@@ -1263,8 +1263,8 @@ namespace qAP9
 
 			public virtual int Compare(object x, object y)
 			{
-				int first = this.depths.FjE7(x);
-				int second = this.depths.FjE7(y);
+				int first = this.depths.GetInt(x);
+				int second = this.depths.GetInt(y);
 				return -aA0I.a(first, second);
 			}
 		}

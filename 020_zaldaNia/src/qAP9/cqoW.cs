@@ -46,7 +46,7 @@ namespace qAP9
 			GhOA componentHider = null;
 			if (components.Count > 1)
 			{
-				IAMR componentMap = graph.ijb7(bhYQ.RhuR);
+				IDataProvider componentMap = graph.ijb7(bhYQ.RhuR);
 				componentHider = new GhOA(graph, componentMap);
 			}
 			uV1w componentCursor = mqf8.c<object>(components);
@@ -63,7 +63,7 @@ namespace qAP9
 				for (gqJh cursor = sortedNodes.iqsw(); cursor.vj5N(); cursor.fj57())
 				{
 					rAp6 node = cursor.qjnJ;
-					if (marked.VjEc(node))
+					if (marked.GetBool(node))
 					{
 						continue;
 					}
@@ -120,18 +120,18 @@ namespace qAP9
 				{
 					break;
 				}
-				marked.EjEg(cursor.qjnJ, true);
+				marked.SetBool(cursor.qjnJ, true);
 				cursor.fj57();
 			}
 		}
 
-		private static Cqsf GetUnmarkedNeighbors(rAp6 node, IAMR marked)
+		private static Cqsf GetUnmarkedNeighbors(rAp6 node, IDataProvider marked)
 		{
 			Cqsf neighbors = new Cqsf();
 			for (gqJh cursor = node.HApe(); cursor.vj5N(); cursor.fj57())
 			{
 				rAp6 neighbor = cursor.qjnJ;
-				if (!marked.VjEc(neighbor))
+				if (!marked.GetBool(neighbor))
 				{
 					neighbors.Add(neighbor);
 				}

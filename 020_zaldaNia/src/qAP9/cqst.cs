@@ -40,18 +40,18 @@ namespace qAP9
 		/// create a queue filled with the nodes of the graph, using the
 		/// priorities of the given map
 		/// </summary>
-		public cqst(zaldaNia.Algorithms.Graph graph, IAMR nodeMap, int minlevel, int maxlevel) : this
+		public cqst(zaldaNia.Algorithms.Graph graph, IDataProvider nodeMap, int minlevel, int maxlevel) : this
 			(graph, nodeMap, minlevel, maxlevel, null)
 		{
 		}
 
-		public cqst(zaldaNia.Algorithms.Graph graph, IAMR nodeMap, int minlevel, int maxlevel, IAMR
+		public cqst(zaldaNia.Algorithms.Graph graph, IDataProvider nodeMap, int minlevel, int maxlevel, IDataProvider
 			preMap) : this(graph)
 		{
 			a(nodeMap, minlevel, maxlevel, preMap);
 		}
 
-		internal virtual void a(IAMR map, int minlevel, int maxlevel, IAMR preMap)
+		internal virtual void a(IDataProvider map, int minlevel, int maxlevel, IDataProvider preMap)
 		{
 			int i;
 			Qqs8[] array = new Qqs8[maxlevel - minlevel + 1];
@@ -64,9 +64,9 @@ namespace qAP9
 			while (nodes.vj5N())
 			{
 				value = nodes.qjnJ;
-				if (preMap == null || preMap.VjEc(value))
+				if (preMap == null || preMap.GetBool(value))
 				{
-					sqsL.Set(value, array[map.FjE7(value) - minlevel].bqOR(value));
+					sqsL.Set(value, array[map.GetInt(value) - minlevel].bqOR(value));
 					yqsD++;
 				}
 				nodes.fj57();
@@ -105,7 +105,7 @@ namespace qAP9
 
 		public virtual bool vjn8(rAp6 v)
 		{
-			return null != dqsn.sjEN(v);
+			return null != dqsn.Get(v);
 		}
 
 		public virtual int a()
@@ -168,7 +168,7 @@ namespace qAP9
 
 		public virtual void Yjnf(rAp6 node, int updatedPriority)
 		{
-			int currentPriority = ((Qqs8)((HhGx)dqsn.sjEN(node)).AhGX).a();
+			int currentPriority = ((Qqs8)((HhGx)dqsn.Get(node)).AhGX).a();
 			while (updatedPriority < currentPriority)
 			{
 				c(node);
@@ -178,13 +178,13 @@ namespace qAP9
 
 		public virtual int BjnZ(rAp6 node)
 		{
-			return ((Qqs8)((HhGx)dqsn.sjEN(node)).AhGX).a();
+			return ((Qqs8)((HhGx)dqsn.Get(node)).AhGX).a();
 		}
 
 		public virtual void a(rAp6 node, int updatedPriority)
 		{
 			int currentPriority = ((Qqs8)((HhGx)dqsn
-				.sjEN(node)).AhGX).a();
+				.Get(node)).AhGX).a();
 			while (updatedPriority > currentPriority)
 			{
 				b(node);
@@ -215,8 +215,8 @@ namespace qAP9
 
 		public virtual void a(rAp6 node)
 		{
-			HhGx elementCell = (HhGx)sqsL.sjEN(node);
-			HhGx bucketCell = (HhGx)dqsn.sjEN(node);
+			HhGx elementCell = (HhGx)sqsL.Get(node);
+			HhGx bucketCell = (HhGx)dqsn.Get(node);
 			sqsL.Set(node, null);
 			dqsn.Set(node, null);
 			((Cqsf)bucketCell.AhGX).WqOM(elementCell);
@@ -257,8 +257,8 @@ namespace qAP9
 
 		public virtual void b(rAp6 node)
 		{
-			HhGx elementCell = (HhGx)sqsL.sjEN(node);
-			HhGx bucketCell = (HhGx)dqsn.sjEN(node);
+			HhGx elementCell = (HhGx)sqsL.Get(node);
+			HhGx bucketCell = (HhGx)dqsn.Get(node);
 			Qqs8 bucket = (Qqs8)bucketCell.AhGX;
 			Cqsf target;
 			HhGx nextCell = bucketCell.ShGg();
@@ -278,8 +278,8 @@ namespace qAP9
 
 		public virtual void c(rAp6 node)
 		{
-			HhGx elementCell = (HhGx)sqsL.sjEN(node);
-			HhGx bucketCell = (HhGx)dqsn.sjEN(node);
+			HhGx elementCell = (HhGx)sqsL.Get(node);
+			HhGx bucketCell = (HhGx)dqsn.Get(node);
 			Qqs8 bucket = (Qqs8)bucketCell.AhGX;
 			Cqsf target;
 			HhGx previousCell = bucketCell.dhG5();

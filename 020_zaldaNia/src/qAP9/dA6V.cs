@@ -23,9 +23,9 @@ namespace qAP9
         private dA6V()
         {
         }
-        internal static void a(LqyC graph, IAMR fixedPositions, int rowCount, int columnCount, NqCc rowMap, NqCc columnMap, long timeLimit)
+        internal static void a(LqyC graph, IDataProvider fixedPositions, int rowCount, int columnCount, NqCc rowMap, NqCc columnMap, long timeLimit)
         {
-            IAMR[] backup = new IAMR[dA6V.BackupKeys.Length];
+            IDataProvider[] backup = new IDataProvider[dA6V.BackupKeys.Length];
             for (int i = 0; i < dA6V.BackupKeys.Length; i++)
             {
                 backup[i] = graph.ijb7(dA6V.BackupKeys[i]);
@@ -44,14 +44,14 @@ namespace qAP9
             }
             for (int j = 0; j < dA6V.BackupKeys.Length; j++)
             {
-                IAMR provider = backup[j];
+                IDataProvider provider = backup[j];
                 if (provider != null)
                 {
                     graph.ujeh(dA6V.BackupKeys[j], provider);
                 }
             }
         }
-        private static bool HasFixedNodes(LqyC graph, IAMR fixedPositions)
+        private static bool HasFixedNodes(LqyC graph, IDataProvider fixedPositions)
         {
             if (fixedPositions != null)
             {
@@ -59,7 +59,7 @@ namespace qAP9
                 while (cursor.vj5N())
                 {
                     rAp6 node = cursor.qjnJ;
-                    if (fixedPositions.sjEN(node) != null)
+                    if (fixedPositions.Get(node) != null)
                     {
                         return true;
                     }
@@ -72,7 +72,7 @@ namespace qAP9
         {
             return gqw7.d() - startTime <= maxDuration && !abortHandler.nYq9();
         }
-        private void Place(LqyC graph, int rowCount, int columnCount, IAMR fixedPositions, NqCc rowMap, NqCc columnMap, long timeLimit)
+        private void Place(LqyC graph, int rowCount, int columnCount, IDataProvider fixedPositions, NqCc rowMap, NqCc columnMap, long timeLimit)
         {
             rAp6[][] grid = (rAp6[][])gqw7.a(typeof(rAp6), rowCount, columnCount);
             maxDuration = timeLimit;
@@ -94,11 +94,11 @@ namespace qAP9
                     while (cursor.vj5N())
                     {
                         rAp6 node = cursor.qjnJ;
-                        ihHA position = (ihHA)fixedPositions.sjEN(node);
+                        ihHA position = (ihHA)fixedPositions.Get(node);
                         if (position != null)
                         {
-                            rowMap.JjEd(node, position.Bj5G.jjg4());
-                            columnMap.JjEd(node, position.gYF4.jjg4());
+                            rowMap.SetInt(node, position.Bj5G.jjg4());
+                            columnMap.SetInt(node, position.gYF4.jjg4());
                         }
                         cursor.fj57();
                     }
@@ -141,13 +141,13 @@ namespace qAP9
                     rAp6 node = bestGrid[row][column];
                     if (node != null)
                     {
-                        rowMap.JjEd(node, row);
-                        columnMap.JjEd(node, column);
+                        rowMap.SetInt(node, row);
+                        columnMap.SetInt(node, column);
                     }
                 }
             }
         }
-        private rAp6[] GetMovableNodes(rAp6[] nodes, IAMR fixedPositions)
+        private rAp6[] GetMovableNodes(rAp6[] nodes, IDataProvider fixedPositions)
         {
             if (fixedPositions == null)
             {
@@ -157,7 +157,7 @@ namespace qAP9
             for (int i = 0; i < nodes.Length; i++)
             {
                 rAp6 node = nodes[i];
-                if (fixedPositions.sjEN(node) == null)
+                if (fixedPositions.Get(node) == null)
                 {
                     movable.Add(node);
                 }
@@ -177,7 +177,7 @@ namespace qAP9
                     rAp6 second = movableNodes[random.ejsh(movableNodes.Length)];
                     if (!object.ReferenceEquals(first, second))
                     {
-                        double oldCost = costs.yjEk(first) + costs.yjEk(second);
+                        double oldCost = costs.GetDouble(first) + costs.GetDouble(second);
                         Swap(first, second, grid);
                         double firstCost = ComputeCost(first);
                         double secondCost = ComputeCost(second);
@@ -185,8 +185,8 @@ namespace qAP9
                         if (Accept(delta, temperature, random))
                         {
                             totalCost += delta;
-                            costs.qjEx(first, firstCost);
-                            costs.qjEx(second, secondCost);
+                            costs.SetDouble(first, firstCost);
+                            costs.SetDouble(second, secondCost);
                         }
                         else
                         {
@@ -200,10 +200,10 @@ namespace qAP9
         }
         private void Swap(rAp6 first, rAp6 second, rAp6[][] grid)
         {
-            int firstRow = rows.FjE7(first);
-            int firstColumn = columns.FjE7(first);
-            int secondRow = rows.FjE7(second);
-            int secondColumn = columns.FjE7(second);
+            int firstRow = rows.GetInt(first);
+            int firstColumn = columns.GetInt(first);
+            int secondRow = rows.GetInt(second);
+            int secondColumn = columns.GetInt(second);
             grid[firstRow][firstColumn] = second;
             SetPosition(second, firstRow, firstColumn);
             grid[secondRow][secondColumn] = first;
@@ -222,8 +222,8 @@ namespace qAP9
                     rAp6 node = grid[i][j];
                     if (node != null)
                     {
-                        rows.JjEd(node, i);
-                        columns.JjEd(node, j);
+                        rows.SetInt(node, i);
+                        columns.SetInt(node, j);
                     }
                 }
             }
@@ -241,7 +241,7 @@ namespace qAP9
                 }
             }
         }
-        private void ApplyFixedPositions(rAp6[][] grid, LqyC graph, IAMR fixedPositions)
+        private void ApplyFixedPositions(rAp6[][] grid, LqyC graph, IDataProvider fixedPositions)
         {
             if (fixedPositions != null)
             {
@@ -249,7 +249,7 @@ namespace qAP9
                 while (cursor.vj5N())
                 {
                     rAp6 node = cursor.qjnJ;
-                    ihHA position = (ihHA)fixedPositions.sjEN(node);
+                    ihHA position = (ihHA)fixedPositions.Get(node);
                     if (position != null)
                     {
                         int row = position.Bj5G.jjg4();
@@ -264,7 +264,7 @@ namespace qAP9
                         }
                         else
                         {
-                            grid[rows.FjE7(node)][columns.FjE7(node)] = null;
+                            grid[rows.GetInt(node)][columns.GetInt(node)] = null;
                             grid[row][column] = node;
                             SetPosition(node, row, column);
                         }
@@ -275,8 +275,8 @@ namespace qAP9
         }
         private void SetPosition(rAp6 node, int row, int column)
         {
-            rows.JjEd(node, row);
-            columns.JjEd(node, column);
+            rows.SetInt(node, row);
+            columns.SetInt(node, column);
         }
         private void FillFromLayout(rAp6[][] grid, rAp6[] nodes, LqyC graph)
         {
@@ -315,7 +315,7 @@ namespace qAP9
             {
                 rAp6 node = cursor.qjnJ;
                 double cost = ComputeCost(node);
-                costs.qjEx(node, cost);
+                costs.SetDouble(node, cost);
                 total += cost;
                 cursor.fj57();
             }
@@ -323,36 +323,36 @@ namespace qAP9
         }
         private double ComputeCost(rAp6 node)
         {
-            int row = rows.FjE7(node);
-            int column = columns.FjE7(node);
+            int row = rows.GetInt(node);
+            int column = columns.GetInt(node);
             double cost = 0.0;
             for (zaldaNia.Algorithms.Edge inEdge = node.CApn; inEdge != null; inEdge = inEdge.cAyg)
             {
                 if (!inEdge.gAy7())
                 {
-                    cost += Math.Abs(column - columns.FjE7(inEdge.Source)) + Math.Abs(row - rows.FjE7(inEdge.Source));
+                    cost += Math.Abs(column - columns.GetInt(inEdge.Source)) + Math.Abs(row - rows.GetInt(inEdge.Source));
                 }
             }
             for (zaldaNia.Algorithms.Edge outEdge = node.GApt; outEdge != null; outEdge = outEdge.gAyd)
             {
                 if (!outEdge.gAy7())
                 {
-                    cost += Math.Abs(column - columns.FjE7(outEdge.Target)) + Math.Abs(row - rows.FjE7(outEdge.Target));
+                    cost += Math.Abs(column - columns.GetInt(outEdge.Target)) + Math.Abs(row - rows.GetInt(outEdge.Target));
                 }
             }
             return cost;
         }
         private class LayoutOrderComparer : IComparer<object>
         {
-            private readonly IAMR order;
-            internal LayoutOrderComparer(IAMR order)
+            private readonly IDataProvider order;
+            internal LayoutOrderComparer(IDataProvider order)
             {
                 this.order = order;
             }
             public int Compare(object x, object y)
             {
-                int first = this.order.FjE7(x);
-                int second = this.order.FjE7(y);
+                int first = this.order.GetInt(x);
+                int second = this.order.GetInt(y);
                 int result = aA0I.a(first, second);
                 if (result == 0)
                 {

@@ -77,7 +77,7 @@ namespace qAP9
 			a(graph, null);
 		}
 		
-		public virtual void  a(LqyC graph, IAMR selection)
+		public virtual void  a(LqyC graph, IDataProvider selection)
 		{
 			this.graph = graph;
 			if (graph.ijb7(LlQv.KlQe) != null)
@@ -120,7 +120,7 @@ namespace qAP9
 			return !(model is mq4W);
 		}
 		
-		private void  CollectCandidates(IAMR selection)
+		private void  CollectCandidates(IDataProvider selection)
 		{
 			candidates = new qqOh();
 			for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
@@ -138,7 +138,7 @@ namespace qAP9
 					nhmK box = label.CjeS;
 					if (box.Aj2A > 0d && box.Vj2V > 0d)
 					{
-						bool movable = (selection == null || selection.VjEc(label)) && HasFreeModel(label) && !IsFixedOnNode(node, label);
+						bool movable = (selection == null || selection.GetBool(label)) && HasFreeModel(label) && !IsFixedOnNode(node, label);
 						candidates.Add(new Candidate(this, label, node, 2, movable));
 					}
 				}
@@ -161,7 +161,7 @@ namespace qAP9
 				for (int i = 0; i < labels.Length; i++)
 				{
 					PAYe label = labels[i];
-					bool movable = (selection == null || selection.VjEc(label)) && HasFreeModel(label);
+					bool movable = (selection == null || selection.GetBool(label)) && HasFreeModel(label);
 					candidates.Add(new Candidate(this, label, edge, 3, movable));
 				}
 			}

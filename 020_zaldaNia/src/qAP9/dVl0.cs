@@ -24,10 +24,10 @@ namespace qAP9
 			double minHeight = minimumHeight;
 			if (minSizeKey != null)
 			{
-				IAMR minSizeProvider = graph.ijb7(minSizeKey);
+				IDataProvider minSizeProvider = graph.ijb7(minSizeKey);
 				if (minSizeProvider != null)
 				{
-					Bhm5 minSize = (Bhm5)minSizeProvider.sjEN(groupNode);
+					Bhm5 minSize = (Bhm5)minSizeProvider.Get(groupNode);
 					if (minSize != null)
 					{
 						minWidth = minSize.EhmX;
@@ -55,10 +55,10 @@ namespace qAP9
 				height = minHeight;
 			}
 			bounds.Mjsp(x, y, width, height);
-			IAMR gridProvider = graph.ijb7(Qlmf.nlmS);
+			IDataProvider gridProvider = graph.ijb7(Qlmf.nlmS);
 			if (gridProvider != null)
 			{
-				TlzK grid = (TlzK)gridProvider.sjEN(groupNode);
+				TlzK grid = (TlzK)gridProvider.Get(groupNode);
 				if (grid != null)
 				{
 					double minX = double.MaxValue;

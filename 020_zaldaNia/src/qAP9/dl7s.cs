@@ -60,7 +60,7 @@ namespace qAP9
 		/// <summary>
 		/// The group data provider that was registered before the layout calculation.
 		/// </summary>
-		private IAMR originalGroupData;
+		private IDataProvider originalGroupData;
 
 		/// <summary>
 		/// Holds the parent of the expanded node inside the layout algorithm.
@@ -591,10 +591,10 @@ namespace qAP9
 			expandedNode = FindExpandedNode(graph);
 			if (expandedNode != null)
 			{
-				IAMR originalHints = graph.ijb7(UlGd.blGx);
+				IDataProvider originalHints = graph.ijb7(UlGd.blGx);
 
 				graph.ujeh(UlGd.blGx, CreateGroupNodeHints(graph));
-				IAMR originalAreaNodes = graph.ijb7(ul74);
+				IDataProvider originalAreaNodes = graph.ijb7(ul74);
 				graph.ujeh(ul74, new dl7s.ExpandedNodeMarker(this));
 				new UlGd(coreStage).ApplyLayout(graph);
 				if (originalAreaNodes != null)
@@ -706,7 +706,7 @@ namespace qAP9
 				while (edges.vj5N())
 				{
 					zaldaNia.Algorithms.Edge edge = edges.SjnK;
-					rAp6 originalEnd = (rAp6)originalEdgeEnds.sjEN(edge);
+					rAp6 originalEnd = (rAp6)originalEdgeEnds.Get(edge);
 					if (edge.Source == expandedNodeParent)
 					{
 						graph.xjbG(edge, originalEnd, edge.Target);
@@ -846,13 +846,13 @@ namespace qAP9
 		/// </summary>
 		private vAxE DetermineArea(LqyC graph, jAYF coreLayout)
 		{
-			IAMR areaNodeMap = graph.ijb7(ul74);
+			IDataProvider areaNodeMap = graph.ijb7(ul74);
 			if (areaNodeMap != null)
 			{
 				if (expandedNode != null)
 				{
-					IAMR boundsMap = graph.ijb7(ll7Z);
-					vAxE originalBounds = ((boundsMap == null) ? null : ((vAxE)boundsMap.sjEN(graph)));
+					IDataProvider boundsMap = graph.ijb7(ll7Z);
+					vAxE originalBounds = ((boundsMap == null) ? null : ((vAxE)boundsMap.Get(graph)));
 					double centerX;
 					double centerY;
 					double width;
@@ -882,7 +882,7 @@ namespace qAP9
 			return FYRe;
 		}
 
-		private vAxE CollectAreaElements(LqyC graph, IAMR areaNodeMap, jAYF coreLayout)
+		private vAxE CollectAreaElements(LqyC graph, IDataProvider areaNodeMap, jAYF coreLayout)
 		{
 			Cqsf areaNodes = new Cqsf();
 			oqwb areaNodeSet = new oqwb();
@@ -890,7 +890,7 @@ namespace qAP9
 			while (nodes.vj5N())
 			{
 				rAp6 node = nodes.qjnJ;
-				if (areaNodeMap.VjEc(node))
+				if (areaNodeMap.GetBool(node))
 				{
 					areaNodes.Add(node);
 					areaNodeSet.Add(node);
@@ -993,7 +993,7 @@ namespace qAP9
 				nodeCursor.fj57();
 			}
 			originalEdgeEnds = null;
-			IAMR originalPaths = graph.ijb7(Tl7y);
+			IDataProvider originalPaths = graph.ijb7(Tl7y);
 			if (expandedNode == null)
 			{
 				bYRi = sYR7(graph, areaNodes, innerEdges);
@@ -1005,7 +1005,7 @@ namespace qAP9
 				while (outerCursor.vj5N())
 				{
 					zaldaNia.Algorithms.Edge edge = outerCursor.SjnK;
-					mhpm originalPath = (originalPaths != null) ? (mhpm)originalPaths.sjEN(edge) : null;
+					mhpm originalPath = (originalPaths != null) ? (mhpm)originalPaths.Get(edge) : null;
 					if (originalEdgeEnds == null)
 					{
 						originalEdgeEnds = uhOT.ahOd();
@@ -1037,12 +1037,12 @@ namespace qAP9
 			}
 			if (TlzK.qlzC(graph) != null)
 			{
-				IAMR nodeDataMap = graph.ijb7(TlzK.slza);
+				IDataProvider nodeDataMap = graph.ijb7(TlzK.slza);
 				gqJh dataCursor = areaNodes.iqsw();
 				while (dataCursor.vj5N())
 				{
 					rAp6 node = dataCursor.qjnJ;
-					ihHA data = (ihHA)nodeDataMap.sjEN(node);
+					ihHA data = (ihHA)nodeDataMap.Get(node);
 					if (data != null)
 					{
 						areaNodeData = data;
@@ -1065,13 +1065,13 @@ namespace qAP9
 					bool fixTarget = true;
 					if (originalEdgeEnds != null)
 					{
-						rAp6 originalEnd = (rAp6)originalEdgeEnds.sjEN(edge);
+						rAp6 originalEnd = (rAp6)originalEdgeEnds.Get(edge);
 						if (originalEnd != null)
 						{
 							if (edge.Source == expandedNodeParent)
 							{
 								fixTarget = false;
-								if (originalEnd == expandedNode && originalPaths != null && originalPaths.sjEN(edge) != null)
+								if (originalEnd == expandedNode && originalPaths != null && originalPaths.Get(edge) != null)
 								{
 									fixSource = false;
 								}
@@ -1079,7 +1079,7 @@ namespace qAP9
 							else if (edge.Target == expandedNodeParent)
 							{
 								fixSource = false;
-								if (originalEnd == expandedNode && originalPaths != null && originalPaths.sjEN(edge) != null)
+								if (originalEnd == expandedNode && originalPaths != null && originalPaths.Get(edge) != null)
 								{
 									fixTarget = false;
 								}
@@ -1104,14 +1104,14 @@ namespace qAP9
 
 		private static rAp6 FindExpandedNode(LqyC graph)
 		{
-			IAMR expandedNodeMap = graph.ijb7(Ql7w);
+			IDataProvider expandedNodeMap = graph.ijb7(Ql7w);
 			if (expandedNodeMap != null)
 			{
 				gqJh nodes = graph.Vjbm();
 				while (nodes.vj5N())
 				{
 					rAp6 node = nodes.qjnJ;
-					if (expandedNodeMap.VjEc(node))
+					if (expandedNodeMap.GetBool(node))
 					{
 						return node;
 					}
@@ -1308,10 +1308,10 @@ namespace qAP9
 				}
 				for (rAp6 group = areaGroupNode; group != null; group = hierarchy.MYUt(group))
 				{
-					fixedGroups.EjEg(group, true);
+					fixedGroups.SetBool(group, true);
 				}
 				hierarchy.TjeK();
-				IAMR originalGroupHints = graph.ijb7(Ql4L.Tl4n);
+				IDataProvider originalGroupHints = graph.ijb7(Ql4L.Tl4n);
 				graph.ujeh(Ql4L.Tl4n, Jh3E.nh3o(fixedGroups));
 				XqXT edgeInfo = uhOT.ahOd();
 				pVA8 coreStage = new pVA8(coreLayout, edgeRouting, edgeInfo);
@@ -1376,7 +1376,7 @@ namespace qAP9
 		/// Helper that places the labels of edges between different groups, optionally while a temporary node blocks
 		/// the given area.
 		/// </summary>
-		internal static void a(LqyC graph, IAMR fixedGroups, vAxE area)
+		internal static void a(LqyC graph, IDataProvider fixedGroups, vAxE area)
 		{
 			klQi hierarchy = new klQi(graph);
 			oqwb labels = new oqwb();
@@ -1386,12 +1386,12 @@ namespace qAP9
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
 				rAp6 sourceGroup = hierarchy.MYUt(edge.Source);
 				rAp6 targetGroup = hierarchy.MYUt(edge.Target);
-				bool sourceOutside = sourceGroup != null && !fixedGroups.VjEc(sourceGroup);
-				bool targetOutside = targetGroup != null && !fixedGroups.VjEc(targetGroup);
+				bool sourceOutside = sourceGroup != null && !fixedGroups.GetBool(sourceGroup);
+				bool targetOutside = targetGroup != null && !fixedGroups.GetBool(targetGroup);
 				if (sourceGroup != targetGroup && (sourceOutside || targetOutside))
 				{
 					rAp6 commonGroup = hierarchy.fYUy(sourceGroup, targetGroup);
-					if (commonGroup == null || fixedGroups.VjEc(commonGroup))
+					if (commonGroup == null || fixedGroups.GetBool(commonGroup))
 					{
 						PAYe[] edgeLabels = graph.tj2G(edge);
 						if (edgeLabels != null)
@@ -1431,15 +1431,15 @@ namespace qAP9
 			}
 			if (klQi.LlQM(graph))
 			{
-				IAMR areaGroupMap = graph.ijb7(ul7Q);
+				IDataProvider areaGroupMap = graph.ijb7(ul7Q);
 				if (areaGroupMap != null)
 				{
-					IAMR groupNodeMap = graph.ijb7(LlQv.KlQe);
+					IDataProvider groupNodeMap = graph.ijb7(LlQv.KlQe);
 					gqJh nodes = graph.Vjbm();
 					while (nodes.vj5N())
 					{
 						rAp6 node = nodes.qjnJ;
-						if (areaGroupMap.VjEc(node) && groupNodeMap.VjEc(node))
+						if (areaGroupMap.GetBool(node) && groupNodeMap.GetBool(node))
 						{
 							areaGroupNode = node;
 							return;
@@ -1467,12 +1467,12 @@ namespace qAP9
 			int level = 1;
 			while (node != root)
 			{
-				depths.JjEd(node, level++);
+				depths.SetInt(node, level++);
 				node = hierarchy.MYUt(node);
 			}
 			if (root != null)
 			{
-				depths.JjEd(root, level);
+				depths.SetInt(root, level);
 			}
 			rAp6 ancestor = hierarchy.MYUt(cursor.qjnJ);
 			cursor.fj57();
@@ -1483,14 +1483,14 @@ namespace qAP9
 				{
 					return root;
 				}
-				if (depths.FjE7(node) < depths.FjE7(ancestor))
+				if (depths.GetInt(node) < depths.GetInt(ancestor))
 				{
-					while (depths.FjE7(node) == 0)
+					while (depths.GetInt(node) == 0)
 					{
-						depths.JjEd(node, 1);
+						depths.SetInt(node, 1);
 						node = hierarchy.MYUt(node);
 					}
-					if (depths.FjE7(node) != 1 && depths.FjE7(node) > depths.FjE7(ancestor))
+					if (depths.GetInt(node) != 1 && depths.GetInt(node) > depths.GetInt(ancestor))
 					{
 						ancestor = node;
 					}
@@ -1504,7 +1504,7 @@ namespace qAP9
 			return ancestor;
 		}
 
-		private sealed class ExpandedNodeMarker : tA3v
+		private sealed class ExpandedNodeMarker : DataProviderBase
 		{
 			private readonly dl7s owner;
 
@@ -1513,13 +1513,13 @@ namespace qAP9
 				this.owner = owner;
 			}
 
-			public override bool VjEc(object item)
+			public override bool GetBool(object item)
 			{
 				return item == (object)owner.expandedNode;
 			}
 		}
 
-		private sealed class GroupDataWrapper : tA3v
+		private sealed class GroupDataWrapper : DataProviderBase
 		{
 			private readonly dl7s owner;
 
@@ -1528,13 +1528,13 @@ namespace qAP9
 				this.owner = owner;
 			}
 
-			public override object sjEN(object item)
+			public override object Get(object item)
 			{
 				if (item == (object)owner.expandedNodeParent)
 				{
 					return null;
 				}
-				return owner.originalGroupData.sjEN(item);
+				return owner.originalGroupData.Get(item);
 			}
 		}
 
@@ -1632,9 +1632,9 @@ namespace qAP9
 
 		internal class wlkW : nAvr
 		{
-			private readonly IAMR edgeInfo;
+			private readonly IDataProvider edgeInfo;
 
-			internal wlkW(jAYF coreLayout, IAMR edgeInfo) : base(coreLayout)
+			internal wlkW(jAYF coreLayout, IDataProvider edgeInfo) : base(coreLayout)
 			{
 				this.edgeInfo = edgeInfo;
 			}
@@ -1646,7 +1646,7 @@ namespace qAP9
 				while (edges.vj5N())
 				{
 					zaldaNia.Algorithms.Edge edge = edges.SjnK;
-					HVAJ.uVAL info = (HVAJ.uVAL)edgeInfo.sjEN(edge);
+					HVAJ.uVAL info = (HVAJ.uVAL)edgeInfo.Get(edge);
 					if (info != null)
 					{
 						mhpm path = graph.hja6(edge);

@@ -137,7 +137,7 @@ namespace qAP9
 
 		public virtual void a(YlAN label, bool inverted)
 		{
-			this.invertedLabels.EjEg(label, inverted);
+			this.invertedLabels.SetBool(label, inverted);
 			this.labelHandler.cjMW(this.graph, label, inverted ? this.direction.HqSk : this.direction);
 			this.layoutCache.Reset();
 			this.labelGroups.Add(label);
@@ -219,7 +219,7 @@ namespace qAP9
 			while (labels.fh())
 			{
 				YlAN label = (YlAN)labels.qjo3();
-				bool inverted = this.invertedLabels.VjEc(label);
+				bool inverted = this.invertedLabels.GetBool(label);
 				this.labelHandler.cjMW(this.graph, label, inverted ? newDirection.HqSk : newDirection);
 			}
 			qqOh allLabels = this.labelGroups.all;
@@ -336,7 +336,7 @@ namespace qAP9
 
 			public virtual fhpl Position(YlAN label)
 			{
-				return (fhpl)this.positions.sjEN(label);
+				return (fhpl)this.positions.Get(label);
 			}
 
 			public virtual Bhm5 Bounds()
@@ -434,7 +434,7 @@ namespace qAP9
 				while (labels.fh())
 				{
 					YlAN label = (YlAN)labels.qjo3();
-					fhpl position = (fhpl)this.positions.sjEN(label);
+					fhpl position = (fhpl)this.positions.Get(label);
 					fhpl shifted = new fhpl(position.X - originX, position.Y - originY);
 					this.positions.Set(label, shifted);
 				}
@@ -503,7 +503,7 @@ namespace qAP9
 				while (labels.fh())
 				{
 					YlAN label = (YlAN)labels.qjo3();
-					fhpl position = (fhpl)this.positions.sjEN(label);
+					fhpl position = (fhpl)this.positions.Get(label);
 					fhpl shifted = new fhpl(position.X - originX, position.Y - originY);
 					this.positions.Set(label, shifted);
 				}
@@ -551,7 +551,7 @@ namespace qAP9
 					this.centered.Add(label);
 					return;
 				}
-				bool inverted = this.parent.invertedLabels.VjEc(label);
+				bool inverted = this.parent.invertedLabels.GetBool(label);
 				bool sameSide;
 				if (!this.parent.separateSides || this.parent.direction.Vertical)
 				{

@@ -16,8 +16,8 @@ namespace qAP9
 		private XqXT sourcePortCandidates;
 		private XqXT targetPortCandidates;
 		private NqCc portCandidateSets;
-		private IAMR originalNodeIdProvider;
-		private IAMR originalParentIdProvider;
+		private IDataProvider originalNodeIdProvider;
+		private IDataProvider originalParentIdProvider;
 		private NqCc parentIdMap;
 		private XqXT descriptorMap;
 		private bool hasCustomDescriptors;
@@ -45,89 +45,89 @@ namespace qAP9
 			defaultDescriptor = h;
 			edgeFlags = j;
 			sourcePortConstraints = g.Cjb0();
-			IAMR sourcePortConstraintProvider = g.ijb7(LllN.dllK);
+			IDataProvider sourcePortConstraintProvider = g.ijb7(LllN.dllK);
 			targetPortConstraints = g.Cjb0();
-			IAMR targetPortConstraintProvider = g.ijb7(LllN.sllC);
+			IDataProvider targetPortConstraintProvider = g.ijb7(LllN.sllC);
 			portCandidateSets = g.IjbT();
-			IAMR portCandidateSetProvider = g.ijb7(eqUe.wqU2);
+			IDataProvider portCandidateSetProvider = g.ijb7(eqUe.wqU2);
 			sourcePortCandidates = g.Cjb0();
-			IAMR sourcePortCandidateProvider = g.ijb7(Ulh1.Wlhm);
+			IDataProvider sourcePortCandidateProvider = g.ijb7(Ulh1.Wlhm);
 			targetPortCandidates = g.Cjb0();
-			IAMR targetPortCandidateProvider = g.ijb7(Ulh1.Rlhp);
+			IDataProvider targetPortCandidateProvider = g.ijb7(Ulh1.Rlhp);
 			sourcePortGroupIds = g.Cjb0();
-			IAMR sourcePortGroupIdProvider = g.ijb7(Ulh1.ylh9);
+			IDataProvider sourcePortGroupIdProvider = g.ijb7(Ulh1.ylh9);
 			targetPortGroupIds = g.Cjb0();
-			IAMR targetPortGroupIdProvider = g.ijb7(Ulh1.qlhU);
+			IDataProvider targetPortGroupIdProvider = g.ijb7(Ulh1.qlhU);
 			sourceGroupIds = g.Cjb0();
-			IAMR sourceGroupIdProvider = g.ijb7(Ulh1.RlhF);
+			IDataProvider sourceGroupIdProvider = g.ijb7(Ulh1.RlhF);
 			targetGroupIds = g.Cjb0();
-			IAMR targetGroupIdProvider = g.ijb7(Ulh1.vlhT);
+			IDataProvider targetGroupIdProvider = g.ijb7(Ulh1.vlhT);
 			descriptorMap = g.Cjb0();
 			edgeInfoCache = new Bqwq();
-			IAMR descriptorProvider = g.ijb7(bALm.pALU);
-			IAMR orientationProvider = g.ijb7(OrientationLayoutKey);
+			IDataProvider descriptorProvider = g.ijb7(bALm.pALU);
+			IDataProvider orientationProvider = g.ijb7(OrientationLayoutKey);
 			if (orientationProvider != null)
 			{
-				orientationLayout = (zAM9)orientationProvider.sjEN(g);
+				orientationLayout = (zAM9)orientationProvider.Get(g);
 			}
 			for (fqJR cursor = g.Cjbp(); cursor.vj5N(); cursor.fj57())
 			{
 				zaldaNia.Algorithms.Edge edge = cursor.SjnK;
 
-				object sourceConstraint = sourcePortConstraintProvider != null ? sourcePortConstraintProvider.sjEN(edge) : null;
+				object sourceConstraint = sourcePortConstraintProvider != null ? sourcePortConstraintProvider.Get(edge) : null;
 				if (sourceConstraint != null)
 				{
 					sourcePortConstraints.Set(edge, sourceConstraint);
 					hasPortConstraints = true;
 				}
-				object targetConstraint = targetPortConstraintProvider != null ? targetPortConstraintProvider.sjEN(edge) : null;
+				object targetConstraint = targetPortConstraintProvider != null ? targetPortConstraintProvider.Get(edge) : null;
 				if (targetConstraint != null)
 				{
 					targetPortConstraints.Set(edge, targetConstraint);
 					hasPortConstraints = true;
 				}
 
-				eqUe sourceSet = portCandidateSetProvider != null ? (eqUe)portCandidateSetProvider.sjEN(edge.Source) : null;
+				eqUe sourceSet = portCandidateSetProvider != null ? (eqUe)portCandidateSetProvider.Get(edge.Source) : null;
 				if (sourceSet != null && sourceSet.NjLj() > 0)
 				{
 					AddPortCandidateSet(edge.Source, sourceSet);
 				}
-				eqUe targetSet = portCandidateSetProvider != null ? (eqUe)portCandidateSetProvider.sjEN(edge.Target) : null;
+				eqUe targetSet = portCandidateSetProvider != null ? (eqUe)portCandidateSetProvider.Get(edge.Target) : null;
 				if (targetSet != null && targetSet.NjLj() > 0)
 				{
 					AddPortCandidateSet(edge.Target, targetSet);
 				}
 
-				object sourceCandidates = sourcePortCandidateProvider != null ? sourcePortCandidateProvider.sjEN(edge) : null;
+				object sourceCandidates = sourcePortCandidateProvider != null ? sourcePortCandidateProvider.Get(edge) : null;
 				if (sourceCandidates != null)
 				{
 					sourcePortCandidates.Set(edge, sourceCandidates);
 					hasPortCandidates = true;
 				}
-				object targetCandidates = targetPortCandidateProvider != null ? targetPortCandidateProvider.sjEN(edge) : null;
+				object targetCandidates = targetPortCandidateProvider != null ? targetPortCandidateProvider.Get(edge) : null;
 				if (targetCandidates != null)
 				{
 					targetPortCandidates.Set(edge, targetCandidates);
 					hasPortCandidates = true;
 				}
 
-				object sourcePortGroupId = sourcePortGroupIdProvider != null ? sourcePortGroupIdProvider.sjEN(edge) : null;
+				object sourcePortGroupId = sourcePortGroupIdProvider != null ? sourcePortGroupIdProvider.Get(edge) : null;
 				if (sourcePortGroupId != null)
 				{
 					sourcePortGroupIds.Set(edge, sourcePortGroupId);
 				}
-				object targetPortGroupId = targetPortGroupIdProvider != null ? targetPortGroupIdProvider.sjEN(edge) : null;
+				object targetPortGroupId = targetPortGroupIdProvider != null ? targetPortGroupIdProvider.Get(edge) : null;
 				if (targetPortGroupId != null)
 				{
 					targetPortGroupIds.Set(edge, targetPortGroupId);
 				}
 
-				object sourceGroupId = sourceGroupIdProvider != null && sourcePortGroupId == null ? sourceGroupIdProvider.sjEN(edge) : null;
+				object sourceGroupId = sourceGroupIdProvider != null && sourcePortGroupId == null ? sourceGroupIdProvider.Get(edge) : null;
 				if (sourceGroupId != null)
 				{
 					sourceGroupIds.Set(edge, sourceGroupId);
 				}
-				object targetGroupId = targetGroupIdProvider != null && targetPortGroupId == null ? targetGroupIdProvider.sjEN(edge) : null;
+				object targetGroupId = targetGroupIdProvider != null && targetPortGroupId == null ? targetGroupIdProvider.Get(edge) : null;
 				if (targetGroupId != null)
 				{
 					targetGroupIds.Set(edge, targetGroupId);
@@ -151,9 +151,9 @@ namespace qAP9
 				TransformDescriptorPoints(edge, descriptor);
 			}
 		}
-		private qAKz GetDescriptor(zaldaNia.Algorithms.Edge edge, IAMR provider)
+		private qAKz GetDescriptor(zaldaNia.Algorithms.Edge edge, IDataProvider provider)
 		{
-			qAKz descriptor = provider != null ? (qAKz)provider.sjEN(edge) : null;
+			qAKz descriptor = provider != null ? (qAKz)provider.Get(edge) : null;
 			if (descriptor != null)
 			{
 				return descriptor;
@@ -162,7 +162,7 @@ namespace qAP9
 		}
 		internal virtual void b()
 		{
-			IAMR provider = graph.ijb7(bALm.pALU);
+			IDataProvider provider = graph.ijb7(bALm.pALU);
 			for (fqJR cursor = graph.Cjbp(); cursor.vj5N(); cursor.fj57())
 			{
 				zaldaNia.Algorithms.Edge edge = cursor.SjnK;
@@ -181,7 +181,7 @@ namespace qAP9
 			{
 				portCandidateSets = graph.IjbT();
 			}
-			if (portCandidateSets.sjEN(node) == null)
+			if (portCandidateSets.Get(node) == null)
 			{
 				portCandidateSets.Set(node, new BA8j(candidateSet));
 			}
@@ -480,7 +480,7 @@ namespace qAP9
 				dummyNodes = graph.IjbT();
 				InstallParentProviders();
 			}
-			dummyNodes.EjEg(node, true);
+			dummyNodes.SetBool(node, true);
 			return node;
 		}
 		private void InstallParentProviders()
@@ -502,13 +502,13 @@ namespace qAP9
 		{
 			qqOh boxes = new qqOh();
 			Cqsf candidates = new Cqsf();
-			IAMR groupProvider = graph.ijb7(LlQv.KlQe);
+			IDataProvider groupProvider = graph.ijb7(LlQv.KlQe);
 			if (groupProvider != null)
 			{
 				for (gqJh nodeCursor = graph.Vjbm(); nodeCursor.vj5N(); nodeCursor.fj57())
 				{
 					rAp6 node = nodeCursor.qjnJ;
-					if (groupProvider.VjEc(node))
+					if (groupProvider.GetBool(node))
 					{
 						boxes.Add(new eAsJ.NodeBox(graph, node, true));
 					}
@@ -552,14 +552,14 @@ namespace qAP9
 			}
 			if (parent != null)
 			{
-				parentIdMap.Set(node, graph.ijb7(LlQv.QlQB).sjEN(parent));
+				parentIdMap.Set(node, graph.ijb7(LlQv.QlQB).Get(parent));
 			}
 		}
 		internal virtual BA8j a(rAp6 node)
 		{
 			if (portCandidateSets != null)
 			{
-				return (BA8j)portCandidateSets.sjEN(node);
+				return (BA8j)portCandidateSets.Get(node);
 			}
 			return null;
 		}
@@ -569,7 +569,7 @@ namespace qAP9
 		}
 		internal virtual qAKz b(zaldaNia.Algorithms.Edge edge)
 		{
-			return (qAKz)descriptorMap.sjEN(edge);
+			return (qAKz)descriptorMap.Get(edge);
 		}
 		internal virtual void b(zaldaNia.Algorithms.Edge edge, qAKz descriptor)
 		{
@@ -579,25 +579,25 @@ namespace qAP9
 		{
 			if (source ^ e(edge))
 			{
-				return mqfE.b(sourcePortConstraints.sjEN(edge));
+				return mqfE.b(sourcePortConstraints.Get(edge));
 			}
-			return mqfE.b(targetPortConstraints.sjEN(edge));
+			return mqfE.b(targetPortConstraints.Get(edge));
 		}
 		internal virtual Jlly b(zaldaNia.Algorithms.Edge edge, bool source)
 		{
 			if (source ^ e(edge))
 			{
-				return (Jlly)sourcePortCandidates.sjEN(edge);
+				return (Jlly)sourcePortCandidates.Get(edge);
 			}
-			return (Jlly)targetPortCandidates.sjEN(edge);
+			return (Jlly)targetPortCandidates.Get(edge);
 		}
 		internal virtual object c(zaldaNia.Algorithms.Edge edge, bool source)
 		{
 			if (source ^ e(edge))
 			{
-				return sourcePortGroupIds.sjEN(edge);
+				return sourcePortGroupIds.Get(edge);
 			}
-			return targetPortGroupIds.sjEN(edge);
+			return targetPortGroupIds.Get(edge);
 		}
 		internal virtual void a(zaldaNia.Algorithms.Edge edge, object groupId, bool source)
 		{
@@ -612,9 +612,9 @@ namespace qAP9
 		{
 			if (source ^ e(edge))
 			{
-				return sourceGroupIds.sjEN(edge);
+				return sourceGroupIds.Get(edge);
 			}
-			return targetGroupIds.sjEN(edge);
+			return targetGroupIds.Get(edge);
 		}
 		internal virtual void b(zaldaNia.Algorithms.Edge edge, object groupId, bool source)
 		{
@@ -668,7 +668,7 @@ namespace qAP9
 					edgeDataMap.Set(current, new FAwc(current, this));
 				}
 			}
-			return (FAwc)edgeDataMap.sjEN(edge);
+			return (FAwc)edgeDataMap.Get(edge);
 		}
 		internal virtual void d(zaldaNia.Algorithms.Edge edge)
 		{
@@ -676,14 +676,14 @@ namespace qAP9
 			{
 				reversedEdges = graph.Cjb0();
 			}
-			reversedEdges.EjEg(edge, !reversedEdges.VjEc(edge));
+			reversedEdges.SetBool(edge, !reversedEdges.GetBool(edge));
 			graph.ReverseEdge(edge);
 			VlAI.klAQ(graph.Pj2h(edge));
 			UpdateEdgeData(edge);
 		}
 		internal virtual bool e(zaldaNia.Algorithms.Edge edge)
 		{
-			return reversedEdges != null && reversedEdges.VjEc(edge);
+			return reversedEdges != null && reversedEdges.GetBool(edge);
 		}
 		internal virtual void a(nAJd group)
 		{
@@ -696,7 +696,7 @@ namespace qAP9
 			for (fqJR cursor = group.d().thhs(); cursor.vj5N(); cursor.fj57())
 			{
 				zaldaNia.Algorithms.Edge edge = cursor.SjnK;
-				if (firstEdgeGroupMap.sjEN(edge) != null)
+				if (firstEdgeGroupMap.Get(edge) != null)
 				{
 					if (secondEdgeGroupMap == null)
 					{
@@ -754,7 +754,7 @@ namespace qAP9
 		{
 			if (originalEdges != null)
 			{
-				object original = originalEdges.sjEN(g);
+				object original = originalEdges.Get(g);
 				if (original != null)
 				{
 					return original;
@@ -768,7 +768,7 @@ namespace qAP9
 			{
 				return null;
 			}
-			return (nAJd)firstEdgeGroupMap.sjEN(g);
+			return (nAJd)firstEdgeGroupMap.Get(g);
 		}
 		internal virtual nAJd sj2T(zaldaNia.Algorithms.Edge g)
 		{
@@ -776,7 +776,7 @@ namespace qAP9
 			{
 				return null;
 			}
-			return (nAJd)secondEdgeGroupMap.sjEN(g);
+			return (nAJd)secondEdgeGroupMap.Get(g);
 		}
 		internal virtual void a(zaldaNia.Algorithms.Edge edge, nAJd group)
 		{
@@ -792,15 +792,15 @@ namespace qAP9
 		}
 		internal virtual bool b(rAp6 node)
 		{
-			return node != null && dummyNodes != null && dummyNodes.VjEc(node);
+			return node != null && dummyNodes != null && dummyNodes.GetBool(node);
 		}
 		internal virtual bool fjbI(zaldaNia.Algorithms.Edge g)
 		{
-			return edgeFlags.VjEc(g);
+			return edgeFlags.GetBool(g);
 		}
 		internal virtual void e(zaldaNia.Algorithms.Edge edge, bool value)
 		{
-			edgeFlags.EjEg(edge, value);
+			edgeFlags.SetBool(edge, value);
 		}
 		internal virtual aACe a(zaldaNia.Algorithms.Edge edge, Plic layers)
 		{
@@ -890,35 +890,35 @@ namespace qAP9
 				}
 			}
 		}
-		private class ParentIdProvider : tA3v
+		private class ParentIdProvider : DataProviderBase
 		{
-			private readonly IAMR originalProvider;
-			private readonly IAMR parentMap;
-			internal ParentIdProvider(IAMR g, IAMR h)
+			private readonly IDataProvider originalProvider;
+			private readonly IDataProvider parentMap;
+			internal ParentIdProvider(IDataProvider g, IDataProvider h)
 			{
 				originalProvider = g;
 				parentMap = h;
 			}
-			public override object sjEN(object g)
+			public override object Get(object g)
 			{
-				object value = originalProvider != null ? originalProvider.sjEN(g) : null;
+				object value = originalProvider != null ? originalProvider.Get(g) : null;
 				if (value != null)
 				{
 					return value;
 				}
-				return parentMap.sjEN(g);
+				return parentMap.Get(g);
 			}
 		}
-		private class NodeIdProvider : tA3v
+		private class NodeIdProvider : DataProviderBase
 		{
-			private readonly IAMR originalProvider;
-			internal NodeIdProvider(IAMR g)
+			private readonly IDataProvider originalProvider;
+			internal NodeIdProvider(IDataProvider g)
 			{
 				originalProvider = g;
 			}
-			public override object sjEN(object g)
+			public override object Get(object g)
 			{
-				object value = originalProvider.sjEN(g);
+				object value = originalProvider.Get(g);
 				if (value == null)
 				{
 					return g;

@@ -309,7 +309,7 @@ namespace qAP9
 
         protected virtual eVYW.oVOA dj5b(Edge edge)
         {
-            eVYW.oVOA info = (eVYW.oVOA)this.edgeInfos.sjEN((object)edge);
+            eVYW.oVOA info = (eVYW.oVOA)this.edgeInfos.Get((object)edge);
             if (info == null)
             {
                 info = this.Ej5i();

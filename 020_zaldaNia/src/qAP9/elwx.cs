@@ -23,7 +23,7 @@ namespace qAP9
 			defaultLastSegmentLength = defaultFirstSegmentLength = minimumSegmentLength;
 		}
 
-		public virtual void VYp5([NotNull] LqyC graph, [NotNull] rAp6 node, [NotNull] IAMR spc, [NotNull] IAMR tpc)
+		public virtual void VYp5([NotNull] LqyC graph, [NotNull] rAp6 node, [NotNull] IDataProvider spc, [NotNull] IDataProvider tpc)
 		{
 			int count = 0;
 
@@ -44,8 +44,8 @@ namespace qAP9
 					}
 
 					entry.Tlw4 = edge;
-					entry.IlwQ = dqAy.a((Jlly) spc.sjEN(edge), 3);
-					entry.rlwz = dqAy.a((Jlly) tpc.sjEN(edge), 0);
+					entry.IlwQ = dqAy.a((Jlly) spc.Get(edge), 3);
+					entry.rlwz = dqAy.a((Jlly) tpc.Get(edge), 0);
 					entry.blZH = Nq0S.a(edge, octilinearLoops, graph.ijb7(rlDQ.ol8R));
 					entry.ilZA = RotationIndex(entry, graph);
 					count++;
@@ -59,12 +59,12 @@ namespace qAP9
 			CalculateLoops(graph, node, count, null, KqGK.a((zaldaNia.Algorithms.Graph) graph), Hqjg.a(graph), long.MaxValue);
 		}
 
-		public virtual void VYp5([NotNull] LqyC graph, [NotNull] rAp6 node, [NotNull] qqOh selfLoops, [NotNull] IAMR spc, [NotNull] IAMR tpc)
+		public virtual void VYp5([NotNull] LqyC graph, [NotNull] rAp6 node, [NotNull] qqOh selfLoops, [NotNull] IDataProvider spc, [NotNull] IDataProvider tpc)
 		{
 			VYp5(graph, node, selfLoops.kqOD, spc, tpc, null, KqGK.a((zaldaNia.Algorithms.Graph) graph), Hqjg.a(graph), graph.ijb7(rlDQ.ol8R), null, long.MaxValue);
 		}
 
-		internal virtual void VYp5(LqyC graph, rAp6 node, HhGx selfLoops, IAMR spc, IAMR tpc, zh1E[] obstacles, KqGK context, Hqjg helper, IAMR octilinearData, IAMR previousLoops, long timestamp)
+		internal virtual void VYp5(LqyC graph, rAp6 node, HhGx selfLoops, IDataProvider spc, IDataProvider tpc, zh1E[] obstacles, KqGK context, Hqjg helper, IDataProvider octilinearData, IDataProvider previousLoops, long timestamp)
 		{
 
 			int count = 0;
@@ -86,7 +86,7 @@ namespace qAP9
 					}
 
 					entry.Tlw4 = edge;
-					klwS oldSelfEdgeEntry = previousLoops != null ? (klwS) previousLoops.sjEN(edge) : null;
+					klwS oldSelfEdgeEntry = previousLoops != null ? (klwS) previousLoops.Get(edge) : null;
 					if (oldSelfEdgeEntry != null)
 					{
 						entry.IlwQ = oldSelfEdgeEntry.IlwQ;
@@ -96,8 +96,8 @@ namespace qAP9
 					}
 					else
 					{
-						entry.IlwQ = spc == null ? 3 : dqAy.a((Jlly) spc.sjEN(edge), 3);
-						entry.rlwz = tpc == null ? 0 : dqAy.a((Jlly) tpc.sjEN(edge), 0);
+						entry.IlwQ = spc == null ? 3 : dqAy.a((Jlly) spc.Get(edge), 3);
+						entry.rlwz = tpc == null ? 0 : dqAy.a((Jlly) tpc.Get(edge), 0);
 						entry.blZH = Nq0S.a(edge, octilinearLoops, octilinearData);
 						entry.ilZA = RotationIndex(entry, graph);
 					}
@@ -1151,66 +1151,66 @@ namespace qAP9
 
 		protected virtual double ojyW([NotNull] LqyC graph, [NotNull] zaldaNia.Algorithms.Edge edge)
 		{
-			IAMR idataMap = graph.ijb7(clwL);
+			IDataProvider idataMap = graph.ijb7(clwL);
 			if (idataMap != null)
 			{
-				return idataMap.yjEk(edge);
+				return idataMap.GetDouble(edge);
 			}
 			return defaultFirstSegmentLength;
 		}
 
 		protected virtual bool vYpo([NotNull] LqyC graph, [NotNull] zaldaNia.Algorithms.Edge edge)
 		{
-			IAMR idataMap = graph.ijb7(slwr);
-			return idataMap != null && idataMap.VjEc(edge);
+			IDataProvider idataMap = graph.ijb7(slwr);
+			return idataMap != null && idataMap.GetBool(edge);
 		}
 
 		protected virtual double gYpW([NotNull] LqyC graph, [NotNull] zaldaNia.Algorithms.Edge edge)
 		{
-			IAMR idataMap = graph.ijb7(Plwt);
+			IDataProvider idataMap = graph.ijb7(Plwt);
 			if (idataMap != null)
 			{
-				return idataMap.yjEk(edge);
+				return idataMap.GetDouble(edge);
 			}
 			return 0d;
 		}
 
 		protected virtual double BjyJ([NotNull] LqyC graph, [NotNull] zaldaNia.Algorithms.Edge edge)
 		{
-			IAMR idataMap = graph.ijb7(llwn);
+			IDataProvider idataMap = graph.ijb7(llwn);
 			if (idataMap != null)
 			{
-				return idataMap.yjEk(edge);
+				return idataMap.GetDouble(edge);
 			}
 			return defaultLastSegmentLength;
 		}
 
 		protected virtual double RYpX([NotNull] LqyC graph, [NotNull] zaldaNia.Algorithms.Edge edge)
 		{
-			IAMR idataMap = graph.ijb7(Hlws);
+			IDataProvider idataMap = graph.ijb7(Hlws);
 			if (idataMap != null)
 			{
-				return idataMap.yjEk(edge);
+				return idataMap.GetDouble(edge);
 			}
 			return defaultEdgeDistance;
 		}
 
 		protected virtual double EYpJ([NotNull] LqyC graph, [NotNull] rAp6 node)
 		{
-			IAMR idataMap = graph.ijb7(UlwC);
+			IDataProvider idataMap = graph.ijb7(UlwC);
 			if (idataMap != null)
 			{
-				return idataMap.yjEk(node);
+				return idataMap.GetDouble(node);
 			}
 			return Math.Max(defaultEdgeDistance, Math.Max(defaultFirstSegmentLength, defaultLastSegmentLength));
 		}
 
 		internal virtual double gYpK(LqyC graph, zaldaNia.Algorithms.Edge edge)
 		{
-			IAMR idataMap = graph.ijb7(clwa);
+			IDataProvider idataMap = graph.ijb7(clwa);
 			if (idataMap != null)
 			{
-				return idataMap.yjEk(edge);
+				return idataMap.GetDouble(edge);
 			}
 			return 1d;
 		}

@@ -206,7 +206,7 @@ namespace qAP9
 
             assigner.c(Vjst());
 
-            IAMR horizontal = graph.ijb7(kqZv);
+            IDataProvider horizontal = graph.ijb7(kqZv);
             if (horizontal == null)
             {
                 horizontal = uhOT.chOk();
@@ -217,7 +217,7 @@ namespace qAP9
             {
                 createdHorizontalAssignment = false;
             }
-            IAMR vertical = graph.ijb7(hqZB);
+            IDataProvider vertical = graph.ijb7(hqZB);
             if (vertical == null)
             {
                 vertical = uhOT.chOk();
@@ -232,19 +232,19 @@ namespace qAP9
 
         private void StoreAssignments(LqyC graph)
         {
-            IAMR horizontal = graph.ijb7(kqZv);
+            IDataProvider horizontal = graph.ijb7(kqZv);
             CopyAssignment(horizontal, alignment.DAuQ, graph);
-            IAMR vertical = graph.ijb7(hqZB);
+            IDataProvider vertical = graph.ijb7(hqZB);
             CopyAssignment(vertical, alignment.lAuz, graph);
         }
 
-        private void CopyAssignment(IAMR assignmentData, int[] primitiveArray, LqyC graph)
+        private void CopyAssignment(IDataProvider assignmentData, int[] primitiveArray, LqyC graph)
         {
             gqJh nodeIterator = graph.Vjbm();
             while (nodeIterator.vj5N())
             {
                 rAp6 n = nodeIterator.qjnJ;
-                primitiveArray[n.mApJ()] = assignmentData.FjE7(n);
+                primitiveArray[n.mApJ()] = assignmentData.GetInt(n);
                 nodeIterator.fj57();
             }
         }

@@ -13,13 +13,13 @@ namespace qAP9
 
         public static readonly ThhK<double> QVzQ = new ThhK<double>(typeof(fVzZ), "BorderBasedDDC", "RightMinDistanceDpKey");
 
-        private IAMR leftBorders;
+        private IDataProvider leftBorders;
 
-        private IAMR rightBorders;
+        private IDataProvider rightBorders;
 
-        private IAMR leftMinDistances;
+        private IDataProvider leftMinDistances;
 
-        private IAMR rightMinDistances;
+        private IDataProvider rightMinDistances;
 
         private bool hasData;
 
@@ -47,9 +47,9 @@ namespace qAP9
             if (!hasData) {
                 return 0;
             }
-            double leftBorder = (leftBorders != null && rightNode != null ? leftBorders.yjEk(rightNode) : 0);
-            double rightBorder = (rightBorders != null && leftNode != null ? rightBorders.yjEk(leftNode) : 0);
-            double minDistance = Math.Max((leftMinDistances != null && rightNode != null ? leftMinDistances.yjEk(rightNode) : 0), (rightMinDistances != null && leftNode != null ? rightMinDistances.yjEk(leftNode) : 0));
+            double leftBorder = (leftBorders != null && rightNode != null ? leftBorders.GetDouble(rightNode) : 0);
+            double rightBorder = (rightBorders != null && leftNode != null ? rightBorders.GetDouble(leftNode) : 0);
+            double minDistance = Math.Max((leftMinDistances != null && rightNode != null ? leftMinDistances.GetDouble(rightNode) : 0), (rightMinDistances != null && leftNode != null ? rightMinDistances.GetDouble(leftNode) : 0));
             return Math.Max(leftBorder + rightBorder, minDistance);
         }
     }

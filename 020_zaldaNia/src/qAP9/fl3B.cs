@@ -84,20 +84,20 @@ namespace qAP9
             childBusDistance = b;
         }
 
-        private IAMR GetRowIndices(rAp6 node)
+        private IDataProvider GetRowIndices(rAp6 node)
         {
-            IAMR returnValue = node.Graph.ijb7(Al3E);
+            IDataProvider returnValue = node.Graph.ijb7(Al3E);
             if (rowMode != 1)
             {
                 if (returnValue != null)
                 {
                     if (rowMode == 2)
                     {
-                        IAMR dp = uhOT.chOk();
+                        IDataProvider dp = uhOT.chOk();
                         int offset = 0;
                         gqJh enumerator = node.LApb();
                         while (enumerator.vj5N()) {
-                            ((NqCc) dp).JjEd(enumerator.qjnJ, offset++);
+                            ((NqCc) dp).SetInt(enumerator.qjnJ, offset++);
                             enumerator.fj57();
                         }
 
@@ -175,7 +175,7 @@ namespace qAP9
                 return returnValue;
             }
 
-            IAMR parents;
+            IDataProvider parents;
             if (computeGridRows)
             {
                 int childcount = localRoot.XApW();
@@ -194,7 +194,7 @@ namespace qAP9
                         cCounter = 0;
                     }
 
-                    ((NqCc) parents).JjEd(child, rowIndex);
+                    ((NqCc) parents).SetInt(child, rowIndex);
                     cCounter++;
                     enumerator.fj57();
                 }
@@ -330,10 +330,10 @@ namespace qAP9
             bounds.WjSr();
         }
 
-        private Lqf3 BuildRows(rAp6 node, IAMR rowIndices)
+        private Lqf3 BuildRows(rAp6 node, IDataProvider rowIndices)
         {
             Lqf3 returnValue = new Lqf3();
-            int rowIndex = rowIndices.FjE7(node.GApt.Target);
+            int rowIndex = rowIndices.GetInt(node.GApt.Target);
             zaldaNia.Algorithms.Edge curParentEdge = node.LApa;
             Cqsf curSequence = new Cqsf();
             fqJR enumerator = node.BApE(null);
@@ -341,7 +341,7 @@ namespace qAP9
             {
                 zaldaNia.Algorithms.Edge parentEdge = enumerator.SjnK;
                 rAp6 parentNode = parentEdge.Target;
-                int curRowIndex = rowIndices.FjE7(parentNode);
+                int curRowIndex = rowIndices.GetInt(parentNode);
                 if (curRowIndex > rowIndex)
                 {
                     returnValue.Add(curSequence.Mqs4());
@@ -393,7 +393,7 @@ namespace qAP9
             double returnValue = 0.0;
             for(int index = 0; index < children.Length; index++) {
                 rAp6 child = children[index];
-                jl1W childBounds = new jl1W(zAF1, (IlmA.nlpX)VAFm.sjEN(child));
+                jl1W childBounds = new jl1W(zAF1, (IlmA.nlpX)VAFm.Get(child));
                 returnValue = System.Math.Max(returnValue, GetExtent(childBounds, true));
             }
 
@@ -543,8 +543,8 @@ namespace qAP9
 
         private sealed class RowIndexComparer : System.Collections.Generic.IComparer<object>
         {
-            private readonly IAMR rowIndices;
-            public RowIndexComparer(IAMR b)
+            private readonly IDataProvider rowIndices;
+            public RowIndexComparer(IDataProvider b)
             {
                 rowIndices = b;
             }
@@ -553,8 +553,8 @@ namespace qAP9
             {
                 rAp6 parent1 = ((zaldaNia.Algorithms.Edge)b).Target;
                 rAp6 parent2 = ((zaldaNia.Algorithms.Edge)c).Target;
-                int i1 = rowIndices.FjE7(parent1);
-                int i2 = rowIndices.FjE7(parent2);
+                int i1 = rowIndices.GetInt(parent1);
+                int i2 = rowIndices.GetInt(parent2);
                 if (i1 != i2)
                 {
                     if (i1 < i2)
@@ -588,7 +588,7 @@ namespace qAP9
                     rAp6 parent1 = ((zaldaNia.Algorithms.Edge)b).Target;
                     rAp6 parent2 = ((zaldaNia.Algorithms.Edge)c).Target;
                     zaldaNia.Algorithms.Graph graph = parent1.Graph;
-                    IAMR income;
+                    IDataProvider income;
                     // 下面的是从数据映射集合中查找的值，是行数计数值
                     income = graph.ijb7(fl3B.Al3E);
                     if (income == null)
@@ -596,8 +596,8 @@ namespace qAP9
                         income = new fl3B.ZeroRowIndexMap();
                     }
 
-                    int i1 = income.FjE7(parent1);
-                    int i2 = income.FjE7(parent2);
+                    int i1 = income.GetInt(parent1);
+                    int i2 = income.GetInt(parent2);
                     int ret;
                     if (i1 != i2)
                     {
@@ -627,9 +627,9 @@ namespace qAP9
 
         #region qAP9.fl3B.ZeroRowIndexMap
 
-        private sealed class ZeroRowIndexMap : tA3v
+        private sealed class ZeroRowIndexMap : DataProviderBase
         {
-            public override int FjE7(object b)
+            public override int GetInt(object b)
             {
                 return 0;
             }

@@ -8,7 +8,7 @@ namespace qAP9
         private readonly Rl8D owner;
         private readonly UqAo coreLayerer;
         private readonly UqAo fixedNodeLayerer;
-        private readonly IAMR modeMap;
+        private readonly IDataProvider modeMap;
         private readonly NqCc reinsertedNodes;
         private readonly bool connectAncestors;
         private readonly bool useNodeIds;
@@ -17,7 +17,7 @@ namespace qAP9
         private Vqa3 originalTargets;
         private Vqa3 originalSources;
 
-        internal fq03(Rl8D owner, UqAo fixedNodeLayerer, IAMR modeMap, NqCc reinsertedNodes, bool connectAncestors, bool useNodeIds, sbyte alignment)
+        internal fq03(Rl8D owner, UqAo fixedNodeLayerer, IDataProvider modeMap, NqCc reinsertedNodes, bool connectAncestors, bool useNodeIds, sbyte alignment)
         {
             this.owner = owner;
             this.coreLayerer = owner.cY1K;
@@ -33,7 +33,7 @@ namespace qAP9
         {
             klQi grouping = new klQi(graph);
             this.subgraphMerger = new nlnd((qlag) this.alignment);
-            IAMR parentMap = new ParentProvider(grouping);
+            IDataProvider parentMap = new ParentProvider(grouping);
             GhOA groupView = new GhOA(graph, parentMap);
             Phhn helperEdges = new Phhn();
             if (this.connectAncestors)
@@ -71,7 +71,7 @@ namespace qAP9
                     edges.fj57();
                 }
             }
-            IAMR constraintData = this.useNodeIds ? graph.ijb7(wqu7.Uquk) : null;
+            IDataProvider constraintData = this.useNodeIds ? graph.ijb7(wqu7.Uquk) : null;
             this.TransferConstraints(graph, grouping, constraintData);
             this.LayerGroupContent(graph, null, layers, grouping, groupView, layerData);
             if (constraintData != null)
@@ -87,14 +87,14 @@ namespace qAP9
             grouping.TjeK();
         }
 
-        private void TransferConstraints(LqyC graph, klQi grouping, IAMR constraintData)
+        private void TransferConstraints(LqyC graph, klQi grouping, IDataProvider constraintData)
         {
             if (constraintData != null)
             {
-                IAMR constraints = (IAMR) constraintData.sjEN(graph);
+                IDataProvider constraints = (IDataProvider) constraintData.Get(graph);
                 if (constraints != null)
                 {
-                    IAMR ids = graph.ijb7(ElHJ.FlHK);
+                    IDataProvider ids = graph.ijb7(ElHJ.FlHK);
                     NqCc nodesById = uhOT.chOk();
                     for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
                     {
@@ -106,7 +106,7 @@ namespace qAP9
                     {
                         rAp6 node = nodes.qjnJ;
                         object id = GetId(node, ids);
-                        qqOh nodeConstraints = (qqOh) constraints.sjEN(id);
+                        qqOh nodeConstraints = (qqOh) constraints.Get(id);
                         if (nodeConstraints != null)
                         {
                             for (WVYw cursor = nodeConstraints.Cursor(); cursor.vj5N(); cursor.fj57())
@@ -126,7 +126,7 @@ namespace qAP9
                                     else
                                     {
                                         rAp6 constrained = node;
-                                        rAp6 reference = (rAp6) nodesById.sjEN(layerConstraint.c());
+                                        rAp6 reference = (rAp6) nodesById.Get(layerConstraint.c());
                                         if (reference == null)
                                         {
                                             continue;
@@ -159,12 +159,12 @@ namespace qAP9
             }
         }
 
-        private static object GetId(rAp6 node, IAMR ids)
+        private static object GetId(rAp6 node, IDataProvider ids)
         {
             if (ids == null)
                 return node;
-            if (ids.sjEN(node) != null)
-                return ids.sjEN(node);
+            if (ids.Get(node) != null)
+                return ids.Get(node);
             return node;
         }
 
@@ -297,17 +297,17 @@ namespace qAP9
         private Rl8D.ilI8 CollectExcludedElements(LqyC graph)
         {
             Rl8D.ilI8 excluded = new Rl8D.ilI8();
-            IAMR markers = graph.ijb7(rlDQ.Wl8Y);
+            IDataProvider markers = graph.ijb7(rlDQ.Wl8Y);
             if (this.modeMap != null || markers != null)
             {
                 for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
                 {
                     rAp6 node = nodes.qjnJ;
-                    object value = this.modeMap != null ? this.modeMap.sjEN(node) : null;
+                    object value = this.modeMap != null ? this.modeMap.Get(node) : null;
                     Rl8D.hlI2 mode = (Rl8D.hlI2) value;
                     if (mode != null && (mode.llId == 0 || mode.llId == 2))
                     {
-                        if (markers == null || markers.sjEN(node) == null)
+                        if (markers == null || markers.Get(node) == null)
                         {
                             excluded.tlII.Add(node);
                         }
@@ -331,7 +331,7 @@ namespace qAP9
                 while (edges.vj5N())
                 {
                     zaldaNia.Algorithms.Edge edge = edges.SjnK;
-                    Rl8D.hlI2 mode = (Rl8D.hlI2) this.modeMap.sjEN(edge);
+                    Rl8D.hlI2 mode = (Rl8D.hlI2) this.modeMap.Get(edge);
                     if (mode != null && mode.llId != 1)
                     {
                         excluded.MlIw.Add(edge);
@@ -352,7 +352,7 @@ namespace qAP9
                 if (grouping.MYUt(node) == group)
                 {
                     graph.Ajbj(node);
-                    this.reinsertedNodes.EjEg(node, true);
+                    this.reinsertedNodes.SetBool(node, true);
                 }
             }
             int edgeIndex = 0;
@@ -474,7 +474,7 @@ namespace qAP9
             }
         }
 
-        private sealed class ParentProvider : tA3v
+        private sealed class ParentProvider : DataProviderBase
         {
             private readonly klQi grouping;
 
@@ -483,7 +483,7 @@ namespace qAP9
                 this.grouping = grouping;
             }
 
-            public override object sjEN(object c)
+            public override object Get(object c)
             {
                 if (c == null)
                     return null;

@@ -4,7 +4,7 @@ using zaldaNia.Algorithms;
 
 namespace qAP9
 {
-	internal class ElementDataMap : tA3v
+	internal class ElementDataMap : DataProviderBase
 	{
 		private Vqa3 values;
 
@@ -13,7 +13,7 @@ namespace qAP9
 			values = new Vqa3();
 		}
 
-		public override object sjEN(object b)
+		public override object Get(object b)
 		{
 			return values.b(b);
 		}
@@ -23,7 +23,7 @@ namespace qAP9
 			values.a((object) key, value);
 		}
 	}
-	internal class SegmentDataMap : tA3v
+	internal class SegmentDataMap : DataProviderBase
 	{
 		private Vqa3 values;
 
@@ -32,7 +32,7 @@ namespace qAP9
 			values = new Vqa3();
 		}
 
-		public override object sjEN(object b)
+		public override object Get(object b)
 		{
 			return values.b(b);
 		}
@@ -104,9 +104,9 @@ namespace qAP9
 
 		private rAp6 node;
 
-		private IAMR segmentProvider;
+		private IDataProvider segmentProvider;
 
-		public EdgeSegmentDistanceComparer(fhpl referencePoint, IAMR segmentProvider)
+		public EdgeSegmentDistanceComparer(fhpl referencePoint, IDataProvider segmentProvider)
 		{
 			this.referencePoint = referencePoint;
 			this.segmentProvider = segmentProvider;
@@ -125,7 +125,7 @@ namespace qAP9
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		public virtual void SetSegmentProvider(IAMR provider)
+		public virtual void SetSegmentProvider(IDataProvider provider)
 		{
 			segmentProvider = provider;
 		}
@@ -134,8 +134,8 @@ namespace qAP9
 		{
 			Edge edge = (Edge) x;
 			Edge edge2 = (Edge) y;
-			aAgi first = (aAgi) segmentProvider.sjEN(edge.jAye(node));
-			aAgi second = (aAgi) segmentProvider.sjEN(edge2.jAye(node));
+			aAgi first = (aAgi) segmentProvider.Get(edge.jAye(node));
+			aAgi second = (aAgi) segmentProvider.Get(edge2.jAye(node));
 			if (first == null)
 			{
 				return second == null ? 0 : -1;

@@ -170,7 +170,7 @@ namespace qAP9
 
 		private void SetPlacement(rAp6 node, bool value)
 		{
-			placementMap.EjEg(node, value);
+			placementMap.SetBool(node, value);
 		}
 	}
 }

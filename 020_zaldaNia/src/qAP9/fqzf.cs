@@ -15,8 +15,8 @@ namespace qAP9
 		/// </summary>
 		public override void ApplyLayout([NotNull] LqyC graph)
 		{
-			IAMR locationDps = graph.ijb7(eqzw);
-			IAMR sizeDps = graph.ijb7(KqzZ);
+			IDataProvider locationDps = graph.ijb7(eqzw);
+			IDataProvider sizeDps = graph.ijb7(KqzZ);
 
 			// Restore locations and sizes of all nodes based on the given data providers
 			if (locationDps != null || sizeDps != null)
@@ -29,7 +29,7 @@ namespace qAP9
 					Bhm5 size = null;
 					if (sizeDps != null)
 					{
-						size = (Bhm5) sizeDps.sjEN(node);
+						size = (Bhm5) sizeDps.Get(node);
 					}
 					if (size != null)
 					{
@@ -39,7 +39,7 @@ namespace qAP9
 					fhpl location = null;
 					if (locationDps != null)
 					{
-						location = (fhpl) locationDps.sjEN(node);
+						location = (fhpl) locationDps.Get(node);
 					}
 					if (location != null)
 					{
@@ -50,14 +50,14 @@ namespace qAP9
 				}
 			}
 
-			IAMR pathDps = graph.ijb7(Gqzy);
+			IDataProvider pathDps = graph.ijb7(Gqzy);
 			if (pathDps != null)
 			{
 				fqJR edgeCursor = graph.Cjbp();
 				while (edgeCursor.vj5N())
 				{
 					zaldaNia.Algorithms.Edge edge = edgeCursor.SjnK;
-					mhpm edgePath = (mhpm) pathDps.sjEN(edge);
+					mhpm edgePath = (mhpm) pathDps.Get(edge);
 					if (edgePath != null)
 					{
 						if (edgePath.EhpF() != 0)

@@ -28,7 +28,7 @@ namespace qAP9
 		}
 
 		[NotNull]
-		public virtual IlmA.nlpX njbw([NotNull] IAMR nodeShapeProvider, [NotNull] IAMR subtreeShapeProvider, [NotNull] LqyC graph, [NotNull] rAp6 localRoot, hl3A b)
+		public virtual IlmA.nlpX njbw([NotNull] IDataProvider nodeShapeProvider, [NotNull] IDataProvider subtreeShapeProvider, [NotNull] LqyC graph, [NotNull] rAp6 localRoot, hl3A b)
 		{
 			return this.groupPlacer.njbw(nodeShapeProvider, subtreeShapeProvider, graph, localRoot, b);
 		}
@@ -66,7 +66,7 @@ namespace qAP9
 				{
 					return;
 				}
-				IAMR childNodeShapeProvider = this.graph.ijb7(Ulh1.ylh9);
+				IDataProvider childNodeShapeProvider = this.graph.ijb7(Ulh1.ylh9);
 				Phhn childNodes = GlYB.a(localRootNode, childNodeShapeProvider);
 				object previousGroup = null;
 				rAp6 currentGroupNode = null;
@@ -171,12 +171,12 @@ namespace qAP9
 				this.ApplyPortConstraints(localRoot, (sbyte) c, thisLoc);
 				return thisLoc;
 			}
-			IAMR distances = this.iAFO.ijb7(Cl34.el3Q);
+			IDataProvider distances = this.iAFO.ijb7(Cl34.el3Q);
 			if (distances == null)
 			{
 				throw new InvalidOperationException("distances not set!");
 			}
-			Cl34.WlOk rootLayer = (Cl34.WlOk) distances.sjEN(localRoot);
+			Cl34.WlOk rootLayer = (Cl34.WlOk) distances.Get(localRoot);
 			cATH rootSize = new cATH(yjil.PuYr(), this.iAFO.OjLx(localRoot));
 			double rootCenter = rootSize.h() + rootSize.c() * this.verticalAlignment;
 			double spacing = this.GetLayerSpacing();
@@ -190,7 +190,7 @@ namespace qAP9
 			{
 				rAp6 child = edge.Target;
 				jl1W childLoc = this.SjiH(child);
-				Cl34.WlOk childLayer = (Cl34.WlOk) distances.sjEN(child);
+				Cl34.WlOk childLayer = (Cl34.WlOk) distances.Get(child);
 				double childDistance = this.GetDistance(rootLayer, childLayer);
 				double childLayerCenter = rootCenter + childDistance;
 				cATH childSize = new cATH(yjil.PuYr(), this.iAFO.OjLx(child));
@@ -288,14 +288,14 @@ namespace qAP9
 
 		private static bool HasSizedLabels(rAp6 node, LqyC graph)
 		{
-			IAMR labelProvider = graph.ijb7(DlAc.flAd);
+			IDataProvider labelProvider = graph.ijb7(DlAc.flAd);
 			if (labelProvider == null)
 			{
 				return false;
 			}
 			for (Edge edge = node.GApt; edge != null; edge = edge.gAyd)
 			{
-				YlAN[] labels = (YlAN[]) labelProvider.sjEN(edge);
+				YlAN[] labels = (YlAN[]) labelProvider.Get(edge);
 				if (labels != null)
 				{
 					for (int i = 0; i < labels.Length; i++)
@@ -432,7 +432,7 @@ namespace qAP9
 			if (layouter.Ejkv())
 			{
 				wATn labelHandler = new wATn(node, graph);
-				sbyte direction = (sbyte) layouter.hj4O().FjE7(node);
+				sbyte direction = (sbyte) layouter.hj4O().GetInt(node);
 				labelHandler.a(loc, direction, 2.0d, 5.0d, layouter.vj41(), layouter.vj4m(), layouter.Yj49());
 			}
 			return new jl1W(matrix, loc);
@@ -722,14 +722,14 @@ namespace qAP9
 					Cl34.vlOW ordering = new Cl34.vlOW(graph);
 					this.layouter.olmB = ordering;
 					this.helperRoot = ordering.clOJ;
-					this.layerCount = ordering.vlOX.FjE7(this.helperRoot);
+					this.layerCount = ordering.vlOX.GetInt(this.helperRoot);
 				}
 			}
 
 			public virtual void Tji1(CAMh c, CAMh d, CAMh e)
 			{
-				IAMR distances = this.graph.ijb7(Cl34.el3Q);
-				if (distances != null && distances.sjEN(this.root) != null)
+				IDataProvider distances = this.graph.ijb7(Cl34.el3Q);
+				if (distances != null && distances.Get(this.root) != null)
 				{
 					return;
 				}
@@ -742,7 +742,7 @@ namespace qAP9
 				this.a(distances);
 			}
 
-			internal virtual Cl34.JlOb a(IAMR layerProvider)
+			internal virtual Cl34.JlOb a(IDataProvider layerProvider)
 			{
 				Cl34.JlOb layers = new Cl34.JlOb(this.placer, this.graph);
 				layers.a(this.spacing);
@@ -779,7 +779,7 @@ namespace qAP9
 						for (gqJh childIter = currentNode.LApb(); childIter.vj5N();)
 						{
 							rAp6 child = childIter.qjnJ;
-							Cl34.WlOk layer = (Cl34.WlOk) layerProvider.sjEN(child);
+							Cl34.WlOk layer = (Cl34.WlOk) layerProvider.Get(child);
 							if (layer.c() < minLayer)
 							{
 								minLayer = layer.c();
@@ -790,7 +790,7 @@ namespace qAP9
 					}
 					jl1W loc = Cl34.a(currentNode, this.graph, this.layouter, this.placer.zAF1);
 					compactNodeLayer.a(currentNode, loc, this.placer.zAF1);
-					((FAMG) layerProvider).Set(currentNode, compactNodeLayer);
+					((IDataAcceptor) layerProvider).Set(currentNode, compactNodeLayer);
 					listIter.fj57();
 				}
 				return layers;
@@ -852,8 +852,8 @@ namespace qAP9
 
 			public virtual void Tji1(CAMh c, CAMh d, CAMh e)
 			{
-				IAMR distances = this.graph.ijb7(Cl34.el3Q);
-				if (distances != null && distances.sjEN(this.root) != null)
+				IDataProvider distances = this.graph.ijb7(Cl34.el3Q);
+				if (distances != null && distances.Get(this.root) != null)
 				{
 					return;
 				}
@@ -866,7 +866,7 @@ namespace qAP9
 				this.a(distances, c);
 			}
 
-			internal virtual Cl34.JlOb a(IAMR layerProvider, CAMh placerMap)
+			internal virtual Cl34.JlOb a(IDataProvider layerProvider, CAMh placerMap)
 			{
 				Cl34.JlOb layers = new Cl34.JlOb(this.placer, this.graph);
 				layers.a(this.spacing);
@@ -875,11 +875,11 @@ namespace qAP9
 				while (queue.Count > 0)
 				{
 					rAp6 node = queue.GqsS();
-					Cl34.WlOk nodeLayer = (node == root || node.CApn == null) ? layers.a(0) : ((Cl34.WlOk) layerProvider.sjEN(node.CApn.Source)).f();
+					Cl34.WlOk nodeLayer = (node == root || node.CApn == null) ? layers.a(0) : ((Cl34.WlOk) layerProvider.Get(node.CApn.Source)).f();
 					jl1W translator = Cl34.a(node, this.graph, this.layouter, this.placer.zAF1);
 					nodeLayer.a(node, translator, placer.zAF1);
-					((FAMG) layerProvider).Set(node, nodeLayer);
-					cAUo nodePlacer = this.GetPlacer((IAMR) placerMap, node);
+					((IDataAcceptor) layerProvider).Set(node, nodeLayer);
+					cAUo nodePlacer = this.GetPlacer((IDataProvider) placerMap, node);
 					if (nodePlacer is Cl34 && this.placer.fjyZ.Equals(((Cl34) nodePlacer).fjyZ))
 					{
 						for (Edge edge = node.GApt; edge != null; edge = edge.gAyd)
@@ -892,9 +892,9 @@ namespace qAP9
 				return layers;
 			}
 
-			private cAUo GetPlacer(IAMR placerMap, rAp6 node)
+			private cAUo GetPlacer(IDataProvider placerMap, rAp6 node)
 			{
-				object placer = placerMap.sjEN(node);
+				object placer = placerMap.Get(node);
 				if (!(placer is cAUo))
 				{
 					return this.layouter.zj4d;

@@ -326,14 +326,14 @@ namespace qAP9
 				rAp6 source = (rAp6)segmentNodes.get_Item(first);
 				rAp6 target = (rAp6)segmentNodes.get_Item(second);
 				zaldaNia.Algorithms.Edge edge = graph.fjbV(source, target);
-				weights.JjEd(edge, 1);
+				weights.SetInt(edge, 1);
 			}
 			rAp6[] nodes = graph.DAmL();
 			int[] order = ComputeOrder(graph, nodes, weights);
 			Bqwq ranks = new Bqwq();
 			for (int i = 0; i < nodes.Length; i++)
 			{
-				ranks.set_Item(nodeSegments.sjEN(nodes[i]), order[i]);
+				ranks.set_Item(nodeSegments.Get(nodes[i]), order[i]);
 			}
 			orderedSegments.a(new RankComparer(ranks));
 			lqaY result = new lqaY(orderedSegments.a());
@@ -480,11 +480,11 @@ namespace qAP9
 			}
 			if (useFeedbackSet)
 			{
-				RemoveCyclesByFeedbackSet(graph, (IAMR)weights);
+				RemoveCyclesByFeedbackSet(graph, (IDataProvider)weights);
 			}
 			else
 			{
-				RemoveCyclesByWeight(graph, (IAMR)weights);
+				RemoveCyclesByWeight(graph, (IDataProvider)weights);
 			}
 			lqnD queue = new WqaV(graph);
 			int nextNumber = 1;
@@ -543,7 +543,7 @@ namespace qAP9
 			return result;
 		}
 
-		private void RemoveCyclesByFeedbackSet(zaldaNia.Algorithms.Graph graph, IAMR weights)
+		private void RemoveCyclesByFeedbackSet(zaldaNia.Algorithms.Graph graph, IDataProvider weights)
 		{
 			if (IsAcyclic(graph))
 			{
@@ -557,7 +557,7 @@ namespace qAP9
 			while (cursor.vj5N())
 			{
 				zaldaNia.Algorithms.Edge edge = cursor.SjnK;
-				if (graph.SjbO(edge) && feedbackEdges.VjEc(edge))
+				if (graph.SjbO(edge) && feedbackEdges.GetBool(edge))
 				{
 					graph.kjbl(edge);
 					int source = edge.Source.mApJ();
@@ -575,7 +575,7 @@ namespace qAP9
 			graph.Fjbv(feedbackEdges);
 		}
 
-		private void RemoveCyclesByWeight(zaldaNia.Algorithms.Graph graph, IAMR weights)
+		private void RemoveCyclesByWeight(zaldaNia.Algorithms.Graph graph, IDataProvider weights)
 		{
 			if (IsAcyclic(graph))
 			{
@@ -586,7 +586,7 @@ namespace qAP9
 			while (edges.vj5N())
 			{
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
-				remainingWeights.JjEd(edge, weights.FjE7(edge));
+				remainingWeights.SetInt(edge, weights.GetInt(edge));
 				edges.fj57();
 			}
 			rAp6[] nodes = graph.DAmL();
@@ -603,7 +603,7 @@ namespace qAP9
 				fqJR cycleEdges = cycle.thhs();
 				while (cycleEdges.vj5N())
 				{
-					int weight = remainingWeights.FjE7(cycleEdges.SjnK);
+					int weight = remainingWeights.GetInt(cycleEdges.SjnK);
 					if (weight < minWeight)
 					{
 						minWeight = weight;
@@ -619,11 +619,11 @@ namespace qAP9
 					int mirrorSource = ((source >= half) ? (source - half) : (source + half));
 					int mirrorTarget = ((target >= half) ? (target - half) : (target + half));
 					zaldaNia.Algorithms.Edge mirrorEdge = nodes[mirrorSource].EApM(nodes[mirrorTarget]);
-					int weight = remainingWeights.FjE7(edge) - minWeight;
-					remainingWeights.JjEd(edge, weight);
+					int weight = remainingWeights.GetInt(edge) - minWeight;
+					remainingWeights.SetInt(edge, weight);
 					if (mirrorEdge != null)
 					{
-						remainingWeights.JjEd(mirrorEdge, weight);
+						remainingWeights.SetInt(mirrorEdge, weight);
 					}
 					if (weight == 0)
 					{
@@ -704,26 +704,26 @@ namespace qAP9
 			}
 		}
 
-		private sealed class WeightProvider : tA3v
+		private sealed class WeightProvider : DataProviderBase
 		{
-			private readonly IAMR weights;
+			private readonly IDataProvider weights;
 
-			public WeightProvider(IAMR weights)
+			public WeightProvider(IDataProvider weights)
 			{
 				this.weights = weights;
 			}
 
-			public override double yjEk(object d)
+			public override double GetDouble(object d)
 			{
-				return weights.FjE7(d);
+				return weights.GetInt(d);
 			}
 		}
 
 		internal sealed class WeightComparer : IComparer<object>
 		{
-			private IAMR weights;
+			private IDataProvider weights;
 
-			internal WeightComparer(IAMR weights)
+			internal WeightComparer(IDataProvider weights)
 			{
 				this.weights = weights;
 			}
@@ -732,8 +732,8 @@ namespace qAP9
 			{
 				EdgePair first = (EdgePair)x;
 				EdgePair second = (EdgePair)y;
-				int firstWeight = weights.FjE7(first.edge);
-				return weights.FjE7(second.edge) - firstWeight;
+				int firstWeight = weights.GetInt(first.edge);
+				return weights.GetInt(second.edge) - firstWeight;
 			}
 		}
 
@@ -830,7 +830,7 @@ namespace qAP9
 						if (candidate.Target.Equals(targetNode))
 						{
 							edge = candidate;
-							current = weights.FjE7(edge);
+							current = weights.GetInt(edge);
 							break;
 						}
 						cursor.fj57();
@@ -840,7 +840,7 @@ namespace qAP9
 				{
 					edge = graph.fjbV(sourceNode, targetNode);
 				}
-				weights.JjEd(edge, current + weight);
+				weights.SetInt(edge, current + weight);
 			}
 
 			internal virtual int[] ComputeOrder()
@@ -855,7 +855,7 @@ namespace qAP9
 				while (cursor.vj5N())
 				{
 					zaldaNia.Algorithms.Edge edge = cursor.SjnK;
-					int weight = weights.FjE7(edge);
+					int weight = weights.GetInt(edge);
 					if (weight == 0)
 					{
 						graph.kjbl(edge);
@@ -863,7 +863,7 @@ namespace qAP9
 					else if (weight < 0)
 					{
 						graph.ReverseEdge(edge);
-						weights.JjEd(edge, -weight);
+						weights.SetInt(edge, -weight);
 					}
 					cursor.fj57();
 				}
@@ -885,7 +885,7 @@ namespace qAP9
 					while (cursor.vj5N())
 					{
 						zaldaNia.Algorithms.Edge edge = cursor.SjnK;
-						int weight = weights.FjE7(edge);
+						int weight = weights.GetInt(edge);
 						if (weight < 0)
 						{
 							stringBuilder.Append("-");

@@ -80,7 +80,7 @@ namespace qAP9
                 Cqsf component = this.LVCl[index1];
                 rAp6 firstNode = component.CqsZ();
                 fhpl nodeRect = this.FVCA.JjK9(firstNode);
-                CqDv previousLayout = (CqDv)this.aVCV.sjEN(firstNode);
+                CqDv previousLayout = (CqDv)this.aVCV.Get(firstNode);
                 Bhm5 size = this.FVCA.Hja9(firstNode);
                 double left = nodeRect.X - size.Width / 2.0;
                 double top = nodeRect.Y - size.Height / 2.0;

@@ -26,7 +26,7 @@ namespace qAP9
             while (edges.vj5N())
             {
                 zaldaNia.Algorithms.Edge edge = edges.SjnK;
-                lengthMap.JjEd(edge, gqw7.a(matrix.b(edge)));
+                lengthMap.SetInt(edge, gqw7.a(matrix.b(edge)));
                 int flow = matrix.c(edge);
                 supply[edge.Source.mApJ()] -= flow;
                 supply[edge.Target.mApJ()] += flow;
@@ -51,7 +51,7 @@ namespace qAP9
                 if ((path != null) && (path.a() == nodeClass))
                 {
                     zaldaNia.Algorithms.Edge newE = localG.fjbV(path.b().b(), path.a().b());
-                    lengthMap.JjEd(newE, gqw7.a(path.c()));
+                    lengthMap.SetInt(newE, gqw7.a(path.c()));
                     addedEdges.Add(newE);
                 }
                 classNodes.fj57();
@@ -69,7 +69,7 @@ namespace qAP9
             gqJh matrixNodes = localG.Vjbm();
             while (matrixNodes.vj5N())
             {
-                matrix.b(matrixNodes.qjnJ).a(resultMap.FjE7(matrixNodes.qjnJ));
+                matrix.b(matrixNodes.qjnJ).a(resultMap.GetInt(matrixNodes.qjnJ));
                 matrixNodes.fj57();
             }
 
@@ -91,7 +91,7 @@ namespace qAP9
             {
                 this.value = value;
             }
-            public override int FjE7(object key)
+            public override int GetInt(object key)
             {
                 return this.value;
             }
@@ -102,7 +102,7 @@ namespace qAP9
             public ZeroMap()
             {
             }
-            public override int FjE7(object key)
+            public override int GetInt(object key)
             {
                 return 0;
             }

@@ -10,19 +10,19 @@ namespace qAP9
 	/// Lookups first query the own provider and then fall back to the
 	/// wrapped provider. Writes only go to the own provider.
 	/// </summary>
-	internal class gqDh:IAMR
+	internal class gqDh:IDataProvider
 	{
 		/// <summary> The provider that is wrapped by this instance.</summary>
-		private IAMR wrappedProvider;
+		private IDataProvider wrappedProvider;
 		/// <summary> The key under which this instance is registered at the graph.</summary>
 		private System.Object dataKey;
 		/// <summary> The graph this instance is registered at.</summary>
 		private GraphBase graph;
 		/// <summary> The provider that holds the own data.</summary>
-		private IAMR provider;
+		private IDataProvider provider;
 		/// <summary> The data acceptor that writes to the own provider.</summary>
 		private CAMh dataAcceptor;
-		public gqDh(IAMR ownProvider, IAMR wrapped)
+		public gqDh(IDataProvider ownProvider, IDataProvider wrapped)
 		{
 			wrappedProvider = wrapped;
 			provider = ownProvider;
@@ -31,7 +31,7 @@ namespace qAP9
 		/// <summary> Creates a new instance and registers it at the given graph
 		/// under the given key.
 		/// </summary>
-		public gqDh(IAMR ownProvider, GraphBase ownerGraph, System.Object key)
+		public gqDh(IDataProvider ownProvider, GraphBase ownerGraph, System.Object key)
 		{
 			provider = ownProvider;
 			c(ownerGraph, key);
@@ -48,9 +48,9 @@ namespace qAP9
 			return dataAcceptor;
 		}
 		
-		private void  initDataAcceptor(IAMR ownProvider)
+		private void  initDataAcceptor(IDataProvider ownProvider)
 		{
-			if (ownProvider is FAMG)
+			if (ownProvider is IDataAcceptor)
 				dataAcceptor = new gqDh.DataAcceptorWrapper(this);
 		}
 		
@@ -63,7 +63,7 @@ namespace qAP9
 		/// </param>
 		public static gqDh b(GraphBase ownerGraph, System.Object key)
 		{
-			return new gqDh((IAMR) ownerGraph.Cjb0(), ownerGraph, key);
+			return new gqDh((IDataProvider) ownerGraph.Cjb0(), ownerGraph, key);
 		}
 
 		/// <summary> Convenience method that wraps the provider registered at the graph
@@ -75,7 +75,7 @@ namespace qAP9
 		/// </param>
 		public static gqDh a(GraphBase ownerGraph, System.Object key)
 		{
-			return new gqDh((IAMR) ownerGraph.IjbT(), ownerGraph, key);
+			return new gqDh((IDataProvider) ownerGraph.IjbT(), ownerGraph, key);
 		}
 		
 		/// <summary> Registers this instance at the graph under the given key.
@@ -127,33 +127,33 @@ namespace qAP9
 		/// <summary> Returns the value for the given object.
 		/// Queries the own provider first and then the wrapped provider.
 		/// </summary>
-		public virtual System.Object sjEN(System.Object key)
+		public virtual System.Object Get(System.Object key)
 		{
-			System.Object result = provider.sjEN(key);
+			System.Object result = provider.Get(key);
 			if (result != null)
 				return result;
 			else if (wrappedProvider != null)
-				return wrappedProvider.sjEN(key);
+				return wrappedProvider.Get(key);
 			else
 				return null;
 		}
 		
 		/// <summary> Not supported, only object values are supported.
 		/// </summary>
-		public virtual bool VjEc(System.Object key)
+		public virtual bool GetBool(System.Object key)
 		{
 			throw new System.NotSupportedException("Object supported only!");
 		}
 		/// <summary> Not supported, only object values are supported.
 		/// </summary>
-		public virtual double yjEk(System.Object key)
+		public virtual double GetDouble(System.Object key)
 		{
 			throw new System.NotSupportedException("Object supported only!");
 		}
 		
 		/// <summary> Not supported, only object values are supported.
 		/// </summary>
-		public virtual int FjE7(System.Object key)
+		public virtual int GetInt(System.Object key)
 		{
 			throw new System.NotSupportedException("Object supported only!");
 		}
@@ -161,14 +161,14 @@ namespace qAP9
 		/// <summary> Returns the provider wrapped by this instance.
 		/// </summary>
 		[System.Runtime.CompilerServices.SpecialName]
-		public virtual IAMR c()
+		public virtual IDataProvider c()
 		{
 			return wrappedProvider;
 		}
 		/// <summary> Returns the provider that holds the own data.
 		/// </summary>
 		[System.Runtime.CompilerServices.SpecialName]
-		public virtual IAMR d()
+		public virtual IDataProvider d()
 		{
 			return provider;
 		}
@@ -189,24 +189,24 @@ namespace qAP9
 		/// and writes object values to the owner's own provider.
 		/// Only object values are supported.
 		/// </summary>
-		private sealed class DataAcceptorWrapper:CAMh, IAMR, FAMG
+		private sealed class DataAcceptorWrapper:CAMh, IDataProvider, IDataAcceptor
 		{
 			private readonly gqDh owner;
 			public DataAcceptorWrapper(gqDh owner)
 			{
 				this.owner = owner;
 			}
-			public object sjEN(System.Object key)
+			public object Get(System.Object key)
 			{
-				System.Object own = owner.provider.sjEN(key);
+				System.Object own = owner.provider.Get(key);
 				if (own != null)
 				{
 					return own;
 				}
-				IAMR iAMR = owner.wrappedProvider;
+				IDataProvider iAMR = owner.wrappedProvider;
 				if (iAMR != null)
 				{
-					System.Object o = iAMR.sjEN(key);
+					System.Object o = iAMR.Get(key);
 					if (o != null)
 					{
 						return o;
@@ -218,37 +218,37 @@ namespace qAP9
 			/// <summary> Int DataProvider implementation.
 			/// Currently not supported.
 			/// </summary>
-			public int FjE7(System.Object key)
+			public int GetInt(System.Object key)
 			{
 				throw new System.InvalidOperationException("Only get(Object) may be used");
 			}
 			
-			public double yjEk(System.Object key)
+			public double GetDouble(System.Object key)
 			{
 				throw new System.InvalidOperationException("Only get(Object) may be used");
 			}
 			
-			public bool VjEc(System.Object key)
+			public bool GetBool(System.Object key)
 			{
 				throw new System.InvalidOperationException("Only get(Object) may be used");
 			}
 			
 			public void  Set(System.Object key, System.Object value)
 			{
-				((FAMG) owner.provider).Set(key, value);
+				((IDataAcceptor) owner.provider).Set(key, value);
 			}
 			
-			public void  JjEd(System.Object key, int value)
+			public void  SetInt(System.Object key, int value)
 			{
 				throw new System.InvalidOperationException("Only set(Object) may be used");
 			}
 			
-			public void  qjEx(System.Object key, double value)
+			public void  SetDouble(System.Object key, double value)
 			{
 				throw new System.InvalidOperationException("Only set(Object) may be used");
 			}
 			
-			public void  EjEg(System.Object key, bool value)
+			public void  SetBool(System.Object key, bool value)
 			{
 				throw new System.InvalidOperationException("Only set(Object) may be used");
 			}

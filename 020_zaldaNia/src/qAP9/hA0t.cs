@@ -25,14 +25,14 @@ namespace qAP9
         }
         internal static rAp6 a(Graph graph, object key)
         {
-            IAMR nodeDataProvider = graph.ijb7(key);
+            IDataProvider nodeDataProvider = graph.ijb7(key);
             if (nodeDataProvider != null)
             {
                 gqJh cursor = graph.Vjbm();
                 while (cursor.vj5N())
                 {
                     rAp6 node = cursor.qjnJ;
-                    if (nodeDataProvider.VjEc(node))
+                    if (nodeDataProvider.GetBool(node))
                     {
                         return node;
                     }

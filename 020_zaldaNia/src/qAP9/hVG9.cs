@@ -33,7 +33,7 @@ namespace qAP9
                 if (edge.gAy7() && nodeFilter.vYUD(edge.Source))
                 {
                     selectedEdges.Add(edge);
-                    edgeMarks.EjEg(edge, true);
+                    edgeMarks.SetBool(edge, true);
                     edgeHider.xjbP(edge);
                 }
 
@@ -48,7 +48,7 @@ namespace qAP9
             }
 
             edgeHider.xY6i();
-            IAMR previousProvider = graph.ijb7(KlRg.DlRo);
+            IDataProvider previousProvider = graph.ijb7(KlRg.DlRo);
             graph.ujeh(KlRg.DlRo, Jh3E.nh3o(edgeMarks));
             new KlRg(null).ApplyLayout(graph);
             graph.Ijbk(KlRg.DlRo);
@@ -64,7 +64,7 @@ namespace qAP9
 
             qqOh labels = new qqOh();
             Dictionary<PAYe, YlAN> labelData = new Dictionary<PAYe, YlAN>();
-            IAMR labelDataProvider = graph.ijb7(DlAc.flAd);
+            IDataProvider labelDataProvider = graph.ijb7(DlAc.flAd);
             fqJR selectedCursor = selectedEdges.thhs();
             while (selectedCursor.vj5N())
             {
@@ -72,7 +72,7 @@ namespace qAP9
                 YlAN[] edgeLabelData = null;
                 if (labelDataProvider != null)
                 {
-                    edgeLabelData = (YlAN[])labelDataProvider.sjEN(selectedCursor.SjnK);
+                    edgeLabelData = (YlAN[])labelDataProvider.Get(selectedCursor.SjnK);
                 }
 
                 for (int index = 0; index < edgeLabels.Length; index++)

@@ -17,7 +17,7 @@ namespace qAP9 {
 		private rAp6[] columnNodes;
 		private rAp6[] rowNodes;
 		private TlzK partitionGrid;
-		private IAMR cellIdMap;
+		private IDataProvider cellIdMap;
 		private readonly LqyC graph;
 		internal Iqap YVJw;
 		internal lqaY[][] LVJZ;
@@ -81,7 +81,7 @@ namespace qAP9 {
 					continue;
 				}
 
-				ihHA cellId = (ihHA)cellIdMap.sjEN(node);
+				ihHA cellId = (ihHA)cellIdMap.Get(node);
 				if (cellId == null)
 				{
 					continue;
@@ -280,7 +280,7 @@ namespace qAP9 {
 					continue;
 				}
 
-				ihHA cellId = (ihHA)cellIdMap.sjEN(node);
+				ihHA cellId = (ihHA)cellIdMap.Get(node);
 				if (cellId == null)
 				{
 					continue;

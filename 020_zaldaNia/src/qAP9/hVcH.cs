@@ -80,7 +80,7 @@ namespace qAP9
 				{
 					Edge edge = edges.SjnK;
 					rAp6 neighbor = edge.jAye(node);
-					Edge known = (Edge) neighborEdges.sjEN(neighbor);
+					Edge known = (Edge) neighborEdges.Get(neighbor);
 					if(known == edge)
 					{
 						edges.fj57();

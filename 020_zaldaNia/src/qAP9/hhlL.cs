@@ -14,13 +14,13 @@ namespace qAP9
 		}
 
 		[NotNull]
-		public static Cqsf[] thls([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] IAMR isCoreNode)
+		public static Cqsf[] thls([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] IDataProvider isCoreNode)
 		{
 			return lhln(graph, new Cqsf(graph.Vjbm(), isCoreNode));
 		}
 
 		[NotNull]
-		public static Cqsf[] ihla([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] IAMR isCoreNode, [NotNull] NqCc layerIDMap)
+		public static Cqsf[] ihla([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] IDataProvider isCoreNode, [NotNull] NqCc layerIDMap)
 		{
 			return AhlD(graph, new Cqsf(graph.Vjbm(), isCoreNode), layerIDMap);
 		}
@@ -55,12 +55,12 @@ namespace qAP9
 			for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 			{
 				rAp6 node = nodes.qjnJ;
-				layerIDMap.JjEd(node, -1);
+				layerIDMap.SetInt(node, -1);
 			}
 			for (gqJh nodes = coreNodes.iqsw(); nodes.vj5N(); nodes.fj57())
 			{
 				rAp6 node = nodes.qjnJ;
-				layerIDMap.JjEd(node, layerIndex);
+				layerIDMap.SetInt(node, layerIndex);
 				currentLayer.XqOG(node);
 			}
 			while (!currentLayer.kqOp())
@@ -92,9 +92,9 @@ namespace qAP9
 					for (; neighbors.vj5N(); neighbors.fj57())
 					{
 						rAp6 neighbor = neighbors.qjnJ;
-						if (layerIDMap.FjE7(neighbor) == -1)
+						if (layerIDMap.GetInt(neighbor) == -1)
 						{
-							layerIDMap.JjEd(neighbor, layerIndex);
+							layerIDMap.SetInt(neighbor, layerIndex);
 							currentLayer.XqOG(neighbor);
 						}
 					}

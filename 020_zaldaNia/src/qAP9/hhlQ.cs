@@ -5,11 +5,11 @@ namespace qAP9
 	
 	public static class hhlQ
 	{
-		public static void shlz([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] NqCc centrality, bool directed, [CanBeNull] IAMR edgeCosts)
+		public static void shlz([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] NqCc centrality, bool directed, [CanBeNull] IDataProvider edgeCosts)
 		{
 			for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 			{
-				centrality.qjEx(nodes.qjnJ, 0.0);
+				centrality.SetDouble(nodes.qjnJ, 0.0);
 			}
 			if (edgeCosts == null)
 			{
@@ -21,11 +21,11 @@ namespace qAP9
 			}
 		}
 
-		public static void BhhH([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] XqXT centrality, bool directed, [CanBeNull] IAMR edgeCosts)
+		public static void BhhH([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] XqXT centrality, bool directed, [CanBeNull] IDataProvider edgeCosts)
 		{
 			for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
 			{
-				centrality.qjEx(edges.SjnK, 0.0);
+				centrality.SetDouble(edges.SjnK, 0.0);
 			}
 			if (edgeCosts == null)
 			{
@@ -37,15 +37,15 @@ namespace qAP9
 			}
 		}
 
-		public static void JhhA([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] NqCc nodeCentrality, [NotNull] XqXT edgeCentrality, bool directed, [CanBeNull] IAMR edgeCosts)
+		public static void JhhA([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] NqCc nodeCentrality, [NotNull] XqXT edgeCentrality, bool directed, [CanBeNull] IDataProvider edgeCosts)
 		{
 			for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 			{
-				nodeCentrality.qjEx(nodes.qjnJ, 0.0);
+				nodeCentrality.SetDouble(nodes.qjnJ, 0.0);
 			}
 			for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
 			{
-				edgeCentrality.qjEx(edges.SjnK, 0.0);
+				edgeCentrality.SetDouble(edges.SjnK, 0.0);
 			}
 			if (edgeCosts == null)
 			{
@@ -57,7 +57,7 @@ namespace qAP9
 			}
 		}
 
-		public static void ghhV([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] NqCc closeness, bool directed, [CanBeNull] IAMR edgeCosts)
+		public static void ghhV([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] NqCc closeness, bool directed, [CanBeNull] IDataProvider edgeCosts)
 		{
 			if (edgeCosts == null)
 			{
@@ -69,7 +69,7 @@ namespace qAP9
 			}
 		}
 
-		public static void Qhhq([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] NqCc centrality, bool directed, [CanBeNull] IAMR edgeCosts)
+		public static void Qhhq([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] NqCc centrality, bool directed, [CanBeNull] IDataProvider edgeCosts)
 		{
 			if (edgeCosts == null)
 			{
@@ -94,11 +94,11 @@ namespace qAP9
 				{
 					value += nodes.qjnJ.XApW();
 				}
-				centrality.qjEx(nodes.qjnJ, value);
+				centrality.SetDouble(nodes.qjnJ, value);
 			}
 		}
 
-		public static void jhhh([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] NqCc centrality, bool considerInEdges, bool considerOutEdges, [CanBeNull] IAMR edgeWeights)
+		public static void jhhh([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] NqCc centrality, bool considerInEdges, bool considerOutEdges, [CanBeNull] IDataProvider edgeWeights)
 		{
 			if (edgeWeights == null)
 			{
@@ -112,17 +112,17 @@ namespace qAP9
 				{
 					for (fqJR edges = nodes.qjnJ.mApB(null); edges.vj5N(); edges.fj57())
 					{
-						sum += edgeWeights.yjEk(edges.SjnK);
+						sum += edgeWeights.GetDouble(edges.SjnK);
 					}
 				}
 				if (considerOutEdges)
 				{
 					for (fqJR edges = nodes.qjnJ.BApE(null); edges.vj5N(); edges.fj57())
 					{
-						sum += edgeWeights.yjEk(edges.SjnK);
+						sum += edgeWeights.GetDouble(edges.SjnK);
 					}
 				}
-				centrality.qjEx(nodes.qjnJ, sum);
+				centrality.SetDouble(nodes.qjnJ, sum);
 			}
 		}
 
@@ -131,7 +131,7 @@ namespace qAP9
 			double max = double.MinValue;
 			for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 			{
-				double value = map.yjEk(nodes.qjnJ);
+				double value = map.GetDouble(nodes.qjnJ);
 				if (value > max)
 				{
 					max = value;
@@ -143,7 +143,7 @@ namespace qAP9
 			}
 			for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 			{
-				map.qjEx(nodes.qjnJ, map.yjEk(nodes.qjnJ) / max);
+				map.SetDouble(nodes.qjnJ, map.GetDouble(nodes.qjnJ) / max);
 			}
 		}
 
@@ -152,7 +152,7 @@ namespace qAP9
 			double max = double.MinValue;
 			for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
 			{
-				double value = map.yjEk(edges.SjnK);
+				double value = map.GetDouble(edges.SjnK);
 				if (value > max)
 				{
 					max = value;
@@ -164,7 +164,7 @@ namespace qAP9
 			}
 			for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
 			{
-				map.qjEx(edges.SjnK, map.yjEk(edges.SjnK) / max);
+				map.SetDouble(edges.SjnK, map.GetDouble(edges.SjnK) / max);
 			}
 		}
 
@@ -173,7 +173,7 @@ namespace qAP9
 			return rqX0.a(graph, centralityMap, precision);
 		}
 
-		public static double PageRank([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] NqCc pageRank, [CanBeNull] IAMR initialPageRank = null, [CanBeNull] IAMR nodeWeight = null, [CanBeNull] IAMR edgeWeight = null, [CanBeNull] IAMR edgeDirectedness = null, double dampingFactor = 0.85, double precision = 0.001)
+		public static double PageRank([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] NqCc pageRank, [CanBeNull] IDataProvider initialPageRank = null, [CanBeNull] IDataProvider nodeWeight = null, [CanBeNull] IDataProvider edgeWeight = null, [CanBeNull] IDataProvider edgeDirectedness = null, double dampingFactor = 0.85, double precision = 0.001)
 		{
 			BqC5 pageRankAlgorithm = new BqC5();
 			double damping = System.Math.Max(0.0, System.Math.Min(1.0, dampingFactor));

@@ -8,7 +8,7 @@ namespace qAP9
 		private long maximumDuration;
 
 		[CanBeNull]
-		protected IAMR hlSE;
+		protected IDataProvider hlSE;
 
 		[CanBeNull]
 		protected object AlSe;
@@ -60,7 +60,7 @@ namespace qAP9
 			return njrP(graph, layerID, reversedEdges);
 		}
 
-		public virtual int njrP([NotNull] LqyC graph, [NotNull] NqCc layerID, [NotNull] Phhn reversedEdges, [NotNull] IAMR weight)
+		public virtual int njrP([NotNull] LqyC graph, [NotNull] NqCc layerID, [NotNull] Phhn reversedEdges, [NotNull] IDataProvider weight)
 		{
 			hlSE = weight;
 			bool weighted = nYUY();
@@ -116,18 +116,18 @@ namespace qAP9
 						hider.xjbP(edge);
 						continue;
 					}
-					zaldaNia.Algorithms.Edge representative = (zaldaNia.Algorithms.Edge)representatives.sjEN(edge.Target);
+					zaldaNia.Algorithms.Edge representative = (zaldaNia.Algorithms.Edge)representatives.Get(edge.Target);
 					if (representative != null && representative.Source == source)
 					{
-						double weight = edgeWeights.yjEk(representative);
-						edgeWeights.qjEx(representative, weight + pYU3(edge));
+						double weight = edgeWeights.GetDouble(representative);
+						edgeWeights.SetDouble(representative, weight + pYU3(edge));
 						edgeWeights.Set(edge, representative);
 						hider.xjbP(edge);
 					}
 					else
 					{
 						representatives.Set(edge.Target, edge);
-						edgeWeights.qjEx(edge, pYU3(edge));
+						edgeWeights.SetDouble(edge, pYU3(edge));
 					}
 				}
 			}
@@ -144,7 +144,7 @@ namespace qAP9
 			for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
 			{
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
-				if (reversed.c(edge) || reversed.c(edgeWeights.sjEN(edge)))
+				if (reversed.c(edge) || reversed.c(edgeWeights.Get(edge)))
 				{
 					graph.ReverseEdge(edge);
 					reversedEdges.Add(edge);
@@ -152,7 +152,7 @@ namespace qAP9
 			}
 		}
 
-		private static void MarkCycleEdges(zaldaNia.Algorithms.Graph graph, XqXT reversed, IAMR weights)
+		private static void MarkCycleEdges(zaldaNia.Algorithms.Graph graph, XqXT reversed, IDataProvider weights)
 		{
 			if (ihRE.fhRe(graph))
 			{
@@ -163,12 +163,12 @@ namespace qAP9
 			for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
 			{
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
-				remainingWeights.qjEx(edge, weights.yjEk(edge));
-				reversed.EjEg(edge, false);
+				remainingWeights.SetDouble(edge, weights.GetDouble(edge));
+				reversed.SetBool(edge, false);
 				if (edge.gAy7())
 				{
 					hider.xjbP(edge);
-					reversed.EjEg(edge, true);
+					reversed.SetBool(edge, true);
 				}
 			}
 			Phhn removedEdges = new Phhn();
@@ -178,7 +178,7 @@ namespace qAP9
 				double minimumWeight = double.MaxValue;
 				for (fqJR cycleEdges = cycle.thhs(); cycleEdges.vj5N(); cycleEdges.fj57())
 				{
-					double weight = remainingWeights.yjEk(cycleEdges.SjnK);
+					double weight = remainingWeights.GetDouble(cycleEdges.SjnK);
 					if (weight < minimumWeight)
 					{
 						minimumWeight = weight;
@@ -187,8 +187,8 @@ namespace qAP9
 				for (fqJR cycleEdges = cycle.thhs(); cycleEdges.vj5N(); cycleEdges.fj57())
 				{
 					zaldaNia.Algorithms.Edge cycleEdge = cycleEdges.SjnK;
-					double rest = remainingWeights.yjEk(cycleEdge) - minimumWeight;
-					remainingWeights.qjEx(cycleEdge, rest);
+					double rest = remainingWeights.GetDouble(cycleEdge) - minimumWeight;
+					remainingWeights.SetDouble(cycleEdge, rest);
 					if (rest < 0.001)
 					{
 						hider.xjbP(cycleEdge);
@@ -204,7 +204,7 @@ namespace qAP9
 				if (!ihRE.fhRe(graph))
 				{
 					hider.xjbP(removedEdge);
-					reversed.EjEg(removedEdge, true);
+					reversed.SetBool(removedEdge, true);
 				}
 			}
 			hider.xY6i();
@@ -222,7 +222,7 @@ namespace qAP9
 			for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
 			{
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
-				if (reversedMap.VjEc(edge))
+				if (reversedMap.GetBool(edge))
 				{
 					graph.ReverseEdge(edge);
 					reversedEdges.Add(edge);
@@ -241,19 +241,19 @@ namespace qAP9
 			order.LqOx();
 			for (gqJh nodes = order.iqsw(); nodes.vj5N(); nodes.fj57())
 			{
-				layerID.JjEd(nodes.qjnJ, 0);
+				layerID.SetInt(nodes.qjnJ, 0);
 			}
 			int result = 0;
 			for (gqJh nodes = order.iqsw(); nodes.vj5N(); nodes.fj57())
 			{
 				rAp6 node = nodes.qjnJ;
-				int layer = layerID.FjE7(node);
+				int layer = layerID.GetInt(node);
 				for (fqJR edges = node.BApE(null); edges.vj5N(); edges.fj57())
 				{
 					zaldaNia.Algorithms.Edge edge = edges.SjnK;
-					if (layer + hlSE.FjE7(edge) > layerID.FjE7(edge.Target))
+					if (layer + hlSE.GetInt(edge) > layerID.GetInt(edge.Target))
 					{
-						layerID.JjEd(edge.Target, layer + hlSE.FjE7(edge));
+						layerID.SetInt(edge.Target, layer + hlSE.GetInt(edge));
 					}
 				}
 				if (layer > result)
@@ -271,20 +271,20 @@ namespace qAP9
 
 		private sealed class DescendingWeightComparer : IComparer<object>
 		{
-			private readonly IAMR weights;
+			private readonly IDataProvider weights;
 
-			public DescendingWeightComparer(IAMR weights)
+			public DescendingWeightComparer(IDataProvider weights)
 			{
 				this.weights = weights;
 			}
 
 			public int Compare(object first, object second)
 			{
-				return aA0I.uA6H(-weights.yjEk(first), -weights.yjEk(second));
+				return aA0I.uA6H(-weights.GetDouble(first), -weights.GetDouble(second));
 			}
 		}
 
-		private sealed class ReversedEdgeMarker : XqXT, IAMR, FAMG, CAMh
+		private sealed class ReversedEdgeMarker : XqXT, IDataProvider, IDataAcceptor, CAMh
 		{
 			private readonly Iqap marked;
 
@@ -293,7 +293,7 @@ namespace qAP9
 				this.marked = marked;
 			}
 
-			public object sjEN(object key)
+			public object Get(object key)
 			{
 				throw new NotSupportedException();
 			}
@@ -303,7 +303,7 @@ namespace qAP9
 				throw new NotSupportedException();
 			}
 
-			public void EjEg(object key, bool value)
+			public void SetBool(object key, bool value)
 			{
 				if (value)
 				{
@@ -313,27 +313,27 @@ namespace qAP9
 				marked.a(key);
 			}
 
-			public bool VjEc(object key)
+			public bool GetBool(object key)
 			{
 				return marked.c(key);
 			}
 
-			public void qjEx(object key, double value)
+			public void SetDouble(object key, double value)
 			{
 				throw new NotSupportedException();
 			}
 
-			public double yjEk(object key)
+			public double GetDouble(object key)
 			{
 				throw new NotSupportedException();
 			}
 
-			public void JjEd(object key, int value)
+			public void SetInt(object key, int value)
 			{
 				throw new NotSupportedException();
 			}
 
-			public int FjE7(object key)
+			public int GetInt(object key)
 			{
 				throw new NotSupportedException();
 			}

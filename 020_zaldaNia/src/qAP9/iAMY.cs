@@ -40,12 +40,12 @@ namespace qAP9
                 return;
             }
 
-            IAMR sourceCandidates = graph.ijb7(LllN.dllK);
-            IAMR targetCandidates = graph.ijb7(LllN.sllC);
+            IDataProvider sourceCandidates = graph.ijb7(LllN.dllK);
+            IDataProvider targetCandidates = graph.ijb7(LllN.sllC);
             XqXT sourceCandidateMap = CopyEdgeData(graph, sourceCandidates);
             XqXT targetCandidateMap = CopyEdgeData(graph, targetCandidates);
-            IAMR sourceConstraints = graph.ijb7(Ulh1.Wlhm);
-            IAMR targetConstraints = graph.ijb7(Ulh1.Rlhp);
+            IDataProvider sourceConstraints = graph.ijb7(Ulh1.Wlhm);
+            IDataProvider targetConstraints = graph.ijb7(Ulh1.Rlhp);
 
             if (sourceCandidates == null && targetCandidates == null &&
                 (sourceConstraints != null || targetConstraints != null))
@@ -53,7 +53,7 @@ namespace qAP9
                 for (fqJR ec = graph.Cjbp(); ec.vj5N(); ec.fj57())
                 {
                     zaldaNia.Algorithms.Edge edge = ec.SjnK;
-                    Jlly sourceConstraint = sourceConstraints != null ? (Jlly)sourceConstraints.sjEN(edge) : null;
+                    Jlly sourceConstraint = sourceConstraints != null ? (Jlly)sourceConstraints.Get(edge) : null;
 
                     if (sourceConstraint != null)
                     {
@@ -70,7 +70,7 @@ namespace qAP9
                         sourceCandidateMap.Set(edge, candidates);
                     }
 
-                    Jlly targetConstraint = targetConstraints != null ? (Jlly)targetConstraints.sjEN(edge) : null;
+                    Jlly targetConstraint = targetConstraints != null ? (Jlly)targetConstraints.Get(edge) : null;
 
                     if (targetConstraint != null)
                     {
@@ -92,7 +92,7 @@ namespace qAP9
             EdgeGroupNormalizer normalizer = new EdgeGroupNormalizer(graph);
             normalizer.Normalize();
 
-            IAMR groupIds = graph.ijb7(Ulh1.qlhU);
+            IDataProvider groupIds = graph.ijb7(Ulh1.qlhU);
             qqOh edgeGroups = new qqOh();
             System.Collections.Generic.IDictionary<object, object> groups = new Bqwq();
 
@@ -105,7 +105,7 @@ namespace qAP9
                 for (fqJR ec = node.mApB(null); ec.vj5N(); ec.fj57())
                 {
                     zaldaNia.Algorithms.Edge edge = ec.SjnK;
-                    object groupId = groupIds != null ? groupIds.sjEN(edge) : null;
+                    object groupId = groupIds != null ? groupIds.Get(edge) : null;
 
                     if (groupId != null && !edge.gAy7())
                     {
@@ -179,7 +179,7 @@ namespace qAP9
                 {
                     zaldaNia.Algorithms.Edge edge = ec.SjnK;
 
-                    if (routedEdges != null && routedEdges.VjEc(edge))
+                    if (routedEdges != null && routedEdges.GetBool(edge))
                     {
                         selectedEdges.Add(edge);
                     }
@@ -236,11 +236,11 @@ namespace qAP9
                 DqDb bounds = UAgK.a(graph, target, reachableSources, 2);
                 double x = graph.ajKU(target);
                 zaldaNia.Algorithms.Edge firstEdge = group.Vhha();
-                IAMR targetCandidateProvider = graph.ijb7(LllN.sllC);
+                IDataProvider targetCandidateProvider = graph.ijb7(LllN.sllC);
 
                 if (targetCandidateProvider != null)
                 {
-                    LllN candidate = GetPreferredCandidate(targetCandidateProvider.sjEN(firstEdge));
+                    LllN candidate = GetPreferredCandidate(targetCandidateProvider.Get(firstEdge));
 
                     if (candidate != null && candidate.XjIk)
                     {
@@ -295,7 +295,7 @@ namespace qAP9
                 sourceCandidateList.Add(LllN.Olld(Jlly.Create(Nqzi.Any, true)));
                 sourceCandidateMap.Set(busEdge, sourceCandidateList);
 
-                LllN targetCandidate = GetPreferredCandidate(targetCandidateMap.sjEN(group.Vhha()));
+                LllN targetCandidate = GetPreferredCandidate(targetCandidateMap.Get(group.Vhha()));
 
                 if (targetCandidate != null)
                 {
@@ -309,7 +309,7 @@ namespace qAP9
 
                 if (routedEdges != null)
                 {
-                    routedEdges.EjEg(busEdge, true);
+                    routedEdges.SetBool(busEdge, true);
                 }
 
                 for (fqJR ec = group.thhs(); ec.vj5N(); ec.fj57())
@@ -325,7 +325,7 @@ namespace qAP9
 
                     if (routedEdges != null)
                     {
-                        routedEdges.EjEg(edge, true);
+                        routedEdges.SetBool(edge, true);
                     }
                 }
 
@@ -372,7 +372,7 @@ namespace qAP9
                 fhpl first = (fhpl)busPath.WqO9();
                 fhpl second = (fhpl)busPath.HqOL;
 
-                if (busTypes.sjEN(busNode) != nAMO)
+                if (busTypes.Get(busNode) != nAMO)
                 {
                     if (UAgK.b(first, second))
                     {
@@ -403,7 +403,7 @@ namespace qAP9
 
                     fhpl beforeLast = (fhpl)path.AqOs;
 
-                    if (busTypes.sjEN(busNode) != nAMO)
+                    if (busTypes.Get(busNode) != nAMO)
                     {
                         if (UAgK.b(last, beforeLast))
                         {
@@ -543,7 +543,7 @@ namespace qAP9
             return graph.ijb7(Ulh1.ylh9) != null || graph.ijb7(Ulh1.qlhU) != null;
         }
 
-        internal virtual XqXT CopyEdgeData(LqyC graph, IAMR provider)
+        internal virtual XqXT CopyEdgeData(LqyC graph, IDataProvider provider)
         {
             XqXT d = graph.Cjb0();
 
@@ -552,14 +552,14 @@ namespace qAP9
                 for (fqJR e = graph.Cjbp(); e.vj5N(); e.fj57())
                 {
                     zaldaNia.Algorithms.Edge f = e.SjnK;
-                    d.Set(f, provider.sjEN(f));
+                    d.Set(f, provider.Get(f));
                 }
             }
 
             return d;
         }
 
-        internal virtual XqXT CopyEdgeFlags(LqyC graph, IAMR provider)
+        internal virtual XqXT CopyEdgeFlags(LqyC graph, IDataProvider provider)
         {
             XqXT d = graph.Cjb0();
 
@@ -568,14 +568,14 @@ namespace qAP9
                 for (fqJR e = graph.Cjbp(); e.vj5N(); e.fj57())
                 {
                     zaldaNia.Algorithms.Edge f = e.SjnK;
-                    d.EjEg(f, provider.VjEc(f));
+                    d.SetBool(f, provider.GetBool(f));
                 }
             }
 
             return d;
         }
 
-        internal virtual NqCc CopyNodeFlags(LqyC graph, IAMR provider)
+        internal virtual NqCc CopyNodeFlags(LqyC graph, IDataProvider provider)
         {
             NqCc d = graph.IjbT();
 
@@ -584,7 +584,7 @@ namespace qAP9
                 for (gqJh e = graph.Vjbm(); e.vj5N(); e.fj57())
                 {
                     rAp6 f = e.qjnJ;
-                    d.EjEg(f, provider.VjEc(f));
+                    d.SetBool(f, provider.GetBool(f));
                 }
             }
 
@@ -648,13 +648,13 @@ namespace qAP9
             {
                 rAp6 g = f.qjnJ;
 
-                if (busTypes.sjEN(g) == busType && busBounds.sjEN(g) != null)
+                if (busTypes.Get(g) == busType && busBounds.Get(g) != null)
                 {
                     rAp6 h = d.tjbA();
 
                     e.Set(h, g);
 
-                    DqDb i = (DqDb)busBounds.sjEN(g);
+                    DqDb i = (DqDb)busBounds.Get(g);
 
                     if (busType == iAMY.nAMO)
                     {
@@ -678,7 +678,7 @@ namespace qAP9
             for (gqJh f = d.Vjbm(); f.vj5N(); f.fj57())
             {
                 rAp6 k = f.qjnJ;
-                rAp6 l = (rAp6)e.sjEN(k);
+                rAp6 l = (rAp6)e.Get(k);
 
                 if (l == null)
                 {
@@ -698,13 +698,13 @@ namespace qAP9
 
         internal virtual qqOh CalcCommonBusPath(LqyC graph, Phhn edges, object key)
         {
-            IAMR d = graph.ijb7(key);
+            IDataProvider d = graph.ijb7(key);
 
             qqOh e = new qqOh();
 
             for (fqJR h = edges.thhs(); h.vj5N(); h.fj57())
             {
-                if (d != null && !d.VjEc(h.SjnK))
+                if (d != null && !d.GetBool(h.SjnK))
                 {
                     qqOh i = graph.njav(h.SjnK);
 
@@ -790,8 +790,8 @@ namespace qAP9
         internal class EdgeGroupNormalizer
         {
             internal LqyC graph;
-            internal IAMR originalTargetGroupIds;
-            internal IAMR originalSourceGroupIds;
+            internal IDataProvider originalTargetGroupIds;
+            internal IDataProvider originalSourceGroupIds;
             internal Phhn reversedEdges;
             internal XqXT sourceGroupIds;
             internal XqXT targetGroupIds;
@@ -819,13 +819,13 @@ namespace qAP9
                 {
                     zaldaNia.Algorithms.Edge g = f.SjnK;
 
-                    if (originalSourceGroupIds != null && originalSourceGroupIds.sjEN(g) != null)
+                    if (originalSourceGroupIds != null && originalSourceGroupIds.Get(g) != null)
                     {
-                        sourceGroupIds.Set(g, originalSourceGroupIds.sjEN(g));
+                        sourceGroupIds.Set(g, originalSourceGroupIds.Get(g));
                     }
                     else if (originalTargetGroupIds != null)
                     {
-                        Object k = originalTargetGroupIds.sjEN(g);
+                        Object k = originalTargetGroupIds.Get(g);
 
                         if (k != null)
                         {
@@ -886,8 +886,8 @@ namespace qAP9
                 for (fqJR d = reversedEdges.thhs(); d.vj5N(); d.fj57())
                 {
                     zaldaNia.Algorithms.Edge e = d.SjnK;
-                    object f = sourceData.sjEN(e);
-                    sourceData.Set(e, targetData.sjEN(e));
+                    object f = sourceData.Get(e);
+                    sourceData.Set(e, targetData.Get(e));
                     targetData.Set(e, f);
                 }
             }
@@ -895,15 +895,15 @@ namespace qAP9
 
         internal class BusNodeProviderWrapper
         {
-            internal IAMR originalProvider;
+            internal IDataProvider originalProvider;
 
-            internal virtual void Wrap(LqyC graph, IAMR busNodes)
+            internal virtual void Wrap(LqyC graph, IDataProvider busNodes)
             {
                 this.originalProvider = graph.ijb7(LlQv.QlQB);
 
                 if (this.originalProvider != null)
                 {
-                    tA3v d = new iAMY.BusNodeProviderWrapper.BusNodeProvider(this, busNodes);
+                    DataProviderBase d = new iAMY.BusNodeProviderWrapper.BusNodeProvider(this, busNodes);
 
                     graph.ujeh(LlQv.QlQB, d);
                 }
@@ -917,20 +917,20 @@ namespace qAP9
                 }
             }
 
-            private sealed class BusNodeProvider : tA3v
+            private sealed class BusNodeProvider : DataProviderBase
             {
-                private readonly IAMR busNodes;
+                private readonly IDataProvider busNodes;
                 private readonly iAMY.BusNodeProviderWrapper owner;
 
-                public BusNodeProvider(iAMY.BusNodeProviderWrapper owner, IAMR busNodes)
+                public BusNodeProvider(iAMY.BusNodeProviderWrapper owner, IDataProvider busNodes)
                 {
                     this.owner = owner;
                     this.busNodes = busNodes;
                 }
 
-                public override object sjEN(object d)
+                public override object Get(object d)
                 {
-                    return this.busNodes.sjEN(d) != null ? d : this.owner.originalProvider.sjEN(d);
+                    return this.busNodes.Get(d) != null ? d : this.owner.originalProvider.Get(d);
                 }
             }
         }

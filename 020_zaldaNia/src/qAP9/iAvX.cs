@@ -73,7 +73,7 @@ namespace qAP9
       {
         if (configuration.m())
         {
-          IAMR edgeMarks = configuration.v();
+          IDataProvider edgeMarks = configuration.v();
           if ((null != edgeMarks))
           {
             RouteMarkedEdges(graph, edgeMarks);
@@ -82,7 +82,7 @@ namespace qAP9
       }
     }
     
-    private void RouteMarkedEdges(LqyC graph, IAMR edgeMarks)
+    private void RouteMarkedEdges(LqyC graph, IDataProvider edgeMarks)
     {
       if ((null == edgeRouter))
       {
@@ -94,12 +94,12 @@ namespace qAP9
       while (edgeCursor.vj5N())
       {
         zaldaNia.Algorithms.Edge edge = edgeCursor.SjnK;
-        if (edgeMarks.VjEc(edge))
+        if (edgeMarks.GetBool(edge))
         {
           PAYe[] items = graph.tj2G(edge);
           for (int i = 0; (i < items.Length); i = (i + 1))
           {
-            selection.EjEg(items[i], true);
+            selection.SetBool(items[i], true);
             anySelected = true;
           }
         }
@@ -107,7 +107,7 @@ namespace qAP9
       }
       if (anySelected)
       {
-        IAMR previous = null;
+        IDataProvider previous = null;
         if ((null != markerKey))
         {
           previous = graph.ijb7(markerKey);

@@ -38,27 +38,27 @@ namespace qAP9
 		private int scansUntilFullScan;
 		private iqrm.LongValue threshold;
 
-		public virtual int a(Graph graph, NqCc layers, IAMR weightProvider, IAMR minLengthProvider)
+		public virtual int a(Graph graph, NqCc layers, IDataProvider weightProvider, IDataProvider minLengthProvider)
 		{
 			return a(graph, layers, weightProvider, minLengthProvider, null, null, false, long.MaxValue);
 		}
 
-		public virtual int a(Graph graph, NqCc layers, IAMR weightProvider, IAMR minLengthProvider, long maxDuration)
+		public virtual int a(Graph graph, NqCc layers, IDataProvider weightProvider, IDataProvider minLengthProvider, long maxDuration)
 		{
 			return a(graph, layers, weightProvider, minLengthProvider, null, null, false, maxDuration);
 		}
 
-		public virtual int a(Graph graph, NqCc layers, IAMR weightProvider, IAMR minLengthProvider, IAMR treeProvider, rAp6 root, bool validRanking)
+		public virtual int a(Graph graph, NqCc layers, IDataProvider weightProvider, IDataProvider minLengthProvider, IDataProvider treeProvider, rAp6 root, bool validRanking)
 		{
 			return a(graph, layers, weightProvider, minLengthProvider, treeProvider, root, validRanking, long.MaxValue);
 		}
 
-		public virtual int a(Graph graph, NqCc layers, IAMR weightProvider, IAMR minLengthProvider, IAMR treeProvider, rAp6 root, bool validRanking, long maxDuration)
+		public virtual int a(Graph graph, NqCc layers, IDataProvider weightProvider, IDataProvider minLengthProvider, IDataProvider treeProvider, rAp6 root, bool validRanking, long maxDuration)
 		{
 			if (graph.yAmf() < 1) return 0;
 			if (graph.yAmf() == 1)
 			{
-				layers.JjEd(graph.aApH, 0);
+				layers.SetInt(graph.aApH, 0);
 				return 1;
 			}
 			long startTime = gqw7.d();
@@ -102,13 +102,13 @@ namespace qAP9
 			while (nodeIterator.vj5N())
 			{
 				rAp6 node = nodeIterator.qjnJ;
-				layers.JjEd(node, ranks[node.mApJ()]);
+				layers.SetInt(node, ranks[node.mApJ()]);
 				nodeIterator.fj57();
 			}
 			return layerCount;
 		}
 
-		private void Init(NqCc layers, IAMR weightProvider, IAMR minLengthProvider, bool validRanking, rAp6 root, IAMR treeProvider, long maxDuration, long startTime)
+		private void Init(NqCc layers, IDataProvider weightProvider, IDataProvider minLengthProvider, bool validRanking, rAp6 root, IDataProvider treeProvider, long maxDuration, long startTime)
 		{
 			nodeCount = graph.yAmf();
 			edgeCount = graph.vAmy();
@@ -127,7 +127,7 @@ namespace qAP9
 				while (edgeIterator.vj5N())
 				{
 					zaldaNia.Algorithms.Edge edge = edgeIterator.SjnK;
-					weights[edge.nAyb()] = weightProvider.FjE7(edge);
+					weights[edge.nAyb()] = weightProvider.GetInt(edge);
 					edgeIterator.fj57();
 				}
 			}
@@ -146,7 +146,7 @@ namespace qAP9
 				while (edgeIterator.vj5N())
 				{
 					zaldaNia.Algorithms.Edge edge = edgeIterator.SjnK;
-					minLengths[edge.nAyb()] = minLengthProvider.FjE7(edge);
+					minLengths[edge.nAyb()] = minLengthProvider.GetInt(edge);
 					edgeIterator.fj57();
 				}
 			}
@@ -158,7 +158,7 @@ namespace qAP9
 				while (nodeIterator.vj5N())
 				{
 					rAp6 node = nodeIterator.qjnJ;
-					ranks[node.mApJ()] = layers.FjE7(node);
+					ranks[node.mApJ()] = layers.GetInt(node);
 					nodeIterator.fj57();
 				}
 			}
@@ -206,7 +206,7 @@ namespace qAP9
 				while (edgeIterator.vj5N())
 				{
 					zaldaNia.Algorithms.Edge edge = edgeIterator.SjnK;
-					if (treeProvider.VjEc(edge))
+					if (treeProvider.GetBool(edge))
 					{
 						treeEdges[edge.nAyb()] = true;
 					}

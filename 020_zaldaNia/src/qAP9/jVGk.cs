@@ -68,19 +68,19 @@ namespace qAP9
 					graphHelper.rj5e(edge);
 				}
 			}
-			IAMR mainLayers = graph.ijb7(YV2s.rV2a);
+			IDataProvider mainLayers = graph.ijb7(YV2s.rV2a);
 			EVGo = (XV3n) graphHelper.b();
 			for (fqJR cursor = graphHelper.a().Cjbp(); cursor.vj5N(); cursor.fj57())
 			{
 				graphHelper.b(cursor.SjnK, 1);
 			}
-			IAMR sizes = graph.ijb7(SVGr.gVGt);
+			IDataProvider sizes = graph.ijb7(SVGr.gVGt);
 			if (sizes != null)
 			{
 				for (WVYw layerCursor = graphHelper.c(); layerCursor.vj5N(); layerCursor.fj57())
 				{
 					VVY4 layer = (VVY4) layerCursor.sj55;
-					if (!mainLayers.VjEc(layer))
+					if (!mainLayers.GetBool(layer))
 					{
 						continue;
 					}
@@ -144,7 +144,7 @@ namespace qAP9
 							sources[graphHelper.Kj26(layerEdge).Vjew()] = layerEdge.Source;
 						}
 					}
-					int[] size = (int[]) sizes.sjEN(layer);
+					int[] size = (int[]) sizes.Get(layer);
 					if (size != null)
 					{
 						int lowerLength = gqw7.a(Math.Floor((float)size[0] / (float)tVGJ)) + 1;
@@ -158,7 +158,7 @@ namespace qAP9
 				for (WVYw layerCursor = graphHelper.c(); layerCursor.vj5N(); layerCursor.fj57())
 				{
 					VVY4 layer = (VVY4) layerCursor.sj55;
-					if (!mainLayers.VjEc(layer))
+					if (!mainLayers.GetBool(layer))
 					{
 						continue;
 					}
@@ -208,7 +208,7 @@ namespace qAP9
 				{
 					rAp6 node = nodeCursor.qjnJ;
 					sizes = graph.ijb7(SVGr.gVGt);
-					Bhm5 box = (Bhm5) sizes.sjEN(node);
+					Bhm5 box = (Bhm5) sizes.Get(node);
 					if (box == null)
 					{
 						continue;
@@ -429,7 +429,7 @@ namespace qAP9
 			for (gqJh nodeCursor = graph.Vjbm(); nodeCursor.vj5N(); nodeCursor.fj57())
 			{
 				rAp6 node = nodeCursor.qjnJ;
-				fhpl position = (fhpl) positions.sjEN(node);
+				fhpl position = (fhpl) positions.Get(node);
 				fhpl scaled = new fhpl(position.X * scaleX, position.Y * scaleY);
 				positions.Set(node, scaled);
 				graph.djKu(node, scaled.X, scaled.Y);

@@ -18,7 +18,7 @@ namespace qAP9
 	
 	internal abstract class jVam : MVap
 	{
-		protected abstract IAMR LjJ9(LqyC nodes);
+		protected abstract IDataProvider LjJ9(LqyC nodes);
 
 		protected override IList<object> ojJp(XLayoutContainer grid, ProcessingData context)
 		{
@@ -26,13 +26,13 @@ namespace qAP9
 			
 			LqyC nodes = graph.k5();
 			
-			IAMR ofos = LjJ9(nodes);
+			IDataProvider ofos = LjJ9(nodes);
 			if(ofos == null) 
 			{
 				return Eqfc.sqfd;
 			}
 			
-			IList<object> result = (IList<object>)ofos.sjEN(grid.lr());
+			IList<object> result = (IList<object>)ofos.Get(grid.lr());
 			if(result == null) return Eqfc.sqfd;
 			return result;
 		}

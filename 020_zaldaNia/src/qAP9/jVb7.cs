@@ -58,13 +58,13 @@ namespace qAP9
 		/// <returns>
 		/// <c>true</c> iff one of the maps holds a value for the edge, <c>false</c> otherwise.
 		/// </returns>
-		private static bool IsMarked(zaldaNia.Algorithms.Edge edge, IAMR sourceMarks, IAMR targetMarks)
+		private static bool IsMarked(zaldaNia.Algorithms.Edge edge, IDataProvider sourceMarks, IDataProvider targetMarks)
 		{
-			if (sourceMarks != null && sourceMarks.sjEN(edge) != null)
+			if (sourceMarks != null && sourceMarks.Get(edge) != null)
 			{
 				return true;
 			}
-			return targetMarks != null && targetMarks.sjEN(edge) != null;
+			return targetMarks != null && targetMarks.Get(edge) != null;
 		}
 
 		/// <summary>
@@ -75,9 +75,9 @@ namespace qAP9
 		/// <returns>
 		/// <c>true</c> iff the end nodes belong to different groups, <c>false</c> otherwise.
 		/// </returns>
-		private static bool ConnectsDifferentGroups(zaldaNia.Algorithms.Edge edge, IAMR groups)
+		private static bool ConnectsDifferentGroups(zaldaNia.Algorithms.Edge edge, IDataProvider groups)
 		{
-			return groups != null && groups.sjEN(edge.Source) != groups.sjEN(edge.Target);
+			return groups != null && groups.Get(edge.Source) != groups.Get(edge.Target);
 		}
 
 		/// <summary>
@@ -109,9 +109,9 @@ namespace qAP9
 			dendriteByEdge = uhOT.ahOd();
 			dendrites = new Lqf3();
 			NqCc edgesByOpposite = graph.IjbT();
-			IAMR sourceMarks = graph.ijb7(Ulh1.ylh9);
-			IAMR targetMarks = graph.ijb7(Ulh1.qlhU);
-			IAMR groups = graph.ijb7(LlQv.ilQE);
+			IDataProvider sourceMarks = graph.ijb7(Ulh1.ylh9);
+			IDataProvider targetMarks = graph.ijb7(Ulh1.qlhU);
+			IDataProvider groups = graph.ijb7(LlQv.ilQE);
 			gqJh nodeCursor = graph.Vjbm();
 			while (nodeCursor.vj5N())
 			{
@@ -125,9 +125,9 @@ namespace qAP9
 						&& !IsMarked(edge, sourceMarks, targetMarks) && !ConnectsDifferentGroups(edge, groups))
 					{
 						rAp6 opposite = edge.jAye(node);
-						if ((Phhn)edgesByOpposite.sjEN(opposite) != null)
+						if ((Phhn)edgesByOpposite.Get(opposite) != null)
 						{
-							((Phhn)edgesByOpposite.sjEN(opposite)).Add(edge);
+							((Phhn)edgesByOpposite.Get(opposite)).Add(edge);
 						}
 						else
 						{
@@ -141,7 +141,7 @@ namespace qAP9
 				while (oppositeCursor.vj5N())
 				{
 					rAp6 opposite = oppositeCursor.qjnJ;
-					Phhn bundle = (Phhn)edgesByOpposite.sjEN(opposite);
+					Phhn bundle = (Phhn)edgesByOpposite.Get(opposite);
 					if (bundle != null && bundle.Count > 1)
 					{
 						hasDendrites = true;
@@ -316,7 +316,7 @@ namespace qAP9
 		{
 			if (hasDendrites && dendriteByEdge != null)
 			{
-				return (vVbm)dendriteByEdge.sjEN(edge);
+				return (vVbm)dendriteByEdge.Get(edge);
 			}
 			return null;
 		}
@@ -365,7 +365,7 @@ namespace qAP9
 		/// <returns>The calculated start edge.</returns>
 		private zaldaNia.Algorithms.Edge FindStartEdge(LqyC graph, Phhn bundle)
 		{
-			IAMR bendMap = graph.ijb7(DlAc.flAd);
+			IDataProvider bendMap = graph.ijb7(DlAc.flAd);
 			Phhn bent = new Phhn();
 			Phhn straight = new Phhn();
 			if (bendMap != null)
@@ -374,7 +374,7 @@ namespace qAP9
 				while (cursor.vj5N())
 				{
 					zaldaNia.Algorithms.Edge edge = cursor.SjnK;
-					YlAN[] bends = (YlAN[])bendMap.sjEN(edge);
+					YlAN[] bends = (YlAN[])bendMap.Get(edge);
 					int bendCount = bends != null ? bends.Length : 0;
 					if (bendCount > 0)
 					{
@@ -414,19 +414,19 @@ namespace qAP9
 			}
 			if (preferMarkedStartEdge)
 			{
-				IAMR marks = graph.ijb7(TVRI.NVGu);
+				IDataProvider marks = graph.ijb7(TVRI.NVGu);
 				if (marks != null)
 				{
 					HhGx found = null;
 					for (HhGx cell = bundle.kqOD; cell != null; cell = cell.ShGg())
 					{
 						zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge)cell.AhGX;
-						if (marks.VjEc(edge))
+						if (marks.GetBool(edge))
 						{
 							found = cell;
 							if (bendMap != null)
 							{
-								YlAN[] bends = (YlAN[])bendMap.sjEN(edge);
+								YlAN[] bends = (YlAN[])bendMap.Get(edge);
 								if (bends != null && bends.Length != 0)
 								{
 									break;
@@ -1241,7 +1241,7 @@ namespace qAP9
 			{
 				return;
 			}
-			IAMR weights = graph.ijb7(YldG.VldY);
+			IDataProvider weights = graph.ijb7(YldG.VldY);
 			uV1w cursor = dendrites.ri();
 			while (cursor.fh())
 			{
@@ -1296,7 +1296,7 @@ namespace qAP9
 		/// <summary>
 		/// Processes the hooks of a dendrite starting next to its straight edge.
 		/// </summary>
-		private void ProcessHooks(LqyC graph, Tlcn defaultWeight, IAMR weights, vVbm dendrite, XqXT hooks)
+		private void ProcessHooks(LqyC graph, Tlcn defaultWeight, IDataProvider weights, vVbm dendrite, XqXT hooks)
 		{
 			zaldaNia.Algorithms.Edge master = dendrite.h().Vhha();
 			int count = dendrite.i() + 1;
@@ -1336,7 +1336,7 @@ namespace qAP9
 			bool proceed = true;
 			for (int i = straightIndex - 1; proceed && i >= 0; i--)
 			{
-				SweepHook hook = (SweepHook)hooks.sjEN(levels[i]);
+				SweepHook hook = (SweepHook)hooks.Get(levels[i]);
 				if (hook != null)
 				{
 					proceed = ProcessHook(graph, defaultWeight, weights, hook);
@@ -1345,7 +1345,7 @@ namespace qAP9
 			proceed = true;
 			for (int i = straightIndex + 1; proceed && i < count; i++)
 			{
-				SweepHook hook = (SweepHook)hooks.sjEN(levels[i]);
+				SweepHook hook = (SweepHook)hooks.Get(levels[i]);
 				if (hook != null)
 				{
 					proceed = ProcessHook(graph, defaultWeight, weights, hook);
@@ -1363,7 +1363,7 @@ namespace qAP9
 		/// <returns>
 		/// <c>true</c> iff it is moved, <c>false</c> otherwise.
 		/// </returns>
-		private bool ProcessHook(LqyC graph, Tlcn defaultWeight, IAMR weights, SweepHook hook)
+		private bool ProcessHook(LqyC graph, Tlcn defaultWeight, IDataProvider weights, SweepHook hook)
 		{
 			if (hook.Blocked)
 			{
@@ -1427,10 +1427,10 @@ namespace qAP9
 			while (cursor.vj5N())
 			{
 				zaldaNia.Algorithms.Edge edge = cursor.SjnK;
-				if (graph.Pj2h(edge).Jjep() == 3 && forwardHooks.sjEN(edge) != null && backwardHooks.sjEN(edge) != null)
+				if (graph.Pj2h(edge).Jjep() == 3 && forwardHooks.Get(edge) != null && backwardHooks.Get(edge) != null)
 				{
-					SweepHook forwardHook = (SweepHook)forwardHooks.sjEN(edge);
-					SweepHook backwardHook = (SweepHook)backwardHooks.sjEN(edge);
+					SweepHook forwardHook = (SweepHook)forwardHooks.Get(edge);
+					SweepHook backwardHook = (SweepHook)backwardHooks.Get(edge);
 					if (forwardHook.Rerouted && backwardHook.Predecessor == null)
 					{
 						fhpl corner = backwardHook.Corner;
@@ -1458,7 +1458,7 @@ namespace qAP9
 		/// <param name="weights">The edge weight map or null.</param>
 		/// <param name="defaultWeight">The edge weight used if no other is given.</param>
 		/// <returns>The edge weight for the specified edge.</returns>
-		private double GetEdgeWeight(zaldaNia.Algorithms.Edge edge, IAMR weights, Tlcn defaultWeight)
+		private double GetEdgeWeight(zaldaNia.Algorithms.Edge edge, IDataProvider weights, Tlcn defaultWeight)
 		{
 			return GetEdgeWeightProvider(edge, weights, defaultWeight).xYRt();
 		}
@@ -1470,11 +1470,11 @@ namespace qAP9
 		/// <param name="weights">The edge weight map or null.</param>
 		/// <param name="defaultWeight">The backup value if the map holds none.</param>
 		/// <returns>The edge weight provider for the edge.</returns>
-		private Tlcn GetEdgeWeightProvider(zaldaNia.Algorithms.Edge edge, IAMR weights, Tlcn defaultWeight)
+		private Tlcn GetEdgeWeightProvider(zaldaNia.Algorithms.Edge edge, IDataProvider weights, Tlcn defaultWeight)
 		{
 			if (weights != null)
 			{
-				Tlcn weight = (Tlcn)weights.sjEN(edge);
+				Tlcn weight = (Tlcn)weights.Get(edge);
 				if (weight != null)
 				{
 					return weight;
@@ -1708,7 +1708,7 @@ namespace qAP9
 		/// <returns>
 		/// <c>true</c> iff the edge has been rerouted, <c>false</c> otherwise.
 		/// </returns>
-		private bool TryReroute(LqyC graph, SweepHook hook, IAMR weights, Tlcn defaultWeight)
+		private bool TryReroute(LqyC graph, SweepHook hook, IDataProvider weights, Tlcn defaultWeight)
 		{
 			fhpl corner = hook.Corner;
 			zaldaNia.Algorithms.Edge edge = hook.HookEdge;
@@ -1894,7 +1894,7 @@ namespace qAP9
 			while (cursor.vj5N())
 			{
 				zaldaNia.Algorithms.Edge part = cursor.SjnK;
-				IList<object> partBends = (IList<object>)processor.YVvR.sjEN(part);
+				IList<object> partBends = (IList<object>)processor.YVvR.Get(part);
 				if (partBends != null)
 				{
 					if (bends == null)
@@ -1936,7 +1936,7 @@ namespace qAP9
 		/// <param name="graph">The input graph.</param>
 		public virtual void e(LqyC graph)
 		{
-			IAMR bendMap = graph.ijb7(DlAc.flAd);
+			IDataProvider bendMap = graph.ijb7(DlAc.flAd);
 			if (bendMap == null || bendPositions == null)
 			{
 				return;
@@ -1957,7 +1957,7 @@ namespace qAP9
 						hookCursor.fj57();
 					}
 				}
-				YlAN[] bends = (YlAN[])bendMap.sjEN(edge);
+				YlAN[] bends = (YlAN[])bendMap.Get(edge);
 				if (bends != null)
 				{
 					for (int index = 0; index < bends.Length; index++)
@@ -2059,7 +2059,7 @@ namespace qAP9
 			for (int index = 0; index < twins.Length; index++)
 			{
 				vVbm dendrite = this.b(twins[index]);
-				if (dendrite != null && dendriteByEdge.sjEN(edge) == null)
+				if (dendrite != null && dendriteByEdge.Get(edge) == null)
 				{
 					dendriteByEdge.Set(edge, dendrite);
 					dendrite.c(edge);

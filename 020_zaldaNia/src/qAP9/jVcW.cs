@@ -88,7 +88,7 @@ namespace qAP9
 		/// </summary>
 		public virtual Edge f(Edge edge)
 		{
-			return (Edge)originalEdges.sjEN(edge);
+			return (Edge)originalEdges.Get(edge);
 		}
 
 		/// <summary>
@@ -96,7 +96,7 @@ namespace qAP9
 		/// </summary>
         public virtual Edge Vjew(Edge edge)
         {
-            return (Edge)mergedEdges.sjEN(edge);
+            return (Edge)mergedEdges.Get(edge);
         }
 
 		/// <summary>
@@ -112,7 +112,7 @@ namespace qAP9
 		/// </summary>
 		public virtual VVY4 a(rAp6 node)
 		{
-			return (VVY4)groups.sjEN(node);
+			return (VVY4)groups.Get(node);
 		}
 
 		/// <summary>
@@ -120,11 +120,11 @@ namespace qAP9
 		/// </summary>
         public virtual int BjeZ(Edge edge)
         {
-            if (dummyCounts.sjEN(edge) == null)
+            if (dummyCounts.Get(edge) == null)
             {
                 return 1;
             }
-            return dummyCounts.FjE7(edge);
+            return dummyCounts.GetInt(edge);
         }
 
 		/// <summary>
@@ -177,7 +177,7 @@ namespace qAP9
 					int l = b.d(ei);
 					rAp6 tnx = a(sVcX.c(et));
 					Edge ee = pVcK.fjbV(tn, tnx);
-					dummyCounts.JjEd(ee, l);
+					dummyCounts.SetInt(ee, l);
 					a(ei, ee);
 					c.fj57();
 				}

@@ -4,14 +4,14 @@ namespace qAP9
 {
 	internal class jVtC : YVrf
 	{
-		private readonly IAMR groupIndices;
+		private readonly IDataProvider groupIndices;
 
 		internal jVtC(RVCM substructure)
 		{
 			groupIndices = a(substructure);
 		}
 
-		internal static IAMR a(RVCM substructure)
+		internal static IDataProvider a(RVCM substructure)
 		{
 			if (mqf8.b<object>(substructure.IVCc))
 			{
@@ -26,7 +26,7 @@ namespace qAP9
 				gqJh nodes = ((aVtX)groups.qjo3()).b();
 				while (nodes.vj5N())
 				{
-					indices.JjEd(nodes.qjnJ, index);
+					indices.SetInt(nodes.qjnJ, index);
 					nodes.fj57();
 				}
 				index++;
@@ -41,7 +41,7 @@ namespace qAP9
 
 		public override int Compare(object x, object y)
 		{
-			int result = ((groupIndices != null) ? aA0I.a(groupIndices.FjE7(x), groupIndices.FjE7(y)) : 0);
+			int result = ((groupIndices != null) ? aA0I.a(groupIndices.GetInt(x), groupIndices.GetInt(y)) : 0);
 			if (result == 0 && a() != null)
 			{
 				return a().Compare(x, y);

@@ -52,15 +52,15 @@ namespace qAP9
 				//Get node with the smallest number of not stabil neighbors
 				rAp6 v = heap.ojnw();
 				stable_al.Add(v);
-				hasConflictMap.EjEg(v,true);
+				hasConflictMap.SetBool(v,true);
 
 				//update all neighbors
 				for (gqJh ila = v.HApe ();ila.vj5N();ila.fj57()) {
 					rAp6 u = ila.qjnJ;
-					if (hasConflictMap.VjEc(u)) continue ;
+					if (hasConflictMap.GetBool(u)) continue ;
 					for (gqJh ila2 = u.HApe ();ila2.vj5N();ila2.fj57()) {
 						rAp6 w = ila2.qjnJ;
-						if (hasConflictMap.VjEc(w)) continue ;
+						if (hasConflictMap.GetBool(w)) continue ;
 						int i = heap.BjnZ(w);
 						heap.Yjnf(w, i-1);
 					}
@@ -69,9 +69,9 @@ namespace qAP9
 				//Delete all his neigbors from the heap.
 				for (gqJh ila = v.HApe ();ila.vj5N();ila.fj57()) {
 					rAp6 u = ila.qjnJ;
-					if (hasConflictMap.VjEc(u)) continue ;
+					if (hasConflictMap.GetBool(u)) continue ;
 					heap.a(u);
-					hasConflictMap.EjEg(u,true);
+					hasConflictMap.SetBool(u,true);
 				}
 			}
 			return(stable_al);

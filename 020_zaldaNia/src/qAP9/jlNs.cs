@@ -234,7 +234,7 @@ namespace qAP9
 					if (ShouldRoute(edge, graph))
 					{
 						routedEdges.Add(edge);
-						edgeMarks.EjEg(edge, true);
+						edgeMarks.SetBool(edge, true);
 					}
 				}
 				else
@@ -264,7 +264,7 @@ namespace qAP9
 				while (candidateIter.vj5N())
 				{
 					Edge edge = candidateIter.SjnK;
-					router.b(edge, (qAKz) portCandidateMap.sjEN(edge));
+					router.b(edge, (qAKz) portCandidateMap.Get(edge));
 					candidateIter.fj57();
 				}
 			}
@@ -279,7 +279,7 @@ namespace qAP9
 			while (hideIter.vj5N())
 			{
 				Edge edge = hideIter.SjnK;
-				if (!edgeMarks.VjEc(edge))
+				if (!edgeMarks.GetBool(edge))
 				{
 					hider.xjbP(edge);
 				}
@@ -305,22 +305,22 @@ namespace qAP9
 			if (Qjkg == Scope.RouteAffectedEdges)
 			{
 				// check if the edge has been affected
-				IAMR edgeProvider = graph.ijb7(PjkK);
+				IDataProvider edgeProvider = graph.ijb7(PjkK);
 				if (edgeProvider == null)
 				{
 					return false;
 				}
-				return edgeProvider.VjEc(edge);
+				return edgeProvider.GetBool(edge);
 			}
 			if (Qjkg == Scope.RouteEdgesAtAffectedNodes)
 			{
 				// check if one or both nodes of the edge are affected
-				IAMR nodeProvider = graph.ijb7(ujkW);
+				IDataProvider nodeProvider = graph.ijb7(ujkW);
 				if (nodeProvider == null)
 				{
 					return false;
 				}
-				return nodeProvider.VjEc(edge.Source) || nodeProvider.VjEc(edge.Target);
+				return nodeProvider.GetBool(edge.Source) || nodeProvider.GetBool(edge.Target);
 			}
 			return false;
 		}

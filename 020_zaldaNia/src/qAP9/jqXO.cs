@@ -9,7 +9,7 @@ namespace qAP9
 	/// <summary>
 	/// Map that stores its values in a fixed slot of the keys' value arrays.
 	/// </summary>
-	internal sealed class jqXO : XqXT, IAMR, FAMG, CAMh
+	internal sealed class jqXO : XqXT, IDataProvider, IDataAcceptor, CAMh
 	{
 		public void Set(object key, object value)
 		{
@@ -34,7 +34,7 @@ namespace qAP9
 			}
 		}
 
-		public object sjEN(object key)
+		public object Get(object key)
 		{
 			try
 			{
@@ -55,7 +55,7 @@ namespace qAP9
 			}
 		}
 
-		public void EjEg(object key, bool value)
+		public void SetBool(object key, bool value)
 		{
 			try
 			{
@@ -67,18 +67,18 @@ namespace qAP9
 				{
 					MhhC n = (MhhC) key;
 					store.a(n, n.fhhL.Length, store.TqKv);
-					EjEg(key, value);
+					SetBool(key, value);
 				}
 			}
 			catch (System.IndexOutOfRangeException)
 			{
 				MhhC nh = (MhhC) key;
 				store.a(nh, nh.fhhL.Length, store.TqKv);
-				EjEg(key, value);
+				SetBool(key, value);
 			}
 		}
 
-		public bool VjEc(object key)
+		public bool GetBool(object key)
 		{
 			try
 			{
@@ -103,11 +103,11 @@ namespace qAP9
 			{
 				MhhC n = (MhhC) key;
 				store.a(n, n.fhhL.Length, store.TqKv);
-				return VjEc(key);
+				return GetBool(key);
 			}
 		}
 
-		public void JjEd(object key, int value)
+		public void SetInt(object key, int value)
 		{
 			try
 			{
@@ -137,18 +137,18 @@ namespace qAP9
 				{
 					MhhC n = (MhhC) key;
 					store.a(n, n.fhhL.Length, store.TqKv);
-					JjEd(key, value);
+					SetInt(key, value);
 				}
 			}
 			catch (System.IndexOutOfRangeException)
 			{
 				MhhC nh = (MhhC) key;
 				store.a(nh, nh.fhhL.Length, store.TqKv);
-				JjEd(key, value);
+				SetInt(key, value);
 			}
 		}
 
-		public int FjE7(object key)
+		public int GetInt(object key)
 		{
 			try
 			{
@@ -173,11 +173,11 @@ namespace qAP9
 			{
 				MhhC n = (MhhC) key;
 				store.a(n, n.fhhL.Length, store.TqKv);
-				return FjE7(key);
+				return GetInt(key);
 			}
 		}
 
-		public void qjEx(object key, double value)
+		public void SetDouble(object key, double value)
 		{
 			try
 			{
@@ -189,18 +189,18 @@ namespace qAP9
 				{
 					MhhC n = (MhhC) key;
 					store.a(n, n.fhhL.Length, store.TqKv);
-					qjEx(key, value);
+					SetDouble(key, value);
 				}
 			}
 			catch (System.IndexOutOfRangeException)
 			{
 				MhhC nh = (MhhC) key;
 				store.a(nh, nh.fhhL.Length, store.TqKv);
-				qjEx(key, value);
+				SetDouble(key, value);
 			}
 		}
 
-		public double yjEk(object key)
+		public double GetDouble(object key)
 		{
 			try
 			{
@@ -225,7 +225,7 @@ namespace qAP9
 			{
 				MhhC n = (MhhC) key;
 				store.a(n, n.fhhL.Length, store.TqKv);
-				return yjEk(key);
+				return GetDouble(key);
 			}
 		}
 

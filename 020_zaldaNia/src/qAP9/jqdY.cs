@@ -25,12 +25,12 @@ namespace qAP9
         {
             var set = new oqwb();
 
-            IAMR dp = graph.ijb7(fqdu);
+            IDataProvider dp = graph.ijb7(fqdu);
             if (dp != null) {
                 fqJR it = graph.Cjbp();
                 while (it.vj5N()) {
                     Edge edge = it.SjnK;
-                    if (dp.VjEc(edge)) {
+                    if (dp.GetBool(edge)) {
                         set.Add(edge);
                     }
 
@@ -44,13 +44,13 @@ namespace qAP9
         Phhn CollectRoutedEdges(Graph graph)
         {
             Lq4h style = dqcs.XjDU;
-            IAMR dp = graph.ijb7(iq4j.Yq4Y);
+            IDataProvider dp = graph.ijb7(iq4j.Yq4Y);
             Phhn edges = new Phhn();
 
             fqJR it = graph.Cjbp();
             while (it.vj5N()) {
                 var edge = it.SjnK;
-                if (GetStyle(edge, dp, style).xjDG() && (excludedEdges == null || !excludedEdges.VjEc(edge))) {
+                if (GetStyle(edge, dp, style).xjDG() && (excludedEdges == null || !excludedEdges.GetBool(edge))) {
                     edges.Add(edge);
                 }
                 it.fj57();
@@ -59,10 +59,10 @@ namespace qAP9
         }
 
         /// Query style for edge, falling back to the given default style.
-        Lq4h GetStyle(Edge edge, IAMR dp, Lq4h current)
+        Lq4h GetStyle(Edge edge, IDataProvider dp, Lq4h current)
         {
             if (dp != null) {
-                var style = (Lq4h) dp.sjEN(edge);
+                var style = (Lq4h) dp.Get(edge);
                 return style ?? current;
             } else {
                 return current;
@@ -83,17 +83,17 @@ namespace qAP9
         /// Routes all edges whose style requests it along the tree hierarchy of the graph.
         /// </summary>
         public override void ApplyLayout([NotNull] LqyC graph) {
-            IAMR dp = originalGraph.ijb7(Pqca);
+            IDataProvider dp = originalGraph.ijb7(Pqca);
             // Test whether we are supposed to layout the specified graph.
             if (dp == null) {
                 throw new InvalidOperationException("No DataProvider holding EdgeBundling instance registered");
             } else {
-                if (! (dp.sjEN(originalGraph) is iq4j)) {
+                if (! (dp.Get(originalGraph) is iq4j)) {
                     throw new InvalidOperationException("No DataProvider holding EdgeBundling instance registered");
                 }
             }
 
-            dqcs = (iq4j) dp.sjEN(originalGraph);
+            dqcs = (iq4j) dp.Get(originalGraph);
             Phhn restoredEdges = CollectRoutedEdges(originalGraph);
             if (!restoredEdges.kqOp()) {
                 Sqcn = graph;

@@ -36,9 +36,9 @@ namespace qAP9
 			{
 				return false;
 			}
-			IAMR nodeDataMap = config.b();
-			bool left = (nodeDataMap != null && nodeDataMap.sjEN(first) != null) || (includeNormal && a(first, provider));
-			bool right = (nodeDataMap != null && nodeDataMap.sjEN(second) != null) || (includeNormal && a(second, provider));
+			IDataProvider nodeDataMap = config.b();
+			bool left = (nodeDataMap != null && nodeDataMap.Get(first) != null) || (includeNormal && a(first, provider));
+			bool right = (nodeDataMap != null && nodeDataMap.Get(second) != null) || (includeNormal && a(second, provider));
 			if (left && right)
 			{
 				return !a(graph, provider, first, second, config);

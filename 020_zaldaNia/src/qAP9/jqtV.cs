@@ -13,10 +13,10 @@ namespace qAP9
 			return new Lqf3() { PageRankPriority, LouvainModularity, ComponentPriority, LabelPropagation, EdgeBetweenness, HierarchicalClustering, KMeansClustering };
 		}
 
-		internal static bool a(Graph graph, IAMR edgeValueMap) {
+		internal static bool a(Graph graph, IDataProvider edgeValueMap) {
 			if (edgeValueMap == null) return true;
 			for (fqJR edgesIter = graph.Cjbp(); edgesIter.vj5N(); edgesIter.fj57()) {
-				if (edgeValueMap.yjEk(edgesIter.SjnK) != 0) return false;
+				if (edgeValueMap.GetDouble(edgesIter.SjnK) != 0) return false;
 			}
 			return true;
 		}
@@ -43,7 +43,7 @@ namespace qAP9
 				try {
 					NqCc curCNodeValueMap = graph.IjbT();
 
-					IAMR weightMap = graph.ijb7(nhPx.AhPX);
+					IDataProvider weightMap = graph.ijb7(nhPx.AhPX);
 
 					new QqJS().a(graph, curCNodeValueMap, weightMap, cNodeValueMapParam);
 
@@ -71,7 +71,7 @@ namespace qAP9
 			public virtual bool Bjna(Graph graph, NqCc cNodeValueMapParam, RqtS context) {
 				try {
 					NqCc curCNodeValueMap = graph.IjbT();
-					IAMR edgeValueMap = graph.ijb7(nhPx.VhPJ);
+					IDataProvider edgeValueMap = graph.ijb7(nhPx.VhPJ);
 					int communityCount = Groups.oqtb(graph, curCNodeValueMap, !jqtV.a(graph, edgeValueMap), 0, graph.yAmf(), null);
 
 					// setup the sets that represent the communities.
@@ -83,7 +83,7 @@ namespace qAP9
 
 					for (gqJh nodesIter = graph.Vjbm(); nodesIter.vj5N(); nodesIter.fj57()) {
 						rAp6 node = nodesIter.qjnJ;
-						BqXD communitySet = communities[curCNodeValueMap.FjE7(node)];
+						BqXD communitySet = communities[curCNodeValueMap.GetInt(node)];
 						cNodeValueMapParam.Set(node, new BqXD(communitySet, false));
 					}
 					graph.Djb6(curCNodeValueMap);
@@ -102,7 +102,7 @@ namespace qAP9
 		private class LabelPropagationAlgorithm : UqJ3 {
 			public virtual bool Gjns(RqtS context) {
 				Graph graph = context.a();
-				IAMR edgeValueMap = graph.ijb7(nhPx.VhPJ);
+				IDataProvider edgeValueMap = graph.ijb7(nhPx.VhPJ);
 				if (!context.i() && !jqtV.a(context)) {
 					return jqtV.a(graph, edgeValueMap);
 				}
@@ -112,8 +112,8 @@ namespace qAP9
 			public virtual bool Bjna(Graph graph, NqCc cNodeValueMapParam, RqtS context) {
 				try {
 					NqCc curCNodeValueMap = graph.IjbT();
-					IAMR edgeWeightMap = graph.ijb7(nhPx.JhPW);
-					IAMR edgeValueMap = graph.ijb7(nhPx.AhPX);
+					IDataProvider edgeWeightMap = graph.ijb7(nhPx.JhPW);
+					IDataProvider edgeValueMap = graph.ijb7(nhPx.AhPX);
 
 					int communityCount = Groups.XqtN(graph, curCNodeValueMap, null, edgeWeightMap, edgeValueMap, null);
 
@@ -141,7 +141,7 @@ namespace qAP9
 				return "LabelPropagationAlgorithm{}";
 			}
 
-			private Cqsf[] CollectCommunities(Graph graph, IAMR communityIndexMap, int communityCount) {
+			private Cqsf[] CollectCommunities(Graph graph, IDataProvider communityIndexMap, int communityCount) {
 				Cqsf[] communities = new Cqsf[communityCount];
 				int count = 0;
 
@@ -150,7 +150,7 @@ namespace qAP9
 
 				for (gqJh nodesIter = graph.Vjbm(); nodesIter.vj5N(); nodesIter.fj57()) {
 					rAp6 node = nodesIter.qjnJ;
-					int? index = communityIndexMap.FjE7(node);
+					int? index = communityIndexMap.GetInt(node);
 					if (gqw7.b(index) == -1) continue;
 
 					if (indexToCommunityIndex[index] == null) {
@@ -185,16 +185,16 @@ namespace qAP9
 
 			public virtual bool Bjna(Graph graph, NqCc cNodeValueMapParam, RqtS context) {
 				try {
-					IAMR priorityMap;
+					IDataProvider priorityMap;
 					if (context.i() && graph.ijb7(nhPx.hhPg) != null) {
 						// use the already given target nodes as priority nodes
 						priorityMap = graph.ijb7(nhPx.hhPg);
 					}
 					else if (cStrategy == 1) {
 						NqCc pageRankMap = graph.IjbT();
-						IAMR edgeCostMap = graph.ijb7(nhPx.VhPJ);
-						IAMR edgeValueMap = graph.ijb7(nhPx.AhPX);
-						IAMR edgeWeightMap = graph.ijb7(nhPx.JhPW);
+						IDataProvider edgeCostMap = graph.ijb7(nhPx.VhPJ);
+						IDataProvider edgeValueMap = graph.ijb7(nhPx.AhPX);
+						IDataProvider edgeWeightMap = graph.ijb7(nhPx.JhPW);
 						hhlQ.PageRank(graph, pageRankMap, null, edgeWeightMap, edgeValueMap, edgeCostMap, 0.85, 0.001);
 						rAp6[] nodes = graph.DAmL();
 
@@ -206,7 +206,7 @@ namespace qAP9
 						// the five highest ranked nodes are the priority nodes
 						NqCc seedMap = uhOT.chOk();
 						for (int i = 0; i < 5 && i < nodes.Length; i++) {
-							seedMap.EjEg(nodes[i], true);
+							seedMap.SetBool(nodes[i], true);
 						}
 						priorityMap = seedMap;
 					}
@@ -233,11 +233,11 @@ namespace qAP9
 			}
 
 			// collects the nodes of whole components until at least five nodes are gathered
-			private static Cqsf CollectSeedNodes(Graph graph, IAMR componentIndexMap, int componentCount) {
+			private static Cqsf CollectSeedNodes(Graph graph, IDataProvider componentIndexMap, int componentCount) {
 				Cqsf[] components = new Cqsf[componentCount + 1];
 				for (gqJh nodesIter = graph.Vjbm(); nodesIter.vj5N(); nodesIter.fj57()) {
 					rAp6 node = nodesIter.qjnJ;
-					int index = componentIndexMap.FjE7(node);
+					int index = componentIndexMap.GetInt(node);
 					if (components[index] == null) {
 						components[index] = new Cqsf();
 					}
@@ -265,20 +265,20 @@ namespace qAP9
 				}
 
 				public int Compare(object o1, object o2) {
-					double r1 = pageRankMap.yjEk(o1);
-					double r2 = pageRankMap.yjEk(o2);
+					double r1 = pageRankMap.GetDouble(o1);
+					double r2 = pageRankMap.GetDouble(o2);
 					return -aA0I.uA6H(r1, r2);
 				}
 			}
 
-			private sealed class NodeSetPredicate : tA3v {
+			private sealed class NodeSetPredicate : DataProviderBase {
 				private readonly oqwb nodes;
 
 				public NodeSetPredicate(oqwb nodes) {
 					this.nodes = nodes;
 				}
 
-				public override bool VjEc(object obj) {
+				public override bool GetBool(object obj) {
 					return nodes.Contains(obj);
 				}
 			}
@@ -294,7 +294,7 @@ namespace qAP9
 
 			public virtual bool Bjna(Graph graph, NqCc cNodeValueMapParam, RqtS context) {
 				try {
-					IAMR priorityMap = graph.ijb7(PriorityNodesDpKey);
+					IDataProvider priorityMap = graph.ijb7(PriorityNodesDpKey);
 					graph.ujeh(yqX5.AqXW, priorityMap);
 					graph.ujeh(yqX5.RqXo, cNodeValueMapParam);
 					yqX5 algorithm = new yqX5();
@@ -322,7 +322,7 @@ namespace qAP9
 				if (!context.b() || graph.yAmf() > 200) return false;
 				if (!jqtV.a(context)) return false;
 
-				IAMR target = graph.ijb7(nhPx.hhPg);
+				IDataProvider target = graph.ijb7(nhPx.hhPg);
 				if (!context.i()) {
 					return true;
 				}
@@ -338,7 +338,7 @@ namespace qAP9
 						return true;
 					}
 
-					IAMR pointMap = graph.ijb7(nhPx.ghP5);
+					IDataProvider pointMap = graph.ijb7(nhPx.ghP5);
 					Groups.ehGv hierarchy = Groups.fqtc(graph, new PointDistance(pointMap), LhRP.Complete);
 
 					// the map from hierarchy nodes to their groups.
@@ -352,7 +352,7 @@ namespace qAP9
 
 					while (!curNodes.kqOp()) {
 						rAp6 node = curNodes.GqsS();
-						BqXD nodePointer = (BqXD) curCNodeValueMap.sjEN(node);
+						BqXD nodePointer = (BqXD) curCNodeValueMap.Get(node);
 						for (gqJh childrenIter = hierarchy.aYUs(node).iqsw(); childrenIter.vj5N(); childrenIter.fj57()) {
 							rAp6 child = childrenIter.qjnJ;
 							rAp6 graphNode = hierarchy.bjaq(child);
@@ -377,9 +377,9 @@ namespace qAP9
 				return "HierarchicalClusteringAlgorithm{}";
 			}
 
-			private static fhpl GetPoint(rAp6 node, IAMR dataProvider) {
+			private static fhpl GetPoint(rAp6 node, IDataProvider dataProvider) {
 				if (dataProvider != null) {
-					fhpl point = (fhpl) dataProvider.sjEN(node);
+					fhpl point = (fhpl) dataProvider.Get(node);
 					if (point != null)
 						return point;
 				}
@@ -389,9 +389,9 @@ namespace qAP9
 			/// Computes the distance of two nodes from the points that
 			/// the specified data provider holds for them.
 			private sealed class PointDistance : Groups.Nqto {
-				private readonly IAMR dataProvider;
+				private readonly IDataProvider dataProvider;
 
-				public PointDistance(IAMR dataProvider) {
+				public PointDistance(IDataProvider dataProvider) {
 					this.dataProvider = dataProvider;
 				}
 
@@ -425,20 +425,20 @@ namespace qAP9
 					// the number of clusters that is requested
 					int groupCount = Math.Min(context.Vjew(), 10);
 
-					IAMR pointMap = graph.ijb7(nhPx.ghP5);
+					IDataProvider pointMap = graph.ijb7(nhPx.ghP5);
 					int clusterCount = Groups.rqtg(graph, curCNodeValueMap, pointMap, ihRq.Euclidean, groupCount, 100, null);
 
 					BqXD nullSetPointer = new BqXD((BqXD) null, true);
 
 					// the nodes that are given as targets
-					IAMR targetGroup = graph.ijb7(nhPx.hhPg);
+					IDataProvider targetGroup = graph.ijb7(nhPx.hhPg);
 
 					if (context.i() && targetGroup != null) {
 						Cqsf targetNodes = new Cqsf();
 						Cqsf otherNodes = new Cqsf();
 						for (gqJh nodesIter = graph.Vjbm(); nodesIter.vj5N(); nodesIter.fj57()) {
 							rAp6 node = nodesIter.qjnJ;
-							if (targetGroup.VjEc(node)) {
+							if (targetGroup.GetBool(node)) {
 								targetNodes.Add(node);
 							}
 							else {
@@ -462,7 +462,7 @@ namespace qAP9
 							for (gqJh iter = otherNodes.iqsw(); iter.vj5N(); iter.fj57()) {
 								rAp6 node = iter.qjnJ;
 								rAp6 clusterRepresentative = GetClusterRepresentative(node, targetNodes, pointMap);
-								Cqsf assignedNodes = (Cqsf) representativeMap.sjEN(clusterRepresentative);
+								Cqsf assignedNodes = (Cqsf) representativeMap.Get(clusterRepresentative);
 								if (assignedNodes == null) {
 									assignedNodes = new Cqsf();
 									representativeMap.Set(clusterRepresentative, assignedNodes);
@@ -472,10 +472,10 @@ namespace qAP9
 
 							for (gqJh iter = targetNodes.iqsw(); iter.vj5N(); iter.fj57()) {
 								rAp6 target = iter.qjnJ;
-								Cqsf assignedNodes = (Cqsf) representativeMap.sjEN(target);
+								Cqsf assignedNodes = (Cqsf) representativeMap.Get(target);
 								if (assignedNodes == null) continue;
 
-								BqXD targetPointer = (BqXD) cNodeValueMapParam.sjEN(target);
+								BqXD targetPointer = (BqXD) cNodeValueMapParam.Get(target);
 								if (assignedNodes.Count > context.Vjew()) {
 									// too many nodes for one group, split them by their k-means clusters
 									Cqsf[] clusters = SplitByCluster(assignedNodes, curCNodeValueMap, clusterCount);
@@ -507,7 +507,7 @@ namespace qAP9
 
 					for (gqJh nodesIter = graph.Vjbm(); nodesIter.vj5N(); nodesIter.fj57()) {
 						rAp6 node = nodesIter.qjnJ;
-						BqXD clusterPointer = clusterPointers[curCNodeValueMap.FjE7(node)];
+						BqXD clusterPointer = clusterPointers[curCNodeValueMap.GetInt(node)];
 						cNodeValueMapParam.Set(node, new BqXD(clusterPointer, false));
 					}
 
@@ -520,12 +520,12 @@ namespace qAP9
 			}
 
 			// groups the given nodes by their cluster index.
-			private Cqsf[] SplitByCluster(Cqsf nodes, IAMR clusterIndexMap, int clusterCount) {
+			private Cqsf[] SplitByCluster(Cqsf nodes, IDataProvider clusterIndexMap, int clusterCount) {
 				Cqsf[] clusters = new Cqsf[clusterCount];
 				qqOh clusterList = new qqOh();
 				for (gqJh nodesIter = nodes.iqsw(); nodesIter.vj5N(); nodesIter.fj57()) {
 					rAp6 node = nodesIter.qjnJ;
-					int index = clusterIndexMap.FjE7(node);
+					int index = clusterIndexMap.GetInt(node);
 					if (clusters[index] == null) {
 						clusters[index] = new Cqsf();
 						clusterList.Add(clusters[index]);
@@ -536,14 +536,14 @@ namespace qAP9
 			}
 
 			// finds the node of the given set that is nearest to the given node.
-			private rAp6 GetClusterRepresentative(rAp6 node, Cqsf clusterNodes, IAMR pointMap) {
-				fhpl point = (fhpl) pointMap.sjEN(node);
+			private rAp6 GetClusterRepresentative(rAp6 node, Cqsf clusterNodes, IDataProvider pointMap) {
+				fhpl point = (fhpl) pointMap.Get(node);
 
 				rAp6 target = null;
 				double minDistance = double.MaxValue;
 				for (gqJh iter = clusterNodes.iqsw(); iter.vj5N(); iter.fj57()) {
 					rAp6 candidate = iter.qjnJ;
-					fhpl point2 = (fhpl) pointMap.sjEN(candidate);
+					fhpl point2 = (fhpl) pointMap.Get(candidate);
 
 					double dist = fhpl.Distance(point, point2);
 					if (dist < minDistance) {

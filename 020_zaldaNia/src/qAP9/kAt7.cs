@@ -210,7 +210,7 @@ namespace qAP9
                 NqCc conflictWeights = uhOT.chOk();
                 System.Collections.Generic.ISet<object> keptEdges = GetKeptEdges(
                     BuildConflictGraph(conflicts, edgesToReroute, conflictEdges, graph, conflictWeights),
-                    (IAMR) conflictEdges, (IAMR) conflictWeights);
+                    (IDataProvider) conflictEdges, (IDataProvider) conflictWeights);
                 fixedEdges.ro(keptEdges);
                 if (fixedEdges.Count >= graph.vAmy())
                 {
@@ -231,7 +231,7 @@ namespace qAP9
                     }
 
                     reroutedEdges.Add(edge);
-                    routeCosts.qjEx(edge, GetRouteCost(edge, graph, routerSettings, normalization));
+                    routeCosts.SetDouble(edge, GetRouteCost(edge, graph, routerSettings, normalization));
                     reroutedEnds.Add(edge.Source);
                     reroutedEnds.Add(edge.Target);
                 }
@@ -251,7 +251,7 @@ namespace qAP9
                         {
                             fixedEdges.Remove(edge);
                             reroutedEdges.Add(edge);
-                            routeCosts.qjEx(edge, GetRouteCost(edge, graph, routerSettings, normalization));
+                            routeCosts.SetDouble(edge, GetRouteCost(edge, graph, routerSettings, normalization));
                         }
                     }
                 }
@@ -281,7 +281,7 @@ namespace qAP9
                         }
 
                         GAIK costs = routerSettings.Ljk0(edge).xj7x;
-                        if (GetRouteCost(edge, graph, routerSettings, normalization) - routeCosts.yjEk(edge) > costs.yjdT())
+                        if (GetRouteCost(edge, graph, routerSettings, normalization) - routeCosts.GetDouble(edge) > costs.yjdT())
                         {
                             rerouteAgain = true;
                             testedEdges.Add(edge);
@@ -471,14 +471,14 @@ namespace qAP9
         {
             oqwb fixedEdges = new oqwb();
 
-            IAMR selected = graph.ijb7(settings.PjkK);
+            IDataProvider selected = graph.ijb7(settings.PjkK);
 
             if (settings.Qjkg == Scope.RouteAffectedEdges)
             {
                 for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
                 {
                     zaldaNia.Algorithms.Edge e = edges.SjnK;
-                    if (selected == null || !selected.VjEc(e))
+                    if (selected == null || !selected.GetBool(e))
                     {
                         fixedEdges.Add(e);
                     }
@@ -486,11 +486,11 @@ namespace qAP9
             }
             else if (settings.Qjkg == Scope.RouteEdgesAtAffectedNodes)
             {
-                IAMR affectedNodes = graph.ijb7(settings.ujkW);
+                IDataProvider affectedNodes = graph.ijb7(settings.ujkW);
                 for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
                 {
                     zaldaNia.Algorithms.Edge e = edges.SjnK;
-                    if (affectedNodes == null || (!affectedNodes.VjEc(e.Source) && !affectedNodes.VjEc(e.Target)))
+                    if (affectedNodes == null || (!affectedNodes.GetBool(e.Source) && !affectedNodes.GetBool(e.Target)))
                     {
                         fixedEdges.Add(e);
                     }
@@ -500,14 +500,14 @@ namespace qAP9
             return fixedEdges;
         }
 
-        private static bool HasValue(zaldaNia.Algorithms.Edge edge, IAMR map)
+        private static bool HasValue(zaldaNia.Algorithms.Edge edge, IDataProvider map)
         {
-            return map != null && map.sjEN(edge) != null;
+            return map != null && map.Get(edge) != null;
         }
 
         private static System.Collections.Generic.ISet<object> GetEdgesToKeep(LqyC graph, klQi hierarchy, bALm settings)
         {
-            IAMR fixedMap = graph.ijb7(bALm.OALF);
+            IDataProvider fixedMap = graph.ijb7(bALm.OALF);
             System.Collections.Generic.ISet<object> edgesToKeep = new oqwb();
 
             for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
@@ -564,7 +564,7 @@ namespace qAP9
             return label.hjez.HjEM(size, nodeLayout, label.djeQ);
         }
 
-        private static System.Collections.Generic.ISet<object> GetKeptEdges(zaldaNia.Algorithms.Graph conflictGraph, IAMR edgeMap, IAMR weights)
+        private static System.Collections.Generic.ISet<object> GetKeptEdges(zaldaNia.Algorithms.Graph conflictGraph, IDataProvider edgeMap, IDataProvider weights)
         {
             System.Collections.Generic.ISet<object> keptEdges = new oqwb();
 
@@ -572,14 +572,14 @@ namespace qAP9
 
             while (nodes.vj5N())
             {
-                keptEdges.Add(edgeMap.sjEN(nodes.qjnJ));
+                keptEdges.Add(edgeMap.Get(nodes.qjnJ));
                 nodes.fj57();
             }
 
             return keptEdges;
         }
 
-        private static Cqsf ComputeIndependentSet(zaldaNia.Algorithms.Graph conflictGraph, IAMR weights)
+        private static Cqsf ComputeIndependentSet(zaldaNia.Algorithms.Graph conflictGraph, IDataProvider weights)
         {
             Cqsf result = new Cqsf();
 
@@ -589,7 +589,7 @@ namespace qAP9
             {
                 rAp6 node = nodes.qjnJ;
 
-                queue.BjnI(node, node.EApx() + weights.FjE7(node));
+                queue.BjnI(node, node.EApx() + weights.GetInt(node));
             }
 
             NqCc visited = uhOT.EhOE(new bool[conflictGraph.yAmf()]);
@@ -598,12 +598,12 @@ namespace qAP9
             {
                 rAp6 node = queue.ojnw();
                 result.Add(node);
-                visited.EjEg(node, true);
+                visited.SetBool(node, true);
 
                 for (gqJh neighbors = node.HApe(); neighbors.vj5N(); neighbors.fj57())
                 {
                     rAp6 neighbor = neighbors.qjnJ;
-                    if (visited.VjEc(neighbor))
+                    if (visited.GetBool(neighbor))
                     {
                         continue;
                     }
@@ -611,7 +611,7 @@ namespace qAP9
                     for (gqJh secondNeighbors = neighbor.HApe(); secondNeighbors.vj5N(); secondNeighbors.fj57())
                     {
                         rAp6 secondNeighbor = secondNeighbors.qjnJ;
-                        if (visited.VjEc(secondNeighbor))
+                        if (visited.GetBool(secondNeighbor))
                         {
                             continue;
                         }
@@ -623,13 +623,13 @@ namespace qAP9
                 for (gqJh neighbors = node.HApe(); neighbors.vj5N(); neighbors.fj57())
                 {
                     rAp6 neighbor = neighbors.qjnJ;
-                    if (visited.VjEc(neighbor))
+                    if (visited.GetBool(neighbor))
                     {
                         continue;
                     }
 
                     queue.a(neighbor);
-                    visited.EjEg(neighbor, true);
+                    visited.SetBool(neighbor, true);
                 }
             }
 
@@ -656,18 +656,18 @@ namespace qAP9
             {
                 kAt7.Conflict conflict = (kAt7.Conflict) cursor.qjo3();
 
-                rAp6 first = (rAp6) nodeMap.sjEN(conflict.GetFirstElement());
+                rAp6 first = (rAp6) nodeMap.Get(conflict.GetFirstElement());
                 int firstWeight = conflict.GetFirstWeight();
-                if (firstWeight > weights.FjE7(first))
+                if (firstWeight > weights.GetInt(first))
                 {
-                    weights.JjEd(first, firstWeight);
+                    weights.SetInt(first, firstWeight);
                 }
 
-                rAp6 second = (rAp6) nodeMap.sjEN(conflict.GetSecondElement());
+                rAp6 second = (rAp6) nodeMap.Get(conflict.GetSecondElement());
                 int secondWeight = conflict.GetSecondWeight();
-                if (secondWeight > weights.FjE7(second))
+                if (secondWeight > weights.GetInt(second))
                 {
-                    weights.JjEd(second, secondWeight);
+                    weights.SetInt(second, secondWeight);
                 }
 
                 if (first.MApN(second) != null)
@@ -681,7 +681,7 @@ namespace qAP9
             for (fqJR edges = edgesToReroute.thhs(); edges.vj5N(); edges.fj57())
             {
                 zaldaNia.Algorithms.Edge edge = edges.SjnK;
-                rAp6 node = (rAp6) nodeMap.sjEN(edge);
+                rAp6 node = (rAp6) nodeMap.Get(edge);
                 if (node == null)
                 {
                     continue;
@@ -732,13 +732,13 @@ namespace qAP9
 
         private static void MarkTestedEdges(LqyC graph, System.Collections.Generic.ISet<object> testedEdges)
         {
-            IAMR map = graph.ijb7(kAt7.TestDataKey);
-            if (!(map is FAMG))
+            IDataProvider map = graph.ijb7(kAt7.TestDataKey);
+            if (!(map is IDataAcceptor))
             {
                 return;
             }
 
-            FAMG flags = (FAMG) ((object) map);
+            IDataAcceptor flags = (IDataAcceptor) ((object) map);
 
             fqJR f = graph.Cjbp();
             while (f.vj5N())
@@ -746,7 +746,7 @@ namespace qAP9
                 zaldaNia.Algorithms.Edge q = f.SjnK;
                 if (!testedEdges.Contains(q))
                 {
-                    flags.EjEg(q, true);
+                    flags.SetBool(q, true);
                 }
 
                 f.fj57();
@@ -821,7 +821,7 @@ namespace qAP9
 
         private static readonly object TestDataKey = "IntegratedLabelingPostprocessing.YTF_TEST_DPKEY";
 
-        private sealed class UnfixedEdges : tA3v
+        private sealed class UnfixedEdges : DataProviderBase
         {
             private readonly oqwb fixedEdges;
 
@@ -831,13 +831,13 @@ namespace qAP9
             }
 
 
-            public override bool VjEc(object dataHolder)
+            public override bool GetBool(object dataHolder)
             {
                 return !this.fixedEdges.Contains(dataHolder);
             }
         }
 
-        private sealed class SelectedLabels : tA3v
+        private sealed class SelectedLabels : DataProviderBase
         {
             private readonly LqyC graph;
             private readonly oqwb fixedEdges;
@@ -852,7 +852,7 @@ namespace qAP9
                 this.settings = settings;
             }
 
-            public override bool VjEc(object dataHolder)
+            public override bool GetBool(object dataHolder)
             {
                 if (dataHolder is PAYe)
                 {
@@ -883,7 +883,7 @@ namespace qAP9
             }
         }
 
-        private sealed class StoredRoutes : tA3v
+        private sealed class StoredRoutes : DataProviderBase
         {
             private readonly bALm settings;
 
@@ -893,7 +893,7 @@ namespace qAP9
             }
 
 
-            public override object sjEN(object dataHolder)
+            public override object Get(object dataHolder)
             {
                 return this.settings.Fjc3((zaldaNia.Algorithms.Edge) dataHolder);
             }
@@ -938,8 +938,8 @@ namespace qAP9
 
         private class ConflictCollector : lAu0.wAuB
         {
-            private readonly IAMR sourceGroups;
-            private readonly IAMR targetGroups;
+            private readonly IDataProvider sourceGroups;
+            private readonly IDataProvider targetGroups;
             private readonly klQi hierarchy;
             private readonly Bqwq descendants;
             private readonly System.Collections.Generic.IList<object> conflicts;
@@ -1091,14 +1091,14 @@ namespace qAP9
                 {
                     if (this.sourceGroups != null)
                     {
-                        return this.sourceGroups.sjEN(edge);
+                        return this.sourceGroups.Get(edge);
                     }
                 }
                 else if ((object) edge.Target == (object) node)
                 {
                     if (this.targetGroups != null)
                     {
-                        return this.targetGroups.sjEN(edge);
+                        return this.targetGroups.Get(edge);
                     }
                 }
 

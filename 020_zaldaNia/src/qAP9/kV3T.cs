@@ -46,7 +46,7 @@ namespace qAP9
                     /*
                     * Get the edge already seen between v and the opposite node
                     */
-                    zaldaNia.Algorithms.Edge representative = (zaldaNia.Algorithms.Edge)nodeToEdgeMap.sjEN(opposite);
+                    zaldaNia.Algorithms.Edge representative = (zaldaNia.Algorithms.Edge)nodeToEdgeMap.Get(opposite);
                     if (representative != e)
                     {
                         if (representative != null)
@@ -54,9 +54,9 @@ namespace qAP9
                             /*
                             * e is parallel to the representative: store and remove it
                             */
-                            if (parallelEdges.sjEN(representative) == null)
+                            if (parallelEdges.Get(representative) == null)
                                 parallelEdges.Set(representative, new Phhn());
-                            ((Phhn)parallelEdges.sjEN(representative)).Add(e);
+                            ((Phhn)parallelEdges.Get(representative)).Add(e);
                             removedEdges.zqOU(e);
                             graph.xjbP(e);
                         }

@@ -32,13 +32,13 @@ namespace qAP9
 				return false;
 			}
 			chOO hider = new chOO(graph);
-			IAMR markedEdges = graph.ijb7(rl9z.nlUH);
+			IDataProvider markedEdges = graph.ijb7(rl9z.nlUH);
 			if (markedEdges != null)
 			{
 				for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
 				{
 					zaldaNia.Algorithms.Edge edge = edges.SjnK;
-					if (markedEdges.VjEc(edge))
+					if (markedEdges.GetBool(edge))
 					{
 						hider.xjbP(edge);
 					}
@@ -136,13 +136,13 @@ namespace qAP9
 		private static bool IsTopDown(LqyC graph)
 		{
 			chOO hider = new chOO(graph);
-			IAMR markedEdges = graph.ijb7(rl9z.nlUH);
+			IDataProvider markedEdges = graph.ijb7(rl9z.nlUH);
 			if (markedEdges != null)
 			{
 				for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
 				{
 					zaldaNia.Algorithms.Edge edge = edges.SjnK;
-					if (markedEdges.VjEc(edge))
+					if (markedEdges.GetBool(edge))
 					{
 						hider.xjbP(edge);
 					}
@@ -156,7 +156,7 @@ namespace qAP9
 		private void SplitIntoPages(LqyC graph)
 		{
 			bool topDown = IsTopDown(graph);
-			IAMR markedEdges = graph.ijb7(rl9z.nlUH);
+			IDataProvider markedEdges = graph.ijb7(rl9z.nlUH);
 			if (markedEdges != null)
 			{
 				ReplaceMarkedEdges(graph, markedEdges, topDown);
@@ -177,12 +177,12 @@ namespace qAP9
 			}
 		}
 
-		private void ReplaceMarkedEdges(LqyC graph, IAMR markedEdges, bool topDown)
+		private void ReplaceMarkedEdges(LqyC graph, IDataProvider markedEdges, bool topDown)
 		{
 			for (fqJR edges = new Phhn(graph.Cjbp()).thhs(); edges.vj5N(); edges.fj57())
 			{
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
-				if (!markedEdges.VjEc(edge))
+				if (!markedEdges.GetBool(edge))
 				{
 					continue;
 				}
@@ -419,7 +419,7 @@ namespace qAP9
 				vAxE bounds = Wlql.hlqG(graph, node);
 				for (gqJh children = Children(node, topDown); children.vj5N(); children.fj57())
 				{
-					vAxE childBounds = (vAxE)subtreeBounds.sjEN(children.qjnJ);
+					vAxE childBounds = (vAxE)subtreeBounds.Get(children.qjnJ);
 					if (childBounds == null)
 					{
 						bounds = null;
@@ -447,7 +447,7 @@ namespace qAP9
 				{
 					best = node;
 				}
-				else if (ChildCount(node, topDown) > 0 && Area((vAxE)subtreeBounds.sjEN(best)) < Area(bounds))
+				else if (ChildCount(node, topDown) > 0 && Area((vAxE)subtreeBounds.Get(best)) < Area(bounds))
 				{
 					best = node;
 				}
@@ -582,7 +582,7 @@ namespace qAP9
 			}
 		}
 
-		private static gqJh SortedChildren(rAp6 node, IAMR boundsMap, bool topDown)
+		private static gqJh SortedChildren(rAp6 node, IDataProvider boundsMap, bool topDown)
 		{
 			Cqsf children = new Cqsf(Children(node, topDown));
 			children.iqOg(new AreaComparer(boundsMap));
@@ -599,10 +599,10 @@ namespace qAP9
 				Xhml insets = GetGroupInsets(node, hierarchy, null);
 				vAxE placed = null;
 				Cqsf fitting = new Cqsf();
-				for (gqJh children = SortedChildren(node, (IAMR)subtreeBounds, topDown); children.vj5N(); children.fj57())
+				for (gqJh children = SortedChildren(node, (IDataProvider)subtreeBounds, topDown); children.vj5N(); children.fj57())
 				{
 					rAp6 child = children.qjnJ;
-					vAxE childBounds = (vAxE)subtreeBounds.sjEN(child);
+					vAxE childBounds = (vAxE)subtreeBounds.Get(child);
 					vAxE combined = Combine(placed, childBounds);
 					vAxE withInsets = AddInsets(combined, insets);
 					if (FitsOnPage(withInsets))
@@ -699,7 +699,7 @@ namespace qAP9
 			klQi hierarchy = new klQi(graph);
 			for (gqJh cursor = oversized.iqsw(); cursor.vj5N(); cursor.fj57())
 			{
-				rAp6 child = SortedChildren(cursor.qjnJ, (IAMR)subtreeBounds, topDown).qjnJ;
+				rAp6 child = SortedChildren(cursor.qjnJ, (IDataProvider)subtreeBounds, topDown).qjnJ;
 				Cqsf subtree = ((child == null) ? null : CollectSubtree(child, topDown));
 				if (child == null || subtree.Count <= 1)
 				{
@@ -788,17 +788,17 @@ namespace qAP9
 
 		private sealed class AreaComparer : IComparer<object>
 		{
-			private readonly IAMR bounds;
+			private readonly IDataProvider bounds;
 
-			public AreaComparer(IAMR bounds)
+			public AreaComparer(IDataProvider bounds)
 			{
 				this.bounds = bounds;
 			}
 
 			public int Compare(object x, object y)
 			{
-				vAxE firstBounds = (vAxE)bounds.sjEN(x);
-				vAxE secondBounds = (vAxE)bounds.sjEN(y);
+				vAxE firstBounds = (vAxE)bounds.Get(x);
+				vAxE secondBounds = (vAxE)bounds.Get(y);
 				return aA0I.uA6H(kVST.Area(secondBounds), kVST.Area(firstBounds));
 			}
 		}

@@ -164,7 +164,7 @@ namespace qAP9{
 				if (!cursor.vj5N()){
 					break;
 				}
-				result.JjEd(cursor.qjnJ, order[num]);
+				result.SetInt(cursor.qjnJ, order[num]);
 				cursor.fj57();
 				num++;
 			} while (true);
@@ -185,7 +185,7 @@ namespace qAP9{
 				if (!cursor.vj5N()){
 					break;
 				}
-				result.JjEd(cursor.qjnJ, num);
+				result.SetInt(cursor.qjnJ, num);
 				cursor.fj57();
 				num++;
 			} while (true);

@@ -211,17 +211,17 @@ namespace qAP9
 
 		private static khli GetHandler(zaldaNia.Algorithms.Graph graph)
 		{
-			IAMR provider = graph.ijb7(khlx);
+			IDataProvider provider = graph.ijb7(khlx);
 			if (provider != null)
 			{
-				return (khli)provider.sjEN(graph);
+				return (khli)provider.Get(graph);
 			}
 			return null;
 		}
 
 		private static void SetHandler(zaldaNia.Algorithms.Graph graph, khli handler)
 		{
-			IAMR value = Jh3E.oh3x(handler);
+			IDataProvider value = Jh3E.oh3x(handler);
 			graph.ujeh(khlx, value);
 		}
 

@@ -19,10 +19,10 @@ namespace qAP9
 
 		protected virtual void IYqP()
 		{
-			IAMR nodeIds = graph.ijb7(LlQv.QlQB);
-			IAMR parentIds = graph.ijb7(LlQv.ilQE);
+			IDataProvider nodeIds = graph.ijb7(LlQv.QlQB);
+			IDataProvider parentIds = graph.ijb7(LlQv.ilQE);
 			bool hasParentIds = parentIds != null;
-			IAMR groups = graph.ijb7(LlQv.KlQe);
+			IDataProvider groups = graph.ijb7(LlQv.KlQe);
 			bool hasGroups = groups != null;
 			infoMap = nYUC(graph);
 			rootInfo = new NodeInfo(null, new Cqsf());
@@ -35,13 +35,13 @@ namespace qAP9
 			for (gqJh cursor = graph.Vjbm(); cursor.vj5N(); cursor.fj57())
 			{
 				rAp6 node = cursor.qjnJ;
-				object parentId = hasParentIds ? parentIds.sjEN(node) : null;
+				object parentId = hasParentIds ? parentIds.Get(node) : null;
 				rAp6 parent = (rAp6) idToNode[parentId];
 				NodeInfo info = GetInfo(node);
 				NodeInfo parentInfo = GetInfo(parent);
 				AddChild(parentInfo, node);
 				info.Parent = parent;
-				if (hasGroups && groups.VjEc(node) && info.Children == null)
+				if (hasGroups && groups.GetBool(node) && info.Children == null)
 				{
 					info.Children = new Cqsf();
 				}
@@ -49,9 +49,9 @@ namespace qAP9
 			CalculateInterEdges(kYUL, rootInfo);
 		}
 
-		private static object GetId(rAp6 node, IAMR ids)
+		private static object GetId(rAp6 node, IDataProvider ids)
 		{
-			object id = ids != null ? ids.sjEN(node) : null;
+			object id = ids != null ? ids.Get(node) : null;
 			return id != null ? id : node;
 		}
 
@@ -82,13 +82,13 @@ namespace qAP9
 						outEdgeCells.a(edge, outEdges.XqOG(edge));
 					}
 				}
-				NodeInfo childInfo = (NodeInfo) infoMap.sjEN(child);
+				NodeInfo childInfo = (NodeInfo) infoMap.Get(child);
 				CalculateInterEdges(child, childInfo);
 			}
 			for (HhGx cell = groupInfo.Children.kqOD; cell != null; cell = cell.ShGg())
 			{
 				rAp6 child = (rAp6) cell.AhGX;
-				NodeInfo childInfo = (NodeInfo) infoMap.sjEN(child);
+				NodeInfo childInfo = (NodeInfo) infoMap.Get(child);
 				if (childInfo.OutEdges == null)
 				{
 					continue;
@@ -153,7 +153,7 @@ namespace qAP9
 			{
 				return rootInfo;
 			}
-			NodeInfo info = (NodeInfo) infoMap.sjEN(node);
+			NodeInfo info = (NodeInfo) infoMap.Get(node);
 			if (info == null)
 			{
 				info = new NodeInfo(null, null);
@@ -191,7 +191,7 @@ namespace qAP9
 			{
 				throw new System.ArgumentException("Given node is the virtual root!");
 			}
-			return ((NodeInfo) infoMap.sjEN(node)).Parent;
+			return ((NodeInfo) infoMap.Get(node)).Parent;
 		}
 
 		/// <summary>
@@ -214,7 +214,7 @@ namespace qAP9
 		{
 			if (parent != null)
 			{
-				return ((NodeInfo) infoMap.sjEN(parent)).Children;
+				return ((NodeInfo) infoMap.Get(parent)).Children;
 			}
 			else
 			{
@@ -235,7 +235,7 @@ namespace qAP9
 
 		private void CollectDescendants(rAp6 parent, Cqsf descendants)
 		{
-			NodeInfo info = parent == null ? rootInfo : (NodeInfo) infoMap.sjEN(parent);
+			NodeInfo info = parent == null ? rootInfo : (NodeInfo) infoMap.Get(parent);
 			for (HhGx cell = info.Children.kqOD; cell != null; cell = cell.ShGg())
 			{
 				rAp6 node = (rAp6) cell.AhGX;
@@ -249,7 +249,7 @@ namespace qAP9
 
 		public virtual bool vYUD([CanBeNull]rAp6 node)
 		{
-			return node == null || ((NodeInfo) infoMap.sjEN(node)).Children != null;
+			return node == null || ((NodeInfo) infoMap.Get(node)).Children != null;
 		}
 
 		public virtual bool gYU8([NotNull]rAp6 node)
@@ -320,12 +320,12 @@ namespace qAP9
 		{
 			if (LlQM(graph))
 			{
-				IAMR nodeIds = graph.ijb7(LlQv.QlQB);
-				IAMR parentIds = graph.ijb7(LlQv.ilQE);
+				IDataProvider nodeIds = graph.ijb7(LlQv.QlQB);
+				IDataProvider parentIds = graph.ijb7(LlQv.ilQE);
 				oqwb parents = new oqwb();
 				for (gqJh cursor = graph.Vjbm(); cursor.vj5N(); cursor.fj57())
 				{
-					parents.Add(parentIds.sjEN(cursor.qjnJ));
+					parents.Add(parentIds.Get(cursor.qjnJ));
 					if (parents.Contains(GetId(cursor.qjnJ, nodeIds)))
 					{
 						return false;

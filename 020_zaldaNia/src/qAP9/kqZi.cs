@@ -13,15 +13,15 @@ namespace qAP9
 
         private double dummySize;
 
-        private IAMR originalSourcePortData;
+        private IDataProvider originalSourcePortData;
 
-        private IAMR originalTargetPortData;
+        private IDataProvider originalTargetPortData;
 
-        private IAMR originalTargetGroupData;
+        private IDataProvider originalTargetGroupData;
 
-        private IAMR originalSourceGroupData;
+        private IDataProvider originalSourceGroupData;
 
-        private IAMR originalAffectedEdges;
+        private IDataProvider originalAffectedEdges;
 
         private Bqwq originalEdges;
 
@@ -75,12 +75,12 @@ namespace qAP9
             dummyNodesByEdge = new Bqwq();
             originalEdges = new Bqwq();
             convertedEdges = new Phhn();
-            IAMR selection = graph.ijb7(iqZM);
+            IDataProvider selection = graph.ijb7(iqZM);
             fqJR edges = graph.Cjbp();
             while (edges.vj5N())
             {
                 zaldaNia.Algorithms.Edge edge = edges.SjnK;
-                if (selection == null || selection.VjEc(edge))
+                if (selection == null || selection.GetBool(edge))
                 {
                     RAY7 edgeLayout = graph.Pj2h(edge);
                     if (edgeLayout.Jjep() > 0)
@@ -116,32 +116,32 @@ namespace qAP9
             originalSourcePortData = graph.ijb7(Ulh1.Wlhm);
             if (originalSourcePortData != null && ejsf())
             {
-                IAMR provider = new kqZi.SourcePortDataProvider(this);
+                IDataProvider provider = new kqZi.SourcePortDataProvider(this);
                 graph.ujeh(Ulh1.Wlhm, provider);
             }
             originalTargetPortData = graph.ijb7(Ulh1.Rlhp);
             if (originalTargetPortData != null && ejsf())
             {
-                IAMR provider = new kqZi.TargetPortDataProvider(this);
+                IDataProvider provider = new kqZi.TargetPortDataProvider(this);
                 graph.ujeh(Ulh1.Rlhp, provider);
             }
             originalSourceGroupData = graph.ijb7(Ulh1.ylh9);
             if (originalSourceGroupData != null && jjsD())
             {
-                IAMR provider = new kqZi.SourceGroupDataProvider(this);
+                IDataProvider provider = new kqZi.SourceGroupDataProvider(this);
                 graph.ujeh(Ulh1.ylh9, provider);
             }
             originalTargetGroupData = graph.ijb7(Ulh1.qlhU);
             if (originalTargetGroupData != null && jjsD())
             {
-                IAMR provider = new kqZi.TargetGroupDataProvider(this);
+                IDataProvider provider = new kqZi.TargetGroupDataProvider(this);
                 graph.ujeh(Ulh1.qlhU, provider);
             }
             object key = PjkK;
             originalAffectedEdges = graph.ijb7(key);
             if (originalAffectedEdges != null && Rjsy())
             {
-                IAMR provider = new kqZi.AffectedEdgesProvider(this);
+                IDataProvider provider = new kqZi.AffectedEdgesProvider(this);
                 graph.ujeh(PjkK, provider);
             }
         }
@@ -323,7 +323,7 @@ namespace qAP9
         [NotNull]
         public static readonly phhg<bool> iqZM = new phhg<bool>(typeof(kqZi), "BendConverter", "DefaultAffectedEdgesDpKey");
 
-      private sealed class SourcePortDataProvider : tA3v
+      private sealed class SourcePortDataProvider : DataProviderBase
       {
         private readonly kqZi owner;
 
@@ -332,18 +332,18 @@ namespace qAP9
           this.owner = parent;
         }
 
-        public override object sjEN(object o)
+        public override object Get(object o)
         {
           object image = owner.originalEdges.get_Item(o);
           if (image == null)
-            return owner.originalSourcePortData.sjEN(o);
+            return owner.originalSourcePortData.Get(o);
 
           zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge)o;
-          return owner.IsFirstSegment(edge, owner.originalEdges) ? owner.originalSourcePortData.sjEN(image) : null;
+          return owner.IsFirstSegment(edge, owner.originalEdges) ? owner.originalSourcePortData.Get(image) : null;
         }
       }
 
-      private sealed class TargetPortDataProvider : tA3v
+      private sealed class TargetPortDataProvider : DataProviderBase
       {
         private readonly kqZi owner;
 
@@ -352,18 +352,18 @@ namespace qAP9
           this.owner = parent;
         }
 
-        public override object sjEN(object o)
+        public override object Get(object o)
         {
           object image = owner.originalEdges.get_Item(o);
           if (image == null)
-            return owner.originalTargetPortData.sjEN(o);
+            return owner.originalTargetPortData.Get(o);
 
           zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge)o;
-          return owner.IsLastSegment(edge, owner.originalEdges) ? owner.originalTargetPortData.sjEN(image) : null;
+          return owner.IsLastSegment(edge, owner.originalEdges) ? owner.originalTargetPortData.Get(image) : null;
         }
       }
 
-      private sealed class SourceGroupDataProvider : tA3v
+      private sealed class SourceGroupDataProvider : DataProviderBase
       {
         private readonly kqZi owner;
 
@@ -372,18 +372,18 @@ namespace qAP9
           this.owner = parent;
         }
 
-        public override object sjEN(object o)
+        public override object Get(object o)
         {
           object image = owner.originalEdges.get_Item(o);
           if (image == null)
-            return owner.originalSourceGroupData.sjEN(o);
+            return owner.originalSourceGroupData.Get(o);
 
           zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge)o;
-          return owner.IsFirstSegment(edge, owner.originalEdges) ? owner.originalSourceGroupData.sjEN(image) : null;
+          return owner.IsFirstSegment(edge, owner.originalEdges) ? owner.originalSourceGroupData.Get(image) : null;
         }
       }
 
-      private sealed class TargetGroupDataProvider : tA3v
+      private sealed class TargetGroupDataProvider : DataProviderBase
       {
         private readonly kqZi owner;
 
@@ -392,18 +392,18 @@ namespace qAP9
           this.owner = parent;
         }
 
-        public override object sjEN(object o)
+        public override object Get(object o)
         {
           object image = owner.originalEdges.get_Item(o);
           if (image == null)
-            return owner.originalTargetGroupData.sjEN(o);
+            return owner.originalTargetGroupData.Get(o);
 
           zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge)o;
-          return owner.IsLastSegment(edge, owner.originalEdges) ? owner.originalTargetGroupData.sjEN(image) : null;
+          return owner.IsLastSegment(edge, owner.originalEdges) ? owner.originalTargetGroupData.Get(image) : null;
         }
       }
 
-      private sealed class AffectedEdgesProvider : tA3v
+      private sealed class AffectedEdgesProvider : DataProviderBase
       {
         private readonly kqZi owner;
 
@@ -412,10 +412,10 @@ namespace qAP9
           this.owner = parent;
         }
 
-        public override bool VjEc(object o)
+        public override bool GetBool(object o)
         {
           object image = owner.originalEdges.get_Item(o);
-          return image == null ? owner.originalAffectedEdges.VjEc(o) : owner.originalAffectedEdges.VjEc(image);
+          return image == null ? owner.originalAffectedEdges.GetBool(o) : owner.originalAffectedEdges.GetBool(image);
         }
       }
     }

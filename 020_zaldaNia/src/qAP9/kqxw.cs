@@ -58,7 +58,7 @@ namespace qAP9
 			NqCc stamps = currentGraph.IjbT();
 			NqCc covered = currentGraph.IjbT();
 			XqXT addedEdgeMap = currentGraph.Cjb0();
-			cqst queue = new cqst(currentGraph, (IAMR)new DegreeProvider(), 0, a(currentGraph));
+			cqst queue = new cqst(currentGraph, (IDataProvider)new DegreeProvider(), 0, a(currentGraph));
 			int remaining = currentGraph.yAmf();
 			Phhn collectedEdges = new Phhn();
 			Phhn stepEdges = new Phhn();
@@ -70,18 +70,18 @@ namespace qAP9
 				for (gqJh neighbors = node.HApe(); neighbors.vj5N(); neighbors.fj57())
 				{
 					stamps.Set(neighbors.qjnJ, stamp);
-					covered.EjEg(neighbors.qjnJ, false);
+					covered.SetBool(neighbors.qjnJ, false);
 				}
 				for (gqJh neighbors = node.HApe(); neighbors.vj5N(); neighbors.fj57())
 				{
 					for (fqJR edges = neighbors.qjnJ.BApE(null); edges.vj5N(); edges.fj57())
 					{
 						Edge edge = edges.SjnK;
-						if (stamps.FjE7(edge.Target) == remaining)
+						if (stamps.GetInt(edge.Target) == remaining)
 						{
 							stepEdges.Add(edge);
-							covered.EjEg(edge.Source, true);
-							covered.EjEg(edge.Target, true);
+							covered.SetBool(edge.Source, true);
+							covered.SetBool(edge.Target, true);
 						}
 					}
 				}
@@ -91,14 +91,14 @@ namespace qAP9
 					for (gqJh neighbors = node.HApe(); neighbors.vj5N(); neighbors.fj57())
 					{
 						rAp6 neighbor = neighbors.qjnJ;
-						if (stamps.FjE7(neighbor) != remaining || covered.VjEc(neighbor))
+						if (stamps.GetInt(neighbor) != remaining || covered.GetBool(neighbor))
 						{
 							continue;
 						}
 						if (pending != null)
 						{
 							Edge added = currentGraph.fjbV(pending, neighbor);
-							addedEdgeMap.EjEg(added, true);
+							addedEdgeMap.SetBool(added, true);
 							stepEdges.Add(added);
 							pending = null;
 						}
@@ -117,7 +117,7 @@ namespace qAP9
 								continue;
 							}
 							Edge added = currentGraph.fjbV(pending, neighbor);
-							addedEdgeMap.EjEg(added, true);
+							addedEdgeMap.SetBool(added, true);
 							stepEdges.Add(added);
 							break;
 						}
@@ -143,7 +143,7 @@ namespace qAP9
 								continue;
 							}
 							Edge added = currentGraph.fjbV(hub, neighbor);
-							addedEdgeMap.EjEg(added, true);
+							addedEdgeMap.SetBool(added, true);
 							stepEdges.Add(added);
 							if (stepEdges.Count >= node.EApx() - 1)
 							{
@@ -159,7 +159,7 @@ namespace qAP9
 				for (fqJR edges = stepEdges.thhs(); edges.vj5N(); edges.fj57())
 				{
 					Edge edge = edges.SjnK;
-					if (addedEdgeMap.VjEc(edge))
+					if (addedEdgeMap.GetBool(edge))
 					{
 						queue.b(edge.Source);
 						queue.b(edge.Target);
@@ -178,7 +178,7 @@ namespace qAP9
 				{
 					continue;
 				}
-				if (addedEdgeMap.VjEc(edge))
+				if (addedEdgeMap.GetBool(edge))
 				{
 					currentGraph.kjbl(edge);
 				}
@@ -213,7 +213,7 @@ namespace qAP9
 			for (fqJR edges = collectedEdges.thhs(); edges.vj5N(); edges.fj57())
 			{
 				Edge edge = edges.SjnK;
-				if (!addedEdgeMap.VjEc(edge) && edge.Graph == null)
+				if (!addedEdgeMap.GetBool(edge) && edge.Graph == null)
 				{
 					currentGraph.Ajbj(edge);
 				}
@@ -236,18 +236,18 @@ namespace qAP9
 					cells.Set(placed, cell);
 					cell = cell.ShGg();
 				}
-				cqst queue = new cqst(currentGraph, (IAMR)new PlacedNeighborCounter(cells), 0, order.Count, (IAMR)new PlacedNeighborCounter(cells));
+				cqst queue = new cqst(currentGraph, (IDataProvider)new PlacedNeighborCounter(cells), 0, order.Count, (IDataProvider)new PlacedNeighborCounter(cells));
 				while (!queue.dr())
 				{
 					rAp6 node = queue.c();
 					for (gqJh neighbors = node.HApe(); neighbors.vj5N(); neighbors.fj57())
 					{
 						rAp6 neighbor = neighbors.qjnJ;
-						if (cells.sjEN(neighbor) == null)
+						if (cells.Get(neighbor) == null)
 						{
 							continue;
 						}
-						HhGx neighborCell = (HhGx)cells.sjEN(neighbor);
+						HhGx neighborCell = (HhGx)cells.Get(neighbor);
 						rAp6 next = (rAp6)order.wqOE(neighborCell).AhGX;
 						HhGx inserted = null;
 						if (node.MApN(next) == null)
@@ -264,7 +264,7 @@ namespace qAP9
 					for (gqJh neighbors = node.HApe(); neighbors.vj5N(); neighbors.fj57())
 					{
 						rAp6 neighbor = neighbors.qjnJ;
-						if (cells.sjEN(neighbor) == null)
+						if (cells.Get(neighbor) == null)
 						{
 							queue.b(neighbor);
 						}
@@ -285,20 +285,20 @@ namespace qAP9
 			}
 			return maxDegree;
 		}
-		private sealed class PlacedNeighborCounter : tA3v
+		private sealed class PlacedNeighborCounter : DataProviderBase
 		{
 			internal NqCc cells;
 			internal PlacedNeighborCounter(NqCc cells)
 			{
 				this.cells = cells;
 			}
-			public override int FjE7(object item)
+			public override int GetInt(object item)
 			{
 				int count = 0;
 				gqJh neighbors = ((rAp6)item).HApe();
 				while (neighbors.vj5N())
 				{
-					if (cells.sjEN(neighbors.qjnJ) != null)
+					if (cells.Get(neighbors.qjnJ) != null)
 					{
 						count++;
 					}
@@ -306,14 +306,14 @@ namespace qAP9
 				}
 				return count;
 			}
-			public override bool VjEc(object item)
+			public override bool GetBool(object item)
 			{
-				return cells.sjEN((rAp6)item) == null;
+				return cells.Get((rAp6)item) == null;
 			}
 		}
-		private sealed class DegreeProvider : tA3v
+		private sealed class DegreeProvider : DataProviderBase
 		{
-			public override int FjE7(object item)
+			public override int GetInt(object item)
 			{
 				return ((rAp6)item).EApx();
 			}

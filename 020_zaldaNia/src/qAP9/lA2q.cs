@@ -6,11 +6,11 @@ namespace qAP9
 	{
 		private readonly SlTt settings;
 
-		private IAMR edgeData;
+		private IDataProvider edgeData;
 
-		private IAMR previousSourceGroups;
+		private IDataProvider previousSourceGroups;
 
-		private IAMR previousTargetGroups;
+		private IDataProvider previousTargetGroups;
 
 		private XqXT edgeDataOverrides;
 
@@ -19,7 +19,7 @@ namespace qAP9
 			this.settings = settings;
 		}
 
-		protected override bool vjML(LqyC graph, jAYF layout, IAMR selection)
+		protected override bool vjML(LqyC graph, jAYF layout, IDataProvider selection)
 		{
 			base.dAeP = true;
 			base.aAeG = true;
@@ -41,9 +41,9 @@ namespace qAP9
 			while (cursor.vj5N())
 			{
 				zaldaNia.Algorithms.Edge edge = cursor.SjnK;
-				if (selection.VjEc(edge))
+				if (selection.GetBool(edge))
 				{
-					PlTG data = (PlTG)this.edgeData.sjEN(edge);
+					PlTG data = (PlTG)this.edgeData.Get(edge);
 					if (data != null && data.Bj7v() == Il6E.XlJ0)
 					{
 						onlyTemp = true;
@@ -63,26 +63,26 @@ namespace qAP9
 			return true;
 		}
 
-		internal virtual void a(LqyC graph, IAMR edgeDataProvider)
+		internal virtual void a(LqyC graph, IDataProvider edgeDataProvider)
 		{
 			this.edgeDataOverrides = null;
-			IAMR baseSelection = graph.ijb7(this.settings.PjkK);
-			IAMR filter = new lA2q.EdgeFilter(this, baseSelection, edgeDataProvider);
-			IAMR routed = this.a(graph, this.settings, filter);
+			IDataProvider baseSelection = graph.ijb7(this.settings.PjkK);
+			IDataProvider filter = new lA2q.EdgeFilter(this, baseSelection, edgeDataProvider);
+			IDataProvider routed = this.a(graph, this.settings, filter);
 			if (routed != null)
 			{
 				fqJR cursor = graph.Cjbp();
 				while (cursor.vj5N())
 				{
 					zaldaNia.Algorithms.Edge edge = cursor.SjnK;
-					if (filter.VjEc(edge))
+					if (filter.GetBool(edge))
 					{
-						PlTG data = (PlTG)edgeDataProvider.sjEN(edge);
+						PlTG data = (PlTG)edgeDataProvider.Get(edge);
 						if (data == null)
 						{
 							data = new PlTG(new object());
 						}
-						if (!routed.VjEc(edge))
+						if (!routed.GetBool(edge))
 						{
 							if (this.edgeDataOverrides == null)
 							{
@@ -174,13 +174,13 @@ namespace qAP9
 				{
 					zaldaNia.Algorithms.Edge routedEdge = (zaldaNia.Algorithms.Edge)routedEdges.qjo3();
 					PlTG marked;
-					if (this.edgeData.sjEN(routedEdge) == null)
+					if (this.edgeData.Get(routedEdge) == null)
 					{
 						marked = new PlTG(new object(), true);
 					}
 					else
 					{
-						PlTG original = (PlTG)this.edgeData.sjEN(routedEdge);
+						PlTG original = (PlTG)this.edgeData.Get(routedEdge);
 						marked = new PlTG(new object(), true, original.QjzK, original.vjzt, original.Bj7v());
 					}
 					this.edgeDataOverrides.Set(routedEdge, marked);
@@ -194,7 +194,7 @@ namespace qAP9
 			{
 				PlTG secondData;
 				PlTG firstData;
-				if (((firstData = (PlTG)this.edgeData.sjEN(first)) != null && (secondData = (PlTG)this.edgeData.sjEN(second)) != null) 
+				if (((firstData = (PlTG)this.edgeData.Get(first)) != null && (secondData = (PlTG)this.edgeData.Get(second)) != null) 
 					&& (firstData.FjzW != null && firstData.FjzW.Equals(secondData.FjzW) || firstData.FjzW == null && secondData.FjzW == null))
 				{
 					return true;
@@ -203,15 +203,15 @@ namespace qAP9
 			return false;
 		}
 
-		protected override AAEX BjMa(IAMR selection, zaldaNia.Algorithms.Edge edge)
+		protected override AAEX BjMa(IDataProvider selection, zaldaNia.Algorithms.Edge edge)
 		{
-			lA2q.RoutingCosts costs = new lA2q.RoutingCosts(selection.VjEc(edge));
+			lA2q.RoutingCosts costs = new lA2q.RoutingCosts(selection.GetBool(edge));
 			costs.b2Value = settings.bjtB();
 			costs.byValue = settings.IjzQ();
 			return costs;
 		}
 
-		private sealed class SourceGroupProvider : tA3v
+		private sealed class SourceGroupProvider : DataProviderBase
 		{
 			private readonly lA2q owner;
 
@@ -220,15 +220,15 @@ namespace qAP9
 				this.owner = owner;
 			}
 
-			public override object sjEN(object item)
+			public override object Get(object item)
 			{
-				PlTG o = (PlTG)this.owner.edgeData.sjEN(item);
+				PlTG o = (PlTG)this.owner.edgeData.Get(item);
 				object result = o?.QjzK;
 				return result;
 			}
 		}
 
-		private sealed class TargetGroupProvider : tA3v
+		private sealed class TargetGroupProvider : DataProviderBase
 		{
 			private readonly lA2q owner;
 
@@ -237,37 +237,37 @@ namespace qAP9
 				this.owner = owner;
 			}
 
-			public override object sjEN(object item)
+			public override object Get(object item)
 			{
-				PlTG o = (PlTG)this.owner.edgeData.sjEN(item);
+				PlTG o = (PlTG)this.owner.edgeData.Get(item);
 				object result = o?.vjzt;
 				return result;
 			}
 		}
 
-		private sealed class EdgeFilter : tA3v
+		private sealed class EdgeFilter : DataProviderBase
 		{
-			private readonly IAMR baseSelection;
+			private readonly IDataProvider baseSelection;
 
-			private readonly IAMR edgeData;
+			private readonly IDataProvider edgeData;
 
 			private readonly lA2q owner;
 
-			public EdgeFilter(lA2q owner, IAMR baseSelection, IAMR edgeData)
+			public EdgeFilter(lA2q owner, IDataProvider baseSelection, IDataProvider edgeData)
 			{
 				this.owner = owner;
 				this.baseSelection = baseSelection;
 				this.edgeData = edgeData;
 			}
 
-			public override bool VjEc(object item)
+			public override bool GetBool(object item)
 			{
 				zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge)item;
 				if (this.owner.settings.WjzD(edge, this.baseSelection))
 				{
-					if (this.edgeData.sjEN(edge) != null)
+					if (this.edgeData.Get(edge) != null)
 					{
-						return !((PlTG)this.edgeData.sjEN(edge)).XjIk;
+						return !((PlTG)this.edgeData.Get(edge)).XjIk;
 					}
 					return true;
 				}
@@ -275,25 +275,25 @@ namespace qAP9
 			}
 		}
 
-		private sealed class OverridingEdgeDataProvider : tA3v
+		private sealed class OverridingEdgeDataProvider : DataProviderBase
 		{
-			private readonly IAMR fallback;
+			private readonly IDataProvider fallback;
 
 			private readonly lA2q owner;
 
-			public OverridingEdgeDataProvider(lA2q owner, IAMR fallback)
+			public OverridingEdgeDataProvider(lA2q owner, IDataProvider fallback)
 			{
 				this.owner = owner;
 				this.fallback = fallback;
 			}
 
-			public override object sjEN(object item)
+			public override object Get(object item)
 			{
-				if (this.owner.edgeDataOverrides.sjEN(item) != null)
+				if (this.owner.edgeDataOverrides.Get(item) != null)
 				{
-					return this.owner.edgeDataOverrides.sjEN(item);
+					return this.owner.edgeDataOverrides.Get(item);
 				}
-				return this.fallback.sjEN(item);
+				return this.fallback.Get(item);
 			}
 		}
 

@@ -17,7 +17,7 @@ namespace qAP9
 		public virtual gqJh BjW4(zaldaNia.Algorithms.Graph graph)
 		{
 			chOO edgeHider = HideParallelEdges(graph);
-			IAMR groupIds = graph.ijb7(ElHJ.QlHL);
+			IDataProvider groupIds = graph.ijb7(ElHJ.QlHL);
 			gqJh result;
 			if (groupIds == null)
 			{
@@ -44,14 +44,14 @@ namespace qAP9
 			return result;
 		}
 
-		private static Lqf3 GroupNodes(zaldaNia.Algorithms.Graph graph, IAMR groupIds)
+		private static Lqf3 GroupNodes(zaldaNia.Algorithms.Graph graph, IDataProvider groupIds)
 		{
 			Lqf3 groups = new Lqf3();
 			Bqwq groupsById = new Bqwq();
 			for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 			{
 				rAp6 node = nodes.qjnJ;
-				object id = groupIds.sjEN(node);
+				object id = groupIds.Get(node);
 				if (id == null)
 				{
 					id = NoGroup;

@@ -8,7 +8,7 @@ internal class mAw0 : gAOt
 
 	private readonly bALm settings;
 
-	private IAMR originalEdgeData;
+	private IDataProvider originalEdgeData;
 
 	private XqXT edgeData;
 
@@ -57,11 +57,11 @@ internal class mAw0 : gAOt
 		return true;
 	}
 
-	private qAKz GetEdgeData(Edge edge, IAMR dataProvider)
+	private qAKz GetEdgeData(Edge edge, IDataProvider dataProvider)
 	{
 		if (dataProvider != null)
 		{
-			qAKz data = (qAKz)dataProvider.sjEN(edge);
+			qAKz data = (qAKz)dataProvider.Get(edge);
 			if (data != null)
 			{
 				return data;
@@ -73,7 +73,7 @@ internal class mAw0 : gAOt
 	internal virtual void a(XqXT selection)
 	{
 		selectedEdges = selection;
-		IAMR existingData = uAOS.ijb7(bALm.pALU);
+		IDataProvider existingData = uAOS.ijb7(bALm.pALU);
 		if (existingData == null && settings.PjkT.Wj7h() != (SliN)2)
 		{
 			return;
@@ -85,7 +85,7 @@ internal class mAw0 : gAOt
 			Edge edge = cursor.SjnK;
 			qAKz data = GetEdgeData(edge, existingData);
 			adjustSpacing |= data.xj7x.bjd6() > 0.0;
-			if (!selection.VjEc(edge) || data.Wj7h() != (SliN)2)
+			if (!selection.GetBool(edge) || data.Wj7h() != (SliN)2)
 			{
 				edgeData.Set(edge, data);
 				continue;
@@ -151,7 +151,7 @@ internal class mAw0 : gAOt
 			bool flag2 = flag && !settings.Ejkv() && uAOS.ijb7(DlAc.DlAg) == null;
 			if (flag2)
 			{
-				IAMR selection = selectedEdges;
+				IDataProvider selection = selectedEdges;
 				uAOS.ujeh(DlAc.DlAg, new SelectionProvider(this, selection));
 			}
 			flA.ApplyLayout(uAOS);
@@ -197,13 +197,13 @@ internal class mAw0 : gAOt
 				f();
 				a(uAOS.kjac);
 			}
-			IAMR sourceData = uAOS.ijb7(Ulh1.ylh9);
-			IAMR targetData = uAOS.ijb7(Ulh1.qlhU);
+			IDataProvider sourceData = uAOS.ijb7(Ulh1.ylh9);
+			IDataProvider targetData = uAOS.ijb7(Ulh1.qlhU);
 			if (sourceData != null || targetData != null)
 			{
 				a(uAOS.kjac, sourceData, targetData);
 			}
-			IAMR groupData = uAOS.ijb7(bALm.OALF);
+			IDataProvider groupData = uAOS.ijb7(bALm.OALF);
 			if (groupData != null)
 			{
 				RouteEdgeGroups(groupData);
@@ -244,7 +244,7 @@ internal class mAw0 : gAOt
 
 	protected override bool Nj2W(Edge edge)
 	{
-		return selectedEdges.VjEc(edge);
+		return selectedEdges.GetBool(edge);
 	}
 
 	protected override sbyte Kj2X(Edge edge, bool source)
@@ -267,13 +267,13 @@ internal class mAw0 : gAOt
 		return GetEdgeData(edge, edgeData).wj7m();
 	}
 
-	private void RouteEdgeGroups(IAMR groupData)
+	private void RouteEdgeGroups(IDataProvider groupData)
 	{
 		Bqwq edgeGroups = new Bqwq();
 		for (fqJR cursor = uAOS.Cjbp(); cursor.vj5N(); cursor.fj57())
 		{
 			Edge edge = cursor.SjnK;
-			dleg group = (dleg)groupData.sjEN(edge);
+			dleg group = (dleg)groupData.Get(edge);
 			if (group != null)
 			{
 				if (edgeGroups.ContainsKey(group))
@@ -347,26 +347,26 @@ internal class mAw0 : gAOt
 		}
 	}
 
-	private sealed class SelectionProvider : tA3v
+	private sealed class SelectionProvider : DataProviderBase
 	{
-		private readonly IAMR selection;
+		private readonly IDataProvider selection;
 
 		private readonly mAw0 owner;
 
-		public SelectionProvider(mAw0 owner, IAMR selection)
+		public SelectionProvider(mAw0 owner, IDataProvider selection)
 		{
 			this.owner = owner;
 			this.selection = selection;
 		}
 
-		public override bool VjEc(object item)
+		public override bool GetBool(object item)
 		{
 			if (item is PAYe)
 			{
 				Edge edge = owner.uAOS.AjLW((PAYe)item);
 				if (edge != null)
 				{
-					return selection.VjEc(edge);
+					return selection.GetBool(edge);
 				}
 			}
 			return false;

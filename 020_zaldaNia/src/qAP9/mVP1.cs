@@ -53,7 +53,7 @@ namespace qAP9
 
 			if (clearBends)
 			{
-				IAMR selectedEdges = NVPm.ijb7(YV2s.rV2a);
+				IDataProvider selectedEdges = NVPm.ijb7(YV2s.rV2a);
 				eVYW enc = zVPp.b();
 				bVi3.a(NVPm, zVPp,
 					new EdgeSelectionFilter(edgesToSort, selectedEdges, enc), null);
@@ -82,7 +82,7 @@ namespace qAP9
 
 			NqCc nodeMap = NVPm.IjbT();
 			BVuo nr2pos = zVPp.BjeZ();
-			IAMR segEdges = NVPm.ijb7(YV2s.rV2a);
+			IDataProvider segEdges = NVPm.ijb7(YV2s.rV2a);
 			gqJh nIt = NVPm.Vjbm();
 			while (nIt.vj5N())
 			{
@@ -94,7 +94,7 @@ namespace qAP9
 
 					zaldaNia.Algorithms.Edge newEdge = graph.fjbV(v0, v2);
 					delta.Set(newEdge, Zero);
-					eqEdges.JjEd(newEdge, 4 - v.YAp5());
+					eqEdges.SetInt(newEdge, 4 - v.YAp5());
 					nodeMap.Set(v, v2);
 				}
 
@@ -112,21 +112,21 @@ namespace qAP9
 				{
 					zaldaNia.Algorithms.Edge inEdge = graph.fjbV(v0, vertexPos);
 					delta.Set(inEdge, Zero);
-					eqEdges.JjEd(inEdge, 4 - vertex.b().lj5o);
+					eqEdges.SetInt(inEdge, 4 - vertex.b().lj5o);
 				}
 
 				if (vertex.b().lj5o > 4 && zVPp.d() != vertex)
 				{
 					zaldaNia.Algorithms.Edge outEdge = graph.fjbV(vertexPos, v1);
 					delta.Set(outEdge, Zero);
-					eqEdges.JjEd(outEdge, vertex.b().lj5o - 4);
+					eqEdges.SetInt(outEdge, vertex.b().lj5o - 4);
 				}
 
 				if (zVPp.d() == vertex)
 				{
 					zaldaNia.Algorithms.Edge outEdge = graph.fjbV(vertexPos, v1);
 					delta.Set(outEdge, Zero);
-					eqEdges.JjEd(outEdge, vertex.b().lj5o + 4);
+					eqEdges.SetInt(outEdge, vertex.b().lj5o + 4);
 				}
 
 				nr2pos.nj5K(vertex, vertexPos);
@@ -137,19 +137,19 @@ namespace qAP9
 			while (segments.vj5N())
 			{
 				VVY4 segment = segments.eu();
-				rAp6 srcPos = (rAp6)nr2pos.sjEN(segment);
+				rAp6 srcPos = (rAp6)nr2pos.Get(segment);
 
 				fqJR eIt = segment.b();
 				while (eIt.vj5N())
 				{
 					zaldaNia.Algorithms.Edge oldEdge = eIt.SjnK;
 					VVY4 sn = zVPp.d(zVPp.c(oldEdge));
-					rAp6 snPos = (rAp6)nr2pos.sjEN(sn);
+					rAp6 snPos = (rAp6)nr2pos.Get(sn);
 
 					zaldaNia.Algorithms.Edge newEdge = graph.fjbV(srcPos, snPos);
 					delta.Set(newEdge, One);
 					edgeToNetworkEdge.Set(oldEdge, newEdge);
-					if (!segEdges.VjEc(sn))
+					if (!segEdges.GetBool(sn))
 					{
 						eqEdges.Set(newEdge, maxNoOfEdgePositions);
 					}
@@ -158,7 +158,7 @@ namespace qAP9
 						eqEdges.Set(newEdge, Zero);
 					}
 
-					rAp6 origSrc = (rAp6)nodeMap.sjEN(oldEdge.Source);
+					rAp6 origSrc = (rAp6)nodeMap.Get(oldEdge.Source);
 					if (origSrc != null)
 					{
 						zaldaNia.Algorithms.Edge srcEdge = graph.fjbV(origSrc, srcPos);
@@ -180,12 +180,12 @@ namespace qAP9
 			fqJR sourceIt = v0.BApE(null);
 			while (sourceIt.vj5N())
 			{
-				noOfBends += eqEdges.FjE7(sourceIt.SjnK);
+				noOfBends += eqEdges.GetInt(sourceIt.SjnK);
 				sourceIt.fj57();
 			}
 
-			dMap.JjEd(v0, noOfBends);
-			dMap.JjEd(v1, -noOfBends);
+			dMap.SetInt(v0, noOfBends);
+			dMap.SetInt(v1, -noOfBends);
 		}
 
 		protected virtual void a(Graph graph, NqCc dMap, XqXT delta,
@@ -202,8 +202,8 @@ namespace qAP9
 				zaldaNia.Algorithms.Edge edge = eIt.SjnK;
 
 				StringBuilder positions = new StringBuilder();
-				int targetPos = nr.FjE7(edgeToNetworkEdge.sjEN(edge));
-				int sourcePos = nr.FjE7(edgeToNetworkEdge.sjEN(zVPp.c(edge)));
+				int targetPos = nr.GetInt(edgeToNetworkEdge.Get(edge));
+				int sourcePos = nr.GetInt(edgeToNetworkEdge.Get(zVPp.c(edge)));
 				AppendRepeated(positions, sourcePos, '>');
 				AppendRepeated(positions, targetPos, '<');
 
@@ -216,7 +216,7 @@ namespace qAP9
 				}
 				else
 				{
-					int srcPos = nr.FjE7(edgeToSourceEdge.sjEN(edge));
+					int srcPos = nr.GetInt(edgeToSourceEdge.Get(edge));
 					zVPp.a(edge, srcPos + 1);
 				}
 
@@ -248,27 +248,27 @@ namespace qAP9
 			clearBends = pClearBends;
 		}
 
-		private sealed class EdgeSelectionFilter : tA3v
+		private sealed class EdgeSelectionFilter : DataProviderBase
 		{
 			private readonly XqXT positions;
-			private readonly IAMR selectedEdges;
+			private readonly IDataProvider selectedEdges;
 			private readonly eVYW encoding;
 
-			public EdgeSelectionFilter(XqXT edgesToSort, IAMR selectedEdges, eVYW enc)
+			public EdgeSelectionFilter(XqXT edgesToSort, IDataProvider selectedEdges, eVYW enc)
 			{
 				positions = edgesToSort;
 				this.selectedEdges = selectedEdges;
 				encoding = enc;
 			}
 
-			public override bool VjEc(object item)
+			public override bool GetBool(object item)
 			{
 				zaldaNia.Algorithms.Edge e = (zaldaNia.Algorithms.Edge)item;
-				if (((string)positions.sjEN(e)).Length <= 0)
+				if (((string)positions.Get(e)).Length <= 0)
 				{
-					if (!selectedEdges.VjEc(encoding.cjdR(e)))
+					if (!selectedEdges.GetBool(encoding.cjdR(e)))
 					{
-						return selectedEdges.VjEc(encoding.cjdR(encoding.n(e)));
+						return selectedEdges.GetBool(encoding.cjdR(encoding.n(e)));
 					}
 				}
 

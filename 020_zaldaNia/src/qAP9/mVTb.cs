@@ -6,7 +6,7 @@ namespace qAP9
     {
         protected NqCc JVT5;
         
-        protected IAMR uVTo;
+        protected IDataProvider uVTo;
         
         protected bool eVTW;
         
@@ -34,7 +34,7 @@ namespace qAP9
         }
         
         [System.Runtime.CompilerServices.SpecialName]
-        public virtual void a(IAMR value)
+        public virtual void a(IDataProvider value)
         {
             uVTo = value;
         }
@@ -92,7 +92,7 @@ namespace qAP9
                 if (JVT5 == null) {
                     orders = null;
                 } else {
-                    orders = (qqOh)JVT5.sjEN(node);
+                    orders = (qqOh)JVT5.Get(node);
                 }
                 if (orders != null && !orders.kqOp()) {
                     hasBundles = true;
@@ -112,7 +112,7 @@ namespace qAP9
             gqJh candidates = WVTL.Vjbm();
             while (candidates.vj5N()) {
                 rAp6 node = candidates.qjnJ;
-                if (node.EApx() == 4 && !lVTn.sj2T(node) && !HasRelevantBundle(node, (IAMR)JVT5)) {
+                if (node.EApx() == 4 && !lVTn.sj2T(node) && !HasRelevantBundle(node, (IDataProvider)JVT5)) {
                     zaldaNia.Algorithms.Edge first = node.GApt;
                     zaldaNia.Algorithms.Edge second = node.LApa;
                     if ((object)lVTn.d(first) == (object)lVTn.d(second)) {
@@ -124,13 +124,13 @@ namespace qAP9
             }
         }
         
-        private static bool HasRelevantBundle(rAp6 node, IAMR pathOrders)
+        private static bool HasRelevantBundle(rAp6 node, IDataProvider pathOrders)
         {
             qqOh orders;
             if (pathOrders == null) {
                 orders = null;
             } else {
-                orders = (qqOh)pathOrders.sjEN(node);
+                orders = (qqOh)pathOrders.Get(node);
             }
             if (orders == null || orders.kqOp()) {
                 return false;
@@ -181,8 +181,8 @@ namespace qAP9
                 while (edges.vj5N()) {
                     zaldaNia.Algorithms.Edge edge = edges.SjnK;
                     
-                    if (markedEdges.VjEc(edge)) {
-                        qqOh orders = (qqOh)JVT5.sjEN(edge.Target);
+                    if (markedEdges.GetBool(edge)) {
+                        qqOh orders = (qqOh)JVT5.Get(edge.Target);
                         zaldaNia.Algorithms.Edge reverse = lVTn.c(edge);
                         
                         WVYw orderCursor = orders.Cursor();
@@ -190,11 +190,11 @@ namespace qAP9
                             sV0v order = (sV0v)orderCursor.sj55;
                             if ((object)order.c().SjnK == (object)reverse) {
                                 if (order.b() == 0) {
-                                    bendSides.JjEd(edge, 1);
+                                    bendSides.SetInt(edge, 1);
                                 } else if (order.b() == 2) {
-                                    bendSides.JjEd(edge, 2);
+                                    bendSides.SetInt(edge, 2);
                                 } else {
-                                    bendSides.JjEd(edge, 0);
+                                    bendSides.SetInt(edge, 0);
                                 }
                             }
                             orderCursor.fj57();
@@ -211,7 +211,7 @@ namespace qAP9
                 if (lVTn.sj2T(node)) {
                     zaldaNia.Algorithms.Edge first = null;
                     zaldaNia.Algorithms.Edge last = null;
-                    WVYw orderCursor = ((qqOh)JVT5.sjEN(node)).Cursor();
+                    WVYw orderCursor = ((qqOh)JVT5.Get(node)).Cursor();
                     while (orderCursor.vj5N()) {
                         sV0v order = (sV0v)orderCursor.sj55;
                         if (order.b() == 0) {
@@ -271,7 +271,7 @@ namespace qAP9
                     labels.Set(vertex, "V(" + node + ")");
                     int slack = 4 - node.YAp5();
                     if (JVT5 != null) {
-                        WVYw orderCursor = ((qqOh)JVT5.sjEN(node)).Cursor();
+                        WVYw orderCursor = ((qqOh)JVT5.Get(node)).Cursor();
                         while (orderCursor.vj5N()) {
                             sV0v order = (sV0v)orderCursor.sj55;
                             rAp6 bundleNode = network.tjbA();
@@ -309,7 +309,7 @@ namespace qAP9
                     fqJR incident = node.BApE(null);
                     while (incident.vj5N()) {
                         zaldaNia.Algorithms.Edge edge = incident.SjnK;
-                        if ((rAp6)portNodes.sjEN(edge) == null) {
+                        if ((rAp6)portNodes.Get(edge) == null) {
                             portNodes.Set(edge, vertex);
                         }
                         incident.fj57();
@@ -360,19 +360,19 @@ namespace qAP9
             FVuA linkFaces = lVTn.c();
             while (linkFaces.vj5N()) {
                 VVY4 face = linkFaces.eu();
-                rAp6 faceNode = (rAp6)faceNodes.sjEN(face);
+                rAp6 faceNode = (rAp6)faceNodes.Get(face);
                 fqJR faceEdges = face.b();
                 while (faceEdges.vj5N()) {
                     zaldaNia.Algorithms.Edge edge = faceEdges.SjnK;
                     VVY4 opposite = lVTn.d(lVTn.c(edge));
                     //  link to the face on the other side
-                    rAp6 oppositeNode = (rAp6)faceNodes.sjEN(opposite);
+                    rAp6 oppositeNode = (rAp6)faceNodes.Get(opposite);
                     zaldaNia.Algorithms.Edge link = network.fjbV(faceNode, oppositeNode);
-                    costs.Set(link, (object)uVTo.FjE7(edge));
+                    costs.Set(link, (object)uVTo.GetInt(edge));
                     vVTs.Set(edge, link);
                     constraints.Add(new zV6L(link, int.MaxValue));
                     //  the port node of the edge
-                    rAp6 port = (rAp6)portNodes.sjEN(edge);
+                    rAp6 port = (rAp6)portNodes.Get(edge);
                     zaldaNia.Algorithms.Edge angleEdge = network.fjbV(port, faceNode);
                     costs.Set(angleEdge, (object)xVTt.sVTy);
                     if (lVTn.e(edge.Source)) {
@@ -398,8 +398,8 @@ namespace qAP9
                         while (incident.vj5N()) {
                             zaldaNia.Algorithms.Edge edge = incident.SjnK;
                             rAp6 dartNode = network.tjbA();
-                            rAp6 port = (rAp6)portNodes.sjEN(edge);
-                            labels.Set(dartNode, "H(" + node.mApJ() + "," + labels.sjEN(faceNodes.sjEN(lVTn.d(edge))) + ")");
+                            rAp6 port = (rAp6)portNodes.Get(edge);
+                            labels.Set(dartNode, "H(" + node.mApJ() + "," + labels.Get(faceNodes.Get(lVTn.d(edge))) + ")");
                             dartNodes.Set(edge, dartNode);
                             zaldaNia.Algorithms.Edge dartEdge = network.fjbV(dartNode, port);
                             costs.Set(dartEdge, (object)xVTt.sVTy);
@@ -428,19 +428,19 @@ namespace qAP9
                             crossingNodes.Add(rightNode);
                             labels.Set(leftNode, "NC-L (" + previous.Target + "," + node + ")");
                             labels.Set(rightNode, "NC-R (" + previous.Target + "," + node + ")");
-                            int weight = uVTo.FjE7(previous);
-                            zaldaNia.Algorithms.Edge leftEdge = network.fjbV((rAp6)faceNodes.sjEN(currentFace), leftNode);
-                            costs.JjEd(leftEdge, weight);
+                            int weight = uVTo.GetInt(previous);
+                            zaldaNia.Algorithms.Edge leftEdge = network.fjbV((rAp6)faceNodes.Get(currentFace), leftNode);
+                            costs.SetInt(leftEdge, weight);
                             constraints.Add(new zV6L(leftEdge, 1));
                             xVTD.Set(previous, leftEdge);
-                            zaldaNia.Algorithms.Edge rightEdge = network.fjbV((rAp6)faceNodes.sjEN(previousFace), rightNode);
-                            costs.JjEd(rightEdge, weight);
+                            zaldaNia.Algorithms.Edge rightEdge = network.fjbV((rAp6)faceNodes.Get(previousFace), rightNode);
+                            costs.SetInt(rightEdge, weight);
                             constraints.Add(new zV6L(rightEdge, 1));
                             hVTa.Set(previous, rightEdge);
                             //  connect the crossings to the darts
-                            zaldaNia.Algorithms.Edge leftDart = network.fjbV(leftNode, (rAp6)dartNodes.sjEN(previous));
+                            zaldaNia.Algorithms.Edge leftDart = network.fjbV(leftNode, (rAp6)dartNodes.Get(previous));
                             costs.Set(leftDart, (object)xVTt.sVTy);
-                            zaldaNia.Algorithms.Edge rightDart = network.fjbV(rightNode, (rAp6)dartNodes.sjEN(current));
+                            zaldaNia.Algorithms.Edge rightDart = network.fjbV(rightNode, (rAp6)dartNodes.Get(current));
                             costs.Set(rightDart, (object)xVTt.sVTy);
                             if (lastLeft != null) {
                                 aVTf.Set(leftDart, lastLeft);
@@ -465,22 +465,22 @@ namespace qAP9
                             crossing.a(leftDart);
                             constraints.Add(crossing);
                             group.Add(crossing);
-                            if (markedEdges != null && markedEdges.VjEc(previous) && lVTn.sj2T(previous.Target)) {
+                            if (markedEdges != null && markedEdges.GetBool(previous) && lVTn.sj2T(previous.Target)) {
                                 rAp6 bendNode = null;
-                                if (bendSides.FjE7(previous) == 2) {
+                                if (bendSides.GetInt(previous) == 2) {
                                     bendNode = leftNode;
-                                } else if (bendSides.FjE7(previous) == 1) {
+                                } else if (bendSides.GetInt(previous) == 1) {
                                     bendNode = rightNode;
-                                } else if (bendSides.FjE7(previous) == 0) {
+                                } else if (bendSides.GetInt(previous) == 0) {
                                     //  created by the bundle splitting step
                                     bendNode = null;
                                 } else {
                                     throw new System.Exception("Cannot assign kandinsky bend !!!!! " + previous);
                                 }
-                                if (bendNode != null && previous != null && bundleStartEdges.sjEN(previous.Target) != null) {
-                                    rAp6 startPort = (rAp6)portNodes.sjEN(lVTn.b().p((zaldaNia.Algorithms.Edge)bundleStartEdges.sjEN(previous.Target)));
+                                if (bendNode != null && previous != null && bundleStartEdges.Get(previous.Target) != null) {
+                                    rAp6 startPort = (rAp6)portNodes.Get(lVTn.b().p((zaldaNia.Algorithms.Edge)bundleStartEdges.Get(previous.Target)));
                                     zaldaNia.Algorithms.Edge bendEdge = network.fjbV(startPort, bendNode);
-                                    costs.JjEd(bendEdge, weight);
+                                    costs.SetInt(bendEdge, weight);
                                     constraints.Add(new zV6L(bendEdge, 1));
                                     kandinskyBendEdges.Set(previous, bendEdge);
                                 }
@@ -500,7 +500,7 @@ namespace qAP9
             while (bundleCursor.vj5N()) {
                 rAp6 node = bundleCursor.qjnJ;
                 if (lVTn.sj2T(node)) {
-                    qqOh orders = (qqOh)JVT5.sjEN(node);
+                    qqOh orders = (qqOh)JVT5.Get(node);
                     int directionChangeCost = 1073741823;
                     WVYw orderCursor = orders.Cursor();
                     while (orderCursor.vj5N()) {
@@ -508,9 +508,9 @@ namespace qAP9
                         int cost = gqw7.b((System.IConvertible)order.a());
                         fqJR bundle = order.c();
                         bundle.fj57();
-                        zaldaNia.Algorithms.Edge angleEdge = (zaldaNia.Algorithms.Edge)tVT8.sjEN(bundle.SjnK);
+                        zaldaNia.Algorithms.Edge angleEdge = (zaldaNia.Algorithms.Edge)tVT8.Get(bundle.SjnK);
                         //  weight for the bend links
-                        costs.JjEd(angleEdge, cost);
+                        costs.SetInt(angleEdge, cost);
                         if (order.b() == 2) {
                             directionChangeCost = cost;
                         }
@@ -518,9 +518,9 @@ namespace qAP9
                     }
                     fqJR incident = node.BApE(null);
                     while (incident.vj5N()) {
-                        zaldaNia.Algorithms.Edge bendEdge = (zaldaNia.Algorithms.Edge)kandinskyBendEdges.sjEN(lVTn.c(incident.SjnK));
+                        zaldaNia.Algorithms.Edge bendEdge = (zaldaNia.Algorithms.Edge)kandinskyBendEdges.Get(lVTn.c(incident.SjnK));
                         if (bendEdge != null) {
-                            costs.JjEd(bendEdge, directionChangeCost);
+                            costs.SetInt(bendEdge, directionChangeCost);
                         }
                         incident.fj57();
                     }
@@ -530,9 +530,9 @@ namespace qAP9
             
             for (int index = 0; index < crossingNodes.Count; index++) {
                 rAp6 crossingNode = (rAp6)crossingNodes[index];
-                if (crossingNode.YAp5() <= 1 && crossingNode.XApW() <= 1 && costs.FjE7(crossingNode.CApn) > 0 && costs.FjE7(crossingNode.GApt) == 0) {
-                    costs.JjEd(crossingNode.GApt, costs.FjE7(crossingNode.CApn));
-                    costs.JjEd(crossingNode.CApn, 0);
+                if (crossingNode.YAp5() <= 1 && crossingNode.XApW() <= 1 && costs.GetInt(crossingNode.CApn) > 0 && costs.GetInt(crossingNode.GApt) == 0) {
+                    costs.SetInt(crossingNode.GApt, costs.GetInt(crossingNode.CApn));
+                    costs.SetInt(crossingNode.CApn, 0);
                 }
             }
             
@@ -556,28 +556,28 @@ namespace qAP9
                 zaldaNia.Algorithms.Edge edge = edges.SjnK;
                 zaldaNia.Algorithms.Edge reverse = lVTn.c(edges.SjnK);
                 StringBuilder shape = new StringBuilder();
-                object leftEdge = xVTD.sjEN(edge);
-                object rightEdge = hVTa.sjEN(edge);
-                int leftFlow = leftEdge == null ? 0 : flow.FjE7(leftEdge);
-                int rightFlow = rightEdge == null ? 0 : flow.FjE7(rightEdge);
+                object leftEdge = xVTD.Get(edge);
+                object rightEdge = hVTa.Get(edge);
+                int leftFlow = leftEdge == null ? 0 : flow.GetInt(leftEdge);
+                int rightFlow = rightEdge == null ? 0 : flow.GetInt(rightEdge);
                 xVTt.a(shape, rightFlow, '<');
                 xVTt.a(shape, leftFlow, '>');
-                int linkFlow = flow.FjE7(vVTs.sjEN(edge));
-                int reverseLinkFlow = flow.FjE7(vVTs.sjEN(reverse));
+                int linkFlow = flow.GetInt(vVTs.Get(edge));
+                int reverseLinkFlow = flow.GetInt(vVTs.Get(reverse));
                 xVTt.a(shape, reverseLinkFlow, '>');
                 xVTt.a(shape, linkFlow, '<');
-                leftEdge = xVTD.sjEN(reverse);
-                rightEdge = hVTa.sjEN(reverse);
-                int reverseLeftFlow = leftEdge == null ? 0 : flow.FjE7(leftEdge);
-                int reverseRightFlow = rightEdge == null ? 0 : flow.FjE7(rightEdge);
+                leftEdge = xVTD.Get(reverse);
+                rightEdge = hVTa.Get(reverse);
+                int reverseLeftFlow = leftEdge == null ? 0 : flow.GetInt(leftEdge);
+                int reverseRightFlow = rightEdge == null ? 0 : flow.GetInt(rightEdge);
                 xVTt.a(shape, reverseLeftFlow, '<');
                 xVTt.a(shape, reverseRightFlow, '>');
                 cVTZ += shape.Length;
                 shapes.Set(edge, shape.ToString());
-                int angleFlow = flow.FjE7(tVT8.sjEN(edge));
+                int angleFlow = flow.GetInt(tVT8.Get(edge));
                 int dartFlow = 0;
                 if (!IsAuxiliaryNode(edge.Source)) {
-                    dartFlow = flow.FjE7(WVTI.sjEN(edge));
+                    dartFlow = flow.GetInt(WVTI.Get(edge));
                 }
                 lVTn.a(edge, angleFlow - dartFlow + 1);
                 edges.fj57();
@@ -591,22 +591,22 @@ namespace qAP9
                     fqJR incident = node.BApE(null);
                     while (incident.vj5N()) {
                         zaldaNia.Algorithms.Edge reverse = lVTn.c(incident.SjnK);
-                        if (markedEdges != null && markedEdges.VjEc(reverse)) {
-                            zaldaNia.Algorithms.Edge bundleStart = (zaldaNia.Algorithms.Edge)bundleStartEdges.sjEN(node);
-                            zaldaNia.Algorithms.Edge bendEdge = (zaldaNia.Algorithms.Edge)kandinskyBendEdges.sjEN(reverse);
+                        if (markedEdges != null && markedEdges.GetBool(reverse)) {
+                            zaldaNia.Algorithms.Edge bundleStart = (zaldaNia.Algorithms.Edge)bundleStartEdges.Get(node);
+                            zaldaNia.Algorithms.Edge bendEdge = (zaldaNia.Algorithms.Edge)kandinskyBendEdges.Get(reverse);
                             if (bendEdge != null) {
-                                int bendFlow = flow.FjE7(bendEdge);
+                                int bendFlow = flow.GetInt(bendEdge);
                                 if (bendFlow > 0) {
                                     lVTn.a(bundleStart, lVTn.Vjew(bundleStart) + bendFlow);
                                     zaldaNia.Algorithms.Edge original = lVTn.c(reverse);
-                                    string reverseShape = (string)shapes.sjEN(reverse);
-                                    string originalShape = (string)shapes.sjEN(original);
+                                    string reverseShape = (string)shapes.Get(reverse);
+                                    string originalShape = (string)shapes.Get(original);
                                     fqJR neighbours = node.BApE(original);
                                     neighbours.qjnW();
                                     zaldaNia.Algorithms.Edge neighbour = neighbours.SjnK;
                                     zaldaNia.Algorithms.Edge neighbourReverse = lVTn.c(neighbours.SjnK);
-                                    string neighbourShape = (string)shapes.sjEN(neighbour);
-                                    string neighbourReverseShape = (string)shapes.sjEN(neighbourReverse);
+                                    string neighbourShape = (string)shapes.Get(neighbour);
+                                    string neighbourReverseShape = (string)shapes.Get(neighbourReverse);
                                     shapes.Set(neighbour, reverseShape + neighbourShape);
                                     shapes.Set(neighbourReverse, neighbourReverseShape + originalShape);
                                     shapes.Set(reverse, string.Empty);
@@ -638,13 +638,13 @@ namespace qAP9
             return lVTn.e(node) || lVTn.sj2T(node);
         }
         
-        private sealed class UnitWeight : tA3v
+        private sealed class UnitWeight : DataProviderBase
         {
             public UnitWeight() : base()
             {
             }
             
-            public override int FjE7(object item)
+            public override int GetInt(object item)
             {
                 return 1;
             }

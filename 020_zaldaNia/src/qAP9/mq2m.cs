@@ -115,7 +115,7 @@ namespace qAP9
 
 		private readonly UqAo coreLayerer;
 
-		private IAMR constraintMap;
+		private IDataProvider constraintMap;
 
 		private Bqwq representatives;
 
@@ -129,7 +129,7 @@ namespace qAP9
 
 		private NqCc auxNodes;
 
-		private IAMR additionalWeights;
+		private IDataProvider additionalWeights;
 
 		private NqCc edgeOfNode;
 
@@ -159,7 +159,7 @@ namespace qAP9
 		public virtual void qjrj(LqyC graph, TVhJ layers, pVhg layoutData)
 		{
 			bool noLayers = layers.Size() == 0;
-			IAMR incrementalNodes;
+			IDataProvider incrementalNodes;
 			Lqf3 newNodes = new Lqf3(64);
 			if (!noLayers)
 			{
@@ -172,7 +172,7 @@ namespace qAP9
 				while (markedCursor.vj5N())
 				{
 					rAp6 node = markedCursor.qjnJ;
-					if (incrementalNodes.VjEc(node))
+					if (incrementalNodes.GetBool(node))
 					{
 						newNodes.Add(node);
 					}
@@ -186,26 +186,26 @@ namespace qAP9
 				while (allCursor.vj5N())
 				{
 					rAp6 node = allCursor.qjnJ;
-					if (subsetNodes != null && subsetNodes.VjEc(node))
+					if (subsetNodes != null && subsetNodes.GetBool(node))
 					{
-						((NqCc)incrementalNodes).EjEg(node, false);
+						((NqCc)incrementalNodes).SetBool(node, false);
 					}
 					else
 					{
 						newNodes.Add(node);
-						((NqCc)incrementalNodes).EjEg(node, true);
+						((NqCc)incrementalNodes).SetBool(node, true);
 					}
 					allCursor.fj57();
 				}
 			}
-			IAMR constraintProvider = graph.ijb7(wqu7.Uquk);
+			IDataProvider constraintProvider = graph.ijb7(wqu7.Uquk);
 			if (constraintProvider == null)
 			{
 				constraintMap = null;
 			}
 			else
 			{
-				constraintMap = (IAMR)constraintProvider.sjEN(graph);
+				constraintMap = (IDataProvider)constraintProvider.Get(graph);
 			}
 			bool noConstraints = !this.HasLayeringConstraints(graph, layoutData);
 			auxGraph = new vqgT();
@@ -231,19 +231,19 @@ namespace qAP9
 					auxNodes.Set(node, layerNode);
 					if (layerNodes.Length == 1)
 					{
-						layerKinds.JjEd(node, 4);
+						layerKinds.SetInt(node, 4);
 					}
 					else if (layerIndex == 0)
 					{
-						layerKinds.JjEd(node, 2);
+						layerKinds.SetInt(node, 2);
 					}
 					else if (layerIndex == layerNodes.Length - 1)
 					{
-						layerKinds.JjEd(node, 3);
+						layerKinds.SetInt(node, 3);
 					}
 					else
 					{
-						layerKinds.JjEd(node, 1);
+						layerKinds.SetInt(node, 1);
 					}
 					cell = cell.ShGg();
 				}
@@ -252,12 +252,12 @@ namespace qAP9
 				{
 					rAp6 previousLayerNode = layerNodes[layerIndex - 1];
 					zaldaNia.Algorithms.Edge layerEdge = auxGraph.fjbV(previousLayerNode, layerNode);
-					layerEdges.EjEg(layerEdge, true);
-					minLengths.JjEd(layerEdge, 1);
-					edgeWeights.JjEd(layerEdge, layerWeight);
+					layerEdges.SetBool(layerEdge, true);
+					minLengths.SetInt(layerEdge, 1);
+					edgeWeights.SetInt(layerEdge, layerWeight);
 				}
 			}
-			IAMR groupIds = graph.ijb7(ElHJ.FlHK);
+			IDataProvider groupIds = graph.ijb7(ElHJ.FlHK);
 			representatives = new Bqwq();
 			if (groupIds == null)
 			{
@@ -275,7 +275,7 @@ namespace qAP9
 				while (nodeCursor.vj5N())
 				{
 					rAp6 node = nodeCursor.qjnJ;
-					object key = groupIds.sjEN(node);
+					object key = groupIds.Get(node);
 					if (key == null)
 					{
 						key = node;
@@ -286,7 +286,7 @@ namespace qAP9
 			}
 			if (!noConstraints || additionalWeights != null)
 			{
-				this.AddLayerConstraints(graph, (IAMR)layerKinds, (IAMR)layerEdges);
+				this.AddLayerConstraints(graph, (IDataProvider)layerKinds, (IDataProvider)layerEdges);
 			}
 			chOO graphHider = new chOO(graph);
 			if (subsetNodes != null)
@@ -295,7 +295,7 @@ namespace qAP9
 				while (subsetCursor.vj5N())
 				{
 					rAp6 node = subsetCursor.qjnJ;
-					if (subsetNodes.VjEc(node))
+					if (subsetNodes.GetBool(node))
 					{
 						graphHider.xjbP(node);
 					}
@@ -334,7 +334,7 @@ namespace qAP9
 			NqCc nodeLayers = uhOT.chOk();
 			NqCc auxLayers = uhOT.chOk();
 			int layerCount = this.AssignLayers(graph, nodeLayers, auxLayers, subsetNodes);
-			IAMR sameLayerCandidates = graph.ijb7(vq2b);
+			IDataProvider sameLayerCandidates = graph.ijb7(vq2b);
 			if (this.HasSameLayerConflict(graph, nodeLayers, subsetNodes, sameLayerCandidates))
 			{
 				this.SeparateSameLayerNodes(nodeLayers, edgeNodes, fixedEdges, sameLayerCandidates);
@@ -346,7 +346,7 @@ namespace qAP9
 			while (sizeCursor.vj5N())
 			{
 				rAp6 node = sizeCursor.qjnJ;
-				int layer = nodeLayers.FjE7(node);
+				int layer = nodeLayers.GetInt(node);
 				layerSizes[layer]++;
 				maxLayerSize = Math.Max(maxLayerSize, layerSizes[layer]);
 				sizeCursor.fj57();
@@ -355,24 +355,24 @@ namespace qAP9
 			while (firstPass.fh())
 			{
 				rAp6 node = (rAp6)firstPass.qjo3();
-				rAp6 auxNode = (rAp6)auxNodes.sjEN(node);
-				int[] range = this.GetLayerRange(auxNode, (IAMR)auxLayers, fixedEdges);
+				rAp6 auxNode = (rAp6)auxNodes.Get(node);
+				int[] range = this.GetLayerRange(auxNode, (IDataProvider)auxLayers, fixedEdges);
 				if (range[1] <= range[0])
 				{
 					firstPass.hjoO();
 					continue;
 				}
-				int currentLayer = auxLayers.FjE7(auxNode);
-				Cqsf groupMembers = (Cqsf)memberSets.sjEN(auxNode);
+				int currentLayer = auxLayers.GetInt(auxNode);
+				Cqsf groupMembers = (Cqsf)memberSets.Get(auxNode);
 				int bestLayer = currentLayer;
-				int bestCost = this.GetCost(auxNode, currentLayer, (IAMR)auxLayers);
+				int bestCost = this.GetCost(auxNode, currentLayer, (IDataProvider)auxLayers);
 				for (int layer = range[0]; layer <= range[1] && layer < layerCount; layer++)
 				{
-					if (layer == currentLayer || !this.IsLayerAllowed(groupMembers, layer, (IAMR)nodeLayers, sameLayerCandidates))
+					if (layer == currentLayer || !this.IsLayerAllowed(groupMembers, layer, (IDataProvider)nodeLayers, sameLayerCandidates))
 					{
 						continue;
 					}
-					int cost = this.GetCost(auxNode, layer, (IAMR)auxLayers);
+					int cost = this.GetCost(auxNode, layer, (IDataProvider)auxLayers);
 					if (layerSizes[layer] < maxLayerSize && cost < bestCost)
 					{
 						bestLayer = layer;
@@ -383,11 +383,11 @@ namespace qAP9
 				{
 					layerSizes[currentLayer]--;
 					layerSizes[bestLayer]++;
-					auxLayers.JjEd(auxNode, bestLayer);
+					auxLayers.SetInt(auxNode, bestLayer);
 					gqJh memberCursor = groupMembers.iqsw();
 					while (memberCursor.vj5N())
 					{
-						nodeLayers.JjEd(memberCursor.qjnJ, bestLayer);
+						nodeLayers.SetInt(memberCursor.qjnJ, bestLayer);
 						memberCursor.fj57();
 					}
 				}
@@ -396,24 +396,24 @@ namespace qAP9
 			while (secondPass.fh())
 			{
 				rAp6 node = (rAp6)secondPass.qjo3();
-				rAp6 auxNode = (rAp6)auxNodes.sjEN(node);
-				int[] range = this.GetLayerRange(auxNode, (IAMR)auxLayers, fixedEdges);
+				rAp6 auxNode = (rAp6)auxNodes.Get(node);
+				int[] range = this.GetLayerRange(auxNode, (IDataProvider)auxLayers, fixedEdges);
 				if (range[1] <= range[0])
 				{
 					secondPass.hjoO();
 					continue;
 				}
-				int currentLayer = auxLayers.FjE7(auxNode);
-				Cqsf groupMembers = (Cqsf)memberSets.sjEN(auxNode);
+				int currentLayer = auxLayers.GetInt(auxNode);
+				Cqsf groupMembers = (Cqsf)memberSets.Get(auxNode);
 				int bestLayer = currentLayer;
-				int bestCost = this.GetCost(auxNode, currentLayer, (IAMR)auxLayers);
+				int bestCost = this.GetCost(auxNode, currentLayer, (IDataProvider)auxLayers);
 				for (int layer = range[0]; layer <= range[1] && layer < layerCount; layer++)
 				{
-					if (layer == currentLayer || !this.IsLayerAllowed(groupMembers, layer, (IAMR)nodeLayers, sameLayerCandidates))
+					if (layer == currentLayer || !this.IsLayerAllowed(groupMembers, layer, (IDataProvider)nodeLayers, sameLayerCandidates))
 					{
 						continue;
 					}
-					int cost = this.GetCost(auxNode, layer, (IAMR)auxLayers);
+					int cost = this.GetCost(auxNode, layer, (IDataProvider)auxLayers);
 					if (layerSizes[layer] >= maxLayerSize)
 					{
 						continue;
@@ -428,11 +428,11 @@ namespace qAP9
 				{
 					layerSizes[currentLayer]--;
 					layerSizes[bestLayer]++;
-					auxLayers.JjEd(auxNode, bestLayer);
+					auxLayers.SetInt(auxNode, bestLayer);
 					gqJh memberCursor = groupMembers.iqsw();
 					while (memberCursor.vj5N())
 					{
-						nodeLayers.JjEd(memberCursor.qjnJ, bestLayer);
+						nodeLayers.SetInt(memberCursor.qjnJ, bestLayer);
 						memberCursor.fj57();
 					}
 				}
@@ -442,8 +442,8 @@ namespace qAP9
 			int nextLayer = 0;
 			for (int index = 0; index < layerNodes.Length; index++)
 			{
-				rAp6 firstMember = ((Cqsf)memberSets.sjEN(layerNodes[index])).CqsZ();
-				int targetLayer = finalLayers.FjE7(firstMember);
+				rAp6 firstMember = ((Cqsf)memberSets.Get(layerNodes[index])).CqsZ();
+				int targetLayer = finalLayers.GetInt(firstMember);
 				while (targetLayer > nextLayer)
 				{
 					layers.HjgS(olD3.Normal, nextLayer);
@@ -455,7 +455,7 @@ namespace qAP9
 			while (newNodeCursor.fh())
 			{
 				rAp6 node = (rAp6)newNodeCursor.qjo3();
-				int layer = finalLayers.FjE7(node);
+				int layer = finalLayers.GetInt(node);
 				while (layer >= layers.Size())
 				{
 					layers.HjgS(olD3.Normal, layers.Size());
@@ -501,7 +501,7 @@ namespace qAP9
 			while (nodeCursor.vj5N())
 			{
 				rAp6 node = nodeCursor.qjnJ;
-				Cqsf groupMembers = (Cqsf)memberSets.sjEN(node);
+				Cqsf groupMembers = (Cqsf)memberSets.Get(node);
 				if (node != topNode && node != bottomNode && node.EApx() == 0 && groupMembers.Count == 1)
 				{
 					isolatedNodes.Add(node);
@@ -524,16 +524,16 @@ namespace qAP9
 			while (layerCursor.vj5N())
 			{
 				rAp6 node = layerCursor.qjnJ;
-				int layer = layers.FjE7(node) + offset;
-				layers.JjEd(node, layer);
-				placed.EjEg(node, true);
+				int layer = layers.GetInt(node) + offset;
+				layers.SetInt(node, layer);
+				placed.SetBool(node, true);
 				if (topNode == node)
 				{
-					layers.JjEd(topNode, 0);
+					layers.SetInt(topNode, 0);
 				}
 				else if (bottomNode == node)
 				{
-					layers.JjEd(bottomNode, Math.Max(layerCount, 1));
+					layers.SetInt(bottomNode, Math.Max(layerCount, 1));
 				}
 				else
 				{
@@ -547,15 +547,15 @@ namespace qAP9
 			while (isolatedCursor.vj5N())
 			{
 				rAp6 node = isolatedCursor.qjnJ;
-				Cqsf groupMembers = (Cqsf)memberSets.sjEN(node);
+				Cqsf groupMembers = (Cqsf)memberSets.Get(node);
 				int placedNeighbors = 0;
 				rAp6 member = groupMembers.CqsZ();
 				fqJR edgeCursor = member.QApv();
 				while (edgeCursor.vj5N())
 				{
 					zaldaNia.Algorithms.Edge edge = edgeCursor.SjnK;
-					rAp6 neighbor = (rAp6)auxNodes.sjEN(edge.jAye(member));
-					if (placed.VjEc(neighbor))
+					rAp6 neighbor = (rAp6)auxNodes.Get(edge.jAye(member));
+					if (placed.GetBool(neighbor))
 					{
 						placedNeighbors++;
 					}
@@ -570,14 +570,14 @@ namespace qAP9
 				rAp6 node = queue.ojnw();
 				int bestLayer = -1;
 				rAp6 anchor = null;
-				Cqsf groupMembers = (Cqsf)memberSets.sjEN(node);
+				Cqsf groupMembers = (Cqsf)memberSets.Get(node);
 				gqJh neighborCursor = groupMembers.CqsZ().HApe();
 				while (neighborCursor.vj5N())
 				{
-					rAp6 neighbor = (rAp6)auxNodes.sjEN(neighborCursor.qjnJ);
-					if (placed.VjEc(neighbor))
+					rAp6 neighbor = (rAp6)auxNodes.Get(neighborCursor.qjnJ);
+					if (placed.GetBool(neighbor))
 					{
-						int neighborLayer = layers.FjE7(neighbor);
+						int neighborLayer = layers.GetInt(neighbor);
 						if (anchor != null)
 						{
 							if (neighborLayer > 0 && layerSizes[neighborLayer - 1] < layerSizes[bestLayer])
@@ -610,14 +610,14 @@ namespace qAP9
 				{
 					bestLayer = 0;
 				}
-				layers.JjEd(node, bestLayer);
+				layers.SetInt(node, bestLayer);
 				anchors.Set(node, anchor);
 				layerSizes[bestLayer]++;
-				placed.EjEg(node, true);
+				placed.SetBool(node, true);
 				gqJh updateCursor = groupMembers.CqsZ().HApe();
 				while (updateCursor.vj5N())
 				{
-					rAp6 neighbor = (rAp6)auxNodes.sjEN(updateCursor.qjnJ);
+					rAp6 neighbor = (rAp6)auxNodes.Get(updateCursor.qjnJ);
 					if (queue.vjn8(neighbor))
 					{
 						queue.Yjnf(neighbor, queue.BjnZ(neighbor) - 1);
@@ -629,13 +629,13 @@ namespace qAP9
 			while (connectCursor.vj5N())
 			{
 				rAp6 node = connectCursor.qjnJ;
-				rAp6 anchor = (rAp6)anchors.sjEN(node);
+				rAp6 anchor = (rAp6)anchors.Get(node);
 				zaldaNia.Algorithms.Edge edge;
 				if (anchor == null)
 				{
 					edge = auxGraph.fjbV(topNode, node);
 				}
-				else if (layers.FjE7(node) < layers.FjE7(anchor))
+				else if (layers.GetInt(node) < layers.GetInt(anchor))
 				{
 					edge = auxGraph.fjbV(node, anchor);
 				}
@@ -643,14 +643,14 @@ namespace qAP9
 				{
 					edge = auxGraph.fjbV(anchor, node);
 				}
-				fixedEdges.EjEg(edge, true);
-				minLengths.JjEd(edge, 1);
-				edgeWeights.JjEd(edge, 1);
+				fixedEdges.SetBool(edge, true);
+				minLengths.SetInt(edge, 1);
+				edgeWeights.SetInt(edge, 1);
 				connectCursor.fj57();
 			}
 		}
 
-		private bool IsLayerAllowed(Cqsf groupMembers, int layer, IAMR nodeLayers, IAMR sameLayerCandidates)
+		private bool IsLayerAllowed(Cqsf groupMembers, int layer, IDataProvider nodeLayers, IDataProvider sameLayerCandidates)
 		{
 			if (sameLayerCandidates == null)
 			{
@@ -664,7 +664,7 @@ namespace qAP9
 				while (edgeCursor.vj5N())
 				{
 					zaldaNia.Algorithms.Edge edge = edgeCursor.SjnK;
-					if (!sameLayerCandidates.VjEc(edge) && layer == nodeLayers.FjE7(edge.jAye(member)))
+					if (!sameLayerCandidates.GetBool(edge) && layer == nodeLayers.GetInt(edge.jAye(member)))
 					{
 						return false;
 					}
@@ -675,7 +675,7 @@ namespace qAP9
 			return true;
 		}
 
-		private int[] GetLayerRange(rAp6 node, IAMR layers, XqXT fixedEdges)
+		private int[] GetLayerRange(rAp6 node, IDataProvider layers, XqXT fixedEdges)
 		{
 			int lowest = 0;
 			int highest = int.MaxValue;
@@ -683,17 +683,17 @@ namespace qAP9
 			while (edgeCursor.vj5N())
 			{
 				zaldaNia.Algorithms.Edge edge = edgeCursor.SjnK;
-				if (!fixedEdges.VjEc(edge))
+				if (!fixedEdges.GetBool(edge))
 				{
 					rAp6 opposite = edge.jAye(node);
-					int oppositeLayer = layers.FjE7(opposite);
+					int oppositeLayer = layers.GetInt(opposite);
 					if (opposite == edge.Source)
 					{
-						lowest = Math.Max(lowest, oppositeLayer + minLengths.FjE7(edge));
+						lowest = Math.Max(lowest, oppositeLayer + minLengths.GetInt(edge));
 					}
 					else
 					{
-						highest = Math.Min(highest, oppositeLayer - minLengths.FjE7(edge));
+						highest = Math.Min(highest, oppositeLayer - minLengths.GetInt(edge));
 					}
 				}
 				edgeCursor.fj57();
@@ -705,7 +705,7 @@ namespace qAP9
 			};
 		}
 
-		private int GetCost(rAp6 node, int layer, IAMR layers)
+		private int GetCost(rAp6 node, int layer, IDataProvider layers)
 		{
 			int cost = 0;
 			fqJR edgeCursor = node.QApv();
@@ -714,9 +714,9 @@ namespace qAP9
 				zaldaNia.Algorithms.Edge edge = edgeCursor.SjnK;
 				rAp6 opposite = edge.jAye(node);
 				int oppositeLayer;
-				if (edgeOfNode.sjEN(opposite) == null)
+				if (edgeOfNode.Get(opposite) == null)
 				{
-					oppositeLayer = layers.FjE7(opposite);
+					oppositeLayer = layers.GetInt(opposite);
 				}
 				else
 				{
@@ -730,9 +730,9 @@ namespace qAP9
 					{
 						farNode = firstEdge.Target;
 					}
-					oppositeLayer = layers.FjE7(farNode);
+					oppositeLayer = layers.GetInt(farNode);
 				}
-				cost += Math.Abs(layer - oppositeLayer) * edgeWeights.FjE7(edge);
+				cost += Math.Abs(layer - oppositeLayer) * edgeWeights.GetInt(edge);
 				edgeCursor.fj57();
 			}
 			return cost;
@@ -749,8 +749,8 @@ namespace qAP9
 			while (edgeCursor.vj5N())
 			{
 				zaldaNia.Algorithms.Edge edge = edgeCursor.SjnK;
-				rAp6 source = (rAp6)auxNodes.sjEN(edge.Source);
-				rAp6 target = (rAp6)auxNodes.sjEN(edge.Target);
+				rAp6 source = (rAp6)auxNodes.Get(edge.Source);
+				rAp6 target = (rAp6)auxNodes.Get(edge.Target);
 				zaldaNia.Algorithms.Edge temporaryEdge = auxGraph.fjbV(source, target);
 				temporaryEdges.Add(temporaryEdge);
 				edgeCursor.fj57();
@@ -773,7 +773,7 @@ namespace qAP9
 			this.PlaceIsolatedNodes(fixedEdges, minLayerCount);
 		}
 
-		private bool HasSameLayerConflict(LqyC graph, NqCc nodeLayers, NqCc subset, IAMR sameLayerCandidates)
+		private bool HasSameLayerConflict(LqyC graph, NqCc nodeLayers, NqCc subset, IDataProvider sameLayerCandidates)
 		{
 			if (sameLayerCandidates == null)
 			{
@@ -783,8 +783,8 @@ namespace qAP9
 			while (edgeCursor.vj5N())
 			{
 				zaldaNia.Algorithms.Edge edge = edgeCursor.SjnK;
-				bool inSubset = subset != null && (subset.VjEc(edge.Source) || subset.VjEc(edge.Target));
-				if (!inSubset && !sameLayerCandidates.VjEc(edge) && nodeLayers.FjE7(edge.Source) == nodeLayers.FjE7(edge.Target))
+				bool inSubset = subset != null && (subset.GetBool(edge.Source) || subset.GetBool(edge.Target));
+				if (!inSubset && !sameLayerCandidates.GetBool(edge) && nodeLayers.GetInt(edge.Source) == nodeLayers.GetInt(edge.Target))
 				{
 					return true;
 				}
@@ -793,7 +793,7 @@ namespace qAP9
 			return false;
 		}
 
-		private void SeparateSameLayerNodes(NqCc nodeLayers, Cqsf edgeNodes, XqXT fixedEdges, IAMR sameLayerCandidates)
+		private void SeparateSameLayerNodes(NqCc nodeLayers, Cqsf edgeNodes, XqXT fixedEdges, IDataProvider sameLayerCandidates)
 		{
 			Phhn unresolved = new Phhn();
 			gqJh nodeCursor = edgeNodes.iqsw();
@@ -801,28 +801,28 @@ namespace qAP9
 			{
 				rAp6 edgeNode = nodeCursor.qjnJ;
 				auxGraph.ejbq(edgeNode);
-				zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge)edgeOfNode.sjEN(edgeNode);
-				if (sameLayerCandidates != null && !sameLayerCandidates.VjEc(edge))
+				zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge)edgeOfNode.Get(edgeNode);
+				if (sameLayerCandidates != null && !sameLayerCandidates.GetBool(edge))
 				{
-					rAp6 source = (rAp6)auxNodes.sjEN(edge.Source);
-					rAp6 target = (rAp6)auxNodes.sjEN(edge.Target);
+					rAp6 source = (rAp6)auxNodes.Get(edge.Source);
+					rAp6 target = (rAp6)auxNodes.Get(edge.Target);
 					if (source != target)
 					{
-						int sourceLayer = nodeLayers.FjE7(edge.Source);
-						int targetLayer = nodeLayers.FjE7(edge.Target);
+						int sourceLayer = nodeLayers.GetInt(edge.Source);
+						int targetLayer = nodeLayers.GetInt(edge.Target);
 						if (sourceLayer < targetLayer)
 						{
 							zaldaNia.Algorithms.Edge forward = auxGraph.fjbV(source, target);
-							fixedEdges.EjEg(forward, true);
-							minLengths.JjEd(forward, targetLayer - sourceLayer);
-							edgeWeights.JjEd(forward, 1);
+							fixedEdges.SetBool(forward, true);
+							minLengths.SetInt(forward, targetLayer - sourceLayer);
+							edgeWeights.SetInt(forward, 1);
 						}
 						else if (targetLayer < sourceLayer)
 						{
 							zaldaNia.Algorithms.Edge backward = auxGraph.fjbV(target, source);
-							fixedEdges.EjEg(backward, true);
-							minLengths.JjEd(backward, sourceLayer - targetLayer);
-							edgeWeights.JjEd(backward, 1);
+							fixedEdges.SetBool(backward, true);
+							minLengths.SetInt(backward, sourceLayer - targetLayer);
+							edgeWeights.SetInt(backward, 1);
 						}
 						else
 						{
@@ -837,9 +837,9 @@ namespace qAP9
 			while (unresolvedCursor.vj5N())
 			{
 				zaldaNia.Algorithms.Edge edge = unresolvedCursor.SjnK;
-				separatingEdges.EjEg(edge, true);
-				rAp6 source = (rAp6)auxNodes.sjEN(edge.Source);
-				rAp6 target = (rAp6)auxNodes.sjEN(edge.Target);
+				separatingEdges.SetBool(edge, true);
+				rAp6 source = (rAp6)auxNodes.Get(edge.Source);
+				rAp6 target = (rAp6)auxNodes.Get(edge.Target);
 				double downwardWeight = 0.0;
 				double upwardWeight = 0.0;
 				fqJR sourceCursor = source.QApv();
@@ -848,11 +848,11 @@ namespace qAP9
 					zaldaNia.Algorithms.Edge sourceEdge = sourceCursor.SjnK;
 					if (sourceEdge.Source != source)
 					{
-						upwardWeight += edgeWeights.FjE7(sourceEdge);
+						upwardWeight += edgeWeights.GetInt(sourceEdge);
 					}
 					else
 					{
-						downwardWeight += edgeWeights.FjE7(sourceEdge);
+						downwardWeight += edgeWeights.GetInt(sourceEdge);
 					}
 					sourceCursor.fj57();
 				}
@@ -862,11 +862,11 @@ namespace qAP9
 					zaldaNia.Algorithms.Edge targetEdge = targetCursor.SjnK;
 					if (targetEdge.Source != target)
 					{
-						downwardWeight += edgeWeights.FjE7(targetEdge);
+						downwardWeight += edgeWeights.GetInt(targetEdge);
 					}
 					else
 					{
-						upwardWeight += edgeWeights.FjE7(targetEdge);
+						upwardWeight += edgeWeights.GetInt(targetEdge);
 					}
 					targetCursor.fj57();
 				}
@@ -879,22 +879,22 @@ namespace qAP9
 				{
 					separatingEdge = auxGraph.fjbV(source, target);
 				}
-				fixedEdges.EjEg(separatingEdge, true);
-				minLengths.JjEd(separatingEdge, 1);
-				edgeWeights.JjEd(separatingEdge, 1);
+				fixedEdges.SetBool(separatingEdge, true);
+				minLengths.SetInt(separatingEdge, 1);
+				edgeWeights.SetInt(separatingEdge, 1);
 				unresolvedCursor.fj57();
 			}
 			int markedWeight = 1;
 			int otherWeight = auxGraph.vAmy() + 1;
-			IAMR weights = new mq2m.MarkedEdgeValueProvider(separatingEdges, markedWeight, otherWeight);
+			IDataProvider weights = new mq2m.MarkedEdgeValueProvider(separatingEdges, markedWeight, otherWeight);
 			fqJR reversedCursor = ElLC.b((zaldaNia.Algorithms.Graph)auxGraph, weights).thhs();
 			while (reversedCursor.vj5N())
 			{
 				zaldaNia.Algorithms.Edge reversed = reversedCursor.SjnK;
 				zaldaNia.Algorithms.Edge opposite = auxGraph.fjbV(reversed.Target, reversed.Source);
-				fixedEdges.EjEg(opposite, true);
-				minLengths.JjEd(opposite, 1);
-				edgeWeights.JjEd(opposite, 1);
+				fixedEdges.SetBool(opposite, true);
+				minLengths.SetInt(opposite, 1);
+				edgeWeights.SetInt(opposite, 1);
 				reversedCursor.fj57();
 			}
 		}
@@ -915,7 +915,7 @@ namespace qAP9
 						fqJR nodeEdgeCursor = edgeNode.QApv();
 						while (nodeEdgeCursor.vj5N())
 						{
-							fixedEdges.EjEg(nodeEdgeCursor.SjnK, true);
+							fixedEdges.SetBool(nodeEdgeCursor.SjnK, true);
 							nodeEdgeCursor.fj57();
 						}
 					}
@@ -930,7 +930,7 @@ namespace qAP9
 			int result;
 			if (additionalWeights != null)
 			{
-				result = Math.Max(0, additionalWeights.FjE7(edge));
+				result = Math.Max(0, additionalWeights.GetInt(edge));
 			}
 			else
 			{
@@ -941,8 +941,8 @@ namespace qAP9
 
 		private rAp6 CreateEdgeNode(zaldaNia.Algorithms.Edge edge)
 		{
-			rAp6 source = (rAp6)auxNodes.sjEN(edge.Source);
-			rAp6 target = (rAp6)auxNodes.sjEN(edge.Target);
+			rAp6 source = (rAp6)auxNodes.Get(edge.Source);
+			rAp6 target = (rAp6)auxNodes.Get(edge.Target);
 			rAp6 result;
 			if (source == target)
 			{
@@ -954,17 +954,17 @@ namespace qAP9
 				edgeOfNode.Set(edgeNode, edge);
 				int weight = this.GetEdgeWeight(edge);
 				zaldaNia.Algorithms.Edge toSource = auxGraph.fjbV(edgeNode, source);
-				edgeWeights.JjEd(toSource, weight);
-				minLengths.JjEd(toSource, 0);
+				edgeWeights.SetInt(toSource, weight);
+				minLengths.SetInt(toSource, 0);
 				zaldaNia.Algorithms.Edge toTarget = auxGraph.fjbV(edgeNode, target);
-				edgeWeights.JjEd(toTarget, weight);
-				minLengths.JjEd(toTarget, 0);
+				edgeWeights.SetInt(toTarget, weight);
+				minLengths.SetInt(toTarget, 0);
 				result = edgeNode;
 			}
 			return result;
 		}
 
-		private static double GetEdgeValue(zaldaNia.Algorithms.Edge edge, pVhg layoutData, IAMR values)
+		private static double GetEdgeValue(zaldaNia.Algorithms.Edge edge, pVhg layoutData, IDataProvider values)
 		{
 			double result;
 			if (values != null)
@@ -972,11 +972,11 @@ namespace qAP9
 				EqhX edgeData = layoutData.Ajgf(edge);
 				if (edgeData.Wjg7 == zlat.Redirected)
 				{
-					result = values.yjEk(edgeData.Yjgo());
+					result = values.GetDouble(edgeData.Yjgo());
 				}
 				else
 				{
-					result = values.yjEk(edge);
+					result = values.GetDouble(edge);
 				}
 			}
 			else
@@ -986,12 +986,12 @@ namespace qAP9
 			return result;
 		}
 
-		private Phhn CreateAuxiliaryEdges(LqyC graph, IAMR incrementalNodes, pVhg layoutData)
+		private Phhn CreateAuxiliaryEdges(LqyC graph, IDataProvider incrementalNodes, pVhg layoutData)
 		{
 			Phhn undirectedEdges = new Phhn();
 			XqXT costs = uhOT.ahOd();
 			double maxValue = 0.0;
-			IAMR edgeValues = graph.ijb7(rlDQ.sl8H);
+			IDataProvider edgeValues = graph.ijb7(rlDQ.sl8H);
 			if (edgeValues != null)
 			{
 				fqJR valueCursor = graph.Cjbp();
@@ -1007,18 +1007,18 @@ namespace qAP9
 			fqJR auxCursor = auxGraph.Cjbp();
 			while (auxCursor.vj5N())
 			{
-				costs.JjEd(auxCursor.SjnK, defaultCost);
+				costs.SetInt(auxCursor.SjnK, defaultCost);
 				auxCursor.fj57();
 			}
 			fqJR edgeCursor = graph.Cjbp();
 			while (edgeCursor.vj5N())
 			{
 				zaldaNia.Algorithms.Edge edge = edgeCursor.SjnK;
-				if (incrementalNodes.VjEc(edge.Source) || incrementalNodes.VjEc(edge.Target))
+				if (incrementalNodes.GetBool(edge.Source) || incrementalNodes.GetBool(edge.Target))
 				{
 					double value = edgeValues == null ? 0.0 : GetEdgeValue(edge, layoutData, edgeValues);
-					rAp6 source = (rAp6)auxNodes.sjEN(edge.Source);
-					rAp6 target = (rAp6)auxNodes.sjEN(edge.Target);
+					rAp6 source = (rAp6)auxNodes.Get(edge.Source);
+					rAp6 target = (rAp6)auxNodes.Get(edge.Target);
 					if (source != target)
 					{
 						bool boundaryEdge = source == topNode || target == bottomNode;
@@ -1035,9 +1035,9 @@ namespace qAP9
 								{
 									auxEdge = auxGraph.fjbV(target, source);
 								}
-								minLengths.JjEd(auxEdge, 1);
-								edgeWeights.JjEd(auxEdge, 1);
-								costs.JjEd(auxEdge, defaultCost);
+								minLengths.SetInt(auxEdge, 1);
+								edgeWeights.SetInt(auxEdge, 1);
+								costs.SetInt(auxEdge, defaultCost);
 							}
 							else
 							{
@@ -1060,9 +1060,9 @@ namespace qAP9
 							}
 							if (auxEdge != null)
 							{
-								minLengths.JjEd(auxEdge, 1);
-								edgeWeights.JjEd(auxEdge, 1);
-								costs.JjEd(auxEdge, zeroCost);
+								minLengths.SetInt(auxEdge, 1);
+								edgeWeights.SetInt(auxEdge, 1);
+								costs.SetInt(auxEdge, zeroCost);
 							}
 							undirectedEdges.Add(edge);
 						}
@@ -1077,24 +1077,24 @@ namespace qAP9
 							{
 								auxEdge = auxGraph.fjbV(source, target);
 							}
-							minLengths.JjEd(auxEdge, 1);
-							edgeWeights.JjEd(auxEdge, 1);
+							minLengths.SetInt(auxEdge, 1);
+							edgeWeights.SetInt(auxEdge, 1);
 							int cost = gqw7.a(Math.Ceiling(scale * Math.Abs(value) / maxValue));
-							costs.JjEd(auxEdge, cost);
+							costs.SetInt(auxEdge, cost);
 						}
 					}
 				}
 				edgeCursor.fj57();
 			}
-			fqJR reversedCursor = ElLC.b((zaldaNia.Algorithms.Graph)auxGraph, (IAMR)costs).thhs();
+			fqJR reversedCursor = ElLC.b((zaldaNia.Algorithms.Graph)auxGraph, (IDataProvider)costs).thhs();
 			while (reversedCursor.vj5N())
 			{
 				zaldaNia.Algorithms.Edge reversed = reversedCursor.SjnK;
 				if (!reversed.gAy7())
 				{
 					zaldaNia.Algorithms.Edge opposite = auxGraph.fjbV(reversed.Target, reversed.Source);
-					minLengths.JjEd(opposite, 1);
-					edgeWeights.JjEd(opposite, 1);
+					minLengths.SetInt(opposite, 1);
+					edgeWeights.SetInt(opposite, 1);
 				}
 				reversedCursor.fj57();
 			}
@@ -1199,17 +1199,17 @@ namespace qAP9
 				while (nodeCursor.vj5N())
 				{
 					rAp6 auxNode = nodeCursor.qjnJ;
-					int layer = auxLayers.FjE7(auxNode);
-					Cqsf groupMembers = (Cqsf)memberSets.sjEN(auxNode);
+					int layer = auxLayers.GetInt(auxNode);
+					Cqsf groupMembers = (Cqsf)memberSets.Get(auxNode);
 					if (groupMembers != null)
 					{
 						gqJh memberCursor = groupMembers.iqsw();
 						while (memberCursor.vj5N())
 						{
 							rAp6 member = memberCursor.qjnJ;
-							if (excludedNodes == null || !excludedNodes.VjEc(member))
+							if (excludedNodes == null || !excludedNodes.GetBool(member))
 							{
-								nodeLayers.JjEd(member, layer);
+								nodeLayers.SetInt(member, layer);
 							}
 							memberCursor.fj57();
 						}
@@ -1268,7 +1268,7 @@ namespace qAP9
 			{
 				return true;
 			}
-			IAMR edgeValues = graph.ijb7(rlDQ.sl8H);
+			IDataProvider edgeValues = graph.ijb7(rlDQ.sl8H);
 			if (edgeValues != null && graph.vAmy() > 0)
 			{
 				double firstValue = GetEdgeValue(graph.uApV, layoutData, edgeValues);
@@ -1287,7 +1287,7 @@ namespace qAP9
 			{
 				return false;
 			}
-			IAMR groupIds = graph.ijb7(ElHJ.FlHK);
+			IDataProvider groupIds = graph.ijb7(ElHJ.FlHK);
 			gqJh nodeCursor = graph.Vjbm();
 			while (nodeCursor.vj5N())
 			{
@@ -1295,13 +1295,13 @@ namespace qAP9
 				object key = null;
 				if (groupIds != null)
 				{
-					key = groupIds.sjEN(node);
+					key = groupIds.Get(node);
 				}
 				if (key == null)
 				{
 					key = node;
 				}
-				if ((qqOh)constraintMap.sjEN(key) != null)
+				if ((qqOh)constraintMap.Get(key) != null)
 				{
 					return true;
 				}
@@ -1317,7 +1317,7 @@ namespace qAP9
 				return null;
 			}
 			Cqsf path = new Cqsf();
-			int distance = FindLongestPath((zaldaNia.Algorithms.Graph)auxGraph, first, second, (IAMR)minLengths, path);
+			int distance = FindLongestPath((zaldaNia.Algorithms.Graph)auxGraph, first, second, (IDataProvider)minLengths, path);
 			if (!path.kqOp())
 			{
 				if (distance > 0)
@@ -1326,7 +1326,7 @@ namespace qAP9
 				}
 				return path;
 			}
-			int reverseDistance = FindLongestPath((zaldaNia.Algorithms.Graph)auxGraph, second, first, (IAMR)minLengths, path);
+			int reverseDistance = FindLongestPath((zaldaNia.Algorithms.Graph)auxGraph, second, first, (IDataProvider)minLengths, path);
 			if (path.kqOp())
 			{
 				path.Add(first);
@@ -1340,7 +1340,7 @@ namespace qAP9
 			return null;
 		}
 
-		private static int FindLongestPath(zaldaNia.Algorithms.Graph graph, rAp6 start, rAp6 end, IAMR lengths, Cqsf path)
+		private static int FindLongestPath(zaldaNia.Algorithms.Graph graph, rAp6 start, rAp6 end, IDataProvider lengths, Cqsf path)
 		{
 			path.Clear();
 			int[] distances = new int[graph.qAm8()];
@@ -1376,10 +1376,10 @@ namespace qAP9
 					{
 						zaldaNia.Algorithms.Edge edge = edgeCursor.SjnK;
 						int targetIndex = edge.Target.mApJ();
-						if (predecessors[targetIndex] == null || distances[node.mApJ()] + lengths.FjE7(edge) > distances[targetIndex])
+						if (predecessors[targetIndex] == null || distances[node.mApJ()] + lengths.GetInt(edge) > distances[targetIndex])
 						{
 							predecessors[targetIndex] = node;
-							distances[targetIndex] = distances[node.mApJ()] + lengths.FjE7(edge);
+							distances[targetIndex] = distances[node.mApJ()] + lengths.GetInt(edge);
 						}
 						edgeCursor.fj57();
 					}
@@ -1393,9 +1393,9 @@ namespace qAP9
 			return 0;
 		}
 
-		private void AddLayerConstraints(LqyC graph, IAMR layerKinds, IAMR layerEdges)
+		private void AddLayerConstraints(LqyC graph, IDataProvider layerKinds, IDataProvider layerEdges)
 		{
-			IAMR groupIds = graph.ijb7(ElHJ.FlHK);
+			IDataProvider groupIds = graph.ijb7(ElHJ.FlHK);
 			topNode = auxGraph.tjbA();
 			memberSets.Set(topNode, new Cqsf());
 			bottomNode = auxGraph.tjbA();
@@ -1409,8 +1409,8 @@ namespace qAP9
 				bandNodes[0] = topNode;
 				bandNodes[1] = bottomNode;
 				zaldaNia.Algorithms.Edge bandEdge = auxGraph.fjbV(bandNodes[0], bandNodes[1]);
-				minLengths.JjEd(bandEdge, 0);
-				edgeWeights.JjEd(bandEdge, 0);
+				minLengths.SetInt(bandEdge, 0);
+				edgeWeights.SetInt(bandEdge, 0);
 				lastBand = 1;
 			}
 			else
@@ -1423,12 +1423,12 @@ namespace qAP9
 				{
 					bandNodes[band] = auxGraph.tjbA();
 					zaldaNia.Algorithms.Edge bandEdge = auxGraph.fjbV(bandNodes[band - 1], bandNodes[band]);
-					minLengths.JjEd(bandEdge, 1);
-					edgeWeights.JjEd(bandEdge, 0);
+					minLengths.SetInt(bandEdge, 1);
+					edgeWeights.SetInt(bandEdge, 0);
 				}
 				zaldaNia.Algorithms.Edge lastEdge = auxGraph.fjbV(bandNodes[lastBand - 1], bandNodes[lastBand]);
-				minLengths.JjEd(lastEdge, 1);
-				edgeWeights.JjEd(lastEdge, 0);
+				minLengths.SetInt(lastEdge, 1);
+				edgeWeights.SetInt(lastEdge, 0);
 			}
 			qqOh sameLayerConstraints = new qqOh();
 			qqOh orderConstraints = new qqOh();
@@ -1437,30 +1437,30 @@ namespace qAP9
 			while (nodeCursor.vj5N())
 			{
 				rAp6 node = nodeCursor.qjnJ;
-				int kind = layerKinds.FjE7(node);
+				int kind = layerKinds.GetInt(node);
 				rAp6 auxNode = this.GetAuxNode(node);
 				Fq1H bandRange = Fq1H.a(node, graph);
-				bandOf.JjEd(auxNode, bandRange.b());
+				bandOf.SetInt(auxNode, bandRange.b());
 				rAp6 upper = bandNodes[bandRange.b()];
 				if (upper != auxNode)
 				{
 					zaldaNia.Algorithms.Edge upperEdge = auxGraph.fjbV(upper, auxNode);
-					minLengths.JjEd(upperEdge, bandRange.b() != 0 ? 1 : 0);
-					edgeWeights.JjEd(upperEdge, 0);
+					minLengths.SetInt(upperEdge, bandRange.b() != 0 ? 1 : 0);
+					edgeWeights.SetInt(upperEdge, 0);
 				}
 				rAp6 lower = bandNodes[bandRange.a() + 1];
 				if (lower != auxNode)
 				{
 					zaldaNia.Algorithms.Edge lowerEdge = auxGraph.fjbV(auxNode, lower);
-					minLengths.JjEd(lowerEdge, bandRange.a() != bandNodes.Length - 2 ? 1 : 0);
-					edgeWeights.JjEd(lowerEdge, 0);
+					minLengths.SetInt(lowerEdge, bandRange.a() != bandNodes.Length - 2 ? 1 : 0);
+					edgeWeights.SetInt(lowerEdge, 0);
 				}
 				kq0M topConstraint = null;
 				kq0M bottomConstraint = null;
 				object key = null;
 				if (groupIds != null)
 				{
-					key = groupIds.sjEN(node);
+					key = groupIds.Get(node);
 				}
 				if (key == null)
 				{
@@ -1468,7 +1468,7 @@ namespace qAP9
 				}
 				if (constraintMap != null)
 				{
-					qqOh constraints = (qqOh)constraintMap.sjEN(key);
+					qqOh constraints = (qqOh)constraintMap.Get(key);
 					if (constraints != null)
 					{
 						WVYw constraintCursor = constraints.Cursor();
@@ -1484,7 +1484,7 @@ namespace qAP9
 									if (representatives.get_Item(constraint.c()) != null)
 									{
 										rAp6 other = (rAp6)representatives.get_Item(constraint.c());
-										if (layerKinds.FjE7(other) == 0 || kind == 0)
+										if (layerKinds.GetInt(other) == 0 || kind == 0)
 										{
 											Fq1H otherRange = Fq1H.a(other, graph);
 											if (type == 0)
@@ -1535,13 +1535,13 @@ namespace qAP9
 						}
 						if ((bottomConstraint == null || auxNode != topNode) && (topConstraint == null || auxNode != bottomNode))
 						{
-							Cqsf groupMembers = (Cqsf)memberSets.sjEN(auxNode);
+							Cqsf groupMembers = (Cqsf)memberSets.Get(auxNode);
 							rAp6 mergedInto = null;
 							if (topConstraint != null || bottomConstraint != null)
 							{
 								bool toTop = topConstraint != null && (bottomConstraint == null || topConstraint.YjL0() > bottomConstraint.YjL0());
 								rAp6 boundary = toTop ? topNode : bottomNode;
-								Cqsf boundaryMembers = (Cqsf)memberSets.sjEN(boundary);
+								Cqsf boundaryMembers = (Cqsf)memberSets.Get(boundary);
 								if (groupMembers != boundaryMembers)
 								{
 									if (groupMembers != null)
@@ -1566,7 +1566,7 @@ namespace qAP9
 									while (edgeCursor.vj5N())
 									{
 										zaldaNia.Algorithms.Edge edge = edgeCursor.SjnK;
-										if (layerEdges.VjEc(edge))
+										if (layerEdges.GetBool(edge))
 										{
 											rAp6 newSource = edge.Source == auxNode ? mergedInto : edge.Source;
 											rAp6 newTarget = edge.Source == auxNode ? edge.Target : mergedInto;
@@ -1606,11 +1606,11 @@ namespace qAP9
 						}
 						if (constraintEdge != null)
 						{
-							constraintWeights.JjEd(constraintEdge, entry.Weight());
+							constraintWeights.SetInt(constraintEdge, entry.Weight());
 							maxWeight = Math.Max(maxWeight, entry.Weight());
-							int bandDistance = Math.Abs(bandOf.FjE7(auxNode) - bandOf.FjE7(otherAux));
-							minLengths.JjEd(constraintEdge, entry.Constraint.d() + bandDistance);
-							edgeWeights.JjEd(constraintEdge, entry.Constraint.a());
+							int bandDistance = Math.Abs(bandOf.GetInt(auxNode) - bandOf.GetInt(otherAux));
+							minLengths.SetInt(constraintEdge, entry.Constraint.d() + bandDistance);
+							edgeWeights.SetInt(constraintEdge, entry.Constraint.a());
 						}
 					}
 					entryCursor.fj57();
@@ -1620,13 +1620,13 @@ namespace qAP9
 				while (weightCursor.vj5N())
 				{
 					zaldaNia.Algorithms.Edge edge = weightCursor.SjnK;
-					if (constraintWeights.FjE7(edge) == 0)
+					if (constraintWeights.GetInt(edge) == 0)
 					{
-						constraintWeights.JjEd(edge, maxWeight);
+						constraintWeights.SetInt(edge, maxWeight);
 					}
 					weightCursor.fj57();
 				}
-				ElLC.b((zaldaNia.Algorithms.Graph)auxGraph, (IAMR)constraintWeights);
+				ElLC.b((zaldaNia.Algorithms.Graph)auxGraph, (IDataProvider)constraintWeights);
 			}
 			if (sameLayerConstraints.kqOp())
 			{
@@ -1652,7 +1652,7 @@ namespace qAP9
 						}
 						pathCursor.fj57();
 					}
-					ElLC.b((zaldaNia.Algorithms.Graph)auxGraph, (IAMR)null);
+					ElLC.b((zaldaNia.Algorithms.Graph)auxGraph, (IDataProvider)null);
 				}
 				sameLayerCursor.fj57();
 			}
@@ -1672,8 +1672,8 @@ namespace qAP9
 				auxGraph.xjbG(inCursor.SjnK, inCursor.SjnK.Source, target);
 				inCursor.fj57();
 			}
-			Cqsf targetMembers = (Cqsf)memberSets.sjEN(target);
-			Cqsf mergedMembers = (Cqsf)memberSets.sjEN(merged);
+			Cqsf targetMembers = (Cqsf)memberSets.Get(target);
+			Cqsf mergedMembers = (Cqsf)memberSets.Get(merged);
 			if (targetMembers != null && mergedMembers != null)
 			{
 				gqJh memberCursor = mergedMembers.iqsw();
@@ -1701,7 +1701,7 @@ namespace qAP9
 			rAp6 result;
 			if (node != null)
 			{
-				rAp6 auxNode = (rAp6)auxNodes.sjEN(node);
+				rAp6 auxNode = (rAp6)auxNodes.Get(node);
 				if (auxNode != null)
 				{
 					result = auxNode;
@@ -1723,7 +1723,7 @@ namespace qAP9
 			return result;
 		}
 
-		private sealed class MarkedEdgeValueProvider : tA3v
+		private sealed class MarkedEdgeValueProvider : DataProviderBase
 		{
 			private readonly XqXT markedEdges;
 
@@ -1738,9 +1738,9 @@ namespace qAP9
 				otherValue = valueForOthers;
 			}
 
-			public override int FjE7(object edge)
+			public override int GetInt(object edge)
 			{
-				return markedEdges.VjEc(edge) ? markedValue : otherValue;
+				return markedEdges.GetBool(edge) ? markedValue : otherValue;
 			}
 		}
 

@@ -25,7 +25,7 @@ namespace qAP9
 			while (cursor.vj5N())
 			{
 				Edge edge = cursor.SjnK;
-				if (rank.FjE7(edge.Source) > rank.FjE7(edge.Target))
+				if (rank.GetInt(edge.Source) > rank.GetInt(edge.Target))
 				{
 					graph.ReverseEdge(edge);
 					reversedEdges.zqOU(edge);

@@ -41,17 +41,17 @@ namespace qAP9
 
 		public virtual bool ijta(zaldaNia.Algorithms.Graph graph, rAp6 node)
 		{
-			IAMR groupingProvider = graph.ijb7(Lq3O.Hq31);
+			IDataProvider groupingProvider = graph.ijb7(Lq3O.Hq31);
 			if (groupingProvider != null)
 			{
-				IDictionary<object, object> nodeMap = (IDictionary<object, object>)((zaldaNia.Algorithms.Graph)groupingProvider.sjEN(graph)).ijb7(vqP2.NqPb).sjEN(graph);
-				IAMR proxyNodes = graph.ijb7(ElHJ.FlHK);
+				IDictionary<object, object> nodeMap = (IDictionary<object, object>)((zaldaNia.Algorithms.Graph)groupingProvider.Get(graph)).ijb7(vqP2.NqPb).Get(graph);
+				IDataProvider proxyNodes = graph.ijb7(ElHJ.FlHK);
 				object key = a((object)node, proxyNodes);
 				if (nodeMap[key] != null)
 				{
 					return true;
 				}
-				IAMR proxyEdges = graph.ijb7(ElHJ.AlHC);
+				IDataProvider proxyEdges = graph.ijb7(ElHJ.AlHC);
 				for (fqJR edges = node.QApv(); edges.vj5N(); edges.fj57())
 				{
 					object edgeKey = a((object)edges.SjnK, proxyEdges);
@@ -65,11 +65,11 @@ namespace qAP9
 			return false;
 		}
 
-		public static object a(object item, IAMR map)
+		public static object a(object item, IDataProvider map)
 		{
 			if (map != null)
 			{
-				object o = map.sjEN(item);
+				object o = map.Get(item);
 				return o != null ? o : item;
 			}
 			return item;
@@ -148,7 +148,7 @@ namespace qAP9
 			partition.xY6i();
 			for (gqJh nodes = sequenceGraph.Vjbm(); nodes.vj5N(); nodes.fj57())
 			{
-				int rank = rankMap.FjE7(nodes.qjnJ);
+				int rank = rankMap.GetInt(nodes.qjnJ);
 				ranks[nodes.qjnJ.mApJ()] = rank;
 				if (maxRank < rank)
 				{
@@ -220,9 +220,9 @@ namespace qAP9
 				int rank = -1;
 				for (fqJR edges = node.mApB(null); edges.vj5N(); edges.fj57())
 				{
-					rank = System.Math.Max(rank, rankMap.FjE7(edges.SjnK.Source));
+					rank = System.Math.Max(rank, rankMap.GetInt(edges.SjnK.Source));
 				}
-				rankMap.JjEd(node, ++rank);
+				rankMap.SetInt(node, ++rank);
 			}
 		}
 
@@ -309,9 +309,9 @@ namespace qAP9
 			return sequenceGraph.CreateNode(node);
 		}
 
-		private static bool IsExcluded(rAp6 node, IAMR assigned)
+		private static bool IsExcluded(rAp6 node, IDataProvider assigned)
 		{
-			return assigned != null && !assigned.VjEc(node);
+			return assigned != null && !assigned.GetBool(node);
 		}
 
 		private bool CanContinue()
@@ -327,7 +327,7 @@ namespace qAP9
 			return maximumDuration > gqw7.d() - startTime;
 		}
 
-		private bool ApplyConstraints(uV1w sequences, int[] order, IAMR assigned, bool incremental)
+		private bool ApplyConstraints(uV1w sequences, int[] order, IDataProvider assigned, bool incremental)
 		{
 			zaldaNia.Algorithms.Graph sequenceGraph = constraints.graph;
 			bool changed = false;
@@ -398,7 +398,7 @@ namespace qAP9
 				{
 					for (uV1w it = mqf8.c<object>(addedEdges); it.fh();)
 					{
-						constraintEdges.EjEg(it.qjo3(), true);
+						constraintEdges.SetBool(it.qjo3(), true);
 					}
 				}
 				XqXT fixedEdges = sequenceGraph.Cjb0();
@@ -421,8 +421,8 @@ namespace qAP9
 								{
 									zaldaNia.Algorithms.Edge edge = sequenceGraph.fjbV(source, target);
 									addedEdges.Add(edge);
-									constraintEdges.EjEg(edge, true);
-									fixedEdges.EjEg(edge, bothExcluded);
+									constraintEdges.SetBool(edge, true);
+									fixedEdges.SetBool(edge, bothExcluded);
 								}
 							}
 						}
@@ -448,18 +448,18 @@ namespace qAP9
 			return changed;
 		}
 
-		private static double GetMaximumWeight(zaldaNia.Algorithms.Graph graph, IAMR weights)
+		private static double GetMaximumWeight(zaldaNia.Algorithms.Graph graph, IDataProvider weights)
 		{
 			double max = 0.0;
 			for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
 			{
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
-				max = System.Math.Max(max, weights.yjEk(edge));
+				max = System.Math.Max(max, weights.GetDouble(edge));
 			}
 			return max;
 		}
 
-		internal static void a(zaldaNia.Algorithms.Graph graph, IAMR weights, bool skipRanking)
+		internal static void a(zaldaNia.Algorithms.Graph graph, IDataProvider weights, bool skipRanking)
 		{
 			if (!skipRanking && graph.vAmy() < 1000 && GetMaximumWeight(graph, weights) < 2.147483647E+09)
 			{
@@ -475,7 +475,7 @@ namespace qAP9
 			for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
 			{
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
-				if (removedEdges.VjEc(edge))
+				if (removedEdges.GetBool(edge))
 				{
 					graph.kjbl(edge);
 				}
@@ -543,7 +543,7 @@ namespace qAP9
 			}
 		}
 
-		private sealed class ConstraintWeights : tA3v
+		private sealed class ConstraintWeights : DataProviderBase
 		{
 			private readonly XqXT constraintEdges;
 			private readonly double otherWeight;
@@ -558,12 +558,12 @@ namespace qAP9
 				this.fixedWeight = fixedWeight;
 				this.constraintWeight = constraintWeight;
 			}
-			public override double yjEk(object item)
+			public override double GetDouble(object item)
 			{
 				zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge)item;
-				if (constraintEdges.VjEc(edge))
+				if (constraintEdges.GetBool(edge))
 				{
-					if (fixedEdges.VjEc(edge))
+					if (fixedEdges.GetBool(edge))
 					{
 						return fixedWeight;
 					}
@@ -573,16 +573,16 @@ namespace qAP9
 			}
 		}
 
-		private sealed class RoundedLengths : tA3v
+		private sealed class RoundedLengths : DataProviderBase
 		{
-			private readonly IAMR weights;
-			public RoundedLengths(IAMR weights)
+			private readonly IDataProvider weights;
+			public RoundedLengths(IDataProvider weights)
 			{
 				this.weights = weights;
 			}
-			public override int FjE7(object item)
+			public override int GetInt(object item)
 			{
-				return gqw7.a(System.Math.Ceiling(weights.yjEk(item)));
+				return gqw7.a(System.Math.Ceiling(weights.GetDouble(item)));
 			}
 		}
 
@@ -712,7 +712,7 @@ namespace qAP9
 
 			internal bool IsConstraintEdge(zaldaNia.Algorithms.Edge edge)
 			{
-				return constraintEdges.VjEc(edge);
+				return constraintEdges.GetBool(edge);
 			}
 
 			internal int GetRank(rAp6 node)
@@ -754,7 +754,7 @@ namespace qAP9
 						{
 							continue;
 						}
-						constraintEdges.EjEg(graph.fjbV(first, node), true);
+						constraintEdges.SetBool(graph.fjbV(first, node), true);
 					}
 				}
 				for (int i = 0, count = lastNodes.Count; i < count; i++)
@@ -767,7 +767,7 @@ namespace qAP9
 						{
 							continue;
 						}
-						constraintEdges.EjEg(graph.fjbV(node, last), true);
+						constraintEdges.SetBool(graph.fjbV(node, last), true);
 					}
 				}
 				for (fqJR edges = innerGraph.Cjbp(); edges.vj5N(); edges.fj57())
@@ -786,7 +786,7 @@ namespace qAP9
 						{
 							continue;
 						}
-						constraintEdges.EjEg(graph.fjbV(root, target), inner.IsConstraintEdge(edge));
+						constraintEdges.SetBool(graph.fjbV(root, target), inner.IsConstraintEdge(edge));
 					}
 					else
 					{
@@ -802,11 +802,11 @@ namespace qAP9
 							{
 								continue;
 							}
-							constraintEdges.EjEg(graph.fjbV(source, root), inner.IsConstraintEdge(edge));
+							constraintEdges.SetBool(graph.fjbV(source, root), inner.IsConstraintEdge(edge));
 						}
 						else
 						{
-							constraintEdges.EjEg(graph.fjbV(source, target), inner.IsConstraintEdge(edge));
+							constraintEdges.SetBool(graph.fjbV(source, target), inner.IsConstraintEdge(edge));
 						}
 					}
 				}
@@ -828,16 +828,16 @@ namespace qAP9
 
 			internal void Build()
 			{
-				zaldaNia.Algorithms.Graph groupingGraph = (zaldaNia.Algorithms.Graph)sourceGraph.ijb7(Lq3O.Hq31).sjEN(sourceGraph);
-				IDictionary<object, object> keys = (IDictionary<object, object>)groupingGraph.ijb7(vqP2.NqPb).sjEN(sourceGraph);
-				IAMR placements = groupingGraph.ijb7(vqP2.BqPi);
+				zaldaNia.Algorithms.Graph groupingGraph = (zaldaNia.Algorithms.Graph)sourceGraph.ijb7(Lq3O.Hq31).Get(sourceGraph);
+				IDictionary<object, object> keys = (IDictionary<object, object>)groupingGraph.ijb7(vqP2.NqPb).Get(sourceGraph);
+				IDataProvider placements = groupingGraph.ijb7(vqP2.BqPi);
 				NqCc members = groupingGraph.IjbT();
 				Iqap visited = new Iqap();
-				IAMR proxyNodes = sourceGraph.ijb7(ElHJ.FlHK);
-				IAMR proxyEdges = sourceGraph.ijb7(ElHJ.AlHC);
+				IDataProvider proxyNodes = sourceGraph.ijb7(ElHJ.FlHK);
+				IDataProvider proxyEdges = sourceGraph.ijb7(ElHJ.AlHC);
 				lqT7 ignoredEdges = lqT7.a(sourceGraph);
-				IAMR layersProvider = sourceGraph.ijb7(mqPN.dqP7);
-				TVhJ layers = layersProvider != null ? (TVhJ)layersProvider.sjEN(sourceGraph) : null;
+				IDataProvider layersProvider = sourceGraph.ijb7(mqPN.dqP7);
+				TVhJ layers = layersProvider != null ? (TVhJ)layersProvider.Get(sourceGraph) : null;
 				NlyK.ilyw[] intervals = new NlyK.ilyw[sourceGraph.qAm8()];
 				int maxLayer = -1;
 				XqXT chainCache = uhOT.ahOd();
@@ -899,7 +899,7 @@ namespace qAP9
 						{
 							continue;
 						}
-						Phhn chain = (Phhn)chainCache.sjEN(edge);
+						Phhn chain = (Phhn)chainCache.Get(edge);
 						if (chain == null)
 						{
 							chain = CollectChain(edge, edgeChains);
@@ -938,7 +938,7 @@ namespace qAP9
 						{
 							continue;
 						}
-						object placement = placements.sjEN(key);
+						object placement = placements.Get(key);
 						if (true.Equals(placement))
 						{
 							info.Placement = 1;
@@ -947,7 +947,7 @@ namespace qAP9
 						{
 							info.Placement = 2;
 						}
-						Cqsf list = (Cqsf)members.sjEN(key);
+						Cqsf list = (Cqsf)members.Get(key);
 						if (list == null)
 						{
 							list = new Cqsf();
@@ -967,18 +967,18 @@ namespace qAP9
 					}
 					EqhX edgeData = layoutData.Ajgf(edge);
 					zaldaNia.Algorithms.Edge original = edgeData.Yjgo() != null ? edgeData.Yjgo() : edge;
-					object key = keys[proxyEdges != null ? proxyEdges.sjEN(original) : original];
+					object key = keys[proxyEdges != null ? proxyEdges.Get(original) : original];
 					if (!handledKeys.Add(key))
 					{
 						continue;
 					}
-					Cqsf list = (Cqsf)members.sjEN(key);
+					Cqsf list = (Cqsf)members.Get(key);
 					if (list == null)
 					{
 						list = new Cqsf();
 						members.Set(key, list);
 					}
-					object placement = placements.sjEN(key);
+					object placement = placements.Get(key);
 					oVhv sourceData = layoutData.rjgw(original.Source);
 					if (sourceData.Wjg7 == KlD9.Normal)
 					{
@@ -1034,8 +1034,8 @@ namespace qAP9
 				for (fqJR edges = groupingGraph.Cjbp(); edges.vj5N(); edges.fj57())
 				{
 					zaldaNia.Algorithms.Edge edge = edges.SjnK;
-					Cqsf sources = (Cqsf)members.sjEN(edge.Source);
-					Cqsf targets = (Cqsf)members.sjEN(edge.Target);
+					Cqsf sources = (Cqsf)members.Get(edge.Source);
+					Cqsf targets = (Cqsf)members.Get(edge.Target);
 					if (sources == null || targets == null)
 					{
 						continue;
@@ -1066,16 +1066,16 @@ namespace qAP9
 							zaldaNia.Algorithms.Edge sequenceEdge = graph.fjbV(source, target);
 							if (handled)
 							{
-								sameLayerEdges.EjEg(sequenceEdge, true);
+								sameLayerEdges.SetBool(sequenceEdge, true);
 							}
-							constraintEdges.EjEg(sequenceEdge, true);
+							constraintEdges.SetBool(sequenceEdge, true);
 						}
 					}
 				}
 				groupingGraph.Djb6(members);
 				root = graph.tjbA();
 				infos.Set(root, new NodeInfo());
-				wqYi grouping = (wqYi)sourceGraph.ijb7(Rl8D.IlIj).sjEN(sourceGraph);
+				wqYi grouping = (wqYi)sourceGraph.ijb7(Rl8D.IlIj).Get(sourceGraph);
 				if (!skipGroupMerge && grouping.t())
 				{
 					for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
@@ -1179,7 +1179,7 @@ namespace qAP9
 				}
 				if (restrictToAssigned)
 				{
-					IAMR assigned = sourceGraph.ijb7(Rl8D.UlIR);
+					IDataProvider assigned = sourceGraph.ijb7(Rl8D.UlIR);
 					if (assigned != null)
 					{
 						IList<object> removed = new Lqf3(graph.vAmy());
@@ -1188,7 +1188,7 @@ namespace qAP9
 							zaldaNia.Algorithms.Edge edge = edges.SjnK;
 							rAp6 sourceOriginal = GetInfo(edge.Source).Original;
 							rAp6 targetOriginal = GetInfo(edge.Target).Original;
-							if (assigned.VjEc(sourceOriginal) || sourceOriginal.Graph == null || assigned.VjEc(targetOriginal) || targetOriginal.Graph == null)
+							if (assigned.GetBool(sourceOriginal) || sourceOriginal.Graph == null || assigned.GetBool(targetOriginal) || targetOriginal.Graph == null)
 							{
 								continue;
 							}
@@ -1201,7 +1201,7 @@ namespace qAP9
 						for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 						{
 							NodeInfo info = GetInfo(nodes.qjnJ);
-							if (info.Placement == 0 || assigned.VjEc(info.Original))
+							if (info.Placement == 0 || assigned.GetBool(info.Original))
 							{
 								continue;
 							}
@@ -1284,7 +1284,7 @@ namespace qAP9
 							continue;
 						}
 						zaldaNia.Algorithms.Edge copy = graph.fjbV(source, start);
-						constraintEdges.EjEg(copy, constraintEdges.VjEc(edge));
+						constraintEdges.SetBool(copy, constraintEdges.GetBool(edge));
 					}
 					int minLayer = int.MaxValue;
 					IList<object> list = (IList<object>)sourceGroupNodes.b((object)group);
@@ -1316,7 +1316,7 @@ namespace qAP9
 							continue;
 						}
 						zaldaNia.Algorithms.Edge copy = graph.fjbV(end, target);
-						constraintEdges.EjEg(copy, constraintEdges.VjEc(edge));
+						constraintEdges.SetBool(copy, constraintEdges.GetBool(edge));
 					}
 					minLayer = int.MaxValue;
 					list = (IList<object>)targetGroupNodes.b((object)group);
@@ -1363,7 +1363,7 @@ namespace qAP9
 							rAp6 child = GetNode(children.qjnJ);
 							if (child != null)
 							{
-								movable.EjEg(child, true);
+								movable.SetBool(child, true);
 							}
 						}
 					}
@@ -1391,8 +1391,8 @@ namespace qAP9
 					{
 						continue;
 					}
-					bool isMovable = movable.VjEc(node) || HasNormalOriginal(node, layoutData);
-					movable.EjEg(node, isMovable);
+					bool isMovable = movable.GetBool(node) || HasNormalOriginal(node, layoutData);
+					movable.SetBool(node, isMovable);
 				}
 				for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 				{
@@ -1402,7 +1402,7 @@ namespace qAP9
 						continue;
 					}
 					NodeInfo info = GetInfo(node);
-					bool isMovable = movable.VjEc(node);
+					bool isMovable = movable.GetBool(node);
 					sbyte placement = info.Placement;
 					if (placement == 1)
 					{
@@ -1410,7 +1410,7 @@ namespace qAP9
 						{
 							rAp6 other = others.qjnJ;
 							NodeInfo otherInfo = GetInfo(other);
-							if (otherInfo.Placement == 1 && (!isMovable || movable.VjEc(other)))
+							if (otherInfo.Placement == 1 && (!isMovable || movable.GetBool(other)))
 							{
 								continue;
 							}
@@ -1423,7 +1423,7 @@ namespace qAP9
 							{
 								edge = graph.fjbV(node, other);
 							}
-							constraintEdges.EjEg(edge, true);
+							constraintEdges.SetBool(edge, true);
 						}
 					}
 					else if (placement == 2)
@@ -1432,7 +1432,7 @@ namespace qAP9
 						{
 							rAp6 other = others.qjnJ;
 							NodeInfo otherInfo = GetInfo(other);
-							if (otherInfo.Placement == 2 && (!isMovable || movable.VjEc(other)))
+							if (otherInfo.Placement == 2 && (!isMovable || movable.GetBool(other)))
 							{
 								continue;
 							}
@@ -1445,7 +1445,7 @@ namespace qAP9
 							{
 								edge = graph.fjbV(other, node);
 							}
-							constraintEdges.EjEg(edge, true);
+							constraintEdges.SetBool(edge, true);
 						}
 					}
 					oVhv data = layoutData.rjgw(info.Original);
@@ -1669,11 +1669,11 @@ namespace qAP9
 				}
 			}
 
-			private static object ResolveKey(object item, IAMR map)
+			private static object ResolveKey(object item, IDataProvider map)
 			{
 				if (map != null)
 				{
-					object o = map.sjEN(item);
+					object o = map.Get(item);
 					return o != null ? o : item;
 				}
 				return item;
@@ -1757,7 +1757,7 @@ namespace qAP9
 
 			internal NodeInfo GetInfo(rAp6 node)
 			{
-				return (NodeInfo)infos.sjEN(node);
+				return (NodeInfo)infos.Get(node);
 			}
 
 			internal rAp6 GetNode(rAp6 node)
@@ -1888,7 +1888,7 @@ namespace qAP9
 				return noLast ? 1 : 2;
 			}
 
-			private sealed class ConstraintLengths : tA3v
+			private sealed class ConstraintLengths : DataProviderBase
 			{
 				private readonly XqXT sameLayerEdges;
 				private readonly int weight;
@@ -1899,13 +1899,13 @@ namespace qAP9
 					this.sameLayerEdges = sameLayerEdges;
 					this.weight = weight;
 				}
-				public override double yjEk(object item)
+				public override double GetDouble(object item)
 				{
-					if (sameLayerEdges.VjEc(item))
+					if (sameLayerEdges.GetBool(item))
 					{
 						return 1d;
 					}
-					if (owner.constraintEdges.VjEc(item))
+					if (owner.constraintEdges.GetBool(item))
 					{
 						return weight;
 					}

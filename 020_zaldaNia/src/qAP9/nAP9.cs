@@ -379,7 +379,7 @@ namespace qAP9
 							correction = -delta;
 							target = -aligned;
 						}
-						corrections.qjEx(node, correction);
+						corrections.SetDouble(node, correction);
 						double width = bounds.Width + 2.0 * delta;
 						graph.Mjem(node, width, bounds.Height);
 						fhpl point = graph.Fja2(pointEdge);
@@ -406,14 +406,14 @@ namespace qAP9
 					if (IsGridEnforcedFor(node, graph, helper))
 					{
 						fhpl location = graph.JjK9(node);
-						fhpl bend = (fhpl)originalBendLocations.sjEN(node);
+						fhpl bend = (fhpl)originalBendLocations.Get(node);
 						zaldaNia.Algorithms.Edge alignEdge = node.CApn;
 						zaldaNia.Algorithms.Edge pointEdge = node.GApt;
-						graph.Mjem(node, (Bhm5)originalBounds.sjEN(node));
+						graph.Mjem(node, (Bhm5)originalBounds.Get(node));
 						fhpl point = graph.Fja2(pointEdge);
 						graph.sjai(pointEdge, new fhpl(bend.X, point.Y));
 						graph.PjaM(alignEdge, bend);
-						double correction = corrections.yjEk(node);
+						double correction = corrections.GetDouble(node);
 						graph.djKu(node, location.X + correction, location.Y);
 					}
 					nodes.fj57();
@@ -446,7 +446,7 @@ namespace qAP9
 		/// <returns> Returns the grid enforcer. </returns>
 		internal static GridEnforcer GetEnforcer(LqyC graph)
 		{
-			return (GridEnforcer)graph.ijb7(Rl8D.MlIY).sjEN(graph);
+			return (GridEnforcer)graph.ijb7(Rl8D.MlIY).Get(graph);
 		}
 
 		/// <summary>
@@ -458,10 +458,10 @@ namespace qAP9
 		{
 			if (IsEnforcing())
 			{
-				IAMR provider = graph.ijb7(Rl8D.FlIV);
+				IDataProvider provider = graph.ijb7(Rl8D.FlIV);
 				if (provider != null)
 				{
-					llfP info = (llfP)provider.sjEN(node);
+					llfP info = (llfP)provider.Get(node);
 					if (info != null)
 					{
 						return info.AYmS();

@@ -53,7 +53,7 @@ namespace qAP9
 
         protected virtual CVN3 a(rAp6 node)
         {
-            return (CVN3)this.PVM5.sjEN(node);
+            return (CVN3)this.PVM5.Get(node);
         }
 
         private void LinkClasses()

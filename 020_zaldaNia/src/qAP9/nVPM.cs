@@ -83,7 +83,7 @@ namespace qAP9
 				eIt.fj57();
 			}
 
-			IAMR criticalEdges = graph.ijb7(YV2s.rV2a);
+			IDataProvider criticalEdges = graph.ijb7(YV2s.rV2a);
 
 			if (objective == 1)
 			{
@@ -91,7 +91,7 @@ namespace qAP9
 				while (vIt.vj5N())
 				{
 					VVY4 vertex = (VVY4)vIt.sj55;
-					if (criticalEdges.VjEc(vertex))
+					if (criticalEdges.GetBool(vertex))
 					{
 						rAp6[] sides = new rAp6[4];
 						fqJR adjIt = vertex.b();
@@ -147,7 +147,7 @@ namespace qAP9
 			while (nIt.vj5N())
 			{
 				rAp6 node = nIt.qjnJ;
-				fhpl pos = (fhpl)n2pMap.sjEN(node);
+				fhpl pos = (fhpl)n2pMap.Get(node);
 				pos = new fhpl(pos.X * scaleX, pos.Y * scaleY);
 				n2pMap.Set(node, pos);
 				graph.djKu(node, pos.X, pos.Y);

@@ -25,14 +25,14 @@ namespace qAP9
         private rVgS solverContext;
         private bool detectCycles;
         private bool straightenChains;
-        private IAMR preferredEdgeLengths;
+        private IDataProvider preferredEdgeLengths;
         private readonly lqaY alignmentConstraints;
         private readonly lqaY shapeConstraints;
         private lqaY chainConstraints;
         private readonly kV5z.jVoV shapeContext;
         private wlg2 layoutData;
         private lqaY distanceConstraints;
-        internal virtual void @a(IAMR edgeLengths)
+        internal virtual void @a(IDataProvider edgeLengths)
         {
             preferredEdgeLengths = edgeLengths;
         }
@@ -66,7 +66,7 @@ namespace qAP9
         }
 
         private double constraintWeight = 1d;
-        internal nVxT(LqyC graph, NqCc nodeMap, NqCc sizeMap, NqCc boundsMap, IAMR dataMap)
+        internal nVxT(LqyC graph, NqCc nodeMap, NqCc sizeMap, NqCc boundsMap, IDataProvider dataMap)
             : base(graph, nodeMap, dataMap)
         {
             groupBoxes = new lqaY();
@@ -86,7 +86,7 @@ namespace qAP9
         {
             base.a((SVJe)layoutData.WYP9());
             klQi hierarchy = new klQi(SVg6);
-            IAMR shapeMap = layoutData.WYP9().@a(SVg6);
+            IDataProvider shapeMap = layoutData.WYP9().@a(SVg6);
             CreateShapeConstraints(fixedNodes, hierarchy, shapeMap);
             CollectDistanceConstraints();
             if (straightenChains)
@@ -106,7 +106,7 @@ namespace qAP9
             return ((zaldaNia.Algorithms.Edge)edges.sj55).jAye(node);
         }
 
-        private lqaY FindChains(LqyC graph, IAMR groupMap, int minLength)
+        private lqaY FindChains(LqyC graph, IDataProvider groupMap, int minLength)
         {
             lqaY result = new lqaY();
             NqCc visited = uhOT.chOk();
@@ -114,32 +114,32 @@ namespace qAP9
             while (nodes.vj5N())
             {
                 rAp6 node = nodes.qjnJ;
-                if (!visited.VjEc(node) && groupMap.sjEN(node) != null)
+                if (!visited.GetBool(node) && groupMap.Get(node) != null)
                 {
-                    visited.EjEg(node, true);
+                    visited.SetBool(node, true);
                     if (node.EApx() == 2)
                     {
                         Cqsf chain = new Cqsf();
                         chain.Add(node);
                         fqJR edges = node.QApv();
                         rAp6 forward = edges.SjnK.jAye(node);
-                        while (forward.EApx() == 2 && !visited.VjEc(forward) && groupMap.sjEN(forward) != null
-                               && groupMap.sjEN(forward) == groupMap.sjEN(chain.mqsy()))
+                        while (forward.EApx() == 2 && !visited.GetBool(forward) && groupMap.Get(forward) != null
+                               && groupMap.Get(forward) == groupMap.Get(chain.mqsy()))
                         {
                             rAp6 next = NextOnChain(chain.mqsy(), forward);
                             chain.XqOG(forward);
-                            visited.EjEg(forward, true);
+                            visited.SetBool(forward, true);
                             forward = next;
                         }
 
                         edges.@fj57();
                         rAp6 backward = edges.SjnK.jAye(node);
-                        while (backward.EApx() == 2 && !visited.VjEc(backward) && groupMap.sjEN(backward) != null
-                               && groupMap.sjEN(backward) == groupMap.sjEN(chain.CqsZ()))
+                        while (backward.EApx() == 2 && !visited.GetBool(backward) && groupMap.Get(backward) != null
+                               && groupMap.Get(backward) == groupMap.Get(chain.CqsZ()))
                         {
                             rAp6 next = NextOnChain(chain.CqsZ(), backward);
                             chain.bqOR(backward);
-                            visited.EjEg(backward, true);
+                            visited.SetBool(backward, true);
                             backward = next;
                         }
 
@@ -272,7 +272,7 @@ namespace qAP9
             return hierarchy.MYUt(candidate) == hierarchy.MYUt(first);
         }
 
-        private bool IsCycleInSingleGroup(Cqsf cycle, IAMR shapeMap, klQi hierarchy, qVtA fixedNodes)
+        private bool IsCycleInSingleGroup(Cqsf cycle, IDataProvider shapeMap, klQi hierarchy, qVtA fixedNodes)
         {
             rAp6 group = null;
             bool groupKnown = false;
@@ -280,7 +280,7 @@ namespace qAP9
             while (nodes.vj5N())
             {
                 rAp6 node = nodes.qjnJ;
-                if (shapeMap != null && shapeMap.sjEN(node) != null)
+                if (shapeMap != null && shapeMap.Get(node) != null)
                     return false;
                 if (fixedNodes.a(node))
                     return false;
@@ -298,7 +298,7 @@ namespace qAP9
             return true;
         }
 
-        private void CreateShapeConstraints(qVtA fixedNodes, klQi hierarchy, IAMR shapeMap)
+        private void CreateShapeConstraints(qVtA fixedNodes, klQi hierarchy, IDataProvider shapeMap)
         {
             if (shapeMap != null)
             {
@@ -307,7 +307,7 @@ namespace qAP9
                 while (nodes.vj5N())
                 {
                     rAp6 node = nodes.qjnJ;
-                    kVKC shape = (kVKC)shapeMap.sjEN(node);
+                    kVKC shape = (kVKC)shapeMap.Get(node);
                     if (shape != null)
                     {
                         kV5z constraint = (kV5z)constraintsByShape.b(shape);
@@ -423,7 +423,7 @@ namespace qAP9
                 while (edges.vj5N())
                 {
                     zaldaNia.Algorithms.Edge edge = edges.SjnK;
-                    double length = preferredEdgeLengths.yjEk(edge);
+                    double length = preferredEdgeLengths.GetDouble(edge);
                     if (length > 0)
                     {
                         candidates.a(new dV58(edge.Source, edge.Target, length));
@@ -1255,14 +1255,14 @@ namespace qAP9
 
         private bool HasPartitionCells()
         {
-            IAMR cellMap = SVg6.ijb7(TlzK.slza);
+            IDataProvider cellMap = SVg6.ijb7(TlzK.slza);
             if (cellMap == null)
                 return false;
             gqJh nodes = SVg6.Vjbm();
             while (nodes.vj5N())
             {
                 rAp6 node = nodes.qjnJ;
-                if (cellMap.sjEN(node) != null)
+                if (cellMap.Get(node) != null)
                     return true;
                 nodes.@fj57();
             }
@@ -1278,7 +1278,7 @@ namespace qAP9
         private void CreateFixedGroupBoxes()
         {
             klQi hierarchy = new klQi(SVg6);
-            IAMR fixedGroupMap = SVg6.ijb7(DldW.QldK);
+            IDataProvider fixedGroupMap = SVg6.ijb7(DldW.QldK);
             gqJh nodes = SVg6.Vjbm();
             while (nodes.vj5N())
             {
@@ -1356,12 +1356,12 @@ namespace qAP9
         {
             gridHandler = new sVKb(solverContext, this);
             gridHandler.i();
-            IAMR cellMap = SVg6.ijb7(TlzK.slza);
+            IDataProvider cellMap = SVg6.ijb7(TlzK.slza);
             gqJh nodes = SVg6.Vjbm();
             while (nodes.vj5N())
             {
                 rAp6 node = nodes.qjnJ;
-                if (!positions[node.mApJ()].LlgY && cellMap.sjEN(node) != null)
+                if (!positions[node.mApJ()].LlgY && cellMap.Get(node) != null)
                 {
                     DldW.glxw position = positions[node.mApJ()];
                     klQi hierarchy = solverContext.YjW9();
@@ -1491,7 +1491,7 @@ namespace qAP9
                 while (nodes.vj5N())
                 {
                     rAp6 node = nodes.qjnJ;
-                    positions[node.mApJ()].FlgU.hVxu = componentMap.FjE7(node);
+                    positions[node.mApJ()].FlgU.hVxu = componentMap.GetInt(node);
                     nodes.@fj57();
                 }
 
@@ -1548,10 +1548,10 @@ namespace qAP9
         private Xhml GetNodeInsets(rAp6 node)
         {
             DAvm defaults = new DAvm(LlQv.TlQ2, null);
-            IAMR insetsMap = SVg6.ijb7(LlQv.TlQ2);
+            IDataProvider insetsMap = SVg6.ijb7(LlQv.TlQ2);
             Xhml insets;
             if (insetsMap != null)
-                insets = (Xhml)insetsMap.sjEN(node);
+                insets = (Xhml)insetsMap.Get(node);
             else
                 insets = null;
             if (insets != null)
@@ -1610,13 +1610,13 @@ namespace qAP9
             }
         }
 
-        private class ChainGroupMap : tA3v
+        private class ChainGroupMap : DataProviderBase
         {
             private readonly klQi hierarchy;
             private readonly qVtA fixedNodes;
             private readonly object rootMarker;
-            private readonly IAMR shapeMap;
-            public ChainGroupMap(klQi hierarchy, qVtA fixedNodes, IAMR shapeMap)
+            private readonly IDataProvider shapeMap;
+            public ChainGroupMap(klQi hierarchy, qVtA fixedNodes, IDataProvider shapeMap)
             {
                 this.hierarchy = hierarchy;
                 this.fixedNodes = fixedNodes;
@@ -1624,14 +1624,14 @@ namespace qAP9
                 rootMarker = new object();
             }
 
-            public override object sjEN(object key)
+            public override object Get(object key)
             {
                 rAp6 node = (rAp6)key;
                 if (hierarchy.vYUD(node))
                     return null;
                 if (fixedNodes.a(node))
                     return null;
-                if (shapeMap != null && shapeMap.sjEN(node) != null)
+                if (shapeMap != null && shapeMap.Get(node) != null)
                     return null;
                 rAp6 parent = hierarchy.MYUt(node);
                 if (parent == null)
@@ -1654,7 +1654,7 @@ namespace qAP9
                 this.owner = owner;
                 HVgf = position;
                 recentPositions = new qqOh();
-                originalSize = (Bhm5)this.owner.nodeSizes.sjEN(node);
+                originalSize = (Bhm5)this.owner.nodeSizes.Get(node);
                 if (originalSize == null)
                     originalSize = new Bhm5(0d, 0d);
                 SVgI = new Bhm5(originalSize.EhmX, originalSize.rhmJ);
@@ -1665,10 +1665,10 @@ namespace qAP9
             {
                 if (owner.nodeBounds == null)
                     return new Xhml(0d, 0d, 0d, 0d);
-                if (owner.nodeBounds.sjEN(node) == null)
+                if (owner.nodeBounds.Get(node) == null)
                     return new Xhml(0d, 0d, 0d, 0d);
-                vAxE bounds = (vAxE)owner.nodeBounds.sjEN(node);
-                fhpl center = (fhpl)owner.iVg0.sjEN(node);
+                vAxE bounds = (vAxE)owner.nodeBounds.Get(node);
+                fhpl center = (fhpl)owner.iVg0.Get(node);
                 double top = center.LhpO - originalSize.Height / 2 - bounds.cAx7;
                 double left = center.rhp3 - originalSize.Width / 2 - bounds.BAxN;
                 double bottom = bounds.cAx7 + bounds.rhmJ - (center.LhpO + originalSize.Height / 2);
@@ -2071,7 +2071,7 @@ namespace qAP9
 
         private class PartitionCellFilter : XV51.AV5S
         {
-            private readonly IAMR cellMap;
+            private readonly IDataProvider cellMap;
             internal PartitionCellFilter(LqyC graph)
             {
                 cellMap = graph.ijb7(TlzK.slza);
@@ -2163,8 +2163,8 @@ namespace qAP9
                 object secondNode = second.iz();
                 if (firstNode != null && secondNode != null)
                 {
-                    ihHA firstCell = (ihHA)cellMap.sjEN(firstNode);
-                    ihHA secondCell = (ihHA)cellMap.sjEN(secondNode);
+                    ihHA firstCell = (ihHA)cellMap.Get(firstNode);
+                    ihHA secondCell = (ihHA)cellMap.Get(secondNode);
                     if (firstCell != null && secondCell != null)
                         return firstCell.Equals(secondCell);
                 }
@@ -2201,7 +2201,7 @@ namespace qAP9
             DldW.glxw[] PjWT();
             sbyte[] FjW0();
             hqDO TjW6();
-            bool OjWv(rAp6 p0, IAMR p1);
+            bool OjWv(rAp6 p0, IDataProvider p1);
             double bjWB();
         }
 

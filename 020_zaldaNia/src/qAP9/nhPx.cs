@@ -276,9 +276,9 @@ namespace qAP9
 				job.EvaluateQuality = layouters.Count > 1;
 				job.SetTasks(OY69(layouters, job));
 				job.Run();
-				job.ApplyBest((FAMG) aggregationResult);
+				job.ApplyBest((IDataAcceptor) aggregationResult);
 				job.Cleanup();
-				PropagateClusterWeights(graph, (IAMR) aggregationResult);
+				PropagateClusterWeights(graph, (IDataProvider) aggregationResult);
 			}
 			finally
 			{
@@ -292,8 +292,8 @@ namespace qAP9
 
 		private static void ComputeNodeWeights(zaldaNia.Algorithms.Graph graph, NqCc nodeWeights)
 		{
-			IAMR dpEdgeDirectedness = graph.ijb7(VhPJ);
-			IAMR dpEdgeWeight = graph.ijb7(AhPX);
+			IDataProvider dpEdgeDirectedness = graph.ijb7(VhPJ);
+			IDataProvider dpEdgeWeight = graph.ijb7(AhPX);
 
 			hhlQ.PageRank(graph, nodeWeights, null, null, dpEdgeWeight, dpEdgeDirectedness, 0.85, 0.001);
 			if (graph.vAmy() < 1000)
@@ -307,8 +307,8 @@ namespace qAP9
 				while (it.vj5N())
 				{
 					rAp6 node = it.qjnJ;
-					maxCentrality = System.Math.Max(maxCentrality, centrality.yjEk(node));
-					maxPageRank = System.Math.Max(maxPageRank, nodeWeights.yjEk(node));
+					maxCentrality = System.Math.Max(maxCentrality, centrality.GetDouble(node));
+					maxPageRank = System.Math.Max(maxPageRank, nodeWeights.GetDouble(node));
 					it.fj57();
 				}
 
@@ -317,15 +317,15 @@ namespace qAP9
 				while (it2.vj5N())
 				{
 					rAp6 node = it2.qjnJ;
-					double factor = nodeWeights.yjEk(node) / maxPageRank + centrality.yjEk(node) / maxCentrality;
-					nodeWeights.qjEx(node, factor);
+					double factor = nodeWeights.GetDouble(node) / maxPageRank + centrality.GetDouble(node) / maxCentrality;
+					nodeWeights.SetDouble(node, factor);
 					it2.fj57();
 				}
 				graph.Djb6(centrality);
 			}
 		}
 
-		private static bool ContainsMarkedNode(zaldaNia.Algorithms.Graph graph, IAMR dpBoolDp)
+		private static bool ContainsMarkedNode(zaldaNia.Algorithms.Graph graph, IDataProvider dpBoolDp)
 		{
 			if (dpBoolDp == null)
 			{
@@ -335,7 +335,7 @@ namespace qAP9
 			while (it.vj5N())
 			{
 				rAp6 node = it.qjnJ;
-				if (dpBoolDp.VjEc(node))
+				if (dpBoolDp.GetBool(node))
 				{
 					return true;
 				}
@@ -426,15 +426,15 @@ namespace qAP9
 		/// </summary>
 		internal static void CopyGraph(zaldaNia.Algorithms.Graph givenGraph, zaldaNia.Algorithms.Graph tempGraph, NqCc layout)
 		{
-			IAMR dpInformation = givenGraph.ijb7(hhPg);
-			IAMR dpNodeCenter = givenGraph.ijb7(ghP5);
-			IAMR dpType = givenGraph.ijb7(bhPo);
-			IAMR dpNodeWeight = givenGraph.ijb7(JhPW);
-			IAMR dpEdgeWeight = givenGraph.ijb7(AhPX);
-			IAMR dpEdgeDirectedness = givenGraph.ijb7(VhPJ);
-			IAMR dpRelaxedNodes = givenGraph.ijb7(LlQv.KlQe);
-			IAMR dpRelaxationGrouping = givenGraph.ijb7(LlQv.QlQB);
-			IAMR dpRelaxedNodeWeight = givenGraph.ijb7(LlQv.ilQE);
+			IDataProvider dpInformation = givenGraph.ijb7(hhPg);
+			IDataProvider dpNodeCenter = givenGraph.ijb7(ghP5);
+			IDataProvider dpType = givenGraph.ijb7(bhPo);
+			IDataProvider dpNodeWeight = givenGraph.ijb7(JhPW);
+			IDataProvider dpEdgeWeight = givenGraph.ijb7(AhPX);
+			IDataProvider dpEdgeDirectedness = givenGraph.ijb7(VhPJ);
+			IDataProvider dpRelaxedNodes = givenGraph.ijb7(LlQv.KlQe);
+			IDataProvider dpRelaxationGrouping = givenGraph.ijb7(LlQv.QlQB);
+			IDataProvider dpRelaxedNodeWeight = givenGraph.ijb7(LlQv.ilQE);
 
 			// create and register the maps of the copy
 			NqCc dpInformationNew = null;
@@ -501,11 +501,11 @@ namespace qAP9
 				layout.Set(newNode, node);
 				if (dpInformationNew != null)
 				{
-					dpInformationNew.EjEg(newNode, dpInformation.VjEc(node));
+					dpInformationNew.SetBool(newNode, dpInformation.GetBool(node));
 				}
 				if (dpNodeCenterNew != null)
 				{
-					fhpl center = (fhpl) dpNodeCenter.sjEN(node);
+					fhpl center = (fhpl) dpNodeCenter.Get(node);
 					if (center != null)
 					{
 						dpNodeCenterNew.Set(newNode, center);
@@ -513,23 +513,23 @@ namespace qAP9
 				}
 				if (dpTypeNew != null)
 				{
-					dpTypeNew.Set(newNode, dpType.sjEN(node));
+					dpTypeNew.Set(newNode, dpType.Get(node));
 				}
 				if (dpNodeWeightNew != null)
 				{
-					dpNodeWeightNew.qjEx(newNode, dpNodeWeight.yjEk(node));
+					dpNodeWeightNew.SetDouble(newNode, dpNodeWeight.GetDouble(node));
 				}
 				if (dpRelaxedNodesNew != null)
 				{
-					dpRelaxedNodesNew.EjEg(newNode, dpRelaxedNodes.VjEc(node));
+					dpRelaxedNodesNew.SetBool(newNode, dpRelaxedNodes.GetBool(node));
 				}
 				if (dpRelaxationGroupingNew != null)
 				{
-					dpRelaxationGroupingNew.Set(newNode, dpRelaxationGrouping.sjEN(node));
+					dpRelaxationGroupingNew.Set(newNode, dpRelaxationGrouping.Get(node));
 				}
 				if (dpRelaxedNodeWeightNew != null)
 				{
-					dpRelaxedNodeWeightNew.Set(newNode, dpRelaxedNodeWeight.sjEN(node));
+					dpRelaxedNodeWeightNew.Set(newNode, dpRelaxedNodeWeight.Get(node));
 				}
 				it.fj57();
 			}
@@ -543,28 +543,28 @@ namespace qAP9
 				zaldaNia.Algorithms.Edge newEdge = tempGraph.fjbV(nodes[edge.Source.mApJ()], nodes[edge.Target.mApJ()]);
 				if (dpEdgeWeightNew != null)
 				{
-					dpEdgeWeightNew.qjEx(newEdge, dpEdgeWeight.yjEk(edge));
+					dpEdgeWeightNew.SetDouble(newEdge, dpEdgeWeight.GetDouble(edge));
 				}
 				if (dpEdgeDirectednessNew != null)
 				{
-					dpEdgeDirectednessNew.qjEx(newEdge, dpEdgeDirectedness.yjEk(edge));
+					dpEdgeDirectednessNew.SetDouble(newEdge, dpEdgeDirectedness.GetDouble(edge));
 				}
 				edges.fj57();
 			}
 			khli.Hhlk(givenGraph, tempGraph);
 		}
 
-		private void PropagateClusterWeights(zaldaNia.Algorithms.Graph tempGraph, IAMR tempMinDps)
+		private void PropagateClusterWeights(zaldaNia.Algorithms.Graph tempGraph, IDataProvider tempMinDps)
 		{
-			IAMR dpWeight = tempGraph.ijb7(JhPW);
+			IDataProvider dpWeight = tempGraph.ijb7(JhPW);
 
 			// add the weight of each node to the parent of its cluster
 			gqJh nodesIt = tempGraph.Vjbm();
 			while (nodesIt.vj5N())
 			{
 				rAp6 node = nodesIt.qjnJ;
-				double dpWeightDpVal = dpWeight.yjEk(node);
-				BqXD dpInfoGraphNode = (BqXD) tempMinDps.sjEN(node);
+				double dpWeightDpVal = dpWeight.GetDouble(node);
+				BqXD dpInfoGraphNode = (BqXD) tempMinDps.Get(node);
 				if (dpInfoGraphNode != null && dpInfoGraphNode.gjnb != null)
 				{
 					dpInfoGraphNode.gjnb.CjnN(dpWeightDpVal);
@@ -650,7 +650,7 @@ namespace qAP9
 				return (LayoutTask) tasks[0];
 			}
 
-			internal virtual void ApplyBest(FAMG result)
+			internal virtual void ApplyBest(IDataAcceptor result)
 			{
 				LayoutTask best = SelectBest(_tasks);
 				_owner._optimalLayouter = best.Algorithm;
@@ -703,7 +703,7 @@ namespace qAP9
 				return -aA0I.uA6H(_quality.a(), other._quality.a());
 			}
 
-			internal virtual void WriteResult(FAMG fgmIp)
+			internal virtual void WriteResult(IDataAcceptor fgmIp)
 			{
 				gqJh it = _graph.Vjbm();
 				while (it.vj5N())
@@ -711,12 +711,12 @@ namespace qAP9
 					rAp6 node = it.qjnJ;
 					if (_originalNodes == null)
 					{
-						fgmIp.Set(node, _result.sjEN(node));
+						fgmIp.Set(node, _result.Get(node));
 					}
 					else
 					{
-						rAp6 original = (rAp6) _originalNodes.sjEN(node);
-						fgmIp.Set(original, _result.sjEN(node));
+						rAp6 original = (rAp6) _originalNodes.Get(node);
+						fgmIp.Set(original, _result.Get(node));
 					}
 					it.fj57();
 				}
@@ -739,7 +739,7 @@ namespace qAP9
 				ok = Algorithm.Bjna(_graph, _result, _strategy);
 				if (_evaluateQuality & ok && _strategy.b())
 				{
-					_quality = uqtX.a(_graph, (IAMR) _result, _strategy);
+					_quality = uqtX.a(_graph, (IDataProvider) _result, _strategy);
 					return;
 				}
 				_quality = null;

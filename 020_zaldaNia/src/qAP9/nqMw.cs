@@ -6,7 +6,7 @@ namespace qAP9
 	{
 		public static readonly object pqMZ = "y.layout.constraints.NodeConstraintResolver.NODE_WEIGHT_DPKEY";
 
-		private readonly IAMR nodeWeights;
+		private readonly IDataProvider nodeWeights;
 
 		private bool alternativeMode;
 
@@ -50,7 +50,7 @@ namespace qAP9
 				graph = layoutGraph;
 			}
 
-			public override object sjEN(object key)
+			public override object Get(object key)
 			{
 				return graph.JjK9((rAp6)key);
 			}
@@ -92,7 +92,7 @@ namespace qAP9
 
 			public override double jj2v()
 			{
-				double weight = owner.nodeWeights != null ? owner.nodeWeights.yjEk(yA3J) : 1d;
+				double weight = owner.nodeWeights != null ? owner.nodeWeights.GetDouble(yA3J) : 1d;
 				if (weight < 0d)
 				{
 					throw new InvalidOperationException("No node may have a negative weight");
@@ -123,40 +123,40 @@ namespace qAP9
 		}
 	}
 
-	internal abstract class JqMz : NqCc, IAMR, FAMG, CAMh
+	internal abstract class JqMz : NqCc, IDataProvider, IDataAcceptor, CAMh
 	{
 		public virtual void Set(object key, object value)
 		{
 		}
 
-		public virtual object sjEN(object key)
+		public virtual object Get(object key)
 		{
 			return null;
 		}
 
-		public virtual void EjEg(object key, bool value)
+		public virtual void SetBool(object key, bool value)
 		{
 		}
 
-		public virtual bool VjEc(object key)
+		public virtual bool GetBool(object key)
 		{
 			return false;
 		}
 
-		public virtual void qjEx(object key, double value)
+		public virtual void SetDouble(object key, double value)
 		{
 		}
 
-		public virtual double yjEk(object key)
+		public virtual double GetDouble(object key)
 		{
 			return 0d;
 		}
 
-		public virtual void JjEd(object key, int value)
+		public virtual void SetInt(object key, int value)
 		{
 		}
 
-		public virtual int FjE7(object key)
+		public virtual int GetInt(object key)
 		{
 			return 0;
 		}

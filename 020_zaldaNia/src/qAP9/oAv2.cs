@@ -37,10 +37,10 @@ namespace qAP9
     private static Xhml GetInsets(LqyC graph, rAp6 node)
     {
       Xhml insets;
-      IAMR provider = graph.ijb7(LlQv.TlQ2);
-      if (provider != null && null != provider.sjEN(node))
+      IDataProvider provider = graph.ijb7(LlQv.TlQ2);
+      if (provider != null && null != provider.Get(node))
       {
-        insets = gqw7.a(provider.sjEN(node));
+        insets = gqw7.a(provider.Get(node));
       }
       else
       {

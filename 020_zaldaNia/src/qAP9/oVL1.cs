@@ -37,7 +37,7 @@ namespace qAP9
 
 			internal override void hjWZ(RVCM substructure, LqyC graph)
 			{
-				IAMR provider = EVnq.a(substructure);
+				IDataProvider provider = EVnq.a(substructure);
 				if (provider != null)
 				{
 					graph.ujeh(RVrW.mVrX, provider);

@@ -80,13 +80,13 @@ namespace qAP9
 
         private bool MarkOverlappingNodes(LqyC graph, NqCc markedNodes)
         {
-            IAMR scope = graph.ijb7(oVoS.cVo4);
+            IDataProvider scope = graph.ijb7(oVoS.cVo4);
             qqOh boxes = new qqOh();
             gqJh nodes = graph.Vjbm();
             while (nodes.vj5N())
             {
                 rAp6 node = nodes.qjnJ;
-                boxes.Add(new oVoS.NodeBox(this, node, graph, scope.VjEc(node)));
+                boxes.Add(new oVoS.NodeBox(this, node, graph, scope.GetBool(node)));
                 nodes.fj57();
             }
             oVoS.OverlapCollector collector = new oVoS.OverlapCollector(markedNodes);
@@ -105,10 +105,10 @@ namespace qAP9
             if (!this.MarkOverlappingNodes(e, markedNodes))
                 return;
 
-            e.ujeh(wAnP.xAnp, (IAMR)markedNodes);
+            e.ujeh(wAnP.xAnp, (IDataProvider)markedNodes);
             chOO edgeFreezer = new chOO(e);
             edgeFreezer.uY6E();
-            IAMR storedProvider = e.ijb7(TlzK.slza);
+            IDataProvider storedProvider = e.ijb7(TlzK.slza);
             if (storedProvider != null)
                 e.Ijbk(TlzK.slza);
             wAnP organicLayout = new wAnP(null);
@@ -150,12 +150,12 @@ namespace qAP9
                 if (box1.IsInScope())
                 {
                     this.overlapFound = true;
-                    this.markedNodes.EjEg(box1.GetNode(), true);
+                    this.markedNodes.SetBool(box1.GetNode(), true);
                 }
                 if (box2.IsInScope())
                 {
                     this.overlapFound = true;
-                    this.markedNodes.EjEg(box2.GetNode(), true);
+                    this.markedNodes.SetBool(box2.GetNode(), true);
                 }
             }
         }

@@ -10,7 +10,7 @@ namespace qAP9 {
         //<param name="graph">a graph.</param>
         [NotNull]
         public static rAp6[] xhYx([NotNull] zaldaNia.Algorithms.Graph graph) {
-            IAMR keys = new hhYd.NodeIndexKeys();
+            IDataProvider keys = new hhYd.NodeIndexKeys();
             return OhYg(graph, keys);
         }
 
@@ -21,7 +21,7 @@ namespace qAP9 {
         //<param name="graph">a graph.</param>
         //<param name="keys">a mapping providing one int-key per node of graph.</param>
         [NotNull]
-        public static rAp6[] OhYg([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] IAMR keys) {
+        public static rAp6[] OhYg([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] IDataProvider keys) {
             int maxkey = 0;
             rAp6[] sorted = new rAp6[graph.qAm8()];
             int[] count;
@@ -29,7 +29,7 @@ namespace qAP9 {
                 gqJh nIt = graph.Vjbm();
                 while (nIt.vj5N()) {
                     rAp6 n = nIt.qjnJ;
-                    int k = keys.FjE7(n);
+                    int k = keys.GetInt(n);
                     if (k > maxkey) {
                         maxkey = k;
                     }
@@ -41,7 +41,7 @@ namespace qAP9 {
                 gqJh nIt_0 = graph.Vjbm();
                 while (nIt_0.vj5N()) {
                     rAp6 n_0 = nIt_0.qjnJ;
-                    count[keys.FjE7(n_0)]++;
+                    count[keys.GetInt(n_0)]++;
                     nIt_0.fj57();
                 }
             }
@@ -57,18 +57,18 @@ namespace qAP9 {
                 gqJh nIt_1 = graph.Vjbm();
                 while (nIt_1.vj5N()) {
                     rAp6 node = nIt_1.qjnJ;
-                    sorted[count[keys.FjE7(node)]++] = node;
+                    sorted[count[keys.GetInt(node)]++] = node;
                     nIt_1.fj57();
                 }
             }
             return sorted;
         }
 
-        private sealed class NodeIndexKeys : tA3v {
+        private sealed class NodeIndexKeys : DataProviderBase {
             public NodeIndexKeys() {
             }
 
-            public override int FjE7(object node) {
+            public override int GetInt(object node) {
                 return ((rAp6)node).EApx();
             }
         }
@@ -79,7 +79,7 @@ namespace qAP9 {
     //</summary>
     public static class ohYo {
         [NotNull]
-        public static Phhn Minimum([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] IAMR cost) {
+        public static Phhn Minimum([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] IDataProvider cost) {
             return ohYX(graph, cost);
         }
 
@@ -93,11 +93,11 @@ namespace qAP9 {
         //<param name="graph">the graph whose minimum spanning tree is to be calculated.</param>
         //<param name="cost">a mapping of edges to doubles that specifies the edge cost for each edge of graph.</param>
         [NotNull]
-        public static Phhn lhYW([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] IAMR cost) {
+        public static Phhn lhYW([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] IDataProvider cost) {
             Phhn result = new Phhn();
             //union-find data structure on the nodes of the graph
             dqCd uf = new dqCd(graph);
-            IAMR costToUse = aA0I.nA04(cost);
+            IDataProvider costToUse = aA0I.nA04(cost);
             //create priority queue of edges sorted by their weights based on the cost function
             Phhn edgesByCost = new Phhn(graph.Cjbp());
             edgesByCost.iqOg(costToUse);
@@ -119,7 +119,7 @@ namespace qAP9 {
         }
 
         [NotNull]
-        public static Phhn ohYX([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] IAMR cost) {
+        public static Phhn ohYX([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] IDataProvider cost) {
             Phhn result = new Phhn();
             //preprocessing steps
             Xqs9 pq = new Xqs9(graph);
@@ -144,7 +144,7 @@ namespace qAP9 {
                 while (outEdge != null) {
                     rAp6 w = outEdge.Target;
                     int q = w.mApJ();
-                    double cvwcost = cost.yjEk(outEdge);
+                    double cvwcost = cost.GetDouble(outEdge);
                     if (cvwcost < dist[q]) {
                         pq.b(w, cvwcost);
                         dist[q] = cvwcost;
@@ -156,7 +156,7 @@ namespace qAP9 {
                 while (inEdge != null) {
                     rAp6 w = inEdge.Source;
                     int q = w.mApJ();
-                    double cvwcost = cost.yjEk(inEdge);
+                    double cvwcost = cost.GetDouble(inEdge);
                     if (cvwcost < dist[q]) {
                         pq.b(w, cvwcost);
                         dist[q] = cvwcost;
@@ -186,11 +186,11 @@ namespace qAP9 {
             return result;
         }
 
-        public static double HhYJ([NotNull] Phhn treeEdges, [NotNull] IAMR edgeCost) {
+        public static double HhYJ([NotNull] Phhn treeEdges, [NotNull] IDataProvider edgeCost) {
             double result = 0;
             fqJR edgeIt = treeEdges.thhs();
             while (edgeIt.vj5N()) {
-                result += edgeCost.yjEk(edgeIt.SjnK);
+                result += edgeCost.GetDouble(edgeIt.SjnK);
                 edgeIt.fj57();
             }
             return result;
@@ -361,8 +361,8 @@ namespace qAP9 {
         //graph's previous mapping is restored.
         //</summary>
         [NotNull]
-        public static System.Collections.Generic.IList<object> BhYz([NotNull] zaldaNia.Algorithms.Graph graph, int a, [CanBeNull] IAMR nodeType = null) {
-            IAMR oldNodeType = graph.ijb7(RhuR);
+        public static System.Collections.Generic.IList<object> BhYz([NotNull] zaldaNia.Algorithms.Graph graph, int a, [CanBeNull] IDataProvider nodeType = null) {
+            IDataProvider oldNodeType = graph.ijb7(RhuR);
             if (nodeType != null) {
                 graph.ujeh(RhuR, nodeType);
             } else {
@@ -389,8 +389,8 @@ namespace qAP9 {
         //graph's previous mappings are restored.
         //</summary>
         [NotNull]
-        public static System.Collections.Generic.IList<object> ChuH([NotNull] zaldaNia.Algorithms.Graph graph, int a, [CanBeNull] IAMR nodeType = null, [CanBeNull] IAMR edgeDirectedness = null) {
-            IAMR oldNodeType = graph.ijb7(RhuR);
+        public static System.Collections.Generic.IList<object> ChuH([NotNull] zaldaNia.Algorithms.Graph graph, int a, [CanBeNull] IDataProvider nodeType = null, [CanBeNull] IDataProvider edgeDirectedness = null) {
+            IDataProvider oldNodeType = graph.ijb7(RhuR);
             if (nodeType != null) {
                 graph.ujeh(RhuR, nodeType);
             } else {
@@ -398,7 +398,7 @@ namespace qAP9 {
                     graph.Ijbk(RhuR);
                 }
             }
-            IAMR oldEdgeDirectedness = graph.ijb7(yhul);
+            IDataProvider oldEdgeDirectedness = graph.ijb7(yhul);
             if (edgeDirectedness != null) {
                 graph.ujeh(yhul, edgeDirectedness);
             } else {
@@ -432,8 +432,8 @@ namespace qAP9 {
         //graph's previous mappings are restored.
         //</summary>
         [NotNull]
-        public static System.Collections.Generic.IList<object> phuA([NotNull] zaldaNia.Algorithms.Graph graph, int a, [CanBeNull] IAMR nodeType = null, [CanBeNull] IAMR edgeDirectedness = null) {
-            IAMR oldNodeType = graph.ijb7(RhuR);
+        public static System.Collections.Generic.IList<object> phuA([NotNull] zaldaNia.Algorithms.Graph graph, int a, [CanBeNull] IDataProvider nodeType = null, [CanBeNull] IDataProvider edgeDirectedness = null) {
+            IDataProvider oldNodeType = graph.ijb7(RhuR);
             if (nodeType != null) {
                 graph.ujeh(RhuR, nodeType);
             } else {
@@ -441,7 +441,7 @@ namespace qAP9 {
                     graph.Ijbk(RhuR);
                 }
             }
-            IAMR oldEdgeDirectedness = graph.ijb7(yhul);
+            IDataProvider oldEdgeDirectedness = graph.ijb7(yhul);
             if (edgeDirectedness != null) {
                 graph.ujeh(yhul, edgeDirectedness);
             } else {
@@ -476,8 +476,8 @@ namespace qAP9 {
         //graph's previous mappings are restored.
         //</summary>
         [NotNull]
-        public static System.Collections.Generic.IList<object> IhuV([NotNull] zaldaNia.Algorithms.Graph graph, int a, [CanBeNull] IAMR nodeType = null, [CanBeNull] IAMR edgeDirectedness = null) {
-            IAMR oldNodeType = graph.ijb7(RhuR);
+        public static System.Collections.Generic.IList<object> IhuV([NotNull] zaldaNia.Algorithms.Graph graph, int a, [CanBeNull] IDataProvider nodeType = null, [CanBeNull] IDataProvider edgeDirectedness = null) {
+            IDataProvider oldNodeType = graph.ijb7(RhuR);
             if (nodeType != null) {
                 graph.ujeh(RhuR, nodeType);
             } else {
@@ -485,7 +485,7 @@ namespace qAP9 {
                     graph.Ijbk(RhuR);
                 }
             }
-            IAMR oldEdgeDirectedness = graph.ijb7(yhul);
+            IDataProvider oldEdgeDirectedness = graph.ijb7(yhul);
             if (edgeDirectedness != null) {
                 graph.ujeh(yhul, edgeDirectedness);
             } else {
@@ -514,8 +514,8 @@ namespace qAP9 {
         }
 
         [NotNull]
-        public static System.Collections.Generic.IList<object> Uhuq([NotNull] zaldaNia.Algorithms.Graph graph, int a, [CanBeNull] IAMR nodeType = null, [CanBeNull] IAMR edgeDirectedness = null) {
-            IAMR oldNodeType = graph.ijb7(RhuR);
+        public static System.Collections.Generic.IList<object> Uhuq([NotNull] zaldaNia.Algorithms.Graph graph, int a, [CanBeNull] IDataProvider nodeType = null, [CanBeNull] IDataProvider edgeDirectedness = null) {
+            IDataProvider oldNodeType = graph.ijb7(RhuR);
             if (nodeType != null) {
                 graph.ujeh(RhuR, nodeType);
             } else {
@@ -523,7 +523,7 @@ namespace qAP9 {
                     graph.Ijbk(RhuR);
                 }
             }
-            IAMR oldEdgeDirectedness = graph.ijb7(yhul);
+            IDataProvider oldEdgeDirectedness = graph.ijb7(yhul);
             if (edgeDirectedness != null) {
                 graph.ujeh(yhul, edgeDirectedness);
             } else {

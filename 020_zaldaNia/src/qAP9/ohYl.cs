@@ -24,8 +24,8 @@ namespace qAP9
         public static int JhYh(
               [NotNull] Graph graph,
               [NotNull] NqCc layer,
-              [CanBeNull] IAMR w,
-              [CanBeNull] IAMR minLength,
+              [CanBeNull] IDataProvider w,
+              [CanBeNull] IDataProvider minLength,
               long a = long.MaxValue)
         {
             return ihYR(graph, layer, w, minLength, null, null, false, a);
@@ -57,14 +57,14 @@ namespace qAP9
         public static int ihYR(
               [NotNull] Graph graph,
               [NotNull] NqCc layer,
-              [CanBeNull] IAMR w,
-              [CanBeNull] IAMR minLength,
+              [CanBeNull] IDataProvider w,
+              [CanBeNull] IDataProvider minLength,
               [CanBeNull] XqXT tree,
               [CanBeNull] rAp6 root,
               bool a,
               long b = long.MaxValue)
         {
-            return new iqrm().a(graph, layer, w, minLength, (IAMR)tree, root, a, b);
+            return new iqrm().a(graph, layer, w, minLength, (IDataProvider)tree, root, a, b);
         }
 
         /// <summary>
@@ -92,19 +92,19 @@ namespace qAP9
             for (gqJh nodesIt = graph.Vjbm(); nodesIt.vj5N(); nodesIt.fj57())
             {
                 rAp6 n = nodesIt.qjnJ;
-                rankArray[n.mApJ()] = rank.FjE7(n);
+                rankArray[n.mApJ()] = rank.GetInt(n);
             }
             minLengthArray = new int[graph.vAmy()];
             for (fqJR edgesIt = graph.Cjbp(); edgesIt.vj5N(); edgesIt.fj57())
             {
                 Edge e = edgesIt.SjnK;
-                minLengthArray[e.nAyb()] = minLength.FjE7(e);
+                minLengthArray[e.nAyb()] = minLength.GetInt(e);
             }
             result = cp.a(graph, rankArray, minLengthArray, maximalDuration);
             for (gqJh nodesIt = graph.Vjbm(); nodesIt.vj5N(); nodesIt.fj57())
             {
                 rAp6 n = nodesIt.qjnJ;
-                rank.JjEd(n, rankArray[n.mApJ()]);
+                rank.SetInt(n, rankArray[n.mApJ()]);
             }
             return result;
         }

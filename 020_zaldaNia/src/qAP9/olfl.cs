@@ -67,7 +67,7 @@ namespace qAP9
 				gqJh nodeCursor = graph.Vjbm();
 				while (nodeCursor.vj5N())
 				{
-					nodeSequences[componentIndex.FjE7(nodeCursor.qjnJ)].Add(nodeCursor.qjnJ);
+					nodeSequences[componentIndex.GetInt(nodeCursor.qjnJ)].Add(nodeCursor.qjnJ);
 					nodeCursor.fj57();
 				}
 				// sort node lists if a comparator is present...
@@ -77,7 +77,7 @@ namespace qAP9
 				GhOA componentHider = new GhOA(graph, componentIndex); // create a new instance for every main graph
 				for (int i = 0; i < componentCount; i++)
 				{
-					object component = componentIndex.sjEN(nodeSequences[i].CqsZ());
+					object component = componentIndex.Get(nodeSequences[i].CqsZ());
 					componentHider.OY6v(component);
 					TVhJ componentLayers = layers.DjgZ();
 					singleComponentLayerer.qjrj(graph, componentLayers, layeringData);
@@ -95,7 +95,7 @@ namespace qAP9
 		/// <summary>
 		/// Called after precomputing all component node sequences. Custom implementations can sort the sequences appropriately.
 		/// </summary>
-		protected virtual void SYmN([NotNull] Cqsf[] nodeLists, [NotNull] IAMR componentIndexProvider)
+		protected virtual void SYmN([NotNull] Cqsf[] nodeLists, [NotNull] IDataProvider componentIndexProvider)
 		{
 			IComparer<Object> nodeSequencer = this.qYmd;
 			if (nodeSequencer != null)

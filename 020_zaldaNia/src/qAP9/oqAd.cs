@@ -7,13 +7,13 @@ namespace qAP9
 	/// </summary>
 	internal static class CqXy
 	{
-		internal static void a(zaldaNia.Algorithms.Graph graph, NqCc centrality, IAMR edgeCosts, bool directed)
+		internal static void a(zaldaNia.Algorithms.Graph graph, NqCc centrality, IDataProvider edgeCosts, bool directed)
 		{
 			double[] costs = new double[graph.vAmy()];
 			int index = 0;
 			for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
 			{
-				costs[index] = edgeCosts.yjEk(edges.SjnK);
+				costs[index] = edgeCosts.GetDouble(edges.SjnK);
 				index++;
 			}
 			int nodeCount = graph.yAmf();
@@ -30,7 +30,7 @@ namespace qAP9
 						maxDistance = distances[row][column];
 					}
 				}
-				centrality.qjEx(nodes.qjnJ, 1d / maxDistance);
+				centrality.SetDouble(nodes.qjnJ, 1d / maxDistance);
 				nodes.fj57();
 			}
 		}
@@ -50,7 +50,7 @@ namespace qAP9
 						maxDistance = distances[i];
 					}
 				}
-				centrality.qjEx(node, 1d / maxDistance);
+				centrality.SetDouble(node, 1d / maxDistance);
 			}
 		}
 	}
@@ -77,7 +77,7 @@ namespace qAP9
 			for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 			{
 				rAp6 node = nodes.qjnJ;
-				if (coreNumbers.FjE7(node) == -1)
+				if (coreNumbers.GetInt(node) == -1)
 				{
 					result.Add(node);
 				}
@@ -102,7 +102,7 @@ namespace qAP9
 			for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 			{
 				rAp6 node = nodes.qjnJ;
-				coreNumbers.JjEd(node, -1);
+				coreNumbers.SetInt(node, -1);
 				queue.BjnI(node, node.EApx());
 				operations++;
 				if (operations >= 2500)
@@ -120,7 +120,7 @@ namespace qAP9
 					break;
 				}
 				rAp6 node = queue.ojnw();
-				coreNumbers.JjEd(node, core);
+				coreNumbers.SetInt(node, core);
 				operations++;
 				for (gqJh neighbors = node.HApe(); neighbors.vj5N(); neighbors.fj57())
 				{

@@ -32,7 +32,7 @@ namespace qAP9
 		/// <returns>
 		/// A list with one edge list per path, in order of increasing cost.
 		/// </returns>
-		public virtual qqOh a(Graph graph, IAMR costs, rAp6 fromNode, rAp6 toNode, int maxSize)
+		public virtual qqOh a(Graph graph, IDataProvider costs, rAp6 fromNode, rAp6 toNode, int maxSize)
 		{
 			qqOh path = new qqOh();
 			path.LqOu(new PathCursor(this, graph, costs, fromNode, toNode, maxSize, maxSize));
@@ -50,7 +50,7 @@ namespace qAP9
 		/// <returns>
 		/// A cursor whose elements are edge lists of the paths, in order of increasing cost.
 		/// </returns>
-		public virtual WVYw b(Graph graph, IAMR costs, rAp6 fromNode, rAp6 toNode, int maxSize)
+		public virtual WVYw b(Graph graph, IDataProvider costs, rAp6 fromNode, rAp6 toNode, int maxSize)
 		{
 			return new PathCursor(this, graph, costs, fromNode, toNode, 31, maxSize);
 		}
@@ -64,8 +64,8 @@ namespace qAP9
 			Edge minEdge = null;
 			for (Edge edge = nodes[node].GApt; edge != null; edge = edge.gAyd)
 			{
-				bool sidetrack = isSidetrack.VjEc(edge);
-				double cost = sidetrackCosts.yjEk(edge);
+				bool sidetrack = isSidetrack.GetBool(edge);
+				double cost = sidetrackCosts.GetDouble(edge);
 				if (sidetrack)
 				{
 					if (minEdge == null)
@@ -74,7 +74,7 @@ namespace qAP9
 					}
 					else
 					{
-						if (cost < sidetrackCosts.yjEk(minEdge))
+						if (cost < sidetrackCosts.GetDouble(minEdge))
 						{
 							minEdge = edge;
 						}
@@ -97,7 +97,7 @@ namespace qAP9
 				int index = 0;
 				for (Edge edge = nodes[node].GApt; edge != null; edge = edge.gAyd)
 				{
-					if (isSidetrack.VjEc(edge) && (object)edge != (object)minEdge)
+					if (isSidetrack.GetBool(edge) && (object)edge != (object)minEdge)
 					{
 						others[index++] = edge;
 					}
@@ -106,7 +106,7 @@ namespace qAP9
 				for (int i = 0; i < others.Length; i++)
 				{
 					Edge other = others[i];
-					heap.a(sidetrackCosts.yjEk(other), other);
+					heap.a(sidetrackCosts.GetDouble(other), other);
 				}
 				heaps[node].SideEdges = heap;
 			}
@@ -119,7 +119,7 @@ namespace qAP9
 		/// <summary>
 		/// Appends the edges of the shortest path tree that lead from one node to another.
 		/// </summary>
-		internal virtual void AppendTreePath(rAp6 from, rAp6 to, IAMR treeEdges, Phhn path)
+		internal virtual void AppendTreePath(rAp6 from, rAp6 to, IDataProvider treeEdges, Phhn path)
 		{
 			rAp6 s = from;
 			while (true)
@@ -128,7 +128,7 @@ namespace qAP9
 				{
 					break;
 				}
-				Edge edge = (Edge)treeEdges.sjEN(s);
+				Edge edge = (Edge)treeEdges.Get(s);
 				path.Add(edge);
 				s = edge.Target;
 			}
@@ -159,7 +159,7 @@ namespace qAP9
 			{
 				toLeft = copy.Right.Size > copy.Left.Size;
 			}
-			if (sidetrackCosts.yjEk(copy.MinEdge) > sidetrackCosts.yjEk(node.MinEdge))
+			if (sidetrackCosts.GetDouble(copy.MinEdge) > sidetrackCosts.GetDouble(node.MinEdge))
 			{
 				node.Left = copy.Left;
 				node.Right = copy.Right;
@@ -190,7 +190,7 @@ namespace qAP9
 		internal class PathCursor : WVYw
 		{
 			internal Graph graph;
-			internal IAMR costs;
+			internal IDataProvider costs;
 			internal rAp6 source;
 			internal rAp6 target;
 			internal int pathCapacity;
@@ -204,7 +204,7 @@ namespace qAP9
 			internal int visitedCount;
 			internal Phhn currentPath;
 			private readonly oqJp outer;
-			internal PathCursor(oqJp outer, Graph graph, IAMR costs, rAp6 source, rAp6 target, int pathCapacity, int maxPaths) : base()
+			internal PathCursor(oqJp outer, Graph graph, IDataProvider costs, rAp6 source, rAp6 target, int pathCapacity, int maxPaths) : base()
 			{
 				this.outer = outer;
 				this.graph = graph;
@@ -244,11 +244,11 @@ namespace qAP9
 					this.graph.ReverseEdge(step.SjnK);
 				}
 				Phhn result = new Phhn();
-				if (treeEdges.sjEN(source) == null && (object)source != (object)target)
+				if (treeEdges.Get(source) == null && (object)source != (object)target)
 				{
 					return;
 				}
-				this.outer.AppendTreePath(source, target, (IAMR)treeEdges, result);
+				this.outer.AppendTreePath(source, target, (IDataProvider)treeEdges, result);
 				currentPath = result;
 				if (pathCapacity > 1)
 				{
@@ -259,18 +259,18 @@ namespace qAP9
 					for (gqJh it = this.graph.Vjbm(); it.vj5N(); it.fj57())
 					{
 						rAp6 n = it.qjnJ;
-						Edge treeEdge = (Edge)this.treeEdges.sjEN(n);
+						Edge treeEdge = (Edge)this.treeEdges.Get(n);
 						for (Edge e = n.GApt; e != null; e = e.gAyd)
 						{
 							if ((object)e == (object)treeEdge)
 							{
 								continue;
 							}
-							if (this.distances.yjEk(e.Target) < double.MaxValue)
+							if (this.distances.GetDouble(e.Target) < double.MaxValue)
 							{
-								double w = this.costs.yjEk(e) - (this.distances.yjEk(n) - this.distances.yjEk(e.Target));
-								this.outer.sidetrackCosts.qjEx(e, w);
-								this.outer.isSidetrack.EjEg(e, true);
+								double w = this.costs.GetDouble(e) - (this.distances.GetDouble(n) - this.distances.GetDouble(e.Target));
+								this.outer.sidetrackCosts.SetDouble(e, w);
+								this.outer.isSidetrack.SetBool(e, true);
 							}
 						}
 					}
@@ -279,12 +279,12 @@ namespace qAP9
 					while (!queue.f())
 					{
 						rAp6 n = (rAp6)queue.b();
-						Edge treeEdge = (Edge)this.treeEdges.sjEN(n);
+						Edge treeEdge = (Edge)this.treeEdges.Get(n);
 						this.outer.BuildHeap(n.mApJ(), treeEdge == null ? - 1 : treeEdge.Target.mApJ());
 						for (Edge e = n.CApn; e != null; e = e.cAyg)
 						{
 							rAp6 child = e.Source;
-							if (this.treeEdges.sjEN(child) == (object)e)
+							if (this.treeEdges.Get(child) == (object)e)
 							{
 								queue.a(child);
 							}
@@ -295,7 +295,7 @@ namespace qAP9
 						visited = new PathEntry[pathCapacity + 1];
 						visitedCount = 0;
 						current = new PathEntry();
-						current.Cost = this.outer.sidetrackCosts.yjEk(this.outer.heaps[source.mApJ()].MinEdge);
+						current.Cost = this.outer.sidetrackCosts.GetDouble(this.outer.heaps[source.mApJ()].MinEdge);
 						current.Position = - 1;
 						current.Heap = this.outer.heaps[source.mApJ()];
 						current.Parent = null;
@@ -345,11 +345,11 @@ namespace qAP9
 				for (fqJR it = sidetracks.thhs(); it.vj5N(); it.fj57())
 				{
 					Edge sidetrack = it.SjnK;
-					outer.AppendTreePath(n, sidetrack.Source, (IAMR)treeEdges, path);
+					outer.AppendTreePath(n, sidetrack.Source, (IDataProvider)treeEdges, path);
 					n = sidetrack.Target;
 					path.Add(sidetrack);
 				}
-				outer.AppendTreePath(n, target, (IAMR)treeEdges, path);
+				outer.AppendTreePath(n, target, (IDataProvider)treeEdges, path);
 				currentPath = path;
 				if (visited.Length <= visitedCount)
 				{
@@ -368,20 +368,20 @@ namespace qAP9
 					if (heap.Left != null)
 					{
 						current.Heap = heap.Left;
-						current.Cost = ds + outer.sidetrackCosts.yjEk(current.Heap.MinEdge) - outer.sidetrackCosts.yjEk(edge);
+						current.Cost = ds + outer.sidetrackCosts.GetDouble(current.Heap.MinEdge) - outer.sidetrackCosts.GetDouble(edge);
 						candidates.a(current.Cost, current.Clone());
 					}
 					if (heap.Right != null)
 					{
 						current.Heap = heap.Right;
-						current.Cost = ds + outer.sidetrackCosts.yjEk(current.Heap.MinEdge) - outer.sidetrackCosts.yjEk(edge);
+						current.Cost = ds + outer.sidetrackCosts.GetDouble(current.Heap.MinEdge) - outer.sidetrackCosts.GetDouble(edge);
 						candidates.a(current.Cost, current.Clone());
 					}
 					if (heap.SideEdgeCount > 0)
 					{
 						current.Position = 0;
 						current.Heap = heap;
-						current.Cost = ds + outer.sidetrackCosts.yjEk(current.Heap.SideEdges.d(0).d()) - outer.sidetrackCosts.yjEk(edge);
+						current.Cost = ds + outer.sidetrackCosts.GetDouble(current.Heap.SideEdges.d(0).d()) - outer.sidetrackCosts.GetDouble(edge);
 						candidates.a(current.Cost, current.Clone());
 					}
 				}
@@ -393,12 +393,12 @@ namespace qAP9
 					if (heap.SideEdgeCount > k)
 					{
 						current.Position = k;
-						current.Cost = ds + outer.sidetrackCosts.yjEk(current.Heap.SideEdges.d(k).d()) - outer.sidetrackCosts.yjEk(edge);
+						current.Cost = ds + outer.sidetrackCosts.GetDouble(current.Heap.SideEdges.d(k).d()) - outer.sidetrackCosts.GetDouble(edge);
 						candidates.a(current.Cost, current.Clone());
 						if (heap.SideEdgeCount > ++k)
 						{
 							current.Position = k;
-							current.Cost = ds + outer.sidetrackCosts.yjEk(current.Heap.SideEdges.d(k).d()) - outer.sidetrackCosts.yjEk(edge);
+							current.Cost = ds + outer.sidetrackCosts.GetDouble(current.Heap.SideEdges.d(k).d()) - outer.sidetrackCosts.GetDouble(edge);
 							candidates.a(current.Cost, current.Clone());
 						}
 					}
@@ -408,7 +408,7 @@ namespace qAP9
 				{
 					current.Position = - 1;
 					current.Heap = targetHeap;
-					current.Cost = ds + outer.sidetrackCosts.yjEk(current.Heap.MinEdge);
+					current.Cost = ds + outer.sidetrackCosts.GetDouble(current.Heap.MinEdge);
 					candidates.a(current.Cost, current.Clone());
 				}
 			}

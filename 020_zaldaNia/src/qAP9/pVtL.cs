@@ -39,14 +39,14 @@ namespace qAP9
 	internal class HVts : YVrf
 	{
 		private static readonly object NullType = "NodeTypeComparator.NullType";
-		private readonly IAMR typeIndices;
+		private readonly IDataProvider typeIndices;
 
-		internal HVts(LqyC graph, IAMR nodeTypes)
+		internal HVts(LqyC graph, IDataProvider nodeTypes)
 		{
 			typeIndices = a(graph, nodeTypes);
 		}
 
-		internal static IAMR a(LqyC graph, IAMR nodeTypes)
+		internal static IDataProvider a(LqyC graph, IDataProvider nodeTypes)
 		{
 			if (nodeTypes == null)
 			{
@@ -58,7 +58,7 @@ namespace qAP9
 			while (nodes.vj5N())
 			{
 				rAp6 node = nodes.qjnJ;
-				object type = nodeTypes.sjEN(node);
+				object type = nodeTypes.Get(node);
 				if (type == null)
 				{
 					type = NullType;
@@ -85,7 +85,7 @@ namespace qAP9
 				gqJh typeNodes = ((Cqsf)nodesByType[type]).iqsw();
 				while (typeNodes.vj5N())
 				{
-					indices.JjEd(typeNodes.qjnJ, index);
+					indices.SetInt(typeNodes.qjnJ, index);
 					typeNodes.fj57();
 				}
 				index++;
@@ -100,7 +100,7 @@ namespace qAP9
 
 		public override int Compare(object x, object y)
 		{
-			int result = ((typeIndices != null) ? aA0I.a(typeIndices.FjE7(x), typeIndices.FjE7(y)) : 0);
+			int result = ((typeIndices != null) ? aA0I.a(typeIndices.GetInt(x), typeIndices.GetInt(y)) : 0);
 			if (result == 0 && a() != null)
 			{
 				return a().Compare(x, y);

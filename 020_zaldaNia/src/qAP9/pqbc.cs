@@ -22,15 +22,15 @@ namespace qAP9
 
 		private XqXT lastSegments;
 
-		private IAMR originalSourceGroupIds;
+		private IDataProvider originalSourceGroupIds;
 
-		private IAMR originalTargetGroupIds;
+		private IDataProvider originalTargetGroupIds;
 
-		private IAMR originalSourcePortData;
+		private IDataProvider originalSourcePortData;
 
-		private IAMR originalPortCandidates;
+		private IDataProvider originalPortCandidates;
 
-		private IAMR originalTargetPortData;
+		private IDataProvider originalTargetPortData;
 
 		private bool portProvidersReplaced;
 
@@ -54,7 +54,7 @@ namespace qAP9
 			while (cursor.vj5N())
 			{
 				rAp6 node = cursor.qjnJ;
-				nodesWithGroupedEdges.EjEg(node, grouping.gYU8(node) && HasGroupedEdge(node));
+				nodesWithGroupedEdges.SetBool(node, grouping.gYU8(node) && HasGroupedEdge(node));
 				cursor.fj57();
 			}
 		}
@@ -62,8 +62,8 @@ namespace qAP9
 		private bool HasGroupedEdge(rAp6 node)
 		{
 			zaldaNia.Algorithms.Graph owner = node.Graph;
-			IAMR sourceGroupIds = owner.ijb7(Qlmf.BlmQ);
-			IAMR targetGroupIds = owner.ijb7(Qlmf.Clmz);
+			IDataProvider sourceGroupIds = owner.ijb7(Qlmf.BlmQ);
+			IDataProvider targetGroupIds = owner.ijb7(Qlmf.Clmz);
 			bool found = false;
 			if (sourceGroupIds != null && targetGroupIds != null)
 			{
@@ -71,7 +71,7 @@ namespace qAP9
 				while (edges.vj5N())
 				{
 					zaldaNia.Algorithms.Edge edge = edges.SjnK;
-					if ((sourceGroupIds.sjEN(edge) != null || targetGroupIds.sjEN(edge) != null)
+					if ((sourceGroupIds.Get(edge) != null || targetGroupIds.Get(edge) != null)
 						&& grouping.gYUZ(edge.jAye(node), node) != null)
 					{
 						found = true;
@@ -85,7 +85,7 @@ namespace qAP9
 				while (outEdges.vj5N())
 				{
 					zaldaNia.Algorithms.Edge edge = outEdges.SjnK;
-					if (sourceGroupIds.sjEN(edge) != null && grouping.gYUZ(edge.Target, node) != null)
+					if (sourceGroupIds.Get(edge) != null && grouping.gYUZ(edge.Target, node) != null)
 					{
 						found = true;
 					}
@@ -98,7 +98,7 @@ namespace qAP9
 				while (inEdges.vj5N())
 				{
 					zaldaNia.Algorithms.Edge edge = inEdges.SjnK;
-					if (targetGroupIds.sjEN(edge) != null && grouping.gYUZ(edge.Source, node) != null)
+					if (targetGroupIds.Get(edge) != null && grouping.gYUZ(edge.Source, node) != null)
 					{
 						found = true;
 					}
@@ -110,7 +110,7 @@ namespace qAP9
 
 		internal virtual bool b(rAp6 node)
 		{
-			return node != null && nodesWithGroupedEdges.VjEc(node);
+			return node != null && nodesWithGroupedEdges.GetBool(node);
 		}
 
 		internal virtual bool a(zaldaNia.Algorithms.Edge edge)
@@ -120,26 +120,26 @@ namespace qAP9
 
 		internal virtual bool b(zaldaNia.Algorithms.Edge edge)
 		{
-			IAMR groupIds = graph.ijb7(Qlmf.BlmQ);
-			return groupIds != null && groupIds.sjEN(edge) != null;
+			IDataProvider groupIds = graph.ijb7(Qlmf.BlmQ);
+			return groupIds != null && groupIds.Get(edge) != null;
 		}
 
 		internal virtual bool c(zaldaNia.Algorithms.Edge edge)
 		{
-			IAMR groupIds = graph.ijb7(Qlmf.Clmz);
-			return groupIds != null && groupIds.sjEN(edge) != null;
+			IDataProvider groupIds = graph.ijb7(Qlmf.Clmz);
+			return groupIds != null && groupIds.Get(edge) != null;
 		}
 
 		private fhpl LookupSourceGroupPoint(object groupId, rAp6 node)
 		{
 			if (groupId != null)
 			{
-				fhpl point = (fhpl)targetPoints.sjEN(new GroupNodeKey(groupId, node));
+				fhpl point = (fhpl)targetPoints.Get(new GroupNodeKey(groupId, node));
 				if (point != null)
 				{
 					return point;
 				}
-				return (fhpl)sourcePoints.sjEN(new GroupNodeKey(groupId, node));
+				return (fhpl)sourcePoints.Get(new GroupNodeKey(groupId, node));
 			}
 			return null;
 		}
@@ -153,12 +153,12 @@ namespace qAP9
 		{
 			if (groupId != null)
 			{
-				fhpl point = (fhpl)sourcePoints.sjEN(new GroupNodeKey(groupId, node));
+				fhpl point = (fhpl)sourcePoints.Get(new GroupNodeKey(groupId, node));
 				if (point != null)
 				{
 					return point;
 				}
-				return (fhpl)targetPoints.sjEN(new GroupNodeKey(groupId, node));
+				return (fhpl)targetPoints.Get(new GroupNodeKey(groupId, node));
 			}
 			return null;
 		}
@@ -170,8 +170,8 @@ namespace qAP9
 
 		internal virtual int a(rAp6 node, qqOh candidates, XqXT sourceCandidates, XqXT targetCandidates)
 		{
-			IAMR sourceGroupIds = graph.ijb7(Qlmf.BlmQ);
-			IAMR targetGroupIds = graph.ijb7(Qlmf.Clmz);
+			IDataProvider sourceGroupIds = graph.ijb7(Qlmf.BlmQ);
+			IDataProvider targetGroupIds = graph.ijb7(Qlmf.Clmz);
 			int unresolved = 0;
 			if (b(node))
 			{
@@ -183,7 +183,7 @@ namespace qAP9
 					rAp6 target = edge.Target;
 					if ((object)source == node && sourceGroupIds != null)
 					{
-						object sourceGroupId = sourceGroupIds.sjEN(edge);
+						object sourceGroupId = sourceGroupIds.Get(edge);
 						fhpl sourcePoint = LookupSourceGroupPoint(sourceGroupId, node);
 						if (sourcePoint != null)
 						{
@@ -201,7 +201,7 @@ namespace qAP9
 					}
 					else if ((object)target == node && targetGroupIds != null)
 					{
-						object targetGroupId = targetGroupIds.sjEN(edge);
+						object targetGroupId = targetGroupIds.Get(edge);
 						fhpl targetPoint = LookupTargetGroupPoint(targetGroupId, node);
 						if (targetPoint != null)
 						{
@@ -259,8 +259,8 @@ namespace qAP9
 
 		internal virtual void e()
 		{
-			IAMR sourceGroupIds = graph.ijb7(Qlmf.BlmQ);
-			IAMR targetGroupIds = graph.ijb7(Qlmf.Clmz);
+			IDataProvider sourceGroupIds = graph.ijb7(Qlmf.BlmQ);
+			IDataProvider targetGroupIds = graph.ijb7(Qlmf.Clmz);
 			if (sourceGroupIds == null && targetGroupIds == null)
 			{
 				return;
@@ -269,13 +269,13 @@ namespace qAP9
 			while (edges.vj5N())
 			{
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
-				object sourceGroupId = sourceGroupIds != null ? sourceGroupIds.sjEN(edge) : null;
+				object sourceGroupId = sourceGroupIds != null ? sourceGroupIds.Get(edge) : null;
 				if (sourceGroupId != null)
 				{
 					rAp6 source = edge.Source;
 					StoreSourcePoint(sourceGroupId, source, graph.Fja2(edge));
 				}
-				object targetGroupId = targetGroupIds != null ? targetGroupIds.sjEN(edge) : null;
+				object targetGroupId = targetGroupIds != null ? targetGroupIds.Get(edge) : null;
 				if (targetGroupId != null)
 				{
 					rAp6 target = edge.Target;
@@ -287,8 +287,8 @@ namespace qAP9
 
 		internal virtual bool f()
 		{
-			IAMR sourceGroupIds = graph.ijb7(Qlmf.BlmQ);
-			IAMR targetGroupIds = graph.ijb7(Qlmf.Clmz);
+			IDataProvider sourceGroupIds = graph.ijb7(Qlmf.BlmQ);
+			IDataProvider targetGroupIds = graph.ijb7(Qlmf.Clmz);
 			if (sourceGroupIds == null && targetGroupIds == null)
 			{
 				return false;
@@ -296,8 +296,8 @@ namespace qAP9
 			ReplacePortProviders();
 			XqXT newSourceGroupIds = ReplaceSourceGroupIds();
 			XqXT newTargetGroupIds = ReplaceTargetGroupIds();
-			IAMR currentSourceGroupIds = graph.ijb7(Qlmf.BlmQ);
-			IAMR currentTargetGroupIds = graph.ijb7(Qlmf.Clmz);
+			IDataProvider currentSourceGroupIds = graph.ijb7(Qlmf.BlmQ);
+			IDataProvider currentTargetGroupIds = graph.ijb7(Qlmf.Clmz);
 			fqJR edges = graph.Cjbp();
 			while (edges.vj5N())
 			{
@@ -312,19 +312,19 @@ namespace qAP9
 			while (splitCursor.vj5N())
 			{
 				zaldaNia.Algorithms.Edge edge = splitCursor.SjnK;
-				SplitEdge(edge, newSourceGroupIds, newTargetGroupIds, currentTargetGroupIds.sjEN(edge));
+				SplitEdge(edge, newSourceGroupIds, newTargetGroupIds, currentTargetGroupIds.Get(edge));
 				splitCursor.fj57();
 			}
 			return !splitEdges.kqOp();
 		}
 
-		private bool NeedsSplit(zaldaNia.Algorithms.Edge edge, IAMR sourceGroupIds, IAMR targetGroupIds)
+		private bool NeedsSplit(zaldaNia.Algorithms.Edge edge, IDataProvider sourceGroupIds, IDataProvider targetGroupIds)
 		{
 			rAp6 source = edge.Source;
 			rAp6 target = edge.Target;
 			rAp6 sourceParent = grouping.MYUt(source);
 			rAp6 targetParent = grouping.MYUt(target);
-			if (sourceGroupIds.sjEN(edge) != null)
+			if (sourceGroupIds.Get(edge) != null)
 			{
 				if ((object)sourceParent == target)
 				{
@@ -340,7 +340,7 @@ namespace qAP9
 				}
 				return false;
 			}
-			if (targetGroupIds.sjEN(edge) == null)
+			if (targetGroupIds.Get(edge) == null)
 			{
 				return false;
 			}
@@ -473,7 +473,7 @@ namespace qAP9
 			while (splitCursor.vj5N())
 			{
 				zaldaNia.Algorithms.Edge edge = splitCursor.SjnK;
-				Phhn segments = (Phhn)edgeSegments.sjEN(edge);
+				Phhn segments = (Phhn)edgeSegments.Get(edge);
 				RAY7 layout = graph.Pj2h(edge);
 				fhpl targetPoint = null;
 				rAp6 target = null;
@@ -566,7 +566,7 @@ namespace qAP9
 			grouping = groupingSupport;
 		}
 
-		private sealed class SourceGroupIdProvider : tA3v
+		private sealed class SourceGroupIdProvider : DataProviderBase
 		{
 			private readonly XqXT newIds;
 
@@ -578,18 +578,18 @@ namespace qAP9
 				this.newIds = newIds;
 			}
 
-			public override object sjEN(object key)
+			public override object Get(object key)
 			{
-				object value = newIds.sjEN(key);
+				object value = newIds.Get(key);
 				if (value != null)
 				{
 					return value;
 				}
-				return owner.originalSourceGroupIds != null ? owner.originalSourceGroupIds.sjEN(key) : null;
+				return owner.originalSourceGroupIds != null ? owner.originalSourceGroupIds.Get(key) : null;
 			}
 		}
 
-		private sealed class TargetGroupIdProvider : tA3v
+		private sealed class TargetGroupIdProvider : DataProviderBase
 		{
 			private readonly XqXT newIds;
 
@@ -601,18 +601,18 @@ namespace qAP9
 				this.newIds = newIds;
 			}
 
-			public override object sjEN(object key)
+			public override object Get(object key)
 			{
-				object value = newIds.sjEN(key);
+				object value = newIds.Get(key);
 				if (value != null)
 				{
 					return value;
 				}
-				return owner.originalTargetGroupIds != null ? owner.originalTargetGroupIds.sjEN(key) : null;
+				return owner.originalTargetGroupIds != null ? owner.originalTargetGroupIds.Get(key) : null;
 			}
 		}
 
-		private sealed class SourcePortDataProvider : tA3v
+		private sealed class SourcePortDataProvider : DataProviderBase
 		{
 			private readonly pqbc owner;
 
@@ -621,28 +621,28 @@ namespace qAP9
 				this.owner = owner;
 			}
 
-			public override object sjEN(object key)
+			public override object Get(object key)
 			{
 				zaldaNia.Algorithms.Edge edge = key as zaldaNia.Algorithms.Edge;
 				if (edge == null)
 				{
 					return null;
 				}
-				zaldaNia.Algorithms.Edge original = (zaldaNia.Algorithms.Edge)owner.originalEdges.sjEN(edge);
-				zaldaNia.Algorithms.Edge last = (zaldaNia.Algorithms.Edge)owner.lastSegments.sjEN(edge);
+				zaldaNia.Algorithms.Edge original = (zaldaNia.Algorithms.Edge)owner.originalEdges.Get(edge);
+				zaldaNia.Algorithms.Edge last = (zaldaNia.Algorithms.Edge)owner.lastSegments.Get(edge);
 				if (original == null)
 				{
-					return owner.originalSourcePortData.sjEN(edge);
+					return owner.originalSourcePortData.Get(edge);
 				}
 				if ((object)edge != original)
 				{
 					return null;
 				}
-				return owner.originalSourcePortData.sjEN(original);
+				return owner.originalSourcePortData.Get(original);
 			}
 		}
 
-		private sealed class PortCandidateProvider : tA3v
+		private sealed class PortCandidateProvider : DataProviderBase
 		{
 			private readonly pqbc owner;
 
@@ -651,28 +651,28 @@ namespace qAP9
 				this.owner = owner;
 			}
 
-			public override object sjEN(object key)
+			public override object Get(object key)
 			{
 				zaldaNia.Algorithms.Edge edge = key as zaldaNia.Algorithms.Edge;
 				if (edge == null)
 				{
 					return null;
 				}
-				zaldaNia.Algorithms.Edge original = (zaldaNia.Algorithms.Edge)owner.originalEdges.sjEN(edge);
-				zaldaNia.Algorithms.Edge last = (zaldaNia.Algorithms.Edge)owner.lastSegments.sjEN(edge);
+				zaldaNia.Algorithms.Edge original = (zaldaNia.Algorithms.Edge)owner.originalEdges.Get(edge);
+				zaldaNia.Algorithms.Edge last = (zaldaNia.Algorithms.Edge)owner.lastSegments.Get(edge);
 				if (original == null)
 				{
-					return owner.originalPortCandidates.sjEN(edge);
+					return owner.originalPortCandidates.Get(edge);
 				}
 				if ((object)edge != last)
 				{
 					return null;
 				}
-				return owner.originalPortCandidates.sjEN(original);
+				return owner.originalPortCandidates.Get(original);
 			}
 		}
 
-		private sealed class TargetPortDataProvider : tA3v
+		private sealed class TargetPortDataProvider : DataProviderBase
 		{
 			private readonly pqbc owner;
 
@@ -681,24 +681,24 @@ namespace qAP9
 				this.owner = owner;
 			}
 
-			public override object sjEN(object key)
+			public override object Get(object key)
 			{
 				zaldaNia.Algorithms.Edge edge = key as zaldaNia.Algorithms.Edge;
 				if (edge == null)
 				{
 					return null;
 				}
-				zaldaNia.Algorithms.Edge original = (zaldaNia.Algorithms.Edge)owner.originalEdges.sjEN(edge);
-				zaldaNia.Algorithms.Edge last = (zaldaNia.Algorithms.Edge)owner.lastSegments.sjEN(edge);
+				zaldaNia.Algorithms.Edge original = (zaldaNia.Algorithms.Edge)owner.originalEdges.Get(edge);
+				zaldaNia.Algorithms.Edge last = (zaldaNia.Algorithms.Edge)owner.lastSegments.Get(edge);
 				if (original == null)
 				{
-					return owner.originalTargetPortData.sjEN(edge);
+					return owner.originalTargetPortData.Get(edge);
 				}
 				if ((object)edge != last)
 				{
 					return null;
 				}
-				return owner.originalTargetPortData.sjEN(original);
+				return owner.originalTargetPortData.Get(original);
 			}
 		}
 

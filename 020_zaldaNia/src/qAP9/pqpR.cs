@@ -215,10 +215,10 @@ namespace qAP9
 
 		protected virtual YlAN[] a(LqyC graph, rAp6 node)
 		{
-			IAMR nodeDataMap = graph.ijb7(DlAc.dlAx);
+			IDataProvider nodeDataMap = graph.ijb7(DlAc.dlAx);
 			if (nodeDataMap != null)
 			{
-				return (YlAN[])nodeDataMap.sjEN(node);
+				return (YlAN[])nodeDataMap.Get(node);
 			}
 			return null;
 		}

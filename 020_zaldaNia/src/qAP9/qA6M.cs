@@ -134,7 +134,7 @@ namespace qAP9
             for (fqJR cols = firstRoot.BApE(null); cols.vj5N(); cols.fj57())
             {
                 zaldaNia.Algorithms.Edge key = cols.SjnK;
-                edgeOrder.JjEd(key, num++);
+                edgeOrder.SetInt(key, num++);
             }
             rootNode.RApk(new qA6M.TreeOrderComparer(layout, edgeOrder));
         }
@@ -155,7 +155,7 @@ namespace qAP9
             tree.i().Clear();
             zaldaNia.Algorithms.Edge inEdge = graph.fjbV(source, edge, dummy, null, default(WhRH), default(WhRH));
             graph.Ija7(inEdge, graph.ajbS(edge));
-            FAMG dpsMap = layout.g();
+            IDataAcceptor dpsMap = layout.g();
             if (dpsMap != null) {
                 dpsMap.Set(inEdge, Jlly.zllz(graph, edge));
             }
@@ -164,7 +164,7 @@ namespace qAP9
             tree.j().Clear();
             zaldaNia.Algorithms.Edge outEdge = graph.fjbV(dummy, target);
             graph.djak(outEdge, graph.wjaN(edge));
-            FAMG dpsMap2 = layout.h();
+            IDataAcceptor dpsMap2 = layout.h();
             if (dpsMap2 != null) {
                 dpsMap2.Set(outEdge, Jlly.QlhH(graph, edge));
             }
@@ -197,8 +197,8 @@ namespace qAP9
                 zaldaNia.Algorithms.Edge edge = ((DAEp.UAEg)tree.i()[0]).a();
                 zaldaNia.Algorithms.Edge edge2 = ((DAEp.UAEg)tree2.i()[0]).a();
                 return aA0I.a(
-                    this.orderMap.FjE7(edge), 
-                    this.orderMap.FjE7(edge2));
+                    this.orderMap.GetInt(edge), 
+                    this.orderMap.GetInt(edge2));
             }
 
             private readonly GABk layout;

@@ -17,7 +17,7 @@ namespace qAP9
 			Plic partition = configuration.ijcp;
 			El27 partitionHelper = (El27)partition.Ujc9();
 			eAsJ routingData = A_0.Hjkq();
-			IAMR labelProvider = graph.ijb7(DlAc.flAd);
+			IDataProvider labelProvider = graph.ijb7(DlAc.flAd);
 			qqOh labelGroups = new qqOh();
 			DlNB pathRequest = new DlNB(pathSearch, pathSearch.llMf);
 			A_1.djM5(graph);
@@ -29,7 +29,7 @@ namespace qAP9
 					continue;
 				}
 
-				YlAN[] labels = (YlAN[])labelProvider.sjEN(edge);
+				YlAN[] labels = (YlAN[])labelProvider.Get(edge);
 				if (labels == null || labels.Length == 0)
 				{
 					continue;
@@ -187,16 +187,16 @@ namespace qAP9
 				}
 			}
 
-			IAMR groupProvider = graph.ijb7(LlQv.KlQe);
-			IAMR ignoredLabelProvider = graph.ijb7(DlAc.DlAg);
-			IAMR insetsProvider = graph.ijb7(Wlql.LlqP);
+			IDataProvider groupProvider = graph.ijb7(LlQv.KlQe);
+			IDataProvider ignoredLabelProvider = graph.ijb7(DlAc.DlAg);
+			IDataProvider insetsProvider = graph.ijb7(Wlql.LlqP);
 			for (int nodeIndex = 0; nodeIndex < nodes.Length; nodeIndex++)
 			{
 				rAp6 node = nodes[nodeIndex];
 				eAYX nodeLayout = graph.yj2l(node);
-				if (insetsProvider != null && (groupProvider == null || !groupProvider.VjEc(node)))
+				if (insetsProvider != null && (groupProvider == null || !groupProvider.GetBool(node)))
 				{
-					Wlql insets = (Wlql)insetsProvider.sjEN(node);
+					Wlql insets = (Wlql)insetsProvider.Get(node);
 					if (insets != null && !Wlql.Alqj.Equals(insets))
 					{
 						obstacleNodes.Add(CreateObstacle(graph, routingData, nodeLayout.X - insets.plqu, nodeLayout.Y - insets.ilqY, nodeLayout.Aj2A + insets.plqu + insets.ilqO, nodeLayout.Vj2V + insets.ilqY + insets.Mlq3));
@@ -211,7 +211,7 @@ namespace qAP9
 						for (int labelIndex = 0; labelIndex < nodeLabels.Length; labelIndex++)
 						{
 							gAYd nodeLabel = nodeLabels[labelIndex];
-							if (ignoredLabelProvider == null || !ignoredLabelProvider.VjEc(nodeLabel))
+							if (ignoredLabelProvider == null || !ignoredLabelProvider.GetBool(nodeLabel))
 							{
 								obstacleNodes.Add(CreateObstacle(graph, routingData, CA8V.a(nodeLabel, nodeLayout)));
 							}
@@ -219,7 +219,7 @@ namespace qAP9
 					}
 				}
 
-				if (groupProvider != null && groupProvider.VjEc(node))
+				if (groupProvider != null && groupProvider.GetBool(node))
 				{
 					obstacleNodes.Add(CreateObstacle(graph, routingData, nodeLayout.X, nodeLayout.Y - 1, nodeLayout.Aj2A, 2));
 					obstacleNodes.Add(CreateObstacle(graph, routingData, nodeLayout.X + nodeLayout.Aj2A - 1, nodeLayout.Y, 2, nodeLayout.Vj2V));
@@ -266,7 +266,7 @@ namespace qAP9
 
 			zaldaNia.Layout.Router.Polyline.Grid grid = configuration.mjkI;
 			GroupLabeler labeler = new GroupLabeler(nodeToAreas, grid, nodeToGroup);
-			IAMR previousFilter = graph.ijb7(wAnP.xAnp);
+			IDataProvider previousFilter = graph.ijb7(wAnP.xAnp);
 			graph.ujeh(wAnP.xAnp, new GroupNodeFilter(nodeToGroup));
 			labeler.bjcs(klcH.Balanced);
 			labeler.RjcW(wlc1.Thorough);
@@ -289,7 +289,7 @@ namespace qAP9
 				graph.ejbq(obstacleCursor.qjnJ);
 			}
 
-			IAMR edgeLayoutProvider = graph.ijb7(bALm.WALT);
+			IDataProvider edgeLayoutProvider = graph.ijb7(bALm.WALT);
 			double cost = partition.eYlR();
 			WVYw placementCursor = labelGroups.Cursor();
 			for (placementCursor.wj5d(); placementCursor.vj5N(); placementCursor.pj5k())
@@ -384,14 +384,14 @@ namespace qAP9
 		internal static void a(QlNU A_0, NAB6 A_1)
 		{
 			LqyC graph = A_0.XjKM;
-			IAMR labelProvider = graph.ijb7(DlAc.flAd);
+			IDataProvider labelProvider = graph.ijb7(DlAc.flAd);
 			eAsJ routingData = A_0.Hjkq();
 			for (fqJR edgeCursor = graph.Cjbp(); edgeCursor.vj5N(); edgeCursor.fj57())
 			{
 				zaldaNia.Algorithms.Edge edge = edgeCursor.SjnK;
 				if (routingData.fjbI(edge))
 				{
-					YlAN[] labels = (YlAN[])labelProvider.sjEN(edge);
+					YlAN[] labels = (YlAN[])labelProvider.Get(edge);
 					if (labels != null)
 					{
 						for (int index = 0; index < labels.Length; index++)
@@ -1097,7 +1097,7 @@ namespace qAP9
 
 			internal override System.Collections.Generic.IList<object> Ojcv(Cqsf g)
 			{
-				return (System.Collections.Generic.IList<object>)nodeToAreas.sjEN(g.CqsZ());
+				return (System.Collections.Generic.IList<object>)nodeToAreas.Get(g.CqsZ());
 			}
 
 			internal override double wjcB(Cqsf g)
@@ -1117,11 +1117,11 @@ namespace qAP9
 
 			internal qALQ.LabelGroup GetLabelGroup(rAp6 A_0)
 			{
-				return (qALQ.LabelGroup)nodeToGroup.sjEN(A_0);
+				return (qALQ.LabelGroup)nodeToGroup.Get(A_0);
 			}
 		}
 
-		private sealed class GroupNodeFilter : tA3v
+		private sealed class GroupNodeFilter : DataProviderBase
 		{
 			private readonly NqCc nodeToGroup;
 
@@ -1130,9 +1130,9 @@ namespace qAP9
 				nodeToGroup = c;
 			}
 
-			public override bool VjEc(object c)
+			public override bool GetBool(object c)
 			{
-				return nodeToGroup.sjEN(c) != null;
+				return nodeToGroup.Get(c) != null;
 			}
 		}
 

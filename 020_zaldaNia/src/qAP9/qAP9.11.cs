@@ -66,7 +66,7 @@ namespace qAP9
 			iterationCount = 0;
 			chOO backup = new chOO(graph);
 			backup.xjbP(graph.Cjbp());
-			IAMR circularNodes = graph.ijb7(jlWo);
+			IDataProvider circularNodes = graph.ijb7(jlWo);
 			bVXY model = new bVXY(graph, minimumNodeDistance, circularNodes);
 			double energy = double.MaxValue;
 			khli abortHandler = khli.shl7(graph);

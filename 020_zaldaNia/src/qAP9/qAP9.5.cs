@@ -14,7 +14,7 @@ namespace qAP9
 
 		private sbyte originalScope;
 
-		private IAMR originalAffectedEdges;
+		private IDataProvider originalAffectedEdges;
 
 		private YA5z helper;
 
@@ -60,7 +60,7 @@ namespace qAP9
 			if (router.mjcO() == null)
 			{
 				helper = new YA5z(router);
-				IAMR provider = helper.a(graph, router, scopeProvider);
+				IDataProvider provider = helper.a(graph, router, scopeProvider);
 				if (provider != null)
 				{
 					graph.ujeh(affectedEdgesKey, provider);

@@ -46,7 +46,7 @@ namespace qAP9
 		public virtual void tjxX(QVAM context) {
 		}
 		
-		public virtual void njxJ(QVAM context, IAMR dataProvider) {
+		public virtual void njxJ(QVAM context, IDataProvider dataProvider) {
 			if (layouter != null) {
 				layouter.ApplyLayout(context.h());
 			}
@@ -217,7 +217,7 @@ namespace qAP9
 			fqJR cursor = graph.Cjbp();
 			while (cursor.vj5N()) {
 				zaldaNia.Algorithms.Edge edge = cursor.SjnK;
-				HVAJ.EdgeEndInfo data = (HVAJ.EdgeEndInfo) edgeDataMap.sjEN(edge);
+				HVAJ.EdgeEndInfo data = (HVAJ.EdgeEndInfo) edgeDataMap.Get(edge);
 				qqOh targetPoints = data.targetPoints;
 				qqOh sourcePoints = data.sourcePoints;
 				if (sourcePoints != null || targetPoints != null) {
@@ -322,7 +322,7 @@ namespace qAP9
 			fqJR edgeCursor = graph.Cjbp();
 			while (edgeCursor.vj5N()) {
 				zaldaNia.Algorithms.Edge edge = edgeCursor.SjnK;
-				HVAJ.EdgeEndInfo data = (HVAJ.EdgeEndInfo) edgeDataMap.sjEN(edge);
+				HVAJ.EdgeEndInfo data = (HVAJ.EdgeEndInfo) edgeDataMap.Get(edge);
 				if (data != null && (data.originalSource != edge.Source || data.originalTarget != edge.Target)) {
 					if (data.originalSource != edge.Source) {
 						data.sourcePoints = collectRelativePoints(graph, edge, data.originalSource, true);
@@ -344,7 +344,7 @@ namespace qAP9
 				fqJR cursor = changedEdges.thhs();
 				while (cursor.vj5N()) {
 					zaldaNia.Algorithms.Edge edge = cursor.SjnK;
-					HVAJ.EdgeEndInfo data = (HVAJ.EdgeEndInfo) edgeDataMap.sjEN(edge);
+					HVAJ.EdgeEndInfo data = (HVAJ.EdgeEndInfo) edgeDataMap.Get(edge);
 					if (data.originalSource != edge.Source) {
 						edgeInfos.a(edge).d(createPortConstraint(graph, edge, true));
 						sourcePortProvider.Put(edge, new object());
@@ -451,7 +451,7 @@ namespace qAP9
 			return false;
 		}
 		
-		private class OverlayDataProvider : tA3v
+		private class OverlayDataProvider : DataProviderBase
 		{
 			private zaldaNia.Algorithms.Graph graph;
 
@@ -459,7 +459,7 @@ namespace qAP9
 
 			private XqXT overlay;
 
-			private IAMR original;
+			private IDataProvider original;
 			
 			internal OverlayDataProvider(zaldaNia.Algorithms.Graph graph, object key) {
 				this.graph = graph;
@@ -476,15 +476,15 @@ namespace qAP9
 				}
 			}
 			
-			public override object sjEN(object item) {
+			public override object Get(object item) {
 				if (original != null) {
-					object value = overlay.sjEN(item);
+					object value = overlay.Get(item);
 					if (value != null) {
 						return value;
 					}
-					return original.sjEN(item);
+					return original.Get(item);
 				}
-				return overlay.sjEN(item);
+				return overlay.Get(item);
 			}
 
 			public virtual void Put(object item, object value)

@@ -12,8 +12,8 @@ namespace qAP9
         private NodeTree tree;
         private Phhn edgeList;
         private XV3n splitter;
-        private IAMR insetsProvider;
-        private IAMR haloProvider;
+        private IDataProvider insetsProvider;
+        private IDataProvider haloProvider;
         private XqXT edgeInsetsMap;
         private XqXT edgeHaloMap;
         private XqXT borderInfoMap;
@@ -200,12 +200,12 @@ namespace qAP9
                 Xhml insets = null;
                 if (owner.insetsProvider != null)
                 {
-                    insets = gqw7.a(owner.insetsProvider.sjEN(node));
+                    insets = gqw7.a(owner.insetsProvider.Get(node));
                 }
                 Wlql halo = null;
                 if (owner.haloProvider != null)
                 {
-                    halo = (Wlql)owner.haloProvider.sjEN(node);
+                    halo = (Wlql)owner.haloProvider.Get(node);
                 }
                 Phhn chainEdges = new Phhn();
                 rAp6 previous = splitNodes.mqsy();
@@ -259,13 +259,13 @@ namespace qAP9
             {
                 for (int i = 0; i < parts.Length; i++)
                 {
-                    map.Set(parts[i], map.sjEN(original));
+                    map.Set(parts[i], map.Get(original));
                 }
             }
 
             public virtual void lj51(Edge[] parts, Edge merged)
             {
-                map.Set(merged, map.sjEN(parts[0]));
+                map.Set(merged, map.Get(parts[0]));
             }
 
             public virtual void Aj5m(Edge edge, VVY4[] before, VVY4[] after)
@@ -290,13 +290,13 @@ namespace qAP9
             {
                 for (int i = 0; i < parts.Length; i++)
                 {
-                    map.Set(parts[i], map.sjEN(original));
+                    map.Set(parts[i], map.Get(original));
                 }
             }
 
             public virtual void lj51(Edge[] parts, Edge merged)
             {
-                map.Set(merged, map.sjEN(parts[0]));
+                map.Set(merged, map.Get(parts[0]));
             }
 
             public virtual void Aj5m(Edge edge, VVY4[] before, VVY4[] after)

@@ -54,11 +54,11 @@ namespace qAP9
 
 		protected virtual void a(DA9c context, rAp6 node, IComparer<object> comparer)
 		{
-			IAMR provider = context.i();
+			IDataProvider provider = context.i();
 			IComparer<object> providedComparer = null;
-			if (provider != null && provider.sjEN(node) != null)
+			if (provider != null && provider.Get(node) != null)
 			{
-				providedComparer = (IComparer<object>) provider.sjEN(node);
+				providedComparer = (IComparer<object>) provider.Get(node);
 			}
 			if (providedComparer == null && c())
 			{
@@ -448,7 +448,7 @@ namespace qAP9
 		private rAp6 dummyNode;
 		private rAp6 currentNode;
 		private DA9c context;
-		private IAMR excludedNodes;
+		private IDataProvider excludedNodes;
 
 		public override void pjbs(rAp6 node, nAUU rowProfile, nAUU columnProfile, nAUU[] markers, DA9c context)
 		{
@@ -480,7 +480,7 @@ namespace qAP9
 			for (; successors.vj5N(); successors.fj57())
 			{
 				rAp6 successor = successors.qjnJ;
-				if (!excludedNodes.VjEc(successor))
+				if (!excludedNodes.GetBool(successor))
 				{
 					edges.Add(successor.EApM(currentNode));
 				}
@@ -556,7 +556,7 @@ namespace qAP9
 				for (gqJh cursor = node.LApb(); cursor.vj5N(); cursor.fj57())
 				{
 					rAp6 successor = (rAp6)cursor.qjnJ;
-					context.b(successor, mapping.FjE7(successor));
+					context.b(successor, mapping.GetInt(successor));
 				}
 			}
 		}
@@ -637,7 +637,7 @@ namespace qAP9
 			currentNode = node;
 		}
 
-		public virtual void a(IAMR provider)
+		public virtual void a(IDataProvider provider)
 		{
 			excludedNodes = provider;
 		}
@@ -718,7 +718,7 @@ namespace qAP9
 				for (gqJh cursor = node.LApb(); cursor.vj5N(); cursor.fj57())
 				{
 					rAp6 successor = (rAp6) cursor.qjnJ;
-					context.b(successor, mapping.FjE7(successor));
+					context.b(successor, mapping.GetInt(successor));
 				}
 			}
 			context.a(node, marker);

@@ -81,7 +81,7 @@ namespace qAP9
         /// <returns> the class of the node or <code>null</code> if not found </returns>
         public virtual CVN3 a(rAp6 node)
         {
-            return (CVN3)this.nodeClasses.sjEN(node);
+            return (CVN3)this.nodeClasses.Get(node);
         }
 
         public virtual CVN3 a(zaldaNia.Algorithms.Edge edge)
@@ -100,7 +100,7 @@ namespace qAP9
         /// <returns>      the distance between the two classes connected by the edge </returns>
         public virtual double b(zaldaNia.Algorithms.Edge edge)
         {
-            return this.distanceMap.yjEk(edge);
+            return this.distanceMap.GetDouble(edge);
         }
 
         /// <summary>
@@ -118,7 +118,7 @@ namespace qAP9
             }
             else
             {
-                distance = this.distanceMap.yjEk(localEdge);
+                distance = this.distanceMap.GetDouble(localEdge);
             }
             return distance;
         }
@@ -136,7 +136,7 @@ namespace qAP9
         /// <returns> the class for the given node </returns>
         public virtual CVN3 b(rAp6 matrixNode)
         {
-            return (CVN3)this.matrixNodeClasses.sjEN(matrixNode);
+            return (CVN3)this.matrixNodeClasses.Get(matrixNode);
         }
 
         /// <summary>
@@ -155,9 +155,9 @@ namespace qAP9
                 zaldaNia.Algorithms.Edge localEdge = sourceNode.aApi(targetNode);
                 if (localEdge != null)
                 {
-                    if (this.distanceMap.yjEk(localEdge) < distance)
+                    if (this.distanceMap.GetDouble(localEdge) < distance)
                     {
-                        this.distanceMap.qjEx(localEdge, distance);
+                        this.distanceMap.SetDouble(localEdge, distance);
                     }
 
 
@@ -165,7 +165,7 @@ namespace qAP9
                 else
                 {
                     localEdge = this.matrixGraph.fjbV(sourceNode, targetNode);
-                    this.distanceMap.qjEx(localEdge, distance);
+                    this.distanceMap.SetDouble(localEdge, distance);
                     this.a(localEdge, 0);
                 }
                 return localEdge;
@@ -181,7 +181,7 @@ namespace qAP9
         {
             rAp6 n = nodeClass.b();
 
-            return (JVMo)this.pathMap.sjEN(n);
+            return (JVMo)this.pathMap.Get(n);
         }
 
         /// <summary>
@@ -190,7 +190,7 @@ namespace qAP9
         /// <param name="flow">  the value for the flow to be set </param>
         public virtual void a(zaldaNia.Algorithms.Edge edge, int flow)
         {
-            this.flowMap.JjEd(edge, flow);
+            this.flowMap.SetInt(edge, flow);
         }
 
         /// <summary>
@@ -199,7 +199,7 @@ namespace qAP9
         /// <returns>      the flow, or 0 if none is set </returns>
         public virtual int c(zaldaNia.Algorithms.Edge edge)
         {
-            return this.flowMap.sjEN(edge) == null ? 0 : this.flowMap.FjE7(edge);
+            return this.flowMap.Get(edge) == null ? 0 : this.flowMap.GetInt(edge);
         }
 
         /// <summary>

@@ -76,7 +76,7 @@ namespace qAP9
 		}
 
 		[SpecialName]
-		public virtual void a(IAMR A_0)
+		public virtual void a(IDataProvider A_0)
 		{
 			this.nV9C = A_0;
 		}
@@ -128,7 +128,7 @@ namespace qAP9
 			mVTb solver = new mVTb();
 			solver.d(this.optionFlag);
 			solver.eb(this.IV9K);
-			solver.a((IAMR)edgeLengths);
+			solver.a((IDataProvider)edgeLengths);
 			solver.a(nodeMap);
 			solver.b(shapeDirections);
 			solver.a(this.nV9r);
@@ -160,7 +160,7 @@ namespace qAP9
 				while (allEdges.vj5N())
 				{
 					zaldaNia.Algorithms.Edge edge = allEdges.SjnK;
-					relevantEdges.EjEg(edge, this.IsRelevant(edge));
+					relevantEdges.SetBool(edge, this.IsRelevant(edge));
 					allEdges.fj57();
 				}
 			}
@@ -173,7 +173,7 @@ namespace qAP9
 
 		private bool IsRelevant(zaldaNia.Algorithms.Edge edge)
 		{
-			return !this.excludedEdges.VjEc(edge) && this.edgeClassifier.a(edge) != 0;
+			return !this.excludedEdges.GetBool(edge) && this.edgeClassifier.a(edge) != 0;
 		}
 
 		private bool IsFirstKind(zaldaNia.Algorithms.Edge edge)
@@ -194,13 +194,13 @@ namespace qAP9
 		private bool IsMarked(zaldaNia.Algorithms.Edge edge)
 		{
 			zaldaNia.Algorithms.Edge reverse = this.IV9K.c(edge);
-			return this.markedEdges.VjEc(edge) || this.markedEdges.VjEc(reverse);
+			return this.markedEdges.GetBool(edge) || this.markedEdges.GetBool(reverse);
 		}
 
 		private bool IsPreferred(zaldaNia.Algorithms.Edge edge)
 		{
 			zaldaNia.Algorithms.Edge reverse = this.IV9K.c(edge);
-			return this.preferredEdges.VjEc(edge) || this.preferredEdges.VjEc(reverse);
+			return this.preferredEdges.GetBool(edge) || this.preferredEdges.GetBool(reverse);
 		}
 
 		private void AssignEdgeLengths(XqXT edgeLengths)
@@ -214,20 +214,20 @@ namespace qAP9
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
 				if (this.IsMarked(edge))
 				{
-					edgeLengths.JjEd(edge, 700);
+					edgeLengths.SetInt(edge, 700);
 				}
 				else if (this.IsEitherKind(edge))
 				{
-					edgeLengths.JjEd(edge, 500);
+					edgeLengths.SetInt(edge, 500);
 				}
-				else if (this.nV9C.VjEc(edge) || this.nV9C.VjEc(this.IV9K.c(edge)))
+				else if (this.nV9C.GetBool(edge) || this.nV9C.GetBool(this.IV9K.c(edge)))
 				{
-					edgeLengths.JjEd(edge, 5);
+					edgeLengths.SetInt(edge, 5);
 				}
 				else
 				{
 					int length = edgeOrder.e(edge);
-					edgeLengths.JjEd(edge, length);
+					edgeLengths.SetInt(edge, length);
 					maxLength = global::System.Math.Max(maxLength, length);
 					scaledEdges.Add(edge);
 				}
@@ -240,11 +240,11 @@ namespace qAP9
 				while (scaled.vj5N())
 				{
 					zaldaNia.Algorithms.Edge scaledEdge = scaled.SjnK;
-					int length = edgeLengths.FjE7(scaledEdge);
+					int length = edgeLengths.GetInt(scaledEdge);
 					if (length > 0)
 					{
 						int reduced = gqw7.a(global::System.Math.Floor(length * factor));
-						edgeLengths.JjEd(scaledEdge, global::System.Math.Max(1, reduced));
+						edgeLengths.SetInt(scaledEdge, global::System.Math.Max(1, reduced));
 					}
 					scaled.fj57();
 				}
@@ -308,7 +308,7 @@ namespace qAP9
 							string shape;
 							if (index < middle)
 							{
-								if (this.nodeMarks.VjEc(node))
+								if (this.nodeMarks.GetBool(node))
 								{
 									shape = "<^";
 								}
@@ -320,24 +320,24 @@ namespace qAP9
 								{
 									shape = "^<+";
 								}
-								shapeDirections.EjEg(edge, true);
+								shapeDirections.SetBool(edge, true);
 							}
 							else if (index == middle)
 							{
-								if (this.nodeMarks.VjEc(node) && count % 2 != 1)
+								if (this.nodeMarks.GetBool(node) && count % 2 != 1)
 								{
 									shape = "<^";
-									shapeDirections.EjEg(edge, true);
+									shapeDirections.SetBool(edge, true);
 								}
 								else
 								{
 									shape = this.IsFirstKind(edge) ? "^" : "^+";
-									shapeDirections.EjEg(edge, false);
+									shapeDirections.SetBool(edge, false);
 								}
 							}
 							else
 							{
-								if (this.nodeMarks.VjEc(node))
+								if (this.nodeMarks.GetBool(node))
 								{
 									shape = ">^";
 								}
@@ -349,7 +349,7 @@ namespace qAP9
 								{
 									shape = "^>+";
 								}
-								shapeDirections.EjEg(edge, true);
+								shapeDirections.SetBool(edge, true);
 							}
 							shapes[edge.nAyb()] = shape;
 							reverseShapes[this.IV9K.c(edge).nAyb()] = mV0i.a(shape);
@@ -412,7 +412,7 @@ namespace qAP9
 							string shape;
 							if (index < middle)
 							{
-								if (this.nodeMarks.VjEc(node))
+								if (this.nodeMarks.GetBool(node))
 								{
 									shape = ">_";
 								}
@@ -424,24 +424,24 @@ namespace qAP9
 								{
 									shape = "_>+";
 								}
-								shapeDirections.EjEg(edge, true);
+								shapeDirections.SetBool(edge, true);
 							}
 							else if (index == middle)
 							{
-								if (this.nodeMarks.VjEc(node) && count % 2 != 1)
+								if (this.nodeMarks.GetBool(node) && count % 2 != 1)
 								{
 									shape = ">_";
-									shapeDirections.EjEg(edge, true);
+									shapeDirections.SetBool(edge, true);
 								}
 								else
 								{
 									shape = this.IsSecondKind(edge) ? "_" : "_+";
-									shapeDirections.EjEg(edge, false);
+									shapeDirections.SetBool(edge, false);
 								}
 							}
 							else
 							{
-								if (this.nodeMarks.VjEc(node))
+								if (this.nodeMarks.GetBool(node))
 								{
 									shape = "<_";
 								}
@@ -453,7 +453,7 @@ namespace qAP9
 								{
 									shape = "_<+";
 								}
-								shapeDirections.EjEg(edge, true);
+								shapeDirections.SetBool(edge, true);
 							}
 							shapes[edge.nAyb()] = shape;
 							reverseShapes[this.IV9K.c(edge).nAyb()] = mV0i.a(shape);
@@ -477,16 +477,16 @@ namespace qAP9
 						throw new Exception(string.Concat("Node ", (node != null) ? node.ToString() : null, " is not a crossing!!"));
 					}
 					zaldaNia.Algorithms.Edge first = around.SjnK;
-					shapeDirections.EjEg(first, false);
+					shapeDirections.SetBool(first, false);
 					around.qjnW();
 					zaldaNia.Algorithms.Edge second = around.SjnK;
-					shapeDirections.EjEg(second, false);
+					shapeDirections.SetBool(second, false);
 					around.qjnW();
 					zaldaNia.Algorithms.Edge third = around.SjnK;
-					shapeDirections.EjEg(third, false);
+					shapeDirections.SetBool(third, false);
 					around.qjnW();
 					zaldaNia.Algorithms.Edge fourth = around.SjnK;
-					shapeDirections.EjEg(fourth, false);
+					shapeDirections.SetBool(fourth, false);
 					if (this.IsFirstKind(second))
 					{
 						if (this.IsMarked(second))
@@ -600,16 +600,16 @@ namespace qAP9
 					{
 						this.IV9K.a(first, gqw7.a(firstShape, 1));
 						this.IV9K.i(first);
-						shapeDirections.EjEg(first, false);
+						shapeDirections.SetBool(first, false);
 						this.IV9K.a(second, gqw7.a(secondShape, 1));
 						this.IV9K.i(second);
-						shapeDirections.EjEg(second, false);
+						shapeDirections.SetBool(second, false);
 						this.IV9K.a(third, gqw7.a(thirdShape, 1));
 						this.IV9K.i(third);
-						shapeDirections.EjEg(third, false);
+						shapeDirections.SetBool(third, false);
 						this.IV9K.a(fourth, gqw7.a(fourthShape, 1));
 						this.IV9K.i(fourth);
-						shapeDirections.EjEg(fourth, false);
+						shapeDirections.SetBool(fourth, false);
 					}
 				}
 				crossingNodes.fj57();
@@ -738,20 +738,20 @@ namespace qAP9
 		private void MarkNeighbours(zaldaNia.Algorithms.Edge edge, bool forward, XqXT shapeDirections)
 		{
 			zaldaNia.Algorithms.Edge current = forward ? edge : this.IV9K.c(edge);
-			shapeDirections.EjEg(current, false);
+			shapeDirections.SetBool(current, false);
 			char first = this.IV9K.BjeZ(current)[0];
 			eVYW order = this.IV9K.b();
 			zaldaNia.Algorithms.Edge previous = order.q(current);
 			string previousShape = this.IV9K.BjeZ(previous);
 			if (previousShape != null && first == previousShape[0])
 			{
-				shapeDirections.EjEg(previous, true);
+				shapeDirections.SetBool(previous, true);
 			}
 			zaldaNia.Algorithms.Edge next = order.p(current);
 			string nextShape = this.IV9K.BjeZ(next);
 			if (nextShape != null && first == nextShape[0])
 			{
-				shapeDirections.EjEg(next, true);
+				shapeDirections.SetBool(next, true);
 			}
 		}
 
@@ -764,7 +764,7 @@ namespace qAP9
 
 		private bool IsShapeValid(zaldaNia.Algorithms.Edge edge, string shape, XqXT shapeDirections)
 		{
-			if (!shapeDirections.VjEc(edge) || edge.Source.XApW() == 1)
+			if (!shapeDirections.GetBool(edge) || edge.Source.XApW() == 1)
 			{
 				return true;
 			}
@@ -852,7 +852,7 @@ namespace qAP9
 			{
 				return true;
 			}
-			if (!shapeDirections.VjEc(current))
+			if (!shapeDirections.GetBool(current))
 			{
 				return true;
 			}
@@ -965,7 +965,7 @@ namespace qAP9
 
 		protected mV0i IV9K;
 
-		protected IAMR nV9C;
+		protected IDataProvider nV9C;
 
 		protected bool nV9r = false;
 

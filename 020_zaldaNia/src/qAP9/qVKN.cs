@@ -25,20 +25,20 @@ namespace qAP9
             {
                 return;
             }
-            IAMR keyMap = graph.ijb7(LlQv.QlQB);
-            IAMR linkMap = graph.ijb7(LlQv.ilQE);
+            IDataProvider keyMap = graph.ijb7(LlQv.QlQB);
+            IDataProvider linkMap = graph.ijb7(LlQv.ilQE);
             IDictionary<object, object> dictionary = new Bqwq();
             gqJh nodeCursor = graph.Vjbm();
             while (nodeCursor.vj5N())
             {
-                dictionary[keyMap.sjEN(nodeCursor.qjnJ)] = nodeCursor.qjnJ;
+                dictionary[keyMap.Get(nodeCursor.qjnJ)] = nodeCursor.qjnJ;
                 nodeCursor.fj57();
             }
             Lqf3 temporaryEdges = new Lqf3(graph.qAm8());
             for (nodeCursor = graph.Vjbm(); nodeCursor.vj5N(); nodeCursor.fj57())
             {
                 rAp6 source = nodeCursor.qjnJ;
-                object key = linkMap.sjEN(source);
+                object key = linkMap.Get(source);
                 if (key == null)
                 {
                     continue;

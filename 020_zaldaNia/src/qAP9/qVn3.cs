@@ -14,7 +14,7 @@ namespace qAP9
 	  private rlDQ layerer;
 	  private zqOz layerConstraints;
 	  private GqPM sequenceConstraints;
-	  private IAMR savedLayerIds;
+	  private IDataProvider savedLayerIds;
 	  private bool considerNodeLabels;
 	  private bool integratedNodeLabeling;
 	  private iq4j edgeSettings;
@@ -362,14 +362,14 @@ namespace qAP9
 		  throw new System.ArgumentException("User defined layering information not found!");
 		}
 
-		IAMR sourceGroups = graph.ijb7(Ulh1.ylh9);
+		IDataProvider sourceGroups = graph.ijb7(Ulh1.ylh9);
 		graph.Ijbk(Ulh1.ylh9);
-		IAMR targetGroups = graph.ijb7(Ulh1.qlhU);
+		IDataProvider targetGroups = graph.ijb7(Ulh1.qlhU);
 		graph.Ijbk(Ulh1.qlhU);
 		bundlingEnabled = CountBundledEdges(graph, edgeSettings) > 1;
 		componentIds = uhOT.chOk();
-		IAMR savedDirections = null;
-		IAMR savedParents = null;
+		IDataProvider savedDirections = null;
+		IDataProvider savedParents = null;
 		if (bundlingEnabled)
 		{
 		  savedParents = graph.ijb7(bAQy.cAQz);
@@ -400,7 +400,7 @@ namespace qAP9
 		NqCc labelInfos = uhOT.chOk();
 		EnlargeNodes(graph, originalBounds, labelInfos);
 		layerer.KY1Y((vlDV)strategy);
-		IAMR nodeTypes = graph.ijb7(rlDQ.El8O);
+		IDataProvider nodeTypes = graph.ijb7(rlDQ.El8O);
 		if (nodeTypes != null)
 		{
 		  graph.Ijbk(rlDQ.El8O);
@@ -478,7 +478,7 @@ namespace qAP9
 
 		if (bundlingEnabled)
 		{
-		  IAMR edgeInfos = graph.ijb7(iq4j.Yq4Y);
+		  IDataProvider edgeInfos = graph.ijb7(iq4j.Yq4Y);
 		  chOO hider = new chOO(graph);
 		  fqJR edges = graph.Cjbp();
 		  while (edges.vj5N())
@@ -542,8 +542,8 @@ namespace qAP9
 
 	  private void AssignTreeLayers(LqyC g)
 	  {
-		IAMR comparers = g.ijb7(DVn0);
-		IAMR previous = g.ijb7(IlmA.alml);
+		IDataProvider comparers = g.ijb7(DVn0);
+		IDataProvider previous = g.ijb7(IlmA.alml);
 		if (comparers != null)
 		{
 		  g.ujeh(IlmA.alml, comparers);
@@ -675,14 +675,14 @@ namespace qAP9
 		while (entries.vj5N())
 		{
 		  rAp6 node = entries.qjnJ;
-		  int depth = depths.FjE7(node);
+		  int depth = depths.GetInt(node);
 		  gqJh successors = node.cAp2();
 		  while (successors.vj5N())
 		  {
 			rAp6 successor = successors.qjnJ;
-			int newDepth = System.Math.Max(depths.FjE7(successor), depth + 1);
+			int newDepth = System.Math.Max(depths.GetInt(successor), depth + 1);
 			maxDepth = System.Math.Max(maxDepth, newDepth);
-			depths.JjEd(successor, newDepth);
+			depths.SetInt(successor, newDepth);
 			successors.fj57();
 		  }
 		  entries.fj57();
@@ -696,9 +696,9 @@ namespace qAP9
 		  int layer = 0;
 		  if (nd.YAp5() > 0)
 		  {
-			layer = maxDepth - depths.FjE7(nd);
+			layer = maxDepth - depths.GetInt(nd);
 		  }
-		  depths.JjEd(nd, layer);
+		  depths.SetInt(nd, layer);
 		  if (layer == 0)
 		  {
 			topNodes.Add(nd);
@@ -716,18 +716,18 @@ namespace qAP9
 
 	  private void AddSequenceConstraints(LqyC bou)
 	  {
-		IAMR comparerDP = bou.ijb7(DVn0);
+		IDataProvider comparerDP = bou.ijb7(DVn0);
 		if (comparerDP == null)
 		{
 		  return;
 		}
 
-		IAMR layerIdDP = bou.ijb7(ElHJ.FlHK);
+		IDataProvider layerIdDP = bou.ijb7(ElHJ.FlHK);
 		gqJh entries = bou.Vjbm();
 		while (entries.vj5N())
 		{
 		  rAp6 parent = entries.qjnJ;
-		  System.Collections.Generic.IComparer<object> comparer = (System.Collections.Generic.IComparer<object>) comparerDP.sjEN(parent);
+		  System.Collections.Generic.IComparer<object> comparer = (System.Collections.Generic.IComparer<object>) comparerDP.Get(parent);
 		  if (comparer != null)
 		  {
 			if (sequenceConstraints == null)
@@ -765,28 +765,28 @@ namespace qAP9
 		}
 	  }
 
-	  private static object GetLayerKey(rAp6 node, IAMR dpm)
+	  private static object GetLayerKey(rAp6 node, IDataProvider dpm)
 	  {
-		if (dpm == null || dpm.sjEN(node) == null)
+		if (dpm == null || dpm.Get(node) == null)
 		{
 		  return node;
 		}
-		return dpm.sjEN(node);
+		return dpm.Get(node);
 	  }
 
-	  private Lq4h GetEdgeInfo(zaldaNia.Algorithms.Edge y, IAMR cdp)
+	  private Lq4h GetEdgeInfo(zaldaNia.Algorithms.Edge y, IDataProvider cdp)
 	  {
-		if (cdp == null || cdp.sjEN(y) == null)
+		if (cdp == null || cdp.Get(y) == null)
 		{
 		  return WjXX.XjDU;
 		}
-		return (Lq4h) cdp.sjEN(y);
+		return (Lq4h) cdp.Get(y);
 	  }
 
-	  private void MarkEdgeDirections(LqyC g, IAMR directions)
+	  private void MarkEdgeDirections(LqyC g, IDataProvider directions)
 	  {
 		bool handleDirections = directions != null;
-		IAMR p = g.ijb7(iq4j.Yq4Y);
+		IDataProvider p = g.ijb7(iq4j.Yq4Y);
 		Lq4h defaultInfo = edgeSettings.XjDU;
 		XqXT edgeMap = uhOT.ahOd();
 		fqJR edges = g.Cjbp();
@@ -796,7 +796,7 @@ namespace qAP9
 		  Lq4h info = defaultInfo;
 		  if (p != null)
 		  {
-			object value = p.sjEN(e);
+			object value = p.Get(e);
 			if (value != null)
 			{
 			  info = (Lq4h) value;
@@ -807,11 +807,11 @@ namespace qAP9
 		  {
 			if (!handleDirections)
 			{
-			  edgeMap.EjEg(e, true);
+			  edgeMap.SetBool(e, true);
 			}
 			else
 			{
-			  edgeMap.EjEg(e, directions.VjEc(e));
+			  edgeMap.SetBool(e, directions.GetBool(e));
 			}
 		  }
 		  edges.fj57();
@@ -949,7 +949,7 @@ namespace qAP9
 			if (cell is vAzg)
 			{
 			  rAp6 n = ((vAzg) cell).a();
-			  LabelInfo info = (LabelInfo) labelInfos.sjEN(n);
+			  LabelInfo info = (LabelInfo) labelInfos.Get(n);
 			  if (info != null)
 			  {
 				bool isCentered = IsLabelCentered(cell, layers.Length);
@@ -1047,7 +1047,7 @@ namespace qAP9
 		  {
 			rAp6 n = iter.qjnJ;
 			fhpl l = g.JjK9(n);
-			g.Mjem(n, (Bhm5) originalBounds.sjEN(n));
+			g.Mjem(n, (Bhm5) originalBounds.Get(n));
 			g.djKu(n, l);
 			iter.fj57();
 		  }
@@ -1085,13 +1085,13 @@ namespace qAP9
 		Cqsf centerNodes = new Cqsf();
 		if (centerNodesPolicy == 3)
 		{
-		  IAMR centerNodeDM = graph.ijb7(RjXT);
+		  IDataProvider centerNodeDM = graph.ijb7(RjXT);
 		  if (centerNodeDM != null)
 		  {
 			gqJh nodes = graph.Vjbm();
 			while (nodes.vj5N())
 			{
-			  if (centerNodeDM.VjEc(nodes.qjnJ))
+			  if (centerNodeDM.GetBool(nodes.qjnJ))
 			  {
 				centerNodes.Add(nodes.qjnJ);
 			  }
@@ -1124,14 +1124,14 @@ namespace qAP9
 
 	  private Cqsf GetFirstLayerNodes(LqyC g)
 	  {
-		IAMR depths = g.ijb7(wVnv);
+		IDataProvider depths = g.ijb7(wVnv);
 		int best = int.MaxValue;
 		Cqsf result = new Cqsf();
 		gqJh nodes = g.Vjbm();
 		while (nodes.vj5N())
 		{
 		  rAp6 n = nodes.qjnJ;
-		  int actual = depths.FjE7(n);
+		  int actual = depths.GetInt(n);
 		  if (actual < best)
 		  {
 			result.Clear();
@@ -1198,12 +1198,12 @@ namespace qAP9
 		if (layeringStrategy == 6)
 		{
 		  savedLayerIds = g.ijb7(rlDZ.KlDy);
-		  IAMR userLayers = g.ijb7(wVnv);
+		  IDataProvider userLayers = g.ijb7(wVnv);
 		  g.ujeh(rlDZ.KlDy, userLayers);
 		  return;
 		}
 
-		IAMR layerIds = g.ijb7(ElHJ.FlHK);
+		IDataProvider layerIds = g.ijb7(ElHJ.FlHK);
 		if (layerIds == null)
 		{
 		  return;
@@ -1215,7 +1215,7 @@ namespace qAP9
 		while (rootIt.fh())
 		{
 		  object root = rootIt.qjo3();
-		  object layerId = layerIds.sjEN(root);
+		  object layerId = layerIds.Get(root);
 		  if (layerId == null)
 		  {
 			continue;
@@ -1237,7 +1237,7 @@ namespace qAP9
 		while (entries.vj5N())
 		{
 		  rAp6 n = entries.qjnJ;
-		  object layerId = layerIds.sjEN(n);
+		  object layerId = layerIds.Get(n);
 		  if (rootLayers.Contains(layerId))
 		  {
 			layerConstraints.IjeL(layerId);
@@ -1261,7 +1261,7 @@ namespace qAP9
 		while (ielie.vj5N())
 		{
 		  Edge edge = ielie.SjnK;
-		  if (depthMap.FjE7(edge.Target) < depthMap.FjE7(edge.Source))
+		  if (depthMap.GetInt(edge.Target) < depthMap.GetInt(edge.Source))
 		  {
 			treeEdges.zqOU(edge);
 		  }
@@ -1285,7 +1285,7 @@ namespace qAP9
 		  while (it.vj5N())
 		  {
 			Edge e = it.SjnK;
-			if (marked.VjEc(e))
+			if (marked.GetBool(e))
 			{
 			  if (treeEdgesSet.Add(e))
 			  {
@@ -1369,7 +1369,7 @@ namespace qAP9
 			if (cell is vAzg)
 			{
 			  rAp6 n = ((vAzg) cell).a();
-			  int d = ((vAzg) cells.sjEN(n)).vAz2;
+			  int d = ((vAzg) cells.Get(n)).vAz2;
 			  if (nodesByDepth.get_Item(d) == null)
 			  {
 				nodesByDepth.set_Item(d, new Cqsf());
@@ -1388,7 +1388,7 @@ namespace qAP9
 		  for (int i = 0; i < layerPos.Count; i++)
 		  {
 			rAp6 l = (rAp6) layerPos[i];
-			vAzg layerNode = (vAzg) cells.sjEN(l);
+			vAzg layerNode = (vAzg) cells.Get(l);
 
 			double lx1 = layerNode.c();
 			double lx2 = layerNode.YAz6;
@@ -1397,12 +1397,12 @@ namespace qAP9
 			for (int j = 0; j < childPos.Count; j++)
 			{
 			  rAp6 ch = (rAp6) childPos[j];
-			  vAzg childNode = (vAzg) cells.sjEN(ch);
+			  vAzg childNode = (vAzg) cells.Get(ch);
 
 			  double ccx1 = childNode.c();
 			  double ccx2 = childNode.YAz6;
 
-			  rAp6 k = (rAp6) parentMap.sjEN(ch);
+			  rAp6 k = (rAp6) parentMap.Get(ch);
 			  double currentDistance = 0;
 			  fhpl llc = g.JjK9(l);
 			  fhpl clc = g.JjK9(ch);
@@ -1421,7 +1421,7 @@ namespace qAP9
 				{
 				  continue;
 				}
-				if (componentIds.FjE7(l) != componentIds.FjE7(ch))
+				if (componentIds.GetInt(l) != componentIds.GetInt(ch))
 				{
 				  continue;
 				}
@@ -1452,7 +1452,7 @@ namespace qAP9
 			else if (cell is qAzk)
 			{
 			  qAzk dummy = (qAzk) cell;
-			  qqOh edgeDummies = (qqOh) dummies.sjEN(dummy.a());
+			  qqOh edgeDummies = (qqOh) dummies.Get(dummy.a());
 			  if (edgeDummies == null)
 			  {
 				edgeDummies = new qqOh();
@@ -1503,7 +1503,7 @@ namespace qAP9
 			{
 			  Edge edge = edges.SjnK;
 			  rAp6 par = edge.jAye(n);
-			  vAzg parentCell = (vAzg) cells.sjEN(par);
+			  vAzg parentCell = (vAzg) cells.Get(par);
 			  if (parentCell.vAz2 < node.vAz2)
 			  {
 				fhpl plc = g.JjK9(par);
@@ -1527,7 +1527,7 @@ namespace qAP9
 			}
 			else
 			{
-			  qqOh edgeDummies = (qqOh) dummies.sjEN(bestEdge);
+			  qqOh edgeDummies = (qqOh) dummies.Get(bestEdge);
 			  EAzF current = bestParent;
 			  uV1w dummyIt = edgeDummies.b();
 			  while (dummyIt.fh())
@@ -1550,11 +1550,11 @@ namespace qAP9
 		while (edges.vj5N())
 		{
 		  Edge e = edges.SjnK;
-		  qqOh bends = (qqOh) dummies.sjEN(e);
+		  qqOh bends = (qqOh) dummies.Get(e);
 		  if (bends != null && ((qAzk) bends.HqOL).IAzM == null)
 		  {
-			vAzg sourceCell = (vAzg) cells.sjEN(e.Source);
-			vAzg targetCell = (vAzg) cells.sjEN(e.Target);
+			vAzg sourceCell = (vAzg) cells.Get(e.Source);
+			vAzg targetCell = (vAzg) cells.Get(e.Target);
 			vAzg lowerLevel;
 			vAzg higherLevel;
 			if (sourceCell.vAz2 < targetCell.vAz2)
@@ -2009,7 +2009,7 @@ namespace qAP9
 		  if (cell is vAzg)
 		  {
 			rAp6 n = ((vAzg) cell).a();
-			LabelInfo info = (LabelInfo) labelInfos.sjEN(n);
+			LabelInfo info = (LabelInfo) labelInfos.Get(n);
 			if (info != null)
 			{
 			  double dist = info.centered ? 0.0 : info.maxWidth + nodeLabelSpacing;
@@ -2081,7 +2081,7 @@ namespace qAP9
 
 	  private void AssignCoordinates(LqyC g, pAQC[] layers, NqCc cells, XqXT dummies)
 	  {
-		IAMR nodeInfoDP = g.ijb7(LVn6);
+		IDataProvider nodeInfoDP = g.ijb7(LVn6);
 
 		for (int i = 0; i < layers.Length; i++)
 		{
@@ -2107,7 +2107,7 @@ namespace qAP9
 		RouteEdges(g, layers, cells, dummies);
 	  }
 
-	  private void PlaceNode(LqyC g, pAQC[] layers, vAzg cell, IAMR nodeInfoDP)
+	  private void PlaceNode(LqyC g, pAQC[] layers, vAzg cell, IDataProvider nodeInfoDP)
 	  {
 		rAp6 n = cell.a();
 		double radius = layers[cell.vAz2].b();
@@ -2120,7 +2120,7 @@ namespace qAP9
 
 		if (nodeInfoDP != null)
 		{
-		  if (nodeInfoDP is FAMG)
+		  if (nodeInfoDP is IDataAcceptor)
 		  {
 			jl7g vn = new jl7g();
 			vn.ql75 = cell.vAz2;
@@ -2128,11 +2128,11 @@ namespace qAP9
 			vn.nl7W = newLoc;
 			vn.ll7X = ih1s.dh1Z(cell.UAz0) - 90;
 			vn.ol7J = ih1s.dh1Z(cell.YAz6);
-			((FAMG) nodeInfoDP).Set(n, vn);
+			((IDataAcceptor) nodeInfoDP).Set(n, vn);
 			return;
 		  }
 
-		  jl7g value = (jl7g) nodeInfoDP.sjEN(n);
+		  jl7g value = (jl7g) nodeInfoDP.Get(n);
 		  if (value != null)
 		  {
 			value.ql75 = cell.vAz2;
@@ -2355,9 +2355,9 @@ namespace qAP9
 		  }
 
 		  qqOh esl = new qqOh();
-		  vAzg sourceCell = (vAzg) cells.sjEN(e.Source);
-		  vAzg targetCell = (vAzg) cells.sjEN(e.Target);
-		  qqOh rePath = (qqOh) dummies.sjEN(e);
+		  vAzg sourceCell = (vAzg) cells.Get(e.Source);
+		  vAzg targetCell = (vAzg) cells.Get(e.Target);
+		  qqOh rePath = (qqOh) dummies.Get(e);
 		  esl.Add(sourceCell);
 		  if (rePath != null)
 		  {
@@ -2432,7 +2432,7 @@ namespace qAP9
 
 	  private static int CountBundledEdges(LqyC g, iq4j settings)
 	  {
-		IAMR infos = g.ijb7(iq4j.Yq4Y);
+		IDataProvider infos = g.ijb7(iq4j.Yq4Y);
 		if (infos == null)
 		{
 		  return settings.XjDU.xjDG() ? g.vAmy() : 0;
@@ -2441,7 +2441,7 @@ namespace qAP9
 		fqJR edges = g.Cjbp();
 		while (edges.vj5N())
 		{
-		  object info = infos.sjEN(edges.SjnK);
+		  object info = infos.Get(edges.SjnK);
 		  if (info == null)
 		  {
 			if (settings.XjDU.xjDG())
@@ -2660,7 +2660,7 @@ namespace qAP9
 		internal bool centered;
 	  }
 
-	  private sealed class ListCondition : tA3v
+	  private sealed class ListCondition : DataProviderBase
 	  {
 		private readonly System.Collections.Generic.IList<object> items;
 
@@ -2669,7 +2669,7 @@ namespace qAP9
 		  items = A_0;
 		}
 
-		public override bool VjEc(object A_0)
+		public override bool GetBool(object A_0)
 		{
 		  return items.Contains(A_0);
 		}

@@ -60,7 +60,7 @@ namespace qAP9
 			{
 				keyedMapCopy = new gqDh(uhOT.chOk(), A_0, ElHJ.QlHL);
 			}
-			IAMR movable = A_0.ijb7(wl5v.Ql5s);
+			IDataProvider movable = A_0.ijb7(wl5v.Ql5s);
 			NqCc movableOverrides = uhOT.chOk();
 			if (movable != null)
 			{
@@ -72,7 +72,7 @@ namespace qAP9
 				while (edgeCursor.vj5N())
 				{
 					zaldaNia.Algorithms.Edge edge = edgeCursor.SjnK;
-					if (movable.VjEc(edge.Source) || movable.VjEc(edge.Target))
+					if (movable.GetBool(edge.Source) || movable.GetBool(edge.Target))
 					{
 						VlAI.KlVH(A_0, edge, true);
 					}
@@ -87,12 +87,12 @@ namespace qAP9
 			{
 				NqCc newParents = uhOT.chOk();
 				A_0.ujeh(jVtV, newParents);
-				IAMR parentIds = A_0.ijb7(LlQv.ilQE);
+				IDataProvider parentIds = A_0.ijb7(LlQv.ilQE);
 				mapBackup.ujeh(LlQv.ilQE, new ParentIdMap(newParents, parentIds));
-				IAMR groupIds = A_0.ijb7(LlQv.QlQB);
+				IDataProvider groupIds = A_0.ijb7(LlQv.QlQB);
 				mapBackup.ujeh(LlQv.QlQB, new IdOrSelfMap(groupIds));
 			}
-			IAMR directedness = A_0.ijb7(wl5v.Bl5g);
+			IDataProvider directedness = A_0.ijb7(wl5v.Bl5g);
 			if (directedness != null)
 			{
 				XqXT reversed = uhOT.ahOd();
@@ -100,19 +100,19 @@ namespace qAP9
 				while (edges.vj5N())
 				{
 					zaldaNia.Algorithms.Edge edge = edges.SjnK;
-					if (directedness.yjEk(edge) < 0.0)
+					if (directedness.GetDouble(edge) < 0.0)
 					{
 						A_0.ReverseEdge(edge);
 						reversedEdges.Add(edge);
-						reversed.EjEg(edge, true);
+						reversed.SetBool(edge, true);
 					}
 					edges.fj57();
 				}
 				mapBackup.ujeh(wl5v.Bl5g, new DirectedFlagMap(directedness));
 				if (!reversedEdges.kqOp())
 				{
-					IAMR sourceMap = A_0.ijb7(Ulh1.ylh9);
-					IAMR targetMap = A_0.ijb7(Ulh1.qlhU);
+					IDataProvider sourceMap = A_0.ijb7(Ulh1.ylh9);
+					IDataProvider targetMap = A_0.ijb7(Ulh1.qlhU);
 					if (sourceMap != null || targetMap != null)
 					{
 						mapBackup.ujeh(Ulh1.ylh9, new SourceSideMap(reversed, targetMap, sourceMap));
@@ -186,7 +186,7 @@ namespace qAP9
 
 		public virtual bool a(rAp6 A_0)
 		{
-			return filteredNodes != null && filteredNodes.sjEN(A_0) != null;
+			return filteredNodes != null && filteredNodes.Get(A_0) != null;
 		}
 
 		public virtual void b(LqyC A_0)
@@ -227,40 +227,40 @@ namespace qAP9
 		internal static readonly object jVtV = "FilterManager.NEW_PARENT_ID_DPKEY";
 		internal static readonly object DVtq = "FilterManager.MOVABLE_ELEMENTS_DPKEY";
 
-		private sealed class ParentIdMap : tA3v
+		private sealed class ParentIdMap : DataProviderBase
 		{
 			private readonly NqCc newParents;
-			private readonly IAMR parentIds;
+			private readonly IDataProvider parentIds;
 
-			public ParentIdMap(NqCc f, IAMR g)
+			public ParentIdMap(NqCc f, IDataProvider g)
 			{
 				newParents = f;
 				parentIds = g;
 			}
 
-			public override object sjEN(object f)
+			public override object Get(object f)
 			{
-				object parent = newParents.sjEN(f);
+				object parent = newParents.Get(f);
 				if (parent == null)
 				{
-					return parentIds.sjEN(f);
+					return parentIds.Get(f);
 				}
 				return parent;
 			}
 		}
 
-		private sealed class IdOrSelfMap : tA3v
+		private sealed class IdOrSelfMap : DataProviderBase
 		{
-			private readonly IAMR ids;
+			private readonly IDataProvider ids;
 
-			public IdOrSelfMap(IAMR f)
+			public IdOrSelfMap(IDataProvider f)
 			{
 				ids = f;
 			}
 
-			public override object sjEN(object f)
+			public override object Get(object f)
 			{
-				object id = ids == null ? null : ids.sjEN(f);
+				object id = ids == null ? null : ids.Get(f);
 				if (id == null)
 				{
 					return f;
@@ -269,102 +269,102 @@ namespace qAP9
 			}
 		}
 
-		private sealed class DirectedFlagMap : tA3v
+		private sealed class DirectedFlagMap : DataProviderBase
 		{
-			private readonly IAMR directedness;
+			private readonly IDataProvider directedness;
 
-			public DirectedFlagMap(IAMR f)
+			public DirectedFlagMap(IDataProvider f)
 			{
 				directedness = f;
 			}
 
-			public override double yjEk(object f)
+			public override double GetDouble(object f)
 			{
-				return directedness.yjEk(f) != 0.0 ? 1 : 0;
+				return directedness.GetDouble(f) != 0.0 ? 1 : 0;
 			}
 		}
 
-		private sealed class SourceSideMap : tA3v
+		private sealed class SourceSideMap : DataProviderBase
 		{
 			private readonly XqXT reversed;
-			private readonly IAMR reversedValues;
-			private readonly IAMR values;
+			private readonly IDataProvider reversedValues;
+			private readonly IDataProvider values;
 
-			public SourceSideMap(XqXT f, IAMR g, IAMR h)
+			public SourceSideMap(XqXT f, IDataProvider g, IDataProvider h)
 			{
 				reversed = f;
 				reversedValues = g;
 				values = h;
 			}
 
-			public override object sjEN(object f)
+			public override object Get(object f)
 			{
-				if (reversed.VjEc(f))
+				if (reversed.GetBool(f))
 				{
 					if (reversedValues == null)
 					{
 						return null;
 					}
-					return reversedValues.sjEN(f);
+					return reversedValues.Get(f);
 				}
-				return values == null ? null : values.sjEN(f);
+				return values == null ? null : values.Get(f);
 			}
 		}
 
-		private sealed class TargetSideMap : tA3v
+		private sealed class TargetSideMap : DataProviderBase
 		{
 			private readonly XqXT reversed;
-			private readonly IAMR reversedValues;
-			private readonly IAMR values;
+			private readonly IDataProvider reversedValues;
+			private readonly IDataProvider values;
 
-			public TargetSideMap(XqXT f, IAMR g, IAMR h)
+			public TargetSideMap(XqXT f, IDataProvider g, IDataProvider h)
 			{
 				reversed = f;
 				reversedValues = g;
 				values = h;
 			}
 
-			public override object sjEN(object f)
+			public override object Get(object f)
 			{
-				if (reversed.VjEc(f))
+				if (reversed.GetBool(f))
 				{
 					if (reversedValues == null)
 					{
 						return null;
 					}
-					return reversedValues.sjEN(f);
+					return reversedValues.Get(f);
 				}
-				return values == null ? null : values.sjEN(f);
+				return values == null ? null : values.Get(f);
 			}
 		}
 
-		private sealed class MovableOverrideMap : tA3v
+		private sealed class MovableOverrideMap : DataProviderBase
 		{
 			private readonly NqCc overrides;
-			private readonly IAMR movable;
+			private readonly IDataProvider movable;
 
-			public MovableOverrideMap(NqCc f, IAMR g)
+			public MovableOverrideMap(NqCc f, IDataProvider g)
 			{
 				overrides = f;
 				movable = g;
 			}
 
-			public override bool VjEc(object f)
+			public override bool GetBool(object f)
 			{
-				if (overrides.sjEN(f) != null)
+				if (overrides.Get(f) != null)
 				{
-					return overrides.VjEc(f);
+					return overrides.GetBool(f);
 				}
-				return movable.VjEc(f);
+				return movable.GetBool(f);
 			}
 		}
 
-		private class MovableElementsMap : CAMh, IAMR, FAMG
+		private class MovableElementsMap : CAMh, IDataProvider, IDataAcceptor
 		{
-			private readonly IAMR movable;
+			private readonly IDataProvider movable;
 			private readonly NqCc overrides;
 
-			internal MovableElementsMap(IAMR f, NqCc g)
+			internal MovableElementsMap(IDataProvider f, NqCc g)
 			{
 				movable = f;
 				overrides = g;
@@ -375,43 +375,43 @@ namespace qAP9
 				throw new NotSupportedException();
 			}
 
-			public virtual void JjEd(object f, int g)
+			public virtual void SetInt(object f, int g)
 			{
 				throw new NotSupportedException();
 			}
 
-			public virtual void qjEx(object f, double g)
+			public virtual void SetDouble(object f, double g)
 			{
 				throw new NotSupportedException();
 			}
 
-			public virtual void EjEg(object f, bool g)
+			public virtual void SetBool(object f, bool g)
 			{
-				overrides.EjEg(f, g);
+				overrides.SetBool(f, g);
 			}
 
-			public virtual object sjEN(object f)
+			public virtual object Get(object f)
 			{
 				throw new NotSupportedException();
 			}
 
-			public virtual int FjE7(object f)
+			public virtual int GetInt(object f)
 			{
 				throw new NotSupportedException();
 			}
 
-			public virtual double yjEk(object f)
+			public virtual double GetDouble(object f)
 			{
 				throw new NotSupportedException();
 			}
 
-			public virtual bool VjEc(object f)
+			public virtual bool GetBool(object f)
 			{
-				if (overrides.sjEN(f) != null)
+				if (overrides.Get(f) != null)
 				{
-					return overrides.VjEc(f);
+					return overrides.GetBool(f);
 				}
-				return movable.VjEc(f);
+				return movable.GetBool(f);
 			}
 		}
 	}

@@ -25,9 +25,9 @@ using zaldaNia.Layout.YProps;
 
 namespace qAP9 {
     internal class qVzj {
-        private IAMR originalNodeBounds;
+        private IDataProvider originalNodeBounds;
 
-        private IAMR originalEdgePaths;
+        private IDataProvider originalEdgePaths;
 
         internal virtual void a(LqyC graph, YqQ4 orientation, Wqzp mirrorMask) {
             if ((sbyte)orientation != 0) {
@@ -86,22 +86,22 @@ namespace qAP9 {
         private static bool IsMirrored(YqQ4 orientation, Wqzp mirrorMask) {
             return NAB6.yABB(orientation, mirrorMask);
         }
-        private class OrientedBoundsProvider : tA3v {
-            private readonly IAMR inner;
+        private class OrientedBoundsProvider : DataProviderBase {
+            private readonly IDataProvider inner;
 
             private readonly sbyte orientation;
 
             private readonly int mirrorMask;
 
-            internal OrientedBoundsProvider(IAMR b, sbyte c, int d) {
+            internal OrientedBoundsProvider(IDataProvider b, sbyte c, int d) {
                 inner = b;
                 orientation = c;
                 mirrorMask = d;
             }
 
-            public override object sjEN(object b) {
-                if (inner.sjEN(b) is vAxE) {
-                    vAxE bounds = (vAxE)inner.sjEN(b);
+            public override object Get(object b) {
+                if (inner.Get(b) is vAxE) {
+                    vAxE bounds = (vAxE)inner.Get(b);
                     return Transform(bounds);
                 }
 
@@ -124,22 +124,22 @@ namespace qAP9 {
             }
         }
 
-        private class OrientedPathProvider : tA3v {
-            private readonly IAMR inner;
+        private class OrientedPathProvider : DataProviderBase {
+            private readonly IDataProvider inner;
 
             private readonly sbyte orientation;
 
             private readonly int mirrorMask;
 
-            internal OrientedPathProvider(IAMR b, sbyte c, int d) {
+            internal OrientedPathProvider(IDataProvider b, sbyte c, int d) {
                 inner = b;
                 orientation = c;
                 mirrorMask = d;
             }
 
-            public override object sjEN(object b) {
-                if (inner.sjEN(b) is mhpm) {
-                    mhpm path = (mhpm)inner.sjEN(b);
+            public override object Get(object b) {
+                if (inner.Get(b) is mhpm) {
+                    mhpm path = (mhpm)inner.Get(b);
                     return Transform(path);
                 }
 

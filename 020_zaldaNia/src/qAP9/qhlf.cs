@@ -18,7 +18,7 @@ namespace qAP9
 
 			protected override void djNo(rAp6 node, int number)
 			{
-				if (marks.sjEN(node) == null)
+				if (marks.Get(node) == null)
 				{
 					marks.Set(node, Red);
 				}
@@ -27,11 +27,11 @@ namespace qAP9
 			protected override void ajNt(zaldaNia.Algorithms.Edge edge, rAp6 node, bool flag)
 			{
 				rAp6 opposite = edge.jAye(node);
-				if (marks.sjEN(node) == null)
+				if (marks.Get(node) == null)
 				{
-					marks.Set(node, (marks.sjEN(opposite) == Red) ? Blue : Red);
+					marks.Set(node, (marks.Get(opposite) == Red) ? Blue : Red);
 				}
-				else if (marks.sjEN(node) == marks.sjEN(opposite))
+				else if (marks.Get(node) == marks.Get(opposite))
 				{
 					isBipartite = false;
 				}

@@ -61,8 +61,8 @@ namespace qAP9
 				return false;
 			}
 			Lqf3 candidates = null;
-			IAMR firstProvider = graph.ijb7(YldG.Cld3);
-			IAMR secondProvider = graph.ijb7(ElHJ.QlHL);
+			IDataProvider firstProvider = graph.ijb7(YldG.Cld3);
+			IDataProvider secondProvider = graph.ijb7(ElHJ.QlHL);
 			if (this.a(graph.Vjbm(), firstProvider, secondProvider))
 			{
 				this.a(false);
@@ -356,12 +356,12 @@ namespace qAP9
 
 		private static zaldaNia.Algorithms.Edge FindParentEdge(rAp6 node, NqCc depths)
 		{
-			int depth = depths.FjE7(node);
+			int depth = depths.GetInt(node);
 			fqJR outEdges = node.BApE(null);
 			while (outEdges.vj5N())
 			{
 				zaldaNia.Algorithms.Edge edge = outEdges.SjnK;
-				if (depths.FjE7(edge.Target) == depth - 1)
+				if (depths.GetInt(edge.Target) == depth - 1)
 				{
 					return edge;
 				}
@@ -375,7 +375,7 @@ namespace qAP9
 			rV2D.TreeInfo tree = (rV2D.TreeInfo)c()[0];
 			rAp6 root = tree.Root;
 			System.Collections.Generic.ISet<object> directedEdges = tree.DirectedEdges;
-			IAMR edgeProvider = graph.ijb7(YldG.VldY);
+			IDataProvider edgeProvider = graph.ijb7(YldG.VldY);
 			XqXT edgeSettings = e();
 			zaldaNia.Algorithms.Edge rootEdge = null;
 
@@ -411,7 +411,7 @@ namespace qAP9
 
 			zaldaNia.Algorithms.Edge firstEdge = layerStructure.l().b().SjnK;
 			NqCc depths = layoutInfo.a().IjbT();
-			depths.JjEd(root, 1);
+			depths.SetInt(root, 1);
 			rAp6 previousChild = null;
 			tree.DummyNodes = new Cqsf();
 			oqwb treeEdges = new oqwb((System.Collections.Generic.ICollection<object>)tree.Edges);
@@ -424,7 +424,7 @@ namespace qAP9
 				rAp6 node = queue.GqsS();
 				Phhn children = new Phhn();
 				zaldaNia.Algorithms.Edge parentEdge = null;
-				int childDepth = depths.FjE7(node) + 1;
+				int childDepth = depths.GetInt(node) + 1;
 				fqJR outEdges = node.BApE(null);
 				while (outEdges.vj5N())
 				{
@@ -436,10 +436,10 @@ namespace qAP9
 						{
 							children.Add(edge);
 							queue.XqOG(target);
-							depths.JjEd(target, childDepth);
+							depths.SetInt(target, childDepth);
 						}
 					}
-					else if (node != root && depths.FjE7(target) == depths.FjE7(node) - 1)
+					else if (node != root && depths.GetInt(target) == depths.GetInt(node) - 1)
 					{
 						if (parentEdge != null)
 						{
@@ -460,10 +460,10 @@ namespace qAP9
 						{
 							children.Add(edge);
 							queue.XqOG(source);
-							depths.JjEd(source, childDepth);
+							depths.SetInt(source, childDepth);
 						}
 					}
-					else if (node != root && depths.FjE7(source) == depths.FjE7(node) - 1)
+					else if (node != root && depths.GetInt(source) == depths.GetInt(node) - 1)
 					{
 						if (parentEdge != null)
 						{
@@ -487,7 +487,7 @@ namespace qAP9
 						layerStructure.Kj26(edge);
 						layerStructure.a(edge, child, layerStructure.l());
 					}
-					if (previousChild != null && depths.FjE7(previousChild) == childDepth)
+					if (previousChild != null && depths.GetInt(previousChild) == childDepth)
 					{
 						siblingPairs.Add(new rV2D.NodePair(previousChild, child));
 					}
@@ -498,7 +498,7 @@ namespace qAP9
 				{
 					rAp6 dummy = CreateDummyNode(graph, node, tree, (zaldaNia.Algorithms.Edge)null, direction, true);
 					zaldaNia.Algorithms.Edge dummyEdge = dummy.CApn;
-					depths.JjEd(dummy, childDepth - 1);
+					depths.SetInt(dummy, childDepth - 1);
 					double maxLength = 0;
 					fqJR groupCursor = children.thhs();
 					while (groupCursor.vj5N())
@@ -655,10 +655,10 @@ namespace qAP9
 			}
 			rAp6 root = tree.Root;
 			rAp6 previousChild = null;
-			IAMR edgeProvider = graph.ijb7(YldG.VldY);
+			IDataProvider edgeProvider = graph.ijb7(YldG.VldY);
 			XqXT edgeSettings = this.e();
 			NqCc depths = graph.IjbT();
-			depths.JjEd(root, 1);
+			depths.SetInt(root, 1);
 			tree.DummyNodes = new Cqsf();
 			oqwb treeEdges = new oqwb((System.Collections.Generic.ICollection<object>)tree.Edges);
 			System.Collections.Generic.ISet<object> directedEdges = tree.DirectedEdges;
@@ -699,7 +699,7 @@ namespace qAP9
 				{
 					continue;
 				}
-				int childDepth = depths.FjE7(node) + 1;
+				int childDepth = depths.GetInt(node) + 1;
 				zaldaNia.Algorithms.Edge dummyEdge = null;
 				double maxLength = 0;
 				rAp6 dummy = null;
@@ -707,7 +707,7 @@ namespace qAP9
 				{
 					dummy = CreateDummyNode(graph, node, tree, rootEdge, direction, flag);
 					dummyEdge = dummy.CApn;
-					depths.JjEd(dummy, childDepth - 1);
+					depths.SetInt(dummy, childDepth - 1);
 				}
 				fqJR childCursor = children.thhs();
 				while (childCursor.vj5N())
@@ -742,10 +742,10 @@ namespace qAP9
 							edgeSettings.Set(edge, copy);
 						}
 					}
-					depths.JjEd(child, childDepth);
+					depths.SetInt(child, childDepth);
 					layerStructure.Kj26(edge);
 					layerStructure.a(edge, child, ports);
-					if (previousChild != null && depths.FjE7(previousChild) == childDepth)
+					if (previousChild != null && depths.GetInt(previousChild) == childDepth)
 					{
 						AddSiblingEdge(previousChild, child, depths, direction);
 					}
@@ -917,22 +917,22 @@ namespace qAP9
 
 		private void MarkEdges(LqyC graph)
 		{
-			IAMR provider = graph.ijb7(CVEw.mVEZ);
+			IDataProvider provider = graph.ijb7(CVEw.mVEZ);
 			if (provider == null)
 			{
 				return;
 			}
-			if (!((object)provider is FAMG))
+			if (!((object)provider is IDataAcceptor))
 			{
 				return;
 			}
-			FAMG marker = (FAMG)(object)provider;
+			IDataAcceptor marker = (IDataAcceptor)(object)provider;
 			if (l())
 			{
 				fqJR edges = graph.Cjbp();
 				while (edges.vj5N())
 				{
-					marker.EjEg(edges.SjnK, true);
+					marker.SetBool(edges.SjnK, true);
 					edges.fj57();
 				}
 				return;
@@ -952,7 +952,7 @@ namespace qAP9
 				fqJR edges = ((rV2D.TreeInfo)iterator.qjo3()).Edges.thhs();
 				while (edges.vj5N())
 				{
-					marker.EjEg(edges.SjnK, true);
+					marker.SetBool(edges.SjnK, true);
 					edges.fj57();
 				}
 			}

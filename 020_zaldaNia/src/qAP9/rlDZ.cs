@@ -6,20 +6,20 @@ namespace qAP9 {
         public rlDZ() {
         }
 
-        public virtual int RYON([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] IAMR layerId, [NotNull] FAMG normalizedLayerId) {
+        public virtual int RYON([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] IDataProvider layerId, [NotNull] IDataAcceptor normalizedLayerId) {
             if (graph.fAm4()) {
                 return 0;
             }
             rAp6[] nodes = graph.DAmL();
             Mqfm.a((System.Array)nodes, aA0I.IA0S(layerId));
-            int offset = layerId.FjE7(nodes[0]);
+            int offset = layerId.GetInt(nodes[0]);
             int previousLayer = offset;
             for (int i = 0; i < nodes.Length; ++i) {
-                int layer = layerId.FjE7(nodes[i]);
+                int layer = layerId.GetInt(nodes[i]);
                 if (layer - previousLayer > 1) {
                     offset += (layer - previousLayer) - 1;
                 }
-                normalizedLayerId.JjEd(nodes[i], layer - offset);
+                normalizedLayerId.SetInt(nodes[i], layer - offset);
                 previousLayer = layer;
             }
             return (previousLayer - offset) + 1;
@@ -29,7 +29,7 @@ namespace qAP9 {
             if (graph.fAm4()) {
                 return 0;
             }
-            IAMR dp = graph.ijb7(KlDy);
+            IDataProvider dp = graph.ijb7(KlDy);
             if (dp == null) {
                 throw new System.ArgumentException("Given graph does not yield LAYER_ID_KEY DataProvider");
             }

@@ -39,7 +39,7 @@ namespace qAP9
 			{
 				node = nodes.qjnJ;
 				value = result ? vector[node.mApJ()] : 0.0;
-				centrality.qjEx(node, value);
+				centrality.SetDouble(node, value);
 				nodes.fj57();
 			}
 			copy.xY6i();

@@ -157,16 +157,16 @@ namespace qAP9 {
 
 		internal void coreMapGraph(khhW<YlRY> labelDpKey) {
 			wrapDataProviders(originalGraph);
-			IAMR toNewNodeFactory = originalGraph.ijb7(ElHJ.FlHK);
+			IDataProvider toNewNodeFactory = originalGraph.ijb7(ElHJ.FlHK);
 			ujeh(ElHJ.FlHK, new OriginalNodeDataProvider(this, toNewNodeFactory));
-			IAMR toNewEdgeFactory = originalGraph.ijb7(ElHJ.AlHC);
+			IDataProvider toNewEdgeFactory = originalGraph.ijb7(ElHJ.AlHC);
 			ujeh(ElHJ.AlHC, new OriginalEdgeDataProvider(this, toNewEdgeFactory));
 
 			if (labelDpKey == null) {
 				return;
 			}
 
-			IAMR labelDp = ijb7(labelDpKey);
+			IDataProvider labelDp = ijb7(labelDpKey);
 			if (labelDp == null) {
 				return;
 			}
@@ -175,7 +175,7 @@ namespace qAP9 {
 				PAYe[] edgeLayouts = tj2G(edge);
 				for (int i = 0; i < edgeLayouts.Length; i++) {
 					PAYe labelLayout = edgeLayouts[i];
-					YlRY value = labelDp.sjEN(labelLayout) as YlRY;
+					YlRY value = labelDp.Get(labelLayout) as YlRY;
 					DAYT copyLabelLayout = labelLayout as DAYT;
 					if (value == null || copyLabelLayout == null) {
 						continue;
@@ -194,12 +194,12 @@ namespace qAP9 {
 		private void wrapDataProviders(ti graph) {
 			object[] oldNodeDps = graph.sjbd();
 			for (int i = 0; i < oldNodeDps.Length; i++) {
-				IAMR factory = graph.ijb7(oldNodeDps[i]);
+				IDataProvider factory = graph.ijb7(oldNodeDps[i]);
 				if (factory.GetType().Equals(nodeMapType)) {
 					ujeh(oldNodeDps[i], new NodeMapWrapper(this, (NqCc) factory));
 				} else if (factory.GetType().Equals(edgeMapType)) {
 					ujeh(oldNodeDps[i], new EdgeMapWrapper(this, (XqXT) factory));
-				} else if (factory is FAMG) {
+				} else if (factory is IDataAcceptor) {
 					ujeh(oldNodeDps[i], new DataAcceptorWrapper(this, factory));
 				} else {
 					ujeh(oldNodeDps[i], new DataProviderWrapper(this, factory));
@@ -288,7 +288,7 @@ namespace qAP9 {
 		[NotNull]
 		public override eAYX OjLx(
 			[NotNull] rAp6 copiedNode) {
-			eAYX nodeLayout = (eAYX) nodeLayoutDpKey.sjEN(copiedNode);
+			eAYX nodeLayout = (eAYX) nodeLayoutDpKey.Get(copiedNode);
 			if (nodeLayout == null) {
 				nodeLayout = new RAYx();
 				nodeLayoutDpKey.Set(copiedNode, nodeLayout);
@@ -305,7 +305,7 @@ namespace qAP9 {
 		[NotNull]
 		public override RAY7 OjLx(
 			[NotNull] zaldaNia.Algorithms.Edge copiedEdge) {
-			RAY7 edgeLayout = (RAY7) edgeLayoutDpKey.sjEN(copiedEdge);
+			RAY7 edgeLayout = (RAY7) edgeLayoutDpKey.Get(copiedEdge);
 			if (edgeLayout == null) {
 				edgeLayout = new NAYb();
 				edgeLayoutDpKey.Set(copiedEdge, edgeLayout);
@@ -323,7 +323,7 @@ namespace qAP9 {
 		public override gAYd[] bjL5(
 			[NotNull] rAp6 copiedNode) {
 			gAYd[] nodeLabelLayout
-				= (gAYd[]) nodeToNodeLayoutDpKey.sjEN(copiedNode);
+				= (gAYd[]) nodeToNodeLayoutDpKey.Get(copiedNode);
 			if (nodeLabelLayout == null) {
 				nodeLabelLayout = new gAYd[0];
 				nodeToNodeLayoutDpKey.Set(copiedNode, nodeLabelLayout);
@@ -341,7 +341,7 @@ namespace qAP9 {
 		public override PAYe[] bjL5(
 			[NotNull] zaldaNia.Algorithms.Edge copiedEdge) {
 			PAYe[] edgeLabelLayout
-				= (PAYe[]) edgeToEdgeLayoutDpKey.sjEN(copiedEdge);
+				= (PAYe[]) edgeToEdgeLayoutDpKey.Get(copiedEdge);
 			if (edgeLabelLayout == null) {
 				edgeLabelLayout = new PAYe[0];
 				edgeToEdgeLayoutDpKey.Set(copiedEdge, edgeLabelLayout);
@@ -388,7 +388,7 @@ namespace qAP9 {
 			gqJh nodes = Vjbm();
 			while (nodes.vj5N()) {
 				rAp6 node = nodes.qjnJ;
-				object o = origNodeDpKey.sjEN(node);
+				object o = origNodeDpKey.Get(node);
 				if (o != null) {
 					eAYX nodeLayout = OjLx(node);
 					if (nodeLayout != null) {
@@ -417,7 +417,7 @@ namespace qAP9 {
 			fqJR edges = Cjbp();
 			while (edges.vj5N()) {
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
-				object origEdge = origEdgeDpKey.sjEN(edge);
+				object origEdge = origEdgeDpKey.Get(edge);
 				if (origEdge != null) {
 					RAY7 pal = OjLx(edge);
 					if (pal != null) {
@@ -464,7 +464,7 @@ namespace qAP9 {
 		/// <returns>The original node object.</returns>
 		[CanBeNull]
 		public virtual object bjaq([NotNull] rAp6 copiedNode) {
-			return origNodeDpKey.sjEN(copiedNode);
+			return origNodeDpKey.Get(copiedNode);
 		}
 
 		/// <summary>
@@ -474,7 +474,7 @@ namespace qAP9 {
 		/// <returns>The original edge object.</returns>
 		[CanBeNull]
 		public virtual object Ajal([NotNull] zaldaNia.Algorithms.Edge copiedEdge) {
-			return origEdgeDpKey.sjEN(copiedEdge);
+			return origEdgeDpKey.Get(copiedEdge);
 		}
 
 		/// <summary>
@@ -580,18 +580,18 @@ namespace qAP9 {
 		/// Returns for a copied node the value of the original data provider
 		/// for its original node, or the original node itself.
 		/// </summary>
-		private sealed class OriginalNodeDataProvider : tA3v {
-			private readonly IAMR originalDp;
+		private sealed class OriginalNodeDataProvider : DataProviderBase {
+			private readonly IDataProvider originalDp;
 			private readonly rqyb outerInstance;
 
-			public OriginalNodeDataProvider(rqyb enclosingInstance, IAMR originalDp) {
+			public OriginalNodeDataProvider(rqyb enclosingInstance, IDataProvider originalDp) {
 				this.outerInstance = enclosingInstance;
 				this.originalDp = originalDp;
 			}
 
-			public override object sjEN(object d) {
+			public override object Get(object d) {
 				if (d is rAp6) {
-					object orig = outerInstance.origNodeDpKey.sjEN(d);
+					object orig = outerInstance.origNodeDpKey.Get(d);
 					if (orig == null) {
 						return null;
 					}
@@ -600,7 +600,7 @@ namespace qAP9 {
 						return orig;
 					}
 
-					return originalDp.sjEN(orig);
+					return originalDp.Get(orig);
 				}
 
 				return null;
@@ -611,18 +611,18 @@ namespace qAP9 {
 		/// Returns for a copied edge the value of the original data provider
 		/// for its original edge, or the original edge itself.
 		/// </summary>
-		private sealed class OriginalEdgeDataProvider : tA3v {
-			private readonly IAMR originalDp;
+		private sealed class OriginalEdgeDataProvider : DataProviderBase {
+			private readonly IDataProvider originalDp;
 			private readonly rqyb outerInstance;
 
-			public OriginalEdgeDataProvider(rqyb enclosingInstance, IAMR originalDp) {
+			public OriginalEdgeDataProvider(rqyb enclosingInstance, IDataProvider originalDp) {
 				this.outerInstance = enclosingInstance;
 				this.originalDp = originalDp;
 			}
 
-			public override object sjEN(object d) {
+			public override object Get(object d) {
 				if (d is zaldaNia.Algorithms.Edge) {
-					object orig = outerInstance.origEdgeDpKey.sjEN(d);
+					object orig = outerInstance.origEdgeDpKey.Get(d);
 					if (orig == null) {
 						return null;
 					}
@@ -631,7 +631,7 @@ namespace qAP9 {
 						return orig;
 					}
 
-					return originalDp.sjEN(orig);
+					return originalDp.Get(orig);
 				}
 
 				return null;
@@ -641,8 +641,8 @@ namespace qAP9 {
 		/// <summary>
 		/// Forwards queries for copied elements to a data provider of the original graph.
 		/// </summary>
-		internal class DataProviderWrapper : IAMR {
-			internal IAMR oldNodeDp;
+		internal class DataProviderWrapper : IDataProvider {
+			internal IDataProvider oldNodeDp;
 			private readonly rqyb outerInstance;
 
 			/// <summary>
@@ -650,15 +650,15 @@ namespace qAP9 {
 			/// </summary>
 			/// <param name="enclosingInstance"></param>
 			/// <param name="oldNodeDp"></param>
-			internal DataProviderWrapper(rqyb enclosingInstance, IAMR oldNodeDp) {
+			internal DataProviderWrapper(rqyb enclosingInstance, IDataProvider oldNodeDp) {
 				this.outerInstance = enclosingInstance;
 				this.oldNodeDp = oldNodeDp;
 			}
 
-			public virtual object sjEN(object d) {
+			public virtual object Get(object d) {
 				object orig = getOriginal(d);
 				if (orig != null) {
-					return oldNodeDp.sjEN(orig);
+					return oldNodeDp.Get(orig);
 				}
 
 				return null;
@@ -669,10 +669,10 @@ namespace qAP9 {
 			/// </summary>
 			/// <param name="d">The d.</param>
 			/// <returns>int integer.</returns>
-			public virtual int FjE7(object d) {
+			public virtual int GetInt(object d) {
 				object orig = getOriginal(d);
 				if (orig != null) {
-					return oldNodeDp.FjE7(orig);
+					return oldNodeDp.GetInt(orig);
 				}
 
 				return 0;
@@ -683,10 +683,10 @@ namespace qAP9 {
 			/// </summary>
 			/// <param name="d">The d.</param>
 			/// <returns>double value.</returns>
-			public virtual double yjEk(object d) {
+			public virtual double GetDouble(object d) {
 				object orig = getOriginal(d);
 				if (orig != null) {
-					return oldNodeDp.yjEk(orig);
+					return oldNodeDp.GetDouble(orig);
 				}
 
 				return 0.0;
@@ -697,9 +697,9 @@ namespace qAP9 {
 			/// </summary>
 			/// <param name="d">The d.</param>
 			/// <returns>bool value.</returns>
-			public virtual bool VjEc(object d) {
+			public virtual bool GetBool(object d) {
 				object orig = getOriginal(d);
-				return orig != null && oldNodeDp.VjEc(orig);
+				return orig != null && oldNodeDp.GetBool(orig);
 			}
 
 			/// <summary>
@@ -709,7 +709,7 @@ namespace qAP9 {
 			/// <returns>The original element.</returns>
 			internal virtual object getOriginal(object d) {
 				if (d is rAp6) {
-					return outerInstance.origNodeDpKey.sjEN(d);
+					return outerInstance.origNodeDpKey.Get(d);
 				}
 
 				if (d is gAYd) {
@@ -717,7 +717,7 @@ namespace qAP9 {
 				}
 
 				if (d is zaldaNia.Algorithms.Edge) {
-					return outerInstance.origEdgeDpKey.sjEN(d);
+					return outerInstance.origEdgeDpKey.Get(d);
 				}
 
 				if (d is PAYe) {
@@ -731,8 +731,8 @@ namespace qAP9 {
 		/// <summary>
 		/// Forwards queries and updates for copied elements to a data acceptor of the original graph.
 		/// </summary>
-		internal class DataAcceptorWrapper : DataProviderWrapper, FAMG {
-			internal FAMG setDp;
+		internal class DataAcceptorWrapper : DataProviderWrapper, IDataAcceptor {
+			internal IDataAcceptor setDp;
 			private readonly rqyb outerInstance;
 
 			/// <summary>
@@ -740,9 +740,9 @@ namespace qAP9 {
 			/// </summary>
 			/// <param name="enclosingInstance"></param>
 			/// <param name="factory"></param>
-			internal DataAcceptorWrapper(rqyb enclosingInstance, IAMR factory) : base(enclosingInstance, factory) {
+			internal DataAcceptorWrapper(rqyb enclosingInstance, IDataProvider factory) : base(enclosingInstance, factory) {
 				this.outerInstance = enclosingInstance;
-				this.setDp = (FAMG) factory;
+				this.setDp = (IDataAcceptor) factory;
 			}
 
 			public virtual void Set(object d, object i) {
@@ -752,24 +752,24 @@ namespace qAP9 {
 				}
 			}
 
-			public virtual void JjEd(object d, int i) {
+			public virtual void SetInt(object d, int i) {
 				object orig = getOriginal(d);
 				if (orig != null) {
-					setDp.JjEd(orig, i);
+					setDp.SetInt(orig, i);
 				}
 			}
 
-			public virtual void qjEx(object d, double i) {
+			public virtual void SetDouble(object d, double i) {
 				object orig = getOriginal(d);
 				if (orig != null) {
-					setDp.qjEx(orig, i);
+					setDp.SetDouble(orig, i);
 				}
 			}
 
-			public virtual void EjEg(object d, bool i) {
+			public virtual void SetBool(object d, bool i) {
 				object orig = getOriginal(d);
 				if (orig != null) {
-					setDp.EjEg(orig, i);
+					setDp.SetBool(orig, i);
 				}
 			}
 		}
@@ -793,7 +793,7 @@ namespace qAP9 {
 
 			internal override object getOriginal(object d) {
 				if (d is rAp6) {
-					return outerInstance.origNodeDpKey.sjEN(d);
+					return outerInstance.origNodeDpKey.Get(d);
 				}
 
 				return null;
@@ -818,7 +818,7 @@ namespace qAP9 {
 
 			internal override object getOriginal(object d) {
 				if (d is zaldaNia.Algorithms.Edge) {
-					return outerInstance.origEdgeDpKey.sjEN(d);
+					return outerInstance.origEdgeDpKey.Get(d);
 				}
 
 				return null;
@@ -938,13 +938,13 @@ namespace qAP9 {
 				CAMh indices = uhOT.ehOg();
 				gAYd[] originalLabels = getOriginalLabels(node);
 				for (int i = 0; i < originalLabels.Length; i++) {
-					indices.JjEd(originalLabels[i], i);
+					indices.SetInt(originalLabels[i], i);
 				}
 
-				int index = indices.FjE7(originalLabel);
+				int index = indices.GetInt(originalLabel);
 				int pos = 0;
 				gAYd current = getOriginalLabel(oldArray[pos]);
-				while (current != null && indices.FjE7(current) < index) {
+				while (current != null && indices.GetInt(current) < index) {
 					newArray[pos] = oldArray[pos];
 					pos++;
 					current = pos == oldArray.Length ? null : getOriginalLabel(oldArray[pos]);
@@ -985,13 +985,13 @@ namespace qAP9 {
 				CAMh indices = uhOT.ehOg();
 				PAYe[] originalLabels = getOriginalLabels(edge);
 				for (int i = 0; i < originalLabels.Length; i++) {
-					indices.JjEd(originalLabels[i], i);
+					indices.SetInt(originalLabels[i], i);
 				}
 
-				int index = indices.FjE7(originalLabel);
+				int index = indices.GetInt(originalLabel);
 				int pos = 0;
 				PAYe current = getOriginalLabel(oldArray[pos]);
-				while (current != null && indices.FjE7(current) < index) {
+				while (current != null && indices.GetInt(current) < index) {
 					newArray[pos] = oldArray[pos];
 					pos++;
 					current = pos == oldArray.Length ? null : getOriginalLabel(oldArray[pos]);
@@ -1025,7 +1025,7 @@ namespace qAP9 {
 			}
 
 			internal override gAYd[] ujoI(LqyC graph, rAp6 node) {
-				return (gAYd[]) ((rqyb) graph).nodeToNodeLayoutDpKey.sjEN(node);
+				return (gAYd[]) ((rqyb) graph).nodeToNodeLayoutDpKey.Get(node);
 			}
 
 			internal override void Cjof(LqyC graph, gAYd labelLayout) {
@@ -1037,7 +1037,7 @@ namespace qAP9 {
 			}
 
 			internal override PAYe[] HjoZ(LqyC graph, zaldaNia.Algorithms.Edge edge) {
-				return (PAYe[]) ((rqyb)graph).edgeToEdgeLayoutDpKey.sjEN(edge);
+				return (PAYe[]) ((rqyb)graph).edgeToEdgeLayoutDpKey.Get(edge);
 			}
 
 			internal override void Wjoy(LqyC graph, PAYe labelLayout) {

@@ -25,9 +25,9 @@ namespace qAP9
 
 		private oqwb ignoredNodes;
 
-		private IAMR originalMarginProvider;
+		private IDataProvider originalMarginProvider;
 
-		private IAMR marginProvider;
+		private IDataProvider marginProvider;
 
         internal sVqI(dl7s g)
 		{
@@ -190,19 +190,19 @@ namespace qAP9
 			return true;
 		}
 
-		internal static IAMR a(LqyC A_0, IAMR A_1, IAMR A_2)
+		internal static IDataProvider a(LqyC A_0, IDataProvider A_1, IDataProvider A_2)
 		{
 			return a(A_0, A_1, A_2, 10.0);
 		}
 
-		internal static IAMR a(LqyC A_0, IAMR A_1, IAMR A_2, double A_3)
+		internal static IDataProvider a(LqyC A_0, IDataProvider A_1, IDataProvider A_2, double A_3)
 		{
 			if (A_0.vAmy() == 0)
 			{
 				return null;
 			}
 			NqCc margins = uhOT.chOk();
-			tA3v provider = new CombinedMarginProvider(margins, A_1);
+			DataProviderBase provider = new CombinedMarginProvider(margins, A_1);
 			A_0.ujeh(Wlql.LlqP, provider);
 			for (gqJh nodes = A_0.Vjbm(); nodes.vj5N(); nodes.fj57())
 			{
@@ -216,7 +216,7 @@ namespace qAP9
 				for (fqJR edges = node.QApv(); edges.vj5N(); edges.fj57())
 				{
 					zaldaNia.Algorithms.Edge edge = edges.SjnK;
-					if (A_2 != null && A_2.VjEc(edge))
+					if (A_2 != null && A_2.GetBool(edge))
 					{
 						continue;
 					}
@@ -232,7 +232,7 @@ namespace qAP9
 					}
 					distances[side] = Math.Min(distances[side], distance);
 				}
-				Wlql insets = A_1 != null ? (Wlql)A_1.sjEN(node) : null;
+				Wlql insets = A_1 != null ? (Wlql)A_1.Get(node) : null;
 				if (insets == null)
 				{
 					insets = Wlql.Alqj;
@@ -334,7 +334,7 @@ namespace qAP9
 				for (gqJh nodes = overlappingNodes.iqsw(); nodes.vj5N(); nodes.fj57())
 				{
 					rAp6 node = nodes.qjnJ;
-					int id = componentIds.FjE7(node);
+					int id = componentIds.GetInt(node);
 					if (componentNodes[id] == null)
 					{
 						componentNodes[id] = new Cqsf();
@@ -566,7 +566,7 @@ namespace qAP9
 			{
 				for (gqJh nodes = A_0.movedNodes.iqsw(); nodes.vj5N(); nodes.fj57())
 				{
-					distance += Math.Abs(A_0.nodeShifts.yjEk(nodes.qjnJ));
+					distance += Math.Abs(A_0.nodeShifts.GetDouble(nodes.qjnJ));
 				}
 			}
 			return nodeWeight * A_0.movedNodes.Count + edgeWeight * A_0.movedEdges.Count + rerouteWeight * A_0.reroutedEdges.get_Count() + distanceWeight * distance;
@@ -761,7 +761,7 @@ namespace qAP9
 				}
 				else
 				{
-					double nodeShift = A_0.nodeShifts.yjEk(node);
+					double nodeShift = A_0.nodeShifts.GetDouble(node);
 					VlAI.HlVh(graph, node, horizontal ? nodeShift : 0.0, horizontal ? 0.0 : nodeShift);
 				}
 			}
@@ -810,8 +810,8 @@ namespace qAP9
 				rAp6 dummy = graph.tjbA();
 				graph.Mjem(dummy, (Bhm5)clearArea);
 				graph.Hje1(dummy, clearArea.Location);
-				IAMR nodeIds = graph.ijb7(LlQv.QlQB);
-				IAMR parentIds = graph.ijb7(LlQv.ilQE);
+				IDataProvider nodeIds = graph.ijb7(LlQv.QlQB);
+				IDataProvider parentIds = graph.ijb7(LlQv.ilQE);
 				graph.ujeh(LlQv.ilQE, new DelegatingDataProvider(dummy, nodeIds, groupNode, parentIds));
 				chOO hider = new chOO(graph);
 				hider.uY6E();
@@ -1041,13 +1041,13 @@ namespace qAP9
 			if (positive)
 			{
 				double shift = Snap(border - start);
-				A_3.nodeShifts.qjEx(A_0, shift);
+				A_3.nodeShifts.SetDouble(A_0, shift);
 				A_2.QY6n(from, to, start + shift + length);
 			}
 			else
 			{
 				double shift = -Snap(start - (border - length));
-				A_3.nodeShifts.qjEx(A_0, shift);
+				A_3.nodeShifts.SetDouble(A_0, shift);
 				A_2.zY6L(from, to, start + shift);
 			}
 			return true;
@@ -1240,21 +1240,21 @@ namespace qAP9
 			return new vAxE(minX, minY, maxX - minX, maxY - minY);
 		}
 
-		private sealed class CombinedMarginProvider : tA3v
+		private sealed class CombinedMarginProvider : DataProviderBase
 		{
 			private readonly NqCc margins;
 
-			private readonly IAMR fallback;
+			private readonly IDataProvider fallback;
 
-			public CombinedMarginProvider(NqCc g, IAMR h)
+			public CombinedMarginProvider(NqCc g, IDataProvider h)
 			{
 				margins = g;
 				fallback = h;
 			}
 
-			public override object sjEN(object g)
+			public override object Get(object g)
 			{
-				object value = margins.sjEN(g);
+				object value = margins.Get(g);
 				if (value != null)
 				{
 					return value;
@@ -1263,7 +1263,7 @@ namespace qAP9
 				{
 					return null;
 				}
-				return fallback.sjEN(g);
+				return fallback.Get(g);
 			}
 		}
 
@@ -1352,17 +1352,17 @@ namespace qAP9
 			}
 		}
 
-		private sealed class DelegatingDataProvider : tA3v
+		private sealed class DelegatingDataProvider : DataProviderBase
 		{
 			private readonly rAp6 dummyNode;
 
-			private readonly IAMR idProvider;
+			private readonly IDataProvider idProvider;
 
 			private readonly rAp6 groupNode;
 
-			private readonly IAMR fallback;
+			private readonly IDataProvider fallback;
 
-			public DelegatingDataProvider(rAp6 g, IAMR h, rAp6 i, IAMR j)
+			public DelegatingDataProvider(rAp6 g, IDataProvider h, rAp6 i, IDataProvider j)
 			{
 				dummyNode = g;
 				idProvider = h;
@@ -1370,13 +1370,13 @@ namespace qAP9
 				fallback = j;
 			}
 
-			public override object sjEN(object g)
+			public override object Get(object g)
 			{
 				if (g == dummyNode)
 				{
-					return idProvider.sjEN(groupNode);
+					return idProvider.Get(groupNode);
 				}
-				return fallback.sjEN(g);
+				return fallback.Get(g);
 			}
 		}
 
@@ -1470,7 +1470,7 @@ namespace qAP9
 		{
 			protected internal override int ujxQ(LqyC g, NqCc h)
 			{
-				IAMR provider = g.ijb7(KVln.CVla);
+				IDataProvider provider = g.ijb7(KVln.CVla);
 				g.Ijbk(KVln.CVla);
 				int result = base.ujxQ(g, h);
 				if (provider != null)

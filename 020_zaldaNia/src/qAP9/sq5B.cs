@@ -340,27 +340,27 @@ namespace qAP9
 			{
 				rAp6 first = (rAp6)n1;
 				rAp6 second = (rAp6)n2;
-				if (depths.FjE7(first) < depths.FjE7(second))
+				if (depths.GetInt(first) < depths.GetInt(second))
 				{
 					return 1;
 				}
-				if (depths.FjE7(first) > depths.FjE7(second))
+				if (depths.GetInt(first) > depths.GetInt(second))
 				{
 					return -1;
 				}
-				if (IsMuchSmaller(sizes.FjE7(first), sizes.FjE7(second)))
+				if (IsMuchSmaller(sizes.GetInt(first), sizes.GetInt(second)))
 				{
 					return -1;
 				}
-				if (IsMuchSmaller(sizes.FjE7(second), sizes.FjE7(first)))
+				if (IsMuchSmaller(sizes.GetInt(second), sizes.GetInt(first)))
 				{
 					return 1;
 				}
-				if (orders.FjE7(first) < orders.FjE7(second))
+				if (orders.GetInt(first) < orders.GetInt(second))
 				{
 					return -1;
 				}
-				if (orders.FjE7(first) > orders.FjE7(second))
+				if (orders.GetInt(first) > orders.GetInt(second))
 				{
 					return 1;
 				}
@@ -432,11 +432,11 @@ namespace qAP9
 
 		private Bqwq initialOverlaps;
 
-		private IAMR nodeShapes;
+		private IDataProvider nodeShapes;
 
-		private IAMR nodeLabelBoxes;
+		private IDataProvider nodeLabelBoxes;
 
-		private IAMR multiEdgeSegments;
+		private IDataProvider multiEdgeSegments;
 
 		private sbyte nearbyIndex = 1;
 
@@ -482,7 +482,7 @@ namespace qAP9
 			{
 				return null;
 			}
-			return (qqOh)nodeLabelBoxes.sjEN(node);
+			return (qqOh)nodeLabelBoxes.Get(node);
 		}
 
 		private qqOh GetMultiEdgeSegments(zaldaNia.Algorithms.Edge edge)
@@ -491,14 +491,14 @@ namespace qAP9
 			{
 				return null;
 			}
-			return (qqOh)multiEdgeSegments.sjEN(edge);
+			return (qqOh)multiEdgeSegments.Get(edge);
 		}
 
 		private bool IsRectangle(rAp6 node)
 		{
 			if (nodeShapes != null)
 			{
-				return nodeShapes.FjE7(node) == 0;
+				return nodeShapes.GetInt(node) == 0;
 			}
 			return true;
 		}
@@ -507,7 +507,7 @@ namespace qAP9
 		{
 			if (nodeShapes != null)
 			{
-				return nodeShapes.FjE7(node) == 1;
+				return nodeShapes.GetInt(node) == 1;
 			}
 			return false;
 		}
@@ -611,7 +611,7 @@ namespace qAP9
 						{
 							if (assign)
 							{
-								orders.JjEd(children.GqON(childCursor), order);
+								orders.SetInt(children.GqON(childCursor), order);
 							}
 							assign = !assign;
 							childCursor.fj57();
@@ -843,7 +843,7 @@ namespace qAP9
 			while (nodes.vj5N())
 			{
 				rAp6 node = nodes.qjnJ;
-				graph.djKu(node, (fhpl)positions.sjEN(node));
+				graph.djKu(node, (fhpl)positions.Get(node));
 				nodes.fj57();
 			}
 		}
@@ -1148,7 +1148,7 @@ namespace qAP9
 				area += ComputeSubtreeArea(target, sizes);
 				edge = edge.gAyd;
 			}
-			sizes.qjEx(node, area);
+			sizes.SetDouble(node, area);
 			return area;
 		}
 

@@ -138,11 +138,11 @@ namespace qAP9
 		/// </summary>
 		private void AssignPortCandidates(LqyC graph, DA9c data)
 		{
-			FAMG writableMap = null;
-			IAMR sideMap = graph.ijb7(bljL.Sljn);
-			if(sideMap is FAMG)
+			IDataAcceptor writableMap = null;
+			IDataProvider sideMap = graph.ijb7(bljL.Sljn);
+			if(sideMap is IDataAcceptor)
 			{
-				writableMap = (FAMG)sideMap;
+				writableMap = (IDataAcceptor)sideMap;
 			}
 
 			gqJh nodes = graph.Vjbm();
@@ -152,7 +152,7 @@ namespace qAP9
 				if(!data.b(node) && this.HasPortCandidates(node))
 				{
 					int direction = data.i(node);
-					bljL.tlYH current = sideMap == null ? null : (bljL.tlYH)sideMap.sjEN(node);
+					bljL.tlYH current = sideMap == null ? null : (bljL.tlYH)sideMap.Get(node);
 					bool keepSide = current != null && current.MlYA == 3 && (direction == 1 || direction == 0);
 					if(writableMap != null)
 					{
@@ -227,7 +227,7 @@ namespace qAP9
 		}
 
 
-		private static bool IsMarkedWithParent(rAp6 node, IAMR marks)
+		private static bool IsMarkedWithParent(rAp6 node, IDataProvider marks)
 		{
 			if(marks == null)
 			{
@@ -239,7 +239,7 @@ namespace qAP9
 				return false;
 			}
 
-			return marks.VjEc(node);
+			return marks.GetBool(node);
 		}
 
 		/// <summary>
@@ -250,7 +250,7 @@ namespace qAP9
 		/// <param name="insertedMarks"> marks the inserted nodes </param>
 		private void InsertIntermediateNodes(LqyC graph, NqCc insertedMarks)
 		{
-			IAMR marks = graph.ijb7(tlPe.DlPb);
+			IDataProvider marks = graph.ijb7(tlPe.DlPb);
 			if(marks == null)
 			{
 				return;
@@ -271,7 +271,7 @@ namespace qAP9
 					{
 						zaldaNia.Algorithms.Edge next = edge.gAyd;
 						rAp6 target = edge.Target;
-						if(marks.VjEc(target))
+						if(marks.GetBool(target))
 						{
 							handled.Add(target);
 						}
@@ -291,7 +291,7 @@ namespace qAP9
 					{
 						graph.fjbV(parent, inserted);
 						insertedNodes.Add(inserted);
-						insertedMarks.EjEg(inserted, true);
+						insertedMarks.SetBool(inserted, true);
 					}
 				}
 
@@ -333,44 +333,44 @@ namespace qAP9
 		/// <param name="graph"> </param>
 		/// <param name="classes">  </param>
 		/// <param name="inserted"> </param>
-		private void ClassifyNodes(LqyC graph, NqCc classes, IAMR inserted)
+		private void ClassifyNodes(LqyC graph, NqCc classes, IDataProvider inserted)
 		{
-			IAMR marks = graph.ijb7(tlPe.DlPb);
+			IDataProvider marks = graph.ijb7(tlPe.DlPb);
 			gqJh nodes = graph.Vjbm();
 			while(nodes.vj5N())
 			{
 				rAp6 node = nodes.qjnJ;
 				if(IsConnectedToMarked(node, marks))
 				{
-					classes.JjEd(node, 1);
+					classes.SetInt(node, 1);
 				}
 				else if(node.XApW() == 1)
 				{
-					classes.JjEd(node, 3);
+					classes.SetInt(node, 3);
 				}
 				else
 				{
 					int leaves = a(node);
 					if(leaves == node.XApW() && leaves >= 4)
 					{
-						if(!inserted.VjEc(node))
+						if(!inserted.GetBool(node))
 						{
-							classes.JjEd(node, 2);
+							classes.SetInt(node, 2);
 						}
 						else
 						{
-							classes.JjEd(node, 5);
+							classes.SetInt(node, 5);
 						}
 					}
 					else
 					{
-						if(!inserted.VjEc(node))
+						if(!inserted.GetBool(node))
 						{
-							classes.JjEd(node, 0);
+							classes.SetInt(node, 0);
 						}
 						else
 						{
-							classes.JjEd(node, 4);
+							classes.SetInt(node, 4);
 						}
 					}
 				}
@@ -384,7 +384,7 @@ namespace qAP9
 		/// </summary>
 		/// <param name="node"> the node in question </param>
 		/// <returns> whether a child of the node is marked. </returns>
-		private static bool IsConnectedToMarked(rAp6 node, IAMR marks)
+		private static bool IsConnectedToMarked(rAp6 node, IDataProvider marks)
 		{
 			if(marks == null)
 			{

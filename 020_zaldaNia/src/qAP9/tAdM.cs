@@ -105,11 +105,11 @@ namespace qAP9
             this.graph = graph;
             if (observableKey != null)
             {
-                IAMR observableMap = graph.ijb7(observableKey);
+                IDataProvider observableMap = graph.ijb7(observableKey);
                 observableNodes = new Cqsf();
                 for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
                 {
-                    if (observableMap.VjEc(nodes.qjnJ))
+                    if (observableMap.GetBool(nodes.qjnJ))
                     {
                         observableNodes.Add(nodes.qjnJ);
                     }
@@ -121,11 +121,11 @@ namespace qAP9
             }
             if (obstacleKey != null)
             {
-                IAMR obstacleMap = graph.ijb7(obstacleKey);
+                IDataProvider obstacleMap = graph.ijb7(obstacleKey);
                 additionalObstacles = new Phhn();
                 for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
                 {
-                    if (obstacleMap.VjEc(edges.SjnK))
+                    if (obstacleMap.GetBool(edges.SjnK))
                     {
                         additionalObstacles.Add(edges.SjnK);
                     }
@@ -195,16 +195,16 @@ namespace qAP9
         {
             aAgi firstPatch = (aAgi)first.a();
             aAgi secondPatch = (aAgi)second.a();
-            ((qqOh)patchIntersections.sjEN(firstPatch)).Add(secondPatch);
-            ((qqOh)patchIntersections.sjEN(secondPatch)).Add(firstPatch);
+            ((qqOh)patchIntersections.Get(firstPatch)).Add(secondPatch);
+            ((qqOh)patchIntersections.Get(secondPatch)).Add(firstPatch);
             intersectionCount++;
         }
 
         private void AddNodeCrossing(fA5r obstacle, fA5r freeInterval, sbyte side)
         {
             rAp6 node = (rAp6)obstacle.a();
-            vANU intervalPatch = (vANU)eventWorkingPatches.sjEN(freeInterval);
-            vANU nodePatch = (vANU)nodeWorkingPatches.sjEN(node);
+            vANU intervalPatch = (vANU)eventWorkingPatches.Get(freeInterval);
+            vANU nodePatch = (vANU)nodeWorkingPatches.Get(node);
             if (!verticalSweep)
             {
                 if (side == 1)
@@ -236,8 +236,8 @@ namespace qAP9
         private void AddNodeContact(fA5r obstacle, fA5r freeInterval, sbyte side)
         {
             rAp6 node = (rAp6)obstacle.a();
-            vANU intervalPatch = (vANU)eventWorkingPatches.sjEN(freeInterval);
-            vANU nodePatch = (vANU)nodeWorkingPatches.sjEN(node);
+            vANU intervalPatch = (vANU)eventWorkingPatches.Get(freeInterval);
+            vANU nodePatch = (vANU)nodeWorkingPatches.Get(node);
             // A contact is only recorded if it differs from the one already stored.
             if (!verticalSweep)
             {
@@ -380,19 +380,19 @@ namespace qAP9
         // Methods to get working patches.
 
         [System.Runtime.CompilerServices.SpecialName]
-        public virtual IAMR ab()
+        public virtual IDataProvider ab()
         {
             return patchWorkingPatches;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        public virtual IAMR ac()
+        public virtual IDataProvider ac()
         {
             return nodeWorkingPatches;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        public virtual IAMR ad()
+        public virtual IDataProvider ad()
         {
             return patchIntersections;
         }
@@ -473,7 +473,7 @@ namespace qAP9
             {
                 var patch = (aAgi)cursor.sj55;
                 fA5r patchEvent = patch.o();
-                var workingPatch = (vANU)eventWorkingPatches.sjEN(patchEvent);
+                var workingPatch = (vANU)eventWorkingPatches.Get(patchEvent);
                 patchWorkingPatches.a(patch, workingPatch);
             }
 
@@ -481,7 +481,7 @@ namespace qAP9
             {
                 for (gqJh nodes = observableNodes.iqsw(); nodes.vj5N(); nodes.fj57())
                 {
-                    var workingPatch = (vANU)nodeWorkingPatches.sjEN((rAp6)nodes.sj55);
+                    var workingPatch = (vANU)nodeWorkingPatches.Get((rAp6)nodes.sj55);
                     workingPatch.XANv = ToPatchList(workingPatch.XANv);
                     workingPatch.fANB = ToPatchList(workingPatch.fANB);
                     workingPatch.AANE = ToPatchList(workingPatch.AANE);
@@ -492,7 +492,7 @@ namespace qAP9
             {
                 for (gqJh nodes = observableNodes.iqsw(); nodes.vj5N(); nodes.fj57())
                 {
-                    var workingPatch = (vANU)nodeWorkingPatches.sjEN((rAp6)nodes.sj55);
+                    var workingPatch = (vANU)nodeWorkingPatches.Get((rAp6)nodes.sj55);
                     workingPatch.dANF = ToPatchList(workingPatch.dANF);
                     workingPatch.PANT = ToPatchList(workingPatch.PANT);
                     workingPatch.uAN0 = ToPatchList(workingPatch.uAN0);
@@ -1074,7 +1074,7 @@ namespace qAP9
             var previous = (fA5r)freeCursor.sj55;
             var previousStart = previous.c();
             var previousEnd = previous.d();
-            if (eventWorkingPatches.sjEN(previous) == null)
+            if (eventWorkingPatches.Get(previous) == null)
             {
                 eventWorkingPatches.a(previous, new vANU());
             }
@@ -1084,7 +1084,7 @@ namespace qAP9
                 var current = (fA5r)freeCursor.sj55;
                 var currentStart = current.c();
                 var currentEnd = current.d();
-                if (eventWorkingPatches.sjEN(current) == null)
+                if (eventWorkingPatches.Get(current) == null)
                 {
                     eventWorkingPatches.a(current, new vANU());
                 }
@@ -1213,12 +1213,12 @@ namespace qAP9
 
         private void AddNodeEvents()
         {
-            IAMR pointNodes = graph.ijb7(zAN5.UANo);
+            IDataProvider pointNodes = graph.ijb7(zAN5.UANo);
             for (gqJh nodes = observableNodes.iqsw(); nodes.vj5N(); nodes.fj57())
             {
                 rAp6 node = nodes.qjnJ;
                 vAxE box = graph.QjaU(node);
-                if (pointNodes != null && pointNodes.VjEc(node))
+                if (pointNodes != null && pointNodes.GetBool(node))
                 {
                     box = new vAxE(graph.ajKU(node) - 0.5, graph.EjKF(node) - 0.5, 1, 1);
                 }
@@ -1237,7 +1237,7 @@ namespace qAP9
 
         #region Find Intersections
 
-        internal virtual bool a(rAp6 node, fhpl first, fhpl second, IAMR ignoredEdges)
+        internal virtual bool a(rAp6 node, fhpl first, fhpl second, IDataProvider ignoredEdges)
         {
             sbyte direction = 0;
             // Determine the side of the node the segment leaves to.
@@ -1285,7 +1285,7 @@ namespace qAP9
             for (fqJR edges = node.QApv(); edges.vj5N(); edges.fj57())
             {
                 zaldaNia.Algorithms.Edge edge = edges.SjnK;
-                if (ignoredEdges.VjEc(edge))
+                if (ignoredEdges.GetBool(edge))
                 {
                     continue;
                 }
@@ -1368,15 +1368,15 @@ namespace qAP9
             XqXT obstacleEdges = uhOT.BhOM(new bool[graph.E]);
             for (fqJR edges = additionalObstacles.thhs(); edges.vj5N(); edges.fj57())
             {
-                obstacleEdges.EjEg(edges.SjnK, true);
+                obstacleEdges.SetBool(edges.SjnK, true);
             }
-            IAMR pointNodes = graph.ijb7(zAN5.UANo);
+            IDataProvider pointNodes = graph.ijb7(zAN5.UANo);
             for (fqJR edges = additionalObstacles.thhs(); edges.vj5N(); edges.fj57())
             {
                 zaldaNia.Algorithms.Edge edge = edges.SjnK;
                 double segmentHalo = halo;
                 double sideHalo = halo;
-                if (pointNodes != null && pointNodes.VjEc(edge.Source))
+                if (pointNodes != null && pointNodes.GetBool(edge.Source))
                 {
                     segmentHalo = sideHalo = 1;
                 }
@@ -1394,8 +1394,8 @@ namespace qAP9
                     if (Math.Abs(previous.rhp3 - current.rhp3) < 0.01)
                     {
                         // segments that end at a matching port are no obstacles
-                        bool atPort = (index == 0 && a(edge.Source, previous, current, (IAMR)obstacleEdges))
-                            || (index == points.Count - 2 && a(edge.Target, current, previous, (IAMR)obstacleEdges));
+                        bool atPort = (index == 0 && a(edge.Source, previous, current, (IDataProvider)obstacleEdges))
+                            || (index == points.Count - 2 && a(edge.Target, current, previous, (IDataProvider)obstacleEdges));
                         if (!atPort)
                         {
                             double min = Math.Min(previous.LhpO, current.LhpO);
@@ -1403,7 +1403,7 @@ namespace qAP9
                             if (index == points.Count - 3)
                             {
                                 fhpl next = (fhpl)cell.ShGg().AhGX;
-                                if (a(edge.Target, next, current, (IAMR)obstacleEdges))
+                                if (a(edge.Target, next, current, (IDataProvider)obstacleEdges))
                                 {
                                     segmentHalo = -segmentHalo;
                                     segmentHalo = Math.Max(segmentHalo, 0.5 * (min - max));
@@ -1755,8 +1755,8 @@ namespace qAP9
                     {
                         return;
                     }
-                    ((qqOh)owner.patchIntersections.sjEN(box.dAxB)).Add(otherBox.dAxB);
-                    ((qqOh)owner.patchIntersections.sjEN(otherBox.dAxB)).Add(box.dAxB);
+                    ((qqOh)owner.patchIntersections.Get(box.dAxB)).Add(otherBox.dAxB);
+                    ((qqOh)owner.patchIntersections.Get(otherBox.dAxB)).Add(box.dAxB);
                     owner.intersectionCount++;
                 }
             }

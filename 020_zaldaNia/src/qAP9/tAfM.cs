@@ -78,7 +78,7 @@ namespace qAP9
             while (routedCursor.vj5N())
             {
                 Edge edge = routedCursor.SjnK;
-                CAf8 segmentInfo = (CAf8)segmentInfos.sjEN(edge);
+                CAf8 segmentInfo = (CAf8)segmentInfos.Get(edge);
                 if (segmentInfo != null)
                 {
                     graph.hjaE(edge, segmentInfo.b());
@@ -174,14 +174,14 @@ namespace qAP9
             XqXT weights = (XqXT)constraintGraph.ijb7(EdgeWeightKey);
             khli.Hhlk(layoutContext.XjKM, constraintGraph);
             ohYl.JhYh(constraintGraph, nodeValues, weights, minLengths, QAfJ);
-            int originValue = nodeValues.FjE7(origin);
+            int originValue = nodeValues.GetInt(origin);
             WVYw cursor = segments.Cursor();
             while (cursor.vj5N())
             {
                 xAfw segment = (xAfw)cursor.sj55;
                 if (!segment.q())
                 {
-                    double length = nodeValues.FjE7(segment.IAwl) - originValue - segment.aAwq;
+                    double length = nodeValues.GetInt(segment.IAwl) - originValue - segment.aAwq;
                     if (length < 0.0)
                     {
                         length = -length;
@@ -210,7 +210,7 @@ namespace qAP9
             rAp6 origin = graph.tjbA();
             levelNodes.Add(origin);
             int originLevel = gqw7.a(Math.Ceiling(Project(0.0, 0.0, transform)));
-            levelValues.JjEd(origin, originLevel);
+            levelValues.SetInt(origin, originLevel);
             nodesByLevel[originLevel] = origin;
             NqCc segmentLevels = uhOT.chOk();
             WVYw cursor = segments.Cursor();
@@ -231,7 +231,7 @@ namespace qAP9
                     {
                         minNode = graph.tjbA();
                         nodesByLevel[minLevel] = minNode;
-                        levelValues.JjEd(minNode, gqw7.b(minLevel));
+                        levelValues.SetInt(minNode, gqw7.b(minLevel));
                         levelNodes.Add(minNode);
                     }
                 }
@@ -243,21 +243,21 @@ namespace qAP9
                 {
                     maxNode = graph.tjbA();
                     nodesByLevel[maxLevel] = maxNode;
-                    levelValues.JjEd(maxNode, gqw7.b(maxLevel));
+                    levelValues.SetInt(maxNode, gqw7.b(maxLevel));
                     levelNodes.Add(maxNode);
                 }
                 rAp6 segmentNode = graph.tjbA();
-                segmentLevels.JjEd(segmentNode, gqw7.b(maxLevel));
+                segmentLevels.SetInt(segmentNode, gqw7.b(maxLevel));
                 segment.IAwl = segmentNode;
                 if (segment.q())
                 {
                     Edge fixedEdge = graph.fjbV(maxNode, segmentNode);
-                    weights.JjEd(fixedEdge, 100000);
+                    weights.SetInt(fixedEdge, 100000);
                 }
                 else if (gqw7.b(minLevel) - gqw7.b(maxLevel) == 0)
                 {
                     Edge sameLevelEdge = graph.fjbV(minNode, segmentNode);
-                    weights.JjEd(sameLevelEdge, 100000);
+                    weights.SetInt(sameLevelEdge, 100000);
                 }
                 else
                 {
@@ -279,15 +279,15 @@ namespace qAP9
                         segmentEdge = graph.fjbV(segmentNode, helperNode);
                         minEdge = graph.fjbV(minNode, helperNode);
                     }
-                    weights.JjEd(segmentEdge, 1);
+                    weights.SetInt(segmentEdge, 1);
                     int minLength = Math.Min(ProjectRounded(segment.p() - segment.WAwh, 0.0, transform, true), Math.Abs(levelDifference));
-                    minLengths.JjEd(minEdge, minLength);
-                    weights.JjEd(minEdge, 1);
+                    minLengths.SetInt(minEdge, minLength);
+                    weights.SetInt(minEdge, 1);
                 }
                 cursor.fj57();
             }
             ChainNodes(graph, levelNodes, levelValues);
-            AddPairConstraints(segments, graph, minLengths, weights, (IAMR)segmentLevels);
+            AddPairConstraints(segments, graph, minLengths, weights, (IDataProvider)segmentLevels);
             return origin;
         }
 
@@ -321,18 +321,18 @@ namespace qAP9
                 if (previous != null)
                 {
                     Edge edge = graph.fjbV(previous, current);
-                    weights.JjEd(edge, 100000);
-                    int currentLevel = levels.FjE7(current);
-                    int previousLevel = levels.FjE7(previous);
+                    weights.SetInt(edge, 100000);
+                    int currentLevel = levels.GetInt(current);
+                    int previousLevel = levels.GetInt(previous);
                     int difference = currentLevel - previousLevel;
-                    minLengths.JjEd(edge, difference);
+                    minLengths.SetInt(edge, difference);
                 }
                 previous = current;
                 cursor.fj57();
             }
         }
 
-        private void AddPairConstraints(qqOh segments, Graph graph, XqXT minLengths, XqXT weights, IAMR levels)
+        private void AddPairConstraints(qqOh segments, Graph graph, XqXT minLengths, XqXT weights, IDataProvider levels)
         {
             lAu0.MAu6(segments, new SegmentPairHandler(this, graph, minLengths, weights, levels));
         }
@@ -360,8 +360,8 @@ namespace qAP9
 
             public int Compare(object first, object second)
             {
-                int firstLevel = levels.FjE7(first);
-                int secondLevel = levels.FjE7(second);
+                int firstLevel = levels.GetInt(first);
+                int secondLevel = levels.GetInt(second);
                 if (firstLevel < secondLevel)
                 {
                     return -1;
@@ -382,11 +382,11 @@ namespace qAP9
 
             private readonly XqXT weights;
 
-            private readonly IAMR levels;
+            private readonly IDataProvider levels;
 
             private readonly tAfM owner;
 
-            public SegmentPairHandler(tAfM owner, Graph graph, XqXT minLengths, XqXT weights, IAMR levels)
+            public SegmentPairHandler(tAfM owner, Graph graph, XqXT minLengths, XqXT weights, IDataProvider levels)
             {
                 this.owner = owner;
                 this.graph = graph;
@@ -411,10 +411,10 @@ namespace qAP9
                     rAp6 jointNode = graph.tjbA();
                     Edge firstJoint = graph.fjbV(firstNode, jointNode);
                     Edge secondJoint = graph.fjbV(secondNode, jointNode);
-                    minLengths.JjEd(firstJoint, 0);
-                    weights.JjEd(firstJoint, weight);
-                    minLengths.JjEd(secondJoint, 0);
-                    weights.JjEd(secondJoint, weight);
+                    minLengths.SetInt(firstJoint, 0);
+                    weights.SetInt(firstJoint, weight);
+                    minLengths.SetInt(secondJoint, 0);
+                    weights.SetInt(secondJoint, weight);
                     return;
                 }
                 rAp6 forwardNode = graph.tjbA();
@@ -431,17 +431,17 @@ namespace qAP9
                     bool firstBefore = firstSegment.e() ? dx + dy > 0.0 : dx - dy > 0.0;
                     if (firstBefore)
                     {
-                        minLengths.JjEd(firstForward, spacing);
-                        minLengths.JjEd(secondForward, 0);
-                        weights.JjEd(secondForward, 10);
-                        weights.JjEd(secondBackward, weight);
+                        minLengths.SetInt(firstForward, spacing);
+                        minLengths.SetInt(secondForward, 0);
+                        weights.SetInt(secondForward, 10);
+                        weights.SetInt(secondBackward, weight);
                     }
                     else
                     {
-                        minLengths.JjEd(secondForward, spacing);
-                        minLengths.JjEd(firstForward, 0);
-                        weights.JjEd(firstForward, 10);
-                        weights.JjEd(firstBackward, weight);
+                        minLengths.SetInt(secondForward, spacing);
+                        minLengths.SetInt(firstForward, 0);
+                        weights.SetInt(firstForward, 10);
+                        weights.SetInt(firstBackward, weight);
                     }
                     return;
                 }
@@ -458,20 +458,20 @@ namespace qAP9
                         }
                     }
                 }
-                bool firstLower = levels.FjE7(firstNode) < levels.FjE7(secondNode);
+                bool firstLower = levels.GetInt(firstNode) < levels.GetInt(secondNode);
                 if (firstLower)
                 {
-                    minLengths.JjEd(firstForward, spacing);
-                    minLengths.JjEd(secondForward, 0);
-                    weights.JjEd(secondForward, 10);
-                    weights.JjEd(secondBackward, 100);
+                    minLengths.SetInt(firstForward, spacing);
+                    minLengths.SetInt(secondForward, 0);
+                    weights.SetInt(secondForward, 10);
+                    weights.SetInt(secondBackward, 100);
                 }
                 else
                 {
-                    minLengths.JjEd(secondForward, spacing);
-                    minLengths.JjEd(firstForward, 0);
-                    weights.JjEd(firstForward, 10);
-                    weights.JjEd(firstBackward, 100);
+                    minLengths.SetInt(secondForward, spacing);
+                    minLengths.SetInt(firstForward, 0);
+                    weights.SetInt(firstForward, 10);
+                    weights.SetInt(firstBackward, 100);
                 }
             }
         }

@@ -10,16 +10,16 @@ namespace qAP9
         [NotNull]
         private static readonly phhg<object> TargetGroupIdDpKey = new phhg<object>(typeof(tVz8), "AutoEdgeGroupConstraintHandler", "TestTargetGroupIdDpKey");
 
-        private static bool IsMarked(Edge edge, IAMR marks)
+        private static bool IsMarked(Edge edge, IDataProvider marks)
         {
-            return marks != null && marks.sjEN(edge) != null;
+            return marks != null && marks.Get(edge) != null;
         }
 
-        private static bool IsEndUnconstrained(Edge edge, pVhg layoutData, bool atSource, IAMR fixedNodes)
+        private static bool IsEndUnconstrained(Edge edge, pVhg layoutData, bool atSource, IDataProvider fixedNodes)
         {
             if (atSource)
             {
-                if (fixedNodes != null && fixedNodes.sjEN(edge.Source) != null)
+                if (fixedNodes != null && fixedNodes.Get(edge.Source) != null)
                 {
                     return false;
                 }
@@ -34,7 +34,7 @@ namespace qAP9
                 }
                 return sourceData.Oj7z() == null || mqf8.b<object>(sourceData.Oj7z());
             }
-            if (fixedNodes != null && fixedNodes.sjEN(edge.Target) != null)
+            if (fixedNodes != null && fixedNodes.Get(edge.Target) != null)
             {
                 return false;
             }
@@ -53,7 +53,7 @@ namespace qAP9
         internal static void a(LqyC graph, TVhJ layers, pVhg layoutData, Iqqv groupConstraints)
         {
             lqT7 ignoredEdges = lqT7.a((Graph)graph);
-            IAMR fixedNodes = graph.ijb7(eqUe.wqU2);
+            IDataProvider fixedNodes = graph.ijb7(eqUe.wqU2);
             NqCc layerIndices = uhOT.chOk();
             for (int layerIndex = 0; layerIndex < layers.Size(); layerIndex++)
             {
@@ -61,7 +61,7 @@ namespace qAP9
                 while (layerNodes.vj5N())
                 {
                     rAp6 layerNode = layerNodes.qjnJ;
-                    layerIndices.JjEd(layerNode, layerIndex);
+                    layerIndices.SetInt(layerNode, layerIndex);
                     layerNodes.fj57();
                 }
             }
@@ -72,8 +72,8 @@ namespace qAP9
             WqaV inForwardQueue = new WqaV(graph);
             WqaV outBackwardQueue = new WqaV(graph);
             WqaV inBackwardQueue = new WqaV(graph);
-            IAMR sourceMarkedEdges = graph.ijb7(Ulh1.RlhF);
-            IAMR targetMarkedEdges = graph.ijb7(Ulh1.vlhT);
+            IDataProvider sourceMarkedEdges = graph.ijb7(Ulh1.RlhF);
+            IDataProvider targetMarkedEdges = graph.ijb7(Ulh1.vlhT);
 
             gqJh nodeCursor = graph.Vjbm();
             while (nodeCursor.vj5N())
@@ -169,7 +169,7 @@ namespace qAP9
                         while (edges.vj5N())
                         {
                             Edge edge = edges.SjnK;
-                            if (targetGroupIds.sjEN(edge) == null
+                            if (targetGroupIds.Get(edge) == null
                                 && !edge.gAy7()
                                 && IsEndUnconstrained(edge, layoutData, true, fixedNodes)
                                 && !IsMarked(edge, sourceMarkedEdges)
@@ -192,7 +192,7 @@ namespace qAP9
                         while (edges.vj5N())
                         {
                             Edge edge = edges.SjnK;
-                            if (targetGroupIds.sjEN(edge) == null
+                            if (targetGroupIds.Get(edge) == null
                                 && !edge.gAy7()
                                 && IsEndUnconstrained(edge, layoutData, true, fixedNodes)
                                 && !IsMarked(edge, sourceMarkedEdges)
@@ -218,7 +218,7 @@ namespace qAP9
                         while (edges.vj5N())
                         {
                             Edge edge = edges.SjnK;
-                            if (sourceGroupIds.sjEN(edge) == null
+                            if (sourceGroupIds.Get(edge) == null
                                 && !edge.gAy7()
                                 && IsEndUnconstrained(edge, layoutData, false, fixedNodes)
                                 && !IsMarked(edge, targetMarkedEdges)
@@ -241,7 +241,7 @@ namespace qAP9
                         while (edges.vj5N())
                         {
                             Edge edge = edges.SjnK;
-                            if (sourceGroupIds.sjEN(edge) == null
+                            if (sourceGroupIds.Get(edge) == null
                                 && !edge.gAy7()
                                 && IsEndUnconstrained(edge, layoutData, false, fixedNodes)
                                 && !IsMarked(edge, targetMarkedEdges)
@@ -266,33 +266,33 @@ namespace qAP9
                 Edge edge = edgeCursor.SjnK;
                 if (!Contains(ignoredEdges, edge))
                 {
-                    object sourceGroupId = sourceGroupIds.sjEN(edge);
-                    object targetGroupId = targetGroupIds.sjEN(edge);
+                    object sourceGroupId = sourceGroupIds.Get(edge);
+                    object targetGroupId = targetGroupIds.Get(edge);
                     groupConstraints.djtp(edge, sourceGroupId, targetGroupId);
                 }
                 edgeCursor.fj57();
             }
 
-            if ((object)graph.ijb7(SourceGroupIdDpKey) is FAMG)
+            if ((object)graph.ijb7(SourceGroupIdDpKey) is IDataAcceptor)
             {
-                FAMG sourceIdMap = (FAMG)(object)graph.ijb7(SourceGroupIdDpKey);
+                IDataAcceptor sourceIdMap = (IDataAcceptor)(object)graph.ijb7(SourceGroupIdDpKey);
                 fqJR sourceCursor = graph.Cjbp();
                 while (sourceCursor.vj5N())
                 {
                     Edge edge = sourceCursor.SjnK;
-                    sourceIdMap.Set(edge, sourceGroupIds.sjEN(edge));
+                    sourceIdMap.Set(edge, sourceGroupIds.Get(edge));
                     sourceCursor.fj57();
                 }
             }
 
-            if ((object)graph.ijb7(TargetGroupIdDpKey) is FAMG)
+            if ((object)graph.ijb7(TargetGroupIdDpKey) is IDataAcceptor)
             {
-                FAMG targetIdMap = (FAMG)(object)graph.ijb7(TargetGroupIdDpKey);
+                IDataAcceptor targetIdMap = (IDataAcceptor)(object)graph.ijb7(TargetGroupIdDpKey);
                 fqJR targetCursor = graph.Cjbp();
                 while (targetCursor.vj5N())
                 {
                     Edge edge = targetCursor.SjnK;
-                    targetIdMap.Set(edge, targetGroupIds.sjEN(edge));
+                    targetIdMap.Set(edge, targetGroupIds.Get(edge));
                     targetCursor.fj57();
                 }
             }
@@ -305,7 +305,7 @@ namespace qAP9
 
         private static bool IsBackward(Edge edge, NqCc layerIndices)
         {
-            return layerIndices.FjE7(edge.Source) > layerIndices.FjE7(edge.Target);
+            return layerIndices.GetInt(edge.Source) > layerIndices.GetInt(edge.Target);
         }
     }
 }

@@ -18,7 +18,7 @@ namespace qAP9
         private Cqsf owners;
         private bool hasTopLayerConstraint;
         private bool hasBottomLayerConstraint;
-        private IAMR includedEdges;
+        private IDataProvider includedEdges;
 
         internal tVzT(XqAZ reverser, wqYi handler, pVhg data, LqyC graph)
         {
@@ -28,9 +28,9 @@ namespace qAP9
             this.layoutData = data;
         }
 
-        internal virtual void a(LqyC graph, IAMR layerHints)
+        internal virtual void a(LqyC graph, IDataProvider layerHints)
         {
-            IAMR edgeLengths = graph.ijb7(rlDQ.sl8H);
+            IDataProvider edgeLengths = graph.ijb7(rlDQ.sl8H);
             if (edgeLengths == null)
             {
                 return;
@@ -55,12 +55,12 @@ namespace qAP9
             }
             if (!candidates.kqOp())
             {
-                IAMR groupIds = graph.ijb7(TlzK.slza);
-                IAMR partitionKeys = graph.ijb7(rlDQ.Jl8j);
-                IAMR nodeIds = graph.ijb7(ElHJ.FlHK);
-                IAMR nodeCounts = graph.ijb7(eqUe.wqU2);
-                IAMR sourceValues = graph.ijb7(LllN.dllK);
-                IAMR targetValues = graph.ijb7(LllN.sllC);
+                IDataProvider groupIds = graph.ijb7(TlzK.slza);
+                IDataProvider partitionKeys = graph.ijb7(rlDQ.Jl8j);
+                IDataProvider nodeIds = graph.ijb7(ElHJ.FlHK);
+                IDataProvider nodeCounts = graph.ijb7(eqUe.wqU2);
+                IDataProvider sourceValues = graph.ijb7(LllN.dllK);
+                IDataProvider targetValues = graph.ijb7(LllN.sllC);
                 this.InitConstraintInfos(graph, candidates, nodeIds);
                 this.hider = new chOO(graph);
                 this.leavesByOwner = uhOT.chOk();
@@ -74,7 +74,7 @@ namespace qAP9
                     {
                         movedLeaves.Add(leaf);
                         rAp6 owner = leaf.HApe().qjnJ;
-                        Cqsf leaves = (Cqsf)this.leavesByOwner.sjEN(owner);
+                        Cqsf leaves = (Cqsf)this.leavesByOwner.Get(owner);
                         if (leaves == null)
                         {
                             leaves = new Cqsf();
@@ -112,10 +112,10 @@ namespace qAP9
             return true;
         }
 
-        private void InitConstraintInfos(LqyC graph, Cqsf candidates, IAMR nodeIds)
+        private void InitConstraintInfos(LqyC graph, Cqsf candidates, IDataProvider nodeIds)
         {
-            IAMR layerConstraintProvider = graph.ijb7(wqu7.Uquk);
-            IAMR sequenceGraphProvider = graph.ijb7(Lq3O.Hq31);
+            IDataProvider layerConstraintProvider = graph.ijb7(wqu7.Uquk);
+            IDataProvider sequenceGraphProvider = graph.ijb7(Lq3O.Hq31);
             if (layerConstraintProvider == null && sequenceGraphProvider == null)
             {
                 return;
@@ -130,7 +130,7 @@ namespace qAP9
             }
             if (layerConstraintProvider != null)
             {
-                IAMR constraintsById = (IAMR)layerConstraintProvider.sjEN(graph);
+                IDataProvider constraintsById = (IDataProvider)layerConstraintProvider.Get(graph);
                 if (constraintsById != null)
                 {
                     gqJh nodes = graph.Vjbm();
@@ -138,7 +138,7 @@ namespace qAP9
                     {
                         rAp6 node = nodes.qjnJ;
                         object nodeId = tVzT.GetId(node, nodeIds);
-                        qqOh constraints = (qqOh)constraintsById.sjEN(nodeId);
+                        qqOh constraints = (qqOh)constraintsById.Get(nodeId);
                         if (constraints != null)
                         {
                             WVYw constraintCursor = constraints.Cursor();
@@ -148,8 +148,8 @@ namespace qAP9
                                 if (constraint is kq0M layerConstraint)
                                 {
                                     object otherId = layerConstraint.c();
-                                    ConstraintInfo nodeInfo = (ConstraintInfo)this.constraintInfos.sjEN(nodeId);
-                                    ConstraintInfo otherInfo = (ConstraintInfo)this.constraintInfos.sjEN(otherId);
+                                    ConstraintInfo nodeInfo = (ConstraintInfo)this.constraintInfos.Get(nodeId);
+                                    ConstraintInfo otherInfo = (ConstraintInfo)this.constraintInfos.Get(otherId);
                                     if (layerConstraint.b() == 2)
                                     {
                                         this.hasTopLayerConstraint = true;
@@ -195,13 +195,13 @@ namespace qAP9
             {
                 return;
             }
-            zaldaNia.Algorithms.Graph sequenceGraph = (zaldaNia.Algorithms.Graph)sequenceGraphProvider.sjEN(graph);
+            zaldaNia.Algorithms.Graph sequenceGraph = (zaldaNia.Algorithms.Graph)sequenceGraphProvider.Get(graph);
             if (sequenceGraph == null)
             {
                 return;
             }
-            IDictionary<object, object> sequenceNodesById = (IDictionary<object, object>)sequenceGraph.ijb7(vqP2.NqPb).sjEN(sequenceGraph);
-            IAMR fixedFlags = sequenceGraph.ijb7(vqP2.BqPi);
+            IDictionary<object, object> sequenceNodesById = (IDictionary<object, object>)sequenceGraph.ijb7(vqP2.NqPb).Get(sequenceGraph);
+            IDataProvider fixedFlags = sequenceGraph.ijb7(vqP2.BqPi);
             Bqwq idsBySequenceNode = new Bqwq();
             gqJh allNodes = graph.Vjbm();
             while (allNodes.vj5N())
@@ -217,12 +217,12 @@ namespace qAP9
                 zaldaNia.Algorithms.Edge edge = edges.SjnK;
                 object sourceId = idsBySequenceNode[edge.Source];
                 object targetId = idsBySequenceNode[edge.Target];
-                ConstraintInfo sourceInfo = (ConstraintInfo)this.constraintInfos.sjEN(sourceId);
+                ConstraintInfo sourceInfo = (ConstraintInfo)this.constraintInfos.Get(sourceId);
                 if (sourceInfo != null)
                 {
                     sourceInfo.AddNeighborId(targetId, false);
                 }
-                ConstraintInfo targetInfo = (ConstraintInfo)this.constraintInfos.sjEN(targetId);
+                ConstraintInfo targetInfo = (ConstraintInfo)this.constraintInfos.Get(targetId);
                 if (targetInfo != null)
                 {
                     targetInfo.AddNeighborId(sourceId, true);
@@ -235,21 +235,21 @@ namespace qAP9
                 while (sequenceNodes.vj5N())
                 {
                     rAp6 sequenceNode = sequenceNodes.qjnJ;
-                    object flag = fixedFlags.sjEN(sequenceNode);
+                    object flag = fixedFlags.Get(sequenceNode);
                     if (true.Equals(flag) || false.Equals(flag))
                     {
                         if (this.markedIds == null)
                         {
                             this.markedIds = uhOT.ehOg();
                         }
-                        this.markedIds.EjEg(idsBySequenceNode[sequenceNode], true);
+                        this.markedIds.SetBool(idsBySequenceNode[sequenceNode], true);
                     }
                     sequenceNodes.fj57();
                 }
             }
         }
 
-        private bool IsMovableLeaf(rAp6 leaf, klQi groupInfo, IAMR nodeIds, IAMR groupIds, IAMR partitionKeys, IAMR layerHints, IAMR nodeCounts, IAMR sourceValues, IAMR targetValues)
+        private bool IsMovableLeaf(rAp6 leaf, klQi groupInfo, IDataProvider nodeIds, IDataProvider groupIds, IDataProvider partitionKeys, IDataProvider layerHints, IDataProvider nodeCounts, IDataProvider sourceValues, IDataProvider targetValues)
         {
             zaldaNia.Algorithms.Edge edge = leaf.QApv().SjnK;
             rAp6 owner = edge.jAye(leaf);
@@ -275,7 +275,7 @@ namespace qAP9
             }
             if (layerHints != null)
             {
-                Rl8D.hlI2 hint = (Rl8D.hlI2)layerHints.sjEN(leaf);
+                Rl8D.hlI2 hint = (Rl8D.hlI2)layerHints.Get(leaf);
                 if (hint == null || hint.llId != 0)
                 {
                     return false;
@@ -320,20 +320,20 @@ namespace qAP9
             return (sourceSide.JjIa() && targetSide.JjIa()) || (sourceSide.XjI8() && targetSide.XjI8());
         }
 
-        private bool HasSequenceConstraint(rAp6 leaf, rAp6 owner, IAMR nodeIds)
+        private bool HasSequenceConstraint(rAp6 leaf, rAp6 owner, IDataProvider nodeIds)
         {
             if (this.constraintInfos == null)
             {
                 return false;
             }
             object leafId = tVzT.GetId(leaf, nodeIds);
-            ConstraintInfo info = (ConstraintInfo)this.constraintInfos.sjEN(leafId);
+            ConstraintInfo info = (ConstraintInfo)this.constraintInfos.Get(leafId);
             if (info == null)
             {
                 return false;
             }
             object ownerId = tVzT.GetId(owner, nodeIds);
-            if (this.markedIds != null && (this.markedIds.VjEc(ownerId) || this.markedIds.VjEc(leafId)))
+            if (this.markedIds != null && (this.markedIds.GetBool(ownerId) || this.markedIds.GetBool(leafId)))
             {
                 return true;
             }
@@ -366,14 +366,14 @@ namespace qAP9
             return false;
         }
 
-        private bool HasLayerConstraint(rAp6 leaf, rAp6 owner, IAMR nodeIds)
+        private bool HasLayerConstraint(rAp6 leaf, rAp6 owner, IDataProvider nodeIds)
         {
             if (this.constraintInfos == null)
             {
                 return false;
             }
             object leafId = tVzT.GetId(leaf, nodeIds);
-            ConstraintInfo info = (ConstraintInfo)this.constraintInfos.sjEN(leafId);
+            ConstraintInfo info = (ConstraintInfo)this.constraintInfos.Get(leafId);
             if (info == null)
             {
                 return false;
@@ -406,12 +406,12 @@ namespace qAP9
             return edgeData.Gjtb() != null || edgeData.Pjti() != null || edgeData.vjte() != null || edgeData.Fjt2() != null;
         }
 
-        private static bool HasDifferentKey(rAp6 leaf, rAp6 owner, IAMR keys)
+        private static bool HasDifferentKey(rAp6 leaf, rAp6 owner, IDataProvider keys)
         {
             if (keys != null)
             {
-                NlyK leafKey = (NlyK)keys.sjEN(leaf);
-                NlyK ownerKey = (NlyK)keys.sjEN(owner);
+                NlyK leafKey = (NlyK)keys.Get(leaf);
+                NlyK ownerKey = (NlyK)keys.Get(owner);
                 if (leafKey == null)
                 {
                     return false;
@@ -425,12 +425,12 @@ namespace qAP9
             return false;
         }
 
-        private static bool HasDifferentValue(rAp6 leaf, rAp6 owner, IAMR values)
+        private static bool HasDifferentValue(rAp6 leaf, rAp6 owner, IDataProvider values)
         {
             if (values != null)
             {
-                object leafValue = values.sjEN(leaf);
-                object ownerValue = values.sjEN(owner);
+                object leafValue = values.Get(leaf);
+                object ownerValue = values.Get(owner);
                 if (leafValue == null)
                 {
                     return false;
@@ -440,25 +440,25 @@ namespace qAP9
             return false;
         }
 
-        private static bool HasZeroValue(zaldaNia.Algorithms.Edge edge, IAMR values)
+        private static bool HasZeroValue(zaldaNia.Algorithms.Edge edge, IDataProvider values)
         {
-            return values.yjEk(edge) == 0d;
+            return values.GetDouble(edge) == 0d;
         }
 
-        private static bool HasNonDefaultValue(zaldaNia.Algorithms.Edge edge, IAMR values)
+        private static bool HasNonDefaultValue(zaldaNia.Algorithms.Edge edge, IDataProvider values)
         {
-            if (values != null && values.sjEN(edge) != null)
+            if (values != null && values.Get(edge) != null)
             {
-                return !mqf8.a(mqfE.a(values.sjEN(edge)));
+                return !mqf8.a(mqfE.a(values.Get(edge)));
             }
             return false;
         }
 
-        private static bool HasPositiveCount(rAp6 node, IAMR counts)
+        private static bool HasPositiveCount(rAp6 node, IDataProvider counts)
         {
-            if (counts != null && counts.sjEN(node) != null)
+            if (counts != null && counts.Get(node) != null)
             {
-                return ((eqUe)counts.sjEN(node)).NjLj() > 0;
+                return ((eqUe)counts.Get(node)).NjLj() > 0;
             }
             return false;
         }
@@ -471,7 +471,7 @@ namespace qAP9
             }
             qqOh groups = new qqOh();
             this.sequencedGroups = new qqOh();
-            IAMR nodeIds = graph.ijb7(ElHJ.FlHK);
+            IDataProvider nodeIds = graph.ijb7(ElHJ.FlHK);
             KqGK cycleFinder = KqGK.a((zaldaNia.Algorithms.Graph)graph);
             bool needsLayerAfter = false;
             bool needsLayerBefore = false;
@@ -479,7 +479,7 @@ namespace qAP9
             while (ownerCursor.vj5N())
             {
                 rAp6 owner = ownerCursor.qjnJ;
-                Cqsf leaves = (Cqsf)this.leavesByOwner.sjEN(owner);
+                Cqsf leaves = (Cqsf)this.leavesByOwner.Get(owner);
                 if (leaves != null)
                 {
                     LeafGroup group = this.CreateGroup(graph, layers, cycleFinder, nodeIds, owner, leaves);
@@ -571,10 +571,10 @@ namespace qAP9
 
         private bool IsEdgeIncluded(zaldaNia.Algorithms.Edge edge)
         {
-            return this.includedEdges == null || this.includedEdges.VjEc(edge);
+            return this.includedEdges == null || this.includedEdges.GetBool(edge);
         }
 
-        private LeafGroup CreateGroup(LqyC graph, TVhJ layers, KqGK cycleFinder, IAMR nodeIds, rAp6 owner, Cqsf leaves)
+        private LeafGroup CreateGroup(LqyC graph, TVhJ layers, KqGK cycleFinder, IDataProvider nodeIds, rAp6 owner, Cqsf leaves)
         {
             LeafGroup group = new LeafGroup(this, owner, layers);
             int layerIndex = group.ownerData.JjgX();
@@ -587,7 +587,7 @@ namespace qAP9
                 rAp6 leaf = cursor.qjnJ;
                 this.hider.gY6x(leaf, true);
                 zaldaNia.Algorithms.Edge edge = leaf.QApv().SjnK;
-                ConstraintInfo info = this.constraintInfos != null ? (ConstraintInfo)this.constraintInfos.sjEN(tVzT.GetId(leaf, nodeIds)) : null;
+                ConstraintInfo info = this.constraintInfos != null ? (ConstraintInfo)this.constraintInfos.Get(tVzT.GetId(leaf, nodeIds)) : null;
                 bool edgeIncluded = this.IsEdgeIncluded(edge);
                 if (this.HasSameLayerPartner(owner, nodeIds, info))
                 {
@@ -802,7 +802,7 @@ namespace qAP9
             return false;
         }
 
-        private bool HasSameLayerPartner(rAp6 node, IAMR nodeIds, ConstraintInfo info)
+        private bool HasSameLayerPartner(rAp6 node, IDataProvider nodeIds, ConstraintInfo info)
         {
             if (info != null && info.sameLayerIds != null)
             {
@@ -820,7 +820,7 @@ namespace qAP9
             return false;
         }
 
-        private bool HasSuccessor(rAp6 node, IAMR nodeIds, ConstraintInfo info)
+        private bool HasSuccessor(rAp6 node, IDataProvider nodeIds, ConstraintInfo info)
         {
             if (info != null && info.HasSuccessorId(tVzT.GetId(node, nodeIds)))
             {
@@ -829,7 +829,7 @@ namespace qAP9
             return false;
         }
 
-        private bool HasPredecessor(rAp6 node, IAMR nodeIds, ConstraintInfo info)
+        private bool HasPredecessor(rAp6 node, IDataProvider nodeIds, ConstraintInfo info)
         {
             if (info != null && info.HasPredecessorId(tVzT.GetId(node, nodeIds)))
             {
@@ -859,13 +859,13 @@ namespace qAP9
             }
         }
 
-        private static object GetId(rAp6 node, IAMR ids)
+        private static object GetId(rAp6 node, IDataProvider ids)
         {
             if (ids == null)
             {
                 return node;
             }
-            object id = ids.sjEN(node);
+            object id = ids.Get(node);
             return id ?? node;
         }
 
@@ -1173,7 +1173,7 @@ namespace qAP9
                 {
                     return false;
                 }
-                return this.fixedSideLeaves.VjEc(leaf);
+                return this.fixedSideLeaves.GetBool(leaf);
             }
 
             internal virtual void FixSide(rAp6 leaf)
@@ -1182,7 +1182,7 @@ namespace qAP9
                 {
                     this.fixedSideLeaves = uhOT.chOk();
                 }
-                this.fixedSideLeaves.EjEg(leaf, true);
+                this.fixedSideLeaves.SetBool(leaf, true);
             }
         }
 

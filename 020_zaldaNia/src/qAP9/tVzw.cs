@@ -13,12 +13,12 @@ namespace qAP9
                 gqJh layerNodes = layers.Hjgy(layerIndex).fj5h.iqsw();
                 while (layerNodes.vj5N())
                 {
-                    layerIndices.JjEd(layerNodes.qjnJ, layerIndex);
+                    layerIndices.SetInt(layerNodes.qjnJ, layerIndex);
                     layerNodes.fj57();
                 }
             }
 
-            IAMR directionWeights = graph.ijb7(rlDQ.sl8H);
+            IDataProvider directionWeights = graph.ijb7(rlDQ.sl8H);
             fqJR edges = graph.Cjbp();
             while (edges.vj5N())
             {
@@ -116,9 +116,9 @@ namespace qAP9
             return true;
         }
 
-        private static double GetDirection(Edge edge, pVhg layoutData, IAMR directionWeights)
+        private static double GetDirection(Edge edge, pVhg layoutData, IDataProvider directionWeights)
         {
-            double value = directionWeights != null ? directionWeights.yjEk(edge) : 1d;
+            double value = directionWeights != null ? directionWeights.GetDouble(edge) : 1d;
             if (layoutData.Ajgf(edge).njtM())
             {
                 return -value;
@@ -126,7 +126,7 @@ namespace qAP9
             return value;
         }
 
-        private static bool PointsAgainstLayering(Edge edge, NqCc layerIndices, pVhg layoutData, IAMR directionWeights)
+        private static bool PointsAgainstLayering(Edge edge, NqCc layerIndices, pVhg layoutData, IDataProvider directionWeights)
         {
             if (layoutData.rjgw(edge.Source).Wjg7 == KlD9.bph || layoutData.rjgw(edge.Target).Wjg7 == KlD9.bph)
             {
@@ -139,7 +139,7 @@ namespace qAP9
                 return false;
             }
 
-            int span = layerIndices.FjE7(edge.Target) - layerIndices.FjE7(edge.Source);
+            int span = layerIndices.GetInt(edge.Target) - layerIndices.GetInt(edge.Source);
             if (direction > 0d && span < 0)
             {
                 return true;

@@ -29,14 +29,14 @@ namespace qAP9
             bfs.AjNr(false);
             bfs.Start(graph, startNode);
 
-            Edge edge = (Edge)originatingEdge.sjEN(endNode);
+            Edge edge = (Edge)originatingEdge.Get(endNode);
             if (edge != null)
             {
                 path.zqOU(edge);
                 rAp6 cur = edge.jAye(endNode);
-                while (originatingEdge.sjEN(cur) != null)
+                while (originatingEdge.Get(cur) != null)
                 {
-                    edge = (Edge)originatingEdge.sjEN(cur);
+                    edge = (Edge)originatingEdge.Get(cur);
                     cur = edge.jAye(cur);
                     path.zqOU(edge);
                 }
@@ -122,9 +122,9 @@ namespace qAP9
             Cqsf toCheck = khjP.HhjY(graph);
             for (gqJh nodesIt = toCheck.iqsw(); nodesIt.vj5N(); nodesIt.fj57())
             {
-                maxDist.qjEx(nodesIt.qjnJ, -100.0);
+                maxDist.SetDouble(nodesIt.qjnJ, -100.0);
             }
-            maxDist.qjEx(startNode, 0.0);
+            maxDist.SetDouble(startNode, 0.0);
             bool[] reached = new bool[graph.qAm8()];
             reached[startNode.mApJ()] = true;
             for (gqJh nodesIt = toCheck.iqsw(); nodesIt.vj5N(); nodesIt.fj57())
@@ -134,20 +134,20 @@ namespace qAP9
                 {
                     continue;
                 }
-                double dValue = maxDist.yjEk(current);
+                double dValue = maxDist.GetDouble(current);
                 for (fqJR edgesIt = current.BApE(null); edgesIt.vj5N();
                       edgesIt.fj57())
                 {
                     Edge e = edgesIt.SjnK;
-                    if (!predicate.VjEc(e))
+                    if (!predicate.GetBool(e))
                     {
                         continue;
                     }
-                    if (!reached[e.Target.mApJ()] || dValue + dist.yjEk(e) > maxDist.yjEk(e.Target))
+                    if (!reached[e.Target.mApJ()] || dValue + dist.GetDouble(e) > maxDist.GetDouble(e.Target))
                     {
                         reached[e.Target.mApJ()] = true;
-                        maxDist.qjEx(e.Target,
-                              dValue + dist.yjEk(e));
+                        maxDist.SetDouble(e.Target,
+                              dValue + dist.GetDouble(e));
                     }
                 }
             }
@@ -162,7 +162,7 @@ namespace qAP9
         [NotNull]
         public static Phhn Phj7(
               [NotNull] Graph graph,
-              [NotNull] IAMR edgeLength = null)
+              [NotNull] IDataProvider edgeLength = null)
         {
             //handle special cases
             if (graph.vAmy() == 0)
@@ -178,11 +178,11 @@ namespace qAP9
             XqXT lengths = graph.Cjb0();
             for (fqJR edgesIt = graph.Cjbp(); edgesIt.vj5N(); edgesIt.fj57())
             {
-                lengths.JjEd(edgesIt.SjnK, edgeLength.FjE7(edgesIt.SjnK));
+                lengths.SetInt(edgesIt.SjnK, edgeLength.GetInt(edgesIt.SjnK));
             }
 
             //set node distances to "invalid" values (-1)
-            nd.JjEd(virtTarget, -1);
+            nd.SetInt(virtTarget, -1);
             for (gqJh nodeIt = graph.Vjbm(); nodeIt.vj5N(); nodeIt.fj57())
             {
                 rAp6 current = nodeIt.qjnJ;
@@ -190,17 +190,17 @@ namespace qAP9
                     continue;
                 if (current == virtTarget)
                     continue;
-                nd.JjEd(current, -1);
+                nd.SetInt(current, -1);
                 //edges of the virtual nodes have length 0
                 if (current.YAp5() == 0)
                 {
                     Edge toNew = graph.fjbV(virtSource, current);
-                    lengths.JjEd(toNew, 0);
+                    lengths.SetInt(toNew, 0);
                 }
                 if (current.XApW() == 0)
                 {
                     Edge e = graph.fjbV(current, virtTarget);
-                    lengths.JjEd(e, 0);
+                    lengths.SetInt(e, 0);
                 }
             }
 
@@ -212,26 +212,26 @@ namespace qAP9
             while (!toCheck.kqOp())
             {
                 rAp6 start = toCheck.GqsS();
-                int dS = nd.FjE7(start);
+                int dS = nd.GetInt(start);
                 for (fqJR outEdgesIt = start.BApE(null); outEdgesIt.vj5N();
                       outEdgesIt.fj57())
                 {
                     Edge e = outEdgesIt.SjnK;
                     rAp6 tgt = e.Target;
-                    int u = nd.FjE7(tgt);
-                    if (dS + lengths.FjE7(e) <= u)
+                    int u = nd.GetInt(tgt);
+                    if (dS + lengths.GetInt(e) <= u)
                     {
                         continue;
                     }
-                    nd.JjEd(tgt, dS + lengths.FjE7(e));
+                    nd.SetInt(tgt, dS + lengths.GetInt(e));
                     pred.Set(tgt, e);
                 }
             }
 
-            rAp6 node = ((Edge)pred.sjEN(virtTarget)).Source;
+            rAp6 node = ((Edge)pred.Get(virtTarget)).Source;
             while (node != virtSource)
             {
-                Edge prd = (Edge)pred.sjEN(node);
+                Edge prd = (Edge)pred.Get(node);
                 node = prd.Source;
                 if (node != virtSource)
                 {
@@ -316,9 +316,9 @@ namespace qAP9
             NqCc reachable = graph.IjbT();
             for (gqJh nodesIt = graph.Vjbm(); nodesIt.vj5N(); nodesIt.fj57())
             {
-                reachable.EjEg(nodesIt.qjnJ, false);
+                reachable.SetBool(nodesIt.qjnJ, false);
             }
-            reachable.EjEg(startNode, true);
+            reachable.SetBool(startNode, true);
             for (gqJh sortedNodes = topSort.iqsw(); sortedNodes.vj5N();
                   sortedNodes.fj57())
             {
@@ -327,20 +327,20 @@ namespace qAP9
                 {
                     break;
                 }
-                if (!reachable.VjEc(current))
+                if (!reachable.GetBool(current))
                 {
                     continue;
                 }
                 for (fqJR outIt = current.BApE(null); outIt.vj5N(); outIt.fj57())
                 {
-                    if (!predicate.VjEc(outIt.SjnK))
+                    if (!predicate.GetBool(outIt.SjnK))
                     {
                         continue;
                     }
-                    reachable.EjEg(outIt.SjnK.Target, true);
+                    reachable.SetBool(outIt.SjnK.Target, true);
                 }
             }
-            bool res = reachable.VjEc(endNode);
+            bool res = reachable.GetBool(endNode);
             graph.Djb6(reachable);
 
             return res;
@@ -366,7 +366,7 @@ namespace qAP9
             for (fqJR edgesIt = graph.Cjbp(); edgesIt.vj5N(); edgesIt.fj57())
             {
                 Edge e = edgesIt.SjnK;
-                pathEdges.EjEg(e, isAfterStart[e.Source.mApJ()] && isBeforeEnd[e.Target.mApJ()]);
+                pathEdges.SetBool(e, isAfterStart[e.Source.mApJ()] && isBeforeEnd[e.Target.mApJ()]);
             }
         }
 
@@ -394,7 +394,7 @@ namespace qAP9
             {
                 // get the start node
                 rAp6 start = nodesIt.qjnJ;
-                if (visited.VjEc(start))
+                if (visited.GetBool(start))
                 {
                     continue;
                 }
@@ -406,7 +406,7 @@ namespace qAP9
                 if (a(start, c))
                 {
                     //mark the starting node explored
-                    visited.EjEg(start, true);
+                    visited.SetBool(start, true);
                     Edge forward = a(start, (Edge)null);
                     if (forward.gAy7())
                     {
@@ -417,9 +417,9 @@ namespace qAP9
                     //extend the path in the first direction
                     rAp6 current = forward.jAye(start);
                     path.bqOR(forward);
-                    while (a(current, c) && !visited.VjEc(current))
+                    while (a(current, c) && !visited.GetBool(current))
                     {
-                        visited.EjEg(current, true);
+                        visited.SetBool(current, true);
                         forward = a(current, forward);
                         path.bqOR(forward);
                         current = forward.jAye(current);
@@ -427,12 +427,12 @@ namespace qAP9
 
                     //extend the path in the other direction
                     current = backward.jAye(start);
-                    if (!visited.VjEc(current))
+                    if (!visited.GetBool(current))
                     {
                         path.XqOG(backward);
-                        while (a(current, c) && !visited.VjEc(current))
+                        while (a(current, c) && !visited.GetBool(current))
                         {
-                            visited.EjEg(current, true);
+                            visited.SetBool(current, true);
                             backward = a(current, backward);
                             path.XqOG(backward);
                             current = backward.jAye(current);
@@ -654,7 +654,7 @@ namespace qAP9
 
         private sealed class UnitLengthMap : BVub
         {
-            public override int FjE7(object item)
+            public override int GetInt(object item)
             {
                 return 1;
             }

@@ -64,7 +64,7 @@ namespace qAP9
 			{
 				return presetRoot;
 			}
-			IAMR startData = graph.ijb7(rlDQ.El8O);
+			IDataProvider startData = graph.ijb7(rlDQ.El8O);
 			if (startData == null)
 			{
 				return null;
@@ -77,8 +77,8 @@ namespace qAP9
 				Edge e = portCandidates.SjnK;
 				rAp6 n1 = e.Source;
 				rAp6 n2 = e.Target;
-				System.Object owner1 = startData.sjEN(n1);
-				System.Object owner2 = startData.sjEN(n2);
+				System.Object owner1 = startData.Get(n1);
+				System.Object owner2 = startData.Get(n2);
 				rAp6 candidate = null;
 				if (owner1 == this)
 				{
@@ -89,7 +89,7 @@ namespace qAP9
 					candidate = n1;
 				}
 
-				if (candidate == null || startData.sjEN(candidate) != null)
+				if (candidate == null || startData.Get(candidate) != null)
 				{
 					continue;
 				}

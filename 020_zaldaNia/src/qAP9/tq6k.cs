@@ -18,8 +18,8 @@ namespace qAP9
 		/// <returns> null if <see cref="a(LqyC)"/> has not been called for that graph </returns>
 		internal static YAlgorithms.Graph b(LqyC graph)
 		{
-			IAMR dataProvider = graph.ijb7(Lq3O.Hq31);
-			return dataProvider == null ? null : dataProvider.sjEN(graph) as YAlgorithms.Graph;
+			IDataProvider dataProvider = graph.ijb7(Lq3O.Hq31);
+			return dataProvider == null ? null : dataProvider.Get(graph) as YAlgorithms.Graph;
 		}
 		/// <summary>
 		/// Creates the component graph for the given graph and stores it with that graph.
@@ -67,7 +67,7 @@ namespace qAP9
 				return null;
 			}
 			
-			IDictionary<object, object> corresNodeDp = (IDictionary<object, object>) graph.ijb7(vqP2.NqPb).sjEN(graph);
+			IDictionary<object, object> corresNodeDp = (IDictionary<object, object>) graph.ijb7(vqP2.NqPb).Get(graph);
 			NqCc specialSubgraphProvider = (NqCc) graph.ijb7(vqP2.BqPi);
 			if (corresNodeDp == null || specialSubgraphProvider == null)
 			{
@@ -158,7 +158,7 @@ namespace qAP9
 
 				if (specialSubgraphObject != null)
 				{
-					specialSubgraphProvider.Set(replacementNode, specialSubgraphProvider.sjEN(bridgeNode));
+					specialSubgraphProvider.Set(replacementNode, specialSubgraphProvider.Get(bridgeNode));
 					for (fqJR it = bridgeNode.QApv(); it.vj5N(); it.fj57())
 					{
 						YAlgorithms.Edge adjEdge = it.SjnK;

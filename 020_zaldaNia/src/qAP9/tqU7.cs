@@ -19,7 +19,7 @@ namespace qAP9 {
         public virtual void bjxW(LqyC graph, TVhJ layers, pVhg layoutData, Iqqv itemFactory)
         {
             qqOh undoActions = new qqOh();
-            wqYi portGroups = (wqYi)graph.ijb7(Rl8D.IlIj).sjEN(graph);
+            wqYi portGroups = (wqYi)graph.ijb7(Rl8D.IlIj).Get(graph);
             bool changed;
             for (uV1w layerCursor = mqf8.c<object>(GetNormalLayers(layers)); layerCursor.fh(); )
             {
@@ -90,7 +90,7 @@ namespace qAP9 {
                     while (targetCursor.fh())
                     {
                         rAp6 dummy = ((EdgeGroup)targetCursor.qjo3()).InsertDummy(graph, layerBefore, itemFactory);
-                        dummiesBefore.EjEg(dummy, true);
+                        dummiesBefore.SetBool(dummy, true);
                     }
                     if (layerIndex > 0)
                     {
@@ -113,7 +113,7 @@ namespace qAP9 {
                     while (sourceCursor.fh())
                     {
                         rAp6 dummy = ((EdgeGroup)sourceCursor.qjo3()).InsertDummy(graph, layerAfter, itemFactory);
-                        dummiesAfter.EjEg(dummy, true);
+                        dummiesAfter.SetBool(dummy, true);
                     }
                     WVYw edgeInfoCursor = ((NqVt)itemFactory).a(layers.Hjgy(layerIndex), true, layerAfter, new FollowingNodeFilter(dummiesAfter)).Cursor();
                     while (edgeInfoCursor.vj5N())
@@ -191,7 +191,7 @@ namespace qAP9 {
             return result;
         }
 
-        private sealed class PrecedingNodeFilter : tA3v
+        private sealed class PrecedingNodeFilter : DataProviderBase
         {
             private readonly NqCc nodes;
 
@@ -200,14 +200,14 @@ namespace qAP9 {
                 this.nodes = nodes;
             }
 
-            public override bool VjEc(object item)
+            public override bool GetBool(object item)
             {
                 zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge)item;
-                return nodes.VjEc(edge.Source) || nodes.VjEc(edge.Target);
+                return nodes.GetBool(edge.Source) || nodes.GetBool(edge.Target);
             }
         }
 
-        private sealed class FollowingNodeFilter : tA3v
+        private sealed class FollowingNodeFilter : DataProviderBase
         {
             private readonly NqCc nodes;
 
@@ -216,10 +216,10 @@ namespace qAP9 {
                 this.nodes = nodes;
             }
 
-            public override bool VjEc(object item)
+            public override bool GetBool(object item)
             {
                 zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge)item;
-                return nodes.VjEc(edge.Source) || nodes.VjEc(edge.Target);
+                return nodes.GetBool(edge.Source) || nodes.GetBool(edge.Target);
             }
         }
 

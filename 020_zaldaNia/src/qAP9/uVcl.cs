@@ -432,7 +432,7 @@ namespace qAP9
 		}
 		private uVcl.EdgeData a(Edge edge)
 		{
-			uVcl.EdgeData data = (uVcl.EdgeData)edgeDataMap.sjEN (edge);
+			uVcl.EdgeData data = (uVcl.EdgeData)edgeDataMap.Get (edge);
 			if (data == null)
 			{
 				data = a();
@@ -612,7 +612,7 @@ namespace qAP9
 		/// </summary>
 		private uVcl.NodeData a(rAp6 node)
 		{
-			uVcl.NodeData data = (uVcl.NodeData)nodeDataMap.sjEN (node);
+			uVcl.NodeData data = (uVcl.NodeData)nodeDataMap.Get (node);
 			if (data == null)
 			{
 				data = new uVcl.NodeData();

@@ -224,7 +224,7 @@ namespace qAP9
 		/// <summary>
 		/// A node map that reads and writes values in arrays indexed by node index.
 		/// </summary>
-		internal sealed class NodeArrayMap : NqCc, IAMR, FAMG, CAMh
+		internal sealed class NodeArrayMap : NqCc, IDataProvider, IDataAcceptor, CAMh
 		{
 			internal double[] doubleData;
 			internal int[] intData;
@@ -239,7 +239,7 @@ namespace qAP9
 				this.objectData = objectData;
 			}
 
-			public object sjEN(object key)
+			public object Get(object key)
 			{
 				try
 				{
@@ -259,7 +259,7 @@ namespace qAP9
 				}
 			}
 
-			public double yjEk(object key)
+			public double GetDouble(object key)
 			{
 				try
 				{
@@ -279,7 +279,7 @@ namespace qAP9
 				}
 			}
 
-			public int FjE7(object key)
+			public int GetInt(object key)
 			{
 				try
 				{
@@ -299,7 +299,7 @@ namespace qAP9
 				}
 			}
 
-			public bool VjEc(object key)
+			public bool GetBool(object key)
 			{
 				try
 				{
@@ -339,7 +339,7 @@ namespace qAP9
 				}
 			}
 
-			public void qjEx(object key, double value_Renamed)
+			public void SetDouble(object key, double value_Renamed)
 			{
 				try
 				{
@@ -359,7 +359,7 @@ namespace qAP9
 				}
 			}
 
-			public void JjEd(object key, int value_Renamed)
+			public void SetInt(object key, int value_Renamed)
 			{
 				try
 				{
@@ -379,7 +379,7 @@ namespace qAP9
 				}
 			}
 
-			public void EjEg(object key, bool value_Renamed)
+			public void SetBool(object key, bool value_Renamed)
 			{
 				try
 				{
@@ -403,7 +403,7 @@ namespace qAP9
 		/// <summary>
 		/// An edge map that reads and writes values in arrays indexed by edge index.
 		/// </summary>
-		private sealed class EdgeArrayMap : XqXT, IAMR, FAMG, CAMh
+		private sealed class EdgeArrayMap : XqXT, IDataProvider, IDataAcceptor, CAMh
 		{
 			internal double[] doubleData;
 			internal int[] intData;
@@ -418,7 +418,7 @@ namespace qAP9
 				this.objectData = objectData;
 			}
 
-			public object sjEN(object key)
+			public object Get(object key)
 			{
 				try
 				{
@@ -438,7 +438,7 @@ namespace qAP9
 				}
 			}
 
-			public double yjEk(object key)
+			public double GetDouble(object key)
 			{
 				try
 				{
@@ -458,7 +458,7 @@ namespace qAP9
 				}
 			}
 
-			public int FjE7(object key)
+			public int GetInt(object key)
 			{
 				try
 				{
@@ -478,7 +478,7 @@ namespace qAP9
 				}
 			}
 
-			public bool VjEc(object key)
+			public bool GetBool(object key)
 			{
 				try
 				{
@@ -518,7 +518,7 @@ namespace qAP9
 				}
 			}
 
-			public void qjEx(object key, double value_Renamed)
+			public void SetDouble(object key, double value_Renamed)
 			{
 				try
 				{
@@ -538,7 +538,7 @@ namespace qAP9
 				}
 			}
 
-			public void JjEd(object key, int value_Renamed)
+			public void SetInt(object key, int value_Renamed)
 			{
 				try
 				{
@@ -558,7 +558,7 @@ namespace qAP9
 				}
 			}
 
-			public void EjEg(object key, bool value_Renamed)
+			public void SetBool(object key, bool value_Renamed)
 			{
 				try
 				{
@@ -581,7 +581,7 @@ namespace qAP9
 
 		/// <summary>Reads values from a dictionary and converts them to the requested type.
 		/// </summary>
-		internal class ValueMapDelegate : IAMR
+		internal class ValueMapDelegate : IDataProvider
 		{
 			internal System.Collections.Generic.IDictionary<object, object> map;
 
@@ -594,24 +594,24 @@ namespace qAP9
 				this.map = map;
 			}
 
-			public virtual object sjEN(object key)
+			public virtual object Get(object key)
 			{
 				return map[key];
 			}
 
-			public virtual int FjE7(object key)
+			public virtual int GetInt(object key)
 			{
 				object tmp = map[key];
 				return !(tmp is System.IConvertible)?0:gqw7.b((System.IConvertible) tmp);
 			}
 
-			public virtual double yjEk(object key)
+			public virtual double GetDouble(object key)
 			{
 				object tmp = map[key];
 				return !(tmp is System.IConvertible)?0d:gqw7.f((System.IConvertible) tmp);
 			}
 
-			public virtual bool VjEc(object key)
+			public virtual bool GetBool(object key)
 			{
 				return true.Equals(map[key]);
 			}
@@ -620,7 +620,7 @@ namespace qAP9
 		/// <summary>A subclass of <see cref="ValueMapDelegate" /> that also writes values
 		/// and serves as node and edge map.
 		/// </summary>
-		internal class ValueNodeEdgeMapDelegate : uhOT.ValueMapDelegate, CAMh, IAMR, FAMG, NqCc, XqXT
+		internal class ValueNodeEdgeMapDelegate : uhOT.ValueMapDelegate, CAMh, IDataProvider, IDataAcceptor, NqCc, XqXT
 		{
 			internal ValueNodeEdgeMapDelegate(System.Collections.Generic.IDictionary<object, object> map):base(map)
 			{}
@@ -630,17 +630,17 @@ namespace qAP9
 				map[key] = value_Renamed;
 			}
 
-			public virtual void JjEd(object key, int value_Renamed)
+			public virtual void SetInt(object key, int value_Renamed)
 			{
 				map[key] = value_Renamed;
 			}
 
-			public virtual void qjEx(object key, double value_Renamed)
+			public virtual void SetDouble(object key, double value_Renamed)
 			{
 				map[key] = value_Renamed;
 			}
 
-			public virtual void EjEg(object key, bool value_Renamed)
+			public virtual void SetBool(object key, bool value_Renamed)
 			{
 				map[key] = value_Renamed?true:false;
 			}
@@ -648,7 +648,7 @@ namespace qAP9
 
 		/// <summary>Reads values from a data model and converts them to the requested type.
 		/// </summary>
-		internal class ModelMapDelegate : IAMR
+		internal class ModelMapDelegate : IDataProvider
 		{
 			internal Vqa3 model;
 
@@ -661,24 +661,24 @@ namespace qAP9
 				this.model = model;
 			}
 
-			public virtual object sjEN(object key)
+			public virtual object Get(object key)
 			{
 				return model.b(key);
 			}
 
-			public virtual int FjE7(object key)
+			public virtual int GetInt(object key)
 			{
 				object tmp = model.b(key);
 				return !(tmp is System.IConvertible)?0:gqw7.b((System.IConvertible) tmp);
 			}
 
-			public virtual double yjEk(object key)
+			public virtual double GetDouble(object key)
 			{
 				object tmp = model.b(key);
 				return !(tmp is System.IConvertible)?0d:gqw7.f((System.IConvertible) tmp);
 			}
 
-			public virtual bool VjEc(object key)
+			public virtual bool GetBool(object key)
 			{
 				return true.Equals(model.b(key));
 			}
@@ -687,7 +687,7 @@ namespace qAP9
 		/// <summary>A subclass of <see cref="ModelMapDelegate" /> that also writes values
 		/// and serves as node and edge map.
 		/// </summary>
-		internal class ModelNodeEdgeMapDelegate : uhOT.ModelMapDelegate, CAMh, IAMR, FAMG, NqCc, XqXT
+		internal class ModelNodeEdgeMapDelegate : uhOT.ModelMapDelegate, CAMh, IDataProvider, IDataAcceptor, NqCc, XqXT
 		{
 			public ModelNodeEdgeMapDelegate(Vqa3 model):base(model)
 			{
@@ -698,17 +698,17 @@ namespace qAP9
 				model.a(key, value_Renamed);
 			}
 
-			public virtual void JjEd(object key, int value_Renamed)
+			public virtual void SetInt(object key, int value_Renamed)
 			{
 				model.a(key, value_Renamed);
 			}
 
-			public virtual void qjEx(object key, double value_Renamed)
+			public virtual void SetDouble(object key, double value_Renamed)
 			{
 				model.a(key, value_Renamed);
 			}
 
-			public virtual void EjEg(object key, bool value_Renamed)
+			public virtual void SetBool(object key, bool value_Renamed)
 			{
 				model.a(key, value_Renamed?true:false);
 			}
@@ -717,11 +717,11 @@ namespace qAP9
 		/// <summary>
 		/// An object map with a default value; changing the default value resets all keys.
 		/// </summary>
-		private sealed class ObjectDefaultValueMap : NqCc, IAMR, FAMG, CAMh, XqXT
+		private sealed class ObjectDefaultValueMap : NqCc, IDataProvider, IDataAcceptor, CAMh, XqXT
 		{
 			private int version;
-			private readonly IAMR containerReader;
-			private readonly FAMG containerWriter;
+			private readonly IDataProvider containerReader;
+			private readonly IDataAcceptor containerWriter;
 			private object defaultValue;
 
 			public ObjectDefaultValueMap(CAMh containers, object defaultValue)
@@ -729,7 +729,7 @@ namespace qAP9
 			{
 			}
 
-			public ObjectDefaultValueMap(IAMR containerReader, FAMG containerWriter, object defaultValue)
+			public ObjectDefaultValueMap(IDataProvider containerReader, IDataAcceptor containerWriter, object defaultValue)
 			{
 				this.containerReader = containerReader;
 				this.containerWriter = containerWriter;
@@ -745,9 +745,9 @@ namespace qAP9
 				version++;
 			}
 
-			public object sjEN(object key)
+			public object Get(object key)
 			{
-				var container = (ValueContainer) containerReader.sjEN(key);
+				var container = (ValueContainer) containerReader.Get(key);
 				if ((container == null)) return defaultValue; // implicitly use the default value instead of storing it for each and every key
 
 				if (container.Version == version) return container.Value;
@@ -757,7 +757,7 @@ namespace qAP9
 
 			public void Set(object key, object value_Renamed)
 			{
-				var container = (ValueContainer) containerReader.sjEN(key);
+				var container = (ValueContainer) containerReader.Get(key);
 				if (container == null)
 				{
 					var newContainer = new ValueContainer();
@@ -772,32 +772,32 @@ namespace qAP9
 				}
 			}
 
-			public bool VjEc(object key)
+			public bool GetBool(object key)
 			{
 				throw new System.NotSupportedException();
 			}
 
-			public double yjEk(object key)
+			public double GetDouble(object key)
 			{
 				throw new System.NotSupportedException();
 			}
 
-			public int FjE7(object key)
+			public int GetInt(object key)
 			{
 				throw new System.NotSupportedException();
 			}
 
-			public void EjEg(object key, bool value_Renamed)
+			public void SetBool(object key, bool value_Renamed)
 			{
 				Set(key, value_Renamed ? true : false);
 			}
 
-			public void qjEx(object key, double value_Renamed)
+			public void SetDouble(object key, double value_Renamed)
 			{
 				Set(key, value_Renamed);
 			}
 
-			public void JjEd(object key, int value_Renamed)
+			public void SetInt(object key, int value_Renamed)
 			{
 				Set(key, value_Renamed);
 			}
@@ -816,11 +816,11 @@ namespace qAP9
 		/// <summary>
 		/// A <code>double</code> map with a default value; changing the default value resets all keys.
 		/// </summary>
-		internal sealed class DoubleDefaultValueMap : NqCc, IAMR, FAMG, CAMh, XqXT
+		internal sealed class DoubleDefaultValueMap : NqCc, IDataProvider, IDataAcceptor, CAMh, XqXT
 		{
 			private int version;
-			private readonly IAMR containerReader;
-			private readonly FAMG containerWriter;
+			private readonly IDataProvider containerReader;
+			private readonly IDataAcceptor containerWriter;
 			private double defaultValue;
 			private System.Nullable<double> boxedDefaultValue;
 
@@ -828,7 +828,7 @@ namespace qAP9
 			{
 			}
 
-			public DoubleDefaultValueMap(IAMR containerReader, FAMG containerWriter, double defaultValue)
+			public DoubleDefaultValueMap(IDataProvider containerReader, IDataAcceptor containerWriter, double defaultValue)
 			{
 				this.containerReader = containerReader;
 				this.containerWriter = containerWriter;
@@ -846,9 +846,9 @@ namespace qAP9
 				version++;
 			}
 
-			public object sjEN(object key)
+			public object Get(object key)
 			{
-				var container = (ValueContainer) containerReader.sjEN(key);
+				var container = (ValueContainer) containerReader.Get(key);
 				if ((container == null))
 					return boxedDefaultValue;
 
@@ -857,36 +857,36 @@ namespace qAP9
 
 			public void Set(object key, object value_Renamed)
 			{
-				qjEx(key, gqw7.f((System.IConvertible) value_Renamed));
+				SetDouble(key, gqw7.f((System.IConvertible) value_Renamed));
 			}
 
-			public bool VjEc(object key)
+			public bool GetBool(object key)
 			{
 				throw new System.NotSupportedException();
 			}
 
-			public double yjEk(object key)
+			public double GetDouble(object key)
 			{
-				var container = (ValueContainer) containerReader.sjEN(key);
+				var container = (ValueContainer) containerReader.Get(key);
 				if ((container == null))
 					return defaultValue;
 
 				return (container.Version == version)?container.Value:defaultValue;
 			}
 
-			public int FjE7(object key)
+			public int GetInt(object key)
 			{
-				return gqw7.a(gqw7.e(yjEk(key)));
+				return gqw7.a(gqw7.e(GetDouble(key)));
 			}
 
-			public void EjEg(object key, bool value_Renamed)
+			public void SetBool(object key, bool value_Renamed)
 			{
 				throw new System.NotSupportedException();
 			}
 
-			public void qjEx(object key, double value_Renamed)
+			public void SetDouble(object key, double value_Renamed)
 			{
-				var container = (ValueContainer) containerReader.sjEN(key);
+				var container = (ValueContainer) containerReader.Get(key);
 				if ((container == null))
 				{
 					var newContainer = new ValueContainer();
@@ -901,9 +901,9 @@ namespace qAP9
 				}
 			}
 
-			public void JjEd(object key, int value_Renamed)
+			public void SetInt(object key, int value_Renamed)
 			{
-				qjEx(key, value_Renamed);
+				SetDouble(key, value_Renamed);
 			}
 
 			internal sealed class ValueContainer
@@ -920,11 +920,11 @@ namespace qAP9
 		/// <summary>
 		/// An <code>int</code> map with a default value; changing the default value resets all keys.
 		/// </summary>
-		internal sealed class IntDefaultValueMap : NqCc, IAMR, FAMG, CAMh, XqXT
+		internal sealed class IntDefaultValueMap : NqCc, IDataProvider, IDataAcceptor, CAMh, XqXT
 		{
 			private int version;
-			private readonly FAMG containerWriter;
-			private readonly IAMR containerReader;
+			private readonly IDataAcceptor containerWriter;
+			private readonly IDataProvider containerReader;
 			private int defaultValue;
 			private System.Nullable<int> boxedDefaultValue;
 
@@ -932,7 +932,7 @@ namespace qAP9
 			{
 			}
 
-			public IntDefaultValueMap(IAMR containerReader, FAMG containerWriter, int defaultValue)
+			public IntDefaultValueMap(IDataProvider containerReader, IDataAcceptor containerWriter, int defaultValue)
 			{
 				this.containerReader = containerReader;
 				this.containerWriter = containerWriter;
@@ -950,9 +950,9 @@ namespace qAP9
 				version++;
 			}
 
-			public object sjEN(object key)
+			public object Get(object key)
 			{
-				var container = (ValueContainer) containerReader.sjEN(key);
+				var container = (ValueContainer) containerReader.Get(key);
 				if ((container == null))
 					return boxedDefaultValue;
 
@@ -961,41 +961,41 @@ namespace qAP9
 
 			public void Set(object key, object value_Renamed)
 			{
-				JjEd(key, gqw7.b((System.IConvertible) value_Renamed));
+				SetInt(key, gqw7.b((System.IConvertible) value_Renamed));
 			}
 
-			public bool VjEc(object key)
+			public bool GetBool(object key)
 			{
 				throw new System.NotSupportedException();
 			}
 
-			public double yjEk(object key)
+			public double GetDouble(object key)
 			{
-				return FjE7(key);
+				return GetInt(key);
 			}
 
-			public int FjE7(object key)
+			public int GetInt(object key)
 			{
-				var container = (ValueContainer) containerReader.sjEN(key);
+				var container = (ValueContainer) containerReader.Get(key);
 				if ((container == null))
 					return defaultValue;
 
 				return (container.Version == version)?container.Value:defaultValue;
 			}
 
-			public void EjEg(object key, bool value_Renamed)
+			public void SetBool(object key, bool value_Renamed)
 			{
 				throw new System.NotSupportedException();
 			}
 
-			public void qjEx(object key, double value_Renamed)
+			public void SetDouble(object key, double value_Renamed)
 			{
 				throw new System.NotSupportedException();
 			}
 
-			public void JjEd(object key, int value_Renamed)
+			public void SetInt(object key, int value_Renamed)
 			{
-				var container = (ValueContainer) containerReader.sjEN(key);
+				var container = (ValueContainer) containerReader.Get(key);
 				if ((container == null))
 				{
 					var newContainer = new ValueContainer();

@@ -184,12 +184,12 @@ namespace qAP9
 		{
 			return candidate.WjIM((lqzF)ulf5.GetFlowSide((sbyte)this.ojiL(), atSource));
 		}
-		private static bool HaveUniformSides(rAp6 node, IAMR candidateOf)
+		private static bool HaveUniformSides(rAp6 node, IDataProvider candidateOf)
 		{
 			LllN first = null;
 			for (fqJR cursor = node.BApE(null); cursor.vj5N(); cursor.fj57())
 			{
-				LllN candidate = (LllN)candidateOf.sjEN(cursor.SjnK.Target);
+				LllN candidate = (LllN)candidateOf.Get(cursor.SjnK.Target);
 				if (candidate != null)
 				{
 					if (first != null && first.WjI7() != candidate.WjI7())
@@ -201,12 +201,12 @@ namespace qAP9
 			}
 			return true;
 		}
-		private bool HasSeveralMatching(rAp6 node, IAMR candidateOf, int mask)
+		private bool HasSeveralMatching(rAp6 node, IDataProvider candidateOf, int mask)
 		{
 			System.Collections.Generic.ISet<object> matching = new oqwb(8);
 			for (fqJR cursor = node.BApE(null); cursor.vj5N(); cursor.fj57())
 			{
-				LllN candidate = (LllN)candidateOf.sjEN(cursor.SjnK.Target);
+				LllN candidate = (LllN)candidateOf.Get(cursor.SjnK.Target);
 				if (candidate != null)
 				{
 					int side = (int)candidate.sjIX(this.ojiL());
@@ -498,18 +498,18 @@ namespace qAP9
 		}
 		private static eqUe GetCandidateSet(rAp6 node, LqyC graph)
 		{
-			IAMR sets = graph.ijb7(eqUe.wqU2);
+			IDataProvider sets = graph.ijb7(eqUe.wqU2);
 			if (sets != null)
 			{
-				return (eqUe)sets.sjEN(node);
+				return (eqUe)sets.Get(node);
 			}
 			return null;
 		}
-		private static zaldaNia.Algorithms.Edge GetMappedEdge(zaldaNia.Algorithms.Edge edge, IAMR map)
+		private static zaldaNia.Algorithms.Edge GetMappedEdge(zaldaNia.Algorithms.Edge edge, IDataProvider map)
 		{
 			if (map != null)
 			{
-				return (zaldaNia.Algorithms.Edge)map.sjEN(edge);
+				return (zaldaNia.Algorithms.Edge)map.Get(edge);
 			}
 			return null;
 		}
@@ -533,8 +533,8 @@ namespace qAP9
 					candidateOf.Set(sharedNode, entry.OjL9);
 					sharedNodes.Add(sharedNode);
 					zaldaNia.Algorithms.Edge toSink = flowGraph.fjbV(sharedNode, sink);
-					capacities.JjEd(toSink, entry.djLR());
-					costs.qjEx(toSink, System.Math.Min(1000.0, 6.0 * (1.0 + entry.OjL9.EjIW())));
+					capacities.SetInt(toSink, entry.djLR());
+					costs.SetDouble(toSink, System.Math.Min(1000.0, 6.0 * (1.0 + entry.OjL9.EjIW())));
 				}
 			}
 			bool complete = true;
@@ -543,8 +543,8 @@ namespace qAP9
 			{
 				checkSameLayer = sameLayerInfo.a();
 			}
-			IAMR sourceGroupEdges = graph.ijb7(HqUs.XqUa);
-			IAMR targetGroupEdges = graph.ijb7(HqUs.nqUD);
+			IDataProvider sourceGroupEdges = graph.ijb7(HqUs.XqUa);
+			IDataProvider targetGroupEdges = graph.ijb7(HqUs.nqUD);
 			XqXT edgeNodes = uhOT.ahOd();
 			XqXT grouped = uhOT.ahOd();
 			for (fqJR edges = node.QApv(); edges.vj5N(); edges.fj57())
@@ -552,7 +552,7 @@ namespace qAP9
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
 				EqhX edgeData = layers.Ajgf(edge);
 				bool outgoing = edge.Source.Equals(node);
-				IAMR groupEdges;
+				IDataProvider groupEdges;
 				if (outgoing)
 				{
 					groupEdges = sourceGroupEdges;
@@ -564,7 +564,7 @@ namespace qAP9
 				zaldaNia.Algorithms.Edge groupEdge = ulf5.GetMappedEdge(edge, groupEdges);
 				if (groupEdge != null)
 				{
-					grouped.EjEg(groupEdge, true);
+					grouped.SetBool(groupEdge, true);
 					continue;
 				}
 				if (checkSameLayer)
@@ -615,11 +615,11 @@ namespace qAP9
 				rAp6 edgeNode = flowGraph.tjbA();
 				edgeNodes.Set(edge, edgeNode);
 				zaldaNia.Algorithms.Edge supply = flowGraph.fjbV(source, edgeNode);
-				capacities.JjEd(supply, 1);
-				costs.qjEx(supply, 0.0);
+				capacities.SetInt(supply, 1);
+				costs.SetDouble(supply, 0.0);
 				zaldaNia.Algorithms.Edge overflow = flowGraph.fjbV(edgeNode, sink);
-				capacities.JjEd(overflow, 1);
-				costs.qjEx(overflow, 100000.0);
+				capacities.SetInt(overflow, 1);
+				costs.SetDouble(overflow, 100000.0);
 				System.Collections.Generic.IDictionary<object, object> candidateNodes = new Bqwq();
 				if (hasCandidates)
 				{
@@ -634,12 +634,12 @@ namespace qAP9
 							candidateNodes[NodeKey.Of(candidate)] = candidateNode;
 							candidateOf.Set(candidateNode, candidate);
 							zaldaNia.Algorithms.Edge toSink = flowGraph.fjbV(candidateNode, sink);
-							capacities.JjEd(toSink, int.MaxValue);
-							costs.qjEx(toSink, System.Math.Min(1000.0, 6.0 * (1.0 + candidate.EjIW())));
+							capacities.SetInt(toSink, int.MaxValue);
+							costs.SetDouble(toSink, System.Math.Min(1000.0, 6.0 * (1.0 + candidate.EjIW())));
 						}
 						zaldaNia.Algorithms.Edge choice = flowGraph.fjbV(edgeNode, candidateNode);
-						capacities.JjEd(choice, 1);
-						costs.qjEx(choice, System.Math.Min(1000.0, this.GetAssignmentCost(candidate, edge, layers, outgoing)));
+						capacities.SetInt(choice, 1);
+						costs.SetDouble(choice, System.Math.Min(1000.0, this.GetAssignmentCost(candidate, edge, layers, outgoing)));
 					}
 				}
 				if (!sharedNodes.kqOp())
@@ -647,15 +647,15 @@ namespace qAP9
 					for (gqJh shared = sharedNodes.iqsw(); shared.vj5N(); shared.fj57())
 					{
 						rAp6 sharedNode = shared.qjnJ;
-						LllN sharedCandidate = (LllN)candidateOf.sjEN(sharedNode);
+						LllN sharedCandidate = (LllN)candidateOf.Get(sharedNode);
 						rAp6 duplicate = (rAp6)candidateNodes[NodeKey.Of(sharedCandidate)];
 						if (hasCandidates && duplicate == null)
 						{
 							continue;
 						}
 						zaldaNia.Algorithms.Edge choice = flowGraph.fjbV(edgeNode, sharedNode);
-						capacities.JjEd(choice, 1);
-						costs.qjEx(choice, System.Math.Min(1000.0, this.GetAssignmentCost(sharedCandidate, edge, layers, outgoing)));
+						capacities.SetInt(choice, 1);
+						costs.SetDouble(choice, System.Math.Min(1000.0, this.GetAssignmentCost(sharedCandidate, edge, layers, outgoing)));
 						if (duplicate != null && flowGraph.SjbO(duplicate))
 						{
 							flowGraph.ejbq(duplicate);
@@ -673,7 +673,7 @@ namespace qAP9
 				for (fqJR edges = node.QApv(); edges.vj5N(); edges.fj57())
 				{
 					zaldaNia.Algorithms.Edge edge = edges.SjnK;
-					rAp6 edgeNode = (rAp6)edgeNodes.sjEN(edge);
+					rAp6 edgeNode = (rAp6)edgeNodes.Get(edge);
 					if (edgeNode == null)
 					{
 						continue;
@@ -681,22 +681,22 @@ namespace qAP9
 					bool outgoing = edge.Source.Equals(node);
 					for (fqJR arcs = edgeNode.BApE(null); arcs.vj5N(); arcs.fj57())
 					{
-						if (flow.FjE7(arcs.SjnK) <= 0)
+						if (flow.GetInt(arcs.SjnK) <= 0)
 						{
 							continue;
 						}
-						if (!(costs.yjEk(arcs.SjnK) < 100000.0))
+						if (!(costs.GetDouble(arcs.SjnK) < 100000.0))
 						{
 							complete = false;
 							break;
 						}
-						LllN candidate = (LllN)candidateOf.sjEN(arcs.SjnK.Target);
+						LllN candidate = (LllN)candidateOf.Get(arcs.SjnK.Target);
 						assigned.Add(candidate);
-						bool isGrouped = grouped.VjEc(edge);
-						if (isGrouped || this.LacksSideMask(outgoing, candidate) || (ulf5.HasFixedSide(candidate) && ulf5.HaveUniformSides(edgeNode, (IAMR)candidateOf)) || (ulf5.HasSamePartition(edge, layers) && this.IsSideAllowed(candidate)))
+						bool isGrouped = grouped.GetBool(edge);
+						if (isGrouped || this.LacksSideMask(outgoing, candidate) || (ulf5.HasFixedSide(candidate) && ulf5.HaveUniformSides(edgeNode, (IDataProvider)candidateOf)) || (ulf5.HasSamePartition(edge, layers) && this.IsSideAllowed(candidate)))
 						{
 							int sideIndex = this.GetSideIndex(candidate, outgoing);
-							bool strong = candidate.XjIk && (isGrouped || !this.HasSeveralMatching(edgeNode, (IAMR)candidateOf, sideIndex));
+							bool strong = candidate.XjIk && (isGrouped || !this.HasSeveralMatching(edgeNode, (IDataProvider)candidateOf, sideIndex));
 							if (strong)
 							{
 								double x = candidate.hjIJ((YqQ4)orientation, (Wqzp)mirror);
@@ -771,17 +771,17 @@ namespace qAP9
 			}
 			return constraint == ulf5.StrongNorth || constraint == ulf5.WeakNorth || constraint == ulf5.StrongSouth || constraint == ulf5.WeakSouth || constraint == ulf5.StrongWest || constraint == ulf5.WeakWest || constraint == ulf5.StrongEast || constraint == ulf5.WeakEast;
 		}
-		protected virtual IAMR KYpU(LqyC e)
+		protected virtual IDataProvider KYpU(LqyC e)
 		{
 			return e.ijb7(eqUe.wqU2);
 		}
-		private static eqUe.Hlln GetSharedList(IAMR candidateSets, rAp6 node)
+		private static eqUe.Hlln GetSharedList(IDataProvider candidateSets, rAp6 node)
 		{
 			if (candidateSets == null)
 			{
 				return null;
 			}
-			eqUe candidateSet = (eqUe)candidateSets.sjEN(node);
+			eqUe candidateSet = (eqUe)candidateSets.Get(node);
 			if (candidateSet == null)
 			{
 				return null;
@@ -845,9 +845,9 @@ namespace qAP9
 			outList.iqOg(outComparer);
 			outList.LqOx();
 			zaldaNia.Algorithms.Edge[] outEdges = outList.QhhI();
-			if (candidateCount == 0 && this.assignments != null && this.assignments.sjEN(node) != null)
+			if (candidateCount == 0 && this.assignments != null && this.assignments.Get(node) != null)
 			{
-				Lqf3 assigned = (Lqf3)this.assignments.sjEN(node);
+				Lqf3 assigned = (Lqf3)this.assignments.Get(node);
 				if (assigned.get_Count() != node.EApx())
 				{
 					return;
@@ -1013,10 +1013,10 @@ namespace qAP9
 			System.Collections.Generic.IDictionary<object, object> candidateNodes = new Bqwq();
 			System.Collections.Generic.IList<object> sharedEntries = new Lqf3();
 			System.Collections.Generic.IList<object> candidateNodeList = new Lqf3();
-			IAMR candidateSets = this.KYpU(graph);
+			IDataProvider candidateSets = this.KYpU(graph);
 			if (candidateSets != null)
 			{
-				eqUe candidateSet = (eqUe)candidateSets.sjEN(node);
+				eqUe candidateSet = (eqUe)candidateSets.Get(node);
 				if (candidateSet != null)
 				{
 					uV1w entries = candidateSet.PjL3;
@@ -1149,7 +1149,7 @@ namespace qAP9
 					candidateOf.Set(fallbackNode, fallback);
 					candidateNodeList.Add(fallbackNode);
 					zaldaNia.Algorithms.Edge loop = choiceGraph.fjbV(fallbackNode, fallbackNode);
-					costs.qjEx(loop, 0.0);
+					costs.SetDouble(loop, 0.0);
 					chosen[index] = loop;
 				}
 			}
@@ -1219,7 +1219,7 @@ namespace qAP9
 						rAp6 candidateNode = (rAp6)candidateNodes[NodeKey.Of(candidate)];
 						zaldaNia.Algorithms.Edge arc = choiceGraph.fjbV(candidateNode, edgeNode);
 						double cost = candidate.EjIW() * 5.0 + this.GetCandidateCost(candidate, edge, layers, !atTarget);
-						costs.qjEx(arc, cost);
+						costs.SetDouble(arc, cost);
 						if (!(cost < best))
 						{
 							continue;
@@ -1246,14 +1246,14 @@ namespace qAP9
 					}
 					if (constraint != null)
 					{
-						LllN fallback = (LllN)fallbacks.sjEN(edge);
+						LllN fallback = (LllN)fallbacks.Get(edge);
 						if (fallback != null)
 						{
 							linked = true;
 							rAp6 fallbackNode = (rAp6)candidateNodes[NodeKey.Of(fallback)];
 							zaldaNia.Algorithms.Edge arc = choiceGraph.fjbV(fallbackNode, edgeNode);
 							double cost = fallback.EjIW() * 5.0 + this.GetCandidateCost(fallback, edge, layers, !atTarget);
-							costs.qjEx(arc, cost);
+							costs.SetDouble(arc, cost);
 						}
 					}
 				}
@@ -1270,7 +1270,7 @@ namespace qAP9
 						rAp6 sharedNode = (rAp6)candidateNodes[NodeKey.Of(shared)];
 						zaldaNia.Algorithms.Edge arc = choiceGraph.fjbV(sharedNode, edgeNode);
 						double cost = shared.EjIW() * 5.0 + this.GetCandidateCost(shared, edge, layers, !atTarget);
-						costs.qjEx(arc, cost);
+						costs.SetDouble(arc, cost);
 						if (!(cost < best))
 						{
 							continue;
@@ -1288,7 +1288,7 @@ namespace qAP9
 						rAp6 loopNode = chosen[index].Source;
 						zaldaNia.Algorithms.Edge loop = chosen[index];
 						choiceGraph.xjbG(loop, loopNode, edgeNode);
-						costs.qjEx(loop, 0.0);
+						costs.SetDouble(loop, 0.0);
 						best = 0.0;
 						usage[loopNode.mApJ()] = 1;
 					}
@@ -1308,40 +1308,40 @@ namespace qAP9
 			for (int index = 0; index < candidateArray.Length; index++)
 			{
 				rAp6 candidateNode = candidateArray[index];
-				object value = candidateOf.sjEN(candidateNode);
+				object value = candidateOf.Get(candidateNode);
 				if (value is eqUe.zqUN)
 				{
 					eqUe.zqUN entry = (eqUe.zqUN)value;
 					LllN transformed = this.Transform(entry.OjL9, (sbyte)this.ojiL());
 					sortedCandidates.Set(candidateNode, transformed);
-					capacities.JjEd(candidateNode, entry.djLR());
+					capacities.SetInt(candidateNode, entry.djLR());
 				}
 				else
 				{
 					sortedCandidates.Set(candidateNode, value);
-					capacities.JjEd(candidateNode, int.MaxValue);
+					capacities.SetInt(candidateNode, int.MaxValue);
 				}
-				order.JjEd(candidateArray[index], index);
+				order.SetInt(candidateArray[index], index);
 			}
 			XqXT arcCosts = uhOT.hhOb(new double[choiceGraph.vAmy()]);
 			for (fqJR arcs = choiceGraph.Cjbp(); arcs.vj5N(); arcs.fj57())
 			{
 				zaldaNia.Algorithms.Edge arc = arcs.SjnK;
-				arcCosts.qjEx(arc, costs.yjEk(arc));
+				arcCosts.SetDouble(arc, costs.GetDouble(arc));
 			}
 			if (!this.MayContinue(choiceGraph))
 			{
-				this.Anneal(node, choiceGraph, edgeNodes, candidateArray, allEdges, chosen, (IAMR)arcCosts, usage, (IAMR)capacities, (IAMR)sortedCandidates, (IAMR)order, totalCost, alternatives, 1, 1);
+				this.Anneal(node, choiceGraph, edgeNodes, candidateArray, allEdges, chosen, (IDataProvider)arcCosts, usage, (IDataProvider)capacities, (IDataProvider)sortedCandidates, (IDataProvider)order, totalCost, alternatives, 1, 1);
 			}
 			else
 			{
-				this.Anneal(node, choiceGraph, edgeNodes, candidateArray, allEdges, chosen, (IAMR)arcCosts, usage, (IAMR)capacities, (IAMR)sortedCandidates, (IAMR)order, totalCost, alternatives, this.rounds, this.stepsPerEdge);
+				this.Anneal(node, choiceGraph, edgeNodes, candidateArray, allEdges, chosen, (IDataProvider)arcCosts, usage, (IDataProvider)capacities, (IDataProvider)sortedCandidates, (IDataProvider)order, totalCost, alternatives, this.rounds, this.stepsPerEdge);
 				if (this.MayContinue(choiceGraph))
 				{
-					this.ImproveBySwaps(node, choiceGraph, edgeNodes, candidateArray, allEdges, chosen, (IAMR)arcCosts, usage, (IAMR)capacities, (IAMR)sortedCandidates, (IAMR)order);
+					this.ImproveBySwaps(node, choiceGraph, edgeNodes, candidateArray, allEdges, chosen, (IDataProvider)arcCosts, usage, (IDataProvider)capacities, (IDataProvider)sortedCandidates, (IDataProvider)order);
 				}
 			}
-			this.ApplyAssignment(node, allEdges, chosen, (IAMR)candidateOf, graph, constraints);
+			this.ApplyAssignment(node, allEdges, chosen, (IDataProvider)candidateOf, graph, constraints);
 		}
 		private void AddSharedCandidates(rAp6 node, LqyC graph, pVhg layers, zaldaNia.Algorithms.Graph choiceGraph, zaldaNia.Algorithms.Edge[] edges, int targetMask, int sourceMask, NqCc candidateOf, System.Collections.Generic.IDictionary<object, object> candidateNodes, System.Collections.Generic.IList<object> sharedEntries, System.Collections.Generic.IList<object> candidateNodeList, eqUe.Hlln sharedList)
 		{
@@ -1405,7 +1405,7 @@ namespace qAP9
 					eqUe.zqUN entry = (eqUe.zqUN)entries.qjo3();
 					rAp6 entryNode = matchGraph.tjbA();
 					zaldaNia.Algorithms.Edge toSink = matchGraph.fjbV(entryNode, sink);
-					capacities.JjEd(toSink, entry.djLR());
+					capacities.SetInt(toSink, entry.djLR());
 					nodeOf.set_Item(entry.OjL9, entryNode);
 				}
 			}
@@ -1415,7 +1415,7 @@ namespace qAP9
 				rAp6 edgeNode = matchGraph.tjbA();
 				nodeOf.set_Item(edge, edgeNode);
 				zaldaNia.Algorithms.Edge supply = matchGraph.fjbV(source, edgeNode);
-				capacities.JjEd(supply, 1);
+				capacities.SetInt(supply, 1);
 				bool atTarget = edge.Target.Equals(node);
 				EqhX edgeData = layers.Ajgf(edge);
 				System.Collections.Generic.ICollection<object> candidates = this.GetCandidates(edge, !atTarget, layers, graph);
@@ -1462,7 +1462,7 @@ namespace qAP9
 				{
 					continue;
 				}
-				if (flow.FjE7(arc) == 0)
+				if (flow.GetInt(arc) == 0)
 				{
 					continue;
 				}
@@ -1515,7 +1515,7 @@ namespace qAP9
 			this.withinTime = this.maxDuration > now - this.startTime;
 			return this.withinTime;
 		}
-		private void ImproveBySwaps(rAp6 node, zaldaNia.Algorithms.Graph choiceGraph, rAp6[] edgeNodes, rAp6[] candidateNodes, zaldaNia.Algorithms.Edge[] edges, zaldaNia.Algorithms.Edge[] chosen, IAMR arcCosts, int[] usage, IAMR capacities, IAMR candidates, IAMR order)
+		private void ImproveBySwaps(rAp6 node, zaldaNia.Algorithms.Graph choiceGraph, rAp6[] edgeNodes, rAp6[] candidateNodes, zaldaNia.Algorithms.Edge[] edges, zaldaNia.Algorithms.Edge[] chosen, IDataProvider arcCosts, int[] usage, IDataProvider capacities, IDataProvider candidates, IDataProvider order)
 		{
 			double cost = this.ComputeCost(node, edgeNodes, candidateNodes, edges, chosen, arcCosts, usage, capacities, candidates, order);
 			for (int i = 0; i < edgeNodes.Length; i++)
@@ -1682,7 +1682,7 @@ namespace qAP9
 				return 222;
 			}
 		}
-		private void Anneal(rAp6 node, zaldaNia.Algorithms.Graph choiceGraph, rAp6[] edgeNodes, rAp6[] candidateNodes, zaldaNia.Algorithms.Edge[] edges, zaldaNia.Algorithms.Edge[] chosen, IAMR arcCosts, int[] usage, IAMR capacities, IAMR candidates, IAMR order, double lowerBound, zaldaNia.Algorithms.Edge[][] alternatives, int roundCount, int stepFactor)
+		private void Anneal(rAp6 node, zaldaNia.Algorithms.Graph choiceGraph, rAp6[] edgeNodes, rAp6[] candidateNodes, zaldaNia.Algorithms.Edge[] edges, zaldaNia.Algorithms.Edge[] chosen, IDataProvider arcCosts, int[] usage, IDataProvider capacities, IDataProvider candidates, IDataProvider order, double lowerBound, zaldaNia.Algorithms.Edge[][] alternatives, int roundCount, int stepFactor)
 		{
 			double cost = this.ComputeCost(node, edgeNodes, candidateNodes, edges, chosen, arcCosts, usage, capacities, candidates, order);
 			double bestCost = cost;
@@ -1775,13 +1775,13 @@ namespace qAP9
 				Array.Copy(bestChosen, 0, chosen, 0, chosen.Length);
 			}
 		}
-		private void ApplyAssignment(rAp6 node, zaldaNia.Algorithms.Edge[] edges, zaldaNia.Algorithms.Edge[] chosen, IAMR candidateOf, LqyC graph, Iqqv constraints)
+		private void ApplyAssignment(rAp6 node, zaldaNia.Algorithms.Edge[] edges, zaldaNia.Algorithms.Edge[] chosen, IDataProvider candidateOf, LqyC graph, Iqqv constraints)
 		{
 			for (int i = 0; i < edges.Length; i++)
 			{
 				zaldaNia.Algorithms.Edge edge = edges[i];
 				zaldaNia.Algorithms.Edge arc = chosen[i];
-				object value = candidateOf.sjEN(arc.Source);
+				object value = candidateOf.Get(arc.Source);
 				LllN candidate;
 				if (value is eqUe.zqUN)
 				{
@@ -1925,7 +1925,7 @@ namespace qAP9
 			}
 			return result;
 		}
-		private double ComputeCost(rAp6 node, rAp6[] edgeNodes, rAp6[] candidateNodes, zaldaNia.Algorithms.Edge[] edges, zaldaNia.Algorithms.Edge[] chosen, IAMR arcCosts, int[] usage, IAMR capacities, IAMR candidates, IAMR order)
+		private double ComputeCost(rAp6 node, rAp6[] edgeNodes, rAp6[] candidateNodes, zaldaNia.Algorithms.Edge[] edges, zaldaNia.Algorithms.Edge[] chosen, IDataProvider arcCosts, int[] usage, IDataProvider capacities, IDataProvider candidates, IDataProvider order)
 		{
 			int targetMask = this.GetSideMask(true);
 			int sourceMask = this.GetSideMask(false);
@@ -1933,9 +1933,9 @@ namespace qAP9
 			for (int i = 0; i < edgeNodes.Length; i++)
 			{
 				zaldaNia.Algorithms.Edge arc = chosen[i];
-				cost += arcCosts.yjEk(arc);
+				cost += arcCosts.GetDouble(arc);
 				bool atTarget = edges[i].Target == node;
-				LllN candidate = (LllN)candidates.sjEN(arc.Source);
+				LllN candidate = (LllN)candidates.Get(arc.Source);
 				if (ulf5.HasExactSide(candidate, targetMask))
 				{
 					continue;
@@ -1944,12 +1944,12 @@ namespace qAP9
 				for (int j = i + 1; j < edgeNodes.Length; j++)
 				{
 					bool otherAtTarget = edges[j].Target == node;
-					LllN other = (LllN)candidates.sjEN(chosen[j].Source);
+					LllN other = (LllN)candidates.Get(chosen[j].Source);
 					if (ulf5.HasExactSide(other, sourceMask))
 					{
 						continue;
 					}
-					int comparison = aA0I.a(order.FjE7(arc.Source), order.FjE7(chosen[j].Source));
+					int comparison = aA0I.a(order.GetInt(arc.Source), order.GetInt(chosen[j].Source));
 					bool crosses;
 					if (!atTarget && !otherAtTarget)
 					{
@@ -1989,7 +1989,7 @@ namespace qAP9
 			for (int k = 0; k < candidateNodes.Length; k++)
 			{
 				rAp6 candidateNode = candidateNodes[k];
-				int excess = usage[candidateNode.mApJ()] - capacities.FjE7(candidateNode);
+				int excess = usage[candidateNode.mApJ()] - capacities.GetInt(candidateNode);
 				if (excess > 0)
 				{
 					cost += excess * this.penaltyCost;
@@ -2215,16 +2215,16 @@ namespace qAP9
 		}
 		internal class CandidateNodeComparer : ulf5.PositionComparer
 		{
-			private readonly IAMR candidateOf;
+			private readonly IDataProvider candidateOf;
 			private readonly ulf5 owner;
-			internal CandidateNodeComparer(ulf5 owner, IAMR candidateOf) : base(owner, 0)
+			internal CandidateNodeComparer(ulf5 owner, IDataProvider candidateOf) : base(owner, 0)
 			{
 				this.owner = owner;
 				this.candidateOf = candidateOf;
 			}
 			private LllN GetCandidate(rAp6 node)
 			{
-				object value = this.candidateOf.sjEN(node);
+				object value = this.candidateOf.Get(node);
 				if (value is eqUe.zqUN)
 				{
 					return ((eqUe.zqUN)value).OjL9;

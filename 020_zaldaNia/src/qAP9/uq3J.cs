@@ -4,28 +4,28 @@ namespace qAP9
 {
 	internal class uq3J
 	{
-		private sealed class IdentityMapper : tA3v
+		private sealed class IdentityMapper : DataProviderBase
 		{
-			public override object sjEN(object item)
+			public override object Get(object item)
 			{
 				return item;
 			}
 		}
 
-		private sealed class FallbackMapper : tA3v
+		private sealed class FallbackMapper : DataProviderBase
 		{
-			private readonly IAMR inner;
+			private readonly IDataProvider inner;
 
-			public FallbackMapper(IAMR inner)
+			public FallbackMapper(IDataProvider inner)
 			{
 				this.inner = inner;
 			}
 
-			public override object sjEN(object item)
+			public override object Get(object item)
 			{
-				if (inner != null && inner.sjEN(item) != null)
+				if (inner != null && inner.Get(item) != null)
 				{
-					return inner.sjEN(item);
+					return inner.Get(item);
 				}
 				return item;
 			}
@@ -42,7 +42,7 @@ namespace qAP9
 
 			public int Compare(object x, object y)
 			{
-				return aA0I.a(indices.FjE7(x), indices.FjE7(y));
+				return aA0I.a(indices.GetInt(x), indices.GetInt(y));
 			}
 		}
 
@@ -57,7 +57,7 @@ namespace qAP9
 
 			public int Compare(object x, object y)
 			{
-				return aA0I.a(order.FjE7(x), order.FjE7(y));
+				return aA0I.a(order.GetInt(x), order.GetInt(y));
 			}
 		}
 
@@ -72,7 +72,7 @@ namespace qAP9
 
 			public int Compare(object x, object y)
 			{
-				return aA0I.a(order.FjE7(x), order.FjE7(y));
+				return aA0I.a(order.GetInt(x), order.GetInt(y));
 			}
 		}
 
@@ -91,9 +91,9 @@ namespace qAP9
 			}
 		}
 
-		private IAMR keepLayersProvider;
+		private IDataProvider keepLayersProvider;
 
-		private IAMR nodeMapper;
+		private IDataProvider nodeMapper;
 
 		private LqyC graph;
 
@@ -107,7 +107,7 @@ namespace qAP9
 
 		public virtual void a(LqyC layoutGraph, TVhJ layers, pVhg itemData)
 		{
-			IAMR monitorProvider = layoutGraph.ijb7(Rl8D.IlIj);
+			IDataProvider monitorProvider = layoutGraph.ijb7(Rl8D.IlIj);
 			if (monitorProvider == null)
 			{
 				return;
@@ -115,7 +115,7 @@ namespace qAP9
 			nodeMapper = new IdentityMapper();
 			graph = layoutGraph;
 			layoutData = itemData;
-			wqYi monitor = (wqYi)monitorProvider.sjEN(layoutGraph);
+			wqYi monitor = (wqYi)monitorProvider.Get(layoutGraph);
 			monitor.d();
 			if (!monitor.t() || klQi.XlQN(layoutGraph))
 			{
@@ -137,17 +137,17 @@ namespace qAP9
 				while (cursor.vj5N())
 				{
 					rAp6 node = cursor.qjnJ;
-					nodeIndices.JjEd(node, node.mApJ());
+					nodeIndices.SetInt(node, node.mApJ());
 					int position = 0;
 					for (zaldaNia.Algorithms.Edge edge = node.GApt; edge != null; edge = edge.gAyd)
 					{
-						firstListOrder.JjEd(edge, position);
+						firstListOrder.SetInt(edge, position);
 						position++;
 					}
 					position = 0;
 					for (zaldaNia.Algorithms.Edge edge = node.CApn; edge != null; edge = edge.cAyg)
 					{
-						secondListOrder.JjEd(edge, position);
+						secondListOrder.SetInt(edge, position);
 						position++;
 					}
 					cursor.fj57();
@@ -157,8 +157,8 @@ namespace qAP9
 			WqA9.JqAW constraints = WqA9.a((zaldaNia.Algorithms.Graph)layoutGraph);
 			Cqsf groupDummies = new Cqsf();
 			borderLayer = layoutGraph.IjbT();
-			IAMR previousProvider = layoutGraph.ijb7(LlQv.QlQB);
-			IAMR fallbackProvider = new FallbackMapper(previousProvider);
+			IDataProvider previousProvider = layoutGraph.ijb7(LlQv.QlQB);
+			IDataProvider fallbackProvider = new FallbackMapper(previousProvider);
 			layoutGraph.ujeh(LlQv.QlQB, fallbackProvider);
 			AddGroupConstraints(constraints, null, groupDummies);
 			AddEdgeConstraints(constraints);
@@ -170,7 +170,7 @@ namespace qAP9
 			NqCc layerMap = layoutGraph.IjbT();
 			Phhn reversedEdges = new Phhn();
 			solver.a(true);
-			IAMR previousMapper = layoutGraph.ijb7(ElHJ.FlHK);
+			IDataProvider previousMapper = layoutGraph.ijb7(ElHJ.FlHK);
 			layoutGraph.ujeh(ElHJ.FlHK, nodeMapper);
 			try
 			{
@@ -222,7 +222,7 @@ namespace qAP9
 				while (cursor.vj5N())
 				{
 					rAp6 node = cursor.qjnJ;
-					int layer = normalizedLayers.FjE7(node);
+					int layer = normalizedLayers.GetInt(node);
 					layers.Hjgy(layer).Add(node);
 					cursor.fj57();
 				}
@@ -262,18 +262,18 @@ namespace qAP9
 				rAp6 group = nodeCursor.qjnJ;
 				if (grouping.vYUD(group))
 				{
-					rAp6 top = (rAp6)groupTop.sjEN(group);
-					rAp6 bottom = (rAp6)groupBottom.sjEN(group);
+					rAp6 top = (rAp6)groupTop.Get(group);
+					rAp6 bottom = (rAp6)groupBottom.Get(group);
 					if (top != null && bottom != null)
 					{
-						int topLayer = borderLayer.FjE7(top);
-						int bottomLayer = borderLayer.FjE7(bottom);
+						int topLayer = borderLayer.GetInt(top);
+						int bottomLayer = borderLayer.GetInt(bottom);
 						Phhn groupEdges = new Phhn(group.QApv());
 						fqJR edgeCursor = groupEdges.thhs();
 						while (edgeCursor.vj5N())
 						{
 							zaldaNia.Algorithms.Edge edge = edgeCursor.SjnK;
-							if (!handled.VjEc(edge))
+							if (!handled.GetBool(edge))
 							{
 								rAp6 other = edge.jAye(group);
 								rAp6 ancestor = FindCommonAncestor(group, other, grouping);
@@ -286,7 +286,7 @@ namespace qAP9
 									int otherBottomLayer;
 									if (grouping.vYUD(other))
 									{
-										rAp6 border = (rAp6)groupTop.sjEN(other);
+										rAp6 border = (rAp6)groupTop.Get(other);
 										if (border == null)
 										{
 											otherTopLayer = layoutData.rjgw(other).JjgX();
@@ -294,9 +294,9 @@ namespace qAP9
 										else
 										{
 											otherTop = border;
-											otherTopLayer = borderLayer.FjE7(otherTop);
+											otherTopLayer = borderLayer.GetInt(otherTop);
 										}
-										border = (rAp6)groupBottom.sjEN(other);
+										border = (rAp6)groupBottom.Get(other);
 										if (border == null)
 										{
 											otherBottomLayer = layoutData.rjgw(other).JjgX();
@@ -304,7 +304,7 @@ namespace qAP9
 										else
 										{
 											otherBottom = border;
-											otherBottomLayer = borderLayer.FjE7(otherBottom);
+											otherBottomLayer = borderLayer.GetInt(otherBottom);
 										}
 									}
 									else
@@ -314,33 +314,33 @@ namespace qAP9
 									}
 									if (bottomLayer < otherTopLayer)
 									{
-										constraints.Tjr3(nodeMapper.sjEN(bottom), nodeMapper.sjEN(otherTop), 1);
+										constraints.Tjr3(nodeMapper.Get(bottom), nodeMapper.Get(otherTop), 1);
 									}
 									else if (otherBottomLayer < topLayer)
 									{
-										constraints.Tjr3(nodeMapper.sjEN(otherBottom), nodeMapper.sjEN(top), 1);
+										constraints.Tjr3(nodeMapper.Get(otherBottom), nodeMapper.Get(top), 1);
 									}
 									else
 									{
 										if (topLayer < otherTopLayer)
 										{
-											constraints.Tjr3(nodeMapper.sjEN(top), nodeMapper.sjEN(otherTop), 0);
+											constraints.Tjr3(nodeMapper.Get(top), nodeMapper.Get(otherTop), 0);
 										}
 										else if (topLayer > otherTopLayer)
 										{
-											constraints.Fjrm(nodeMapper.sjEN(top), nodeMapper.sjEN(otherTop), 0);
+											constraints.Fjrm(nodeMapper.Get(top), nodeMapper.Get(otherTop), 0);
 										}
 										if (bottomLayer < otherBottomLayer)
 										{
-											constraints.Tjr3(nodeMapper.sjEN(bottom), nodeMapper.sjEN(otherBottom), 0);
+											constraints.Tjr3(nodeMapper.Get(bottom), nodeMapper.Get(otherBottom), 0);
 										}
 										else if (bottomLayer > otherBottomLayer)
 										{
-											constraints.Fjrm(nodeMapper.sjEN(bottom), nodeMapper.sjEN(otherBottom), 0);
+											constraints.Fjrm(nodeMapper.Get(bottom), nodeMapper.Get(otherBottom), 0);
 										}
 									}
 								}
-								handled.EjEg(edge, true);
+								handled.SetBool(edge, true);
 							}
 							edgeCursor.fj57();
 						}
@@ -423,25 +423,25 @@ namespace qAP9
 				rAp6 child = cursor.qjnJ;
 				if (grouping.vYUD(child))
 				{
-					rAp6 childTop = (rAp6)groupTop.sjEN(child);
-					constraints.Tjr3(nodeMapper.sjEN(top), nodeMapper.sjEN(childTop), 0);
-					rAp6 childBottom = (rAp6)groupBottom.sjEN(child);
-					constraints.Fjrm(nodeMapper.sjEN(bottom), nodeMapper.sjEN(childBottom), 0);
-					minLayer = Math.Min(minLayer, borderLayer.FjE7(childTop));
-					maxLayer = Math.Max(maxLayer, borderLayer.FjE7(childBottom));
+					rAp6 childTop = (rAp6)groupTop.Get(child);
+					constraints.Tjr3(nodeMapper.Get(top), nodeMapper.Get(childTop), 0);
+					rAp6 childBottom = (rAp6)groupBottom.Get(child);
+					constraints.Fjrm(nodeMapper.Get(bottom), nodeMapper.Get(childBottom), 0);
+					minLayer = Math.Min(minLayer, borderLayer.GetInt(childTop));
+					maxLayer = Math.Max(maxLayer, borderLayer.GetInt(childBottom));
 				}
 				else
 				{
-					constraints.Tjr3(nodeMapper.sjEN(top), nodeMapper.sjEN(child), 0);
-					constraints.Fjrm(nodeMapper.sjEN(bottom), nodeMapper.sjEN(child), 0);
+					constraints.Tjr3(nodeMapper.Get(top), nodeMapper.Get(child), 0);
+					constraints.Fjrm(nodeMapper.Get(bottom), nodeMapper.Get(child), 0);
 					minLayer = Math.Min(minLayer, layoutData.rjgw(child).JjgX());
 					maxLayer = Math.Max(maxLayer, layoutData.rjgw(child).JjgX());
 				}
 				cursor.fj57();
 			}
-			constraints.ijrO(nodeMapper.sjEN(top), nodeMapper.sjEN(bottom), 0, graph.E * 1000);
-			borderLayer.JjEd(top, minLayer);
-			borderLayer.JjEd(bottom, maxLayer);
+			constraints.ijrO(nodeMapper.Get(top), nodeMapper.Get(bottom), 0, graph.E * 1000);
+			borderLayer.SetInt(top, minLayer);
+			borderLayer.SetInt(bottom, maxLayer);
 		}
 
 		private void AddKeptLayerConstraints(WqA9.JqAW constraints, klQi grouping, rAp6 group)
@@ -463,7 +463,7 @@ namespace qAP9
 					}
 					else
 					{
-						constraints.Qjr9(nodeMapper.sjEN(representative), nodeMapper.sjEN(node));
+						constraints.Qjr9(nodeMapper.Get(representative), nodeMapper.Get(node));
 					}
 				}
 				cursor.fj57();
@@ -475,7 +475,7 @@ namespace qAP9
 				Mqfm.a((Array)representatives, new LayerComparer(this));
 				for (int i = 1; i < representatives.Length; i++)
 				{
-					constraints.ijrO(nodeMapper.sjEN(representatives[i - 1]), nodeMapper.sjEN(representatives[i]), 1, Math.Min(1000 * graph.E, 2147483646));
+					constraints.ijrO(nodeMapper.Get(representatives[i - 1]), nodeMapper.Get(representatives[i]), 1, Math.Min(1000 * graph.E, 2147483646));
 				}
 			}
 		}
@@ -497,15 +497,15 @@ namespace qAP9
 				if (grouping.vYUD(child))
 				{
 					AssignGroupExtremes(child, grouping);
-					childTop = (rAp6)groupTop.sjEN(child);
-					childBottom = (rAp6)groupBottom.sjEN(child);
+					childTop = (rAp6)groupTop.Get(child);
+					childBottom = (rAp6)groupBottom.Get(child);
 					if (childTop == null)
 					{
 						cursor.fj57();
 						continue;
 					}
-					childTopLayer = borderLayer.FjE7(childTop);
-					childBottomLayer = borderLayer.FjE7(childBottom);
+					childTopLayer = borderLayer.GetInt(childTop);
+					childBottomLayer = borderLayer.GetInt(childBottom);
 				}
 				else
 				{
@@ -528,8 +528,8 @@ namespace qAP9
 			{
 				groupTop.Set(group, topNode);
 				groupBottom.Set(group, bottomNode);
-				borderLayer.JjEd(topNode, topLayer);
-				borderLayer.JjEd(bottomNode, bottomLayer);
+				borderLayer.SetInt(topNode, topLayer);
+				borderLayer.SetInt(bottomNode, bottomLayer);
 			}
 		}
 
@@ -541,16 +541,16 @@ namespace qAP9
 			}
 			if (grouping != null && grouping.vYUD(node))
 			{
-				object top = groupTop.sjEN(node);
-				object bottom = groupBottom.sjEN(node);
+				object top = groupTop.Get(node);
+				object bottom = groupBottom.Get(node);
 				if (top == null || bottom == null)
 				{
 					return null;
 				}
 				return new int[2]
 				{
-					borderLayer.FjE7(top),
-					borderLayer.FjE7(bottom)
+					borderLayer.GetInt(top),
+					borderLayer.GetInt(bottom)
 				};
 			}
 			oVhv data = layoutData.rjgw(node);
@@ -584,23 +584,23 @@ namespace qAP9
 					constraints.Wjru(separators[i - 1], separators[i]);
 				}
 			}
-			IAMR cellProvider = graph.ijb7(TlzK.slza);
+			IDataProvider cellProvider = graph.ijb7(TlzK.slza);
 			for (int i = 0; i < nodes.Length; i++)
 			{
 				rAp6 node = nodes[i];
-				if ((ihHA)cellProvider.sjEN(node) == null)
+				if ((ihHA)cellProvider.Get(node) == null)
 				{
 					continue;
 				}
 				Fq1H span = Fq1H.a(node, graph);
 				if (span.b() > 0)
 				{
-					object upper = grouping.vYUD(node) ? groupTop.sjEN(node) : node;
+					object upper = grouping.vYUD(node) ? groupTop.Get(node) : node;
 					constraints.Fjrm(upper, separators[span.b() - 1], 1);
 				}
 				if (span.a() < rowCount - 1)
 				{
-					object lower = grouping.vYUD(node) ? groupBottom.sjEN(node) : node;
+					object lower = grouping.vYUD(node) ? groupBottom.Get(node) : node;
 					constraints.Tjr3(lower, separators[span.a()], 1);
 				}
 			}
@@ -610,17 +610,17 @@ namespace qAP9
 
 		private void AddSequenceConstraints(WqA9.JqAW constraints)
 		{
-			IAMR constraintHolder = graph.ijb7(wqu7.Uquk);
+			IDataProvider constraintHolder = graph.ijb7(wqu7.Uquk);
 			if (constraintHolder == null)
 			{
 				return;
 			}
-			IAMR constraintProvider = (IAMR)constraintHolder.sjEN(graph);
+			IDataProvider constraintProvider = (IDataProvider)constraintHolder.Get(graph);
 			if (constraintProvider == null)
 			{
 				return;
 			}
-			IAMR idProvider = graph.ijb7(ElHJ.FlHK);
+			IDataProvider idProvider = graph.ijb7(ElHJ.FlHK);
 			Bqwq nodesById = new Bqwq();
 			if (idProvider == null)
 			{
@@ -638,7 +638,7 @@ namespace qAP9
 				while (cursor.vj5N())
 				{
 					rAp6 node = cursor.qjnJ;
-					object id = idProvider.sjEN(node) != null ? idProvider.sjEN(node) : node;
+					object id = idProvider.Get(node) != null ? idProvider.Get(node) : node;
 					nodesById[id] = node;
 					cursor.fj57();
 				}
@@ -648,8 +648,8 @@ namespace qAP9
 			while (nodeCursor.vj5N())
 			{
 				rAp6 node = nodeCursor.qjnJ;
-				object nodeId = (idProvider != null && idProvider.sjEN(node) != null) ? idProvider.sjEN(node) : node;
-				qqOh nodeConstraints = (qqOh)constraintProvider.sjEN(nodeId);
+				object nodeId = (idProvider != null && idProvider.Get(node) != null) ? idProvider.Get(node) : node;
+				qqOh nodeConstraints = (qqOh)constraintProvider.Get(nodeId);
 				if (nodeConstraints != null)
 				{
 					int[] range = GetLayerRange(node, grouping);
@@ -699,8 +699,8 @@ namespace qAP9
 									{
 										int nodeBottomLayer = range[1];
 										int referenceTopLayer = referenceRange[0];
-										rAp6 nodeBottom = (rAp6)groupBottom.sjEN(node);
-										rAp6 referenceTop = (rAp6)groupTop.sjEN(reference);
+										rAp6 nodeBottom = (rAp6)groupBottom.Get(node);
+										rAp6 referenceTop = (rAp6)groupTop.Get(reference);
 										if (nodeBottomLayer < referenceTopLayer && nodeBottom != null && referenceTop != null)
 										{
 											int distance = referenceTopLayer - nodeBottomLayer;
@@ -711,7 +711,7 @@ namespace qAP9
 									{
 										int nodeBottomLayer = range[1];
 										int referenceLayer = referenceRange[0];
-										rAp6 nodeBottom = (rAp6)groupBottom.sjEN(node);
+										rAp6 nodeBottom = (rAp6)groupBottom.Get(node);
 										if (nodeBottomLayer < referenceLayer && nodeBottom != null)
 										{
 											int distance = referenceLayer - nodeBottomLayer;
@@ -722,7 +722,7 @@ namespace qAP9
 									{
 										int nodeLayer = range[0];
 										int referenceTopLayer = referenceRange[0];
-										rAp6 referenceTop = (rAp6)groupTop.sjEN(reference);
+										rAp6 referenceTop = (rAp6)groupTop.Get(reference);
 										if (nodeLayer < referenceTopLayer && referenceTop != null)
 										{
 											int distance = referenceTopLayer - nodeLayer;
@@ -749,8 +749,8 @@ namespace qAP9
 									{
 										int nodeTopLayer = range[0];
 										int referenceBottomLayer = referenceRange[1];
-										rAp6 nodeTop = (rAp6)groupTop.sjEN(node);
-										rAp6 referenceBottom = (rAp6)groupBottom.sjEN(reference);
+										rAp6 nodeTop = (rAp6)groupTop.Get(node);
+										rAp6 referenceBottom = (rAp6)groupBottom.Get(reference);
 										if (nodeTopLayer > referenceBottomLayer && nodeTop != null && referenceBottom != null)
 										{
 											int distance = nodeTopLayer - referenceBottomLayer;
@@ -761,7 +761,7 @@ namespace qAP9
 									{
 										int nodeTopLayer = range[0];
 										int referenceLayer = referenceRange[0];
-										rAp6 nodeTop = (rAp6)groupTop.sjEN(node);
+										rAp6 nodeTop = (rAp6)groupTop.Get(node);
 										if (nodeTopLayer > referenceLayer && nodeTop != null)
 										{
 											int distance = nodeTopLayer - referenceLayer;
@@ -772,7 +772,7 @@ namespace qAP9
 									{
 										int nodeLayer = range[0];
 										int referenceBottomLayer = referenceRange[1];
-										rAp6 referenceBottom = (rAp6)groupBottom.sjEN(reference);
+										rAp6 referenceBottom = (rAp6)groupBottom.Get(reference);
 										if (nodeLayer > referenceBottomLayer && referenceBottom != null)
 										{
 											int distance = nodeLayer - referenceBottomLayer;
@@ -813,10 +813,10 @@ namespace qAP9
 			int otherBottomLayer = otherRange[1];
 			if (topLayer <= otherBottomLayer && bottomLayer >= otherTopLayer)
 			{
-				rAp6 top = (rAp6)groupTop.sjEN(group);
-				rAp6 otherTop = (rAp6)groupTop.sjEN(otherGroup);
-				rAp6 bottom = (rAp6)groupBottom.sjEN(group);
-				rAp6 otherBottom = (rAp6)groupBottom.sjEN(otherGroup);
+				rAp6 top = (rAp6)groupTop.Get(group);
+				rAp6 otherTop = (rAp6)groupTop.Get(otherGroup);
+				rAp6 bottom = (rAp6)groupBottom.Get(group);
+				rAp6 otherBottom = (rAp6)groupBottom.Get(otherGroup);
 				constraints.Fjrm(otherBottom, top, 0);
 				constraints.Tjr3(otherTop, bottom, 0);
 			}
@@ -826,18 +826,18 @@ namespace qAP9
 		{
 			if (layer >= range[0] && layer <= range[1])
 			{
-				constraints.Tjr3(node, groupBottom.sjEN(group), 0);
-				constraints.Fjrm(node, groupTop.sjEN(group), 0);
+				constraints.Tjr3(node, groupBottom.Get(group), 0);
+				constraints.Fjrm(node, groupTop.Get(group), 0);
 			}
 		}
 
-		private void ConstrainAgainstSiblings(rAp6 node, int[] range, sbyte type, WqA9.JqAW constraints, klQi grouping, IAMR constraintProvider, IAMR idProvider)
+		private void ConstrainAgainstSiblings(rAp6 node, int[] range, sbyte type, WqA9.JqAW constraints, klQi grouping, IDataProvider constraintProvider, IDataProvider idProvider)
 		{
 			bool towardsBottom = type == 2;
 			rAp6 anchor = node;
 			if (grouping.vYUD(node))
 			{
-				anchor = towardsBottom ? ((rAp6)groupBottom.sjEN(node)) : ((rAp6)groupTop.sjEN(node));
+				anchor = towardsBottom ? ((rAp6)groupBottom.Get(node)) : ((rAp6)groupTop.Get(node));
 			}
 			rAp6 parent = grouping.MYUt(node);
 			gqJh cursor = grouping.aYUs(parent).iqsw();
@@ -852,7 +852,7 @@ namespace qAP9
 						rAp6 siblingBorder = sibling;
 						if (grouping.vYUD(sibling))
 						{
-							siblingBorder = towardsBottom ? ((rAp6)groupTop.sjEN(sibling)) : ((rAp6)groupBottom.sjEN(sibling));
+							siblingBorder = towardsBottom ? ((rAp6)groupTop.Get(sibling)) : ((rAp6)groupBottom.Get(sibling));
 						}
 						bool separated = towardsBottom ? (siblingRange[0] > range[1]) : (siblingRange[1] < range[0]);
 						if (separated)
@@ -872,10 +872,10 @@ namespace qAP9
 			}
 		}
 
-		private bool HasConstraintOfType(rAp6 node, IAMR idProvider, IAMR constraintProvider, sbyte type)
+		private bool HasConstraintOfType(rAp6 node, IDataProvider idProvider, IDataProvider constraintProvider, sbyte type)
 		{
-			object id = (idProvider != null && idProvider.sjEN(node) != null) ? idProvider.sjEN(node) : node;
-			qqOh nodeConstraints = (qqOh)constraintProvider.sjEN(id);
+			object id = (idProvider != null && idProvider.Get(node) != null) ? idProvider.Get(node) : node;
+			qqOh nodeConstraints = (qqOh)constraintProvider.Get(id);
 			if (nodeConstraints == null)
 			{
 				return false;
@@ -907,8 +907,8 @@ namespace qAP9
 					int targetLayer = targetData.JjgX();
 					rAp6 sourceParent = grouping.MYUt(source);
 					rAp6 targetParent = grouping.MYUt(target);
-					object from = nodeMapper.sjEN(source);
-					object to = nodeMapper.sjEN(target);
+					object from = nodeMapper.Get(source);
+					object to = nodeMapper.Get(target);
 					if (sourceParent == targetParent)
 					{
 						if (!KeepsLayers(sourceParent, graph, grouping))
@@ -954,13 +954,13 @@ namespace qAP9
 			{
 				if (group != null)
 				{
-					if (!keepLayersProvider.VjEc(group))
+					if (!keepLayersProvider.GetBool(group))
 					{
 						return KeepsLayers(grouping.MYUt(group), layoutGraph, grouping);
 					}
 					return true;
 				}
-				return keepLayersProvider.VjEc(layoutGraph);
+				return keepLayersProvider.GetBool(layoutGraph);
 			}
 			return false;
 		}

@@ -307,7 +307,7 @@ namespace qAP9
 			while (representative.GApt != null)
 			{
 				YAlgorithms.Edge originalEdge = representative.GApt;
-				rAp6 originalEndpoint = (rAp6) originalEndpoints.sjEN(originalEdge);
+				rAp6 originalEndpoint = (rAp6) originalEndpoints.Get(originalEdge);
 				if (originalEndpoint != null)
 				{
 					graph.xjbG(originalEdge, originalEndpoint, originalEdge.Target);
@@ -321,7 +321,7 @@ namespace qAP9
 			while (representative.CApn != null)
 			{
 				YAlgorithms.Edge originalEdge = representative.CApn;
-				rAp6 originalEndpoint = (rAp6) originalEndpoints.sjEN(originalEdge);
+				rAp6 originalEndpoint = (rAp6) originalEndpoints.Get(originalEdge);
 				if (originalEndpoint != null)
 				{
 					graph.xjbG(originalEdge, originalEdge.Source, originalEndpoint);

@@ -52,7 +52,7 @@ namespace qAP9
 		/// <param name="shortestRoute">if true, edges are marked by the node components of the graph joined by an edge between target and source.
 		/// Otherwise, edges are marked by the edge components that do not occur on a path between source and target.</param>
 		/// <returns>a mask marking edges as described above.</returns>
-		internal static IAMR a(zaldaNia.Algorithms.Graph graph, rAp6 source, rAp6 target, bool shortestRoute)
+		internal static IDataProvider a(zaldaNia.Algorithms.Graph graph, rAp6 source, rAp6 target, bool shortestRoute)
 		{
 			XqXT mask = uhOT.BhOM(new bool[graph.E]);
 			if (shortestRoute)
@@ -68,17 +68,17 @@ namespace qAP9
 			NqCc components = uhOT.lhOB(new int[graph.qAm8()]);
 			AhRC.hhRQ(graph, components);
 			graph.kjbl(edge);
-			int sourceComponent = components.FjE7(source);
-			int targetComponent = components.FjE7(target);
+			int sourceComponent = components.GetInt(source);
+			int targetComponent = components.GetInt(target);
 			zaldaNia.Algorithms.Edge current;
 			for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
 			{
 				current = edges.SjnK;
 				if (targetComponent != sourceComponent
-					|| components.FjE7(current.Source) != sourceComponent
-					|| components.FjE7(current.Target) != sourceComponent)
+					|| components.GetInt(current.Source) != sourceComponent
+					|| components.GetInt(current.Target) != sourceComponent)
 				{
-					mask.EjEg(current, true);
+					mask.SetBool(current, true);
 				}
 			}
 		}
@@ -95,15 +95,15 @@ namespace qAP9
 			ISet<object> pathComponents = new oqwb();
 			for (fqJR pathEdges = path.thhs(); pathEdges.vj5N(); pathEdges.fj57())
 			{
-				pathComponents.Add(components.FjE7(pathEdges.SjnK));
+				pathComponents.Add(components.GetInt(pathEdges.SjnK));
 			}
 			zaldaNia.Algorithms.Edge current;
 			for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
 			{
 				current = edges.SjnK;
-				if (!pathComponents.Contains(components.FjE7(current)))
+				if (!pathComponents.Contains(components.GetInt(current)))
 				{
-					mask.EjEg(current, true);
+					mask.SetBool(current, true);
 				}
 			}
 		}
@@ -153,7 +153,7 @@ namespace qAP9
 			/// <summary>
 			/// edge mask for edges skipped by the search
 			/// </summary>
-			private IAMR excludedEdges;
+			private IDataProvider excludedEdges;
 
 			internal bqXe(zaldaNia.Algorithms.Graph graph, rAp6 source, rAp6 target, bool shortestRoute, System.Predicate<Phhn> filter)
 			{
@@ -179,7 +179,7 @@ namespace qAP9
 					edgeCursors.Set(node, shortestRoute ? node.BApE(null) : node.QApv());
 				}
 				nodeStack = new Cqsf();
-				visited.EjEg(source, true);
+				visited.SetBool(source, true);
 				nodeStack.zqOU(source);
 				currentPath = new Phhn();
 				next = FindNextPath();
@@ -192,11 +192,11 @@ namespace qAP9
 				while (!nodeStack.kqOp())
 				{
 					rAp6 node = nodeStack.GqsS();
-					fqJR cursor = (fqJR)edgeCursors.sjEN(node);
+					fqJR cursor = (fqJR)edgeCursors.Get(node);
 					while (cursor.vj5N())
 					{
 						zaldaNia.Algorithms.Edge edge = cursor.SjnK;
-						if (excludedEdges != null && excludedEdges.VjEc(edge))
+						if (excludedEdges != null && excludedEdges.GetBool(edge))
 						{
 							cursor.fj57();
 							continue;
@@ -204,17 +204,17 @@ namespace qAP9
 						rAp6 opposite = edge.jAye(node);
 						if (opposite != target)
 						{
-							if (visited.VjEc(opposite))
+							if (visited.GetBool(opposite))
 							{
 								cursor.fj57();
 							}
 							else
 							{
-								visited.EjEg(opposite, true);
+								visited.SetBool(opposite, true);
 								nodeStack.zqOU(node);
 								currentPath.Add(edge);
 								cursor.fj57();
-								cursor = (fqJR)edgeCursors.sjEN(opposite);
+								cursor = (fqJR)edgeCursors.Get(opposite);
 								node = opposite;
 							}
 							continue;
@@ -239,7 +239,7 @@ namespace qAP9
 					{
 						currentPath.WqOM(currentPath.TqOI);
 					}
-					visited.EjEg(node, false);
+					visited.SetBool(node, false);
 					cursor.nj5c();
 				}
 				return null;

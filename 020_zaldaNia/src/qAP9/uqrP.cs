@@ -44,7 +44,7 @@ namespace qAP9
         for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
         {
           rAp6 node = nodes.qjnJ;
-          BqXD item = ((BqXD) nodeData.sjEN(node)).gjnb;
+          BqXD item = ((BqXD) nodeData.Get(node)).gjnb;
           while (item != null && linked.Add(item))
           {
             item = item.gjnb;
@@ -54,7 +54,7 @@ namespace qAP9
         for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
         {
           rAp6 node = nodes.qjnJ;
-          BqXD item = (BqXD) nodeData.sjEN(node);
+          BqXD item = (BqXD) nodeData.Get(node);
           if (linked.Contains(item))
           {
             item.qqXI = true;

@@ -39,7 +39,7 @@ namespace qAP9
 			return layerIndex;
 		}
 
-		internal static uqtX a(Graph graph, IAMR values, RqtS settings)
+		internal static uqtX a(Graph graph, IDataProvider values, RqtS settings)
 		{
 			if (graph.yAmf() == 0)
 			{
@@ -99,7 +99,7 @@ namespace qAP9
 
 		private static bool HasUniformSigns(Graph graph)
 		{
-			IAMR edgeLengths = graph.ijb7(nhPx.VhPJ);
+			IDataProvider edgeLengths = graph.ijb7(nhPx.VhPJ);
 			if (edgeLengths != null)
 			{
 				bool zero = false;
@@ -107,7 +107,7 @@ namespace qAP9
 				fqJR firstEdge = graph.Cjbp();
 				while (firstEdge.vj5N())
 				{
-					double iel = edgeLengths.yjEk(firstEdge.SjnK);
+					double iel = edgeLengths.GetDouble(firstEdge.SjnK);
 					if (iel == 0)
 					{
 						return false;
@@ -160,7 +160,7 @@ namespace qAP9
 			return new EdgeKey(Math.Min(source, target), Math.Max(source, target));
 		}
 
-		private static double LayerIndex(IAMR values, Aqop aqop)
+		private static double LayerIndex(IDataProvider values, Aqop aqop)
 		{
 			Graph graph = aqop.b();
 			if (values != null && graph.vAmy() != 0)
@@ -176,7 +176,7 @@ namespace qAP9
 						rAp6 newNode = aqop.a(node.qjnJ);
 						if (newNode != null)
 						{
-							double dist = values.yjEk(newNode);
+							double dist = values.GetDouble(newNode);
 							if (dist < 0)
 							{
 								throw new InvalidOperationException();
@@ -212,8 +212,8 @@ namespace qAP9
 				rAp6 other2 = cye.d();
 				if (other1 != null && other2 != null && pairs.Add(NodePair.Create(other1, other2, directed)))
 				{
-					int crc = counts.FjE7(cye.b());
-					counts.JjEd(cye.b(), crc + 1);
+					int crc = counts.GetInt(cye.b());
+					counts.SetInt(cye.b(), crc + 1);
 				}
 				edgesCursor.fj57();
 			}
@@ -222,7 +222,7 @@ namespace qAP9
 			while (nodesCursor.vj5N())
 			{
 				rAp6 node = nodesCursor.qjnJ;
-				total += NodeRatio(node, directed, (IAMR)counts);
+				total += NodeRatio(node, directed, (IDataProvider)counts);
 				nodesCursor.fj57();
 			}
 			double index = total/other.yAmf();
@@ -230,14 +230,14 @@ namespace qAP9
 			return Math.Min(1.0, index);
 		}
 
-		private static double NodeRatio(rAp6 node, bool directed, IAMR counts)
+		private static double NodeRatio(rAp6 node, bool directed, IDataProvider counts)
 		{
 			int degree = node.XApW();
 			double ratio;
 			if (degree > 1)
 			{
 				double pairCount = directed ? degree*(degree - 1) : degree*(degree - 1)*0.5;
-				ratio = counts.FjE7(node)/pairCount;
+				ratio = counts.GetInt(node)/pairCount;
 			}
 			else
 			{

@@ -29,10 +29,10 @@ public class vlFP : mlF1
 
 	public virtual void njip([NotNull] LqyC graph, [NotNull] rAp6 node)
 	{
-		IAMR sourceGroupMap = graph.ijb7(Ulh1.ylh9);
-		IAMR sourcePortMap = graph.ijb7(Ulh1.Wlhm);
-		IAMR targetGroupMap = graph.ijb7(Ulh1.qlhU);
-		IAMR targetPortMap = graph.ijb7(Ulh1.Rlhp);
+		IDataProvider sourceGroupMap = graph.ijb7(Ulh1.ylh9);
+		IDataProvider sourcePortMap = graph.ijb7(Ulh1.Wlhm);
+		IDataProvider targetGroupMap = graph.ijb7(Ulh1.qlhU);
+		IDataProvider targetPortMap = graph.ijb7(Ulh1.Rlhp);
 		if (sourceGroupMap == null && sourcePortMap == null && targetGroupMap == null && targetPortMap == null && Sjzu() != (UlF0)1)
 		{
 			eAYX nodeLayout = graph.yj2l(node);
@@ -61,10 +61,10 @@ public class vlFP : mlF1
 		Phhn westEdges = new Phhn();
 		for (Edge inEdge = node.CApn; inEdge != null; inEdge = inEdge.cAyg)
 		{
-			object groupId = targetGroupMap?.sjEN(inEdge);
+			object groupId = targetGroupMap?.Get(inEdge);
 			if (groupId != null)
 			{
-				Phhn group = (Phhn)targetGroups.sjEN(groupId);
+				Phhn group = (Phhn)targetGroups.Get(groupId);
 				if (group == null)
 				{
 					targetGroups.Set(groupId, new Phhn());
@@ -73,20 +73,20 @@ public class vlFP : mlF1
 				else
 				{
 					group.Add(inEdge);
-					groupedEdges.EjEg(inEdge, true);
+					groupedEdges.SetBool(inEdge, true);
 				}
 			}
-			if (!groupedEdges.VjEc(inEdge))
+			if (!groupedEdges.GetBool(inEdge))
 			{
 				Classify(inEdge, node, targetPortMap, northEdges, northEdges, eastEdges, westEdges);
 			}
 		}
 		for (Edge outEdge = node.GApt; outEdge != null; outEdge = outEdge.gAyd)
 		{
-			object groupId = sourceGroupMap?.sjEN(outEdge);
+			object groupId = sourceGroupMap?.Get(outEdge);
 			if (groupId != null)
 			{
-				Phhn group = (Phhn)sourceGroups.sjEN(groupId);
+				Phhn group = (Phhn)sourceGroups.Get(groupId);
 				if (group == null)
 				{
 					sourceGroups.Set(groupId, new Phhn());
@@ -95,10 +95,10 @@ public class vlFP : mlF1
 				else
 				{
 					group.Add(outEdge);
-					groupedEdges.EjEg(outEdge, true);
+					groupedEdges.SetBool(outEdge, true);
 				}
 			}
-			if (!groupedEdges.VjEc(outEdge))
+			if (!groupedEdges.GetBool(outEdge))
 			{
 				Classify(outEdge, node, sourcePortMap, southEdges, southEdges, eastEdges, westEdges);
 			}
@@ -179,9 +179,9 @@ public class vlFP : mlF1
 		ApplyGroups(graph, targetGroupLeaders, targetGroups, targetGroupMap, node);
 	}
 
-	private void Classify(Edge edge, rAp6 node, IAMR portMap, Phhn northEdges, Phhn southEdges, Phhn eastEdges, Phhn westEdges)
+	private void Classify(Edge edge, rAp6 node, IDataProvider portMap, Phhn northEdges, Phhn southEdges, Phhn eastEdges, Phhn westEdges)
 	{
-		Jlly jlly = (Jlly)portMap?.sjEN(edge);
+		Jlly jlly = (Jlly)portMap?.Get(edge);
 		if (jlly == null || jlly.vjIS())
 		{
 			if (edge.Source == node)
@@ -242,7 +242,7 @@ public class vlFP : mlF1
 		}
 	}
 
-	private void ApplyGroups(LqyC graph, Phhn leaders, CAMh groups, IAMR groupMap, rAp6 node)
+	private void ApplyGroups(LqyC graph, Phhn leaders, CAMh groups, IDataProvider groupMap, rAp6 node)
 	{
 		if (leaders.kqOp())
 		{
@@ -252,7 +252,7 @@ public class vlFP : mlF1
 		while (leaderCursor.vj5N())
 		{
 			Edge leader = leaderCursor.SjnK;
-			for (fqJR memberCursor = ((Phhn)groups.sjEN(groupMap.sjEN(leader))).thhs(); memberCursor.vj5N(); memberCursor.fj57())
+			for (fqJR memberCursor = ((Phhn)groups.Get(groupMap.Get(leader))).thhs(); memberCursor.vj5N(); memberCursor.fj57())
 			{
 				Edge member = memberCursor.SjnK;
 				if (member.Source == node)

@@ -167,10 +167,10 @@ namespace qAP9
 			candidateIntervals = null;
 			if (llMf.rlN6 == null)
 			{
-				IAMR provider = graph.ijb7(LlMC);
-				if (provider != null && provider.sjEN(graph) is int[])
+				IDataProvider provider = graph.ijb7(LlMC);
+				if (provider != null && provider.Get(graph) is int[])
 				{
-					((int[]) provider.sjEN(graph))[0] = tlMs;
+					((int[]) provider.Get(graph))[0] = tlMs;
 				}
 			}
 			llMf = null;
@@ -208,7 +208,7 @@ namespace qAP9
 		/// Returns the current solution path for the given edge or <code>null</code>, if no solution has been calculated for this edge yet. </summary>
 		public virtual Path oYly(Edge edge)
 		{
-			return (Path) edgePaths.sjEN(edge);
+			return (Path) edgePaths.Get(edge);
 		}
 		/// <summary>
 		/// Performs a local search for the solution of the current edge of the given segment. </summary>
@@ -406,8 +406,8 @@ namespace qAP9
 			blMD[0] = TlMa;
 			if (llMf.rlN6 != null)
 			{
-				llMf.rlN6.JjEd(edge, TlMa);
-				((IList<object>) llMf.rlN6.sjEN("VISITED")).Add(TlMa);
+				llMf.rlN6.SetInt(edge, TlMa);
+				((IList<object>) llMf.rlN6.Get("VISITED")).Add(TlMa);
 			}
 		}
 		private static bool HasPendingConflict(IList<object> parts)

@@ -30,14 +30,14 @@ namespace qAP9 {
         /// <param name="hubMarker">A marker for hub nodes.</param>
         /// <returns>An array of lists, each of which contains the edges of one group.</returns>
         [NotNull]
-        public static Phhn[] tlTm([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] IAMR hubMarker) {
+        public static Phhn[] tlTm([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] IDataProvider hubMarker) {
             IList<object> buses = new qqOh();
             var nodeCursor = graph.IjbT();
             var edgeCursor = graph.Cjbp();
             while (edgeCursor.vj5N()) {
                 var edge = edgeCursor.SjnK;
                 // edges without a hub node form a group of their own
-                if (!hubMarker.VjEc(edge.Source) && !hubMarker.VjEc(edge.Target)) {
+                if (!hubMarker.GetBool(edge.Source) && !hubMarker.GetBool(edge.Target)) {
                     var single = new Phhn();
                     single.Add(edge);
                     buses.Add(single);
@@ -48,22 +48,22 @@ namespace qAP9 {
             var hubCursor = graph.Vjbm();
             while (hubCursor.vj5N()) {
                 var hub = hubCursor.qjnJ;
-                if (hubMarker.VjEc(hub) && !nodeCursor.VjEc(hub)) {
+                if (hubMarker.GetBool(hub) && !nodeCursor.GetBool(hub)) {
                     // collect all edges that are reachable from this hub through other hub nodes
                     var busEdges = new Phhn();
                     var nodesToVisit = new Cqsf();
                     nodesToVisit.Add(hub);
                     while (!nodesToVisit.kqOp()) {
                         var next = nodesToVisit.GqsS();
-                        if (nodeCursor.VjEc(next))
+                        if (nodeCursor.GetBool(next))
                             continue;
-                        nodeCursor.EjEg(next, true);
+                        nodeCursor.SetBool(next, true);
                         var adjEdgeCursor = next.QApv();
                         while (adjEdgeCursor.vj5N()) {
                             var node = adjEdgeCursor.SjnK.jAye(next);
-                            if (hubMarker.VjEc(node)) {
+                            if (hubMarker.GetBool(node)) {
                                 // edges to hubs that were already visited have been added before
-                                if (!nodeCursor.VjEc(node)) {
+                                if (!nodeCursor.GetBool(node)) {
                                     nodesToVisit.XqOG(node);
                                     busEdges.Add(adjEdgeCursor.SjnK);
                                 }
@@ -91,7 +91,7 @@ namespace qAP9 {
         /// <param name="descriptorAcceptor">Acceptor for the descriptors of the created edges.</param>
         /// <returns>A list of all edges of the bus representations.</returns>
         [NotNull]
-        public static Phhn plTp([NotNull] LqyC graph, [NotNull] IAMR hubMarker, [NotNull] FAMG descriptorAcceptor) {
+        public static Phhn plTp([NotNull] LqyC graph, [NotNull] IDataProvider hubMarker, [NotNull] IDataAcceptor descriptorAcceptor) {
             return alT9(graph, tlTm(graph, hubMarker), hubMarker, Jh3E.oh3x(false), descriptorAcceptor);
         }
 
@@ -107,7 +107,7 @@ namespace qAP9 {
         /// <param name="descriptorAcceptor">Acceptor for the descriptors of the created edges.</param>
         /// <returns>A list of all edges of the bus representations.</returns>
         [NotNull]
-        public static Phhn alT9([NotNull] LqyC graph, [NotNull] Phhn[] hubEdgesLists, [NotNull] IAMR hubMarker, [NotNull] IAMR fixedMarker, [NotNull] FAMG descriptorAcceptor) {
+        public static Phhn alT9([NotNull] LqyC graph, [NotNull] Phhn[] hubEdgesLists, [NotNull] IDataProvider hubMarker, [NotNull] IDataProvider fixedMarker, [NotNull] IDataAcceptor descriptorAcceptor) {
             return hubEdgesLists.Length == 0 ? new Phhn() : a(graph, hubEdgesLists, hubMarker, fixedMarker, descriptorAcceptor);
         }
 
@@ -120,14 +120,14 @@ namespace qAP9 {
         /// <param name="fixedMarker">A marker for fixed edges.</param>
         /// <param name="descriptorAcceptor">Acceptor for the descriptors of the created edges.</param>
         /// <returns>A list of all edges of the bus representations.</returns>
-        private static Phhn a(LqyC graph, Phhn[] hubEdgesLists, IAMR hubMarker, IAMR fixedMarker, FAMG descriptorAcceptor) {
-            IAMR sourceIds = graph.ijb7(BlTF);
-            IAMR targetIds = graph.ijb7(dlTT);
-            FAMG sourceIdAcceptor;
-            FAMG targetIdAcceptor;
-            if (sourceIds is FAMG && targetIds is FAMG) {
-                sourceIdAcceptor = (FAMG) sourceIds;
-                targetIdAcceptor = (FAMG) targetIds;
+        private static Phhn a(LqyC graph, Phhn[] hubEdgesLists, IDataProvider hubMarker, IDataProvider fixedMarker, IDataAcceptor descriptorAcceptor) {
+            IDataProvider sourceIds = graph.ijb7(BlTF);
+            IDataProvider targetIds = graph.ijb7(dlTT);
+            IDataAcceptor sourceIdAcceptor;
+            IDataAcceptor targetIdAcceptor;
+            if (sourceIds is IDataAcceptor && targetIds is IDataAcceptor) {
+                sourceIdAcceptor = (IDataAcceptor) sourceIds;
+                targetIdAcceptor = (IDataAcceptor) targetIds;
             } else {
                 sourceIdAcceptor = null;
                 targetIdAcceptor = null;
@@ -151,7 +151,7 @@ namespace qAP9 {
                 while (nodeCursor.vj5N()) {
                     var node = nodeCursor.qjnJ;
                     if (node.EApx() != 0) {
-                        if (hubMarker.VjEc(node))
+                        if (hubMarker.GetBool(node))
                             hubNodes.Add(node);
                         else
                             terminals.Add(node);
@@ -167,7 +167,7 @@ namespace qAP9 {
                 if (hubEdges.Count == 1) {
                     var edge = hubEdges.Vhha();
                     result.Add(edge);
-                    descriptorAcceptor.Set(edge, new PlTG(groupId, fixedMarker.VjEc(edge), 0, 0));
+                    descriptorAcceptor.Set(edge, new PlTG(groupId, fixedMarker.GetBool(edge), 0, 0));
                     hider.xjbP(edge);
                     continue;
                 }
@@ -198,14 +198,14 @@ namespace qAP9 {
                                 var busEdge = graph.fjbV(source, target);
                                 graph.sjai(busEdge, sourcePoint);
                                 graph.PjaM(busEdge, targetPoint);
-                                var isFixed = fixedMarker.VjEc(sourceEdge) && fixedMarker.VjEc(targetEdge);
+                                var isFixed = fixedMarker.GetBool(sourceEdge) && fixedMarker.GetBool(targetEdge);
                                 descriptorAcceptor.Set(busEdge, new PlTG(groupId, isFixed, sourceEdgeIndex, targetEdgeIndex));
                                 sourceEdgeMap.Set(busEdge, sourceEdge);
                                 targetEdgeMap.Set(busEdge, targetEdge);
                                 busEdges.Add(busEdge);
                                 if (sourceIdAcceptor != null) {
-                                    var sourceId = sourceAtSource ? sourceIds.sjEN(sourceEdge) : targetIds.sjEN(sourceEdge);
-                                    var targetId = targetAtSource ? sourceIds.sjEN(targetEdge) : targetIds.sjEN(targetEdge);
+                                    var sourceId = sourceAtSource ? sourceIds.Get(sourceEdge) : targetIds.Get(sourceEdge);
+                                    var targetId = targetAtSource ? sourceIds.Get(targetEdge) : targetIds.Get(targetEdge);
                                     sourceIdAcceptor.Set(busEdge, sourceId);
                                     targetIdAcceptor.Set(busEdge, targetId);
                                 }
@@ -226,8 +226,8 @@ namespace qAP9 {
                 var busEdgeCursor = busEdges.thhs();
                 while (busEdgeCursor.vj5N()) {
                     var busEdge = busEdgeCursor.SjnK;
-                    sourceEdgeMap.Set(busEdge, edgeMap.sjEN(sourceEdgeMap.sjEN(busEdge)));
-                    targetEdgeMap.Set(busEdge, edgeMap.sjEN(targetEdgeMap.sjEN(busEdge)));
+                    sourceEdgeMap.Set(busEdge, edgeMap.Get(sourceEdgeMap.Get(busEdge)));
+                    targetEdgeMap.Set(busEdge, edgeMap.Get(targetEdgeMap.Get(busEdge)));
                     busEdgeCursor.fj57();
                 }
                 var router = new ElTi();
@@ -255,7 +255,7 @@ namespace qAP9 {
         /// <param name="edgeCursor">The edges of the bus representation.</param>
         /// <param name="descriptorProvider">Provides the descriptors of the bus edges.</param>
         /// <param name="busIDAcceptor">Acceptor for the bus ids.</param>
-        public static void llTU([NotNull] LqyC graph, [NotNull] fqJR edgeCursor, [CanBeNull] IAMR descriptorProvider, [CanBeNull] FAMG busIDAcceptor) {
+        public static void llTU([NotNull] LqyC graph, [NotNull] fqJR edgeCursor, [CanBeNull] IDataProvider descriptorProvider, [CanBeNull] IDataAcceptor busIDAcceptor) {
             a(graph, edgeCursor, descriptorProvider, busIDAcceptor);
         }
 
@@ -310,7 +310,7 @@ namespace qAP9 {
             }
             var router = new ElTi();
             router.a(true);
-            router.a(busEdges.thhs(), lookup.LAiJ, sourceEdgeMap, targetEdgeMap, (IAMR) lookup.SAit);
+            router.a(busEdges.thhs(), lookup.LAiJ, sourceEdgeMap, targetEdgeMap, (IDataProvider) lookup.SAit);
             graph.Fjbv(sourceEdgeMap);
             graph.Fjbv(targetEdgeMap);
             return result;
@@ -336,14 +336,14 @@ namespace qAP9 {
         /// small nodes along the edge's path. Edges that end at a non-hub node are mapped to the
         /// chain edge at that end.
         /// </summary>
-        private static LqyC a(LqyC graph, IAMR hubMarker, FAMG edgeMap) {
+        private static LqyC a(LqyC graph, IDataProvider hubMarker, IDataAcceptor edgeMap) {
             LqyC busGraph = new vqgT();
             var nodeMap = graph.IjbT();
             var size = new Bhm5(10d, 10d);
             var nodeCursor = graph.Vjbm();
             while (nodeCursor.vj5N()) {
                 var node = nodeCursor.qjnJ;
-                if (hubMarker.VjEc(node)) {
+                if (hubMarker.GetBool(node)) {
                     var copy = busGraph.tjbA();
                     busGraph.Mjem(copy, graph.Hja9(node));
                     busGraph.Hje1(copy, graph.Oja1(node));
@@ -355,20 +355,20 @@ namespace qAP9 {
             while (edgeCursor.vj5N()) {
                 var edge = edgeCursor.SjnK;
                 rAp6 source;
-                if (!hubMarker.VjEc(edge.Source)) {
+                if (!hubMarker.GetBool(edge.Source)) {
                     source = busGraph.tjbA();
                     busGraph.Mjem(source, size);
                     busGraph.djKu(source, lAb4.a(graph.ajbS(edge)));
                 } else {
-                    source = (rAp6) nodeMap.sjEN(edge.Source);
+                    source = (rAp6) nodeMap.Get(edge.Source);
                 }
                 rAp6 target;
-                if (!hubMarker.VjEc(edge.Target)) {
+                if (!hubMarker.GetBool(edge.Target)) {
                     target = busGraph.tjbA();
                     busGraph.Mjem(target, size);
                     busGraph.djKu(target, lAb4.a(graph.wjaN(edge)));
                 } else {
-                    target = (rAp6) nodeMap.sjEN(edge.Target);
+                    target = (rAp6) nodeMap.Get(edge.Target);
                 }
                 var points = graph.hja6(edge).Fhp9();
                 var path = new Phhn();
@@ -381,11 +381,11 @@ namespace qAP9 {
                     last = bend;
                 }
                 path.Add(busGraph.fjbV(last, target));
-                if (!hubMarker.VjEc(edge.Source)) {
+                if (!hubMarker.GetBool(edge.Source)) {
                     var first = path.Vhha();
                     busGraph.ReverseEdge(first);
                     edgeMap.Set(edge, first);
-                } else if (!hubMarker.VjEc(edge.Target)) {
+                } else if (!hubMarker.GetBool(edge.Target)) {
                     var lastEdge = path.RhhD();
                     edgeMap.Set(edge, lastEdge);
                 }
@@ -446,11 +446,11 @@ namespace qAP9 {
             /// <returns>All created edges.</returns>
             internal virtual Phhn a(LqyC graph, LqyC bus, IDictionary<object, object> nodes, IDictionary<object, object> ids) {
                 Init(graph, bus, nodes);
-                FAMG sourceIds;
-                FAMG targetIds;
-                if (targetGraph.ijb7(BlTF) is FAMG && targetGraph.ijb7(dlTT) is FAMG) {
-                    sourceIds = (FAMG) targetGraph.ijb7(BlTF);
-                    targetIds = (FAMG) targetGraph.ijb7(dlTT);
+                IDataAcceptor sourceIds;
+                IDataAcceptor targetIds;
+                if (targetGraph.ijb7(BlTF) is IDataAcceptor && targetGraph.ijb7(dlTT) is IDataAcceptor) {
+                    sourceIds = (IDataAcceptor) targetGraph.ijb7(BlTF);
+                    targetIds = (IDataAcceptor) targetGraph.ijb7(dlTT);
                 } else {
                     sourceIds = null;
                     targetIds = null;
@@ -462,13 +462,13 @@ namespace qAP9 {
                     var target = GetEndNode(busEdge.Target);
                     var edge = graph.fjbV(source, target);
                     createdEdges.Add(edge);
-                    if (idNodeMarker.VjEc(source)) {
+                    if (idNodeMarker.GetBool(source)) {
                         var sourcePoint = bus.JjK9(busEdge.Source);
                         graph.Ija7(edge, sourcePoint);
                         if (ids != null && sourceIds != null)
                             sourceIds.Set(edge, ids[sourcePoint]);
                     }
-                    if (idNodeMarker.VjEc(target)) {
+                    if (idNodeMarker.GetBool(target)) {
                         var targetPoint = bus.JjK9(busEdge.Target);
                         graph.djak(edge, targetPoint);
                         if (ids != null && targetIds != null)
@@ -485,7 +485,7 @@ namespace qAP9 {
                 if (idNodes != null && idNodes.ContainsKey(point)) {
                     if (busNode.EApx() == 1) {
                         var idNode = (rAp6) idNodes[point];
-                        idNodeMarker.EjEg(idNode, true);
+                        idNodeMarker.SetBool(idNode, true);
                         return idNode;
                     }
                     if (createdNodes.ContainsKey(point))
@@ -517,7 +517,7 @@ namespace qAP9 {
         internal class ElTi {
             private LqyC originalGraph;
             private LqyC busGraph;
-            private IAMR endNodeMarker;
+            private IDataProvider endNodeMarker;
             private IDictionary<object, object> nodesById;
             private IDictionary<object, object> pointToEdge;
             private zlTK pendingEdges;
@@ -525,8 +525,8 @@ namespace qAP9 {
             private Phhn failedEdges;
             private bool attachPending;
             private NqCc parentEdges;
-            private IAMR sourceEdgeMap;
-            private IAMR targetEdgeMap;
+            private IDataProvider sourceEdgeMap;
+            private IDataProvider targetEdgeMap;
 
             internal ElTi() {
                 attachPending = true;
@@ -552,7 +552,7 @@ namespace qAP9 {
             /// <param name="sourceEdges">Maps each edge to the bus edge at its source.</param>
             /// <param name="targetEdges">Maps each edge to the bus edge at its target.</param>
             /// <param name="excludedEdges">Marks bus edges that need not be attached, can be null.</param>
-            internal virtual void a(fqJR edgeCursor, LqyC graph, IAMR sourceEdges, IAMR targetEdges, IAMR excludedEdges) {
+            internal virtual void a(fqJR edgeCursor, LqyC graph, IDataProvider sourceEdges, IDataProvider targetEdges, IDataProvider excludedEdges) {
                 if (edgeCursor.lj5o == 0)
                     return;
                 edgeCursor.nj5c();
@@ -568,7 +568,7 @@ namespace qAP9 {
                 var cursor = graph.Cjbp();
                 while (cursor.vj5N()) {
                     var edge = cursor.SjnK;
-                    if (excludedEdges == null || !excludedEdges.VjEc(edge))
+                    if (excludedEdges == null || !excludedEdges.GetBool(edge))
                         pendingEdges.Add(edge);
                     cursor.fj57();
                 }
@@ -588,7 +588,7 @@ namespace qAP9 {
             /// <summary>
             /// Maps each edge of the bus graph to the edge that leads towards the start node.
             /// </summary>
-            private IAMR CalculateParentEdges(LqyC graph, IDictionary<object, object> points) {
+            private IDataProvider CalculateParentEdges(LqyC graph, IDictionary<object, object> points) {
                 var parentEdgeMap = uhOT.ahOd();
                 var layerMap = uhOT.chOk();
                 var root = FindStartNode(graph, points);
@@ -599,9 +599,9 @@ namespace qAP9 {
                     var nodeCursor = layers[layer].iqsw();
                     while (nodeCursor.vj5N()) {
                         var node = nodeCursor.qjnJ;
-                        var parentEdge = GetParentEdge(node, (IAMR) layerMap);
+                        var parentEdge = GetParentEdge(node, (IDataProvider) layerMap);
                         if (parentEdge != null) {
-                            var childCursor = GetChildEdges(node, (IAMR) layerMap).thhs();
+                            var childCursor = GetChildEdges(node, (IDataProvider) layerMap).thhs();
                             while (childCursor.vj5N()) {
                                 parentEdgeMap.Set(childCursor.SjnK, parentEdge);
                                 childCursor.fj57();
@@ -630,12 +630,12 @@ namespace qAP9 {
             /// <summary>
             /// Returns an edge of the given node that leads to a node on a lower layer.
             /// </summary>
-            private static Edge GetParentEdge(rAp6 node, IAMR layerMap) {
-                var layer = layerMap.FjE7(node);
+            private static Edge GetParentEdge(rAp6 node, IDataProvider layerMap) {
+                var layer = layerMap.GetInt(node);
                 var edgeCursor = node.QApv();
                 while (edgeCursor.vj5N()) {
                     var edge = edgeCursor.SjnK;
-                    if (layerMap.FjE7(edge.jAye(node)) < layer)
+                    if (layerMap.GetInt(edge.jAye(node)) < layer)
                         return edge;
                     edgeCursor.fj57();
                 }
@@ -645,13 +645,13 @@ namespace qAP9 {
             /// <summary>
             /// Returns all edges of the given node that lead to a node on a higher layer.
             /// </summary>
-            private static Phhn GetChildEdges(rAp6 node, IAMR layerMap) {
+            private static Phhn GetChildEdges(rAp6 node, IDataProvider layerMap) {
                 var edgeList = new Phhn();
-                var layer = layerMap.FjE7(node);
+                var layer = layerMap.GetInt(node);
                 var edgeCursor = node.QApv();
                 while (edgeCursor.vj5N()) {
                     var edge = edgeCursor.SjnK;
-                    if (layerMap.FjE7(edge.jAye(node)) > layer)
+                    if (layerMap.GetInt(edge.jAye(node)) > layer)
                         edgeList.Add(edge);
                     edgeCursor.fj57();
                 }
@@ -683,8 +683,8 @@ namespace qAP9 {
             /// </summary>
             private void Route(Edge edge) {
                 try {
-                    var source = ((Edge) sourceEdgeMap.sjEN(edge)).Target;
-                    var target = ((Edge) targetEdgeMap.sjEN(edge)).Target;
+                    var source = ((Edge) sourceEdgeMap.Get(edge)).Target;
+                    var target = ((Edge) targetEdgeMap.Get(edge)).Target;
                     var path = source.Equals(target) ? CreateLoopPath(source) : CreatePath(source, target);
                     originalGraph.HjaB(edge, path);
                     var pointCursor = path.Cursor();
@@ -702,7 +702,7 @@ namespace qAP9 {
             /// Attaches a bus edge that is not part of any route to a routed edge
             /// by adding a branch to that edge's path.
             /// </summary>
-            private void Attach(Edge edge, IDictionary<object, object> points, IAMR parentEdgeMap) {
+            private void Attach(Edge edge, IDictionary<object, object> points, IDataProvider parentEdgeMap) {
                 if (points.ContainsKey(busGraph.JjK9(edge.Source)) || points.ContainsKey(busGraph.JjK9(edge.Target))) {
                     fhpl knownPoint;
                     fhpl newPoint;
@@ -731,7 +731,7 @@ namespace qAP9 {
                     originalGraph.HjaB(routedEdge, new mhpm(newPath));
                     return;
                 }
-                var parentEdge = (Edge) parentEdgeMap.sjEN(edge);
+                var parentEdge = (Edge) parentEdgeMap.Get(edge);
                 if (parentEdge == null) {
                     pendingEdges.Remove(edge);
                     return;
@@ -760,12 +760,12 @@ namespace qAP9 {
             /// <param name="target">The other node.</param>
             /// <returns>The points of the path that connects the two given nodes.</returns>
             private qqOh CreatePath(rAp6 source, rAp6 target) {
-                var sourceLevel = levels.FjE7(source);
-                var targetLevel = levels.FjE7(target);
+                var sourceLevel = levels.GetInt(source);
+                var targetLevel = levels.GetInt(target);
                 if (sourceLevel == 0 || targetLevel == 0)
                     throw new InvalidOperationException("Reached level '0' which is not used in the template graph.");
                 if (targetLevel < sourceLevel) {
-                    var sourceParent = (Edge) parentEdges.sjEN(source);
+                    var sourceParent = (Edge) parentEdges.Get(source);
                     if (sourceParent == null)
                         throw new InvalidOperationException("No parent edge for node 'point1' found.");
                     pendingEdges.Remove(sourceParent);
@@ -774,7 +774,7 @@ namespace qAP9 {
                     return edgeList;
                 }
                 if (sourceLevel < targetLevel) {
-                    var targetParent = (Edge) parentEdges.sjEN(target);
+                    var targetParent = (Edge) parentEdges.Get(target);
                     if (targetParent == null)
                         throw new InvalidOperationException("No parent edge for node 'point2' found.");
                     pendingEdges.Remove(targetParent);
@@ -785,11 +785,11 @@ namespace qAP9 {
                 if (source.Equals(target))
                     return new qqOh {busGraph.JjK9(source)};
 
-                var parent1 = (Edge) parentEdges.sjEN(source);
+                var parent1 = (Edge) parentEdges.Get(source);
                 if (parent1 == null)
                     throw new InvalidOperationException("No parent edge for node 'point1' found.");
                 pendingEdges.Remove(parent1);
-                var parent2 = (Edge) parentEdges.sjEN(target);
+                var parent2 = (Edge) parentEdges.Get(target);
                 if (parent2 == null)
                     throw new InvalidOperationException("No parent edge for node 'point2' found.");
                 pendingEdges.Remove(parent2);
@@ -808,22 +808,22 @@ namespace qAP9 {
                 var nodeCursor = busGraph.Vjbm();
                 while (nodeCursor.vj5N()) {
                     var start = nodeCursor.qjnJ;
-                    if (levels.FjE7(start) <= 0 && endNodeMarker.VjEc(start)) {
-                        levels.JjEd(start, 1);
+                    if (levels.GetInt(start) <= 0 && endNodeMarker.GetBool(start)) {
+                        levels.SetInt(start, 1);
                         nodesById[busGraph.JjK9(start)] = start;
                         queue.XqOG(start);
                         while (!queue.kqOp()) {
                             var node = queue.GqsS();
-                            var level = levels.FjE7(node) + 1;
+                            var level = levels.GetInt(node) + 1;
                             var edgeCursor = node.QApv();
                             while (edgeCursor.vj5N()) {
                                 var edge = edgeCursor.SjnK;
                                 var opposite = edge.jAye(node);
-                                if (levels.FjE7(opposite) == 0) {
+                                if (levels.GetInt(opposite) == 0) {
                                     parentEdges.Set(opposite, edge);
-                                    levels.JjEd(opposite, level);
+                                    levels.SetInt(opposite, level);
                                     nodesById[busGraph.JjK9(opposite)] = opposite;
-                                    if (!endNodeMarker.VjEc(opposite))
+                                    if (!endNodeMarker.GetBool(opposite))
                                         queue.XqOG(opposite);
                                 }
                                 edgeCursor.fj57();
@@ -837,12 +837,12 @@ namespace qAP9 {
             /// <summary>
             /// Marks the nodes of degree one.
             /// </summary>
-            private sealed class DegreeOneNodeMarker : tA3v {
-                public override object sjEN(object item) {
-                    return VjEc(item);
+            private sealed class DegreeOneNodeMarker : DataProviderBase {
+                public override object Get(object item) {
+                    return GetBool(item);
                 }
 
-                public override bool VjEc(object item) {
+                public override bool GetBool(object item) {
                     return item is rAp6 && ((rAp6) item).EApx() == 1;
                 }
             }

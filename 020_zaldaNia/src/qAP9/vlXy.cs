@@ -87,8 +87,8 @@ namespace qAP9
 				XqXT edgeOrigins = graph.Cjb0();
 				SplitEdges(graph, nodeOrigins, edgeOrigins, eYYq());
 				object splitNodesKey = rYjz;
-				IAMR previousProvider = graph.ijb7(splitNodesKey);
-				IAMR splitNodesProvider = new SplitNodeFilter(nodeOrigins);
+				IDataProvider previousProvider = graph.ijb7(splitNodesKey);
+				IDataProvider splitNodesProvider = new SplitNodeFilter(nodeOrigins);
 				graph.ujeh(splitNodesKey, splitNodesProvider);
 				PlXz.ApplyLayout(graph);
 				graph.Ijbk(splitNodesKey);
@@ -104,12 +104,12 @@ namespace qAP9
 
 		private void SplitEdges(LqyC graph, NqCc nodeOrigins, XqXT edgeOrigins, double segmentLength)
 		{
-			IAMR selection = graph.ijb7(PjkK);
+			IDataProvider selection = graph.ijb7(PjkK);
 			Edge[] edges = graph.yAmn();
 			for (int i = 0; i < edges.Length; i++)
 			{
 				Edge edge = edges[i];
-				if (selection == null || selection.VjEc(edge))
+				if (selection == null || selection.GetBool(edge))
 				{
 					SplitEdge(graph, edge, nodeOrigins, edgeOrigins, segmentLength);
 				}
@@ -128,7 +128,7 @@ namespace qAP9
 			qqOh points = graph.njav(edge);
 			fhpl end = (fhpl)points.WqO9();
 			rAp6 previous = edge.Source;
-			object storedOrigin = edgeOrigins.sjEN(edge);
+			object storedOrigin = edgeOrigins.Get(edge);
 			Edge origin = storedOrigin == null ? edge : (Edge)storedOrigin;
 			double covered = 0d;
 			while (!points.kqOp())
@@ -172,12 +172,12 @@ namespace qAP9
 			while (nodes.vj5N())
 			{
 				rAp6 node = nodes.qjnJ;
-				Edge origin = (Edge)nodeOrigins.sjEN(node);
+				Edge origin = (Edge)nodeOrigins.Get(node);
 				if (origin != null && !graph.SjbO(origin))
 				{
 					rAp6 first = node;
 					rAp6 source = first.mApB(null).SjnK.Source;
-					while (nodeOrigins.sjEN(source) != null)
+					while (nodeOrigins.Get(source) != null)
 					{
 						first = source;
 						source = first.mApB(null).SjnK.Source;
@@ -188,7 +188,7 @@ namespace qAP9
 					fhpl lastPoint = null;
 					while (true)
 					{
-						bool continues = nodeOrigins.sjEN(segment.Target) != null;
+						bool continues = nodeOrigins.Get(segment.Target) != null;
 						fhpl sourcePoint = graph.ajbS(segment);
 						if (!sourcePoint.Equals((object)lastPoint))
 						{
@@ -213,7 +213,7 @@ namespace qAP9
 			gqJh remaining = graph.Vjbm();
 			while (remaining.vj5N())
 			{
-				if (nodeOrigins.sjEN(remaining.qjnJ) != null)
+				if (nodeOrigins.Get(remaining.qjnJ) != null)
 				{
 					graph.ejbq(remaining.qjnJ);
 				}
@@ -248,7 +248,7 @@ namespace qAP9
 			PlXz = layout;
 		}
 
-		private sealed class SplitNodeFilter : tA3v
+		private sealed class SplitNodeFilter : DataProviderBase
 		{
 			private readonly NqCc nodeOrigins;
 
@@ -257,9 +257,9 @@ namespace qAP9
 				nodeOrigins = origins;
 			}
 
-			public override bool VjEc(object item)
+			public override bool GetBool(object item)
 			{
-				return nodeOrigins.sjEN(item) != null;
+				return nodeOrigins.Get(item) != null;
 			}
 		}
 	}

@@ -139,7 +139,7 @@ namespace qAP9 {
 						if (groupKey == null) {
 							continue;
 						}
-						zaldaNia.Algorithms.Edge representative = (zaldaNia.Algorithms.Edge)groupRepresentatives.sjEN(groupKey);
+						zaldaNia.Algorithms.Edge representative = (zaldaNia.Algorithms.Edge)groupRepresentatives.Get(groupKey);
 						if (representative == null) {
 							groupRepresentatives.Set(groupKey, edge);
 						} else {
@@ -163,7 +163,7 @@ namespace qAP9 {
 						OVzP targetSide3Segment = groups.ejtQ(3);
 						int count = 0;
 						for (zaldaNia.Algorithms.Edge inEdge = node.CApn; inEdge != null; inEdge = inEdge.cAyg) {
-							if (targetGroupPartners.sjEN(inEdge) == null) {
+							if (targetGroupPartners.Get(inEdge) == null) {
 								buffer[count++] = inEdge;
 							}
 						}
@@ -220,7 +220,7 @@ namespace qAP9 {
 						OVzP sourceSide3Segment = groups.ojtS(3);
 						count = 0;
 						for (zaldaNia.Algorithms.Edge outEdge = node.GApt; outEdge != null; outEdge = outEdge.gAyd) {
-							if (sourceGroupPartners.sjEN(outEdge) == null) {
+							if (sourceGroupPartners.Get(outEdge) == null) {
 								buffer[count++] = outEdge;
 							}
 						}
@@ -387,8 +387,8 @@ namespace qAP9 {
 					}
 					for (fqJR grouped = groupedEdges.thhs(); grouped.vj5N(); grouped.fj57()) {
 						zaldaNia.Algorithms.Edge edge = grouped.SjnK;
-						zaldaNia.Algorithms.Edge sourcePartner = (zaldaNia.Algorithms.Edge)sourceGroupPartners.sjEN(edge);
-						zaldaNia.Algorithms.Edge targetPartner = (zaldaNia.Algorithms.Edge)targetGroupPartners.sjEN(edge);
+						zaldaNia.Algorithms.Edge sourcePartner = (zaldaNia.Algorithms.Edge)sourceGroupPartners.Get(edge);
+						zaldaNia.Algorithms.Edge targetPartner = (zaldaNia.Algorithms.Edge)targetGroupPartners.Get(edge);
 						if (sourcePartner != null) {
 							if ((object)edge.Source != (object)sourcePartner.Source) {
 								graph.sjai(edge, graph.Wjab(sourcePartner));
@@ -473,7 +473,7 @@ namespace qAP9 {
 			}
 			for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57()) {
 				rAp6 node = nodes.qjnJ;
-				NodeInfo info = (NodeInfo)this.nodeInfos.sjEN(node);
+				NodeInfo info = (NodeInfo)this.nodeInfos.Get(node);
 				if (info == null || !info.HasDistributedSide()) {
 					continue;
 				}
@@ -1287,7 +1287,7 @@ namespace qAP9 {
 				this.atSourceMap = uhOT.ahOd();
 				this.Edges = new Phhn();
 				this.Edges.Add(edge);
-				this.atSourceMap.EjEg(edge, atSource);
+				this.atSourceMap.SetBool(edge, atSource);
 				EqhX edgeData = ldp.Ajgf(edge);
 				this.Side = vlsS.a(atSource ? edgeData.yjt7() : edgeData.yjtk());
 				this.Location = atSource ? graph.Fja2(edge) : graph.Wjab(edge);
@@ -1296,7 +1296,7 @@ namespace qAP9 {
 
 			internal virtual void Add(zaldaNia.Algorithms.Edge edge, bool atSource) {
 				this.Edges.Add(edge);
-				this.atSourceMap.EjEg(edge, atSource);
+				this.atSourceMap.SetBool(edge, atSource);
 			}
 
 			internal virtual void Apply(fhpl location, LqyC graph) {
@@ -1305,7 +1305,7 @@ namespace qAP9 {
 				}
 				for (fqJR edges = this.Edges.thhs(); edges.vj5N(); edges.fj57()) {
 					zaldaNia.Algorithms.Edge edge = edges.SjnK;
-					if (this.atSourceMap.VjEc(edge)) {
+					if (this.atSourceMap.GetBool(edge)) {
 						graph.sjai(edge, location);
 					} else {
 						graph.PjaM(edge, location);
@@ -1349,7 +1349,7 @@ namespace qAP9 {
 				if (!atSource && (object)edge.Target != (object)this.node) {
 					throw new System.InvalidOperationException();
 				}
-				return atSource ? this.flexibleSourceEdges.VjEc(edge) : this.flexibleTargetEdges.VjEc(edge);
+				return atSource ? this.flexibleSourceEdges.GetBool(edge) : this.flexibleTargetEdges.GetBool(edge);
 			}
 
 			internal virtual double GetBorderGap(int side) {
@@ -1395,21 +1395,21 @@ namespace qAP9 {
 
 			private void MarkFlexible(zaldaNia.Algorithms.Edge edge, pVhg ldp, bool atSource) {
 				if (atSource) {
-					this.flexibleSourceEdges.EjEg(edge, true);
+					this.flexibleSourceEdges.SetBool(edge, true);
 				} else {
-					this.flexibleTargetEdges.EjEg(edge, true);
+					this.flexibleTargetEdges.SetBool(edge, true);
 				}
 				EqhX edgeData = ldp.Ajgf(edge);
 				if (vlsS.a(edgeData)) {
 					zaldaNia.Algorithms.Edge partner = edgeData.Yjgo();
 					if ((object)partner.Source == (object)this.node) {
-						this.flexibleSourceEdges.EjEg(partner, true);
+						this.flexibleSourceEdges.SetBool(partner, true);
 						return;
 					}
 					if ((object)partner.Target != (object)this.node) {
 						throw new System.InvalidOperationException();
 					}
-					this.flexibleTargetEdges.EjEg(partner, true);
+					this.flexibleTargetEdges.SetBool(partner, true);
 				}
 			}
 

@@ -35,7 +35,7 @@ namespace qAP9
 		
 		public override eAYX OjLx(rAp6 c)
 		{
-			eAYX lay = (eAYX) nodeLayouts.sjEN(c);
+			eAYX lay = (eAYX) nodeLayouts.Get(c);
 			if (lay == null)
 			{
 				lay = jjE8();
@@ -56,7 +56,7 @@ namespace qAP9
 		
 		public override RAY7 OjLx(zaldaNia.Algorithms.Edge c)
 		{
-			RAY7 lay = (RAY7) edgeLayouts.sjEN(c);
+			RAY7 lay = (RAY7) edgeLayouts.Get(c);
 			if (lay == null)
 			{
 				lay = YjEZ();
@@ -67,7 +67,7 @@ namespace qAP9
 		
 		public override gAYd[] bjL5(rAp6 node)
 		{
-			gAYd[] layouts = (gAYd[]) pqgv.sjEN(node);
+			gAYd[] layouts = (gAYd[]) pqgv.Get(node);
 			if (layouts == null)
 			{
 				layouts = new gAYd[0];
@@ -84,7 +84,7 @@ namespace qAP9
 		
 		public virtual void BjLo([NotNull] rAp6 node, [NotNull] gAYd[] layout)
 		{
-			object lo = pqgv.sjEN(node);
+			object lo = pqgv.Get(node);
 			if (lo is gAYd[])
 			{
 				foreach (gAYd l in (gAYd[]) lo)
@@ -102,7 +102,7 @@ namespace qAP9
 		
 		public virtual void BjLo([NotNull] zaldaNia.Algorithms.Edge edge, [NotNull] PAYe[] layout)
 		{
-			object lo = IqgB.sjEN(edge);
+			object lo = IqgB.Get(edge);
 			if (lo is PAYe[])
 			{
 				foreach (PAYe l in (PAYe[]) lo)
@@ -119,7 +119,7 @@ namespace qAP9
 		
 		public override PAYe[] bjL5(zaldaNia.Algorithms.Edge c)
 		{
-			PAYe[] layouts = (PAYe[]) IqgB.sjEN(c);
+			PAYe[] layouts = (PAYe[]) IqgB.Get(c);
 			if (layouts == null)
 			{
 				layouts = new PAYe[0];
@@ -189,7 +189,7 @@ namespace qAP9
 
 			internal override PAYe[] HjoZ(LqyC c, zaldaNia.Algorithms.Edge d)
 			{
-				return (PAYe[]) ((vqgT) c).IqgB.sjEN(d);
+				return (PAYe[]) ((vqgT) c).IqgB.Get(d);
 			}
 
 			internal override void sjo8(LqyC c, rAp6 d, gAYd[] e)
@@ -199,7 +199,7 @@ namespace qAP9
 
 			internal override gAYd[] ujoI(LqyC c, rAp6 d)
 			{
-				return (gAYd[]) ((vqgT) c).pqgv.sjEN(d);
+				return (gAYd[]) ((vqgT) c).pqgv.Get(d);
 			}
 
 			private void SetNodeLabelOwner(LqyC graph, rAp6 node, gAYd label)

@@ -95,12 +95,12 @@ namespace qAP9
 			{
 				this.Qqjt = groupNode;
 				LqyC graph = (LqyC)groupNode.Graph;
-				IAMR boundsProvider = graph.ijb7(rlDQ.Wl8Y);
+				IDataProvider boundsProvider = graph.ijb7(rlDQ.Wl8Y);
 				eAYX nodeLayout = graph.yj2l(groupNode);
-				if (boundsProvider != null && boundsProvider.sjEN(groupNode) != null)
+				if (boundsProvider != null && boundsProvider.Get(groupNode) != null)
 				{
 					this.uqY6 = true;
-					this.vqY3 = (vAxE)boundsProvider.sjEN(groupNode);
+					this.vqY3 = (vAxE)boundsProvider.Get(groupNode);
 					this.oqYv = new vAxE(nodeLayout.X, nodeLayout.Y, nodeLayout.Aj2A, nodeLayout.Vj2V);
 				}
 				else
@@ -360,18 +360,18 @@ namespace qAP9
 				while (cursor.vj5N())
 				{
 					rAp6 node = cursor.qjnJ;
-					vqjC group = (vqjC)groupMap.sjEN(node);
+					vqjC group = (vqjC)groupMap.Get(node);
 					group.GqjQ = new tqfT(groupGraph.qAm8());
 					for (Edge outEdge = node.GApt; outEdge != null; outEdge = outEdge.gAyd)
 					{
-						vqjC successor = (vqjC)groupMap.sjEN(outEdge.Target);
+						vqjC successor = (vqjC)groupMap.Get(outEdge.Target);
 						group.GqjQ.BjeZ(successor.kqYR);
 						group.eqYH.b(successor);
 					}
 					group.tqjz = new tqfT(groupGraph.qAm8());
 					for (Edge inEdge = node.CApn; inEdge != null; inEdge = inEdge.gAyd)
 					{
-						vqjC predecessor = (vqjC)groupMap.sjEN(inEdge.Source);
+						vqjC predecessor = (vqjC)groupMap.Get(inEdge.Source);
 						group.tqjz.BjeZ(predecessor.kqYR);
 						group.FqYA.b(predecessor);
 					}
@@ -859,7 +859,7 @@ namespace qAP9
 			}
 		}
 
-		internal virtual void a(int layer, float[] weights, IAMR filter, pVhg layoutData, bool upward)
+		internal virtual void a(int layer, float[] weights, IDataProvider filter, pVhg layoutData, bool upward)
 		{
 			this.ComputeWeights(layer, weights, filter, upward);
 			IComparer<object> comparer = new WeightComparer(weights);
@@ -909,7 +909,7 @@ namespace qAP9
 			return this.uqjZ[layer - this.Hqjn.jjg4()];
 		}
 
-		private void ComputeWeights(int layer, float[] weights, IAMR filter, bool upward)
+		private void ComputeWeights(int layer, float[] weights, IDataProvider filter, bool upward)
 		{
 			this.Aqja = (this.JqjD = (this.aqjf = 0f));
 			this.Qqj8 = (this.sqjI = (this.Cqjw = 0));
@@ -937,7 +937,7 @@ namespace qAP9
 					KlD9 type = this.xqYm.YqYk.rjgw(node).Wjg7;
 					if (!this.uqY6 || type == KlD9.GroupBegin || type == KlD9.GroupEnd)
 					{
-						if (filter != null && !filter.VjEc(node))
+						if (filter != null && !filter.GetBool(node))
 						{
 							this.sqjI++;
 							this.JqjD += weights[node.mApJ()];
@@ -1275,14 +1275,14 @@ namespace qAP9
 						{
 							constraint = constraints.a(this, 0.0, groupSpacing.GhmG, minimumDistance, groupStart, !atTop, groupEnd, !atTop);
 						}
-						IAMR insetsProvider = graph.ijb7(LlQv.YlQb);
+						IDataProvider insetsProvider = graph.ijb7(LlQv.YlQb);
 						if (insetsProvider == null)
 						{
 							constraint.Hqmk = this.oqYT;
 						}
 						else
 						{
-							Bhm5 groupInsetData = (Bhm5)insetsProvider.sjEN(this.Qqjt);
+							Bhm5 groupInsetData = (Bhm5)insetsProvider.Get(this.Qqjt);
 							if (groupInsetData == null)
 							{
 								constraint.Hqmk = this.oqYT;

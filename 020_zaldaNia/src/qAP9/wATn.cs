@@ -14,14 +14,14 @@ namespace qAP9
 			this.graph = graph;
 		}
 
-		internal virtual void a(IlmA.nlpX shape, sbyte direction, double distance, double gap, NAB6 labelPlacer, IAMR labelData, XqXT edgeInfo)
+		internal virtual void a(IlmA.nlpX shape, sbyte direction, double distance, double gap, NAB6 labelPlacer, IDataProvider labelData, XqXT edgeInfo)
 		{
 			zaldaNia.Algorithms.Edge edge = this.node.CApn;
 			if (edge == null || labelData == null)
 			{
 				return;
 			}
-			YlAN[] labels = (YlAN[])labelData.sjEN(edge);
+			YlAN[] labels = (YlAN[])labelData.Get(edge);
 			if (labels == null || labels.Length == 0)
 			{
 				return;
@@ -67,7 +67,7 @@ namespace qAP9
 				labelPlacer.cjMW(this.graph, label, side);
 				if (label.zj8T.Aj2A > 0.0 && label.zj8T.Vj2V > 0.0)
 				{
-					entries.Add(new wATn.LabelEntry(label, i, edgeInfo.VjEc(edge)));
+					entries.Add(new wATn.LabelEntry(label, i, edgeInfo.GetBool(edge)));
 				}
 			}
 			entries.SqO5();
@@ -143,7 +143,7 @@ namespace qAP9
 			shape.Mlpt(startX, startY, x, y);
 		}
 
-		internal virtual void a(IlmA.nlpX shape, sbyte direction, double distance, NAB6 labelPlacer, bool finish, IAMR labelData, XqXT edgeInfo)
+		internal virtual void a(IlmA.nlpX shape, sbyte direction, double distance, NAB6 labelPlacer, bool finish, IDataProvider labelData, XqXT edgeInfo)
 		{
 			zaldaNia.Algorithms.Edge edge = this.node.CApn;
 			if (edge == null || labelData == null)
@@ -155,7 +155,7 @@ namespace qAP9
 			while (edges.vj5N())
 			{
 				zaldaNia.Algorithms.Edge inEdge = edges.SjnK;
-				YlAN[] edgeLabels = (YlAN[])labelData.sjEN(inEdge);
+				YlAN[] edgeLabels = (YlAN[])labelData.Get(inEdge);
 				if (edgeLabels != null)
 				{
 					labels.ro(Mqfm.a((Array)edgeLabels));
@@ -207,7 +207,7 @@ namespace qAP9
 				labelPlacer.cjMW(this.graph, label, side);
 				if (label.zj8T.Aj2A > 0.0 && label.zj8T.Vj2V > 0.0)
 				{
-					entries.Add(new wATn.LabelEntry(label, i, edgeInfo.VjEc(edge)));
+					entries.Add(new wATn.LabelEntry(label, i, edgeInfo.GetBool(edge)));
 				}
 			}
 			entries.SqO5();
@@ -285,7 +285,7 @@ namespace qAP9
 
 		private hqSe GetSide(zaldaNia.Algorithms.Edge edge, sbyte direction, XqXT edgeInfo)
 		{
-			bool reversed = edgeInfo.VjEc(edge);
+			bool reversed = edgeInfo.GetBool(edge);
 			switch (direction)
 			{
 			case 0:
@@ -377,12 +377,12 @@ namespace qAP9
 			return 4;
 		}
 
-		internal virtual void a(IlmA.nlpX shape, IAMR labelData)
+		internal virtual void a(IlmA.nlpX shape, IDataProvider labelData)
 		{
 			eAYX nodeBox = this.graph.yj2l(this.node);
 			if (labelData != null)
 			{
-				YlAN[] labels = (YlAN[])labelData.sjEN(this.node);
+				YlAN[] labels = (YlAN[])labelData.Get(this.node);
 				if (labels != null)
 				{
 					double centerX = nodeBox.X + nodeBox.Aj2A / 2.0;
@@ -400,7 +400,7 @@ namespace qAP9
 			}
 		}
 
-		internal virtual void b(IlmA.nlpX shape, IAMR insetData)
+		internal virtual void b(IlmA.nlpX shape, IDataProvider insetData)
 		{
 			Wlql insets = this.GetInsets(insetData);
 			if (insets != null)
@@ -410,11 +410,11 @@ namespace qAP9
 			}
 		}
 
-		private Wlql GetInsets(IAMR insetData)
+		private Wlql GetInsets(IDataProvider insetData)
 		{
 			if (insetData != null)
 			{
-				Wlql insets = (Wlql)insetData.sjEN(this.node);
+				Wlql insets = (Wlql)insetData.Get(this.node);
 				if (insets != null)
 				{
 					return insets;

@@ -169,9 +169,9 @@ namespace qAP9
                         {
                             if (layoutOrientation == 5)
                             {
-                                IAMR affectedNodes = graph.ijb7(xAnp);
-                                IAMR affectedEdges = graph.ijb7(HAnU);
-                                IAMR fixedEdges = new FixedEdgeFilter(affectedNodes, affectedEdges);
+                                IDataProvider affectedNodes = graph.ijb7(xAnp);
+                                IDataProvider affectedEdges = graph.ijb7(HAnU);
+                                IDataProvider fixedEdges = new FixedEdgeFilter(affectedNodes, affectedEdges);
                                 sbyte detected = (sbyte)VlAI.dlAw(graph, fixedEdges);
                                 if (detected >= 0 && detected <= 3) { orientationEnabled = true; effectiveOrientation = detected; }
                                 else { orientationEnabled = false; effectiveOrientation = 0; }
@@ -258,12 +258,12 @@ namespace qAP9
 
         private fhpl GetAnchorCenter(LqyC graph)
         {
-            IAMR affectedNodes = graph.ijb7(xAnp);
+            IDataProvider affectedNodes = graph.ijb7(xAnp);
             gqJh nodes = graph.Vjbm();
             while (nodes.vj5N())
             {
                 rAp6 node = nodes.qjnJ;
-                if (affectedNodes == null || !affectedNodes.VjEc(node))
+                if (affectedNodes == null || !affectedNodes.GetBool(node))
                 {
                     anchorNode = node;
                     break;
@@ -277,7 +277,7 @@ namespace qAP9
 
         internal virtual void fjdH([NotNull]LqyC graph)
         {
-            IAMR previousGroupIds = null;
+            IDataProvider previousGroupIds = null;
             if (klQi.LlQM(graph))
             {
                 previousGroupIds = graph.ijb7(LlQv.KlQe);
@@ -288,7 +288,7 @@ namespace qAP9
                 while (nodes.vj5N())
                 {
                     rAp6 node = nodes.qjnJ;
-                    groupIds.EjEg(node, groupingInfo.gYU8(node));
+                    groupIds.SetBool(node, groupingInfo.gYU8(node));
                     nodes.fj57();
                 }
                 groupingInfo.TjeK();
@@ -352,15 +352,15 @@ namespace qAP9
             partialNodes = new Cqsf();
             fixedNodes = new Cqsf();
             fixedNodeSet = new oqwb();
-            IAMR affectedNodes = graph.ijb7(xAnp);
+            IDataProvider affectedNodes = graph.ijb7(xAnp);
             gqJh nodes = graph.Vjbm();
             while (nodes.vj5N())
             {
                 rAp6 node = nodes.qjnJ;
-                if (affectedNodes != null && affectedNodes.VjEc(node))
+                if (affectedNodes != null && affectedNodes.GetBool(node))
                 {
                     partialNodes.Add(node);
-                    if (grouping.vYUD(node)) { partialGroupNodes.EjEg(node, true); }
+                    if (grouping.vYUD(node)) { partialGroupNodes.SetBool(node, true); }
                 }
                 else
                 {
@@ -384,7 +384,7 @@ namespace qAP9
                     while (edges.vj5N())
                     {
                         zaldaNia.Algorithms.Edge edge = edges.SjnK;
-                        if (nodeComponents.sjEN(edge.Source) != nodeComponents.sjEN(edge.Target)) { interEdges.Add(edge); }
+                        if (nodeComponents.Get(edge.Source) != nodeComponents.Get(edge.Target)) { interEdges.Add(edge); }
                         edges.fj57();
                     }
                     nodes.fj57();
@@ -395,21 +395,21 @@ namespace qAP9
         private void CollectPartialEdges(zaldaNia.Algorithms.Graph graph)
         {
             partialEdges = new Phhn();
-            IAMR affectedEdges = graph.ijb7(HAnU);
+            IDataProvider affectedEdges = graph.ijb7(HAnU);
             if (affectedEdges != null)
             {
-                IAMR affectedNodes = graph.ijb7(xAnp);
+                IDataProvider affectedNodes = graph.ijb7(xAnp);
                 fqJR edges = graph.Cjbp();
                 while (edges.vj5N())
                 {
                     zaldaNia.Algorithms.Edge edge = edges.SjnK;
-                    if (affectedEdges.VjEc(edge) && (affectedNodes == null || (affectedNodes.VjEc(edge.Source) == false && affectedNodes.VjEc(edge.Target) == false))) { partialEdges.Add(edge); }
+                    if (affectedEdges.GetBool(edge) && (affectedNodes == null || (affectedNodes.GetBool(edge.Source) == false && affectedNodes.GetBool(edge.Target) == false))) { partialEdges.Add(edge); }
                     edges.fj57();
                 }
             }
         }
 
-        private kVHG[] CreateComponents(Cqsf[] nodeLists, LqyC graph, IAMR groupMarks)
+        private kVHG[] CreateComponents(Cqsf[] nodeLists, LqyC graph, IDataProvider groupMarks)
         {
             kVHG[] result = new kVHG[nodeLists.Length];
             for (int index = 0; index < result.Length; index++)
@@ -419,11 +419,11 @@ namespace qAP9
             return result;
         }
 
-        private kVHG CreateComponent(Cqsf nodes, LqyC graph, IAMR groupMarks)
+        private kVHG CreateComponent(Cqsf nodes, LqyC graph, IDataProvider groupMarks)
         {
             rAp6 first = nodes.CqsZ();
             bool isGroup = nodes.Count == 1 && grouping.vYUD(first);
-            bool isMarked = isGroup && groupMarks.VjEc(first);
+            bool isMarked = isGroup && groupMarks.GetBool(first);
             return new kVHG(nodes, isGroup, isMarked, graph);
         }
 
@@ -464,7 +464,7 @@ namespace qAP9
                 chOO hider = new chOO(graph);
                 hider.xjbP(fixedNodes);
                 hider.uY6E();
-                IAMR componentIds = graph.ijb7(LAnT);
+                IDataProvider componentIds = graph.ijb7(LAnT);
                 Phhn helperEdges = new Phhn();
                 Bqwq representatives = new Bqwq();
                 gqJh nodes = graph.Vjbm();
@@ -473,7 +473,7 @@ namespace qAP9
                     rAp6 node = nodes.qjnJ;
                     if (grouping.vYUD(node) == false)
                     {
-                        object componentId = componentIds != null ? componentIds.sjEN(node) : null;
+                        object componentId = componentIds != null ? componentIds.Get(node) : null;
                         object parent = grouping.MYUt(node);
                         wAnP.ComponentKey key = new wAnP.ComponentKey(this, parent, componentId);
                         if (!representatives.ContainsKey(key))
@@ -512,7 +512,7 @@ namespace qAP9
                 rAp6 parent = grouping.MYUt(component.f());
                 if (parent != null)
                 {
-                    qqOh list = (qqOh) groupComponents.sjEN(parent);
+                    qqOh list = (qqOh) groupComponents.Get(parent);
                     if (list == null)
                     {
                         list = new qqOh();
@@ -526,7 +526,7 @@ namespace qAP9
                 }
             }
 
-            IAMR directedEdges = graph.ijb7(nAn9);
+            IDataProvider directedEdges = graph.ijb7(nAn9);
             for (int index = 0; index < components.Length; index++)
             {
                 kVHG component = components[index];
@@ -538,7 +538,7 @@ namespace qAP9
                     {
                         zaldaNia.Algorithms.Edge edge = edges.SjnK;
                         rAp6 opposite = edge.jAye(node);
-                        kVHG other = (kVHG) nodeComponents.sjEN(opposite);
+                        kVHG other = (kVHG) nodeComponents.Get(opposite);
                         if (other == null)
                         {
                             component.b(opposite);
@@ -551,7 +551,7 @@ namespace qAP9
                         else
                         {
                             component.b(edge);
-                            if (!directed && directedEdges.VjEc(edge)) { directed = true; }
+                            if (!directed && directedEdges.GetBool(edge)) { directed = true; }
                         }
                     }
                 }
@@ -672,7 +672,7 @@ namespace qAP9
             while (nodes.vj5N())
             {
                 rAp6 node = nodes.qjnJ;
-                if (partialGroupNodes.VjEc(node)) { groupEdges.LqOu(node.QApv()); }
+                if (partialGroupNodes.GetBool(node)) { groupEdges.LqOu(node.QApv()); }
                 nodes.fj57();
             }
             if (routeInterEdgesImmediately)
@@ -698,10 +698,10 @@ namespace qAP9
             Xhml insets = GetGroupInsets(group, graph);
             resultWidth += insets.AhmR + insets.EhmP;
             resultHeight += insets.Qhmh + insets.GhmG;
-            IAMR minimumSizes = graph.ijb7(LlQv.YlQb);
+            IDataProvider minimumSizes = graph.ijb7(LlQv.YlQb);
             if (minimumSizes != null)
             {
-                Bhm5 minimumSize = (Bhm5) minimumSizes.sjEN(group);
+                Bhm5 minimumSize = (Bhm5) minimumSizes.Get(group);
                 if (minimumSize != null)
                 {
                     resultWidth = System.Math.Max(resultWidth, minimumSize.EhmX);
@@ -756,7 +756,7 @@ namespace qAP9
 
         private void FitGroupToContent(rAp6 group, LqyC graph)
         {
-            if (!partialGroupNodes.VjEc(group) && !fjcx()) return;
+            if (!partialGroupNodes.GetBool(group) && !fjcx()) return;
 
             double minX = System.Double.MaxValue, maxX = System.Double.MinValue, minY = System.Double.MaxValue, maxY = System.Double.MinValue;
 
@@ -774,10 +774,10 @@ namespace qAP9
                 cursor.fj57();
             }
 
-            IAMR insetsProvider = graph.ijb7(LlQv.TlQ2);
+            IDataProvider insetsProvider = graph.ijb7(LlQv.TlQ2);
             if (insetsProvider != null)
             {
-                Xhml insets = gqw7.a(insetsProvider.sjEN(group));
+                Xhml insets = gqw7.a(insetsProvider.Get(group));
                 if (insets != null)
                 {
                     minX -= insets.AhmR;
@@ -787,10 +787,10 @@ namespace qAP9
                 }
             }
 
-            IAMR minimumSizes = graph.ijb7(LlQv.YlQb);
+            IDataProvider minimumSizes = graph.ijb7(LlQv.YlQb);
             if (minimumSizes != null)
             {
-                Bhm5 minimumSize = (Bhm5) minimumSizes.sjEN(group);
+                Bhm5 minimumSize = (Bhm5) minimumSizes.Get(group);
                 if (minimumSize != null)
                 {
                     double missingWidth = minimumSize.EhmX - maxX + minX;
@@ -818,7 +818,7 @@ namespace qAP9
             while (cursor.vj5N())
             {
                 rAp6 child = cursor.qjnJ;
-                bool include = placed.Contains(child) || (grouping.vYUD(child) && !partialGroupNodes.VjEc(child));
+                bool include = placed.Contains(child) || (grouping.vYUD(child) && !partialGroupNodes.GetBool(child));
                 if (include)
                 {
                     vAxE bounds = graph.QjaU(child);
@@ -830,10 +830,10 @@ namespace qAP9
                 cursor.fj57();
             }
 
-            IAMR insetsProvider = graph.ijb7(LlQv.TlQ2);
+            IDataProvider insetsProvider = graph.ijb7(LlQv.TlQ2);
             if (insetsProvider != null)
             {
-                Xhml insets = gqw7.a(insetsProvider.sjEN(group));
+                Xhml insets = gqw7.a(insetsProvider.Get(group));
                 if (insets != null)
                 {
                     minX -= insets.AhmR;
@@ -856,8 +856,8 @@ namespace qAP9
 
         private Xhml GetGroupInsets(rAp6 group, zaldaNia.Algorithms.Graph graph)
         {
-            IAMR insetsProvider = graph.ijb7(LlQv.TlQ2);
-            if (insetsProvider != null) { Xhml insets = gqw7.a(insetsProvider.sjEN(group)); if (insets != null) { return insets; } }
+            IDataProvider insetsProvider = graph.ijb7(LlQv.TlQ2);
+            if (insetsProvider != null) { Xhml insets = gqw7.a(insetsProvider.Get(group)); if (insets != null) { return insets; } }
             return EmptyInsets;
         }
 
@@ -913,7 +913,7 @@ namespace qAP9
                 }
                 else
                 {
-                    area.fVhz = !partialGroupNodes.VjEc(parent);
+                    area.fVhz = !partialGroupNodes.GetBool(parent);
                 }
             }
 
@@ -964,7 +964,7 @@ namespace qAP9
             while (siblings.vj5N())
             {
                 rAp6 sibling = siblings.qjnJ;
-                if (grouping.vYUD(sibling) && (placed.Contains(sibling) || !partialGroupNodes.VjEc(sibling)))
+                if (grouping.vYUD(sibling) && (placed.Contains(sibling) || !partialGroupNodes.GetBool(sibling)))
                 {
                     vAxE siblingBounds = graph.QjaU(sibling);
                     vAxE obstacle = new vAxE(siblingBounds.BAxN - minimumNodeDistance, siblingBounds.cAx7 - minimumNodeDistance, siblingBounds.Width + 2 * minimumNodeDistance, siblingBounds.Height + 2 * minimumNodeDistance);
@@ -977,7 +977,7 @@ namespace qAP9
 
         private Bhm5 GetOuterGroupSize(LqyC graph, rAp6 node)
         {
-            for (rAp6 parent = grouping.MYUt(node); parent != null; parent = grouping.MYUt(parent)) { if (partialGroupNodes.VjEc(parent)) { continue; } return graph.QjaU(parent); }
+            for (rAp6 parent = grouping.MYUt(node); parent != null; parent = grouping.MYUt(parent)) { if (partialGroupNodes.GetBool(parent)) { continue; } return graph.QjaU(parent); }
 
             return null;
         }
@@ -1002,13 +1002,13 @@ namespace qAP9
 
         private vAxE GetTableBounds(LqyC graph, rAp6 node)
         {
-            IAMR cellProvider = graph.ijb7(TlzK.slza);
+            IDataProvider cellProvider = graph.ijb7(TlzK.slza);
             if (cellProvider != null)
             {
-                if (cellProvider.sjEN(node) != null)
+                if (cellProvider.Get(node) != null)
                 {
                     double minColumn = double.MaxValue, minRow = double.MaxValue, maxColumn = double.MinValue, maxRow = double.MinValue;
-                    uV1w cells = mqf8.b((System.Collections.IEnumerable)((ihHA) cellProvider.sjEN(node)).MYFw);
+                    uV1w cells = mqf8.b((System.Collections.IEnumerable)((ihHA) cellProvider.Get(node)).MYFw);
                     while (cells.fh())
                     {
                         ihHA.Cell cell = (ihHA.Cell)cells.qjo3();
@@ -1065,7 +1065,7 @@ namespace qAP9
                 children.fj57();
             }
 
-            qqOh childComponents = (qqOh) groupComponents.sjEN(group);
+            qqOh childComponents = (qqOh) groupComponents.Get(group);
             if (childComponents != null)
             {
                 WVYw cursor = childComponents.Cursor();
@@ -1100,7 +1100,7 @@ namespace qAP9
                             height = System.Math.Max(height, childSize.Height);
                             width += childSize.Width + gap;
                         }
-                        vAxE childContent = (vAxE) groupContentBounds.sjEN(childGroup);
+                        vAxE childContent = (vAxE) groupContentBounds.Get(childGroup);
                         if (childContent != null)
                         {
                             Xhml insets = GetGroupInsets(childGroup, graph);
@@ -1137,7 +1137,7 @@ namespace qAP9
             gqJh cursor = groups.iqsw();
             while (cursor.vj5N())
             {
-                if (partialGroupNodes.VjEc(cursor.qjnJ))
+                if (partialGroupNodes.GetBool(cursor.qjnJ))
                 {
                     ReserveGroupSpace(graph, cursor.qjnJ);
                 }
@@ -1154,7 +1154,7 @@ namespace qAP9
             while (edges.vj5N())
             {
                 zaldaNia.Algorithms.Edge edge = edges.SjnK;
-                if (nodeComponents.sjEN(edge.Source) == nodeComponents.sjEN(edge.Target)) placed.Add(edge);
+                if (nodeComponents.Get(edge.Source) == nodeComponents.Get(edge.Target)) placed.Add(edge);
                 edges.fj57();
             }
             ReserveGroupSpaces(graph);
@@ -1174,14 +1174,14 @@ namespace qAP9
 
         private static bool IsDirectedDownward(kVHG component, LqyC graph)
         {
-            IAMR directedEdges = graph.ijb7(nAn9);
+            IDataProvider directedEdges = graph.ijb7(nAn9);
             for (gqJh nodes = component.c(); nodes.vj5N(); nodes.fj57())
             {
                 for (fqJR edges = nodes.qjnJ.QApv(); edges.vj5N(); edges.fj57())
                 {
                     zaldaNia.Algorithms.Edge edge = edges.SjnK;
                     bool directed;
-                    if (directedEdges != null) { directed = directedEdges.VjEc(edge); }
+                    if (directedEdges != null) { directed = directedEdges.GetBool(edge); }
                     else { directed = true; }
                     if (directed && graph.EjKF(edge.Target) <= graph.EjKF(edge.Source)) { return false; }
                 }
@@ -1291,7 +1291,7 @@ namespace qAP9
             }
 
             vAxE limit = null;
-            vAxE content = (vAxE)groupContentBounds.sjEN(group);
+            vAxE content = (vAxE)groupContentBounds.Get(group);
             if (content != null)
             {
                 Bhm5 groupSize = graph.Hja9(group);
@@ -1407,16 +1407,16 @@ namespace qAP9
             clearAreaLayout.rYR0(mlcj.Local);
             clearAreaLayout.Gjij(ojcJ());
             clearAreaLayout.fjcS((Klky)routingData.c());
-            IAMR previousComponentNodes = graph.ijb7(dl7s.ul74);
+            IDataProvider previousComponentNodes = graph.ijb7(dl7s.ul74);
             graph.ujeh(dl7s.ul74, new wAnP.ComponentNodeFilter(component));
-            IAMR previousIds = graph.ijb7(dl7s.nl7S);
+            IDataProvider previousIds = graph.ijb7(dl7s.nl7S);
             graph.ujeh(dl7s.nl7S, nodeIds);
             chOO hider = new chOO(graph);
             fqJR edges = graph.Cjbp();
             while (edges.vj5N())
             {
                 zaldaNia.Algorithms.Edge edge = edges.SjnK;
-                if (!placed.Contains(edge) || partialGroupNodes.VjEc(edge.Source) || partialGroupNodes.VjEc(edge.Target))
+                if (!placed.Contains(edge) || partialGroupNodes.GetBool(edge.Source) || partialGroupNodes.GetBool(edge.Target))
                 {
                     hider.xjbP(edge);
                 }
@@ -1594,7 +1594,7 @@ namespace qAP9
             while (group != null)
             {
                 bool changed;
-                if (partialGroupNodes.VjEc(group)) { changed = ReserveGroupSpace(graph, group); }
+                if (partialGroupNodes.GetBool(group)) { changed = ReserveGroupSpace(graph, group); }
                 else { changed = EnlargeGroup(group, graph, placed); }
                 if (changed == false) break;
                 group = grouping.MYUt(group);
@@ -1613,10 +1613,10 @@ namespace qAP9
             Phhn edges = component.k();
             if (edges == null || edges.kqOp()) return false;
 
-            IAMR sourceConstraints = graph.ijb7(Ulh1.Wlhm);
-            IAMR targetConstraints = graph.ijb7(Ulh1.Rlhp);
-            IAMR sourceCandidates = graph.ijb7(LllN.dllK);
-            IAMR targetCandidates = graph.ijb7(LllN.sllC);
+            IDataProvider sourceConstraints = graph.ijb7(Ulh1.Wlhm);
+            IDataProvider targetConstraints = graph.ijb7(Ulh1.Rlhp);
+            IDataProvider sourceCandidates = graph.ijb7(LllN.dllK);
+            IDataProvider targetCandidates = graph.ijb7(LllN.sllC);
             if (sourceConstraints == null && targetConstraints == null && sourceCandidates == null && targetCandidates == null) return false;
 
             fqJR cursor = edges.thhs();
@@ -1630,11 +1630,11 @@ namespace qAP9
             return false;
         }
 
-        internal static bool b(zaldaNia.Algorithms.Edge A_0, IAMR A_1)
+        internal static bool b(zaldaNia.Algorithms.Edge A_0, IDataProvider A_1)
         {
             if (A_1 == null) return false;
 
-            ICollection<object> candidates = mqfE.b(A_1.sjEN(A_0));
+            ICollection<object> candidates = mqfE.b(A_1.Get(A_0));
             if (candidates == null) return false;
             uV1w cursor = mqf8.c<object>(candidates);
             while (cursor.fh())
@@ -1646,9 +1646,9 @@ namespace qAP9
             return false;
         }
 
-        internal static bool a(zaldaNia.Algorithms.Edge A_0, IAMR A_1)
+        internal static bool a(zaldaNia.Algorithms.Edge A_0, IDataProvider A_1)
         {
-            Jlly constraint = A_1 == null ? null : (Jlly) A_1.sjEN(A_0);
+            Jlly constraint = A_1 == null ? null : (Jlly) A_1.Get(A_0);
             if (constraint != null)
             {
                 if (constraint.BjIn() == 0)
@@ -1799,7 +1799,7 @@ namespace qAP9
             gqJh nodes = fixedNodes.iqsw();
             while (nodes.vj5N())
             {
-                fixedMarks.EjEg(nodes.qjnJ, true);
+                fixedMarks.SetBool(nodes.qjnJ, true);
                 nodes.fj57();
             }
             Cqsf groups = grouping.wYUa(grouping.kYUL);
@@ -1814,9 +1814,9 @@ namespace qAP9
                     while (children.vj5N())
                     {
                         rAp6 child = children.qjnJ;
-                        if (fixedMarks.VjEc(child) || marks.VjEc(child))
+                        if (fixedMarks.GetBool(child) || marks.GetBool(child))
                         {
-                            marks.EjEg(group, true);
+                            marks.SetBool(group, true);
                             break;
                         }
                         children.fj57();
@@ -1826,7 +1826,7 @@ namespace qAP9
             }
         }
 
-        private static Cqsf GetSortedChildren(rAp6 group, klQi groupingInfo, IAMR priorities)
+        private static Cqsf GetSortedChildren(rAp6 group, klQi groupingInfo, IDataProvider priorities)
         {
             Cqsf children;
             if (ReferenceEquals(group, groupingInfo.kYUL))
@@ -1842,7 +1842,7 @@ namespace qAP9
             return children;
         }
 
-        private static int AssignGroupOrder(klQi groupingInfo, NqCc order, IAMR priorities)
+        private static int AssignGroupOrder(klQi groupingInfo, NqCc order, IDataProvider priorities)
         {
             int counter = 0;
             oqwb expanded = new oqwb();
@@ -1862,7 +1862,7 @@ namespace qAP9
                     continue;
                 }
 
-                order.JjEd(node, counter++);
+                order.SetInt(node, counter++);
             }
 
             return counter - 1;
@@ -1880,7 +1880,7 @@ namespace qAP9
                 if ( grouping.vYUD(node) ) {
                     rAp6 start = constraintGraph.tjbA();
                     startNodes.Set(node, start);
-                    if ( !partialGroupNodes.VjEc(node) )
+                    if ( !partialGroupNodes.GetBool(node) )
                     {
                         constraintNodes.Add(start);
                         constrainedGroups.Add(node);
@@ -1899,11 +1899,11 @@ namespace qAP9
             {
                 rAp6 representative = components[index].f();
                 rAp6 parent = grouping.MYUt(representative);
-                rAp6 parentStart = parent == null ? rootStart : (rAp6) startNodes.sjEN(parent);
+                rAp6 parentStart = parent == null ? rootStart : (rAp6) startNodes.Get(parent);
                 rAp6 componentNode;
                 if (grouping.vYUD(representative))
                 {
-                    componentNode = (rAp6) startNodes.sjEN(representative);
+                    componentNode = (rAp6) startNodes.Get(representative);
                 }
                 else
                 {
@@ -1918,20 +1918,20 @@ namespace qAP9
                 while (groups.vj5N())
                 {
                     rAp6 group = groups.qjnJ;
-                    rAp6 groupStart = (rAp6) startNodes.sjEN(group);
+                    rAp6 groupStart = (rAp6) startNodes.Get(group);
                     rAp6 ancestor = grouping.MYUt(group);
-                    while (ancestor != null && partialGroupNodes.VjEc(ancestor)) { ancestor = grouping.MYUt(ancestor); }
-                    rAp6 ancestorStart = ancestor == null ? rootStart : (rAp6) startNodes.sjEN(ancestor);
+                    while (ancestor != null && partialGroupNodes.GetBool(ancestor)) { ancestor = grouping.MYUt(ancestor); }
+                    rAp6 ancestorStart = ancestor == null ? rootStart : (rAp6) startNodes.Get(ancestor);
                     constraintGraph.fjbV(groupStart, ancestorStart);
-                    qqOh pending = (qqOh) groupComponents.sjEN(group);
+                    qqOh pending = (qqOh) groupComponents.Get(group);
                     if (pending != null)
                     {
                         while (pending.kqOp() == false)
                         {
                             rAp6 representative = ((kVHG) pending.WqO9()).f();
-                            rAp6 componentNode = (rAp6) startNodes.sjEN(representative);
+                            rAp6 componentNode = (rAp6) startNodes.Get(representative);
                             constraintGraph.fjbV(componentNode, ancestorStart);
-                            if (partialGroupNodes.VjEc(representative) && groupComponents.sjEN(representative) != null) { pending.WqOY((qqOh) groupComponents.sjEN(representative)); }
+                            if (partialGroupNodes.GetBool(representative) && groupComponents.Get(representative) != null) { pending.WqOY((qqOh) groupComponents.Get(representative)); }
                         }
                     }
                     groups.fj57();
@@ -1941,9 +1941,9 @@ namespace qAP9
             {
                 kVHG component = components[index];
                 rAp6 representative = component.f();
-                rAp6 componentNode = (rAp6) startNodes.sjEN(representative);
+                rAp6 componentNode = (rAp6) startNodes.Get(representative);
                 rAp6 parent = grouping.MYUt(representative);
-                rAp6 parentEnd = parent == null ? rootEnd : (rAp6) endNodes.sjEN(parent);
+                rAp6 parentEnd = parent == null ? rootEnd : (rAp6) endNodes.Get(parent);
                 if (component.a()) { constraintGraph.fjbV(componentNode, parentEnd); }
                 else { constraintGraph.fjbV(parentEnd, componentNode); }
             }
@@ -1962,7 +1962,7 @@ namespace qAP9
                 Cqsf neighbors = components[index].g();
                 int priority = GetPriority(representative, graph, neighbors);
                 maxPriority = System.Math.Max(maxPriority, priority);
-                priorities.JjEd(representative, priority);
+                priorities.SetInt(representative, priority);
             }
             NqCc groupOrder = uhOT.chOk();
             int lastGroupOrder = AssignGroupOrder(grouping, groupOrder, priorities);
@@ -1970,9 +1970,9 @@ namespace qAP9
             {
                 rAp6 representative = components[index].f();
                 rAp6 parent = grouping.MYUt(representative);
-                int parentOrder = (parent == null ? lastGroupOrder + 1 : groupOrder.FjE7(parent));
-                int priority = parentOrder * 2 * maxPriority + priorities.FjE7(representative);
-                priorities.JjEd(representative, priority);
+                int parentOrder = (parent == null ? lastGroupOrder + 1 : groupOrder.GetInt(parent));
+                int priority = parentOrder * 2 * maxPriority + priorities.GetInt(representative);
+                priorities.SetInt(representative, priority);
             }
             NqCc startNodes = uhOT.chOk();
             Cqsf constraintNodes = new Cqsf();
@@ -1981,7 +1981,7 @@ namespace qAP9
             for (int index = 0; index < count; index++)
             {
                 rAp6 representative = components[index].f();
-                queue.BjnI(representative, priorities.FjE7(representative));
+                queue.BjnI(representative, priorities.GetInt(representative));
             }
 
             oqwb done = new oqwb();
@@ -1991,7 +1991,7 @@ namespace qAP9
             while (!queue.dr())
             {
                 rAp6 next = queue.ojnw();
-                kVHG component = (kVHG) nodeComponents.sjEN(next);
+                kVHG component = (kVHG) nodeComponents.Get(next);
                 sorted[position] = component;
                 position++;
                 done.Add(component);
@@ -2004,7 +2004,7 @@ namespace qAP9
                     {
                         zaldaNia.Algorithms.Edge edge = edges.SjnK;
                         rAp6 opposite = edge.jAye(node);
-                        kVHG other = (kVHG) nodeComponents.sjEN(opposite);
+                        kVHG other = (kVHG) nodeComponents.Get(opposite);
                         if (!done.Contains(other) && queue.vjn8(other.f()))
                         {
                             Cqsf otherNeighbors = other.g();
@@ -2013,7 +2013,7 @@ namespace qAP9
                             rAp6 otherRepresentative = other.f();
                             int otherPriority = GetPriority(otherRepresentative, graph, otherNeighbors);
                             rAp6 otherParent = grouping.MYUt(otherRepresentative);
-                            int otherParentOrder = otherParent == null ? lastGroupOrder + 1 : groupOrder.FjE7(otherParent);
+                            int otherParentOrder = otherParent == null ? lastGroupOrder + 1 : groupOrder.GetInt(otherParent);
                             int newPriority = otherParentOrder * 2 * maxPriority + otherPriority;
                             queue.Yjnf(otherRepresentative, newPriority);
                         }
@@ -2111,12 +2111,12 @@ namespace qAP9
 
         private static LllN GetBestCandidate(zaldaNia.Algorithms.Edge edge, bool atSource, LqyC graph)
         {
-            IAMR candidateProvider;
+            IDataProvider candidateProvider;
             if (atSource) { candidateProvider = graph.ijb7(LllN.dllK); }
             else { candidateProvider = graph.ijb7(LllN.sllC); }
 
             if (candidateProvider == null) return null;
-            System.Collections.IEnumerable candidates = mqfE.a(candidateProvider.sjEN(edge));
+            System.Collections.IEnumerable candidates = mqfE.a(candidateProvider.Get(edge));
             if (candidates == null) return null;
             if (mqf8.a(candidates)) return null;
 
@@ -2218,7 +2218,7 @@ namespace qAP9
                 fhpl targetPort = GetPortLocation(edge, false, graph);
                 double dx;
                 double dy;
-                if (ReferenceEquals(component, nodeComponents.sjEN(edge.Source)))
+                if (ReferenceEquals(component, nodeComponents.Get(edge.Source)))
                 {
                     dx = targetPort.rhp3 - sourcePort.rhp3;
                     dy = targetPort.LhpO - sourcePort.LhpO;
@@ -2260,7 +2260,7 @@ namespace qAP9
                         if (other == index) continue;
                         distance += bounds[index].GjNp(bounds[other]);
                     }
-                    distances.qjEx(neighbors[index], distance);
+                    distances.SetDouble(neighbors[index], distance);
                 }
                 Mqfm.a(neighbors, new wAnP.ValueComparer(distances));
                 DqDb size = component.n();
@@ -2490,12 +2490,12 @@ namespace qAP9
             XqXT selection = graph.Cjb0();
             while (edges.vj5N())
             {
-                selection.EjEg(edges.SjnK, true);
+                selection.SetBool(edges.SjnK, true);
                 edges.fj57();
             }
 
             object key = OAnF;
-            IAMR previousSelection = graph.ijb7(key);
+            IDataProvider previousSelection = graph.ijb7(key);
             graph.ujeh(key, selection);
             routingData.a(GetRemainingTime(khli.shl7(graph)));
             gjdh(edgeRouter.bjxC());
@@ -2517,15 +2517,15 @@ namespace qAP9
 
         internal static void a(LqyC A_0, chOO A_1)
         {
-            IAMR cellProvider = A_0.ijb7(TlzK.slza);
+            IDataProvider cellProvider = A_0.ijb7(TlzK.slza);
 
             if (cellProvider != null)
             {
                 for (fqJR edges = A_0.Cjbp(); edges.vj5N(); edges.fj57())
                 {
                     zaldaNia.Algorithms.Edge edge = edges.SjnK;
-                    ihHA sourceCell = (ihHA) cellProvider.sjEN(edge.Source);
-                    ihHA targetCell = (ihHA) cellProvider.sjEN(edge.Target);
+                    ihHA sourceCell = (ihHA) cellProvider.Get(edge.Source);
+                    ihHA targetCell = (ihHA) cellProvider.Get(edge.Target);
                     if (sourceCell != null && targetCell != null && sourceCell.Equals(targetCell) == false)
                     {
                         A_1.xjbP(edge);
@@ -2600,18 +2600,18 @@ namespace qAP9
             zaldaNia.Algorithms.Groups.oqtb(graph, clusterIds, false, 1, graph.yAmf(), null);
             rAp6[] sorted = nodes.Mqs4();
             Mqfm.a(sorted, aA0I.IA0S(clusterIds));
-            int currentId = clusterIds.FjE7(sorted[0]);
+            int currentId = clusterIds.GetInt(sorted[0]);
             int clusterIndex = 0;
             for (int index = 0; index < sorted.Length; index++)
             {
                 rAp6 node = sorted[index];
-                int id = clusterIds.FjE7(node);
+                int id = clusterIds.GetInt(node);
                 if (id != currentId)
                 {
                     currentId = id;
                     clusterIndex++;
                 }
-                clusterIds.JjEd(node, clusterIndex);
+                clusterIds.SetInt(node, clusterIndex);
             }
 
             Cqsf[] result = new Cqsf[clusterIndex + 1];
@@ -2623,7 +2623,7 @@ namespace qAP9
             for (int index = 0; index < sorted.Length; index++)
             {
                 rAp6 node = sorted[index];
-                result[clusterIds.FjE7(node)].Add(node);
+                result[clusterIds.GetInt(node)].Add(node);
             }
 
             graph.Djb6(clusterIds);
@@ -2634,26 +2634,26 @@ namespace qAP9
         {
         }
 
-        private sealed class FixedEdgeFilter : tA3v
+        private sealed class FixedEdgeFilter : DataProviderBase
         {
-            private readonly IAMR affectedNodes;
-            private readonly IAMR affectedEdges;
+            private readonly IDataProvider affectedNodes;
+            private readonly IDataProvider affectedEdges;
 
-            public FixedEdgeFilter(IAMR affectedNodes, IAMR affectedEdges)
+            public FixedEdgeFilter(IDataProvider affectedNodes, IDataProvider affectedEdges)
             {
                 this.affectedNodes = affectedNodes;
                 this.affectedEdges = affectedEdges;
             }
 
-            public override bool VjEc(object item)
+            public override bool GetBool(object item)
             {
                 zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge) item;
                 if (affectedNodes != null)
                 {
-                    if (affectedNodes.VjEc(edge.Source)) return false;
-                    if (affectedNodes.VjEc(edge.Target)) return false;
+                    if (affectedNodes.GetBool(edge.Source)) return false;
+                    if (affectedNodes.GetBool(edge.Target)) return false;
                 }
-                if (affectedEdges != null && affectedEdges.VjEc(edge)) return false;
+                if (affectedEdges != null && affectedEdges.GetBool(edge)) return false;
 
                 return true;
             }
@@ -2737,7 +2737,7 @@ namespace qAP9
             }
         }
 
-        private sealed class ComponentNodeFilter : tA3v
+        private sealed class ComponentNodeFilter : DataProviderBase
         {
             private readonly kVHG component;
 
@@ -2746,7 +2746,7 @@ namespace qAP9
                 this.component = component;
             }
 
-            public override bool VjEc(object item)
+            public override bool GetBool(object item)
             {
                 return component.a((rAp6) item);
             }
@@ -2819,7 +2819,7 @@ namespace qAP9
             public virtual void BjnI(rAp6 node, int priority)
             {
                 candidates.Add(node);
-                priorities.JjEd(node, priority);
+                priorities.SetInt(node, priority);
             }
 
             public virtual rAp6 du()
@@ -2850,7 +2850,7 @@ namespace qAP9
                     rAp6 node = cursor.qjnJ;
                     double area = graph.rjam(node) * graph.Cjap(node);
                     int priority = BjnZ(node);
-                    rAp6 startNode = (rAp6)startNodes.sjEN(node);
+                    rAp6 startNode = (rAp6)startNodes.Get(node);
                     if (startNode == null || startNode.YAp5() == 0)
                     {
                         if (bestPriority > priority || (bestPriority == priority && area > bestArea))
@@ -2872,14 +2872,14 @@ namespace qAP9
             {
                 rAp6 node = du();
                 candidates.Remove(node);
-                rAp6 startNode = (rAp6)startNodes.sjEN(node);
+                rAp6 startNode = (rAp6)startNodes.Get(node);
                 constraintGraph.ejbq(startNode);
                 return node;
             }
 
             public virtual void Yjnf(rAp6 node, int priority)
             {
-                priorities.JjEd(node, priority);
+                priorities.SetInt(node, priority);
             }
 
             public virtual void ljnD()
@@ -2890,7 +2890,7 @@ namespace qAP9
 
             public virtual int BjnZ(rAp6 node)
             {
-                return priorities.FjE7(node);
+                return priorities.GetInt(node);
             }
 
             public virtual void fjny()
@@ -2901,16 +2901,16 @@ namespace qAP9
 
         private sealed class PriorityComparer : System.Collections.Generic.IComparer<object>
         {
-            private readonly IAMR priorities;
+            private readonly IDataProvider priorities;
 
-            public PriorityComparer(IAMR priorities)
+            public PriorityComparer(IDataProvider priorities)
             {
                 this.priorities = priorities;
             }
 
             public int Compare(object first, object second)
             {
-                return -aA0I.a(priorities.FjE7(first), priorities.FjE7(second));
+                return -aA0I.a(priorities.GetInt(first), priorities.GetInt(second));
             }
         }
 
@@ -2925,8 +2925,8 @@ namespace qAP9
 
             public int Compare(object first, object second)
             {
-                double firstValue = values.yjEk(first);
-                double secondValue = values.yjEk(second);
+                double firstValue = values.GetDouble(first);
+                double secondValue = values.GetDouble(second);
                 return aA0I.uA6H(firstValue, secondValue);
             }
         }

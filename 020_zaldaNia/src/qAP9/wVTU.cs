@@ -71,12 +71,12 @@ namespace qAP9
 
 		public virtual int rjo6(rAp6 node)
 		{
-			return ((BV0j)cellMap.sjEN(node)).b();
+			return ((BV0j)cellMap.Get(node)).b();
 		}
 
 		public virtual int Yjov(rAp6 node)
 		{
-			return ((BV0j)cellMap.sjEN(node)).a();
+			return ((BV0j)cellMap.Get(node)).a();
 		}
 
 		public virtual bool MjoB(rAp6 node)

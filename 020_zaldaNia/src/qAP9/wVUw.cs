@@ -11,13 +11,13 @@ namespace qAP9
 	
     internal class wVUw 
     {
-        private IAMR priorityProvider;
-        private IAMR edgeOracle;
+        private IDataProvider priorityProvider;
+        private IDataProvider edgeOracle;
         private FastList removedEdges;
         private XqXT mergedEdges;
         private Graph graph;
 
-        public wVUw(Graph sourceGraph, IAMR priorities, IAMR oracle) 
+        public wVUw(Graph sourceGraph, IDataProvider priorities, IDataProvider oracle) 
         {
             graph = sourceGraph;
             priorityProvider = priorities;
@@ -38,7 +38,7 @@ namespace qAP9
                 {
                     Edge edge = ec.SjnK;
                     Node neighbor = edge.jAye(node);
-                    Edge existing = (Edge)nodeMap.sjEN(neighbor);
+                    Edge existing = (Edge)nodeMap.Get(neighbor);
                     if ((object)existing != (object)edge)
                     {
                         if (existing == null)
@@ -47,7 +47,7 @@ namespace qAP9
                         }
                         else
                         {
-                            if (mergedEdges.sjEN(existing) == null)
+                            if (mergedEdges.Get(existing) == null)
                             {
                                 mergedEdges.Set(existing, new FastList());
                             }
@@ -58,11 +58,11 @@ namespace qAP9
                             }
                             else
                             {
-                                replace = HasPriority(existing) == HasPriority(edge) && !edgeOracle.VjEc(existing) && edgeOracle.VjEc(edge);
+                                replace = HasPriority(existing) == HasPriority(edge) && !edgeOracle.GetBool(existing) && edgeOracle.GetBool(edge);
                             }
                             if (replace)
                             {
-                                FastList list = (FastList)mergedEdges.sjEN(existing);
+                                FastList list = (FastList)mergedEdges.Get(existing);
                                 nodeMap.Set(neighbor, edge);
                                 mergedEdges.Set(edge, list);
                                 mergedEdges.Set(existing, null);
@@ -72,7 +72,7 @@ namespace qAP9
                             }
                             else
                             {
-                                ((FastList)mergedEdges.sjEN(existing)).Add(edge);
+                                ((FastList)mergedEdges.Get(existing)).Add(edge);
                                 removedEdges.zqOU(edge);
                                 graph.xjbP(edge);
                             }
@@ -95,8 +95,8 @@ namespace qAP9
         public virtual int b(Edge edge) 
         {
             int num = 1;
-            if (mergedEdges.sjEN(edge) != null)
-                num += ((FastList)mergedEdges.sjEN(edge)).Count;
+            if (mergedEdges.Get(edge) != null)
+                num += ((FastList)mergedEdges.Get(edge)).Count;
             
             return num;
         }
@@ -126,7 +126,7 @@ namespace qAP9
 
         private bool HasPriority(Edge edge) 
         {
-            return priorityProvider.FjE7(edge) == 1;
+            return priorityProvider.GetInt(edge) == 1;
         }
 	}
 }

@@ -12,7 +12,7 @@ namespace qAP9
 
 		private readonly object directionKey;
 
-		private IAMR directions;
+		private IDataProvider directions;
 
 		internal wVo1(object directionKey, long timeLimit)
 		{
@@ -31,7 +31,7 @@ namespace qAP9
 			{
 				return;
 			}
-			IAMR previousDirections = graph.ijb7(rlDQ.sl8H);
+			IDataProvider previousDirections = graph.ijb7(rlDQ.sl8H);
 			NqCc edgeDirections = OrientEdges(graph);
 			graph.ujeh(directionKey, edgeDirections);
 			graph.ujeh(rlDQ.sl8H, edgeDirections);
@@ -63,19 +63,19 @@ namespace qAP9
 			{
 				zaldaNia.Algorithms.Edge edge = edgeCursor.SjnK;
 				bool outgoing = edge.Source == node;
-				if (outgoing ? directions.yjEk(edge) > 0.0 : directions.yjEk(edge) < 0.0)
+				if (outgoing ? directions.GetDouble(edge) > 0.0 : directions.GetDouble(edge) < 0.0)
 				{
 					rAp6 opposite = outgoing ? edge.Target : edge.Source;
 					sbyte state = states[opposite.mApJ()];
 					if (state == 0)
 					{
-						edgeDirections.qjEx(edge, directions.yjEk(edge));
+						edgeDirections.SetDouble(edge, directions.GetDouble(edge));
 						states[opposite.mApJ()] = 1;
 						Visit(opposite, edgeDirections, states);
 					}
 					else if (state == 2)
 					{
-						edgeDirections.qjEx(edge, directions.yjEk(edge));
+						edgeDirections.SetDouble(edge, directions.GetDouble(edge));
 					}
 				}
 				edgeCursor.fj57();
@@ -97,7 +97,7 @@ namespace qAP9
 				while (incoming.vj5N() && isStart)
 				{
 					zaldaNia.Algorithms.Edge edge = incoming.SjnK;
-					if (directions.yjEk(edge) > 0.0)
+					if (directions.GetDouble(edge) > 0.0)
 					{
 						isStart = false;
 					}
@@ -107,7 +107,7 @@ namespace qAP9
 				while (outgoing.vj5N() && isStart)
 				{
 					zaldaNia.Algorithms.Edge edge = outgoing.SjnK;
-					if (directions.yjEk(edge) < 0.0)
+					if (directions.GetDouble(edge) < 0.0)
 					{
 						isStart = false;
 					}

@@ -144,22 +144,22 @@ namespace qAP9
 		double savedMinimumDistance;
 		sbyte clusteringPolicy;
 		bool deterministic;
-		IAMR savedRoutingData;
-		IAMR savedAlternativeRoutingData;
+		IDataProvider savedRoutingData;
+		IDataProvider savedAlternativeRoutingData;
 		bool componentMode;
 		NqCc initialLocations;
-		IAMR savedDirectionData;
+		IDataProvider savedDirectionData;
 		bool directionDataInstalled;
-		IAMR savedEdgeOrientations;
-		IAMR savedEdgeLengths;
-		IAMR minimumEdgeLengths;
-		IAMR edgeOrientations;
+		IDataProvider savedEdgeOrientations;
+		IDataProvider savedEdgeLengths;
+		IDataProvider minimumEdgeLengths;
+		IDataProvider edgeOrientations;
 		bool edgeDirectednessConstraint;
 		bool considerNodeLabels;
 		NqCc originalNodeSizes;
 		NqCc initialNodeSizes;
 		NqCc extendedBounds;
-		IAMR savedLabelData;
+		IDataProvider savedLabelData;
 
 		public wl5v()
 		{
@@ -183,10 +183,10 @@ namespace qAP9
 			wlg2 wrapper = new wlg2(graph);
 			if (graph != null)
 			{
-				IAMR provider = graph.ijb7(Ol5x);
+				IDataProvider provider = graph.ijb7(Ol5x);
 				if (provider != null)
 				{
-					wlg2 previous = (wlg2)provider.sjEN(graph);
+					wlg2 previous = (wlg2)provider.Get(graph);
 					if (previous != null)
 					{
 						previous.TjeK();
@@ -201,10 +201,10 @@ namespace qAP9
 		{
 			if (graph != null)
 			{
-				IAMR provider = graph.ijb7(Ol5x);
+				IDataProvider provider = graph.ijb7(Ol5x);
 				if (provider != null)
 				{
-					object wrapper = provider.sjEN(graph);
+					object wrapper = provider.Get(graph);
 					if (wrapper is wlg2)
 					{
 						return (wlg2)wrapper;
@@ -406,7 +406,7 @@ namespace qAP9
 					{
 						layouter.Kjgm(ojcJ());
 					}
-					IAMR movable = graph.ijb7(Ql5s);
+					IDataProvider movable = graph.ijb7(Ql5s);
 					if (movable != null)
 					{
 						graph.ujeh(KVln.CVla, new NonFixedMarker(movable));
@@ -419,29 +419,29 @@ namespace qAP9
 
 		public override void ApplyLayout([NotNull] LqyC graph)
 		{
-			IAMR originalModes = graph.ijb7(rl5a);
+			IDataProvider originalModes = graph.ijb7(rl5a);
 			if (originalModes != null)
 			{
 				NqCc groupModes = uhOT.chOk();
 				graph.ujeh(rl5a, groupModes);
-				IAMR groupMarks = graph.ijb7(LlQv.KlQe);
+				IDataProvider groupMarks = graph.ijb7(LlQv.KlQe);
 				if (groupMarks != null)
 				{
 					for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 					{
 						rAp6 node = nodes.qjnJ;
-						if (groupMarks.VjEc(node))
+						if (groupMarks.GetBool(node))
 						{
-							groupModes.Set(node, originalModes.sjEN(node));
+							groupModes.Set(node, originalModes.Get(node));
 						}
 					}
 				}
 			}
 			sbyte originalScope = (sbyte)Qjkg;
 			inertiaScopeActive = UsesInertiaOrStress(graph);
-			IAMR movable = graph.ijb7(Ql5s);
-			IAMR inertia = graph.ijb7(Nl5W);
-			IAMR stress = graph.ijb7(vl5X);
+			IDataProvider movable = graph.ijb7(Ql5s);
+			IDataProvider inertia = graph.ijb7(Nl5W);
+			IDataProvider stress = graph.ijb7(vl5X);
 			if (AllNodesMarked(graph, movable))
 			{
 				scope = 0;
@@ -472,7 +472,7 @@ namespace qAP9
 			for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 			{
 				rAp6 node = nodes.qjnJ;
-				if (nodeMarks.VjEc(node))
+				if (nodeMarks.GetBool(node))
 				{
 					continue;
 				}
@@ -487,7 +487,7 @@ namespace qAP9
 			NqCc fixedGroups = uhOT.chOk();
 			graph.ujeh(glot, fixedGroups);
 			bool hasFixedGroups = false;
-			IAMR modes = graph.ijb7(rl5a);
+			IDataProvider modes = graph.ijb7(rl5a);
 			if (modes != null)
 			{
 				for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
@@ -495,12 +495,12 @@ namespace qAP9
 					rAp6 node = nodes.qjnJ;
 					if (a(node, modes, graph) || a(node, modes))
 					{
-						fixedGroups.EjEg(node, true);
+						fixedGroups.SetBool(node, true);
 						hasFixedGroups = true;
 					}
 					else
 					{
-						fixedGroups.EjEg(node, false);
+						fixedGroups.SetBool(node, false);
 					}
 				}
 			}
@@ -515,11 +515,11 @@ namespace qAP9
 					rAp6 node = queue.GqsS();
 					if (groups.vYUD(node))
 					{
-						if (fixedGroups.VjEc(node))
+						if (fixedGroups.GetBool(node))
 						{
 							for (gqJh children = groups.wYUa(node).iqsw(); children.vj5N(); children.fj57())
 							{
-								descendants.EjEg(children.qjnJ, true);
+								descendants.SetBool(children.qjnJ, true);
 							}
 						}
 						else
@@ -547,7 +547,7 @@ namespace qAP9
 				addedEdgeMarks = edgeMarks;
 				graph.ujeh(ElqN.Elqk, edgeMarks);
 			}
-			tA3v addedEdgeFilter = null;
+			DataProviderBase addedEdgeFilter = null;
 			if (Tjia() && gjiE is KlRg && graph.ijb7(KlRg.DlRo) == null)
 			{
 				addedEdgeFilter = new EdgeFilter(graph.ijb7(LlQv.KlQe), fixedGroups, nodeMarks);
@@ -630,12 +630,12 @@ namespace qAP9
 
 		private bool RequiresPlainLayout(LqyC graph)
 		{
-			IAMR forced = graph.ijb7(ForceConstraintFrameworkKey);
+			IDataProvider forced = graph.ijb7(ForceConstraintFrameworkKey);
 			minimumEdgeLengths = graph.ijb7(Dl5J);
 			edgeOrientations = graph.ijb7(bl55);
 			if (forced != null)
 			{
-				return forced.VjEc(graph);
+				return forced.GetBool(graph);
 			}
 			if (!GetConstraintWrapper(graph).guOg())
 			{
@@ -685,7 +685,7 @@ namespace qAP9
 			}
 			if (edgeOrientations != null)
 			{
-				IAMR existing = graph.ijb7(SVJe.XVJ2);
+				IDataProvider existing = graph.ijb7(SVJe.XVJ2);
 				if (existing != null)
 				{
 					savedDirectionData = existing;
@@ -696,7 +696,7 @@ namespace qAP9
 			StoreInitialLocations(graph);
 		}
 
-		private bool AllNodesMarked(LqyC graph, IAMR marks)
+		private bool AllNodesMarked(LqyC graph, IDataProvider marks)
 		{
 			if (scope == 0)
 			{
@@ -706,7 +706,7 @@ namespace qAP9
 			{
 				for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 				{
-					if (!marks.VjEc(nodes.qjnJ))
+					if (!marks.GetBool(nodes.qjnJ))
 					{
 						return false;
 					}
@@ -773,13 +773,13 @@ namespace qAP9
 			{
 				return;
 			}
-			IAMR groupMarks = graph.ijb7(LlQv.KlQe);
+			IDataProvider groupMarks = graph.ijb7(LlQv.KlQe);
 			originalNodeSizes = graph.IjbT();
 			extendedBounds = graph.IjbT();
 			for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 			{
 				rAp6 node = nodes.qjnJ;
-				if (!layoutImprovement && groupMarks != null && groupMarks.VjEc(node))
+				if (!layoutImprovement && groupMarks != null && groupMarks.GetBool(node))
 				{
 					continue;
 				}
@@ -793,7 +793,7 @@ namespace qAP9
 						nodeBounds = Union(nodeBounds, labelBounds);
 					}
 				}
-				if (groupMarks == null || !groupMarks.VjEc(node))
+				if (groupMarks == null || !groupMarks.GetBool(node))
 				{
 					originalNodeSizes.Set(node, graph.Hja9(node));
 					a(node, nodeBounds, graph);
@@ -838,10 +838,10 @@ namespace qAP9
 				for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 				{
 					rAp6 node = nodes.qjnJ;
-					if (originalNodeSizes.sjEN(node) != null)
+					if (originalNodeSizes.Get(node) != null)
 					{
 						fhpl center = graph.JjK9(node);
-						graph.Mjem(node, (Bhm5)originalNodeSizes.sjEN(node));
+						graph.Mjem(node, (Bhm5)originalNodeSizes.Get(node));
 						graph.djKu(node, center);
 					}
 				}
@@ -878,7 +878,7 @@ namespace qAP9
 		/// </summary>
 		/// <param name="g">the graph</param>
 		/// <param name="h">the marked nodes</param>
-		internal virtual IAMR OYPQ(LqyC g, IAMR h)
+		internal virtual IDataProvider OYPQ(LqyC g, IDataProvider h)
 		{
 			klQi hierarchy = new klQi(g);
 			NqCc handled = uhOT.chOk();
@@ -888,63 +888,63 @@ namespace qAP9
 				for (gqJh nodes = g.Vjbm(); nodes.vj5N(); nodes.fj57())
 				{
 					rAp6 node = nodes.qjnJ;
-					selection.EjEg(node, h.VjEc(node));
+					selection.SetBool(node, h.GetBool(node));
 				}
 			}
-			IAMR modes = g.ijb7(rl5a);
+			IDataProvider modes = g.ijb7(rl5a);
 			for (gqJh nodes = g.Vjbm(); nodes.vj5N(); nodes.fj57())
 			{
 				rAp6 node = nodes.qjnJ;
-				if (!hierarchy.vYUD(node) || !a(node, modes) || handled.VjEc(node))
+				if (!hierarchy.vYUD(node) || !a(node, modes) || handled.GetBool(node))
 				{
 					continue;
 				}
 				for (gqJh children = hierarchy.wYUa(node).iqsw(); children.vj5N(); children.fj57())
 				{
 					rAp6 child = children.qjnJ;
-					selection.EjEg(child, false);
-					handled.EjEg(child, true);
+					selection.SetBool(child, false);
+					handled.SetBool(child, true);
 				}
 			}
 			hierarchy.TjeK();
 			return selection;
 		}
 
-		internal bool a(rAp6 node, IAMR modes)
+		internal bool a(rAp6 node, IDataProvider modes)
 		{
 			if (groupHandling != FixedContentsHandling)
 			{
 				if (modes != null)
 				{
-					return FixedContentsMode.Equals(modes.sjEN(node));
+					return FixedContentsMode.Equals(modes.Get(node));
 				}
 				return false;
 			}
 			return true;
 		}
 
-		internal bool a(rAp6 node, IAMR modes, LqyC graph)
+		internal bool a(rAp6 node, IDataProvider modes, LqyC graph)
 		{
 			if (groupHandling == FixedBoundsHandling)
 			{
-				IAMR fixedBoundsGroups = graph.ijb7(eVDR.gVDG);
+				IDataProvider fixedBoundsGroups = graph.ijb7(eVDR.gVDG);
 				if (fixedBoundsGroups != null)
 				{
-					return fixedBoundsGroups.VjEc(node);
+					return fixedBoundsGroups.GetBool(node);
 				}
 				return true;
 			}
 			if (modes != null)
 			{
-				return FixedBoundsMode.Equals(modes.sjEN(node));
+				return FixedBoundsMode.Equals(modes.Get(node));
 			}
 			return false;
 		}
 
 		private bool UsesInertiaOrStress(LqyC graph)
 		{
-			IAMR inertia = graph.ijb7(Nl5W);
-			IAMR stress = graph.ijb7(vl5X);
+			IDataProvider inertia = graph.ijb7(Nl5W);
+			IDataProvider stress = graph.ijb7(vl5X);
 			if ((sbyte)Qjkg != 0)
 			{
 				return false;
@@ -956,11 +956,11 @@ namespace qAP9
 			for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 			{
 				rAp6 node = nodes.qjnJ;
-				if (inertia != null && inertia.yjEk(node) > 0.0)
+				if (inertia != null && inertia.GetDouble(node) > 0.0)
 				{
 					return true;
 				}
-				if (stress != null && stress.yjEk(node) < 1.0)
+				if (stress != null && stress.GetDouble(node) < 1.0)
 				{
 					return true;
 				}
@@ -989,16 +989,16 @@ namespace qAP9
 			{
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
 				double length = preferredEdgeLength;
-				if (savedEdgeLengths != null && savedEdgeLengths.sjEN(edge) != null)
+				if (savedEdgeLengths != null && savedEdgeLengths.Get(edge) != null)
 				{
-					length = savedEdgeLengths.yjEk(edge);
+					length = savedEdgeLengths.GetDouble(edge);
 				}
-				double minimum = minimumEdgeLengths.yjEk(edge);
+				double minimum = minimumEdgeLengths.GetDouble(edge);
 				if (minimum > length)
 				{
 					length = minimum;
 				}
-				lengths.qjEx(edge, Math.Max(0.0, length));
+				lengths.SetDouble(edge, Math.Max(0.0, length));
 			}
 			graph.ujeh(Xl5D, lengths);
 		}
@@ -1031,16 +1031,16 @@ namespace qAP9
 			{
 				return true;
 			}
-			IAMR fixedGroups = graph.ijb7(glot);
-			IAMR modes = graph.ijb7(rl5a);
+			IDataProvider fixedGroups = graph.ijb7(glot);
+			IDataProvider modes = graph.ijb7(rl5a);
 			for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 			{
 				rAp6 node = nodes.qjnJ;
-				if (fixedGroups != null && fixedGroups.VjEc(node))
+				if (fixedGroups != null && fixedGroups.GetBool(node))
 				{
 					return true;
 				}
-				if (modes != null && !Hl51.Normal.Equals(modes.sjEN(node)))
+				if (modes != null && !Hl51.Normal.Equals(modes.Get(node)))
 				{
 					return true;
 				}
@@ -1092,7 +1092,7 @@ namespace qAP9
 
 		private bool HasUnmarkedTopLevelNode(LqyC graph)
 		{
-			IAMR movable = graph.ijb7(Ql5s);
+			IDataProvider movable = graph.ijb7(Ql5s);
 			if (scope == 0 || movable == null)
 			{
 				return false;
@@ -1100,7 +1100,7 @@ namespace qAP9
 			klQi hierarchy = new klQi(graph);
 			for (gqJh nodes = hierarchy.aYUs(hierarchy.kYUL).iqsw(); nodes.vj5N(); nodes.fj57())
 			{
-				if (!movable.VjEc(nodes.qjnJ))
+				if (!movable.GetBool(nodes.qjnJ))
 				{
 					hierarchy.TjeK();
 					return true;
@@ -1164,19 +1164,19 @@ namespace qAP9
 			groupHandling = NoGroupHandling;
 		}
 
-		private void MarkFixedElements(LqyC graph, FAMG movableEdges, FAMG movableNodes)
+		private void MarkFixedElements(LqyC graph, IDataAcceptor movableEdges, IDataAcceptor movableNodes)
 		{
-			IAMR movable = graph.ijb7(Ql5s);
-			IAMR modes = graph.ijb7(rl5a);
+			IDataProvider movable = graph.ijb7(Ql5s);
+			IDataProvider modes = graph.ijb7(rl5a);
 			if (modes == null && movable == null)
 			{
 				for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
 				{
-					movableEdges.EjEg(edges.SjnK, true);
+					movableEdges.SetBool(edges.SjnK, true);
 				}
 				for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 				{
-					movableNodes.EjEg(nodes.qjnJ, true);
+					movableNodes.SetBool(nodes.qjnJ, true);
 				}
 				return;
 			}
@@ -1197,7 +1197,7 @@ namespace qAP9
 				{
 					for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 					{
-						bool isMovable = movable.VjEc(nodes.qjnJ);
+						bool isMovable = movable.GetBool(nodes.qjnJ);
 						partition[nodes.qjnJ.mApJ()] = !isMovable ? 1 : 0;
 					}
 				}
@@ -1215,8 +1215,8 @@ namespace qAP9
 						{
 							continue;
 						}
-						bool nodeMovable = scope == 0 || movable == null || movable.VjEc(node);
-						object mode = modes != null ? modes.sjEN(node) : null;
+						bool nodeMovable = scope == 0 || movable == null || movable.GetBool(node);
+						object mode = modes != null ? modes.Get(node) : null;
 						if (mode == null)
 						{
 							mode = Hl51.Normal;
@@ -1238,7 +1238,7 @@ namespace qAP9
 							rAp6 outermost = null;
 							for (rAp6 parent = hierarchy.MYUt(node); parent != hierarchy.kYUL; parent = hierarchy.MYUt(parent))
 							{
-								if (FixedContentsMode.Equals(modes.sjEN(parent)))
+								if (FixedContentsMode.Equals(modes.Get(parent)))
 								{
 									outermost = parent;
 								}
@@ -1260,19 +1260,19 @@ namespace qAP9
 				zaldaNia.Algorithms.Edge edge = edges.SjnK;
 				int sourceId = partition[edge.Source.mApJ()];
 				int targetId = partition[edge.Target.mApJ()];
-				movableEdges.EjEg(edge, sourceId == 0 || targetId == 0 || sourceId != targetId);
+				movableEdges.SetBool(edge, sourceId == 0 || targetId == 0 || sourceId != targetId);
 			}
 			for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 			{
-				movableNodes.EjEg(nodes.qjnJ, partition[nodes.qjnJ.mApJ()] == 0);
+				movableNodes.SetBool(nodes.qjnJ, partition[nodes.qjnJ.mApJ()] == 0);
 			}
 		}
 
 		private void DetectGroupHandling(LqyC graph)
 		{
 			groupHandling = NoGroupHandling;
-			IAMR movable = graph.ijb7(Ql5s);
-			IAMR modes = graph.ijb7(rl5a);
+			IDataProvider movable = graph.ijb7(Ql5s);
+			IDataProvider modes = graph.ijb7(rl5a);
 			if (modes == null && movable == null)
 			{
 				return;
@@ -1293,8 +1293,8 @@ namespace qAP9
 					{
 						continue;
 					}
-					bool nodeMovable = scope == 0 || movable == null || movable.VjEc(node);
-					object mode = modes != null ? modes.sjEN(node) : null;
+					bool nodeMovable = scope == 0 || movable == null || movable.GetBool(node);
+					object mode = modes != null ? modes.Get(node) : null;
 					if (mode == null)
 					{
 						mode = Hl51.Normal;
@@ -1317,9 +1317,9 @@ namespace qAP9
 						for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 						{
 							rAp6 node = nodes.qjnJ;
-							if (hierarchy.vYUD(node) && FixedBoundsMode.Equals(modes.sjEN(node)))
+							if (hierarchy.vYUD(node) && FixedBoundsMode.Equals(modes.Get(node)))
 							{
-								fixedBoundsGroups.EjEg(node, true);
+								fixedBoundsGroups.SetBool(node, true);
 							}
 						}
 						graph.ujeh(eVDR.gVDG, fixedBoundsGroups);
@@ -1335,13 +1335,13 @@ namespace qAP9
 							{
 								continue;
 							}
-							if (scope != 0 && movable != null && !movable.VjEc(node))
+							if (scope != 0 && movable != null && !movable.GetBool(node))
 							{
 								continue;
 							}
-							if (FixedContentsMode.Equals(modes.sjEN(node)))
+							if (FixedContentsMode.Equals(modes.Get(node)))
 							{
-								fixedContentsGroups.EjEg(node, true);
+								fixedContentsGroups.SetBool(node, true);
 							}
 						}
 						graph.ujeh(nVxT.EVg1, fixedContentsGroups);
@@ -1354,9 +1354,9 @@ namespace qAP9
 					for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 					{
 						rAp6 node = nodes.qjnJ;
-						if (hierarchy.vYUD(node) && FixedBoundsMode.Equals(modes.sjEN(node)))
+						if (hierarchy.vYUD(node) && FixedBoundsMode.Equals(modes.Get(node)))
 						{
-							fixedBoundsGroups.EjEg(node, true);
+							fixedBoundsGroups.SetBool(node, true);
 						}
 					}
 					graph.ujeh(eVDR.gVDG, fixedBoundsGroups);
@@ -1372,13 +1372,13 @@ namespace qAP9
 						{
 							continue;
 						}
-						if (scope != 0 && movable != null && !movable.VjEc(node))
+						if (scope != 0 && movable != null && !movable.GetBool(node))
 						{
 							continue;
 						}
-						if (FixedContentsMode.Equals(modes.sjEN(node)))
+						if (FixedContentsMode.Equals(modes.Get(node)))
 						{
-							fixedContentsGroups.EjEg(node, true);
+							fixedContentsGroups.SetBool(node, true);
 						}
 					}
 					graph.ujeh(DldW.QldK, fixedContentsGroups);
@@ -1554,7 +1554,7 @@ namespace qAP9
 			}
 		}
 
-		private void ConfigureOrganicLayouter(DldW organic, LqyC graph, IAMR groupMarks, qVtA structure)
+		private void ConfigureOrganicLayouter(DldW organic, LqyC graph, IDataProvider groupMarks, qVtA structure)
 		{
 			if (layoutImprovement)
 			{
@@ -1668,7 +1668,7 @@ namespace qAP9
 
 		private Cqsf CollectNonOverlappingNodes(LqyC graph)
 		{
-			IAMR overlapping = graph.ijb7(Ql5K);
+			IDataProvider overlapping = graph.ijb7(Ql5K);
 			if (overlapping == null)
 			{
 				return new Cqsf(graph.Vjbm());
@@ -1677,7 +1677,7 @@ namespace qAP9
 			for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 			{
 				rAp6 node = nodes.qjnJ;
-				if (!overlapping.VjEc(node))
+				if (!overlapping.GetBool(node))
 				{
 					cqsf.Add(node);
 				}
@@ -2186,18 +2186,18 @@ namespace qAP9
 			}
 		}
 
-		private sealed class NonFixedMarker : tA3v
+		private sealed class NonFixedMarker : DataProviderBase
 		{
-			private readonly IAMR marks;
+			private readonly IDataProvider marks;
 
-			public NonFixedMarker(IAMR g)
+			public NonFixedMarker(IDataProvider g)
 			{
 				marks = g;
 			}
 
-			public override object sjEN(object g)
+			public override object Get(object g)
 			{
-				if (!marks.VjEc(g))
+				if (!marks.GetBool(g))
 				{
 					return "nonfixed";
 				}
@@ -2230,12 +2230,12 @@ namespace qAP9
 				for (gqJh nodes = layoutGraph.Vjbm(); nodes.vj5N(); nodes.fj57())
 				{
 					rAp6 node = nodes.qjnJ;
-					clusterIds.JjEd(node, -1);
-					if (A_0 == null || A_0.VjEc(node))
+					clusterIds.SetInt(node, -1);
+					if (A_0 == null || A_0.GetBool(node))
 					{
 						selectedNodes.Add(node);
 					}
-					groupMarks.EjEg(node, hierarchy.vYUD(node));
+					groupMarks.SetBool(node, hierarchy.vYUD(node));
 					parents.Set(node, hierarchy.MYUt(node));
 					if (hierarchy.vYUD(node) && hierarchy.MYUt(node) == hierarchy.kYUL)
 					{
@@ -2303,17 +2303,17 @@ namespace qAP9
 				for (int l = 0; l < clusterNodes.Length; l++)
 				{
 					clusterNodes[l] = layoutGraph.tjbA();
-					clusterNodeMarks.EjEg(clusterNodes[l], true);
+					clusterNodeMarks.SetBool(clusterNodes[l], true);
 					layoutGraph.Mjem(clusterNodes[l], 1.0, 1.0);
-					groupMarks.EjEg(clusterNodes[l], true);
-					A_0.EjEg(clusterNodes[l], true);
+					groupMarks.SetBool(clusterNodes[l], true);
+					A_0.SetBool(clusterNodes[l], true);
 				}
 				layoutGraph.ujeh(wl5v.flor, clusterNodeMarks);
 				dataOverlay.ujeh(LlQv.KlQe, groupMarks);
 				for (gqJh nodes = selectedNodes.iqsw(); nodes.vj5N(); nodes.fj57())
 				{
 					rAp6 node = nodes.qjnJ;
-					int clusterId = clusterIds.FjE7(node);
+					int clusterId = clusterIds.GetInt(node);
 					if (clusterId >= 0)
 					{
 						parents.Set(node, clusterNodes[clusterId]);
@@ -2326,7 +2326,7 @@ namespace qAP9
 
 			private int AssignClusterIds(LqyC graph, NqCc clusterIds)
 			{
-				IAMR ids = graph.ijb7(wl5v.gl5n);
+				IDataProvider ids = graph.ijb7(wl5v.gl5n);
 				if (ids != null)
 				{
 					int num = -1;
@@ -2335,17 +2335,17 @@ namespace qAP9
 					for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 					{
 						rAp6 node = nodes.qjnJ;
-						object key = ids.sjEN(node);
+						object key = ids.Get(node);
 						int? known = (int?)bqwq.get_Item(key);
 						if (known.HasValue)
 						{
-							clusterIds.JjEd(node, gqw7.b((IConvertible)known));
+							clusterIds.SetInt(node, gqw7.b((IConvertible)known));
 						}
 						else
 						{
 							num++;
 							bqwq.set_Item(key, num);
-							clusterIds.JjEd(node, num);
+							clusterIds.SetInt(node, num);
 						}
 					}
 					return num + 1;
@@ -2371,94 +2371,94 @@ namespace qAP9
 				clusterNodeMarks = null;
 			}
 
-			private sealed class IdentityProvider : tA3v
+			private sealed class IdentityProvider : DataProviderBase
 			{
 				public IdentityProvider()
 				{
 				}
 
-				public override object sjEN(object g)
+				public override object Get(object g)
 				{
 					return g;
 				}
 			}
 		}
 
-		private sealed class InertiaMovableFilter : tA3v
+		private sealed class InertiaMovableFilter : DataProviderBase
 		{
-			private readonly IAMR inertia;
+			private readonly IDataProvider inertia;
 
-			public InertiaMovableFilter(IAMR g)
+			public InertiaMovableFilter(IDataProvider g)
 			{
 				inertia = g;
 			}
 
-			public override bool VjEc(object g)
+			public override bool GetBool(object g)
 			{
 				if (!(inertia == null))
 				{
-					return inertia.yjEk(g) < 1.0;
+					return inertia.GetDouble(g) < 1.0;
 				}
 				return true;
 			}
 		}
 
-		private sealed class EdgeFilter : tA3v
+		private sealed class EdgeFilter : DataProviderBase
 		{
-			private readonly IAMR groupMarks;
+			private readonly IDataProvider groupMarks;
 
 			private readonly NqCc fixedGroups;
 
 			private readonly NqCc fixedNodes;
 
-			public EdgeFilter(IAMR g, NqCc h, NqCc i)
+			public EdgeFilter(IDataProvider g, NqCc h, NqCc i)
 			{
 				groupMarks = g;
 				fixedGroups = h;
 				fixedNodes = i;
 			}
 
-			public override bool VjEc(object g)
+			public override bool GetBool(object g)
 			{
 				if (!(g is zaldaNia.Algorithms.Edge edge))
 				{
 					return false;
 				}
-				if (groupMarks != null && groupMarks.VjEc(edge.Source))
+				if (groupMarks != null && groupMarks.GetBool(edge.Source))
 				{
-					return fixedGroups.VjEc(edge.Source);
+					return fixedGroups.GetBool(edge.Source);
 				}
-				return !fixedNodes.VjEc(edge.Source);
+				return !fixedNodes.GetBool(edge.Source);
 			}
 		}
 
-		private sealed class LabelDataFilter : tA3v
+		private sealed class LabelDataFilter : DataProviderBase
 		{
-			private readonly IAMR groupMarks;
+			private readonly IDataProvider groupMarks;
 
 			private readonly wl5v owner;
 
-			public LabelDataFilter(wl5v g, IAMR h)
+			public LabelDataFilter(wl5v g, IDataProvider h)
 			{
 				owner = g;
 				groupMarks = h;
 			}
 
-			public override object sjEN(object g)
+			public override object Get(object g)
 			{
 				if (groupMarks == null)
 				{
 					return null;
 				}
-				if (!groupMarks.VjEc(g))
+				if (!groupMarks.GetBool(g))
 				{
 					return null;
 				}
-				return owner.savedLabelData.sjEN(g);
+				return owner.savedLabelData.Get(g);
 			}
 		}
 
-		private sealed class LayouterProvider : tA3v
+		private sealed class LayouterProvider : DataProviderBase
 		{
 			private readonly oqwb subset;
 
@@ -2470,7 +2470,7 @@ namespace qAP9
 				layouter = h;
 			}
 
-			public override object sjEN(object g)
+			public override object Get(object g)
 			{
 				if (subset.Contains(g))
 				{
@@ -2493,7 +2493,7 @@ namespace qAP9
 			}
 		}
 
-		private sealed class UnfixedNodeFilter : tA3v
+		private sealed class UnfixedNodeFilter : DataProviderBase
 		{
 			private readonly FVXo selection;
 
@@ -2502,13 +2502,13 @@ namespace qAP9
 				selection = g;
 			}
 
-			public override bool VjEc(object g)
+			public override bool GetBool(object g)
 			{
 				return selection != null && !selection.a(g);
 			}
 		}
 
-		private sealed class FixedNodeFilter : tA3v
+		private sealed class FixedNodeFilter : DataProviderBase
 		{
 			private readonly FVXo selection;
 
@@ -2517,17 +2517,17 @@ namespace qAP9
 				selection = g;
 			}
 
-			public override bool VjEc(object g)
+			public override bool GetBool(object g)
 			{
 				return selection == null || selection.a(g);
 			}
 		}
 
-		internal class plWm : tA3v
+		internal class plWm : DataProviderBase
 		{
-			private IAMR groupModes;
+			private IDataProvider groupModes;
 
-			private IAMR movableMarks;
+			private IDataProvider movableMarks;
 
 			private LqyC graph;
 
@@ -2541,7 +2541,7 @@ namespace qAP9
 				movableMarks = h.ijb7(wl5v.Ql5s);
 			}
 
-			public override bool VjEc(object g)
+			public override bool GetBool(object g)
 			{
 				rAp6 node = (rAp6)g;
 				if (owner.a(node, groupModes, graph))
@@ -2556,7 +2556,7 @@ namespace qAP9
 				{
 					return false;
 				}
-				return !movableMarks.VjEc(node);
+				return !movableMarks.GetBool(node);
 			}
 		}
 
@@ -2564,7 +2564,7 @@ namespace qAP9
 		{
 			private readonly Hlxf inner;
 
-			private IAMR marks;
+			private IDataProvider marks;
 
 			private object marksKey;
 
@@ -2576,7 +2576,7 @@ namespace qAP9
 				inner = g;
 			}
 
-			public DlWT(Hlxf g, IAMR h)
+			public DlWT(Hlxf g, IDataProvider h)
 			{
 				marks = null;
 				marksKey = null;
@@ -2594,7 +2594,7 @@ namespace qAP9
 				{
 					return inner.mjMG(g, h, i);
 				}
-				if (!marks.VjEc(h))
+				if (!marks.GetBool(h))
 				{
 					return inner.mjMG(g, h, i);
 				}
@@ -2648,7 +2648,7 @@ namespace qAP9
 		{
 			private NqCc originalSizes;
 
-			private IAMR savedLabelData;
+			private IDataProvider savedLabelData;
 
 			public override void ApplyLayout(LqyC g)
 			{
@@ -2686,10 +2686,10 @@ namespace qAP9
 				for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
 				{
 					rAp6 node = nodes.qjnJ;
-					if (originalSizes.sjEN(node) != null)
+					if (originalSizes.Get(node) != null)
 					{
 						fhpl center = graph.JjK9(node);
-						graph.Mjem(node, (Bhm5)originalSizes.sjEN(node));
+						graph.Mjem(node, (Bhm5)originalSizes.Get(node));
 						graph.djKu(node, center);
 					}
 				}

@@ -278,17 +278,17 @@ namespace qAP9
 			bool sameProxy = firstProxy != null && firstProxy == secondProxy;
 			if (firstKind == 4 && secondKind == 4)
 			{
-				IAMR insetsProvider = c.ijb7(LlQv.YlQb);
-				IAMR borderProvider = c.ijb7(LlQv.TlQ2);
+				IDataProvider insetsProvider = c.ijb7(LlQv.YlQb);
+				IDataProvider borderProvider = c.ijb7(LlQv.TlQ2);
 				Bhm5 groupInsets = null;
 				if (insetsProvider != null)
 				{
-					groupInsets = (Bhm5)insetsProvider.sjEN(firstData.kjge());
+					groupInsets = (Bhm5)insetsProvider.Get(firstData.kjge());
 				}
 				Xhml groupBorder = null;
 				if (borderProvider != null)
 				{
-					groupBorder = gqw7.a(borderProvider.sjEN(firstData.kjge()));
+					groupBorder = gqw7.a(borderProvider.Get(firstData.kjge()));
 				}
 				double groupDistance = Math.Max((groupInsets != null) ? groupInsets.EhmX : 0.0, (groupBorder != null) ? (groupBorder.AhmR + groupBorder.EhmP) : nodeToNodeDistance) - 0.5 * (c.rjam(f) - c.rjam(g));
 				if (!(groupDistance > 0.0))
@@ -299,17 +299,17 @@ namespace qAP9
 			}
 			if (firstKind == 4 || secondKind == 4)
 			{
-				IAMR borderProvider = c.ijb7(LlQv.TlQ2);
+				IDataProvider borderProvider = c.ijb7(LlQv.TlQ2);
 				if (borderProvider != null)
 				{
 					if (firstKind == 4)
 					{
-						Xhml firstBorder = gqw7.a(borderProvider.sjEN(firstData.kjge()));
+						Xhml firstBorder = gqw7.a(borderProvider.Get(firstData.kjge()));
 						return Math.Max(0.0, secondExtent + ((firstBorder == null) ? 0.0 : firstBorder.AhmR) - c.rjam(f));
 					}
 					if (secondKind == 4)
 					{
-						Xhml secondBorder = gqw7.a(borderProvider.sjEN(secondData.kjge()));
+						Xhml secondBorder = gqw7.a(borderProvider.Get(secondData.kjge()));
 						return Math.Max(0.0, firstExtent + ((secondBorder == null) ? 0.0 : secondBorder.EhmP) - c.rjam(g));
 					}
 				}

@@ -160,8 +160,8 @@ namespace qAP9
 		{
 			if (graph != null)
 			{
-				IAMR provider = graph.ijb7(wl5v.Ol5x);
-				if (provider != null && (object) ((wlg2) provider.sjEN(graph)) == (object) this)
+				IDataProvider provider = graph.ijb7(wl5v.Ol5x);
+				if (provider != null && (object) ((wlg2) provider.Get(graph)) == (object) this)
 				{
 					graph.Ijbk(wl5v.Ol5x);
 				}

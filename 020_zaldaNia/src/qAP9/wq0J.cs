@@ -531,10 +531,10 @@ namespace qAP9
 
         private Bhm5 GetGraphSpacing(zaldaNia.Algorithms.Graph graph)
         {
-            IAMR provider = graph.ijb7(Rl8D.BlIG);
+            IDataProvider provider = graph.ijb7(Rl8D.BlIG);
             if (provider == null)
                 return null;
-            return (Bhm5)provider.sjEN(graph);
+            return (Bhm5)provider.Get(graph);
         }
 
         protected virtual double a(

@@ -12,11 +12,11 @@ namespace qAP9
 
         internal pVhg YqYk;
 
-        internal IAMR gqYc;
+        internal IDataProvider gqYc;
 
         internal xlQW TqYd;
 
-        internal IAMR oqYx;
+        internal IDataProvider oqYx;
 
         private qqOh pendingRestores;
 
@@ -46,11 +46,11 @@ namespace qAP9
 
         private SqD1 random;
 
-        internal IAMR aqYw;
+        internal IDataProvider aqYw;
 
         private bool enabled = true;
 
-        internal wqYi(LqyC graph, pVhg layoutData, IAMR rankProvider)
+        internal wqYi(LqyC graph, pVhg layoutData, IDataProvider rankProvider)
         {
             this.cqYN = new Phhn();
             this.pendingRestores = new qqOh();
@@ -67,7 +67,7 @@ namespace qAP9
             this.oqYx = graph.ijb7(LlQv.KlQe);
             if (this.oqYx != null)
             {
-                IAMR marker = new GroupNodeMarker(this);
+                IDataProvider marker = new GroupNodeMarker(this);
                 graph.ujeh(LlQv.KlQe, marker);
             }
         }
@@ -663,7 +663,7 @@ namespace qAP9
                     NlyK rank = this.YqYk.rjgw(children.qjnJ).qjgI();
                     if (rank == null)
                     {
-                        object provided = this.gqYc.sjEN(children.qjnJ);
+                        object provided = this.gqYc.Get(children.qjnJ);
                         if (provided is NlyK)
                         {
                             rank = (NlyK)provided;
@@ -719,12 +719,12 @@ namespace qAP9
             this.sj2T();
         }
 
-        internal virtual void a(IAMR provider)
+        internal virtual void a(IDataProvider provider)
         {
             this.aqYw = provider;
         }
 
-        internal virtual IAMR f()
+        internal virtual IDataProvider f()
         {
             return this.aqYw;
         }
@@ -744,7 +744,7 @@ namespace qAP9
             {
                 return;
             }
-            IAMR provider = this.f();
+            IDataProvider provider = this.f();
             float[] positions = new float[this.eqY7.qAm8()];
             if (useOrder)
             {
@@ -819,7 +819,7 @@ namespace qAP9
             {
                 return;
             }
-            IAMR provider = this.f();
+            IDataProvider provider = this.f();
             this.rootGroup.a(layerIndex, positions, provider, this.YqYk, flag);
             this.rootGroup.a(layerIndex, flag, this.descendantRanks, cache);
             ((vqjC)this.rootGroup).a(layerIndex, layer.kqOD);
@@ -974,10 +974,10 @@ namespace qAP9
                 return null;
             }
             Xhml insets = null;
-            IAMR provider = this.eqY7.ijb7(LlQv.TlQ2);
+            IDataProvider provider = this.eqY7.ijb7(LlQv.TlQ2);
             if (provider != null)
             {
-                insets = gqw7.a(provider.sjEN(group));
+                insets = gqw7.a(provider.Get(group));
             }
             if (insets == null)
             {
@@ -986,13 +986,13 @@ namespace qAP9
             return insets;
         }
 
-        private static bool IsUnconstrained(rAp6 node, IAMR policies)
+        private static bool IsUnconstrained(rAp6 node, IDataProvider policies)
         {
             if (policies == null)
             {
                 return true;
             }
-            Rl8D.hlI2 policy = (Rl8D.hlI2)policies.sjEN(node);
+            Rl8D.hlI2 policy = (Rl8D.hlI2)policies.Get(node);
             if (policy == null)
             {
                 return false;
@@ -1000,9 +1000,9 @@ namespace qAP9
             return policy.llId == 0 || policy.llId == 2;
         }
 
-        internal virtual void b(IAMR policies)
+        internal virtual void b(IDataProvider policies)
         {
-            IAMR fixedBounds = this.eqY7.ijb7(rlDQ.Wl8Y);
+            IDataProvider fixedBounds = this.eqY7.ijb7(rlDQ.Wl8Y);
             Cqsf fixedNodes = new Cqsf();
             NqCc isFixed = uhOT.chOk();
             NqCc isConstrained = uhOT.chOk();
@@ -1011,16 +1011,16 @@ namespace qAP9
             while (nodes.vj5N())
             {
                 rAp6 node = nodes.qjnJ;
-                bool hasFixedBounds = fixedBounds != null && fixedBounds.sjEN(node) != null;
+                bool hasFixedBounds = fixedBounds != null && fixedBounds.Get(node) != null;
                 if (hasFixedBounds)
                 {
-                    isFixed.EjEg(node, true);
+                    isFixed.SetBool(node, true);
                     fixedNodes.Add(node);
                 }
                 else if (!this.f(node) && !IsUnconstrained(node, policies))
                 {
                     constrainedNodes.Add(node);
-                    isConstrained.EjEg(node, true);
+                    isConstrained.SetBool(node, true);
                 }
                 this.originalBounds.Set(node, this.eqY7.QjaU(node));
                 nodes.fj57();
@@ -1029,7 +1029,7 @@ namespace qAP9
             while (fixedCursor.vj5N())
             {
                 rAp6 node = fixedCursor.qjnJ;
-                vAxE bounds = (vAxE)fixedBounds.sjEN(node);
+                vAxE bounds = (vAxE)fixedBounds.Get(node);
                 if (this.f(node))
                 {
                     this.eqY7.Mjem(node, (Bhm5)bounds);
@@ -1081,7 +1081,7 @@ namespace qAP9
             while (groupCursor.vj5N())
             {
                 rAp6 group = groupCursor.qjnJ;
-                if (!isFixed.VjEc(group))
+                if (!isFixed.GetBool(group))
                 {
                     double minX = double.MaxValue;
                     double minY = double.MaxValue;
@@ -1091,7 +1091,7 @@ namespace qAP9
                     while (children.vj5N())
                     {
                         rAp6 child = children.qjnJ;
-                        if (resized.VjEc(child) || isFixed.VjEc(child) || isConstrained.VjEc(child))
+                        if (resized.GetBool(child) || isFixed.GetBool(child) || isConstrained.GetBool(child))
                         {
                             vAxE childBounds = this.eqY7.QjaU(child);
                             minX = Math.Min(minX, childBounds.X);
@@ -1105,7 +1105,7 @@ namespace qAP9
                     {
                         this.eqY7.Mjem(group, maxX - minX, maxY - minY);
                         this.eqY7.Hje1(group, minX, minY);
-                        resized.EjEg(group, true);
+                        resized.SetBool(group, true);
                     }
                 }
                 groupCursor.fj57();
@@ -1141,7 +1141,7 @@ namespace qAP9
             while (nodes.vj5N())
             {
                 rAp6 node = nodes.qjnJ;
-                vAxE bounds = (vAxE)this.originalBounds.sjEN(node);
+                vAxE bounds = (vAxE)this.originalBounds.Get(node);
                 if (bounds != null)
                 {
                     this.eqY7.Mjem(node, (Bhm5)bounds);
@@ -1267,7 +1267,7 @@ namespace qAP9
                 oVhv nodeData = this.YqYk.rjgw(node);
                 if ((nodeData.Wjg7 == KlD9.GroupBegin || nodeData.Wjg7 == KlD9.GroupEnd) && !this.BjeZ(nodeData.kjge()).uqY6)
                 {
-                    marks.EjEg(node, true);
+                    marks.SetBool(node, true);
                 }
                 nodes.fj57();
             }
@@ -1283,7 +1283,7 @@ namespace qAP9
                     vqjC group = this.BjeZ(nodeData.kjge());
                     if (group.Hqjn != null && group.Jqjs != null && group.Hqjn.jjg4() <= nodeData.JjgX() && group.Jqjs.jjg4() >= nodeData.JjgX())
                     {
-                        marks.EjEg(node, false);
+                        marks.SetBool(node, false);
                     }
                 }
                 borderNodes.fj57();
@@ -1339,7 +1339,7 @@ namespace qAP9
             this.d();
             IDictionary<object, object> sharedConnectors = new Bqwq();
             Cqsf connectors = new Cqsf();
-            IAMR portCandidates = this.eqY7.ijb7(eqUe.wqU2);
+            IDataProvider portCandidates = this.eqY7.ijb7(eqUe.wqU2);
             LqU3 sideChooser = new LqU3(sidePolicy, sideParameter, this.YqYk, portCandidates);
             lqT7 constraints = lqT7.a((zaldaNia.Algorithms.Graph)this.eqY7);
             fqJR edges = this.eqY7.Cjbp();
@@ -1446,7 +1446,7 @@ namespace qAP9
                             }
                             else
                             {
-                                bool flipped = flipAtSource.VjEc(edge);
+                                bool flipped = flipAtSource.GetBool(edge);
                                 if (this.a(target, source) && (port == null || flipped))
                                 {
                                     layer = flipped ? firstLayer : lastLayer;
@@ -1479,7 +1479,7 @@ namespace qAP9
                             vqjC otherGroup = this.BjeZ(target);
                             if (this.a(target, source))
                             {
-                                bool flipped = flipAtSource.VjEc(edge);
+                                bool flipped = flipAtSource.GetBool(edge);
                                 layer = flipped && port == null ? firstLayer : lastLayer;
                                 side = flipped && port == null ? 0 : 1;
                                 flip = flipped && port == null;
@@ -1538,7 +1538,7 @@ namespace qAP9
                             }
                         }
                         connector = flip ? factory.cjr4(source, group, layer, edge) : factory.mjrS(source, group, layer, edge);
-                        this.connectorSides.JjEd(connector, side);
+                        this.connectorSides.SetInt(connector, side);
                         this.hasFlippedConnectors |= flip;
                         if (key != null)
                         {
@@ -1547,7 +1547,7 @@ namespace qAP9
                         connectors.Add(connector);
                         this.rootGroup.a((object)connector, group);
                     }
-                    if (!flip && flipAtSource.VjEc(edge))
+                    if (!flip && flipAtSource.GetBool(edge))
                     {
                         this.hasFlippedConnectors = true;
                         oVhv connectorData = this.YqYk.rjgw(connector);
@@ -1555,7 +1555,7 @@ namespace qAP9
                         {
                             ((lqpO.wqpL)connectorData).a();
                         }
-                        if (this.connectorSides.FjE7(connector) == 0)
+                        if (this.connectorSides.GetInt(connector) == 0)
                         {
                             factory.jjt3(edge, true, Jlly.Create(Nqzi.South, false));
                         }
@@ -1690,7 +1690,7 @@ namespace qAP9
                             }
                             else
                             {
-                                bool flipped = flipAtTarget.VjEc(edge);
+                                bool flipped = flipAtTarget.GetBool(edge);
                                 if ((this.a(source, target) && port == null) || flipped)
                                 {
                                     layer = flipped ? lastLayer : firstLayer;
@@ -1723,7 +1723,7 @@ namespace qAP9
                             vqjC otherGroup = this.BjeZ(source);
                             if (this.a(source, target))
                             {
-                                bool flipped = flipAtTarget.VjEc(edge);
+                                bool flipped = flipAtTarget.GetBool(edge);
                                 layer = flipped && port == null ? lastLayer : firstLayer;
                                 flip = flipped && port == null;
                                 side = flip ? 1 : 0;
@@ -1782,7 +1782,7 @@ namespace qAP9
                             }
                         }
                         connector = flip ? factory.cjr4(target, group, layer, edge) : factory.mjrS(target, group, layer, edge);
-                        this.connectorSides.JjEd(connector, side);
+                        this.connectorSides.SetInt(connector, side);
                         this.hasFlippedConnectors |= flip;
                         if (key != null)
                         {
@@ -1791,7 +1791,7 @@ namespace qAP9
                         connectors.Add(connector);
                         this.rootGroup.a((object)connector, group);
                     }
-                    if (!flip && flipAtTarget.VjEc(edge))
+                    if (!flip && flipAtTarget.GetBool(edge))
                     {
                         this.hasFlippedConnectors = true;
                         oVhv connectorData = this.YqYk.rjgw(connector);
@@ -1799,7 +1799,7 @@ namespace qAP9
                         {
                             ((lqpO.wqpL)connectorData).a();
                         }
-                        if (this.connectorSides.FjE7(connector) == 0)
+                        if (this.connectorSides.GetInt(connector) == 0)
                         {
                             factory.jjt3(edge, false, Jlly.Create(Nqzi.South, false));
                         }
@@ -1837,8 +1837,8 @@ namespace qAP9
                 while (cursor.vj5N())
                 {
                     rAp6 connector = cursor.qjnJ;
-                    leftSpace.qjEx(connector, halfSpacing);
-                    rightSpace.qjEx(connector, halfSpacing);
+                    leftSpace.SetDouble(connector, halfSpacing);
+                    rightSpace.SetDouble(connector, halfSpacing);
                     cursor.fj57();
                 }
             }
@@ -1846,12 +1846,12 @@ namespace qAP9
 
         private Bhm5 GetSpacing()
         {
-            IAMR provider = this.eqY7.ijb7(Rl8D.BlIG);
+            IDataProvider provider = this.eqY7.ijb7(Rl8D.BlIG);
             if (provider == null)
             {
                 return null;
             }
-            return (Bhm5)provider.sjEN(this.eqY7);
+            return (Bhm5)provider.Get(this.eqY7);
         }
 
         private bool HasWestPort(rAp6 node, Edge edge, pVhg layoutData)
@@ -2033,13 +2033,13 @@ namespace qAP9
                 targetLayer.Nj5A(targetLayer.fj5h);
                 if (west)
                 {
-                    double current = leftSpace.yjEk(border);
-                    leftSpace.qjEx(border, Math.Max(current, this.GetConnectorSpace(edge)));
+                    double current = leftSpace.GetDouble(border);
+                    leftSpace.SetDouble(border, Math.Max(current, this.GetConnectorSpace(edge)));
                 }
                 else
                 {
-                    double current = rightSpace.yjEk(border);
-                    rightSpace.qjEx(border, Math.Max(current, this.GetConnectorSpace(edge)));
+                    double current = rightSpace.GetDouble(border);
+                    rightSpace.SetDouble(border, Math.Max(current, this.GetConnectorSpace(edge)));
                 }
                 router.a(this.eqY7, edge);
                 rerouted.Add(edge);
@@ -2082,13 +2082,13 @@ namespace qAP9
                             }
                             if (west)
                             {
-                                double current = leftSpace.yjEk(border);
-                                leftSpace.qjEx(border, Math.Max(current, this.GetPortSpace(edge, node)));
+                                double current = leftSpace.GetDouble(border);
+                                leftSpace.SetDouble(border, Math.Max(current, this.GetPortSpace(edge, node)));
                             }
                             else
                             {
-                                double current = rightSpace.yjEk(border);
-                                rightSpace.qjEx(border, Math.Max(current, this.GetPortSpace(edge, node)));
+                                double current = rightSpace.GetDouble(border);
+                                rightSpace.SetDouble(border, Math.Max(current, this.GetPortSpace(edge, node)));
                             }
                             if (node.EApx() == 0 && nodeData.DjgN() == 0)
                             {
@@ -2123,13 +2123,13 @@ namespace qAP9
                             }
                             if (west)
                             {
-                                double current = leftSpace.yjEk(border);
-                                leftSpace.qjEx(border, Math.Max(current, this.GetPortSpace(edge, node)));
+                                double current = leftSpace.GetDouble(border);
+                                leftSpace.SetDouble(border, Math.Max(current, this.GetPortSpace(edge, node)));
                             }
                             else
                             {
-                                double current = rightSpace.yjEk(border);
-                                rightSpace.qjEx(border, Math.Max(current, this.GetPortSpace(edge, node)));
+                                double current = rightSpace.GetDouble(border);
+                                rightSpace.SetDouble(border, Math.Max(current, this.GetPortSpace(edge, node)));
                             }
                             if (node.EApx() == 0 && nodeData.DjgN() == 0)
                             {
@@ -2158,7 +2158,7 @@ namespace qAP9
             while (edges.vj5N())
             {
                 Edge edge = edges.SjnK;
-                rAp6 originalSource = (rAp6)this.originalSources.sjEN(edge);
+                rAp6 originalSource = (rAp6)this.originalSources.Get(edge);
                 if (originalSource != null)
                 {
                     if (!graph.SjbO(originalSource))
@@ -2170,7 +2170,7 @@ namespace qAP9
                     graph.xjbG(edge, originalSource, edge.Target);
                     graph.Ija7(edge, sourcePoint);
                 }
-                rAp6 originalTarget = (rAp6)this.originalTargets.sjEN(edge);
+                rAp6 originalTarget = (rAp6)this.originalTargets.Get(edge);
                 if (originalTarget != null)
                 {
                     if (!graph.SjbO(originalTarget))
@@ -2192,7 +2192,7 @@ namespace qAP9
             {
                 return;
             }
-            IAMR marker = this.eqY7.ijb7(rlDQ.Ll81);
+            IDataProvider marker = this.eqY7.ijb7(rlDQ.Ll81);
             for (int layerIndex = 0; layerIndex < layers.Size(); layerIndex++)
             {
                 UVhs layer = layers.Hjgy(layerIndex);
@@ -2308,13 +2308,13 @@ namespace qAP9
             this.Kj26(layers);
         }
 
-        private bool IsFlippedInMarkedGroup(rAp6 group, rAp6 connector, IAMR marker)
+        private bool IsFlippedInMarkedGroup(rAp6 group, rAp6 connector, IDataProvider marker)
         {
-            if (marker == null || !marker.VjEc(group))
+            if (marker == null || !marker.GetBool(group))
             {
                 return false;
             }
-            return this.connectorSides.FjE7(connector) == 2;
+            return this.connectorSides.GetInt(connector) == 2;
         }
 
         internal virtual void Kj26(TVhJ layers)
@@ -2344,7 +2344,7 @@ namespace qAP9
             {
                 Edge edge = edges.SjnK;
                 bool reversed = this.YqYk.rjgw(edge.Target).JjgX() < this.YqYk.rjgw(edge.Source).JjgX();
-                reversedEdges.EjEg(edge, reversed);
+                reversedEdges.SetBool(edge, reversed);
                 edges.fj57();
             }
             gqJh nodes = this.eqY7.Vjbm();
@@ -2353,7 +2353,7 @@ namespace qAP9
                 rAp6 node = nodes.qjnJ;
                 oVhv nodeData = this.YqYk.rjgw(node);
                 bool flipped = nodeData.Wjg7 == KlD9.FlippedGroupConnector;
-                bool onTop = this.connectorSides.FjE7(node) == 0;
+                bool onTop = this.connectorSides.GetInt(node) == 0;
                 if (nodeData.Wjg7 == KlD9.GroupConnector || flipped)
                 {
                     fqJR inEdges = new Phhn(node.mApB(null)).thhs();
@@ -2364,7 +2364,7 @@ namespace qAP9
                         rAp6 groupNode = group.Qqjt;
                         DqDb bounds = group.TqYj;
                         qqOh path = this.eqY7.njav(edge);
-                        bool edgeReversed = flipped && reversedEdges.VjEc(edge);
+                        bool edgeReversed = flipped && reversedEdges.GetBool(edge);
                         bool keepEnd = flipped && onTop == edgeReversed;
                         if (!keepEnd)
                         {
@@ -2388,7 +2388,7 @@ namespace qAP9
                         qqOh path = this.eqY7.njav(edge);
                         DqDb bounds = group.TqYj;
                         this.eqY7.xjbG(edge, groupNode, edge.Target);
-                        bool edgeReversed = flipped && reversedEdges.VjEc(edge);
+                        bool edgeReversed = flipped && reversedEdges.GetBool(edge);
                         bool keepStart = flipped && onTop != edgeReversed;
                         if (!keepStart)
                         {
@@ -2808,7 +2808,7 @@ namespace qAP9
             }
             if (layoutData.rjgw(edge.Source).Wjg7 == KlD9.FlippedGroupConnector)
             {
-                bool sourceOnTop = this.connectorSides.FjE7(edge.Source) == 0;
+                bool sourceOnTop = this.connectorSides.GetInt(edge.Source) == 0;
                 Jlly sourcePort = edgeData.yjt7();
                 if (sourcePort != null)
                 {
@@ -2826,7 +2826,7 @@ namespace qAP9
             {
                 return false;
             }
-            bool targetOnTop = this.connectorSides.FjE7(edge.Target) == 0;
+            bool targetOnTop = this.connectorSides.GetInt(edge.Target) == 0;
             Jlly targetPort = edgeData.yjtk();
             if (targetPort == null)
             {
@@ -2880,7 +2880,7 @@ namespace qAP9
                     }
                     if (nodeData.Wjg7 == KlD9.FlippedGroupConnector)
                     {
-                        bool onTop = this.connectorSides.FjE7(node) == 0;
+                        bool onTop = this.connectorSides.GetInt(node) == 0;
                         if (onTop)
                         {
                             upper.Add(node);
@@ -2907,7 +2907,7 @@ namespace qAP9
                             incident.fj57();
                         }
                     }
-                    else if (nodeData.Wjg7 == KlD9.GroupConnector && this.connectorSides.FjE7(node) != 2)
+                    else if (nodeData.Wjg7 == KlD9.GroupConnector && this.connectorSides.GetInt(node) != 2)
                     {
                         vqjC groupInfo = this.BjeZ(group);
                         if (groupInfo.Hqjn.jjg4() != groupInfo.Jqjs.jjg4())
@@ -2923,7 +2923,7 @@ namespace qAP9
                         }
                         else if (splitAll)
                         {
-                            if (this.connectorSides.FjE7(node) != 0)
+                            if (this.connectorSides.GetInt(node) != 0)
                             {
                                 lower.Add(node);
                             }
@@ -3141,7 +3141,7 @@ namespace qAP9
             while (cursor.fh())
             {
                 rAp6 node = (rAp6)cursor.qjo3();
-                int subLayer = subLayers.FjE7(node);
+                int subLayer = subLayers.GetInt(node);
                 if (subLayer >= 0)
                 {
                     layer.Remove(node);
@@ -3165,14 +3165,14 @@ namespace qAP9
                 rAp6 node = (rAp6)cursor.qjo3();
                 oVhv nodeData = this.YqYk.rjgw(node);
                 rAp6 group = nodeData.kjge();
-                rAp6 groupNode = (rAp6)groupToNode.sjEN(group);
+                rAp6 groupNode = (rAp6)groupToNode.Get(group);
                 if (groupNode == null)
                 {
                     groupNode = order.tjbA();
                     groupToNode.Set(group, groupNode);
                     nodeToGroup.Set(groupNode, group);
                 }
-                Cqsf groupMembers = (Cqsf)members.sjEN(groupNode);
+                Cqsf groupMembers = (Cqsf)members.Get(groupNode);
                 if (groupMembers != null)
                 {
                     groupMembers.Add(node);
@@ -3191,7 +3191,7 @@ namespace qAP9
                         if (nodeSet.c(opposite))
                         {
                             rAp6 oppositeGroup = this.YqYk.rjgw(opposite).kjge();
-                            rAp6 oppositeNode = (rAp6)groupToNode.sjEN(oppositeGroup);
+                            rAp6 oppositeNode = (rAp6)groupToNode.Get(oppositeGroup);
                             if (oppositeNode == null)
                             {
                                 oppositeNode = order.tjbA();
@@ -3213,21 +3213,21 @@ namespace qAP9
                         outEdges.fj57();
                     }
                 }
-                bool wasForced = forced.VjEc(groupNode);
+                bool wasForced = forced.GetBool(groupNode);
                 bool isForced = nodeData.Wjg7 == KlD9.FlippedGroupConnector | splitAll;
-                forced.EjEg(groupNode, wasForced | isForced);
+                forced.SetBool(groupNode, wasForced | isForced);
             }
             Iqap nestingEdges = new Iqap();
             gqJh orderNodes = order.Vjbm();
             while (orderNodes.vj5N())
             {
                 rAp6 orderNode = orderNodes.qjnJ;
-                rAp6 child = (rAp6)nodeToGroup.sjEN(orderNode);
+                rAp6 child = (rAp6)nodeToGroup.Get(orderNode);
                 rAp6 ancestor = this.Kj26(child);
                 while (ancestor != null)
                 {
-                    rAp6 childNode = (rAp6)groupToNode.sjEN(child);
-                    rAp6 ancestorNode = (rAp6)groupToNode.sjEN(ancestor);
+                    rAp6 childNode = (rAp6)groupToNode.Get(child);
+                    rAp6 ancestorNode = (rAp6)groupToNode.Get(ancestor);
                     if (childNode != null && ancestorNode != null && ancestorNode.MApN(childNode) == null)
                     {
                         Edge nesting = order.fjbV(childNode, ancestorNode);
@@ -3256,30 +3256,30 @@ namespace qAP9
                     {
                         Edge edge = inEdges.SjnK;
                         rAp6 predecessor = edge.Source;
-                        int predecessorLevel = levels.FjE7(predecessor);
+                        int predecessorLevel = levels.GetInt(predecessor);
                         level = Math.Max(level, predecessorLevel + (!nestingEdges.c(edge) ? 1 : 0));
-                        levels.JjEd(orderNode, level);
+                        levels.SetInt(orderNode, level);
                         inEdges.fj57();
                     }
-                    gqJh memberCursor = ((Cqsf)members.sjEN(orderNode)).iqsw();
+                    gqJh memberCursor = ((Cqsf)members.Get(orderNode)).iqsw();
                     while (memberCursor.vj5N())
                     {
-                        subLayers.JjEd(memberCursor.qjnJ, level);
+                        subLayers.SetInt(memberCursor.qjnJ, level);
                         memberCursor.fj57();
                     }
-                    levels.JjEd(orderNode, level);
+                    levels.SetInt(orderNode, level);
                     maxLevel = Math.Max(maxLevel, level);
                 }
                 else
                 {
-                    int level = forced.VjEc(orderNode) ? 0 : -1;
-                    gqJh memberCursor = ((Cqsf)members.sjEN(orderNode)).iqsw();
+                    int level = forced.GetBool(orderNode) ? 0 : -1;
+                    gqJh memberCursor = ((Cqsf)members.Get(orderNode)).iqsw();
                     while (memberCursor.vj5N())
                     {
-                        subLayers.JjEd(memberCursor.qjnJ, level);
+                        subLayers.SetInt(memberCursor.qjnJ, level);
                         memberCursor.fj57();
                     }
-                    levels.JjEd(orderNode, level);
+                    levels.SetInt(orderNode, level);
                     maxLevel = Math.Max(maxLevel, level);
                 }
                 sortedCursor.fj57();
@@ -3290,10 +3290,10 @@ namespace qAP9
                 while (nodeCursor.fh())
                 {
                     rAp6 node = (rAp6)nodeCursor.qjo3();
-                    int level = subLayers.FjE7(node);
+                    int level = subLayers.GetInt(node);
                     if (level >= 0)
                     {
-                        subLayers.JjEd(node, maxLevel - level);
+                        subLayers.SetInt(node, maxLevel - level);
                     }
                 }
             }
@@ -3334,7 +3334,7 @@ namespace qAP9
 
         internal virtual void b(LqyC graph)
         {
-            IAMR marker = graph.ijb7(rlDQ.Xl8u);
+            IDataProvider marker = graph.ijb7(rlDQ.Xl8u);
             if (marker == null)
             {
                 return;
@@ -3344,7 +3344,7 @@ namespace qAP9
             while (edges.vj5N())
             {
                 Edge edge = edges.SjnK;
-                if (marker.sjEN(edge) != null)
+                if (marker.Get(edge) != null)
                 {
                     this.markedEdges.Add(edge);
                 }
@@ -3520,12 +3520,12 @@ namespace qAP9
 
         internal virtual bool b(Edge edge)
         {
-            return this.groupCrossingEdges != null && this.groupCrossingEdges.VjEc(edge);
+            return this.groupCrossingEdges != null && this.groupCrossingEdges.GetBool(edge);
         }
 
         internal virtual void b(LqyC graph, pVhg layoutData)
         {
-            IAMR marker = graph.ijb7(rlDQ.Wl8Y);
+            IDataProvider marker = graph.ijb7(rlDQ.Wl8Y);
             if (marker == null)
             {
                 return;
@@ -3538,9 +3538,9 @@ namespace qAP9
                 Edge edge = edges.SjnK;
                 rAp6 source = edge.Source;
                 rAp6 target = edge.Target;
-                if (inMarkedGroup.VjEc(source) != inMarkedGroup.VjEc(target))
+                if (inMarkedGroup.GetBool(source) != inMarkedGroup.GetBool(target))
                 {
-                    this.groupCrossingEdges.EjEg(edge, true);
+                    this.groupCrossingEdges.SetBool(edge, true);
                 }
                 else
                 {
@@ -3550,13 +3550,13 @@ namespace qAP9
                     rAp6 targetGroup = targetData.kjge();
                     bool sourceIsConnector = sourceData.Wjg7 == KlD9.GroupConnector;
                     bool targetIsConnector = targetData.Wjg7 == KlD9.GroupConnector;
-                    if (sourceIsConnector && marker.sjEN(sourceGroup) != null && (!targetIsConnector || sourceGroup != targetGroup))
+                    if (sourceIsConnector && marker.Get(sourceGroup) != null && (!targetIsConnector || sourceGroup != targetGroup))
                     {
-                        this.groupCrossingEdges.EjEg(edge, true);
+                        this.groupCrossingEdges.SetBool(edge, true);
                     }
-                    else if (targetIsConnector && marker.sjEN(targetGroup) != null && (!sourceIsConnector || sourceGroup != targetGroup))
+                    else if (targetIsConnector && marker.Get(targetGroup) != null && (!sourceIsConnector || sourceGroup != targetGroup))
                     {
-                        this.groupCrossingEdges.EjEg(edge, true);
+                        this.groupCrossingEdges.SetBool(edge, true);
                     }
                 }
                 edges.fj57();
@@ -3580,15 +3580,15 @@ namespace qAP9
                 {
                     current = next;
                     crossing = this.b(current);
-                    this.groupCrossingEdges.EjEg(current, crossing);
+                    this.groupCrossingEdges.SetBool(current, crossing);
                     next = layoutData.Ajgf(current).Yjgo();
                 }
-                this.groupCrossingEdges.EjEg(edge, crossing);
+                this.groupCrossingEdges.SetBool(edge, crossing);
                 edges.fj57();
             }
         }
 
-        internal virtual NqCc a(LqyC graph, pVhg layoutData, IAMR marker, NqCc extra)
+        internal virtual NqCc a(LqyC graph, pVhg layoutData, IDataProvider marker, NqCc extra)
         {
             NqCc result = uhOT.chOk();
             if (!this.t() || marker == null)
@@ -3605,7 +3605,7 @@ namespace qAP9
                 if (group != null && !visitedGroups.c(group))
                 {
                     visitedGroups.b(group);
-                    if (marker.sjEN(group) != null)
+                    if (marker.Get(group) != null)
                     {
                         markedMembers.WqOY(this.i(group));
                     }
@@ -3621,7 +3621,7 @@ namespace qAP9
             while (members.vj5N())
             {
                 rAp6 member = members.qjnJ;
-                result.EjEg(member, true);
+                result.SetBool(member, true);
                 members.fj57();
             }
             return result;
@@ -3642,7 +3642,7 @@ namespace qAP9
             return this.a(target, group);
         }
 
-        private sealed class GroupNodeMarker : tA3v
+        private sealed class GroupNodeMarker : DataProviderBase
         {
             private readonly wqYi owner;
 
@@ -3651,7 +3651,7 @@ namespace qAP9
                 this.owner = owner;
             }
 
-            public override bool VjEc(object node)
+            public override bool GetBool(object node)
             {
                 return this.owner.f((rAp6)node);
             }

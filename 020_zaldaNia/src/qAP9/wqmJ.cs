@@ -40,7 +40,7 @@ namespace qAP9
 				while (layerNodes.vj5N())
 				{
 					rAp6 layerNode = layerNodes.qjnJ;
-					layerMap.JjEd(layerNode, layerIndex);
+					layerMap.SetInt(layerNode, layerIndex);
 					layerNodes.fj57();
 				}
 				layerIndex++;
@@ -50,7 +50,7 @@ namespace qAP9
 			while (edges.vj5N())
 			{
 				Edge edge = edges.SjnK;
-				if (layerMap.FjE7(edge.Source) > layerMap.FjE7(edge.Target))
+				if (layerMap.GetInt(edge.Source) > layerMap.GetInt(edge.Target))
 				{
 					graph.ReverseEdge(edge);
 					reversedEdges.Add(edge);
@@ -315,12 +315,12 @@ namespace qAP9
 
 			public EqhX Ajgf(Edge edge)
 			{
-				return (EqhX)Uqmy.sjEN(edge);
+				return (EqhX)Uqmy.Get(edge);
 			}
 
 			public oVhv rjgw(rAp6 node)
 			{
-				return (oVhv)rqmZ.sjEN(node);
+				return (oVhv)rqmZ.Get(node);
 			}
 		}
 

@@ -13,9 +13,9 @@ namespace qAP9
 		private static readonly object NoCell = new object();
 
 		private HqBh subcomponentInfoMap;
-		private IAMR originalGroupIdDp;
-		private IAMR originalNodeIdDp;
-		private IAMR nodeInfoDp;
+		private IDataProvider originalGroupIdDp;
+		private IDataProvider originalNodeIdDp;
+		private IDataProvider nodeInfoDp;
 		internal rlDQ pqvU = null;
 
 		/// <summary>
@@ -70,8 +70,8 @@ namespace qAP9
 				Yji9(graph);
 				return;
 			}
-			IAMR subcomponentDp = graph.ijb7(rlDQ.El8O);
-			IAMR spacingDp = graph.ijb7(Rl8D.FlIV);
+			IDataProvider subcomponentDp = graph.ijb7(rlDQ.El8O);
+			IDataProvider spacingDp = graph.ijb7(Rl8D.FlIV);
 			nodeToSubcomponent = graph.IjbT();
 
 			uq6n[] subcomponents = BuildSubcomponents(graph, subcomponentDp);
@@ -151,7 +151,7 @@ namespace qAP9
 				{
 					hider.vY6M(outConnectors, true);
 				}
-				IAMR routerSelection = graph.ijb7(bALm.pALU);
+				IDataProvider routerSelection = graph.ijb7(bALm.pALU);
 				RouteConnectorEdges(graph, subcomponent);
 				if (routerSelection != null)
 				{
@@ -185,7 +185,7 @@ namespace qAP9
 
 			PrepareCrossingEdges(graph);
 			rlDZ layerer = new rlDZ();
-			IAMR oldLayerDp = graph.ijb7(rlDZ.KlDy);
+			IDataProvider oldLayerDp = graph.ijb7(rlDZ.KlDy);
 			graph.ujeh(rlDZ.KlDy, layerDp);
 			bool fixedSubcomponents = pqvU.rY1k() == Dlaz.TopDown;
 			bool oldAtNodeBorders = pqvU.gYOr();
@@ -202,7 +202,7 @@ namespace qAP9
 				oldLayerer = pqvU.fY19;
 				pqvU.fY19 = layerer;
 			}
-			IAMR layerConstraintDp = graph.ijb7(wqu7.Uquk);
+			IDataProvider layerConstraintDp = graph.ijb7(wqu7.Uquk);
 			graph.Ijbk(wqu7.Uquk);
 			Yji9(graph);
 			if (layerConstraintDp != null)
@@ -295,8 +295,8 @@ namespace qAP9
 		{
 			rAp6 edgeSourceNode = edge.Source;
 			rAp6 edgeTargetNode = edge.Target;
-			object sourcePartition = layerDp.sjEN(edgeSourceNode);
-			object targetPartition = layerDp.sjEN(edgeTargetNode);
+			object sourcePartition = layerDp.Get(edgeSourceNode);
+			object targetPartition = layerDp.Get(edgeTargetNode);
 
 			bool sourcePartitionHighLow = sourcePartition is int[];
 			bool targetPartitionHighLow = targetPartition is int[];
@@ -310,19 +310,19 @@ namespace qAP9
 			else if (sourcePartitionHighLow)
 			{
 				// source in subcomponent
-				lowest = System.Math.Min(((int[])sourcePartition)[0], layerDp.FjE7(edgeTargetNode));
-				highest = System.Math.Max(((int[])sourcePartition)[1], layerDp.FjE7(edgeTargetNode));
+				lowest = System.Math.Min(((int[])sourcePartition)[0], layerDp.GetInt(edgeTargetNode));
+				highest = System.Math.Max(((int[])sourcePartition)[1], layerDp.GetInt(edgeTargetNode));
 			}
 			else if (targetPartitionHighLow)
 			{
 				// target in subcomponent
-				lowest = System.Math.Min(layerDp.FjE7(edgeSourceNode), ((int[])targetPartition)[0]);
-				highest = System.Math.Max(layerDp.FjE7(edgeSourceNode), ((int[])targetPartition)[1]);
+				lowest = System.Math.Min(layerDp.GetInt(edgeSourceNode), ((int[])targetPartition)[0]);
+				highest = System.Math.Max(layerDp.GetInt(edgeSourceNode), ((int[])targetPartition)[1]);
 			}
 			else
 			{
-				lowest = System.Math.Min(layerDp.FjE7(edgeSourceNode), layerDp.FjE7(edgeTargetNode));
-				highest = System.Math.Max(layerDp.FjE7(edgeSourceNode), layerDp.FjE7(edgeTargetNode));
+				lowest = System.Math.Min(layerDp.GetInt(edgeSourceNode), layerDp.GetInt(edgeTargetNode));
+				highest = System.Math.Max(layerDp.GetInt(edgeSourceNode), layerDp.GetInt(edgeTargetNode));
 			}
 			return lowest < layer && highest > layer;
 		}
@@ -568,9 +568,9 @@ namespace qAP9
 			return extent;
 		}
 
-		private double GetSpacing(rAp6 node, IAMR spacingDp)
+		private double GetSpacing(rAp6 node, IDataProvider spacingDp)
 		{
-			llfP spacing = spacingDp != null ? (llfP) spacingDp.sjEN(node) : null;
+			llfP spacing = spacingDp != null ? (llfP) spacingDp.Get(node) : null;
 			if (spacing == null)
 			{
 				return pqvU.ojga.vYmJ();
@@ -600,20 +600,20 @@ namespace qAP9
 				graph.xjbG(crossing.Iqva(), source, target);
 			}
 
-			IAMR markDp = graph.ijb7(rlDQ.ol8R);
+			IDataProvider markDp = graph.ijb7(rlDQ.ol8R);
 			if (pqvU.rY1k() == Dlaz.TopDown && markDp != null)
 			{
 				CAMh representativeMarks = uhOT.ehOg();
 				for (int i = 0; i < subcomponents.Length; i++)
 				{
 					rAp6 firstNode = subcomponents[i].a().CqsZ();
-					Rl8D.hlI2 mark = (Rl8D.hlI2) markDp.sjEN(firstNode);
+					Rl8D.hlI2 mark = (Rl8D.hlI2) markDp.Get(firstNode);
 					if (mark != null)
 					{
 						representativeMarks.Set(subcomponents[i].b(), mark);
 					}
 				}
-				graph.ujeh(rlDQ.ol8R, new gqDh((IAMR) representativeMarks, markDp));
+				graph.ujeh(rlDQ.ol8R, new gqDh((IDataProvider) representativeMarks, markDp));
 			}
 
 			chOO hider = new chOO(graph);
@@ -624,8 +624,8 @@ namespace qAP9
 
 			bool oldSetting = pqvU.bYOy();
 			pqvU.LYOS(true);
-			IAMR oldLayerDp = graph.ijb7(rlDQ.Rl8G);
-			IAMR oldLayerHintDp = graph.ijb7(rlDQ.Xl8P);
+			IDataProvider oldLayerDp = graph.ijb7(rlDQ.Rl8G);
+			IDataProvider oldLayerHintDp = graph.ijb7(rlDQ.Xl8P);
 			graph.Ijbk(rlDQ.Xl8P);
 			layerDp = uhOT.chOk();
 			graph.ujeh(rlDQ.Rl8G, layerDp);
@@ -636,11 +636,11 @@ namespace qAP9
 			for (int i = 0; i < subcomponents.Length; i++)
 			{
 				uq6n subcomponent = subcomponents[i];
-				int layer = layerDp.FjE7(subcomponent.b());
+				int layer = layerDp.GetInt(subcomponent.b());
 				gqJh nodeCursor = subcomponent.a().iqsw();
 				while (nodeCursor.vj5N())
 				{
-					layerDp.JjEd(nodeCursor.qjnJ, layer);
+					layerDp.SetInt(nodeCursor.qjnJ, layer);
 					nodeCursor.fj57();
 				}
 			}
@@ -799,12 +799,12 @@ namespace qAP9
 					graph.Ija7(edge, sourcePoint);
 					if (updateSourceGroups)
 					{
-						object groupId = sourceGroupMap.sjEN(edge);
+						object groupId = sourceGroupMap.Get(edge);
 						if (groupId != null)
 						{
 							sourceGroupMap.a(edge, groupId.ToString() + crossing.Tqvf.GetHashCode());
 						}
-						object portGroupId = sourcePortGroupMap.sjEN(edge);
+						object portGroupId = sourcePortGroupMap.Get(edge);
 						if (portGroupId != null)
 						{
 							sourcePortGroupMap.a(edge, portGroupId.ToString() + crossing.Tqvf.GetHashCode());
@@ -817,12 +817,12 @@ namespace qAP9
 					graph.djak(edge, targetPoint);
 					if (updateTargetGroups)
 					{
-						object groupId = targetGroupMap.sjEN(edge);
+						object groupId = targetGroupMap.Get(edge);
 						if (groupId != null)
 						{
 							targetGroupMap.a(edge, groupId.ToString() + crossing.xqvw.GetHashCode());
 						}
-						object portGroupId = targetPortGroupMap.sjEN(edge);
+						object portGroupId = targetPortGroupMap.Get(edge);
 						if (portGroupId != null)
 						{
 							targetPortGroupMap.a(edge, portGroupId.ToString() + crossing.xqvw.GetHashCode());
@@ -931,7 +931,7 @@ namespace qAP9
 			{
 				if (sideNodes[i] != null)
 				{
-					selectedNodes.EjEg(sideNodes[i].Node, true);
+					selectedNodes.SetBool(sideNodes[i].Node, true);
 					ConfigureEdgeDescriptors(sideNodes[i], descriptor, edgeDescriptors, sideCounts);
 				}
 			}
@@ -1190,19 +1190,19 @@ namespace qAP9
 
 		private object GetGroupId(Edge edge, bool atSource)
 		{
-			IAMR groupDp = atSource ? sourceGroupMap : targetGroupMap;
+			IDataProvider groupDp = atSource ? sourceGroupMap : targetGroupMap;
 			if (groupDp != null)
 			{
-				object groupId = groupDp.sjEN(edge);
+				object groupId = groupDp.Get(edge);
 				if (groupId != null)
 				{
 					return groupId;
 				}
 			}
-			IAMR portGroupDp = atSource ? sourcePortGroupMap : targetPortGroupMap;
+			IDataProvider portGroupDp = atSource ? sourcePortGroupMap : targetPortGroupMap;
 			if (portGroupDp != null)
 			{
-				object portGroupId = portGroupDp.sjEN(edge);
+				object portGroupId = portGroupDp.Get(edge);
 				if (portGroupId != null)
 				{
 					return portGroupId;
@@ -1306,7 +1306,7 @@ namespace qAP9
 			{
 				rAp6 connector = connectorCursor.qjnJ;
 				graph.Ajbj(connector);
-				Edge edge = (Edge) originalEdges.sjEN(connector);
+				Edge edge = (Edge) originalEdges.Get(connector);
 				if (!atTarget)
 				{
 					fhpl point = graph.ajbS(edge);
@@ -1327,12 +1327,12 @@ namespace qAP9
 
 		private void RouteEdges(LqyC graph, bALm router, NqCc selectedNodes)
 		{
-			IAMR sourceCandidates = graph.ijb7(LllN.dllK);
-			IAMR targetCandidates = graph.ijb7(LllN.sllC);
+			IDataProvider sourceCandidates = graph.ijb7(LllN.dllK);
+			IDataProvider targetCandidates = graph.ijb7(LllN.sllC);
 			graph.Ijbk(LllN.dllK);
 			graph.Ijbk(LllN.sllC);
 			object selectionKey = router.ujkW;
-			IAMR oldSelection = graph.ijb7(selectionKey);
+			IDataProvider oldSelection = graph.ijb7(selectionKey);
 			router.Qjkg = zaldaNia.Layout.Router.Scope.RouteEdgesAtAffectedNodes;
 			graph.ujeh(selectionKey, selectedNodes);
 			router.ApplyLayout(graph);
@@ -1621,18 +1621,18 @@ namespace qAP9
 		{
 			if (crossing.e() != null)
 			{
-				return layerDp.FjE7(crossing.e().b());
+				return layerDp.GetInt(crossing.e().b());
 			}
-			return layerDp.FjE7(crossing.a());
+			return layerDp.GetInt(crossing.a());
 		}
 
 		private int TargetLayer(cqvs crossing)
 		{
 			if (crossing.f() != null)
 			{
-				return layerDp.FjE7(crossing.f().b());
+				return layerDp.GetInt(crossing.f().b());
 			}
-			return layerDp.FjE7(crossing.b());
+			return layerDp.GetInt(crossing.b());
 		}
 
 		/// <summary>
@@ -1743,29 +1743,29 @@ namespace qAP9
 
 		internal virtual System.Collections.Generic.ICollection<object> c(Edge edge, bool atSource)
 		{
-			IAMR candidateDp = atSource ? uqvB : sqvE;
+			IDataProvider candidateDp = atSource ? uqvB : sqvE;
 			if (candidateDp == null)
 			{
 				return null;
 			}
-			return mqfE.b(candidateDp.sjEN(edge));
+			return mqfE.b(candidateDp.Get(edge));
 		}
 
 		internal virtual Jlly d(Edge edge, bool atSource)
 		{
-			IAMR constraintDp = atSource ? tqv6 : kqvv;
+			IDataProvider constraintDp = atSource ? tqv6 : kqvv;
 			if (constraintDp == null)
 			{
 				return null;
 			}
-			return (Jlly) constraintDp.sjEN(edge);
+			return (Jlly) constraintDp.Get(edge);
 		}
 
 		internal virtual eqUe a(rAp6 node)
 		{
 			if (nodeInfoDp != null)
 			{
-				return (eqUe) nodeInfoDp.sjEN(node);
+				return (eqUe) nodeInfoDp.Get(node);
 			}
 			return null;
 		}
@@ -1909,7 +1909,7 @@ namespace qAP9
 		{
 			if (!portDataMap.a())
 			{
-				ula6 portData = (ula6) portDataMap.sjEN(edge);
+				ula6 portData = (ula6) portDataMap.Get(edge);
 				if (portData != null)
 				{
 					return portData;
@@ -1942,15 +1942,15 @@ namespace qAP9
 			{
 				return;
 			}
-			IAMR subcomponentDp = graph.ijb7(rlDQ.El8O);
+			IDataProvider subcomponentDp = graph.ijb7(rlDQ.El8O);
 			graph.Ijbk(rlDQ.El8O);
 			component.tq6s.sY9k(component.f());
-			IAMR layerConstraintDp = graph.ijb7(wqu7.Uquk);
+			IDataProvider layerConstraintDp = graph.ijb7(wqu7.Uquk);
 			graph.Ijbk(wqu7.Uquk);
-			IAMR sequenceConstraintDp = graph.ijb7(Lq3O.Hq31);
+			IDataProvider sequenceConstraintDp = graph.ijb7(Lq3O.Hq31);
 			graph.Ijbk(Lq3O.Hq31);
-			IAMR partitionGridDp = null;
-			IAMR partitionCellDp = null;
+			IDataProvider partitionGridDp = null;
+			IDataProvider partitionCellDp = null;
 			if (cellMap != null)
 			{
 				partitionGridDp = graph.ijb7(TlzK.Mlzs);
@@ -1984,12 +1984,12 @@ namespace qAP9
 
 		internal virtual uq6n b(rAp6 node)
 		{
-			return (uq6n) nodeToSubcomponent.sjEN(node);
+			return (uq6n) nodeToSubcomponent.Get(node);
 		}
 
 		/// <summary>
 		/// Creates the subcomponents and validates that their nodes share the partition cell and the group hierarchy level. </summary>
-		private uq6n[] BuildSubcomponents(LqyC graph, IAMR subcomponentDp)
+		private uq6n[] BuildSubcomponents(LqyC graph, IDataProvider subcomponentDp)
 		{
 			if (subcomponentDp == null)
 			{
@@ -2001,7 +2001,7 @@ namespace qAP9
 			while (nodeCursor.vj5N())
 			{
 				rAp6 node = nodeCursor.qjnJ;
-				tlyo id = (tlyo) subcomponentDp.sjEN(node);
+				tlyo id = (tlyo) subcomponentDp.Get(node);
 				if (id != null)
 				{
 					if (!nodesById.ContainsKey(id))
@@ -2018,10 +2018,10 @@ namespace qAP9
 				return null;
 			}
 			bool fixedSubcomponents = pqvU.rY1k() == Dlaz.TopDown;
-			IAMR groupDp = graph.ijb7(LlQv.ilQE);
+			IDataProvider groupDp = graph.ijb7(LlQv.ilQE);
 			klQi hierarchy = null;
 			Cqsf groupNodes = null;
-			IAMR groupIdDp = null;
+			IDataProvider groupIdDp = null;
 			if (groupDp != null)
 			{
 				groupMap = CreateMap(graph, LlQv.ilQE, true, false);
@@ -2041,7 +2041,7 @@ namespace qAP9
 			{
 				layerMap = CreateMap(graph, rlDZ.KlDy, true, false);
 			}
-			IAMR nodeIdDp = graph.ijb7(ElHJ.FlHK);
+			IDataProvider nodeIdDp = graph.ijb7(ElHJ.FlHK);
 			uq6n[] subcomponents = new uq6n[ids.get_Count()];
 			for (int i = 0; i < ids.get_Count(); i++)
 			{
@@ -2050,9 +2050,9 @@ namespace qAP9
 				uq6n subcomponent = new uq6n(id, graph, nodes, fixedSubcomponents);
 				subcomponents[i] = subcomponent;
 				object cell = NoCell;
-				if (cellMap != null && cellMap.sjEN(nodes.CqsZ()) != null)
+				if (cellMap != null && cellMap.Get(nodes.CqsZ()) != null)
 				{
-					cell = cellMap.sjEN(nodes.CqsZ());
+					cell = cellMap.Get(nodes.CqsZ());
 				}
 				object parent = null;
 				gqJh componentCursor = nodes.iqsw();
@@ -2061,9 +2061,9 @@ namespace qAP9
 					rAp6 node = componentCursor.qjnJ;
 					nodeToSubcomponent.Set(node, subcomponent);
 					object nodeCell = NoCell;
-					if (cellMap != null && cellMap.sjEN(node) != null)
+					if (cellMap != null && cellMap.Get(node) != null)
 					{
-						nodeCell = cellMap.sjEN(node);
+						nodeCell = cellMap.Get(node);
 					}
 					if (!cell.Equals(nodeCell))
 					{
@@ -2076,9 +2076,9 @@ namespace qAP9
 							groupNodes.Add(node);
 						}
 						rAp6 parentNode = hierarchy.MYUt(node);
-						if (parentNode != null && subcomponentDp.sjEN(parentNode) != null)
+						if (parentNode != null && subcomponentDp.Get(parentNode) != null)
 						{
-							if (!id.Equals(subcomponentDp.sjEN(parentNode)))
+							if (!id.Equals(subcomponentDp.Get(parentNode)))
 							{
 								throw new System.ArgumentException("Group node must not be in different subcomponent than child node");
 							}
@@ -2100,7 +2100,7 @@ namespace qAP9
 				}
 				if (parent != null && parent != NoGroup)
 				{
-					groupMap.a(subcomponent.b(), groupIdDp.sjEN(parent));
+					groupMap.a(subcomponent.b(), groupIdDp.Get(parent));
 				}
 				if (cell != NoCell)
 				{
@@ -2108,7 +2108,7 @@ namespace qAP9
 				}
 				if (layerMap != null)
 				{
-					layerMap.a(subcomponent.b(), layerMap.FjE7(nodes.CqsZ()));
+					layerMap.a(subcomponent.b(), layerMap.GetInt(nodes.CqsZ()));
 				}
 				if (subcomponentInfoMap != null)
 				{
@@ -2131,12 +2131,12 @@ namespace qAP9
 				while (groupCursor.vj5N())
 				{
 					rAp6 groupNode = groupCursor.qjnJ;
-					object groupId = subcomponentDp.sjEN(groupNode);
+					object groupId = subcomponentDp.Get(groupNode);
 					gqJh descendantCursor = hierarchy.wYUa(groupNode).iqsw();
 					while (descendantCursor.vj5N())
 					{
 						rAp6 descendant = descendantCursor.qjnJ;
-						if (!groupId.Equals(subcomponentDp.sjEN(descendant)))
+						if (!groupId.Equals(subcomponentDp.Get(descendant)))
 						{
 							throw new System.ArgumentException("Group is part of a subcomponent but not all descendants are inthe same subcomponent");
 						}
@@ -2152,11 +2152,11 @@ namespace qAP9
 			return subcomponents;
 		}
 
-		private static object MapNode(rAp6 node, IAMR mapping)
+		private static object MapNode(rAp6 node, IDataProvider mapping)
 		{
-			if (mapping != null && mapping.sjEN(node) != null)
+			if (mapping != null && mapping.Get(node) != null)
 			{
-				return mapping.sjEN(node);
+				return mapping.Get(node);
 			}
 			return node;
 		}
@@ -2236,7 +2236,7 @@ namespace qAP9
 			Vqa3 attachNodes = new Vqa3();
 			Iqap rejected = new Iqap();
 			Vqa3 componentCrossings = new Vqa3();
-			IAMR excludedDp = graph.ijb7(LlQv.KlQe);
+			IDataProvider excludedDp = graph.ijb7(LlQv.KlQe);
 			for (int i = 0; i < crossingEdges.get_Count(); i++)
 			{
 				cqvs crossing = (cqvs) crossingEdges.get_Item(i);
@@ -2298,7 +2298,7 @@ namespace qAP9
 				}
 			}
 
-			IAMR cellDp = graph.ijb7(TlzK.slza);
+			IDataProvider cellDp = graph.ijb7(TlzK.slza);
 			if (attachNodes.a() > 0 && cellDp != null)
 			{
 				for (int i = 0; i < subcomponents.Length; i++)
@@ -2307,8 +2307,8 @@ namespace qAP9
 					rAp6 attachNode = (rAp6) attachNodes.b(subcomponent);
 					if (!rejected.c(subcomponent) && attachNode != null && !subcomponent.GjMK())
 					{
-						object attachNodeCell = cellDp.sjEN(attachNode);
-						object componentCell = cellDp.sjEN(subcomponent.a().CqsZ());
+						object attachNodeCell = cellDp.Get(attachNode);
+						object componentCell = cellDp.Get(subcomponent.a().CqsZ());
 						if (!AreEqual(attachNodeCell, componentCell))
 						{
 							rejected.b(subcomponent);
@@ -2320,7 +2320,7 @@ namespace qAP9
 			bool fixedSubcomponents = pqvU.rY1k() == Dlaz.TopDown;
 			if (attachNodes.a() > 0 && fixedSubcomponents)
 			{
-				IAMR markDp = graph.ijb7(rlDQ.ol8R);
+				IDataProvider markDp = graph.ijb7(rlDQ.ol8R);
 				for (int i = 0; i < subcomponents.Length; i++)
 				{
 					uq6n subcomponent = subcomponents[i];
@@ -2367,9 +2367,9 @@ namespace qAP9
 			}
 		}
 
-		private bool IsAttachmentBlocked(rAp6 attachNode, rAp6 componentNode, cqvs crossing, IAMR excludedDp)
+		private bool IsAttachmentBlocked(rAp6 attachNode, rAp6 componentNode, cqvs crossing, IDataProvider excludedDp)
 		{
-			if (nodeToSubcomponent.sjEN(attachNode) != null)
+			if (nodeToSubcomponent.Get(attachNode) != null)
 			{
 				return true;
 			}
@@ -2385,7 +2385,7 @@ namespace qAP9
 			return SharesGroupWithOutsideEdge(nodeToSubcomponent, component, crossing);
 		}
 
-		private bool IsBlockedByOverlap(LqyC graph, uq6n component, rAp6 attachNode, IAMR markDp)
+		private bool IsBlockedByOverlap(LqyC graph, uq6n component, rAp6 attachNode, IDataProvider markDp)
 		{
 			Cqsf componentNodes = component.a();
 			if (markDp != null)
@@ -2421,7 +2421,7 @@ namespace qAP9
 
 		/// <summary>
 		/// Returns whether the placed component lies at the wrong side or between its attach node and other elements of the attach node's layer. </summary>
-		private bool IsCrossedByOtherEdges(LqyC graph, uq6n component, IAMR markDp, IAMR excludedDp)
+		private bool IsCrossedByOtherEdges(LqyC graph, uq6n component, IDataProvider markDp, IDataProvider excludedDp)
 		{
 			if (!(pqvU.rY1k() == Dlaz.TopDown) || ContainsMarkedNode(component, markDp))
 			{
@@ -2434,7 +2434,7 @@ namespace qAP9
 			bool vertical = pqvU.ojiL() == YqQ4.TopToBottom || pqvU.ojiL() == YqQ4.BottomToTop;
 			DqDb componentBounds = component.qqvH;
 			rAp6 attachNode = component.f();
-			int attachLayer = layerDp.FjE7(attachNode);
+			int attachLayer = layerDp.GetInt(attachNode);
 			double layerMin = double.MaxValue;
 			double layerMax = double.MinValue;
 			bool placedBefore, isBefore;
@@ -2480,11 +2480,11 @@ namespace qAP9
 			while (nodeCursor.vj5N())
 			{
 				rAp6 node = nodeCursor.qjnJ;
-				if (nodeToSubcomponent.sjEN(node) != (object) component && node != component.b() && !IsMarked(node, markDp))
+				if (nodeToSubcomponent.Get(node) != (object) component && node != component.b() && !IsMarked(node, markDp))
 				{
-					if (excludedDp == null || !excludedDp.VjEc(node))
+					if (excludedDp == null || !excludedDp.GetBool(node))
 					{
-						if (layerDp.FjE7(node) == attachLayer)
+						if (layerDp.GetInt(node) == attachLayer)
 						{
 							eAYX bounds = graph.yj2l(node);
 							layerMin = System.Math.Min(layerMin, vertical ? bounds.Y : bounds.X);
@@ -2519,7 +2519,7 @@ namespace qAP9
 			while (edgeCursor.vj5N())
 			{
 				Edge edge = edgeCursor.SjnK;
-				if (nodeToSubcomponent.sjEN(edge.Source) != (object) component && nodeToSubcomponent.sjEN(edge.Target) != (object) component && !IsMarked(edge, markDp) && !IsMarked(edge.Source, markDp) && !IsMarked(edge.Target, markDp) && SpansLayer(edge, layerDp.FjE7(attachNode)))
+				if (nodeToSubcomponent.Get(edge.Source) != (object) component && nodeToSubcomponent.Get(edge.Target) != (object) component && !IsMarked(edge, markDp) && !IsMarked(edge.Source, markDp) && !IsMarked(edge.Target, markDp) && SpansLayer(edge, layerDp.GetInt(attachNode)))
 				{
 					ohmq segmentCursor = graph.hja6(edge).ShpT();
 					while (segmentCursor.vj5N())
@@ -2541,7 +2541,7 @@ namespace qAP9
 			return false;
 		}
 
-		private static bool ContainsMarkedNode(uq6n component, IAMR markDp)
+		private static bool ContainsMarkedNode(uq6n component, IDataProvider markDp)
 		{
 			if (markDp == null)
 			{
@@ -2559,13 +2559,13 @@ namespace qAP9
 			return false;
 		}
 
-		private static bool IsMarked(object item, IAMR markDp)
+		private static bool IsMarked(object item, IDataProvider markDp)
 		{
 			if (markDp == null)
 			{
 				return false;
 			}
-			Rl8D.hlI2 mark = (Rl8D.hlI2) markDp.sjEN(item);
+			Rl8D.hlI2 mark = (Rl8D.hlI2) markDp.Get(item);
 			if (mark == null)
 			{
 				return false;
@@ -2573,7 +2573,7 @@ namespace qAP9
 			return mark.a() == cqP1.Leading || mark.a() == cqP1.Trailing;
 		}
 
-		private static bool ContainsPartitionedNode(uq6n component, IAMR markDp)
+		private static bool ContainsPartitionedNode(uq6n component, IDataProvider markDp)
 		{
 			if (markDp == null)
 			{
@@ -2591,13 +2591,13 @@ namespace qAP9
 			return false;
 		}
 
-		private static bool IsPartitioned(object item, IAMR markDp)
+		private static bool IsPartitioned(object item, IDataProvider markDp)
 		{
 			if (markDp == null)
 			{
 				return false;
 			}
-			Rl8D.hlI2 mark = (Rl8D.hlI2) markDp.sjEN(item);
+			Rl8D.hlI2 mark = (Rl8D.hlI2) markDp.Get(item);
 			if (mark == null)
 			{
 				return false;
@@ -2641,7 +2641,7 @@ namespace qAP9
 		private bool SharesGroupWithOutsideEdge(NqCc subcomponentDp, uq6n component, cqvs crossing)
 		{
 			Edge edge = crossing.OqvZ;
-			bool sourceInside = subcomponentDp.sjEN(edge.Source) == (object) component;
+			bool sourceInside = subcomponentDp.Get(edge.Source) == (object) component;
 			rAp6 outsideNode = sourceInside ? edge.Target : edge.Source;
 			object groupId = sourceInside ? GetGroupId(edge, false) : GetGroupId(edge, true);
 			if (groupId == null)
@@ -2653,7 +2653,7 @@ namespace qAP9
 			{
 				Edge inEdge = inEdges.SjnK;
 				rAp6 source = inEdge.Source;
-				if (subcomponentDp.sjEN(source) != (object) component && groupId.Equals(GetGroupId(inEdge, false)))
+				if (subcomponentDp.Get(source) != (object) component && groupId.Equals(GetGroupId(inEdge, false)))
 				{
 					return true;
 				}
@@ -2664,7 +2664,7 @@ namespace qAP9
 			{
 				Edge outEdge = outEdges.SjnK;
 				rAp6 target = outEdge.Target;
-				if (subcomponentDp.sjEN(target) != (object) component && groupId.Equals(GetGroupId(outEdge, true)))
+				if (subcomponentDp.Get(target) != (object) component && groupId.Equals(GetGroupId(outEdge, true)))
 				{
 					return true;
 				}
@@ -2681,9 +2681,9 @@ namespace qAP9
 			{
 				return;
 			}
-			IAMR excludedDp = graph.ijb7(LlQv.KlQe);
-			IAMR markDp = graph.ijb7(rlDQ.ol8R);
-			IAMR integratedNodesDp = graph.ijb7("YTF.IntegratedSubComponents.DpKey");
+			IDataProvider excludedDp = graph.ijb7(LlQv.KlQe);
+			IDataProvider markDp = graph.ijb7(rlDQ.ol8R);
+			IDataProvider integratedNodesDp = graph.ijb7("YTF.IntegratedSubComponents.DpKey");
 			int componentCount = subcomponents.Length;
 
 			Cqsf attachNodes = new Cqsf();
@@ -2756,9 +2756,9 @@ namespace qAP9
 					hider.xY6i();
 					graph.ejbq(subcomponent.b());
 				}
-				if (integratedNodesDp is FAMG)
+				if (integratedNodesDp is IDataAcceptor)
 				{
-					((FAMG) integratedNodesDp).Set(subcomponent.a().CqsZ(), subcomponent.f());
+					((IDataAcceptor) integratedNodesDp).Set(subcomponent.a().CqsZ(), subcomponent.f());
 				}
 			}
 		}
@@ -2783,9 +2783,9 @@ namespace qAP9
 			integrationInfo[index] = null;
 		}
 
-		private bool IsSeparated(IAMR excludedDp, rAp6 componentNode, rAp6 attachNode)
+		private bool IsSeparated(IDataProvider excludedDp, rAp6 componentNode, rAp6 attachNode)
 		{
-			if (excludedDp != null && excludedDp.VjEc(attachNode))
+			if (excludedDp != null && excludedDp.GetBool(attachNode))
 			{
 				return true;
 			}
@@ -2793,8 +2793,8 @@ namespace qAP9
 			{
 				return false;
 			}
-			object componentGroup = groupMap.sjEN(componentNode);
-			object attachNodeGroup = groupMap.sjEN(attachNode);
+			object componentGroup = groupMap.Get(componentNode);
+			object attachNodeGroup = groupMap.Get(attachNode);
 			return !AreEqual(componentGroup, attachNodeGroup);
 		}
 
@@ -3034,18 +3034,18 @@ namespace qAP9
 
 		/// <summary>
 		/// Returns the value of the wrapped provider or the key itself if there is none. </summary>
-		private sealed class KeyFallbackMap : tA3v
+		private sealed class KeyFallbackMap : DataProviderBase
 		{
-			private readonly IAMR wrapped;
+			private readonly IDataProvider wrapped;
 
-			internal KeyFallbackMap(IAMR wrapped)
+			internal KeyFallbackMap(IDataProvider wrapped)
 			{
 				this.wrapped = wrapped;
 			}
 
-			public override object sjEN(object key)
+			public override object Get(object key)
 			{
-				object value = wrapped != null ? wrapped.sjEN(key) : null;
+				object value = wrapped != null ? wrapped.Get(key) : null;
 				if (value == null)
 				{
 					return key;
@@ -3056,7 +3056,7 @@ namespace qAP9
 
 		/// <summary>
 		/// Map that overlays an existing data provider and restores it when disposed. </summary>
-		internal sealed class HqBh : tA3v
+		internal sealed class HqBh : DataProviderBase
 		{
 			private static readonly object Removed = new object();
 
@@ -3064,7 +3064,7 @@ namespace qAP9
 			private readonly object key;
 			private readonly bool forNodes;
 			private CAMh map;
-			private readonly IAMR original;
+			private readonly IDataProvider original;
 			private readonly bool disabled;
 
 			internal HqBh(zaldaNia.Algorithms.Graph graph, object key, bool forNodes, bool createIfMissing)
@@ -3118,16 +3118,16 @@ namespace qAP9
 				}
 			}
 
-			public override object sjEN(object item)
+			public override object Get(object item)
 			{
 				if (disabled)
 				{
 					return null;
 				}
-				object value = map.sjEN(item);
+				object value = map.Get(item);
 				if (original != null && value == null)
 				{
-					return original.sjEN(item);
+					return original.Get(item);
 				}
 				if (value == Removed)
 				{
@@ -3136,17 +3136,17 @@ namespace qAP9
 				return value;
 			}
 
-			public override int FjE7(object item)
+			public override int GetInt(object item)
 			{
 				if (disabled)
 				{
 					return 0;
 				}
-				if (original != null && map.sjEN(item) == null)
+				if (original != null && map.Get(item) == null)
 				{
-					return original.FjE7(item);
+					return original.GetInt(item);
 				}
-				return map.FjE7(item);
+				return map.GetInt(item);
 			}
 
 			public void a(object item, object value)
@@ -3169,7 +3169,7 @@ namespace qAP9
 			{
 				if (!disabled)
 				{
-					map.JjEd(item, value);
+					map.SetInt(item, value);
 				}
 			}
 		}

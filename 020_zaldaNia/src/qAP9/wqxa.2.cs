@@ -5,7 +5,7 @@ namespace qAP9
 	internal class wqxa : Vqxt
 	{
 		private fhpl referencePoint;
-		private IAMR nodeExtents;
+		private IDataProvider nodeExtents;
 		private bool placeBesideNode;
 		public virtual void a(fhpl A_0)
 		{
@@ -19,7 +19,7 @@ namespace qAP9
 		{
 			placeBesideNode = A_0;
 		}
-		internal wqxa(LqyC graph, double spacing, fhpl referencePoint, IAMR nodeExtents, bool placeBesideNode) : base(graph, spacing)
+		internal wqxa(LqyC graph, double spacing, fhpl referencePoint, IDataProvider nodeExtents, bool placeBesideNode) : base(graph, spacing)
 		{
 			this.referencePoint = referencePoint;
 			this.nodeExtents = nodeExtents;
@@ -28,7 +28,7 @@ namespace qAP9
 		internal override nhmK[] HjLd(rAp6 node)
 		{
 			fhpl anchor = c().JjK9(node);
-			double extent = nodeExtents.yjEk(node);
+			double extent = nodeExtents.GetDouble(node);
 			nhpx up = new nhpx(0.0, 1.0);
 			nhpx offset = null;
 			if (anchor.Equals(referencePoint))

@@ -13,7 +13,7 @@ namespace qAP9
 			this.settings = settings;
 		}
 
-		protected override bool vjML(LqyC graph, jAYF layout, IAMR selection)
+		protected override bool vjML(LqyC graph, jAYF layout, IDataProvider selection)
 		{
 			if (((xl03)layout).Bj7v() == Il6E.XlJ0)
 			{
@@ -71,9 +71,9 @@ namespace qAP9
 			return false;
 		}
 
-		protected override AAEX BjMa(IAMR selection, zaldaNia.Algorithms.Edge edge)
+		protected override AAEX BjMa(IDataProvider selection, zaldaNia.Algorithms.Edge edge)
 		{
-			xA2d.RoutingCosts qA = new xA2d.RoutingCosts(selection.VjEc(edge));
+			xA2d.RoutingCosts qA = new xA2d.RoutingCosts(selection.GetBool(edge));
 			jAYF jAY = this.settings.zYH1;
 			if (jAY is Blvx)
 			{

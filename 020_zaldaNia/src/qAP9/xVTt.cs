@@ -238,7 +238,7 @@ namespace qAP9
 			representation.i(edge);
 		}
 
-		private static void ComputeSubtreeSizes(Cqsf[] layers, IAMR layerMap, NqCc subtreeSizes)
+		private static void ComputeSubtreeSizes(Cqsf[] layers, IDataProvider layerMap, NqCc subtreeSizes)
 		{
 			for (int layer = layers.Length - 1; layer >= 0; layer--)
 			{
@@ -251,10 +251,10 @@ namespace qAP9
 					{
 						if (IsTreeEdge(edge, layerMap))
 						{
-							size += subtreeSizes.FjE7(edge.Target);
+							size += subtreeSizes.GetInt(edge.Target);
 						}
 					}
-					subtreeSizes.JjEd(node, size);
+					subtreeSizes.SetInt(node, size);
 					nodes.fj57();
 				}
 			}
@@ -279,21 +279,21 @@ namespace qAP9
 					int size = 0;
 					for (Edge edge = node.GApt; edge != null; edge = edge.gAyd)
 					{
-						if (!IsTreeEdge(edge, (IAMR)layerMap))
+						if (!IsTreeEdge(edge, (IDataProvider)layerMap))
 						{
 							continue;
 						}
-						size += subtreeSizes.FjE7(edge.Target);
+						size += subtreeSizes.GetInt(edge.Target);
 						for (Edge other = edge.gAyd; other != null; other = other.gAyd)
 						{
-							if (IsTreeEdge(other, (IAMR)layerMap))
+							if (IsTreeEdge(other, (IDataProvider)layerMap))
 							{
-								value += subtreeSizes.FjE7(edge.Target) * subtreeSizes.FjE7(other.Target);
+								value += subtreeSizes.GetInt(edge.Target) * subtreeSizes.GetInt(other.Target);
 							}
 						}
 					}
 					value += size * (nodeCount - 1 - size);
-					subtreeSizes.JjEd(node, size + 1);
+					subtreeSizes.SetInt(node, size + 1);
 					if (value > bestValue)
 					{
 						bestValue = value;
@@ -305,10 +305,10 @@ namespace qAP9
 			return result;
 		}
 
-		private static bool IsTreeEdge(Edge edge, IAMR layerMap)
+		private static bool IsTreeEdge(Edge edge, IDataProvider layerMap)
 		{
-			int sourceLayer = layerMap.FjE7(edge.Source);
-			int targetLayer = layerMap.FjE7(edge.Target);
+			int sourceLayer = layerMap.GetInt(edge.Source);
+			int targetLayer = layerMap.GetInt(edge.Target);
 			if (sourceLayer != -1)
 			{
 				if (targetLayer != -1)
@@ -320,13 +320,13 @@ namespace qAP9
 			return false;
 		}
 
-		private static Edge FindNonTreeEdge(rAp6 node, IAMR layerMap)
+		private static Edge FindNonTreeEdge(rAp6 node, IDataProvider layerMap)
 		{
 			fqJR edges = node.BApE(null);
 			while (edges.vj5N())
 			{
 				Edge edge = edges.SjnK;
-				if (layerMap.FjE7(edge.Target) != -1 && !IsTreeEdge(edge, layerMap))
+				if (layerMap.GetInt(edge.Target) != -1 && !IsTreeEdge(edge, layerMap))
 				{
 					return edge;
 				}
@@ -335,7 +335,7 @@ namespace qAP9
 			return null;
 		}
 
-		private static Phhn CollectTreeEdges(rAp6 node, IAMR layerMap)
+		private static Phhn CollectTreeEdges(rAp6 node, IDataProvider layerMap)
 		{
 			Phhn result = new Phhn();
 			fqJR edges = node.BApE(null);
@@ -351,7 +351,7 @@ namespace qAP9
 			return result;
 		}
 
-		private static Cqsf[] BuildLayers(Graph graph, rAp6 root, IAMR accept, NqCc layerMap)
+		private static Cqsf[] BuildLayers(Graph graph, rAp6 root, IDataProvider accept, NqCc layerMap)
 		{
 			qqOh layers = new qqOh();
 			if (graph.fAm4())
@@ -359,7 +359,7 @@ namespace qAP9
 				return new Cqsf[0];
 			}
 			int layer = 0;
-			layerMap.JjEd(root, layer);
+			layerMap.SetInt(root, layer);
 			Cqsf current = new Cqsf(root);
 			ISet<object> visited = new oqwb();
 			visited.Add(root);
@@ -374,9 +374,9 @@ namespace qAP9
 					for (gqJh neighbors = nodes.qjnJ.HApe(); neighbors.vj5N(); neighbors.fj57())
 					{
 						rAp6 neighbor = neighbors.qjnJ;
-						if (accept.VjEc(neighbor) && mqf8.a<object>(visited, neighbor))
+						if (accept.GetBool(neighbor) && mqf8.a<object>(visited, neighbor))
 						{
-							layerMap.JjEd(neighbor, layer);
+							layerMap.SetInt(neighbor, layer);
 							current.XqOG(neighbor);
 						}
 					}
@@ -385,12 +385,12 @@ namespace qAP9
 			return (Cqsf[])layers.fqOd(new Cqsf[layers.Count]);
 		}
 
-		private static void OrientTree(Graph graph, IAMR accept, rAp6 root, mV0i representation, XqXT bends)
+		private static void OrientTree(Graph graph, IDataProvider accept, rAp6 root, mV0i representation, XqXT bends)
 		{
 			NqCc layerMap = uhOT.lhOB(new int[graph.qAm8()]);
 			Cqsf[] layers = BuildLayers(graph, root, accept, layerMap);
 			NqCc subtreeSizes = uhOT.lhOB(new int[graph.yAmf()]);
-			ComputeSubtreeSizes(layers, (IAMR)layerMap, subtreeSizes);
+			ComputeSubtreeSizes(layers, (IDataProvider)layerMap, subtreeSizes);
 			eVYW dual = representation.b();
 			XqXT order = uhOT.KhOi(new int[graph.vAmy()]);
 			Cqsf queue = new Cqsf();
@@ -398,7 +398,7 @@ namespace qAP9
 			while (!queue.kqOp())
 			{
 				rAp6 node = queue.GqsS();
-				Phhn treeEdges = CollectTreeEdges(node, (IAMR)layerMap);
+				Phhn treeEdges = CollectTreeEdges(node, (IDataProvider)layerMap);
 				if (node == root && treeEdges.Count != node.XApW())
 				{
 					for (fqJR cursor = treeEdges.thhs(); cursor.vj5N(); cursor.fj57())
@@ -408,7 +408,7 @@ namespace qAP9
 					continue;
 				}
 				treeEdges.iqOg(new SubtreeSizeComparer(subtreeSizes));
-				Edge reference = FindNonTreeEdge(node, (IAMR)layerMap);
+				Edge reference = FindNonTreeEdge(node, (IDataProvider)layerMap);
 				if (reference == null)
 				{
 					reference = treeEdges.Ohh8();
@@ -416,12 +416,12 @@ namespace qAP9
 					bends.Set(dual.n(reference), string.Empty);
 					queue.Add(reference.Target);
 				}
-				order.JjEd(reference, graph.vAmy());
+				order.SetInt(reference, graph.vAmy());
 				int rank = 0;
 				for (fqJR cursor = treeEdges.thhs(); cursor.vj5N(); cursor.fj57())
 				{
 					int value = rank % 2 == 1 ? -rank : rank;
-					order.JjEd(cursor.SjnK, value);
+					order.SetInt(cursor.SjnK, value);
 					rank++;
 				}
 				node.RApk(aA0I.IA0S(order));
@@ -431,7 +431,7 @@ namespace qAP9
 				{
 					Edge edge = edges[index];
 					queue.Add(edge.Target);
-					int position = order.FjE7(edge);
+					int position = order.GetInt(edge);
 					if (position > 0)
 					{
 						if (index != edges.Length - 1)
@@ -509,11 +509,11 @@ namespace qAP9
 				OrientTree(graph, Jh3E.oh3x((object)true), center, representation, bends);
 				for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
 				{
-					handled.EjEg(edges.SjnK, true);
+					handled.SetBool(edges.SjnK, true);
 				}
 				return;
 			}
-			Cqsf[] components = ahuU.a(graph, (IAMR)new RealEdgePredicate(dual));
+			Cqsf[] components = ahuU.a(graph, (IDataProvider)new RealEdgePredicate(dual));
 			for (int index = 0; index < components.Length; index++)
 			{
 				Cqsf component = components[index];
@@ -524,10 +524,10 @@ namespace qAP9
 				NqCc members = uhOT.EhOE(new bool[graph.yAmf()]);
 				for (gqJh nodes = component.iqsw(); nodes.vj5N(); nodes.fj57())
 				{
-					members.EjEg(nodes.qjnJ, true);
+					members.SetBool(nodes.qjnJ, true);
 				}
 				rAp6 root = component.CqsZ();
-				OrientTree(graph, (IAMR)members, root, representation, bends);
+				OrientTree(graph, (IDataProvider)members, root, representation, bends);
 				for (gqJh nodes = component.iqsw(); nodes.vj5N(); nodes.fj57())
 				{
 					rAp6 node = nodes.qjnJ;
@@ -537,12 +537,12 @@ namespace qAP9
 					}
 					for (fqJR edges = node.BApE(null); edges.vj5N(); edges.fj57())
 					{
-						handled.EjEg(edges.SjnK, true);
+						handled.SetBool(edges.SjnK, true);
 					}
 				}
 				for (gqJh nodes = component.iqsw(); nodes.vj5N(); nodes.fj57())
 				{
-					members.EjEg(nodes.qjnJ, false);
+					members.SetBool(nodes.qjnJ, false);
 				}
 			}
 		}
@@ -594,14 +594,14 @@ namespace qAP9
 						int nextAngle = lVTn.Vjew(next);
 						int total = angle + nextAngle - 1;
 						rAp6 source = edge.Source;
-						if (IsBridge(edge, dual) && (angle > 1 || nextAngle > 1 || source.XApW() == 3) && next != edge && !handled.VjEc(edge) && !handled.VjEc(next))
+						if (IsBridge(edge, dual) && (angle > 1 || nextAngle > 1 || source.XApW() == 3) && next != edge && !handled.GetBool(edge) && !handled.GetBool(next))
 						{
 							if (source.XApW() == 2 && total >= 2)
 							{
 								lVTn.a(edge, 2);
 								lVTn.a(next, 2);
-								handled.EjEg(edge, true);
-								handled.EjEg(next, true);
+								handled.SetBool(edge, true);
+								handled.SetBool(next, true);
 							}
 							else if (source.XApW() == 3 && CountPositiveAngles(source, lVTn) == 3 && IsBridge(next, dual))
 							{
@@ -628,9 +628,9 @@ namespace qAP9
 									lVTn.a(edge, 1);
 									lVTn.a(dual.p(next), 2);
 								}
-								handled.EjEg(edge, true);
-								handled.EjEg(next, true);
-								handled.EjEg(dual.p(next), true);
+								handled.SetBool(edge, true);
+								handled.SetBool(next, true);
+								handled.SetBool(dual.p(next), true);
 							}
 							else if (balance > 0)
 							{
@@ -638,8 +638,8 @@ namespace qAP9
 								{
 									lVTn.a(edge, 1);
 									lVTn.a(next, nextAngle + angle - 1);
-									handled.EjEg(edge, true);
-									handled.EjEg(next, true);
+									handled.SetBool(edge, true);
+									handled.SetBool(next, true);
 								}
 							}
 							else if (balance < 0)
@@ -648,23 +648,23 @@ namespace qAP9
 								{
 									lVTn.a(edge, 3);
 									lVTn.a(next, nextAngle + angle - 3);
-									handled.EjEg(edge, true);
-									handled.EjEg(next, true);
+									handled.SetBool(edge, true);
+									handled.SetBool(next, true);
 								}
 								else if (total == 2)
 								{
 									lVTn.a(edge, 2);
 									lVTn.a(next, nextAngle + angle - 2);
-									handled.EjEg(edge, true);
-									handled.EjEg(next, true);
+									handled.SetBool(edge, true);
+									handled.SetBool(next, true);
 								}
 							}
 							else if (total >= 2)
 							{
 								lVTn.a(edge, 2);
 								lVTn.a(next, nextAngle + angle - 2);
-								handled.EjEg(edge, true);
-								handled.EjEg(next, true);
+								handled.SetBool(edge, true);
+								handled.SetBool(next, true);
 							}
 						}
 						balance += GetAngleBendDelta(edge, lVTn);
@@ -868,7 +868,7 @@ namespace qAP9
 		private static int GetOrderDistance(Edge edge, XqXT order, eVYW dual)
 		{
 			Edge reverse = dual.n(edge);
-			return Math.Abs(order.FjE7(edge) - order.FjE7(reverse));
+			return Math.Abs(order.GetInt(edge) - order.GetInt(reverse));
 		}
 
 		private static int CountPositiveAngles(rAp6 node, mV0i representation)
@@ -889,11 +889,11 @@ namespace qAP9
 		private static void NumberFaceEdges(Edge start, XqXT order, eVYW dual)
 		{
 			int index = 0;
-			order.JjEd(start, index++);
+			order.SetInt(start, index++);
 			Edge edge = GetNextEdge(start, dual);
 			while (edge != start)
 			{
-				order.JjEd(edge, index++);
+				order.SetInt(edge, index++);
 				edge = GetNextEdge(edge, dual);
 			}
 		}
@@ -925,7 +925,7 @@ namespace qAP9
 
 		private static int GetBendBalance(Edge edge, XqXT bends)
 		{
-			string text = (string)bends.sjEN(edge);
+			string text = (string)bends.Get(edge);
 			if (text == null)
 			{
 				return 0;
@@ -1064,12 +1064,12 @@ namespace qAP9
 			while (faceCursor.vj5N())
 			{
 				VVY4 face = faceCursor.eu();
-				rAp6 faceVertex = (rAp6)faceVertices.sjEN(face);
+				rAp6 faceVertex = (rAp6)faceVertices.Get(face);
 				fqJR edges = face.b();
 				while (edges.vj5N())
 				{
 					Edge edge = edges.SjnK;
-					rAp6 nodeVertex = (rAp6)nodeVertices.sjEN(edge.Source);
+					rAp6 nodeVertex = (rAp6)nodeVertices.Get(edge.Source);
 					if (edge.Source.XApW() <= 4)
 					{
 						Edge angleEdge = network.fjbV(nodeVertex, faceVertex);
@@ -1085,9 +1085,9 @@ namespace qAP9
 						tVT8.Set(edge, angleEdge);
 					}
 					VVY4 adjacentFace = lVTn.d(lVTn.c(edge));
-					rAp6 adjacentVertex = (rAp6)faceVertices.sjEN(adjacentFace);
+					rAp6 adjacentVertex = (rAp6)faceVertices.Get(adjacentFace);
 					Edge bendEdge = network.fjbV(faceVertex, adjacentVertex);
-					costMap.JjEd(bendEdge, GetEdgeCost(edge));
+					costMap.SetInt(bendEdge, GetEdgeCost(edge));
 					vVTs.Set(edge, bendEdge);
 					capacities.Add(new zV6L(bendEdge, 10000));
 					edges.fj57();
@@ -1103,12 +1103,12 @@ namespace qAP9
 				{
 					if (!PVTS || node.YAp5() > 4)
 					{
-						rAp6 nodeVertex = (rAp6)nodeVertices.sjEN(node);
+						rAp6 nodeVertex = (rAp6)nodeVertices.Get(node);
 						fqJR edges = node.BApE(null);
 						while (edges.vj5N())
 						{
 							rAp6 helper = network.tjbA();
-							labels.Set(helper, "H(" + node + "," + labels.sjEN(faceVertices.sjEN(lVTn.d(edges.SjnK))) + ")");
+							labels.Set(helper, "H(" + node + "," + labels.Get(faceVertices.Get(lVTn.d(edges.SjnK))) + ")");
 							helperVertices.Set(edges.SjnK, helper);
 							Edge helperEdge = network.fjbV(helper, nodeVertex);
 							costMap.Set(helperEdge, sVTy);
@@ -1135,11 +1135,11 @@ namespace qAP9
 							labels.Set(leftVertex, "NC-L (" + previous.Target + "," + node + ")");
 							labels.Set(rightVertex, "NC-R (" + previous.Target + "," + node + ")");
 							int cost = GetEdgeCost(previous);
-							Edge leftEdge = network.fjbV((rAp6)faceVertices.sjEN(currentFace), (rAp6)helperVertices.sjEN(previous));
-							costMap.JjEd(leftEdge, cost);
+							Edge leftEdge = network.fjbV((rAp6)faceVertices.Get(currentFace), (rAp6)helperVertices.Get(previous));
+							costMap.SetInt(leftEdge, cost);
 							xVTD.Set(previous, leftEdge);
-							Edge rightEdge = network.fjbV((rAp6)faceVertices.sjEN(previousFace), (rAp6)helperVertices.sjEN(current));
-							costMap.JjEd(rightEdge, cost);
+							Edge rightEdge = network.fjbV((rAp6)faceVertices.Get(previousFace), (rAp6)helperVertices.Get(current));
+							costMap.SetInt(rightEdge, cost);
 							hVTa.Set(previous, rightEdge);
 							if (lastLeft != null)
 							{
@@ -1199,28 +1199,28 @@ namespace qAP9
 				Edge edge = edges.SjnK;
 				Edge reverse = lVTn.c(edges.SjnK);
 				builder.Length = 0;
-				object leftArc = xVTD.sjEN(edge);
-				int leftFlow = leftArc != null ? flow.FjE7(leftArc) : 0;
-				object rightArc = hVTa.sjEN(edge);
-				int rightFlow = rightArc != null ? flow.FjE7(rightArc) : 0;
+				object leftArc = xVTD.Get(edge);
+				int leftFlow = leftArc != null ? flow.GetInt(leftArc) : 0;
+				object rightArc = hVTa.Get(edge);
+				int rightFlow = rightArc != null ? flow.GetInt(rightArc) : 0;
 				a(builder, rightFlow, '<');
 				a(builder, leftFlow, '>');
-				int forwardFlow = flow.FjE7(vVTs.sjEN(edge));
-				int backwardFlow = flow.FjE7(vVTs.sjEN(reverse));
+				int forwardFlow = flow.GetInt(vVTs.Get(edge));
+				int backwardFlow = flow.GetInt(vVTs.Get(reverse));
 				a(builder, backwardFlow, '>');
 				a(builder, forwardFlow, '<');
-				object reverseLeftArc = xVTD.sjEN(reverse);
-				int reverseLeftFlow = reverseLeftArc != null ? flow.FjE7(reverseLeftArc) : 0;
-				object reverseRightArc = hVTa.sjEN(reverse);
-				int reverseRightFlow = reverseRightArc != null ? flow.FjE7(reverseRightArc) : 0;
+				object reverseLeftArc = xVTD.Get(reverse);
+				int reverseLeftFlow = reverseLeftArc != null ? flow.GetInt(reverseLeftArc) : 0;
+				object reverseRightArc = hVTa.Get(reverse);
+				int reverseRightFlow = reverseRightArc != null ? flow.GetInt(reverseRightArc) : 0;
 				a(builder, reverseLeftFlow, '<');
 				a(builder, reverseRightFlow, '>');
 				cVTZ += builder.Length;
 				bends.Set(edge, builder.ToString());
-				object angleArc = tVT8.sjEN(edge);
-				int angleFlow = angleArc != null ? flow.FjE7(angleArc) : 0;
-				object helperArc = WVTI.sjEN(edge);
-				int helperFlow = helperArc != null ? flow.FjE7(helperArc) : 0;
+				object angleArc = tVT8.Get(edge);
+				int angleFlow = angleArc != null ? flow.GetInt(angleArc) : 0;
+				object helperArc = WVTI.Get(edge);
+				int helperFlow = helperArc != null ? flow.GetInt(helperArc) : 0;
 				lVTn.a(edge, angleFlow - helperFlow + 1);
 			}
 			cVTZ /= 2;
@@ -1237,7 +1237,7 @@ namespace qAP9
 
 		protected virtual void a(mV0i representation, XqXT bends)
 		{
-			bVi3.a(WVTL, representation, (IAMR)new BendStringPredicate(bends), bends);
+			bVi3.a(WVTL, representation, (IDataProvider)new BendStringPredicate(bends), bends);
 		}
 
 		protected static void a(StringBuilder builder, int count, char character)

@@ -134,11 +134,11 @@ namespace qAP9
 			{
 				Edge edge = (Edge)x;
 				Edge edge2 = (Edge)y;
-				return subtreeSizes.FjE7(edge2.Target) - subtreeSizes.FjE7(edge.Target);
+				return subtreeSizes.GetInt(edge2.Target) - subtreeSizes.GetInt(edge.Target);
 			}
 		}
 
-		private sealed class RealEdgePredicate : tA3v
+		private sealed class RealEdgePredicate : DataProviderBase
 		{
 			private readonly eVYW dual;
 
@@ -147,7 +147,7 @@ namespace qAP9
 				this.dual = dual;
 			}
 
-			public override bool VjEc(object item)
+			public override bool GetBool(object item)
 			{
 				return item is Edge && !dual.Sj52((Edge)item);
 			}
@@ -239,7 +239,7 @@ namespace qAP9
 			}
 		}
 
-		private class BendStringPredicate : tA3v
+		private class BendStringPredicate : DataProviderBase
 		{
 			private readonly XqXT bends;
 
@@ -248,9 +248,9 @@ namespace qAP9
 				this.bends = bends;
 			}
 
-			public override bool VjEc(object item)
+			public override bool GetBool(object item)
 			{
-				object obj = bends.sjEN(item);
+				object obj = bends.Get(item);
 				return obj is string && ((string)obj).Length > 0;
 			}
 		}

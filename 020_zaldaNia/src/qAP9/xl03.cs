@@ -30,10 +30,10 @@ namespace qAP9
                 graphState.nYq9();
                 if (graph.vAmy() > 0) {
                     xA2d affectedEdgeFinder = null;
-                    IAMR originalAffectedEdges = graph.ijb7(Ol0O);
+                    IDataProvider originalAffectedEdges = graph.ijb7(Ol0O);
                     if (Bj7v() == Il6E.PathAsNeeded) {
                         affectedEdgeFinder = new xA2d(this);
-                        IAMR affectedEdges = affectedEdgeFinder.a(graph, (jAYF)this, (IAMR)new AffectedEdgesPredicate(originalAffectedEdges));
+                        IDataProvider affectedEdges = affectedEdgeFinder.a(graph, (jAYF)this, (IDataProvider)new AffectedEdgesPredicate(originalAffectedEdges));
                         if (affectedEdges != null) {
                             graph.ujeh(Ol0O, affectedEdges);
                         }
@@ -108,11 +108,11 @@ namespace qAP9
         [NotNull]
         public static readonly phhg<bool> Ol0O = new phhg<bool>(typeof(xl03), "ChannelEdgeRouter", "AffectedEdgesDpKey");
         private static readonly ThhK<bool> nodeSizeCheckedKey = new ThhK<bool>(typeof(xl03), "ChannelEdgeRouter", "ChannelEdgeRouterNodeSizeCheckedDpKey");
-        private sealed class AffectedEdgesPredicate : tA3v
+        private sealed class AffectedEdgesPredicate : DataProviderBase
         {
-            private readonly IAMR affectedEdges;
-            public AffectedEdgesPredicate(IAMR affectedEdges) { this.affectedEdges = affectedEdges; }
-            public override bool VjEc(object a) { return affectedEdges == null || affectedEdges.VjEc(a); }
+            private readonly IDataProvider affectedEdges;
+            public AffectedEdgesPredicate(IDataProvider affectedEdges) { this.affectedEdges = affectedEdges; }
+            public override bool GetBool(object a) { return affectedEdges == null || affectedEdges.GetBool(a); }
         }
         internal class wl0T : YA7V
         {

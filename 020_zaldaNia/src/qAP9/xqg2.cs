@@ -97,13 +97,13 @@ namespace qAP9
       for (gqJh cursor = g.LApb(); cursor.vj5N(); cursor.fj57())
       {
         Node node = cursor.qjnJ;
-        savedRadii.qjEx(node, this.cjnp(node).slPt);
+        savedRadii.SetDouble(node, this.cjnp(node).slPt);
       }
       int startRadius = this.FindStartRadius(g, order);
       for (gqJh cursor = g.LApb(); cursor.vj5N(); cursor.fj57())
       {
         Node node = cursor.qjnJ;
-        this.cjnp(node).slPt = savedRadii.yjEk(node);
+        this.cjnp(node).slPt = savedRadii.GetDouble(node);
       }
       double best = double.MaxValue;
       double maxDeviation = this.jqgc;
@@ -121,7 +121,7 @@ namespace qAP9
           {
             zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge) edges.SjnK;
             Node target = edge.Target;
-            double preferred = this.gqgN.yjEk((object) edge);
+            double preferred = this.gqgN.GetDouble((object) edge);
             oqgx.LlPX info = this.cjnp(target);
             double actual = extent + info.JlPr + info.XlPC;
             if (deviation < Math.Abs(actual - preferred))
@@ -149,7 +149,7 @@ namespace qAP9
         for (gqJh cursor = g.LApb(); cursor.vj5N(); cursor.fj57())
         {
           Node node = cursor.qjnJ;
-          this.cjnp(node).slPt = savedRadii.yjEk(node);
+          this.cjnp(node).slPt = savedRadii.GetDouble(node);
         }
         if (extent > bound && span < 360.0)
           span += 10.0;
@@ -173,7 +173,7 @@ namespace qAP9
         zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge) current.AhGX;
         Node target = edge.Target;
         oqgx.LlPX info = this.cjnp(target);
-        double preferred = this.gqgN.yjEk((object) edge);
+        double preferred = this.gqgN.GetDouble((object) edge);
         double shift = preferred - (position + info.XlPC);
         if (shift >= 0.0 && preferred + info.tlPK >= upper)
         {
@@ -240,7 +240,7 @@ namespace qAP9
         return false;
       if (A_0.XApW() == 0)
         return false;
-      return this.gqgN.sjEN(A_0.GApt) != null;
+      return this.gqgN.Get(A_0.GApt) != null;
     }
 
     private sealed class DescendingComparer : IComparer<object>
@@ -254,8 +254,8 @@ namespace qAP9
 
       public int Compare(object g, object h)
       {
-        double num1 = this.owner.pqg7.yjEk(g);
-        double num2 = this.owner.pqg7.yjEk(h);
+        double num1 = this.owner.pqg7.GetDouble(g);
+        double num2 = this.owner.pqg7.GetDouble(h);
         if (num1 > num2)
           return -1;
         return num1 < num2 ? 1 : 0;

@@ -233,7 +233,7 @@ namespace qAP9
 			private readonly CellForce cellForce;
 			internal sealed class GridAlignmentStage : BVse
 			{
-				private void BreakCycles(zaldaNia.Algorithms.Graph graph, IAMR isNodeVertex)
+				private void BreakCycles(zaldaNia.Algorithms.Graph graph, IDataProvider isNodeVertex)
 				{
 					if (ihRE.fhRe(graph))
 						return;
@@ -247,9 +247,9 @@ namespace qAP9
 						{
 							zaldaNia.Algorithms.Edge edge = cycleEdges.SjnK;
 							rAp6 source = edge.Source;
-							if (!isNodeVertex.VjEc(source))
+							if (!isNodeVertex.GetBool(source))
 								continue;
-							if (isNodeVertex.VjEc(edge.Target))
+							if (isNodeVertex.GetBool(edge.Target))
 								continue;
 							sources.Add(source);
 							Phhn hidden = new Phhn();
@@ -259,7 +259,7 @@ namespace qAP9
 							for (fqJR adjacent = source.mApB(null); adjacent.vj5N(); adjacent.fj57())
 							{
 								zaldaNia.Algorithms.Edge other = adjacent.SjnK;
-								if (!isNodeVertex.VjEc(other.Source))
+								if (!isNodeVertex.GetBool(other.Source))
 								{
 									hidden.Add(other);
 									hider.xjbP(other);
@@ -271,7 +271,7 @@ namespace qAP9
 					for (gqJh sourceCursor = sources.iqsw(); sourceCursor.vj5N(); sourceCursor.fj57())
 					{
 						rAp6 source = sourceCursor.qjnJ;
-						Phhn hidden = (Phhn) hiddenEdges.sjEN(source);
+						Phhn hidden = (Phhn) hiddenEdges.Get(source);
 						hider.XY6N(hidden);
 						if (!ihRE.fhRe(graph))
 						{
@@ -343,7 +343,7 @@ namespace qAP9
 							{
 								length = gqw7.a(System.Math.Ceiling(node.lk() - previousNode.lk()));
 							}
-							minLengths.JjEd(edge, length);
+							minLengths.SetInt(edge, length);
 						}
 						previousNode = node;
 						previousVertex = vertex;
@@ -369,7 +369,7 @@ namespace qAP9
 						{
 							zaldaNia.Algorithms.Edge edge = constraintGraph.fjbV(previousLineVertex, lineVertex);
 							int spacing = gqw7.a(System.Math.Ceiling(owner.GetLineSpacing(i - 1, forRows)));
-							minLengths.JjEd(edge, spacing);
+							minLengths.SetInt(edge, spacing);
 							totalSpacing += spacing;
 						}
 						for (WVYw before = line.GetNodesBefore().Cursor(); before.vj5N(); before.fj57())
@@ -380,7 +380,7 @@ namespace qAP9
 								rAp6 vertex = (rAp6) vertices.get_Item(node);
 								zaldaNia.Algorithms.Edge edge = constraintGraph.fjbV(vertex, lineVertex);
 								int length = gqw7.a(System.Math.Ceiling(line.GetSpacingBefore() + node.lt()));
-								minLengths.JjEd(edge, length);
+								minLengths.SetInt(edge, length);
 							}
 						}
 						for (WVYw after = line.GetNodesAfter().Cursor(); after.vj5N(); after.fj57())
@@ -391,12 +391,12 @@ namespace qAP9
 								rAp6 vertex = (rAp6) vertices.get_Item(node);
 								zaldaNia.Algorithms.Edge edge = constraintGraph.fjbV(lineVertex, vertex);
 								int length = gqw7.a(System.Math.Ceiling(line.GetSpacingAfter() + node.lt()));
-								minLengths.JjEd(edge, length);
+								minLengths.SetInt(edge, length);
 							}
 						}
 						previousLineVertex = lineVertex;
 					}
-					IAMR isNodeVertex = new NodeVertexPredicate(vertexInfo);
+					IDataProvider isNodeVertex = new NodeVertexPredicate(vertexInfo);
 					BreakCycles(constraintGraph, isNodeVertex);
 					if (!AhRC.khRs(constraintGraph))
 					{
@@ -410,29 +410,29 @@ namespace qAP9
 					for (int i = 0; i < edges.Length; ++i)
 					{
 						zaldaNia.Algorithms.Edge edge = edges[i];
-						ConstraintVertex source = (ConstraintVertex) vertexInfo.sjEN(edge.Source);
-						ConstraintVertex target = (ConstraintVertex) vertexInfo.sjEN(edge.Target);
+						ConstraintVertex source = (ConstraintVertex) vertexInfo.Get(edge.Source);
+						ConstraintVertex target = (ConstraintVertex) vertexInfo.Get(edge.Target);
 						if (source.IsNodeVertex() && target.IsNodeVertex())
 						{
-							costs.JjEd(edge, nodeEdgeCost);
+							costs.SetInt(edge, nodeEdgeCost);
 							continue;
 						}
 						SplitEdge(constraintGraph, edge, minLengths, costs);
-						minLengths.JjEd(edge, 0);
-						costs.JjEd(edge, 0);
+						minLengths.SetInt(edge, 0);
+						costs.SetInt(edge, 0);
 					}
 					NqCc layers = uhOT.chOk();
 					ohYl.JhYh(constraintGraph, layers, costs, minLengths, long.MaxValue);
-					ConstraintVertex reference = (ConstraintVertex) vertexInfo.sjEN(previousVertex);
+					ConstraintVertex reference = (ConstraintVertex) vertexInfo.Get(previousVertex);
 					double referencePosition = forRows ? reference.GetNode().ll() : reference.GetNode().lk();
-					double offset = referencePosition - layers.FjE7(previousVertex);
+					double offset = referencePosition - layers.GetInt(previousVertex);
 					for (gqJh vertexCursor = constraintGraph.Vjbm(); vertexCursor.vj5N(); vertexCursor.fj57())
 					{
 						rAp6 vertex = vertexCursor.qjnJ;
-						ConstraintVertex info = (ConstraintVertex) vertexInfo.sjEN(vertex);
+						ConstraintVertex info = (ConstraintVertex) vertexInfo.Get(vertex);
 						if (info == null || info.IsNodeVertex())
 							continue;
-						int layer = layers.FjE7(vertex);
+						int layer = layers.GetInt(vertex);
 						if (forRows)
 						{
 							info.GetNode().b(layer + offset);
@@ -448,11 +448,11 @@ namespace qAP9
 				{
 					rAp6 dummy = graph.tjbA();
 					zaldaNia.Algorithms.Edge first = graph.fjbV(edge.Source, dummy);
-					minLengths.JjEd(first, minLengths.FjE7(edge));
-					costs.JjEd(first, 0);
+					minLengths.SetInt(first, minLengths.GetInt(edge));
+					costs.SetInt(first, 0);
 					zaldaNia.Algorithms.Edge second = graph.fjbV(edge.Target, dummy);
-					minLengths.JjEd(second, 0);
-					costs.JjEd(second, 1);
+					minLengths.SetInt(second, 0);
+					costs.SetInt(second, 1);
 				}
 				
 				public void kjJh(fVsQ context, iVD8 layoutData)
@@ -573,7 +573,7 @@ namespace qAP9
 					}
                     private readonly bool byY;
 				}
-				private sealed class NodeVertexPredicate : tA3v
+				private sealed class NodeVertexPredicate : DataProviderBase
 				{
 					private readonly NqCc vertexInfo;
 					public NodeVertexPredicate(NqCc vertexInfo)
@@ -581,9 +581,9 @@ namespace qAP9
 						this.vertexInfo = vertexInfo;
 					}
 
-					public override bool VjEc(object value)
+					public override bool GetBool(object value)
 					{
-						return ((ConstraintVertex) vertexInfo.sjEN(value)).IsNodeVertex();
+						return ((ConstraintVertex) vertexInfo.Get(value)).IsNodeVertex();
 					}
 				}
 			}
@@ -651,7 +651,7 @@ namespace qAP9
 						zhHu lastRow = owner.rows[owner.rows.Length - 1];
 						double lastRowHeight = System.Math.Max(lastRow.JYTH(), bounds.sjsb() + lastRow.jYTR() - lastRow.IYFi());
 						lastRow.SYTY(lastRowHeight);
-						oVwA.a(graph, hasConstrainedNodes, (Hlxf) null, (IAMR) null);
+						oVwA.a(graph, hasConstrainedNodes, (Hlxf) null, (IDataProvider) null);
 						columnLineNodes = null;
 						rowLineNodes = null;
 						owner.columns = null;
@@ -728,7 +728,7 @@ namespace qAP9
 						}
 						owner.maxNodeRadius = 0;
 						LqyC graph = layoutData.k5();
-						IAMR cellIds = graph.ijb7(TlzK.slza);
+						IDataProvider cellIds = graph.ijb7(TlzK.slza);
 						constrainedNodes = uhOT.chOk();
 						hasConstrainedNodes = false;
 						gqJh nodes = graph.Vjbm();
@@ -737,11 +737,11 @@ namespace qAP9
 							rAp6 node = nodes.qjnJ;
 							iVD8.DV8p data = layoutData.b(node);
 							bool constrained = yVwX.IsConstrainedNode(data);
-							constrainedNodes.EjEg(node, constrained);
+							constrainedNodes.SetBool(node, constrained);
 							hasConstrainedNodes |= constrained;
 							if (!yVwX.IsGridLineNode(data))
 							{
-								ihHA cell = (ihHA) cellIds.sjEN(node);
+								ihHA cell = (ihHA) cellIds.Get(node);
 								owner.boundsMap.set_Item(data, new CellBounds(owner, data, cell));
 							}
 							nodes.fj57();

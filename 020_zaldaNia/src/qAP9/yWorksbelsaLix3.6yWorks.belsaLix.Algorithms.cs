@@ -126,10 +126,10 @@ namespace qAP9
 
         protected virtual double HjZq([NotNull] rAp6 localRoot)
         {
-            IAMR provider = nlPj.ijb7(LlPq);
+            IDataProvider provider = nlPj.ijb7(LlPq);
             if (provider != null)
             {
-                object data = provider.sjEN(localRoot);
+                object data = provider.Get(localRoot);
                 if (data is System.IConvertible convertible)
                 {
                     return gqw7.f(convertible);
@@ -259,7 +259,7 @@ namespace qAP9
                 while (childEnum.vj5N())
                 {
                     rAp6 child = childEnum.qjnJ;
-                    vlPV.SubtreeInfo childData = (vlPV.SubtreeInfo)nodeInfos.sjEN(child);
+                    vlPV.SubtreeInfo childData = (vlPV.SubtreeInfo)nodeInfos.Get(child);
                     rectArray[i++] = new DqDb(0.0, 0.0, childData.Width + hDist, childData.Height + vDist);
                     childEnum.fj57();
                 }
@@ -270,7 +270,7 @@ namespace qAP9
                 while (childEnum.vj5N())
                 {
                     rAp6 child = childEnum.qjnJ;
-                    vlPV.SubtreeInfo childData = (vlPV.SubtreeInfo)nodeInfos.sjEN(child);
+                    vlPV.SubtreeInfo childData = (vlPV.SubtreeInfo)nodeInfos.Get(child);
                     DqDb childRect = rectArray[i++];
                     childData.OffsetX = childRect.LqDN;
                     childData.OffsetY = childRect.xqD7;
@@ -283,7 +283,7 @@ namespace qAP9
                 while (childEnum.vj5N())
                 {
                     rAp6 child = childEnum.qjnJ;
-                    vlPV.SubtreeInfo childData = (vlPV.SubtreeInfo)nodeInfos.sjEN(child);
+                    vlPV.SubtreeInfo childData = (vlPV.SubtreeInfo)nodeInfos.Get(child);
                     rectArray[i++] = new DqDb(0.0, 0.0, childData.Height + vDist, childData.Width + hDist);
                     childEnum.fj57();
                 }
@@ -295,7 +295,7 @@ namespace qAP9
                 while (childEnum.vj5N())
                 {
                     rAp6 child = childEnum.qjnJ;
-                    vlPV.SubtreeInfo childData = (vlPV.SubtreeInfo)nodeInfos.sjEN(child);
+                    vlPV.SubtreeInfo childData = (vlPV.SubtreeInfo)nodeInfos.Get(child);
                     DqDb childRect = rectArray[i++];
                     childData.OffsetX = childRect.xqD7;
                     childData.OffsetY = childRect.LqDN;
@@ -303,7 +303,7 @@ namespace qAP9
                 }
             }
 
-            vlPV.SubtreeInfo rootData = (vlPV.SubtreeInfo)nodeInfos.sjEN(localRoot);
+            vlPV.SubtreeInfo rootData = (vlPV.SubtreeInfo)nodeInfos.Get(localRoot);
             rootData.RowCount = numberOfRows;
             return new Bhm5(rect.Aj2A - rect.X - hDist, rect.Vj2V - rect.Y - vDist);
         }
@@ -316,7 +316,7 @@ namespace qAP9
                 rAp6 n = q.GqsS();
                 if (!treeStructure.e(n))
                 {
-                    vlPV.SubtreeInfo p1 = (vlPV.SubtreeInfo)nodeInfos.sjEN(n);
+                    vlPV.SubtreeInfo p1 = (vlPV.SubtreeInfo)nodeInfos.Get(n);
                     PluV placement = ujZG(n);
                     gluh pCRPolicy = mjZR(n);
                     double x;
@@ -368,7 +368,7 @@ namespace qAP9
                     while (subtreeIterator.vj5N())
                     {
                         rAp6 currentNode = subtreeIterator.SjnK.Target;
-                        vlPV.SubtreeInfo pf = (vlPV.SubtreeInfo)nodeInfos.sjEN(currentNode);
+                        vlPV.SubtreeInfo pf = (vlPV.SubtreeInfo)nodeInfos.Get(currentNode);
                         nlPj.Hje1(currentNode, x + pf.OffsetX, y + pf.OffsetY);
                         q.zqOU(currentNode);
                         subtreeIterator.fj57();
@@ -387,7 +387,7 @@ namespace qAP9
 
         protected virtual void ijZh([NotNull] RAY7 edgeLayout, [NotNull] rAp6 localRoot, [NotNull] rAp6 child, PluV placement, gluh pCRPolicy)
         {
-            vlPV.SubtreeInfo localRootData = (vlPV.SubtreeInfo)nodeInfos.sjEN(localRoot);
+            vlPV.SubtreeInfo localRootData = (vlPV.SubtreeInfo)nodeInfos.Get(localRoot);
             double localRootWidth = nlPj.rjam(localRoot);
             double localRootHeight = nlPj.Cjap(localRoot);
             double startX;
@@ -445,10 +445,10 @@ namespace qAP9
 
         protected virtual gluh mjZR([NotNull] object localRoot)
         {
-            IAMR provider = nlPj.ijb7(BlPh);
+            IDataProvider provider = nlPj.ijb7(BlPh);
             if (provider != null)
             {
-                object data = provider.sjEN(localRoot);
+                object data = provider.Get(localRoot);
                 if (data == null)
                 {
                     return ijZ3();
@@ -464,10 +464,10 @@ namespace qAP9
 
         protected virtual PluV ujZG([NotNull] object localRoot)
         {
-            IAMR provider = nlPj.ijb7(blPl);
+            IDataProvider provider = nlPj.ijb7(blPl);
             if (provider != null)
             {
-                object data = provider.sjEN(localRoot);
+                object data = provider.Get(localRoot);
                 if (data == null)
                 {
                     return VjZj();
@@ -593,9 +593,9 @@ namespace qAP9
             {
                 zaldaNia.Algorithms.Edge e1 = (zaldaNia.Algorithms.Edge)first;
                 zaldaNia.Algorithms.Edge e2 = (zaldaNia.Algorithms.Edge)second;
-                IAMR cacheProvider = e1.Graph.ijb7(tlPe.DlPb);
-                bool target1AssistantNode = cacheProvider != null && cacheProvider.VjEc(e1.Target);
-                bool target2AssistantNode = cacheProvider != null && cacheProvider.VjEc(e2.Target);
+                IDataProvider cacheProvider = e1.Graph.ijb7(tlPe.DlPb);
+                bool target1AssistantNode = cacheProvider != null && cacheProvider.GetBool(e1.Target);
+                bool target2AssistantNode = cacheProvider != null && cacheProvider.GetBool(e2.Target);
                 if (target1AssistantNode == target2AssistantNode)
                 {
                     if (target1AssistantNode)
@@ -687,11 +687,11 @@ namespace qAP9
         }
 
         [NotNull]
-        public override IlmA.nlpX njbw([NotNull] IAMR nodeShapeProvider, [NotNull] IAMR subtreeShapeProvider, [NotNull] LqyC graph, [NotNull] rAp6 localRoot, hl3A b)
+        public override IlmA.nlpX njbw([NotNull] IDataProvider nodeShapeProvider, [NotNull] IDataProvider subtreeShapeProvider, [NotNull] LqyC graph, [NotNull] rAp6 localRoot, hl3A b)
         {
             if (localRoot.XApW() == 0)
             {
-                return (IlmA.nlpX)nodeShapeProvider.sjEN(localRoot);
+                return (IlmA.nlpX)nodeShapeProvider.Get(localRoot);
             }
 
             this.gAFp = nodeShapeProvider;
@@ -714,13 +714,13 @@ namespace qAP9
 
         private static zaldaNia.Algorithms.Edge FindFirstNonAssistantEdge(LqyC graph, rAp6 localRoot)
         {
-            IAMR assistantProvider = graph.ijb7(DlPb);
+            IDataProvider assistantProvider = graph.ijb7(DlPb);
             zaldaNia.Algorithms.Edge child = localRoot.GApt;
             while (child != null)
             {
                 if (assistantProvider != null)
                 {
-                    if (assistantProvider.VjEc(child.Target) == false)
+                    if (assistantProvider.GetBool(child.Target) == false)
                     {
                         return child;
                     }
@@ -799,10 +799,10 @@ namespace qAP9
                 subtreeRootLayout.Mjem(1.0, 1.0);
                 subtreeRootLayout.Hje1(0.0, 0.0);
                 nodeDataMap.Set(subtreeRoot, this.subtreeRootData);
-                IAMR cacheProvider = this.graph.ijb7(DlPb);
+                IDataProvider cacheProvider = this.graph.ijb7(DlPb);
                 if (this.localRoot.XApW() > 0)
                 {
-                    System.Collections.Generic.IComparer<object> comparator = (System.Collections.Generic.IComparer<object>)comparatorMap.sjEN(this.localRoot);
+                    System.Collections.Generic.IComparer<object> comparator = (System.Collections.Generic.IComparer<object>)comparatorMap.Get(this.localRoot);
                     comparatorMap.Set(this.localRoot, new tlPe.NeutralComparer());
                     comparatorMap.Set(subtreeRoot, comparator);
                     if (comparator != null)
@@ -811,7 +811,7 @@ namespace qAP9
                         zaldaNia.Algorithms.Edge edge = this.localRoot.GApt;
                         while (edge != null)
                         {
-                            if (cacheProvider == null || !cacheProvider.VjEc(edge.Target))
+                            if (cacheProvider == null || !cacheProvider.GetBool(edge.Target))
                             {
                                 orderedEdges.Add(edge);
                             }
@@ -835,7 +835,7 @@ namespace qAP9
                         while (childEdge != null)
                         {
                             zaldaNia.Algorithms.Edge next = childEdge.gAyd;
-                            if (cacheProvider == null || !cacheProvider.VjEc(childEdge.Target))
+                            if (cacheProvider == null || !cacheProvider.GetBool(childEdge.Target))
                             {
                                 this.graph.xjbG(childEdge, subtreeRoot, childEdge.Target);
                             }

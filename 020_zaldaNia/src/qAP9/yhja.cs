@@ -66,7 +66,7 @@ namespace qAP9
         public IList<Hhh9> mhjD(
               [NotNull] rAp6 node)
         {
-            IList<Hhh9> list = (IList<Hhh9>)nodeFaces.sjEN(node);
+            IList<Hhh9> list = (IList<Hhh9>)nodeFaces.Get(node);
             return list ?? Eqfc.Iqft<Hhh9>.NqfL;
         }
 
@@ -77,7 +77,7 @@ namespace qAP9
         public Hhh9[] qhj8(
               [NotNull] Edge edge)
         {
-            Hhh9 fe = (Hhh9)edgeDarts.sjEN(edge);
+            Hhh9 fe = (Hhh9)edgeDarts.Get(edge);
             return new[] { fe, fe.bhhv };
         }
 
@@ -89,7 +89,7 @@ namespace qAP9
               [NotNull] Hhh9 dart)
         {
             Edge edge = embedding.p(dart.a());
-            return (Hhh9)embeddingDarts.sjEN(edge);
+            return (Hhh9)embeddingDarts.Get(edge);
         }
 
         /// <summary>
@@ -100,7 +100,7 @@ namespace qAP9
               [NotNull] Hhh9 dart)
         {
             Edge edge = embedding.q(dart.a());
-            return (Hhh9)embeddingDarts.sjEN(edge);
+            return (Hhh9)embeddingDarts.Get(edge);
         }
 
         /// <summary>
@@ -172,7 +172,7 @@ namespace qAP9
         /// Refines the embedding information from <paramref name="planarEmbedding"/>
         /// to the original graph. Subsequently, every face is processed.
         /// </summary>
-        private void AssignFaces(Graph copy, IAMR nodeMap, IAMR edgeMap, XV3n planarEmbedding)
+        private void AssignFaces(Graph copy, IDataProvider nodeMap, IDataProvider edgeMap, XV3n planarEmbedding)
         {
             VVY4 faceInformation = planarEmbedding.l();
             for (FVuA it = planarEmbedding.Kj26(); it.vj5N(); it.fj57())
@@ -193,12 +193,12 @@ namespace qAP9
             for (gqJh it3 = copy.Vjbm(); it3.vj5N(); it3.fj57())
             {
                 rAp6 oe = it3.qjnJ;
-                rAp6 er = (rAp6)nodeMap.sjEN(oe);
+                rAp6 er = (rAp6)nodeMap.Get(oe);
                 IList<object> l = new Lqf3();
                 nodeFaces.Set(er, Eqfc.a(l));
                 for (fqJR it4 = oe.BApE(null); it4.vj5N(); it4.fj57())
                 {
-                    l.Add(embeddingDarts.sjEN(it4.SjnK));
+                    l.Add(embeddingDarts.Get(it4.SjnK));
                 }
             }
         }
@@ -207,7 +207,7 @@ namespace qAP9
         /// Creates a face by refining the results of <paramref name="planarEmbedding"/>
         /// to the input graph. 
         /// </summary>
-        private IList<Hhh9> CreateFace(VVY4 face, IAMR edgeMap, XV3n planarEmbedding,
+        private IList<Hhh9> CreateFace(VVY4 face, IDataProvider edgeMap, XV3n planarEmbedding,
               XqXT dartMap)
         {
             // create array list that stores the face edges
@@ -219,19 +219,19 @@ namespace qAP9
                 Edge e = it2.SjnK;
                 bool reversed = planarEmbedding.Sj52(e);
                 Edge e2 = (!reversed) ? e : planarEmbedding.n(e);
-                Edge original = (Edge)edgeMap.sjEN(e2);
+                Edge original = (Edge)edgeMap.Get(e2);
 
                 Hhh9 dart = new Hhh9(original, reversed, result, e);
 
                 dartMap.Set(e, dart);
                 // set edge in original to face mapping
-                if (edgeDarts.sjEN(original) == null)
+                if (edgeDarts.Get(original) == null)
                 {
                     edgeDarts.Set(original, dart);
                 }
                 else
                 {
-                    Hhh9 dart2 = (Hhh9)edgeDarts.sjEN(original);
+                    Hhh9 dart2 = (Hhh9)edgeDarts.Get(original);
                     dart2.a(dart);
                     dart.a(dart2);
                 }

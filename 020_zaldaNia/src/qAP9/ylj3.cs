@@ -38,7 +38,7 @@ namespace qAP9 {
           } else {
             direction = hl3A.qj13;
           }
-          connectorMap.JjEd(child, CjiV(direction));
+          connectorMap.SetInt(child, CjiV(direction));
           count++;
         }
       } finally {

@@ -52,10 +52,10 @@ namespace qAP9
 		protected virtual void DjIb([NotNull] LqyC graph)
 		{
 			double eps = 0.001;
-			IAMR sourceCalculators = graph.ijb7(alH5.PlHo);
-			IAMR targetCalculators = graph.ijb7(alH5.elHW);
-			IAMR sourceConstraints = graph.ijb7(Ulh1.Wlhm);
-			IAMR targetConstraints = graph.ijb7(Ulh1.Rlhp);
+			IDataProvider sourceCalculators = graph.ijb7(alH5.PlHo);
+			IDataProvider targetCalculators = graph.ijb7(alH5.elHW);
+			IDataProvider sourceConstraints = graph.ijb7(Ulh1.Wlhm);
+			IDataProvider targetConstraints = graph.ijb7(Ulh1.Rlhp);
 
 			fqJR it = graph.Cjbp();
 			while (it.vj5N())
@@ -66,7 +66,7 @@ namespace qAP9
 				NlHg calculator = null;
 				if (sourceCalculators != null && !IsStrong(sourceConstraints, edge))
 				{
-					calculator = (NlHg) sourceCalculators.sjEN(edge);
+					calculator = (NlHg) sourceCalculators.Get(edge);
 				}
 				if (calculator != null)
 				{
@@ -105,7 +105,7 @@ namespace qAP9
 				calculator = null;
 				if (targetCalculators != null && !IsStrong(targetConstraints, edge))
 				{
-					calculator = (NlHg) targetCalculators.sjEN(edge);
+					calculator = (NlHg) targetCalculators.Get(edge);
 				}
 				if (calculator != null)
 				{
@@ -140,9 +140,9 @@ namespace qAP9
 
 		protected virtual bool JjIi(double x1, double y1, double x2, double y2) => System.Math.Abs(x1 - x2) < bllM && System.Math.Abs(y1 - y2) < bllM;
 
-		private static bool IsStrong(IAMR constraints, Edge edge)
+		private static bool IsStrong(IDataProvider constraints, Edge edge)
 		{
-			return constraints != null && constraints.sjEN(edge) is Jlly constraint && constraint.VjIt();
+			return constraints != null && constraints.Get(edge) is Jlly constraint && constraint.VjIt();
 		}
 
 		private void StorePortParameters(LqyC graph, Edge edge)
@@ -719,8 +719,8 @@ namespace qAP9
 		[CanBeNull]
 		public static Jlly zllz([NotNull] LqyC graph, [NotNull] Edge e)
 		{
-			IAMR dp = graph.ijb7(Ulh1.Wlhm);
-			return (dp is null) ? null : (Jlly) dp.sjEN(e);
+			IDataProvider dp = graph.ijb7(Ulh1.Wlhm);
+			return (dp is null) ? null : (Jlly) dp.Get(e);
 		}
 
 		/// <summary>
@@ -732,8 +732,8 @@ namespace qAP9
 		[CanBeNull]
 		public static Jlly QlhH([NotNull] LqyC graph, [NotNull] Edge e)
 		{
-			IAMR dp = graph.ijb7(Ulh1.Rlhp);
-			return (dp is null) ? null : (Jlly) dp.sjEN(e);
+			IDataProvider dp = graph.ijb7(Ulh1.Rlhp);
+			return (dp is null) ? null : (Jlly) dp.Get(e);
 		}
 
 		public override int GetHashCode()

@@ -115,9 +115,9 @@ namespace qAP9
 			fhpl targetPoint = graph.wjaN(edge);
 			if (!targetPoint.Equals(sourcePoint))
 			{
-				if (firstInSegment != null && spacings != null && spacings.yjEk(edge.Target) > 0.0)
+				if (firstInSegment != null && spacings != null && spacings.GetDouble(edge.Target) > 0.0)
 				{
-					double num = spacings.yjEk(edge.Target) - 30.0;
+					double num = spacings.GetDouble(edge.Target) - 30.0;
 					fhpl data = new fhpl(targetPoint.rhp3, targetPoint.LhpO - num * 0.5);
 					chainInfo.a(firstInSegment, data);
 					fhpl data2 = new fhpl(targetPoint.rhp3, targetPoint.LhpO + num * 0.5);
@@ -279,7 +279,7 @@ namespace qAP9
 			{
 				return null;
 			}
-			IAMR assignToSourceLane = graph.ijb7("com.zaldania.jalsatro.bpmn.layout.BpmnLayouter.ASSIGN_DUMMIES_TO_SOURCE_LANE");
+			IDataProvider assignToSourceLane = graph.ijb7("com.zaldania.jalsatro.bpmn.layout.BpmnLayouter.ASSIGN_DUMMIES_TO_SOURCE_LANE");
 			lqT7 constraints = lqT7.a(graph);
 			Edge data = nodeInfos.Ajgf(edge).Yjgo();
 			bool flag = constraints != null && constraints.a(data);
@@ -302,7 +302,7 @@ namespace qAP9
 				oVhv targetInfo =
 					nodeInfos.rjgw(edge.Target)
 					;
-				if (assignToSourceLane.VjEc(edge))
+				if (assignToSourceLane.GetBool(edge))
 				{
 					if (edgeInfo.njtM())
 					{

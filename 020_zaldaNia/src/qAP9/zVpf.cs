@@ -361,7 +361,7 @@ namespace qAP9
         /// Creates group nodes for the edges at each node that share a port constraint
         /// and reroutes these edges to the group nodes.
         /// </summary>
-        public virtual void a(LqyC graph, NqCc groupNodeMap, IAMR sourceConstraintProvider, IAMR targetConstraintProvider, NqCc nodeTypeMap)
+        public virtual void a(LqyC graph, NqCc groupNodeMap, IDataProvider sourceConstraintProvider, IDataProvider targetConstraintProvider, NqCc nodeTypeMap)
         {
             groupInfoMap = graph.IjbT();
             graph.ujeh(wVpw, groupInfoMap);
@@ -373,7 +373,7 @@ namespace qAP9
                 while (sourceCursor.vj5N())
                 {
                     Edge edge = sourceCursor.SjnK;
-                    sourceConstraints.Set(edge, sourceConstraintProvider.sjEN(edge));
+                    sourceConstraints.Set(edge, sourceConstraintProvider.Get(edge));
                     sourceCursor.fj57();
                 }
             }
@@ -385,7 +385,7 @@ namespace qAP9
                 while (targetCursor.vj5N())
                 {
                     Edge edge = targetCursor.SjnK;
-                    targetConstraints.Set(edge, targetConstraintProvider.sjEN(edge));
+                    targetConstraints.Set(edge, targetConstraintProvider.Get(edge));
                     targetCursor.fj57();
                 }
             }
@@ -419,11 +419,11 @@ namespace qAP9
                     iVpx constraint;
                     if (edge.Source == node)
                     {
-                        constraint = (iVpx) sourceConstraints.sjEN(edge);
+                        constraint = (iVpx) sourceConstraints.Get(edge);
                     }
                     else
                     {
-                        constraint = (iVpx) targetConstraints.sjEN(edge);
+                        constraint = (iVpx) targetConstraints.Get(edge);
                     }
 
                     zV9j group;
@@ -477,19 +477,19 @@ namespace qAP9
                                 {
                                     Node groupNode = graph.tjbA();
                                     graph.Mjem(groupNode, fVpy);
-                                    nodeTypeMap.JjEd(groupNode, 1);
+                                    nodeTypeMap.SetInt(groupNode, 1);
                                     graph.djKu(groupNode, position);
-                                    groupNodeMap.EjEg(groupNode, true);
+                                    groupNodeMap.SetBool(groupNode, true);
                                     groupInfoMap.Set(groupNode, group);
                                     Edge groupEdge = graph.fjbV(groupNode, node);
                                     dummyEdges.Add(groupEdge);
-                                    dummyEdgeMap.EjEg(groupEdge, true);
+                                    dummyEdgeMap.SetBool(groupEdge, true);
                                     targetConstraints.Set(groupEdge, constraint);
                                     fqJR incomingCursor = incomingEdges.thhs();
                                     while (incomingCursor.vj5N())
                                     {
                                         Edge edge = incomingCursor.SjnK;
-                                        qV9m trace = (qV9m) edgeTraces.sjEN(edge);
+                                        qV9m trace = (qV9m) edgeTraces.Get(edge);
                                         targetGroupNodes.Set(edge, groupNode);
                                         trace.b(groupEdge);
                                         incomingCursor.fj57();
@@ -513,20 +513,20 @@ namespace qAP9
                                 if (outgoingEdges.Count > 1)
                                 {
                                     Node groupNode = graph.tjbA();
-                                    groupNodeMap.EjEg(groupNode, true);
+                                    groupNodeMap.SetBool(groupNode, true);
                                     groupInfoMap.Set(groupNode, group);
                                     graph.Mjem(groupNode, fVpy);
-                                    nodeTypeMap.JjEd(groupNode, 1);
+                                    nodeTypeMap.SetInt(groupNode, 1);
                                     graph.djKu(groupNode, position);
                                     Edge groupEdge = graph.fjbV(node, groupNode);
                                     dummyEdges.Add(groupEdge);
-                                    dummyEdgeMap.EjEg(groupEdge, true);
+                                    dummyEdgeMap.SetBool(groupEdge, true);
                                     sourceConstraints.Set(groupEdge, constraint);
                                     fqJR outgoingCursor = outgoingEdges.thhs();
                                     while (outgoingCursor.vj5N())
                                     {
                                         Edge edge = outgoingCursor.SjnK;
-                                        qV9m trace = (qV9m) edgeTraces.sjEN(edge);
+                                        qV9m trace = (qV9m) edgeTraces.Get(edge);
                                         sourceGroupNodes.Set(edge, groupNode);
                                         trace.a(groupEdge);
                                         outgoingCursor.fj57();
@@ -542,19 +542,19 @@ namespace qAP9
                             {
                                 Node groupNode = graph.tjbA();
                                 graph.Mjem(groupNode, fVpy);
-                                nodeTypeMap.JjEd(groupNode, 1);
+                                nodeTypeMap.SetInt(groupNode, 1);
                                 graph.djKu(groupNode, position);
-                                groupNodeMap.EjEg(groupNode, true);
+                                groupNodeMap.SetBool(groupNode, true);
                                 groupInfoMap.Set(groupNode, group);
                                 Edge groupEdge = graph.fjbV(groupNode, node);
                                 dummyEdges.Add(groupEdge);
-                                dummyEdgeMap.EjEg(groupEdge, true);
+                                dummyEdgeMap.SetBool(groupEdge, true);
                                 targetConstraints.Set(groupEdge, constraint);
                                 fqJR sharedCursor = groupEdges.thhs();
                                 while (sharedCursor.vj5N())
                                 {
                                     Edge edge = sharedCursor.SjnK;
-                                    qV9m trace = (qV9m) edgeTraces.sjEN(edge);
+                                    qV9m trace = (qV9m) edgeTraces.Get(edge);
                                     if (edge.Target == node)
                                     {
                                         targetGroupNodes.Set(edge, groupNode);
@@ -580,10 +580,10 @@ namespace qAP9
             for (int index = 0; index < edges.Length; index++)
             {
                 Edge edge = edges[index];
-                iVpx sourceConstraint = (iVpx) sourceConstraints.sjEN(edge);
-                iVpx targetConstraint = (iVpx) targetConstraints.sjEN(edge);
-                Node sourceGroupNode = (Node) sourceGroupNodes.sjEN(edge);
-                Node targetGroupNode = (Node) targetGroupNodes.sjEN(edge);
+                iVpx sourceConstraint = (iVpx) sourceConstraints.Get(edge);
+                iVpx targetConstraint = (iVpx) targetConstraints.Get(edge);
+                Node sourceGroupNode = (Node) sourceGroupNodes.Get(edge);
+                Node targetGroupNode = (Node) targetGroupNodes.Get(edge);
                 if (sourceGroupNode == null && targetGroupNode == null)
                 {
                     continue;
@@ -647,13 +647,13 @@ namespace qAP9
                     }
                 }
 
-                qV9m edgeTrace = (qV9m) edgeTraces.sjEN(edge);
+                qV9m edgeTrace = (qV9m) edgeTraces.Get(edge);
                 edgeTrace.c(replacement);
                 if (edgeIds != null)
                 {
-                    edgeIds.Set(replacement, edgeIds.sjEN(edge));
+                    edgeIds.Set(replacement, edgeIds.Get(edge));
                 }
-                dummyEdgeMap.EjEg(replacement, true);
+                dummyEdgeMap.SetBool(replacement, true);
                 a(edge, edgeTrace.a());
                 graph.xjbP(edge);
                 normalizedEdges.Add(edge);
@@ -796,7 +796,7 @@ namespace qAP9
             {
                 Edge edge = edgeCursor.SjnK;
                 graph.Ajbj(edge);
-                qV9m edgeGroup = (qV9m) edgeTraces.sjEN(edge);
+                qV9m edgeGroup = (qV9m) edgeTraces.Get(edge);
                 a(edgeGroup.a(), edge);
                 edgeCursor.fj57();
             }
@@ -807,7 +807,7 @@ namespace qAP9
             while (nodeCursor.vj5N())
             {
                 Node node = nodeCursor.qjnJ;
-                if (groupNodeMap.VjEc(node))
+                if (groupNodeMap.GetBool(node))
                 {
                     graph.ejbq(node);
                 }
@@ -904,7 +904,7 @@ namespace qAP9
                 Edge edge = edgeCursor.SjnK;
                 graph.Pj2h(edge).tjeT();
                 qV9m edgeGroup =
-                        (qV9m) edgeTraces.sjEN(edge);
+                        (qV9m) edgeTraces.Get(edge);
 
                 AppendTrace(
                     graph,
@@ -942,18 +942,18 @@ namespace qAP9
             while (edgeCursor.vj5N())
             {
                 Edge indicatedEdge = edgeCursor.SjnK;
-                edgeCosts.qjEx(indicatedEdge, 5d);
+                edgeCosts.SetDouble(indicatedEdge, 5d);
                 iVpx sourceConstraint =
-                        (iVpx) sourceConstraints.sjEN(indicatedEdge);
+                        (iVpx) sourceConstraints.Get(indicatedEdge);
                 iVpx targetConstraint =
-                        (iVpx) targetConstraints.sjEN(indicatedEdge);
+                        (iVpx) targetConstraints.Get(indicatedEdge);
 
                 bool sourceStrong = sourceConstraint != null ? sourceConstraint.h() : false;
                 bool targetStrong = targetConstraint != null ? targetConstraint.h() : false;
                 if (sourceStrong | targetStrong)
                 {
                     edgeClasses.a(indicatedEdge, 1);
-                    edgeCosts.qjEx(indicatedEdge, 0d);
+                    edgeCosts.SetDouble(indicatedEdge, 0d);
                 }
                 else
                 {
@@ -963,11 +963,11 @@ namespace qAP9
 
                 if ((targetConstraint != null) && targetConstraint.d())
                 {
-                    targetFlags.EjEg(indicatedEdge, true);
+                    targetFlags.SetBool(indicatedEdge, true);
                 }
                 else
                 {
-                    targetFlags.EjEg(indicatedEdge, false);
+                    targetFlags.SetBool(indicatedEdge, false);
                 }
 
 
@@ -1020,12 +1020,12 @@ namespace qAP9
                 while (nodeCursor.vj5N())
                 {
                     Node node = nodeCursor.qjnJ;
-                    if (groupNodeMap.VjEc(node))
+                    if (groupNodeMap.GetBool(node))
                     {
                         fqJR nodeEdges = node.QApv();
 
                         Edge edge = nodeEdges.SjnK;
-                        if (((zV9j) groupInfoMap.sjEN(node)).a().h())
+                        if (((zV9j) groupInfoMap.Get(node)).a().h())
                         {
                             while (nodeEdges.vj5N())
                             {
@@ -1033,7 +1033,7 @@ namespace qAP9
                                 if (edgeClasses.a(edge) == 0)
                                 {
                                     edgeClasses.a(edge, 1);
-                                    markedEdges.EjEg(edge, true);
+                                    markedEdges.SetBool(edge, true);
                                 }
                                 nodeEdges.fj57();
                             }

@@ -109,7 +109,7 @@ namespace qAP9
 
         private void AddConstraint(object node, kq0M constraint)
         {
-            qqOh constraints = (qqOh)this.constraintMap.sjEN(node);
+            qqOh constraints = (qqOh)this.constraintMap.Get(node);
             if (constraints == null)
             {
                 constraints = new qqOh();
@@ -148,7 +148,7 @@ namespace qAP9
                 return new Fq1H(0, 0);
             }
             ihHA cellId;
-            cellId = (ihHA)graph.ijb7(TlzK.slza).sjEN(node);
+            cellId = (ihHA)graph.ijb7(TlzK.slza).Get(node);
             if (cellId == null || mqf8.a((IEnumerable)cellId.MYFw))
             {
                 return new Fq1H(0, grid.eYFs().Count - 1);

@@ -4,33 +4,33 @@ using System.Runtime.CompilerServices;
 
 namespace qAP9
 {
-  internal class OriginalScopeEdgeFilter : tA3v
+  internal class OriginalScopeEdgeFilter : DataProviderBase
   {
     private readonly sbyte scope;
-    private readonly IAMR nodeFilter;
-    private readonly IAMR edgeFilter;
+    private readonly IDataProvider nodeFilter;
+    private readonly IDataProvider edgeFilter;
 
-    public override bool VjEc(object item)
+    public override bool GetBool(object item)
     {
       if (this.scope == 0)
         return true;
       if (this.scope == 4)
       {
         zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge) item;
-        if (this.nodeFilter == null || this.nodeFilter.VjEc(edge.Source))
+        if (this.nodeFilter == null || this.nodeFilter.GetBool(edge.Source))
           return true;
-        return this.nodeFilter.VjEc(edge.Target);
+        return this.nodeFilter.GetBool(edge.Target);
       }
       if (this.scope == 1)
       {
         if (this.edgeFilter == null)
           return true;
-        return this.edgeFilter.VjEc(item);
+        return this.edgeFilter.GetBool(item);
       }
       throw new InvalidOperationException("Unknown original router scope: " + this.scope.ToString());
     }
 
-    internal OriginalScopeEdgeFilter(sbyte scope, IAMR nodeFilter, IAMR edgeFilter)
+    internal OriginalScopeEdgeFilter(sbyte scope, IDataProvider nodeFilter, IDataProvider edgeFilter)
     {
       this.scope = scope;
       this.nodeFilter = nodeFilter;
@@ -54,12 +54,12 @@ namespace qAP9
     {
       if (this.fjMc != null)
         this.fjMc.ApplyLayout(graph);
-      IAMR ignoredEdges = graph.ijb7(SelfCrossingRemovalStage.WA43);
+      IDataProvider ignoredEdges = graph.ijb7(SelfCrossingRemovalStage.WA43);
       fqJR cursor = graph.Cjbp();
       while (cursor.vj5N())
       {
         zaldaNia.Algorithms.Edge edge = cursor.SjnK;
-        if (ignoredEdges == null || !ignoredEdges.VjEc(edge))
+        if (ignoredEdges == null || !ignoredEdges.GetBool(edge))
         {
           while (this.RemoveSelfCrossing(edge, graph))
           {
@@ -163,8 +163,8 @@ namespace qAP9
       int segmentCount = path.EhpF() - 1;
       if (segmentCount < 4)
         return false;
-      IAMR descriptors = graph.ijb7(SelfCrossingRemovalStage.UA4u);
-      qAKz descriptor = descriptors != null ? (qAKz) descriptors.sjEN(edge) : null;
+      IDataProvider descriptors = graph.ijb7(SelfCrossingRemovalStage.UA4u);
+      qAKz descriptor = descriptors != null ? (qAKz) descriptors.Get(edge) : null;
       qqOh segments = new qqOh();
       int index = 1;
       ohmq segmentCursor = path.ShpT();

@@ -517,7 +517,7 @@ namespace qAP9
 				while (successors.vj5N())
 				{
 					rAp6 child = successors.qjnJ;
-					jl1W childShape = new jl1W(zAF1, (nlpX)VAFm.sjEN(child));
+					jl1W childShape = new jl1W(zAF1, (nlpX)VAFm.Get(child));
 					nlpX.bl97 bounds = childShape.HjSe();
 					double offset = Math.Abs(bounds.b() + verticalAlignment * bounds.f() - childShape.rjS7());
 					maxAlignmentOffset = Math.Max(maxAlignmentOffset, offset);

@@ -58,13 +58,13 @@ namespace qAP9
 				DqLF.Set(nodes.qjnJ, new zqL9.PqLB());
 			}
 
-			zqL9.PqLB targetInfo = (zqL9.PqLB)DqLF.sjEN(target);
+			zqL9.PqLB targetInfo = (zqL9.PqLB)DqLF.Get(target);
 			targetInfo.RqLE = 1;
 			targetInfo.KqLe = 1;
-			Search(source, (zqL9.PqLB)DqLF.sjEN(source), 2);
-			sqLT.EjEg(source, true);
-			sqLT.EjEg(target, true);
-			AqLv.EjEg(edge, true);
+			Search(source, (zqL9.PqLB)DqLF.Get(source), 2);
+			sqLT.SetBool(source, true);
+			sqLT.SetBool(target, true);
+			AqLv.SetBool(edge, true);
 
 			Cqsf pending = new Cqsf();
 			pending.zqOU(target);
@@ -78,11 +78,11 @@ namespace qAP9
 				for (fqJR edges = node.QApv(); edges.vj5N(); edges.fj57())
 				{
 					edge = edges.SjnK;
-					if (AqLv.VjEc(edge))
+					if (AqLv.GetBool(edge))
 					{
 						continue;
 					}
-					AqLv.EjEg(edge, true);
+					AqLv.SetBool(edge, true);
 					rAp6 opposite = edge.jAye(node);
 					if (node == opposite)
 					{
@@ -90,14 +90,14 @@ namespace qAP9
 					}
 
 					path.Clear();
-					if (mqL0.sjEN(opposite) == edge)
+					if (mqL0.Get(opposite) == edge)
 					{
 						CollectPath(opposite, path, pqL6);
 					}
 					else
 					{
-						int number = ((zqL9.PqLB)DqLF.sjEN(opposite)).RqLE;
-						if (((zqL9.PqLB)DqLF.sjEN(node)).RqLE < number)
+						int number = ((zqL9.PqLB)DqLF.Get(opposite)).RqLE;
+						if (((zqL9.PqLB)DqLF.Get(node)).RqLE < number)
 						{
 							CollectPath(opposite, path, mqL0);
 						}
@@ -138,7 +138,7 @@ namespace qAP9
 					continue;
 				}
 
-				zqL9.PqLB oppositeInfo = (zqL9.PqLB)DqLF.sjEN(opposite);
+				zqL9.PqLB oppositeInfo = (zqL9.PqLB)DqLF.Get(opposite);
 				if (oppositeInfo.RqLE == 0)
 				{
 					mqL0.Set(opposite, edge);
@@ -163,13 +163,13 @@ namespace qAP9
 
 		private void CollectPath(rAp6 node, Cqsf path, NqCc edgeMap)
 		{
-			while (!sqLT.VjEc(node))
+			while (!sqLT.GetBool(node))
 			{
-				IEdge edge = (IEdge)edgeMap.sjEN(node);
+				IEdge edge = (IEdge)edgeMap.Get(node);
 
 				path.zqOU(node);
-				sqLT.EjEg(node, true);
-				AqLv.EjEg(edge, true);
+				sqLT.SetBool(node, true);
+				AqLv.SetBool(edge, true);
 				node = edge.jAye(node);
 			}
 		}

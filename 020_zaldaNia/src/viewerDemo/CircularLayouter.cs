@@ -396,12 +396,12 @@ namespace viewerDemo
 
     private void WriteCircleIds(LqyC graph, SqgH partitionGraph)
     {
-      IAMR dp = graph.ijb7(CircleIdDpKey);
+      IDataProvider dp = graph.ijb7(CircleIdDpKey);
       if (dp == null)
       {
         return;
       }
-      bool writable = dp is FAMG;
+      bool writable = dp is IDataAcceptor;
       int circleId = 0;
       if (partitionGraph == null)
       {
@@ -409,7 +409,7 @@ namespace viewerDemo
         {
           if (writable)
           {
-            ((FAMG)dp).JjEd(nodes.qjnJ, circleId);
+            ((IDataAcceptor)dp).SetInt(nodes.qjnJ, circleId);
           }
         }
         return;
@@ -423,7 +423,7 @@ namespace viewerDemo
         {
           if (writable)
           {
-            ((FAMG)dp).JjEd(nodes.qjnJ, circleId);
+            ((IDataAcceptor)dp).SetInt(nodes.qjnJ, circleId);
           }
         }
         circleId++;
@@ -442,14 +442,14 @@ namespace viewerDemo
       {
         return true;
       }
-      IAMR dp = graph.ijb7(Wlql.LlqP);
+      IDataProvider dp = graph.ijb7(Wlql.LlqP);
       if (dp == null)
       {
         return false;
       }
       for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
       {
-        Wlql value = (Wlql)dp.sjEN(nodes.qjnJ);
+        Wlql value = (Wlql)dp.Get(nodes.qjnJ);
         if (value != null && !value.Equals(Wlql.Alqj))
         {
           return true;
@@ -473,7 +473,7 @@ namespace viewerDemo
 
     private static int CountBundledEdges(LqyC graph, iq4j bundling)
     {
-      IAMR dp = graph.ijb7(iq4j.Yq4Y);
+      IDataProvider dp = graph.ijb7(iq4j.Yq4Y);
       if (dp == null)
       {
         return bundling.XjDU.xjDG() ? graph.vAmy() : 0;
@@ -481,7 +481,7 @@ namespace viewerDemo
       int count = 0;
       for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
       {
-        object descriptor = dp.sjEN(edges.SjnK);
+        object descriptor = dp.Get(edges.SjnK);
         if (descriptor == null)
         {
           if (bundling.XjDU.xjDG())
@@ -497,19 +497,19 @@ namespace viewerDemo
       return count;
     }
 
-    private Lq4h GetBundleDescriptor(zaldaNia.Algorithms.Edge edge, IAMR dp)
+    private Lq4h GetBundleDescriptor(zaldaNia.Algorithms.Edge edge, IDataProvider dp)
     {
-      if (dp != null && dp.sjEN(edge) != null)
+      if (dp != null && dp.Get(edge) != null)
       {
-        return (Lq4h)dp.sjEN(edge);
+        return (Lq4h)dp.Get(edge);
       }
       return EdgeBundling.XjDU;
     }
 
-    private void MarkUnbundledEdges(LqyC graph, IAMR selection)
+    private void MarkUnbundledEdges(LqyC graph, IDataProvider selection)
     {
       bool hasSelection = selection != null;
-      IAMR dp = graph.ijb7(iq4j.Yq4Y);
+      IDataProvider dp = graph.ijb7(iq4j.Yq4Y);
       Lq4h defaultDescriptor = edgeBundling.XjDU;
       XqXT marks = uhOT.ahOd();
       for (fqJR edges = graph.Cjbp(); edges.vj5N(); edges.fj57())
@@ -518,7 +518,7 @@ namespace viewerDemo
         Lq4h descriptor = defaultDescriptor;
         if (dp != null)
         {
-          object value = dp.sjEN(edge);
+          object value = dp.Get(edge);
           if (value != null)
           {
             descriptor = (Lq4h)value;
@@ -530,11 +530,11 @@ namespace viewerDemo
         }
         if (hasSelection)
         {
-          marks.EjEg(edge, selection.VjEc(edge));
+          marks.SetBool(edge, selection.GetBool(edge));
         }
         else
         {
-          marks.EjEg(edge, true);
+          marks.SetBool(edge, true);
         }
       }
       graph.ujeh(ElqN.Elqk, marks);
@@ -585,7 +585,7 @@ namespace viewerDemo
       NqCc inGroup = uhOT.chOk();
       for (gqJh nodes = group.iqsw(); nodes.vj5N(); nodes.fj57())
       {
-        inGroup.EjEg(nodes.qjnJ, true);
+        inGroup.SetBool(nodes.qjnJ, true);
       }
       fhpl center = GetCenter(group.iqsw(), layoutGraph);
       rAp6 first = group.CqsZ();
@@ -596,7 +596,7 @@ namespace viewerDemo
         for (gqJh nodes = layoutGraph.Vjbm(); nodes.vj5N(); nodes.fj57())
         {
           rAp6 node = nodes.qjnJ;
-          if (!inGroup.VjEc(node))
+          if (!inGroup.GetBool(node))
           {
             outerRadius = Math.Max(outerRadius, fhpl.Distance(center.rhp3, center.LhpO, layoutGraph.ajKU(node), layoutGraph.EjKF(node)));
           }
@@ -635,7 +635,7 @@ namespace viewerDemo
       for (gqJh it = nodes.iqsw(); it.vj5N(); it.fj57())
       {
         rAp6 node = it.qjnJ;
-        fhpl position = (fhpl)positions.sjEN(node);
+        fhpl position = (fhpl)positions.Get(node);
         layoutGraph.djKu(node, position);
       }
     }
@@ -653,7 +653,7 @@ namespace viewerDemo
       for (gqJh it = nodes.iqsw(); it.vj5N(); it.fj57())
       {
         rAp6 node = it.qjnJ;
-        if (moved.VjEc(node))
+        if (moved.GetBool(node))
         {
           fhpl position = layoutGraph.JjK9(node);
           previousPositions.Set(node, position);
@@ -663,7 +663,7 @@ namespace viewerDemo
         }
         vAxE bounds = Wlql.hlqG(layoutGraph, node);
         boxes.Add(new BoxItem(Enlarge(bounds, spacing * 0.5), bounds, node, 0));
-        qqOh labels = (qqOh)labelBoxes.sjEN(node);
+        qqOh labels = (qqOh)labelBoxes.Get(node);
         if (labels == null)
         {
           continue;
@@ -725,7 +725,7 @@ namespace viewerDemo
         if (partitionGraph != null)
         {
           rAp6 partitionNode = partitionGraph.f(node);
-          ((LabelInfo)labelInfos.sjEN(node)).PartitionCenter = partitionGraph.JjK9(partitionNode);
+          ((LabelInfo)labelInfos.Get(node)).PartitionCenter = partitionGraph.JjK9(partitionNode);
         }
         PlaceLabels(graph, node, labelInfos);
       }
@@ -733,7 +733,7 @@ namespace viewerDemo
 
     private void PlaceLabels(LqyC graph, rAp6 node, NqCc labelInfos)
     {
-      LabelInfo info = (LabelInfo)labelInfos.sjEN(node);
+      LabelInfo info = (LabelInfo)labelInfos.Get(node);
       nhpx up;
       fhpl anchor = graph.JjK9(node);
       nhpx direction = null;
@@ -897,7 +897,7 @@ namespace viewerDemo
       {
         ComputeTreeAngles(partitionGraph, treeAngles);
       }
-      IAMR partitionData = layoutGraph.ijb7(ElHJ.QlHL);
+      IDataProvider partitionData = layoutGraph.ijb7(ElHJ.QlHL);
       if (partitionData != null)
       {
         NqCc commonValues = uhOT.chOk();
@@ -935,7 +935,7 @@ namespace viewerDemo
           {
             if (partitionNode != root)
             {
-              double angle = NormalizeAngle(treeAngles.yjEk(partitionNode.CApn));
+              double angle = NormalizeAngle(treeAngles.GetDouble(partitionNode.CApn));
               if (angle > 0d)
               {
                 angle = Math.PI - angle;
@@ -1019,7 +1019,7 @@ namespace viewerDemo
           rAp6 partitionNode = partitions.qjnJ;
           for (fqJR edges = partitionGraph.c(partitionNode).thhs(); edges.vj5N(); edges.fj57())
           {
-            bundledEdges.EjEg(edges.SjnK, true);
+            bundledEdges.SetBool(edges.SjnK, true);
           }
         }
         for (fqJR partitionEdges = partitionGraph.Cjbp(); partitionEdges.vj5N(); partitionEdges.fj57())
@@ -1027,7 +1027,7 @@ namespace viewerDemo
           Phhn edges = partitionGraph.a(partitionEdges.SjnK);
           if (edges.Count == 1)
           {
-            bundledEdges.EjEg(edges.Vhha(), true);
+            bundledEdges.SetBool(edges.Vhha(), true);
           }
         }
         routerEdges = layoutGraph.Cjb0();
@@ -1086,9 +1086,9 @@ namespace viewerDemo
             continue;
           }
           Cqsf group = nodes;
-          if (cycleData.sjEN(partitionNode) != null)
+          if (cycleData.Get(partitionNode) != null)
           {
-            group = (Cqsf)cycleData.sjEN(partitionNode);
+            group = (Cqsf)cycleData.Get(partitionNode);
           }
           CompactNodes(group, nodes, labelBoxes);
         }
@@ -1138,11 +1138,11 @@ namespace viewerDemo
             {
               ResizePartitionNode(partitionNode, partitionGraph, exteriorInfos, labelInfos);
             }
-            routingTypes.JjEd(partitionNode, 1);
+            routingTypes.SetInt(partitionNode, 1);
           }
           else
           {
-            routingTypes.JjEd(partitionNode, 0);
+            routingTypes.SetInt(partitionNode, 0);
           }
           obstacles.Set(partitionNode, new qqOh());
         }
@@ -1176,7 +1176,7 @@ namespace viewerDemo
           for (gqJh nodes = layoutGraph.Vjbm(); nodes.vj5N(); nodes.fj57())
           {
             rAp6 node = nodes.qjnJ;
-            qqOh boxes = (qqOh)labelBoxes.sjEN(node);
+            qqOh boxes = (qqOh)labelBoxes.Get(node);
             if (boxes == null)
             {
               continue;
@@ -1187,7 +1187,7 @@ namespace viewerDemo
             {
               vAxE box = ((LabelBox)cursor.sj55).Bounds;
               vAxE relativeBox = new vAxE(box.X - center.X, box.Y - center.Y, box.Width, box.Height);
-              ((qqOh)obstacles.sjEN(partitionNode)).Add(relativeBox);
+              ((qqOh)obstacles.Get(partitionNode)).Add(relativeBox);
             }
           }
         }
@@ -1195,7 +1195,7 @@ namespace viewerDemo
         for (gqJh partitions = partitionGraph.Vjbm(); partitions.vj5N(); partitions.fj57())
         {
           rAp6 partitionNode = partitions.qjnJ;
-          fhpl oldCenter = (fhpl)oldCenters.sjEN(partitionNode);
+          fhpl oldCenter = (fhpl)oldCenters.Get(partitionNode);
           double dx = partitionGraph.ajKU(partitionNode) - oldCenter.X;
           double dy = partitionGraph.EjKF(partitionNode) - oldCenter.Y;
           for (gqJh nodes = partitionGraph.a(partitionNode).iqsw(); nodes.vj5N(); nodes.fj57())
@@ -1251,9 +1251,9 @@ namespace viewerDemo
           {
             rAp6 firstNode = (rAp6)nodes[0];
             double radius = partitionGraph.JjK9(partitionNode).XhpR(layoutGraph.JjK9(firstNode));
-            if (bundleInfos != null && bundleInfos.sjEN(partitionNode) != null)
+            if (bundleInfos != null && bundleInfos.Get(partitionNode) != null)
             {
-              IAMR bundleData = layoutGraph.ijb7(iq4j.Yq4Y);
+              IDataProvider bundleData = layoutGraph.ijb7(iq4j.Yq4Y);
               chOO hider = new chOO(layoutGraph);
               for (fqJR edges = layoutGraph.Cjbp(); edges.vj5N(); edges.fj57())
               {
@@ -1263,7 +1263,7 @@ namespace viewerDemo
                   hider.xjbP(edge);
                 }
               }
-              circleLayouter.DjCH((OVrF)bundleInfos.sjEN(partitionNode), radius);
+              circleLayouter.DjCH((OVrF)bundleInfos.Get(partitionNode), radius);
               hider.xY6i();
             }
           }
@@ -1351,7 +1351,7 @@ namespace viewerDemo
         for (gqJh it = nodes.iqsw(); it.vj5N(); it.fj57())
         {
           rAp6 node = it.qjnJ;
-          LabelInfo info = (LabelInfo)labelInfos.sjEN(node);
+          LabelInfo info = (LabelInfo)labelInfos.Get(node);
           if (info == null)
           {
             continue;
@@ -1409,7 +1409,7 @@ namespace viewerDemo
         double innerWidth = 0d;
         for (gqJh nodes = partitionGraph.a(partitionNode).iqsw(); nodes.vj5N(); nodes.fj57())
         {
-          LabelInfo info = (LabelInfo)labelInfos.sjEN(nodes.qjnJ);
+          LabelInfo info = (LabelInfo)labelInfos.Get(nodes.qjnJ);
           if (info == null)
           {
             continue;
@@ -1425,7 +1425,7 @@ namespace viewerDemo
         }
         radius += Math.Max(innerWidth * 0.5, outerWidth);
       }
-      WqxA.zqxm exterior = exteriorInfos == null ? null : (WqxA.zqxm)exteriorInfos.sjEN(partitionNode);
+      WqxA.zqxm exterior = exteriorInfos == null ? null : (WqxA.zqxm)exteriorInfos.Get(partitionNode);
       double minimumSize = exterior == null ? 0d : exterior.c();
       if (defaultEdgeDescriptor.wY0p() == bhlY.Enabled)
       {
@@ -1456,9 +1456,9 @@ namespace viewerDemo
       {
         rAp6 node = nodes.qjnJ;
         vAxE box = Wlql.hlqG(layoutGraph, node);
-        if (labelBoxes != null && labelBoxes.sjEN(node) != null)
+        if (labelBoxes != null && labelBoxes.Get(node) != null)
         {
-          qqOh labels = (qqOh)labelBoxes.sjEN(node);
+          qqOh labels = (qqOh)labelBoxes.Get(node);
           if (IntegratedNodeLabeling)
           {
             bool centered = UseCenteredLabels(node, partitionGraph);
@@ -1559,7 +1559,7 @@ namespace viewerDemo
       {
         rAp6 node = nodes.qjnJ;
         fhpl center = layoutGraph.JjK9(node);
-        layoutGraph.Mjem(node, (Bhm5)originalNodeSizes.sjEN(node));
+        layoutGraph.Mjem(node, (Bhm5)originalNodeSizes.Get(node));
         layoutGraph.djKu(node, center);
       }
     }
@@ -1575,7 +1575,7 @@ namespace viewerDemo
         {
           continue;
         }
-        WqxA.zqxm exterior = exteriorInfos == null ? null : (WqxA.zqxm)exteriorInfos.sjEN(partitionNode);
+        WqxA.zqxm exterior = exteriorInfos == null ? null : (WqxA.zqxm)exteriorInfos.Get(partitionNode);
         vAxE bounds = null;
         for (gqJh it = nodes.iqsw(); it.vj5N(); it.fj57())
         {
@@ -1605,7 +1605,7 @@ namespace viewerDemo
       return new vAxE(offset.X + box.X, offset.Y + box.Y, box.Width, box.Height);
     }
 
-    private static object GetCommonValue(Cqsf nodes, IAMR dp)
+    private static object GetCommonValue(Cqsf nodes, IDataProvider dp)
     {
       if (nodes.kqOp())
       {
@@ -1626,9 +1626,9 @@ namespace viewerDemo
       return value;
     }
 
-    private static object GetValue(rAp6 node, IAMR dp)
+    private static object GetValue(rAp6 node, IDataProvider dp)
     {
-      object value = dp.sjEN(node);
+      object value = dp.Get(node);
       if (value == null)
       {
         return NoValue;
@@ -1694,7 +1694,7 @@ namespace viewerDemo
           {
             angle += 2d * Math.PI;
           }
-          angles.qjEx(edge, angle);
+          angles.SetDouble(edge, angle);
         }
       }
     }
@@ -1719,7 +1719,7 @@ namespace viewerDemo
       double rotation = 0d;
       for (fqJR edges = root.BApE(null); edges.vj5N(); edges.fj57())
       {
-        double angle = edgeAngles.yjEk(edges.SjnK);
+        double angle = edgeAngles.GetDouble(edges.SjnK);
         if (angle - previous > largestGap)
         {
           largestGap = angle - previous;
@@ -1735,16 +1735,16 @@ namespace viewerDemo
       for (fqJR edges = root.BApE(null); edges.vj5N(); edges.fj57())
       {
         zaldaNia.Algorithms.Edge edge = edges.SjnK;
-        double angle = edgeAngles.yjEk(edge);
+        double angle = edgeAngles.GetDouble(edge);
         angle -= rotation;
         while (angle < 0d)
         {
           angle += 360d;
         }
-        edgeAngles.qjEx(edge, angle);
+        edgeAngles.SetDouble(edge, angle);
         if (alignTrees)
         {
-          treeAngles.qjEx(edge, treeAngles.yjEk(edge) - ih1s.kh1w(rotation));
+          treeAngles.SetDouble(edge, treeAngles.GetDouble(edge) - ih1s.kh1w(rotation));
         }
       }
       root.RApk(new EdgeAngleComparer(this, edgeAngles, treeAngles, root));
@@ -2173,7 +2173,7 @@ namespace viewerDemo
     public override void ApplyLayout(LqyC graph)
     {
       bundlingActive = IsBundlingActive(graph);
-      IAMR previousMarks = null;
+      IDataProvider previousMarks = null;
       if (bundlingActive && yjMH() && vjib is ElqN)
       {
         previousMarks = graph.ijb7(ElqN.Elqk);
@@ -2287,7 +2287,7 @@ namespace viewerDemo
         {
           return;
         }
-        if (!movedNodes.VjEc(firstItem.Node) && !movedNodes.VjEc(secondItem.Node))
+        if (!movedNodes.GetBool(firstItem.Node) && !movedNodes.GetBool(secondItem.Node))
         {
           return;
         }
@@ -2426,7 +2426,7 @@ namespace viewerDemo
       {
         zaldaNia.Algorithms.Edge firstEdge = (zaldaNia.Algorithms.Edge)first;
         zaldaNia.Algorithms.Edge secondEdge = (zaldaNia.Algorithms.Edge)second;
-        int result = aA0I.uA6H(angles.yjEk(firstEdge), angles.yjEk(secondEdge));
+        int result = aA0I.uA6H(angles.GetDouble(firstEdge), angles.GetDouble(secondEdge));
         if (result != 0)
         {
           return result;
@@ -2435,11 +2435,11 @@ namespace viewerDemo
         {
           return 0;
         }
-        double firstAngle = treeAngles.yjEk(firstEdge);
-        double secondAngle = treeAngles.yjEk(secondEdge);
+        double firstAngle = treeAngles.GetDouble(firstEdge);
+        double secondAngle = treeAngles.GetDouble(secondEdge);
         if (firstEdge.Source == root)
         {
-          double limit = NormalizeAngle(ih1s.kh1w(angles.yjEk(firstEdge)) + Math.PI);
+          double limit = NormalizeAngle(ih1s.kh1w(angles.GetDouble(firstEdge)) + Math.PI);
           firstAngle = NormalizeAngle(firstAngle);
           secondAngle = NormalizeAngle(secondAngle);
           if (firstAngle < limit)
@@ -2483,9 +2483,9 @@ namespace viewerDemo
         fhpl targetCenter = partitionGraph.JjK9(target);
         double dx = targetCenter.X - sourceCenter.X;
         double angle = ih1s.dh1Z(Math.Atan2(targetCenter.Y - sourceCenter.Y, dx));
-        if (nodeAngles.sjEN(target) != null)
+        if (nodeAngles.Get(target) != null)
         {
-          double offset = nodeAngles.yjEk(target);
+          double offset = nodeAngles.GetDouble(target);
           angle += offset;
         }
         layouter.RotatePartition(partitionGraph, target, angle);
@@ -2512,7 +2512,7 @@ namespace viewerDemo
       protected override void ajNt(zaldaNia.Algorithms.Edge edge, rAp6 node, bool flag)
       {
         int sourceId = edge.Source.mApJ();
-        double sourceAngle = nodeAngles.yjEk(edge.Source);
+        double sourceAngle = nodeAngles.GetDouble(edge.Source);
         Phhn edges = partitionGraph.a(edge);
         int targetCount = partitionGraph.a(edge.Target).Count;
         if (targetCount > 5 && edges.Count == targetCount)
@@ -2550,7 +2550,7 @@ namespace viewerDemo
           {
             angle += 360d;
           }
-          edgeAngles.qjEx(edge, angle);
+          edgeAngles.SetDouble(edge, angle);
         }
         if (innerX != 0d || innerY != 0d)
         {
@@ -2559,7 +2559,7 @@ namespace viewerDemo
           {
             angle += 360d;
           }
-          nodeAngles.qjEx(edge.Target, angle);
+          nodeAngles.SetDouble(edge.Target, angle);
         }
       }
     }

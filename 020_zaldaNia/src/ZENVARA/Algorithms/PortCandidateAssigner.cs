@@ -9,10 +9,10 @@ namespace ZENVARA.Algorithms
 		private readonly sbyte orientation;
 		private readonly int mirrorMask;
 		private readonly pVhg layoutData;
-		private readonly IAMR nodeCandidateSets;
+		private readonly IDataProvider nodeCandidateSets;
 		private readonly Dictionary<rAp6, NodeAssignment> assignments = new Dictionary<rAp6, NodeAssignment>();
 
-		public PortCandidateAssigner(sbyte orientation, int mirrorMask, pVhg layoutData, IAMR nodeCandidateSets)
+		public PortCandidateAssigner(sbyte orientation, int mirrorMask, pVhg layoutData, IDataProvider nodeCandidateSets)
 		{
 			this.orientation = orientation;
 			this.mirrorMask = mirrorMask;
@@ -50,7 +50,7 @@ namespace ZENVARA.Algorithms
 
 		private bool HasNodeCandidates(rAp6 node)
 		{
-			return nodeCandidateSets != null && nodeCandidateSets.sjEN(node) != null;
+			return nodeCandidateSets != null && nodeCandidateSets.Get(node) != null;
 		}
 
 		public virtual bool HasCandidates(zaldaNia.Algorithms.Edge edge, bool atSource)
@@ -80,7 +80,7 @@ namespace ZENVARA.Algorithms
 			rAp6 candidateNode = data.Wjg7 == KlD9.ProxyNode ? data.kjge() : node;
 			if (nodeCandidateSets != null)
 			{
-				PortCandidateSet set = (PortCandidateSet) nodeCandidateSets.sjEN(candidateNode);
+				PortCandidateSet set = (PortCandidateSet) nodeCandidateSets.Get(candidateNode);
 				if (set != null)
 				{
 					NodeAssignment cached;
@@ -393,11 +393,11 @@ namespace ZENVARA.Algorithms
 				return candidates;
 			}
 
-			private PortCandidateSet GetCandidateSet(rAp6 node, IAMR candidateSets)
+			private PortCandidateSet GetCandidateSet(rAp6 node, IDataProvider candidateSets)
 			{
 				if (candidateSets != null)
 				{
-					return (PortCandidateSet) candidateSets.sjEN(node);
+					return (PortCandidateSet) candidateSets.Get(node);
 				}
 				return null;
 			}

@@ -101,8 +101,8 @@ namespace zaldaNia.Algorithms
 			while (edgeCursor.vj5N())
 			{
 				Edge edge = edgeCursor.SjnK;
-				rAp6 source = (rAp6)nodeCopies.sjEN(edge.Source);
-				rAp6 target = (rAp6)nodeCopies.sjEN(edge.Target);
+				rAp6 source = (rAp6)nodeCopies.Get(edge.Source);
+				rAp6 target = (rAp6)nodeCopies.Get(edge.Target);
 				if (source != null && target != null)
 				{
 					Edge edgeCopy = edge.YjbH(this, source, target);
@@ -919,15 +919,15 @@ namespace zaldaNia.Algorithms
 		/// <summary>
 		/// Returns the data provider registered for the specified provider key.
 		/// </summary>
-		/// <seealso cref="M:zaldaNia.Algorithms.Graph.ujeh(System.Object,qAP9.IAMR)">
+		/// <seealso cref="M:zaldaNia.Algorithms.Graph.ujeh(System.Object,qAP9.IDataProvider)">
 		/// </seealso>
 		[CanBeNull]
-		public virtual IAMR ijb7([NotNull] object providerKey)
+		public virtual IDataProvider ijb7([NotNull] object providerKey)
 		{
-			return (IAMR)this.dataProviders[providerKey];
+			return (IDataProvider)this.dataProviders[providerKey];
 		}
 
-		IAMR ti.ijb7([NotNull] object providerKey)
+		IDataProvider ti.ijb7([NotNull] object providerKey)
 		{
 			return this.ijb7(providerKey);
 		}
@@ -935,7 +935,7 @@ namespace zaldaNia.Algorithms
 		/// <summary>
 		/// Registers the given data provider for the specified provider key.
 		/// </summary>
-		public virtual void ujeh([NotNull] object providerKey, [NotNull] IAMR data)
+		public virtual void ujeh([NotNull] object providerKey, [NotNull] IDataProvider data)
 		{
 			if (data == null)
 			{

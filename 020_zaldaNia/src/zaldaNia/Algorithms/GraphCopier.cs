@@ -519,7 +519,7 @@ namespace zaldaNia.Algorithms
         {
           NqCc sourceMap = this.sourceMaps[i];
           NqCc targetMap = this.targetMaps[i];
-          object value = this.CopyValue(original, nodeCopy, sourceMap.sjEN(original));
+          object value = this.CopyValue(original, nodeCopy, sourceMap.Get(original));
           targetMap.Set(nodeCopy, value);
         }
       }
@@ -578,7 +578,7 @@ namespace zaldaNia.Algorithms
         {
           XqXT sourceMap = this.sourceMaps[i];
           XqXT targetMap = this.targetMaps[i];
-          object value = this.CopyValue(original, edgeCopy, sourceMap.sjEN(original));
+          object value = this.CopyValue(original, edgeCopy, sourceMap.Get(original));
           targetMap.Set(edgeCopy, value);
         }
       }
@@ -621,10 +621,10 @@ namespace zaldaNia.Algorithms
       protected override void OnNodeCopied(rAp6 original, rAp6 nodeCopy)
       {
         base.OnNodeCopied(original, nodeCopy);
-        IAMR provider = original.Graph.ijb7(contextKey);
+        IDataProvider provider = original.Graph.ijb7(contextKey);
         if (provider != null)
         {
-          object value = CopyValue(contextKey, original, nodeCopy, provider.sjEN(original));
+          object value = CopyValue(contextKey, original, nodeCopy, provider.Get(original));
           if (value != null)
           {
             GetDataMap(nodeCopy.Graph).Set(nodeCopy, value);
@@ -635,10 +635,10 @@ namespace zaldaNia.Algorithms
       protected override void OnEdgeCopied(zaldaNia.Algorithms.Edge original, zaldaNia.Algorithms.Edge edgeCopy)
       {
         base.OnEdgeCopied(original, edgeCopy);
-        IAMR provider = original.Graph.ijb7(contextKey);
+        IDataProvider provider = original.Graph.ijb7(contextKey);
         if (provider != null)
         {
-          object value = CopyValue(contextKey, original, edgeCopy, provider.sjEN(original));
+          object value = CopyValue(contextKey, original, edgeCopy, provider.Get(original));
           if (value != null)
           {
             GetDataMap(edgeCopy.Graph).Set(edgeCopy, value);

@@ -28,7 +28,7 @@ namespace zaldaNia.Algorithms
         /// <param name="edgeCosts">The costs of the edges, or null if all edges are treated equal.</param>
         /// <returns>The number of clusters found, or 0 if the graph is empty.</returns>
         public static int groupsByCostMinimization([qAP9.NotNull] Graph graph, [qAP9.NotNull] qAP9.NqCc clusterIDs, bool considerCutInCost,
-            int minGroupCount, int maxGroupCount, [qAP9.CanBeNull] qAP9.IAMR edgeCosts)
+            int minGroupCount, int maxGroupCount, [qAP9.CanBeNull] qAP9.IDataProvider edgeCosts)
         {
             if (graph.fAm4())
             {
@@ -58,9 +58,9 @@ namespace zaldaNia.Algorithms
                 graphCopy.b((qAP9.WVYw)graphCopy.Cjbp(), edgeCosts, (qAP9.CAMh)edgeWeights);
             }
             qAP9.NqCc copyClusterIDs = graphCopy.IjbT();
-            graphCopy.a((qAP9.WVYw)graphCopy.Vjbm(), (qAP9.IAMR)clusterIDs, (qAP9.CAMh)copyClusterIDs);
+            graphCopy.a((qAP9.WVYw)graphCopy.Vjbm(), (qAP9.IDataProvider)clusterIDs, (qAP9.CAMh)copyClusterIDs);
             int groupCount = new qAP9.EqoC().a(graphCopy, copyClusterIDs, minGroupCount, maxGroupCount, considerCutInCost,
-                (qAP9.IAMR)edgeWeights);
+                (qAP9.IDataProvider)edgeWeights);
             graphCopy.c(graph.Vjbm(), copyClusterIDs, clusterIDs);
             return groupCount;
         }
@@ -103,7 +103,7 @@ namespace zaldaNia.Algorithms
             qAP9.khli.Hhlk(graph, graphCopy);
 
             qAP9.NqCc copyClusterIDs = graphCopy.IjbT();
-            graphCopy.a((qAP9.WVYw)graphCopy.Vjbm(), (qAP9.IAMR)clusterIDs, (qAP9.CAMh)copyClusterIDs);
+            graphCopy.a((qAP9.WVYw)graphCopy.Vjbm(), (qAP9.IDataProvider)clusterIDs, (qAP9.CAMh)copyClusterIDs);
             qAP9.chOO hider = new qAP9.chOO(graphCopy);
             hider.uY62();
             if (respectInitialGroups)
@@ -111,7 +111,7 @@ namespace zaldaNia.Algorithms
                 for (qAP9.fqJR edgeCursor = graphCopy.Cjbp(); edgeCursor.vj5N(); edgeCursor.fj57())
                 {
                     Edge edge = edgeCursor.SjnK;
-                    if (copyClusterIDs.FjE7(edge.Source) != copyClusterIDs.FjE7(edge.Target))
+                    if (copyClusterIDs.GetInt(edge.Source) != copyClusterIDs.GetInt(edge.Target))
                     {
                         hider.xjbP(edge);
                     }
@@ -168,7 +168,7 @@ namespace zaldaNia.Algorithms
                 for (qAP9.gqJh nodeCursor = graphCopy.Vjbm(); nodeCursor.vj5N(); nodeCursor.fj57())
                 {
                     qAP9.rAp6 node = nodeCursor.qjnJ;
-                    copyGroupIDs.JjEd(node, copyGroupIDs.FjE7(node) + offset);
+                    copyGroupIDs.SetInt(node, copyGroupIDs.GetInt(node) + offset);
                 }
                 offset = groupCount;
             }
@@ -207,7 +207,7 @@ namespace zaldaNia.Algorithms
             int groupCount = 0;
             for (qAP9.gqJh nodeCursor = graph.Vjbm(); nodeCursor.vj5N(); nodeCursor.fj57())
             {
-                object representative = componentOfNode.sjEN(nodeCursor.qjnJ);
+                object representative = componentOfNode.Get(nodeCursor.qjnJ);
                 int? group;
                 if (representative == null)
                 {
@@ -222,7 +222,7 @@ namespace zaldaNia.Algorithms
                         groupOfRepresentative[representative] = group;
                     }
                 }
-                groupIDs.JjEd(nodeCursor.qjnJ, qAP9.gqw7.b((IConvertible)group));
+                groupIDs.SetInt(nodeCursor.qjnJ, qAP9.gqw7.b((IConvertible)group));
             }
             return groupCount;
         }
@@ -240,8 +240,8 @@ namespace zaldaNia.Algorithms
         /// <see langword="null"/>.</param>
         /// <returns>The number of clusters found.</returns>
         public static int groupsByLabelPropagation([qAP9.NotNull] Graph graph, [qAP9.NotNull] qAP9.NqCc finalLabel,
-            [qAP9.CanBeNull] qAP9.IAMR initialLabel = null, [qAP9.CanBeNull] qAP9.IAMR nodeWeight = null, [qAP9.CanBeNull] qAP9.IAMR edgeWeight = null,
-            [qAP9.CanBeNull] qAP9.IAMR edgeDirectedness = null)
+            [qAP9.CanBeNull] qAP9.IDataProvider initialLabel = null, [qAP9.CanBeNull] qAP9.IDataProvider nodeWeight = null, [qAP9.CanBeNull] qAP9.IDataProvider edgeWeight = null,
+            [qAP9.CanBeNull] qAP9.IDataProvider edgeDirectedness = null)
         {
             return qAP9.DqJD.a(graph, initialLabel, nodeWeight, edgeWeight, edgeDirectedness, finalLabel,
                 100);
@@ -255,9 +255,9 @@ namespace zaldaNia.Algorithms
         /// <param name="edgeWeight">The edge weights. Optional, may be <see langword="null"/>.</param>
         /// <returns>The number of communities found.</returns>
         public static int groupsByEdgeBetweenness([qAP9.NotNull] Graph graph, [qAP9.NotNull] qAP9.NqCc communityIndex,
-            [qAP9.CanBeNull] qAP9.IAMR edgeWeight = null)
+            [qAP9.CanBeNull] qAP9.IDataProvider edgeWeight = null)
         {
-            return new qAP9.QqJS().a(graph, communityIndex, edgeWeight, (qAP9.FAMG)null);
+            return new qAP9.QqJS().a(graph, communityIndex, edgeWeight, (qAP9.IDataAcceptor)null);
         }
 
         /// <summary>
@@ -268,8 +268,8 @@ namespace zaldaNia.Algorithms
         /// <param name="edgeWeight">Edge data provider that stores weight values. If not specified, all edges are
         /// assumed to have weight of 1.</param>
         /// <returns>The modularity, or 0 if the graph has no nodes.</returns>
-        public static double communitySubgraphQuality([qAP9.NotNull] Graph graph, [qAP9.NotNull] qAP9.IAMR communityIndex,
-            [qAP9.CanBeNull] qAP9.IAMR edgeWeight = null)
+        public static double communitySubgraphQuality([qAP9.NotNull] Graph graph, [qAP9.NotNull] qAP9.IDataProvider communityIndex,
+            [qAP9.CanBeNull] qAP9.IDataProvider edgeWeight = null)
         {
             if (communityIndex == null)
             {
@@ -280,7 +280,7 @@ namespace zaldaNia.Algorithms
             {
                 return 0.0;
             }
-            qAP9.IAMR weights;
+            qAP9.IDataProvider weights;
             if (edgeWeight != null)
             {
                 weights = edgeWeight;
@@ -300,7 +300,7 @@ namespace zaldaNia.Algorithms
             for (qAP9.gqJh nodeCursor = graph.Vjbm(); nodeCursor.vj5N(); nodeCursor.fj57())
             {
                 qAP9.rAp6 node = nodeCursor.qjnJ;
-                int index = clusterIndex.FjE7(node);
+                int index = clusterIndex.GetInt(node);
                 communityCount = Math.Max(communityCount, index);
                 if (nodesOfCommunity[index] == null)
                 {
@@ -310,9 +310,9 @@ namespace zaldaNia.Algorithms
                 double degree = 0.0;
                 for (qAP9.fqJR edgeCursor = node.QApv(); edgeCursor.vj5N(); edgeCursor.fj57())
                 {
-                    degree += weights.yjEk(edgeCursor.SjnK);
+                    degree += weights.GetDouble(edgeCursor.SjnK);
                 }
-                weightedDegree.qjEx(node, degree);
+                weightedDegree.SetDouble(node, degree);
             }
             communityCount++;
 
@@ -324,7 +324,7 @@ namespace zaldaNia.Algorithms
                 degreeSum[i] = 0d;
                 for (qAP9.gqJh nodeCursor = ((qAP9.Cqsf)nodesOfCommunity[i]).iqsw(); nodeCursor.vj5N(); nodeCursor.fj57())
                 {
-                    addValue(degreeSum, i, weightedDegree.yjEk(nodeCursor.qjnJ));
+                    addValue(degreeSum, i, weightedDegree.GetDouble(nodeCursor.qjnJ));
                 }
             }
 
@@ -332,9 +332,9 @@ namespace zaldaNia.Algorithms
             for (qAP9.fqJR edgeCursor = graph.Cjbp(); edgeCursor.vj5N(); edgeCursor.fj57())
             {
                 Edge edge = edgeCursor.SjnK;
-                double weight = weights.yjEk(edge);
-                int sourceIndex = clusterIndex.FjE7(edge.Source);
-                int targetIndex = clusterIndex.FjE7(edge.Target);
+                double weight = weights.GetDouble(edge);
+                int sourceIndex = clusterIndex.GetInt(edge.Source);
+                int targetIndex = clusterIndex.GetInt(edge.Target);
                 if (sourceIndex == targetIndex)
                 {
                     addValue(internalWeight, sourceIndex, weight);
@@ -343,7 +343,7 @@ namespace zaldaNia.Algorithms
             }
 
             double modularity = 0.0;
-            qAP9.Cqsf[] communities = qAP9.QqJS.a(graph, (qAP9.IAMR)clusterIndex, communityCount);
+            qAP9.Cqsf[] communities = qAP9.QqJS.a(graph, (qAP9.IDataProvider)clusterIndex, communityCount);
             for (int i = 0; i < communities.Length; i++)
             {
                 qAP9.Cqsf nodes = (qAP9.Cqsf)nodesOfCommunity[i];
@@ -364,7 +364,7 @@ namespace zaldaNia.Algorithms
             map[key] = sum;
         }
 
-        private static int normalizeCommunityIndices(Graph graph, qAP9.IAMR communityIndex, qAP9.NqCc clusterIndex)
+        private static int normalizeCommunityIndices(Graph graph, qAP9.IDataProvider communityIndex, qAP9.NqCc clusterIndex)
         {
             int nextIndex = 0;
             if (graph.yAmf() != 0)
@@ -373,20 +373,20 @@ namespace zaldaNia.Algorithms
                 for (qAP9.gqJh nodeCursor = graph.Vjbm(); nodeCursor.vj5N(); nodeCursor.fj57())
                 {
                     qAP9.rAp6 node = nodeCursor.qjnJ;
-                    int key = communityIndex.FjE7(node);
+                    int key = communityIndex.GetInt(node);
                     if (indices[key] == null)
                     {
                         indices[key] = nextIndex;
                         nextIndex++;
                     }
                     int? index = (int?)indices[key];
-                    clusterIndex.JjEd(node, qAP9.gqw7.b((IConvertible)index));
+                    clusterIndex.SetInt(node, qAP9.gqw7.b((IConvertible)index));
                 }
             }
             return nextIndex - 1;
         }
 
-        private static double averageClusteringCoefficient(Graph graph, bool directed, qAP9.IAMR coefficientMap)
+        private static double averageClusteringCoefficient(Graph graph, bool directed, qAP9.IDataProvider coefficientMap)
         {
             double weightedSum = 0.0;
             int weightSum = 0;
@@ -410,7 +410,7 @@ namespace zaldaNia.Algorithms
                     weight = 1.0;
                 }
                 weightSum = (int)(weightSum + weight);
-                weightedSum += weight * coefficientMap.yjEk(n);
+                weightedSum += weight * coefficientMap.GetDouble(n);
             }
             return weightedSum / weightSum;
         }
@@ -483,7 +483,7 @@ namespace zaldaNia.Algorithms
         public static int groupsByKMeansClustering(
             [qAP9.NotNull] Graph graph,
             [qAP9.NotNull] qAP9.NqCc clusterIDs,
-            [qAP9.NotNull] qAP9.IAMR nodePositions,
+            [qAP9.NotNull] qAP9.IDataProvider nodePositions,
             qAP9.ihRq metric,
             int k,
             int recalculateInterval = 100,
@@ -505,7 +505,7 @@ namespace zaldaNia.Algorithms
         /// <returns>The clustering coefficient of the graph.</returns>
         public static double clusteringCoefficient([qAP9.NotNull] Graph graph, [qAP9.NotNull] qAP9.NqCc coefficientMap, bool isDirected)
         {
-            return qAP9.Wqon.a(graph, coefficientMap, isDirected, (qAP9.IAMR)null);
+            return qAP9.Wqon.a(graph, coefficientMap, isDirected, (qAP9.IDataProvider)null);
         }
 
         internal static double computeDistance(qAP9.fhpl first, qAP9.fhpl second, sbyte metric)
@@ -543,7 +543,7 @@ namespace zaldaNia.Algorithms
 
             private Graph graph;
             private qAP9.NqCc clusterIDs;
-            private qAP9.IAMR nodePositions;
+            private qAP9.IDataProvider nodePositions;
             private sbyte metric;
             private int clusterCount;
             private int maxIterations;
@@ -551,7 +551,7 @@ namespace zaldaNia.Algorithms
 
             #endregion
 
-            public KMeansClustering(Graph graph, qAP9.NqCc clusterIDs, qAP9.IAMR nodePositions, sbyte metric, int k,
+            public KMeansClustering(Graph graph, qAP9.NqCc clusterIDs, qAP9.IDataProvider nodePositions, sbyte metric, int k,
                 int maxIterations, qAP9.fhpl[] centroids)
             {
                 this.graph = graph;
@@ -598,7 +598,7 @@ namespace zaldaNia.Algorithms
                     for (int m = 0; m < cluster.Count; ++m)
                     {
                         qAP9.rAp6 node = (qAP9.rAp6) cluster[m];
-                        clusterIDs.JjEd(node, k);
+                        clusterIDs.SetInt(node, k);
                     }
                 }
                 return clusters.Count;
@@ -623,7 +623,7 @@ namespace zaldaNia.Algorithms
                 }
                 for (qAP9.gqJh nodeCursor = graph.Vjbm(); nodeCursor.vj5N(); nodeCursor.fj57())
                 {
-                    clusterIDs.JjEd(nodeCursor.qjnJ, 0);
+                    clusterIDs.SetInt(nodeCursor.qjnJ, 0);
                 }
             }
 
@@ -646,7 +646,7 @@ namespace zaldaNia.Algorithms
                 qAP9.SqD1 random = new qAP9.SqD1(42L);
                 for (int j = 0; j < clusterCount; j++)
                 {
-                    centroids[j] = (qAP9.fhpl) nodePositions.sjEN(nodes[random.ejsh(nodes.Length)]);
+                    centroids[j] = (qAP9.fhpl) nodePositions.Get(nodes[random.ejsh(nodes.Length)]);
                 }
             }
 
@@ -658,8 +658,8 @@ namespace zaldaNia.Algorithms
                 for (int i = 0; i < count; ++i)
                 {
                     qAP9.rAp6 node = (qAP9.rAp6) cluster[i];
-                    sumX += ((qAP9.fhpl) nodePositions.sjEN(node)).rhp3;
-                    sumY += ((qAP9.fhpl) nodePositions.sjEN(node)).LhpO;
+                    sumX += ((qAP9.fhpl) nodePositions.Get(node)).rhp3;
+                    sumY += ((qAP9.fhpl) nodePositions.Get(node)).LhpO;
                 }
                 if (count == 0)
                 {
@@ -674,7 +674,7 @@ namespace zaldaNia.Algorithms
                 for (qAP9.gqJh nodeCursor = graph.Vjbm(); nodeCursor.vj5N(); nodeCursor.fj57())
                 {
                     qAP9.rAp6 node = nodeCursor.qjnJ;
-                    qAP9.fhpl position = (qAP9.fhpl) nodePositions.sjEN(node);
+                    qAP9.fhpl position = (qAP9.fhpl) nodePositions.Get(node);
                     double minDistance = Groups.computeDistance(position, centroids[0], metric);
                     int closest = 0;
                     for (int l = 1; l < centroids.Length; l++)
@@ -687,9 +687,9 @@ namespace zaldaNia.Algorithms
                         }
                     }
                     ((qAP9.Lqf3) clusters[closest]).Add(node);
-                    if (closest != clusterIDs.FjE7(node))
+                    if (closest != clusterIDs.GetInt(node))
                     {
-                        clusterIDs.JjEd(node, closest);
+                        clusterIDs.SetInt(node, closest);
                         changed = true;
                     }
                 }
@@ -732,7 +732,7 @@ namespace zaldaNia.Algorithms
                         qAP9.rAp6 original = dendrogram.getOriginalNode(nodeCursor.qjnJ);
                         if (original != null)
                         {
-                            clusterIDs.JjEd(original, 0);
+                            clusterIDs.SetInt(original, 0);
                         }
                     }
                     return 1;
@@ -752,7 +752,7 @@ namespace zaldaNia.Algorithms
                                 qAP9.rAp6 original = dendrogram.getOriginalNode(nodeCursor.qjnJ);
                                 if (original != null)
                                 {
-                                    clusterIDs.JjEd(original, i);
+                                    clusterIDs.SetInt(original, i);
                                 }
                             }
                         }
@@ -788,7 +788,7 @@ namespace zaldaNia.Algorithms
                         qAP9.rAp6 node = nodeCursor.qjnJ;
                         if (dendrogram.getOriginalNode(node) != null)
                         {
-                            clusterIDs.JjEd(dendrogram.getOriginalNode(node), i);
+                            clusterIDs.SetInt(dendrogram.getOriginalNode(node), i);
                         }
                     }
                 }
@@ -1170,7 +1170,7 @@ namespace zaldaNia.Algorithms
             internal void setLevel(qAP9.rAp6 node, int level)
             {
                 maxLevel = Math.Max(maxLevel, level);
-                levels.JjEd(node, level);
+                levels.SetInt(node, level);
                 nodeOfLevel[level] = node;
             }
 
@@ -1181,7 +1181,7 @@ namespace zaldaNia.Algorithms
             /// <returns>The level of the node.</returns>
             public virtual int getLevel([qAP9.NotNull] qAP9.rAp6 node)
             {
-                return levels.FjE7(node);
+                return levels.GetInt(node);
             }
 
             /// <summary>
@@ -1219,12 +1219,12 @@ namespace zaldaNia.Algorithms
             [qAP9.CanBeNull]
             public virtual qAP9.rAp6 getOriginalNode([qAP9.NotNull] qAP9.rAp6 node)
             {
-                return (qAP9.rAp6) originalNodes.sjEN(node);
+                return (qAP9.rAp6) originalNodes.Get(node);
             }
 
             internal void setDissimilarityValue(qAP9.rAp6 node, double value)
             {
-                dissimilarityValues.qjEx(node, value);
+                dissimilarityValues.SetDouble(node, value);
             }
 
             /// <summary>
@@ -1234,7 +1234,7 @@ namespace zaldaNia.Algorithms
             /// <returns>The distance value of the given node.</returns>
             public virtual double getDissimilarityValue([qAP9.NotNull] qAP9.rAp6 node)
             {
-                return dissimilarityValues.yjEk(node);
+                return dissimilarityValues.GetDouble(node);
             }
 
             internal void setClusterNodes(qAP9.rAp6 node, qAP9.Cqsf[] nodes)
@@ -1250,7 +1250,7 @@ namespace zaldaNia.Algorithms
             [qAP9.NotNull]
             public virtual qAP9.Cqsf[] getClusterNodes([qAP9.NotNull] qAP9.rAp6 node)
             {
-                return (qAP9.Cqsf[]) clusterNodes.sjEN(node);
+                return (qAP9.Cqsf[]) clusterNodes.Get(node);
             }
 
             /// <summary>

@@ -13,7 +13,7 @@ namespace zaldaNia.Algorithms {
 		private const int West = 8;
 
 		private readonly bALm layoutStage;
-		private readonly IAMR assignSpacesContext;
+		private readonly IDataProvider assignSpacesContext;
 
 		/// <summary>
 		/// Instantiates a new position handler.
@@ -21,7 +21,7 @@ namespace zaldaNia.Algorithms {
 		/// <param name="layoutStage">The layout stage.</param>
 		/// <param name="assignSpacesContext">Additional routing information.
 		/// May be <c>null</c> if no such information is available.</param>
-		internal PositionHandler(bALm layoutStage, IAMR assignSpacesContext) {
+		internal PositionHandler(bALm layoutStage, IDataProvider assignSpacesContext) {
 			this.layoutStage = layoutStage;
 			this.assignSpacesContext = assignSpacesContext;
 		}
@@ -99,7 +99,7 @@ namespace zaldaNia.Algorithms {
 		}
 
 		private bool hasRoutingInfo(rAp6 node) {
-			return assignSpacesContext != null && assignSpacesContext.sjEN(node) != null;
+			return assignSpacesContext != null && assignSpacesContext.Get(node) != null;
 		}
 
 		private LllN determineCommonPosition(Phhn edges, rAp6 node, LqyC graph, eAsJ dataProvider, object groupId) {

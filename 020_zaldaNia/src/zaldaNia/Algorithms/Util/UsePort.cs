@@ -82,7 +82,7 @@ namespace zaldaNia.Algorithms.Util
                 for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
                 {
                     rAp6 node = nodes.qjnJ;
-                    EnlargementInfo info = (EnlargementInfo)infoMap.sjEN(node);
+                    EnlargementInfo info = (EnlargementInfo)infoMap.Get(node);
                     if (info != null)
                     {
                         info.Restore();
@@ -190,8 +190,8 @@ namespace zaldaNia.Algorithms.Util
                     while (outEdges.vj5N())
                     {
                         Edge edge = outEdges.SjnK;
-                        fhpl point = (fhpl)owner.sourcePoints.sjEN(edge);
-                        VVeD direction = (VVeD)owner.sourceDirections.sjEN(edge);
+                        fhpl point = (fhpl)owner.sourcePoints.Get(edge);
+                        VVeD direction = (VVeD)owner.sourceDirections.Get(edge);
                         if (direction.b(VVeD.rVe8))
                         {
                             owner.graph.Ija7(edge, new fhpl(point.X, point.Y + Top));
@@ -214,8 +214,8 @@ namespace zaldaNia.Algorithms.Util
                     while (inEdges.vj5N())
                     {
                         Edge edge = inEdges.SjnK;
-                        fhpl point = (fhpl)owner.targetPoints.sjEN(edge);
-                        VVeD direction = (VVeD)owner.targetDirections.sjEN(edge);
+                        fhpl point = (fhpl)owner.targetPoints.Get(edge);
+                        VVeD direction = (VVeD)owner.targetDirections.Get(edge);
                         if (direction.b(VVeD.rVe8))
                         {
                             owner.graph.djak(edge, new fhpl(point.X, point.Y + Top));
@@ -261,16 +261,16 @@ namespace zaldaNia.Algorithms.Util
         private GridNodeEnlarger enlarger;
         private NqCc infoMap;
 
-        private static IAMR CreateGroupChildProvider(LqyC graph)
+        private static IDataProvider CreateGroupChildProvider(LqyC graph)
         {
-            IAMR nodeIds = graph.ijb7(LlQv.ilQE);
-            IAMR parentIds = graph.ijb7(LlQv.QlQB);
+            IDataProvider nodeIds = graph.ijb7(LlQv.ilQE);
+            IDataProvider parentIds = graph.ijb7(LlQv.QlQB);
             if (parentIds != null && nodeIds != null)
             {
                 oqwb ids = new oqwb();
                 for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
                 {
-                    ids.Add(nodeIds.sjEN(nodes.qjnJ));
+                    ids.Add(nodeIds.Get(nodes.qjnJ));
                 }
                 return new ParentInGraphProvider(parentIds, ids);
             }
@@ -280,21 +280,21 @@ namespace zaldaNia.Algorithms.Util
         {
             if (HasLabelsOrHalos(graph))
             {
-                IAMR groupChildren = CreateGroupChildProvider(graph);
+                IDataProvider groupChildren = CreateGroupChildProvider(graph);
                 enlarger = new GridNodeEnlarger(graph, gridSize);
                 infoMap = uhOT.chOk();
                 for (gqJh nodes = graph.Vjbm(); nodes.vj5N(); nodes.fj57())
                 {
                     rAp6 node = nodes.qjnJ;
-                    if (groupChildren.VjEc(node))
+                    if (groupChildren.GetBool(node))
                     {
                         continue;
                     }
                     vAxE bounds = Wlql.hlqG(graph, node);
-                    IAMR labels = graph.ijb7(DlAc.dlAx);
-                    if (labels != null && labels.sjEN(node) != null)
+                    IDataProvider labels = graph.ijb7(DlAc.dlAx);
+                    if (labels != null && labels.Get(node) != null)
                     {
-                        YlAN[] nodeLabels = (YlAN[])labels.sjEN(nodes.qjnJ);
+                        YlAN[] nodeLabels = (YlAN[])labels.Get(nodes.qjnJ);
                         int i = 0;
                         while (i < nodeLabels.Length)
                         {
@@ -331,7 +331,7 @@ namespace zaldaNia.Algorithms.Util
             GridNodeEnlarger.EnlargementInfo info = null;
             if (infoMap != null)
             {
-                info = (GridNodeEnlarger.EnlargementInfo)infoMap.sjEN(node);
+                info = (GridNodeEnlarger.EnlargementInfo)infoMap.Get(node);
             }
             if (info == null || !HasLabelsOrHalos(graph))
             {
@@ -341,10 +341,10 @@ namespace zaldaNia.Algorithms.Util
             vAxE nodeBox = RemoveMargins(graph.QjaU(node), info);
             fhpl center = GetCenter(nodeBox);
             boxes.Add(AddHalo(nodeBox, Wlql.xlqR(graph, node)));
-            IAMR labels = graph.ijb7(DlAc.dlAx);
-            if (labels != null && labels.sjEN(node) != null)
+            IDataProvider labels = graph.ijb7(DlAc.dlAx);
+            if (labels != null && labels.Get(node) != null)
             {
-                YlAN[] nodeLabels = (YlAN[])labels.sjEN(node);
+                YlAN[] nodeLabels = (YlAN[])labels.Get(node);
                 if (nodeLabels != null && nodeLabels.Length > 0)
                 {
                     int i = 0;
@@ -395,18 +395,18 @@ namespace zaldaNia.Algorithms.Util
             return new vAxE(minX, minY, maxX - minX, maxY - minY);
         }
 
-        private sealed class ParentInGraphProvider : tA3v
+        private sealed class ParentInGraphProvider : DataProviderBase
         {
-            private readonly IAMR parentIds;
+            private readonly IDataProvider parentIds;
             private readonly oqwb nodeIds;
-            public ParentInGraphProvider(IAMR parentIds, oqwb nodeIds)
+            public ParentInGraphProvider(IDataProvider parentIds, oqwb nodeIds)
             {
                 this.parentIds = parentIds;
                 this.nodeIds = nodeIds;
             }
-            public override bool VjEc(object key)
+            public override bool GetBool(object key)
             {
-                object parentId = parentIds.sjEN(key);
+                object parentId = parentIds.Get(key);
                 return parentId != null && nodeIds.Contains(parentId);
             }
         }

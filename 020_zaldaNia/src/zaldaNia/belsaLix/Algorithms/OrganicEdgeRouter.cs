@@ -94,7 +94,7 @@ namespace zaldaNia.belsaLix.Algorithms
             }
 
             // find out edges that should be routed using the organic edge router
-            IAMR affectedEdges = graph.ijb7(AffectedEdgesDpKey);
+            IDataProvider affectedEdges = graph.ijb7(AffectedEdgesDpKey);
             if (HasAffectedEdges(graph, affectedEdges))
             {
                 abortHandler = khli.shl7(graph);
@@ -120,7 +120,7 @@ namespace zaldaNia.belsaLix.Algorithms
                 for (fqJR cursor = graph.Cjbp(); cursor.vj5N(); cursor.fj57())
                 {
                     zaldaNia.Algorithms.Edge edge = cursor.SjnK;
-                    if (affectedEdges == null || affectedEdges.VjEc(edge))
+                    if (affectedEdges == null || affectedEdges.GetBool(edge))
                     {
                         if (!keepExistingBends)
                         {
@@ -169,13 +169,13 @@ namespace zaldaNia.belsaLix.Algorithms
             }
         }
 
-        private bool HasAffectedEdges(LqyC graph, IAMR edges)
+        private bool HasAffectedEdges(LqyC graph, IDataProvider edges)
         {
             if (graph.vAmy() == 0) return false;
             if (edges == null) return true;
             for (fqJR cursor = graph.Cjbp(); cursor.vj5N(); cursor.fj57())
             {
-                if (edges.VjEc(cursor.SjnK)) return true;
+                if (edges.GetBool(cursor.SjnK)) return true;
             }
             return false;
         }
@@ -227,7 +227,7 @@ namespace zaldaNia.belsaLix.Algorithms
                 {
                     zaldaNia.Algorithms.Edge ge = edgeCursor.SjnK;
                     mhpm path = graph.hja6(ge);
-                    zaldaNia.Algorithms.Edge origEdge = (zaldaNia.Algorithms.Edge)substitutes.sjEN(ge);
+                    zaldaNia.Algorithms.Edge origEdge = (zaldaNia.Algorithms.Edge)substitutes.Get(ge);
                     graph.HjaB(origEdge, path);
                     edgeCursor.fj57();
                 }
